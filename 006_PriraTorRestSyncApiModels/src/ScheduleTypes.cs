@@ -1,0 +1,9 @@
+namespace PriraTor.RestSync.Api.Models;
+
+/// <summary>
+/// Only daily runs exist; StartAtHour and StartAtMinute give the time.
+/// </summary>
+public enum ScheduleTypes
+{
+    Daily
+}

@@ -1,0 +1,16 @@
+using System.Security.Principal;
+using PriraTor.WebApps.Account.API.Models.Account;
+using MediatR;
+
+namespace PriraTor.WebApps.Account.API.Requests.Account
+{
+    public class ChangeLocalUserPasswordRequest : IRequest
+    {
+        public ChangeLocalUserPasswordPayload Request { get; }
+
+        public ChangeLocalUserPasswordRequest(ChangeLocalUserPasswordPayload request)
+        {
+            Request = request;
+        }
+    }
+}

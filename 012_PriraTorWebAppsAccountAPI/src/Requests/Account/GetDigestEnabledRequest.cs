@@ -1,0 +1,8 @@
+using MediatR;
+
+namespace PriraTor.WebApps.Account.API.Requests.Account
+{
+    public class GetDigestEnabledRequest : IRequest<bool>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace PriraTor.WebApps.Administration.Fields
+{
+	public class ClassificationInfoField : Field
+	{
+		public FieldTypes FieldType { get; set; }
+	}
+}

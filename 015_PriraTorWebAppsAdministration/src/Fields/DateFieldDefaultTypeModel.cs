@@ -1,0 +1,13 @@
+namespace PriraTor.WebApps.Administration.Fields
+{
+    /// <summary>
+    /// How a date field gets its default. The explicit numbers keep stored values stable.
+    /// </summary>
+    public enum DateFieldDefaultTypeModel
+    {
+        None = 0,
+        Static = 1,
+        Today = 2,
+        Placeholder = 3,
+    }
+}

@@ -1,0 +1,11 @@
+namespace PriraTor.WebApps.Administration.Fields
+{
+    public class HtmlField : Field
+    {
+        /// <summary>
+        /// Starts with sample text and IsHtml set to true, so a new field renders placeholder HTML.
+        /// </summary>
+        public string Value { get; set; } = "Sample Help Field Text";
+        public bool IsHtml { get; set; } = true;
+    }
+}

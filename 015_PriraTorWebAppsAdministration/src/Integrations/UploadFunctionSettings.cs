@@ -1,0 +1,9 @@
+namespace PriraTor.WebApps.Administration.Integrations;
+
+/// <summary>
+/// Adds a third group of settings, specific to upload functions.
+/// </summary>
+public class UploadFunctionSettings : IntegrationFunctionSettings
+{
+    public IntegrationSetting[] Upload { get; set; } = [];
+}

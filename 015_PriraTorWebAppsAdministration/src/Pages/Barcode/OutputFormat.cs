@@ -1,0 +1,10 @@
+namespace PriraTor.WebApps.Administration.Pages.Barcode
+{
+    /// <summary>
+    /// How the coversheet is delivered.
+    /// </summary>
+    public enum OutputFormat
+    {
+        WebPage, Pdf
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace PriraTor.WebApps.Administration.Pages.Forms
+{
+    /// <summary>
+    /// Published link to a form, with alias, token and visibility options.
+    /// </summary>
+    public interface IFormLink
+    {
+        Guid Id { get; }
+        string Name { get; }
+        string Alias { get; }
+        string Referrer { get; }
+        bool RequireToken { get; }
+        bool IsEnabled { get; }
+        bool IsPublic { get; }
+        string CustomCss { get; }
+        string Title { get; }
+    }
+}

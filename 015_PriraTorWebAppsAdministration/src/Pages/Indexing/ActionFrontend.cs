@@ -1,0 +1,6 @@
+namespace PriraTor.WebApps.Administration.Pages.Indexing
+{
+    internal class ActionFrontend
+    {
+    }
+}

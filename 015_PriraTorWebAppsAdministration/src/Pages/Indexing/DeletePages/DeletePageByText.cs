@@ -1,0 +1,7 @@
+namespace PriraTor.WebApps.Administration.Pages.Indexing.DeletePages
+{
+	public class DeletePageByText : DeletePage
+	{
+		public string SearchText { get; set; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace PriraTor.WebApps.Administration.Pages.Indexing.DeletePages
+{
+	public class DeletePageFirst : DeletePage
+	{
+	}
+}

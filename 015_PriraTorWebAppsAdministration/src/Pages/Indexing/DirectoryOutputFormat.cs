@@ -1,0 +1,15 @@
+using System.Runtime.Serialization;
+
+namespace PriraTor.WebApps.Administration.Pages.Indexing;
+
+/// <summary>
+/// EnumMember values give the lowercase names used when serialising with an enum string converter.
+/// </summary>
+public enum DirectoryOutputFormat
+{
+    [EnumMember(Value = "bundle")] Bundle,
+    [EnumMember(Value = "all")] All,
+    [EnumMember(Value = "selected")] Selected,
+    [EnumMember(Value = "subject")] Subject,
+    [EnumMember(Value = "metadata")] Metadata
+}

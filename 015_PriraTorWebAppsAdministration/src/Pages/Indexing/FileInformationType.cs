@@ -1,0 +1,14 @@
+namespace PriraTor.WebApps.Administration.Pages.Indexing
+{
+    /// <summary>
+    /// File detail shown in an information column.
+    /// </summary>
+    public enum FileInformationType
+    {
+        Name, 
+        Created, 
+        Size, 
+        Modified, 
+        InQueueSince
+    }
+}

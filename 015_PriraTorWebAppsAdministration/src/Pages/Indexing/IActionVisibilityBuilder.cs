@@ -1,0 +1,9 @@
+using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
+
+namespace PriraTor.WebApps.Administration.Pages.Indexing
+{
+	public interface IActionVisibilityBuilder
+	{ 
+		IActionVisibilityBuilder AddVisibility(IVisibilityRule visibility);
+	}
+}

@@ -1,0 +1,12 @@
+namespace PriraTor.WebApps.Administration.Pages.Indexing
+{
+    /// <summary>
+    /// Indexing display settings, split into general, list and process sections.
+    /// </summary>
+    public interface IDisplayConfiguration
+    {
+        IGeneralDisplayConfiguration General { get; }
+        IListDisplayConfiguration List { get; }
+        IProcessDisplayConfiguration Process { get; }
+    }
+}

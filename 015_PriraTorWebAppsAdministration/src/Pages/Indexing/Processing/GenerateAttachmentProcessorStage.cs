@@ -1,0 +1,18 @@
+using PriraTor.WebApps.Administration.Pages.Indexing.Processing.Attachments; 
+using System;
+
+namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
+{
+    public class GenerateAttachmentProcessorStage: IProcessorStage
+    {
+        public CustomActionsAttachmentConfiguration Configuration { get; set; }
+
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public string? Alias { get; set; }
+        public bool Cascade { get; set; }
+        public Guid? NextStage { get; set; }
+        public bool Index { get; set; }
+        public bool Disabled { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
+{
+    public class IncrementCounterProcessorStage: IProcessorStage
+    {
+        public string IdCounterName { get; set; }
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public string? Alias { get; set; }
+        public bool Cascade { get; set; }
+        public Guid? NextStage { get; set; }
+        public bool Index { get; set; }
+        public bool Disabled { get; set; }
+    }
+}

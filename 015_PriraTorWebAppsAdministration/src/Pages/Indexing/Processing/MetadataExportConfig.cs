@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+
+namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing;
+
+public class MetadataExportConfig
+{
+    /// <summary>
+    /// Off by default, and the export type starts as "xml" unless set.
+    /// </summary>
+    public bool IncludeMetadata { get; set; } = false;
+    public string MetadataFileName { get; set; }
+    public string MetadataExportType { get; set; } = "xml";
+    /// <summary>
+    /// Starts empty, so rows can be appended without a null check.
+    /// </summary>
+    public List<CsvMetadataTableRow> CsvMetadataTableRows { get; set; } = new List<CsvMetadataTableRow>();
+}
+
+public class CsvMetadataTableRow
+{
+    public CsvMetadataTableRowType RowType { get; set; }
+    public List<string> Cell { get; set; } = new List<string>();
+    public string GridFieldId { get; set; }
+}

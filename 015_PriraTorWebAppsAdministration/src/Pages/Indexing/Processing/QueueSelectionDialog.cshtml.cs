@@ -1,0 +1,21 @@
+namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
+{
+    public class QueueSelectionDialog : IFrontEnd
+    {
+        public bool UserSelectablePage { get; set; }
+
+        public bool RestrictRouteToGroup { get; set; }
+
+        public bool RestrictRouteToPageList { get; set; }
+
+        /// <summary>
+        /// Holds the allowed page ids; only meaningful when RestrictRouteToPageList is set, and may
+        /// be null otherwise.
+        /// </summary>
+        public string[] RestrictedPageIds { get; set; }
+
+        public bool RouteCommentsMandatory { get; set; }
+
+        public string DefaultPage { get; set; }
+    }
+}

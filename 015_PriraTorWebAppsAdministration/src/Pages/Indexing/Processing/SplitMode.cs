@@ -1,0 +1,12 @@
+namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
+{
+    /// <summary>
+    /// The split mode decides how one input document is divided into several.
+    /// </summary>
+    public enum SplitMode { 
+        FixedPageCount,
+        Barcode,
+        SeparatorPage
+    }
+
+}

@@ -1,0 +1,14 @@
+namespace PriraTor.WebApps.Administration.Pages.Indexing
+{
+    public class TargetConfiguration
+    {
+        /// <summary>
+        /// A name-based way to pick the queue. Target below holds the lookup form.
+        /// </summary>
+        public string QueueByName { get; set; }
+
+        public bool AdvancedMode { get; set; } = false;
+
+        public QueueLookup Target { get; set; }
+    }
+}

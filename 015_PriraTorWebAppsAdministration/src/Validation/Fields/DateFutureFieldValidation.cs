@@ -1,0 +1,12 @@
+namespace PriraTor.WebApps.Administration.Validation.Fields
+{
+    /// <summary>
+    /// Has no settings of its own; the TypeId alone selects this check.
+    /// </summary>
+    public class DateFutureFieldValidation : FieldValidation
+    {
+
+        public override string TypeId => "dateFuture";
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing.MetadataMappings;
+
+public class MetadataRemoveAlphaNumericModel : MetadataMapBaseModel
+{
+    public const string TypeId = "RemoveAlphaNumeric";
+}

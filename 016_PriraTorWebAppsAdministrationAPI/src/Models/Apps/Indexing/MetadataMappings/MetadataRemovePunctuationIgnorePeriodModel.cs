@@ -1,0 +1,6 @@
+namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing.MetadataMappings;
+
+public class MetadataRemovePunctuationIgnorePeriodModel : MetadataMapBaseModel
+{
+    public const string TypeId = "RemovePunctuationIgnorePeriod";
+}

@@ -1,0 +1,24 @@
+using PriraTor.WebApps.Administration.API.Models.Shared.Fields.Models;
+using PriraTor.WebApps.Administration.API.Models.Shared.Storage.Models;
+using PriraTor.WebApps.Administration.API.Models.Shared.Templates;
+using PriraTor.WebApps.Administration.API.Models.Shared.Users.Models;
+using PriraTor.WebApps.Seedwork.API.Models.DataAnnotations;
+using PriraTor.WebApps.Seedwork.API.Models.Json.Converters;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace PriraTor.WebApps.Administration.API.Models.Management.Forms;
+
+/// <summary>
+/// The lifecycle states of a management form.
+/// </summary>
+public enum ManagementFormStatus
+{
+    Saved,
+    Submitting,
+    Submitted,
+    Held,
+    Approving,
+    Approved,
+    Deleted
+}

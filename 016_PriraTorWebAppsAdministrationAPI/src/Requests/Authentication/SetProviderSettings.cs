@@ -1,0 +1,17 @@
+using PriraTor.WebApps.Administration.API.Models.Authentication;
+using MediatR;
+
+namespace PriraTor.WebApps.Administration.API.Requests.Authentication;
+
+/// <summary>
+/// Request to overwrite the sign-in provider settings with the given model.
+/// </summary>
+public class SetProviderSettings : IRequest
+{
+    public SetProviderSettings(AdminAuthenticationSettings settings)
+    {
+        Settings = settings;
+    }
+
+    public AdminAuthenticationSettings Settings { get; }
+}

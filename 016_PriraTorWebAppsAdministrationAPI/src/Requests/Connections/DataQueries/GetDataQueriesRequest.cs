@@ -1,0 +1,8 @@
+using MediatR;
+
+namespace PriraTor.WebApps.Administration.API.Requests.Connections.DataQueries;
+
+
+public class GetDataQueriesRequest : IRequest<DataQuery[]>
+{
+}

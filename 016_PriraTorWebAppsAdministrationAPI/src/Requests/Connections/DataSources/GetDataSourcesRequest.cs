@@ -1,0 +1,7 @@
+using MediatR;
+
+namespace PriraTor.WebApps.Administration.API.Requests.Connections.DataSources;
+
+public class GetDataSourcesRequest : IRequest<DataSource[]>
+{
+}

@@ -1,0 +1,9 @@
+using PriraTor.WebApps.Administration.API.Models.Connections.ExternalConnections;
+using MediatR;
+
+namespace PriraTor.WebApps.Administration.API.Requests.Connections.ExternalConnections;
+
+/// <summary>
+/// GetExternalConnectionsDropdownRequest
+/// </summary>
+public class GetExternalConnectionsDropdownRequest: IRequest<ExternalConnectionDropdownModel[]>;

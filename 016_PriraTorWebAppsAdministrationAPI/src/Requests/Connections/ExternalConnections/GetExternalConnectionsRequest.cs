@@ -1,0 +1,10 @@
+using PriraTor.WebApps.Administration.API.Models.Connections.ExternalConnections;
+using PriraTor.WebApps.Seedwork.API.JsonFormatter;
+using MediatR;
+
+namespace PriraTor.WebApps.Administration.API.Requests.Connections.ExternalConnections;
+
+/// <summary>
+/// GetExternalConnectionsRequest
+/// </summary>
+public class GetExternalConnectionsRequest: IRequest<ExternalConnection[]>;

@@ -1,0 +1,21 @@
+using System;
+using MediatR;
+
+namespace PriraTor.WebApps.Administration.API.Requests.Features.OAuth;
+
+/// <summary>
+/// Callback data for completing an inbuilt Microsoft sign-in.
+/// </summary>
+public class AuthoriseOAuthMicrosoftInbuiltCallbackRequest : IRequest
+{
+    public Guid Id { get; }
+    public string Code { get; }
+    public string CallbackUrl { get; }
+
+    public AuthoriseOAuthMicrosoftInbuiltCallbackRequest(Guid id, string callbackUrl, string code)
+    {
+        Id = id;
+        CallbackUrl = callbackUrl;
+        Code = code;
+    }
+}

@@ -1,0 +1,46 @@
+using PriraTor.WebApps.Administration.API.Models;
+using PriraTor.WebApps.License;
+using MediatR;
+
+namespace PriraTor.WebApps.Administration.API.Requests.Handlers
+{
+    public class GetModulesHandler : IRequestHandler<GetModules, List<Module>>
+    {
+        private readonly IModuleService _moduleService;
+        private readonly ILicenseService _licenseService;
+
+        public GetModulesHandler(IModuleService moduleService, ILicenseService licenseService)
+        {
+            _moduleService = moduleService;
+            _licenseService = licenseService;
+        }
+
+        public async Task<List<Module>> Handle(GetModules request, CancellationToken cancellationToken)
+        {
+            // Modules with Id "QLA" are always excluded from the list.
+            var installedMods = _moduleService.GetInstalledModules().Where(m => m.Id != "QLA").ToArray();
+
+            var licenced = installedMods.Select(mod => _licenseService.GetModuleLicense(mod));
+
+            // Deferred query: licence lookups and usage counts run only when ToList is called
+            // below.
+            var modules = licenced.Select(m => new Module
+            {
+                Description = m.Module.Description,
+                FullName = m.Module.FullName,
+                Id = m.Module.Id,
+                ShortName = m.Module.ShortName,
+                License = new ModuleLicense
+                {
+                    Enabled = m.Enabled,
+                    Creatable = m.Enabled && m.Licensed && (_licenseService.GetUsedInstances(m.Module, false) < m.MaxPages || m.MaxPages == 0),
+                    Instances = m.MaxPages,
+                    Used = _licenseService.GetUsedInstances(m.Module, false)
+                },
+                CreatePageUrl = m.Module.Id + "Page"
+            });
+
+            return modules.ToList();
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using MediatR;
+
+using PriraTor.WebApps.Administration.API.Models.Integrations.BRILELIN;
+
+namespace PriraTor.WebApps.Administration.API.Requests.Integrations.BRILELIN;
+
+/// <summary>
+/// Returns the browse template for the specified Integration/Action.
+/// </summary>
+public class GetIntegrationBrowseTemplateQuery : IRequest<IntegrationBrowseTemplate>
+{
+    /// <summary>
+    /// Gets the specified Integration's id.
+    /// </summary>
+    /// <value>
+    /// The integration id.
+    /// </value>
+    public string IntegrationId { get; }
+
+    /// <summary>
+    /// Gets the Action's id that you wish to get the browse template for 
+    /// </summary>
+    /// <value>
+    /// The action unique identifier.
+    /// </value>
+    public string ActionId { get; }
+
+    /// <summary>
+    /// Both ids are stored unchecked and sent together, so an action id only has meaning alongside
+    /// the integration it belongs to.
+    /// </summary>
+    public GetIntegrationBrowseTemplateQuery(string integrationId, string actionId)
+    {
+        IntegrationId = integrationId;
+        ActionId = actionId;
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using PriraTor.IntegrationServices.Client;
+using PriraTor.WebApps.Integrations;
+using MediatR;
+
+namespace PriraTor.WebApps.Administration.API.Requests.Integrations.Facade.Handlers;
+
+/// <summary>
+/// Lists the lookup actions of the integration instance named in the request.
+/// </summary>
+public class GetIntegrationLookupActionsQueryHandler
+    : IRequestHandler<GetIntegrationLookupActionsQuery, IReadOnlyList<ActionInfo>>
+{
+    private readonly IntegrationProviderResolver _integrationProviderResolver;
+
+    public GetIntegrationLookupActionsQueryHandler(IntegrationProviderResolver integrationProviderResolver)
+    {
+        _integrationProviderResolver = integrationProviderResolver;
+    }
+
+    public async Task<IReadOnlyList<ActionInfo>> Handle(
+        GetIntegrationLookupActionsQuery request,
+        CancellationToken cancellationToken)
+    {
+        // The provider is resolved per request, so each call reflects the instance's current
+        // lookup actions.
+        return await (await _integrationProviderResolver.ForInstance(request.InstanceId, cancellationToken))
+            .LookupActions
+            .GetActionsInfo(cancellationToken);
+    }
+}

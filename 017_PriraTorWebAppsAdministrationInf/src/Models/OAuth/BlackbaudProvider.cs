@@ -1,0 +1,9 @@
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.OAuth
+{
+    public class BlackbaudProvider : OAuthProvider
+    {
+        public BlackbaudProvider()
+        {
+        }
+    }
+}

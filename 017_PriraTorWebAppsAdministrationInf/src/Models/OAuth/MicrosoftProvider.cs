@@ -1,0 +1,6 @@
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.OAuth
+{
+    public class MicrosoftProvider : OAuthProvider
+    {
+    }
+}

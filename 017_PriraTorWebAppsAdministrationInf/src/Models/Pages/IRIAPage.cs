@@ -1,0 +1,37 @@
+using PriraTor.WebApps.Administration.Infrastructure.Metadata;
+using PriraTor.WebApps.Administration.Infrastructure.Pages;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages
+{
+    public interface IRIAPage : IFieldedPage, IRouteablePage
+    {
+        public IMetadataSettings MetadataSettings { get; }
+    }
+
+    /// <summary>
+    /// No string converter here, unlike PermissionLevel, so Newtonsoft writes these as numbers by
+    /// default. Keep the member order.
+    /// </summary>
+    public enum ListDetailThumbnailSize
+    {
+        None,
+        Small,
+        Medium,
+        Large
+    }
+
+    /// <summary>
+    /// Names are written to JSON, so renaming a member breaks saved data. None is first, so it is
+    /// the default value.
+    /// </summary>
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum PermissionLevel
+    {
+        None,
+        User,
+        Manager,
+        Owner
+    }
+}

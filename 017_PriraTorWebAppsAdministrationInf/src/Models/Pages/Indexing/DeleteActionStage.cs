@@ -1,0 +1,10 @@
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+{
+    /// <summary>
+    /// Adds nothing to CustomActionStage, so only its type marks it.
+    /// </summary>
+    public class DeleteActionStage : CustomActionStage
+    {
+
+    }
+}

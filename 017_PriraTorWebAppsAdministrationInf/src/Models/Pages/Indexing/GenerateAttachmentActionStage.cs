@@ -1,0 +1,12 @@
+using PriraTor.WebApps.Administration.Pages.Indexing.Processing.Attachments;
+
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+{
+    public class GenerateAttachmentActionStage : CustomActionStage
+    {
+        /// <summary>
+        /// Has no initializer, so it is null until configured.
+        /// </summary>
+        public CustomActionsAttachmentConfiguration Configuration { get; set; }
+    }
+}

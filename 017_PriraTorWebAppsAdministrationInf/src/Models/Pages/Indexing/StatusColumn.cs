@@ -1,0 +1,9 @@
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+{
+    /// <summary>
+    /// Stateless marker column. It must stay listed in the XmlInclude attributes of CustomColumn.
+    /// </summary>
+    public class StatusColumn : CustomColumn
+    {
+    }
+}

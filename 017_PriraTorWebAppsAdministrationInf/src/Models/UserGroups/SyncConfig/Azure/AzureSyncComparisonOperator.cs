@@ -1,0 +1,10 @@
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.UserGroups.SyncConfig.Azure;
+
+/// <summary>
+/// Only Equal and StartsWith exist here, so AD's EndsWith and Contains have no Azure counterpart.
+/// </summary>
+public enum AzureSyncComparisonOperator
+{
+    Equal,
+    StartsWith
+}

@@ -1,0 +1,10 @@
+namespace PriraTor.WebApps.App.Forms.API.CustomFormMessages.Models
+{
+    /// <summary>
+    /// Echoes the content that was written.
+    /// </summary>
+    public class SetNotificationHtmlContentResponse
+    {
+        public string Content { get; set; }
+    }
+}

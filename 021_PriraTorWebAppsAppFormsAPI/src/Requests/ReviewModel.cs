@@ -1,0 +1,9 @@
+namespace PriraTor.WebApps.App.Forms.API.Requests
+{
+  /// <summary>
+  /// Carries no members.
+  /// </summary>
+  public class ReviewModel
+  {
+  }
+}

@@ -1,0 +1,23 @@
+using System;
+using PriraTor.WebApps.Indexing.Domain.Aggregates.Storage;
+using NJsonSchema.NewtonsoftJson.Converters;
+using SearchRequestParameter = PriraTor.WebApps.Indexing.Domain.Aggregates.Storage.SearchRequestParameter;
+
+namespace PriraTor.WebApps.App.Indexing.API.Models
+{
+    /// <summary>
+    /// A page that can be searched, with its queues and the parameters it can be searched by.
+    /// </summary>
+    public class PageSubject: SearchSubject
+    {
+        
+        public QueueSubject[] Queues { get; set; }
+        /// <summary>
+        /// Discriminator written to the client as "page".
+        /// </summary>
+        public override string Type {  get => "page"; }
+
+
+        public SearchParameter[] Parameters { get; set; }
+    }
+}

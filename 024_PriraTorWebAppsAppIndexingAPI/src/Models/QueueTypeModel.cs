@@ -1,0 +1,17 @@
+using System;
+using PriraTor.WebApps.Administration.Pages.Indexing.Queues;
+using PriraTor.WebApps.Indexing.Domain.Aggregates.Items;
+
+namespace PriraTor.WebApps.App.Indexing.API.Models
+{
+    /// <summary>
+    /// A queue type with its name, kind and whether it is the default.
+    /// </summary>
+    public class QueueTypeModel
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public string Type { get; set; }
+        public bool Default { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using PriraTor.WebApps.App.Indexing.API.Models.Frontends;
+using PriraTor.WebApps.Models;
+
+namespace PriraTor.WebApps.App.Indexing.API.Models.Visibility
+{
+    /// <summary>
+    /// Visibility rule of the query kind; it adds nothing to the base.
+    /// </summary>
+    public class ActionQueryVisibilityModel : ItemActionVisibilityModel
+    {
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using PriraTor.WebApps.App.Indexing.API.Models;
+using PriraTor.WebApps.Metadata;
+using MediatR;
+
+namespace PriraTor.WebApps.App.Indexing.API.Requests
+{
+    /// <summary>
+    /// Asks for a hook action to run on an item; the page id and event metadata are optional.
+    /// </summary>
+    public class HandleHookActionRequest : IRequest<HookActionResponse>
+    {
+        public HandleHookActionRequest(Guid itemId,
+            HookActionType action,
+            string pageId = null,
+            IMetadataCollection eventMetadata = null)
+        {
+            ItemId = itemId;
+            Action = action;
+            PageId = pageId;
+            EventMetadata = eventMetadata;
+        }
+
+        public Guid ItemId { get; set; }
+        
+        public string PageId { get; set; }
+        
+        /// <summary>
+        /// Only settable through the constructor, unlike the other properties here.
+        /// </summary>
+        public IMetadataCollection EventMetadata { get; }
+
+        public HookActionType Action { get; set; }
+    }
+}

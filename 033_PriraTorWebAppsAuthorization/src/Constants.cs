@@ -1,0 +1,39 @@
+using PriraTor.WebApps.Authorization.Agents;
+using System.Collections.Generic;
+
+namespace PriraTor.WebApps.Authorization
+{
+    public interface IPermission
+    {
+        IAgent Agent { get; }
+
+        string Resource { get; }
+
+        string Operation { get; }
+
+        bool Grant { get; }
+    }
+
+    /// <summary>
+    /// Names for the grant flag, so rules read Allow or Deny instead of true or false.
+    /// </summary>
+    public struct Grant
+    {
+        public const bool Allow = true;
+        public const bool Deny = false;
+    }
+
+    public interface IPermissionsRepository
+    {
+        IEnumerable<Permission> ForResource(string resource);
+    }
+
+    /// <summary>
+    /// Pessimistic is the zero value, so an unset option requires every conclusive result to allow.
+    /// </summary>
+    public enum TestOptimism
+    {
+        Pessimistic,
+        Optimistic
+    }
+}

@@ -1,0 +1,9 @@
+namespace PriraTor.WebApps.Authorization.Contracts.Pages.Classification;
+
+public static class ClassificationResource
+{
+    /// <summary>
+    /// pageId is appended unchanged after '#'. A null pageId gives the bare prefix ending in '#'.
+    /// </summary>
+    public static string ForPage(string pageId) => "http://webapps.prirator.com/resource/classification/page#" + pageId;
+}

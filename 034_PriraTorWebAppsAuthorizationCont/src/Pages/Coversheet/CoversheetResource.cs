@@ -1,0 +1,9 @@
+namespace PriraTor.WebApps.Authorization.Contracts.Pages.Coversheet;
+
+public static class CoversheetResource
+{
+    /// <summary>
+    /// pageId is appended unchanged after '#'. A null pageId gives the bare prefix ending in '#'.
+    /// </summary>
+    public static string ForPage(string pageId) => "http://webapps.prirator.com/resource/coversheet/page#" + pageId;
+}

@@ -1,0 +1,15 @@
+using MediatR;
+
+namespace PriraTor.WebApps.Common.Application.ProcessManagers;
+
+/// <summary>
+/// Commands holds the requests the manager wants sent.
+/// </summary>
+public interface IManager
+{
+    Guid Id { get; }
+        
+    bool Completed { get; }
+
+    IEnumerable<IRequest> Commands { get; }
+}

@@ -1,0 +1,11 @@
+using PriraTor.WebApps.Common.Domain;
+
+namespace PriraTor.WebApps.Forms.Domain.Events.Submission;
+
+/// <summary>
+/// An event with no data, marking that a submission is approved automatically.
+/// </summary>
+public class SubmissionAutomaticallyApprove : DomainEvent
+{
+    
+}

@@ -1,0 +1,11 @@
+namespace PriraTor.WebApps.Forms.Queries
+{
+    /// <summary>
+    /// Whether a campaign accepts entries.
+    /// </summary>
+    public enum CampaignStatus
+    {
+        Open,
+        Closed
+    }
+}

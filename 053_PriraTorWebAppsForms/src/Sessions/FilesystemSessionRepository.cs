@@ -1,0 +1,5 @@
+namespace PriraTor.WebApps.Forms.Sessions;
+
+public partial class FilesystemSessionRepository : IFormSessionRepository
+{
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using PriraTor.WebApps.Administration.Pages.Indexing;
+using PriraTor.WebApps.Indexing.Domain.Item.Events;
+using PriraTor.WebApps.Metadata;
+
+namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2
+{
+    /// <summary>
+    /// Connects the non-generic IStageExecutor call to a strongly typed Execute for a single stage
+    /// configuration type.
+    /// </summary>
+    public abstract class StageExecutorBase<TStage> : IStageExecutor<TStage>
+        where TStage : class, IProcessorStage
+    {
+        public abstract Task<Domain.Commands.ProcessorV2.ProcessorStageV2Result> Execute(TStage configuration, ProcessorStageV2Context context, CancellationToken cancellationToken);
+
+        public Task<Domain.Commands.ProcessorV2.ProcessorStageV2Result> Execute(IProcessorStage configuration, ProcessorStageV2Context context, CancellationToken cancellationToken)
+        {
+            // A configuration of the wrong type is rejected before dispatch, so the typed overload
+            // never receives a mismatched stage.
+            if(configuration is not TStage executionConfig) throw new ArgumentException("Configuration not a valid type",nameof(configuration));
+
+            return Execute(executionConfig, context, cancellationToken);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace PriraTor.WebApps.Indexing.ReadModel.PreProcessing;
+
+/// <summary>
+/// Configuring is 0, so an unset status reads as Configuring.
+/// </summary>
+public enum Status
+{
+    Configuring = 0,
+    Pending = 1,
+    Running = 2,
+    Successful = 3,
+    Failed = 4,
+    Cancelled = 5,
+    Split = 6,
+    Queued = 7,
+    Skipped = 8
+}

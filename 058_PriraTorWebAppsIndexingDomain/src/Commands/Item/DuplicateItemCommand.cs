@@ -1,0 +1,18 @@
+using MediatR;
+
+namespace PriraTor.WebApps.Indexing.Domain.Commands.Item;
+
+/// <summary>
+/// Copies an item into a target queue; returns the new id. The userId argument is not stored.
+/// </summary>
+public class DuplicateItemCommand: IRequest<Guid>
+{
+    public Guid SourceId { get; }
+    public Guid TargetQueue { get; }
+
+    public DuplicateItemCommand(Guid sourceId, Guid targetQueue, string userId)
+    {
+        SourceId = sourceId;
+        TargetQueue = targetQueue;
+    }
+}

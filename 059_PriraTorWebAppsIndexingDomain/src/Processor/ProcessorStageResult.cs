@@ -1,0 +1,25 @@
+namespace PriraTor.WebApps.Indexing.Domain.Processor;
+
+/// <summary>
+/// No converter is applied, so by default these values go into JSON as their numbers. Reordering or
+/// inserting members changes what stored events mean.
+/// </summary>
+public enum StageStatus
+{
+    Pending,
+    Queued,
+    Running,
+    Completed,
+    Skipped,
+    Failed,
+}
+public class ProcessorStageResult
+{
+    /// <summary>
+    /// Starts as Pending so that a result built without a state never reads as Queued (value 0 is
+    /// Pending here).
+    /// </summary>
+    public StageStatus State { get; set; } = StageStatus.Pending;
+
+    public Guid Id { get; set; }
+}

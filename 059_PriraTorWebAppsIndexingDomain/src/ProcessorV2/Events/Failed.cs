@@ -1,0 +1,11 @@
+using PriraTor.WebApps.Common.Domain;
+
+namespace PriraTor.WebApps.Indexing.Domain.ProcessorV2.Events;
+
+/// <summary>
+/// Marker event with no payload.
+/// </summary>
+public class Failed : DomainEvent
+{
+    
+}

@@ -1,0 +1,15 @@
+namespace PriraTor.WebApps.Indexing.Domain.ProcessorV2;
+
+/// <summary>
+/// V2 stage status. It is a different type from Processor.StageStatus and PreProcessor.StageStatus,
+/// and numeric values do not line up across them.
+/// </summary>
+public enum StageStatus
+{
+    Queued,
+    Running,
+    Successful,
+    Cancelled,
+    Skipped,
+    Failed
+}

@@ -1,0 +1,12 @@
+namespace PriraTor.WebApps.Indexing.Domain.ProcessorV2;
+
+/// <summary>
+/// Overall run status for a V2 processor. It is separate from the V2 StageStatus enum.
+/// </summary>
+public enum Status
+{
+    Running,
+    Failed,
+    Successful,
+    Cancelled,
+}

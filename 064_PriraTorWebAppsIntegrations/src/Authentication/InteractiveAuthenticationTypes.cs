@@ -1,0 +1,16 @@
+namespace PriraTor.WebApps.Integrations.Authentication;
+
+/// <summary>
+/// Represents the type of interactive authorisation used by the client.
+/// </summary>
+public enum InteractiveAuthenticationTypes
+{
+    /// <summary>
+    /// Default value, so a Type left unset on ClientAuthorisation reads as None.
+    /// </summary>
+    None,
+    /// <summary>
+    /// Uses OAuth2 to communicate authentication tokens between the client browser and the external system
+    /// </summary>
+    OAuth2,
+}

@@ -1,0 +1,33 @@
+namespace PriraTor.WebApps.Integrations.Authentication.OAuth;
+
+/// <summary>
+/// The OAuth 2.0 client authentication methods.
+/// </summary>
+public enum ClientAuthenticationMethods
+{
+    /// <summary>
+    /// No client authentication method is used.
+    /// </summary>
+    None,
+    /// <summary>
+    /// The client identifier and OAuth 2.0 client secret are sent in the
+    /// HTTP Authorization header using Basic authentication scheme.
+    /// </summary>
+    ClientSecretBasic,
+    /// <summary>
+    /// The client identifier and OAuth 2.0 client secret are sent
+    /// in the HTTP request body using the "application/x-www-form-urlencoded" format.
+    /// </summary>
+    ClientSecretPost,
+    /// <summary>
+    /// Indicates that the server supports both <see cref="ClientSecretBasic"/>
+    /// and <see cref="ClientSecretPost"/>, and that the client should decide.
+    /// </summary>
+    ClientSecretBoth,
+    /// <summary>
+    /// The client identifier is sent in the HTTP request body.
+    /// The client authenticates by signing the claims in a JWT (also known as a client assertion)
+    /// using its registered private key (see specs: <c>private_key_jwt</c>).
+    /// </summary>
+    PrivateKeyJwt,
+}

@@ -1,0 +1,8 @@
+namespace PriraTor.WebApps.Integrations.BRILELIN.Templates;
+
+/// <summary>
+/// Empty type with no members.
+/// </summary>
+public class IntegrationTemplate
+{
+}

@@ -1,0 +1,9 @@
+namespace PriraTor.WebApps.Pdf;
+
+/// <summary>
+/// One step run against a single page through its shared context.
+/// </summary>
+public interface IPageFilter
+{
+    Task ExecuteAsync(PageFilterContext pageContext);
+}

@@ -1,0 +1,12 @@
+namespace PriraTor.WebApps.SMTP.Rules
+{  
+    /// <summary>
+    /// Result of evaluating a condition; NotRun means it was never evaluated.
+    /// </summary>
+    public enum ConditionMatch
+    {
+        Matched,
+        NotMatched,
+        NotRun
+    }
+}

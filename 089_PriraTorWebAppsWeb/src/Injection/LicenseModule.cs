@@ -1,0 +1,35 @@
+using Autofac;
+using PriraTor.WebApps.License;
+using PriraTor.WebApps.License.Cloud;
+using PriraTor.WebApps.Web.Bootstrap;
+using Microsoft.Extensions.Configuration;
+
+namespace PriraTor.WebApps.Web.Injection;
+
+public class LicenseModule : Module
+{
+    public IConfiguration Configuration { get; }
+
+    public LicenseModule(IConfiguration configuration)
+    {
+        Configuration = configuration;
+    }
+
+    protected override void Load(ContainerBuilder builder)
+    {
+        builder.RegisterType<LicenseCloudService>().AsSelf().SingleInstance();
+
+        builder.RegisterType<LicensePoolManager>().As<ILicensePoolManager>().SingleInstance();
+
+        builder.RegisterType<LicenseService>().As<ILicenseService>().SingleInstance();
+
+        // The public key is read from an embedded resource once, at registration. If the resource
+        // name does not match, GetManifestResourceStream returns null, and that null is what
+        // LicenseManager receives.
+        builder.RegisterType<LicenseManager>().As<ILicenseManager>().WithParameter(TypedParameter.From(ThisAssembly.GetManifestResourceStream("PriraTor.WebApps.Web.LicenseKey.public"))).SingleInstance();
+
+        builder.RegisterType<ModuleService>().As<IModuleService>().SingleInstance();
+
+        builder.RegisterType<LicenseBootstrap>().AsSelf().SingleInstance();
+    }
+}

@@ -1,0 +1,19 @@
+using PriraTor.IntegrationServices.Client;
+using Newtonsoft.Json.Converters;
+using System.Text.Json.Serialization;
+
+namespace PriraTor.WebApps.Web.Models.Fields
+{
+    /// <summary>
+    /// Column shown in browse and search results; both result mappers fill it from NodeProperty.
+    /// </summary>
+    public class IntegrationDisplayProperty
+    {
+        public string Id { get; set; }
+
+        public string DisplayName { get; set; }
+
+        [JsonConverter(typeof(StringEnumConverter))]
+        public PropertyTypes? Type { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace PriraTor.WebApps.Web.Requests.Apps.Uploads;
+
+public class SubmitUploadedFilesResponse
+{
+    public bool Success { get; set; }
+}

@@ -1,0 +1,50 @@
+#pragma warning disable 1591
+namespace AspNetCore
+{
+    using Microsoft.AspNetCore.Mvc.Rendering;
+
+    [global::Microsoft.AspNetCore.Razor.Hosting.RazorSourceChecksumAttribute(@"SHA1", @"6545c5f07ffde1594664eadd82a762959f55d4cd", @"/Views/Apps/Forms/GenerateBarcode.cshtml")]
+    [global::Microsoft.AspNetCore.Razor.Hosting.RazorSourceChecksumAttribute(@"SHA1", @"300bc6283f8509f6272bb80aedc06f185c5e62dd", @"/Views/_ViewImports.cshtml")]
+    public class Views_Apps_Forms_GenerateBarcode : global::Microsoft.AspNetCore.Mvc.Razor.RazorPage<PriraTor.WebApps.Web.Models.Apps.Forms.GenerateBarcodeModel>
+    {
+        public override async global::System.Threading.Tasks.Task ExecuteAsync()
+        {
+#line 2 "/Views/Apps/Forms/GenerateBarcode.cshtml"
+  
+    if (Model.IsEmbedded)
+    {
+        Layout = "_LayoutEmbedded.cshtml";
+    }
+    else
+    {
+        ViewBag.Title = Model.Page.Name;
+    }
+
+    if (!string.IsNullOrEmpty(Model.CssUrl))
+    {
+        ViewBag.DfaCustomCss = Model.CssUrl;
+    }
+
+#line default
+#line hidden
+            WriteLiteral("\r\n\r\n");
+#line 18 "/Views/Apps/Forms/GenerateBarcode.cshtml"
+Write(await Html.PartialAsync("_GenerateBarcode", Model));
+
+#line default
+#line hidden
+        }
+        #pragma warning restore 1998
+        [global::Microsoft.AspNetCore.Mvc.Razor.Internal.RazorInjectAttribute]
+        public global::Microsoft.AspNetCore.Mvc.ViewFeatures.IModelExpressionProvider ModelExpressionProvider { get; private set; }
+        [global::Microsoft.AspNetCore.Mvc.Razor.Internal.RazorInjectAttribute]
+        public global::Microsoft.AspNetCore.Mvc.IUrlHelper Url { get; private set; }
+        [global::Microsoft.AspNetCore.Mvc.Razor.Internal.RazorInjectAttribute]
+        public global::Microsoft.AspNetCore.Mvc.IViewComponentHelper Component { get; private set; }
+        [global::Microsoft.AspNetCore.Mvc.Razor.Internal.RazorInjectAttribute]
+        public global::Microsoft.AspNetCore.Mvc.Rendering.IJsonHelper Json { get; private set; }
+        [global::Microsoft.AspNetCore.Mvc.Razor.Internal.RazorInjectAttribute]
+        public global::Microsoft.AspNetCore.Mvc.Rendering.IHtmlHelper<PriraTor.WebApps.Web.Models.Apps.Forms.GenerateBarcodeModel> Html { get; private set; }
+    }
+}
+#pragma warning restore 1591

@@ -1,0 +1,12 @@
+namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters;
+
+/// <summary>
+/// Used for an empty delimiter, so each line becomes a single column.
+/// </summary>
+internal class NullDelimiterMatcher : IDelimiterMatcher
+{
+    public bool IsMatch(int letter_code)
+    {
+        return false;
+    }
+}

@@ -1,0 +1,28 @@
+using PriraTor.Connectors.Sdk.Client;
+using Microsoft.Extensions.Logging;
+using VelviNix.FinancialsApis;
+
+namespace PriraTor.Connectors.VelviNix.Financials.Client.Actions;
+
+/// <summary>
+/// Dialog handler for the non-interactive value fetch: quietly yields no selection instead of
+/// opening a window.
+/// </summary>
+internal class IgnoreSearchDialogHandler<TOptions, TModel> : ISearchDialogHandler<TOptions, TModel>
+{
+    private readonly ILogger _logger;
+
+    public IgnoreSearchDialogHandler(ILogger logger)
+    {
+        _logger = logger;
+    }
+
+    public (ActionResult Result, IReadOnlyList<TModel> SelectedItems) ShowSearchWindow(IFinancialsClient client,
+        TOptions search_params, List<TModel> initial_search_results)
+    {
+        _logger.LogDebug("Search dialog not available in this context");
+
+        // Ok with an empty selection clears the field's values instead of failing the fetch.
+        return (ActionResult.Ok, Array.Empty<TModel>());
+    }
+}

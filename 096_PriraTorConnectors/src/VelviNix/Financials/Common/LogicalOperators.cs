@@ -1,0 +1,10 @@
+namespace PriraTor.Connectors.VelviNix.Financials.Common;
+
+/// <summary>
+/// How search conditions combine; values are fixed at 0 and 1 and may be stored.
+/// </summary>
+public enum LogicalOperators
+{
+    And = 0,
+    Or = 1,
+}

@@ -1,0 +1,17 @@
+using PriraTor.Integrations.TokenServices.Core.Models;
+using PriraTor.Integrations.TokenServices.Core.Models.Importing;
+using Microsoft.Extensions.Logging;
+
+namespace PriraTor.Integrations.TokenServices.Persistence
+{
+    /// <summary>
+    /// Factory for token repositories used by outside-system links.
+    /// </summary>
+    public interface ITokenRepositoryFactory
+    {
+        /// <summary>
+        /// Returns an ITokenRepository instance.
+        /// </summary>
+        ITokenRepository Create();
+    }
+}

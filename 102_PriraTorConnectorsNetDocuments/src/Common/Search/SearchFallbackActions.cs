@@ -1,0 +1,15 @@
+using System.ComponentModel;
+
+namespace PriraTor.Connectors.NetDocuments.Common.Search
+{
+    /// <summary>
+    /// Each Description is the label for an option in a list of choices.
+    /// </summary>
+    enum SearchFallbackActions
+    {
+        [Description("Ignore")] Ignore,
+        [Description("Use Fallback Search")] UseFallbackSearch,
+        [Description("Show Available Items")] ShowAvailableItems,
+        [Description("Show Search Form")] ShowSearchForm
+    }
+}

@@ -1,0 +1,10 @@
+namespace PriraTor.Connectors.NetDocuments.Service.Actions.Upload
+{
+    /// <summary>
+    /// Upload behaviour options; CreateMissingFolders is false unless set.
+    /// </summary>
+    record DocumentUploadSettings
+    {
+        public bool CreateMissingFolders { get; init; }
+    }
+}

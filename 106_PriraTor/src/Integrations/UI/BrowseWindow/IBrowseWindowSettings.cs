@@ -1,0 +1,15 @@
+using PriraTor.Connectors.Sdk.UI;
+using PriraTor.Integrations.UI.BrowseWindow.ViewModels;
+
+namespace PriraTor.Integrations.UI.BrowseWindow
+{
+    /// <summary>
+    /// Settings for a browse window, including its position, display type and sort order.
+    /// </summary>
+    public interface IBrowseWindowSettings
+    {
+        WindowPosition FormPosition { get; set; }
+        DisplayTypes DisplayType { get; set; }
+        SortTypes SortType { get; set; }
+    }
+}

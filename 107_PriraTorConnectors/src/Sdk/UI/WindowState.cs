@@ -1,0 +1,8 @@
+namespace PriraTor.Connectors.Sdk.UI;
+
+public enum WindowState
+{
+    Normal,
+    Minimized,
+    Maximized,
+}

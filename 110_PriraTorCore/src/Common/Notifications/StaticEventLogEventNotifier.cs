@@ -1,0 +1,31 @@
+namespace PriraTor.Core.Common.Notifications
+{
+    public class StaticEventLogEventNotifier : IEventNotifier
+    {
+        private readonly string _sourceName;
+
+        /// <summary>
+        /// Each write uses the static EventLog API, which needs source_name to be registered or
+        /// creatable.
+        /// </summary>
+        public StaticEventLogEventNotifier(string source_name)
+        {
+            _sourceName = source_name ?? throw new System.ArgumentNullException(nameof(source_name));
+        }
+
+        public void NotifyInformation(NotificationEvent notification_event)
+        {
+            System.Diagnostics.EventLog.WriteEntry(_sourceName, notification_event.Message, System.Diagnostics.EventLogEntryType.Information);
+        }
+
+        public void NotifyWarning(NotificationEvent notification_event)
+        {
+            System.Diagnostics.EventLog.WriteEntry(_sourceName, notification_event.Message, System.Diagnostics.EventLogEntryType.Warning);
+        }
+
+        public void NotifyError(NotificationEvent notification_event)
+        {
+            System.Diagnostics.EventLog.WriteEntry(_sourceName, notification_event.Message, System.Diagnostics.EventLogEntryType.Error);
+        }
+    }
+}

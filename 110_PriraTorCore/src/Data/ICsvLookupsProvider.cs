@@ -1,0 +1,11 @@
+using PriraTor.Data.CsvDb;
+
+namespace PriraTor.Core.Data;
+
+public interface ICsvLookupsProvider
+{
+    /// <summary>
+    /// Exposes all lookups through one CsvDatabase.
+    /// </summary>
+    CsvDatabase Lookups { get; }
+}

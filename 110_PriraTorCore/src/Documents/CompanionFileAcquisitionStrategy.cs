@@ -1,0 +1,10 @@
+namespace PriraTor.Core.Documents;
+
+/// <summary>
+/// Copy is zero, so it is the default value.
+/// </summary>
+public enum CompanionFileAcquisitionStrategy
+{
+    Copy,
+    Move
+}

@@ -1,0 +1,10 @@
+namespace PriraTor.Core.Imaging.Annotations;
+
+public enum JustificationTypes
+{
+    /// <summary>
+    /// HorizontalJustification is zero, the default.
+    /// </summary>
+    HorizontalJustification,
+    VerticalJustification
+}

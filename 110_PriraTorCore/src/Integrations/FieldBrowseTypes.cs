@@ -1,0 +1,13 @@
+using System;
+
+namespace PriraTor.Core.Integrations;
+
+/// <summary>
+/// Flags, so the value 3 means both a browse dialog and a simple list.
+/// </summary>
+[Flags]
+public enum FieldBrowseTypes
+{
+    BrowseDialog = 1,
+    SimpleList = 2
+}

@@ -1,0 +1,14 @@
+namespace PriraTor.Core.StartupAndExit;
+
+public enum AutoStartActions {
+    /// <summary>
+    /// Zero is the default, so an unset action does nothing.
+    /// </summary>
+    None = 0,
+    ShowScanTab = 1,
+    RunImportFolder = 2,
+    RunUpload = 3,
+    RunRoute = 4,
+    RunJobButton = 5,
+    RunTests = 6,
+}

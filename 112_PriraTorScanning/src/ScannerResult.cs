@@ -1,0 +1,32 @@
+namespace PriraTor.Scanning;
+
+/// <summary>
+/// Outcome of the scan operation
+/// </summary>
+public enum ScannerResult
+{
+    /// <summary>
+    /// User cancelled the selection/user interface
+    /// </summary>
+    UserCancelled = 0,
+
+    /// <summary>
+    /// Scanner Success
+    /// </summary>
+    Success = 1,
+
+    /// <summary>
+    /// Error receiving data from scanner
+    /// </summary>
+    ScannerError = 2,
+
+    /// <summary>
+    /// Paper Jam
+    /// </summary>
+    PaperJam = 3,
+
+    /// <summary>
+    /// Paper double feed detected
+    /// </summary>
+    PaperDoubleFeed = 4
+}

@@ -1,0 +1,42 @@
+namespace VelviNix.FinancialsApis.Search
+{
+    /// <summary>
+    /// Operators a search element can apply. ISearchFieldHandler.ValidFieldOperators limits which
+    /// ones each field accepts.
+    /// </summary>
+    public enum SearchOperators
+    {
+        /// <summary>
+        /// Checks equality of whatever operations you have
+        /// setup for a the search.
+        /// </summary>
+        Equals,
+
+        /// <summary>
+        /// Checks that the search values are the opposite of what
+        /// would be returned by equals.
+        /// </summary>
+        NotEquals,
+
+        /// <summary>
+        /// Checks that a row contains any matches of the search term.
+        /// </summary>
+        Contains,
+
+        /// <summary>
+        /// Checks that the rows being search start with the given
+        /// search term. This is not as cheap as you would think.
+        /// That is, this is not the simple text StartsWith
+        /// that you might be used to.
+        /// </summary>
+        StartsWith,
+
+        /// <summary>
+        /// Checks that the rows being search ENDS with the given
+        /// search term. This is not as cheap as you would think.
+        /// That is, this is not the simple text EndsWith
+        /// that you might be used to.
+        /// </summary>
+        EndsWith
+    }
+}

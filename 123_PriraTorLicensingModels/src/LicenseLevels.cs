@@ -1,0 +1,14 @@
+namespace PriraTor.Licensing.Models
+{
+    /// <summary>
+    /// Values are explicit and 1 is unused. NotLicensed is 0, so it is the default value of the
+    /// property.
+    /// </summary>
+    public enum LicenseLevels
+    {
+        NotLicensed = 0,
+        Lite = 2,
+        Pro = 3,
+        BarcodePrinting = 4,
+    }
+}

@@ -1,0 +1,12 @@
+namespace PriraTor.Licensing.Models
+{
+    /// <summary>
+    /// None is 0, the default when no quota type is set.
+    /// </summary>
+    public enum ThroughputQuotaTypes
+    {
+        None,
+        DocumentQuota,
+        PageQuota
+    }
+}

@@ -1,0 +1,67 @@
+namespace PriraTor.Licensing.Models
+{
+    /// <summary>
+    /// Values are implicit and follow declaration order, which is close to alphabetical. Inserting
+    /// a member in the middle to keep that order renumbers every member after it. Deprecated
+    /// modules stay here because the dictionary still holds entries for them. Removing one would
+    /// shift later values and break the AddDeprecated calls.
+    /// </summary>
+    public enum UploadModuleLicenses
+    {
+        Aconex,
+        Alfresco,
+        AltusEcm,
+        AzureBlobStorage,
+        BlackbaudPayments,
+        Box,
+        LanlaRio,
+        IxlevanAuthority,
+        CsvCreator,
+        DocumentSplitter,
+        DocuShare,
+        DocuWare,
+        Dropbox,
+        Norvetra,
+        PriraTorArchiver,
+        FinancialEdgeNxt,
+        GoogleDrive,
+        HpeContentManager,
+        ImanageWork,
+        InforPathway,
+        Laserfiche,
+        Leap,
+        ZalsaRenAffinity,
+        CyviRel,
+        MagiqDocuments,
+        MerchantWarrior,
+        MicrosoftOffice365Outlook,
+        MicrosoftOneDrive,
+        MyobAccountRight,
+        NetDocuments,
+        Objective,
+        Odbc,
+        OfficeBase,
+        AlraViaContentServer,
+        AlraViaEdocs,
+        PaperSave,
+        Paydock,
+        IxmeVex,
+        TalnoRel,
+        PropertyMe,
+        RaisersEdge,
+        Redbrick,
+        Sage200,
+        Sage300,
+        Sftp,
+        SharePoint,
+        Melviria,
+        Smtp,
+        ZenviNix,
+        VelviNixEcm,
+        VelviNixFinancials,
+        Therefore,
+        ThirdPartyPlugins,
+        WebDav,
+        Xero,
+    }
+}

@@ -1,0 +1,114 @@
+using PriraTor.Connectors.ZalsaRen.Affinity.ApiClients;
+using PriraTor.Connectors.ZalsaRen.Affinity.Models;
+using PriraTor.Connectors.ZalsaRen.Affinity.Models.Requests;
+using PriraTor.Connectors.Sdk.Service;
+using PriraTor.Connectors.Sdk.Service.Actions;
+using PriraTor.Connectors.Sdk.Service.Actions.Browse;
+using PriraTor.Connectors.Sdk.Service.Authorisation;
+using StatusCodes = PriraTor.Connectors.Sdk.Service.StatusCodes;
+
+namespace PriraTor.Connectors.ZalsaRen.Affinity.Service.Actions;
+
+/// <summary>
+/// Browse action exposing a single "Document Types" container whose children are the document types
+/// returned by the Affinity client.
+/// </summary>
+internal class BrowseDocumentTypes : IBrowse
+{
+    private Connector _connector;
+
+    public BrowseDocumentTypes(Connector connector)
+    {
+        _connector = connector;
+    }
+    public bool SettingDefinitions(IContext context, ISettings search_settings)
+    {
+        return BrowseSettingsManager.SettingDefinitions(context, search_settings);
+    }
+
+    /// <summary>
+    /// The node is fixed and built without a call to the server, so node_id is ignored and this
+    /// always returns Ok.
+    /// </summary>
+    public Task<GetNodeResult> GetNodeAsync(IContext context, ISettings connection_settings,
+        ClientAuthorisation client_authorisation, ISettings browse_settings, string node_id,
+        CancellationToken cancellation_token)
+    {
+        var properties = new List<NodeProperty>();
+
+        var node = new BrowseNode
+        {
+            Id = "doc_types",
+            Name = "Document Types",
+            CanSelect = false,
+            IsContainer = true,
+            HasChildren = true
+        };
+
+        return Task.FromResult(new GetNodeResult(StatusCodes.Ok, properties, node));
+    }
+
+    public async Task<GetChildrenResult> GetChildrenAsync(IContext context, ISettings connection_settings,
+        ClientAuthorisation client_authorisation, ISettings browse_settings, string node_id,
+        CancellationToken cancellation_token)
+    {
+        var settings = BrowseSettingsManager.LoadSettings(browse_settings);
+
+        // The page size passed to the client comes from the browse setting, so MaxResults caps how
+        // many document types come back.
+        var statusCode = _connector.CreateClient(context, connection_settings, out AffinityClient? client, out string? message, settings.MaxResults);
+
+        // A client that could not be created is reported with the connector's own status and
+        // message, before any request is sent.
+        if (statusCode != StatusCodes.Ok)
+        {
+            return new GetChildrenResult(statusCode, message);
+        }
+
+        // The null request means no filters are sent; only the page size given to the client
+        // limits the list.
+        var result = await client!.ListAllDocumentTypesAsync<BasePaginatedRequest>(null).ConfigureAwait(false);
+
+        // Any failed lookup is reported as ConnectionFailed with the client's error text, whatever
+        // the underlying cause.
+        if (result.Success == false)
+        {
+            return new GetChildrenResult(StatusCodes.ConnectionFailed, result.ErrorMessage);
+        }
+
+        // When the result has no value, nodes is null rather than an empty list.
+        var nodes = result.Value?.Items.Select(MakeBrowseNode).ToList();
+
+        // These property names must match the dictionary keys set in MakeBrowseNode.
+        var properties = new List<NodeProperty>
+        {
+            new ("Matter", "Matter", NodePropertyTypes.String128),
+            new ("PhoneBook", "PhoneBook", NodePropertyTypes.String128),
+            new ("Code", "Code", NodePropertyTypes.String128)
+        };
+
+        return new GetChildrenResult(StatusCodes.Ok, properties, nodes);
+    }
+
+    /// <summary>
+    /// The Code becomes the node Id and is what a selection stores; Matter is only the displayed
+    /// name.
+    /// </summary>
+    private BrowseNode MakeBrowseNode(DocumentType doc_type)
+    {
+        return new BrowseNode
+        {
+            Id = doc_type.Code,
+            Name = doc_type.Matter,
+            CanSelect = true,
+            IsContainer = false,
+            HasChildren = false,
+            Properties = new Dictionary<string, string>
+            {
+                { "Matter", doc_type.Matter},
+                { "PhoneBook", doc_type.PhoneBook},
+                { "Code", doc_type.Code}
+            }
+        };
+    }
+}

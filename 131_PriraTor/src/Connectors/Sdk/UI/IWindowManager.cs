@@ -1,0 +1,23 @@
+using PriraTor.Connectors.Sdk.Client;
+
+namespace PriraTor.Connectors.Sdk.UI
+{
+    /// <summary>
+    /// These are the SDK's own enums, separate from the WPF types of the same name, so the
+    /// namespace decides which one a file uses.
+    /// </summary>
+    public enum WindowState
+    {
+        Normal,
+        Minimized,
+        Maximized
+    }
+
+    public enum WindowStartupLocation
+    {
+        Manual,
+        CenterOwner,
+        CenterScreen,
+        StaggeredParent
+    }
+}

@@ -1,0 +1,16 @@
+namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters;
+
+/// <summary>
+/// Splits on exactly one character code.
+/// </summary>
+internal class SingleDelimiterMatcher : IDelimiterMatcher
+{
+    private readonly int _delimiterCode;
+
+    public SingleDelimiterMatcher(char delimiter)
+    {
+        _delimiterCode = delimiter;
+    }
+
+    public bool IsMatch(int letter_code) => letter_code == _delimiterCode;
+}

@@ -1,0 +1,32 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace PriraTor.Connectors.Microsoft.OneDrive.Common.Search
+{
+    /// <summary>
+    /// An ordered list of child search objects; enumerating before _internal is set throws.
+    /// </summary>
+    public abstract class SearchExpression<T> : SearchObject, IEnumerable<T>
+        where T : SearchObject
+    {
+        protected T[]? _internal;
+
+        public IEnumerator<T> GetEnumerator()
+        {
+            return ((IEnumerable<T>)_internal).GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return _internal.GetEnumerator();
+        }
+    }
+
+    /// <summary>
+    /// Non-generic base so And and Or expressions can nest any search object.
+    /// </summary>
+    public abstract class SearchExpression : SearchExpression<SearchObject>
+    {
+
+    }
+}

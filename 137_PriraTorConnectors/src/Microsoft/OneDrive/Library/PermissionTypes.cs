@@ -1,0 +1,10 @@
+namespace PriraTor.Connectors.Microsoft.OneDrive.Library;
+
+/// <summary>
+/// Whether a token acts as the application itself or on behalf of a signed-in user.
+/// </summary>
+public enum PermissionTypes
+{
+  Application, 
+  Delegated,
+};

@@ -1,0 +1,5 @@
+namespace PriraTor.Connectors.Microsoft.OneDrive.UI.WPF.Controls;
+
+public partial class NumericUpDown
+{
+}

@@ -1,0 +1,26 @@
+using Microsoft.Extensions.Logging;
+using Xero.NetStandard.OAuth2.Model.Accounting;
+
+namespace PriraTor.Connectors.Xero.Service.Actions
+{
+    internal class PropertyExtractor<TLookupResult> where TLookupResult : class, new()
+    {
+        /// <summary>
+        /// Reads the named property through the utility, then formats it as a string; a missing or
+        /// null value becomes an empty string.
+        /// </summary>
+        internal string ExtractProperty(ILogger logger, TLookupResult model, string field_id) => GetMemberValue(Library.XeroUtility.GetObjectPropertyValueString(logger, model, field_id));
+
+        /// <summary>
+        /// Booleans become "True"/"False" and dates use a 12-hour "hh" pattern with no AM/PM, so
+        /// 14:05 and 02:05 both render as "02:05".
+        /// </summary>
+        string GetMemberValue(object member_value) =>
+            member_value switch
+            {
+                bool o => o ? "True" : "False",
+                DateTime o => o.ToString("yyyy-MM-dd hh:mm:ss"),
+                _ => member_value?.ToString() ?? string.Empty
+            };
+    }
+}

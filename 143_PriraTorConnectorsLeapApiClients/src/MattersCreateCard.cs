@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Runtime.Serialization;
+using Microsoft.VisualBasic;
+
+namespace PriraTor.Connectors.Leap.ApiClients.Models;
+
+/// <summary>
+/// Card payload for creating a matter. It carries a write-side table, whereas reads use
+/// MattersReadCardTable. PersonIds may contain null entries, and null members are dropped on
+/// output.
+/// </summary>
+[DataContract]
+public  class MattersCreateCard {
+  /// <summary>
+  /// Gets or Sets RecordId
+  /// </summary>
+  [DataMember(Name="recordId", EmitDefaultValue=false)]
+  public Guid? RecordId { get; set; }
+
+  /// <summary>
+  /// Gets or Sets TableId
+  /// </summary>
+  [DataMember(Name="tableId", EmitDefaultValue=false)]
+  public string TableId { get; set; }
+
+  /// <summary>
+  /// Gets or Sets Table
+  /// </summary>
+  [DataMember(Name="table", EmitDefaultValue=false)]
+  public MattersWriteCardTable Table { get; set; }
+
+  /// <summary>
+  /// Gets or Sets PersonIds
+  /// </summary>
+  [DataMember(Name="personIds", EmitDefaultValue=false)]
+  public List<Guid?> PersonIds { get; set; }
+}

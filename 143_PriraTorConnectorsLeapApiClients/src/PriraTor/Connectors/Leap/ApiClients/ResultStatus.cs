@@ -1,0 +1,20 @@
+using Newtonsoft.Json;
+using PriraTor.Connectors.Leap.ApiClients.Models;
+using System.Net.Http;
+
+namespace PriraTor.Connectors.Leap.ApiClients
+{
+    /// <summary>
+    /// Outcome of a client call.
+    /// </summary>
+    public enum ResultStatus
+    {
+        Success, // Operation success
+        Cancelled, // User cancelled action
+        Error, // An error occurred (check the Error for details)
+        /// <summary>
+        /// Kept separate from Error so callers can handle authorization on its own.
+        /// </summary>
+        Unauthorised,
+    }
+}

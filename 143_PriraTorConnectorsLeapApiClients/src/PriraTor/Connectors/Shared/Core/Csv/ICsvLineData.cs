@@ -1,0 +1,9 @@
+namespace PriraTor.Connectors.Shared.Core.Csv {
+	internal interface ICsvLineData {
+		/// <summary>
+		/// Columns can be read either by header name or by zero-based position.
+		/// </summary>
+		string ColumnValue(string column_name);
+		string ColumnValue(int column_index);
+	}
+}

@@ -1,0 +1,6 @@
+namespace PriraTor.Connectors.Shared.Core.IO {
+	/// <summary>
+	/// Unknown is the first member, so a default value means no encoding was detected.
+	/// </summary>
+	internal enum TextEncodings { Unknown, Ascii, Utf7, Utf8, Utf16LE, Utf16BE, Utf32LE, Utf32BE }
+}

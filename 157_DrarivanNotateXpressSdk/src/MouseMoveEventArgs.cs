@@ -1,0 +1,78 @@
+using System;
+
+namespace Drarivan.NotateXpressSdk
+{
+    /// <summary>
+    /// Class MouseMoveEventArgs.
+    /// </summary>
+    public class MouseMoveEventArgs : EventArgs
+    {
+        /// <summary>
+        /// Same field set as MouseDownEventArgs; keep the three mouse argument classes in step when
+        /// changing one.
+        /// </summary>
+        private int lclShift;
+        private int lclX;
+        private int lclY;
+        private System.Windows.Forms.MouseButtons lclMouseButtons;
+        /// <summary>
+        /// May be null when the pointer is over no layer or element.
+        /// </summary>
+        private Layer lclLayer;
+        private Element lclElement;
+
+        /// <summary>
+        /// Gets and Sets the Drawable containing the pointer that fired this event.
+        /// </summary>
+        public Layer Layer
+        {
+            get { return lclLayer; }
+            set { lclLayer = value; }
+        }
+
+        /// <summary>
+        /// Gets and Sets the element under the mouse cursor that fired this event; Or containing the element under the cursor that fired this event.
+        /// </summary>
+        public Element Element
+        {
+            get { return lclElement; }
+            set { lclElement = value; }
+        }
+
+        /// <summary>
+        /// Gets and Sets the state of the mouse buttons.
+        /// </summary>
+        public System.Windows.Forms.MouseButtons MouseButtons
+        {
+            get { return lclMouseButtons; }
+            set { lclMouseButtons = value; }
+        }
+
+        /// <summary>
+        /// Gets and Sets the state of the keyboard buttons.
+        /// </summary>
+        public int Shift
+        {
+            get { return lclShift; }
+            set { lclShift = value; }
+        }
+
+        /// <summary>
+        /// Gets and Sets the horizontal position of the mouse cursor.
+        /// </summary>
+        public int X
+        {
+            get { return lclX; }
+            set { lclX = value; }
+        }
+
+        /// <summary>
+        /// Gets and Sets the vertical position of the mouse cursor.
+        /// </summary>
+        public int Y
+        {
+            get { return lclY; }
+            set { lclY = value; }
+        }
+    }
+}

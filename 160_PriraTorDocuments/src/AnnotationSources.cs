@@ -1,0 +1,17 @@
+namespace PriraTor.Documents
+{
+    /// <summary>
+    /// Annotation source.
+    /// </summary>
+    public enum AnnotationSources
+    {
+        /// <summary>
+        /// Image Tag Annotation for each page in batch.
+        /// </summary>
+        ImageTag = 0,
+        /// <summary>
+        /// Page Model for each page in batch.
+        /// </summary>
+        PageModel = 1
+    }
+}

@@ -1,0 +1,41 @@
+namespace PriraTor.Documents
+{
+    /// <summary>
+    /// Document separator type.
+    /// </summary>
+    public enum DocumentSeparators
+    {
+        /// <summary>
+        /// None.
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// Break on coloured page.
+        /// </summary>
+        ColouredPage,
+        /// <summary>
+        /// Break on Barcode.
+        /// </summary>
+        Barcode,
+        /// <summary>
+        /// Break on Forms Recognition.
+        /// </summary>
+        FormsRecognition,
+        /// <summary>
+        /// Break on fixed page count.
+        /// </summary>
+        FixedPageCount,
+        /// <summary>
+        /// Import separator break.
+        /// </summary>
+        ImportSpecified,
+        /// <summary>
+        /// Break on user specified last page.
+        /// </summary>
+        UserSpecifiedLastPage,
+        /// <summary>
+        /// Break on after unrendered page.
+        /// </summary>
+        UnrenderedPage
+    }
+}

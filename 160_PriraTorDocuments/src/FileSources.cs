@@ -1,0 +1,44 @@
+namespace PriraTor.Documents
+{
+    /// <summary>
+    /// Source of a file.
+    /// </summary>
+    /// <remarks>
+    /// What if a file is both extracted and another instance is repaired.
+    /// In this case we can select the highest priority.
+    /// </remarks>
+    public enum FileSources
+    {
+        /// <summary>
+        /// Unknown.
+        /// </summary>
+        Unknown = 0,
+        /// <summary>
+        /// Copied.
+        /// </summary> 
+        /// <remarks>Unlikely</remarks>
+        Copied = 1,
+        /// <summary>
+        /// Moved.
+        /// </summary> 
+        Moved = 2,
+        /// <summary>
+        /// Scanned.
+        /// </summary>
+        Scanned = 3,
+        /// <summary>
+        /// Extracted.
+        /// </summary>
+        Extracted = 4,
+        /// <summary>
+        /// Generated
+        /// </summary>
+        /// <remarks> Contains information external ,therefore will not be able to rebuild from this file.</remarks>
+        GeneratedImportant = 5,
+        /// <summary>
+        /// Generated
+        /// </summary>
+        /// <remarks> can be recreated from other files, but may take time or CPU, so we might want to recreate it.</remarks>
+        GeneratedReproducible = 6
+    }
+}

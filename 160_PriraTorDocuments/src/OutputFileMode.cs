@@ -1,0 +1,21 @@
+namespace PriraTor.Documents
+{
+    /// <summary>
+    /// How does an output document handle an existing file of the given name.
+    /// </summary>
+    public enum OutputFileMode
+    {
+        /// <summary>
+        /// Overwrite the original file.
+        /// </summary>
+        Overwrite = 0,
+        /// <summary>
+        /// Append to original file.
+        /// </summary>
+        Append = 1,
+        /// <summary>
+        /// Prepend original file.
+        /// </summary>
+        Prepend = 2
+    }
+}

@@ -1,0 +1,13 @@
+namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
+{
+    /// <summary>
+    /// Used for an empty delimiter string, so every non-empty line becomes a single field.
+    /// </summary>
+    internal class NullDelimiterMatcher : IDelimiterMatcher
+    {
+        public bool IsMatch(int letter_code)
+        {
+            return false;
+        }
+    }
+}

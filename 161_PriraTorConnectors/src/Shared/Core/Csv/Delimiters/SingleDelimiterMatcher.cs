@@ -1,0 +1,21 @@
+namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
+{
+    /// <summary>
+    /// Compares against one character and never reads further from the stream.
+    /// </summary>
+    internal class SingleDelimiterMatcher : IDelimiterMatcher
+    {
+        private readonly int _delimiterCode;
+
+        public SingleDelimiterMatcher(char delimiter)
+        {
+            _delimiterCode = delimiter;
+
+        }
+
+        public bool IsMatch(int letter_code)
+        {
+            return letter_code == _delimiterCode;
+        }
+    }
+}

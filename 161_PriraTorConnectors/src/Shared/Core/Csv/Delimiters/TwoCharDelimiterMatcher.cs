@@ -1,0 +1,34 @@
+using System.IO;
+
+namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
+{
+    /// <summary>
+    /// Peek comes before Read, so the second character is consumed only when it completes the
+    /// delimiter. Otherwise the reader is left where it was.
+    /// </summary>
+    internal class TwoCharDelimiterMatcher : IDelimiterMatcher
+    {
+        private readonly int _firstDelimiterCode;
+        private readonly int _secondDelimiterCode;
+        private readonly TextReader _textReader;
+
+        public TwoCharDelimiterMatcher(string delimiter, TextReader text_reader)
+        {
+            _firstDelimiterCode = delimiter[0];
+            _secondDelimiterCode = delimiter[1];
+            _textReader = text_reader;
+        }
+
+        
+        public bool IsMatch(int letter_code)
+        {
+            if (letter_code == _firstDelimiterCode && _textReader.Peek() == _secondDelimiterCode)
+            {
+                _textReader.Read();
+                return true;
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace PriraTor.Connectors.SharePointOnline.Actions
+{
+    internal enum NamingConflictActions
+    {
+        NewVersion,
+        AbortUpload
+    }
+}

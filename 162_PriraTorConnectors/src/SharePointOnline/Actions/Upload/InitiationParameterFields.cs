@@ -1,0 +1,8 @@
+namespace PriraTor.Connectors.SharePointOnline.Actions.Upload
+{
+    internal enum InitiationParameterFields
+    {
+        Name,
+        Value
+    }
+}

@@ -1,0 +1,9 @@
+namespace PriraTor.Connectors.SharePointOnline.Actions.Upload
+{
+    internal enum WorkflowFields
+    {
+        Name,
+        Type,
+        Version
+    }
+}

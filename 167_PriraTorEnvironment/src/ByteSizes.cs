@@ -1,0 +1,31 @@
+namespace PriraTor.Environment {
+  public enum ByteFormats {
+    Auto,
+    Bytes,
+    Kilobytes,
+    Megabytes,
+    Gigabytes,
+    Terabytes
+  }
+
+  public static class ByteSizes {
+    public const long Kilo = 1024;
+    /// <summary>
+    /// Binary multiples: 1024 squared.
+    /// </summary>
+    public const long Mega = 1048576;
+    public const long Giga = 1073741824;
+    /// <summary>
+    /// 1024 to the fourth power, which needs a long.
+    /// </summary>
+    public const long Tera = 1099511627776;
+  }
+
+  /// <summary>
+  /// Process exit codes: zero for success and one for any error.
+  /// </summary>
+  public static class ExitCodes {
+    public const int Success = 0;
+    public const int Error   = 1;
+  }
+}

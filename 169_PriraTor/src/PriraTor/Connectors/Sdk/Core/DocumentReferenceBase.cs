@@ -1,0 +1,167 @@
+using System.Collections;
+using System.Collections.Generic;
+
+using PriraTor.Connectors.Sdk.Extensions;
+
+
+namespace PriraTor.Connectors.Sdk.Core
+{
+    /// <summary>
+    /// Interface which provides access to parameters for via the name, index or the item itself.
+    /// </summary>
+    public interface IExtendedParameters
+    {
+        /// <summary>
+        /// Total Item Count
+        /// </summary>
+        int Count { get; }
+        /// <summary>
+        /// List of all names.
+        /// </summary>
+        List<string> Names { get; }
+        /// <summary>
+        /// Does it contain 'name'?
+        /// </summary>
+        /// <param name="parameter_name"></param>
+        /// <returns></returns>
+        bool Contains(string parameter_name);
+        /// <summary>
+        /// Retrieves parameter item for the 'index'.
+        /// </summary>
+        /// <param name="parameter_index">Zero based index</param>
+        /// <returns><see cref="ExtendedParameter"/>.</returns>
+        ExtendedParameter this[int parameter_index] { get; }
+        /// <summary>
+        /// Retrieves parameter item for the 'name'.
+        /// </summary>
+        /// <param name="parameter_name">Name/key of the parameter.</param>
+        /// <returns><see cref="ExtendedParameter"/>.</returns>
+        ExtendedParameter this[string parameter_name] { get; }
+        /// <summary>
+        /// Returns the item based on the name 'parameter_name'.
+        /// </summary>
+        /// <param name="parameter_name">Name of the parameter.</param>
+        /// <returns><see cref="ExtendedParameter"/>.</returns>
+        ExtendedParameter ItemByName(string parameter_name);
+        /// <summary>
+        /// Returns the parameter by the index specified. 
+        /// </summary>
+        /// <remarks>
+        /// The index should start with zero, which is the first index.
+        /// </remarks>
+        /// <param name="parameter_index">Zero based index.</param>
+        /// <returns></returns>
+        ExtendedParameter ItemByIndex(int parameter_index);
+        /// <summary>
+        /// Adds new parameter.
+        /// </summary>
+        /// <param name="parameter_name"></param>
+        /// <param name="parameter_value"></param>
+        /// <returns>TRUE if the item was added, FALSE otherwise.</returns>
+        bool Add(string parameter_name, string parameter_value);
+    }
+
+    /// <summary>
+    /// List of known/supported types.
+    /// </summary>
+    public enum DocumentReferenceTypes
+    {
+        /// <summary>
+        /// The numeric values are part of the contract, so renumbering would alter stored or
+        /// exchanged values.
+        /// </summary>
+        Custom = 0,
+        DocumentId = 1,
+        DocumentUri = 2
+    }
+
+    /// <summary>
+    /// Reference object.
+    /// </summary>
+    public interface IDocumentReference
+    {
+        /// <summary>
+        /// Defines the document reference name.
+        /// </summary>
+        /// <remarks>The 'Name' will be the key when this is added to a connector property on the destination document.</remarks> 
+        string Name { get; }
+        /// <summary>
+        /// Name to display to user.
+        /// </summary>
+        /// <remarks>This is the field name that the user sees.</remarks>
+        string UserDisplayName { get; }
+        /// <summary>
+        /// Defines the value that the user sees.  
+        /// </summary>
+        /// <remarks>This is intended to override what the user sees if needed</remarks>
+        string UserDisplayValue { get; }
+        /// <summary>
+        /// Internal value.
+        /// </summary>
+        /// <remarks>This is the actual value of the reference.</remarks>
+        string InternalValue { get; }
+        /// <summary>
+        /// Barcode value (plain text).
+        /// </summary>
+        string BarcodeValue { get; }
+        /// <summary>
+        /// Type of reference. 
+        /// </summary>
+        DocumentReferenceTypes ReferenceType { get; }
+    }
+
+    /// <summary>
+    /// Interface that provides access to documents created.
+    /// </summary>
+    /// <remarks>
+    /// This is to be used to 'finalize' the list of results.  Connector authors must add one or more 'references' to indicate
+    /// what was created as a result of the scan and/or import of data.
+    /// </remarks>
+    public interface IDocumentReferenceCollection :
+        IReadOnlyList<IDocumentReference>,
+        IEnumerable<IDocumentReference>,
+        IEnumerable,
+        IReadOnlyCollection<IDocumentReference>
+    {
+        /// <summary>
+        /// Returns list of names.
+        /// </summary>
+        IEnumerable<string> Names { get; }
+
+        /// <summary>
+        /// Retrieve object for the name provided.
+        /// </summary>
+        /// <param name="name"></param>
+        /// <returns></returns>
+        IDocumentReference this[string name] { get; }
+
+        /// <summary>
+        /// Tests whether a reference with this name exists, as used by the string indexer.
+        /// </summary>
+        bool Contains(string name);
+
+        /// <summary>
+        /// Does it contain a reference of 'reference_type'?
+        /// </summary>
+        /// <param name="reference_type">Document reference type desired.</param>
+        /// <returns>TRUE if a reference of such type exists.</returns>
+        bool ContainsType(DocumentReferenceTypes reference_type);
+        /// <summary>
+        /// Returns the reference for the "first" type.
+        /// </summary>
+        /// <param name="reference_type">Document reference type desired.</param>
+        /// <returns>The first item for the type provided or NULL.</returns>
+        IDocumentReference FirstItemByType(DocumentReferenceTypes reference_type);
+        /// <summary>
+        /// Add a new parameter to collection.
+        /// </summary>
+        /// <param name="reference_name">Reference name.</param>
+        /// <param name="display_name">Display which user sees.</param>
+        /// <param name="display_value">Value which user sees.</param>
+        /// <param name="internal_value">Value which is utilized programatically.</param>
+        /// <param name="barcode_value">Value which can be encoded to a barcode.</param>
+        /// <param name="reference_type">Type of reference. <see cref="DocumentReferenceTypes"/>.</param>
+        /// <returns>TRUE if reference was added.</returns>
+        bool Add(string reference_name, string display_name, string display_value, string internal_value, string barcode_value, DocumentReferenceTypes reference_type);
+    }
+}

@@ -1,0 +1,35 @@
+namespace PriraTor.Connectors.Sdk
+{
+    /// <summary>
+    /// Merge document options.
+    /// </summary>
+    public enum MergeActions
+    {
+        /// <summary>
+        /// Source is added after the target's existing content.
+        /// </summary>
+        AppendToDocument,
+        /// <summary>
+        /// Source is added before the target's existing content.
+        /// </summary>
+        PrependToDocument
+    }
+
+    /// <summary>
+    /// Interface to that allows a connector to join two documents.
+    /// </summary>
+    /// <remarks>
+    /// Added to allow connector to append or prepend a source document to a target.
+    /// </remarks>
+    public interface IDocumentCombiner
+    {
+        /// <summary>
+        /// Merges either source to target or target to source.
+        /// </summary>
+        /// <param name="source_file">Filename of source document.</param>
+        /// <param name="target_file">Filename of the target.</param>
+        /// <param name="merge_action">Merge action to perform. <see cref="MergeActions"/>.</param>
+        /// <returns><c>TRUE</c> if successful, <c>FALSE</c> otherwise.</returns>
+        bool MergeDocuments(string source_file, string target_file, MergeActions merge_action);
+    }
+}

@@ -1,0 +1,32 @@
+namespace PriraTor.Integrations.Authentication.OAuth2.ClientAuthentication;
+
+/// <summary>
+/// Applies several authenticators to the same request, in list order.
+/// </summary>
+internal class CompositeAuthenticator : ITokenClientAuthenticator
+{
+    private readonly IReadOnlyList<ITokenClientAuthenticator> _authenticators;
+
+    public CompositeAuthenticator(IReadOnlyList<ITokenClientAuthenticator> authenticators)
+    {
+        _authenticators = authenticators;
+    }
+
+    /// <summary>
+    /// A later authenticator writing the same body key overwrites an earlier one's value.
+    /// </summary>
+    public void AddAuthentication(IDictionary<string, string> request_body)
+    {
+        foreach (var authenticator in _authenticators)
+            authenticator.AddAuthentication(request_body);
+    }
+
+    /// <summary>
+    /// An empty list leaves the message and body unchanged.
+    /// </summary>
+    public void AddAuthentication(HttpRequestMessage message)
+    {
+        foreach (var authenticator in _authenticators)
+            authenticator.AddAuthentication(message);
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+
+namespace PriraTor.Placeholders
+{
+    /// <summary>
+    /// Flag values can be combined, so a definition can apply in several stages at once.
+    /// </summary>
+    [Flags]
+    public enum PlaceholderScopes
+    {
+        None = 0,
+        PreInput = 1 << 0,
+        PostInput = 1 << 1,
+        StampText = 1 << 2,
+        FieldOutput = 1 << 3,
+        Output = 1 << 4,
+        /// <summary>
+        /// Covers every stage except PreInput.
+        /// </summary>
+        DocumentLifeTime = PostInput | StampText | FieldOutput | Output,
+        OutputOnly = Output | FieldOutput,
+        All = PreInput | PostInput | StampText | FieldOutput | Output,
+    }
+}

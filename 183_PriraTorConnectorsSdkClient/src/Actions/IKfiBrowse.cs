@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using PriraTor.Connectors.Sdk.Core;
+
+namespace PriraTor.Connectors.Sdk.Client.Actions
+{
+    /// <summary>
+    /// SimpleListAndBrowseDialog equals SimpleList | BrowseDialog, so test for each mode with a bit
+    /// check, not an equality check.
+    /// </summary>
+    [Flags]
+    public enum KfiFieldTypes
+    {
+        BrowseDialog       = 1,
+        SimpleList         = 2,
+        SimpleListAndBrowseDialog = 3
+    }
+    
+    public interface IKfiBrowse : IActionProvider
+    {
+        /// <summary>
+        /// Reports through the out value whether hidden_values will be filled alongside
+        /// display_values.
+        /// </summary>
+        ActionResult FieldReturnsHiddenData( IContext context, ISettings connection_settings, ISettings kfi_field_settings, out bool returns_hidden_data );
+
+        ActionResult GetKfiFieldType( IContext context, ISettings connection_settings, ISettings kfi_field_settings, out KfiFieldTypes field_type );
+
+        /// <summary>
+        /// The two lists are filled by the provider; when hidden data is returned, an entry in
+        /// hidden_values pairs with the display value at the same index.
+        /// </summary>
+        ActionResult ShowBrowseDialog( IContext context, ISettings connection_settings, ISettings kfi_field_settings, List<string> display_values, List<string> hidden_values );
+
+        ActionResult GetFieldValues( IContext context, ISettings connection_settings, ISettings kfi_field_settings, List<string> display_values, List<string> hidden_values );
+    }
+}

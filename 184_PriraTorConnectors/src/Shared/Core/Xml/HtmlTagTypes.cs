@@ -1,0 +1,10 @@
+namespace PriraTor.Connectors.Shared.Core.Xml;
+
+enum HtmlTagTypes
+{
+    Node,
+    Text,
+    Comment,
+    Condition,
+    Script
+}

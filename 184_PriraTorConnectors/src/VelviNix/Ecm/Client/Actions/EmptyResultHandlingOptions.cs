@@ -1,0 +1,9 @@
+using PriraTor.Connectors.VelviNix.Ecm.Settings;
+
+namespace PriraTor.Connectors.VelviNix.Ecm.Client.Actions;
+
+enum EmptyResultHandlingOptions
+{
+    ReturnSuccess,
+    ReturnError
+}

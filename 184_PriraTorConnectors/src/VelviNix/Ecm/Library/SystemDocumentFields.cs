@@ -1,0 +1,14 @@
+namespace PriraTor.Connectors.VelviNix.Ecm.Library;
+
+public enum SystemDocumentFields
+{
+    Author,
+    CallSite,
+    CallType,
+    Class,
+    DocumentDate,
+    Precis,
+    Other,
+    ResponsibleOfficer,
+    QuickAddProfile
+}

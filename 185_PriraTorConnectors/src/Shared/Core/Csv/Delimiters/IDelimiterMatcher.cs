@@ -1,0 +1,10 @@
+namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
+{
+	internal interface IDelimiterMatcher
+	{
+		/// <summary>
+		/// Takes a character code as an int, not a char.
+		/// </summary>
+		bool IsMatch(int letter_code);
+	}
+}

@@ -1,0 +1,14 @@
+namespace PriraTor.Connectors.Shared.Core.Xml
+{
+	internal enum HtmlTagTypes
+	{
+		/// <summary>
+		/// Kind of parsed markup node.
+		/// </summary>
+		Node,
+		Text,
+		Comment,
+		Condition,
+		Script
+	}
+}

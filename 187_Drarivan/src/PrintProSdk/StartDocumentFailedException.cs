@@ -1,0 +1,46 @@
+using System;
+using System.Runtime.Serialization;
+using System.Security.Permissions;
+
+namespace Drarivan.PrintProSdk
+{
+	/// <summary>
+	/// Exception class for <see cref="Exception">PrintProException</see> errors.
+	/// </summary>
+	[Serializable]
+	public sealed class StartDocumentFailedException : PrintProException
+	{
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		public StartDocumentFailedException() : base() { }
+
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		/// <param name="errorNumber"></param>
+		public StartDocumentFailedException(int errorNumber) : base(errorNumber){}
+
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		/// <param name="message"></param>
+		public StartDocumentFailedException(string message) : base(message) { }
+
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		/// <param name="errorNumber"></param>
+		/// <param name="message"></param>
+		public StartDocumentFailedException(int errorNumber, string message) : base(errorNumber, message) { }
+
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		/// <param name="message"></param>
+		/// <param name="innerException"></param>
+		public StartDocumentFailedException(string message, Exception innerException) : base(message, innerException) { }
+		// Constructor needed for serialization.
+		private StartDocumentFailedException(SerializationInfo info, StreamingContext context) : base(info, context) {}
+	}
+}

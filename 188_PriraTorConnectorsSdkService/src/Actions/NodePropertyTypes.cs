@@ -1,0 +1,14 @@
+namespace PriraTor.Connectors.Sdk.Service.Actions
+{
+    public enum NodePropertyTypes
+    {
+        /// <summary>
+        /// Boolean is value 0, the default for an unset property type.
+        /// </summary>
+        Boolean, 
+        Date,
+        DateTime,
+        Number,
+        Text
+    }
+}

@@ -1,0 +1,13 @@
+namespace PriraTor.Connectors.Sdk.Service.Actions.Search
+{
+    public enum FilterOperators
+    {
+        /// <summary>
+        /// Equals is value 0, the default for an unset operator.
+        /// </summary>
+        Equals,
+        Contains,
+        StartsWith,
+        EndsWith
+    }
+}

@@ -1,0 +1,12 @@
+namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
+{
+    /// <summary>
+    /// The read-only templates exposed by ICustomFields and IReadOnlyFieldSetDefinition.
+    /// </summary>
+    public interface IReadOnlyFieldTemplates : IFieldsView<IReadOnlyFieldDefinitionObject>
+    {
+        IFieldsView<IReadOnlyTargetFieldDefinition> Fields { get; }
+
+        IFieldsView<IReadOnlyFieldSetDefinition> FieldSets { get; }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+
+namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
+{
+    public interface IReadOnlyTargetFieldDefinition : IReadOnlyFieldDefinitionObject
+    {
+        string StaticValueDefault { get; }
+
+        bool DefaultToStaticValue { get; }
+
+        IEnumerable<string> FieldTypes { get; }
+
+        string DefaultFieldType { get; }
+
+        /// <summary>
+        /// Two separate length values: a system limit and a per-user default.
+        /// </summary>
+        int SystemMaxLength { get; }
+
+        int UserMaxLengthDefault { get; }
+
+        ValueRequiredTypes ValueRequired { get; }
+
+        ValueRequiredTypes ValueRequiredDefault { get; }
+    }
+}

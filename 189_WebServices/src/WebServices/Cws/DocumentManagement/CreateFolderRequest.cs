@@ -1,0 +1,39 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.ServiceModel;
+
+namespace WebServices.Cws.DocumentManagement;
+
+[DebuggerStepThrough]
+[GeneratedCode("Microsoft.Tools.ServiceModel.Svcutil", "2.0.2")]
+[MessageContract(WrapperNamespace = "urn:DocMan.service.livelink.alravia.com", WrapperName = "CreateFolder", IsWrapped = true)]
+internal class CreateFolderRequest
+{
+    [MessageHeader(Namespace = "urn:api.ecm.alravia.com")]
+    public OTAuthentication OTAuthentication;
+
+    [MessageBodyMember(Order = 0, Namespace = "urn:DocMan.service.livelink.alravia.com")]
+    public long parentID;
+
+    [MessageBodyMember(Order = 1, Namespace = "urn:DocMan.service.livelink.alravia.com")]
+    public string name;
+
+    [MessageBodyMember(Order = 2, Namespace = "urn:DocMan.service.livelink.alravia.com")]
+    public string comment;
+
+    [MessageBodyMember(Order = 3, Namespace = "urn:DocMan.service.livelink.alravia.com")]
+    public Metadata metadata;
+
+    public CreateFolderRequest()
+    {
+    }
+
+    public CreateFolderRequest(OTAuthentication OTAuthentication, long parentID, string name, string comment, Metadata metadata)
+    {
+        this.OTAuthentication = OTAuthentication;
+        this.parentID = parentID;
+        this.name = name;
+        this.comment = comment;
+        this.metadata = metadata;
+    }
+}

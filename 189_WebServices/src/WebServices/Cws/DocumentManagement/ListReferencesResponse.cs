@@ -1,0 +1,27 @@
+namespace WebServices.Cws.DocumentManagement {
+    using System.Diagnostics;
+    using System.ServiceModel;
+    using System.Xml.Serialization;
+    
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.2")]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="ListReferencesResponse", WrapperNamespace="urn:DocMan.service.livelink.alravia.com", IsWrapped=true)]
+    internal class ListReferencesResponse {
+        
+        [System.ServiceModel.MessageHeaderAttribute(Namespace="urn:api.ecm.alravia.com")]
+        public OTAuthentication OTAuthentication;
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:DocMan.service.livelink.alravia.com", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute("ListReferencesResult", IsNullable=true)]
+        public Node[] ListReferencesResult;
+        
+        public ListReferencesResponse() {
+        }
+        
+        public ListReferencesResponse(OTAuthentication OTAuthentication, Node[] ListReferencesResult) {
+            this.OTAuthentication = OTAuthentication;
+            this.ListReferencesResult = ListReferencesResult;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
+{
+	/// <summary>
+	/// Used for an empty delimiter; each line stays one field.
+	/// </summary>
+	internal class NullDelimiterMatcher : IDelimiterMatcher
+	{
+		public bool IsMatch(int letter_code)
+			=> false;
+	}
+}

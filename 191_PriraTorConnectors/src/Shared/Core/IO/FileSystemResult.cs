@@ -1,0 +1,16 @@
+namespace PriraTor.Connectors.Shared.Core.IO
+{
+    internal enum FileSystemResult
+    {
+        Success,
+        FileNotFound,
+        DirectoryNotFound,
+        PathTooLong,
+        Unauthorised,
+        DiskFull,
+        InUse,
+        IllegalCharacters,
+        UserMappedFile,
+        UnknownError = 99
+    }
+}

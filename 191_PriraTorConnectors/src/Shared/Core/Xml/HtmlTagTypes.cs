@@ -1,0 +1,11 @@
+namespace PriraTor.Connectors.Shared.Core.Xml
+{
+    internal enum HtmlTagTypes
+    {
+        Node,
+        Text,
+        Comment,
+        Condition,
+        Script
+    }
+}

@@ -1,0 +1,12 @@
+namespace PriraTor.Configuration.Models
+{
+    /// <summary>
+    /// Values are explicit, so inserting a member does not renumber the existing ones.
+    /// </summary>
+    public enum AnnotationBackStyles
+    {
+        Opaque = 0,
+        Transparent = 1,
+        Translucent = 2,
+    }
+}

@@ -1,0 +1,17 @@
+namespace PriraTor.Configuration.Models
+{
+    /// <summary>
+    /// NoRecognition is 0, the value an unset field holds.
+    /// </summary>
+    public enum RecognitionTypes
+    {
+        NoRecognition,
+        BcrRecognition,
+        OcrRecognition,
+        IcrRecognition,
+        OmrRecognition,
+        MicrRecognition,
+        DiscoveryRecognition,
+        LineMarkRecognition
+    };
+}

@@ -1,0 +1,12 @@
+namespace PriraTor.Configuration.Models
+{
+    /// <summary>
+    /// Html is 0; CsvNoTitles is 2 under implicit numbering.
+    /// </summary>
+    public enum ReportFileFormats
+    {
+        Html,
+        Csv,
+        CsvNoTitles
+    };
+}

@@ -1,0 +1,13 @@
+namespace PriraTor.Configuration.Models
+{
+    /// <summary>
+    /// Never is 0, so an unset field holds Never.
+    /// </summary>
+    public enum ResetDefaultKfiEvents
+    {
+        Never,
+        JobStart,
+        BatchStart,
+        DocumentStart
+    }
+}

@@ -1,0 +1,11 @@
+namespace PriraTor.Configuration.Models
+{
+    /// <summary>
+    /// OcrFlagsNone is 0; the enum carries no Flags attribute.
+    /// </summary>
+    public enum SecondaryOcrFlags
+    {
+        OcrFlagsNone,
+        ImproveConfOfLowConfChars,
+    }
+}

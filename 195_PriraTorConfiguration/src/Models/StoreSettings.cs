@@ -1,0 +1,1281 @@
+namespace PriraTor.Configuration.Models
+{
+    /// <summary>
+    /// These values differ from AnnotationBackStyles, where Translucent is 2, so the two enums must
+    /// not be cast to one another.
+    /// </summary>
+    public enum AnnotationFillStyles
+    {
+        Opaque = 0,
+        Translucent = 1,
+        Invert = 2,
+    }
+
+    public enum AnnotationLineStyles
+    {
+        Solid = 0,
+        Dash = 1,
+        Dot = 2,
+        DashDot = 3,
+        DashDotDot = 4,
+    }
+
+    public enum AuditDatabaseLocations
+    {
+        AllUsersDataDirectory = 0,
+        CurrentUsersDataDirectory = 1,
+        ApplicationDataDirectory = 2,
+        CustomDirectory = 3,
+    }
+
+    public enum AuditDatabaseType
+    {
+        LocalAuto = 0,
+
+        Access = 1,
+
+        Odbc = 2,
+    }
+
+    public enum AutoBrowseIntegrationWhen
+    {
+        Never = 0,
+
+        OnlyOnFirstPass = 1,
+
+        Always = 2,
+    }
+
+    /// <summary>
+    /// Bit flags; StartOnNone (0) means none of the triggers is set. For example, ImportFile | Scan
+    /// = 6.
+    /// </summary>
+    [System.Flags]
+    public enum AutoStartProfilingTypes
+    {
+        StartOnNone = 0,
+        StartOnImportFolder = 1,
+        StartOnImportFile = 2,
+        StartOnScan = 4,
+    }
+
+    public enum AutoSubmitDocumentWhen
+    {
+        Never = 0,
+
+        Always = 1,
+
+        NotFirstDocument = 2,
+    }
+
+    public enum ChecksumValidationTypes
+    {
+        NoChecksum = 0,
+        ModnChecksum = 1,
+        LuhnChecksum = 2,
+        AbnChecksum = 3,
+        IrdChecksum = 4,
+    }
+
+    public enum BarcodeAutoPrintAction
+    {
+        NoAction = 0,
+        PrintLabels = 1,
+        PrintCoversheets = 2,
+        PrintFromQuery = 3,
+        PrintToFile = 4,
+    }
+
+    public enum BarcodeImportActions
+    {
+        NoAction = 0,
+        PrintBarcodes = 1,
+        SaveBarcodes = 2,
+        SaveBarcodeImages = 3,
+        PrintCoversheets = 4,
+    }
+
+    public enum BarcodeSearchLocations
+    {
+        None = 0,
+        EntirePage = 1,
+        TopThird = 2,
+        MiddleThird = 3,
+        BottomThird = 4,
+        Corners = 5,
+        TopLeft = 6,
+        BottomLeft = 7,
+        TopRight = 8,
+        BottomRight = 9,
+    }
+
+    /// <summary>
+    /// Single barcode types occupy bits 0 to 31. The members at zero and below are not bits:
+    /// TypeUnknown is 0 and the three TypeNone entries are -1, -2 and -3. Because -1 has every bit
+    /// set, OR-ing a TypeNone value into a mask yields a value that tests positive for every type,
+    /// so compare those values with == and not HasFlag.
+    /// </summary>
+    [System.Flags]
+    public enum BarcodeTypeFlags
+    {
+        TypeNoneSeparatorPages = 0 - 3,
+        TypeNoneFixedPageCount = 0 - 2,
+        TypeNone = -1,
+        TypeUnknown = 0 - 0,            /* unknown barcode type */
+        TypeIndustry2of5 = 1 << 0,      /* Standard & Industrial 2 of 5 (with start & stop bars) */
+        TypeInterleaved2of5 = 1 << 1,   /* Interleaved 2 of 5 */
+        TypeIATA2of5 = 1 << 2,          /* IATA 2 of 5 */
+        TypeDataLogic2of5 = 1 << 3,     /* Data Logic 2 of 5 */
+        TypeInvertiert2of5 = 1 << 4,    /* Inverted 2 of 5 */
+        TypeBCDMatrix = 1 << 5,         /* BCD Matrix */
+        TypeMatrix2of5 = 1 << 6,        /* Matrix 2 of 5 */
+        TypeCode32 = 1 << 7,            /* Italian-Pharmacode */
+        TypeCode39 = 1 << 8,            /* CODE 39 */
+        TypeCodabar = 1 << 9,           /* Codebar */
+        TypeCode93 = 1 << 10,           /* CODE 93 */
+        TypeCode128 = 1 << 11,          /* CODE 128 */
+        TypeEAN13 = 1 << 12,            /* EAN 13 */
+        TypeEAN8 = 1 << 13,             /* EAN 8 */
+        TypeUPCA = 1 << 14,             /* UPC-A */
+        TypeUPCE = 1 << 15,             /* UPC-E (6 digits without 1st 0) */
+        TypeAdd5 = 1 << 16,             /* EAN or UPC addon 5 */
+        TypeAdd2 = 1 << 17,             /* EAN or UPC addon 2 */
+        TypeEAN128 = 1 << 18,           /* EAN 128 (Code 128, FNC 1 */
+        TypePatchCode = 1 << 19,        /* Patch code */
+        TypePostNet = 1 << 20,          /* USPS POSTNET */
+        TypePDF417 = 1 << 21,           /* PDF 417 */
+        TypeDataMatrix = 1 << 22,       /* Datamatrix */
+        TypeCode39Extended = 1 << 23,   /* Code 39 Extended */
+        TypeCode93Extended = 1 << 24,   /* Code 93 Extended */
+        TypeQRCode = 1 << 25,           /* QR Code*/
+        TypeIntelligentMail = 1 << 26,  /*  Intelligent Mail*/
+        TypeRoyalPost4State = 1 << 27,  /*  Royal Post 4 State*/
+        TypeAustraliaPost4State = 1 << 28,  /* Australia Post 4 State */
+        TypeAztec = 1 << 29,            /*2^29 = 536870912*/ 
+        TypeAustraliaPost4StateCustomDigits = 1 << 30,
+        /// <summary>
+        /// 1 &lt;&lt; 31 overflows into the sign bit of int and equals int.MinValue, so masks
+        /// containing this type are negative.
+        /// </summary>
+        TypeAustraliaPost4StateCustomAlpha = 1 << 31
+                                             
+    }
+
+    /// <summary>
+    /// Bit flags; RouteImportFolderExceptions | RouteScanExceptions = 5.
+    /// </summary>
+    [System.Flags]
+    public enum BarcodeExceptionFlags
+    {
+        None = 0,
+        RouteImportFolderExceptions = 1,
+        RouteImportFileExceptions = 2,
+        RouteScanExceptions = 4,
+        RouteExceptionDocuments = 8,
+    }
+
+    public enum BatchIdentifierSources
+    {
+        None = 0,
+        LocalSource = 1,
+        NetworkSource = 2,
+    }
+
+    public enum BinariseOption
+    {
+        NoBinarise = 0,
+        BinariseAuto = 1,
+        BinariseForceBitonal = 2,
+        BinariseForceGrayscale = 3,
+    }
+
+    public enum BusinessNumberValidationTypes
+    {
+        AustralianBusinessNumber = 0,
+
+        NewZealandGSTNumber = 1,
+
+        CanadianBusinessNumber = 2,
+
+        AustralianTaxFileNumber = 3,
+    }
+
+    public enum CaseChanges
+    {
+        NoCaseChange = 0,
+        UpperCase = 1,
+        LowerCase = 2,
+        TitleCase = 3,
+        SentenceCase = 4,
+        ToggleCase = 5,
+    }
+
+    public enum CellFormatTypes
+    {
+        AnyFormat = 0,
+        CustomFormat = 1,
+        IntegerFormat = 2,
+        DecimalFormat = 3,
+        CurrencyFormat = 4,
+        DateFormat = 5,
+    }
+
+    public enum CellValueSources
+    {
+        NoAlternateSource = 0,
+
+        TextValue = 1,
+
+        QueryResult = 2,
+
+        LookupValue = 3,
+
+        SearchResult = 4,
+
+        KfiPluginSearch = 5,
+
+        AlternatePluginSearch = 6,
+    }
+
+    public enum ChooseSubfolderDialogTabs
+    {
+        TreeViewTab = 0,
+        ListViewTab = 1,
+    }
+
+    public enum ColourConversions
+    {
+        None = 0,
+        ToBitonal = 1,
+        ToGrayscale = 2,
+        ToBitonalAdvanced = 3,
+    }
+
+    public enum ColourDropoutTypes
+    {
+        ColourDropoutInclusive = 0,
+        ColourDropoutExclusive = 1,
+    }
+
+    public enum ColumnValidationTypes
+    {
+        NoValidation = 0,
+        ValueValidation = 1,
+        QueryValidation = 2,
+    }
+
+    public enum CombineFileActions
+    {
+        AsSingleDocument = 0,
+        AsSeparateDocuments = 1,
+        WithSeparatorPages = 2,
+    }
+
+    public enum CombineFileOrders
+    {
+        CombineInSelectedOrder = 0,
+        CombineInNameOrder = 1,
+        CombineInDateOrder = 2,
+    }
+
+    public enum ConnectionTypes
+    {
+        None = 0,
+        Connector = 1,
+        Plugin = 2,
+        Alias = 3,
+    }
+
+    public enum CursorLocations
+    {
+        TextEnd = 0,
+        TextStart = 1,
+        SelectText = 2,
+    }
+
+    public enum DbCaseTypes
+    {
+        DbDefault = 0,
+        DbAllUpper = 1,
+        DbAllLower = 2,
+        DbUserUpper = 3,
+        DbUserLower = 4,
+    }
+
+    public enum DbColumnStates
+    {
+        DefaultState = 0,
+        RetainState = 1,
+        LockedState = 2,
+    }
+
+    /// <summary>
+    /// The numbers are explicit and not contiguous. 0x1, 0xf and the ranges between the higher
+    /// groups are unused, and DbArray is the single bit 0x2000. Conversions must go by value, not
+    /// by position.
+    /// </summary>
+    public enum DbDataTypes
+    {
+        DbEmpty = 0,
+        DbSmallInt = 0x2,
+        DbInteger = 0x3,
+        DbSingle = 0x4,
+        DbDouble = 0x5,
+        DbCurrency = 0x6,
+        DbDate = 0x7,
+        DbBSTR = 0x8,
+        DbIDispatch = 0x9,
+        DbError = 0xa,
+        DbBoolean = 0xb,
+        DbVariant = 0xc,
+        DbIUnknown = 0xd,
+        DbDecimal = 0xe,
+        DbTinyInt = 0x10,
+        DbUnsignedTinyInt = 0x11,
+        DbUnsignedSmallInt = 0x12,
+        DbUnsignedInt = 0x13,
+        DbBigInt = 0x14,
+        DbUnsignedBigInt = 0x15,
+        DbFileTime = 0x40,
+        DbGUID = 0x48,
+        DbBinary = 0x80,
+        DbChar = 0x81,
+        DbWChar = 0x82,
+        DbNumeric = 0x83,
+        DbUserDefined = 0x84,
+        DbDBDate = 0x85,
+        DbDBTime = 0x86,
+        DbDBTimeStamp = 0x87,
+        DbChapter = 0x88,
+        DbPropVariant = 0x8a,
+        DbVarNumeric = 0x8b,
+        DbVarChar = 0xc8,
+        DbLongVarChar = 0xc9,
+        DbVarWChar = 0xca,
+        DbLongVarWChar = 0xcb,
+        DbVarBinary = 0xcc,
+        DbLongVarBinary = 0xcd,
+        DbArray = 0x2000,
+    }
+
+    public enum DeskewTypes
+    {
+        None = 0,
+        NormalDeskew = 1,
+        FaxDeskew = 2,
+    }
+
+    /// <summary>
+    /// Bit flags; DisablePrinting | DisableSaving = 5.
+    /// </summary>
+    [System.Flags]
+    public enum DisableFeatures_Enum
+    {
+        NoneDisabled = 0,
+
+        DisablePrinting = 1,
+
+        DisableDeleting = 2,
+
+        DisableSaving = 4,
+    }
+
+    public enum DiscardPagesType
+    {
+        None = 0,
+        FirstPages = 1,
+        LastPages = 2,
+        FirstPagesOfFirstDocument = 3,
+        LastPagesOfFirstDocument = 4,
+    }
+
+    public enum DiscoveryActionTypes
+    {
+        AlwaysRunProfile = 0,
+        ProcessProfileWhen = 1,
+        SkipProfileWhen = 2,
+    }
+
+    public enum DiscoveryAreas
+    {
+        FixedZone = 0,
+        FixedRelativeToCorner = 1,
+        ExpandToWholePage = 2,
+        ExpandToTopThirdofPage = 3,
+        ExpandToMiddleThirdofPage = 4,
+        ExpandToBottomThirdofPage = 5,
+        ExpandToTopHalfofPage = 6,
+        ExpandToMiddleHalfofPage = 7,
+        ExpandToBottomHalfofPage = 8,
+        ExpandToTopLeftQuarterofPage = 9,
+        ExpandToTopRightQuarterofPage = 10,
+        ExpandToBottomLeftQuarterofPage = 11,
+        ExpandToBottomRightQuarterofPage = 12,
+        ExpandToCustom = 13,
+    }
+
+    public enum DiscoveryComparisonsTypes
+    {
+        ValueIsBlank = 0,
+
+        ValueIsNotBlank = 1,
+
+        ValueEquals = 2,
+
+        ValueDoesNotEqual = 3,
+
+        ValueStartsWith = 4,
+
+        ValueEndsWith = 5,
+
+        ValueContains = 6,
+
+        ValueContainsAny = 7,
+
+        ValueInArray = 8,
+
+        ValueContainsRegex = 9,
+    }
+
+    public enum DiscoveryMatchReturnMode
+    {
+        First = 0,
+        All = 1,
+        Distinct = 2,
+    }
+
+    public enum DiscoveryResultFilters
+    {
+        None = 0,
+
+        OldestDateOnly = 1,
+
+        NewestDateOnly = 2,
+
+        SmallestCurrencyOnly = 3,
+
+        LargestCurrencyOnly = 4,
+    }
+
+    public enum DiscoverySearchTypes
+    {
+        NoSearchType = 0,
+
+        SimpleStringSearchType = 1,
+
+        AdvancedStringSearchType = 2,
+
+        SearchTermSearchType = 3,
+
+        InvoiceItemSearchType = 4,
+
+        PositionSearchType = 5,
+    }
+
+    /// <summary>
+    /// Bit flags, so several detection methods can be combined; SeparatorPages | BarcodeDetection =
+    /// 5.
+    /// </summary>
+    [System.Flags]
+    public enum DocumentDetectionMethods
+    {
+        None = 0,
+        SeparatorPages = 1,
+        FixedPageCount = 2,
+        BarcodeDetection = 4,
+        FormsRecognition = 8,
+        MatchInputDocuments = 16,
+    }
+
+    /// <summary>
+    /// The values are powers of two but the enum carries no Flags attribute.
+    /// </summary>
+    public enum DocumentSources
+    {
+        UndefinedSource = 0,
+        ScannerSource = 1,
+        FileSource = 2,
+        FolderSource = 4,
+        InternallyCreated = 8,
+    }
+
+    public enum DoubleFeedDetectionSensitivities
+    {
+        Low = 0,
+        Medium = 1,
+        High = 2,
+    }
+
+    public enum DoubleFeedDetectionTypes
+    {
+        None = 0,
+        Ultrasonic = 1,
+        ByLength = 2,
+        Both = 3,
+    }
+
+    public enum EmailAuthMethods
+    {
+        NoAuthentication = 0,
+
+        AutoDetectAuthentication = 1,
+
+        LoginAuthentication = 2,
+
+        PlainAuthentication = 3,
+
+        CramMD5Authentication = 4,
+
+        NtlmAuthentication = 5, // Windows Authentication
+    }
+
+    public enum EmailClientTypes
+    {
+        SMTPClientType = 0,
+
+        OutlookClientType = 1,
+
+        MAPIClientType = 2,
+    }
+
+    public enum EmailSecurityTypes
+    {
+        NoSecurity = 0,
+
+        ExplicitSSLTLS = 1,
+
+        ImplicitSSLTLS = 2,
+    }
+
+    public enum EnhancePagesRanges
+    {
+        AllPages = 0,
+        FirstPages = 1,
+        FollowingPages = 2,
+    }
+
+    /// <summary>
+    /// Powers of two without a Flags attribute; ImportFile | Scan would be 5.
+    /// </summary>
+    public enum EnhancementEnabled_Type
+    {
+        NoneEnabled = 0,
+
+        ImportFile = 1,
+
+        ImportFolder = 2,
+
+        Scan = 4,
+    }
+
+    public enum ExtractPdfTextModes
+    {
+        ExtractNone = 0,
+
+        ExtractAll = 1
+    }
+
+    public enum ExceptionFileNamingAction
+    {
+        AppendTimestamp = 0,
+        AppendVersion = 1,
+        OverwriteExisting = 2,
+    }
+
+    public enum ExceptionReasonStates
+    {
+        ExceptionReasonDisabled = 0,
+        ExceptionReasonAllowed = 1,
+        ExceptionReasonMandatory = 2,
+    }
+
+    /// <summary>
+    /// 12 is unused, so CadDrawing is 13. Unsupported (-1) is separate from Undefined (0).
+    /// </summary>
+    public enum PriraTorFileType
+    {
+        Unsupported = -1,
+        Undefined = 0,
+        Tiff = 1,
+        Jpeg = 2,
+        Pdf = 3,
+        Bitmap = 4,
+        Gif = 5,
+        Png = 6,
+        Jpeg2000 = 7,
+        MicrosoftWord = 8,
+        MicrosoftExcel = 9,
+        MicrosoftPowerpoint = 10,
+        Email = 11,
+        CadDrawing = 13,
+        ZipArchive = 14,
+    }
+
+    /// <summary>
+    /// The numbering differs from PriraTorFileType: Pdf is split into two members, so Bitmap is 5
+    /// here but 4 there. Map between the two by name, not by casting.
+    /// </summary>
+    public enum PriraTorTargetFileTypes
+    {
+        // The type is not defined - use the input file type
+        Undefined = 0,
+
+        // Tiff images
+        Tiff = 1,
+
+        // Jpeg images
+        Jpeg = 2,
+
+        // Pdf files image only, with no searchable text
+        PdfImageOnly = 3,
+
+        // Pdf files with searchable text
+        PdfTextSearchable = 4,
+
+        // Bitmap images
+        Bitmap = 5,
+
+        // GIF images
+        Gif = 6,
+
+        // Png images
+        Png = 7,
+
+
+        // Jpeg2000 images
+        Jpeg2000 = 8,
+    }
+
+    public enum FieldActionTypes
+    {
+        AlwaysActionType = 0,
+        SkipActionType = 1,
+        ProcessActionType = 2,
+        HideAndSkipActionType = 3,
+    }
+
+    public enum FieldConditions
+    {
+        NoFieldCondition = 0,
+
+        FieldValueEquals = 1,
+
+        FieldValueNotEquals = 2,
+    }
+
+    public enum FieldEnhancements
+    {
+        ConvertColours = 0,
+        Deskew = 1,
+        Despeckle = 2,
+        DotMatrix = 3,
+        DynamicThickenThin = 4,
+        Negate = 5,
+        RemoveComb = 6,
+        RemoveLines = 7,
+        Resize = 8,
+        Rotate = 9,
+        Shear = 10,
+        Smooth = 11,
+        Thicken = 12,
+        Thin = 13,
+        AdjustBrightness = 14,
+        AdjustColourLevels = 15,
+    }
+
+    public enum FieldVariableTypes
+    {
+        GlobalVariableType = 0,
+        BatchVariableType = 1,
+    }
+
+    /// <summary>
+    /// Bit flags; Regular is 0, and Bold | Underline = 5.
+    /// </summary>
+    [System.Flags]
+    public enum FontStyles
+    {
+        Regular = 0,
+        Bold = 1 << 0,
+        Italic = 1 << 1,
+        Underline = 1 << 2,
+        Strikeout = 1 << 3,
+    }
+
+    public enum FtpConnectionTypes
+    {
+        ActiveConnection = 0,
+        PassiveConnection = 1,
+    }
+
+    public enum FtpSecurityTypes
+    {
+        NoSecurity = 0,
+
+        ExplicitSSLTLS = 1,
+
+        ImplicitSSLTLS = 2,
+    }
+
+    public enum GridAggregateMethods
+    {
+        None = 0,
+        Group = 1,
+        Sum = 2,
+        Average = 3,
+        Min = 4,
+        Max = 5,
+        First = 6,
+        Last = 7,
+        Concatenated = 8,
+    }
+
+    public enum GridAutoMergeTemplateMode
+    {
+        InheritFieldPreference = 0,
+        PreventAutoMerge = 1,
+        AutoMerge = 2,
+    }
+
+    public enum GridDataInclusionModes
+    {
+        AlwaysInclude = 0,
+        ExcludeByDefault = 1,
+        IncludeByDefault = 2,
+    }
+
+    public enum GridFileFormats
+    {
+        CsvFile = 0,
+        XmlFile = 1,
+    }
+
+    public enum GridFilterSources
+    {
+        NoFilter = 0,
+        NameFilter = 1,
+        TagFilter = 2,
+    }
+
+    public enum GridPageFlags
+    {
+        PageFlags_None = 0,
+        PageFlags_Headerless = 1,
+    }
+
+    /// <summary>
+    /// Bit flags; ShowTotals | ShowDifference = 10.
+    /// </summary>
+    [System.Flags]
+    public enum GridSummaryRowFlags
+    {
+        ShowNone = 0,
+        ShowOutputTo = 1,
+        ShowTotals = 2,
+        ShowChecks = 4,
+        ShowDifference = 8,
+    }
+
+    /// <summary>
+    /// 1 is unused, so None and the first recognition type are not adjacent.
+    /// </summary>
+    public enum GridTypes
+    {
+        None = 0,
+        Ocr = 2,
+        OcrHeadersOnly = 3,
+        Manual = 4,
+        SQL = 5,
+        KfiConnector = 6,
+        AlternativeConnector = 7,
+        XML = 8,
+    }
+
+    public enum GroupValueValidations
+    {
+        NoValidation = 0,
+        NumericRange = 1,
+    }
+
+    public enum IncludeBodyModes
+    {
+        IgnoreBody = 0,
+        AppendBody = 1,
+        PrependBody = 2,
+        AppendBodyToEachDocument = 3,
+        PrependBodyToEachDocument = 4
+    }
+
+    [System.Flags]
+    public enum IgnoreConfidenceModes
+    {
+        None = 0,
+        IgnoreOnServer = 1,
+        IgnoreOnDesktop = 2,
+    }
+
+    public enum IcrEngineTypes
+    {
+        IcrRecognition = 0,
+        OcrRecognition = 1,
+        IcrOcrRecognition = 2,
+    }
+
+    public enum IcrFieldTypes
+    {
+        IcrDefault = 0,
+        IcrCurrencySimple = 1,
+        IcrCurrencyPlus = 2,
+        IcrDate = 3,
+        IcrEmail = 4,
+        IcrRegularExpression = 5,
+        IcrUsaSocialSecurityNumber = 6,
+        IcrUsaTelephoneNumber = 7,
+        IcrTime = 8,
+        IcrUrl = 9,
+    }
+
+    public enum IndexFileEncoding
+    {
+        Default = 0,
+        Utf8 = 1,
+    }
+
+    public enum IndexFileTypes
+    {
+        CsvIndexType = 0,
+        XmlIndexType = 1,
+    }
+
+    public enum InvoiceItemTypes
+    {
+        InvoiceItemType_NetTotal = 0,
+        InvoiceItemType_TaxTotal = 1,
+        InvoiceItemType_GrossTotal = 2,
+    }
+
+    public enum JobButtonTypes
+    {
+        None = 0,
+        JobMode = 1,
+        UploadMode = 2,
+        CommandMode = 3,
+        BarcodeMode = 4,
+        CommitMode = 5,
+        AuditMode = 6,
+        LookupMode = 7,
+        URLMode = 8,
+        KeyMode = 9,
+        LoadMode = 10,
+        LaunchBatchManager = 11,
+        RunRoute = 12,
+    }
+
+    public enum JobEvents
+    {
+        None = 0,
+        JobStart = 1,
+        BatchStart = 2,
+    }
+
+    /// <summary>
+    /// Horizontal position uses bits 1 and 2, vertical position uses bits 4 and 8. LeftJustified
+    /// and TopJustified are both 0, so the default is top-left and neither can be detected with
+    /// HasFlag. CenteredHorizontally | BottomJustified = 9.
+    /// </summary>
+    [System.Flags]
+    public enum JustificationPositions
+    {
+        LeftJustified = 0,
+        CenteredHorizontally = 1,
+        RightJustified = 2,
+        TopJustified = 0,
+        CenteredVertically = 4,
+        BottomJustified = 8,
+    }
+
+    public enum KfiExceptionFiles
+    {
+        None = 0,
+        IndexFile = 1,
+        IndexWithZoneExceptions = 2,
+    }
+
+    public enum KfiIndexFileConditionActionTypes
+    {
+        AlwaysOutput = 0,
+        OutputWhen = 1,
+        SkipWhen = 2,
+    }
+
+    public enum KfiIndexFileConditionComparisonTypes
+    {
+        Equals = 0,
+        NotEquals = 1,
+        StartsWith = 2,
+        EndsWith = 3,
+        Contains = 4,
+    }
+
+    /// <summary>
+    /// Powers of two without a Flags attribute; PdfDocumentTitle | PdfDocumentAuthor would be 12.
+    /// </summary>
+    public enum KfiPdfPropertyTargets
+    {
+        NoPdfPropertyTarget = 0,
+        PdfDocumentKeywords = 1,
+        PdfDocumentBookmarks = 2,
+        PdfDocumentTitle = 4,
+        PdfDocumentAuthor = 8,
+        PdfDocumentSubject = 16,
+    }
+
+    public enum KfiProcessingModes
+    {
+        WizardLayoutMode = 0,
+        ListLayoutMode = 1,
+    }
+
+    public enum KioskModes
+    {
+        NoKiosk = 0,
+        DefaultKiosk = 1,
+        EmbeddedKiosk = 2,
+    }
+
+    public enum VelnetoAutoColourSensitivities
+    {
+        LowSensitivity = 0,
+        MediumSensitivity = 1,
+        HighSensitivity = 2,
+        CustomSensitivity = 3,
+    }
+
+    public enum VelnetoBkgdSmoothingModes
+    {
+        VelnetoBkgdSmoothingMode_None = 0,
+        VelnetoBkgdSmoothingMode_Basic = 1,
+        VelnetoBkgdSmoothingMode_Advanced = 2,
+    }
+
+    public enum VelnetoBlankPageModes
+    {
+        None = 0,
+        BasedOnCompressedSize = 1,
+        BasedOnContent = 2,
+    }
+
+    public enum VelnetoColourBalanceModes
+    {
+        None = 0,
+        AutomaticBasic = 1,
+        Automatic = 2,
+    }
+
+    public enum VelnetoColourBrightnessModes
+    {
+        None = 0,
+        Manual = 1,
+        Automatic = 2,
+    }
+
+    public enum VelnetoDocumentTypes
+    {
+        None = 0,
+        Photo = 1,
+        TextWithGraphics = 2,
+        TextWithPhoto = 3,
+        Text = 4,
+    }
+
+    public enum VelnetoFeederModes
+    {
+        None = 0,
+        StackingImproved = 1,
+        StackingBest = 2,
+    }
+
+    public enum VelnetoForegroundBoldnessModes
+    {
+        None = 0,
+        Basic = 1,
+        Advanced = 2,
+    }
+
+    public enum VelnetoIntelligentDocumentProtectionLevels
+    {
+        None = 0,
+        Minimum = 1,
+        Normal = 2,
+        Maximum = 3,
+    }
+
+    public enum VelnetoMultifeedResponseTypes
+    {
+        Continue = 0,
+        EndOfJob = 1,
+        EndOfJobLeavePaper = 2,
+        EndOfJobGenerateImage = 3,
+        EndOfJobLeavePaperAtExit = 4,
+        StopFeeder = 5,
+        StopFeederLeavePaper = 6,
+        StopFeederLeavePaperAtExit = 7,
+        InteractiveMultifeedRecovery = 8,
+    }
+
+    public enum VelnetoOrthogonalRotation
+    {
+        None = 0,
+        Rotate90 = 1,
+        Rotate180 = 2,
+        Rotate270 = 3,
+        Automatic = 4,
+        Automatic90 = 5,
+        Automatic180 = 6,
+        Automatic270 = 7,
+    }
+
+    public enum VelnetoPaperJamResponseTypes
+    {
+        EndOfJob = 0,
+        StopFeeder = 1,
+    }
+
+    public enum VelnetoPaperSources
+    {
+        Default = 0,
+        Automatic100Sheets = 1,
+        Automatic250Sheets = 2,
+        Automatic500Sheets = 3,
+        Automatic750Sheets = 4,
+        Automatic300Sheets = 5,
+        Elevator100Sheets = 6,
+        Elevator250Sheets = 7,
+        Elevator300Sheets = 8,
+        Elevator500Sheets = 9,
+        Elevator750Sheets = 10,
+        Auto = 11,
+        Adf = 12,
+        Flatbed = 13,
+    }
+
+    public enum VelnetoSharpenModes
+    {
+        None = 0,
+        Normal = 1,
+        High = 2,
+        Exaggerated = 3,
+    }
+
+    public enum VelnetoTransportTimeoutResponseTypes
+    {
+        EndOfJob = 0,
+        StopFeeder = 1,
+        StopFeederWaitForPaper = 2,
+    }
+
+    /// <summary>
+    /// Bit flags; LogToScreenAndFile (3) is LogToScreen | LogToFile, not a separate bit.
+    /// </summary>
+    [System.Flags]
+    public enum LogTargets
+    {
+        LogNone = 0,
+        LogToScreen = 1,
+        LogToFile = 2,
+        LogToScreenAndFile = 3,
+        LogApplicationDefaults = 4,
+    }
+
+    public enum LookupsBackingDatabase
+    {
+        Sqlite = 0,
+        Access = 1,
+        SqliteWithAccessTranslation = 2,
+    }
+
+    public enum MarkupBackColours
+    {
+        Transparent = 0,
+        White = 1,
+    }
+
+    public enum MarkupForeColours
+    {
+        Black = 0,
+        Red = 1,
+        Green = 2,
+        Blue = 3,
+        Cyan = 4,
+        Yellow = 5,
+        Magenta = 6,
+        White = 7,
+    }
+
+    /// <summary>
+    /// Bit flags spaced by powers of four (1, 4, 16, 64, 256), leaving the bits in between unused.
+    /// ScanUsesAdminPassword | KfiUsesAdminPassword = 5.
+    /// </summary>
+    [System.Flags]
+    public enum ModulePasswordState
+    {
+        PasswordsDisabled = 0,
+        ScanUsesAdminPassword = 1,
+        KfiUsesAdminPassword = 4,
+        UploadUsesAdminPassword = 16,
+        RoutingUsesAdminPassword = 64,
+        ReportingUsesAdminPassword = 256,
+    }
+
+    public enum MoveLargeFilesTarget
+    {
+        None = 0,
+        Folder = 1,
+        Rule = 2,
+    }
+
+    public enum NamingConflictActions
+    {
+        UndefinedAction = 0,
+        AddVersionSuffix = 1,
+        OverwriteExisting = 2,
+        PromptUser = 3,
+        AppendToExisting = 4,
+        PrependToExisting = 5,
+    }
+
+    public enum NegateTypes
+    {
+        NegateNone = 0,
+        NegateAlways = 1,
+        NegateAuto = 2,
+    }
+
+    public enum NoiseFilterModes
+    {
+        None = 0,
+
+        Auto = 1,
+
+        LonePixel = 2,
+
+        MajorityRule = 3,
+    }
+
+    // OCR character sets
+    [System.Flags]
+    public enum OcrCharacterSets
+    {
+        /// <summary>
+        /// Default (0) selects no particular set.
+        /// </summary>
+        Default = 0,
+
+        Digit = 1 << 0,
+        Uppercase = 1 << 1,
+        Lowercase = 1 << 2,
+        /// <summary>
+        /// Alpha is Uppercase | Lowercase (2 + 4 = 6).
+        /// </summary>
+        Alpha = 6,
+        Punctuation = 1 << 3,
+
+        Miscellaneous = 1 << 4,
+
+        /// <summary>
+        /// All is 31, which covers bits 0 to 4 (digits to miscellaneous) but not Plus.
+        /// </summary>
+        All = 31,
+        Plus = 1 << 5,
+
+        /// <summary>
+        /// Numbers is Digit | Plus (1 + 32 = 33).
+        /// </summary>
+        Numbers = 33,
+    }
+
+    public enum OcrFillingMethods
+    {
+        Default = 0,
+        DraftDot24 = 1,
+        DraftDot9 = 2,
+        OcrA = 3,
+        OcrB = 4,
+        OmniFont = 5,
+    }
+
+    public enum OdbcImageReturnTypes
+    {
+        BlobImageReturnType = 0,
+        ImagePathReturnType = 1,
+    }
+
+    public enum OdbcLookupTypes
+    {
+        None = 0,
+        BuildListOnce = 1,
+        BuildListKfiStartup = 2,
+        BuildListDocument = 3,
+        ReturnValueByPlaceHolder = 4,
+        UserSearchLookupType = 5,
+        ReturnImageByPlaceHolder = 6,
+    }
+
+    public enum OdbcParameterTypes
+    {
+        TextType = 0,
+        VarCharType = 1,
+        IntegerType = 2,
+    }
+
+    /// <summary>
+    /// The numbering differs from PriraTorFileType and PriraTorTargetFileTypes; for example, Pdf is
+    /// 1 here. Do not cast between these enums.
+    /// </summary>
+    public enum OutputFileTypes
+    {
+        Tif = 0,
+
+        // Pdf now includes image only and IOCR Pdfs, with and with pdf/a levels
+        Pdf = 1,
+
+        Bmp = 2,
+
+        Gif = 3,
+
+        Jpg = 4,
+
+
+        Jp2 = 5,
+
+        Png = 6,
+
+
+        Txt = 7,
+
+        Rtf = 8,
+
+        Doc = 9,
+
+        DocX = 10,
+
+        Xls = 11,
+
+        XlsX = 12,
+    }
+
+    public enum PageOrderTypes
+    {
+        NoOrderType = 0,
+
+        // Adds the back pages of a document to the end of the document in reverse order
+        ReversePagesType = 1,
+
+        // Adds the back pages of each document after the corresponding page
+        BookPageType = 2,
+
+        // The document contains no front pages - only a set of back pages that stand
+        // alone as a document.
+        BackPageOnlyType = 3,
+    }
+}

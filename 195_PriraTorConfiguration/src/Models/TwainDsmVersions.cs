@@ -1,0 +1,10 @@
+namespace PriraTor.Configuration.Models
+{
+    /// <summary>
+    /// Latest is 0, V1 is 1, V2 is 2.
+    /// </summary>
+    public enum TwainDsmVersions
+    {
+        Latest, V1, V2
+    }
+}

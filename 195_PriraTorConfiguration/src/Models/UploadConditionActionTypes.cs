@@ -1,0 +1,12 @@
+namespace PriraTor.Configuration.Models
+{
+    /// <summary>
+    /// AlwaysRun is 0, so an unset action always runs.
+    /// </summary>
+    public enum UploadConditionActionTypes
+    {
+        AlwaysRun,
+        RunWhen,
+        SkipWhen,
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace PriraTor.Configuration.Models
+{
+    /// <summary>
+    /// BothDirections is 3, equal to Horizontal and Vertical combined.
+    /// </summary>
+    [Flags]
+    public enum ZoneMovementDirections
+    {
+        DirectionNone = 0,
+        HorizontalDirection = 1,
+        VerticalDirection = 2,
+        BothDirections = 3
+    }
+}

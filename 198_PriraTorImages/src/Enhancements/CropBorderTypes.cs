@@ -1,0 +1,11 @@
+namespace PriraTor.Images.Enhancements;
+
+public enum CropBorderTypes
+{
+  AggressiveWhite,
+  AggressiveBlack,
+  HalfPageWhite,
+  HalfPageBlack,
+  AutoCrop,
+  FixedAmount
+}

@@ -1,0 +1,10 @@
+namespace PriraTor.Images.Enhancements;
+
+public enum DilateDirection
+{
+  All,
+  Down,
+  Left,
+  Right,
+  Up
+}

@@ -1,0 +1,7 @@
+namespace PriraTor.Images.Enhancements;
+
+public interface IEnhancementBase
+{
+  string Name { get; }
+  bool RequiresUndo { get; }
+}

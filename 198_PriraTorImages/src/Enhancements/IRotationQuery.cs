@@ -1,0 +1,6 @@
+namespace PriraTor.Images.Enhancements;
+
+public interface IRotationQuery
+{
+  double RotationAngle { get; }
+}

@@ -1,0 +1,7 @@
+namespace PriraTor.Images.Enhancements;
+
+public struct ImageDespeckleOptions
+{
+  public int SpeckleWidth;
+  public int SpeckleHeight;
+}

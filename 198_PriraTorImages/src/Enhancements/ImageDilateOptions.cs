@@ -1,0 +1,7 @@
+namespace PriraTor.Images.Enhancements;
+
+public struct ImageDilateOptions
+{
+  public int Amount;
+  public DilateDirection Direction;
+}

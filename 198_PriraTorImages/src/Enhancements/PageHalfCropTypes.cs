@@ -1,0 +1,7 @@
+namespace PriraTor.Images.Enhancements;
+
+public enum PageHalfCropTypes
+{
+  HalfPageWhite,
+  HalfPageBlack
+}

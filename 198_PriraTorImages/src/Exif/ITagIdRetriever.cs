@@ -1,0 +1,6 @@
+namespace PriraTor.Images.Exif;
+
+public interface ITagIdRetriever
+{
+  ExifTagId LookupId(string name);
+}

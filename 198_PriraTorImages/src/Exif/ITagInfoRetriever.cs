@@ -1,0 +1,6 @@
+namespace PriraTor.Images.Exif;
+
+public interface ITagInfoRetriever
+{
+  ExifTagInfo LookupInfo(ExifTagId tag_id);
+}

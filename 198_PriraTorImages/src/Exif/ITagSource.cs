@@ -1,0 +1,6 @@
+namespace PriraTor.Images.Exif;
+
+public interface ITagSource
+{
+  IEnumerable<ImageTag> RetrieveTags();
+}

@@ -1,0 +1,6 @@
+namespace PriraTor.Images.Exif;
+
+public interface ITagWriter
+{
+  void UpdateTag(ITagValueUpdateValidator<string> _validator);
+}

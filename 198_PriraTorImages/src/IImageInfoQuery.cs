@@ -1,0 +1,6 @@
+namespace PriraTor.Images;
+
+public interface IImageInfoQuery
+{
+  ImageInfo Query();
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+namespace PriraTor.Connectors.SharePoint2016.Library
+{
+	public class MetadataField
+	{
+		/// <summary>
+		/// Type defaults to "Text" when none is given. All values are fixed after construction.
+		/// </summary>
+		public MetadataField(string name, string value)
+		{
+			Name = name;
+			Type = "Text";
+			Value = value;
+		}
+
+		public MetadataField(string name, string type, string value)
+		{
+			Name = name;
+			Type = type;
+			Value = value;
+		}
+
+		public string Name
+		{
+			get;
+			private set;
+		}
+			
+		public string Type
+		{
+			get;
+			private set;
+		}
+
+		public string Value
+		{
+			get;
+			private set;
+		}
+	}
+}

@@ -1,0 +1,19 @@
+namespace PriraTor.Connectors.Shared.Core.IO
+{
+    /// <summary>
+    /// Values are explicit; UnknownError sits at 99 to leave room for new specific codes.
+    /// </summary>
+    internal enum FileSystemResult
+    {
+        Success = 0,
+        FileNotFound = 1,
+        DirectoryNotFound = 2,
+        PathTooLong = 3,
+        Unauthorised = 4,
+        DiskFull = 5,
+        InUse = 6,
+        IllegalCharacters = 7,
+        UserMappedFile = 8,
+        UnknownError = 99
+    }
+}

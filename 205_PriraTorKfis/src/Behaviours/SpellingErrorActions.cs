@@ -1,0 +1,11 @@
+namespace PriraTor.Kfis.Behaviours
+{
+    /// <summary>
+    /// A spelling error becomes either a plain validation error or a prompt with the spell checker.
+    /// </summary>
+    public enum SpellingErrorActions
+    {
+        ValidationError,
+        ShowSpellChecker,
+    }
+}

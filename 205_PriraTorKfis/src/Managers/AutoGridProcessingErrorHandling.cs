@@ -1,0 +1,11 @@
+namespace PriraTor.Kfis.Managers
+{
+    /// <summary>
+    /// Sets what happens when automatic grid processing fails.
+    /// </summary>
+    public enum AutoGridProcessingErrorHandling
+    {
+        ValidationError,
+        ShowGridProcessingForm,
+    }
+}

@@ -1,0 +1,12 @@
+namespace PriraTor.Kfis.Managers
+{
+    /// <summary>
+    /// ExitProcessing is the default value, so an empty field stops processing unless continuing is
+    /// chosen.
+    /// </summary>
+    public enum EmptyFieldHandling
+    {
+        ExitProcessing,
+        ContinueProcessing
+    }
+}

@@ -1,0 +1,14 @@
+namespace PriraTor.Kfis.Managers
+{
+    /// <summary>
+    /// Why a document is redirected; None is the default value.
+    /// </summary>
+    public enum RedirectTriggers
+    {
+        None,
+        FieldException,
+        GroupException,
+        RegoPointException,
+        UserInitiated,
+    }
+}

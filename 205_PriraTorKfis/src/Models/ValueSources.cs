@@ -1,0 +1,12 @@
+namespace PriraTor.Kfis.Models
+{
+    /// <summary>
+    /// None is the default, meaning the value has no recorded source.
+    /// </summary>
+    public enum ValueSources
+    {
+        None,
+        Automatic,
+        Manual
+    }
+}

@@ -1,0 +1,12 @@
+namespace PriraTor.Recognition.Text
+{
+  /// <summary>
+  /// None leaves the list as it is; SortWords does nothing for it.
+  /// </summary>
+  public enum RecognitionWordSortMode
+  {
+    None,		   // don't sort at all
+    StrictXY,		// sort words into lines and within a line sort them into sequence
+    LooseXY			// sort words into lines, but sequence within each line is determined by engine
+  }
+}

@@ -1,0 +1,39 @@
+namespace PriraTor.Desktop.Jobs.Output
+{
+  /// <summary>
+  /// Behaviour settings when outputting the original imported file
+  /// </summary>
+  public enum DocumentOutputTypes
+  {
+    /// <summary>
+    /// The configured document output type from the profiler 
+    /// </summary>
+    ConfiguredType,
+
+    /// <summary>
+    /// the originally opened file
+    /// </summary>
+    OriginalImportedFile,
+
+    /// <summary>
+    /// Output as a Multipage TIFF file
+    /// </summary>
+    MultiPageTiff
+  }
+
+  /// <summary>
+  /// The action to take if a source file cannot be converted to another file type
+  /// </summary>
+  public enum OutputImportedFileFallbackAction
+  {
+    /// <summary>
+    /// Use the configured output type
+    /// </summary>
+    OutputConfiguredType,
+
+    /// <summary>
+    /// Output the document as a multipage tiff
+    /// </summary>
+    OutputMultiPageTiff
+  }
+}

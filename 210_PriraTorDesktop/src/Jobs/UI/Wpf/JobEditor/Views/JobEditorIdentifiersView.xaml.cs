@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Views
+{
+    /// <summary>
+    /// Interaction logic for JobEditorIdentifiersView.xaml
+    /// </summary>
+    internal partial class JobEditorIdentifiersView : UserControl
+    {
+        /// <summary>
+        /// Identifiers page of the job editor.
+        /// </summary>
+        public JobEditorIdentifiersView()
+        {
+            InitializeComponent();
+        }
+    }
+}

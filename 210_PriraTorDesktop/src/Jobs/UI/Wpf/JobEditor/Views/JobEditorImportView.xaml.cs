@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Views
+{
+	/// <summary>
+	/// Interaction logic for JobEditorImportView.xaml
+	/// </summary>
+	internal partial class JobEditorImportView : UserControl
+	{
+		/// <summary>
+		/// Import page of the job editor.
+		/// </summary>
+		public JobEditorImportView()
+		{
+			InitializeComponent();
+		}
+	}
+}

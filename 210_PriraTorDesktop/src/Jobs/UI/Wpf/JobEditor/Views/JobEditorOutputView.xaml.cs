@@ -1,0 +1,21 @@
+using System.Windows;
+using System.Windows.Controls;
+using PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.ViewModels;
+
+namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Views
+{
+    /// <summary>
+    /// Interaction logic for JobEditorOutputView.xaml
+    /// </summary>
+    internal partial class JobEditorOutputView : UserControl
+    {
+        /// <summary>
+        /// Loads the controls declared in the XAML; it must run before any named element of this
+        /// view is used.
+        /// </summary>
+        public JobEditorOutputView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace PriraTor.Desktop.Kfis.UI.WinForms
+{
+    internal enum LineEndings
+    {
+        LF,
+        CRLF
+    }
+}

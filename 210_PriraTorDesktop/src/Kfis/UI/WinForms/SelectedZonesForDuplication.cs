@@ -1,0 +1,9 @@
+namespace PriraTor.Desktop.Kfis.UI.WinForms
+{
+    enum SelectedZonesForDuplication
+    {
+        SelectedZones,
+        AllZones,
+        SelectedTypes
+    }
+}

@@ -1,0 +1,8 @@
+namespace PriraTor.Desktop.Kfis.UI.Wpf.KfiPanel
+{
+    internal enum ErrorLevels
+    {
+        Error,
+        Warning,
+    }
+}

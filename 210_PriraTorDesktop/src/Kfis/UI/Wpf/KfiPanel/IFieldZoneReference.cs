@@ -1,0 +1,7 @@
+namespace PriraTor.Desktop.Kfis.UI.Wpf.KfiPanel
+{
+    internal interface IFieldZoneReference
+    {
+        FieldZoneViewModel FieldZone { get; set; }
+    }
+}

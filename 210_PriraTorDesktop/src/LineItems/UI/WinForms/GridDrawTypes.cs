@@ -1,0 +1,9 @@
+namespace PriraTor.Desktop.LineItems.UI.WinForms
+{
+    internal enum GridDrawTypes
+    {
+        None,
+        Full,
+        NoHeader
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace PriraTor.Desktop.Logging.UI.Logger;
+
+internal partial class LogTabHeader : UserControl
+{
+    /// <summary>
+    /// Header control for the log tab.
+    /// </summary>
+    public LogTabHeader()
+    {
+        InitializeComponent();
+    }
+}

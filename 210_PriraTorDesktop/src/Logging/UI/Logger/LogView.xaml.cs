@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace PriraTor.Desktop.Logging.UI.Logger;
+
+internal partial class LogView : UserControl
+{
+    /// <summary>
+    /// View for the log panel.
+    /// </summary>
+    public LogView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace PriraTor.Desktop.Printing
+{
+    enum PrintingPages
+    {
+        WholeDocument,
+        CurrentPage,
+        PageRange
+    }
+}

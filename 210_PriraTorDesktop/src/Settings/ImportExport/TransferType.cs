@@ -1,0 +1,9 @@
+namespace PriraTor.Desktop.Settings.ImportExport
+{
+    internal enum TransferType
+    {
+        Full,
+        AllItems,
+        SelectedItems
+    }
+}

@@ -1,0 +1,9 @@
+namespace PriraTor.Desktop.Support
+{
+    internal interface IIncludeBatchHandler
+    {
+        bool AllowsBatchInclusion { get; }
+
+        bool IncludeBatch { get; set; }
+    }
+}

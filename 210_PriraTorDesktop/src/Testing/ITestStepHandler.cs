@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace PriraTor.Desktop.Testing
+{
+    internal interface ITestStepHandler
+    {
+        string StepId { get; }
+
+        Task<TestStatuses> ContinueTest(TestStep test_step);
+    }
+}

@@ -1,0 +1,10 @@
+namespace PriraTor.Desktop.Testing
+{
+    internal enum TestStatuses
+    {
+        NotStarted,
+        InProgress,
+        Completed,
+        Failed
+    }
+}

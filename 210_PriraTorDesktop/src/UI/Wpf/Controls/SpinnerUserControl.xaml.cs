@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace PriraTor.Desktop.UI.Wpf.Controls
+{
+    /// <summary>
+    /// Interaction logic for Spinner.xaml
+    /// </summary>
+    public partial class Spinner : UserControl
+    {
+        /// <summary>
+        /// Code-behind only loads the XAML layout for the spinner.
+        /// </summary>
+        public Spinner()
+        {
+            InitializeComponent();
+        }
+    }
+}

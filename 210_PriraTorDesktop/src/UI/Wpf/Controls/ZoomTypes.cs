@@ -1,0 +1,10 @@
+namespace PriraTor.Desktop.UI.Wpf.Controls
+{
+    internal enum ZoomTypes
+    {
+        BestFit,
+        FitToHeight,
+        FitToWidth,
+        Percentage
+    }
+}

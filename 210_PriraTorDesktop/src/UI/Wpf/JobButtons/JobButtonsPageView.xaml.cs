@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace PriraTor.Desktop.UI.Wpf.JobButtons
+{
+    internal partial class JobButtonsPageView : UserControl 
+    {
+        /// <summary>
+        /// Only loads the layout; the data context comes from outside.
+        /// </summary>
+        public JobButtonsPageView()
+        {
+            InitializeComponent();
+        }
+    }
+}

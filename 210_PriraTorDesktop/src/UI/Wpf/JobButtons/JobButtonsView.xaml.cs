@@ -1,0 +1,20 @@
+using System.Windows.Controls;
+
+namespace PriraTor.Desktop.UI.Wpf.JobButtons
+{
+  /// <summary>
+  /// Interaction logic for JobButtonsView.xaml
+  /// </summary>
+  internal partial class JobButtonsView : UserControl
+  {
+
+    /// <summary>
+    /// The view has only a dock panel; content and bindings come from the presenter and view model.
+    /// </summary>
+    public JobButtonsView()
+    {
+      InitializeComponent();
+    }
+
+  }
+}

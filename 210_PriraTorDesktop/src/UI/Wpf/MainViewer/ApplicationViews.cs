@@ -1,0 +1,8 @@
+namespace PriraTor.Desktop.UI.Wpf.MainViewer
+{
+    internal enum ApplicationViews
+    {
+        Main,
+        JobButtons
+    }
+}

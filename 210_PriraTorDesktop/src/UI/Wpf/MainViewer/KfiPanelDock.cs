@@ -1,0 +1,9 @@
+namespace PriraTor.Desktop.UI.Wpf.MainViewer
+{
+    internal enum KfiPanelDock
+    {
+        Bottom,
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,8 @@
+namespace PriraTor.Desktop.UI.Wpf.MainViewer
+{
+    internal enum ThumbnailDirection
+    {
+        Horizontal,
+        Vertical
+    }
+}

@@ -1,0 +1,9 @@
+namespace PriraTor.Desktop.UI.Wpf.Options
+{
+    internal enum ConnectionTargetStatus
+    {
+        Available, 
+        NotFound, 
+        Unlicensed
+    }
+}

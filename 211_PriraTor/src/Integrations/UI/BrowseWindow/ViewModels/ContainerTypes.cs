@@ -1,0 +1,12 @@
+namespace PriraTor.Integrations.UI.BrowseWindow.ViewModels {
+	/// <summary>
+	/// Marks what a viewer item represents; SearchResults is a container alongside folders and
+	/// roots.
+	/// </summary>
+	public enum ContainerTypes {
+		None,
+		Root,
+		Folder,
+		SearchResults
+	}
+}

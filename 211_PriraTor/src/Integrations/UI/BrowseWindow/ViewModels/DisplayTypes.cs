@@ -1,0 +1,6 @@
+namespace PriraTor.Integrations.UI.BrowseWindow.ViewModels {
+	public enum DisplayTypes {
+		Tiles,
+		List
+	}
+}

@@ -1,0 +1,11 @@
+namespace PriraTor.Connectors.Bellerio.ApiClients;
+
+/// <summary>
+/// Success is the default value, so an unset status reads as success.
+/// </summary>
+public enum StatusCodes
+{
+    Success,
+    Error,
+    Unauthorised
+}

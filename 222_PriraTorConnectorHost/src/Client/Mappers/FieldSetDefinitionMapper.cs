@@ -1,0 +1,21 @@
+using PriraTor.ConnectorHost.Client.Upload;
+
+namespace PriraTor.ConnectorHost.Client.Mappers;
+
+internal static class FieldSetDefinitionMapper
+{
+    /// <summary>
+    /// Name and custom flag must be passed to the constructor; the shared mapper then fills in the
+    /// rest.
+    /// </summary>
+    public static FieldSetDefinition Map(PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts.FieldSetDefinition input)
+    {
+        var field_set = new FieldSetDefinition(input.Name, input.IsUserCustom);
+
+        PriraTor.ConnectorHost.Shared.ConnectorHostServices.Mappers.FieldSetDefinitionMapper.MapTo(
+            input,
+            field_set);
+
+        return field_set;
+    }
+}

@@ -1,0 +1,24 @@
+namespace PriraTor.iManageWork.RestApi.Models {
+    using System.Runtime.Serialization;
+    
+    
+    public enum DefaultSecurity
+    {
+        
+        /// <summary>
+        /// Only this set and the tab default allow inherit, which shifts the numbers of the others
+        /// up by one.
+        /// </summary>
+        [EnumMember(Value = @"inherit")]
+        Inherit = 0,
+        
+        [EnumMember(Value = @"public")]
+        Public = 1,
+        
+        [EnumMember(Value = @"view")]
+        View = 2,
+        
+        [EnumMember(Value = @"private")]
+        Private = 3,
+    }
+}

@@ -1,0 +1,19 @@
+using System.Runtime.Serialization;
+
+namespace PriraTor.iManageWork.RestApi.Models
+{
+    /// <summary>
+    /// No explicit numbers are set, so reordering members changes their integer values.
+    /// </summary>
+    public enum SupervisedImportTypes
+    {
+        [EnumMember(Value = "new_doc_num")]
+        NewDocumentNumber,
+
+        [EnumMember(Value = "specify_doc_num")]
+        SpecifyDocumentNumber,
+
+        [EnumMember(Value = "overwrite_doc")]
+        OverwriteDocument
+    }
+}

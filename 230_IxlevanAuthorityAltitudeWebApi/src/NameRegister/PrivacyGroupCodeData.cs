@@ -1,0 +1,59 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using System;
+using System.ComponentModel;
+using System.Dynamic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+
+#pragma warning disable CS8618 // Non-nullable field must contain a non-null value when exiting constructor. Consider declaring as nullable.
+
+namespace Ixlevan.AuthorityAltitude.WebApi.NameRegister
+{
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.0.7.0 (NJsonSchema v11.0.0.0 (Newtonsoft.Json v13.0.0.0))")]
+    public class PrivacyGroupCodeData 
+    {
+        [Newtonsoft.Json.JsonProperty("code", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public string Code { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("description", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public string Description { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("sequenceNumber", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public int? SequenceNumber { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("suppressedNameLabel", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public string SuppressedNameLabel { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("suppressedAddressLabel", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public string SuppressedAddressLabel { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("suppressedPhoneLabel", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public string SuppressedPhoneLabel { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("suppressedEmailLabel", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public string SuppressedEmailLabel { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("suppressedDOBLabel", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public string SuppressedDOBLabel { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("activeFlag", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public string ActiveFlag { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("createdDateTime", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public System.DateTime? CreatedDateTime { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("modifiedDateTime", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public System.DateTime? ModifiedDateTime { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("modifiedOperatorId", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public int? ModifiedOperatorId { get; set; }
+    
+        [Newtonsoft.Json.JsonProperty("rowVersion", Required = Newtonsoft.Json.Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+        public long? RowVersion { get; set; }
+    }
+}
+
+#pragma warning restore  CS1591
+#pragma warning restore  CS8603
+#pragma warning restore  CS8625

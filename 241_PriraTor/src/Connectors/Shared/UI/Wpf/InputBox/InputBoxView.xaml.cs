@@ -1,0 +1,12 @@
+namespace PriraTor.Connectors.Shared.UI.Wpf.InputBox;
+
+/// <summary>
+/// Interaction logic for InputBoxView.xaml
+/// </summary>
+public partial class InputBoxView
+{
+    public InputBoxView()
+    {
+        InitializeComponent();
+    }
+}

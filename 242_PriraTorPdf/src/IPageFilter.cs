@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace PriraTor.Pdf
+{
+    public interface IPageFilter
+    {
+        Task ExecuteAsync(PageFilterContext page_context);
+    }
+}

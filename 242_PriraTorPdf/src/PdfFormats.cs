@@ -1,0 +1,15 @@
+namespace PriraTor.Pdf
+{
+    /// <summary>Identifies a particular PDF sub-type.</summary>
+    public enum PdfFormats
+    {
+        /// <summary>A complex primarily for interactivity.</summary>
+        Normal,
+        /// <summary>A well-structured document type which shouldn't include encryption.</summary>
+        PdfA1a,
+        /// <summary>A well-structured document type which shouldn't include encryption.</summary>
+        PdfA1b,
+        /// <summary>A well-structured document type which shouldn't include encryption.</summary>
+        PdfA2b
+    }
+}

@@ -1,0 +1,27 @@
+namespace PriraTor.Pdf
+{
+    /// <summary>Identifies the different PDF versions.</summary>
+    public enum PdfVersions
+    {
+        /// <summary>An unsupported or unknown PDF version</summary>
+        Unknown,
+        /// <summary>Version 1.0 of PDF.</summary>
+        Version10,
+        /// <summary>Version 1.1 of PDF.</summary>
+        Version11,
+        /// <summary>Version 1.2 of PDF.</summary>
+        Version12,
+        /// <summary>Version 1.3 of PDF.</summary>
+        Version13,
+        /// <summary>Version 1.4 of PDF.</summary>
+        Version14,
+        /// <summary>Version 1.5 of PDF.</summary>
+        Version15,
+        /// <summary>Version 1.6 of PDF.</summary>
+        Version16,
+        /// <summary>Version 1.7 of PDF.</summary>
+        Version17,
+        /// <summary>Version 2.0 of PDF.</summary>
+        Version20,
+    }
+}

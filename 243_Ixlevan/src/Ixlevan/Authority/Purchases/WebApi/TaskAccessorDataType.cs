@@ -1,0 +1,15 @@
+namespace Ixlevan.Authority.Purchases.WebApi
+{
+    [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "13.16.0.0 (NJsonSchema v10.7.1.0 (Newtonsoft.Json v12.0.0.0))")]
+    public enum TaskAccessorDataType
+    {
+        [System.Runtime.Serialization.EnumMember(Value = "ActioningOfficer")]
+        ActioningOfficer = 0,
+        [System.Runtime.Serialization.EnumMember(Value = "ActioningOfficerByRole")]
+        ActioningOfficerByRole = 1,
+        [System.Runtime.Serialization.EnumMember(Value = "AlternateRequisitioner")]
+        AlternateRequisitioner = 2,
+        [System.Runtime.Serialization.EnumMember(Value = "Manager")]
+        Manager = 3,
+    }
+}

@@ -1,0 +1,11 @@
+namespace PriraTor.WebApps.Core.Metadata
+{
+    /// <summary>
+    /// Exposes getters only; implementing classes may still let Key and Value be set.
+    /// </summary>
+    public interface IMetaDataItemAttribute
+    {
+        string Key { get; }
+        string Value { get; }
+    }
+}

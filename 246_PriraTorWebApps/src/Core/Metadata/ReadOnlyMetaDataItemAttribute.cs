@@ -1,0 +1,11 @@
+namespace PriraTor.WebApps.Core.Metadata
+{
+    /// <summary>
+    /// Key and Value have no setters, so they stay fixed once the object is built.
+    /// </summary>
+    public class ReadOnlyMetaDataItemAttribute : IMetaDataItemAttribute
+    {
+        public string Key { get; }
+        public string Value { get; }
+    }
+}

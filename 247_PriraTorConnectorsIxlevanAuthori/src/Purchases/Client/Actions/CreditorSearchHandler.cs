@@ -1,0 +1,16 @@
+using PriraTor.Connectors.IxlevanAuthority.OData;
+using Ixlevan.Authority.Purchases.WebApi;
+
+namespace PriraTor.Connectors.IxlevanAuthority.Purchases.Client.Actions;
+
+/// <summary>
+/// Passes the OData filter, ordering and paging to the creditor category site endpoint.
+/// </summary>
+internal class CreditorSearchHandler : ISearchHandler<CreditorCategorySiteData>
+{
+    public async Task<IEnumerable<CreditorCategorySiteData>> SearchAsync(AccountsPayableOcrClient client, ODataQuery odata_query, CancellationToken cancellation_token)
+    {
+        var response = await client.GetCreditorCategorySitesAsync(odata_query.Filter, odata_query.OrderBy, odata_query.Top, odata_query.Skip, cancellation_token).ConfigureAwait(false);
+        return response.Result;
+    }
+}

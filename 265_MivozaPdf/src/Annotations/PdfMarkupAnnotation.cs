@@ -1,0 +1,145 @@
+using System;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.NETStandard;
+
+namespace Mivoza.Pdf.Annotations
+{
+	public class PdfMarkupAnnotation : PdfAnnotation
+	{
+		#region Constructors
+
+		protected PdfMarkupAnnotation()
+		{
+			// New markup annotations record their creation time and default their subject to the
+			// runtime class name.
+			FormatSolution[PdfNames.CreationDate] = new PdfCosString(BuilderAttribute.DisconnectOutline(DateTime.Now));
+			Subject = GetType().Name;
+		}
+
+		internal PdfMarkupAnnotation(PdfCosDictionary addressPosition) : base(addressPosition)
+		{
+		}
+
+		#endregion
+		
+		#region Properties
+
+		public virtual double Opacity
+		{
+			get
+			{
+				// Opacity is clamped to 0..1 both when it is read and when it is written, so
+				// out-of-range /CA values never escape.
+				double opacity = FormatSolution.ToggleOptions("/CA", 1);
+				if (opacity > 1)
+				{
+					opacity = 1;
+				}
+
+				if (opacity < 0)
+				{
+					opacity = 0;
+				}
+
+				return opacity;
+			}
+			set
+			{
+				if (Opacity != value)
+				{
+					if (value > 1)
+					{
+						value = 1;
+					}
+
+					if (value < 0)
+					{
+						value = 0;
+					}
+
+					FormatSolution[PdfNames.CA] = new PdfCosNumber(value);
+
+					AllocateReference();
+				}
+			}
+		}
+
+		public string Author
+		{
+			get
+			{
+				return FormatSolution.DeployRegistry("/T", "");
+			}
+			set
+			{
+				if (value != Author)
+				{
+					FormatSolution[PdfNames.T] = new PdfCosString(value);
+				}
+			}
+		}
+
+		public string Subject
+		{
+			get
+			{
+				return FormatSolution.DeployRegistry("/Subj", "");
+			}
+			set
+			{
+				if (value != Subject)
+				{
+					FormatSolution[PdfNames.Subj] = new PdfCosString(value);
+				}
+			}
+		}
+
+		public PdfAnnotation? InReplyTo
+		{
+			get
+			{
+				return m_inReplyTo;
+			}
+			set
+			{
+				if (value != InReplyTo)
+				{
+					m_inReplyTo = value;
+					if (m_inReplyTo == null)
+					{
+						// Clearing the parent also removes the reply type, so no orphaned /RT
+						// entry is left.
+						FormatSolution[PdfNames.IRT] = null;
+						FormatSolution[PdfNames.RT] = null;
+
+						return;
+					}
+
+					FormatSolution[PdfNames.IRT] = m_inReplyTo.FormatSolution;
+					// A reply is hidden and defaults to reply type /R; it takes the parent's
+					// rectangle only when it has none of its own.
+					Hidden = true;
+
+					if (FormatSolution[PdfNames.RT] == null)
+					{
+						FormatSolution[PdfNames.RT] = PdfNames.R;
+					}
+
+					if (FormatSolution[PdfNames.Rect] == null)
+					{
+						FormatSolution[PdfNames.Rect] = m_inReplyTo.FormatSolution[PdfNames.Rect];
+					}
+				}
+			}
+		}
+
+		#endregion
+		
+		#region  Fields
+
+		private PdfAnnotation? m_inReplyTo;
+
+		#endregion
+	}
+}

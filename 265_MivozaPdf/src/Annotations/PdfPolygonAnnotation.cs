@@ -1,0 +1,32 @@
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+
+namespace Mivoza.Pdf.Annotations
+{
+	public class PdfPolygonAnnotation : PdfPolylineAnnotation
+	{
+		#region Constructors
+
+		/// <summary>
+		/// A new polygon gets a placeholder rectangle and a red border color, and builds its
+		/// appearance immediately.
+		/// </summary>
+		public PdfPolygonAnnotation()
+		{
+			FormatSolution[PdfNames.Subtype] = PdfNames.Polygon;
+			FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+			FormatSolution[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
+
+			annotationType = PdfAnnotationType.Polygon;
+
+			AllocateReference();
+		}
+
+		internal PdfPolygonAnnotation(PdfCosDictionary addressPosition) : base(addressPosition)
+		{
+			annotationType = PdfAnnotationType.Polygon;
+		}
+
+		#endregion
+	}
+}

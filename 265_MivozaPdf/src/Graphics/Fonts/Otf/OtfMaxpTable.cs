@@ -1,0 +1,58 @@
+using System.Diagnostics.CodeAnalysis;
+using System.ComponentModel;
+using System.IO;
+
+namespace Mivoza.Pdf.Graphics.Fonts.Otf
+{
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public class OtfMaxpTable : OtfTable
+	{
+		private uint version;
+
+		private ushort numGlyphs;
+
+		internal OtfMaxpTable()
+		{
+			tag = 1835104368u;
+		}
+
+		internal uint CloseMenu
+		{
+			get
+			{
+				return version;
+			}
+			set
+			{
+				version = value;
+			}
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public ushort NumGlyphs
+		{
+			get
+			{
+				return numGlyphs;
+			}
+			set
+			{
+				numGlyphs = value;
+			}
+		}
+
+		internal static OtfMaxpTable SelectNode(Stream stream, uint tableLength)
+		{
+			long position = stream.Position;
+			OtfMaxpTable otfMaxpTable = new OtfMaxpTable();
+			if (tableLength > 0)
+			{
+				otfMaxpTable.IsValid = position + tableLength <= stream.Length;
+			}
+			// The version comes before the glyph count, so these two reads must keep this order.
+			otfMaxpTable.version = SearchQueue(stream, ref otfMaxpTable.isValid);
+			otfMaxpTable.numGlyphs = GenerateWindow(stream, ref otfMaxpTable.isValid);
+			return otfMaxpTable;
+		}
+	}
+}

@@ -1,0 +1,587 @@
+using System.Diagnostics.CodeAnalysis;
+using System.ComponentModel;
+using System.IO;
+
+namespace Mivoza.Pdf.Graphics.Fonts.Otf
+{
+	/// <summary>
+	/// Reads the OS/2 metrics table; fields after the version-0 layout are read only when the
+	/// version says they exist.
+	/// </summary>
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public class OtfOS2Table : OtfTable
+	{
+		private ushort version;
+
+		private short xAvgCharWidth;
+
+		private ushort usWeightClass;
+
+		private ushort usWidthClass;
+
+		private ushort fsType;
+
+		private short ySubscriptXSize;
+
+		private short ySubscriptYSize;
+
+		private short ySubscriptXOffset;
+
+		private short ySubscriptYOffset;
+
+		private short ySuperscriptXSize;
+
+		private short ySuperscriptYSize;
+
+		private short ySuperscriptXOffset;
+
+		private short ySuperscriptYOffset;
+
+		private short yStrikeoutSize;
+
+		private short yStrikeoutPosition;
+
+		private short sFamilyClass;
+
+		private byte[] panose;
+
+		private uint ulUnicodeRange1;
+
+		private uint ulUnicodeRange2;
+
+		private uint ulUnicodeRange3;
+
+		private uint ulUnicodeRange4;
+
+		private uint achVendId;
+
+		private ushort fsSelection;
+
+		private ushort usFirstCharIndex;
+
+		private ushort usLastCharIndex;
+
+		private short sTypoAscender;
+
+		private short sTypoDescender;
+
+		private short sTypoLineGap;
+
+		private short typoLeading;
+
+		private ushort usWinAscent;
+
+		private ushort usWinDescent;
+
+		private int ulCodePageRange1;
+
+		private int ulCodePageRange2;
+
+		private short sxHeight;
+
+		private short sCapHeight;
+
+		internal OtfOS2Table()
+		{
+			tag = 1330851634u;
+		}
+
+		internal ushort CloseMenu
+		{
+			get
+			{
+				return version;
+			}
+			set
+			{
+				version = value;
+			}
+		}
+
+		internal short UnregisterClient
+		{
+			get
+			{
+				return xAvgCharWidth;
+			}
+			set
+			{
+				xAvgCharWidth = value;
+			}
+		}
+
+		internal ushort SortEmulator
+		{
+			get
+			{
+				return usWeightClass;
+			}
+			set
+			{
+				usWeightClass = value;
+			}
+		}
+
+		internal ushort ShowDeployment
+		{
+			get
+			{
+				return usWidthClass;
+			}
+			set
+			{
+				usWidthClass = value;
+			}
+		}
+
+		internal ushort UpdateMenuItem
+		{
+			get
+			{
+				return fsType;
+			}
+			set
+			{
+				fsType = value;
+			}
+		}
+
+		internal short UpdateComponent
+		{
+			get
+			{
+				return ySubscriptXSize;
+			}
+			set
+			{
+				ySubscriptXSize = value;
+			}
+		}
+
+		internal short AllocateOptions
+		{
+			get
+			{
+				return ySubscriptYSize;
+			}
+			set
+			{
+				ySubscriptYSize = value;
+			}
+		}
+
+		internal short CopyPackage
+		{
+			get
+			{
+				return ySubscriptXOffset;
+			}
+			set
+			{
+				ySubscriptXOffset = value;
+			}
+		}
+
+		internal short CleanCommand
+		{
+			get
+			{
+				return ySubscriptYOffset;
+			}
+			set
+			{
+				ySubscriptYOffset = value;
+			}
+		}
+
+		internal short SortMenuItem
+		{
+			get
+			{
+				return ySuperscriptXSize;
+			}
+			set
+			{
+				ySuperscriptXSize = value;
+			}
+		}
+
+		internal short NavigateOutline
+		{
+			get
+			{
+				return ySuperscriptYSize;
+			}
+			set
+			{
+				ySuperscriptYSize = value;
+			}
+		}
+
+		internal short InsertActivity
+		{
+			get
+			{
+				return ySuperscriptXOffset;
+			}
+			set
+			{
+				ySuperscriptXOffset = value;
+			}
+		}
+
+		internal short ReduceImage
+		{
+			get
+			{
+				return ySuperscriptYOffset;
+			}
+			set
+			{
+				ySuperscriptYOffset = value;
+			}
+		}
+
+		internal short BatchBuildPartition
+		{
+			get
+			{
+				return yStrikeoutSize;
+			}
+			set
+			{
+				yStrikeoutSize = value;
+			}
+		}
+
+		internal short GeneratePackage
+		{
+			get
+			{
+				return yStrikeoutPosition;
+			}
+			set
+			{
+				yStrikeoutPosition = value;
+			}
+		}
+
+		internal short EnablePage
+		{
+			get
+			{
+				return sFamilyClass;
+			}
+			set
+			{
+				sFamilyClass = value;
+			}
+		}
+
+		internal byte[] RebuildControl
+		{
+			get
+			{
+				return panose;
+			}
+			set
+			{
+				panose = value;
+			}
+		}
+
+		internal uint IncreaseClient
+		{
+			get
+			{
+				return ulUnicodeRange1;
+			}
+			set
+			{
+				ulUnicodeRange1 = value;
+			}
+		}
+
+		internal uint UpdateBookmark
+		{
+			get
+			{
+				return ulUnicodeRange2;
+			}
+			set
+			{
+				ulUnicodeRange2 = value;
+			}
+		}
+
+		internal uint OrderConnection
+		{
+			get
+			{
+				return ulUnicodeRange3;
+			}
+			set
+			{
+				ulUnicodeRange3 = value;
+			}
+		}
+
+		internal uint DeployProject
+		{
+			get
+			{
+				return ulUnicodeRange4;
+			}
+			set
+			{
+				ulUnicodeRange4 = value;
+			}
+		}
+
+		internal uint ReduceRegistry
+		{
+			get
+			{
+				return achVendId;
+			}
+			set
+			{
+				achVendId = value;
+			}
+		}
+
+		internal ushort NavigateVector
+		{
+			get
+			{
+				return fsSelection;
+			}
+			set
+			{
+				fsSelection = value;
+			}
+		}
+
+		internal ushort HideToolbox
+		{
+			get
+			{
+				return usFirstCharIndex;
+			}
+			set
+			{
+				usFirstCharIndex = value;
+			}
+		}
+
+		internal ushort PrintWindow
+		{
+			get
+			{
+				return usLastCharIndex;
+			}
+			set
+			{
+				usLastCharIndex = value;
+			}
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public short STypoAscender
+		{
+			get
+			{
+				return sTypoAscender;
+			}
+			set
+			{
+				sTypoAscender = value;
+			}
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public short STypoDescender
+		{
+			get
+			{
+				return sTypoDescender;
+			}
+			set
+			{
+				sTypoDescender = value;
+			}
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public short STypoLineGap
+		{
+			get
+			{
+				return sTypoLineGap;
+			}
+			set
+			{
+				sTypoLineGap = value;
+			}
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public short TypoLeading
+		{
+			get
+			{
+				return typoLeading;
+			}
+			set
+			{
+				typoLeading = value;
+			}
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public ushort UsWinAscent
+		{
+			get
+			{
+				return usWinAscent;
+			}
+			set
+			{
+				usWinAscent = value;
+			}
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public ushort UsWinDescent
+		{
+			get
+			{
+				return usWinDescent;
+			}
+			set
+			{
+				usWinDescent = value;
+			}
+		}
+
+		internal int UpdateAspect
+		{
+			get
+			{
+				return ulCodePageRange1;
+			}
+			set
+			{
+				ulCodePageRange1 = value;
+			}
+		}
+
+		internal int ConnectLine
+		{
+			get
+			{
+				return ulCodePageRange2;
+			}
+			set
+			{
+				ulCodePageRange2 = value;
+			}
+		}
+
+		internal short ExtractAssistant
+		{
+			get
+			{
+				return sxHeight;
+			}
+			set
+			{
+				sxHeight = value;
+			}
+		}
+
+		internal short TestMenu
+		{
+			get
+			{
+				return sCapHeight;
+			}
+			set
+			{
+				sCapHeight = value;
+			}
+		}
+
+		internal static OtfOS2Table SelectNode(Stream stream, uint tableLength, int unitsPerEm)
+		{
+			long position = stream.Position;
+			OtfOS2Table otfOS2Table = new OtfOS2Table();
+			if (tableLength > 0)
+			{
+				otfOS2Table.IsValid = position + tableLength <= stream.Length;
+			}
+			// Every field is read in sequence with no seeks, so reordering or removing any read
+			// shifts all the fields after it.
+			otfOS2Table.version = GenerateWindow(stream, ref otfOS2Table.isValid);
+			otfOS2Table.xAvgCharWidth = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.usWeightClass = GenerateWindow(stream, ref otfOS2Table.isValid);
+			otfOS2Table.usWidthClass = GenerateWindow(stream, ref otfOS2Table.isValid);
+			otfOS2Table.fsType = GenerateWindow(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySubscriptXSize = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySubscriptYSize = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySubscriptXOffset = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySubscriptYOffset = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySuperscriptXSize = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySuperscriptYSize = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySuperscriptXOffset = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySuperscriptYOffset = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.yStrikeoutSize = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.yStrikeoutPosition = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.sFamilyClass = SaveDomain(stream, ref otfOS2Table.isValid);
+			// The panose block is a fixed 10 bytes between the family class and the Unicode
+			// ranges.
+			otfOS2Table.panose = new byte[10];
+			NavigateProcess(stream, otfOS2Table.panose, ref otfOS2Table.isValid);
+			otfOS2Table.ulUnicodeRange1 = SearchQueue(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ulUnicodeRange2 = SearchQueue(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ulUnicodeRange3 = SearchQueue(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ulUnicodeRange4 = SearchQueue(stream, ref otfOS2Table.isValid);
+			otfOS2Table.achVendId = SearchQueue(stream, ref otfOS2Table.isValid);
+			otfOS2Table.fsSelection = GenerateWindow(stream, ref otfOS2Table.isValid);
+			otfOS2Table.usFirstCharIndex = GenerateWindow(stream, ref otfOS2Table.isValid);
+			otfOS2Table.usLastCharIndex = GenerateWindow(stream, ref otfOS2Table.isValid);
+			otfOS2Table.sTypoAscender = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.sTypoDescender = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.sTypoLineGap = SaveDomain(stream, ref otfOS2Table.isValid);
+			// Leading is derived, not read: ascender minus descender plus line gap. With 800, -200
+			// and 90 it is 1090. The descender is normally negative, so subtracting it adds its
+			// size; the cast to short wraps sums beyond 32767.
+			otfOS2Table.typoLeading = (short)(otfOS2Table.STypoAscender - otfOS2Table.STypoDescender + otfOS2Table.STypoLineGap);
+			otfOS2Table.usWinAscent = GenerateWindow(stream, ref otfOS2Table.isValid);
+			otfOS2Table.usWinDescent = GenerateWindow(stream, ref otfOS2Table.isValid);
+			// Code page ranges default to zero for version 0 tables, which lack those fields.
+			otfOS2Table.ulCodePageRange1 = 0;
+			otfOS2Table.ulCodePageRange2 = 0;
+			if (otfOS2Table.version > 0)
+			{
+				// The unsigned values are cast to int, so a range with the top bit set reads as
+				// negative.
+				otfOS2Table.ulCodePageRange1 = (int)SearchQueue(stream, ref otfOS2Table.isValid);
+				otfOS2Table.ulCodePageRange2 = (int)SearchQueue(stream, ref otfOS2Table.isValid);
+			}
+			// Only version 2 and later carry x-height and cap height.
+			if (otfOS2Table.version > 1)
+			{
+				otfOS2Table.sxHeight = SaveDomain(stream, ref otfOS2Table.isValid);
+				otfOS2Table.sCapHeight = SaveDomain(stream, ref otfOS2Table.isValid);
+			}
+			else
+			{
+				// Without a stored cap height, 70% of the em is used: 0.7 * 2048 = 1433.6,
+				// truncated to 1433. The x-height stays zero in this case.
+				otfOS2Table.sCapHeight = (short)(0.7 * (double)unitsPerEm);
+			}
+			return otfOS2Table;
+		}
+	}
+}

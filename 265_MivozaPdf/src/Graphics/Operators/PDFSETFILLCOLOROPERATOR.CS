@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.NETStandard;
+
+
+namespace Mivoza.Pdf.Graphics.Operators
+{
+	public class PdfSetFillColorOperator : PdfContentStreamOperator
+	{
+		public PdfSetFillColorOperator()
+			: base(PdfContentStreamOperatorType.SetFillColor)
+		{
+
+		}
+
+		public PdfSetFillColorOperator(Double[] colorComponents)
+			: base(PdfContentStreamOperatorType.SetFillColor)
+		{
+			this.components = colorComponents;
+		}
+
+		public Double[] ColorComponents
+		{
+			get
+			{
+				return components;
+			}
+			set
+			{
+				if (value == null)
+				{
+					throw new ArgumentNullException("ColorComponents");
+				}
+				components = value;
+			}
+		}
+
+		Double[] components;
+
+		internal override void ResolveDialog(Stream os)
+		{
+			BookmarkHelper.ExtractProcess(os, components);
+
+			base.ResolveDialog(os);
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.NETStandard;
+
+
+namespace Mivoza.Pdf.Graphics.Operators
+{
+	public class PdfSetLineWidthOperator : PdfContentStreamOperator
+	{
+		public PdfSetLineWidthOperator()
+			: base(PdfContentStreamOperatorType.SetLineWidth)
+		{
+
+		}
+
+		public PdfSetLineWidthOperator(Double w)
+			: base(PdfContentStreamOperatorType.SetLineWidth)
+		{
+			this.w = w;
+		}
+
+		public Double W
+		{
+			get
+			{
+				return w;
+			}
+			set
+			{
+				w = value;
+			}
+		}
+
+		Double w;
+
+		internal override void ResolveDialog(Stream os)
+		{
+			BookmarkHelper.ExtractProcess(os, new Double[] { w });
+			base.ResolveDialog(os);
+		}
+	}
+}

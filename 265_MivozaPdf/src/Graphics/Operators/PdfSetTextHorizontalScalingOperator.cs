@@ -1,0 +1,45 @@
+using System.IO;
+
+namespace Mivoza.Pdf.Graphics.Operators
+{
+    /// <exclude/>
+    public class PdfSetTextHorizontalScalingOperator : PdfContentStreamOperator
+    {
+        double horizontalScaling;
+
+        /// <exclude/>
+        public PdfSetTextHorizontalScalingOperator() : base(PdfContentStreamOperatorType.SetTextHorizontalScaling)
+        {
+        }
+
+        /// <exclude/>
+        public PdfSetTextHorizontalScalingOperator(double horizontalScaling) : base(PdfContentStreamOperatorType.SetTextHorizontalScaling)
+        {
+            this.horizontalScaling = horizontalScaling;
+        }
+
+        /// <exclude/>
+        public double HorizontalScaling
+        {
+            get
+            {
+                return horizontalScaling;
+            }
+            set
+            {
+                horizontalScaling = value;
+            }
+        }
+
+        /// <summary>
+        /// Operands are written before base.ResolveDialog is called, because PDF content syntax
+        /// puts operands ahead of the operator. The scaling is written exactly as stored, with no
+        /// range check.
+        /// </summary>
+        internal override void ResolveDialog(Stream stream)
+        {
+            NETStandard.BookmarkHelper.ExtractProcess(stream, horizontalScaling);
+            base.ResolveDialog(stream);
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System.IO;
+
+namespace Mivoza.Pdf.Graphics.Operators
+{
+	/// <exclude/>
+	public class PdfSetWordSpacingOperator : PdfContentStreamOperator
+	{
+		double wordSpacing;
+
+		/// <exclude/>
+		public PdfSetWordSpacingOperator()
+			: base(PdfContentStreamOperatorType.SetWordSpacing)
+		{
+		}
+
+		/// <exclude/>
+		public PdfSetWordSpacingOperator(double wordSpacing)
+			: base(PdfContentStreamOperatorType.SetWordSpacing)
+		{
+			this.wordSpacing = wordSpacing;
+		}
+
+		public double WordSpacing
+		{
+			get
+			{
+				return wordSpacing;
+			}
+			set
+			{
+				wordSpacing = value;
+			}
+		}
+
+		/// <summary>
+		/// The single word-spacing operand is written before base.ResolveDialog is called.
+		/// </summary>
+		internal override void ResolveDialog(Stream stream)
+		{
+			NETStandard.BookmarkHelper.ExtractProcess(stream, this.wordSpacing);
+			base.ResolveDialog(stream);
+		}
+	}
+}

@@ -1,0 +1,246 @@
+using System;
+using System.Text;
+using Mivoza.Pdf.NETStandard;
+
+namespace Mivoza.Pdf.Graphics
+{
+	/// <summary>
+	/// Represents Code 128C barcode visual element.
+	/// </summary>
+	public class PdfCode128CBarcode : PdfCode128Barcode
+	{
+		internal const char codeASymbol = 'ú';
+		internal const char codeBSymbol = 'û';
+
+		/// <summary>
+		/// Default constructor.
+		/// </summary>
+		public PdfCode128CBarcode()
+		{
+		}
+
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		/// <param name="data">Barcode source data.</param>
+		public PdfCode128CBarcode(string data)
+			: base(data)
+		{
+		}
+
+		/// <override></override>
+		protected override void Initialize()
+		{
+			// The base setup runs first so the entries and symbols assigned below overwrite
+			// whatever it defines.
+			base.Initialize();
+
+			startSymbol = 'þ';
+
+			// Only digits and the 'ð' symbol are accepted as input; 'ð' has its own entry below
+			// with value 102.
+			allowedSymbols = "0123456789ð";
+
+			// Each entry maps a symbol to its checksum value and its six bar and space widths; the
+			// entry key equals the value, so a digit pair such as "07" becomes char 7 and looks up
+			// this table directly.
+			nextVersion[(char)0] = new RegistrySettings((char)0, 0, new byte[] { 2, 1, 2, 2, 2, 2 });
+			nextVersion[(char)1] = new RegistrySettings((char)1, 1, new byte[] { 2, 2, 2, 1, 2, 2 });
+			nextVersion[(char)2] = new RegistrySettings((char)2, 2, new byte[] { 2, 2, 2, 2, 2, 1 });
+			nextVersion[(char)3] = new RegistrySettings((char)3, 3, new byte[] { 1, 2, 1, 2, 2, 3 });
+			nextVersion[(char)4] = new RegistrySettings((char)4, 4, new byte[] { 1, 2, 1, 3, 2, 2 });
+			nextVersion[(char)5] = new RegistrySettings((char)5, 5, new byte[] { 1, 3, 1, 2, 2, 2 });
+			nextVersion[(char)6] = new RegistrySettings((char)6, 6, new byte[] { 1, 2, 2, 2, 1, 3 });
+			nextVersion[(char)7] = new RegistrySettings((char)7, 7, new byte[] { 1, 2, 2, 3, 1, 2 });
+			nextVersion[(char)8] = new RegistrySettings((char)8, 8, new byte[] { 1, 3, 2, 2, 1, 2 });
+			nextVersion[(char)9] = new RegistrySettings((char)9, 9, new byte[] { 2, 2, 1, 2, 1, 3 });
+			nextVersion[(char)10] = new RegistrySettings((char)10, 10, new byte[] { 2, 2, 1, 3, 1, 2 });
+			nextVersion[(char)11] = new RegistrySettings((char)11, 11, new byte[] { 2, 3, 1, 2, 1, 2 });
+			nextVersion[(char)12] = new RegistrySettings((char)12, 12, new byte[] { 1, 1, 2, 2, 3, 2 });
+			nextVersion[(char)13] = new RegistrySettings((char)13, 13, new byte[] { 1, 2, 2, 1, 3, 2 });
+			nextVersion[(char)14] = new RegistrySettings((char)14, 14, new byte[] { 1, 2, 2, 2, 3, 1 });
+			nextVersion[(char)15] = new RegistrySettings((char)15, 15, new byte[] { 1, 1, 3, 2, 2, 2 });
+			nextVersion[(char)16] = new RegistrySettings((char)16, 16, new byte[] { 1, 2, 3, 1, 2, 2 });
+			nextVersion[(char)17] = new RegistrySettings((char)17, 17, new byte[] { 1, 2, 3, 2, 2, 1 });
+			nextVersion[(char)18] = new RegistrySettings((char)18, 18, new byte[] { 2, 2, 3, 2, 1, 1 });
+			nextVersion[(char)19] = new RegistrySettings((char)19, 19, new byte[] { 2, 2, 1, 1, 3, 2 });
+			nextVersion[(char)20] = new RegistrySettings((char)20, 20, new byte[] { 2, 2, 1, 2, 3, 1 });
+			nextVersion[(char)21] = new RegistrySettings((char)21, 21, new byte[] { 2, 1, 3, 2, 1, 2 });
+			nextVersion[(char)22] = new RegistrySettings((char)22, 22, new byte[] { 2, 2, 3, 1, 1, 2 });
+			nextVersion[(char)23] = new RegistrySettings((char)23, 23, new byte[] { 3, 1, 2, 1, 3, 1 });
+			nextVersion[(char)24] = new RegistrySettings((char)24, 24, new byte[] { 3, 1, 1, 2, 2, 2 });
+			nextVersion[(char)25] = new RegistrySettings((char)25, 25, new byte[] { 3, 2, 1, 1, 2, 2 });
+			nextVersion[(char)26] = new RegistrySettings((char)26, 26, new byte[] { 3, 2, 1, 2, 2, 1 });
+			nextVersion[(char)27] = new RegistrySettings((char)27, 27, new byte[] { 3, 1, 2, 2, 1, 2 });
+			nextVersion[(char)28] = new RegistrySettings((char)28, 28, new byte[] { 3, 2, 2, 1, 1, 2 });
+			nextVersion[(char)29] = new RegistrySettings((char)29, 29, new byte[] { 3, 2, 2, 2, 1, 1 });
+			nextVersion[(char)30] = new RegistrySettings((char)30, 30, new byte[] { 2, 1, 2, 1, 2, 3 });
+			nextVersion[(char)31] = new RegistrySettings((char)31, 31, new byte[] { 2, 1, 2, 3, 2, 1 });
+			nextVersion[(char)32] = new RegistrySettings((char)32, 32, new byte[] { 2, 3, 2, 1, 2, 1 });
+			nextVersion[(char)33] = new RegistrySettings((char)33, 33, new byte[] { 1, 1, 1, 3, 2, 3 });
+			nextVersion[(char)34] = new RegistrySettings((char)34, 34, new byte[] { 1, 3, 1, 1, 2, 3 });
+			nextVersion[(char)35] = new RegistrySettings((char)35, 35, new byte[] { 1, 3, 1, 3, 2, 1 });
+			nextVersion[(char)36] = new RegistrySettings((char)36, 36, new byte[] { 1, 1, 2, 3, 1, 3 });
+			nextVersion[(char)37] = new RegistrySettings((char)37, 37, new byte[] { 1, 3, 2, 1, 1, 3 });
+			nextVersion[(char)38] = new RegistrySettings((char)38, 38, new byte[] { 1, 3, 2, 3, 1, 1 });
+			nextVersion[(char)39] = new RegistrySettings((char)39, 39, new byte[] { 2, 1, 1, 3, 1, 3 });
+			nextVersion[(char)40] = new RegistrySettings((char)40, 40, new byte[] { 2, 3, 1, 1, 1, 3 });
+			nextVersion[(char)41] = new RegistrySettings((char)41, 41, new byte[] { 2, 3, 1, 3, 1, 1 });
+			nextVersion[(char)42] = new RegistrySettings((char)42, 42, new byte[] { 1, 1, 2, 1, 3, 3 });
+			nextVersion[(char)43] = new RegistrySettings((char)43, 43, new byte[] { 1, 1, 2, 3, 3, 1 });
+			nextVersion[(char)44] = new RegistrySettings((char)44, 44, new byte[] { 1, 3, 2, 1, 3, 1 });
+			nextVersion[(char)45] = new RegistrySettings((char)45, 45, new byte[] { 1, 1, 3, 1, 2, 3 });
+			nextVersion[(char)46] = new RegistrySettings((char)46, 46, new byte[] { 1, 1, 3, 3, 2, 1 });
+			nextVersion[(char)47] = new RegistrySettings((char)47, 47, new byte[] { 1, 3, 3, 1, 2, 1 });
+			nextVersion[(char)48] = new RegistrySettings((char)48, 48, new byte[] { 3, 1, 3, 1, 2, 1 });
+			nextVersion[(char)49] = new RegistrySettings((char)49, 49, new byte[] { 2, 1, 1, 3, 3, 1 });
+			nextVersion[(char)50] = new RegistrySettings((char)50, 50, new byte[] { 2, 3, 1, 1, 3, 1 });
+			nextVersion[(char)51] = new RegistrySettings((char)51, 51, new byte[] { 2, 1, 3, 1, 1, 3 });
+			nextVersion[(char)52] = new RegistrySettings((char)52, 52, new byte[] { 2, 1, 3, 3, 1, 1 });
+			nextVersion[(char)53] = new RegistrySettings((char)53, 53, new byte[] { 2, 1, 3, 1, 3, 1 });
+			nextVersion[(char)54] = new RegistrySettings((char)54, 54, new byte[] { 3, 1, 1, 1, 2, 3 });
+			nextVersion[(char)55] = new RegistrySettings((char)55, 55, new byte[] { 3, 1, 1, 3, 2, 1 });
+			nextVersion[(char)56] = new RegistrySettings((char)56, 56, new byte[] { 3, 3, 1, 1, 2, 1 });
+			nextVersion[(char)57] = new RegistrySettings((char)57, 57, new byte[] { 3, 1, 2, 1, 1, 3 });
+			nextVersion[(char)58] = new RegistrySettings((char)58, 58, new byte[] { 3, 1, 2, 3, 1, 1 });
+			nextVersion[(char)59] = new RegistrySettings((char)59, 59, new byte[] { 3, 3, 2, 1, 1, 1 });
+			nextVersion[(char)60] = new RegistrySettings((char)60, 60, new byte[] { 3, 1, 4, 1, 1, 1 });
+			nextVersion[(char)61] = new RegistrySettings((char)61, 61, new byte[] { 2, 2, 1, 4, 1, 1 });
+			nextVersion[(char)62] = new RegistrySettings((char)62, 62, new byte[] { 4, 3, 1, 1, 1, 1 });
+			nextVersion[(char)63] = new RegistrySettings((char)63, 63, new byte[] { 1, 1, 1, 2, 2, 4 });
+			nextVersion[(char)64] = new RegistrySettings((char)64, 64, new byte[] { 1, 1, 1, 4, 2, 2 });
+			nextVersion[(char)65] = new RegistrySettings((char)65, 65, new byte[] { 1, 2, 1, 1, 2, 4 });
+			nextVersion[(char)66] = new RegistrySettings((char)66, 66, new byte[] { 1, 2, 1, 4, 2, 1 });
+			nextVersion[(char)67] = new RegistrySettings((char)67, 67, new byte[] { 1, 4, 1, 1, 2, 2 });
+			nextVersion[(char)68] = new RegistrySettings((char)68, 68, new byte[] { 1, 4, 1, 2, 2, 1 });
+			nextVersion[(char)69] = new RegistrySettings((char)69, 69, new byte[] { 1, 1, 2, 2, 1, 4 });
+			nextVersion[(char)70] = new RegistrySettings((char)70, 70, new byte[] { 1, 1, 2, 4, 1, 2 });
+			nextVersion[(char)71] = new RegistrySettings((char)71, 71, new byte[] { 1, 2, 2, 1, 1, 4 });
+			nextVersion[(char)72] = new RegistrySettings((char)72, 72, new byte[] { 1, 2, 2, 4, 1, 1 });
+			nextVersion[(char)73] = new RegistrySettings((char)73, 73, new byte[] { 1, 4, 2, 1, 1, 2 });
+			nextVersion[(char)74] = new RegistrySettings((char)74, 74, new byte[] { 1, 4, 2, 2, 1, 1 });
+			nextVersion[(char)75] = new RegistrySettings((char)75, 75, new byte[] { 2, 4, 1, 2, 1, 1 });
+			nextVersion[(char)76] = new RegistrySettings((char)76, 76, new byte[] { 2, 2, 1, 1, 1, 4 });
+			nextVersion[(char)77] = new RegistrySettings((char)77, 77, new byte[] { 4, 1, 3, 1, 1, 1 });
+			nextVersion[(char)78] = new RegistrySettings((char)78, 78, new byte[] { 2, 4, 1, 1, 1, 2 });
+			nextVersion[(char)79] = new RegistrySettings((char)79, 79, new byte[] { 1, 3, 4, 1, 1, 1 });
+			nextVersion[(char)80] = new RegistrySettings((char)80, 80, new byte[] { 1, 1, 1, 2, 4, 2 });
+			nextVersion[(char)81] = new RegistrySettings((char)81, 81, new byte[] { 1, 2, 1, 1, 4, 2 });
+			nextVersion[(char)82] = new RegistrySettings((char)82, 82, new byte[] { 1, 2, 1, 2, 4, 1 });
+			nextVersion[(char)83] = new RegistrySettings((char)83, 83, new byte[] { 1, 1, 4, 2, 1, 2 });
+			nextVersion[(char)84] = new RegistrySettings((char)84, 84, new byte[] { 1, 2, 4, 1, 1, 2 });
+			nextVersion[(char)85] = new RegistrySettings((char)85, 85, new byte[] { 1, 2, 4, 2, 1, 1 });
+			nextVersion[(char)86] = new RegistrySettings((char)86, 86, new byte[] { 4, 1, 1, 2, 1, 2 });
+			nextVersion[(char)87] = new RegistrySettings((char)87, 87, new byte[] { 4, 2, 1, 1, 1, 2 });
+			nextVersion[(char)88] = new RegistrySettings((char)88, 88, new byte[] { 4, 2, 1, 2, 1, 1 });
+			nextVersion[(char)89] = new RegistrySettings((char)89, 89, new byte[] { 2, 1, 2, 1, 4, 1 });
+			nextVersion[(char)90] = new RegistrySettings((char)90, 90, new byte[] { 2, 1, 4, 1, 2, 1 });
+			nextVersion[(char)91] = new RegistrySettings((char)91, 91, new byte[] { 4, 1, 2, 1, 2, 1 });
+			nextVersion[(char)92] = new RegistrySettings((char)92, 92, new byte[] { 1, 1, 1, 1, 4, 3 });
+			nextVersion[(char)93] = new RegistrySettings((char)93, 93, new byte[] { 1, 1, 1, 3, 4, 1 });
+			nextVersion[(char)94] = new RegistrySettings((char)94, 94, new byte[] { 1, 3, 1, 1, 4, 1 });
+			nextVersion[(char)95] = new RegistrySettings((char)95, 95, new byte[] { 1, 1, 4, 1, 1, 3 });
+			nextVersion[(char)96] = new RegistrySettings((char)96, 96, new byte[] { 1, 1, 4, 3, 1, 1 });
+			nextVersion[(char)97] = new RegistrySettings((char)97, 97, new byte[] { 4, 1, 1, 1, 1, 3 });
+			nextVersion[(char)98] = new RegistrySettings((char)98, 98, new byte[] { 4, 1, 1, 3, 1, 1 });
+			nextVersion[(char)99] = new RegistrySettings((char)99, 99, new byte[] { 1, 1, 3, 1, 4, 1 });
+			nextVersion['ð'] = new RegistrySettings('ð', 102, new byte[] { 4, 1, 1, 1, 3, 1 });
+			// The two switch symbols take values 101 and 100, which is why codeA is not numbered
+			// before codeB.
+			nextVersion[codeASymbol] = new RegistrySettings(codeASymbol, 101, new byte[] { 3, 1, 1, 1, 4, 1 });
+			nextVersion[codeBSymbol] = new RegistrySettings(codeBSymbol, 100, new byte[] { 1, 1, 4, 1, 3, 1 });
+			nextVersion['þ'] = new RegistrySettings('þ', 105, new byte[] { 2, 1, 1, 2, 3, 2 });
+            // The stop symbol has seven widths instead of six and value -1, so it never takes part
+            // in the checksum sum.
+            nextVersion['ÿ'] = new RegistrySettings('ÿ', -1, new byte[] { 2, 3, 3, 1, 1, 1, 2 });
+		}
+
+		/// <override></override>
+		protected internal override char[] GetCheckSumSymbols() 
+		{
+			if (enableCheckSum)
+			{
+				// The weighted sum starts from the start symbol's value with weight one; with 'þ'
+				// that is 105.
+				RegistrySettings tpl = nextVersion[startSymbol];
+
+				int checkSumValue = tpl.DisconnectOutline;
+
+				string dataForChecksum = GetDataForChecksum();
+
+				// A leading zero is added for odd lengths, the same padding GetDataToEncode
+				// applies, so the checksum covers exactly the pairs that are drawn. For example,
+				// "123" becomes "0123", giving the pairs 1 and 23.
+				if (dataForChecksum.Length % 2 == 1) 
+				{
+					dataForChecksum = "0" + dataForChecksum;
+				}
+
+				int val;
+
+				for (int i = 0; i < dataForChecksum.Length; i += 2)
+				{
+					// Each pair of digits is read as one value from 0 to 99. A non-digit character
+					// here, such as 'ð', makes Int32.Parse throw.
+					val = Int32.Parse(dataForChecksum.Substring(i, 2));
+
+					tpl = nextVersion[(char)val];
+
+					// A pair with no table entry is skipped, so it adds nothing to the sum.
+					if (tpl != null)
+					{
+						// The weight is the pair's position counted from one. For "0123" the sum
+						// is 105 + 1*1 + 23*2 = 152, and 152 % 103 = 49.
+						checkSumValue += tpl.DisconnectOutline * (i / 2 + 1);
+					}
+				}
+
+				// The modulus keeps the check value within 0 to 102, the range of values the table
+				// holds.
+				checkSumValue = checkSumValue % 103;
+
+				char symb = GetSymbolByValue(checkSumValue);
+
+				return new char[] { symb };
+			}
+
+			return null;
+		}
+
+		/// <summary>
+		/// Gets data used for checksum calculation.
+		/// </summary>
+		/// <returns>Data used for checksum calculation</returns>
+		protected internal virtual string GetDataForChecksum() 
+		{
+			// Subclasses can override this to run the checksum on text other than the raw data.
+			return data;
+		}
+
+		/// <override></override>
+		protected override string GetDataToEncode(string originalData)
+		{
+			StringBuilder buff = new StringBuilder();
+
+			string barData = originalData;
+
+			// Odd-length data gets a leading zero because every symbol carries exactly two digits;
+			// "5" is encoded as the pair "05".
+			if (originalData.Length % 2 == 1) 
+			{
+				barData = "0" + barData;
+			}
+
+			for (int i = 0; i < barData.Length; i += 2) 
+			{
+                // The resulting char is the pair's numeric value, not a digit glyph, so "42"
+                // becomes (char)42, which is the key of the table entry.
+                char charValue = (char)Int32.Parse(barData.Substring(i, 2));
+
+				buff.Append(charValue);
+			}
+
+            return buff.ToString();
+		}
+	}
+}

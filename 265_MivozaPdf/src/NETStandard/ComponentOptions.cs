@@ -1,0 +1,68 @@
+using System.IO;
+using Mivoza.Pdf.Graphics.Fonts.Otf;
+
+namespace Mivoza.Pdf.NETStandard
+{
+    internal class ComponentOptions : AssemblyInvoker
+    {
+        private EditorManager cancelSet;
+        private EditorManager keywordsInstance;
+        private DockingPaneCollection[][] parentPath;
+
+        internal ComponentOptions()
+        {
+
+        }
+
+        internal static ComponentOptions RegisterClient(Stream addressPosition)
+        {
+            long disposeSurface = addressPosition.Position;
+
+            ComponentOptions instance = new ComponentOptions();
+            instance.rootLine = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort coverageOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.addressToken = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.firstSyncObject = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort firstClassDefOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort secondClassDefOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort firstClassCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort secondClassCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+
+            instance.parentPath = new DockingPaneCollection[firstClassCount][];
+            for (int firstClassI = 0; firstClassI < firstClassCount; firstClassI++)
+            {
+                instance.parentPath[firstClassI] = new DockingPaneCollection[secondClassCount];
+
+                for (int secondClassI = 0; secondClassI < secondClassCount; secondClassI++)
+                {
+                    instance.parentPath[firstClassI][secondClassI] = DockingPaneCollection.SelectNode(addressPosition, false, instance.addressToken, instance.firstSyncObject);
+                }
+            }
+
+            if (coverageOffset > 0)
+            {
+                long currentSegment = addressPosition.Seek(disposeSurface + coverageOffset, SeekOrigin.Begin);
+                instance.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+            }
+
+            if (firstClassDefOffset > 0)
+            {
+                long nowState = addressPosition.Seek(disposeSurface + firstClassDefOffset, SeekOrigin.Begin);
+                instance.cancelSet = EditorManager.SelectNode(addressPosition);
+            }
+
+            if (secondClassDefOffset > 0)
+            {
+                long fi = addressPosition.Seek(disposeSurface + secondClassDefOffset, SeekOrigin.Begin);
+                instance.keywordsInstance = EditorManager.SelectNode(addressPosition);
+            }
+
+            return instance;
+        }
+
+        public virtual string DeleteControl()
+        {
+            return "Pair adjustment lookup - format 2";
+        }
+    }
+}

@@ -1,0 +1,296 @@
+using System.IO;
+
+namespace Mivoza.Pdf.NETStandard
+{
+    /// <summary>
+    /// Represents a class for reading and writing compressed data.
+    /// </summary>
+    internal class MenuSerializer
+    {
+        /// <summary>
+        /// Represents the codec instance for the current streaming session.
+        /// </summary>
+        private LineFactory codec;
+        /// <summary>
+        /// Indicator whether the end of the input data has been reached.
+        /// </summary>
+        private bool endOfInput;
+        /// <summary>
+        /// Represents the flush mode used when processing data.
+        /// </summary>
+        private DeviceContext flushMode;
+        /// <summary>
+        /// Represents the codec mode.
+        /// </summary>
+        private ContextScope mode;
+        /// <summary>
+        /// Represents the codec initialization option.
+        /// </summary>
+        private PageToken initOption;
+        /// <summary>
+        /// Represents the internal data buffer.
+        /// </summary>
+        private byte[] ioBuffer;
+        /// <summary>
+        /// Represents the underlying stream.
+        /// </summary>
+        private System.IO.Stream baseStream;
+        /// <summary>
+        /// Represents auxilliary codec settings.
+        /// </summary>
+        private DockingPaneScope codecOptions;
+
+        /// <summary>
+        /// Represents the internal buffer size.
+        /// </summary>
+        private int bufferSize = 16384;
+
+        /// <summary>
+        /// Creates a new instance of the <see cref="MenuSerializer"/> class.
+        /// </summary>
+        /// <param name="outputStream">underlying stream.</param>
+        /// <param name="outputWriterOption">codec mode.</param>
+        /// <param name="bufferSizeInBytes">codec initialization option.</param>
+        internal MenuSerializer(System.IO.Stream outputStream, ContextScope outputWriterOption, PageToken bufferSizeInBytes)
+        {
+            this.flushMode = DeviceContext.addressPosition;
+            this.baseStream = outputStream;
+            this.mode = outputWriterOption;
+            this.initOption = bufferSizeInBytes;
+            this.Codec.activeSyncObject = 0;
+        }
+
+        /// <summary>
+        /// Gets an instance of the <see cref="LineFactory"/> class for the current streaming session.
+        /// </summary>
+        private LineFactory Codec
+        {
+            get
+            {
+                if (this.codec == null)
+                {
+                    this.codec = new LineFactory();
+
+                    if (this.mode == ContextScope.activeWrapper)
+                    {
+                        this.codec.SortAspect(true);
+                    }
+                    else
+                    {
+                        this.codec.childHandler = this.codecOptions;
+                        int result = this.codec.OrderTemplate(this.initOption, true);
+                    }
+                }
+
+                return this.codec;
+            }
+        }
+
+        /// <summary>
+        /// Gets the internal data buffer.
+        /// </summary>
+        private byte[] IoBuffer
+        {
+            get
+            {
+                if (this.ioBuffer == null)
+                {
+                    this.ioBuffer = new byte[bufferSize];
+                }
+                return this.ioBuffer;
+            }
+        }
+
+        /// <summary>
+        /// Reads a number of processed bytes into the specified byte array.
+        /// </summary>
+        /// <param name="buffer">The byte array to read transformable bytes into.</param>
+        /// <param name="offset">The byte offset in buffer at which to begin reading bytes.</param>
+        /// <param name="length">The maximum number of bytes to read.</param>
+        /// <returns>The number of bytes read.</returns>
+        internal int RemovePlugin(byte[] buffer, int offset, int length)
+        {
+            if (length == 0)
+            {
+                return 0;
+            }
+
+            if (this.endOfInput && this.mode == 0)
+            {
+                return 0;
+            }
+
+            if (buffer == null)
+            {
+                throw new System.ArgumentNullException("buffer");
+            }
+
+            if (length < 0)
+            {
+                throw new System.ArgumentOutOfRangeException("count");
+            }
+
+            if (offset < buffer.GetLowerBound(0))
+            {
+                throw new System.ArgumentOutOfRangeException("offset");
+            }
+
+            if (offset + length > buffer.GetLength(0))
+            {
+                throw new System.ArgumentOutOfRangeException("count");
+            }
+
+            int result = 0;
+
+            this.codec.handlerLength = buffer;
+            this.codec.outputCache = offset;
+            this.codec.nextColor = length;
+            this.codec.addressPosition = this.IoBuffer;
+
+            do
+            {
+                if (this.codec.activeSyncObject == 0 && !this.endOfInput)
+                {
+                    this.codec.activeWrapper = 0;
+                    this.codec.activeSyncObject = this.baseStream.Read(this.ioBuffer, 0, this.ioBuffer.Length);
+
+                    if (this.codec.activeSyncObject == 0)
+                    {
+                        this.endOfInput = true;
+                    }
+                }
+
+                result = this.mode == 0 ? this.codec.SortDrive(this.flushMode) : this.codec.CleanDrive(this.flushMode);
+
+                if (this.endOfInput && result == -5)
+                {
+                    return 0;
+                }
+
+                if (result != 0 && result != 1)
+                {
+                    return 0;
+                }
+
+                if ((this.endOfInput || result == 1) && this.codec.nextColor == length)
+                {
+                    break;
+                }
+            }
+            while ((this.codec.nextColor > 0) && (!this.endOfInput && (result == 0)));
+
+            if (this.codec.nextColor > 0)
+            {
+                if (this.endOfInput && this.mode == 0)
+                {
+                    result = this.codec.SortDrive(DeviceContext.handlerLength);
+
+                    if (result != 0 && result != 1)
+                    {
+                        return 0;
+                    }
+                }
+            }
+
+            result = length - this.codec.nextColor;
+
+            return result;
+        }
+
+        /// <summary>
+        /// Writes a number of bytes from the specified byte array through the codec.
+        /// </summary>
+        /// <param name="buffer">The byte array to write bytes from.</param>
+        /// <param name="offset">The byte offset in buffer at which to begin writing bytes.</param>
+        /// <param name="length">The maximum number of bytes to write.</param>
+        /// <returns>The number of input bytes left unprocessed.</returns>
+        internal int ConnectDatabase(byte[] buffer, int offset, int length)
+        {
+            if (length == 0)
+            {
+                return 0;
+            }
+
+            this.Codec.addressPosition = buffer;
+            this.codec.activeWrapper = offset;
+            this.codec.activeSyncObject = length;
+
+            bool finished = false;
+            do
+            {
+                this.codec.handlerLength = this.IoBuffer;
+                this.codec.outputCache = 0;
+                this.codec.nextColor = this.ioBuffer.Length;
+
+                int result = this.mode == 0 ? this.codec.SortDrive(this.flushMode) : this.codec.CleanDrive(this.flushMode);
+
+                if (result != 0 && result != 1)
+                {
+                    return 0;
+                }
+
+                this.baseStream.Write(this.ioBuffer, 0, this.ioBuffer.Length - this.codec.nextColor);
+
+                finished = ((this.codec.activeSyncObject == 0 && this.codec.nextColor != 0) || this.ioBuffer.Length - this.codec.nextColor == 0);
+            }
+            while (!finished);
+
+            return this.codec.activeSyncObject;
+        }
+
+        /// <summary>
+        /// Flushes the remaining output of the codec stream.
+        /// </summary>
+        internal void NavigateWindow()
+        {
+            if (this.codec == null)
+            {
+                return;
+            }
+
+            bool finished = false;
+            do
+            {
+                this.codec.handlerLength = this.IoBuffer;
+                this.codec.outputCache = 0;
+                this.codec.nextColor = this.ioBuffer.Length;
+
+                int result = this.mode == 0 ? this.codec.SortDrive(DeviceContext.handlerLength) : this.codec.CleanDrive(DeviceContext.handlerLength);
+
+                if (result != 1 && result != 0)
+                {
+                    return;
+                }
+
+                if (this.ioBuffer.Length - this.codec.nextColor > 0)
+                {
+                    this.baseStream.Write(this.ioBuffer, 0, this.ioBuffer.Length - this.codec.nextColor);
+                }
+
+                finished = ((this.codec.activeSyncObject == 0 && this.codec.nextColor != 0) || this.ioBuffer.Length - this.codec.nextColor == 0);
+            }
+            while (!finished);
+        }
+
+        /// <summary>
+        /// Closes the current stream.
+        /// </summary>
+        internal void UncheckTreeNode()
+        {
+            if (this.Codec == null)
+            {
+                return;
+            }
+
+            if (this.mode == 0)
+            {
+                int result = this.codec.OrderDockingPane();
+            }
+            else
+            {
+                this.codec.ResolveOptions();
+            }
+            this.codec = null;
+        }
+    }
+}

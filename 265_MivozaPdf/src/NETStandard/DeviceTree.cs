@@ -1,0 +1,53 @@
+namespace Mivoza.Pdf.NetStandard {
+	internal class DeviceTree {
+		private string name;
+
+		private string value;
+
+		private string[] values;
+
+		private DeviceManager children;
+
+		internal DeviceTree(string name, string value, string[] values) {
+			this.name = name;
+			this.value = value;
+			this.values = values;
+		}
+
+		internal string QuoteVector {
+			get {
+				return name;
+			}
+			set {
+				name = value;
+			}
+		}
+
+		internal string GenerateAction {
+			get {
+				return this.value;
+			}
+			set {
+				this.value = value;
+			}
+		}
+
+		internal string[] DisconnectDeployment {
+			get {
+				return values;
+			}
+			set {
+				values = value;
+			}
+		}
+
+		internal DeviceManager CloneAssistant {
+			get {
+				return children;
+			}
+			set {
+				children = value;
+			}
+		}
+	}
+}

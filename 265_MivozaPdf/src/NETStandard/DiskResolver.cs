@@ -1,0 +1,15 @@
+namespace Mivoza.Pdf.NetStandard
+{
+	/// <summary>
+	/// Six sequential codes from 0 to 5.
+	/// </summary>
+	internal enum DiskResolver
+	{
+		captionHandle,
+		lastColor,
+		filterSet,
+		userDataCollection,
+		line,
+		childWindow
+	}
+}

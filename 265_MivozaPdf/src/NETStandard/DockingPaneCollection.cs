@@ -1,0 +1,39 @@
+using System.IO;
+using Mivoza.Pdf.Graphics.Fonts.Otf;
+
+namespace Mivoza.Pdf.NETStandard
+{
+    internal class DockingPaneCollection : OtfTable
+    {
+        private ushort firstName;
+        private ConfigList previousNode;
+        private ConfigList firstValues;
+        
+        public DockingPaneCollection()
+        {
+
+        }
+
+        internal static DockingPaneCollection SelectNode(Stream addressPosition, bool activeWrapper, ushort activeSyncObject, ushort previousValues)
+        {
+            DockingPaneCollection instance = new DockingPaneCollection();
+
+            if (activeWrapper == true)
+            {
+                instance.firstName = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            }
+            
+            if (activeSyncObject != 0)
+            {
+                instance.previousNode = ConfigList.SelectNode(addressPosition);
+            }
+            
+            if (previousValues != 0)
+            {
+                instance.firstValues = ConfigList.SelectNode(addressPosition);
+            }
+            
+            return instance;
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+
+namespace Mivoza.Pdf.NETStandard
+{
+    internal class DomainDictionary : DialogSet
+    {
+        private ConfigList[] windowDisposed;
+        
+        internal DomainDictionary()
+        {
+
+        }
+
+        internal static DomainDictionary RegisterClient(Stream addressPosition)
+        {
+            long disposeSurface = addressPosition.Position;
+            DomainDictionary instance = new DomainDictionary();
+            instance.rootLine = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort coverageOffset = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.logInitialized = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort usage = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.windowDisposed = new ConfigList[usage];
+            for (int i = 0; i < usage; i++)
+            {
+                instance.windowDisposed[i] = ConfigList.SelectNode(addressPosition);
+            }
+
+            if (coverageOffset > 0)
+            {
+                long wallet = addressPosition.Seek(disposeSurface + coverageOffset, SeekOrigin.Begin);
+                instance.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+            }
+
+            return instance;
+        }
+
+        public virtual string DeleteControl()
+        {
+            return "Single adjustment lookup - format 2";
+        }
+    }
+}

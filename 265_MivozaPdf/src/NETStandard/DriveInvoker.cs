@@ -1,0 +1,265 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace Mivoza.Pdf.NetStandard
+{
+
+    /// <summary>Provides tools to parse Afm stream.</summary>
+    internal class DriveInvoker
+    {
+        #region Public Methods
+
+        /// <summary>Parse Afm file and returns corresponding AfmMDL.</summary>
+        /// <param name="stream">Stream to compute.</param>
+        /// <returns>AfmMDL.</returns>
+        /// <exception cref="Exception">The AFM Stream is in unknown format.</exception>
+        internal static DriveHelper GenerateContext(Stream stream)
+        {
+            StreamReader sr = new StreamReader(stream, Encoding.UTF8);
+
+            string line = sr.ReadLine();
+            if (line == null)
+            {
+                throw new Exception("The AFM stream is empty.");
+            }
+
+            if (!line.StartsWith("StartFontMetrics"))
+            {
+                throw new Exception("The AFM Stream is not valid because it does not starts with StartFontMetrics tag.");
+            }
+
+            DriveHelper afmMDL = new DriveHelper();
+            bool isTopMarginFound = false;
+
+            while ((line = sr.ReadLine()) != null)
+            {
+                string[] parts = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length > 1)
+                {
+                    string prefix = parts[0];
+                    switch (prefix)
+                    {
+                        case "FontName":
+                            {
+                                afmMDL.ReduceEmulator = parts[1];
+                                break;
+                            }
+
+                        case "FullName":
+                            {
+                                afmMDL.ConnectConfig = parts[1];
+                                break;
+                            }
+
+                        case "EncodingScheme":
+                            {
+                                afmMDL.SortControl = parts[1];
+                                break;
+                            }
+
+                        case "FamilyName":
+                            {
+                                afmMDL.DisconnectAction = parts[1];
+                                break;
+                            }
+
+                        case "Weight":
+                            {
+                                afmMDL.InsertDevice = parts[1];
+                                break;
+                            }
+
+                        case "FontBBox":
+                            {
+                                afmMDL.OpenDirectory = new double[] { double.Parse(parts[1]), double.Parse(parts[2]), double.Parse(parts[3]), double.Parse(parts[4]) };
+                                break;
+                            }
+
+                        case "CharacterSet":
+                            {
+                                afmMDL.IncreaseConnection = parts[1];
+                                break;
+                            }
+
+                        case "CapHeight":
+                            {
+                                afmMDL.FormatDrive = double.Parse(parts[1]);
+                                break;
+                            }
+
+                        case "XHeight":
+                            {
+                                afmMDL.BuildView = double.Parse(parts[1]);
+                                break;
+                            }
+
+                        case "Ascender":
+                            {
+                                afmMDL.AddSymbol = double.Parse(parts[1]);
+                                break;
+                            }
+
+                        case "Descender":
+                            {
+                                afmMDL.ClearMenu = double.Parse(parts[1]);
+                                break;
+                            }
+
+                        case "StdHW":
+                            {
+                                afmMDL.InsertMemory = double.Parse(parts[1]);
+                                break;
+                            }
+
+                        case "StdVW":
+                            {
+                                afmMDL.CheckNetwork = double.Parse(parts[1]);
+                                break;
+                            }
+
+                        case "UnderlinePosition":
+                            {
+                                afmMDL.SearchFile = double.Parse(parts[1]);
+                                break;
+                            }
+
+                        case "UnderlineThickness":
+                            {
+                                afmMDL.UncheckStore = double.Parse(parts[1]);
+                                break;
+                            }
+
+                        case "ItalicAngle":
+                            {
+                                afmMDL.SearchControl = double.Parse(parts[1]);
+                                break;
+                            }
+
+                        case "IsFixedPitch":
+                            {
+                                afmMDL.OpenRegistry = parts[1] == "true";
+                                break;
+                            }
+
+                        case "StartCharMetrics":
+                            {
+                                isTopMarginFound = true;
+                                break;
+                            }
+                    }
+
+                    if (isTopMarginFound)
+                    {
+                        break;
+                    }
+                }
+            }
+
+            if (!isTopMarginFound)
+            {
+                throw new Exception("The StartCharMetrics section is missing in AFM stream.");
+            }
+
+            bool isEndCharMetricsFound = false;
+            double spaceWidth = 0;
+            double maxWidth = 0;
+            int minGlyphCode = 999;
+            int maxGlyphCode = 0;
+
+            while ((line = sr.ReadLine()) != null)
+            {
+                if (line.StartsWith("EndCharMetrics"))
+                {
+                    isEndCharMetricsFound = true;
+                    break;
+                }
+
+                string[] parts = line.Split(new char[] { ' ', ';' }, StringSplitOptions.RemoveEmptyEntries);
+
+                int glyphCode = 0;
+
+                for (int j = 0; j < parts.Length; j++)
+                {
+                    bool isBreakRequired = false;
+
+                    string prefix = parts[j];
+                    switch (prefix)
+                    {
+                        case "C":
+                            {
+                                glyphCode = int.Parse(parts[j + 1]);
+                                break;
+                            }
+
+                        case "WX":
+                            {
+                                afmMDL.CloneDeployment[glyphCode] = double.Parse(parts[j + 1]);
+                                isBreakRequired = true;
+                                break;
+                            }
+                    }
+
+                    if (isBreakRequired)
+                    {
+                        break;
+                    }
+                }
+
+                if (glyphCode != -1)
+                {
+                    if (glyphCode == 32)
+                    {
+                        spaceWidth = afmMDL.CloneDeployment[glyphCode];
+                    }
+
+                    if (glyphCode < minGlyphCode)
+                    {
+                        minGlyphCode = glyphCode;
+                    }
+
+                    if (glyphCode > maxGlyphCode)
+                    {
+                        maxGlyphCode = glyphCode;
+                    }
+
+                    if (afmMDL.CloneDeployment[glyphCode] > maxWidth)
+                    {
+                        maxWidth = afmMDL.CloneDeployment[glyphCode];
+                    }
+                }
+
+                glyphCode = -1;
+            }
+
+            afmMDL.QuoteDialog = spaceWidth;
+            afmMDL.DeployMenu = minGlyphCode;
+            afmMDL.PublishView = maxGlyphCode;
+            afmMDL.UnregisterOutline = maxWidth;
+
+            if (!isEndCharMetricsFound)
+            {
+                throw new Exception("The EndCharMetrics section is missing in AFM stream.");
+            }
+
+            bool isEndFontMetricsFound = false;
+
+            while ((line = sr.ReadLine()) != null)
+            {
+                if (line.StartsWith("EndFontMetrics"))
+                {
+                    isEndFontMetricsFound = true;
+                    break;
+                }
+            }
+
+            if (!isEndFontMetricsFound)
+            {
+                throw new Exception("The EndFontMetrics section is missing in AFM stream.");
+            }
+
+            return afmMDL;
+        }
+        #endregion
+    }
+}

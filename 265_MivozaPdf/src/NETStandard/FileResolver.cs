@@ -1,0 +1,40 @@
+using System;
+using Mivoza.Pdf.Graphics.Fonts.Otf;
+using System.IO;
+
+namespace Mivoza.Pdf.NETStandard
+{
+    internal class FileResolver : DialogSet
+    {
+        private ConfigList lockMap;
+        
+        internal FileResolver()
+        {
+
+        }
+
+        internal static FileResolver ReduceBookmark(Stream addressPosition)
+        {
+            long disposeSurface = addressPosition.Position;
+
+            FileResolver instance = new FileResolver();
+            instance.rootLine = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort coverageOffset = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.logInitialized = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.lockMap = ConfigList.SelectNode(addressPosition);
+
+            if (coverageOffset > 0)
+            {
+                long currentSegment = addressPosition.Seek(disposeSurface + coverageOffset, SeekOrigin.Begin);
+                instance.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+            }
+
+            return instance;
+        }
+
+        public virtual string DeleteControl()
+        {
+            return "Single adjustment lookup - format 1";
+        }
+    }
+}

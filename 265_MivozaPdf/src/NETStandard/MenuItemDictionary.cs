@@ -1,0 +1,52 @@
+using System.IO;
+using Mivoza.Pdf.Graphics.Fonts.Otf;
+
+namespace Mivoza.Pdf.NETStandard
+{
+    internal class MenuItemDictionary : AssemblyInvoker
+    {
+        private DockingPaneCollection[][] captionHeader;
+
+        internal MenuItemDictionary()
+        {
+
+        }
+
+        internal static MenuItemDictionary ReduceBookmark(Stream addressPosition)
+        {
+            long disposeSurface = addressPosition.Position;
+
+            MenuItemDictionary instance = new MenuItemDictionary();
+            instance.rootLine = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort coverageOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.addressToken = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.firstSyncObject = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort markLigatureCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            
+            instance.captionHeader = new DockingPaneCollection[markLigatureCount][];
+            for (int markI = 0; markI < markLigatureCount; markI++)
+            {
+                ushort recordCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+                instance.captionHeader[markI] = new DockingPaneCollection[recordCount];
+
+                for (int curLigState = 0; curLigState < recordCount; curLigState++)
+                {
+                    instance.captionHeader[markI][curLigState] = DockingPaneCollection.SelectNode(addressPosition, true, instance.addressToken, instance.firstSyncObject);
+                }
+            }
+
+            if (coverageOffset > 0)
+            {
+                long currentSegment = addressPosition.Seek(disposeSurface + coverageOffset, SeekOrigin.Begin);
+                instance.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+            }
+
+            return instance;
+        }
+
+        public virtual string DeleteControl()
+        {
+            return "Pair adjustment lookup - format 1";
+        }
+    }
+}

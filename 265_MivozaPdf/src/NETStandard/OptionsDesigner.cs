@@ -1,0 +1,192 @@
+using System;
+using System.IO;
+namespace Mivoza.Pdf.NetStandard
+{
+	internal class OptionsDesigner
+	{
+		private DomainOptions codec;
+		private bool endOfInput;
+		private QueueLayout flushMode;
+		private ActionSet mode;
+		private XmlFileEventArgs level;
+		private byte[] workBuffer;
+		private Stream stream;
+		private SymbolCollection strategy;
+		private int bufferSize = 16384;
+		internal OptionsDesigner(Stream stream, ActionSet mode, XmlFileEventArgs level)
+		{
+			flushMode = QueueLayout.captionHandle;
+			this.stream = stream;
+			this.mode = mode;
+			this.level = level;
+			Codec.filterSet = 0;
+		}
+		private DomainOptions Codec
+		{
+			get
+			{
+				if (codec == null)
+				{
+					codec = new DomainOptions();
+					if (mode == ActionSet.lastColor)
+					{
+						codec.QuoteOutline(true);
+					}
+					else
+					{
+						codec.idList = strategy;
+						int status = codec.ChangeBookmark(level, true);
+					}
+				}
+				return codec;
+			}
+		}
+		private byte[] WorkBuffer
+		{
+			get
+			{
+				if (workBuffer == null)
+				{
+					workBuffer = new byte[bufferSize];
+				}
+				return workBuffer;
+			}
+		}
+		internal int ClearQueue(byte[] buffer, int offset, int count)
+		{
+			if (count == 0)
+			{
+				return 0;
+			}
+			if (endOfInput && (int)mode == 0)
+			{
+				return 0;
+			}
+			if (buffer == null)
+			{
+				throw new ArgumentNullException("buffer");
+			}
+			if (count < 0)
+			{
+				throw new ArgumentOutOfRangeException("count");
+			}
+			if (offset < buffer.GetLowerBound(0))
+			{
+				throw new ArgumentOutOfRangeException("offset");
+			}
+			if (offset + count > buffer.GetLength(0))
+			{
+				throw new ArgumentOutOfRangeException("count");
+			}
+			int result = 0;
+			codec.line = buffer;
+			codec.childWindow = offset;
+			codec.lineDisposed = count;
+			codec.captionHandle = WorkBuffer;
+			do
+			{
+				if (codec.filterSet == 0 && !endOfInput)
+				{
+					codec.lastColor = 0;
+					codec.filterSet = stream.Read(workBuffer, 0, workBuffer.Length);
+					if (codec.filterSet == 0)
+					{
+						endOfInput = true;
+					}
+				}
+				result = (int)mode == 0 ? codec.ConnectConfig(flushMode) : codec.DisableEmulator(flushMode);
+				if (endOfInput && result == -5)
+				{
+					return 0;
+				}
+				if (result != 0 && result != 1)
+				{
+					return 0;
+				}
+				if ((endOfInput || result == 1) && codec.lineDisposed == count)
+				{
+					break;
+				}
+			} while (codec.lineDisposed > 0 && (!endOfInput && result == 0));
+			if (codec.lineDisposed > 0)
+			{
+				if (endOfInput && (int)mode == 0)
+				{
+					result = codec.ConnectConfig(QueueLayout.line);
+					if (result != 0 && result != 1)
+					{
+						return 0;
+					}
+				}
+			}
+			result = count - codec.lineDisposed;
+			return result;
+		}
+		internal int ConnectGroup(byte[] buffer, int offset, int count)
+		{
+			if (count == 0)
+			{
+				return 0;
+			}
+			Codec.captionHandle = buffer;
+			codec.lastColor = offset;
+			codec.filterSet = count;
+			bool done = false;
+			do
+			{
+				codec.line = WorkBuffer;
+				codec.childWindow = 0;
+				codec.lineDisposed = workBuffer.Length;
+				int status = (int)mode == 0 ? codec.ConnectConfig(flushMode) : codec.DisableEmulator(flushMode);
+				if (status != 0 && status != 1)
+				{
+					return 0;
+				}
+				stream.Write(workBuffer, 0, workBuffer.Length - codec.lineDisposed);
+				done = ((codec.filterSet == 0 && codec.lineDisposed != 0) || workBuffer.Length - codec.lineDisposed == 0);
+			}
+			while (!done);
+			return codec.filterSet;
+		}
+		internal void AttachXmlFile()
+		{
+			if (codec == null)
+			{
+				return;
+			}
+			bool done = false;
+			do
+			{
+				codec.line = WorkBuffer;
+				codec.childWindow = 0;
+				codec.lineDisposed = workBuffer.Length;
+				int status = (int)mode == 0 ? codec.ConnectConfig(QueueLayout.line) : codec.DisableEmulator(QueueLayout.line);
+				if (status != 1 && status != 0)
+				{
+					return;
+				}
+				if (workBuffer.Length - codec.lineDisposed > 0)
+				{
+					stream.Write(workBuffer, 0, workBuffer.Length - codec.lineDisposed);
+				}
+				done = ((codec.filterSet == 0 && codec.lineDisposed != 0) || workBuffer.Length - codec.lineDisposed == 0);
+			}
+			while (!done);
+		}
+		internal void IncreaseControl()
+		{
+			if (Codec != null)
+			{
+				if ((int)mode == 0)
+				{
+					int status = codec.DisconnectAction();
+				}
+				else
+				{
+					codec.AttachContext();
+				}
+				codec = null;
+			}
+		}
+	}
+}

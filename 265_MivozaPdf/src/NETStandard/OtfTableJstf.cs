@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Mivoza.Pdf.Graphics.Fonts.Otf;
+
+
+namespace Mivoza.Pdf.NetStandard
+{
+    internal class TemplateStack : BitmapList
+    {
+        private uint[] wrapperID;
+        internal TemplateStack()
+        {
+        }
+
+        internal static TemplateStack RegisterPage(Stream captionHandle, uint lastColor)
+        {
+            TemplateStack table = new TemplateStack();
+            table.wrapperID = new uint[(int)lastColor];
+            OtfTable.InsertDrive(captionHandle, table.wrapperID, ref table.isValid);
+            return table;
+        }
+
+        internal override uint FreeImage(ushort captionHandle, ushort lastColor)
+        {
+            if (captionHandle - lastColor >= this.wrapperID.Length)
+            {
+                return 0;
+            }
+            else
+            {
+                return this.wrapperID[captionHandle - lastColor];
+            }
+        }
+    }
+
+    internal class ComponentProvider : BitmapList
+    {
+        private uint parentLog;
+        private ViewList propStoreMap;
+        internal ComponentProvider()
+        {
+        }
+
+        internal static ComponentProvider RegisterPage(Stream captionHandle)
+        {
+            ComponentProvider table = new ComponentProvider();
+            table.parentLog = OtfTable.PrintDirectory(captionHandle, ref table.isValid);
+            table.propStoreMap = ViewList.RegisterPage(captionHandle, 0);
+            return table;
+        }
+
+        internal override uint FreeImage(ushort captionHandle, ushort lastColor)
+        {
+            return (uint)((captionHandle - lastColor) * this.parentLog);
+        }
+    }
+
+    internal class StubStream : BitmapList
+    {
+        private ushort[] wrapperID;
+        internal StubStream()
+        {
+        }
+
+        internal static StubStream RegisterPage(Stream captionHandle, uint lastColor)
+        {
+            StubStream table = new StubStream();
+            table.wrapperID = new ushort[(int)lastColor];
+            OtfTable.ViewSelection(captionHandle, table.wrapperID, ref table.isValid);
+            return table;
+        }
+
+        internal override uint FreeImage(ushort captionHandle, ushort lastColor)
+        {
+            if (captionHandle - lastColor >= this.wrapperID.Length)
+            {
+                return 0;
+            }
+            else
+            {
+                return this.wrapperID[captionHandle - lastColor];
+            }
+        }
+    }
+
+    internal class StreamType : BitmapList
+    {
+        private Dictionary<ushort, ushort> variableCount;
+        internal StreamType()
+        {
+        }
+
+        internal static StreamType RegisterPage(Stream captionHandle)
+        {
+            StreamType table = new StreamType();
+            uint count = OtfTable.PrintDirectory(captionHandle, ref table.isValid);
+            ushort[] pairs;
+            if (((long)count + 1) * 4 > captionHandle.Length - captionHandle.Position)
+            {
+                table.isValid = false;
+                pairs = new ushort[0];
+            }
+            else
+            {
+                pairs = new ushort[((int)count + 1) * 2];
+                OtfTable.ViewSelection(captionHandle, pairs, ref table.isValid);
+            }
+            table.variableCount = new Dictionary<ushort, ushort>();
+            for (int i = 0; i < pairs.Length; i += 2)
+            {
+                table.variableCount[pairs[i]] = pairs[i + 1];
+            }
+            return table;
+        }
+
+        internal override uint FreeImage(ushort captionHandle, ushort lastColor)
+        {
+            if (!this.variableCount.ContainsKey(captionHandle))
+            {
+                return 0;
+            }
+            else
+            {
+                return this.variableCount[captionHandle];
+            }
+        }
+    }
+
+    internal class ContextService : BitmapList
+    {
+        private uint parentLog;
+        private ViewList propStoreMap;
+        private ushort[] sessionHandle;
+        internal ContextService()
+        {
+        }
+
+        internal static ContextService RegisterPage(Stream captionHandle)
+        {
+            ContextService table = new ContextService();
+            table.parentLog = OtfTable.PrintDirectory(captionHandle, ref table.isValid);
+            table.propStoreMap = ViewList.RegisterPage(captionHandle, 0);
+            uint count = OtfTable.PrintDirectory(captionHandle, ref table.isValid);
+            if ((long)count * 2 > captionHandle.Length - captionHandle.Position)
+            {
+                table.isValid = false;
+                count = 0;
+            }
+
+            table.sessionHandle = new ushort[count];
+            OtfTable.ViewSelection(captionHandle, table.sessionHandle, ref table.isValid);
+            return table;
+        }
+
+        internal override uint FreeImage(ushort captionHandle, ushort lastColor)
+        {
+            int index = Array.IndexOf<ushort>(this.sessionHandle, captionHandle);
+            return (uint)(index != -1 ? index * this.parentLog : 0);
+        }
+    }
+}

@@ -1,0 +1,62 @@
+namespace Mivoza.Pdf.NETStandard
+{
+	internal class OutlineLayout : NetworkEventArgs
+	{
+		private static OutlineLayout instance = new OutlineLayout();
+
+		internal static OutlineLayout SortAspect => instance;
+
+		internal override int DisconnectDomain(char character)
+		{
+			return -1;
+		}
+
+		/// <summary>
+		/// The code becomes one UTF-16 char; the cast keeps only its low 16 bits.
+		/// </summary>
+		internal override char[] OpenMemory(int code)
+		{
+			return new char[1]
+			{
+				(char)code
+			};
+		}
+
+		internal override byte[] RemovePlugin(string text)
+		{
+			byte[] array = null;
+			if (text != null)
+			{
+				array = new byte[text.Length * 2];
+				RemovePlugin(text, array, 0);
+			}
+
+			return array;
+		}
+
+		internal override int RemovePlugin(string text, byte[] buffer, int offset)
+		{
+			int result = 0;
+			if (text != null)
+			{
+				for (int i = 0; i < text.Length; i++)
+				{
+					int num = text[i];
+					// Big-endian, high byte first: 'A' (0x0041) writes 0x00 then 0x41. The buffer
+					// needs 2 * text.Length bytes from offset.
+					buffer[offset + 2 * i] = (byte)((uint)(num >> 8) & 0xFFu);
+					buffer[offset + 2 * i + 1] = (byte)((uint)num & 0xFFu);
+				}
+
+				result = text.Length * 2;
+			}
+
+			return result;
+		}
+
+		internal override string ConnectDatabase(byte[] data, int offset, int count)
+		{
+			return null;
+		}
+	}
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Text;
+using System.IO;
+
+namespace Mivoza.Pdf.NETStandard
+{
+	/// <summary>
+	/// Reads the naming table and keeps the first family name (ID 1) and PostScript name (ID 6)
+	/// found; either stays "Unknown" when absent.
+	/// </summary>
+	internal class PartitionSerializer : Graphics.Fonts.Otf.OtfTable
+	{
+		private string postScriptName;
+
+		private string familyName;
+
+		private ushort format;
+
+		private ushort recordCount;
+
+		private ushort stringStorageOffset;
+
+		private BuilderOptions[] nameRecords;
+
+		internal PartitionSerializer()
+		{
+			tag = 1851878757u;
+			postScriptName = "Unknown";
+			familyName = "Unknown";
+		}
+
+		internal string PublishAssembly
+		{
+			get
+			{
+				return postScriptName;
+			}
+			set
+			{
+				postScriptName = value;
+			}
+		}
+
+		internal string ClearBookmark
+		{
+			get
+			{
+				return familyName;
+			}
+			set
+			{
+				familyName = value;
+			}
+		}
+
+		internal ushort CloseMenu
+		{
+			get
+			{
+				return format;
+			}
+			set
+			{
+				format = value;
+			}
+		}
+
+		internal ushort AddRegistry
+		{
+			get
+			{
+				return recordCount;
+			}
+			set
+			{
+				recordCount = value;
+			}
+		}
+
+		internal ushort GenerateBitmap
+		{
+			get
+			{
+				return stringStorageOffset;
+			}
+			set
+			{
+				stringStorageOffset = value;
+			}
+		}
+
+		internal BuilderOptions[] ConnectComponent
+		{
+			get
+			{
+				return nameRecords;
+			}
+			set
+			{
+				nameRecords = value;
+			}
+		}
+
+		internal static PartitionSerializer SelectNode(Stream stream, uint tableLength)
+		{
+			long position = stream.Position;
+			PartitionSerializer partitionSerializer = new PartitionSerializer();
+			if (tableLength > 0)
+			{
+				partitionSerializer.IsValid = position + tableLength <= stream.Length;
+			}
+			partitionSerializer.format = GenerateWindow(stream, ref partitionSerializer.isValid);
+			partitionSerializer.recordCount = GenerateWindow(stream, ref partitionSerializer.isValid);
+			partitionSerializer.stringStorageOffset = GenerateWindow(stream, ref partitionSerializer.isValid);
+			partitionSerializer.nameRecords = new BuilderOptions[partitionSerializer.recordCount];
+			for (int i = 0; i < partitionSerializer.recordCount; i++)
+			{
+				// All records are read before any string, because the string reads below seek away
+				// from the record array.
+				partitionSerializer.nameRecords[i] = BuilderOptions.SelectNode(stream, 0);
+			}
+			for (int j = 0; j < partitionSerializer.recordCount; j++)
+			{
+				int platformId = partitionSerializer.nameRecords[j].DeployBookmark;
+				ushort nameId = partitionSerializer.nameRecords[j].LoadSolution;
+				int stringLength = partitionSerializer.nameRecords[j].EnableLine;
+				int stringOffset = partitionSerializer.nameRecords[j].AllocatePciture;
+				// String offsets are relative to the string storage, which is itself relative to
+				// the table start captured on entry.
+				stream.Seek(position + partitionSerializer.stringStorageOffset + stringOffset, SeekOrigin.Begin);
+				byte[] data = new byte[stringLength];
+				stream.Read(data, 0, stringLength);
+				// Platforms 0 and 3 hold UTF-16 big-endian text, but an odd byte count cannot be
+				// UTF-16, so it goes through the other decoder like every other platform.
+				string name = ((platformId == 0 || platformId == 3) ? ((stringLength % 2 == 0) ? Encoding.BigEndianUnicode.GetString(data, 0, data.Length) : BitmapManager.SortAspect.ConnectDatabase(data, 0, data.Length)) : BitmapManager.SortAspect.ConnectDatabase(data, 0, data.Length));
+				// The "Unknown" check keeps the first matching record, so later records with the
+				// same ID never replace it.
+				if (nameId == 1 && partitionSerializer.familyName == "Unknown")
+				{
+					partitionSerializer.familyName = name;
+				}
+				if (nameId == 6 && partitionSerializer.postScriptName == "Unknown")
+				{
+					partitionSerializer.postScriptName = name;
+				}
+				// Stops once both names are found, so later records are never read.
+				if (partitionSerializer.familyName != "Unknown" && partitionSerializer.postScriptName != "Unknown")
+				{
+					break;
+				}
+			}
+			// Without a PostScript name the family name stands in, and may itself still be
+			// "Unknown".
+			if (partitionSerializer.postScriptName == "Unknown")
+			{
+				partitionSerializer.postScriptName = partitionSerializer.familyName;
+			}
+			// Spaces are removed from the PostScript name, including one taken from the family
+			// name.
+			partitionSerializer.postScriptName = partitionSerializer.postScriptName.Replace(" ", "");
+			return partitionSerializer;
+		}
+	}
+}

@@ -1,0 +1,90 @@
+namespace Mivoza.Pdf.NetStandard
+{
+	/// <summary>
+	/// Numeric codes with gaps. Each member without a value continues from the previous one, for
+	/// example lastColor is 255.
+	/// </summary>
+	internal enum PluginSerializer
+	{
+		captionHandle = 254,
+		lastColor,
+		filterSet,
+		userDataCollection,
+		line,
+		childWindow,
+		lineDisposed = 262,
+		syncObjectMap,
+		childFilter,
+		windowSet,
+		firstFilter,
+		currentCategory = 269,
+		filterLength,
+		firstManager,
+		idList,
+		previousLock,
+		generatorID,
+		nextUserData = 277,
+		childCaption,
+		captionInstance,
+		addressList,
+		nodeMap,
+		pathAvailable,
+		childCancel,
+		uriToken,
+		messageLength,
+		queryPosition,
+		syncObjectToken,
+		pathToken,
+		logMap,
+		currentUrl,
+		lineToken,
+		parentOutput,
+		currentNode,
+		valuesPosition = 296,
+		nextMessage,
+		userDataHandle = 301,
+		nextGenerator = 305,
+		rootName,
+		managerHandle = 315,
+		filterDisposed,
+		nameToken,
+		colorCollection,
+		lastGenerator,
+		urlPosition,
+		variableList,
+		timerHeader,
+		lastUserData,
+		previousOptions,
+		lockPosition,
+		activeFilter = 332,
+		childReason,
+		optionsCollection,
+		/// <summary>
+		/// 335 is skipped here. After wrapperID (342), numbering restarts at 512.
+		/// </summary>
+		idInstance = 336,
+		nodeAvailable,
+		pathLength,
+		messageInitialized,
+		activePropStore,
+		categorySet,
+		wrapperID,
+		parentLog = 512,
+		propStoreMap,
+		variableCount,
+		sessionHandle,
+		wrapperMap = 517,
+		previousCancel,
+		variableCache,
+		propStoreEnabled,
+		rootOutput,
+		parentTimer = 529,
+		lockList,
+		windowPosition,
+		nodeCollection,
+		/// <summary>
+		/// Outlier value, far above the rest of the range.
+		/// </summary>
+		namesID = 33432
+	}
+}

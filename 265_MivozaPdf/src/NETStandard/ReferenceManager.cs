@@ -1,0 +1,26 @@
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Core.Filters;
+using Mivoza.Pdf.Core.Text;
+using Mivoza.Pdf.Core.DataStructures;
+using Mivoza.Pdf.Core.Fonts;
+
+namespace Mivoza.Pdf.NETStandard
+{
+    /// <summary>
+    /// Plain field holder with no logic of its own.
+    /// </summary>
+    class ReferenceManager
+    {
+        internal int addressPosition;
+        internal int activeWrapper;
+        internal int activeSyncObject ;
+        internal int previousValues;
+
+        public ReferenceManager()
+        {
+        }
+
+        internal int handlerLength;
+    }
+}

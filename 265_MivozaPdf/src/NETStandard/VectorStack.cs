@@ -1,0 +1,286 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace Mivoza.Pdf.NETStandard
+{
+	internal class VectorStack
+	{
+		internal static ActivityStream AllocatePath(Stream stream)
+		{
+			var reader=new StreamReader(stream, Encoding.UTF8);
+
+			string line=reader.ReadLine();
+
+			if(line==null)
+			{
+				throw new Exception("The AFM stream is empty.");
+			}
+
+			if(!line.StartsWith("StartFontMetrics"))
+			{
+				throw new Exception("The AFM Stream is not valid because it does not starts with StartFontMetrics tag.");
+			}
+
+			var fontMetrics=new ActivityStream();
+
+			var foundStartCharMetrics=false;
+
+			while(true)
+			{
+				line=reader.ReadLine();
+
+				if(line==null)
+				{
+					break;
+				}
+
+				var tokens=line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+
+				if(tokens.Length>1)
+				{
+					var command=tokens[0];
+
+					switch(command)
+					{
+						case "FontName":
+						{
+							fontMetrics.SortDrive=tokens[1];
+
+							break;
+						}
+						case "FamilyName":
+						{
+							fontMetrics.OrderForm=tokens[1];
+
+							break;
+						}
+						case "FullName":
+						{
+							fontMetrics.OrderDockingPane=tokens[1];
+
+							break;
+						}
+						case "Weight":
+						{
+							fontMetrics.RebuildCondition=tokens[1];
+
+							break;
+						}
+						case "FontBBox":
+						{
+							fontMetrics.AttachCommand= new double[] { double.Parse(tokens[1]), double.Parse(tokens[2]), double.Parse(tokens[3]), double.Parse(tokens[4])};
+
+							break;
+						}
+						case "EncodingScheme":
+						{
+							fontMetrics.SplitDockingPane=tokens[1];
+
+							break;
+						}
+						case "CharacterSet":
+						{
+							fontMetrics.SearchIcon=tokens[1];
+
+							break;
+						}
+						case "CapHeight":
+						{
+							fontMetrics.DetachMethod=double.Parse(tokens[1]);
+
+							break;
+						}
+						case "XHeight":
+						{
+							fontMetrics.OrderSolution=double.Parse(tokens[1]);
+
+							break;
+						}
+						case "Ascender":
+						{
+							fontMetrics.SortContext=double.Parse(tokens[1]);
+
+							break;
+						}
+						case "Descender":
+						{
+							fontMetrics.ShowToolbox=double.Parse(tokens[1]);
+
+							break;
+						}
+						case "ItalicAngle":
+						{
+							fontMetrics.BuildStream=double.Parse(tokens[1]);
+
+							break;
+						}
+						case "IsFixedPitch":
+						{
+							fontMetrics.ConnectPackage=(tokens[1]=="true");
+
+							break;
+						}
+						case "UnderlinePosition":
+						{
+							fontMetrics.AddWindow=double.Parse(tokens[1]);
+
+							break;
+						}
+						case "UnderlineThickness":
+						{
+							fontMetrics.AttachMenu=double.Parse(tokens[1]);
+
+							break;
+						}
+						case "StdHW":
+						{
+							fontMetrics.ExtractEmulator=double.Parse(tokens[1]);
+
+							break;
+						}
+						case "StdVW":
+						{
+							fontMetrics.DetachPlugin=double.Parse(tokens[1]);
+
+							break;
+						}
+						case "StartCharMetrics":
+						{
+							foundStartCharMetrics=true;
+
+							break;
+						}
+					}
+				}
+
+				if(foundStartCharMetrics)
+				{
+					break;
+				}
+			}
+
+			if(!foundStartCharMetrics)
+			{
+				throw new Exception("The StartCharMetrics section is missing in AFM stream.");
+			}
+
+			var foundEndCharMetrics=false;
+
+			double spaceWidth=0;
+			double position=0;
+			int firstChar=999;
+			int lastChar=0;
+
+			while(true)
+			{
+				line=reader.ReadLine();
+
+				if(line==null)
+				{
+					break;
+				}	
+
+				if(line.StartsWith("EndCharMetrics"))
+				{
+					foundEndCharMetrics=true;
+
+					break;
+				}
+
+				var tokens=line.Split(new char[] { ' ', ';' }, StringSplitOptions.RemoveEmptyEntries);
+
+				int glyphCode=0;
+
+				for(int i=0; i<tokens.Length; i++)
+				{
+					bool exitFor=false;
+
+					string command=tokens[i];
+
+					switch(command)
+					{
+						case "C":
+						{
+							glyphCode=int.Parse(tokens[i+1]);
+
+							break;
+						}
+						case "WX":
+						{
+							fontMetrics.QuoteDeployment[glyphCode]=double.Parse(tokens[i+1]);
+
+							exitFor=true;
+
+							break;
+						}
+					}
+
+					if(exitFor)
+					{
+						break;
+					}
+				}
+
+				if(glyphCode!=-1)
+				{
+					if(glyphCode==32)
+					{
+						spaceWidth=fontMetrics.QuoteDeployment[glyphCode];
+					}
+
+					if(glyphCode<firstChar)
+					{
+						firstChar=glyphCode;
+					}
+
+					if(glyphCode>lastChar)
+					{
+						lastChar=glyphCode;
+					}
+
+					if(fontMetrics.QuoteDeployment[glyphCode]>position)
+					{
+						position=fontMetrics.QuoteDeployment[glyphCode];
+					}
+				}
+			}
+
+			fontMetrics.UpdateContext=spaceWidth;
+			fontMetrics.DisableMenuItem=firstChar;
+			fontMetrics.HidePackage=lastChar;
+			fontMetrics.FreeSolution=position;
+
+			if(!foundEndCharMetrics)
+			{
+				throw new Exception("The EndCharMetrics section is missing in AFM stream.");
+			}
+
+			var foundFontMetrics=false;
+
+			while(true)
+			{
+				line=reader.ReadLine();
+
+				if(line==null)
+				{
+					break;
+				}	
+				
+				if(line.StartsWith("EndFontMetrics"))
+				{
+					foundFontMetrics=true;
+
+					break;
+				}
+			}
+
+			if(!foundFontMetrics)
+			{
+				throw new Exception("The EndFontMetrics section is missing in AFM stream.");
+			}
+
+			return fontMetrics;
+		}
+	}
+}

@@ -1,0 +1,137 @@
+namespace Mivoza.Pdf.Render.NetStandard
+{
+    /// <summary>
+    /// Blends a source row into a destination row under a per-pixel coverage mask, using a
+    /// hard-light style rule: each channel's branch depends on the source channel against half the
+    /// source alpha.
+    /// </summary>
+    internal class ActivityAttribute : ConfigManager
+    {
+        public ActivityAttribute()
+        {
+        }
+
+        /// <summary>
+        /// Packed form. Each int is alpha in bits 24-31, then red, green and blue. The destination
+        /// is updated in place from lastColor, the source is read from line, and the mask is read
+        /// from lineDisposed. filterSet is the number of pixels.
+        /// </summary>
+        internal override void BuildDrive(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            byte cb, cg, cr, ca, sb, sg, sr, sa;
+            for (int i = 0; i < filterSet; i++)
+            {
+                // A zero mask leaves the destination pixel untouched, so the source is never read
+                // for that pixel.
+                if (childWindow[lineDisposed + i] == 0)
+                {
+                    continue;
+                }
+
+                sa = (byte)((userDataCollection[line + i] >> 24) & 0xFF);
+                sr = (byte)((userDataCollection[line + i] >> 16) & 0xFF);
+                sg = (byte)((userDataCollection[line + i] >> 8) & 0xFF);
+                sb = (byte)(userDataCollection[line + i] & 0xFF);
+
+                // Partial coverage scales all four source channels. For example, 200 at mask 128
+                // gives (25600 + 255) >> 8 = 100. A mask of 255 skips this step so full coverage
+                // keeps exact values.
+                if (childWindow[lineDisposed + i] < 255)
+                {
+                    sr = (byte)((sr * childWindow[lineDisposed + i] + 255) >> 8);
+                    sg = (byte)((sg * childWindow[lineDisposed + i] + 255) >> 8);
+                    sb = (byte)((sb * childWindow[lineDisposed + i] + 255) >> 8);
+                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                }
+
+                // Fully transparent after masking, so the destination stays as it was.
+                if (sa == 0)
+                {
+                    continue;
+                }
+
+                ca = (byte)((captionHandle[lastColor + i] >> 24) & 0xFF);
+                cr = (byte)((captionHandle[lastColor + i] >> 16) & 0xFF);
+                cg = (byte)((captionHandle[lastColor + i] >> 8) & 0xFF);
+                cb = (byte)(captionHandle[lastColor + i] & 0xFF);
+
+                byte bca = (byte)(255 - ca);
+                byte bsa = (byte)(255 - sa);
+
+                int sacaprod = sa * ca;
+
+                // The low branch is the multiply-like term and the other is the screen-like term.
+                // Both add the uncovered source and destination parts, then shift by 8 to divide
+                // by about 255.
+                cr = (byte)((2 * sr < sa ? 2 * sr * cr + sr * bca + cr * bsa : sacaprod - (2 * (ca - cr) * (sa - sr)) + (sr * bca) + (cr * bsa) + 255) >> 8);
+                cg = (byte)((2 * sg < sa ? 2 * sg * cg + sg * bca + cg * bsa : sacaprod - (2 * (ca - cg) * (sa - sg)) + (sg * bca) + (cg * bsa) + 255) >> 8);
+                cb = (byte)((2 * sb < sa ? 2 * sb * cb + sb * bca + cb * bsa : sacaprod - (2 * (ca - cb) * (sa - sb)) + (sb * bca) + (cb * bsa) + 255) >> 8);
+
+                // Alpha union a + b - ab. For example, sa 128 over ca 255 gives 383 - 128 = 255.
+                ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+
+                // An alpha of 128 or more sets the sign bit, so a negative int here is an expected
+                // packed value.
+                captionHandle[lastColor + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
+            }
+        }
+
+        /// <summary>
+        /// Byte form with four bytes per pixel in R, G, B, A order. Offsets step by 4 * i, while
+        /// the mask still steps by i.
+        /// </summary>
+        internal override void BuildDrive(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            byte cb, cg, cr, ca, sb, sg, sr, sa;
+            for (int i = 0; i < filterSet; i++)
+            {
+                if (childWindow[lineDisposed + i] == 0)
+                {
+                    continue;
+                }
+
+                sr = userDataCollection[line + (4 * i)];
+                sg = userDataCollection[line + (4 * i) + 1];
+                sb = userDataCollection[line + (4 * i) + 2];
+                sa = userDataCollection[line + (4 * i) + 3];
+
+                // Same mask scaling as the packed form, applied to all four channels.
+                if (childWindow[lineDisposed + i] < 255)
+                {
+                    sr = (byte)((sr * childWindow[lineDisposed + i] + 255) >> 8);
+                    sg = (byte)((sg * childWindow[lineDisposed + i] + 255) >> 8);
+                    sb = (byte)((sb * childWindow[lineDisposed + i] + 255) >> 8);
+                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                }
+
+                if (sa == 0)
+                {
+                    continue;
+                }
+
+                cr = captionHandle[lastColor + (4 * i)];
+                cg = captionHandle[lastColor + (4 * i) + 1];
+                cb = captionHandle[lastColor + (4 * i) + 2];
+                ca = captionHandle[lastColor + (4 * i) + 3];
+
+                byte bca = (byte)(255 - ca);
+                byte bsa = (byte)(255 - sa);
+
+                int sacaprod = sa * ca;
+
+                // Same per-channel rule as the packed form. The branch depends on the source
+                // channel against half the source alpha.
+                cr = (byte)((2 * sr < sa ? 2 * sr * cr + sr * bca + cr * bsa : sacaprod - (2 * (ca - cr) * (sa - sr)) + (sr * bca) + (cr * bsa) + 255) >> 8);
+                cg = (byte)((2 * sg < sa ? 2 * sg * cg + sg * bca + cg * bsa : sacaprod - (2 * (ca - cg) * (sa - sg)) + (sg * bca) + (cg * bsa) + 255) >> 8);
+                cb = (byte)((2 * sb < sa ? 2 * sb * cb + sb * bca + cb * bsa : sacaprod - (2 * (ca - cb) * (sa - sb)) + (sb * bca) + (cb * bsa) + 255) >> 8);
+
+                ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+
+                captionHandle[lastColor + (4 * i)] = cr;
+                captionHandle[lastColor + (4 * i) + 1] = cg;
+                captionHandle[lastColor + (4 * i) + 2] = cb;
+                captionHandle[lastColor + (4 * i) + 3] = ca;
+            }
+        }
+    }
+}

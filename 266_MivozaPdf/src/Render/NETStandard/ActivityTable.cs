@@ -1,0 +1,942 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Core.Encodings;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.Fonts.Otf;
+using Mivoza.Pdf.Rendering;
+using Mivoza.Pdf.Services;
+
+
+namespace Mivoza.Pdf.Render.NetStandard
+{
+    internal class ActivityTable
+    {
+        internal static ActionScope GenerateContext(PdfCosDictionary captionHandle, PdfFontSubstitution lastColor)
+        {
+            string baseFont = captionHandle.GetKeyValueAsString(PdfNames.BaseFont, "");
+            string subtype = captionHandle.GetKeyValueAsString(PdfNames.Subtype, "");
+            bool encodingIsEmpty = !(captionHandle[PdfNames.Encoding] is PdfCosDictionary);
+            ActionScope lastCommand = new ActionScope();
+            PdfCosDictionary fontDescriptor = captionHandle[PdfNames.FontDescriptor] as PdfCosDictionary;
+            if (fontDescriptor != null)
+            {
+                ListStore(lastCommand, fontDescriptor, baseFont, subtype, false, lastColor);
+            }
+            else
+            {
+                // ZapfDingbats without a descriptor is always handled as if it had no encoding
+                // dictionary, whatever the font dictionary holds.
+                if (baseFont == "/ZapfDingbats")
+                {
+                    encodingIsEmpty = true;
+                }
+
+                FindEditor(lastCommand, baseFont, false, encodingIsEmpty);
+            }
+
+            // Returns null when neither the descriptor path nor the built-in lookup produced a
+            // font program, so callers must handle a missing font.
+            if (lastCommand.OpenRegistry.IncreaseQueue == null)
+            {
+                return null;
+            }
+
+            DisconnectDeployment(lastCommand, captionHandle);
+            CloneAssistant(lastCommand, captionHandle);
+            return lastCommand;
+        }
+
+        internal static ActionScope BuildDrive(PdfCosDictionary captionHandle, PdfFontSubstitution lastColor)
+        {
+            PdfCosArray descendantFonts = captionHandle[PdfNames.DescendantFonts] as PdfCosArray;
+            if (descendantFonts == null || descendantFonts.Length == 0)
+            {
+                return null;
+            }
+
+            PdfCosDictionary descendantFont = descendantFonts[0] as PdfCosDictionary;
+            if (descendantFont == null)
+            {
+                return null;
+            }
+
+            string subtype = descendantFont.GetKeyValueAsString(PdfNames.Subtype, "");
+            switch (subtype)
+            {
+                case "/CIDFontType0":
+                case "/CIDFontType2":
+                    break;
+                default:
+                    return null;
+            }
+
+            PdfCosObject encoding = captionHandle[PdfNames.Encoding];
+            PdfCosStream unicodeMap = captionHandle[PdfNames.ToUnicode] as PdfCosStream;
+            string baseFontType0 = captionHandle.GetKeyValueAsString(PdfNames.BaseFont, "");
+            string baseFontType2 = descendantFont.GetKeyValueAsString(PdfNames.BaseFont, "");
+            // The Type0 BaseFont is written into the descendant so that the substitution lookup in
+            // ListStore uses the name shown at the top level.
+            if (baseFontType0 != baseFontType2)
+            {
+                descendantFont[PdfNames.BaseFont] = new PdfCosName(baseFontType0);
+            }
+
+            // Only the first descendant font is used; any further entries in DescendantFonts are
+            // ignored.
+            return IncreaseQueue(descendantFont, encoding, unicodeMap, lastColor);
+        }
+
+        /// <summary>
+        /// Picks the font program in this order: a forced substitution for every font, a forced
+        /// substitution for this name, the embedded FontFile, a substitution for this name, the
+        /// default substitution, then a built-in or system font. Courier New is the last resort for
+        /// simple fonts.
+        /// </summary>
+        private static void ListStore(ActionScope captionHandle, PdfCosDictionary lastColor, string filterSet, string userDataCollection, bool line, PdfFontSubstitution childWindow)
+        {
+            var baseFont = filterSet;
+            if (baseFont == "")
+            {
+                baseFont = lastColor.GetKeyValueAsString(PdfNames.FontName, "");
+            }
+            captionHandle.TestContext = (int)lastColor.GetKeyValueAsNumber(PdfNames.Flags, 0d);
+            captionHandle.ChangeBookmark = lastColor.GetKeyValueAsNumber(PdfNames.ItalicAngle, 0d);
+            captionHandle.ReduceEmulator = lastColor.GetKeyValueAsNumber(PdfNames.Ascent, 0d);
+            captionHandle.ConnectConfig = lastColor.GetKeyValueAsNumber(PdfNames.Descent, 0d);
+            captionHandle.DisconnectAction = lastColor.GetKeyValueAsNumber(PdfNames.CapHeight, 0d);
+            captionHandle.InsertDevice = lastColor.GetKeyValueAsNumber(PdfNames.XHeight, 0d);
+            captionHandle.SearchControl = lastColor.GetKeyValueAsNumber(PdfNames.MissingWidth, 0d);
+            PdfCosStream fontFile1 = lastColor[PdfNames.FontFile] as PdfCosStream;
+            PdfCosStream fontFile2 = lastColor[PdfNames.FontFile2] as PdfCosStream;
+            PdfCosStream fontFile3 = lastColor[PdfNames.FontFile3] as PdfCosStream;
+            // FontFile takes precedence over FontFile2, and FontFile2 over FontFile3, when more
+            // than one is present.
+            PdfCosStream fontFile = fontFile1 != null ? fontFile1 : (fontFile2 != null ? fontFile2 : fontFile3);
+            captionHandle.IncreaseConnection = fontFile != null;
+            bool substituted = false;
+            if (childWindow != null)
+            {
+                if (childWindow.Mappings.ContainsKey("/Default;forcesubstitution"))
+                {
+                    if (!childWindow.ListStore.ContainsKey("/Default;forcesubstitution"))
+                    {
+                        bool success = GenerateAction(captionHandle, baseFont, userDataCollection,
+                            childWindow.Mappings["/Default;forcesubstitution"], false, line);
+                        // The first scope built for a mapping key is cached in ListStore; later
+                        // fonts with the same key reuse its font program instead of loading it
+                        // again.
+                        childWindow.ListStore["/Default;forcesubstitution"] = captionHandle;
+                    }
+
+                    captionHandle.OpenRegistry = childWindow.ListStore["/Default;forcesubstitution"].OpenRegistry;
+                    // A substituted program counts as not embedded, which affects encoding and
+                    // glyph lookup later.
+                    captionHandle.IncreaseConnection = false;
+                    substituted = true;
+                }
+            }
+            if (!substituted && childWindow != null)
+            {
+                if (childWindow.Mappings.ContainsKey(filterSet + ";forcesubstitution"))
+                {
+                    if (!childWindow.ListStore.ContainsKey(filterSet + ";forcesubstitution"))
+                    {
+                        GenerateAction(captionHandle, baseFont, userDataCollection,
+                            childWindow.Mappings[filterSet + ";forcesubstitution"], false, line);
+                        childWindow.ListStore[filterSet + ";forcesubstitution"] = captionHandle;
+                    }
+
+                    captionHandle.OpenRegistry = childWindow.ListStore[filterSet + ";forcesubstitution"].OpenRegistry;
+                    captionHandle.IncreaseConnection = false;
+                    substituted = true;
+                }
+            }
+            if (!substituted)
+            {
+                if (fontFile != null)
+                {
+                    GenerateAction(captionHandle, baseFont, userDataCollection, fontFile, line);
+                }
+                else
+                {
+                    if (childWindow != null)
+                    {
+                        if (childWindow.Mappings.ContainsKey(filterSet))
+                        {
+                            if (!childWindow.ListStore.ContainsKey(filterSet))
+                            {
+                                bool success = GenerateAction(captionHandle, baseFont, userDataCollection,
+                                    childWindow.Mappings[filterSet], false, line);
+                                childWindow.ListStore[filterSet] = captionHandle;
+                            }
+
+                            captionHandle.OpenRegistry = childWindow.ListStore[filterSet].OpenRegistry;
+                            captionHandle.IncreaseConnection = false;
+                            substituted = true;
+                        }
+                    }
+                    if (!substituted && childWindow != null)
+                    {
+                        if (childWindow.Mappings.ContainsKey("/Default"))
+                        {
+                            if (!childWindow.ListStore.ContainsKey("/Default"))
+                            {
+                                bool success = GenerateAction(captionHandle, baseFont, userDataCollection,
+                                    childWindow.Mappings["/Default"], false, line);
+                                childWindow.ListStore["/Default"] = captionHandle;
+                            }
+
+                            captionHandle.OpenRegistry = childWindow.ListStore["/Default"].OpenRegistry;
+                            captionHandle.IncreaseConnection = false;
+                            substituted = true;
+                        }
+                    }
+
+                    if (!substituted)
+                    {
+                        // The standard 14 path is used only for simple fonts that are not
+                        // TrueType; CID fonts and TrueType fonts go through QuoteVector.
+                        if (!line && AspectAttribute.PrintMenuItem(baseFont) && userDataCollection != "/TrueType")
+                        {
+                            FindEditor(captionHandle, filterSet, true, false);
+                        }
+                        else
+                        {
+                            QuoteVector(captionHandle, filterSet, userDataCollection, true, line);
+                        }
+                    }
+                }
+            }
+
+            if (captionHandle.OpenRegistry == null || captionHandle.OpenRegistry.IncreaseQueue == null)
+            {
+                // CID fonts get no Courier New fallback, so IncreaseQueue can return null for
+                // them.
+                if (!line)
+                {
+                    FindEditor(captionHandle, "/CourierNew", false, false);
+                }
+            }
+        }
+
+        private static void FindEditor(ActionScope captionHandle, string lastColor, bool filterSet, bool userDataCollection)
+        {
+            captionHandle.IncreaseConnection = false;
+            captionHandle.OpenRegistry = DeploymentStream.AttachContext(null, "", lastColor, 0, true, false,
+                userDataCollection);
+            if (captionHandle.OpenRegistry.IncreaseQueue != null)
+            {
+                captionHandle.TestContext = captionHandle.OpenRegistry.IncreaseQueue.EnableMemory;
+            }
+        }
+
+        private static void QuoteVector(ActionScope captionHandle, string lastColor, string filterSet,
+            bool userDataCollection, bool line)
+        {
+            captionHandle.IncreaseConnection = false;
+            captionHandle.OpenRegistry = DeploymentStream.AttachContext(null, filterSet, lastColor, 0, true, line, false);
+        }
+
+        private static bool GenerateAction(ActionScope captionHandle, string lastColor, string filterSet, PdfCosStream userDataCollection, bool line)
+        {
+            filterSet = userDataCollection.GetKeyValueAsString(PdfNames.Subtype, filterSet);
+            Stream stream = userDataCollection.DecodedStream;
+            return ActivityTable.GenerateAction(captionHandle, lastColor, filterSet, stream, true, line);
+        }
+
+        /// <summary>
+        /// The stream position is saved and put back so the same decoded stream can be read again
+        /// after parsing.
+        /// </summary>
+        private static bool GenerateAction(ActionScope captionHandle, string lastColor, string filterSet, Stream userDataCollection, bool line, bool childWindow)
+        {
+            long position = userDataCollection.Position;
+            captionHandle.IncreaseConnection = line;
+            captionHandle.OpenRegistry = DeploymentStream.AttachContext(userDataCollection, filterSet, lastColor, 0, true, childWindow, false);
+            userDataCollection.Position = position;
+            return captionHandle.OpenRegistry != null;
+        }
+
+        private static void DisconnectDeployment(ActionScope captionHandle, PdfCosDictionary lastColor)
+        {
+            AspectQueue aspectQueue = captionHandle.OpenRegistry.IncreaseQueue;
+            int i = 0;
+            // This tests flag bit 3, value 4, which PDF defines as the Symbolic flag, even though
+            // the variable is named nonSymbolic.
+            var nonSymbolic = (captionHandle.TestContext & 4) == 4;
+            var platformUnicodeEncoding = null as OtfEncodingRecordTable;
+            // The first cmap subtable is the fallback when none of the preferred platform and
+            // encoding pairs below is found.
+            if (aspectQueue.ShowSolution != null)
+            {
+                if (aspectQueue.ShowSolution.Length != 0)
+                {
+                    platformUnicodeEncoding = aspectQueue.ShowSolution[0];
+                }
+            }
+            var registryType = aspectQueue.LoadMenuItem;
+            if (aspectQueue.ShowSolution != null)
+            {
+                for (i = 0; i < aspectQueue.ShowSolution.Length; i++)
+                {
+                    var enc = aspectQueue.ShowSolution[i];
+                    // Later matches overwrite earlier ones, so the last matching subtable in table
+                    // order wins.
+                    if (registryType == RegistryType.lastColor)
+                    {
+                        if (enc.PlatformID == 7)
+                        {
+                            platformUnicodeEncoding = enc;
+                        }
+                        else if (enc.PlatformID == 3 && enc.EncodingID == 1)
+                        {
+                            platformUnicodeEncoding = enc;
+                        }
+                    }
+                    else if (registryType == RegistryType.captionHandle)
+                    {
+                        if (enc.PlatformID == 1 && enc.EncodingID == 0)
+                        {
+                            platformUnicodeEncoding = enc;
+                        }
+                        else if (enc.PlatformID == 3)
+                        {
+                            if (enc.EncodingID == 1)
+                            {
+                                platformUnicodeEncoding = enc;
+                                // A Windows Unicode subtable (3,1) skips the symbol check below,
+                                // so a 3,0 entry later in the table can still replace it.
+                                continue;
+                            }
+                        }
+
+                        if (nonSymbolic == true && enc.PlatformID == 3)
+                        {
+                            if (enc.EncodingID == 0)
+                            {
+                                platformUnicodeEncoding = enc;
+                            }
+                        }
+                    }
+                }
+            }
+            if (platformUnicodeEncoding != null)
+            {
+                aspectQueue.SelectActivity = platformUnicodeEncoding;
+            }
+            int j = 0;
+            // Starts from the code-to-glyph mapping of the chosen subtable; the name lookups below
+            // overwrite entries where an encoding gives a glyph name.
+            ushort[] glyphOrder = new ushort[256];
+            string[] localEncoding = new string[256];
+            PdfCosName encoding = lastColor[PdfNames.Encoding] as PdfCosName;
+            if (encoding != null)
+            {
+                localEncoding = TemplateAttribute.CloneAssistant(encoding.Value);
+            }
+            else
+            {
+                PdfCosDictionary encodingDictionary = lastColor[PdfNames.Encoding] as PdfCosDictionary;
+                if (encodingDictionary != null)
+                {
+                    PdfCosName baseEncoding = encodingDictionary[PdfNames.BaseEncoding] as PdfCosName;
+                    if (baseEncoding != null)
+                    {
+                        localEncoding = TemplateAttribute.CloneAssistant(baseEncoding.Value);
+                    }
+                    else if (!captionHandle.IncreaseConnection && !nonSymbolic)
+                    {
+                        // With no BaseEncoding, StandardEncoding is used only for substituted
+                        // fonts that are not flagged symbolic; otherwise the font's own built-in
+                        // encoding stays in place.
+                        localEncoding = TemplateAttribute.CloneAssistant("/StandardEncoding");
+                    }
+
+                    PdfCosArray differences = encodingDictionary[PdfNames.Differences] as PdfCosArray;
+                    if (differences != null)
+                    {
+                        for (i = 0; i < differences.Length; i++)
+                        {
+                            PdfCosNumber number = differences[i] as PdfCosNumber;
+                            if (number != null)
+                            {
+                                // A number in Differences sets the next code, and each following
+                                // name fills consecutive codes, so [32 /a /b] maps 32 to a and 33
+                                // to b.
+                                j = (int)number.Value;
+                            }
+
+                            PdfCosName glyphName = differences[i] as PdfCosName;
+                            if (glyphName != null)
+                            {
+                                // Codes outside 0..255 are skipped without advancing, so the names
+                                // after them are dropped until the next number.
+                                if (j < 0 || j >= localEncoding.Length)
+                                {
+                                    continue;
+                                }
+
+                                // The leading slash is removed; a bare "/" is skipped and does not
+                                // advance the code.
+                                if (glyphName.Value.Length > 1)
+                                {
+                                    localEncoding[j++] = glyphName.Value.Substring(1);
+                                }
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    if (captionHandle.IncreaseConnection && captionHandle.OpenRegistry.IncreaseQueue.LoadMenuItem == RegistryType.lastColor)
+                    {
+                        // An embedded font of this registry type supplies its own built-in
+                        // encoding.
+                        localEncoding = (captionHandle.OpenRegistry.IncreaseQueue as TemplateHelper).QuoteSymbol;
+                    }
+                    else
+                    {
+                        if (!captionHandle.IncreaseConnection && !nonSymbolic)
+                        {
+                            localEncoding = TemplateAttribute.CloneAssistant("/StandardEncoding");
+                        }
+                        else if (captionHandle.OpenRegistry.IncreaseQueue.NavigateDomain == "Symbol")
+                        {
+                            localEncoding = TemplateAttribute.CloneAssistant("/Symbol");
+                        }
+                        else if (captionHandle.OpenRegistry.IncreaseQueue.NavigateDomain == "ZapfDingbats")
+                        {
+                            localEncoding = TemplateAttribute.CloneAssistant("/ZapfDingbats");
+                        }
+                    }
+                }
+            }
+            // Set before the FormatStream calls below, which may depend on the encoding installed
+            // here.
+            aspectQueue.QuoteSymbol = localEncoding;
+            for (i = 0; i < 256; i++)
+            {
+                glyphOrder[i] = (ushort)aspectQueue.FormatStream(i);
+            }
+            string subtype = lastColor.GetKeyValueAsString(PdfNames.Subtype, "");
+            switch (subtype)
+            {
+                // Type1 and MMType1 resolve glyphs by name unless the loaded program reports
+                // another lookup type.
+                case "/Type1":
+                    registryType = RegistryType.lastColor;
+                    if (aspectQueue is ActivitySettings)
+                    {
+                        registryType = (aspectQueue as ActivitySettings).CloneSelection;
+                    }
+
+                    if (aspectQueue is ClientDesigner)
+                    {
+                        registryType = RegistryType.captionHandle;
+                    }
+                    break;
+                case "/MMType1":
+                    registryType = RegistryType.lastColor;
+                    if (aspectQueue is ActivitySettings)
+                    {
+                        registryType = (aspectQueue as ActivitySettings).CloneSelection;
+                    }
+
+                    if (aspectQueue is ClientDesigner)
+                    {
+                        registryType = RegistryType.captionHandle;
+                    }
+                    break;
+                case "/TrueType":
+                    // A TrueType font that was replaced by a name-based program still resolves
+                    // glyphs by name.
+                    if (aspectQueue is AspectAttribute || aspectQueue is FunctionDesigner)
+                    {
+                        registryType = RegistryType.lastColor;
+                        break;
+                    }
+
+                    registryType = RegistryType.captionHandle;
+                    break;
+                case "/CIDFontType0":
+                    registryType = RegistryType.lastColor;
+                    break;
+                case "/CIDFontType2":
+                    registryType = RegistryType.captionHandle;
+                    break;
+            }
+
+            if (registryType == RegistryType.lastColor)
+            {
+                for (i = 0; i < 256; i++)
+                {
+                    if (localEncoding[i] != null)
+                    {
+                        glyphOrder[i] = (ushort)aspectQueue.CleanWindow(localEncoding[i]);
+                    }
+                }
+            }
+            else if (registryType == RegistryType.captionHandle)
+            {
+                if (!nonSymbolic && aspectQueue.SelectActivity != null && aspectQueue.SelectActivity.PlatformID == 3)
+                {
+                    for (i = 0; i < 256; i++)
+                    {
+                        if (localEncoding[i] != null)
+                        {
+                            var code = PdfAdobeGlyphList.LookupGlyphCode(localEncoding[i]);
+                            // Names not in the Adobe Glyph List map to glyph 0 instead of keeping
+                            // the code's default glyph.
+                            if (code == 0)
+                            {
+                                glyphOrder[i] = 0;
+                                continue;
+                            }
+
+                            glyphOrder[i] = (ushort)aspectQueue.FormatStream(code);
+                        }
+                    }
+                }
+                else if (!nonSymbolic && aspectQueue.SelectActivity != null &&
+                         aspectQueue.SelectActivity.PlatformID == 1)
+                {
+                    for (i = 0; i < 256; i++)
+                    {
+                        if (localEncoding[i] != null)
+                        {
+                            j = Array.IndexOf(TemplateAttribute.filterSet, localEncoding[i]);
+                            // An index of 0 is treated like not found, so glyph names at position
+                            // 0 in the table fall back to a lookup by name.
+                            if (j <= 0)
+                            {
+                                glyphOrder[i] = (ushort)aspectQueue.CleanWindow(localEncoding[i]);
+                                continue;
+                            }
+
+                            glyphOrder[i] = (ushort)aspectQueue.FormatStream(j);
+                        }
+                    }
+                }
+                else if (aspectQueue.SelectActivity == null || aspectQueue.SelectActivity.Encoding != (PdfFontEncoding)1)
+                {
+                    for (i = 0; i < 256; i++)
+                    {
+                        if (localEncoding[i] != null)
+                        {
+                            glyphOrder[i] = (ushort)aspectQueue.CleanWindow(localEncoding[i]);
+                            // When a name lookup finds nothing, the raw code is used through the
+                            // cmap instead.
+                            if (glyphOrder[i] == 0)
+                            {
+                                glyphOrder[i] = (ushort)aspectQueue.FormatStream(i);
+                            }
+                        }
+                    }
+                }
+            }
+            // Codes that reach a glyph without having a name get one from the font's encoding, or
+            // else from the default table, so every mapped code carries a name.
+            for (i = 0; i < 256; i++)
+            {
+                if (glyphOrder[i] != 0 && localEncoding[i] == null)
+                {
+                    if (aspectQueue.QuoteSymbol != null && aspectQueue.QuoteSymbol[i] != null)
+                    {
+                        localEncoding[i] = aspectQueue.QuoteSymbol[i];
+                    }
+                    else
+                    {
+                        localEncoding[i] = TemplateAttribute.line[i];
+                    }
+                }
+            }
+            aspectQueue.QuoteSymbol = localEncoding;
+            captionHandle.FormatDrive = glyphOrder;
+            // Simple fonts read one byte per code; the encoding name is kept on the CMap when one
+            // was given.
+            captionHandle.SearchFile = NetworkAttribute.ChangeBookmark(true, 1);
+            if (encoding != null)
+            {
+                captionHandle.SearchFile.DisconnectDeployment = encoding.Value;
+            }
+        }
+
+        private static void CloneAssistant(ActionScope captionHandle, PdfCosDictionary lastColor)
+        {
+            CloneAssistant(captionHandle, lastColor, 1);
+        }
+
+        private static void CloneAssistant(ActionScope captionHandle, PdfCosDictionary lastColor, double filterSet)
+        {
+            // SearchControl is assumed to be a whole number from 0 to 65535, because the cast to
+            // ushort wraps any other value.
+            captionHandle.AddSymbol[2] = (ushort)captionHandle.SearchControl;
+            PdfCosArray widths = lastColor[PdfNames.Widths] as PdfCosArray;
+            if (widths != null)
+            {
+                int firstChar = (int)lastColor.GetKeyValueAsNumber(PdfNames.FirstChar, 0d);
+                int lastChar = (int)lastColor.GetKeyValueAsNumber(PdfNames.LastChar, 0d);
+                // A FirstChar/LastChar range that is reversed or outside 0..255 becomes the single
+                // code 0.
+                if (firstChar < 0 || lastChar > 255 || firstChar > lastChar)
+                {
+                    firstChar = lastChar = 0;
+                }
+                int width = 0;
+                captionHandle.ClearMenu = new int[3 * (lastChar - firstChar + 1)];
+                int n = lastChar - firstChar + 1;
+                // Only as many codes as Widths has entries are filled; the remaining triples stay
+                // zero.
+                if (n > widths.Length)
+                {
+                    n = widths.Length;
+                }
+                for (int i = 0; i < n; i++)
+                {
+                    // Each width is multiplied by the scale factor: 1 for simple fonts, or the
+                    // FontMatrix scale times 1000 for Type 3.
+                    width = (int)(widths.GetElementAsNumber(i) * filterSet);
+                    captionHandle.ClearMenu[3 * i] = i + firstChar;
+                    captionHandle.ClearMenu[3 * i + 1] = i + firstChar;
+                    captionHandle.ClearMenu[3 * i + 2] = width;
+                }
+
+                return;
+            }
+            // Without Widths, the default covers every code with 1000 and the widths are taken
+            // from the built-in metrics for BaseFont, with Helvetica assumed when BaseFont is
+            // empty.
+            captionHandle.AddSymbol = new int[]{
+                0,
+                65535,
+                1000
+            };
+            string baseFont = lastColor.GetKeyValueAsString(PdfNames.BaseFont, "");
+            if (baseFont == "")
+            {
+                baseFont = "/Helvetica";
+            }
+
+            captionHandle.ClearMenu = AspectAttribute.PrintNetwork(baseFont,
+                captionHandle.OpenRegistry.IncreaseQueue.QuoteSymbol);
+        }
+
+        private static ActionScope IncreaseQueue(PdfCosDictionary captionHandle, PdfCosObject lastColor, PdfCosStream filterSet, PdfFontSubstitution userDataCollection)
+        {
+            ActionScope ret = new ActionScope();
+            PdfCosDictionary fontDescriptor = captionHandle[PdfNames.FontDescriptor] as PdfCosDictionary;
+            if (fontDescriptor == null)
+            {
+                return null;
+            }
+
+            var fontcollectionRef = "";
+            PdfCosDictionary cidSystemInfo =
+                captionHandle[PdfNames.CIDSystemInfo] as PdfCosDictionary;
+            if (cidSystemInfo != null)
+            {
+                var registry = cidSystemInfo.GetKeyValueAsString(PdfNames.Registry, "");
+                var ordering = cidSystemInfo.GetKeyValueAsString(PdfNames.Ordering, "");
+                fontcollectionRef = registry + "-" + ordering;
+            }
+            PdfCosName encodingName = lastColor as PdfCosName;
+            if (encodingName != null)
+            {
+                if (encodingName.Value == "/Identity-H")
+                {
+                    ret.SearchFile = NetworkAttribute.ChangeBookmark(true, 2);
+                }
+                else if (encodingName.Value == "/Identity-V")
+                {
+                    ret.SearchFile = NetworkAttribute.ChangeBookmark(false, 2);
+                }
+                else
+                {
+                    ret.SearchFile = NetworkAttribute.SearchControl(encodingName.Value);
+                }
+            }
+            else if (lastColor is PdfCosStream)
+            {
+                PdfCosName cmapNameObj =
+                    (lastColor as PdfCosStream)[PdfNames.CMapName] as PdfCosName;
+                if (cmapNameObj != null)
+                {
+                    // GB-EUC-H is served by the GBK-EUC-H map, and DLIdent-H is handled as a
+                    // two-byte identity map.
+                    if (cmapNameObj.Value == "/GB-EUC-H")
+                    {
+                        ret.SearchFile = NetworkAttribute.SearchControl("/GBK-EUC-H");
+                    }
+                    else if (cmapNameObj.Value == "/DLIdent-H")
+                    {
+                        ret.SearchFile = NetworkAttribute.ChangeBookmark(true, 2);
+                    }
+                }
+                // Any other embedded CMap stream is parsed directly.
+                if (ret.SearchFile == null)
+                {
+                    ret.SearchFile = NetworkAttribute.ReduceEmulator(lastColor as PdfCosStream);
+                }
+            }
+            var subtype = captionHandle.GetKeyValueAsString(PdfNames.Subtype, "");
+            ListStore(ret, fontDescriptor, captionHandle.GetKeyValueAsString(PdfNames.BaseFont, ""), subtype, true, userDataCollection);
+            AspectQueue aspectQueue = ret.OpenRegistry.IncreaseQueue;
+            if (aspectQueue == null)
+            {
+                return null;
+            }
+            RegistryType registryType = aspectQueue.LoadMenuItem;
+            // The CID-to-GID map is read a second time for TrueType-style programs below; for
+            // those, this first big-endian read is overwritten by the one further down.
+            PdfCosStream cidToGIDMap = captionHandle[PdfNames.CIDToGIDMap] as PdfCosStream;
+            if (cidToGIDMap != null)
+            {
+                PdfStream cidToGIDMapStream =
+                    cidToGIDMap.DecodedStream;
+                ret.FormatDrive = new ushort[cidToGIDMapStream.Length / 2];
+                for (int i = 0; i < ret.FormatDrive.Length; i++)
+                {
+                    // Each entry is two bytes, high byte first, so bytes 0x01 0x2C give glyph 300;
+                    // an odd trailing byte is dropped by the halving of Length.
+                    ret.FormatDrive[i] = (ushort)((cidToGIDMapStream.ReadByte() << 8) + cidToGIDMapStream.ReadByte());
+                }
+            }
+            else if (!ret.IncreaseConnection)
+            {
+                // Only runs when no font program was embedded and there is no CID-to-GID map; for
+                // the known Adobe character collections a UCS-2 CMap is then chosen so CIDs can be
+                // taken through Unicode.
+                aspectQueue.AddAssistant();
+                switch (fontcollectionRef)
+                {
+                    case "Adobe-CNS1":
+                        ret.SortControl = NetworkAttribute.SearchControl("/Adobe-CNS1-UCS2");
+                        break;
+                    case "Adobe-GB1":
+                        ret.SortControl = NetworkAttribute.SearchControl("/Adobe-GB1-UCS2");
+                        break;
+                    case "Adobe-Japan1":
+                        ret.SortControl = NetworkAttribute.SearchControl("/Adobe-Japan1-UCS2");
+                        break;
+                    case "Adobe-Japan2":
+                        ret.SortControl = NetworkAttribute.SearchControl("/Adobe-Japan2-UCS2");
+                        break;
+                    case "Adobe-Korea1":
+                        ret.SortControl = NetworkAttribute.SearchControl("/Adobe-Korea1-UCS2");
+                        break;
+                }
+            }
+
+            // Assumes an encoding CMap was set above; an Encoding that is neither a name nor a
+            // stream leaves SearchFile null here.
+            ret.OpenDirectory = ret.SearchFile.IncreaseQueue;
+            if (registryType == RegistryType.captionHandle || registryType == RegistryType.filterSet)
+            {
+                cidToGIDMap = captionHandle[PdfNames.CIDToGIDMap] as PdfCosStream;
+                if (cidToGIDMap != null)
+                {
+                    byte[] buffer = new byte[64];
+                    PdfStream cidToGIDMapStream = cidToGIDMap.DecodedStream;
+                    ret.FormatDrive = new ushort[cidToGIDMapStream.Length / 2];
+                    for (int i = 0; i < ret.FormatDrive.Length; i++)
+                    {
+                        ret.FormatDrive[i] = PdfNumberReader.ReadUShort(cidToGIDMapStream, buffer);
+                    }
+                }
+            }
+            // The default width is 1000 unless DW says otherwise; the triple 0..65535 makes it
+            // apply to every CID without its own W entry.
+            ushort dw = (ushort)captionHandle.GetKeyValueAsNumber(PdfNames.DW, 1000.0);
+            ret.AddSymbol = new int[]{
+                0,
+                65535,
+                dw
+            };
+            PdfCosArray W = captionHandle[PdfNames.W] as PdfCosArray;
+            if (W != null)
+            {
+                PdfCosArray arr = null;
+                List<int> cidWidths = new List<int>();
+                int insertPoint = 0;
+                int len = W.Length;
+                // W mixes two forms: "c [w1 w2 ...]" gives consecutive widths from CID c, and "c1
+                // c2 w" gives one width for the whole range c1..c2.
+                for (int i = 0; i + 1 < len; i++)
+                {
+                    var c = (ushort)W.GetElementAsNumber(i);
+                    arr = W[i + 1] as PdfCosArray;
+                    insertPoint = cidWidths.Count;
+                    // Scan back over the triples already stored to find where c belongs, so the
+                    // flat list stays sorted by first CID even when W lists ranges out of order.
+                    for (int j = cidWidths.Count - 3; j >= 0; j -= 3)
+                    {
+                        if (c >= cidWidths[j])
+                        {
+                            break;
+                        }
+                        insertPoint = j;
+                    }
+                    if (arr != null)
+                    {
+                        int alen = arr.Length;
+                        for (int j = 0; j < alen; j++)
+                        {
+                            var w = (int)arr.GetElementAsNumber(j);
+                            // An array entry is stored as a one-CID range per width, so "10 [500
+                            // 600]" becomes 10,10,500 and 11,11,600.
+                            cidWidths.Insert(insertPoint++, (ushort)(c + j));
+                            cidWidths.Insert(insertPoint++, (ushort)(c + j));
+                            cidWidths.Insert(insertPoint++, w);
+                        }
+                        // Skip the array element as well; the loop increment then moves past the
+                        // CID.
+                        i++;
+                        continue;
+                    }
+                    // A trailing range form without its width is ignored rather than read past the
+                    // end.
+                    if (i + 2 >= len)
+                    {
+                        break;
+                    }
+                    var c1 = (int)W.GetElementAsNumber(i + 1);
+                    var w1 = (int)W.GetElementAsNumber(i + 2);
+                    cidWidths.Insert(insertPoint++, c);
+                    cidWidths.Insert(insertPoint++, c1);
+                    cidWidths.Insert(insertPoint++, w1);
+                    i += 2;
+                }
+                // A leading all-zero triple is added whenever the first stored CID is not 0, so
+                // the table always begins with a CID 0 entry.
+                if (cidWidths.Count > 0)
+                {
+                    if (cidWidths[0] != 0)
+                    {
+                        cidWidths.InsertRange(0, new int[3]);
+                    }
+                }
+                ret.ClearMenu = cidWidths.ToArray();
+            }
+            PdfCosArray W2 = captionHandle[PdfNames.W2] as PdfCosArray;
+            if (W2 != null)
+            {
+                PdfCosArray arr = null;
+                List<int> cidWidths = new List<int>();
+                int insertPoint = 0;
+                int len = W2.Length;
+                // W2 holds vertical metrics as five values per entry: first CID, last CID,
+                // vertical width and the two position-vector components.
+                for (int i = 0; i + 1 < len; i++)
+                {
+                    var c = (ushort)W2.GetElementAsNumber(i);
+                    arr = W2[i + 1] as PdfCosArray;
+                    insertPoint = cidWidths.Count;
+                    for (int j = cidWidths.Count - 5; j >= 0; j -= 5)
+                    {
+                        if (c >= cidWidths[j])
+                        {
+                            break;
+                        }
+                        insertPoint = j;
+                    }
+                    if (arr != null)
+                    {
+                        // Only complete groups of three are used; a trailing group of one or two
+                        // numbers is ignored.
+                        int alen = arr.Length / 3;
+                        for (int j = 0; j < alen; j++)
+                        {
+                            var w0 = (int)arr.GetElementAsNumber(3 * j);
+                            var w1 = (int)arr.GetElementAsNumber(3 * j + 1);
+                            var w2 = (int)arr.GetElementAsNumber(3 * j + 2);
+                            cidWidths.Insert(insertPoint++, (ushort)(c + j));
+                            cidWidths.Insert(insertPoint++, (ushort)(c + j));
+                            cidWidths.Insert(insertPoint++, w0);
+                            cidWidths.Insert(insertPoint++, w1);
+                            cidWidths.Insert(insertPoint++, w2);
+                        }
+                        i++;
+                        continue;
+                    }
+                    // The range form needs four more numbers after the CID; an incomplete tail
+                    // ends the parse.
+                    if (i + 4 >= len)
+                    {
+                        break;
+                    }
+                    var c1 = (int)W2.GetElementAsNumber(i + 1);
+                    var w00 = (int)W2.GetElementAsNumber(i + 2);
+                    var w01 = (int)W2.GetElementAsNumber(i + 3);
+                    var w02 = (int)W2.GetElementAsNumber(i + 4);
+                    cidWidths.Insert(insertPoint++, c);
+                    cidWidths.Insert(insertPoint++, c1);
+                    cidWidths.Insert(insertPoint++, w00);
+                    cidWidths.Insert(insertPoint++, w01);
+                    cidWidths.Insert(insertPoint++, w02);
+                    i += 4;
+                }
+                if (cidWidths.Count > 0)
+                {
+                    if (cidWidths[0] != 0)
+                    {
+                        // Pads with a zero five-value entry so the vertical table also starts at
+                        // CID 0.
+                        cidWidths.InsertRange(0, new int[5]);
+                    }
+                }
+                ret.CheckNetwork = cidWidths.ToArray();
+            }
+            return ret;
+        }
+
+        internal static ActionScope RemoveFunction(PdfCosDictionary captionHandle)
+        {
+            ActionScope ret = new ActionScope();
+            // Type 3 glyphs are drawn from CharProcs, so no font program stream is passed.
+            ret.OpenRegistry = DeploymentStream.AttachContext(null, "/Type3", "", 0, false, false, false);
+            QueueConverter converter = ret.OpenRegistry.IncreaseQueue as QueueConverter;
+            PdfCosArray fontMatrix = captionHandle[PdfNames.FontMatrix] as PdfCosArray;
+            if (fontMatrix != null)
+            {
+                // A FontMatrix or FontBBox that does not have exactly six entries is ignored, and
+                // the converter's existing values stay in place.
+                switch (fontMatrix.Length)
+                {
+                    case 6:
+                        double[] lastVersion = BitmapLayout.BuildDrive(fontMatrix);
+                        converter.ClearMenuItem = new PdfMatrix(lastVersion[0], lastVersion[1], lastVersion[2],
+                            lastVersion[3], lastVersion[4], lastVersion[5]);
+                        break;
+                }
+            }
+
+            PdfCosArray fontBBox = captionHandle[PdfNames.FontBBox] as PdfCosArray;
+            if (fontBBox != null)
+            {
+                switch (fontBBox.Length)
+                {
+                    case 6:
+                        converter.LoadSelection = BitmapLayout.BuildDrive(fontBBox);
+                        break;
+                }
+            }
+            // The bounding box is brought from glyph space into text space using the font matrix.
+            converter.LoadSelection = converter.ClearMenuItem.TransformRectangle(converter.LoadSelection[0],
+                converter.LoadSelection[1], converter.LoadSelection[2], converter.LoadSelection[3]);
+            DisconnectDeployment(ret, captionHandle);
+            // For a matrix such as 0.001 0 0 0.001 0 0 the scale is 0.001, so multiplying by 1000
+            // leaves the Widths unchanged; Widths are given in glyph space.
+            var unitsPerEm = (converter.ClearMenuItem.M11);
+            CloneAssistant(ret, captionHandle, unitsPerEm * 1000);
+            PdfCosDictionary charProcs = captionHandle[PdfNames.CharProcs] as PdfCosDictionary;
+            if (charProcs != null)
+            {
+                converter.SplitAction(charProcs);
+            }
+            return ret;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+namespace Mivoza.Pdf.Render.NetStandard
+{
+    /// <summary>
+    /// Base for the per-mode pixel compositors. Every method here does nothing, so a mode without
+    /// an override leaves that buffer format unchanged.
+    /// </summary>
+    internal class ConfigManager
+    {
+        public ConfigManager()
+        {
+        }
+
+        /// <summary>
+        /// Forwards to the overload with the extra flag set to false; a subclass that overrides
+        /// only the eight-argument form is still reached through this one.
+        /// </summary>
+        internal virtual void BuildDrive(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            BuildDrive(captionHandle, lastColor, filterSet, userDataCollection, line, childWindow, lineDisposed, false);
+        }
+
+        internal virtual void BuildDrive(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed, bool syncObjectMap)
+        {
+        }
+
+        internal virtual void BuildDrive(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+        }
+
+        internal virtual void ListStore(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+        }
+
+        internal virtual void FindEditor(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+        }
+
+        internal virtual void QuoteVector(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using Mivoza.Pdf.Content;
+using Mivoza.Pdf.Core;
+
+namespace Mivoza.Pdf.Render.NETStandard
+{
+    /// <summary>
+    /// Nearest-pixel RGBA sampler with four bytes per pixel.
+    /// </summary>
+    internal class DeploymentLayout : ConnectionContext
+    {
+        internal DeploymentLayout(PdfVisualImage image, AddinOptions scanner, byte alpha)
+            : base(image, scanner, alpha)
+        {
+            this.messageAvailable = 4;
+        }
+
+        internal override void AddWindow(int[] pixels, int offset, int x, int y, int count)
+        {
+            containerInstance.SortGroup(x + this.cancelPosition, y + this.childName, count);
+            byte[] data = ((PdfImageStream)this.filterHeader.ImageStream).Strips[0];
+            int width = filterHeader.Width;
+            int height = filterHeader.Height;
+            do
+            {
+                int index;
+                int fx = 0;
+                int fy = 0;
+                containerInstance.DisconnectDomain(ref fx, ref fy);
+                int sx = fx >> 8;
+                int sy = fy >> 8;
+                if (sx < 0)
+                {
+                    sx = 0;
+                }
+                if (sx >= width)
+                {
+                    sx = width - 1;
+                }
+                if (sy < 0) 
+                {
+                    sy = 0;
+                }
+                if (sy >= height)
+                {
+                    sy = height - 1;
+                }
+                // The row is flipped from bottom-up to the stored top-down order.
+                index = ((filterHeader.Height - sy - 1) * width + sx) * this.messageAvailable;
+                // Alpha comes from the data; the constant alpha is not applied.
+                pixels[offset] = (data[index + 3] << 24) + (data[index] << 16) + (data[index + 1] << 8) + data[index + 2];
+                offset++;
+                containerInstance = AddinOptions.EnableBookmark(containerInstance);
+                count--;
+            }
+            while (count > 0);
+        }
+    }
+}

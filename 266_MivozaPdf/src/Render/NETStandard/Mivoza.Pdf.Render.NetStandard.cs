@@ -1,0 +1,1206 @@
+using System;
+using System.IO;
+
+namespace Mivoza.Pdf.Render.NetStandard
+{
+    /// <summary>
+    /// Presents an 8-bit grayscale surface as 4-byte pixels: each gray value is repeated into the
+    /// first three bytes and followed by an opaque 0xFF.
+    /// </summary>
+    internal class ImageDesigner : DockingPaneInvoker
+    {
+        internal ImageDesigner(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGrayscaleByteRenderingSurface captionHandle)
+            : base(captionHandle)
+        {
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            // The stream length already counts 4 output bytes per source pixel, so n is in output
+            // bytes and is capped by the bytes left.
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGrayscaleByteRenderingSurface;
+            // Four output bytes come from one gray pixel, so the source index is the stream
+            // position divided by 4; position 40 reads gray pixel 10.
+            long pixelIndex = filterSet / 4;
+
+            // Writes whole 4-byte groups, so the read is expected to start on a pixel boundary and
+            // ask for a multiple of 4 bytes.
+            while (count > 0)
+            {
+                buffer[offset] = buffer[offset + 1] = buffer[offset + 2] = surface.Bitmap[pixelIndex++];
+                buffer[offset + 3] = 0xFF;
+
+                count -= 4;
+                offset += 4;
+            }
+
+            filterSet += n;
+            return n;
+        }    
+    }
+
+    /// <summary>
+    /// Base for streams whose length each subclass sets in its own constructor and which copy out
+    /// in fixed 64 KB chunks.
+    /// </summary>
+    internal abstract class ToolboxTable : StoreTree
+    {
+        internal ToolboxTable(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle)
+            : base(captionHandle)
+        {
+        }
+
+        public override void WriteTo(Stream stream)
+        {
+            // Copying in 64 KB chunks keeps memory use the same whatever the page size.
+            byte[] buffer = new byte[65536];
+            int bytesRead = buffer.Length;
+            long positionBackup = this.Position;
+
+            // A read that returns fewer bytes than the buffer size means the end was reached, so
+            // the loop stops after writing that last short chunk.
+            while (bytesRead == buffer.Length)
+            {
+                bytesRead = this.Read(buffer, 0, buffer.Length);
+                stream.Write(buffer, 0, bytesRead);
+            }
+            // Restores the position so WriteTo does not consume the stream for later readers.
+            this.Position = positionBackup;
+        }
+    }
+
+    /// <summary>
+    /// Base for streams that hand out 4 bytes per pixel whatever the surface's own layout is.
+    /// </summary>
+    internal abstract class DockingPaneInvoker : StoreTree
+    {
+        internal DockingPaneInvoker(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle)
+            : base(captionHandle)
+        {
+            // Length is width times height times 4 bytes, computed as long so that large pages do
+            // not overflow int; a 1000 x 800 page gives 3,200,000.
+            childWindow = (long)captionHandle.childWindow * captionHandle.lineDisposed * 4;
+        }
+
+        public override void WriteTo(Stream stream)
+        {
+            // One buffer holds exactly one output row of 4 bytes per pixel.
+            byte[] buffer = new byte[captionInstance.childWindow * 4];
+            int y = captionInstance.lineDisposed;
+            long positionBackup = this.Position;
+
+            // Makes one Read call per row, so the number of writes always equals the surface
+            // height.
+            while (y-- > 0)
+            {
+                int bytesRead = this.Read(buffer, 0, buffer.Length);
+                stream.Write(buffer, 0, buffer.Length);
+            }
+
+            // Puts the position back to where it was before the rows were read out.
+            this.Position = positionBackup;
+        }
+    }
+
+    /// <summary>
+    /// Read-only, seekable stream over a rendering surface; childWindow holds the total byte length
+    /// and filterSet the current read position.
+    /// </summary>
+    internal abstract class StoreTree : Mivoza.Pdf.Core.PdfStream
+    {
+        protected Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface captionInstance;
+
+        protected long childWindow;
+
+        protected long filterSet;
+
+        internal StoreTree(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle)
+        {
+            captionInstance = captionHandle;
+            filterSet = 0;        
+        }
+
+        internal Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface InsertDevice { get { return captionInstance; } }
+
+        public override long Length { get { return childWindow; } }
+
+        public override long Position
+        {
+            get
+            {
+                return filterSet;
+            }
+            // While the length is still 0 the setter ignores every value; otherwise positions past
+            // the end are clamped to the length.
+            set
+            {
+                if (childWindow > 0)
+                {
+                    filterSet = value > childWindow ? childWindow : value;
+                }
+            }
+        }
+
+        public override bool CanRead { get { return true; } }
+
+        public override bool CanWrite { get { return false  ; } }
+
+        public override bool CanSeek { get { return true; } }
+
+        public override int ReadByte()
+        {
+            return -1;
+        }
+
+        public override void Write(byte[] buffer, int offset, int count)
+        {
+          
+        }
+
+        public override void WriteByte(byte value)
+        {
+        }
+
+        public override void SetLength(long value)
+        {
+        }
+
+        public override void Flush()
+        {
+        }
+
+        /// <summary>
+        /// From End, a positive offset moves back from the end. The result is always clamped to the
+        /// range 0 to Length.
+        /// </summary>
+        public override long Seek(long offset, SeekOrigin origin)
+        {
+            switch (origin)
+            {
+                case SeekOrigin.Begin:
+                    filterSet = offset;
+                    break;
+                case SeekOrigin.Current:
+                    filterSet += offset;
+                    break;
+                case SeekOrigin.End:
+                    filterSet = childWindow - offset;
+                    break;
+            }
+
+            if (filterSet < 0)
+            {
+                filterSet = 0;
+            }
+
+            if (filterSet > childWindow)
+            {
+                filterSet = childWindow;
+            }
+
+            return filterSet;
+        }
+
+        public override int Peek()
+        {
+            return -1;
+        }
+    }
+
+    /// <summary>
+    /// Bytes of an RGBA byte surface are handed out unchanged, because they are already in the
+    /// output order.
+    /// </summary>
+    internal class ToolboxContext : DockingPaneInvoker
+    {
+        internal ToolboxContext(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaByteRenderingSurface captionHandle)
+            : base(captionHandle)
+        {
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaByteRenderingSurface;
+
+            Array.Copy(surface.Bitmap, (int)filterSet, buffer, offset, count);
+
+            filterSet += n;
+            return n;
+        }
+
+        public override void WriteTo(Stream stream)
+        {
+            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaByteRenderingSurface;
+
+            // Writes the whole bitmap in one call, starting from the first byte whatever the
+            // current position is.
+            stream.Write(surface.Bitmap, 0, (int)this.Length);
+        }
+    }
+
+    /// <summary>
+    /// Splits each packed int pixel into bytes, highest byte first (shifts 24, 16, 8, 0).
+    /// </summary>
+    internal class ProjectLoader : DockingPaneInvoker
+    {
+        private byte[] previousLock;
+
+        private int generatorID;
+
+        private int nextUserData;
+
+        internal ProjectLoader(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface captionHandle)
+            : base(captionHandle)
+        {
+            // The byte index within a pixel and the pixel index are fields, so a read that ends in
+            // the middle of a pixel resumes at the next byte on the following call.
+            generatorID = nextUserData = 0;
+            previousLock = new byte[4] { 24, 16, 8, 0 };
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface;
+
+            while (count > 0)
+            {
+                buffer[offset] = (byte)((surface.Bitmap[nextUserData] >> previousLock[generatorID]) & 0xFF);
+                generatorID++;
+
+                if (generatorID == 4)
+                {
+                    generatorID = 0;
+                    nextUserData++;
+                }
+
+                count--;
+                offset++;
+            }
+
+            filterSet += n;
+            return n;
+        }
+    }
+
+    internal class NodeTree : ToolboxTable
+    {
+        internal NodeTree(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface captionHandle)
+            : base(captionHandle)
+        {
+            // RGB surfaces carry 3 bytes per pixel, so here the length is width times height times
+            // 3 instead of the base 4.
+            childWindow = captionHandle.childWindow * captionHandle.lineDisposed * 3;
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface;
+            Array.Copy(surface.Bitmap, (int)filterSet, buffer, offset, n);
+
+            filterSet += n;
+            return n;
+        }
+    }
+
+    /// <summary>
+    /// Widens 3-byte RGB pixels to 4 bytes by adding an opaque 0xFF as the fourth byte.
+    /// </summary>
+    internal class ToolbarResolver : DockingPaneInvoker
+    {
+        internal ToolbarResolver(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface captionHandle)
+            : base(captionHandle)
+        {
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+
+            // Maps the output position, which has 4 bytes per pixel, to the source position with
+            // 3; output byte 40 is pixel 10, which is source byte 30.
+            int realOffset = (int)(filterSet / 4) * 3;
+
+            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface;
+
+            while (count > 0)
+            {
+                buffer[offset] = surface.Bitmap[realOffset];
+                buffer[offset + 1] = surface.Bitmap[realOffset + 1];
+                buffer[offset + 2] = surface.Bitmap[realOffset + 2];
+                buffer[offset + 3] = 0xFF;
+
+                realOffset += 3;
+                count -= 4;
+                offset += 4;
+            }
+
+            filterSet += n;
+
+            return n;
+        }
+    }
+
+    /// <summary>
+    /// Reads an ARGB byte strip surface row by row, then reorders each pixel into RGBA.
+    /// </summary>
+    internal class PathResolver : DockingPaneInvoker
+    {
+        internal PathResolver(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbStripRenderingSurface<byte> captionHandle)
+            : base(captionHandle)
+        {
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+
+            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbStripRenderingSurface<byte>;
+            var bitmap = surface.Bitmap;
+            int lineSize = surface.childWindow * 4;
+
+            // Finds the row and the offset inside it; with width 100 the row is 400 bytes, so
+            // position 1000 is row 2, offset 200.
+            int y = (int)(filterSet / lineSize);
+            int yOffset = (int)(filterSet - y * lineSize);
+
+            while (count > 0)
+            {
+                buffer[offset++] = bitmap[y][yOffset++];
+
+                if (yOffset >= lineSize)
+                {
+                    y++;
+                    yOffset = 0;
+                }
+
+                count--;
+                filterSet++;
+            }
+
+            yOffset = 0;
+
+            // Moves the first byte of every 4-byte group to the end, so A,R,G,B becomes R,G,B,A.
+            for (; yOffset < buffer.Length; yOffset += 4)
+            {
+                byte a = buffer[yOffset];
+
+                buffer[yOffset] = buffer[yOffset + 1];
+                buffer[yOffset + 1] = buffer[yOffset + 2];
+                buffer[yOffset + 2] = buffer[yOffset + 3];
+                buffer[yOffset + 3] = a;
+            }
+
+            return n;
+        }
+    }
+
+    /// <summary>
+    /// Takes bytes out of packed int pixels in the order of shifts 16, 8, 0, 24, so alpha (the top
+    /// byte) comes out last.
+    /// </summary>
+    internal class PartitionAttribute : DockingPaneInvoker
+    {
+        private byte[] previousLock;
+
+        private int generatorID;
+
+        internal PartitionAttribute(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbStripRenderingSurface<int> captionHandle)
+            : base(captionHandle)
+        {
+            generatorID = 0;
+            // This table sets the output order. The byte index within a pixel is kept across calls
+            // so that reads can stop mid-pixel.
+            previousLock = new byte[4] { 16, 8, 0, 24 };
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+
+            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbStripRenderingSurface<int>;
+            var bitmap = surface.Bitmap;
+            int lineSize = surface.childWindow * 4;
+
+            int y = (int)(filterSet / lineSize);
+            int yOffset = (int)(filterSet - y * lineSize);
+
+            while (count > 0)
+            {
+                buffer[offset] = (byte)((bitmap[y][yOffset] >> previousLock[generatorID]) & 0xFF);
+
+                generatorID++;
+                if (generatorID == 4)
+                {
+                    generatorID = 0;
+                    yOffset++;
+
+                    if (yOffset == lineSize)
+                    {
+                        y++;
+                        yOffset = 0;
+                    }
+                }
+
+                count--;
+                offset++;
+            }
+
+            filterSet += n;
+            return n;
+        }
+    }
+
+    /// <summary>
+    /// Reads a BGRA byte strip surface and swaps the first and third byte of each pixel, which
+    /// gives RGBA.
+    /// </summary>
+    internal class DialogSerializer : DockingPaneInvoker
+    {
+        internal DialogSerializer(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<byte> captionHandle)
+            : base(captionHandle)
+        {
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<byte> surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<byte>;
+            var bitmap = surface.Bitmap;
+            int lineSize = surface.childWindow * 4;
+
+            int y = (int)(filterSet / lineSize);
+            int yOffset = (int)(filterSet - y * lineSize);
+
+            while (count > 0)
+            {
+                buffer[offset++] = bitmap[y][yOffset++];
+
+                if (yOffset >= lineSize)
+                {
+                    y++;
+                    yOffset = 0;
+                }
+
+                count--;
+                filterSet++;
+            }
+
+            yOffset = 0;
+
+            for (; yOffset < buffer.Length; yOffset += 4)
+            {
+                byte a = buffer[yOffset];
+
+                buffer[yOffset] = buffer[yOffset + 2];
+                buffer[yOffset + 2] = a;
+            }
+            return n;
+        }
+    }
+
+    internal class SymbolInvoker : DockingPaneInvoker
+    {
+        private byte[] previousLock;
+
+        private int generatorID;
+
+        /// <summary>
+        /// Shifts 8, 16, 24, 0 take the output bytes from the packed int, lowest byte last.
+        /// </summary>
+        internal SymbolInvoker(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<int> captionHandle)
+            : base(captionHandle)
+        {
+            generatorID = 0;
+            previousLock = new byte[4] { 8, 16, 24, 0 };
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<int> surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<int>;
+            var bitmap = surface.Bitmap;
+            int lineSize = surface.childWindow * 4;
+
+            int y = (int)(filterSet / lineSize);
+            int yOffset = (int)(filterSet - y * lineSize);
+
+            while (count > 0)
+            {
+                buffer[offset] = (byte)((bitmap[y][yOffset] >> previousLock[generatorID]) & 0xFF);
+
+                generatorID++;
+                if (generatorID == 4)
+                {
+                    generatorID = 0;
+                    yOffset++;
+
+                    if (yOffset == lineSize)
+                    {
+                        y++;
+                        yOffset = 0;
+                    }
+                }
+
+                count--;
+                offset++;
+            }
+
+            filterSet += n;
+            return n;
+        }
+    }
+
+    /// <summary>
+    /// BGR strip surface: 3 source bytes become 4 output bytes by adding 0xFF, and then blue and
+    /// red are swapped.
+    /// </summary>
+    internal class SelectionSet : DockingPaneInvoker
+    {
+        internal SelectionSet(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface captionHandle)
+            : base(captionHandle)
+        {
+            childWindow = (long)captionHandle.childWindow * captionHandle.lineDisposed * 3;
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface;
+
+            var bitmap = surface.Bitmap;
+            int lineSize = surface.childWindow * 3;
+
+            int byteCount = 0;
+
+            int y = (int)(filterSet / lineSize);
+            int yOffset = (int)(filterSet - y * lineSize);
+
+            while (count > 0)
+            {
+                buffer[offset++] = bitmap[y][yOffset++];
+
+                if (yOffset >= lineSize)
+                {
+                    y++;
+                    yOffset = 0;
+                }
+
+                // After every third source byte an opaque 0xFF is put in. It counts against the
+                // requested byte total, but the position only moves by source bytes.
+                byteCount++;
+                if (byteCount == 3)
+                {
+                    byteCount = 0;
+                    buffer[offset++] = 0xFF;
+                    count--;
+                }
+
+                count--;
+                filterSet++;
+            }
+
+            yOffset = 0;
+
+            for (; yOffset < buffer.Length; yOffset += 4)
+            {
+                byte a = buffer[yOffset];
+
+                buffer[yOffset] = buffer[yOffset + 2];
+                buffer[yOffset + 2] = a;
+            }
+
+            return n;
+        }
+
+        /// <summary>
+        /// Writes packed 3-byte RGB rows with red and blue swapped back and no alpha byte. This
+        /// ignores the stream position.
+        /// </summary>
+        public override void WriteTo(Stream stream)
+        {
+            var surface = (captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface);
+
+            var bitmap = surface.Bitmap;
+
+            byte[] buffer = new byte[surface.childWindow * 3];
+
+            for (int i = 0; i < bitmap.Length; i++)
+            {
+                System.Buffer.BlockCopy(bitmap[i], 0, buffer, 0, buffer.Length);
+
+                // Swaps the first and third byte of each 3-byte pixel in the copied row, so the
+                // source bitmap itself is left unchanged.
+                for (int j = 0; j < buffer.Length; j += 3)
+                {
+                    byte tmp = buffer[j];
+                    buffer[j] = buffer[j + 2];
+                    buffer[j + 2] = tmp;
+                }
+                stream.Write(buffer, 0, buffer.Length);
+            }
+        }
+    }
+
+    /// <summary>
+    /// 1-bit black and white surface; each row takes one bit per pixel rounded up to whole bytes.
+    /// </summary>
+    internal class BookmarkStream : ToolboxTable
+    {
+        private int currentCategory;
+
+        internal BookmarkStream(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBlackWhiteStripRenderingSurface captionHandle)
+            : base(captionHandle)
+        {
+            // Row bytes are (width + 7) / 8, so a width of 10 gives 2 bytes per row.
+            childWindow = ((captionHandle.childWindow + 7) / 8) * captionHandle.lineDisposed;
+        }
+
+        /// <summary>
+        /// The row stride used by Read; it must be set to a nonzero value before reading, because
+        /// Read divides by it.
+        /// </summary>
+        internal int SearchControl { get { return currentCategory; } set { currentCategory = value; } }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+            var bitmap = (captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBlackWhiteStripRenderingSurface).Bitmap;
+
+            int y = (int)(filterSet / currentCategory);
+            int yOffset = (int)(filterSet % currentCategory);
+
+            // The position is moved forward before the copy loop, because the loop tracks rows on
+            // its own.
+            filterSet += n;
+
+            int bytesToRead;
+
+            while (count > 0)
+            {
+                // Copies no more than what is left of the current row and the bytes still wanted;
+                // after the first row every copy starts at offset 0.
+                bytesToRead = Math.Min(count, currentCategory - yOffset);
+
+                Array.Copy(bitmap[y], yOffset, buffer, offset, bytesToRead);
+
+                count -= currentCategory - yOffset;
+                y++;
+                yOffset = 0;
+
+                offset += bytesToRead;
+            }
+
+            return n;
+        }
+    }
+
+    /// <summary>
+    /// 8-bit gray strip surface; one byte per pixel, so the stream length is width times height.
+    /// </summary>
+    internal class StreamSet : ToolboxTable
+    {
+        internal StreamSet(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface captionHandle)
+            : base(captionHandle)
+        {
+            childWindow = captionHandle.childWindow * captionHandle.lineDisposed;
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+
+            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface;
+            var bitmap = surface.Bitmap;
+            int lineSize = surface.childWindow;
+
+            int y = (int)(filterSet / lineSize);
+            int yOffset = (int)(filterSet % lineSize);
+
+            filterSet += n;
+
+            int bytesToRead;
+
+            while (count > 0)
+            {
+                bytesToRead = Math.Min(count, lineSize - yOffset);
+
+                Array.Copy(bitmap[y], yOffset, buffer, offset, bytesToRead);
+
+                count -= lineSize - yOffset;
+                y++;
+                yOffset = 0;
+
+                offset += bytesToRead;
+            }
+
+            return n;
+        }
+    }
+
+    /// <summary>
+    /// The RGBA byte strip is already in output order, so bytes are copied one by one across row
+    /// boundaries.
+    /// </summary>
+    internal class FunctionSerializer : DockingPaneInvoker
+    {
+        internal FunctionSerializer(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<byte> captionHandle)
+            : base(captionHandle)
+        {
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<byte> surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<byte>;
+            var bitmap = surface.Bitmap;
+            int lineSize = surface.childWindow * 4;
+
+            int y = (int)(filterSet / lineSize);
+            int yOffset = (int)(filterSet - y * lineSize);
+
+            while (count > 0)
+            {
+                buffer[offset++] = bitmap[y][yOffset++];
+
+                if (yOffset >= lineSize)
+                {
+                    y++;
+                    yOffset = 0;
+                }
+
+                count--;
+                filterSet++;
+            }
+
+            return n;
+        }
+    }
+
+    internal class ComponentOptions : DockingPaneInvoker
+    {
+        private byte[] previousLock;
+
+        private int generatorID;
+
+        /// <summary>
+        /// Packed int RGBA pixels are split highest byte first, so the top byte comes out first.
+        /// </summary>
+        internal ComponentOptions(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<int> captionHandle)
+            : base(captionHandle)
+        {
+            generatorID = 0;
+            previousLock = new byte[4] { 24, 16, 8, 0 };
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<int> surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<int>;
+            var bitmap = surface.Bitmap;
+            int lineSize = surface.childWindow * 4;
+
+            int y = (int)(filterSet / lineSize);
+            int yOffset = (int)(filterSet - y * lineSize);
+
+            while (count > 0)
+            {
+                buffer[offset] = (byte)((bitmap[y][yOffset] >> previousLock[generatorID]) & 0xFF);
+
+                generatorID++;
+                if (generatorID == 4)
+                {
+                    generatorID = 0;
+                    yOffset++;
+
+                    if (yOffset == lineSize)
+                    {
+                        y++;
+                        yOffset = 0;
+                    }
+                }
+
+                count--;
+                offset++;
+            }
+
+            filterSet += n;
+            return n;
+        }
+    }
+
+    /// <summary>
+    /// RGB strip surface read with an added 0xFF after each pixel; its length still counts 3 bytes
+    /// per pixel.
+    /// </summary>
+    internal class PathCollection : DockingPaneInvoker
+    {
+        internal PathCollection(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface captionHandle)
+            : base(captionHandle)
+        {
+            childWindow = (long)captionHandle.childWindow * captionHandle.lineDisposed * 3;
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (childWindow == 0 || filterSet == childWindow)
+            {
+                return 0;
+            }
+
+            int n = (int)Math.Min(childWindow - filterSet, count);
+            count = n;
+
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface;
+            var bitmap = surface.Bitmap;
+            int lineSize = surface.childWindow * 3;
+
+            int byteCount = 0;
+
+            int y = (int)(filterSet / lineSize);
+            int yOffset = (int)(filterSet - y * lineSize);
+
+            while (count > 0)
+            {
+                buffer[offset++] = bitmap[y][yOffset++];
+
+                if (yOffset >= lineSize)
+                {
+                    y++;
+                    yOffset = 0;
+                }
+
+                byteCount++;
+                if (byteCount == 3)
+                {
+                    byteCount = 0;
+                    buffer[offset++] = 0xFF;
+                    count--;
+                }
+
+                count--;
+                filterSet++;
+            }
+
+            return n;
+        }
+
+        /// <summary>
+        /// Writes only width times 3 bytes of each row, so any padding at the end of a row is left
+        /// out.
+        /// </summary>
+        public override void WriteTo(Stream stream)
+        {
+            var surface = (captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface);
+
+            var bitmap = surface.Bitmap;
+
+            var lineSize = surface.childWindow * 3;
+
+            for (int i = 0; i < bitmap.Length; i++)
+            {
+                stream.Write(bitmap[i], 0, lineSize);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Blends colour spans onto a strip surface of 4 bytes per pixel, subtracting the surface
+    /// bounds so page coordinates become row and byte indices.
+    /// </summary>
+    internal class MenuItemQueue : PaneSite
+    {
+        private Mivoza.Pdf.Rendering.RenderingSurfaces.PdfStripRenderingSurface<byte> captionHandle;
+
+        private byte[] lastColor;
+
+        private const int filterSet = 65536;
+
+        internal MenuItemQueue(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfStripRenderingSurface<byte> captionHandle, byte[] lastColor)
+        {
+            this.captionHandle = captionHandle;
+
+            // Scratch space for 65536 pixels of 4 bytes each (65536 x 4 = 262144).
+            this.lastColor = new byte[262144];
+
+            if (lastColor != null)
+            {
+                // Fills every pixel slot with the same 4-byte colour, so a fixed-colour span can
+                // be read from offset 0 at any length.
+                for (int i = 0; i < filterSet; i++)
+                {
+                    System.Buffer.BlockCopy(lastColor, 0, this.lastColor, i * 4, 4);
+                }
+            }
+        }
+
+        internal override void IncreaseQueue(ImageList captionHandle)
+        {
+            int y = captionHandle.CloneDevice();
+            int numItems = captionHandle.QuoteOutline();
+
+            for (int i = 1; i <= numItems; i++)
+            {
+                var item = captionHandle.childFilter[i];
+
+                // The byte offset is the pixel column minus the left bound, times 4 bytes per
+                // pixel; x = 15 with X1 = 5 gives 40.
+                lineDisposed.BuildDrive(this.captionHandle.Bitmap[y - this.captionHandle.Bounds.Y1], (item.captionHandle - this.captionHandle.Bounds.X1) * 4, item.lastColor, lastColor, 0, captionHandle.syncObjectMap, item.filterSet);
+            }
+        }
+
+        internal override void RemoveFunction(int captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            // Unpacks each packed int (alpha, red, green, blue from high to low) into an RGBA byte
+            // quad in the scratch buffer.
+            for (int j = 0; j < filterSet; j++)
+            {
+                this.lastColor[4 * j + 3] = (byte)((userDataCollection[line + j] >> 24) & 0xFF); // alpha
+                this.lastColor[4 * j + 0] = (byte)((userDataCollection[line + j] >> 16) & 0xFF); // red
+                this.lastColor[4 * j + 1] = (byte)((userDataCollection[line + j] >> 8) & 0xFF); // green
+                this.lastColor[4 * j + 2] = (byte)(userDataCollection[line + j] & 0xFF); // blue 
+            }
+
+            this.lineDisposed.BuildDrive(this.captionHandle.Bitmap[lastColor - this.captionHandle.Bounds.Y1], (captionHandle - this.captionHandle.Bounds.X1) * 4, filterSet, this.lastColor, line * 4, childWindow, lineDisposed);
+        }
+
+        internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle, int lastColor, int filterSet, int userDataCollection, int line, int childWindow, int lineDisposed, Rendering.RenderingSurfaces.IMaskRenderingSurface syncObjectMap, int childFilter)
+        {
+            var bitmap = (captionHandle as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfStripRenderingSurface<byte>).Bitmap;
+
+            int startYmask = lastColor;
+            int step = 0;
+            byte[][] maskBitmap;
+            // Without a mask, one row of 0xFF stands in for full coverage. With step 0, every y
+            // uses that same row, and the mask start is reset to 0.
+            if (syncObjectMap == null)
+            {
+                childFilter = 0;
+                startYmask = 0;
+                maskBitmap = new byte[1][];
+                maskBitmap[0] = new byte[captionHandle.childWindow];
+                for (int i = 0; i < captionHandle.childWindow; i++)
+                {
+                    maskBitmap[0][i] = 0xFF;
+                }
+            }
+            else
+            {
+                step = 1;
+                maskBitmap = (syncObjectMap as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface).Bitmap;
+            }
+
+            // Each source row y + filterSet is blended onto target row y + lineDisposed, both
+            // counted from the surface's own top bound.
+            for (int y = 0; y < line; y++)
+            {
+                this.lineDisposed.BuildDrive(this.captionHandle.Bitmap[y + lineDisposed - this.captionHandle.Bounds.Y1], (childWindow - this.captionHandle.Bounds.X1) * 4, userDataCollection, bitmap[y + filterSet - captionHandle.Bounds.Y1], lastColor * 4, maskBitmap[y * step], startYmask);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Grayscale with alpha version: 2 bytes per pixel, a gray value followed by alpha.
+    /// </summary>
+    internal class MemoryCollection : PaneSite
+    {
+        private ServerProvider captionHandle;
+
+        private byte[] lastColor;
+
+        private const int filterSet = 65536;
+
+        internal MemoryCollection(ServerProvider captionHandle, byte[] lastColor)
+        {
+            this.captionHandle = captionHandle;
+
+            // Scratch space for 65536 pixels of 2 bytes each (65536 x 2 = 131072).
+            this.lastColor = new byte[131072];
+
+            if (lastColor != null)
+            {
+                // The gray value is the plain average of the first three colour bytes; (30 + 60 +
+                // 90) / 3 = 60. The fourth byte is the alpha.
+                byte v = (byte)((lastColor[0] + lastColor[1] + lastColor[2]) / 3);
+
+                for (int i = 0; i < filterSet; i++)
+                {
+                    this.lastColor[2 * i] = v;
+                    this.lastColor[2 * i + 1] = lastColor[3];
+                }
+            }
+        }
+
+        internal override void IncreaseQueue(ImageList captionHandle)
+        {
+            int y = captionHandle.CloneDevice();
+            int num_items = captionHandle.QuoteOutline();
+
+            // Span items start at index 1 and run up to the item count that QuoteOutline returns.
+            int i = 1;
+
+            var item = captionHandle.childFilter[i];
+
+            var bitmap = this.captionHandle.Bitmap;
+
+            while (i <= num_items)
+            {
+                lineDisposed.FindEditor(bitmap[y - this.captionHandle.Bounds.Y1], (item.captionHandle - this.captionHandle.Bounds.X1) * 2, item.lastColor, lastColor, 0, captionHandle.syncObjectMap, item.filterSet);
+
+                item = captionHandle.childFilter[++i];
+            }
+        }
+
+        internal override void RemoveFunction(int captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            byte a, b, c, d;
+
+            for (int j = 0; j < filterSet; j++)
+            {
+                d = (byte)((userDataCollection[line + j] >> 24) & 0xFF); // alpha
+                a = (byte)((userDataCollection[line + j] >> 16) & 0xFF); // red
+                b = (byte)((userDataCollection[line + j] >> 8) & 0xFF); // green
+                c = (byte)(userDataCollection[line + j] & 0xFF); ; // blue  
+
+                // Gray is the integer average of red, green and blue, so 10, 11 and 11 give 10
+                // because the remainder is dropped.
+                this.lastColor[2 * j] = (byte)((a + b + c) / 3); // color
+                this.lastColor[2 * j + 1] = (byte)(d); // alpha
+            }
+
+            var bitmap = this.captionHandle.Bitmap;
+
+            this.lineDisposed.FindEditor(bitmap[lastColor - this.captionHandle.Bounds.Y1], (captionHandle - this.captionHandle.Bounds.X1) * 2, filterSet, this.lastColor, line * 2, childWindow, lineDisposed);
+        }
+
+        internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle, int lastColor, int filterSet, int userDataCollection, int line, int childWindow, int lineDisposed, Rendering.RenderingSurfaces.IMaskRenderingSurface syncObjectMap, int childFilter)
+        {
+            var bitmap = (captionHandle as ServerProvider).Bitmap;
+
+            int startYmask = lastColor;
+            int step = 0;
+
+            byte[][] maskBitmap;
+
+            // Same full-coverage replacement as in the colour version: one row of 0xFF, reused for
+            // every y because step is 0.
+            if (syncObjectMap == null)
+            {
+                childFilter = 0;
+                startYmask = 0;
+                maskBitmap = new byte[1][];
+                maskBitmap[0] = new byte[captionHandle.childWindow];
+                for (int i = 0; i < captionHandle.childWindow; i++)
+                {
+                    maskBitmap[0][i] = 0xFF;
+                }
+            }
+            else
+            {
+                step = 1;
+                maskBitmap = (syncObjectMap as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface).Bitmap;
+            }
+
+            {
+                var targetBitmap = this.captionHandle.Bitmap;
+
+                for (int y = 0; y < line; y++)
+                {
+                    // Byte offsets use 2 bytes per pixel on both the target and the source row.
+                    this.lineDisposed.FindEditor(targetBitmap[y + lineDisposed - this.captionHandle.Bounds.Y1], (childWindow - this.captionHandle.Bounds.X1) * 2, userDataCollection, bitmap[y + filterSet - captionHandle.Bounds.Y1], lastColor * 2, maskBitmap[y * step], startYmask);
+                }
+            }
+        }
+    }
+}

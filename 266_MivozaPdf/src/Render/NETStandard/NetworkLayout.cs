@@ -1,0 +1,1063 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Core.Exceptions;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.Text;
+using Mivoza.Pdf.Imaging;
+using Mivoza.Pdf.Rendering;
+using Mivoza.Pdf.Annotations;
+using Mivoza.Pdf.Forms;
+
+namespace Mivoza.Pdf.Render.NETStandard
+{
+	/// <summary>
+	/// This class drives the rendering of one page. It holds a stack of active content parsers in
+	/// optionsList, the page-to-device matrix in outputCache, and the surface that receives the
+	/// drawing in nextColor.
+	/// </summary>
+	internal class NetworkLayout
+	{
+		/// <summary>
+		/// The arguments are the page, the page index used in error entries, and the list that
+		/// collects non-fatal rendering errors.
+		/// </summary>
+		internal NetworkLayout(PdfPage addressPosition, int activeWrapper, List<PdfRenderingError> activeSyncObject)
+		{
+			this.activeWrapper = addressPosition;
+			this.optionsList = new List<ViewAttribute>();
+			this.parentUri = false;
+			this.addressPosition = false;
+			this.activeSyncObject = activeWrapper;
+			this.previousValues = activeSyncObject;
+		}
+
+		/// <summary>
+		/// Builds the page matrix and renders the page. When rendering has already been stopped, it
+		/// returns null. The option keys are read only for whether they are present; their values
+		/// are never read.
+		/// </summary>
+		internal Mivoza.Pdf.Rendering.Core.PdfRenderNode ConnectDatabase(PdfTileRenderer addressPosition, double activeWrapper, double activeSyncObject, PdfRendererSettings previousValues, Dictionary<string, string> handlerLength)
+		{
+			// The CropBox is used first and the MediaBox as a fallback. If both are null, the next
+			// line throws.
+			PdfStandardRectangle pdfStandardRectangle = this.activeWrapper.CropBox;
+			if (pdfStandardRectangle == null)
+			{
+				pdfStandardRectangle = this.activeWrapper.MediaBox;
+			}
+			Mivoza.Pdf.Rendering.Core.BoundingBox boundingBox = new Mivoza.Pdf.Rendering.Core.BoundingBox(pdfStandardRectangle.LLX, pdfStandardRectangle.LLY, pdfStandardRectangle.URX, pdfStandardRectangle.URY);
+			pdfStandardRectangle = new PdfStandardRectangle((double)boundingBox.X1, (double)boundingBox.Y1, (double)boundingBox.X2, (double)boundingBox.Y2);
+			this.outputCache = new PdfMatrix();
+			double num = 1.0;
+			double num2 = 1.0;
+			// The top-left corner of the box becomes the origin and y is flipped to point down.
+			// For example, a box of 0,0,612,792 maps the PDF point (0,792) to (0,0) and (0,0) to
+			// (0,792). Page rotation is applied last.
+			this.outputCache.Translate(-pdfStandardRectangle.LLX, -pdfStandardRectangle.URY);
+			this.outputCache.Multiply(PdfMatrix.ScaledMatrix(num, -num2), true);
+			this.outputCache.Multiply(PdfMatrix.RotatedMatrix((double)this.activeWrapper.Rotation), true);
+			// With these keys set, the tile renderer's own matrix takes the place of the one built
+			// above, and the surface bounds are moved to start at 0,0.
+			if (handlerLength.ContainsKey("Quadrifoglio") || handlerLength.ContainsKey("Experimental"))
+			{
+				this.addressPosition = true;
+				if (previousValues.RenderingSurface != null)
+				{
+					previousValues.RenderingSurface.BaseSurface.Bounds = new Mivoza.Pdf.Rendering.Core.BoundingBox(0, 0, previousValues.RenderingSurface.BaseSurface.Bounds.Width, previousValues.RenderingSurface.BaseSurface.Bounds.Height);
+				}
+				if (addressPosition != null)
+				{
+					this.outputCache = addressPosition.GraphicRenderer.GetRenderingMatrix(pdfStandardRectangle.LLX, pdfStandardRectangle.LLY, pdfStandardRectangle.URX, pdfStandardRectangle.URY, this.activeWrapper.Rotation);
+				}
+			}
+			Mivoza.Pdf.Rendering.Core.PdfRenderNode result = null;
+			if (!this.parentUri)
+			{
+				result = this.UncheckTreeNode(addressPosition, activeWrapper, activeSyncObject, previousValues, handlerLength);
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Marks rendering as stopped and stops every parser on the stack. The loops in
+		/// UncheckTreeNode check the flag between steps and return early.
+		/// </summary>
+		internal void NavigateWindow()
+		{
+			this.parentUri = true;
+			int i = 0;
+			while (i < this.optionsList.Count)
+			{
+				this.optionsList[i].Stop();
+				i++;
+			}
+		}
+
+		/// <summary>
+		/// With a tile renderer, image decoding is switched to buffered mode by adding a key to the
+		/// caller's option dictionary, so the caller sees that change.
+		/// </summary>
+		private Mivoza.Pdf.Rendering.Core.PdfRenderNode UncheckTreeNode(PdfTileRenderer addressPosition, double activeWrapper, double activeSyncObject, PdfRendererSettings previousValues, Dictionary<string, string> handlerLength)
+		{
+			if (addressPosition != null)
+			{
+				handlerLength["UseBuffer"] = "true";
+				this.nextColor = new IconManager(addressPosition, previousValues);
+			}
+			else
+			{
+				this.nextColor = new ServerService();
+			}
+			return this.UncheckTreeNode(this.nextColor, activeWrapper, activeSyncObject, previousValues, handlerLength);
+		}
+
+		private Mivoza.Pdf.Rendering.Core.PdfRenderNode UncheckTreeNode(ServerService addressPosition, double activeWrapper, double activeSyncObject, PdfRendererSettings previousValues, Dictionary<string, string> handlerLength)
+		{
+			this.queryCollection = previousValues.FontSubstitution;
+			this.previousLog = previousValues.CleanDrive;
+			// This flag is set again here from Quadrifoglio alone, so Experimental turns off this
+			// flag's later effects, though it still selected the tile renderer's matrix above.
+			this.addressPosition = handlerLength.ContainsKey("Quadrifoglio");
+			this.handlerLength = previousValues.ErrorHandling;
+			this.windowCache = new PdfImageDecoderContext();
+			this.windowCache.UseBuffer = handlerLength.ContainsKey("UseBuffer");
+			this.windowCache.DecodeForRendering = handlerLength.ContainsKey("FastJpegHandling");
+			this.windowCache.DecodeForNextGenEngine = handlerLength.ContainsKey("Quadrifoglio");
+			this.windowCache.DecodeForNextGenNativeEngine = handlerLength.ContainsKey("NativeQuadrifoglio");
+			this.windowCache.DecodeToBgra = handlerLength.ContainsKey("DecodeToBgra");
+			this.windowCache.AlignStrideTo4Bytes = handlerLength.ContainsKey("AlignStrideTo4Bytes");
+			this.windowCache.Force32BitImages = handlerLength.ContainsKey("Force32BitImages");
+			PdfStream pdfStream = null;
+			// The page Contents may be an array of streams, joined here into one buffer, or a
+			// single stream used as is. Anything else leaves no content, but annotations are still
+			// drawn.
+			PdfCosArray pdfCosArray = this.activeWrapper.CosDictionary[PdfNames.Contents] as PdfCosArray;
+			if (pdfCosArray != null)
+			{
+				pdfStream = new PdfBlockStream();
+				int i = 0;
+				while (i < pdfCosArray.Length)
+				{
+					// Stopping is checked between content streams. After NavigateWindow, the
+					// surface result is returned as it stands, with whatever it holds so far.
+					if (this.parentUri)
+					{
+						return addressPosition.AttachCommand;
+					}
+					PdfCosStream pdfCosStream = pdfCosArray[i] as PdfCosStream;
+					if (pdfCosStream != null)
+					{
+						// Decoding may move the underlying raw stream, so its position is saved
+						// and put back for whoever reads it next.
+						long position = pdfCosStream.InternalStream.Position;
+						pdfCosStream.DecodedStream.WriteTo(pdfStream);
+						// A space byte is written between joined content streams so that a token
+						// at the end of one cannot merge with the first token of the next.
+						pdfStream.WriteByte(32);
+						pdfCosStream.InternalStream.Position = position;
+					}
+					i++;
+				}
+			}
+			else
+			{
+				PdfCosStream pdfCosStream2 = this.activeWrapper.CosDictionary[PdfNames.Contents] as PdfCosStream;
+				if (pdfCosStream2 != null)
+				{
+					pdfStream = pdfCosStream2.DecodedStream;
+				}
+			}
+			if (this.parentUri)
+			{
+				return addressPosition.AttachCommand;
+			}
+			try
+			{
+				if (pdfStream != null)
+				{
+					pdfStream.Position = 0L;
+					this.optionsList.Add(new ViewAttribute(this.previousLog, this.activeSyncObject, this.previousValues)
+					{
+						handlerDisposed = this.queryCollection,
+						CopyIcon = this.windowCache,
+						Context = this.activeWrapper,
+						ResolveConfig = this.handlerLength
+					});
+					// Parser events go to the handlers before parsing and are detached straight
+					// after, so a finished parser never pushes calls into this layout again.
+					this.SortAspect(this.optionsList[this.optionsList.Count - 1]);
+					this.optionsList[this.optionsList.Count - 1].ParseContent(pdfStream, true, true);
+					this.CleanDrive(this.optionsList[this.optionsList.Count - 1]);
+					bool flag = this.optionsList.Remove(this.optionsList[this.optionsList.Count - 1]);
+				}
+				// Annotation and form appearances always draw text, images and graphics, whatever
+				// the settings ask for; the caller's three flags are put back once the loop ends.
+				// If an exception leaves the try block, they are not put back.
+				bool renderText = previousValues.RenderText;
+				bool renderImages = previousValues.RenderImages;
+				bool renderGraphics = previousValues.RenderGraphics;
+				previousValues.RenderText = true;
+				previousValues.RenderImages = true;
+				previousValues.RenderGraphics = true;
+				for (int i = 0; i < this.activeWrapper.Annotations.Count; i++)
+				{
+					if (this.parentUri)
+					{
+						return addressPosition.AttachCommand;
+					}
+					// A widget is drawn unless its visibility is Hidden, and only when form fields
+					// are on. Any other annotation needs annotations on and must be neither Hidden
+					// nor Invisible.
+					if ((this.activeWrapper.Annotations[i].Type == PdfAnnotationType.Widget) ? (((PdfFieldWidget)(this.activeWrapper.Annotations[i] as PdfFieldWidget)).Visibility != PdfFieldWidgetVisibility.Hidden && previousValues.RenderFormFields) : (previousValues.RenderAnnotations && !this.activeWrapper.Annotations[i].Hidden && !this.activeWrapper.Annotations[i].Invisible))
+					{
+						this.DisposeAddin(this.activeWrapper.Annotations[i]);
+					}
+				}
+				previousValues.RenderText = renderText;
+				previousValues.RenderImages = renderImages;
+				previousValues.RenderGraphics = renderGraphics;
+			}
+			catch (PdfInvalidPageContentException)
+			{
+				if (previousValues.ErrorHandling == PdfRenderingErrorHandling.ThrowExceptionForInvalidPageContent || previousValues.ErrorHandling == PdfRenderingErrorHandling.ThrowExceptionForAnyErrors)
+				{
+					throw;
+				}
+			}
+			catch (PdfInvalidDataException)
+			{
+				if (previousValues.ErrorHandling == PdfRenderingErrorHandling.ThrowExceptionForAnyErrors)
+				{
+					throw;
+				}
+			}
+			catch (Exception ex)
+			{
+				if (previousValues.ErrorHandling == PdfRenderingErrorHandling.ThrowExceptionForAnyErrors)
+				{
+					throw;
+				}
+				PdfRenderingError item = new PdfRenderingError(this.activeSyncObject, PdfRenderingErrorType.GenericError, ex.Message);
+				this.previousValues.Add(item);
+			}
+			return addressPosition.AttachCommand;
+		}
+
+		/// <summary>
+		/// Draws one annotation from its normal appearance. A check widget uses the appearance for
+		/// its current state. When there is no appearance, one is created for any other annotation
+		/// whose visual rectangle has a positive area.
+		/// </summary>
+		private void DisposeAddin(PdfAnnotation addressPosition)
+		{
+			PdfCosStream pdfCosStream = null;
+			PdfCheckWidget pdfCheckWidget = addressPosition as PdfCheckWidget;
+			if (pdfCheckWidget != null)
+			{
+				PdfAnnotationAppearance pdfAnnotationAppearance = (pdfCheckWidget.Checked ? pdfCheckWidget.CheckedStateNormalAppearance : pdfCheckWidget.UncheckedStateNormalAppearance);
+				if (pdfAnnotationAppearance != null)
+				{
+					pdfCosStream = (pdfAnnotationAppearance.CosDictionary as PdfCosStream);
+				}
+			}
+			else if (addressPosition.NormalAppearance != null)
+			{
+				pdfCosStream = (addressPosition.NormalAppearance.CosDictionary as PdfCosStream);
+			}
+			if (pdfCosStream == null && pdfCheckWidget == null && addressPosition.VisualRectangle != null)
+			{
+				PdfVisualRectangle visualRectangle = addressPosition.VisualRectangle;
+				if (visualRectangle.Width > 0.0 && visualRectangle.Height > 0.0)
+				{
+					addressPosition.CreateAppearance(true);
+					if (addressPosition.NormalAppearance != null)
+					{
+						pdfCosStream = (addressPosition.NormalAppearance.CosDictionary as PdfCosStream);
+					}
+				}
+			}
+			if (pdfCosStream != null)
+			{
+				PdfCosArray pdfCosArray = addressPosition.CosDictionary[PdfNames.Rect] as PdfCosArray;
+				if (pdfCosArray != null)
+				{
+					double num = pdfCosArray.GetElementAsNumber(0);
+					double num2 = pdfCosArray.GetElementAsNumber(1);
+					double num3 = pdfCosArray.GetElementAsNumber(2);
+					double num4 = pdfCosArray.GetElementAsNumber(3);
+					// The Rect corners may come in either order, so they are sorted so that
+					// num..num3 and num2..num4 run low to high.
+					if (num3 < num)
+					{
+						double num5 = num3;
+						num3 = num;
+						num = num5;
+					}
+					if (num4 < num2)
+					{
+						double num5 = num4;
+						num4 = num2;
+						num2 = num5;
+					}
+					double num6 = num3 - num;
+					double num7 = num4 - num2;
+					PdfCosArray pdfCosArray2 = pdfCosStream[PdfNames.BBox] as PdfCosArray;
+					// Nothing is drawn when the Rect has zero width or height, or when either side
+					// is 65535 or more.
+					if (pdfCosArray2 != null && num6 != 0.0 && num7 != 0.0 && num6 < 65535.0 && num7 < 65535.0)
+					{
+						double[] array = new double[]
+						{
+							pdfCosArray2.GetElementAsNumber(0),
+							pdfCosArray2.GetElementAsNumber(1),
+							pdfCosArray2.GetElementAsNumber(2),
+							pdfCosArray2.GetElementAsNumber(3)
+						};
+						if (array[2] < array[0])
+						{
+							double num8 = array[2];
+							array[2] = array[0];
+							array[0] = num8;
+						}
+						if (array[3] < array[1])
+						{
+							double num8 = array[3];
+							array[3] = array[1];
+							array[1] = num8;
+						}
+						PdfCosArray pdfCosArray3 = pdfCosStream[PdfNames.Matrix] as PdfCosArray;
+						// The BBox is mapped through the appearance Matrix and then scaled onto
+						// the Rect. For example, a Rect of 100,100,200,150 with a BBox of
+						// 0,0,50,25 gives a scale of 2 and 2 and a translation of 100,100. A BBox
+						// side of zero gives a scale of 0 on that axis.
+						ConnectionEventArgs.ExtractProcess((pdfCosArray3 != null) ? ConnectionEventArgs.BatchBuildIcon(pdfCosArray3) : new PdfMatrix(), array);
+						double num9 = (array[2] == array[0]) ? 0.0 : (num6 / (array[2] - array[0]));
+						double num10 = (array[3] == array[1]) ? 0.0 : (num7 / (array[3] - array[1]));
+						double tx = num - array[0] * num9;
+						double ty = num2 - array[1] * num10;
+						this.AddWindow(pdfCosStream, new PdfRenderingGraphicsState
+						{
+							CTM = new PdfMatrix(num9, 0.0, 0.0, num10, tx, ty)
+						}, false);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Connects every parser event to the matching handler here. CleanDrive must detach exactly
+		/// this same set.
+		/// </summary>
+		private void SortAspect(ViewAttribute addressPosition)
+		{
+			addressPosition.pathAvailable += this.ResolveOptions;
+			addressPosition.handlerCount += this.ConnectProcess;
+			addressPosition.previousName += this.OrderTemplate;
+			addressPosition.lineLength += this.ShowAddin;
+			addressPosition.uriEnabled += this.SortDrive;
+			addressPosition.firstContainer += this.OrderDockingPane;
+			addressPosition.uriCache += this.OrderForm;
+			addressPosition.currentLock += this.RebuildCondition;
+			addressPosition.cancelInstance += this.BuildStream;
+			addressPosition.dataEnabled += this.AttachMenu;
+			addressPosition.rootVariable += this.ConnectPackage;
+			addressPosition.reasonHeader += this.SearchIcon;
+			addressPosition.logHeader += this.AttachCommand;
+			addressPosition.rootTimer += this.AddWindow;
+			addressPosition.syncObjectInitialized += this.SortContext;
+			addressPosition.containerPosition += this.ShowToolbox;
+		}
+
+		private void CleanDrive(ViewAttribute addressPosition)
+		{
+			addressPosition.pathAvailable -= this.ResolveOptions;
+			addressPosition.handlerCount -= this.ConnectProcess;
+			addressPosition.previousName -= this.OrderTemplate;
+			addressPosition.lineLength -= this.ShowAddin;
+			addressPosition.uriEnabled -= this.SortDrive;
+			addressPosition.firstContainer -= this.OrderDockingPane;
+			addressPosition.uriCache -= this.OrderForm;
+			addressPosition.currentLock -= this.RebuildCondition;
+			addressPosition.cancelInstance -= this.BuildStream;
+			addressPosition.dataEnabled -= this.AttachMenu;
+			addressPosition.rootVariable -= this.ConnectPackage;
+			addressPosition.reasonHeader -= this.SearchIcon;
+			addressPosition.logHeader -= this.AttachCommand;
+			addressPosition.rootTimer -= this.AddWindow;
+			addressPosition.syncObjectInitialized -= this.SortContext;
+			addressPosition.containerPosition -= this.ShowToolbox;
+		}
+
+		private void ResolveOptions(PdfRenderingGraphicsState addressPosition)
+		{
+			PdfMatrix addressPosition2 = new PdfMatrix(addressPosition.CTM);
+			addressPosition2.Multiply(this.outputCache, true);
+			this.nextColor.DisconnectOutline(addressPosition, addressPosition2);
+		}
+
+		private void ConnectProcess(PdfRenderingGraphicsState addressPosition)
+		{
+			PdfMatrix addressPosition2 = new PdfMatrix(addressPosition.CTM);
+			addressPosition2.Multiply(this.outputCache, true);
+			this.nextColor.SortGroup(addressPosition, addressPosition2);
+		}
+
+		private void OrderTemplate(PdfRenderingGraphicsState addressPosition)
+		{
+			this.nextColor.DeployDatabase(addressPosition);
+		}
+
+		/// <summary>
+		/// Strokes a path. With no stroke colour space, nothing is drawn. A pattern stroke is
+		/// clipped to the path, painted with the shading or tile, and then the clip is popped. The
+		/// ClipDepth decrement balances the clip that was pushed.
+		/// </summary>
+		private void ShowAddin(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, bool activeSyncObject)
+		{
+			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
+			pdfMatrix.Multiply(this.outputCache, true);
+			if (activeWrapper.StrokeColorSpace == null)
+			{
+				return;
+			}
+			if (activeWrapper.StrokeColorSpace.Type == PdfColorSpaceType.Pattern && activeWrapper.StrokePattern != null)
+			{
+				if (activeWrapper.StrokePattern.Shading != null)
+				{
+					this.nextColor.DisconnectOutline(activeWrapper, pdfMatrix);
+					this.nextColor.RemovePlugin(addressPosition, activeWrapper, pdfMatrix);
+					this.nextColor.NavigateWindow(activeWrapper.StrokePattern.Shading, activeWrapper, this.outputCache, false, true);
+					this.nextColor.ConnectDatabase();
+					PdfRenderingGraphicsState expr_88 = activeWrapper;
+					int num = activeWrapper.ClipDepth;
+					expr_88.ClipDepth = num - 1;
+					this.nextColor.SortGroup(activeWrapper, pdfMatrix);
+					return;
+				}
+				this.nextColor.DisconnectOutline(activeWrapper, pdfMatrix);
+				this.nextColor.RemovePlugin(addressPosition, activeWrapper, pdfMatrix);
+				this.nextColor.OrderTemplate(addressPosition, activeWrapper, this.outputCache, true);
+				this.nextColor.ConnectDatabase();
+				PdfRenderingGraphicsState expr_14E = activeWrapper;
+				int num2 = activeWrapper.ClipDepth;
+				expr_14E.ClipDepth = num2 - 1;
+				this.nextColor.SortGroup(activeWrapper, pdfMatrix);
+				return;
+			}
+			this.nextColor.EnableBookmark(addressPosition, activeWrapper, pdfMatrix, activeSyncObject);
+		}
+
+		/// <summary>
+		/// Fills a path. With no fill colour space, nothing is drawn. It uses the same clip, paint
+		/// and pop order as the stroke handler.
+		/// </summary>
+		private void SortDrive(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, PdfFillMode activeSyncObject, bool previousValues)
+		{
+			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
+			pdfMatrix.Multiply(this.outputCache, true);
+			if (activeWrapper.FillColorSpace != null)
+			{
+				if (activeWrapper.FillColorSpace.Type == PdfColorSpaceType.Pattern && activeWrapper.FillPattern != null)
+				{
+					if (activeWrapper.FillPattern.Shading != null)
+					{
+						this.nextColor.DisconnectOutline(activeWrapper, pdfMatrix);
+						this.nextColor.OpenMemory(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+						this.nextColor.NavigateWindow(activeWrapper.FillPattern.Shading, activeWrapper, this.outputCache, previousValues, false);
+						this.nextColor.ConnectDatabase();
+						activeWrapper.ClipDepth--;
+						this.nextColor.SortGroup(activeWrapper, pdfMatrix);
+						return;
+					}
+					this.nextColor.DisconnectOutline(activeWrapper, pdfMatrix);
+					this.nextColor.OpenMemory(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+					this.nextColor.OrderTemplate(addressPosition, activeWrapper, this.outputCache, previousValues);
+					this.nextColor.ConnectDatabase();
+					activeWrapper.ClipDepth--;
+					this.nextColor.SortGroup(activeWrapper, pdfMatrix);
+					return;
+				}
+				else
+				{
+					this.nextColor.DisconnectDomain(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Fill comes before stroke so that the stroke stays on top.
+		/// </summary>
+		private void OrderDockingPane(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, PdfFillMode activeSyncObject, bool previousValues)
+		{
+			this.SortDrive(addressPosition, activeWrapper, activeSyncObject, previousValues);
+			this.ShowAddin(addressPosition, activeWrapper, previousValues);
+		}
+
+		private void OrderForm(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, PdfFillMode activeSyncObject, bool previousValues)
+		{
+			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
+			pdfMatrix.Multiply(this.outputCache, true);
+			addressPosition.NavigateWindow();
+			this.nextColor.OpenMemory(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+		}
+
+		private void RebuildCondition()
+		{
+			this.nextColor.ConnectDatabase();
+		}
+
+		private void BuildStream(Mivoza.Pdf.Rendering.Core.GraphicShading addressPosition, PdfRenderingGraphicsState activeWrapper)
+		{
+			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
+			addressPosition2.Multiply(this.outputCache, true);
+			this.nextColor.NavigateWindow(addressPosition, activeWrapper, addressPosition2, true, false);
+		}
+
+		/// <summary>
+		/// The state's own CTM is combined with the page matrix only for the length of the call,
+		/// then its six values are written back. A copy taken beforehand holds the unmodified
+		/// matrix, and that copy is what gets passed on.
+		/// </summary>
+		private void ConnectPackage(Mivoza.Pdf.Rendering.Core.GraphicImage addressPosition, PdfRenderingGraphicsState activeWrapper)
+		{
+			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
+			PdfMatrix ctm = activeWrapper.CTM;
+			double m = ctm.M11;
+			double m2 = ctm.M12;
+			double m3 = ctm.M21;
+			double m4 = ctm.M22;
+			double tx = ctm.TX;
+			double ty = ctm.TY;
+			ctm.Multiply(this.outputCache, true);
+			this.nextColor.UncheckTreeNode(addressPosition, activeWrapper, addressPosition2);
+			ctm.M11 = m;
+			ctm.M12 = m2;
+			ctm.M21 = m3;
+			ctm.M22 = m4;
+			ctm.TX = tx;
+			ctm.TY = ty;
+		}
+
+		private void SearchIcon(Mivoza.Pdf.Rendering.Core.GraphicImage addressPosition, PdfRenderingGraphicsState activeWrapper)
+		{
+			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
+			PdfMatrix ctm = activeWrapper.CTM;
+			double m = ctm.M11;
+			double m2 = ctm.M12;
+			double m3 = ctm.M21;
+			double m4 = ctm.M22;
+			double tx = ctm.TX;
+			double ty = ctm.TY;
+			ctm.Multiply(this.outputCache, true);
+			this.nextColor.SortAspect(addressPosition, activeWrapper, addressPosition2);
+			ctm.M11 = m;
+			ctm.M12 = m2;
+			ctm.M21 = m3;
+			ctm.M22 = m4;
+			ctm.TX = tx;
+			ctm.TY = ty;
+		}
+
+		private void AttachCommand(Mivoza.Pdf.Rendering.Core.GraphicImage addressPosition, PdfRenderingGraphicsState activeWrapper)
+		{
+			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
+			PdfMatrix ctm = activeWrapper.CTM;
+			double m = ctm.M11;
+			double m2 = ctm.M12;
+			double m3 = ctm.M21;
+			double m4 = ctm.M22;
+			double tx = ctm.TX;
+			double ty = ctm.TY;
+			ctm.Multiply(this.outputCache, true);
+			this.nextColor.CleanDrive(addressPosition, activeWrapper, addressPosition2);
+			ctm.M11 = m;
+			ctm.M12 = m2;
+			ctm.M21 = m3;
+			ctm.M22 = m4;
+			ctm.TX = tx;
+			ctm.TY = ty;
+		}
+
+		/// <summary>
+		/// Draws a form XObject. It is clipped to its BBox, given a group or mask when one is
+		/// needed, and its content is parsed by a nested parser pushed on the stack. The steps
+		/// after parsing undo the ones before it, in reverse order.
+		/// </summary>
+		private void AddWindow(PdfCosStream addressPosition, PdfRenderingGraphicsState activeWrapper, bool activeSyncObject)
+		{
+			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
+			PdfFormXObject pdfFormXObject = new PdfFormXObject(addressPosition);
+			PdfMatrix matrix = pdfFormXObject.Matrix;
+			if (matrix != null)
+			{
+				pdfMatrix.Multiply(matrix, false);
+			}
+			PdfRenderingGraphicsState pdfRenderingGraphicsState = new PdfRenderingGraphicsState(activeWrapper);
+			pdfRenderingGraphicsState.DisconnectPciture = true;
+			pdfRenderingGraphicsState.CTM = pdfMatrix;
+			pdfRenderingGraphicsState.SaveSolution = "FormXObjectGS";
+			PdfCosArray pdfCosArray = addressPosition[PdfNames.BBox] as PdfCosArray;
+			if (pdfCosArray != null)
+			{
+				double[] array = AssistantToken.SortCommand(pdfCosArray);
+				// This BBox sentinel marks an empty box, and nothing is drawn for it.
+				if (array[0] == 32768.0 && array[1] == 32768.0 && array[2] == -32768.0 && array[3] == -32768.0)
+				{
+					return;
+				}
+				if (array.Length >= 4)
+				{
+					Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition2 = this.SplitDockingPane(array);
+					if (activeWrapper.BlendMode != PdfBlendMode.Normal || activeWrapper.EditXmlFile != null)
+					{
+						if (!this.addressPosition)
+						{
+							ConnectionEventArgs.ExtractProcess(pdfMatrix, array);
+						}
+						this.InsertCondition(array, pdfRenderingGraphicsState);
+					}
+					PdfTransparencyGroup pdfTransparencyGroup = pdfFormXObject.TransparencyGroup as PdfTransparencyGroup;
+					if (pdfTransparencyGroup != null)
+					{
+						if (activeWrapper.BlendMode == PdfBlendMode.Normal && !this.addressPosition)
+						{
+							ConnectionEventArgs.ExtractProcess(pdfMatrix, array);
+						}
+						this.DetachPlugin(array, pdfRenderingGraphicsState, pdfTransparencyGroup);
+					}
+					// Saves the state, then clips to the BBox. The RebuildCondition and
+					// ConnectProcess calls after parsing restore both.
+					this.ResolveOptions(pdfRenderingGraphicsState);
+					pdfMatrix = pdfRenderingGraphicsState.CTM;
+					this.OrderForm(addressPosition2, pdfRenderingGraphicsState, PdfFillMode.Winding, false);
+					this.optionsList.Add(new ViewAttribute(pdfRenderingGraphicsState, this.previousLog, this.activeSyncObject, this.previousValues)
+					{
+						ResolveConfig = this.handlerLength,
+						handlerDisposed = this.queryCollection,
+						Context = new PdfFormXObject(addressPosition),
+						CopyIcon = this.windowCache
+					});
+					this.SortAspect(this.optionsList[this.optionsList.Count - 1]);
+					try
+					{
+						this.optionsList[this.optionsList.Count - 1].ParseContent(addressPosition.DecodedStream, true, false);
+					}
+					catch (PdfInvalidPageContentException)
+					{
+						// A form's bad content is rethrown under the same rules used for the page.
+						// Other exceptions go up to the page-level handler.
+						if (this.handlerLength == PdfRenderingErrorHandling.ThrowExceptionForInvalidPageContent || this.handlerLength == PdfRenderingErrorHandling.ThrowExceptionForAnyErrors)
+						{
+							throw;
+						}
+					}
+					this.optionsList[this.optionsList.Count - 1].HandleEndParsing();
+					this.CleanDrive(this.optionsList[this.optionsList.Count - 1]);
+					bool flag = this.optionsList.Remove(this.optionsList[this.optionsList.Count - 1]);
+					this.RebuildCondition();
+					this.ConnectProcess(pdfRenderingGraphicsState);
+					if (pdfTransparencyGroup != null)
+					{
+						this.QuoteDeployment(activeWrapper, pdfTransparencyGroup);
+					}
+					if (activeWrapper.BlendMode != PdfBlendMode.Normal || activeWrapper.EditXmlFile != null)
+					{
+						this.UpdateContext(activeWrapper);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Applies a soft mask. The mask's form is drawn with a blank state: no mask, Normal blend
+		/// and full alpha. Its transparency group is taken off for the duration of that draw and
+		/// put back afterwards.
+		/// </summary>
+		private void AttachMenu(PdfRenderingGraphicsState addressPosition)
+		{
+			if (addressPosition.EditXmlFile != null)
+			{
+				double[] array = AssistantToken.SortCommand(addressPosition.EditXmlFile.Mask.CosDictionary[PdfNames.BBox] as PdfCosArray);
+				PdfMatrix pdfMatrix = new PdfMatrix(addressPosition.CTM);
+				PdfMatrix ctm = addressPosition.CTM;
+				if (addressPosition.EditXmlFile.Mask.Matrix != null)
+				{
+					pdfMatrix.Multiply(addressPosition.EditXmlFile.Mask.Matrix, false);
+				}
+				if (!this.addressPosition)
+				{
+					ConnectionEventArgs.ExtractProcess(pdfMatrix, array);
+					ConnectionEventArgs.ExtractProcess(this.outputCache, array);
+				}
+				else
+				{
+					addressPosition.CTM = pdfMatrix;
+				}
+				this.nextColor.ShowAddin(array, addressPosition);
+				addressPosition.CTM = ctm;
+				PdfRenderingGraphicsState pdfRenderingGraphicsState = new PdfRenderingGraphicsState(addressPosition);
+				pdfRenderingGraphicsState.EditXmlFile = null;
+				pdfRenderingGraphicsState.BlendMode = PdfBlendMode.Normal;
+				pdfRenderingGraphicsState.FillAlpha = 1.0;
+				pdfRenderingGraphicsState.StrokeAlpha = 1.0;
+				PdfGroupXObject transparencyGroup = addressPosition.EditXmlFile.Mask.TransparencyGroup;
+				addressPosition.EditXmlFile.Mask.TransparencyGroup = null;
+				this.AddWindow(addressPosition.EditXmlFile.Mask.CosDictionary as PdfCosStream, pdfRenderingGraphicsState, false);
+				addressPosition.EditXmlFile.Mask.TransparencyGroup = transparencyGroup;
+				this.nextColor.SortDrive(addressPosition);
+			}
+			this.nextColor.OrderDockingPane(addressPosition);
+		}
+
+		/// <summary>
+		/// Builds a closed rectangle from x0,y0,x1,y1: a move, three lines and a close, using item
+		/// commands 1, 2 and 6.
+		/// </summary>
+		private Mivoza.Pdf.Rendering.Core.GraphicPath SplitDockingPane(double[] addressPosition)
+		{
+			Mivoza.Pdf.Rendering.Core.GraphicPathItem graphicPathItem = new Mivoza.Pdf.Rendering.Core.GraphicPathItem();
+			graphicPathItem.ItemCommand = 1;
+			graphicPathItem.Points = new double[]
+			{
+				addressPosition[0],
+				addressPosition[1]
+			};
+			Mivoza.Pdf.Rendering.Core.GraphicPath graphicPath = new Mivoza.Pdf.Rendering.Core.GraphicPath(graphicPathItem);
+			graphicPathItem = new Mivoza.Pdf.Rendering.Core.GraphicPathItem();
+			graphicPathItem.ItemCommand = 2;
+			graphicPathItem.Points = new double[]
+			{
+				addressPosition[2],
+				addressPosition[1]
+			};
+			graphicPath.OpenMemory(graphicPathItem);
+			graphicPathItem = new Mivoza.Pdf.Rendering.Core.GraphicPathItem();
+			graphicPathItem.ItemCommand = 2;
+			graphicPathItem.Points = new double[]
+			{
+				addressPosition[2],
+				addressPosition[3]
+			};
+			graphicPath.OpenMemory(graphicPathItem);
+			graphicPathItem = new Mivoza.Pdf.Rendering.Core.GraphicPathItem();
+			graphicPathItem.ItemCommand = 2;
+			graphicPathItem.Points = new double[]
+			{
+				addressPosition[0],
+				addressPosition[3]
+			};
+			graphicPath.OpenMemory(graphicPathItem);
+			graphicPathItem = new Mivoza.Pdf.Rendering.Core.GraphicPathItem();
+			graphicPathItem.ItemCommand = 6;
+			graphicPathItem.Points = new double[0];
+			graphicPath.OpenMemory(graphicPathItem);
+			return graphicPath;
+		}
+
+		private void DetachMethod(Mivoza.Pdf.Rendering.Core.GraphicPattern addressPosition, PdfRenderingGraphicsState activeWrapper)
+		{
+			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
+			addressPosition2.Multiply(this.outputCache, true);
+			this.nextColor.ResolveOptions(addressPosition, activeWrapper, addressPosition2);
+		}
+
+		private void OrderSolution(Mivoza.Pdf.Rendering.Core.GraphicPattern addressPosition)
+		{
+			this.nextColor.ConnectProcess(addressPosition);
+		}
+
+		/// <summary>
+		/// Only tiling patterns, PatternType 1, are handled. PaintType 1 is coloured; any other
+		/// value is treated as uncoloured.
+		/// </summary>
+		private void SortContext(PdfCosDictionary addressPosition, PdfRenderingGraphicsState activeWrapper, bool activeSyncObject)
+		{
+			if ((int)addressPosition.GetKeyValueAsNumber(PdfNames.PatternType, 1.0) == 1)
+			{
+				PdfTilingPattern pdfTilingPattern = null;
+				int num = (int)addressPosition.GetKeyValueAsNumber(PdfNames.PaintType, 1.0);
+				if (num == 1)
+				{
+					pdfTilingPattern = new PdfColoredTilingPattern(1.0, 1.0);
+				}
+				else
+				{
+					pdfTilingPattern = new PdfUncoloredTilingPattern(1.0, 1.0);
+				}
+				pdfTilingPattern.PatternContainer = new PdfFormXObject(addressPosition as PdfCosStream);
+				Mivoza.Pdf.Rendering.Core.GraphicPattern graphicPattern = new Mivoza.Pdf.Rendering.Core.GraphicPattern();
+				graphicPattern.XStep = addressPosition.GetKeyValueAsNumber(PdfNames.XStep, 0.0);
+				graphicPattern.YStep = addressPosition.GetKeyValueAsNumber(PdfNames.YStep, 0.0);
+				double[] array = new double[]
+				{
+					1.0,
+					0.0,
+					0.0,
+					1.0,
+					0.0,
+					0.0
+				};
+				PdfCosArray pdfCosArray = addressPosition[PdfNames.Matrix] as PdfCosArray;
+				if (pdfCosArray != null)
+				{
+					array = AssistantToken.SortCommand(pdfCosArray);
+				}
+				graphicPattern.Matrix = new PdfMatrix(array[0], array[1], array[2], array[3], array[4], array[5]);
+				PdfRenderingGraphicsState pdfRenderingGraphicsState = new PdfRenderingGraphicsState();
+				pdfRenderingGraphicsState.CTM = new PdfMatrix(graphicPattern.Matrix);
+				PdfCosArray pdfCosArray2 = addressPosition[PdfNames.BBox] as PdfCosArray;
+				if (pdfCosArray2 != null)
+				{
+					double[] array2 = AssistantToken.SortCommand(pdfCosArray2);
+					if (array2.Length >= 4)
+					{
+						graphicPattern.Bbox = array2;
+						this.DetachMethod(graphicPattern, pdfRenderingGraphicsState);
+						ViewAttribute viewAttribute = new ViewAttribute(pdfRenderingGraphicsState, this.previousLog, this.activeSyncObject, this.previousValues);
+						viewAttribute.Context = pdfTilingPattern.PatternContainer;
+						viewAttribute.CopyIcon = this.windowCache;
+						this.SortAspect(viewAttribute);
+						viewAttribute.ParseContent((addressPosition as PdfCosStream).DecodedStream, true, true);
+						this.CleanDrive(viewAttribute);
+						this.OrderSolution(graphicPattern);
+					}
+				}
+				double[] array3;
+				PdfPatternColorSpace pdfPatternColorSpace;
+				if (activeSyncObject)
+				{
+					array3 = activeWrapper.StrokeColor;
+					activeWrapper.StrokePattern = graphicPattern;
+					pdfPatternColorSpace = (activeWrapper.StrokeColorSpace as PdfPatternColorSpace);
+				}
+				else
+				{
+					array3 = activeWrapper.FillColor;
+					activeWrapper.FillPattern = graphicPattern;
+					pdfPatternColorSpace = (activeWrapper.FillColorSpace as PdfPatternColorSpace);
+				}
+				// For an uncoloured pattern, the current colour is converted through the base
+				// device space to an opaque ARGB fill. For example, red 255,0,0 gives 0xFFFF0000.
+				if (num == 2)
+				{
+					PdfColorSpace pdfColorSpace = null;
+					PdfCosArray pdfCosArray3 = pdfPatternColorSpace.CosObject as PdfCosArray;
+					if (pdfCosArray3 != null && pdfCosArray3.Length > 1 && pdfCosArray3[1] is PdfCosName)
+					{
+						string colorSpaceName = (pdfCosArray3[1] as PdfCosName).Value;
+						if (colorSpaceName == "/DeviceRGB")
+						{
+							pdfColorSpace = new PdfRgbColorSpace();
+						}
+						else if (colorSpaceName == "/DeviceCMYK")
+						{
+							pdfColorSpace = new PdfCmykColorSpace();
+						}
+						else if (colorSpaceName == "/DeviceGray")
+						{
+							pdfColorSpace = new PdfGrayColorSpace();
+						}
+						if (pdfColorSpace != null)
+						{
+							byte[] array4 = new byte[3];
+							pdfColorSpace.ConvertToRgb(array3, 0, array4, 0);
+							graphicPattern.ArgbFill = -16777216 + ((int)array4[0] << 16) + ((int)array4[1] << 8) + (int)array4[2];
+						}
+					}
+				}
+			}
+		}
+
+		private void ShowToolbox(PdfRenderingGraphicsState addressPosition)
+		{
+			new PdfMatrix(addressPosition.CTM).Multiply(this.outputCache, true);
+			// Type3-style glyphs are drawn as small forms. All other glyphs become outline paths,
+			// which are filled, stroked or clipped according to the text rendering mode.
+			bool renderText = addressPosition.CleanEmulator.BuildStream.EnableBookmark.ReplaceAssembly == SymbolStream.handlerLength;
+			if (renderText)
+			{
+				this.ExtractEmulator(addressPosition);
+				return;
+			}
+			PdfMatrix pdfMatrix = null;
+			Mivoza.Pdf.Rendering.Core.GraphicPath graphicPath = new Mivoza.Pdf.Rendering.Core.GraphicPath();
+			for (int i = 0; i < addressPosition.UncheckDockingPane.Count; i++)
+			{
+				pdfMatrix = new PdfMatrix(addressPosition.UnregisterDirectory);
+				pdfMatrix.TX = addressPosition.UncheckDockingPane[i].X;
+				pdfMatrix.TY = addressPosition.UncheckDockingPane[i].Y;
+				if (addressPosition.UncheckDockingPane[i].VectorGlyph != null)
+				{
+					for (int j = 0; j < addressPosition.UncheckDockingPane[i].VectorGlyph.SortCommand.Count; j++)
+					{
+						Mivoza.Pdf.Rendering.Core.GraphicPath graphicPath2 = new Mivoza.Pdf.Rendering.Core.GraphicPath(addressPosition.UncheckDockingPane[i].VectorGlyph.SortCommand[j]);
+						graphicPath2.OrderDockingPane(pdfMatrix);
+						graphicPath2.ConnectDatabase(pdfMatrix.TX, pdfMatrix.TY);
+						graphicPath2.NavigateWindow();
+						graphicPath.DisconnectDomain(graphicPath2);
+					}
+				}
+			}
+			graphicPath.RemovePlugin();
+			// A clip path pending from earlier text is applied before this text is drawn, unless
+			// the mode is Clip.
+			if (addressPosition.TextRenderingMode != PdfTextRenderingMode.Clip && addressPosition.DisableDeployment != null)
+			{
+				this.OrderForm(addressPosition.DisableDeployment, addressPosition, PdfFillMode.Winding, false);
+				addressPosition.DisableDeployment = null;
+			}
+			switch (addressPosition.TextRenderingMode)
+			{
+			case PdfTextRenderingMode.Fill:
+				this.SortDrive(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				return;
+			case PdfTextRenderingMode.Stroke:
+				this.ShowAddin(graphicPath, addressPosition, true);
+				return;
+			case PdfTextRenderingMode.FillStroke:
+				this.SortDrive(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.ShowAddin(graphicPath, addressPosition, true);
+				return;
+			case PdfTextRenderingMode.FillClip:
+				this.SortDrive(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.OrderForm(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				return;
+			case PdfTextRenderingMode.StrokeClip:
+				this.ShowAddin(graphicPath, addressPosition, true);
+				this.OrderForm(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				return;
+			case PdfTextRenderingMode.FillStrokeClip:
+				this.SortDrive(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.ShowAddin(graphicPath, addressPosition, true);
+				this.OrderForm(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				return;
+			case PdfTextRenderingMode.Clip:
+				break;
+			default:
+				return;
+			}
+			// Text in Clip mode adds its outlines to the pending clip path, which is then applied
+			// by a later text operation.
+			if (addressPosition.DisableDeployment != null)
+			{
+				addressPosition.DisableDeployment.DisconnectDomain(graphicPath);
+				return;
+			}
+			addressPosition.DisableDeployment = graphicPath;
+		}
+
+		private void ExtractEmulator(PdfRenderingGraphicsState addressPosition)
+		{
+			PdfMatrix pdfMatrix = new PdfMatrix(addressPosition.CTM);
+			PdfMatrix pdfMatrix2 = null;
+			EmulatorLoader emulatorLoader = addressPosition.CleanEmulator.BuildStream.EnableBookmark as EmulatorLoader;
+			// A glyph stream without resources of its own borrows the page Resources.
+			if (addressPosition.FontDictionary[PdfNames.Resources] == null)
+			{
+				addressPosition.FontDictionary[PdfNames.Resources] = this.activeWrapper.CosDictionary[PdfNames.Resources];
+			}
+			addressPosition = new PdfRenderingGraphicsState(addressPosition);
+			addressPosition.StrokeColor = addressPosition.FillColor;
+			addressPosition.StrokeColorSpace = addressPosition.FillColorSpace;
+			double[] array = new double[3];
+			for (int i = 0; i < addressPosition.UncheckDockingPane.Count; i++)
+			{
+				pdfMatrix2 = new PdfMatrix(addressPosition.UnregisterDirectory);
+				pdfMatrix2.TX = addressPosition.UncheckDockingPane[i].X;
+				pdfMatrix2.TY = addressPosition.UncheckDockingPane[i].Y;
+				addressPosition.CTM = new PdfMatrix(pdfMatrix);
+				addressPosition.CTM.Multiply(pdfMatrix2);
+				PdfMatrix deleteAssistant = emulatorLoader.DeleteAssistant;
+				PdfStream pdfStream = emulatorLoader.ListEditor(addressPosition.UncheckDockingPane[i].GlyphIndex);
+				if (pdfStream != null)
+				{
+					addressPosition.CleanEmulator.DetachPlugin(addressPosition.UncheckDockingPane[i].GlyphIndex, array);
+					// When the glyph width is 0, 10 is used in its place, so the BBox from
+					// -width*10 to width*10 is never empty.
+					if (array[2] == 0.0)
+					{
+						array[2] = 10.0;
+					}
+					pdfStream.Position = 0L;
+					byte[] array2 = new byte[pdfStream.Length];
+					int num = pdfStream.Read(array2, 0, array2.Length);
+					PdfCosStream formXObject = new PdfCosStream
+					{
+						Stream = array2
+					};
+					PdfCosArray pdfCosArray = new PdfCosArray();
+					pdfCosArray.Add(new PdfCosNumber(-array[2] * 10.0));
+					pdfCosArray.Add(new PdfCosNumber(-array[2] * 10.0));
+					pdfCosArray.Add(new PdfCosNumber(array[2] * 10.0));
+					pdfCosArray.Add(new PdfCosNumber(array[2] * 10.0));
+					formXObject[PdfNames.BBox] = pdfCosArray;
+					PdfCosArray pdfCosArray2 = new PdfCosArray();
+					pdfCosArray2.Add(new PdfCosNumber(deleteAssistant.M11));
+					pdfCosArray2.Add(new PdfCosNumber(deleteAssistant.M12));
+					pdfCosArray2.Add(new PdfCosNumber(deleteAssistant.M21));
+					pdfCosArray2.Add(new PdfCosNumber(deleteAssistant.M22));
+					pdfCosArray2.Add(new PdfCosNumber(deleteAssistant.TX));
+					pdfCosArray2.Add(new PdfCosNumber(deleteAssistant.TY));
+					formXObject[PdfNames.Matrix] = pdfCosArray2;
+					formXObject[PdfNames.Resources] = addressPosition.FontDictionary[PdfNames.Resources];
+					this.AddWindow(formXObject, addressPosition, true);
+				}
+			}
+		}
+
+		private void DetachPlugin(double[] addressPosition, PdfRenderingGraphicsState activeWrapper, PdfTransparencyGroup activeSyncObject)
+		{
+			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
+			addressPosition2.Multiply(this.outputCache, true);
+			double[] array = new double[addressPosition.Length];
+			Array.Copy(addressPosition, array, addressPosition.Length);
+			ConnectionEventArgs.ExtractProcess(this.outputCache, array);
+			this.nextColor.BuildStream(addressPosition, array, activeWrapper, addressPosition2, activeSyncObject);
+		}
+
+		private void QuoteDeployment(PdfRenderingGraphicsState addressPosition, PdfTransparencyGroup activeWrapper)
+		{
+			this.nextColor.ConnectPackage(addressPosition, activeWrapper);
+		}
+
+		private void InsertCondition(double[] addressPosition, PdfRenderingGraphicsState activeWrapper)
+		{
+			double[] array = new double[addressPosition.Length];
+			Array.Copy(addressPosition, array, addressPosition.Length);
+			ConnectionEventArgs.ExtractProcess(this.outputCache, array);
+			this.nextColor.OrderForm(array, activeWrapper);
+		}
+
+		private void UpdateContext(PdfRenderingGraphicsState addressPosition)
+		{
+			this.nextColor.RebuildCondition(addressPosition);
+		}
+
+		private bool addressPosition;
+
+		private PdfPage activeWrapper;
+
+		private int activeSyncObject;
+
+		private List<PdfRenderingError> previousValues;
+
+		private PdfRenderingErrorHandling handlerLength;
+
+		private PdfMatrix outputCache;
+
+		private ServerService nextColor;
+
+		private List<ViewAttribute> optionsList;
+
+		private PdfImageDecoderContext windowCache;
+
+		private PdfFontSubstitution queryCollection;
+
+		private Dictionary<long, object> previousLog;
+
+		private bool parentUri;
+	}
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Linq;
+
+namespace Mivoza.Pdf.Render.NetStandard
+{
+    /// <summary>
+    /// Lighten-style blend that keeps the larger of the two cross-weighted premultiplied channels.
+    /// </summary>
+    internal class NetworkResolver : ConfigManager
+    {
+        public NetworkResolver()
+        {
+        }
+
+        internal override void BuildDrive(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            byte cb, cg, cr, ca, sb, sg, sr, sa, tr, tg, tb;
+            for (int i = 0; i < filterSet; i++)
+            {
+                if (childWindow[lineDisposed + i] == 0)
+                {
+                    continue;
+                }
+
+                sa = (byte)((userDataCollection[line + i] >> 24) & 0xFF);
+                sr = (byte)((userDataCollection[line + i] >> 16) & 0xFF);
+                sg = (byte)((userDataCollection[line + i] >> 8) & 0xFF);
+                sb = (byte)(userDataCollection[line + i] & 0xFF);
+
+                // Here the mask scales only alpha. The colors pick up coverage through the
+                // premultiply by sa below.
+                if (childWindow[lineDisposed + i] < 255)
+                {
+                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                }
+
+                if (sa == 0)
+                {
+                    continue;
+                }
+
+                // Source colors are premultiplied by the masked alpha. For example, 255 at sa 128
+                // gives (32640 + 255) >> 8 = 128.
+                tr = (byte)((sr * sa + 255) >> 8);
+                tg = (byte)((sg * sa + 255) >> 8);
+                tb = (byte)((sb * sa + 255) >> 8);
+
+                ca = (byte)((captionHandle[lastColor + i] >> 24) & 0xFF);
+                cr = (byte)((captionHandle[lastColor + i] >> 16) & 0xFF);
+                cg = (byte)((captionHandle[lastColor + i] >> 8) & 0xFF);
+                cb = (byte)(captionHandle[lastColor + i] & 0xFF);
+
+                // The destination is premultiplied by its own alpha so both sides are compared on
+                // the same scale.
+                byte tcr = (byte)((cr * ca + 255) >> 8);
+                byte tcg = (byte)((cg * ca + 255) >> 8);
+                byte tcb = (byte)((cb * ca + 255) >> 8);
+
+                byte bca = (byte)(255 - ca);
+                byte bsa = (byte)(255 - sa);
+
+                // Max picks the lighter of the source weighted by destination alpha and the
+                // destination weighted by source alpha. The terms after it carry the parts only
+                // one layer covers.
+                cr = (byte)((Math.Max(tr * ca, tcr * sa) + tr * bca + tcr * bsa + 255) >> 8);
+                cg = (byte)((Math.Max(tg * ca, tcg * sa) + tg * bca + tcg * bsa + 255) >> 8);
+                cb = (byte)((Math.Max(tb * ca, tcb * sa) + tb * bca + tcb * bsa + 255) >> 8);
+                // Alpha union, the same as in the other blends.
+                ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+
+                captionHandle[lastColor + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
+            }
+        }
+
+        /// <summary>
+        /// Byte form with R, G, B, A per pixel. It follows the same steps as the packed form.
+        /// </summary>
+        internal override void BuildDrive(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            byte cb, cg, cr, ca, sb, sg, sr, sa, tr, tg, tb;
+            for (int i = 0; i < filterSet; i++)
+            {
+                if (childWindow[lineDisposed + i] == 0)
+                {
+                    continue;
+                }
+
+                sr = userDataCollection[line + (4 * i)];
+                sg = userDataCollection[line + (4 * i) + 1];
+                sb = userDataCollection[line + (4 * i) + 2];
+                sa = userDataCollection[line + (4 * i) + 3];
+
+                if (childWindow[lineDisposed + i] < 255)
+                {
+                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                }
+
+                if (sa == 0)
+                {
+                    continue;
+                }
+
+                tr = (byte)((sr * sa + 255) >> 8);
+                tg = (byte)((sg * sa + 255) >> 8);
+                tb = (byte)((sb * sa + 255) >> 8);
+
+                cr = captionHandle[lastColor + (4 * i)];
+                cg = captionHandle[lastColor + (4 * i) + 1];
+                cb = captionHandle[lastColor + (4 * i) + 2];
+                ca = captionHandle[lastColor + (4 * i) + 3];
+
+                byte tcr = (byte)((cr * ca + 255) >> 8);
+                byte tcg = (byte)((cg * ca + 255) >> 8);
+                byte tcb = (byte)((cb * ca + 255) >> 8);
+
+                byte bca = (byte)(255 - ca);
+                byte bsa = (byte)(255 - sa);
+
+                // Same lighten rule as the packed form.
+                cr = (byte)((Math.Max(tr * ca, tcr * sa) + tr * bca + tcr * bsa + 255) >> 8);
+                cg = (byte)((Math.Max(tg * ca, tcg * sa) + tg * bca + tcg * bsa + 255) >> 8);
+                cb = (byte)((Math.Max(tb * ca, tcb * sa) + tb * bca + tcb * bsa + 255) >> 8);
+                ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+
+                captionHandle[lastColor + (4 * i)] = cr;
+                captionHandle[lastColor + (4 * i) + 1] = cg;
+                captionHandle[lastColor + (4 * i) + 2] = cb;
+                captionHandle[lastColor + (4 * i) + 3] = ca;
+            }
+        }
+    }
+}

@@ -1,0 +1,198 @@
+namespace Mivoza.Pdf.Render.NetStandard
+{
+    /// <summary>
+    /// Colour-dodge style blend, computed in premultiplied integer arithmetic on values 0..255.
+    /// </summary>
+    internal class PageType : ConfigManager
+    {
+        public PageType()
+        {
+        }
+
+        internal override void BuildDrive(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            byte sourceAlpha, destinationAlpha, sourceRed, sourceGreen, sourceBlue, destinationRed, destinationGreen, destinationBlue;
+            int i;
+
+            for (i = 0; i < filterSet; i++)
+            {
+                #region mask
+
+                if (childWindow[lineDisposed + i] != 0)
+                {
+                    #endregion
+
+                    #region shape
+
+                    sourceAlpha = (byte)((userDataCollection[line + i] >> 24) & 0xff);
+                    sourceRed = (byte)((userDataCollection[line + i] >> 16) & 0xff);
+                    sourceGreen = (byte)((userDataCollection[line + i] >> 8) & 0xff);
+                    sourceBlue = (byte)((userDataCollection[line + i]) & 0xff);
+
+                    // Partial coverage scales every layer channel, colour and alpha alike, so the
+                    // colour stays premultiplied; full coverage (255) skips this step.
+                    if (childWindow[lineDisposed + i] < 0xff)
+                    {
+                        sourceRed = (byte)((sourceRed * childWindow[lineDisposed + i] + 0xff) >> 8);
+                        sourceGreen = (byte)((sourceGreen * childWindow[lineDisposed + i] + 0xff) >> 8);
+                        sourceBlue = (byte)((sourceBlue * childWindow[lineDisposed + i] + 0xff) >> 8);
+                        sourceAlpha = (byte)((sourceAlpha * childWindow[lineDisposed + i] + 0xff) >> 8);
+                    }
+
+                    if (sourceAlpha != 0)
+                    {
+                        destinationAlpha = (byte)((captionHandle[lastColor + i] >> 24) & 0xff);
+                        destinationRed = (byte)((captionHandle[lastColor + i] >> 16) & 0xff);
+                        destinationGreen = (byte)((captionHandle[lastColor + i] >> 8) & 0xff);
+                        destinationBlue = (byte)((captionHandle[lastColor + i]) & 0xff);
+
+                        // backdropAlpha and sourceBackdropAlpha are the complements 255 - alpha,
+                        // used for the parts of each pixel that only one of the two layers covers.
+                        byte backdropAlpha = (byte)(0xff - destinationAlpha);
+                        byte sourceBackdropAlpha = (byte)(0xff - sourceAlpha);
+                        int shapeBlue = destinationBlue * sourceAlpha;
+                        int shapeGreen = destinationGreen * sourceAlpha;
+                        int shapeRed = destinationRed * sourceAlpha;
+                        int paintedBlue = (sourceBlue * destinationAlpha) + shapeBlue;
+                        int paintedGreen = (sourceGreen * destinationAlpha) + shapeGreen;
+                        int paintedRed = (sourceRed * destinationAlpha) + shapeRed;
+                        int paintedAlpha = sourceAlpha * destinationAlpha;
+
+                        destinationBlue =
+                            (byte)
+                            (((paintedBlue <= paintedAlpha)
+                            ? (sourceBlue * backdropAlpha) + (destinationBlue * sourceBackdropAlpha)
+                            : ((sourceAlpha * ((sourceBlue * destinationAlpha) + shapeBlue - paintedAlpha)) / sourceBlue)
+                            + (sourceBlue * backdropAlpha)
+                            + (destinationBlue * sourceBackdropAlpha)
+                            + 255) >> 8);
+
+                        destinationGreen =
+                            (byte)
+                            (((paintedGreen <= paintedAlpha)
+                            ? (sourceGreen * backdropAlpha) + (destinationGreen * sourceBackdropAlpha)
+                            : ((sourceAlpha * ((sourceGreen * destinationAlpha) + shapeGreen - paintedAlpha)) / sourceGreen)
+                            + (sourceGreen * backdropAlpha)
+                            + (destinationGreen * sourceBackdropAlpha)
+                            + 255) >> 8);
+
+                        destinationRed =
+                            (byte)
+                            (((paintedRed <= paintedAlpha)
+                            ? (sourceRed * backdropAlpha) + (destinationRed * sourceBackdropAlpha)
+                            : ((sourceAlpha * ((sourceRed * destinationAlpha) + shapeRed - paintedAlpha)) / sourceRed)
+                            + (sourceRed * backdropAlpha)
+                            + (destinationRed * sourceBackdropAlpha)
+                            + 255) >> 8);
+
+                        // Result alpha is the union As + Ab - As*Ab/255 with rounding, for example
+                        // 128 and 128 give 256 - 64 = 192.
+                        destinationAlpha = (byte)(sourceAlpha + destinationAlpha - ((sourceAlpha * destinationAlpha + 0xff) >> 8));
+
+                        captionHandle[lastColor + i] = (destinationAlpha << 24) + (destinationRed << 16) + (destinationGreen << 8) + destinationBlue;
+                    }
+
+                    #endregion
+
+                    #region mask
+
+                }
+
+                #endregion
+            }
+        }
+
+        /// <summary>
+        /// Byte RGBA form of the same blend: pixel i starts at offset i * 4.
+        /// </summary>
+        internal override void BuildDrive(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            byte sourceAlpha, destinationAlpha, sourceRed, sourceGreen, sourceBlue, destinationRed, destinationGreen, destinationBlue;
+            int i;
+
+            for (i = 0; i < filterSet; i++)
+            {
+                #region mask
+
+                if (childWindow[lineDisposed + i] != 0)
+                {
+                    #endregion
+
+                    #region shape
+
+                    sourceAlpha = userDataCollection[line + (i << 2) + 3];
+                    sourceRed = userDataCollection[line + (i << 2)];
+                    sourceGreen = userDataCollection[line + (i << 2) + 1];
+                    sourceBlue = userDataCollection[line + (i << 2) + 2];
+
+                    if (childWindow[lineDisposed + i] < 0xff)
+                    {
+                        sourceRed = (byte)((sourceRed * childWindow[lineDisposed + i] + 0xff) >> 8);
+                        sourceGreen = (byte)((sourceGreen * childWindow[lineDisposed + i] + 0xff) >> 8);
+                        sourceBlue = (byte)((sourceBlue * childWindow[lineDisposed + i] + 0xff) >> 8);
+                        sourceAlpha = (byte)((sourceAlpha * childWindow[lineDisposed + i] + 0xff) >> 8);
+                    }
+
+                    if (sourceAlpha != 0)
+                    {
+                        destinationRed = captionHandle[lastColor + (i << 2)];
+                        destinationGreen = captionHandle[lastColor + (i << 2) + 1];
+                        destinationBlue = captionHandle[lastColor + (i << 2) + 2];
+                        destinationAlpha = captionHandle[lastColor + (i << 2) + 3];
+
+                        byte backdropAlpha = (byte)(0xff - destinationAlpha);
+                        byte sourceBackdropAlpha = (byte)(0xff - sourceAlpha);
+                        int shapeBlue = destinationBlue * sourceAlpha;
+                        int shapeGreen = destinationGreen * sourceAlpha;
+                        int shapeRed = destinationRed * sourceAlpha;
+                        int paintedBlue = (sourceBlue * destinationAlpha) + shapeBlue;
+                        int paintedGreen = (sourceGreen * destinationAlpha) + shapeGreen;
+                        int paintedRed = (sourceRed * destinationAlpha) + shapeRed;
+                        int paintedAlpha = sourceAlpha * destinationAlpha;
+
+                        destinationBlue =
+                            (byte)
+                            (((paintedBlue <= paintedAlpha)
+                            ? (sourceBlue * backdropAlpha) + (destinationBlue * sourceBackdropAlpha)
+                            : ((sourceAlpha * ((sourceBlue * destinationAlpha) + shapeBlue - paintedAlpha)) / sourceBlue)
+                            + (sourceBlue * backdropAlpha)
+                            + (destinationBlue * sourceBackdropAlpha)
+                            + 255) >> 8);
+
+                        destinationGreen =
+                            (byte)
+                            (((paintedGreen <= paintedAlpha)
+                            ? (sourceGreen * backdropAlpha) + (destinationGreen * sourceBackdropAlpha)
+                            : ((sourceAlpha * ((sourceGreen * destinationAlpha) + shapeGreen - paintedAlpha)) / sourceGreen)
+                            + (sourceGreen * backdropAlpha)
+                            + (destinationGreen * sourceBackdropAlpha)
+                            + 255) >> 8);
+
+                        destinationRed =
+                            (byte)
+                            (((paintedRed <= paintedAlpha)
+                            ? (sourceRed * backdropAlpha) + (destinationRed * sourceBackdropAlpha)
+                            : ((sourceAlpha * ((sourceRed * destinationAlpha) + shapeRed - paintedAlpha)) / sourceRed)
+                            + (sourceRed * backdropAlpha)
+                            + (destinationRed * sourceBackdropAlpha)
+                            + 255) >> 8);
+
+                        destinationAlpha = (byte)(sourceAlpha + destinationAlpha - ((sourceAlpha * destinationAlpha + 0xff) >> 8));
+
+                        captionHandle[lastColor + (i << 2)] = destinationRed;
+                        captionHandle[lastColor + (i << 2) + 1] = destinationGreen;
+                        captionHandle[lastColor + (i << 2) + 2] = destinationBlue;
+                        captionHandle[lastColor + (i << 2) + 3] = destinationAlpha;
+                    }
+
+                    #endregion
+
+                    #region mask
+
+                }
+
+                #endregion
+            }
+        }
+    }
+}

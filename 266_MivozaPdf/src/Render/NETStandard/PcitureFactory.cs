@@ -1,0 +1,130 @@
+namespace Mivoza.Pdf.Render.NetStandard
+{
+    /// <summary>
+    /// Overlay-style blend: each channel's branch depends on the destination channel against half
+    /// the destination alpha.
+    /// </summary>
+    internal class PcitureFactory : ConfigManager
+    {
+        public PcitureFactory()
+        {
+        }
+
+        internal override void BuildDrive(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            byte cb, cg, cr, ca, sb, sg, sr, sa;
+            for (int i = 0; i < filterSet; i++)
+            {
+                if (childWindow[lineDisposed + i] == 0)
+                {
+                    continue;
+                }
+
+                sa = (byte)((userDataCollection[line + i] >> 24) & 0xFF);
+                sr = (byte)((userDataCollection[line + i] >> 16) & 0xFF);
+                sg = (byte)((userDataCollection[line + i] >> 8) & 0xFF);
+                sb = (byte)(userDataCollection[line + i] & 0xFF);
+
+                // Partial coverage scales all four source channels before the premultiply below.
+                if (childWindow[lineDisposed + i] < 255)
+                {
+                    sr = (byte)((sr * childWindow[lineDisposed + i] + 255) >> 8);
+                    sg = (byte)((sg * childWindow[lineDisposed + i] + 255) >> 8);
+                    sb = (byte)((sb * childWindow[lineDisposed + i] + 255) >> 8);
+                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                }
+
+                if (sa == 0)
+                {
+                    continue;
+                }
+
+                // The masked source is premultiplied by its masked alpha.
+                byte tr = (byte)((sr * sa + 255) >> 8);
+                byte tg = (byte)((sg * sa + 255) >> 8);
+                byte tb = (byte)((sb * sa + 255) >> 8);
+
+                ca = (byte)((captionHandle[lastColor + i] >> 24) & 0xFF);
+                cr = (byte)((captionHandle[lastColor + i] >> 16) & 0xFF);
+                cg = (byte)((captionHandle[lastColor + i] >> 8) & 0xFF);
+                cb = (byte)(captionHandle[lastColor + i] & 0xFF);
+
+                byte tcr = (byte)((cr * ca + 255) >> 8);
+                byte tcg = (byte)((cg * ca + 255) >> 8);
+                byte tcb = (byte)((cb * ca + 255) >> 8);
+
+                byte bsa = (byte)(255 - sa);
+                byte bca = (byte)(255 - ca);
+
+                // Below half the destination alpha the multiply-like term applies. Otherwise the
+                // screen-like term applies, written as tr(255+ca) + tcr(255+sa) - 2·tr·tcr -
+                // ca·sa.
+                cr = (byte)((2 * cr < ca ? 2 * tr * tcr + tr * bca + tcr * bsa : tr * (255 + ca) + tcr * (255 + sa) - 2 * tcr * tr - ca * sa + 255) >> 8);
+                cg = (byte)((2 * cg < ca ? 2 * tg * tcg + tg * bca + tcg * bsa : tg * (255 + ca) + tcg * (255 + sa) - 2 * tcg * tg - ca * sa + 255) >> 8);
+                cb = (byte)((2 * cb < ca ? 2 * tb * tcb + tb * bca + tcb * bsa : tb * (255 + ca) + tcb * (255 + sa) - 2 * tcb * tb - ca * sa + 255) >> 8);
+
+                // Alpha union a + b - ab.
+                ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+
+                captionHandle[lastColor + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
+            }
+        }
+
+        /// <summary>
+        /// Byte form. Its colors go through the same integer formula as the hard-light class, with
+        /// the condition on the destination channel, and are not premultiplied first.
+        /// </summary>
+        internal override void BuildDrive(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            byte cb, cg, cr, ca, sb, sg, sr, sa;
+            for (int i = 0; i < filterSet; i++)
+            {
+                if (childWindow[lineDisposed + i] == 0)
+                {
+                    continue;
+                }
+
+                sr = userDataCollection[line + (4 * i)];
+                sg = userDataCollection[line + (4 * i) + 1];
+                sb = userDataCollection[line + (4 * i) + 2];
+                sa = userDataCollection[line + (4 * i) + 3];
+
+                if (childWindow[lineDisposed + i] < 255)
+                {
+                    sr = (byte)((sr * childWindow[lineDisposed + i] + 255) >> 8);
+                    sg = (byte)((sg * childWindow[lineDisposed + i] + 255) >> 8);
+                    sb = (byte)((sb * childWindow[lineDisposed + i] + 255) >> 8);
+                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                }
+
+                if (sa == 0)
+                {
+                    continue;
+                }
+
+                cr = captionHandle[lastColor + (4 * i)];
+                cg = captionHandle[lastColor + (4 * i) + 1];
+                cb = captionHandle[lastColor + (4 * i) + 2];
+                ca = captionHandle[lastColor + (4 * i) + 3];
+
+                byte bca = (byte)(255 - ca);
+                byte bsa = (byte)(255 - sa);
+
+                int sacaprod = sa * ca;
+
+                // The destination channel against half the destination alpha picks the branch for
+                // each channel separately.
+                cr = (byte)((2 * cr < ca ? 2 * sr * cr + sr * bca + cr * bsa : sacaprod - (2 * (ca - cr) * (sa - sr)) + (sr * bca) + (cr * bsa) + 255) >> 8);
+                cg = (byte)((2 * cg < ca ? 2 * sg * cg + sg * bca + cg * bsa : sacaprod - (2 * (ca - cg) * (sa - sg)) + (sg * bca) + (cg * bsa) + 255) >> 8);
+                cb = (byte)((2 * cb < ca ? 2 * sb * cb + sb * bca + cb * bsa : sacaprod - (2 * (ca - cb) * (sa - sb)) + (sb * bca) + (cb * bsa) + 255) >> 8);
+
+                ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+
+                captionHandle[lastColor + (4 * i)] = cr;
+                captionHandle[lastColor + (4 * i) + 1] = cg;
+                captionHandle[lastColor + (4 * i) + 2] = cb;
+                captionHandle[lastColor + (4 * i) + 3] = ca;
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Mivoza.Pdf.Render.NetStandard
+{
+	/// <summary>
+	/// Parameterless callback.
+	/// </summary>
+	internal delegate void ProjectDictionary();
+}

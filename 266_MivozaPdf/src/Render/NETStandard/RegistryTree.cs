@@ -1,0 +1,21 @@
+namespace Mivoza.Pdf.Render.NETStandard
+{
+    /// <summary>
+    /// Base with no-op defaults.
+    /// </summary>
+    internal class RegistryTree
+    {
+        public RegistryTree()
+        {
+        }
+
+        internal virtual int RemovePlugin(ref double x, ref double y)
+        {
+            return 0;
+        }
+
+        internal virtual void OpenMemory(int value)
+        {
+        }
+    }
+}

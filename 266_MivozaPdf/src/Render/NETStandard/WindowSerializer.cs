@@ -1,0 +1,129 @@
+namespace Mivoza.Pdf.Render.NetStandard
+{
+    /// <summary>
+    /// Multiply-style blend of the premultiplied source and destination.
+    /// </summary>
+    internal class WindowSerializer : ConfigManager
+    {
+        public WindowSerializer()
+        {
+        }
+
+        internal override void BuildDrive(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            byte cb, cg, cr, ca, sb, sg, sr, sa, tr, tg, tb;
+            for (int i = 0; i < filterSet; i++)
+            {
+                if (childWindow[lineDisposed + i] == 0)
+                {
+                    continue;
+                }
+
+                sa = (byte)((userDataCollection[line + i] >> 24) & 0xFF);
+                sr = (byte)((userDataCollection[line + i] >> 16) & 0xFF);
+                sg = (byte)((userDataCollection[line + i] >> 8) & 0xFF);
+                sb = (byte)(userDataCollection[line + i] & 0xFF);
+
+                // Only alpha is scaled by the mask. The colors take coverage through the
+                // premultiply that follows.
+                if (childWindow[lineDisposed + i] < 255)
+                {
+                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                }
+
+                if (sa == 0)
+                {
+                    continue;
+                }
+
+                // The source premultiply rounds up by 255 before the shift, as the other blends
+                // do.
+                tr = (byte)((sr * sa + 255) >> 8);
+                tg = (byte)((sg * sa + 255) >> 8);
+                tb = (byte)((sb * sa + 255) >> 8);
+
+                ca = (byte)((captionHandle[lastColor + i] >> 24) & 0xFF);
+                cr = (byte)((captionHandle[lastColor + i] >> 16) & 0xFF);
+                cg = (byte)((captionHandle[lastColor + i] >> 8) & 0xFF);
+                cb = (byte)(captionHandle[lastColor + i] & 0xFF);
+
+                // The destination is premultiplied by its alpha before blending.
+                byte tcr = (byte)((cr * ca + 255) >> 8);
+                byte tcg = (byte)((cg * ca + 255) >> 8);
+                byte tcb = (byte)((cb * ca + 255) >> 8);
+
+                byte bsa = (byte)(255 - sa);
+                byte bca = (byte)(255 - ca);
+
+                // The product term plus the uncovered source and destination parts. A zero source
+                // alpha never gets here because of the skip above.
+                cr = (byte)((tr * tcr + tr * bca + tcr * bsa + 255) >> 8);
+                cg = (byte)((tg * tcg + tg * bca + tcg * bsa + 255) >> 8);
+                cb = (byte)((tb * tcb + tb * bca + tcb * bsa + 255) >> 8);
+
+                // Alpha union a + b - ab.
+                ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+
+                captionHandle[lastColor + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
+            }
+        }
+
+        /// <summary>
+        /// Byte form with R, G, B, A per pixel. It follows the same steps as the packed form.
+        /// </summary>
+        internal override void BuildDrive(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        {
+            byte cb, cg, cr, ca, sb, sg, sr, sa, tr, tg, tb;
+            for (int i = 0; i < filterSet; i++)
+            {
+                if (childWindow[lineDisposed + i] == 0)
+                {
+                    continue;
+                }
+
+                sr = userDataCollection[line + (4 * i)];
+                sg = userDataCollection[line + (4 * i) + 1];
+                sb = userDataCollection[line + (4 * i) + 2];
+                sa = userDataCollection[line + (4 * i) + 3];
+
+                if (childWindow[lineDisposed + i] < 255)
+                {
+                    sa = (byte)((sa * childWindow[lineDisposed + i] + 255) >> 8);
+                }
+
+                if (sa == 0)
+                {
+                    continue;
+                }
+
+                tr = (byte)((sr * sa + 255) >> 8);
+                tg = (byte)((sg * sa + 255) >> 8);
+                tb = (byte)((sb * sa + 255) >> 8);
+
+                cr = captionHandle[lastColor + (4 * i)];
+                cg = captionHandle[lastColor + (4 * i) + 1];
+                cb = captionHandle[lastColor + (4 * i) + 2];
+                ca = captionHandle[lastColor + (4 * i) + 3];
+
+                byte tcr = (byte)((cr * ca + 255) >> 8);
+                byte tcg = (byte)((cg * ca + 255) >> 8);
+                byte tcb = (byte)((cb * ca + 255) >> 8);
+
+                byte bsa = (byte)(255 - sa);
+                byte bca = (byte)(255 - ca);
+
+                // Same multiply rule as the packed form.
+                cr = (byte)((tr * tcr + tr * bca + tcr * bsa + 255) >> 8);
+                cg = (byte)((tg * tcg + tg * bca + tcg * bsa + 255) >> 8);
+                cb = (byte)((tb * tcb + tb * bca + tcb * bsa + 255) >> 8);
+
+                ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+
+                captionHandle[lastColor + (4 * i)] = cr;
+                captionHandle[lastColor + (4 * i) + 1] = cg;
+                captionHandle[lastColor + (4 * i) + 2] = cb;
+                captionHandle[lastColor + (4 * i) + 3] = ca;
+            }
+        }
+    }
+}
