@@ -32,7 +32,7 @@ namespace PriraTor.WebApps.Ocr
 		/// </summary>
 		/// <param name="tiff_page_stream">Single page tiff object from the MemoryStream</param>
 		/// <returns>Tuple containing skew of the image and image size</returns>
-		(float, float, Size) DeskewTiffImage(MemoryStream tiff_page_stream);
+		(float Angle, float Confidence, Size NewImageSize) DeskewTiffImage(MemoryStream tiff_page_stream);
 
 	}
 

@@ -1,5 +1,6 @@
 using PriraTor.Ocr.Logging;
-using PriraTor.Ocr.Recognition;
+using PriraTor.WebApps.Ocr;
+using PriraTor.WebApps.Ocr.Recognition;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -201,7 +202,7 @@ namespace PriraTor.Ocr.Tesseract
         /// Replaces the contents of the given stream with the deskewed TIFF, so the caller's data
         /// is overwritten on success.
         /// </summary>
-        public (float, float, Size) DeskewTiffImage(MemoryStream tiff_page_stream)
+        public (float Angle, float Confidence, Size NewImageSize) DeskewTiffImage(MemoryStream tiff_page_stream)
         {
             try
             {

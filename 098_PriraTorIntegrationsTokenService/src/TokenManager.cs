@@ -108,7 +108,7 @@ public class TokenManager(
         // AcquireLock before reading and ReleaseLock after this returns, or a concurrent writer
         // may overwrite the value.
         var updated_record = await _repository.UpdateOrInsertAsync(
-            token_record: record,
+            record: record,
             identity: _identity,
             cancellation_token: cancellation_token
             )

@@ -11,6 +11,10 @@ public class IniConfig : FileBasedIniConfig
 	{
 	}
 
+	public IniConfig(ILoggerFactory logger_factory) : this(logger_factory.CreateLogger<IniConfig>())
+	{
+	}
+
 	protected override bool SaveToFile(string file_path, Encoding encoding)
 	{
 		try

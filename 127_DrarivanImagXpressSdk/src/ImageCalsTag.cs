@@ -107,7 +107,6 @@ namespace Drarivan.ImagXpressSdk
 		/// </summary>
 		/// <param name="CalsId">An identifier assigned for the CALS tag.</param>
 		/// <param name="CalsData">The content of the CALS data.</param>
-		[ComVisibleAttribute(false)]
 		public ImageCalsTag(string CalsId, string CalsData)
 		{
 			// Both values are stored before the length check, but the object never escapes if the

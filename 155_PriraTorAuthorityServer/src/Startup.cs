@@ -165,7 +165,7 @@ namespace PriraTor.AuthorityServer
 
             var health_checks = services.AddHealthChecks();
 
-            var appinsights_connection_str = Environment.GetEnvironmentVariable("APPLICATIONINSIGHTS_CONNECTION_STRING");
+            var appinsights_connection_str = System.Environment.GetEnvironmentVariable("APPLICATIONINSIGHTS_CONNECTION_STRING");
             if (!string.IsNullOrEmpty(appinsights_connection_str))
             {
                 _logger.LogInformation("Adding Azure Application Insights telemetry");
@@ -372,7 +372,7 @@ namespace PriraTor.AuthorityServer
         private void ConfigureKestrel(KestrelServerOptions options)
         {
             // I am not sure this is strictly necessary but its probably better to be safe than sorry!!
-            if (string.Equals(Environment.GetEnvironmentVariable("ASPNETCORE_HOSTINGSTARTUPASSEMBLIES"), "Microsoft.AspNetCore.SpaProxy", StringComparison.InvariantCulture))
+            if (string.Equals(System.Environment.GetEnvironmentVariable("ASPNETCORE_HOSTINGSTARTUPASSEMBLIES"), "Microsoft.AspNetCore.SpaProxy", StringComparison.InvariantCulture))
             {
                 return;
             }

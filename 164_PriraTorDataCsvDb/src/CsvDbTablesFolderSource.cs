@@ -69,7 +69,7 @@ namespace PriraTor.Data.CsvDb
         public override FluentResults.Result<DataTable> LoadTable(CsvDbTableFileInfo table)
         {
             return new DataTableTextConverter(_logger)
-                .LoadFromText(File.ReadAllText(table.FilePath, Encoding.UTF8));
+                .LoadFromText(File.ReadAllText(table.FilePath, Encoding.UTF8), ",", remove_quotes: true, only_strings_are_quoted: true, determine_column_types: true, allow_nulls: true);
         }
 
         public override void DropTable(CsvDbTableFileInfo table)

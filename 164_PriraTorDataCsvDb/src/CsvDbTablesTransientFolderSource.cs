@@ -12,7 +12,7 @@ namespace PriraTor.Data.CsvDb
         bool _isDisposed;
 
         public CsvDbTablesTransientFolderSource(string id, string folder_path, ILogger logger, string extension = ".txt") : base(
-            id: id, folder_path: folder_path, logger: logger, extension: extension, table_locks: null)
+            id: id, folder_path: folder_path, logger: logger, extension: extension)
         {
         }
 

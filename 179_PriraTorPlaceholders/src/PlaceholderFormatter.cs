@@ -98,36 +98,36 @@ namespace PriraTor.Placeholders
                 case "byte":
                 case "bytes":
                 case "b":
-                    byte_format = ByteFormats.B;
+                    byte_format = ByteFormats.Bytes;
                     break;
                 case "kb":
                 case "kilobyte":
                 case "kilobytes":
                 case "k":
-                    byte_format = ByteFormats.KB;
+                    byte_format = ByteFormats.Kilobytes;
                     break;
                 case "mb":
                 case "megabyte":
                 case "megabytes":
                 case "m":
-                    byte_format = ByteFormats.MB;
+                    byte_format = ByteFormats.Megabytes;
                     break;
                 case "gb":
                 case "gigabyte":
                 case "gigabytes":
                 case "g":
-                    byte_format = ByteFormats.GB;
+                    byte_format = ByteFormats.Gigabytes;
                     break;
                 case "tb":
                 case "terabyte":
                 case "teraabytes":
                 case "terabytes":
                 case "t":
-                    byte_format = ByteFormats.TB;
+                    byte_format = ByteFormats.Terabytes;
                     break;
                 case "auto":
                 case "a":
-                    byte_format = ByteFormats.Automatic;
+                    byte_format = ByteFormats.Auto;
                     break;
                 default:
                     // An unknown unit does not throw; it falls back to the raw byte count with no

@@ -8,6 +8,8 @@ namespace PriraTor.Uploads;
 /// </summary>
 public class NullUploadEventsHandler : IUploadEvents
 {
+    private readonly ILogger _logger;
+
     public NullUploadEventsHandler(ILogger logger)
     {
         _logger = logger;

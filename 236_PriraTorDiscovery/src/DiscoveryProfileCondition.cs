@@ -26,11 +26,11 @@ namespace PriraTor.Discovery
             switch (_profile.ActionType)
             {
                 // Profiles without an action type always run.
-                case DiscoveryActionTypes.None:
+                case DiscoveryActionTypes.AlwaysRunProfile:
                     return true;
 
                 // Runs only when the comparison holds.
-                case DiscoveryActionTypes.ProcessIfDocumentNotDiscovered:
+                case DiscoveryActionTypes.ProcessProfileWhen:
 
                     if (IsConditionTrue())
                     {
@@ -40,7 +40,7 @@ namespace PriraTor.Discovery
                     return false;
 
                 // Runs only when the comparison fails.
-                case DiscoveryActionTypes.SkipIfDocumentNotDiscovered:
+                case DiscoveryActionTypes.SkipProfileWhen:
 
                     if (!IsConditionTrue())
                     {

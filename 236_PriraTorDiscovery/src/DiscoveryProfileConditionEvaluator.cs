@@ -33,22 +33,22 @@ namespace PriraTor.Discovery
         {
             switch (_comparisonsType)
             {
-                case DiscoveryComparisonsTypes.IsNull:
-                case DiscoveryComparisonsTypes.IsNotNull:
+                case DiscoveryComparisonsTypes.ValueIsBlank:
+                case DiscoveryComparisonsTypes.ValueIsNotBlank:
                     return IsUnaryConditionTrue(_leftOperand, _comparisonsType);
 
-                case DiscoveryComparisonsTypes.IsEqual:
-                case DiscoveryComparisonsTypes.IsNotEqual:
-                case DiscoveryComparisonsTypes.BeginsWith:
-                case DiscoveryComparisonsTypes.EndsWith:
-                case DiscoveryComparisonsTypes.Contains:
-                case DiscoveryComparisonsTypes.REGEX:
+                case DiscoveryComparisonsTypes.ValueEquals:
+                case DiscoveryComparisonsTypes.ValueDoesNotEqual:
+                case DiscoveryComparisonsTypes.ValueStartsWith:
+                case DiscoveryComparisonsTypes.ValueEndsWith:
+                case DiscoveryComparisonsTypes.ValueContains:
+                case DiscoveryComparisonsTypes.ValueContainsRegex:
                     // Binary comparisons use only the first right operand; any further entries are
                     // ignored, and an empty list compares against an empty string.
                     return IsBinaryConditionTrue(_leftOperand, _comparisonsType, _rightOperand.FirstOrDefault() ?? string.Empty);
 
-                case DiscoveryComparisonsTypes.ContainsAny:
-                case DiscoveryComparisonsTypes.EqualsAny:
+                case DiscoveryComparisonsTypes.ValueContainsAny:
+                case DiscoveryComparisonsTypes.ValueInArray:
                     return IsArrayConditionTrue(_leftOperand, _comparisonsType, _rightOperand);
 
                 default:
@@ -64,10 +64,10 @@ namespace PriraTor.Discovery
         {
             switch (comparison_type)
             {
-                case DiscoveryComparisonsTypes.IsNull:
+                case DiscoveryComparisonsTypes.ValueIsBlank:
                     // Empty and null are treated alike, so an empty left operand satisfies IsNull.
                     return string.IsNullOrEmpty(operand);
-                case DiscoveryComparisonsTypes.IsNotNull:
+                case DiscoveryComparisonsTypes.ValueIsNotBlank:
                     return !string.IsNullOrEmpty(operand);
                 default:
                     throw new ArgumentOutOfRangeException(nameof(comparison_type));
@@ -81,23 +81,23 @@ namespace PriraTor.Discovery
         {
             switch (comparison_type)
             {
-                case DiscoveryComparisonsTypes.Contains:
+                case DiscoveryComparisonsTypes.ValueContains:
                     // An empty right operand would match every string, so it is rejected here
                     // instead of always returning true.
                     return !string.IsNullOrEmpty(right_operand) && left_operand.Contains(right_operand, StringComparison.CurrentCultureIgnoreCase);
-                case DiscoveryComparisonsTypes.REGEX:
+                case DiscoveryComparisonsTypes.ValueContainsRegex:
                     // The right operand is an unescaped pattern; an invalid one throws from
                     // Regex.IsMatch and is not caught here.
                     return !string.IsNullOrEmpty(right_operand) && Regex.IsMatch(left_operand, right_operand, RegexOptions.IgnoreCase);
-                case DiscoveryComparisonsTypes.IsEqual:
+                case DiscoveryComparisonsTypes.ValueEquals:
                     return left_operand.Equals(right_operand, StringComparison.CurrentCultureIgnoreCase);
-                case DiscoveryComparisonsTypes.IsNotEqual:
+                case DiscoveryComparisonsTypes.ValueDoesNotEqual:
                     return !left_operand.Equals(right_operand, StringComparison.CurrentCultureIgnoreCase);
-                case DiscoveryComparisonsTypes.BeginsWith:
+                case DiscoveryComparisonsTypes.ValueStartsWith:
                     // StartsWith and EndsWith with an empty right operand return true for any left
                     // operand.
                     return left_operand.StartsWith(right_operand, StringComparison.CurrentCultureIgnoreCase);
-                case DiscoveryComparisonsTypes.EndsWith:
+                case DiscoveryComparisonsTypes.ValueEndsWith:
                     return left_operand.EndsWith(right_operand, StringComparison.CurrentCultureIgnoreCase);
                 default:
                     throw new ArgumentOutOfRangeException(nameof(comparison_type));
@@ -111,11 +111,11 @@ namespace PriraTor.Discovery
         {
             switch (comparison_type)
             {
-                case DiscoveryComparisonsTypes.ContainsAny:
+                case DiscoveryComparisonsTypes.ValueContainsAny:
                     // An empty right-operand list yields false; a null entry in the list would
                     // throw inside Contains.
                     return right_operand.Any(v => left_operand.Contains(v, StringComparison.CurrentCultureIgnoreCase));
-                case DiscoveryComparisonsTypes.EqualsAny:
+                case DiscoveryComparisonsTypes.ValueInArray:
                     return right_operand.Any(v => v.Equals(left_operand, StringComparison.CurrentCultureIgnoreCase));
                 default:
                     throw new ArgumentOutOfRangeException(nameof(comparison_type));

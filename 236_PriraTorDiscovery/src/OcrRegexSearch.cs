@@ -25,7 +25,7 @@ public class OcrRegexSearch
 
         try
         {
-            var search_text = search_text_lines.GetText();
+            var search_text = search_text_lines.GetText("\n");
 
             _logger.LogInformation("Detecting find regex matches in search text");
             // ReSharper disable once AssignNullToNotNullAttribute

@@ -1,6 +1,6 @@
 using Aspose.Pdf;
 using Aspose.Pdf.Optimization;
-using PriraTor.Ocr;
+using PriraTor.WebApps.Ocr;
 using PriraTor.Ocr.Logging;
 using PriraTor.Pdf.Filters;
 using System.Collections.Generic;

@@ -39,4 +39,29 @@ public static class UnitConverter
         double points = inches * points_per_inch;
         return points;
     }
+
+    public static double ConvertPixelsToPoints(int pixels, int resolution)
+    {
+        return InchesToPoints((double)pixels / resolution);
+    }
+
+    /// <summary>
+    /// Maps an area of a page image (pixels, origin top left) to the page in PDF space (points,
+    /// origin bottom left) of the given page rectangle.
+    /// </summary>
+    public static Aspose.Pdf.Rectangle ConvertPixelCoordinatesToPdfCoordinates(System.Drawing.Rectangle area, Aspose.Pdf.Rectangle page_rect, System.Drawing.Size resolution)
+    {
+        double llx = page_rect.LLX + ConvertPixelsToPoints(area.Left, resolution.Width);
+        double urx = page_rect.LLX + ConvertPixelsToPoints(area.Right, resolution.Width);
+        double ury = page_rect.URY - ConvertPixelsToPoints(area.Top, resolution.Height);
+        double lly = page_rect.URY - ConvertPixelsToPoints(area.Bottom, resolution.Height);
+        return new Aspose.Pdf.Rectangle(llx, lly, urx, ury);
+    }
+
+    public static Aspose.Pdf.Text.Position ConvertPixelCoordinatesToPdfCoordinates(System.Drawing.Point point, Aspose.Pdf.Rectangle page_rect, System.Drawing.Size resolution)
+    {
+        return new Aspose.Pdf.Text.Position(
+            page_rect.LLX + ConvertPixelsToPoints(point.X, resolution.Width),
+            page_rect.URY - ConvertPixelsToPoints(point.Y, resolution.Height));
+    }
 }

@@ -1,5 +1,4 @@
 using PriraTor.Licensing.Core;
-using Licensing.Core;
 using System;
 
 namespace PriraTor.AuthorityServer.Licensing

@@ -73,7 +73,7 @@ internal static class SqliteUtils
         return false;
     }
 
-    internal static bool TableExists(IDbConnection connection, IDbTransaction transaction, string table_name)
+    internal static bool TableExists(this IDbConnection connection, IDbTransaction transaction, string table_name)
     {
         if (TableNameIsValid(table_name))
         {
@@ -126,7 +126,7 @@ internal static class SqliteUtils
         return columnExists;
     }
     
-    internal static bool ColumnExists(IDbConnection connection, IDbTransaction transaction, string tableName, string columnName)
+    internal static bool ColumnExists(this IDbConnection connection, IDbTransaction transaction, string tableName, string columnName)
     { 
         bool columnExists = false;
         if (TableExists(connection, transaction, tableName)) {

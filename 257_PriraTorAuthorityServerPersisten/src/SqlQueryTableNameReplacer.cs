@@ -22,7 +22,7 @@ namespace PriraTor.AuthorityServer.Persistence.SqlServer
             // Value here shows up when the list is rebuilt below.
             while (token_q.TryDequeue(out var token))
             {
-                if (token.Type != SqlQueryTokenType.Word) { continue; }
+                if (token.Type != SqlQueryTokenType.Literal) { continue; }
 
                 switch (token.Value.ToUpperInvariant())
                 {
@@ -30,23 +30,23 @@ namespace PriraTor.AuthorityServer.Persistence.SqlServer
                         // When a check fails, continue moves on to the next token, so a token
                         // consumed by the check is never looked at as a keyword itself.
                         if ( ! (token_q.TryDequeue(out token) && token.Type == SqlQueryTokenType.WhiteSpace) ) { continue; }
-                        if ( ! (token_q.TryDequeue(out token) && token.Type == SqlQueryTokenType.Word) ) { continue; }
+                        if ( ! (token_q.TryDequeue(out token) && token.Type == SqlQueryTokenType.Literal) ) { continue; }
 
                         ReplaceTableNameIfMatch(token, table_name, replace_with);
                         break;
                     case "INSERT":
                         if ( ! (token_q.TryDequeue(out token) && token.Type == SqlQueryTokenType.WhiteSpace) ) { continue; }
-                        if ( ! (token_q.TryDequeue(out token) && token.Type == SqlQueryTokenType.Word) ) { continue; } // should be INTO
+                        if ( ! (token_q.TryDequeue(out token) && token.Type == SqlQueryTokenType.Literal) ) { continue; } // should be INTO
                         if ( ! token.Value.Equals("INTO", System.StringComparison.CurrentCultureIgnoreCase) ) { continue; }
                         if ( ! (token_q.TryDequeue(out token) && token.Type == SqlQueryTokenType.WhiteSpace) ) { continue; }
-                        if ( ! (token_q.TryDequeue(out token) && token.Type == SqlQueryTokenType.Word) ) { continue; }
+                        if ( ! (token_q.TryDequeue(out token) && token.Type == SqlQueryTokenType.Literal) ) { continue; }
                         
                         ReplaceTableNameIfMatch(token, table_name, replace_with);                        
                         
                         break;
                     case "UPDATE":
                         if ( ! (token_q.TryDequeue(out token) && token.Type == SqlQueryTokenType.WhiteSpace) ) { continue; }
-                        if ( ! (token_q.TryDequeue(out token) && token.Type == SqlQueryTokenType.Word) ) { continue; }
+                        if ( ! (token_q.TryDequeue(out token) && token.Type == SqlQueryTokenType.Literal) ) { continue; }
 
                         ReplaceTableNameIfMatch(token, table_name, replace_with);
                         break;

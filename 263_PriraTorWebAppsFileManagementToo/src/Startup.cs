@@ -29,6 +29,12 @@ namespace PriraTor.WebApps.FileManagement.Tool
         private static void parse(string[] args)
         {
             Log.Logger.Information("Running application with startup");
+            if (args.Length == 0)
+            {
+                startGui();
+                return;
+            }
+
             Parser.Default.ParseArguments(args, typeof(CleanOptions), typeof(CleanSqlOptions), typeof(BackupOptions))
                 .WithParsed<CleanOptions>(options =>
                 {
@@ -78,6 +84,8 @@ namespace PriraTor.WebApps.FileManagement.Tool
             Log.Logger.Information("No CLI arguments provided. Using GUI");
             Terminal.Gui.Application.Init();
             Terminal.Gui.Application.Run(_container.Resolve<MainView>().Build());
+            // Gives the terminal back as it was before Init.
+            Terminal.Gui.Application.Shutdown();
         }
 
         private static IContainer buildContainer()

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf
     /// Represents a container for content data stream and its resource dictionaries.
     /// </summary>
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-    public class PdfContentStreamContainer
+    public partial class PdfContentStreamContainer
     {
         /// <summary>
         /// Initializes a new instance of the PdfContentStreamContainer class.

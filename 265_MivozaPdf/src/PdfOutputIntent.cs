@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using Mivoza.Pdf;
-using Mivoza.Pdf.Security;
 using Mivoza.Pdf.NETStandard;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;

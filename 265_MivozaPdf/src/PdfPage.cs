@@ -1419,7 +1419,7 @@ namespace Mivoza.Pdf
 			}
 		}
 
-		internal override void ExtractEmulator()
+		internal override void PrepareContentStream()
 		{
 			DialogStream.OrderDockingPane(windowCache.SortGroup.InternalStream);
 		}
@@ -1428,7 +1428,7 @@ namespace Mivoza.Pdf
 		/// Sets up the active layer's stream for the CropBox, or the MediaBox when there is none,
 		/// together with the page rotation.
 		/// </summary>
-		internal override void DetachPlugin()
+		internal override void FinalizeContentStream()
 		{
 			DialogStream.SortDrive(windowCache.SortGroup.InternalStream);
 
@@ -1438,7 +1438,7 @@ namespace Mivoza.Pdf
 
 		}
 
-		internal override PdfOptionalContentGroup QuoteDeployment(string addressPosition)
+		internal override PdfOptionalContentGroup GetOptionalContentGroup(string addressPosition)
 		{
 			return this.OptionalContentGroups[addressPosition];
 		}

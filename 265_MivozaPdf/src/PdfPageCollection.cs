@@ -1,13 +1,11 @@
 using System;
 using Mivoza.Pdf.Actions;
-using Mivoza.Pdf.Collections;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Destinations;
 using Mivoza.Pdf.Forms;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.OptionalContent;
-using Mivoza.Pdf.Graphics.Structure;
 using Mivoza.Pdf.Graphics.Text;
 
 namespace Mivoza.Pdf

@@ -8,7 +8,8 @@ public enum RecognitionWordSortMode
 {
 	None,
 	StrictXY,
-	LooseXY
+	LooseXY,
+	LeftToRightX
 }
 
 public static class RecognitionWordSorter
@@ -74,6 +75,10 @@ public static class RecognitionWordSorter
 
 			case RecognitionWordSortMode.StrictXY:
 				recognition_words.Sort(CompareWordsPositionStrict);
+				break;
+
+			case RecognitionWordSortMode.LeftToRightX:
+				recognition_words.Sort((word1, word2) => word1.Area.Left.CompareTo(word2.Area.Left));
 				break;
 		}
 	}

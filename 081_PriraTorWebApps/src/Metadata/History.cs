@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using PriraTor.WebApps.Metadata.Formatting;
 using PriraTor.WebApps.Metadata.Values;
-using PriraTor.WebApps.Metadata.Values.Mapping;
 using NodaTime;
 
 namespace PriraTor.WebApps.Metadata;

@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Core.Storage;
 using System.Diagnostics.CodeAnalysis;
 
 namespace PriraTor.WebApps.Util.Filter;

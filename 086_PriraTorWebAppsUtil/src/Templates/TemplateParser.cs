@@ -15,9 +15,9 @@ namespace PriraTor.WebApps.Util.Templates
             IFilterContext context,
             Stream output,
             CancellationToken cancellationToken = default,
-            Encoding encoding = null)
+            System.Text.Encoding encoding = null)
         {
-            encoding ??= Encoding.Default;
+            encoding ??= System.Text.Encoding.Default;
 
             var filterHelper = new FilterHelper(context);
 

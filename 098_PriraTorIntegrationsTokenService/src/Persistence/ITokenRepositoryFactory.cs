@@ -1,5 +1,3 @@
-using PriraTor.Integrations.TokenServices.Core.Models;
-using PriraTor.Integrations.TokenServices.Core.Models.Importing;
 using Microsoft.Extensions.Logging;
 
 namespace PriraTor.Integrations.TokenServices.Persistence

@@ -319,12 +319,17 @@ namespace Drarivan.HdibMethods
 		{
 			CreateCopy = 3943,
 			TransferInternal = 3947,
+			// The names the ImagXpress face uses for the same two methods.
+			CopyOwnHdib = CreateCopy,
+			NoCopyNoOwnHdib = TransferInternal,
 		}
 
 		internal enum ExpectedPrivateToHdibMethods
 		{
 			ReturnDuplicate = 3929,
 			TransferInternal = 3931,
+			CopyConvertedDibOwnNewDib = ReturnDuplicate,
+			NoCopyConvertedDibOwnNewDib = TransferInternal,
 		}
 
 		/// <summary>

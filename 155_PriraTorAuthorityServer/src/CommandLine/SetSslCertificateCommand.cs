@@ -1,6 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
-using PriraTor.AuthorityServer.Extensions;
 using PriraTor.AuthorityServer.Options;
 using PriraTor.AuthorityServer.Settings;
 using PriraTor.Environment.CommandLine;

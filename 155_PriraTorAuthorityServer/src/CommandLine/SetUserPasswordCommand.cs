@@ -7,9 +7,7 @@ using Microsoft.Extensions.Logging;
 using NLog.Extensions.Logging;
 using PriraTor.AuthorityServer.Middleware;
 using PriraTor.AuthorityServer.Settings;
-using PriraTor.Environment.Info;
 using System.Security.Cryptography;
-using PriraTor.AuthorityServer.Communication;
 using PriraTor.Environment.CommandLine;
 
 namespace PriraTor.AuthorityServer.CommandLine;

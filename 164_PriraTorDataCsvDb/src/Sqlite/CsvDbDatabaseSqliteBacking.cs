@@ -93,7 +93,7 @@ namespace PriraTor.Data.CsvDb.Sqlite
 
             // An existing table of the same name is replaced. The drop runs outside the
             // transaction, so a failed create leaves the old table gone.
-            if (new SqlTable(_logger).Exists(connection, table_name))
+            if (new SqlTable(_logger).Exists(connection, table_name, log_errors: true))
             {
                 var drop_result = sql_query.ExecuteNonQueryNoThrow(connection, $"DROP TABLE {table_name}");
                 if (!drop_result.Succeeded)
@@ -119,7 +119,7 @@ namespace PriraTor.Data.CsvDb.Sqlite
             {
                 // The result of each insert is not checked; a failing row does not stop the load
                 // or the commit.
-                sql_query.ExecuteNonQueryNoThrow(connection, string.Format(insert_script, string.Join(", ", RowTextValues(row, table.Columns))), timeout: -1, transaction: transaction);
+                sql_query.ExecuteNonQueryNoThrow(connection, string.Format(insert_script, string.Join(", ", RowTextValues(row, table.Columns))), timeout_seconds: -1, transaction: transaction);
             }
 
             transaction.Commit();
@@ -156,7 +156,7 @@ namespace PriraTor.Data.CsvDb.Sqlite
             }
 
             var sql_query = new SqlQuery(_logger);
-            if (new SqlTable(_logger).Exists(connection, table_name))
+            if (new SqlTable(_logger).Exists(connection, table_name, log_errors: true))
             {
                 return sql_query.ExecuteNonQueryNoThrow(connection, $"DROP TABLE {table_name}").Succeeded;
             }
@@ -229,7 +229,7 @@ namespace PriraTor.Data.CsvDb.Sqlite
         protected override DataTable LoadDataTable(string table_name)
         {
             // Brackets let names with spaces or reserved words be read back.
-            return SqlQuery.ExecuteWithoutAdapter(SharedConnection, query: $"SELECT * FROM [{table_name}]").DataTable;
+            return SqlQuery.ExecuteWithoutAdapter(SharedConnection, query_text: $"SELECT * FROM [{table_name}]").DataTable;
         }
 
         protected override DbConnection NewDatabaseConnection()

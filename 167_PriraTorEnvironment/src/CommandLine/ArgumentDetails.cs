@@ -13,8 +13,8 @@ namespace PriraTor.Environment.CommandLine
 		public string HelpDescription { get; }
 		public string HelpCategory { get; }
 		public bool ShowInHelp { get; }
-		public int MinParameters { get; private set; }
-		public int MaxParameters { get; private set; }
+		public int MinParameters { get; set; }
+		public int MaxParameters { get; set; }
 		public List<string> ParameterNames { get; }
 		public List<string> Values { get; }
 		[MemberNotNullWhen(true, nameof(Values))]

@@ -1,4 +1,3 @@
-using PriraTor.Collections.Placeholder;
 using System;
 using System.Collections.Generic;
 

@@ -1219,6 +1219,8 @@ namespace PriraTor.Configuration.Models
         ReturnValueByPlaceHolder = 4,
         UserSearchLookupType = 5,
         ReturnImageByPlaceHolder = 6,
+        LookupListV2 = 7,
+        LookupListWithQuotesV2 = 8,
     }
 
     public enum OdbcParameterTypes
@@ -1277,5 +1279,16 @@ namespace PriraTor.Configuration.Models
         // The document contains no front pages - only a set of back pages that stand
         // alone as a document.
         BackPageOnlyType = 3,
+
+        // Names the page order query uses for the same orders.
+        InOrder = NoOrderType,
+        Reverse = ReversePagesType,
+        Booklet = BookPageType,
+
+        // Moves the first page to the end.
+        Amalgamate = 4,
+
+        // One-based page numbers in their original order.
+        OutOfOrder = 5,
     }
 }

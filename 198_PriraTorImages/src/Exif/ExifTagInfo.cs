@@ -5,12 +5,12 @@ namespace PriraTor.Images.Exif
     /// </summary>
     public class ExifTagInfo
     {
-        public ExifTagInfo(ExifTagId tag_id, string tag_name, string tag_description, ExifTagDataType tag_type)
+        public ExifTagInfo(ExifTagId tag_id, string name, string description, ExifTagDataType dataType)
         {
             Id = tag_id;
-            Name = tag_name;
-            Description = tag_description;
-            TagType = tag_type;
+            Name = name;
+            Description = description;
+            TagType = dataType;
         }
 
         public ExifTagId Id { get; }

@@ -100,7 +100,7 @@ namespace PriraTor.Uploads.InputData {
 						// Remaining rows go to a temp file in the same folder first. The original
 						// is replaced only after the write succeeds.
 						string safe_path = PathUtil.GenerateTempFilePath(Directory, "tmp");
-						File.WriteAllText(safe_path, String.Join(Environment.NewLine, _records.Select(r => r.RawText)), _encoding ?? Encoding.Default);
+						File.WriteAllText(safe_path, String.Join(System.Environment.NewLine, _records.Select(r => r.RawText)), _encoding ?? Encoding.Default);
 						_safeFileDeleter.Delete(Path);
 						File.Move(safe_path, Path);
 					}

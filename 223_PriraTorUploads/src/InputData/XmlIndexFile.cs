@@ -36,21 +36,21 @@ namespace PriraTor.Uploads.InputData {
 			public IEnumerable<IUploadIndexRecord> GetXmlRecords(UploadFieldSources value_source, string xml_mapping) {
 				IEnumerable<PopXmlRecord> xml_records = null;
 				switch (value_source) {
-					case UploadFieldSources.XmlName:
+					case UploadFieldSources.XmlNodeNameSource:
 						if (!String.IsNullOrEmpty(xml_mapping)) {
 							xml_records = _record.GetRecordsByName(xml_mapping);
 						}
 						break;
 
-					case UploadFieldSources.XmlPath:
+					case UploadFieldSources.RelativeXPathSource:
 						if (!String.IsNullOrEmpty(xml_mapping)) {
 							xml_records = _record.GetRecordsByXPath(xml_mapping);
 						}
 						break;
 					
-					case UploadFieldSources.XmlPathRoot:
+					case UploadFieldSources.XPathSource:
 						if (!String.IsNullOrEmpty(xml_mapping)) {
-							// The XmlPathRoot source searches the whole document, not just this
+							// The XPathSource source searches the whole document, not just this
 							// record.
 							xml_records = _record.IndexFile.GetRecordsByXPath(xml_mapping);
 						}
@@ -69,19 +69,19 @@ namespace PriraTor.Uploads.InputData {
 
 			string IUploadIndexRecord.GetValue(UploadFieldSources value_source, string static_value, int csv_column_index, string xml_mapping, PlaceholderReplacer placeholder_replacer) {
 				switch (value_source) {
-					case UploadFieldSources.Static:
+					case UploadFieldSources.StaticValueSource:
 						if (String.IsNullOrEmpty(static_value)) {
 							return String.Empty;
 						}
 						// Unlike CSV records, "\0x13" is not turned into CRLF here.
 						return placeholder_replacer.Replace(static_value) ?? String.Empty;
 
-					case UploadFieldSources.XmlName:
-					case UploadFieldSources.XmlPath:
-					case UploadFieldSources.XmlPathRoot:
+					case UploadFieldSources.XmlNodeNameSource:
+					case UploadFieldSources.RelativeXPathSource:
+					case UploadFieldSources.XPathSource:
 						return GetValue(value_source, xml_mapping);
 						
-					case UploadFieldSources.None:
+					case UploadFieldSources.FieldIgnored:
 						return String.Empty;
 
 					default:
@@ -91,19 +91,19 @@ namespace PriraTor.Uploads.InputData {
 
 			public string GetValue(UploadFieldSources value_source, string xml_mapping) {
 				switch (value_source) {
-					case UploadFieldSources.XmlName: {
+					case UploadFieldSources.XmlNodeNameSource: {
 						if (!String.IsNullOrEmpty(xml_mapping)) {
 							return _record.GetValueByName(xml_mapping) ?? String.Empty;
 						}
 						break;
 					}
-					case UploadFieldSources.XmlPath: {
+					case UploadFieldSources.RelativeXPathSource: {
 						if (!String.IsNullOrEmpty(xml_mapping)) {
 							return _record.GetValueByXPath(xml_mapping) ?? String.Empty;
 						}
 						break;
 					}
-					case UploadFieldSources.XmlPathRoot: {
+					case UploadFieldSources.XPathSource: {
 						if (!String.IsNullOrEmpty(xml_mapping)) {
 							return _record.IndexFile.GetValueByXPath(xml_mapping) ?? String.Empty;
 						}

@@ -1,5 +1,5 @@
 using PriraTor.Configuration.Models;
-using PriraTor.Uploads.InputData.CsvIndexFile;
+using static PriraTor.Uploads.InputData.CsvIndexFile;
 using System.Collections.Generic;
 using System.Linq;
 

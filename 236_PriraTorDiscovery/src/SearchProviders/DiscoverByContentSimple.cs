@@ -58,12 +58,12 @@ namespace PriraTor.Discovery.SearchProviders
       _validationUtil.GetValidationOptionsFromFieldSettings(field,
         discovery_profile, _placeholderReplacer);
       var search_direction = discovery_profile.LocateWordsFromBottom
-        ? SearchDirections.BottomToTop
-        : SearchDirections.TopToBottom;
+        ? SearchDirections.Up
+        : SearchDirections.Down;
       var filters = new List<IOutputTextFilter>();
       // Trailing whitespace is trimmed before the caller's filter runs, so that filter never sees
       // text ending in spaces or line breaks.
-      var rr = new ReplaceRegexFilter(_regexUtil, "\\s+$", string.Empty);
+      var rr = new ReplaceRegexFilter(_regexUtil, new[] { "\\s+$", string.Empty });
       filters.Add(rr);
       filters.Add(output_text_filter);
       output_text_filter = new OutputTextFilterCollection(filters.ToArray());
@@ -202,7 +202,7 @@ namespace PriraTor.Discovery.SearchProviders
 
               // New lines are removed only for the log message; the stored value is cleaned again
               // before splitting.
-              var cleansed = discovery_profile.TargetWordContentContains.Replace(Environment.NewLine, string.Empty);
+              var cleansed = discovery_profile.TargetWordContentContains.Replace(System.Environment.NewLine, string.Empty);
               _logger.LogInformation(
                 "Discovery field ODBC search strings lookup = {CleansedValue}", cleansed);
             }
@@ -222,7 +222,7 @@ namespace PriraTor.Discovery.SearchProviders
       if (!string.IsNullOrWhiteSpace(discovery_profile.TargetWordContentContains))
       {
         var content_contains = discovery_profile.TargetWordContentContains
-          .Replace(Environment.NewLine, string.Empty);
+          .Replace(System.Environment.NewLine, string.Empty);
         // Splitting on commas; the extended split is given true, and null items become empty
         // strings so the loop in Detect can skip them.
         search_terms = content_contains.SplitExtended(",", true).ReplaceNullsWithEmpty()

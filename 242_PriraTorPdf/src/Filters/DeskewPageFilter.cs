@@ -1,4 +1,4 @@
-using PriraTor.Ocr;
+using PriraTor.WebApps.Ocr;
 using PriraTor.Ocr.Logging;
 using System;
 using System.Drawing;

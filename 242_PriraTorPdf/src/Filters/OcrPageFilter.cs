@@ -4,9 +4,9 @@ using System.IO;
 using System.Threading.Tasks;
 using Aspose.Pdf;
 using Aspose.Pdf.Text;
-using PriraTor.Ocr;
+using PriraTor.WebApps.Ocr;
 using PriraTor.Ocr.Logging;
-using PriraTor.Ocr.Recognition;
+using PriraTor.WebApps.Ocr.Recognition;
 
 namespace PriraTor.Pdf.Filters
 {

@@ -196,7 +196,7 @@ namespace PriraTor.AuthorityServer.LookupTables.Controllers
                 // The uploaded text is parsed as comma-separated data. The true argument
                 // presumably marks a header row; the meaning of the remaining flags depends on
                 // DataTableTextConverter.
-                using var data_table =new DataTableTextConverter().LoadFromText(sr,",",true,false,false,false,null,0);                
+                using var data_table =new DataTableTextConverter().LoadFromText(sr,",",true,false,false,false,null,0).Value;                
                 _db.UploadTableData(table_id, data_table);
 
                 // The result comes from GetTable, so a failed metadata read after a successful

@@ -1,5 +1,4 @@
 using PriraTor.AuthorityServer.Contracts.Models;
-using PriraTor.AuthorityServer.Core;
 using PriraTor.AuthorityServer.Persistence.Sqlite.Authority.Models;
 
 namespace PriraTor.AuthorityServer.Persistence.Sqlite.Authority;

@@ -199,9 +199,9 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Authority
         public IDCounter AddIDCounter(IDCounter counter)
         {
             // Sanity check
-            if (counter.CounterType < (int)IDCounterClassification.Default)
+            if (counter.CounterType < (int)IDCounter.CounterTypes.STANDARD)
                 // ReSharper disable once RedundantArithmeticExpression
-                counter.CounterType = (int)IDCounterClassification.Default + 0;
+                counter.CounterType = (int)IDCounter.CounterTypes.STANDARD + 0;
 
             counter.CounterName = counter.CounterName.Trim();
             counter.Prefix = counter.Prefix.Trim();
@@ -301,7 +301,10 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Authority
                 CreateCounterRequestTable(table_name);
 
                 // we don't want this counter to overwrite the IDCounter for the name we are going to change...
-                var counter_to_store = counter with { ID=0, CounterName = archive_name, Disabled = true};
+                var counter_to_store = IDCountersMapper.MapIDCounter(IDCountersMapper.MapIDCounter(counter));
+                counter_to_store.ID = 0;
+                counter_to_store.CounterName = archive_name;
+                counter_to_store.Disabled = true;
 
                 // Create IDCounter record for the saved counter
                 var idCounter = IDCountersMapper.MapIDCounter(counter_to_store);
@@ -374,7 +377,7 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Authority
                 var idCounter = GetIDCounter(id_counter_id);
                 
                 // If we are deleting a timed reset counter we need to delete the timed reset table too
-                if (idCounter.CounterType == (int)IDCounterClassification.TimedReset)
+                if (idCounter.CounterType == (int)IDCounter.CounterTypes.TIMED)
                 {
                     _dbContext.Database.ExecuteSqlRaw($"DELETE FROM TimedResetIDCounters WHERE IDCounterID = {{0}}", id_counter_id);
                 }

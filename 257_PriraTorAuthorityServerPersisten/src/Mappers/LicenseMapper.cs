@@ -1,5 +1,4 @@
 using PriraTor.AuthorityServer.Contracts.Models;
-using PriraTor.AuthorityServer.Core.Util;
 using PriraTor.AuthorityServer.Licensing;
 using PriraTor.AuthorityServer.Persistence.SqlServer.Models;
 using Microsoft.Extensions.Logging;

@@ -483,7 +483,7 @@ END";
         var sql = upsert.ToString();
 
         // Execute the query and get back the new ID if successful
-        if (ExecuteCommand(sql, new { ROW_ID = row.RowID }, transaction) == 1)
+        if (ExecuteCommand(sql, upsert.Parameters, transaction) == 1)
         {
             if (upsert.IsInsertQuery)
             {
@@ -523,7 +523,7 @@ END";
                     var sql = upsert.ToString();
 
                     // Execute the query and get back the new ID if successful
-                    if (ExecuteCommand(sql, new { ROW_ID = row.RowID }, transaction) != 1)
+                    if (ExecuteCommand(sql, upsert.Parameters, transaction) != 1)
                     {
                         throw new Exception("Error inserting/updating row");
                     }

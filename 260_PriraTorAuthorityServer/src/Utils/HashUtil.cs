@@ -10,7 +10,7 @@ public static class HashUtil
     /// Create a SHA256 Hash on a string.
     /// </summary>
     /// <param name="message">The data to be hashed.</param>
-    public static string CalculateSha256Hash(string message)
+    public static string CalculateSha256Hash(this string message)
     {
         using SHA256 sha256 = SHA256.Create();
         // UTF-8 bytes hashed; the 32-byte digest is returned as 44 Base64 characters.

@@ -1,7 +1,6 @@
 using PriraTor.AuthorityServer.Authorisation;
 using PriraTor.AuthorityServer.Contracts.Models;
 using PriraTor.AuthorityServer.Contracts.Response;
-using PriraTor.AuthorityServer.Shared.Constant;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.HttpResults;

@@ -23,7 +23,7 @@ namespace PriraTor.AuthorityServer.Users.Mappers
         /// The permissions list is placed on the result as given; the caller supplies it, typically
         /// from GetRolePermissions.
         /// </summary>
-        public static RoleDetailsDto Map( IdentityRole role, IReadOnlyList<string> permissions )
+        public static RoleDetailsDto Map( this IdentityRole role, IReadOnlyList<string> permissions )
         {
             return new RoleDetailsDto
             {

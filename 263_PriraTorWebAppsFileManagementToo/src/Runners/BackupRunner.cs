@@ -10,7 +10,7 @@ using ICSharpCode.SharpZipLib.Zip;
 namespace PriraTor.WebApps.FileManagement.Tool.Runners
 {
     /// <summary>
-    /// Writes a zip into the storage root that holds db.db3 and files found exactly two directory
+    /// Writes a zip (to the -o path, else into the storage root) that holds db.db3 and files found exactly two directory
     /// levels below the root.
     /// </summary>
     public class BackupRunner
@@ -24,13 +24,17 @@ namespace PriraTor.WebApps.FileManagement.Tool.Runners
 
         public async Task Run(BackupOptions options, CancellationToken cancellationToken)
         {
-            // CreateNew throws if a file with the same name exists. Two backups in the same second
-            // would collide, for example backup-20240101120000.zip.
+            guardDirectory(options);
+
+            // CreateNew throws if a file with the same name exists. Without -o, two backups in the
+            // same second would collide, for example backup-20240101120000.zip.
             using var backupFile = _fileSystem.FileStream.Create(
-                _fileSystem.Path.Combine(
-                    getRoot(options).FullName,
-                    $"backup-{DateTimeOffset.UtcNow:yyyyMMddHHmmss}.zip"
-                ),
+                string.IsNullOrEmpty(options.Output) ?
+                    _fileSystem.Path.Combine(
+                        getRoot(options).FullName,
+                        $"backup-{DateTimeOffset.UtcNow:yyyyMMddHHmmss}.zip"
+                    ) :
+                    options.Output,
                 FileMode.CreateNew
             );
 
@@ -55,7 +59,7 @@ namespace PriraTor.WebApps.FileManagement.Tool.Runners
                 await db.CopyToAsync(zip, cancellationToken);
             }
 
-            // The zip is written into the root that is being enumerated, but it is a file, so it
+            // Without -o the zip is written into the root that is being enumerated, but it is a file, so it
             // is not picked up by this directory-only walk.
             foreach (var topDir in getRoot(options).EnumerateDirectories())
             {

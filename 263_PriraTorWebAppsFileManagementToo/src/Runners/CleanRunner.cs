@@ -116,7 +116,11 @@ namespace PriraTor.WebApps.FileManagement.Tool.Runners
                 _logger.Information("Purging {count} files", filesToClean.Count);
                 foreach (var fileToClean in filesToClean)
                 {
-                    purgeFile(fileToClean, store);
+                    // A dry run only reports the file whose data would be purged.
+                    if (cleanOptions.Execute)
+                        purgeFile(fileToClean, store);
+                    else
+                        _logger.Information("Dry run: data of deleted file {fileId} would be purged", fileToClean.Id);
                     updateProgress(progress => progress.Purge.Purged++);
                 }
 

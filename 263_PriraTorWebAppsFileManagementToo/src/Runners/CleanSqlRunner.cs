@@ -181,7 +181,11 @@ namespace PriraTor.WebApps.FileManagement.Tool.Runners
                     _logger.Information("Purging {count} files", deletedFiles.Count);
                     foreach (var deletedFile in deletedFiles)
                     {
-                        purgeFile(deletedFile, store);
+                        // A dry run only reports the file whose data would be purged.
+                        if (cleanSqlOptions.Execute)
+                            purgeFile(deletedFile, store);
+                        else
+                            _logger.Information("Dry run: data of deleted file {fileId} would be purged", deletedFile.Id);
                         updateProgress(progress =>
                         {
                             progress.Purge.Purged++;

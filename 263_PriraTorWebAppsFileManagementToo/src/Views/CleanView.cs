@@ -30,15 +30,15 @@ namespace PriraTor.WebApps.FileManagement.Tool.Views
             var dirButton = new Button("Change Root...")
             {
                 X = 0,
-                Y = 1,
-                Clicked = () =>
-                {
-                    var dlg = new FileDialog("Browse", "Select root directory", "Browse", "");
-                    Terminal.Gui.Application.Run(dlg);
-                    // Read after the dialog closes. If the dialog was cancelled, this may still
-                    // overwrite the text field.
-                    rootDir.Text = dlg.DirectoryPath;
-                }
+                Y = 1
+            };
+            dirButton.Clicked += () =>
+            {
+                var dlg = new FileDialog("Browse", "Select root directory", "Browse", "");
+                Terminal.Gui.Application.Run(dlg);
+                // Read after the dialog closes. If the dialog was cancelled, this may still
+                // overwrite the text field.
+                rootDir.Text = dlg.DirectoryPath;
             };
 
             var options = new FrameView("Execution Options")
@@ -55,22 +55,22 @@ namespace PriraTor.WebApps.FileManagement.Tool.Views
             var runButton = new Button("Run")
             {
                 X = 0,
-                Y = 11,
-                Clicked = () => run(new CleanOptions
-                {
-                    Directory = rootDir.Text.ToString(),
-                    Execute   = !dryRun.Checked,
-                    Orphaned  = orphan.Checked,
-                    Purge     = purge.Checked,
-                    Truncate  = truncate.Checked
-                })
+                Y = 11
             };
+            runButton.Clicked += () => run(new CleanOptions
+            {
+                Directory = rootDir.Text.ToString(),
+                Execute   = !dryRun.Checked,
+                Orphaned  = orphan.Checked,
+                Purge     = purge.Checked,
+                Truncate  = truncate.Checked
+            });
             var cancelButton = new Button("Cancel")
             {
                 X = 10,
-                Y = 11,
-                Clicked = Terminal.Gui.Application.RequestStop
+                Y = 11
             };
+            cancelButton.Clicked += () => Terminal.Gui.Application.RequestStop();
             var win = new Window("Test");
             win.Add(
                 new Label("Clean Configuration"),
@@ -90,7 +90,7 @@ namespace PriraTor.WebApps.FileManagement.Tool.Views
             // 0, aborts.
             if (cleanOptions.Execute &&
                 MessageBox.Query(50, 7, "Are you sure?", "Clean is set to execute on data. Are you sure?",
-                    new[] { "Yes", "No" }) != 0)
+                    "Yes", "No") != 0)
                 return;
 
             // The run starts before the progress view opens, so early progress events may be

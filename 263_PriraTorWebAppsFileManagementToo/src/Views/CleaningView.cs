@@ -26,9 +26,9 @@ namespace PriraTor.WebApps.FileManagement.Tool.Views
             var cancel = new Button("Cancel")
             {
                 X = 0,
-                Y = 2,
-                Clicked = () => loadingTaskCancellation.Cancel()
+                Y = 2
             };
+            cancel.Clicked += () => loadingTaskCancellation.Cancel();
 
             view.Add(progressBar);
             view.Add(progress);

@@ -27,7 +27,7 @@ namespace PriraTor.WebApps.FileManagement.Tool.Views
             // Underscores mark the hotkey letter of each menu entry.
             var menu = new MenuBar(new[]
             {
-                new MenuBarItem("_File", new[] { new MenuItem("E_xit", "Close this tool", Terminal.Gui.Application.RequestStop) }),
+                new MenuBarItem("_File", new[] { new MenuItem("E_xit", "Close this tool", () => Terminal.Gui.Application.RequestStop()) }),
                 new MenuBarItem("_Tools", new[]
                 {
                     new MenuItem("_Clean", "Run a clean on the file management system", clean),
@@ -39,7 +39,7 @@ namespace PriraTor.WebApps.FileManagement.Tool.Views
             top.Add(view);
             top.Add(menu);
             // Focus goes to the menu so the keyboard can drive it immediately.
-            top.SetFocus(menu);
+            menu.SetFocus();
 
             return top;
         }
@@ -47,9 +47,10 @@ namespace PriraTor.WebApps.FileManagement.Tool.Views
         private void about()
         {
             // Modal dialog that stays open until Close requests a stop.
+            var close = new Button("Close", true);
+            close.Clicked += () => Terminal.Gui.Application.RequestStop();
             Terminal.Gui.Application.Run(
-                new Dialog("About", 50, 7,
-                    new Button("Close", true) { Clicked = Terminal.Gui.Application.RequestStop })
+                new Dialog("About", 50, 7, close)
             );
         }
 

@@ -5,6 +5,7 @@ using Mivoza.Pdf.Core.Filters;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.NETStandard;
 
+using Mivoza.Pdf.NetStandard;
 namespace Mivoza.Pdf.Content
 {
 	public class PdfBatesNumber

@@ -1,7 +1,6 @@
 using System.Linq;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
-using Mivoza.Pdf.Core.Primitives;
 using Mivoza.Pdf.Graphics;
 
 namespace Mivoza.Pdf.Content

@@ -2,7 +2,6 @@ using System;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
-using Mivoza.Pdf.Core.Primitives;
 using Mivoza.Pdf.NETStandard;
 
 

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.FlowDocument
     /// Base for one table cell: holds its own settings and resolves unset ones from the row, column
     /// or table. The base does no layout, and its clone and split methods return null.
     /// </summary>
-    public abstract class PdfFlowTableCell
+    public abstract partial class PdfFlowTableCell
     {
         /// <summary>
         /// Width the cached cellHeight was measured for; -1 means nothing is cached yet, so the

@@ -1,7 +1,6 @@
 namespace Mivoza.Pdf.FlowDocument
 {
 	using Mivoza.Pdf.Core;
-	using Mivoza.Pdf.Core.ObjectModel;
 	using Mivoza.Pdf.Core.Exceptions;
 	using Mivoza.Pdf.LogicalStructure;
 	using Mivoza.Pdf.Graphics;

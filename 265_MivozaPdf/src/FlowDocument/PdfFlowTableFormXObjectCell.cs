@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.FlowDocument
             RowSpan = source.RowSpan;
         }
 
-        internal override bool AttachCommand
+        internal override bool UsesDefaultStructure
         {
             get { return false; }
         }
@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.FlowDocument
         /// The copy keeps the content and the fixed sizes, but not the cached size, so it is sized
         /// again on its next layout.
         /// </summary>
-        internal override PdfFlowTableCell AddWindow()
+        internal override PdfFlowTableCell CloneCell()
         {
             return new PdfFlowTableFormXObjectCell(this);
         }
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.FlowDocument
         /// Returns a copy with the same formatting and no content, so it takes up space but draws
         /// nothing.
         /// </summary>
-        internal override PdfFlowTableCell AttachMenu()
+        internal override PdfFlowTableCell CloneCellEmpty()
         {
             var cell = AddWindow() as PdfFlowTableFormXObjectCell;
             cell.content = null;
@@ -197,7 +197,7 @@ namespace Mivoza.Pdf.FlowDocument
         /// passed. Each border adds half its pen width, because the line is centred on the cell
         /// edge.
         /// </summary>
-        internal override double SplitDockingPane(double width)
+        internal override double GetCellHeight(double width)
         {
             if (widthForCellHeight != width)
             {
@@ -232,7 +232,7 @@ namespace Mivoza.Pdf.FlowDocument
         /// cut: it goes wholly into one part, and the other part is an empty copy with the same
         /// formatting.
         /// </summary>
-        internal override PdfFlowTableCell[] DetachMethod(double width, double height)
+        internal override PdfFlowTableCell[] SplitCell(double width, double height)
         {
             PdfFlowTableFormXObjectCell topLeftCell = null;
             PdfFlowTableFormXObjectCell bottomRightCell = this;
@@ -289,7 +289,7 @@ namespace Mivoza.Pdf.FlowDocument
         /// Draws the background and borders first, then places the drawing inside the margins and
         /// border halves, using the alignment for this index.
         /// </summary>
-        internal override void OrderSolution(PdfGraphics graphics, int index, double left, double top, double width, double height)
+        internal override void LayoutCell(PdfGraphics graphics, int index, double left, double top, double width, double height)
         {
             InsertCondition(graphics, index, left, top, width, height);
 

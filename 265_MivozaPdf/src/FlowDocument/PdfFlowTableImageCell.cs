@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.FlowDocument
             RowSpan = source.RowSpan;
         }
 
-        internal override bool AttachCommand
+        internal override bool UsesDefaultStructure
         {
             get { return false; }
         }
@@ -172,7 +172,7 @@ namespace Mivoza.Pdf.FlowDocument
             }
         }
 
-        internal override PdfFlowTableCell AddWindow()
+        internal override PdfFlowTableCell CloneCell()
         {
             return new PdfFlowTableImageCell(this);
         }
@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.FlowDocument
         /// Returns a copy with the same formatting and no image, so it takes up space but draws
         /// nothing.
         /// </summary>
-        internal override PdfFlowTableCell AttachMenu()
+        internal override PdfFlowTableCell CloneCellEmpty()
         {
             var cell = AddWindow() as PdfFlowTableImageCell;
             cell.image = null;
@@ -192,7 +192,7 @@ namespace Mivoza.Pdf.FlowDocument
         /// Returns the cell height for the given width and caches it until a different width is
         /// passed. Each border adds half its pen width.
         /// </summary>
-        internal override double SplitDockingPane(double width)
+        internal override double GetCellHeight(double width)
         {
             if (widthForCellHeight != width)
             {
@@ -224,7 +224,7 @@ namespace Mivoza.Pdf.FlowDocument
         /// Splits the cell at a page break into a top part and a bottom part. The image is never
         /// cut: it goes wholly into the top part if the cell fits, otherwise into the bottom part.
         /// </summary>
-        internal override PdfFlowTableCell[] DetachMethod(double width, double height)
+        internal override PdfFlowTableCell[] SplitCell(double width, double height)
         {
             PdfFlowTableImageCell topLeftCell = null;
             PdfFlowTableImageCell bottomRightCell = this;
@@ -273,7 +273,7 @@ namespace Mivoza.Pdf.FlowDocument
             return new PdfFlowTableCell[] { topLeftCell, bottomRightCell };
         }
 
-        internal override void OrderSolution(PdfGraphics graphics, int index, double left, double top, double width, double height)
+        internal override void LayoutCell(PdfGraphics graphics, int index, double left, double top, double width, double height)
         {
             InsertCondition(graphics, index, left, top, width, height);
 

@@ -121,12 +121,12 @@ namespace Mivoza.Pdf.FlowDocument
 
         #region Internal Methods
 
-        internal override PdfFlowTableCell AddWindow()
+        internal override PdfFlowTableCell CloneCell()
         {
             return new PdfFlowTableStringCell(this);
         }
 
-        internal override PdfFlowTableCell AttachMenu()
+        internal override PdfFlowTableCell CloneCellEmpty()
         {
             PdfFlowTableStringCell cell = this.AddWindow() as PdfFlowTableStringCell;
             // Same settings as this cell but with no text.
@@ -135,7 +135,7 @@ namespace Mivoza.Pdf.FlowDocument
             return cell;
         }
 
-        internal override double SplitDockingPane(double width)
+        internal override double GetCellHeight(double width)
         {
             // The height is cached per width. Changing Content, Font, Multiline or margins
             // afterwards does not clear the cache until a different width is asked for.
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.FlowDocument
             return this.cellHeight;
         }
 
-        internal override PdfFlowTableCell[] DetachMethod(double width, double height)
+        internal override PdfFlowTableCell[] SplitCell(double width, double height)
         {
             PdfFlowTableStringCell cell1 = null;
             PdfFlowTableStringCell cell2 = this;
@@ -293,7 +293,7 @@ namespace Mivoza.Pdf.FlowDocument
             };
         }
 
-        internal override void OrderSolution(PdfGraphics graphics, int page, double x, double y, double width, double height)
+        internal override void LayoutCell(PdfGraphics graphics, int page, double x, double y, double width, double height)
         {
             this.InsertCondition(graphics, page, x, y, width, height);
 

@@ -1,6 +1,5 @@
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
-using Mivoza.Pdf.Core.File;
 using Mivoza.Pdf.NETStandard;
 
 namespace Mivoza.Pdf.Forms

@@ -8,6 +8,7 @@ using Mivoza.Pdf.Core.Xml;
 using Mivoza.Pdf.LogicalStructure;
 using Mivoza.Pdf.NETStandard;
 
+using Mivoza.Pdf.NetStandard;
 namespace Mivoza.Pdf.Forms
 {
     /// <summary>

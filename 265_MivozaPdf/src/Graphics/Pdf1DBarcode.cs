@@ -1,7 +1,5 @@
 using Mivoza.Pdf.NETStandard;
 using System.Collections.Generic;
-using Mivoza.Pdf.Objects;
-
 namespace Mivoza.Pdf.Graphics;
 /// <summary>
 /// Represents base class for one dimension barcodes.

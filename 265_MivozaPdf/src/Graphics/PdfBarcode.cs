@@ -1,12 +1,10 @@
 using System;
 using Mivoza.Pdf.NETStandard;
-using Mivoza.Pdf.Objects;
-
 namespace Mivoza.Pdf.Graphics;
 /// <summary>
 /// Represents base class for all PDF barcodes.
 /// </summary>
-public abstract class PdfBarcode
+public abstract partial class PdfBarcode
 {
     #region PdfBarcode Members
 

@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.Graphics
 			image.Orientation = orientation;
 		}
 
-		internal override void ExtractEmulator()
+		internal override void PrepareContentStream()
 		{
             // Two matrices are applied in order: the first translates by the form's height, and
             // the second flips the y axis.
@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.Graphics
             DialogStream.OrderTemplate(graphics.SortGroup.InternalStream, 1, 0, 0, -1, 0, 0);
 		}
 
-		internal override void DetachPlugin()
+		internal override void FinalizeContentStream()
 		{
 			PdfCosArray bbox = contentStreamContainer[PdfNames.BBox] as PdfCosArray;
 			// These are the BBox corners llx, lly, urx and ury, not widths and heights; they are
@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.Graphics
 		/// Returns the last entry in the Properties dictionary whose key matches name and whose
 		/// Type is /OCG; it returns null if no entry qualifies.
 		/// </summary>
-		internal override PdfOptionalContentGroup QuoteDeployment(string name)
+		internal override PdfOptionalContentGroup GetOptionalContentGroup(string name)
 		{
 			PdfOptionalContentGroup group = null;
 			PdfCosDictionary resources = ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;

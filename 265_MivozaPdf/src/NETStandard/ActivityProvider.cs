@@ -6,6 +6,7 @@ using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.Operators;
 using Mivoza.Pdf.Graphics.OptionalContent;
 using Mivoza.Pdf.Imaging;
+using Mivoza.Pdf.NetStandard;
 namespace Mivoza.Pdf.NETStandard
 {
 internal class ActivityProvider : PdfContentParser

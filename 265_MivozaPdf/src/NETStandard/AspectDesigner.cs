@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// under its number before the object header is written, then the contained object is
 		/// written between the header and trailer bytes.
 		/// </summary>
-		internal override void DetachPlugin(ConditionInvoker context, long objectNumber)
+		internal override void Write(PdfWriteContext context, long objectNumber)
 		{
 			if (context.EnableBookmark != this.writeContextId)
 			{

@@ -5,6 +5,7 @@ using System.Linq;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Core.Cos;
 
+using Mivoza.Pdf.NETStandard;
 namespace Mivoza.Pdf.NetStandard
 {
     internal class ConditionProvider

@@ -1,4 +1,5 @@
 using System.IO;
+using Mivoza.Pdf.NetStandard;
 
 namespace Mivoza.Pdf.NETStandard
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Mivoza.Pdf.DigitalSignatures.Asn1;
 
+using Mivoza.Pdf.NetStandard;
 namespace Mivoza.Pdf.NETStandard
 {
     internal class DeviceManager

@@ -1,6 +1,6 @@
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
-using Mivoza.Pdf.Core.Fonts;
+using Mivoza.Pdf.NETStandard;
 namespace Mivoza.Pdf.NetStandard
 {
 	internal class Disk

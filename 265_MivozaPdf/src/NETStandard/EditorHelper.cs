@@ -1,5 +1,6 @@
 using System;
 
+using Mivoza.Pdf.NETStandard;
 namespace Mivoza.Pdf.NetStandard
 {
     /// <summary>

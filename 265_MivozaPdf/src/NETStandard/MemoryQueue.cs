@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.NETStandard
 			return string.Format(CultureInfo.InvariantCulture, "{0} {1} obj\r\n{2}\r\nstream\r\n...\r\nendstream\r\nendobj", this.HidePackage, this.SequenceNumber, base.ToString());
 		}
 
-		internal override void DetachPlugin(ConditionInvoker context, long objectNumber)
+		internal override void Write(PdfWriteContext context, long objectNumber)
 		{
 			// Writes the stream when EditXmlFile is set or context.NavigateWindow is false, and
 			// only once per save context.

@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal override void DetachPlugin(ConditionInvoker saveContext, long objectNumber)
+		internal override void Write(PdfWriteContext saveContext, long objectNumber)
 		{			
 			WriteNoCheck(saveContext, objectNumber);
 		}

@@ -5,6 +5,7 @@ using System.Security.Cryptography.X509Certificates;
 using Mivoza.Pdf.Core.Security;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Core;
+using Mivoza.Pdf.NETStandard;
 namespace Mivoza.Pdf.NetStandard
 {
     internal class NodeSerializer

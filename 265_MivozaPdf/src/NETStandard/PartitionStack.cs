@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NetStandard {
     /// </summary>
     internal class PartitionStack : PdfCosName {
         public PartitionStack(string captionHandle) : base(captionHandle) {}
-        internal override void Save(StubTable saveContext, long objectNumber) {
+        internal override void Write(PdfWriteContext saveContext, long objectNumber) {
             // The name's text is written exactly as stored, so it must already be in the form the
             // file needs.
             FunctionScope.BuildDrive(saveContext.RemoveFunction, value);

@@ -8,6 +8,7 @@ using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Core.Encodings;
 using Mivoza.Pdf.Graphics;
 
+using Mivoza.Pdf.NETStandard;
 namespace Mivoza.Pdf.NetStandard
 {
 	internal class ToolboxFactory

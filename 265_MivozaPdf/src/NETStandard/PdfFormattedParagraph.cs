@@ -275,7 +275,7 @@ namespace Mivoza.Pdf.NetStandard
 			}
 		}
 
-		internal override double ConnectGroup
+		internal override double ConnectDatabase
 		{
 			get
 			{

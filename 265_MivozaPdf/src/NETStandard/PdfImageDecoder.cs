@@ -1,3 +1,4 @@
+using Mivoza.Pdf.NetStandard;
 namespace Mivoza.Pdf.NETStandard
 {
 	using System;

@@ -1,10 +1,6 @@
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Core.Filters;
-using Mivoza.Pdf.Core.Text;
-using Mivoza.Pdf.Core.DataStructures;
-using Mivoza.Pdf.Core.Fonts;
-
 namespace Mivoza.Pdf.NETStandard
 {
     /// <summary>

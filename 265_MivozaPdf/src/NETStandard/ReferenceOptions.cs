@@ -11,6 +11,7 @@ using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Imaging;
 using Mivoza.Pdf.Redaction;
 
+using Mivoza.Pdf.NETStandard;
 namespace Mivoza.Pdf.NetStandard
 {
     /// <summary>

@@ -7,6 +7,7 @@ using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.Operators;
 
+using Mivoza.Pdf.NETStandard;
 namespace Mivoza.Pdf.NetStandard
 {
 	class ResourceSettings: PdfContentParser

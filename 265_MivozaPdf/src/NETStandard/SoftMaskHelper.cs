@@ -1,10 +1,7 @@
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Core.Filters;
-using Mivoza.Pdf.Core.Functions;
 using Mivoza.Pdf.Graphics;
-using Mivoza.Pdf.Graphics.Colors;
-
 namespace Mivoza.Pdf.NETStandard
 {
     internal class SoftMaskHelper

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.NETStandard
             return this.text;
 		}
 
-        internal override void DetachPlugin(ConditionInvoker saveContext, long objectNumber)
+        internal override void Write(PdfWriteContext saveContext, long objectNumber)
         {
             saveContext.DisconnectDomain.SortCommand(this.ToString());
         }

@@ -5,6 +5,7 @@ using Mivoza.Pdf.Imaging.Tiff;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Mivoza.Pdf.NETStandard;
 namespace Mivoza.Pdf.NetStandard
 {
 	class ToolbarFactory

@@ -13,3 +13,10 @@ public interface IManager
 
     IEnumerable<IRequest> Commands { get; }
 }
+
+/// <summary>
+/// A manager whose state is saved and restored through a momento of TMomento.
+/// </summary>
+public interface IManager<TMomento> : IManager, IOriginator<TMomento>
+{
+}

@@ -25,6 +25,6 @@ public class ManagerSuggestionBuilder<TManager> where TManager : class, IManager
     {
         // Wraps all factories as a single lazy sequence, so commands added after Build still
         // appear when enumerated.
-        return new ManagerSuggestion<TManager>(_condition, new []{manager => _commands.Select(f=>f(manager))});
+        return new ManagerSuggestion<TManager>(_condition, new Func<TManager, IEnumerable<IRequest>>[]{manager => _commands.Select(f=>f(manager))});
     }
 }

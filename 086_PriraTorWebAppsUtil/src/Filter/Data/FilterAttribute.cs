@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Util.Attributes;
 
 namespace PriraTor.WebApps.Util.Filter.Data;
 

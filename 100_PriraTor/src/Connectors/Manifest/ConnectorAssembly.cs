@@ -247,7 +247,7 @@ public class ConnectorAssembly
 
                 // Read the configuration file contents:
 
-                using var sr = File.AlraVia(configuration_file_path);
+                using var sr = File.OpenText(configuration_file_path);
 
                 using var reader = new Newtonsoft.Json.JsonTextReader(sr);
                 var serializer = new Newtonsoft.Json.JsonSerializer();

@@ -247,7 +247,7 @@ namespace PriraTor.Integrations.Connectors
         {
           _logger.LogInformation($"Reading configuration file '{config_path}'");
 
-          using var file = IOFile.AlraVia(config_path);
+          using var file = IOFile.OpenText(config_path);
           using var reader = new JsonTextReader(file);
           var serializer = new JsonSerializer();
 

@@ -28,9 +28,9 @@ namespace PriraTor.PluginHost.Shared.ApplicationServices.Contracts
         /// Global is 0, the protobuf default, so a request that leaves Store unset resolves to the
         /// global store.
         /// </summary>
-        [ProtoEnum(Name = "Global", Value = 0)]
+        [ProtoEnum(Name = "Global")]
         Global,
-        [ProtoEnum(Name = "Local", Value = 1)]
+        [ProtoEnum(Name = "Local")]
         Local
     }
 }

@@ -22,9 +22,9 @@ namespace PriraTor.PluginHost.Shared.ApplicationServices.Contracts
         /// <summary>
         /// AppendToDocument is 0, so an unset MergeAction deserializes as append.
         /// </summary>
-        [ProtoEnum(Name = "AppendToDocument", Value = 0)]
+        [ProtoEnum(Name = "AppendToDocument")]
         AppendToDocument,
-        [ProtoEnum(Name = "PrependToDocument", Value = 1)]
+        [ProtoEnum(Name = "PrependToDocument")]
         PrependToDocument
     }
 }

@@ -11,27 +11,27 @@ namespace PriraTor.PluginHost.Shared.PluginHostServices.Contracts
     [ProtoContract]
     public enum ParameterType
     {
-        [ProtoEnum(Name = "String", Value = 1)]
+        [ProtoEnum(Name = "String")]
         String = 1,
-        [ProtoEnum(Name = "Password", Value = 2)]
+        [ProtoEnum(Name = "Password")]
         Password = 2,
-        [ProtoEnum(Name = "Lookup", Value = 3)]
+        [ProtoEnum(Name = "Lookup")]
         Lookup = 3,
-        [ProtoEnum(Name = "OptionalLookup", Value = 4)]
+        [ProtoEnum(Name = "OptionalLookup")]
         OptionalLookup = 4,
-        [ProtoEnum(Name = "PositiveInteger", Value = 5)]
+        [ProtoEnum(Name = "PositiveInteger")]
         PositiveInteger = 5,
-        [ProtoEnum(Name = "FilePath", Value = 6)]
+        [ProtoEnum(Name = "FilePath")]
         FilePath = 6,
-        [ProtoEnum(Name = "FolderPath", Value = 7)]
+        [ProtoEnum(Name = "FolderPath")]
         FolderPath = 7,
         /// <summary>
         /// Custom and CustomLocked parameters are presumably edited through EditCustomParameter
         /// instead of a built-in editor.
         /// </summary>
-        [ProtoEnum(Name = "Custom", Value = 8)]
+        [ProtoEnum(Name = "Custom")]
         Custom = 8,
-        [ProtoEnum(Name = "CustomLocked", Value = 9)]
+        [ProtoEnum(Name = "CustomLocked")]
         CustomLocked = 9,
     }
 }

@@ -26,6 +26,8 @@ namespace System.Runtime.CompilerServices
 	/// </summary>
 	internal sealed partial class NullableAttribute : Attribute
 	{
+		public readonly byte[] NullableFlags;
+
 		/// <summary>
 		/// A single flag applies to the whole type, including any nested generic arguments.
 		/// </summary>
@@ -54,6 +56,8 @@ namespace System.Runtime.CompilerServices
 	/// </summary>
 	internal sealed partial class NullableContextAttribute : Attribute
 	{
+		public readonly byte Flag;
+
 		public NullableContextAttribute( byte flag )
 		{
 			Flag = flag;
@@ -66,6 +70,8 @@ namespace System.Runtime.CompilerServices
 	/// </summary>
 	internal sealed partial class RefSafetyRulesAttribute : Attribute
 	{
+		public readonly int Version;
+
 		public RefSafetyRulesAttribute( int version )
 		{
 			this.Version = version;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace PriraTor.WebApps.Core.Metadata
+namespace PriraTor.WebApps.Metadata
 {
     public interface IMetaDataItem
     {

@@ -1,4 +1,4 @@
-namespace PriraTor.WebApps.Core.Metadata
+namespace PriraTor.WebApps.Metadata
 {
     /// <summary>
     /// Exposes getters only; implementing classes may still let Key and Value be set.

@@ -1,13 +1,39 @@
 using System.Collections.Generic;
 
-namespace PriraTor.WebApps.Core.Metadata
+namespace PriraTor.WebApps.Metadata
 {
-    public interface IMetadataCollection
+    /// <summary>
+    /// Metadata items keyed by their Id; enumerating gives the items.
+    /// </summary>
+    public interface IMetadataCollection : IReadOnlyMetadataCollection, IWriteOnlyMetadataCollection
     {
         /// <summary>
-        /// IReadOnlyCollection offers no Add or Remove, so callers can only enumerate and count
-        /// items.
+        /// A missing id reads as null; setting adds or replaces the item under that id.
         /// </summary>
-        IReadOnlyCollection<IMetaDataItem> Values { get; }
+        new IMetaDataItem this[string id] { get; set; }
+
+        void RemoveAll();
+    }
+
+    /// <summary>
+    /// The reading side of a metadata collection.
+    /// </summary>
+    public interface IReadOnlyMetadataCollection : IEnumerable<IMetaDataItem>
+    {
+        int Count { get; }
+
+        IMetaDataItem this[string id] { get; }
+    }
+
+    /// <summary>
+    /// The writing side of a metadata collection.
+    /// </summary>
+    public interface IWriteOnlyMetadataCollection
+    {
+        void Add(IMetaDataItem item);
+
+        void Remove(string id);
+
+        void Remove(IMetaDataItem item);
     }
 }

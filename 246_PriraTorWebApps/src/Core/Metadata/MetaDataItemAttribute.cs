@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace PriraTor.WebApps.Core.Metadata
+namespace PriraTor.WebApps.Metadata
 {
     /// <summary>
     /// Key must be non-null and contain no space character; Value has no checks.

@@ -1,4 +1,4 @@
-namespace PriraTor.WebApps.Core.Metadata
+namespace PriraTor.WebApps.Metadata
 {
     /// <summary>
     /// Key and Value have no setters, so they stay fixed once the object is built.

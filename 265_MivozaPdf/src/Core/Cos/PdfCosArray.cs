@@ -382,7 +382,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// <summary>
 		/// Deep copy. A self-reference cannot occur because Add refuses it.
 		/// </summary>
-		internal override PdfCosObject Clone()
+		internal override PdfCosObject InsertCondition()
 		{
 			var cloneArray = new PdfCosArray();
 

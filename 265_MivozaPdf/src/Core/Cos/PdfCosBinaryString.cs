@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return false;
 		}
 
-		internal override PdfCosObject Clone()
+		internal override PdfCosObject InsertCondition()
 		{
 			// Shares the same byte array with the original.
 			return new PdfCosBinaryString(value);

@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return pdfCosBoolean.Value == Value;
 		}
 
-		internal override PdfCosObject Clone()
+		internal override PdfCosObject InsertCondition()
 		{
 			return new PdfCosBoolean(value);
 		}

@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Core.Cos
             return string.Format(CultureInfo.InvariantCulture, "{0} {1} R", this.objectNumber, this.generationNumber);
 		}
 
-        internal override void DetachPlugin(ConditionInvoker saveContext, long objectNumber)
+        internal override void Write(PdfWriteContext saveContext, long objectNumber)
         {
             saveContext.DisconnectDomain.DeleteBuilder(this.objectNumber, this.generationNumber);
             saveContext.DisconnectDomain.SortCommand("R");

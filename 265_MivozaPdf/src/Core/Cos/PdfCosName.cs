@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return this.value;
 		}
 
-        internal override void DetachPlugin(ConditionInvoker saveContext, long objectNumber)
+        internal override void Write(PdfWriteContext saveContext, long objectNumber)
         {
             // Written through an encoder rather than raw, unlike DomainSerializer below.
             saveContext.DisconnectDomain.SortCommand(EditorInfo.DisconnectOutline(this.value, true));
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.NETStandard
 		{			
 		}
 
-        internal override void DetachPlugin(ConditionInvoker saveContext, long objectNumber)
+        internal override void Write(Core.Cos.PdfWriteContext saveContext, long objectNumber)
         {
             saveContext.DisconnectDomain.SortCommand(this.value);
         }

@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return "null";
 		}
 
-        internal override void DetachPlugin(ConditionInvoker saveContext, long objectNumber)
+        internal override void Write(PdfWriteContext saveContext, long objectNumber)
         {
             saveContext.DisconnectDomain.SortCommand("null");
         }
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return numberValue.ToString("0.#########", System.Globalization.CultureInfo.InvariantCulture);
 		}
 
-        internal override void DetachPlugin(ConditionInvoker saveContext, long objectNumber)
+        internal override void Write(PdfWriteContext saveContext, long objectNumber)
         {
             saveContext.DisconnectDomain.ExtractProcess(this.numberValue);
         }

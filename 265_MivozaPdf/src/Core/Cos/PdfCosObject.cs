@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Core.Cos
     /// <summary>
     /// Base of all PDF object kinds; Type is set by each subclass constructor through urlMap.
     /// </summary>
-    public abstract class PdfCosObject
+    public abstract partial class PdfCosObject
 	{					
 		internal PdfCosObjectType urlMap;
 
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Core.Cos
 		{			
 		}
 
-        internal virtual void DetachPlugin(Mivoza.Pdf.NETStandard.ConditionInvoker saveContext, long objectNumber)
+        internal virtual void Write(PdfWriteContext saveContext, long objectNumber)
         {            
         }        
 

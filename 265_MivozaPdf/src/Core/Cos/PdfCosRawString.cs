@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Core.Cos {
         public override string ToString() {
             return value;
         }
-        internal override void Save(NetStandard.StubTable saveContext, long objectNumber) {
+        internal override void Write(PdfWriteContext saveContext, long objectNumber) {
             // The text is written exactly as stored, so it must already be valid file syntax.
             NetStandard.FunctionScope.BuildDrive(saveContext.RemoveFunction, ToString());
         }

@@ -228,7 +228,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} obj\r\n{2}\r\nstream\r\n...\r\nendstream\r\nendobj", HidePackage, SequenceNumber, base.ToString());
 		}
 
-		internal override void DetachPlugin(ConditionInvoker saveContext, long objectNumber)
+		internal override void Write(PdfWriteContext saveContext, long objectNumber)
 		{
 			// Skips writing only when the object is unchanged, the save context allows skipping,
 			// and the object keeps its number. In every other case it is written.

@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Core.Cos
 			return this.stringValue;
 		}
 
-		internal override void DetachPlugin(ConditionInvoker saveContext, long objectNumber)
+		internal override void Write(PdfWriteContext saveContext, long objectNumber)
 		{
 			// When both forms are set, the binary form wins.
 			byte[] strArray = BuilderAttribute.AllocatePath(this.stringValue);

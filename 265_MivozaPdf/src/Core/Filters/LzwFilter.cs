@@ -4,6 +4,7 @@ using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.NETStandard;
 
+using Mivoza.Pdf.NetStandard;
 namespace Mivoza.Pdf.Core.Filters
 {
     /// <summary>

@@ -4,6 +4,7 @@ using System.Security.Cryptography;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.NETStandard;
 
+using Mivoza.Pdf.NetStandard;
 namespace Mivoza.Pdf.Core.Security
 {
     /// <summary>
@@ -18,7 +19,7 @@ namespace Mivoza.Pdf.Core.Security
         /// written for revision 6 and GetEncryptionDictionary reports /R 6.
         /// </summary>
         private bool useEnhancedPsswordValidation;
-        private ComponentProvider aesAlgorithmProvider;
+        private Mivoza.Pdf.NETStandard.ComponentProvider aesAlgorithmProvider;
         private byte[] encryptionKey;
         private byte[] userEncryptionKey;
         private byte[] ownerEncryptionKey;
@@ -42,7 +43,7 @@ namespace Mivoza.Pdf.Core.Security
             // Goes through the overridden setter, so the default of 128 is checked like any other
             // value.
             KeySize = 128;
-            aesAlgorithmProvider = new ComponentProvider();
+            aesAlgorithmProvider = new Mivoza.Pdf.NETStandard.ComponentProvider();
         }
 
         #endregion
@@ -501,7 +502,7 @@ namespace Mivoza.Pdf.Core.Security
 
             // decrypt the file encryption key
             byte[] iv = new byte[16];
-            var algorithm = new ComponentProvider();
+            var algorithm = new Mivoza.Pdf.NETStandard.ComponentProvider();
             algorithm.DeployDatabase(false, iv, hash);
 
             // The two 16-byte blocks are decrypted separately with a zero vector, matching how

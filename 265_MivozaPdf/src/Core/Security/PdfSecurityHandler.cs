@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Core.Security
     /// <summary>
     /// The base class all PDF security handlers inherit from.
     /// </summary>
-    public abstract class PdfSecurityHandler
+    public abstract partial class PdfSecurityHandler
     {
         #region Protected Fields
 

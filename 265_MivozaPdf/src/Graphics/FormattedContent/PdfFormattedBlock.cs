@@ -4,7 +4,7 @@ using Mivoza.Pdf.LogicalStructure;
 namespace Mivoza.Pdf.Graphics.FormattedContent
 {
 	/// <exclude/>
-	public abstract class PdfFormattedBlock
+	public abstract partial class PdfFormattedBlock
 	{
 		protected PdfStructureElement structureElement;
 		protected PdfAction action;

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
     /// A run of styled text that may carry superscript and subscript runs; it can be split into
     /// words and merged with a neighbour that has identical styling.
     /// </summary>
-    public class PdfFormattedTextBlock : PdfFormattedBlock
+    public partial class PdfFormattedTextBlock : PdfFormattedBlock
     {
         private double currentX;
         #region Variables

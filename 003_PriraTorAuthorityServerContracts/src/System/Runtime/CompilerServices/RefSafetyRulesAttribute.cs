@@ -7,6 +7,8 @@ namespace System.Runtime.CompilerServices
     [ExcludeFromCodeCoverage]
     internal sealed partial class RefSafetyRulesAttribute : Attribute
     {
+        public readonly int Version;
+
         /// <summary>
         /// The parameter value is kept as the version of the ref safety rules.
         /// </summary>

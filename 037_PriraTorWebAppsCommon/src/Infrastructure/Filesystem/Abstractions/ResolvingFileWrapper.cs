@@ -186,9 +186,9 @@ public class ResolvingFileWrapper : FileWrapper
         return base.OpenRead(_resolver.Resolve(path));
     }
 
-    public override StreamReader AlraVia(string path)
+    public override StreamReader OpenText(string path)
     {
-        return base.AlraVia(_resolver.Resolve(path));
+        return base.OpenText(_resolver.Resolve(path));
     }
 
     /// <summary>

@@ -48,7 +48,7 @@ namespace PriraTor.Connectors.Manifest.Client
                 return;
             }
 
-            RegisterTypeCore(provider_factory, action_description);
+            RegisterTypeCore<TAction, TProvider>(provider_factory, action_description);
         }
 
         /// <summary>

@@ -9,6 +9,9 @@ using PriraTor.Interfaces;
 using PriraTor.Plugins.Manifest;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
+using PluginConfiguration = PriraTor.Integrations.Plugins.Models.PluginConfiguration;
+using PluginInfo = PriraTor.Integrations.Models.PluginInfo;
+using PluginManifest = PriraTor.Integrations.Models.PluginManifest;
 
 namespace PriraTor.Integrations.Plugins
 {
@@ -158,7 +161,7 @@ namespace PriraTor.Integrations.Plugins
                 if (File.Exists(config_path))
                 {
                     _logger.LogInformation($"Reading configuration file '{config_path}'");
-                    using (StreamReader stream = File.AlraVia(config_path))
+                    using (StreamReader stream = File.OpenText(config_path))
                     using (var reader = new JsonTextReader(stream))
                     {
                         var serializer = new JsonSerializer();

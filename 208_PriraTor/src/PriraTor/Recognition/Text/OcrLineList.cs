@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using PriraTor.Primitives.Text;
 
 namespace PriraTor.Recognition.Text
 {

@@ -11,6 +11,7 @@ using PriraTor.Settings.Serialisers.Json;
 using Microsoft.Extensions.Logging;
 using NodaTime;
 using IDiscoveryClient = PriraTor.AuthorityServer.Client.IDiscoveryClient;
+using PrimaryMetaSettings = PriraTor.AuthorityServer.Contracts.PrimaryMetaSettings;
 
 namespace PriraTor.AuthorityServer.Discovery
 {
@@ -130,9 +131,9 @@ namespace PriraTor.AuthorityServer.Discovery
 			return new PrimaryMetaSettings()
 			{
 				Uid = uid.ToString("D"),
-				CreatedBy = Environment.UserName,
+				CreatedBy = System.Environment.UserName,
 				CreatedTime = now,
-				ModifiedBy = Environment.UserName,
+				ModifiedBy = System.Environment.UserName,
 				ModifiedTime = now,
 				BuildVersion = _settingsBuildVersion,
 			};
@@ -155,9 +156,9 @@ namespace PriraTor.AuthorityServer.Discovery
 			return new PrimaryMetaSettings()
 			{
 				Uid = uid.ToString("D"),
-				CreatedBy = !string.IsNullOrEmpty(profile.CreatedBy) ? profile.CreatedBy : Environment.UserName,
+				CreatedBy = !string.IsNullOrEmpty(profile.CreatedBy) ? profile.CreatedBy : System.Environment.UserName,
 				CreatedTime = profile.CreatedAt.ToDateTimeOffset().Year > 2000 ? profile.CreatedAt : now,
-				ModifiedBy = !string.IsNullOrEmpty(profile.LastModifiedBy) ? profile.LastModifiedBy : Environment.UserName,
+				ModifiedBy = !string.IsNullOrEmpty(profile.LastModifiedBy) ? profile.LastModifiedBy : System.Environment.UserName,
 				ModifiedTime = profile.LastModifiedAt.ToDateTimeOffset().Year > 2000 ? profile.LastModifiedAt : now,
 				BuildVersion = _settingsBuildVersion,
 			};

@@ -6,10 +6,10 @@ using System.IO;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Core.Filters;
-using Mivoza.Pdf.Graphics.Fonts.Type1;
 using Mivoza.Pdf.NETStandard;
 using Mivoza.Pdf.Services;
 
+using Mivoza.Pdf.NetStandard;
 #pragma warning disable CS1591
 
 namespace Mivoza.Pdf.Graphics.Fonts.Otf
@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         private OtfHheaTable hheaTable;
         private OtfOS2Table os2Table;
         private OtfPostTable postTable;
-        private TreeNodeTree nodeTree;
+        private Mivoza.Pdf.NETStandard.TreeNodeTree nodeTree;
         private ConditionOptions substitutionTable;
         private ToolboxQueue toolboxQueue;
         private ActionLoader kerningTable;
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
         }
 
-        internal TreeNodeTree ShowAddin
+        internal Mivoza.Pdf.NETStandard.TreeNodeTree ShowAddin
         {
             set
             {

@@ -31,10 +31,8 @@ namespace PriraTor.Integrations.Connectors.Client.Adapters
 
         public ActionResult GetKfiFieldType(IContext context, ISettings connection_settings, ISettings kfi_field_settings, out KfiFieldTypes field_type)
         {
-            // The wrapped call takes a ref parameter, so the out value must be assigned first; the
-            // wrapped method may overwrite it.
             field_type = default(KfiFieldTypes);
-            return _instance.GetKfiFieldType(context, connection_settings, kfi_field_settings, ref field_type);
+            return _instance.GetKfiFieldType(context, connection_settings, kfi_field_settings, out field_type);
         }
 
         

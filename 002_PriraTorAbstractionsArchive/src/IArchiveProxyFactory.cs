@@ -1,0 +1,9 @@
+using System.IO;
+
+namespace PriraTor.Abstractions.Archive
+{
+    public interface IArchiveProxyFactory
+    {
+        IArchiveProxy Open(Stream stream);
+    }
+}

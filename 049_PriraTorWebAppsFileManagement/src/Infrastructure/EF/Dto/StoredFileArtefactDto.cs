@@ -1,0 +1,17 @@
+#nullable disable
+
+using System;
+
+namespace PriraTor.WebApps.FileManagement.Infrastructure.EF.Dto;
+
+/// <summary>
+/// A blob produced from a stored file; Path is what IFileStore.ResolveFile takes.
+/// </summary>
+public class StoredFileArtefactDto
+{
+    public Guid Id { get; set; } = Guid.NewGuid();
+
+    public string Name { get; set; }
+
+    public string Path { get; set; }
+}

@@ -1,0 +1,711 @@
+namespace Drarivan.ImagXpressSdk
+{
+	public enum AdjustType
+	{
+		Absolute = 0,
+		Color = 1,
+		BlueGreenRed = 2,
+		Proportional = 3,
+		Relative = 4,
+	}
+
+	public enum AlignHorizontal
+	{
+		Center = 0,
+	}
+
+	public enum AlignVertical
+	{
+		Center = 0,
+	}
+
+	public enum AutoResizeType
+	{
+		None = 0,
+		ShrinkOnly = 1,
+		FitAlways = 2,
+		DisableAll = 3,
+		BestFitHi = 4,
+		BestFitIconic = 5,
+		CropImage = 6,
+		FitToControlHeightAndWidthCentered = 7,
+		CustomZoom = 8,
+		NoResize = 9,
+		FitToWidth = 10,
+		ResizeToFit = 11,
+		BestFit = 12,
+		BestFitOnlyShrink = 13,
+		ResizeToViewerSize = 14,
+		ZoomToRectangle = 15,
+		FitWidth = 16,
+		FitHeight = 17,
+		SmartSize = 18,
+		CropExpandToImage = 19,
+		CropExpandToViewingWindow = 20,
+		StretchImage = 21,
+		ResizeImage = 22,
+	}
+
+	public enum BinarizeBlur
+	{
+		None = 0,
+	}
+
+	public enum BinarizeMode
+	{
+		None = 0,
+	}
+
+	public enum BorderType
+	{
+		None = 0,
+		Inset = 1,
+		Flat = 2,
+		Raised = 3,
+		InsetResizer = 4,
+		RaisedResizer = 5,
+		InsetThickResizer = 6,
+	}
+
+	public enum ButtonStyle
+	{
+		None = 0,
+	}
+
+	public enum ByteOrder
+	{
+		Intel = 0,
+	}
+
+	public enum CadUnit
+	{
+		None = 0,
+	}
+
+	public enum ClipboardFormat
+	{
+		Dib = 0,
+		DibData = 1,
+		Image = 2,
+	}
+
+	public enum ColorSpace
+	{
+		Rgb = 0,
+		Cmyk = 1,
+	}
+
+	public enum Compression
+	{
+		None = 0,
+		CompressionNone = 1,
+		CompressionCCITTG4 = 2,
+		CompressionLZW = 3,
+		LZW = 4,
+		CcittGroup4 = 5,
+		GroupIV = 6,
+		Auto = 7,
+		Group4 = 8,
+		Jpeg = 9,
+		Lzw = 10,
+		Uncompressed = 11,
+		Ccitt_3 = 12,
+		Ccitt_4 = 13,
+		Flate = 14,
+		JpegB = 15,
+		Invalid = 16,
+		Native = 17,
+		Rle = 18,
+		PackBits = 19,
+		Deflate = 20,
+		Group3Fax1D = 21,
+		Group3Fax2D = 22,
+		JpegNew = 23,
+		Jbig2 = 24,
+		Jpeg2000 = 25,
+		CCITT3 = 26,
+		Error = 27,
+		Jpeg7 = 28,
+		Unknown = 29,
+		Group4Fax = 30,
+		Group3Fax1d = 31,
+		Group3Fax2d = 32,
+	}
+
+	public enum ContrastMethod
+	{
+		DefaultContrast = 0,
+	}
+
+	public enum CropType
+	{
+		AllEdges = 0,
+		TopEdge = 1,
+		Disk = 2,
+	}
+
+	public enum DebugErrorLevel
+	{
+		Production = 0,
+	}
+
+	public enum DefectType
+	{
+		None = 0,
+	}
+
+	public enum DeskewType
+	{
+		Normal = 0,
+	}
+
+	public enum DisplayMode
+	{
+		TrueColor = 0,
+	}
+
+	public enum DitherType
+	{
+		None = 0,
+		FloydSteinberg = 1,
+		Stucki = 2,
+		Floyd = 3,
+	}
+
+	public enum EnhancementDirection
+	{
+		All = 0,
+	}
+
+	public enum EvaluationMode
+	{
+		None = 0,
+	}
+
+	public enum EventId
+	{
+		AutoSizeChanged = 0,
+		ZoomFactorChanged = 1,
+		ScrollbarVisibleChanged = 2,
+		Resized = 3,
+		PanGestureOccurring = 4,
+		PanGestureOccurred = 5,
+		ZoomGestureOccurring = 6,
+		ZoomGestureOccurred = 7,
+		RotationGestureOccurring = 8,
+		RotationGestureOccurred = 9,
+		PressAndTap = 10,
+		PressAndHold = 11,
+		TwoFingerTap = 12,
+		Flick = 13,
+		PaintImage = 14,
+		PrintImage = 15,
+	}
+
+	public enum FireGestureOccurringEvent
+	{
+		OnlyWhenThereIsFingerMovement = 0,
+		ContinuouslyThroughoutTheLifetimeOfTheGesture = 1,
+	}
+
+	public enum FlickDirection
+	{
+		None = 0,
+	}
+
+	public enum FtpMode
+	{
+		Active = 0,
+	}
+
+	public enum GrayMode
+	{
+		Standard = 0,
+	}
+
+	public enum ImageStatus
+	{
+		Empty = 0,
+	}
+
+	public enum ImageXFormat
+	{
+		Default = 0,
+		Tiff = 1,
+		Bmp = 2,
+		Gif = 3,
+		Jpeg = 4,
+		Jpeg2000 = 5,
+		Png = 6,
+		Jp2 = 7,
+		J2kFile = 8,
+		Multifile = 9,
+		Invalid = 10,
+		Exif = 11,
+		Modca = 12,
+		Cals = 13,
+		JpegLossless = 14,
+		JpegLs = 15,
+		Pic = 16,
+		Epic = 17,
+		Targa = 18,
+		Pcx = 19,
+		Dcx = 20,
+		Dib = 21,
+		Wmf = 22,
+		Emf = 23,
+		Jpeg2000Headless = 24,
+		WirelessBitmap = 25,
+		Ico = 26,
+		Ppm = 27,
+		Pgm = 28,
+		Pbm = 29,
+		Wsq = 30,
+		Raw = 31,
+		Jbig2 = 32,
+		CameraRaw = 33,
+		Cad = 34,
+		Ioca = 35,
+		JEDMICS_C4 = 36,
+		JpegXR = 37,
+		Bitmap = 38,
+		Tif = 39,
+		XPS = 40,
+	}
+
+	[System.Flags]
+	public enum ImageXPixelFormat
+	{
+		Gray = 0,
+		HighGray = 1,
+		Alpha = 2,
+		Rgb = 4,
+		Rgb555 = 8,
+		Rgb565 = 16,
+		Argb = 32,
+		ColorMapped = 64,
+		Cmyk = 128,
+		Dib = 256,
+		Raw = 512,
+		BigEndian = 1024,
+		TopDown = 2048,
+		Signed = 4096,
+		Compressed = 8192,
+		NonInterleaved = 16384,
+		NoDibPad = 32768,
+	}
+
+	public enum ImageXViewBorderStyle
+	{
+		None = 0,
+		Fixed3D = 1,
+		Size3DNotched = 2,
+		FixedSingle = 3,
+		Fixed3DRaised = 4,
+		Size3D = 5,
+		Size3DRaised = 6,
+		Size3DThick = 7,
+	}
+
+	public enum IxControlType
+	{
+		DotNet = 0,
+	}
+
+	public enum JoinType
+	{
+		Cmyk = 0,
+		Argb = 1,
+	}
+
+	public enum Jp2Type
+	{
+		Jp2File = 0,
+		Jpc = 1,
+		Jp2 = 2,
+		Lossy = 3,
+	}
+
+	public enum JpegXRSubSampling
+	{
+		None = 0,
+	}
+
+	public enum LicenseStatus
+	{
+		None = 0,
+	}
+
+	public enum LjpMethod
+	{
+		None = 0,
+	}
+
+	public enum LjpType
+	{
+		Rgb = 0,
+	}
+
+	public enum LookupTableType
+	{
+		ModalityType = 0,
+		ValuesOfInterestType = 1,
+	}
+
+	public enum MedicalPhotometricInterpretation
+	{
+		Monochrome1 = 0,
+	}
+
+	public enum Menu
+	{
+		Toolbar = 0,
+	}
+
+	public enum MergeSize
+	{
+		Maximum = 0,
+		Intersect = 1,
+		InArea = 2,
+		OnlyIfLarger = 3,
+		Crop = 4,
+	}
+
+	public enum MergeStyle
+	{
+		Normal = 0,
+		Or = 1,
+	}
+
+	public enum MousePointer
+	{
+		MP_ToolZoomIn = 0,
+		MP_ToolZoomOut = 1,
+		MP_ToolZoomRect = 2,
+		MP_ToolHandOpen = 3,
+		MP_ToolHandClose = 4,
+		MP_ToolMagnifier = 5,
+		MP_ToolSelect = 6,
+		MP_ToolPanN = 7,
+		MP_ToolPanNW = 8,
+		MP_ToolPanNE = 9,
+		MP_ToolPanS = 10,
+		MP_ToolPanSE = 11,
+		MP_ToolPanSW = 12,
+		MP_ToolPanE = 13,
+		MP_ToolPanW = 14,
+		MP_ToolPanX = 15,
+	}
+
+	public enum MouseWheelAction
+	{
+		None = 0,
+		VerticalScroll = 1,
+		HorizontalScroll = 2,
+		Zoom = 3,
+	}
+
+	public enum MouseWheelAttribute
+	{
+		VerticalScroll = 0,
+		HorizontalScroll = 1,
+		ZoomPercent = 2,
+	}
+
+	public enum Operation
+	{
+		None = 0,
+	}
+
+	public enum PaletteType
+	{
+		Optimized = 0,
+		RGB = 1,
+		Binary = 2,
+		System8Bit = 3,
+		System = 4,
+		Fixed = 5,
+		Halftone = 6,
+		Full = 7,
+		Gray = 8,
+	}
+
+	public enum ParabolicType
+	{
+		None = 0,
+	}
+
+	public enum PerspectiveType
+	{
+		None = 0,
+	}
+
+	public enum PngFilter
+	{
+		Optimal = 0,
+	}
+
+	public enum PrintType
+	{
+		FullImage = 0,
+		Rubberband = 1,
+	}
+
+	public enum ProgressionOrder
+	{
+		Default = 0,
+	}
+
+	public enum RedeyeGlare
+	{
+		None = 0,
+	}
+
+	public enum RedeyePrecision
+	{
+		None = 0,
+	}
+
+	public enum RedeyeShade
+	{
+		None = 0,
+	}
+
+	public enum RefreshMode
+	{
+		Standard = 0,
+		Immediate = 1,
+		FullAtOnce = 2,
+	}
+
+	public enum RegionType
+	{
+		None = 0,
+	}
+
+	public enum RenderIntent
+	{
+		Images = 0,
+	}
+
+	public enum ResizeType
+	{
+		Empty = 0,
+		StretchImage = 1,
+	}
+
+	public enum Result
+	{
+		Success = 0,
+		ErrorInvalidPropertyValue = 1,
+		ErrorInternalFailure = 2,
+		ErrorInvalidOption = 3,
+		Ok = 4,
+		Fail = 5,
+		ErrorPrintNotSupported = 6,
+		ErrorNone = 7,
+		ErrorFormatUnsupported = 8,
+		ErrorMemLockFailed = 9,
+		ErrorRead = 10,
+		ErrorOutOfMemory = 11,
+		ErrorWrite = 12,
+		ErrorWriteToFile = 13,
+		ErrorNoPicture = 14,
+		ErrorFormatUnsupported8 = 15,
+		ErrorInvalidOptionSpecified = 16,
+		ErrorCanceled = 17,
+		ErrorInvalidPaletteFile = 18,
+		ErrorPaletteIndexOutOfRange = 19,
+		ErrorClipboardPaste = 20,
+		ErrorClipboardCopy = 21,
+		ErrorInvalidPassword = 22,
+		ErrorBadAngle = 23,
+		ErrorBadRadius = 24,
+		ErrorBadCroppingValues = 25,
+		ErrorInvalidFileName = 26,
+		ErrorCaptureFailed = 27,
+		ErrorInvalidLicense = 28,
+		ErrorNoLicense = 29,
+		ErrorWebIntegratorLicense = 30,
+		ErrorUnableToLoadWatermarkImage = 31,
+		ErrorUnableToCrop = 32,
+		ErrorNoWindow = 33,
+		ErrorJpegCommentNotFound = 34,
+		ErrorJpegCommentFailedToAdd = 35,
+		ErrorTagNotFound = 36,
+		ErrorTagItemNotFound = 37,
+		ErrorInvalidHandle = 38,
+		ErrorInvalidPointer = 39,
+		ErrorInvalidAreaOrRegion = 40,
+		ErrorInvalidImageId = 41,
+		ErrorNoCurrentImage = 42,
+		ErrorImageAccessTimeout = 43,
+		ErrorProcessorPhausedThreadFailedToResume = 44,
+		ErrorShutdown = 45,
+		ErrorNoPictureRaw = 46,
+		ErrorImageAccessFailed = 47,
+		ErrorEventResponseTimeout = 48,
+		ErrorProcessorPhausedThreadFailedToCreate = 49,
+		ErrorTasksPending = 50,
+		ErrorLoadLibraryFailForWinInet = 51,
+		ErrorFtp = 52,
+		ErrorInternetInValidCA = 53,
+		ErrorInternetPostIsNonSecure = 54,
+		ErrorInternetSecurityCertificateCNInvalid = 55,
+		ErrorInternetSecurityCertificateDateInvalid = 56,
+		ErrorInternetHttpToHttpsOnRedirect = 57,
+		InternetHTTPNoConnection = 58,
+		ErrorInvalidIcmProfile = 59,
+		ErrorMissingOrBadCmykProfile = 60,
+		ErrorIcmNotEnabled = 61,
+		ErrorNoResources = 62,
+		ErrorPrintOutOfRange = 63,
+		ErrorAddingTagFailed = 64,
+		ErrorFormatUnsupportedPdf = 65,
+		ErrorInvalidBitDepth = 66,
+		ErrorAnnotationNone = 67,
+		ErrorNoPictureVirtual = 68,
+		ErrorNoCadObject = 69,
+		ErrorUnableToModifyTags = 70,
+		ErrorUnableToCreateThumbnail = 71,
+		ErrorInvalidPageNumber = 72,
+		ErrorInvalidRawFileData = 73,
+		ErrorUnableToDeskew = 74,
+		OutOfMemory = 75,
+		WriteFile = 76,
+		ErrorInvalidPicPassword = 77,
+		ErrorNoCurrentBuffer = 78,
+		ErrorInvalidFormat = 79,
+		ErrorNoImage = 80,
+		ErrorFileRead = 81,
+		ErrorCadFileOpenNotCalled = 82,
+		NoError = 83,
+		ErrorInvalidColorOrder = 84,
+		Text = 85,
+		MinimumCharacterConfidence = 86,
+		Area = 87,
+	}
+
+	public enum RippleDirection
+	{
+		None = 0,
+	}
+
+	public enum SeparationType
+	{
+		Rgba = 0,
+		Cmyk = 1,
+	}
+
+	public enum SharpenFilter
+	{
+		SharpenFilter1 = 0,
+	}
+
+	public enum ShearType
+	{
+		None = 0,
+	}
+
+	public enum SoftenFilter
+	{
+		SoftenFilter0 = 0,
+	}
+
+	public enum SubSampling
+	{
+		Ssample411 = 0,
+		Ratio01X01 = 1,
+		Ratio4_4_4 = 2,
+		Ratio4_2_0 = 3,
+		SubSampling411 = 4,
+	}
+
+	public enum Tool
+	{
+		None = 0,
+	}
+
+	public enum ToolAction
+	{
+		Clicked = 0,
+	}
+
+	public enum ToolAttribute
+	{
+		ZoomInFactor = 0,
+	}
+
+	public enum ToolCursor
+	{
+		ToolZoomIn = 0,
+		ToolPanDefault = 1,
+		ToolSelect = 2,
+		ToolZoomOut = 3,
+		ToolZoomRect = 4,
+		ToolHandOpen = 5,
+		ToolHandClose = 6,
+		ToolMagnifier = 7,
+		ToolPanNorth = 8,
+		ToolPanNorthwest = 9,
+		ToolPanNortheast = 10,
+		ToolPanSouth = 11,
+		ToolPanSoutheast = 12,
+		ToolPanSouthwest = 13,
+		ToolPanEast = 14,
+		ToolPanWest = 15,
+	}
+
+	public enum ToolbarIconSize
+	{
+		Large = 0,
+		Small = 1,
+		Medium = 2,
+	}
+
+	public enum TouchMode
+	{
+		GesturesEnabled = 0,
+		TouchDisabled = 1,
+	}
+
+	public enum TouchOperation
+	{
+		Pan = 0,
+		Zoom = 1,
+		Rotate = 2,
+		ContextMenu = 3,
+	}
+
+	public enum TransformMode
+	{
+		None = 0,
+		ToSequentialJpeg = 1,
+	}
+
+	public enum TranslateType
+	{
+		ControlPointToImagePoint = 0,
+	}
+
+	public enum TransparencyMatch
+	{
+		None = 0,
+	}
+
+	public enum TwistRotation
+	{
+		None = 0,
+	}
+
+	public enum UnsharpenFilter
+	{
+		UnsharpenFilter1 = 0,
+	}
+
+	public enum ZoomToFitType
+	{
+		None = 0,
+	}
+
+}

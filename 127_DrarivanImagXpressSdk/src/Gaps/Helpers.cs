@@ -1,0 +1,51 @@
+using System.ComponentModel;
+using System.Reflection;
+
+namespace Drarivan.ImagXpressSdk
+{
+	/// <summary>Which step of a stream load the engine calls back for.</summary>
+	internal enum CallbackEventId
+	{
+		Open = 0,
+		Read = 1,
+		Close = 2,
+	}
+
+	/// <summary>Drops every event handler of an object when it is disposed: the handler fields it
+	/// holds and, for a component, its event list.</summary>
+	internal static class EventHelper
+	{
+		public static void RemoveAllEventHandlers(object owner)
+		{
+			for (var type = owner.GetType(); type != null && type != typeof(object); type = type.BaseType)
+			{
+				foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+				{
+					if (typeof(System.Delegate).IsAssignableFrom(field.FieldType))
+						field.SetValue(owner, null);
+				}
+			}
+			if (owner is Component)
+			{
+				var events = (EventHandlerList)typeof(Component)
+					.GetProperty("Events", BindingFlags.Instance | BindingFlags.NonPublic)
+					.GetValue(owner);
+				events?.Dispose();
+			}
+		}
+	}
+}
+
+namespace Drarivan.Common.Net
+{
+	/// <summary>The about box of the component: its name and version.</summary>
+	internal class AboutBox : System.Windows.Forms.Form
+	{
+		public AboutBox()
+		{
+			var assembly = typeof(AboutBox).Assembly.GetName();
+			Text = "About " + assembly.Name;
+			Controls.Add(new System.Windows.Forms.Label { Text = assembly.Name + " " + assembly.Version, AutoSize = true, Left = 12, Top = 12 });
+		}
+	}
+}

@@ -1,0 +1,178 @@
+// Stand-in for Aspose.PDF (paid, not served for use here): the document, its pages and saving.
+// The work is handed on to PDFsharp (open, page list, insert, delete, rotate, save) and PdfPig
+// (text and image placements). PDF/A validation, rendering and Office conversion are engines of
+// the real library that are not rebuilt: those members say so.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
+
+namespace Aspose.Pdf
+{
+    public enum PdfFormat
+    {
+        v_1_0, v_1_1, v_1_2, v_1_3, v_1_4, v_1_5, v_1_6, v_1_7, v_2_0,
+        PDF_A_1A, PDF_A_1B, PDF_A_2A, PDF_A_2B, PDF_A_2U, PDF_A_3A, PDF_A_3B, PDF_A_3U
+    }
+
+    public enum ConvertErrorAction
+    {
+        Delete,
+        None
+    }
+
+    public enum Rotation
+    {
+        None,
+        on90,
+        on180,
+        on270
+    }
+
+    public class Document : IDisposable
+    {
+        internal PdfDocument Inner { get; private set; }
+
+        public Document()
+        {
+            Inner = new PdfDocument();
+        }
+
+        public Document(string path)
+        {
+            using (var stream = File.OpenRead(path))
+                Inner = Open(stream);
+        }
+
+        public Document(Stream stream)
+        {
+            Inner = Open(stream);
+        }
+
+        private static PdfDocument Open(Stream stream)
+        {
+            try
+            {
+                return PdfReader.Open(stream, PdfDocumentOpenMode.Modify);
+            }
+            catch (PdfReaderException ex) when (ex.Message.IndexOf("password", StringComparison.OrdinalIgnoreCase) >= 0)
+            {
+                throw new InvalidPasswordException(ex.Message, ex);
+            }
+        }
+
+        public PageCollection Pages => new PageCollection(this);
+
+        public PdfFormat PdfFormat
+        {
+            get
+            {
+                int v = Inner.Version;
+                return v >= 20 ? PdfFormat.v_2_0 : (PdfFormat)Math.Clamp(v - 10, 0, 7);
+            }
+        }
+
+        public bool IsPdfaCompliant => throw new NotSupportedException("PDF/A validation is not part of this stand-in.");
+
+        public bool Convert(Stream log, PdfFormat format, ConvertErrorAction action)
+        {
+            throw new NotSupportedException("PDF/A conversion is not part of this stand-in.");
+        }
+
+        public void Optimize()
+        {
+            Inner.Options.CompressContentStreams = true;
+        }
+
+        public void OptimizeResources(Optimization.OptimizationOptions options)
+        {
+            Inner.Options.CompressContentStreams = true;
+            Inner.Options.NoCompression = false;
+        }
+
+        public void Save(string path)
+        {
+            Inner.Save(path);
+        }
+
+        public void Save(Stream stream)
+        {
+            Inner.Save(stream, false);
+        }
+
+        public void Save(Stream stream, SaveOptions options)
+        {
+            throw new NotSupportedException($"Saving as {options?.GetType().Name} is not part of this stand-in.");
+        }
+
+        /// <summary>The document as PDF bytes, for the PdfPig readers.</summary>
+        internal byte[] ToBytes()
+        {
+            using (var ms = new MemoryStream())
+            {
+                Inner.Save(ms, false);
+                return ms.ToArray();
+            }
+        }
+
+        public void Dispose()
+        {
+            Inner?.Dispose();
+        }
+    }
+
+    public class PageCollection : IEnumerable<Page>
+    {
+        private readonly Document _document;
+
+        internal PageCollection(Document document)
+        {
+            _document = document;
+        }
+
+        /// <summary>Pages are numbered from 1.</summary>
+        public Page this[int number] => new Page(_document, _document.Inner.Pages[number - 1]);
+
+        public int Count => _document.Inner.PageCount;
+
+        public Page Add(Page page)
+        {
+            // PDFsharp imports pages only from a document opened for import, so the source is
+            // saved and read again that way.
+            using (var ms = new MemoryStream(page.Document.ToBytes()))
+            using (var source = PdfReader.Open(ms, PdfDocumentOpenMode.Import))
+            {
+                var added = _document.Inner.AddPage(source.Pages[page.Number - 1]);
+                return new Page(_document, added);
+            }
+        }
+
+        public Page Insert(int number)
+        {
+            var inserted = _document.Inner.Pages.Insert(number - 1, new PdfPage());
+            return new Page(_document, inserted);
+        }
+
+        public void Delete(int number)
+        {
+            _document.Inner.Pages.RemoveAt(number - 1);
+        }
+
+        public void Delete(int[] numbers)
+        {
+            foreach (int n in numbers.Distinct().OrderByDescending(n => n))
+                Delete(n);
+        }
+
+        public IEnumerator<Page> GetEnumerator()
+        {
+            for (int i = 0; i < _document.Inner.PageCount; i++)
+                yield return new Page(_document, _document.Inner.Pages[i]);
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

@@ -1,0 +1,211 @@
+// Stand-in for Aspose.PDF (paid, not served for use here): rectangles, colours, image
+// placements and save options, with only the members that the project's code uses.
+using System;
+using System.Collections.Generic;
+using PdfSharp.Pdf;
+
+namespace Aspose.Pdf
+{
+    public class Rectangle
+    {
+        public Rectangle(double llx, double lly, double urx, double ury)
+        {
+            LLX = llx;
+            LLY = lly;
+            URX = urx;
+            URY = ury;
+        }
+
+        internal static Rectangle From(PdfRectangle r) => new Rectangle(r.X1, r.Y1, r.X2, r.Y2);
+
+        public double LLX { get; }
+        public double LLY { get; }
+        public double URX { get; }
+        public double URY { get; }
+        public double Width => URX - LLX;
+        public double Height => URY - LLY;
+
+        public System.Drawing.Rectangle ToRect()
+        {
+            return new System.Drawing.Rectangle((int)LLX, (int)LLY, (int)Math.Round(Width), (int)Math.Round(Height));
+        }
+    }
+
+    public sealed class Color
+    {
+        private Color(byte r, byte g, byte b)
+        {
+            R = r;
+            G = g;
+            B = b;
+        }
+
+        public byte R { get; }
+        public byte G { get; }
+        public byte B { get; }
+
+        public static Color Black { get; } = new Color(0, 0, 0);
+
+        public static Color FromRgb(double r, double g, double b) => new Color((byte)(r * 255), (byte)(g * 255), (byte)(b * 255));
+    }
+
+    public enum HorizontalAlignment
+    {
+        None,
+        Left,
+        Center,
+        Right,
+        Justify
+    }
+
+    public enum VerticalAlignment
+    {
+        None,
+        Top,
+        Center,
+        Bottom
+    }
+
+    public sealed class ImagePlacement
+    {
+        internal ImagePlacement(Rectangle rectangle)
+        {
+            Rectangle = rectangle;
+        }
+
+        public Rectangle Rectangle { get; }
+    }
+
+    public class ImagePlacementAbsorber
+    {
+        public List<ImagePlacement> ImagePlacements { get; } = new List<ImagePlacement>();
+    }
+
+    public abstract class SaveOptions
+    {
+    }
+
+    public class DocSaveOptions : SaveOptions
+    {
+        public enum DocFormat
+        {
+            Doc,
+            DocX
+        }
+
+        public DocFormat Format { get; set; }
+    }
+
+    public class ExcelSaveOptions : SaveOptions
+    {
+        public enum ExcelFormat
+        {
+            XMLSpreadSheet2003,
+            XLSX
+        }
+
+        public ExcelFormat Format { get; set; }
+    }
+}
+
+namespace Aspose.Pdf.Optimization
+{
+    public class ImageCompressionOptions
+    {
+        public bool CompressImages { get; set; }
+        public int ImageQuality { get; set; }
+    }
+
+    public class OptimizationOptions
+    {
+        public ImageCompressionOptions ImageCompressionOptions { get; } = new ImageCompressionOptions();
+    }
+}
+
+namespace Aspose.Pdf.Facades
+{
+    public class PdfContentEditor : IDisposable
+    {
+        public Document Document { get; private set; }
+
+        public void BindPdf(System.IO.Stream stream)
+        {
+            Document = new Document(stream);
+        }
+
+        public void DeleteImage(int pageNumber, int[] imageIndexes)
+        {
+            throw new NotSupportedException("Deleting images from a page is not part of this stand-in.");
+        }
+
+        public void Dispose()
+        {
+            Document?.Dispose();
+        }
+    }
+}
+
+namespace Aspose.Pdf.Devices
+{
+    public enum CompressionType
+    {
+        None,
+        LZW,
+        CCITT4
+    }
+
+    public enum ColorDepth
+    {
+        Default,
+        Format1bpp,
+        Format8bpp,
+        Format24bpp
+    }
+
+    public class Margins
+    {
+    }
+
+    public class Resolution
+    {
+        public Resolution(int x, int y)
+        {
+            X = x;
+            Y = y;
+        }
+
+        public int X { get; }
+        public int Y { get; }
+    }
+
+    public class TiffSettings
+    {
+        public TiffSettings(CompressionType compression, ColorDepth depth, Margins margins)
+        {
+            Compression = compression;
+            Depth = depth;
+            Margins = margins;
+        }
+
+        public CompressionType Compression { get; }
+        public ColorDepth Depth { get; }
+        public Margins Margins { get; }
+    }
+
+    public class TiffDevice
+    {
+        public TiffDevice(Resolution resolution, TiffSettings settings)
+        {
+            Resolution = resolution;
+            Settings = settings;
+        }
+
+        public Resolution Resolution { get; }
+        public TiffSettings Settings { get; }
+
+        public void Process(Document document, int fromPage, int toPage, System.IO.Stream output)
+        {
+            throw new NotSupportedException("Rendering pages to TIFF is not part of this stand-in.");
+        }
+    }
+}

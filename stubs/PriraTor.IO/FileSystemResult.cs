@@ -1,0 +1,21 @@
+// PriraTor.IO: the project's own file-system helper library, not among the shipped parts. Its copy under
+// 137_PriraTorConnectors/src/Shared/Core/IO is joined here as a public library, holding only what callers use.
+namespace PriraTor.IO;
+
+public enum FileSystemResult
+{
+  Success,
+  FileNotFound,
+  DirectoryNotFound,
+  PathTooLong,
+  Unauthorised,
+  DiskFull,
+  InUse,
+  IllegalCharacters,
+  UserMappedFile, // Streaming
+  /// <summary>
+  /// UnknownError is set to 99 so that new specific results can fit in below it without changing
+  /// its value.
+  /// </summary>
+  UnknownError = 99
+}

@@ -1,0 +1,163 @@
+// PriraTor.IO: the project's own file-system helper library, not among the shipped parts. Its copy under
+// 137_PriraTorConnectors/src/Shared/Core/IO is joined here as a public library, holding only what callers use.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace PriraTor.IO;
+
+public static class PathUtil
+{
+    // ReSharper disable once MemberHidesStaticFromOuterClass
+    internal const int MaxPathLength = 260;
+
+    private static readonly bool _hasAltDirectorySeparatorChar = (Path.AltDirectorySeparatorChar != Path.DirectorySeparatorChar);
+    private static readonly bool _hasVolumeSeparatorChar = (Path.VolumeSeparatorChar != Path.DirectorySeparatorChar);
+
+    private static readonly char[] _pathStartTrimChars = new[] { ' ', '\t' };
+
+    private static readonly char[] _pathTrimChars = _hasAltDirectorySeparatorChar
+        ? new[] { ' ', '\t', Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }
+        : new[] { ' ', '\t', Path.DirectorySeparatorChar };
+
+
+    public static string Combine(params string[] paths)
+    {
+        // Null, empty and all-empty inputs give an empty string rather than throwing.
+        if (paths == null || paths.Length == 0) return string.Empty;
+        paths = paths.Where(p => !string.IsNullOrEmpty(p)).ToArray();
+        if (paths.Length == 0) return string.Empty;
+
+        var directorySeparator = Path.DirectorySeparatorChar;
+        if (_hasAltDirectorySeparatorChar)
+        {
+            var altDirectorySeparator = Path.AltDirectorySeparatorChar;
+            // The separator used most often across the parts wins. A tie keeps the primary
+            // separator.
+            if (paths.Sum(path => path.Count(c => c == directorySeparator)) < paths.Sum(path => path.Count(c => c == altDirectorySeparator)))
+            {
+                directorySeparator = altDirectorySeparator;
+            }
+        }
+
+        // Only the first part keeps leading separators, so roots like "/" or "\\\\server" survive.
+        // For example, Combine("/", "x") gives "/x".
+        paths[0] = paths[0].TrimStart(_pathStartTrimChars);
+        paths[0] = paths[0].TrimEnd(_pathTrimChars);
+        // Later parts lose surrounding separators, spaces and tabs, so exactly one separator joins
+        // each pair.
+        for (var i = 1; i < paths.Length; i++) paths[i] = paths[i].Trim(_pathTrimChars);
+
+        return string.Join(directorySeparator.ToString(), paths);
+    }
+
+
+    public static string GetFullPath(string path, string current_directory)
+    {
+        if (!IsPathRooted(path))
+        {
+            path = Combine(current_directory, path);
+        }
+
+        return Path.GetFullPath(path);
+    }
+    
+    public static bool IsPathRooted(string path)
+    {
+        if (Path.DirectorySeparatorChar == '\\')
+        {
+            // On Windows, a path counts as rooted only with a drive letter or a leading double
+            // slash. "\\foo" alone is treated as relative.
+            return Regex.IsMatch(path, @"^([a-zA-Z]:|\\\\|//)");
+        }
+
+        return Path.IsPathRooted(path);
+    }
+
+    public static string GetDirectoryNameAllowingInvalidCharacters(string path)
+    {
+        if (!string.IsNullOrEmpty(path))
+        {
+            // No character validation is done, unlike Path.GetDirectoryName. Without any separator
+            // the result is empty.
+            var last_index = path.LastIndexOfAny(new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar });
+            if (last_index > -1)
+            {
+                return path[..last_index];
+            }
+        }
+
+        return string.Empty;
+    }
+
+    /// <summary>
+    /// Appends the 'text_to_append' directory to 'file_path'.
+    /// </summary>
+    /// <example>
+    /// AppendTextToFilename("C:\Temp\report.txt", "AT-1.3-M")
+    /// 
+    /// Will become: "C:\Temp\reportAT-1.3-M.txt"
+    /// </example>
+    public static string AppendTextToFilename(string file_path, string text_to_append)
+    {
+        return Path.Combine(GetDirectoryNameAllowingInvalidCharacters(file_path),
+                                  Path.GetFileNameWithoutExtension(file_path) + text_to_append + Path.GetExtension(file_path));
+    }
+
+    public static bool IsPathTooLong(string path)
+    {
+        // Counts one extra for the terminator: 259 characters pass, 260 are too long.
+        return path.Length + 1 > MaxPathLength;
+    }
+
+    /// <summary>
+    /// Checks if the filename has a specified extension.
+    /// </summary>
+    /// <param name="file_path">The complete path of the file including file name and extension.</param>
+    /// <param name="extension">The extension to match.</param>
+    public static bool FileHasExtension(string file_path, string extension)
+    {
+        return FileHasExtension(file_path, new[] { extension });
+    }
+
+    /// <summary>
+    /// Checks if the filename has one of the specified extensions.
+    /// </summary>
+    /// <param name="file_path">The complete path of the file including file name and extension.</param>
+    /// <param name="extensions">The extensions to match.</param>
+    public static bool FileHasExtension(string file_path, IEnumerable<string> extensions)
+    {
+        //Extension includes .
+        string file_extension = Path.GetExtension(file_path);
+        return extensions.Any(extension => string.Equals(StandardiseFileExtension(extension), file_extension,
+            StringComparison.CurrentCultureIgnoreCase));
+    }
+
+    private static string StandardiseFileExtension(string extension)
+    {
+        // "csv", ".csv" and "..csv" all become ".csv". Null becomes ".".
+        return "." + (extension ?? string.Empty).TrimStart(new[] { '.' });
+    }
+
+    /// <summary>
+    /// A path in 'folder_path' with a random file name and the given extension, at which neither
+    /// a file nor a folder exists yet. Throws IOException after 100 collisions.
+    /// </summary>
+    public static string GenerateTempFilePath(string folder_path, string extension)
+    {
+        string file_path;
+        int attempts = 0;
+        do
+        {
+            file_path = Path.Combine(folder_path, Path.ChangeExtension(Path.GetRandomFileName(), extension));
+            if (++attempts > 100)
+            {
+                throw new IOException($"Unable to create a unique temporary file name under path '{folder_path}'.");
+            }
+        }
+        while (Directory.Exists(file_path) || File.Exists(file_path));
+        return file_path;
+    }
+}

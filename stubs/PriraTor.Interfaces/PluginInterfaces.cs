@@ -1,0 +1,132 @@
+// Stand-in for the plug-in interface type library (namespace PriraTor.Interfaces) that plug-ins
+// implement and that the plug-in host loads them through. The library itself is not among the
+// shipped parts; this file holds only the types and members that the parts' code calls.
+using System;
+
+namespace PriraTor.Interfaces
+{
+    /// <summary>
+    /// Log level a plug-in passes with each message. The library has been seen under two sets of
+    /// names (PI_DBG_* and LOG_*); both stand here, with the same values.
+    /// </summary>
+    public enum PluginDebugLevel
+    {
+        PI_DBG_TRACE = 0,
+        PI_DBG_DEBUG = 1,
+        PI_DBG_INFO = 2,
+        PI_DBG_WARN = 3,
+        PI_DBG_ERROR = 4,
+        PI_DBG_CRITICAL = 5,
+
+        LOG_ALL = PI_DBG_TRACE,
+        LOG_DEBUG = PI_DBG_DEBUG,
+        LOG_INFORM = PI_DBG_INFO,
+        LOG_WARNING = PI_DBG_WARN,
+        LOG_ERROR = PI_DBG_ERROR,
+        LOG_CRITICAL = PI_DBG_CRITICAL,
+    }
+
+    /// <summary>Logging handed to a plug-in by its host.</summary>
+    public interface ILogging
+    {
+        void LogPluginMessage(string log_message, PluginDebugLevel log_level);
+        void LogUserErrorMessage(string error_message);
+    }
+
+    /// <summary>System settings handed to a plug-in by its host.</summary>
+    public interface ISystemSettings
+    {
+        string[] ArraySetting(string key_path, ref string[] default_value);
+        bool BooleanSetting(string key_path, bool default_value);
+        DateTime DateSetting(string key_path, DateTime default_value);
+        double DoubleSetting(string key_path, double default_value);
+        string EncryptedSetting(string key_path, string default_value);
+        int IntegerSetting(string key_path, int default_value);
+        string PathSetting(string key_path, string default_value);
+        void SaveArraySetting(string key_path, ref string[] new_value);
+        void SaveBooleanSetting(string key_path, bool new_value);
+        void SaveDateSetting(string key_path, DateTime new_value);
+        void SaveDoubleSetting(string key_path, double new_value);
+        void SaveEncryptedSetting(string key_path, string new_value);
+        void SaveIntegerSetting(string key_path, int new_value);
+        void SavePathSetting(string key_path, string new_value);
+        void SaveStringSetting(string key_path, string new_value);
+        string StringSetting(string key_path, string default_value);
+    }
+
+    /// <summary>Job import handler of a plug-in.</summary>
+    public interface IImport
+    {
+    }
+
+    /// <summary>Job output handler of a plug-in.</summary>
+    public interface IOutput
+    {
+    }
+
+    /// <summary>KFI browse handler of a plug-in.</summary>
+    public interface IKFI
+    {
+    }
+
+    /// <summary>Upload handler of a plug-in.</summary>
+    public interface IUpload
+    {
+    }
+
+    /// <summary>The class every plug-in assembly implements; the host finds it by this interface.</summary>
+    public interface IConnection
+    {
+        bool Initialise(ref ISystemSettings system_settings, ref ILogging plugin_log);
+        void Disconnect(bool full_disconnect);
+        IImport ImportHandler { get; }
+        IOutput OutputHandler { get; }
+        IKFI KFIHandler { get; }
+        IUpload UploadHandler { get; }
+    }
+
+    /// <summary>Editor kind of a plug-in parameter.</summary>
+    public enum ParameterType
+    {
+        String = 1,
+        Password = 2,
+        Lookup = 3,
+        OptionalLookup = 4,
+        PositiveInteger = 5,
+        FilePath = 6,
+        FolderPath = 7,
+        Custom = 8,
+        CustomLocked = 9,
+    }
+
+    /// <summary>A connection or upload parameter a plug-in exposes for the user to set.</summary>
+    public struct UserConfigurableParameter
+    {
+        public string ID;
+        public string DisplayName;
+        public string Value;
+        public ParameterType ParameterType;
+        public string DefaultValue;
+        public string[] LookupValues;
+        public string Tooltip;
+        public bool ChangeRequiresConnection;
+    }
+
+    /// <summary>A field of the target system that an upload fills.</summary>
+    public struct UploadTargetField
+    {
+        public string FieldName;
+        public string Value;
+        public string StaticValueDefault;
+        public bool DefaultToStaticValue;
+        public bool isIgnored;
+        public string[] FieldTypes;
+        public string SelectedType;
+        public int SystemMaxLength;
+        public int UserMaxLengthDefault;
+        public bool isSystemMandatory;
+        public bool UserMandatoryDefault;
+        public bool isCustomLookup;
+        public bool isUserCustom;
+    }
+}
