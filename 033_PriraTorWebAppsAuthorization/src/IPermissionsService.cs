@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Security.Claims;
 using System.Security.Principal;
-using PriraTor.WebApps.Authentication;
+using PriraTor.WebApps.Authorization.PermissionService;
 
 namespace PriraTor.WebApps.Authorization;
 

@@ -176,7 +176,7 @@ public class SqliteEventStorage<TEvent> : IEventStorage<TEvent> where TEvent : I
             using (var sw = new StreamWriter(ms))
             using (var jtw = new JsonTextWriter(sw))
             {
-                JsonSerializer.Serialize(jtw, o);
+                JsonSerializer.Serialize(jtw, o, typeof(TEvent));
                 jtw.Flush();
                 sw.Flush();
                 ms.Flush();

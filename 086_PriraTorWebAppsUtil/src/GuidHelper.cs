@@ -21,7 +21,7 @@ namespace PriraTor.WebApps.Util
         /// </returns>
         public static Guid GenerateGuidFromString(string src)
         {
-            var buffer = Encoding.UTF8.GetBytes(src);
+            var buffer = System.Text.Encoding.UTF8.GetBytes(src);
             var hash = new SHA1CryptoServiceProvider().ComputeHash(buffer);
             Array.Resize(ref hash, 16);
             return new Guid(hash);

@@ -88,7 +88,7 @@ namespace PriraTor.Data.CsvDb.Access
             
             // An existing table is dropped rather than reused so that its columns take the types
             // of the incoming DataTable.
-            if (new SqlTable(_logger).Exists(shared_connection, table_name))
+            if (new SqlTable(_logger).Exists(shared_connection, table_name, log_errors: true))
             {
                 var drop_result = query.ExecuteNonQueryNoThrow(shared_connection, "DROP TABLE " + table_name);
                 
@@ -136,7 +136,7 @@ namespace PriraTor.Data.CsvDb.Access
                 return false;
             }
             
-            if (new SqlTable(_logger).Exists(shared_connection, table_name) == false)
+            if (new SqlTable(_logger).Exists(shared_connection, table_name, log_errors: true) == false)
             {
                 // A table that does not exist counts as already dropped.
                 return true;

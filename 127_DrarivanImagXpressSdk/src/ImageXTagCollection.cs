@@ -207,7 +207,7 @@ namespace Drarivan.ImagXpressSdk
 		/// <summary>
 		/// remove a tag according to number and level.
 		/// </summary>
-		public void RemoveTag(int TagNumber, byte level)
+		public void RemoveTag(int TagNumber, byte level = 0)
 		{
 			for (int i = 0; i < Count; i++)
 			{

@@ -19,7 +19,11 @@ namespace PriraTor.AuthorityServer
         private string UnderDataPath(string path, string default_path) =>
             Path.Combine(ServerDataPath, string.IsNullOrEmpty(path) ? default_path : path);
 
-        public string ServerDataPath => _context.ServerDataPath;
+        /// <summary>
+        /// Absolute, so the folders below it can be served as files (a relative data folder is
+        /// taken under the working folder).
+        /// </summary>
+        public string ServerDataPath => Path.GetFullPath(_context.ServerDataPath);
 
         public string PoolDataPath => UnderDataPath(_settings.PoolDataFolder, "LicensePools");
 

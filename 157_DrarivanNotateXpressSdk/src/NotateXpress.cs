@@ -188,6 +188,7 @@ namespace Drarivan.NotateXpressSdk
 	}
 	// End of MenuEventArgs
 
+#if false // ToolbarEventArgs is built from Toolbar.cs, which holds the same class.
 	public class ToolbarEventArgs:EventArgs
 	{
 		private AnnotationTool tool;
@@ -197,6 +198,7 @@ namespace Drarivan.NotateXpressSdk
 		public Layer Layer{ get { return layer; } set { layer=value; } }
 	}
 	// End of ToolbarEventArgs
+#endif
 
 	public class LayerRestoredEventArgs:EventArgs
 	{
@@ -302,12 +304,14 @@ namespace Drarivan.NotateXpressSdk
 	}
 	// End of MappingOutputEventArgs
 
+#if false // ToolbarOpenEventArgs is built from Toolbar.cs, which holds the same class.
 	public class ToolbarOpenEventArgs:EventArgs
 	{
 		private IntPtr h;
 		public IntPtr Handle { get { return h; } set { h=value; } }
 	}
 	// End of ToolbarOpenEventArgs
+#endif
 
 	public class AnnotationsChangedEventArgs:EventArgs
 	{

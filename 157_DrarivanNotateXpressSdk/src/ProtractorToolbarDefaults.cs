@@ -1,4 +1,5 @@
 using System;
+using static Drarivan.NotateXpressSdk.WorkerImports;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;

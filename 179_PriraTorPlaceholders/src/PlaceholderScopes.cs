@@ -15,10 +15,24 @@ namespace PriraTor.Placeholders
         FieldOutput = 1 << 3,
         Output = 1 << 4,
         /// <summary>
+        /// KFI stages after the fields are processed: index file output and its conditions.
+        /// </summary>
+        KfiPostProcessing = 1 << 5,
+        KfiPostProcessingConditions = 1 << 6,
+        /// <summary>
+        /// The scan line printed on scanned pages, and the batch being scanned.
+        /// </summary>
+        ScanLine = 1 << 7,
+        Batch = 1 << 8,
+        /// <summary>
         /// Covers every stage except PreInput.
         /// </summary>
         DocumentLifeTime = PostInput | StampText | FieldOutput | Output,
         OutputOnly = Output | FieldOutput,
-        All = PreInput | PostInput | StampText | FieldOutput | Output,
+        All = PreInput | PostInput | StampText | FieldOutput | Output | KfiPostProcessing | KfiPostProcessingConditions | ScanLine | Batch,
+        /// <summary>
+        /// Available everywhere.
+        /// </summary>
+        Global = All,
     }
 }

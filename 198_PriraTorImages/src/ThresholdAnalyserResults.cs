@@ -5,9 +5,9 @@ namespace PriraTor.Images;
 /// </summary>
 public class ThresholdAnalyserResults
 {
-    public ThresholdTesterResult? BlankPageResult { get; init; }
+    public ThresholdTesterResult? BlankPageResult { get; set; }
 
-    public ThresholdTesterResult? SeparatorPageResult { get; init; }
+    public ThresholdTesterResult? SeparatorPageResult { get; set; }
 
-    public ThresholdTesterResult? FullPageResult { get; init; }
+    public ThresholdTesterResult? FullPageResult { get; set; }
 }

@@ -23,11 +23,11 @@ namespace PriraTor.Kfis
         {
             switch (_fieldContext.FieldConfiguration.AutoSubmitDocumentWhen)
             {
-                case AutoSubmitDocumentWhen.None:
+                case AutoSubmitDocumentWhen.Never:
                     return false;
-                case AutoSubmitDocumentWhen.OnEachDocument:
+                case AutoSubmitDocumentWhen.Always:
                     return true;
-                case AutoSubmitDocumentWhen.OnSeconaryDocuments:
+                case AutoSubmitDocumentWhen.NotFirstDocument:
                     // Only documents numbered above 1 qualify, so document 1 never auto submits
                     // under this setting.
                     return _documentSummary.Number > 1;

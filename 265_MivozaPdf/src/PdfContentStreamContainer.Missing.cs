@@ -40,5 +40,14 @@ namespace Mivoza.Pdf
         internal void ExtractEmulator() => PrepareContentStream();
         internal void DetachPlugin() => FinalizeContentStream();
         internal PdfOptionalContentGroup QuoteDeployment(string name) => GetOptionalContentGroup(name);
-    }
+            // The same lookups and resource registrations under the names the content code calls them by.
+        internal static PdfCosObject ResolveCommand(PdfCosDictionary container, PdfCosName category, PdfCosName resourceId) => FindResource(container, category, resourceId);
+        internal static PdfCosObject UncheckDockingPane(PdfCosDictionary container, PdfCosName category, PdfCosName resourceId) => FindResource(container, category, resourceId);
+        internal static PdfCosObject LookupResource(PdfCosDictionary container, PdfCosName category, PdfCosName resourceId) => FindResource(container, category, resourceId);
+        internal string OpenStore(PdfColorSpace colorSpace) => AddColorSpaceResource(colorSpace);
+        internal string DisconnectPciture(PdfPattern pattern) => AddPatternResource(pattern);
+        internal PdfOptionalContentGroup ClearMenu(string name) => GetOptionalContentGroup(name);
+        internal PdfContentStreamContainer Parent => ParentContainer;
+        internal PdfContentStreamContainer parent => ParentContainer;
+}
 }

@@ -156,11 +156,10 @@ namespace PriraTor.WebApps.Bundle
     }
 
     /// <summary>
-    /// Where a bundle export writes to.
+    /// Marks the settings a bundle exporter is given (where and how to write the export).
     /// </summary>
     public interface IBundleExportConfiguration
     {
-        Stream Output { get; }
     }
 
     /// <summary>

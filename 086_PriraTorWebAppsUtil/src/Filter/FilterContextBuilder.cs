@@ -16,8 +16,8 @@ public sealed class FilterContextBuilder
 
     internal FilterContextBuilder(IEnumerable<IFilterMethod> methods = null, IEnumerable<IFilterData> members = null)
     {
-        _methods = new FilterMethodCollection(methods ?? Enumerable.Empty<IFilterMethod>());
-        _members = new FilterMemberCollection(members ?? Enumerable.Empty<IFilterData>());
+        _methods = new FilterMethodCollection(methods ?? System.Linq.Enumerable.Empty<IFilterMethod>());
+        _members = new FilterMemberCollection(members ?? System.Linq.Enumerable.Empty<IFilterData>());
     }
 
     public FilterContextBuilder AddMethod(IFilterMethod method)

@@ -5,3 +5,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Drarivan.BarcodeXpressSdk")]
 [assembly: InternalsVisibleTo("Drarivan.TwainProSdk")]
 [assembly: InternalsVisibleTo("Drarivan.ISISXpressSdk")]
+[assembly: InternalsVisibleTo("Drarivan.SmartZoneICRSdk")]

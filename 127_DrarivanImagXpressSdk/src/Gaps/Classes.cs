@@ -350,7 +350,7 @@ namespace Drarivan.ImagXpressSdk
 			_viewPointer = viewPointer;
 		}
 
-		public bool Enabled { get; private set; }
+		public bool Enabled { get; set; }
 
 		internal int ImageBpp { get; set; }
 
@@ -370,6 +370,9 @@ namespace Drarivan.ImagXpressSdk
 			WorkerImports.PS_Rubberband(_viewPointer, false, 0, 0, false);
 			Enabled = false;
 		}
+
+		/// <summary>A new image of the area inside the rubberband.</summary>
+		public ImageX Copy() => ImageX.FromHdib(_workspace, WorkerImports.PS_CopyRubberbandDIB(_viewPointer));
 
 		public Rectangle Dimensions => new Rectangle(WorkerImports.PS_GetRubberbandL(_viewPointer), WorkerImports.PS_GetRubberbandT(_viewPointer),
 			WorkerImports.PS_GetRubberbandW(_viewPointer), WorkerImports.PS_GetRubberbandH(_viewPointer));

@@ -492,6 +492,7 @@ namespace Drarivan.ImagXpressSdk
 	{
 		Empty = 0,
 		StretchImage = 1,
+		Quality = 2,
 	}
 
 	public enum Result

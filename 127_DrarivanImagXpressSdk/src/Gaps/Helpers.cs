@@ -35,17 +35,3 @@ namespace Drarivan.ImagXpressSdk
 		}
 	}
 }
-
-namespace Drarivan.Common.Net
-{
-	/// <summary>The about box of the component: its name and version.</summary>
-	internal class AboutBox : System.Windows.Forms.Form
-	{
-		public AboutBox()
-		{
-			var assembly = typeof(AboutBox).Assembly.GetName();
-			Text = "About " + assembly.Name;
-			Controls.Add(new System.Windows.Forms.Label { Text = assembly.Name + " " + assembly.Version, AutoSize = true, Left = 12, Top = 12 });
-		}
-	}
-}

@@ -135,12 +135,13 @@ namespace PriraTor.Data.CsvDb.Sqlite
 
                 else if (lower_method_name == "now")
                 {
-                    // now() becomes now('now', 'localtime'); the name is not changed here.
+                    // now() becomes DATETIME('now', 'localtime').
+                    method_token.MethodName = "DATETIME";
                     method_token.MethodParams.TokenSets.Add(
-                        new SqlTreeTokenSet(new SqlToken[] { new SqlQuotedToken("now", '\'', '\'') })
+                        new SqlTreeTokenSet(new SqlToken[] { new SqlQuotedToken("'now'", '\'', '\'') })
                     );
                     method_token.MethodParams.TokenSets.Add(
-                        new SqlTreeTokenSet(new SqlToken[] { new SqlWhitespaceToken(" "), new SqlQuotedToken("localtime", '\'', '\'') })
+                        new SqlTreeTokenSet(new SqlToken[] { new SqlWhitespaceToken(" "), new SqlQuotedToken("'localtime'", '\'', '\'') })
                     );
 
                     translated_methods++;

@@ -74,7 +74,7 @@ namespace PriraTor.Configuration.Models
             };
         }
 
-        public PrimaryMetaSettings Meta { get; set; }
+        public PrimaryMetaSettings Meta { get; set; } = new PrimaryMetaSettings();
         public bool AddAuditStamp { get; set; }
         public bool AllowChangeOfKfi { get; set; }
         public bool AppendToEdrmsBarcodeHeader { get; set; }
@@ -95,7 +95,7 @@ namespace PriraTor.Configuration.Models
         public bool AutoSendEmail { get; set; }
         public AutoStartProfilingTypes AutoStartProfiling { get; set; }
         public bool AutoZone { get; set; }
-        public List<NamedObjectReference<KfiConfiguration>> AvailableKfis { get; set; }
+        public List<NamedObjectReference<KfiConfiguration>> AvailableKfis { get; set; } = new List<NamedObjectReference<KfiConfiguration>>();
 
         public int Barcode2FixedPageCount { get; set; }
 
@@ -187,7 +187,7 @@ namespace PriraTor.Configuration.Models
         /// <summary>
         /// Only DeepClone can replace this after construction, giving the clone its own copy.
         /// </summary>
-        public ConnectorSettings ConnectorSettings { get; private set; }
+        public ConnectorSettings ConnectorSettings { get; private set; } = new ConnectorSettings();
         public bool CorrectPdfOcrText { get; set; }
         public bool CreateOcrTextfile { get; set; }
         public int CurrentFixedPageCount { get; set; }
@@ -201,7 +201,7 @@ namespace PriraTor.Configuration.Models
         public bool DisableBrandingAnnotations { get; set; }
         public DisableFeatures_Enum DisableFeatures { get; set; }
         public bool DiscardBatchHeaderPage { get; set; }
-        public DiscardPagesOptions DiscardPagesOptions { get; set; }
+        public DiscardPagesOptions DiscardPagesOptions { get; set; } = new DiscardPagesOptions();
         public bool DiscardQuestionablePages { get; set; }
         public bool DiscardQuestionableWords { get; set; }
         public bool DisplayBatchIdentifiersAtScanBatchStart { get; set; }
@@ -222,7 +222,7 @@ namespace PriraTor.Configuration.Models
         public bool EnableInputQueuePolling { get; set; }
         public bool EnableMarkupToolsDuringProfiling { get; set; }
         public bool EnableScannerProcessing { get; set; }
-        public List<EnhanceProfileConfiguration> EnhancementProfiles { get; set; }
+        public List<EnhanceProfileConfiguration> EnhancementProfiles { get; set; } = EnhanceProfileConfiguration.DefaultList();
         public NamingConflictActions ExistingFileAction { get; set; }
         public ExtractPdfTextModes ExtractPdfText { get; set; }
         public bool FastOpenPdf { get; set; }
@@ -243,10 +243,10 @@ namespace PriraTor.Configuration.Models
         public string ImageBaseFilename { get; set; }
         public int ImageBaseNumber { get; set; }
         public int ImageBaseNumberFillZeros { get; set; }
-        public List<ImportConnectorProfile> ImportFileConnectorProfiles { get; set; }
+        public List<ImportConnectorProfile> ImportFileConnectorProfiles { get; set; } = new List<ImportConnectorProfile>();
         public string ImportFileEnhancementProfile { get; set; }
         public string ImportFileTextDelimiter { get; set; }
-        public List<ImportConnectorProfile> ImportFolderConnectorProfiles { get; set; }
+        public List<ImportConnectorProfile> ImportFolderConnectorProfiles { get; set; } = new List<ImportConnectorProfile>();
         public string ImportFolderEnhancementProfile { get; set; }
         public int ImportFolderFileCacheLimit { get; set; }
         public FileSortModes ImportFolderFileSortMode { get; set; }
@@ -255,7 +255,7 @@ namespace PriraTor.Configuration.Models
         public int ImportImageFromSource { get; set; }
         public bool ImportZoneExceptions { get; set; }
         public string IncrementingBatchSuffix { get; set; }        
-        public List<RenderProfileConfiguration> InputRenderProfiles { get; set; }
+        public List<RenderProfileConfiguration> InputRenderProfiles { get; set; } = new List<RenderProfileConfiguration>();
         public SourceType InputSource { get; set; }
         public string IntegrationType { get; set; }
         public int JpegChrominance { get; set; }
@@ -285,7 +285,7 @@ namespace PriraTor.Configuration.Models
         public bool OutputCommitDontCreateImages { get; set; }
         public PathSetting OutputCommitFolder { get; set; }
         public bool OutputCommitPromptForFilename { get; set; }
-        public ConnectionProfileReference OutputConnectionProfileReference { get; set; }
+        public ConnectionProfileReference OutputConnectionProfileReference { get; set; } = new ConnectionProfileReference();
         public bool OutputCopyOfDocument { get; set; }
         public bool OutputDeleteBlankColouredPages { get; set; }
         public bool OutputDeleteBlankPages { get; set; }
@@ -311,7 +311,7 @@ namespace PriraTor.Configuration.Models
         /// <summary>
         /// Only DeepClone can replace this after construction, giving the clone its own copy.
         /// </summary>
-        public PluginSettings PluginSettings { get; private set; }
+        public PluginSettings PluginSettings { get; private set; } = new PluginSettings();
         public int PollingInterval { get; set; }
         public string PreviousADFPagesToScan { get; set; }
         public bool PrintERDMSRecordNumbersAsBarcodes { get; set; }
@@ -323,7 +323,7 @@ namespace PriraTor.Configuration.Models
         public bool PromptForNextFile { get; set; }
         public bool PromptForNextSubFolder { get; set; }
         public int QuestionablePagePercentage { get; set; }
-        public List<RedactWordSearchConfiguration> RedactWordSearches { get; set; }
+        public List<RedactWordSearchConfiguration> RedactWordSearches { get; set; } = new List<RedactWordSearchConfiguration>();
         public bool RemoveEmptySubDirectories { get; set; }
         public ResetDefaultKfiEvents ResetDefaultKfiWhen { get; set; }
         public bool RetainImportFilename { get; set; }
@@ -333,7 +333,7 @@ namespace PriraTor.Configuration.Models
         public bool RunAuditReport { get; set; }
         public bool SaveImageTwice { get; set; }
         public bool SaveScanEnhanceSettingsInPdfKeywords { get; set; }
-        public List<ScanProfileConfiguration> ScanProfiles { get; set; }
+        public List<ScanProfileConfiguration> ScanProfiles { get; set; } = new List<ScanProfileConfiguration>();
         public int SecondsToIgnoreFile { get; set; }
         public string SelectKfiFromJobBarcode { get; set; }
         public decimal SeparatorPageSearchArea { get; set; }

@@ -1221,6 +1221,7 @@ namespace PriraTor.Configuration.Models
         ReturnImageByPlaceHolder = 6,
         LookupListV2 = 7,
         LookupListWithQuotesV2 = 8,
+        Fallback = 9,
     }
 
     public enum OdbcParameterTypes

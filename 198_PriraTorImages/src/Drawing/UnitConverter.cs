@@ -9,6 +9,8 @@ namespace PriraTor.Drawing
 
         public static double MillimetresToInches(double millimetres) => millimetres / MILLIMETRES_PER_INCH;
 
+        public static decimal MillimetresToInches(decimal millimetres) => millimetres / (decimal)MILLIMETRES_PER_INCH;
+
         public static double InchesToMillimetres(double inches) => inches * MILLIMETRES_PER_INCH;
 
         public static decimal InchesToMillimetres(decimal inches) => inches * (decimal)MILLIMETRES_PER_INCH;

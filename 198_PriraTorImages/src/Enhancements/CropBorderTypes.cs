@@ -7,5 +7,10 @@ public enum CropBorderTypes
   HalfPageWhite,
   HalfPageBlack,
   AutoCrop,
-  FixedAmount
+  FixedAmount,
+  FixedValue = FixedAmount,
+  AutoTrim,
+  TrimTopEdge,
+  CropTopHalf,
+  CropBottomHalf
 }

@@ -3,5 +3,7 @@ namespace PriraTor.Images.Enhancements;
 public enum PageHalfCropTypes
 {
   HalfPageWhite,
-  HalfPageBlack
+  HalfPageBlack,
+  TopHalf,
+  BottomHalf
 }

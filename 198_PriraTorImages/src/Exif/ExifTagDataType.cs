@@ -17,5 +17,13 @@ public enum ExifTagDataType
   SignedLong = 9,
   SignedRational = 10,
   Float = 11,
-  Double = 12
+  Double = 12,
+
+  // The names the tag readers use for the same field types.
+  Ascii = AsciiChar,
+  SByte = SignedByte,
+  Undefined = EightBitByte,
+  SShort = SignedShort,
+  SLong = SignedLong,
+  SRational = SignedRational
 }

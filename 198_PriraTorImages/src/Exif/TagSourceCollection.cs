@@ -12,6 +12,10 @@ public class TagSourceCollection : ITagSource
     _sources = sources ?? throw new ArgumentNullException(nameof(sources));
   }
 
+  public TagSourceCollection(params ITagSource[] sources) : this((IReadOnlyList<ITagSource>)sources)
+  {
+  }
+
   public IEnumerable<ImageTag> RetrieveTags()
   {
     // Deferred: each source is only asked for its tags when the result is enumerated, and

@@ -25,7 +25,7 @@ public interface IKfiFieldContext
 
         if (field.GridOutputRowsOnNewLine)
         {
-            grid_output_row_delimiter += Environment.NewLine;
+            grid_output_row_delimiter += System.Environment.NewLine;
         }
 
         // Null when there is no grid result or table.

@@ -53,7 +53,7 @@ public class DbColumnInfo
 			if (string.IsNullOrEmpty(DisplayName) ||
 				Name == DisplayName)
 			{
-				if (CaseType == DbCaseTypes.NOCHANGE &&
+				if (CaseType == DbCaseTypes.DbDefault &&
 					string.IsNullOrEmpty(Value) &&
 					Operator == DbDataType.DefaultOperatorForDbDataType(Type))
 				{

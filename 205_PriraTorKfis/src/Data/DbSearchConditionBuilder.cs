@@ -53,19 +53,19 @@ public class DbSearchConditionBuilder
 
 		switch (column_case) 
 		{
-			case DbCaseTypes.UPPER:
+			case DbCaseTypes.DbUserUpper:
 				column_name = column_name.ToUpper ();
 				conditional_value = conditional_value.ToUpper();
 				break;
 			// ALLUPPER and alllower change only the value and leave the column name as it is.
-			case DbCaseTypes.ALLUPPER:
+			case DbCaseTypes.DbAllUpper:
 				conditional_value = conditional_value.ToUpper();
 				break;
-			case DbCaseTypes.lower:
+			case DbCaseTypes.DbUserLower:
 				column_name = column_name.ToLower ();
 				conditional_value = conditional_value.ToLower();
 				break;
-			case DbCaseTypes.alllower:
+			case DbCaseTypes.DbAllLower:
 				conditional_value = conditional_value.ToLower();
 				break;
 		}

@@ -9,11 +9,8 @@ using PriraTor.Configuration.Models;
 using PriraTor.Kfis.Models;
 using PriraTor.Kfis.Placeholders;
 using PriraTor.Placeholders;
-using PriraTor.Drawing.Placeholders;
-using PriraTor.Integrations.Placeholders;
 using PriraTor.IO;
 using PriraTor.LineItems;
-using PriraTor.LineItems.Models;
 using PriraTor.LineItems.Placeholders;
 using Microsoft.Extensions.Logging;
 using PriraTor.Collections.Extensions;
@@ -62,7 +59,7 @@ namespace PriraTor.Kfis.Output
                 // Record count starts at 1 for a new file. It is registered again below once the
                 // rows already in the file are known.
                 _placeholderReplacer.RegisterHandler(new KfiRecordCountPlaceholderHandler(1));
-                var outputProcessor = _indexFileConfiguration.CsvApplyQuotes ? PlaceholderEscapes.DoubleQuotes : result => result.Value;
+                Func<ReplaceResult, string> outputProcessor = _indexFileConfiguration.CsvApplyQuotes ? PlaceholderEscapes.DoubleQuotes : result => result.Value;
 
                 string? headerFormat = null;
                 var headerLines = Array.Empty<string>();

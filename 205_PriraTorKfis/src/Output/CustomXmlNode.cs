@@ -9,7 +9,6 @@ using System.Text.RegularExpressions;
 using PriraTor.Xml;
 using PriraTor.Placeholders;
 using Microsoft.Extensions.Logging;
-using PriraTor.Data.Validation.FormatValidation;
 using PriraTor.Primitives.Extensions;
 
 namespace PriraTor.Kfis.Output

@@ -160,7 +160,7 @@ namespace PriraTor.Kfis.Placeholders
                                 {
                                     return new ReplaceResult
                                     {
-                                        Value = query_results.Rows[selected_row_index][column_index].ToNonNullString()
+                                        Value = SqlValue.ToNonNullString(query_results.Rows[selected_row_index][column_index])
                                     };
                                 }
 
@@ -195,7 +195,7 @@ namespace PriraTor.Kfis.Placeholders
 
                         // OMR fields report how full the zone is; other recognition types report
                         // the recognition confidence.
-                        var fill = _kfi.Fields[index].RecognitionType == RecognitionTypes.Omr
+                        var fill = _kfi.Fields[index].RecognitionType == RecognitionTypes.OmrRecognition
                             ? _fieldOutputs[index].ZoneFillPercentage
                             : _fieldOutputs[index].RecognitionConfidence;
                         return new ReplaceResult

@@ -82,54 +82,54 @@ public class ViewedImageScrollManager
     {
         return _defaultWindowPosition switch
         {
-            WindowPositions.FillWidthBottomLeft or WindowPositions.FillWidthTopLeft =>
+            WindowPositions.FitToWidthBottom or WindowPositions.FitToWidthTop =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.FitToWidth
                 },
 
-            WindowPositions.BestFit =>
+            WindowPositions.FitToWindow =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.BestFit
                 },
 
-            WindowPositions.CropTopLeft or WindowPositions.CropTopRight or WindowPositions.CropBottomLeft or WindowPositions.CropBottomRight =>
+            WindowPositions.TopLeftCorner or WindowPositions.TopRightCorner or WindowPositions.BottomLeftCorner or WindowPositions.BottomRightCorner =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.Cropped,
                     Factor = 1.0
                 },
 
-            WindowPositions.CropQuarterTopLeft =>
+            WindowPositions.Zoomto25 =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.Cropped,
                     Factor = 0.25
                 },
 
-            WindowPositions.CropHalfTopLeft =>
+            WindowPositions.Zoomto50 =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.Cropped,
                     Factor = 0.50
                 },
 
-            WindowPositions.CropTwoThirdsTopLeft =>
+            WindowPositions.Zoomto66 =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.Cropped,
                     Factor = 0.66
                 },
 
-            WindowPositions.CropFullTopLeft =>
+            WindowPositions.Zoomto100 =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.Cropped,
                     Factor = 1.0
                 },
 
-            WindowPositions.CropDoubleTopLeft =>
+            WindowPositions.Zoomto200 =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.Cropped,
@@ -152,28 +152,28 @@ public class ViewedImageScrollManager
     {
         return _defaultWindowPosition switch
         {
-            WindowPositions.FillWidthBottomLeft or WindowPositions.CropBottomLeft =>
+            WindowPositions.FitToWidthBottom or WindowPositions.BottomLeftCorner =>
                 new ImageScrollOptions
                 {
                     Region = ScrollRegions.BottomLeft,
                     HorizontalAlignment = HorizontalAlignment.Left
                 },
 
-            WindowPositions.CropTopLeft or WindowPositions.TopLeft =>
+            WindowPositions.TopLeftCorner or WindowPositions.FitToWidthTop =>
                 new ImageScrollOptions
                 {
                     Region = ScrollRegions.TopLeft,
                     HorizontalAlignment = HorizontalAlignment.Left
                 },
 
-            WindowPositions.CropBottomRight =>
+            WindowPositions.BottomRightCorner =>
                 new ImageScrollOptions
                 {
                     Region = ScrollRegions.BottomRight,
                     HorizontalAlignment = HorizontalAlignment.Right
                 },
 
-            WindowPositions.CropTopRight =>
+            WindowPositions.TopRightCorner =>
                 new ImageScrollOptions
                 {
                     Region = ScrollRegions.TopRight,

@@ -38,6 +38,9 @@ public class DiscoveryDbContext : DbContext
         // Queries are untracked by default, so loaded entities must be attached or updated
         // explicitly before SaveChanges will write their changes.
         optionsBuilder.UseQueryTrackingBehavior(QueryTrackingBehavior.NoTracking);
+        // The shipped model snapshot comes from an older EF Core; its small differences to the
+        // current model are no pending change of this schema.
+        optionsBuilder.ConfigureWarnings(warnings => warnings.Ignore(Microsoft.EntityFrameworkCore.Diagnostics.RelationalEventId.PendingModelChangesWarning));
     }
 
     protected override void OnModelCreating(ModelBuilder model_builder)

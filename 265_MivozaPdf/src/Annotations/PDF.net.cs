@@ -681,6 +681,7 @@ namespace Mivoza.Pdf.Graphics
         Top = 0,
         Middle = 1,
         Bottom = 2,
+        Baseline = 3,
     }
 }
 namespace Mivoza.Pdf.Graphics.FormattedContent
@@ -807,6 +808,7 @@ namespace Mivoza.Pdf.Graphics.Text
         FillText = 0,
         StrokeText = 1,
         FillStrokeText = 2,
+        FillAndStroke = FillStrokeText,
         NoFillNoStrokeText = 3,
         FillAndClipText = 4,
         StrokeAndClipText = 5,

@@ -1,3 +1,4 @@
+using PdfImageDecoder = Mivoza.Pdf.Imaging.PdfImageDecoder;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Core.Exceptions;

@@ -442,6 +442,13 @@ namespace Mivoza.Pdf.Core
         public static readonly PdfCosName _3D = new PdfCosName("/3D");
         public static readonly PdfCosName _3DView = new PdfCosName("/3DView");
         public static readonly PdfCosName ca = new PdfCosName("/ca");
+        public static readonly PdfCosName Catalog = new PdfCosName("/Catalog");
+        public static readonly PdfCosName Lang = new PdfCosName("/Lang");
+        public static readonly PdfCosName AvgWidth = new PdfCosName("/AvgWidth");
+        public static readonly PdfCosName DW2 = new PdfCosName("/DW2");
+        public static readonly PdfCosName MaxWidth = new PdfCosName("/MaxWidth");
+        public static readonly PdfCosName StemH = new PdfCosName("/StemH");
+        public static readonly PdfCosName DCTDecode = new PdfCosName("/DCTDecode");
 
         private static readonly Dictionary<string, PdfCosName> known = BuildKnown();
 

@@ -1,45 +1,45 @@
-// Missing from the shipped part: written for the build from its callers.
+// Missing from the shipped part: written for the build from its callers. The base of the
+// library's streams (memory, block, buffered, sub-streams): a seekable System.IO.Stream that can
+// also peek at the next byte, copy itself out whole, and be cloned.
 using System;
 using System.IO;
-using System.Collections.Generic;
-using System.Text;
-using Mivoza.Pdf;
-using Mivoza.Pdf.Actions;
-using Mivoza.Pdf.Annotations;
-using Mivoza.Pdf.Content;
-using Mivoza.Pdf.Core.Cos;
-using Mivoza.Pdf.Core.Encodings;
-using Mivoza.Pdf.Core.Exceptions;
-using Mivoza.Pdf.Core.Filters;
-using Mivoza.Pdf.Core.Security;
-using Mivoza.Pdf.Core.Xml;
-using Mivoza.Pdf.Destinations;
-using Mivoza.Pdf.DigitalSignatures;
-using Mivoza.Pdf.DigitalSignatures.Asn1;
-using Mivoza.Pdf.FlowDocument;
-using Mivoza.Pdf.Forms;
-using Mivoza.Pdf.Graphics;
-using Mivoza.Pdf.Graphics.Fonts.Otf;
-using Mivoza.Pdf.Graphics.FormattedContent;
-using Mivoza.Pdf.Graphics.Operators;
-using Mivoza.Pdf.Graphics.OptionalContent;
-using Mivoza.Pdf.Graphics.Text;
-using Mivoza.Pdf.Imaging;
-using Mivoza.Pdf.LogicalStructure;
-using Mivoza.Pdf.NETStandard;
-using Mivoza.Pdf.PdfFunctions;
-using Mivoza.Pdf.Portfolios;
-using Mivoza.Pdf.Spatial;
-using Mivoza.Pdf.Standards;
-using Mivoza.Pdf.Transforms;
 
 namespace Mivoza.Pdf.Core
 {
-    public abstract class PdfStream : System.IO.Stream
+    public abstract class PdfStream : Stream
     {
-        public virtual int Peek() { throw new NotImplementedException(); }
-        public virtual void WriteTo( Stream stream ) { }
-        public virtual PdfStream Clone() { throw new NotImplementedException(); }
-        public virtual byte[] ToArray() { throw new NotImplementedException(); }
+        /// <summary>The next byte without moving past it, or -1 at the end.</summary>
+        public virtual int Peek()
+        {
+            long position = Position;
+            int b = ReadByte();
+            if (b >= 0)
+                Position = position;
+            return b;
+        }
+
+        /// <summary>Writes the whole content, from the start, to the stream.</summary>
+        public virtual void WriteTo(Stream stream)
+        {
+            long position = Position;
+            Position = 0;
+            CopyTo(stream);
+            Position = position;
+        }
+
+        public virtual PdfStream Clone()
+        {
+            return new PdfMemoryStream(ToArray());
+        }
+
+        /// <summary>The whole content as an array.</summary>
+        public virtual byte[] ToArray()
+        {
+            using (var ms = new MemoryStream())
+            {
+                WriteTo(ms);
+                return ms.ToArray();
+            }
+        }
     }
 }

@@ -707,7 +707,7 @@ namespace Mivoza.Pdf.Forms
             ConditionInvoker dbOut = new ConditionInvoker(PdfVersion.LatestPdfVersion, stream, new XmlFile(), false);
             dbOut.RemovePlugin = new long[2];
 
-            BookmarkHelper.SortCommand(stream, "%FDF-1.2\n");
+            Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(stream, "%FDF-1.2\n");
 
             PdfCosDictionaryContainer outputStreamDictionary = new PdfCosDictionaryContainer();
             long outputStreamDictionaryInd = outputStreamDictionary.FreeSolution(dbOut, 1);
@@ -737,7 +737,7 @@ namespace Mivoza.Pdf.Forms
             outputStreamDictionary[PdfNames.FDF] = fdfDictionary;
             outputStreamDictionary.DetachPlugin(dbOut, 1);
 
-            BookmarkHelper.SortCommand(stream, "trailer\n<</Root 1 0 R>>\n");
+            Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(stream, "trailer\n<</Root 1 0 R>>\n");
             stream.Flush();
         }
 

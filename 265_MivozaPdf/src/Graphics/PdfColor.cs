@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Graphics
     /// calculation of hash code  based upon consutuent color components values and color space,
     /// in which colors defined.
     /// </summary>
-    public abstract class PdfColor
+    public abstract partial class PdfColor
     {
         #region Fields
         PdfColorSpace m_colorSpace;

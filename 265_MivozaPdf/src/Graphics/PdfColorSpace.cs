@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Graphics
     /// <para>Indexed color space uses a color table of arbitrary colors, giving a powerful and efficient method of representing 
     /// color images with a limited number of colors</para>
     /// </remarks>
-    public class PdfColorSpace
+    public partial class PdfColorSpace
     {
         #region Fields
         /// <summary>

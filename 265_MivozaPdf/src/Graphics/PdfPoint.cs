@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Graphics
     /// <summary>
     /// Represents a PDF point.
     /// </summary>
-    public class PdfPoint
+    public partial class PdfPoint
     {
         /// <summary>
         /// Internal fields let PdfMatrix change coordinates in place without going through the

@@ -1,7 +1,77 @@
-// Missing from the shipped part: written for the build from its callers.
+// Missing from the shipped part: written for the build from its callers, after PdfCmykColorSpace.
+using System.ComponentModel;
+using Mivoza.Pdf.Core;
+
 namespace Mivoza.Pdf.Graphics
 {
-    public class PdfRgbColorSpace
+    public class PdfRgbColorSpace : PdfColorSpace
     {
+        public PdfRgbColorSpace()
+            : base(PdfNames.DeviceRGB)
+        {
+            type = PdfColorSpaceType.Rgb;
+        }
+
+        public override bool Equals(object obj)
+        {
+            // Every DeviceRGB space is equal to every other.
+            return obj is PdfRgbColorSpace;
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
+        internal override string SortAspect
+        {
+            get
+            {
+                return "/DeviceRGB";
+            }
+        }
+
+        public override int ColorComponentCount
+        {
+            get
+            {
+                return 3;
+            }
+        }
+
+        internal override PdfColorSpaceType NavigateWindow
+        {
+            get
+            {
+                return PdfColorSpaceType.Rgb;
+            }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public override void ConvertToRgb(double[] color, int colorOffset, byte[] rgb, int rgbOffset)
+        {
+            rgb[rgbOffset] = ToByte(color[colorOffset]);
+            rgb[rgbOffset + 1] = ToByte(color[colorOffset + 1]);
+            rgb[rgbOffset + 2] = ToByte(color[colorOffset + 2]);
+        }
+
+        internal static byte ToByte(double component)
+        {
+            if (component <= 0) return 0;
+            if (component >= 1) return 255;
+            return (byte)((component * 255) + 0.5);
+        }
+
+        internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues)
+        {
+            activeSyncObject[previousValues] = addressPosition[activeWrapper];
+            activeSyncObject[previousValues + 1] = addressPosition[activeWrapper + 1];
+            activeSyncObject[previousValues + 2] = addressPosition[activeWrapper + 2];
+        }
+
+        internal override PdfColor DisposeAddin(double[] addressPosition)
+        {
+            return new PdfRgbColor(ToByte(addressPosition[0]), ToByte(addressPosition[1]), ToByte(addressPosition[2]));
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Graphics
     /// <summary>
     /// Represents the PDF standard rectangle.
     /// </summary>
-    public class PdfStandardRectangle
+    public partial class PdfStandardRectangle
     {
         /// <summary>
         /// The coordinates are stored directly as a PDF array in [llx lly urx ury] order, and this

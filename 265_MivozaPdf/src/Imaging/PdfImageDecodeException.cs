@@ -3,5 +3,18 @@ namespace Mivoza.Pdf.Imaging
 {
     public class PdfImageDecodeException : System.Exception
     {
+        public PdfImageDecodeException()
+        {
+        }
+
+        public PdfImageDecodeException(string message)
+            : base(message)
+        {
+        }
+
+        public PdfImageDecodeException(string message, System.Exception innerException)
+            : base(message, innerException)
+        {
+        }
     }
 }

@@ -1,43 +1,84 @@
-// Missing from the shipped part: written for the build from its callers.
-using System;
-using System.IO;
+// Missing from the shipped part: written for the build from its callers. A single-byte font
+// encoding, by default WinAnsiEncoding (Windows-1252); /Differences entries change single codes.
+// SortAspect is the shared default instance, which is not changed.
 using System.Collections.Generic;
 using System.Text;
-using Mivoza.Pdf;
-using Mivoza.Pdf.Actions;
-using Mivoza.Pdf.Annotations;
-using Mivoza.Pdf.Content;
-using Mivoza.Pdf.Core;
-using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Core.Encodings;
-using Mivoza.Pdf.Core.Exceptions;
-using Mivoza.Pdf.Core.Filters;
-using Mivoza.Pdf.Core.Security;
-using Mivoza.Pdf.Core.Xml;
-using Mivoza.Pdf.Destinations;
-using Mivoza.Pdf.DigitalSignatures;
-using Mivoza.Pdf.DigitalSignatures.Asn1;
-using Mivoza.Pdf.FlowDocument;
-using Mivoza.Pdf.Forms;
-using Mivoza.Pdf.Graphics;
-using Mivoza.Pdf.Graphics.Fonts.Otf;
-using Mivoza.Pdf.Graphics.FormattedContent;
-using Mivoza.Pdf.Graphics.Operators;
-using Mivoza.Pdf.Graphics.OptionalContent;
-using Mivoza.Pdf.Graphics.Text;
-using Mivoza.Pdf.Imaging;
-using Mivoza.Pdf.LogicalStructure;
-using Mivoza.Pdf.PdfFunctions;
-using Mivoza.Pdf.Portfolios;
-using Mivoza.Pdf.Spatial;
-using Mivoza.Pdf.Standards;
-using Mivoza.Pdf.Transforms;
 
 namespace Mivoza.Pdf.NETStandard
 {
-    public class BitmapManager
+    internal class BitmapManager : PdfEncoding
     {
-        internal virtual void NavigateWindow(int code, string text) { }
-        internal virtual char[] OpenMemory(int code) { throw new NotImplementedException(); }
+        private static BitmapManager defaultEncoding;
+
+        private readonly char[] codeToChar = new char[256];
+        private readonly Dictionary<char, int> charToCode = new Dictionary<char, int>();
+
+        internal BitmapManager()
+            : this(1252)
+        {
+        }
+
+        protected BitmapManager(int codePage)
+        {
+            Encoding encoding = CodePagesEncodingProvider.Instance.GetEncoding(codePage) ?? Encoding.Latin1;
+            var one = new byte[1];
+            for (int code = 255; code >= 0; code--)
+            {
+                one[0] = (byte)code;
+                char c = encoding.GetString(one)[0];
+                codeToChar[code] = c;
+                charToCode[c] = code;
+            }
+        }
+
+        /// <summary>The shared WinAnsiEncoding.</summary>
+        internal static BitmapManager SortAspect => defaultEncoding ??= new BitmapManager();
+
+        internal override void NavigateWindow(int code, string text)
+        {
+            if (code < 0 || code > 255 || string.IsNullOrEmpty(text))
+                return;
+            codeToChar[code] = text[0];
+            charToCode[text[0]] = code;
+        }
+
+        internal override int DisconnectDomain(char character)
+        {
+            return charToCode.TryGetValue(character, out int code) ? code : -1;
+        }
+
+        internal override char[] OpenMemory(int code)
+        {
+            return code >= 0 && code < 256 ? new[] { codeToChar[code] } : null;
+        }
+
+        /// <summary>Encodes the text; a character without a code becomes '?'.</summary>
+        internal override byte[] RemovePlugin(string text)
+        {
+            if (text == null)
+                return null;
+            var result = new byte[text.Length];
+            RemovePlugin(text, result, 0);
+            return result;
+        }
+
+        internal override int RemovePlugin(string text, byte[] buffer, int offset)
+        {
+            for (int i = 0; i < text.Length; i++)
+            {
+                int code = DisconnectDomain(text[i]);
+                buffer[offset + i] = (byte)(code < 0 ? '?' : code);
+            }
+            return text.Length;
+        }
+
+        internal override string ConnectDatabase(byte[] bytes, int offset, int count)
+        {
+            var chars = new char[count];
+            for (int i = 0; i < count; i++)
+                chars[i] = codeToChar[bytes[offset + i]];
+            return new string(chars);
+        }
     }
 }

@@ -1359,7 +1359,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             string tagName = FormInvoker.GenerateAction(lastColor, lastColor.StartsWith("/"));
             FunctionScope.BuildDrive(captionHandle, tagName + " ");
-            var writer = new StubTable(0, captionHandle, new FileSerializer(), false);
+            var writer = new StubTable(0, captionHandle, new XmlFile(), false);
             filterSet.Save(writer, 0);
             FunctionScope.BuildDrive(captionHandle, " BDC\n");
         }

@@ -3,7 +3,7 @@ using System.IO;
 
 namespace Mivoza.Pdf.NETStandard
 {
-    internal class DomainDictionary : DialogSet
+    internal partial class DomainDictionary : DialogSet
     {
         private ConfigList[] windowDisposed;
         

@@ -10,7 +10,7 @@ using System.Linq;
 using Mivoza.Pdf.NETStandard;
 namespace Mivoza.Pdf.NetStandard
 {
-    internal class DomainFactory
+    internal partial class DomainFactory
     {
         private TextFileProvider input;
         private NodeSerializer parser;
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.NetStandard
             if (trailers.Count == 0)
                 throw new PdfInvalidDataException("PDF file does not contain any trailer objects.");
 
-            securityHandler = new FileSerializer();
+            securityHandler = new XmlFile();
 
             PdfCosIndirectReference encryptReference = trailers[0]["/Encrypt"] as PdfCosIndirectReference;
             if (encryptReference != null)
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             bool isUserPassword = true;
 
-            securityHandler = new FileSerializer();
+            securityHandler = new XmlFile();
 
             PdfCosIndirectReference encryptReference = trailers[0]["/Encrypt"] as PdfCosIndirectReference;
 
@@ -671,7 +671,7 @@ namespace Mivoza.Pdf.NetStandard
                         if (subtype != "/Image" && lengthFromOffsets == true)
                         {
 
-                            stream.InternalStream = parser.ConnectGroup(streamLength, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile, new FileSerializer(), buffer);
+                            stream.InternalStream = parser.ConnectGroup(streamLength, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile, new XmlFile(), buffer);
 
                             byte[] endstreamSignature = new byte[] { (byte)'e', (byte)'n', (byte)'d', (byte)'s', (byte)'t', (byte)'r', (byte)'e', (byte)'a', (byte)'m' };
                             byte[] tail = new byte[endstreamSignature.Length];
@@ -702,7 +702,7 @@ namespace Mivoza.Pdf.NetStandard
                                 stream.InternalStream.SetLength(0);
                             }
 
-                            if (stream.InternalStream.Length > 0 && !(securityHandler is FileSerializer))
+                            if (stream.InternalStream.Length > 0 && !(securityHandler is XmlFile))
                             {
                                 stream.InternalStream = securityHandler.SearchControl(stream.InternalStream, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile) as PdfStream;
                             }

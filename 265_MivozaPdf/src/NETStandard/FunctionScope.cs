@@ -1,7 +1,17 @@
-// Missing from the shipped part: written for the build from its callers.
+// Missing from the shipped part: written for the build from its callers. The content token
+// writer under the names that this part of the library uses; the work is BookmarkHelper's.
+using System.IO;
+
 namespace Mivoza.Pdf.NetStandard
 {
-    public class FunctionScope
+    internal static class FunctionScope
     {
+        internal static void BuildDrive(Stream stream, string text) => Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(stream, text);
+
+        internal static void FindEditor(Stream stream, params double[] values) => Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(stream, values);
+
+        internal static void FindEditor(Stream stream, double[] values, int offset, int count) => Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(stream, values, offset, count);
+
+        internal static void QuoteVector(Stream stream, long[] values) => Mivoza.Pdf.NETStandard.BookmarkHelper.DeleteBuilder(stream, values);
     }
 }

@@ -1,7 +1,65 @@
-// Missing from the shipped part: written for the build from its callers.
+// Missing from the shipped part: written for the build from its callers. A little-endian binary
+// reader over a stream (the layout of Windows font metric files).
+using System;
+using System.IO;
+
 namespace Mivoza.Pdf.NetStandard
 {
-    public class GroupContext
+    internal class GroupContext
     {
+        internal GroupContext(Stream stream)
+        {
+            CloneAssistant = stream;
+        }
+
+        /// <summary>The underlying stream.</summary>
+        internal Stream CloneAssistant { get; }
+
+        /// <summary>Reads count bytes; fewer at the end of the stream.</summary>
+        internal byte[] IncreaseQueue(int count)
+        {
+            byte[] buffer = new byte[count];
+            int read = 0;
+            while (read < count)
+            {
+                int n = CloneAssistant.Read(buffer, read, count - read);
+                if (n <= 0)
+                    break;
+                read += n;
+            }
+            if (read < count)
+                Array.Resize(ref buffer, read);
+            return buffer;
+        }
+
+        private int NextByte()
+        {
+            int b = CloneAssistant.ReadByte();
+            if (b < 0)
+                throw new EndOfStreamException();
+            return b;
+        }
+
+        /// <summary>Reads a BYTE.</summary>
+        internal int DisconnectDeployment() => NextByte();
+
+        /// <summary>Reads a little-endian WORD.</summary>
+        internal ushort FindEditor()
+        {
+            int lo = NextByte();
+            int hi = NextByte();
+            return (ushort)(lo | (hi << 8));
+        }
+
+        /// <summary>Reads a little-endian signed 16-bit value.</summary>
+        internal short ListStore() => (short)FindEditor();
+
+        /// <summary>Reads a little-endian DWORD.</summary>
+        internal uint GenerateAction()
+        {
+            uint lo = FindEditor();
+            uint hi = FindEditor();
+            return lo | (hi << 16);
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             this.captionHandle = captionHandle;
             this.lastColor = new OptionsQueue(captionHandle);
-            this.filterSet = new FileSerializer();
+            this.filterSet = new XmlFile();
         }
         #endregion
         #region Internal Properties

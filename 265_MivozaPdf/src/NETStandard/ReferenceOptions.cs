@@ -1,3 +1,4 @@
+using PdfImageDecoder = Mivoza.Pdf.Imaging.PdfImageDecoder;
 using System;
 using System.Collections.Generic;
 using Mivoza.Pdf.Core;
@@ -136,7 +137,7 @@ namespace Mivoza.Pdf.NetStandard
 
             if (contentOperandArray != null)
             {
-                StubTable csWriter = new StubTable(0, _output, new FileSerializer(), false);
+                StubTable csWriter = new StubTable(0, _output, new XmlFile(), false);
 
                 contentOperandArray.Save(csWriter, 0);
 
@@ -209,7 +210,7 @@ namespace Mivoza.Pdf.NetStandard
                 }
             }
 
-            StubTable cs = new StubTable(0, _output, new FileSerializer(), false);
+            StubTable cs = new StubTable(0, _output, new XmlFile(), false);
 
             contentOperandArray.Save(cs, 0);
 

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.NetStandard
             captionInstance = new PdfBlockStream();
             // Objects saved through childCaption are written into captionInstance, the same stream
             // the operators go to.
-            childCaption = new StubTable(0, captionInstance, new FileSerializer(), false);
+            childCaption = new StubTable(0, captionInstance, new XmlFile(), false);
             generatorID = 0;
             nextUserData = false;
 

@@ -1,7 +1,14 @@
-// Missing from the shipped part: written for the build from its callers.
+// Missing from the shipped part: written for the build from its callers. The buffered, seekable
+// reader over the file stream that the PDF reader parses.
+using System.IO;
+
 namespace Mivoza.Pdf.NetStandard
 {
-    public class TextFileProvider
+    internal class TextFileProvider : Mivoza.Pdf.NETStandard.PdfBufferedStream
     {
+        internal TextFileProvider(Stream stream)
+            : base(stream)
+        {
+        }
     }
 }

@@ -4,6 +4,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 using PriraTor.Data;
 using PriraTor.Data.Parsing.Csv;
 using PriraTor.Data.Sqlite;
+using PriraTor.Xml;
 
 namespace Foundation.Tests.Data;
 
@@ -149,5 +150,38 @@ public class TextTableTests
 
         Assert.Equal(new[] { "\"Name\",\"Qty\"", "\"say \"\"hi\"\"\",3" }, DataTableTextConverter.AsText(table, true, null));
         Assert.Equal(new[] { "none" }, DataTableTextConverter.AsText(table.Clone(), false, "none"));
+    }
+}
+
+public class DataTableXmlTests
+{
+    private static DataTable People()
+    {
+        var table = new DataTable();
+        table.Columns.Add("Name", typeof(string));
+        table.Columns.Add("Age", typeof(int));
+        table.Rows.Add("Smith", 40);
+        table.Rows.Add("Jones", 31);
+        return table;
+    }
+
+    private static SimpleXmlNode NewRoot() =>
+        new SimpleXmlDocument(NullLogger.Instance).CreateDefaultDocumentNode("root");
+
+    [Fact]
+    public void AsXml_writes_one_numbered_node_a_row_with_a_child_a_column()
+    {
+        var root = NewRoot();
+        Assert.True(DataTableXmlConverter.AsXml(People(), root, "person"));
+        Assert.Equal("<person id=\"1\"><Name>Smith</Name><Age>40</Age></person><person id=\"2\"><Name>Jones</Name><Age>31</Age></person>", root.InnerXml);
+        Assert.False(DataTableXmlConverter.AsXml(new DataTable(), NewRoot(), "person"));
+    }
+
+    [Fact]
+    public void AsXmlTable_writes_headings_and_a_spanning_cell_when_there_are_no_rows()
+    {
+        var root = NewRoot();
+        Assert.True(DataTableXmlConverter.AsXmlTable(People().Clone(), root, true, "No records"));
+        Assert.Equal("<table><tr><th>Name</th><th>Age</th></tr><tr><td colspan=\"2\">No records</td></tr></table>", root.InnerXml);
     }
 }

@@ -226,6 +226,15 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
             }
 
             /// <summary>
+            /// Appends the exception-event stage, the failure counterpart of Indexed; the stage
+            /// records the event, the reason is not stored with it.
+            /// </summary>
+            public IActionProcessingBuilder Failed(string reason)
+            {
+                return AddStage(new AddExceptionEventStage());
+            }
+
+            /// <summary>
             /// Returns the live list, not a copy.
             /// </summary>
             protected internal List<IProcessorStage> Build()

@@ -175,8 +175,8 @@ public class AsVariableDateMethod : IFilterMethod
         {
             // January 2000 days 1 to 7 cover each weekday once; short names are followed by full
             // names.
-            _dayNames.AddRange(Enumerable.Range(1, 7).Select(d => new DateOnly(2000, 01, d).ToString("ddd")));
-            _dayNames.AddRange(Enumerable.Range(1, 7).Select(d => new DateOnly(2000, 01, d).ToString("dddd")));
+            _dayNames.AddRange(System.Linq.Enumerable.Range(1, 7).Select(d => new DateOnly(2000, 01, d).ToString("ddd")));
+            _dayNames.AddRange(System.Linq.Enumerable.Range(1, 7).Select(d => new DateOnly(2000, 01, d).ToString("dddd")));
         }
         return _dayNames.Any(day => day.Equals(value, StringComparison.CurrentCultureIgnoreCase));
     }
@@ -187,8 +187,8 @@ public class AsVariableDateMethod : IFilterMethod
         {
             // Short names occupy indexes 0 to 11 and full names 12 to 23, which MonthNumber maps
             // back to 1 to 12.
-            _monthNames.AddRange(Enumerable.Range(1, 12).Select(m => new DateOnly(2000, m, 1).ToString("MMM")));
-            _monthNames.AddRange(Enumerable.Range(1, 12).Select(m => new DateOnly(2000, m, 1).ToString("MMMM")));
+            _monthNames.AddRange(System.Linq.Enumerable.Range(1, 12).Select(m => new DateOnly(2000, m, 1).ToString("MMM")));
+            _monthNames.AddRange(System.Linq.Enumerable.Range(1, 12).Select(m => new DateOnly(2000, m, 1).ToString("MMMM")));
         }
 
         var idx = _monthNames.FindIndex(month => month.Equals(value, StringComparison.CurrentCultureIgnoreCase));

@@ -100,7 +100,7 @@ namespace PriraTor.Integrations.TokenServices.Persistence.Sqlite
 
       _logger.LogDebug("Executing query: {Command}", commandText);
       return _connection.QueryAsync<TokenRecord>(new CommandDefinition(commandText,
-        flags: CommandFlags.NoCache,
+        flags: CommandFlags.NoCache | CommandFlags.Buffered,
         cancellationToken: cancellation_token));
     }
 
@@ -171,7 +171,7 @@ namespace PriraTor.Integrations.TokenServices.Persistence.Sqlite
       _logger.LogDebug("Executing query: {Command}", commandText);
       // Returns an empty sequence when the token has no history.
       return _connection.QueryAsync<TokenLogEntry>(new CommandDefinition(commandText, new { Id = id },
-        flags: CommandFlags.NoCache,
+        flags: CommandFlags.NoCache | CommandFlags.Buffered,
         cancellationToken: cancellation_token));
     }
 

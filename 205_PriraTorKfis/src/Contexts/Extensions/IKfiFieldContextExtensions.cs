@@ -25,7 +25,7 @@ namespace PriraTor.Kfis.Contexts.Extensions
             // Compared with true so a null setting means no new line.
             if (field_configuration.GridOutputRowsOnNewLine == true)
             {
-                output_text += Environment.NewLine;
+                output_text += System.Environment.NewLine;
             }
 
             // Returns null when there is no grid result or no grid tables.

@@ -126,6 +126,12 @@ namespace Drarivan.SmartZoneICRSdk
         /// Recognition results do not need to conform to any of the above rules for this field type.
         /// Parsing is done by the user by adding code to the RecognizeFilter event.
         /// </summary>
-        Unknown = 255
+        Unknown = 255,
+
+        // The names callers use for the same field types.
+        Default = GeneralText,
+        CurrencySimple = Currency,
+        UsaSocialSecurityNumber = SocialSecurityNumber,
+        UsaTelephoneNumber = UnitedStatesPhoneNumber
     }
 }

@@ -129,7 +129,7 @@ public class ImageXTagWriter:
             (new ImageXTag((int)_validator.TagId, 
                     (byte)0,
                     new_value,
-                    _validator.TagDataType));   
+                    (TagTypes)_validator.TagDataType));   
         #pragma warning restore CS0618
     }
 }

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Core.Cos
 	/// Ordered PDF array of COS objects with its own modified flag, used to decide what an
 	/// incremental save must rewrite.
 	/// </summary>
-	public class PdfCosArray : PdfCosObject
+	public partial class PdfCosArray : PdfCosObject
 	{
 		private int _addRevision;
 		private bool _addRevisionChanged;

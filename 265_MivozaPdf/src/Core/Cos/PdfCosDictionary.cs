@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Core.Cos
 	/// <summary>
 	/// PDF dictionary keyed by name, with the same change tracking as PdfCosArray.
 	/// </summary>
-	public class PdfCosDictionary : PdfCosObject
+	public partial class PdfCosDictionary : PdfCosObject
 	{
 		private int _addRevision;
 		private bool _addRevisionChanged;

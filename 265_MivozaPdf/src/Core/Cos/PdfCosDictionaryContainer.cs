@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Core.Cos
 	/// Dictionary written as a numbered indirect object "N 0 obj ... endobj". It keeps per-save
 	/// context IDs so each save numbers and writes it only once.
 	/// </summary>
-	public class PdfCosDictionaryContainer : PdfCosDictionary, IPdfIndirectObject
+	public partial class PdfCosDictionaryContainer : PdfCosDictionary, IPdfIndirectObject
 	{
         private long _number;
         private long _sequenceNumber;

@@ -2,7 +2,7 @@ using Mivoza.Pdf.NETStandard;
 
 namespace Mivoza.Pdf.Core.Cos
 {	
-    public class PdfCosNull : PdfCosObject
+    public partial class PdfCosNull : PdfCosObject
 	{		
         static PdfCosNull instance;
 

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Core.Cos
 	/// <summary>
 	/// Represents a Cos stream object.
 	/// </summary>
-	public class PdfCosStream : PdfCosDictionaryContainer
+	public partial class PdfCosStream : PdfCosDictionaryContainer
 	{
 		#region fields
 

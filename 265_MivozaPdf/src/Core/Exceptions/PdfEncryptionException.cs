@@ -3,5 +3,18 @@ namespace Mivoza.Pdf.Core.Exceptions
 {
     public class PdfEncryptionException : System.Exception
     {
+        public PdfEncryptionException()
+        {
+        }
+
+        public PdfEncryptionException(string message)
+            : base(message)
+        {
+        }
+
+        public PdfEncryptionException(string message, System.Exception innerException)
+            : base(message, innerException)
+        {
+        }
     }
 }

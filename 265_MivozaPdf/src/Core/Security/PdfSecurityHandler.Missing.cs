@@ -44,5 +44,16 @@ namespace Mivoza.Pdf.Core.Security
         internal virtual Stream Decrypt(Stream data, int objectId, int objectGeneration) => DecryptStreamContent(data, objectId, objectGeneration);
         internal virtual Stream Encrypt(Stream data, int objectId, int objectGeneration) => EncryptStreamContent(data, objectId, objectGeneration);
         internal virtual PdfCosDictionaryContainer GetSecurityHandlerDictionary() => GetEncryptionDictionary();
-    }
+            // The same operations under the names that the writers call them by.
+        internal byte[] RebuildCondition(byte[] data, int objectNumber, int generationNumber) => EncryptString(data, objectNumber, generationNumber) ?? data;
+        internal Stream RebuildCondition(Stream data, int objectNumber, int generationNumber) => EncryptStreamContent(data, objectNumber, generationNumber) ?? data;
+        internal byte[] EncryptDecrypt(byte[] data, int objectNumber, int generationNumber) => EncryptString(data, objectNumber, generationNumber) ?? data;
+        internal void ConnectPackage(int objectNumber, int generationNumber) => InitializeStreamSecurity(objectNumber, generationNumber);
+        internal void OpenRegistry(int objectNumber, int generationNumber) => InitializeStreamSecurity(objectNumber, generationNumber);
+        internal void SearchIcon(byte[] bytes, int offset, int count, Stream destStream) => EncryptStreamContent(bytes, offset, count, destStream);
+        internal void IncreaseConnection(byte[] bytes, int offset, int count, Stream destStream) => EncryptStreamContent(bytes, offset, count, destStream);
+        internal void AttachCommand(Stream destStream) => FinishStreamEncryption(destStream);
+        internal byte[] SearchControl(byte[] data, int objectNumber, int generationNumber) => DecryptString(data, objectNumber, generationNumber) ?? data;
+        internal Stream SearchControl(Stream data, int objectNumber, int generationNumber) => DecryptStreamContent(data, objectNumber, generationNumber) ?? data;
+}
 }

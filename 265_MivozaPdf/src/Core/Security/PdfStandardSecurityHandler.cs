@@ -11,7 +11,7 @@ using System.IO;
 
 namespace Mivoza.Pdf.Core.Security
 {
-    public abstract class PdfStandardSecurityHandler : PdfSecurityHandler
+    public abstract partial class PdfStandardSecurityHandler : PdfSecurityHandler
     {
         #region Members
 

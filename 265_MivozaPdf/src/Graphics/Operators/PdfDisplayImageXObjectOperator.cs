@@ -1,3 +1,4 @@
+using PdfImageDecoder = Mivoza.Pdf.Imaging.PdfImageDecoder;
 using System;
 using System.IO;
 using Mivoza.Pdf.Content;

@@ -3,5 +3,18 @@ namespace Mivoza.Pdf.Imaging.Tiff
 {
     public class TiffDecodeException : System.Exception
     {
+        public TiffDecodeException()
+        {
+        }
+
+        public TiffDecodeException(string message)
+            : base(message)
+        {
+        }
+
+        public TiffDecodeException(string message, System.Exception innerException)
+            : base(message, innerException)
+        {
+        }
     }
 }

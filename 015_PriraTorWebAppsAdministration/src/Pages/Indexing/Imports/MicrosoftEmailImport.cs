@@ -29,5 +29,9 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing.Imports
 		public Cleanups.IImportCleanup Cleanup { get; set; }
 		
 		public int FrequencyMinutes { get; set; }
+
+		public string MetadataXPath { get; set; }
+
+		public bool RequireImportMetadata { get; set; }
 	}
 }

@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Administration.Pages.Indexing.PostProcessing;
 
 namespace PriraTor.WebApps.Administration.Pages.Indexing.PreProcessing;
 

@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Administration.Pages.Jobs;
 
 namespace PriraTor.WebApps.Administration.Pages.Indexing.PreProcessing;
 

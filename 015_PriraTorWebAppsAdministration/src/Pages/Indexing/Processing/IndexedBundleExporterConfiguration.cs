@@ -1,4 +1,4 @@
-using PriraTor.WebApps.Bundle.Exporter;
+using PriraTor.WebApps.Bundle;
 using System.IO;
 
 namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing

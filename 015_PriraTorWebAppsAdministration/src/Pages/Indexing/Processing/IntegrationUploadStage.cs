@@ -1,6 +1,5 @@
 using PriraTor.IntegrationServices.Client;
 using PriraTor.WebApps.Administration.Integrations;
-using PriraTor.WebApps.Core.Models;
 using System;
 
 namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing

@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Core.Enumerations;
 using System;
 using System.Collections.Generic;
 

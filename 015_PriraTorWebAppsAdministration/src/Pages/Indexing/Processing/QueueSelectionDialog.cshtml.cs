@@ -1,6 +1,6 @@
 namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
 {
-    public class QueueSelectionDialog : IFrontEnd
+    public class QueueSelectionDialog : FrontEndBase
     {
         public bool UserSelectablePage { get; set; }
 

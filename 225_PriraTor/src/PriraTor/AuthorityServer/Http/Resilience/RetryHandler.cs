@@ -134,10 +134,15 @@ namespace PriraTor.AuthorityServer.Http.Resilience
 
         private static bool IsConnectFailure(HttpRequestException request_exception)
         {
-            // Only a WebException with ConnectFailure status counts; other request failures pass
-            // through uncaught.
+            // A WebException with ConnectFailure status (.NET Framework) or a connection error
+            // (.NET) counts; other request failures pass through uncaught.
             if (request_exception.InnerException is WebException webException &&
                     webException.Status == WebExceptionStatus.ConnectFailure)
+            {
+                return true;
+            }
+
+            if (request_exception.HttpRequestError == HttpRequestError.ConnectionError)
             {
                 return true;
             }

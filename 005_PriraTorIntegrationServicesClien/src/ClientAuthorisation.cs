@@ -1,0 +1,10 @@
+namespace PriraTor.IntegrationServices.Client
+{
+    /// <summary>
+    /// The authorisation an integration upload runs with; Type says which kind (none or OAuth2).
+    /// </summary>
+    public class ClientAuthorisation
+    {
+        public ClientAuthorisationType Type { get; set; }
+    }
+}

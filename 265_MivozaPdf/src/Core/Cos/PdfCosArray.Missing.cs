@@ -1,0 +1,55 @@
+// Missing from the shipped part: written for the build from its callers.
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Text;
+using Mivoza.Pdf;
+using Mivoza.Pdf.Actions;
+using Mivoza.Pdf.Annotations;
+using Mivoza.Pdf.Content;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Encodings;
+using Mivoza.Pdf.Core.Exceptions;
+using Mivoza.Pdf.Core.Filters;
+using Mivoza.Pdf.Core.Security;
+using Mivoza.Pdf.Core.Xml;
+using Mivoza.Pdf.Destinations;
+using Mivoza.Pdf.DigitalSignatures;
+using Mivoza.Pdf.DigitalSignatures.Asn1;
+using Mivoza.Pdf.FlowDocument;
+using Mivoza.Pdf.Forms;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.Fonts.Otf;
+using Mivoza.Pdf.Graphics.FormattedContent;
+using Mivoza.Pdf.Graphics.Operators;
+using Mivoza.Pdf.Graphics.OptionalContent;
+using Mivoza.Pdf.Graphics.Text;
+using Mivoza.Pdf.Imaging;
+using Mivoza.Pdf.LogicalStructure;
+using Mivoza.Pdf.NETStandard;
+using Mivoza.Pdf.PdfFunctions;
+using Mivoza.Pdf.Portfolios;
+using Mivoza.Pdf.Spatial;
+using Mivoza.Pdf.Standards;
+using Mivoza.Pdf.Transforms;
+
+namespace Mivoza.Pdf.Core.Cos
+{
+    public partial class PdfCosArray
+    {
+        // The same accessors under the names that the rest of the library calls them by.
+        internal double[] UnregisterDirectory() => GetItemsAsDouble();
+        internal double[] CheckProcess() => GetItemsAsDouble();
+        internal double[] ToDoubleArray() => GetItemsAsDouble();
+        internal double[] ToArrayOfDouble() => GetItemsAsDouble();
+        internal double[] ToArray() => GetItemsAsDouble();
+        internal int[] DisableDeployment() => GetItemsAsInt();
+        internal PdfCosObject ToggleFunction(int index) => GetValueInternal(index);
+        internal int SplitBitmap(int index) => GetElementAsNumberInt(index);
+        internal int CleanEmulator(int index) => GetElementAsNumberInt(index);
+        internal int GetValue(int index) => GetElementAsNumberInt(index);
+        internal void UncheckDockingPane(int index, PdfCosObject item, bool replace) => SetElement(index, item, replace);
+        internal bool FreeFunction { get => Modified; set => Modified = value; }
+        internal bool EditXmlFile { get => Modified; set => Modified = value; }
+    }
+}

@@ -1,0 +1,52 @@
+// Missing from the shipped part: written for the build from its callers.
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Text;
+using Mivoza.Pdf;
+using Mivoza.Pdf.Actions;
+using Mivoza.Pdf.Annotations;
+using Mivoza.Pdf.Content;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Encodings;
+using Mivoza.Pdf.Core.Exceptions;
+using Mivoza.Pdf.Core.Filters;
+using Mivoza.Pdf.Core.Security;
+using Mivoza.Pdf.Core.Xml;
+using Mivoza.Pdf.Destinations;
+using Mivoza.Pdf.DigitalSignatures;
+using Mivoza.Pdf.DigitalSignatures.Asn1;
+using Mivoza.Pdf.FlowDocument;
+using Mivoza.Pdf.Forms;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.Fonts.Otf;
+using Mivoza.Pdf.Graphics.FormattedContent;
+using Mivoza.Pdf.Graphics.Operators;
+using Mivoza.Pdf.Graphics.OptionalContent;
+using Mivoza.Pdf.Graphics.Text;
+using Mivoza.Pdf.Imaging;
+using Mivoza.Pdf.LogicalStructure;
+using Mivoza.Pdf.NETStandard;
+using Mivoza.Pdf.PdfFunctions;
+using Mivoza.Pdf.Portfolios;
+using Mivoza.Pdf.Spatial;
+using Mivoza.Pdf.Standards;
+using Mivoza.Pdf.Transforms;
+
+namespace Mivoza.Pdf.Core.Cos
+{
+    public partial class PdfCosDictionaryContainer
+    {
+        private long generationNumber;
+        // The same numbers and checks under the names that the parser and the writers use.
+        internal long HidePackage => Id;
+        internal long RemoveTextFile { get => LoadedNumber; set { LoadedNumber = value; if (Id == 0) Id = value; } }
+        internal long NavigateAspect { get => Id; set { Id = value; LoadedNumber = value; } }
+        internal long UnregisterXmlFile { get => generationNumber; set => generationNumber = value; }
+        internal long FreeSolution(PdfWriteContext context, long objectNumber) => AssignObjectNumberInternal(context, objectNumber);
+        internal bool ExtractIcon(int writeContextId) => IsProcessed(writeContextId);
+        internal bool BuildVector(int writeContextId) => IsProcessed(writeContextId);
+        internal int FixProperty(string key, int defaultValue) => GetIntValOrDefault(key, defaultValue);
+        internal bool IsModified { get => Modified; set => Modified = value; }
+    }
+}

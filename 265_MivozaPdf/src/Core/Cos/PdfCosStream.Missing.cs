@@ -1,0 +1,48 @@
+// Missing from the shipped part: written for the build from its callers.
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Text;
+using Mivoza.Pdf;
+using Mivoza.Pdf.Actions;
+using Mivoza.Pdf.Annotations;
+using Mivoza.Pdf.Content;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Encodings;
+using Mivoza.Pdf.Core.Exceptions;
+using Mivoza.Pdf.Core.Filters;
+using Mivoza.Pdf.Core.Security;
+using Mivoza.Pdf.Core.Xml;
+using Mivoza.Pdf.Destinations;
+using Mivoza.Pdf.DigitalSignatures;
+using Mivoza.Pdf.DigitalSignatures.Asn1;
+using Mivoza.Pdf.FlowDocument;
+using Mivoza.Pdf.Forms;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.Fonts.Otf;
+using Mivoza.Pdf.Graphics.FormattedContent;
+using Mivoza.Pdf.Graphics.Operators;
+using Mivoza.Pdf.Graphics.OptionalContent;
+using Mivoza.Pdf.Graphics.Text;
+using Mivoza.Pdf.Imaging;
+using Mivoza.Pdf.LogicalStructure;
+using Mivoza.Pdf.NETStandard;
+using Mivoza.Pdf.PdfFunctions;
+using Mivoza.Pdf.Portfolios;
+using Mivoza.Pdf.Spatial;
+using Mivoza.Pdf.Standards;
+using Mivoza.Pdf.Transforms;
+
+namespace Mivoza.Pdf.Core.Cos
+{
+    public partial class PdfCosStream
+    {
+        private long streamDataOffset;
+        private bool streamDataDeferred;
+        /// <summary>Where the stream data starts in the file it was read from.</summary>
+        internal long NavigateControl { get => streamDataOffset; set => streamDataOffset = value; }
+        /// <summary>Set when the data was not read with the dictionary and is fetched from NavigateControl.</summary>
+        internal bool ProcessDomain { get => streamDataDeferred; set => streamDataDeferred = value; }
+        internal bool IsInlineImage { get; set; }
+    }
+}

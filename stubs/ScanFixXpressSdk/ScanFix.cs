@@ -1,0 +1,88 @@
+// Stand-in for the ScanFix image clean-up engine and its managed face (namespace
+// Drarivan.ScanFixXpressSdk; the engine's enums live in part 118). The engine is a native Windows
+// library that cannot be had here, so this plain stand-in keeps only the members that the
+// project's enhancements call: it finds no skew and no lines, so the image is left as it is, and
+// it holds the unlock values it is given without checking them (the engine's own licence check
+// is not rebuilt, and nothing here reports a licence).
+using System;
+using System.Drawing;
+using Drarivan.ImagXpressSdk;
+
+namespace Drarivan.ScanFixXpressSdk
+{
+    public class ScanFix : IDisposable
+    {
+        public ScanFix()
+        {
+            Licensing = new Licensing();
+        }
+
+        public Licensing Licensing { get; }
+
+        /// <summary>Hands the image back to the given ImageX; the stand-in has not changed it.</summary>
+        public void TransferTo(ImageX destination)
+        {
+            if (destination == null)
+                throw new ArgumentNullException(nameof(destination));
+        }
+
+        public DeskewResults Deskew(DeskewOptions options) => new DeskewResults();
+
+        public LineRemovalResults RemoveLines(LineRemovalOptions options) => new LineRemovalResults();
+
+        public void Rotate(double angle, Color pad_color)
+        {
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class Licensing
+    {
+        internal string SolutionName { get; private set; }
+
+        public void SetSolutionName(string solution_name) => SolutionName = solution_name;
+
+        public void SetSolutionKey(int key1, int key2, int key3, int key4)
+        {
+        }
+
+        public void SetOEMLicenseKey(string oem_key)
+        {
+        }
+    }
+
+    public class DeskewOptions
+    {
+        public double MinimumCorrectableAngle { get; set; }
+        public int MinimumConfidence { get; set; }
+        public bool MaintainOriginalSize { get; set; }
+        public int Quality { get; set; }
+        public Color PadColor { get; set; }
+    }
+
+    public class DeskewResults
+    {
+        public bool ImageWasModified { get; internal set; }
+        public double RotationAngle { get; internal set; }
+        public int Confidence { get; internal set; }
+    }
+
+    public class LineRemovalOptions
+    {
+        public int MaximumCharacterRepairSize { get; set; }
+        public int MaximumGap { get; set; }
+        public int MaximumThickness { get; set; }
+        public int MinimumHorizontalLength { get; set; }
+        public int MinimumVerticalLength { get; set; }
+        public int MinimumAspectRatio { get; set; }
+    }
+
+    public class LineRemovalResults
+    {
+        public bool ImageWasModified { get; internal set; }
+        public int CountOfLinesFound { get; internal set; }
+    }
+}

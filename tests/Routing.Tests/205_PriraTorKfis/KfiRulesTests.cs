@@ -1,0 +1,120 @@
+using Microsoft.Extensions.Logging.Abstractions;
+using PriraTor.Configuration.Models;
+using PriraTor.Connectors.Sdk.Client.Actions.DataSource;
+using PriraTor.Kfis;
+using PriraTor.Kfis.Data;
+using PriraTor.Placeholders;
+
+namespace Routing.Tests.Kfis;
+
+public class ProcessActionEvaluatorTests
+{
+    private sealed class FieldValues(params string[] values) : IFieldValueProxy
+    {
+        public HashSet<int> Unprocessed { get; } = [];
+        public string FieldValue(int field_index) => values[field_index];
+        public bool IsFieldProcessed(int field_index) => !Unprocessed.Contains(field_index);
+        public bool WasFieldSkipped(int field_index) => false;
+        public void SetWasFieldSkipped(int field_index, bool was_skipped) { }
+    }
+
+    private static FieldProcessActionConfiguration Action(FieldActionTypes type, int left_field, ProcessActionComparisons comparison, string right = "",
+        ProcessActionLogicalOperators logical_operator = ProcessActionLogicalOperators.ProcessActionLogicalOperator_Or)
+        => new() { ActionType = type, LeftSourceIndex = left_field, ComparisonType = comparison, RightStaticValue = right, LogicalOperator = logical_operator };
+
+    private static ProcessActionEvaluator.EvaluationResult Evaluate(FieldValues values, params FieldProcessActionConfiguration[] actions)
+    {
+        var kfi = new KfiConfiguration();
+        kfi.Fields.Add(new KfiFieldConfiguration { Index = 0 });
+        kfi.Fields.Add(new KfiFieldConfiguration { Index = 1 });
+        var field = new KfiFieldConfiguration { Index = 2, EnableConditionalProcessing = true, ProcessActions = actions.ToList() };
+        kfi.Fields.Add(field);
+
+        return new ProcessActionEvaluator(kfi, field, NullLogger.Instance)
+            .TryEvaluate(FieldProcessActionTypes.IgnoreField, values, new PlaceholderReplacer(NullLogger.Instance), FieldProcessAs.ActualState);
+    }
+
+    [Theory]
+    [InlineData(FieldActionTypes.ProcessActionType, "VOID", true)]
+    [InlineData(FieldActionTypes.ProcessActionType, "PAID", false)]
+    [InlineData(FieldActionTypes.SkipActionType, "VOID", false)]
+    [InlineData(FieldActionTypes.SkipActionType, "PAID", true)]
+    public void Skip_actions_invert_the_condition_of_process_actions(FieldActionTypes type, string status, bool result)
+    {
+        var evaluation = Evaluate(new FieldValues(status, ""), Action(type, 0, ProcessActionComparisons.ValueEquals, "void"));
+
+        Assert.Equal(ProcessActionEvaluator.EvaluationState.Success, evaluation.EvaluationState);
+        Assert.Equal(result, evaluation.ActionResult);
+    }
+
+    [Theory]
+    [InlineData("INV-1", "", false)]
+    [InlineData("INV-1", "x", true)]
+    [InlineData("CR-1", "", true)]
+    public void And_binds_before_or(string number, string reference, bool result)
+    {
+        var evaluation = Evaluate(new FieldValues(number, reference),
+            Action(FieldActionTypes.ProcessActionType, 0, ProcessActionComparisons.ValueStartsWith, "INV"),
+            Action(FieldActionTypes.ProcessActionType, 1, ProcessActionComparisons.ValueIsNotBlank, logical_operator: ProcessActionLogicalOperators.ProcessActionLogicalOperator_And),
+            Action(FieldActionTypes.ProcessActionType, 0, ProcessActionComparisons.ValueStartsWith, "CR"));
+
+        Assert.Equal(result, evaluation.ActionResult);
+    }
+
+    [Fact]
+    public void A_condition_on_an_unprocessed_field_cannot_be_decided()
+    {
+        var values = new FieldValues("VOID", "");
+        values.Unprocessed.Add(0);
+
+        var evaluation = Evaluate(values, Action(FieldActionTypes.ProcessActionType, 0, ProcessActionComparisons.ValueEquals, "VOID"));
+
+        Assert.Equal(ProcessActionEvaluator.EvaluationState.FailureMissingReference, evaluation.EvaluationState);
+        Assert.False(evaluation.ActionResult);
+    }
+}
+
+public class DbSearchRulesTests
+{
+    private sealed class BracketQuoting : ISearchQueryBuilder
+    {
+        public string QuoteTableName(string table_name) => $"[{table_name}]";
+        public string QuoteColumnName(string column_name) => $"[{column_name}]";
+        public RowLimitingKeywords RowLimitingKeyword => default;
+    }
+
+    private static string Condition(string column, DbDataTypes type, string op, string value, DbCaseTypes case_type = DbCaseTypes.DbDefault)
+        => new DbSearchConditionBuilder().CreateCondition(new BracketQuoting(), column, type, op, value, case_type, "#");
+
+    [Fact]
+    public void Text_conditions_turn_wildcards_into_like_patterns_and_quote_values()
+    {
+        Assert.Equal("[Name] Like 'O''Brien%'", Condition("Name", DbDataTypes.DbVarChar, DbSearchOperators.OPERATOR_BEGINS_WITH, "O'Brien"));
+        Assert.Equal("[Name] Like '%a%b%'", Condition("Name", DbDataTypes.DbLongVarWChar, DbSearchOperators.OPERATOR_CONTAINS, "a*b"));
+    }
+
+    [Fact]
+    public void Case_types_change_the_value_and_only_the_user_types_change_the_column()
+    {
+        Assert.Equal("[NAME] = 'SMITH'", Condition("Name", DbDataTypes.DbChar, DbSearchOperators.OPERATOR_EQUAL, "Smith", DbCaseTypes.DbUserUpper));
+        Assert.Equal("[Name] = 'smith'", Condition("Name", DbDataTypes.DbChar, DbSearchOperators.OPERATOR_EQUAL, "Smith", DbCaseTypes.DbAllLower));
+    }
+
+    [Fact]
+    public void Numbers_go_in_unquoted_and_between_takes_two_values()
+    {
+        Assert.Equal("[Total] Between 1.5 And 20", Condition("Total", DbDataTypes.DbCurrency, DbSearchOperators.OPERATOR_BETWEEN, "1.5 and 20"));
+        Assert.Equal("[Qty] = 'ten'", Condition("Qty", DbDataTypes.DbInteger, DbSearchOperators.OPERATOR_EQUAL, "ten"));
+    }
+
+    [Theory]
+    [InlineData(DbDataTypes.DbUnsignedTinyInt, true, true, false)]
+    [InlineData(DbDataTypes.DbBigInt, true, false, false)]
+    [InlineData(DbDataTypes.DbDBTimeStamp, false, false, true)]
+    public void Database_types_fall_into_families(DbDataTypes type, bool integer, bool positive, bool date)
+    {
+        Assert.Equal(integer, DbDataType.IsIntegerDBType(type));
+        Assert.Equal(positive, DbDataType.IsPositiveIntegerDBType(type));
+        Assert.Equal(date, DbDataType.IsDateDBType(type));
+    }
+}

@@ -1,0 +1,114 @@
+using System.Drawing;
+using Microsoft.Extensions.Logging.Abstractions;
+using PriraTor.Configuration.Models;
+using PriraTor.Discovery;
+using PriraTor.Discovery.OutputTextFilters;
+using PriraTor.Recognition.Text;
+using Routing.Tests.Recognition;
+
+namespace Routing.Tests.Discovery;
+
+public class DiscoveryProfileConditionTests
+{
+    private static bool Evaluate(DiscoveryActionTypes action, string page_text)
+    {
+        var profile = new DiscoveryProfileConfiguration
+        {
+            Name = "Invoices",
+            ActionType = action,
+            ComparisonType = DiscoveryComparisonsTypes.ValueContains,
+            RightOperand = ["invoice"],
+        };
+        return new DiscoveryProfileCondition(profile, () => page_text, NullLogger.Instance).Evaluate();
+    }
+
+    [Theory]
+    [InlineData(DiscoveryActionTypes.AlwaysRunProfile, "statement", true)]
+    [InlineData(DiscoveryActionTypes.ProcessProfileWhen, "TAX INVOICE 42", true)]
+    [InlineData(DiscoveryActionTypes.ProcessProfileWhen, "statement", false)]
+    [InlineData(DiscoveryActionTypes.SkipProfileWhen, "TAX INVOICE 42", false)]
+    [InlineData(DiscoveryActionTypes.SkipProfileWhen, "statement", true)]
+    public void A_profile_runs_when_its_action_and_condition_allow_it(DiscoveryActionTypes action, string page_text, bool runs)
+    {
+        Assert.Equal(runs, Evaluate(action, page_text));
+    }
+
+    [Theory]
+    [InlineData(null, DiscoveryComparisonsTypes.ValueIsBlank, new string[0], true)]
+    [InlineData("abc", DiscoveryComparisonsTypes.ValueIsNotBlank, new string[0], true)]
+    [InlineData("ABC", DiscoveryComparisonsTypes.ValueEquals, new[] { "abc", "ignored" }, true)]
+    [InlineData("abc", DiscoveryComparisonsTypes.ValueDoesNotEqual, new[] { "abc" }, false)]
+    [InlineData("abcdef", DiscoveryComparisonsTypes.ValueStartsWith, new[] { "ABC" }, true)]
+    [InlineData("abcdef", DiscoveryComparisonsTypes.ValueEndsWith, new[] { "abc" }, false)]
+    [InlineData("abc", DiscoveryComparisonsTypes.ValueContains, new[] { "" }, false)]
+    [InlineData("abc", DiscoveryComparisonsTypes.ValueContainsAny, new[] { "x", "B" }, true)]
+    [InlineData("b", DiscoveryComparisonsTypes.ValueInArray, new[] { "a", "B" }, true)]
+    [InlineData("order 123", DiscoveryComparisonsTypes.ValueContainsRegex, new[] { @"\d{3}" }, true)]
+    public void Comparisons_ignore_case_and_use_the_right_operands(string left, DiscoveryComparisonsTypes comparison, string[] right, bool expected)
+    {
+        Assert.Equal(expected, new DiscoveryProfileConditionEvaluator(left, comparison, right).IsTrue());
+    }
+}
+
+public class OcrRegexSearchTests
+{
+    private static OcrLineList Page() => new(new[]
+    {
+        new OcrWordList(new[] { OcrLineListTests.Word("Total", 10, 10), OcrLineListTests.Word("100", 80, 10) }),
+        new OcrWordList(new[] { OcrLineListTests.Word("Tax", 10, 50), OcrLineListTests.Word("10", 80, 50) }),
+    });
+
+    [Fact]
+    public void Matches_come_in_the_search_direction_with_the_words_they_cover()
+    {
+        var search = new OcrRegexSearch(NullLogger.Instance);
+
+        var down = search.FindMatches(Page(), @"\d+", SearchDirections.Down, string.Empty, NullOutputTextFilter.Instance);
+        var up = search.FindMatches(Page(), @"\d+", SearchDirections.Up, string.Empty, NullOutputTextFilter.Instance);
+
+        Assert.Equal(new[] { "100", "10" }, down.Select(r => r.Text));
+        Assert.Equal(new[] { "10", "100" }, up.Select(r => r.Text));
+        Assert.Equal(3, down[1].FoundAtWord);
+    }
+
+    [Fact]
+    public void Matches_overlapping_the_skip_regex_are_dropped()
+    {
+        var results = new OcrRegexSearch(NullLogger.Instance).FindMatches(Page(), @"\d+", SearchDirections.Down, @"Tax \d+", NullOutputTextFilter.Instance);
+
+        Assert.Equal("100", Assert.Single(results).Text);
+    }
+}
+
+public class DiscoveryTextRulesTests
+{
+    [Fact]
+    public void Replace_filters_apply_pattern_and_replacement_pairs_in_order()
+    {
+        var filter = new ReplaceRegexFilter(new RegexUtil(NullLogger.Instance), new[] { @"\s+$", "", "INV", "Invoice" });
+
+        Assert.Equal("Invoice 7", filter.Filter("inv 7   "));
+    }
+
+    [Theory]
+    [InlineData("$1,234.56", 1234.56)]
+    [InlineData("£12.50", 12.50)]
+    public void Currency_text_takes_the_last_two_digits_as_cents(string text, double expected)
+    {
+        Assert.True(CurrencyStringConverter.TryConvertToDecimal(text, out var value));
+        Assert.Equal((decimal)expected, value);
+    }
+
+    [Theory]
+    [InlineData(TargetWordDataTypes.NumericDataType, "1234", true)]
+    [InlineData(TargetWordDataTypes.NumericDataType, "12a4", false)]
+    [InlineData(TargetWordDataTypes.AlphaDataType, "abc1", false)]
+    [InlineData(TargetWordDataTypes.CustomDataType, "AB-12", true)]
+    public void Search_results_must_match_the_target_data_type(TargetWordDataTypes type, string text, bool valid)
+    {
+        var util = new DiscoveryValidationUtil(NullLogger.Instance, new RegexUtil(NullLogger.Instance), null, null);
+        var result = new DiscoverResult(new[] { OcrLineListTests.Word(text, 0, 0) }, text, 0);
+
+        Assert.Equal(valid, util.ValidateSearchResult(result, new ValidationOptions { DataType = type, CustomRegex = @"^[A-Z]{2}-\d+$" }));
+    }
+}
