@@ -486,7 +486,9 @@ namespace Drarivan.ImagXpressSdk
 				return new ImageXException(result, message, innerException);
 			else if(type == typeof(Processor))
 				return new ProcessorException(result, message, innerException);
-			else if(type == typeof(ImageXView))
+			// The view is matched by name, so that errors of the image classes can be raised where
+			// the Windows Forms view class cannot be loaded.
+			else if(type.Namespace == typeof(ImageX).Namespace && type.Name == nameof(ImageXView))
 				return new ImageXViewException(result, message, innerException);
 			else
 				return new ImagXpressException(result, message, innerException);

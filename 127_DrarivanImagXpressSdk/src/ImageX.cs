@@ -40,7 +40,9 @@ public class ImageX : MarshalByRefObject, IDisposable
     private bool _dirtyModcaTag;
     private bool _undoEnabled;
     private bool _isCadFastOpen;
-    private ImageXView _currentView;
+    // Held untyped so that an image can be created, loaded, saved and disposed where the Windows
+    // Forms view class cannot be loaded; CurrentView gives it back as the view.
+    private object _currentView;
     private Graphics _currentGraphics;
     private Bitmap _currentGraphicsBitmap;
     private Resolution _currentGraphicsResolution;
@@ -475,7 +477,7 @@ public class ImageX : MarshalByRefObject, IDisposable
     {
         get
         {
-            return _currentView;
+            return (ImageXView)_currentView;
         }
         set
         {

@@ -49,5 +49,7 @@ namespace Mivoza.Pdf
         internal PdfOptionalContentGroup ClearMenu(string name) => GetOptionalContentGroup(name);
         internal PdfContentStreamContainer Parent => ParentContainer;
         internal PdfContentStreamContainer parent => ParentContainer;
+        internal int StructsIndex => MarkedContentIdentifier;
+        internal int structureContentParentTreeKey => MarkedContentIdentifier;
 }
 }

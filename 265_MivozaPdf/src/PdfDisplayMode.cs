@@ -3,5 +3,11 @@ namespace Mivoza.Pdf
 {
     public enum PdfDisplayMode
     {
+        UseNone,
+        UseOutlines,
+        UseThumbs,
+        FullScreen,
+        UseOC,
+        UseAttachments,
     }
 }

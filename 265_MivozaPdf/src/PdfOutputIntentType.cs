@@ -3,5 +3,9 @@ namespace Mivoza.Pdf
 {
     public enum PdfOutputIntentType
     {
+        Unknown,
+        PdfX,
+        PdfA1,
+        GtsPdfA,
     }
 }

@@ -3,5 +3,11 @@ namespace Mivoza.Pdf
 {
     public enum PdfPageLabelNumberStyle
     {
+        None,
+        Arabic,
+        UppercaseRoman,
+        LowercaseRoman,
+        UppercaseLetter,
+        LowercaseLetter,
     }
 }

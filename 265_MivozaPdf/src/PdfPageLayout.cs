@@ -3,5 +3,12 @@ namespace Mivoza.Pdf
 {
     public enum PdfPageLayout
     {
+        ReaderDefault,
+        SinglePage,
+        OneColumn,
+        TwoColumnLeft,
+        TwoColumnRight,
+        TwoPageLeft,
+        TwoPageRight,
     }
 }

@@ -3,5 +3,11 @@ namespace Mivoza.Pdf
 {
     public enum PdfPageTabOrder
     {
+        None,
+        Row,
+        Column,
+        Structure,
+        Annotations,
+        Widgets,
     }
 }

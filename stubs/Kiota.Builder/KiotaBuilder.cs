@@ -56,6 +56,8 @@ namespace Kiota.Builder
                 UseShellExecute = false,
             };
             foreach (var argument in arguments) start_info.ArgumentList.Add(argument);
+            // Generation needs nothing from the network; offline mode skips the tool's release check.
+            start_info.Environment["KIOTA_OFFLINE_ENABLED"] = "true";
 
             Process process;
             try

@@ -37,14 +37,20 @@ namespace Drarivan.TwainProSdk
 		public bool IsUsingAdvancedCap() => Capability >= FIRST_ADVANCED_CAPABILITY;
 	}
 
-	public class CapabilityContainerOneValueFloat : CapabilityContainer
+	/// <summary>A single value of a capability.</summary>
+	public abstract class CapabilityContainerOneValue : CapabilityContainer
+	{
+		protected CapabilityContainerOneValue(int capability) : base(capability) { }
+	}
+
+	public class CapabilityContainerOneValueFloat : CapabilityContainerOneValue
 	{
 		public CapabilityContainerOneValueFloat(int capability) : base(capability) { }
 
 		public float Value { get; set; }
 	}
 
-	public class CapabilityContainerOneValueString : CapabilityContainer
+	public class CapabilityContainerOneValueString : CapabilityContainerOneValue
 	{
 		public CapabilityContainerOneValueString(int capability) : base(capability) { }
 

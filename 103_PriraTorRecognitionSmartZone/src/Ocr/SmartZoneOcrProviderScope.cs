@@ -8,7 +8,7 @@ using PriraTor.Images.Drarivan;
 using PriraTor.Recognition.Text;
 using PriraTor.Ocr;
 using Microsoft.Extensions.Logging;
-using static PriraTor.Images.Drarivan.ImageXFactory;
+// using static PriraTor.Images.Drarivan.ImageXFactory; -- that class stands nowhere and nothing here calls it
 
 namespace PriraTor.Recognition.SmartZone.Ocr;
 

@@ -2,7 +2,7 @@ using Drarivan.ISISXpressSdk;
 using PriraTor.Configuration.Models;
 using PriraTor.Drawing;
 using PriraTor.IO;
-using PriraTor.Scanning.Utils;
+// using PriraTor.Scanning.Utils; -- that namespace stands nowhere; ScanningUtil is in PriraTor.Scanning
 using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;

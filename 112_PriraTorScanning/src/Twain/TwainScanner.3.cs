@@ -8,7 +8,7 @@ using PriraTor.Configuration.Models;
 using PriraTor.Environment;
 using PriraTor.Drawing;
 using PriraTor.IO;
-using Drarivan.TwainPro9.Net;
+using Drarivan.TwainProSdk;
 
 namespace PriraTor.Scanning.Twain
 {

@@ -6,7 +6,7 @@ namespace PriraTor.Scanning.Twain
     using System.Text.RegularExpressions;
     using Drarivan.TwainProSdk;
     using PriraTor.Configuration.Models;
-    using PriraTor.Environment.Computer;
+    // using PriraTor.Environment.Computer; -- that namespace stands nowhere and nothing here uses it
     using Microsoft.Extensions.Logging;
     using Microsoft.Extensions.Logging.Abstractions;
 

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Reflection;
 
@@ -21,7 +22,18 @@ namespace Drarivan.ImagXpressSdk
 			{
 				foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
 				{
-					if (typeof(System.Delegate).IsAssignableFrom(field.FieldType))
+					Type field_type;
+					try
+					{
+						field_type = field.FieldType;
+					}
+					catch (System.IO.FileNotFoundException)
+					{
+						// A field of a type whose assembly is absent (the Windows Forms view where
+						// only the image classes run) holds no handler that could be reached.
+						continue;
+					}
+					if (typeof(System.Delegate).IsAssignableFrom(field_type))
 						field.SetValue(owner, null);
 				}
 			}

@@ -44,6 +44,10 @@ namespace PriraTor.AuthorityServer.Controllers
         public async Task<IActionResult> CreateProfileSet([FromBody] DiscoveryProfileSet profile_set)
         {
             var entity = ToEntity(profile_set);
+            // A new set may arrive with its profiles; they are stored with it.
+            entity.DiscoveryProfiles = (profile_set.DiscoveryProfiles ?? new List<DiscoveryProfile>())
+                .Select(profile => ToEntity(profile, entity.Id))
+                .ToList();
             await _unitOfWork.DiscoveryProfileSets.AddAsync(entity);
             return await Commit(() => CreatedAtAction(nameof(GetProfileSet), new { set_id = entity.Id }, ToContract(entity)));
         }

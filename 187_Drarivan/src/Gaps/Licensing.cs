@@ -9,7 +9,7 @@ namespace Drarivan.PrintProSdk
 	public class Licensing
 	{
 		private readonly IntPtr _worker;
-		internal int _code1, _code2, _code3, _code4;
+		internal uint _code1, _code2, _code3, _code4;
 		internal string _solutionName;
 		internal string _oemKey;
 
@@ -34,10 +34,10 @@ namespace Drarivan.PrintProSdk
 			ErrorHandler.HandleError(_worker, WorkerImports.PP_SetSolutionName(_worker, solutionName));
 		}
 
-		public void SetSolutionKey(int key1, int key2, int key3, int key4)
+		public void SetSolutionKey(uint key1, uint key2, uint key3, uint key4)
 		{
 			_code1 = key1; _code2 = key2; _code3 = key3; _code4 = key4;
-			ErrorHandler.HandleError(_worker, WorkerImports.PP_SetSolutionKey(_worker, unchecked((uint)key1), unchecked((uint)key2), unchecked((uint)key3), unchecked((uint)key4)));
+			ErrorHandler.HandleError(_worker, WorkerImports.PP_SetSolutionKey(_worker, key1, key2, key3, key4));
 		}
 
 		public void SetOEMLicenseKey(string oemKey)

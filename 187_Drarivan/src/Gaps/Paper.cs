@@ -135,7 +135,7 @@ namespace Drarivan.PrintProSdk
 		}
 
 		/// <summary>Reads the current settings of the worker.</summary>
-		internal Icm(IntPtr worker, bool internal_use)
+		internal Icm(IntPtr worker, bool selectWhenDone)
 		{
 			ErrorHandler.HandleError(worker, WorkerImports.PP_GetIcmIntent(worker, out IcmIntent intent));
 			ErrorHandler.HandleError(worker, WorkerImports.PP_GetIcmMethod(worker, out IcmMethod method));
@@ -152,7 +152,7 @@ namespace Drarivan.PrintProSdk
 		}
 
 		/// <summary>A copy of the given settings.</summary>
-		internal Icm(Icm other, bool internal_use)
+		internal Icm(Icm other, bool selectWhenDone)
 		{
 			Intent = other.Intent;
 			Method = other.Method;

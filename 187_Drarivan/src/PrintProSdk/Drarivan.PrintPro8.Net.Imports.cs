@@ -189,7 +189,7 @@ namespace Drarivan.PrintProSdk
 		[DllImport("Drarivan.PrintPro8.Common.8.3.2.27.dll")]
 		internal static extern int PP_GetHardwareMargin(IntPtr dwID, [MarshalAs(UnmanagedType.VariantBool)] out bool pVal);
 		[DllImport("Drarivan.PrintPro8.Common.8.3.2.27.dll")]
-		internal static extern int PP_SetHardwareMargin(IntPtr dwID, [MarshalAs(UnmanagedType.VariantBool)] bool bVal);
+		internal static extern int PP_SetHardwareMargin(IntPtr dwID, [MarshalAs(UnmanagedType.VariantBool)] bool bUseHardwareMargins);
 		[DllImport("Drarivan.PrintPro8.Common.8.3.2.27.dll")]
 		internal static extern int PP_GethDC(IntPtr dwID, out IntPtr pVal);
 		[DllImport("Drarivan.PrintPro8.Common.8.3.2.27.dll")]
@@ -295,7 +295,7 @@ namespace Drarivan.PrintProSdk
 		[DllImport("Drarivan.PrintPro8.Common.8.3.2.27.dll")]
 		internal static extern int PP_GetPrintPreviewDdb(IntPtr dwID, out IntPtr pVal);
 		[DllImport("Drarivan.PrintPro8.Common.8.3.2.27.dll")]
-		internal static extern int PP_SetPrintPreviewOnly(IntPtr dwID, [MarshalAs(UnmanagedType.VariantBool)] bool bVal);
+		internal static extern int PP_SetPrintPreviewOnly(IntPtr dwID, [MarshalAs(UnmanagedType.VariantBool)] bool preview);
 		[DllImport("Drarivan.PrintPro8.Common.8.3.2.27.dll")]
 		internal static extern int PP_GetPrintPreviewScale(IntPtr dwID, out PrintPreviewScale pVal);
 		[DllImport("Drarivan.PrintPro8.Common.8.3.2.27.dll")]

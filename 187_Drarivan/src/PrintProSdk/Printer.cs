@@ -35,9 +35,9 @@ namespace Drarivan.PrintProSdk
         /// Set by the print-job code; while true, the guarded setters report PRINTER_IN_PRINT_JOB
         /// instead of changing settings mid-job.
         /// </summary>
-        internal void SetInPrintJob(bool newValue)
+        internal void SetInPrintJob(bool inPrintJob)
         {
-            _inPrintJob = newValue;
+            _inPrintJob = inPrintJob;
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace Drarivan.PrintProSdk
     /// Used to express printing distances.  Implicit conversions allow conversions to and
     /// from the GraphicsUnit.
     /// </summary>
-	public struct PrintingUnit
+	public partial struct PrintingUnit
 	{
 		#region Public Constants
 

@@ -10,6 +10,15 @@ namespace PriraTor.Configuration.Models
         ResizeUnitPixels,
         ResizeUnitInches,
         ResizeUnitMillimetres,
-        ResizeUnitPaperSize
+        ResizeUnitPaperSize,
+
+        // Names the image enhancement code and the settings screens use for the same units.
+        None = ResizeUnitNone,
+        Percentage = ResizeUnitPercentage,
+        Percent = ResizeUnitPercentage,
+        Pixels = ResizeUnitPixels,
+        Inches = ResizeUnitInches,
+        Millimetres = ResizeUnitMillimetres,
+        PaperSize = ResizeUnitPaperSize,
     }
 }

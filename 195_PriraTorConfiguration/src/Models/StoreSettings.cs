@@ -187,6 +187,11 @@ namespace PriraTor.Configuration.Models
         BinariseAuto = 1,
         BinariseForceBitonal = 2,
         BinariseForceGrayscale = 3,
+
+        // Names the image enhancement code uses for the same options.
+        Auto = BinariseAuto,
+        Bitonal = BinariseForceBitonal,
+        Grayscale = BinariseForceGrayscale,
     }
 
     public enum BusinessNumberValidationTypes
@@ -1202,6 +1207,7 @@ namespace PriraTor.Configuration.Models
         OcrA = 3,
         OcrB = 4,
         OmniFont = 5,
+        Medium = 6,
     }
 
     public enum OdbcImageReturnTypes

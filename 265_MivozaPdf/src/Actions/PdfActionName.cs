@@ -3,5 +3,10 @@ namespace Mivoza.Pdf.Actions
 {
     public enum PdfActionName
     {
+        NextPage,
+        PrevPage,
+        FirstPage,
+        LastPage,
+        Print,
     }
 }

@@ -3,5 +3,9 @@ namespace Mivoza.Pdf.Actions
 {
     public enum PdfSubmitDataFormat
     {
+        FDF,
+        HTML,
+        XFDF,
+        Pdf,
     }
 }

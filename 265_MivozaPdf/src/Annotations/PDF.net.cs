@@ -332,6 +332,8 @@ namespace Mivoza.Pdf.DigitalSignatures.Asn1
         IA5String = 22,
         UtcTime = 23,
         GeneralizedTime = 24,
+        Constructed = 0x20,
+        ContextSpecific = 0x80,
     }
 }
 namespace Mivoza.Pdf.FlowDocument

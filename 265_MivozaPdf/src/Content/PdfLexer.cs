@@ -1,7 +1,76 @@
 // Missing from the shipped part: written for the build from its callers.
+using System;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.NETStandard;
+using Mivoza.Pdf.NetStandard;
+
 namespace Mivoza.Pdf.Content
 {
-    public class PdfLexer
+    /// <summary>Token kinds reported while reading a content stream.</summary>
+    public enum LexerToken
     {
+        UnknownToken,
+        EosToken,
+        ArrayToken,
+        DictionaryToken,
+        NameToken,
+        IntegralNumberToken,
+        FloatNumberToken,
+        StringToken,
+        KeywordToken,
+    }
+
+    /// <summary>Content stream lexer over the file-level tokenizer (NodeSerializer/OptionsQueue).</summary>
+    internal class PdfLexer
+    {
+        private readonly NodeSerializer serializer;
+        private readonly PdfLexerTokenizer tokenizer;
+
+        internal PdfLexer(PdfStream stream)
+        {
+            this.BaseStream = stream;
+            this.serializer = new NodeSerializer(stream);
+            this.tokenizer = new PdfLexerTokenizer(this.serializer.QuoteVector);
+        }
+
+        internal PdfStream BaseStream { get; }
+
+        internal PdfLexerTokenizer Tokenizer => tokenizer;
+
+        internal PdfCosArray GetArrayToken(byte[] buffer, long objectNumber, int generation) => serializer.DisconnectDeployment(buffer, objectNumber, generation);
+
+        internal PdfCosDictionary GetDictionaryToken(byte[] buffer, long objectNumber, int generation) => serializer.CloneAssistant(buffer, objectNumber, generation);
+    }
+
+    internal class PdfLexerTokenizer
+    {
+        private readonly OptionsQueue queue;
+
+        internal PdfLexerTokenizer(OptionsQueue queue) { this.queue = queue; }
+
+        internal int ReadToken(byte[] buffer, out LexerToken token)
+        {
+            DirectoryService type;
+            int n = queue.ClearQueue(buffer, out type);
+            switch (type)
+            {
+                case DirectoryService.idList: token = LexerToken.EosToken; break;
+                case DirectoryService.captionHandle: token = LexerToken.IntegralNumberToken; break;
+                case DirectoryService.lastColor: token = LexerToken.FloatNumberToken; break;
+                case DirectoryService.pathAvailable: token = LexerToken.NameToken; break;
+                case DirectoryService.childCancel: token = LexerToken.StringToken; break;
+                case DirectoryService.childCaption: token = LexerToken.ArrayToken; break;
+                case DirectoryService.generatorID: token = LexerToken.DictionaryToken; break;
+                case DirectoryService.captionInstance:
+                case DirectoryService.nextUserData:
+                case DirectoryService.addressList:
+                case DirectoryService.nodeMap:
+                case DirectoryService.previousLock:
+                    token = n < 0 ? LexerToken.UnknownToken : LexerToken.UnknownToken; break;
+                default: token = LexerToken.KeywordToken; break;
+            }
+            return n;
+        }
     }
 }

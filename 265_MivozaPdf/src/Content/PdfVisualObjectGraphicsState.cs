@@ -1,7 +1,19 @@
-// Missing from the shipped part: written for the build from its callers.
+// Missing from the shipped part: written for the build from its callers. The graphics state an
+// extracted visual object was painted with.
 namespace Mivoza.Pdf.Content
 {
     public class PdfVisualObjectGraphicsState
     {
+        public PdfPathVisualObject ClippingPath { get; set; }
+
+        public double FillAlpha { get; set; } = 1;
+
+        public double StrokeAlpha { get; set; } = 1;
+
+        /// <summary>The name of the font resource in use.</summary>
+        internal string DeleteBuilder { get; set; }
+
+        /// <summary>The name of the ExtGState resource in use.</summary>
+        internal string QuoteVector { get; set; }
     }
 }

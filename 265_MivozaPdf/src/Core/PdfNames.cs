@@ -449,6 +449,20 @@ namespace Mivoza.Pdf.Core
         public static readonly PdfCosName MaxWidth = new PdfCosName("/MaxWidth");
         public static readonly PdfCosName StemH = new PdfCosName("/StemH");
         public static readonly PdfCosName DCTDecode = new PdfCosName("/DCTDecode");
+        public static readonly PdfCosName Alternate = new PdfCosName("/Alternate");
+        public static readonly PdfCosName Separation = new PdfCosName("/Separation");
+        public static readonly PdfCosName Fit = new PdfCosName("/Fit");
+        public static readonly PdfCosName FitB = new PdfCosName("/FitB");
+        public static readonly PdfCosName FitBH = new PdfCosName("/FitBH");
+        public static readonly PdfCosName FitBV = new PdfCosName("/FitBV");
+        public static readonly PdfCosName FitH = new PdfCosName("/FitH");
+        public static readonly PdfCosName FitR = new PdfCosName("/FitR");
+        public static readonly PdfCosName FitV = new PdfCosName("/FitV");
+        public static readonly PdfCosName XYZ = new PdfCosName("/XYZ");
+        public static readonly PdfCosName Title = new PdfCosName("/Title");
+        public static readonly PdfCosName ActualText = new PdfCosName("/ActualText");
+        public static readonly PdfCosName Alt = new PdfCosName("/Alt");
+        public static readonly PdfCosName StructElem = new PdfCosName("/StructElem");
 
         private static readonly Dictionary<string, PdfCosName> known = BuildKnown();
 

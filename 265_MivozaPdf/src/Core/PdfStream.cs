@@ -41,5 +41,61 @@ namespace Mivoza.Pdf.Core
                 return ms.ToArray();
             }
         }
+            // Content stream operators, written to this stream by the appearance builders.
+
+        internal void SortCommand(string text) => Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(this, text);
+
+        internal void ExtractProcess(double[] values) => Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(this, values);
+
+        private void Op(string op, params double[] operands)
+        {
+            if (operands.Length > 0)
+                ExtractProcess(operands);
+            SortCommand(op + "\n");
+        }
+
+        /// <summary>m</summary>
+        internal void InsertCondition(double x, double y) => Op("m", x, y);
+
+        /// <summary>l</summary>
+        internal void UpdateContext(double x, double y) => Op("l", x, y);
+
+        /// <summary>h</summary>
+        internal void QuoteDeployment() => Op("h");
+
+        /// <summary>re (the last argument is the rectangle's rotation, 0 here)</summary>
+        internal void SaveSolution(double x, double y, double width, double height, double rotation) => Op("re", x, y, width, height);
+
+        /// <summary>W n</summary>
+        internal void OrderForm() => Op("W n");
+
+        /// <summary>w</summary>
+        internal void DisposeAddin(double width) => Op("w", width);
+
+        /// <summary>S</summary>
+        internal void SplitDockingPane() => Op("S");
+
+        /// <summary>f</summary>
+        internal void DetachMethod() => Op("f");
+
+        /// <summary>CS</summary>
+        internal void BuildStream(string colorSpaceName) => SortCommand(colorSpaceName + " CS\n");
+
+        /// <summary>cs</summary>
+        internal void ConnectPackage(string colorSpaceName) => SortCommand(colorSpaceName + " cs\n");
+
+        /// <summary>SC: stroke color components.</summary>
+        internal void SearchIcon(Mivoza.Pdf.Graphics.PdfColorSpace colorSpace, double[] components, int offset, int count)
+        {
+            Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(this, components, offset, count);
+            SortCommand(colorSpace.OrderTemplate + "\n");
+        }
+
+        /// <summary>sc: fill color components.</summary>
+        internal void AddWindow(Mivoza.Pdf.Graphics.PdfColorSpace colorSpace, double[] components, int offset, int count)
+        {
+            Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(this, components, offset, count);
+            SortCommand(colorSpace.ShowAddin + "\n");
+        }
     }
 }

@@ -37,6 +37,33 @@ namespace Mivoza.Pdf.FlowDocument
 {
     public abstract class PdfFlowContent
     {
+        internal PdfStructureElement structureElement;
+        internal double contentHeight;
+        internal double widthForContentHeight = -1;
+        private PdfFlowContentMargins outerMargins = new PdfFlowContentMargins();
+        private PdfFlowContentMargins innerMargins = new PdfFlowContentMargins();
+
+        /// <summary>Space kept around the content, outside its background.</summary>
+        public PdfFlowContentMargins OuterMargins { get { return outerMargins; } set { outerMargins = value ?? new PdfFlowContentMargins(); } }
+        /// <summary>Space between the background edge and the content.</summary>
+        public PdfFlowContentMargins InnerMargins { get { return innerMargins; } set { innerMargins = value ?? new PdfFlowContentMargins(); } }
+        /// <summary>Brush that fills the content area, or null.</summary>
+        public PdfBrush Background { get; set; }
+        /// <summary>Structure element the content is tagged with, or null.</summary>
+        public PdfStructureElement StructureElement { get { return structureElement; } set { structureElement = value; } }
+        /// <summary>Raised before the content is drawn on a page.</summary>
+        public event EventHandler<PdfFlowContentDrawEventArgs> BeforeContentDraw;
+        /// <summary>Raised after the content is drawn on a page.</summary>
+        public event EventHandler<PdfFlowContentDrawEventArgs> AfterContentDraw;
+
+        internal virtual void OnBeforeContentDraw(PdfPage page, PdfVisualRectangle[] visualRectangles)
+        {
+            BeforeContentDraw?.Invoke(this, new PdfFlowContentDrawEventArgs(page, visualRectangles));
+        }
+        internal virtual void OnAfterContentDraw(PdfPage page, PdfVisualRectangle[] visualRectangles)
+        {
+            AfterContentDraw?.Invoke(this, new PdfFlowContentDrawEventArgs(page, visualRectangles));
+        }
         public virtual double GetContentHeight(double width) { throw new NotImplementedException(); }
         internal virtual PdfGraphicAlign ToggleFunction() { throw new NotImplementedException(); }
         internal virtual PdfFlowContent[] HidePackage(double width, double height) { throw new NotImplementedException(); }

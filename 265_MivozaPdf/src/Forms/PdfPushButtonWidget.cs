@@ -363,7 +363,7 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Loads the appearances and the icon from the underlying dictionary.
         /// </summary>
-        internal override void _LoadFromDictionary()
+        internal override void AddToolbar()
         {
             // Cached appearances and the icon are rebuilt from the streams already in the
             // dictionary, so later setters compare against loaded values.
@@ -410,7 +410,7 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Regenerates the normal appearance of the widget.
         /// </summary>
-        internal override void _UpdateAppearance()
+        internal override void AllocateReference()
         {
             // An empty rectangle produces no appearance.
             if (this.Rect._IsEmpty)

@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Graphics;
 /// <summary>
 /// Represents base class for one dimension barcodes.
 /// </summary>
-public abstract class Pdf1DBarcode : PdfBarcode
+public abstract partial class Pdf1DBarcode : PdfBarcode
 {
     #region Pdf1DBarcode Members
 

@@ -38,5 +38,11 @@ namespace Mivoza.Pdf.Graphics
     public abstract partial class PdfBarcode
     {
         internal double RenderValue(char symbol, double left, double top, double height, double xDimens) => DisableDeployment(symbol, left, top, height, xDimens);
-    }
+            internal AspectTable _page => variableAvailable;
+        internal double top { get => windowID; set => windowID = value; }
+        internal double quietZoneLeft => quietZones.Left;
+        internal double quietZoneRight => quietZones.Right;
+        internal double quietZoneTop => quietZones.Top;
+        internal double quietZoneBottom => quietZones.Bottom;
+}
 }

@@ -15,7 +15,7 @@ using BookmarkHelper = Mivoza.Pdf.NETStandard.BookmarkHelper;
 
 namespace Mivoza.Pdf.Graphics
 {
-    public class PdfGraphics
+    public partial class PdfGraphics
     {
         private const double Kappa = 0.5522847498;
 
@@ -25,6 +25,7 @@ namespace Mivoza.Pdf.Graphics
         private PdfGraphicsState state = new PdfGraphicsState();
         private readonly Stack<PdfGraphicsState> savedStates = new Stack<PdfGraphicsState>();
         private int markedContentDepth;
+        private int nextMarkedContentId;
 
         internal PdfGraphics(PdfContentStreamContainer container)
         {
@@ -185,7 +186,7 @@ namespace Mivoza.Pdf.Graphics
             SetPen(pen);
             SetBrush(brush);
             WritePath(path);
-            Paint(pen, brush, path.FillMode == PdfFillMode.EvenOdd);
+            Paint(pen, brush, false);
         }
 
         private void WritePath(PdfPath path)
@@ -364,6 +365,8 @@ namespace Mivoza.Pdf.Graphics
             Op("Q");
         }
 
+        internal void MarkedContentOpened() => markedContentDepth++;
+
         public void BeginArtifactMarkedContent()
         {
             markedContentDepth++;
@@ -383,7 +386,7 @@ namespace Mivoza.Pdf.Graphics
         {
             if (structureElement == null)
                 return;
-            int mcid = graphicsContainer.MarkedContentIdentifier++;
+            int mcid = nextMarkedContentId++;
             graphicsContainer.MapMarkedContentIdentifierToStructureElement(mcid, structureElement);
             markedContentDepth++;
             BookmarkHelper.SortCommand(Output, structureElement.Type + " <</MCID " + mcid + ">> BDC\n");

@@ -1,7 +1,40 @@
-// Missing from the shipped part: written for the build from its callers.
+// Missing from the shipped part: written for the build from its callers. An ICCBased color space
+// [/ICCBased stream]: colors are shown through the alternate space (/Alternate, else the device
+// space for /N components); the profile itself is kept as it is.
+using System.ComponentModel;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+
 namespace Mivoza.Pdf.Graphics
 {
-    public class PdfIccColorSpace
+    public class PdfIccColorSpace : PdfColorSpace
     {
+        private readonly PdfColorSpace alternate;
+
+        internal PdfIccColorSpace(PdfCosArray array)
+            : base(array)
+        {
+            type = PdfColorSpaceType.IccBased;
+            var profile = array.Length > 1 ? array[1] as PdfCosDictionary : null;
+            int n = profile?.GetIntValOrDefault(PdfNames.N, 3) ?? 3;
+            PdfCosObject alt = profile?[PdfNames.Alternate];
+            alternate = alt != null ? CreateFromCosColorSpace(alt) : n == 1 ? new PdfGrayColorSpace() : n == 4 ? new PdfCmykColorSpace() : new PdfRgbColorSpace();
+        }
+
+        internal PdfCosArray CosArray => SortDrive as PdfCosArray;
+
+        public PdfColorSpace AlternateColorSpace => alternate;
+
+        public override int ColorComponentCount => alternate.ColorComponentCount;
+
+        internal override PdfColorSpaceType NavigateWindow => alternate.NavigateWindow;
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public override void ConvertToRgb(double[] color, int colorOffset, byte[] rgb, int rgbOffset) => alternate.ConvertToRgb(color, colorOffset, rgb, rgbOffset);
+
+        internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues) =>
+            alternate.UncheckTreeNode(addressPosition, activeWrapper, activeSyncObject, previousValues);
+
+        internal override PdfColor DisposeAddin(double[] addressPosition) => alternate.DisposeAddin(addressPosition);
     }
 }

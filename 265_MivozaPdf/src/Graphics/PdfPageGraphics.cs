@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Graphics {
     /// <summary>
     /// Represents a page graphics for the PDF page
     /// </summary>
-    public class PdfPageGraphics : PdfGraphics{
+    public partial class PdfPageGraphics : PdfGraphics{
         /// <summary>
         /// Holds the opening state commands and the clip that run before the drawing stream;
         /// WriteClipArea rewrites its contents.

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Graphics
     /// <summary>
     /// Represents a Pantone color.
     /// </summary>
-    public class PdfPantoneColor : PdfSeparationColor
+    public partial class PdfPantoneColor : PdfSeparationColor
     {
         /// <summary>
         /// PANTONE 802 C.

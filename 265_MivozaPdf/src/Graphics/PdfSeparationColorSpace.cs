@@ -1,7 +1,105 @@
-// Missing from the shipped part: written for the build from its callers.
+// Missing from the shipped part: written for the build from its callers. A Separation color
+// space [/Separation name alternateSpace tintTransform]: one tint, shown through the alternate
+// space by the tint transform function.
+using System;
+using System.ComponentModel;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.PdfFunctions;
+
 namespace Mivoza.Pdf.Graphics
 {
-    public class PdfSeparationColorSpace
+    public class PdfSeparationColorSpace : PdfColorSpace
     {
+        private PdfColorSpace alternate;
+        private PdfFunction tintTransform;
+
+        public PdfSeparationColorSpace()
+            : base(new PdfCosArray())
+        {
+            type = PdfColorSpaceType.Separation;
+            alternate = new PdfCmykColorSpace();
+            Rebuild("All");
+        }
+
+        internal PdfSeparationColorSpace(PdfCosArray array)
+            : base(array)
+        {
+            type = PdfColorSpaceType.Separation;
+            alternate = array.Length > 2 ? CreateFromCosColorSpace(array[2]) : new PdfCmykColorSpace();
+            if (array.Length > 3 && array[3] is PdfCosDictionary function)
+                tintTransform = PdfFunction.CreateFromCosFunction(function);
+        }
+
+        private PdfCosArray Array => SortDrive as PdfCosArray;
+
+        public string Colorant
+        {
+            get => Array.Length > 1 ? (Array[1] as PdfCosName)?.Value.Substring(1) : null;
+            set => Rebuild(value);
+        }
+
+        public PdfColorSpace AlternateColorSpace
+        {
+            get => alternate;
+            set
+            {
+                alternate = value ?? new PdfCmykColorSpace();
+                Rebuild(Colorant);
+            }
+        }
+
+        public PdfFunction TintTransform
+        {
+            get => tintTransform;
+            set
+            {
+                tintTransform = value;
+                Rebuild(Colorant);
+            }
+        }
+
+        private void Rebuild(string colorant)
+        {
+            PdfCosArray array = Array;
+            array.Clear();
+            array.Add(PdfNames.Separation);
+            array.Add(new PdfCosName("/" + Mivoza.Pdf.NETStandard.FormInvoker.GenerateAction(colorant ?? "All", false).Substring(1)));
+            array.Add(alternate.SortDrive ?? new PdfCosName(alternate.SortAspect));
+            if (tintTransform != null)
+                array.Add(tintTransform.SortGroup);
+        }
+
+        public override int ColorComponentCount => 1;
+
+        internal override PdfColorSpaceType NavigateWindow => alternate?.NavigateWindow ?? PdfColorSpaceType.Cmyk;
+
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public override void ConvertToRgb(double[] color, int colorOffset, byte[] rgb, int rgbOffset)
+        {
+            double[] alternateComponents = TintToAlternate(color[colorOffset]);
+            alternate.ConvertToRgb(alternateComponents, 0, rgb, rgbOffset);
+        }
+
+        internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues)
+        {
+            double[] alternateComponents = TintToAlternate(addressPosition[activeWrapper]);
+            alternate.UncheckTreeNode(alternateComponents, 0, activeSyncObject, previousValues);
+        }
+
+        private double[] TintToAlternate(double tint)
+        {
+            if (tintTransform != null)
+                return tintTransform.Calculate(new[] { tint });
+            var result = new double[alternate.ColorComponentCount];
+            for (int i = 0; i < result.Length; i++)
+                result[i] = tint;
+            return result;
+        }
+
+        internal override PdfColor DisposeAddin(double[] addressPosition)
+        {
+            return new PdfSeparationColor(this) { Tint = addressPosition[0] };
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Represents the codec instance for the current streaming session.
         /// </summary>
-        private LineFactory codec;
+        private ZlibCodec codec;
         /// <summary>
         /// Indicator whether the end of the input data has been reached.
         /// </summary>
@@ -62,15 +62,15 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// Gets an instance of the <see cref="LineFactory"/> class for the current streaming session.
+        /// Gets an instance of the <see cref="ZlibCodec"/> class for the current streaming session.
         /// </summary>
-        private LineFactory Codec
+        private ZlibCodec Codec
         {
             get
             {
                 if (this.codec == null)
                 {
-                    this.codec = new LineFactory();
+                    this.codec = new ZlibCodec();
 
                     if (this.mode == ContextScope.activeWrapper)
                     {

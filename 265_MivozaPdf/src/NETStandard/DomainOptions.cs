@@ -1,7 +1,137 @@
-// Missing from the shipped part: written for the build from its callers.
+// Missing from the shipped part: written for the build from its callers. The zlib codec state
+// behind the library's Deflate stream: input buffer/index/count (captionHandle, lastColor,
+// filterSet) and output buffer/index/space (line, childWindow, lineDisposed); ConnectConfig
+// deflates and DisableEmulator inflates, returning 0 (progress), 1 (stream end) or -5 (no
+// progress possible), like zlib. The compression itself is System.IO.Compression's.
+using System;
+using System.IO;
+using System.IO.Compression;
+
 namespace Mivoza.Pdf.NetStandard
 {
-    public class DomainOptions
+    internal class DomainOptions
     {
+        private MemoryStream pending = new MemoryStream();
+        private long pendingRead;
+        private ZLibStream compressor;
+        private bool finished;
+        private readonly MemoryStream inflateInput = new MemoryStream();
+        private long inflatedEmitted;
+        private int level = 6;
+
+        internal byte[] captionHandle;
+        internal int lastColor;
+        internal int filterSet;
+        internal byte[] line;
+        internal int childWindow;
+        internal int lineDisposed;
+
+        /// <summary>The compression strategy (kept for the caller; the level decides here).</summary>
+        internal int idList;
+
+        /// <summary>Starts inflating.</summary>
+        internal int QuoteOutline(bool expectHeader)
+        {
+            finished = false;
+            return 0;
+        }
+
+        /// <summary>Starts deflating at the level (0..9).</summary>
+        internal int ChangeBookmark(int level, bool writeHeader)
+        {
+            this.level = level;
+            compressor = new ZLibStream(pending, level <= 0 ? CompressionLevel.NoCompression : level <= 3 ? CompressionLevel.Fastest : level >= 9 ? CompressionLevel.SmallestSize : CompressionLevel.Optimal, true);
+            finished = false;
+            return 0;
+        }
+
+        /// <summary>Deflates the input; with the finish flush the stream is ended.</summary>
+        internal int ConnectConfig(QueueLayout flush)
+        {
+            if (compressor == null && !finished)
+                ChangeBookmark(level, true);
+            if (filterSet > 0 && compressor != null)
+            {
+                compressor.Write(captionHandle, lastColor, filterSet);
+                lastColor += filterSet;
+                filterSet = 0;
+            }
+            if (flush == QueueLayout.line && compressor != null)
+            {
+                compressor.Dispose();
+                compressor = null;
+                finished = true;
+            }
+            else if (flush != QueueLayout.captionHandle)
+            {
+                compressor?.Flush();
+            }
+            int copied = Drain();
+            if (finished && pendingRead == pending.Length)
+                return 1;
+            return copied > 0 || flush == QueueLayout.captionHandle ? 0 : -5;
+        }
+
+        /// <summary>Inflates what has arrived so far.</summary>
+        internal int DisableEmulator(QueueLayout flush)
+        {
+            if (filterSet > 0)
+            {
+                inflateInput.Write(captionHandle, lastColor, filterSet);
+                lastColor += filterSet;
+                filterSet = 0;
+            }
+            bool complete = false;
+            var output = new MemoryStream();
+            try
+            {
+                var input = new MemoryStream(inflateInput.GetBuffer(), 0, (int)inflateInput.Length, false);
+                using (var z = new ZLibStream(input, CompressionMode.Decompress))
+                    z.CopyTo(output);
+                complete = true;
+            }
+            catch (InvalidDataException)
+            {
+            }
+            if (output.Length > inflatedEmitted)
+            {
+                pending.Position = pending.Length;
+                pending.Write(output.GetBuffer(), (int)inflatedEmitted, (int)(output.Length - inflatedEmitted));
+                inflatedEmitted = output.Length;
+            }
+            int copied = Drain();
+            if (complete && pendingRead == pending.Length)
+                return 1;
+            return copied > 0 ? 0 : -5;
+        }
+
+        private int Drain()
+        {
+            int available = (int)(pending.Length - pendingRead);
+            int n = Math.Min(available, lineDisposed);
+            if (n > 0)
+            {
+                Array.Copy(pending.GetBuffer(), pendingRead, line, childWindow, n);
+                pendingRead += n;
+                childWindow += n;
+                lineDisposed -= n;
+            }
+            return n;
+        }
+
+        /// <summary>Ends deflating.</summary>
+        internal int DisconnectAction()
+        {
+            compressor?.Dispose();
+            compressor = null;
+            return 0;
+        }
+
+        /// <summary>Ends inflating.</summary>
+        internal int AttachContext()
+        {
+            inflateInput.SetLength(0);
+            return 0;
+        }
     }
 }

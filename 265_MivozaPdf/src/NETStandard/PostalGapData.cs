@@ -1,7 +1,12 @@
-// Missing from the shipped part: written for the build from its callers.
+// Missing from the shipped part: written for the build from its callers. The bar codes of a
+// postal barcode symbol (each gap value selects a bar shape).
 namespace Mivoza.Pdf.NETStandard
 {
-    public class PostalGapData
+    public class PostalGapData : GapData
     {
+        public PostalGapData(char symbol, int value, params int[] gaps)
+            : base(symbol, value, gaps)
+        {
+        }
     }
 }

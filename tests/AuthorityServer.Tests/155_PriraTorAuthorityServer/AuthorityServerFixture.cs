@@ -14,6 +14,7 @@ namespace AuthorityServer.Tests;
 public sealed class AuthorityServerFixture : IAsyncLifetime
 {
     public const string ADMIN_PASSWORD = "Secret-123";
+    public const string API_KEY = "test-api-key";
 
     private Process? _server;
     private readonly StringBuilder _serverOutput = new StringBuilder();
@@ -80,7 +81,7 @@ public sealed class AuthorityServerFixture : IAsyncLifetime
     {
         Directory.CreateDirectory(DataFolder);
         File.WriteAllText(Path.Combine(DataFolder, "Authority.cfg"),
-            $"[Server]\nWebServerHostname=localhost\nWebServerPort={WebPort}\nLicenseServerPort={LicensePort}\n");
+            $"[Server]\nWebServerHostname=localhost\nWebServerPort={WebPort}\nLicenseServerPort={LicensePort}\nApiKey={API_KEY}\n");
 
         var password = await RunCommandAsync("setuserpassword", "--username", "Admin", "--password", ADMIN_PASSWORD);
         if (password.ExitCode != 0)

@@ -153,10 +153,13 @@ public class ServeTests
             Assert.True(row.GetProperty("ok").GetBoolean(), row.ToString());
         }
 
+        var upload = await (await admin.PostAsync($"api/v1/tables/{id}/Upload", new StringContent("Name\nGreen\n"))).ReadAsync();
+        Assert.True(upload.GetProperty("ok").GetBoolean(), upload.ToString());
+
         var data = await (await admin.GetAsync($"api/v1/tables/{id}/data")).ReadAsync();
         var values = data.GetProperty("result").GetProperty("rows").EnumerateArray()
             .Select(r => r.GetProperty("data")[0].GetProperty("value").GetString());
-        Assert.Equal(new[] { "Red", "Blue" }, values);
+        Assert.Equal(new[] { "Red", "Blue", "Green" }, values);
 
         var query = await (await admin.PostAsync("api/v1/tables/query", Json.Body(new
         {
@@ -219,19 +222,34 @@ public class ServeTests
     }
 
     [Fact]
-    public async Task Audit_logs_status_and_statistics_are_queried()
+    public async Task Audit_query_returns_the_refused_licence_request()
     {
         var admin = await _server.AdminClientAsync();
+        await _server.RunCommandAsync("getfile", "--host", "127.0.0.1", "--port", _server.LicensePort.ToString());
 
-        var logs = await admin.GetAsync("api/v1/audit/license-request-logs");
-        Assert.Equal(HttpStatusCode.OK, logs.StatusCode);
-        Assert.Equal(JsonValueKind.Array, (await logs.ReadAsync()).ValueKind);
+        var logs = await (await admin.GetAsync("api/v1/audit/license-request-logs")).ReadAsync();
+        Assert.Contains(logs.EnumerateArray(), log =>
+            log.GetProperty("action").GetString() == "GET LICENSE" &&
+            log.GetProperty("message").GetString()!.StartsWith("Could not find a license pool"));
 
         var status = await (await admin.GetAsync("api/v1/audit/status")).ReadAsync();
         Assert.True(status.GetProperty("auditDatabaseFileSize").GetInt64() > 0);
 
         var statistics = await admin.PostAsync("api/v1/audit/statistics", Json.Body(new { startDate = "2020-01-01", endDate = "2100-01-01", take = 10 }));
         Assert.Equal(HttpStatusCode.OK, statistics.StatusCode);
+    }
+
+    [Fact]
+    public async Task Api_key_signs_in_as_service_account_and_a_wrong_key_is_refused()
+    {
+        var client = _server.NewClient();
+        client.DefaultRequestHeaders.Add("X-Api-Key", AuthorityServerFixture.API_KEY);
+        Assert.Equal(HttpStatusCode.OK, (await client.GetAsync("api/v1/counters")).StatusCode);
+        Assert.Equal(HttpStatusCode.Forbidden, (await client.GetAsync("api/v1/users")).StatusCode);
+
+        var wrong = _server.NewClient();
+        wrong.DefaultRequestHeaders.Add("X-Api-Key", "wrong");
+        Assert.Equal(HttpStatusCode.Unauthorized, (await wrong.GetAsync("api/v1/counters")).StatusCode);
     }
 
     [Fact]
@@ -279,16 +297,20 @@ public class ServeTests
         var set_id = Guid.NewGuid();
         object meta(Guid id) => new { uid = id.ToString(), createdTime = "2024-01-01T00:00:00Z", createdBy = "t", modifiedTime = "2024-01-01T00:00:00Z", modifiedBy = "t", buildVersion = 1 };
 
-        var created = await admin.PostAsync("api/v1/discovery/profilesets", Json.Body(new { name = Unique("Set"), meta = meta(set_id) }));
-        Assert.Equal(HttpStatusCode.Created, created.StatusCode);
-
         var first = Guid.NewGuid();
         var second = Guid.NewGuid();
-        foreach (var (id, position) in new[] { (first, 0), (second, 1) })
+        // A set is created with its first profile; the second is added to it.
+        var created = await admin.PostAsync("api/v1/discovery/profilesets", Json.Body(new
         {
-            var profile = await admin.PostAsync($"api/v1/discovery/profilesets/{set_id}/profiles", Json.Body(new { name = "P" + position, position, meta = meta(id), compactedData = "data" }));
-            Assert.True(profile.IsSuccessStatusCode, await profile.Content.ReadAsStringAsync());
-        }
+            name = Unique("Set"),
+            meta = meta(set_id),
+            discoveryProfiles = new[] { new { name = "P0", position = 0, meta = meta(first), compactedData = "data" } },
+        }));
+        Assert.Equal(HttpStatusCode.Created, created.StatusCode);
+        Assert.Single((await created.ReadAsync()).GetProperty("discoveryProfiles").EnumerateArray());
+
+        var profile = await admin.PostAsync($"api/v1/discovery/profilesets/{set_id}/profiles", Json.Body(new { name = "P1", position = 1, meta = meta(second), compactedData = "data" }));
+        Assert.True(profile.IsSuccessStatusCode, await profile.Content.ReadAsStringAsync());
 
         Assert.Equal(HttpStatusCode.NoContent, (await admin.PutAsync($"api/v1/discovery/profilesets/{set_id}/order", Json.Body(new[] { second, first }))).StatusCode);
         var profiles = await (await admin.GetAsync($"api/v1/discovery/profilesets/{set_id}/profiles")).ReadAsync();

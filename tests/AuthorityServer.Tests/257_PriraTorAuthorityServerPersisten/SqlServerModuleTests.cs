@@ -5,7 +5,14 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using PriraTor.AuthorityServer;
+using PriraTor.AuthorityServer.Discovery;
+using PriraTor.AuthorityServer.IdCounters.Database;
+using PriraTor.AuthorityServer.Licensing.Database;
+using PriraTor.AuthorityServer.LineItems;
 using PriraTor.AuthorityServer.LookupTables.Database;
+using PriraTor.AuthorityServer.ResourceLocks.Database;
+using PriraTor.AuthorityServer.Users.Database;
+using PriraTor_Authority.Database;
 using PriraTor.AuthorityServer.Persistence.SqlServer;
 using PriraTor.AuthorityServer.Persistence.SqlServer.Repositories;
 using PriraTor.AuthorityServer.Settings.IniSerialisers;
@@ -50,6 +57,12 @@ public class SqlServerModuleTests
         using var provider = services.BuildServiceProvider();
         using var scope = provider.CreateScope();
         Assert.IsType<SqlServerTablesRepository>(scope.ServiceProvider.GetRequiredService<ITablesRepository>());
+        foreach (var service in new[] { typeof(IAuditRepository), typeof(ILicensingRepository), typeof(IThroughputRepository), typeof(ICountersRepository),
+                                        typeof(IResourceLockRepository), typeof(IUserSettingsRepository), typeof(IBackupsRepository),
+                                        typeof(IDiscoveryUnitOfWork), typeof(ILineItemsUnitOfWork) })
+        {
+            Assert.StartsWith("PriraTor.AuthorityServer.Persistence.SqlServer", scope.ServiceProvider.GetRequiredService(service).GetType().Namespace);
+        }
 
         var db_context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
         Assert.Equal("Microsoft.EntityFrameworkCore.SqlServer", db_context.Database.ProviderName);

@@ -17,8 +17,8 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Audit.Models
     public string LicensePoolName { get; set; }
     public bool? Success { get; set; }
     public bool? AlreadyConnected { get; set; }
-    public string ErrorModelType { get; set; }
-    public string ErrorModel { get; set; }
+    public string? ErrorModelType { get; set; }
+    public string? ErrorModel { get; set; }
     public DateTimeOffset Created { get; set; }
   }
 }

@@ -16,8 +16,8 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Backups.Configurations
             entity.Property(e => e.Name).HasColumnType("TEXT").IsRequired();
             entity.Property(e => e.Location).HasColumnType("TEXT").IsRequired();
             entity.Property(e => e.ConfigurationJson).HasColumnName("ConfigurationJSON").HasColumnType("TEXT").IsRequired();
-            entity.Property(e => e.ScheduleConfigurationJson).HasColumnName("ScheduleConfigurationJSON").HasColumnType("TEXT");
-            entity.Property(e => e.NotificationEmailAddress).HasColumnType("TEXT");
+            entity.Property(e => e.ScheduleConfigurationJson).HasColumnName("ScheduleConfigurationJSON").HasColumnType("TEXT").IsRequired(false);
+            entity.Property(e => e.NotificationEmailAddress).HasColumnType("TEXT").IsRequired(false);
             entity.Property(e => e.Deleted).HasColumnType("INTEGER").HasDefaultValueSql("0");
             entity.Property(e => e.LastRunSuccessful).HasColumnType("INTEGER").HasDefaultValueSql("0");
             entity.Property(e => e.SendSuccessEmails).HasColumnType("INTEGER").HasDefaultValueSql("0");
@@ -37,8 +37,8 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Backups.Configurations
             entity.Property(e => e.Id).HasColumnName("ID").HasColumnType("INTEGER");
             entity.Property(e => e.BackupId).HasColumnName("BackupID").HasColumnType("TEXT").IsRequired();
             entity.Property(e => e.Output).HasColumnType("TEXT").IsRequired();
-            entity.Property(e => e.FileName).HasColumnType("TEXT");
-            entity.Property(e => e.Errors).HasColumnType("TEXT");
+            entity.Property(e => e.FileName).HasColumnType("TEXT").IsRequired(false);
+            entity.Property(e => e.Errors).HasColumnType("TEXT").IsRequired(false);
             entity.Property(e => e.Deleted).HasColumnType("INTEGER").HasDefaultValueSql("0");
             entity.Property(e => e.Created).HasColumnType("DATETIME").HasDefaultValueSql("CURRENT_TIMESTAMP").ValueGeneratedOnAdd();
         }

@@ -38,9 +38,11 @@ namespace Mivoza.Pdf.Core.Cos
 {
     public abstract partial class PdfCosObject
     {
-        internal void DetachPlugin(ConditionInvoker saveContext, long objectNumber) => Write(saveContext, objectNumber);
+        internal void DetachPlugin(PdfWriteContext saveContext, long objectNumber) => Write(saveContext, objectNumber);
         internal void Save(StubTable saveContext, long objectNumber) => Write(saveContext, objectNumber);
         internal PdfCosObject Clone() => InsertCondition();
         internal virtual void ReleaseItems() { }
-    }
+            /// <summary>The object kind (urlMap under the name the Cos classes use).</summary>
+        protected internal PdfCosObjectType type { get => urlMap; set => urlMap = value; }
+}
 }

@@ -1,43 +1,55 @@
-// Missing from the shipped part: written for the build from its callers.
+// Missing from the shipped part: written for the build from its callers. The base of the ASN.1
+// values that signatures are built from: the tag and the DER encoding.
 using System;
-using System.IO;
 using System.Collections.Generic;
-using System.Text;
-using Mivoza.Pdf;
-using Mivoza.Pdf.Actions;
-using Mivoza.Pdf.Annotations;
-using Mivoza.Pdf.Content;
-using Mivoza.Pdf.Core;
-using Mivoza.Pdf.Core.Cos;
-using Mivoza.Pdf.Core.Encodings;
-using Mivoza.Pdf.Core.Exceptions;
-using Mivoza.Pdf.Core.Filters;
-using Mivoza.Pdf.Core.Security;
-using Mivoza.Pdf.Core.Xml;
-using Mivoza.Pdf.Destinations;
-using Mivoza.Pdf.DigitalSignatures;
-using Mivoza.Pdf.FlowDocument;
-using Mivoza.Pdf.Forms;
-using Mivoza.Pdf.Graphics;
-using Mivoza.Pdf.Graphics.Fonts.Otf;
-using Mivoza.Pdf.Graphics.FormattedContent;
-using Mivoza.Pdf.Graphics.Operators;
-using Mivoza.Pdf.Graphics.OptionalContent;
-using Mivoza.Pdf.Graphics.Text;
-using Mivoza.Pdf.Imaging;
-using Mivoza.Pdf.LogicalStructure;
-using Mivoza.Pdf.NETStandard;
-using Mivoza.Pdf.PdfFunctions;
-using Mivoza.Pdf.Portfolios;
-using Mivoza.Pdf.Spatial;
-using Mivoza.Pdf.Standards;
-using Mivoza.Pdf.Transforms;
 
 namespace Mivoza.Pdf.DigitalSignatures.Asn1
 {
     public abstract class Asn1Object
     {
-        internal virtual int FindEditor() { throw new NotImplementedException(); }
-        protected virtual void DerEncode() { }
+        internal Asn1Tag tag;
+        internal byte[] derEncoded;
+        internal bool isObjectEncoded;
+
+        /// <summary>Fills derEncoded.</summary>
+        protected virtual void DerEncode()
+        {
+        }
+
+        /// <summary>The size of the DER encoding.</summary>
+        internal virtual int FindEditor()
+        {
+            return OpenMemory().Length;
+        }
+
+        /// <summary>The DER encoding.</summary>
+        internal byte[] OpenMemory()
+        {
+            DerEncode();
+            return derEncoded ?? new byte[0];
+        }
+
+        /// <summary>The DER length octets for a content length.</summary>
+        internal byte[] GetLengthBytes(int length)
+        {
+            if (length < 0x80)
+                return new[] { (byte)length };
+            var bytes = new List<byte>();
+            for (int v = length; v > 0; v >>= 8)
+                bytes.Insert(0, (byte)(v & 0xFF));
+            bytes.Insert(0, (byte)(0x80 | bytes.Count));
+            return bytes.ToArray();
+        }
+
+        /// <summary>Tag, length and content.</summary>
+        internal byte[] Encode(byte identifier, byte[] content)
+        {
+            byte[] length = GetLengthBytes(content.Length);
+            var result = new byte[1 + length.Length + content.Length];
+            result[0] = identifier;
+            Array.Copy(length, 0, result, 1, length.Length);
+            Array.Copy(content, 0, result, 1 + length.Length, content.Length);
+            return result;
+        }
     }
 }

@@ -7,6 +7,7 @@ namespace PriraTor.Recognition.Text
   {
     Accurate, // Ensures the most accurate OCR
     Balanced, // Striaks a balance between speed and accuracy
-    Fast      // Most speed, but least accuracy
+    Fast,     // Most speed, but least accuracy
+    ShortProcess = Fast
   }
 }

@@ -1,0 +1,25 @@
+namespace Drarivan.TwainProSdk
+{
+	/// <summary>Colours a source can drop out, valued as TWAIN numbers its filter colours.</summary>
+	public enum AdvancedCapabilityFilter
+	{
+		TWED_RED = 0,
+		TWED_GREEN = 1,
+		TWED_BLUE = 2,
+		TWED_NONE = 3,
+		TWED_WHITE = 4,
+		TWED_CYAN = 5,
+		TWED_MAGENTA = 6,
+		TWED_YELLOW = 7,
+		TWED_BLACK = 8
+	}
+
+	/// <summary>Paper sizes a source supports, valued as TWAIN numbers them (ICAP_SUPPORTEDSIZES).</summary>
+	public enum SupportedSizes
+	{
+		TWSS_NONE = 0,
+		kTWSSNone = TWSS_NONE,
+		kTWSSA4 = 1,
+		kTWSSA3 = 11
+	}
+}

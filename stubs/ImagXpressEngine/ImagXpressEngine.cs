@@ -1,0 +1,449 @@
+// Stand-in for the native ImagXpress imaging engine, the Windows DLL that the managed face in part
+// 127 (Drarivan.ImagXpressSdk) loads and calls. That DLL cannot be had here, so this stand-in keeps
+// only the entry points that opening, querying, counting and saving a TIFF go through, and it does
+// that work for real with BitMiracle.LibTiff.NET: images are 1, 8 or 24 bits per pixel, loaded from
+// one page of a TIFF (cropped when the load options ask for it) and saved as TIFF (CCITT group 4
+// or LZW when asked for, else uncompressed; appended as a page when the TIFF options say
+// multi-page). Other formats, image processing, views and tags are not rebuilt. The Windows calls
+// the managed face makes while it loads the engine (kernel32 GetNativeSystemInfo, LoadLibrary,
+// FreeLibrary) are answered here too. The unlock values are taken and not checked: the engine's own
+// licence check is not rebuilt, and nothing here reports a licence.
+//
+// The entry points are native symbols of the small library built from shim.c (copied to the output
+// under the engine's file name); Install() points each at the managed function below and routes the
+// managed face's DllImports to that library.
+using System;
+using System.Collections.Concurrent;
+using System.Drawing;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using BitMiracle.LibTiff.Classic;
+using Drarivan.ImagXpressSdk;
+using Compression = Drarivan.ImagXpressSdk.Compression;
+using Orientation = BitMiracle.LibTiff.Classic.Orientation;
+
+namespace Drarivan.ImagXpressEngine
+{
+    public static unsafe class ImagXpressEngine
+    {
+        private const string ENGINE_FILE_NAME = "Drarivan.ImagXpress13.Common.13.7.4.41.dll";
+        private const int SUCCESS = 0;
+        private const int FAILURE = 1;
+
+        private static readonly object InstallLock = new object();
+        private static readonly ConcurrentDictionary<IntPtr, EngineImage> Images = new ConcurrentDictionary<IntPtr, EngineImage>();
+        private static IntPtr _library;
+        private static long _lastHandle;
+
+        /// <summary>
+        /// Loads the entry-point library, points its entry points at this stand-in and routes the
+        /// ImagXpress face's native calls to it. Call once before the first ImagXpress is created.
+        /// </summary>
+        public static void Install()
+        {
+            lock (InstallLock)
+            {
+                if (_library != IntPtr.Zero)
+                    return;
+
+                var library = NativeLibrary.Load(Path.Combine(AppContext.BaseDirectory, ENGINE_FILE_NAME));
+                var set = (delegate* unmanaged<byte*, IntPtr, int>)NativeLibrary.GetExport(library, "shim_set");
+                void Register(string name, IntPtr function)
+                {
+                    var bytes = System.Text.Encoding.ASCII.GetBytes(name + "\0");
+                    fixed (byte* name_pointer = bytes)
+                    {
+                        if (set(name_pointer, function) == 0)
+                            throw new InvalidOperationException("No entry point " + name);
+                    }
+                }
+
+                Register("GetNativeSystemInfo", (IntPtr)(delegate* unmanaged<ushort*, void>)&GetNativeSystemInfo);
+                Register("LoadLibrary", (IntPtr)(delegate* unmanaged<byte*, IntPtr>)&LoadLibrary);
+                Register("LoadLibraryA", (IntPtr)(delegate* unmanaged<byte*, IntPtr>)&LoadLibrary);
+                Register("FreeLibrary", (IntPtr)(delegate* unmanaged<IntPtr, int>)&FreeLibrary);
+                Register("WorkerCanDestroy", (IntPtr)(delegate* unmanaged<int>)&WorkerCanDestroy);
+                Register("IX_WrkrInit", (IntPtr)(delegate* unmanaged<IntPtr*, byte*, int, IntPtr, IntPtr, int>)&WrkrInit);
+                Register("IX_WrkrDelete", (IntPtr)(delegate* unmanaged<int>)&WrkrDelete);
+                Register("IX_FreeWorkspace", (IntPtr)(delegate* unmanaged<IntPtr, int>)&FreeWorkspace);
+                Register("IX_SetSolutionName", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int>)&SetText);
+                Register("IX_SetOEMLicenseKey", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int>)&SetText);
+                Register("IX_SetSolutionKey", (IntPtr)(delegate* unmanaged<IntPtr, uint, uint, uint, uint, int>)&SetSolutionKey);
+                Register("IX_CreateImageBuffer", (IntPtr)(delegate* unmanaged<IntPtr, int*, IntPtr*, int>)&CreateImageBuffer);
+                Register("IX_RegisterImageBufferEventDelegate", (IntPtr)(delegate* unmanaged<IntPtr, IntPtr, int>)&RegisterDelegate);
+                Register("IX_RegisterImageBufferChangedDelegate", (IntPtr)(delegate* unmanaged<IntPtr, IntPtr, int>)&RegisterDelegate);
+                Register("IX_ReleaseImageBufferDelegates", (IntPtr)(delegate* unmanaged<IntPtr, int>)&ReleaseDelegates);
+                Register("IX_DeleteImageBuffer", (IntPtr)(delegate* unmanaged<int, int>)&DeleteImageBuffer);
+                Register("IX_DisposeImageBuffer", (IntPtr)(delegate* unmanaged<IntPtr, int>)&DisposeImageBuffer);
+                Register("IX_LoadFile", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int, int>)&LoadFile);
+                Register("IX_LoadFileWithOptions", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int, void*, LoadOptionsNative*, void*, void*, void*, void*, void*, void*, void*, void*, void*, void*, int>)&LoadFileWithOptions);
+                Register("IX_QueryFile", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int, ImageDescriptionNative*, LoadOptionsNative*, IntPtr*, int>)&QueryFile);
+                Register("IX_GetImageDescription", (IntPtr)(delegate* unmanaged<IntPtr, ImageDescriptionNative*, int>)&GetImageDescription);
+                Register("IX_GetPages", (IntPtr)(delegate* unmanaged<IntPtr, int*, int>)&GetPages);
+                Register("IX_SaveFile", (IntPtr)(delegate* unmanaged<IntPtr, byte*, void*, int>)&SaveFile);
+                Register("IX_SaveFileWithOptions", (IntPtr)(delegate* unmanaged<IntPtr, byte*, void*, SaveOptionsNative*, void*, void*, void*, void*, void*, void*, void*, void*, void*, SaveOptionsTiffNative*, void*, void*, void*, void*, void*, void*, void*, void*, int>)&SaveFileWithOptions);
+                Register("IX_DeleteAllTags", (IntPtr)(delegate* unmanaged<IntPtr, void>)&DeleteAllTags);
+                Register("IX_FirstTag", (IntPtr)(delegate* unmanaged<IntPtr, byte, int>)&FirstTag);
+
+                NativeLibrary.SetDllImportResolver(typeof(ImageX).Assembly, (name, assembly, search_path) =>
+                    name.StartsWith("kernel32", StringComparison.OrdinalIgnoreCase) || name.StartsWith("Drarivan.ImagXpress13", StringComparison.Ordinal)
+                        ? _library
+                        : IntPtr.Zero);
+                _library = library;
+            }
+        }
+
+        private static IntPtr NewHandle() => new IntPtr(System.Threading.Interlocked.Increment(ref _lastHandle));
+
+        /// <summary>A file name, passed as UTF-16 as the face declares these entry points.</summary>
+        private static string Text(byte* text) => Marshal.PtrToStringUni((IntPtr)text);
+
+        // ---- Windows calls made while the engine is loaded ----
+
+        /// <summary>Reports an x64 machine (processor architecture 9) in SYSTEM_INFO.</summary>
+        [UnmanagedCallersOnly]
+        private static void GetNativeSystemInfo(ushort* system_info) => *system_info = 9;
+
+        [UnmanagedCallersOnly]
+        private static IntPtr LoadLibrary(byte* file_name) => _library;
+
+        [UnmanagedCallersOnly]
+        private static int FreeLibrary(IntPtr module) => 1;
+
+        [UnmanagedCallersOnly]
+        private static int WorkerCanDestroy() => 1;
+
+        // ---- workspace ----
+
+        [UnmanagedCallersOnly]
+        private static int WrkrInit(IntPtr* workspace, byte* component_dll, int control_type, IntPtr design_run, IntPtr user)
+        {
+            *workspace = NewHandle();
+            return SUCCESS;
+        }
+
+        [UnmanagedCallersOnly]
+        private static int WrkrDelete() => SUCCESS;
+
+        [UnmanagedCallersOnly]
+        private static int FreeWorkspace(IntPtr workspace) => SUCCESS;
+
+        [UnmanagedCallersOnly]
+        private static int SetText(IntPtr workspace, byte* text) => SUCCESS;
+
+        [UnmanagedCallersOnly]
+        private static int SetSolutionKey(IntPtr workspace, uint key1, uint key2, uint key3, uint key4) => SUCCESS;
+
+        // ---- image buffers ----
+
+        [UnmanagedCallersOnly]
+        private static int CreateImageBuffer(IntPtr workspace, int* image_id, IntPtr* image_pointer)
+        {
+            var pointer = NewHandle();
+            Images[pointer] = new EngineImage();
+            *image_id = (int)pointer;
+            *image_pointer = pointer;
+            return SUCCESS;
+        }
+
+        [UnmanagedCallersOnly]
+        private static int RegisterDelegate(IntPtr image_pointer, IntPtr function) => SUCCESS;
+
+        [UnmanagedCallersOnly]
+        private static int ReleaseDelegates(IntPtr image_pointer) => SUCCESS;
+
+        [UnmanagedCallersOnly]
+        private static int DeleteImageBuffer(int image_id) => Images.TryRemove(new IntPtr(image_id), out _) ? SUCCESS : FAILURE;
+
+        [UnmanagedCallersOnly]
+        private static int DisposeImageBuffer(IntPtr image_pointer)
+        {
+            Images.TryRemove(image_pointer, out _);
+            return SUCCESS;
+        }
+
+        // ---- loading ----
+
+        [UnmanagedCallersOnly]
+        private static int LoadFile(IntPtr image_pointer, byte* file_name, int page) => Load(image_pointer, Text(file_name), page, null);
+
+        [UnmanagedCallersOnly]
+        private static int LoadFileWithOptions(IntPtr image_pointer, byte* file_name, int page, void* internet, LoadOptionsNative* load,
+            void* jpeg, void* metafile, void* pdf, void* pic, void* raw, void* tiff, void* jbig2, void* cad, void* jpeg_xr, void* camera_raw)
+            => Load(image_pointer, Text(file_name), page, load);
+
+        private static int Load(IntPtr image_pointer, string file_name, int page, LoadOptionsNative* load)
+        {
+            if (!Images.TryGetValue(image_pointer, out var image))
+                return FAILURE;
+            var crop = load == null ? Rectangle.Empty : new Rectangle(load->cropX, load->cropY, load->cropWidth, load->cropHeight);
+            var loaded = EngineImage.FromTiff(file_name, page, crop);
+            if (loaded == null)
+                return (int)Result.ErrorFileRead;
+            Images[image_pointer] = loaded;
+            return SUCCESS;
+        }
+
+        [UnmanagedCallersOnly]
+        private static int QueryFile(IntPtr workspace, byte* file_name, int page, ImageDescriptionNative* description, LoadOptionsNative* load, IntPtr* cad)
+        {
+            var image = EngineImage.FromTiff(Text(file_name), page, Rectangle.Empty);
+            if (image == null)
+                return (int)Result.ErrorFileRead;
+            image.Describe(description);
+            return SUCCESS;
+        }
+
+        [UnmanagedCallersOnly]
+        private static int GetImageDescription(IntPtr image_pointer, ImageDescriptionNative* description)
+        {
+            if (!Images.TryGetValue(image_pointer, out var image))
+                return FAILURE;
+            image.Describe(description);
+            return SUCCESS;
+        }
+
+        [UnmanagedCallersOnly]
+        private static int GetPages(IntPtr image_pointer, int* page_count)
+        {
+            if (!Images.TryGetValue(image_pointer, out var image))
+                return FAILURE;
+            *page_count = image.Pages;
+            return SUCCESS;
+        }
+
+        // ---- saving ----
+
+        [UnmanagedCallersOnly]
+        private static int SaveFile(IntPtr image_pointer, byte* file_name, void* annotations) => Save(image_pointer, Text(file_name), ImageXFormat.Tiff, null);
+
+        [UnmanagedCallersOnly]
+        private static int SaveFileWithOptions(IntPtr image_pointer, byte* file_name, void* internet, SaveOptionsNative* save, void* annotations,
+            void* exif, void* gif, void* jls, void* jp2, void* jpeg, void* ljp, void* pdf, void* png, SaveOptionsTiffNative* tiff,
+            void* wsq, void* jbig2, void* pic, void* dcx, void* icon, void* jpeg_xr, void* modca, void* bmp)
+        {
+            if (save->saveToBuffer != 0)
+                return (int)Result.ErrorFormatUnsupported;
+            return Save(image_pointer, Text(file_name), (ImageXFormat)save->format, tiff);
+        }
+
+        private static int Save(IntPtr image_pointer, string file_name, ImageXFormat format, SaveOptionsTiffNative* tiff)
+        {
+            if (!Images.TryGetValue(image_pointer, out var image) || image.Rows == null)
+                return FAILURE;
+            if (format != ImageXFormat.Tiff && format != ImageXFormat.Default)
+                return (int)Result.ErrorFormatUnsupported;
+            var compression = tiff == null ? Compression.None : (Compression)tiff->compression;
+            bool multi_page = tiff != null && tiff->multiPage != 0;
+            return image.SaveTiff(file_name, compression, multi_page) ? SUCCESS : (int)Result.ErrorFileRead;
+        }
+
+        // ---- tags: the stand-in keeps none ----
+
+        [UnmanagedCallersOnly]
+        private static void DeleteAllTags(IntPtr image_pointer)
+        {
+        }
+
+        [UnmanagedCallersOnly]
+        private static int FirstTag(IntPtr image_pointer, byte level) => FAILURE;
+
+        /// <summary>One image: its pixels as packed rows of 1, 8 or 24 bits, and where it came from.</summary>
+        private sealed class EngineImage
+        {
+            public int Width;
+            public int Height;
+            public int BitsPerPixel;
+            public bool MinIsWhite;
+            public double ResolutionX;
+            public double ResolutionY;
+            public int Pages;
+            public Compression Compression = Compression.None;
+            public byte[][] Rows;
+
+            public int Stride => (Width * BitsPerPixel + 7) / 8;
+
+            /// <summary>Reads one page (1 is the first; 0 reads the first too). Null when the file is no readable TIFF.</summary>
+            public static EngineImage FromTiff(string file_name, int page, Rectangle crop)
+            {
+                if (file_name == null || !File.Exists(file_name))
+                    return null;
+                using var tiff = Tiff.Open(file_name, "r");
+                if (tiff == null)
+                    return null;
+                int pages = tiff.NumberOfDirectories();
+                int index = Math.Max(page, 1) - 1;
+                if (index >= pages || !tiff.SetDirectory((short)index))
+                    return null;
+
+                var image = new EngineImage
+                {
+                    Pages = pages,
+                    Width = tiff.GetField(TiffTag.IMAGEWIDTH)[0].ToInt(),
+                    Height = tiff.GetField(TiffTag.IMAGELENGTH)[0].ToInt(),
+                    ResolutionX = tiff.GetField(TiffTag.XRESOLUTION)?[0].ToDouble() ?? 0,
+                    ResolutionY = tiff.GetField(TiffTag.YRESOLUTION)?[0].ToDouble() ?? 0,
+                };
+                int bits = tiff.GetField(TiffTag.BITSPERSAMPLE)?[0].ToInt() ?? 1;
+                int samples = tiff.GetField(TiffTag.SAMPLESPERPIXEL)?[0].ToInt() ?? 1;
+                var photometric = (Photometric)(tiff.GetField(TiffTag.PHOTOMETRIC)?[0].ToInt() ?? 0);
+                var compression = (BitMiracle.LibTiff.Classic.Compression)(tiff.GetField(TiffTag.COMPRESSION)?[0].ToInt() ?? 1);
+                image.Compression = compression switch
+                {
+                    BitMiracle.LibTiff.Classic.Compression.CCITTFAX4 => Compression.Group4,
+                    BitMiracle.LibTiff.Classic.Compression.LZW => Compression.Lzw,
+                    BitMiracle.LibTiff.Classic.Compression.NONE => Compression.None,
+                    _ => Compression.Unknown,
+                };
+
+                if (samples == 1 && (bits == 1 || bits == 8) && photometric != Photometric.PALETTE)
+                {
+                    image.BitsPerPixel = bits;
+                    image.MinIsWhite = photometric == Photometric.MINISWHITE;
+                    int stride = tiff.ScanlineSize();
+                    image.Rows = new byte[image.Height][];
+                    for (int row = 0; row < image.Height; row++)
+                    {
+                        image.Rows[row] = new byte[stride];
+                        tiff.ReadScanline(image.Rows[row], row);
+                    }
+                }
+                else
+                {
+                    // Every other layout is read as RGBA and kept as 24-bit RGB.
+                    image.BitsPerPixel = 24;
+                    var raster = new int[image.Width * image.Height];
+                    if (!tiff.ReadRGBAImageOriented(image.Width, image.Height, raster, Orientation.TOPLEFT))
+                        return null;
+                    image.Rows = new byte[image.Height][];
+                    for (int row = 0; row < image.Height; row++)
+                    {
+                        var bytes = new byte[image.Width * 3];
+                        for (int x = 0; x < image.Width; x++)
+                        {
+                            int pixel = raster[row * image.Width + x];
+                            bytes[x * 3] = (byte)Tiff.GetR(pixel);
+                            bytes[x * 3 + 1] = (byte)Tiff.GetG(pixel);
+                            bytes[x * 3 + 2] = (byte)Tiff.GetB(pixel);
+                        }
+                        image.Rows[row] = bytes;
+                    }
+                }
+
+                if (crop.Width > 0 && crop.Height > 0)
+                    image.Crop(Rectangle.Intersect(crop, new Rectangle(0, 0, image.Width, image.Height)));
+                return image;
+            }
+
+            private void Crop(Rectangle area)
+            {
+                var rows = new byte[area.Height][];
+                int stride = (area.Width * BitsPerPixel + 7) / 8;
+                for (int row = 0; row < area.Height; row++)
+                {
+                    var source = Rows[area.Y + row];
+                    var target = new byte[stride];
+                    if (BitsPerPixel == 1)
+                    {
+                        for (int x = 0; x < area.Width; x++)
+                        {
+                            int from = area.X + x;
+                            if ((source[from >> 3] & (0x80 >> (from & 7))) != 0)
+                                target[x >> 3] |= (byte)(0x80 >> (x & 7));
+                        }
+                    }
+                    else
+                    {
+                        int bytes_per_pixel = BitsPerPixel / 8;
+                        Buffer.BlockCopy(source, area.X * bytes_per_pixel, target, 0, area.Width * bytes_per_pixel);
+                    }
+                    rows[row] = target;
+                }
+                Rows = rows;
+                Width = area.Width;
+                Height = area.Height;
+            }
+
+            public void Describe(ImageDescriptionNative* description)
+            {
+                description->width = Width;
+                description->height = Height;
+                description->bitsPerPixel = BitsPerPixel;
+                description->format = (int)ImageXFormat.Tiff;
+                description->compression = (int)Compression;
+                description->colorSpace = (int)ColorSpace.Rgb;
+                description->pages = Pages;
+                description->horizontal = ResolutionX;
+                description->vertical = ResolutionY;
+                description->units = (int)GraphicsUnit.Inch;
+                description->precision = 7;
+            }
+
+            /// <summary>Writes the image as a TIFF page; with multi_page it is added to an existing file.</summary>
+            public bool SaveTiff(string file_name, Compression compression, bool multi_page)
+            {
+                using var tiff = Tiff.Open(file_name, multi_page && File.Exists(file_name) ? "a" : "w");
+                if (tiff == null)
+                    return false;
+                tiff.SetField(TiffTag.IMAGEWIDTH, Width);
+                tiff.SetField(TiffTag.IMAGELENGTH, Height);
+                tiff.SetField(TiffTag.BITSPERSAMPLE, BitsPerPixel == 24 ? 8 : BitsPerPixel);
+                tiff.SetField(TiffTag.SAMPLESPERPIXEL, BitsPerPixel == 24 ? 3 : 1);
+                tiff.SetField(TiffTag.PHOTOMETRIC, BitsPerPixel == 24 ? Photometric.RGB : MinIsWhite ? Photometric.MINISWHITE : Photometric.MINISBLACK);
+                tiff.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
+                tiff.SetField(TiffTag.ROWSPERSTRIP, Height);
+                tiff.SetField(TiffTag.COMPRESSION, compression switch
+                {
+                    Compression.Group4 when BitsPerPixel == 1 => BitMiracle.LibTiff.Classic.Compression.CCITTFAX4,
+                    Compression.Lzw => BitMiracle.LibTiff.Classic.Compression.LZW,
+                    _ => BitMiracle.LibTiff.Classic.Compression.NONE,
+                });
+                if (ResolutionX > 0 && ResolutionY > 0)
+                {
+                    tiff.SetField(TiffTag.XRESOLUTION, ResolutionX);
+                    tiff.SetField(TiffTag.YRESOLUTION, ResolutionY);
+                    tiff.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+                }
+                for (int row = 0; row < Height; row++)
+                {
+                    if (!tiff.WriteScanline(Rows[row], row))
+                        return false;
+                }
+                return tiff.WriteDirectory();
+            }
+        }
+
+        // Native layouts of the structures the managed face passes (a bool field is 4 bytes).
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct LoadOptionsNative
+        {
+            public int format, rotation, resizeWidth, resizeHeight, maintainAspectRatio, loadResizeAntiAlias;
+            public int cropX, cropY, cropWidth, cropHeight;
+            public int unicodeMode, preserveWangLayers, allLayers, annType;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct ImageDescriptionNative
+        {
+            public int width, height, bitsPerPixel, format, compression, colorSpace, pages;
+            public double horizontal, vertical;
+            public int units, precision;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct SaveOptionsNative
+        {
+            public int format;
+            public int saveToBuffer;
+            public IntPtr bufferHandle;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct SaveOptionsTiffNative
+        {
+            public int byteOrder, rowsPerStrip, compression, colorSpace, multiPage, useIfdOffset, ifdOffset;
+        }
+    }
+}
