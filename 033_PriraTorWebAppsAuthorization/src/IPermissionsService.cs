@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Security.Claims;
 using System.Security.Principal;
-using PriraTor.WebApps.Authorization.PermissionService;
 
-namespace PriraTor.WebApps.Authorization;
+namespace PriraTor.WebApps.Authorization.PermissionService;
 
 /// <summary>
 /// Contract for checking and listing which users may perform an operation on a resource.

@@ -21,7 +21,7 @@ namespace Drarivan.TwainProSdk
     public delegate void ScannedEventHandler(object sender, ScannedEventArgs e);
     
 	/// <include file='TwainDeviceDoc.xml' path='TwainDevice/TwainDevice/*'/>
-	public class TwainDevice : IDisposable
+	public partial class TwainDevice : IDisposable
     {
         #region Private Variables
 

@@ -36,7 +36,7 @@ public interface IScannedImageFactory
     /// </para>
     /// 
     /// </remarks>
-    public IScannedImage FromHdib(IntPtr hdib, bool owns_dib);
+    public IScannedImage FromHdib(IntPtr hdib, bool owns_dib = true);
     
     /// <summary>
     /// The caller keeps ownership of the stream.

@@ -23,6 +23,11 @@ public class ScanBatchResult
 		Pages = pages;
 		ScannerInfo = scanner_info;
 	}
+
+	/// <summary>A result with no pages, as a scan that stopped before any page gives.</summary>
+	public ScanBatchResult(ScannerResult result) : this(result, Array.Empty<ScannedPage>())
+	{
+	}
 	
 	/// <summary>
 	/// Enumerates Pages each time it is read; a lazy sequence is re-evaluated.

@@ -10,6 +10,8 @@ public enum ScannerResult
     /// </summary>
     UserCancelled = 0,
 
+    Cancelled = UserCancelled,
+
     /// <summary>
     /// Scanner Success
     /// </summary>

@@ -6,6 +6,7 @@ using PriraTor.Drawing;
 using PriraTor.IO;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
+using PageOrientations = PriraTor.Drawing.PaperOrientation;
 
 namespace PriraTor.Scanning;
 

@@ -1,7 +1,56 @@
 // Missing from the shipped part: written for the build from its callers.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Mivoza.Pdf.Core;
+using Mivoza.Pdf.Core.Cos;
+using Mivoza.Pdf.Destinations;
+
 namespace Mivoza.Pdf
 {
-    public class PdfDocumentFileAttachmentCollection
+    /// <summary>A file embedded at document level (an /EmbeddedFiles name-tree entry).</summary>
+    public class PdfDocumentFileAttachment
     {
+        public PdfDocumentFileAttachment() { ExtractProcess = new PdfCosString(""); }
+        internal PdfDocumentFileAttachment(string name, PdfCosDictionary fileSpecification)
+        {
+            ExtractProcess = new PdfCosString(name ?? "");
+            FileSpecification = fileSpecification;
+        }
+        /// <summary>The entry name.</summary>
+        internal PdfCosString ExtractProcess { get; set; }
+        public string Name { get => ExtractProcess.Value; set => ExtractProcess = new PdfCosString(value ?? ""); }
+        internal PdfCosDictionary FileSpecification { get; set; }
+    }
+
+    /// <summary>The document's embedded files.</summary>
+    public partial class PdfDocumentFileAttachmentCollection : Collection<PdfDocumentFileAttachment>
+    {
+        private PdfCosArray names;
+
+        public PdfDocumentFileAttachmentCollection() { }
+
+        internal PdfDocumentFileAttachmentCollection(PdfCosDictionaryContainer catalog)
+        {
+            foreach (var kv in PdfNameTree.Read(PdfNameTree.Tree(catalog, "/EmbeddedFiles")))
+                Add(new PdfDocumentFileAttachment(kv.Key, kv.Value as PdfCosDictionary));
+        }
+
+        public PdfDocumentFileAttachment this[string name]
+        {
+            get { foreach (PdfDocumentFileAttachment a in this) if (a.ExtractProcess?.Value == name) return a; return null; }
+        }
+
+        internal void DisconnectOutline()
+        {
+            names = new PdfCosArray();
+            foreach (PdfDocumentFileAttachment a in this)
+            {
+                names.Add(new PdfCosString(a.ExtractProcess?.Value ?? ""));
+                names.Add((PdfCosObject)a.FileSpecification ?? new PdfCosNull());
+            }
+        }
+
+        internal PdfCosObject BatchBuildIcon => names;
     }
 }

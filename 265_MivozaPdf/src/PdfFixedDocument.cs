@@ -20,7 +20,7 @@ namespace Mivoza.Pdf
 	/// <summary>
 	/// Represents a PDF document that can be opened for reading and modifying.
 	/// </summary>
-	public class PdfFixedDocument : PdfDocument
+	public partial class PdfFixedDocument : PdfDocument
     {
         #region Private Variables
 

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf
 	/// <summary>
 	/// Represents collection of outline items in document.
 	/// </summary>
-	public class PdfOutlineItemCollection : Collection<PdfOutlineItem>
+	public partial class PdfOutlineItemCollection : Collection<PdfOutlineItem>
 	{
 		private PdfOutlineItem _parentOutline = null;
 		private PdfFixedDocument _document;

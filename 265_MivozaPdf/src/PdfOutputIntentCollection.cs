@@ -6,7 +6,7 @@ namespace Mivoza.Pdf
 	/// <summary>
 	/// Represents a collection of output intents.
 	/// </summary>
-	public class PdfOutputIntentCollection : Collection<PdfOutputIntent>
+	public partial class PdfOutputIntentCollection : Collection<PdfOutputIntent>
 	{
 		private PdfCosArray _outputIntentsArray;
 

@@ -17,7 +17,7 @@ namespace Mivoza.Pdf
 	/// <summary>
 	/// Defines PDF page.
 	/// </summary>
-	public class PdfPage : PdfContentStreamContainer
+	public partial class PdfPage : PdfContentStreamContainer
 	{
 		bool previousValues;
 

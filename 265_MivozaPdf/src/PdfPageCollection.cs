@@ -13,7 +13,7 @@ namespace Mivoza.Pdf
     /// <summary>
     /// Represents a collection of PdfFixedDocument document pages. Collection doesn't support duplicated pages.
     /// </summary>
-    public class PdfPageCollection : System.Collections.ObjectModel.Collection<PdfPage>
+    public partial class PdfPageCollection : System.Collections.ObjectModel.Collection<PdfPage>
     {
         private PdfFixedDocument document;
         private PdfCosDictionaryContainer pagesDictionary;

@@ -1,6 +1,7 @@
 // Stand-in for the native ImagXpress imaging engine, the Windows DLL that the managed face in part
 // 127 (Drarivan.ImagXpressSdk) loads and calls. That DLL cannot be had here, so this stand-in keeps
-// only the entry points that opening, querying, counting and saving a TIFF go through, and it does
+// only the entry points that opening, querying, counting and saving a TIFF, and handing an image to
+// another engine as a DIB, go through, and it does
 // that work for real with BitMiracle.LibTiff.NET: images are 1, 8 or 24 bits per pixel, loaded from
 // one page of a TIFF (cropped when the load options ask for it) and saved as TIFF (CCITT group 4
 // or LZW when asked for, else uncompressed; appended as a page when the TIFF options say
@@ -85,11 +86,16 @@ namespace Drarivan.ImagXpressEngine
                 Register("IX_SaveFileWithOptions", (IntPtr)(delegate* unmanaged<IntPtr, byte*, void*, SaveOptionsNative*, void*, void*, void*, void*, void*, void*, void*, void*, void*, SaveOptionsTiffNative*, void*, void*, void*, void*, void*, void*, void*, void*, int>)&SaveFileWithOptions);
                 Register("IX_DeleteAllTags", (IntPtr)(delegate* unmanaged<IntPtr, void>)&DeleteAllTags);
                 Register("IX_FirstTag", (IntPtr)(delegate* unmanaged<IntPtr, byte, int>)&FirstTag);
+                Register("IX_GetDib", (IntPtr)(delegate* unmanaged<IntPtr, IntPtr*, int, int>)&GetDib);
+                Register("GlobalFree", (IntPtr)(delegate* unmanaged<IntPtr, IntPtr>)&GlobalFree);
 
                 NativeLibrary.SetDllImportResolver(typeof(ImageX).Assembly, (name, assembly, search_path) =>
                     name.StartsWith("kernel32", StringComparison.OrdinalIgnoreCase) || name.StartsWith("Drarivan.ImagXpress13", StringComparison.Ordinal)
                         ? _library
                         : IntPtr.Zero);
+                // The engines' shared image hand-over (part 118) frees the DIBs handed out here.
+                NativeLibrary.SetDllImportResolver(System.Reflection.Assembly.Load("Drarivan.Common"), (name, assembly, search_path) =>
+                    name.StartsWith("kernel32", StringComparison.OrdinalIgnoreCase) ? _library : IntPtr.Zero);
                 _library = library;
             }
         }
@@ -239,6 +245,25 @@ namespace Drarivan.ImagXpressEngine
             return image.SaveTiff(file_name, compression, multi_page) ? SUCCESS : (int)Result.ErrorFileRead;
         }
 
+        // ---- device-independent bitmaps, the form in which the engines hand images to each other ----
+
+        /// <summary>Hands out the image as a packed DIB in global memory; the receiver frees it with GlobalFree.</summary>
+        [UnmanagedCallersOnly]
+        private static int GetDib(IntPtr image_pointer, IntPtr* dib, int method)
+        {
+            if (!Images.TryGetValue(image_pointer, out var image) || image.Rows == null)
+                return FAILURE;
+            *dib = image.ToDib();
+            return SUCCESS;
+        }
+
+        [UnmanagedCallersOnly]
+        private static IntPtr GlobalFree(IntPtr memory)
+        {
+            Marshal.FreeHGlobal(memory);
+            return IntPtr.Zero;
+        }
+
         // ---- tags: the stand-in keeps none ----
 
         [UnmanagedCallersOnly]
@@ -378,6 +403,57 @@ namespace Drarivan.ImagXpressEngine
                 description->vertical = ResolutionY;
                 description->units = (int)GraphicsUnit.Inch;
                 description->precision = 7;
+            }
+
+            /// <summary>
+            /// A packed DIB: BITMAPINFOHEADER, the palette of a 1 or 8 bit image, and the rows bottom
+            /// up, each padded to 4 bytes, 24-bit pixels as blue, green, red.
+            /// </summary>
+            public IntPtr ToDib()
+            {
+                const int HEADER_SIZE = 40;
+                int colours = BitsPerPixel == 24 ? 0 : 1 << BitsPerPixel;
+                int stride = (Width * BitsPerPixel + 31) / 32 * 4;
+                int size = HEADER_SIZE + colours * 4 + stride * Height;
+                var bytes = new byte[size];
+                void Int(int offset, int value) => BitConverter.GetBytes(value).CopyTo(bytes, offset);
+                Int(0, HEADER_SIZE);
+                Int(4, Width);
+                Int(8, Height);
+                bytes[12] = 1;
+                bytes[14] = (byte)BitsPerPixel;
+                Int(20, stride * Height);
+                Int(24, (int)Math.Round(ResolutionX / 0.0254));
+                Int(28, (int)Math.Round(ResolutionY / 0.0254));
+                Int(32, colours);
+                for (int index = 0; index < colours; index++)
+                {
+                    // Grey levels; a 1-bit image that stores white as 0 gets its two entries swapped.
+                    int level = BitsPerPixel == 1 ? (MinIsWhite ? 1 - index : index) * 255 : MinIsWhite ? 255 - index : index;
+                    bytes[HEADER_SIZE + index * 4] = bytes[HEADER_SIZE + index * 4 + 1] = bytes[HEADER_SIZE + index * 4 + 2] = (byte)level;
+                }
+                int bits = HEADER_SIZE + colours * 4;
+                for (int row = 0; row < Height; row++)
+                {
+                    int target = bits + (Height - 1 - row) * stride;
+                    var source = Rows[row];
+                    if (BitsPerPixel == 24)
+                    {
+                        for (int x = 0; x < Width; x++)
+                        {
+                            bytes[target + x * 3] = source[x * 3 + 2];
+                            bytes[target + x * 3 + 1] = source[x * 3 + 1];
+                            bytes[target + x * 3 + 2] = source[x * 3];
+                        }
+                    }
+                    else
+                    {
+                        Buffer.BlockCopy(source, 0, bytes, target, Math.Min(source.Length, stride));
+                    }
+                }
+                var dib = Marshal.AllocHGlobal(size);
+                Marshal.Copy(bytes, 0, dib, size);
+                return dib;
             }
 
             /// <summary>Writes the image as a TIFF page; with multi_page it is added to an existing file.</summary>

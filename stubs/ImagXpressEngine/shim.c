@@ -54,6 +54,10 @@ __attribute__((visibility("hidden"))) void* fp_IX_DeleteAllTags;
 __attribute__((naked)) void IX_DeleteAllTags(void) { __asm__ volatile("jmp *fp_IX_DeleteAllTags(%rip)"); }
 __attribute__((visibility("hidden"))) void* fp_IX_FirstTag;
 __attribute__((naked)) void IX_FirstTag(void) { __asm__ volatile("jmp *fp_IX_FirstTag(%rip)"); }
+__attribute__((visibility("hidden"))) void* fp_IX_GetDib;
+__attribute__((naked)) void IX_GetDib(void) { __asm__ volatile("jmp *fp_IX_GetDib(%rip)"); }
+__attribute__((visibility("hidden"))) void* fp_GlobalFree;
+__attribute__((naked)) void GlobalFree(void) { __asm__ volatile("jmp *fp_GlobalFree(%rip)"); }
 
 int shim_set(const char* name, void* function)
 {
@@ -83,5 +87,7 @@ int shim_set(const char* name, void* function)
     if (!strcmp(name, "IX_SaveFileWithOptions")) { fp_IX_SaveFileWithOptions = function; return 1; }
     if (!strcmp(name, "IX_DeleteAllTags")) { fp_IX_DeleteAllTags = function; return 1; }
     if (!strcmp(name, "IX_FirstTag")) { fp_IX_FirstTag = function; return 1; }
+    if (!strcmp(name, "IX_GetDib")) { fp_IX_GetDib = function; return 1; }
+    if (!strcmp(name, "GlobalFree")) { fp_GlobalFree = function; return 1; }
     return 0;
 }

@@ -5,8 +5,15 @@ namespace PriraTor.Drawing
     /// <summary>
     /// One paper size with its dimensions in inches (width across, length down).
     /// </summary>
-    public sealed class PaperDetails
+    public class PaperDetails
     {
+        /// <summary>
+        /// For derived details that fill in their properties themselves.
+        /// </summary>
+        protected PaperDetails()
+        {
+        }
+
         public PaperDetails(PaperSizes paper_size, string paper_name, decimal paper_width_inches, decimal paper_length_inches)
         {
             PaperSize = paper_size;
@@ -15,10 +22,10 @@ namespace PriraTor.Drawing
             PaperLengthInches = paper_length_inches;
         }
 
-        public PaperSizes PaperSize { get; }
-        public string PaperName { get; }
-        public decimal PaperWidthInches { get; private set; }
-        public decimal PaperLengthInches { get; private set; }
+        public PaperSizes PaperSize { get; protected set; }
+        public string PaperName { get; protected set; }
+        public decimal PaperWidthInches { get; protected set; }
+        public decimal PaperLengthInches { get; protected set; }
 
         public PaperOrientation Orientation => GetOrientation(PaperWidthInches, PaperLengthInches);
 

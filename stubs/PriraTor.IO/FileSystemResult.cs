@@ -14,6 +14,15 @@ public enum FileSystemResult
   IllegalCharacters,
   UserMappedFile, // Streaming
   /// <summary>
+  /// The file is locked by another process.
+  /// </summary>
+  FileLocked,
+  // Names the Windows move and batch code use for the results above.
+  Locked = FileLocked,
+  FileInUse = InUse,
+  DriveFull = DiskFull,
+  FileNotFoundInSource = FileNotFound,
+  /// <summary>
   /// UnknownError is set to 99 so that new specific results can fit in below it without changing
   /// its value.
   /// </summary>

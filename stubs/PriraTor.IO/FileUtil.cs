@@ -96,4 +96,20 @@ public static class FileUtil
         using var file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Write | FileShare.Delete);
         return file.EnsureReadBytes(count);
     }
+
+    /// <summary>
+    /// Sets the file's attributes to Normal, so read-only or hidden flags don't block it; a
+    /// failure is logged, not thrown.
+    /// </summary>
+    public static void ClearAttributes(string file_path, Microsoft.Extensions.Logging.ILogger logger)
+    {
+        try
+        {
+            File.SetAttributes(file_path, FileAttributes.Normal);
+        }
+        catch (System.Exception ex)
+        {
+            Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(logger, ex, $"Unable to clear the attributes of '{file_path}': {ex.Message}");
+        }
+    }
 }

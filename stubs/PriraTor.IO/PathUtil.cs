@@ -160,4 +160,13 @@ public static class PathUtil
         while (Directory.Exists(file_path) || File.Exists(file_path));
         return file_path;
     }
+
+    /// <summary>
+    /// True when both paths lead to the same full path under 'comparison'.
+    /// </summary>
+    public static bool AreEqual(string path_a, string path_b, StringComparison comparison)
+    {
+        if (path_a == null || path_b == null) return path_a == path_b;
+        return string.Equals(Path.GetFullPath(path_a).TrimEnd(_pathTrimChars), Path.GetFullPath(path_b).TrimEnd(_pathTrimChars), comparison);
+    }
 }

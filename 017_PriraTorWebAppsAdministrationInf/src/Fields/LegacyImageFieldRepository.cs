@@ -99,6 +99,11 @@ public class LegacyImageFieldRepository : IImageFieldRepository
         return (id, file);
     }
 
+    /// <summary>
+    /// IImageFieldRepository's form of Create: only the new image's id.
+    /// </summary>
+    async Task<Guid> IImageFieldRepository.Create(string mime) => (await Create(mime)).id;
+
     private void ensureBaseCreated()
     {
         // Refresh first, since Exists reflects the state cached when the info was last read.

@@ -9,7 +9,7 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Pages
     /// </summary>
     public interface IFieldedPage : IAppPage, IExportable
     {
-        List<Fields.Field> Fields { get; set; }
+        List<PriraTor.WebApps.Administration.Fields.Field> Fields { get; set; }
         int ColumnCount { get; set; }
     }
 }

@@ -47,6 +47,8 @@ namespace Drarivan.TwainProSdk
 	{
 		public CapabilityContainerOneValueFloat(int capability) : base(capability) { }
 
+		public CapabilityContainerOneValueFloat(Enum capability) : base(Convert.ToInt32(capability)) { }
+
 		public float Value { get; set; }
 	}
 
@@ -54,12 +56,16 @@ namespace Drarivan.TwainProSdk
 	{
 		public CapabilityContainerOneValueString(int capability) : base(capability) { }
 
+		public CapabilityContainerOneValueString(Enum capability) : base(Convert.ToInt32(capability)) { }
+
 		public string Value { get; set; } = string.Empty;
 	}
 
-	public class CapabilityContainerFrame : CapabilityContainer
+	public class CapabilityContainerFrame : CapabilityContainerOneValue
 	{
 		public CapabilityContainerFrame(int capability) : base(capability) { }
+
+		public CapabilityContainerFrame(Enum capability) : base(Convert.ToInt32(capability)) { }
 
 		public RectangleF Value { get; set; }
 	}
@@ -68,6 +74,8 @@ namespace Drarivan.TwainProSdk
 	public class CapabilityContainerRange : CapabilityContainer
 	{
 		public CapabilityContainerRange(int capability) : base(capability) { }
+
+		public CapabilityContainerRange(Enum capability) : base(Convert.ToInt32(capability)) { }
 
 		public float Value { get; set; }
 		public float Minimum { get; set; }
@@ -85,9 +93,11 @@ namespace Drarivan.TwainProSdk
 	{
 		public CapabilityContainerArray(int capability) : base(capability) { }
 
-		public List<CapabilityContainer> Values { get; private set; }
+		public CapabilityContainerArray(Enum capability) : base(Convert.ToInt32(capability)) { }
 
-		internal void Initialize() => Values = new List<CapabilityContainer>();
+		public List<CapabilityContainerOneValue> Values { get; private set; }
+
+		internal void Initialize() => Values = new List<CapabilityContainerOneValue>();
 	}
 
 	/// <summary>The values the source allows, with the current and the default one.</summary>
@@ -95,13 +105,15 @@ namespace Drarivan.TwainProSdk
 	{
 		public CapabilityContainerEnum(int capability) : base(capability) { }
 
-		public List<CapabilityContainer> Values { get; private set; }
+		public CapabilityContainerEnum(Enum capability) : base(Convert.ToInt32(capability)) { }
 
-		public CapabilityContainer CurrentValue { get; private set; }
+		public List<CapabilityContainerOneValue> Values { get; private set; }
 
-		public CapabilityContainer DefaultValue { get; private set; }
+		public CapabilityContainerOneValue CurrentValue { get; private set; }
 
-		internal void InitializeCollection() => Values = new List<CapabilityContainer>();
+		public CapabilityContainerOneValue DefaultValue { get; private set; }
+
+		internal void InitializeCollection() => Values = new List<CapabilityContainerOneValue>();
 
 		internal void InitializeProperties(RectangleF current, RectangleF default_value)
 		{

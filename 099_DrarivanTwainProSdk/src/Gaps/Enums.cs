@@ -125,14 +125,18 @@ namespace Drarivan.TwainProSdk
 		NoCompression = 1,
 	}
 
+	/// <summary>Pixel types valued as TWAIN numbers them (ICAP_PIXELTYPE).</summary>
 	public enum PixelType
 	{
-		BlackWhite = 0,
-		Rgb = 1,
-		TWPT_BW = 2,
-		TWPT_GRAY = 3,
-		TWPT_RGB = 4,
-		TWPT_PALETTE = 5,
+		TWPT_BW = 0,
+		TWPT_GRAY = 1,
+		TWPT_RGB = 2,
+		TWPT_PALETTE = 3,
+		BlackWhite = TWPT_BW,
+		Bitone = TWPT_BW,
+		Grayscale = TWPT_GRAY,
+		Rgb = TWPT_RGB,
+		Colors = TWPT_RGB,
 	}
 
 	public enum ScannedImageCompression
@@ -163,12 +167,15 @@ namespace Drarivan.TwainProSdk
 		JPEG7 = 2,
 	}
 
+	/// <summary>Transfer modes valued as TWAIN numbers them (ICAP_XFERMECH).</summary>
 	public enum TransferMode
 	{
-		File = 0,
-		TwsxNative = 1,
+		TWSX_NATIVE = 0,
+		TWSX_FILE = 1,
 		TWSX_MEMORY = 2,
-		TWSX_NATIVE = 3,
+		TwsxNative = TWSX_NATIVE,
+		File = TWSX_FILE,
+		Memory = TWSX_MEMORY,
 	}
 
 }

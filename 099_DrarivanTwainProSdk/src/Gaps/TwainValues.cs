@@ -22,4 +22,21 @@ namespace Drarivan.TwainProSdk
 		kTWSSA4 = 1,
 		kTWSSA3 = 11
 	}
+
+	/// <summary>How a source reduces depth to one bit, valued as TWAIN numbers it (ICAP_BITDEPTHREDUCTION).</summary>
+	public enum BitDepthReduction
+	{
+		Threshold = 0,
+		HalfTone = 1,
+		CustHalftone = 2,
+		Diffusion = 3
+	}
+
+	/// <summary>TWAIN values of a source's capabilities that 112 reads back, here the duplex kinds (CAP_DUPLEX).</summary>
+	public enum CapabilityConstants
+	{
+		TWDX_NONE = 0,
+		TWDX_1PASSDUPLEX = 1,
+		TWDX_2PASSDUPLEX = 2
+	}
 }

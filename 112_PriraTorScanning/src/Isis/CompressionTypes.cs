@@ -9,6 +9,7 @@ internal enum CompressionTypes  : int
 	/// Uncompressed Data
 	/// </summary>
 	Uncompressed = 1,
+	TAGV_COMPRESSION_NONE = Uncompressed,
 
 	/// <summary>
 	/// Run Length Encoding
@@ -34,6 +35,7 @@ internal enum CompressionTypes  : int
 	/// Jpeg Technical Note #2
 	/// </summary>
 	Jpeg = 6,
+	TAGV_COMPRESSION_JPEG = Jpeg,
 
 	/// <summary>
 	/// Run Length Encoded for Windows

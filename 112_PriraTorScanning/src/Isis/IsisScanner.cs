@@ -126,7 +126,7 @@ public class IsisScanner : IScanner
                 // have to unload the driver when working with the setscan.ini file because driver appears to cache its file from the ini file and so will reject connections that replaced the scanner with another scanner
                 _isisXpress.Scanner.Unload();
 
-                var ini_file = new IniFile(Path.Join(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ISIS Drivers", "setscan.ini"), Logger);
+                var ini_file = new IniFile(Path.Join(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "ISIS Drivers", "setscan.ini"), Logger);
                 ini_file.SetProperty(scanner_name, "Connection", isis_connection_name);
                 ini_file.SetProperty("Scanner", "Driver", scanner_name);
             }
@@ -214,7 +214,7 @@ public class IsisScanner : IScanner
                 // save ref to window settings
                 _window = new IsisWindow(_settings, _scannerOverrides);
                 // save selected isis connection string to profile
-                var ini_file = new IniFile(Path.Join(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ISIS Drivers", "setscan.ini"), Logger);
+                var ini_file = new IniFile(Path.Join(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "ISIS Drivers", "setscan.ini"), Logger);
                 string isis_connection = ini_file.GetProperty(_isisXpress.Scanner.Name, "Connection", string.Empty);
                 // The profile's network flag comes from whether the stored connection name starts
                 // with "Network", ignoring case. If the scanner has no Connection entry, the name

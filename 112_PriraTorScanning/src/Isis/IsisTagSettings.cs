@@ -112,12 +112,12 @@ internal class IsisTagSettings
 
     #region Long tag helper functions
 
-    internal int GetLong(TagIds tag, string description, int default_value)
+    internal int GetLong(TagIds tag, string? description = null, int default_value = 0)
     {
         if (IsSupported(tag))
             return GetLong((int)tag, default_value);
         
-        _logger.LogInformation("ISIS tag " + description + " is not supported");
+        _logger.LogInformation("ISIS tag " + (description ?? tag.ToString()) + " is not supported");
         return default_value;
     }
 

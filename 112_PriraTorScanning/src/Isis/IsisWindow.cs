@@ -5,6 +5,7 @@ using PriraTor.Configuration.Models;
 using PriraTor.Drawing;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
+using PageOrientations = PriraTor.Drawing.PaperOrientation;
 
 namespace PriraTor.Scanning.Isis
 {

@@ -40,6 +40,12 @@ internal enum CapabilityIds
     CAP_DUPLEXENABLED = 4115, // 0x1013
     CAP_ENABLEDSUIONLY = 4116, // 0x1014
     CAP_CUSTOMDSDATA = 4117, // 0x1015
+    CUSTOMDSDATA = CAP_CUSTOMDSDATA,
+
+    // Device-specific text-enhancement filter of the drivers that offer it, counted from the
+    // custom base: on/off, then the mode.
+    CUSTOMBASE_FILTERENABLED = CAP_CUSTOMBASE + 1,
+    CUSTOMBASE_FILTERMODE = CAP_CUSTOMBASE + 2,
     CAP_ENDORSER = 4118, // 0x1016
     CAP_JOBCONTROL = 4119, // 0x1017
     CAP_ALARMS = 4120, // 0x1018

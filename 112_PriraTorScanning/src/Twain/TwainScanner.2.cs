@@ -272,7 +272,7 @@ namespace PriraTor.Scanning.Twain
         }
 
         private bool SetScannerCapabilityStringValue(CapabilityIds capability, bool check_supported, string new_value,
-                                                     string capability_description)
+                                                     string capability_description = "")
         {
             return SetScannerCapabilityStringValue((int) capability, check_supported, new_value, capability_description);
         }

@@ -71,7 +71,7 @@ namespace PriraTor.Scanning.Twain
             // scanner leaves the Panasonic INI file untouched.
             if (!scanner_name.Contains("Panasonic KV-S2048C 46C 28C 26C", StringComparison.CurrentCultureIgnoreCase)) return;
 
-            var ini_file_path = PathUtil.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "twain_32\\panass32\\pana_s2048.ini");
+            var ini_file_path = PathUtil.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Windows), "twain_32\\panass32\\pana_s2048.ini");
             var destination_section = "SETTING 0";
 
             if (string.IsNullOrEmpty(ini_file_path))

@@ -934,7 +934,7 @@ namespace PriraTor.Scanning.Twain
 
         if (IsCapabilitySupported(CapabilityIds.CAP_FEEDERENABLED))
         {
-          if (GetCapabilityValueType(CapabilityIds.CAP_FEEDERENABLED) == CapabilityContainer.Type.Value)
+          if (GetCapabilityValueType(CapabilityIds.CAP_FEEDERENABLED) == CapabilityContainerTypes.OneValue)
           {
             // Try setting the feeder to enabled, if it succeeds, assume the scanner has an ADF
             scanner_has_ADF = TrySetCapabilityValue(CapabilityIds.CAP_FEEDERENABLED, (int)BeltafenBool.True);

@@ -13,6 +13,7 @@ using NodaTime;
 
 using PriraTor.Configuration.Models;
 using PriraTor.Drawing;
+using HolePunchRemovalMode = PriraTor.Configuration.Models.PunchHoleRemovalModes;
 
 namespace PriraTor.Scanning.Twain;
 

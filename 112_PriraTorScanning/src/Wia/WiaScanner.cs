@@ -8,6 +8,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using WIA;
+using CommonDialog = WIA.CommonDialog;
 
 namespace PriraTor.Scanning.Wia;
 

@@ -200,6 +200,23 @@ namespace Drarivan.HdibMethods
 				return true;
 			}
 
+			/// <summary>
+			/// A method whose parameter types come from an assembly that is absent (the Windows
+			/// Forms view types where only the image classes run) cannot be a DIB method, and is
+			/// passed over.
+			/// </summary>
+			private static ParameterInfo[] ParametersOrNull(MethodInfo method)
+			{
+				try
+				{
+					return method.GetParameters();
+				}
+				catch (System.IO.FileNotFoundException)
+				{
+					return null;
+				}
+			}
+
 			public static HdibMethodInfo FindFromHdibMethod(object o)
 			{
 				HdibMethodInfo foundInfo = new HdibMethodInfo();
@@ -218,7 +235,8 @@ namespace Drarivan.HdibMethods
 						// Public methods must be named FromHdib; non-public ones are matched by
 						// signature alone, whatever their name.
 						if (thisMethod.IsPublic && !thisMethod.Name.Equals("FromHdib")) { continue; }
-						ParameterInfo[] thisMethodParameters = thisMethod.GetParameters();
+						ParameterInfo[] thisMethodParameters = ParametersOrNull(thisMethod);
+						if (thisMethodParameters == null) { continue; }
 						if (thisMethodParameters.Length == 2
 							&& thisMethodParameters[0].ParameterType == typeof(IntPtr)
 							&& thisMethodParameters[1].ParameterType.BaseType == typeof(Enum)
@@ -271,7 +289,8 @@ namespace Drarivan.HdibMethods
 					foreach (MethodInfo thisMethod in type.GetMethods(BindingFlags.Instance | extraFlags))
 					{
 						if (thisMethod.IsPublic && !thisMethod.Name.Equals("ToHdib")) { continue; }
-						ParameterInfo[] thisMethodParameters = thisMethod.GetParameters();
+						ParameterInfo[] thisMethodParameters = ParametersOrNull(thisMethod);
+						if (thisMethodParameters == null) { continue; }
 						if (thisMethodParameters.Length == 1
 							&& thisMethodParameters[0].ParameterType.BaseType == typeof(Enum)
 							&& (thisMethod.IsPublic ?

@@ -182,8 +182,8 @@ namespace Mivoza.Pdf.Actions
                     fieldsArray.Clear();
                     for (int i = 0; i < fields.Count; i++)
                     {
-                        PdfCosString field = new PdfCosString(fields[i]);
-                        fieldsArray.Add(field);
+                        PdfCosString fieldName = new PdfCosString(fields[i]);
+                        fieldsArray.Add(fieldName);
                     }
                 }
             }

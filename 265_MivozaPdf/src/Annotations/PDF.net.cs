@@ -373,7 +373,9 @@ namespace Mivoza.Pdf.Forms
         Hidden = 6,
         VisibleNonPrintable = 0,
         HiddenPrintable = 36,
-    }
+    
+        Unavailable,
+}
     public enum PdfFormDataFormat
     {
         FDF = 0,
@@ -550,7 +552,11 @@ namespace Mivoza.Pdf.Graphics
     {
         NonZeroWinding = 2,
         EvenOdd = 1,
-    }
+    
+        Alternate,
+        Winding,
+        NonZero,
+}
     [System.Flags]
     public enum PdfFlipDirection
     {
@@ -596,7 +602,9 @@ namespace Mivoza.Pdf.Graphics
         Flat = 0,
         Round = 1,
         Square = 2,
-    }
+    
+        Butt,
+}
     public enum PdfLineJoin
     {
         Miter = 0,
@@ -788,19 +796,28 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         ExportWhenVisible = 0,
         AlwaysExport = 1,
         NeverExport = 2,
-    }
+    
+        Unchanged,
+        NotSpecified,
+}
     public enum PdfOptionalContentGroupPrintState
     {
         PrintWhenVisible = 0,
         AlwaysPrint = 1,
         NeverPrint = 2,
-    }
+    
+        Unchanged,
+        NotSpecified,
+}
     public enum PdfOptionalContentGroupVisibilityState
     {
         VisibleWhenOn = 0,
         AlwaysVisible = 1,
         NeverVisible = 2,
-    }
+    
+        Unchanged,
+        NotSpecified,
+}
 }
 namespace Mivoza.Pdf.Graphics.Text
 {

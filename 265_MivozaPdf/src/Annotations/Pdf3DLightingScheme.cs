@@ -1,7 +1,7 @@
 // Missing from the shipped part: written for the build from its callers.
 namespace Mivoza.Pdf.Annotations
 {
-    public class Pdf3DLightingScheme
+    public partial class Pdf3DLightingScheme
     {
     }
 }

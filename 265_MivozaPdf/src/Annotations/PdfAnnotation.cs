@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Annotations
         }
 
         /// <summary>The annotation dictionary.</summary>
-        internal PdfCosDictionary FormatSolution => dictionary;
+        internal PdfCosDictionary FormatSolution { get => dictionary; set => dictionary = value; }
 
         internal PdfCosDictionary Dictionary => dictionary;
 

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Annotations
     /// <summary>
     /// Represents the PDF FreeText annotation.
     /// </summary>
-    public class PdfFreeTextAnnotation : PdfMarkupAnnotation
+    public partial class PdfFreeTextAnnotation : PdfMarkupAnnotation
     {
         protected PdfFont appearanceFont;
 

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Annotations {
 	///IMPORTANT: AssetName property is not supported in PdfSaveOptions.SaveAs mode.
 	///IMPORTANT: Placeholder property is not supported in PdfSaveOptions.SaveAs mode.
 	///</summary>
-	public class PdfRichMediaAnnotation : PdfAnnotation {
+	public partial class PdfRichMediaAnnotation : PdfAnnotation {
 		/// <summary>
 		/// Settings, content and placeholder mirror entries in the annotation dictionary; setters
 		/// update both the object and the entry.

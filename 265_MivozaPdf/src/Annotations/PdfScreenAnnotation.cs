@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Annotations
     /// Screen annotation that plays embedded movie media through a rendition action stored in its A
     /// entry.
     /// </summary>
-    public class PdfScreenAnnotation : PdfAnnotation
+    public partial class PdfScreenAnnotation : PdfAnnotation
     {
         private RegistryEditor logCache;
         private PdfFormXObject activeFilter;

@@ -1,7 +1,7 @@
 // Missing from the shipped part: written for the build from its callers.
 namespace Mivoza.Pdf.Content
 {
-    public class ContentEngineContext
+    public partial class ContentEngineContext
     {
     }
 }

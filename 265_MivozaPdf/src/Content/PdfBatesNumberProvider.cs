@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Content
     /// <summary>
     /// Represents a class for generating Bates numbers.
     /// </summary>
-    public class PdfBatesNumberProvider
+    public partial class PdfBatesNumberProvider
     {
         /// <summary>
         /// Padding width for the numeric part; a value of zero or less leaves the number unpadded,

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Content
     /// <summary>
     /// PDF content extraction context.
     /// </summary>
-    public class PdfContentExtractionContext
+    public partial class PdfContentExtractionContext
     {
         private ContentEngineContext engineContext;
         private PdfContentStreamExtractorWrapper activeWrapper;

@@ -13,7 +13,7 @@ using System.ComponentModel;
 
 namespace Mivoza.Pdf.Content
 {
-	public class PdfContentParser
+	public partial class PdfContentParser
 	{
 		#region Fields
 
@@ -459,7 +459,7 @@ namespace Mivoza.Pdf.Content
 				if (colorSpaceID.Value == "/Pattern")
 				{
 					gs.StrokePatternColorID = "/Pattern";
-					gs.StrokeColorSpace = new PdfPatternColorSpace(null);
+					gs.StrokeColorSpace = new PdfPatternColorSpace((PdfPattern)null);
 					gs.StrokeColorSpace.ResourceName = colorSpaceID.Value;
 				}
 			}
@@ -531,7 +531,7 @@ namespace Mivoza.Pdf.Content
 				if (colorSpaceID.Value == "/Pattern")
 				{
 					gs.FillPatternColorID = "/Pattern"; //setting the fill pattern id
-					gs.FillColorSpace = new PdfPatternColorSpace(null); //setting a dummy pattern color space
+					gs.FillColorSpace = new PdfPatternColorSpace((PdfPattern)null); //setting a dummy pattern color space
 					gs.FillColorSpace.ResourceName = colorSpaceID.Value;
 				}
 			}

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Content
 	/// <summary>
 	/// Represents visual object with data from Form XObject.
 	/// </summary>
-	public class PdfFormXObjectVisualObject : PdfVisualObject
+	public partial class PdfFormXObjectVisualObject : PdfVisualObject
 	{
 		internal PdfFormXObjectVisualObject(PdfContentStreamContainer parent)
 			: base(parent)

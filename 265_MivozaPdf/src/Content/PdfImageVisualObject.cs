@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Content
 	/// <summary>
 	/// Represents visual object with data from inline image or image XObject.
 	/// </summary>
-	public class PdfImageVisualObject : PdfVisualObject
+	public partial class PdfImageVisualObject : PdfVisualObject
 	{
 		internal PdfImageVisualObject(PdfVisualImage image, PdfContentStreamContainer parent)
 			: base(parent)

@@ -36,6 +36,8 @@ namespace Mivoza.Pdf.Content
 
         internal PdfStream BaseStream { get; }
 
+        internal static bool IsWhiteSpace(int c) => PdfCharacters.IsWhiteSpace(c);
+
         internal PdfLexerTokenizer Tokenizer => tokenizer;
 
         internal PdfCosArray GetArrayToken(byte[] buffer, long objectNumber, int generation) => serializer.DisconnectDeployment(buffer, objectNumber, generation);

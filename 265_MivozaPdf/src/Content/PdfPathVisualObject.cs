@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Content
     /// <summary>
     /// Defines the path visual object.
     /// </summary>
-    public class PdfPathVisualObject : PdfVisualObject
+    public partial class PdfPathVisualObject : PdfVisualObject
     {
 
 		#region Fields

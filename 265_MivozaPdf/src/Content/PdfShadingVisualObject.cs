@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Content
     /// <summary>
     /// Defines the shading visual object.
     /// </summary>
-    public class PdfShadingVisualObject : PdfVisualObject
+    public partial class PdfShadingVisualObject : PdfVisualObject
     {
 
 		#region Fields

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Content
 	/// <summary>
 	/// Defines the options that control the text extraction.
 	/// </summary>
-	public class PdfTextExtractionOptions
+	public partial class PdfTextExtractionOptions
 	{
 		private PdfVisualRectangle _visualExtractionBounds;
 

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Content
 	/// <summary>
 	/// Represents a portion of a text between two kerning commands and content of a set of glyphs.
 	/// </summary>
-	public sealed class PdfTextFragment
+	public sealed partial class PdfTextFragment
 	{
 		/// <summary>
 		/// Container whose root parent must be a PdfPage; StructureElement walks up to it to reach

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Content
 	/// <summary>
 	/// Represents a glyph in a fragment and it's corners.
 	/// </summary>
-	public sealed class PdfTextGlyph
+	public sealed partial class PdfTextGlyph
 	{
 		internal PdfTextGlyph()
 		{

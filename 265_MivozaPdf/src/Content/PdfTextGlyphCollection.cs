@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Content
 	/// <summary>
 	/// Collection of text glyphs in text fragment.
 	/// </summary>
-	public sealed class PdfTextGlyphCollection : ReadOnlyCollection<PdfTextGlyph>
+	public sealed partial class PdfTextGlyphCollection : ReadOnlyCollection<PdfTextGlyph>
 	{
 		/// <summary>
 		/// Wraps the list without copying; InsertGlyph and RemoveGlyphAt change the caller's list

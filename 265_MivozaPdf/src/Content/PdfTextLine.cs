@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Content
 	/// <summary>
 	/// Represents line of a content text.
 	/// </summary>
-	public class PdfTextLine
+	public partial class PdfTextLine
 	{
 		internal PdfTextLine()
 		{

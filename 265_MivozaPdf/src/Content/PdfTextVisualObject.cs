@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Content
     /// <summary>
     /// Defines the text visual object.
     /// </summary>
-    public class PdfTextVisualObject : PdfVisualObject
+    public partial class PdfTextVisualObject : PdfVisualObject
     {
 
 		#region Fields

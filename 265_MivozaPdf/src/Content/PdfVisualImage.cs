@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Content
     /// <summary>
     /// Represents a visual image.
     /// </summary>
-    public class PdfVisualImage
+    public partial class PdfVisualImage
     {
         private PdfCosStream cosStream;
         private bool isImageMask;

@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Content
 	/// <summary>
 	/// Defines a base class for PdfVisualObject classes.
 	/// </summary>
-	public abstract class PdfVisualObject
+	public abstract partial class PdfVisualObject
 	{
 
 		#region Fields

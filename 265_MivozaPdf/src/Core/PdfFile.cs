@@ -16,9 +16,9 @@ using BookmarkHelper = Mivoza.Pdf.NETStandard.BookmarkHelper;
 
 namespace Mivoza.Pdf.Core
 {
-    public sealed class PdfFile
+    public partial class PdfFile
     {
-        private readonly DomainFactory reader;
+        private DomainFactory reader;
         private readonly List<PdfCosObject> pages;
         private PdfCosDictionaryContainer catalog;
         private PdfCosDictionaryContainer info;
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Core
         }
 
         /// <summary>The reader of a loaded file; null for a new one.</summary>
-        internal DomainFactory CleanDrive => reader;
+        internal DomainFactory CleanDrive { get => reader; set => reader = value; }
 
         /// <summary>The document catalog.</summary>
         internal PdfCosDictionaryContainer UncheckTreeNode => catalog;
@@ -86,7 +86,8 @@ namespace Mivoza.Pdf.Core
         /// <summary>The page dictionaries in page order.</summary>
         internal List<PdfCosObject> Pages => pages;
 
-        internal int PageCount => pages.Count;
+        internal int PageCount { get => pageCountOverride ?? pages.Count; set => pageCountOverride = value; }
+        private int? pageCountOverride;
 
         internal PdfFile DocumentState => this;
 
@@ -128,6 +129,19 @@ namespace Mivoza.Pdf.Core
         internal PdfCosDictionary[] RemovePlugin(int pageIndex, bool copyPages)
         {
             return reader.CheckNetwork(new[] { pageIndex }, copyPages, false);
+        }
+
+        /// <summary>Copies of the given pages as page objects for another document.</summary>
+        internal PdfPage[] RemovePlugin(int[] pageIndices, bool copyPages)
+        {
+            PdfCosDictionary[] dictionaries = reader.CheckNetwork(pageIndices, copyPages, false);
+            PdfPage[] result = new PdfPage[dictionaries.Length];
+            for (int i = 0; i < dictionaries.Length; i++)
+            {
+                PdfCosDictionaryContainer container = dictionaries[i] as PdfCosDictionaryContainer ?? new PdfCosDictionaryContainer(dictionaries[i]);
+                result[i] = new PdfPage(container, 3, true, true);
+            }
+            return result;
         }
 
         internal PdfOutlineItemCollection ExtractOutlines() => new PdfFixedDocument(this).Outline;

@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Destinations
         public PdfDestination Destination { get; set; }
 
         /// <summary>The name as written in an action's /D.</summary>
-        internal PdfCosString DeployDatabase => new PdfCosString(Name ?? string.Empty);
+        internal PdfCosObject DeployDatabase { get => new PdfCosString(Name ?? string.Empty); set => Name = value is PdfCosString s ? s.Value : (value as PdfCosName)?.Value?.TrimStart('/'); }
 
         internal override PdfCosArray DisconnectOutline => Destination?.DisconnectOutline;
     }

@@ -1,7 +1,7 @@
 // Missing from the shipped part: written for the build from its callers.
 namespace Mivoza.Pdf.DigitalSignatures
 {
-    public class PdfDigitalSignature
+    public partial class PdfDigitalSignature : global::Mivoza.Pdf.DigitalSignatures.PdfBaseDigitalSignature
     {
     }
 }

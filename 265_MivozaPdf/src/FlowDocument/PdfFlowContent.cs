@@ -35,7 +35,7 @@ using Mivoza.Pdf.Transforms;
 
 namespace Mivoza.Pdf.FlowDocument
 {
-    public abstract class PdfFlowContent
+    public abstract partial class PdfFlowContent
     {
         internal PdfStructureElement structureElement;
         internal double contentHeight;
@@ -65,6 +65,7 @@ namespace Mivoza.Pdf.FlowDocument
             AfterContentDraw?.Invoke(this, new PdfFlowContentDrawEventArgs(page, visualRectangles));
         }
         public virtual double GetContentHeight(double width) { throw new NotImplementedException(); }
+        internal virtual double GetContentHeight(double width, bool includeMargins) => GetContentHeight(width);
         internal virtual PdfGraphicAlign ToggleFunction() { throw new NotImplementedException(); }
         internal virtual PdfFlowContent[] HidePackage(double width, double height) { throw new NotImplementedException(); }
         internal virtual void OpenStore() { }

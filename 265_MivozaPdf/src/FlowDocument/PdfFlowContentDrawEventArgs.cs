@@ -2,7 +2,7 @@ using Mivoza.Pdf.Graphics;
 // Missing from the shipped part: written for the build from its callers.
 namespace Mivoza.Pdf.FlowDocument
 {
-    public class PdfFlowContentDrawEventArgs : System.EventArgs
+    public partial class PdfFlowContentDrawEventArgs : System.EventArgs
     {
         public PdfFlowContentDrawEventArgs() { }
         public PdfFlowContentDrawEventArgs(PdfPage page, PdfVisualRectangle[] rectangles)
@@ -15,6 +15,8 @@ namespace Mivoza.Pdf.FlowDocument
                 if (rectangles.Length > 2) ContentRectangle = rectangles[2];
             }
         }
+        public PdfFlowContentDrawEventArgs(PdfPage page, PdfFlowContent content) { Page = page; Content = content; }
+        public PdfFlowContent Content { get; set; }
         public PdfPage Page { get; set; }
         public PdfVisualRectangle OuterRectangle { get; set; }
         public PdfVisualRectangle BackgroundRectangle { get; set; }

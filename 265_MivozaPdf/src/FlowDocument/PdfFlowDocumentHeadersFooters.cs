@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.FlowDocument
   /// <summary>
   /// Defines document headers and footers.
   /// </summary>
-  public class PdfFlowDocumentHeadersFooters
+  public partial class PdfFlowDocumentHeadersFooters
   {
     /// <summary>
     /// All six start null, so GetHeader and GetFooter return null until a header or footer is

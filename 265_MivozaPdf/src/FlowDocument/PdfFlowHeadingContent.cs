@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.FlowDocument
   /// <summary>
   /// Defines flow document heading content.
   /// </summary>
-  public class PdfFlowHeadingContent : PdfFlowTextContent
+  public partial class PdfFlowHeadingContent : PdfFlowTextContent
   {
     private int level_;
     private bool autoNumber_;

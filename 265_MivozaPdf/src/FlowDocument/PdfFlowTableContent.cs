@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.FlowDocument
 	/// <summary>
 	/// Represents table content.
 	/// </summary>
-	public class PdfFlowTableContent : PdfFlowContent
+	public partial class PdfFlowTableContent : PdfFlowContent
 	{
 		private PdfFlowTableContent parent;
 		private PdfFlowTableColumn[] columns;

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.FlowDocument
     /// <summary>
     /// Represents a cell for stream objects.
     /// </summary>
-    public class PdfFlowTableFormXObjectCell : PdfFlowTableCell
+    public partial class PdfFlowTableFormXObjectCell : PdfFlowTableCell
     {
         private PdfFormXObject content;
         private double formXObjectWidth;

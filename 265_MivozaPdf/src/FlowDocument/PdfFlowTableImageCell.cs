@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.FlowDocument
     /// <summary>
     /// Represents a cell for images.
     /// </summary>
-    public class PdfFlowTableImageCell : PdfFlowTableCell
+    public partial class PdfFlowTableImageCell : PdfFlowTableCell
     {
         private PdfImage image;
         private double imageWidth;

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.FlowDocument
     /// Table cell that holds text. It measures its height for a given width, splits across a page
     /// break, and draws with optional clipping and a structure tag.
     /// </summary>
-    public class PdfFlowTableStringCell : PdfFlowTableCell
+    public partial class PdfFlowTableStringCell : PdfFlowTableCell
     {
         #region Fields
 

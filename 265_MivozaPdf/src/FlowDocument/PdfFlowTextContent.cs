@@ -35,7 +35,7 @@ using Mivoza.Pdf.Transforms;
 
 namespace Mivoza.Pdf.FlowDocument
 {
-    public class PdfFlowTextContent
+    public partial class PdfFlowTextContent : global::Mivoza.Pdf.FlowDocument.PdfFlowContent
     {
         internal virtual void CreateContentStructure(PdfStructureElement parentStructureElement) { }
     }

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Forms
     /// <summary>
     /// Represents a check box field widget.
     /// </summary>
-    public class PdfCheckBoxWidget : PdfCheckWidget
+    public partial class PdfCheckBoxWidget : PdfCheckWidget
     {
         /// <summary>
         /// Initializes a new instance of the PdfCheckBoxWidget class.

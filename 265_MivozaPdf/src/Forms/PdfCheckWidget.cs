@@ -35,7 +35,7 @@ using Mivoza.Pdf.Transforms;
 
 namespace Mivoza.Pdf.Forms
 {
-    public abstract class PdfCheckWidget : PdfFieldWidget
+    public abstract partial class PdfCheckWidget : PdfFieldWidget
     {
         internal virtual void PublishAction(PdfAnnotationAppearance customAppearance) { }
         internal virtual double[] DeployRegistry(PdfAnnotationAppearance customAppearance, bool deployedToAcroform) { throw new NotImplementedException(); }

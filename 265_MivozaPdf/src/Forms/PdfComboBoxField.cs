@@ -1,7 +1,7 @@
 // Missing from the shipped part: written for the build from its callers.
 namespace Mivoza.Pdf.Forms
 {
-    public class PdfComboBoxField
+    public partial class PdfComboBoxField : global::Mivoza.Pdf.Forms.PdfField
     {
     }
 }

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Forms
     /// <summary>
     /// Encapsulates PDF combo box widget.
     /// </summary>
-    public class PdfComboBoxWidget : PdfFieldWidget
+    public partial class PdfComboBoxWidget : PdfFieldWidget
     {
         /// <summary>
         /// Creates new instance of the PdfComboBoxWidget class.

@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Forms
     /// <summary>
     /// Encapsulates PDF form field.
     /// </summary>
-    public class PdfField
+    public partial class PdfField
     {
         private PdfCosDictionary fieldDictionary;
         private PdfCosDictionary resolvedDictionary;

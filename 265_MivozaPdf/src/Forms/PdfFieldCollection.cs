@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Forms
     /// <summary>
     ///  Represents collection of form fields in an Adobe PDF Form.
     /// </summary>
-    public class PdfFieldCollection : Collection<PdfField>
+    public partial class PdfFieldCollection : Collection<PdfField>
     {
         private PdfForm form;
         private bool ignorePageRotation;

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Forms
     /// <summary>
 	/// Represents a single widget annotation that is part of PDF document interactive form field.
 	/// </summary>
-	public class PdfFieldWidget : PdfAnnotation
+	public partial class PdfFieldWidget : PdfAnnotation
 	{
 		#region Private fields
 

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Forms
     /// <summary>
     /// Represents a list box widget.
     /// </summary>
-    public class PdfListBoxWidget : PdfFieldWidget
+    public partial class PdfListBoxWidget : PdfFieldWidget
     {
         /// <summary>
         /// Creates a new instance of the PdfListBoxWidget.

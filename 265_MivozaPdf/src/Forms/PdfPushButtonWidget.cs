@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Forms
     /// <summary>
     /// Represents PDF push-button widget.
     /// </summary>
-    public class PdfPushButtonWidget : PdfFieldWidget
+    public partial class PdfPushButtonWidget : PdfFieldWidget
     {
         /// <summary>
         /// Rollover and down looks are cached here; each setter also writes the matching entry of

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Forms
 	/// <summary>
 	/// Represents PDF form radio button field.
 	/// </summary>
-	public class PdfRadioButtonField : PdfField
+	public partial class PdfRadioButtonField : PdfField
 	{
 		/// <summary>
 		/// Initializes new instance of the PdfRadioButtonField class.

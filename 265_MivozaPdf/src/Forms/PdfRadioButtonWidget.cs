@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Forms
     /// Radio button widget that draws its own circle or square background and border into a
     /// supplied appearance.
     /// </summary>
-    public class PdfRadioButtonWidget : PdfCheckWidget
+    public partial class PdfRadioButtonWidget : PdfCheckWidget
     {
         public PdfRadioButtonWidget()
         {

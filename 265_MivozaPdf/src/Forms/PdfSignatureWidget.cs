@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Forms
     /// <summary>
     /// Interactive form functionality in PDF files.
     /// </summary>
-    public class PdfSignatureWidget : PdfFieldWidget
+    public partial class PdfSignatureWidget : PdfFieldWidget
     {
         /// <summary>
         /// Initializes a new instance of the PdfSignatureWidget class.

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Forms
     /// This class represents the widget annotation of a text box form field.
     /// This kind of annotation is commonly used in forms.
     /// </summary>
-    public class PdfTextBoxWidget : PdfFieldWidget
+    public partial class PdfTextBoxWidget : PdfFieldWidget
     {
         /// <summary>
         /// Initializes new instance of the PdfTextBoxWidget class.

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Graphics
     /// Provides helper methods.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public class PdfColorUtility
+    public partial class PdfColorUtility
     {
         #region Methods
         /// <summary>

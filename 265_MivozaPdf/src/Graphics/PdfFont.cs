@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Graphics
 
         internal PdfEncoding SplitDockingPane => encoding;
 
-        internal PdfEncoding AddSymbol => encoding;
+        internal PdfCosDictionary AddSymbol { get => fontDictionary; set => fontDictionary = value; }
 
         /// <summary>Whether kerning pairs apply when measuring.</summary>
         internal virtual bool OrderForm => false;

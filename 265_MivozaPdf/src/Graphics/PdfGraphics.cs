@@ -103,6 +103,12 @@ namespace Mivoza.Pdf.Graphics
             Op("W n");
         }
 
+        public void SetClip(PdfPath path, PdfFillMode fillMode)
+        {
+            WritePath(path);
+            Op(fillMode == PdfFillMode.EvenOdd ? "W* n" : "W n");
+        }
+
         public void SetClip(PdfPath path)
         {
             WritePath(path);

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Graphics
 	/// Represent pdf graphic state of pdf document.
 	/// </summary>
 	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-	public class PdfGraphicsState
+	public partial class PdfGraphicsState
 	{
 		/// <summary>
 		/// Stroke and fill each keep colour values, colour space, its resource name and a pattern

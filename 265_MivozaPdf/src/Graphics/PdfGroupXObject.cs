@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Graphics
     /// <summary>
     /// Represents a Group XObject.
     /// </summary>
-    public class PdfGroupXObject
+    public partial class PdfGroupXObject
     {
         #region Private Fields
         /// <summary>

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Graphics {
     /// <summary>
     /// Represents a PDF matrix.
     /// </summary>
-    public class PdfMatrix {
+    public partial class PdfMatrix {
         /// <summary>
         /// The six values are the PDF affine matrix [a b c d e f]; a point maps as x' = m11*x +
         /// m21*y + tx, y' = m12*x + m22*y + ty.

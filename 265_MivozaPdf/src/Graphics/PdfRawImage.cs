@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Graphics
 			// data; without compression no filter is recorded.
 			if (compress == true)
 			{
-				blockStream = Filter.DisconnectDomain(stream);
+				blockStream = Filter.DisconnectDomain(stream) as PdfBlockStream;
 				RemovePlugin[PdfNames.Filter] = PdfNames.FlateDecode;
 			}
 			else

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Graphics
     /// <summary>
     /// Represents the shading.
     /// </summary>
-    public class PdfShading
+    public partial class PdfShading
     {
         private PdfCosDictionary shadingDictionary;
         private PdfColorSpace colorSpace;

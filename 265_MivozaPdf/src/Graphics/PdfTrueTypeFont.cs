@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Graphics
     /// In addition to standard font PdfTrueTypeFont can be partially embedded into Pdf document. This feature allow to reduce size of resulting Pdf document 
     /// by removing unused glyphs from embedded font subset.
     /// </summary>
-    public class PdfTrueTypeFont : PdfFont
+    public partial class PdfTrueTypeFont : PdfFont
     {
         /// <summary>
         /// Stays null when the font comes from a dictionary without an embedded FontFile2 stream or

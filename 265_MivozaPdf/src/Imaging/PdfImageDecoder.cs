@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Imaging
 	/// Decodes Pdf image objects.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	public class PdfImageDecoder
+	public partial class PdfImageDecoder
 	{
 		/// <summary>
 		/// Creates instance of the <see cref="PdfImageDecoder"/> class.

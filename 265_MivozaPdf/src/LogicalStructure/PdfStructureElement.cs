@@ -7,7 +7,7 @@ using Mivoza.Pdf.Core.Cos;
 
 namespace Mivoza.Pdf.LogicalStructure
 {
-    public class PdfStructureElement : IPdfStructureElement, IPdfStructureElementContent
+    public partial class PdfStructureElement : IPdfStructureElement, IPdfStructureElementContent
     {
         private readonly PdfCosDictionaryContainer dictionary;
         private IPdfStructureElementContent children;

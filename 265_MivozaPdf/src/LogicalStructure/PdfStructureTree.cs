@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.LogicalStructure
 	/// <summary>
 	/// Provides access to a structure tree object that stores information about the logical structure of a document, and a hierarchy of marked-content sequences.
 	/// </summary>
-	public class PdfStructureTree
+	public partial class PdfStructureTree
 	{
 		Dictionary<PdfCosDictionary, PdfStructureElement> m_objectReferences;
 		PdfCosDictionary m_structTreeRoot;

@@ -3,7 +3,7 @@ using System.Text;
 namespace Mivoza.Pdf.NETStandard
 {
     // A simple class that stores byte values in a two-dimensional array.
-    internal sealed class ActivatorResolver
+    internal sealed partial class ActivatorResolver
     {
         /// <summary>
         /// One array per row, indexed [y][x], while Get and SetByte take x first.

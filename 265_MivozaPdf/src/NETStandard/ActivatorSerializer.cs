@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Content-stream handler that rewrites each operator into ShowGroup, replacing text
         /// strings, images and forms that fall in the redaction areas of the FileType context.
         /// </summary>
-        internal class ActivatorSerializer : TemplateService
+        internal partial class ActivatorSerializer : TemplateService
         {
         private PdfContentStreamOperatorType lastOperator;
         private byte[] copyBuffer;

@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.NETStandard
 							PdfCosDictionaryContainer dictionaryContainer = current as PdfCosDictionaryContainer;
 							if (dictionaryContainer.ProcessObject(saveContext))
 							{
-								result.AddLast(dictionaryContainer);
+								result.AddLast((GroupToken)dictionaryContainer);
 
 								// Only container-like values are pushed; names, numbers, strings
 								// and references are leaves.

@@ -9,7 +9,7 @@ using Mivoza.Pdf.Imaging;
 using Mivoza.Pdf.NetStandard;
 namespace Mivoza.Pdf.NETStandard
 {
-internal class ActivityProvider : PdfContentParser
+internal partial class ActivityProvider : PdfContentParser
 {
 private Stack<PdfOptionalContentGroup> optionalContentGroups;
 private TemplateService textParser;
@@ -59,7 +59,7 @@ return this.visualObjects;
 /// </summary>
 public override void HandleOperator(PdfContentStreamOperatorType op, double[] doubleOperands, List<PdfCosObject> objectOperands)
 {
-DeviceOptions options = this.context as DeviceOptions;
+ConfigType options = this.context as ConfigType;
 this.textParser.Context = options;
 PdfGraphicsState state = this.graphicsState.Peek();
 if (op == PdfContentStreamOperatorType.BeginMarkedContentPropertyList)
@@ -152,7 +152,7 @@ else if (op == PdfContentStreamOperatorType.SetGraphicsState)
 {
 PdfCosName stateName = objectOperands[0] as PdfCosName;
 state.DisableMenuItem = stateName.Value;
-PdfCosDictionary extGState = PdfContentStreamContainer.UncheckDockingPane((this.context as DeviceOptions).NavigateWindow, PdfNames.ExtGState, stateName) as PdfCosDictionary;
+PdfCosDictionary extGState = PdfContentStreamContainer.UncheckDockingPane((this.context as ConfigType).NavigateWindow, PdfNames.ExtGState, stateName) as PdfCosDictionary;
 if (extGState != null)
 {
 state.FillAlpha = extGState.GetKeyValueAsNumber(PdfNames.ca, state.FillAlpha);
@@ -280,7 +280,7 @@ if (subtype == "/Image")
 {
 // When ResolveOptions is off, the image data is not decoded. Only the placement and dictionary
 // values below are filled in.
-PdfVisualImage image = options.ResolveOptions? PdfImageDecoder.Decode(xObject, false, true, false, null) : new PdfVisualImage();
+PdfVisualImage image = options.ResolveOptions? Mivoza.Pdf.Imaging.PdfImageDecoder.Decode(xObject, false, true, false, null) : new PdfVisualImage();
 image.ImageID = xObjectName.Value;
 // The image occupies the unit square in user space, so transforming these four corners by the CTM
 // gives its placement on the page.

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.NetStandard
 	/// Content parser that collects every image drawn on a page, including images inside forms and
 	/// inline images, with the transform in force.
 	/// </summary>
-	internal class AddinManager : PdfContentParser
+	internal partial class AddinManager : PdfContentParser
 	{
 		private bool decodeImages;
 		private List<PdfVisualImage> images;

@@ -35,7 +35,7 @@ using Mivoza.Pdf.Transforms;
 
 namespace Mivoza.Pdf.NETStandard
 {
-    public abstract class AddinScope
+    public abstract partial class AddinScope : IconSite
     {
         internal virtual ControlInfo CheckSymbol(ControlInfo addressPosition, int activeWrapper) { throw new NotImplementedException(); }
         internal virtual ControlInfo ListDeployment(ControlInfo addressPosition, int activeWrapper) { throw new NotImplementedException(); }

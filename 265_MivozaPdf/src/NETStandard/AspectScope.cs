@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.NETStandard
 	/// Forwards CheckSymbol and ListDeployment to parentUri with arguments unchanged; members not
 	/// overridden here keep their AddinScope behaviour.
 	/// </summary>
-	class AspectScope : AddinScope
+	partial class AspectScope : AddinScope
 	{
 		protected internal AspectScope(IconSite addressPosition, ConfigLayout activeWrapper)
 			: base(addressPosition, activeWrapper) { }

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NETStandard
     /// <summary>
     /// Chaining context lookup - format 3
     /// </summary>
-    internal class AspectService : ComponentLayout
+    internal partial class AspectService : ComponentLayout
     {
         /// <summary>
         /// Defines the queryCount

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.NetStandard
     /// A page transform that records every operator of a page, in order, and passes only form
     /// XObject operators on to its output.
     /// </summary>
-    internal class AspectSettings : PdfPageTransform
+    internal partial class AspectSettings : PdfPageTransform
     {
         PdfContentStreamOperatorCollection collectedOperators;
 
@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.NetStandard
             Setup();
             // Only a /Contents array is parsed. If /Contents is a single stream or is missing,
             // nothing is collected for the page.
-            var contents = context.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
+            var contents = (context as PdfContentStreamContainer).ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
             if (contents != null)
             {
                 Pciture parser = new Pciture(this);

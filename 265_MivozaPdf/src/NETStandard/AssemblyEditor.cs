@@ -1,3 +1,4 @@
+using MemoryEditor = Mivoza.Pdf.NETStandard.MemoryEditor;
 using System;
 using System.Text;
 

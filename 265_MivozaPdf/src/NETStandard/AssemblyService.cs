@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.NETStandard
 	/// Wraps an inner source and runs every int it forwards through managerPosition.ResolveOptions,
 	/// so parentUri gets the converted value, never the caller's.
 	/// </summary>
-	class AssemblyService : AddinScope
+	partial class AssemblyService : AddinScope
 	{
 		protected internal AssemblyService(IconSite addressPosition, ConfigLayout activeWrapper)
 			: base(addressPosition, activeWrapper) { }

@@ -36,7 +36,7 @@ using Mivoza.Pdf.Transforms;
 
 namespace Mivoza.Pdf.NetStandard
 {
-    public abstract class BitmapList : Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable
+    internal abstract class BitmapList : CblcIndexSubTable
     {
         internal virtual uint FreeImage(ushort captionHandle, ushort lastColor) { throw new NotImplementedException(); }
     }

@@ -1,3 +1,4 @@
+using FormInvoker = Mivoza.Pdf.NETStandard.FormInvoker;
 using Mivoza.Pdf.Graphics.Operators;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Content;
@@ -10,7 +11,7 @@ namespace Mivoza.Pdf.NetStandard
 	/// Content parser that either collects Bates stamp texts or, in strip mode, copies the content
 	/// stream while dropping stamp marked-content blocks.
 	/// </summary>
-	internal class BookmarkToken : PdfContentParser
+	internal partial class BookmarkToken : PdfContentParser
 	{
 		private bool stripMode;
 		private byte[] buffer;

@@ -1,7 +1,7 @@
 // Missing from the shipped part: written for the build from its callers.
 namespace Mivoza.Pdf.NETStandard
 {
-    public class CommandInfo
+    public partial class CommandInfo : global::Mivoza.Pdf.DigitalSignatures.Asn1.Asn1Object
     {
     }
 }

@@ -3,7 +3,7 @@ using Mivoza.Pdf.Graphics.Fonts.Otf;
 
 namespace Mivoza.Pdf.NETStandard
 {
-    internal class ComponentConverter : OtfTable
+    internal partial class ComponentConverter : OtfTable
     {
         private ushort lineList;
 

@@ -35,7 +35,7 @@ using Mivoza.Pdf.Transforms;
 
 namespace Mivoza.Pdf.NETStandard
 {
-    public abstract class ComponentLayout : Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable
+    internal abstract partial class ComponentLayout : Mivoza.Pdf.NetStandard.CblcIndexSubTable
     {
         public virtual string DeleteControl() { throw new NotImplementedException(); }
         internal virtual uint FreeImage(ushort captionHandle, ushort lastColor) { throw new NotImplementedException(); }

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NetStandard
 	/// Adds two bool flags to the dictionary-backed base. They are held only in fields and are
 	/// never written into the dictionary.
 	/// </summary>
-	internal class ConfigType : ToolboxFactory
+	internal partial class ConfigType : ToolboxFactory
 	{
 		private bool attachContext;
 		private bool testContext;

@@ -1,7 +1,7 @@
 // Missing from the shipped part: written for the build from its callers.
 namespace Mivoza.Pdf.NETStandard
 {
-    public class ConnectionManager : Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable
+    public partial class ConnectionManager : Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable
     {
     }
 }

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.NETStandard
     /// Walks a content stream and collects every image drawn there, following form XObjects
     /// recursively and including inline images.
     /// </summary>
-    internal class ContextInfo : PdfContentParser
+    internal partial class ContextInfo : PdfContentParser
     {
         internal ContextInfo(PdfContentStreamContainer container) : base(container)
         {
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.NETStandard
                             // stream is kept, so the picture data is not read.
                             if (this.decodeImages)
                             {
-                                pdfVisualImage = PdfImageDecoder.Decode(pdfCosStream, false, true, false, null);
+                                pdfVisualImage = Mivoza.Pdf.Imaging.PdfImageDecoder.Decode(pdfCosStream, false, true, false, null);
                             }
                             else
                             {

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.NETStandard
     /// <summary>
     /// Chaining context lookup - format 2
     /// </summary>
-    internal class ContextService : ComponentLayout
+    internal partial class ContextService : ComponentLayout
     {
         /// <summary>
         /// Defines the handlerSet

@@ -36,7 +36,7 @@ using Mivoza.Pdf.Transforms;
 
 namespace Mivoza.Pdf.NetStandard
 {
-    public abstract class DeploymentDictionary : Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable
+    public abstract partial class DeploymentDictionary : Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable
     {
         internal virtual int BatchBuildEmulator(ushort glyph) { throw new NotImplementedException(); }
     }

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NETStandard
     /// <summary>
     /// Context lookup
     /// </summary>
-    internal class DomainProvider : DriveEditor
+    internal partial class DomainProvider : DriveEditor
     {
         /// <summary>
         /// Defines the rootLine

@@ -1025,8 +1025,8 @@ namespace Mivoza.Pdf.NETStandard
                         }
                         pdfBlockStream.Position = 0L;
                         CcittEncoder ccittEncoder = new CcittEncoder(ConnectProcess, OrderTemplate, pdfBlockStream, false);
-                        pdfBlockStream = ccittEncoder.Encode();
-                        pdfBlockStream = activeWrapper.OpenMemory.RebuildCondition(pdfBlockStream, (int)activeSyncObject, 0);
+                        pdfBlockStream = ccittEncoder.Encode() as PdfBlockStream;
+                        pdfBlockStream = activeWrapper.OpenMemory.RebuildCondition(pdfBlockStream, (int)activeSyncObject, 0) as PdfBlockStream;
                         pdfBlockStream.WriteTo(activeWrapper.DisconnectDomain);
                         break;
                     }

@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.NETStandard
 	/// is the marked-content depth inside that layer, and copying happens only while it is above
 	/// zero.
 	/// </summary>
-	internal class FileService : Mivoza.Pdf.Content.PdfContentParser
+	internal partial class FileService : Mivoza.Pdf.Content.PdfContentParser
 	{
 		private string rootLine;
 

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NetStandard
     /// Wraps another instance: every call is forwarded to currentCategory, with its integer
     /// arguments first passed through rootName.AttachContext.
     /// </summary>
-    internal class FormManager : MenuList
+    internal partial class FormManager : MenuList
     {
         protected internal FormManager(FunctionSettings captionHandle, ComponentFactory lastColor)
             : base(captionHandle, lastColor)

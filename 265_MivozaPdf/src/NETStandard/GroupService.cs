@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.NETStandard
     /// <summary>
     /// Provides PDF Content Stream parsing services that detect which device color spaces are used.
     /// </summary>
-    internal class GroupService : PdfContentParser
+    internal partial class GroupService : PdfContentParser
     {
 
         private bool _isRGBCscpaceUsed;

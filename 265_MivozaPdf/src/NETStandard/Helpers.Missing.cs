@@ -1,4 +1,5 @@
 // Missing from the shipped part: written for the build from its callers.
+using BuilderInfo = Mivoza.Pdf.NetStandard.BuilderInfo;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -36,7 +36,7 @@ using Mivoza.Pdf.Transforms;
 
 namespace Mivoza.Pdf.NetStandard
 {
-    public abstract class MenuList
+    public abstract partial class MenuList : FunctionSettings
     {
         internal virtual DriveFactory DisableDirectory(DriveFactory captionHandle, int lastColor) { throw new NotImplementedException(); }
         internal virtual DriveFactory JoinSymbol(DriveFactory captionHandle, int lastColor) { throw new NotImplementedException(); }

@@ -5,7 +5,7 @@ using Mivoza.Pdf.Graphics.Fonts.Otf;
 
 namespace Mivoza.Pdf.NetStandard
 {
-	internal class ViewAttribute : DeploymentDictionary
+	internal partial class ViewAttribute : DeploymentDictionary
 	{
 		private ushort userData;
 		private ushort[] rootSyncObject;
@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.NetStandard
 		}
 	}
 
-	internal class DeviceOptions : DeploymentDictionary
+	internal partial class DeviceOptions : DeploymentDictionary
 	{
 		private ushort[] rootTimer;
 		internal DeviceOptions() => this.previousLock = 2;

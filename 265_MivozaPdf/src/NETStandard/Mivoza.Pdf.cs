@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.NETStandard
     }
 
 
-    internal class DomainManager : ConnectionManager
+    internal partial class DomainManager : ConnectionManager
     {
         internal int[] addressPosition;
 

@@ -1,3 +1,4 @@
+using FontType = Mivoza.Pdf.NETStandard.FontType;
 using System;
 using System.Collections.Generic;
 using System.IO;

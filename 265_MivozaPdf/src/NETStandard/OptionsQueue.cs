@@ -1,3 +1,4 @@
+using FormInvoker = Mivoza.Pdf.NETStandard.FormInvoker;
 using System.IO;
 using Mivoza.Pdf.Core;
 

@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.NetStandard
 		}
 	}
 
-	internal class AvarAxisValueMap : OtfTable
+	internal partial class AvarAxisValueMap : OtfTable
 	{
 		private double fromCoordinate;
 		internal double FromCoordinate

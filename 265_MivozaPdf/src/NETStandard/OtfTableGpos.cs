@@ -5,7 +5,7 @@ using Mivoza.Pdf.Graphics.Fonts.Otf;
 
 namespace Mivoza.Pdf.NetStandard
 {
-    internal class ClientConverter : OtfTable
+    internal partial class ClientConverter : OtfTable
     {
         private ushort captionHandle;
         private ushort lastColor;
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.NetStandard
         }
     }
 
-    internal class MenuItemAttribute : OtfTable
+    internal partial class MenuItemAttribute : OtfTable
     {
         private ushort windowSet;
         private LineService[] lastTimer;

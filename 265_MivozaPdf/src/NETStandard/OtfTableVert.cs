@@ -4,7 +4,7 @@ using Mivoza.Pdf.Graphics.Fonts.Otf;
 
 namespace Mivoza.Pdf.NetStandard
 {
-    internal class ViewList : OtfTable
+    internal partial class ViewList : OtfTable
     {
         private byte wrapperMap;
         private byte previousCancel;

@@ -1,3 +1,5 @@
+using FormInvoker = Mivoza.Pdf.NETStandard.FormInvoker;
+using DomainDictionary = Mivoza.Pdf.NETStandard.DomainDictionary;
 using System;
 using System.IO;
 using Mivoza.Pdf.Core;

@@ -8,7 +8,7 @@ using Mivoza.Pdf.Core.Security;
 
 namespace Mivoza.Pdf.NETStandard
 {
-    internal class PageContext
+    internal partial class PageContext
     {
         #region Protected fields
 

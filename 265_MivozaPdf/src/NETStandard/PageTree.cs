@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.NETStandard
         internal static readonly PdfByteText QuoteOutline = new PdfByteText();
     }
 
-    internal sealed class PdfByteText
+    internal sealed class PdfByteText : ActivityEventArgs
     {
         internal string ConnectGroup(byte[] bytes, int start, int count) => System.Text.Encoding.Latin1.GetString(bytes, start, count);
     }

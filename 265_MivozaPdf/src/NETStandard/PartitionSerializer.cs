@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.NETStandard
 
 		internal PartitionSerializer()
 		{
-			tag = 1851878757u;
+			tag = unchecked((int)1851878757u);
 			postScriptName = "Unknown";
 			familyName = "Unknown";
 		}

@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.NetStandard
     /// Forwards like FormManager, but passes integer arguments through unmapped; only these two
     /// members are overridden.
     /// </summary>
-    internal class PathEditor : MenuList
+    internal partial class PathEditor : MenuList
     {
         protected internal PathEditor(FunctionSettings captionHandle, ComponentFactory lastColor)
             : base(captionHandle, lastColor)

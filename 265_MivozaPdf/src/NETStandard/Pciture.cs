@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.NetStandard
     /// object, which it hands to the page transform given at construction. Operator types with no
     /// case below produce nothing and are dropped.
     /// </summary>
-    internal class Pciture : PdfContentParser
+    internal partial class Pciture : PdfContentParser
     {
         PdfPageTransform pageTransform;
 

@@ -94,9 +94,9 @@ namespace Mivoza.Pdf.NetStandard
 					glyphs.Add(glyph);
 				}
 			}
-			else if (encoding is DomainProvider)
+			else if ((object)encoding is DomainProvider)
 			{
-				DomainProvider domainProvider = encoding as DomainProvider;
+				DomainProvider domainProvider = (object)encoding as DomainProvider;
 				glyphs.AddRange(domainProvider.IncreaseControl(data));
 			}
 			else if (encoding is QueueEditor)

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NETStandard
 	using Mivoza.Pdf.Core;
 
 
-	internal class PdfImageDecoder
+	internal partial class PdfImageDecoder
 	{
 		private DateTime startTime = new DateTime(100);
 		private DateTime finishTime = new DateTime(100);

@@ -1,7 +1,7 @@
 // Missing from the shipped part: written for the build from its callers.
 namespace Mivoza.Pdf.NetStandard
 {
-    public class Project
+    public partial class Project : global::Mivoza.Pdf.NetStandard.ProjectScope
     {
     }
 }

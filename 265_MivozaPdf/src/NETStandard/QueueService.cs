@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.NETStandard
 	/// <summary>
 	/// Helper class for internal clonning.
 	/// </summary>
-	internal class QueueService
+	internal partial class QueueService
 	{
 		public QueueService()
 		{

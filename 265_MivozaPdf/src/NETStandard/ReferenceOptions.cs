@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.NetStandard
     /// negative spacing, and image and form XObjects, which are redacted in place before their Do
     /// operator is written again.
     /// </summary>
-    class ReferenceOptions : XmlFileFactory
+    partial class ReferenceOptions : XmlFileFactory
     {
         private PdfContentStreamOperatorType _lastOperator;
         private byte[] _buffer;

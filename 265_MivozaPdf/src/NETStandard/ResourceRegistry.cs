@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.NETStandard
 		}
 	}
 
-	internal class ConnectionResolver : OtfTable
+	internal partial class ConnectionResolver : OtfTable
 	{
 		private ushort queryCollection;
 		private ushort messageAvailable;
@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.NETStandard
 		}
 	}
 
-	internal class MenuItemInvoker : OtfTable
+	internal partial class MenuItemInvoker : OtfTable
 	{
 		private uint lockSet;
 		private uint urlMap;
@@ -393,7 +393,7 @@ namespace Mivoza.Pdf.NETStandard
 		}
 	}
 
-	internal class DeploymentSettings : OtfTable
+	internal partial class DeploymentSettings : OtfTable
 	{
 		private sbyte activeFilter;
 		private sbyte logCache;
@@ -587,7 +587,7 @@ namespace Mivoza.Pdf.NETStandard
 		}
 	}
 
-	internal class DriveManager : DirectoryStack
+	internal partial class DriveManager : DirectoryStack
 	{
 		private uint[] dataEnabled;
 
@@ -755,7 +755,7 @@ namespace Mivoza.Pdf.NETStandard
 		}
 	}
 
-	internal class DialogCollection : OtfTable
+	internal partial class DialogCollection : OtfTable
 	{
 		private byte rootTimer;
 		private byte syncObjectInitialized;
@@ -831,7 +831,7 @@ namespace Mivoza.Pdf.NETStandard
 		}
 	}
 
-	internal class XmlFileContext : OtfTable
+	internal partial class XmlFileContext : OtfTable
 	{
 		private byte rootTimer;
 		private byte syncObjectInitialized;

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.NETStandard
 	/// in CompareOrdinal order. Branch nodes hold Kids, and every non-root node carries Limits
 	/// giving its lowest and highest key.
 	/// </summary>
-	internal class ResourceSet
+	internal partial class ResourceSet
 	{
 		private PdfCosDictionary resourcePackage;
 

@@ -10,7 +10,7 @@ using Mivoza.Pdf.Graphics.Operators;
 using Mivoza.Pdf.NETStandard;
 namespace Mivoza.Pdf.NetStandard
 {
-	class ResourceSettings: PdfContentParser
+	partial class ResourceSettings: PdfContentParser
     {
         #region Constructors
 

@@ -1,3 +1,4 @@
+using PageTree = Mivoza.Pdf.NETStandard.PageTree;
 using System;
 using System.IO;
 

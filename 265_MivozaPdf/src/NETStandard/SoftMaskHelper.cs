@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.NETStandard
 
                 for (int i = 0; i < decodedMask.Length; i++)
                 {
-                    byte value = decodedMask.Peek();
+                    byte value = (byte)decodedMask.Peek();
 
                     // Samples that are already zero stay fully transparent. Only the visible
                     // samples take the new alpha.

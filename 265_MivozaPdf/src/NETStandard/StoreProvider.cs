@@ -1,3 +1,4 @@
+using FormInvoker = Mivoza.Pdf.NETStandard.FormInvoker;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
@@ -11,7 +12,7 @@ namespace Mivoza.Pdf.NetStandard
   /// Walks a content stream and records which device colour spaces it uses; the three flags only
   /// ever go from false to true.
   /// </summary>
-  internal class StoreProvider : PdfContentParser
+  internal partial class StoreProvider : PdfContentParser
   {
     private bool filterSet = false;
     private bool userDataCollection = false;

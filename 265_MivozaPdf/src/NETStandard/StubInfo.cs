@@ -1,3 +1,4 @@
+using FormInvoker = Mivoza.Pdf.NETStandard.FormInvoker;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Graphics;
@@ -9,7 +10,7 @@ namespace Mivoza.Pdf.NetStandard
     /// <summary>
     /// Represents the core font state.
     /// </summary>
-    internal class StubInfo : PdfFont
+    internal partial class StubInfo : PdfFont
     {
         #region Public Methods
 

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NetStandard
     /// <summary>
     /// Represents file specification of the embedded or external file.
     /// </summary>
-    internal class StubLoader
+    internal partial class StubLoader
     {
         #region Fields
 

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.NetStandard
     /// into an untransformed current path until a painting or clipping operator emits it. Form
     /// XObjects are parsed recursively with a child instance.
     /// </summary>
-    internal class Template : PdfContentParser
+    internal partial class Template : PdfContentParser
     {
         /// <summary>
         /// Optional-content group for each open marked-content level. The bottom entry is the group
@@ -644,7 +644,7 @@ namespace Mivoza.Pdf.NetStandard
                     {
                         PdfCosName patternID = objectOperands[0] as PdfCosName;
                         graphicsState.StrokePatternColorID = patternID.Value;
-                        graphicsState.StrokeColorSpace = new PdfPatternColorSpace(null);
+                        graphicsState.StrokeColorSpace = new PdfPatternColorSpace((PdfPattern)null);
                         graphicsState.StrokeColorSpace.QuoteOutline = patternID.Value;
                     }
                 }
@@ -666,7 +666,7 @@ namespace Mivoza.Pdf.NetStandard
                     {
                         PdfCosName patternID = objectOperands[0] as PdfCosName;
                         graphicsState.FillPatternColorID = patternID.Value;
-                        graphicsState.FillColorSpace = new PdfPatternColorSpace(null);
+                        graphicsState.FillColorSpace = new PdfPatternColorSpace((PdfPattern)null);
                         graphicsState.FillColorSpace.QuoteOutline = patternID.Value;
                     }
                 }

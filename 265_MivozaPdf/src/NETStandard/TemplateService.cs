@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.NETStandard
 	/// <summary>
 	/// Represents PDF form field text extractor.
 	/// </summary>
-	internal class TemplateService : FormQueue
+	internal partial class TemplateService : FormQueue
 	{
 		/// <summary>
 		/// Initializes new instance of the <see cref="TemplateService"/> class.

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.NETStandard
     /// <summary>
     /// One axis value map, a source coordinate followed by a target coordinate.
     /// </summary>
-    internal class TextFileDesigner : OtfTable
+    internal partial class TextFileDesigner : OtfTable
     {
         private double fromCoordinate;
         private double toCoordinate;

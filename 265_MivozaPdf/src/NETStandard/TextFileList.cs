@@ -637,5 +637,11 @@ namespace Mivoza.Pdf.NetStandard
 		wrapperLength = 1515078688,
 		timerList = 1515539488,
 		lastName = 1515864352,
-	}
+	
+
+
+
+
+
+}
 }

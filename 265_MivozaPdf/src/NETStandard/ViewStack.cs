@@ -1,7 +1,9 @@
 // Missing from the shipped part: written for the build from its callers.
 namespace Mivoza.Pdf.NETStandard
 {
-    public class ViewStack
+    /// <summary>PDFDocEncoding as used by the form-field text code.</summary>
+    public partial class ViewStack : DomainStream
     {
+        internal static readonly ViewStack SortAspect = new ViewStack();
     }
 }

@@ -36,7 +36,7 @@ using Mivoza.Pdf.Transforms;
 
 namespace Mivoza.Pdf.NetStandard
 {
-    internal class XmlFileFactory
+    internal partial class XmlFileFactory
     {
         protected internal virtual void BuildVector(PdfGraphicsState gs, ToolboxFactory context, PdfCosString text, PdfContentStreamOperatorType op) { }
         public virtual void HandleOperator(PdfContentStreamOperatorType op, double[] doubleOperands, List<PdfCosObject> objectOperands) { }

@@ -732,7 +732,9 @@ namespace Mivoza.Pdf.NETStandard
         rootCancel = 21,
         parentFont = 22,
         cancelPosition = 23,
-    }
+    
+        batchBuildFile,
+}
 
     internal enum ContextScope
     {

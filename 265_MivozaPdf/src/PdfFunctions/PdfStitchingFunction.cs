@@ -1,7 +1,7 @@
 // Missing from the shipped part: written for the build from its callers.
 namespace Mivoza.Pdf.PdfFunctions
 {
-    public class PdfStitchingFunction
+    public partial class PdfStitchingFunction : global::Mivoza.Pdf.PdfFunctions.PdfFunction
     {
     }
 }

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Spatial
 	/// <summary>
 	/// Represents datapoint as point cloud.
 	/// </summary>
-	public class PdfPointData
+	public partial class PdfPointData
 	{
 		/// <summary>
 		/// Every property reads and writes this dictionary directly, so changes show up in whatever

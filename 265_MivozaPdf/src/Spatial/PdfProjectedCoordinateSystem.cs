@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Spatial
 	/// <summary>
 	/// Represents Projected Co-ordinate system.
 	/// </summary>
-	public class PdfProjectedCoordinateSystem : PdfCoordinateSystem
+	public partial class PdfProjectedCoordinateSystem : PdfCoordinateSystem
 	{
 		#region "constructors"
 

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Spatial
 	/// <summary>
 	/// This is a measuring method based on rectilinear (x,y) coordinates.
 	/// </summary>
-	public class PdfRectilinearMeasure : PdfMeasure
+	public partial class PdfRectilinearMeasure : PdfMeasure
 	{
 		#region members
 
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Spatial
 			get
 			{
 				// A missing R entry gives null.
-				return cosMeasure.GetStringValue("/R", null);
+				return cosMeasure.GetStrValOrDefault("/R", null);
 			}
 			set
 			{

@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Spatial
 			get
 			{
 				// A missing Name gives null, and setting null removes the entry.
-				return m_cosDictionary.GetStringValue("/Name", null);
+				return m_cosDictionary.GetStrValOrDefault("/Name", null);
 			}
 			set
 			{

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Spatial
 	/// <summary>
 	/// Represents collection of PdfViewport .
 	/// </summary>
-	public class PdfViewportCollection : Collection<PdfViewport>
+	public partial class PdfViewportCollection : Collection<PdfViewport>
 	{
 		/// <summary>
 		/// This array backs the list and is changed together with it by the overrides below.

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Transforms
     /// <summary>
     /// Represents page transform that converts the color images displayed by the page content to grayscale images.
     /// </summary>
-    public class PdfConvertImagesToGrayTransform : PdfPageTransform
+    public partial class PdfConvertImagesToGrayTransform : PdfPageTransform
     {
         /// <summary>
         /// Initializes new instance of PdfConvertImagesToGrayTransform class.

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Transforms
     /// <summary>
     /// Represents PDF to CMYK color space transform.
     /// </summary>
-    public class PdfConvertToCmykTransform : PdfPageTransform
+    public partial class PdfConvertToCmykTransform : PdfPageTransform
     {
         // color space stack
         private List<PdfColorSpace> strokeColorSpaceStack;

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Transforms
     /// stroke space (_csStack) and fill space (_nsStack) across graphics-state saves and restores.
     /// Each stack always holds at least one entry, DeviceGray by default.
     /// </summary>
-    public class PdfConvertToGrayTransform : PdfPageTransform
+    public partial class PdfConvertToGrayTransform : PdfPageTransform
     {
         List<PdfColorSpace> _csStack;
         List<PdfColorSpace> _nsStack;

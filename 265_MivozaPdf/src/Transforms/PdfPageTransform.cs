@@ -35,7 +35,7 @@ using Mivoza.Pdf.Standards;
 
 namespace Mivoza.Pdf.Transforms
 {
-    public abstract class PdfPageTransform
+    public abstract partial class PdfPageTransform
     {
         internal virtual void IncreaseQueue() { }
         protected virtual void TransformOperator(PdfContentStreamOperator input, List<PdfContentStreamOperator> output) { }

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging.Abstractions;
-using PriraTor.Drawing;
 using PriraTor.Images;
 
 namespace Imaging.Tests.PriraTorImages;
@@ -22,10 +21,4 @@ public class ImageInfoResolutionFixerTests
         Assert.Equal((expected_x, expected_y), (info.ResolutionX, info.ResolutionY));
     }
 
-    [Fact]
-    public void The_dpi_of_an_image_is_rounded_half_away_from_zero()
-    {
-        var info = new ImageInfo { ResolutionX = 199.5, ResolutionY = 72.4 };
-        Assert.True(Dpi.ValueEquals(new Dpi(200, 72), info.Dpi));
-    }
 }

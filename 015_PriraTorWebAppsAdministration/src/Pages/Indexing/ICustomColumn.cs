@@ -7,3 +7,34 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
     {
     }
 }
+
+namespace PriraTor.WebApps.Administration.Pages.Indexing
+{
+    /// <summary>
+    /// The list column of row actions.
+    /// </summary>
+    public interface IActionColumn : ICustomColumn
+    {
+    }
+
+    /// <summary>
+    /// The list column showing an item's status.
+    /// </summary>
+    public interface IStatusColumn : ICustomColumn
+    {
+    }
+
+    /// <summary>
+    /// The list column showing an item's thumbnail.
+    /// </summary>
+    public interface IThumbnailColumn : ICustomColumn
+    {
+    }
+
+    /// <summary>
+    /// The list column showing an item's history.
+    /// </summary>
+    public interface IItemHistoryColumn : ICustomColumn
+    {
+    }
+}

@@ -9,6 +9,7 @@ using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Monitoring;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.QuickLinks;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Upload;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.WebScanner;
+using PriraTor.WebApps.Administration.Infrastructure.Pages;
 using PriraTor.WebApps.Authorization.PermissionService;
 using PriraTor.WebApps.Util;
 

@@ -1,5 +1,6 @@
 using System.Security.Principal;
 using PriraTor.WebApps.Administration.Infrastructure.Pages;
+using PriraTor.WebApps.Authorization.PermissionService;
 
 namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
 

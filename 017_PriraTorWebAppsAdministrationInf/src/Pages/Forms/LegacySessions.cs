@@ -32,6 +32,14 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Pages.Forms
         
         /// <inheritdoc cref="ISessions.SavedFormRetentionDays"/>
         public int SavedFormRetentionDays => _page.SavedFormRetentionDays;
+
+        /// <summary>
+        /// ISessions' names for the two retentions: sessions are the saved forms, submissions the
+        /// approved ones.
+        /// </summary>
+        public int RetentionDays => SavedFormRetentionDays;
+
+        public int SubmissionRetentionDays => ApprovedFormRetentionDays;
         
         /// <inheritdoc cref="ISessions.EnableSaving"/>
         public bool EnableSaving => _page.EnableSaving;

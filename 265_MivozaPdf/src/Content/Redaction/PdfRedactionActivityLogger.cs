@@ -9,7 +9,7 @@ using Mivoza.Pdf.Graphics.Operators;
 
 namespace Mivoza.Pdf.Content.Redaction
 {
-    internal class PdfRedactionActivityLogger : PdfContentParser
+    internal partial class PdfRedactionActivityLogger : PdfContentParser
     {
         private bool verbose;
         private byte[] buffer;

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Core.Cos
 	/// PDF boolean. True and False are shared instances, so changing their Value affects every
 	/// user.
 	/// </summary>
-	public class PdfCosBoolean : PdfCosObject
+	public partial class PdfCosBoolean : PdfCosObject
 	{
 		private bool value;
 

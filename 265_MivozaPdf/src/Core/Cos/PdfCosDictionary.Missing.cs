@@ -50,6 +50,7 @@ namespace Mivoza.Pdf.Core.Cos
         internal int AddQueue(PdfCosName key, int defaultValue) => GetIntValOrDefault(key, defaultValue);
         internal int GetKeyValueAsInt(PdfCosName key, int defaultValue) => GetIntValOrDefault(key, defaultValue);
         internal int GetIntegerValue(string key, int defaultValue) => GetIntValOrDefault(key, defaultValue);
+        internal int GetIntegerValue(PdfCosName key, int defaultValue) => GetIntValOrDefault(key.Value, defaultValue);
         internal int GetInteger(string key, int defaultValue) => GetIntValOrDefault(key, defaultValue);
         internal double ToggleOptions(string key, double defaultValue) => GetOptDoubleOrDefault(key, defaultValue);
         internal double ToggleOptions(PdfCosName key, double defaultValue) => GetKeyValueAsNumber(key, defaultValue);

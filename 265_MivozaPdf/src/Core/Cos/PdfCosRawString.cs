@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Core.Cos {
     /// <summary>
     /// A string object whose text is written out exactly as given.
     /// </summary>
-    internal class PdfCosRawString : PdfCosObject {
+    internal partial class PdfCosRawString : PdfCosObject {
         private string value;
         internal PdfCosRawString() {
             parentOutput = PdfCosObjectType.String;

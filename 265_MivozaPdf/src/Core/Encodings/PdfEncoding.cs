@@ -10,7 +10,7 @@ using Mivoza.Pdf.NETStandard;
 
 namespace Mivoza.Pdf.Core.Encodings
 {
-	public class PdfEncoding
+	public partial class PdfEncoding
 	{
 		private string encodingName;
 		internal string OrderDockingPane

@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Core.Filters
     /// Represents LZW filter.
     /// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	public class LzwFilter
+	public partial class LzwFilter
 	{
 		const int maxCodeLength = 12;
 		const int minimalCodeLength = 9;

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Core.Security
     /// <summary>
     /// Represents an AES(Advanced Encryption Standard) security handler.
     /// </summary>
-    public class PdfAesSecurityHandler : PdfStandardSecurityHandler
+    public partial class PdfAesSecurityHandler : PdfStandardSecurityHandler
     {
         #region Private Fields
 

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Core.Security
     /// <summary>
     /// Represents an RC4 security handler.
     /// </summary>
-    public class PdfRc4SecurityHandler : PdfStandardSecurityHandler
+    public partial class PdfRc4SecurityHandler : PdfStandardSecurityHandler
     {
         #region State
 

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Graphics.Operators;
 /// Base class for all content-stream operators. The base writer emits only the opcode, and
 /// subclasses write their operands first and then call it.
 /// </summary>
-public class PdfContentStreamOperator
+public partial class PdfContentStreamOperator
 {
   private static Dictionary<PdfContentStreamOperatorType, string> namesLength;
 

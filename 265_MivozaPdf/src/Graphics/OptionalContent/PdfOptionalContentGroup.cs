@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
     /// <summary>
     /// Represents optional content group.
     /// </summary>
-    public class PdfOptionalContentGroup
+    public partial class PdfOptionalContentGroup
     {
         #region Members
 
@@ -324,7 +324,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
     /// <summary>
     /// Represents collection of <see cref="PdfOptionalContentGroup" />.
     /// </summary>
-    public class PdfOptionalContentGroupCollection : System.Collections.ObjectModel.Collection<PdfOptionalContentGroup>
+    public partial class PdfOptionalContentGroupCollection : System.Collections.ObjectModel.Collection<PdfOptionalContentGroup>
     {
         #region Members
 

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
     /// <summary>
     /// Pdf optional content properties.
     /// </summary>
-    public class PdfOptionalContentProperties
+    public partial class PdfOptionalContentProperties
     {
         #region Members
 

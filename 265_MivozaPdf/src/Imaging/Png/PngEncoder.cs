@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Imaging.Png
     /// Encodes an image using PNG format.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public class PngEncoder : Mivoza.Pdf.Imaging.ImageEncoder
+    public partial class PngEncoder : Mivoza.Pdf.Imaging.ImageEncoder
     {
         long dataLength;
         private static byte[] signature = new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 };

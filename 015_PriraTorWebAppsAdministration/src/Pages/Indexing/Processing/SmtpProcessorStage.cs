@@ -31,6 +31,8 @@ public class SmtpProcessorStage : IProcessorStage
     public Guid? NextStage { get; set; }
 
     public string Body {get; set; }
+    public PriraTor.WebApps.Administration.Pages.Shared.EmailBodyType BodyType { get; set; }
+    public Guid? EmailTemplateId { get; set; }
     public bool Index { get; set; }
     public bool IncludeAttachments { get; set; }
     public bool IncludeMetadata { get; set; } = false;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using PriraTor.WebApps.Administration.Fields;
 using PriraTor.WebApps.Administration.Infrastructure.Pages;
 using PriraTor.WebApps.Administration.Infrastructure.Pages.Barcode;
-using PriraTor.WebApps.Administration.Profiles.Internals;
 
 namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.BarcodeCoversheet;
 

@@ -1,4 +1,4 @@
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms.OutputItems;
 
 public class ArtefactOutputItem : OutputItem
 {

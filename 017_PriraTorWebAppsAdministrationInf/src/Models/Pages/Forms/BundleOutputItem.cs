@@ -1,4 +1,4 @@
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms.OutputItems;
 
 /// <summary>
 /// Holds no settings of its own; only its TypeId sets it apart from other items.

@@ -1,4 +1,4 @@
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms.OutputItems;
 
 public class MetadataOutputItem : OutputItem
 {
@@ -12,4 +12,6 @@ public class MetadataOutputItem : OutputItem
     public bool History { get; set; }
 
     public bool Info { get; set; }
+
+    public string FileName { get; set; }
 }

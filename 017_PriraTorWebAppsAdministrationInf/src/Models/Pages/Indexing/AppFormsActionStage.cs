@@ -1,6 +1,6 @@
 using PriraTor.WebApps.Administration.Pages;
 
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages
 {
     public class AppFormsActionStage : CustomActionStage
     {

@@ -1,6 +1,6 @@
 using PriraTor.WebApps.Administration.Pages.Indexing;
 
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages
 {
     /// <summary>
     /// Has the same members as RouteActionStage, but the two types are unrelated.

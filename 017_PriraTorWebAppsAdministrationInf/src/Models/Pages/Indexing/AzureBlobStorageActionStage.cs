@@ -1,7 +1,7 @@
 using System;
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
 
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages
 {
     public class AzureBlobStorageActionStage : CustomActionStage, IMetadataExport
     {

@@ -1,7 +1,7 @@
 using PriraTor.WebApps.Administration.Integrations;
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
 
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages
 {
     /// <summary>
     /// Has MetadataExportConfig but does not implement IMetadataExport, so lookups by that

@@ -1,6 +1,6 @@
 using System;
 
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages
 {
     public class ConditionEndActionStage : CustomActionStage
     {

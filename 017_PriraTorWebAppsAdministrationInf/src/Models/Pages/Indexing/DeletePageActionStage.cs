@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
 using PriraTor.WebApps.Administration.Pages.Indexing.DeletePages;
 
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
+
 namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing;
 
 /// <summary>

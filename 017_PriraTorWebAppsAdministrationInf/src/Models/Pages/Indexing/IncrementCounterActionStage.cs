@@ -1,4 +1,4 @@
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages
 {
     /// <summary>
     /// Names the counter only by a string and, unlike the pre-processor stage, has no output

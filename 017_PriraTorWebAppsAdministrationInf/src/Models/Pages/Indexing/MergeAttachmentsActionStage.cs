@@ -1,7 +1,7 @@
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
 using System.Collections.Generic;
 
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages
 {
     public class MergeAttachmentsActionStage : CustomActionStage
     {

@@ -1,4 +1,4 @@
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages
 {
     /// <summary>
     /// Has the same member as RenameItemPreProcessorStage, but the two types are unrelated.

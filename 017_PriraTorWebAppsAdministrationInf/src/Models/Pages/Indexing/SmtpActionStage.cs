@@ -1,6 +1,6 @@
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
 
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages
 {
     public class SmtpActionStage : CustomActionStage
     {
@@ -34,5 +34,7 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
         public string Body { get; set; }
 
         public UploadNamingSettings Naming { get; set; }
+        public PriraTor.WebApps.Administration.Pages.Shared.EmailBodyType BodyType { get; set; }
+        public Guid? EmailTemplateId { get; set; }
     }
 }

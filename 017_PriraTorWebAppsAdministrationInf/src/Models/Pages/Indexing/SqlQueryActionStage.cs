@@ -1,6 +1,6 @@
 using System;
 
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages
 {
     public class SqlQueryActionStage : CustomActionStage
     {
@@ -10,5 +10,6 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
         public Guid? DataSourceId { get; set; }
 
         public Guid? DataQueryId { get; set; }
+        public string Provider { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
     /// Represents OpenType Character to Glyph Mapping (CMAP) table.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public class OtfCmapTable : OtfTable
+    public partial class OtfCmapTable : OtfTable
     {
         /// <summary>
         /// 	Table version.

@@ -15,7 +15,7 @@ using Mivoza.Pdf.NetStandard;
 namespace Mivoza.Pdf.Graphics.Fonts.Otf
 {
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public class OtfFont
+    public partial class OtfFont
     {
         private bool isSubset;
         private byte[] readBuffer;

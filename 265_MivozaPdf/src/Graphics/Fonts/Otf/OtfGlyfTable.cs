@@ -5,7 +5,7 @@ using Mivoza.Pdf.Graphics.Fonts.Otf;
 namespace Mivoza.Pdf.Graphics.Fonts.Otf
 {
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-    public class OtfGlyfTable : OtfTable
+    public partial class OtfGlyfTable : OtfTable
     {
         private uint queryCollection;
 

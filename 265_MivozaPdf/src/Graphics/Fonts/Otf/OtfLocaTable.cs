@@ -7,13 +7,13 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 {
 	
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	public class OtfLocaTable : OtfTable
+	public partial class OtfLocaTable : OtfTable
 	{
 		private uint[] offsets;
 
 		internal OtfLocaTable()
 		{
-			tag = 1819239265u;
+			tag = unchecked((int)1819239265u);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
 		internal OtfMaxpTable()
 		{
-			tag = 1835104368u;
+			tag = unchecked((int)1835104368u);
 		}
 
 		internal uint CloseMenu

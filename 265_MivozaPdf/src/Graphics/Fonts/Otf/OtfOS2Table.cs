@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 	/// version says they exist.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	public class OtfOS2Table : OtfTable
+	public partial class OtfOS2Table : OtfTable
 	{
 		private ushort version;
 
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
 		internal OtfOS2Table()
 		{
-			tag = 1330851634u;
+			tag = unchecked((int)1330851634u);
 		}
 
 		internal ushort CloseMenu

@@ -1,0 +1,9 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Annotations
+{
+    partial class PdfRichMediaAnnotation
+    {
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosArray DisposeActivity() { throw new global::System.NotSupportedException("PdfRichMediaAnnotation.DisposeActivity is not available in this build."); }
+    }
+}

@@ -1,0 +1,12 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Annotations
+{
+    partial class PdfRichMediaDeactivation
+    {
+        internal PdfRichMediaDeactivation() { }
+        internal global::Mivoza.Pdf.Annotations.PdfRichMediaDeactivationCondition DeactivationCondition { get; set; }
+        internal PdfRichMediaDeactivation(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) { }
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosObject SortCommand { get; set; }
+    }
+}

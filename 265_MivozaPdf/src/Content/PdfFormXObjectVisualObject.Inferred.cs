@@ -1,0 +1,10 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Content
+{
+    partial class PdfFormXObjectVisualObject
+    {
+        internal global::Mivoza.Pdf.Content.PdfVisualObjectType _type { get; set; }
+        internal int SortControl { get; set; }
+    }
+}

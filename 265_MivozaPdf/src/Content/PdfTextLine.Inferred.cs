@@ -1,0 +1,9 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Content
+{
+    partial class PdfTextLine
+    {
+        internal void DeleteBuilder(double p0) { throw new global::System.NotSupportedException("PdfTextLine.DeleteBuilder is not available in this build."); }
+    }
+}

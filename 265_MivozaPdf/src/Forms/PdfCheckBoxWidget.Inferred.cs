@@ -1,0 +1,12 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Forms
+{
+    partial class PdfCheckBoxWidget
+    {
+        internal global::Mivoza.Pdf.Annotations.PdfAnnotationAppearance CheckedStateNormalAppearance { get; set; }
+        internal global::Mivoza.Pdf.Annotations.PdfAnnotationAppearance UncheckedStateNormalAppearance { get; set; }
+        internal bool Checked { get; set; }
+        internal object ExportValue { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Forms
+{
+    partial class PdfCheckWidget
+    {
+        internal PdfCheckWidget() { }
+        internal string ExportValue { get; set; }
+        internal PdfCheckWidget(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) { }
+    }
+}

@@ -1,0 +1,10 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Graphics
+{
+    partial class PdfPageGraphics
+    {
+        internal dynamic graphicsState { get; set; }
+        internal int mcidCount { get; set; }
+    }
+}

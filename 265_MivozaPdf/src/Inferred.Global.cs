@@ -1,0 +1,129 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+internal static partial class Context
+{
+        internal static dynamic ContentStreamContainer { get; set; }
+}
+
+internal static partial class ContextAttribute
+{
+        internal static global::Mivoza.Pdf.NETStandard.PcitureEditor AllocatePath(global::Mivoza.Pdf.NETStandard.ControlTable p0, dynamic p1) { throw new global::System.NotSupportedException("ContextAttribute.AllocatePath is not available in this build."); }
+        internal static int ExtractProcess(global::Mivoza.Pdf.NETStandard.PcitureEditor p0, byte[] p1) { throw new global::System.NotSupportedException("ContextAttribute.ExtractProcess is not available in this build."); }
+}
+
+internal static partial class BuilderTree
+{
+        internal static int NavigateWindow(global::Mivoza.Pdf.NETStandard.PcitureEditor p0) { throw new global::System.NotSupportedException("BuilderTree.NavigateWindow is not available in this build."); }
+        internal static global::Mivoza.Pdf.NETStandard.ActivatorToken SortAspect(global::Mivoza.Pdf.NETStandard.PcitureEditor p0) { throw new global::System.NotSupportedException("BuilderTree.SortAspect is not available in this build."); }
+}
+
+internal static partial class ConfigDesigner
+{
+        internal static dynamic filterSet { get; set; }
+}
+
+internal static partial class StoreScope
+{
+        internal static global::Mivoza.Pdf.NETStandard.ViewTable GenerateContext(global::Mivoza.Pdf.NetStandard.QueueFactory p0, dynamic p1) { throw new global::System.NotSupportedException("StoreScope.GenerateContext is not available in this build."); }
+        internal static int FindEditor(global::Mivoza.Pdf.NETStandard.ViewTable p0, byte[] p1) { throw new global::System.NotSupportedException("StoreScope.FindEditor is not available in this build."); }
+}
+
+internal static partial class DeploymentResolver
+{
+        internal static int AttachXmlFile(global::Mivoza.Pdf.NETStandard.ViewTable p0) { throw new global::System.NotSupportedException("DeploymentResolver.AttachXmlFile is not available in this build."); }
+        internal static global::Mivoza.Pdf.NETStandard.CommandEventArgs QuoteOutline(global::Mivoza.Pdf.NETStandard.ViewTable p0) { throw new global::System.NotSupportedException("DeploymentResolver.QuoteOutline is not available in this build."); }
+}
+
+internal static partial class FormFieldHelper
+{
+        internal static dynamic SplitWidget(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) { throw new global::System.NotSupportedException("FormFieldHelper.SplitWidget is not available in this build."); }
+}
+
+internal static partial class OptionsEventArgs
+{
+        internal static dynamic captionHandle { get; set; }
+}
+
+internal static partial class DirectoryAttribute
+{
+        internal static dynamic captionHandle { get; set; }
+}
+
+internal static partial class AspectOptions
+{
+        internal static dynamic lastColor { get; set; }
+        internal static dynamic captionHandle { get; set; }
+}
+
+internal static partial class BuilderQueue
+{
+        internal static dynamic lineDisposed { get; set; }
+        internal static dynamic syncObjectMap { get; set; }
+        internal static int line { get; set; }
+        internal static int childWindow { get; set; }
+        internal static dynamic lastColor { get; set; }
+        internal static dynamic filterSet { get; set; }
+        internal static int userDataCollection { get; set; }
+        internal static dynamic captionHandle { get; set; }
+}
+
+internal static partial class PasswordPreprocessing
+{
+        internal static string SaslPrep(string p0) { throw new global::System.NotSupportedException("PasswordPreprocessing.SaslPrep is not available in this build."); }
+}
+
+internal static partial class OutlineManager
+{
+        internal static dynamic addressPosition { get; set; }
+}
+
+internal static partial class PackageService
+{
+        internal static dynamic addressPosition { get; set; }
+}
+
+internal static partial class FunctionFactory
+{
+        internal static dynamic activeWrapper { get; set; }
+        internal static dynamic addressPosition { get; set; }
+}
+
+internal static partial class DeviceSite
+{
+        internal static dynamic nextColor { get; set; }
+        internal static dynamic optionsList { get; set; }
+        internal static int handlerLength { get; set; }
+        internal static int outputCache { get; set; }
+        internal static dynamic activeWrapper { get; set; }
+        internal static dynamic activeSyncObject { get; set; }
+        internal static int previousValues { get; set; }
+        internal static dynamic addressPosition { get; set; }
+}
+
+internal static partial class PdfStandardSecurityHandlerRevision
+{
+        internal static dynamic Revision6 { get; set; }
+}
+
+internal static partial class ActionLayout
+{
+        internal static bool OrderSolution(int p0) { throw new global::System.NotSupportedException("ActionLayout.OrderSolution is not available in this build."); }
+}
+
+internal static partial class MenuItemManager
+{
+        internal static char[] addressPosition { get; set; }
+        internal static char[] activeWrapper { get; set; }
+        internal static global::System.Array optionsList { get; set; }
+        internal static char[] windowCache { get; set; }
+        internal static char[] queryCollection { get; set; }
+        internal static char[] previousLog { get; set; }
+        internal static char[] parentUri { get; set; }
+        internal static char[] sessionLength { get; set; }
+        internal static char[] keywordsMap { get; set; }
+        internal static char[] childHandler { get; set; }
+        internal static char[] rootLine { get; set; }
+        internal static char[][] generatorCount { get; set; }
+        internal static char[] currentTimer { get; set; }
+}
+

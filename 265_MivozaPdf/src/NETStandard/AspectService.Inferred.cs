@@ -1,0 +1,16 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.NETStandard
+{
+    partial class AspectService
+    {
+        internal ushort rootLine { get; set; }
+    }
+}
+namespace Mivoza.Pdf.NETStandard
+{
+    partial class AspectService
+    {
+        internal bool isValid;
+    }
+}

@@ -1,0 +1,10 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.NETStandard
+{
+    partial class AssemblyService
+    {
+        internal dynamic parentUri { get; set; }
+        internal dynamic managerPosition { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.NETStandard
+{
+    partial class ComponentProvider
+    {
+        internal void DeployDatabase(bool p0, byte[] p1, byte[] p2) { throw new global::System.NotSupportedException("ComponentProvider.DeployDatabase is not available in this build."); }
+        internal int OpenMemory(byte[] p0, int p1, byte[] p2, int p3) { throw new global::System.NotSupportedException("ComponentProvider.OpenMemory is not available in this build."); }
+    }
+}

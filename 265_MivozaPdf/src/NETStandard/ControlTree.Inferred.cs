@@ -1,0 +1,10 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.NETStandard
+{
+    partial class ControlTree
+    {
+        internal int activeWrapper { get; set; }
+        internal int addressPosition { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.NETStandard
+{
+    partial class GroupService
+    {
+        internal bool SearchToolbox { get; set; }
+        internal bool ResolveDialog { get; set; }
+        internal dynamic managerID { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.NETStandard
+{
+    partial class PathSet
+    {
+        internal byte[] BatchBuildIcon { get; set; }
+        internal string ExtractProcess { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+// Missing from the shipped part: written for the build from its callers.
+// The content-stream operators write through Stream extension calls; they forward to BookmarkHelper.
+using System.IO;
+
+namespace Mivoza.Pdf.NETStandard
+{
+    internal static class StreamWriteExtensions
+    {
+        internal static System.Collections.Generic.List<string> DeleteBuilder(this string text, Mivoza.Pdf.Graphics.PdfFont font, Mivoza.Pdf.Graphics.PdfStringLayoutOptions options) => PackageStream.DeleteBuilder(text, font, options);
+        internal static void SortCommand(this Stream stream, string text) => BookmarkHelper.SortCommand(stream, text);
+        internal static void ExtractProcess(this Stream stream, params double[] values) => BookmarkHelper.ExtractProcess(stream, values);
+        internal static void ExtractProcess(this Stream stream, double[] values, int count) => BookmarkHelper.ExtractProcess(stream, values, count);
+        internal static void DeleteBuilder(this Stream stream, long[] values) => BookmarkHelper.DeleteBuilder(stream, values);
+        internal static void DeleteBuilder(this Stream stream, int value) => BookmarkHelper.DeleteBuilder(stream, value);
+        internal static void DeleteBuilder(this Stream stream, long value) => BookmarkHelper.DeleteBuilder(stream, new long[] { value });
+    }
+}

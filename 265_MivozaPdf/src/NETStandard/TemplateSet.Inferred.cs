@@ -1,0 +1,10 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.NetStandard
+{
+    partial class TemplateSet
+    {
+        internal int lastColor { get; set; }
+        internal int captionHandle { get; set; }
+    }
+}

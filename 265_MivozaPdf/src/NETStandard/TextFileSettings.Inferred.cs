@@ -1,0 +1,9 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.NETStandard
+{
+    partial class TextFileSettings
+    {
+        internal TextFileSettings(global::Mivoza.Pdf.NETStandard.GroupList p0, int p1) { }
+    }
+}

@@ -1,0 +1,11 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Portfolios
+{
+    partial class PdfPortfolioFolder
+    {
+        internal PdfPortfolioFolder() { }
+        internal PdfPortfolioFolder(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) { }
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosObject GenerateAction { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Portfolios
+{
+    partial class PdfPortfolioSortInformation
+    {
+        internal PdfPortfolioSortInformation(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) { }
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosObject BuildDrive { get; set; }
+    }
+}
