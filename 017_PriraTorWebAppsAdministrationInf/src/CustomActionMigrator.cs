@@ -13,6 +13,8 @@ using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
 using PriraTor.WebApps.Administration.Validation.Fields;
 
+using QueueSelectionFrontend = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.Frontends.QueueSelectionFrontend;
+
 namespace PriraTor.WebApps.Administration.Infrastructure
 {
     public static class CustomActionMigrator

@@ -5,7 +5,11 @@ namespace PriraTor.Environment {
     Kilobytes,
     Megabytes,
     Gigabytes,
-    Terabytes
+    Terabytes,
+    /// <summary>The largest unit the value reaches, in steps of 1000 (KB, MB, GB, TB).</summary>
+    Decimal,
+    /// <summary>The largest unit the value reaches, in steps of 1024 (KiB, MiB, GiB, TiB).</summary>
+    Binary
   }
 
   public static class ByteSizes {

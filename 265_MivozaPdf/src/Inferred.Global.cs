@@ -112,18 +112,19 @@ internal static partial class ActionLayout
 
 internal static partial class MenuItemManager
 {
-        internal static char[] addressPosition { get; set; }
-        internal static char[] activeWrapper { get; set; }
-        internal static global::System.Array optionsList { get; set; }
-        internal static char[] windowCache { get; set; }
-        internal static char[] queryCollection { get; set; }
-        internal static char[] previousLog { get; set; }
-        internal static char[] parentUri { get; set; }
-        internal static char[] sessionLength { get; set; }
-        internal static char[] keywordsMap { get; set; }
-        internal static char[] childHandler { get; set; }
-        internal static char[] rootLine { get; set; }
-        internal static char[][] generatorCount { get; set; }
-        internal static char[] currentTimer { get; set; }
+    // SASLprep tables (see Mivoza.Pdf.NETStandard.MemoryEditor).
+    internal static char[][] addressPosition => Mivoza.Pdf.NETStandard.MemoryEditor.captionHandle;
+    internal static char[][] activeWrapper => Mivoza.Pdf.NETStandard.MemoryEditor.lastColor;
+    internal static char[] optionsList => Mivoza.Pdf.NETStandard.MemoryEditor.syncObjectMap;
+    internal static char[][] windowCache => Mivoza.Pdf.NETStandard.MemoryEditor.childFilter;
+    internal static char[][] queryCollection => Mivoza.Pdf.NETStandard.MemoryEditor.windowSet;
+    internal static char[][] previousLog => Mivoza.Pdf.NETStandard.MemoryEditor.firstFilter;
+    internal static char[][] parentUri => Mivoza.Pdf.NETStandard.MemoryEditor.currentCategory;
+    internal static char[][] sessionLength => Mivoza.Pdf.NETStandard.MemoryEditor.filterLength;
+    internal static char[][] keywordsMap => Mivoza.Pdf.NETStandard.MemoryEditor.firstManager;
+    internal static char[][] childHandler => Mivoza.Pdf.NETStandard.MemoryEditor.idList;
+    internal static char[][] rootLine => Mivoza.Pdf.NETStandard.MemoryEditor.previousLock;
+    internal static char[][] generatorCount => Mivoza.Pdf.NETStandard.MemoryEditor.generatorID;
+    internal static char[][] currentTimer => Mivoza.Pdf.NETStandard.MemoryEditor.nextUserData;
 }
 

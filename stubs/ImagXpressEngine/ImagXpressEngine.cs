@@ -1,7 +1,7 @@
 // Stand-in for the native ImagXpress imaging engine, the Windows DLL that the managed face in part
 // 127 (Drarivan.ImagXpressSdk) loads and calls. That DLL cannot be had here, so this stand-in keeps
-// only the entry points that opening, querying, counting and saving a TIFF, and handing an image to
-// another engine as a DIB, go through, and it does
+// only the entry points that creating a page of one colour, opening, querying, counting and saving a
+// TIFF, and handing an image to another engine as a DIB, go through, and it does
 // that work for real with BitMiracle.LibTiff.NET: images are 1, 8 or 24 bits per pixel, loaded from
 // one page of a TIFF (cropped when the load options ask for it) and saved as TIFF (CCITT group 4
 // or LZW when asked for, else uncompressed; appended as a page when the TIFF options say
@@ -86,6 +86,7 @@ namespace Drarivan.ImagXpressEngine
                 Register("IX_SaveFileWithOptions", (IntPtr)(delegate* unmanaged<IntPtr, byte*, void*, SaveOptionsNative*, void*, void*, void*, void*, void*, void*, void*, void*, void*, SaveOptionsTiffNative*, void*, void*, void*, void*, void*, void*, void*, void*, int>)&SaveFileWithOptions);
                 Register("IX_DeleteAllTags", (IntPtr)(delegate* unmanaged<IntPtr, void>)&DeleteAllTags);
                 Register("IX_FirstTag", (IntPtr)(delegate* unmanaged<IntPtr, byte, int>)&FirstTag);
+                Register("IX_CreateImage", (IntPtr)(delegate* unmanaged<IntPtr, int, int, int, int, ResolutionNative*, int, int>)&CreateImage);
                 Register("IX_GetDib", (IntPtr)(delegate* unmanaged<IntPtr, IntPtr*, int, int>)&GetDib);
                 Register("GlobalFree", (IntPtr)(delegate* unmanaged<IntPtr, IntPtr>)&GlobalFree);
 
@@ -166,6 +167,17 @@ namespace Drarivan.ImagXpressEngine
         private static int DisposeImageBuffer(IntPtr image_pointer)
         {
             Images.TryRemove(image_pointer, out _);
+            return SUCCESS;
+        }
+
+        /// <summary>A new image of one colour (given as an OLE colour, 0x00BBGGRR).</summary>
+        [UnmanagedCallersOnly]
+        private static int CreateImage(IntPtr image_pointer, int width, int height, int bits_per_pixel, int ole_colour, ResolutionNative* resolution, int virtual_image)
+        {
+            if (!Images.ContainsKey(image_pointer) || width <= 0 || height <= 0 || (bits_per_pixel != 1 && bits_per_pixel != 8 && bits_per_pixel != 24))
+                return (int)Result.ErrorInvalidOption;
+            Images[image_pointer] = EngineImage.Filled(width, height, bits_per_pixel, ole_colour & 0xFF, (ole_colour >> 8) & 0xFF, (ole_colour >> 16) & 0xFF,
+                resolution->horizontal, resolution->vertical);
             return SUCCESS;
         }
 
@@ -288,6 +300,26 @@ namespace Drarivan.ImagXpressEngine
             public byte[][] Rows;
 
             public int Stride => (Width * BitsPerPixel + 7) / 8;
+
+            /// <summary>A page of one colour; a 1-bit page is black or white, whichever is nearer.</summary>
+            public static EngineImage Filled(int width, int height, int bits_per_pixel, int red, int green, int blue, double resolution_x, double resolution_y)
+            {
+                var image = new EngineImage { Width = width, Height = height, BitsPerPixel = bits_per_pixel, ResolutionX = resolution_x, ResolutionY = resolution_y, Pages = 1 };
+                int grey = (red * 299 + green * 587 + blue * 114) / 1000;
+                image.Rows = new byte[height][];
+                for (int row = 0; row < height; row++)
+                {
+                    var bytes = new byte[image.Stride];
+                    if (bits_per_pixel == 1)
+                        Array.Fill(bytes, grey >= 128 ? (byte)0xFF : (byte)0);
+                    else if (bits_per_pixel == 8)
+                        Array.Fill(bytes, (byte)grey);
+                    else
+                        for (int x = 0; x < width; x++) { bytes[x * 3] = (byte)red; bytes[x * 3 + 1] = (byte)green; bytes[x * 3 + 2] = (byte)blue; }
+                    image.Rows[row] = bytes;
+                }
+                return image;
+            }
 
             /// <summary>Reads one page (1 is the first; 0 reads the first too). Null when the file is no readable TIFF.</summary>
             public static EngineImage FromTiff(string file_name, int page, Rectangle crop)
@@ -504,6 +536,13 @@ namespace Drarivan.ImagXpressEngine
         private struct ImageDescriptionNative
         {
             public int width, height, bitsPerPixel, format, compression, colorSpace, pages;
+            public double horizontal, vertical;
+            public int units, precision;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct ResolutionNative
+        {
             public double horizontal, vertical;
             public int units, precision;
         }

@@ -58,6 +58,8 @@ __attribute__((visibility("hidden"))) void* fp_IX_GetDib;
 __attribute__((naked)) void IX_GetDib(void) { __asm__ volatile("jmp *fp_IX_GetDib(%rip)"); }
 __attribute__((visibility("hidden"))) void* fp_GlobalFree;
 __attribute__((naked)) void GlobalFree(void) { __asm__ volatile("jmp *fp_GlobalFree(%rip)"); }
+__attribute__((visibility("hidden"))) void* fp_IX_CreateImage;
+__attribute__((naked)) void IX_CreateImage(void) { __asm__ volatile("jmp *fp_IX_CreateImage(%rip)"); }
 
 int shim_set(const char* name, void* function)
 {
@@ -89,5 +91,6 @@ int shim_set(const char* name, void* function)
     if (!strcmp(name, "IX_FirstTag")) { fp_IX_FirstTag = function; return 1; }
     if (!strcmp(name, "IX_GetDib")) { fp_IX_GetDib = function; return 1; }
     if (!strcmp(name, "GlobalFree")) { fp_GlobalFree = function; return 1; }
+    if (!strcmp(name, "IX_CreateImage")) { fp_IX_CreateImage = function; return 1; }
     return 0;
 }

@@ -33,6 +33,7 @@ namespace PriraTor.WebApps.Administration.Fields
         BarcodeScan,
         ExternalApi, 
         AttachmentViewer, 
-        Time
+        Time,
+        Note
     }
 }

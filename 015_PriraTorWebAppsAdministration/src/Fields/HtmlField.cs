@@ -1,3 +1,5 @@
+using System;
+
 namespace PriraTor.WebApps.Administration.Fields
 {
     public class HtmlField : Field
@@ -7,5 +9,9 @@ namespace PriraTor.WebApps.Administration.Fields
         /// </summary>
         public string Value { get; set; } = "Sample Help Field Text";
         public bool IsHtml { get; set; } = true;
+        /// <summary>
+        /// The HTML template the field shows, when it uses one instead of Value.
+        /// </summary>
+        public Guid? HtmlTemplateId { get; set; }
     }
 }

@@ -13,6 +13,7 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Pages
         DFA,
         QLA,
         DPD,
-        DCA
+        DCA,
+        WSA
     }
 }

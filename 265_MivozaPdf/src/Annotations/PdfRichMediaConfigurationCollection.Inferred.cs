@@ -5,6 +5,5 @@ namespace Mivoza.Pdf.Annotations
     partial class PdfRichMediaConfigurationCollection
     {
         internal PdfRichMediaConfigurationCollection(global::Mivoza.Pdf.Annotations.PdfRichMediaContent p0, global::Mivoza.Pdf.Annotations.PdfRichMediaAssetCollection p1) { }
-        internal void Add(global::Mivoza.Pdf.Annotations.PdfRichMediaConfiguration p0) { throw new global::System.NotSupportedException("PdfRichMediaConfigurationCollection.Add is not available in this build."); }
     }
 }

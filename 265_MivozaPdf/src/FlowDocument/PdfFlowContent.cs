@@ -73,5 +73,13 @@ namespace Mivoza.Pdf.FlowDocument
         internal virtual void EditXmlFile(PdfGraphics graphics, double left, double top, double width, double height, PdfVisualRectangle[] visualRectangles) { }
         internal virtual void CreateContentStructure(PdfStructureElement parentStructureElement) { }
         internal virtual void DisconnectPciture(PdfStructureElement parentElement) { }
+
+        // The same operations under the names PdfFlowTableCompositeCell calls them by.
+        internal void ResetContentLayout() => OpenStore();
+        internal PdfFlowContent[] SplitContent(double width, double height) => HidePackage(width, height);
+        internal int RenderContent(double left, double top, double width, double height, PdfVisualRectangle[] visualRectangles, ref double totalUsedHeight) => SaveSolution(left, top, width, height, visualRectangles, ref totalUsedHeight);
+        internal void RenderContent(PdfGraphics graphics, double left, double top, double width, double height, PdfVisualRectangle[] visualRectangles) => EditXmlFile(graphics, left, top, width, height, visualRectangles);
+        internal PdfGraphicAlign GetContent_HorizontalAlign() => ToggleFunction();
+        internal void CustomizeContentStructure(PdfStructureElement parentElement) => DisconnectPciture(parentElement);
     }
 }

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.FlowDocument
         internal dynamic DestinationName { get; set; }
         internal global::Mivoza.Pdf.LogicalStructure.PdfStructureElement structureElement { get; set; }
         internal dynamic formattedContent { get; set; }
-        internal global::System.Array HeadingCategory { get; set; }
+        internal int[] HeadingCategory { get; set; } = new int[6];
         internal dynamic TextContent { get; set; }
         internal dynamic FormattedNumberString { get; set; }
         internal string UniqueName { get; set; }

@@ -539,7 +539,7 @@ namespace Mivoza.Pdf.Forms
         /// </summary>
         internal void DisposeAddin(PaneInvoker xfdfDocument)
         {
-            ClientConverter fieldCollection = xfdfDocument.SortGroup;
+            var fieldCollection = xfdfDocument.SortGroup;
             if (fieldCollection != null)
             {
                 for (int i = 0; i < fieldCollection.Count; i++)

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NETStandard
     {
         internal int DisconnectOutline { get; set; }
         internal global::System.Collections.Generic.List<global::Mivoza.Pdf.NETStandard.AssistantFactory> EnableBookmark { get; set; }
-        internal string DeployDatabase { get; set; }
+        internal dynamic DeployDatabase { get; set; }
         internal byte[] SortGroup { get; set; }
         internal AssistantFactory(int p0, int p1, int p2, byte[] p3) { }
     }

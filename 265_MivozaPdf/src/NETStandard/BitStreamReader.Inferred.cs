@@ -1,11 +1,42 @@
-// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+// Missing from the shipped part: written for the build from its callers (LzwFilter).
 #pragma warning disable
 namespace Mivoza.Pdf.NETStandard
 {
+    /// <summary>Reads big-endian (most significant bit first) codes of any width from a stream.</summary>
     partial class BitStreamReader
     {
-        internal void ExtractProcess(global::System.IO.Stream p0) { throw new global::System.NotSupportedException("BitStreamReader.ExtractProcess is not available in this build."); }
-        internal int ReadBits(int p0) { throw new global::System.NotSupportedException("BitStreamReader.ReadBits is not available in this build."); }
+        private global::System.IO.Stream source;
+        private int buffer;
+        private int bitsInBuffer;
+
+        internal void ExtractProcess(global::System.IO.Stream stream)
+        {
+            source = stream;
+            buffer = 0;
+            bitsInBuffer = 0;
+            NoMoreData = false;
+        }
+
+        /// <summary>The next <paramref name="count"/> bits, or -1 when the data ends.</summary>
+        internal int ReadBits(int count)
+        {
+            while (bitsInBuffer < count)
+            {
+                int b = source.ReadByte();
+                if (b < 0)
+                {
+                    NoMoreData = true;
+                    return -1;
+                }
+                buffer = (buffer << 8) | b;
+                bitsInBuffer += 8;
+            }
+            int value = (buffer >> (bitsInBuffer - count)) & ((1 << count) - 1);
+            bitsInBuffer -= count;
+            buffer &= (1 << bitsInBuffer) - 1;
+            return value;
+        }
+
         internal bool NoMoreData { get; set; }
     }
 }

@@ -54,6 +54,27 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>The date as shown to a reader.</summary>
+        /// <summary>Reads a PDF date string (D:YYYYMMDDHHmmSSOHH'mm').</summary>
+        internal static DateTime SortGroup(string pdfDate)
+        {
+            if (string.IsNullOrEmpty(pdfDate)) return DateTime.MinValue;
+            string s = pdfDate.StartsWith("D:") ? pdfDate.Substring(2) : pdfDate;
+            int Part(int start, int len, int dflt) => s.Length >= start + len && int.TryParse(s.Substring(start, len), NumberStyles.None, CultureInfo.InvariantCulture, out int v) ? v : dflt;
+            try
+            {
+                DateTime local = new DateTime(Part(0, 4, 1), Part(4, 2, 1), Part(6, 2, 1), Part(8, 2, 0), Part(10, 2, 0), Part(12, 2, 0), DateTimeKind.Unspecified);
+                if (s.Length > 14 && (s[14] == '+' || s[14] == '-'))
+                {
+                    TimeSpan offset = new TimeSpan(Part(15, 2, 0), Part(18, 2, 0), 0);
+                    if (s[14] == '-') offset = -offset;
+                    return new DateTimeOffset(local, offset).LocalDateTime;
+                }
+                if (s.Length > 14 && s[14] == 'Z') return DateTime.SpecifyKind(local, DateTimeKind.Utc).ToLocalTime();
+                return local;
+            }
+            catch (ArgumentException) { return DateTime.MinValue; }
+        }
+
         internal static string SortGroup(DateTime value) => value.ToString("yyyy.MM.dd HH:mm:ss zzz", CultureInfo.InvariantCulture);
 
         /// <summary>A byte string in hexadecimal.</summary>

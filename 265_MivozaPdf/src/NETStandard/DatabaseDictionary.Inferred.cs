@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NETStandard
     {
         internal DatabaseDictionary() { }
         internal DatabaseDictionary(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) { }
-        internal global::Mivoza.Pdf.Core.Cos.PdfCosObject DisconnectOutline { get; set; }
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary DisconnectOutline { get; set; }
         internal global::Mivoza.Pdf.Portfolios.PdfPortfolioItem DeployDatabase { get; set; }
         internal dynamic OpenMemory { get; set; }
         internal global::Mivoza.Pdf.Portfolios.PdfPortfolioDisplayMode SortGroup { get; set; }

@@ -234,7 +234,7 @@ namespace Mivoza.Pdf.NETStandard
                             break;
 
                         case Asn1Tag.IA5String:
-                            TextFileList asn1_ia5String = new TextFileList(addressPosition[index].DeployDatabase);
+                            Asn1PrintableString asn1_ia5String = new Asn1PrintableString(addressPosition[index].DeployDatabase);
                             activeWrapper.Add(asn1_ia5String);
                             break;
 

@@ -37,6 +37,7 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         /// <summary>Starts deflating at the level (0..9).</summary>
+        internal int ChangeBookmark(System.Enum level, bool writeHeader) => ChangeBookmark(System.Convert.ToInt32(level), writeHeader);
         internal int ChangeBookmark(int level, bool writeHeader)
         {
             this.level = level;

@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.NetStandard
                     "Cannot instantiate bit stream reader.", e);
             }
 
-            Memory chanSrc;
+            dynamic chanSrc;
             try
             {
                 chanSrc = decSpec.RegisterView(src, defParam);
@@ -256,7 +256,7 @@ namespace Mivoza.Pdf.NetStandard
                     "Cannot instantiate bit stream reader.", e);
             }
 
-            Memory chanSrc;
+            dynamic chanSrc;
             try
             {
                 chanSrc = decSpec.RegisterView(src, defParam);

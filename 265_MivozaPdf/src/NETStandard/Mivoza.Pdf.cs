@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.NETStandard
 
         static BitmapEditor()
         {
-            addressPosition = DriveType.namesLength;
+            addressPosition = (int)Mivoza.Pdf.NetStandard.TextFileList.namesLength;
 
 
             activeWrapper = addressPosition + 4;
@@ -325,7 +325,7 @@ namespace Mivoza.Pdf.NETStandard
             int count = this.previousValues.Count;
 
 
-            int countOffset = DriveType.namesLength;
+            int countOffset = (int)Mivoza.Pdf.NetStandard.TextFileList.namesLength;
 
 
             int tableOffset = countOffset + 4;

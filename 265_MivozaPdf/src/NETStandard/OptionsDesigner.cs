@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.NetStandard
 					}
 					else
 					{
-						codec.idList = strategy;
+						codec.idList = (int)strategy;
 						int status = codec.ChangeBookmark(level, true);
 					}
 				}

@@ -5,6 +5,6 @@ namespace Mivoza.Pdf.NETStandard
     partial class PaneInvoker
     {
         internal static dynamic EnableBookmark(global::System.IO.Stream p0) { throw new global::System.NotSupportedException("PaneInvoker.EnableBookmark is not available in this build."); }
-        internal global::Mivoza.Pdf.NetStandard.ClientConverter SortGroup { get; set; }
+        internal global::System.Collections.Generic.List<dynamic> SortGroup { get; set; }
     }
 }

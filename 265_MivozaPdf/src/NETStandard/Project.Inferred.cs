@@ -13,11 +13,5 @@ namespace Mivoza.Pdf.NetStandard
 {
     partial class Project
     {
-        public long Number { get; set; }
-        public bool ProcessObject(object @saveContext) { throw new global::System.NotSupportedException("Project.ProcessObject is not available in this build."); }
-        public long AssignObjectNumber(object @saveContext, long @objectNumber) { throw new global::System.NotSupportedException("Project.AssignObjectNumber is not available in this build."); }
-        public long AssignObjectNumberNoCheck(object @saveContext, long @objectNumber) { throw new global::System.NotSupportedException("Project.AssignObjectNumberNoCheck is not available in this build."); }
-        public void Write(object @saveContext, long @objectNumber) { throw new global::System.NotSupportedException("Project.Write is not available in this build."); }
-        public void WriteNoCheck(object @saveContext, long @objectNumber) { throw new global::System.NotSupportedException("Project.WriteNoCheck is not available in this build."); }
     }
 }

@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.NETStandard
     partial class ToolboxProvider
     {
         internal ToolboxProvider() { }
-        internal ToolboxProvider(global::Mivoza.Pdf.NETStandard.ToolboxProvider p0) { }
-        internal dynamic ExtractProcess(string p0) { throw new global::System.NotSupportedException("ToolboxProvider.ExtractProcess is not available in this build."); }
+        internal ToolboxProvider(global::Mivoza.Pdf.NETStandard.ToolboxProvider p0) : base(p0 ?? new ToolboxProvider()) { }
+        internal string ExtractProcess(string key) => TryGetValue(key, out string v) ? v ?? "" : "";
     }
 }

@@ -7,3 +7,12 @@ namespace Mivoza.Pdf.Portfolios
         internal dynamic DeleteBuilder { get; set; }
     }
 }
+namespace Mivoza.Pdf.Portfolios
+{
+    partial class PdfPortfolioItem
+    {
+        internal dynamic Folder { get; set; }
+        internal dynamic FileName { get; set; }
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosString DisconnectOutline { get; set; }
+    }
+}

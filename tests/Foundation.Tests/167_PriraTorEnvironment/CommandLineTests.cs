@@ -102,4 +102,14 @@ public class ByteFormatterTests
     {
         Assert.Equal(expected, ByteFormatter.FormatValue(bytes));
     }
+
+    [Theory]
+    [InlineData(1_500_000L, ByteFormats.Decimal, "1.5 MB")]
+    [InlineData(1_500_000L, ByteFormats.Binary, "1.4 MiB")]
+    [InlineData(999L, ByteFormats.Decimal, "999 bytes")]
+    [InlineData(2048L, ByteFormats.Binary, "2 KiB")]
+    public void Decimal_and_binary_formats_scale_by_1000_or_1024(long bytes, ByteFormats format, string expected)
+    {
+        Assert.Equal(expected, ByteFormatter.FormatValue(bytes, format));
+    }
 }

@@ -31,6 +31,8 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
         public bool Hidden { get; set; }
 
         public ActionRedirect Redirect { get; set; }
+
+        public IEnumerable<IVisibilityRule> Visibilities { get; set; }
     }
 
     /// <summary>
@@ -45,6 +47,7 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
         private readonly bool _enabled;
         private readonly ActionRedirect _redirect;
         private IEnumerable<IFrontEnd> _frontends;
+        private IEnumerable<IVisibilityRule> _visibilities;
         private List<IProcessorStage> _stages = new List<IProcessorStage>();
 
         private bool _removeTemporaryNotes;
@@ -98,7 +101,8 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
                 RemoveTemporaryNotes = _removeTemporaryNotes,
                 RequireValidation = _requiresValidation,
                 BulkAction = _bulkAction,
-                RunPreProcessors = _runPreProcessors
+                RunPreProcessors = _runPreProcessors,
+                Visibilities = _visibilities ?? Array.Empty<IVisibilityRule>()
             };
         }
 
@@ -146,6 +150,18 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
         /// <summary>
         /// Each call replaces any earlier frontends instead of appending.
         /// </summary>
+        /// <summary>
+        /// Sets the rules that decide when the action shows; like the frontends, the last call wins.
+        /// </summary>
+        public ActionConfigurationBuilder WithVisibility(Action<IActionVisibilityBuilder> builder)
+        {
+            var visibilityBuilder = new ActionVisibilityBuilder();
+            builder.Invoke(visibilityBuilder);
+
+            _visibilities = visibilityBuilder.Build();
+            return this;
+        }
+
         public ActionConfigurationBuilder WithFrontend(Action<IActionFrontendBuilder> builder)
         {
 
@@ -199,6 +215,22 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
             public IEnumerable<IFrontEnd> Build()
             {
                 return _frontends;
+            }
+        }
+
+        public class ActionVisibilityBuilder : IActionVisibilityBuilder
+        {
+            private readonly List<IVisibilityRule> _visibilities = new List<IVisibilityRule>();
+
+            public IActionVisibilityBuilder AddVisibility(IVisibilityRule visibility)
+            {
+                _visibilities.Add(visibility);
+                return this;
+            }
+
+            public IEnumerable<IVisibilityRule> Build()
+            {
+                return _visibilities;
             }
         }
 

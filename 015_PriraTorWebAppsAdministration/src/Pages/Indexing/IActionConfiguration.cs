@@ -33,6 +33,8 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
         bool RequireValidation { get; set; }
         
         bool BulkAction { get; set; }
+
+        IEnumerable<IVisibilityRule> Visibilities { get; }
         
         ActionRedirect Redirect { get; set; }
     }

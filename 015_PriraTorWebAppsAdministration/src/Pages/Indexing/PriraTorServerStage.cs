@@ -32,6 +32,8 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
         public OutputSelection Selected { get; }
         public UploadNamingSettings Naming { get; }
         public MetadataExportConfig MetadataExportConfig { get; }
+        public Processing.PriraTorServerUploadType? Type { get; set; }
+        public Guid? DocumentQueueId { get; set; }
         public Guid Id { get; set; }
         /// <summary>
         /// The display name is constant for every instance.

@@ -179,7 +179,7 @@ public class LegacyIndexingPage : LegacyPage<RIAPage>, IIndexingPage
                     FileExtensions = blobConfig.FileExtensions,
                     Name = blobConfig.Name,
                     TargetConfiguration = blobConfig.TargetConfiguration,
-                    ExternalConnectionId = blobConfig.ExternalConnectionId,
+                    ExternalConnectionId = blobConfig.ExternalConnectionId ?? Guid.Empty,
                     Container = blobConfig.Container,
                     Directory = blobConfig.Directory,
                     Cleanup = mapCleanup(blobConfig.Cleanup),
@@ -251,7 +251,7 @@ public class LegacyIndexingPage : LegacyPage<RIAPage>, IIndexingPage
         switch (processor.Processor)
         {
             case Infrastructure.Models.Pages.Indexing.PreProcessing.Stages.ConverterPreProcessingStage conv:
-                return new FileConversionStage(processor.Id)
+                return new Administration.Pages.Indexing.PreProcessing.FileConversionStage(processor.Id)
                 {
                     Name = processor.Name,
                     ConvertEmail = conv.ConvertEmail,
@@ -350,7 +350,7 @@ public class LegacyIndexingPage : LegacyPage<RIAPage>, IIndexingPage
             case Infrastructure.Models.Pages.Indexing.PreProcessing.Stages.PdfCompatibilityProcessingStage pc:
                 // RemoveUnsupportedObjects is always set to false here and is not read from the
                 // stored stage.
-                return new PdfComplianceStage(processor.Id) { Name = processor.Name, ProcessAttachments = pc.ProcessAttachments, ProcessGenerated = pc.ProcessGenerated, ProcessSubject = pc.ProcessSubject, RemoveUnsupportedObjects = false, Enabled = processor.Enabled, ShortName = processor.ShortName, SkipOnFailure = processor.SkipOnFailure };
+                return new Administration.Pages.Indexing.PreProcessing.PdfComplianceStage(processor.Id) { Name = processor.Name, ProcessAttachments = pc.ProcessAttachments, ProcessGenerated = pc.ProcessGenerated, ProcessSubject = pc.ProcessSubject, RemoveUnsupportedObjects = false, Enabled = processor.Enabled, ShortName = processor.ShortName, SkipOnFailure = processor.SkipOnFailure };
             case Infrastructure.Models.Pages.Indexing.PreProcessing.Stages.IdentifyInfoProcessingStage ii:
                 return new IdentifyInfoStage(processor.Id) { Name = processor.Name, Enabled = processor.Enabled, ShortName = processor.ShortName, Configuration = ii.Configuration, SkipOnFailure = processor.SkipOnFailure };
             case Infrastructure.Models.Pages.Indexing.PreProcessing.Stages.RenameItemPreProcessorStage ri:

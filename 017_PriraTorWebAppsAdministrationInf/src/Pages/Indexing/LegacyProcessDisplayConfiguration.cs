@@ -9,7 +9,7 @@ internal class LegacyProcessDisplayConfiguration : IProcessDisplayConfiguration
     {
         if (!ria.AutoOpenNextFile)
         {
-            AutoOpenType = AutoOpenType.Off;
+            AutoOpenType = AutoOpenType.None;
             return;
         }
 
@@ -18,19 +18,19 @@ internal class LegacyProcessDisplayConfiguration : IProcessDisplayConfiguration
         switch (ria.AutoOpenNextFileType)
         {
             case "newest":
-                AutoOpenType = AutoOpenType.FileModified;
-                AutoOpenOrder = AutoOpenOrder.Desc;
+                AutoOpenType = AutoOpenType.Created;
+                AutoOpenOrder = AutoOpenOrder.Descending;
                 break;
             case "oldest":
-                AutoOpenType = AutoOpenType.FileModified;
-                AutoOpenOrder = AutoOpenOrder.Asc;
+                AutoOpenType = AutoOpenType.Created;
+                AutoOpenOrder = AutoOpenOrder.Ascending;
                 break;
             case "size":
-                AutoOpenType = AutoOpenType.FileSize;
+                AutoOpenType = AutoOpenType.Size;
                 break;
             case "alphabetical":
-                AutoOpenType = AutoOpenType.FileName;
-                AutoOpenOrder = AutoOpenOrder.Asc;
+                AutoOpenType = AutoOpenType.Alphabetical;
+                AutoOpenOrder = AutoOpenOrder.Ascending;
                 break;
             case "position":
                 AutoOpenType = AutoOpenType.Position;
@@ -42,5 +42,5 @@ internal class LegacyProcessDisplayConfiguration : IProcessDisplayConfiguration
     /// <summary>
     /// Orders start descending and only "oldest" and "alphabetical" switch them to ascending.
     /// </summary>
-    public AutoOpenOrder AutoOpenOrder { get; } = AutoOpenOrder.Desc;
+    public AutoOpenOrder AutoOpenOrder { get; } = AutoOpenOrder.Descending;
 }

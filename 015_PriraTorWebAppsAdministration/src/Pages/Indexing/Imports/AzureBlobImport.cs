@@ -26,4 +26,5 @@ public class AzureBlobImport : IImportConfiguration
     public int FrequencyMinutes { get; set; }
     public string MetadataXPath { get; set; }
     public bool RequireImportMetadata { get; set; }
+    public AzureDepthMode Depth { get; set; }
 }

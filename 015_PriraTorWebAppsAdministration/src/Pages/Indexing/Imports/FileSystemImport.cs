@@ -24,5 +24,6 @@ public class FileSystemImport : IImportConfiguration
     public int FrequencyMinutes { get; set; }
     public string MetadataXPath { get; set; }
     public bool RequireImportMetadata { get; set; }
+    public FileSystemDepthMode Depth { get; set; }
    
 }

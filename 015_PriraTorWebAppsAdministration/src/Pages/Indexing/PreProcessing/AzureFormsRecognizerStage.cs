@@ -20,6 +20,10 @@ public class AzureFormsRecognizerStage : IPreProcessorStage
 
     public string ShortName { get; set; }
 
+
+    public string? Name { get; set; }
+
+    public bool SkipOnFailure { get; set; }
     /// <summary>
     /// Empty Guid until assigned; the connection is referenced by Id only.
     /// </summary>
@@ -32,4 +36,8 @@ public class AzureFormsRecognizerStage : IPreProcessorStage
     public string[] SelectedPages { get; set; }
 
     public bool KeyValuePairsFeatureEnabled { get; set; }
+
+    public string TextLayerMode { get; set; }
+
+    public bool TextLayerDebugEnabled { get; set; }
 }

@@ -20,6 +20,10 @@ public class BarcodeRecognizerStage : IPreProcessorStage
 
     public string ShortName { get; set; }
 
+
+    public string? Name { get; set; }
+
+    public bool SkipOnFailure { get; set; }
     public PageRangeOptions SelectedPageRange { get; set; }
 
     public string[] SelectedPages { get; set; }

@@ -22,4 +22,8 @@ public class IncrementCounterStage : IPreProcessorStage
     public bool Enabled { get; set; }
 
     public string ShortName { get; set; }
+
+    public string? Name { get; set; }
+
+    public bool SkipOnFailure { get; set; }
 }

@@ -24,4 +24,8 @@ public class MapMetadataStage : IPreProcessorStage
     public bool Enabled { get; set; }
 
     public string ShortName { get; set; }
+
+    public string? Name { get; set; }
+
+    public bool SkipOnFailure { get; set; }
 }

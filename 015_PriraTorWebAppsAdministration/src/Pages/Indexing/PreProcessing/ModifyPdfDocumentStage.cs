@@ -17,6 +17,10 @@ public class ModifyPdfDocumentStage : IPreProcessorStage
 
     public string ShortName { get; set; }
 
+
+    public string? Name { get; set; }
+
+    public bool SkipOnFailure { get; set; }
     /// <summary>
     /// The document properties are independent strings, all null until assigned.
     /// </summary>

@@ -43,4 +43,8 @@ public class PriraTorServerStage : IPreProcessorStage
     public string Worker => WorkerName;
 
     public string ShortName { get; set; }
+
+    public string? Name { get; set; }
+
+    public bool SkipOnFailure { get; set; }
 }

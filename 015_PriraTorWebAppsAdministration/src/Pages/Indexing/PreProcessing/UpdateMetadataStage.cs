@@ -28,4 +28,8 @@ public class UpdateMetadataStage : IPreProcessorStage
     public bool Enabled { get; set; }
 
     public string ShortName { get; set; }
+
+    public string? Name { get; set; }
+
+    public bool SkipOnFailure { get; set; }
 }

@@ -12,6 +12,7 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
         public virtual Guid Id { get; set; }
         public virtual string Name { get; set; }
         public virtual string? Alias { get; set; }
+        public string? Heading { get; set; }
     }
 
     public class MergeDialog: FrontEndBase

@@ -10,6 +10,7 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
         public string[] RestrictedPageIds { get; set; }
         public string DefaultPage { get; set; }
         public bool FriendlyPersonalQueueNames { get; set; }
+        public Guid? SpecificGroupId { get; set; }
     }
 
     public class QueueTarget

@@ -16,5 +16,7 @@ public class ArtefactOutputItem : OutputItem
     
     public string AttachmentName { get; set; }
 
+    public string SubjectName { get; set; }
+
     public BoolAsString AttachmentMetadata { get; set; }
 }

@@ -147,5 +147,6 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms
     public class PdfHtmlArtefactConfiguration : ArtefactConfiguration
     {
         public string HtmlContent { get; set; }
+        public Guid? HtmlTemplateId { get; set; }
     }
 }

@@ -8,5 +8,5 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Frontends;
 /// </summary>
 public class CaptureFrontend : CustomActionFrontend
 {
-    public List<Field> Fields { get; set; } = new List<Field>();
+    public Field[] Fields { get; set; } = Array.Empty<Field>();
 }

@@ -1,6 +1,6 @@
 using PriraTor.WebApps.Authorization.PermissionService;
 
-namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions
 {
     // Built from Models/Pages/CustomActions.cs, whose other classes are an older copy of the custom-action
     // model in Models/Pages/Indexing/CustomActions and stay out of the build.

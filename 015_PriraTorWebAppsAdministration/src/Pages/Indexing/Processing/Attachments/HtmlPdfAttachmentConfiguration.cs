@@ -10,4 +10,5 @@ public class HtmlPdfAttachmentConfiguration : CustomActionsAttachmentConfigurati
 
     public string FileName { get; set; }
     public string Html { get; set; }
+    public Guid? HtmlTemplateId { get; set; }
 }

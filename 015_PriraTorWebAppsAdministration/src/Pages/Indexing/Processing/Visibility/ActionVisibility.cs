@@ -25,3 +25,12 @@ public class ActionVisibilityBase : IVisibilityRule
     public string? FailureAction { get; set; }
     public string? FailureMessage { get; set; }
 }
+
+/// <summary>
+/// Shows, hides or locks the action by comparing item values; checks are joined by their AND/OR.
+/// </summary>
+public class ActionComparisonVisibility : ActionVisibilityBase
+{
+    public List<ActionComparisonVisibilityCheck> Comparisons { get; set; } = new();
+}
+
