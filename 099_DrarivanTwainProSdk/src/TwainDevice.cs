@@ -21,7 +21,7 @@ namespace Drarivan.TwainProSdk
     public delegate void ScannedEventHandler(object sender, ScannedEventArgs e);
     
 	/// <include file='TwainDeviceDoc.xml' path='TwainDevice/TwainDevice/*'/>
-	public partial class TwainDevice : IDisposable
+	public class TwainDevice : IDisposable
     {
         #region Private Variables
 

@@ -4,6 +4,6 @@ namespace Mivoza.Pdf
 {
     partial class PdfPage
     {
-        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary CleanEmulator() { throw new global::System.NotSupportedException("PdfPage.CleanEmulator is not available in this build."); }
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary CleanEmulator() => this.ContentStreamContainer[global::Mivoza.Pdf.Core.PdfNames.Resources] as global::Mivoza.Pdf.Core.Cos.PdfCosDictionary;
     }
 }

@@ -30,6 +30,8 @@ namespace Mivoza.Pdf.Graphics
         internal PdfGraphics(PdfContentStreamContainer container)
         {
             graphicsContainer = container;
+            SortGroup = new PdfCosStream();
+            SortGroup.InternalStream = new PdfBlockStream();
         }
 
         /// <summary>The content stream the operators are written to.</summary>

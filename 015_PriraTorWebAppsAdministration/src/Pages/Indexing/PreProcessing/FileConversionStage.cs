@@ -31,4 +31,10 @@ public class FileConversionStage : IPreProcessorStage
     public bool Enabled { get; set; }
 
     public string ShortName { get; set; }
+
+    public string? Name { get; set; }
+
+    public bool SkipOnFailure { get; set; }
+
+    public bool ConvertImages { get; set; } = true;
 }

@@ -29,4 +29,8 @@ public class PdfComplianceStage : IPreProcessorStage
     public bool Enabled { get; set; }
 
     public string ShortName { get; set; }
+
+    public string? Name { get; set; }
+
+    public bool SkipOnFailure { get; set; }
 }
