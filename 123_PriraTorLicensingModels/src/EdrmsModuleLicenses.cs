@@ -32,5 +32,13 @@ namespace PriraTor.Licensing.Models
         Therefore,
         ThirdPartyPlugins,
         WebDav,
+        InfoXpert,
+        PowerDocs,
+        // Names the licence code uses for modules above: TRIM, WorkSite and Livelink are named in
+        // their entries' display names, and Authority 6 is Ixlevan Authority's version.
+        Authority6 = IxlevanAuthority,
+        Trim5 = HpeContentManager,
+        WorkSite = ImanageWork,
+        LiveLink = AlraViaContentServer,
     }
 }

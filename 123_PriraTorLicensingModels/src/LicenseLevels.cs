@@ -10,5 +10,6 @@ namespace PriraTor.Licensing.Models
         Lite = 2,
         Pro = 3,
         BarcodePrinting = 4,
+        Recognition = 5,
     }
 }

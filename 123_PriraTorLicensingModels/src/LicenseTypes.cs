@@ -11,5 +11,9 @@ namespace PriraTor.Licensing.Models
         WorkStation,
         Enterprise,
         Concurrent,
+        Production,
+        CountryUnlimited,
+        // The licence code's name for the reseller type, an evaluation type as Reseller is.
+        RUO = Reseller,
     }
 }

@@ -228,6 +228,8 @@ namespace PriraTor.Licensing.Models
                 dictionary.Add(EdrmsModuleLicenses.Therefore, "Therefore");
                 dictionary.Add(EdrmsModuleLicenses.ThirdPartyPlugins, "Third Party Integrations");
                 dictionary.Add(EdrmsModuleLicenses.WebDav, "WebDAV");
+                dictionary.AddDeprecated(EdrmsModuleLicenses.InfoXpert, "InfoXpert");
+                dictionary.AddDeprecated(EdrmsModuleLicenses.PowerDocs, "PowerDocs");
 
                 Licenses = dictionary;
             }
@@ -318,6 +320,8 @@ namespace PriraTor.Licensing.Models
                 dictionary.Add(UploadModuleLicenses.ThirdPartyPlugins, "Third Party Integrations");
                 dictionary.Add(UploadModuleLicenses.WebDav, "WebDAV");
                 dictionary.Add(UploadModuleLicenses.Xero, "Xero");
+                dictionary.AddDeprecated(UploadModuleLicenses.InfoXpert, "InfoXpert");
+                dictionary.AddDeprecated(UploadModuleLicenses.PowerDOCS, "PowerDOCS");
 
                 Licenses = dictionary;
             }

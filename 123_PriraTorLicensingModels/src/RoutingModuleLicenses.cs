@@ -11,5 +11,11 @@ namespace PriraTor.Licensing.Models
         Ocr,
         Outbound,
         Upload,
+        // The licence code's names for the same modules, after its routing type flags.
+        FolderConversion = Folder,
+        RouteUsingBcr = Bcr,
+        RouteUsingOcr = Ocr,
+        RouteUsingKfi = Kfi,
+        RouteToUpload = Upload,
     }
 }

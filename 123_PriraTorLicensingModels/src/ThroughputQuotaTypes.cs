@@ -7,6 +7,7 @@ namespace PriraTor.Licensing.Models
     {
         None,
         DocumentQuota,
-        PageQuota
+        PageQuota,
+        Both
     }
 }

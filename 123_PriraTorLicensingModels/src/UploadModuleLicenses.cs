@@ -63,5 +63,14 @@ namespace PriraTor.Licensing.Models
         ThirdPartyPlugins,
         WebDav,
         Xero,
+        InfoXpert,
+        PowerDOCS,
+        // Names the licence code uses for modules above (see EdrmsModuleLicenses).
+        Authority6 = IxlevanAuthority,
+        CsvCreater = CsvCreator,
+        Trim = HpeContentManager,
+        WorkSite = ImanageWork,
+        LiveLink = AlraViaContentServer,
+        Sharepoint = SharePoint,
     }
 }

@@ -188,17 +188,14 @@ namespace Drarivan.NotateXpressSdk
 	}
 	// End of MenuEventArgs
 
-#if false // ToolbarEventArgs is built from Toolbar.cs, which holds the same class.
-	public class ToolbarEventArgs:EventArgs
+	// One class with the ToolbarEventArgs of Toolbar.cs, which declares the same Tool and Layer
+	// properties; they are built from there.
+	public partial class ToolbarEventArgs:EventArgs
 	{
 		private AnnotationTool tool;
 		private Layer layer;
-
-		public AnnotationTool Tool{ get { return tool; } set { tool=value; } }
-		public Layer Layer{ get { return layer; } set { layer=value; } }
 	}
 	// End of ToolbarEventArgs
-#endif
 
 	public class LayerRestoredEventArgs:EventArgs
 	{
@@ -304,14 +301,13 @@ namespace Drarivan.NotateXpressSdk
 	}
 	// End of MappingOutputEventArgs
 
-#if false // ToolbarOpenEventArgs is built from Toolbar.cs, which holds the same class.
-	public class ToolbarOpenEventArgs:EventArgs
+	// One class with the ToolbarOpenEventArgs of Toolbar.cs, which declares the same Handle
+	// property; it is built from there.
+	public partial class ToolbarOpenEventArgs:EventArgs
 	{
 		private IntPtr h;
-		public IntPtr Handle { get { return h; } set { h=value; } }
 	}
 	// End of ToolbarOpenEventArgs
-#endif
 
 	public class AnnotationsChangedEventArgs:EventArgs
 	{

@@ -7,7 +7,7 @@ namespace Drarivan.NotateXpressSdk
 	/// ToolbarEventArgs provides data for the ToolSelect, ToolbarShow, ToolbarHide 
 	/// and ToolbarClose events.
 	/// </summary>
-	public class ToolbarEventArgs : System.EventArgs
+	public partial class ToolbarEventArgs : System.EventArgs
 	{
 		private AnnotationTool lclTool;
 		private Layer lclLayer; 
@@ -44,7 +44,7 @@ namespace Drarivan.NotateXpressSdk
 	/// It allows you to set the parent window of the toolbar when it is 
 	/// displayed.
 	/// </summary>
-	public class ToolbarOpenEventArgs: System.EventArgs
+	public partial class ToolbarOpenEventArgs: System.EventArgs
 	{
 		private IntPtr lclHandle;
 

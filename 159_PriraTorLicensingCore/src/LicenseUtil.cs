@@ -154,7 +154,7 @@ namespace PriraTor.Licensing.Core
 		private static bool IsAnyEvaluationType(PriraTorCompactLicense license)
 		{
 			// RUO counts as an evaluation here. IsEvaluation below does not include RUO.
-			return (license.LicenseType == LicenseTypes.Evaluation || license.LicenseType == LicenseTypes.Reseller);
+			return (license.LicenseType == LicenseTypes.Evaluation || license.LicenseType == LicenseTypes.RUO);
 		}
 
 		private static bool IsCompleteEvaluation(PriraTorCompactLicense license)
@@ -223,17 +223,17 @@ namespace PriraTor.Licensing.Core
 						// "Acme", with type RUO. It cuts at the last '_', which for this suffix is
 						// always the one that begins "_RUO".
 						license.LicensedName = license.LicensedName.Substring(0, license.LicensedName.LastIndexOf("_", StringComparison.InvariantCulture));
-						license.LicenseType = LicenseTypes.Reseller;
+						license.LicenseType = LicenseTypes.RUO;
 					}
 					else if (license.LicensedName.Contains("."))
 					{
 						// A name containing a '.' anywhere is treated as CountryUnlimited. This is
 						// tested only after the RUO suffix.
-						license.LicenseType = LicenseTypes.Enterprise;
+						license.LicenseType = LicenseTypes.CountryUnlimited;
 					}
 					else
 					{
-						license.LicenseType = LicenseTypes.WorkStation;
+						license.LicenseType = LicenseTypes.Production;
 					}
 				}
 
@@ -351,7 +351,7 @@ namespace PriraTor.Licensing.Core
 			// always granted at the Recognition level.
 			if (main_flags.HasFlag(MainLicenseFlags.BarcodePrinting)
 				|| (IsPro(license) && main_flags.HasFlag(MainLicenseFlags.Bcr))
-				|| (license.LicenseLevel == LicenseLevels.BarcodePrinting))
+				|| (license.LicenseLevel == LicenseLevels.Recognition))
 			{
 				main_flags |= MainLicenseFlags.BarcodePrinting;
 			}
@@ -603,7 +603,7 @@ namespace PriraTor.Licensing.Core
 			// quota 150. Pieces that are not numbers are dropped, which moves later values into
 			// earlier positions. An empty string gives Both and 0.
 			var usages = license_value.Split(',').Where(s => int.TryParse(s, out _)).Select(s => int.Parse(s)).ToList();
-			license.ThroughputQuotaTypes = (ThroughputQuotaTypes)(usages.Count > 0 ? usages[0] : (int)ThroughputQuotaTypes.None);
+			license.ThroughputQuotaTypes = (ThroughputQuotaTypes)(usages.Count > 0 ? usages[0] : (int)ThroughputQuotaTypes.Both);
 			license.ThroughputQuota = usages.Count > 1 ? usages[1] : 0;
 		}
 
@@ -699,7 +699,7 @@ namespace PriraTor.Licensing.Core
 			};
 			var option_flags = compact_license.OptionFlags;
 			// Any type other than Production always expires, even without the Expires option bit.
-			reconstructed_license.Options.Expires = compact_license.LicenseType != LicenseTypes.WorkStation || option_flags.HasFlag(LicenseOptionFlags.Expires);
+			reconstructed_license.Options.Expires = compact_license.LicenseType != LicenseTypes.Production || option_flags.HasFlag(LicenseOptionFlags.Expires);
 			// Only the Evaluation type keeps CompleteEvaluation here. RUO does not, although the
 			// loaders treat a complete RUO licence as "all modules".
 			reconstructed_license.Options.CompleteEvaluation = compact_license.LicenseType == LicenseTypes.Evaluation && option_flags.HasFlag(LicenseOptionFlags.CompleteEvaluation);
@@ -742,23 +742,23 @@ namespace PriraTor.Licensing.Core
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.Alfresco].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.Alfresco);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.AltusEcm].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.AltusEcm);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.AzureBlobStorage].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.AzureBlobStorage);
-			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.IxlevanAuthority].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.Authority6);
+			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.Authority6].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.Authority6);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.DocuShare].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.DocuShare);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.Box].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.Box);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.LanlaRio].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.LanlaRio);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.Dropbox].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.Dropbox);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.GoogleDrive].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.GoogleDrive);
-			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.HpeContentManager].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.Trim5);
-			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.ImanageWork].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.WorkSite);
+			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.Trim5].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.Trim5);
+			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.WorkSite].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.WorkSite);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.InforPathway].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.InforPathway);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.Laserfiche].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.Laserfiche);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.CyviRel].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.CyviRel);
-			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.MagiqDocuments].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.InfoXpert);
+			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.InfoXpert].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.InfoXpert);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.MicrosoftOffice365Outlook].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.MicrosoftOffice365Outlook);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.MicrosoftOneDrive].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.MicrosoftOneDrive);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.Objective].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.Objective);
-			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.AlraViaContentServer].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.LiveLink);
-			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.AlraViaEdocs].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.PowerDocs);
+			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.LiveLink].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.LiveLink);
+			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.PowerDocs].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.PowerDocs);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.Sftp].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.Sftp);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.SharePoint].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.SharePoint);
 			reconstructed_license.Edrms.Licenses[EdrmsModuleLicenses.VelviNixEcm].Enabled = edrms_flags.HasFlag(EdrmsLicenseFlags.VelviNixEcm);
@@ -783,8 +783,8 @@ namespace PriraTor.Licensing.Core
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.AltusEcm].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.AltusEcm);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.AzureBlobStorage].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.AzureBlobStorage);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.BlackbaudPayments].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.BlackbaudPayments);
-			reconstructed_license.Upload.Licenses[UploadModuleLicenses.IxlevanAuthority].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Authority6);
-			reconstructed_license.Upload.Licenses[UploadModuleLicenses.CsvCreator].Enabled = upload_flags.HasFlag(UploadLicenseFlags.CsvCreater);
+			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Authority6].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Authority6);
+			reconstructed_license.Upload.Licenses[UploadModuleLicenses.CsvCreater].Enabled = upload_flags.HasFlag(UploadLicenseFlags.CsvCreater);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.DocumentSplitter].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.DocumentSplitter);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.DocuShare].Enabled = upload_flags.HasFlag(UploadLicenseFlags.DocuShare);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.DocuWare].Enabled = upload_flags.HasFlag(UploadLicenseFlags.DocuWare);
@@ -795,14 +795,14 @@ namespace PriraTor.Licensing.Core
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.PriraTorArchiver].Enabled = upload_flags.HasFlag(UploadLicenseFlags.PriraTorArchiver);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.FinancialEdgeNxt].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.FinancialEdgeNxt);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.GoogleDrive].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.GoogleDrive);
-			reconstructed_license.Upload.Licenses[UploadModuleLicenses.HpeContentManager].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Trim);
-			reconstructed_license.Upload.Licenses[UploadModuleLicenses.ImanageWork].Enabled = upload_flags.HasFlag(UploadLicenseFlags.WorkSite);
+			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Trim].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Trim);
+			reconstructed_license.Upload.Licenses[UploadModuleLicenses.WorkSite].Enabled = upload_flags.HasFlag(UploadLicenseFlags.WorkSite);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.InforPathway].Enabled = upload_flags.HasFlag(UploadLicenseFlags.InforPathway);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Laserfiche].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Laserfiche);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Leap].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.Leap);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.ZalsaRenAffinity].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.ZalsaRenAffinity);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.CyviRel].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.CyviRel);
-			reconstructed_license.Upload.Licenses[UploadModuleLicenses.MagiqDocuments].Enabled = upload_flags.HasFlag(UploadLicenseFlags.InfoXpert);
+			reconstructed_license.Upload.Licenses[UploadModuleLicenses.InfoXpert].Enabled = upload_flags.HasFlag(UploadLicenseFlags.InfoXpert);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.MerchantWarrior].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.MerchantWarrior);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.MicrosoftOffice365Outlook].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.MicrosoftOffice365Outlook);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.MicrosoftOneDrive].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.MicrosoftOneDrive);
@@ -811,8 +811,8 @@ namespace PriraTor.Licensing.Core
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Objective].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Objective);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Odbc].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Odbc);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.OfficeBase].Enabled = upload_flags.HasFlag(UploadLicenseFlags.OfficeBase);
-			reconstructed_license.Upload.Licenses[UploadModuleLicenses.AlraViaContentServer].Enabled = upload_flags.HasFlag(UploadLicenseFlags.LiveLink);
-			reconstructed_license.Upload.Licenses[UploadModuleLicenses.AlraViaEdocs].Enabled = upload_flags.HasFlag(UploadLicenseFlags.PowerDOCS);
+			reconstructed_license.Upload.Licenses[UploadModuleLicenses.LiveLink].Enabled = upload_flags.HasFlag(UploadLicenseFlags.LiveLink);
+			reconstructed_license.Upload.Licenses[UploadModuleLicenses.PowerDOCS].Enabled = upload_flags.HasFlag(UploadLicenseFlags.PowerDOCS);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.PaperSave].Enabled = upload_flags.HasFlag(UploadLicenseFlags.PaperSave);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Paydock].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.Paydock);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.IxmeVex].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.IxmeVex);
@@ -823,7 +823,7 @@ namespace PriraTor.Licensing.Core
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Sage200].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Sage200);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Sage300].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Sage300);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Sftp].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Sftp);
-			reconstructed_license.Upload.Licenses[UploadModuleLicenses.SharePoint].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Sharepoint);
+			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Sharepoint].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Sharepoint);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Melviria].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.Melviria);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.Smtp].Enabled = upload_flags.HasFlag(UploadLicenseFlags.Smtp);
 			reconstructed_license.Upload.Licenses[UploadModuleLicenses.ZenviNix].Enabled = upload_flags2.HasFlag(UploadLicenseFlags2.ZenviNix);
@@ -838,11 +838,11 @@ namespace PriraTor.Licensing.Core
 			var routing_type_flags = compact_license.RoutingTypesLicenseFlags;
 			reconstructed_license.Routing.InboundLimit = compact_license.InboundRoutingLimit;
 			reconstructed_license.Routing.Licenses[RoutingModuleLicenses.Outbound].Enabled = routing_flags.HasFlag(RoutingLicenseFlags.Outbound);
-			reconstructed_license.Routing.Licenses[RoutingModuleLicenses.Folder].Enabled = routing_type_flags.HasFlag(RoutingTypesLicenseFlags.FolderConversion);
-			reconstructed_license.Routing.Licenses[RoutingModuleLicenses.Bcr].Enabled = routing_type_flags.HasFlag(RoutingTypesLicenseFlags.RouteUsingBcr);
-			reconstructed_license.Routing.Licenses[RoutingModuleLicenses.Ocr].Enabled = routing_type_flags.HasFlag(RoutingTypesLicenseFlags.RouteUsingOcr);
-			reconstructed_license.Routing.Licenses[RoutingModuleLicenses.Kfi].Enabled = routing_type_flags.HasFlag(RoutingTypesLicenseFlags.RouteUsingKfi);
-			reconstructed_license.Routing.Licenses[RoutingModuleLicenses.Upload].Enabled = routing_type_flags.HasFlag(RoutingTypesLicenseFlags.RouteToUpload);
+			reconstructed_license.Routing.Licenses[RoutingModuleLicenses.FolderConversion].Enabled = routing_type_flags.HasFlag(RoutingTypesLicenseFlags.FolderConversion);
+			reconstructed_license.Routing.Licenses[RoutingModuleLicenses.RouteUsingBcr].Enabled = routing_type_flags.HasFlag(RoutingTypesLicenseFlags.RouteUsingBcr);
+			reconstructed_license.Routing.Licenses[RoutingModuleLicenses.RouteUsingOcr].Enabled = routing_type_flags.HasFlag(RoutingTypesLicenseFlags.RouteUsingOcr);
+			reconstructed_license.Routing.Licenses[RoutingModuleLicenses.RouteUsingKfi].Enabled = routing_type_flags.HasFlag(RoutingTypesLicenseFlags.RouteUsingKfi);
+			reconstructed_license.Routing.Licenses[RoutingModuleLicenses.RouteToUpload].Enabled = routing_type_flags.HasFlag(RoutingTypesLicenseFlags.RouteToUpload);
 			// Integration Services is stored among the routing type bits but appears as a main
 			// switch.
 			reconstructed_license.Main.IntegrationServices = routing_type_flags.HasFlag(RoutingTypesLicenseFlags.IntegrationServices);
@@ -1019,7 +1019,7 @@ namespace PriraTor.Licensing.Core
 			{
 				compact_license.EdrmsLicenseFlags |= EdrmsLicenseFlags.AzureBlobStorage;
 			}
-			if (do_all || license.Edrms.Licenses[EdrmsModuleLicenses.IxlevanAuthority].Enabled)
+			if (do_all || license.Edrms.Licenses[EdrmsModuleLicenses.Authority6].Enabled)
 			{
 				compact_license.EdrmsLicenseFlags |= EdrmsLicenseFlags.Authority6;
 			}
@@ -1043,11 +1043,11 @@ namespace PriraTor.Licensing.Core
 			{
 				compact_license.EdrmsLicenseFlags |= EdrmsLicenseFlags.GoogleDrive;
 			}
-			if (do_all || license.Edrms.Licenses[EdrmsModuleLicenses.HpeContentManager].Enabled)
+			if (do_all || license.Edrms.Licenses[EdrmsModuleLicenses.Trim5].Enabled)
 			{
 				compact_license.EdrmsLicenseFlags |= EdrmsLicenseFlags.Trim5;
 			}
-			if (do_all || license.Edrms.Licenses[EdrmsModuleLicenses.ImanageWork].Enabled)
+			if (do_all || license.Edrms.Licenses[EdrmsModuleLicenses.WorkSite].Enabled)
 			{
 				compact_license.EdrmsLicenseFlags |= EdrmsLicenseFlags.WorkSite;
 			}
@@ -1063,7 +1063,7 @@ namespace PriraTor.Licensing.Core
 			{
 				compact_license.EdrmsLicenseFlags |= EdrmsLicenseFlags.CyviRel;
 			}
-			if (do_all || license.Edrms.Licenses[EdrmsModuleLicenses.MagiqDocuments].Enabled)
+			if (do_all || license.Edrms.Licenses[EdrmsModuleLicenses.InfoXpert].Enabled)
 			{
 				compact_license.EdrmsLicenseFlags |= EdrmsLicenseFlags.InfoXpert;
 			}
@@ -1079,11 +1079,11 @@ namespace PriraTor.Licensing.Core
 			{
 				compact_license.EdrmsLicenseFlags |= EdrmsLicenseFlags.Objective;
 			}
-			if (do_all || license.Edrms.Licenses[EdrmsModuleLicenses.AlraViaContentServer].Enabled)
+			if (do_all || license.Edrms.Licenses[EdrmsModuleLicenses.LiveLink].Enabled)
 			{
 				compact_license.EdrmsLicenseFlags |= EdrmsLicenseFlags.LiveLink;
 			}
-			if (do_all || license.Edrms.Licenses[EdrmsModuleLicenses.AlraViaEdocs].Enabled)
+			if (do_all || license.Edrms.Licenses[EdrmsModuleLicenses.PowerDocs].Enabled)
 			{
 				compact_license.EdrmsLicenseFlags |= EdrmsLicenseFlags.PowerDocs;
 			}
@@ -1167,11 +1167,11 @@ namespace PriraTor.Licensing.Core
 			{
 				compact_license.UploadLicenseFlags2 |= UploadLicenseFlags2.BlackbaudPayments;
 			}
-			if (do_all || license.Upload.Licenses[UploadModuleLicenses.IxlevanAuthority].Enabled)
+			if (do_all || license.Upload.Licenses[UploadModuleLicenses.Authority6].Enabled)
 			{
 				compact_license.UploadLicenseFlags |= UploadLicenseFlags.Authority6;
 			}
-			if (do_all || license.Upload.Licenses[UploadModuleLicenses.CsvCreator].Enabled)
+			if (do_all || license.Upload.Licenses[UploadModuleLicenses.CsvCreater].Enabled)
 			{
 				compact_license.UploadLicenseFlags |= UploadLicenseFlags.CsvCreater;
 			}
@@ -1215,11 +1215,11 @@ namespace PriraTor.Licensing.Core
 			{
 				compact_license.UploadLicenseFlags2 |= UploadLicenseFlags2.GoogleDrive;
 			}
-			if (do_all || license.Upload.Licenses[UploadModuleLicenses.HpeContentManager].Enabled)
+			if (do_all || license.Upload.Licenses[UploadModuleLicenses.Trim].Enabled)
 			{
 				compact_license.UploadLicenseFlags |= UploadLicenseFlags.Trim;
 			}
-			if (do_all || license.Upload.Licenses[UploadModuleLicenses.ImanageWork].Enabled)
+			if (do_all || license.Upload.Licenses[UploadModuleLicenses.WorkSite].Enabled)
 			{
 				compact_license.UploadLicenseFlags |= UploadLicenseFlags.WorkSite;
 			}
@@ -1243,7 +1243,7 @@ namespace PriraTor.Licensing.Core
 			{
 				compact_license.UploadLicenseFlags2 |= UploadLicenseFlags2.CyviRel;
 			}
-			if (do_all || license.Upload.Licenses[UploadModuleLicenses.MagiqDocuments].Enabled)
+			if (do_all || license.Upload.Licenses[UploadModuleLicenses.InfoXpert].Enabled)
 			{
 				compact_license.UploadLicenseFlags |= UploadLicenseFlags.InfoXpert;
 			}
@@ -1279,11 +1279,11 @@ namespace PriraTor.Licensing.Core
 			{
 				compact_license.UploadLicenseFlags |= UploadLicenseFlags.OfficeBase;
 			}
-			if (do_all || license.Upload.Licenses[UploadModuleLicenses.AlraViaContentServer].Enabled)
+			if (do_all || license.Upload.Licenses[UploadModuleLicenses.LiveLink].Enabled)
 			{
 				compact_license.UploadLicenseFlags |= UploadLicenseFlags.LiveLink;
 			}
-			if (do_all || license.Upload.Licenses[UploadModuleLicenses.AlraViaEdocs].Enabled)
+			if (do_all || license.Upload.Licenses[UploadModuleLicenses.PowerDOCS].Enabled)
 			{
 				compact_license.UploadLicenseFlags |= UploadLicenseFlags.PowerDOCS;
 			}
@@ -1327,7 +1327,7 @@ namespace PriraTor.Licensing.Core
 			{
 				compact_license.UploadLicenseFlags |= UploadLicenseFlags.Sftp;
 			}
-			if (do_all || license.Upload.Licenses[UploadModuleLicenses.SharePoint].Enabled)
+			if (do_all || license.Upload.Licenses[UploadModuleLicenses.Sharepoint].Enabled)
 			{
 				compact_license.UploadLicenseFlags |= UploadLicenseFlags.Sharepoint;
 			}
@@ -1373,11 +1373,11 @@ namespace PriraTor.Licensing.Core
 			// every module is forced on.
 			if (do_all || compact_license.InboundRoutingLimit > 0) { compact_license.RoutingLicenseFlags |= RoutingLicenseFlags.Inbound; }
 			if (do_all || license.Routing.Licenses[RoutingModuleLicenses.Outbound].Enabled) { compact_license.RoutingLicenseFlags |= RoutingLicenseFlags.Outbound; }
-			if (do_all || license.Routing.Licenses[RoutingModuleLicenses.Folder].Enabled) { compact_license.RoutingTypesLicenseFlags |= RoutingTypesLicenseFlags.FolderConversion; }
-			if (do_all || license.Routing.Licenses[RoutingModuleLicenses.Bcr].Enabled) { compact_license.RoutingTypesLicenseFlags |= RoutingTypesLicenseFlags.RouteUsingBcr; }
-			if (do_all || license.Routing.Licenses[RoutingModuleLicenses.Ocr].Enabled) { compact_license.RoutingTypesLicenseFlags |= RoutingTypesLicenseFlags.RouteUsingOcr; }
-			if (do_all || license.Routing.Licenses[RoutingModuleLicenses.Kfi].Enabled) { compact_license.RoutingTypesLicenseFlags |= RoutingTypesLicenseFlags.RouteUsingKfi; }
-			if (do_all || license.Routing.Licenses[RoutingModuleLicenses.Upload].Enabled) { compact_license.RoutingTypesLicenseFlags |= RoutingTypesLicenseFlags.RouteToUpload; }
+			if (do_all || license.Routing.Licenses[RoutingModuleLicenses.FolderConversion].Enabled) { compact_license.RoutingTypesLicenseFlags |= RoutingTypesLicenseFlags.FolderConversion; }
+			if (do_all || license.Routing.Licenses[RoutingModuleLicenses.RouteUsingBcr].Enabled) { compact_license.RoutingTypesLicenseFlags |= RoutingTypesLicenseFlags.RouteUsingBcr; }
+			if (do_all || license.Routing.Licenses[RoutingModuleLicenses.RouteUsingOcr].Enabled) { compact_license.RoutingTypesLicenseFlags |= RoutingTypesLicenseFlags.RouteUsingOcr; }
+			if (do_all || license.Routing.Licenses[RoutingModuleLicenses.RouteUsingKfi].Enabled) { compact_license.RoutingTypesLicenseFlags |= RoutingTypesLicenseFlags.RouteUsingKfi; }
+			if (do_all || license.Routing.Licenses[RoutingModuleLicenses.RouteToUpload].Enabled) { compact_license.RoutingTypesLicenseFlags |= RoutingTypesLicenseFlags.RouteToUpload; }
 			// Integration Services is written into the routing type bits, the same place
 			// LicenseFromCompact reads it from.
 			if (do_all || license.Main.IntegrationServices) { compact_license.RoutingTypesLicenseFlags |= RoutingTypesLicenseFlags.IntegrationServices; }

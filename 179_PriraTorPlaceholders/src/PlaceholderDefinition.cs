@@ -19,6 +19,14 @@ namespace PriraTor.Placeholders
             DescriptionAliases = description_aliases;
         }
 
+        /// <summary>
+        /// A definition without a scope is available in every scope.
+        /// </summary>
+        public PlaceholderDefinition(string id, string description)
+            : this(id, description, PlaceholderScopes.All)
+        {
+        }
+
         public string Id { get; }
         public string Text { get; }
         public string Description { get; }

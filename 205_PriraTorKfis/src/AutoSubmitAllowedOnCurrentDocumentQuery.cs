@@ -23,11 +23,11 @@ namespace PriraTor.Kfis
         {
             switch (_fieldContext.FieldConfiguration.AutoSubmitDocumentWhen)
             {
-                case AutoSubmitDocumentWhen.Never:
+                case AutoSubmitDocumentWhen.None:
                     return false;
-                case AutoSubmitDocumentWhen.Always:
+                case AutoSubmitDocumentWhen.OnEachDocument:
                     return true;
-                case AutoSubmitDocumentWhen.NotFirstDocument:
+                case AutoSubmitDocumentWhen.OnSeconaryDocuments:
                     // Only documents numbered above 1 qualify, so document 1 never auto submits
                     // under this setting.
                     return _documentSummary.Number > 1;

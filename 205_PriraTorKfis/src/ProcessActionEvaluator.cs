@@ -63,8 +63,8 @@ public class ProcessActionEvaluator
     {
         return action_type switch
         {
-            FieldProcessActionTypes.HideField => process_action.ActionType == FieldActionTypes.HideAndSkipActionType,
-            _ when action_type == default => process_action.ActionType != FieldActionTypes.AlwaysActionType,
+            FieldProcessActionTypes.HideField => process_action.ActionType == FieldActionTypes.RequiredFieldHideField,
+            _ when action_type == default => process_action.ActionType != FieldActionTypes.None,
             _ => false
         };
     }
@@ -131,7 +131,7 @@ public class ProcessActionEvaluator
 
     private static bool IsBlankOrNotBlankComparison(ProcessActionComparisons comparison_type)
     {
-        return comparison_type == ProcessActionComparisons.ValueIsBlank || comparison_type == ProcessActionComparisons.ValueIsNotBlank;
+        return comparison_type == ProcessActionComparisons.IsBlank || comparison_type == ProcessActionComparisons.IsNotBlank;
     }
 
     /// <summary>
@@ -150,10 +150,10 @@ public class ProcessActionEvaluator
             {
                 // This writes to the shared configured action, so the OR operator on the first
                 // hide action stays set for later evaluations too.
-                if (actions_to_evaluate.Any(action => action.ActionType == FieldActionTypes.HideAndSkipActionType))
+                if (actions_to_evaluate.Any(action => action.ActionType == FieldActionTypes.RequiredFieldHideField))
                 {
                     // Want to base the hide field action off of the ANY conditions that only hide the field, not the HIDE OTHER FIELD action
-                    actions_to_evaluate.First(action => action.ActionType == FieldActionTypes.HideAndSkipActionType).LogicalOperator = ProcessActionLogicalOperators.ProcessActionLogicalOperator_Or;
+                    actions_to_evaluate.First(action => action.ActionType == FieldActionTypes.RequiredFieldHideField).LogicalOperator = ProcessActionLogicalOperators.OR;
                 }
 
                 evaluation = EvaluateAnyGroupTrue(actions_to_evaluate, field_values, placeholder_replacer, treat_current_field_as);
@@ -165,7 +165,7 @@ public class ProcessActionEvaluator
                     return evaluation;
                 }
 
-                if (actions_to_evaluate.First().ActionType == FieldActionTypes.SkipActionType)
+                if (actions_to_evaluate.First().ActionType == FieldActionTypes.NotRequiredField)
                 {
                     evaluation.ActionResult = !evaluation.ActionResult;
                 }
@@ -255,7 +255,7 @@ public class ProcessActionEvaluator
             // The MoveNext result is stored in "more" before the AND test. A non-AND action
             // therefore stays current and starts the next group, and the outer loop ends when the
             // input runs out.
-            while ((more = enumerator.MoveNext()) && enumerator.Current.LogicalOperator == ProcessActionLogicalOperators.ProcessActionLogicalOperator_And)
+            while ((more = enumerator.MoveNext()) && enumerator.Current.LogicalOperator == ProcessActionLogicalOperators.AND)
             {
                 current_grouping.Add(enumerator.Current);
             }
@@ -355,8 +355,8 @@ public class ProcessActionEvaluator
 
         return condition.ComparisonType switch
         {
-            ProcessActionComparisons.ValueIsBlank => string.Equals(left, blank_value, StringComparison.CurrentCultureIgnoreCase),
-            ProcessActionComparisons.ValueIsNotBlank => !string.Equals(left, blank_value, StringComparison.CurrentCultureIgnoreCase),
+            ProcessActionComparisons.IsBlank => string.Equals(left, blank_value, StringComparison.CurrentCultureIgnoreCase),
+            ProcessActionComparisons.IsNotBlank => !string.Equals(left, blank_value, StringComparison.CurrentCultureIgnoreCase),
             _ => false
         };
     }
@@ -370,11 +370,11 @@ public class ProcessActionEvaluator
 
         return condition.ComparisonType switch
         {
-            ProcessActionComparisons.ValueEquals => string.Equals(left, right, StringComparison.CurrentCultureIgnoreCase),
-            ProcessActionComparisons.ValueDoesNotEqual => !string.Equals(left, right, StringComparison.CurrentCultureIgnoreCase),
-            ProcessActionComparisons.ValueStartsWith => left.StartsWith(right, StringComparison.CurrentCultureIgnoreCase),
-            ProcessActionComparisons.ValueEndsWith => left.EndsWith(right, StringComparison.CurrentCultureIgnoreCase),
-            ProcessActionComparisons.ValueContains => left.Contains(right, StringComparison.CurrentCultureIgnoreCase),
+            ProcessActionComparisons.IsEqual => string.Equals(left, right, StringComparison.CurrentCultureIgnoreCase),
+            ProcessActionComparisons.IsNotEqual => !string.Equals(left, right, StringComparison.CurrentCultureIgnoreCase),
+            ProcessActionComparisons.Starts => left.StartsWith(right, StringComparison.CurrentCultureIgnoreCase),
+            ProcessActionComparisons.Ends => left.EndsWith(right, StringComparison.CurrentCultureIgnoreCase),
+            ProcessActionComparisons.Contains => left.Contains(right, StringComparison.CurrentCultureIgnoreCase),
             _ => false
         };
     }

@@ -68,7 +68,7 @@ namespace PriraTor.Uploads
 
                 // A plain field with no types of its own inherits the parent's list, which may
                 // itself be empty.
-                if (upload_field.ObjectType == UploadFieldObjectTypes.FieldObjectType && (upload_field.AvailableTypes == null || !upload_field.AvailableTypes.Any()))
+                if (upload_field.ObjectType == UploadFieldObjectTypes.Field && (upload_field.AvailableTypes == null || !upload_field.AvailableTypes.Any()))
                 {
                     logger.LogWarning($"GetOrCreateUploadFieldFromSettings - Field '{field_settings.FieldName}' has no field types defined, using parent's field types instead");
                     upload_field.AvailableTypes = upload_field_set.AvailableTypes ?? [];
@@ -79,7 +79,7 @@ namespace PriraTor.Uploads
             // fields that already existed.
             upload_field.UserMandatory = field_settings.Mandatory;
 
-            if (upload_field.ObjectType == UploadFieldObjectTypes.FieldObjectType)
+            if (upload_field.ObjectType == UploadFieldObjectTypes.Field)
             {
                 upload_field.SelectedType = field_settings.FieldType;
                 upload_field.UserMaxLength = field_settings.MaxLength;
@@ -124,17 +124,17 @@ namespace PriraTor.Uploads
 
                 switch (field.ValueSource)
                 {
-                    case UploadFieldSources.FieldIgnored:
+                    case UploadFieldSources.Ignore:
                         upload_field.IsIgnored = true;
-                        upload_field.SourceField = (int)UploadFieldSources.FieldIgnored;
+                        upload_field.SourceField = (int)UploadFieldSources.Ignore;
                         upload_field.StaticValue = string.Empty;
                         break;
-                    case UploadFieldSources.StaticValueSource:
+                    case UploadFieldSources.StaticValue:
                         upload_field.IsIgnored = false;
-                        upload_field.SourceField = (int)UploadFieldSources.StaticValueSource;
+                        upload_field.SourceField = (int)UploadFieldSources.StaticValue;
                         upload_field.StaticValue = field.StaticValue;
                         break;
-                    case UploadFieldSources.CsvColumnIndexSource:
+                    case UploadFieldSources.CsvColumn:
                         upload_field.IsIgnored = false;
                         // CSV sources are stored offset by two, so column 0 becomes source 2;
                         // sources 2, 3 and 4 are also used by the XML mappings, so SourceField
@@ -142,17 +142,17 @@ namespace PriraTor.Uploads
                         upload_field.SourceField = field.CsvColumnIndex + 2;
                         upload_field.StaticValue = string.Empty;
                         break;
-                    case UploadFieldSources.XmlNodeNameSource:
+                    case UploadFieldSources.AttributeReference:
                         upload_field.IsIgnored = false;
                         upload_field.SourceField = 2;
                         upload_field.StaticValue = field.XmlMapping;
                         break;
-                    case UploadFieldSources.RelativeXPathSource:
+                    case UploadFieldSources.NodeValue:
                         upload_field.IsIgnored = false;
                         upload_field.SourceField = 3;
                         upload_field.StaticValue = field.XmlMapping;
                         break;
-                    case UploadFieldSources.XPathSource:
+                    case UploadFieldSources.XPath:
                         upload_field.IsIgnored = false;
                         upload_field.SourceField = 4;
                         upload_field.StaticValue = field.XmlMapping;
@@ -160,7 +160,7 @@ namespace PriraTor.Uploads
                 }
 
                 // apply child fields (only if group)
-                if (upload_field.ObjectType == UploadFieldObjectTypes.FieldSetObjectType && field.Fields.Any())
+                if (upload_field.ObjectType == UploadFieldObjectTypes.Group && field.Fields.Any())
                 {
                     // Guarantees the recursive call has a list to add children to.
                     upload_field.Fields ??= [];

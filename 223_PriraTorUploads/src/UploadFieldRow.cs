@@ -58,8 +58,8 @@ namespace PriraTor.Uploads
             get => _uploadField.SourceField;
             set
             {
-                // Values below FieldIgnored are raised to FieldIgnored.
-                _uploadField.SourceField = Math.Max(value, (int)UploadFieldSources.FieldIgnored);
+                // Values below Ignore are raised to Ignore.
+                _uploadField.SourceField = Math.Max(value, (int)UploadFieldSources.Ignore);
             }
         }
 
@@ -182,7 +182,7 @@ namespace PriraTor.Uploads
                             .ThenBy(field => field.DefaultDisplayIndex)                                            // then by original order
                             .ToList();
                         break;
-                    case UploadFieldSortMethods.TargetField:
+                    case UploadFieldSortMethods.Alphabetically:
                         _logger.LogDebug("Sorting upload fields by target field (natural sort)");
 
                         NaturalComparer comparer = new(StringComparison.CurrentCulture, true);
@@ -221,7 +221,7 @@ namespace PriraTor.Uploads
             UploadFieldRow field_row = new(source_field);
 
             // process child nodes only if group
-            if (field_row.ObjectType == UploadFieldObjectTypes.FieldSetObjectType && source_field.Fields is not null)
+            if (field_row.ObjectType == UploadFieldObjectTypes.Group && source_field.Fields is not null)
             {
                 field_row.ChildRows = new UploadFieldRowCollection(logger);
 

@@ -26,11 +26,11 @@ namespace PriraTor.Discovery
             switch (_profile.ActionType)
             {
                 // Profiles without an action type always run.
-                case DiscoveryActionTypes.AlwaysRunProfile:
+                case DiscoveryActionTypes.None:
                     return true;
 
                 // Runs only when the comparison holds.
-                case DiscoveryActionTypes.ProcessProfileWhen:
+                case DiscoveryActionTypes.ProcessIfDocumentNotDiscovered:
 
                     if (IsConditionTrue())
                     {
@@ -40,7 +40,7 @@ namespace PriraTor.Discovery
                     return false;
 
                 // Runs only when the comparison fails.
-                case DiscoveryActionTypes.SkipProfileWhen:
+                case DiscoveryActionTypes.SkipIfDocumentNotDiscovered:
 
                     if (!IsConditionTrue())
                     {

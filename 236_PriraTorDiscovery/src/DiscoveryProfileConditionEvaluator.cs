@@ -33,22 +33,22 @@ namespace PriraTor.Discovery
         {
             switch (_comparisonsType)
             {
-                case DiscoveryComparisonsTypes.ValueIsBlank:
-                case DiscoveryComparisonsTypes.ValueIsNotBlank:
+                case DiscoveryComparisonsTypes.IsNull:
+                case DiscoveryComparisonsTypes.IsNotNull:
                     return IsUnaryConditionTrue(_leftOperand, _comparisonsType);
 
-                case DiscoveryComparisonsTypes.ValueEquals:
-                case DiscoveryComparisonsTypes.ValueDoesNotEqual:
-                case DiscoveryComparisonsTypes.ValueStartsWith:
-                case DiscoveryComparisonsTypes.ValueEndsWith:
-                case DiscoveryComparisonsTypes.ValueContains:
-                case DiscoveryComparisonsTypes.ValueContainsRegex:
+                case DiscoveryComparisonsTypes.IsEqual:
+                case DiscoveryComparisonsTypes.IsNotEqual:
+                case DiscoveryComparisonsTypes.BeginsWith:
+                case DiscoveryComparisonsTypes.EndsWith:
+                case DiscoveryComparisonsTypes.Contains:
+                case DiscoveryComparisonsTypes.REGEX:
                     // Binary comparisons use only the first right operand; any further entries are
                     // ignored, and an empty list compares against an empty string.
                     return IsBinaryConditionTrue(_leftOperand, _comparisonsType, _rightOperand.FirstOrDefault() ?? string.Empty);
 
-                case DiscoveryComparisonsTypes.ValueContainsAny:
-                case DiscoveryComparisonsTypes.ValueInArray:
+                case DiscoveryComparisonsTypes.ContainsAny:
+                case DiscoveryComparisonsTypes.EqualsAny:
                     return IsArrayConditionTrue(_leftOperand, _comparisonsType, _rightOperand);
 
                 default:
@@ -64,10 +64,10 @@ namespace PriraTor.Discovery
         {
             switch (comparison_type)
             {
-                case DiscoveryComparisonsTypes.ValueIsBlank:
+                case DiscoveryComparisonsTypes.IsNull:
                     // Empty and null are treated alike, so an empty left operand satisfies IsNull.
                     return string.IsNullOrEmpty(operand);
-                case DiscoveryComparisonsTypes.ValueIsNotBlank:
+                case DiscoveryComparisonsTypes.IsNotNull:
                     return !string.IsNullOrEmpty(operand);
                 default:
                     throw new ArgumentOutOfRangeException(nameof(comparison_type));
@@ -81,23 +81,23 @@ namespace PriraTor.Discovery
         {
             switch (comparison_type)
             {
-                case DiscoveryComparisonsTypes.ValueContains:
+                case DiscoveryComparisonsTypes.Contains:
                     // An empty right operand would match every string, so it is rejected here
                     // instead of always returning true.
                     return !string.IsNullOrEmpty(right_operand) && left_operand.Contains(right_operand, StringComparison.CurrentCultureIgnoreCase);
-                case DiscoveryComparisonsTypes.ValueContainsRegex:
+                case DiscoveryComparisonsTypes.REGEX:
                     // The right operand is an unescaped pattern; an invalid one throws from
                     // Regex.IsMatch and is not caught here.
                     return !string.IsNullOrEmpty(right_operand) && Regex.IsMatch(left_operand, right_operand, RegexOptions.IgnoreCase);
-                case DiscoveryComparisonsTypes.ValueEquals:
+                case DiscoveryComparisonsTypes.IsEqual:
                     return left_operand.Equals(right_operand, StringComparison.CurrentCultureIgnoreCase);
-                case DiscoveryComparisonsTypes.ValueDoesNotEqual:
+                case DiscoveryComparisonsTypes.IsNotEqual:
                     return !left_operand.Equals(right_operand, StringComparison.CurrentCultureIgnoreCase);
-                case DiscoveryComparisonsTypes.ValueStartsWith:
+                case DiscoveryComparisonsTypes.BeginsWith:
                     // StartsWith and EndsWith with an empty right operand return true for any left
                     // operand.
                     return left_operand.StartsWith(right_operand, StringComparison.CurrentCultureIgnoreCase);
-                case DiscoveryComparisonsTypes.ValueEndsWith:
+                case DiscoveryComparisonsTypes.EndsWith:
                     return left_operand.EndsWith(right_operand, StringComparison.CurrentCultureIgnoreCase);
                 default:
                     throw new ArgumentOutOfRangeException(nameof(comparison_type));
@@ -111,11 +111,11 @@ namespace PriraTor.Discovery
         {
             switch (comparison_type)
             {
-                case DiscoveryComparisonsTypes.ValueContainsAny:
+                case DiscoveryComparisonsTypes.ContainsAny:
                     // An empty right-operand list yields false; a null entry in the list would
                     // throw inside Contains.
                     return right_operand.Any(v => left_operand.Contains(v, StringComparison.CurrentCultureIgnoreCase));
-                case DiscoveryComparisonsTypes.ValueInArray:
+                case DiscoveryComparisonsTypes.EqualsAny:
                     return right_operand.Any(v => v.Equals(left_operand, StringComparison.CurrentCultureIgnoreCase));
                 default:
                     throw new ArgumentOutOfRangeException(nameof(comparison_type));

@@ -54,7 +54,7 @@ namespace PriraTor.Discovery
 			result.CustomRegex = discovery_profile.TargetWordValidationRegex ?? string.Empty;
 			result.BusinessNumberType = discovery_profile.BusinessNumberValidationType;
 
-			if (result.DataType == TargetWordDataTypes.DateDataType)
+			if (result.DataType == TargetWordDataTypes.Date)
 			{
 				if (!string.IsNullOrWhiteSpace(discovery_profile.DiscoveryDateFrom))
 				{
@@ -90,13 +90,13 @@ namespace PriraTor.Discovery
 			// check further down parses the untrimmed text.
 			var result_text = search_result.Text.Trim();
 
-			if (validation_options.DataType != TargetWordDataTypes.AnyDataType)
+			if (validation_options.DataType != TargetWordDataTypes.None)
 			{
 				var failure_reason = string.Empty;
 
 				switch (validation_options.DataType)
 				{
-					case TargetWordDataTypes.AlphaDataType:
+					case TargetWordDataTypes.Alpha:
 						if (!_regexUtil.IsMatchNoThrow(result_text, VALIDATE_ALPHA_REGEX, RegexOptions.IgnoreCase))
 						{
 							_logger.LogWarning("Search result text failed Alpha data type validation");
@@ -104,7 +104,7 @@ namespace PriraTor.Discovery
 						}
 						break;
 
-					case TargetWordDataTypes.NumericDataType:
+					case TargetWordDataTypes.Numeric:
 						if (!_regexUtil.IsMatchNoThrow(result_text, VALIDATE_NUMERIC_REGEX, RegexOptions.IgnoreCase))
 						{
 							_logger.LogWarning("Search result text failed Numeric data type validation");
@@ -112,7 +112,7 @@ namespace PriraTor.Discovery
 						}
 						break;
 
-					case TargetWordDataTypes.CurrencyDataType:
+					case TargetWordDataTypes.Currency:
 						if (!_regexUtil.IsMatchNoThrow(result_text, VALIDATE_CURRENCY_REGEX, RegexOptions.IgnoreCase))
 						{
 							_logger.LogWarning("Search result text failed Currency data type validation");
@@ -120,7 +120,7 @@ namespace PriraTor.Discovery
 						}
 						break;
 
-					case TargetWordDataTypes.AlphaNumericDataType:
+					case TargetWordDataTypes.AlphaNumeric:
 						if (!_regexUtil.IsMatchNoThrow(result_text, VALIDATE_ALPHANUMERIC_REGEX, RegexOptions.IgnoreCase))
 						{
 							_logger.LogWarning("Search result text failed AlphaNumeric data type validation");
@@ -128,7 +128,7 @@ namespace PriraTor.Discovery
 						}
 						break;
 
-					case TargetWordDataTypes.DateDataType:
+					case TargetWordDataTypes.Date:
 						if (!IsDateStringValid(result_text, validation_options.DateRangeMinimum, validation_options.DateRangeMaximum, out failure_reason))
 						{
 							_logger.LogWarning("Search result text failed Date data type validation - " + failure_reason);
@@ -136,7 +136,7 @@ namespace PriraTor.Discovery
 						}
 						break;
 
-					case TargetWordDataTypes.CustomDataType:
+					case TargetWordDataTypes.Custom:
 						// An empty custom regex is passed on as it stands, and its result depends
 						// on how IsMatchNoThrow treats an empty pattern.
 						if (!_regexUtil.IsMatchNoThrow(result_text, validation_options.CustomRegex, RegexOptions.IgnoreCase))
@@ -146,33 +146,33 @@ namespace PriraTor.Discovery
 						}
 						break;
 
-					case TargetWordDataTypes.BusinessNumberDataType:
+					case TargetWordDataTypes.BusinessNumber:
 						// A business number type outside these four cases passes this step without
 						// any check.
 						switch (validation_options.BusinessNumberType)
 						{
-							case BusinessNumberValidationTypes.AustralianBusinessNumber:
+							case BusinessNumberValidationTypes.Australian:
 								if (!_checksumValidator.ValidateStringUsingAbnChecksum(result_text, out failure_reason))
 								{
 									_logger.LogWarning("Search result text failed BusinessNumber data type validation - " + failure_reason);
 									return false;
 								}
 								break;
-							case BusinessNumberValidationTypes.AustralianTaxFileNumber:
+							case BusinessNumberValidationTypes.TaxFileNumber:
 								if (!_checksumValidator.ValidateStringUsingTfnChecksum(result_text, out failure_reason))
 								{
 									_logger.LogWarning("Search result text failed BusinessNumber data type validation - " + failure_reason);
 									return false;
 								}
 								break;
-							case BusinessNumberValidationTypes.NewZealandGSTNumber:
+							case BusinessNumberValidationTypes.NewZealand:
 								if (!_checksumValidator.ValidateStringUsingIrdChecksum(result_text, out failure_reason))
 								{
 									_logger.LogWarning("Search result text failed BusinessNumber data type validation - " + failure_reason);
 									return false;
 								}
 								break;
-							case BusinessNumberValidationTypes.CanadianBusinessNumber:
+							case BusinessNumberValidationTypes.Canadian:
 								if (!IsValidCandaianBusinessNumber(result_text, out failure_reason))
 								{
 									_logger.LogWarning("Search result text failed BusinessNumber data type validation - " + failure_reason);
@@ -182,7 +182,7 @@ namespace PriraTor.Discovery
 						}
 						break;
 
-					case TargetWordDataTypes.CreditCardNumber:
+					case TargetWordDataTypes.CreditCard:
 						try
 						{
 							// Spaces are removed so grouped card numbers such as "4111 1111 1111

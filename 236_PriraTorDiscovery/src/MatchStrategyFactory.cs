@@ -49,7 +49,7 @@ namespace PriraTor.Discovery
         {
             switch (_profileConfiguration.SearchType)
             {
-                case DiscoverySearchTypes.InvoiceItemSearchType:
+                case DiscoverySearchTypes.InvoiceItem:
                     // The invoice total retriever is created per call, so each strategy gets its
                     // own instance.
                     var invoiceItemSearchTermValueStrategy = _associatedInvoiceTotalValueRetrieverFactory.Create();
@@ -59,7 +59,7 @@ namespace PriraTor.Discovery
                         _placeholderReplacer,
                         _validationUtil,
                         _regexUtil);
-                case DiscoverySearchTypes.SimpleStringSearchType:
+                case DiscoverySearchTypes.SimpleSearchTerms:
                     // Only the simple and pattern content strategies receive the word instance,
                     // and only the simple one uses the data source lookup.
                     return new DiscoverByContentSimple(
@@ -69,7 +69,7 @@ namespace PriraTor.Discovery
                         _regexUtil,
                         _searchTermsDataSourceLookup,
                         _wordInstance);
-                case DiscoverySearchTypes.AdvancedStringSearchType:
+                case DiscoverySearchTypes.RegexSearchTerms:
                     return new DiscoverByContentRegex(
                         _logger,
                         _placeholderReplacer,
@@ -77,12 +77,12 @@ namespace PriraTor.Discovery
                         _wordInstance);
                 // The database search type is served by the search-terms strategy, which takes
                 // neither the lookup nor the word instance.
-                case DiscoverySearchTypes.SearchTermSearchType:
+                case DiscoverySearchTypes.DiscoveryByODBCSearch:
                     return new DiscoveryBySearchTerms(
                         _logger,
                         _placeholderReplacer,
                         _validationUtil);
-                case DiscoverySearchTypes.PositionSearchType:
+                case DiscoverySearchTypes.ByPosition:
                     return new DiscoverByPosition(
                         _logger,
                         _placeholderReplacer,

@@ -25,7 +25,7 @@ public class OcrRegexSearch
 
         try
         {
-            var search_text = search_text_lines.GetText("\n");
+            var search_text = search_text_lines.GetText();
 
             _logger.LogInformation("Detecting find regex matches in search text");
             // ReSharper disable once AssignNullToNotNullAttribute

@@ -4,6 +4,12 @@ namespace Mivoza.Pdf
 {
     partial class PdfPageCollection
     {
-        internal int BatchBuildIcon(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) { throw new global::System.NotSupportedException("PdfPageCollection.BatchBuildIcon is not available in this build."); }
+        /// <summary>Index of the page whose dictionary is given, or -1.</summary>
+        internal int BatchBuildIcon(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary pageDictionary)
+        {
+            for (int i = 0; i < Count; i++)
+                if (ReferenceEquals(this[i].ContentStreamContainer, pageDictionary)) return i;
+            return -1;
+        }
     }
 }

@@ -4,9 +4,9 @@
 // count, analysing an image handed over as a DIB, and reading each result back go through. The
 // barcodes are read for real by ZXing.Net (the symbologies it knows; 2D row and column details,
 // checksums and mode transitions are not reported). The Windows calls the face makes while it loads
-// the engine (kernel32 GetNativeSystemInfo, LoadLibrary, FreeLibrary) are answered here too. The
-// unlock values are taken and not checked: the engine's own licence check is not rebuilt, and
-// nothing here reports a licence.
+// the engine (kernel32 GetNativeSystemInfo, LoadLibrary, FreeLibrary) are answered here too. No
+// unlock key is valid here: the solution key and the OEM licence key are refused with the engine's
+// invalid-licence result, and the engine reports the trial evaluation mode.
 //
 // The entry points are native symbols of the small library built from shim.c (copied to the output
 // under the engine's file name); Install() points each at the managed function below and routes the
@@ -85,7 +85,7 @@ namespace Drarivan.BarcodeXpressEngine
                 Register("WorkerSetEvalMode", (IntPtr)(delegate* unmanaged<IntPtr, int, int>)&SetValue);
                 Register("WorkerGetEvalMode", (IntPtr)(delegate* unmanaged<IntPtr, int*, int>)&GetEvalMode);
                 Register("WorkerSetSolutionName", (IntPtr)(delegate* unmanaged<IntPtr, char*, int>)&SetText);
-                Register("WorkerSetOEMLicenseKey", (IntPtr)(delegate* unmanaged<IntPtr, char*, int>)&SetText);
+                Register("WorkerSetOEMLicenseKey", (IntPtr)(delegate* unmanaged<IntPtr, char*, int>)&RefuseKey);
                 Register("WorkerSetSolutionKey", (IntPtr)(delegate* unmanaged<IntPtr, uint, uint, uint, uint, int>)&SetSolutionKey);
                 Register("WorkerSetMaximumBarcodes", (IntPtr)(delegate* unmanaged<IntPtr, int, int>)&SetMaximumBarcodes);
                 Register("WorkerSetCode39StartStopPatternsAreMandatory", (IntPtr)(delegate* unmanaged<IntPtr, int, int>)&SetValue);
@@ -162,7 +162,7 @@ namespace Drarivan.BarcodeXpressEngine
         [UnmanagedCallersOnly]
         private static int SetValue(IntPtr barcode, int value) => SUCCESS;
 
-        /// <summary>The mode the face set last is not kept: the stand-in runs in no evaluation mode, reported as 0.</summary>
+        /// <summary>The engine is never unlocked: it reports the trial evaluation mode (0).</summary>
         [UnmanagedCallersOnly]
         private static int GetEvalMode(IntPtr barcode, int* mode)
         {
@@ -173,8 +173,14 @@ namespace Drarivan.BarcodeXpressEngine
         [UnmanagedCallersOnly]
         private static int SetText(IntPtr barcode, char* text) => SUCCESS;
 
+        /// <summary>The engine's invalid-licence result (the face's ErrorHandler maps 9011 to InvalidLicenseException).</summary>
+        private const int INVALID_LICENSE = 9011;
+
         [UnmanagedCallersOnly]
-        private static int SetSolutionKey(IntPtr barcode, uint key1, uint key2, uint key3, uint key4) => SUCCESS;
+        private static int SetSolutionKey(IntPtr barcode, uint key1, uint key2, uint key3, uint key4) => INVALID_LICENSE;
+
+        [UnmanagedCallersOnly]
+        private static int RefuseKey(IntPtr barcode, char* key) => INVALID_LICENSE;
 
         [UnmanagedCallersOnly]
         private static int SetMaximumBarcodes(IntPtr barcode, int maximum)

@@ -7,8 +7,9 @@
 // or LZW when asked for, else uncompressed; appended as a page when the TIFF options say
 // multi-page). Other formats, image processing, views and tags are not rebuilt. The Windows calls
 // the managed face makes while it loads the engine (kernel32 GetNativeSystemInfo, LoadLibrary,
-// FreeLibrary) are answered here too. The unlock values are taken and not checked: the engine's own
-// licence check is not rebuilt, and nothing here reports a licence.
+// FreeLibrary) are answered here too. No unlock key is valid here: the solution key and the OEM
+// licence key are refused with the engine's invalid-licence result, so an unlock fails as it does
+// for an engine without a licence.
 //
 // The entry points are native symbols of the small library built from shim.c (copied to the output
 // under the engine's file name); Install() points each at the managed function below and routes the
@@ -69,7 +70,7 @@ namespace Drarivan.ImagXpressEngine
                 Register("IX_WrkrDelete", (IntPtr)(delegate* unmanaged<int>)&WrkrDelete);
                 Register("IX_FreeWorkspace", (IntPtr)(delegate* unmanaged<IntPtr, int>)&FreeWorkspace);
                 Register("IX_SetSolutionName", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int>)&SetText);
-                Register("IX_SetOEMLicenseKey", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int>)&SetText);
+                Register("IX_SetOEMLicenseKey", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int>)&RefuseKey);
                 Register("IX_SetSolutionKey", (IntPtr)(delegate* unmanaged<IntPtr, uint, uint, uint, uint, int>)&SetSolutionKey);
                 Register("IX_CreateImageBuffer", (IntPtr)(delegate* unmanaged<IntPtr, int*, IntPtr*, int>)&CreateImageBuffer);
                 Register("IX_RegisterImageBufferEventDelegate", (IntPtr)(delegate* unmanaged<IntPtr, IntPtr, int>)&RegisterDelegate);
@@ -140,7 +141,10 @@ namespace Drarivan.ImagXpressEngine
         private static int SetText(IntPtr workspace, byte* text) => SUCCESS;
 
         [UnmanagedCallersOnly]
-        private static int SetSolutionKey(IntPtr workspace, uint key1, uint key2, uint key3, uint key4) => SUCCESS;
+        private static int SetSolutionKey(IntPtr workspace, uint key1, uint key2, uint key3, uint key4) => (int)Result.ErrorInvalidLicense;
+
+        [UnmanagedCallersOnly]
+        private static int RefuseKey(IntPtr workspace, byte* key) => (int)Result.ErrorInvalidLicense;
 
         // ---- image buffers ----
 

@@ -2,6 +2,12 @@
 // only the types and members that the parts call, written from their callers.
 namespace PriraTor.Drawing
 {
+    public enum PaperSizeUnits
+    {
+        Inches,
+        Millimeters,
+    }
+
     /// <summary>
     /// One paper size with its dimensions in inches (width across, length down).
     /// </summary>
@@ -20,26 +26,45 @@ namespace PriraTor.Drawing
             PaperName = paper_name;
             PaperWidthInches = paper_width_inches;
             PaperLengthInches = paper_length_inches;
+            PaperWidth = paper_width_inches;
+            PaperLength = paper_length_inches;
+            SizeUnit = PaperSizeUnits.Inches;
         }
 
         public PaperSizes PaperSize { get; protected set; }
         public string PaperName { get; protected set; }
-        public decimal PaperWidthInches { get; protected set; }
-        public decimal PaperLengthInches { get; protected set; }
+        public decimal PaperWidthInches { get; set; }
+        public decimal PaperLengthInches { get; set; }
+
+        /// <summary>
+        /// The dimensions in SizeUnit, as the paper was given (the standard sizes are in inches).
+        /// </summary>
+        public decimal PaperWidth { get; protected set; }
+        public decimal PaperLength { get; protected set; }
+        public PaperSizeUnits SizeUnit { get; protected set; }
 
         public PaperOrientation Orientation => GetOrientation(PaperWidthInches, PaperLengthInches);
 
         /// <summary>
         /// Turns the paper a quarter turn: width and length change places.
         /// </summary>
-        public void SwapDimensions() => (PaperWidthInches, PaperLengthInches) = (PaperLengthInches, PaperWidthInches);
+        public void SwapDimensions()
+        {
+            (PaperWidthInches, PaperLengthInches) = (PaperLengthInches, PaperWidthInches);
+            (PaperWidth, PaperLength) = (PaperLength, PaperWidth);
+        }
 
         /// <summary>
         /// A copy lying landscape, whichever way this one lies.
         /// </summary>
         public PaperDetails AsLandscape()
         {
-            var copy = new PaperDetails(PaperSize, PaperName, PaperWidthInches, PaperLengthInches);
+            var copy = new PaperDetails(PaperSize, PaperName, PaperWidthInches, PaperLengthInches)
+            {
+                PaperWidth = PaperWidth,
+                PaperLength = PaperLength,
+                SizeUnit = SizeUnit,
+            };
             if (copy.Orientation == PaperOrientation.Portrait) copy.SwapDimensions();
             return copy;
         }

@@ -117,7 +117,7 @@ public static class PathUtil
     /// </summary>
     /// <param name="file_path">The complete path of the file including file name and extension.</param>
     /// <param name="extension">The extension to match.</param>
-    public static bool FileHasExtension(string file_path, string extension)
+    public static bool FileHasExtension(this string file_path, string extension)
     {
         return FileHasExtension(file_path, new[] { extension });
     }
@@ -169,4 +169,9 @@ public static class PathUtil
         if (path_a == null || path_b == null) return path_a == path_b;
         return string.Equals(Path.GetFullPath(path_a).TrimEnd(_pathTrimChars), Path.GetFullPath(path_b).TrimEnd(_pathTrimChars), comparison);
     }
+
+    /// <summary>
+    /// As GenerateTempFilePath, in the user's temp folder.
+    /// </summary>
+    public static string GenerateTempFilePathInTempFolder(string extension) => GenerateTempFilePath(Path.GetTempPath(), extension);
 }

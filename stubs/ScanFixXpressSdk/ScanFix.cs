@@ -2,8 +2,8 @@
 // Drarivan.ScanFixXpressSdk; the engine's enums live in part 118). The engine is a native Windows
 // library that cannot be had here, so this plain stand-in keeps only the members that the
 // project's enhancements call: it finds no skew and no lines, so the image is left as it is, and
-// it holds the unlock values it is given without checking them (the engine's own licence check
-// is not rebuilt, and nothing here reports a licence).
+// no unlock key is valid here: the solution key and the OEM licence key are refused, as the engine
+// refuses keys it does not accept.
 using System;
 using System.Drawing;
 using Drarivan.ImagXpressSdk;
@@ -47,10 +47,12 @@ namespace Drarivan.ScanFixXpressSdk
 
         public void SetSolutionKey(int key1, int key2, int key3, int key4)
         {
+            throw new InvalidOperationException("ScanFix: the solution key is not valid here.");
         }
 
         public void SetOEMLicenseKey(string oem_key)
         {
+            throw new InvalidOperationException("ScanFix: the OEM licence key is not valid here.");
         }
     }
 

@@ -1,7 +1,9 @@
 // Stand-in for the native SmartZone ICR recognition engine (a Windows DLL that cannot be had here).
 // It keeps the entry points that the managed face in 232 calls, under the class name that face uses,
 // and no more. Plain: it recognises nothing - an analysed field has no text lines - and every call
-// answers success (0). Workspaces get handles of their own; unlock values are taken and not checked.
+// answers success (0). Workspaces get handles of their own. No unlock key is valid here: the
+// solution key and the OEM licence key are refused with the engine's invalid-licence code, so the
+// engine stays locked, in the evaluation mode the face sets at start.
 using System;
 using System.Drawing;
 
@@ -15,8 +17,11 @@ namespace Drarivan.SmartZoneICRSdk
 
 		public delegate bool DesignRunProc(IntPtr pWorker);
 		public static int WorkerSetSolutionName(object a0, object a1) { return default; }
-		public static int WorkerSetSolutionKey(object a0, object a1, object a2, object a3, object a4) { return default; }
-		public static int WorkerSetOEMLicenseKey(object a0, object a1) { return default; }
+		/// <summary>The engine's invalid-licence result (ErrorFactory maps 20011 to InvalidLicenseException).</summary>
+		private const int INVALID_LICENSE = 20011;
+
+		public static int WorkerSetSolutionKey(object a0, object a1, object a2, object a3, object a4) { return INVALID_LICENSE; }
+		public static int WorkerSetOEMLicenseKey(object a0, object a1) { return INVALID_LICENSE; }
 		public static int WorkerAnalyzeBitmap(object a0, object a1, object a2) { return default; }
 		public static int WorkerAnalyzeHdib(object a0, object a1, object a2) { return default; }
 		public static int WorkerGetTextLineCount(object a0, out int a1) { a1 = default; return default; }

@@ -1,8 +1,8 @@
 // Stand-in for the SmartZone OCR engine and its managed face (namespace Drarivan.SmartZoneOCRSdk).
 // The engine is a native Windows library that no registry serves, so this plain stand-in keeps only
 // the members that the project's OCR (103) calls. It recognises nothing: every analysed field comes
-// back with no text lines, and orientation detection reports the image upright. The unlock values
-// are taken and not checked; the engine's own licence check is not rebuilt.
+// back with no text lines, and orientation detection reports the image upright. No unlock key is
+// valid here: the solution key and the OEM licence key are refused.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -34,10 +34,12 @@ namespace Drarivan.SmartZoneOCRSdk
 
         public void SetSolutionKey(long key1, long key2, long key3, long key4)
         {
+            throw new InvalidOperationException("SmartZone OCR: the solution key is not valid here.");
         }
 
         public void SetOEMLicenseKey(string oemLicenseKey)
         {
+            throw new InvalidOperationException("SmartZone OCR: the OEM licence key is not valid here.");
         }
     }
 

@@ -4,7 +4,7 @@ using PriraTor.WebApps.Account.Notifications;
 
 namespace PriraTor.WebApps.Account.API.Requests
 {
-    public class NotificationProfile : Profile
+    public class NotificationProfile : AutoMapper.Profile
     {
         public NotificationProfile()
         {

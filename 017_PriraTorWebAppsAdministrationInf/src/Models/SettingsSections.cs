@@ -1,3 +1,4 @@
+using System;
 using System.Xml.Serialization;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Reporting;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
@@ -38,10 +39,60 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
         public bool EnforcePasswordComplexity { get; set; }
 
         public int MinimumPasswordLength { get; set; }
+
+        /// <summary>
+        /// The OpenID Connect app registration (client id, tenant, secret) used by the Microsoft
+        /// sign-in (048) and the Azure AD provider (032); the secret is stored encrypted.
+        /// </summary>
+        public string OpenIdClient { get; set; }
+
+        public string OpenIdTenant { get; set; }
+
+        public string OpenIdSecret { get; set; }
+
+        /// <summary>
+        /// The OAuth provider (external connection) Graph queries go through; null when none is set.
+        /// </summary>
+        public Guid? OAuthProviderId { get; set; }
     }
 
+    /// <summary>
+    /// The users and groups of the local (built-in) sign-in provider; passwords are stored
+    /// encrypted (IEncryptionHelper).
+    /// </summary>
     public class LocalUsersSettings
     {
+        public List<LocalUser> Users { get; set; } = new List<LocalUser>();
+
+        public List<LocalGroup> Groups { get; set; } = new List<LocalGroup>();
+    }
+
+    /// <summary>
+    /// A user of the local sign-in provider; UserName is the sign-in name and identity id.
+    /// </summary>
+    public class LocalUser
+    {
+        public string UserName { get; set; }
+
+        public string EmailAddress { get; set; }
+
+        public string DisplayName { get; set; }
+
+        /// <summary>
+        /// Encrypted with IEncryptionHelper; compared after decrypting.
+        /// </summary>
+        public string Password { get; set; }
+    }
+
+    /// <summary>
+    /// A group of the local sign-in provider; Members holds user names, and the group name is
+    /// issued as a role claim.
+    /// </summary>
+    public class LocalGroup
+    {
+        public string Name { get; set; }
+
+        public List<string> Members { get; set; } = new List<string>();
     }
 
     /// <summary>

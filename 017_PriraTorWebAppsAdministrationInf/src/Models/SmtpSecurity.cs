@@ -9,6 +9,10 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
         /// </summary>
         [Display(Name="None")] None,
         [Display(Name="Explicit SSL/TLS")] Explicit,
-        [Display(Name="Implicit SSL/TLS")] Implicit      
+        [Display(Name="Implicit SSL/TLS")] Implicit,
+        // The names 088 SmtpService switches on; its log lines say "StartTls (Explicit)" and
+        // "SslOnConnect (Implicit)", so they are the same two options.
+        [Display(Name="Explicit SSL/TLS")] StartTls = Explicit,
+        [Display(Name="Implicit SSL/TLS")] SslOnConnect = Implicit
     }
 }

@@ -14,6 +14,18 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Pages
         QLA,
         DPD,
         DCA,
-        WSA
+        WSA,
+
+        // Long names 071 ModuleService switches on; each case sets the short name of the page
+        // (BarcodeCoversheetGenerator gives "BCGPage" and so on), so they alias the short ones.
+        BarcodeCoversheetGenerator = BCG,
+        FileUploadAssistant = FUA,
+        RemoteIndexingAssistant = RIA,
+        CustomBarcodeGenerator = CBG,
+        MonitorTheseFolders = MTF,
+        DigitalFormsAssistant = DFA,
+        QuickLinkAssistant = QLA,
+        DataPanelDashboard = DPD,
+        DocumentClassificationAssistant = DCA
     }
 }

@@ -7,6 +7,7 @@ using PriraTor.WebApps.Administration.Infrastructure.Models.AppPageDefaults;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.PreProcessing.Stages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Users;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Authorization.Contracts.Administration;
 using Microsoft.Extensions.Logging;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PriraTor.WebApps.Metadata.Formatting;
 using PriraTor.WebApps.Metadata.Values;
 
 namespace PriraTor.WebApps.Metadata;

@@ -1,7 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using PriraTor.WebApps.Metadata.Formatting;
 using PriraTor.WebApps.Metadata.Values;
+using PriraTor.WebApps.Metadata.Values.Mapping;
 using NodaTime;
 
 namespace PriraTor.WebApps.Metadata;

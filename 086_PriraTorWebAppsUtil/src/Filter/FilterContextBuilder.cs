@@ -5,6 +5,10 @@ using PriraTor.WebApps.Util.Filter.Methods;
 
 namespace PriraTor.WebApps.Util.Filter;
 
+// Inside PriraTor.WebApps.Util, "Enumerable" would name the PriraTor.WebApps.Util.Enumerable
+// namespace; this alias points it back at System.Linq.Enumerable.
+using Enumerable = System.Linq.Enumerable;
+
 /// <summary>
 /// Collects the methods and named members a template can reach, then freezes them into a context
 /// with Build.
@@ -16,8 +20,8 @@ public sealed class FilterContextBuilder
 
     internal FilterContextBuilder(IEnumerable<IFilterMethod> methods = null, IEnumerable<IFilterData> members = null)
     {
-        _methods = new FilterMethodCollection(methods ?? System.Linq.Enumerable.Empty<IFilterMethod>());
-        _members = new FilterMemberCollection(members ?? System.Linq.Enumerable.Empty<IFilterData>());
+        _methods = new FilterMethodCollection(methods ?? Enumerable.Empty<IFilterMethod>());
+        _members = new FilterMemberCollection(members ?? Enumerable.Empty<IFilterData>());
     }
 
     public FilterContextBuilder AddMethod(IFilterMethod method)

@@ -1,3 +1,4 @@
+using PriraTor.WebApps.Core.Storage;
 using System.Diagnostics.CodeAnalysis;
 
 namespace PriraTor.WebApps.Util.Filter;

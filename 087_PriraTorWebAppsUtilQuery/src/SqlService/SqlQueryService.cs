@@ -14,6 +14,10 @@ using PriraTor.WebApps.Util.Extensions;
 
 namespace PriraTor.WebApps.Util.Query.SqlService
 {
+    // Inside PriraTor.WebApps.Util, "Enumerable" would name 086's PriraTor.WebApps.Util.Enumerable
+    // namespace; this alias points it back at System.Linq.Enumerable for Enumerable.Empty below.
+    using Enumerable = System.Linq.Enumerable;
+
     public class SqlQueryService : ISqlQueryService
     {
         private readonly SettingsManager _settingsManager;

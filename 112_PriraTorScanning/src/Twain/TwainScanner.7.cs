@@ -458,7 +458,7 @@ public partial class TwainScanner : IScanner
                         {
                             if (_scannerOverrides.IsVelnetoISeries)
                             {
-                                halftoneCap = SetHalftones(color_mode, scan_profile.HalfTones);
+                                halftoneCap = SetHalftones((Drarivan.TwainProSdk.PixelType)color_mode, scan_profile.HalfTones);
                             }
                             // thresholdCap only appears for BW, and we know for other MFP's Half Toning 
                             // fails if some other MFP does this we may need other hidden registry switches

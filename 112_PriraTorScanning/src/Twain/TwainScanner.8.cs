@@ -163,7 +163,7 @@ namespace PriraTor.Scanning.Twain
                 }
 
                 // Read any scanner support for brightness, threshold, contrast or filter
-                ReadScannerBTCCapabilities(scan_profile, pixel_type);
+                ReadScannerBTCCapabilities(scan_profile, (PriraTor.Configuration.Models.ScanColourModes)pixel_type);
 
                 // A threshold of 0 means the scanner's own threshold is left unchanged. Threshold
                 // applies only to black and white.

@@ -47,19 +47,26 @@ namespace Drarivan.ImagXpressSdk
 
 		public LicenseStatus LicenseStatus => WorkerImports.IX_GetLicenseType(_worker);
 
+		/// <summary>An unlock value the engine refuses raises an ImagXpressException.</summary>
 		public void SetSolutionName(string solutionName)
 		{
-			WorkerImports.IX_SetSolutionName(_worker, solutionName);
+			Check(WorkerImports.IX_SetSolutionName(_worker, solutionName));
 		}
 
 		public void SetSolutionKey(int key1, int key2, int key3, int key4)
 		{
-			WorkerImports.IX_SetSolutionKey(_worker, unchecked((uint)key1), unchecked((uint)key2), unchecked((uint)key3), unchecked((uint)key4));
+			Check(WorkerImports.IX_SetSolutionKey(_worker, unchecked((uint)key1), unchecked((uint)key2), unchecked((uint)key3), unchecked((uint)key4)));
 		}
 
 		public void SetOEMLicenseKey(string oemKey)
 		{
-			WorkerImports.IX_SetOEMLicenseKey(_worker, oemKey);
+			Check(WorkerImports.IX_SetOEMLicenseKey(_worker, oemKey));
+		}
+
+		private void Check(Result result)
+		{
+			if (result != Result.ErrorNone)
+				ErrorHandler.HandleError(this, result);
 		}
 	}
 

@@ -32,7 +32,7 @@ public class RouteSchedules: IEnumerable<RouteSchedule>
     public static bool IsRouteScheduled(RouteScheduleTimeModes schedule_mode, IEnumerable<string>? schedules_setting)
     {
         // If scheduling is disabled or no schedules are defined then return TRUE
-        if (schedule_mode == RouteScheduleTimeModes.Anytime || !(schedules_setting?.Any() ?? false))
+        if (schedule_mode == RouteScheduleTimeModes.Disabled || !(schedules_setting?.Any() ?? false))
             return true;
 
         // Each setting string is parsed here, so a malformed one throws from this check.
@@ -44,17 +44,17 @@ public class RouteSchedules: IEnumerable<RouteSchedule>
         switch (schedule_mode)
         {
         // Processing runs when any enabled schedule of this mode covers the current time.
-        case RouteScheduleTimeModes.WithinTime:
+        case RouteScheduleTimeModes.EnabledOnlyDuringSetSchedules:
             in_schedule_enabled_state = schedules.Any(schedule => schedule.Enabled && 
-                schedule.Mode == RouteScheduleTimeModes.WithinTime &&
+                schedule.Mode == RouteScheduleTimeModes.EnabledOnlyDuringSetSchedules &&
                 schedule.IsScheduled());
             break;
-        case RouteScheduleTimeModes.OutsideTime:
+        case RouteScheduleTimeModes.DisabledOnlyDuringSetSchedules:
             // Processing runs only if every enabled schedule of this mode reports it is outside
             // its blocked window, which IsScheduled returns as true once inverted; no matching
             // schedules gives true.
             in_schedule_enabled_state = schedules
-                .Where(schedule => schedule.Enabled && schedule.Mode == RouteScheduleTimeModes.OutsideTime)
+                .Where(schedule => schedule.Enabled && schedule.Mode == RouteScheduleTimeModes.DisabledOnlyDuringSetSchedules)
                 .All(schedule => schedule.IsScheduled());
             break;
         }
@@ -181,7 +181,7 @@ public class RouteSchedule
         }
 
         // In blocked mode the result is inverted, so true always means processing may run.
-        if (Mode == RouteScheduleTimeModes.OutsideTime)
+        if (Mode == RouteScheduleTimeModes.DisabledOnlyDuringSetSchedules)
             in_schedule = !in_schedule;
 
         return in_schedule;

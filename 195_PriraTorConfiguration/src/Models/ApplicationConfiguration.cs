@@ -764,7 +764,7 @@ namespace PriraTor.Configuration.Models
         /// <summary>
         /// Gets or sets the scan viewer layout settings.
         /// </summary>
-        public ScanViewerLayout ScanViewerLayout { get; set; } = new ScanViewerLayout(row_count: 4, column_count: 1, last_page_hold_delay: 250);
+        public ScanViewerLayout ScanViewerLayout { get; set; } = new ScanViewerLayout(rows: 4, columns: 1, size: 250);
 
         /// <summary>
         /// Scan Password.

@@ -10,7 +10,7 @@ public sealed class DiscardPagesOptions
     public DiscardPagesType DiscardType { get; set; }
 
     /// <summary>
-    /// Defaults to 1 page. This value is ignored when DiscardType is None.
+    /// Defaults to 1 page. This value is ignored when DiscardType is DoNot.
     /// </summary>
     public int PagesToDiscard { get; set; } = 1;
 
@@ -18,13 +18,13 @@ public sealed class DiscardPagesOptions
     /// Callers should read this property rather than PagesToDiscard, because it yields 0 whenever
     /// discarding is turned off.
     /// </summary>
-    public int ActualPagesToDiscard => DiscardType == DiscardPagesType.None ? 0 : PagesToDiscard;
+    public int ActualPagesToDiscard => DiscardType == DiscardPagesType.DoNot ? 0 : PagesToDiscard;
 
     /// <summary>
-    /// Only the two ...OfFirstDocument types restrict discarding to the first document.
+    /// Only the two FirstFromFirstDocument types restrict discarding to the first document.
     /// </summary>
-    public bool OnlyAppliesToFirstDocument => DiscardType is DiscardPagesType.FirstPagesOfFirstDocument
-        or DiscardPagesType.LastPagesOfFirstDocument;
+    public bool OnlyAppliesToFirstDocument => DiscardType is DiscardPagesType.FirstFromFirstDocumentAndPageStartBits
+        or DiscardPagesType.FirstFromFirstDocumentAndPageStartBitsAfterBarcode;
 
     /// <summary>
     /// The shallow copy is sufficient because the members are an enum and an int.

@@ -11,6 +11,15 @@ namespace PriraTor.Configuration.Models
         ValueDoesNotEqual,
         ValueStartsWith,
         ValueEndsWith,
-        ValueContains
+        ValueContains,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Contains = 7,
+        Ends = 8,
+        IsBlank = 9,
+        IsEqual = 10,
+        IsNotBlank = 11,
+        IsNotEqual = 12,
+        Starts = 13,
     }
 }

@@ -6,6 +6,10 @@ namespace PriraTor.Configuration.Models
     public enum ProcessActionLogicalOperators
     {
         ProcessActionLogicalOperator_And,
-        ProcessActionLogicalOperator_Or
+        ProcessActionLogicalOperator_Or,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        AND = ProcessActionLogicalOperator_And,
+        OR = ProcessActionLogicalOperator_Or,
     }
 }

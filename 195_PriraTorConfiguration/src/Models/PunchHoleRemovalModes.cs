@@ -7,6 +7,15 @@ namespace PriraTor.Configuration.Models
     {
         Disabled,
         WhiteFill,
-        BackgroundFill
+        BackgroundFill,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        OFF = Disabled,
+        Off = Disabled,
+        ON_BLACK = 3,
+        ON_WHITE = WhiteFill,
+        PunchHoleRemoval5mm = 4,
+        PunchHoleRemoval7mm = 5,
+        PunchHoleRemovalNone = Disabled,
     }
 }

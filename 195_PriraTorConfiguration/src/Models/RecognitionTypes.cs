@@ -12,6 +12,10 @@ namespace PriraTor.Configuration.Models
         OmrRecognition,
         MicrRecognition,
         DiscoveryRecognition,
-        LineMarkRecognition
+        LineMarkRecognition,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Grid = 8,
+        Omr = OmrRecognition,
     };
 }

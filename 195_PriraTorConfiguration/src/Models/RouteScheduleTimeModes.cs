@@ -7,6 +7,11 @@ namespace PriraTor.Configuration.Models
     {
         Anytime,
         WithinTime,
-        OutsideTime
+        OutsideTime,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Disabled = 3,
+        DisabledOnlyDuringSetSchedules = 4,
+        EnabledOnlyDuringSetSchedules = 5,
     }
 }

@@ -22,6 +22,20 @@ public sealed class ScanViewerLayout
         LastPageHoldDelay = last_page_hold_delay;
     }
 
+    /// <summary>
+    /// The layout the settings start with: rows by columns of thumbnails 'size' pixels wide.
+    /// </summary>
+    [SetsRequiredMembers]
+    public ScanViewerLayout(int rows, int columns, int size, int last_page_hold_delay = 0)
+    {
+        RowCount = rows;
+        ColumnCount = columns;
+        Size = size;
+        LastPageHoldDelay = last_page_hold_delay;
+    }
+
+    public int Size { get; init; }
+
     public required int ColumnCount { get; init; }
     public required int RowCount { get; init; }
     public required int LastPageHoldDelay { get; init; }

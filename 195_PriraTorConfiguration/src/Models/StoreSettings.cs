@@ -66,6 +66,11 @@ namespace PriraTor.Configuration.Models
         Always = 1,
 
         NotFirstDocument = 2,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        None = 3,
+        OnEachDocument = 4,
+        OnSeconaryDocuments = 5,
     }
 
     public enum ChecksumValidationTypes
@@ -203,6 +208,12 @@ namespace PriraTor.Configuration.Models
         CanadianBusinessNumber = 2,
 
         AustralianTaxFileNumber = 3,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Australian = 4,
+        Canadian = CanadianBusinessNumber,
+        NewZealand = NewZealandGSTNumber,
+        TaxFileNumber = AustralianTaxFileNumber,
     }
 
     public enum CaseChanges
@@ -213,6 +224,12 @@ namespace PriraTor.Configuration.Models
         TitleCase = 3,
         SentenceCase = 4,
         ToggleCase = 5,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Lower = LowerCase,
+        Sentence = SentenceCase,
+        Title = TitleCase,
+        Upper = UpperCase,
     }
 
     public enum CellFormatTypes
@@ -305,6 +322,13 @@ namespace PriraTor.Configuration.Models
         DbAllLower = 2,
         DbUserUpper = 3,
         DbUserLower = 4,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        ALLUPPER = 5,
+        NOCHANGE = 6,
+        UPPER = 7,
+        alllower = 8,
+        lower = 9,
     }
 
     public enum DbColumnStates
@@ -312,6 +336,9 @@ namespace PriraTor.Configuration.Models
         DefaultState = 0,
         RetainState = 1,
         LockedState = 2,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Retain = RetainState,
     }
 
     /// <summary>
@@ -361,6 +388,32 @@ namespace PriraTor.Configuration.Models
         DbVarBinary = 0xcc,
         DbLongVarBinary = 0xcd,
         DbArray = 0x2000,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Byte = 12288,
+        Char = 12289,
+        Date = 12290,
+        DateTime = 12291,
+        Decimal = 12292,
+        Double = 12293,
+        FixedChar = 12294,
+        Float = 12295,
+        Integer = 12296,
+        Money = 12297,
+        NonPointDecimal = 12298,
+        Numeric = 12299,
+        OdbcChar = 12300,
+        OdbcText = 12301,
+        PositiveInteger = 12302,
+        PositiveShortInt = 12303,
+        PositiveUpperLongInt = 12304,
+        ShortInt = 12305,
+        String = 12306,
+        Text = 12307,
+        Time = 12308,
+        UpperLongInt = 12309,
+        VarChar = 12310,
+        Variant = 12311,
     }
 
     public enum DeskewTypes
@@ -392,6 +445,11 @@ namespace PriraTor.Configuration.Models
         LastPages = 2,
         FirstPagesOfFirstDocument = 3,
         LastPagesOfFirstDocument = 4,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        DoNot = 5,
+        FirstFromFirstDocumentAndPageStartBits = 6,
+        FirstFromFirstDocumentAndPageStartBitsAfterBarcode = 7,
     }
 
     public enum DiscoveryActionTypes
@@ -399,6 +457,11 @@ namespace PriraTor.Configuration.Models
         AlwaysRunProfile = 0,
         ProcessProfileWhen = 1,
         SkipProfileWhen = 2,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        None = 3,
+        ProcessIfDocumentNotDiscovered = 4,
+        SkipIfDocumentNotDiscovered = 5,
     }
 
     public enum DiscoveryAreas
@@ -440,6 +503,18 @@ namespace PriraTor.Configuration.Models
         ValueInArray = 8,
 
         ValueContainsRegex = 9,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        BeginsWith = 10,
+        Contains = 11,
+        ContainsAny = 12,
+        EndsWith = 13,
+        EqualsAny = 14,
+        IsEqual = 15,
+        IsNotEqual = 16,
+        IsNotNull = 17,
+        IsNull = 18,
+        REGEX = 19,
     }
 
     public enum DiscoveryMatchReturnMode
@@ -475,6 +550,13 @@ namespace PriraTor.Configuration.Models
         InvoiceItemSearchType = 4,
 
         PositionSearchType = 5,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        ByPosition = 6,
+        DiscoveryByODBCSearch = 7,
+        InvoiceItem = InvoiceItemSearchType,
+        RegexSearchTerms = 8,
+        SimpleSearchTerms = 9,
     }
 
     /// <summary>
@@ -509,6 +591,10 @@ namespace PriraTor.Configuration.Models
         Low = 0,
         Medium = 1,
         High = 2,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        Minimum = Low,
+        Maximum = High,
     }
 
     public enum DoubleFeedDetectionTypes
@@ -517,6 +603,13 @@ namespace PriraTor.Configuration.Models
         Ultrasonic = 1,
         ByLength = 2,
         Both = 3,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        LengthDetection = ByLength,
+        PageLength = ByLength,
+        PaperLength = ByLength,
+        UltrasonicAndLengthDetection = Both,
+        UltrasonicDetection = Ultrasonic,
     }
 
     public enum EmailAuthMethods
@@ -657,6 +750,11 @@ namespace PriraTor.Configuration.Models
         SkipActionType = 1,
         ProcessActionType = 2,
         HideAndSkipActionType = 3,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        None = 4,
+        NotRequiredField = 5,
+        RequiredFieldHideField = 6,
     }
 
     public enum FieldConditions
@@ -753,6 +851,9 @@ namespace PriraTor.Configuration.Models
     {
         CsvFile = 0,
         XmlFile = 1,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        XML = XmlFile,
     }
 
     public enum GridFilterSources
@@ -850,6 +951,10 @@ namespace PriraTor.Configuration.Models
     {
         CsvIndexType = 0,
         XmlIndexType = 1,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Csv = CsvIndexType,
+        Xml = XmlIndexType,
     }
 
     public enum InvoiceItemTypes
@@ -857,6 +962,11 @@ namespace PriraTor.Configuration.Models
         InvoiceItemType_NetTotal = 0,
         InvoiceItemType_TaxTotal = 1,
         InvoiceItemType_GrossTotal = 2,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        GrossInvoiceTotal = InvoiceItemType_GrossTotal,
+        NetInvoiceTotal = InvoiceItemType_NetTotal,
+        TaxInvoiceTotal = InvoiceItemType_TaxTotal,
     }
 
     public enum JobButtonTypes
@@ -911,6 +1021,9 @@ namespace PriraTor.Configuration.Models
         AlwaysOutput = 0,
         OutputWhen = 1,
         SkipWhen = 2,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Always = AlwaysOutput,
     }
 
     public enum KfiIndexFileConditionComparisonTypes
@@ -920,6 +1033,9 @@ namespace PriraTor.Configuration.Models
         StartsWith = 2,
         EndsWith = 3,
         Contains = 4,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        EqualsNot = NotEquals,
     }
 
     /// <summary>
@@ -954,6 +1070,16 @@ namespace PriraTor.Configuration.Models
         MediumSensitivity = 1,
         HighSensitivity = 2,
         CustomSensitivity = 3,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        Custom = CustomSensitivity,
+        High = HighSensitivity,
+        Low = LowSensitivity,
+        Medium = MediumSensitivity,
+        VelnetoAutoColourSensitivityCustom = CustomSensitivity,
+        VelnetoAutoColourSensitivityHigh = HighSensitivity,
+        VelnetoAutoColourSensitivityLow = LowSensitivity,
+        VelnetoAutoColourSensitivityNormal = MediumSensitivity,
     }
 
     public enum VelnetoBkgdSmoothingModes
@@ -961,6 +1087,13 @@ namespace PriraTor.Configuration.Models
         VelnetoBkgdSmoothingMode_None = 0,
         VelnetoBkgdSmoothingMode_Basic = 1,
         VelnetoBkgdSmoothingMode_Advanced = 2,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        Aggressiveness = 3,
+        Auto = 4,
+        Automatic = 5,
+        Manual = 6,
+        Off = VelnetoBkgdSmoothingMode_None,
     }
 
     public enum VelnetoBlankPageModes
@@ -968,6 +1101,11 @@ namespace PriraTor.Configuration.Models
         None = 0,
         BasedOnCompressedSize = 1,
         BasedOnContent = 2,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        TwainStandard = 3,
+        VelnetoUltrasonicAndBlankPageCompression = 4,
+        VelnetoBlankPageCompression = 5,
     }
 
     public enum VelnetoColourBalanceModes
@@ -975,6 +1113,11 @@ namespace PriraTor.Configuration.Models
         None = 0,
         AutomaticBasic = 1,
         Automatic = 2,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        VelnetoColourBalanceModeNormal = 3,
+        VelnetoColourBalanceModeSimple = 4,
+        VelnetoColourBalanceModeAutomatic = 5,
     }
 
     public enum VelnetoColourBrightnessModes
@@ -982,6 +1125,11 @@ namespace PriraTor.Configuration.Models
         None = 0,
         Manual = 1,
         Automatic = 2,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        VelnetoColourBrightnessModeNormal = 3,
+        VelnetoColourBrightnessModeDetail = 4,
+        VelnetoColourBrightnessModeBackground = 5,
     }
 
     public enum VelnetoDocumentTypes
@@ -991,6 +1139,13 @@ namespace PriraTor.Configuration.Models
         TextWithGraphics = 2,
         TextWithPhoto = 3,
         Text = 4,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        VelnetoDocumentDetect = 5,
+        VelnetoDocumentOneSheetFeeder = 6,
+        VelnetoDocumentUnmixedADFLandscape = 7,
+        VelnetoDocumentUnmixedADFPortrait = 8,
+        VelnetoDocumentUnmixedScanner = 9,
     }
 
     public enum VelnetoFeederModes
@@ -998,6 +1153,11 @@ namespace PriraTor.Configuration.Models
         None = 0,
         StackingImproved = 1,
         StackingBest = 2,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        VelnetoFeederModeContinuousFeed = 3,
+        VelnetoFeederModeBlankPageDetect = 4,
+        VelnetoFeederModeBlankImageDetect = 5,
     }
 
     public enum VelnetoForegroundBoldnessModes
@@ -1005,6 +1165,11 @@ namespace PriraTor.Configuration.Models
         None = 0,
         Basic = 1,
         Advanced = 2,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        Off = 3,
+        Low = 4,
+        High = 5,
     }
 
     public enum VelnetoIntelligentDocumentProtectionLevels
@@ -1013,6 +1178,12 @@ namespace PriraTor.Configuration.Models
         Minimum = 1,
         Normal = 2,
         Maximum = 3,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        Off = None,
+        DPOff = 4,
+        DPOn = 5,
+        High = 6,
     }
 
     public enum VelnetoMultifeedResponseTypes
@@ -1026,6 +1197,17 @@ namespace PriraTor.Configuration.Models
         StopFeederLeavePaper = 6,
         StopFeederLeavePaperAtExit = 7,
         InteractiveMultifeedRecovery = 8,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        Ignore = 9,
+        Stop = 10,
+        StopImage = 11,
+        StopSide = 12,
+        StopImageSide = 13,
+        StopJob = 14,
+        StopImageJob = 15,
+        StopSideJob = 16,
+        StopImageSideJob = 17,
     }
 
     public enum VelnetoOrthogonalRotation
@@ -1038,12 +1220,26 @@ namespace PriraTor.Configuration.Models
         Automatic90 = 5,
         Automatic180 = 6,
         Automatic270 = 7,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        ROT0 = None,
+        ROT90 = Rotate90,
+        ROT180 = Rotate180,
+        ROT270 = Rotate270,
+        AUTO0 = Automatic,
+        AUTO90 = Automatic90,
+        AUTO180 = Automatic180,
+        AUTO270 = Automatic270,
     }
 
     public enum VelnetoPaperJamResponseTypes
     {
         EndOfJob = 0,
         StopFeeder = 1,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        Stop = 2,
+        Continue = 3,
     }
 
     public enum VelnetoPaperSources
@@ -1062,6 +1258,22 @@ namespace PriraTor.Configuration.Models
         Auto = 11,
         Adf = 12,
         Flatbed = 13,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        AutoOrMainTray = 14,
+        FrontTray = 15,
+        IntermediateTray = 16,
+        OutFeederTray = 17,
+        DocumentSourceTray = 18,
+        BlankPageTray = 19,
+        FlatbedTray = 20,
+        RescanTray = 21,
+        RejectTray = 22,
+        OutputFinisherTray = 23,
+        EitherTray = 24,
+        TopAndBottomTrays = 25,
+        BackTray = 26,
+        ManualFeedTray = 27,
     }
 
     public enum VelnetoSharpenModes
@@ -1070,6 +1282,12 @@ namespace PriraTor.Configuration.Models
         Normal = 1,
         High = 2,
         Exaggerated = 3,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        VelnetoSharpenOff = None,
+        VelnetoSharpenLowest = 4,
+        VelnetoSharpenMedium = 5,
+        VelnetoSharpenHighest = 6,
     }
 
     public enum VelnetoTransportTimeoutResponseTypes
@@ -1077,6 +1295,11 @@ namespace PriraTor.Configuration.Models
         EndOfJob = 0,
         StopFeeder = 1,
         StopFeederWaitForPaper = 2,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        VelnetoTransportTimeoutResponseContinueWaiting = 3,
+        VelnetoTransportTimeoutResponseCancelScan = 4,
+        VelnetoTransportTimeoutResponseDiscardDocument = 5,
     }
 
     /// <summary>
@@ -1165,6 +1388,12 @@ namespace PriraTor.Configuration.Models
         LonePixel = 2,
 
         MajorityRule = 3,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        AUTO = Auto,
+        LONE_PIXEL = LonePixel,
+        MAJORITY_RULE = MajorityRule,
+        NONE = None,
     }
 
     // OCR character sets
@@ -1197,6 +1426,14 @@ namespace PriraTor.Configuration.Models
         /// Numbers is Digit | Plus (1 + 32 = 33).
         /// </summary>
         Numbers = 33,
+
+        // Names the recognition engine code (103) uses; an alias only where the name says the same set.
+        Nothing = Default,
+        Digits = Digit,
+        AsciiFull = 1 << 6,
+        InitialCapitals = 1 << 7,
+        Maths = 1 << 8,
+        DigitsAndIC = Digit | InitialCapitals,
     }
 
     public enum OcrFillingMethods
@@ -1235,6 +1472,11 @@ namespace PriraTor.Configuration.Models
         TextType = 0,
         VarCharType = 1,
         IntegerType = 2,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        DateAndTime = 3,
+        Integer = IntegerType,
+        String = 4,
     }
 
     /// <summary>

@@ -11,5 +11,9 @@ namespace PriraTor.Configuration.Models
         InvoiceNo = 3,
         Currency = 4,
         Date = 5,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Alphanumeric = AlphaNumeric,
+        InvoiceNumber = InvoiceNo,
     }
 }

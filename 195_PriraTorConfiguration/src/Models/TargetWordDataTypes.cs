@@ -13,6 +13,17 @@ namespace PriraTor.Configuration.Models
         DateDataType,
         CustomDataType,
         BusinessNumberDataType,
-        CreditCardNumber
+        CreditCardNumber,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Alpha = AlphaDataType,
+        AlphaNumeric = AlphaNumericDataType,
+        BusinessNumber = BusinessNumberDataType,
+        CreditCard = CreditCardNumber,
+        Currency = CurrencyDataType,
+        Custom = CustomDataType,
+        Date = DateDataType,
+        None = 9,
+        Numeric = NumericDataType,
     }
 }

@@ -13,6 +13,12 @@ namespace PriraTor.Configuration.Models
         BelowSearchTerm = 2,
         NearSearchTerm = 3,
         LeftOfSearchTerm = 4,
-        AboveSearchTerm = 8
+        AboveSearchTerm = 8,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Above = AboveSearchTerm,
+        After = 9,
+        Before = 10,
+        Below = BelowSearchTerm,
     }
 }

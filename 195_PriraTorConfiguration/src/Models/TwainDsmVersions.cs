@@ -5,6 +5,9 @@ namespace PriraTor.Configuration.Models
     /// </summary>
     public enum TwainDsmVersions
     {
-        Latest, V1, V2
+        Latest, V1, V2,
+
+        // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
+        Legacy1 = V1,
     }
 }

@@ -8,5 +8,10 @@ namespace PriraTor.Configuration.Models
         NoneObjectType,
         FieldObjectType,
         FieldSetObjectType,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Field = FieldObjectType,
+        FieldSet = FieldSetObjectType,
+        Group = 3,
     }
 }

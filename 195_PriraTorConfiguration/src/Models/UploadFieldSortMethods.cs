@@ -7,5 +7,8 @@ namespace PriraTor.Configuration.Models
     {
         Default,
         TargetField,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        Alphabetically = 2,
     }
 }

@@ -11,5 +11,19 @@ namespace PriraTor.Configuration.Models
         XmlNodeNameSource,
         RelativeXPathSource,
         XPathSource,
+
+        // Names used by callers in other files; an alias only where the name says the same member.
+        AttributeReference = 6,
+        CsvColumn = CsvColumnIndexSource,
+        Ignore = FieldIgnored,
+        Index = 7,
+        NodeValue = 8,
+        None = 9,
+        Static = StaticValueSource,
+        StaticValue = StaticValueSource,
+        XPath = XPathSource,
+        XmlName = 10,
+        XmlPath = 11,
+        XmlPathRoot = 12,
     }
 }

@@ -53,7 +53,7 @@ public class DbColumnInfo
 			if (string.IsNullOrEmpty(DisplayName) ||
 				Name == DisplayName)
 			{
-				if (CaseType == DbCaseTypes.DbDefault &&
+				if (CaseType == DbCaseTypes.NOCHANGE &&
 					string.IsNullOrEmpty(Value) &&
 					Operator == DbDataType.DefaultOperatorForDbDataType(Type))
 				{

@@ -13,12 +13,12 @@ public static class DbDataType
 
 		switch (db_type_index)
 		{
-			case DbDataTypes.DbSmallInt:
-			case DbDataTypes.DbInteger:
-			case DbDataTypes.DbUnsignedTinyInt:
+			case DbDataTypes.ShortInt:
+			case DbDataTypes.Integer:
+			case DbDataTypes.Byte:
 			// Byte is both here and in the positive-integer group; either match picks numeric
 			// operators.
-			case DbDataTypes.DbBigInt:
+			case DbDataTypes.UpperLongInt:
 				result = true;
 				break;
 		}
@@ -32,10 +32,10 @@ public static class DbDataType
 
 		switch (db_type_index)
 		{
-			case DbDataTypes.DbUnsignedTinyInt:
-			case DbDataTypes.DbUnsignedSmallInt:
-			case DbDataTypes.DbUnsignedInt:
-			case DbDataTypes.DbUnsignedBigInt:
+			case DbDataTypes.Byte:
+			case DbDataTypes.PositiveShortInt:
+			case DbDataTypes.PositiveInteger:
+			case DbDataTypes.PositiveUpperLongInt:
 				result = true;
 				break;
 		}
@@ -49,12 +49,12 @@ public static class DbDataType
 
 		switch (db_type_index)
 		{
-			case DbDataTypes.DbSingle:
-			case DbDataTypes.DbDouble:
-			case DbDataTypes.DbCurrency:
-			case DbDataTypes.DbDecimal:
-			case DbDataTypes.DbNumeric:
-			case DbDataTypes.DbVarNumeric:
+			case DbDataTypes.Float:
+			case DbDataTypes.Double:
+			case DbDataTypes.Money:
+			case DbDataTypes.Decimal:
+			case DbDataTypes.Numeric:
+			case DbDataTypes.NonPointDecimal:
 				result = true;
 				break;
 		}
@@ -68,10 +68,10 @@ public static class DbDataType
 		var result = false;
 		switch (db_type_index)
 		{
-			case DbDataTypes.DbDBDate:
+			case DbDataTypes.Date:
 			case DbDataTypes.DbDate:
-			case DbDataTypes.DbDBTime:
-			case DbDataTypes.DbDBTimeStamp:
+			case DbDataTypes.Time:
+			case DbDataTypes.DateTime:
 				result = true;
 				break;
 		}
@@ -85,14 +85,14 @@ public static class DbDataType
 
 		switch (db_type_index)
 		{
-			case DbDataTypes.DbBSTR:
-			case DbDataTypes.DbVariant:
-			case DbDataTypes.DbChar:
-			case DbDataTypes.DbWChar:
-			case DbDataTypes.DbVarChar:
-			case DbDataTypes.DbLongVarChar:
-			case DbDataTypes.DbVarWChar:
-			case DbDataTypes.DbLongVarWChar:
+			case DbDataTypes.String:
+			case DbDataTypes.Variant:
+			case DbDataTypes.Char:
+			case DbDataTypes.FixedChar:
+			case DbDataTypes.VarChar:
+			case DbDataTypes.Text:
+			case DbDataTypes.OdbcChar:
+			case DbDataTypes.OdbcText:
 				result = true;
 				break;
 		}

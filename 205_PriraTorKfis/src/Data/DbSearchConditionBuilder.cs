@@ -53,19 +53,19 @@ public class DbSearchConditionBuilder
 
 		switch (column_case) 
 		{
-			case DbCaseTypes.DbUserUpper:
+			case DbCaseTypes.UPPER:
 				column_name = column_name.ToUpper ();
 				conditional_value = conditional_value.ToUpper();
 				break;
 			// ALLUPPER and alllower change only the value and leave the column name as it is.
-			case DbCaseTypes.DbAllUpper:
+			case DbCaseTypes.ALLUPPER:
 				conditional_value = conditional_value.ToUpper();
 				break;
-			case DbCaseTypes.DbUserLower:
+			case DbCaseTypes.lower:
 				column_name = column_name.ToLower ();
 				conditional_value = conditional_value.ToLower();
 				break;
-			case DbCaseTypes.DbAllLower:
+			case DbCaseTypes.alllower:
 				conditional_value = conditional_value.ToLower();
 				break;
 		}

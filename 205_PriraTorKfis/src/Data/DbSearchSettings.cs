@@ -108,7 +108,7 @@ public class DbSearchSettings
 		for (int i = 0; i < columns.Count; i++)
 		{
 			var info = columns[i];
-			if (info.State != DbColumnStates.RetainState)
+			if (info.State != DbColumnStates.Retain)
 			{
 				continue;
 			}

@@ -24,7 +24,7 @@ namespace PriraTor.Kfis.Output
         public bool Query()
         {
             // Always needs no condition, so placeholders are not replaced and nothing is logged.
-            if (_outputCondition.ActionType == KfiIndexFileConditionActionTypes.AlwaysOutput) return true;
+            if (_outputCondition.ActionType == KfiIndexFileConditionActionTypes.Always) return true;
 
             _logger.LogInformation("Checking if KFI index file #{IndexFileNumber} should be output", _indexFileNumber);
             // A null replacement counts as an empty string, so an empty right side matches
@@ -48,7 +48,7 @@ namespace PriraTor.Kfis.Output
                 case KfiIndexFileConditionComparisonTypes.Equals:
                     comparisonResult = leftOperand.Equals(rightOperand, StringComparison.CurrentCultureIgnoreCase);
                     break;
-                case KfiIndexFileConditionComparisonTypes.NotEquals:
+                case KfiIndexFileConditionComparisonTypes.EqualsNot:
                     comparisonResult = !(leftOperand.Equals(rightOperand, StringComparison.CurrentCultureIgnoreCase));
                     break;
                 case KfiIndexFileConditionComparisonTypes.StartsWith:

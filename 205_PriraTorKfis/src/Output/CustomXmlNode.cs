@@ -111,6 +111,11 @@ namespace PriraTor.Kfis.Output
         /// Bitwise OR of the ProcessLevel of every descendant, cached per node; pass reset_cache
         /// true after the tree changes, or a stale result is returned.
         /// </summary>
+        /// <summary>
+        /// The cached combined level (worked out on first use).
+        /// </summary>
+        public XmlProcessLevel CombinedChildProcessLevel() => CombinedChildProcessLevel(false);
+
         public XmlProcessLevel CombinedChildProcessLevel(bool reset_cache)
         {
             // Nothing on the current note could require creating nodes -

@@ -49,7 +49,7 @@ public class IndexFileFieldNameService
         }
 
         var idx_config = kfi.IndexFiles[file_index];
-        if (idx_config.FileType != IndexFileTypes.CsvIndexType)
+        if (idx_config.FileType != IndexFileTypes.Csv)
         {
             return Array.Empty<string>();
         }

@@ -223,7 +223,7 @@ public class TargetIndexFile
 
         switch (_configuration.FileType)
         {
-            case IndexFileTypes.CsvIndexType:
+            case IndexFileTypes.Csv:
                 // The CSV builder takes the caller's replacer plus its own field handler, while
                 // XML takes the local replacer.
                 builder = new CsvIndexFileBuilder(_kfiConfiguration, _configuration, TargetPath, placeholder_replacer, new KfiFieldOutputPlaceholderHandler(
@@ -235,7 +235,7 @@ public class TargetIndexFile
                     _logger), _kfiOutput.Fields, _logger);
                 break;
 
-            case IndexFileTypes.XmlIndexType:
+            case IndexFileTypes.Xml:
                 builder = new XmlIndexFileBuilder(
                     _kfiConfiguration,
                     _configuration,

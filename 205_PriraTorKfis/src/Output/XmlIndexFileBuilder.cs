@@ -117,7 +117,7 @@ public class XmlIndexFileBuilder : IIndexFileBuilder
 
             // This is computed once from the layout tree. It decides whether any grid field gets
             // per-row processing.
-            var has_line_item_nodes = file_node.CombinedChildProcessLevel(false).HasFlag(XmlProcessLevel.Item);
+            var has_line_item_nodes = file_node.CombinedChildProcessLevel().HasFlag(XmlProcessLevel.Item);
 
             // Process field nodes next
             for (var i = 0; i < _kfiConfiguration.Fields.Count; i++)
@@ -152,7 +152,7 @@ public class XmlIndexFileBuilder : IIndexFileBuilder
                         // However, if the line items come from a custom script or a default prompt for line items, which produce
                         // a generated/dynamic rows/columns, then we need to add some dummy/temporary Xml nodes so that the Xml processor
                         // will output that many nodes
-                        if ((grid_tables?.SourceType ?? GridSourceTypes.Ocr) != GridSourceTypes.Ocr &&
+                        if ((grid_tables?.SourceType ?? GridSourceType.GridInputDocument) != GridSourceType.GridInputDocument &&
                             field.GridDefaultPromptOutput.IsEmpty)
                         {
                             // This is a line item custom output definition, so we put a temporary line item processing node
@@ -199,7 +199,7 @@ public class XmlIndexFileBuilder : IIndexFileBuilder
 
                 if (field.GridOutputToSeparateFile)
                     continue;
-                if (field.GridOutputFormat != GridFileFormats.XmlFile)
+                if (field.GridOutputFormat != GridFileFormats.XML)
                     continue;
 
                 if (output_document_matched == null)
@@ -361,7 +361,7 @@ public class XmlIndexFileBuilder : IIndexFileBuilder
             node.Action == CustomXmlActions.Append)
             return node;
 
-        if (!node.CombinedChildProcessLevel(false).HasFlag(XmlProcessLevel.Item))
+        if (!node.CombinedChildProcessLevel().HasFlag(XmlProcessLevel.Item))
             return null;
 
         // Search nested nodes for line item nodes
@@ -522,10 +522,10 @@ public class XmlIndexFileBuilder : IIndexFileBuilder
 
                     var field_case = field.IndexCase switch
                     {
-                        CaseChanges.UpperCase => "Upper",
-                        CaseChanges.LowerCase => "Lower",
-                        CaseChanges.TitleCase => "Title",
-                        CaseChanges.SentenceCase => "Sentence",
+                        CaseChanges.Upper => "Upper",
+                        CaseChanges.Lower => "Lower",
+                        CaseChanges.Title => "Title",
+                        CaseChanges.Sentence => "Sentence",
                         _ => "None",
                     };
                     field_node.AddElement("Case", field_case);

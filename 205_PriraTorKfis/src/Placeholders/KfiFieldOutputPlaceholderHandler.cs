@@ -160,7 +160,7 @@ namespace PriraTor.Kfis.Placeholders
                                 {
                                     return new ReplaceResult
                                     {
-                                        Value = SqlValue.ToNonNullString(query_results.Rows[selected_row_index][column_index])
+                                        Value = query_results.Rows[selected_row_index][column_index].ToNonNullString()
                                     };
                                 }
 
@@ -195,7 +195,7 @@ namespace PriraTor.Kfis.Placeholders
 
                         // OMR fields report how full the zone is; other recognition types report
                         // the recognition confidence.
-                        var fill = _kfi.Fields[index].RecognitionType == RecognitionTypes.OmrRecognition
+                        var fill = _kfi.Fields[index].RecognitionType == RecognitionTypes.Omr
                             ? _fieldOutputs[index].ZoneFillPercentage
                             : _fieldOutputs[index].RecognitionConfidence;
                         return new ReplaceResult

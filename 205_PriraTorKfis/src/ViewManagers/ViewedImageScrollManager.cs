@@ -82,54 +82,54 @@ public class ViewedImageScrollManager
     {
         return _defaultWindowPosition switch
         {
-            WindowPositions.FitToWidthBottom or WindowPositions.FitToWidthTop =>
+            WindowPositions.FillWidthBottomLeft or WindowPositions.FillWidthTopLeft =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.FitToWidth
                 },
 
-            WindowPositions.FitToWindow =>
+            WindowPositions.BestFit =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.BestFit
                 },
 
-            WindowPositions.TopLeftCorner or WindowPositions.TopRightCorner or WindowPositions.BottomLeftCorner or WindowPositions.BottomRightCorner =>
+            WindowPositions.CropTopLeft or WindowPositions.CropTopRight or WindowPositions.CropBottomLeft or WindowPositions.CropBottomRight =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.Cropped,
                     Factor = 1.0
                 },
 
-            WindowPositions.Zoomto25 =>
+            WindowPositions.CropQuarterTopLeft =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.Cropped,
                     Factor = 0.25
                 },
 
-            WindowPositions.Zoomto50 =>
+            WindowPositions.CropHalfTopLeft =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.Cropped,
                     Factor = 0.50
                 },
 
-            WindowPositions.Zoomto66 =>
+            WindowPositions.CropTwoThirdsTopLeft =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.Cropped,
                     Factor = 0.66
                 },
 
-            WindowPositions.Zoomto100 =>
+            WindowPositions.CropFullTopLeft =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.Cropped,
                     Factor = 1.0
                 },
 
-            WindowPositions.Zoomto200 =>
+            WindowPositions.CropDoubleTopLeft =>
                 new SolleVikOptions
                 {
                     Mode = ZoomModes.Cropped,
@@ -152,28 +152,28 @@ public class ViewedImageScrollManager
     {
         return _defaultWindowPosition switch
         {
-            WindowPositions.FitToWidthBottom or WindowPositions.BottomLeftCorner =>
+            WindowPositions.FillWidthBottomLeft or WindowPositions.CropBottomLeft =>
                 new ImageScrollOptions
                 {
                     Region = ScrollRegions.BottomLeft,
                     HorizontalAlignment = HorizontalAlignment.Left
                 },
 
-            WindowPositions.TopLeftCorner or WindowPositions.FitToWidthTop =>
+            WindowPositions.CropTopLeft or WindowPositions.TopLeft =>
                 new ImageScrollOptions
                 {
                     Region = ScrollRegions.TopLeft,
                     HorizontalAlignment = HorizontalAlignment.Left
                 },
 
-            WindowPositions.BottomRightCorner =>
+            WindowPositions.CropBottomRight =>
                 new ImageScrollOptions
                 {
                     Region = ScrollRegions.BottomRight,
                     HorizontalAlignment = HorizontalAlignment.Right
                 },
 
-            WindowPositions.TopRightCorner =>
+            WindowPositions.CropTopRight =>
                 new ImageScrollOptions
                 {
                     Region = ScrollRegions.TopRight,

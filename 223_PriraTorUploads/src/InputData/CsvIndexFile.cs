@@ -43,7 +43,7 @@ namespace PriraTor.Uploads.InputData {
 
 			string IUploadIndexRecord.GetValue(UploadFieldSources value_source, string static_value, int csv_column_index, string xml_mapping, PlaceholderReplacer placeholder_replacer) {
 				switch (value_source) {
-					case UploadFieldSources.StaticValueSource:
+					case UploadFieldSources.Static:
 						if (String.IsNullOrEmpty(static_value)) {
 							return String.Empty;
 						}
@@ -51,10 +51,10 @@ namespace PriraTor.Uploads.InputData {
 						// into CRLF.
 						return placeholder_replacer.Replace(static_value)?.Replace("\0x13", "\r\n") ?? String.Empty;
 
-					case UploadFieldSources.CsvColumnIndexSource:
+					case UploadFieldSources.Index:
 						return GetValue(csv_column_index);
 					
-					case UploadFieldSources.FieldIgnored:
+					case UploadFieldSources.None:
 						return String.Empty;
 
 					default:

@@ -36,21 +36,21 @@ namespace PriraTor.Uploads.InputData {
 			public IEnumerable<IUploadIndexRecord> GetXmlRecords(UploadFieldSources value_source, string xml_mapping) {
 				IEnumerable<PopXmlRecord> xml_records = null;
 				switch (value_source) {
-					case UploadFieldSources.XmlNodeNameSource:
+					case UploadFieldSources.XmlName:
 						if (!String.IsNullOrEmpty(xml_mapping)) {
 							xml_records = _record.GetRecordsByName(xml_mapping);
 						}
 						break;
 
-					case UploadFieldSources.RelativeXPathSource:
+					case UploadFieldSources.XmlPath:
 						if (!String.IsNullOrEmpty(xml_mapping)) {
 							xml_records = _record.GetRecordsByXPath(xml_mapping);
 						}
 						break;
 					
-					case UploadFieldSources.XPathSource:
+					case UploadFieldSources.XmlPathRoot:
 						if (!String.IsNullOrEmpty(xml_mapping)) {
-							// The XPathSource source searches the whole document, not just this
+							// The XmlPathRoot source searches the whole document, not just this
 							// record.
 							xml_records = _record.IndexFile.GetRecordsByXPath(xml_mapping);
 						}
@@ -69,19 +69,19 @@ namespace PriraTor.Uploads.InputData {
 
 			string IUploadIndexRecord.GetValue(UploadFieldSources value_source, string static_value, int csv_column_index, string xml_mapping, PlaceholderReplacer placeholder_replacer) {
 				switch (value_source) {
-					case UploadFieldSources.StaticValueSource:
+					case UploadFieldSources.Static:
 						if (String.IsNullOrEmpty(static_value)) {
 							return String.Empty;
 						}
 						// Unlike CSV records, "\0x13" is not turned into CRLF here.
 						return placeholder_replacer.Replace(static_value) ?? String.Empty;
 
-					case UploadFieldSources.XmlNodeNameSource:
-					case UploadFieldSources.RelativeXPathSource:
-					case UploadFieldSources.XPathSource:
+					case UploadFieldSources.XmlName:
+					case UploadFieldSources.XmlPath:
+					case UploadFieldSources.XmlPathRoot:
 						return GetValue(value_source, xml_mapping);
 						
-					case UploadFieldSources.FieldIgnored:
+					case UploadFieldSources.None:
 						return String.Empty;
 
 					default:
@@ -91,19 +91,19 @@ namespace PriraTor.Uploads.InputData {
 
 			public string GetValue(UploadFieldSources value_source, string xml_mapping) {
 				switch (value_source) {
-					case UploadFieldSources.XmlNodeNameSource: {
+					case UploadFieldSources.XmlName: {
 						if (!String.IsNullOrEmpty(xml_mapping)) {
 							return _record.GetValueByName(xml_mapping) ?? String.Empty;
 						}
 						break;
 					}
-					case UploadFieldSources.RelativeXPathSource: {
+					case UploadFieldSources.XmlPath: {
 						if (!String.IsNullOrEmpty(xml_mapping)) {
 							return _record.GetValueByXPath(xml_mapping) ?? String.Empty;
 						}
 						break;
 					}
-					case UploadFieldSources.XPathSource: {
+					case UploadFieldSources.XmlPathRoot: {
 						if (!String.IsNullOrEmpty(xml_mapping)) {
 							return _record.IndexFile.GetValueByXPath(xml_mapping) ?? String.Empty;
 						}

@@ -44,9 +44,9 @@ public class UploadFieldPlaceholderHandler : IPlaceholderHandler
     private static UploadFieldSources XmlPlaceholderPrefixToFieldSource(string placeholder_prefix)
         => placeholder_prefix.ToUpperInvariant() switch
         {
-            "IXX" => UploadFieldSources.XPathSource,
-            "IXN" => UploadFieldSources.XmlNodeNameSource,
-            "IXR" => UploadFieldSources.RelativeXPathSource,
+            "IXX" => UploadFieldSources.XPath,
+            "IXN" => UploadFieldSources.AttributeReference,
+            "IXR" => UploadFieldSources.NodeValue,
             _ => throw new ArgumentException($"placeholder_prefix has an unsupported value of {placeholder_prefix}", nameof(placeholder_prefix)),
         };
 }

@@ -18,6 +18,14 @@ public class ReplaceRegexFilter : IOutputTextFilter
         _regexReplacePairs = regex_replace_pairs;
     }
 
+    /// <summary>
+    /// One pattern and its replacement.
+    /// </summary>
+    public ReplaceRegexFilter(RegexUtil regex_util, string find_pattern, string replacement)
+        : this(regex_util, new[] { find_pattern, replacement })
+    {
+    }
+
     public string Filter(string input)
     {
         return _regexUtil.ReplacePairs(input, _regexReplacePairs, RegexOptions.IgnoreCase);

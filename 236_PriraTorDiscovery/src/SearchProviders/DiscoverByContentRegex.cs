@@ -42,7 +42,7 @@ namespace PriraTor.Discovery.SearchProviders
             // An empty skip pattern is passed when skipping is off or no pattern is set, so a null
             // value never reaches the search.
             var skip_regex = discovery_profile.UseSkipRegex ? discovery_profile.SkipRegex ?? string.Empty : string.Empty;
-            var search_direction = discovery_profile.LocateWordsFromBottom ? SearchDirections.Up : SearchDirections.Down;
+            var search_direction = discovery_profile.LocateWordsFromBottom ? SearchDirections.BottomUp : SearchDirections.TopDown;
             var skip_string_filter = new TextContainsSkipString(_logger, discovery_profile.SkipWordsContaining, _placeholderReplacer);
             var regex_search = new OcrRegexSearch(_logger);
             var results = regex_search.FindMatches(search_text_lines, discovery_profile.TargetWordFindRegex, search_direction, skip_regex, output_text_filter, skip_string_filter);

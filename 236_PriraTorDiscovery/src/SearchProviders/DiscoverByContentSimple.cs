@@ -58,12 +58,12 @@ namespace PriraTor.Discovery.SearchProviders
       _validationUtil.GetValidationOptionsFromFieldSettings(field,
         discovery_profile, _placeholderReplacer);
       var search_direction = discovery_profile.LocateWordsFromBottom
-        ? SearchDirections.Up
-        : SearchDirections.Down;
+        ? SearchDirections.BottomToTop
+        : SearchDirections.TopToBottom;
       var filters = new List<IOutputTextFilter>();
       // Trailing whitespace is trimmed before the caller's filter runs, so that filter never sees
       // text ending in spaces or line breaks.
-      var rr = new ReplaceRegexFilter(_regexUtil, new[] { "\\s+$", string.Empty });
+      var rr = new ReplaceRegexFilter(_regexUtil, "\\s+$", string.Empty);
       filters.Add(rr);
       filters.Add(output_text_filter);
       output_text_filter = new OutputTextFilterCollection(filters.ToArray());

@@ -406,10 +406,10 @@ namespace PriraTor.Discovery.SearchProviders
         SortCurrencyDiscoverResults(search_results, false);
 
         decimal gross_total_value;
-        bool gross_total_found = _associatedInvoiceTotalValueRetriever.TryGetValue(InvoiceItemTypes.InvoiceItemType_GrossTotal, out gross_total_value);
+        bool gross_total_found = _associatedInvoiceTotalValueRetriever.TryGetValue(InvoiceItemTypes.GrossInvoiceTotal, out gross_total_value);
 
         decimal net_total_value;
-        bool net_total_found = _associatedInvoiceTotalValueRetriever.TryGetValue(InvoiceItemTypes.InvoiceItemType_NetTotal, out net_total_value);
+        bool net_total_found = _associatedInvoiceTotalValueRetriever.TryGetValue(InvoiceItemTypes.NetInvoiceTotal, out net_total_value);
 
         if (net_total_found && gross_total_found)
         {
@@ -551,10 +551,10 @@ namespace PriraTor.Discovery.SearchProviders
         SortCurrencyDiscoverResults(search_results, false);
 
         decimal gross_total_value;
-        bool gross_total_found = _associatedInvoiceTotalValueRetriever.TryGetValue(InvoiceItemTypes.InvoiceItemType_GrossTotal, out gross_total_value);
+        bool gross_total_found = _associatedInvoiceTotalValueRetriever.TryGetValue(InvoiceItemTypes.GrossInvoiceTotal, out gross_total_value);
 
         decimal tax_total_value;
-        bool tax_total_found = _associatedInvoiceTotalValueRetriever.TryGetValue(InvoiceItemTypes.InvoiceItemType_TaxTotal, out tax_total_value);
+        bool tax_total_found = _associatedInvoiceTotalValueRetriever.TryGetValue(InvoiceItemTypes.TaxInvoiceTotal, out tax_total_value);
 
         if (gross_total_found && tax_total_found)
         {
@@ -712,7 +712,7 @@ namespace PriraTor.Discovery.SearchProviders
         match.Text = output_text_filter.Filter(match.Text);
       }
 
-      if (discovery_profile.DiscoveryInvoiceItemType == InvoiceItemTypes.InvoiceItemType_GrossTotal)
+      if (discovery_profile.DiscoveryInvoiceItemType == InvoiceItemTypes.GrossInvoiceTotal)
       {
         // This is lazy. Each candidate is validated as it is enumerated, and all valid candidates
         // are yielded, so there can be several gross results.
@@ -732,7 +732,7 @@ namespace PriraTor.Discovery.SearchProviders
         }
       }
 
-      if (discovery_profile.DiscoveryInvoiceItemType == InvoiceItemTypes.InvoiceItemType_NetTotal)
+      if (discovery_profile.DiscoveryInvoiceItemType == InvoiceItemTypes.NetInvoiceTotal)
       {
         _logger.LogInformation("Searching for invoice net total");
 
@@ -754,7 +754,7 @@ namespace PriraTor.Discovery.SearchProviders
         }
       }
 
-      else if (discovery_profile.DiscoveryInvoiceItemType == InvoiceItemTypes.InvoiceItemType_TaxTotal)
+      else if (discovery_profile.DiscoveryInvoiceItemType == InvoiceItemTypes.TaxInvoiceTotal)
       {
         _logger.LogInformation("Searching for invoice tax total");
 

@@ -158,10 +158,10 @@ namespace PriraTor.Discovery.SearchProviders
                     case TargetDataTypes.Numeric:
                         result = Regex.IsMatch(ocr_word.Text, VALIDATE_NUMERIC_REGEX, RegexOptions.IgnoreCase);
                         break;
-                    case TargetDataTypes.AlphaNumeric:
+                    case TargetDataTypes.Alphanumeric:
                         result = Regex.IsMatch(ocr_word.Text, VALIDATE_ALPHANUMERIC_REGEX, RegexOptions.IgnoreCase);
                         break;
-                    case TargetDataTypes.InvoiceNo:
+                    case TargetDataTypes.InvoiceNumber:
                         result = Regex.IsMatch(ocr_word.Text, VALIDATE_INVOICE_NO_REGEX, RegexOptions.IgnoreCase);
                         break;
                     case TargetDataTypes.Date:
@@ -179,8 +179,8 @@ namespace PriraTor.Discovery.SearchProviders
         private static DiscoverOptions GetDiscoverOptionsFromFieldSettings(DiscoveryProfileConfiguration discovery_profile)
         {
             DiscoverOptions options = new DiscoverOptions();
-            // The option holds a SearchDirections value; any value other than Down searches upward from the bottom.
-            options.SearchDirection = discovery_profile.WordPositionYOption == (int)SearchDirections.Down ? SearchDirections.Down : SearchDirections.Up;
+            // Any option other than Top searches upward from the bottom.
+            options.SearchDirection = discovery_profile.WordPositionYOption == WordPositionYOptions.Top ? SearchDirections.Down : SearchDirections.Up;
             options.SearchWordLimit = discovery_profile.WordPositionSearchNumberLimit;
             options.TargetDataType = discovery_profile.WordPositionDataTypeOption;
             options.TargetMaximumLength = discovery_profile.WordPositionMaxLength;

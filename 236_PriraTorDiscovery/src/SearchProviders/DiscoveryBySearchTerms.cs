@@ -112,19 +112,19 @@ namespace PriraTor.Discovery.SearchProviders
 
                         switch (dir)
                         {
-                            case TargetWordSearchDirections.LeftOfSearchTerm: // preceding the term on same line
-                                target_words = FindTargetWordsOnTermLine(search_text_lines, matched_term, find_options, TargetWordSearchDirections.LeftOfSearchTerm);
+                            case TargetWordSearchDirections.Before: // preceding the term on same line
+                                target_words = FindTargetWordsOnTermLine(search_text_lines, matched_term, find_options, TargetWordSearchDirections.Before);
                                 break;
 
-                            case TargetWordSearchDirections.RightOfSearchTerm: // after the term on same line
-                                target_words = FindTargetWordsOnTermLine(search_text_lines, matched_term, find_options, TargetWordSearchDirections.RightOfSearchTerm);
+                            case TargetWordSearchDirections.After: // after the term on same line
+                                target_words = FindTargetWordsOnTermLine(search_text_lines, matched_term, find_options, TargetWordSearchDirections.After);
                                 break;
 
-                            case TargetWordSearchDirections.AboveSearchTerm: // above the term
+                            case TargetWordSearchDirections.Above: // above the term
                                 target_words = FindTargetWordsAboveTerm(search_text_lines, matched_term, find_options);
                                 break;
 
-                            case TargetWordSearchDirections.BelowSearchTerm: // below the term
+                            case TargetWordSearchDirections.Below: // below the term
                                 target_words = FindTargetWordsBelowTerm(search_text_lines, matched_term, find_options);
                                 break;
                         }
@@ -164,7 +164,7 @@ namespace PriraTor.Discovery.SearchProviders
 
             switch (search_direction)
             {
-                case TargetWordSearchDirections.RightOfSearchTerm:
+                case TargetWordSearchDirections.After:
                     start_word = search_term.MatchedWords[search_term.MatchedWords.Count - 1];
                     search_line = search_text_lines.GetLineByWord(start_word);
                     // After starts from the last matched word and Before from the first, so a
@@ -177,7 +177,7 @@ namespace PriraTor.Discovery.SearchProviders
                     }
                     break;
 
-                case TargetWordSearchDirections.LeftOfSearchTerm:
+                case TargetWordSearchDirections.Before:
                     start_word = search_term.MatchedWords[0];
                     search_line = search_text_lines.GetLineByWord(start_word);
                     pos = search_line.IndexOf(start_word) - 1;
@@ -218,24 +218,24 @@ namespace PriraTor.Discovery.SearchProviders
         private static List<TargetWordSearchDirections> GetTargetWordSearchDirections(TargetWordSearchDirections search_direction_flags)
         {
             List<TargetWordSearchDirections> direction_list = new List<TargetWordSearchDirections>();
-            if (search_direction_flags.HasFlag(TargetWordSearchDirections.AboveSearchTerm))
+            if (search_direction_flags.HasFlag(TargetWordSearchDirections.Above))
             {
-                direction_list.Add(TargetWordSearchDirections.AboveSearchTerm);
+                direction_list.Add(TargetWordSearchDirections.Above);
             }
 
-            if (search_direction_flags.HasFlag(TargetWordSearchDirections.BelowSearchTerm))
+            if (search_direction_flags.HasFlag(TargetWordSearchDirections.Below))
             {
-                direction_list.Add(TargetWordSearchDirections.BelowSearchTerm);
+                direction_list.Add(TargetWordSearchDirections.Below);
             }
 
-            if (search_direction_flags.HasFlag(TargetWordSearchDirections.LeftOfSearchTerm))
+            if (search_direction_flags.HasFlag(TargetWordSearchDirections.Before))
             {
-                direction_list.Add(TargetWordSearchDirections.LeftOfSearchTerm);
+                direction_list.Add(TargetWordSearchDirections.Before);
             }
 
-            if (search_direction_flags.HasFlag(TargetWordSearchDirections.RightOfSearchTerm))
+            if (search_direction_flags.HasFlag(TargetWordSearchDirections.After))
             {
-                direction_list.Add(TargetWordSearchDirections.RightOfSearchTerm);
+                direction_list.Add(TargetWordSearchDirections.After);
             }
 
             return direction_list;

@@ -239,7 +239,15 @@ namespace Mivoza.Pdf.Core.Encodings
         AdobeLatin1 = 11,
         AdobeLatin2 = 12,
         MacRoman = 13,
-    }
+    
+        Utf32,
+        MicrosoftUnicode,
+        WinAnsi,
+        CffStandard,
+        CffExpert,
+        CffCustom,
+        UnicodeWindows,
+}
 }
 namespace Mivoza.Pdf.Core.Filters
 {
@@ -532,7 +540,11 @@ namespace Mivoza.Pdf.Graphics
         Saturation = 13,
         Color = 14,
         Luminosity = 15,
-    }
+    
+        Compatible,
+        Unknown,
+        Undefined,
+}
     public enum PdfColorSpaceType
     {
         Unknown = 0,
@@ -547,7 +559,12 @@ namespace Mivoza.Pdf.Graphics
         Separation = 9,
         DeviceN = 10,
         Pattern = 11,
-    }
+    
+        Icc,
+        DeviceGray,
+        DeviceRGB,
+        DeviceCMYK,
+}
     public enum PdfFillMode
     {
         NonZeroWinding = 2,
@@ -556,6 +573,10 @@ namespace Mivoza.Pdf.Graphics
         Alternate,
         Winding,
         NonZero,
+
+        NonZeroWindingRule,
+        EvenOddRule,
+        WindingNumber,
 }
     [System.Flags]
     public enum PdfFlipDirection
@@ -781,7 +802,75 @@ namespace Mivoza.Pdf.Graphics.Operators
         YCurveTo = 121,
         ShowText3 = 39,
         ShowText4 = 34,
-    }
+    
+        q,
+        qq,
+        Q,
+        gs,
+        CS,
+        cs,
+        SC,
+        SCN,
+        sc,
+        scn,
+        RG,
+        rg,
+        K,
+        k,
+        G,
+        g,
+        cm,
+        m,
+        l,
+        re,
+        c,
+        v,
+        y,
+        h,
+        n,
+        w,
+        j,
+        J,
+        d,
+        S,
+        s,
+        f,
+        F,
+        fstar,
+        b,
+        bstar,
+        B,
+        Bstar,
+        W,
+        Wstar,
+        sh,
+        Do,
+        BI,
+        BT,
+        ET,
+        Tm,
+        Tr,
+        Tz,
+        Ts,
+        Tc,
+        Tw,
+        TL,
+        Td,
+        TD,
+        Tstar,
+        Tf,
+        Tj,
+        TJ,
+        apostrophe,
+        quotation,
+        fStar,
+        bStar,
+        BStar,
+        WStar,
+        TStar,
+        SingleQuote,
+        DoubleQuote,
+}
 }
 namespace Mivoza.Pdf.Graphics.OptionalContent
 {
@@ -833,7 +922,15 @@ namespace Mivoza.Pdf.Graphics.Text
         StrokeAndClipText = 5,
         FillStrokeAndClipText = 6,
         ClipText = 7,
-    }
+    
+        Clip,
+        Fill,
+        Stroke,
+        FillStroke,
+        FillClip,
+        StrokeClip,
+        FillStrokeClip,
+}
 }
 namespace Mivoza.Pdf.Imaging.Tiff
 {
@@ -850,7 +947,12 @@ namespace Mivoza.Pdf.Imaging.Tiff
         AdobeDeflate = 8,
         Zip = 32946,
         PackBits = 32773,
-    }
+    
+        NoCompression,
+        Deflate,
+        Flate,
+        None,
+}
 }
 namespace Mivoza.Pdf.LogicalStructure
 {

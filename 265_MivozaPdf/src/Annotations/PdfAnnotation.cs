@@ -14,7 +14,7 @@ using Mivoza.Pdf.NETStandard;
 
 namespace Mivoza.Pdf.Annotations
 {
-    public abstract class PdfAnnotation
+    public abstract partial class PdfAnnotation
     {
         internal PdfCosDictionary dictionary;
         internal PdfAnnotationAppearance appearance;

@@ -9,6 +9,6 @@ namespace Mivoza.Pdf.Content
         internal bool SortAspect { get; set; }
         internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary ConnectGroup { get; set; }
         internal bool AttachXmlFile { get; set; }
-        internal global::Mivoza.Pdf.Content.PdfTextFragment CleanDrive(int p0, int p1) { throw new global::System.NotSupportedException("PdfTextFragment.CleanDrive is not available in this build."); }
+        internal global::Mivoza.Pdf.Content.PdfTextFragment CleanDrive(int startIndex, int length) => GetPartialFragment(startIndex, length);
     }
 }

@@ -4,9 +4,9 @@ namespace Mivoza.Pdf.Content
 {
     partial class PdfTextGlyphCollection
     {
-        internal void AllocatePath(int p0, global::Mivoza.Pdf.Content.PdfTextGlyph p1) { throw new global::System.NotSupportedException("PdfTextGlyphCollection.AllocatePath is not available in this build."); }
-        internal void SortCommand(int p0) { throw new global::System.NotSupportedException("PdfTextGlyphCollection.SortCommand is not available in this build."); }
-        internal void GenerateContext(int p0, global::Mivoza.Pdf.Content.PdfTextGlyph p1) { throw new global::System.NotSupportedException("PdfTextGlyphCollection.GenerateContext is not available in this build."); }
-        internal void BuildDrive(int p0) { throw new global::System.NotSupportedException("PdfTextGlyphCollection.BuildDrive is not available in this build."); }
+        internal void AllocatePath(int index, global::Mivoza.Pdf.Content.PdfTextGlyph glyph) => InsertGlyph(index, glyph);
+        internal void SortCommand(int index) => RemoveGlyphAt(index);
+        internal void GenerateContext(int index, global::Mivoza.Pdf.Content.PdfTextGlyph glyph) => InsertGlyph(index, glyph);
+        internal void BuildDrive(int index) => RemoveGlyphAt(index);
     }
 }

@@ -4,6 +4,6 @@ namespace Mivoza.Pdf.Content
 {
     partial class PdfTextLine
     {
-        internal void DeleteBuilder(double p0) { throw new global::System.NotSupportedException("PdfTextLine.DeleteBuilder is not available in this build."); }
+        internal void DeleteBuilder(double wordSpacingFactor) => CreateText(wordSpacingFactor);
     }
 }

@@ -9,3 +9,12 @@ namespace Mivoza.Pdf.Forms
         internal PdfCheckWidget(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) { }
     }
 }
+namespace Mivoza.Pdf.Forms
+{
+    partial class PdfCheckWidget
+    {
+        internal bool Checked { get; set; }
+        internal global::Mivoza.Pdf.Annotations.PdfAnnotationAppearance CheckedStateNormalAppearance { get; set; }
+        internal global::Mivoza.Pdf.Annotations.PdfAnnotationAppearance UncheckedStateNormalAppearance { get; set; }
+    }
+}

@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.Graphics
             if (height <= 0)
                 height = image.LogicalHeight;
             string name = graphicsContainer.AddXObjectResource(image.RemovePlugin);
-            Op("q");
+            SaveGraphicsState();
             Op("cm", 1, 0, 0, 1, x, y);
             if (rotation != 0)
             {
@@ -261,7 +261,7 @@ namespace Mivoza.Pdf.Graphics
             // The image space is the unit square with y up; in this y-down space it is flipped.
             Op("cm", sx, 0, 0, sy, tx, ty);
             BookmarkHelper.SortCommand(Output, name + " Do\n");
-            Op("Q");
+            RestoreGraphicsState();
             return new PdfSize(width, height);
         }
 
@@ -272,11 +272,11 @@ namespace Mivoza.Pdf.Graphics
             string name = graphicsContainer.AddXObjectResource(form.ContentStreamContainer);
             double sx = form.Width > 0 ? width / form.Width : 1;
             double sy = form.Height > 0 ? height / form.Height : 1;
-            Op("q");
+            SaveGraphicsState();
             // The form's content is y-up with its origin at the bottom left.
             Op("cm", sx, 0, 0, -sy, x, y + height);
             BookmarkHelper.SortCommand(Output, name + " Do\n");
-            Op("Q");
+            RestoreGraphicsState();
         }
 
         public void DrawString(string text, PdfFont font, PdfBrush brush, double x, double y)
@@ -337,7 +337,7 @@ namespace Mivoza.Pdf.Graphics
 
             string fontName = graphicsContainer.AddFontResource(font);
             font.BuildStream(text);
-            Op("q");
+            SaveGraphicsState();
             if (layout.Rotation != 0)
             {
                 double r = -layout.Rotation * Math.PI / 180;
@@ -370,7 +370,7 @@ namespace Mivoza.Pdf.Graphics
                 BookmarkHelper.SortCommand(Output, " Tj\n");
             }
             Op("ET");
-            Op("Q");
+            RestoreGraphicsState();
         }
 
         internal void MarkedContentOpened() => markedContentDepth++;

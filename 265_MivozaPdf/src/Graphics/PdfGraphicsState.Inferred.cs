@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Graphics
 {
     partial class PdfGraphicsState
     {
-        internal string FreeFunction() { throw new global::System.NotSupportedException("PdfGraphicsState.FreeFunction is not available in this build."); }
+        internal string FreeFunction() => OpenStore();
         internal string UnregisterXmlFile { get; set; }
         internal global::Mivoza.Pdf.Content.PdfPathVisualObject PublishView { get; set; }
     }

@@ -40,3 +40,15 @@ namespace Mivoza.Pdf.NETStandard
         internal bool NoMoreData { get; set; }
     }
 }
+namespace Mivoza.Pdf.NETStandard
+{
+    partial class BitStreamReader
+    {
+        internal BitStreamReader() { }
+        internal BitStreamReader(global::System.IO.Stream stream) { ExtractProcess(stream); }
+        /// <summary>Starts reading again from the stream's current position.</summary>
+        internal void Init() { buffer = 0; bitsInBuffer = 0; NoMoreData = false; }
+        /// <summary>Drops the bits left in the current byte.</summary>
+        internal void ByteAlign() { bitsInBuffer -= bitsInBuffer % 8; buffer &= (1 << bitsInBuffer) - 1; }
+    }
+}

@@ -7,7 +7,7 @@ using Mivoza.Pdf.Core.Encodings;
 
 namespace Mivoza.Pdf.NETStandard
 {
-    internal class BitmapManager : PdfEncoding
+    internal partial class BitmapManager : PdfEncoding
     {
         private static BitmapManager defaultEncoding;
 

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NETStandard
     /// <summary>
     /// Context lookup - format 2
     /// </summary>
-    internal class BookmarkSet : DomainProvider
+    internal partial class BookmarkSet : DomainProvider
     {
         /// <summary>
         /// Defines the handlerSet

@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.NetStandard
     partial class DomainFactory
     {
         internal dynamic DisableMenuItem { get; set; }
-        internal object DeployRegistry(global::Mivoza.Pdf.Core.Cos.PdfCosIndirectReference p0, dynamic p1, bool p2, string p3) { throw new global::System.NotSupportedException("DomainFactory.DeployRegistry is not available in this build."); }
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosObject DeployRegistry(global::Mivoza.Pdf.Core.Cos.PdfCosIndirectReference reference, global::Mivoza.Pdf.Core.Security.PdfSecurityHandler handler, bool loadStreams, string typeHint) => SearchOptions(reference, handler, loadStreams, typeHint);
         internal dynamic DisableDeployment { get; set; }
     }
 }

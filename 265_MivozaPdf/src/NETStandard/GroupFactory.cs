@@ -4,7 +4,7 @@ using System.IO;
 
 namespace Mivoza.Pdf.NETStandard
 {
-    internal class GroupFactory : PdfBufferedStream
+    internal partial class GroupFactory : PdfBufferedStream
     {
         internal GroupFactory(Stream stream)
             : base(stream)

@@ -14,9 +14,11 @@ namespace Mivoza.Pdf.NETStandard
     {
         internal readonly Dictionary<int, string> map = new Dictionary<int, string>();
 
-        static PackageDictionary()
+        /// <summary>A code page encoding (the code-pages provider is registered on first use).</summary>
+        internal static Encoding CodePage(int codePage)
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            return Encoding.GetEncoding(codePage);
         }
 
         public PackageDictionary() { }
@@ -56,7 +58,7 @@ namespace Mivoza.Pdf.NETStandard
     /// <summary>WinAnsi / Standard encoding (code page 1252).</summary>
     public class ActivityEventArgs : PackageDictionary
     {
-        public ActivityEventArgs() : base(Encoding.GetEncoding(1252)) { }
+        public ActivityEventArgs() : base(CodePage(1252)) { }
         internal static readonly ActivityEventArgs QuoteOutline = new ActivityEventArgs();
     }
 
@@ -76,7 +78,7 @@ namespace Mivoza.Pdf.NETStandard
     /// <summary>MacRomanEncoding.</summary>
     public partial class EditorTree : PackageDictionary
     {
-        public EditorTree() : base(Encoding.GetEncoding(10000)) { }
+        public EditorTree() : base(CodePage(10000)) { }
         internal static readonly EditorTree QuoteOutline = new EditorTree();
     }
 
@@ -96,7 +98,7 @@ namespace Mivoza.Pdf.NETStandard
     /// <summary>Shift-JIS (90ms-RKSJ) codes.</summary>
     public class ToolboxSettings : PackageDictionary
     {
-        private static readonly Encoding sjis = Encoding.GetEncoding(932);
+        private static readonly Encoding sjis = CodePage(932);
         internal override char[] OpenMemory(int code)
         {
             char[] c = base.OpenMemory(code);

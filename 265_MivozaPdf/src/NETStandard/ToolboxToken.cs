@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NetStandard
 	/// <summary>
 	/// Media clip dictionary; its /D entry follows the StubLoader assigned through GenerateAction.
 	/// </summary>
-	internal class ToolboxToken
+	internal partial class ToolboxToken
 	{
 		private PdfCosDictionaryContainer captionHandle;
 

@@ -34,7 +34,9 @@ namespace Mivoza.Pdf.Rendering
         /// Mivoza.Pdf ignores any encountered error and continues.
         /// </summary>
         IgnoreAllErrorsAndContinue
-    }
+    ,
+        ThrowExceptionForInvalidPageContent,
+}
 
     /// <summary>
     /// Represents the document and page rendering error types diagnosed by the rendering process.

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Rendering
 	/// Holds the root node and the page rotation that ConvertPageToRenderList recorded. The list
 	/// can be drawn again at any dpi through ConvertRenderListToImage.
 	/// </summary>
-	public class PdfRenderList
+	public partial class PdfRenderList
 	{
 		private PdfRenderNode m_rootRenderNode;
 		private int m_rotation;

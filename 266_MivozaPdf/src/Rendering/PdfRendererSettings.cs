@@ -1,3 +1,4 @@
+using PdfFontSubstitution = Mivoza.Pdf.Render.NetStandard.PdfFontSubstitution;
 using System.Collections.Generic;
 using Mivoza.Pdf.Rendering.RenderingSurfaces;
 
@@ -7,7 +8,7 @@ namespace Mivoza.Pdf.Rendering
 	/// Each new instance gets its own cache, so cached render data is only shared by calls that
 	/// reuse the same settings object.
 	/// </summary>
-	public class PdfRendererSettings
+	public partial class PdfRendererSettings
 	{
 		private Dictionary<long, object> m_cache;
 		private bool m_isBackgroundColorSet;

@@ -1,3 +1,4 @@
+using SolutionContext = Mivoza.Pdf.Render.NETStandard.SolutionContext;
 using System.ComponentModel;
 using System.Collections.Generic;
 using Mivoza.Pdf.Graphics;
@@ -12,7 +13,7 @@ namespace Mivoza.Pdf.Rendering
     /// Represents the state of graphic drawing operators which can be saved and restored.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public class PdfRenderingGraphicsState : PdfGraphicsState
+    public partial class PdfRenderingGraphicsState : PdfGraphicsState
     {
         private List<GlyphDisplayContext> m_pendingGlyphs;
 		private string m_resourceStartElement;

@@ -16,16 +16,16 @@ public class RouteScheduleTests
     [InlineData("2024-06-03 21:59", false)]
     public void An_overnight_window_belongs_to_the_day_it_starts(string time, bool in_window)
     {
-        Assert.Equal(in_window, Overnight(RouteScheduleTimeModes.WithinTime).IsScheduled(DateTime.Parse(time)));
-        Assert.Equal(!in_window, Overnight(RouteScheduleTimeModes.OutsideTime).IsScheduled(DateTime.Parse(time)));
+        Assert.Equal(in_window, Overnight(RouteScheduleTimeModes.EnabledOnlyDuringSetSchedules).IsScheduled(DateTime.Parse(time)));
+        Assert.Equal(!in_window, Overnight(RouteScheduleTimeModes.DisabledOnlyDuringSetSchedules).IsScheduled(DateTime.Parse(time)));
     }
 
     [Fact]
     public void A_schedule_setting_round_trips_and_a_disabled_schedule_never_blocks()
     {
-        var schedule = new RouteSchedule("0|2|7|127|540|1020");
+        var schedule = new RouteSchedule($"0|{(int)RouteScheduleTimeModes.DisabledOnlyDuringSetSchedules}|7|127|540|1020");
 
-        Assert.Equal("0|2|7|127|540|1020", schedule.ToString());
+        Assert.Equal($"0|{(int)RouteScheduleTimeModes.DisabledOnlyDuringSetSchedules}|7|127|540|1020", schedule.ToString());
         Assert.Equal("0900", schedule.StartTime);
         Assert.True(schedule.IsScheduled(new DateTime(2024, 6, 5, 12, 0, 0)));
         Assert.Throws<ArgumentOutOfRangeException>(() => new RouteSchedule("1|1|7"));
@@ -35,13 +35,13 @@ public class RouteScheduleTests
     public void A_route_runs_within_its_windows_and_pauses_during_blocked_ones()
     {
         // Every day, start equal to finish: a whole-day window.
-        var all_day = new[] { $"1|{(int)RouteScheduleTimeModes.WithinTime}|7|127|0|0" };
-        var blocked_all_day = new[] { $"1|{(int)RouteScheduleTimeModes.OutsideTime}|7|127|0|0" };
+        var all_day = new[] { $"1|{(int)RouteScheduleTimeModes.EnabledOnlyDuringSetSchedules}|7|127|0|0" };
+        var blocked_all_day = new[] { $"1|{(int)RouteScheduleTimeModes.DisabledOnlyDuringSetSchedules}|7|127|0|0" };
 
-        Assert.True(RouteSchedules.IsRouteScheduled(RouteScheduleTimeModes.WithinTime, all_day));
-        Assert.False(RouteSchedules.IsRouteScheduled(RouteScheduleTimeModes.OutsideTime, blocked_all_day));
-        Assert.True(RouteSchedules.IsRouteScheduled(RouteScheduleTimeModes.Anytime, blocked_all_day));
-        Assert.True(RouteSchedules.IsRouteScheduled(RouteScheduleTimeModes.WithinTime, []));
+        Assert.True(RouteSchedules.IsRouteScheduled(RouteScheduleTimeModes.EnabledOnlyDuringSetSchedules, all_day));
+        Assert.False(RouteSchedules.IsRouteScheduled(RouteScheduleTimeModes.DisabledOnlyDuringSetSchedules, blocked_all_day));
+        Assert.True(RouteSchedules.IsRouteScheduled(RouteScheduleTimeModes.Disabled, blocked_all_day));
+        Assert.True(RouteSchedules.IsRouteScheduled(RouteScheduleTimeModes.EnabledOnlyDuringSetSchedules, []));
     }
 }
 

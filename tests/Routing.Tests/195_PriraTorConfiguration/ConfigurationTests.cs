@@ -83,11 +83,11 @@ public class DiscoveryProfileComparerTests
 public class ModelRulesTests
 {
     [Theory]
-    [InlineData(DiscardPagesType.None, 0, false)]
+    [InlineData(DiscardPagesType.DoNot, 0, false)]
     [InlineData(DiscardPagesType.FirstPages, 3, false)]
-    [InlineData(DiscardPagesType.LastPagesOfFirstDocument, 3, true)]
-    [InlineData(DiscardPagesType.FirstPagesOfFirstDocument, 3, true)]
-    public void Discard_options_turn_off_with_None_and_limit_the_first_document_types(DiscardPagesType type, int expected_pages, bool first_document_only)
+    [InlineData(DiscardPagesType.FirstFromFirstDocumentAndPageStartBits, 3, true)]
+    [InlineData(DiscardPagesType.FirstFromFirstDocumentAndPageStartBitsAfterBarcode, 3, true)]
+    public void Discard_options_turn_off_with_DoNot_and_limit_the_first_document_types(DiscardPagesType type, int expected_pages, bool first_document_only)
     {
         var options = new DiscardPagesOptions { DiscardType = type, PagesToDiscard = 3 };
 

@@ -19,7 +19,7 @@ public class ProcessActionEvaluatorTests
     }
 
     private static FieldProcessActionConfiguration Action(FieldActionTypes type, int left_field, ProcessActionComparisons comparison, string right = "",
-        ProcessActionLogicalOperators logical_operator = ProcessActionLogicalOperators.ProcessActionLogicalOperator_Or)
+        ProcessActionLogicalOperators logical_operator = ProcessActionLogicalOperators.OR)
         => new() { ActionType = type, LeftSourceIndex = left_field, ComparisonType = comparison, RightStaticValue = right, LogicalOperator = logical_operator };
 
     private static ProcessActionEvaluator.EvaluationResult Evaluate(FieldValues values, params FieldProcessActionConfiguration[] actions)
@@ -37,11 +37,11 @@ public class ProcessActionEvaluatorTests
     [Theory]
     [InlineData(FieldActionTypes.ProcessActionType, "VOID", true)]
     [InlineData(FieldActionTypes.ProcessActionType, "PAID", false)]
-    [InlineData(FieldActionTypes.SkipActionType, "VOID", false)]
-    [InlineData(FieldActionTypes.SkipActionType, "PAID", true)]
-    public void Skip_actions_invert_the_condition_of_process_actions(FieldActionTypes type, string status, bool result)
+    [InlineData(FieldActionTypes.NotRequiredField, "VOID", false)]
+    [InlineData(FieldActionTypes.NotRequiredField, "PAID", true)]
+    public void Not_required_actions_invert_the_condition(FieldActionTypes type, string status, bool result)
     {
-        var evaluation = Evaluate(new FieldValues(status, ""), Action(type, 0, ProcessActionComparisons.ValueEquals, "void"));
+        var evaluation = Evaluate(new FieldValues(status, ""), Action(type, 0, ProcessActionComparisons.IsEqual, "void"));
 
         Assert.Equal(ProcessActionEvaluator.EvaluationState.Success, evaluation.EvaluationState);
         Assert.Equal(result, evaluation.ActionResult);
@@ -54,9 +54,9 @@ public class ProcessActionEvaluatorTests
     public void And_binds_before_or(string number, string reference, bool result)
     {
         var evaluation = Evaluate(new FieldValues(number, reference),
-            Action(FieldActionTypes.ProcessActionType, 0, ProcessActionComparisons.ValueStartsWith, "INV"),
-            Action(FieldActionTypes.ProcessActionType, 1, ProcessActionComparisons.ValueIsNotBlank, logical_operator: ProcessActionLogicalOperators.ProcessActionLogicalOperator_And),
-            Action(FieldActionTypes.ProcessActionType, 0, ProcessActionComparisons.ValueStartsWith, "CR"));
+            Action(FieldActionTypes.ProcessActionType, 0, ProcessActionComparisons.Starts, "INV"),
+            Action(FieldActionTypes.ProcessActionType, 1, ProcessActionComparisons.IsNotBlank, logical_operator: ProcessActionLogicalOperators.AND),
+            Action(FieldActionTypes.ProcessActionType, 0, ProcessActionComparisons.Starts, "CR"));
 
         Assert.Equal(result, evaluation.ActionResult);
     }
@@ -67,7 +67,7 @@ public class ProcessActionEvaluatorTests
         var values = new FieldValues("VOID", "");
         values.Unprocessed.Add(0);
 
-        var evaluation = Evaluate(values, Action(FieldActionTypes.ProcessActionType, 0, ProcessActionComparisons.ValueEquals, "VOID"));
+        var evaluation = Evaluate(values, Action(FieldActionTypes.ProcessActionType, 0, ProcessActionComparisons.IsEqual, "VOID"));
 
         Assert.Equal(ProcessActionEvaluator.EvaluationState.FailureMissingReference, evaluation.EvaluationState);
         Assert.False(evaluation.ActionResult);
@@ -83,34 +83,34 @@ public class DbSearchRulesTests
         public RowLimitingKeywords RowLimitingKeyword => default;
     }
 
-    private static string Condition(string column, DbDataTypes type, string op, string value, DbCaseTypes case_type = DbCaseTypes.DbDefault)
+    private static string Condition(string column, DbDataTypes type, string op, string value, DbCaseTypes case_type = DbCaseTypes.NOCHANGE)
         => new DbSearchConditionBuilder().CreateCondition(new BracketQuoting(), column, type, op, value, case_type, "#");
 
     [Fact]
     public void Text_conditions_turn_wildcards_into_like_patterns_and_quote_values()
     {
-        Assert.Equal("[Name] Like 'O''Brien%'", Condition("Name", DbDataTypes.DbVarChar, DbSearchOperators.OPERATOR_BEGINS_WITH, "O'Brien"));
-        Assert.Equal("[Name] Like '%a%b%'", Condition("Name", DbDataTypes.DbLongVarWChar, DbSearchOperators.OPERATOR_CONTAINS, "a*b"));
+        Assert.Equal("[Name] Like 'O''Brien%'", Condition("Name", DbDataTypes.VarChar, DbSearchOperators.OPERATOR_BEGINS_WITH, "O'Brien"));
+        Assert.Equal("[Name] Like '%a%b%'", Condition("Name", DbDataTypes.OdbcText, DbSearchOperators.OPERATOR_CONTAINS, "a*b"));
     }
 
     [Fact]
     public void Case_types_change_the_value_and_only_the_user_types_change_the_column()
     {
-        Assert.Equal("[NAME] = 'SMITH'", Condition("Name", DbDataTypes.DbChar, DbSearchOperators.OPERATOR_EQUAL, "Smith", DbCaseTypes.DbUserUpper));
-        Assert.Equal("[Name] = 'smith'", Condition("Name", DbDataTypes.DbChar, DbSearchOperators.OPERATOR_EQUAL, "Smith", DbCaseTypes.DbAllLower));
+        Assert.Equal("[NAME] = 'SMITH'", Condition("Name", DbDataTypes.Char, DbSearchOperators.OPERATOR_EQUAL, "Smith", DbCaseTypes.UPPER));
+        Assert.Equal("[Name] = 'smith'", Condition("Name", DbDataTypes.Char, DbSearchOperators.OPERATOR_EQUAL, "Smith", DbCaseTypes.alllower));
     }
 
     [Fact]
     public void Numbers_go_in_unquoted_and_between_takes_two_values()
     {
-        Assert.Equal("[Total] Between 1.5 And 20", Condition("Total", DbDataTypes.DbCurrency, DbSearchOperators.OPERATOR_BETWEEN, "1.5 and 20"));
-        Assert.Equal("[Qty] = 'ten'", Condition("Qty", DbDataTypes.DbInteger, DbSearchOperators.OPERATOR_EQUAL, "ten"));
+        Assert.Equal("[Total] Between 1.5 And 20", Condition("Total", DbDataTypes.Money, DbSearchOperators.OPERATOR_BETWEEN, "1.5 and 20"));
+        Assert.Equal("[Qty] = 'ten'", Condition("Qty", DbDataTypes.Integer, DbSearchOperators.OPERATOR_EQUAL, "ten"));
     }
 
     [Theory]
-    [InlineData(DbDataTypes.DbUnsignedTinyInt, true, true, false)]
-    [InlineData(DbDataTypes.DbBigInt, true, false, false)]
-    [InlineData(DbDataTypes.DbDBTimeStamp, false, false, true)]
+    [InlineData(DbDataTypes.Byte, true, true, false)]
+    [InlineData(DbDataTypes.UpperLongInt, true, false, false)]
+    [InlineData(DbDataTypes.DateTime, false, false, true)]
     public void Database_types_fall_into_families(DbDataTypes type, bool integer, bool positive, bool date)
     {
         Assert.Equal(integer, DbDataType.IsIntegerDBType(type));

@@ -29,10 +29,10 @@ public sealed class IndexFileTests : IDisposable
 
         Assert.True(file.OpenFile());
         var first = file.CurrentRecord;
-        Assert.Equal("Smith, J", first.GetValue(UploadFieldSources.CsvColumnIndexSource, null, 1, null, Replacer));
-        Assert.Equal("fixed", first.GetValue(UploadFieldSources.StaticValueSource, "fixed", 0, null, Replacer));
-        Assert.Equal(string.Empty, first.GetValue(UploadFieldSources.FieldIgnored, "x", 0, null, Replacer));
-        Assert.Throws<NotSupportedException>(() => first.GetValue(UploadFieldSources.XPathSource, null, 0, "/a", Replacer));
+        Assert.Equal("Smith, J", first.GetValue(UploadFieldSources.Index, null, 1, null, Replacer));
+        Assert.Equal("fixed", first.GetValue(UploadFieldSources.Static, "fixed", 0, null, Replacer));
+        Assert.Equal(string.Empty, first.GetValue(UploadFieldSources.None, "x", 0, null, Replacer));
+        Assert.Throws<NotSupportedException>(() => first.GetValue(UploadFieldSources.XmlPathRoot, null, 0, "/a", Replacer));
 
         Assert.True(file.ReadNextRecord());
         Assert.True(file.CurrentRecord.CanIgnore);
@@ -63,13 +63,13 @@ public sealed class IndexFileTests : IDisposable
         Assert.True(file.OpenFile());
         var record = file.CurrentRecord;
 
-        Assert.Equal("a.pdf", record.GetValue(UploadFieldSources.XmlNodeNameSource, null, 0, "Name", Replacer));
-        Assert.Equal("3", record.GetValue(UploadFieldSources.RelativeXPathSource, null, 0, "Pages/Page", Replacer));
-        Assert.Equal("B7", record.GetValue(UploadFieldSources.XPathSource, null, 0, "/Batch/@id", Replacer));
-        Assert.Single(record.GetXmlRecords(UploadFieldSources.RelativeXPathSource, "Pages/Page"));
+        Assert.Equal("a.pdf", record.GetValue(UploadFieldSources.XmlName, null, 0, "Name", Replacer));
+        Assert.Equal("3", record.GetValue(UploadFieldSources.XmlPath, null, 0, "Pages/Page", Replacer));
+        Assert.Equal("B7", record.GetValue(UploadFieldSources.XmlPathRoot, null, 0, "/Batch/@id", Replacer));
+        Assert.Single(record.GetXmlRecords(UploadFieldSources.XmlPath, "Pages/Page"));
 
         file.ReadNextRecord();
-        Assert.Equal("b.pdf", file.CurrentRecord.GetValue(UploadFieldSources.XmlNodeNameSource, null, 0, "Name", Replacer));
+        Assert.Equal("b.pdf", file.CurrentRecord.GetValue(UploadFieldSources.XmlName, null, 0, "Name", Replacer));
     }
 }
 

@@ -16,34 +16,34 @@ public class DiscoveryProfileConditionTests
         {
             Name = "Invoices",
             ActionType = action,
-            ComparisonType = DiscoveryComparisonsTypes.ValueContains,
+            ComparisonType = DiscoveryComparisonsTypes.Contains,
             RightOperand = ["invoice"],
         };
         return new DiscoveryProfileCondition(profile, () => page_text, NullLogger.Instance).Evaluate();
     }
 
     [Theory]
-    [InlineData(DiscoveryActionTypes.AlwaysRunProfile, "statement", true)]
-    [InlineData(DiscoveryActionTypes.ProcessProfileWhen, "TAX INVOICE 42", true)]
-    [InlineData(DiscoveryActionTypes.ProcessProfileWhen, "statement", false)]
-    [InlineData(DiscoveryActionTypes.SkipProfileWhen, "TAX INVOICE 42", false)]
-    [InlineData(DiscoveryActionTypes.SkipProfileWhen, "statement", true)]
+    [InlineData(DiscoveryActionTypes.None, "statement", true)]
+    [InlineData(DiscoveryActionTypes.ProcessIfDocumentNotDiscovered, "TAX INVOICE 42", true)]
+    [InlineData(DiscoveryActionTypes.ProcessIfDocumentNotDiscovered, "statement", false)]
+    [InlineData(DiscoveryActionTypes.SkipIfDocumentNotDiscovered, "TAX INVOICE 42", false)]
+    [InlineData(DiscoveryActionTypes.SkipIfDocumentNotDiscovered, "statement", true)]
     public void A_profile_runs_when_its_action_and_condition_allow_it(DiscoveryActionTypes action, string page_text, bool runs)
     {
         Assert.Equal(runs, Evaluate(action, page_text));
     }
 
     [Theory]
-    [InlineData(null, DiscoveryComparisonsTypes.ValueIsBlank, new string[0], true)]
-    [InlineData("abc", DiscoveryComparisonsTypes.ValueIsNotBlank, new string[0], true)]
-    [InlineData("ABC", DiscoveryComparisonsTypes.ValueEquals, new[] { "abc", "ignored" }, true)]
-    [InlineData("abc", DiscoveryComparisonsTypes.ValueDoesNotEqual, new[] { "abc" }, false)]
-    [InlineData("abcdef", DiscoveryComparisonsTypes.ValueStartsWith, new[] { "ABC" }, true)]
-    [InlineData("abcdef", DiscoveryComparisonsTypes.ValueEndsWith, new[] { "abc" }, false)]
-    [InlineData("abc", DiscoveryComparisonsTypes.ValueContains, new[] { "" }, false)]
-    [InlineData("abc", DiscoveryComparisonsTypes.ValueContainsAny, new[] { "x", "B" }, true)]
-    [InlineData("b", DiscoveryComparisonsTypes.ValueInArray, new[] { "a", "B" }, true)]
-    [InlineData("order 123", DiscoveryComparisonsTypes.ValueContainsRegex, new[] { @"\d{3}" }, true)]
+    [InlineData(null, DiscoveryComparisonsTypes.IsNull, new string[0], true)]
+    [InlineData("abc", DiscoveryComparisonsTypes.IsNotNull, new string[0], true)]
+    [InlineData("ABC", DiscoveryComparisonsTypes.IsEqual, new[] { "abc", "ignored" }, true)]
+    [InlineData("abc", DiscoveryComparisonsTypes.IsNotEqual, new[] { "abc" }, false)]
+    [InlineData("abcdef", DiscoveryComparisonsTypes.BeginsWith, new[] { "ABC" }, true)]
+    [InlineData("abcdef", DiscoveryComparisonsTypes.EndsWith, new[] { "abc" }, false)]
+    [InlineData("abc", DiscoveryComparisonsTypes.Contains, new[] { "" }, false)]
+    [InlineData("abc", DiscoveryComparisonsTypes.ContainsAny, new[] { "x", "B" }, true)]
+    [InlineData("b", DiscoveryComparisonsTypes.EqualsAny, new[] { "a", "B" }, true)]
+    [InlineData("order 123", DiscoveryComparisonsTypes.REGEX, new[] { @"\d{3}" }, true)]
     public void Comparisons_ignore_case_and_use_the_right_operands(string left, DiscoveryComparisonsTypes comparison, string[] right, bool expected)
     {
         Assert.Equal(expected, new DiscoveryProfileConditionEvaluator(left, comparison, right).IsTrue());

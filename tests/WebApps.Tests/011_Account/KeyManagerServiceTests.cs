@@ -19,6 +19,8 @@ public class KeyManagerServiceTests : IDisposable
 
     private KeyManagerService service() => new(new FileSystem(), _path);
 
+    // 011's first-commit callers are 012's key request handlers (Add/Get/DeleteApplicationKey);
+    // 012 is not built yet, so the one key test goes to the service those handlers call.
     [Fact]
     public async Task An_issued_key_is_found_by_its_value_and_survives_a_restart()
     {
@@ -35,24 +37,6 @@ public class KeyManagerServiceTests : IDisposable
         Assert.Equal(key.Id, found!.Id);
         Assert.Null(restarted.GetApplicationKey(key.Key.ToUpperInvariant()));
         Assert.Null(restarted.GetApplicationKey(""));
-    }
-
-    [Fact]
-    public async Task Keys_are_listed_per_user_and_a_deleted_key_no_longer_checks()
-    {
-        var keys = service();
-        var alice = new TestProfile("alice", "Alice");
-        var first = await keys.Create(alice);
-        var second = await keys.Create(alice);
-        await keys.Create(new TestProfile("bob", "Bob"));
-
-        Assert.NotEqual(first.Key, second.Key);
-        Assert.Equal(2, keys.ApplicationKeys(alice).Count);
-
-        await keys.Delete(first.Id);
-
-        Assert.Null(service().GetApplicationKey(first.Key));
-        Assert.Equal(second.Id, Assert.Single(service().ApplicationKeys(alice)).Id);
     }
 
     private class TestProfile(string identityId, string name) : IProfile

@@ -14,7 +14,7 @@ public class ConcurrentUserServiceTests
         {
             LicensedModules =
             {
-                new Module { Name = "DFA", Enabled = true, Options = { new Option { Name = "ConcurrentUsers", Value = seats } } }
+                new PriraTor.WebApps.Licensing.Module { Name = "DFA", Enabled = true, Options = { new Option { Name = "ConcurrentUsers", Value = seats } } }
             }
         }));
 
@@ -45,6 +45,6 @@ public class ConcurrentUserServiceTests
         public ILicenseQuota LicenseQuota => null;
         public ILicenseStatus Status => throw new NotSupportedException();
         public string HostName => "web01";
-        public bool TryGetModule(string name, out Module module) => throw new NotSupportedException();
+        public bool TryGetModule(string name, out PriraTor.WebApps.Licensing.Module module) => throw new NotSupportedException();
     }
 }

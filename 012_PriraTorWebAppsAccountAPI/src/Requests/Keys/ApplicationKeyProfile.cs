@@ -4,7 +4,7 @@ using PriraTor.WebApps.Account.Keys;
 
 namespace PriraTor.WebApps.Account.API.Requests.Keys
 {
-    internal class ApplicationKeyProfile : Profile
+    internal class ApplicationKeyProfile : AutoMapper.Profile
     {
         public ApplicationKeyProfile()
         {

@@ -6,5 +6,10 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing;
 public enum AutoOpenOrder
 {
     Ascending,
-    Descending
+    Descending,
+
+    // Short and misspelt names read by 017 and 089: the same two directions.
+    Asc = Ascending,
+    Desc = Descending,
+    Desending = Descending
 }

@@ -1,5 +1,8 @@
 namespace PriraTor.WebApps.Administration.Pages.Shared
 {
+	// Another first-commit type of the same name is also in the settings graph; XmlSerializer needs
+	// distinct type names (element names are unchanged).
+	[System.Xml.Serialization.XmlType("SharedCsvMetadataTableRowType")]
 	public enum CsvMetadataTableRowType : int
 	{ 
 		Header = 0,

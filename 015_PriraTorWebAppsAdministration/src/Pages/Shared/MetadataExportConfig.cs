@@ -14,6 +14,9 @@ namespace PriraTor.WebApps.Administration.Pages.Shared
         public List<CsvMetadataTableRow> CsvMetadataTableRows { get; set; } = new();
     }
 
+    // Another first-commit type of the same name is also in the settings graph; XmlSerializer needs
+    // distinct type names (element names are unchanged).
+    [System.Xml.Serialization.XmlType("SharedCsvMetadataTableRow")]
     public class CsvMetadataTableRow
     {
         public CsvMetadataTableRowType RowType { get; set; }

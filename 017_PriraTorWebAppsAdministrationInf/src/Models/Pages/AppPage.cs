@@ -8,7 +8,6 @@ using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Monitoring;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.QuickLinks;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Upload;
-using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.WebScanner;
 using PriraTor.WebApps.Administration.Infrastructure.Pages;
 using PriraTor.WebApps.Authorization.PermissionService;
 using PriraTor.WebApps.Util;
@@ -28,7 +27,6 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
 [XmlInclude(typeof(DPDPage))]
 [XmlInclude(typeof(MTFPage))]
 [XmlInclude(typeof(QLAPage))]
-[XmlInclude(typeof(WSAPage))]
 public abstract class AppPage : IAppPage
 {
     public string Id { get; set; }
@@ -39,6 +37,8 @@ public abstract class AppPage : IAppPage
     public string UrlName { get; set; }
     public string AuditLogFilePath { get; set; }
     public PermissionModel Permissions { get; set; } = new PermissionModel();
+    // Set by each page class's constructor; the derived type (xsi:type) already says which page it is.
+    [System.Xml.Serialization.XmlIgnore]
     public PageType PageType { get; protected set; }
     public int GlobalOrder { get; set; }
     public bool Enabled { get; set; } = true;

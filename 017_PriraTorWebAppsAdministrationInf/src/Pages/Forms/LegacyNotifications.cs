@@ -27,22 +27,22 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Pages.Forms
         /// <summary>
         /// EmailSettings is the fallback body type for every notification kind below as well.
         /// </summary>
-        public EmailBodyType DispatchBodyType => _page?.NotificationSettings?.DispatchBodyType ?? EmailBodyType.EmailContent;
+        public EmailBodyType DispatchBodyType => _page?.NotificationSettings?.DispatchBodyType ?? EmailBodyType.EmailSettings;
 
         public Guid? FormAccessEmailTemplateId => _page?.NotificationSettings?.FormAccessEmailTemplateId;
 
-        public EmailBodyType FormAccessBodyType => _page?.NotificationSettings?.FormAccessBodyType ?? EmailBodyType.EmailContent;
+        public EmailBodyType FormAccessBodyType => _page?.NotificationSettings?.FormAccessBodyType ?? EmailBodyType.EmailSettings;
 
         public Guid? RejectionEmailTemplateId => _page?.NotificationSettings?.RejectionEmailTemplateId;
 
-        public EmailBodyType RejectionBodyType => _page?.NotificationSettings?.RejectionBodyType ?? EmailBodyType.EmailContent;
+        public EmailBodyType RejectionBodyType => _page?.NotificationSettings?.RejectionBodyType ?? EmailBodyType.EmailSettings;
 
         public Guid? ReviewEmailTemplateId => _page?.NotificationSettings?.ReviewEmailTemplateId;
 
-        public EmailBodyType ReviewBodyType => _page?.NotificationSettings?.ReviewBodyType ?? EmailBodyType.EmailContent;
+        public EmailBodyType ReviewBodyType => _page?.NotificationSettings?.ReviewBodyType ?? EmailBodyType.EmailSettings;
 
         public Guid? VerificationEmailTemplateId => _page?.NotificationSettings?.VerificationEmailTemplateId;
 
-        public EmailBodyType VerificationBodyType => _page?.NotificationSettings?.VerificationBodyType ?? EmailBodyType.EmailContent;
+        public EmailBodyType VerificationBodyType => _page?.NotificationSettings?.VerificationBodyType ?? EmailBodyType.EmailSettings;
     }
 }

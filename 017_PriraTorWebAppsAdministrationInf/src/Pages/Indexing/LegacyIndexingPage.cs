@@ -4,6 +4,8 @@ using PriraTor.WebApps.Administration.Infrastructure.Models;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;
+using PriraTor.WebApps.Administration.Pages.Indexing.CustomActions;
+using PriraTor.WebApps.Administration.Pages.Indexing.Frontends;
 using PriraTor.WebApps.Administration.Pages.Indexing.Imports;
 using PriraTor.WebApps.Administration.Pages.Indexing.Imports.Cleanups;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.Imports.Cleanups;

@@ -9,7 +9,7 @@ internal class LegacyProcessDisplayConfiguration : IProcessDisplayConfiguration
     {
         if (!ria.AutoOpenNextFile)
         {
-            AutoOpenType = AutoOpenType.None;
+            AutoOpenType = AutoOpenType.Off;
             return;
         }
 
@@ -18,19 +18,19 @@ internal class LegacyProcessDisplayConfiguration : IProcessDisplayConfiguration
         switch (ria.AutoOpenNextFileType)
         {
             case "newest":
-                AutoOpenType = AutoOpenType.Created;
-                AutoOpenOrder = AutoOpenOrder.Descending;
+                AutoOpenType = AutoOpenType.FileModified;
+                AutoOpenOrder = AutoOpenOrder.Desc;
                 break;
             case "oldest":
-                AutoOpenType = AutoOpenType.Created;
-                AutoOpenOrder = AutoOpenOrder.Ascending;
+                AutoOpenType = AutoOpenType.FileModified;
+                AutoOpenOrder = AutoOpenOrder.Asc;
                 break;
             case "size":
-                AutoOpenType = AutoOpenType.Size;
+                AutoOpenType = AutoOpenType.FileSize;
                 break;
             case "alphabetical":
-                AutoOpenType = AutoOpenType.Alphabetical;
-                AutoOpenOrder = AutoOpenOrder.Ascending;
+                AutoOpenType = AutoOpenType.FileName;
+                AutoOpenOrder = AutoOpenOrder.Asc;
                 break;
             case "position":
                 AutoOpenType = AutoOpenType.Position;
@@ -42,5 +42,5 @@ internal class LegacyProcessDisplayConfiguration : IProcessDisplayConfiguration
     /// <summary>
     /// Orders start descending and only "oldest" and "alphabetical" switch them to ascending.
     /// </summary>
-    public AutoOpenOrder AutoOpenOrder { get; } = AutoOpenOrder.Descending;
+    public AutoOpenOrder AutoOpenOrder { get; } = AutoOpenOrder.Desc;
 }

@@ -53,6 +53,11 @@ namespace PriraTor.WebApps.Metadata.Values
         public void Remove (IMetaDataItem item) => _metadata.Remove (item.Id);
 
         public int Count => _metadata.Count;
+
+        /// <summary>
+        /// A snapshot of the items: later changes to the collection are not seen through it.
+        /// </summary>
+        public IReadOnlyCollection<IMetaDataItem> Values => new List<IMetaDataItem> (_metadata.Values).AsReadOnly();
         /// <summary>
         /// Each access builds a new, writable collection, so changes to one are never seen through
         /// another.

@@ -1,3 +1,4 @@
+using PriraTor.WebApps.Util.Attributes;
 
 namespace PriraTor.WebApps.Util.Filter.Data;
 

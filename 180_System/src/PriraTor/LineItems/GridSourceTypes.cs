@@ -12,6 +12,9 @@ namespace PriraTor.LineItems
         Manual,
         SQL,
         Connector,
-        XML
+        XML,
+
+        // Line items from an input document layout (the grid input document processors).
+        GridInputDocument
     }
 }

@@ -15,10 +15,10 @@ public class OdbcParameterTypeConverter
     {
         switch (parameter_type)
         {
-            case OdbcParameterTypes.TextType: return OdbcType.Text;
+            case OdbcParameterTypes.String: return OdbcType.Text;
             // Date and time values are passed as text.
-            case OdbcParameterTypes.VarCharType: return OdbcType.VarChar;
-            case OdbcParameterTypes.IntegerType: return  OdbcType.Int;
+            case OdbcParameterTypes.DateAndTime: return OdbcType.VarChar;
+            case OdbcParameterTypes.Integer: return  OdbcType.Int;
         }
 
         throw new ArgumentException($"Parameter type of '{parameter_type}' ({(int)parameter_type}) has no conversion defined", nameof(parameter_type));
@@ -28,9 +28,9 @@ public class OdbcParameterTypeConverter
     {
 	    switch (parameter_type)
 	    {
-		    case OdbcParameterTypes.TextType: return DataSourceParameterTypes.Text;
-		    case OdbcParameterTypes.VarCharType: return DataSourceParameterTypes.VarChar;
-		    case OdbcParameterTypes.IntegerType: return DataSourceParameterTypes.Integer;
+		    case OdbcParameterTypes.String: return DataSourceParameterTypes.Text;
+		    case OdbcParameterTypes.DateAndTime: return DataSourceParameterTypes.VarChar;
+		    case OdbcParameterTypes.Integer: return DataSourceParameterTypes.Integer;
 	    }
 
 	    throw new ArgumentException($"Parameter type of '{parameter_type}' ({(int)parameter_type}) has no conversion defined", nameof(parameter_type));

@@ -155,10 +155,10 @@ namespace PriraTor.Kfis.Text.Placeholders
                                 if (row_index < 0 || row_index >= query_results.Rows.Count)
                                 {
                                     throw new PlaceholderSyntaxException(
-                                        $"Unable to replace placeholder '{placeholder_text}' as the row index '{row_index}' is outside the range of the {Int32Formatting.PluraliseWithNumber(query_results.Rows.Count, "row", "", "s")} returned in the query results attached to Field #{index + 1} {kfi_field.Name}");
+                                        $"Unable to replace placeholder '{placeholder_text}' as the row index '{row_index}' is outside the range of the {query_results.Rows.Count.PluraliseWithNumber("row", "", "s")} returned in the query results attached to Field #{index + 1} {kfi_field.Name}");
                                 }
 
-                                return new ReplaceResult { Value = SqlValue.ToNonNullString(query_results.Rows[row_index][column_index]) };
+                                return new ReplaceResult { Value = query_results.Rows[row_index][column_index].ToNonNullString() };
                             }
 
                             return new ReplaceResult { Value = string.Format(placeholder, field_output.OutputValue) };
@@ -184,9 +184,9 @@ namespace PriraTor.Kfis.Text.Placeholders
                     case "RC":
                         if (index < _fieldOutputs.Count)
                         {
-                            // OMR fields report how full their zone is in place of a recognition
+                            // Grid fields report how full their zone is in place of a recognition
                             // confidence.
-                            decimal fill_percentage = _kfi.Fields[index].RecognitionType == RecognitionTypes.OmrRecognition
+                            decimal fill_percentage = _kfi.Fields[index].RecognitionType == RecognitionTypes.Grid
                                 ? _fieldOutputs[index].ZoneFillPercentage
                                 : _fieldOutputs[index].RecognitionConfidence;
                             return new ReplaceResult { Value = fill_percentage.ToString() };

@@ -33,7 +33,7 @@ namespace PriraTor.Kfis.Text.Placeholders
         public static IEnumerable<PlaceholderDefinition> GetDefinitions()
         {
             return new[] {
-                new PlaceholderDefinition("COUNT", "Record Count", PlaceholderScopes.KfiPostProcessing)
+                new PlaceholderDefinition("COUNT", "Record Count")
             };
         }
     }

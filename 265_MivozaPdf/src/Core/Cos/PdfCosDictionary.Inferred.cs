@@ -10,8 +10,15 @@ namespace Mivoza.Pdf.Core.Cos
         internal double GetValueOrDefault(string key, double defaultValue) => GetOptDoubleOrDefault(key, defaultValue);
         internal bool GetValueOrDefault(string key, bool defaultValue) => GetOptBoolOrDefault(key, defaultValue);
         internal string BatchBuildIcon() { throw new global::System.NotSupportedException("PdfCosDictionary.BatchBuildIcon is not available in this build."); }
-        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary ExtractProcess(string p0) { throw new global::System.NotSupportedException("PdfCosDictionary.ExtractProcess is not available in this build."); }
-        internal string GetDefaultAppearanceText() { throw new global::System.NotSupportedException("PdfCosDictionary.GetDefaultAppearanceText is not available in this build."); }
-        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary ResolveFontResource(string p0) { throw new global::System.NotSupportedException("PdfCosDictionary.ResolveFontResource is not available in this build."); }
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary ExtractProcess(string key) => this[key] as PdfCosDictionary;
+        internal string GetDefaultAppearanceText() => GetStrValOrDefault("/DA", "");
+        /// <summary>The font dictionary named in this dictionary's /DR /Font resources.</summary>
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary ResolveFontResource(string name)
+        {
+            PdfCosDictionary fonts = (this["/DR"] as PdfCosDictionary)?["/Font"] as PdfCosDictionary;
+            if (fonts == null) return null;
+            if (!name.StartsWith("/")) name = "/" + name;
+            return fonts[name] as PdfCosDictionary;
+        }
     }
 }

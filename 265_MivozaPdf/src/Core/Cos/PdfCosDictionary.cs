@@ -198,6 +198,9 @@ namespace Mivoza.Pdf.Core.Cos
 			foreach (var item in items)
 			{
 				PdfCosName name = item.Key;
+				// Library bookkeeping entries (font resources, envelope marks) stay in memory only.
+				if (name.Value.StartsWith("/MIVOZA.Pdf:", System.StringComparison.Ordinal))
+					continue;
 				// Keys are written in enumeration order with the name encoded in PDF syntax.
 				PdfWriteHelper.WriteAToken(context.Stream, PdfNameHelper.EncodeName(name.Value, true));
 				context.Stream.WriteByte((byte)' ');

@@ -4,6 +4,6 @@ namespace Mivoza.Pdf.Core.Cos
 {
     partial class PdfCosNull
     {
-        internal static global::Mivoza.Pdf.Core.Cos.PdfCosObject Value { get; set; }
+        internal static global::Mivoza.Pdf.Core.Cos.PdfCosObject Value { get; } = new PdfCosNull();
     }
 }

@@ -4,11 +4,12 @@ namespace Mivoza.Pdf.Core.Cos
 {
     partial class PdfCosObject
     {
-        internal global::Mivoza.Pdf.Core.Cos.PdfCosObject ViewBookmark() { throw new global::System.NotSupportedException("PdfCosObject.ViewBookmark is not available in this build."); }
-        internal static byte[] ObjStartBytes { get; set; }
-        internal static int ObjStartLength { get; set; }
-        internal static byte[] EndObjBytes { get; set; }
-        internal static int EndObjLength { get; set; }
+        /// <summary>A copy of this object (used when inheriting field attributes).</summary>
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosObject ViewBookmark() => Clone();
+        internal static readonly byte[] ObjStartBytes = System.Text.Encoding.ASCII.GetBytes("0 obj\n");
+        internal static int ObjStartLength => ObjStartBytes.Length;
+        internal static readonly byte[] EndObjBytes = System.Text.Encoding.ASCII.GetBytes("\nendobj\n");
+        internal static int EndObjLength => EndObjBytes.Length;
     }
 }
 namespace Mivoza.Pdf.Core.Cos
@@ -16,7 +17,7 @@ namespace Mivoza.Pdf.Core.Cos
     partial class PdfCosObject
     {
         internal string Value { get; set; }
-        internal string DeployRegistry(string p0, string p1) { throw new global::System.NotSupportedException("PdfCosObject.DeployRegistry is not available in this build."); }
+        internal string DeployRegistry(string key, string defaultValue) => (this as PdfCosDictionary)?.GetStrValOrDefault(key, defaultValue) ?? defaultValue;
         internal int Length { get; set; }
     }
 }

@@ -4,7 +4,21 @@ namespace Mivoza.Pdf.Graphics.Operators
 {
     partial class PdfContentStreamOperator
     {
-        internal static global::Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperatorType GetOperatorType(byte[] p0, int p1) { throw new global::System.NotSupportedException("PdfContentStreamOperator.GetOperatorType is not available in this build."); }
-        internal static string ChangeDomain(global::Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperatorType p0) { throw new global::System.NotSupportedException("PdfContentStreamOperator.ChangeDomain is not available in this build."); }
+        /// <summary>The operator type of a keyword token: its bytes packed big-endian (e.g. "b*" is 0x622A).</summary>
+        internal static global::Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperatorType GetOperatorType(byte[] token, int length)
+        {
+            if (length <= 0 || length > 4) return (PdfContentStreamOperatorType)0;
+            int value = 0;
+            for (int i = 0; i < length; i++) value = (value << 8) | token[i];
+            return (PdfContentStreamOperatorType)value;
+        }
+        /// <summary>The keyword of an operator type.</summary>
+        internal static string ChangeDomain(global::Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperatorType type)
+        {
+            int v = (int)type;
+            var sb = new global::System.Text.StringBuilder();
+            while (v != 0) { sb.Insert(0, (char)(v & 0xFF)); v >>= 8; }
+            return sb.ToString();
+        }
     }
 }

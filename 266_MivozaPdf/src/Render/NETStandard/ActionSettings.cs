@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// <summary>
     /// Draws into a flat RGB byte array, three bytes per pixel, from four-byte RGBA sources.
     /// </summary>
-    internal class ActionSettings : PaneSite
+    internal partial class ActionSettings : PaneSite
     {
         private Rendering.RenderingSurfaces.PdfByteRenderingSurface surface;
 

@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// <summary>
     /// Soft-light blend computed in doubles on a 0 to 1 scale, with three branches per channel.
     /// </summary>
-    internal class ActivatorEditor : ConfigManager
+    internal partial class ActivatorEditor : ConfigManager
     {
         public ActivatorEditor()
         {

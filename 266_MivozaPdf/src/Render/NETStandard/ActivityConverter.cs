@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// Draws into a single flat RGBA byte array, where a pixel's offset is (row * childWindow +
     /// column) * 4.
     /// </summary>
-    internal class ActivityConverter : PaneSite
+    internal partial class ActivityConverter : PaneSite
     {
         private Rendering.RenderingSurfaces.PdfByteRenderingSurface surface;
 

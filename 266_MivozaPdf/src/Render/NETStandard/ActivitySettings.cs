@@ -4,7 +4,7 @@ using Mivoza.Pdf.Rendering.Core.Fonts;
 
 namespace Mivoza.Pdf.Render.NetStandard
 {
-    class ActivitySettings : AspectQueue
+    partial class ActivitySettings : AspectQueue
     {
         AspectAttribute nextNode;
 

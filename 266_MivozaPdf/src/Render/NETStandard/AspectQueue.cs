@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	using Mivoza.Pdf.Rendering.Core;
 	using Mivoza.Pdf.Rendering.Core.Fonts;
 
-	internal class AspectQueue
+	internal partial class AspectQueue
 	{
 		private readonly Dictionary<int, GlyphDefinition> m_GlyphDefinitionCache;
 

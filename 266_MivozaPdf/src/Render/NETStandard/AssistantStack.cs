@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Render.NETStandard
     /// Serves one-channel samples, widening each to 8 bits. It writes gray-plus-opacity pairs, or
     /// single values when isMask is set.
     /// </summary>
-    internal class AssistantStack : Mivoza.Pdf.Rendering.Core.PixelProviders.PixelProvider
+    internal partial class AssistantStack : Mivoza.Pdf.Rendering.Core.PixelProviders.PixelProvider
     {
         /// <summary>
         /// Bytes per stored image row, with each row rounded up to a whole byte. For example, a

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// Stream over a ContextTable that returns stored alpha-first pixels as red, green, blue,
 	/// alpha.
 	/// </summary>
-	internal class BitmapProvider : DockingPaneInvoker
+	internal partial class BitmapProvider : DockingPaneInvoker
 	{
 		internal BitmapProvider(ContextTable stream)
 			: base(stream)

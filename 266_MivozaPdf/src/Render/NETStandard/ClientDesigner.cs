@@ -8,7 +8,7 @@ using Mivoza.Pdf.Services;
 
 namespace Mivoza.Pdf.Render.NetStandard
 {
-    class ClientDesigner : AspectQueue
+    partial class ClientDesigner : AspectQueue
     {
         private OtfFont managerSet;
 

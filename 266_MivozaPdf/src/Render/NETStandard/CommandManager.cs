@@ -1,6 +1,6 @@
 namespace Mivoza.Pdf.Render.NetStandard
 {
-	class CommandManager
+	partial class CommandManager
 	{
 		double m_decode0;
 		double m_decode1;
@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		int m_maxIndependentCoord;
 		Graphics.PdfColorSpace m_colorSpace;
 		PdfFunctions.PdfFunction[] m_functions;
-		Core.BitStreamReader m_bitStreamReader;
+		Mivoza.Pdf.NETStandard.BitStreamReader m_bitStreamReader;
 
 		internal CommandManager()
 		{
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				m_decodeComps0[i] = decodeArray.GetElementAsNumber(i * 2 + 4);
 				m_decodeComps1[i] = decodeArray.GetElementAsNumber(i * 2 + 5);
 			}
-			m_bitStreamReader = new Core.BitStreamReader(cosStream.DecodedStream);
+			m_bitStreamReader = new Mivoza.Pdf.NETStandard.BitStreamReader(cosStream.DecodedStream);
 			m_bitStreamReader.Init();
 			m_colorSpace = graphicShading.ColorSpace;
 			m_functions = graphicShading.Functions;

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// <summary>
 	/// Copies eight-bit grey bytes unchanged, one byte per pixel.
 	/// </summary>
-	internal class ConditionSettings : ToolboxTable
+	internal partial class ConditionSettings : ToolboxTable
 	{
 		internal ConditionSettings(PdfGray8RenderingSurface surface)
 			: base(surface)

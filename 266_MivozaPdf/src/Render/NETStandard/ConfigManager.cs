@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// Base for the per-mode pixel compositors. Every method here does nothing, so a mode without
     /// an override leaves that buffer format unchanged.
     /// </summary>
-    internal class ConfigManager
+    internal class ConfigManager : Mivoza.Pdf.Render.NETStandard.EmulatorEventArgs
     {
         public ConfigManager()
         {

@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// <summary>
     /// Draws into a flat grey-with-alpha byte array, two bytes per pixel.
     /// </summary>
-    internal class ConfigSet : PaneSite
+    internal partial class ConfigSet : PaneSite
     {
         private Rendering.RenderingSurfaces.PdfByteRenderingSurface surface;
 

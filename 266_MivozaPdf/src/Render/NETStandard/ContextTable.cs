@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// Surface storing each pixel as four bytes in the order alpha, red, green, blue, rows packed
 	/// with no padding; callers always see red, green, blue, alpha.
 	/// </summary>
-	internal class ContextTable : PdfByteRenderingSurface
+	internal partial class ContextTable : PdfByteRenderingSurface
 	{
 		#region Constructors
 

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// Byte stream over an ARGB Int32 surface: the shifts 16, 8, 0, 24 emit red, green, blue,
 	/// alpha.
 	/// </summary>
-	internal class ControlStack : DockingPaneInvoker
+	internal partial class ControlStack : DockingPaneInvoker
 	{
 		#region  Variables blocks  .
 

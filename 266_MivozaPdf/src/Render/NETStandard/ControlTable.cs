@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// Byte stream over a ViewDictionary: the shifts 8, 16, 24, 0 give red, green, blue, alpha from
 	/// each Int32.
 	/// </summary>
-	internal class ControlTable : DockingPaneInvoker
+	internal partial class ControlTable : DockingPaneInvoker
 	{
 		#region  Variables blocks  .
 

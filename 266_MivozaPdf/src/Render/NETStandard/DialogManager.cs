@@ -1,3 +1,4 @@
+using PixelProvider = Mivoza.Pdf.Rendering.Core.PixelProviders.PixelProvider;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Rendering.Core.PixelProviders;
 
@@ -7,7 +8,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// Writes two bytes per pixel: the raw sample value, then an opacity of 0 when the value falls
     /// in the colour-key range and 255 otherwise.
     /// </summary>
-    internal class DialogManager : PixelProvider
+    internal partial class DialogManager : PixelProvider
     {
 		private int imageLineLength;
 		private int line;

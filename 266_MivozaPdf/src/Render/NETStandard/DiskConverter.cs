@@ -7,7 +7,7 @@ using Mivoza.Pdf.Rendering.Core.Fonts;
 
 namespace Mivoza.Pdf.Render.NetStandard
 {
-    class DiskConverter
+    partial class DiskConverter
     {
         private byte[] infoHandle;
         private ClientDesigner lastColor;

@@ -1,3 +1,4 @@
+using GraphicShading = Mivoza.Pdf.Rendering.Core.GraphicShading;
 using Mivoza.Pdf.Rendering;
 using Mivoza.Pdf.Rendering.Core;
 

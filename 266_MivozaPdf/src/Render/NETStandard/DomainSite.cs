@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 	/// images keep 2 bytes per pixel (grey, alpha). Alpha can therefore feed the blend even though
 	/// the destination has no alpha byte.
 	/// </summary>
-	internal class DomainSite : EmulatorEventArgs
+	internal partial class DomainSite : EmulatorEventArgs
 	{
 		private int grayAlpha;
 		private PdfByteRenderingSurface surface;

@@ -1,3 +1,4 @@
+using GraphicShading = Mivoza.Pdf.Rendering.Core.GraphicShading;
 namespace Mivoza.Pdf.Render.NetStandard
 {
 		using Mivoza.Pdf.Core.Cos;

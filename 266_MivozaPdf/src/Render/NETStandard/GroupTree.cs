@@ -1,3 +1,4 @@
+using PixelProvider = Mivoza.Pdf.Rendering.Core.PixelProviders.PixelProvider;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Rendering.Core.PixelProviders;
 
@@ -7,7 +8,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// Reads single-component image samples at 1, 2, 4, 8 or 16 bits and writes two bytes per pixel
     /// (grey, 255) or, as a mask, one grey byte per pixel.
     /// </summary>
-    internal class GroupTree : PixelProvider
+    internal partial class GroupTree : PixelProvider
     {
 		private int imageLineLength;
 		private int line;

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// Fills spans, colour runs and masked images into a grey-with-alpha strip surface, where each
     /// row is its own byte array and each pixel takes two bytes: grey, then alpha.
     /// </summary>
-    internal class LineResolver : PaneSite
+    internal partial class LineResolver : PaneSite
     {
         private Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface surface;
 
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// Fills spans, colour runs and masked images into a strip surface whose rows are int arrays,
     /// one packed ARGB value per pixel.
     /// </summary>
-    internal class ActionEventArgs : PaneSite
+    internal partial class ActionEventArgs : PaneSite
     {
         private Rendering.RenderingSurfaces.PdfStripRenderingSurface<int> surface;
 

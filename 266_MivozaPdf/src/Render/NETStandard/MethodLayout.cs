@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// <summary>
 	/// Stream over a BGR surface returning RGB; length is three bytes per pixel.
 	/// </summary>
-	internal class MethodLayout : ToolboxTable
+	internal partial class MethodLayout : ToolboxTable
 	{
 		#region  Constructor  .
 

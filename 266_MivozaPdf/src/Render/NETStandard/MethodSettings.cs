@@ -1,3 +1,4 @@
+using GraphicShading = Mivoza.Pdf.Rendering.Core.GraphicShading;
 using System;
 using System.ComponentModel;
 using Mivoza.Pdf.Core;

@@ -999,7 +999,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// Blends colour spans onto a strip surface of 4 bytes per pixel, subtracting the surface
     /// bounds so page coordinates become row and byte indices.
     /// </summary>
-    internal class MenuItemQueue : PaneSite
+    internal partial class MenuItemQueue : PaneSite
     {
         private Mivoza.Pdf.Rendering.RenderingSurfaces.PdfStripRenderingSurface<byte> captionHandle;
 
@@ -1093,7 +1093,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// <summary>
     /// Grayscale with alpha version: 2 bytes per pixel, a gray value followed by alpha.
     /// </summary>
-    internal class MemoryCollection : PaneSite
+    internal partial class MemoryCollection : PaneSite
     {
         private ServerProvider captionHandle;
 

@@ -1,3 +1,4 @@
+using PdfFontSubstitution = Mivoza.Pdf.Render.NetStandard.PdfFontSubstitution;
 using System;
 using System.IO;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// Expands each grey byte to grey, grey, grey, 255, so stream positions are four per source
 	/// pixel.
 	/// </summary>
-	internal class OptionsEditor : DockingPaneInvoker
+	internal partial class OptionsEditor : DockingPaneInvoker
 	{
 		internal OptionsEditor(PdfGray8RenderingSurface stream)
 			: base(stream)

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// <summary>
 	/// Copies one grey byte per pixel straight from the surface.
 	/// </summary>
-	internal class OutlineInfo : ToolboxTable
+	internal partial class OutlineInfo : ToolboxTable
 	{
 		internal OutlineInfo(PdfGrayscaleByteRenderingSurface stub)
 			: base(stub)

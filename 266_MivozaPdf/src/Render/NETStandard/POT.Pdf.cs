@@ -1,3 +1,4 @@
+using GraphicShading = Mivoza.Pdf.Rendering.Core.GraphicShading;
 using System;
 using System.Collections.Generic;
 using Mivoza.Pdf.Content;

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 	/// Target with 4 bytes per pixel. Rows are surface.nextColor pixels wide, and all destination
 	/// offsets are taken relative to surface.Bounds.
 	/// </summary>
-	internal class PageInvoker : EmulatorEventArgs
+	internal partial class PageInvoker : EmulatorEventArgs
 	{
 		private PdfByteRenderingSurface surface;
 		private byte[] rowBuffer;

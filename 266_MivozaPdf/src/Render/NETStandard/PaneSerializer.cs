@@ -1,3 +1,4 @@
+using PixelProvider = Mivoza.Pdf.Rendering.Core.PixelProviders.PixelProvider;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Rendering.Core.PixelProviders;
 using System.Collections.Generic;
@@ -7,7 +8,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// <summary>
     /// Produces soft-mask or grey pixels from one component per sample.
     /// </summary>
-    internal class PaneSerializer : PixelProvider
+    internal partial class PaneSerializer : PixelProvider
     {
 		/// <summary>
 		/// Neither the lookup dictionary nor any other member of this class reads or writes

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// Fills into an RGB strip surface: three bytes per pixel in the destination, but the source
     /// and the colour buffer use four bytes per pixel.
     /// </summary>
-    internal class PartitionSettings : PaneSite
+    internal partial class PartitionSettings : PaneSite
     {
         private Rendering.RenderingSurfaces.PdfStripRenderingSurface<byte> surface;
 

@@ -1,3 +1,5 @@
+using GraphicShading = Mivoza.Pdf.Rendering.Core.GraphicShading;
+using PdfContentParser = Mivoza.Pdf.Render.NetStandard.AssemblyStream;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,7 +16,7 @@ using Mivoza.Pdf.Rendering.Core;
 
 namespace Mivoza.Pdf.Render.NetStandard
 {
-    internal class PdfPageRenderer
+    internal partial class PdfPageRenderer
     {
         private bool _nextGenMode;
         private PdfPage _page;

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 	/// 24-bit target. Destination offsets step 3 bytes per pixel, while rowBuffer and source images
 	/// stay at 4 bytes per pixel (R, G, B, A).
 	/// </summary>
-	internal class PluginCollection : EmulatorEventArgs
+	internal partial class PluginCollection : EmulatorEventArgs
 	{
 		private PdfByteRenderingSurface surface;
 		private byte[] rowBuffer;

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// Stream over a BGRA byte surface that returns red, green, blue, alpha by swapping the first
 	/// and third bytes of each pixel.
 	/// </summary>
-	internal class PluginOptions : DockingPaneInvoker
+	internal partial class PluginOptions : DockingPaneInvoker
 	{
 		private PdfBgraByteRenderingSurface iForm;
 

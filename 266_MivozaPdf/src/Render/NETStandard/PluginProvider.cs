@@ -3,7 +3,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// <summary>
     /// A holder of five double fields.
     /// </summary>
-    internal class PluginProvider
+    internal partial class PluginProvider
     {
         internal double captionHandle;
 

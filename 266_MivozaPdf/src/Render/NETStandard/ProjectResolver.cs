@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// <summary>
 	/// Grey surface with two bytes per pixel: grey value then alpha.
 	/// </summary>
-	internal class ProjectResolver : PdfByteRenderingSurface
+	internal partial class ProjectResolver : PdfByteRenderingSurface
 	{
 		#region Constructors
 

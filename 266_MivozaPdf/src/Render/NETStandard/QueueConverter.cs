@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// Per-font data for a font built from drawing procedures: the font matrix, the bounding box
 	/// and a decoded glyph stream for each code.
 	/// </summary>
-	internal class QueueConverter : AspectQueue
+	internal partial class QueueConverter : AspectQueue
 	{
 
 		private Dictionary<int, PdfStream> glyphStreams;

@@ -1,3 +1,4 @@
+using PixelProvider = Mivoza.Pdf.Rendering.Core.PixelProviders.PixelProvider;
 using System.IO;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Rendering.Core.PixelProviders;
@@ -7,7 +8,7 @@ namespace Mivoza.Pdf.Render.NETStandard
     /// <summary>
     /// Reads four bytes per pixel and appends an opaque fifth byte.
     /// </summary>
-    internal class QueueSet : PixelProvider
+    internal partial class QueueSet : PixelProvider
     {
         internal QueueSet(PdfVisualImage image)
             : base(image)

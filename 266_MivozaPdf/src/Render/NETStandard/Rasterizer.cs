@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Render.NETStandard
     /// Blends into a strip of 4 bytes per pixel, so every x offset is multiplied by 4 and the row
     /// index is taken relative to Bounds.Y1.
     /// </summary>
-    internal class Rgba32SurfaceBlender : EmulatorEventArgs
+    internal partial class Rgba32SurfaceBlender : EmulatorEventArgs
     {
         private PdfStripRenderingSurface<byte> surface;
         byte[] buffer;
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         }
     }
 
-    internal class GrayAlphaSurfaceBlender : EmulatorEventArgs
+    internal partial class GrayAlphaSurfaceBlender : EmulatorEventArgs
     {
         private MemoryList surface;
         int grayAlpha;
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         }
     }
 
-    internal class Gray8SurfaceBlender : EmulatorEventArgs
+    internal partial class Gray8SurfaceBlender : EmulatorEventArgs
     {
         int grayAlpha;
         private PdfGray8StripRenderingSurface surface;
@@ -283,7 +283,7 @@ namespace Mivoza.Pdf.Render.NETStandard
     /// Works on int pixels, so offsets are in pixels and packed colours pass through without
     /// unpacking.
     /// </summary>
-    internal class Argb32SurfaceBlender : EmulatorEventArgs
+    internal partial class Argb32SurfaceBlender : EmulatorEventArgs
     {
         private PdfStripRenderingSurface<int> surface;
         internal Argb32SurfaceBlender(PdfStripRenderingSurface<int> image)
@@ -338,7 +338,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         }
     }
 
-    internal class Rgb24SurfaceBlender : EmulatorEventArgs
+    internal partial class Rgb24SurfaceBlender : EmulatorEventArgs
     {
         private PdfStripRenderingSurface<byte> surface;
         byte[] buffer;

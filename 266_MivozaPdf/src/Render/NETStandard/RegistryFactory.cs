@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// <summary>
     /// Draws two-byte grey-plus-alpha colours into a flat array indexed one byte per pixel.
     /// </summary>
-    internal class RegistryFactory : PaneSite
+    internal partial class RegistryFactory : PaneSite
     {
         private Rendering.RenderingSurfaces.PdfByteRenderingSurface surface;
 

@@ -1,3 +1,4 @@
+using BitmapManager = Mivoza.Pdf.Render.NETStandard.BitmapManager;
 namespace Mivoza.Pdf.Render.NetStandard
 {
 	internal class ScanlineRenderer

@@ -1,3 +1,4 @@
+using PixelProvider = Mivoza.Pdf.Rendering.Core.PixelProviders.PixelProvider;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Rendering.Core.PixelProviders;
 
@@ -7,7 +8,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// Reads three-component samples at 4, 8 or 16 bits and writes four bytes per pixel: three
     /// colour bytes, then an opacity byte.
     /// </summary>
-    internal class Server : PixelProvider
+    internal partial class Server : PixelProvider
     {
 		internal Server(PdfVisualImage image)
 			: base(image)

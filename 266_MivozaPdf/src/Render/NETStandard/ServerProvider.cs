@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// <summary>
 	/// Strip surface holding one byte array per row, two bytes per pixel: grey then alpha.
 	/// </summary>
-	internal class ServerProvider : PdfStripRenderingSurface<byte>
+	internal partial class ServerProvider : PdfStripRenderingSurface<byte>
 	{
 		#region Constructors
 

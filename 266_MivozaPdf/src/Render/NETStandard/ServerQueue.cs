@@ -1,3 +1,5 @@
+using BitStreamReader = Mivoza.Pdf.NETStandard.BitStreamReader;
+using GraphicShading = Mivoza.Pdf.Rendering.Core.GraphicShading;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;
 using Mivoza.Pdf.Graphics;

@@ -1,3 +1,4 @@
+using GraphicShading = Mivoza.Pdf.Rendering.Core.GraphicShading;
 using System;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Rendering;

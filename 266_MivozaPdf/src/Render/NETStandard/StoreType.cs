@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// <summary>
 	/// Bilevel stream: each row is padded to whole bytes, so a width of 10 takes 2 bytes per row.
 	/// </summary>
-	internal class StoreType : ToolboxTable
+	internal partial class StoreType : ToolboxTable
 	{
 		internal StoreType(PdfBlackWhiteRenderingSurface surface)
 			: base(surface)

@@ -848,7 +848,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				StateUserData stateUserData = new StateUserData();
 				this.renderingStateStack.Push(stateUserData);
 				stateUserData.SavedBBox = this.surfaceBounds;
-				stateUserData.ClipSurface = softMask.SoftMaskSurface;
+				stateUserData.ClipSurface = softMask.SoftMaskSurface as SingleChannelRenderingSurface;
 				stateUserData.UserSurface = this.renderingSurface;
 				BoundingBox bounds = softMask.SoftMaskSurface.Bounds;
 				PdfRenderingSurface pdfRenderingSurface = this.renderingSurface.CreateCompatibleSurface(bounds.X1, bounds.Y1, bounds.X2 - bounds.X1, bounds.Y2 - bounds.Y1);
@@ -1076,7 +1076,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		private BoundingBox ComputeGlyphBounds(PdfContentStreamContainer parentContainer, PdfStream templateStream, PdfMatrix glyphMatrix)
 		{
 			PdfRendererEvents pdfRendererEvents = new PdfRendererEvents(glyphMatrix);
-			PdfPageRenderer pdfPageRenderer = new PdfPageRenderer(new Dictionary<long, object>(), -1, (List<PdfRenderingError>)null)
+			var pdfPageRenderer = new Mivoza.Pdf.Render.NETStandard.ViewAttribute(new Dictionary<long, object>(), -1, (List<PdfRenderingError>)null)
 			{
 				Context = parentContainer
 			};

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// Widens each BGR pixel to RGB plus an opaque alpha of 255; stream positions count four bytes
 	/// per pixel.
 	/// </summary>
-	class StubEditor : DockingPaneInvoker
+	partial class StubEditor : DockingPaneInvoker
 	{
 		internal StubEditor(PdfBgrRenderingSurface stream)
 			: base(stream)

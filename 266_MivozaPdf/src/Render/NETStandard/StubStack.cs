@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 	/// <summary>
 	/// Grey-with-alpha target: 2 bytes per pixel, grey first, then alpha.
 	/// </summary>
-	internal class StubStack : EmulatorEventArgs
+	internal partial class StubStack : EmulatorEventArgs
 	{
 		private int grayAlpha;
 		private PdfByteRenderingSurface surface;

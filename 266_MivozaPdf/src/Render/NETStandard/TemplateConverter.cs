@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Render.NETStandard
     /// Palette sampler whose index reads clamp to the bounds given by sessionLength and
     /// keywordsMap.
     /// </summary>
-    internal class TemplateConverter : TextFileProvider
+    internal partial class TemplateConverter : TextFileProvider
     {
         internal TemplateConverter(PdfVisualImage image, AddinOptions scanner, ControlService service, byte alpha)
             : base(image, scanner, service, image.Palette, alpha)

@@ -1,3 +1,4 @@
+using PluginOptions = Mivoza.Pdf.Render.NetStandard.PluginOptions;
 using System;
 using System.Collections.Generic;
 using Mivoza.Pdf.Content;

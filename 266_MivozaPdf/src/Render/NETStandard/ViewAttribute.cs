@@ -1,3 +1,5 @@
+using GraphicShading = Mivoza.Pdf.Rendering.Core.GraphicShading;
+using PdfFontSubstitution = Mivoza.Pdf.Render.NetStandard.PdfFontSubstitution;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Core.Cos;

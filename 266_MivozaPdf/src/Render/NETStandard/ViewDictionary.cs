@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// Surface storing each pixel as one Int32 with blue in the top byte, then green, red, and
 	/// alpha in the low byte.
 	/// </summary>
-	internal class ViewDictionary : PdfIntRenderingSurface
+	internal partial class ViewDictionary : PdfIntRenderingSurface
 	{
 		#region Constructors
 

@@ -1,6 +1,8 @@
+using BitmapManager = Mivoza.Pdf.Render.NETStandard.BitmapManager;
 namespace Mivoza.Pdf.Render.NetStandard
 {
-	using System;
+	using GroupToken = Mivoza.Pdf.Render.NETStandard.GroupToken;
+using System;
 	using System.Collections.Generic;
 	using Mivoza.Pdf.Content;
 	using Mivoza.Pdf.Graphics;

@@ -1,3 +1,4 @@
+using PixelProvider = Mivoza.Pdf.Rendering.Core.PixelProviders.PixelProvider;
 using System.Collections.Generic;
 using System.IO;
 using Mivoza.Pdf.Content;
@@ -9,7 +10,7 @@ namespace Mivoza.Pdf.Render.NETStandard
     /// <summary>
     /// Reads raw color components per pixel.
     /// </summary>
-    internal class ViewProvider : PixelProvider
+    internal partial class ViewProvider : PixelProvider
     {
         private Dictionary<byte, int> colorCache;
         private double[] components;

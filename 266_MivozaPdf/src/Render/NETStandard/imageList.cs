@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		internal int length;
 		internal int offset;
 	}
-	internal class Scanline
+	internal partial class Scanline
 	{
 		private int minX;
 		private int capacity;

@@ -4,7 +4,7 @@ using Mivoza.Pdf.Rendering.RenderingSurfaces;
 namespace Mivoza.Pdf.Rendering.Core
 {
     /// <exclude />
-    [EditorBrowsable(EditorBrowsableState.Never)] public class GraphicImage
+    [EditorBrowsable(EditorBrowsableState.Never)] public partial class GraphicImage
     {
         private PdfRenderingSurface     image;
         private int[]                   chromaKeyMask;

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Rendering.Core
 	/// coordinate pairs, and OperatorCount counts items; every append must update both.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	public class GraphicPath
+	public partial class GraphicPath
 	{
 		/// <summary>
 		/// Pending offset, added only by the next RelativeMoveTo and then cleared.

@@ -7,7 +7,7 @@ using Mivoza.Pdf.Rendering.RenderingSurfaces;
 namespace Mivoza.Pdf.Rendering.Core
 {
     /// <exclude />
-    [EditorBrowsable(EditorBrowsableState.Never)] public class GraphicSoftMask
+    [EditorBrowsable(EditorBrowsableState.Never)] public partial class GraphicSoftMask
     {
         private PdfFormXObject          mask;
         private bool                    luminosity;

@@ -1,3 +1,4 @@
+using PixelProvider = Mivoza.Pdf.Rendering.Core.PixelProviders.PixelProvider;
 namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 {
 	using System.ComponentModel;

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 	/// <summary>
 	/// Represents ARGB strip rendering surface.
 	/// </summary>
-	public class PdfArgbStripRenderingSurface<T> : PdfStripRenderingSurface<T>
+	public partial class PdfArgbStripRenderingSurface<T> : PdfStripRenderingSurface<T>
 		where T : struct
 	{
 		/// <summary>

@@ -10,7 +10,7 @@ using Mivoza.Pdf.Core.Filters;
 
 namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 {
-	public class PdfBgrRenderingSurface : PdfByteRenderingSurface
+	public partial class PdfBgrRenderingSurface : PdfByteRenderingSurface
 	{
 		public PdfBgrRenderingSurface(int width, int height) : this(0, 0, width, height)
 		 => hasAlphaChannel = false;

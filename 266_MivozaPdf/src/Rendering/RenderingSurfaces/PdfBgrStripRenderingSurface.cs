@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
     /// <summary>
     /// Represents PDF rendering surface bitmap that stores data in unsigned bytes "blue,green, red" order.
     /// </summary>
-    public class PdfBgrStripRenderingSurface : PdfStripRenderingSurface<byte>
+    public partial class PdfBgrStripRenderingSurface : PdfStripRenderingSurface<byte>
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="PdfBgrStripRenderingSurface"/> class.

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 	/// <summary>
 	/// Represents BGRA strip rendering surface.
 	/// </summary>
-	public class PdfBgraStripRenderingSurface<T> : PdfStripRenderingSurface<T>
+	public partial class PdfBgraStripRenderingSurface<T> : PdfStripRenderingSurface<T>
 		where T : struct
 	{
 		/// <summary>

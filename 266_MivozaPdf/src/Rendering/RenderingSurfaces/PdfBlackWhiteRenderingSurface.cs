@@ -9,7 +9,7 @@ using Mivoza.Pdf.Core.Filters;
 
 namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 {
-	public class PdfBlackWhiteRenderingSurface : PdfByteRenderingSurface
+	public partial class PdfBlackWhiteRenderingSurface : PdfByteRenderingSurface
 	{
 		private PdfBinarizationFilter binarizationFilter;
 

@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
     /// <summary>
     /// Represents PDF rendering surface that contains one bit per pixel bitmap optimized for black and white processing.
     /// </summary>
-    public class PdfBlackWhiteStripRenderingSurface : PdfStripRenderingSurface<byte>
+    public partial class PdfBlackWhiteStripRenderingSurface : PdfStripRenderingSurface<byte>
     {
         /// <summary>
         /// Binarization filter for this surface; it starts as a Floyd-Steinberg dithering filter

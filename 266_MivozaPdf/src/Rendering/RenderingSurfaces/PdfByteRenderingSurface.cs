@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 	/// <summary>
 	/// Represents a rendering surface, backed by an array of bytes. Each pixels is defined using 4 bytes.
 	/// </summary>
-	public class PdfByteRenderingSurface : PdfRenderingSurface
+	public partial class PdfByteRenderingSurface : PdfRenderingSurface
 	{
 		/// @private
 		protected byte[] bitmap;

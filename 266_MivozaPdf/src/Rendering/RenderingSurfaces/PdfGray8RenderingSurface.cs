@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 	/// An 8-bit gray surface with one byte per pixel, stored row by row with a stride equal to the
 	/// width. It doubles as a soft mask, where 0 hides the pixel and 255 shows it fully.
 	/// </summary>
-	public class PdfGray8RenderingSurface : PdfByteRenderingSurface, IMaskRenderingSurface
+	public partial class PdfGray8RenderingSurface : PdfByteRenderingSurface, IMaskRenderingSurface
 	{
 		public PdfGray8RenderingSurface()
 		{

@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
     /// <summary>
     /// Represents PDF gray8 rendering surface.
     /// </summary>
-    public class PdfGray8StripRenderingSurface : PdfStripRenderingSurface<byte>, IMaskRenderingSurface
+    public partial class PdfGray8StripRenderingSurface : PdfStripRenderingSurface<byte>, IMaskRenderingSurface
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="PdfGray8StripRenderingSurface"/> class.

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
     /// <summary>
     ///     Menyimpan data permukaan rendering gambar (render surface bitmap).
     /// </summary>
-    public class PdfGrayscaleByteRenderingSurface : PdfByteRenderingSurface
+    public partial class PdfGrayscaleByteRenderingSurface : PdfByteRenderingSurface
     {
         /// <summary>
         ///     Membuat PdfGrayscaleByteRenderingSurface.

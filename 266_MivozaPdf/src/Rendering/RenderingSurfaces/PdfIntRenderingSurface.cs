@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 	/// <summary>
 	/// Represents a rendering surface, backed by an array of 32bit integers (ARGB).
 	/// </summary>
-	public class PdfIntRenderingSurface : PdfRenderingSurface
+	public partial class PdfIntRenderingSurface : PdfRenderingSurface
 	{
 		/// @private
 		protected int[] bitmap;

@@ -1,3 +1,4 @@
+using EmulatorEventArgs = Mivoza.Pdf.Render.NETStandard.EmulatorEventArgs;
 namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 {
 	using System;
@@ -15,7 +16,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 	/// The base raster surface. Bounds are in device pixels with an exclusive X2/Y2. nextColor and
 	/// optionsList hold the width and height and must stay in step with Bounds.
 	/// </summary>
-	public abstract class PdfRenderingSurface : IImageDataProvider
+	public abstract partial class PdfRenderingSurface : IImageDataProvider
 	{
 		internal EmulatorEventArgs outputCache;
 

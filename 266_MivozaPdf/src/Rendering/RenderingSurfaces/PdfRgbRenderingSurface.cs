@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 	/// <summary>
 	/// Represents 24 bpp rendering surface
 	/// </summary>
-	public class PdfRgbRenderingSurface : PdfByteRenderingSurface
+	public partial class PdfRgbRenderingSurface : PdfByteRenderingSurface
 	{
 		/// <summary>
 		/// Initializes new instance of PdfRgbRenderingSurface class with specified size.

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
     /// <summary>
     /// Surface of RGB rows with 3 bytes per pixel and no alpha channel.
     /// </summary>
-    public class PdfRgbStripRenderingSurface : PdfStripRenderingSurface<byte>
+    public partial class PdfRgbStripRenderingSurface : PdfStripRenderingSurface<byte>
     {
         public PdfRgbStripRenderingSurface(int width, int height): this(0,0,width,height)
         {

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 	/// <summary>
 	/// Represents rendering surface with pixel type - red, green, blue and alpha (RGBA)
 	/// </summary>
-	public class PdfRgbaRenderingSurface<T> : PdfRenderingSurface where T : struct
+	public partial class PdfRgbaRenderingSurface<T> : PdfRenderingSurface where T : struct
 	{
 		/// <summary>
 		/// Holds the wrapped surface's pixel array as an object so one field serves both the byte

@@ -1,3 +1,4 @@
+using ActivatorEditor = Mivoza.Pdf.Render.NetStandard.ActivatorEditor;
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -11,7 +12,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
     /// Surface of RGBA rows, stored either as four bytes per pixel (T is byte) or one packed int
     /// per pixel (any other T).
     /// </summary>
-    public class PdfRgbaStripRenderingSurface<T> : PdfStripRenderingSurface<T>
+    public partial class PdfRgbaStripRenderingSurface<T> : PdfStripRenderingSurface<T>
         where T : struct
     {
         public PdfRgbaStripRenderingSurface(int width, int height): this(0,0,width,height)

@@ -11,10 +11,10 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
     /// Base class for surfaces stored as one array per row; the subclass sets pixelSize before rows
     /// are allocated.
     /// </summary>
-    public abstract class PdfStripRenderingSurface<T> : PdfRenderingSurface where T : struct
+    public abstract partial class PdfStripRenderingSurface<T> : PdfRenderingSurface where T : struct
     {
         protected int pixelSize;
-        protected object bitmap;
+        protected dynamic bitmap; // mended: T[][] rows (the decompiled field type was object)
 
         public PdfStripRenderingSurface(int width, int height) : this(0,0,width,height)
         {

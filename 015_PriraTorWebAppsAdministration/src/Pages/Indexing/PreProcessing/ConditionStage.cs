@@ -1,3 +1,4 @@
+using PriraTor.WebApps.Administration.Pages.Indexing.PostProcessing;
 
 namespace PriraTor.WebApps.Administration.Pages.Indexing.PreProcessing;
 

@@ -1,3 +1,4 @@
+using PriraTor.WebApps.Administration.Pages.Jobs;
 
 namespace PriraTor.WebApps.Administration.Pages.Indexing.PreProcessing;
 

@@ -1,3 +1,4 @@
+using PriraTor.WebApps.Bundle.Exporter;
 using PriraTor.WebApps.Bundle;
 using System.IO;
 

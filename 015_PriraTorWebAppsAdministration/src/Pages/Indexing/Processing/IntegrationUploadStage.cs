@@ -1,5 +1,6 @@
 using PriraTor.IntegrationServices.Client;
 using PriraTor.WebApps.Administration.Integrations;
+using PriraTor.WebApps.Core.Models;
 using System;
 
 namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing

@@ -1,3 +1,4 @@
+using PriraTor.WebApps.Core.Enumerations;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,13 @@
 namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
 {
-    public class QueueSelectionDialog : FrontEndBase
+    public class QueueSelectionDialog : IFrontEnd
     {
+        // IFrontEnd's members, settable as on the other front ends (FrontEndBase).
+        public System.Guid Id { get; set; }
+        public string Name { get; set; }
+        public string Alias { get; set; }
+        public string Heading { get; set; }
+
         public bool UserSelectablePage { get; set; }
 
         public bool RestrictRouteToGroup { get; set; }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using PriraTor.WebApps.Administration.Fields;
 using PriraTor.WebApps.Administration.Infrastructure.Pages;
 using PriraTor.WebApps.Administration.Infrastructure.Pages.Barcode;
+using PriraTor.WebApps.Administration.Profiles.Internals;
 using PriraTor.WebApps.Authorization.PermissionService;
 
 namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.BarcodeCoversheet;

@@ -8,5 +8,8 @@ public enum ADSyncComparisonOperator
     Equal,
     StartsWith,
     EndsWith,
-    Contains
+    Contains,
+
+    // The name 031 ActiveDirectoryAuthenticationService reads for Equal.
+    Equals = Equal
 }

@@ -6,5 +6,11 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.UserGroups.SyncC
 public enum ADSyncEntryType
 {
     Id,
-    Name
+    Name,
+
+    // Names the AD provider (031 ActiveDirectoryAuthenticationService) reads. Sync entries name
+    // groups and Name is the group's name (see above), so GroupName is Name; GroupSid (a group
+    // looked up by its SID) is a new value.
+    GroupName = Name,
+    GroupSid = Name + 1
 }

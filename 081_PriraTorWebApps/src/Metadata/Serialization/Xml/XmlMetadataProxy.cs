@@ -36,6 +36,8 @@ namespace PriraTor.WebApps.Metadata.Serialization.Xml
 
         public int Count => _metadata.Count;
 
+        public IReadOnlyCollection<IMetaDataItem> Values => new List<IMetaDataItem> (_metadata).AsReadOnly();
+
         public IMetaDataItem this[string id]
         {
             get => _metadata[id];

@@ -140,6 +140,11 @@ namespace PriraTor.Recognition.Text
         static string LineToString(OcrWordList line, bool trim_trailing_white_space)
              => trim_trailing_white_space ? line.Text.Trim(' ') : line.Text;
 
+        /// <summary>
+        /// Lines joined with "\n", the separator the regex searches count words by.
+        /// </summary>
+        public string GetText() => GetText("\n");
+
         public string GetText(string line_delimiter, bool trim_trailing_white_space = true)
         {
             var lines = ConvertAll(line => LineToString(line, trim_trailing_white_space));

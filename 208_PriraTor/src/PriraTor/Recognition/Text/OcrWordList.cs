@@ -268,6 +268,10 @@ namespace PriraTor.Recognition.Text
     SmartZoneOcr,
     SmartZoneIcr,
     PdfText,
-    InternallyCreated
+    InternallyCreated,
+
+    // Names the SmartZone recognition code (103) uses for its own OCR and ICR.
+    Ocr = SmartZoneOcr,
+    Icr = SmartZoneIcr,
   }
 }

@@ -7,6 +7,13 @@ namespace PriraTor.Recognition.Text
   {
     Word,
     Line,
-    Block
+    Block,
+
+    // Names the recognition engine code (103) uses to mark word, line and page ends.
+    WordStart,
+    WordEnd,
+    LineEnd,
+    EndOfLine = LineEnd,
+    EndOfPage
   }
 }

@@ -24,7 +24,7 @@ namespace PriraTor.Core.Uploads {
 					// and its length is measured after trimming.
 					var value = field.Value?.TrimEnd((char[])null) ?? String.Empty;
 					switch (field.ObjectType) {
-						case UploadFieldObjectTypes.FieldObjectType: {
+						case UploadFieldObjectTypes.Field: {
 							// The checks run in order and only the first failure is reported per
 							// field. A UserMaxLength of 0 or less means no limit.
 							if (field.UserMandatory || field.SystemMandatory) {
@@ -40,7 +40,7 @@ namespace PriraTor.Core.Uploads {
 							}
 							break;
 						}
-						case UploadFieldObjectTypes.FieldSetObjectType: {
+						case UploadFieldObjectTypes.FieldSet: {
 							if (field.UserMandatory || field.SystemMandatory) {
 								if (field.IsIgnored) {
 									errors.Add($"Mandatory Field Set '{field.FieldName}' is ignored");

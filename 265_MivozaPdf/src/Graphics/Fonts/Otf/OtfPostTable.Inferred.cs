@@ -8,3 +8,12 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         internal int PrintServer { get; set; }
     }
 }
+namespace Mivoza.Pdf.Graphics.Fonts.Otf
+{
+    partial class OtfPostTable
+    {
+        internal int UnderlinePosition { get; set; }
+        internal int UnderlineThickness { get; set; }
+        internal string[] GlyphNames { get; set; }
+    }
+}

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Rendering.Core.Fonts
     /// </summary>
 
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public class GlyphDefinition
+    public partial class GlyphDefinition
     {
         /// <summary>
         /// Holds the glyph outline as drawing paths. The list is created once in the constructor

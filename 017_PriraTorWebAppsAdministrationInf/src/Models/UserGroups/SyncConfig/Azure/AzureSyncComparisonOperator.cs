@@ -6,5 +6,8 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.UserGroups.SyncC
 public enum AzureSyncComparisonOperator
 {
     Equal,
-    StartsWith
+    StartsWith,
+
+    // The name 032's Graph filter switch reads for Equal.
+    Equals = Equal
 }

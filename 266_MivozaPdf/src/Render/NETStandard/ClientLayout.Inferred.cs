@@ -1,0 +1,9 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Render.NETStandard
+{
+    partial class ClientLayout
+    {
+        internal ClientLayout(global::Mivoza.Pdf.Rendering.RenderingSurfaces.PdfIntRenderingSurface p0) { }
+    }
+}

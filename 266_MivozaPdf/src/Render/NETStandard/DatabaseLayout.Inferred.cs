@@ -1,0 +1,13 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Render.NETStandard
+{
+    partial class DatabaseLayout
+    {
+        internal dynamic activeSyncObject { get; set; }
+        internal dynamic activeWrapper { get; set; }
+        internal dynamic addressPosition { get; set; }
+        internal ushort[] handlerLength { get; set; }
+        internal ushort[] previousValues { get; set; }
+    }
+}

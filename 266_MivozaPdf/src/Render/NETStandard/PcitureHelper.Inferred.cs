@@ -1,0 +1,10 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Render.NetStandard
+{
+    partial class PcitureHelper
+    {
+        internal virtual int ClearQueue(ref double @captionHandle, ref double @lastColor) { throw new global::System.NotSupportedException("PcitureHelper.ClearQueue is not available in this build."); }
+        internal virtual void RemoveFunction(int @captionHandle) { }
+    }
+}

@@ -1,0 +1,10 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Render.NetStandard
+{
+    partial class ServerProvider
+    {
+        internal dynamic w { get; set; }
+        internal dynamic h { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Render.NetStandard
+{
+    partial class StoreType
+    {
+        internal int length { get; set; }
+        internal dynamic lastPosition { get; set; }
+        internal object innerStream { get; set; }
+    }
+}

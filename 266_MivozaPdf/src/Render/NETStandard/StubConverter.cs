@@ -1,0 +1,7 @@
+// Missing from the shipped part: written for the build from its callers.
+namespace Mivoza.Pdf.Rendering.RenderingSurfaces
+{
+    internal partial class StubConverter : global::Mivoza.Pdf.Render.NETStandard.EmulatorEventArgs
+    {
+    }
+}

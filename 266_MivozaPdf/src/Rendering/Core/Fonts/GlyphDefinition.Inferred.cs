@@ -1,0 +1,9 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Rendering.Core.Fonts
+{
+    partial class GlyphDefinition
+    {
+        internal dynamic BuildDrive { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Rendering.RenderingSurfaces
+{
+    partial class PdfGray8RenderingSurface
+    {
+        internal int childWindow { get; set; }
+        internal dynamic w { get; set; }
+        internal dynamic h { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Rendering.RenderingSurfaces
+{
+    partial class PdfIntRenderingSurface
+    {
+        internal int childWindow { get; set; }
+        internal virtual void SetBounds(int @x, int @y, int @width, int @height) { }
+        internal virtual global::Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface DisableEmulator() { throw new global::System.NotSupportedException("PdfIntRenderingSurface.DisableEmulator is not available in this build."); }
+        internal virtual void CloneDevice() { }
+        internal virtual void AttachContext(global::System.IO.Stream @destination) { }
+        internal virtual global::Mivoza.Pdf.Render.NetStandard.DockingPaneInvoker TestContext() { throw new global::System.NotSupportedException("PdfIntRenderingSurface.TestContext is not available in this build."); }
+        internal virtual global::Mivoza.Pdf.Render.NetStandard.StoreTree ChangeBookmark() { throw new global::System.NotSupportedException("PdfIntRenderingSurface.ChangeBookmark is not available in this build."); }
+        internal virtual bool ReduceEmulator(int @width, int @height) { throw new global::System.NotSupportedException("PdfIntRenderingSurface.ReduceEmulator is not available in this build."); }
+        internal virtual void ConnectConfig(object @image) { }
+    }
+}
