@@ -9,7 +9,14 @@ namespace PriraTor.Environment {
     /// <summary>The largest unit the value reaches, in steps of 1000 (KB, MB, GB, TB).</summary>
     Decimal,
     /// <summary>The largest unit the value reaches, in steps of 1024 (KiB, MiB, GiB, TiB).</summary>
-    Binary
+    Binary,
+    // The unit names the placeholder formatter uses for the same formats.
+    B = Bytes,
+    KB = Kilobytes,
+    MB = Megabytes,
+    GB = Gigabytes,
+    TB = Terabytes,
+    Automatic = Auto
   }
 
   public static class ByteSizes {
