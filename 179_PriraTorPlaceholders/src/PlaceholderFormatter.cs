@@ -98,36 +98,36 @@ namespace PriraTor.Placeholders
                 case "byte":
                 case "bytes":
                 case "b":
-                    byte_format = ByteFormats.Bytes;
+                    byte_format = ByteFormats.B;
                     break;
                 case "kb":
                 case "kilobyte":
                 case "kilobytes":
                 case "k":
-                    byte_format = ByteFormats.Kilobytes;
+                    byte_format = ByteFormats.KB;
                     break;
                 case "mb":
                 case "megabyte":
                 case "megabytes":
                 case "m":
-                    byte_format = ByteFormats.Megabytes;
+                    byte_format = ByteFormats.MB;
                     break;
                 case "gb":
                 case "gigabyte":
                 case "gigabytes":
                 case "g":
-                    byte_format = ByteFormats.Gigabytes;
+                    byte_format = ByteFormats.GB;
                     break;
                 case "tb":
                 case "terabyte":
                 case "teraabytes":
                 case "terabytes":
                 case "t":
-                    byte_format = ByteFormats.Terabytes;
+                    byte_format = ByteFormats.TB;
                     break;
                 case "auto":
                 case "a":
-                    byte_format = ByteFormats.Auto;
+                    byte_format = ByteFormats.Automatic;
                     break;
                 default:
                     // An unknown unit does not throw; it falls back to the raw byte count with no

@@ -46,6 +46,9 @@ public class MetadataSerializationTests
         Assert.Equal("INV-7", ((SingleMetadataItem)read["invoice"]).Value);
         Assert.Equal("Perth", ((SingleMetadataItem)((ObjectMetadataItem)read["address"])["city"]).Value);
         Assert.Equal(new[] { "one", "two" }, ((CollectionMetadataItem)read["lines"]).Cast<SingleMetadataItem>().Select(i => i.Value));
+
+        // Values lists the items read (246's read-only view).
+        Assert.Equal(new[] { "address", "invoice", "lines" }, read.Values.Select(i => i.Id).OrderBy(id => id));
     }
 
     [Fact]

@@ -13,6 +13,12 @@ namespace PriraTor.WebApps.Metadata
         new IMetaDataItem this[string id] { get; set; }
 
         void RemoveAll();
+
+        /// <summary>
+        /// IReadOnlyCollection offers no Add or Remove, so callers can only enumerate and count
+        /// items.
+        /// </summary>
+        IReadOnlyCollection<IMetaDataItem> Values { get; }
     }
 
     /// <summary>
