@@ -11,5 +11,8 @@ namespace PriraTor.Pdf
         PdfA1b,
         /// <summary>A well-structured document type which shouldn't include encryption.</summary>
         PdfA2b
-    }
+    ,
+        PdfA,
+        Pdf,
+}
 }

@@ -11,6 +11,8 @@ public enum PdfStringHorizontalAlignment
     Right,
     /// <summary>Stretch the text to align with both the left and right side of the text run.</summary>
     Justified,
+
+        Justify = Justified,
 }
 
 /// <summary>Enumerates the different vertical alignments for text.</summary>

@@ -7,4 +7,7 @@ public enum PdfUnits
     Inches,
     /// <summary>Measures in points (1 point = 1/72 of an inch).</summary>
     Points
+,
+        Inch = Inches,
+        Point = Points,
 }

@@ -23,5 +23,16 @@ namespace PriraTor.Pdf
         Version17,
         /// <summary>Version 2.0 of PDF.</summary>
         Version20,
-    }
+    
+        V1R0 = Version10,
+        V1R1 = Version11,
+        V1R2 = Version12,
+        V1R3 = Version13,
+        V1R4 = Version14,
+        V1R5 = Version15,
+        V1R6 = Version16,
+        V1R7 = Version17,
+        V2R0 = Version20,
+        V1R3PdfX,
+}
 }

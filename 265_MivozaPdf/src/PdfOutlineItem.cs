@@ -7,7 +7,7 @@ using Mivoza.Pdf.Destinations;
 
 namespace Mivoza.Pdf
 {
-    public class PdfOutlineItem
+    public partial class PdfOutlineItem
     {
         private PdfDestination destination;
         private PdfAction action;

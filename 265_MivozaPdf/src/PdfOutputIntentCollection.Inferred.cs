@@ -7,3 +7,9 @@ namespace Mivoza.Pdf
         internal global::Mivoza.Pdf.Core.Cos.PdfCosObject SortCommand { get; set; }
     }
 }
+namespace Mivoza.Pdf
+{
+    partial class PdfOutputIntentCollection
+    {
+    }
+}

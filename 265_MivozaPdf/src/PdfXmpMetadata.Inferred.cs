@@ -6,6 +6,7 @@ namespace Mivoza.Pdf
     {
         internal global::Mivoza.Pdf.Core.Cos.PdfCosObject OpenMemory { get; set; }
         internal PdfXmpMetadata(global::Mivoza.Pdf.Core.Cos.PdfCosStream p0) { }
+        public PdfXmpMetadata() { }
         internal void ResolveOptions(global::Mivoza.Pdf.PdfDocumentInformation p0) { throw new global::System.NotSupportedException("PdfXmpMetadata.ResolveOptions is not available in this build."); }
         internal bool RemovePlugin { get; set; }
         internal string ConnectDatabase { get; set; }

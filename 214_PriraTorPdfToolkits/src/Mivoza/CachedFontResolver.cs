@@ -8,7 +8,7 @@ namespace PriraTor.Pdf.Toolkits.Mivoza;
 /// </summary>
 internal class CachedFontResolver : IFontResolver
 {
-    private readonly Dictionary<Text.PdfFont, PdfFont> _cachedFonts;
+    private readonly Dictionary<global::PriraTor.Pdf.Text.PdfFont, PdfFont> _cachedFonts;
     private readonly IFontResolver _fontResolver;
 
     public CachedFontResolver(IFontResolver font_resolver)
@@ -17,7 +17,7 @@ internal class CachedFontResolver : IFontResolver
         _cachedFonts = [];
     }
 
-    public PdfFont? Resolve(Text.PdfFont find_font)
+    public PdfFont? Resolve(global::PriraTor.Pdf.Text.PdfFont find_font)
     {
         if (_cachedFonts.TryGetValue(find_font, out PdfFont? font))
         {

@@ -18,7 +18,7 @@ internal class FallbackFontResolver : IFontResolver
         _fallbackFontFace = fallback_font_face;
     }
 
-    public PdfFont Resolve(Text.PdfFont find_font)
+    public PdfFont Resolve(global::PriraTor.Pdf.Text.PdfFont find_font)
     {
         _logger.LogDebug("Could not find font family '{FontFamily:l}', using fallback font '{FallbackFont}' instead", find_font.Name, _fallbackFontFace);
 

@@ -10,7 +10,7 @@ internal sealed class FontFaceCacheResolver : IFontResolver
 {
     private record FontFace(string FontFamily, bool Bold, bool Italic)
     {
-        public static FontFace CreateFrom(Text.PdfFont font) => new(font.Name, font.Bold, font.Italic);
+        public static FontFace CreateFrom(global::PriraTor.Pdf.Text.PdfFont font) => new(font.Name, font.Bold, font.Italic);
     }
 
     private readonly IFontResolver _fontResolver;
@@ -23,7 +23,7 @@ internal sealed class FontFaceCacheResolver : IFontResolver
         _cacheItems = new Dictionary<FontFace, PdfFont>();
     }
 
-    public PdfFont? Resolve(Text.PdfFont find_font)
+    public PdfFont? Resolve(global::PriraTor.Pdf.Text.PdfFont find_font)
     {
         FontFace key = CreateKeyFromFont(find_font);
 
@@ -75,6 +75,6 @@ internal sealed class FontFaceCacheResolver : IFontResolver
         };
     }
 
-    private static FontFace CreateKeyFromFont(Text.PdfFont font)
+    private static FontFace CreateKeyFromFont(global::PriraTor.Pdf.Text.PdfFont font)
         => new(FontFamily: font.Name, Bold: font.Bold, Italic: font.Italic);
 }

@@ -18,7 +18,7 @@ internal class FontResolverChain : IFontResolver
         _fontResolvers = font_resolvers;
     }
 
-    public PdfFont? Resolve(Text.PdfFont find_font)
+    public PdfFont? Resolve(global::PriraTor.Pdf.Text.PdfFont find_font)
     {
         _logger.LogTrace("Searching for font '{FontFamily}', Size={Size}, Bold={Bold}, Italic={Italic}",
             find_font.Name, find_font.Size, find_font.Bold, find_font.Italic);

@@ -20,7 +20,7 @@ internal class InstalledFontResolver : IFontResolver
         _embedFonts = embed_fonts;
     }
 
-    public PdfFont? Resolve(Text.PdfFont find_font)
+    public PdfFont? Resolve(global::PriraTor.Pdf.Text.PdfFont find_font)
     {
         // The collection is created and enumerated on every call, so results reflect fonts
         // installed at call time. Callers rely on the caches above to avoid repeating this scan.
@@ -52,7 +52,7 @@ internal class InstalledFontResolver : IFontResolver
     /// <summary>
     /// Returns FontStyle.Regular (0) when neither bold nor italic is set.
     /// </summary>
-    private FontStyle GetDrawingFontStyleFromFont(Text.PdfFont font)
+    private FontStyle GetDrawingFontStyleFromFont(global::PriraTor.Pdf.Text.PdfFont font)
     {
         FontStyle drawing_font_style = 0;
         if (font.Bold)

@@ -10,7 +10,7 @@ namespace PriraTor.Pdf.Toolkits.Mivoza;
 /// Each indexer or enumeration call wraps the underlying page in a new PdfPage instance, so
 /// wrappers are not identity-stable between calls.
 /// </summary>
-public class PageCollection : IReadOnlyList<PdfPage>
+public partial class PageCollection : IReadOnlyList<PdfPage>
 {
     private readonly ILogger _logger;
     private readonly PdfFixedDocument _document;

@@ -90,7 +90,7 @@ public class PdfDocument : IFontResolverStore
         _document.AppendFile(stream);
     }
 
-    public PriraTor.Pdf.PdfPage AppendPage(Stream source_stream, int source_page_index)
+    public PdfPage AppendPage(Stream source_stream, int source_page_index)
     {
         var page = new PdfFileEx(source_stream).ExtractPage(source_page_index);
         _document.Pages.Add(page);
@@ -99,11 +99,11 @@ public class PdfDocument : IFontResolverStore
         return Pages.Last();
     }
 
-    public IReadOnlyList<PriraTor.Pdf.PdfPage> AppendPages(Stream source_stream, int source_page_index, int page_count)
+    public IReadOnlyList<PdfPage> AppendPages(Stream source_stream, int source_page_index, int page_count)
     {
         var source_file = new PdfFileEx(source_stream);
 
-        var appended = new List<PriraTor.Pdf.PdfPage>();
+        var appended = new List<PdfPage>();
         // Pages are extracted from source indexes source_page_index through source_page_index +
         // page_count - 1; a page_count of 0 or less appends nothing and returns an empty list.
         for (int page_index = source_page_index; page_index < source_page_index + page_count; ++page_index)

@@ -8,6 +8,7 @@ using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.Svg;
 using Mivoza.Pdf.Graphics.Text;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
+using PdfFont = Mivoza.Pdf.Graphics.PdfFont;
 
 namespace PriraTor.Pdf.Toolkits.Mivoza;
 

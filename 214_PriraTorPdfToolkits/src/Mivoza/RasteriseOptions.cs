@@ -8,7 +8,9 @@ namespace PriraTor.Pdf.Toolkits.Mivoza
         Bitonal,
         Grayscale,
         Colour
-    }
+    ,
+        Automatic,
+}
 
     /// <summary>
     /// Sets whether merged content goes under or over the page's existing content.

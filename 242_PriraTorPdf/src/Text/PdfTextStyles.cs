@@ -16,4 +16,7 @@ public enum PdfTextStyles
     Grayscale,
     /// <summary>Render text as a 24-bits-per-pixel RGB 3-channel image (i.e. colour).</summary>
     Colour
+,
+        GreyScale = Grayscale,
+        Coloured = Colour,
 }

@@ -8,3 +8,11 @@ namespace Mivoza.Pdf.Content
         internal global::Mivoza.Pdf.Graphics.PdfStandardRectangle FindEditor { get; set; }
     }
 }
+namespace Mivoza.Pdf.Content
+{
+    partial class PdfTextExtractionOptions
+    {
+        internal bool EnableExtendedInformation { get; set; }
+        internal bool UseActualTextIfAvailable { get; set; }
+    }
+}

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Content
 	/// <summary>
 	/// Collection of content text fragments.
 	/// </summary>
-	public sealed class PdfTextFragmentCollection : ReadOnlyCollection<PdfTextFragment>
+	public sealed partial class PdfTextFragmentCollection : ReadOnlyCollection<PdfTextFragment>
 	{
 		/// <summary>
 		/// Wraps the given list without copying, so later changes to that list show through.

@@ -36,6 +36,9 @@ namespace Mivoza.Pdf.Content
 
 		private int _cid;
 
+		/// <summary>The character code (read by name through reflection by the project toolkit).</summary>
+		internal int Code => CID;
+
 		internal int CID
 		{
 			get

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Content
     /// <summary>
     /// A read-only view over the supplied list; changes to that list show through.
     /// </summary>
-    public class PdfVisualImageCollection : ReadOnlyCollection<PdfVisualImage>
+    public partial class PdfVisualImageCollection : ReadOnlyCollection<PdfVisualImage>
     {
         internal PdfVisualImageCollection(IList<PdfVisualImage> images) : base(images)
         {

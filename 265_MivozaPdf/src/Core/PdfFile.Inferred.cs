@@ -4,6 +4,6 @@ namespace Mivoza.Pdf.Core
 {
     partial class PdfFile
     {
-        internal dynamic DisposeAddin { get; set; }
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionaryContainer DisposeAddin { get => info; set => info = value; }
     }
 }

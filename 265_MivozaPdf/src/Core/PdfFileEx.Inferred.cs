@@ -1,10 +1,13 @@
-// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+// Missing from the shipped part: written for the build from its callers.
 #pragma warning disable
 namespace Mivoza.Pdf.Core
 {
     partial class PdfFileEx
     {
-        internal PdfFileEx(global::System.IO.Stream p0, string p1) { }
+        internal PdfFileEx(global::System.IO.Stream stream) : base(stream) { }
+        internal PdfFileEx(global::System.IO.Stream stream, string password) : base(stream, password, null) { }
         internal dynamic Metadata { get; set; }
+        /// <summary>A copy of the page (with what it uses) for another document.</summary>
+        internal global::Mivoza.Pdf.PdfPage ExtractPage(int pageIndex) => RemovePlugin(new[] { pageIndex }, true)[0];
     }
 }

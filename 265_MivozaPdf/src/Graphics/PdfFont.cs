@@ -12,7 +12,7 @@ using Mivoza.Pdf.Graphics.Text;
 
 namespace Mivoza.Pdf.Graphics
 {
-    public abstract class PdfFont
+    public abstract partial class PdfFont
     {
         private PdfCosDictionary fontDictionary;
         private string resourceName;

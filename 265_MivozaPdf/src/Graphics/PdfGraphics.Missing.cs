@@ -63,4 +63,13 @@ namespace Mivoza.Pdf.Graphics
             MarkedContentOpened();
         }
     }
+
+    /// <summary>Resets the drawing state of a PdfGraphics (used when page content is cleared).</summary>
+    internal sealed class GraphicsStateReset
+    {
+        private readonly PdfGraphics graphics;
+        internal GraphicsStateReset(PdfGraphics graphics) { this.graphics = graphics; }
+        internal void Clear() => graphics.ResetStates();
+        internal void Push(PdfGraphicsState state) => graphics.ResetStates(state);
+    }
 }

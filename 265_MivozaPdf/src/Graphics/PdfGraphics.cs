@@ -375,6 +375,13 @@ namespace Mivoza.Pdf.Graphics
 
         internal void MarkedContentOpened() => markedContentDepth++;
 
+        internal void ResetStates(PdfGraphicsState current = null)
+        {
+            savedStates.Clear();
+            state = current ?? new PdfGraphicsState();
+            markedContentDepth = 0;
+        }
+
         public void BeginArtifactMarkedContent()
         {
             markedContentDepth++;

@@ -7,7 +7,7 @@ using Mivoza.Pdf.Core.Cos;
 
 namespace Mivoza.Pdf.Graphics
 {
-    public class PdfIccColorSpace : PdfColorSpace
+    public partial class PdfIccColorSpace : PdfColorSpace
     {
         private readonly PdfColorSpace alternate;
 

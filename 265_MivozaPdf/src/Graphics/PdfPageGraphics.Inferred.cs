@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Graphics
 {
     partial class PdfPageGraphics
     {
-        internal dynamic graphicsState { get; set; }
+        internal GraphicsStateReset graphicsState => new GraphicsStateReset(this);
         internal int mcidCount { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using Mivoza.Pdf.NETStandard;
 
 namespace Mivoza.Pdf.Graphics
 {
-	public class PdfUnicodeTrueTypeFont:PdfTrueTypeFont
+	public partial class PdfUnicodeTrueTypeFont:PdfTrueTypeFont
 	{
 		internal PdfUnicodeTrueTypeFont(PdfCosDictionary dictionary, bool initFontMetrics):
 			base(dictionary, initFontMetrics)

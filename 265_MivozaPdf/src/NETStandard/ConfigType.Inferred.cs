@@ -14,5 +14,20 @@ namespace Mivoza.Pdf.NetStandard
         internal bool ResolveOptions { get => AttachContext; set => AttachContext = value; }
         /// <summary>Whether objects inside graphic containers are kept.</summary>
         internal bool ConnectProcess { get => TestContext; set => TestContext = value; }
+
+        private Mivoza.Pdf.NETStandard.DiskDesigner textContext;
+
+        /// <summary>The same resources, encodings and options in the form the text parsers read.</summary>
+        internal Mivoza.Pdf.NETStandard.DiskDesigner TextContext
+        {
+            get
+            {
+                if (textContext == null) textContext = new Mivoza.Pdf.NETStandard.DiskDesigner(NavigateWindow);
+                textContext.NavigateWindow = NavigateWindow;
+                textContext.SortAspect = SortAspect;
+                textContext.CleanDrive = DisableEmulator;
+                return textContext;
+            }
+        }
     }
 }

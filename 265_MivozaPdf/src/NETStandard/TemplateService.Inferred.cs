@@ -4,6 +4,6 @@ namespace Mivoza.Pdf.NETStandard
 {
     partial class TemplateService
     {
-        internal void ReplaceDisk(global::Mivoza.Pdf.Graphics.PdfGraphicsState p0) { throw new global::System.NotSupportedException("TemplateService.ReplaceDisk is not available in this build."); }
+        internal void ReplaceDisk(global::Mivoza.Pdf.Graphics.PdfGraphicsState state) => ReplaceGraphicsState(state);
     }
 }

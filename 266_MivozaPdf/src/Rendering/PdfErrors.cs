@@ -36,6 +36,8 @@ namespace Mivoza.Pdf.Rendering
         IgnoreAllErrorsAndContinue
     ,
         ThrowExceptionForInvalidPageContent,
+
+        IgnoreContent = IgnorePageContentErrorsAndContinue,
 }
 
     /// <summary>

@@ -33,5 +33,8 @@ namespace Mivoza.Pdf.Rendering
         /// </para>
         /// </summary>
         Raw
-    }
+    ,
+        TIFF = Tiff,
+        TIFFLZW = TiffLzwCompressed,
+}
 }

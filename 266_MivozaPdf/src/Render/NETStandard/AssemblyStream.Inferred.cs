@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     partial class AssemblyStream
     {
-        internal void HideImage(global::Mivoza.Pdf.Core.Cos.PdfCosName p0) { throw new global::System.NotSupportedException("AssemblyStream.HideImage is not available in this build."); }
-        internal void ResolveClient(global::Mivoza.Pdf.Core.Cos.PdfCosName p0) { throw new global::System.NotSupportedException("AssemblyStream.ResolveClient is not available in this build."); }
+        internal void HideImage(global::Mivoza.Pdf.Core.Cos.PdfCosName name) => global::Mivoza.Pdf.Render.NETStandard.ColorSpaceSelection.Select(graphicsState.Peek(), name, Context, true);
+        internal void ResolveClient(global::Mivoza.Pdf.Core.Cos.PdfCosName name) => global::Mivoza.Pdf.Render.NETStandard.ColorSpaceSelection.Select(graphicsState.Peek(), name, Context, false);
     }
 }

@@ -4,6 +4,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
     partial class AssistantToken
     {
-        internal static double[] SortCommand(global::Mivoza.Pdf.Core.Cos.PdfCosArray p0) { throw new global::System.NotSupportedException("AssistantToken.SortCommand is not available in this build."); }
+        /// <summary>The numbers of a COS array (non-numbers read as 0); null for no array.</summary>
+        internal static double[] SortCommand(global::Mivoza.Pdf.Core.Cos.PdfCosArray array)
+        {
+            if (array == null) return null;
+            double[] values = new double[array.Length];
+            for (int i = 0; i < array.Length; i++) values[i] = (array[i] as global::Mivoza.Pdf.Core.Cos.PdfCosNumber)?.Value ?? 0;
+            return values;
+        }
     }
 }

@@ -4,8 +4,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
     partial class ViewAttribute
     {
-        internal void ReplacePane(global::Mivoza.Pdf.Core.Cos.PdfCosName p0) { throw new global::System.NotSupportedException("ViewAttribute.ReplacePane is not available in this build."); }
-        internal void FindConnection(global::Mivoza.Pdf.Core.Cos.PdfCosName p0) { throw new global::System.NotSupportedException("ViewAttribute.FindConnection is not available in this build."); }
+        internal void ReplacePane(global::Mivoza.Pdf.Core.Cos.PdfCosName name) => global::Mivoza.Pdf.Render.NETStandard.ColorSpaceSelection.Select(graphicsState.Peek(), name, Context, true);
+        internal void FindConnection(global::Mivoza.Pdf.Core.Cos.PdfCosName name) => global::Mivoza.Pdf.Render.NETStandard.ColorSpaceSelection.Select(graphicsState.Peek(), name, Context, false);
     }
 }
 namespace Mivoza.Pdf.Render.NETStandard

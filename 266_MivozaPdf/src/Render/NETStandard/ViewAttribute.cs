@@ -219,7 +219,6 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		public override void HandleOperator(PdfContentStreamOperatorType op, double[] doubleOperands, List<PdfCosObject> objectOperands)
 		{
-			if (System.Environment.GetEnvironmentVariable("H6_DEBUG") == "1") System.Console.Error.WriteLine("op " + op + " valid " + base.IsValidOperator(op, doubleOperands, objectOperands));
 			// Error policy: the Throw modes throw at once. IgnorePageContentErrors and
 			// IgnoreAllErrors record the error and then throw to stop the page. The Continue modes
 			// record it and skip the operator.

@@ -236,7 +236,6 @@ namespace Mivoza.Pdf.Rendering.Core
 
         public void FillPath(PdfRenderNode node, PdfMatrix renderingMatrix)
         {
-            if (Environment.GetEnvironmentVariable("H6_DEBUG") == "1") Console.Error.WriteLine("FillPath " + (node.DisplayItem as GraphicPath) + " ctm " + node.CTM + " env " + envMatrix);
             Colour(node);
             Fill(Flatten(node.DisplayItem as GraphicPath, Device(node)), (node.Flags & 2) == 2, rgb[0], rgb[1], rgb[2], node.Alpha);
         }

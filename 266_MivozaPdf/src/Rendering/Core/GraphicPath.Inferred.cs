@@ -23,10 +23,10 @@ namespace Mivoza.Pdf.Rendering.Core
         internal void DisconnectAction(double p0, double p1, double p2, double p3) { throw new global::System.NotSupportedException("GraphicPath.DisconnectAction is not available in this build."); }
         internal void ReduceEmulator(double p0, double p1, double p2, double p3, double p4, double p5) { throw new global::System.NotSupportedException("GraphicPath.ReduceEmulator is not available in this build."); }
         internal void ConnectGroup() { throw new global::System.NotSupportedException("GraphicPath.ConnectGroup is not available in this build."); }
-        internal void DeployDatabase(ref double p0, ref double p1, ref double p2, ref double p3) { throw new global::System.NotSupportedException("GraphicPath.DeployDatabase is not available in this build."); }
+        internal void DeployDatabase(ref double minX, ref double minY, ref double maxX, ref double maxY) => GetBounds(ref minX, ref minY, ref maxX, ref maxY);
         internal void EndUpdate() { throw new global::System.NotSupportedException("GraphicPath.EndUpdate is not available in this build."); }
-        internal void AddItem(global::Mivoza.Pdf.Rendering.Core.GraphicPathItem p0) { throw new global::System.NotSupportedException("GraphicPath.AddItem is not available in this build."); }
-        internal void OpenMemory(global::Mivoza.Pdf.Rendering.Core.GraphicPathItem p0) { throw new global::System.NotSupportedException("GraphicPath.OpenMemory is not available in this build."); }
+        internal void AddItem(global::Mivoza.Pdf.Rendering.Core.GraphicPathItem item) => AppendItem(item);
+        internal void OpenMemory(global::Mivoza.Pdf.Rendering.Core.GraphicPathItem item) => AppendItem(item);
         internal void ConnectDatabase(double p0, double p1) { throw new global::System.NotSupportedException("GraphicPath.ConnectDatabase is not available in this build."); }
         internal void DisconnectDomain(global::Mivoza.Pdf.Rendering.Core.GraphicPath p0) { throw new global::System.NotSupportedException("GraphicPath.DisconnectDomain is not available in this build."); }
         internal void RemovePlugin() { throw new global::System.NotSupportedException("GraphicPath.RemovePlugin is not available in this build."); }
@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Rendering.Core
         internal void Translate(double p0, double p1) { throw new global::System.NotSupportedException("GraphicPath.Translate is not available in this build."); }
         internal void AddPath(global::Mivoza.Pdf.Rendering.Core.GraphicPath p0) { throw new global::System.NotSupportedException("GraphicPath.AddPath is not available in this build."); }
         internal void Complete() { throw new global::System.NotSupportedException("GraphicPath.Complete is not available in this build."); }
-        internal dynamic SortGroup { get; set; }
+        internal GraphicPathItem SortGroup => End;
         internal dynamic DisconnectDeployment { get; set; }
         internal void ClearQueue(global::Mivoza.Pdf.Rendering.Core.GraphicPathItem p0) { throw new global::System.NotSupportedException("GraphicPath.ClearQueue is not available in this build."); }
     }

@@ -1,0 +1,8 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Content
+{
+    partial class PdfTextFragmentCollection
+    {
+    }
+}

@@ -1,0 +1,9 @@
+// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+#pragma warning disable
+namespace Mivoza.Pdf.Graphics
+{
+    partial class PdfFont
+    {
+        internal double CharacterSpacing { get; set; }
+    }
+}
