@@ -82,6 +82,34 @@ namespace Aspose.Pdf.Text
         public VerticalAlignment VerticalAlignment { get; set; }
         public Position BaselinePosition { get; set; }
         public Position Position { get; set; }
+        public Rectangle Rectangle { get; set; }
+    }
+
+    public class TextExtractionOptions
+    {
+        public enum TextFormattingMode
+        {
+            Pure,
+            Raw
+        }
+
+        public TextExtractionOptions(TextFormattingMode formattingMode)
+        {
+            FormattingMode = formattingMode;
+        }
+
+        public TextFormattingMode FormattingMode { get; }
+    }
+
+    public class TextSearchOptions
+    {
+        public TextSearchOptions(bool isRegularExpressionUsed)
+        {
+            IsRegularExpressionUsed = isRegularExpressionUsed;
+        }
+
+        public bool IsRegularExpressionUsed { get; }
+        public bool IgnoreResourceFontErrors { get; set; }
     }
 
     public class TextFragmentCollection : List<TextFragment>
@@ -91,6 +119,8 @@ namespace Aspose.Pdf.Text
     public class TextFragmentAbsorber
     {
         public TextFragmentCollection TextFragments { get; } = new TextFragmentCollection();
+        public TextExtractionOptions ExtractionOptions { get; set; }
+        public TextSearchOptions TextSearchOptions { get; set; }
 
         public string Text { get; private set; } = string.Empty;
 
@@ -107,6 +137,7 @@ namespace Aspose.Pdf.Text
                     fragment.TextState.FontSize = (float)letter.PointSize;
                 }
                 fragment.Position = new Position(word.BoundingBox.Left, word.BoundingBox.Bottom);
+                fragment.Rectangle = new Rectangle(word.BoundingBox.Left, word.BoundingBox.Bottom, word.BoundingBox.Right, word.BoundingBox.Top);
                 TextFragments.Add(fragment);
             }
         }

@@ -27,4 +27,25 @@ public class PdfPageRendererTests
         Assert.Equal(306, (bytes[16] << 24) | (bytes[17] << 16) | (bytes[18] << 8) | bytes[19]);
         Assert.Equal(396, (bytes[20] << 24) | (bytes[21] << 16) | (bytes[22] << 8) | bytes[23]);
     }
+
+    [Fact]
+    public void Filled_and_stroked_shapes_land_on_the_right_pixels()
+    {
+        var document = new PdfFixedDocument();
+        var page = document.Pages.Add();
+        page.Graphics.DrawRectangle(new PdfBrush(new PdfRgbColor(255, 0, 0)), 100, 200, 200, 100);
+        page.Graphics.DrawLine(new PdfPen(new PdfRgbColor(0, 0, 255), 4), 100, 400, 400, 400);
+
+        var renderer = new PdfPageRenderer(page);
+        var surface = renderer.CreateRenderingSurface<Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbIntRenderingSurface>(36, 36);
+        renderer.ConvertPageToImage(new PdfRendererSettings { DpiX = 36, DpiY = 36, RenderingSurface = surface });
+
+        byte[] rgba = new byte[4];
+        surface.GetPixel(100, 125, rgba, 0);   // inside the rectangle (points 200,250 at half scale)
+        Assert.Equal(new byte[] { 255, 0, 0 }, rgba.Take(3));
+        surface.GetPixel(100, 200, rgba, 0);   // on the line (y 400 points)
+        Assert.Equal(new byte[] { 0, 0, 255 }, rgba.Take(3));
+        surface.GetPixel(20, 20, rgba, 0);     // background
+        Assert.Equal(new byte[] { 255, 255, 255 }, rgba.Take(3));
+    }
 }
