@@ -91,10 +91,10 @@ public class UploadChainDocumentReferencePlaceholderHandler : IPlaceholderHandle
         {
             if (UploadChainDocumentReferences.TryGetValue(upload_name, out IIntegrationDocumentReferences document_references))
             {
-                // With no reference name the DocumentId reference is used; a missing reference yields
+                // With no reference name the Server reference is used; a missing reference yields
                 // an empty string.
                 var document_reference = string.IsNullOrEmpty(reference_name)
-                    ? document_references?.ItemByType(IntegrationDocumentReferenceTypes.DocumentId)
+                    ? document_references?.ItemByType(IntegrationDocumentReferenceTypes.Server)
                     : document_references?.ItemByName(reference_name);
 
                 return new ReplaceResult

@@ -12,5 +12,7 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.DataSource
         Text = 0,
         VarChar = 1,
         Integer = 2,
+        String = 3,
+        DateAndTime = 4,
     }
 }

@@ -28,8 +28,8 @@ public class OdbcParameterTypeConverter
     {
 	    switch (parameter_type)
 	    {
-		    case OdbcParameterTypes.String: return DataSourceParameterTypes.Text;
-		    case OdbcParameterTypes.DateAndTime: return DataSourceParameterTypes.VarChar;
+		    case OdbcParameterTypes.String: return DataSourceParameterTypes.String;
+		    case OdbcParameterTypes.DateAndTime: return DataSourceParameterTypes.DateAndTime;
 		    case OdbcParameterTypes.Integer: return DataSourceParameterTypes.Integer;
 	    }
 

@@ -9,7 +9,8 @@ namespace PriraTor.Core.Abstractions.Integrations
     {
         Custom = 0,
         DocumentId,
-        DocumentUri
+        DocumentUri,
+        Server
     }
 
     /// <summary>

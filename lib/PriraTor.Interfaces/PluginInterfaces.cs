@@ -1,4 +1,4 @@
-// Stand-in for the plug-in interface type library (namespace PriraTor.Interfaces) that plug-ins
+// PriraTor.Interfaces: the project's own plug-in interface type library (namespace PriraTor.Interfaces) that plug-ins
 // implement and that the plug-in host loads them through. The library itself is not among the
 // shipped parts; this file holds only the types and members that the parts' code calls.
 using System;
