@@ -19,7 +19,7 @@ namespace Drarivan.Loader.Net
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern bool FreeLibrary(IntPtr hModule);
 
-        [DllImport("Drarivan.PrintPro8.Common.8.3.2.27.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
+        [DllImport(Drarivan.Common.WorkerName.WorkerDll, CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         internal static extern bool WorkerCanDestroy();
 
         public static bool WorkerLoaded()

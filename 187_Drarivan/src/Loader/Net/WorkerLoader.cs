@@ -172,12 +172,12 @@ namespace Drarivan.Loader.Net
             string exeDirPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             string runtimeId = Environment.Is64BitProcess ? "win-x64" : "win-x86";
 
-            string worker = Path.Combine(exeDirPath, "Drarivan.PrintPro8.Common.8.3.2.27.dll");
+            string worker = Path.Combine(exeDirPath, Drarivan.Common.WorkerName.WorkerDll);
 
             if (Path.Exists(worker))
                 return worker;
 
-            string nativeWorker = Path.Combine(exeDirPath, "runtimes", runtimeId, "native", "Drarivan.PrintPro8.Common.8.3.2.27.dll");
+            string nativeWorker = Path.Combine(exeDirPath, "runtimes", runtimeId, "native", Drarivan.Common.WorkerName.WorkerDll);
 
             if (Path.Exists(nativeWorker))
                 return nativeWorker;
@@ -185,12 +185,12 @@ namespace Drarivan.Loader.Net
             // A 32-bit process on 64-bit Windows uses SysWOW64; a 64-bit process, or any process
             // on 32-bit Windows, uses System32.
             string system32 = Environment.Is64BitProcess || !Environment.Is64BitOperatingSystem ? "System32" : "SysWOW64";
-            string system32Worker = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), system32, "Drarivan.PrintPro8.Common.8.3.2.27.dll");
+            string system32Worker = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), system32, Drarivan.Common.WorkerName.WorkerDll);
 
             if (Path.Exists(system32Worker))
                 return system32Worker;
 
-            return "Drarivan.PrintPro8.Common.8.3.2.27.dll";
+            return Drarivan.Common.WorkerName.WorkerDll;
         }
     }
 }
