@@ -1,6 +1,8 @@
 using System;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Data.Sqlite;
+using PriraTor.AuthorityServer.LineItems.EntityFramework;
+using PriraTor.AuthorityServer.LineItems.Logging;
 
 namespace PriraTor.AuthorityServer.LineItems
 {

@@ -20,7 +20,7 @@ namespace PriraTor.WebApps.Authentication
     /// </summary>
     public abstract class AuthenticationServiceBase : IAuthenticationService
     {
-        protected const string GlobalAdminUserName = "admin";
+        protected const string GlobalAdminUserName = GlobalAdmin.UserName;
 
         private readonly IEncryptionHelper _encryptionHelper;
         private readonly IProfileService _profileService;

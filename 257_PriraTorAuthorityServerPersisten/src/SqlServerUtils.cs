@@ -44,31 +44,7 @@ internal static class SqlServerUtils
                 TABLE_NAME_PATTERN.IsMatch(table_name));
     }
 
-    internal static bool TableExists(IDbConnection connection, string table_name)
-    {
-        if (TableNameIsValid(table_name))
-        {
-            try
-            {
-                using (var cmd = connection.CreateCommand()) {
-                    cmd.CommandText = "SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = @table_name";
-                    var parameter = cmd.CreateParameter();
-                    parameter.ParameterName = "@table_name";
-                    parameter.Value = table_name;
-                    cmd.Parameters.Add(parameter);
-                    return (cmd.ExecuteScalar() is object);
-                }
-            }
-            catch(Exception ex)
-            {
-                // SQL errors are logged and reported as "table does not exist", not rethrown.
-                _logger.LogError(ex, "TableExists: SQL error");
-            }
-        } else {
-            _logger.LogError("TableExists: Invalid table name '{0}'", table_name);
-        }
-        return false;
-    }
+    internal static bool TableExists(IDbConnection connection, string table_name) => TableExists(connection, null, table_name);
 
     internal static bool TableExists(this IDbConnection connection, IDbTransaction transaction, string table_name)
     {
@@ -126,19 +102,6 @@ internal static class SqlServerUtils
             return Convert.ToInt32(value);
         } catch(Exception ex) {
             _logger.LogError(ex, "SqlValueToInt32: Error converting to Int32 '{0}'", value);
-        }
-        return default_value;
-    }
-
-    internal static long SqlValueToInt64(object value, long default_value = 0)
-    {
-        if (value is DBNull || value == null) {
-            return default_value;
-        }
-        try {
-            return Convert.ToInt64(value);
-        } catch(Exception ex) {
-            _logger.LogError(ex, "SqlValueToInt64: Error converting to Int64 '{0}'", value);
         }
         return default_value;
     }
@@ -245,15 +208,6 @@ internal static class SqlServerUtils
             case SQL_DECIMAL_TYPE: return "0";
             default:        return "''";
         }
-    }
-
-    internal static string QuoteValue(string item_value)
-    {
-        if (!string.IsNullOrEmpty(item_value)) {
-            // Doubles single quotes for a SQL literal, e.g. O'Neil becomes 'O''Neil'.
-            return $"'{item_value.Replace("'", "''")}'";
-        }
-        return "''";
     }
 
 #endregion

@@ -6,7 +6,7 @@ namespace PriraTor.AuthorityServer.Contracts.Models
     /// A numbering counter: each increment adds Step to CurrentValue, and OutputValue is the value
     /// shown to clients (Prefix plus the value zero-padded to PaddingWidth).
     /// </summary>
-    public class IDCounter
+    public record IDCounter
     {
         /// <summary>
         /// The IDs of the rows in the IDCounterTypes table; CounterType holds one of them.

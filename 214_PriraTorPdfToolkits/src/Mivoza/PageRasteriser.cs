@@ -12,7 +12,7 @@ namespace PriraTor.Pdf.Toolkits.Mivoza;
 /// Renders one page at the resolution in the options, with content errors ignored and logged as
 /// warnings rather than thrown.
 /// </summary>
-internal partial class PageRasteriser : IRasterisePage
+internal class PageRasteriser : IRasterisePage
 {
     private readonly ILogger _logger;
     private readonly global::Mivoza.Pdf.PdfPage _page;

@@ -2,6 +2,7 @@
 // line of column names and one line per row; each value is quoted, with inner quotes doubled.
 using System.Text;
 using PriraTor.AuthorityServer.Contracts.Models;
+using PriraTor.Data;
 
 namespace PriraTor.AuthorityServer.LookupTables
 {
@@ -21,6 +22,6 @@ namespace PriraTor.AuthorityServer.LookupTables
             return csv.ToString();
         }
 
-        private static string Quote(string value) => "\"" + (value ?? string.Empty).Replace("\"", "\"\"") + "\"";
+        private static string Quote(string value) => DataTableTextConverter.SurroundWithQuotes(value);
     }
 }

@@ -301,10 +301,7 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Authority
                 CreateCounterRequestTable(table_name);
 
                 // we don't want this counter to overwrite the IDCounter for the name we are going to change...
-                var counter_to_store = IDCountersMapper.MapIDCounter(IDCountersMapper.MapIDCounter(counter));
-                counter_to_store.ID = 0;
-                counter_to_store.CounterName = archive_name;
-                counter_to_store.Disabled = true;
+                var counter_to_store = counter with { ID=0, CounterName = archive_name, Disabled = true};
 
                 // Create IDCounter record for the saved counter
                 var idCounter = IDCountersMapper.MapIDCounter(counter_to_store);

@@ -278,10 +278,7 @@ public class SqlServerCountersRepository : ICountersRepository
             CreateCounterRequestTable(id_counter_table);
             
             // Create permanent record of archived counter
-            var archived_counter = IDCountersMapper.Map(counter);
-            archived_counter.Id = 0;
-            archived_counter.CounterName = archive_name;
-            archived_counter.Disabled = true;
+            var archived_counter = IDCountersMapper.Map(counter with { ID = 0, CounterName = archive_name, Disabled = true });
             // ID is reset to 0 so the archive record is inserted as a new row rather than updating
             // the live counter.
             _dbContext.Add(archived_counter);

@@ -148,9 +148,6 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
         }
 
         /// <summary>
-        /// Each call replaces any earlier frontends instead of appending.
-        /// </summary>
-        /// <summary>
         /// Sets the rules that decide when the action shows; like the frontends, the last call wins.
         /// </summary>
         public ActionConfigurationBuilder WithVisibility(Action<IActionVisibilityBuilder> builder)
@@ -162,6 +159,9 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
             return this;
         }
 
+        /// <summary>
+        /// Each call replaces any earlier frontends instead of appending.
+        /// </summary>
         public ActionConfigurationBuilder WithFrontend(Action<IActionFrontendBuilder> builder)
         {
 

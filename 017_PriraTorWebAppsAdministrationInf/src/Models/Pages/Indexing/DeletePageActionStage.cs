@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
 using PriraTor.WebApps.Administration.Pages.Indexing.DeletePages;
 
-using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
-
 namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing;
 
 /// <summary>

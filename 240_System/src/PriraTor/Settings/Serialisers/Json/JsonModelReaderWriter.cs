@@ -11,7 +11,7 @@ namespace PriraTor.Settings.Serialisers.Json
     /// <summary>
     /// Reads and writes the settings of one model as the properties of a JSON object. Nested
     /// models are nested objects, lists are arrays, Instants and Guids are strings, multi-line
-    /// text is an array of its lines and encrypted text is the SettingEncryption payload.
+    /// text is an array of its lines and encrypted text is the RijndaelEncryption payload of the authority server's settings (259).
     /// </summary>
     public class JsonModelReaderWriter : IJsonModelReaderWriter
     {
@@ -215,11 +215,11 @@ namespace PriraTor.Settings.Serialisers.Json
         public string GetEncryptedSetting(string key_name, string default_value)
         {
             var token = Token(key_name);
-            return token == null ? default_value : SettingEncryption.Decrypt(token.Value<string>()!);
+            return token == null ? default_value : PriraTor.AuthorityServer.Settings.RijndaelEncryption.DecryptSetting(token.Value<string>()!);
         }
 
         public void SaveEncryptedSetting(string key_name, string value)
-            => Json[key_name] = value == null ? JValue.CreateNull() : SettingEncryption.Encrypt(value);
+            => Json[key_name] = value == null ? JValue.CreateNull() : PriraTor.AuthorityServer.Settings.RijndaelEncryption.EncryptSetting(value);
 
         public void SaveChangedEncryptedSetting(string key_name, string default_value, string value)
             => SaveChanged(key_name, !string.Equals(default_value, value, StringComparison.Ordinal), () => SaveEncryptedSetting(key_name, value));
