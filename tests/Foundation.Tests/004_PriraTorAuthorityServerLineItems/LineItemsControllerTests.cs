@@ -70,6 +70,15 @@ public sealed class LineItemsControllerTests : IDisposable
             Assert.Equal("out", Assert.Single((await controller.GetOutputDocuments(profile_id)).result).Name);
             Assert.Empty((await controller.GetInputDocuments(profile_id, modified_after: DateTimeOffset.UtcNow)).result);
         }
+
+        using (var context = NewContext())
+        {
+            var controller = NewController(context);
+            var document = Assert.Single((await controller.GetInputDocuments(profile_id)).result);
+            document.Name = "renamed";
+            var updated = await controller.UpdateInputDocument(profile_id, Guid.Parse(document.Meta.Uid), document);
+            Assert.Equal("renamed", Answer(updated).Name);
+        }
     }
 
     [Fact]
