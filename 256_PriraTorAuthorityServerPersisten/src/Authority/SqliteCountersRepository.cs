@@ -199,9 +199,9 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Authority
         public IDCounter AddIDCounter(IDCounter counter)
         {
             // Sanity check
-            if (counter.CounterType < (int)IDCounter.CounterTypes.STANDARD)
+            if (counter.CounterType < (int)IDCounterClassification.Default)
                 // ReSharper disable once RedundantArithmeticExpression
-                counter.CounterType = (int)IDCounter.CounterTypes.STANDARD + 0;
+                counter.CounterType = (int)IDCounterClassification.Default + 0;
 
             counter.CounterName = counter.CounterName.Trim();
             counter.Prefix = counter.Prefix.Trim();
@@ -374,7 +374,7 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Authority
                 var idCounter = GetIDCounter(id_counter_id);
                 
                 // If we are deleting a timed reset counter we need to delete the timed reset table too
-                if (idCounter.CounterType == (int)IDCounter.CounterTypes.TIMED)
+                if (idCounter.CounterType == (int)IDCounterClassification.TimedReset)
                 {
                     _dbContext.Database.ExecuteSqlRaw($"DELETE FROM TimedResetIDCounters WHERE IDCounterID = {{0}}", id_counter_id);
                 }
