@@ -43,6 +43,8 @@ internal class FileStorageMetadata : IMetadataCollection
 
     public int Count => _dto.Metadata.Count;
 
+    public IReadOnlyCollection<IMetaDataItem> Values => this.ToList().AsReadOnly();
+
     public IMetaDataItem? this[string id]
     {
         get => GetItem(id);

@@ -41,7 +41,7 @@ namespace PriraTor.WebApps.FileManagement
             var tempFile = _fileSystem.Path.GetTempFileName();
             try
             {
-                using (var fs = File.OpenWrite(tempFile))
+                using (var fs = System.IO.File.OpenWrite(tempFile))
                    await data.CopyToAsync(fs);
                 IFile ewbFile;
                 using (var bundle = new IndexedBundle(tempFile))
@@ -64,7 +64,7 @@ namespace PriraTor.WebApps.FileManagement
             }
             finally
             {
-                File.Delete(tempFile);
+                System.IO.File.Delete(tempFile);
             }
         }
 

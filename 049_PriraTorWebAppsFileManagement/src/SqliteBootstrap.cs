@@ -30,7 +30,7 @@ namespace PriraTor.WebApps.FileManagement
                 //
                 // https://www.sqlite.org/wal.html
                 // https://www.sqlite.org/pragma.html#pragma_journal_mode
-                await _context.Database.ExecuteSqlCommandAsync("PRAGMA journal_mode = wal");
+                await _context.Database.ExecuteSqlRawAsync("PRAGMA journal_mode = wal");
             }
         }
     }

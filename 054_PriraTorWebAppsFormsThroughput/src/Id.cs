@@ -1,4 +1,5 @@
 using PriraTor.WebApps.Common;
+using PriraTor.WebApps.Common.Domain;
 
 namespace PriraTor.WebApps.Forms.Throughput;
 

@@ -41,13 +41,11 @@ namespace PriraTor.WebApps.Indexing.Throughput
 
 		public int Units { get; private set; }
 
-		/// <summary>
-		/// The momento returned here carries no Id, so the entry's Id does not appear in it.
-		/// </summary>
 		public QuotaEntryMomento CreateMomento()
 		{
 			return new QuotaEntryMomento
 			{
+				Id = Id,
 				PoolId = PoolId,
 				PageId = PageId,
 				Timestamp = Timestamp,

@@ -7,6 +7,8 @@ using PriraTor.WebApps.Licensing.Contracts;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
+// 015 holds a PriraTorServerStage in both namespaces above; the processor stage (IProcessorStage) is meant here.
+using PriraTorServerStage = PriraTor.WebApps.Administration.Pages.Indexing.PriraTorServerStage;
 using PriraTor.WebApps.Common.Domain;
 using PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2;
 using PriraTor.WebApps.Indexing.Domain.Queue;

@@ -23,7 +23,7 @@ namespace PriraTor.WebApps.Indexing.Throughput
         public async Task Bootstrap(CancellationToken cancellationToken)
         {
             // The licence is read at call time.
-            await _updater.Update(_licenseManager.License, cancellationToken);
+            await _updater.Update(_licenseManager.License, _licenseManager.LicenseQuota, cancellationToken);
         }
     }
 }

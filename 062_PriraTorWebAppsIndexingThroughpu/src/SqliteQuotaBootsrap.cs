@@ -27,6 +27,6 @@ public class SqliteQuotaBootsrap : IQuotaBootstrap
         
         // Pools are refreshed from whichever licence the manager currently holds, letting a
         // changed licence take effect at the next start.
-        await _updater.Update(_licenseManager.License, cancellationToken);
+        await _updater.Update(_licenseManager.License, _licenseManager.LicenseQuota, cancellationToken);
     }
 }

@@ -5,6 +5,7 @@ using FluentMigrator.Runner.Initialization;
 using FluentMigrator.Runner.Processors.SQLite;
 using PriraTor.WebApps.Indexing.Throughput.DTO;
 using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.DependencyInjection;
 using PriraTor.WebApps.Indexing.Throughput.Momento;
 
 namespace PriraTor.WebApps.Indexing.Throughput
@@ -120,18 +121,16 @@ namespace PriraTor.WebApps.Indexing.Throughput
 
         public async Task Migrate()
         {
-            var announcer = new FluentMigrator.Runner.Announcers.NullAnnouncer();
-            var migrationContext = new FluentMigrator.Runner.Processors.ProcessorOptions();
-            var factory = new SQLiteProcessorFactory();
             // Runs every migration in this assembly that the database has not yet applied, so
-            // repeated calls are harmless once it is current.
-            using var processor = factory.Create(_connectionString, announcer, migrationContext);
-            var runnerContext = new RunnerContext(announcer) { };
-            var runner = new FluentMigrator.Runner.MigrationRunner(
-                typeof(SqliteQuotaRepository).Assembly,
-                runnerContext,
-                processor
-            );
+            // repeated calls are harmless once it is current. (FluentMigrator 8 builds its runner
+            // through dependency injection; the processor factory and announcer API are gone.)
+            using var services = new ServiceCollection()
+                .AddFluentMigratorCore()
+                .ConfigureRunner(builder => builder.AddSQLite()
+                    .WithGlobalConnectionString(_connectionString)
+                    .ScanIn(typeof(SqliteQuotaRepository).Assembly).For.Migrations())
+                .BuildServiceProvider(false);
+            var runner = services.GetRequiredService<IMigrationRunner>();
             // MigrateUp is synchronous; Task.Run keeps it off the caller's thread.
             await Task.Run(() => runner.MigrateUp());
         }

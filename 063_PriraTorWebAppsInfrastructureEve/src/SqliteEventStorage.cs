@@ -270,9 +270,13 @@ public class SqliteEventStorage<TEvent> : IEventStorage<TEvent> where TEvent : I
     {
         _transaction?.Rollback();
         _transaction?.Dispose();
+        // Cleared, so a second rollback after a failed commit (the unit of work's, then its caller's)
+        // finds nothing to undo instead of throwing over the first error.
+        _transaction = null;
 
         _connection?.Close();
         _connection?.Dispose();
+        _connection = null;
     }
 
     public async Task<IEnumerable<TEvent>> GetEventsSince(Guid? id = null, long take = 0)

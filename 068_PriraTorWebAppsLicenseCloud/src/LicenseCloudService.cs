@@ -346,6 +346,13 @@ namespace PriraTor.WebApps.License.Cloud
 
         }
         
-        private const string LicensingEndpoint = "https://license-admin.example/api/NorvetraLicense/v1/sync";
+        /// <summary>
+        /// The licence service's sync address; the NORVETRA_LICENSE_SERVICE_URL setting (environment) points it
+        /// elsewhere, as the NORVETRA_AZURE_HOSTNAME setting does for the host name.
+        /// </summary>
+        private static string LicensingEndpoint =>
+            System.Environment.GetEnvironmentVariable("NORVETRA_LICENSE_SERVICE_URL") is { Length: > 0 } url ? url : DefaultLicensingEndpoint;
+
+        private const string DefaultLicensingEndpoint = "https://license-admin.example/api/NorvetraLicense/v1/sync";
     }
 }

@@ -1,7 +1,7 @@
-namespace PriraTor.WebApps.Pdf;
+namespace PriraTor.WebApps.Imaging;
 
 /// <summary>
 /// Horizontal and vertical resolution are kept apart, so they can differ; record equality compares
 /// both.
 /// </summary>
-internal record Dpi(double Horizontal, double Vertical);
+public record Dpi(double Horizontal, double Vertical);

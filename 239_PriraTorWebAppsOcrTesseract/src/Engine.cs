@@ -171,7 +171,7 @@ public class Engine : IEngine, IDisposable
     /// Returns Tesseract's best orientation and its confidence; any failure is logged and reported
     /// as (0, -1), where -1 marks no result.
     /// </summary>
-    public (int rotate, float confidence) DeterminePageRotation(MemoryStream tiff_page_stream)
+    public (int, float) DeterminePageRotation(MemoryStream tiff_page_stream)
     {
         try
         {
@@ -201,7 +201,7 @@ public class Engine : IEngine, IDisposable
     /// Deskews the page and overwrites the caller's stream with the result at position 0; on
     /// failure the stream may be unchanged and (0, -1, Size.Empty) is returned.
     /// </summary>
-    public (float deskew_angle, float deskew_confidence, Size restore_image_size) DeskewTiffImage(MemoryStream tiff_page_stream)
+    public (float Angle, float Confidence, Size NewImageSize) DeskewTiffImage(MemoryStream tiff_page_stream)
     {
         try
         {

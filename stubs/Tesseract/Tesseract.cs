@@ -79,15 +79,18 @@ namespace Tesseract
     {
         private readonly byte[] _data;
 
-        private Pix(byte[] data, int width, int height)
+        private Pix(byte[] data, int width, int height, int depth)
         {
             _data = data;
             Width = width;
             Height = height;
+            Depth = depth;
         }
 
         public int Width { get; }
         public int Height { get; }
+        /// <summary>Bits per pixel: the TIFF's bits per sample times its samples per pixel.</summary>
+        public int Depth { get; }
 
         public static Pix LoadTiffFromMemory(byte[] bytes)
         {
@@ -97,14 +100,16 @@ namespace Tesseract
                 throw new IOException("Failed to load image from memory.");
             int width = tiff.GetField(TiffTag.IMAGEWIDTH)[0].ToInt();
             int height = tiff.GetField(TiffTag.IMAGELENGTH)[0].ToInt();
-            return new Pix(bytes, width, height);
+            int bits = tiff.GetField(TiffTag.BITSPERSAMPLE)?[0].ToInt() ?? 1;
+            int samples = tiff.GetField(TiffTag.SAMPLESPERPIXEL)?[0].ToInt() ?? 1;
+            return new Pix(bytes, width, height, bits * samples);
         }
 
         /// <summary>The stand-in finds no skew: the image comes back as it is.</summary>
         public Pix Deskew(out Scew scew)
         {
             scew = new Scew(0f, 0f);
-            return new Pix(_data, Width, Height);
+            return new Pix(_data, Width, Height, Depth);
         }
 
         /// <summary>Writes the image data as loaded (a TIFF), whatever TIFF compression is asked for.</summary>

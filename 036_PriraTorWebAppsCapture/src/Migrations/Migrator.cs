@@ -1,9 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using FluentMigrator.Runner;
-using FluentMigrator.Runner.Announcers;
-using FluentMigrator.Runner.Initialization;
-using FluentMigrator.Runner.Processors;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace PriraTor.WebApps.Capture.Migrations
 {
@@ -15,22 +13,21 @@ namespace PriraTor.WebApps.Capture.Migrations
             _connectionString = connectionString;
         }
 
-        /// <summary>
-        /// Applies every pending migration found in this assembly to the SQLite database named by
-        /// the connection string.
-        /// </summary>
         public async Task Migrate()
         {
-            // Runner output is discarded.
-            var announcer = new NullAnnouncer();
-            var options = new ProcessorOptions();
-            var factory = new FluentMigrator.Runner.Processors.SQLite.SQLiteProcessorFactory();
+            // FluentMigrator 8 builds its runner from a service collection (the announcer and
+            // processor-factory API it once had is gone); runner output is not logged.
+            using var services = new ServiceCollection()
+                .AddFluentMigratorCore()
+                .ConfigureRunner(runner => runner
+                    .AddSQLite()
+                    .WithGlobalConnectionString(_connectionString)
+                    .ScanIn(typeof(Migrator).Assembly).For.Migrations())
+                .BuildServiceProvider(false);
 
-            using var processor = factory.Create(_connectionString, announcer, options);
-            var ctx = new RunnerContext(announcer);
-            var runner = new MigrationRunner(typeof(Migrator).Assembly, ctx, processor);
+            var runner = services.GetRequiredService<IMigrationRunner>();
             
-            // MigrateUp is synchronous, so it runs on a pool thread; the processor is disposed
+            // MigrateUp is synchronous, so it runs on a pool thread; the runner is disposed
             // only after it finishes.
             await Task.Run(() =>
             {

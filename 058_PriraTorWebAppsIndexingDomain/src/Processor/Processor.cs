@@ -150,6 +150,9 @@ public partial class Processor : AggregateRoot<IDomainEvent>
         Apply(new Events.Completed());
     }
 
+    // Finishing needs the last stage completed (skipped stages are recorded as completed).
+    bool canFinish() => Stages.Last().Status == StageStatus.Completed;
+
     public void Failed(bool enqueue = true)
     {
         // Failed may be applied again to an already failed processor; only Completed is rejected.

@@ -65,7 +65,7 @@ public class Queue : AggregateRoot<IDomainEvent>
 
     private void onReopened(Reopened obj)
     {
-        State = State.Opened;
+        State = State.Open;
     }
 
     private void onSuspended(Suspended obj)
@@ -75,7 +75,7 @@ public class Queue : AggregateRoot<IDomainEvent>
 
     private void onResumed(Resumed obj)
     {
-        State = State.Opened;
+        State = State.Open;
     }
     /// <summary>
     /// Publicly settable, so assigning it directly skips the transition checks and records no
@@ -89,7 +89,7 @@ public class Queue : AggregateRoot<IDomainEvent>
         Id = created.QueueId;
         Name = created.Name;
         // A newly created queue always starts Opened.
-        State = State.Opened;
+        State = State.Open;
     }
 
     public Guid QueueType { get; private set; }
@@ -115,7 +115,7 @@ public class Queue : AggregateRoot<IDomainEvent>
     /// </summary>
     public void Suspend()
     {
-        if (State != State.Opened) throw new InvalidOperationException("Can only suspend a queue when it is open");
+        if (State != State.Open) throw new InvalidOperationException("Can only suspend a queue when it is open");
 
         Apply(new Suspended());
     }
@@ -129,6 +129,6 @@ public class Queue : AggregateRoot<IDomainEvent>
 
     public bool IsOpen()
     {
-        return State == State.Opened;
+        return State == State.Open;
     }
 }

@@ -12,6 +12,13 @@ public enum StageStatus
     Completed,
     Skipped,
     Failed,
+    // Other names that callers use for the same outcomes: stage executors report Success, Error or
+    // Fault, the read model's stage DTO starts Finished. Same numbers, so FinishStage and stored
+    // events read them as Completed and Failed.
+    Success = Completed,
+    Finished = Completed,
+    Error = Failed,
+    Fault = Failed,
 }
 public class ProcessorStageResult
 {

@@ -3,7 +3,7 @@ using System;
 namespace PriraTor.WebApps.Indexing.Throughput.Momento
 {
 	/// <summary>
-	/// Stored form of a QuotaEntry. Id is only read back in SetMomento.
+	/// Stored form of a QuotaEntry. Id is the entry's own Id, stored with it.
 	/// </summary>
 	public class QuotaEntryMomento
 	{

@@ -7,9 +7,9 @@ public sealed class AutoRotatePageFilter : IPageFilter
 {
     private readonly ILogger _logger;
 
-    public readonly IOcrEngine OcrEngine;
+    public readonly IEngine OcrEngine;
 
-    public AutoRotatePageFilter(IOcrEngineFactory engine, ILogger logger)
+    public AutoRotatePageFilter(IEngineFactory engine, ILogger logger)
     {
         _logger = logger;
         OcrEngine = engine.Create();

@@ -12,11 +12,11 @@ public sealed class DeskewPageFilter : IPageFilter
 
     private readonly ILogger _logger;
     private readonly DeskewPageOptions _options;
-    private readonly Ocr.IOcrEngine _ocrEngine;
+    private readonly Ocr.IEngine _ocrEngine;
 
     public DeskewPageFilter(
         DeskewPageOptions options,
-        Ocr.IOcrEngineFactory ocrEngineFactory,
+        Ocr.IEngineFactory ocrEngineFactory,
         ILogger logger)
     {
         _options = options ?? throw new ArgumentNullException(nameof(options));

@@ -22,12 +22,12 @@ public sealed class OcrPageFilter : IPageFilter
 {
     private readonly ILogger _logger;
     private readonly OcrPageOptions _options;
-    private readonly IOcrEngine _ocrEngine;
+    private readonly IEngine _ocrEngine;
     private readonly StandardFontFaceCache _fontFaceCache = new StandardFontFaceCache();
 
     public OcrPageFilter(
         OcrPageOptions options,
-        IOcrEngineFactory engineFactory,
+        IEngineFactory engineFactory,
         ILogger logger)
     {
         _options = options ?? throw new ArgumentNullException(nameof(options));

@@ -11,7 +11,7 @@ namespace PriraTor.WebApps.Bundle
     /// A stored item: its subject file, attachments, generated artefacts, metadata, history and
     /// descriptive info. Implemented by the archive, indexed, form and file-storage bundles.
     /// </summary>
-    public interface IBundle : IDisposable
+    public interface IBundle
     {
         IAttachmentCollection Attachments { get; }
 
@@ -46,7 +46,7 @@ namespace PriraTor.WebApps.Bundle
     /// </summary>
     public interface ISubjectFile
     {
-        string Name { get; }
+        string Name { get; set; }
 
         IAttachment File { get; }
 
@@ -76,7 +76,7 @@ namespace PriraTor.WebApps.Bundle
 
     public interface IAttachmentInfo
     {
-        string Name { get; }
+        string Name { get; set; }
 
         string Id { get; }
 
@@ -111,15 +111,15 @@ namespace PriraTor.WebApps.Bundle
     {
         string Id { get; }
 
-        string Name { get; }
+        string Name { get; set; }
 
-        string Description { get; }
+        string Description { get; set; }
 
         Instant Generated { get; }
 
         string Type { get; }
 
-        string Tool { get; }
+        string Tool { get; set; }
 
         long Length { get; }
     }
@@ -134,7 +134,10 @@ namespace PriraTor.WebApps.Bundle
 
         bool Remove(IArtefact artefact);
     }
+}
 
+namespace PriraTor.WebApps.Bundle.Index
+{
     /// <summary>
     /// The stored index of an archive's attachments.
     /// </summary>
@@ -154,14 +157,20 @@ namespace PriraTor.WebApps.Bundle
 
         bool Remove(IArtefactInfo item);
     }
+}
 
+namespace PriraTor.WebApps.Bundle.Exporter
+{
     /// <summary>
     /// Marks the settings a bundle exporter is given (where and how to write the export).
     /// </summary>
     public interface IBundleExportConfiguration
     {
     }
+}
 
+namespace PriraTor.WebApps.Bundle.IO
+{
     /// <summary>
     /// An open handle on a file being created inside a bundle.
     /// </summary>

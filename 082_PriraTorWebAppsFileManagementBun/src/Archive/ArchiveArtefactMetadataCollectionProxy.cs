@@ -77,6 +77,8 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Archive
 
         #region Implementation of IReadOnlyMetadataCollection
 
+        public IReadOnlyCollection<IMetaDataItem> Values => _metadata.Values;
+
         public IEnumerator<IMetaDataItem> GetEnumerator()
         {
             return _metadata.GetEnumerator();

@@ -199,7 +199,7 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Archive
     /// Class <c>ArchiveBundle</c> for PriraTor WebApps SDK. Handles an archive bundle.
     /// </summary>
     [Obsolete("Archive bundle deprecated in favor of seperate files, and export strategies")]
-    public sealed class ArchiveBundle : IBundle
+    public sealed class ArchiveBundle : IBundle, IDisposable
     {
         private IArchiveProxy _archive = null!;
         private ArchiveArtefactMetadataCollectionProxy _metadata = null!;

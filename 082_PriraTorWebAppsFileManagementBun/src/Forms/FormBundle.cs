@@ -16,7 +16,7 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Forms
     /// <summary>
     /// The form bundle.
     /// </summary>
-    public class FormBundle : IBundle
+    public class FormBundle : IBundle, IDisposable
     {
         private readonly JsonMetadataItemReader _metadataItemReader = new JsonMetadataItemReader();
         private readonly string _filename;

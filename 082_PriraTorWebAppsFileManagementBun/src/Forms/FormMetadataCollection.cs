@@ -128,6 +128,8 @@ public class FormMetadataCollection : IMetadataCollection
 
     #region Implementation of IEnumerable
 
+    public IReadOnlyCollection<IMetaDataItem> Values => new List<IMetaDataItem>(_metadata).AsReadOnly();
+
     public IEnumerator<IMetaDataItem> GetEnumerator() => _metadata.GetEnumerator();
 
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();

@@ -7,6 +7,7 @@ using Dapper;
 using PriraTor.WebApps.Bundle;
 using PriraTor.WebApps.Logging;
 using Microsoft.Data.Sqlite;
+using IndexedArtefact = PriraTor.WebApps.FileManagement.Bundle.Forms.FormArtefact;
 
 namespace PriraTor.WebApps.FileManagement.Bundle.Indexed
 {

@@ -17,7 +17,7 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Indexed
     /// One SQLite file holds attachments, artefacts, metadata, info, subject and history, all
     /// sharing a single connection.
     /// </summary>
-    public class IndexedBundle : IBundle
+    public class IndexedBundle : IBundle, IDisposable
     {
         private readonly string _filename;
         private readonly SqliteConnection _connection;

@@ -125,6 +125,8 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Indexed
             }
         }
 
+        public IReadOnlyCollection<IMetaDataItem> Values => new List<IMetaDataItem>(_metadata).AsReadOnly();
+
         public IEnumerator<IMetaDataItem> GetEnumerator()
         {
             return _metadata.GetEnumerator();

@@ -1,10 +1,7 @@
 namespace PriraTor.WebApps.Forms.Throughput;
 
 using FluentMigrator.Runner;
-using FluentMigrator.Runner.Initialization;
-using FluentMigrator.Runner.Announcers;
-using FluentMigrator.Runner.Processors;
-using FluentMigrator.Runner.Processors.SQLite;
+using Microsoft.Extensions.DependencyInjection;
 
 /// <summary>
 /// Applies every pending FluentMigrator migration to the SQLite database before the repository is
@@ -21,22 +18,19 @@ public class SqliteThroughputBootstrap : IThroughputBootstrap
 
     public async Task Bootstrap()
     {
-        IAnnouncer? announcer = new NullAnnouncer();
-        var options = new ProcessorOptions();
+        // FluentMigrator 8 builds its runner from a service collection (the announcer and
+        // processor-factory API it once had is gone).
+        using var services = new ServiceCollection()
+            .AddFluentMigratorCore()
+            .ConfigureRunner(runner => runner
+                .AddSQLite()
+                .WithGlobalConnectionString(_connectionString)
+                // Migrations are discovered in the repository's assembly, so they must live in the
+                // same project as SqliteThroughputRepository.
+                .ScanIn(typeof(SqliteThroughputRepository).Assembly).For.Migrations())
+            .BuildServiceProvider(false);
 
-        var processorFactory = new SQLiteProcessorFactory();
-        using var processor = processorFactory.Create(
-            _connectionString,
-            announcer,
-            options);
-
-        var runnerContext = new RunnerContext(announcer);
-        // Migrations are discovered in the repository's assembly, so they must live in the same
-        // project as SqliteThroughputRepository.
-        var runner = new MigrationRunner(
-            typeof(SqliteThroughputRepository).Assembly,
-            runnerContext,
-            processor);
+        var runner = services.GetRequiredService<IMigrationRunner>();
 
         // MigrateUp is synchronous; running it on the thread pool keeps the caller from blocking
         // while the schema is updated.

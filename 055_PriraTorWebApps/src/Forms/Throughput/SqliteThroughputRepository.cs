@@ -44,7 +44,7 @@ public class SqliteThroughputRepository : IThroughputRepository
         UnitOfWork = new NoOpUnitOfWork();
     }
 
-    public async Task<Id<Pool>> Create(Pool pool)
+    public async Task<Guid> Create(Pool pool)
     {
         var dto = Mapper.Map<PoolDto>(pool.CreateMomento());
 
@@ -53,10 +53,10 @@ public class SqliteThroughputRepository : IThroughputRepository
 
         await conn.ExecuteAsync("INSERT INTO Pools (id, expiry, quota) VALUES (@Id, @Expiry, @Quota)", dto);
 
-        return pool.Id;
+        return (Guid)pool.Id;
     }
 
-    public async Task<Id<QuotaEntry>> Create(QuotaEntry entry)
+    public async Task<Guid> Create(QuotaEntry entry)
     {
         var dto = Mapper.Map<QuotaEntryDto>(entry.CreateMomento());
 
@@ -68,7 +68,7 @@ public class SqliteThroughputRepository : IThroughputRepository
             dto
         );
 
-        return entry.Id;
+        return (Guid)entry.Id;
     }
 
     public async Task Update(Pool pool)

@@ -57,23 +57,13 @@ public class ThroughputRepository: IThroughputRepository
     /// </summary>
     public async Task Update(Pool pool)
     {
-        var poolDto = await _storageContext.FindAsync<PoolDto>(pool.Id.Value);
+        var poolDto = await _storageContext.FindAsync<PoolDto>((Guid)pool.Id);
 
         if (poolDto is not null)
         {
             var momento = pool.CreateMomento();
-            // ModifiedOn is stamped here in UTC rather than copied from the momento.
-            poolDto.ModifiedOn = DateTime.UtcNow;
-            poolDto.ModifiedBy = momento.ModifiedBy;
-            poolDto.CreatedBy = momento.CreatedBy;
-            poolDto.ProcessorGroup = momento.ProcessorGroup;
-            poolDto.Name = momento.Name;
-            poolDto.Description = momento.Description;
-            poolDto.Disabled = momento.Disabled;
-            // Version counts up from the stored value, not the momento's, so a save from 3 gives
-            // 4.
-            poolDto.Version = poolDto.Version + 1;
-            poolDto.UploadPath = momento.UploadPath;
+            poolDto.Expiry = momento.Expiry;
+            poolDto.Quota = momento.Quota;
             _storageContext.Update(poolDto);
 
             await _storageContext.SaveChangesAsync();
@@ -82,9 +72,9 @@ public class ThroughputRepository: IThroughputRepository
     }
     public async Task<Pool?> GetById(Id<Pool> id)
     {
-        var poolDto = await _storageContext.FindAsync<PoolDto>(id.Value);
+        var poolDto = await _storageContext.FindAsync<PoolDto>((Guid)id);
         // Returns null when no row has that id.
-        return poolDto is null ? null : Pool.Rehydrate(Mapper.Map<PoolMomento>(poolDto));
+        return poolDto is null ? null : Pool.FromMomento(Mapper.Map<PoolMomento>(poolDto));
     }
     public IUnitOfWork UnitOfWork { get; }
 }

@@ -1162,7 +1162,7 @@ namespace PriraTor.WebApps.Indexing.ReadModel.Sqlite
         /// Metadata is stored as JSON text written with MetadataConverter, so readers must use the
         /// same converter to read it back.
         /// </summary>
-        private static string serialiseMetadata(Metadata.IMetadataCollection metadata)
+        private static string serialiseMetadata(WebApps.Metadata.IMetadataCollection metadata)
         {
             return JsonConvert.SerializeObject(metadata, new MetadataConverter());
         }

@@ -49,7 +49,7 @@ public class ProcessorStageV2 : EntityBase
         Handle<StageFailed>(e =>
         {
             _jobs.Last().Route(e);
-            Status = StageStatus.Faulted;
+            Status = StageStatus.Failed;
         });
         
         Handle<StageCancelled>(e =>
@@ -89,7 +89,7 @@ public class ProcessorStageV2 : EntityBase
     public bool IsQueued => Status == StageStatus.Queued;
     public bool IsRunning => Status == StageStatus.Running;
     public bool IsCancelled => Status == StageStatus.Cancelled;
-    public bool IsFaulted => Status == StageStatus.Faulted;
+    public bool IsFaulted => Status == StageStatus.Failed;
     /// <summary>
     /// Only queued or running stages can be cancelled.
     /// </summary>

@@ -1,0 +1,142 @@
+// Written for the build: the models of the integration-services client that its generated file
+// (PriraTorIntegrationServices.cs, enums only) names and that was not shipped. Each type holds the members
+// that the web-app parts call (064 integration abstractions, 056 indexing); the enum values follow the
+// wire names used by the shipped enums beside them.
+using System;
+using System.Collections.Generic;
+
+namespace PriraTor.IntegrationServices.Client
+{
+    /// <summary>
+    /// Possible statuses of a request to an integration.
+    /// </summary>
+    public enum StatusCode
+    {
+        [System.Runtime.Serialization.EnumMember(Value = @"SUCCESS")]
+        SUCCESS = 0,
+        [System.Runtime.Serialization.EnumMember(Value = @"UNAUTHORISED")]
+        UNAUTHORISED = 1,
+        [System.Runtime.Serialization.EnumMember(Value = @"FORBIDDEN")]
+        FORBIDDEN = 2,
+        [System.Runtime.Serialization.EnumMember(Value = @"NOT-FOUND")]
+        NOTFOUND = 3,
+        [System.Runtime.Serialization.EnumMember(Value = @"SERVICE-UNAVAILABLE")]
+        SERVICEUNAVAILABLE = 4,
+        [System.Runtime.Serialization.EnumMember(Value = @"ERROR")]
+        ERROR = 5,
+    }
+
+    /// <summary>
+    /// How search constraints are combined; None leaves it to the integration.
+    /// </summary>
+    public enum LogicalOperators
+    {
+        None = 0,
+        [System.Runtime.Serialization.EnumMember(Value = @"AND")]
+        AND = 1,
+        [System.Runtime.Serialization.EnumMember(Value = @"OR")]
+        OR = 2,
+    }
+
+    /// <summary>
+    /// How a search constraint's text is compared with property values.
+    /// </summary>
+    public enum FilterOperators
+    {
+        [System.Runtime.Serialization.EnumMember(Value = @"EQUALS")]
+        EQUALS = 0,
+        [System.Runtime.Serialization.EnumMember(Value = @"CONTAINS")]
+        CONTAINS = 1,
+        [System.Runtime.Serialization.EnumMember(Value = @"STARTS-WITH")]
+        STARTSWITH = 2,
+        [System.Runtime.Serialization.EnumMember(Value = @"ENDS-WITH")]
+        ENDSWITH = 3,
+    }
+
+    /// <summary>
+    /// The state an upload task ends in.
+    /// </summary>
+    public enum UploadTaskStatus
+    {
+        Success = 0,
+        Error = 1,
+        Cancelled = 2,
+    }
+
+    /// <summary>
+    /// An upload run by an integration.
+    /// </summary>
+    public class UploadTask
+    {
+        public Guid? Id { get; set; }
+
+        public UploadTaskStatus StatusCode { get; set; }
+
+        public string StatusMessage { get; set; }
+    }
+
+    /// <summary>
+    /// A setting that an integration action defines.
+    /// </summary>
+    public class Setting
+    {
+    }
+
+    /// <summary>
+    /// Describes one action that an integration offers.
+    /// </summary>
+    public class ActionInfo
+    {
+    }
+
+    /// <summary>
+    /// A node of an integration's browse tree, or a search hit.
+    /// </summary>
+    public class Node
+    {
+        public string Id { get; set; }
+
+        public string Name { get; set; }
+    }
+
+    public class SearchType
+    {
+        public string Id { get; set; }
+    }
+
+    public class GetNodeResponse
+    {
+        public StatusCode? StatusCode { get; set; }
+
+        public ICollection<string> Errors { get; set; }
+
+        public Node Node { get; set; }
+    }
+
+    public class GetNodeChildrenResponse
+    {
+        public StatusCode? StatusCode { get; set; }
+
+        public ICollection<string> Errors { get; set; }
+
+        public ICollection<Node> Children { get; set; }
+    }
+
+    public class GetSearchTypesResponse
+    {
+        public StatusCode? StatusCode { get; set; }
+
+        public ICollection<string> Errors { get; set; }
+
+        public ICollection<SearchType> SearchTypes { get; set; }
+    }
+
+    public class SearchResponse
+    {
+        public StatusCode? StatusCode { get; set; }
+
+        public ICollection<string> Errors { get; set; }
+
+        public ICollection<Node> Results { get; set; }
+    }
+}

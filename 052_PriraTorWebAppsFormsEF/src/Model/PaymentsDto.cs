@@ -1,0 +1,11 @@
+using System;
+
+namespace PriraTor.WebApps.Forms.EF.Model;
+
+/// <summary>
+/// Row of the Payments read table.
+/// </summary>
+public class PaymentsDto
+{
+    public Guid Id { get; set; }
+}

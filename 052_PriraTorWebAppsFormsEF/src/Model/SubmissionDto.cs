@@ -1,0 +1,13 @@
+using System;
+
+namespace PriraTor.WebApps.Forms.EF.Model;
+
+/// <summary>
+/// Row of the Submissions read table; the form points to it through FormDto.SubmissionId.
+/// </summary>
+public class SubmissionDto
+{
+    public Guid Id { get; set; }
+
+    public FormDto? Form { get; set; }
+}
