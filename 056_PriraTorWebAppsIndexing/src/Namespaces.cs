@@ -66,6 +66,7 @@ namespace PriraTor.WebApps.SDK.Core.Models { }
 namespace PriraTor.WebApps.SDK.FileManagement.Bundle.ArtifactManagement { }
 namespace PriraTor.WebApps.Shared.Paging { }
 namespace PriraTor.WebApps.Util.Filter.Queries { }
+namespace PriraTor.WebApps.Util.Helpers { }
 namespace PriraTor.WebApps.Util.Logging { }
 namespace PriraTor.WebApps.Util.Query.Filter { }
 namespace PriraTor.WebApps.Util.Templates.Email { }

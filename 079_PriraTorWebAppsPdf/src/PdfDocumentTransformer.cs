@@ -40,7 +40,7 @@ namespace PriraTor.WebApps.Pdf
         {
             var imageFormat = options.ImageCompression
                 ? Imaging.ColourImageFormats.Jpeg
-                : Imaging.ColourImageFormats.Tiff;
+                : Imaging.ColourImageFormats.Lzw;
             var imageOptions = new Imaging.ColourImageOptions
             {
                 Format = imageFormat,

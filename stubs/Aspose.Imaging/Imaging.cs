@@ -1,7 +1,8 @@
 // Stand-in for Aspose.Imaging (paid, licence file required, not served for use here), with only
 // the members that the project's PDF layer calls. The licence check stays in force: SetLicense
 // accepts no licence, as the real library does when it can't load a valid one. Past it, images
-// are held as 32-bit ARGB pixels in memory; TIFF reading is handed on to LibTiff.NET.
+// are held as 32-bit ARGB pixels in memory; TIFF reading and writing are handed on to LibTiff.NET,
+// JPEG writing to LibJpeg.NET.
 using System;
 using System.IO;
 using System.Linq;
@@ -75,9 +76,32 @@ namespace Aspose.Imaging
     {
     }
 
-    public class ImageOptionsBase
+    public class ImageOptionsBase : IDisposable
     {
         public Source Source { get; set; }
+
+        public virtual void Dispose()
+        {
+        }
+    }
+
+    public class ResolutionSetting
+    {
+        public ResolutionSetting(double horizontalResolution, double verticalResolution)
+        {
+            HorizontalResolution = horizontalResolution;
+            VerticalResolution = verticalResolution;
+        }
+
+        public double HorizontalResolution { get; }
+        public double VerticalResolution { get; }
+    }
+
+    public enum ResolutionUnit
+    {
+        None,
+        Inch,
+        Cm
     }
 
     public abstract class Image : IDisposable
@@ -202,7 +226,67 @@ namespace Aspose.Imaging
                 }
         }
 
-        private static int Grey(int argb)
+        /// <summary>Turns every pixel into its grey level.</summary>
+        public void Grayscale()
+        {
+            for (int i = 0; i < _pixels.Length; i++)
+            {
+                int g = Grey(_pixels[i]);
+                _pixels[i] = Color.FromArgb(255, g, g, g).ToArgb();
+            }
+        }
+
+        /// <summary>Writes the image with the options it was loaded with.</summary>
+        public void Save(Stream stream) => Save(stream, GetOriginalOptions());
+
+        /// <summary>
+        /// Writes a TIFF (TiffOptions: CCITT G4 for one bit per pixel, else 8-bit grey or RGB with the
+        /// compression asked for) or a JPEG (JpegOptions). The stream is left open.
+        /// </summary>
+        public void Save(Stream stream, ImageOptionsBase options)
+        {
+            switch (options)
+            {
+                case ImageOptions.TiffOptions tiff:
+                    FileFormats.Tiff.TiffWriter.Write(this, tiff, stream);
+                    break;
+                case ImageOptions.JpegOptions jpeg:
+                    WriteJpeg(stream, jpeg);
+                    break;
+                default:
+                    throw new NotSupportedException(options?.GetType().Name);
+            }
+        }
+
+        private void WriteJpeg(Stream stream, ImageOptions.JpegOptions options)
+        {
+            bool grey = options.ColorType == FileFormats.Jpeg.JpegCompressionColorMode.Grayscale;
+            byte components = (byte)(grey ? 1 : 3);
+            var rows = new BitMiracle.LibJpeg.SampleRow[Height];
+            for (int y = 0; y < Height; y++)
+            {
+                var row = new byte[Width * components];
+                for (int x = 0; x < Width; x++)
+                {
+                    var c = Color.FromArgb(_pixels[y * Width + x]);
+                    if (grey)
+                        row[x] = (byte)Grey(c.ToArgb());
+                    else
+                    {
+                        row[x * 3] = c.R;
+                        row[x * 3 + 1] = c.G;
+                        row[x * 3 + 2] = c.B;
+                    }
+                }
+                rows[y] = new BitMiracle.LibJpeg.SampleRow(row, Width, 8, components);
+            }
+            using var jpeg = new BitMiracle.LibJpeg.JpegImage(rows, grey ? BitMiracle.LibJpeg.Colorspace.Grayscale : BitMiracle.LibJpeg.Colorspace.RGB);
+            jpeg.WriteJpeg(stream, new BitMiracle.LibJpeg.CompressionParameters { Quality = options.Quality });
+        }
+
+        internal int[] Pixels => _pixels;
+
+        internal static int Grey(int argb)
         {
             var c = Color.FromArgb(argb);
             return (c.R * 299 + c.G * 587 + c.B * 114) / 1000;
@@ -242,23 +326,43 @@ namespace Aspose.Imaging.ImageFilters.FilterOptions
 
 namespace Aspose.Imaging.FileFormats.Tiff
 {
+    using Aspose.Imaging.FileFormats.Tiff.Enums;
+    using Aspose.Imaging.ImageOptions;
+
+    public class TiffRational
+    {
+        public TiffRational(double value)
+        {
+            ValueD = value;
+        }
+
+        public double ValueD { get; }
+    }
+
     public class TiffFrame : RasterImage
     {
-        internal TiffFrame(int width, int height, int[] argb) : base(width, height, argb, new ImageOptionsBase())
+        internal TiffFrame(int width, int height, int[] argb, TiffOptions options) : base(width, height, argb, options)
         {
         }
 
-        public ImageOptionsBase FrameOptions => GetOriginalOptions();
+        public TiffOptions FrameOptions => (TiffOptions)GetOriginalOptions();
+
+        public double HorizontalResolution => FrameOptions.Xresolution?.ValueD ?? 96;
+
+        public double VerticalResolution => FrameOptions.Yresolution?.ValueD ?? 96;
     }
 
     public class TiffImage : RasterImage
     {
-        private TiffImage(TiffFrame first) : base(first.Width, first.Height, first.LoadPixels(new Rectangle(0, 0, first.Width, first.Height)).Select(c => c.ToArgb()).ToArray(), first.FrameOptions)
+        private TiffImage(TiffFrame[] frames) : base(frames[0].Width, frames[0].Height, frames[0].LoadPixels(new Rectangle(0, 0, frames[0].Width, frames[0].Height)).Select(c => c.ToArgb()).ToArray(), frames[0].FrameOptions)
         {
-            ActiveFrame = first;
+            Frames = frames;
+            ActiveFrame = frames[0];
         }
 
         public TiffFrame ActiveFrame { get; }
+
+        public TiffFrame[] Frames { get; }
 
         internal static TiffImage Read(Stream stream)
         {
@@ -266,21 +370,177 @@ namespace Aspose.Imaging.FileFormats.Tiff
             {
                 if (tiff == null)
                     throw new InvalidDataException("Not a TIFF image.");
-                int width = tiff.GetField(TiffTag.IMAGEWIDTH)[0].ToInt();
-                int height = tiff.GetField(TiffTag.IMAGELENGTH)[0].ToInt();
-                var raster = new int[width * height];
-                if (!tiff.ReadRGBAImageOriented(width, height, raster, Orientation.TOPLEFT))
-                    throw new InvalidDataException("The TIFF image could not be read.");
-                // LibTiff gives ABGR; the pixels here are ARGB.
-                var argb = raster.Select(p => Color.FromArgb(BitMiracle.LibTiff.Classic.Tiff.GetA(p), BitMiracle.LibTiff.Classic.Tiff.GetR(p), BitMiracle.LibTiff.Classic.Tiff.GetG(p), BitMiracle.LibTiff.Classic.Tiff.GetB(p)).ToArgb()).ToArray();
-                var frame = new TiffFrame(width, height, argb);
-                var bps = tiff.GetField(TiffTag.BITSPERSAMPLE);
-                var spp = tiff.GetField(TiffTag.SAMPLESPERPIXEL);
-                frame.BitsPerPixel = (bps == null ? 1 : bps[0].ToInt()) * (spp == null ? 1 : spp[0].ToInt());
-                var image = new TiffImage(frame);
-                image.BitsPerPixel = frame.BitsPerPixel;
+                var frames = new TiffFrame[tiff.NumberOfDirectories()];
+                for (short i = 0; i < frames.Length; i++)
+                {
+                    tiff.SetDirectory(i);
+                    frames[i] = ReadFrame(tiff);
+                }
+                var image = new TiffImage(frames);
+                image.BitsPerPixel = frames[0].BitsPerPixel;
                 return image;
             }
         }
+
+        private static TiffFrame ReadFrame(BitMiracle.LibTiff.Classic.Tiff tiff)
+        {
+            int width = tiff.GetField(TiffTag.IMAGEWIDTH)[0].ToInt();
+            int height = tiff.GetField(TiffTag.IMAGELENGTH)[0].ToInt();
+            var raster = new int[width * height];
+            if (!tiff.ReadRGBAImageOriented(width, height, raster, Orientation.TOPLEFT))
+                throw new InvalidDataException("The TIFF image could not be read.");
+            // LibTiff gives ABGR; the pixels here are ARGB.
+            var argb = raster.Select(p => Color.FromArgb(BitMiracle.LibTiff.Classic.Tiff.GetA(p), BitMiracle.LibTiff.Classic.Tiff.GetR(p), BitMiracle.LibTiff.Classic.Tiff.GetG(p), BitMiracle.LibTiff.Classic.Tiff.GetB(p)).ToArgb()).ToArray();
+            var bps = tiff.GetField(TiffTag.BITSPERSAMPLE);
+            var spp = tiff.GetField(TiffTag.SAMPLESPERPIXEL);
+            var compression = tiff.GetField(TiffTag.COMPRESSION);
+            var xres = tiff.GetField(TiffTag.XRESOLUTION);
+            var yres = tiff.GetField(TiffTag.YRESOLUTION);
+            var options = new TiffOptions
+            {
+                BitsPerSample = (ushort)(bps == null ? 1 : bps[0].ToInt()),
+                SamplesPerPixel = (ushort)(spp == null ? 1 : spp[0].ToInt()),
+                Compression = TiffWriter.FromLibTiff(compression == null ? Compression.NONE : (Compression)compression[0].ToInt()),
+                Xresolution = xres == null ? null : new TiffRational(xres[0].ToDouble()),
+                Yresolution = yres == null ? null : new TiffRational(yres[0].ToDouble())
+            };
+            var frame = new TiffFrame(width, height, argb, options);
+            frame.BitsPerPixel = options.BitsPerSample * options.SamplesPerPixel;
+            return frame;
+        }
+    }
+
+    internal static class TiffWriter
+    {
+        /// <summary>LibTiff closes its client stream; the caller of Save keeps using it.</summary>
+        private class OpenTiffStream : TiffStream
+        {
+            public override void Close(object clientData)
+            {
+            }
+        }
+
+        internal static TiffCompressions FromLibTiff(Compression compression) => compression switch
+        {
+            Compression.CCITTFAX4 => TiffCompressions.CcittFax4,
+            Compression.LZW => TiffCompressions.Lzw,
+            Compression.JPEG or Compression.OJPEG => TiffCompressions.Jpeg,
+            Compression.JP2000 => TiffCompressions.Jp2000,
+            Compression.NONE => TiffCompressions.None,
+            _ => TiffCompressions.Other
+        };
+
+        private static Compression ToLibTiff(TiffCompressions compression) => compression switch
+        {
+            TiffCompressions.CcittFax4 => Compression.CCITTFAX4,
+            TiffCompressions.Lzw => Compression.LZW,
+            TiffCompressions.Jpeg => Compression.JPEG,
+            TiffCompressions.None => Compression.NONE,
+            _ => throw new NotSupportedException("TIFF compression " + compression)
+        };
+
+        internal static void Write(RasterImage image, TiffOptions options, Stream stream)
+        {
+            var compression = ToLibTiff(options.Compression);
+            bool bilevel = compression == Compression.CCITTFAX4 || image.BitsPerPixel == 1;
+            if (bilevel) compression = compression == Compression.JPEG ? Compression.CCITTFAX4 : compression;
+            bool grey = !bilevel && options.SamplesPerPixel == 1;
+            int samples = bilevel || grey ? 1 : 3;
+            int width = image.Width, height = image.Height;
+            var pixels = image.Pixels;
+            using var tiff = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("image", "w", stream, new OpenTiffStream());
+            tiff.SetField(TiffTag.IMAGEWIDTH, width);
+            tiff.SetField(TiffTag.IMAGELENGTH, height);
+            tiff.SetField(TiffTag.BITSPERSAMPLE, bilevel ? 1 : 8);
+            tiff.SetField(TiffTag.SAMPLESPERPIXEL, samples);
+            tiff.SetField(TiffTag.PHOTOMETRIC, bilevel ? Photometric.MINISWHITE : grey ? Photometric.MINISBLACK : Photometric.RGB);
+            tiff.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
+            tiff.SetField(TiffTag.COMPRESSION, compression);
+            tiff.SetField(TiffTag.ROWSPERSTRIP, options.RowsPerStrip == 0 ? height : (int)options.RowsPerStrip);
+            tiff.SetField(TiffTag.XRESOLUTION, options.Xresolution?.ValueD ?? 96);
+            tiff.SetField(TiffTag.YRESOLUTION, options.Yresolution?.ValueD ?? 96);
+            tiff.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+            int stride = bilevel ? (width + 7) / 8 : width * samples;
+            for (int y = 0; y < height; y++)
+            {
+                var row = new byte[stride];
+                for (int x = 0; x < width; x++)
+                {
+                    var c = Color.FromArgb(pixels[y * width + x]);
+                    if (bilevel)
+                    {
+                        // Min-is-white: a set bit is a black pixel.
+                        if (RasterImage.Grey(c.ToArgb()) < 128)
+                            row[x / 8] |= (byte)(0x80 >> (x % 8));
+                    }
+                    else if (grey)
+                        row[x] = (byte)RasterImage.Grey(c.ToArgb());
+                    else
+                    {
+                        row[x * 3] = c.R;
+                        row[x * 3 + 1] = c.G;
+                        row[x * 3 + 2] = c.B;
+                    }
+                }
+                if (!tiff.WriteScanline(row, y))
+                    throw new IOException("The TIFF image could not be written.");
+            }
+            tiff.WriteDirectory();
+        }
+    }
+}
+
+namespace Aspose.Imaging.FileFormats.Tiff.Enums
+{
+    public enum TiffCompressions
+    {
+        None,
+        CcittFax4,
+        Lzw,
+        Jpeg,
+        Jp2000,
+        Other
+    }
+}
+
+namespace Aspose.Imaging.FileFormats.Jpeg
+{
+    public enum JpegCompressionColorMode
+    {
+        Grayscale,
+        YCbCr
+    }
+
+    public enum JpegCompressionMode
+    {
+        Baseline
+    }
+}
+
+namespace Aspose.Imaging.ImageOptions
+{
+    using Aspose.Imaging.FileFormats.Jpeg;
+    using Aspose.Imaging.FileFormats.Tiff;
+    using Aspose.Imaging.FileFormats.Tiff.Enums;
+
+    public class TiffOptions : ImageOptionsBase
+    {
+        public TiffCompressions Compression { get; set; }
+        public uint RowsPerStrip { get; set; }
+        public ushort SamplesPerPixel { get; set; } = 1;
+        public ushort BitsPerSample { get; set; } = 1;
+        public TiffRational Xresolution { get; set; }
+        public TiffRational Yresolution { get; set; }
+
+        public TiffOptions Clone() => (TiffOptions)MemberwiseClone();
+    }
+
+    public class JpegOptions : ImageOptionsBase
+    {
+        public JpegCompressionColorMode ColorType { get; set; }
+        public JpegCompressionMode CompressionType { get; set; }
+        public int Quality { get; set; } = 75;
+        public ResolutionSetting ResolutionSettings { get; set; }
+        public ResolutionUnit ResolutionUnit { get; set; }
     }
 }

@@ -52,6 +52,11 @@ namespace Aspose.Pdf
             Inner = Open(stream);
         }
 
+        /// <summary>The document is read from the stream at once, so the stand-in never keeps or closes it.</summary>
+        public Document(Stream stream, bool isManagedStream) : this(stream)
+        {
+        }
+
         private static PdfDocument Open(Stream stream)
         {
             try

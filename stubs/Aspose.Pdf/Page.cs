@@ -71,7 +71,7 @@ namespace Aspose.Pdf
         public void AddImage(Stream imageStream, Rectangle rectangle, int width, int height, bool autoAdjust)
         {
             using (var gfx = XGraphics.FromPdfPage(Inner))
-            using (var image = XImage.FromStream(imageStream))
+            using (var image = PdfSharp.Drawing.XImage.FromStream(imageStream))
             {
                 double pageHeight = Inner.Height.Point;
                 gfx.DrawImage(image, rectangle.LLX, pageHeight - rectangle.URY, rectangle.Width, rectangle.Height);
@@ -95,10 +95,24 @@ namespace Aspose.Pdf
                 foreach (var image in page.GetImages())
                 {
                     var b = image.BoundingBox;
-                    absorber.ImagePlacements.Add(new ImagePlacement(new Rectangle(b.Left, b.Bottom, b.Right, b.Top)));
+                    absorber.ImagePlacements.Add(new ImagePlacement(new Rectangle(b.Left, b.Bottom, b.Right, b.Top), new XImage(XImage.FromFilterName(LastFilter(image)))));
                 }
             }
         }
+
+        private static string LastFilter(UglyToad.PdfPig.Content.IPdfImage image)
+        {
+            if (!image.ImageDictionary.TryGet(UglyToad.PdfPig.Tokens.NameToken.Filter, out var filter))
+                return null;
+            if (filter is UglyToad.PdfPig.Tokens.NameToken name)
+                return name.Data;
+            if (filter is UglyToad.PdfPig.Tokens.ArrayToken array && array.Data.Count > 0 && array.Data[array.Data.Count - 1] is UglyToad.PdfPig.Tokens.NameToken last)
+                return last.Data;
+            return null;
+        }
+
+        /// <summary>The page background colour; none (null) unless one is set.</summary>
+        public Color Background { get; set; }
 
         public void FreeMemory()
         {

@@ -61,6 +61,8 @@ namespace Aspose.Pdf.Text
         public float FontSize { get; set; }
         public FontStyles FontStyle { get; set; }
         public Color ForegroundColor { get; set; }
+        public Color BackgroundColor { get; set; }
+        public Color StrokingColor { get; set; }
         public TextRenderingMode RenderingMode { get; set; }
         public bool Invisible { get; set; }
     }
@@ -78,11 +80,25 @@ namespace Aspose.Pdf.Text
 
         public string Text { get; set; }
         public TextState TextState { get; } = new TextState();
+        /// <summary>The stand-in keeps a fragment as one segment, in the fragment's text state.</summary>
+        public TextSegment[] Segments => new[] { new TextSegment(Text, TextState) };
         public HorizontalAlignment HorizontalAlignment { get; set; }
         public VerticalAlignment VerticalAlignment { get; set; }
         public Position BaselinePosition { get; set; }
         public Position Position { get; set; }
         public Rectangle Rectangle { get; set; }
+    }
+
+    public class TextSegment
+    {
+        internal TextSegment(string text, TextState textState)
+        {
+            Text = text;
+            TextState = textState;
+        }
+
+        public string Text { get; }
+        public TextState TextState { get; }
     }
 
     public class TextExtractionOptions

@@ -33,18 +33,22 @@ namespace Aspose.Pdf
 
     public sealed class Color
     {
-        private Color(byte r, byte g, byte b)
+        private Color(byte r, byte g, byte b, byte a = 255)
         {
             R = r;
             G = g;
             B = b;
+            A = a;
         }
 
         public byte R { get; }
         public byte G { get; }
         public byte B { get; }
+        public byte A { get; }
 
         public static Color Black { get; } = new Color(0, 0, 0);
+        public static Color White { get; } = new Color(255, 255, 255);
+        public static Color Transparent { get; } = new Color(0, 0, 0, 0);
 
         public static Color FromRgb(double r, double g, double b) => new Color((byte)(r * 255), (byte)(g * 255), (byte)(b * 255));
     }
@@ -68,12 +72,51 @@ namespace Aspose.Pdf
 
     public sealed class ImagePlacement
     {
-        internal ImagePlacement(Rectangle rectangle)
+        internal ImagePlacement(Rectangle rectangle, XImage image = null)
         {
             Rectangle = rectangle;
+            Image = image;
         }
 
         public Rectangle Rectangle { get; }
+        public XImage Image { get; }
+    }
+
+    /// <summary>An image placed on a page; the stand-in keeps the filter its data is encoded with.</summary>
+    public sealed class XImage
+    {
+        internal XImage(ImageFilterType filterType)
+        {
+            FilterType = filterType;
+        }
+
+        public ImageFilterType FilterType { get; }
+
+        /// <summary>Maps the last filter of a PDF image's /Filter entry.</summary>
+        internal static ImageFilterType FromFilterName(string name)
+        {
+            switch (name)
+            {
+                case null: return ImageFilterType.None;
+                case "FlateDecode": return ImageFilterType.Flate;
+                case "DCTDecode": return ImageFilterType.Jpeg;
+                case "JPXDecode": return ImageFilterType.Jpeg2000;
+                case "CCITTFaxDecode": return ImageFilterType.CCITT;
+                case "JBIG2Decode": return ImageFilterType.JBIG2;
+                default: return ImageFilterType.Other;
+            }
+        }
+    }
+
+    public enum ImageFilterType
+    {
+        None,
+        Flate,
+        Jpeg,
+        Jpeg2000,
+        CCITT,
+        JBIG2,
+        Other
     }
 
     public class ImagePlacementAbsorber

@@ -3,9 +3,10 @@ using MediatR;
 namespace PriraTor.WebApps.Common.Domain;
 
 /// <summary>
-/// Command with no response value, using MediatR's Unit.
+/// Command with no response value, using MediatR's Unit. Also a plain IRequest, which MediatR 12's
+/// IRequestHandler&lt;TRequest&gt; and the process managers' suggestions take.
 /// </summary>
-public abstract class DomainCommand : DomainCommand<Unit>
+public abstract class DomainCommand : DomainCommand<Unit>, IRequest
 {
     protected DomainCommand()
     {

@@ -9,6 +9,10 @@ namespace PriraTor.WebApps.Indexing.Domain.Processor
         Pending,
         Running,
         Completed,
-        Failed
+        Failed,
+        // Names the read-model projectors use: a new processor is Configuring, a finished one
+        // Successful. Same numbers as Pending and Completed.
+        Configuring = Pending,
+        Successful = Completed
     }
 }

@@ -13,10 +13,11 @@ public enum StageStatus
     Skipped,
     Failed,
     // Other names that callers use for the same outcomes: stage executors report Success, Error or
-    // Fault, the read model's stage DTO starts Finished. Same numbers, so FinishStage and stored
-    // events read them as Completed and Failed.
+    // Fault, the read model's stage DTO starts Finished, its projectors write Successful. Same
+    // numbers, so FinishStage and stored events read them as Completed and Failed.
     Success = Completed,
     Finished = Completed,
+    Successful = Completed,
     Error = Failed,
     Fault = Failed,
 }

@@ -11,5 +11,7 @@ public enum StageStatus
     Successful,
     Cancelled,
     Skipped,
-    Failed
+    Failed,
+    // The V2 process manager records a started stage as Started.
+    Started = Running
 }

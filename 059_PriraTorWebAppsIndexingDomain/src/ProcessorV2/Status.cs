@@ -9,4 +9,7 @@ public enum Status
     Failed,
     Successful,
     Cancelled,
+    // The V2 process manager calls a processor in progress Queued; it never sets it, so it reads the
+    // default, Running.
+    Queued = Running,
 }

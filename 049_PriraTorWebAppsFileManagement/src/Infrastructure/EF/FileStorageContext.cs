@@ -22,6 +22,9 @@ public class FileStorageContext : DbContext
         {
             file.ToTable("Files");
             file.HasKey(f => f.Id);
+            // Ids are made by the code (Guid.NewGuid in the dtos), so a new row reached through a
+            // navigation is inserted, not taken for an existing one.
+            file.Property(f => f.Id).ValueGeneratedNever();
 
             // The subject is an Attachments row of its own, pointed at by Files.SubjectId, and is
             // loaded with every file.
@@ -38,24 +41,28 @@ public class FileStorageContext : DbContext
         {
             attachment.ToTable("Attachments");
             attachment.HasKey(a => a.Id);
+            attachment.Property(a => a.Id).ValueGeneratedNever();
         });
 
         builder.Entity<StoredFileArtefactDto>(artefact =>
         {
             artefact.ToTable("Artefacts");
             artefact.HasKey(a => a.Id);
+            artefact.Property(a => a.Id).ValueGeneratedNever();
         });
 
         builder.Entity<StoredFileMetadataDto>(metadata =>
         {
             metadata.ToTable("Metadata");
             metadata.HasKey(m => m.Id);
+            metadata.Property(m => m.Id).ValueGeneratedNever();
         });
 
         builder.Entity<StoredFileHistoryEventDto>(history =>
         {
             history.ToTable("HistoryEvents");
             history.HasKey(h => h.Id);
+            history.Property(h => h.Id).ValueGeneratedNever();
         });
     }
 }

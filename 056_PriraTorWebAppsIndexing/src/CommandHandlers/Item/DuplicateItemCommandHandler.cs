@@ -32,7 +32,7 @@ public class DuplicateItemCommandHandler : IRequestHandler<DuplicateItemCommand,
         if (item.Status is Domain.Item.ItemStatus.Indexed)
             throw new InvalidOperationException("Source item is not in a valid state");
 
-        var targetQueue = _repository.Get<Queue>(request.TargetQueue);
+        var targetQueue = _repository.Get<Domain.Queue.Queue>(request.TargetQueue);
         if(targetQueue is null)
             throw new InvalidOperationException("Queue could not be found");
 

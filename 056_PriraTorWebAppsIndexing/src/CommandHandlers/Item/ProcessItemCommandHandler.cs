@@ -21,7 +21,7 @@ public class ProcessItemCommandHandler : IRequestHandler<ProcessItemCommand, Gui
     {
         var item = _repository.Get<Domain.Item.Item>(request.ItemId);
         // Only queued items can be processed; a missing item gets the same error.
-        if (item is null || item.Status != ItemStatus.Queued)
+        if (item is null || item.Status != ItemStatus.Enqueued)
             throw new InvalidOperationException("Item is not in a valid state to process");
 
         // The dequeue and the new processor are committed together, so an item is never left

@@ -33,7 +33,7 @@ public class RouteItemCommandHandler : IRequestHandler<RouteItemCommand>
         var item = _repository.Get<Domain.Item.Item>(request.ItemId);
         if (item is null) throw new InvalidOperationException("Item could not be found");
 
-        var targetQueue = _repository.Get<Queue>(request.TargetQueue);
+        var targetQueue = _repository.Get<Domain.Queue.Queue>(request.TargetQueue);
         if (targetQueue is null) throw new InvalidOperationException("Queue could not be found");
         if (targetQueue.State != State.Open) throw new InvalidOperationException("Queue is not open");
 

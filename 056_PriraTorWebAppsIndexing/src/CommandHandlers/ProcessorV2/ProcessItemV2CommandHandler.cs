@@ -78,7 +78,7 @@ public class ProcessItemV2CommandHandler : IRequestHandler<ProcessItemV2Command,
         return processor.Id;
     }
 
-    private async Task addHistoryEvent(Item item, Guid actionId, ProcessorV2Payload payload, ProcessItemV2Command request)
+    private async Task addHistoryEvent(Domain.Item.Item item, Guid actionId, ProcessorV2Payload payload, ProcessItemV2Command request)
     {
         var actionConfiguration = _locator.For(actionId);
         // Assumes the item's file exists; a missing file would fail here after the run was already
@@ -89,7 +89,7 @@ public class ProcessItemV2CommandHandler : IRequestHandler<ProcessItemV2Command,
     }
 
 
-    private void checkItemInValidState(Guid itemId, Item? item)
+    private void checkItemInValidState(Guid itemId, Domain.Item.Item? item)
     {
         _logger.LogTrace($"Checking if item {itemId} exists", itemId);
         if (item == null)

@@ -8,6 +8,7 @@ using PriraTor.WebApps.Account.Notifications;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
 using PriraTor.WebApps.Administration.Pages;
+using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.IndexingPermissions;
 using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Util;

@@ -17,7 +17,7 @@ using Serilog;
 
 namespace PriraTor.WebApps.Indexing.ProcessManagers.CreateNewItem
 {
-    internal class RouteItemCommandHandler : IRequestHandler<RouteItemCommand, Unit>
+    internal class RouteItemCommandHandler : IRequestHandler<RouteItemCommand>
     {
         private readonly ILogger _logger = Log.ForContext<RouteItemCommandHandler>();
         private readonly IRepository<IDomainEvent> _repository;
@@ -35,7 +35,7 @@ namespace PriraTor.WebApps.Indexing.ProcessManagers.CreateNewItem
             _readModel = readModel;
         }
         
-        public async Task<Unit> Handle(RouteItemCommand request, CancellationToken cancellationToken)
+        public async Task Handle(RouteItemCommand request, CancellationToken cancellationToken)
         {
             var item = _repository.Get<Item>(request.ItemId);
 
@@ -78,7 +78,7 @@ namespace PriraTor.WebApps.Indexing.ProcessManagers.CreateNewItem
             // rolled back.
             await addFileRoutedEvent(item, request.UserId, sourceQueue, request.TargetQueue, request.Comments);
 
-            return Unit.Value;
+            return;
         }
 
         /// <summary>

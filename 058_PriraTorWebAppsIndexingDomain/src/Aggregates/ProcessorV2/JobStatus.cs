@@ -9,6 +9,8 @@ namespace PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2
         Failed = 1,
         Successful = 2,
         Cancelled = 3,
-        Skipped = 4
+        Skipped = 4,
+        // The read-model projectors name a successful job Success.
+        Success = Successful
     }
 }

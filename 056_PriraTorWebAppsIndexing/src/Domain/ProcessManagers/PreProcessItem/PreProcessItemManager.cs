@@ -128,7 +128,7 @@ public class PreProcessItemManager : IManager<PreProcessItemManagerMomento>
         return new PreProcessItemManager();
     }
 
-    public void Handle(Created created)
+    public void Handle(Indexing.Domain.PreProcessor.Events.Created created)
     {
         Id = created.PreProcessorId;
         ItemId = created.ItemId;
