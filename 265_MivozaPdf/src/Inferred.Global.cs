@@ -7,14 +7,10 @@ internal static partial class Context
 
 internal static partial class ContextAttribute
 {
-        internal static global::Mivoza.Pdf.NETStandard.PcitureEditor AllocatePath(global::Mivoza.Pdf.NETStandard.ControlTable p0, dynamic p1) { throw new global::System.NotSupportedException("ContextAttribute.AllocatePath is not available in this build."); }
-        internal static int ExtractProcess(global::Mivoza.Pdf.NETStandard.PcitureEditor p0, byte[] p1) { throw new global::System.NotSupportedException("ContextAttribute.ExtractProcess is not available in this build."); }
 }
 
 internal static partial class BuilderTree
 {
-        internal static int NavigateWindow(global::Mivoza.Pdf.NETStandard.PcitureEditor p0) { throw new global::System.NotSupportedException("BuilderTree.NavigateWindow is not available in this build."); }
-        internal static global::Mivoza.Pdf.NETStandard.ActivatorToken SortAspect(global::Mivoza.Pdf.NETStandard.PcitureEditor p0) { throw new global::System.NotSupportedException("BuilderTree.SortAspect is not available in this build."); }
 }
 
 internal static partial class ConfigDesigner

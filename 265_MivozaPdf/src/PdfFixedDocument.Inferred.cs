@@ -4,7 +4,8 @@ namespace Mivoza.Pdf
 {
     partial class PdfFixedDocument
     {
-        internal dynamic CosDocument { get; set; }
+        /// <summary>The COS file of the document (its Root is the catalog).</summary>
+        internal global::Mivoza.Pdf.Core.PdfFile CosDocument => DisableMenuItem;
         internal global::Mivoza.Pdf.Core.Security.PdfSecurityHandler securityHandler { get; set; }
         internal global::Mivoza.Pdf.DigitalSignatures.PdfDocumentSecurityStore documentSecurityStore { get; set; }
         internal byte[] ID { get; set; }

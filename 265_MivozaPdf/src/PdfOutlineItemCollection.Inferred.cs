@@ -4,7 +4,7 @@ namespace Mivoza.Pdf
 {
     partial class PdfOutlineItemCollection
     {
-        internal global::Mivoza.Pdf.PdfFixedDocument DeleteBuilder { get; set; }
+        internal global::Mivoza.Pdf.PdfFixedDocument DeleteBuilder { get => Document; set => Document = value; }
         internal bool DisconnectOutline { get; set; }
         internal dynamic ExtractProcess { get; set; }
     }

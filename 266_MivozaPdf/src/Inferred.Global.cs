@@ -1,9 +1,10 @@
 // Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
 #pragma warning disable
-internal partial class DatabaseOptions : global::Mivoza.Pdf.Render.NETStandard.DomainContext
+using System.Linq;
+// The program of a standard-14 font (see DatabaseOptions.Inferred.cs): no font program ships
+// with the renderer, so a font file of this machine stands in for the outlines.
+internal partial class DatabaseOptions : global::Mivoza.Pdf.Render.NETStandard.QueueCollection
 {
-        internal static bool ConnectMenu(string p0) { throw new global::System.NotSupportedException("DatabaseOptions.ConnectMenu is not available in this build."); }
-        internal static dynamic InsertContext(string p0, dynamic p1) { throw new global::System.NotSupportedException("DatabaseOptions.InsertContext is not available in this build."); }
 }
 
 // Path command tests (AGG conventions: stop 0, move_to 1, line_to 2, end_poly 0x0F, close flag 0x40).
@@ -90,7 +91,14 @@ internal static partial class AssistantSite
 
 internal static partial class AssistantToken
 {
-        internal static double[] SortCommand(global::Mivoza.Pdf.Core.Cos.PdfCosArray p0) { throw new global::System.NotSupportedException("AssistantToken.SortCommand is not available in this build."); }
+        /// <summary>The numbers of a PDF array (a Type3 font's FontMatrix or FontBBox).</summary>
+        internal static double[] SortCommand(global::Mivoza.Pdf.Core.Cos.PdfCosArray p0)
+        {
+            double[] values = new double[p0.Length];
+            for (int i = 0; i < values.Length; i++)
+                values[i] = p0.GetElementAsNumber(i);
+            return values;
+        }
 }
 
 internal static partial class CosArrayHelper
@@ -166,12 +174,25 @@ internal static partial class ShadingRenderer
 
 internal static partial class ImageRenderer
 {
-        internal static void Render(global::Mivoza.Pdf.Rendering.Core.GraphicImage p0, global::Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface p1, global::Mivoza.Pdf.Rendering.Core.BoundingBox p2, global::Mivoza.Pdf.Graphics.PdfMatrix p3, dynamic p4, int p5, int p6) { throw new global::System.NotSupportedException("ImageRenderer.Render is not available in this build."); }
 }
 
-internal static partial class DiskToken
+// The handle of a loaded font program: CleanDrive picks the reader (DomainContext.DeployContext)
+// for the embedded stream (p0), the PDF subtype (p1) and the base font name (p2); the program is
+// EnableBookmark. p4 allows the standard-14 stand-in, p5 marks a CID font, p6 asks for the font's
+// built-in encoding.
+internal partial class DiskToken
 {
-        internal static dynamic CleanDrive(dynamic p0, string p1, string p2, int p3, bool p4, bool p5, bool p6) { throw new global::System.NotSupportedException("DiskToken.CleanDrive is not available in this build."); }
+        internal global::Mivoza.Pdf.Render.NETStandard.DomainContext EnableBookmark { get; private set; }
+        internal bool BuiltInEncoding { get; private set; }
+
+        internal static DiskToken CleanDrive(global::System.IO.Stream p0, string p1, string p2, int p3, bool p4, bool p5, bool p6)
+        {
+            return new DiskToken
+            {
+                EnableBookmark = global::Mivoza.Pdf.Render.NETStandard.DomainContext.DeployContext(p0, p1, p2, p3, p5, p4),
+                BuiltInEncoding = p6
+            };
+        }
 }
 
 internal static partial class PathBoundCalc
@@ -179,20 +200,49 @@ internal static partial class PathBoundCalc
         internal static double[] ComputePathBounds(global::Mivoza.Pdf.Rendering.Core.GraphicPathItem p0, global::Mivoza.Pdf.Graphics.PdfMatrix p1, double p2, double p3, bool p4, bool p5) { throw new global::System.NotSupportedException("PathBoundCalc.ComputePathBounds is not available in this build."); }
 }
 
+// The named simple-font encodings as 256 glyph names each (the tables PdfPig ships):
+// DeployDatabase gives a fresh copy that the caller may change (Differences); activeSyncObject is
+// the Mac Roman order that a (1,0) cmap is indexed by; handlerLength names the codes that an
+// encoding leaves unnamed.
 internal static partial class AddinDesigner
 {
-        internal static string[] DeployDatabase(string p0) { throw new global::System.NotSupportedException("AddinDesigner.DeployDatabase is not available in this build."); }
-        internal static dynamic activeSyncObject { get; set; }
-        internal static dynamic handlerLength { get; set; }
+        internal static string[] DeployDatabase(string p0)
+        {
+            UglyToad.PdfPig.Fonts.Encodings.Encoding encoding;
+            string name = p0 != null && p0.StartsWith("/") ? p0.Substring(1) : p0;
+            if (name == "Symbol")
+                encoding = UglyToad.PdfPig.Fonts.Encodings.SymbolEncoding.Instance;
+            else if (name == "ZapfDingbats")
+                encoding = UglyToad.PdfPig.Fonts.Encodings.ZapfDingbatsEncoding.Instance;
+            else if (!UglyToad.PdfPig.Fonts.Encodings.Encoding.TryGetNamedEncoding(UglyToad.PdfPig.Tokens.NameToken.Create(name ?? ""), out encoding))
+                encoding = UglyToad.PdfPig.Fonts.Encodings.StandardEncoding.Instance;
+            return Names(encoding);
+        }
+
+        private static string[] Names(UglyToad.PdfPig.Fonts.Encodings.Encoding encoding)
+        {
+            string[] names = new string[256];
+            foreach (var pair in encoding.CodeToNameMap)
+            {
+                if (pair.Key >= 0 && pair.Key < 256 && pair.Value != ".notdef")
+                    names[pair.Key] = pair.Value;
+            }
+            return names;
+        }
+
+        internal static string[] activeSyncObject { get; } = Names(UglyToad.PdfPig.Fonts.Encodings.MacRomanEncoding.Instance);
+        internal static string[] handlerLength { get; } = Names(UglyToad.PdfPig.Fonts.Encodings.WinAnsiEncoding.Instance);
 }
 
+// The shading rasterizer entry points by shading type (1 function, 2 axial, 3 radial, 4/5 free-form and
+// lattice meshes) under the names the default renderer calls them by (written for the build).
 internal static partial class OutlineEventArgs
 {
-        internal static void ExtractProcess(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) { throw new global::System.NotSupportedException("OutlineEventArgs.ExtractProcess is not available in this build."); }
-        internal static void DeleteBuilder(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) { throw new global::System.NotSupportedException("OutlineEventArgs.DeleteBuilder is not available in this build."); }
-        internal static void DisconnectOutline(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) { throw new global::System.NotSupportedException("OutlineEventArgs.DisconnectOutline is not available in this build."); }
-        internal static void SortGroup(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) { throw new global::System.NotSupportedException("OutlineEventArgs.SortGroup is not available in this build."); }
-        internal static void DeployDatabase(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) { throw new global::System.NotSupportedException("OutlineEventArgs.DeployDatabase is not available in this build."); }
+        internal static void ExtractProcess(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderFunctionShading(p0, p1, p2, p3);
+        internal static void DeleteBuilder(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderAxialShading(p0, p1, p2, p3);
+        internal static void DisconnectOutline(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderRadialShading(p0, p1, p2, p3);
+        internal static void SortGroup(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderFreeFormShading(p0, p1, p2, p3);
+        internal static void DeployDatabase(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderLatticeShading(p0, p1, p2, p3);
 }
 
 // The native-library binder DialogAttribute uses for memset: the only function it binds is
@@ -215,13 +265,79 @@ internal static partial class GroupSerializer
     }
 }
 
+// The predefined data of the Compact Font Format: the 391 standard strings (outputCache, by SID),
+// the Standard encoding as SIDs (previousValues, by code) and the ISOAdobe charset
+// (addressPosition, GID = SID for 0..228). The Expert encoding and the Expert / ExpertSubset
+// charsets are left empty (their glyphs then resolve to .notdef).
 internal static partial class PcitureHelper
 {
-        internal static dynamic addressPosition { get; set; }
-        internal static dynamic activeWrapper { get; set; }
-        internal static dynamic activeSyncObject { get; set; }
-        internal static dynamic previousValues { get; set; }
-        internal static global::System.Array handlerLength { get; set; }
-        internal static dynamic outputCache { get; set; }
+        internal static ushort[] addressPosition { get; } = global::System.Linq.Enumerable.Range(0, 229).Select(i => (ushort)i).ToArray();
+        internal static ushort[] activeWrapper { get; } = new ushort[0];
+        internal static ushort[] activeSyncObject { get; } = new ushort[0];
+        internal static ushort[] handlerLength { get; } = new ushort[256];
+        internal static string[] outputCache { get; } =
+        {
+            ".notdef", "space", "exclam", "quotedbl", "numbersign", "dollar", "percent", "ampersand", "quoteright",
+            "parenleft", "parenright", "asterisk", "plus", "comma", "hyphen", "period", "slash", "zero", "one",
+            "two", "three", "four", "five", "six", "seven", "eight", "nine", "colon", "semicolon", "less", "equal",
+            "greater", "question", "at", "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L", "M", "N", "O",
+            "P", "Q", "R", "S", "T", "U", "V", "W", "X", "Y", "Z", "bracketleft", "backslash", "bracketright",
+            "asciicircum", "underscore", "quoteleft", "a", "b", "c", "d", "e", "f", "g", "h", "i", "j", "k", "l",
+            "m", "n", "o", "p", "q", "r", "s", "t", "u", "v", "w", "x", "y", "z", "braceleft", "bar", "braceright",
+            "asciitilde", "exclamdown", "cent", "sterling", "fraction", "yen", "florin", "section", "currency",
+            "quotesingle", "quotedblleft", "guillemotleft", "guilsinglleft", "guilsinglright", "fi", "fl", "endash",
+            "dagger", "daggerdbl", "periodcentered", "paragraph", "bullet", "quotesinglbase", "quotedblbase",
+            "quotedblright", "guillemotright", "ellipsis", "perthousand", "questiondown", "grave", "acute",
+            "circumflex", "tilde", "macron", "breve", "dotaccent", "dieresis", "ring", "cedilla", "hungarumlaut",
+            "ogonek", "caron", "emdash", "AE", "ordfeminine", "Lslash", "Oslash", "OE", "ordmasculine", "ae",
+            "dotlessi", "lslash", "oslash", "oe", "germandbls", "onesuperior", "logicalnot", "mu", "trademark",
+            "Eth", "onehalf", "plusminus", "Thorn", "onequarter", "divide", "brokenbar", "degree", "thorn",
+            "threequarters", "twosuperior", "registered", "minus", "eth", "multiply", "threesuperior", "copyright",
+            "Aacute", "Acircumflex", "Adieresis", "Agrave", "Aring", "Atilde", "Ccedilla", "Eacute", "Ecircumflex",
+            "Edieresis", "Egrave", "Iacute", "Icircumflex", "Idieresis", "Igrave", "Ntilde", "Oacute", "Ocircumflex",
+            "Odieresis", "Ograve", "Otilde", "Scaron", "Uacute", "Ucircumflex", "Udieresis", "Ugrave", "Yacute",
+            "Ydieresis", "Zcaron", "aacute", "acircumflex", "adieresis", "agrave", "aring", "atilde", "ccedilla",
+            "eacute", "ecircumflex", "edieresis", "egrave", "iacute", "icircumflex", "idieresis", "igrave", "ntilde",
+            "oacute", "ocircumflex", "odieresis", "ograve", "otilde", "scaron", "uacute", "ucircumflex", "udieresis",
+            "ugrave", "yacute", "ydieresis", "zcaron", "exclamsmall", "Hungarumlautsmall", "dollaroldstyle",
+            "dollarsuperior", "ampersandsmall", "Acutesmall", "parenleftsuperior", "parenrightsuperior",
+            "twodotenleader", "onedotenleader", "zerooldstyle", "oneoldstyle", "twooldstyle", "threeoldstyle",
+            "fouroldstyle", "fiveoldstyle", "sixoldstyle", "sevenoldstyle", "eightoldstyle", "nineoldstyle",
+            "commasuperior", "threequartersemdash", "periodsuperior", "questionsmall", "asuperior", "bsuperior",
+            "centsuperior", "dsuperior", "esuperior", "isuperior", "lsuperior", "msuperior", "nsuperior",
+            "osuperior", "rsuperior", "ssuperior", "tsuperior", "ff", "ffi", "ffl", "parenleftinferior",
+            "parenrightinferior", "Circumflexsmall", "hyphensuperior", "Gravesmall", "Asmall", "Bsmall", "Csmall",
+            "Dsmall", "Esmall", "Fsmall", "Gsmall", "Hsmall", "Ismall", "Jsmall", "Ksmall", "Lsmall", "Msmall",
+            "Nsmall", "Osmall", "Psmall", "Qsmall", "Rsmall", "Ssmall", "Tsmall", "Usmall", "Vsmall", "Wsmall",
+            "Xsmall", "Ysmall", "Zsmall", "colonmonetary", "onefitted", "rupiah", "Tildesmall", "exclamdownsmall",
+            "centoldstyle", "Lslashsmall", "Scaronsmall", "Zcaronsmall", "Dieresissmall", "Brevesmall", "Caronsmall",
+            "Dotaccentsmall", "Macronsmall", "figuredash", "hypheninferior", "Ogoneksmall", "Ringsmall",
+            "Cedillasmall", "questiondownsmall", "oneeighth", "threeeighths", "fiveeighths", "seveneighths",
+            "onethird", "twothirds", "zerosuperior", "foursuperior", "fivesuperior", "sixsuperior", "sevensuperior",
+            "eightsuperior", "ninesuperior", "zeroinferior", "oneinferior", "twoinferior", "threeinferior",
+            "fourinferior", "fiveinferior", "sixinferior", "seveninferior", "eightinferior", "nineinferior",
+            "centinferior", "dollarinferior", "periodinferior", "commainferior", "Agravesmall", "Aacutesmall",
+            "Acircumflexsmall", "Atildesmall", "Adieresissmall", "Aringsmall", "AEsmall", "Ccedillasmall",
+            "Egravesmall", "Eacutesmall", "Ecircumflexsmall", "Edieresissmall", "Igravesmall", "Iacutesmall",
+            "Icircumflexsmall", "Idieresissmall", "Ethsmall", "Ntildesmall", "Ogravesmall", "Oacutesmall",
+            "Ocircumflexsmall", "Otildesmall", "Odieresissmall", "OEsmall", "Oslashsmall", "Ugravesmall",
+            "Uacutesmall", "Ucircumflexsmall", "Udieresissmall", "Yacutesmall", "Thornsmall", "Ydieresissmall",
+            "001.000", "001.001", "001.002", "001.003", "Black", "Bold", "Book", "Light", "Medium", "Regular",
+            "Roman", "Semibold"
+        };
+        // After outputCache: static initializers run in order.
+        internal static ushort[] previousValues { get; } = StandardEncodingSids();
+
+        private static ushort[] StandardEncodingSids()
+        {
+            ushort[] sids = new ushort[256];
+            foreach (var pair in UglyToad.PdfPig.Fonts.Encodings.StandardEncoding.Instance.CodeToNameMap)
+            {
+                int sid = global::System.Array.IndexOf(outputCache, pair.Value);
+                if (pair.Key >= 0 && pair.Key < 256 && sid > 0)
+                    sids[pair.Key] = (ushort)sid;
+            }
+            return sids;
+        }
 }
 

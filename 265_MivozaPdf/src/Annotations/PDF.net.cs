@@ -570,13 +570,13 @@ namespace Mivoza.Pdf.Graphics
         NonZeroWinding = 2,
         EvenOdd = 1,
     
-        Alternate,
-        Winding,
-        NonZero,
+        Alternate = EvenOdd,
+        Winding = NonZeroWinding,
+        NonZero = NonZeroWinding,
 
-        NonZeroWindingRule,
-        EvenOddRule,
-        WindingNumber,
+        NonZeroWindingRule = NonZeroWinding,
+        EvenOddRule = EvenOdd,
+        WindingNumber = NonZeroWinding,
 }
     [System.Flags]
     public enum PdfFlipDirection
@@ -933,15 +933,15 @@ namespace Mivoza.Pdf.Graphics.Text
         FillStrokeAndClipText = 6,
         ClipText = 7,
     
-        Clip,
-        Fill,
-        Stroke,
-        FillStroke,
-        FillClip,
-        StrokeClip,
-        FillStrokeClip,
+        Clip = ClipText,
+        Fill = FillText,
+        Stroke = StrokeText,
+        FillStroke = FillStrokeText,
+        FillClip = FillAndClipText,
+        StrokeClip = StrokeAndClipText,
+        FillStrokeClip = FillStrokeAndClipText,
 
-        Invisible,
+        Invisible = NoFillNoStrokeText,
 }
 }
 namespace Mivoza.Pdf.Imaging.Tiff

@@ -186,7 +186,7 @@ namespace Mivoza.Pdf.Core
         public static readonly PdfCosName IN = new PdfCosName("/IN");
         public static readonly PdfCosName IRT = new PdfCosName("/IRT");
         public static readonly PdfCosName Identity = new PdfCosName("/Identity");
-        public static readonly PdfCosName IdentityH = new PdfCosName("/IdentityH");
+        public static readonly PdfCosName IdentityH = new PdfCosName("/Identity-H");
         public static readonly PdfCosName Image = new PdfCosName("/Image");
         public static readonly PdfCosName ImageB = new PdfCosName("/ImageB");
         public static readonly PdfCosName ImageC = new PdfCosName("/ImageC");

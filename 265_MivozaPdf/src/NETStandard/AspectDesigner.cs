@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.NETStandard
 	/// Indirect object wrapper that gives its contained object an object number and generation when
 	/// a PDF file is written.
 	/// </summary>
-	internal class AspectDesigner : PdfCosObject, GroupToken
+	internal class AspectDesigner : PdfCosObject, GroupToken, Mivoza.Pdf.Core.IPdfIndirectObject
 	{
 		private PdfCosObject containedObject;
 

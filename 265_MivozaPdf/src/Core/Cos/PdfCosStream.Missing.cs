@@ -43,6 +43,7 @@ namespace Mivoza.Pdf.Core.Cos
         internal long NavigateControl { get => streamDataOffset; set => streamDataOffset = value; }
         /// <summary>Set when the data was not read with the dictionary and is fetched from NavigateControl.</summary>
         internal bool ProcessDomain { get => streamDataDeferred; set => streamDataDeferred = value; }
-        internal bool IsInlineImage { get; set; }
+        /// <summary>An inline image's data is read on from the content stream's position (the flag the decoders read as ExtractQueue).</summary>
+        internal bool IsInlineImage { get => ExtractQueue; set => ExtractQueue = value; }
     }
 }

@@ -1,7 +1,8 @@
 // Missing from the shipped part: written for the build from its callers. The stream filters:
 // decoding a stream's content through its /Filter chain (FlateDecode, LZWDecode with their
-// predictors, ASCIIHexDecode, ASCII85Decode, RunLengthDecode; image codecs pass their data
-// through for the image decoders), Flate encoding for writing, and the PNG row filters used when
+// predictors, ASCIIHexDecode, ASCII85Decode, RunLengthDecode; for image samples DCTDecode
+// through the library's JPEG decoder, CCITTFaxDecode through CcittEncoder.Decode and JBIG2Decode
+// through the library's JBIG2 reader; JPX data pass through), Flate encoding for writing, and the PNG row filters used when
 // PNG images are imported.
 using System;
 using System.IO;
@@ -51,11 +52,25 @@ namespace Mivoza.Pdf.Core.Filters
             return result;
         }
 
-        /// <summary>Decodes and returns the image data (image codecs are left to the image decoders).</summary>
+        /// <summary>Decodes and returns the image data (CCITT fax and JBIG2 data too, and JPEG when decodeJpeg; JPX is left to the image decoders).</summary>
         internal static PdfImageStream BatchBuildIcon(PdfStream input, PdfCosArray filters, PdfCosArray decodeParms, bool decodeJpeg,
             bool deferred, bool ignoreMask, int rowLength, ref int width, ref int height)
         {
-            PdfStream decoded = SortCommand(input, filters, decodeParms, deferred);
+            Stream current = deferred ? InlineImageData(input, filters.Length == 0 ? (long)rowLength * height : -1) : input;
+            for (int i = 0; i < filters.Length; i++)
+            {
+                string name = (filters[i] as PdfCosName)?.Value ?? "";
+                var parms = i < decodeParms.Length ? decodeParms[i] as PdfCosDictionary : null;
+                if (decodeJpeg && (name == "/DCTDecode" || name == "/DCT"))
+                    current = DctDecode(current, height);
+                else if (name == "/CCITTFaxDecode" || name == "/CCF")
+                    current = CcittEncoder.Decode(current, parms, height);
+                else if (name == "/JBIG2Decode")
+                    current = new Mivoza.Pdf.NETStandard.AspectInvoker(parms).SortCommand(current);
+                else
+                    current = Decode(current, name, parms);
+            }
+            PdfStream decoded = current as PdfStream ?? new PdfBlockStream(current);
             decoded.Position = 0;
             int stride = Math.Max(rowLength, 1);
             int rows = Math.Max(height, 1);
@@ -66,6 +81,56 @@ namespace Mivoza.Pdf.Core.Filters
                 image.Write(buffer, 0, n);
             image.Position = 0;
             return image;
+        }
+
+        /// <summary>
+        /// Takes an inline image's data out of the content stream, which is left at the end of the data:
+        /// unfiltered data is its exact size, filtered data runs up to the white space before "EI".
+        /// </summary>
+        private static Stream InlineImageData(Stream content, long size)
+        {
+            var data = new MemoryStream();
+            if (size > 0)
+            {
+                byte[] buffer = new byte[size];
+                int read = 0, n;
+                while (read < size && (n = content.Read(buffer, read, (int)(size - read))) > 0)
+                    read += n;
+                data.Write(buffer, 0, read);
+            }
+            else
+            {
+                long start = content.Position;
+                var bytes = new MemoryStream();
+                content.CopyTo(bytes);
+                byte[] b = bytes.ToArray();
+                int end = b.Length;
+                for (int i = 0; i + 2 < b.Length; i++)
+                {
+                    if (IsWhiteSpace(b[i]) && b[i + 1] == (byte)'E' && b[i + 2] == (byte)'I' && (i + 3 == b.Length || IsWhiteSpace(b[i + 3]) || b[i + 3] == (byte)'Q'))
+                    {
+                        end = i;
+                        break;
+                    }
+                }
+                data.Write(b, 0, end);
+                content.Position = start + end;
+            }
+            data.Position = 0;
+            return data;
+        }
+
+        private static bool IsWhiteSpace(byte b) => b == 32 || b == 10 || b == 13 || b == 9 || b == 12 || b == 0;
+
+        /// <summary>Decodes baseline/progressive JPEG data with the library's JPEG decoder (samples as stored, one byte per component).</summary>
+        private static Stream DctDecode(Stream input, int height)
+        {
+            var imageDictionary = new PdfCosDictionary();
+            if (height > 0)
+                imageDictionary[PdfNames.Height] = new PdfCosNumber(height);
+            PdfStream output = new Mivoza.Pdf.NETStandard.ToolboxService(imageDictionary).SortGroup(input, false, false);
+            output.Position = 0;
+            return output;
         }
 
         private static Stream Decode(Stream input, string name, PdfCosDictionary parms)

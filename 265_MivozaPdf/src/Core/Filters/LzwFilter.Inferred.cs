@@ -1,14 +1,17 @@
 // Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
+// The TIFF importers (EditorResolver, ToolbarFactory) call the decoder under these names: a reset
+// with new parameters (Init), decoding a whole strip (Decode) and clearing the end-of-data mark
+// between chunks (Reset).
 #pragma warning disable
 namespace Mivoza.Pdf.Core.Filters
 {
     partial class LzwFilter
     {
-        internal void RemoveFunction(object p0, bool p1) { throw new global::System.NotSupportedException("LzwFilter.RemoveFunction is not available in this build."); }
-        internal dynamic ConnectGroup(global::System.IO.MemoryStream p0) { throw new global::System.NotSupportedException("LzwFilter.ConnectGroup is not available in this build."); }
-        internal void ClearQueue() { throw new global::System.NotSupportedException("LzwFilter.ClearQueue is not available in this build."); }
-        internal void DisconnectDomain(object p0, bool p1) { throw new global::System.NotSupportedException("LzwFilter.DisconnectDomain is not available in this build."); }
-        internal global::Mivoza.Pdf.Core.PdfBlockStream RemovePlugin(global::System.IO.MemoryStream p0) { throw new global::System.NotSupportedException("LzwFilter.RemovePlugin is not available in this build."); }
-        internal void OpenMemory() { throw new global::System.NotSupportedException("LzwFilter.OpenMemory is not available in this build."); }
+        internal void RemoveFunction(object p0, bool p1) => Init(p0 as global::Mivoza.Pdf.Core.Cos.PdfCosDictionary, p1);
+        internal global::Mivoza.Pdf.Core.PdfBlockStream ConnectGroup(global::System.IO.MemoryStream p0) => Decode(p0);
+        internal void ClearQueue() => Reset();
+        internal void DisconnectDomain(object p0, bool p1) => Init(p0 as global::Mivoza.Pdf.Core.Cos.PdfCosDictionary, p1);
+        internal global::Mivoza.Pdf.Core.PdfBlockStream RemovePlugin(global::System.IO.MemoryStream p0) => Decode(p0);
+        internal void OpenMemory() => Reset();
     }
 }

@@ -4,7 +4,5 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
     partial class AssistantStack
     {
-        internal bool isMask { get; set; }
-        internal dynamic image { get; set; }
     }
 }

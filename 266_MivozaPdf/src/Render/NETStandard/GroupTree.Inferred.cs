@@ -4,7 +4,5 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     partial class GroupTree
     {
-        internal bool isMask { get; set; }
-        internal dynamic image { get; set; }
     }
 }

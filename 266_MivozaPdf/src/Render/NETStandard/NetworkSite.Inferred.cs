@@ -4,7 +4,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
     partial class NetworkSite
     {
-        internal dynamic currentTimer { get; set; }
+        /// <summary>Local Subrs offset, relative to the Private DICT.</summary>
+        internal long currentTimer { get; set; }
         internal double[] addressPosition { get; set; }
         internal double[] activeWrapper { get; set; }
         internal double[] activeSyncObject { get; set; }
@@ -21,6 +22,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         internal double rootLine { get; set; }
         internal int generatorCount { get; set; }
         internal int namesLength { get; set; }
-        internal dynamic containerInstance { get; set; }
+        /// <summary>nominalWidthX.</summary>
+        internal int containerInstance { get; set; }
     }
 }

@@ -4,6 +4,5 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     partial class PaneSerializer
     {
-        internal dynamic image { get; set; }
     }
 }

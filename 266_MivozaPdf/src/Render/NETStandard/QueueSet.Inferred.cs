@@ -4,6 +4,5 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
     partial class QueueSet
     {
-        internal dynamic image { get; set; }
     }
 }

@@ -4,14 +4,19 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
     partial class ServerLoader
     {
-        internal dynamic activeOptions { get; set; }
-        internal dynamic parentFont { get; set; }
-        internal dynamic cancelPosition { get; set; }
+        /// <summary>The ROS entry of a CID-keyed font; 0xFFFF when the font is not CID-keyed.</summary>
+        internal uint activeOptions { get; set; } = 0xFFFF;
+        /// <summary>Private DICT offset.</summary>
+        internal long parentFont { get; set; }
+        /// <summary>Private DICT size.</summary>
+        internal long cancelPosition { get; set; }
         internal long rootCancel { get; set; }
         internal long outputInitialized { get; set; }
         internal long userDataLength { get; set; }
-        internal dynamic containerInstance { get; set; }
-        internal dynamic filterHeader { get; set; }
+        /// <summary>charset offset.</summary>
+        internal long containerInstance { get; set; }
+        /// <summary>Encoding offset.</summary>
+        internal long filterHeader { get; set; }
         internal global::Mivoza.Pdf.Graphics.PdfMatrix sessionLength { get; set; }
         internal uint childHandler { get; set; }
         internal double windowCache { get; set; }

@@ -4,6 +4,5 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
     partial class ViewProvider
     {
-        internal dynamic image { get; set; }
     }
 }

@@ -4,9 +4,12 @@
 // build: it takes the render nodes the shipped page renderer produces (paths in PDF user space,
 // the CTM, colours, line widths) and paints them onto the rendering surface with an anti-aliased
 // scanline polygon filler. Fills, strokes (as segment outlines), rectangular clips and images
-// (nearest sample) are drawn; shadings, patterns and soft masks are skipped.
+// (Rendering/Imaging/ImageRenderer.cs: image XObjects, inline images, stencil masks with the fill
+// colour, images with a /Mask or /SMask), shadings (sh and shading patterns, through the shading
+// rasterizer), tiling patterns and ExtGState soft masks are drawn; blend modes are not.
 using System;
 using System.Collections.Generic;
+using Mivoza.Pdf.Core;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Rendering.RenderingSurfaces;
 
@@ -212,6 +215,11 @@ namespace Mivoza.Pdf.Rendering.Core
 
         private void Blend(int x, int y, byte r, byte g, byte b, double a)
         {
+            if (softMask != null)
+            {
+                a *= softMask[y * surface.Width + x] / 255.0;
+                if (a <= 0.002) return;
+            }
             if (a >= 0.998)
             {
                 pixel[0] = r; pixel[1] = g; pixel[2] = b; pixel[3] = 255;
@@ -236,12 +244,15 @@ namespace Mivoza.Pdf.Rendering.Core
 
         public void FillPath(PdfRenderNode node, PdfMatrix renderingMatrix)
         {
+            UseSoftMask(node);
             Colour(node);
-            Fill(Flatten(node.DisplayItem as GraphicPath, Device(node)), (node.Flags & 2) == 2, rgb[0], rgb[1], rgb[2], node.Alpha);
+            // Bit 1 of Flags marks the nonzero winding rule (ServerService); without it the fill is even-odd.
+            Fill(Flatten(node.DisplayItem as GraphicPath, Device(node)), (node.Flags & 2) == 0, rgb[0], rgb[1], rgb[2], node.Alpha);
         }
 
         public void StrokePath(PdfRenderNode node, PdfMatrix renderingMatrix)
         {
+            UseSoftMask(node);
             Colour(node);
             PdfMatrix m = Device(node);
             double lineWidth = node.StrokeCtx != null ? node.StrokeCtx.LineWidth : 1;
@@ -278,6 +289,9 @@ namespace Mivoza.Pdf.Rendering.Core
                 }
             if (minX > maxX) return;
             pendingClip = new[] { (int)Math.Floor(minX), (int)Math.Floor(minY), (int)Math.Ceiling(maxX), (int)Math.Ceiling(maxY) };
+            // The clip holds from here on: the page converter sends EndClip only after the content
+            // that the clip governs (as the default renderer takes it, whose ApplyClipPath does nothing).
+            ApplyClipPath();
         }
 
         public void ApplyClipPath()
@@ -299,36 +313,232 @@ namespace Mivoza.Pdf.Rendering.Core
 
         public void SetBlendMode(PdfRenderNode node) { }
 
-        public void FillShading(PdfRenderNode node, PdfMatrix renderingMatrix) { }
+        // A shading (sh, or the shading of a pattern fill inside its clip) is drawn by the shading
+        // rasterizer onto its own surface over the clip box (limited by the shading's BBox), then
+        // blended onto the page with the node's alpha; the Background, when given, fills that box first.
+        public void FillShading(PdfRenderNode node, PdfMatrix renderingMatrix)
+        {
+            UseSoftMask(node);
+            var shading = node.DisplayItem as GraphicShading;
+            if (surface == null || shading == null || shading.ColorSpace == null || shading.CosShading == null) return;
+            PdfMatrix matrix = new PdfMatrix(envMatrix);
+            matrix.Multiply(shading.CTM ?? node.CTM ?? new PdfMatrix());
+            BoundingBox bounds = ClipBox();
+            if (shading.Bbox[0] < shading.Bbox[2] && shading.Bbox[1] < shading.Bbox[3])
+            {
+                double[] box = matrix.TransformRectangle(shading.Bbox[0], shading.Bbox[1], shading.Bbox[2], shading.Bbox[3]);
+                bounds = BoundingBox.Intersect(bounds, new BoundingBox(box[0], box[1], box[2], box[3]));
+            }
+            if (bounds.Width <= 0 || bounds.Height <= 0) return;
+            var shadingSurface = new PdfArgbIntRenderingSurface(new int[bounds.Width * bounds.Height], 0, 0, bounds.Width, bounds.Height);
+            if (shading.UseBackground)
+            {
+                shading.ColorSpace.ConvertToRgb(shading.Background, 0, rgb, 0);
+                shadingSurface.Clear(rgb[0], rgb[1], rgb[2], 255);
+            }
+            PdfMatrix surfaceMatrix = PdfMatrix.TranslatedMatrix(-bounds.X1, -bounds.Y1);
+            surfaceMatrix.Multiply(matrix);
+            switch ((int)shading.CosShading.GetKeyValueAsNumber(PdfNames.ShadingType, 0))
+            {
+                case 1: OutlineEventArgs.ExtractProcess(shading, shadingSurface, surfaceMatrix, 255); break;
+                case 2: OutlineEventArgs.DeleteBuilder(shading, shadingSurface, surfaceMatrix, 255); break;
+                case 3: OutlineEventArgs.DisconnectOutline(shading, shadingSurface, surfaceMatrix, 255); break;
+                case 4: OutlineEventArgs.SortGroup(shading, shadingSurface, surfaceMatrix, 255); break;
+                case 5: OutlineEventArgs.DeployDatabase(shading, shadingSurface, surfaceMatrix, 255); break;
+            }
+            var shaded = new byte[4];
+            for (int y = 0; y < bounds.Height; y++)
+                for (int x = 0; x < bounds.Width; x++)
+                {
+                    shadingSurface.GetPixel(x, y, shaded, 0);
+                    double a = shaded[3] / 255.0 * node.Alpha;
+                    if (a > 0.002) Blend(bounds.X1 + x, bounds.Y1 + y, shaded[0], shaded[1], shaded[2], a);
+                }
+        }
 
         // ---- images ------------------------------------------------------------------------
 
         public GraphicImage ScaleImage(PdfRenderNode node, PdfMatrix renderingMatrix, PdfMatrix imageMatrix) => node.DisplayItem as GraphicImage;
 
-        public void PrepareImage(GraphicImage img) { }
+        public void PrepareImage(GraphicImage img)
+        {
+            if (img == null || img.IsPrepared) return;
+            img.GetRgbaSamples();
+            img.IsPrepared = true;
+        }
 
-        public void RenderImage(PdfRenderNode node, GraphicImage img, PdfMatrix renderingMatrix, PdfMatrix imageMatrix) { }
+        private BoundingBox ClipBox() => new BoundingBox(clipX1, clipY1, clipX2, clipY2);
+
+        // Images map the unit square through the node's CTM (the image matrix) to the device.
+        public void RenderImage(PdfRenderNode node, GraphicImage img, PdfMatrix renderingMatrix, PdfMatrix imageMatrix)
+        {
+            UseSoftMask(node);
+            ImageRenderer.Render(img, null, surface, ClipBox(), Device(node), null, 0, (int)Math.Round(node.Alpha * 255), softMask);
+        }
 
         public GraphicImage ScaleClipImageMask(PdfRenderNode node, PdfMatrix renderingMatrix, PdfMatrix imageMatrix) => node.DisplayItem as GraphicImage;
 
         public void RenderClipImageMask(PdfRenderNode node, GraphicImage imgMask, PdfMatrix renderingMatrix, PdfMatrix imageMatrix) { }
 
-        public void RenderImageWithMask(PdfRenderNode node, GraphicImage image, GraphicImage mask, PdfMatrix renderingMatrix, PdfMatrix imageMatrix, PdfMatrix maskMatrix) { }
+        public void RenderImageWithMask(PdfRenderNode node, GraphicImage image, GraphicImage mask, PdfMatrix renderingMatrix, PdfMatrix imageMatrix, PdfMatrix maskMatrix)
+        {
+            UseSoftMask(node);
+            ImageRenderer.Render(image, mask, surface, ClipBox(), Device(node), null, 0, (int)Math.Round(node.Alpha * 255), softMask);
+        }
 
         public GraphicImage ScaleImageMask(PdfRenderNode node, PdfMatrix renderingMatrix, PdfMatrix imageMatrix) => node.DisplayItem as GraphicImage;
 
-        public void RenderImageMask(PdfRenderNode node, GraphicImage img, PdfMatrix renderingMatrix, PdfMatrix imageMatrix) { }
+        // A stencil mask paints the fill colour where its samples mark the shape.
+        public void RenderImageMask(PdfRenderNode node, GraphicImage img, PdfMatrix renderingMatrix, PdfMatrix imageMatrix)
+        {
+            UseSoftMask(node);
+            Colour(node);
+            ImageRenderer.Render(img, null, surface, ClipBox(), Device(node), rgb, 0, (int)Math.Round(node.Alpha * 255), softMask);
+        }
 
-        public void BeginPatternTile(PdfRenderNode node, PdfMatrix renderingMatrix) { }
+        // ---- tiling patterns ---------------------------------------------------------------
+        // The pattern cell (the nodes between BeginPatternTile and EndPatternTile, in pattern space)
+        // is drawn once onto a tile surface at the device resolution; RenderPattern then fills the
+        // clip box (the path the pattern paints) by mapping each device pixel back into pattern space,
+        // wrapping it by XStep/YStep into the cell and taking the tile's pixel there.
+        private readonly Stack<object[]> patternStack = new Stack<object[]>();
+        private readonly Dictionary<GraphicPattern, double[]> tileScales = new Dictionary<GraphicPattern, double[]>();
+        private const int MaxTileSize = 4096;
 
-        public void EndPatternTile(PdfRenderNode node, Dictionary<object, object> renderingCache) { }
+        private PdfMatrix PatternToDevice(GraphicPattern pattern)
+        {
+            PdfMatrix m = new PdfMatrix(envMatrix);
+            if (pattern.Matrix != null) m.Multiply(pattern.Matrix);
+            return m;
+        }
 
-        public void RenderPattern(PdfRenderNode node, PdfMatrix renderingMatrix, Dictionary<object, object> renderingCache) { }
+        public void BeginPatternTile(PdfRenderNode node, PdfMatrix renderingMatrix)
+        {
+            var pattern = node.DisplayItem as GraphicPattern;
+            patternStack.Push(new object[] { surface, envMatrix, new[] { clipX1, clipY1, clipX2, clipY2 }, softMask });
+            if (pattern?.Bbox == null || pattern.Bbox.Length < 4) return;
+            double x0 = Math.Min(pattern.Bbox[0], pattern.Bbox[2]), x1 = Math.Max(pattern.Bbox[0], pattern.Bbox[2]);
+            double y0 = Math.Min(pattern.Bbox[1], pattern.Bbox[3]), y1 = Math.Max(pattern.Bbox[1], pattern.Bbox[3]);
+            PdfMatrix device = PatternToDevice(pattern);
+            double sx = Math.Max(1e-3, Math.Sqrt(device.M11 * device.M11 + device.M12 * device.M12));
+            double sy = Math.Max(1e-3, Math.Sqrt(device.M21 * device.M21 + device.M22 * device.M22));
+            int width = (int)Math.Ceiling((x1 - x0) * sx), height = (int)Math.Ceiling((y1 - y0) * sy);
+            if (width <= 0 || height <= 0 || width > MaxTileSize || height > MaxTileSize) return;
+            tileScales[pattern] = new[] { x0, y0, x1, y1, sx, sy };
+            surface = new PdfArgbIntRenderingSurface(new int[width * height], 0, 0, width, height);
+            // Pattern space to tile pixels, y down, the cell's lower-left corner at the tile's bottom left.
+            envMatrix = new PdfMatrix(sx, 0, 0, -sy, -x0 * sx, y1 * sy);
+            clipX1 = 0; clipY1 = 0; clipX2 = width; clipY2 = height;
+            softMask = null;
+        }
 
-        // Soft masks and transparency groups are drawn straight onto the page surface.
-        public void BeginSoftMask(PdfRenderNode node, double sx, double sy) { }
-        public void EndSoftMask(PdfRenderNode node) { }
-        public void SetSoftMask(PdfRenderNode node) { }
+        public void EndPatternTile(PdfRenderNode node, Dictionary<object, object> renderingCache)
+        {
+            if (patternStack.Count == 0) return;
+            var pattern = node.DisplayItem as GraphicPattern;
+            object[] saved = patternStack.Pop();
+            if (pattern != null && tileScales.ContainsKey(pattern))
+            {
+                pattern.Tile = surface;
+                if (renderingCache != null) renderingCache[pattern] = surface;
+            }
+            surface = saved[0] as PdfRenderingSurface;
+            envMatrix = (PdfMatrix)saved[1];
+            int[] clip = (int[])saved[2];
+            clipX1 = clip[0]; clipY1 = clip[1]; clipX2 = clip[2]; clipY2 = clip[3];
+            softMask = saved[3] as byte[];
+        }
+
+        public void RenderPattern(PdfRenderNode node, PdfMatrix renderingMatrix, Dictionary<object, object> renderingCache)
+        {
+            var pattern = (node.DisplayItem as object[])?[1] as GraphicPattern;
+            if (surface == null || pattern?.Tile == null || !tileScales.TryGetValue(pattern, out double[] t)) return;
+            UseSoftMask(node);
+            PdfMatrix inverse = PatternToDevice(pattern);
+            if (Math.Abs(inverse.M11 * inverse.M22 - inverse.M12 * inverse.M21) < 1e-12) return;
+            inverse.Invert();
+            double x0 = t[0], y0 = t[1], x1 = t[2], y1 = t[3], sx = t[4], sy = t[5];
+            double xStep = Math.Abs(pattern.XStep) > 1e-9 ? Math.Abs(pattern.XStep) : x1 - x0;
+            double yStep = Math.Abs(pattern.YStep) > 1e-9 ? Math.Abs(pattern.YStep) : y1 - y0;
+            PdfRenderingSurface tile = pattern.Tile;
+            var tilePixel = new byte[4];
+            for (int y = Math.Max(0, clipY1); y < Math.Min(surface.Height, clipY2); y++)
+                for (int x = Math.Max(0, clipX1); x < Math.Min(surface.Width, clipX2); x++)
+                {
+                    double u = x + 0.5, v = y + 0.5;
+                    inverse.TransformPoint(ref u, ref v);
+                    u = x0 + ((u - x0) % xStep + xStep) % xStep;
+                    v = y0 + ((v - y0) % yStep + yStep) % yStep;
+                    if (u >= x1 || v >= y1) continue;
+                    int tx = (int)((u - x0) * sx), ty = (int)((y1 - v) * sy);
+                    if (tx < 0 || ty < 0 || tx >= tile.Width || ty >= tile.Height) continue;
+                    tile.GetPixel(tx, ty, tilePixel, 0);
+                    double a = tilePixel[3] / 255.0 * node.Alpha;
+                    if (a > 0.002) Blend(x, y, tilePixel[0], tilePixel[1], tilePixel[2], a);
+                }
+        }
+
+        // ---- soft masks --------------------------------------------------------------------
+        // The mask group's content (between BeginSoftMask and EndSoftMask) is drawn onto a surface of
+        // the page's size, over the backdrop colour for a luminosity mask; EndSoftMask turns it into
+        // one opacity byte a pixel (luminosity or alpha, through the transfer function), and every
+        // later node whose soft mask it is scales its opacity by it. Transparency groups are drawn
+        // straight onto the page surface.
+        private readonly Dictionary<GraphicSoftMask, byte[]> softMasks = new Dictionary<GraphicSoftMask, byte[]>();
+        private readonly Stack<object[]> softMaskStack = new Stack<object[]>();
+        private byte[] softMask;
+
+        private void UseSoftMask(PdfRenderNode node)
+            => softMask = node.SoftMask != null && softMasks.TryGetValue(node.SoftMask, out byte[] mask) ? mask : null;
+
+        public void BeginSoftMask(PdfRenderNode node, double sx, double sy)
+        {
+            var mask = (node.DisplayItem as object[])?[0] as GraphicSoftMask;
+            softMaskStack.Push(new object[] { surface, new[] { clipX1, clipY1, clipX2, clipY2 }, mask });
+            if (surface == null) return;
+            var maskSurface = new PdfArgbIntRenderingSurface(new int[surface.Width * surface.Height], 0, 0, surface.Width, surface.Height);
+            if (mask != null && mask.Luminosity)
+            {
+                PdfColorSpace cs = (mask.Mask?.TransparencyGroup as PdfTransparencyGroup)?.ColorSpace ?? new PdfGrayColorSpace();
+                var backdrop = new byte[4];
+                if (mask.BackdropColor != null && mask.BackdropColor.Length >= cs.ColorComponentCount)
+                    cs.ConvertToRgb(mask.BackdropColor, 0, backdrop, 0);
+                maskSurface.Clear(backdrop[0], backdrop[1], backdrop[2], 255);
+            }
+            surface = maskSurface;
+            softMask = null;
+        }
+
+        public void EndSoftMask(PdfRenderNode node)
+        {
+            if (softMaskStack.Count == 0) return;
+            object[] saved = softMaskStack.Pop();
+            var mask = saved[2] as GraphicSoftMask;
+            PdfRenderingSurface maskSurface = surface;
+            surface = saved[0] as PdfRenderingSurface;
+            int[] clip = (int[])saved[1];
+            clipX1 = clip[0]; clipY1 = clip[1]; clipX2 = clip[2]; clipY2 = clip[3];
+            if (mask == null || maskSurface == null || surface == null) return;
+            var values = new byte[maskSurface.Width * maskSurface.Height];
+            var transfer = new double[1];
+            for (int y = 0; y < maskSurface.Height; y++)
+                for (int x = 0; x < maskSurface.Width; x++)
+                {
+                    maskSurface.GetPixel(x, y, pixel, 0);
+                    double v = mask.Luminosity ? (0.3 * pixel[0] + 0.59 * pixel[1] + 0.11 * pixel[2]) / 255.0 : pixel[3] / 255.0;
+                    if (mask.TransferFunction != null)
+                    {
+                        transfer[0] = v;
+                        double[] f = mask.TransferFunction.Calculate(transfer);
+                        if (f != null && f.Length > 0) v = f[0];
+                    }
+                    values[y * maskSurface.Width + x] = (byte)Math.Round(Math.Min(1, Math.Max(0, v)) * 255);
+                }
+            softMasks[mask] = values;
+        }
+
+        public void SetSoftMask(PdfRenderNode node) => UseSoftMask(node);
+
         public void BeginGroup(PdfRenderNode node, double sx, double sy) { }
         public void BeginGroup(double[] bbox, GraphicSoftMask softMask, PdfBlendMode blendMode) { }
         public void BeginGroup(double[] bbox, GraphicSoftMask softMask, PdfBlendMode blendMode, double sx, double sy) { }

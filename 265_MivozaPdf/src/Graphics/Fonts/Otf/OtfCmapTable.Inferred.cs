@@ -4,6 +4,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 {
     partial class OtfCmapTable
     {
-        internal static int ShowStub(global::System.IO.Stream p0, ref bool p1) { throw new global::System.NotSupportedException("OtfCmapTable.ShowStub is not available in this build."); }
+        /// <summary>Reads one glyph index of a format 0 (byte encoding) subtable.</summary>
+        internal static int ShowStub(global::System.IO.Stream p0, ref bool p1) => SortPciture(p0, ref p1);
     }
 }

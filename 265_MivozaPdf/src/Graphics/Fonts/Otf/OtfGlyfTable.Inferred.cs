@@ -4,6 +4,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 {
     partial class OtfGlyfTable
     {
-        internal dynamic TableData { get; set; }
+        /// <summary>The raw glyph data that SelectNode keeps.</summary>
+        internal byte[] TableData { get => tableData; set => tableData = value; }
     }
 }

@@ -4,6 +4,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 {
     partial class OtfLocaTable
     {
-        internal static void SearchDialog(global::System.IO.Stream p0, uint[] p1, ref bool p2) { throw new global::System.NotSupportedException("OtfLocaTable.SearchDialog is not available in this build."); }
+        /// <summary>Reads the long (32-bit) offsets.</summary>
+        internal static void SearchDialog(global::System.IO.Stream p0, uint[] p1, ref bool p2) => InsertDrive(p0, p1, ref p2);
     }
 }

@@ -4,6 +4,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 {
     partial class OtfOS2Table
     {
-        internal static void NavigateProcess(global::System.IO.Stream p0, byte[] p1, ref bool p2) { throw new global::System.NotSupportedException("OtfOS2Table.NavigateProcess is not available in this build."); }
+        /// <summary>Reads a byte array (the PANOSE classification and the vendor id).</summary>
+        internal static void NavigateProcess(global::System.IO.Stream p0, byte[] p1, ref bool p2) => BatchBuildBookmark(p0, p1, ref p2);
     }
 }

@@ -1,0 +1,97 @@
+using BitMiracle.LibTiff.Classic;
+using Mivoza.Pdf;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Rendering;
+using Mivoza.Pdf.Rendering.RenderingSurfaces;
+
+namespace Pdf.Tests.MivozaPdf;
+
+public class PdfTiffImageTests
+{
+    /// <summary>An 8x2 bilevel WhiteIsZero TIFF whose left four pixels of each row are black.</summary>
+    private static byte[] BilevelTiff(Compression compression)
+    {
+        var data = new MemoryStream();
+        using (var tiff = Tiff.ClientOpen("test", "w", data, new TiffStream()))
+        {
+            tiff.SetField(TiffTag.IMAGEWIDTH, 8);
+            tiff.SetField(TiffTag.IMAGELENGTH, 2);
+            tiff.SetField(TiffTag.BITSPERSAMPLE, 1);
+            tiff.SetField(TiffTag.SAMPLESPERPIXEL, 1);
+            tiff.SetField(TiffTag.ROWSPERSTRIP, 2);
+            tiff.SetField(TiffTag.XRESOLUTION, 200.0);
+            tiff.SetField(TiffTag.YRESOLUTION, 200.0);
+            tiff.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+            tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISWHITE);
+            tiff.SetField(TiffTag.COMPRESSION, compression);
+            tiff.WriteScanline(new byte[] { 0xF0 }, 0);
+            tiff.WriteScanline(new byte[] { 0xF0 }, 1);
+            tiff.WriteDirectory();
+        }
+        return data.ToArray();
+    }
+
+    private static byte[] RenderedPixel(PdfImage image, int x, int y)
+    {
+        var document = new PdfFixedDocument();
+        var page = document.Pages.Add();
+        page.Graphics.DrawRectangle(new PdfBrush(new PdfRgbColor(255, 0, 0)), 0, 0, 612, 792);
+        page.Graphics.DrawImage(image, 100, 100, 200, 100);
+        var saved = new MemoryStream();
+        document.Save(saved);
+        var reopened = new PdfFixedDocument(new MemoryStream(saved.ToArray()));
+        var renderer = new PdfPageRenderer(reopened.Pages[0]);
+        var surface = renderer.CreateRenderingSurface<PdfArgbIntRenderingSurface>(72, 72);
+        renderer.ConvertPageToImage(new PdfRendererSettings { DpiX = 72, DpiY = 72, RenderingSurface = surface });
+        byte[] rgba = new byte[4];
+        surface.GetPixel(x, y, rgba, 0);
+        return rgba.Take(3).ToArray();
+    }
+
+    [Theory]
+    [InlineData(Compression.CCITTFAX4)]
+    [InlineData(Compression.LZW)]
+    public void A_bilevel_tiff_becomes_a_ccitt_image_that_renders_black_where_the_tiff_is_black(Compression compression)
+    {
+        var image = new PdfTiffImage(new MemoryStream(BilevelTiff(compression)));
+
+        Assert.Equal(8, image.Width);
+        Assert.Equal(2, image.Height);
+        Assert.Equal(200, image.SourceXResolution);
+        Assert.Equal(new byte[] { 0, 0, 0 }, RenderedPixel(image, 150, 150));
+        Assert.Equal(new byte[] { 255, 255, 255 }, RenderedPixel(image, 250, 150));
+    }
+
+    [Fact]
+    public void A_deflate_rgb_tiff_renders_its_colours()
+    {
+        // A 2x1 RGB TIFF, Adobe Deflate: red then blue.
+        var data = new MemoryStream();
+        using (var tiff = Tiff.ClientOpen("test", "w", data, new TiffStream()))
+        {
+            tiff.SetField(TiffTag.IMAGEWIDTH, 2);
+            tiff.SetField(TiffTag.IMAGELENGTH, 1);
+            tiff.SetField(TiffTag.BITSPERSAMPLE, 8);
+            tiff.SetField(TiffTag.SAMPLESPERPIXEL, 3);
+            tiff.SetField(TiffTag.ROWSPERSTRIP, 1);
+            tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.RGB);
+            tiff.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
+            tiff.SetField(TiffTag.COMPRESSION, Compression.ADOBE_DEFLATE);
+            tiff.WriteScanline(new byte[] { 255, 0, 0, 0, 0, 255 }, 0);
+            tiff.WriteDirectory();
+        }
+        var image = new PdfTiffImage(new MemoryStream(data.ToArray()));
+
+        Assert.Equal(new byte[] { 255, 0, 0 }, RenderedPixel(image, 150, 150));
+        Assert.Equal(new byte[] { 0, 0, 255 }, RenderedPixel(image, 250, 150));
+    }
+
+    [Fact]
+    public void An_xl_tiff_image_keeps_its_fax_data_and_renders_the_same()
+    {
+        var image = new PdfXLTiffImage(new MemoryStream(BilevelTiff(Compression.CCITTFAX4)));
+
+        Assert.Equal(new byte[] { 0, 0, 0 }, RenderedPixel(image, 150, 150));
+        Assert.Equal(new byte[] { 255, 255, 255 }, RenderedPixel(image, 250, 150));
+    }
+}

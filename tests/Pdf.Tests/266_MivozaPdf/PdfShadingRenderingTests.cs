@@ -1,0 +1,91 @@
+using Mivoza.Pdf.Rendering.RenderingSurfaces;
+
+namespace Pdf.Tests.MivozaPdfRendering;
+
+public class PdfShadingRenderingTests
+{
+    private static byte[] Pixel(PdfRenderingSurface surface, int x, int y)
+    {
+        byte[] rgba = new byte[4];
+        surface.GetPixel(x, y, rgba, 0);
+        return rgba.Take(3).ToArray();
+    }
+
+    private static void AssertNear(int r, int g, int b, byte[] actual)
+    {
+        Assert.True(Math.Abs(r - actual[0]) <= 8 && Math.Abs(g - actual[1]) <= 8 && Math.Abs(b - actual[2]) <= 8,
+            $"expected {r},{g},{b}, got {string.Join(",", actual)}");
+    }
+
+    [Fact]
+    public void An_axial_shading_is_painted_inside_the_clip_and_extended_only_at_the_start()
+    {
+        // Red to blue from x 150 to 250, extended before the start only; clipped to x 100..300, y 300..400 from the top.
+        string shading = "<< /ShadingType 2 /ColorSpace /DeviceRGB /Coords [150 0 250 0] /Extend [true false] " +
+                         "/Function << /FunctionType 2 /Domain [0 1] /C0 [1 0 0] /C1 [0 0 1] /N 1 >> >>";
+        byte[] content = System.Text.Encoding.Latin1.GetBytes("q 100 392 200 100 re W n /Sh1 sh Q");
+
+        var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /Shading << /Sh1 5 0 R >> >>", shading));
+
+        AssertNear(255, 0, 0, Pixel(surface, 120, 350));    // extended start colour
+        AssertNear(255, 0, 0, Pixel(surface, 151, 350));
+        AssertNear(128, 0, 127, Pixel(surface, 200, 350));  // half way
+        AssertNear(0, 0, 255, Pixel(surface, 248, 350));
+        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 280, 350));  // past the end, not extended
+        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 120, 420));  // outside the clip
+    }
+
+    [Fact]
+    public void A_radial_shading_pattern_fills_the_path()
+    {
+        // A rectangle (x 100..300, y 300..400 from the top) filled with a shading pattern: red at the
+        // centre (200, 350) to blue at radius 50, extended outwards.
+        string pattern = "<< /PatternType 2 /Shading << /ShadingType 3 /ColorSpace /DeviceRGB /Coords [200 442 0 200 442 50] " +
+                         "/Extend [false true] /Function << /FunctionType 2 /Domain [0 1] /C0 [1 0 0] /C1 [0 0 1] /N 1 >> >> >>";
+        byte[] content = System.Text.Encoding.Latin1.GetBytes("/Pattern cs /P1 scn 100 392 200 100 re f");
+
+        var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /Pattern << /P1 5 0 R >> >>", pattern));
+
+        AssertNear(255, 0, 0, Pixel(surface, 200, 350));
+        AssertNear(128, 0, 127, Pixel(surface, 225, 350));
+        AssertNear(0, 0, 255, Pixel(surface, 290, 350));   // beyond the end circle, extended
+        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 50, 350));
+    }
+
+    [Fact]
+    public void A_stitched_function_of_a_sampled_and_an_exponential_function_colours_the_shading()
+    {
+        // x 100..200: a sampled function (2 samples, red then blue); x 200..300: blue to green.
+        string shading = "<< /ShadingType 2 /ColorSpace /DeviceRGB /Coords [100 0 300 0] " +
+                         "/Function << /FunctionType 3 /Domain [0 1] /Bounds [0.5] /Encode [0 1 0 1] /Functions [6 0 R " +
+                         "<< /FunctionType 2 /Domain [0 1] /C0 [0 0 1] /C1 [0 1 0] /N 1 >>] >> >>";
+        string sampled = "<< /FunctionType 0 /Domain [0 1] /Range [0 1 0 1 0 1] /Size [2] /BitsPerSample 8 " +
+                         "/Filter /ASCIIHexDecode /Length 13 >>\nstream\nFF00000000FF>\nendstream";
+        byte[] content = System.Text.Encoding.Latin1.GetBytes("q 100 392 200 100 re W n /Sh1 sh Q");
+
+        var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /Shading << /Sh1 5 0 R >> >>", shading, sampled));
+
+        AssertNear(255, 0, 0, Pixel(surface, 101, 350));
+        AssertNear(128, 0, 127, Pixel(surface, 150, 350));
+        AssertNear(0, 128, 127, Pixel(surface, 250, 350));
+        AssertNear(0, 255, 0, Pixel(surface, 298, 350));
+    }
+
+    [Fact]
+    public void A_tiling_pattern_repeats_its_cell_inside_the_path()
+    {
+        // A 10x10 red square every 20 units (pattern space = page space), filling x 100..300, y 300..400 from the top.
+        const string cell = "1 0 0 rg 0 0 10 10 re f";
+        string pattern = "<< /Type /Pattern /PatternType 1 /PaintType 1 /TilingType 1 /BBox [0 0 10 10] /XStep 20 /YStep 20 " +
+                         $"/Resources << >> /Length {cell.Length} >>\nstream\n{cell}\nendstream";
+        byte[] content = System.Text.Encoding.Latin1.GetBytes("/Pattern cs /P1 scn 100 392 200 100 re f");
+
+        var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /Pattern << /P1 5 0 R >> >>", pattern));
+
+        // Device (105, 305) is page (105.5, 486.5): 5.5 and 6.5 into a cell.
+        Assert.Equal(new byte[] { 255, 0, 0 }, Pixel(surface, 105, 305));
+        Assert.Equal(new byte[] { 255, 0, 0 }, Pixel(surface, 285, 385));
+        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 115, 305));  // between cells
+        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 85, 305));   // outside the path
+    }
+}
