@@ -70,3 +70,4 @@ namespace PriraTor.WebApps.Util.Helpers { }
 namespace PriraTor.WebApps.Util.Logging { }
 namespace PriraTor.WebApps.Util.Query.Filter { }
 namespace PriraTor.WebApps.Util.Templates.Email { }
+namespace Streaming.Zip { }

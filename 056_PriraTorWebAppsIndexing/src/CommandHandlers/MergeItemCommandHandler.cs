@@ -33,7 +33,7 @@ namespace PriraTor.WebApps.Indexing.CommandHandlers
         public async Task Handle(MergeItemCommand request, CancellationToken cancellationToken)
         {
             // check the target exists and is enqueued
-            var target = _repository.Get<Item>(request.TargetId);
+            var target = _repository.Get<Domain.Item.Item>(request.TargetId);
             // Every source is merged into this target, so it must still be enqueued before any
             // source is touched.
             if (target.Status != ItemStatus.Enqueued) throw new InvalidOperationException("Target item is not enqueued");
@@ -43,7 +43,7 @@ namespace PriraTor.WebApps.Indexing.CommandHandlers
             foreach (var sourceId in request.Sources)
             {
                 // check the source exists and is enqueued
-                var source = _repository.Get<Item>(sourceId);
+                var source = _repository.Get<Domain.Item.Item>(sourceId);
                 // One bad source throws before the commit, so none of the merges in this request
                 // are saved.
                 if (source.Status != ItemStatus.Enqueued) throw new InvalidOperationException("Source item is not enqueued");

@@ -31,7 +31,7 @@ namespace PriraTor.WebApps.Indexing.CommandHandlers
 
         public async Task Handle(RemoveItemFileCommand request, CancellationToken cancellationToken)
         {
-            var item = _repository.Get<Item>(request.ItemId);
+            var item = _repository.Get<Domain.Item.Item>(request.ItemId);
             var fileId = item.FileId;
 
             _logger.Debug("Removing file {fileId} for item {itemId}", fileId, request.ItemId);

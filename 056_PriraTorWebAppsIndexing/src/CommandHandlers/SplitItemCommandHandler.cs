@@ -31,7 +31,7 @@ namespace PriraTor.WebApps.Indexing.CommandHandlers
         public async Task<Guid[]> Handle(SplitItemCommand request, CancellationToken cancellationToken)
         {
             // Get the source item
-            var source = _repository.Get<Item>(request.SourceId);
+            var source = _repository.Get<Domain.Item.Item>(request.SourceId);
 
             // Only Locked blocks a split; any other status lets the source be split.
             if (source.Status == ItemStatus.Locked)
@@ -46,7 +46,7 @@ namespace PriraTor.WebApps.Indexing.CommandHandlers
             {
                 // Each target file yields its own item in the source's queue, linked back by
                 // source.Id.
-                var item = Item.SplitFrom(source.Id, source.QueueId, target, request.User);
+                var item = Domain.Item.Item.SplitFrom(source.Id, source.QueueId, target, request.User);
                 item.Enqueue();
                 // Ids are collected in TargetFiles order, so the returned array lines up with the
                 // request.

@@ -16,6 +16,11 @@ using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Indexing.History.PreProcessing;
 using PriraTor.WebApps.Indexing.ReadModel;
 using Microsoft.EntityFrameworkCore;
+// Failed, Created and Started stand in several imported namespaces; the handlers below read a V2
+// processor, an item and a pre-processor.
+using Failed = PriraTor.WebApps.Indexing.Domain.ProcessorV2.Events.Failed;
+using Created = PriraTor.WebApps.Indexing.Domain.Item.Events.Created;
+using Started = PriraTor.WebApps.Indexing.Domain.PreProcessor.Events.Started;
 
 namespace PriraTor.WebApps.Indexing.History;
 
@@ -282,7 +287,7 @@ public class FileHistoryWriterListener :
 		// rows match, FirstOrDefaultAsync takes one with no ordering, so only a single row's Units
 		// is reported.
 		var consumption = await _storageContext.AppCreditQuotas.Where(y =>
-				y.EntityId == stageId.ToString() && stages.Contains(y.Entity))
+				y.EntityId == stageId && stages.Contains(y.Entity))
 			.Select(y => y.Units).FirstOrDefaultAsync();
 
 		return consumption;

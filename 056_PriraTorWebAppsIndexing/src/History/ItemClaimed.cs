@@ -1,3 +1,5 @@
+using PriraTor.WebApps.Metadata;
+
 namespace PriraTor.WebApps.Indexing.History;
 
 internal class ItemClaimed : HistoryEvent

@@ -391,9 +391,9 @@ namespace PriraTor.WebApps.Indexing.Notifications
             await using var ms = new MemoryStream();
 
             await TemplateParser.Render(
-                inputStream: fs,
+                input: fs,
                 context: context,
-                outputStream: ms);
+                output: ms);
 
             // The buffer is rewound after rendering. Without this, the reader would start at the
             // end and return an empty body.

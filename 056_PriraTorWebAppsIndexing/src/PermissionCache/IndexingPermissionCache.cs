@@ -140,8 +140,8 @@ public class IndexingPermissionCache : IIndexingPermissionCache
         
         foreach (var page in pages)
         {
-            bool isManager = _authz.Authorize(user, IndexingResource.ForPage(page.Id), IndexingOperations.PageManage);
-            bool isViewer = _authz.Authorize(user, IndexingResource.ForPage(page.Id), IndexingOperations.PageView);
+            bool isManager = _authz.Authorize(user, IndexingResource.ForPage(page.Id), IndexingOperations.Page.Manage);
+            bool isViewer = _authz.Authorize(user, IndexingResource.ForPage(page.Id), IndexingOperations.Page.View);
 
             // Pages the user can neither view nor manage get no PagePermission at all.
             if (!isManager && !isViewer)
@@ -159,7 +159,7 @@ public class IndexingPermissionCache : IIndexingPermissionCache
             {
                 var queueTypePermission = new QueueTypePermission(queueType);
 
-                var queueTypeViewer = _authz.Authorize(user, IndexingResource.ForQueueType(queueType.Id), IndexingOperations.QueueTypeView);
+                var queueTypeViewer = _authz.Authorize(user, IndexingResource.ForQueueType(queueType.Id), IndexingOperations.QueueType.View);
                 
                 // For personal queues, use pattern matching to determine queue name.
                 // Do not depend on queueType.Name
@@ -227,7 +227,7 @@ public class IndexingPermissionCache : IIndexingPermissionCache
                         filtered = filtered.Where(q =>
                         {
                             return _authz.Authorize(user, IndexingResource.ForQueue(q.QueueId),
-                                IndexingOperations.QueueView);
+                                IndexingOperations.Queue.View);
                         }).ToList();
                         
                         queueTypePermission.QueuePermissions.AddRange(filtered);
@@ -258,7 +258,7 @@ public class IndexingPermissionCache : IIndexingPermissionCache
                         filteredDelegated = filteredDelegated.Where(q =>
                         {
                             return _authz.Authorize(user, IndexingResource.ForQueue(q.QueueId),
-                                IndexingOperations.QueueView);
+                                IndexingOperations.Queue.View);
                         }).ToList();
                         
                         queueTypePermission.QueuePermissions.AddRange(filteredDelegated);

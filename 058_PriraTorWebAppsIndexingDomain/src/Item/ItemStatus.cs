@@ -8,6 +8,13 @@ namespace PriraTor.WebApps.Indexing.Domain.Item
     {
         Enqueued,
         Dequeued,
-        Indexed
+        Indexed,
+        // States that 056's handlers test for (a processor stops on Invalid or Failed items, a
+        // BeingModified item is re-enqueued, a Locked one is not split); no event of this version
+        // sets them.
+        Invalid,
+        Failed,
+        BeingModified,
+        Locked
     }
 }

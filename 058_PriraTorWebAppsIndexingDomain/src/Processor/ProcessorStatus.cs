@@ -10,9 +10,11 @@ namespace PriraTor.WebApps.Indexing.Domain.Processor
         Running,
         Completed,
         Failed,
-        // Names the read-model projectors use: a new processor is Configuring, a finished one
-        // Successful. Same numbers as Pending and Completed.
+        // Names the read-model projectors and the process manager use: a new processor is
+        // Configuring or Created, a started one Started, a finished one Successful.
         Configuring = Pending,
+        Created = Pending,
+        Started = Running,
         Successful = Completed
     }
 }

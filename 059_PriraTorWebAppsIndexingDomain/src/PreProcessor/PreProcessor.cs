@@ -72,7 +72,11 @@ public enum PreProcessorStatus
     Completed,
     Failed,
     Cancelled,
-    Skipped
+    Skipped,
+    // Names 056 uses: its process manager records a finished run as Succeeded, and the next stage
+    // is enqueued only while the pre-processor is Started.
+    Succeeded = Completed,
+    Started = Running
 }
 
 

@@ -6,6 +6,8 @@ using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Common.Domain;
 using PriraTor.WebApps.Common.Infrastructure.Bus;
 using PriraTor.WebApps.Common.Infrastructure.EventStore;
+using PriraTor.WebApps.FileManagement;
+using PriraTor.WebApps.FileManagement.Infrastructure.EF;
 using PriraTor.WebApps.Indexing.Commands;
 using PriraTor.WebApps.Indexing.Domain.Commands.Item;
 using PriraTor.WebApps.Indexing.Domain.Commands.Queue;
@@ -14,13 +16,14 @@ using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Indexing.ReadModel.Enums;
 using PriraTor.WebApps.Indexing.ReadModel.Sqlite;
 using PriraTor.WebApps.Infrastructure.EventStore.Sqlite;
+using PriraTor.WebApps.Metadata.Values;
 
 namespace WebApps.Tests.Indexing;
 
 /// <summary>
 /// The indexing read model over SQLite: queue and item commands go through their MediatR handlers
 /// into the SQLite event store, the projection streamer replays them into the SQLite read model,
-/// and the queue and item queries read it back.
+/// and the queries, the read context and the cached-files updater work on it.
 /// </summary>
 public class SqliteReadModelTests : IDisposable
 {
@@ -36,6 +39,7 @@ public class SqliteReadModelTests : IDisposable
             .AddScoped<IIdentityMap<IDomainEvent>, IdentityMap<IDomainEvent>>()
             .AddScoped<IEventStoreUnitOfWork<IDomainEvent>>(sp => new EventStoreUnitOfWork<IDomainEvent>(
                 new NullBus(), sp.GetRequiredService<IEventStorage<IDomainEvent>>(), sp.GetRequiredService<IIdentityMap<IDomainEvent>>()))
+            .AddScoped<PriraTor.WebApps.Common.Domain.IUnitOfWork>(sp => sp.GetRequiredService<IEventStoreUnitOfWork<IDomainEvent>>())
             .AddScoped<IRepository<IDomainEvent>, Repository<IDomainEvent>>()
             .AddDbContext<IndexingReadContext, IndexingSqliteReadContext>(o => o.UseSqlite($"Data Source={Path.Combine(_dir, "read.db3")}"))
             .AddSingleton<IReadProjector>(new SqliteProjector($"Data Source={Path.Combine(_dir, "read.db3")}"))
@@ -111,6 +115,56 @@ public class SqliteReadModelTests : IDisposable
         Assert.Equal(new[] { ("alice@example.com", QueueStatus.Open, 1), ("default", QueueStatus.Closed, 0) },
             read.Queues.Select(q => new { q.Name, q.Status, Items = q.Items.Count }).AsEnumerable()
                 .Select(q => (q.Name, q.Status, q.Items)).OrderBy(q => q.Name));
+    }
+
+    [Fact]
+    public async Task A_claimed_item_is_refused_to_another_user_unless_forced_and_the_read_model_shows_the_owner()
+    {
+        var queue = await send(new CreateQueueCommand(new OpenSharedQueueConfiguration(new SharedQueueType { Id = Guid.NewGuid() })));
+        var item = await send(new CreateItemCommand("alice", queue, Guid.NewGuid(), "scan.pdf", 1));
+        await send(new EnqueueItemCommand(item));
+
+        var claims = new[]
+        {
+            await send(new ClaimItemCommand(item, "alice")),
+            await send(new ClaimItemCommand(item, "bob")),
+            await send(new ClaimItemCommand(item, "carol", force: true)),
+        };
+        await Assert.ThrowsAsync<InvalidOperationException>(() => send(new ClaimItemCommand(Guid.NewGuid(), "alice")));
+
+        Assert.Equal(new[] { true, false, true }, claims);
+        using var scope = _services.CreateScope();
+        await scope.ServiceProvider.GetRequiredService<IReadBootstrap>().Bootstrap();
+        await scope.ServiceProvider.GetRequiredService<IndexingProjectionStreamer>().Project(CancellationToken.None);
+        var claimed = scope.ServiceProvider.GetRequiredService<IndexingReadContext>().Items.AsNoTracking().Single(i => i.Id == item).Claimed;
+        Assert.Equal("carol", claimed.UserId);
+    }
+
+    [Fact]
+    public async Task Files_without_cached_details_get_them_from_the_file_store()
+    {
+        var store = new FileStore(Path.Combine(_dir, "files"), new System.IO.Abstractions.FileSystem());
+        var files = new DbContextOptionsBuilder().UseSqlite($"Data Source={Path.Combine(_dir, "files.db3")}").Options;
+        using (var context = new FileStorageContext(files))
+            context.Database.EnsureCreated();
+        Guid fileId;
+        using (var context = new FileStorageContext(files))
+            fileId = await new FilesystemFacade(new FileStorageRepository(context, store), new System.IO.Abstractions.FileSystem())
+                .Create(new MemoryStream(new byte[] { 1, 2, 3, 4, 5 }), "invoice.pdf", new MetadataCollection());
+        var queue = await send(new CreateQueueCommand(new OpenSharedQueueConfiguration(new SharedQueueType { Id = Guid.NewGuid() })));
+        var item = await send(new CreateItemCommand("alice", queue, fileId, null, 0));
+
+        using var scope = _services.CreateScope();
+        await scope.ServiceProvider.GetRequiredService<IReadBootstrap>().Bootstrap();
+        await scope.ServiceProvider.GetRequiredService<IndexingProjectionStreamer>().Project(CancellationToken.None);
+        var read = scope.ServiceProvider.GetRequiredService<IndexingReadContext>();
+        Assert.Null(read.Items.AsNoTracking().Single(i => i.Id == item).File.Cached);
+        using (var context = new FileStorageContext(files))
+            await new CachedFilesUpdater(read, new FileStorageRepository(context, store), scope.ServiceProvider.GetRequiredService<IReadProjector>())
+                .Run(CancellationToken.None);
+
+        var file = read.Items.AsNoTracking().Single(i => i.Id == item).File;
+        Assert.Equal(("invoice.pdf", 5L, true), (file.Name, file.Size, file.Cached.HasValue));
     }
 
     private class NullBus : IBus

@@ -6,6 +6,8 @@ using System.Threading.Tasks;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
+// 015 holds a PriraTorServerStage in both namespaces above; the processor stage (IProcessorStage) is meant here.
+using PriraTorServerStage = PriraTor.WebApps.Administration.Pages.Indexing.PriraTorServerStage;
 using PriraTor.WebApps.Indexing.Domain.Commands.Processor;
 using PriraTor.WebApps.Indexing.Domain.Processor;
 using PriraTor.WebApps.Indexing.ReadModel;

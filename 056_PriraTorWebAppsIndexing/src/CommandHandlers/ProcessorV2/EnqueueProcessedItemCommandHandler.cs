@@ -24,7 +24,7 @@ public class EnqueueProcessedItemCommandHandler : IRequestHandler<EnqueueProcess
 
     public async Task Handle(EnqueueProcessedItemCommand request, CancellationToken cancellationToken)
     {
-        var item = _repository.Get<Item>(request.ItemId);
+        var item = _repository.Get<Domain.Item.Item>(request.ItemId);
         // A missing item throws instead of being ignored, so the caller sees that nothing was
         // enqueued.
         if (item == null)

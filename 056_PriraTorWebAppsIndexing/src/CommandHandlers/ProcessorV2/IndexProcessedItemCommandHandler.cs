@@ -32,7 +32,7 @@ public class IndexProcessedItemCommandHandler : IRequestHandler<IndexProcessedIt
 
     public async Task Handle(IndexProcessedItemCommand request, CancellationToken cancellationToken)
     {
-        var item = _repository.Get<Item>(request.ItemId);
+        var item = _repository.Get<Domain.Item.Item>(request.ItemId);
 
         if (item == null)
         {

@@ -38,7 +38,7 @@ public class ProcessItemV2CommandHandler : IRequestHandler<ProcessItemV2Command,
     {
         var itemId = request.ItemId;
         _logger.LogTrace("Getting item {itemId} from repository", itemId);
-        var item = _repository.Get<Item>(itemId);
+        var item = _repository.Get<Domain.Item.Item>(itemId);
         checkItemInValidState(itemId, item);
         // The queue id is read before Dequeue, since the run is created with the queue the item
         // came from.
@@ -98,7 +98,7 @@ public class ProcessItemV2CommandHandler : IRequestHandler<ProcessItemV2Command,
         }
 
         _logger.LogTrace($"Checking if item {itemId} is in a processable state", itemId);
-        if (item.Status != ItemStatus.Queued)
+        if (item.Status != ItemStatus.Enqueued)
         {
             throw new InvalidOperationException($"Item {itemId} is not in a processable state");
         }

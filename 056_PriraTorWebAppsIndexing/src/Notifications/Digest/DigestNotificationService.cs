@@ -5,6 +5,7 @@ using PriraTor.WebApps.Administration.Infrastructure.Services;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Authorization;
+using PriraTor.WebApps.Authorization.Contracts;
 using PriraTor.WebApps.Authorization.Permissions;
 using PriraTor.WebApps.IndexingPermissions;
 using PriraTor.WebApps.Indexing.ReadModel;
@@ -326,9 +327,9 @@ public class DigestNotificationService : IDigestNotificationService
         if (_adminPermissionService.IsOtherAdmin(new ClaimsPrincipal(identity)))
         {
             if (!identity.HasClaim(c =>
-                    c.Type == identity.RoleClaimType && c.Value == Roles.Administrator))
+                    c.Type == identity.RoleClaimType && c.Value == NorvetraRoles.Administrator))
             {
-                identity.AddClaim(new Claim(identity.RoleClaimType, Roles.Administrator));
+                identity.AddClaim(new Claim(identity.RoleClaimType, NorvetraRoles.Administrator));
             }
         }
 

@@ -1,0 +1,80 @@
+using BitMiracle.LibTiff.Classic;
+using Microsoft.Extensions.Logging.Abstractions;
+using Mivoza.Pdf;
+using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Rendering;
+using Mivoza.Pdf.Rendering.RenderingSurfaces;
+using PriraTor.WebApps.Pdf;
+using PriraTor.WebApps.Pdf.Imaging;
+
+namespace WebApps.Tests.Pdf;
+
+/// <summary>
+/// The web app's PDF layer: a scanned colour page turned into a JPEG image that a PDF page shows, and the
+/// PDF transform (filters over every page, PDF/A), which sets the PDF library's licence before its first
+/// use; no licence is had here, so it refuses.
+/// </summary>
+public class PdfTests
+{
+    private sealed class KeepOpen : TiffStream
+    {
+        public override void Close(object clientData) { }
+    }
+
+    private static MemoryStream RedTiff(int width, int height)
+    {
+        var stream = new MemoryStream();
+        using (var tiff = Tiff.ClientOpen("page", "w", stream, new KeepOpen()))
+        {
+            tiff.SetField(TiffTag.IMAGEWIDTH, width);
+            tiff.SetField(TiffTag.IMAGELENGTH, height);
+            tiff.SetField(TiffTag.BITSPERSAMPLE, 8);
+            tiff.SetField(TiffTag.SAMPLESPERPIXEL, 3);
+            tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.RGB);
+            tiff.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
+            tiff.SetField(TiffTag.COMPRESSION, Compression.LZW);
+            tiff.SetField(TiffTag.ROWSPERSTRIP, height);
+            tiff.SetField(TiffTag.XRESOLUTION, 200.0);
+            tiff.SetField(TiffTag.YRESOLUTION, 200.0);
+            for (int y = 0; y < height; y++)
+            {
+                var row = new byte[width * 3];
+                for (int x = 0; x < width; x++) row[x * 3] = 255;
+                tiff.WriteScanline(row, y);
+            }
+        }
+        stream.Position = 0;
+        return stream;
+    }
+
+    [Fact]
+    public void A_colour_tiff_page_becomes_a_jpeg_image_that_a_pdf_page_shows()
+    {
+        var converter = new TiffImageToPdfImageConverter(new ColourImageOptions { Format = ColourImageFormats.Jpeg, JpegQuality = 80 }, NullLogger.Instance);
+
+        var pdfImage = converter.Convert(RedTiff(48, 24));
+
+        Assert.IsType<PdfJpegImage>(pdfImage);
+        Assert.Equal((48, 24), ((int)pdfImage.Width, (int)pdfImage.Height));
+        var document = new PdfFixedDocument();
+        var page = document.Pages.Add();
+        page.Width = 48;
+        page.Height = 24;
+        page.Graphics.DrawImage(pdfImage, 0, 0, 48, 24);
+        using var saved = new MemoryStream();
+        document.Save(saved);
+        var renderer = new PdfPageRenderer(new PdfFixedDocument(new MemoryStream(saved.ToArray())).Pages[0]);
+        var surface = renderer.CreateRenderingSurface<PdfArgbIntRenderingSurface>(72, 72);
+        renderer.ConvertPageToImage(new PdfRendererSettings { DpiX = 72, DpiY = 72, RenderingSurface = surface });
+        var rgba = new byte[4];
+        surface.GetPixel(24, 12, rgba, 0);
+        Assert.True(rgba[0] > 200 && rgba[1] < 60 && rgba[2] < 60, $"the page shows the red scan, got {string.Join(",", rgba)}");
+    }
+
+    [Fact]
+    public void The_pdf_transform_refuses_without_the_pdf_library_licence()
+    {
+        var refused = Assert.Throws<TypeInitializationException>(() => new PdfUtil(NullLogger.Instance));
+        Assert.IsType<InvalidOperationException>(refused.InnerException);
+    }
+}
