@@ -13,6 +13,10 @@ namespace PriraTor.WebApps.Capture.Migrations
             _connectionString = connectionString;
         }
 
+        /// <summary>
+        /// Applies every pending migration found in this assembly to the SQLite database named by
+        /// the connection string.
+        /// </summary>
         public async Task Migrate()
         {
             // FluentMigrator 8 builds its runner from a service collection (the announcer and

@@ -9,7 +9,7 @@ namespace Pdf.Tests.MivozaPdf;
 public class PdfTiffImageTests
 {
     /// <summary>An 8x2 bilevel WhiteIsZero TIFF whose left four pixels of each row are black.</summary>
-    private static byte[] BilevelTiff(Compression compression)
+    internal static byte[] BilevelTiff(Compression compression)
     {
         var data = new MemoryStream();
         using (var tiff = Tiff.ClientOpen("test", "w", data, new TiffStream()))

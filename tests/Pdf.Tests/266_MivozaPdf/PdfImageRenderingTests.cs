@@ -30,15 +30,10 @@ public class PdfImageRenderingTests
         page.Graphics.DrawImage(image, 100, 100, 200, 100);
         var saved = new MemoryStream();
         document.Save(saved);
-        var reopened = new PdfFixedDocument(new MemoryStream(saved.ToArray()));
-
-        var renderer = new PdfPageRenderer(reopened.Pages[0]);
-        var surface = renderer.CreateRenderingSurface<PdfArgbIntRenderingSurface>(72, 72);
-        renderer.ConvertPageToImage(new PdfRendererSettings { DpiX = 72, DpiY = 72, RenderingSurface = surface, ErrorHandling = PdfRenderingErrorHandling.ThrowExceptionForAnyErrors });
-        return surface;
+        return Render(new PdfFixedDocument(new MemoryStream(saved.ToArray())));
     }
 
-    private static byte[] Pixel(PdfRenderingSurface surface, int x, int y)
+    internal static byte[] Pixel(PdfRenderingSurface surface, int x, int y)
     {
         byte[] rgba = new byte[4];
         surface.GetPixel(x, y, rgba, 0);
@@ -181,24 +176,11 @@ public class PdfImageRenderingTests
         Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 250, 150));
     }
 
-    /// <summary>8x2 Group 4 fax data (made with LibTiff, WhiteIsZero: 1 bits black): the left four pixels of each row black.</summary>
+    /// <summary>8x2 Group 4 fax data (the TIFF import test's bilevel TIFF, WhiteIsZero: 1 bits black): the left four pixels of each row black.</summary>
     private static byte[] Group4LeftHalfBlack()
     {
-        var tiffData = new MemoryStream();
-        using (var tiff = Tiff.ClientOpen("test", "w", tiffData, new TiffStream()))
-        {
-            tiff.SetField(TiffTag.IMAGEWIDTH, 8);
-            tiff.SetField(TiffTag.IMAGELENGTH, 2);
-            tiff.SetField(TiffTag.BITSPERSAMPLE, 1);
-            tiff.SetField(TiffTag.SAMPLESPERPIXEL, 1);
-            tiff.SetField(TiffTag.ROWSPERSTRIP, 2);
-            tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISWHITE);
-            tiff.SetField(TiffTag.COMPRESSION, Compression.CCITTFAX4);
-            tiff.WriteScanline(new byte[] { 0xF0 }, 0);
-            tiff.WriteScanline(new byte[] { 0xF0 }, 1);
-            tiff.WriteDirectory();
-        }
-        using (var tiff = Tiff.ClientOpen("test", "r", new MemoryStream(tiffData.ToArray()), new TiffStream()))
+        byte[] tiffData = global::Pdf.Tests.MivozaPdf.PdfTiffImageTests.BilevelTiff(Compression.CCITTFAX4);
+        using (var tiff = Tiff.ClientOpen("test", "r", new MemoryStream(tiffData), new TiffStream()))
         {
             var fax = new byte[tiff.RawStripSize(0)];
             tiff.ReadRawStrip(0, fax, 0, fax.Length);

@@ -1,16 +1,7 @@
-using Mivoza.Pdf.Rendering.RenderingSurfaces;
-
 namespace Pdf.Tests.MivozaPdfRendering;
 
 public class PdfShadingRenderingTests
 {
-    private static byte[] Pixel(PdfRenderingSurface surface, int x, int y)
-    {
-        byte[] rgba = new byte[4];
-        surface.GetPixel(x, y, rgba, 0);
-        return rgba.Take(3).ToArray();
-    }
-
     private static void AssertNear(int r, int g, int b, byte[] actual)
     {
         Assert.True(Math.Abs(r - actual[0]) <= 8 && Math.Abs(g - actual[1]) <= 8 && Math.Abs(b - actual[2]) <= 8,
@@ -27,12 +18,12 @@ public class PdfShadingRenderingTests
 
         var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /Shading << /Sh1 5 0 R >> >>", shading));
 
-        AssertNear(255, 0, 0, Pixel(surface, 120, 350));    // extended start colour
-        AssertNear(255, 0, 0, Pixel(surface, 151, 350));
-        AssertNear(128, 0, 127, Pixel(surface, 200, 350));  // half way
-        AssertNear(0, 0, 255, Pixel(surface, 248, 350));
-        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 280, 350));  // past the end, not extended
-        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 120, 420));  // outside the clip
+        AssertNear(255, 0, 0, PdfImageRenderingTests.Pixel(surface, 120, 350));    // extended start colour
+        AssertNear(255, 0, 0, PdfImageRenderingTests.Pixel(surface, 151, 350));
+        AssertNear(128, 0, 127, PdfImageRenderingTests.Pixel(surface, 200, 350));  // half way
+        AssertNear(0, 0, 255, PdfImageRenderingTests.Pixel(surface, 248, 350));
+        Assert.Equal(new byte[] { 255, 255, 255 }, PdfImageRenderingTests.Pixel(surface, 280, 350));  // past the end, not extended
+        Assert.Equal(new byte[] { 255, 255, 255 }, PdfImageRenderingTests.Pixel(surface, 120, 420));  // outside the clip
     }
 
     [Fact]
@@ -46,10 +37,10 @@ public class PdfShadingRenderingTests
 
         var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /Pattern << /P1 5 0 R >> >>", pattern));
 
-        AssertNear(255, 0, 0, Pixel(surface, 200, 350));
-        AssertNear(128, 0, 127, Pixel(surface, 225, 350));
-        AssertNear(0, 0, 255, Pixel(surface, 290, 350));   // beyond the end circle, extended
-        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 50, 350));
+        AssertNear(255, 0, 0, PdfImageRenderingTests.Pixel(surface, 200, 350));
+        AssertNear(128, 0, 127, PdfImageRenderingTests.Pixel(surface, 225, 350));
+        AssertNear(0, 0, 255, PdfImageRenderingTests.Pixel(surface, 290, 350));   // beyond the end circle, extended
+        Assert.Equal(new byte[] { 255, 255, 255 }, PdfImageRenderingTests.Pixel(surface, 50, 350));
     }
 
     [Fact]
@@ -65,10 +56,10 @@ public class PdfShadingRenderingTests
 
         var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /Shading << /Sh1 5 0 R >> >>", shading, sampled));
 
-        AssertNear(255, 0, 0, Pixel(surface, 101, 350));
-        AssertNear(128, 0, 127, Pixel(surface, 150, 350));
-        AssertNear(0, 128, 127, Pixel(surface, 250, 350));
-        AssertNear(0, 255, 0, Pixel(surface, 298, 350));
+        AssertNear(255, 0, 0, PdfImageRenderingTests.Pixel(surface, 101, 350));
+        AssertNear(128, 0, 127, PdfImageRenderingTests.Pixel(surface, 150, 350));
+        AssertNear(0, 128, 127, PdfImageRenderingTests.Pixel(surface, 250, 350));
+        AssertNear(0, 255, 0, PdfImageRenderingTests.Pixel(surface, 298, 350));
     }
 
     [Fact]
@@ -83,9 +74,9 @@ public class PdfShadingRenderingTests
         var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /Pattern << /P1 5 0 R >> >>", pattern));
 
         // Device (105, 305) is page (105.5, 486.5): 5.5 and 6.5 into a cell.
-        Assert.Equal(new byte[] { 255, 0, 0 }, Pixel(surface, 105, 305));
-        Assert.Equal(new byte[] { 255, 0, 0 }, Pixel(surface, 285, 385));
-        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 115, 305));  // between cells
-        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 85, 305));   // outside the path
+        Assert.Equal(new byte[] { 255, 0, 0 }, PdfImageRenderingTests.Pixel(surface, 105, 305));
+        Assert.Equal(new byte[] { 255, 0, 0 }, PdfImageRenderingTests.Pixel(surface, 285, 385));
+        Assert.Equal(new byte[] { 255, 255, 255 }, PdfImageRenderingTests.Pixel(surface, 115, 305));  // between cells
+        Assert.Equal(new byte[] { 255, 255, 255 }, PdfImageRenderingTests.Pixel(surface, 85, 305));   // outside the path
     }
 }

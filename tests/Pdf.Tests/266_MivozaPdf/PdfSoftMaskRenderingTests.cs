@@ -1,16 +1,7 @@
-using Mivoza.Pdf.Rendering.RenderingSurfaces;
-
 namespace Pdf.Tests.MivozaPdfRendering;
 
 public class PdfSoftMaskRenderingTests
 {
-    private static byte[] Pixel(PdfRenderingSurface surface, int x, int y)
-    {
-        byte[] rgba = new byte[4];
-        surface.GetPixel(x, y, rgba, 0);
-        return rgba.Take(3).ToArray();
-    }
-
     [Fact]
     public void A_luminosity_soft_mask_lets_paint_through_only_where_its_group_is_light()
     {
@@ -24,9 +15,9 @@ public class PdfSoftMaskRenderingTests
 
         var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /ExtGState << /GS1 5 0 R >> >>", extGState, group));
 
-        Assert.Equal(new byte[] { 255, 0, 0 }, Pixel(surface, 200, 350));
-        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 400, 350));  // masked out
-        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 400, 600));  // the mask group itself is not painted
-        Assert.Equal(new byte[] { 0, 0, 255 }, Pixel(surface, 400, 660));       // no mask after Q
+        Assert.Equal(new byte[] { 255, 0, 0 }, PdfImageRenderingTests.Pixel(surface, 200, 350));
+        Assert.Equal(new byte[] { 255, 255, 255 }, PdfImageRenderingTests.Pixel(surface, 400, 350));  // masked out
+        Assert.Equal(new byte[] { 255, 255, 255 }, PdfImageRenderingTests.Pixel(surface, 400, 600));  // the mask group itself is not painted
+        Assert.Equal(new byte[] { 0, 0, 255 }, PdfImageRenderingTests.Pixel(surface, 400, 660));       // no mask after Q
     }
 }

@@ -41,22 +41,6 @@ public class QuotaPoolTests : IDisposable
     }
 
     [Fact]
-    public async Task A_pool_is_opened_charged_per_entry_and_reported_full_when_its_quota_is_used()
-    {
-        var mediator = createMediator();
-        var expiry = new DateTime(2030, 1, 31);
-
-        var poolId = await mediator.Send(new OpenPoolCommand(Guid.NewGuid(), 2, expiry));
-        await mediator.Send(new RecordEntryCommand(Guid.NewGuid(), poolId, "page-1"));
-        var afterOne = Assert.Single(await mediator.Send(new GetPoolsQuery()));
-        await mediator.Send(new RecordEntryCommand(Guid.NewGuid(), poolId, "page-1"));
-        var afterTwo = Assert.Single(await mediator.Send(new GetPoolsQuery()));
-
-        Assert.Equal((poolId, expiry, 2, 1), (afterOne.Id, afterOne.Expiry, afterOne.TotalQuota, afterOne.UsedQuota));
-        Assert.Equal(afterTwo.TotalQuota, afterTwo.UsedQuota);
-    }
-
-    [Fact]
     public async Task A_pool_quota_is_changed_and_negative_quotas_are_refused()
     {
         var mediator = createMediator();

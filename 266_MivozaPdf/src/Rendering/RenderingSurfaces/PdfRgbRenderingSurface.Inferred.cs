@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         internal bool m_hasAlphaChannel { get; set; }
         internal int m_width { get; set; }
         internal int m_height { get; set; }
-        internal byte[] m_bitmap { get; set; }
+        internal byte[] m_bitmap { get => bitmap; set => bitmap = value; }
         internal int m_pixelSize { get; set; }
         internal global::Mivoza.Pdf.Graphics.PdfRgbColorSpace m_colorSpace { get; set; }
         internal global::Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurfaceType m_type { get; set; }
