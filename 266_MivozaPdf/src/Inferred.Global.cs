@@ -67,10 +67,12 @@ internal static partial class TemplateAttribute
         internal static dynamic line { get; set; }
 }
 
+// The matrix helpers of the page converter under the names of the shipped SolutionContext:
+// a box transformed in place to the bounds of its image, and a matrix read from a six-number array.
 internal static partial class ConnectionEventArgs
 {
-        internal static void ExtractProcess(global::Mivoza.Pdf.Graphics.PdfMatrix p0, double[] p1) { throw new global::System.NotSupportedException("ConnectionEventArgs.ExtractProcess is not available in this build."); }
-        internal static global::Mivoza.Pdf.Graphics.PdfMatrix BatchBuildIcon(global::Mivoza.Pdf.Core.Cos.PdfCosArray p0) { throw new global::System.NotSupportedException("ConnectionEventArgs.BatchBuildIcon is not available in this build."); }
+        internal static void ExtractProcess(global::Mivoza.Pdf.Graphics.PdfMatrix p0, double[] p1) => global::Mivoza.Pdf.Render.NetStandard.SolutionContext.FindEditor(p0, p1);
+        internal static global::Mivoza.Pdf.Graphics.PdfMatrix BatchBuildIcon(global::Mivoza.Pdf.Core.Cos.PdfCosArray p0) => global::Mivoza.Pdf.Render.NetStandard.SolutionContext.ListStore(p0);
 }
 
 internal static partial class BitmapLayout

@@ -4,6 +4,17 @@ namespace Mivoza.Pdf.Annotations
 {
     partial class PdfAnnotation
     {
-        internal void CreateAppearance(bool p0) { throw new global::System.NotSupportedException("PdfAnnotation.CreateAppearance is not available in this build."); }
+        /// <summary>
+        /// Builds the normal appearance from the annotation's properties through the derived class's
+        /// generator (AllocateReference); the page renderers call it for an annotation that has none.
+        /// An annotation type without a generator is left without one, and then is not drawn. With
+        /// keepExisting, an appearance already there is kept.
+        /// </summary>
+        internal void CreateAppearance(bool keepExisting)
+        {
+            if (keepExisting && appearance != null)
+                return;
+            AllocateReference();
+        }
     }
 }

@@ -4,6 +4,8 @@ namespace Mivoza.Pdf.Annotations
 {
     partial class PdfFreeTextAnnotation
     {
-        internal global::Mivoza.Pdf.Core.Cos.PdfCosArray DisposeActivity() { throw new global::System.NotSupportedException("PdfFreeTextAnnotation.DisposeActivity is not available in this build."); }
+        /// <summary>The /Matrix of the new appearance: its box turned by the annotation's rotation, as the other annotations' generators set it.</summary>
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosArray DisposeActivity()
+            => new global::Mivoza.Pdf.Core.Cos.PdfCosArray(global::Mivoza.Pdf.NETStandard.DialogStream.BatchBuildIcon(new double[] { 0, 0, appearance.Width, appearance.Height }, Rotation));
     }
 }

@@ -44,8 +44,9 @@ namespace Mivoza.Pdf.NETStandard
             string s = System.Text.Encoding.ASCII.GetString(data, start, count);
             return double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double value) ? value : 0;
         }
-        /// <summary>Decodes the body of a literal string (the bytes between the parentheses).</summary>
-        internal static byte[] BuildDrive(byte[] data, int start, int count)
+        /// <summary>Decodes the body of a literal string (the bytes between the parentheses) to its text
+        /// (the reader hands it to the PdfCosString text constructor, as the other readers do).</summary>
+        internal static string BuildDrive(byte[] data, int start, int count)
         {
             var result = new System.Collections.Generic.List<byte>(count);
             int end = start + count;
@@ -84,7 +85,7 @@ namespace Mivoza.Pdf.NETStandard
                         break;
                 }
             }
-            return result.ToArray();
+            return BuilderAttribute.SortCommand(result.ToArray(), 0, result.Count);
         }
     }
 }

@@ -9,7 +9,8 @@ namespace Mivoza.Pdf.Core.Cos
         internal int GetValueOrDefault(string key, int defaultValue) => GetIntValOrDefault(key, defaultValue);
         internal double GetValueOrDefault(string key, double defaultValue) => GetOptDoubleOrDefault(key, defaultValue);
         internal bool GetValueOrDefault(string key, bool defaultValue) => GetOptBoolOrDefault(key, defaultValue);
-        internal string BatchBuildIcon() { throw new global::System.NotSupportedException("PdfCosDictionary.BatchBuildIcon is not available in this build."); }
+        /// <summary>The default appearance string (/DA), as the free text annotation reads it.</summary>
+        internal string BatchBuildIcon() => GetDefaultAppearanceText();
         internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary ExtractProcess(string key) => this[key] as PdfCosDictionary;
         internal string GetDefaultAppearanceText() => GetStrValOrDefault("/DA", "");
         /// <summary>The font dictionary named in this dictionary's /DR /Font resources.</summary>

@@ -197,9 +197,11 @@ namespace Mivoza.Pdf.Core.Filters
 
         internal static PdfBlockStream IncreaseQueue(Stream input) => Inflate(input);
 
-        /// <summary>Flate-encodes the rest of the input.</summary>
+        /// <summary>Flate-encodes the input from its start (the writers call it right after writing the content).</summary>
         internal static PdfStream DisconnectDomain(Stream input)
         {
+            if (input.CanSeek)
+                input.Position = 0;
             var output = new PdfBlockStream();
             FlateEncode(input, output);
             output.Position = 0;

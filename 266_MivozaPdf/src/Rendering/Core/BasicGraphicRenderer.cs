@@ -3,10 +3,13 @@
 // clip masks and pixel blenders are not in the shipped sources). This renderer is written for the
 // build: it takes the render nodes the shipped page renderer produces (paths in PDF user space,
 // the CTM, colours, line widths) and paints them onto the rendering surface with an anti-aliased
-// scanline polygon filler. Fills, strokes (as segment outlines), rectangular clips and images
+// scanline polygon filler. Fills, strokes (as segment outlines), clips and images
 // (Rendering/Imaging/ImageRenderer.cs: image XObjects, inline images, stencil masks with the fill
 // colour, images with a /Mask or /SMask), shadings (sh and shading patterns, through the shading
 // rasterizer), tiling patterns and ExtGState soft masks are drawn; blend modes are not.
+// A clip is its device-space box plus, where the path does not cover that box whole, a coverage
+// mask of the box (the clip path filled by the same scanline filler with its fill rule, times the
+// clip in force before it), which scales every pixel drawn; q/Q save and restore both.
 using System;
 using System.Collections.Generic;
 using Mivoza.Pdf.Core;
@@ -24,8 +27,9 @@ namespace Mivoza.Pdf.Rendering.Core
         private PdfMatrix envMatrix = new PdfMatrix();
         private double scale = 1;
         private int clipX1, clipY1, clipX2, clipY2;
-        private readonly Stack<int[]> clipStack = new Stack<int[]>();
-        private int[] pendingClip;
+        // Coverage (0-255) of the clip box, row by row (clipX2 - clipX1 a row); null: the box is all inside.
+        private byte[] clipMask;
+        private readonly Stack<object[]> clipStack = new Stack<object[]>();
         private readonly byte[] rgb = new byte[4];
         private readonly byte[] pixel = new byte[4];
 
@@ -62,6 +66,7 @@ namespace Mivoza.Pdf.Rendering.Core
             envMatrix.Multiply(PdfMatrix.ScaledMatrix(sx, sy), true);
             scale = Math.Sqrt(Math.Abs(sx * sy));
             clipX1 = 0; clipY1 = 0; clipX2 = surface.Width; clipY2 = surface.Height;
+            clipMask = null;
         }
 
         public void Release() { }
@@ -115,6 +120,10 @@ namespace Mivoza.Pdf.Rendering.Core
                         break;
                     case GraphicPathItemCommand.Close:
                     case GraphicPathItemCommand.EndPoly:
+                        // A closed subpath gets its closing segment, which a stroke draws too
+                        // (EndPoly closes with the close flag 0x40, as DriveResolver reads it).
+                        if (cur != null && ((it.ItemCommand & GraphicPathItemCommand.Mask) == GraphicPathItemCommand.Close || (it.ItemCommand & 0x40) != 0))
+                            Add(cur, m, sx, sy);
                         cx = sx; cy = sy;
                         cur = null;
                         break;
@@ -146,7 +155,14 @@ namespace Mivoza.Pdf.Rendering.Core
         /// <summary>Scan-converts the polygons with sub-row sampling and blends the colour.</summary>
         private void Fill(List<List<double>> polys, bool evenOdd, byte r, byte g, byte b, double alpha)
         {
-            if (surface == null || polys.Count == 0) return;
+            if (surface == null) return;
+            Rasterize(polys, evenOdd, (x, y, c) => Blend(x, y, r, g, b, c * alpha));
+        }
+
+        /// <summary>Scan-converts the polygons inside the clip box and hands each pixel's coverage (0-1) on.</summary>
+        private void Rasterize(List<List<double>> polys, bool evenOdd, Action<int, int, double> paint)
+        {
+            if (polys.Count == 0) return;
             double minY = double.MaxValue, maxY = double.MinValue, minX = double.MaxValue, maxX = double.MinValue;
             foreach (var poly in polys)
                 for (int i = 0; i < poly.Count; i += 2)
@@ -206,15 +222,21 @@ namespace Mivoza.Pdf.Rendering.Core
                 if (!any) continue;
                 for (int i = 0; i < width; i++)
                 {
-                    double c = Math.Min(1, coverage[i]) * alpha;
+                    double c = Math.Min(1, coverage[i]);
                     if (c <= 0.002) continue;
-                    Blend(x0 + i, y, r, g, b, c);
+                    paint(x0 + i, y, c);
                 }
             }
         }
 
         private void Blend(int x, int y, byte r, byte g, byte b, double a)
         {
+            if (clipMask != null)
+            {
+                if (x < clipX1 || y < clipY1 || x >= clipX2 || y >= clipY2) return;
+                a *= clipMask[(y - clipY1) * (clipX2 - clipX1) + x - clipX1] / 255.0;
+                if (a <= 0.002) return;
+            }
             if (softMask != null)
             {
                 a *= softMask[y * surface.Width + x] / 255.0;
@@ -254,6 +276,12 @@ namespace Mivoza.Pdf.Rendering.Core
         {
             UseSoftMask(node);
             Colour(node);
+            Fill(StrokeOutline(node), false, rgb[0], rgb[1], rgb[2], node.Alpha);
+        }
+
+        /// <summary>The stroke of the node's path as one quadrilateral a flattened segment, in device space.</summary>
+        private List<List<double>> StrokeOutline(PdfRenderNode node)
+        {
             PdfMatrix m = Device(node);
             double lineWidth = node.StrokeCtx != null ? node.StrokeCtx.LineWidth : 1;
             // Line widths scale with the CTM; zero-width lines are one device pixel wide.
@@ -271,15 +299,21 @@ namespace Mivoza.Pdf.Rendering.Core
                     outline.Add(new List<double> { ax + nx, ay + ny, bx + nx, by + ny, bx - nx, by - ny, ax - nx, ay - ny });
                 }
             }
-            Fill(outline, false, rgb[0], rgb[1], rgb[2], node.Alpha);
+            return outline;
         }
 
-        public void ClipStrokePath(PdfRenderNode node, PdfMatrix renderingMatrix) { }
+        // The area a stroke would paint becomes the clip (nonzero: the segment outlines overlap).
+        public void ClipStrokePath(PdfRenderNode node, PdfMatrix renderingMatrix) => Clip(StrokeOutline(node), false);
 
+        // Bit 1 of Flags marks the nonzero winding rule, as for fills. The clip holds from here on:
+        // the page converter sends EndClip only after the content that the clip governs, and the
+        // restore (Q) that ends it brings the clip saved by its q back.
         public void ClipPath(PdfRenderNode node, PdfMatrix renderingMatrix)
+            => Clip(Flatten(node.DisplayItem as GraphicPath, Device(node)), (node.Flags & 2) == 0);
+
+        /// <summary>Intersects the clip in force with the polygons filled by the given rule.</summary>
+        private void Clip(List<List<double>> polys, bool evenOdd)
         {
-            // Clips are kept as their device-space bounding box.
-            var polys = Flatten(node.DisplayItem as GraphicPath, Device(node));
             double minX = double.MaxValue, minY = double.MaxValue, maxX = double.MinValue, maxY = double.MinValue;
             foreach (var poly in polys)
                 for (int i = 0; i < poly.Count; i += 2)
@@ -288,27 +322,50 @@ namespace Mivoza.Pdf.Rendering.Core
                     minY = Math.Min(minY, poly[i + 1]); maxY = Math.Max(maxY, poly[i + 1]);
                 }
             if (minX > maxX) return;
-            pendingClip = new[] { (int)Math.Floor(minX), (int)Math.Floor(minY), (int)Math.Ceiling(maxX), (int)Math.Ceiling(maxY) };
-            // The clip holds from here on: the page converter sends EndClip only after the content
-            // that the clip governs (as the default renderer takes it, whose ApplyClipPath does nothing).
-            ApplyClipPath();
+            int x1 = Math.Max(clipX1, (int)Math.Floor(minX)), y1 = Math.Max(clipY1, (int)Math.Floor(minY));
+            int x2 = Math.Min(clipX2, (int)Math.Ceiling(maxX)), y2 = Math.Min(clipY2, (int)Math.Ceiling(maxY));
+            if (x2 <= x1 || y2 <= y1)
+            {
+                clipX1 = clipX2 = x1; clipY1 = clipY2 = y1; clipMask = null;
+                return;
+            }
+            int width = x2 - x1;
+            var mask = new byte[width * (y2 - y1)];
+            Rasterize(polys, evenOdd, (x, y, c) =>
+            {
+                if (x < x1 || y < y1 || x >= x2 || y >= y2) return;
+                mask[(y - y1) * width + x - x1] = (byte)Math.Round(c * 255);
+            });
+            bool whole = true;
+            for (int y = y1; y < y2; y++)
+                for (int x = x1; x < x2; x++)
+                {
+                    int i = (y - y1) * width + x - x1;
+                    if (clipMask != null)
+                        mask[i] = (byte)((mask[i] * clipMask[(y - clipY1) * (clipX2 - clipX1) + x - clipX1] + 127) / 255);
+                    whole &= mask[i] == 255;
+                }
+            clipX1 = x1; clipY1 = y1; clipX2 = x2; clipY2 = y2;
+            clipMask = whole ? null : mask;
         }
 
-        public void ApplyClipPath()
+        // EndClip: the clip took effect at its ClipPath node and ends with the restore that follows.
+        public void ApplyClipPath() { }
+
+        private object[] SaveClip() => new object[] { clipX1, clipY1, clipX2, clipY2, clipMask };
+
+        private void RestoreClip(object[] c)
         {
-            if (pendingClip == null) return;
-            clipX1 = Math.Max(clipX1, pendingClip[0]); clipY1 = Math.Max(clipY1, pendingClip[1]);
-            clipX2 = Math.Min(clipX2, pendingClip[2]); clipY2 = Math.Min(clipY2, pendingClip[3]);
-            pendingClip = null;
+            clipX1 = (int)c[0]; clipY1 = (int)c[1]; clipX2 = (int)c[2]; clipY2 = (int)c[3];
+            clipMask = c[4] as byte[];
         }
 
-        public void SaveGraphicsState(PdfRenderNode node, PdfMatrix renderingMatrix) => clipStack.Push(new[] { clipX1, clipY1, clipX2, clipY2 });
+        public void SaveGraphicsState(PdfRenderNode node, PdfMatrix renderingMatrix) => clipStack.Push(SaveClip());
 
         public void RestoreGraphicsState(PdfRenderNode node, PdfMatrix renderingMatrix)
         {
             if (clipStack.Count == 0) return;
-            int[] c = clipStack.Pop();
-            clipX1 = c[0]; clipY1 = c[1]; clipX2 = c[2]; clipY2 = c[3];
+            RestoreClip(clipStack.Pop());
         }
 
         public void SetBlendMode(PdfRenderNode node) { }
@@ -373,7 +430,7 @@ namespace Mivoza.Pdf.Rendering.Core
         public void RenderImage(PdfRenderNode node, GraphicImage img, PdfMatrix renderingMatrix, PdfMatrix imageMatrix)
         {
             UseSoftMask(node);
-            ImageRenderer.Render(img, null, surface, ClipBox(), Device(node), null, 0, (int)Math.Round(node.Alpha * 255), softMask);
+            ImageRenderer.Render(img, null, surface, ClipBox(), Device(node), null, 0, (int)Math.Round(node.Alpha * 255), softMask, clipMask);
         }
 
         public GraphicImage ScaleClipImageMask(PdfRenderNode node, PdfMatrix renderingMatrix, PdfMatrix imageMatrix) => node.DisplayItem as GraphicImage;
@@ -383,7 +440,7 @@ namespace Mivoza.Pdf.Rendering.Core
         public void RenderImageWithMask(PdfRenderNode node, GraphicImage image, GraphicImage mask, PdfMatrix renderingMatrix, PdfMatrix imageMatrix, PdfMatrix maskMatrix)
         {
             UseSoftMask(node);
-            ImageRenderer.Render(image, mask, surface, ClipBox(), Device(node), null, 0, (int)Math.Round(node.Alpha * 255), softMask);
+            ImageRenderer.Render(image, mask, surface, ClipBox(), Device(node), null, 0, (int)Math.Round(node.Alpha * 255), softMask, clipMask);
         }
 
         public GraphicImage ScaleImageMask(PdfRenderNode node, PdfMatrix renderingMatrix, PdfMatrix imageMatrix) => node.DisplayItem as GraphicImage;
@@ -393,7 +450,7 @@ namespace Mivoza.Pdf.Rendering.Core
         {
             UseSoftMask(node);
             Colour(node);
-            ImageRenderer.Render(img, null, surface, ClipBox(), Device(node), rgb, 0, (int)Math.Round(node.Alpha * 255), softMask);
+            ImageRenderer.Render(img, null, surface, ClipBox(), Device(node), rgb, 0, (int)Math.Round(node.Alpha * 255), softMask, clipMask);
         }
 
         // ---- tiling patterns ---------------------------------------------------------------
@@ -415,7 +472,7 @@ namespace Mivoza.Pdf.Rendering.Core
         public void BeginPatternTile(PdfRenderNode node, PdfMatrix renderingMatrix)
         {
             var pattern = node.DisplayItem as GraphicPattern;
-            patternStack.Push(new object[] { surface, envMatrix, new[] { clipX1, clipY1, clipX2, clipY2 }, softMask });
+            patternStack.Push(new object[] { surface, envMatrix, SaveClip(), softMask });
             if (pattern?.Bbox == null || pattern.Bbox.Length < 4) return;
             double x0 = Math.Min(pattern.Bbox[0], pattern.Bbox[2]), x1 = Math.Max(pattern.Bbox[0], pattern.Bbox[2]);
             double y0 = Math.Min(pattern.Bbox[1], pattern.Bbox[3]), y1 = Math.Max(pattern.Bbox[1], pattern.Bbox[3]);
@@ -429,6 +486,7 @@ namespace Mivoza.Pdf.Rendering.Core
             // Pattern space to tile pixels, y down, the cell's lower-left corner at the tile's bottom left.
             envMatrix = new PdfMatrix(sx, 0, 0, -sy, -x0 * sx, y1 * sy);
             clipX1 = 0; clipY1 = 0; clipX2 = width; clipY2 = height;
+            clipMask = null;
             softMask = null;
         }
 
@@ -444,8 +502,7 @@ namespace Mivoza.Pdf.Rendering.Core
             }
             surface = saved[0] as PdfRenderingSurface;
             envMatrix = (PdfMatrix)saved[1];
-            int[] clip = (int[])saved[2];
-            clipX1 = clip[0]; clipY1 = clip[1]; clipX2 = clip[2]; clipY2 = clip[3];
+            RestoreClip((object[])saved[2]);
             softMask = saved[3] as byte[];
         }
 
@@ -494,7 +551,7 @@ namespace Mivoza.Pdf.Rendering.Core
         public void BeginSoftMask(PdfRenderNode node, double sx, double sy)
         {
             var mask = (node.DisplayItem as object[])?[0] as GraphicSoftMask;
-            softMaskStack.Push(new object[] { surface, new[] { clipX1, clipY1, clipX2, clipY2 }, mask });
+            softMaskStack.Push(new object[] { surface, SaveClip(), mask });
             if (surface == null) return;
             var maskSurface = new PdfArgbIntRenderingSurface(new int[surface.Width * surface.Height], 0, 0, surface.Width, surface.Height);
             if (mask != null && mask.Luminosity)
@@ -516,8 +573,7 @@ namespace Mivoza.Pdf.Rendering.Core
             var mask = saved[2] as GraphicSoftMask;
             PdfRenderingSurface maskSurface = surface;
             surface = saved[0] as PdfRenderingSurface;
-            int[] clip = (int[])saved[1];
-            clipX1 = clip[0]; clipY1 = clip[1]; clipX2 = clip[2]; clipY2 = clip[3];
+            RestoreClip((object[])saved[1]);
             if (mask == null || maskSurface == null || surface == null) return;
             var values = new byte[maskSurface.Width * maskSurface.Height];
             var transfer = new double[1];
