@@ -3,6 +3,7 @@ using System.Security.Claims;
 using PriraTor.WebApps.Bundle;
 using PriraTor.WebApps.FileManagement;
 using PriraTor.WebApps.FileManagement.Bundle.Indexed;
+using PriraTor.WebApps.FileManagement.Database.Sqlite;
 using PriraTor.WebApps.FileManagement.Infrastructure.EF;
 using PriraTor.WebApps.Metadata;
 using PriraTor.WebApps.Metadata.Values;
@@ -138,5 +139,21 @@ public sealed class FileStorageTests : IDisposable
 
         await repository.Restore(id, default);
         Assert.Null((await context.Files.SingleAsync(f => f.Id == (Guid)id)).MarkedForDeletion);
+    }
+
+    [Fact]
+    public async Task The_sqlite_bootstrap_creates_the_file_database_that_files_are_stored_in()
+    {
+        var dbPath = Path.Combine(_dataDir, "files.db");
+        Directory.CreateDirectory(_dataDir);
+        SqliteFileStorageContext NewFileContext() => new(new DbContextOptionsBuilder().UseSqlite($"Data Source={dbPath};Pooling=false").Options);
+
+        await new SqliteFilesBootstrap(NewFileContext()).Bootstrap();
+
+        FileId id;
+        using (var context = NewFileContext())
+            id = await new FilesystemFacade(new FileStorageRepository(context, _store), new FileSystem()).Create(Text("a"), "a.txt", new MetadataCollection());
+        using (var context = NewFileContext())
+            Assert.Equal("a.txt", new FileStorageRepository(context, _store).Get(id).Subject.Name);
     }
 }

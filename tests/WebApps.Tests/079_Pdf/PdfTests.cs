@@ -1,16 +1,18 @@
 using BitMiracle.LibTiff.Classic;
+using ImageMagick;
 using Microsoft.Extensions.Logging.Abstractions;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Rendering;
 using Mivoza.Pdf.Rendering.RenderingSurfaces;
+using PriraTor.WebApps.Imaging;
 using PriraTor.WebApps.Pdf;
 using PriraTor.WebApps.Pdf.Imaging;
 
 namespace WebApps.Tests.Pdf;
 
 /// <summary>
-/// The web app's PDF layer: a scanned colour page turned into a JPEG image that a PDF page shows, and the
+/// The web app's PDF layer: a page rasterised for the page filters, a scanned colour page turned into a JPEG image that a PDF page shows, and the
 /// PDF transform (filters over every page, PDF/A), which sets the PDF library's licence before its first
 /// use; no licence is had here, so it refuses.
 /// </summary>
@@ -45,6 +47,31 @@ public class PdfTests
         }
         stream.Position = 0;
         return stream;
+    }
+
+    [Fact]
+    public void A_page_without_colour_images_or_text_is_rasterised_to_a_bitonal_tiff_at_the_given_resolution()
+    {
+        var document = new PdfFixedDocument();
+        var page = document.Pages.Add();
+        page.Width = 144;
+        page.Height = 72;
+        page.Graphics.DrawRectangle(new PdfBrush(new PdfRgbColor(0, 0, 0)), 0, 0, 72, 72);
+        using var saved = new MemoryStream();
+        document.Save(saved);
+        var loaded = new PdfFixedDocument(new MemoryStream(saved.ToArray()));
+
+        var renderer = new PdfToTiffPageRenderer(new PdfPageAccessor(loaded.Pages[0]), NullLogger.Instance, new Dpi(100, 100));
+        using var tiff = new MemoryStream();
+        var size = renderer.RenderPageToStream(tiff);
+
+        Assert.Equal(new System.Drawing.Size(200, 100), size);
+        tiff.Position = 0;
+        using var image = new MagickImage(tiff);
+        Assert.Equal((MagickFormat.Tiff, ColorType.Bilevel), (image.Format, image.ColorType));
+        using var pixels = image.GetPixels();
+        Assert.Equal(0, pixels.GetPixel(50, 50).GetChannel(0));
+        Assert.Equal(255, pixels.GetPixel(150, 50).GetChannel(0));
     }
 
     [Fact]
