@@ -166,12 +166,4 @@ public class SqliteReadModelTests : IDisposable
         var file = read.Items.AsNoTracking().Single(i => i.Id == item).File;
         Assert.Equal(("invoice.pdf", 5L, true), (file.Name, file.Size, file.Cached.HasValue));
     }
-
-    private class NullBus : IBus
-    {
-        public void Publish(object message) { }
-        public void Publish(IEnumerable<object> messages) { }
-        public Task Commit(CancellationToken ct, Guid? correlationId = null, Guid? causationId = null) => Task.CompletedTask;
-        public void Rollback() { }
-    }
 }

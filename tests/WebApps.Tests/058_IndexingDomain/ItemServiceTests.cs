@@ -93,14 +93,6 @@ public class ItemServiceTests : IDisposable
         Assert.Single(new SqliteEventStorage<IDomainEvent>(_dbFile).GetEvents(itemId).OfType<Events.Moved>());
     }
 
-    private class NullBus : IBus
-    {
-        public void Publish(object message) { }
-        public void Publish(IEnumerable<object> messages) { }
-        public Task Commit(CancellationToken ct, Guid? correlationId = null, Guid? causationId = null) => Task.CompletedTask;
-        public void Rollback() { }
-    }
-
     /// <summary>Runs another writer once, just before the first save reaches the store.</summary>
     private class ClashOnFirstSave(IEventStorage<IDomainEvent> inner, Func<Task> otherWriter) : IEventStorage<IDomainEvent>
     {

@@ -75,12 +75,4 @@ public class StoredEventsTests : IDisposable
         Assert.Equal((note, "Checked", NotePriority.Warning), (added.NoteId, added.Content.Title, added.Content.Priority));
         Assert.Equal("INV-4", value(added.Content.Metadata, "invoice"));
     }
-
-    private class NullBus : IBus
-    {
-        public void Publish(object message) { }
-        public void Publish(IEnumerable<object> messages) { }
-        public Task Commit(CancellationToken ct, Guid? correlationId = null, Guid? causationId = null) => Task.CompletedTask;
-        public void Rollback() { }
-    }
 }
