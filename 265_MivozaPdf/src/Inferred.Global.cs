@@ -5,14 +5,6 @@ internal static partial class Context
         internal static dynamic ContentStreamContainer { get; set; }
 }
 
-internal static partial class ContextAttribute
-{
-}
-
-internal static partial class BuilderTree
-{
-}
-
 internal static partial class ConfigDesigner
 {
         internal static dynamic filterSet { get; set; }

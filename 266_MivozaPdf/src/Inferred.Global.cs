@@ -94,13 +94,7 @@ internal static partial class AssistantSite
 internal static partial class AssistantToken
 {
         /// <summary>The numbers of a PDF array (a Type3 font's FontMatrix or FontBBox).</summary>
-        internal static double[] SortCommand(global::Mivoza.Pdf.Core.Cos.PdfCosArray p0)
-        {
-            double[] values = new double[p0.Length];
-            for (int i = 0; i < values.Length; i++)
-                values[i] = p0.GetElementAsNumber(i);
-            return values;
-        }
+        internal static double[] SortCommand(global::Mivoza.Pdf.Core.Cos.PdfCosArray p0) => p0.UnregisterDirectory();
 }
 
 internal static partial class CosArrayHelper

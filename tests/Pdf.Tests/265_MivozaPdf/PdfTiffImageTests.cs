@@ -1,8 +1,9 @@
 using BitMiracle.LibTiff.Classic;
 using Mivoza.Pdf;
 using Mivoza.Pdf.Graphics;
-using Mivoza.Pdf.Rendering;
 using Mivoza.Pdf.Rendering.RenderingSurfaces;
+using Pdf.Tests.MivozaPdfRendering;
+using static Pdf.Tests.MivozaPdfRendering.PdfImageRenderingTests;
 
 namespace Pdf.Tests.MivozaPdf;
 
@@ -31,7 +32,8 @@ public class PdfTiffImageTests
         return data.ToArray();
     }
 
-    private static byte[] RenderedPixel(PdfImage image, int x, int y)
+    /// <summary>Draws the image at (100, 100) 200x100 over a red page, saves, reopens and renders it at 72 dpi.</summary>
+    private static PdfArgbIntRenderingSurface Rendered(PdfImage image)
     {
         var document = new PdfFixedDocument();
         var page = document.Pages.Add();
@@ -39,13 +41,7 @@ public class PdfTiffImageTests
         page.Graphics.DrawImage(image, 100, 100, 200, 100);
         var saved = new MemoryStream();
         document.Save(saved);
-        var reopened = new PdfFixedDocument(new MemoryStream(saved.ToArray()));
-        var renderer = new PdfPageRenderer(reopened.Pages[0]);
-        var surface = renderer.CreateRenderingSurface<PdfArgbIntRenderingSurface>(72, 72);
-        renderer.ConvertPageToImage(new PdfRendererSettings { DpiX = 72, DpiY = 72, RenderingSurface = surface });
-        byte[] rgba = new byte[4];
-        surface.GetPixel(x, y, rgba, 0);
-        return rgba.Take(3).ToArray();
+        return PdfImageRenderingTests.Render(new PdfFixedDocument(new MemoryStream(saved.ToArray())));
     }
 
     [Theory]
@@ -58,8 +54,9 @@ public class PdfTiffImageTests
         Assert.Equal(8, image.Width);
         Assert.Equal(2, image.Height);
         Assert.Equal(200, image.SourceXResolution);
-        Assert.Equal(new byte[] { 0, 0, 0 }, RenderedPixel(image, 150, 150));
-        Assert.Equal(new byte[] { 255, 255, 255 }, RenderedPixel(image, 250, 150));
+        var surface = Rendered(image);
+        Assert.Equal(new byte[] { 0, 0, 0 }, Pixel(surface, 150, 150));
+        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 250, 150));
     }
 
     [Fact]
@@ -82,8 +79,9 @@ public class PdfTiffImageTests
         }
         var image = new PdfTiffImage(new MemoryStream(data.ToArray()));
 
-        Assert.Equal(new byte[] { 255, 0, 0 }, RenderedPixel(image, 150, 150));
-        Assert.Equal(new byte[] { 0, 0, 255 }, RenderedPixel(image, 250, 150));
+        var surface = Rendered(image);
+        Assert.Equal(new byte[] { 255, 0, 0 }, Pixel(surface, 150, 150));
+        Assert.Equal(new byte[] { 0, 0, 255 }, Pixel(surface, 250, 150));
     }
 
     [Fact]
@@ -91,7 +89,8 @@ public class PdfTiffImageTests
     {
         var image = new PdfXLTiffImage(new MemoryStream(BilevelTiff(Compression.CCITTFAX4)));
 
-        Assert.Equal(new byte[] { 0, 0, 0 }, RenderedPixel(image, 150, 150));
-        Assert.Equal(new byte[] { 255, 255, 255 }, RenderedPixel(image, 250, 150));
+        var surface = Rendered(image);
+        Assert.Equal(new byte[] { 0, 0, 0 }, Pixel(surface, 150, 150));
+        Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 250, 150));
     }
 }

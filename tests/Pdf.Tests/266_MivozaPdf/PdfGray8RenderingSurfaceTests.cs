@@ -24,4 +24,18 @@ public class PdfGray8RenderingSurfaceTests
         Assert.Equal(0, surface.Bitmap[50 * 200 + 50]);     // inside the black square
         Assert.Equal(255, surface.Bitmap[50 * 200 + 150]);  // white page
     }
+
+    [Fact]
+    public void An_image_on_a_gray8_page_keeps_its_grey()
+    {
+        // A 1x1 DeviceGray image of 0x40 over 100x100 points; a one-channel page is no mask surface.
+        var latin1 = System.Text.Encoding.Latin1;
+        byte[] content = latin1.GetBytes("q 100 0 0 100 100 592 cm BI /W 1 /H 1 /BPC 8 /CS /G ID ")
+            .Concat(new byte[] { 0x40 }).Concat(latin1.GetBytes(" EI Q\n")).ToArray();
+        var renderer = new PdfPageRenderer(PdfImageRenderingTests.HandWrittenPage(content).Pages[0]);
+        var surface = renderer.CreateRenderingSurface<PdfGray8RenderingSurface>(72, 72);
+        renderer.ConvertPageToImage(new PdfRendererSettings { DpiX = 72, DpiY = 72, RenderingSurface = surface });
+
+        Assert.Equal(0x40, surface.Bitmap[150 * surface.Width + 150]);
+    }
 }

@@ -78,47 +78,21 @@ namespace Mivoza.Pdf.Core.Filters
             bool blackIs1 = parms != null && parms.GetBoolean("/BlackIs1", false);
             var data = new MemoryStream();
             encoded.CopyTo(data);
-            byte[] bytes = data.ToArray();
-            int stride = (columns + 7) / 8;
-            var output = new PdfBlockStream();
             if (rows <= 0 || columns <= 0)
-                return output;
-
-            var tiffData = new MemoryStream();
-            using (Tiff tiff = Tiff.ClientOpen("ccitt", "w", tiffData, new TiffStream()))
-            {
-                Compression compression = k < 0 ? Compression.CCITTFAX4 : Compression.CCITTFAX3;
-                int options = k > 0 ? (int)Group3Opt.ENCODING2D : 0;
-                if (byteAlign && k >= 0)
-                    options |= (int)Group3Opt.FILLBITS;
-                SetFields(tiff, columns, rows, compression, options);
-                tiff.WriteRawStrip(0, bytes, bytes.Length);
-                tiff.WriteDirectory();
-                tiff.Flush();
-            }
-            byte[] row = new byte[stride];
-            using (Tiff tiff = Tiff.ClientOpen("ccitt", "r", new MemoryStream(tiffData.ToArray()), new TiffStream()))
-            {
-                for (int y = 0; y < rows; y++)
-                {
-                    System.Array.Clear(row, 0, stride);
-                    if (!tiff.ReadScanline(row, y))
-                        break;
-                    if (!blackIs1)
-                        for (int i = 0; i < stride; i++)
-                            row[i] = (byte)~row[i];
-                    output.Write(row, 0, stride);
-                }
-            }
-            output.Position = 0;
-            return output;
+                return new PdfBlockStream();
+            int options = k > 0 ? (int)Group3Opt.ENCODING2D : 0;
+            if (byteAlign && k >= 0)
+                options |= (int)Group3Opt.FILLBITS;
+            Compression compression = k < 0 ? Compression.CCITTFAX4 : Compression.CCITTFAX3;
+            return DecodeTiffStrips((int)compression, columns, rows, rows, new System.Collections.Generic.List<byte[]> { data.ToArray() }, 1, options, !blackIs1);
         }
 
         /// <summary>
         /// Decodes the CCITT strips of a TIFF frame (compression 2, 3 or 4 as the TIFF names them,
-        /// with its fill order) into 1-bit rows holding the samples as coded (1 for a black run).
+        /// with its fill order) into 1-bit rows holding the samples as coded (1 for a black run), or
+        /// inverted (0 for a black run).
         /// </summary>
-        internal static PdfBlockStream DecodeTiffStrips(int compression, int width, int height, int rowsPerStrip, System.Collections.Generic.List<byte[]> strips, int fillOrder, int group3Options)
+        internal static PdfBlockStream DecodeTiffStrips(int compression, int width, int height, int rowsPerStrip, System.Collections.Generic.List<byte[]> strips, int fillOrder, int group3Options, bool invert = false)
         {
             if (rowsPerStrip <= 0 || rowsPerStrip > height)
                 rowsPerStrip = height;
@@ -143,6 +117,9 @@ namespace Mivoza.Pdf.Core.Filters
                     System.Array.Clear(row, 0, stride);
                     if (!tiff.ReadScanline(row, y))
                         break;
+                    if (invert)
+                        for (int i = 0; i < stride; i++)
+                            row[i] = (byte)~row[i];
                     output.Write(row, 0, stride);
                 }
             }

@@ -21,11 +21,6 @@ namespace Mivoza.Pdf.Render.NETStandard
         private static readonly string[] SerifFamilies = { "TimesNewRoman", "Times", "LiberationSerif", "NimbusRoman", "FreeSerif", "DejaVuSerif" };
         private static readonly string[] MonoFamilies = { "CourierNew", "Courier", "LiberationMono", "NimbusMono", "FreeMono", "DejaVuSansMono" };
 
-        internal WindowResolver()
-        {
-            BuildToolbox = SymbolStream.addressPosition;
-        }
-
         internal void LoadCondition(string p0)
         {
             string name = p0 != null && p0.StartsWith("/") ? p0.Substring(1) : p0 ?? "";

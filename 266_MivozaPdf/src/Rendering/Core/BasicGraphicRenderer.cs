@@ -380,12 +380,7 @@ namespace Mivoza.Pdf.Rendering.Core
             if (surface == null || shading == null || shading.ColorSpace == null || shading.CosShading == null) return;
             PdfMatrix matrix = new PdfMatrix(envMatrix);
             matrix.Multiply(shading.CTM ?? node.CTM ?? new PdfMatrix());
-            BoundingBox bounds = ClipBox();
-            if (shading.Bbox[0] < shading.Bbox[2] && shading.Bbox[1] < shading.Bbox[3])
-            {
-                double[] box = matrix.TransformRectangle(shading.Bbox[0], shading.Bbox[1], shading.Bbox[2], shading.Bbox[3]);
-                bounds = BoundingBox.Intersect(bounds, new BoundingBox(box[0], box[1], box[2], box[3]));
-            }
+            BoundingBox bounds = BoundingBox.Intersect(ClipBox(), shading.GetBounds(matrix));
             if (bounds.Width <= 0 || bounds.Height <= 0) return;
             var shadingSurface = new PdfArgbIntRenderingSurface(new int[bounds.Width * bounds.Height], 0, 0, bounds.Width, bounds.Height);
             if (shading.UseBackground)
