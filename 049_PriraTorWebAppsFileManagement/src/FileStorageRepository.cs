@@ -89,7 +89,12 @@ public class FileStorageRepository : IFileStorageRepository
     /// Copies the bundle into a new stored file: subject, attachments (keeping their ids), artefacts,
     /// metadata and history. Saved on the next Commit.
     /// </summary>
-    public async Task<IFile> Import(IBundle bundle)
+    public Task<IFile> Import(IBundle bundle) => Import(bundle, keepAttachmentIds: true);
+
+    /// <summary>
+    /// A copy within this database takes new attachment ids, as the source's rows keep theirs.
+    /// </summary>
+    private async Task<IFile> Import(IBundle bundle, bool keepAttachmentIds)
     {
         var file = File.Create(_context, _fileStore);
 
@@ -105,7 +110,7 @@ public class FileStorageRepository : IFileStorageRepository
         foreach (var attachment in bundle.Attachments)
         {
             var copy = ((IBundle)file).Attachments.Create(attachment.Info.Name,
-                Guid.TryParse(attachment.Info.Id, out var id) ? id : null);
+                keepAttachmentIds && Guid.TryParse(attachment.Info.Id, out var id) ? id : null);
             using var source = attachment.Open();
             await copy.OverwriteFrom(source);
         }
@@ -138,7 +143,7 @@ public class FileStorageRepository : IFileStorageRepository
     public async Task<IFile> Copy(Guid fileId, IMetadataCollection? metadata = null)
     {
         var source = Get(fileId) ?? throw new InvalidOperationException($"File {fileId} not found");
-        var copy = await Import(source);
+        var copy = await Import(source, keepAttachmentIds: false);
         if (metadata != null)
             copy.Metadata = metadata;
         return copy;

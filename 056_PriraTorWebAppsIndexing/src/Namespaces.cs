@@ -16,7 +16,6 @@ namespace PriraTor.WebApps.Authorization.Constants.PermissionServices { }
 namespace PriraTor.WebApps.Authorization.PermissionService.Application { }
 namespace PriraTor.WebApps.Authorization.Permissions { }
 namespace PriraTor.WebApps.Common.Extensions { }
-namespace PriraTor.WebApps.Common.Infrastructure { }
 namespace PriraTor.WebApps.Common.Util.Filesystem { }
 namespace PriraTor.WebApps.Core.Exceptions { }
 namespace PriraTor.WebApps.Extensions.Container { }
@@ -25,7 +24,6 @@ namespace PriraTor.WebApps.FileManagement.Domain { }
 namespace PriraTor.WebApps.FileManagement.Domain.Folders.Files { }
 namespace PriraTor.WebApps.Indexing.Contracts { }
 namespace PriraTor.WebApps.Indexing.Controllers.API.Dtos { }
-namespace PriraTor.WebApps.Indexing.Domain { }
 namespace PriraTor.WebApps.Indexing.Domain.Contracts.Commands { }
 namespace PriraTor.WebApps.Indexing.Domain.Enums { }
 namespace PriraTor.WebApps.Indexing.Domain.ProcessManagers.ProcessItemV2 { }
@@ -38,7 +36,6 @@ namespace PriraTor.WebApps.Indexing.Extraction.DocGenerationService { }
 namespace PriraTor.WebApps.Indexing.History.PreProcessing { }
 namespace PriraTor.WebApps.Indexing.Imaging.Attributes { }
 namespace PriraTor.WebApps.Indexing.Notifications.ItemEnqueued { }
-namespace PriraTor.WebApps.Indexing.ProcessManagers.ProcessItem { }
 namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2.Strategies { }
 namespace PriraTor.WebApps.Indexing.Processing.Processor { }
 namespace PriraTor.WebApps.Indexing.Processing.Providers { }

@@ -283,7 +283,7 @@ public class FileHistoryWriterListener :
 			nameof(AzureOpenAIStage)
 		];
 
-		// The quota row is keyed by the stage id as a string plus the stage type name. If several
+		// The quota row is keyed by the stage id plus the stage type name. If several
 		// rows match, FirstOrDefaultAsync takes one with no ordering, so only a single row's Units
 		// is reported.
 		var consumption = await _storageContext.AppCreditQuotas.Where(y =>

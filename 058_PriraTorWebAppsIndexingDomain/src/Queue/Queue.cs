@@ -88,7 +88,7 @@ public class Queue : AggregateRoot<IDomainEvent>
         QueueType = created.QueueType;
         Id = created.QueueId;
         Name = created.Name;
-        // A newly created queue always starts Opened.
+        // A newly created queue always starts Open.
         State = State.Open;
     }
 

@@ -14,6 +14,7 @@ namespace PriraTor.WebApps.Logging
         void Trace(Exception exception, string message, params object[] args);
         void Debug(string message, params object[] args);
         void Debug(Exception exception, string message, params object[] args);
+        void Debug(Func<string> message);
         void Info(string message, params object[] args);
         void Info(Exception exception, string message, params object[] args);
         void Warn(string message, params object[] args);
@@ -45,6 +46,7 @@ namespace PriraTor.WebApps.Logging
             public void Trace(Exception exception, string message, params object[] args) => _logger.Verbose(exception, message, args);
             public void Debug(string message, params object[] args) => _logger.Debug(message, args);
             public void Debug(Exception exception, string message, params object[] args) => _logger.Debug(exception, message, args);
+            public void Debug(Func<string> message) => _logger.Debug("{Message}", message());
             public void Info(string message, params object[] args) => _logger.Information(message, args);
             public void Info(Exception exception, string message, params object[] args) => _logger.Information(exception, message, args);
             public void Warn(string message, params object[] args) => _logger.Warning(message, args);

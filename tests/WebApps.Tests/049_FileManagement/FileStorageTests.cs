@@ -128,6 +128,28 @@ public sealed class FileStorageTests : IDisposable
     }
 
     [Fact]
+    public async Task A_copy_of_a_file_with_an_attachment_is_stored_beside_it()
+    {
+        Guid id;
+        using (var context = NewContext())
+        {
+            var repository = new FileStorageRepository(context, _store);
+            var file = repository.Create();
+            await file.Attachments.Create("page.txt").OverwriteFrom(Text("p1"));
+            await repository.Commit();
+            id = file.Id;
+        }
+
+        using (var context = NewContext())
+        {
+            var repository = new FileStorageRepository(context, _store);
+            var copy = await repository.Copy(id);
+            await repository.Commit();
+            Assert.Equal("p1", ReadAll(Assert.Single(repository.Get(copy.Id).Attachments).Open()));
+        }
+    }
+
+    [Fact]
     public async Task A_file_marked_for_deletion_can_be_restored()
     {
         using var context = NewContext();

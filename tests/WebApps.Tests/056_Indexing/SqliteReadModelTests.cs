@@ -69,6 +69,13 @@ public class SqliteReadModelTests : IDisposable
         await scope.ServiceProvider.GetRequiredService<IMediator>().Send(request);
     }
 
+    /// <summary>Bootstraps the read model and replays the stored events into it.</summary>
+    private static async Task project(IServiceProvider services)
+    {
+        await services.GetRequiredService<IReadBootstrap>().Bootstrap();
+        await services.GetRequiredService<IndexingProjectionStreamer>().Project(CancellationToken.None);
+    }
+
     [Fact]
     public async Task Queued_items_are_projected_into_the_read_model_and_counted_per_queue()
     {
@@ -82,8 +89,7 @@ public class SqliteReadModelTests : IDisposable
 
         using (var scope = _services.CreateScope())
         {
-            await scope.ServiceProvider.GetRequiredService<IReadBootstrap>().Bootstrap();
-            await scope.ServiceProvider.GetRequiredService<IndexingProjectionStreamer>().Project(CancellationToken.None);
+            await project(scope.ServiceProvider);
         }
 
         var queues = await send(new QueuesQuery { CalculateCounts = true });
@@ -109,8 +115,7 @@ public class SqliteReadModelTests : IDisposable
         await send(new CreateItemCommand("alice", mine, Guid.NewGuid(), "scan.pdf", 1));
 
         using var scope = _services.CreateScope();
-        await scope.ServiceProvider.GetRequiredService<IReadBootstrap>().Bootstrap();
-        await scope.ServiceProvider.GetRequiredService<IndexingProjectionStreamer>().Project(CancellationToken.None);
+        await project(scope.ServiceProvider);
         var read = scope.ServiceProvider.GetRequiredService<IndexingReadContext>();
         Assert.Equal(new[] { ("alice@example.com", QueueStatus.Open, 1), ("default", QueueStatus.Closed, 0) },
             read.Queues.Select(q => new { q.Name, q.Status, Items = q.Items.Count }).AsEnumerable()
@@ -134,8 +139,7 @@ public class SqliteReadModelTests : IDisposable
 
         Assert.Equal(new[] { true, false, true }, claims);
         using var scope = _services.CreateScope();
-        await scope.ServiceProvider.GetRequiredService<IReadBootstrap>().Bootstrap();
-        await scope.ServiceProvider.GetRequiredService<IndexingProjectionStreamer>().Project(CancellationToken.None);
+        await project(scope.ServiceProvider);
         var claimed = scope.ServiceProvider.GetRequiredService<IndexingReadContext>().Items.AsNoTracking().Single(i => i.Id == item).Claimed;
         Assert.Equal("carol", claimed.UserId);
     }
@@ -155,8 +159,7 @@ public class SqliteReadModelTests : IDisposable
         var item = await send(new CreateItemCommand("alice", queue, fileId, null, 0));
 
         using var scope = _services.CreateScope();
-        await scope.ServiceProvider.GetRequiredService<IReadBootstrap>().Bootstrap();
-        await scope.ServiceProvider.GetRequiredService<IndexingProjectionStreamer>().Project(CancellationToken.None);
+        await project(scope.ServiceProvider);
         var read = scope.ServiceProvider.GetRequiredService<IndexingReadContext>();
         Assert.Null(read.Items.AsNoTracking().Single(i => i.Id == item).File.Cached);
         using (var context = new FileStorageContext(files))

@@ -23,12 +23,8 @@ public class ItemServiceTests : IDisposable
         File.Delete(_dbFile);
     }
 
-    private Repository<IDomainEvent> repository(IEventStorage<IDomainEvent> storage = null)
-    {
-        var identityMap = new IdentityMap<IDomainEvent>();
-        var uow = new EventStoreUnitOfWork<IDomainEvent>(new NullBus(), storage ?? new SqliteEventStorage<IDomainEvent>(_dbFile), identityMap);
-        return new Repository<IDomainEvent>(uow, identityMap);
-    }
+    private Repository<IDomainEvent> repository(IEventStorage<IDomainEvent> storage = null) =>
+        NullBus.Repository(storage ?? new SqliteEventStorage<IDomainEvent>(_dbFile));
 
     /// <summary>Stores an enqueued item in one queue and an open and a suspended target queue.</summary>
     private async Task<(Guid item, Guid source, Guid open, Guid suspended)> seed()

@@ -25,11 +25,7 @@ public class StoredEventsTests : IDisposable
         File.Delete(_dbFile);
     }
 
-    private Repository<IDomainEvent> repository()
-    {
-        var identityMap = new IdentityMap<IDomainEvent>();
-        return new Repository<IDomainEvent>(new EventStoreUnitOfWork<IDomainEvent>(new NullBus(), new SqliteEventStorage<IDomainEvent>(_dbFile), identityMap), identityMap);
-    }
+    private Repository<IDomainEvent> repository() => NullBus.Repository(new SqliteEventStorage<IDomainEvent>(_dbFile));
 
     private static MetadataCollection invoice(string number) =>
         new(new IMetaDataItem[] { new SingleMetadataItem("invoice", number) });

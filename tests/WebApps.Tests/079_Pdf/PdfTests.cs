@@ -18,11 +18,6 @@ namespace WebApps.Tests.Pdf;
 /// </summary>
 public class PdfTests
 {
-    private sealed class KeepOpen : TiffStream
-    {
-        public override void Close(object clientData) { }
-    }
-
     private static MemoryStream RedTiff(int width, int height)
     {
         var stream = new MemoryStream();

@@ -36,11 +36,6 @@ public sealed class EngineTests : IDisposable
         return stream;
     }
 
-    private sealed class KeepOpen : TiffStream
-    {
-        public override void Close(object clientData) { }
-    }
-
     [Fact]
     public void A_deskewed_page_is_written_back_to_the_callers_stream_with_its_size()
     {

@@ -37,7 +37,7 @@ public class XmlArtefactIndexReader(ILog? logger = default) : ITypeReader<IArtef
             if (item.Name != "Artefact")
             {
                 _logger.Warn("Found unknown element in Artefact index. Name: {0} Position: {1}:{2}", item.Name, ((IXmlLineInfo)item).LineNumber, ((IXmlLineInfo)item).LinePosition);
-                _logger.Debug(item.ToString());
+                _logger.Debug(item.ToString);
                 continue;
             }
 
