@@ -67,15 +67,21 @@ namespace PriraTor.AuthorityServer.LineItems
         [HttpPut("profiles/{profile_id:guid}", Name = "UpdateGridProfile")]
         public async Task<ActionResult<WebApiResult<GridProfile>>> UpdateGridProfile(Guid profile_id, [FromBody] GridProfile grid_profile)
         {
-            if (await _db.GridProfiles.FindByIdAsync(profile_id) == null)
+            var stored = await _db.GridProfiles.FindByIdAsync(profile_id);
+            if (stored == null)
             {
                 return NotFound(WebApiResult<GridProfile>.Failure($"Grid profile {profile_id} not found"));
             }
             // Only the profile's own row is written; its documents change through their own routes.
-            var entity = ToEntity(grid_profile);
+            var entity = ToEntity(grid_profile, stored);
             entity.Id = profile_id;
             _db.GridProfiles.Update(entity);
-            return await Commit(() => ToContract(entity), async () => ToContract(await _db.GridProfiles.FindByIdAsync(profile_id)));
+            return await Commit(() =>
+            {
+                entity.InputDocuments = stored.InputDocuments;
+                entity.OutputDocuments = stored.OutputDocuments;
+                return ToContract(entity);
+            }, async () => ToContract(await _db.GridProfiles.FindByIdAsync(profile_id)));
         }
 
         [Permission(LineItemsPermissions.Modify)]
@@ -129,7 +135,7 @@ namespace PriraTor.AuthorityServer.LineItems
             {
                 return NotFound(WebApiResult<InputDocument>.Failure($"Input document {document_id} not found"));
             }
-            var entity = ToEntity(input_document, profile_id);
+            var entity = ToEntity(input_document, profile_id, stored);
             entity.Id = document_id;
             _db.InputDocuments.Update(entity);
             return await Commit(() => ToContract(entity), async () => ToContract(await _db.InputDocuments.FindByIdAsync(document_id)));
@@ -182,7 +188,7 @@ namespace PriraTor.AuthorityServer.LineItems
             {
                 return NotFound(WebApiResult<OutputDocument>.Failure($"Output document {document_id} not found"));
             }
-            var entity = ToEntity(output_document, profile_id);
+            var entity = ToEntity(output_document, profile_id, stored);
             entity.Id = document_id;
             _db.OutputDocuments.Update(entity);
             return await Commit(() => ToContract(entity), async () => ToContract(await _db.OutputDocuments.FindByIdAsync(document_id)));
@@ -289,9 +295,12 @@ namespace PriraTor.AuthorityServer.LineItems
             };
         }
 
-        private static Entities.GridProfile ToEntity(GridProfile profile)
+        /// <summary>
+        /// A body without meta keeps the stored item's meta when there is one.
+        /// </summary>
+        private static Entities.GridProfile ToEntity(GridProfile profile, Entities.GridProfile stored = null)
         {
-            var meta = profile.Meta ?? new PrimaryMetaSettings();
+            var meta = profile.Meta ?? ToContract(stored)?.Meta ?? new PrimaryMetaSettings();
             return new Entities.GridProfile
             {
                 Id = ToId(meta),
@@ -305,9 +314,9 @@ namespace PriraTor.AuthorityServer.LineItems
             };
         }
 
-        private static Entities.InputDocument ToEntity(InputDocument document, Guid profile_id)
+        private static Entities.InputDocument ToEntity(InputDocument document, Guid profile_id, Entities.InputDocument stored = null)
         {
-            var meta = document.Meta ?? new PrimaryMetaSettings();
+            var meta = document.Meta ?? ToContract(stored)?.Meta ?? new PrimaryMetaSettings();
             return new Entities.InputDocument
             {
                 Id = ToId(meta),
@@ -323,9 +332,9 @@ namespace PriraTor.AuthorityServer.LineItems
             };
         }
 
-        private static Entities.OutputDocument ToEntity(OutputDocument document, Guid profile_id)
+        private static Entities.OutputDocument ToEntity(OutputDocument document, Guid profile_id, Entities.OutputDocument stored = null)
         {
-            var meta = document.Meta ?? new PrimaryMetaSettings();
+            var meta = document.Meta ?? ToContract(stored)?.Meta ?? new PrimaryMetaSettings();
             return new Entities.OutputDocument
             {
                 Id = ToId(meta),

@@ -1,6 +1,8 @@
 // Written for the build: Startup calls services.AddLicensingModuleServices(logger) like the other
 // modules' registration methods. LicensePoolManager takes the pool data file path and the
 // UseLicensing setting, so it is built by a factory; it owns the scope its repositories come from.
+// One manager serves the server's life: its connected clients are kept only in memory, and the
+// licence socket server, its zombie sweep and the controllers all resolve it.
 using PriraTor.AuthorityServer.Licensing.Database;
 using PriraTor.AuthorityServer.Licensing.Throughput;
 using PriraTor.AuthorityServer.Settings.Models;
@@ -13,7 +15,7 @@ namespace PriraTor.AuthorityServer.Licensing
     {
         public static IServiceCollection AddLicensingModuleServices(this IServiceCollection services, ILogger logger)
         {
-            services.AddScoped(provider =>
+            services.AddSingleton(provider =>
             {
                 var scope = provider.CreateScope();
                 var scoped = scope.ServiceProvider;

@@ -56,14 +56,20 @@ namespace PriraTor.AuthorityServer.Controllers
         [HttpPut("{set_id:guid}")]
         public async Task<IActionResult> UpdateProfileSet(Guid set_id, [FromBody] DiscoveryProfileSet profile_set)
         {
-            if (await _unitOfWork.DiscoveryProfileSets.FindByIdAsync(set_id) == null)
+            var stored = await _unitOfWork.DiscoveryProfileSets.FindByIdAsync(set_id);
+            if (stored == null)
             {
                 return SetNotFound(set_id);
             }
-            var entity = ToEntity(profile_set);
+            // Only the set's own row is written; its profiles change through their own routes.
+            var entity = ToEntity(profile_set, stored);
             entity.Id = set_id;
             _unitOfWork.DiscoveryProfileSets.Update(entity);
-            return await Commit(() => Ok(ToContract(entity)));
+            return await Commit(() =>
+            {
+                entity.DiscoveryProfiles = stored.DiscoveryProfiles;
+                return Ok(ToContract(entity));
+            });
         }
 
         [Permission(DiscoveryPermissions.Modify)]
@@ -141,7 +147,7 @@ namespace PriraTor.AuthorityServer.Controllers
             {
                 return ProfileNotFound(profile_id);
             }
-            var entity = ToEntity(discovery_profile, set_id);
+            var entity = ToEntity(discovery_profile, set_id, stored);
             entity.Id = profile_id;
             _unitOfWork.DiscoveryProfiles.Update(entity);
             return await Commit(() => Ok(ToContract(entity)));
@@ -213,9 +219,12 @@ namespace PriraTor.AuthorityServer.Controllers
             CompactedData = entity.CompactedData,
         };
 
-        private static Entities.DiscoveryProfileSet ToEntity(DiscoveryProfileSet set)
+        /// <summary>
+        /// A body without meta keeps the stored item's meta when there is one.
+        /// </summary>
+        private static Entities.DiscoveryProfileSet ToEntity(DiscoveryProfileSet set, Entities.DiscoveryProfileSet stored = null)
         {
-            var meta = set.Meta ?? new PrimaryMetaSettings();
+            var meta = set.Meta ?? (stored == null ? new PrimaryMetaSettings() : ToContract(stored).Meta);
             return new Entities.DiscoveryProfileSet
             {
                 Id = ToId(meta),
@@ -229,9 +238,9 @@ namespace PriraTor.AuthorityServer.Controllers
             };
         }
 
-        private static Entities.DiscoveryProfile ToEntity(DiscoveryProfile profile, Guid set_id)
+        private static Entities.DiscoveryProfile ToEntity(DiscoveryProfile profile, Guid set_id, Entities.DiscoveryProfile stored = null)
         {
-            var meta = profile.Meta ?? new PrimaryMetaSettings();
+            var meta = profile.Meta ?? (stored == null ? new PrimaryMetaSettings() : ToContract(stored).Meta);
             return new Entities.DiscoveryProfile
             {
                 Id = ToId(meta),

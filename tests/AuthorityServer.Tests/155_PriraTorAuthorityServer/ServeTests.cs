@@ -322,6 +322,54 @@ public class ServeTests
     }
 
     [Fact]
+    public async Task Discovery_profile_set_updated_without_meta_keeps_its_creation_and_profiles()
+    {
+        var admin = await _server.AdminClientAsync();
+        var set_id = Guid.NewGuid();
+        object meta(Guid id) => new { uid = id.ToString(), createdTime = "2024-01-01T00:00:00Z", createdBy = "t", modifiedTime = "2024-01-01T00:00:00Z", modifiedBy = "t", buildVersion = 1 };
+        var created = await (await admin.PostAsync("api/v1/discovery/profilesets", Json.Body(new
+        {
+            name = Unique("Set"),
+            meta = meta(set_id),
+            discoveryProfiles = new[] { new { name = "P0", position = 0, meta = meta(Guid.NewGuid()), compactedData = "data" } },
+        }))).ReadAsync();
+
+        var updated = await admin.PutAsync($"api/v1/discovery/profilesets/{set_id}", Json.Body(new { name = Unique("Set"), rowVersion = created.GetProperty("rowVersion") }));
+        Assert.True(updated.IsSuccessStatusCode, await updated.Content.ReadAsStringAsync());
+
+        foreach (var set in new[] { await updated.ReadAsync(), await (await admin.GetAsync($"api/v1/discovery/profilesets/{set_id}")).ReadAsync() })
+        {
+            Assert.Equal("t", set.GetProperty("meta").GetProperty("createdBy").GetString());
+            Assert.StartsWith("2024-01-01", set.GetProperty("meta").GetProperty("createdTime").GetString());
+            Assert.Single(set.GetProperty("discoveryProfiles").EnumerateArray());
+        }
+    }
+
+    [Fact]
+    public async Task Grid_profile_updated_without_meta_keeps_its_creation_and_documents()
+    {
+        var admin = await _server.AdminClientAsync();
+        var uid = Guid.NewGuid().ToString();
+        var created = await (await admin.PostAsync("api/v1/lineitems/profiles", Json.Body(new
+        {
+            name = Unique("Grid"),
+            meta = new { uid, createdTime = "2024-01-01T00:00:00Z", createdBy = "t", modifiedTime = "2024-01-01T00:00:00Z", modifiedBy = "t", buildVersion = 1 },
+        }))).ReadAsync();
+        (await admin.PostAsync($"api/v1/lineitems/profiles/{uid}/inputdocuments", Json.Body(new { name = "In", compactedData = "data" }))).EnsureSuccessStatusCode();
+
+        var updated = await admin.PutAsync($"api/v1/lineitems/profiles/{uid}", Json.Body(new { name = Unique("Grid"), rowVersion = created.GetProperty("result").GetProperty("rowVersion") }));
+        Assert.True(updated.IsSuccessStatusCode, await updated.Content.ReadAsStringAsync());
+
+        foreach (var profile in new[] { await updated.ReadAsync(), await (await admin.GetAsync($"api/v1/lineitems/profiles/{uid}")).ReadAsync() })
+        {
+            var result = profile.GetProperty("result");
+            Assert.Equal("t", result.GetProperty("meta").GetProperty("createdBy").GetString());
+            Assert.StartsWith("2024-01-01", result.GetProperty("meta").GetProperty("createdTime").GetString());
+            Assert.Single(result.GetProperty("inputDocuments").EnumerateArray());
+        }
+    }
+
+    [Fact]
     public async Task Grid_profile_is_stored_updated_and_a_stale_update_is_refused()
     {
         var admin = await _server.AdminClientAsync();

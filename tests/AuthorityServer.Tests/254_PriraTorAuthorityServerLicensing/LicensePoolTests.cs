@@ -1,4 +1,5 @@
 using System.Net;
+using System.Text.RegularExpressions;
 
 namespace AuthorityServer.Tests;
 
@@ -14,6 +15,20 @@ public class LicensePoolTests
     public LicensePoolTests(AuthorityServerFixture server)
     {
         _server = server;
+    }
+
+    [Fact]
+    public async Task Licence_socket_server_and_api_share_one_pool_manager()
+    {
+        var admin = await _server.AdminClientAsync();
+
+        (await admin.GetAsync("api/v1/licensing/status")).EnsureSuccessStatusCode();
+        await _server.RunCommandAsync("getfile", "--host", "127.0.0.1", "--port", _server.LicensePort.ToString());
+        await _server.RunCommandAsync("serverinfo", "--host", "127.0.0.1", "--port", _server.LicensePort.ToString());
+        (await admin.GetAsync("api/v1/licensing/status")).EnsureSuccessStatusCode();
+
+        // Each manager builds its pool data when it is made (no data file is written).
+        Assert.Single(Regex.Matches(_server.ServerOutput, "Creating a new license pool data file"));
     }
 
     [Fact]
