@@ -20,6 +20,8 @@ public struct Id<T> : IId
         _value = value;
     }
 
+    public Guid Value => _value;
+
     /// <summary>
     /// Both conversions are explicit, so switching between Guid and typed id is always visible.
     /// </summary>

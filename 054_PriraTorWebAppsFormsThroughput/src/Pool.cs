@@ -38,6 +38,11 @@ public class Pool : IOriginator<PoolMomento>
         return p;
     }
 
+    /// <summary>
+    /// The storage repository's (055) name for FromMomento.
+    /// </summary>
+    public static Pool Rehydrate(PoolMomento momento) => FromMomento(momento);
+
     public void ChangeQuota(int quota)
     {
         // Zero is accepted; negative quotas throw.

@@ -1,5 +1,6 @@
 #nullable disable
 using System;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace PriraTor.WebApps.Administration.Storage.Dto.Audit
 {
@@ -143,6 +144,18 @@ namespace PriraTor.WebApps.Administration.Storage.Dto.Throughput.Forms
         public Guid Id { get; set; }
         public DateTime Expiry { get; set; }
         public int Quota { get; set; }
+
+        // Fields the forms throughput repository's Update (055) stamps and copies from the pool;
+        // the FormPools table has no columns for them, so the storage model leaves them out.
+        [NotMapped] public DateTime ModifiedOn { get; set; }
+        [NotMapped] public string ModifiedBy { get; set; }
+        [NotMapped] public string CreatedBy { get; set; }
+        [NotMapped] public string ProcessorGroup { get; set; }
+        [NotMapped] public string Name { get; set; }
+        [NotMapped] public string Description { get; set; }
+        [NotMapped] public bool Disabled { get; set; }
+        [NotMapped] public int Version { get; set; }
+        [NotMapped] public string UploadPath { get; set; }
     }
 
     public class QuotaEntryDto

@@ -15,6 +15,8 @@ namespace PriraTor.WebApps.Indexing.Domain.Item
         Invalid,
         Failed,
         BeingModified,
-        Locked
+        Locked,
+        // The item service's name for an item waiting in its queue.
+        QueuedAwaitingAction = Enqueued
     }
 }

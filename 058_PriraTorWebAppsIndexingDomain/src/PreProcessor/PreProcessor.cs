@@ -73,7 +73,7 @@ public class PreProcessor : AggregateRoot<IDomainEvent>
 
         var stage = _stages[obj.StageId];
 
-        stage.Status = StageStatus.Split;
+        stage.Status = StageStatus.AwaitingJobs;
 
         CurrentStage = obj.NextStageId;
     }
@@ -92,7 +92,7 @@ public class PreProcessor : AggregateRoot<IDomainEvent>
 
     void onStageSucceeded(Events.StageSucceeded stageSucceeded)
     {
-        _stages[stageSucceeded.StageId].Status = StageStatus.Completed;
+        _stages[stageSucceeded.StageId].Status = StageStatus.Succeeded;
     }
 
     void onStageSkipped(Events.StageSkipped stageSkipped)
@@ -109,12 +109,12 @@ public class PreProcessor : AggregateRoot<IDomainEvent>
     {
         var stage = _stages[stageStarted.StageId];
 
-        stage.Jobs.Add(new Job(stageStarted.JobId) { Status = JobStatus.Running });
+        stage.Jobs.Add(new Job(stageStarted.JobId) { Status = JobStatus.Queued });
         stage.Status = StageStatus.Running;
 
-        // Queued means a job is out and FinishStage now accepts a result; StartStage refuses to
+        // Waiting means a job is out and FinishStage now accepts a result; StartStage refuses to
         // start another stage in this state.
-        Status = PreProcessorStatus.Queued;
+        Status = PreProcessorStatus.Waiting;
     }
 
     void onCreated(Events.Created created)
@@ -122,7 +122,7 @@ public class PreProcessor : AggregateRoot<IDomainEvent>
         Id = created.PreProcessorId;
         ItemId = created.ItemId;
         QueueId = created.QueueId;
-        Status = PreProcessorStatus.Pending;
+        Status = PreProcessorStatus.Created;
     }
 
     void onStarted(Events.Started started) => Status = PreProcessorStatus.Running;
@@ -141,7 +141,7 @@ public class PreProcessor : AggregateRoot<IDomainEvent>
 
     public void Start(Guid? startStage)
     {
-        if (Status != PreProcessorStatus.Pending)
+        if (Status != PreProcessorStatus.Created)
             throw new InvalidOperationException();
 
         // Started is applied first so that Succeeded or the queued start stage follows a Running
@@ -160,7 +160,7 @@ public class PreProcessor : AggregateRoot<IDomainEvent>
 
     public void StartStage(Guid stageId, Guid jobId)
     {
-        if (!new[] { PreProcessorStatus.Pending, PreProcessorStatus.Running }.Contains(Status))
+        if (!new[] { PreProcessorStatus.Created, PreProcessorStatus.Running }.Contains(Status))
             throw new InvalidOperationException("Stage cannot be started, as processor is not in a state that can be started");
 
         // When nothing is current yet, the requested stage becomes current, so the check below
@@ -168,7 +168,7 @@ public class PreProcessor : AggregateRoot<IDomainEvent>
         if (!CurrentStage.HasValue)
             queueNextStage(stageId);
         
-        // In Pending status the current stage is not enforced, only in Running.
+        // In Created status the current stage is not enforced, only in Running.
         if (Status == PreProcessorStatus.Running && CurrentStage != stageId)
             throw new InvalidOperationException("Stage starting is not expected to run next");
 
@@ -190,11 +190,11 @@ public class PreProcessor : AggregateRoot<IDomainEvent>
 
     /// <summary>
     /// The result must match the current stage, and that stage must be Running, with the
-    /// preprocessor Queued.
+    /// preprocessor Waiting.
     /// </summary>
     public void FinishStage(PreProcessorJobResult result)
     {
-        if (Status  != PreProcessorStatus.Queued)
+        if (Status  != PreProcessorStatus.Waiting)
             throw new InvalidOperationException("Processor not in a running stage");
         
         if (result.StageId != CurrentStage)
@@ -208,7 +208,7 @@ public class PreProcessor : AggregateRoot<IDomainEvent>
 
         switch (result.Status)
         {
-            case JobResultStatus.Success:
+            case JobResultStatus.Successful:
                 // A split returns before the next-stage step because StageSplit already sets the
                 // next stage as current.
                 if (result.Split)
@@ -245,7 +245,7 @@ public class PreProcessor : AggregateRoot<IDomainEvent>
 
     void splitStage(PreProcessorJobResult result)
     {
-        if (result.Status != JobResultStatus.Success)
+        if (result.Status != JobResultStatus.Successful)
             throw new InvalidOperationException("Fork must associate with a successful result");
 
         Apply(new Events.StageSplit(result.JobId, result.StageId, result.NextStage));

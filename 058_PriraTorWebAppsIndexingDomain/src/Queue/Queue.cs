@@ -65,7 +65,7 @@ public class Queue : AggregateRoot<IDomainEvent>
 
     private void onReopened(Reopened obj)
     {
-        State = State.Open;
+        State = State.Opened;
     }
 
     private void onSuspended(Suspended obj)
@@ -75,7 +75,7 @@ public class Queue : AggregateRoot<IDomainEvent>
 
     private void onResumed(Resumed obj)
     {
-        State = State.Open;
+        State = State.Opened;
     }
     /// <summary>
     /// Publicly settable, so assigning it directly skips the transition checks and records no
@@ -88,8 +88,8 @@ public class Queue : AggregateRoot<IDomainEvent>
         QueueType = created.QueueType;
         Id = created.QueueId;
         Name = created.Name;
-        // A newly created queue always starts Open.
-        State = State.Open;
+        // A newly created queue always starts Opened.
+        State = State.Opened;
     }
 
     public Guid QueueType { get; private set; }
@@ -115,7 +115,7 @@ public class Queue : AggregateRoot<IDomainEvent>
     /// </summary>
     public void Suspend()
     {
-        if (State != State.Open) throw new InvalidOperationException("Can only suspend a queue when it is open");
+        if (State != State.Opened) throw new InvalidOperationException("Can only suspend a queue when it is open");
 
         Apply(new Suspended());
     }
@@ -129,6 +129,6 @@ public class Queue : AggregateRoot<IDomainEvent>
 
     public bool IsOpen()
     {
-        return State == State.Open;
+        return State == State.Opened;
     }
 }

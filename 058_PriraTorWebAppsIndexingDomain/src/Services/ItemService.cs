@@ -40,14 +40,14 @@ public class ItemService
                 var targetQueue = _repository.Get<Queue.Queue>(targetQueueId) ?? throw new AggregateNotFoundException<Queue.Queue>(targetQueueId);
 
                 // Suspended or closed queues reject incoming items.
-                if (targetQueue.State != State.Open)
+                if (targetQueue.State != State.Opened)
                 {
                     throw new InvalidOperationException("Target queue is not currently accepting items");
                 }
 
                 // Only an item waiting in a queue is dequeued first, so Move never runs on a
                 // queued item.
-                if (item.Status == ItemStatus.Enqueued)
+                if (item.Status == ItemStatus.QueuedAwaitingAction)
                 {
                     item.Dequeue();
                 }

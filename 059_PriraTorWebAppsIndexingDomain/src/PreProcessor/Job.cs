@@ -8,7 +8,9 @@ public enum JobResultStatus
     Success,
     Failed,
     Skipped,
-    Cancelled
+    Cancelled,
+    // The PreProcessor aggregate's (058) name for a successful result.
+    Successful = Success
 }
 
 /// <summary>
@@ -19,7 +21,10 @@ public enum JobStatus
     Running,
     Cancelled,
     Failed,
-    Complete
+    Complete,
+    // The PreProcessor aggregate's (058) name for the job a started stage hands out, the one
+    // job state before its result.
+    Queued = Running
 }
 
 public class Job

@@ -58,7 +58,11 @@ public enum StageStatus
     Completed,
     Skipped,
     Failed,
-    Split
+    Split,
+    // Names the PreProcessor aggregate (058) gives the same states: a stage that succeeded, and a
+    // split stage waiting for the jobs it spawned.
+    Succeeded = Completed,
+    AwaitingJobs = Split
 }
 
 /// <summary>
@@ -73,6 +77,10 @@ public enum PreProcessorStatus
     Failed,
     Cancelled,
     Skipped,
+    // The PreProcessor aggregate (058): a stage's job is out, and only FinishStage is accepted.
+    Waiting,
+    // The aggregate's name for a pre-processor that is created and not yet started.
+    Created = Pending,
     // Names 056 uses: its process manager records a finished run as Succeeded, and the next stage
     // is enqueued only while the pre-processor is Started.
     Succeeded = Completed,

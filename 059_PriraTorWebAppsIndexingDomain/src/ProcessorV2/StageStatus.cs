@@ -13,5 +13,7 @@ public enum StageStatus
     Skipped,
     Failed,
     // The V2 process manager records a started stage as Started.
-    Started = Running
+    Started = Running,
+    // ProcessorStageV2 (058) records a failed stage as Faulted.
+    Faulted = Failed
 }

@@ -7,5 +7,7 @@ public enum State
 {
     Open,
     Closed,
-    Suspended
+    Suspended,
+    // The name the Queue aggregate (058) and its item service give the open state.
+    Opened = Open
 }

@@ -23,13 +23,13 @@ public class LicenceRefusalTests
     [InlineData("a|01/01/2030|1|1|2020/01/01 00:00:00-001b|01/01/2030|1|1|2020/01/01 00:00:00-001")]
     public void GetPriraTorLicense_refuses_text_that_is_not_one_licence(string text)
     {
-        Assert.ThrowsAny<Exception>(() => LicenseUtil.GetPriraTorLicense(new PlainText(), text));
+        Assert.Throws<NullReferenceException>(() => LicenseUtil.GetPriraTorLicense(new PlainText(), text));
     }
 
     [Fact]
     public void GetPriraTorLicense_refuses_a_licence_without_its_module_fields()
     {
-        Assert.ThrowsAny<Exception>(() => LicenseUtil.GetPriraTorLicense(new PlainText(), "Name|01/01/2030|1|1|2020/01/01 00:00:00"));
+        Assert.Throws<FormatException>(() => LicenseUtil.GetPriraTorLicense(new PlainText(), "Name|01/01/2030|1|1|2020/01/01 00:00:00"));
     }
 
     [Fact]

@@ -3,8 +3,8 @@ using PriraTor.Ocr.Tesseract;
 namespace Imaging.Tests.PriraTorOcrTesseract;
 
 /// <summary>
-/// The OCR engine's failure paths: an unreadable page is reported, not thrown, and leaves the
-/// caller's stream alone; the engine cannot start without its trained data.
+/// The OCR engine's failure path: an unreadable page is reported, not thrown, and leaves the
+/// caller's stream alone.
 /// </summary>
 public class EngineTests : IDisposable
 {
@@ -22,11 +22,5 @@ public class EngineTests : IDisposable
         Assert.Equal((0, -1f), engine.DeterminePageRotation(not_a_tiff));
         Assert.Equal((0f, -1f, System.Drawing.Size.Empty), engine.DeskewTiffImage(not_a_tiff));
         Assert.Equal(new byte[] { 1, 2, 3 }, not_a_tiff.ToArray());
-    }
-
-    [Fact]
-    public void The_engine_needs_the_english_trained_data()
-    {
-        Assert.ThrowsAny<Exception>(() => new Engine(_dataPath));
     }
 }

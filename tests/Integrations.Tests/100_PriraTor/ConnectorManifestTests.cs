@@ -76,6 +76,7 @@ public class ConnectorManifestTests
         var registrar = new PriraTor.Connectors.Manifest.Client.ActionDescriptorRegistrar();
         new TestClientConnector().RegisterActions(null!, registrar);
 
-        Assert.ThrowsAny<Exception>(() => registrar.Items.First(i => i.Id == "Valid").CreateInstance<IAsyncKfiBrowse>());
+        var refused = Assert.Throws<Exception>(() => registrar.Items.First(i => i.Id == "Valid").CreateInstance<IAsyncKfiBrowse>());
+        Assert.StartsWith("Unable to create instance of action", refused.Message);
     }
 }

@@ -89,6 +89,7 @@ public class PluginHostContractsTests
     [Fact]
     public void Missing_command_line_option_throws()
     {
-        Assert.ThrowsAny<Exception>(() => CommandLineArguments.ToOptions(["--assembly-path=a.dll"]));
+        var missing = Assert.Throws<Exception>(() => CommandLineArguments.ToOptions(["--assembly-path=a.dll"]));
+        Assert.StartsWith("Missing required command line argument", missing.Message);
     }
 }

@@ -50,6 +50,6 @@ public class PdfFixedDocumentTests
     [Fact]
     public void A_damaged_file_is_refused()
     {
-        Assert.ThrowsAny<Exception>(() => new PdfFixedDocument(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("%PDF-1.7\nnot a pdf"))));
+        Assert.Throws<Mivoza.Pdf.Core.Exceptions.PdfInvalidDataException>(() => new PdfFixedDocument(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("%PDF-1.7\nnot a pdf"))));
     }
 }

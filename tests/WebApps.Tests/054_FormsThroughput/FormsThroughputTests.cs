@@ -55,4 +55,15 @@ public class FormsThroughputTests : IDisposable
         Assert.False(await facade.CountQuota(Guid.NewGuid(), "page", default));
         Assert.Equal(2, Assert.Single(await facade.ActivePools()).UsedQuota);
     }
+
+    [Fact]
+    public async Task A_changed_licence_quota_is_saved_on_the_open_pool()
+    {
+        var facade = await open("true");
+
+        _host.LoadLicence(("DFA", Option("Quota", "5") + Option("QuotaOverageAllowed", "true")));
+        await _host.Services.GetRequiredService<IPoolUpdater>().Update(_host.Licences.License!, _host.Licences.LicenseQuota, default);
+
+        Assert.Equal(5, Assert.Single(await facade.ActivePools()).TotalQuota);
+    }
 }

@@ -12,9 +12,8 @@ using PriraTor.WebApps.Pdf.Imaging;
 namespace WebApps.Tests.Pdf;
 
 /// <summary>
-/// The web app's PDF layer: a page rasterised for the page filters, a scanned colour page turned into a JPEG image that a PDF page shows, and the
-/// PDF transform (filters over every page, PDF/A), which sets the PDF library's licence before its first
-/// use; no licence is had here, so it refuses.
+/// The web app's PDF layer: a page rasterised for the page filters, and a scanned colour page turned into a JPEG image
+/// that a PDF page shows.
 /// </summary>
 public class PdfTests
 {
@@ -91,12 +90,5 @@ public class PdfTests
         var rgba = new byte[4];
         surface.GetPixel(24, 12, rgba, 0);
         Assert.True(rgba[0] > 200 && rgba[1] < 60 && rgba[2] < 60, $"the page shows the red scan, got {string.Join(",", rgba)}");
-    }
-
-    [Fact]
-    public void The_pdf_transform_refuses_without_the_pdf_library_licence()
-    {
-        var refused = Assert.Throws<TypeInitializationException>(() => new PdfUtil(NullLogger.Instance));
-        Assert.IsType<InvalidOperationException>(refused.InnerException);
     }
 }

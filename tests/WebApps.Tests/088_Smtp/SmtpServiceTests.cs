@@ -73,7 +73,8 @@ public class SmtpServiceTests : IDisposable
     {
         using var server = new SmtpListener(refuseRecipients: true);
 
-        await Assert.ThrowsAnyAsync<Exception>(() => service(server.Port).SendEmail("nobody@example.test", "s", "b"));
+        var refused = await Assert.ThrowsAsync<MailKit.Net.Smtp.SmtpCommandException>(() => service(server.Port).SendEmail("nobody@example.test", "s", "b"));
+        Assert.Equal(MailKit.Net.Smtp.SmtpErrorCode.RecipientNotAccepted, refused.ErrorCode);
 
         var log = await _context.EmailLogs.SingleAsync();
         Assert.False(log.Success);

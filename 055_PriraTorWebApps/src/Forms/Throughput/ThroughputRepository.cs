@@ -57,11 +57,24 @@ public class ThroughputRepository: IThroughputRepository
     /// </summary>
     public async Task Update(Pool pool)
     {
-        var poolDto = await _storageContext.FindAsync<PoolDto>((Guid)pool.Id);
+        var poolDto = await _storageContext.FindAsync<PoolDto>(pool.Id.Value);
 
         if (poolDto is not null)
         {
             var momento = pool.CreateMomento();
+            // ModifiedOn is stamped here in UTC rather than copied from the momento.
+            poolDto.ModifiedOn = DateTime.UtcNow;
+            poolDto.ModifiedBy = momento.ModifiedBy;
+            poolDto.CreatedBy = momento.CreatedBy;
+            poolDto.ProcessorGroup = momento.ProcessorGroup;
+            poolDto.Name = momento.Name;
+            poolDto.Description = momento.Description;
+            poolDto.Disabled = momento.Disabled;
+            // Version counts up from the stored value, not the momento's, so a save from 3 gives
+            // 4.
+            poolDto.Version = poolDto.Version + 1;
+            poolDto.UploadPath = momento.UploadPath;
+            // What a forms pool holds of its own: a changed quota is saved here.
             poolDto.Expiry = momento.Expiry;
             poolDto.Quota = momento.Quota;
             _storageContext.Update(poolDto);
@@ -72,9 +85,9 @@ public class ThroughputRepository: IThroughputRepository
     }
     public async Task<Pool?> GetById(Id<Pool> id)
     {
-        var poolDto = await _storageContext.FindAsync<PoolDto>((Guid)id);
+        var poolDto = await _storageContext.FindAsync<PoolDto>(id.Value);
         // Returns null when no row has that id.
-        return poolDto is null ? null : Pool.FromMomento(Mapper.Map<PoolMomento>(poolDto));
+        return poolDto is null ? null : Pool.Rehydrate(Mapper.Map<PoolMomento>(poolDto));
     }
     public IUnitOfWork UnitOfWork { get; }
 }

@@ -49,7 +49,7 @@ public class ProcessorStageV2 : EntityBase
         Handle<StageFailed>(e =>
         {
             _jobs.Last().Route(e);
-            Status = StageStatus.Failed;
+            Status = StageStatus.Faulted;
         });
         
         Handle<StageCancelled>(e =>
@@ -89,7 +89,7 @@ public class ProcessorStageV2 : EntityBase
     public bool IsQueued => Status == StageStatus.Queued;
     public bool IsRunning => Status == StageStatus.Running;
     public bool IsCancelled => Status == StageStatus.Cancelled;
-    public bool IsFaulted => Status == StageStatus.Failed;
+    public bool IsFaulted => Status == StageStatus.Faulted;
     /// <summary>
     /// Only queued or running stages can be cancelled.
     /// </summary>
