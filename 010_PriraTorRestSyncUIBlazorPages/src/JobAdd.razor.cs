@@ -76,8 +76,8 @@ namespace PriraTor.RestSync.UI.Blazor.Pages
             // Both file types count when the path ends in ".csv" in any case, so "data.CSV" gives
             // true. The extension is only checked once the source is a file type.
             return _job.SourceType
-                is JobSourceTypes.FileXml
-                or JobSourceTypes.FileCsv
+                is JobSourceTypes.LocalFile
+                or JobSourceTypes.RemoteFile
                 && Path.GetExtension(_job.FilePath).ToLower() == ".csv";
         }
     }

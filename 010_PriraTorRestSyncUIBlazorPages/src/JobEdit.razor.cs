@@ -67,9 +67,9 @@ namespace PriraTor.RestSync.UI.Blazor.Pages
 
         private bool IsCsvFileSource()
         {
-            // Database sources count too; ".CSV" matches because the extension is lowercased.
-            return (_job.SourceType == JobSourceTypes.File ||
-                    _job.SourceType == JobSourceTypes.Database) &&
+            // Local file sources count too; ".CSV" matches because the extension is lowercased.
+            return (_job.SourceType == JobSourceTypes.RemoteFile ||
+                    _job.SourceType == JobSourceTypes.LocalFile) &&
                    Path.GetExtension(_job.FilePath).ToLower() == ".csv";
         }
     }

@@ -7,4 +7,6 @@ namespace PriraTor.RestSync.Domain.Entities;
 public abstract class ConnectionProfile : Entity
 {
     public string Type { get; protected init; }
+
+    public string Name { get; set; }
 }

@@ -13,6 +13,11 @@ public interface IProjectRepository
 {
     Task<IReadOnlyList<Project>> GetAllAsync();
 
+    /// <summary>
+    /// Every project with its authentication, headers, jobs (and their children) and schedules.
+    /// </summary>
+    Task<IReadOnlyList<Project>> GetAllIncludingChildObjectsAsync();
+
     /// <param name="track_changes">
     /// If true (inverse of EF's read only option), EF will track any entity changes returned.
     /// </param>

@@ -29,8 +29,8 @@ internal class AuthenticationProfileConfiguration : IEntityTypeConfiguration<Aut
         builder.HasDiscriminator(entity => entity.AuthenticationType)
             .HasValue<NoneAuthenticationProfile>(AuthenticationTypes.None)
             .HasValue<BasicAuthenticationProfile>(AuthenticationTypes.Basic)
-            .HasValue<OAuthAuthenticationProfile>(AuthenticationTypes.OAuth)
-            .HasValue<JobPacAuthenticationProfile>(AuthenticationTypes.JobPAC);
+            .HasValue<OAuthAuthenticationProfile>(AuthenticationTypes.OAuth20)
+            .HasValue<JobPacAuthenticationProfile>(AuthenticationTypes.JobPac);
 
         builder.Property(entity => entity.AuthenticationType)
             .HasColumnName("AuthenticationType")

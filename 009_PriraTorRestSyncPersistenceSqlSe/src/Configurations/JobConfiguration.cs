@@ -26,10 +26,10 @@ internal class JobConfiguration : IEntityTypeConfiguration<Job>
             .HasColumnName("Enabled")
             .IsRequired();
         // The database default applies only when an insert omits the column, so rows created
-        // before this column existed read as Rest.
+        // before this column existed read as RestApi.
         builder.Property(entity => entity.SourceType)
             .HasColumnName("SourceType")
-            .HasDefaultValue(JobSourceTypes.Rest)
+            .HasDefaultValue(JobSourceTypes.RestApi)
             .IsRequired();
         builder.Property(entity => entity.ApiPath)
             .HasColumnName("ApiPath");
@@ -81,7 +81,7 @@ internal class JobConfiguration : IEntityTypeConfiguration<Job>
             {
                 child.Property(p => p.Strategy)
                     .HasColumnName("RefreshStrategy")
-                    .HasDefaultValue(RefreshStrategy.Disabled)
+                    .HasDefaultValue(RefreshStrategy.None)
                     .IsRequired();
                 child.Property(p => p.QueryParameter)
                     .HasColumnName("RefreshQueryParameter");

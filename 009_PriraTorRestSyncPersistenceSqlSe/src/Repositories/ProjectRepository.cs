@@ -32,6 +32,11 @@ public class ProjectRepository(AppDbContext db_context) : IProjectRepository
         return await QueryProjectsAsNoTracking().ToListAsync();
     }
 
+    public async Task<IReadOnlyList<Project>> GetAllIncludingChildObjectsAsync()
+    {
+        return await QueryProjectsAsNoTracking().ToListAsync();
+    }
+
     public async Task<Project?> GetByIdAsync(Guid id, bool track_changes = false)
     {
         var project = await QueryProjectsAsNoTracking().FirstOrDefaultAsync(i => i.Id == id);

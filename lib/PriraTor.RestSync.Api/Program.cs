@@ -1,0 +1,3 @@
+using PriraTor.RestSync.Api;
+
+RestSyncHost.Build(args).Run();
