@@ -66,6 +66,12 @@ namespace PriraTor.Server.Coordinator
 
             _process.Start();
 
+            // Named events exist on Windows only: elsewhere the start goes on without the ready signal.
+            if (!OperatingSystem.IsWindows())
+            {
+                return true;
+            }
+
             // The handle is opened after the process starts; if the worker creates it first, both
             // refer to the same named event.
             using var wait_handle = new EventWaitHandle(false, EventResetMode.ManualReset, event_name, out var _);

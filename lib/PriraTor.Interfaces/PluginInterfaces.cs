@@ -57,28 +57,64 @@ namespace PriraTor.Interfaces
     /// <summary>Job import handler of a plug-in.</summary>
     public interface IImport
     {
+        UserConfigurableParameter[] ImportParameters { get; }
+        int EditCustomParameter(string parameter_id, ref UserConfigurableParameter[] import_parameters, ref string value_out);
+        /// <summary>Returns the plug-in's status code (1 accepted) and the path of the document it fetched.</summary>
+        int ImportDocument(string import_folder, ref UserConfigurableParameter[] import_parameters, string import_file_types, string delete_file_types, ref string returned_document_path);
     }
 
     /// <summary>Job output handler of a plug-in.</summary>
     public interface IOutput
     {
+        UserConfigurableParameter[] OutputParameters { get; }
+        int EditCustomParameter(string parameter_id, ref UserConfigurableParameter[] output_parameters, ref string value_out);
+        /// <summary>Returns the plug-in's status code (1 accepted).</summary>
+        int OutputDocument(string document_path, ref UserConfigurableParameter[] output_parameters, string previous_document_reference);
     }
 
     /// <summary>KFI browse handler of a plug-in.</summary>
     public interface IKFI
     {
+        UserConfigurableParameter[] FieldBrowseParameters { get; }
+        int BrowseField(ref UserConfigurableParameter[] field_parameters, ref string[] values_out, ref string[] hidden_values_out);
+        int EditCustomParameter(string parameter_id, ref UserConfigurableParameter[] field_parameters, ref string value_out);
+        int FieldReturnsHiddenData(ref UserConfigurableParameter[] field_parameters);
+        int FieldUsesOwnDialog(ref UserConfigurableParameter[] field_parameters);
     }
 
     /// <summary>Upload handler of a plug-in.</summary>
     public interface IUpload
     {
+        UserConfigurableParameter[] UploadParameters { get; }
+        bool AllowArbitraryFieldNameEntry(ref UserConfigurableParameter[] upload_parameters);
+        int BrowseStaticFieldValue(string field_name, ref string field_value, ref UserConfigurableParameter[] upload_parameters, ref UploadTargetField[] upload_fields);
+        int EditCustomParameter(string parameter_id, ref UserConfigurableParameter[] upload_parameters, ref string value_out);
+        int GetBuiltinUploadFields(ref UploadTargetField[] upload_fields);
+        int GetCustomUploadFields(ref UploadTargetField[] upload_fields, ref UserConfigurableParameter[] upload_parameters, ref UploadTargetField[] custom_fields);
+        int GetUploadFieldTypes(ref string[] upload_field_types);
+        bool UploadDocument(string document_path, string index_file_path, ref UploadTargetField[] upload_fields, ref UserConfigurableParameter[] upload_parameters, ref IStatusProvider upload_status);
+    }
+
+    /// <summary>Progress of an upload, handed to the plug-in.</summary>
+    public interface IStatusProvider
+    {
+        int ProgessIncrements { get; set; }
+        int ProgressPosition { get; set; }
+        string StatusMessage { get; }
+        void IncrementStatus(string status_message);
+        void SetStatus(string status_message, int progress_position);
     }
 
     /// <summary>The class every plug-in assembly implements; the host finds it by this interface.</summary>
     public interface IConnection
     {
         bool Initialise(ref ISystemSettings system_settings, ref ILogging plugin_log);
+        bool Connect(ref UserConfigurableParameter[] connection_parameters);
         void Disconnect(bool full_disconnect);
+        /// <summary>Returns 1 when the plug-in knows the property of the document it handled last, 0 otherwise.</summary>
+        int RecentDocumentProperty(int property_id, ref string value_out);
+        int EditCustomParameter(string parameter_id, ref UserConfigurableParameter[] connection_parameters, ref string value_out);
+        UserConfigurableParameter[] ConnectionParameters { get; }
         IImport ImportHandler { get; }
         IOutput OutputHandler { get; }
         IKFI KFIHandler { get; }

@@ -40,7 +40,19 @@ namespace PriraTor.PluginHost
             _cts = cts;
             _logger = logger;
 
-            // hook the application exit event for debugging
+            // hook the application exit event for debugging (Windows Forms is there on Windows only)
+            if (OperatingSystem.IsWindows())
+            {
+                HookApplicationExit();
+            }
+        }
+
+        /// <summary>
+        /// Kept out of the constructor so that it runs where the Windows Forms assembly can't be loaded.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void HookApplicationExit()
+        {
             Application.ApplicationExit += (s, e) =>
             {
                 _logger.LogTrace("ApplicationExit: ThreadId={ThreadId}", Thread.CurrentThread.ManagedThreadId);

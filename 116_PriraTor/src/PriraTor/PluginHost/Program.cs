@@ -19,9 +19,12 @@ namespace PriraTor.PluginHost
     {
         private static async Task Main(string[] args)
         {
-            // Both calls must run before any window is created, or Windows Forms throws.
-            Application.EnableVisualStyles();
-            Application.SetCompatibleTextRenderingDefault(false);
+            // Both calls must run before any window is created, or Windows Forms throws. Windows Forms
+            // is there on Windows only: elsewhere the host runs without it (no plug-in dialogs).
+            if (OperatingSystem.IsWindows())
+            {
+                InitialiseWindowsForms();
+            }
 
             var options = CommandLineArguments.ToOptions(args);
             var cts = new CancellationTokenSource();
@@ -76,8 +79,15 @@ namespace PriraTor.PluginHost
                 // through this token.
                 cts.Token.Register(server.Stop);
 
+                // Named events and memory maps exist on Windows only: elsewhere the parent learns the
+                // port from the "Client started" log message it receives.
+                if (!OperatingSystem.IsWindows())
+                {
+                    server.Start();
+                    logger.LogInformation("Client started on port {port}", server.Port);
+                }
                 // Only Modify rights are requested, which is enough to call Set.
-                using (var readyEventWaitHandle = EventWaitHandle.OpenExisting(options.ReadyEventWaitHandleName, EventWaitHandleRights.Modify))
+                else using (var readyEventWaitHandle = EventWaitHandleAcl.OpenExisting(options.ReadyEventWaitHandleName, EventWaitHandleRights.Modify))
                 {
                     try
                     {
@@ -110,6 +120,16 @@ namespace PriraTor.PluginHost
             {
                 cts?.Dispose();
             }
+        }
+
+        /// <summary>
+        /// Kept out of Main so that Main runs where the Windows Forms assembly can't be loaded.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void InitialiseWindowsForms()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
         }
     }
 }

@@ -31,6 +31,8 @@ namespace PriraTor.PluginHost.Shared.ApplicationServices.Contracts
         [ProtoEnum(Name = "Global")]
         Global,
         [ProtoEnum(Name = "Local")]
-        Local
+        Local,
+        // The plug-in host's name for the running job's own (local) store.
+        Job = Local
     }
 }

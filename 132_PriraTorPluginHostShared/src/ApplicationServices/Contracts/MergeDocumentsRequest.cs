@@ -25,6 +25,9 @@ namespace PriraTor.PluginHost.Shared.ApplicationServices.Contracts
         [ProtoEnum(Name = "AppendToDocument")]
         AppendToDocument,
         [ProtoEnum(Name = "PrependToDocument")]
-        PrependToDocument
+        PrependToDocument,
+        // The names the plug-in host's document combiner uses.
+        Append = AppendToDocument,
+        Prepend = PrependToDocument
     }
 }
