@@ -11,6 +11,19 @@ namespace PriraTor.Connectors.Sdk.Client
         Accepted = 2,
         Unauthorised = 4,
         Forbidden = 8,
+        // Names Core (110) uses; new members (an alias where the name means a member above).
+        Abort = Cancelled,
+        Cancel = Cancelled,
+        ConnectorIsNotAuthorised = Unauthorised,
+        Fail = Error,
+        Failed = Error,
+        NotSupported = 14,
+        Ok = Accepted,
+        Success = Accepted,
+        Successful = Accepted,
+        Unsuccessful = Error,
+        UserCancel = Cancelled,
+        UserOk = Accepted,
     }
 
     /// <summary>

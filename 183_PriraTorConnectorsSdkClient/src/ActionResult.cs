@@ -9,7 +9,16 @@ namespace PriraTor.Connectors.Sdk.Client
         Error = -1,
         UserCancelled = 0,
         UserAccepted = 1,
-        Unauthorised = 2
+        Unauthorised = 2,
+        // The names connectors and hosts return and test: the same codes as UserCancelled/UserAccepted.
+        Cancelled = UserCancelled,
+        Success = UserAccepted,
+        // The name connectors return for a failed action: the Error code.
+        Failed = Error,
+        // Names Core (110) uses; new members (an alias where the name means a member above).
+        Accept = Success,
+        Normal = 4,
+        SystemError = 5,
     }
 
     /// <summary>

@@ -16,6 +16,11 @@ namespace PriraTor.Connectors.Sdk.Client
         UserWarnings   = 0x02,
         UserPrompts    = 0x04,
         All            = 0x07,
+        // Names Core (110) uses; new members.
+        Default = 8,
+        Dialog = 16,
+        MessageBox = 32,
+        Operate = 64,
     }
 
     public interface IContext : IContextBase

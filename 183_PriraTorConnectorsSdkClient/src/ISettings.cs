@@ -44,22 +44,22 @@ namespace PriraTor.Connectors.Sdk.Client
                  string value, string default_value, IEnumerable<string> lookup_values, string checked_value, string unchecked_value,
                  bool is_enabled, bool is_visible);
 
-        bool AddTextSetting(string id, string display_name, string tooltip, ConnectorTextBoxValidations textbox_validation,
-                            string default_value, string? parent_id = null, string? category = null);
+        bool AddTextSetting(string id, string display_name, string tooltip, ConnectorTextBoxValidations textbox_validation = ConnectorTextBoxValidations.NoValidation,
+                            string default_value = "", string? parent_id = null, string? category = null);
 
-        bool AddPasswordSetting(string id, string display_name, string tooltip, string default_value,
+        bool AddPasswordSetting(string id, string display_name, string tooltip, string default_value = "",
                                 string? parent_id = null, string? category = null);
 
         bool AddListSetting(string id, string display_name, string tooltip, ConnectorEditModes edit_mode, string default_value,
                             IEnumerable<string> lookup_values, string? parent_id = null, string? category = null);
 
         bool AddBrowseSetting(string id, string display_name, string tooltip, ConnectorBrowseButtons browse_button_type,
-                              ConnectorEditModes edit_mode, string default_value, string? parent_id = null, string? category = null);
+                              ConnectorEditModes edit_mode = ConnectorEditModes.FreeFormEntry, string default_value = "", string? parent_id = null, string? category = null);
 
         /// <summary>
         /// The default state is given as a bool, not as the checked or unchecked string.
         /// </summary>
-        bool AddCheckBoxSetting(string id, string display_name, string tooltip, string checked_value, string unchecked_value,
-                                bool checked_by_default, string? parent_id = null, string? category = null);
+        bool AddCheckBoxSetting(string id, string display_name, string tooltip, string checked_value = "true", string unchecked_value = "false",
+                                bool checked_by_default = false, string? parent_id = null, string? category = null);
     }
 }

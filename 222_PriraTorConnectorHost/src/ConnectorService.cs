@@ -6,6 +6,8 @@ using PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts;
 using PriraTor.ConnectorHost.Shared.ConnectorHostServices.Mappers;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using ClientActionInfo = PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts.ClientActionInfo;
+using ConnectorSetting = PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts.ConnectorSetting;
 
 namespace PriraTor.ConnectorHost;
 
@@ -48,7 +50,7 @@ internal sealed class ConnectorService : IConnectorService
                     Id = action_descriptor.Id,
                     DisplayName = action_descriptor.Name,
                     Description = action_descriptor.Description,
-                    ActionType = action_descriptor.ActionType
+                    ActionType = (Shared.ConnectorHostServices.Contracts.ClientActionTypes)action_descriptor.ActionType
                 })
                 .ToList();
         }

@@ -104,10 +104,8 @@ namespace PriraTor.ConnectorHost
                 action_provider.SettingDefinitions(connector_context, browse_settings);
                 _settingMapper.ApplyValues(request.BrowseSettings ?? Array.Empty<ConnectorSettingValue>(), browse_settings);
 
-                // Starts at the enum default; if the connector leaves the ref value unchanged,
-                // that default is what gets mapped and returned.
-                KfiFieldTypes fieldType = default;
-                var action_result = action_provider.GetKfiFieldType(connector_context, connection_settings, browse_settings, ref fieldType);
+                // The connector sets the field type through the out value.
+                var action_result = action_provider.GetKfiFieldType(connector_context, connection_settings, browse_settings, out PriraTor.Connectors.Sdk.Client.Actions.KfiFieldTypes fieldType);
 
                 return new GetKfiFieldTypeResult
                 {

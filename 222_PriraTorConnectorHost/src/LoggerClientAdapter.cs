@@ -3,6 +3,7 @@ using PriraTor.ConnectorHost.Shared.ApplicationServices.Contracts;
 using PriraTor.ConnectorHost.Shared.ApplicationServices.Mappers;
 using Microsoft.Extensions.Logging;
 using System;
+using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 
 namespace PriraTor.ConnectorHost
 {

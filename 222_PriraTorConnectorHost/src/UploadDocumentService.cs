@@ -1,6 +1,5 @@
 using Grpc.Core;
 
-using PriraTor.ConnectorHost.Callbacks;
 using PriraTor.ConnectorHost.Client;
 using PriraTor.ConnectorHost.Client.Mappers;
 using PriraTor.ConnectorHost.Shared.ConnectorHostServices;
@@ -41,7 +40,7 @@ internal sealed class UploadDocumentService : ActionProviderService<IAsyncUpload
             action_provider.SettingDefinitions(connector_context, action_settings);
             _settingMapper.ApplyValues(request.UploadSettings ?? Enumerable.Empty<ConnectorSettingValue>(), action_settings);
 
-            var field_set = FieldSetMapper.Map(request.CurrentFieldSet);
+            var field_set = Client.Mappers.FieldSetMapper.Map(request.CurrentFieldSet);
             // The connector may change the value through the ref argument; the returned NewValue
             // is whatever it left there, or the request's value unchanged.
             string new_value = request.CurrentValue;
@@ -84,7 +83,7 @@ internal sealed class UploadDocumentService : ActionProviderService<IAsyncUpload
             return new GetBuiltInUploadFieldsResult()
             {
                 ActionResult = ActionResultMapper.Map(action_result),
-                FieldSetDefinition = FieldSetDefinitionMapper.Map(field_set_definition)
+                FieldSetDefinition = Shared.ConnectorHostServices.Mappers.FieldSetDefinitionMapper.Map(field_set_definition)
             };
         });
     }
@@ -101,7 +100,7 @@ internal sealed class UploadDocumentService : ActionProviderService<IAsyncUpload
             action_provider.SettingDefinitions(connector_context, action_settings);
             _settingMapper.ApplyValues(request.UploadSettings ?? Enumerable.Empty<ConnectorSettingValue>(), action_settings);
 
-            var field_set = FieldSetMapper.Map(request.CurrentFieldSet);
+            var field_set = Client.Mappers.FieldSetMapper.Map(request.CurrentFieldSet);
             // Custom fields are mapped against the templates of the current field set, so the
             // field set must be mapped first.
             var custom_fields = Client.Mappers.CustomFieldsMapper.Map(request.CustomFields, field_set.Definition.Templates);
@@ -131,7 +130,7 @@ internal sealed class UploadDocumentService : ActionProviderService<IAsyncUpload
             action_provider.SettingDefinitions(connector_context, action_settings);
             _settingMapper.ApplyValues(request.UploadSettings ?? Enumerable.Empty<ConnectorSettingValue>(), action_settings);
 
-            var field_set = FieldSetMapper.Map(request.FieldSet);
+            var field_set = Client.Mappers.FieldSetMapper.Map(request.FieldSet);
             // Starts empty and is filled by the connector during upload; its contents become the
             // result's DocumentReferences.
             var document_references = new ConnectorHost.Client.DocumentReferences();

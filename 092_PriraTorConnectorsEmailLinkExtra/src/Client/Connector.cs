@@ -22,7 +22,8 @@ public class Connector : IConnector
     public string Description => "Retreives a PDF from the link in an email";
 
     /// <inheritdoc/>
-    public string? DocumentationPath => null;
+    // No documentation: an empty path, as the manifest requires a non-null one.
+    public string DocumentationPath => string.Empty;
 
     /// <inheritdoc/>
     public void RegisterActions(IBasicContext context, IConnectorActions actions)

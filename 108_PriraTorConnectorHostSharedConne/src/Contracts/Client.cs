@@ -1,5 +1,4 @@
 using System;
-using PriraTor.ConnectorHost.Shared.Security;
 using ProtoBuf;
 
 namespace PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts

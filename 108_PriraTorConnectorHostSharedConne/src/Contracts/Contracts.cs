@@ -209,25 +209,25 @@ namespace PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts
         /// <summary>
         /// Error action result.
         /// </summary>
-        [ProtoEnum(Name = "Error", Value = -1)]
+        [ProtoEnum(Name = "Error")]
         Error = -1,
 
         /// <summary>
         /// User cancelled action result.
         /// </summary>
-        [ProtoEnum(Name = "UserCancelled", Value = 0)]
+        [ProtoEnum(Name = "UserCancelled")]
         UserCancelled = 0,
 
         /// <summary>
         /// User accepted action result.
         /// </summary>
-        [ProtoEnum(Name = "UserAccepted", Value = 1)]
+        [ProtoEnum(Name = "UserAccepted")]
         UserAccepted = 1,
 
         /// <summary>
         /// Unauthorised action result.
         /// </summary>
-        [ProtoEnum(Name = "Unauthorised", Value = 2)]
+        [ProtoEnum(Name = "Unauthorised")]
         Unauthorised = 2
     }
 

@@ -14,7 +14,7 @@ internal static class ClientActionInfoMapper
         Id = source.Id,
         DisplayName = source.DisplayName,
         Description = source.Description,
-        ActionType = source.ActionType
+        ActionType = (grpc.ClientActionTypes)source.ActionType
     };
 
     public static ClientActionInfo FromGrpc(grpc.ClientActionInfo source) => new()
@@ -22,6 +22,6 @@ internal static class ClientActionInfoMapper
         Id = source.Id,
         DisplayName = source.DisplayName,
         Description = source.Description,
-        ActionType = source.ActionType
+        ActionType = (ClientActionTypes)source.ActionType
     };
 }

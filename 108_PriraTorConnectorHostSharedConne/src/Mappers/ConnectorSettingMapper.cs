@@ -31,11 +31,11 @@ public sealed class ConnectorSettingMapper
             LookupValues = setting.LookupValues?.ToArray() ?? System.Array.Empty<string>(),
             Tooltip = setting.Tooltip,
             ParentId = setting.ParentId,
-            SettingEditor = setting.SettingEditor,
-            TextBoxValidation = setting.TextBoxValidation,
-            BrowseButtonType = setting.BrowseButtonType,
+            SettingEditor = (Contracts.ConnectorSettingEditors)setting.SettingEditor,
+            TextBoxValidation = (Contracts.ConnectorTextBoxValidations)setting.TextBoxValidation,
+            BrowseButtonType = (Contracts.ConnectorBrowseButtons)setting.BrowseButtonType,
             Category = setting.Category,
-            EditMode = setting.EditMode,
+            EditMode = (Contracts.ConnectorEditModes)setting.EditMode,
             CheckedValue = setting.CheckedValue,
             DefaultValue = setting.DefaultValue,
             UncheckedValue = setting.UncheckedValue,
@@ -70,7 +70,7 @@ public sealed class ConnectorSettingMapper
         {
             switch (item.SettingEditor)
             {
-                case ConnectorSettingEditors.CheckBoxSettingEditor:
+                case Contracts.ConnectorSettingEditors.CheckBoxSettingEditor:
                     // A check box starts checked only when its default equals the checked value,
                     // ignoring case under the current culture. For example, "TRUE" against "true"
                     // gives checked, and a null default against a non-null checked value gives
@@ -86,8 +86,8 @@ public sealed class ConnectorSettingMapper
                         item.ParentId,
                         item.Category);
                     break;
-                case ConnectorSettingEditors.ComboBoxSettingEditor:
-                    var modeForComboBox = item.EditMode;
+                case Contracts.ConnectorSettingEditors.ComboBoxSettingEditor:
+                    var modeForComboBox = (PriraTor.Connectors.Sdk.Client.ConnectorEditModes)item.EditMode;
                     target.AddListSetting(
                         item.Id,
                         item.DisplayName,
@@ -98,7 +98,7 @@ public sealed class ConnectorSettingMapper
                         item.ParentId,
                         item.Category);
                     break;
-                case ConnectorSettingEditors.PasswordSettingEditor:
+                case Contracts.ConnectorSettingEditors.PasswordSettingEditor:
                     target.AddPasswordSetting(
                         item.Id,
                         item.DisplayName,
@@ -107,8 +107,8 @@ public sealed class ConnectorSettingMapper
                         item.ParentId,
                         item.Category);
                     break;
-                case ConnectorSettingEditors.TextBoxSettingEditor:
-                    var validation = item.TextBoxValidation;
+                case Contracts.ConnectorSettingEditors.TextBoxSettingEditor:
+                    var validation = (PriraTor.Connectors.Sdk.Client.ConnectorTextBoxValidations)item.TextBoxValidation;
                     target.AddTextSetting(
                         item.Id,
                         item.DisplayName,
@@ -118,9 +118,9 @@ public sealed class ConnectorSettingMapper
                         item.ParentId,
                         item.Category);
                     break;
-                case ConnectorSettingEditors.TextWithBrowseButtonSettingEditor:
-                    var mode = item.EditMode;
-                    var button = item.BrowseButtonType;
+                case Contracts.ConnectorSettingEditors.TextWithBrowseButtonSettingEditor:
+                    var mode = (PriraTor.Connectors.Sdk.Client.ConnectorEditModes)item.EditMode;
+                    var button = (PriraTor.Connectors.Sdk.Client.ConnectorBrowseButtons)item.BrowseButtonType;
                     target.AddBrowseSetting(
                         item.Id,
                         item.DisplayName,

@@ -10,11 +10,11 @@ public static class DialogFilterMapper
 {
     public static DialogFilter Map(PriraTor.Connectors.Sdk.Client.DialogFilter input)
     {
-        return input;
+        return (DialogFilter)input;
     }
 
     public static PriraTor.Connectors.Sdk.Client.DialogFilter Map(DialogFilter input)
     {
-        return input;
+        return (PriraTor.Connectors.Sdk.Client.DialogFilter)input;
     }
 }

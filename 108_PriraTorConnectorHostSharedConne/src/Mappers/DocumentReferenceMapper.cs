@@ -23,7 +23,7 @@ public static class DocumentReferenceMapper
             BarcodeValue = document_reference.BarcodeValue,
             InternalValue = document_reference.InternalValue,
             Name = document_reference.Name,
-            ReferenceType = document_reference.ReferenceType,
+            ReferenceType = (DocumentReferenceTypes)document_reference.ReferenceType,
             UserDisplayName = document_reference.UserDisplayName,
             UserDisplayValue = document_reference.UserDisplayValue
         };
@@ -47,7 +47,7 @@ public static class DocumentReferenceMapper
                 document_reference.UserDisplayValue,
                 document_reference.InternalValue,
                 document_reference.BarcodeValue,
-                document_reference.ReferenceType);
+                (PriraTor.Connectors.Sdk.Core.DocumentReferenceTypes)document_reference.ReferenceType);
         }
     }
 }

@@ -10,11 +10,11 @@ public static class FieldDefinitionObjectTypesMapper
 {
     public static FieldDefinitionObjectTypes Map(PriraTor.Connectors.Sdk.Client.Actions.Upload.FieldDefinitionObjectTypes input)
     {
-        return input;
+        return (FieldDefinitionObjectTypes)input;
     }
 
     public static PriraTor.Connectors.Sdk.Client.Actions.Upload.FieldDefinitionObjectTypes Map(FieldDefinitionObjectTypes input)
     {
-        return input;
+        return (PriraTor.Connectors.Sdk.Client.Actions.Upload.FieldDefinitionObjectTypes)input;
     }
 }

@@ -16,7 +16,7 @@ internal static class ServiceActionInfoMapper
 			Id = source.Id,
 			DisplayName = source.DisplayName,
 			Description = source.Description ?? throw new ArgumentNullException(nameof(source.Description)),
-			ActionType = source.ActionType
+			ActionType = (Contracts.ServiceActionTypes)source.ActionType
 		};
 	}
 
@@ -30,7 +30,7 @@ internal static class ServiceActionInfoMapper
 			Id = source.Id,
 			DisplayName = source.DisplayName,
 			Description = source.Description,
-			ActionType = source.ActionType
+			ActionType = (ServiceActionTypes)source.ActionType
 		};
 	}
 }

@@ -19,7 +19,8 @@ public class Connector : IConnector
     public string DisplayName { get; } = "PriraTor Archiver";
     public string Description { get; } = "PriraTor Archiver Connector";
     private const string ARCHIVE_PATH = "ArchivePath";
-    public string? DocumentationPath { get; }
+    // No documentation: an empty path, as the SDK's non-null DocumentationPath and the manifest require.
+    public string DocumentationPath { get; } = string.Empty;
     /// <summary>
     /// Created only in Load; calls that use the pool before Load will throw.
     /// </summary>
@@ -39,13 +40,13 @@ public class Connector : IConnector
 
     public bool SettingDefinitions(IContext context, ISettings setting_definitions)
     {
-        setting_definitions.AddBrowseSetting(ARCHIVE_PATH, "Archive Path", "The folder path where the archive should be created", ConnectorBrowseButtons.Directory);
+        setting_definitions.AddBrowseSetting(ARCHIVE_PATH, "Archive Path", "The folder path where the archive should be created", ConnectorBrowseButtons.FolderBrowseButton);
         return true;
     }
 
     ActionResult IConnector.Heartbeat(IBasicContext context)
     {
-        return ActionResult.Connected;
+        return ActionResult.Success;
     }
 
     ActionResult IConnector.Load(IBasicContext context, IServiceCollection service_collection)
@@ -54,7 +55,7 @@ public class Connector : IConnector
 
         _archivePool = new ArchivePool(context.Logger);
 
-        return ActionResult.Connected;
+        return ActionResult.Success;
     }
 
     ActionResult IConnector.Unload(IBasicContext context)
@@ -69,7 +70,7 @@ public class Connector : IConnector
 
         _currentArchive = null;
 
-        return ActionResult.Connected;
+        return ActionResult.Success;
     }
 
     /// <summary>

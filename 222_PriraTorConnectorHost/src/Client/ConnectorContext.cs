@@ -63,10 +63,18 @@ internal sealed class ConnectorContext : IContext
 
         // A dialog is shown only in interactive use: not routing, not running as a service, and
         // when user feedback dialogs are allowed. The message is recorded either way.
-        if (!RoutingMode && !RunningAsService && (AcceptableDialogs & DialogFilter.UserFeedback) != 0)
+        if (!RoutingMode && !RunningAsService && (AcceptableDialogs & DialogFilter.UserWarnings) != 0)
         {
-            MessageBox.Show(error_message, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            ShowUserErrorMessage(error_message);
         }
+    }
+
+    // Kept apart so that only showing the dialog needs Windows Forms: the unattended paths run
+    // where the desktop runtime is absent.
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    private static void ShowUserErrorMessage(string error_message)
+    {
+        MessageBox.Show(error_message, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
     }
 
     /// <summary>

@@ -12,5 +12,5 @@ public interface IOperationContext : IDisposable
     /// <summary>
     /// Returns a success flag with a message; the token lets a slow test be cancelled.
     /// </summary>
-    Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token);
+    Task<(bool success, string error_message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token);
 }

@@ -57,7 +57,19 @@ public class ConnectorAssembly
     {
         var interface_type = typeof(TInterface);
 
-        foreach (var type in _assembly.Value.GetTypes())
+        // Types whose base or interfaces can't be loaded here (a Windows Forms window where the
+        // desktop runtime is absent) are skipped; the connector types around them still load.
+        Type[] types;
+        try
+        {
+            types = _assembly.Value.GetTypes();
+        }
+        catch (ReflectionTypeLoadException ex)
+        {
+            types = ex.Types.Where(type => type is not null).ToArray()!;
+        }
+
+        foreach (var type in types)
         {
             // Interfaces are matched by full name rather than by Type identity, so a copy of the
             // SDK loaded in another context still matches; abstract types are skipped because they

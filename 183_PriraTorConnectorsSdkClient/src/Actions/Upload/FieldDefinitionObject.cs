@@ -10,6 +10,9 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         Field = 1,
 
         FieldSet = 2,
+
+        // The name the host and its callers use for Field.
+        TargetField = Field,
     }
 
 

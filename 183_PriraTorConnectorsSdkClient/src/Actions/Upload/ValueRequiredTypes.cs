@@ -10,5 +10,8 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         UserMandatory = 1,
 
         SystemMandatory = 2,
+
+        // The name connectors and the host use for Optional.
+        None = Optional,
     }
 }

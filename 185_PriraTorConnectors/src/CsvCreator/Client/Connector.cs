@@ -17,7 +17,8 @@ public class Connector : IConnector
 
     public string Description => "CSV Creator Connector";
 
-    public string? DocumentationPath => null;
+    // No documentation: an empty path, as the SDK's non-null DocumentationPath and the host's manifest require.
+    public string DocumentationPath => string.Empty;
 
     public void RegisterActions(IBasicContext context, IConnectorActions actions)
     {
@@ -43,7 +44,7 @@ public class Connector : IConnector
     /// </summary>
     ActionResult IConnector.Heartbeat(IBasicContext context)
     {
-        return ActionResult.True;
+        return ActionResult.Success;
     }
 
     /// <summary>
@@ -51,11 +52,11 @@ public class Connector : IConnector
     /// </summary>
     ActionResult IConnector.Load(IBasicContext context, IServiceCollection service_collection)
     {
-        return ActionResult.True;
+        return ActionResult.Success;
     }
 
     ActionResult IConnector.Unload(IBasicContext context)
     {
-        return ActionResult.True;
+        return ActionResult.Success;
     }
 }

@@ -31,9 +31,9 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
             bool default_to_static_value,
             IEnumerable<string> field_types,
             string selected_type,
-            int system_max_length,
-            int user_max_length_default,
-            ValueRequiredTypes value_required_default);
+            int system_max_length = 0,
+            int user_max_length_default = 0,
+            ValueRequiredTypes value_required_default = default);
 
         IFieldSetDefinition AddFieldSet(
             string name,

@@ -54,8 +54,8 @@ namespace PriraTor.ConnectorHost.Client.Upload
         /// Builds a new view on each access. The view is filtered by type, so its indexes count
         /// only fields and can differ from this[int].
         /// </summary>
-        public IFieldsView<ITargetFieldDefinition> Fields => new FieldsView<ITargetFieldDefinition>(_items.Values.OfType<ITargetFieldDefinition>(), field => field.Name);
-        public IFieldsView<IFieldSetDefinition> FieldSets => new FieldsView<IFieldSetDefinition>(_items.Values.OfType<IFieldSetDefinition>(), field => field.Name);
+        public IFieldsView<ITargetFieldDefinition> Fields => new FieldsView<ITargetFieldDefinition>(_items.Values.OfType<ITargetFieldDefinition>(), item => item.Name);
+        public IFieldsView<IFieldSetDefinition> FieldSets => new FieldsView<IFieldSetDefinition>(_items.Values.OfType<IFieldSetDefinition>(), item => item.Name);
 
         public ITargetFieldDefinition AddField(string name,
                                                string static_value_default,

@@ -90,8 +90,8 @@ internal sealed class ReadOnlyFieldSetDefinition : ICoreReadOnlyFieldDefinitionO
     /// Builds a fresh view on every access, filtered to target fields only; cache it when reading
     /// repeatedly.
     /// </summary>
-    public IFieldsView<IReadOnlyTargetFieldDefinition> Fields => new FieldsView<IReadOnlyTargetFieldDefinition>(_items.Values.OfType<IReadOnlyTargetFieldDefinition>(), field => field.Name);
-    public IFieldsView<IReadOnlyFieldSetDefinition> FieldSets => new FieldsView<IReadOnlyFieldSetDefinition>(_items.Values.OfType<IReadOnlyFieldSetDefinition>(), field => field.Name);
+    public IFieldsView<IReadOnlyTargetFieldDefinition> Fields => new FieldsView<IReadOnlyTargetFieldDefinition>(_items.Values.OfType<IReadOnlyTargetFieldDefinition>(), item => item.Name);
+    public IFieldsView<IReadOnlyFieldSetDefinition> FieldSets => new FieldsView<IReadOnlyFieldSetDefinition>(_items.Values.OfType<IReadOnlyFieldSetDefinition>(), item => item.Name);
     #endregion
 
     public IEnumerator<ICoreReadOnlyFieldDefinitionObject> GetEnumerator() => _items.Values.GetEnumerator();

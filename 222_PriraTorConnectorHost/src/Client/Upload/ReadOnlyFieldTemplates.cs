@@ -43,9 +43,9 @@ internal sealed class ReadOnlyFieldTemplates : IEnumerable<ICoreReadOnlyFieldDef
     /// <summary>
     /// A new filtered view is created on every access.
     /// </summary>
-    public IFieldsView<IReadOnlyTargetFieldDefinition> Fields => new FieldsView<IReadOnlyTargetFieldDefinition>(_items.Values.OfType<IReadOnlyTargetFieldDefinition>(), field => field.Name);
+    public IFieldsView<IReadOnlyTargetFieldDefinition> Fields => new FieldsView<IReadOnlyTargetFieldDefinition>(_items.Values.OfType<IReadOnlyTargetFieldDefinition>(), item => item.Name);
 
-    public IFieldsView<IReadOnlyFieldSetDefinition> FieldSets => new FieldsView<IReadOnlyFieldSetDefinition>(_items.Values.OfType<IReadOnlyFieldSetDefinition>(), field => field.Name);
+    public IFieldsView<IReadOnlyFieldSetDefinition> FieldSets => new FieldsView<IReadOnlyFieldSetDefinition>(_items.Values.OfType<IReadOnlyFieldSetDefinition>(), item => item.Name);
     #endregion
 
     public IEnumerator<ICoreReadOnlyFieldDefinitionObject> GetEnumerator() => _items.Values.GetEnumerator();

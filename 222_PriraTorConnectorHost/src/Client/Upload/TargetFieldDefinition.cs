@@ -7,7 +7,7 @@ namespace PriraTor.ConnectorHost.Client.Upload;
 /// <summary>
 /// Mutable, editable form of a target field definition; AsReadOnly freezes it.
 /// </summary>
-internal sealed class TargetFieldDefinition : ICoreFieldDefinitionObject, ITargetFieldDefinition
+internal sealed class TargetFieldDefinition : ICoreFieldDefinitionObject, ITargetFieldDefinition, IReadOnlyTargetFieldDefinition
 {
     /// <summary>
     /// Only name and custom flag are set here; the required members must still come from an object

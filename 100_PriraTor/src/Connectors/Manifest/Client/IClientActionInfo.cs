@@ -14,7 +14,13 @@ namespace PriraTor.Connectors.Manifest.Client
         RoutingOutputDocument,
         TableQuery,
         UploadDocument,
-        DataSourceLookup
+        DataSourceLookup,
+
+        // Other names Core's connector code uses for kinds above.
+        JobImportDocuments = JobBulkImportDocuments,
+        Validation = KfiValidation,
+        RoutingImportDocuments = RoutingBulkImportDocuments,
+        Upload = UploadDocument,
     }
 
     public interface IClientActionInfo

@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using PriraTor.Integrations.Licensing;
+using PriraTor.Connectors.Manifest.Client;
 
 namespace PriraTor.Integrations.Connectors.Client
 {
@@ -10,6 +14,32 @@ namespace PriraTor.Integrations.Connectors.Client
     {
         string Id { get; }
         string DisplayName { get; }
+        string DocumentationPath { get; }
+
+        /// <summary>The connector's actions as its manifest lists them.</summary>
+        IReadOnlyList<IClientActionInfo> ActionsCatalogue { get; }
+
+        /// <summary>What the application licence allows this connector to do.</summary>
+        ConnectorLicenseInfo LicenseInfo { get; }
+
+        bool SupportsImportDocument { get; }
+        bool SupportsImportDocuments { get; }
+        bool SupportsOutputDocument { get; }
+        bool SupportsKfiBrowsing { get; }
+        bool SupportsValidation { get; }
+        bool SupportsUploadDocument { get; }
+        bool SupportsRoutingImport { get; }
+        bool SupportsRoutingOutput { get; }
+        bool SupportsTableQuery { get; }
+        bool SupportsDataSourceLookup { get; }
+
+        /// <summary>The connector's services, built when it was loaded; null while it is not loaded.</summary>
+        ServiceProvider? ServiceProvider { get; }
+
+        ILogger GetLogger();
+
+        /// <summary>Loads the connector when needed and holds it loaded until the context is disposed.</summary>
+        IOperationContext GetOperationContext();
     }
 
     /// <summary>

@@ -115,7 +115,7 @@ namespace PriraTor.Connectors.Smtp.Service.Actions
 			upload_field_set.AddField(READ_RECEIPT_FIELD_NAME, "", false, BOOLEAN_FIELD_TYPES, BOOLEAN_FIELD_TYPE);
 			upload_field_set.AddField(ATTACHMENTS_FIELD_NAME, "", false, STRING_FIELD_TYPES, STRING_FIELD_TYPE);
 
-			return new ActionResult(StatusCodes.Success, null);
+			return new ActionResult(StatusCodes.Success);
 		}
 
 		/// <summary>
@@ -133,7 +133,7 @@ namespace PriraTor.Connectors.Smtp.Service.Actions
 			ISettings upload_settings, IFieldSet current_field_set, ICustomFields custom_fields, CancellationToken cancellation_token = default)
 		{
 			// No custom fields are offered; only the built-in set above is used.
-			return new ActionResult(StatusCodes.Success, null);
+			return new ActionResult(StatusCodes.Success);
 		}
 
 		/// <summary>
@@ -210,12 +210,12 @@ namespace PriraTor.Connectors.Smtp.Service.Actions
 					// A document with no recipient in To, CC or BCC is reported as a success, so
 					// the batch continues and no SMTP connection is opened.
 					context.Logger.LogInformation("Blank 'To' address, 'CC' address and 'BCC' address detected. Skipping SMTP upload");
-					return new ActionResult(StatusCodes.Success, null);
+					return new ActionResult(StatusCodes.Success);
 				}
 
 				// Create SMTP client
 				if (!_connector.CreateAndConnectSmtpClient(context, connection_settings, out var client_wrapper, out var error))
-					return new ActionResult(StatusCodes.Failure, error);
+					return new ActionResult(StatusCodes.Error, error);
 
 				context.Logger.LogInformation("Sending email using SMTP server");
 				using SmtpClient client = client_wrapper;
@@ -224,7 +224,7 @@ namespace PriraTor.Connectors.Smtp.Service.Actions
 				if (!client.SendEmail(email, out error))
 					return new ActionResult(StatusCodes.Error, error);
 
-				return new ActionResult(StatusCodes.Success, null);
+				return new ActionResult(StatusCodes.Success);
 			}
 			catch (Exception ex)
 			{

@@ -132,37 +132,37 @@ public enum LogLevel
     /// <summary>
     /// Trace message.
     /// </summary>
-    [ProtoEnum(Name = "Trace", Value = 0)]
+    [ProtoEnum(Name = "Trace")]
     Trace,
     
     /// <summary>
     /// Debug message.
     /// </summary>
-    [ProtoEnum(Name = "Debug", Value = 1)]
+    [ProtoEnum(Name = "Debug")]
     Debug,
     
     /// <summary>
     /// Information message.
     /// </summary>
-    [ProtoEnum(Name = "Information", Value = 2)]
+    [ProtoEnum(Name = "Information")]
     Information,
     
     /// <summary>
     /// Warning message.
     /// </summary>
-    [ProtoEnum(Name = "Warning", Value = 3)]
+    [ProtoEnum(Name = "Warning")]
     Warning,
     
     /// <summary>
     /// Error message.
     /// </summary>
-    [ProtoEnum(Name = "Error", Value = 4)]
+    [ProtoEnum(Name = "Error")]
     Error,
     
     /// <summary>
     /// Critical message.
     /// </summary>
-    [ProtoEnum(Name = "Critical", Value = 5)]
+    [ProtoEnum(Name = "Critical")]
     Critical
 }
 
@@ -221,14 +221,14 @@ public enum MergeActions
     /// Indicates to append the secondary document
     /// to the end of the primary.
     /// </summary>
-    [ProtoEnum(Name = "AppendToDocument", Value = 0)]
+    [ProtoEnum(Name = "AppendToDocument")]
     AppendToDocument,
         
     /// <summary>
     /// Indicates to prepend the secondary document
     /// to the start of the primary.
     /// </summary>
-    [ProtoEnum(Name = "PrependToDocument", Value = 1)]
+    [ProtoEnum(Name = "PrependToDocument")]
     PrependToDocument
 }
 
