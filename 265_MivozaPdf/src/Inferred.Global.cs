@@ -57,40 +57,43 @@ internal static partial class BuilderQueue
 
 internal static partial class PasswordPreprocessing
 {
-        internal static string SaslPrep(string p0) { throw new global::System.NotSupportedException("PasswordPreprocessing.SaslPrep is not available in this build."); }
+        // The SASLprep profile of stringprep, which TextFileAttribute holds.
+        internal static string SaslPrep(string p0) => global::Mivoza.Pdf.NETStandard.TextFileAttribute.AllocatePath(p0);
 }
 
+// The Unicode tables of FunctionList's normalization (see Mivoza.Pdf.NETStandard.NormalizationData).
 internal static partial class OutlineManager
 {
-        internal static dynamic addressPosition { get; set; }
+        internal static string[] addressPosition => global::Mivoza.Pdf.NETStandard.NormalizationData.Data.DecompositionStrings;
 }
 
 internal static partial class PackageService
 {
-        internal static dynamic addressPosition { get; set; }
+        internal static int[] addressPosition => global::Mivoza.Pdf.NETStandard.NormalizationData.Data.DecompositionKeys;
 }
 
 internal static partial class FunctionFactory
 {
-        internal static dynamic activeWrapper { get; set; }
-        internal static dynamic addressPosition { get; set; }
+        internal static int[] activeWrapper => global::Mivoza.Pdf.NETStandard.NormalizationData.Data.CombiningClassPages;
+        internal static int[,] addressPosition => global::Mivoza.Pdf.NETStandard.NormalizationData.Data.CombiningClasses;
 }
 
 internal static partial class DeviceSite
 {
-        internal static dynamic nextColor { get; set; }
-        internal static dynamic optionsList { get; set; }
-        internal static int handlerLength { get; set; }
-        internal static int outputCache { get; set; }
-        internal static dynamic activeWrapper { get; set; }
-        internal static dynamic activeSyncObject { get; set; }
-        internal static int previousValues { get; set; }
-        internal static dynamic addressPosition { get; set; }
+        internal static int[] nextColor => global::Mivoza.Pdf.NETStandard.NormalizationData.Data.CompositionPages;
+        internal static int[,] optionsList => global::Mivoza.Pdf.NETStandard.NormalizationData.Data.CompositionIndexes;
+        // Every pair stands in the first-by-second grid; the single-partner lists are empty.
+        internal static int handlerLength => global::Mivoza.Pdf.NETStandard.NormalizationData.Data.PairCount;
+        internal static int outputCache => global::Mivoza.Pdf.NETStandard.NormalizationData.Data.PairCount;
+        internal static char[,] activeWrapper { get; } = new char[0, 2];
+        internal static char[,] activeSyncObject { get; } = new char[0, 2];
+        internal static int previousValues => global::Mivoza.Pdf.NETStandard.NormalizationData.Data.FirstCount;
+        internal static char[][] addressPosition => global::Mivoza.Pdf.NETStandard.NormalizationData.Data.Compositions;
 }
 
 internal static partial class PdfStandardSecurityHandlerRevision
 {
-        internal static dynamic Revision6 { get; set; }
+        internal const int Revision6 = 6;
 }
 
 internal static partial class ActionLayout

@@ -4,12 +4,7 @@ namespace Mivoza.Pdf
 {
     partial class PdfOutputIntentCollection
     {
-        internal global::Mivoza.Pdf.Core.Cos.PdfCosObject SortCommand { get; set; }
-    }
-}
-namespace Mivoza.Pdf
-{
-    partial class PdfOutputIntentCollection
-    {
+        /// <summary>The /OutputIntents array that the catalog holds.</summary>
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosObject SortCommand => _outputIntentsArray;
     }
 }

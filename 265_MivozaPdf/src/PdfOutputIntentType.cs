@@ -6,6 +6,7 @@ namespace Mivoza.Pdf
         Unknown,
         PdfX,
         PdfA1,
-        GtsPdfA,
+        // /GTS_PDFA1, under the name the toolkit (214) uses.
+        GtsPdfA = PdfA1,
     }
 }

@@ -9,9 +9,10 @@ namespace Mivoza.Pdf
         public PdfResourceOptimizer(PdfFixedDocument document) { this.document = document; }
 
         /// <summary>
-        /// Merges duplicate embedded fonts. The shipped merge code is not in the sources; fonts are
-        /// left as they are, which keeps the document valid (only larger).
+        /// Merges duplicate embedded fonts: pages and forms that hold an equivalent copy of a font
+        /// point at the first one (Mivoza.Pdf.NETStandard.DeploymentContext), so the copies are
+        /// no longer written.
         /// </summary>
-        public void MergeFonts() { }
+        public void MergeFonts() => Mivoza.Pdf.NETStandard.DeploymentContext.AllocatePath(document);
     }
 }

@@ -366,7 +366,7 @@ namespace Aspose.Imaging.FileFormats.Tiff
 
         internal static TiffImage Read(Stream stream)
         {
-            using (var tiff = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("image", "r", stream, new TiffStream()))
+            using (var tiff = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("image", "r", stream, new TiffWriter.OpenTiffStream()))
             {
                 if (tiff == null)
                     throw new InvalidDataException("Not a TIFF image.");
@@ -412,8 +412,8 @@ namespace Aspose.Imaging.FileFormats.Tiff
 
     internal static class TiffWriter
     {
-        /// <summary>LibTiff closes its client stream; the caller of Save keeps using it.</summary>
-        private class OpenTiffStream : TiffStream
+        /// <summary>LibTiff closes its client stream; the caller of Load or Save keeps using it.</summary>
+        internal class OpenTiffStream : TiffStream
         {
             public override void Close(object clientData)
             {

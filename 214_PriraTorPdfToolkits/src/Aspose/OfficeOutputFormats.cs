@@ -8,5 +8,8 @@ public enum OfficeOutputFormats
     Doc,
     DocX,
     Xls,
-    XlsX
+    XlsX,
+    // Names Core (110) uses; new members.
+    Docx = 4,
+    Xlsx = 5,
 }

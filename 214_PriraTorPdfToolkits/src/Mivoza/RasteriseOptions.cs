@@ -10,6 +10,10 @@ namespace PriraTor.Pdf.Toolkits.Mivoza
         Colour
     ,
         Automatic,
+        // Names Core (110) uses; new members.
+        BlackAndWhite = 4,
+        Color = 5,
+        RGB = 6,
 }
 
     /// <summary>

@@ -559,11 +559,12 @@ namespace Mivoza.Pdf.Graphics
         Separation = 9,
         DeviceN = 10,
         Pattern = 11,
-    
-        Icc,
-        DeviceGray,
-        DeviceRGB,
-        DeviceCMYK,
+
+        // The names the toolkit (214) reads for the same spaces.
+        Icc = IccBased,
+        DeviceGray = Gray,
+        DeviceRGB = Rgb,
+        DeviceCMYK = Cmyk,
 }
     public enum PdfFillMode
     {

@@ -4,7 +4,8 @@ namespace Mivoza.Pdf.Content
 {
     partial class PdfFormXObjectVisualObject
     {
-        internal global::Mivoza.Pdf.Content.PdfVisualObjectType _type { get; set; }
+        // The base class's type field, which Type reads.
+        internal global::Mivoza.Pdf.Content.PdfVisualObjectType _type { get => type; set => type = value; }
         internal int SortControl { get; set; }
     }
 }

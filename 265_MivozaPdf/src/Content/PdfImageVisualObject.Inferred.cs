@@ -4,6 +4,7 @@ namespace Mivoza.Pdf.Content
 {
     partial class PdfImageVisualObject
     {
-        internal global::Mivoza.Pdf.Content.PdfVisualObjectType _type { get; set; }
+        // The base class's type field, which Type reads.
+        internal global::Mivoza.Pdf.Content.PdfVisualObjectType _type { get => type; set => type = value; }
     }
 }

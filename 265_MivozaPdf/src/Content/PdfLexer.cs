@@ -40,6 +40,9 @@ namespace Mivoza.Pdf.Content
 
         internal PdfLexerTokenizer Tokenizer => tokenizer;
 
+        /// <summary>The object reader under the tokenizer (content parsers read inline image dictionaries and data through it).</summary>
+        internal NodeSerializer Serializer => serializer;
+
         internal PdfCosArray GetArrayToken(byte[] buffer, long objectNumber, int generation) => serializer.DisconnectDeployment(buffer, objectNumber, generation);
 
         internal PdfCosDictionary GetDictionaryToken(byte[] buffer, long objectNumber, int generation) => serializer.CloneAssistant(buffer, objectNumber, generation);

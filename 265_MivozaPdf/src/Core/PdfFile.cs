@@ -192,13 +192,17 @@ namespace Mivoza.Pdf.Core
         /// <summary>Ends a save started with AddWindow: the rest of the objects, the cross-reference table and the trailer.</summary>
         internal void SplitDockingPane(ConditionInvoker context, byte[] id)
         {
-            List<PdfCosDictionaryContainer> objects = CollectObjects();
+            var lengths = new List<AspectDesigner>();
+            List<PdfCosDictionaryContainer> objects = CollectObjects(lengths);
             long next = context.ConnectDatabase;
             foreach (PdfCosDictionaryContainer container in objects)
                 next = container.AssignObjectNumber(context, next);
+            foreach (AspectDesigner length in lengths)
+                next = length.AssignObjectNumber(context, next);
             context.UncheckTreeNode(next);
             foreach (PdfCosDictionaryContainer container in objects)
                 container.Write(context, container.Number);
+            WriteLengths(context, lengths);
             WriteTrailer(context, next, id, null);
             context.DisconnectDomain.Flush();
         }
@@ -209,17 +213,21 @@ namespace Mivoza.Pdf.Core
             var context = new ConditionInvoker(PdfVersion.Version17, stream, objectHandler, false);
             WriteHeader(context);
 
-            List<PdfCosDictionaryContainer> objects = CollectObjects();
+            var lengths = new List<AspectDesigner>();
+            List<PdfCosDictionaryContainer> objects = CollectObjects(lengths);
             PdfCosDictionaryContainer encrypt = handler?.GetEncryptionDictionary();
             long next = 1;
             foreach (PdfCosDictionaryContainer container in objects)
                 next = container.AssignObjectNumber(context, next);
+            foreach (AspectDesigner length in lengths)
+                next = length.AssignObjectNumber(context, next);
             if (encrypt != null)
                 next = encrypt.AssignObjectNumberNoCheck(context, next);
             context.UncheckTreeNode(next);
 
             foreach (PdfCosDictionaryContainer container in objects)
                 container.Write(context, container.Number);
+            WriteLengths(context, lengths);
             if (encrypt != null)
             {
                 // The encryption dictionary itself is written in the clear.
@@ -270,8 +278,21 @@ namespace Mivoza.Pdf.Core
             BookmarkHelper.SortCommand(output, "\nstartxref\n" + xrefOffset + "\n%%EOF\n");
         }
 
-        /// <summary>Every indirect object reachable from the catalog and the information dictionary, each once.</summary>
-        private List<PdfCosDictionaryContainer> CollectObjects()
+        /// <summary>
+        /// The indirect /Length numbers of streams written ahead of their size (MemoryQueue): they
+        /// follow the objects, once their streams have set them.
+        /// </summary>
+        private static void WriteLengths(ConditionInvoker context, List<AspectDesigner> lengths)
+        {
+            foreach (AspectDesigner length in lengths)
+                length.Write(context, length.HidePackage);
+        }
+
+        /// <summary>
+        /// Every indirect object reachable from the catalog and the information dictionary, each
+        /// once; indirect numbers (stream lengths) go to the second list.
+        /// </summary>
+        private List<PdfCosDictionaryContainer> CollectObjects(List<AspectDesigner> lengths)
         {
             var result = new List<PdfCosDictionaryContainer>();
             var seen = new HashSet<PdfCosObject>(ReferenceEqualityComparer.Instance);
@@ -286,6 +307,8 @@ namespace Mivoza.Pdf.Core
                     continue;
                 if (current is PdfCosDictionaryContainer container)
                     result.Add(container);
+                else if (current is AspectDesigner length)
+                    lengths.Add(length);
                 if (current is PdfCosDictionary dictionary)
                 {
                     var values = new List<PdfCosObject>(dictionary.Items.Values);

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Forms
     {
         internal PdfCheckWidget() { }
         internal string ExportValue { get; set; }
-        internal PdfCheckWidget(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) { }
+        internal PdfCheckWidget(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) : base(p0) { }
     }
 }
 namespace Mivoza.Pdf.Forms

@@ -6,6 +6,11 @@ namespace Mivoza.Pdf.Forms
     {
         internal PdfField() { }
         internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary dictionary { get => fieldDictionary; set => fieldDictionary = value; }
-        internal void CreateKidArray() { throw new global::System.NotSupportedException("PdfField.CreateKidArray is not available in this build."); }
+        /// <summary>Gives the field dictionary a /Kids array for its widgets when it has none.</summary>
+        internal void CreateKidArray()
+        {
+            if (!(fieldDictionary[global::Mivoza.Pdf.Core.PdfNames.Kids] is global::Mivoza.Pdf.Core.Cos.PdfCosArray))
+                fieldDictionary[global::Mivoza.Pdf.Core.PdfNames.Kids] = new global::Mivoza.Pdf.Core.Cos.PdfCosArray();
+        }
     }
 }

@@ -4,10 +4,13 @@ namespace Mivoza.Pdf.Forms
 {
     partial class PdfRadioButtonField
     {
-        internal void _Initialize(string p0) { throw new global::System.NotSupportedException("PdfRadioButtonField._Initialize is not available in this build."); }
-        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary Dictionary { get; set; }
+        // The field's members under the names this class uses for them.
+        /// <summary>The base constructor has already made the field's dictionary and widget list; nothing is left to set up.</summary>
+        internal void _Initialize(string name) { }
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary Dictionary { get => DisposeAddin; set => DisposeAddin = value; }
         internal global::Mivoza.Pdf.Core.Cos.PdfCosIndirectReference IndirectReference { get; set; }
-        internal void _ExtractInternalAssets() { throw new global::System.NotSupportedException("PdfRadioButtonField._ExtractInternalAssets is not available in this build."); }
-        internal int _Flags { get; set; }
+        /// <summary>Loads the radio buttons (the widgets in /Kids) of a field read from a file.</summary>
+        internal void _ExtractInternalAssets() => SortDrive();
+        internal int _Flags { get => ResolveOptions; set => ResolveOptions = value; }
     }
 }

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Graphics
 {
     public partial class PdfIccColorSpace : PdfColorSpace
     {
-        private readonly PdfColorSpace alternate;
+        private PdfColorSpace alternate;
 
         internal PdfIccColorSpace(PdfCosArray array)
             : base(array)
@@ -22,6 +22,30 @@ namespace Mivoza.Pdf.Graphics
         }
 
         internal PdfCosArray CosArray => SortDrive as PdfCosArray;
+
+        /// <summary>A new [/ICCBased stream] space; its profile is set through IccProfile.</summary>
+        public PdfIccColorSpace()
+            : this(new PdfCosArray(PdfNames.ICCBased, new PdfCosStream()))
+        {
+        }
+
+        /// <summary>
+        /// The ICC profile's bytes. Setting it stores them in the profile stream with /N from the
+        /// profile header's color space (GRAY 1, RGB 3, CMYK 4).
+        /// </summary>
+        internal byte[] IccProfile
+        {
+            get => (CosArray[1] as PdfCosStream)?.Stream;
+            set
+            {
+                var stream = (PdfCosStream)CosArray[1];
+                stream.Stream = value;
+                string space = value != null && value.Length >= 20 ? System.Text.Encoding.ASCII.GetString(value, 16, 4) : "RGB ";
+                int n = space == "GRAY" ? 1 : space == "CMYK" ? 4 : 3;
+                stream[PdfNames.N] = new PdfCosNumber(n);
+                alternate = n == 1 ? new PdfGrayColorSpace() : n == 4 ? new PdfCmykColorSpace() : new PdfRgbColorSpace();
+            }
+        }
 
         public PdfColorSpace AlternateColorSpace => alternate;
 

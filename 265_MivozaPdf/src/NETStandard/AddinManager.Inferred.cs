@@ -4,6 +4,7 @@ namespace Mivoza.Pdf.NetStandard
 {
     partial class AddinManager
     {
-        internal dynamic pathToken { get; set; }
+        // The object reader of the content being parsed.
+        internal global::Mivoza.Pdf.NetStandard.NodeSerializer pathToken => pdfLexer.Serializer;
     }
 }

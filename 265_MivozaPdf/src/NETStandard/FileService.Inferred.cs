@@ -4,6 +4,7 @@ namespace Mivoza.Pdf.NETStandard
 {
     partial class FileService
     {
-        internal dynamic managerID { get; set; }
+        // The object reader of the content being parsed.
+        internal global::Mivoza.Pdf.NetStandard.NodeSerializer managerID => pdfLexer.Serializer;
     }
 }

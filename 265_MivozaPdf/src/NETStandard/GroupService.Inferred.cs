@@ -6,6 +6,7 @@ namespace Mivoza.Pdf.NETStandard
     {
         internal bool SearchToolbox { get; set; }
         internal bool ResolveDialog { get; set; }
-        internal dynamic managerID { get; set; }
+        // The object reader of the content being parsed.
+        internal global::Mivoza.Pdf.NetStandard.NodeSerializer managerID => pdfLexer.Serializer;
     }
 }

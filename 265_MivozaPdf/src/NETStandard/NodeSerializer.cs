@@ -8,7 +8,7 @@ using Mivoza.Pdf.Core;
 using Mivoza.Pdf.NETStandard;
 namespace Mivoza.Pdf.NetStandard
 {
-    internal class NodeSerializer
+    internal partial class NodeSerializer
     {
         #region Private Fields
 

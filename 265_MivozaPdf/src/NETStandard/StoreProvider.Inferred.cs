@@ -4,7 +4,9 @@ namespace Mivoza.Pdf.NetStandard
 {
     partial class StoreProvider
     {
-        internal dynamic pathToken { get; set; }
-        internal byte[] SortDrive(byte[] p0) { throw new global::System.NotSupportedException("StoreProvider.SortDrive is not available in this build."); }
+        // The object reader of the content being parsed.
+        internal global::Mivoza.Pdf.NetStandard.NodeSerializer pathToken => pdfLexer.Serializer;
+        // SHA-256, as the AES security handler hashes its passwords by this name.
+        internal byte[] SortDrive(byte[] p0) => global::System.Security.Cryptography.SHA256.HashData(p0);
     }
 }

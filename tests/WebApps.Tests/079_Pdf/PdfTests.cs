@@ -91,4 +91,28 @@ public class PdfTests
         surface.GetPixel(24, 12, rgba, 0);
         Assert.True(rgba[0] > 200 && rgba[1] < 60 && rgba[2] < 60, $"the page shows the red scan, got {string.Join(",", rgba)}");
     }
+
+    [Fact]
+    public void A_bilevel_group4_tiff_page_is_handed_over_as_it_is()
+    {
+        var scan = new MemoryStream();
+        using (var tiff = Tiff.ClientOpen("page", "w", scan, new KeepOpen()))
+        {
+            tiff.SetField(TiffTag.IMAGEWIDTH, 16);
+            tiff.SetField(TiffTag.IMAGELENGTH, 2);
+            tiff.SetField(TiffTag.BITSPERSAMPLE, 1);
+            tiff.SetField(TiffTag.SAMPLESPERPIXEL, 1);
+            tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISWHITE);
+            tiff.SetField(TiffTag.COMPRESSION, Compression.CCITTFAX4);
+            tiff.SetField(TiffTag.ROWSPERSTRIP, 2);
+            tiff.WriteScanline(new byte[] { 0xFF, 0x00 }, 0);
+            tiff.WriteScanline(new byte[] { 0xFF, 0x00 }, 1);
+        }
+        scan.Position = 0;
+
+        var pdfImage = new TiffImageToPdfImageConverter(new ColourImageOptions(), NullLogger.Instance).Convert(scan);
+
+        Assert.IsType<PdfTiffImage>(pdfImage);
+        Assert.Equal((16, 2), ((int)pdfImage.Width, (int)pdfImage.Height));
+    }
 }

@@ -4,9 +4,13 @@ namespace Mivoza.Pdf.Core.Security
 {
     partial class PdfAesSecurityHandler
     {
-        internal void SetupAesEncryptionKey(bool p0, byte[] p1, byte[] p2, byte[] p3, byte[] p4, byte[] p5) { throw new global::System.NotSupportedException("PdfAesSecurityHandler.SetupAesEncryptionKey is not available in this build."); }
-        internal global::Mivoza.Pdf.NETStandard.ServerProvider securityCache { get; set; }
-        internal long FreeSolution { get; set; }
-        internal dynamic InsertCondition { get; set; }
+        internal void SetupAesEncryptionKey(bool userAccess, byte[] userKeyData, byte[] encryptedUserKey, byte[] ownerKeyData, byte[] encryptedOwnerKey, byte[] encryptedPermissions)
+        {
+            InitializeObjectSecurity(userAccess, userKeyData, encryptedUserKey, ownerKeyData, encryptedOwnerKey, encryptedPermissions);
+        }
+        // Set up with the 256-bit keys; the 128-bit path keeps the base handler's keys and takes it here.
+        private global::Mivoza.Pdf.NETStandard.ServerProvider vectorSource;
+        internal global::Mivoza.Pdf.NETStandard.ServerProvider securityCache { get => vectorSource ??= new global::Mivoza.Pdf.NETStandard.ServerProvider(); set => vectorSource = value; }
+        internal int InsertCondition => Revision;
     }
 }

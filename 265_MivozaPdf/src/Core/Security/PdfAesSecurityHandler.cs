@@ -505,8 +505,8 @@ namespace Mivoza.Pdf.Core.Security
             var algorithm = new Mivoza.Pdf.NETStandard.ComponentProvider();
             algorithm.DeployDatabase(false, iv, hash);
 
-            // The two 16-byte blocks are decrypted separately with a zero vector, matching how
-            // they were encrypted.
+            // The two 16-byte blocks are decrypted in one CBC chain from a zero vector, matching
+            // how they were encrypted.
             encryptionKey = new byte[32];
             algorithm.OpenMemory(encryptedFileKey, 0, encryptionKey, 0);
             int bytesWritten = algorithm.OpenMemory(encryptedFileKey, 16, encryptionKey, 16);

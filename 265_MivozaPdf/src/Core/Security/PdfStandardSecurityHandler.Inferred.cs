@@ -4,6 +4,7 @@ namespace Mivoza.Pdf.Core.Security
 {
     partial class PdfStandardSecurityHandler
     {
-        internal byte[] InitialKey { get; set; }
+        internal byte[] InitialKey { get => documentID; set => documentID = value; }
+        internal long FreeSolution { get => Permissions; set => Permissions = value; }
     }
 }

@@ -46,5 +46,13 @@ namespace Mivoza.Pdf.Core.Security
         internal bool EditXmlFile(byte[] uValue, byte[] oValue) => AuthenticateUserPassword(uValue, oValue);
         internal bool ResolveCommand(byte[] uValue, byte[] oValue) => AuthenticateOwnerPassword(uValue, oValue);
         internal bool DisconnectPciture(byte[] uValue, byte[] oValue) => AuthenticateOwnerPassword(uValue, oValue);
+
+        // Before a save: the keys from the passwords (the AES handler makes its own 256-bit ones).
+        internal override void InitializeKeys() => InitializeDocumentSecurity(null);
+        internal override void InitializeDocumentSecurity(byte[] encryptionKey) => Initialize();
+
+        // The entries every standard handler writes (/Filter, /Length, /O, /U, /P); the RC4 and
+        // AES handlers add theirs to it.
+        internal override PdfCosDictionaryContainer GetEncryptionDictionary() => GetSecurityHandlerDictionary();
     }
 }
