@@ -21,7 +21,7 @@ namespace PriraTor.WebApps.App.Upload
         /// <summary>
         /// Null result signals the file could not be read; the caller owns the returned stream.
         /// </summary>
-        Task<(Stream Content, IUploadFile UploadFile)?> ReadFileFromSession(string pageId, 
+        Task<(Stream data, IUploadFile file)?> ReadFileFromSession(string pageId, 
             string sessionId, string name, CancellationToken cancellationToken = default);
 
         /// <summary>

@@ -146,7 +146,7 @@ namespace PriraTor.WebApps.App.Upload
         /// <summary>
         /// The caller owns the returned stream and must dispose it.
         /// </summary>
-        public async Task<(Stream stream, IUploadFile file)?> ReadFileFromSession(string pageId, string sessionId, string name,
+        public async Task<(Stream data, IUploadFile file)?> ReadFileFromSession(string pageId, string sessionId, string name,
             CancellationToken cancellationToken)
         {
             var info = getSessionFile(pageId, sessionId, name, out _);

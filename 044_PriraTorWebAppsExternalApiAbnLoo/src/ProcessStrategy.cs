@@ -10,6 +10,8 @@ namespace PriraTor.WebApps.ExternalApi.AbnLookup;
 internal class ProcessStrategy(AbnLookupEndpointModule module)
 {
     private readonly ILogger _logger = Log.ForContext<ProcessStrategy>();
+    // The register's address; the setting ABN_LOOKUP_BASE_URL (environment) points it elsewhere.
+    private static readonly string BaseUrl = Environment.GetEnvironmentVariable("ABN_LOOKUP_BASE_URL") ?? "https://abr.business.gov.au";
 
     internal async Task<EndpointResponse?> Process(ExternalApiContext context,
        CancellationToken ct)
@@ -56,7 +58,7 @@ internal class ProcessStrategy(AbnLookupEndpointModule module)
                 var rawSearchText = requestObject["searchText"] + "";
                 var searchText = HttpUtility.UrlEncode(rawSearchText);
                 _logger.Debug($"Abn lookup search {searchText}");
-                var url = $"https://abr.business.gov.au/json/MatchingNames.aspx?name={searchText}&maxResults=50&guid={apiKey}";
+                var url = $"{BaseUrl}/json/MatchingNames.aspx?name={searchText}&maxResults=50&guid={apiKey}";
 
                 var client = new HttpClient();
                 var apiRawResponse = await client.GetAsync(url, ct);
@@ -87,7 +89,7 @@ internal class ProcessStrategy(AbnLookupEndpointModule module)
                 {
                     _logger.Debug("Search text is an ABN");
                     // if the search text is an ABN, we can try to get the ABN details
-                    url = $"https://abr.business.gov.au/json/AbnDetails.aspx?abn={abn}&guid={apiKey}";
+                    url = $"{BaseUrl}/json/AbnDetails.aspx?abn={abn}&guid={apiKey}";
                     apiRawResponse = await client.GetAsync(url, ct);
                     if (apiRawResponse.IsSuccessStatusCode)
                     {

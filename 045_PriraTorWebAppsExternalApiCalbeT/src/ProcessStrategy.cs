@@ -63,11 +63,11 @@ namespace PriraTor.WebApps.ExternalApi.CalbeTra
             {
                 records.Add(new CalbeTraEndpointRecord() { Value = $"Record {i}" });
             }
-            // The request fails only when the setting contains "no". An absent setting counts as
-            // success.
+            // The request fails only when the capability's "requestSucceed" setting contains "no". An absent
+            // setting counts as success.
             return new EndpointResponse
             {
-                IsSuccess = context.Connection.GetSettingValue("succeed")?.Contains("no") != true,
+                IsSuccess = context.Settings.GetSettingValue("requestSucceed")?.Contains("no") != true,
                 Reference = Guid.NewGuid().ToString(),
                 Timestamp = DateTimeOffset.UtcNow,
                 Message = $"Returning {recordCount} records." + replyStr,

@@ -6,6 +6,11 @@ namespace PriraTor.WebApps.Payments
 		{
 			Debit = 0,
 			Credit = 1,
+			// The forms payment handlers' (051) names: a credit, a debit, and the debit they make
+			// for a page's recurring charge.
+			Plus = Credit,
+			Minus = Debit,
+			Recurring = Debit,
 		}
 
 		public Charge()

@@ -66,7 +66,7 @@ namespace PriraTor.WebApps.Payments.Transactions.Mapping
                 .ForMember(transaction => transaction.Data, expression => expression.MapFrom(dto => dto.ProviderData))
                 .ForMember(transaction => transaction.Success, expression => expression.MapFrom(dto => dto.ProviderSuccess))
                 .ForMember(transaction => transaction.ResponseCode, expression => expression.MapFrom(dto => dto.ProviderResponseCode))
-                .ForMember(transaction => transaction.Timestamp, expression => expression.MapFrom(dto => dto.Timestamp));
+                .ForMember(transaction => transaction.Timestamp, expression => expression.MapFrom(dto => dto.ProviderTimestamp));
 
             CreateMap<TransactionSource, TransactionDto>()
                 .ForMember(dto => dto.SourceUser, expression => expression.MapFrom(source => source.UserId))

@@ -38,7 +38,7 @@ internal static class TestCharge
                     Id = "select",
                     Name = "Select",
                     Description = "Select Checkboxes",
-                    Type = SelectProviderSettingType.CheckBox,
+                    Type = SelectProviderSettingType.Checkbox,
                     Required = true,
                     Options = new Dictionary<string, string>
                     {

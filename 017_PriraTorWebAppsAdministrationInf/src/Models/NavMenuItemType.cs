@@ -16,5 +16,8 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
         QLA,//quality control
         DPD,//disk publish
         DCA,//DeleteCompletedBatches
+        // The names the settings migrations (018) give the dashboard and classification entries.
+        DataProcessingDashboard = DPD,
+        CLASSIFICATION = DCA
     }
 }

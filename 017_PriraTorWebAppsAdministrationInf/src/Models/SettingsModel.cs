@@ -58,7 +58,8 @@ public class SettingsModel
     public List<Group> AppPageGroups { get; set; } = new List<Group>();
     public AppPageDefaultConfiguration AppPageDefaultConfiguration { get; set; } = AppPageDefaultConfiguration.Default;
     public List<ScanProfile> ScanProfiles { get; set; } = new();
-    public List<PriraTorServerInstance> PriraTorServer { get; set; } = new();
+    // The stored instances carry their authentication (Integrations.PriraTor's fuller copy of the class).
+    public List<Integrations.PriraTor.PriraTorServerInstance> PriraTorServer { get; set; } = new();
     public List<PriraTorServerPool> PriraTorServerPool { get; set; } = new();
     public PaymentSettings Payments { get; set; } = new();
     public ExternalApiSettings ExternalApis { get; set; } = new();

@@ -13,6 +13,17 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
         public NavMenuSettings NavMenuSettings { get; set; } = NavMenuSettings.Default;
 
         public string AdminPassword { get; set; }
+
+        // Set by the administration API (016's general settings); the page permission providers
+        // (022, 025, 027) then hand out their maintenance-mode rules.
+        public bool InMaintenanceMode { get; set; }
+
+        // Older settings' values that the general settings API (016) maps and the settings
+        // migrations (018) carry over: the ';'-separated admin users, the RIA search box switch
+        // and the queue scanner interval in seconds.
+        public string OtherAdminUsers { get; set; }
+        public bool ShowRiaSearchBox { get; set; }
+        public int QueueScannerInterval { get; set; }
     }
 
     /// <summary>
@@ -37,6 +48,10 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
         public bool IsRecursivePermissionMode { get; set; }
 
         public bool EnforcePasswordComplexity { get; set; }
+
+        // An older settings file's single service key; the initial settings migration (018) moves
+        // it into the service key list.
+        public string ServiceKey { get; set; }
 
         public int MinimumPasswordLength { get; set; }
 
@@ -110,6 +125,7 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
 
     public class ExternalApiSettings
     {
+        public List<ExternalApiEndpointInstance> Instances { get; set; } = new List<ExternalApiEndpointInstance>();
     }
 
     public class DatabaseSettings
@@ -120,8 +136,17 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
     {
     }
 
+    /// <summary>
+    /// A named group of routing-server instances that an upload can target as one: the members are
+    /// instance ids, tried least loaded first (066's upload facade, 016's pool handlers).
+    /// </summary>
     public class PriraTorServerPool
     {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public bool Enabled { get; set; }
+        public List<Guid> Members { get; set; } = new List<Guid>();
     }
 
     /// <summary>
@@ -170,7 +195,7 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Permissions
         public string UserId { get; set; }
         public string Type { get; set; }
         public bool IsSuperAdmin { get; set; }
-        public List<string> Permissions { get; set; } = new List<string>();
+        public string[] Permissions { get; set; } = Array.Empty<string>();
     }
 }
 

@@ -29,7 +29,7 @@ namespace PriraTor.WebApps.Connectors.Authentication.OAuth2
             IOAuth2AuthorisationFlow authorisationFlow = options.GrantType switch
             {
                 OAuth2GrantTypes.ClientCredentials => CreateClientCredentialsFlow(options),
-                OAuth2GrantTypes.ResourceOwnerPassword => CreatePasswordCredentialsFlow(options),
+                OAuth2GrantTypes.PasswordCredentials => CreatePasswordCredentialsFlow(options),
                 OAuth2GrantTypes.TokenExchange => CreateTokenExchangeFlow(options),
                 _ => throw new NotSupportedException(),
             };

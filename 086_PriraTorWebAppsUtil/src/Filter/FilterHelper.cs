@@ -32,9 +32,10 @@ public class FilterHelper
     /// <summary>
     /// Replaces each placeholder with its value's text. With wrap set, a placeholder that cannot be
     /// evaluated is logged and kept in the output as written; without it, the failure is thrown
-    /// as a FilterHelperException.
+    /// as a FilterHelperException. With encodeResults set, each value is HTML-encoded (for HTML
+    /// e-mail bodies).
     /// </summary>
-    public async Task<FilterResult> Process(string input, bool wrap = true)
+    public async Task<FilterResult> Process(string input, bool wrap = true, bool encodeResults = false)
     {
         if (string.IsNullOrEmpty(input))
         {
@@ -58,7 +59,7 @@ public class FilterHelper
             try
             {
                 var value = await Evaluate(input.Substring(start + 2, end - start - 2));
-                output.Append(Render(value));
+                output.Append(encodeResults ? System.Net.WebUtility.HtmlEncode(Render(value)) : Render(value));
             }
             catch (Exception e) when (wrap)
             {
@@ -78,6 +79,32 @@ public class FilterHelper
         }
 
         return new FilterResult(output.ToString());
+    }
+
+    public static string MaintainFileExtension(string name, string originalName)
+    {
+        // A processed file name keeps the original's extension (the forms artefact outputs and the
+        // indexing rename stage name files from templates that may leave it out).
+        var extension = System.IO.Path.GetExtension(originalName);
+        if (string.IsNullOrEmpty(extension) || string.IsNullOrEmpty(name) ||
+            name.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
+            return name;
+        return name + extension;
+    }
+
+    /// <summary>
+    /// Whether the text holds a "{{...}}" placeholder that Process would evaluate (the upload outputs
+    /// process a path only when it does).
+    /// </summary>
+    public static bool ContainsFilters(string input)
+    {
+        if (string.IsNullOrEmpty(input))
+        {
+            return false;
+        }
+
+        var start = input.IndexOf("{{", StringComparison.Ordinal);
+        return start >= 0 && input.IndexOf("}}", start + 2, StringComparison.Ordinal) >= 0;
     }
 
     /// <summary>

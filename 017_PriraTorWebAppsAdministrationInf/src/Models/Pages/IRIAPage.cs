@@ -32,6 +32,17 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages
         None,
         User,
         Manager,
-        Owner
+        Owner,
+        // Names the forms page permission providers (022) give the same levels: a denied entry,
+        // a view-only entry, and the page's owner.
+        Denied = None,
+        ReadOnly = User,
+        Permission = User,
+        Admin = Owner,
+        // The initial settings migration's (018) level for the admin users it carries over.
+        ReadWrite = User,
+        // Names the monitoring page permission provider (027) gives its view and manage levels.
+        ViewAccess = User,
+        ManageAccess = Manager
     }
 }

@@ -8,6 +8,9 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.SMTP
         FromAddress,
         ToAddress,
         Subject,
-        Body
+        Body,
+        // The names the SMTP receiver's rule builder (085 MailService) gives the address properties.
+        From = FromAddress,
+        To = ToAddress
     }
 }

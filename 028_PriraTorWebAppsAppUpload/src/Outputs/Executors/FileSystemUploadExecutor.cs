@@ -95,7 +95,7 @@ namespace PriraTor.WebApps.App.Upload.Outputs.Executors
             outputDirectory.CreateIfNotExists();
             
             // Null or blank template keeps the uploaded name.
-            var outputFileName = StringExtensions.IsNullOrWhitespace(page.OutputFileName)
+            var outputFileName = page.OutputFileName.IsNullOrWhitespace()
                 ? file.Name
                 : (string) await new FilterHelper(filterContext).Process(page.OutputFileName);
             

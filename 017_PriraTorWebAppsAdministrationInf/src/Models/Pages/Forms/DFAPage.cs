@@ -39,6 +39,9 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms
         public bool VerificationEnabled { get; set; }
         public PaymentsSettings Payments { get; set; } = new PaymentsSettings();
         public FormNotificationSettings NotificationSettings { get; set; } = new FormNotificationSettings();
+        // Set from the page's permissions by the administration API (016); read by the forms page
+        // permission providers (022).
+        public bool RequiresAuthentication { get; set; }
     }
 
     /// <summary>

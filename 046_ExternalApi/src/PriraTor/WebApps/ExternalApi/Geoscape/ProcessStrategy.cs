@@ -20,6 +20,8 @@ namespace PriraTor.WebApps.ExternalApi.Geoscape
 	{
 		private readonly GeoscapeEndpointModule _module;
 		private readonly ILogger _logger = Log.ForContext<ProcessStrategy>();
+		// The service's address; the setting GEOSCAPE_BASE_URL (environment) points it elsewhere.
+		private static readonly string BaseUrl = Environment.GetEnvironmentVariable("GEOSCAPE_BASE_URL") ?? "https://api.psma.com.au";
 
 		public ProcessStrategy(GeoscapeEndpointModule module)
 		{
@@ -61,7 +63,7 @@ namespace PriraTor.WebApps.ExternalApi.Geoscape
 					// The text is URL-encoded so spaces and ampersands cannot break the query
 					// string.
 					var searchText = System.Web.HttpUtility.UrlEncode(request["searchText"].ToString());
-					var url = $"https://api.psma.com.au/v1/predictive/address?query={searchText}";
+					var url = $"{BaseUrl}/v1/predictive/address?query={searchText}";
 
 					var validStates = context.Settings.FirstOrDefault(s => s.Id == "state");
 					if (validStates != null && !string.IsNullOrEmpty(validStates.Value))
@@ -106,7 +108,7 @@ namespace PriraTor.WebApps.ExternalApi.Geoscape
 				{
 					// The id is encoded because it forms a path segment.
 					var addressId = System.Web.HttpUtility.UrlEncode(request["addressId"].ToString());
-					var url = new Uri($"https://api.psma.com.au/v1/addresses/{addressId}?include=addressDetails,localGovernmentArea");
+					var url = new Uri($"{BaseUrl}/v1/addresses/{addressId}?include=addressDetails,localGovernmentArea");
 					var client = new HttpClient
 					{
 						DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue(apiKey) }
