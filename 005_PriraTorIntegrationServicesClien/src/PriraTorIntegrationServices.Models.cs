@@ -1,6 +1,6 @@
 // Written for the build: the models of the integration-services client that its generated file
 // (PriraTorIntegrationServices.cs, enums only) names and that was not shipped. Each type holds the members
-// that the web-app parts call (064 integration abstractions, 056 indexing); the enum values follow the
+// that the web-app parts call (064 integration abstractions, 056 indexing, 065 BRILELIN); the enum values follow the
 // wire names used by the shipped enums beside them.
 using System;
 using System.Collections.Generic;
@@ -61,6 +61,12 @@ namespace PriraTor.IntegrationServices.Client
         Success = 0,
         Error = 1,
         Cancelled = 2,
+        // The task's document has reached the routing server and waits in a route's import, post-process or
+        // validation queue; the web app stops polling there (065).
+        AwaitingImport = 3,
+        AwaitingPostProcess = 4,
+        AwaitingValidation = 5,
+        Created = 6,
     }
 
     /// <summary>
@@ -73,6 +79,24 @@ namespace PriraTor.IntegrationServices.Client
         public UploadTaskStatus StatusCode { get; set; }
 
         public string StatusMessage { get; set; }
+
+        public string IntegrationId { get; set; }
+
+        public string ActionId { get; set; }
+
+        public ClientAuthorisation ClientAuthorisation { get; set; }
+
+        public IEnumerable<Setting> ConnectionSettings { get; set; }
+
+        public IEnumerable<Setting> UploadSettings { get; set; }
+
+        public ICollection<UploadField> BuiltinFields { get; set; }
+
+        public ICollection<UploadField> CustomFields { get; set; }
+
+        public ICollection<UploadFile> Files { get; set; }
+
+        public DateTime? Updated { get; set; }
     }
 
     /// <summary>
@@ -80,6 +104,25 @@ namespace PriraTor.IntegrationServices.Client
     /// </summary>
     public class Setting
     {
+        public string Id { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public string Tooltip { get; set; }
+
+        public SettingEditors SettingEditor { get; set; }
+
+        public TextBoxValidations TextBoxValidation { get; set; }
+
+        public IEnumerable<string> LookupValues { get; set; }
+
+        public string CheckedValue { get; set; }
+
+        public string UncheckedValue { get; set; }
+
+        public string DefaultValue { get; set; }
+
+        public string Value { get; set; }
     }
 
     /// <summary>
@@ -87,6 +130,11 @@ namespace PriraTor.IntegrationServices.Client
     /// </summary>
     public class ActionInfo
     {
+        public string Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string Description { get; set; }
     }
 
     /// <summary>

@@ -12,7 +12,7 @@ public class ApproveFormCommand : IRequest
     /// </summary>
     /// <param name="formId">The ID of the form that is being approved.</param>
     /// <param name="userId">The ID of the user approving the form.</param>
-    public ApproveFormCommand(Guid formId, string userId)
+    public ApproveFormCommand(Guid formId, string userId = null)
     {
         // Both values are fixed at construction; the properties have no setters, so a command
         // cannot be retargeted after it is built.

@@ -69,7 +69,15 @@ internal class StoredFileArtefact : IArtefact
             ? Instant.FromDateTimeUtc(_artefact.Blob.CreationTimeUtc)
             : default;
 
-        public string Type => Path.GetExtension(_artefact._dto.Name);
+        private string _type;
+
+        // A type set by the tool that made the artefact (a thumbnail, a preview) is kept like
+        // Tool; otherwise the artefact's extension stands for its type.
+        public string Type
+        {
+            get => _type ?? Path.GetExtension(_artefact._dto.Name);
+            set => _type = value;
+        }
 
         public string Tool { get; set; }
 

@@ -55,7 +55,7 @@ namespace PriraTor.WebApps.Forms
             await _throughputBootstrap.Bootstrap();
             // Pool limits are set from the licence held at startup and only after the throughput
             // bootstrap has finished.
-            await _poolUpdater.Update(_license.License, cancellationToken);
+            await _poolUpdater.Update(_license.License, _license.LicenseQuota, cancellationToken);
         }
 
         private async Task bootstrapProcessManagers(CancellationToken cancellationToken)

@@ -1,6 +1,7 @@
+using PriraTor.WebApps.Metadata;
 using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Payments.Card;
-using PriraTor.WebApps.Payments.Charge;
+using static PriraTor.WebApps.Payments.Charge;
 using PriraTor.WebApps.Payments.Transactions;
 using PriraTor.WebApps.Util.Filter;
 using PriraTor.WebApps.Util.Filter.Bundles;

@@ -348,7 +348,7 @@ public class MailService : IMailService
         return condition.Constraint switch
         {
             SmtpConditionConstraint.Contains => "contains",
-            SmtpConditionConstraint.Equals => "equals",
+            SmtpConditionConstraint.Matches => "equals",
             SmtpConditionConstraint.StartsWith => "startsWith",
             SmtpConditionConstraint.EndsWith => "endsWith",
             _ => throw new ArgumentOutOfRangeException()

@@ -14,5 +14,17 @@ public enum SmartZoneFieldTypes
     Time,
     Url,
     UsaSocialSecurityNumber,
-    UsaTelephoneNumber
+    UsaTelephoneNumber,
+    // Names Core (110) uses; new members.
+    AccountNumber = 10,
+    Alpha = 11,
+    AlphaNumeric = 12,
+    Barcode = 13,
+    Currency = 14,
+    DateSlashesOnClass = 15,
+    DateSlashesOnWhole = 16,
+    EmailAddress = 17,
+    Numeric = 18,
+    TextBlock = 19,
+    Unknown = 20,
 }

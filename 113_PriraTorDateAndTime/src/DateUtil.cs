@@ -105,7 +105,7 @@ namespace PriraTor.DateAndTime
                         out result);
         }
 
-        public static bool DateMatchesFormat(string value, string format)
+        public static bool DateMatchesFormat(this string value, string format)
         {
             return DateFromFormat(value, format, out _);
         }

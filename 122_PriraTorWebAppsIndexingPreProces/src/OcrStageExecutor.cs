@@ -18,10 +18,11 @@ using PriraTor.WebApps.Pdf;
 using PriraTor.WebApps.Pdf.Filters;
 using Serilog;
 using Serilog.Extensions.Logging;
+using IFile = PriraTor.WebApps.FileManagement.IFile;
 
 namespace PriraTor.WebApps.Indexing.PreProcessor.OCR
 {
-    public class OcrStageExecutor : IPreProcessorStageExecutor
+    public class OcrStageExecutor : PreProcessorStageExecutorBase<OcrStage>
     {
         private readonly IFileStorageRepository _fileStorage;
         private readonly IFileSystem _fileSystem;
@@ -35,6 +36,12 @@ namespace PriraTor.WebApps.Indexing.PreProcessor.OCR
             _fileSystem = fileSystem;
             _stageLocator = stageLocator;
         }
+
+        // The stage framework calls the typed overload; this executor takes its stage from the
+        // context and logs through its own logger.
+        public override Task<PreProcessorStageExecutionResult> Execute(PreProcessorStageContext context,
+            OcrStage configuration, CancellationToken cancellationToken) =>
+            Execute(context, _logger, cancellationToken);
 
         public async Task<PreProcessorStageExecutionResult> Execute(PreProcessorStageContext context, ILogger logger,
             CancellationToken cancellationToken)

@@ -13,5 +13,10 @@ namespace PriraTor.Licensing.Models
         Micr,
         Ocr,
         Omr,
+        // Names Core (110) uses; new members.
+        Discover = 8,
+        Form = 9,
+        Grid = 10,
+        Linemark = 11,
     }
 }

@@ -11,5 +11,7 @@ namespace PriraTor.Licensing.Models
         Pro = 3,
         BarcodePrinting = 4,
         Recognition = 5,
+        // Names Core (110) uses; new members.
+        Professional = 6,
     }
 }

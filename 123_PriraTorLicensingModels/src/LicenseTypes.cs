@@ -15,5 +15,10 @@ namespace PriraTor.Licensing.Models
         CountryUnlimited,
         // The licence code's name for the reseller type, an evaluation type as Reseller is.
         RUO = Reseller,
+        // Names Core (110) uses; new members.
+        Domain = 8,
+        LICENSE_FILE = 9,
+        Ltd = 10,
+        Svr = 11,
     }
 }

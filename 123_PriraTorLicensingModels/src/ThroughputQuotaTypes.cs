@@ -8,6 +8,9 @@ namespace PriraTor.Licensing.Models
         None,
         DocumentQuota,
         PageQuota,
-        Both
+        Both,
+        // Names Core (110) uses; new members.
+        MatchingDocuments = 4,
+        MatchingPages = 5,
     }
 }

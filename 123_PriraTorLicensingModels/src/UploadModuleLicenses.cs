@@ -72,5 +72,7 @@ namespace PriraTor.Licensing.Models
         WorkSite = ImanageWork,
         LiveLink = AlraViaContentServer,
         Sharepoint = SharePoint,
+        // Names Core (110) uses; new members.
+        Database = 57,
     }
 }

@@ -1497,6 +1497,13 @@ namespace Drarivan.ImagXpressSdk
         /// <summary>
         /// Performs procurement with specified ImageX (bitmap2Handle) object on the base bitmap (imHdle).
         /// </summary>
+        // Added for the build: Core's callers give one merge percentage, used as both limits.
+        public void Merge(ref ImageX sourceImage, MergeSize mergeSize, MergeStyle mergeStyle, bool transparent,
+            Color transparentColor, System.Int32 mergePercent)
+        {
+            Merge(ref sourceImage, mergeSize, mergeStyle, transparent, transparentColor, mergePercent, mergePercent);
+        }
+
         public void Merge(ref ImageX sourceImage, MergeSize mergeSize, MergeStyle mergeStyle, bool transparent,
             Color transparentColor, System.Int32 mergePercentHigh, System.Int32 mergePercentLow)
         {

@@ -1,6 +1,6 @@
 namespace PriraTor.Toolkits.Aspose.Rendering;
 
-public interface ICadRenderer
+public interface ICadRenderer : IDisposable
 {
    IReadOnlyList<LayoutReference> GetLayouts();
 

@@ -12,6 +12,8 @@ namespace PriraTor.Documents
         /// <summary>
         /// Page Model for each page in batch.
         /// </summary>
-        PageModel = 1
+        PageModel = 1,
+        // Names Core (110) uses; new members.
+        Unspecified = 2,
     }
 }

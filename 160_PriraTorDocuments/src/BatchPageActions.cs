@@ -23,6 +23,11 @@ namespace PriraTor.Documents
         /// <summary>
         /// Replace page.
         /// </summary>
-        Replace
+        Replace,
+        // Names Core (110) uses; new members.
+        Keep = 4,
+        NotApplicable = 5,
+        Overwrite = 6,
+        Prepend = 7,
     }
 }

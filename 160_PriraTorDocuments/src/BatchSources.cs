@@ -24,5 +24,11 @@ namespace PriraTor.Documents
         /// Import Folder.
         /// </summary>
         ImportFolder = 3,
+        // Names Core (110) uses; new members.
+        NewImportFile = 4,
+        NewImportFolder = 5,
+        WorkflowTask = 6,
+        // Members Core uses (added for the build).
+        WorkingForm,
     }
 }

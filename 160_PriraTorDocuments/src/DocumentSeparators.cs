@@ -36,6 +36,18 @@ namespace PriraTor.Documents
         /// <summary>
         /// Break on after unrendered page.
         /// </summary>
-        UnrenderedPage
+        UnrenderedPage,
+        // Names Core (110) uses; new members.
+        Batch = 8,
+        Blank = 9,
+        ColourPatch = 10,
+        Discardable = 11,
+        Document = 12,
+        DocumentContinued = 13,
+        Exception = 14,
+        ExceptionSeparator = 15,
+        FixedExceptionSeparator = 16,
+        Full = 17,
+        Rejected = 18,
     }
 }

@@ -39,6 +39,20 @@ namespace PriraTor.Documents
         /// Generated
         /// </summary>
         /// <remarks> can be recreated from other files, but may take time or CPU, so we might want to recreate it.</remarks>
-        GeneratedReproducible = 6
+        GeneratedReproducible = 6,
+        // Names Core (110) uses; new members.
+        CurrentLocation = 7,
+        CustomProperty = 8,
+        File = 9,
+        FilePath = 10,
+        FileSystem = 11,
+        Import = 12,
+        ImportFiles = 13,
+        ImportZipFile = 14,
+        ImportedFile = 15,
+        Integration = 16,
+        Kfi = 17,
+        LastLocation = 18,
+        LocalBatchRerun = 19,
     }
 }

@@ -20,6 +20,9 @@ namespace PriraTor.Documents
         /// <summary>
         /// No Priority.
         /// </summary>
-        None = 99
+        None = 99,
+        // Names Core (110) uses; new members.
+        IsolatedHighPriority = 100,
+        LowPriority = 101,
     }
 }

@@ -22,6 +22,16 @@ namespace PriraTor.Documents
         /// <summary>
         /// Unrendered Document.
         /// </summary>
-        UnrenderedOutputDocument = 3
+        UnrenderedOutputDocument = 3,
+        // Names Core (110) uses; new members.
+        Batch = 4,
+        Document = 5,
+        Image = 6,
+        Large = 7,
+        Native = 8,
+        PDF = 9,
+        RejectedDocument = 10,
+        SearchablePdf = 11,
+        Separator = 12,
     }
 }

@@ -16,6 +16,8 @@ namespace PriraTor.Documents
         /// <summary>
         /// Prepend original file.
         /// </summary>
-        Prepend = 2
+        Prepend = 2,
+        // Names Core (110) uses; new members.
+        Copy = 3,
     }
 }

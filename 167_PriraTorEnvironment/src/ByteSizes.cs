@@ -16,7 +16,13 @@ namespace PriraTor.Environment {
     MB = Megabytes,
     GB = Gigabytes,
     TB = Terabytes,
-    Automatic = Auto
+    Automatic = Auto,
+    // Names Core (110) uses; new members.
+    BestFit = 8,
+    Kb = KB,
+    KiloBytes = Kilobytes,
+    Mb = MB,
+    MegaBytes = Megabytes,
   }
 
   public static class ByteSizes {

@@ -34,5 +34,24 @@ namespace PriraTor.Placeholders
         /// Available everywhere.
         /// </summary>
         Global = All,
+        // Names Core (110) uses; new members.
+        Actions = 512,
+        AllScopes = 1024,
+        AllScopesExceptGlobal = 2048,
+        Application = 4096,
+        Document = 8192,
+        DocumentSplitting = 16384,
+        External = 32768,
+        Field = 65536,
+        Folder = 131072,
+        Internal = 262144,
+        JobConfiguration = 524288,
+        OnField = 1048576,
+        OnFieldAsset = 2097152,
+        OnImport = 4194304,
+        OnOutput = 8388608,
+        Page = 16777216,
+        Script = 33554432,
+        Scripting = 67108864,
     }
 }

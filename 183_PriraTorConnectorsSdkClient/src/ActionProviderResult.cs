@@ -24,6 +24,13 @@ namespace PriraTor.Connectors.Sdk.Client
         Unsuccessful = Error,
         UserCancel = Cancelled,
         UserOk = Accepted,
+        // Names the SFTP connector's import (175) reports: Imported is Accepted; NoDocuments a new result.
+        Imported = Accepted,
+        NoDocuments = 16,
+        // Names the FTP connector (117) reports: UserCancelled is Cancelled; Retry and Halt as its ActionResult.
+        UserCancelled = Cancelled,
+        Retry = 32,
+        Halt = 64,
     }
 
     /// <summary>

@@ -15,10 +15,36 @@ namespace PriraTor.Connectors.Sdk.Client
         Success = UserAccepted,
         // The name connectors return for a failed action: the Error code.
         Failed = Error,
+        OK = UserAccepted,
         // Names Core (110) uses; new members (an alias where the name means a member above).
         Accept = Success,
         Normal = 4,
         SystemError = 5,
+        // Names the connectors (135 185 192 193) return: aliases of the codes above, and one new code.
+        True = UserAccepted,
+        ActionSuccessful = UserAccepted,
+        Connected = UserAccepted,
+        Saved = UserAccepted,
+        Cancel = UserCancelled,
+        Fail = Error,
+        ActionFailed = Error,
+        NotSupported = 6,
+        ActionNotSupported = NotSupported,
+        // The name the document splitter (173) returns for a failed action.
+        PriraTorError = Error,
+        // Results the FTP connector (117) gives: try the action again later, or stop the whole job.
+        Retry = 7,
+        Halt = 8,
+        // Names the ZenviNix connector (161) returns.
+        Ok = UserAccepted,
+        NotOk = Error,
+        Failure = Error,
+        // The name the CyviRel connector (129) answers when a field has nothing to browse.
+        None = UserCancelled,
+        // Names the finance connectors (238) return: aliases of the codes above.
+        Exception = Error,
+        UnknownError = Error,
+        NotImplemented = NotSupported,
     }
 
     /// <summary>

@@ -7,12 +7,22 @@ namespace PriraTor.Connectors.Sdk.Client
         FolderBrowseButton = 2,
         // The name connectors give settings that show no browse button; only browse editors read the value.
         None = CustomBrowseButton,
-        // Names Core (110) uses; new members.
+        // Names Core (110) uses; new members, or aliases where the name means a button above.
         BrowseFile = 3,
         BrowseFolder = 4,
         Custom = 5,
-        File = 6,
-        Folder = 7,
+        File = FileBrowseButton,
+        // The name the connectors (092 185 192) and Core (110) use for FolderBrowseButton.
+        Folder = FolderBrowseButton,
+        // The name the archiver (193) uses for FolderBrowseButton.
+        Directory = FolderBrowseButton,
+        // Names the SFTP connector (175) uses: its own browse (Custom), and files.
+        Normal = CustomBrowseButton,
+        Files = FileBrowseButton,
+        // The name the ODBC connector (218) uses for settings without a browse button.
+        NoBrowseButton = CustomBrowseButton,
+        // The name the ZenviNix connector (161) gives format settings whose browse button its own handler serves.
+        SettingPlaceholder = CustomBrowseButton,
     }
 
     public enum ConnectorEditModes
@@ -24,6 +34,28 @@ namespace PriraTor.Connectors.Sdk.Client
         Operator = 3,
         Password = 4,
         ReadOnly = 5,
+        // Names the connectors (092 185 192 193) and the host (222) use: free entry, or a choice from the list only.
+        Default = FreeFormEntry,
+        Enabled = FreeFormEntry,
+        Editable = FreeFormEntry,
+        Combo = FreeFormEntry,
+        ReadWrite = FreeFormEntry,
+        Locked = GuidedEntry,
+        DropDownList = GuidedEntry,
+        // The name the document splitter (173) uses for GuidedEntry.
+        DisableEdit = GuidedEntry,
+        // Names the SFTP (175) and LDAP (200) connectors use.
+        ComboBox = FreeFormEntry,
+        FixedListEditable = FreeFormEntry,
+        NonEditable = GuidedEntry,
+        // Names the payment connectors (229, 128) use: read-only entry (set through the browse button), free entry.
+        Read = ReadOnly,
+        ReadWriteSetup = FreeFormEntry,
+        // The name the CyviRel connector (129) gives a list whose one value is chosen from it.
+        Single = GuidedEntry,
+        // Names the Bellerio connector (093) uses: free entry; a value set through the browse button only.
+        Normal = FreeFormEntry,
+        ForceBrowse = ReadOnly,
     }
 
     /// <summary>
@@ -37,21 +69,24 @@ namespace PriraTor.Connectors.Sdk.Client
         ComboBoxSettingEditor = 3,
         TextWithBrowseButtonSettingEditor = 4,
         CheckBoxSettingEditor = 5,
-        // Names Core (110) uses; new members.
+        // Names Core (110) uses; new members, or aliases where the name means an editor above.
         Browse = 6,
         CheckBox = 7,
-        CheckBoxEditor = 8,
+        CheckBoxEditor = CheckBoxSettingEditor,
         ComboBox = 9,
-        ComboBoxEditor = 10,
+        ComboBoxEditor = ComboBoxSettingEditor,
         DropdownList = 11,
         MultiLineString = 12,
         Password = 13,
-        PasswordEditor = 14,
+        PasswordEditor = PasswordSettingEditor,
         String = 15,
         Text = 16,
         TextBox = 17,
-        TextBoxEditor = 18,
-        TextWithBrowseButtonEditor = 19,
+        TextBoxEditor = TextBoxSettingEditor,
+        TextWithBrowseButtonEditor = TextWithBrowseButtonSettingEditor,
+        // Names the host (222) uses for the editors above.
+        BrowseButtonEditor = TextWithBrowseButtonSettingEditor,
+        CheckboxEditor = CheckBoxSettingEditor,
     }
 
     /// <summary>
@@ -74,5 +109,16 @@ namespace PriraTor.Connectors.Sdk.Client
         IntegerPositive = 9,
         Numbers = 10,
         Numeric = 11,
+        // The name the archiver (193) uses for IntegerValidation.
+        Number = IntegerValidation,
+        // The name the ODBC connector (218) uses for IntegerValidation.
+        NumbersOnly = IntegerValidation,
+        // The name the FTP connector (117) uses for IntegerValidation.
+        InputNumberOnly = IntegerValidation,
+        // Names the ZenviNix connector (161) uses for IntegerValidation.
+        IsInteger = IntegerValidation,
+        AllowNumbersOnly = IntegerValidation,
+        // The name the Bellerio connector (093) uses for a count of zero or more.
+        ZeroOrGreater = PositiveIntegerValidation,
     }
 }

@@ -21,6 +21,10 @@ namespace PriraTor.Connectors.Sdk.Client
         Dialog = 16,
         MessageBox = 32,
         Operate = 64,
+        // The name the host (222) uses for UserWarnings.
+        UserFeedback = UserWarnings,
+        // The name the shared connector UI (241) tests for the prompts it may show.
+        NoPrompts = UserPrompts,
     }
 
     public interface IContext : IContextBase

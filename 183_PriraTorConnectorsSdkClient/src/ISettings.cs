@@ -42,9 +42,9 @@ namespace PriraTor.Connectors.Sdk.Client
         bool Add(string id, string display_name, string parent_id, string category, string tooltip, ConnectorSettingEditors editor,
                  ConnectorTextBoxValidations textbox_validation, ConnectorBrowseButtons browse_button_type, ConnectorEditModes edit_mode,
                  string value, string default_value, IEnumerable<string> lookup_values, string checked_value, string unchecked_value,
-                 bool is_enabled, bool is_visible);
+                 bool is_enabled = true, bool is_visible = true);
 
-        bool AddTextSetting(string id, string display_name, string tooltip, ConnectorTextBoxValidations textbox_validation = ConnectorTextBoxValidations.NoValidation,
+        bool AddTextSetting(string id, string display_name, string tooltip = "", ConnectorTextBoxValidations textbox_validation = ConnectorTextBoxValidations.NoValidation,
                             string default_value = "", string? parent_id = null, string? category = null);
 
         bool AddPasswordSetting(string id, string display_name, string tooltip, string default_value = "",
@@ -53,8 +53,9 @@ namespace PriraTor.Connectors.Sdk.Client
         bool AddListSetting(string id, string display_name, string tooltip, ConnectorEditModes edit_mode, string default_value,
                             IEnumerable<string> lookup_values, string? parent_id = null, string? category = null);
 
-        bool AddBrowseSetting(string id, string display_name, string tooltip, ConnectorBrowseButtons browse_button_type,
+        bool AddBrowseSetting(string id, string display_name, string tooltip, ConnectorBrowseButtons browse_button_type = ConnectorBrowseButtons.CustomBrowseButton,
                               ConnectorEditModes edit_mode = ConnectorEditModes.FreeFormEntry, string default_value = "", string? parent_id = null, string? category = null);
+
 
         /// <summary>
         /// The default state is given as a bool, not as the checked or unchecked string.

@@ -12,9 +12,9 @@ namespace PriraTor.Connectors.Sdk.Service
         bool Add(string id, string display_name, string tooltip, SettingEditors editor, TextBoxValidations textbox_validation,
             string value, string default_value, IEnumerable<string> lookup_values, string checked_value, string unchecked_value);
 
-        bool AddTextSetting(string id, string display_name, string tooltip, TextBoxValidations textbox_validation, string default_value);
+        bool AddTextSetting(string id, string display_name, string tooltip, TextBoxValidations textbox_validation = TextBoxValidations.NoValidation, string default_value = "");
 
-        bool AddPasswordSetting(string id, string display_name, string tooltip, string default_value);
+        bool AddPasswordSetting(string id, string display_name, string tooltip, string default_value = "");
 
         bool AddListSetting(string id, string display_name, string tooltip, string default_value, IEnumerable<string> lookup_values);
 

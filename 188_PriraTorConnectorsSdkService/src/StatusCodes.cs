@@ -10,6 +10,20 @@ namespace PriraTor.Connectors.Sdk.Service
         Forbidden,
         NotFound,
         ServiceUnavailable,
-        Error
+        Error,
+        // Names the connectors (135 193) use for the codes above.
+        Ok = Success,
+        Failure = Error,
+        // Names the SFTP (175) and LDAP (200) connectors use for the codes above.
+        Succeeded = Success,
+        Failed = Error,
+        ConnectorFailure = Error,
+        // Names the CyviRel connector (129) uses for Error.
+        Fail = Error,
+        Retrieve_Fail = Error,
+        InternalServerError = Error,
+        // Names the FTP (117) and WebDAV (196) connectors use: OK is Success; NoDataAvailable is a new code.
+        OK = Success,
+        NoDataAvailable = 6
     }
 }

@@ -9,6 +9,12 @@ namespace PriraTor.Connectors.Sdk.Service
         IntegerValidation,
         PositiveIntegerValidation,
         DecimalValidation,
-        PositiveDecimalValidation
+        PositiveDecimalValidation,
+        // Names the SFTP (175) and LDAP (200) connectors use for the validations above.
+        Integer = IntegerValidation,
+        Number = IntegerValidation,
+        // Names the CyviRel connector (129) uses: a required text (no format check here), a positive integer.
+        Required = NoValidation,
+        PositiveNonzeroInteger = PositiveIntegerValidation
     }
 }

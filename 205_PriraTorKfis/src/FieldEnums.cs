@@ -13,7 +13,22 @@ public enum FieldErrorCodes
     SubstitutedCharacters,
     TooManyLineMarks,
     ValueCleared,
-    ImportZoneException
+    ImportZoneException,
+    // Names Core (110) uses; new members.
+    EXTRACT_REPLACE = 12,
+    FORMAT_ERROR = 13,
+    FailedValidationRules = 14,
+    FatalKfiProcessingError = 15,
+    FillWithinQuestionableLimits = 16,
+    GeneralError = 17,
+    ImportZonalException = 18,
+    LowRecognitionConfidence = 19,
+    NonListEntryError = 20,
+    QA_Warning = 21,
+    UnknownWord = 22,
+    ValueErasedDueToFilter = 23,
+    WrongNumberOfMarks = 24,
+    ZeroResults = 25,
 }
 
 public enum GroupErrorCodes
@@ -21,5 +36,9 @@ public enum GroupErrorCodes
     ConfirmHits,
     InvalidHitCount,
     InvalidNaCount,
-    InvalidValues
+    InvalidValues,
+    // Names Core (110) uses; new members.
+    HitCountRequiresConfirmation = 4,
+    OnlyOneNotApplicableIsAllowed = 5,
+    OnlySequentialNumericValues = 6,
 }

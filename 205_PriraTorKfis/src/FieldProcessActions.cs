@@ -6,25 +6,45 @@ namespace PriraTor.Kfis;
 public enum FieldProcessActionTypes
 {
     IgnoreField,
-    HideField
+    HideField,
+    // Names Core (110) uses; new members.
+    Hide = 2,
+    Ignore = 3,
+    IgnoreGroup = 4,
 }
 
 public enum FieldProcessAs
 {
     ActualState,
     Unprocessed,
-    Processed
+    Processed,
+    // Names Core (110) uses; new members.
+    AtEntry = 3,
+    AtValidation = 4,
+    Current = 5,
+    Field = 6,
+    ItselfFinished = 7,
+    Keyboard = 8,
+    None = 9,
+    Recognition = 10,
 }
 
 public enum ErrorLevels
 {
     Error,
-    Warning
+    Warning,
+    // Names Core (110) uses; new members.
+    ERROR = Error,
+    Fatal = 3,
+    WARNING = Warning,
 }
 
 public enum AutoCompleteDateStatus
 {
     Unmodified,
     Succeeded,
-    Failed
+    Failed,
+    // Names Core (110) uses; new members (an alias where the name means a member above).
+    AlreadyMatches = 3,
+    Success = Succeeded,
 }

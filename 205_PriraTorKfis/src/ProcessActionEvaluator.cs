@@ -414,6 +414,9 @@ public class ProcessActionEvaluator
         None,
         Success,
         FailureUnknownReason,
-        FailureMissingReference
+        FailureMissingReference,
+        // Members Core uses (added for the build).
+        Evaluated,
+        WaitingForOtherFields,
     }
 }

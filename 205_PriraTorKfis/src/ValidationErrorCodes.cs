@@ -10,5 +10,20 @@ namespace PriraTor.Kfis
         InvalidLength,
         SpellingError,
         Other,
+
+        // The codes Core's validators and formatters set (added for the build); Success is the
+        // default None.
+        Fail,
+        FailLength,
+        FORMAT,
+        ValueInvalid,
+        Mandatory,
+        MandatoryFieldMissing,
+        ListValidationError,
+        MatchValidationError,
+        SpellingValidationError,
+        Success = None,
+        // Names Core (110) uses; new members.
+        FORMAT_FAILED = 14,
     }
 }

@@ -1,5 +1,6 @@
 using Grpc.Core;
 
+using PriraTor.ConnectorHost.Callbacks;
 using PriraTor.ConnectorHost.Client;
 using PriraTor.ConnectorHost.Client.Mappers;
 using PriraTor.ConnectorHost.Shared.ConnectorHostServices;

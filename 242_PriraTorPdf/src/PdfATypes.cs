@@ -21,5 +21,9 @@ namespace PriraTor.Pdf
         PdfA3b,
         /// <summary>PDF/A-3U profile.</summary>
         PdfA3u,
+        // Names Core (110) uses; new members.
+        A1 = 9,
+        A2 = 10,
+        A3 = 11,
     }
 }

@@ -8,6 +8,8 @@ namespace PriraTor.Pdf
         /// <summary>Pixels are shades of gray.</summary>
         Grayscale,
         /// <summary>Pixels are colours of the RGB type.</summary>
-        Colour
+        Colour,
+        // Names Core (110) uses; new members.
+        Greyscale = 3,
     }
 }

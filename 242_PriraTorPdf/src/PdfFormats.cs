@@ -14,5 +14,11 @@ namespace PriraTor.Pdf
     ,
         PdfA,
         Pdf,
-}
+        // Names Core (110) uses (added for the build).
+        PdfA3b,
+        None = Normal,
+        PdfA1B = PdfA1b,
+        PdfA2B = PdfA2b,
+        PdfA3B = PdfA3b,
+    }
 }

@@ -24,4 +24,6 @@ public enum PdfStringVerticalAlignment
     Middle,
     /// <summary>Align with the bottom of the text run.</summary>
     Bottom,
+    // Names Core (110) uses; new members.
+    Center = 3,
 }

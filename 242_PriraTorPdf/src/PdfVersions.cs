@@ -34,5 +34,10 @@ namespace PriraTor.Pdf
         V1R7 = Version17,
         V2R0 = Version20,
         V1R3PdfX,
+        // Names Core (110) uses; new members.
+        Pdf1Point7 = 11,
+        V1_3 = 12,
+        V1_5 = 13,
+        V1_7 = 14,
 }
 }

@@ -13,5 +13,5 @@ public class Mapping<TSource, TTarget>
 
     public TSource Source { get; }
 
-    public TTarget Target { get; }
+    public TTarget Target { get; set; }
 }

@@ -5,7 +5,7 @@ namespace PriraTor.Drawing
     /// <summary>
     /// A pair of doubles, e.g. the horizontal and vertical scale of a zone image.
     /// </summary>
-    public readonly struct DoublePoint
+    public struct DoublePoint
     {
         public DoublePoint(double x, double y)
         {
@@ -13,7 +13,8 @@ namespace PriraTor.Drawing
             Y = y;
         }
 
-        public double X { get; }
-        public double Y { get; }
+        // Settable: callers fill in one axis at a time.
+        public double X { get; set; }
+        public double Y { get; set; }
     }
 }

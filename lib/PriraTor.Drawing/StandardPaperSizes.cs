@@ -120,3 +120,12 @@ namespace PriraTor.Drawing
             => SizeIsLargerThanPaperSize((decimal)width_inches, (decimal)height_inches, paper_size);
     }
 }
+
+namespace PriraTor.Drawing
+{
+    // Added for the build from Core's callers: the paper details for a paper name, as an extension.
+    public static class PaperNameExtensions
+    {
+        public static PaperDetails GetPaperDetailsFromName(this string paper_name) => StandardPaperSizes.GetPaperDetailsFromName(paper_name);
+    }
+}

@@ -26,5 +26,16 @@ public enum FileSystemResult
   /// UnknownError is set to 99 so that new specific results can fit in below it without changing
   /// its value.
   /// </summary>
-  UnknownError = 99
+  UnknownError = 99,
+  // Names Core (110) uses; new members (an alias where the name means a member above).
+  Cancelled = 100,
+  FileDoesNotExist = 101,
+  FolderDoesNotExist = 102,
+  InuseError = 103,
+  MutexAndSharingViolation = 104,
+  OK = Success,
+  Ok = Success,
+  Okay = Success,
+  PartialFailure = 108,
+  UnknownFileCopyError = 109,
 }

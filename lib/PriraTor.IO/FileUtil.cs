@@ -101,7 +101,7 @@ public static class FileUtil
     /// Sets the file's attributes to Normal, so read-only or hidden flags don't block it; a
     /// failure is logged, not thrown.
     /// </summary>
-    public static void ClearAttributes(string file_path, Microsoft.Extensions.Logging.ILogger logger)
+    public static void ClearAttributes(this string file_path, Microsoft.Extensions.Logging.ILogger logger)
     {
         try
         {
@@ -111,5 +111,60 @@ public static class FileUtil
         {
             Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(logger, ex, $"Unable to clear the attributes of '{file_path}': {ex.Message}");
         }
+    }
+
+    // Added for the build from Core's callers: size, creation time, deleting a set of files, and
+    // whether a text file already ends with a line break.
+
+    /// <summary>
+    /// The file's size in bytes, or null when it cannot be read.
+    /// </summary>
+    public static long? GetFileSize(string file_path)
+    {
+        try
+        {
+            return new FileInfo(file_path).Length;
+        }
+        catch (System.Exception)
+        {
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// The file's creation time (local), or null when it cannot be read.
+    /// </summary>
+    public static System.DateTime? GetCreationDateTime(string file_path)
+    {
+        try
+        {
+            return File.Exists(file_path) ? File.GetCreationTime(file_path) : null;
+        }
+        catch (System.Exception)
+        {
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// Deletes each file with the deleter, which never throws; true when every file is gone.
+    /// </summary>
+    public static bool SafeDeleteFiles(this System.Collections.Generic.IEnumerable<string> file_paths, SafeFileDeleter deleter)
+    {
+        bool all_deleted = true;
+        foreach (var file_path in file_paths)
+        {
+            all_deleted &= deleter.Delete(file_path);
+        }
+        return all_deleted;
+    }
+
+    /// <summary>
+    /// True when the file is empty or its last character is a line feed (or carriage return).
+    /// </summary>
+    public static bool FileEndsWithEmptyLine(string file_path, System.Text.Encoding encoding)
+    {
+        string text = File.ReadAllText(file_path, encoding);
+        return text.Length == 0 || text.EndsWith("\n") || text.EndsWith("\r");
     }
 }

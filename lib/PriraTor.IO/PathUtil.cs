@@ -100,7 +100,7 @@ public static class PathUtil
     /// 
     /// Will become: "C:\Temp\reportAT-1.3-M.txt"
     /// </example>
-    public static string AppendTextToFilename(string file_path, string text_to_append)
+    public static string AppendTextToFilename(this string file_path, string text_to_append)
     {
         return Path.Combine(GetDirectoryNameAllowingInvalidCharacters(file_path),
                                   Path.GetFileNameWithoutExtension(file_path) + text_to_append + Path.GetExtension(file_path));
@@ -127,7 +127,7 @@ public static class PathUtil
     /// </summary>
     /// <param name="file_path">The complete path of the file including file name and extension.</param>
     /// <param name="extensions">The extensions to match.</param>
-    public static bool FileHasExtension(string file_path, IEnumerable<string> extensions)
+    public static bool FileHasExtension(this string file_path, IEnumerable<string> extensions)
     {
         //Extension includes .
         string file_extension = Path.GetExtension(file_path);
@@ -142,11 +142,12 @@ public static class PathUtil
     }
 
     /// <summary>
-    /// A path in 'folder_path' with a random file name and the given extension, at which neither
+    /// A path in 'directory' with a random file name and the given extension, at which neither
     /// a file nor a folder exists yet. Throws IOException after 100 collisions.
     /// </summary>
-    public static string GenerateTempFilePath(string folder_path, string extension)
+    public static string GenerateTempFilePath(string directory, string extension)
     {
+        string folder_path = directory;
         string file_path;
         int attempts = 0;
         do
@@ -164,7 +165,7 @@ public static class PathUtil
     /// <summary>
     /// True when both paths lead to the same full path under 'comparison'.
     /// </summary>
-    public static bool AreEqual(string path_a, string path_b, StringComparison comparison)
+    public static bool AreEqual(string path_a, string path_b, StringComparison comparison = StringComparison.OrdinalIgnoreCase)
     {
         if (path_a == null || path_b == null) return path_a == path_b;
         return string.Equals(Path.GetFullPath(path_a).TrimEnd(_pathTrimChars), Path.GetFullPath(path_b).TrimEnd(_pathTrimChars), comparison);
@@ -174,4 +175,39 @@ public static class PathUtil
     /// As GenerateTempFilePath, in the user's temp folder.
     /// </summary>
     public static string GenerateTempFilePathInTempFolder(string extension) => GenerateTempFilePath(Path.GetTempPath(), extension);
+
+    // Added for the build from Core's callers.
+
+    /// <summary>
+    /// True for a rooted path whose folder and file name hold no invalid characters.
+    /// </summary>
+    public static bool IsValidAbsoluteFilePath(string path)
+    {
+        if (string.IsNullOrWhiteSpace(path) || !Path.IsPathRooted(path))
+        {
+            return false;
+        }
+
+        string file_name = Path.GetFileName(path);
+        if (string.IsNullOrEmpty(file_name) || file_name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+        {
+            return false;
+        }
+
+        string? folder = Path.GetDirectoryName(path);
+        return folder == null || folder.IndexOfAny(Path.GetInvalidPathChars()) < 0;
+    }
+
+    private static readonly System.Text.RegularExpressions.Regex _trailingTimestamp = new(@"_\d{8}_?\d{6,9}$");
+
+    /// <summary>
+    /// Puts "_yyyyMMdd_HHmmss" at the end of the file name (before the extension), replacing a timestamp a
+    /// previous call put there: "err.tif" at 31 Jan 2024 10:15:00 gives "err_20240131_101500.tif".
+    /// </summary>
+    public static string AppendOrReplaceTimestampInFilename(string file_path, System.DateTime timestamp)
+    {
+        string folder = Path.GetDirectoryName(file_path) ?? string.Empty;
+        string name = _trailingTimestamp.Replace(Path.GetFileNameWithoutExtension(file_path), string.Empty);
+        return Path.Combine(folder, name + "_" + timestamp.ToString("yyyyMMdd_HHmmss") + Path.GetExtension(file_path));
+    }
 }

@@ -133,6 +133,25 @@ namespace PriraTor.Interfaces
         FolderPath = 7,
         Custom = 8,
         CustomLocked = 9,
+        // The other names plug-ins and Core (110) use for parameter editors.
+        Path = 10,
+        Directory = 11,
+        MultiLineText = 12,
+        ListText = 13,
+        List = 14,
+        YesNo = 15,
+        Numeric = 16,
+        CustomFilePath = 17,
+        CustomFilePathWithKeywords = 18,
+        CustomList = 19,
+        AutomaticList = 20,
+        EncryptedString = 21,
+        WholeNumber = 22,
+        Encrypted = 23,
+        PathOpen = 24,
+        PathSave = 25,
+        CustomLabel = 26,
+        LookupList = 27,
     }
 
     /// <summary>A connection or upload parameter a plug-in exposes for the user to set.</summary>

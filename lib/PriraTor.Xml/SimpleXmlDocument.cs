@@ -163,6 +163,16 @@ public class SimpleXmlDocument
         _document.Save(writer);
     }
 
+    /// <summary>
+    /// Writes the document to 'writer' (the ODBC connector's index stream), which stays open.
+    /// </summary>
+    public void Save(TextWriter writer, bool indent)
+    {
+        var settings = new XmlWriterSettings { Indent = indent, CloseOutput = false };
+        using var xml_writer = XmlWriter.Create(writer, settings);
+        _document.Save(xml_writer);
+    }
+
     public SimpleXmlNode SelectSingleNode(string xpath_query)
     {
         var node = _document.SelectSingleNode(xpath_query, XmlNamespaceManager);

@@ -211,6 +211,10 @@ namespace Aspose.Pdf.Devices
 
     public class Resolution
     {
+        public Resolution(int value) : this(value, value)
+        {
+        }
+
         public Resolution(int x, int y)
         {
             X = x;

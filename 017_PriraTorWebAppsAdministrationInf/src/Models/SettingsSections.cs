@@ -117,6 +117,14 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
     {
         public List<IntegrationInstanceSettingsModel> Instances { get; set; } = new List<IntegrationInstanceSettingsModel>();
 
+        // The integration service (BRILELIN) the web app calls: its address, the API key it sends, and whether
+        // certificate errors are ignored (065's authentication handler, 089's BrilelinModule).
+        public string Endpoint { get; set; }
+
+        public string ApiKey { get; set; }
+
+        public bool IgnoreSslErrors { get; set; }
+
         /// <summary>
         /// A new, empty configuration on each read.
         /// </summary>

@@ -51,13 +51,13 @@ namespace PriraTor.WebApps.App.Forms.Authorization.Providers
             // A disabled page returns only a global view denial. No manager or administrator
             // grants are added here.
             if (!page.Enabled)
-                return new[] { Permission.Create(new GlobalAgent(), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: false) };
+                return new[] { Permission.Create(new GlobalAgent(), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: false) };
 
             // Open pages skip the denied and allowed lists entirely. Denied entries have no effect
             // while authentication is not required.
             if (!page.RequiresAuthentication)
             {
-                return new[] { Permission.Create(new GlobalAgent(), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: true) }
+                return new[] { Permission.Create(new GlobalAgent(), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: true) }
                     .Concat(getManagerPermissions(page, resource))
                     .Concat(getAdminPermissions(resource));
             }
@@ -82,7 +82,7 @@ namespace PriraTor.WebApps.App.Forms.Authorization.Providers
 
         private static IEnumerable<Permission> getDefaultPermissions(DFAPage page, string resource)
         {
-            return new[] { Permission.Create(new GlobalAgent(), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: true) };
+            return new[] { Permission.Create(new GlobalAgent(), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: true) };
         }
 
         private IEnumerable<Permission> getDeniedPermissions(IAppPage page, string resource)
@@ -90,11 +90,11 @@ namespace PriraTor.WebApps.App.Forms.Authorization.Providers
             // Denial only covers view. Overview and create are never denied explicitly; they are
             // simply not granted.
             var deniedUsers = page.Permissions.AllowedUsers.Where(u => u.Permission == PermissionLevel.Denied)
-                .Select(p => Permission.Create(new UserAgent(p.UserName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: false));
+                .Select(p => Permission.Create(new UserAgent(p.UserName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: false));
             var deniedGroups = page.Permissions.AllowedGroups.Where(u => u.Permission == PermissionLevel.Denied)
-                .Select(p => Permission.Create(new RoleAgent(p.GroupName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: false));
+                .Select(p => Permission.Create(new RoleAgent(p.GroupName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: false));
             var deniedNorvetraGroups = page.Permissions.AllowedNorvetraGroups.Where(u => u.Permission == PermissionLevel.Denied)
-                .Select(p => Permission.Create(getNorvetraGroupAgent(p), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: false));
+                .Select(p => Permission.Create(getNorvetraGroupAgent(p), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: false));
 
             return deniedUsers.Concat(deniedGroups).Concat(deniedNorvetraGroups);
         }
@@ -104,16 +104,16 @@ namespace PriraTor.WebApps.App.Forms.Authorization.Providers
             // The plain permission level grants view only. Overview and create come only from the
             // manager level or the administrator role.
             var allowedUsers = page.Permissions.AllowedUsers.Where(u => u.Permission == PermissionLevel.Permission)
-                .Select(p => new[] { Permission.Create(new UserAgent(p.UserName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: true) })
+                .Select(p => new[] { Permission.Create(new UserAgent(p.UserName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: true) })
                 .SelectMany(m => m);
             var allowedGroups = page.Permissions.AllowedGroups.Where(u => u.Permission == PermissionLevel.Permission)
-                .Select(p => new[] { Permission.Create(new RoleAgent(p.GroupName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: true) })
+                .Select(p => new[] { Permission.Create(new RoleAgent(p.GroupName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: true) })
                 .SelectMany(m => m);
             var allowedNorvetraGroups = page.Permissions.AllowedNorvetraGroups.Where(u => u.Permission == PermissionLevel.Permission)
                 .Select(p =>
                 {
                     var agent = getNorvetraGroupAgent(p);
-                    return new[] { Permission.Create(agent, resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: true) };
+                    return new[] { Permission.Create(agent, resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: true) };
                 })
                 .SelectMany(m => m);
 
@@ -130,17 +130,17 @@ namespace PriraTor.WebApps.App.Forms.Authorization.Providers
             var allowedUsers = page.Permissions.AllowedUsers.Where(u => u.Permission == PermissionLevel.Manager)
                 .SelectMany(p => new []
                 {
-                    Permission.Create(new UserAgent(p.UserName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: true),
-                    Permission.Create(new UserAgent(p.UserName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#overview", isGranted: true),
-                    Permission.Create(new UserAgent(p.UserName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#create", isGranted: true)
+                    Permission.Create(new UserAgent(p.UserName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: true),
+                    Permission.Create(new UserAgent(p.UserName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#overview", grant: true),
+                    Permission.Create(new UserAgent(p.UserName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#create", grant: true)
                 });
 
             var allowedGroups = page.Permissions.AllowedGroups.Where(u => u.Permission == PermissionLevel.Manager)
                 .SelectMany(p => new []
                 {
-                    Permission.Create(new RoleAgent(p.GroupName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: true),
-                    Permission.Create(new RoleAgent(p.GroupName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#overview", isGranted: true),
-                    Permission.Create(new RoleAgent(p.GroupName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#create", isGranted: true)
+                    Permission.Create(new RoleAgent(p.GroupName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: true),
+                    Permission.Create(new RoleAgent(p.GroupName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#overview", grant: true),
+                    Permission.Create(new RoleAgent(p.GroupName), resource, "http://webapps.prirator.com/authorization/operations/forms/page#create", grant: true)
                 });
 
             var allowedNorvetraGroups = page.Permissions.AllowedNorvetraGroups.Where(u => u.Permission == PermissionLevel.Manager)
@@ -149,9 +149,9 @@ namespace PriraTor.WebApps.App.Forms.Authorization.Providers
                     var agent = getNorvetraGroupAgent(p);
                     return new []
                     {
-                        Permission.Create(agent, resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: true),
-                        Permission.Create(agent, resource, "http://webapps.prirator.com/authorization/operations/forms/page#overview", isGranted: true),
-                        Permission.Create(agent, resource, "http://webapps.prirator.com/authorization/operations/forms/page#create", isGranted: true)
+                        Permission.Create(agent, resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: true),
+                        Permission.Create(agent, resource, "http://webapps.prirator.com/authorization/operations/forms/page#overview", grant: true),
+                        Permission.Create(agent, resource, "http://webapps.prirator.com/authorization/operations/forms/page#create", grant: true)
                     };
                 });
 
@@ -164,13 +164,13 @@ namespace PriraTor.WebApps.App.Forms.Authorization.Providers
             return new []
             {
                 Permission.Create(new RoleAgent("http://norvetra.prirator.com.au/security/roles/administrator"),
-                    resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", isGranted: true),
+                    resource, "http://webapps.prirator.com/authorization/operations/forms/page#view", grant: true),
 
                 Permission.Create(new RoleAgent("http://norvetra.prirator.com.au/security/roles/administrator"),
-                    resource, "http://webapps.prirator.com/authorization/operations/forms/page#overview", isGranted: true),
+                    resource, "http://webapps.prirator.com/authorization/operations/forms/page#overview", grant: true),
 
                 Permission.Create(new RoleAgent("http://norvetra.prirator.com.au/security/roles/administrator"),
-                    resource, "http://webapps.prirator.com/authorization/operations/forms/page#create", isGranted: true),
+                    resource, "http://webapps.prirator.com/authorization/operations/forms/page#create", grant: true),
             };
         }
 

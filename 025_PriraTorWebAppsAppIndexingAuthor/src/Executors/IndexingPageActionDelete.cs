@@ -8,6 +8,7 @@ using PriraTor.WebApps.Authentication;
 using PriraTor.WebApps.Authorization;
 using PriraTor.WebApps.Authorization.Agents;
 using PriraTor.WebApps.Authorization.Executors;
+using PriraTor.WebApps.Authorization.PermissionService;
 
 namespace PriraTor.WebApps.App.Indexing.Authorization.Executors
 {

@@ -44,13 +44,4 @@ public struct Id<T> :  IId
     {
         return new Id<T>(value);
     }
-
-    // Two ids of one type are equal when their Guids are (the forms domain compares campaign ids).
-    public static bool operator ==(Id<T> left, Id<T> right) => left._value == right._value;
-
-    public static bool operator !=(Id<T> left, Id<T> right) => left._value != right._value;
-
-    public override bool Equals(object obj) => obj is Id<T> other && other._value == _value;
-
-    public override int GetHashCode() => _value.GetHashCode();
 }

@@ -1,6 +1,7 @@
 using PriraTor.WebApps.Bundle;
 using PriraTor.WebApps.Forms.Submissions.Queries;
 using PriraTor.WebApps.Metadata;
+using Model = PriraTor.WebApps.Forms.Forms;
 
 namespace PriraTor.WebApps.Forms.Forms;
 
@@ -9,7 +10,7 @@ namespace PriraTor.WebApps.Forms.Forms;
 /// </summary>
 public class StoredFormAdapter : IBundle
 {
-    public StoredFormAdapter(IForm form, Model.IForm formData, IFormStorageRepository formStorage)
+    public StoredFormAdapter(Submissions.Queries.IForm form, Model.IForm formData, IFormStorageRepository formStorage)
     {
         Attachments = new StoredFormAdapterAttachments(formData, formStorage);
         Artefacts = new StoredFormAdapterArtefacts();
@@ -29,10 +30,10 @@ public class StoredFormAdapter : IBundle
 
 public class StoredFormAdapterInfo : IBundleInfo
 {
-    private readonly IForm _form;
+    private readonly Submissions.Queries.IForm _form;
     private readonly Model.IForm _formData;
 
-    public StoredFormAdapterInfo(IForm form, Model.IForm formData)
+    public StoredFormAdapterInfo(Submissions.Queries.IForm form, Model.IForm formData)
     {
         _form = form;
         _formData = formData;

@@ -161,7 +161,7 @@ namespace PriraTor.WebApps.Forms.History
             .FirstOrDefault();
         }
 
-        private async Task<Forms.EF.Model.FormOutputDto> getFormoutput(Guid formOuputId)
+        private async Task<EF.Model.FormOutputDto> getFormoutput(Guid formOuputId)
         {
             return await _formContext.FormOutputs.Where(y => y.Id == formOuputId).FirstOrDefaultAsync();
         }

@@ -1,6 +1,7 @@
 using AutoMapper;
 
 using PriraTor.WebApps.Forms.EF.Model;
+using PriraTor.WebApps.Forms.Queries;
 
 namespace PriraTor.WebApps.Forms.Models
 {
@@ -9,7 +10,7 @@ namespace PriraTor.WebApps.Forms.Models
         public FormMapperProfile()
         {
             // Status enums map both ways between the model, EF and domain layers.
-            CreateMap<FormStatus, PriraTor.WebApps.Forms.EF.Model.FormStatus>().ReverseMap();
+            CreateMap<FormStatus, PriraTor.WebApps.Forms.EF.Model.FormStatusEnum>().ReverseMap();
             CreateMap<FormStatus, PriraTor.WebApps.Forms.Domain.Entities.FormStatus>().ReverseMap();
 
             CreateMap<PriraTor.WebApps.Forms.EF.Model.SubmissionStatus,

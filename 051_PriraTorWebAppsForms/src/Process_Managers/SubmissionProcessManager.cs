@@ -52,7 +52,7 @@ public class SubmissionProcessManager : IManager<SubmissionProcessManagerMomento
         .Condition(manager => 
                 manager.Status == SubmissionStatus.Running 
                 && manager.PaymentRequired == true
-                && manager.PaymentStatus == Forms.Domain.Entities.PaymentStatus.Successful
+                && manager.PaymentStatus == Domain.Entities.PaymentStatus.Successful
                 && manager.FormStatus == FormStatus.Submitting,
             builder => builder
                 .Command(manager => new App.Forms.Commands.MoveFormToReviewCommand(manager.FormId)))
@@ -61,7 +61,7 @@ public class SubmissionProcessManager : IManager<SubmissionProcessManagerMomento
         .Condition(manager => 
                 manager.Status == SubmissionStatus.Running 
                 && manager.PaymentRequired == true
-                && manager.PaymentStatus == Forms.Domain.Entities.PaymentStatus.Failed
+                && manager.PaymentStatus == Domain.Entities.PaymentStatus.Failed
                 && !manager.Completed,
             builder => builder
                 .Command(manager => new App.Forms.Commands.HandlePaymentFailureCommand(manager.Id, manager.FormId)))
@@ -126,7 +126,7 @@ public class SubmissionProcessManager : IManager<SubmissionProcessManagerMomento
     public async Task Handle(SubmissionPaymentStarted submissionStarted)
     {
         PaymentId = submissionStarted.PaymentId;
-        PaymentStatus = Forms.Domain.Entities.PaymentStatus.Running;
+        PaymentStatus = Domain.Entities.PaymentStatus.Running;
     }
 
     /// <summary>
@@ -169,14 +169,14 @@ public class SubmissionProcessManager : IManager<SubmissionProcessManagerMomento
     public Task Handle(PaymentFailed e)
     {
         _logger.Debug("Payment Failed. Triggering failed payment action");
-        PaymentStatus = Forms.Domain.Entities.PaymentStatus.Failed;
+        PaymentStatus = Domain.Entities.PaymentStatus.Failed;
         return Task.CompletedTask;
     }
 
     public Task Handle(PaymentSuccessful e)
     {
         _logger.Debug("Payment successful. Form submission successful. Placing form in review queue.");
-        PaymentStatus = Forms.Domain.Entities.PaymentStatus.Successful;
+        PaymentStatus = Domain.Entities.PaymentStatus.Successful;
         return Task.CompletedTask;
     }
 

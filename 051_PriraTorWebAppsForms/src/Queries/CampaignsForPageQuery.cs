@@ -58,9 +58,9 @@ namespace PriraTor.WebApps.Forms.Queries.Handlers
           
                 // Active counts Active forms, Pending counts Submitted and Approved counts
                 // Completed; Total counts every status.
-                campaign.Active = await campaignTotalQuery.Where(y => y.Status == FormStatus.Active).CountAsync();
-                campaign.Pending = await campaignTotalQuery.Where(y => y.Status == FormStatus.Submitted).CountAsync();
-                campaign.Approved = await campaignTotalQuery.Where(y => y.Status == FormStatus.Completed).CountAsync();
+                campaign.Active = await campaignTotalQuery.Where(y => y.Status == FormStatusEnum.Active).CountAsync();
+                campaign.Pending = await campaignTotalQuery.Where(y => y.Status == FormStatusEnum.Submitted).CountAsync();
+                campaign.Approved = await campaignTotalQuery.Where(y => y.Status == FormStatusEnum.Completed).CountAsync();
                 campaign.Total = await campaignTotalQuery.CountAsync();
             }
 

@@ -19,7 +19,7 @@ public class FormsQuery : IRequest<FormsQueryResult>
     }
 
     public Guid? CampaignId { get; set; }
-    public EF.Model.FormStatus[]? Status { get; set; }
+    public EF.Model.FormStatusEnum[]? Status { get; set; }
     /// <summary>
     /// IncludeCompleted, Token and Username are not read by FormsQueryHandler.
     /// </summary>

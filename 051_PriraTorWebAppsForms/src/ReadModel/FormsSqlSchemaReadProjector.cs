@@ -12,6 +12,7 @@ using PriraTor.WebApps.Forms.Domain.Events.Payments;
 using PriraTor.WebApps.Forms.Domain.Events.Submission;
 using PriraTor.WebApps.Forms.EF;
 using PriraTor.WebApps.Forms.ReadModel.Dtos;
+using FormStatus = PriraTor.WebApps.Forms.ReadModel.Dtos.FormStatus;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
@@ -94,7 +95,7 @@ public class FormsSqlSchemaReadProjector : IFormsProjector
     /// </summary>
     private Task<IEnumerable<IDomainEvent>> getBatch(int batchSize, int batch, IEventStorage<IDomainEvent> storage) =>
         storage.GetEvents(
-            seq: batchSize * batch,
+            skip: batchSize * batch,
             take: batchSize);
 
     private static void registerHandlers()

@@ -18,6 +18,7 @@ using PriraTor.WebApps.Forms.Domain.Events.Payments;
 using PriraTor.WebApps.Forms.Domain.Events.Submission;
 using PriraTor.WebApps.Forms.EF;
 using PriraTor.WebApps.Forms.ReadModel.Dtos;
+using FormStatus = PriraTor.WebApps.Forms.ReadModel.Dtos.FormStatus;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Xml.Linq;
 using PriraTor.WebApps.Forms.Sessions;
 using PriraTor.WebApps.Forms.Sessions.Readers;
+using PriraTor.WebApps.Metadata;
 using PriraTor.WebApps.Metadata.Serialization.Xml;
 using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Serialization.Readers;

@@ -10,5 +10,13 @@ public class CampaignDto
 {
     public Guid Id { get; set; }
 
+    public string PageId { get; set; }
+
+    public bool Active { get; set; }
+
+    public string Name { get; set; }
+
+    public DateTimeOffset? Expiry { get; set; }
+
     public ICollection<FormDto> Forms { get; set; } = new List<FormDto>();
 }

@@ -16,6 +16,7 @@ public class FormDto
     public string PageId { get; set; }
 
     public string? UserId { get; set; }
+    public string? Email { get; set; }
 
     public FormStatusEnum? Status { get; set; }
 

@@ -11,5 +11,15 @@ public class FormOutputDto
 
     public Guid FormId { get; set; }
 
+    public Guid OutputId { get; set; }
+
+    public FormOutputStatus Status { get; set; }
+
+    public bool Completed { get; set; }
+
+    public DateTimeOffset? Started { get; set; }
+
+    public DateTimeOffset? Finished { get; set; }
+
     public FormDto? Form { get; set; }
 }

@@ -13,5 +13,12 @@ public enum FormStatusEnum
     Approving,
     Approved,
     Deleted,
-    Exported
+    Exported,
+    // The names the forms page and campaign summaries and the forms list (051's read queries) give
+    // the same states: a form being filled in (or sent back to its filler), one waiting for review,
+    // and an approved one.
+    Active = Saved,
+    Rejected = Saved,
+    Pending = Submitted,
+    Completed = Approved
 }

@@ -8,4 +8,8 @@ namespace PriraTor.WebApps.Forms.EF.Model;
 public class PaymentsDto
 {
     public Guid Id { get; set; }
+
+    public Guid? TransactionId { get; set; }
+
+    public Guid SubmissionId { get; set; }
 }

@@ -9,5 +9,15 @@ public class SubmissionDto
 {
     public Guid Id { get; set; }
 
+    public Guid FormId { get; set; }
+
+    public SubmissionStatus Status { get; set; }
+
+    public Guid? PaymentId { get; set; }
+
+    public PaymentsDto? Payment { get; set; }
+
+    public string? UserId { get; set; }
+
     public FormDto? Form { get; set; }
 }

@@ -289,13 +289,16 @@ public class FilesystemFormStorageRepository : IFormStorageRepository, IDisposab
     public async Task Commit()
     {
         // Works on a snapshot of the values, so forms staged during the commit are not included.
-        // Staged entries are not cleared afterwards.
         var stagedForms = _staged.Values.ToArray();
 
         foreach (var staged in stagedForms)
         {
             await commitStaged(staged);
         }
+
+        // The staged changes are stored now; kept, they would be applied a second time over the
+        // stored form by later reads (each attachment listed twice).
+        _staged.Clear();
     }
 
     private async Task commitStaged(StagedForm staged)

@@ -24,6 +24,8 @@ using Microsoft.EntityFrameworkCore;
 using System.Linq;
 using PriraTor.WebApps.Indexing.Services.Grouper;
 using System.Text.RegularExpressions;
+using IFileGrouper = PriraTor.WebApps.Indexing.Services.Grouper.IFileGrouper;
+using IFile = PriraTor.WebApps.FileManagement.IFile;
 
 namespace PriraTor.WebApps.Indexing.Import.Executors;
 

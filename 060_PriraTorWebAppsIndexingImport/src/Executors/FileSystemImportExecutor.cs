@@ -27,6 +27,8 @@ using PriraTor.WebApps.Administration.Infrastructure.Models;
 using PriraTor.WebApps.Indexing.Commands;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Indexing.Services;
+using IFileGrouper = PriraTor.WebApps.Indexing.Services.Grouper.IFileGrouper;
+using IFile = PriraTor.WebApps.FileManagement.IFile;
 
 namespace PriraTor.WebApps.Indexing.Import.Executors
 {

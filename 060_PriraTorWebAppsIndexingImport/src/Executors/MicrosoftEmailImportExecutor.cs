@@ -32,6 +32,7 @@ using Microsoft.Kiota.Abstractions.Authentication;
 using Attachment = Microsoft.Graph.Models.Attachment;
 using System.IO.Abstractions;
 using MediatR;
+using IFile = PriraTor.WebApps.FileManagement.IFile;
 
 namespace PriraTor.WebApps.Indexing.Import.Executors;
 

@@ -13,4 +13,6 @@ public enum InteractiveAuthenticationTypes
     /// Uses OAuth2 to communicate authentication tokens between the client browser and the external system
     /// </summary>
     OAuth2,
+    // The integration service's basic (user name and password) interactive authorisation (065 maps it).
+    Basic,
 }

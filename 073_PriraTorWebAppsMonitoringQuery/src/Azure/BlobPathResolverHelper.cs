@@ -38,7 +38,7 @@ namespace PriraTor.WebApps.Monitoring.Query.Azure
             }
             return Path.IsPathRooted(path)
                 ? path
-                : System.IO.Path.Combine(Directory.GetCurrentDirectory(),
+                : System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(),
                     path.TrimStart('~', '/'));
         }
     }

@@ -34,9 +34,9 @@ namespace PriraTor.WebApps.Bundle
 
         string Id { get; }
 
-        string CreatedBy { get; }
+        string CreatedBy { get; set; }
 
-        string CreatedByUser { get; }
+        string CreatedByUser { get; set; }
 
         string BundleVersion { get; }
     }
@@ -117,7 +117,7 @@ namespace PriraTor.WebApps.Bundle
 
         Instant Generated { get; }
 
-        string Type { get; }
+        string Type { get; set; }
 
         string Tool { get; set; }
 

@@ -5,7 +5,7 @@ namespace PriraTor.WebApps.Users;
 /// </summary>
 public class User
 {
-    public int Id { get; set; }
+    public string Id { get; set; }
 
     public string Name { get; set; }
 

@@ -7,6 +7,8 @@ namespace PriraTor.WebApps.SMTP.Rules
     {
         Matched,
         NotMatched,
-        NotRun
+        NotRun,
+        // The rule executor's name for a condition that ran and did not match.
+        Unmatched = NotMatched
     }
 }

@@ -22,8 +22,7 @@ public class Connector : IConnector
     public string Description => "Retreives a PDF from the link in an email";
 
     /// <inheritdoc/>
-    // No documentation: an empty path, as the manifest requires a non-null one.
-    public string DocumentationPath => string.Empty;
+    public string? DocumentationPath => null;
 
     /// <inheritdoc/>
     public void RegisterActions(IBasicContext context, IConnectorActions actions)

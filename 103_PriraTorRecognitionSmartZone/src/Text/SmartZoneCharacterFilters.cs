@@ -20,5 +20,14 @@ public enum SmartZoneCharacterFilters
     Digits = 0x0100,
     Lowercase = 0x0200,
     Punctuation = 0x0400,
-    Uppercase = 0x0800
+    Uppercase = 0x0800,
+    // Names Core (110) uses; new members.
+    Alpha = 4096,
+    AlphaNumericUppercase = 8192,
+    AlphaNumerics = 16384,
+    CustomFilter = 32768,
+    Numerics = 65536,
+    NumericsIncludingPeriod = 131072,
+    Signs = 262144,
+    Special = 524288,
 }

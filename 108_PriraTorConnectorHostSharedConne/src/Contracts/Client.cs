@@ -1,4 +1,5 @@
 using System;
+using PriraTor.ConnectorHost.Shared.Security;
 using ProtoBuf;
 
 namespace PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts

@@ -35,7 +35,7 @@ namespace PriraTor.Core.Auditing
             return PathUtil.Combine(audit_directory, "PriraTor_Audit.mdb");
         }
 
-        private OdbcConnectionParameters GetOdbcConnectionParametersFromApplicationConfiguration(Configuration.Models.ApplicationConfiguration app_config)
+        private OdbcConnectionParameters GetOdbcConnectionParametersFromApplicationConfiguration(PriraTor.Configuration.Models.ApplicationConfiguration app_config)
         {
             // Missing settings become empty strings so the connection parameters never carry
             // nulls. The timeout is fixed at 100.

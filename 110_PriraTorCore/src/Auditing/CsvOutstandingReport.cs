@@ -40,7 +40,7 @@ namespace PriraTor.Core.Auditing
                 if (_includeTitles)
                 {
                     lines.Add(_title);
-                    lines.Add("Generated On Workstation: " + Environment.MachineName );
+                    lines.Add("Generated On Workstation: " + System.Environment.MachineName );
                     lines.Add("Generated At: " + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString());
                     lines.Add(string.Empty); // blank separator
                     lines.Add("Summary");

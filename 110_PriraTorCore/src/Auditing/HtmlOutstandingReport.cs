@@ -52,7 +52,7 @@ namespace PriraTor.Core.Auditing
                         if (body is not null)
                         {
                             body.AppendChildNodeWithText("h1", _reportTitle);
-                            body.AppendChildNodeWithText("h3", "Generated On Workstation: " + Environment.MachineName);
+                            body.AppendChildNodeWithText("h3", "Generated On Workstation: " + System.Environment.MachineName);
                             body.AppendChildNodeWithText("h3", "Generated At: " + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString());
                             body.AppendChildNodeWithText("h2", "Summary");        
                             summary_table.AsXmlTable(body, true, "No reportable jobs defined");

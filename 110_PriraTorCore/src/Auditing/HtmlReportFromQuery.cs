@@ -57,7 +57,7 @@ namespace PriraTor.Core.Auditing
                         if (body is not null)
                         {
                             body.AppendChildNodeWithText("h1", _title);
-                            body.AppendChildNodeWithText("h3", "Generated On Workstation: " + Environment.MachineName);
+                            body.AppendChildNodeWithText("h3", "Generated On Workstation: " + System.Environment.MachineName);
                             body.AppendChildNodeWithText("h3", "Generated At: " + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString());
                             body.AppendChildNodeWithText("h3", "Using Search Criteria: ");
                             // "(All)" is matched without regard to case and is shown as "All

@@ -1,5 +1,6 @@
 using PriraTor.Core.Common;
 using PriraTor.Data.Windows.Odbc;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Auditing
 {

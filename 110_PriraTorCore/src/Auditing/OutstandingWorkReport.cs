@@ -11,6 +11,7 @@ using PriraTor.IO;
 using PriraTor.Placeholders;
 using FluentResults;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Auditing;
 

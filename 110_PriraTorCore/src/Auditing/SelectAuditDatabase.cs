@@ -6,6 +6,7 @@ using PriraTor.Data;
 using PriraTor.Data.Windows.Odbc;
 using PriraTor.IO;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Auditing;
 

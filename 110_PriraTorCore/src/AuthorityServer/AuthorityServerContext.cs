@@ -219,8 +219,8 @@ namespace PriraTor.Core.AuthorityServer
             {
                 Resource = "oi_tables",
                 ID = name,
-                User = $"{Environment.UserName}_{Guid.NewGuid():D}",
-                Machine = Environment.MachineName,
+                User = $"{System.Environment.UserName}_{Guid.NewGuid():D}",
+                Machine = System.Environment.MachineName,
                 Length = 60
             }).ToList();
 

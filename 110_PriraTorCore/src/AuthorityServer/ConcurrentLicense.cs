@@ -11,6 +11,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.AuthorityServer
 {
@@ -144,7 +145,7 @@ namespace PriraTor.Core.AuthorityServer
                         server_name = response.Value.ServerName;
 
                         var app_exe_name = System.IO.Path.GetFileNameWithoutExtension(Process.GetCurrentProcess().MainModule.FileName);
-                        var load_result = LicenseUtil.LoadLicense2(string.Empty,
+                        var load_result = LicenseUtil.LoadLicense(string.Empty,
                             ApplicationInstance.ApplicationFolders.ApplicationPath,
                             ApplicationInstance.ApplicationInfo.ApplicationInstanceName,
                             app_exe_name,

@@ -43,8 +43,8 @@ public class ConfigProfileManager
         if (_profiles.Count == 0)
             _profiles.Add(COMMON_PROFILE_NAME);
         // The machine name is added only if it is missing; Contains is case-sensitive here.
-        if (auto_add_machine_name && !_profiles.Contains(Environment.MachineName))
-            _profiles.Add(Environment.MachineName);
+        if (auto_add_machine_name && !_profiles.Contains(System.Environment.MachineName))
+            _profiles.Add(System.Environment.MachineName);
     }
 
     public bool UpdateSucceeded { get; private set; } = false;

@@ -80,9 +80,9 @@ public class HttpLicenseClient : ILicenseClient, IDisposable
         {
             var request = new LicensingGetFileRequest
             {
-                ComputerName = Environment.MachineName,
-                DomainName = Environment.UserDomainName,
-                UserName = Environment.UserName,
+                ComputerName = System.Environment.MachineName,
+                DomainName = System.Environment.UserDomainName,
+                UserName = System.Environment.UserName,
                 ConnectedSince = DateTime.Now,
                 LastCheck = DateTime.Now,
             };
@@ -183,9 +183,9 @@ public class HttpLicenseClient : ILicenseClient, IDisposable
         {
             var request = new LicensingGrabRequest
             {
-                ComputerName = Environment.MachineName,
-                DomainName = Environment.UserDomainName,
-                UserName = Environment.UserName,
+                ComputerName = System.Environment.MachineName,
+                DomainName = System.Environment.UserDomainName,
+                UserName = System.Environment.UserName,
                 ConnectedSince = DateTime.Now,
                 LastCheck = DateTime.Now,
                 NetworkKey = network_key,
@@ -218,9 +218,9 @@ public class HttpLicenseClient : ILicenseClient, IDisposable
         {
             var request = new LicensingReleaseRequest
             {
-                ComputerName = Environment.MachineName,
-                DomainName = Environment.UserDomainName,
-                UserName = Environment.UserName,
+                ComputerName = System.Environment.MachineName,
+                DomainName = System.Environment.UserDomainName,
+                UserName = System.Environment.UserName,
                 ConnectedSince = DateTime.Now,
                 LastCheck = DateTime.Now,
             };
@@ -246,9 +246,9 @@ public class HttpLicenseClient : ILicenseClient, IDisposable
             // and release.
             var request = new LicensingHeartbeatRequest
             {
-                ComputerName = Environment.MachineName,
-                DomainName = Environment.UserDomainName,
-                UserName = Environment.UserName,
+                ComputerName = System.Environment.MachineName,
+                DomainName = System.Environment.UserDomainName,
+                UserName = System.Environment.UserName,
                 ConnectedSince = DateTime.Now,
                 LastCheck = DateTime.Now,
             };

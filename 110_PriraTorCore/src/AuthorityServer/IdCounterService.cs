@@ -235,8 +235,8 @@ public sealed class IdCounterService
                     {
                         CounterName = counter.CounterName,
                         RequestID   = counter.RequestID,
-                        User        = Environment.UserName,
-                        Machine     = Environment.MachineName,
+                        User        = System.Environment.UserName,
+                        Machine     = System.Environment.MachineName,
                     };
 
                     var response = Task.Run(() => client.IncrementCounterAsync(request)).GetAwaiter().GetResult();

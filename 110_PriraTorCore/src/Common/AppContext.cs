@@ -136,6 +136,7 @@ public class AppContext : IApplicationSettingsProvider, IConfigFileProvider, ICs
 
         // Initialise with null implementation until AuditDatabase is set (establishes a "silent" logging sink to prevent null ref exceptions)
         AuditDatabaseWriter = new AuditDatabaseWriter(NullAuditDatabaseProvider.Instance, logger);
+        AuditDatabase = new AuditDatabase(logger);
 
         // Must exist before InitialiseLookups, which may register it as a table source.
         AuthorityServer = new AuthorityServerContext(default_authority_server_client_factory_options, logger);
@@ -158,6 +159,9 @@ public class AppContext : IApplicationSettingsProvider, IConfigFileProvider, ICs
             // Lookups come before integrations and discovery; AppConfig must already be set.
             InitialiseLookups();
             InitialiseIntegrations(sign_in_handler_factory, web_view_environment_factory, event_notifier);
+
+            // The configured audit database replaces the silent one set when logging started.
+            AuditDatabaseWriter = new AuditDatabaseWriter(SelectAuditDatabase.ProviderFrom(this, _logger), _logger);
 
             DiscoveryServices = new DiscoveryServices(
                 _logger, this, new StoreSettingsCommand(this, _logger), AuthorityServer,
@@ -222,6 +226,8 @@ public class AppContext : IApplicationSettingsProvider, IConfigFileProvider, ICs
     public int KeystrokesCounter { get; set; }
 
     public AuditDatabaseWriter AuditDatabaseWriter { get; private set; }
+
+    public AuditDatabase AuditDatabase { get; private set; }
 
     public LogTargets LogTargets { get; set; }
 

@@ -4,6 +4,8 @@ using System.Linq;
 using Drarivan.BarcodeXpressSdk;
 using Drarivan.ImagXpressSdk;
 using Drarivan.ScanFixXpressSdk;
+using Result = Drarivan.ImagXpressSdk.Result;
+using OutOfMemoryException = System.OutOfMemoryException;
 
 namespace PriraTor.Core.Common;
 

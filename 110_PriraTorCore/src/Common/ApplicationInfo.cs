@@ -86,7 +86,7 @@ class ApplicationInfo : IApplicationInfo
 
         ProductInstanceName = product_name + instance_name_append;
 
-        PlatformName = Environment.Is64BitProcess ? "64-bit" : "32-bit";
+        PlatformName = System.Environment.Is64BitProcess ? "64-bit" : "32-bit";
     }
 
     /// <summary>

@@ -67,7 +67,7 @@ public class ApplicationInstance
 
         // Gives CommonApplicationData\<organisation>\<product instance name>, so each instance
         // number gets its own folder.
-        DefaultCommonDataFolder = PathUtil.Combine( Environment.GetFolderPath( Environment.SpecialFolder.CommonApplicationData ), 
+        DefaultCommonDataFolder = PathUtil.Combine( System.Environment.GetFolderPath( System.Environment.SpecialFolder.CommonApplicationData ), 
                                                     ApplicationInfo.OrganisationName, ApplicationInfo.ProductInstanceName );
     }
 

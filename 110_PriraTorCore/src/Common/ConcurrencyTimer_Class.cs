@@ -33,7 +33,7 @@ namespace PriraTor.Core.Common
             _logger = logger;
         }
 
-        public bool StartTimer(AuthorityServerEndpointOptions server_endpoint, int minutes_between_heartbeats, int minutes_before_retry)
+        public bool StartTimer(AuthorityServerEndpointOptions server_endpoint, int minutes_between_heartbeats = 9, int minutes_before_retry = 2)
         {
             ArgumentNullException.ThrowIfNull(server_endpoint);
 
@@ -164,7 +164,7 @@ namespace PriraTor.Core.Common
                     {
                         _logger.LogWarning("License heartbeat failed");
                         // Errors accumulate one line each until ClearErrors is called.
-                        _errorMessages = _errorMessages + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + " - Error sending concurrent license heartbeat: " + apiResult.ErrorMessage + Environment.NewLine;
+                        _errorMessages = _errorMessages + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + " - Error sending concurrent license heartbeat: " + apiResult.ErrorMessage + System.Environment.NewLine;
                         _lastHeartbeat = DateTime.Now.AddMinutes(_retryMinutesOffset);
                     }
                 }
@@ -173,7 +173,7 @@ namespace PriraTor.Core.Common
             {
                 // A thrown exception leaves _lastHeartbeat unchanged, so the next tick retries
                 // straight away rather than after the retry delay.
-                _errorMessages = _errorMessages + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + " - Error sending concurrent license heartbeat: " + ex.ToString() + Environment.NewLine;
+                _errorMessages = _errorMessages + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + " - Error sending concurrent license heartbeat: " + ex.ToString() + System.Environment.NewLine;
             }
 
             return succeeded;

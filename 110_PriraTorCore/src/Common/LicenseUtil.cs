@@ -1,4 +1,4 @@
-using PriraTor.Core.AuthorityServer.ConcurrentLicense;
+using static PriraTor.Core.AuthorityServer.ConcurrentLicense;
 using PriraTor.Core.Common.Notifications;
 using PriraTor.Licensing.Core;
 using PriraTor.Licensing.Models;

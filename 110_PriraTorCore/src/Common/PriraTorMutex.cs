@@ -133,7 +133,7 @@ namespace PriraTor.Core.Common
         {
             // Concurrent licences include the user name so several users on one machine may each
             // run an instance.
-            return new PriraTorMutex($"Client_{Environment.UserName}_{_applicationInfo.InstanceNumber}");
+            return new PriraTorMutex($"Client_{System.Environment.UserName}_{_applicationInfo.InstanceNumber}");
         }
 
         private PriraTorMutex CreateServerMutex(string service_name)

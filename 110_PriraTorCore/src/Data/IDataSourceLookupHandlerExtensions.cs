@@ -1,6 +1,7 @@
 using PriraTor.Connectors.Sdk.Client.Actions.DataSource;
 using PriraTor.Core.Integrations.Connectors.Commands;
 using PriraTor.Core.Kfis.Data;
+using PriraTor.Core.Integrations.Connectors.Commands.DataSource;
 
 namespace PriraTor.Core.Data;
 

@@ -202,7 +202,7 @@ namespace PriraTor.Core.Documents
         /// <summary>
         /// Construct a new batch with no loading of history, for use when certain the batch won't get saved.
         /// </summary>
-        public static Batch CreateNew(BatchSources initial_source, string base_import_folder, Func<IBatchExtendedProperties>? batch_extended_properties_creator)
+        public static Batch CreateNew(BatchSources initial_source, string base_import_folder, Func<IBatchExtendedProperties>? batch_extended_properties_creator = null)
         {
             var batch = new Batch
             {

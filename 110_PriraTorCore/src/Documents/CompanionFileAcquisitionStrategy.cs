@@ -6,5 +6,7 @@ namespace PriraTor.Core.Documents;
 public enum CompanionFileAcquisitionStrategy
 {
     Copy,
-    Move
+    Move,
+    // Members Core uses (added for the build).
+    Local,
 }

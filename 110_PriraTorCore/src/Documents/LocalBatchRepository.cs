@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using PriraTor.Core.Common;
 using PriraTor.Core.Documents.Serialisation;
 using PriraTor.Documents;
+using PriraTor.Documents.Abstractions;
 using PriraTor.Images.Drarivan;
 using PriraTor.Images.Exif.Drarivan;
 using PriraTor.IO;
@@ -382,7 +383,7 @@ namespace PriraTor.Core.Documents
 
 			try
 			{
-				using (var reader = File.AlraVia(batch_file_path))
+				using (var reader = File.OpenText(batch_file_path))
 				using (var json_text_reader = new JsonTextReader(reader))
 				{
 					JsonSerializer serializer = new JsonSerializer();

@@ -12,7 +12,7 @@ namespace PriraTor.Core.IO
     /// <summary>
     /// Recursively enumerates all folders and sorted files.
     /// </summary>
-    public class FileEnumerator
+    public class FileEnumerator : IFileEnumerator
     {
         private readonly ILogger _logger;
         private readonly IFileEnumeratorFilter _filter;

@@ -310,7 +310,7 @@ public static class FileSystemUtil
     /// </summary>
     public static bool IsInSYSWOW64Path(string file_path)
     {
-        string sys_wow64_path = Environment.GetFolderPath(Environment.SpecialFolder.SystemX86); ;
+        string sys_wow64_path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.SystemX86); ;
         return file_path.Length > sys_wow64_path.Length && file_path.Substring(0, sys_wow64_path.Length).Equals(sys_wow64_path, StringComparison.CurrentCultureIgnoreCase);
     }
 

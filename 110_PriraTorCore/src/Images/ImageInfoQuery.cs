@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using Drarivan.ImagXpressSdk;
 using PriraTor.Core.IO;
 using PriraTor.Images;
@@ -7,9 +8,9 @@ using PriraTor.Documents.Abstractions;
 
 namespace PriraTor.Core.Images;
 
-public class ImageInfoQuery
+public static class ImageInfoQuery
 {
-    public static ImageInfo GetImageInfo(ImageX? image, ILogger logger)
+    public static ImageInfo GetImageInfo(this ImageX? image, ILogger logger)
     {
         // A null image, or an image without data, gives empty info instead of an error.
         if (image?.ImageXData == null)
@@ -20,10 +21,10 @@ public class ImageInfoQuery
         return new ImageInfoResolutionFixerDefault(new ImageInfoFromImageX(image), logger).Query();
     }
 
-    public static ImageInfo GetImageInfo(ImagXpress imagxpress, IFilePageReference image_page, ILogger logger) => GetImageInfo(imagxpress, image_page.Path, image_page.PageNumber,
+    public static ImageInfo GetImageInfo(this ImagXpress imagxpress, IFilePageReference image_page, ILogger logger) => GetImageInfo(imagxpress, image_page.Path, image_page.PageNumber,
                                                                                                                                logger);
 
-    public static ImageInfo GetImageInfo(ImagXpress image_control, string image_path, int page_number, ILogger logger)
+    public static ImageInfo GetImageInfo(this ImagXpress image_control, string image_path, int page_number, ILogger logger)
     {
         try
         {
@@ -40,7 +41,7 @@ public class ImageInfoQuery
         return new ImageXInfo();
     }
 
-    public static ImageInfo GetImageInfo(IFilePageReference page_reference, ILogger logger) => GetImageInfo(page_reference.Path, page_reference.PageNumber, logger);
+    public static ImageInfo GetImageInfo(this IFilePageReference page_reference, ILogger logger) => GetImageInfo(page_reference.Path, page_reference.PageNumber, logger);
 
     public static ImageInfo GetImageInfo(string image_path, int page_number, ILogger logger)
     {

@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using System.Drawing;
 using Drarivan.ImagXpressSdk;
 using PriraTor.Drawing;

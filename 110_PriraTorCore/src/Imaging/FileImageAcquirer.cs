@@ -12,7 +12,7 @@ namespace PriraTor.Core.Imaging
     /// Loads the page image, and the ImagXpress instance, lazily on first use; disposing releases
     /// whichever of the two were created.
     /// </summary>
-    public class FileImageAcquirer : IImageAcquirer
+    public class FileImageAcquirer : IImageAcquirer, IDisposable
     {
         private readonly ILogger _logger;
         private ImagXpress? _imagXpress;

@@ -1251,7 +1251,7 @@ namespace PriraTor.Core.Imaging
                     ImageProcessor.Image = new Acc.ImageX(ImagXpressControl, new_image_width, new_image_height, image_info.ImageBPP, System.Drawing.Color.White);
 
                     // Update Blank New Images Resolutions
-                    System.Drawing.SizeF blank_resolution_size = new System.Drawing.SizeF(image_info.ResolutionX, image_info.ResolutionY);
+                    System.Drawing.SizeF blank_resolution_size = new System.Drawing.SizeF((float)image_info.ResolutionX, (float)image_info.ResolutionY);
                     // The canvas is given the source resolution in inches, so the padded image
                     // reports the same DPI as the page it wraps.
                     ImageProcessor.Image.Resolution.Units = System.Drawing.GraphicsUnit.Inch;

@@ -100,7 +100,7 @@ internal sealed class IntegrationUtils : IIntegrationUtils
                 new NullWindowReference(),
                 new NullItemProgressFactory(_logger),
                 placeholders,
-                create_onetime_use: true);
+                is_routing: true);
 
             // The plugin must be loaded before the wrapper can query its providers and settings.
             if (!plugin.IsLoaded)

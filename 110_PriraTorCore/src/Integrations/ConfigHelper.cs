@@ -81,9 +81,9 @@ internal static class ConfigHelper
         IDictionary<string, string> settings,
         string key,
         string default_value,
-        bool is_encrypted,
-        bool is_path,
-        ILogger logger)
+        bool is_encrypted = false,
+        bool is_path = false,
+        ILogger logger = null)
     {
         if (settings == null)
         {

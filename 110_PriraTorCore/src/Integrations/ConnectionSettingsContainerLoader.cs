@@ -26,7 +26,7 @@ internal class ConnectionSettingsContainerLoader
     /// integration, is an error; it never falls back to the local settings. With no reference
     /// assigned, the local container is returned unchanged.
     /// </summary>
-    public (bool, IConnectionSettingsContainer container, string error_message) Load(
+    public (bool Success, IConnectionSettingsContainer Settings, string Error) Load(
         ConnectionProfileReference connection_profile_reference,
         string integration_id,
         IConnectionSettingsContainer local_connection_settings_container,
@@ -63,7 +63,7 @@ internal class ConnectionSettingsContainerLoader
         return (true, local_connection_settings_container, null);
     }
 
-    public (bool success, IConnectorSettingsStore store, ConnectionId connection_id, string error_message) Load(
+    public (bool Success, IConnectorSettingsStore ConnectionSettingsStore, ConnectionId ConnectionId, string ErrorMessage) Load(
         ConnectionProfileReference connection_profile_reference,
         string integration_id,
         ConnectionId local_connection_id,

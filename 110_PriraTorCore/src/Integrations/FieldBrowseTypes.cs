@@ -9,5 +9,7 @@ namespace PriraTor.Core.Integrations;
 public enum FieldBrowseTypes
 {
     BrowseDialog = 1,
-    SimpleList = 2
+    SimpleList = 2,
+    // Names Core (110) uses; new members.
+    List = 4,
 }

@@ -71,6 +71,6 @@ public interface IIntegrationKfiBrowseProvider : IIntegrationActionProvider<obje
 {
     bool FieldReturnsHiddenData(IntegrationContext context, IIntegrationSettings? connection_settings, IIntegrationSettings field_settings);
     FieldBrowseTypes GetKfiBrowseType(IntegrationContext context, IIntegrationSettings? connection_settings, IIntegrationSettings field_settings);
-    Task<(IntegrationActionResult, string ResultFilePath)> ShowBrowseDialogAsync(IntegrationContext context, IIntegrationSettings? connection_settings, IIntegrationSettings field_settings, PlaceholderReplacer placeholder_replacer, List<string> display_values, List<string> hidden_values, CancellationToken cancellation_token);
-    Task<(IntegrationActionResult, string ResultFilePath)> GetListValuesAsync(IntegrationContext context, IIntegrationSettings? connection_settings, IIntegrationSettings field_settings, PlaceholderReplacer placeholder_replacer, List<string> display_values, List<string> hidden_values, CancellationToken cancellation_token);
+    Task<(IntegrationActionResult result, string error_message)> ShowBrowseDialogAsync(IntegrationContext context, IIntegrationSettings? connection_settings, IIntegrationSettings field_settings, PlaceholderReplacer placeholder_replacer, List<string> display_values, List<string> hidden_values, CancellationToken cancellation_token);
+    Task<(IntegrationActionResult result, string error_message)> GetListValuesAsync(IntegrationContext context, IIntegrationSettings? connection_settings, IIntegrationSettings field_settings, PlaceholderReplacer placeholder_replacer, List<string> display_values, List<string> hidden_values, CancellationToken cancellation_token);
 }

@@ -41,5 +41,5 @@ public class IntegrationContext
     /// Init-only and never set by the constructor, so it is null unless an object initializer
     /// supplies it.
     /// </summary>
-    public InvariantCaseInsensitiveDictionary<string> PluginAdhocSettings { get; init; }
+    public InvariantCaseInsensitiveDictionary<string> PluginAdhocSettings { get; set; }
 }

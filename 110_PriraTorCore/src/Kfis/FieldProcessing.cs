@@ -1,3 +1,4 @@
+using PriraTor.Core.Abstractions.Integrations;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -253,7 +254,7 @@ namespace PriraTor.Core.Kfis
 				// fails completion keeps the typed value.
 				if (FieldDateTimeFormatter.IsVariableFormat(field.Format))
 				{
-					DateTime blest_date = DateUtil.ConvertDateUnknownFormat(current_value, ref convert_succeeded, logger);
+					DateTime blest_date = DateUtil.ConvertDateUnknownFormat(current_value, out convert_succeeded, logger);
 					if (convert_succeeded)
 					{
 						new_value = blest_date.ToString(DateUtil.DateFormatToNative(date_format));
@@ -305,7 +306,7 @@ namespace PriraTor.Core.Kfis
 
 				if (!parse_succeeded)
 				{
-					parsed_date = DateUtil.ConvertDateUnknownFormat(current_value, ref parse_succeeded, logger);
+					parsed_date = DateUtil.ConvertDateUnknownFormat(current_value, out parse_succeeded, logger);
 				}
 			}
 			else
@@ -1148,7 +1149,7 @@ namespace PriraTor.Core.Kfis
 						// An exact text match is tried first, then a starts-with match. Both keep
 						// the value's existing source information.
 						if (field_value_manager.SelectListItemByText(existing_value,
-							field_context.State.ValueSourceInformation, exact: true))
+							field_context.State.ValueSourceInformation, ignore_case: false))
 						{
                             if (partner_field_context is not null)
                             {
@@ -1159,7 +1160,7 @@ namespace PriraTor.Core.Kfis
                             return;
 						}
 						else if (field_value_manager.SelectListItemThatStartsWith(existing_value,
-							field_context.State.ValueSourceInformation, exact: true))
+							field_context.State.ValueSourceInformation, ignore_case: false))
 						{
                             if (partner_field_context is not null)
                             {

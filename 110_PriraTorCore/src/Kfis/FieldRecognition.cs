@@ -1,3 +1,4 @@
+using Result = FluentResults.Result;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using Drarivan.ImagXpressSdk;
@@ -43,6 +44,7 @@ using PriraTor.Recognition.SmartZone.Text;
 using PriraTor.Recognition.Text;
 using FluentResults;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Kfis
 {
@@ -435,10 +437,10 @@ namespace PriraTor.Core.Kfis
                     (discovery_profile.DiscoverySearchArea != DiscoveryAreas.Grid_FixedArea && discovery_profile.DiscoverySearchArea != DiscoveryAreas.Grid_FromTopLeft))
                 {
                     var custom_search_area = RectangleF.FromLTRB(
-                        discovery_profile.CustomSearchArea.Left,
-                        discovery_profile.CustomSearchArea.Top,
-                        discovery_profile.CustomSearchArea.Right,
-                        discovery_profile.CustomSearchArea.Bottom
+                        (float)discovery_profile.CustomSearchArea.Left,
+                        (float)discovery_profile.CustomSearchArea.Top,
+                        (float)discovery_profile.CustomSearchArea.Right,
+                        (float)discovery_profile.CustomSearchArea.Bottom
                     );
                     zone_rectangle = ZoneCoordinates.ExpandToSearchArea(zone_rectangle, discovery_profile.DiscoverySearchArea, custom_search_area, image_info);
                 }

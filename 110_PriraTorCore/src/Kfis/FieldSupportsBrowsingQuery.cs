@@ -4,6 +4,7 @@ using PriraTor.Core.Integrations;
 using PriraTor.Core.Kfis.Contexts;
 using PriraTor.Placeholders;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Kfis;
 

@@ -11,6 +11,7 @@ using PriraTor.Kfis;
 using PriraTor.Kfis.ViewManagers;
 using Microsoft.Extensions.Logging;
 using System.Collections.Generic;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Kfis;
 

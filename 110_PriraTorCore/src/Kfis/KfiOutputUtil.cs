@@ -251,12 +251,12 @@ namespace PriraTor.Core.Kfis
                             }
                             else
                             {
-                                parsed_date = DateUtil.ConvertDateUnknownFormat(field_value, ref ok, logger);
+                                parsed_date = DateUtil.ConvertDateUnknownFormat(field_value, out ok, logger);
                             }
                         }
                         else
                         {
-                            parsed_date = DateUtil.ConvertDateUnknownFormat(field_value, ref ok, logger);
+                            parsed_date = DateUtil.ConvertDateUnknownFormat(field_value, out ok, logger);
                         }
 
                         if (ok)
@@ -364,7 +364,7 @@ namespace PriraTor.Core.Kfis
 
             switch (condition)
             {
-                case FieldConditions.Equals:
+                case FieldConditions.FieldValueEquals:
                     // A null comparison is treated as an empty string, so Equals matches a blank
                     // field and DoesNotEqual matches any non-blank one. Case is ignored using the
                     // current culture.

@@ -32,6 +32,7 @@ namespace PriraTor.Core.LineItems
         private readonly KfiConfiguration _kfi;
         private readonly KfiContext _kfiContext;
         private readonly KfiFieldConfiguration _kfiField;
+        private readonly KfiFieldContext _fieldContext;
         private readonly IGridProfileManager _profileManager;
         private readonly string _importedXmlIndexFile;
         private readonly IIntegrationEvents _integrationEvents;

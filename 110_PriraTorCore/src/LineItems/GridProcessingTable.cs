@@ -1279,7 +1279,7 @@ namespace PriraTor.Core.LineItems
         /// Lists cells in output rows whose errors share any bit with the mask. Asking for None
         /// returns an empty list without scanning.
         /// </summary>
-        public List<TableCellPosition> CellsWithErrors(CellValidationErrors error_flags)
+        public List<TableCellPosition> CellsWithErrors(CellValidationErrors error_flags = CellValidationErrors.AllErrors)
         {
             var cell_positions = new List<TableCellPosition>(RowCount * ColumnCount);
             if (error_flags == CellValidationErrors.None)

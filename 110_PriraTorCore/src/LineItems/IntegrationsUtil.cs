@@ -5,6 +5,7 @@ using PriraTor.Core.Common;
 using PriraTor.Core.Integrations;
 using PriraTor.Placeholders;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 using static PriraTor.Core.LineItems.LineItemRecogniser;
 
 namespace PriraTor.Core.LineItems;

@@ -7,10 +7,8 @@ using System.Runtime.CompilerServices;
 using Drarivan.ImagXpressSdk;
 using PriraTor.Configuration.Extensions;
 using PriraTor.Configuration.Models;
-using PriraTor.Core.Drawing;
 using PriraTor.Core.Extensions;
 using PriraTor.Core.Kfis.Contexts;
-using PriraTor.Core.Ocr;
 using PriraTor.Core.Pdf;
 using PriraTor.Core.Recognition.Text;
 using PriraTor.Core.Settings.Models.Extensions;
@@ -25,11 +23,23 @@ using PriraTor.Recognition.SmartZone.Text;
 using PriraTor.Recognition.SmartZone.Ocr.ImageGear;
 using PriraTor.Recognition.Text;
 using Microsoft.Extensions.Logging;
+using PriraTor.Drawing.Extensions;
 
 namespace PriraTor.Core.LineItems;
 
 public static partial class LineItemsUtil
 {
+	/// <summary>
+	/// Squared distance between the centres of two letters' areas (re-read letters that overlap a
+	/// low-confidence letter are narrowed to the nearest).
+	/// </summary>
+	private static long LetterCentreDistance(RecognitionLetter a, RecognitionLetter b)
+	{
+		long dx = (a.Area.Left + a.Area.Width / 2) - (b.Area.Left + b.Area.Width / 2);
+		long dy = (a.Area.Top + a.Area.Height / 2) - (b.Area.Top + b.Area.Height / 2);
+		return dx * dx + dy * dy;
+	}
+
 	/// <summary>
 	/// Returns true only when grid words were found and columns located; every earlier exit returns
 	/// false. The results are passed by ref because the instance is swapped for the best header-row
@@ -331,7 +341,7 @@ public static partial class LineItemsUtil
 										var new_char_updates_count = 0;
 										foreach (var ocr_char in ocr_word.Letters.Where(i =>
 											         i.Confidence <= reocr_confidence_threshold &&
-											         i.Letter == false))
+											         char.IsLetter(i.Character) == false))
 										{
 											char_count++;
 											// Only letters whose area overlaps the original
@@ -339,14 +349,14 @@ public static partial class LineItemsUtil
 											// at the minimum distance remain, and a tie leaves the
 											// character unchanged.
 											var matches = repair_results.SelectMany(i => i.Letters)
-												.Where(i => i.DefaultIfEmpty().OverlapsWith(ocr_char) != Corner.None).ToList();
+												.Where(i => i.Area.IntersectsWith(ocr_char.Area)).ToList();
 
 											if (matches.Count > 0)
 											{
 												if (matches.Count > 1)
 												{
-													var min_distance = matches.Min(i => i.Distance(ocr_char));
-													matches = matches.Where(i => i.Distance(ocr_char) == min_distance)
+													var min_distance = matches.Min(i => LetterCentreDistance(i, ocr_char));
+													matches = matches.Where(i => LetterCentreDistance(i, ocr_char) == min_distance)
 														.ToList();
 												}
 

@@ -7,11 +7,9 @@ using PriraTor.Configuration.Models;
 using PriraTor.Environment.Windows;
 using PriraTor.Images;
 using PriraTor.Images.Toolkits;
-using PriraTor.Models.Internal;
 using PriraTor.Recognition.Text;
 using PriraTor.Text;
 using Microsoft.Extensions.Logging;
-using Gap = PriraTor.Images.YGapFinder.Gap;
 
 namespace PriraTor.Core.LineItems
 {

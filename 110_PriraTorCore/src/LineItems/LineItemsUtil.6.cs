@@ -1,5 +1,4 @@
 using System.Data;
-using PriraTor.Drarivan.Imaging;
 using PriraTor.Configuration.Models;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Core.Abstractions;
@@ -25,7 +24,7 @@ using PriraTor.Primitives;
 using PriraTor.Recognition.Text;
 using Microsoft.Extensions.Logging;
 using AppContext = PriraTor.Core.Common.AppContext;
-using RecognitionWordReadDirectionLeftToRightComparer = PriraTor.Ocr.RecognitionWordReadDirectionLeftToRightComparer;
+using PriraTor.Core.Data;
 
 namespace PriraTor.Core.LineItems;
 
@@ -99,10 +98,10 @@ public static partial class LineItemsUtil
     {
         // The previous tables are captured before the state is replaced, so the manual dialog can
         // still be given the grid as it was before this call.
-        var gt = field_context.State.GridResult?.GridTables;
+        var gt = ((GridResult?)field_context.State.GridResult)?.GridTables;
         // A result already held in the field state is reused and only its tables are copied for
         // the new page range; recognition below runs only when there is no previous grid.
-        var grid_result = field_context.State.GridResult ?? new GridResult();
+        var grid_result = (GridResult?)field_context.State.GridResult ?? new GridResult();
         if (!grid_result.IsEmpty)
         {
             // create copies of the previous grid
@@ -572,6 +571,18 @@ public static partial class LineItemsUtil
         public required string Text { get; init; }
         public required int MatchColumn { get; init; }
         public required int MatchWordIndex { get; init; }
+
+        /// <summary>
+        /// One expected word per space-separated word of a column name, carrying the column's
+        /// index and the word's position within the name (null names give one empty word).
+        /// </summary>
+        public static IEnumerable<ExpectedWordMatch> Build(string column_name, int column_index) =>
+            (column_name ?? string.Empty).Split(' ').Select((word, word_index) => new ExpectedWordMatch
+            {
+                Text = word,
+                MatchColumn = column_index,
+                MatchWordIndex = word_index
+            });
     }
 
     private class WordConfidence(decimal confidence, string text)

@@ -36,6 +36,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using AppContext = PriraTor.Core.Common.AppContext;
+using PriraTor.Ocr;
+using Size = System.Drawing.Size;
 
 namespace PriraTor.Core.LineItems
 {

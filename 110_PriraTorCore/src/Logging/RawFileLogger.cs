@@ -192,7 +192,7 @@ namespace PriraTor.Core.Logging
             }
             catch(Exception e)
             {
-                throw new IOException($"User '{Environment.UserName}' does not have access to write to log file '{_filePath}'", e);
+                throw new IOException($"User '{System.Environment.UserName}' does not have access to write to log file '{_filePath}'", e);
             }
             
             ((SafeFileDeleter)FileDeleter.Instance).Delete(_filePath);
@@ -225,7 +225,7 @@ namespace PriraTor.Core.Logging
                     DateTime eventTime = default;
                     // Malformed lines are skipped: fewer than three columns, non-numeric severity,
                     // or a time not wrapped in one character each side such as "#...#".
-                    if(columns.Length < 3 || !int.TryParse(columns[0], out severity) || columns[1].Length <= 2 || !DateUtil.DateFromNativeFormat(columns[1].Substring(1, columns[1].Length - 2), "yyyy'/'MM'/'dd HH':'mm':'ss", ref eventTime))
+                    if(columns.Length < 3 || !int.TryParse(columns[0], out severity) || columns[1].Length <= 2 || !DateUtil.DateFromNativeFormat(columns[1].Substring(1, columns[1].Length - 2), "yyyy'/'MM'/'dd HH':'mm':'ss", out eventTime))
                     {
                         continue;
                     }

@@ -1,3 +1,4 @@
+using UnitConverter = PriraTor.Pdf.UnitConverter;
 using System;
 using PriraTor.Drawing;
 using PriraTor.Pdf;

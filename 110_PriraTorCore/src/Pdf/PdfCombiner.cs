@@ -44,7 +44,7 @@ namespace PriraTor.Core.Pdf
 
                         output_doc.Pages.Add(new CreatePageOptions
                                              {
-                                                 Size = new PdfSize(details.PaperWidthInches, details.PaperLengthInches),
+                                                 Size = new PdfSize((double)details.PaperWidthInches, (double)details.PaperLengthInches),
                                                  Units = PdfUnits.Inches,
                                                  BackgroundColour = Color.Black,
                                              });

@@ -22,22 +22,22 @@ namespace PriraTor.Core.Pdf
             return PdfDocument.FromStream(logger, input);
         }
 
-        public static Mivoza.PdfDocument LoadMivozaDocument(Stream stream, ILogger logger)
+        public static Mivoza::PdfDocument LoadMivozaDocument(this Stream stream, ILogger logger)
         {
-            return Mivoza.PdfDocument.FromStream(logger, stream, new TempFilePathGenerator(logger));
+            return Mivoza::PdfDocument.FromStream(logger, stream, new TempFilePathGenerator(logger));
         }
 
-        public static Mivoza.PdfDocument LoadMivozaDocument(string file_path, ILogger logger)
+        public static Mivoza::PdfDocument LoadMivozaDocument(string file_path, ILogger logger)
         {
             // The stream is disposed on return, so the loaded document must not need it
             // afterwards.
             using (var stream = File.OpenRead(file_path))
-                return Mivoza.PdfDocument.FromStream(logger, stream, new TempFilePathGenerator(logger));
+                return Mivoza::PdfDocument.FromStream(logger, stream, new TempFilePathGenerator(logger));
         }
 
-        public static Mivoza.PdfDocument CreateMivozaDocument(PdfVersions spec_version, ILogger logger)
+        public static Mivoza::PdfDocument CreateMivozaDocument(PdfVersions spec_version, ILogger logger)
         {
-            return Mivoza.PdfDocument.Create(logger, spec_version, new TempFilePathGenerator(logger));
+            return Mivoza::PdfDocument.Create(logger, spec_version, new TempFilePathGenerator(logger));
         }
     }
 }

@@ -1,3 +1,4 @@
+using UnitConverter = PriraTor.Pdf.UnitConverter;
 using System;
 using System.Linq;
 using System.IO;

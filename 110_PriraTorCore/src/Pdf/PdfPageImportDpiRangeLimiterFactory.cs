@@ -23,7 +23,7 @@ namespace PriraTor.Core.Pdf
 
         public IPdfPageImportDpiRangeLimiter Create()
         {
-            if (Environment.Is64BitProcess)
+            if (System.Environment.Is64BitProcess)
             {
                 return new PassThroughDpiRangeLimiter(_resolutionMin, _resolutionMax);
             }

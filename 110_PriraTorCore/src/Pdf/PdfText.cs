@@ -14,7 +14,7 @@ using Newtonsoft.Json;
 
 namespace PriraTor.Core.Pdf
 {
-    public class PdfText
+    public static class PdfText
     {
         public static void ExtractPageTextToJson(PdfPageSource pdf_page, int dpi, string target_file, IMemoryServices memory_services, ILogger logger)
         {
@@ -142,7 +142,7 @@ namespace PriraTor.Core.Pdf
             return false;
         }
 
-        public static List<RecognitionWord> ExtractRecognitionWordsFromPdf(PdfPageSource? source_page, Size dpi, RecognitionWordSortMode sort_mode,
+        public static List<RecognitionWord> ExtractRecognitionWordsFromPdf(this PdfPageSource? source_page, Size dpi, RecognitionWordSortMode sort_mode,
 bool simplfy_unicode_characters, IMemoryServices memory_services, ILogger logger)
         {
             if (source_page is null)
@@ -234,7 +234,7 @@ bool simplfy_unicode_characters, IMemoryServices memory_services, ILogger logger
             return letters;
         }
 
-        public static List<RecognitionWord> MergeOcrAndPdfRecognitionWords(IReadOnlyList<RecognitionWord> ocr_words, List<RecognitionWord> pdf_words, ILogger logger)
+        public static List<RecognitionWord> MergeOcrAndPdfRecognitionWords(this IReadOnlyList<RecognitionWord> ocr_words, List<RecognitionWord> pdf_words, ILogger logger)
         {
             if (ocr_words is null || ocr_words.Count == 0)
             {

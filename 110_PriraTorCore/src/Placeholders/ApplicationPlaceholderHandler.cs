@@ -1,4 +1,4 @@
-using PriraTor.Core.Common.ApplicationInstance;
+using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Core.Environment.Windows;
 using PriraTor.Placeholders;
 using Microsoft.Extensions.Logging;

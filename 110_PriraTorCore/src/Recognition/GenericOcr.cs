@@ -3,6 +3,7 @@ using System.Numerics;
 using System.Text;
 using Drarivan.ImagXpressSdk;
 using PriraTor.Configuration.Models;
+using PriraTor.Core.Abstractions;
 using PriraTor.Core.Documents;
 using PriraTor.Core.Images;
 using PriraTor.Core.Pdf;

@@ -13,7 +13,7 @@ internal static class RecognitionWordsTransform
     /// A null word list is ignored. Scale sizes of zero or less are treated as 1, so a missing
     /// scale never collapses words to a point.
     /// </summary>
-    public static void OffsetAndScale(IEnumerable<RecognitionWord>? words, Point offset, SizeF scale)
+    public static void OffsetAndScale(this IEnumerable<RecognitionWord>? words, Point offset, SizeF scale)
     {
         if (scale.Width <= 0)
             scale.Width = 1;

@@ -1,3 +1,4 @@
+using PriraTor.Core.Routing.Managers;
 using PriraTor.Configuration.Models;
 using PriraTor.Connectors.Sdk.Client.Actions.Import;
 using PriraTor.Core.Integrations.Connectors;

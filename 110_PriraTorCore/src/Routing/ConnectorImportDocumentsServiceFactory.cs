@@ -1,3 +1,4 @@
+using PriraTor.Core.Routing.Managers;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Email;
 using PriraTor.Core.Integrations;

@@ -1,4 +1,7 @@
 namespace PriraTor.Core.Routing;
+using PriraTor.Collections.Extensions;
+using MediatR;
+using Microsoft.Extensions.Logging;
 using System.Diagnostics;
 using PriraTor.Routing;
 using AppContext = Core.Common.AppContext;
@@ -75,7 +78,7 @@ internal class RouteLoop
 
         using var kfi_sessions = new PriraTor.Kfis.Session.KfiSessions();
 
-        var recovered_route_context = RecoverUnfinishedBatchOrDefault(new Core.Documents.LocalBatchRepository(IO.PathUtil.Combine(_appContext.CommonDataFolder, "Batches"), _logger), route_chain, kfi_sessions, _serverContext.Metrics);
+        var recovered_route_context = RecoverUnfinishedBatchOrDefault(new Core.Documents.LocalBatchRepository(PriraTor.IO.PathUtil.Combine(_appContext.CommonDataFolder, "Batches"), _logger), route_chain, kfi_sessions, _serverContext.Metrics);
         // Polling is skipped only before the first route that runs, so startup or a resumed batch
         // is processed without waiting.
         var skip_polling = true;
@@ -164,7 +167,7 @@ internal class RouteLoop
                 };
                 var integration_events = new IntegrationUnauthorisedAlertEventHandler(_appContext, route, _eventNotifier, _logger);
 
-                kfi_sessions.ClearReuseValues(Configuration.Models.JobEvents.OnNewJob);
+                kfi_sessions.ClearReuseValues(PriraTor.Configuration.Models.JobEvents.OnNewJob);
                 kfi_sessions.ResetOdbcLookupWasRebuilt();
 
                 while (!route_finished)
@@ -187,7 +190,7 @@ internal class RouteLoop
 
                     var scheduled = RouteSchedules.IsRouteScheduled(route.RouteScheduleMode, route.RouteSchedules.ExceptNulls());
                     var message = scheduled ? $"Running inside schedule" : $"Skipping as outside schedule";
-                    _eventsHandler.OnScheduleInfoChanged(message, route.RouteScheduleMode != Core.Settings.RouteScheduleModes.None);
+                    _eventsHandler.OnScheduleInfoChanged(message, route.RouteScheduleMode != PriraTor.Configuration.Models.RouteScheduleTimeModes.Anytime);
 
                     // A resumed batch is finished even outside the route's schedule.
                     if (!scheduled && recovered_route_context == null)
@@ -272,7 +275,7 @@ internal class RouteLoop
         CancellationToken cancel_token,
         RouteContext recovered_route_context,
         RouteContext route_context,
-        Configuration.Models.RouteConfiguration route,
+        PriraTor.Configuration.Models.RouteConfiguration route,
         IntegrationUnauthorisedAlertEventHandler integration_events,
         ConsecutiveErrorCounters consecutive_error_counters,
         ImportFolderOptions import_folder_options)
@@ -320,7 +323,7 @@ internal class RouteLoop
         CancellationToken cancel_token,
         RouteContext route_context,
         IntegrationUnauthorisedAlertEventHandler integration_events,
-        Configuration.Models.RouteConfiguration route)
+        PriraTor.Configuration.Models.RouteConfiguration route)
     {
         if (route_context.ImportFolderContext != null)
         {
@@ -350,7 +353,7 @@ internal class RouteLoop
         RouteContext route_context,
         Core.Documents.BatchDocument document,
         IntegrationUnauthorisedAlertEventHandler integration_events,
-        Configuration.Models.RouteConfiguration route)
+        PriraTor.Configuration.Models.RouteConfiguration route)
     {
         // Cancellation is read once, so the saved state and the early return agree. A stop seen
         // here saves the batch as kept and routes nothing more.
@@ -407,7 +410,7 @@ internal class RouteLoop
             .RegisterHandler(new Core.Documents.Placeholders.DocumentPageCountPlaceholderHandler(document_page_count))
             .RegisterHandler(new Core.Documents.Placeholders.DocumentOutputPageCountPlaceholderHandler(document_page_count))
             .RegisterHandler(new Core.Documents.Placeholders.DocumentRotatedPageCountPlaceholderHandler(() =>
-                document.Pages.Count(p => p.AppliedEnhancements?.Any() == true && new Images.Enhancements.RotationFromEnhancementResultsQuery(p.AppliedEnhancements).RotationAngle != 0)
+                document.Pages.Count(p => p.AppliedEnhancements?.Any() == true && new PriraTor.Images.Enhancements.RotationFromEnhancementResultsQuery(p.AppliedEnhancements).RotationAngle != 0)
             ))
             .RegisterHandler(new Core.Documents.Placeholders.DocumentProcessedDateTimePlaceholderHandler(DateTime.Now))
             .RegisterHandler(new Core.Documents.Placeholders.BatchBarcodePlaceholderHandler(null, null))
@@ -443,7 +446,7 @@ internal class RouteLoop
     }
 
     private void DisableRoute(
-        Configuration.Models.RouteConfiguration route,
+        PriraTor.Configuration.Models.RouteConfiguration route,
         RouteContext route_context)
     {
         _logger.LogWarning($"Disabling Route '{route.Name}' after {route_context.ConsecutiveErrorCounter.Count} consecutive errors");
@@ -479,7 +482,7 @@ internal class RouteLoop
         return false;
     }
 
-    private async Task WaitForPollingDelay(Configuration.Models.RouteConfiguration route, CancellationToken cancellation_token)
+    private async Task WaitForPollingDelay(PriraTor.Configuration.Models.RouteConfiguration route, CancellationToken cancellation_token)
     {
         var polling_secs = route.PollingInterval;
         // An interval of zero or below is changed to 5 seconds in the route configuration itself,
@@ -516,31 +519,31 @@ internal class RouteLoop
         RouteByMethods.IRouteByMethod route_by_method;
         switch (route_context.Route.RoutingType)
         {
-            case Configuration.Models.RoutingModes.FormsRecognition:
+            case PriraTor.Configuration.Models.RoutingModes.FormsRecognition:
                 route_by_method = new RouteByMethods.RouteByFormsRecognition(_appContext, _eventsHandler, document_output_manager_factory, forms_recognition_document_output_manager_factory, exception_handler, integration_events, cancellation_token, _memoryServices, _logger);
                 break;
 
-            case Configuration.Models.RoutingModes.KnowledgeBase:
+            case PriraTor.Configuration.Models.RoutingModes.KnowledgeBase:
                 route_by_method = new Kfis.RouteDocumentUsingKfi(_appContext, _kfiGlobalVariables, _eventsHandler, _itemProgressFactory, document_output_manager_factory, exception_handler, integration_events, _eventNotifier, cancellation_token, _memoryServices, _logger);
                 break;
 
-            case Configuration.Models.RoutingModes.BarcodeRouting:
+            case PriraTor.Configuration.Models.RoutingModes.BarcodeRouting:
                 route_by_method = new RouteByMethods.RouteByBcr(_appContext.License, document_output_manager_factory, exception_handler, cancellation_token, _logger);
                 break;
 
-            case Configuration.Models.RoutingModes.UseFolderNameForDocumentType:
+            case PriraTor.Configuration.Models.RoutingModes.UseFolderNameForDocumentType:
                 route_by_method = new RouteByMethods.RouteByFolderName(document_output_manager_factory, exception_handler, cancellation_token, _logger);
                 break;
 
-            case Configuration.Models.RoutingModes.OutputViaRecognition:
+            case PriraTor.Configuration.Models.RoutingModes.OutputViaRecognition:
                 route_by_method = new RouteByMethods.RouteByOcr(document_output_manager_factory, exception_handler, cancellation_token, _memoryServices, _logger);
                 break;
 
-            case Configuration.Models.RoutingModes.IndexFile:
+            case PriraTor.Configuration.Models.RoutingModes.IndexFile:
                 route_by_method = new RouteByMethods.RouteIndexFileToUpload(_appContext, _itemProgressFactory, document_output_manager_factory, exception_handler, integration_events, cancellation_token, _memoryServices, _logger);
                 break;
 
-            case Configuration.Models.RoutingModes.PdfProperties:
+            case PriraTor.Configuration.Models.RoutingModes.PdfProperties:
                 route_by_method = new RouteByMethods.RouteByPdfProperties(document_output_manager_factory, exception_handler, cancellation_token, _memoryServices, _logger);
                 break;
 
@@ -560,7 +563,7 @@ internal class RouteLoop
         // reset the doc id back so  we start with current doc-id on the next batch
         ResetBatchDocId(route_context.Route);
 
-        route_context.KfiSessions.ClearReuseValues(Configuration.Models.JobEvents.OnNewBatch);
+        route_context.KfiSessions.ClearReuseValues(PriraTor.Configuration.Models.JobEvents.OnNewBatch);
 
         var local_batch_ids = GetNextLocalBatchIdentifierOrNull(route_context.Route);
         var server_batch_ids = GetServerGeneratedBatchIdentifiersOrNull(route_context.BatchContext.Batch.Guid, route_context.Route);
@@ -575,7 +578,7 @@ internal class RouteLoop
         route_context.BatchContext.Batch.Id = local_batch_ids;
     }
 
-    private void ResetBatchDocId(Configuration.Models.RouteConfiguration route)
+    private void ResetBatchDocId(PriraTor.Configuration.Models.RouteConfiguration route)
     {
         try
         {
@@ -588,11 +591,11 @@ internal class RouteLoop
         }
     }
 
-    private Core.Documents.BatchIdentifiers GetNextLocalBatchIdentifierOrNull(Configuration.Models.RouteConfiguration route)
+    private Core.Documents.BatchIdentifiers GetNextLocalBatchIdentifierOrNull(PriraTor.Configuration.Models.RouteConfiguration route)
     {
         // A route-level identifier source takes precedence. The application-wide setting applies
         // only when the route does not select Local.
-        if (route.BatchIdentifierSource == Configuration.Models.BatchIdentifierSources.Local)
+        if (route.BatchIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.Local)
         {
             var incrementing_suffix = Core.Documents.Managers.IdentifiersManager.GetNextBatchIdentifier(new Core.Settings.JobOrRoute(route), _appContext, _globalCounters, _logger);
             if (incrementing_suffix != null)
@@ -607,7 +610,7 @@ internal class RouteLoop
                 };
             }
         }
-        else if (_appContext.AppConfig.BatchIdentifierSource == Configuration.Models.BatchIdentifierSources.Local)
+        else if (_appContext.AppConfig.BatchIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.Local)
         {
             var incrementing_suffix = Core.Documents.Managers.IdentifiersManager.GetNextBatchIdentifier(new Core.Settings.JobOrRoute(route), _appContext, _globalCounters, _logger);
             if (incrementing_suffix != null)
@@ -623,22 +626,22 @@ internal class RouteLoop
         return null;
     }
 
-    private string GetServerGeneratedBatchIdentifiersOrNull(Guid batch_guid, Configuration.Models.RouteConfiguration route)
+    private string GetServerGeneratedBatchIdentifiersOrNull(Guid batch_guid, PriraTor.Configuration.Models.RouteConfiguration route)
     {
         // As with local ids, a route-level ServerProvided setting wins over the application-wide
         // one.
-        if (route.BatchIdentifierSource == Configuration.Models.BatchIdentifierSources.ServerProvided)
+        if (route.BatchIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.ServerProvided)
         {
             return GetCounterValueOrNull(route.ServerBatchIdCounterName, route, batch_guid);
         }
-        else if (_appContext.AppConfig.BatchIdentifierSource == Configuration.Models.BatchIdentifierSources.ServerProvided)
+        else if (_appContext.AppConfig.BatchIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.ServerProvided)
         {
             return GetCounterValueOrNull(_appContext.AppConfig.ServerBatchIdCounterName, route, batch_guid);
         }
         return null;
     }
 
-    private string GetCounterValueOrNull(string counter_name, Configuration.Models.RouteConfiguration route, Guid batch_guid)
+    private string GetCounterValueOrNull(string counter_name, PriraTor.Configuration.Models.RouteConfiguration route, Guid batch_guid)
     {
         if (string.IsNullOrEmpty(counter_name))
         {
@@ -749,13 +752,13 @@ internal class RouteLoop
         route_context.BatchContext.Batch.Documents.Remove(document);
     }
 
-    private Logging.AuditLogger CreateAuditLogger(Configuration.Models.RouteConfiguration route)
+    private Logging.AuditLogger CreateAuditLogger(PriraTor.Configuration.Models.RouteConfiguration route)
     {
         var audit_folder_path = new RoutePlaceholderReplacerFactory(_appContext, _logger).Create(route).Replace(new Core.Settings.RouteDefaultValues(_appContext).ExpandAuditFolderOrDefault(route.AuditPath));
 
         // An audit trail is generated only for barcode routing. The other modes still get a
         // logger.
-        var generate_audit_trail = route.RoutingType == Configuration.Models.RoutingModes.BarcodeRouting;
+        var generate_audit_trail = route.RoutingType == PriraTor.Configuration.Models.RoutingModes.BarcodeRouting;
 
         return new Logging.AuditLogger(audit_folder_path, generate_audit_trail, _logger);
     }
@@ -777,7 +780,7 @@ internal class RouteLoop
                 // last clean stop are counted.
                 var history = last_modified.BatchContext.Batch.SerialisationHistory?.TakeWhile(record => !record.Kept).ToArray() ?? [];
 
-                var route = _appContext.AppConfig.Routes.ItemOrNullByNamedReference(new Configuration.Models.NamedObjectReference<Configuration.Models.RouteConfiguration>
+                var route = _appContext.AppConfig.Routes.ItemOrNullByNamedReference(new PriraTor.Configuration.Models.NamedObjectReference<PriraTor.Configuration.Models.RouteConfiguration>
                 {
                     Name = last_modified.RouteContext.Name,
                     Uid = last_modified.RouteContext.Uid
@@ -828,8 +831,8 @@ internal class RouteLoop
                 // moved under a sibling "Errors" folder, with a timestamp suffix so repeated moves
                 // don't collide.
                 var local_batch_folder = batch_repository.LocalBatchFolder(last_modified.BatchContext.Batch.Guid);
-                var errors_parent_folder = IO.PathUtil.Combine(Path.GetDirectoryName(local_batch_folder), "Errors", Path.GetFileName(local_batch_folder));
-                var error_batch_folder = IO.PathUtil.Combine(errors_parent_folder, $"{last_modified.BatchContext.Batch.Guid.ToString("D")}{DateTime.Now:_yyyyMMdd_HHmmss}");
+                var errors_parent_folder = PriraTor.IO.PathUtil.Combine(Path.GetDirectoryName(local_batch_folder), "Errors", Path.GetFileName(local_batch_folder));
+                var error_batch_folder = PriraTor.IO.PathUtil.Combine(errors_parent_folder, $"{last_modified.BatchContext.Batch.Guid.ToString("D")}{DateTime.Now:_yyyyMMdd_HHmmss}");
                 _logger.LogInformation("Moving '{local_folder:l}' to '{error_batch_folder:l}'", local_batch_folder, error_batch_folder);
                 Directory.CreateDirectory(errors_parent_folder);
                 Directory.Move(local_batch_folder, error_batch_folder);

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
+using Timer = System.Threading.Timer;
 using PriraTor.Core.Documents;
 using MediatR;
 using Microsoft.Extensions.Logging;

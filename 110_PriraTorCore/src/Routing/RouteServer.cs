@@ -16,6 +16,7 @@ using PriraTor.Routing.Metrics;
 using FluentResults;
 using MediatR;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing;
 

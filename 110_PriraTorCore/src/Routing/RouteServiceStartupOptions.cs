@@ -1,5 +1,6 @@
 using PriraTor.Core.Common;
 using PriraTor.Core.StartupAndExit;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing;
 

@@ -4,6 +4,7 @@ using PriraTor.Core.Common;
 using PriraTor.Core.Settings;
 using PriraTor.Server.Web;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing;
 

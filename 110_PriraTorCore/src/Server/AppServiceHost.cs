@@ -1,6 +1,7 @@
 using PriraTor.Core.Abstractions.Progress;
 using PriraTor.Core.Common;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Server
 {

@@ -23,7 +23,7 @@ namespace PriraTor.Core.Server
         {
             _logger.LogInformation("Setting exit code for background service failure");
 
-            Environment.ExitCode = 1;
+            System.Environment.ExitCode = 1;
 
             if (_hostLifetime is WindowsServiceLifetime windows_service_life_time)
             {

@@ -80,7 +80,7 @@ namespace PriraTor.Core.Server
 
                 // One budget covers both the stop and the start. For example, with 15000 ms where
                 // the stop takes 4000, the start has 11000 left.
-                var tickCount = Environment.TickCount;
+                var tickCount = System.Environment.TickCount;
 
                 if (controller.Status != ServiceControllerStatus.Stopped)
                 {
@@ -93,9 +93,9 @@ namespace PriraTor.Core.Server
                     controller.WaitForStatus(ServiceControllerStatus.Stopped, service_timeout);
                 }
 
-                // Environment.TickCount is an int, and subtracting two ticks still gives the right
+                // System.Environment.TickCount is an int, and subtracting two ticks still gives the right
                 // elapsed time across its wraparound.
-                var current_timeout = Environment.TickCount - tickCount;
+                var current_timeout = System.Environment.TickCount - tickCount;
                 // If the stop used up the whole budget this is zero or negative. A negative
                 // TimeSpan makes WaitForStatus throw, and that is then logged.
                 var remaining_timeout = timeout_ms - current_timeout;

@@ -1,4 +1,4 @@
-using PriraTor.Core.Common.ApplicationInstance;
+using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Core.Server;
 
 namespace PriraTor.Core.Server;

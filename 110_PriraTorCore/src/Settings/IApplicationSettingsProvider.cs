@@ -1,6 +1,6 @@
 namespace PriraTor.Core.Settings;
 
-using Configuration.Models;
+using PriraTor.Configuration.Models;
 using PriraTor.Settings;
 
 public interface IApplicationSettingsProvider

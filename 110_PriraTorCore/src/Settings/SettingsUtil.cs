@@ -8,7 +8,6 @@ using PriraTor.Core.Abstractions.Progress;
 using PriraTor.Core.Architecture.CommandPattern;
 using PriraTor.Core.Common;
 using PriraTor.Core.Common.Interfaces;
-using PriraTor.Core.Core.Common;
 using PriraTor.Core.Environment;
 using PriraTor.Core.Environment.Windows;
 using PriraTor.IO;

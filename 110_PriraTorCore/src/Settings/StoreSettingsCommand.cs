@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Logging;
 using System;
 using PriraTor.Core.Common;
-using PriraTor.Core.Core.Common;
 using PriraTor.Core.Architecture.CommandPattern;
 using PriraTor.Configuration.Models;
 using AppContext = PriraTor.Core.Common.AppContext;

@@ -234,7 +234,7 @@ internal sealed class OverrideIniReader
                 _logger.LogInformation("Command line (common): " + value_command_line);
                 ArgumentParser arguments = new ArgumentParser(string.Empty, false, _logger);
                 SharedArguments shared_arguments = new SharedArguments(arguments);
-                CommandLineParsingContext parsing_context = arguments.Parse(value_command_line);
+                ParseResult parsing_context = arguments.Parse(value_command_line);
                 if (parsing_context.Succeeded)
                 {
                     // Shared argument processing may change DebugToScreen; Tools and Maintenance

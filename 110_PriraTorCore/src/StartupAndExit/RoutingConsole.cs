@@ -46,6 +46,7 @@ using Serilog;
 using AppContext = PriraTor.Core.Common.AppContext;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
 using PriraTor.WebServices.Hosting.Routing;
+using PriraTor.AuthorityServer;
 
 #nullable enable
 

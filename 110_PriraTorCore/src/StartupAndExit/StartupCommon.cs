@@ -66,12 +66,12 @@ public class StartupCommon
             if (!UValue("PriraTor", version.Revision, uv => string.Equals(uv, code)))
             {
                 var building_date =
-                    $"{ApplicationInfo.BuildDate.Day}{Int32Formatting.WithOrdinalSuffix(ApplicationInfo.BuildDate.Day)} {ApplicationInfo.BuildDate:MMMM yyyy}";
+                    $"{ApplicationInstance.ApplicationInfo.BuildDate.Day}{Int32Formatting.WithOrdinalSuffix(ApplicationInstance.ApplicationInfo.BuildDate.Day)} {ApplicationInstance.ApplicationInfo.BuildDate:MMMM yyyy}";
                 const string banner = "Fatal Error";
                 var notification_message = $"Failed to unlock PriraTor core.{System.Environment.NewLine}" +
                                            $"{System.Environment.NewLine}" +
                                            $"Details:{System.Environment.NewLine}" +
-                                           $"Product {ApplicationInfo.ApplicationInstanceName} {ApplicationInfo.FullVersion} {building_date}{System.Environment.NewLine}" +
+                                           $"Product {ApplicationInstance.ApplicationInfo.ApplicationInstanceName} {ApplicationInstance.ApplicationInfo.FullVersion} {building_date}{System.Environment.NewLine}" +
                                            $"Lib: {version}{System.Environment.NewLine}" +
                                            $"Command Line '{System.Environment.CommandLine}'{System.Environment.NewLine}" +
                                            $"User '{System.Environment.UserName}@{System.Environment.MachineName}'{System.Environment.NewLine}" +
@@ -363,15 +363,15 @@ public class StartupCommon
             string filename;
             if (startup_context.Mode == ExecutionMode.Tools)
             {
-                filename = ApplicationInfo.ApplicationName + ".log";
+                filename = ApplicationInstance.ApplicationInfo.ApplicationName + ".log";
             }
             else if (startup_context.Mode == ExecutionMode.Maintenance)
             {
-                filename = ApplicationInfo.ApplicationName + "_Maintenance.log";
+                filename = ApplicationInstance.ApplicationInfo.ApplicationName + "_Maintenance.log";
             }
             else
             {
-                filename = ApplicationInfo.ApplicationName + "_Debug.log";
+                filename = ApplicationInstance.ApplicationInfo.ApplicationName + "_Debug.log";
             }
 
             log_file_path = PathUtil.Combine(path, filename);
@@ -409,7 +409,7 @@ public class StartupCommon
             var settings_filename = app_context.ConfigFile?.FilePath ?? string.Empty;
             var destination_filename =
                 PathUtil.Combine(backups_folder,
-                    "PriraTor_Pre" + ApplicationInfo.PatchVersion + "_Backup.cfg");
+                    "PriraTor_Pre" + ApplicationInstance.ApplicationInfo.PatchVersion + "_Backup.cfg");
 
             // The backup is taken only once per patch version, so a later start never overwrites
             // the copy made before the patch.
@@ -539,7 +539,7 @@ public class StartupCommon
 
         event_notifier.NotifyWarning(new NotificationEvent(
             "Error: Could not find the PriraTor CommonDataFolder location '" + common_data_folder + "'",
-            ApplicationInfo.ApplicationInstanceName));
+            ApplicationInstance.ApplicationInfo.ApplicationInstanceName));
         logger.LogWarning("Common Data Folder = '" + common_data_folder + "'");
 
         return false;
@@ -581,7 +581,7 @@ public class StartupCommon
             // The lock file's contents name the instance and the user, which is what the failure
             // warnings show as FileContents.
             if (lock_file.Lock(lock_file_name,
-                    "'" + ApplicationInfo.ApplicationInstanceName +
+                    "'" + ApplicationInstance.ApplicationInfo.ApplicationInstanceName +
                     "' as user '" + System.Environment.UserName + "'", logger))
                 return true;
         }
@@ -708,7 +708,7 @@ public class StartupCommon
                 "Failed to create or modify the following folders:\n\t" + string.Join("\n\t", failed_folders) +
                 "\n" +
                 " Please check that you have the correct user permissions",
-                ApplicationInfo.ApplicationInstanceName));
+                ApplicationInstance.ApplicationInfo.ApplicationInstanceName));
             return false;
         }
         catch (Exception ex)
@@ -739,7 +739,7 @@ public class StartupCommon
             // running on an empty list.
             if (license.IsValidSyntax && license.IsValidName)
             {
-                license_message.Add(ApplicationInfo.ApplicationInstanceName);
+                license_message.Add(ApplicationInstance.ApplicationInfo.ApplicationInstanceName);
                 license_message.Add(license.LicenseLevelShortName);
                 license_message.Add(license.LicenseTypeName + " License");
                 if (license.IsConcurrent)

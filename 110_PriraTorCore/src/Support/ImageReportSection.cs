@@ -14,7 +14,7 @@ public class ImageReportSection : IBundleReportSection
     /// Describes one batch page for the problem report; format and compression lines are added only
     /// when the image info comes from ImagXpress.
     /// </summary>
-    public ImageReportSection(string file_path, Images.ImageInfo image_info, int batch_page_index, int batch_page_count, BatchSources batch_source)
+    public ImageReportSection(string file_path, PriraTor.Images.ImageInfo image_info, int batch_page_index, int batch_page_count, BatchSources batch_source)
     {
         Name = "Image Details";
         var vales = new List<(string, string)>()

@@ -3,9 +3,9 @@ using PriraTor.Configuration.Models;
 
 namespace PriraTor.Core.Text;
 
-public class TextCase
+public static class TextCase
 {
-    public static string ChangeTo(string input_string, CaseChanges target_case)
+    public static string ChangeTo(this string input_string, CaseChanges target_case)
     {
         // Null and empty input come back unchanged, which also keeps the Substring calls below
         // from failing on an empty string.

@@ -40,6 +40,7 @@ using Microsoft.Extensions.Logging;
 using FluentResults;
 using PriraTor.Core.IO;
 using Error = FluentResults.Error;
+using Result = FluentResults.Result;
 
 namespace PriraTor.Core.Uploads
 {
@@ -368,15 +369,15 @@ namespace PriraTor.Core.Uploads
 
             var load_result = loader.Load(_upload.ConnectionProfileReference, integration.Id, store, _placeholderReplacer);
 
-            if (!load_result.success)
+            if (!load_result.Success)
             {
-                var fail_message = load_result.message ?? string.Empty;
+                var fail_message = load_result.Error ?? string.Empty;
                 _eventsHandler.SetStatus(fail_message);
                 return Result.Fail(fail_message);
             }
 
             _logger.LogInformation("Loading connection settings");
-            var connection_settings_store = load_result.data;
+            var connection_settings_store = load_result.Settings;
             var connection_settings = integration.LoadConnectionSettings(integration_context, connection_settings_store, false);
 
             _logger.LogInformation("Loading upload settings");
@@ -438,12 +439,12 @@ namespace PriraTor.Core.Uploads
 
             if (response.result != IntegrationActionResult.Okay)
             {
-                return Result.Fail(response.error_message);
+                return Result.Fail(response.upload_error_message);
             }
 
             _logger.LogDebug("Applying document references");
-            _uploadContext.DocumentReferences = response.document_reference;
-            _appContext.DocumentReferences = response.document_reference;
+            _uploadContext.DocumentReferences = response.document_references;
+            _appContext.DocumentReferences = response.document_references;
 
             return Result.Ok();
         }

@@ -254,7 +254,7 @@ namespace PriraTor.Connectors.Ftp.Client
         }
 
 
-        public Task<(bool success, string message)> TestConnection(IContext context,
+        public Task<(bool, string)> TestConnection(IContext context,
             ISettings connection_settings, CancellationToken cancellation_token)
         {
             try

@@ -41,7 +41,7 @@ internal static class FtpUtil
     }
 
     internal static async Task<(ActionProviderResult result, string file_path)> SelectAndImportFileAsync(
-        FtpSession session, string ftp_folder, string save_to_folder, bool delete_server_file, IContext context,
+        FtpSession session, string ftp_folder, string save_to_folder, bool move_file, IContext context,
         ISetting position_setting, nint owner_handle)
     {
         string selected_file_name;
@@ -71,7 +71,7 @@ internal static class FtpUtil
                         // an empty delete wildcard and a limit of 1, so at most one file is
                         // fetched.
                         var download_result = await Task.Run(() => session.DownloadFiles(ftp_folder, selected_file_name,
-                            "", save_to_folder, delete_server_file, progress, 1))
+                            "", save_to_folder, move_file, progress, 1))
                                                        .ConfigureAwait(false);
 
                         if (download_result.Success)
@@ -108,7 +108,7 @@ internal static class FtpUtil
     }
 
     internal static async Task<ActionProviderResult> ImportFilesAsync(
-        FtpSession session, string ftp_folder, string save_to_folder, bool delete_server_file,
+        FtpSession session, string ftp_folder, string save_to_folder, bool move_file,
         string download_matching_wildcards, string delete_matching_wildcards, int import_file_limit, IContext context,
         nint owner_handle)
     {
@@ -118,9 +118,9 @@ internal static class FtpUtil
                 "Importing files from FTP Server ... Please wait", "", 2))
             {
                 // The caller's wildcards and import_file_limit are passed through unchanged, and
-                // deleting server files is controlled by delete_server_file.
+                // deleting server files is controlled by move_file.
                 var result = await Task.Run(() => session.DownloadFiles(ftp_folder, download_matching_wildcards,
-                    delete_matching_wildcards, save_to_folder, delete_server_file, progress, import_file_limit))
+                    delete_matching_wildcards, save_to_folder, move_file, progress, import_file_limit))
                                        .ConfigureAwait(false);
 
                 if (result.Success)
@@ -150,7 +150,7 @@ internal static class FtpUtil
     }
 
     internal static ActionResult OutputFile(FtpSession session, string source_file, string target_folder,
-        bool use_temporary_extension, string temporary_extension, IContext context, nint owner_handle)
+        bool tempExtension, string tempExtensionString, IContext context, nint owner_handle)
     {
         try
         {
@@ -168,7 +168,7 @@ internal static class FtpUtil
 
                 try
                 {
-                    if (session.UploadFile(source_file, target_folder, use_temporary_extension, temporary_extension,
+                    if (session.UploadFile(source_file, target_folder, tempExtension, tempExtensionString,
                         out string message))
                     {
                         progress.Complete("Upload file to FTP Server completed");

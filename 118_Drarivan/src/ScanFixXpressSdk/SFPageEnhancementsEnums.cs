@@ -85,6 +85,12 @@ namespace Drarivan.ScanFixXpressSdk
 		/// Removal/cleanup of all edges of the image.
 		/// </summary>
 		All = 0x0f,
+		// Names Core (110) uses; new members.
+		Lrtb = 16,
+		Lrtb_Tlbr_Rltb_Rltb = 32,
+		Rltb = 64,
+		Tlbr = 128,
+		Tlbr_Rltb = 256,
 	}
 
 	/// <summary>

@@ -144,7 +144,7 @@ public class Connector : IConnector, IConnectionTestFeature
     /// Tests the connection by requesting one document type from page 1, giving the smallest useful
     /// request.
     /// </summary>
-    public async Task<(bool success, string text)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+    public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
     {
         AffinityClient? client = null;
         try

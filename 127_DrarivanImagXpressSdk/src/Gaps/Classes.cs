@@ -27,6 +27,9 @@ namespace Drarivan.ImagXpressSdk
 		SRational = Srational,
 		Float = 11,
 		Double = 12,
+		// Names Core (110) uses; new members.
+		tiffTTLONG = 13,
+		tiffTTSHORT = 14,
 	}
 
 	/// <summary>Unlocks an ImagXpress workspace with the keys that the application supplies.</summary>
@@ -87,6 +90,11 @@ namespace Drarivan.ImagXpressSdk
 			_data.vertical = vertical;
 			_data.units = units;
 			_data.precision = precision;
+		}
+
+		// Added for the build: Core's callers give no precision; the default constructor's 7 is used.
+		public Resolution(double horizontal, double vertical, GraphicsUnit units) : this(horizontal, vertical, units, 7)
+		{
 		}
 
 		public Resolution(Resolution other) : this(other, other.Precision)

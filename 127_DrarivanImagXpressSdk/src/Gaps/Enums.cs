@@ -7,6 +7,8 @@ namespace Drarivan.ImagXpressSdk
 		BlueGreenRed = 2,
 		Proportional = 3,
 		Relative = 4,
+		// Names Core (110) uses; new members.
+		Add = 5,
 	}
 
 	public enum AlignHorizontal
@@ -112,6 +114,20 @@ namespace Drarivan.ImagXpressSdk
 		Jpeg2000 = 12,
 		Unknown = 13,
 		Error = 14,
+		// Names Core (110) uses; new members.
+		CcittGroup4 = 15,
+		Ccitt_3 = 16,
+		Ccitt_4 = 17,
+		CompressionCCITTG4 = 18,
+		CompressionLZW = 19,
+		CompressionNone = 20,
+		Flate = 21,
+		Group3Fax1D = Group3Fax1d,
+		Group3Fax2D = Group3Fax2d,
+		Invalid = 24,
+		JpegNew = 25,
+		LZW = Lzw,
+		Uncompressed = 27,
 	}
 
 	public enum ContrastMethod
@@ -351,12 +367,16 @@ namespace Drarivan.ImagXpressSdk
 		InArea = 2,
 		OnlyIfLarger = 3,
 		Crop = 4,
+		// Names Core (110) uses; new members.
+		NoSizeIncrease = 5,
 	}
 
 	public enum MergeStyle
 	{
 		Normal = 0,
 		Or = 1,
+		// Names Core (110) uses; new members.
+		Cover = 2,
 	}
 
 	public enum MousePointer
@@ -410,6 +430,8 @@ namespace Drarivan.ImagXpressSdk
 		Halftone = 6,
 		Full = 7,
 		Gray = 8,
+		// Names Core (110) uses; new members.
+		OptimizedPalette = 9,
 	}
 
 	public enum ParabolicType
@@ -475,6 +497,9 @@ namespace Drarivan.ImagXpressSdk
 		Empty = 0,
 		StretchImage = 1,
 		Quality = 2,
+		// Names Core (110) uses; new members.
+		LanczosFilter = 3,
+		SmartSize = 4,
 	}
 
 	public enum Result
@@ -602,6 +627,8 @@ namespace Drarivan.ImagXpressSdk
 		Ratio4_4_4 = 2,
 		Ratio4_2_0 = 3,
 		SubSampling411 = 4,
+		// Core (110) names 4:4:0 subsampling (added for the build).
+		FourFourZero = 5,
 	}
 
 	public enum Tool

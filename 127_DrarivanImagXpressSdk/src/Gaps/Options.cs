@@ -23,6 +23,9 @@ namespace Drarivan.ImagXpressSdk
 			CameraRaw = new LoadOptionsCameraRaw();
 		}
 
+		/// <summary>Scales bitonal images to grey when they are loaded smaller (added for the build: Core sets it for thumbnails).</summary>
+		public bool ScaleToGray { get; set; }
+
 		public InternetOptions Internet { get; }
 		public LoadOptionsJpeg Jpeg { get; }
 		public LoadOptionsMetafile Metafile { get; }

@@ -43,12 +43,12 @@ internal class Connector : IConnector, IConnectionTestFeature
     /// </summary>
     public bool SettingDefinitions(IContext context, PriraTor.Connectors.Sdk.Client.ISettings connection_settings)
     {
-        connection_settings.AddTextSetting(key: SERVICE_URL, display_name: "Service URL", description: @"The M-Files Web Service endpoint URL (i.e. ""http://m-files-server/M-Files/REST/"").", validation: ConnectorTextBoxValidations.None, default_value: string.Empty);
-        connection_settings.AddListSetting(key: AUTHENTICATION_TYPE, display_name: "Authentication Type", description: "The authentication type. Use Credentials to login as an M-Files user, or Windows to login as a Windows user.", edit_mode: ConnectorEditModes.Single, default_value: CREDENTIALS, values: AUTHENTICATION_TYPES);
-        connection_settings.AddTextSetting(key: USERNAME, display_name: "User", description: "The login username", validation: ConnectorTextBoxValidations.None, default_value: string.Empty);
-        connection_settings.AddPasswordSetting(key: PASSWORD, display_name: "Password", description: "The login password", default_value: string.Empty);
-        connection_settings.AddTextSetting(key: VAULT_NAME, display_name: "Vault", description: "Enter the M-Files Vault name", validation: ConnectorTextBoxValidations.None, default_value: string.Empty);
-        connection_settings.AddCheckBoxSetting(key: IGNORE_SSL_CERT_ERRORS, display_name: "Ignore SSL Certificate Errors", description: "Ignore SSL certificate validation errors. Not recommended", checked_value: "true", unchecked_value: "false", default_value: false);
+        connection_settings.AddTextSetting(id: SERVICE_URL, display_name: "Service URL", tooltip: @"The M-Files Web Service endpoint URL (i.e. ""http://m-files-server/M-Files/REST/"").", textbox_validation: ConnectorTextBoxValidations.None, default_value: string.Empty);
+        connection_settings.AddListSetting(id: AUTHENTICATION_TYPE, display_name: "Authentication Type", tooltip: "The authentication type. Use Credentials to login as an M-Files user, or Windows to login as a Windows user.", edit_mode: ConnectorEditModes.Single, default_value: CREDENTIALS, lookup_values: AUTHENTICATION_TYPES);
+        connection_settings.AddTextSetting(id: USERNAME, display_name: "User", tooltip: "The login username", textbox_validation: ConnectorTextBoxValidations.None, default_value: string.Empty);
+        connection_settings.AddPasswordSetting(id: PASSWORD, display_name: "Password", tooltip: "The login password", default_value: string.Empty);
+        connection_settings.AddTextSetting(id: VAULT_NAME, display_name: "Vault", tooltip: "Enter the M-Files Vault name", textbox_validation: ConnectorTextBoxValidations.None, default_value: string.Empty);
+        connection_settings.AddCheckBoxSetting(id: IGNORE_SSL_CERT_ERRORS, display_name: "Ignore SSL Certificate Errors", tooltip: "Ignore SSL certificate validation errors. Not recommended", checked_value: "true", unchecked_value: "false", checked_by_default: false);
 
         return true;
     }
@@ -210,7 +210,7 @@ internal class Connector : IConnector, IConnectionTestFeature
     /// Cancellation exceptions are rethrown, while any other error becomes a failed result carrying
     /// its message.
     /// </summary>
-    public Task<(bool success, string message)> TestConnection(IContext context, PriraTor.Connectors.Sdk.Client.ISettings connection_settings, CancellationToken cancellation_token)
+    public Task<(bool, string)> TestConnection(IContext context, PriraTor.Connectors.Sdk.Client.ISettings connection_settings, CancellationToken cancellation_token)
     {
         try
         {

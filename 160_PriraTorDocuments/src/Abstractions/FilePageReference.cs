@@ -15,6 +15,12 @@ namespace PriraTor.Documents.Abstractions
             Path = path;
         }
 
+        // A copy of another page reference (added for the build: Core's serialiser copies them).
+        public FilePageReference(IFilePageReference other)
+            : this(other.PageNumber, other.Path)
+        {
+        }
+
         public string Path { get; set; } = string.Empty;
         public int PageNumber { get; set; }
     }

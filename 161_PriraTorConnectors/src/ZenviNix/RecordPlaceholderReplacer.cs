@@ -22,7 +22,7 @@ namespace PriraTor.Connectors.ZenviNix
 
         private static string GetPlaceholderValue(Match match, object record)
         {
-            var propertyReader = new Shared.Core.InstancePropertyReader(match.Groups["name"].Value);
+            var propertyReader = new PriraTor.WebApps.Connectors.Common.InstancePropertyReader(match.Groups["name"].Value);
             var value = propertyReader.ReadValue(record);
 
             // Dates use a fixed pattern with quoted separators, so culture settings do not change

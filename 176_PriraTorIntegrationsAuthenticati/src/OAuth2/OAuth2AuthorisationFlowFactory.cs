@@ -24,7 +24,7 @@ public class OAuth2AuthorisationFlowFactory
             OAuth2GrantTypes.AuthorizationCode => CreateAuthorizationCodeFlow(options),
             OAuth2GrantTypes.ClientCredentials => CreateClientCredentialsFlow(options),
             OAuth2GrantTypes.Implicit => CreateImplicitAuthorizationFlow(options),
-            OAuth2GrantTypes.Password => CreatePasswordCredentialsFlow(options),
+            OAuth2GrantTypes.PasswordCredentials => CreatePasswordCredentialsFlow(options),
             OAuth2GrantTypes.TokenExchange => CreateTokenExchangeFlow(options),
             _ => throw new NotSupportedException(),
         };

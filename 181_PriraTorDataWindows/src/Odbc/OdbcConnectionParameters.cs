@@ -23,7 +23,7 @@ public class OdbcConnectionParameters
     /// <summary>
     /// Gets the password parameter
     /// </summary>
-    public string Password { get; init; } = string.Empty;
+    public string Password { get; set; } = string.Empty;
 
     /// <summary>
     /// Gets the suffix parameter
@@ -33,5 +33,5 @@ public class OdbcConnectionParameters
     /// <summary>
     /// Gets the timeout parameter
     /// </summary>
-    public int Timeout { get; init; } = DEFAULT_TIMEOUT;
+    public int Timeout { get; set; } = DEFAULT_TIMEOUT;
 }

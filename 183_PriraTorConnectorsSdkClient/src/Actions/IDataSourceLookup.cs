@@ -26,6 +26,11 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         /// Runs the configured lookup query; current_value is the value being looked up and
         /// output_parameter selects what is returned.
         /// </summary>
+        /// <summary>
+        /// The name the ODBC connector (218) registers its lookup action under.
+        /// </summary>
+        const string QueryRows = nameof(QueryRows);
+
         Task<DataSource.DataSourceQueryResult> ExecuteLookupAsync( IContext context, ISettings connection_settings, ISettings lookup_settings, string current_value, string query, DataSource.DataSourceOutputParameter output_parameter, CancellationToken cancellation_token );
     }
 }

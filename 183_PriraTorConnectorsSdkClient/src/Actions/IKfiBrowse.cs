@@ -13,7 +13,21 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
     {
         BrowseDialog       = 1,
         SimpleList         = 2,
-        SimpleListAndBrowseDialog = 3
+        SimpleListAndBrowseDialog = 3,
+        // Names the ZenviNix connector (161) answers: its values come from GetFieldValues (a list), or from its browse dialog only.
+        List = SimpleList,
+        Value = SimpleList,
+        String = SimpleList,
+        LineItem = BrowseDialog,
+        // Names the CyviRel connector (129) answers: a drop-down list, or its search dialog.
+        DropDownList = SimpleList,
+        Search = BrowseDialog,
+        // Names the payment connectors (229, 238) answer: a value made by the browse dialog; a list that can also be browsed.
+        GeneratedNew = BrowseDialog,
+        PluginValueEditedExternally = BrowseDialog,
+        Lookup = SimpleListAndBrowseDialog,
+        // The name the LDAP connector (200) gives its field: a text field filled from its browse dialog.
+        Text = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider
@@ -32,6 +46,10 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         /// </summary>
         ActionResult ShowBrowseDialog( IContext context, ISettings connection_settings, ISettings kfi_field_settings, List<string> display_values, List<string> hidden_values );
 
-        ActionResult GetFieldValues( IContext context, ISettings connection_settings, ISettings kfi_field_settings, List<string> display_values, List<string> hidden_values );
+        /// <summary>
+        /// Connectors written before this call (LDAP 200, WebDAV 196, ...) do not offer it: they answer NotSupported.
+        /// </summary>
+        ActionResult GetFieldValues( IContext context, ISettings connection_settings, ISettings kfi_field_settings, List<string> display_values, List<string> hidden_values )
+            => ActionResult.NotSupported;
     }
 }

@@ -9,6 +9,8 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         Date,
         DateTime,
         Number,
-        Text
+        Text,
+        // The name the LDAP connector (200) uses for Text.
+        String = Text
     }
 }

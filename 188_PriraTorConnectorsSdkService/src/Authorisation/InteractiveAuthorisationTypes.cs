@@ -6,6 +6,11 @@ namespace PriraTor.Connectors.Sdk.Service.Authorisation
         /// None is value 0, the default when no interactive sign-in type is set.
         /// </summary>
         None,
-        OAuth2
+        OAuth2,
+        // The SFTP connector (175) asks for a user name and password.
+        Username
+        ,
+        // The CyviRel connector (129) logs in with the connection settings' own credentials.
+        Native = Username
     }
 }

@@ -19,8 +19,7 @@ public class Connector : IConnector
     public string DisplayName { get; } = "PriraTor Archiver";
     public string Description { get; } = "PriraTor Archiver Connector";
     private const string ARCHIVE_PATH = "ArchivePath";
-    // No documentation: an empty path, as the SDK's non-null DocumentationPath and the manifest require.
-    public string DocumentationPath { get; } = string.Empty;
+    public string? DocumentationPath { get; }
     /// <summary>
     /// Created only in Load; calls that use the pool before Load will throw.
     /// </summary>
@@ -40,13 +39,13 @@ public class Connector : IConnector
 
     public bool SettingDefinitions(IContext context, ISettings setting_definitions)
     {
-        setting_definitions.AddBrowseSetting(ARCHIVE_PATH, "Archive Path", "The folder path where the archive should be created", ConnectorBrowseButtons.FolderBrowseButton);
+        setting_definitions.AddBrowseSetting(ARCHIVE_PATH, "Archive Path", "The folder path where the archive should be created", ConnectorBrowseButtons.Directory);
         return true;
     }
 
     ActionResult IConnector.Heartbeat(IBasicContext context)
     {
-        return ActionResult.Success;
+        return ActionResult.Connected;
     }
 
     ActionResult IConnector.Load(IBasicContext context, IServiceCollection service_collection)
@@ -55,7 +54,7 @@ public class Connector : IConnector
 
         _archivePool = new ArchivePool(context.Logger);
 
-        return ActionResult.Success;
+        return ActionResult.Connected;
     }
 
     ActionResult IConnector.Unload(IBasicContext context)
@@ -70,7 +69,7 @@ public class Connector : IConnector
 
         _currentArchive = null;
 
-        return ActionResult.Success;
+        return ActionResult.Connected;
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using PriraTor.Connectors.Archiver.Library.Models;
+using PriraTor.Connectors.Archiver.Library.Utility;
 using PriraTor.Connectors.Sdk.Core;
 using Microsoft.Extensions.Logging;
 using System;

@@ -13,12 +13,12 @@ public class ClientResult
     /// <summary>
     /// True only for Ok; Error and Unauthorised both count as failure.
     /// </summary>
-    public bool Success => StatusCode == StatusCodes.Success;
+    public bool Success => StatusCode == StatusCodes.Ok;
     public string? ErrorMessage { get; protected set; }
 
     public static ClientResult Ok()
     {
-        return new ClientResult { StatusCode = StatusCodes.Success };
+        return new ClientResult { StatusCode = StatusCodes.Ok };
     }
 
     public static ClientResult Error(string error_message)
@@ -50,7 +50,7 @@ public class ClientResult<T> : ClientResult
 
     public static ClientResult<T> Ok(T value)
     {
-        return new ClientResult<T> { StatusCode = StatusCodes.Success, Value = value };
+        return new ClientResult<T> { StatusCode = StatusCodes.Ok, Value = value };
     }
 
     public static new ClientResult<T> Error(string error_message)

@@ -12,4 +12,7 @@ public enum ClientAuthenticationMethods
     ClientSecretBasic,
     ClientSecretPost,
     PrivateKeyJwt,
+    // Names the finance connectors use: 093 (the RFC 6749 name) and 238.
+    client_secret_post = ClientSecretPost,
+    BasicAuthenticationHeader = ClientSecretBasic,
 }

@@ -8,5 +8,8 @@ namespace PriraTor.Configuration.Models
         Opaque = 0,
         Transparent = 1,
         Translucent = 2,
+        // Names Core (110) uses; new members.
+        OpaqueWithAlpha = 3,
+        OpaqueWithCurrentColor = 4,
     }
 }

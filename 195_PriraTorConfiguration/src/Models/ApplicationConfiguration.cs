@@ -32,6 +32,11 @@ namespace PriraTor.Configuration.Models
         public AuditDatabaseType AuditDatabaseType { get; set; }
 
         /// <summary>
+        /// Auditing - The audit trail is kept in an ODBC database (the type read as a flag, as the audit code asks).
+        /// </summary>
+        public bool AuditUseOdbc => AuditDatabaseType == AuditDatabaseType.Odbc;
+
+        /// <summary>
         /// Auditing - Use Access Database (ODBC).
         /// </summary>
         public bool AuditOdbcUsingAccessDatabase { get; set; }

@@ -9,5 +9,8 @@ namespace PriraTor.Configuration.Models
         SortByDateDescending = 1,
         SortByNameAscending = 2,
         SortByNameDescending = 3,
+        // Names Core (110) uses; new members.
+        SortByCreateTimeAscending = 4,
+        SortByCreateTimeDescending = 5,
     }
 }

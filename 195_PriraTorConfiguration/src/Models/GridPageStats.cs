@@ -58,6 +58,13 @@ namespace PriraTor.Configuration.Models
         public GridPageFlags PageFlags { get; set; }
 
         /// <summary>
+        /// True when the page's grid was found without a header row (PageFlags says so).
+        /// Core's line-items code asks it when deciding whether to search for headers.
+        /// </summary>
+        [System.Text.Json.Serialization.JsonIgnore]
+        public bool IsHeaderlessGrid => PageFlags == GridPageFlags.PageFlags_Headerless;
+
+        /// <summary>
         /// Number of pages processed taken into account
         /// for the stats above.
         /// </summary>

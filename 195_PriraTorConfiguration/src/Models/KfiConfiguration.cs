@@ -538,6 +538,9 @@ namespace PriraTor.Configuration.Models
         /// <summary>
         /// Disabled index files are ignored even if they reference the field.
         /// </summary>
+        // Added for the build: the index files Core's KFI output writes.
+        public IEnumerable<KfiIndexFileConfiguration> EnabledIndexFiles() => IndexFiles.Where(f => f.Enabled);
+
         public int CountOfEnabledIndexFilesReferencingField(int field_index)
         {
             return IndexFiles.Where(f => f.Enabled).Count(f => IndexFileReferencesField(f, field_index));

@@ -10,6 +10,17 @@ namespace PriraTor.Configuration.Models
         Pdf1_7,
         PdfA1a,
         PdfA1b,
-        PdfA2b
+        PdfA2b,
+        // Names Core (110) uses (added for the build): the version and PDF/A family names stand for
+        // the members above; PdfA3b, Pdf15 and the image-only / image-with-text outputs are new.
+        PdfA3b,
+        Pdf15,
+        ImageOnly,
+        ImageText,
+        Pdf13 = Pdf1_3,
+        Pdf17 = Pdf1_7,
+        PdfA1 = PdfA1b,
+        PdfA2 = PdfA2b,
+        PdfA3 = PdfA3b,
     }
 }

@@ -9,5 +9,9 @@ namespace PriraTor.Configuration.Models
         Rotate90,
         Rotate180,
         Rotate270,
+        // Names Core (110) uses; new members.
+        Degrees180 = 4,
+        Degrees270 = 5,
+        Degrees90 = 6,
     }
 }

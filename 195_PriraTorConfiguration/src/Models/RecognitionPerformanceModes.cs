@@ -6,6 +6,11 @@ namespace PriraTor.Configuration.Models
     public enum RecognitionPerformanceModes
     {
         PreferQuality,
-        PreferSpeed
+        PreferSpeed,
+        // Names Core (110) uses; new members.
+        Accurate = 2,
+        Fast = 3,
+        Fastest = 4,
+        Normal = 5,
     };
 }

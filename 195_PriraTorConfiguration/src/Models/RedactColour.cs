@@ -12,6 +12,15 @@ namespace PriraTor.Configuration.Models
         RedactMagenta = 4,
         RedactRed = 5,
         RedactWhite = 6,
-        RedactYellow = 7
+        RedactYellow = 7,
+        // Names Core (110) uses; new members.
+        Black = 8,
+        Blue = 9,
+        Cyan = 10,
+        Green = 11,
+        Magenta = 12,
+        Red = 13,
+        White = 14,
+        Yellow = 15,
     }
 }

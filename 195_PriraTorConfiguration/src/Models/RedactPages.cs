@@ -6,6 +6,9 @@ namespace PriraTor.Configuration.Models
     public enum RedactPages
     {
         RedactCurrentPage = 0,
-        RedactAllPages = 1
+        RedactAllPages = 1,
+        // Names Core (110) uses; new members.
+        AllPages = 2,
+        CurrentPage = 3,
     }
 }

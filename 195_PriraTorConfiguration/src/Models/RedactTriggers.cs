@@ -7,6 +7,8 @@ namespace PriraTor.Configuration.Models
     {
         OnUser = 0,
         OnImport = 1,
-        OnOutput = 2
+        OnOutput = 2,
+        // Names Core (110) uses; new members.
+        OnBatchCreated = 3,
     }
 }

@@ -13,6 +13,15 @@ namespace PriraTor.Configuration.Models
         ImageRenderType,
         CadDrawingRenderType,
         CustomRenderType,
-        ZipRenderType
+        ZipRenderType,
+        // Names Core (110) uses; new members.
+        Cad = 9,
+        CommandLine = 10,
+        Excel = 11,
+        Pdf = 12,
+        Powerpoint = 13,
+        Tiff = 14,
+        Word = 15,
+        Zip = 16,
     }
 }

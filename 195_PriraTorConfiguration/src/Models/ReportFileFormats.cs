@@ -7,6 +7,8 @@ namespace PriraTor.Configuration.Models
     {
         Html,
         Csv,
-        CsvNoTitles
+        CsvNoTitles,
+        // Names Core (110) uses; new members.
+        Htm = 3,
     };
 }

@@ -118,6 +118,9 @@ namespace PriraTor.Configuration.Models
         public List<NamedObjectReference<RouteConfiguration>> RecognitionRoutes { get; set; } = new List<NamedObjectReference<RouteConfiguration>>();
         public bool RemoveSubDirs { get; set; } = false;
         public List<string> RouteSchedules { get; set; } = new List<string>();
+
+        // Added for the build: the route placeholder "(BATCH FILENAME)" reads it.
+        public string BatchHeaderLastBatchFilename { get; set; } = string.Empty;
         public RouteScheduleTimeModes RouteScheduleMode { get; set; }
         /// <summary>
         /// A new route starts with one rule named "UNMATCHED", which CurrentRuleName points at by

@@ -12,6 +12,22 @@ namespace PriraTor.Configuration.Models
         RouteToFax_Deprecated,
         RouteUsingFormsRecognition,
         RouteUsingUpload,
-        RoutePdfDocumentForOcr
+        RoutePdfDocumentForOcr,
+        // Names Core (110) uses; new members.
+        BarcodeRouting = 8,
+        ContentMatching = 9,
+        FormsRecognition = 10,
+        ImportToBatchesAndAssumeEmpty = 11,
+        IndexFile = 12,
+        KFI = 13,
+        KfiDataMatching = 14,
+        KfiIndexed = 15,
+        KnowledgeBase = 16,
+        MultipleDestinations = 17,
+        OutputViaRecognition = 18,
+        PdfProperties = 19,
+        ThirdPartyUpload = 20,
+        UseFolderNameForDocumentType = 21,
+        WildcardMatching = 22,
     }
 }

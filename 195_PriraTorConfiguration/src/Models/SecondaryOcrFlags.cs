@@ -7,5 +7,7 @@ namespace PriraTor.Configuration.Models
     {
         OcrFlagsNone,
         ImproveConfOfLowConfChars,
+        // Names Core (110) uses; new members.
+        Off = 2,
     }
 }

@@ -12,5 +12,20 @@ namespace PriraTor.Configuration.Models
         XstSource,
         IniSource,
         HpsSource,
+        // Names Core (110) uses; new members.
+        Barcode = 7,
+        Database = 8,
+        DotNetExpectedFile = 9,
+        ExpectedFile = 10,
+        FirstGenieEntry = 11,
+        FolderImport = 12,
+        HylandExpectedFile = 13,
+        INI = 14,
+        None = 15,
+        PrimaryFile = 16,
+        Regex = 17,
+        RenderedPages = 18,
+        XML = 19,
+        XSTSTS = 20,
     }
 }

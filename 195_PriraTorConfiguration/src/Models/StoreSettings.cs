@@ -26,6 +26,11 @@ namespace PriraTor.Configuration.Models
         CurrentUsersDataDirectory = 1,
         ApplicationDataDirectory = 2,
         CustomDirectory = 3,
+        // Names Core (110) uses; new members.
+        ConfigFile = 4,
+        Custom = 5,
+        Local = 6,
+        Shared = 7,
     }
 
     public enum AuditDatabaseType
@@ -35,6 +40,9 @@ namespace PriraTor.Configuration.Models
         Access = 1,
 
         Odbc = 2,
+        // Names Core (110) uses; new members.
+        ACCESS = Access,
+        ODBC = Odbc,
     }
 
     public enum AutoBrowseIntegrationWhen
@@ -44,6 +52,8 @@ namespace PriraTor.Configuration.Models
         OnlyOnFirstPass = 1,
 
         Always = 2,
+        // Names Core (110) uses; new members.
+        DependencyFieldValuesChange = 3,
     }
 
     /// <summary>
@@ -80,6 +90,11 @@ namespace PriraTor.Configuration.Models
         LuhnChecksum = 2,
         AbnChecksum = 3,
         IrdChecksum = 4,
+        // Names Core (110) uses; new members.
+        Luhn = 5,
+        Modulo = 6,
+        Modulus = 7,
+        None = 8,
     }
 
     public enum BarcodeAutoPrintAction
@@ -112,6 +127,17 @@ namespace PriraTor.Configuration.Models
         BottomLeft = 7,
         TopRight = 8,
         BottomRight = 9,
+        // Names Core (110) uses; new members.
+        BottomLeftCorner = 10,
+        BottomRightCorner = 11,
+        FirstPage = 12,
+        FirstQuarter = 13,
+        FourthQuarter = 14,
+        LastPage = 15,
+        SecondQuarter = 16,
+        ThirdQuarter = 17,
+        TopLeftCorner = 18,
+        TopRightCorner = 19,
     }
 
     /// <summary>
@@ -162,8 +188,55 @@ namespace PriraTor.Configuration.Models
         /// 1 &lt;&lt; 31 overflows into the sign bit of int and equals int.MinValue, so masks
         /// containing this type are negative.
         /// </summary>
-        TypeAustraliaPost4StateCustomAlpha = 1 << 31
-                                             
+        TypeAustraliaPost4StateCustomAlpha = 1 << 31,
+        // The names Core (110) uses for the members above; BestEffort asks for every type the engine reads.
+        BarcodeTypeAddOn2 = TypeAdd2,
+        BarcodeTypeAddOn5 = TypeAdd5,
+        BarcodeTypeAustralia4State = TypeAustraliaPost4State,
+        BarcodeTypeAustralia4StateCustom = TypeAustraliaPost4StateCustomDigits,
+        BarcodeTypeAustralia4StateCustomAlpha = TypeAustraliaPost4StateCustomAlpha,
+        BarcodeTypeAztecCode = TypeAztec,
+        BarcodeTypeBcdMatrix = TypeBCDMatrix,
+        BarcodeTypeCodabar2 = TypeCodabar,
+        BarcodeTypeCode128 = TypeCode128,
+        BarcodeTypeCode32 = TypeCode32,
+        BarcodeTypeCode39 = TypeCode39,
+        BarcodeTypeCode93 = TypeCode93,
+        BarcodeTypeDataMatrix = TypeDataMatrix,
+        BarcodeTypeDatalogic2Of5 = TypeDataLogic2of5,
+        BarcodeTypeEan13 = TypeEAN13,
+        BarcodeTypeEan8 = TypeEAN8,
+        BarcodeTypeExtendedCode39 = TypeCode39Extended,
+        BarcodeTypeExtendedCode93 = TypeCode93Extended,
+        BarcodeTypeIata2Of5 = TypeIATA2of5,
+        BarcodeTypeIndustrial2Of5 = TypeIndustry2of5,
+        BarcodeTypeInterleaved2Of5 = TypeInterleaved2of5,
+        BarcodeTypeInvert2Of5 = TypeInvertiert2of5,
+        BarcodeTypeMatrix2Of5 = TypeMatrix2of5,
+        BarcodeTypeNone = TypeNone,
+        BarcodeTypeNoneSpecificPageCount = TypeNoneFixedPageCount,
+        BarcodeTypeOneCode = TypeIntelligentMail,
+        BarcodeTypePatch = TypePatchCode,
+        BarcodeTypePdf417 = TypePDF417,
+        BarcodeTypePostNet = TypePostNet,
+        BarcodeTypeQrCode = TypeQRCode,
+        BarcodeTypeRoyalMail4State = TypeRoyalPost4State,
+        BarcodeTypeUcc128 = TypeEAN128,
+        BarcodeTypeUnknown = TypeUnknown,
+        BarcodeTypeUpca = TypeUPCA,
+        BarcodeTypeUpce = TypeUPCE,
+        Code128 = TypeCode128,
+        Code39 = TypeCode39,
+        DataMatrix = TypeDataMatrix,
+        Interleaved2Of5 = TypeInterleaved2of5,
+        None = TypeNone,
+        PDF417 = TypePDF417,
+        QRCode = TypeQRCode,
+        // Sentinels the desktop and Core test for (no barcode search is built for them; added for
+        // the build): below the other negative sentinels, so no type bit is taken.
+        All = 0 - 4,
+        MaxicodeFlag = 0 - 5,
+        BarcodeTypeBestEffort = TypeIndustry2of5 | TypeInterleaved2of5 | TypeIATA2of5 | TypeDataLogic2of5 | TypeInvertiert2of5 | TypeBCDMatrix | TypeMatrix2of5 | TypeCode32 | TypeCode39 | TypeCodabar | TypeCode93 | TypeCode128 | TypeEAN13 | TypeEAN8 | TypeUPCA | TypeUPCE | TypeAdd5 | TypeAdd2 | TypeEAN128 | TypePatchCode | TypePostNet | TypePDF417 | TypeDataMatrix | TypeCode39Extended | TypeCode93Extended | TypeQRCode | TypeIntelligentMail | TypeRoyalPost4State | TypeAustraliaPost4State | TypeAztec | TypeAustraliaPost4StateCustomDigits,
     }
 
     /// <summary>
@@ -184,6 +257,17 @@ namespace PriraTor.Configuration.Models
         None = 0,
         LocalSource = 1,
         NetworkSource = 2,
+        // Names Core (110) uses; new members.
+        BatchHeaderProcessing = 3,
+        IncrementingFile = 4,
+        JobPrefixPlusIncrement = 5,
+        Local = 6,
+        ServerDocumentIDCounter = 7,
+        ServerProvided = 8,
+        UserInput = 9,
+        // Members Core uses (added for the build).
+        Global,
+        Server,
     }
 
     public enum BinariseOption
@@ -197,6 +281,11 @@ namespace PriraTor.Configuration.Models
         Auto = BinariseAuto,
         Bitonal = BinariseForceBitonal,
         Grayscale = BinariseForceGrayscale,
+        // Names Core (110) uses; new members.
+        BinariseAdvanced = 4,
+        BinariseNoChange = 5,
+        Greyscale = 6,
+        InvertedColour = 7,
     }
 
     public enum BusinessNumberValidationTypes
@@ -230,6 +319,12 @@ namespace PriraTor.Configuration.Models
         Sentence = SentenceCase,
         Title = TitleCase,
         Upper = UpperCase,
+        // Names Core (110) uses; new members.
+        FirstLetterOfFirstWordCapitalised = 6,
+        FirstLetterOfWordsCapitalised = 7,
+        NoChange = 8,
+        NotSet = 9,
+        UpperLowerSwap = 10,
     }
 
     public enum CellFormatTypes
@@ -240,6 +335,16 @@ namespace PriraTor.Configuration.Models
         DecimalFormat = 3,
         CurrencyFormat = 4,
         DateFormat = 5,
+        // Names Core (110) uses; new members.
+        Any = 6,
+        Currency = 7,
+        Custom = 8,
+        Date = 9,
+        Decimal = 10,
+        General = 11,
+        Integer = 12,
+        String = 13,
+        Text = 14,
     }
 
     public enum CellValueSources
@@ -257,6 +362,17 @@ namespace PriraTor.Configuration.Models
         KfiPluginSearch = 5,
 
         AlternatePluginSearch = 6,
+        // Names Core (110) uses; new members.
+        Browse = 7,
+        BrowseWithList = 8,
+        CellValue = 9,
+        DefaultEdrms = 10,
+        None = 11,
+        SpecificEdrms = 12,
+        SqlQuery = 13,
+        SqlQueryManual = 14,
+        SqlQueryWithList = 15,
+        Static = 16,
     }
 
     public enum ChooseSubfolderDialogTabs
@@ -271,12 +387,22 @@ namespace PriraTor.Configuration.Models
         ToBitonal = 1,
         ToGrayscale = 2,
         ToBitonalAdvanced = 3,
+        // Names Core (110) uses; new members.
+        Advanced = 4,
+        Binarise = 5,
+        Greyscale = 6,
+        GreyscaleFilter = 7,
+        HighQualityBinarise = 8,
+        InvertedColourFilter = 9,
     }
 
     public enum ColourDropoutTypes
     {
         ColourDropoutInclusive = 0,
         ColourDropoutExclusive = 1,
+        // Names Core (110) uses; new members.
+        Background = 2,
+        Exclusive = 3,
     }
 
     public enum ColumnValidationTypes
@@ -284,6 +410,13 @@ namespace PriraTor.Configuration.Models
         NoValidation = 0,
         ValueValidation = 1,
         QueryValidation = 2,
+        // Names Core (110) uses; new members.
+        ColumnQuery = 3,
+        Database = 4,
+        None = 5,
+        Pattern = 6,
+        RegEx = 7,
+        Single = 8,
     }
 
     public enum CombineFileActions
@@ -291,6 +424,15 @@ namespace PriraTor.Configuration.Models
         AsSingleDocument = 0,
         AsSeparateDocuments = 1,
         WithSeparatorPages = 2,
+        // Names Core (110) uses; new members.
+        CombineFiles = 3,
+        CreateSeparatePages = 4,
+        DoNotCombine = 5,
+        Document = 6,
+        DocumentSeparator = 7,
+        File = 8,
+        PageSeparator = 9,
+        PromptIfPageCountNotEqual = 10,
     }
 
     public enum CombineFileOrders
@@ -298,6 +440,9 @@ namespace PriraTor.Configuration.Models
         CombineInSelectedOrder = 0,
         CombineInNameOrder = 1,
         CombineInDateOrder = 2,
+        // Names Core (110) uses; new members.
+        Name = 3,
+        Time = 4,
     }
 
     public enum ConnectionTypes
@@ -306,6 +451,13 @@ namespace PriraTor.Configuration.Models
         Connector = 1,
         Plugin = 2,
         Alias = 3,
+        // Names Core (110) uses; an alias where the name means a member above.
+        ConnectorAlias = Alias,
+        Integration = 4,
+        COMPOUND = 5,
+        Export = 6,
+        Disabled = 7,
+        AliasOfPriraTorWeb = 8,
     }
 
     public enum CursorLocations
@@ -414,6 +566,11 @@ namespace PriraTor.Configuration.Models
         UpperLongInt = 12309,
         VarChar = 12310,
         Variant = 12311,
+        // Names Core (110) uses; new members.
+        Int = 12312,
+        NVarChar = 12313,
+        SqlDateTime = 12314,
+        UInt = 12315,
     }
 
     public enum DeskewTypes
@@ -421,6 +578,11 @@ namespace PriraTor.Configuration.Models
         None = 0,
         NormalDeskew = 1,
         FaxDeskew = 2,
+        // Names Core (110) uses; new members.
+        FAX = 3,
+        Fax = 4,
+        Normal = 5,
+        Smart = 6,
     }
 
     /// <summary>
@@ -450,6 +612,13 @@ namespace PriraTor.Configuration.Models
         DoNot = 5,
         FirstFromFirstDocumentAndPageStartBits = 6,
         FirstFromFirstDocumentAndPageStartBitsAfterBarcode = 7,
+        // Names Core (110) uses; new members.
+        DetectEveryXPagesAndDiscard = 8,
+        DetectedAndDiscard = 9,
+        DetectedStart = 10,
+        EndOfFile = 11,
+        EveryFirstXPages = 12,
+        Limit = 13,
     }
 
     public enum DiscoveryActionTypes
@@ -480,6 +649,23 @@ namespace PriraTor.Configuration.Models
         ExpandToBottomLeftQuarterofPage = 11,
         ExpandToBottomRightQuarterofPage = 12,
         ExpandToCustom = 13,
+        // Names Core (110) uses; new members.
+        Bottom_Half = 14,
+        Bottom_Left_Quad = 15,
+        Bottom_Right_Quad = 16,
+        Bottom_Third = 17,
+        Custom_Area = 18,
+        EntirePage = 19,
+        Full = 20,
+        Grid_FixedArea = 21,
+        Grid_FromTopLeft = 22,
+        Middle_Half = 23,
+        Middle_Third = 24,
+        Top_Half = 25,
+        Top_Left_Quad = 26,
+        Top_Right_Quad = 27,
+        Top_Third = 28,
+        WholePage = 29,
     }
 
     public enum DiscoveryComparisonsTypes
@@ -522,6 +708,12 @@ namespace PriraTor.Configuration.Models
         First = 0,
         All = 1,
         Distinct = 2,
+        // Names Core (110) uses; new members.
+        Best = 3,
+        DistinctMatches = 4,
+        FirstMatchOnly = 5,
+        MultipleDelimited = 6,
+        MultipleWithIds = 7,
     }
 
     public enum DiscoveryResultFilters
@@ -535,6 +727,8 @@ namespace PriraTor.Configuration.Models
         SmallestCurrencyOnly = 3,
 
         LargestCurrencyOnly = 4,
+        // Names Core (110) uses; new members.
+        Disabled = 5,
     }
 
     public enum DiscoverySearchTypes
@@ -557,6 +751,8 @@ namespace PriraTor.Configuration.Models
         InvoiceItem = InvoiceItemSearchType,
         RegexSearchTerms = 8,
         SimpleSearchTerms = 9,
+        // Names Core (110) uses; new members.
+        InvoiceTotal = 10,
     }
 
     /// <summary>
@@ -572,6 +768,16 @@ namespace PriraTor.Configuration.Models
         BarcodeDetection = 4,
         FormsRecognition = 8,
         MatchInputDocuments = 16,
+        // Names Core (110) uses; new members.
+        AddFixedSeparatorPage = 32,
+        AddSeparatorPage = 64,
+        Barcode = 128,
+        BarcodeAllPdf417 = 256,
+        BarcodeExtendedUpc = 512,
+        BarcodeRecognition = 1024,
+        BlankPage = 2048,
+        Dbcp = 4096,
+        Other = 8192,
     }
 
     /// <summary>
@@ -624,7 +830,13 @@ namespace PriraTor.Configuration.Models
 
         CramMD5Authentication = 4,
 
-        NtlmAuthentication = 5, // Windows Authentication
+        NtlmAuthentication = 5, // Windows Authentication,
+        // Names Core (110) uses; new members.
+        Auto = 6,
+        CramMD5 = 7,
+        Login = 8,
+        NTLM = 9,
+        Plain = 10,
     }
 
     public enum EmailClientTypes
@@ -643,6 +855,9 @@ namespace PriraTor.Configuration.Models
         ExplicitSSLTLS = 1,
 
         ImplicitSSLTLS = 2,
+        // Names Core (110) uses; new members.
+        SSL_TLS_Explicit = 3,
+        SSL_TLS_Implicit = 4,
     }
 
     public enum EnhancePagesRanges
@@ -650,6 +865,10 @@ namespace PriraTor.Configuration.Models
         AllPages = 0,
         FirstPages = 1,
         FollowingPages = 2,
+        // Names Core (110) uses; new members.
+        None = 3,
+        RotateFirstPages = 4,
+        RotateRemainingPages = 5,
     }
 
     /// <summary>
@@ -670,7 +889,14 @@ namespace PriraTor.Configuration.Models
     {
         ExtractNone = 0,
 
-        ExtractAll = 1
+        ExtractAll = 1,
+        // Names Core (110) uses; new members.
+        Always = 2,
+        ExtractPdfText = 3,
+        ExtractText = 4,
+        Merge = 5,
+        OriginalOnly = 6,
+        PdfTextFirst = 7,
     }
 
     public enum ExceptionFileNamingAction
@@ -678,6 +904,10 @@ namespace PriraTor.Configuration.Models
         AppendTimestamp = 0,
         AppendVersion = 1,
         OverwriteExisting = 2,
+        // Names Core (110) uses; new members.
+        OverwriteAppend = 3,
+        SequenceNumberAppend = 4,
+        TimestampAppend = 5,
     }
 
     public enum ExceptionReasonStates
@@ -707,6 +937,21 @@ namespace PriraTor.Configuration.Models
         Email = 11,
         CadDrawing = 13,
         ZipArchive = 14,
+        // Names Core (110) uses; new members (an alias where the name means a member above).
+        PriraTorBmp = 15,
+        PriraTorDwf = 16,
+        PriraTorEmail = 17,
+        PriraTorExcel = 18,
+        PriraTorGif = 19,
+        PriraTorJ2K = 20,
+        PriraTorJpeg = 21,
+        PriraTorPdf = 22,
+        PriraTorPng = 23,
+        PriraTorPowerPoint = 24,
+        PriraTorTif = 25,
+        PriraTorWord = 26,
+        PriraTorZip = 27,
+        Unknown = Undefined,
     }
 
     /// <summary>
@@ -742,6 +987,20 @@ namespace PriraTor.Configuration.Models
 
         // Jpeg2000 images
         Jpeg2000 = 8,
+        // Names Core (110) uses; new members.
+        BMP = 9,
+        Bmp = 10,
+        GIF = Gif,
+        JP2 = 12,
+        JPG = 13,
+        Jpg = 14,
+        PDF = Pdf,
+        PDFTS = 16,
+        PNG = Png,
+        Pcx = 18,
+        Pdf = 19,
+        TIF = 20,
+        Tif = 21,
     }
 
     public enum FieldActionTypes
@@ -764,6 +1023,9 @@ namespace PriraTor.Configuration.Models
         FieldValueEquals = 1,
 
         FieldValueNotEquals = 2,
+        // Names Core (110) uses for the members above (the stored settings hold 0 to 2).
+        DoesNotEqual = FieldValueNotEquals,
+        None = NoFieldCondition,
     }
 
     public enum FieldEnhancements
@@ -784,12 +1046,19 @@ namespace PriraTor.Configuration.Models
         Thin = 13,
         AdjustBrightness = 14,
         AdjustColourLevels = 15,
+        // Names Core (110) uses; new members.
+        Binarise = 16,
+        RemoveCombs = 17,
     }
 
     public enum FieldVariableTypes
     {
         GlobalVariableType = 0,
         BatchVariableType = 1,
+        // Names Core (110) uses; new members.
+        Batch = 2,
+        Global = 3,
+        User = 4,
     }
 
     /// <summary>
@@ -831,6 +1100,11 @@ namespace PriraTor.Configuration.Models
         First = 6,
         Last = 7,
         Concatenated = 8,
+        // Names Core (110) uses; new members.
+        Concatenate = 9,
+        GroupBy = 10,
+        Maximum = 11,
+        Minimum = 12,
     }
 
     public enum GridAutoMergeTemplateMode
@@ -838,6 +1112,9 @@ namespace PriraTor.Configuration.Models
         InheritFieldPreference = 0,
         PreventAutoMerge = 1,
         AutoMerge = 2,
+        // Names Core (110) uses; new members.
+        Enabled = 3,
+        Scanagent = 4,
     }
 
     public enum GridDataInclusionModes
@@ -845,6 +1122,8 @@ namespace PriraTor.Configuration.Models
         AlwaysInclude = 0,
         ExcludeByDefault = 1,
         IncludeByDefault = 2,
+        // Names Core (110) uses; new members.
+        Ask = 3,
     }
 
     public enum GridFileFormats
@@ -854,6 +1133,9 @@ namespace PriraTor.Configuration.Models
 
         // Names used by callers in other files; an alias only where the name says the same member.
         XML = XmlFile,
+        // Names Core (110) uses; new members.
+        NewlineDelimited = 2,
+        Xml = 3,
     }
 
     public enum GridFilterSources
@@ -861,12 +1143,18 @@ namespace PriraTor.Configuration.Models
         NoFilter = 0,
         NameFilter = 1,
         TagFilter = 2,
+        // Names Core (110) uses; aliases of the stored members.
+        FilterName = NameFilter,
+        FilterTag = TagFilter,
     }
 
     public enum GridPageFlags
     {
         PageFlags_None = 0,
         PageFlags_Headerless = 1,
+        // Names Core (110) uses; aliases of the stored members.
+        NoHeader = PageFlags_Headerless,
+        None = PageFlags_None,
     }
 
     /// <summary>
@@ -895,12 +1183,24 @@ namespace PriraTor.Configuration.Models
         KfiConnector = 6,
         AlternativeConnector = 7,
         XML = 8,
+        // Names Core (110) uses; new members.
+        Csv = 9,
+        Custom = 10,
+        DataOnly = 11,
+        Edrms = 12,
+        Form = 13,
+        Page = 14,
+        Sql = SQL,
+        Xml = XML,
     }
 
     public enum GroupValueValidations
     {
         NoValidation = 0,
         NumericRange = 1,
+        // Names Core (110) uses; new members.
+        HitFieldAValue = 2,
+        None = 3,
     }
 
     public enum IncludeBodyModes
@@ -909,7 +1209,14 @@ namespace PriraTor.Configuration.Models
         AppendBody = 1,
         PrependBody = 2,
         AppendBodyToEachDocument = 3,
-        PrependBodyToEachDocument = 4
+        PrependBodyToEachDocument = 4,
+        // Names Core (110) uses; new members.
+        Append = 5,
+        AppendIfAttachment = 6,
+        Default = 7,
+        Ignore = 8,
+        Prepend = 9,
+        PrependIfAttachment = 10,
     }
 
     [System.Flags]
@@ -925,6 +1232,12 @@ namespace PriraTor.Configuration.Models
         IcrRecognition = 0,
         OcrRecognition = 1,
         IcrOcrRecognition = 2,
+        // Names Core (110) uses; new members.
+        Both = 3,
+        Default = 4,
+        Drarivan = 5,
+        Inference = 6,
+        OS = 7,
     }
 
     public enum IcrFieldTypes
@@ -939,6 +1252,16 @@ namespace PriraTor.Configuration.Models
         IcrUsaTelephoneNumber = 7,
         IcrTime = 8,
         IcrUrl = 9,
+        // Names Core (110) uses; new members.
+        AccountNumber = 10,
+        Alpha = 11,
+        AlphaNumeric = 12,
+        Barcode = 13,
+        Currency = 14,
+        Date = 15,
+        DocumentType = 16,
+        EmailAddress = 17,
+        Numeric = 18,
     }
 
     public enum IndexFileEncoding
@@ -955,6 +1278,8 @@ namespace PriraTor.Configuration.Models
         // Names used by callers in other files; an alias only where the name says the same member.
         Csv = CsvIndexType,
         Xml = XmlIndexType,
+        // Names Core (110) uses; new members.
+        PriraTorXml = 2,
     }
 
     public enum InvoiceItemTypes
@@ -967,6 +1292,10 @@ namespace PriraTor.Configuration.Models
         GrossInvoiceTotal = InvoiceItemType_GrossTotal,
         NetInvoiceTotal = InvoiceItemType_NetTotal,
         TaxInvoiceTotal = InvoiceItemType_TaxTotal,
+        // Names Core (110) uses; new members.
+        GrossTotal = 3,
+        NetTotal = 4,
+        TaxTotal = 5,
     }
 
     public enum JobButtonTypes
@@ -984,6 +1313,17 @@ namespace PriraTor.Configuration.Models
         LoadMode = 10,
         LaunchBatchManager = 11,
         RunRoute = 12,
+        // Names Core (110) uses; new members.
+        AuditReport = 13,
+        BARCODE = 14,
+        EdrmsManageBarcode = 15,
+        JOB = 16,
+        Job = 17,
+        QueueRoute = 18,
+        REPORT = 19,
+        ROUTE = 20,
+        UPLOAD = 21,
+        UploadApproval = 22,
     }
 
     public enum JobEvents
@@ -991,6 +1331,10 @@ namespace PriraTor.Configuration.Models
         None = 0,
         JobStart = 1,
         BatchStart = 2,
+        // Names Core (110) uses; new members.
+        Never = 3,
+        OnNewBatch = 4,
+        OnNewJob = 5,
     }
 
     /// <summary>
@@ -1007,6 +1351,20 @@ namespace PriraTor.Configuration.Models
         TopJustified = 0,
         CenteredVertically = 4,
         BottomJustified = 8,
+        // Names Core (110) uses; new members.
+        Bottom = 16,
+        Center = 32,
+        JustifyBottom = 64,
+        JustifyCentre = 128,
+        JustifyLeft = 256,
+        JustifyLeftTop = 512,
+        JustifyMiddle = 1024,
+        JustifyRight = 2048,
+        JustifyTop = 4096,
+        Left = 8192,
+        Right = 16384,
+        Top = 32768,
+        VCenter = 65536,
     }
 
     public enum KfiExceptionFiles
@@ -1014,6 +1372,8 @@ namespace PriraTor.Configuration.Models
         None = 0,
         IndexFile = 1,
         IndexWithZoneExceptions = 2,
+        // Names Core (110) uses; new members.
+        CsvAndZoneExceptions = 3,
     }
 
     public enum KfiIndexFileConditionActionTypes
@@ -1049,12 +1409,21 @@ namespace PriraTor.Configuration.Models
         PdfDocumentTitle = 4,
         PdfDocumentAuthor = 8,
         PdfDocumentSubject = 16,
+        // Names Core (110) uses; new members.
+        Author = 17,
+        Bookmark = 18,
+        Keywords = 19,
+        None = 20,
+        Subject = 21,
+        Title = 22,
     }
 
     public enum KfiProcessingModes
     {
         WizardLayoutMode = 0,
         ListLayoutMode = 1,
+        // Names Core (110) uses; new members.
+        Normal = 2,
     }
 
     public enum KioskModes
@@ -1313,6 +1682,12 @@ namespace PriraTor.Configuration.Models
         LogToFile = 2,
         LogToScreenAndFile = 3,
         LogApplicationDefaults = 4,
+        // Names Core (110) uses; new members.
+        Both = 8,
+        Default = 16,
+        File = 32,
+        None = 64,
+        Screen = 128,
     }
 
     public enum LookupsBackingDatabase
@@ -1320,12 +1695,18 @@ namespace PriraTor.Configuration.Models
         Sqlite = 0,
         Access = 1,
         SqliteWithAccessTranslation = 2,
+        // Names Core (110) uses; new members.
+        Access2007 = 3,
+        SqliteAccess2Sqlite = 4,
     }
 
     public enum MarkupBackColours
     {
         Transparent = 0,
         White = 1,
+        // Names Core (110) uses; new members.
+        None = 2,
+        Opaque = 3,
     }
 
     public enum MarkupForeColours
@@ -1370,6 +1751,12 @@ namespace PriraTor.Configuration.Models
         PromptUser = 3,
         AppendToExisting = 4,
         PrependToExisting = 5,
+        // Names Core (110) uses; new members.
+        AddADigit = 6,
+        AddToExistingFile = 7,
+        AddVersion = 8,
+        OverwriteFile = 9,
+        SaveFileAsCopy = 10,
     }
 
     public enum NegateTypes
@@ -1377,6 +1764,11 @@ namespace PriraTor.Configuration.Models
         NegateNone = 0,
         NegateAlways = 1,
         NegateAuto = 2,
+        // Names Core (110) uses; new members.
+        Automatic = 3,
+        NegateAfterBinarize = 4,
+        None = 5,
+        On = 6,
     }
 
     public enum NoiseFilterModes
@@ -1434,6 +1826,12 @@ namespace PriraTor.Configuration.Models
         InitialCapitals = 1 << 7,
         Maths = 1 << 8,
         DigitsAndIC = Digit | InitialCapitals,
+        // Names Core (110) uses; new members.
+        Alphanumerics = 512,
+        Latin = 1024,
+        NonCorrectionCharacterSets = 2048,
+        StandardAlphaNumeric = 4096,
+        Zone = 8192,
     }
 
     public enum OcrFillingMethods
@@ -1445,12 +1843,23 @@ namespace PriraTor.Configuration.Models
         OcrB = 4,
         OmniFont = 5,
         Medium = 6,
+        // Names Core (110) uses; new members.
+        AhdPlus = 7,
+        IsolatedCharacterDetection = 8,
+        None = 9,
+        Rejected = 10,
+        SingleColumnText = 11,
+        Tesseract = 12,
     }
 
     public enum OdbcImageReturnTypes
     {
         BlobImageReturnType = 0,
         ImagePathReturnType = 1,
+        // Names Core (110) uses; new members.
+        BlobToNamedFile = 2,
+        FilePath = 3,
+        ReturnBinaryContent = 4,
     }
 
     public enum OdbcLookupTypes
@@ -1465,6 +1874,21 @@ namespace PriraTor.Configuration.Models
         LookupListV2 = 7,
         LookupListWithQuotesV2 = 8,
         Fallback = 9,
+        // Names Core (110) uses; new members.
+        AlwaysOnEnterHideValues = 10,
+        Database = 11,
+        DatabaseRebuild = 12,
+        EveryQuery = 13,
+        ImageThumbnails = 14,
+        Never = 15,
+        ODBC = 16,
+        OnEnter = 17,
+        OnReturn = 18,
+        OnlyWhenItemCanBeRemoved = 19,
+        Output = 20,
+        Reusable = 21,
+        SQL = 22,
+        ShowImage = 23,
     }
 
     public enum OdbcParameterTypes
@@ -1513,6 +1937,27 @@ namespace PriraTor.Configuration.Models
         Xls = 11,
 
         XlsX = 12,
+        // Names Core (110) uses; new members.
+        Bmp_BMP = 13,
+        DOC = Doc,
+        DOCX = DocX,
+        Doc_Word = 16,
+        Htm_HTML = 17,
+        Jpg_JPG = 18,
+        PDF = Pdf,
+        Pdf_Image_PDF = 20,
+        Pdf_Tracker = 21,
+        Ppt_PowerPoint = 22,
+        RTF = Rtf,
+        Rtf_RichText = 24,
+        SinglePageTif = 25,
+        TIF = Tif,
+        TXT = Txt,
+        Tif_TIFF = 28,
+        Txt_OCR = 29,
+        XLS = Xls,
+        XLSX = XlsX,
+        Xls_Excel = 32,
     }
 
     public enum PageOrderTypes
@@ -1539,5 +1984,7 @@ namespace PriraTor.Configuration.Models
 
         // One-based page numbers in their original order.
         OutOfOrder = 5,
+        // Names Core (110) uses; new members.
+        NA = 6,
     }
 }

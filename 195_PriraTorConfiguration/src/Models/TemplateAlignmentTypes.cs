@@ -7,6 +7,11 @@ namespace PriraTor.Configuration.Models
     {
         FixedAlignment,
         AlignmentByOcr,
-        AlignmentByRegoPoints
+        AlignmentByRegoPoints,
+        // Names Core (110) uses; new members.
+        NoAlignment = 3,
+        OcrBased = 4,
+        RegistrationPoints = 5,
+        RegistrationPointsBased = 6,
     }
 }

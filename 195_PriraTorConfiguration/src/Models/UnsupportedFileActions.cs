@@ -8,5 +8,12 @@ namespace PriraTor.Configuration.Models
         ForceToAlternativeFileType,
         PassThroughUnsupportedFiles,
         PassThroughAllFiles,
+        // Names Core (110) uses; new members.
+        Copy = 3,
+        CopyToRejects = 4,
+        DoNothing = 5,
+        SkipFile = 6,
+        TreatAs = 7,
+        Warning = 8,
     }
 }

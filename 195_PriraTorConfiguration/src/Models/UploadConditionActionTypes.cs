@@ -8,5 +8,7 @@ namespace PriraTor.Configuration.Models
         AlwaysRun,
         RunWhen,
         SkipWhen,
+        // Names Core (110) uses; new members.
+        Always = 3,
     }
 }

@@ -13,5 +13,14 @@ namespace PriraTor.Configuration.Models
         Field = FieldObjectType,
         FieldSet = FieldSetObjectType,
         Group = 3,
+        // Names Core (110) uses; new members.
+        Array = 4,
+        Document = 5,
+        Invalid = 6,
+        Root = 7,
+        Simple = 8,
+        TargetField = 9,
+        // Names Core (110) uses; new members.
+        String = 12,
     }
 }

@@ -25,5 +25,18 @@ namespace PriraTor.Configuration.Models
         XmlName = 10,
         XmlPath = 11,
         XmlPathRoot = 12,
+        // Names Core (110) uses; new members.
+        CSV = 13,
+        Csv = 14,
+        EXIF = 15,
+        Ignored = 16,
+        Json = 17,
+        Kfi = 18,
+        Nitro = 19,
+        NitroKfis = 20,
+        RecognitionEngine = 21,
+        XFA = 22,
+        XMP = 23,
+        Xml = 24,
     }
 }

@@ -7,6 +7,8 @@ namespace PriraTor.Configuration.Models
     {
         File,
         Folder,
+        // Names Core (110) uses; new members.
+        ExpectedFile = 2,
     }
 
 }

@@ -11,6 +11,9 @@ namespace PriraTor.Configuration.Models
         DirectionNone = 0,
         HorizontalDirection = 1,
         VerticalDirection = 2,
-        BothDirections = 3
+        BothDirections = 3,
+        // Names Core (110) uses; new members.
+        Horizontal = 4,
+        Vertical = 8,
     }
 }

@@ -141,7 +141,7 @@ namespace PriraTor.Connectors.WebDav.Client
         /// <summary>
         /// Runs synchronously and returns a finished task.
         /// </summary>
-        public Task<(bool success, string error_message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+        public Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
         {
             try
             {

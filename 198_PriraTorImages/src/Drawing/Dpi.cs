@@ -40,5 +40,10 @@ namespace PriraTor.Drawing
         public static string Format(Dpi dpi) => dpi is null ? "(none)" : $"{dpi.Horizontal}x{dpi.Vertical} dpi";
 
         public override string ToString() => Format(this);
+
+        // Added for the build from Core's callers: no resolution set on either axis, and a copy.
+        public bool IsEmpty => Horizontal == 0 && Vertical == 0;
+
+        public Dpi Clone() => new Dpi(Horizontal, Vertical);
     }
 }

@@ -6,5 +6,12 @@ public enum ErodeDirection
   Down,
   Left,
   Right,
-  Up
+  Up,
+  // Names Core (110) uses; new members.
+  Both = 5,
+  DiagonalDown = 6,
+  Horizontal = 7,
+  Vertical = 8,
+  VerticalDown = 9,
+  VerticalUp = 10,
 }

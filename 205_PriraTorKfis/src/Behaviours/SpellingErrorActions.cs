@@ -7,5 +7,8 @@ namespace PriraTor.Kfis.Behaviours
     {
         ValidationError,
         ShowSpellChecker,
+        // Names Core (110) uses; new members.
+        Pause = 2,
+        Prompt = 3,
     }
 }

@@ -12,5 +12,12 @@ namespace PriraTor.Kfis.Data
         XST = 4,
         INI,
         HPS,
+        // Names Core (110) uses; new members (an alias where the name means a member above).
+        DocCentre = 7,
+        Hyland = 8,
+        None = Undefined,
+        Sql = 10,
+        Txt = 11,
+        Xml = XML,
     }
 }

@@ -7,5 +7,10 @@ namespace PriraTor.Kfis.Managers
     {
         ValidationError,
         ShowGridProcessingForm,
+        // Names Core (110) uses; new members.
+        AvoidExceptionsWithManualRedirect = 2,
+        DoNotAvoidExceptions = 3,
+        Paused = 4,
+        StopProcessing = 5,
     }
 }

@@ -7,6 +7,12 @@ namespace PriraTor.Kfis.Managers
     {
         ConfiguredType,
         OriginalImportedFile,
-        OriginalImportedFileOrMultiPageTiff
+        OriginalImportedFileOrMultiPageTiff,
+        // Names Core (110) uses (added for the build): outputting the original document is the
+        // member above; the two generated-PDF outputs are new.
+        GeneratePdfDocument,
+        GeneratePdfWithChildFolder,
+        OriginalFormat = OriginalImportedFile,
+        OriginalDocument = OriginalImportedFile,
     }
 }

@@ -7,6 +7,9 @@ namespace PriraTor.Kfis.Managers
     public enum EmptyFieldHandling
     {
         ExitProcessing,
-        ContinueProcessing
+        ContinueProcessing,
+        // Names Core (110) uses; new members.
+        LeaveEmpty = 2,
+        Skip = 3,
     }
 }

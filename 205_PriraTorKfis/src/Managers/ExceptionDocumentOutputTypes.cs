@@ -6,6 +6,9 @@ namespace PriraTor.Kfis.Managers
     public enum ExceptionDocumentOutputTypes
     {
         OriginalImportedFile,
-        MultiPageTiff
+        MultiPageTiff,
+        // Names Core (110) uses; new members.
+        OriginalFile = 2,
+        Tiff = 3,
     }
 }

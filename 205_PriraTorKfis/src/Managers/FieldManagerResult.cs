@@ -7,6 +7,12 @@ namespace PriraTor.Kfis.Managers
     {
         None,
         ManualRedirectGridDocument,
-        RequiresInitialUserInput
+        RequiresInitialUserInput,
+        // Names Core (110) uses; new members.
+        Completed = 3,
+        ContinueProcessing = 4,
+        UserAborted = 5,
+        UserInputRequired = 6,
+        UserPaused = 7,
     }
 }

@@ -6,6 +6,10 @@ namespace PriraTor.Kfis.Managers
     public enum IndexesOutputType
     {
         Output,
-        Exception
+        Exception,
+        // Names Core (110) uses; new members.
+        KfiOutputIndexFiles = 2,
+        SkipOutput = 3,
+        UseOutputFiles = 4,
     }
 }

@@ -12,6 +12,11 @@ namespace PriraTor.Kfis.Managers
         Submit,
         UserSubmit,
         AbortProcessing,
+        // Names Core (110) uses; new members.
+        Abort = 7,
+        NoAction = 8,
+        Pause = 9,
+        PerformInitialisation = 10,
     }
 
     /// <summary>
@@ -25,6 +30,12 @@ namespace PriraTor.Kfis.Managers
         AbortProcessing,
         SubmitDocument,
         EnsureFieldsInitialised,
-        InvokeFieldAction
+        InvokeFieldAction,
+        // Names Core (110) uses; new members.
+        Abort = 7,
+        Fields = 8,
+        Pause = 9,
+        Pending = 10,
+        Submit = 11,
     }
 }

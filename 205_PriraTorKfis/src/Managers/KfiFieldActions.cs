@@ -17,6 +17,13 @@ namespace PriraTor.Kfis.Managers
         RecogniseAdhocZone,
         BrowseForValue,
         ToggleOmrValue,
+        // Names Core (110) uses; new members.
+        ApplyFieldProcessingFilters = 12,
+        CommitField = 13,
+        InitialiseField = 14,
+        ProcessField = 15,
+        ResetField = 16,
+        ValidateField = 17,
     }
 
     /// <summary>

@@ -8,5 +8,10 @@ namespace PriraTor.Kfis.Managers
         DeleteDocument,
         RedirectDocument,
         SubmitDocument,
+        // Names Core (110) uses; new members.
+        DeleteOutputFile = 3,
+        Output = 4,
+        PrepareIfIndexRequired = 5,
+        SendToException = 6,
     }
 }

@@ -12,5 +12,11 @@ namespace PriraTor.Kfis.Managers
         Completed,
         RedirectDocument,
         ManualRedirectGridDocument,
+        // Names Core (110) uses; new members (an alias where the name means a member above).
+        AllFieldsProcessed = 6,
+        Cancelled = Aborted,
+        ManualRedirected = 8,
+        Redirected = 9,
+        Succeeded = 10,
     }
 }

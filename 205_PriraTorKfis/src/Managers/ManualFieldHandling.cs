@@ -6,6 +6,11 @@ namespace PriraTor.Kfis.Managers
     public enum ManualFieldHandling
     {
         ExitProcessing,
-        ContinueToNextFieldOrSubmit
+        ContinueToNextFieldOrSubmit,
+        // Names Core (110) uses; new members.
+        ClearValueAndMarkForReview = 2,
+        Complete = 3,
+        Ignore = 4,
+        NotComplete = 5,
     }
 }

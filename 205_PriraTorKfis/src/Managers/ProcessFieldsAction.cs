@@ -13,6 +13,22 @@ namespace PriraTor.Kfis.Managers
         ProcessingNextFieldManual,
         ProcessingNextFieldAuto,
         SubmittingDocument,
-        RedirectingDocument
+        RedirectingDocument,
+        // Names Core (110) uses; new members.
+        ContinueSubmit = 8,
+        Default = 9,
+        GoToField = 10,
+        InitialUserInput = 11,
+        NormalProcess = 12,
+        ProcessPendingFieldValue = 13,
+        ProcessUntilIndexExcluding = 14,
+        ReprocessFromFirstField = 15,
+        ReprocessFromFlaggedField = 16,
+        ResetExceptFlaggedField = 17,
+        StartProcessing = 18,
+        SubmitPendingFieldValue = 19,
+        TransitionBetweenFields = 20,
+        UserInitiated = 21,
+        Verify = 22,
     }
 }

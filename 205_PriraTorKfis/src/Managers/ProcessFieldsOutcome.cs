@@ -9,6 +9,11 @@ namespace PriraTor.Kfis.Managers
         ReadyForSubmit,
         Submit,
         Redirect,
-        ManualRedirectGridDocument
+        ManualRedirectGridDocument,
+        // Names Core (110) uses; new members.
+        Aborted = 5,
+        AllFieldsProcessed = 6,
+        LastFieldCompleted = 7,
+        Paused = 8,
     }
 }

@@ -10,5 +10,9 @@ namespace PriraTor.Kfis.Managers
         GroupException,
         RegoPointException,
         UserInitiated,
+        // Names Core (110) uses; new members.
+        Exception = 5,
+        FieldValidation = 6,
+        RegistrationPointException = 7,
     }
 }

@@ -8,5 +8,8 @@ namespace PriraTor.Kfis.Managers
     {
         Ignore,
         Redirect,
+        // Names Core (110) uses; new members.
+        ContinueToOperatorExceptions = 2,
+        OpenJob = 3,
     }
 }

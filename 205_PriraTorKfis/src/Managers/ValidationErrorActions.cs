@@ -9,5 +9,13 @@ namespace PriraTor.Kfis.Managers
         Abort,
         Redirect,
         RedirectOnSubmit,
+        // Names Core (110) uses; new members.
+        AcceptAnyway = 4,
+        AssignToExceptionField = 5,
+        AutomaticallyProcess = 6,
+        ClearErrors = 7,
+        ContinueToOperatorExceptions = 8,
+        OpenJob = 9,
+        SpecialHandling = 10,
     }
 }

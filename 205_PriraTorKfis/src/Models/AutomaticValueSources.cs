@@ -7,5 +7,18 @@ namespace PriraTor.Kfis.Models
     {
         Unknown,
         VerifyKfi,
+        // The sources Core and the desktop record (added for the build).
+        NotSet,
+        None,
+        AutomaticField,
+        BatchBarcode,
+        Default,
+        DropDown,
+        ExceptionData,
+        ExtractFromPrevious,
+        Import,
+        Odbc,
+        Retained,
+        ReusePreviousValue,
     }
 }

@@ -7,5 +7,13 @@ namespace PriraTor.Kfis.Models
     {
         Unknown,
         UserOdbcSearch,
+        // The sources Core and the desktop record (added for the build).
+        NotSet,
+        None,
+        Typed,
+        User,
+        Result,
+        RecognitionConfidence,
+        FromFreshRecognition,
     }
 }

@@ -7,6 +7,9 @@ namespace PriraTor.Kfis.Models
     {
         None,
         Automatic,
-        Manual
+        Manual,
+        // Names Core (110) uses; new members.
+        Internal = 3,
+        KfiAutomatic = 4,
     }
 }

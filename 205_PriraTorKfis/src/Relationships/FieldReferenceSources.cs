@@ -18,6 +18,14 @@ namespace PriraTor.Kfis.Relationships
         TooltipMessage                                  = 1 << 5, //  The field value is included in the field's tooltip
         Validation                                      = 1 << 6, //  Configured to be included in validation(s)
         Visibility                                      = 1 << 7, //  Configured to be included in visibility rule(s)
-        AlternativeIntegrationConnectionProfileReference = 1 << 8  //  Configured to be used as an alternative connection profile reference when using integration
+        AlternativeIntegrationConnectionProfileReference = 1 << 8, //  Configured to be used as an alternative connection profile reference when using integration
+        // Names Core (110) uses; new members.
+        FieldReferencedByAfterFetchExpression = 512,
+        FieldReferencedByAutoBrowseCriteria = 1024,
+        FieldReferencedByCasting = 2048,
+        FieldReferencedByOdbcCriteria = 4096,
+        FieldReferencedByTooltipMessage = 8192,
+        FieldReferencedByValidationExpression = 16384,
+        FieldReferencedByVisibilityExpression = 32768,
     }
 }

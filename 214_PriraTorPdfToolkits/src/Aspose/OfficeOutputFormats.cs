@@ -10,6 +10,6 @@ public enum OfficeOutputFormats
     Xls,
     XlsX,
     // Names Core (110) uses; new members.
-    Docx = 4,
-    Xlsx = 5,
+    Docx = DocX,
+    Xlsx = XlsX,
 }

@@ -7,6 +7,7 @@ using PriraTor.Connectors.Manifest;
 using PriraTor.Connectors.Manifest.Client;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
+using PriraTor.ConnectorHost.Client.Actions;
 using PriraTor.ConnectorHost.Client.Mappers;
 using PriraTor.ConnectorsHost;
 

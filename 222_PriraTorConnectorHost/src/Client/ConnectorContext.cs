@@ -63,7 +63,7 @@ internal sealed class ConnectorContext : IContext
 
         // A dialog is shown only in interactive use: not routing, not running as a service, and
         // when user feedback dialogs are allowed. The message is recorded either way.
-        if (!RoutingMode && !RunningAsService && (AcceptableDialogs & DialogFilter.UserWarnings) != 0)
+        if (!RoutingMode && !RunningAsService && (AcceptableDialogs & DialogFilter.UserFeedback) != 0)
         {
             ShowUserErrorMessage(error_message);
         }

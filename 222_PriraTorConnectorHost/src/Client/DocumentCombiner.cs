@@ -34,12 +34,12 @@ internal sealed class DocumentCombiner : IDocumentCombiner
     }
 
     /// <summary>
-    /// Only the append and prepend actions are mapped; any other value throws ArgumentException.
+    /// Only the two append actions are mapped; any other value throws ArgumentException.
     /// </summary>
     private static ContractMergeActions ConvertMergeAction(SdkMergeActions input) => input switch
     {
-        SdkMergeActions.AppendToDocument => ContractMergeActions.AppendToDocument,
-        SdkMergeActions.PrependToDocument => ContractMergeActions.PrependToDocument,
+        SdkMergeActions.AppendPage => ContractMergeActions.AppendPage,
+        SdkMergeActions.AppendDocument => ContractMergeActions.AppendDocument,
         _ => throw new ArgumentException(nameof(input))
     };
 }

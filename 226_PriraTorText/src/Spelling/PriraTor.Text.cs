@@ -18,6 +18,11 @@ namespace PriraTor.Text.Spelling
         Correct,
         Misspelt,
         Fixed,
+        // Names Core (110) uses; new members.
+        Changed = 6,
+        ChangedSpelling = 7,
+        Deleted = 8,
+        MisSpelled = 9,
     }
 
     public class SpellingDictionary

@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Core
         /// <summary>The page dictionaries in page order.</summary>
         internal List<PdfCosObject> Pages => pages;
 
-        internal int PageCount { get => pageCountOverride ?? pages.Count; set => pageCountOverride = value; }
+        public int PageCount { get => pageCountOverride ?? pages.Count; internal set => pageCountOverride = value; }
         private int? pageCountOverride;
 
         internal PdfFile DocumentState => this;

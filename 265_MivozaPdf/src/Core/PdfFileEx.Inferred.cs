@@ -4,10 +4,10 @@ namespace Mivoza.Pdf.Core
 {
     partial class PdfFileEx
     {
-        internal PdfFileEx(global::System.IO.Stream stream) : base(stream) { }
+        public PdfFileEx(global::System.IO.Stream stream) : base(stream) { }
         internal PdfFileEx(global::System.IO.Stream stream, string password) : base(stream, password, null) { }
         internal dynamic Metadata { get; set; }
         /// <summary>A copy of the page (with what it uses) for another document.</summary>
-        internal global::Mivoza.Pdf.PdfPage ExtractPage(int pageIndex) => RemovePlugin(new[] { pageIndex }, true)[0];
+        public global::Mivoza.Pdf.PdfPage ExtractPage(int pageIndex) => RemovePlugin(new[] { pageIndex }, true)[0];
     }
 }

@@ -18,5 +18,18 @@ namespace PriraTor.Drawing.Extensions
             double dy = other.Y - point.Y;
             return Math.Sqrt((dx * dx) + (dy * dy));
         }
-    }
+    
+        /// <summary>How far the other point lies to the right (negative: to the left).</summary>
+        public static int HorizontalDistanceTo(this Point point, Point other) => other.X - point.X;
+
+        /// <summary>How far the other point lies below (negative: above).</summary>
+        public static int VerticalDistanceTo(this Point point, Point other) => other.Y - point.Y;
+
+        /// <summary>Reading order: the higher point first, then the one further left.</summary>
+        public static int CompareTo(this Point point, Point other)
+        {
+            var vertical = point.Y.CompareTo(other.Y);
+            return vertical != 0 ? vertical : point.X.CompareTo(other.X);
+        }
+}
 }

@@ -16,5 +16,69 @@ namespace PriraTor.Drawing.Extensions
         {
             return new Point(rectangle.Left + (rectangle.Width / 2), rectangle.Top + (rectangle.Height / 2));
         }
+
+        // Added for the build from Core's callers.
+
+        /// <summary>
+        /// True when the rectangle has a width and a height.
+        /// </summary>
+        public static bool HasSize(this Rectangle rectangle) => rectangle.Width > 0 && rectangle.Height > 0;
+
+        /// <summary>
+        /// Width times height, in the rectangle's units.
+        /// </summary>
+        public static long Area(this Rectangle rectangle) => (long)rectangle.Width * rectangle.Height;
+
+        /// <summary>
+        /// True when this rectangle covers more than half of the other one's area.
+        /// </summary>
+        public static bool MostlyCovers(this Rectangle rectangle, Rectangle other)
+        {
+            var overlap = Rectangle.Intersect(rectangle, other);
+            return other.HasSize() && overlap.HasSize() && overlap.Area() * 2 > other.Area();
+        }
+
+        /// <summary>
+        /// The size scaled axis by axis: width times width, height times height.
+        /// </summary>
+        public static SizeF Multiply(this SizeF size, SizeF factor) => new SizeF(size.Width * factor.Width, size.Height * factor.Height);
+
+        /// <summary>
+        /// The smallest rectangle holding both.
+        /// </summary>
+        public static Rectangle Union(this Rectangle rectangle, Rectangle other) => Rectangle.Union(rectangle, other);
+
+        /// <summary>
+        /// The smallest rectangle holding all of them; empty when there are none.
+        /// </summary>
+        public static Rectangle Union(this System.Collections.Generic.IEnumerable<Rectangle> rectangles)
+        {
+            Rectangle? union = null;
+            foreach (var rectangle in rectangles)
+            {
+                union = union.HasValue ? Rectangle.Union(union.Value, rectangle) : rectangle;
+            }
+            return union ?? Rectangle.Empty;
+        }
+    
+        /// <summary>The top-left corner.</summary>
+        public static Point TopLeft(this Rectangle rectangle) => new Point(rectangle.Left, rectangle.Top);
+
+        /// <summary>The bottom-left corner.</summary>
+        public static Point BottomLeft(this Rectangle rectangle) => new Point(rectangle.Left, rectangle.Bottom);
+
+        /// <summary>The rectangle's extent from top to bottom.</summary>
+        public static ValueRange VerticalRange(this Rectangle rectangle) => new ValueRange(rectangle.Top, rectangle.Bottom);
+
+        /// <summary>The rectangle's extent from left to right.</summary>
+        public static ValueRange HorizontalRange(this Rectangle rectangle) => new ValueRange(rectangle.Left, rectangle.Right);
     }
+
+    /// <summary>
+    /// An extent along one axis, from Start to End.
+    /// </summary>
+    public readonly record struct ValueRange(double Start, double End)
+    {
+        public double Mean() => (Start + End) / 2;
+}
 }

@@ -10,11 +10,11 @@ namespace Connectors.Tests.Shared;
 /// <summary>
 /// Loads a connector the way the applications do: the assembly's manifest names the connector type,
 /// the instance registers its actions through the manifest's registrar, and Load gets a service
-/// collection. Actions are created from their descriptors.
+/// collection (with the services the application hands in, where a test gives them). Actions are created from their descriptors.
 /// </summary>
 internal sealed class ManifestConnector : IDisposable
 {
-    public ManifestConnector(Type connector_type, string connector_id)
+    public ManifestConnector(Type connector_type, string connector_id, Action<IServiceCollection>? application_services = null)
     {
         var assembly = new ConnectorAssembly(connector_type.Assembly.Location, NullLogger.Instance);
         Manifest = assembly.GenerateManifest();
@@ -29,6 +29,7 @@ internal sealed class ManifestConnector : IDisposable
 
         var services = new ServiceCollection();
         services.AddSingleton<ILogger>(NullLogger.Instance);
+        application_services?.Invoke(services);
         if (Instance.Load(context, services) != ActionResult.Success)
         {
             throw new InvalidOperationException($"Connector {connector_id} did not load");

@@ -7,6 +7,9 @@ namespace PriraTor.WebApps.Administration.Pages.Shared
 	{ 
 		Header = 0,
 		Data = 1,
-		Grid = 2
+		Grid = 2,
+		// The forms CSV metadata output's (051) names for a data row and a grid (collection) row.
+		Row = Data,
+		Collection = Grid
 	}
 }

@@ -7,6 +7,10 @@ namespace PriraTor.WebApps.Administration.Pages.Shared
 		EmailFile = 2,
 		// The default the legacy forms notifications (017) fall back to: the body set up in the
 		// email settings. A new value, as none of the above names it.
-		EmailSettings = 3
+		EmailSettings = 3,
+		// The forms e-mail output's and notifier's (051) names for set content and a template.
+		Basic = EmailContent,
+		Html = EmailContent,
+		Template = EmailTemplate
 	}
 }

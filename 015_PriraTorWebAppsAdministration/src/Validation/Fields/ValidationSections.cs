@@ -7,12 +7,18 @@ namespace PriraTor.WebApps.Administration.Validation.Fields
     {
         Static,
         Offset,
-        FieldId
+        FieldId,
+        // The field validation migration's (018) names for a fixed date and another field's value.
+        Date = Static,
+        Field = FieldId
     }
 
     public enum NumericValueLimiter
     {
         Static,
-        FieldId
+        FieldId,
+        // The field validation migration's (018) names for a fixed number and another field's value.
+        Number = Static,
+        Field = FieldId
     }
 }

@@ -17,6 +17,7 @@ using PriraTor.WebApps.Util.Filter;
 using MediatR;
 using Newtonsoft.Json.Linq;
 using Serilog;
+using ProviderSetting = PriraTor.WebApps.Administration.Payments.ProviderSetting;
 
 namespace PriraTor.WebApps.Forms.Commands.Handlers;
 
@@ -129,7 +130,7 @@ public class InitiatePaymentCommandHandler : IRequestHandler<InitiatePaymentComm
 
         // Determine the charge amount
         var filterContext = new PriraTor.WebApps.Util.Filter.FilterContextBuilderFactory().Default().AddMetadata(form.Metadata).Build();
-        var filterHelper = new PriraTor.WebApps.Util.Filter.Runtime.FilterHelper(filterContext);
+        var filterHelper = new FilterHelper(filterContext);
         Charge charge;
         
         // A capability that cannot charge still goes to the provider, but with a zero charge, so
@@ -138,7 +139,7 @@ public class InitiatePaymentCommandHandler : IRequestHandler<InitiatePaymentComm
         {
             // The amount may hold filter tags that are resolved against this form's metadata, so
             // the charge can depend on what the user entered.
-            string chargeAmount = Util.Filter.Runtime.FilterHelper.ContainsFilters(page.Payments.Charge.Amount)
+            string chargeAmount = FilterHelper.ContainsFilters(page.Payments.Charge.Amount)
                 ? (string)filterHelper.Process(page.Payments.Charge.Amount).GetAwaiter().GetResult()
                 : page.Payments.Charge.Amount;
 
@@ -217,7 +218,7 @@ public class InitiatePaymentCommandHandler : IRequestHandler<InitiatePaymentComm
 
     // For a given payment provider, and list of settings, process any supported filter tags
     private IEnumerable<SettingValue> getCapabilitySettings(ProviderSetting[] paymentsSettings,
-        Util.Filter.Runtime.FilterHelper filterHelper)
+        FilterHelper filterHelper)
     {
         // This iterator is lazy, so filters are only resolved when the provider enumerates the
         // settings.
@@ -227,7 +228,7 @@ public class InitiatePaymentCommandHandler : IRequestHandler<InitiatePaymentComm
             {
                 Id = setting.Id,
                 Values = setting.Values
-                    .Select(v => Util.Filter.Runtime.FilterHelper.ContainsFilters(v)
+                    .Select(v => FilterHelper.ContainsFilters(v)
                         ? (string)filterHelper.Process(v).GetAwaiter().GetResult()
                         : v
                     )

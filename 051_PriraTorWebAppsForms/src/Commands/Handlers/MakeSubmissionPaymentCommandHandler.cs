@@ -56,10 +56,10 @@ public class MakeSubmissionPaymentCommandHandler : IRequestHandler<MakeSubmissio
         // still counts as a payment.
         if (chargeRequired)
         {
-            if (Util.Filter.Runtime.FilterHelper.ContainsFilters(page.Payments?.Charge?.Amount))
+            if (FilterHelper.ContainsFilters(page.Payments?.Charge?.Amount))
             {
                 var filterContext = new PriraTor.WebApps.Util.Filter.FilterContextBuilderFactory().Default().AddMetadata(storedForm!.Metadata).Build();
-                var filterHelper = new PriraTor.WebApps.Util.Filter.Runtime.FilterHelper(filterContext);
+                var filterHelper = new FilterHelper(filterContext);
                 var chargeAmountResult = await filterHelper.Process(page.Payments?.Charge?.Amount);
                 // An amount that does not parse or is zero or less leaves the flag false, which
                 // leads to non-payment instead of an error.

@@ -9,6 +9,7 @@ using PriraTor.WebApps.Common.Infrastructure.EventStore;
 using PriraTor.WebApps.FileManagement;
 using PriraTor.WebApps.Forms.Domain.Entities;
 using PriraTor.WebApps.Forms.Forms;
+using PriraTor.WebApps.Metadata;
 using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Payments;
 using PriraTor.WebApps.Payments.Settings;

@@ -162,7 +162,7 @@ public class Form : AggregateRoot<IDomainEvent>
     public void AssignToCampaign(Id<Campaign> id)
     {
         // Assigning to the current campaign raises no events.
-        if(CampaignId != null && id == CampaignId.Value)
+        if(CampaignId != null && id.Equals(CampaignId.Value))
             return; // already matching state
 
         

@@ -79,7 +79,7 @@ namespace PriraTor.WebApps.Forms.Domain.Entities
         /// <summary>
         /// The transaction id is not recorded; only the status moves to Failed.
         /// </summary>
-        public void Failed(Guid? transactionId)
+        public void Failed(Guid? transactionId = null)
         {
             Apply(new PaymentFailed());
         }

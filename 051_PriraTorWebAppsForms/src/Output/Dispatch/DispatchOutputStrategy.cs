@@ -106,7 +106,7 @@ namespace PriraTor.WebApps.Forms.Output.Dispatch
             var addresses = await getAddresses(configuration, filter);
             foreach (var email in addresses)
             {
-                var formId = await _mediator.Send(new CreateFormCommand(ownerId: configuration.PageId, campaignId: campaignId)
+                var formId = await _mediator.Send(new CreateFormCommand(pageId: configuration.PageId, campaignId: campaignId)
                 {
                     Email = email
                 });
@@ -118,7 +118,7 @@ namespace PriraTor.WebApps.Forms.Output.Dispatch
                     _logger.LogDebug("Assigned form {formId} to campaign {campaginId}", formId, campaignId);
                 }
 
-                var form = await _formStorage.CreateForm(formId, ownerPageId: pageId);
+                var form = await _formStorage.CreateForm(formId, pageId: pageId);
                 _logger.LogDebug("Applied metadata to form {formId}", formId);
                 // The new form shares the submission's metadata object rather than a copy.
                 form.Metadata = context.Bundle.Metadata;

@@ -124,7 +124,7 @@ public class ApiEndpointOutputStrategy : IOutputStrategy<IApiEndpointOutput>
 
             // BodyType goes straight into the content type, so it must be a valid media type or
             // StringContent throws.
-            message.Content = new StringContent(result.Result, Encoding.UTF8, configuration.BodyType);
+            message.Content = new StringContent(result.Value, Encoding.UTF8, configuration.BodyType);
         }
 
         _logger.LogInformation("Attempting to send request");

@@ -36,6 +36,11 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 
 using System.IO.Abstractions;
+using IArtefactOutputItem = PriraTor.WebApps.Administration.Pages.Forms.OutputItems.IArtefactOutputItem;
+using IAttachmentOutputItem = PriraTor.WebApps.Administration.Pages.Forms.OutputItems.IAttachmentOutputItem;
+using IBundleOutputItem = PriraTor.WebApps.Administration.Pages.Forms.OutputItems.IBundleOutputItem;
+using IMetadataOutputItem = PriraTor.WebApps.Administration.Pages.Forms.OutputItems.IMetadataOutputItem;
+using IFile = PriraTor.WebApps.FileManagement.IFile;
 
 namespace PriraTor.WebApps.Forms.Output.Indexing;
 

@@ -148,12 +148,9 @@ public class ArtefactOutputItemRunner : IOutputItemRunner<IArtefactOutputItem>
         // Each call builds a fresh filter context; the form token member assumes the submission is
         // a FormBundle and fails otherwise.
         var builder = new FilterContextBuilderFactory().Default().AddBundle(submission).AddMetadata(submission.Metadata);
-        builder
-            .AddMember(new FilterObjectData("form", null)
-                .Add(
-                    new FilterPrimitive<string>(
-                        "token", 
-                        (submission as FormBundle)!.Info.Token)));
+        var form = new FilterObjectData("form", null);
+        form.Add(new FilterPrimitive<string>("token", (submission as FormBundle)!.Info.Token));
+        builder.AddMember(form);
 
         if (attachment is not null)
         {

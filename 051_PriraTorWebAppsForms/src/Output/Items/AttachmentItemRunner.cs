@@ -202,7 +202,9 @@ namespace PriraTor.WebApps.Forms.Output.Items
 
             if (submission is FormBundle formBundle)
             {
-                filterContextBuilder.AddMember(new FilterObjectData("form", null, null).Add(new FilterPrimitive<string>("token", formBundle.Info.Token)));
+                var form = new FilterObjectData("form", null, null);
+                form.Add(new FilterPrimitive<string>("token", formBundle.Info.Token));
+                filterContextBuilder.AddMember(form);
             }
             
             if(attachment != null)

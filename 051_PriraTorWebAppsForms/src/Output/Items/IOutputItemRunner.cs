@@ -1,6 +1,7 @@
 using System.IO.Abstractions;
 using System.Threading;
 using System.Threading.Tasks;
+using PriraTor.WebApps.Administration.Pages.Forms;
 using PriraTor.WebApps.Administration.Pages.Forms.OutputItems;
 using PriraTor.WebApps.Bundle;
 

@@ -26,7 +26,7 @@ using PriraTor.WebApps.Util.Filter.Data;
 using PriraTor.WebApps.Util.Filter.Runtime;
 using Newtonsoft.Json;
 using Serilog;
-using MetadataCollection = PriraTor.WebApps.Metadata.MetadataCollection;
+using MetadataCollection = PriraTor.WebApps.Metadata.Values.MetadataCollection;
 
 namespace PriraTor.WebApps.Forms.Output.Items;
 

@@ -90,7 +90,7 @@ internal class PriraTorServerOutputStrategy : IOutputStrategy<IPriraTorServerOut
         {
             Id = configuration.RouteId ?? Guid.Empty,
             Name = configuration.RouteName
-        }, tempDir.GetFiles());
+        }, tempDir.GetFiles(), CancellationToken.None);
     }
 
     private IDirectoryInfo createTemporaryDirectory()

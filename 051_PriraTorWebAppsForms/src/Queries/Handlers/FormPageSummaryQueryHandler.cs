@@ -36,9 +36,9 @@ public class FormPageSummaryQueryHandler : IRequestHandler<FormPageSummaryQuery,
         var filterQuery = (FormPageSummary) new ()
         {
             Total = await formQuery.CountAsync(cancellationToken: cancellationToken),
-            Pending = await formQuery.Where(y => y.Status == FormStatus.Pending).CountAsync(cancellationToken: cancellationToken),
-            Active = await formQuery.Where(y => y.Status == FormStatus.Active).CountAsync(cancellationToken: cancellationToken),
-            Approved = await formQuery.Where(y => y.Status == FormStatus.Approved).CountAsync(cancellationToken: cancellationToken)
+            Pending = await formQuery.Where(y => y.Status == FormStatusEnum.Pending).CountAsync(cancellationToken: cancellationToken),
+            Active = await formQuery.Where(y => y.Status == FormStatusEnum.Active).CountAsync(cancellationToken: cancellationToken),
+            Approved = await formQuery.Where(y => y.Status == FormStatusEnum.Approved).CountAsync(cancellationToken: cancellationToken)
         };
 
         return filterQuery;

@@ -6,6 +6,7 @@ using PriraTor.WebApps.Forms.Queries;
 using PriraTor.WebApps.Util;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
+using FormStatus = PriraTor.WebApps.Forms.EF.Model.FormStatusEnum;
 using PriraTor.WebApps.Forms.EF.Model;
 
 namespace PriraTor.WebApps.Forms.ReadModel.Queries;
@@ -155,7 +156,7 @@ public class FormsQueryHandler : IRequestHandler<FormsQuery, FormsQueryResult>
         // are returned.
         if (request.Status != null && request.Status.Any())
         {
-            var statuses = _mapper.Map<FormStatus[]>(request.Status).ToList();
+            var statuses = _mapper.Map<FormStatus?[]>(request.Status).ToList();
 
             query = query.Where(y => statuses.Contains(y.Status));
         }

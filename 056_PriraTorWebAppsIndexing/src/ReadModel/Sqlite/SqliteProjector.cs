@@ -281,7 +281,7 @@ namespace PriraTor.WebApps.Indexing.ReadModel.Sqlite
                 new
                 {
                     Id = e.AggregateId,
-                    e.Timestamp
+                    TimeStamp = e.Timestamp
                 });
         }
 
@@ -326,7 +326,7 @@ namespace PriraTor.WebApps.Indexing.ReadModel.Sqlite
                     Id = e.AggregateId,
                     Status = ReadModel.Enums.Status.Enqueued,
                     e.QueueId,
-                    e.Timestamp
+                    TimeStamp = e.Timestamp
                 });
 
             await conn.ExecuteAsync(
@@ -1019,7 +1019,7 @@ namespace PriraTor.WebApps.Indexing.ReadModel.Sqlite
                 {
                     Id = e.AggregateId,
                     QueueId = e.TargetId,
-                    e.Timestamp
+                    TimeStamp = e.Timestamp
                 });
 
             await conn.ExecuteAsync(
@@ -1042,7 +1042,7 @@ namespace PriraTor.WebApps.Indexing.ReadModel.Sqlite
                 {
                     Id = e.AggregateId,
                     QueueId = e.TargetQueueId,
-                    e.Timestamp
+                    TimeStamp = e.Timestamp
                 });
 
             await conn.ExecuteAsync(

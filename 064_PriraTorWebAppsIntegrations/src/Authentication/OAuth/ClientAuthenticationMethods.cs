@@ -30,4 +30,7 @@ public enum ClientAuthenticationMethods
     /// using its registered private key (see specs: <c>private_key_jwt</c>).
     /// </summary>
     PrivateKeyJwt,
+    // The names 065's BRILELIN mapper uses for the two secret-sending methods.
+    BasicAuthHeader = ClientSecretBasic,
+    PostBody = ClientSecretPost,
 }

@@ -20,7 +20,7 @@ internal class DownloadExternalPdfOutputProvider : IJobOutputDocument, IRoutingO
     /// <inheritdoc/>
     public bool SettingDefinitions(IContext context, ISettings setting_definitions)
     {
-        setting_definitions.AddBrowseSetting(FOLDER_PATH, FOLDER_PATH, "Set the folder output path.", ConnectorBrowseButtons.FolderBrowseButton, ConnectorEditModes.FreeFormEntry, string.Empty);
+        setting_definitions.AddBrowseSetting(FOLDER_PATH, FOLDER_PATH, "Set the folder output path.", ConnectorBrowseButtons.Folder, ConnectorEditModes.Default, string.Empty);
         setting_definitions.AddCheckBoxSetting(OUTPUT_IMPORTED_INDEX_FILE, "Output Imported Index File", "Copy the imported index file to the output directory using the same base name as the download PDF", "true", "false", false);
         return true;
     }
@@ -38,7 +38,7 @@ internal class DownloadExternalPdfOutputProvider : IJobOutputDocument, IRoutingO
             if (string.Equals(ext, ".eml", StringComparison.CurrentCultureIgnoreCase) == false)
             {
                 context.Logger.LogError("The file format {extension} is not supported", ext);
-                return ActionResult.Error;
+                return ActionResult.Failed;
             }
 
             context.Logger.LogDebug("Received in extractor, opening file {document_path}", document_path);
@@ -52,7 +52,7 @@ internal class DownloadExternalPdfOutputProvider : IJobOutputDocument, IRoutingO
                 if (string.IsNullOrEmpty(url))
                 {
                     context.Logger.LogError("Received bad url.");
-                    return ActionResult.Error;
+                    return ActionResult.Failed;
                 }
 
                 // With an empty folder, Path.Combine gives a bare file name, so the file is
@@ -76,7 +76,7 @@ internal class DownloadExternalPdfOutputProvider : IJobOutputDocument, IRoutingO
                     {
                         context.Logger.LogWarning("Document does not have imported index file to copy");
                         context.LogUserErrorMessage("Document does not have imported index file to copy");
-                        return ActionResult.Error;
+                        return ActionResult.Failed;
                     }
 
                     string imported_index_file_path = (document_info.DocumentProperties.ItemByName(OutputDocumentPropertyNames.ImportedIndexFileStoredPath).Value as string)!;
@@ -94,12 +94,12 @@ internal class DownloadExternalPdfOutputProvider : IJobOutputDocument, IRoutingO
                     {
                         context.Logger.LogWarning("Imported index file '{Path}' does not exist", imported_index_file_path);
                         context.LogUserErrorMessage("Imported index file '{source_index_file}' does not exist", imported_index_file_path);
-                        return ActionResult.Error;
+                        return ActionResult.Failed;
                     }
                 }
 
                 // The call blocks synchronously on the async download because OutputDocument is
-                // synchronous. A failed download throws into the catch below and returns Error.
+                // synchronous. A failed download throws into the catch below and returns Failed.
                 Task.Run(() => DownloadFileAsync(url, output_file, context.Logger)).GetAwaiter().GetResult();
 
                 context.Logger.LogDebug("Output completed");
@@ -112,7 +112,7 @@ internal class DownloadExternalPdfOutputProvider : IJobOutputDocument, IRoutingO
             // user rather than propagated.
             context.Logger.LogWarning(e, e.ToString());
             context.LogUserErrorMessage(e.Message);
-            return ActionResult.Error;
+            return ActionResult.Failed;
         }
     }
 

@@ -192,7 +192,8 @@ public class ConnectorAssembly
             Id = connector.Id,
             DisplayName = connector.DisplayName,
             Description = connector.Description,
-            DocumentationPath = connector.DocumentationPath,
+            // A connector without documentation gives null; the manifest's path is non-null (empty).
+            DocumentationPath = connector.DocumentationPath ?? string.Empty,
             Actions = action_descriptor_registrar.Items.Select(action => new ClientActionInfo
             {
                 Id = action.Id,

@@ -10,7 +10,7 @@ namespace PriraTor.Core.Common.Notifications
         }
 
         [System.Diagnostics.CodeAnalysis.SetsRequiredMembers]
-        public NotificationEvent(string message, string title)
+        public NotificationEvent(string message, string title = "")
         {
             Message = message;
             Title = title;

@@ -45,9 +45,8 @@ public class UnknownFileTypeRenderer
             SourceFile = SourceFile.CreateNew(
                         source_details: new SourceDetailsFileSystem() { OriginalLocation = file_path },
                         source: FileSources.FileSystem,
-                        size: FileUtil.GetFileSize(file_path),
-                        original_date: FileUtil.GetCreationDateTime(file_path),
-                        last_modified_date: null)
+                        file_size: FileUtil.GetFileSize(file_path),
+                        created_datetime: FileUtil.GetCreationDateTime(file_path))
         };
 
         foreach (var temp_path in render_paths)

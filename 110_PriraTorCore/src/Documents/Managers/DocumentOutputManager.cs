@@ -14,7 +14,7 @@ public static class DocumentOutputManager
   /// Prefers the page's own PDF source file so the original page can be reused; otherwise falls
   /// back to the first PDF alternate render, and returns null when neither exists.
   /// </summary>
-  public static PdfPageSource OriginalPdfPageOrCurrent(IDocumentPage page)
+  public static PdfPageSource OriginalPdfPageOrCurrent(this IDocumentPage page)
   {
     if (page.SourceDocument?.SourceFile?.CurrentLocation != null
         && PathUtil.FileHasExtension(page.SourceDocument.SourceFile.CurrentLocation, "pdf"))
@@ -120,7 +120,7 @@ public static class DocumentOutputManager
         {
           event_notifier.NotifyWarning(new NotificationEvent(
             $"Error {file_mode.ToLower()} output file to target destination '{target_file_path}'",
-            Common.ApplicationInstance.ApplicationInfo.ApplicationName));
+            PriraTor.Core.Common.ApplicationInstance.ApplicationInfo.ApplicationName));
         }
 
         // The created date is applied only on the copy or move path, so merged targets keep their
@@ -178,7 +178,7 @@ public static class DocumentOutputManager
     var image_image_options = PriraTor.Core.Documents.ImportRendering.Images.ImageDocumentRenderUtil.FallbackRenderImageToImageOptions();
     var render_options = PriraTor.Core.Documents.ImportRendering.Text.TextDocumentRenderUtil.FallbackImageDocumentRenderOptions();
     var page_renderer_factory = new Documents.Renderers.Images.ImageDocumentRendererFactory(pdf_image_options, image_image_options, image_save_options, logger);
-    var document_render_path = PathUtil.Combine(Common.ApplicationInstance.TempFolder, "ExceptionRender");
+    var document_render_path = PathUtil.Combine(PriraTor.Core.Common.ApplicationInstance.TempFolder, "ExceptionRender");
 
     // Rendering needs this working folder, so failing to create it is treated as fatal rather than
     // returning null.

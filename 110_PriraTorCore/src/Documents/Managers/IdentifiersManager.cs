@@ -15,7 +15,7 @@ public static class IdentifiersManager
   {
     var app_config = app_context.AppConfig;
 
-    if (app_config.DocumentIdentifierSource == Configuration.Models.BatchIdentifierSources.Local)
+    if (app_config.DocumentIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.Local)
     {
       return new GlobalDocumentIdentifier(global_counters, app_config.DocumentIdentifierPadding);
     }
@@ -27,7 +27,7 @@ public static class IdentifiersManager
   {
     var app_config = app_context.AppConfig;
 
-    if (app_config.DocumentIdentifierSource == Configuration.Models.BatchIdentifierSources.Local)
+    if (app_config.DocumentIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.Local)
     {
       return new GlobalDailyDocumentIdentifier(global_counters, app_config.DailyDocumentIdentifierPadding);
     }
@@ -39,7 +39,7 @@ public static class IdentifiersManager
   {
     try
     {
-      if (job_or_route.BatchIdentifierSource == Configuration.Models.BatchIdentifierSources.Local)
+      if (job_or_route.BatchIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.Local)
       {
         // The suffix length fixes the zero padding, so "0099" becomes "0100"; an empty suffix
         // disables local batch numbering.
@@ -64,8 +64,8 @@ public static class IdentifiersManager
 
       // A route using the global source draws from the shared counter only when the application
       // itself numbers batches locally.
-      if (job_or_route.BatchIdentifierSource == Configuration.Models.BatchIdentifierSources.Global &&
-          app_context.AppConfig.BatchIdentifierSource == Configuration.Models.BatchIdentifierSources.Local)
+      if (job_or_route.BatchIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.Global &&
+          app_context.AppConfig.BatchIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.Local)
       {
         if (app_config.BatchIdentifierPadding == 0)
         {
@@ -87,7 +87,7 @@ public static class IdentifiersManager
   {
     try
     {
-      if (job_or_route.BatchIdentifierSource == Configuration.Models.BatchIdentifierSources.Local)
+      if (job_or_route.BatchIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.Local)
       {
         var batch_id_length = job_or_route.IncrementingBatchSuffix.Length;
 
@@ -103,13 +103,13 @@ public static class IdentifiersManager
       }
       else
       {
-        if (job_or_route.BatchIdentifierSource == Configuration.Models.BatchIdentifierSources.Server ||
-            app_context.AppConfig.BatchIdentifierSource == Configuration.Models.BatchIdentifierSources.Server)
+        if (job_or_route.BatchIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.Server ||
+            app_context.AppConfig.BatchIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.Server)
         {
           // Server and global counters are only reported, never changed.
           logger.LogWarning("Server-based batch ID's cannot be decremented");
         }
-        else if (app_context.AppConfig.BatchIdentifierSource == Configuration.Models.BatchIdentifierSources.Local && app_context.AppConfig.BatchIdentifierPadding > 0)
+        else if (app_context.AppConfig.BatchIdentifierSource == PriraTor.Configuration.Models.BatchIdentifierSources.Local && app_context.AppConfig.BatchIdentifierPadding > 0)
         {
           logger.LogWarning("Global batch ID's cannot be decremented");
         }

@@ -1,3 +1,4 @@
+using PriraTor.Persistence.Sqlite;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace PriraTor.Core.Documents.Persistence;

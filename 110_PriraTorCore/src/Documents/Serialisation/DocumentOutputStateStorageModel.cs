@@ -1,3 +1,4 @@
+using DocumentOutputTargets = PriraTor.Core.Jobs.Managers.DocumentOutputTargets;
 using PriraTor.Core.Jobs.Output;
 using PriraTor.Documents;
 

@@ -1,5 +1,6 @@
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Abstractions.Integrations;
+using OutputManagerOutcome = PriraTor.Core.Jobs.Managers.OutputManagerOutcome;
 using PriraTor.Core.Jobs.Output;
 
 namespace PriraTor.Core.Documents.Serialisation;

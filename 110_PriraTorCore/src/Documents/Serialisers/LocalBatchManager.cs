@@ -198,7 +198,7 @@ namespace PriraTor.Core.Documents.Serialisers
                 }
                 // The date tag is queried for every file, but it is only used when no metadata has
                 // been set yet.
-                var tag = new ImageXDateTimeTagReader(source_file.CurrentLocation, new DateTimeTagValueParser(), new ImagXpressFactory(Common.ExternalLicensingProxy.Instance), _logger).Query();
+                var tag = new ImageXDateTimeTagReader(source_file.CurrentLocation, new DateTimeTagValueParser(), new ImagXpressFactory(PriraTor.Core.Common.ExternalLicensingProxy.Instance), _logger).Query();
                 if (source_file.MetaData == null)
                 {
                     source_file.MetaData = new BasicDocumentMetaData(tag);
@@ -328,7 +328,7 @@ namespace PriraTor.Core.Documents.Serialisers
 
             // Throws if the batch has no saved state. AvailableStates lists only the Guids that
             // have one.
-            using (var fs = File.AlraVia(PathUtil.Combine(batch_folder, BatchFileName)))
+            using (var fs = File.OpenText(PathUtil.Combine(batch_folder, BatchFileName)))
             using (var jr = new JsonTextReader(fs))
             {
                 var sz = new JsonSerializer();

@@ -8,7 +8,7 @@ internal static class FontColourConverter
     /// Matching is case-sensitive, so "red" or any unknown name, including null, falls through to
     /// the default.
     /// </summary>
-    public static Color FromName(string colour_name)
+    public static Color FromName(this string colour_name)
     {
         switch (colour_name)
         {

@@ -1,3 +1,4 @@
+using OcrRegexSearch = PriraTor.Discovery.OcrRegexSearch;
 using Drarivan.BarcodeXpressSdk;
 using Drarivan.ImagXpressSdk;
 using Drarivan.NotateXpressSdk;
@@ -54,6 +55,10 @@ public static class MarkupUtil
     /// Burns the visible annotations of image into its pixels using a temporary workspace, and
     /// writes the remaining annotations back to the image tag.
     /// </summary>
+    // Added for the build: callers with no page text to hand (thumbnails) leave the extractor out.
+    public static BrandAnnotationsResult BrandAnnotations(ImagXpress imagxpress, ImageX image, BrandAnnotationsOptions options, ILogger logger)
+        => BrandAnnotations(imagxpress, image, options, null, logger);
+
     public static BrandAnnotationsResult BrandAnnotations(
             ImagXpress imagxpress,
             ImageX image,
@@ -535,7 +540,7 @@ public static class MarkupUtil
         decimal font_size,
         FontStyles font_style,
         Color font_colour,
-        Configuration.Models.MarkupBackColours back_colour,
+        PriraTor.Configuration.Models.MarkupBackColours back_colour,
         int markup_page,
         JustificationPositions markup_justification,
         ReplaceMarkupTextPlaceholdersDelegate replace_placeholders,
@@ -668,7 +673,7 @@ public static class MarkupUtil
         decimal font_size,
         FontStyles font_style,
         Color font_colour,
-        Configuration.Models.MarkupBackColours back_colour,
+        PriraTor.Configuration.Models.MarkupBackColours back_colour,
         int markup_page,
         JustificationPositions markup_justification,
         PlaceholderReplacer placeholder_replacer,
@@ -770,7 +775,7 @@ public static class MarkupUtil
         Rectangle target_zone,
         MarkupFont markup_font,
         Color font_colour,
-        Configuration.Models.MarkupBackColours back_colour,
+        PriraTor.Configuration.Models.MarkupBackColours back_colour,
         ILogger logger)
     {
         try
@@ -782,7 +787,7 @@ public static class MarkupUtil
                             ScaleFontSizeForNotateXpress(markup_font.Size),
                             markup_font.Style))
                 {
-                    if (back_colour == Configuration.Models.MarkupBackColours.Transparent)
+                    if (back_colour == PriraTor.Configuration.Models.MarkupBackColours.Transparent)
                     {
                         text_tool.BackStyle = BackStyle.Transparent;
                     }
@@ -1043,7 +1048,7 @@ public static class MarkupUtil
 
                 var font_colour = job.OutputMarkupColour.FromName();
 
-                var back_colour = job.OpaqueAuditStamp ? Configuration.Models.MarkupBackColours.Opaque : Configuration.Models.MarkupBackColours.Transparent;
+                var back_colour = job.OpaqueAuditStamp ? PriraTor.Configuration.Models.MarkupBackColours.Opaque : PriraTor.Configuration.Models.MarkupBackColours.Transparent;
 
                 var justification = JustificationPositions.JustifyLeftTop;
 
@@ -1351,7 +1356,7 @@ public static class MarkupUtil
                                                 zone,
                                                 markup_font,
                                                 font_colour,
-                                                Configuration.Models.MarkupBackColours.Transparent,
+                                                PriraTor.Configuration.Models.MarkupBackColours.Transparent,
                                                 logger);
                                         }
                                     }
@@ -1437,7 +1442,7 @@ public static class MarkupUtil
                                                 zone,
                                                 markup_font,
                                                 font_colour,
-                                                Configuration.Models.MarkupBackColours.Transparent,
+                                                PriraTor.Configuration.Models.MarkupBackColours.Transparent,
                                                 logger);
                                         }
                                     }

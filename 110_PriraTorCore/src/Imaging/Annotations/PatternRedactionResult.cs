@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using PriraTor.Recognition.Text;
 
 namespace PriraTor.Core.Imaging.Annotations;
@@ -9,12 +10,12 @@ namespace PriraTor.Core.Imaging.Annotations;
 public class PatternRedactionResultFilterFactory : IPatternRedactionResultFilterFactory
 {
     private readonly Integrations.Connectors.Commands.ConnectorActionExecutorFactory _connectorActionExecutorFactory;
-    private readonly Placeholders.PlaceholderReplacer _placeholderReplacer;
+    private readonly PriraTor.Placeholders.PlaceholderReplacer _placeholderReplacer;
     private readonly Integrations.Connectors.ConnectorUIContext _uiContext;
     private readonly ILogger _logger;
 
     public PatternRedactionResultFilterFactory(Integrations.Connectors.Commands.ConnectorActionExecutorFactory connector_action_executor_factory,
-                                               Placeholders.PlaceholderReplacer placeholder_replacer,
+                                               PriraTor.Placeholders.PlaceholderReplacer placeholder_replacer,
                                                Integrations.Connectors.ConnectorUIContext ui_context, ILogger logger)
     {
         _connectorActionExecutorFactory = connector_action_executor_factory;
@@ -23,7 +24,7 @@ public class PatternRedactionResultFilterFactory : IPatternRedactionResultFilter
         _logger = logger;
     }
 
-    public IPatternRedactionResultFilter? CreateOrNull(Configuration.Models.RedactWordSearchConfiguration search_options)
+    public IPatternRedactionResultFilter? CreateOrNull(PriraTor.Configuration.Models.RedactWordSearchConfiguration search_options)
     {
         // A search without a connector gets no filter, so its matches are kept unfiltered.
         if (string.IsNullOrEmpty(search_options.ConnectorId)) return null;
@@ -77,22 +78,3 @@ public class PatternRedactionResult
     public bool Succeeded => string.IsNullOrEmpty(ErrorMessage);
 }
 
-/// <summary>
-///     This is the public API for pattern redaction filter behaviours
-/// </summary>
-public interface IPatternRedactionResultFilter
-{
-    RedactionPatternFilterResult Filter(PatternRedactionResult redaction_pattern_result);
-}
-
-/// <summary>
-///     This is a factory interface for creating pattern redaction filters.
-/// </summary>
-public interface IPatternRedactionResultFilterFactory
-{
-    /// <summary>
-    ///     Create a filter behaviour for a pattern redaction.
-    ///     If the filter creation behaviour is not configured, or invalid, returns nulll.
-    /// </summary>
-    IPatternRedactionResultFilter? CreateOrNull(Configuration.Models.RedactWordSearchConfiguration search_options);
-}

@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using System.Drawing;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Abstractions.Progress;

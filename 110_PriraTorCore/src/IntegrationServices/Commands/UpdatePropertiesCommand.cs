@@ -4,6 +4,7 @@ using PriraTor.IntegrationServices.Commands;
 using PriraTor.IntegrationServices.Commands.Input;
 using PriraTor.IntegrationServices.Commands.Output;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.IntegrationServices.Commands;
 

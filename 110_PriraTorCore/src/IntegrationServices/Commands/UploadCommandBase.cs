@@ -4,6 +4,7 @@ using PriraTor.IntegrationServices.Commands;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using System.Text;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.IntegrationServices.Commands;
 
@@ -46,7 +47,7 @@ abstract class UploadCommandBase<TInput, TOutput> : IUploadCommand
 
         var placeholder_replacer = Placeholders.PlaceholderReplacerFactory.CreateSession(
             new Common.Identity.UserSessionDetailsAdaptor(_appContext),
-            ServerIdentificationFromSettings.Instance.Create(_appContext.AppConfig.ServerSettings),
+            PriraTor.Core.ServerIdentificationFromSettings.Instance.Create(_appContext.AppConfig.ServerSettings),
             _logger);
 
         // The context has no window and no progress reporting, since the command runs without a

@@ -4,6 +4,7 @@ using PriraTor.IntegrationServices.Commands;
 using PriraTor.IntegrationServices.Commands.Input;
 using PriraTor.IntegrationServices.Commands.Output;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.IntegrationServices.Commands;
 
@@ -78,12 +79,12 @@ class UploadDocumentCommand : UploadCommandBase<UploadDocumentCommandInput, Uplo
             // A progress object that reports nowhere, set to 100 weighted operations starting at
             // 0.
             using var uploadItemProgress = new Abstractions.Progress.NullItemProgressFactory(_logger).CreateItemProgress(
-                    sourceName: null,
-                    identifier: null,
-                    operationsWeighted: 100,
-                    operationNumber: 0);
+                    title: null,
+                    status_message: null,
+                    status_max: 100,
+                    status_value: 0);
 
-            var replacer = Uploads.Placeholders.UploadPlaceholderReplacerFactory.Create(Settings.SettingsUtil.CurrentUpload(context.AppContext), context.AppContext, _logger);
+            var replacer = Uploads.Placeholders.UploadPlaceholderReplacerFactory.Create(Settings.SettingsUtil.CurrentUpload(context.AppContext), context.AppContext, _logger, record: null);
 
             if (upload_provider.UploadDocumentForIntegrationServices(context, connection_settings, upload_settings, upload_field_set, input.DocumentPath, input.IndexPath, uploadItemProgress, replacer, out var documentReferences, out var errorMessage))
             {

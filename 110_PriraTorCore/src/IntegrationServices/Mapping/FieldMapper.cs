@@ -1,5 +1,6 @@
 using PriraTor.IntegrationServices.Contracts.V1.Models;
 using PriraTor.Uploads;
+using UploadFieldSource = PriraTor.Configuration.Models.UploadFieldSource;
 
 namespace PriraTor.Core.IntegrationServices.Mapping;
 

@@ -6,9 +6,9 @@ namespace PriraTor.Core.Integrations.Connectors
     /// Maps result codes between the connector SDK, the action provider layer and the integration
     /// layer.
     /// </summary>
-    internal class ActionResultConverter
+    internal static class ActionResultConverter
     {
-        public static ActionProviderResult ToActionProviderResult(ActionResult input)
+        public static ActionProviderResult ToActionProviderResult(this ActionResult input)
         {
             // Any enum value not listed, including one added to ActionResult later, throws
             // ArgumentException instead of mapping silently.
@@ -22,7 +22,7 @@ namespace PriraTor.Core.Integrations.Connectors
             };
         }
 
-        public static IntegrationActionResult ToIntegrationActionResult(ActionResult input)
+        public static IntegrationActionResult ToIntegrationActionResult(this ActionResult input)
         {
             return input switch
             {
@@ -34,7 +34,7 @@ namespace PriraTor.Core.Integrations.Connectors
             };
         }
 
-        public static IntegrationActionResult ToIntegrationActionResult(ActionProviderResult input)
+        public static IntegrationActionResult ToIntegrationActionResult(this ActionProviderResult input)
         {
             // NotSupported has no integration counterpart and is reported as Error, so callers
             // cannot tell the two apart.

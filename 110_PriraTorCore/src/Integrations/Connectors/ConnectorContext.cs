@@ -142,7 +142,7 @@ namespace PriraTor.Core.Integrations.Connectors
 
             if (_userErrorMessages.Count > 0)
             {
-                message = string.Join(Environment.NewLine, _userErrorMessages);
+                message = string.Join(System.Environment.NewLine, _userErrorMessages);
             }
             else
             {
@@ -155,6 +155,19 @@ namespace PriraTor.Core.Integrations.Connectors
             }
 
             return message;
+        }
+
+        /// <summary>
+        /// As GetUserErrorMessage; with show_system_errors the system message is given too, after any pending user
+        /// messages, rather than only when there are none.
+        /// </summary>
+        internal string GetUserErrorMessage(string alternative_message, bool show_system_errors, bool clear_messages = true)
+        {
+            var had_user_messages = _userErrorMessages.Count > 0;
+            var message = GetUserErrorMessage(alternative_message, clear_messages);
+            return show_system_errors && had_user_messages && !string.IsNullOrEmpty(alternative_message)
+                ? message + System.Environment.NewLine + alternative_message
+                : message;
         }
 
         void IAppendUserErrorMessages.AppendAll(IReadOnlyList<string> user_error_messages)

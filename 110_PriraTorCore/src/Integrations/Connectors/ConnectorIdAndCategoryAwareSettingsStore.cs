@@ -39,7 +39,7 @@ public class ConnectorIdAndCategoryAwareSettingsStore : IConnectorSettingsStore
         return ConfigHelper.ConnectorSettingKey(_connectorId, _categoryName, setting_id);
     }
 
-    public string GetValue(string setting_id, ConnectorSettingValueOptions options)
+    public string GetValue(string setting_id, ConnectorSettingValueOptions options = default)
     {
         return ConfigHelper.GetSettingValue(_settingsStore,
             GetSettingKey(setting_id),
@@ -50,7 +50,7 @@ public class ConnectorIdAndCategoryAwareSettingsStore : IConnectorSettingsStore
     /// A null value is stored as an empty string, and a missing default is also passed on as empty,
     /// so the helper never receives null.
     /// </summary>
-    public void SetValue(string setting_id, string new_value, ConnectorSettingValueOptions options)
+    public void SetValue(string setting_id, string new_value, ConnectorSettingValueOptions options = default)
     {
         ConfigHelper.SetSettingValue(_settingsStore,
             GetSettingKey(setting_id),

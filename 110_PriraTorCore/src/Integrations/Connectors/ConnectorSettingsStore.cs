@@ -15,14 +15,14 @@ public class ConnectorSettingsStore : IConnectorSettingsStore
         _logger = logger;
     }
 
-    public string GetValue(string setting_id, ConnectorSettingValueOptions options)
+    public string GetValue(string setting_id, ConnectorSettingValueOptions options = default)
     {
         // A null default is passed on as an empty string.
         return ConfigHelper.GetSettingValue(_settingsStore, setting_id, options.DefaultValue ?? string.Empty, options.IsEncrypted,
             options.IsPath, _logger);
     }
 
-    public void SetValue(string setting_id, string new_value, ConnectorSettingValueOptions options)
+    public void SetValue(string setting_id, string new_value, ConnectorSettingValueOptions options = default)
     {
         // A null value is saved as an empty string, so it reads back as "" rather than null.
         ConfigHelper.SetSettingValue(_settingsStore, setting_id, options.DefaultValue ?? string.Empty, options.IsEncrypted,

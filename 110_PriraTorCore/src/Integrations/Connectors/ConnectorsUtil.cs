@@ -25,7 +25,7 @@ namespace PriraTor.Core.Integrations.Connectors
 {
     public static class ConnectorsUtil
     {
-        public static PropertyEditors ConvertSettingEditorEnum(ConnectorSettingEditors setting_editor)
+        public static PropertyEditors ConvertSettingEditorEnum(this ConnectorSettingEditors setting_editor)
         {
             switch (setting_editor)
             {
@@ -44,7 +44,7 @@ namespace PriraTor.Core.Integrations.Connectors
             }
         }
 
-        public static CommonTextBoxValidations ConvertTextBoxValidationEnum(ConnectorTextBoxValidations text_box_validation)
+        public static CommonTextBoxValidations ConvertTextBoxValidationEnum(this ConnectorTextBoxValidations text_box_validation)
         {
             switch (text_box_validation)
             {
@@ -61,7 +61,7 @@ namespace PriraTor.Core.Integrations.Connectors
             }
         }
 
-        public static PropertyBrowseButtons ConvertBrowseButtonEnum(ConnectorBrowseButtons browse_button)
+        public static PropertyBrowseButtons ConvertBrowseButtonEnum(this ConnectorBrowseButtons browse_button)
         {
             switch (browse_button)
             {
@@ -272,7 +272,7 @@ namespace PriraTor.Core.Integrations.Connectors
             }
         }
 
-        internal static FieldSet CreateFieldSetFromUploadFieldsAndDefinition(IReadOnlyList<UploadFieldInternal> upload_fields, FieldSetDefinition definition, ILogger logger)
+        internal static FieldSet CreateFieldSetFromUploadFieldsAndDefinition(this IReadOnlyList<UploadFieldInternal> upload_fields, FieldSetDefinition definition, ILogger logger)
         {
             // The saved top level fields are wrapped in a synthetic "Root" set so the same
             // conversion path handles the top level and nested sets.
@@ -546,7 +546,7 @@ namespace PriraTor.Core.Integrations.Connectors
             return action_settings;
         }
 
-        public static JobImportDocumentResult ImportFileFromConnector(ConnectorActionExecutorFactory connector_action_executor_factory, Configuration.Models.JobConfiguration job, ImportConnectorProfile import_profile, string import_folder, PlaceholderReplacer placeholder_replacer, ConnectorUIContext ui_context, ILogger logger)
+        public static JobImportDocumentResult ImportFileFromConnector(ConnectorActionExecutorFactory connector_action_executor_factory, PriraTor.Configuration.Models.JobConfiguration job, ImportConnectorProfile import_profile, string import_folder, PlaceholderReplacer placeholder_replacer, ConnectorUIContext ui_context, ILogger logger)
         {
             try
             {
@@ -590,7 +590,7 @@ namespace PriraTor.Core.Integrations.Connectors
             }
         }
 
-        public static JobOutputDocumentResult OutputToConnector(ConnectorActionExecutorFactory connector_action_executor_factory, Configuration.Models.JobConfiguration job, string document_path, IIntegrationDocumentReferences previous_document_references, PlaceholderReplacer placeholder_replacer, ExtendedParameters document_properties, ConnectorUIContext ui_context, ILogger logger)
+        public static JobOutputDocumentResult OutputToConnector(ConnectorActionExecutorFactory connector_action_executor_factory, PriraTor.Configuration.Models.JobConfiguration job, string document_path, IIntegrationDocumentReferences previous_document_references, PlaceholderReplacer placeholder_replacer, ExtendedParameters document_properties, ConnectorUIContext ui_context, ILogger logger)
         {
             try
             {
@@ -637,7 +637,7 @@ namespace PriraTor.Core.Integrations.Connectors
         /// Unlike ImportFileFromConnector, this method awaits the connector and honours the
         /// cancellation token.
         /// </summary>
-        public static async Task<ImportedDocumentsResult> ImportDocumentsForJobAsync(ConnectorActionExecutorFactory connector_action_executor_factory, Configuration.Models.JobConfiguration job, ImportConnectorProfile import_profile, string import_folder, PlaceholderReplacer placeholder_replacer, ConnectorUIContext ui_context, System.Threading.CancellationToken cancellation_token, ILogger logger)
+        public static async Task<ImportedDocumentsResult> ImportDocumentsForJobAsync(ConnectorActionExecutorFactory connector_action_executor_factory, PriraTor.Configuration.Models.JobConfiguration job, ImportConnectorProfile import_profile, string import_folder, PlaceholderReplacer placeholder_replacer, ConnectorUIContext ui_context, System.Threading.CancellationToken cancellation_token, ILogger logger)
         {
             try
             {
@@ -687,7 +687,7 @@ namespace PriraTor.Core.Integrations.Connectors
         /// Builds the same request shape as the job import but takes its file lists from the route
         /// configuration.
         /// </summary>
-        public static async Task<ImportedDocumentsResult> ImportDocumentsForRoute(ConnectorActionExecutorFactory connector_action_executor_factory, Configuration.Models.RouteConfiguration route, ImportConnectorProfile import_profile, string import_folder, PlaceholderReplacer placeholder_replacer, ConnectorUIContext ui_context, System.Threading.CancellationToken cancellation_token, ILogger logger)
+        public static async Task<ImportedDocumentsResult> ImportDocumentsForRoute(ConnectorActionExecutorFactory connector_action_executor_factory, PriraTor.Configuration.Models.RouteConfiguration route, ImportConnectorProfile import_profile, string import_folder, PlaceholderReplacer placeholder_replacer, ConnectorUIContext ui_context, System.Threading.CancellationToken cancellation_token, ILogger logger)
         {
             try
             {

@@ -1,3 +1,4 @@
+using PriraTor.Core.Integrations.Connectors.Commands.DataSource;
 namespace PriraTor.Core.Integrations.Connectors
 {
   using System;

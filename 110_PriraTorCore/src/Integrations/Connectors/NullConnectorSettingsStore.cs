@@ -12,7 +12,7 @@ internal sealed class NullConnectorSettingsStore : IConnectorSettingsStore
     {
     }
 
-    public string GetValue(string setting_id, ConnectorSettingValueOptions options) => throw new NotImplementedException();
+    public string GetValue(string setting_id, ConnectorSettingValueOptions options = default) => throw new NotImplementedException();
 
-    public void SetValue(string setting_id, string new_value, ConnectorSettingValueOptions options) => throw new NotImplementedException();
+    public void SetValue(string setting_id, string new_value, ConnectorSettingValueOptions options = default) => throw new NotImplementedException();
 }

@@ -54,9 +54,9 @@ public class PrintDocumentConnector : IConnector
         actions.RegisterType<IRoutingOutputDocument, RoutingOutputDocument>(
             () => new(),
             new ActionDescription(
-                Name: "Default",
-                DisplayName: "Default",
-                Description: "Sends the output document to a printer"
+                id: "Default",
+                name: "Default",
+                description: "Sends the output document to a printer"
             )
         );
     }

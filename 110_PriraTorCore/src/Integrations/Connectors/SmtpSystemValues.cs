@@ -1,5 +1,6 @@
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Common;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Integrations.Connectors;
 

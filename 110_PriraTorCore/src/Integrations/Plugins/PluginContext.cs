@@ -22,6 +22,28 @@ namespace PriraTor.Core.Integrations.Plugins
             _logger = logger;
         }
 
+        /// <summary>
+        /// The user the context acts for; the plug-in's settings resolve through it.
+        /// </summary>
+        internal ICurrentUserQuery CurrentUserQuery => _currentUserQuery;
+
+        /// <summary>
+        /// True while the plug-in is asked to validate a value rather than browse; it reads it as System\Global\IsValidationMode.
+        /// </summary>
+        public bool IsValidationMode { get; set; }
+
+        /// <summary>
+        /// The message a plug-in leaves for a value it finds invalid (System\Global\ValidationErrorMessage).
+        /// </summary>
+        public string ValidationErrorMessage { get; set; } = string.Empty;
+
+        /// <summary>
+        /// The job's file patterns to import and to delete after import (System\Job\ImportFileTypes, DeleteFileTypes).
+        /// </summary>
+        public string FilesToImport { get; set; } = string.Empty;
+
+        public string FilesToDelete { get; set; } = string.Empty;
+
         public bool SuppressDialogs { get; set; }
 
         public IntPtr OwnerHwnd { get; set; }

@@ -7,6 +7,7 @@ using PriraTor.Interfaces;
 using PriraTor.Primitives.Extensions;
 using PriraTor.Primitives.Formatting;
 using Microsoft.Extensions.Logging;
+using PriraTor.Core.Placeholders;
 
 namespace PriraTor.Core.Integrations.Plugins
 {

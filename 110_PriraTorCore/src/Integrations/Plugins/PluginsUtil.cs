@@ -13,6 +13,9 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using AppContext = PriraTor.Core.Common.AppContext;
+using ParameterType = PriraTor.Interfaces.ParameterType;
+using UploadTargetField = PriraTor.Interfaces.UploadTargetField;
+using UserConfigurableParameter = PriraTor.Interfaces.UserConfigurableParameter;
 
 namespace PriraTor.Core.Integrations.Plugins;
 
@@ -94,7 +97,7 @@ public static class PluginsUtil
     }
 
     [return: NotNullIfNotNull(nameof(source_parameters))]
-    public static UserConfigurableParameter[] CloneParametersWithDefaultValues(UserConfigurableParameter[]? source_parameters)
+    public static UserConfigurableParameter[] CloneParametersWithDefaultValues(this UserConfigurableParameter[]? source_parameters)
     {
         if (source_parameters == null)
         {
@@ -144,7 +147,7 @@ public static class PluginsUtil
         return CloneAndFillParameters(current_plugin.ValidationInterface.CustomParameters, plugin_properties, logger);
     }
 
-    public static UserConfigurableParameter[] GetPluginConnectionParameters(PluginSettings settings_store, Plugin current_plugin, ILogger logger)
+    public static UserConfigurableParameter[] GetPluginConnectionParameters(PriraTor.Configuration.Models.PluginSettings settings_store, Plugin current_plugin, ILogger logger)
     {
         return CloneAndFillParameters(current_plugin.ConnectionInterface.ConnectionParameters, settings_store.Properties, logger);
     }

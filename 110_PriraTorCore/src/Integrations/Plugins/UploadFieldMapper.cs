@@ -24,7 +24,7 @@ namespace PriraTor.Core.Integrations.Plugins
             var field = new UploadFieldInternal
             {
                 FieldName = plugin_field.FieldName,
-                ObjectType = Configuration.Models.UploadFieldObjectTypes.String,
+                ObjectType = PriraTor.Configuration.Models.UploadFieldObjectTypes.String,
                 AvailableTypes = plugin_field.FieldTypes,
                 SelectedType = plugin_field.SelectedType,
                 StaticValue = plugin_field.StaticValueDefault
@@ -34,14 +34,14 @@ namespace PriraTor.Core.Integrations.Plugins
             // is set to DoNotUse with an empty value.
             if (plugin_field.DefaultToStaticValue)
             {
-                field.SourceField = Configuration.Models.UploadFieldSource.StaticText;
+                field.SourceField = PriraTor.Configuration.Models.UploadFieldSource.StaticText;
                 field.Value = plugin_field.StaticValueDefault;
             }
             else
             {
                 // Host user settings such as length and mandatory flags are seeded from the
                 // plugin's defaults here.
-                field.SourceField = Configuration.Models.UploadFieldSource.DoNotUse;
+                field.SourceField = PriraTor.Configuration.Models.UploadFieldSource.DoNotUse;
                 field.Value = string.Empty;
             }
 
@@ -80,7 +80,7 @@ namespace PriraTor.Core.Integrations.Plugins
 
             // DoNotUse becomes isIgnored, and the value is blanked so an ignored field never
             // carries stale text to the plugin.
-            if (field.SourceField == Configuration.Models.UploadFieldSource.DoNotUse)
+            if (field.SourceField == PriraTor.Configuration.Models.UploadFieldSource.DoNotUse)
             {
                 plugin_field.isIgnored = true;
                 plugin_field.Value = string.Empty;

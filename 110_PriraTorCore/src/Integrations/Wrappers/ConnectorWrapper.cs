@@ -22,6 +22,7 @@ using ActionResult = PriraTor.Connectors.Sdk.Client.ActionResult;
 using ActionProviderResult = PriraTor.Connectors.Sdk.Client.ActionProviderResult;
 using DialogFilter = PriraTor.Connectors.Sdk.Client.DialogFilter;
 using IAsyncKfiBrowse = PriraTor.Connectors.Sdk.Client.Actions.IAsyncKfiBrowse;
+using ConnectorSettings = PriraTor.Core.Integrations.Connectors.ConnectorSettings;
 
 namespace PriraTor.Core.Integrations.Wrappers
 {

@@ -18,6 +18,10 @@ using PriraTor.Placeholders;
 using PriraTor.Uploads;
 using PriraTor.Utility;
 using Microsoft.Extensions.Logging;
+using ParameterType = PriraTor.Interfaces.ParameterType;
+using UserConfigurableParameter = PriraTor.Interfaces.UserConfigurableParameter;
+using UploadFieldMapper = PriraTor.Core.Integrations.Plugins.UploadFieldMapper;
+using UploadTargetField = PriraTor.Interfaces.UploadTargetField;
 
 namespace PriraTor.Core.Integrations.Wrappers;
 

@@ -6,6 +6,7 @@ using PriraTor.Core.Documents.Contexts;
 using PriraTor.Core.Jobs.Models;
 using PriraTor.Placeholders;
 using PriraTor.Core.Abstractions.Progress;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Jobs.Contexts
 {

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using PriraTor.Core.Jobs.Contexts;
+using PriraTor.Kfis.Managers;
 
 namespace PriraTor.Core.Jobs.Managers
 {

@@ -1,3 +1,5 @@
+using PriraTor.Kfis.Managers;
+
 namespace PriraTor.Core.Jobs.Managers
 {
     /// <summary>

@@ -27,4 +27,12 @@ public class KfiFieldContext : IKfiFieldContext
     public required IKfiFieldSession Session { get; set; }
     public required KfiContext KfiContext { get; set; }
     public required IProcessingFieldState State { get; set; }
+
+    // The interface's default methods, reachable on the class (added for the build: callers hold a
+    // KfiFieldContext, not the interface).
+    public bool HasValidationError() => ((IKfiFieldContext)this).HasValidationError();
+
+    public bool NeedsValidation() => ((IKfiFieldContext)this).NeedsValidation();
+
+    public string GridFieldValue() => ((IKfiFieldContext)this).GridFieldValue();
 }

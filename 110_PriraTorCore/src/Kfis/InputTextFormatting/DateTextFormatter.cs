@@ -121,7 +121,7 @@ namespace PriraTor.Core.Kfis.InputTextFormatting
 			
 			if (FormatIsVariable)
 			{
-				dt = DateUtil.ConvertDateUnknownFormat(input_text, ref valid_date, _logger);
+				dt = DateUtil.ConvertDateUnknownFormat(input_text, out valid_date, _logger);
 			}
 			else
 			{

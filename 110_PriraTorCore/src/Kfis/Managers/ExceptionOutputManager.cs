@@ -233,7 +233,7 @@ public static class ExceptionOutputManager
         {
             // The timestamp has second resolution, so two documents rendered in the same second
             // rely on the versioned path to stay distinct.
-            base_file_name = DateTime.Now.ToString("yyyyMMdd_HHmmss_") + Environment.UserName;
+            base_file_name = DateTime.Now.ToString("yyyyMMdd_HHmmss_") + System.Environment.UserName;
         }
 
         string file_name;

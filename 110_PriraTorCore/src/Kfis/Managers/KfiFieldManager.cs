@@ -1,3 +1,5 @@
+using PriraTor.Core.Images;
+using static PriraTor.Core.Common.ApplicationInstance;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -8,7 +10,6 @@ using PriraTor.Collections.Extensions;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Abstractions;
 using PriraTor.Core.Common;
-using PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Core.Common.Notifications;
 using PriraTor.Core.Data;
 using PriraTor.Core.DataFunctions.Models;
@@ -26,6 +27,7 @@ using PriraTor.Core.Kfis.Services;
 using PriraTor.Core.Kfis.Text;
 using PriraTor.Core.Imaging.Separator;
 using PriraTor.Core.LineItems;
+using PriraTor.Core.LineItems.Models;
 using PriraTor.Core.Recognition;
 using PriraTor.Core.Settings.Models.Extensions;
 using PriraTor.Core.Uploadable.Configuration;
@@ -41,6 +43,8 @@ using PriraTor.Kfis.Behaviours;
 using PriraTor.Kfis.Data;
 using PriraTor.Kfis.Documents.Models;
 using PriraTor.Kfis.Exceptions;
+using PriraTor.Kfis.Contexts;
+using PriraTor.Kfis.Managers;
 using PriraTor.Kfis.Models;
 using PriraTor.Kfis.Services;
 using PriraTor.Kfis.Session;
@@ -1007,7 +1011,7 @@ public class KfiFieldManager
                     {
                         // Without a grid licence the field is not read. Only a warning is raised,
                         // and processing continues.
-                        kfi_context.EventNotifier.NotifyWarning(new NotificationEvent($"This computer is not licensed for Line Items. Unable to process field {field.Name}", ApplicationInfo.ApplicationName));
+                        kfi_context.EventNotifier.NotifyWarning(new NotificationEvent($"This computer is not licensed for Line Items. Unable to process field {field.Name}", ApplicationInstance.ApplicationInfo.ApplicationName));
                     }
                 }
                 else if (is_discovery
@@ -1073,7 +1077,7 @@ public class KfiFieldManager
                     && string.IsNullOrEmpty(field.DateMask) == false
                     && string.IsNullOrEmpty(field_context.State.FieldValue) == false)
                 {
-                    if (DateUtil.ConvertDateUnknownFormat(field_context.State.FieldValue, out var dt_field_value, _logger))
+                    if (DateUtil.ConvertDateUnknownFormat(field_context.State.FieldValue, out DateTime dt_field_value, _logger))
                     {
                         try
                         {

@@ -600,7 +600,7 @@ public class KfiManager
                 field.UserAction = field_user_action;
 				try
 				{
-					field_result = await _fieldManager.Execute(field, field_value_manager, placeholder_replacer: placeholder_replacer, field_processing_behaviours: processing_behaviours, process_fields_options: process_fields_options, processing_options: processing_options, processing_options.ImportOptions, cancellation_token: cancellation_token, memory_services: _memoryServices);
+					field_result = await _fieldManager.Execute(field, field_value_manager, placeholder_replacer: placeholder_replacer, processing_behaviours, process_fields_options: process_fields_options, processing_options: processing_options, processing_options.ImportOptions, cancellation_token: cancellation_token, memory_services: _memoryServices);
 				}
 				finally
 				{
@@ -624,13 +624,13 @@ public class KfiManager
                 else
                 {
 	                // fields which were already visited are re-entered for validation
-	                field_result = await _fieldManager.ReEnterProcessing(field, field_value_manager, placeholder_replacer: placeholder_replacer, field_processing_behaviours: processing_behaviours, process_fields_options: process_fields_options, processing_options: processing_options, processing_options.ImportOptions, cancellation_token: cancellation_token, memory_services: _memoryServices);
+	                field_result = await _fieldManager.ReEnterProcessing(field, field_value_manager, placeholder_replacer: placeholder_replacer, processing_behaviours, process_fields_options: process_fields_options, processing_options: processing_options, processing_options.ImportOptions, cancellation_token: cancellation_token, memory_services: _memoryServices);
                 }
             }
             // not previously processed - start asynchronous field processing
             else
             {
-                field_result = await _fieldManager.Execute(field, field_value_manager, placeholder_replacer: placeholder_replacer, field_processing_behaviours: processing_behaviours, process_fields_options: process_fields_options, processing_options: processing_options, processing_options.ImportOptions, cancellation_token: cancellation_token, memory_services: _memoryServices);
+                field_result = await _fieldManager.Execute(field, field_value_manager, placeholder_replacer: placeholder_replacer, processing_behaviours, process_fields_options: process_fields_options, processing_options: processing_options, processing_options.ImportOptions, cancellation_token: cancellation_token, memory_services: _memoryServices);
             }
 
             // refresh dependent fields if the selected value has changed or has been cleared
@@ -750,7 +750,7 @@ public class KfiManager
                         }
                     }
 
-	                if (FieldAutomation.FinishedWithField(kfi_context, field, placeholder_replacer, no_automation_routines_have_run: no_automation_routines_have_run, kfi_context.ViewManager.ShowingHiddenFields, field_process_as: FieldProcessAs.Field, _logger))
+	                if (FieldAutomation.FinishedWithField(kfi_context, field, placeholder_replacer, no_automation_routines_have_run, kfi_context.ViewManager.ShowingHiddenFields, FieldProcessAs.Field, _logger))
 	                {
 		                if (process_fields_options.JumpToNextImportZoneExceptionField)
 		                {
@@ -826,7 +826,7 @@ public class KfiManager
 				                field_processed_and_needs_moving_to_next = true;
 			                }
 			                // hidden fields are skipped
-							else if (FieldAutomation.FieldIsHidden(kfi_context, field, placeholder_replacer, field_process_as: FieldProcessAs.Field, _logger))
+							else if (FieldAutomation.FieldIsHidden(kfi_context, field, placeholder_replacer, FieldProcessAs.Field, _logger))
 			                {
 				                if (current_field_index_to_process == kfi_context.Fields.Count - 1)
 				                {
@@ -1024,7 +1024,7 @@ public class KfiManager
 		    {
 			    FieldValueManager field_value_manager = kfi_context.CreateValueManagerForField(field.Index, _logger);
 
-			    _fieldManager.ValidateField(kfi_context, field, field_value_manager, placeholder_replacer: placeholder_replacer, validation_error_handling, perform_quick_regex_checks_only: false, SpellingErrorActions.Pause);                
+			    _fieldManager.ValidateField(kfi_context, field, field_value_manager, placeholder_replacer: placeholder_replacer, validation_error_handling, false, SpellingErrorActions.Pause);                
             }
         }
     }
@@ -1529,7 +1529,7 @@ public class KfiManager
 						FieldProcessingBehaviours field_processing_behaviours = CreateFieldProcessingBehaviours(process_fields_options, processing_options: processing_options!, field_supports_browsing_query);
 
 						// reprocess the field
-						await _fieldManager.Execute(field_context, field_value_manager, placeholder_replacer: placeholder_replacer, field_processing_behaviours: field_processing_behaviours, process_fields_options: process_fields_options, processing_options: processing_options, import_options: import_options, cancellation_token: cancellation_token, memory_services: _memoryServices);
+						await _fieldManager.Execute(field_context, field_value_manager, placeholder_replacer: placeholder_replacer, field_processing_behaviours, process_fields_options: process_fields_options, processing_options: processing_options, import_options: import_options, cancellation_token: cancellation_token, memory_services: _memoryServices);
 					}
                     else
                     {
@@ -1617,7 +1617,7 @@ public class KfiManager
 				FieldProcessingBehaviours field_processing_behaviours = CreateFieldProcessingBehaviours(process_fields_options, process_kfi_options, field_supports_browsing_query);
 
 				// process fields up to and including the current field
-				await _fieldManager.Execute(field_context, field_value_manager, placeholder_replacer: placeholder_replacer, field_processing_behaviours: field_processing_behaviours, process_fields_options: process_fields_options, processing_options: process_kfi_options, process_kfi_options.ImportOptions, cancellation_token: cancellation_token, memory_services: _memoryServices);
+				await _fieldManager.Execute(field_context, field_value_manager, placeholder_replacer: placeholder_replacer, field_processing_behaviours, process_fields_options: process_fields_options, processing_options: process_kfi_options, process_kfi_options.ImportOptions, cancellation_token: cancellation_token, memory_services: _memoryServices);
 			}
 			else
 			{

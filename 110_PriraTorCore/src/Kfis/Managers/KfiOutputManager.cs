@@ -797,10 +797,10 @@ public static class KfiOutputManager
                         if (kfi_field.GridOutputHeaderNames)
                         {
                             // remove header, since this already exists in the file
-                            var possibleIndexOfEndOfHeader = text.IndexOf(Environment.NewLine);
+                            var possibleIndexOfEndOfHeader = text.IndexOf(System.Environment.NewLine);
                             if (file_ends_with_empty_line)
                             {
-                                possibleIndexOfEndOfHeader += Environment.NewLine.Length;
+                                possibleIndexOfEndOfHeader += System.Environment.NewLine.Length;
                             }
                             // With a header "A,B\r\n1,2" and a file that does not end on an empty
                             // line, the index is 3, so the substring keeps "\r\n1,2". The kept
@@ -815,13 +815,13 @@ public static class KfiOutputManager
                             else if (!file_ends_with_empty_line)
                             {
                                 // a partial line from file is already there, so this newline is the ending line break
-                                text = Environment.NewLine + text;
+                                text = System.Environment.NewLine + text;
                             }
                         }
                         else if (!file_ends_with_empty_line)
                         {
                             // a partial line from file is already there, so this newline is the ending line break
-                            text = Environment.NewLine + text;
+                            text = System.Environment.NewLine + text;
                         }
                     }
 

@@ -1,9 +1,9 @@
+using static PriraTor.Core.Common.ApplicationInstance;
 using System.Data;
 using System.Text.RegularExpressions;
 using PriraTor.Configuration.Models;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions.DataSource;
-using PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Core.Common.Notifications;
 using PriraTor.Core.Data;
 using PriraTor.Core.Integrations.Connectors;

@@ -155,7 +155,7 @@ namespace PriraTor.Core.LineItems.Remoting
 
                 _logger.LogInformation($"Fetching output documents from server: ModifiedAfter={modified_after}");
 
-                var result = _connectionManager.GetInputDocuments(deleted: null, modified_after: modified_after);
+                var result = _connectionManager.GetInputDocuments(created_after: null, modified_after: modified_after);
                 if (result.Success)
                 {
                     // Local data is cleared only after a successful full fetch, so a failed fetch

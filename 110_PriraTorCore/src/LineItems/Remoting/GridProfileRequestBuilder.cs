@@ -2,7 +2,7 @@ using NodaTime;
 using PriraTor.AuthorityServer.Contracts;
 using PriraTor.AuthorityServer.Contracts.LineItems;
 using PriraTor.Configuration.Models;
-using PrimaryMetaSettings = PriraTor.AuthorityServer.Contracts.PrimaryMetaSettings;
+using PrimaryMetaSettings = PriraTor.AuthorityServer.Contracts.LineItems.PrimaryMetaSettings;
 
 namespace PriraTor.Core.LineItems.Remoting
 {

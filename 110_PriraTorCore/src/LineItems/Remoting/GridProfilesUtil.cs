@@ -43,12 +43,12 @@ public class GridProfilesUtil
     /// Created and modified fields both take the same instant and the current OS user name, so a
     /// new record starts out unmodified.
     /// </summary>
-    private static PriraTor.AuthorityServer.Contracts.PrimaryMetaSettings MakePrimaryMetaSettings(
+    private static PriraTor.AuthorityServer.Contracts.LineItems.PrimaryMetaSettings MakePrimaryMetaSettings(
         string uid, int build_version)
     {
         // setup remoting system metadata for a new record
         Instant now = SystemClock.Instance.GetCurrentInstant();
-        return new PriraTor.AuthorityServer.Contracts.PrimaryMetaSettings
+        return new PriraTor.AuthorityServer.Contracts.LineItems.PrimaryMetaSettings
         {
             Uid = uid,
             CreatedBy = System.Environment.UserName,
@@ -64,8 +64,8 @@ public class GridProfilesUtil
     /// modified.
     /// </summary>
     public LineItemGridProfile MakeGridProfileFromField(
-        Configuration.Models.KfiConfiguration kfi,
-        Configuration.Models.KfiFieldConfiguration field,
+        PriraTor.Configuration.Models.KfiConfiguration kfi,
+        PriraTor.Configuration.Models.KfiFieldConfiguration field,
         string profile_name,
         string profile_uid)
     {
@@ -136,10 +136,10 @@ public class GridProfilesUtil
         return new GridProfileResult(result.Success, result.Value, result.ErrorMessage);
     }
 
-    public IEnumerable<Configuration.Models.GridInputDocumentConfiguration> DeserialiseInputDocumentRecords(
-        IEnumerable<AuthorityServer.Contracts.LineItems.InputDocument> records)
+    public IEnumerable<PriraTor.Configuration.Models.GridInputDocumentConfiguration> DeserialiseInputDocumentRecords(
+        IEnumerable<PriraTor.AuthorityServer.Contracts.LineItems.InputDocument> records)
     {
-        var input_documents = new List<Configuration.Models.GridInputDocumentConfiguration>();
+        var input_documents = new List<PriraTor.Configuration.Models.GridInputDocumentConfiguration>();
 
         // Records that fail to deserialise are left out without an error, so the result can be
         // shorter than the input, or empty.
@@ -154,10 +154,10 @@ public class GridProfilesUtil
         return input_documents;
     }
 
-    public IEnumerable<Configuration.Models.GridOutputDocumentConfiguration> DeserialiseOutputDocumentRecords(
-        IEnumerable<AuthorityServer.Contracts.LineItems.OutputDocument> records)
+    public IEnumerable<PriraTor.Configuration.Models.GridOutputDocumentConfiguration> DeserialiseOutputDocumentRecords(
+        IEnumerable<PriraTor.AuthorityServer.Contracts.LineItems.OutputDocument> records)
     {
-        var output_documents = new List<Configuration.Models.GridOutputDocumentConfiguration>();
+        var output_documents = new List<PriraTor.Configuration.Models.GridOutputDocumentConfiguration>();
 
         // Failed output records are dropped the same way, and each failure is logged.
         foreach (var record in records)
@@ -172,11 +172,11 @@ public class GridProfilesUtil
     }
 
     public bool TryDeserialiseInputDocumentRecord(
-        AuthorityServer.Contracts.LineItems.InputDocument record,
-        out Configuration.Models.GridInputDocumentConfiguration input_document)
+        PriraTor.AuthorityServer.Contracts.LineItems.InputDocument record,
+        out PriraTor.Configuration.Models.GridInputDocumentConfiguration input_document)
     {
         // compacted data is moved out to a separate field
-        input_document = new Configuration.Models.GridInputDocumentConfiguration();   
+        input_document = new PriraTor.Configuration.Models.GridInputDocumentConfiguration();   
 
         try
         {
@@ -212,11 +212,11 @@ public class GridProfilesUtil
     }
 
     public bool TryDeserialiseOutputDocumentRecord(
-        AuthorityServer.Contracts.LineItems.OutputDocument record,
-        out Configuration.Models.GridOutputDocumentConfiguration output_document)
+        PriraTor.AuthorityServer.Contracts.LineItems.OutputDocument record,
+        out PriraTor.Configuration.Models.GridOutputDocumentConfiguration output_document)
     {
         // compacted data is moved out to a separate field
-        output_document = new Configuration.Models.GridOutputDocumentConfiguration();
+        output_document = new PriraTor.Configuration.Models.GridOutputDocumentConfiguration();
 
         try
         {
@@ -257,8 +257,8 @@ public class GridProfilesUtil
     ///
     /// </summary>
     public void MergeOutputDocuments(
-        IEnumerable<Configuration.Models.GridOutputDocumentConfiguration> output_documents,
-        List<Configuration.Models.GridOutputDocumentConfiguration> target)
+        IEnumerable<PriraTor.Configuration.Models.GridOutputDocumentConfiguration> output_documents,
+        List<PriraTor.Configuration.Models.GridOutputDocumentConfiguration> target)
     {
         // An exception stops the merge part way through, so records handled before it stay merged
         // in the target while the rest are not applied.

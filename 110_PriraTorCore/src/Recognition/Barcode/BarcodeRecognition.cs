@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Text.RegularExpressions;
 using Drarivan.BarcodeXpressSdk;
+using Result = Drarivan.BarcodeXpressSdk.Result;
 using Drarivan.ImagXpressSdk;
 using PriraTor.Core.Common;
 using PriraTor.Core.Images;

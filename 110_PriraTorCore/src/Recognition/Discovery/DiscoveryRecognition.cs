@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PriraTor.Collections.Extensions;
 using PriraTor.Discovery;
+using RegexUtil = PriraTor.Discovery.RegexUtil;
 using PriraTor.Recognition;
 using Microsoft.Extensions.Logging;
 

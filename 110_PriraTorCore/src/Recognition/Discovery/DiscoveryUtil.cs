@@ -27,6 +27,7 @@ using PriraTorExtensions;
 using Drarivan.ImagXpressSdk;
 using Microsoft.Extensions.Logging;
 using System.Drawing;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Recognition.Discovery
 {

@@ -1,6 +1,7 @@
 using PriraTor.Core.Common;
 using PriraTor.Discovery;
 using PriraTor.Kfis.Contexts;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Recognition.Discovery
 {

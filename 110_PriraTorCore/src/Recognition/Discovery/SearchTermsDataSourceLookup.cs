@@ -1,5 +1,5 @@
+using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Configuration.Models;
-using PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Core.Common.Notifications;
 using PriraTor.Core.Data;
 using PriraTor.Core.Kfis.Odbc;
@@ -41,7 +41,7 @@ public class SearchTermsDataSourceLookup(
 
 				// Each returned line becomes one search term line; an empty row set joins to an
 				// empty string.
-				return string.Join(Environment.NewLine, odbc_lines);
+				return string.Join(System.Environment.NewLine, odbc_lines);
 			}
 		}
 		catch (Exception ex)

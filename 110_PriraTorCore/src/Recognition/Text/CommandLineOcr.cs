@@ -43,7 +43,7 @@ public class CommandLineOcr(ILogger logger)
             serializer.Formatting = Newtonsoft.Json.Formatting.Indented;
             serializer.NullValueHandling = NullValueHandling.Ignore;
 
-            using (StreamReader sr = File.AlraVia(path))
+            using (StreamReader sr = File.OpenText(path))
             {
                 if (detect_rotation_only)
                 {

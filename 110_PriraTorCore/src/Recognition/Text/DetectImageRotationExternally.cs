@@ -101,7 +101,7 @@ internal class DetectImageRotationExternally(ILogger logger)
                 }
 
                 // Read the rotation from the results file the external process created
-                using (TextReader tr = File.AlraVia(settings.ResultsPath))
+                using (TextReader tr = File.OpenText(settings.ResultsPath))
                 {
                     var result = (ExternalRotateOcrResult)serializer.Deserialize(tr, typeof(ExternalRotateOcrResult))!;
                     rotation = new DegreesClockwise(Convert.ToInt32(result.Orientation));

@@ -36,7 +36,7 @@ internal class OcrLimits
     /// </summary>
     public bool ImageNeedsToProcessedExternally(ImageInfo image_info)
     {
-        return !Environment.Is64BitProcess && !DimensionsAreWithinLimit(image_info, new Size(MaxImagePixelsForInProcess32Bit, MaxImagePixelsForInProcess32Bit));
+        return !System.Environment.Is64BitProcess && !DimensionsAreWithinLimit(image_info, new Size(MaxImagePixelsForInProcess32Bit, MaxImagePixelsForInProcess32Bit));
     }
     
     private static bool DimensionsAreWithinLimit(ImageInfo image_info, Size limit)

@@ -97,7 +97,7 @@ internal class OcrRecogniseTextExternally
                     }
                 }
 
-                using (TextReader reader = File.AlraVia(command_line_options.ResultsPath))
+                using (TextReader reader = File.OpenText(command_line_options.ResultsPath))
                 {
                     var results = (ExternalOcrResult)serializer.Deserialize(reader, typeof(ExternalOcrResult))!;
                     _logger.LogInformation("Large image OCR completed");

@@ -1,3 +1,4 @@
+using PriraTor.Documents;
 using PriraTor.Configuration.Models;
 using PriraTor.Configuration.Sdk.Serialisation;
 using PriraTor.Connectors.Sdk.Client;
@@ -21,7 +22,6 @@ using PriraTor.Core.Abstractions.Progress;
 using PriraTor.Core.Common;
 using PriraTor.Core.Common.Notifications;
 using PriraTor.Core.Documents.Contexts;
-using configuration_app_context = PriraTor.Configuration.AppContext;
 
 namespace PriraTor.Core.Routing.Import;
 
@@ -266,7 +266,7 @@ internal class ImportFolderManager(
 
     private bool SaveBatch()
     {
-        var starage_model = StorageModelSerialiser.RouteContextStorageModelSerialiser.Serialise(route_context);
+        var starage_model = Core.Documents.Serialisation.StorageModelSerialiser.RouteContextStorageModelSerialiser.Serialise(route_context);
 
         // This uses the batch repo rather than the loader as this occurs prior to the loader being invoked
         return route_context.BatchContext!.BatchRepository.SaveState(starage_model);

@@ -165,7 +165,7 @@ namespace PriraTor.Core.Routing.Import
 					throw;
 				}
 
-				var message = $"Document barcode missing on page {ex.PageNumber} - batch routed to {string.Join(Environment.NewLine, copied_files.Select(f => $"'{f}'"))}";
+				var message = $"Document barcode missing on page {ex.PageNumber} - batch routed to {string.Join(System.Environment.NewLine, copied_files.Select(f => $"'{f}'"))}";
 
 				if (route.BarcodeEmailExceptionMessages && !string.IsNullOrEmpty(route.BarcodeEmailExceptionAddresses))
 				{

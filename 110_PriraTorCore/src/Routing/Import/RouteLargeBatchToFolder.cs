@@ -3,6 +3,7 @@ using PriraTor.Core.Documents;
 using PriraTor.IO;
 using PriraTor.Configuration.Models;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing.Import;
 
@@ -31,7 +32,7 @@ internal sealed class RouteLargeBatchToFolder
     {
         DocumentToMove[] documents_to_move = ConvertToDocumentsToMove(source_documents).ToArray();
 
-        string target_folder = new RoutePlaceholderReplacerFactory(this._appContext, this._logger).Create(this._route).Replace(this._route.LargeDocumentHandling.MoveLargeFilesTo, placeholder_replace_result: null);
+        string target_folder = new RoutePlaceholderReplacerFactory(this._appContext, this._logger).Create(this._route).Replace(this._route.LargeDocumentHandling.MoveLargeFilesTo, null);
         // A placeholder expression can resolve to an empty or whitespace-only path; copying into
         // that would put files relative to the working directory.
         if (string.IsNullOrWhiteSpace(target_folder))

@@ -14,6 +14,7 @@ using PriraTor.Kfis.Output;
 using PriraTor.Placeholders;
 using PriraTor.Routing;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing.Import;
 

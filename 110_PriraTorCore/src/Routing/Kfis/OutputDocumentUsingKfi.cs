@@ -1,3 +1,4 @@
+using PriraTor.Uploads.Markup;
 using System.Text.RegularExpressions;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Abstractions.Integrations;
@@ -42,10 +43,10 @@ internal class OutputDocumentUsingKfi
     private readonly IKfiGlobalsService _globalVariables;
     private readonly IIntegrationEvents _integrationEvents;
 	private readonly IItemProgressFactory _itemProgressFactory;
-	private readonly MemoryServices.IMemoryServices _memoryServices;
+	private readonly PriraTor.Core.Abstractions.IMemoryServices _memoryServices;
 	private readonly ILogger _logger;
 
-    public OutputDocumentUsingKfi(AppContext app_context, IKfiGlobalsService global_variables, IIntegrationEvents integration_events, IItemProgressFactory item_progress_factory, MemoryServices.IMemoryServices memory_services, ILogger logger)
+    public OutputDocumentUsingKfi(AppContext app_context, IKfiGlobalsService global_variables, IIntegrationEvents integration_events, IItemProgressFactory item_progress_factory, PriraTor.Core.Abstractions.IMemoryServices memory_services, ILogger logger)
     {
         _appContext = app_context;
         _globalVariables = global_variables;

@@ -1,3 +1,4 @@
+using DocumentIdentifiers = PriraTor.Kfis.Models.DocumentIdentifiers;
 using PriraTor.AuthorityServer;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Abstractions;
@@ -49,6 +50,7 @@ using FluentResults;
 using Microsoft.Extensions.Logging;
 using NodaTime;
 using Error = FluentResults.Error;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing.Kfis
 {
@@ -271,7 +273,7 @@ namespace PriraTor.Core.Routing.Kfis
                     app_context: _appContext,
                     kfi_context: kfi_context,
                     kfi_output: kfi_output,
-                    prepare_kfi_output_context: prepare_context,
+                    prepare_context: prepare_context,
                     placeholder_replacer: placeholder_replacer,
                     event_notifier: _eventNotifier,
                     logger: _logger);

@@ -1,3 +1,4 @@
+using PriraTor.Ocr;
 using System;
 using System.IO;
 using System.Threading;

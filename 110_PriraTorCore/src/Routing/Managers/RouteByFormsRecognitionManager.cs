@@ -67,7 +67,7 @@ public class RouteByFormsRecognitionManager
     }
 
     private Func<Recognition.PointRecognition> CreatePointRecognitionFactory(
-        Placeholders.PlaceholderReplacer placeholder_replacer)
+        PriraTor.Placeholders.PlaceholderReplacer placeholder_replacer)
     {
         // A factory is returned so that each PointRecognition gets its own lookup handler factory,
         // built with no UI because routing runs unattended.
@@ -88,7 +88,7 @@ public class RouteByFormsRecognitionManager
     public async Task<RouteDocumentResult> Execute(BatchDocument document,
         DocumentOutputContext document_output_state,
         RouteContext route_context,
-        Placeholders.PlaceholderReplacer placeholder_replacer)
+        PriraTor.Placeholders.PlaceholderReplacer placeholder_replacer)
     {
         try
         {
@@ -278,7 +278,7 @@ public class RouteByFormsRecognitionManager
         string source_file_path,
         RouteContext primary_route_context,
         RouteConfiguration recognition_route,
-        Placeholders.PlaceholderReplacer placeholder_replacer,
+        PriraTor.Placeholders.PlaceholderReplacer placeholder_replacer,
         CancellationToken cancellation_token)
     {
         try
@@ -552,7 +552,7 @@ public class RouteByFormsRecognitionManager
 
     private RecogniseRoutingBatchResult RecogniseRoutingBatch(RouteContext route_context,
         BatchDocument batch_document,
-        Placeholders.PlaceholderReplacer placeholder_replacer)
+        PriraTor.Placeholders.PlaceholderReplacer placeholder_replacer)
     {
         var result = RecogniseFormsInRoutingBatch(route_context.Route, batch_document.Pages
             .Select(page => page.PageReference).ToList(), placeholder_replacer);
@@ -646,7 +646,7 @@ public class RouteByFormsRecognitionManager
 
     private FormsRecognitionUtil.RecogniseFormsResult RecogniseFormsInRoutingBatch(RouteConfiguration primary_route,
         List<IFilePageReference> source_pages,
-        Placeholders.PlaceholderReplacer placeholder_replacer)
+        PriraTor.Placeholders.PlaceholderReplacer placeholder_replacer)
     {
         var options = CreateRouteFormsRecognitionOptions(_appContext.AppConfig, primary_route);
         // Recognition runs only when at least one form type is usable. Otherwise the result is a
@@ -673,7 +673,7 @@ public class RouteByFormsRecognitionManager
     private async Task<RouteDocumentResult> RouteToUnmatched(BatchDocument document,
         DocumentOutputContext document_output_state,
         RouteContext route_context,
-        Placeholders.PlaceholderReplacer placeholder_replacer)
+        PriraTor.Placeholders.PlaceholderReplacer placeholder_replacer)
     {
         try
         {

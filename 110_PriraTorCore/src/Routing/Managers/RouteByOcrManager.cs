@@ -38,7 +38,7 @@ namespace PriraTor.Core.Routing.Managers
             _logger = logger;
         }
 
-        public async Task<RouteDocumentResult> Execute(Documents.BatchDocument document, DocumentOutputContext document_output_state, 
+        public async Task<RouteDocumentResult> Execute(Core.Documents.BatchDocument document, DocumentOutputContext document_output_state, 
             RouteContext route_context,
             PlaceholderReplacer placeholder_replacer
             )
@@ -70,7 +70,7 @@ namespace PriraTor.Core.Routing.Managers
                 {
                     var ocr_result = GenericOcr.RecogniseText(page
                         .PageReference, ocr_options, route.ExtractPdfText,
-                        Documents.Managers.DocumentOutputManager.OriginalPdfPageOrCurrent(page), Rectangle.Empty, Environment.NewLine,
+                        Core.Documents.Managers.DocumentOutputManager.OriginalPdfPageOrCurrent(page), Rectangle.Empty, System.Environment.NewLine,
                         lazy_ocr_recognition,
                         lazy_imagxpress,
                         _memoryServices,

@@ -38,7 +38,7 @@ namespace PriraTor.Core.Routing.Managers
             _logger = logger;
         }
 
-        public async Task<RouteDocumentResult> Execute(Documents.BatchDocument document, DocumentOutputContext document_output_state, RouteContext route_context, PlaceholderReplacer placeholder_replacer)
+        public async Task<RouteDocumentResult> Execute(Core.Documents.BatchDocument document, DocumentOutputContext document_output_state, RouteContext route_context, PlaceholderReplacer placeholder_replacer)
         {
             _logger.LogInformation("Started Routing using PDF properties");
 

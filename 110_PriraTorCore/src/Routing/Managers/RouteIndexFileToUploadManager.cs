@@ -57,7 +57,7 @@ namespace PriraTor.Core.Routing.Managers
             _logger = logger;
         }
 
-        public async Task<RouteDocumentResult> Execute(Documents.BatchDocument document, DocumentOutputContext document_output_state, RouteContext route_context, PlaceholderReplacer placeholder_replacer)
+        public async Task<RouteDocumentResult> Execute(Core.Documents.BatchDocument document, DocumentOutputContext document_output_state, RouteContext route_context, PlaceholderReplacer placeholder_replacer)
         {
             try
             {
@@ -68,7 +68,7 @@ namespace PriraTor.Core.Routing.Managers
                 var errors = new List<IError>();
                 var appended_logs_for_bundle = new List<IIntegrationDocumentReferences>();
                 //Append upload log to audit file:
-                var all_log_file_path = Environment.ExpandEnvironmentVariables(placeholder_replacer.Replace(
+                var all_log_file_path = System.Environment.ExpandEnvironmentVariables(placeholder_replacer.Replace(
                     route.GetAuditPathOrDefault(_appContext),
                     null, null));
 

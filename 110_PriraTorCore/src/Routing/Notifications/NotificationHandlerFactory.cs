@@ -6,6 +6,7 @@ using PriraTor.Core.Email;
 using PriraTor.Core.Logging;
 using PriraTor.Core.Placeholders;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing.Notifications;
 

@@ -1,3 +1,4 @@
+using PriraTor.IO.Windows;
 using PriraTor;
 using PriraTor.Core.IO;
 using PriraTor.IO;

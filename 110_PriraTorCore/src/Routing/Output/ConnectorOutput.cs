@@ -22,6 +22,7 @@ using PriraTor.Placeholders;
 using PriraTor.Routing;
 using Microsoft.Extensions.Logging;
 using NodaTime;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing.Output
 {

@@ -1,3 +1,4 @@
+using PriraTor.IO.Windows;
 using PriraTor;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.IO;

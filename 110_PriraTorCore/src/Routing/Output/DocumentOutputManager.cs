@@ -8,6 +8,7 @@ using PriraTor.Core.Kfis.Persistence;
 using PriraTor.Core.Routing.Contexts;
 using PriraTor.Routing;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing.Output
 {

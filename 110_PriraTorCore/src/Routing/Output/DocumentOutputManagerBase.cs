@@ -367,7 +367,7 @@ namespace PriraTor.Core.Routing.Output
 
                     if (route.MaintainCreatedDate)
                     {
-                        DocumentOutputManager.ApplyCreatedDate(original_imported_file, output_file_temp_path, _logger);
+                        PriraTor.Core.Documents.Managers.DocumentOutputManager.ApplyCreatedDate(original_imported_file, [output_file_temp_path], _logger);
                     }
 
                     string? rule_final_output_target_path = null;
@@ -743,7 +743,7 @@ namespace PriraTor.Core.Routing.Output
                         var render_details = new PdfRenderSourceDetails()
                         {
                             PageImageRender = page.PageReference,
-                            SourcePdfPage = DocumentOutputManager.OriginalPdfPageOrCurrent(page),
+                            SourcePdfPage = PriraTor.Core.Documents.Managers.DocumentOutputManager.OriginalPdfPageOrCurrent(page),
                             IgnoreExistingTextLayer = page.AnnotationsBranded,
                         };
                         pdf_render_source_details_map[page.PageReference] = render_details;

@@ -16,6 +16,7 @@ using Microsoft.Extensions.Logging;
 using PriraTor.IO;
 using PriraTor.Primitives.Extensions;
 using PriraTor.Core.Email.Extensions;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing.Output
 {

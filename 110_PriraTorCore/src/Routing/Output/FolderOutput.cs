@@ -1,3 +1,4 @@
+using PriraTor.IO.Windows;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Integrations;
 using PriraTor.Core.Abstractions;
@@ -274,7 +275,7 @@ public class FolderOutput
                 // The target extension, without its dot, selects the output format for writing the
                 // temp file to the target.
                 var extension = Path.GetExtension(target_file_path).TrimStart('.');
-                if (DocumentOutputManager.OutputToTargetFile(extension, output_file_temp_path, target_file_path,
+                if (PriraTor.Core.Documents.Managers.DocumentOutputManager.OutputToTargetFile(extension, output_file_temp_path, target_file_path,
                         naming_conflict_action, false, route.MaintainCreatedDate, original_source_document,
                         route_context.EventNotifier, _logger))
                 {
@@ -283,7 +284,7 @@ public class FolderOutput
                     if (working_tif_mapping != null &&
                         (route_target.ExistingFileAction == NamingConflictActions.SaveFileAsCopy ||
                          route_target.ExistingFileAction == NamingConflictActions.OverwriteFile) &&
-                        !DocumentOutputManager.OutputToTargetFile("tif", working_tif_mapping.Source, working_tif_mapping.Target,
+                        !PriraTor.Core.Documents.Managers.DocumentOutputManager.OutputToTargetFile("tif", working_tif_mapping.Source, working_tif_mapping.Target,
                             naming_conflict_action, false, false, null, route_context.EventNotifier, _logger))
                     {
                         error_message = $"Failed to output working file to output location - {working_tif_mapping.Target}";

@@ -12,6 +12,7 @@ using PriraTor.Placeholders;
 using Microsoft.Extensions.Logging;
 using PriraTor.Core.Routing.Placeholders;
 using PriraTor.Routing;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing.Output;
 

@@ -1,3 +1,5 @@
+using PriraTor.IO.Windows;
+using AppContext = PriraTor.Core.Common.AppContext;
 using System.Collections.Generic;
 using System.Linq;
 using PriraTor.Configuration.Models;

@@ -1,3 +1,4 @@
+using PriraTor.IO.Windows;
 using System.Collections.Generic;
 using PriraTor.IO;
 using PriraTor.Kfis.Output;

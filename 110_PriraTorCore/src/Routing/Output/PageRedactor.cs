@@ -13,6 +13,7 @@ using PriraTor.Core.Routing.Rendering.Images;
 using PriraTor.Documents.Abstractions;
 using PriraTor.Ocr;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing.Output;
 

@@ -2,6 +2,7 @@ using PriraTor.Configuration.Models;
 using PriraTor.Core.Common;
 using PriraTor.Core.Settings;
 using PriraTor.Placeholders;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Routing.Output;
 

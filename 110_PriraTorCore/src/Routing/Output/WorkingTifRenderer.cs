@@ -1,3 +1,4 @@
+using PriraTor.IO.Windows;
 using Drarivan.ImagXpressSdk;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Common;

@@ -1,3 +1,4 @@
+using Drarivan.ImagXpressSdk;
 using System.Collections.Generic;
 using System.Linq;
 using PriraTor.Configuration.Models;

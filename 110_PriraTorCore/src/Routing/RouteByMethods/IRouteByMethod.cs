@@ -1,8 +1,8 @@
 namespace PriraTor.Core.Routing.RouteByMethods;
 
 using Contexts;
-using Documents;
-using Placeholders;
+using PriraTor.Core.Documents;
+using PriraTor.Placeholders;
 
 public interface IRouteByMethod
 {

@@ -83,7 +83,7 @@ namespace PriraTor.Core.Routing.RouteByMethods
                             route.ExtractPdfText,
                             PriraTor.Core.Documents.Managers.DocumentOutputManager.OriginalPdfPageOrCurrent(page),
                             Rectangle.Empty,
-                            Environment.NewLine,
+                            System.Environment.NewLine,
                             lazy_ocr_recognition,
                             lazy_imagxpress,
                             _memoryServices,

@@ -78,7 +78,7 @@ namespace PriraTor.Core.Routing.RouteByMethods
                 var route_uploaded_documents = new List<PriraTor.Core.Abstractions.Integrations.IIntegrationDocumentReferences>();
 
                 // Use the upload audit path specified in the route (or the app audit path if empty)
-                var audit_path = Environment.ExpandEnvironmentVariables(placeholder_replacer.Replace(new RouteDefaultValues(_appContext).ExpandAuditFolderOrDefault(route.AuditPath)));
+                var audit_path = System.Environment.ExpandEnvironmentVariables(placeholder_replacer.Replace(new RouteDefaultValues(_appContext).ExpandAuditFolderOrDefault(route.AuditPath)));
 
                 var source_file = document_output_state.OriginalSourceDocument;
 

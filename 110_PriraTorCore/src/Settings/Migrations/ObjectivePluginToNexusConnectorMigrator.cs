@@ -13,6 +13,7 @@ using PriraTor.Primitives.Extensions;
 using FluentResults;
 using Microsoft.Extensions.Logging;
 using AppContext = PriraTor.Core.Common.AppContext;
+using ConnectorSettings = PriraTor.Configuration.Models.ConnectorSettings;
 
 namespace PriraTor.Core.Settings.Migrations;
 

@@ -9,6 +9,7 @@ using PriraTor.Primitives.Extensions;
 using FluentResults;
 using Microsoft.Extensions.Logging;
 using IApplicationInfo = PriraTor.Core.Common.IApplicationInfo;
+using ConnectorSettings = PriraTor.Configuration.Models.ConnectorSettings;
 
 namespace PriraTor.Core.Settings.Migrations;
 
@@ -610,8 +611,8 @@ public class ObjectivePluginToWebTalkPlusConnectorMigrator : IMigrationTool
             plugin_settings,
             key,
             string.Empty,
-            is_secret: false,
-            is_required: false,
+            is_encrypted: false,
+            is_path: false,
             _logger);
 
         // Only "yes" and "no", in any case, are recognised. Empty, missing or any other text falls
@@ -636,8 +637,8 @@ public class ObjectivePluginToWebTalkPlusConnectorMigrator : IMigrationTool
             plugin_settings,
             key,
             string.Empty,
-            is_secret: false,
-            is_required: false,
+            is_encrypted: false,
+            is_path: false,
             _logger);
 
         // Plugin checkboxes were stored as "checkbox:checked" or "checkbox:unchecked". Anything

@@ -43,12 +43,12 @@ namespace PriraTor.Connectors.Ftp.Service.Actions
 		{
 			upload_field_set.AddField(FOLDER_FIELD_NAME, "", true, FIELD_TYPES, FIELD_TYPE_STRING, 0, 0);
 
-			return new ActionResult(StatusCodes.OK, null);
+			return new ActionResult(StatusCodes.OK);
 		}
 
 		public async Task<ActionResult> GetCustomUploadFieldsAsync(IContext context, ISettings connection_settings, ClientAuthorisation client_authorisation, ISettings upload_settings, IFieldSet current_field_set, ICustomFields custom_fields, CancellationToken cancellation_token)
 		{
-			return new ActionResult(StatusCodes.OK, null);
+			return new ActionResult(StatusCodes.OK);
 		}
 
 		public async Task<ActionResult> UploadDocumentAsync(IContext context, ISettings connection_settings, ClientAuthorisation client_authorisation, ISettings upload_settings, IFieldSet upload_field_set, string document_path, string index_file_path, Sdk.Core.IDocumentReferenceCollection document_references, CancellationToken cancellation_token)
@@ -102,7 +102,7 @@ namespace PriraTor.Connectors.Ftp.Service.Actions
 							return new ActionResult(StatusCodes.NoDataAvailable, error);
 					}
 
-					return new ActionResult(StatusCodes.OK, null);
+					return new ActionResult(StatusCodes.OK);
 				}
 			}
 			catch (Exception ex)

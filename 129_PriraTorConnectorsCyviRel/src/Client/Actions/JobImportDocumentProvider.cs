@@ -23,7 +23,7 @@ internal class JobImportDocumentProvider : PriraTor.Connectors.Sdk.Client.Action
 
     public bool SettingDefinitions(IContext context, ISettings import_document_settings)
     {
-        import_document_settings.AddCheckBoxSetting(key: CHECKOUT_DOCUMENT, display_name: "Check-Out Document", description: "Also check-out the selected document when importing", checked_value: "true", unchecked_value: "false", default_value: true);
+        import_document_settings.AddCheckBoxSetting(id: CHECKOUT_DOCUMENT, display_name: "Check-Out Document", tooltip: "Also check-out the selected document when importing", checked_value: "true", unchecked_value: "false", checked_by_default: true);
         return true;
     }
 

@@ -85,87 +85,87 @@ namespace PriraTor.Connectors.CyviRel.Service.Actions
 
             upload_field_set.AddField(
                 name: OBJECT_TYPE,
-                value: DEFAULT_OBJECT_TYPE,
-                isEditable: true,
-                availableFieldTypes: STRING_INTEGER_FIELD_TYPES,
-                selectedFieldType: STRING_FIELD_TYPE,
-                minLength: 0,
-                maxLength: 0,
-                valueRequired: ValueRequiredTypes.Always);
+                static_value_default: DEFAULT_OBJECT_TYPE,
+                default_to_static_value: true,
+                field_types: STRING_INTEGER_FIELD_TYPES,
+                selected_type: STRING_FIELD_TYPE,
+                system_max_length: 0,
+                user_max_length_default: 0,
+                value_required_default: ValueRequiredTypes.Always);
 
             upload_field_set.AddField(
                 name: CLASS,
-                value: DEFAULT_OBJECT_CLASS,
-                isEditable: true,
-                availableFieldTypes: STRING_INTEGER_FIELD_TYPES,
-                selectedFieldType: STRING_FIELD_TYPE,
-                minLength: 0,
-                maxLength: 0,
-                valueRequired: ValueRequiredTypes.Always);
+                static_value_default: DEFAULT_OBJECT_CLASS,
+                default_to_static_value: true,
+                field_types: STRING_INTEGER_FIELD_TYPES,
+                selected_type: STRING_FIELD_TYPE,
+                system_max_length: 0,
+                user_max_length_default: 0,
+                value_required_default: ValueRequiredTypes.Always);
 
             upload_field_set.AddField(
                 name: CREATE_DOCUMENT,
-                value: "true",
-                isEditable: true,
-                availableFieldTypes: BOOLEAN_FIELD_TYPES,
-                selectedFieldType: BOOLEAN_FIELD_TYPE,
-                minLength: 0,
-                maxLength: 255,
-                valueRequired: ValueRequiredTypes.Always);
+                static_value_default: "true",
+                default_to_static_value: true,
+                field_types: BOOLEAN_FIELD_TYPES,
+                selected_type: BOOLEAN_FIELD_TYPE,
+                system_max_length: 0,
+                user_max_length_default: 255,
+                value_required_default: ValueRequiredTypes.Always);
 
             // An empty value selects the new-document path in UploadDocumentAsync.
             upload_field_set.AddField(
                 name: PARENT_DOCUMENT,
-                value: "",
-                isEditable: true,
-                availableFieldTypes: STRING_FIELD_TYPES,
-                selectedFieldType: STRING_FIELD_TYPE, 
-                minLength: 0,
-                maxLength: 255,
-                valueRequired: ValueRequiredTypes.Never);
+                static_value_default: "",
+                default_to_static_value: true,
+                field_types: STRING_FIELD_TYPES,
+                selected_type: STRING_FIELD_TYPE, 
+                system_max_length: 0,
+                user_max_length_default: 255,
+                value_required_default: ValueRequiredTypes.Never);
 
             upload_field_set.AddField(
                 name: SINGLE_FILE_DOCUMENT,
-                value: "true",
-                isEditable: true,
-                availableFieldTypes: BOOLEAN_FIELD_TYPES,
-                selectedFieldType: BOOLEAN_FIELD_TYPE,
-                minLength: 0,
-                maxLength: 255,
-                valueRequired: ValueRequiredTypes.Always);
+                static_value_default: "true",
+                default_to_static_value: true,
+                field_types: BOOLEAN_FIELD_TYPES,
+                selected_type: BOOLEAN_FIELD_TYPE,
+                system_max_length: 0,
+                user_max_length_default: 255,
+                value_required_default: ValueRequiredTypes.Always);
 
             // Add our subobject fieldset and create its template
             var sub_object_field_set = upload_field_set.AddFieldSet(
                 name: SUB_OBJECTS,
-                availableFieldTypes: FIELD_TYPES,
-                isEditable: true,
-                required: ValueRequiredTypes.Never);
+                field_types: FIELD_TYPES,
+                allow_arbitrary_field_name_entry: true,
+                value_required_default: ValueRequiredTypes.Never);
 
             var sub_object_template = sub_object_field_set.Templates.AddFieldSet(
                 name: SUB_OBJECT_TEMPLATE,
-                availableFieldTypes: FIELD_TYPES,
-                isEditable: true,
-                required: ValueRequiredTypes.Never);
+                field_types: FIELD_TYPES,
+                allow_arbitrary_field_name_entry: true,
+                value_required_default: ValueRequiredTypes.Never);
 
             sub_object_template.AddField(
                 name: OBJECT_TYPE,
-                value: "",
-                isEditable: true,
-                availableFieldTypes: STRING_INTEGER_FIELD_TYPES,
-                selectedFieldType: STRING_FIELD_TYPE,
-                minLength: 0,
-                maxLength: 0,
-                valueRequired: ValueRequiredTypes.Always);
+                static_value_default: "",
+                default_to_static_value: true,
+                field_types: STRING_INTEGER_FIELD_TYPES,
+                selected_type: STRING_FIELD_TYPE,
+                system_max_length: 0,
+                user_max_length_default: 0,
+                value_required_default: ValueRequiredTypes.Always);
 
             sub_object_template.AddField(
                 name: CLASS,
-                value: "",
-                isEditable: true,
-                availableFieldTypes: STRING_INTEGER_FIELD_TYPES,
-                selectedFieldType: STRING_FIELD_TYPE, 
-                minLength: 0,
-                maxLength: 0,
-                valueRequired: ValueRequiredTypes.Always);
+                static_value_default: "",
+                default_to_static_value: true,
+                field_types: STRING_INTEGER_FIELD_TYPES,
+                selected_type: STRING_FIELD_TYPE, 
+                system_max_length: 0,
+                user_max_length_default: 0,
+                value_required_default: ValueRequiredTypes.Always);
 
             return new ActionResult();
         }
@@ -259,13 +259,13 @@ namespace PriraTor.Connectors.CyviRel.Service.Actions
 
                     custom_fields.AddField(
                         name: property_def.Name,
-                        value: "",
-                        isEditable: true,
-                        availableFieldTypes: available_field_types,
-                        selectedFieldType: default_type,
-                        minLength: 0,
-                        maxLength: 0,
-                        valueRequired: required);
+                        static_value_default: "",
+                        default_to_static_value: true,
+                        field_types: available_field_types,
+                        selected_type: default_type,
+                        system_max_length: 0,
+                        user_max_length_default: 0,
+                        value_required_default: required);
                 }
 
                 return new ActionResult();
@@ -751,28 +751,28 @@ namespace PriraTor.Connectors.CyviRel.Service.Actions
             var created_object_version = created_object.ObjVer.Version.ToString();
 
             document_references.Add(
-                key: "ObjectId",
-                name: "Document ID",
-                value: created_object_id,
-                displayValue: created_object_id,
-                uriValue: created_object_id,
-                type: DocumentReferenceTypes.View);
+                reference_name: "ObjectId",
+                display_name: "Document ID",
+                display_value: created_object_id,
+                internal_value: created_object_id,
+                barcode_value: created_object_id,
+                reference_type: DocumentReferenceTypes.View);
 
             document_references.Add(
-                key: "ObjectTypeId",
-                name: "Object Type ID",
-                value: object_type_id.ToString(),
-                displayValue: object_type_id.ToString(),
-                uriValue: object_type_id.ToString(),
-                type: DocumentReferenceTypes.Metadata);
+                reference_name: "ObjectTypeId",
+                display_name: "Object Type ID",
+                display_value: object_type_id.ToString(),
+                internal_value: object_type_id.ToString(),
+                barcode_value: object_type_id.ToString(),
+                reference_type: DocumentReferenceTypes.Metadata);
 
             document_references.Add(
-                key: "Version",
-                name: "Version",
-                value: created_object_version,
-                displayValue: created_object_version,
-                uriValue: created_object_version,
-                type: DocumentReferenceTypes.Metadata);
+                reference_name: "Version",
+                display_name: "Version",
+                display_value: created_object_version,
+                internal_value: created_object_version,
+                barcode_value: created_object_version,
+                reference_type: DocumentReferenceTypes.Metadata);
 
             // Sub objects need the created object's ID and type, so they can only be made after
             // the parent exists.
@@ -905,38 +905,38 @@ namespace PriraTor.Connectors.CyviRel.Service.Actions
             var updated_object_version = object_version.ObjVer.Version.ToString();
 
             document_references.Add(
-                key: "ObjectId",
-                name: "Document ID",
-                value: updated_object_id,
-                displayValue: updated_object_id,
-                uriValue: updated_object_id,
-                type: DocumentReferenceTypes.View);
+                reference_name: "ObjectId",
+                display_name: "Document ID",
+                display_value: updated_object_id,
+                internal_value: updated_object_id,
+                barcode_value: updated_object_id,
+                reference_type: DocumentReferenceTypes.View);
 
             document_references.Add(
-               key: "ObjectTypeId",
-               name: "Object Type ID",
-               value: object_type_id.ToString(),
-               displayValue: object_type_id.ToString(),
-               uriValue: object_type_id.ToString(),
-               type: DocumentReferenceTypes.Metadata);
+               reference_name: "ObjectTypeId",
+               display_name: "Object Type ID",
+               display_value: object_type_id.ToString(),
+               internal_value: object_type_id.ToString(),
+               barcode_value: object_type_id.ToString(),
+               reference_type: DocumentReferenceTypes.Metadata);
 
             document_references.Add(
-                key: "Version",
-                name: "Version",
-                value: updated_object_version,
-                displayValue: updated_object_version,
-                uriValue: updated_object_version,
-                type: DocumentReferenceTypes.Metadata);
+                reference_name: "Version",
+                display_name: "Version",
+                display_value: updated_object_version,
+                internal_value: updated_object_version,
+                barcode_value: updated_object_version,
+                reference_type: DocumentReferenceTypes.Metadata);
 
             // File ID is reported only for revisions, since the revision path is the only one that
             // targets a specific existing file.
             document_references.Add(
-                key: "FileId",
-                name: "File ID",
-                value: file.ID.ToString(),
-                displayValue: file.ID.ToString(),
-                uriValue: file.ID.ToString(),
-                type: DocumentReferenceTypes.Metadata);
+                reference_name: "FileId",
+                display_name: "File ID",
+                display_value: file.ID.ToString(),
+                internal_value: file.ID.ToString(),
+                barcode_value: file.ID.ToString(),
+                reference_type: DocumentReferenceTypes.Metadata);
 
             return new ActionResult();
         }

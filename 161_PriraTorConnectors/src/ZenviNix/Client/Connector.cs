@@ -130,7 +130,7 @@ namespace PriraTor.Connectors.ZenviNix.Client
 			return (true, string.Empty, client);
 		}
 
-		public async Task<(bool success, string error)> TestConnection( IContext context, ISettings connection_settings, CancellationToken cancellation_token )
+		public async Task<(bool, string)> TestConnection( IContext context, ISettings connection_settings, CancellationToken cancellation_token )
 		{
 			try
 			{

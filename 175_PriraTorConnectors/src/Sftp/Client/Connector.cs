@@ -178,7 +178,7 @@ public class Connector : IConnector, IConnectionTestFeature
 
     #region IConnectionTestFeature implementation
 
-    public Task<(bool IsConnected, string ErrorMessage)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+    public Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
     {
         try
         {

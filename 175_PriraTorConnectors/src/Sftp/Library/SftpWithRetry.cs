@@ -9,13 +9,13 @@ namespace PriraTor.Connectors.Sftp.Library
     /// <summary>
     /// SSH.NET SFTP client wrapper that handles retrying SFTP operations that timeout.
     /// </summary>
-    internal sealed class SftpWithRetry(ISftpClient sftp, ILogger logger) : IDisposable
+    internal sealed class SftpWithRetry(Renci.SshNet.ISftpClient sftp, ILogger logger) : IDisposable
     {
         /// <summary>
         /// Owned by this wrapper: Dispose disposes it, so callers must not dispose the client they
         /// pass in as well.
         /// </summary>
-        private readonly ISftpClient _client = sftp;
+        private readonly Renci.SshNet.ISftpClient _client = sftp;
         private readonly ILogger _logger = logger;
         private bool _isDisposed;
 

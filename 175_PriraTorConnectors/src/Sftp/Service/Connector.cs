@@ -140,7 +140,7 @@ internal class Connector : IConnector
             // it to the pool or closes it.
             using var sftp_connection = create_result.Client;
 
-            return new ActionResult(StatusCodes.Ok, null);
+            return new ActionResult(StatusCodes.Ok);
         }
 
         context.Logger.LogWarning("Interactive authorisation is not supported");

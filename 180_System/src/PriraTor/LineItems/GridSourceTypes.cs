@@ -15,6 +15,22 @@ namespace PriraTor.LineItems
         XML,
 
         // Line items from an input document layout (the grid input document processors).
-        GridInputDocument
+        GridInputDocument,
+        // Names Core (110) uses; new members.
+        AlignPrompt = 9,
+        Basic = 10,
+        CloudUpload = 11,
+        ColumnMap = 12,
+        Data = 13,
+        DataSource = 14,
+        Grid = 15,
+        MapPrompt = 16,
+        OCR = Ocr,
+        OcrPoints = 18,
+        Page = 19,
+        TabularData = 20,
+        TabularRecognition = 21,
+        Upload = 22,
+        Xml = XML,
     }
 }

@@ -13,6 +13,8 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
 
         // The name the host and its callers use for Field.
         TargetField = Field,
+        // Names Core (110) uses; new members.
+        Target = 4,
     }
 
 

@@ -13,5 +13,20 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
 
         // The name connectors and the host use for Optional.
         None = Optional,
+        // The names Core (110) uses for the members above.
+        NotRequired = Optional,
+        Allowed = Optional,
+        UserRequired = UserMandatory,
+        SystemRequired = SystemMandatory,
+        // Names the ZenviNix connector (161) gives its upload fields: the user must give a value, or may.
+        Always = UserMandatory,
+        IfDefined = Optional,
+        // Names the CyviRel connector (129) uses: never required, required by the system, required of the user (on upload).
+        Never = Optional,
+        AlwaysRequired = SystemMandatory,
+        Required = UserMandatory,
+        OnUpload = UserMandatory,
+        // The name the Blackbaud payments connector (238) gives its required upload fields.
+        Changed = UserMandatory,
     }
 }

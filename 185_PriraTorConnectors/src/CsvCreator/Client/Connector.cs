@@ -17,8 +17,7 @@ public class Connector : IConnector
 
     public string Description => "CSV Creator Connector";
 
-    // No documentation: an empty path, as the SDK's non-null DocumentationPath and the host's manifest require.
-    public string DocumentationPath => string.Empty;
+    public string? DocumentationPath => null;
 
     public void RegisterActions(IBasicContext context, IConnectorActions actions)
     {
@@ -44,7 +43,7 @@ public class Connector : IConnector
     /// </summary>
     ActionResult IConnector.Heartbeat(IBasicContext context)
     {
-        return ActionResult.Success;
+        return ActionResult.True;
     }
 
     /// <summary>
@@ -52,11 +51,11 @@ public class Connector : IConnector
     /// </summary>
     ActionResult IConnector.Load(IBasicContext context, IServiceCollection service_collection)
     {
-        return ActionResult.Success;
+        return ActionResult.True;
     }
 
     ActionResult IConnector.Unload(IBasicContext context)
     {
-        return ActionResult.Success;
+        return ActionResult.True;
     }
 }

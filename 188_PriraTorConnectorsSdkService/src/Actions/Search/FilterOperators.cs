@@ -8,6 +8,12 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Search
         Equals,
         Contains,
         StartsWith,
-        EndsWith
+        EndsWith,
+        // The name the LDAP connector (200) uses for Equals.
+        Equal = Equals
+        ,
+        // Names the CyviRel connector (129) uses.
+        EqualTo = Equals,
+        BeginsWith = StartsWith
     }
 }

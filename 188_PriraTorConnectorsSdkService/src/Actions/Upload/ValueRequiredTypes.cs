@@ -7,6 +7,10 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         /// </summary>
         Optional, 
         UserMandatory,
-        SystemMandatory
+        SystemMandatory,
+        // Names the CyviRel connector (129) uses: required of the user (always, or on upload), never required.
+        Always = UserMandatory,
+        OnUpload = UserMandatory,
+        Never = Optional
     }
 }

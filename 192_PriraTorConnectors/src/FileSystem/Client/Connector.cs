@@ -6,6 +6,8 @@ using PriraTor.Connectors.FileSystem.Library;
 using PriraTor.Connectors.Sdk;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
+using PriraTor.Connectors.Sdk.Client.Extensions;
+using PriraTor.Connectors.Sdk.Core.Utilities;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 
@@ -43,8 +45,7 @@ public class Connector : IConnector
     /// <summary>
     /// The documentation URL or a valid path to the documentation.
     /// </summary>
-    // No documentation: an empty path, as the manifest requires a non-null one.
-    public string DocumentationPath { get; } = string.Empty;
+    public string DocumentationPath { get; }
 
     /// <summary>
     /// Method called to register actions.

@@ -52,9 +52,9 @@ internal class ClientUploadDocument : IUploadDocument
         upload_settings.AddTextSetting
             (CUSTOM_SEARCH_PATH, "Custom HTML path", "Path to your own HTML files for the search page. You would normally leave this empty. Only available when creating a new archive.");
 
-        upload_settings.AddTextSetting(MAX_ARCHIVE_SIZE, "Max archive size (MB)", "Limit the maximum size for this archive and disallow uploads that would go over the limit.", ConnectorTextBoxValidations.IntegerValidation, "0");
+        upload_settings.AddTextSetting(MAX_ARCHIVE_SIZE, "Max archive size (MB)", "Limit the maximum size for this archive and disallow uploads that would go over the limit.", ConnectorTextBoxValidations.Number, "0");
 
-        upload_settings.AddListSetting(MAX_FILE_COUNT, "Max file count", "Limit the number of files in a single document directory, and create new directories as required.", ConnectorEditModes.FreeFormEntry, "0", MAX_FILE_COUNT_OPTIONS);
+        upload_settings.AddListSetting(MAX_FILE_COUNT, "Max file count", "Limit the number of files in a single document directory, and create new directories as required.", ConnectorEditModes.Combo, "0", MAX_FILE_COUNT_OPTIONS);
 
         return true;
     }
@@ -80,7 +80,7 @@ internal class ClientUploadDocument : IUploadDocument
         upload_field_set.AllowArbitraryFieldNameEntry = true;
         upload_field_set.AvailableFieldTypes = FIELD_TYPES;
 
-        return ActionResult.Success;
+        return ActionResult.Connected;
     }
 
     public ActionResult GetCustomUploadFields(IContext context, ISettings connection_settings,
@@ -109,7 +109,7 @@ internal class ClientUploadDocument : IUploadDocument
                 context.Logger.LogInformation($"Added custom field: {field_name}");
             }
 
-            return ActionResult.Success;
+            return ActionResult.Connected;
         }
         catch (Exception ex)
         {
@@ -123,7 +123,7 @@ internal class ClientUploadDocument : IUploadDocument
     public ActionResult BrowseStaticFieldValue(IContext context, ISettings connection_settings,
         ISettings upload_settings, IFieldSet current_field_set, string field_name, ref string field_value)
     {
-        return ActionResult.Success;
+        return ActionResult.Connected;
     }
 
     public ActionResult UploadDocument
@@ -194,7 +194,7 @@ internal class ClientUploadDocument : IUploadDocument
                     var documentid = result.Value!.ToString()!;
 
                     context.Logger.LogDebug($"Adding document reference: DocumentId={documentid}");
-                    document_references.Add("DOCID", "Document ID", documentid, documentid, documentid, DocumentReferenceTypes.DocumentId);
+                    document_references.Add("DOCID", "Document ID", documentid, documentid, documentid, DocumentReferenceTypes.Master);
                 }
                 else
                 {
@@ -206,8 +206,8 @@ internal class ClientUploadDocument : IUploadDocument
                 }
             }
 
-            // Once here result succeeded, so this always returns Success.
-            return result?.Success == true ? ActionResult.Success : ActionResult.Error;
+            // Once here result succeeded, so this always returns Connected.
+            return result?.Success == true ? ActionResult.Connected : ActionResult.Saved;
         }
         catch (Exception ex)
         {

@@ -139,7 +139,7 @@ public class Connector : IConnector, IOdbcConnectionFactory, IConnectionTestFeat
   /// with the message, so callers must check for null. The caller owns and disposes the returned
   /// connection.
   /// </summary>
-  public (OdbcConnection? Connection, string? Error) OpenConnection(IContext context, ISettings connection_settings)
+  public (OdbcConnection? connection, string? connection_string) OpenConnection(IContext context, ISettings connection_settings)
   {
     try
     {
@@ -167,7 +167,7 @@ public class Connector : IConnector, IOdbcConnectionFactory, IConnectionTestFeat
     }
   }
 
-  public Task<(bool Success, string? ErrorMessage)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+  public Task<(bool, string?)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
   {
     OdbcConnection? connection = null;
 

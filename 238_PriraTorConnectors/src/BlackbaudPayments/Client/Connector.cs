@@ -48,19 +48,19 @@ namespace PriraTor.Connectors.BlackbaudPayments.Client
             IBasicContext context,
             IConnectorActions actions)
         {
-            _ = actions.RegisterType<IKfiBrowse, TokeniseCard>(
+            actions.RegisterType<IKfiBrowse, TokeniseCard>(
                     () => new TokeniseCard(this),
                     new ActionDescription("TokeniseCard", "Tokenise Card", "Tokenises credit card and debit card data."));
 
-            _ = actions.RegisterType<IKfiBrowse, TokeniseDirectDebitAccount>(
+            actions.RegisterType<IKfiBrowse, TokeniseDirectDebitAccount>(
                     () => new TokeniseDirectDebitAccount(this),
                     new ActionDescription("TokeniseDirectDebitAccount", "Tokenise Direct Debit Account", "Tokenises direct debit account data."));
 
-            _ = actions.RegisterType<IKfiBrowse, PaymentConfigurationsLookup>(
+            actions.RegisterType<IKfiBrowse, PaymentConfigurationsLookup>(
                     () => new PaymentConfigurationsLookup(this),
                     new ActionDescription("PaymentConfigurationsLookup", "Lookup Payment Configurations", null));
 
-            _ = actions.RegisterType<IAsyncUploadDocument, AddTransaction>(
+            actions.RegisterType<IAsyncUploadDocument, AddTransaction>(
                     () => new AddTransaction(this),
                     new ActionDescription("AddTransaction", "Charge Credit Card or Direct Debit Account", null));
         }
@@ -135,7 +135,7 @@ namespace PriraTor.Connectors.BlackbaudPayments.Client
             return ActionResult.Success;
         }
 
-        public async Task<(bool Success, string LogInfo)> TestConnection(
+        public async Task<(bool, string)> TestConnection(
             IContext context,
             ISettings connection_settings,
             CancellationToken cancellation_token)

@@ -16,5 +16,9 @@ namespace PriraTor.WebApps.Administration.Pages.Forms.Output
         
         string From { get; }
         string FromName { get; }
+
+        // The body source and template the e-mail output sends (the legacy e-mail output holds them).
+        PriraTor.WebApps.Administration.Pages.Shared.EmailBodyType BodyType { get; }
+        System.Guid? EmailTemplateId { get; }
     }
 }

@@ -581,7 +581,7 @@ public class StorageContextMigration(SettingsManager settingsManager,
             ProviderTimestamp = y.ProviderTimestamp,
             SourcePageId = y.SourcePageId,
             SourceUser = y.SourceUser,
-            Status = (TransactionStatus)Enum.Parse(typeof(TransactionStatus), y.Status.ToString())
+            Status = (int)(TransactionStatus)Enum.Parse(typeof(TransactionStatus), y.Status.ToString())
         }).ToList();
         _logger.LogInformation($"Migrating {mappedTransactions.Count} payments/transactions");
         await _storageContext.Transactions.AddRangeAsync(mappedTransactions);

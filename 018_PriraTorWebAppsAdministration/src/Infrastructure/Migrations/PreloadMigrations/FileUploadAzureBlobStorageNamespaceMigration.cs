@@ -10,10 +10,10 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Migrations.PreloadMigra
 /// change nothing.
 /// </summary>
 [SettingsMigration(
-    id: "Migrate_FUA_AzureBlobStorage_Namespaces",
-    version: "3.9.1",
+    name: "Migrate_FUA_AzureBlobStorage_Namespaces",
+    versionFor: "3.9.1",
     description: "Migrate type namespaces for existing FUA Azure Blob Storage output nodes",
-    runAlways: true)]
+    preloadMigration: true)]
 public class FileUploadAzureBlobStorageNamespaceMigration : IPreloadMigrationRunner
 {
     private readonly IFileSystem _fileSystem;

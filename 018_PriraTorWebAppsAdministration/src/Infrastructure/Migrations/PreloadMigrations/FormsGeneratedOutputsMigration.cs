@@ -7,10 +7,10 @@ using PriraTor.WebApps.Util.Xml;
 namespace PriraTor.WebApps.Administration.Infrastructure.Migrations.PreloadMigrations;
 
 [SettingsMigration(
-    id: "Forms_GeneratedOutputs_migration",
-    version: "3.9.12",
+    name: "Forms_GeneratedOutputs_migration",
+    versionFor: "3.9.12",
     description: "Migrate forms outputs to newly created generated outputs format",
-    runAlways: true)]
+    preloadMigration: true)]
 public class FormsGeneratedOutputsMigration : IPreloadMigrationRunner
 {
     private readonly IFileSystem _fileSystem;

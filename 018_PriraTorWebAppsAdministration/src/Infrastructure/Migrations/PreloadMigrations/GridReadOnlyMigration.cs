@@ -10,10 +10,10 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Migrations.PreloadMigra
 /// case-sensitive and "ReadOnly" no longer matches "Readonly".
 /// </summary>
 [SettingsMigration(
-    id: "Grid_readonly_migration",
-    version: "3.7.7",
+    name: "Grid_readonly_migration",
+    versionFor: "3.7.7",
     description: "Migrate a poorly named readonly prop",
-    runAlways: true)]
+    preloadMigration: true)]
 public class GridReadOnlyMigration : IPreloadMigrationRunner
 {
     private readonly IFileSystem _fileSystem;

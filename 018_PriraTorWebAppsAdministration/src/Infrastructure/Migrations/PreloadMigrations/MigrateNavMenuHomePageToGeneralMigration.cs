@@ -10,10 +10,10 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Migrations.PreloadMigra
 /// later runs change nothing.
 /// </summary>
 [SettingsMigration(
-    id: "Migrate_NavMenu_and_HomePage_Settings_To_General",
-    version: "3.8.20",
+    name: "Migrate_NavMenu_and_HomePage_Settings_To_General",
+    versionFor: "3.8.20",
     description: "Migrate legacy nodes to proper location",
-    runAlways: true)]
+    preloadMigration: true)]
 public class MigrateNavMenuHomePageToGeneralMigration : IPreloadMigrationRunner
 {
     private readonly IFileSystem _fileSystem;

@@ -105,7 +105,7 @@ namespace PriraTor.WebApps.Forms.Commands.Output.Handlers
                 AddJobLoggerProvider(builder, context.Page.Id, context.Form.Id, formOutput.Id);
             }))
             {
-                var logger = scope.Resolve<ILogger<LocalExecutionCoordinator>>();
+                var logger = scope.Resolve<ILogger<RunFormOutputCommandHandler>>();
                 var outputStrategy = scope.Resolve<IOutputStrategy>();
 
                 // If the page no longer has this output, the value is null and is passed to the

@@ -11,7 +11,7 @@ namespace PriraTor.WebApps.Forms.Sessions.Commands.Validators
             {
                 // The Guid check runs only when a template id is given, so a null template id
                 // passes.
-                rule.ApplyCondition(context => context.PropertyValue != null, ApplyConditionTo.AllValidators);
+                rule.ApplyCondition(context => context.InstanceToValidate.TemplateId != null, ApplyConditionTo.AllValidators);
                 rule.AddValidator(new GuidValidator());
             });
 

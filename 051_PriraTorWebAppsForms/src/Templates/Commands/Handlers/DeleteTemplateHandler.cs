@@ -14,14 +14,11 @@ namespace PriraTor.WebApps.Forms.Templates.Commands.Handlers
             _templateService = templateService;
         }
 
-        public async Task<Unit> Handle(DeleteTemplate request, CancellationToken cancellationToken)
+        public async Task Handle(DeleteTemplate request, CancellationToken cancellationToken)
         {
             // The call gets only the page id and template id; the cancellation token is not passed
             // on.
             await _templateService.Delete(request.PageId, request.TemplateId);
-
-            // MediatR needs a Unit value for requests that return nothing.
-            return Unit.Value;
         }
     }
 }

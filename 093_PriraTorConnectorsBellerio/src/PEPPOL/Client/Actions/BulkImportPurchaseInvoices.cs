@@ -16,7 +16,7 @@ using Microsoft.Extensions.Logging;
 
 namespace PriraTor.Connectors.Bellerio.PEPPOL.Client.Actions
 {
-  public class BulkImportPurchaseInvoices : IJobImportDocuments
+  public class BulkImportPurchaseInvoices : IJobImportDocuments, IRoutingImportDocuments
   {
     /// <summary>
     /// Stored as text; 0 is the default and means process all invoices.

@@ -38,6 +38,11 @@ namespace PriraTor.Integrations.Connectors.Client
 
         ILogger GetLogger();
 
+        bool IsLoaded { get; }
+
+        /// <summary>Loads the connector when it is not loaded yet; false when it cannot be loaded.</summary>
+        bool EnsureLoaded();
+
         /// <summary>Loads the connector when needed and holds it loaded until the context is disposed.</summary>
         IOperationContext GetOperationContext();
     }
@@ -48,5 +53,8 @@ namespace PriraTor.Integrations.Connectors.Client
     public interface IConnectorsManager : IEnumerable<IConnectorAdapter>
     {
         bool ContainsId(string connector_id);
+
+        /// <summary>The connector with this id; an unknown id throws KeyNotFoundException.</summary>
+        IConnectorAdapter this[string connector_id] { get; }
     }
 }

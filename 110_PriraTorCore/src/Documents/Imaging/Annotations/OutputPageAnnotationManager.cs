@@ -147,7 +147,7 @@ public class OutputPageAnnotationManager
                     page.AnnotationSource = AnnotationSources.Unspecified;
                     page.AnnotationData = null;
 
-                    batch_repository.StoreUpdatedPageRender(batch, page, new FilePageReference(pageNumber: 1, tiff_path_to_annotate));
+                    batch_repository.StoreUpdatedPageRender(batch, page, new FilePageReference(1, tiff_path_to_annotate));
 
                     return new CommitAnnotationsResult { PageWasModified = true };
                 }

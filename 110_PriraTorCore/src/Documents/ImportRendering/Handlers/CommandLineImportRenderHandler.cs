@@ -1,3 +1,4 @@
+using PriraTor.Documents.Abstractions;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Abstractions.Progress;
 using PriraTor.Core.Common;
@@ -106,7 +107,7 @@ public class CommandLineImportRenderHandler : IImportRenderHandler
                 {
                     r.SourceDocumentChain.Add(new ImportRenderSource
                     {
-                        SourceDocument = new(0, source_path)
+                        SourceDocument = new FilePageReference(0, source_path)
                     });
                     return r;
                 });

@@ -246,7 +246,7 @@ public class EmailImportRenderHandler : IImportRenderHandler
         render_result.SourceDocumentChain.Last().NameUsedInsideContainer = attachment_name;
         render_result.SourceDocumentChain.Add(new ImportRenderSource
         {
-            SourceDocument = new(0, source_path)
+            SourceDocument = new FilePageReference(0, source_path)
         });
         return render_result;
     }
@@ -484,7 +484,7 @@ public class EmailImportRenderHandler : IImportRenderHandler
             {
                 if (max_width <= ConvertUtil.InchToPoint((double)paper_size.PaperWidthInches))
                 {
-                    var is_landscape = paper_size.Orientation == PageOrientations.Landscape;
+                    var is_landscape = paper_size.Orientation == PaperOrientation.Landscape;
                     _logger.LogInformation("Matched paper size '" + paper_size.PaperName + "' " + (is_landscape ? "Landscape" : "Portrait"));
                     return paper_size;
                 }

@@ -16,7 +16,7 @@ namespace PriraTor.Core.Documents.ImportRendering.Handlers;
 /// Handles bitmap and TIFF images, checking resolution, colour depth and JPEG orientation against
 /// ImageImportRenderOptions.
 /// </summary>
-public class ImageImportRenderHandler : IImportRenderHandler
+public partial class ImageImportRenderHandler : IImportRenderHandler
 {
     public string[] SupportedFileTypes { get; } =
     [

@@ -78,7 +78,7 @@ public static class ImportRenderOptionsFactory
         return result;
     }
 
-    public static OfficeImportRenderOptions OfficeImportRenderOptionsFromRenderProfile(RenderProfileConfiguration? render_profile)
+    public static OfficeImportRenderOptions OfficeImportRenderOptionsFromRenderProfile(RenderProfileConfiguration? render_profile = null)
     {
         return new OfficeImportRenderOptions
         {

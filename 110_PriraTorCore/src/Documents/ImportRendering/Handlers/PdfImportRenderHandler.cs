@@ -1,3 +1,4 @@
+using PriraTor.IO.Windows;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

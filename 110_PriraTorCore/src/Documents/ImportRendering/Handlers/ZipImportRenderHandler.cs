@@ -86,7 +86,7 @@ public class ZipImportRenderHandler : IImportRenderHandler
                     string entry_name = invalid_character_replacer.RemoveFromFilename(entry.Name);
 
                     // apply the configured file types after any exclusions
-                    if (entry_name.MatchesFilenameAndNotExclusions(filter, exclusions, true))
+                    if (Wildcard.MatchesFilenameAndNotExclusions(entry_name, filter, exclusions, true))
                     {
                         string full_path = PathUtil.GenerateTempFilePath(render_options.TargetFolderPath, System.IO.Path.GetExtension(entry_name));
 

@@ -44,7 +44,7 @@ public static class ImageDocumentRenderUtil
         return image_save_options;
     }
 
-    public static ImageSaveOptions FallbackImageSaveOptions(ImageXFormat format)
+    public static ImageSaveOptions FallbackImageSaveOptions(ImageXFormat format = ImageXFormat.Tiff)
     {
         return new ImageSaveOptions
         {

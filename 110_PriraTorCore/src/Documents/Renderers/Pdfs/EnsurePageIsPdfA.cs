@@ -1,4 +1,5 @@
     using PriraTor.Documents;
+using PriraTor.Core.Pdf;
 using PriraTor.Documents.Abstractions;
 using PriraTor.Pdf;
 using Microsoft.Extensions.Logging;

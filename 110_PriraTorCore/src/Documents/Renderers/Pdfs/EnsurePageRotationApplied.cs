@@ -1,4 +1,5 @@
     using PriraTor.Documents.Abstractions;
+using PriraTor.Core.Pdf;
 using PriraTor.Pdf;
 using PriraTor.Pdf.Toolkits.Mivoza;
 using PriraTor.Primitives;

@@ -5,6 +5,7 @@ using PriraTor.Pdf;
 using PriraTor.Primitives;
 using PriraTor.Recognition.Text;
 using Microsoft.Extensions.Logging;
+using ImageInfo = PriraTor.Images.ImageInfo;
 
 namespace PriraTor.Core.Documents.Renderers.Pdfs;
 

@@ -1,3 +1,4 @@
+using UnitConverter = PriraTor.Pdf.UnitConverter;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Recognition;
 using PriraTor.Drawing;

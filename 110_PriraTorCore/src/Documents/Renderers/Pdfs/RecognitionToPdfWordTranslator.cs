@@ -1,3 +1,4 @@
+using PdfWord = PriraTor.Pdf.Toolkits.Mivoza.Text.PdfWord;
 using PriraTor.Core.Pdf;
 using PriraTor.Pdf;
 using PriraTor.Pdf.Text;

@@ -23,7 +23,7 @@ namespace PriraTor.Core.Documents.Text.Placeholders
 					return new ReplaceResult() { Value = _batchIdentifiers?.Prefix };
 				case "S11":
 				case "(BATCH SUFFIX)":
-					return new ReplaceResult() { Value = _batchIdentifiers?.IncrementingSuffix };
+					return new ReplaceResult() { Value = _batchIdentifiers?.IncrementingSuffix?.GetValue() };
 				case "S12":
 				case "(BATCH PREFIX + SUFFIX)":
 					return new ReplaceResult() { Value = _batchIdentifiers?.Value };

@@ -22,10 +22,10 @@ namespace PriraTor.Core.Documents.Text.Placeholders
 			{
 				case "S14":
 				case "(UNIQUE DOC ID)":
-					return new ReplaceResult() { Value = _documentIdentifiers.GlobalDocumentId };
+					return new ReplaceResult() { Value = _documentIdentifiers.GlobalDocumentId?.GetValue() };
 				case "S21":
 				case "(UNIQUE DAILY DOC ID)":
-					return new ReplaceResult() { Value = _documentIdentifiers.GlobalDocumentIdForDay };
+					return new ReplaceResult() { Value = _documentIdentifiers.GlobalDocumentIdForDay?.GetValue() };
 				case "SERVERDOCID":
 				case "(SERVER DOCUMENT ID)":
 					if (!string.IsNullOrEmpty(_documentIdentifiers.ServerAllocatedId))
@@ -41,7 +41,7 @@ namespace PriraTor.Core.Documents.Text.Placeholders
 						var additional_chars_to_subtract = Math.Max(0, placeholder_text.Length - "S14(HEX)".Length);
 
 						// Throws if the global id is not an integer.
-						var source = int.Parse(_documentIdentifiers.GlobalDocumentId);
+						var source = int.Parse(_documentIdentifiers.GlobalDocumentId.GetValue());
 						var dest = source.ToHexPadded(additional_chars_to_subtract);
 						return new ReplaceResult() { Value = dest };
 					}
@@ -54,7 +54,7 @@ namespace PriraTor.Core.Documents.Text.Placeholders
 			{
 				var additional_chars_to_subtract = Math.Max(0, placeholder_text.Length - "(UNIQUE DOC ID)(HEX)".Length);
 
-				var source = int.Parse(_documentIdentifiers.GlobalDocumentId);
+				var source = int.Parse(_documentIdentifiers.GlobalDocumentId.GetValue());
 				var dest = source.ToHexPadded(additional_chars_to_subtract);
 				return new ReplaceResult() { Value = dest };
 			}

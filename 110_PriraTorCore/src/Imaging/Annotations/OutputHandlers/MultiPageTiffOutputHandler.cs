@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using Drarivan.ImagXpressSdk;
 using PriraTor.Core.Abstractions;
 using PriraTor.Core.Documents.ImportRendering.Images;

@@ -4,6 +4,8 @@ using PriraTor.Core.Settings;
 using PriraTor.Integrations.Connectors.Client;
 using PriraTor.Integrations.Connectors.Client.Extensions;
 using PriraTor.Placeholders;
+using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Integrations.Connectors.Commands;
 
@@ -37,7 +39,7 @@ public class ConnectorActionExecutor<TActionProvider, TRequest, TResponse>(
     /// Every load failure comes back as a Fail result with a message instead of an exception. Only
     /// failures after the action has started reach the catch blocks.
     /// </summary>
-    public async Task<TResponse> ExecuteAsync(TRequest request, CancellationToken cancellation_token)
+    public async Task<TResponse> ExecuteAsync(TRequest request, CancellationToken cancellation_token = default)
     {
         var load_result = LoadConnector(request.ConnectorId);
 

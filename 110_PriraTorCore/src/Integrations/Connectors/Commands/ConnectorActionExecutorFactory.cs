@@ -1,5 +1,7 @@
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Integrations.Connectors.Client;
+using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Integrations.Connectors.Commands;
 

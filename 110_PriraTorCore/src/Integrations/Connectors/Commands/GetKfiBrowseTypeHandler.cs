@@ -30,7 +30,7 @@ namespace PriraTor.Core.Integrations.Connectors.Commands
                 context.ConnectorContext,
                 context.ConnectionSettings,
                 context.ActionSettings,
-                ref fieldType);
+                out fieldType);
 
             if (result == ActionResult.Success)
             {

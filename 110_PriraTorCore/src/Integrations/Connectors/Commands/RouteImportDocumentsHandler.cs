@@ -1,4 +1,5 @@
 using PriraTor.Connectors.Sdk.Client.Actions;
+using PriraTor.Connectors.Sdk.Client;
 
 namespace PriraTor.Core.Integrations.Connectors.Commands;
 

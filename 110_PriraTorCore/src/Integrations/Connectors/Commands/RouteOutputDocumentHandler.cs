@@ -1,5 +1,6 @@
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Core;
+using PriraTor.Connectors.Sdk.Client;
 
 namespace PriraTor.Core.Integrations.Connectors.Commands;
 

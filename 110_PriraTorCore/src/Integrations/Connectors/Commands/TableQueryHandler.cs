@@ -1,5 +1,6 @@
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Core.Extensions;
+using PriraTor.Connectors.Sdk.Client;
 
 namespace PriraTor.Core.Integrations.Connectors.Commands;
 

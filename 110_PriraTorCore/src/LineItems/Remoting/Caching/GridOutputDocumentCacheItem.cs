@@ -6,13 +6,13 @@ namespace PriraTor.Core.LineItems.Remoting.Caching
     /// </summary>
     public class GridOutputDocumentCacheItem
     {
-        public GridOutputDocumentCacheItem(Configuration.Models.GridOutputDocumentConfiguration document, string? row_version)
+        public GridOutputDocumentCacheItem(PriraTor.Configuration.Models.GridOutputDocumentConfiguration document, string? row_version)
         {
             Document = document;
             RowVersion = row_version;
         }
 
-        public Configuration.Models.GridOutputDocumentConfiguration Document { get; }
+        public PriraTor.Configuration.Models.GridOutputDocumentConfiguration Document { get; }
 
         public string? RowVersion { get; set; }
     }

@@ -38,8 +38,8 @@ class DespeckleEnhancement : IImagePreProcessor
             var image_info = image.GetImageInfo(_logger);
             var max_paper_size = StandardPaperSizes.GetSupportedPaperDetails(PaperSizes.PaperUnknown);
 
-            if (image_info.ImageWidthInches < max_paper_size.PaperWidthInches
-               && image_info.ImageHeightInches < max_paper_size.PaperLengthInches)
+            if (image_info.ImageWidthInches < (double)max_paper_size.PaperWidthInches
+               && image_info.ImageHeightInches < (double)max_paper_size.PaperLengthInches)
             {
                 FullPageDespeckle(imagxpress, image);
             }

@@ -55,7 +55,7 @@ namespace PriraTor.Core.Routing.Rendering.Images
             };
         }
 
-        public static ImageSaveOptions ImageSaveOptionsFromRoute(RouteConfiguration route, Drarivan.ImagXpressSdk.ImageXFormat format)
+        public static ImageSaveOptions ImageSaveOptionsFromRoute(RouteConfiguration route, Drarivan.ImagXpressSdk.ImageXFormat format = Drarivan.ImagXpressSdk.ImageXFormat.Tiff)
         {
             return new ImageSaveOptions
             {

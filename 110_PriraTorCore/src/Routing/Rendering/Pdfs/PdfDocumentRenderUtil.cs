@@ -21,11 +21,11 @@ namespace PriraTor.Core.Routing.Rendering.Pdfs
                 Title = pdf_metadata.Title,
                 Subject = pdf_metadata.Subject,
                 Watermarks = PdfWatermarksFromRoute(route, rule, replace_placeholders),
-                Bookmarks = pdf_metadata.Bookmarks?.Select(i => new PdfBookmark { Title = i ,PageNumber = 1}).ToList()
+                Bookmarks = pdf_metadata.Bookmarks?.Select(i => new PdfBookmark { Title = i ,PageNumber = 1}).ToList(),
+                PageRenderOptions = PdfPageRenderOptionsFromRoute(route, rule)
             };
 
             render_options.EncryptionOptions = PdfEncryptionOptionsFromRoute(route, rule);
-            render_options.PageRenderOptions = PdfPageRenderOptionsFromRoute(route, rule);
             // The rule's fast-open setting turns on linearized PDF output.
             render_options.Linearize = rule.FastOpenPdf;
 

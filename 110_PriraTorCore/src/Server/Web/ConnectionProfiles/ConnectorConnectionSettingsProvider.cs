@@ -7,6 +7,8 @@ using PriraTor.Integrations.Connectors.Client;
 using PriraTor.Placeholders;
 using PriraTor.Server.Web.ConnectionProfiles;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
+using ConnectorSettings = PriraTor.Core.Integrations.Connectors.ConnectorSettings;
 
 namespace PriraTor.Core.Server.Web.ConnectionProfiles;
 
@@ -75,7 +77,7 @@ public class ConnectorConnectionSettingsProvider(AppContext app_context, Placeho
                 }
                 // Runs after overrides so the connector sees the edited values when preparing the
                 // settings for display.
-                connector_settings.OnInitialisedForEdit(connector_context);
+                connector_settings.OnInitialisedForEdit(connector_context, connector_settings);
                 return connector_settings.Select(ConnectionSettingMapper.Map).ToArray();
             }
         }

@@ -7,6 +7,7 @@ using PriraTor.Integrations.Plugins;
 using PriraTor.Placeholders;
 using PriraTor.Server.Web.ConnectionProfiles;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Server.Web.ConnectionProfiles;
 

@@ -3,6 +3,7 @@ using PriraTor.Core.Common;
 using PriraTor.Environment.Windows;
 using PriraTor.IO;
 using DetectionMethods = PriraTor.Configuration.Models.DocumentDetectionMethods;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Settings.Models.Extensions
 {

@@ -12,6 +12,11 @@ public static class RoutingRuleExtensions
   public static RouteRuleConfiguration ItemByName( this IEnumerable<RouteRuleConfiguration> rules, string name ) => rules.First( rule => string.Equals( rule.Name, name, StringComparison.CurrentCultureIgnoreCase ) );
 
   /// <summary>
+  /// As ItemByName, but null when no rule has the name.
+  /// </summary>
+  public static RouteRuleConfiguration? ItemOrNullByName( this IEnumerable<RouteRuleConfiguration> rules, string name ) => rules.FirstOrDefault( rule => string.Equals( rule.Name, name, StringComparison.CurrentCultureIgnoreCase ) );
+
+  /// <summary>
   /// Copying from a name that does not exist throws because of First. The new name is not checked
   /// for duplicates.
   /// </summary>

@@ -18,6 +18,8 @@ namespace PriraTor.Connectors.Sdk.UI
         Manual,
         CenterOwner,
         CenterScreen,
-        StaggeredParent
+        StaggeredParent,
+        // The name the CyviRel connector (129) uses for CenterOwner.
+        CenterParent = CenterOwner
     }
 }

@@ -84,21 +84,21 @@ internal class UploadDocumentProvider : Sdk.Client.Actions.IUploadDocument
                                   ValueRequiredTypes.Optional,
                                   false);
 
-		return ActionResult.Success;
+		return ActionResult.ActionSuccessful;
 	}
 
 	public ActionResult GetCustomUploadFields(IContext context, ISettings connection_settings,
                                               ISettings upload_settings,
                                               IFieldSet current_field_set, ICustomFields custom_fields)
 	{
-		return ActionResult.Error;
+		return ActionResult.ActionNotSupported;
 	}
 
 	public ActionResult BrowseStaticFieldValue(IContext context, ISettings connection_settings,
                                                ISettings upload_settings,
                                                IFieldSet current_field_set, string field_name, ref string field_value)
 	{
-		return ActionResult.Error;
+		return ActionResult.ActionNotSupported;
 	}
 
 	/// <summary>
@@ -118,7 +118,7 @@ internal class UploadDocumentProvider : Sdk.Client.Actions.IUploadDocument
 			// Mapped values are read first; shared settings may overwrite them below.
 			email.SenderName = fields[FROM_FIELD_NAME].Value;
 			email.ReplyTo = fields[REPLY_TO_FIELD_NAME].Value;
-			email.ReturnReceipt = StringConverter.ConvertToBoolean(fields[READ_RECEIPT_FIELD_NAME].Value);
+			email.ReturnReceipt = fields[READ_RECEIPT_FIELD_NAME].Value.ConvertToBoolean();
 
 			// With shared settings on, a field the user left ignored takes its value from the
 			// system setting instead of the mapped one.
@@ -129,7 +129,7 @@ internal class UploadDocumentProvider : Sdk.Client.Actions.IUploadDocument
 				if (fields[REPLY_TO_FIELD_NAME].IsIgnored)
 					email.ReplyTo = Connector.GetSystemValue(context, "Smtp.ReplyAddress");
 				if (fields[READ_RECEIPT_FIELD_NAME].IsIgnored)
-					email.ReturnReceipt = StringConverter.ConvertToBoolean(Connector.GetSystemValue(context, "Smtp.ReturnReceipt"));
+					email.ReturnReceipt = Connector.GetSystemValue(context, "Smtp.ReturnReceipt").ConvertToBoolean();
 			}
 
 			var attachment_paths = new List<string>();
@@ -173,7 +173,7 @@ internal class UploadDocumentProvider : Sdk.Client.Actions.IUploadDocument
 			if (!email.ToAddresses.Any() && !email.CcAddresses.Any() && !email.BccAddresses.Any())
 			{
 				context.Logger.LogInformation("Blank 'To' address, 'CC' address and 'BCC' address detected. Skipping SMTP upload");
-				return ActionResult.Success;
+				return ActionResult.ActionSuccessful;
 			}
 
 			// The progress item has three steps; the connect failure and the send failure both set
@@ -184,7 +184,7 @@ internal class UploadDocumentProvider : Sdk.Client.Actions.IUploadDocument
 			{
 				upload_progress.Update("Unable to connect", 0);
 				context.LogUserErrorMessage(error_message);
-				return ActionResult.Error;
+				return ActionResult.ActionFailed;
 			}
 
 			// The client is disposed on every path once connected, including when sending fails.
@@ -196,12 +196,12 @@ internal class UploadDocumentProvider : Sdk.Client.Actions.IUploadDocument
 				if (client.SendEmail(email, out error_message))
 				{
 					upload_progress.Complete("Email sent successfully");
-					return ActionResult.Success;
+					return ActionResult.ActionSuccessful;
 				}
 
 				upload_progress.Update("Unable to send email", 0);
 				context.LogUserErrorMessage(error_message);
-				return ActionResult.Error;
+				return ActionResult.ActionFailed;
 			}
 		}
 		catch (Exception ex)
@@ -209,7 +209,7 @@ internal class UploadDocumentProvider : Sdk.Client.Actions.IUploadDocument
 			// The full exception goes to the log, while only its message goes to the user.
 			context.Logger.LogWarning(ex, ex.ToString());
 			context.LogUserErrorMessage(ex.Message);
-			return ActionResult.Error;
+			return ActionResult.ActionFailed;
 		}
 	}
 }

@@ -215,7 +215,7 @@ namespace PriraTor.Connectors.Smtp.Service.Actions
 
 				// Create SMTP client
 				if (!_connector.CreateAndConnectSmtpClient(context, connection_settings, out var client_wrapper, out var error))
-					return new ActionResult(StatusCodes.Error, error);
+					return new ActionResult(StatusCodes.Failure, error);
 
 				context.Logger.LogInformation("Sending email using SMTP server");
 				using SmtpClient client = client_wrapper;

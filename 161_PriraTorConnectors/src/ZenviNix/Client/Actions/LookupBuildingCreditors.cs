@@ -195,7 +195,7 @@ namespace PriraTor.Connectors.ZenviNix.Client.Actions
                     if (e.Context.GetService<IFormTools>()
                                  .ShowChooseFromListForm("Creditor Fields", "", property_names, null, true,
                                                          out IEnumerable<string> selected_names,
-                                                         owner: e.Context.OwnerWindowHandle) == ActionResult.Ok)
+                                                         owner_handle: e.Context.OwnerWindowHandle) == ActionResult.Ok)
                     {
                         var placeholders =
                                 selected_names.Select(property_name => "{" + property_name + "}")

@@ -185,8 +185,8 @@ internal class LookupBuildingLots : IAsyncKfiBrowse
                     .Select(property => property.Name).ToArray();
 
                 if (e.Context.GetService<Sdk.UI.IFormTools>()
-                    .ShowChooseFromListForm("Creditor Fields", "", property_names, null, allow_multiple: true,
-                        out var return_obj, owner_window_handle: e.Context.OwnerWindowHandle) == ActionResult.Success)
+                    .ShowChooseFromListForm("Creditor Fields", "", property_names, null, true,
+                        out IEnumerable<string> return_obj, owner_handle: e.Context.OwnerWindowHandle) == ActionResult.Success)
                 {
                     var tag_list = return_obj.Select(property_name => "{" + property_name + "}").ToList();
                     // Chosen tags are appended after a space to the existing value rather than

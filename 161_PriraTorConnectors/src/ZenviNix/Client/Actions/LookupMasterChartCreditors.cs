@@ -129,8 +129,8 @@ internal class LookupMasterChartCreditors : IKfiBrowse
         setting_definitions[FILTER].Tooltip += "\n\nSupported operators are: \"eq\"(equals), \"ne\"(not equals), \"gt\"(greater than), \"ge\"(greater than or equal to), \"lt\"(less than) and \"le\"(less than or equal to).";
         setting_definitions[FILTER].Tooltip += "\n\nSupported logical operators: \"and\", \"or\" as well as \"not\".";
         setting_definitions.AddTextSetting(ORDER_BY, "Order By", "Filter resources in ascending \"asc\" or descending \"desc\" order (e.g. AccountCode asc).");
-        setting_definitions.AddTextSetting(MAX_RESULTS, "Max Result", "Maximum results to return, default is 1 to return a single item.", ConnectorTextBoxValidations.IsInteger, defaultValue: "1");
-        setting_definitions.AddBrowseSetting(DISPLAY_VALUE_FORMAT, "Display Value Format", "The format to use for display value of the result (e.g. \"{AccountCode}\")", ConnectorBrowseButtons.SettingPlaceholder, defaultValue: "{AccountCode}");
+        setting_definitions.AddTextSetting(MAX_RESULTS, "Max Result", "Maximum results to return, default is 1 to return a single item.", ConnectorTextBoxValidations.IsInteger, default_value: "1");
+        setting_definitions.AddBrowseSetting(DISPLAY_VALUE_FORMAT, "Display Value Format", "The format to use for display value of the result (e.g. \"{AccountCode}\")", ConnectorBrowseButtons.SettingPlaceholder, default_value: "{AccountCode}");
         setting_definitions.AddBrowseSetting(HIDDEN_VALUE_FORMAT, "Output Value Format", "The format to use for output value of the result (e.g. \"{AustralianBusinessNumber}\")",
             ConnectorBrowseButtons.SettingPlaceholder);
         // The handler is added on every call, so repeated calls on the same object add it again.
@@ -152,7 +152,7 @@ internal class LookupMasterChartCreditors : IKfiBrowse
 
                 // Use the Chooser Form to show the list of values from which to choose.
                 if (e.Context.GetService<IFormTools>().ShowChooseFromListForm("Creditor Fields", "",
-                        property_names, null, allowMultipleSelection: true,
+                        property_names, null, true,
                         out IEnumerable<string> selected_values, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
                 {
                     // Replace the chosen values with placeholder syntax.

@@ -97,7 +97,7 @@ namespace PriraTor.Connectors.ZenviNix.Client.Actions
 					var api_task = Task.Run(() => api_client.GetDivisions(CancellationToken.None));
 					ArrayResponse<Division> arrayResponse = api_task.GetAwaiter().GetResult();
 					IEnumerable<string> source2 = arrayResponse.Data.Select((Division division) => division.Name);
-					if (context.GetService<IFormTools>().ShowChooseFromListForm("Divisions", "Select a Division", source2, null, allow_multiple_selection: false, out IEnumerable<int> selected_items, null, context.OwnerWindowHandle) == ActionResult.Ok)
+					if (context.GetService<IFormTools>().ShowChooseFromListForm("Divisions", "Select a Division", source2, null, false, out IEnumerable<int> selected_items, null, context.OwnerWindowHandle) == ActionResult.Ok)
 					{
 						// The list shows division names in the same order as arrayResponse.Data,
 						// so the selected index maps straight back to the division. Single
@@ -132,7 +132,7 @@ namespace PriraTor.Connectors.ZenviNix.Client.Actions
 							};
 							var api_task = Task.Run(() => api_client.QueryDocumentCategories(query_params, CancellationToken.None));
 							IEnumerable<string> source = from category in api_task.GetAwaiter().GetResult().Data select category.Category;
-							if (context.GetService<IFormTools>().ShowChooseFromListForm("Document Categories", "Select a Category", source, null, allow_multiple_selection: true, out IEnumerable<string> selected_items2, null, context.OwnerWindowHandle) == ActionResult.Ok)
+							if (context.GetService<IFormTools>().ShowChooseFromListForm("Document Categories", "Select a Category", source, null, true, out IEnumerable<string> selected_items2, null, context.OwnerWindowHandle) == ActionResult.Ok)
 							{
 								// Categories are joined with " | ", and UploadDocumentAsync splits
 								// on '|' and trims each part, so the value round-trips. For
@@ -188,282 +188,282 @@ namespace PriraTor.Connectors.ZenviNix.Client.Actions
 			// validate only if defined.
 			upload_field_set.AddField(
 				name: TITLE, 
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES, 
-				default_field_type: STRING_FIELD_TYPE, 
-				min_length: 0,
-				max_length: 50,
-				force_validation: ValueRequiredTypes.Always);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES, 
+				selected_type: STRING_FIELD_TYPE, 
+				system_max_length: 0,
+				user_max_length_default: 50,
+				value_required_default: ValueRequiredTypes.Always);
 
 			upload_field_set.AddField(
 				name: DESCRIPTION,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 255,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 255,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: NOTES,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 1000,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 1000,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			// Division ID is an integer field and is browsable. Its value also scopes the building
 			// and category browse dialogs.
 			upload_field_set.AddField(
 				name: DIVISION_ID,
-				required: false,
-				default_value: "",
-				available_field_types: INTEGER_FIELD_TYPES,
-				default_field_type: INTEGER_FIELD_TYPE,
-				min_length: 0,
-				max_length: 0,
-				force_validation: ValueRequiredTypes.Always,
-				can_browse: true);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: INTEGER_FIELD_TYPES,
+				selected_type: INTEGER_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 0,
+				value_required_default: ValueRequiredTypes.Always,
+				is_custom_lookup: true);
 
 			upload_field_set.AddField(
 				name: BUILDING_NUMBER,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 10,
-				force_validation: ValueRequiredTypes.IfDefined,
-				can_browse: true);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 10,
+				value_required_default: ValueRequiredTypes.IfDefined,
+				is_custom_lookup: true);
 
 			upload_field_set.AddField(
 				name: EMAIL_DATE_TIME,
-				required: false,
-				default_value: "",
-				available_field_types: DATE_TIME_FIELD_TYPES, 
-				default_field_type: DATE_TIME_FIELD_TYPE, 
-				min_length: 0,
-				max_length: 0,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: DATE_TIME_FIELD_TYPES, 
+				selected_type: DATE_TIME_FIELD_TYPE, 
+				system_max_length: 0,
+				user_max_length_default: 0,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: EMAIL_RECIPIENT,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 255,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 255,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: EMAIL_RECIPIENT_BCC,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 255,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 255,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: EMAIL_RECIPIENT_CC,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 255,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 255,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: EMAIL_SENDER,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 255,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 255,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: EMAIL_SUBJECT,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 255,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 255,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: CREDITOR_ACCOUNT_CODE,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 8,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 8,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: INVOICE_TOTAL_AMOUNT,
-				required: false,
-				default_value: "",
-				available_field_types: DECIMAL_FIELD_TYPES,
-				default_field_type: DECIMAL_FIELD_TYPE,
-				min_length: 0,
-				max_length: 0,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: DECIMAL_FIELD_TYPES,
+				selected_type: DECIMAL_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 0,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: INVOICE_DATE,
-				required: false,
-				default_value: "",
-				available_field_types: DATE_TIME_FIELD_TYPES,
-				default_field_type: DATE_TIME_FIELD_TYPE,
-				min_length: 0,
-				max_length: 0,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: DATE_TIME_FIELD_TYPES,
+				selected_type: DATE_TIME_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 0,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: INVOICE_NUMBER,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 11,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 11,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: LOT_ACCOUNT_CODE,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 8,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 8,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: CATEGORIES,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 0,
-				force_validation: ValueRequiredTypes.IfDefined,
-				can_browse: true);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 0,
+				value_required_default: ValueRequiredTypes.IfDefined,
+				is_custom_lookup: true);
 
 			upload_field_set.AddField(
 				name: KEYWORDS,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 0,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 0,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: IS_INTERNAL_DOCUMENT,
-				required: false,
-				default_value: "",
-				available_field_types: BOOLEAN_FIELD_TYPES,
-				default_field_type: BOOLEAN_FIELD_TYPE,
-				min_length: 0,
-				max_length: 0,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: BOOLEAN_FIELD_TYPES,
+				selected_type: BOOLEAN_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 0,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: PROFILE_NAME,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 50,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 50,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: EXTERNAL_REFERENCE,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 0,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 0,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: USE_LAST_EXPENSE_CODE_IF_MISSING,
-				required: false,
-				default_value: "",
-				available_field_types: BOOLEAN_FIELD_TYPES,
-				default_field_type: BOOLEAN_FIELD_TYPE,
-				min_length: 0,
-				max_length: 0,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: BOOLEAN_FIELD_TYPES,
+				selected_type: BOOLEAN_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 0,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			upload_field_set.AddField(
 				name: ALLOW_MASTER_CHART_CODE,
-				required: false,
-				default_value: "",
-				available_field_types: BOOLEAN_FIELD_TYPES,
-				default_field_type: BOOLEAN_FIELD_TYPE,
-				min_length: 0,
-				max_length: 0,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: BOOLEAN_FIELD_TYPES,
+				selected_type: BOOLEAN_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 0,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			// Arbitrary names are allowed here so each invoice line can be its own named child
 			// set. The template below fixes which fields each line may contain.
 			var invoice_items_field_set = upload_field_set.AddFieldSet(
 				name: INVOICE_ITEMS,
-				available_field_types: ALL_FIELD_TYPES,
-				arbitrary_names_allowed: true,
-				force_validation: ValueRequiredTypes.IfDefined);
+				field_types: ALL_FIELD_TYPES,
+				allow_arbitrary_field_name_entry: true,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			var invoice_item_field_set = invoice_items_field_set.Templates.AddFieldSet(
 				name: INVOICE_ITEM_TEMPLATE,
-				available_field_types: ALL_FIELD_TYPES,
-				arbitrary_names_allowed: false,
-				force_validation: ValueRequiredTypes.IfDefined);
+				field_types: ALL_FIELD_TYPES,
+				allow_arbitrary_field_name_entry: false,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			invoice_item_field_set.AddField(
 				name: INVOICE_ITEM_ACCOUNT_CODE,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 8,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 8,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			invoice_item_field_set.AddField(
 				name: INVOICE_ITEM_DESCRIPTION,
-				required: false,
-				default_value: "",
-				available_field_types: STRING_FIELD_TYPES,
-				default_field_type: STRING_FIELD_TYPE,
-				min_length: 0,
-				max_length: 20,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: STRING_FIELD_TYPES,
+				selected_type: STRING_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 20,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
 			invoice_item_field_set.AddField(
 				name: INVOICE_ITEM_AMOUNT,
-				required: false,
-				default_value: "",
-				available_field_types: DECIMAL_FIELD_TYPES,
-				default_field_type: DECIMAL_FIELD_TYPE,
-				min_length: 0,
-				max_length: 0,
-				force_validation: ValueRequiredTypes.IfDefined);
+				default_to_static_value: false,
+				static_value_default: "",
+				field_types: DECIMAL_FIELD_TYPES,
+				selected_type: DECIMAL_FIELD_TYPE,
+				system_max_length: 0,
+				user_max_length_default: 0,
+				value_required_default: ValueRequiredTypes.IfDefined);
 
             // Allowing arbitrary field names is what lets users add the custom fields that
             // UploadDocumentAsync copies into CustomProperties.
@@ -704,11 +704,11 @@ namespace PriraTor.Connectors.ZenviNix.Client.Actions
 						// The same document ID is stored as value, short value and long value,
 						// under the reference name "DocumentId".
 						document_references.Add(
-							name: "DocumentId", 
-							friendly_name: "Document ID",
-							value: document_id.ToString(), 
-							short_value: document_id.ToString(),
-							long_value: document_id.ToString(), 
+							reference_name: "DocumentId", 
+							display_name: "Document ID",
+							display_value: document_id.ToString(), 
+							internal_value: document_id.ToString(),
+							barcode_value: document_id.ToString(), 
 							reference_type: DocumentReferenceTypes.Reference);
 					}
 					catch (ApiException ex)

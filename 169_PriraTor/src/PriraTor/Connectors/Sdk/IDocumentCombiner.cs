@@ -12,7 +12,14 @@ namespace PriraTor.Connectors.Sdk
         /// <summary>
         /// Source is added before the target's existing content.
         /// </summary>
-        PrependToDocument
+        PrependToDocument,
+        // The names Core (110) uses for the members above.
+        AppendPages = AppendToDocument,
+        PrependPages = PrependToDocument,
+        Prepend = PrependToDocument,
+        // The names the connector host (222) maps: AppendDocument is AppendToDocument; AppendPage is its own action.
+        AppendDocument = AppendToDocument,
+        AppendPage = 2,
     }
 
     /// <summary>

@@ -31,7 +31,7 @@ public class BrowseDialog : Form
         IFormTools form_tools,
         ISftpClient client,
         string root_path,
-        bool file_browse_mode)
+        bool file_browse_mode = false)
     {
         InitializeComponent();
 

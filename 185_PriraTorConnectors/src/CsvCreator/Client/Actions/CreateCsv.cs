@@ -45,14 +45,14 @@ internal class CreateCsv : IUploadDocument
     {
         upload_settings.AddBrowseSetting(OUTPUT_FOLDER_PARAM_ID, "Folder Path",
             "Enter the folder path to output the CSV file to, or leave blank to use the upload document's folder",
-            ConnectorBrowseButtons.FolderBrowseButton);
+            ConnectorBrowseButtons.Folder);
         upload_settings.AddTextSetting(OUTPUT_BASE_FILENAME_PARAM_ID, "Base Filename",
             "Enter the base name to use for the output CSV file, or leave blank to use the upload document's base name");
         upload_settings.AddListSetting(OUTPUT_FILE_EXTENSION_PARAM_ID, "File Extension",
             "Enter the extension to use for the output CSV file, or leave blank to use the default CSV extension",
-            ConnectorEditModes.FreeFormEntry, CSV_FILE_EXTENSION, FILE_EXTENSIONS);
+            ConnectorEditModes.Enabled, CSV_FILE_EXTENSION, FILE_EXTENSIONS);
         upload_settings.AddListSetting(OUTPUT_TEXT_ENCODING_PARAM_ID, "Text Encoding",
-            "Select the text encoding to use for the output CSV file", ConnectorEditModes.GuidedEntry, UTF8_TEXT_ENCODING,
+            "Select the text encoding to use for the output CSV file", ConnectorEditModes.Locked, UTF8_TEXT_ENCODING,
             TEXT_ENCODINGS);
         upload_settings.AddCheckBoxSetting(CREATE_HEADER_PARAM_ID, "Create Header Row",
             "Check this option to create a header row in the output CSV file using the target field names",
@@ -64,7 +64,7 @@ internal class CreateCsv : IUploadDocument
             "Check this to use .tmp extension when copying the document to the output folder", "true", "false", false);
 
         upload_settings.AddListSetting(EXISTING_BEHAVIOUR_PARAM_ID, "Existing Behaviour",
-            "Select the behaviour for handling existing CSVs", ConnectorEditModes.GuidedEntry,
+            "Select the behaviour for handling existing CSVs", ConnectorEditModes.Locked,
             EXISTING_BEHAVIOUR_OVERWRITE,
             EXISTING_BEHAVIOURS);
 
@@ -85,14 +85,14 @@ internal class CreateCsv : IUploadDocument
     public ActionResult GetCustomUploadFields(IContext context, ISettings connection_settings, ISettings upload_settings,
         IFieldSet current_field_set, ICustomFields custom_fields)
     {
-        return ActionResult.Error; // None
+        return ActionResult.NotSupported; // None
     }
 
     public ActionResult BrowseStaticFieldValue(IContext context, ISettings connection_settings,
         ISettings upload_settings, IFieldSet current_field_set,
         string field_name, ref string field_value)
     {
-        return ActionResult.Error; // Not supported
+        return ActionResult.NotSupported; // Not supported
     }
 
     public ActionResult UploadDocument(IContext context,
@@ -174,7 +174,7 @@ internal class CreateCsv : IUploadDocument
             context.Logger.LogInformation("Create successful");
             context.Logger.LogDebug("Document ID = " + fileBaseName);
             document_references.Add("DOCID", "Document ID", fileBaseName, fileBaseName, fileBaseName,
-                DocumentReferenceTypes.DocumentId);
+                DocumentReferenceTypes.Key);
             return ActionResult.Success;
         }
         catch (Exception ex)

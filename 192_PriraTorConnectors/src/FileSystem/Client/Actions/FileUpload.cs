@@ -54,7 +54,7 @@ internal class FileUpload(Connector connector) : IAsyncUploadDocument
             STORE_SETTING_ID,
             "Upload",
             "Select which item(s) to upload",
-            ConnectorEditModes.FreeFormEntry,
+            ConnectorEditModes.Editable,
             STORE_OPTION_BOTH,
             STORE_OPTIONS);
 
@@ -80,7 +80,7 @@ internal class FileUpload(Connector connector) : IAsyncUploadDocument
             FILE_CONFLICT_OPTION_ID,
             "File Conflict Option",
             "Select the behaviour for handling file conflicts",
-            ConnectorEditModes.FreeFormEntry,
+            ConnectorEditModes.Editable,
             "Abort",
             Library.Models.OutputFileConflictOptionsConverter.GetOptions());
 
@@ -189,7 +189,7 @@ internal class FileUpload(Connector connector) : IAsyncUploadDocument
         ISettings upload_settings,
         IFieldSet current_field_set,
         ICustomFields custom_fields,
-        System.Threading.CancellationToken cancellation_token) => Task.FromResult(ActionResult.Cancelled);
+        System.Threading.CancellationToken cancellation_token) => Task.FromResult(ActionResult.Cancel);
 
     /// <summary>
     /// Static field browsing has been requested for the specified field.
@@ -219,13 +219,13 @@ internal class FileUpload(Connector connector) : IAsyncUploadDocument
             // it unchanged and returns Cancel.
             return (ClientUtils.BrowseFolders(context.OwnerWindowHandle, ref field_value))
                 ? ActionResult.Success
-                : ActionResult.Cancelled;
+                : ActionResult.Cancel;
         }
         catch (Exception ex)
         {
             context.Logger.LogWarning(ex, ex.ToString());
             context.LogUserErrorMessage($"BrowseStaticFieldValue Ex: {ex.Message}");
-            return ActionResult.Error;
+            return ActionResult.Fail;
         }
     }
 
@@ -312,7 +312,7 @@ internal class FileUpload(Connector connector) : IAsyncUploadDocument
             // OutputFileAsync then receives null.
             if (!connector.CreateConnection(context, connection_settings, out connection))
             {
-                return ActionResult.Error;
+                return ActionResult.Fail;
             }
 
             var upload_settings_type = LoadSettings(upload_settings);
@@ -362,12 +362,12 @@ internal class FileUpload(Connector connector) : IAsyncUploadDocument
                 if (!file_result.Success)
                 {
                     context.LogUserErrorMessage($"UploadDocumentAsync Ex: {file_result.ErrorMessage}");
-                    return ActionResult.Error;
+                    return ActionResult.Fail;
                 }
 
                 // One link reference is added per written file, using the written path returned in
                 // Value for every reference string.
-                document_references.Add("FILE", "File path", file_result.Value!, file_result.Value!, file_result.Value!, DocumentReferenceTypes.DocumentUri);
+                document_references.Add("FILE", "File path", file_result.Value!, file_result.Value!, file_result.Value!, DocumentReferenceTypes.Link);
             }
 
             return ActionResult.Success;
@@ -376,7 +376,7 @@ internal class FileUpload(Connector connector) : IAsyncUploadDocument
         {
             context.Logger.LogWarning(ex, ex.ToString());
             context.LogUserErrorMessage($"UploadDocumentAsync Ex: {ex.Message}");
-            return ActionResult.Error;
+            return ActionResult.Fail;
         }
         finally
         {

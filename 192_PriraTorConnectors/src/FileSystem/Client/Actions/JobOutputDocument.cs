@@ -3,6 +3,8 @@ using PriraTor.Connectors.FileSystem.Library;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Core;
+using PriraTor.Connectors.XmlDotNetCore;
+using PriraTor.Connectors.Sdk.Connector;
 using Microsoft.Extensions.Logging;
 
 namespace PriraTor.Connectors.FileSystem.Client.Actions
@@ -34,22 +36,22 @@ namespace PriraTor.Connectors.FileSystem.Client.Actions
         {
 
             // 'CreateMissingFolders' to account for the Commission Framework that creates folders during workflow
-            output_settings.AddCheckBoxSetting(id: CREATE_MISSING_FOLDERS_PARAM_ID, display_name: "Create Missing Folders", tooltip: "Create the missing folders in the target folder's path", checked_value: "true", unchecked_value: "false", checked_by_default: true);
+            output_settings.AddCheckBoxSetting(id: CREATE_MISSING_FOLDERS_PARAM_ID, caption: "Create Missing Folders", description: "Create the missing folders in the target folder's path", checkedValue: "true", uncheckedValue: "false", default_checked: true);
             output_settings.AddBrowseSetting(
                 id: TARGET_FOLDER_PARAM_ID,
-                display_name: "Folder",
-                tooltip: "Enter the target folder.",
-                browse_button_type: ConnectorBrowseButtons.FolderBrowseButton);
+                caption: "Folder",
+                description: "Enter the target folder.",
+                browse_buttons: ConnectorBrowseButtons.Folder);
 
             // The stored value is an option name that OutputFileConflictOptionsConverter.FromName
             // turns back into the enum, so the default is given as a name and starts at Abort.
             output_settings.AddListSetting(
                 id: FILE_CONFLICT_PARAM_ID,
-                display_name: "File Conflict Option",
-                tooltip: "Select the behaviour for handling file conflicts",
-                edit_mode: ConnectorEditModes.GuidedEntry,
+                caption: "File Conflict Option",
+                description: "Select the behaviour for handling file conflicts",
+                edit_mode: ConnectorEditModes.DropDownList,
                 default_value: nameof(OutputFileConflictOptions.Abort),
-                lookup_values: OutputFileConflictOptionsConverter.GetOptions());
+                options: OutputFileConflictOptionsConverter.GetOptions());
 
             // Browsing on any setting raises this event; the handler itself filters to the target
             // folder.
@@ -152,7 +154,7 @@ namespace PriraTor.Connectors.FileSystem.Client.Actions
 
                 // The returned value is the saved file's path, which may differ from the source
                 // name when a sub-version is added; it is used for all three value fields.
-                document_references.Add("FILE", "File path", upload_result.Value, upload_result.Value, upload_result.Value, DocumentReferenceTypes.DocumentUri);
+                document_references.Add("FILE", "File path", upload_result.Value, upload_result.Value, upload_result.Value, DocumentReferenceTypes.Md5);
 
                 return ActionResult.Success;
             }

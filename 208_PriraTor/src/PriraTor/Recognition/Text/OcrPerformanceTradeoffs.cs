@@ -8,6 +8,16 @@ namespace PriraTor.Recognition.Text
     Accurate, // Ensures the most accurate OCR
     Balanced, // Striaks a balance between speed and accuracy
     Fast,     // Most speed, but least accuracy
-    ShortProcess = Fast
+    ShortProcess = Fast,
+    // Names Core (110) uses; new members.
+    Accuracy = 3,
+    AccuracyOverSpeed = 4,
+    BestAvailable = 5,
+    HighAccuracy = 6,
+    ImprovedAccuracy = 7,
+    Quality = 8,
+    Slow = 9,
+    Speed = 10,
+    SpeedOverAccuracy = 11,
   }
 }

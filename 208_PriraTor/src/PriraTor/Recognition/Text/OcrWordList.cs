@@ -273,5 +273,7 @@ namespace PriraTor.Recognition.Text
     // Names the SmartZone recognition code (103) uses for its own OCR and ICR.
     Ocr = SmartZoneOcr,
     Icr = SmartZoneIcr,
+    // Names Core (110) uses; new members.
+    PdfTextLayer = 7,
   }
 }

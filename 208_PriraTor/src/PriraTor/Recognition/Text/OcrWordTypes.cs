@@ -14,6 +14,12 @@ namespace PriraTor.Recognition.Text
     WordEnd,
     LineEnd,
     EndOfLine = LineEnd,
-    EndOfPage
+    EndOfPage,
+    // Names Core (110) uses; new members.
+    EndOfBlock = 7,
+    EndOfParagraph = 8,
+    Inline = 9,
+    NewLine = 10,
+    Paragraph = 11,
   }
 }

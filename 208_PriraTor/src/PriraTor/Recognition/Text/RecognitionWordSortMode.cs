@@ -7,6 +7,13 @@ namespace PriraTor.Recognition.Text
   {
     None,		   // don't sort at all
     StrictXY,		// sort words into lines and within a line sort them into sequence
-    LooseXY			// sort words into lines, but sequence within each line is determined by engine
+    LooseXY,			// sort words into lines, but sequence within each line is determined by engine
+    // Names Core (110) uses; new members.
+    ByArea = 3,
+    ByYX = 4,
+    LeftToRightTopToBottom = 5,
+    Reverse = 6,
+    TopLine = 7,
+    ZonesReadingDirection = 8,
   }
 }

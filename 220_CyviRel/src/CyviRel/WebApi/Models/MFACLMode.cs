@@ -19,6 +19,10 @@ public enum MFAuthType
     SpecificWindowsUser,
     
     SpecificCyviRelUser,
+
+    // The names the connector's client side (129) uses for the two specific-user logins.
+    MFAuthTypeSpecificWindowsUser = SpecificWindowsUser,
+    MFAuthTypeSpecificCyviRelUser = SpecificCyviRelUser,
 }
 
 /// <summary>

@@ -65,6 +65,23 @@ namespace PriraTor.AuthorityServer.Client
             return result;
         }
 
+        /// <summary>
+        /// Saves the body of a GET of the path to the target file.
+        /// </summary>
+        protected async Task<ApiResult> DownloadAsync(string path, string target_path)
+        {
+            using var response = await _httpClient.GetAsync(path).ConfigureAwait(false);
+            if (!response.IsSuccessStatusCode)
+                return new ApiResult { Success = false, StatusCode = response.StatusCode, ErrorMessage = ErrorMessageOf(response, await response.Content.ReadAsStringAsync().ConfigureAwait(false)) };
+
+            await using (var target = System.IO.File.Create(target_path))
+            {
+                await response.Content.CopyToAsync(target).ConfigureAwait(false);
+            }
+
+            return new ApiResult { Success = true, StatusCode = response.StatusCode };
+        }
+
         private Task<HttpResponseMessage> SendCoreAsync(HttpMethod method, string path, object? body)
         {
             var request = new HttpRequestMessage(method, path);

@@ -12,6 +12,16 @@ public static class Int32Extensions
     public static bool IsBetweenMinMax(this int input, int min, int max) => (input >= min) && (input <= max);
 
     /// <summary>
+    /// The value held within min and max, both inclusive (Core's grid code keeps row indexes in range with it).
+    /// </summary>
+    public static int Clamp(this int value, int min, int max) => Math.Clamp(value, min, max);
+
+    /// <summary>
+    /// The number followed by its English ordinal suffix, e.g. 1st, 22nd (Core's upload messages name rows with it).
+    /// </summary>
+    public static string WithOrdinalSuffix(this int value) => Formatting.Int32Formatting.WithOrdinalSuffix(value);
+
+    /// <summary>
     /// Rounds the value to the nearest value.
     ///
     /// e.g. 17.RoundToNearest(5) = 15

@@ -36,7 +36,7 @@ public static class Int32Formatting
     /// <summary>
     /// Pad width is a minimum: 255 with 4 gives "00FF"; longer values aren't cut.
     /// </summary>
-    public static string ToHexPadded(int value, int pad_width) => value.ToString("X" + pad_width);
+    public static string ToHexPadded(this int value, int pad_width) => value.ToString("X" + pad_width);
 
     /// <summary>
     /// Only exactly 1 is singular; 0 and -1 take plural_suffix.

@@ -59,7 +59,7 @@ internal static class EnumUtil
         return description.Split([delimiter], StringSplitOptions.RemoveEmptyEntries).Select(i => GetValue<T>(i)).ToArray();
     }
 
-    public static string GetDescription<T>(T value) where T : Enum
+    public static string GetDescription<T>(this T value) where T : Enum
     {
         // GetMember needs a declared member name, so a combined or undeclared numeric value has no
         // member and indexing [0] throws.

@@ -17,4 +17,9 @@ public class SortOrder<TField>(TField field, SortDirection direction)
     /// Gets the direction to sort in
     /// </summary>
     public SortDirection Direction { get; } = direction;
+
+    // The names the client (154) reads: the same field and direction.
+    public TField SortField => Field;
+
+    public SortDirection SortDirection => Direction;
 }

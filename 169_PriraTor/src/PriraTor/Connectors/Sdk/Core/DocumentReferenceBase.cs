@@ -72,7 +72,25 @@ namespace PriraTor.Connectors.Sdk.Core
         /// </summary>
         Custom = 0,
         DocumentId = 1,
-        DocumentUri = 2
+        DocumentUri = 2,
+        // Names Core (110) uses; new members.
+        None = 3,
+        System = 4,
+        User = 5,
+        // Names the connectors (185 192 193) add references with: aliases, and one new type.
+        Key = DocumentId,
+        Master = DocumentId,
+        Link = DocumentUri,
+        Md5 = 6,
+        DocumentPath = DocumentUri,
+        // The name the ZenviNix connector (161) adds the stored document's id with.
+        Reference = DocumentId,
+        // Names the CyviRel connector (129) adds references with: links to the object (URL, View), and its other values.
+        URL = DocumentUri,
+        View = DocumentUri,
+        String = Custom,
+        Metadata = Custom,
+        Hidden = Custom,
     }
 
     /// <summary>
@@ -162,6 +180,11 @@ namespace PriraTor.Connectors.Sdk.Core
         /// <param name="barcode_value">Value which can be encoded to a barcode.</param>
         /// <param name="reference_type">Type of reference. <see cref="DocumentReferenceTypes"/>.</param>
         /// <returns>TRUE if reference was added.</returns>
-        bool Add(string reference_name, string display_name, string display_value, string internal_value, string barcode_value, DocumentReferenceTypes reference_type);
+        bool Add(string reference_name, string display_name, string display_value, string internal_value, string barcode_value, DocumentReferenceTypes reference_type = DocumentReferenceTypes.Custom);
+        /// <summary>
+        /// The form without a barcode value that connectors (238) call: a custom reference.
+        /// </summary>
+        bool Add(string reference_name, string display_name, string display_value, string internal_value)
+            => Add(reference_name, display_name, display_value, internal_value, null, DocumentReferenceTypes.Custom);
     }
 }

@@ -28,11 +28,23 @@ namespace PriraTor.Connectors.Sdk.Extensions {
         /// Parsing goes through Convert, so only "True" or "False" in any case is accepted; "1" or
         /// "yes" throws FormatException.
         /// </summary>
+        /// <summary>
+        /// The form with a plain default value, so that the value type is taken from it (093 calls ValueAs(0)).
+        /// </summary>
+        public static ValueType ValueAs<ValueType>(this ISettingBase setting, ValueType default_value) where ValueType : struct
+            => setting.ValueAs((ValueType?)default_value);
+
         public static bool ValueAsBoolean(this ISettingBase setting, bool? default_value = null)
             => setting.ValueAs(default_value);
 
         public static int ValueAsInt32(this ISettingBase setting, int? default_value = null)
             => setting.ValueAs(default_value);
+
+        /// <summary>
+        /// The form the ODBC connector (218) calls, naming its default fallback_value.
+        /// </summary>
+        public static int ValueAsInt32(this ISettingBase setting, int fallback_value)
+            => setting.ValueAs((int?)fallback_value);
 
         public static long ValueAsInt64(this ISettingBase setting, long? default_value = null)
             => setting.ValueAs(default_value);

@@ -10,7 +10,15 @@ namespace PriraTor.Core.Abstractions.Integrations
         Custom = 0,
         DocumentId,
         DocumentUri,
-        Server
+        Server,
+        // Names Core (110) uses; new members.
+        ID = 4,
+        None = 5,
+        System = 6,
+        URI = 7,
+        User = 8,
+        // Members Core uses (added for the build).
+        CurrentEdrmsDocumentId,
     }
 
     /// <summary>

@@ -71,10 +71,10 @@ namespace PriraTor.AuthorityServer.Http.Resilience
         /// </summary>
         private readonly int _maxRetryAttempts;
 
-        /// <param name="max_retry_attempts">The max number of times to retry a request</param>
-        public WaitAndRetryStrategy(int max_retry_attempts)
+        /// <param name="maxRetryAttempts">The max number of times to retry a request</param>
+        public WaitAndRetryStrategy(int maxRetryAttempts)
         {
-            _maxRetryAttempts = max_retry_attempts;
+            _maxRetryAttempts = maxRetryAttempts;
         }
 
         public ShouldRetryResult ShouldRetry(ShouldRetryArguments args)

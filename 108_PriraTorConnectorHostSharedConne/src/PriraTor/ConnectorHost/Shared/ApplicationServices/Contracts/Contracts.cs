@@ -229,7 +229,16 @@ public enum MergeActions
     /// to the start of the primary.
     /// </summary>
     [ProtoEnum(Name = "PrependToDocument")]
-    PrependToDocument
+    PrependToDocument,
+
+    /// <summary>
+    /// The names the connector host (222) sends: AppendDocument is AppendToDocument;
+    /// AppendPage is the SDK's AppendPage.
+    /// </summary>
+    [ProtoEnum(Name = "AppendDocument")]
+    AppendDocument = AppendToDocument,
+    [ProtoEnum(Name = "AppendPage")]
+    AppendPage = 2
 }
 
 /// <summary>

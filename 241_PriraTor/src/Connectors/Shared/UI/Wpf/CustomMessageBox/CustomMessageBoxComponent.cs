@@ -101,17 +101,17 @@ internal sealed class CustomMessageBoxOptions
     /// <summary>
     ///     Buttons to display for user input.
     /// </summary>
-    public required CustomMessageBoxButton[] Buttons { get; init; }
+    public CustomMessageBoxButton[] Buttons { get; set; }
 
     /// <summary>
     ///     Index of button to highlight as default.
     /// </summary>
-    public required int DefaultButton { get; init; }
+    public int DefaultButton { get; set; }
 
     /// <summary>
     ///     Index of button for escape handling.
     /// </summary>
-    public required int CancelButton { get; init; }
+    public int CancelButton { get; set; }
 }
 
 /// <summary>

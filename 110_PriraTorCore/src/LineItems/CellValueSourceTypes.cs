@@ -1,0 +1,13 @@
+// Enum the code uses and that the shipped files do not hold; its values are the ones the callers name.
+
+namespace PriraTor.Core.LineItems;
+
+[Flags]
+public enum CellValueSourceTypes
+{
+    None = 0,
+    OcrText = 1,
+    ComputedText = 2,
+    UserEntered = 4,
+    Any = OcrText | ComputedText | UserEntered,
+}

@@ -1,0 +1,12 @@
+// Enum the code uses and that the shipped files do not hold; its values are the ones the callers name.
+
+namespace PriraTor.Core.LineItems;
+
+public enum GridCellTypes
+{
+    Undefined,
+    OCR,
+    Static,
+    Computed,
+    Header,
+}

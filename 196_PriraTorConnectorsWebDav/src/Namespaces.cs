@@ -1,0 +1,3 @@
+// A namespace the connector's using line names and that no part declares (nothing in this part uses a type from
+// it): declared empty so that the shipped using line stands.
+namespace PriraTor.Connectors.Sdk.Client.Annotations { }

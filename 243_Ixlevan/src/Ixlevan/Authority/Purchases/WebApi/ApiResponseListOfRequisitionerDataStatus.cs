@@ -1,0 +1,16 @@
+namespace Ixlevan.Authority.Purchases.WebApi
+{
+    /// <summary>
+    /// Status of an ApiResponseListOfRequisitionerData (written for the build: the generated enum was not shipped; the wire names are
+    /// those of ApiResponseStatus).
+    /// </summary>
+    public enum ApiResponseListOfRequisitionerDataStatus
+    {
+        [System.Runtime.Serialization.EnumMember(Value = "Success")]
+        Success = 0,
+        [System.Runtime.Serialization.EnumMember(Value = "Error")]
+        Error = 1,
+        // The name the purchases connector (247) tests for Success.
+        Ok = Success,
+    }
+}

@@ -1,0 +1,14 @@
+namespace PriraTor.Connectors.Sdk.UI;
+
+/// <summary>
+/// One button of the application's custom message box (written for the build: IFormTools.ShowCustomMessageBox takes
+/// a list of them and answers the index of the one clicked; no part's copy of this library holds it).
+/// </summary>
+public class CustomMessageBoxButton(string text, string tooltip = "", bool enabled = true)
+{
+    public string Text { get; } = text;
+
+    public string Tooltip { get; } = tooltip;
+
+    public bool Enabled { get; } = enabled;
+}

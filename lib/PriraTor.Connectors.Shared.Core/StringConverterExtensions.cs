@@ -1,0 +1,9 @@
+namespace PriraTor.Connectors.Shared.Core;
+
+/// <summary>
+/// StringConverter's conversion in the extension form the SMTP connector (135) calls it in.
+/// </summary>
+internal static class StringConverterExtensions
+{
+    public static bool ConvertToBoolean(this string input_string) => StringConverter.ConvertToBoolean(input_string);
+}
