@@ -35,6 +35,8 @@ namespace PriraTor.Connectors.Sdk.Client
         // Results the FTP connector (117) gives: try the action again later, or stop the whole job.
         Retry = 7,
         Halt = 8,
+        // The WebDAV connector's (196) output result when it leaves the document to the next output.
+        Fallthrough = 9,
         // Names the ZenviNix connector (161) returns.
         Ok = UserAccepted,
         NotOk = Error,
@@ -45,6 +47,8 @@ namespace PriraTor.Connectors.Sdk.Client
         Exception = Error,
         UnknownError = Error,
         NotImplemented = NotSupported,
+        // The name the Melviria connector (228) returns for a missing or invalid setting value.
+        InvalidSettingsValue = Error,
     }
 
     /// <summary>

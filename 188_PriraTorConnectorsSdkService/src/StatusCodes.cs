@@ -24,6 +24,8 @@ namespace PriraTor.Connectors.Sdk.Service
         InternalServerError = Error,
         // Names the FTP (117) and WebDAV (196) connectors use: OK is Success; NoDataAvailable is a new code.
         OK = Success,
-        NoDataAvailable = 6
+        NoDataAvailable = 6,
+        // The name the Melviria connector (228) uses for a missing or invalid parameter.
+        InvalidParameter = Error
     }
 }

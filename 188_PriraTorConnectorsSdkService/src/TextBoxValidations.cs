@@ -15,6 +15,8 @@ namespace PriraTor.Connectors.Sdk.Service
         Number = IntegerValidation,
         // Names the CyviRel connector (129) uses: a required text (no format check here), a positive integer.
         Required = NoValidation,
-        PositiveNonzeroInteger = PositiveIntegerValidation
+        PositiveNonzeroInteger = PositiveIntegerValidation,
+        // The name the Melviria connector (228) uses for no validation.
+        None = NoValidation
     }
 }

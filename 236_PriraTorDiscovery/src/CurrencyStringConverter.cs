@@ -4,7 +4,7 @@ namespace PriraTor.Discovery
 {
     public static class CurrencyStringConverter
     {
-        public static decimal ToCurrency(string currency_value, decimal default_value)
+        public static decimal ToCurrency(string currency_value, decimal default_value = 0m)
         {
             decimal c;
             return TryConvertToDecimal(currency_value, out c) ? c : default_value;

@@ -1461,7 +1461,7 @@ namespace PriraTor.Core.Kfis
                     if (FieldImageUtil.ApplyEnhancements(image_processor, kfi_context, field_settings, zone_rectangle, page_summary.PageInfo, logger, ref zone_image, out var recognition_zone_image_scale, DynamicEnhancements.None))
                     {
                         //	Setup the OCR recognition options
-                        using (ImageOcrRecognition ocr = ImageOcrRecognitionFactory.Instance.Create(includeSpaces: true, NullOcrImageOptimiser.Instance))
+                        using (ImageOcrRecognition ocr = ImageOcrRecognitionFactory.Instance.Create(true, NullOcrImageOptimiser.Instance))
                         {
                             var ocrOptions = new OcrRecognitionOptions()
                             {
@@ -1519,7 +1519,7 @@ namespace PriraTor.Core.Kfis
                                     if (pdf_recognition_words != null && pdf_recognition_words.Any())
                                     {
                                         pdf_recognition_words = PdfText.LimitWordsToZone(pdf_recognition_words, zone_rectangle);                                            
-                                        recognition_words = PdfText.MergeOcrAndPdfRecognitionWords(recognition_words, pdf_recognition_words, logger);
+                                        recognition_words = PdfText.MergeOcrAndPdfRecognitionWords(recognition_words, pdf_recognition_words, logger).ToArray();
                                         // Merged PDF text is flattened without the line regrouping
                                         // used for pure OCR, because the PDF words were already
                                         // sorted top to bottom and left to right.
@@ -1530,7 +1530,7 @@ namespace PriraTor.Core.Kfis
 
                             //  Allow any custom filtering on a field by field basis to occur
                             OcrZoneRecognition recognition = new OcrZoneRecognition(field_settings, field_context.State.ZoneResolutionResize);
-                            recognition_words = recognition.FilterWords(recognition_words);
+                            recognition_words = recognition.FilterWords(recognition_words).ToArray();
 
                             //	If the field contains a known phrase we need to look for it in the recognised words,
                             //	then if it is not found, assume this field has failed...

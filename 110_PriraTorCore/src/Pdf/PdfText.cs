@@ -431,7 +431,7 @@ bool simplfy_unicode_characters, IMemoryServices memory_services, ILogger logger
             return distance < size;
         }
 
-        public static List<RecognitionWord> LimitWordsToZone(List<RecognitionWord> words, Rectangle zone)
+        public static List<RecognitionWord> LimitWordsToZone(this List<RecognitionWord> words, Rectangle zone)
         {
             List<RecognitionWord> covered_words = new();
 

@@ -175,7 +175,7 @@ public static class GenericOcr
             // Options are normalised before use; this changes the caller's options object.
             ocr_options.MakeValid();
 
-            OcrRecognitionOptions recognition_properties = OcrRecognitionOptions.Create(language: ocr_options.Language) with
+            OcrRecognitionOptions recognition_properties = OcrRecognitionOptions.Create(ocr_language: ocr_options.Language) with
             {
                 PerformanceTradeoff = ocr_options.Performance == RecognitionPerformanceModes.Fastest
                     ? OcrPerformanceTradeoffs.SpeedOverAccuracy
@@ -210,7 +210,7 @@ public static class GenericOcr
                     List<RecognitionWord> merged_words = PdfText.MergeOcrAndPdfRecognitionWords(recognition_words,
                         pdf_words, logger);
                     var flattened_text_with_whitespace = PdfText.FlatternToLettersWithWhitespace(
-                        merged_words, maximum_letters_to_return: 0, new_line_delimiter);
+                        merged_words, 0, new_line_delimiter);
 
                     return new RecogniseTextResult { Success = true, RecognisedText = new string(flattened_text_with_whitespace.Select(letter => letter.Character).ToArray()) };
                 }

@@ -19,7 +19,7 @@ using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Core.Settings
 {
-    public class SettingsUtil
+    public static class SettingsUtil
     {
         /// <summary>
         /// Copies each selected source item into the target collection, replacing any target item
@@ -476,7 +476,7 @@ namespace PriraTor.Core.Settings
             return app_context.AppConfig.Kfis[app_context.AppConfig.CurrentKfiName];
         }
 
-        public static UploadConfiguration CurrentUpload(AppContext app_context)
+        public static UploadConfiguration CurrentUpload(this AppContext app_context)
         {
             return app_context.AppConfig.Uploads[app_context.AppConfig.CurrentUploadName];
         }

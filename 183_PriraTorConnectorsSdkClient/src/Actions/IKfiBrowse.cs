@@ -28,6 +28,10 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         Lookup = SimpleListAndBrowseDialog,
         // The name the LDAP connector (200) gives its field: a text field filled from its browse dialog.
         Text = BrowseDialog,
+        // The WebDAV connector's (196) field: neither a list nor a dialog.
+        None = 0,
+        // The Melviria connector's (228) field: a value made by its browse action (it gives no list).
+        ValidatedListField = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

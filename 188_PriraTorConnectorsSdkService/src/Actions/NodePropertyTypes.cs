@@ -11,6 +11,8 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         Number,
         Text,
         // The name the LDAP connector (200) uses for Text.
-        String = Text
+        String = Text,
+        // The WebDAV connector (196) marks its id and name properties as searchable ids.
+        IdSearchable
     }
 }

@@ -11,6 +11,8 @@ namespace PriraTor.Connectors.Sdk.Service.Authorisation
         Username
         ,
         // The CyviRel connector (129) logs in with the connection settings' own credentials.
-        Native = Username
+        Native = Username,
+        // The Melviria connector (228) has no interactive sign-in.
+        Unknown = None
     }
 }

@@ -1,7 +1,8 @@
-using System = global::System;
 
 namespace Ixlevan.AuthorityAltitude.WebApi.NameRegister
 {
+    using System = global::System;
+
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.0.7.0 (NJsonSchema v11.0.0.0 (Newtonsoft.Json v13.0.0.0))")]
     public class StreetRegisterModuleParametersData 
     {

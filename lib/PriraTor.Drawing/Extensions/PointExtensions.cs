@@ -12,6 +12,11 @@ namespace PriraTor.Drawing.Extensions
         /// <summary>
         /// Straight-line (Euclidean) distance between two points.
         /// </summary>
+        /// <summary>
+        /// The point mirrored through the origin, e.g. to undo an offset (added for the build).
+        /// </summary>
+        public static Point Invert(this Point point) => new Point(-point.X, -point.Y);
+
         public static double DistanceTo(this Point point, Point other)
         {
             double dx = other.X - point.X;

@@ -65,16 +65,16 @@ public class PageTests : IClassFixture<HostFixture>
             .Content.ReadFromJsonAsync<ProjectModel>();
 
         var add = context.Render<JobAdd>(p => p.Add(x => x.ProjectId, project!.Id.ToString()));
-        add.Find("#NameInputText").Change("Import people");
-        add.Find("#ApiPathInputText").Change("v1/people");
-        add.Find("#TableNameInputText").Change("People");
+        await add.InvokeAsync(() => add.Find("#NameInputText").Change("Import people"));
+        await add.InvokeAsync(() => add.Find("#ApiPathInputText").Change("v1/people"));
+        await add.InvokeAsync(() => add.Find("#TableNameInputText").Change("People"));
         await Click(add, "Save Changes");
 
         // JobAdd goes on to the new job's edit page.
         var job_id = context.Services.GetRequiredService<NavigationManager>().Uri.Split('/').Last();
         var edit = context.Render<JobEdit>(p => p.Add(x => x.ProjectId, project.Id.ToString()).Add(x => x.JobId, job_id));
         edit.WaitForAssertion(() => Assert.Equal("Import people", edit.Find("#NameInputText").GetAttribute("value")));
-        edit.Find("#TableNameInputText").Change("Staff");
+        await edit.InvokeAsync(() => edit.Find("#TableNameInputText").Change("Staff"));
         await Click(edit, "Save Changes");
 
         var job = await http.GetFromJsonAsync<JobModel>($"api/projects/{project.Id}/jobs/{job_id}");

@@ -687,7 +687,7 @@ namespace PriraTor.Core.Integrations.Connectors
         /// Builds the same request shape as the job import but takes its file lists from the route
         /// configuration.
         /// </summary>
-        public static async Task<ImportedDocumentsResult> ImportDocumentsForRoute(ConnectorActionExecutorFactory connector_action_executor_factory, PriraTor.Configuration.Models.RouteConfiguration route, ImportConnectorProfile import_profile, string import_folder, PlaceholderReplacer placeholder_replacer, ConnectorUIContext ui_context, System.Threading.CancellationToken cancellation_token, ILogger logger)
+        public static async Task<ImportedDocumentsResult> ImportDocumentsForRoute(this ConnectorActionExecutorFactory connector_action_executor_factory, PriraTor.Configuration.Models.RouteConfiguration route, ImportConnectorProfile import_profile, string import_folder, PlaceholderReplacer placeholder_replacer, ConnectorUIContext ui_context, System.Threading.CancellationToken cancellation_token, ILogger logger)
         {
             try
             {

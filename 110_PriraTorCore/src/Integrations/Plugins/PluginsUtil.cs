@@ -28,12 +28,12 @@ public static class PluginsUtil
     public const string CHECKED_VALUE = "CheckBox:Checked";
     public const string UNCHECKED_VALUE = "CheckBox:Unchecked";
 
-    public static bool PluginPropertyIsEncrypted(UserConfigurableParameter plugin_property)
+    public static bool PluginPropertyIsEncrypted(this UserConfigurableParameter plugin_property)
     {
         return (plugin_property.ParameterType == ParameterType.Encrypted);
     }
 
-    public static bool PluginPropertyIsPath(UserConfigurableParameter plugin_property)
+    public static bool PluginPropertyIsPath(this UserConfigurableParameter plugin_property)
     {
         return (
             plugin_property.ParameterType == ParameterType.PathOpen ||

@@ -135,7 +135,7 @@ namespace PriraTor.Core.Recognition.Discovery
             // query is lazy, so each ElementAt below evaluates it again up to that index.
             var search_area_zones = discovery_profiles
                 .Select(profile => FieldRecognition.CalculateFieldZonePosition(
-                    kfi_context, field_context, profile, search_page, field_recognition_options.ApplyTemplatePageOffsets, field_recognition_options.ApplyRelativeZoneOffsets, applyAlignment: false, ignoreSuppliedDimensions: true,
+                    kfi_context, field_context, profile, search_page, field_recognition_options.ApplyTemplatePageOffsets, field_recognition_options.ApplyRelativeZoneOffsets, false, true,
                     app_context, () => new PointRecognition(app_context, data_source_lookup_handler_factory, logger), event_notifier,
                     memory_services, logger));
             // The union of all profile zones bounds the area to OCR, so a single recognition pass
@@ -345,7 +345,7 @@ namespace PriraTor.Core.Recognition.Discovery
                 {
                     pdf_recognition_words = page_summary.DocumentPage.OriginalPdfPageOrCurrent().ExtractRecognitionWordsFromPdf(
                         new Size(Convert.ToInt32(Math.Round(image_info.ResolutionX, MidpointRounding.ToEven)), Convert.ToInt32(Math.Round(image_info.ResolutionY, MidpointRounding.ToEven))),
-                        RecognitionWordSortMode.LeftToRightTopToBottom, useCharbox: true, memory_services, logger);
+                        RecognitionWordSortMode.LeftToRightTopToBottom, true, memory_services, logger);
                     if (pdf_recognition_words != null && pdf_recognition_words.Any())
                     {
                         pdf_recognition_words = pdf_recognition_words.LimitWordsToZone(zone);
@@ -370,7 +370,7 @@ namespace PriraTor.Core.Recognition.Discovery
                         return null;
                     }
 
-                    using (var image_ocr_recognition = ImageOcrRecognitionFactory.Instance.Create(useSubsetRecognition: false, NullOcrImageOptimiser.Instance))
+                    using (var image_ocr_recognition = ImageOcrRecognitionFactory.Instance.Create(false, NullOcrImageOptimiser.Instance))
                     {
                         //PERF - the creation of an OCR result per character is *very* slow (ie using an FDS OCR result type) maybe due to COM marshalling separately per character, rather than in bulk?
                         var ocr_recognition_options = new OcrRecognitionOptions

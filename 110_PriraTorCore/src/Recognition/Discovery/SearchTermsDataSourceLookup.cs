@@ -60,7 +60,7 @@ public class SearchTermsDataSourceLookup(
 	/// <returns>The database query result</returns>
 	public DbQueryResult Lookup(DiscoveryProfileConfiguration discovery_profile)
 	{
-		var odbc_settings = KfiOdbc.CreateDiscoveryOdbcSettings(discovery_profile, auto_detect_connection_string: true, placeholder_replacer);
+		var odbc_settings = KfiOdbc.CreateDiscoveryOdbcSettings(discovery_profile, true, placeholder_replacer);
 
 		// Blocks on the async lookup because this method is synchronous; no cancellation is
 		// possible once it starts.

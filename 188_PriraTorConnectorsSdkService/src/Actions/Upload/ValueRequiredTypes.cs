@@ -11,6 +11,9 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         // Names the CyviRel connector (129) uses: required of the user (always, or on upload), never required.
         Always = UserMandatory,
         OnUpload = UserMandatory,
-        Never = Optional
+        Never = Optional,
+        // Names the WebDAV connector (196) uses: required of the user; optional (the user is prompted).
+        Required = UserMandatory,
+        OptionalWithPrompt = Optional
     }
 }

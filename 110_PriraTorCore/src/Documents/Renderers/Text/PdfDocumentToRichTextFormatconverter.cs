@@ -26,7 +26,7 @@ public sealed class PdfDocumentToRichTextFormatConverter(ILogger logger) : IPdfD
 
         using FileStream file_stream = new(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
 
-        PdfDocumentToOfficeFormatConverter converter = new(_logger);
+        PriraTor.Pdf.Toolkits.Aspose.PdfDocumentToOfficeFormatConverter converter = new(_logger);
 
         converter.Convert(source_stream, file_stream, OfficeOutputFormats.Docx);
 

@@ -277,7 +277,7 @@ namespace PriraTor.Recognition.Text
     public void ClearCache() => _cachedLetterCount = -1;
 
 
-    public static void SortWords(List<RecognitionWord> recognition_words, RecognitionWordSortMode sort_mode)
+    public static void SortWords(List<RecognitionWord> recognition_words, RecognitionWordSortMode sort_mode = RecognitionWordSortMode.StrictXY)
     {
       switch (sort_mode)
       {

@@ -83,6 +83,9 @@ namespace PriraTor.Connectors.Sdk.Core
         Link = DocumentUri,
         Md5 = 6,
         DocumentPath = DocumentUri,
+        // Names the WebDAV connector (196) gives the server's document id.
+        Internal = DocumentId,
+        ProviderInternal = DocumentId,
         // The name the ZenviNix connector (161) adds the stored document's id with.
         Reference = DocumentId,
         // Names the CyviRel connector (129) adds references with: links to the object (URL, View), and its other values.
