@@ -24,6 +24,17 @@ namespace PriraTor.IntegrationServices.Client
         SERVICEUNAVAILABLE = 4,
         [System.Runtime.Serialization.EnumMember(Value = @"ERROR")]
         ERROR = 5,
+        // Outcomes the web app's connectors (038) report beside the ones above.
+        [System.Runtime.Serialization.EnumMember(Value = @"UNSUPPORTED")]
+        Unsupported = 6,
+        [System.Runtime.Serialization.EnumMember(Value = @"UNEXPECTED")]
+        Unexpected = 7,
+        [System.Runtime.Serialization.EnumMember(Value = @"NO-DATA")]
+        NoData = 8,
+        // The names 038 uses for the codes above.
+        Ok = SUCCESS,
+        NotFound = NOTFOUND,
+        Error = ERROR,
     }
 
     /// <summary>
@@ -67,6 +78,8 @@ namespace PriraTor.IntegrationServices.Client
         AwaitingPostProcess = 4,
         AwaitingValidation = 5,
         Created = 6,
+        // The name the web app's connector upload (038) gives a finished upload.
+        FilesImported = Success,
     }
 
     /// <summary>
@@ -97,6 +110,30 @@ namespace PriraTor.IntegrationServices.Client
         public ICollection<UploadFile> Files { get; set; }
 
         public DateTime? Updated { get; set; }
+
+        /// <summary>
+        /// What the integration made of the upload (document id, link ...), as the connector
+        /// reported it (038).
+        /// </summary>
+        public ICollection<UploadDocumentReference> DocumentReferences { get; set; }
+    }
+
+    /// <summary>
+    /// One reference to a document an upload created.
+    /// </summary>
+    public class UploadDocumentReference
+    {
+        public string Name { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public string DisplayValue { get; set; }
+
+        public string InternalValue { get; set; }
+
+        public string BarcodeValue { get; set; }
+
+        public string ReferenceType { get; set; }
     }
 
     /// <summary>

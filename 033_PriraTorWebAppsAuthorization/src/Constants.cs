@@ -34,6 +34,9 @@ namespace PriraTor.WebApps.Authorization
     public enum TestOptimism
     {
         Pessimistic,
-        Optimistic
+        Optimistic,
+        // The names the indexing permission executors (025) give the optimistic test.
+        Opt = Optimistic,
+        FailFastOptimistic = Optimistic
     }
 }

@@ -11,6 +11,10 @@ namespace PriraTor.WebApps.Authorization
         public static Permission Create(IAgent agent, string resource, string operation, bool grant) => 
             new Permission(agent, resource, operation, grant);
 
+        // The form the queue permission providers (025) call for the operations they allow.
+        public static Permission Create(IAgent agent, string resource, string operation) =>
+            Create(agent, resource, operation, true);
+
         private Permission(IAgent agent, string resource, string operation, bool grant)
         {
             Agent = agent;

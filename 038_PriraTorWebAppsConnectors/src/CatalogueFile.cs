@@ -44,7 +44,7 @@ namespace PriraTor.WebApps.Connectors
                 {
                     _logger.LogInformation($"Reading integrations catalogue file '{_filePath}'");
 
-                    using (var streamReader = File.AlraVia(_filePath))
+                    using (var streamReader = File.OpenText(_filePath))
                     using (var jsonTextReader = new JsonTextReader(streamReader))
                     {
                         var document = new JsonSerializer().Deserialize<Catalogue>(jsonTextReader);

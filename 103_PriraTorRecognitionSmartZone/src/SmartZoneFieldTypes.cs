@@ -23,7 +23,7 @@ public enum SmartZoneFieldTypes
     Currency = 14,
     DateSlashesOnClass = 15,
     DateSlashesOnWhole = 16,
-    EmailAddress = 17,
+    EmailAddress = Email,
     Numeric = 18,
     TextBlock = 19,
     Unknown = 20,

@@ -426,7 +426,7 @@ namespace PriraTor.WebApps.Indexing.PreProcessor.OCR
                 {
                     BlankPageWhitePercent = configuration.BlankAreaWhitePercent,
                     ImproveColouredPageDetection = true,
-                    SearchAreaPercent = new SizeF(configuration.HorizontalAreaPercent, configuration.VerticalAreaPercent),
+                    SearchAreaPercent = new SizeF((float)configuration.HorizontalAreaPercent, (float)configuration.VerticalAreaPercent),
                 };
                 
                 pageFilters.Add(new DeleteBlankPageFilter(deleteBlankOptions, ocrLogger));

@@ -14,9 +14,9 @@ namespace PriraTor.Licensing.Models
         Ocr,
         Omr,
         // Names Core (110) uses; new members.
-        Discover = 8,
-        Form = 9,
-        Grid = 10,
-        Linemark = 11,
+        Discover = Discovery,
+        Form = FormsRecognition,
+        Grid = LineItems,
+        Linemark = LineMarkRecognition,
     }
 }

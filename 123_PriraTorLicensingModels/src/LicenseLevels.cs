@@ -12,6 +12,6 @@ namespace PriraTor.Licensing.Models
         BarcodePrinting = 4,
         Recognition = 5,
         // Names Core (110) uses; new members.
-        Professional = 6,
+        Professional = Pro,
     }
 }

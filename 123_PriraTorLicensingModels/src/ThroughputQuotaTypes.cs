@@ -10,7 +10,7 @@ namespace PriraTor.Licensing.Models
         PageQuota,
         Both,
         // Names Core (110) uses; new members.
-        MatchingDocuments = 4,
-        MatchingPages = 5,
+        MatchingDocuments = DocumentQuota,
+        MatchingPages = PageQuota,
     }
 }

@@ -27,7 +27,7 @@ namespace PriraTor.Documents
         // Names Core (110) uses; new members.
         Keep = 4,
         NotApplicable = 5,
-        Overwrite = 6,
+        Overwrite = Replace,
         Prepend = 7,
     }
 }

@@ -23,6 +23,6 @@ namespace PriraTor.Documents
         None = 99,
         // Names Core (110) uses; new members.
         IsolatedHighPriority = 100,
-        LowPriority = 101,
+        LowPriority = Low,
     }
 }

@@ -18,7 +18,7 @@ namespace PriraTor.Environment {
     TB = Terabytes,
     Automatic = Auto,
     // Names Core (110) uses; new members.
-    BestFit = 8,
+    BestFit = Auto,
     Kb = KB,
     KiloBytes = Kilobytes,
     Mb = MB,

@@ -36,7 +36,7 @@ namespace PriraTor.Placeholders
         Global = All,
         // Names Core (110) uses; new members.
         Actions = 512,
-        AllScopes = 1024,
+        AllScopes = All,
         AllScopesExceptGlobal = 2048,
         Application = 4096,
         Document = 8192,

@@ -8,9 +8,9 @@ namespace PriraTor.Connectors.Sdk.Client
         // The name connectors give settings that show no browse button; only browse editors read the value.
         None = CustomBrowseButton,
         // Names Core (110) uses; new members, or aliases where the name means a button above.
-        BrowseFile = 3,
-        BrowseFolder = 4,
-        Custom = 5,
+        BrowseFile = FileBrowseButton,
+        BrowseFolder = FolderBrowseButton,
+        Custom = CustomBrowseButton,
         File = FileBrowseButton,
         // The name the connectors (092 185 192) and Core (110) use for FolderBrowseButton.
         Folder = FolderBrowseButton,
@@ -51,11 +51,15 @@ namespace PriraTor.Connectors.Sdk.Client
         // Names the payment connectors (229, 128) use: read-only entry (set through the browse button), free entry.
         Read = ReadOnly,
         ReadWriteSetup = FreeFormEntry,
+        // The name the browse window's settings (241) give their list settings: values may also be typed.
+        ReadEdit = FreeFormEntry,
         // The name the CyviRel connector (129) gives a list whose one value is chosen from it.
         Single = GuidedEntry,
         // Names the Bellerio connector (093) uses: free entry; a value set through the browse button only.
         Normal = FreeFormEntry,
         ForceBrowse = ReadOnly,
+        // The name the IxmeVex connector (206) gives its list settings, whose value is chosen from the list.
+        ComboBoxList = GuidedEntry,
     }
 
     /// <summary>
@@ -70,18 +74,18 @@ namespace PriraTor.Connectors.Sdk.Client
         TextWithBrowseButtonSettingEditor = 4,
         CheckBoxSettingEditor = 5,
         // Names Core (110) uses; new members, or aliases where the name means an editor above.
-        Browse = 6,
-        CheckBox = 7,
+        Browse = TextWithBrowseButtonSettingEditor,
+        CheckBox = CheckBoxSettingEditor,
         CheckBoxEditor = CheckBoxSettingEditor,
-        ComboBox = 9,
+        ComboBox = ComboBoxSettingEditor,
         ComboBoxEditor = ComboBoxSettingEditor,
         DropdownList = 11,
         MultiLineString = 12,
-        Password = 13,
+        Password = PasswordSettingEditor,
         PasswordEditor = PasswordSettingEditor,
         String = 15,
         Text = 16,
-        TextBox = 17,
+        TextBox = TextBoxSettingEditor,
         TextBoxEditor = TextBoxSettingEditor,
         TextWithBrowseButtonEditor = TextWithBrowseButtonSettingEditor,
         // Names the host (222) uses for the editors above.
@@ -102,11 +106,11 @@ namespace PriraTor.Connectors.Sdk.Client
         // The name connectors and the host use for NoValidation.
         None = NoValidation,
         // Names Core (110) uses; new members.
-        AnyText = 5,
-        Decimal = 6,
-        DecimalPositive = 7,
-        Integer = 8,
-        IntegerPositive = 9,
+        AnyText = NoValidation,
+        Decimal = DecimalValidation,
+        DecimalPositive = PositiveDecimalValidation,
+        Integer = IntegerValidation,
+        IntegerPositive = PositiveIntegerValidation,
         Numbers = 10,
         Numeric = 11,
         // The name the archiver (193) uses for IntegerValidation.

@@ -26,6 +26,11 @@ namespace PriraTor.Connectors.Sdk.Service
         OK = Success,
         NoDataAvailable = 6,
         // The name the Melviria connector (228) uses for a missing or invalid parameter.
-        InvalidParameter = Error
+        InvalidParameter = Error,
+        // Names the IxmeVex connector (206) uses: a failed connection is ServiceUnavailable, a service's error is Error.
+        SUCCESS = Success,
+        ERROR = Error,
+        ServiceError = Error,
+        ConnectionFailed = ServiceUnavailable
     }
 }

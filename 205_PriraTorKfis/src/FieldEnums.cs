@@ -16,13 +16,13 @@ public enum FieldErrorCodes
     ImportZoneException,
     // Names Core (110) uses; new members.
     EXTRACT_REPLACE = 12,
-    FORMAT_ERROR = 13,
+    FORMAT_ERROR = InvalidFormat,
     FailedValidationRules = 14,
     FatalKfiProcessingError = 15,
-    FillWithinQuestionableLimits = 16,
+    FillWithinQuestionableLimits = QuestionableFill,
     GeneralError = 17,
-    ImportZonalException = 18,
-    LowRecognitionConfidence = 19,
+    ImportZonalException = ImportZoneException,
+    LowRecognitionConfidence = LowConfidence,
     NonListEntryError = 20,
     QA_Warning = 21,
     UnknownWord = 22,
@@ -38,7 +38,7 @@ public enum GroupErrorCodes
     InvalidNaCount,
     InvalidValues,
     // Names Core (110) uses; new members.
-    HitCountRequiresConfirmation = 4,
+    HitCountRequiresConfirmation = ConfirmHits,
     OnlyOneNotApplicableIsAllowed = 5,
     OnlySequentialNumericValues = 6,
 }

@@ -8,8 +8,8 @@ public enum FieldProcessActionTypes
     IgnoreField,
     HideField,
     // Names Core (110) uses; new members.
-    Hide = 2,
-    Ignore = 3,
+    Hide = HideField,
+    Ignore = IgnoreField,
     IgnoreGroup = 4,
 }
 

@@ -24,6 +24,6 @@ namespace PriraTor.Kfis
         SpellingValidationError,
         Success = None,
         // Names Core (110) uses; new members.
-        FORMAT_FAILED = 14,
+        FORMAT_FAILED = FORMAT,
     }
 }

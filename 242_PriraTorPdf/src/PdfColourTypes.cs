@@ -10,6 +10,6 @@ namespace PriraTor.Pdf
         /// <summary>Pixels are colours of the RGB type.</summary>
         Colour,
         // Names Core (110) uses; new members.
-        Greyscale = 3,
+        Greyscale = Grayscale,
     }
 }

@@ -25,5 +25,5 @@ public enum PdfStringVerticalAlignment
     /// <summary>Align with the bottom of the text run.</summary>
     Bottom,
     // Names Core (110) uses; new members.
-    Center = 3,
+    Center = Middle,
 }

@@ -35,9 +35,9 @@ namespace PriraTor.Pdf
         V2R0 = Version20,
         V1R3PdfX,
         // Names Core (110) uses; new members.
-        Pdf1Point7 = 11,
-        V1_3 = 12,
-        V1_5 = 13,
-        V1_7 = 14,
+        Pdf1Point7 = Version17,
+        V1_3 = Version13,
+        V1_5 = Version15,
+        V1_7 = Version17,
 }
 }

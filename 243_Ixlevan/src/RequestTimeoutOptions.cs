@@ -1,3 +1,5 @@
+namespace PriraTor.Connectors.Shared.Http.MessageHandlers;
+
 public sealed class RequestTimeoutOptions
 {
     /// <summary>

@@ -29,9 +29,9 @@ public enum FileSystemResult
   UnknownError = 99,
   // Names Core (110) uses; new members (an alias where the name means a member above).
   Cancelled = 100,
-  FileDoesNotExist = 101,
-  FolderDoesNotExist = 102,
-  InuseError = 103,
+  FileDoesNotExist = FileNotFound,
+  FolderDoesNotExist = DirectoryNotFound,
+  InuseError = InUse,
   MutexAndSharingViolation = 104,
   OK = Success,
   Ok = Success,

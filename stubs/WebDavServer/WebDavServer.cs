@@ -145,8 +145,11 @@ public sealed class WebDavServer : IAsyncDisposable
             return;
         }
 
+        var request_body = new MemoryStream();
+        await context.Request.Body.CopyToAsync(request_body);
+        request_body.Position = 0;
         var xml = new XmlDocument();
-        xml.Load(context.Request.Body);
+        xml.Load(request_body);
         var ns = new XmlNamespaceManager(xml.NameTable);
         ns.AddNamespace("d", "DAV:");
 

@@ -78,6 +78,21 @@ public sealed class IndexingStore : IDisposable
         await scope.ServiceProvider.GetRequiredService<IndexingProjectionStreamer>().Project(CancellationToken.None);
     }
 
+    /// <summary>
+    /// Runs a job while the read model is kept up to date, as the app's projection host does: jobs
+    /// that read their next batch from the read model see the effect of their own commands.
+    /// </summary>
+    public async Task WhileProjecting(Func<Task> job)
+    {
+        var run = Task.Run(job);
+        while (!run.IsCompleted)
+        {
+            await Project();
+            await Task.WhenAny(run, Task.Delay(50));
+        }
+        await run;
+    }
+
     /// <summary>Stores a file the way an import does and returns its id.</summary>
     public async Task<Guid> StoreFile(string name, byte[] content)
     {

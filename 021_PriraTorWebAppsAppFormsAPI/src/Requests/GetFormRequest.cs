@@ -16,6 +16,11 @@ using System.Threading.Tasks;
 
 namespace PriraTor.WebApps.App.Forms.API.Requests
 {
+  using Form = PriraTor.WebApps.App.Forms.API.Management.Models.Form;
+  using Contact = PriraTor.WebApps.App.Forms.API.Management.Models.Contact;
+  using Rejection = PriraTor.WebApps.App.Forms.API.Management.Models.Rejection;
+  using CampaignSummary = PriraTor.WebApps.App.Forms.API.Management.Models.CampaignSummary;
+  using FormStatus = PriraTor.WebApps.App.Forms.API.Management.Models.FormStatus;
   /// <summary>
   /// Fetches one form together with the campaign it belongs to, if any.
   /// </summary>

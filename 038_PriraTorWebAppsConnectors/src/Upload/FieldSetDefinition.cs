@@ -19,6 +19,14 @@ namespace PriraTor.WebApps.Connectors.Upload
             Templates = new FieldTemplates();
         }
 
+        /// <summary>
+        /// A built-in (not user custom) set, such as the upload's root.
+        /// </summary>
+        public FieldSetDefinition(string name)
+            : this(name, false)
+        {
+        }
+
         public FieldSetDefinition(ReadOnlyFieldSetDefinition itemToCopy)
         {
             // Only items that implement ICoreReadOnlyFieldDefinitionObject are copied.

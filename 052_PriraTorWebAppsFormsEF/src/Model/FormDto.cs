@@ -18,6 +18,8 @@ public class FormDto
     public string? UserId { get; set; }
     public string? Email { get; set; }
 
+    public string? VerificationToken { get; set; }
+
     public FormStatusEnum? Status { get; set; }
 
     public DateTimeOffset Created { get; set; }

@@ -12,4 +12,6 @@ public class PaymentsDto
     public Guid? TransactionId { get; set; }
 
     public Guid SubmissionId { get; set; }
+
+    public PaymentStatus Status { get; set; }
 }

@@ -21,3 +21,14 @@ public enum FormOutputStatus
     Successful,
     Failed
 }
+
+/// <summary>
+/// Status column of the Payments read table (the forms domain's payment states).
+/// </summary>
+public enum PaymentStatus
+{
+    Created,
+    Running,
+    Failed,
+    Successful
+}

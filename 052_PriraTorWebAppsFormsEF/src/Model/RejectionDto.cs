@@ -9,5 +9,13 @@ public class RejectionDto
 {
     public Guid Id { get; set; }
 
+    public Guid FormId { get; set; }
+
+    public string? Comments { get; set; }
+
+    public string? UserId { get; set; }
+
+    public DateTimeOffset Timestamp { get; set; }
+
     public FormDto? Form { get; set; }
 }

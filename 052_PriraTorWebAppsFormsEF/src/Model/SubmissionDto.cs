@@ -19,5 +19,9 @@ public class SubmissionDto
 
     public string? UserId { get; set; }
 
+    public DateTimeOffset Timestamp { get; set; }
+
+    public string? SessionId { get; set; }
+
     public FormDto? Form { get; set; }
 }

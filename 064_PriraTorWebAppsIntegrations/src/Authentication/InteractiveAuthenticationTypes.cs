@@ -15,4 +15,10 @@ public enum InteractiveAuthenticationTypes
     OAuth2,
     // The integration service's basic (user name and password) interactive authorisation (065 maps it).
     Basic,
+    /// <summary>
+    /// An OAuth sign-in that is not OAuth2 (038's connectors tell the two apart).
+    /// </summary>
+    OAuth,
+    // The name 038's connectors give the user-name-and-password sign-in.
+    Form = Basic,
 }

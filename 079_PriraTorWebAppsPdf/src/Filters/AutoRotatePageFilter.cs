@@ -15,6 +15,12 @@ public sealed class AutoRotatePageFilter : IPageFilter
         OcrEngine = engine.Create();
     }
 
+    // The form the OCR pre-processing stage (122) calls; the options carry no settings yet.
+    public AutoRotatePageFilter(AutoRotatePageOptions options, IEngineFactory engine, ILogger logger)
+        : this(engine, logger)
+    {
+    }
+
     public async Task ExecuteAsync(PageFilterContext pageContext)
     {
         _logger.LogInformation("Detecting page rotation");

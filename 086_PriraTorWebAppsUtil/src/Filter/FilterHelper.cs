@@ -81,6 +81,16 @@ public class FilterHelper
         return new FilterResult(output.ToString());
     }
 
+    /// <summary>
+    /// As Process above, against the given context in place of this helper's own; a null context
+    /// uses this helper's (the form the connector settings (038), indexing (056) and admin API (016)
+    /// call it in).
+    /// </summary>
+    public Task<FilterResult> Process(string input, bool wrap, IFilterContext context)
+    {
+        return context == null ? Process(input, wrap) : new FilterHelper(context, _logger).Process(input, wrap);
+    }
+
     public static string MaintainFileExtension(string name, string originalName)
     {
         // A processed file name keeps the original's extension (the forms artefact outputs and the

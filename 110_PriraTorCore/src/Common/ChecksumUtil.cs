@@ -37,11 +37,8 @@ public class ChecksumUtil : IChecksumValidator, PriraTor.Discovery.IChecksumVali
         switch (validation_type)
         {
             case ChecksumValidationTypes.LuhnChecksum:
-            case ChecksumValidationTypes.Luhn:
                 return ValidateStringUsingLuhnChecksum(input_value);
             case ChecksumValidationTypes.ModnChecksum:
-            case ChecksumValidationTypes.Modulo:
-            case ChecksumValidationTypes.Modulus:
                 return ValidateStringUsingModnChecksum(input_value, modulo_number, modulo_weighting_mask);
             case ChecksumValidationTypes.AbnChecksum:
                 return ValidateStringUsingAbnChecksum(input_value, out _, logger);
@@ -61,7 +58,6 @@ public class ChecksumUtil : IChecksumValidator, PriraTor.Discovery.IChecksumVali
         switch (validation_type)
         {
             case ChecksumValidationTypes.LuhnChecksum:
-            case ChecksumValidationTypes.Luhn:
                 for (int digit = 0; digit <= 9; digit++)
                 {
                     if (ValidateStringUsingLuhnChecksum(input_value + digit))
@@ -69,8 +65,6 @@ public class ChecksumUtil : IChecksumValidator, PriraTor.Discovery.IChecksumVali
                 }
                 throw new ArgumentException($"'{input_value}' is not numeric");
             case ChecksumValidationTypes.ModnChecksum:
-            case ChecksumValidationTypes.Modulo:
-            case ChecksumValidationTypes.Modulus:
                 return ModnCheckValue(input_value, modulo_number, modulo_weighting_mask).ToString();
             default:
                 return string.Empty;
@@ -251,10 +245,10 @@ internal static class ChecksumValidationTypesExtensions
     /// </summary>
     public static bool ValueRequiresChecksumValidation(this ChecksumValidationTypes validation_type, string value, string modulo_value, string modulo_weighting_mask, ModuloModes modulo_mode, ILogger logger)
     {
-        if (validation_type is ChecksumValidationTypes.NoChecksum or ChecksumValidationTypes.None || string.IsNullOrEmpty(value))
+        if (validation_type is ChecksumValidationTypes.NoChecksum || string.IsNullOrEmpty(value))
             return false;
 
-        if (validation_type is ChecksumValidationTypes.ModnChecksum or ChecksumValidationTypes.Modulo or ChecksumValidationTypes.Modulus
+        if (validation_type is ChecksumValidationTypes.ModnChecksum
             && string.IsNullOrWhiteSpace(modulo_value))
         {
             logger.LogDebug("No modulus is set for the {mode} checksum, so it is not checked", modulo_mode);

@@ -258,7 +258,7 @@ namespace PriraTor.Core.Common
         /// With enabled_only false every configured point is returned, so its indexes stay parallel
         /// to the found points. A null list gives an empty array.
         /// </summary>
-        internal static System.Drawing.Point[] RegistrationPointsToPoints(System.Collections.Generic.IReadOnlyList<KfiPointConfiguration> registration_points, bool enabled_only)
+        internal static System.Drawing.Point[] RegistrationPointsToPoints(this System.Collections.Generic.IReadOnlyList<KfiPointConfiguration> registration_points, bool enabled_only = false)
         {
             return registration_points?.Where(point => !enabled_only || (enabled_only && point.PointEnabled)).Select(point => point.ToPoint()).ToArray() ?? [];
         }

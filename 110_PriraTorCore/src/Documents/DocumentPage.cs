@@ -100,6 +100,11 @@ namespace PriraTor.Core.Documents
             return clone;
         }
 
+        // Added for the build: a page with no input document behind it (KfiManager's basic document
+        // info over an image file); its source page number is the page's own.
+        public static DocumentPage CreateNew(IFilePageReference page_reference)
+            => CreateNew(page_reference, null, page_reference.PageNumber);
+
         public static DocumentPage CreateNew(IFilePageReference page_reference, InputDocument source_document, int source_page_number)
         {
             return new DocumentPage

@@ -55,6 +55,15 @@ namespace PriraTor.Core.StartupAndExit
             
             var worker_server = new GrpcServer<IWorkerService>(_workerPort, this);
 
+            // Named wait handles exist only on Windows; elsewhere the coordinator (217) does not
+            // wait for the ready event, so the worker just starts its server.
+            if (!OperatingSystem.IsWindows())
+            {
+                _logger.LogInformation("Starting GRPC server");
+                worker_server.Start();
+                _logger.LogInformation("Started GRPC server");
+            }
+            else
             // OpenExisting throws if the coordinator has not created the named event yet.
             using (var event_wait_handle = EventWaitHandle.OpenExisting(_readyEventWaitHandleName))
             {

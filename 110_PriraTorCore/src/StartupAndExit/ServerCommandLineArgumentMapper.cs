@@ -111,7 +111,7 @@ public class ServerCommandLineArgumentMapper
                 return result;
             }
             else 
-                System.Windows.Forms.MessageBox.Show(message, operation_name + " Failed", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                ShowFailureMessageBox(message, operation_name + " Failed");
         }
         return result;
     }
@@ -140,7 +140,7 @@ public class ServerCommandLineArgumentMapper
                     Console.WriteLine(message);
                 }
                 else
-                    System.Windows.Forms.MessageBox.Show(message, operation_name + " Failed", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                    ShowFailureMessageBox(message, operation_name + " Failed");
                 return (AppServiceType.Unknown, string.Empty);
             }
             else
@@ -152,6 +152,14 @@ public class ServerCommandLineArgumentMapper
         string desc = server_argument.Values.Skip(1).FirstOrDefault() ?? string.Empty;
         return (service_type, desc);
     }
+
+    /// <summary>
+    /// Kept in its own method so the callers compile without Windows Forms where it is not
+    /// available; it runs only when there is no console.
+    /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    private static void ShowFailureMessageBox(string message, string caption) =>
+        System.Windows.Forms.MessageBox.Show(message, caption, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
 
     private static AppServiceType ConvertServiceTypeNameToType(string service_type_name)
     {

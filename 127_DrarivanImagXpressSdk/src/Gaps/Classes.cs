@@ -28,8 +28,8 @@ namespace Drarivan.ImagXpressSdk
 		Float = 11,
 		Double = 12,
 		// Names Core (110) uses; new members.
-		tiffTTLONG = 13,
-		tiffTTSHORT = 14,
+		tiffTTLONG = Long,
+		tiffTTSHORT = Short,
 	}
 
 	/// <summary>Unlocks an ImagXpress workspace with the keys that the application supplies.</summary>

@@ -115,19 +115,19 @@ namespace Drarivan.ImagXpressSdk
 		Unknown = 13,
 		Error = 14,
 		// Names Core (110) uses; new members.
-		CcittGroup4 = 15,
+		CcittGroup4 = Group4,
 		Ccitt_3 = 16,
-		Ccitt_4 = 17,
-		CompressionCCITTG4 = 18,
-		CompressionLZW = 19,
-		CompressionNone = 20,
-		Flate = 21,
+		Ccitt_4 = Group4,
+		CompressionCCITTG4 = Group4,
+		CompressionLZW = Lzw,
+		CompressionNone = None,
+		Flate = Deflate,
 		Group3Fax1D = Group3Fax1d,
 		Group3Fax2D = Group3Fax2d,
 		Invalid = 24,
 		JpegNew = 25,
 		LZW = Lzw,
-		Uncompressed = 27,
+		Uncompressed = None,
 	}
 
 	public enum ContrastMethod
@@ -431,7 +431,7 @@ namespace Drarivan.ImagXpressSdk
 		Full = 7,
 		Gray = 8,
 		// Names Core (110) uses; new members.
-		OptimizedPalette = 9,
+		OptimizedPalette = Optimized,
 	}
 
 	public enum ParabolicType

@@ -29,8 +29,5 @@ public enum LogLevel
     Debug,
 
     [EnumMember(Value = "Trace")]
-    Trace,
-
-    // Core (110) names the most severe level Critical, as Microsoft.Extensions.Logging does (added for the build).
-    Critical = Fatal
+    Trace
 }

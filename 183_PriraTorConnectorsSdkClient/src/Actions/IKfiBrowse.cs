@@ -32,6 +32,9 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         None = 0,
         // The Melviria connector's (228) field: a value made by its browse action (it gives no list).
         ValidatedListField = BrowseDialog,
+        // Names the IxmeVex connector (206) answers: its results as a list that can also be browsed, or one value from its search dialog.
+        KultivateTableList = SimpleListAndBrowseDialog,
+        HotDocsString = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

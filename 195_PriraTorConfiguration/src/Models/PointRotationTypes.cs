@@ -10,8 +10,8 @@ namespace PriraTor.Configuration.Models
         Rotate180,
         Rotate270,
         // Names Core (110) uses; new members.
-        Degrees180 = 4,
-        Degrees270 = 5,
-        Degrees90 = 6,
+        Degrees180 = Rotate180,
+        Degrees270 = Rotate270,
+        Degrees90 = Rotate90,
     }
 }

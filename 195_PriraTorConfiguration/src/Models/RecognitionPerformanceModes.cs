@@ -8,8 +8,8 @@ namespace PriraTor.Configuration.Models
         PreferQuality,
         PreferSpeed,
         // Names Core (110) uses; new members.
-        Accurate = 2,
-        Fast = 3,
+        Accurate = PreferQuality,
+        Fast = PreferSpeed,
         Fastest = 4,
         Normal = 5,
     };

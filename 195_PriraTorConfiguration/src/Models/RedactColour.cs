@@ -14,13 +14,13 @@ namespace PriraTor.Configuration.Models
         RedactWhite = 6,
         RedactYellow = 7,
         // Names Core (110) uses; new members.
-        Black = 8,
-        Blue = 9,
-        Cyan = 10,
-        Green = 11,
-        Magenta = 12,
-        Red = 13,
-        White = 14,
-        Yellow = 15,
+        Black = RedactBlack,
+        Blue = RedactBlue,
+        Cyan = RedactCyan,
+        Green = RedactGreen,
+        Magenta = RedactMagenta,
+        Red = RedactRed,
+        White = RedactWhite,
+        Yellow = RedactYellow,
     }
 }

@@ -8,7 +8,7 @@ namespace PriraTor.Configuration.Models
         RedactCurrentPage = 0,
         RedactAllPages = 1,
         // Names Core (110) uses; new members.
-        AllPages = 2,
-        CurrentPage = 3,
+        AllPages = RedactAllPages,
+        CurrentPage = RedactCurrentPage,
     }
 }

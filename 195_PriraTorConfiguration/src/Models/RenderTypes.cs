@@ -15,13 +15,13 @@ namespace PriraTor.Configuration.Models
         CustomRenderType,
         ZipRenderType,
         // Names Core (110) uses; new members.
-        Cad = 9,
+        Cad = CadDrawingRenderType,
         CommandLine = 10,
-        Excel = 11,
-        Pdf = 12,
-        Powerpoint = 13,
+        Excel = MicrosoftExcel,
+        Pdf = AdobePdf,
+        Powerpoint = MicrosoftPowerPoint,
         Tiff = 14,
-        Word = 15,
-        Zip = 16,
+        Word = MicrosoftWord,
+        Zip = ZipRenderType,
     }
 }

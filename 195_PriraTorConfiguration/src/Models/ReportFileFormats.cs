@@ -9,6 +9,6 @@ namespace PriraTor.Configuration.Models
         Csv,
         CsvNoTitles,
         // Names Core (110) uses; new members.
-        Htm = 3,
+        Htm = Html,
     };
 }

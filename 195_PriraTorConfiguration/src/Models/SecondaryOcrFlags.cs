@@ -8,6 +8,6 @@ namespace PriraTor.Configuration.Models
         OcrFlagsNone,
         ImproveConfOfLowConfChars,
         // Names Core (110) uses; new members.
-        Off = 2,
+        Off = OcrFlagsNone,
     }
 }

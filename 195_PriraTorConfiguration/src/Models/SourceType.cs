@@ -20,12 +20,12 @@ namespace PriraTor.Configuration.Models
         FirstGenieEntry = 11,
         FolderImport = 12,
         HylandExpectedFile = 13,
-        INI = 14,
-        None = 15,
+        INI = IniSource,
+        None = NoSource,
         PrimaryFile = 16,
         Regex = 17,
         RenderedPages = 18,
-        XML = 19,
+        XML = XmlSource,
         XSTSTS = 20,
     }
 }

@@ -28,7 +28,7 @@ namespace PriraTor.Configuration.Models
         CustomDirectory = 3,
         // Names Core (110) uses; new members.
         ConfigFile = 4,
-        Custom = 5,
+        Custom = CustomDirectory,
         Local = 6,
         Shared = 7,
     }
@@ -91,10 +91,10 @@ namespace PriraTor.Configuration.Models
         AbnChecksum = 3,
         IrdChecksum = 4,
         // Names Core (110) uses; new members.
-        Luhn = 5,
-        Modulo = 6,
-        Modulus = 7,
-        None = 8,
+        Luhn = LuhnChecksum,
+        Modulo = ModnChecksum,
+        Modulus = ModnChecksum,
+        None = NoChecksum,
     }
 
     public enum BarcodeAutoPrintAction
@@ -128,16 +128,16 @@ namespace PriraTor.Configuration.Models
         TopRight = 8,
         BottomRight = 9,
         // Names Core (110) uses; new members.
-        BottomLeftCorner = 10,
-        BottomRightCorner = 11,
+        BottomLeftCorner = BottomLeft,
+        BottomRightCorner = BottomRight,
         FirstPage = 12,
         FirstQuarter = 13,
         FourthQuarter = 14,
         LastPage = 15,
         SecondQuarter = 16,
         ThirdQuarter = 17,
-        TopLeftCorner = 18,
-        TopRightCorner = 19,
+        TopLeftCorner = TopLeft,
+        TopRightCorner = TopRight,
     }
 
     /// <summary>
@@ -261,7 +261,7 @@ namespace PriraTor.Configuration.Models
         BatchHeaderProcessing = 3,
         IncrementingFile = 4,
         JobPrefixPlusIncrement = 5,
-        Local = 6,
+        Local = LocalSource,
         ServerDocumentIDCounter = 7,
         ServerProvided = 8,
         UserInput = 9,
@@ -284,7 +284,7 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         BinariseAdvanced = 4,
         BinariseNoChange = 5,
-        Greyscale = 6,
+        Greyscale = BinariseForceGrayscale,
         InvertedColour = 7,
     }
 
@@ -320,11 +320,11 @@ namespace PriraTor.Configuration.Models
         Title = TitleCase,
         Upper = UpperCase,
         // Names Core (110) uses; new members.
-        FirstLetterOfFirstWordCapitalised = 6,
-        FirstLetterOfWordsCapitalised = 7,
-        NoChange = 8,
+        FirstLetterOfFirstWordCapitalised = SentenceCase,
+        FirstLetterOfWordsCapitalised = TitleCase,
+        NoChange = NoCaseChange,
         NotSet = 9,
-        UpperLowerSwap = 10,
+        UpperLowerSwap = ToggleCase,
     }
 
     public enum CellFormatTypes
@@ -336,13 +336,13 @@ namespace PriraTor.Configuration.Models
         CurrencyFormat = 4,
         DateFormat = 5,
         // Names Core (110) uses; new members.
-        Any = 6,
-        Currency = 7,
-        Custom = 8,
-        Date = 9,
-        Decimal = 10,
+        Any = AnyFormat,
+        Currency = CurrencyFormat,
+        Custom = CustomFormat,
+        Date = DateFormat,
+        Decimal = DecimalFormat,
         General = 11,
-        Integer = 12,
+        Integer = IntegerFormat,
         String = 13,
         Text = 14,
     }
@@ -389,10 +389,10 @@ namespace PriraTor.Configuration.Models
         ToBitonalAdvanced = 3,
         // Names Core (110) uses; new members.
         Advanced = 4,
-        Binarise = 5,
-        Greyscale = 6,
+        Binarise = ToBitonal,
+        Greyscale = ToGrayscale,
         GreyscaleFilter = 7,
-        HighQualityBinarise = 8,
+        HighQualityBinarise = ToBitonalAdvanced,
         InvertedColourFilter = 9,
     }
 
@@ -402,7 +402,7 @@ namespace PriraTor.Configuration.Models
         ColourDropoutExclusive = 1,
         // Names Core (110) uses; new members.
         Background = 2,
-        Exclusive = 3,
+        Exclusive = ColourDropoutExclusive,
     }
 
     public enum ColumnValidationTypes
@@ -413,7 +413,7 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         ColumnQuery = 3,
         Database = 4,
-        None = 5,
+        None = NoValidation,
         Pattern = 6,
         RegEx = 7,
         Single = 8,
@@ -441,8 +441,8 @@ namespace PriraTor.Configuration.Models
         CombineInNameOrder = 1,
         CombineInDateOrder = 2,
         // Names Core (110) uses; new members.
-        Name = 3,
-        Time = 4,
+        Name = CombineInNameOrder,
+        Time = CombineInDateOrder,
     }
 
     public enum ConnectionTypes
@@ -579,9 +579,9 @@ namespace PriraTor.Configuration.Models
         NormalDeskew = 1,
         FaxDeskew = 2,
         // Names Core (110) uses; new members.
-        FAX = 3,
-        Fax = 4,
-        Normal = 5,
+        FAX = FaxDeskew,
+        Fax = FaxDeskew,
+        Normal = NormalDeskew,
         Smart = 6,
     }
 
@@ -650,22 +650,22 @@ namespace PriraTor.Configuration.Models
         ExpandToBottomRightQuarterofPage = 12,
         ExpandToCustom = 13,
         // Names Core (110) uses; new members.
-        Bottom_Half = 14,
-        Bottom_Left_Quad = 15,
-        Bottom_Right_Quad = 16,
-        Bottom_Third = 17,
-        Custom_Area = 18,
-        EntirePage = 19,
-        Full = 20,
-        Grid_FixedArea = 21,
-        Grid_FromTopLeft = 22,
-        Middle_Half = 23,
-        Middle_Third = 24,
-        Top_Half = 25,
-        Top_Left_Quad = 26,
-        Top_Right_Quad = 27,
-        Top_Third = 28,
-        WholePage = 29,
+        Bottom_Half = ExpandToBottomHalfofPage,
+        Bottom_Left_Quad = ExpandToBottomLeftQuarterofPage,
+        Bottom_Right_Quad = ExpandToBottomRightQuarterofPage,
+        Bottom_Third = ExpandToBottomThirdofPage,
+        Custom_Area = ExpandToCustom,
+        EntirePage = ExpandToWholePage,
+        Full = ExpandToWholePage,
+        Grid_FixedArea = FixedZone,
+        Grid_FromTopLeft = FixedRelativeToCorner,
+        Middle_Half = ExpandToMiddleHalfofPage,
+        Middle_Third = ExpandToMiddleThirdofPage,
+        Top_Half = ExpandToTopHalfofPage,
+        Top_Left_Quad = ExpandToTopLeftQuarterofPage,
+        Top_Right_Quad = ExpandToTopRightQuarterofPage,
+        Top_Third = ExpandToTopThirdofPage,
+        WholePage = ExpandToWholePage,
     }
 
     public enum DiscoveryComparisonsTypes
@@ -710,8 +710,8 @@ namespace PriraTor.Configuration.Models
         Distinct = 2,
         // Names Core (110) uses; new members.
         Best = 3,
-        DistinctMatches = 4,
-        FirstMatchOnly = 5,
+        DistinctMatches = Distinct,
+        FirstMatchOnly = First,
         MultipleDelimited = 6,
         MultipleWithIds = 7,
     }
@@ -728,7 +728,7 @@ namespace PriraTor.Configuration.Models
 
         LargestCurrencyOnly = 4,
         // Names Core (110) uses; new members.
-        Disabled = 5,
+        Disabled = None,
     }
 
     public enum DiscoverySearchTypes
@@ -771,10 +771,10 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         AddFixedSeparatorPage = 32,
         AddSeparatorPage = 64,
-        Barcode = 128,
+        Barcode = BarcodeDetection,
         BarcodeAllPdf417 = 256,
         BarcodeExtendedUpc = 512,
-        BarcodeRecognition = 1024,
+        BarcodeRecognition = BarcodeDetection,
         BlankPage = 2048,
         Dbcp = 4096,
         Other = 8192,
@@ -832,11 +832,11 @@ namespace PriraTor.Configuration.Models
 
         NtlmAuthentication = 5, // Windows Authentication,
         // Names Core (110) uses; new members.
-        Auto = 6,
-        CramMD5 = 7,
-        Login = 8,
-        NTLM = 9,
-        Plain = 10,
+        Auto = AutoDetectAuthentication,
+        CramMD5 = CramMD5Authentication,
+        Login = LoginAuthentication,
+        NTLM = NtlmAuthentication,
+        Plain = PlainAuthentication,
     }
 
     public enum EmailClientTypes
@@ -856,8 +856,8 @@ namespace PriraTor.Configuration.Models
 
         ImplicitSSLTLS = 2,
         // Names Core (110) uses; new members.
-        SSL_TLS_Explicit = 3,
-        SSL_TLS_Implicit = 4,
+        SSL_TLS_Explicit = ExplicitSSLTLS,
+        SSL_TLS_Implicit = ImplicitSSLTLS,
     }
 
     public enum EnhancePagesRanges
@@ -906,8 +906,8 @@ namespace PriraTor.Configuration.Models
         OverwriteExisting = 2,
         // Names Core (110) uses; new members.
         OverwriteAppend = 3,
-        SequenceNumberAppend = 4,
-        TimestampAppend = 5,
+        SequenceNumberAppend = AppendVersion,
+        TimestampAppend = AppendTimestamp,
     }
 
     public enum ExceptionReasonStates
@@ -938,19 +938,19 @@ namespace PriraTor.Configuration.Models
         CadDrawing = 13,
         ZipArchive = 14,
         // Names Core (110) uses; new members (an alias where the name means a member above).
-        PriraTorBmp = 15,
-        PriraTorDwf = 16,
-        PriraTorEmail = 17,
-        PriraTorExcel = 18,
-        PriraTorGif = 19,
-        PriraTorJ2K = 20,
-        PriraTorJpeg = 21,
-        PriraTorPdf = 22,
-        PriraTorPng = 23,
-        PriraTorPowerPoint = 24,
-        PriraTorTif = 25,
-        PriraTorWord = 26,
-        PriraTorZip = 27,
+        PriraTorBmp = Bitmap,
+        PriraTorDwf = CadDrawing,
+        PriraTorEmail = Email,
+        PriraTorExcel = MicrosoftExcel,
+        PriraTorGif = Gif,
+        PriraTorJ2K = Jpeg2000,
+        PriraTorJpeg = Jpeg,
+        PriraTorPdf = Pdf,
+        PriraTorPng = Png,
+        PriraTorPowerPoint = MicrosoftPowerpoint,
+        PriraTorTif = Tiff,
+        PriraTorWord = MicrosoftWord,
+        PriraTorZip = ZipArchive,
         Unknown = Undefined,
     }
 
@@ -988,19 +988,19 @@ namespace PriraTor.Configuration.Models
         // Jpeg2000 images
         Jpeg2000 = 8,
         // Names Core (110) uses; new members.
-        BMP = 9,
-        Bmp = 10,
+        BMP = Bitmap,
+        Bmp = Bitmap,
         GIF = Gif,
-        JP2 = 12,
-        JPG = 13,
-        Jpg = 14,
+        JP2 = Jpeg2000,
+        JPG = Jpeg,
+        Jpg = Jpeg,
         PDF = Pdf,
-        PDFTS = 16,
+        PDFTS = PdfTextSearchable,
         PNG = Png,
         Pcx = 18,
         Pdf = 19,
-        TIF = 20,
-        Tif = 21,
+        TIF = Tiff,
+        Tif = Tiff,
     }
 
     public enum FieldActionTypes
@@ -1048,7 +1048,7 @@ namespace PriraTor.Configuration.Models
         AdjustColourLevels = 15,
         // Names Core (110) uses; new members.
         Binarise = 16,
-        RemoveCombs = 17,
+        RemoveCombs = RemoveComb,
     }
 
     public enum FieldVariableTypes
@@ -1056,8 +1056,8 @@ namespace PriraTor.Configuration.Models
         GlobalVariableType = 0,
         BatchVariableType = 1,
         // Names Core (110) uses; new members.
-        Batch = 2,
-        Global = 3,
+        Batch = BatchVariableType,
+        Global = GlobalVariableType,
         User = 4,
     }
 
@@ -1101,10 +1101,10 @@ namespace PriraTor.Configuration.Models
         Last = 7,
         Concatenated = 8,
         // Names Core (110) uses; new members.
-        Concatenate = 9,
-        GroupBy = 10,
-        Maximum = 11,
-        Minimum = 12,
+        Concatenate = Concatenated,
+        GroupBy = Group,
+        Maximum = Max,
+        Minimum = Min,
     }
 
     public enum GridAutoMergeTemplateMode
@@ -1135,7 +1135,7 @@ namespace PriraTor.Configuration.Models
         XML = XmlFile,
         // Names Core (110) uses; new members.
         NewlineDelimited = 2,
-        Xml = 3,
+        Xml = XmlFile,
     }
 
     public enum GridFilterSources
@@ -1200,7 +1200,7 @@ namespace PriraTor.Configuration.Models
         NumericRange = 1,
         // Names Core (110) uses; new members.
         HitFieldAValue = 2,
-        None = 3,
+        None = NoValidation,
     }
 
     public enum IncludeBodyModes
@@ -1211,11 +1211,11 @@ namespace PriraTor.Configuration.Models
         AppendBodyToEachDocument = 3,
         PrependBodyToEachDocument = 4,
         // Names Core (110) uses; new members.
-        Append = 5,
+        Append = AppendBody,
         AppendIfAttachment = 6,
         Default = 7,
-        Ignore = 8,
-        Prepend = 9,
+        Ignore = IgnoreBody,
+        Prepend = PrependBody,
         PrependIfAttachment = 10,
     }
 
@@ -1258,9 +1258,9 @@ namespace PriraTor.Configuration.Models
         AlphaNumeric = 12,
         Barcode = 13,
         Currency = 14,
-        Date = 15,
+        Date = IcrDate,
         DocumentType = 16,
-        EmailAddress = 17,
+        EmailAddress = IcrEmail,
         Numeric = 18,
     }
 
@@ -1293,9 +1293,9 @@ namespace PriraTor.Configuration.Models
         NetInvoiceTotal = InvoiceItemType_NetTotal,
         TaxInvoiceTotal = InvoiceItemType_TaxTotal,
         // Names Core (110) uses; new members.
-        GrossTotal = 3,
-        NetTotal = 4,
-        TaxTotal = 5,
+        GrossTotal = InvoiceItemType_GrossTotal,
+        NetTotal = InvoiceItemType_NetTotal,
+        TaxTotal = InvoiceItemType_TaxTotal,
     }
 
     public enum JobButtonTypes
@@ -1315,14 +1315,14 @@ namespace PriraTor.Configuration.Models
         RunRoute = 12,
         // Names Core (110) uses; new members.
         AuditReport = 13,
-        BARCODE = 14,
+        BARCODE = BarcodeMode,
         EdrmsManageBarcode = 15,
-        JOB = 16,
-        Job = 17,
+        JOB = JobMode,
+        Job = JobMode,
         QueueRoute = 18,
         REPORT = 19,
         ROUTE = 20,
-        UPLOAD = 21,
+        UPLOAD = UploadMode,
         UploadApproval = 22,
     }
 
@@ -1352,19 +1352,19 @@ namespace PriraTor.Configuration.Models
         CenteredVertically = 4,
         BottomJustified = 8,
         // Names Core (110) uses; new members.
-        Bottom = 16,
-        Center = 32,
-        JustifyBottom = 64,
-        JustifyCentre = 128,
-        JustifyLeft = 256,
+        Bottom = BottomJustified,
+        Center = CenteredHorizontally,
+        JustifyBottom = BottomJustified,
+        JustifyCentre = CenteredHorizontally,
+        JustifyLeft = LeftJustified,
         JustifyLeftTop = 512,
-        JustifyMiddle = 1024,
-        JustifyRight = 2048,
-        JustifyTop = 4096,
-        Left = 8192,
-        Right = 16384,
-        Top = 32768,
-        VCenter = 65536,
+        JustifyMiddle = CenteredVertically,
+        JustifyRight = RightJustified,
+        JustifyTop = TopJustified,
+        Left = LeftJustified,
+        Right = RightJustified,
+        Top = TopJustified,
+        VCenter = CenteredVertically,
     }
 
     public enum KfiExceptionFiles
@@ -1410,12 +1410,12 @@ namespace PriraTor.Configuration.Models
         PdfDocumentAuthor = 8,
         PdfDocumentSubject = 16,
         // Names Core (110) uses; new members.
-        Author = 17,
-        Bookmark = 18,
-        Keywords = 19,
-        None = 20,
-        Subject = 21,
-        Title = 22,
+        Author = PdfDocumentAuthor,
+        Bookmark = PdfDocumentBookmarks,
+        Keywords = PdfDocumentKeywords,
+        None = NoPdfPropertyTarget,
+        Subject = PdfDocumentSubject,
+        Title = PdfDocumentTitle,
     }
 
     public enum KfiProcessingModes
@@ -1683,11 +1683,11 @@ namespace PriraTor.Configuration.Models
         LogToScreenAndFile = 3,
         LogApplicationDefaults = 4,
         // Names Core (110) uses; new members.
-        Both = 8,
-        Default = 16,
-        File = 32,
-        None = 64,
-        Screen = 128,
+        Both = LogToScreenAndFile,
+        Default = LogApplicationDefaults,
+        File = LogToFile,
+        None = LogNone,
+        Screen = LogToScreen,
     }
 
     public enum LookupsBackingDatabase
@@ -1696,8 +1696,8 @@ namespace PriraTor.Configuration.Models
         Access = 1,
         SqliteWithAccessTranslation = 2,
         // Names Core (110) uses; new members.
-        Access2007 = 3,
-        SqliteAccess2Sqlite = 4,
+        Access2007 = Access,
+        SqliteAccess2Sqlite = SqliteWithAccessTranslation,
     }
 
     public enum MarkupBackColours
@@ -1753,9 +1753,9 @@ namespace PriraTor.Configuration.Models
         PrependToExisting = 5,
         // Names Core (110) uses; new members.
         AddADigit = 6,
-        AddToExistingFile = 7,
-        AddVersion = 8,
-        OverwriteFile = 9,
+        AddToExistingFile = AppendToExisting,
+        AddVersion = AddVersionSuffix,
+        OverwriteFile = OverwriteExisting,
         SaveFileAsCopy = 10,
     }
 
@@ -1765,10 +1765,10 @@ namespace PriraTor.Configuration.Models
         NegateAlways = 1,
         NegateAuto = 2,
         // Names Core (110) uses; new members.
-        Automatic = 3,
+        Automatic = NegateAuto,
         NegateAfterBinarize = 4,
-        None = 5,
-        On = 6,
+        None = NegateNone,
+        On = NegateAlways,
     }
 
     public enum NoiseFilterModes
@@ -1858,8 +1858,8 @@ namespace PriraTor.Configuration.Models
         ImagePathReturnType = 1,
         // Names Core (110) uses; new members.
         BlobToNamedFile = 2,
-        FilePath = 3,
-        ReturnBinaryContent = 4,
+        FilePath = ImagePathReturnType,
+        ReturnBinaryContent = BlobImageReturnType,
     }
 
     public enum OdbcLookupTypes
@@ -1938,26 +1938,26 @@ namespace PriraTor.Configuration.Models
 
         XlsX = 12,
         // Names Core (110) uses; new members.
-        Bmp_BMP = 13,
+        Bmp_BMP = Bmp,
         DOC = Doc,
         DOCX = DocX,
-        Doc_Word = 16,
+        Doc_Word = Doc,
         Htm_HTML = 17,
-        Jpg_JPG = 18,
+        Jpg_JPG = Jpg,
         PDF = Pdf,
-        Pdf_Image_PDF = 20,
+        Pdf_Image_PDF = Pdf,
         Pdf_Tracker = 21,
         Ppt_PowerPoint = 22,
         RTF = Rtf,
-        Rtf_RichText = 24,
+        Rtf_RichText = Rtf,
         SinglePageTif = 25,
         TIF = Tif,
         TXT = Txt,
-        Tif_TIFF = 28,
-        Txt_OCR = 29,
+        Tif_TIFF = Tif,
+        Txt_OCR = Txt,
         XLS = Xls,
         XLSX = XlsX,
-        Xls_Excel = 32,
+        Xls_Excel = Xls,
     }
 
     public enum PageOrderTypes

@@ -10,8 +10,8 @@ namespace PriraTor.Configuration.Models
         AlignmentByRegoPoints,
         // Names Core (110) uses; new members.
         NoAlignment = 3,
-        OcrBased = 4,
-        RegistrationPoints = 5,
-        RegistrationPointsBased = 6,
+        OcrBased = AlignmentByOcr,
+        RegistrationPoints = AlignmentByRegoPoints,
+        RegistrationPointsBased = AlignmentByRegoPoints,
     }
 }

@@ -9,6 +9,6 @@ namespace PriraTor.Configuration.Models
         RunWhen,
         SkipWhen,
         // Names Core (110) uses; new members.
-        Always = 3,
+        Always = AlwaysRun,
     }
 }

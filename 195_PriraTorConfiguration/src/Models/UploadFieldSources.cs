@@ -26,10 +26,10 @@ namespace PriraTor.Configuration.Models
         XmlPath = 11,
         XmlPathRoot = 12,
         // Names Core (110) uses; new members.
-        CSV = 13,
-        Csv = 14,
+        CSV = CsvColumnIndexSource,
+        Csv = CsvColumnIndexSource,
         EXIF = 15,
-        Ignored = 16,
+        Ignored = FieldIgnored,
         Json = 17,
         Kfi = 18,
         Nitro = 19,

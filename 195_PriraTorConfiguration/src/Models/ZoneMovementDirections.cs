@@ -13,7 +13,7 @@ namespace PriraTor.Configuration.Models
         VerticalDirection = 2,
         BothDirections = 3,
         // Names Core (110) uses; new members.
-        Horizontal = 4,
-        Vertical = 8,
+        Horizontal = HorizontalDirection,
+        Vertical = VerticalDirection,
     }
 }

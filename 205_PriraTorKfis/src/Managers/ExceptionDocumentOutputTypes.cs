@@ -8,7 +8,7 @@ namespace PriraTor.Kfis.Managers
         OriginalImportedFile,
         MultiPageTiff,
         // Names Core (110) uses; new members.
-        OriginalFile = 2,
-        Tiff = 3,
+        OriginalFile = OriginalImportedFile,
+        Tiff = MultiPageTiff,
     }
 }

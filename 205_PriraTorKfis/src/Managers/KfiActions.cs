@@ -13,8 +13,8 @@ namespace PriraTor.Kfis.Managers
         UserSubmit,
         AbortProcessing,
         // Names Core (110) uses; new members.
-        Abort = 7,
-        NoAction = 8,
+        Abort = AbortProcessing,
+        NoAction = None,
         Pause = 9,
         PerformInitialisation = 10,
     }
@@ -32,10 +32,10 @@ namespace PriraTor.Kfis.Managers
         EnsureFieldsInitialised,
         InvokeFieldAction,
         // Names Core (110) uses; new members.
-        Abort = 7,
+        Abort = AbortProcessing,
         Fields = 8,
         Pause = 9,
         Pending = 10,
-        Submit = 11,
+        Submit = SubmitDocument,
     }
 }

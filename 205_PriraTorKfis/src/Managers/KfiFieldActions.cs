@@ -18,12 +18,12 @@ namespace PriraTor.Kfis.Managers
         BrowseForValue,
         ToggleOmrValue,
         // Names Core (110) uses; new members.
-        ApplyFieldProcessingFilters = 12,
-        CommitField = 13,
-        InitialiseField = 14,
-        ProcessField = 15,
-        ResetField = 16,
-        ValidateField = 17,
+        ApplyFieldProcessingFilters = ApplyProcessingFilters,
+        CommitField = Commit,
+        InitialiseField = Initialise,
+        ProcessField = Process,
+        ResetField = Reset,
+        ValidateField = Validate,
     }
 
     /// <summary>

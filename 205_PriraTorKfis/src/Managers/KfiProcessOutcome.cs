@@ -15,8 +15,8 @@ namespace PriraTor.Kfis.Managers
         // Names Core (110) uses; new members (an alias where the name means a member above).
         AllFieldsProcessed = 6,
         Cancelled = Aborted,
-        ManualRedirected = 8,
-        Redirected = 9,
+        ManualRedirected = ManualRedirectGridDocument,
+        Redirected = RedirectDocument,
         Succeeded = 10,
     }
 }

@@ -13,6 +13,6 @@ namespace PriraTor.Kfis.Managers
         // Names Core (110) uses; new members.
         Exception = 5,
         FieldValidation = 6,
-        RegistrationPointException = 7,
+        RegistrationPointException = RegoPointException,
     }
 }

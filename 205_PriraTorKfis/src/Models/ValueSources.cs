@@ -10,6 +10,6 @@ namespace PriraTor.Kfis.Models
         Manual,
         // Names Core (110) uses; new members.
         Internal = 3,
-        KfiAutomatic = 4,
+        KfiAutomatic = Automatic,
     }
 }

@@ -172,7 +172,7 @@ namespace PriraTor.Connectors.IxmeVex.Client
         /// The connection is tested by running an entity search with a null argument. The result's
         /// Success flag and ErrorMessage are returned unchanged as the test outcome.
         /// </summary>
-        public async Task<(bool result, string text)> TestConnection(IContext context, ISettings connection_settings, System.Threading.CancellationToken cancellation_token)
+        public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, System.Threading.CancellationToken cancellation_token)
         {
             try
             {

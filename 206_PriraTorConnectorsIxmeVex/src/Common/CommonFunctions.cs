@@ -41,7 +41,7 @@ namespace PriraTor.Connectors.IxmeVex.Common
         /// Sets one property of a search request from text. An unknown property name, an
         /// unsupported type or unparsable text leaves the request unchanged.
         /// </summary>
-        public static void SetQueryValue<TRequest>(TRequest query, string property_name, string property_value) where TRequest : BaseSearchRequest
+        public static void SetQueryValue<TRequest>(this TRequest query, string property_name, string property_value) where TRequest : BaseSearchRequest
         {
             var request_type = typeof(TRequest);
 

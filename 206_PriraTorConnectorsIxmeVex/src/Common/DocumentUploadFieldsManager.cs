@@ -161,7 +161,7 @@ public static class DocumentUploadFieldsManager
         notes_section_template.AddField(NOTE_DATE_OF_NOTE, "", true, DATE_FIELD_TYPES, FIELD_TYPE_DATE);
 
         // Completes synchronously, because nothing here waits on I/O.
-        return Task.FromResult(new ActionResultService(StatusCodesService.Ok, null));
+        return Task.FromResult(new ActionResultService(StatusCodesService.Ok, (string?)null));
     }
 
     /// <summary>

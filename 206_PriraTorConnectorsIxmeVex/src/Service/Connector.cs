@@ -138,6 +138,25 @@ namespace PriraTor.Connectors.IxmeVex.Service
 			return true;
 		}
 		
+		/// <summary>
+		/// Checks the connection settings by creating the client and running an entity search, as the client
+		/// connector's connection test does; an unauthorised answer is Unauthorised.
+		/// </summary>
+		public ActionResult CheckUserAuth(IContext context, Sdk.Service.ISettings connection_settings, ClientAuthorisation client_authorisation)
+		{
+			var status_code = CreateClient(context, connection_settings, out var client, out var error_message);
+			if (status_code != Sdk.Service.StatusCodes.Success)
+				return new ActionResult(status_code, error_message);
+
+			var result = client.EntitySearchAsync(null).GetAwaiter().GetResult();
+			if (result.Success)
+				return new ActionResult(Sdk.Service.StatusCodes.Success);
+
+			return new ActionResult(
+				result.StatusCode == ApiClients.StatusCodes.Unauthorised ? Sdk.Service.StatusCodes.Unauthorised : Sdk.Service.StatusCodes.ServiceError,
+				result.ErrorMessage);
+		}
+
 		/// <inheritdocs />
 		public bool Heartbeat(IBasicContext context)
 		{

@@ -11,9 +11,9 @@ namespace PriraTor.Pdf.Toolkits.Mivoza
     ,
         Automatic,
         // Names Core (110) uses; new members.
-        BlackAndWhite = 4,
-        Color = 5,
-        RGB = 6,
+        BlackAndWhite = Bitonal,
+        Color = Colour,
+        RGB = Colour,
 }
 
     /// <summary>

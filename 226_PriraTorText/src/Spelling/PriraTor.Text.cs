@@ -22,7 +22,7 @@ namespace PriraTor.Text.Spelling
         Changed = 6,
         ChangedSpelling = 7,
         Deleted = 8,
-        MisSpelled = 9,
+        MisSpelled = Misspelt,
     }
 
     public class SpellingDictionary

@@ -53,7 +53,7 @@ public class IndexingCleanupServiceTests : IDisposable
             await _store.Project();
             Assert.Equal(Status.Enqueued, status(old));
 
-            await cleaner.RunBulkIndex(DateTime.UtcNow.AddDays(1), "admin");
+            await _store.WhileProjecting(() => cleaner.RunBulkIndex(DateTime.UtcNow.AddDays(1), "admin")).WaitAsync(TimeSpan.FromSeconds(60));
             Assert.False(cleaner.GetIsRunning);
         }
 

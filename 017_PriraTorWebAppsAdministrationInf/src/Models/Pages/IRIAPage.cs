@@ -40,9 +40,6 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages
         Permission = User,
         Admin = Owner,
         // The initial settings migration's (018) level for the admin users it carries over.
-        ReadWrite = User,
-        // Names the monitoring page permission provider (027) gives its view and manage levels.
-        ViewAccess = User,
-        ManageAccess = Manager
+        ReadWrite = User
     }
 }

@@ -38,6 +38,14 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages
         }
 
         /// <summary>
+        /// Whether users, and managers, of the page may delete its items (the indexing page
+        /// permission provider grants the delete action by these). Off unless set.
+        /// </summary>
+        public bool DeleteAllowUsers { get; set; }
+
+        public bool DeleteAllowManagers { get; set; }
+
+        /// <summary>
         /// Property initializers run before the constructor body, so both sets of defaults are in
         /// place before deserialization.
         /// </summary>

@@ -25,6 +25,7 @@ using PriraTor.WebApps.Administration.Fields;
 
 namespace PriraTor.WebApps.App.Forms.API.Requests.Handlers
 {
+    using FormModel = PriraTor.WebApps.Forms.Models.FormModel;
     public class ApproveFormRequestHandler : IRequestHandler<ApproveFormRequest, ApproveFormResponse>
     {
         private readonly IPermissionsService _authz;
@@ -175,7 +176,7 @@ namespace PriraTor.WebApps.App.Forms.API.Requests.Handlers
 
         private void guard(string pageId)
         {
-            if (_authz.Authorize(_user, FormsResource.ForPage(pageId), FormsOperations.Page.Create))
+            if (_authz.Authorize(_user, FormsResource.ForPage(pageId), FormsOperations.Page.Manage))
             {
                 return;
             }

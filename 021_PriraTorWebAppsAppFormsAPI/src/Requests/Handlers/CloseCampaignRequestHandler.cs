@@ -39,7 +39,7 @@ public class CloseCampaignRequestHandler : IRequestHandler<CloseCampaignRequest>
             throw new HttpResponseException(HttpStatusCode.NotFound);
         }
 
-        if (!_authz.Authorize(_user, FormsResource.ForPage(campaignSummary.PageId), FormsOperations.Page.Create))
+        if (!_authz.Authorize(_user, FormsResource.ForPage(campaignSummary.PageId), FormsOperations.Page.Manage))
         {
             throw new HttpResponseException(HttpStatusCode.Forbidden);
         }

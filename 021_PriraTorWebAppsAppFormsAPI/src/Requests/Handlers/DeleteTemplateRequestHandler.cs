@@ -15,11 +15,10 @@ public class DeleteTemplateRequestHandler : IRequestHandler<DeleteTemplateReques
         _logger = logger;
     }
     
-    public async Task<Unit> Handle(DeleteTemplateRequest message, CancellationToken cancellationToken)
+    public async Task Handle(DeleteTemplateRequest message, CancellationToken cancellationToken)
     {
         if (!Guid.TryParse(message.TemplateId, out var templateId)) throw new InvalidOperationException("Invalid template");
         await _mediator.Send(new DeleteTemplate(message.PageId, templateId), cancellationToken);
-        return Unit.Value;
     }
 
 }

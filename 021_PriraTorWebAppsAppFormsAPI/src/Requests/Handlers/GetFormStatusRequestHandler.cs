@@ -6,7 +6,6 @@ using PriraTor.WebApps.Administration.Infrastructure.Pages.Forms;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.App.Forms.API.Models;
 using PriraTor.WebApps.Forms.EF;
-using PriraTor.WebApps.Forms.Exceptions;
 using PriraTor.WebApps.Forms.Sessions;
 using MediatR;
 using Microsoft.EntityFrameworkCore;

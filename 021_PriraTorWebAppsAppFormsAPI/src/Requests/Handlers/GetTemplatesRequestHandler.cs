@@ -3,6 +3,7 @@ namespace PriraTor.WebApps.App.Forms.API.Requests.Handlers;
 using System.Security.Principal;
 using AutoMapper;
 using PriraTor.WebApps.Authorization;
+using PriraTor.WebApps.Authorization.PermissionService;
 using PriraTor.WebApps.Authorization.Contracts.Pages.Forms;
 using PriraTor.WebApps.Forms.Templates;
 using PriraTor.WebApps.Forms.Templates.Queries;

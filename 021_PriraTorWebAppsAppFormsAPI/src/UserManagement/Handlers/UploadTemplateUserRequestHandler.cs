@@ -4,7 +4,6 @@ using System.Security.Principal;
 using System.Threading;
 using System.Threading.Tasks;
 using MediatR;
-using PriraTor.WebApps.App.Forms.API.UserManagement.Requests;
 using PriraTor.WebApps.Authorization.PermissionService;
 using PriraTor.WebApps.Administration.Infrastructure.Models;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;

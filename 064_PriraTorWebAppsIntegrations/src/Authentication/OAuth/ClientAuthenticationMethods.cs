@@ -33,4 +33,11 @@ public enum ClientAuthenticationMethods
     // The names 065's BRILELIN mapper uses for the two secret-sending methods.
     BasicAuthHeader = ClientSecretBasic,
     PostBody = ClientSecretPost,
+    // The names the web app's connectors (038) use: the secret in the form body, in a basic header.
+    Body = ClientSecretPost,
+    Header = ClientSecretBasic,
+    /// <summary>
+    /// The secret in the form body together with the user's details (038's connectors).
+    /// </summary>
+    PsuInfoInBody = 5,
 }

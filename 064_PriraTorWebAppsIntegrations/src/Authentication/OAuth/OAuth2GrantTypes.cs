@@ -44,4 +44,10 @@ public enum OAuth2GrantTypes
     /// This grant will not typically be encountered in Beltafen connector implementation.
     /// </summary>
     TokenExchange,
+    /// <summary>
+    /// A new access token for a refresh token (038's connectors).
+    /// </summary>
+    RefreshToken,
+    // The spelling 038's connectors use.
+    AuthorisationCode = AuthorizationCode,
 }

@@ -15,16 +15,25 @@ namespace PriraTor.Core.Common.Notifications
 
         public void NotifyInformation(NotificationEvent notification_event)
         {
+            // The Windows event log exists only on Windows; elsewhere the notifiers around this
+            // one have already logged the message.
+            if (!System.OperatingSystem.IsWindows()) return;
             System.Diagnostics.EventLog.WriteEntry(_sourceName, notification_event.Message, System.Diagnostics.EventLogEntryType.Information);
         }
 
         public void NotifyWarning(NotificationEvent notification_event)
         {
+            // The Windows event log exists only on Windows; elsewhere the notifiers around this
+            // one have already logged the message.
+            if (!System.OperatingSystem.IsWindows()) return;
             System.Diagnostics.EventLog.WriteEntry(_sourceName, notification_event.Message, System.Diagnostics.EventLogEntryType.Warning);
         }
 
         public void NotifyError(NotificationEvent notification_event)
         {
+            // The Windows event log exists only on Windows; elsewhere the notifiers around this
+            // one have already logged the message.
+            if (!System.OperatingSystem.IsWindows()) return;
             System.Diagnostics.EventLog.WriteEntry(_sourceName, notification_event.Message, System.Diagnostics.EventLogEntryType.Error);
         }
     }

@@ -126,7 +126,7 @@ public static class MarkupUtil
     /// </summary>
     [MethodImpl(MethodImplOptions.NoOptimization | MethodImplOptions.NoInlining)]
     internal static BrandAnnotationsFromByteArrayResult BrandAnnotationsFromByteArray(
-            NotateWorkspace notate_workspace,
+            this NotateWorkspace notate_workspace,
             ImageX image,
             byte[]? annotation_data,
             BrandAnnotationsOptions options,

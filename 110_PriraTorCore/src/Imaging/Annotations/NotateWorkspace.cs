@@ -32,7 +32,7 @@ public class NotateWorkspace : IDisposable
     /// <summary>
     /// Returns a new instance, with no initial image loaded, but with licensing and error handling applied.
     /// </summary>
-    public NotateWorkspace(ImagXpress imagxpress , bool owns_imagxpress)
+    public NotateWorkspace(ImagXpress imagxpress , bool owns_imagxpress = false)
     {
         ImagXpress = imagxpress ??
                      throw new ArgumentNullException(nameof(imagxpress));

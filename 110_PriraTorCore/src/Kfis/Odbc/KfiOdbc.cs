@@ -1,3 +1,4 @@
+using PriraTor.Primitives;
 using static PriraTor.Core.Common.ApplicationInstance;
 using System.Data;
 using System.Text.RegularExpressions;

@@ -124,7 +124,7 @@ namespace PriraTor.Core.Routing.RouteByMethods
                         NullKfiOutputDataQuery.Instance,
                         new NullWindowReference(),
                         _itemProgressFactory,
-                        continue_uploading_on_failure: true,
+                        true,
                         _memoryServices,
                         _logger);
 

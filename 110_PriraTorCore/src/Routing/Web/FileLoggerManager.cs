@@ -24,7 +24,7 @@ internal class FileLoggerManager : IFileLogger
             // None maps to Trace, so a logger with logging switched off reports the lowest level.
             return microsoft_log_level switch
             {
-                Microsoft.Extensions.Logging.LogLevel.Critical => Api.Contracts.Models.LogLevel.Critical,
+                Microsoft.Extensions.Logging.LogLevel.Critical => Api.Contracts.Models.LogLevel.Fatal,
                 Microsoft.Extensions.Logging.LogLevel.Error => Api.Contracts.Models.LogLevel.Error,
                 Microsoft.Extensions.Logging.LogLevel.Warning => Api.Contracts.Models.LogLevel.Warning,
                 Microsoft.Extensions.Logging.LogLevel.Information => Api.Contracts.Models.LogLevel.Information,
@@ -37,7 +37,7 @@ internal class FileLoggerManager : IFileLogger
             // Any unknown value falls back to Trace, the most verbose level.
             var microsoft_log_level = value switch
             {
-                Api.Contracts.Models.LogLevel.Critical => Microsoft.Extensions.Logging.LogLevel.Critical,
+                Api.Contracts.Models.LogLevel.Fatal => Microsoft.Extensions.Logging.LogLevel.Critical,
                 Api.Contracts.Models.LogLevel.Error => Microsoft.Extensions.Logging.LogLevel.Error,
                 Api.Contracts.Models.LogLevel.Warning => Microsoft.Extensions.Logging.LogLevel.Warning,
                 Api.Contracts.Models.LogLevel.Information => Microsoft.Extensions.Logging.LogLevel.Information,

@@ -18,7 +18,7 @@ namespace PriraTor.LineItems
         GridInputDocument,
         // Names Core (110) uses; new members.
         AlignPrompt = 9,
-        Basic = 10,
+        Basic = BasicOcr,
         CloudUpload = 11,
         ColumnMap = 12,
         Data = 13,

@@ -44,7 +44,7 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
 
         ITargetFieldDefinition AddField( string name, string static_value_default, bool default_to_static_value, IEnumerable<string> field_types, string selected_type, int system_max_length = 0, int user_max_length_default = 0, ValueRequiredTypes value_required_default = ValueRequiredTypes.Optional, bool is_custom_lookup = false );
 
-        IFieldSetDefinition AddFieldSet( string name, IEnumerable<string> field_types, bool allow_arbitrary_field_name_entry, ValueRequiredTypes value_required_default );
+        IFieldSetDefinition AddFieldSet( string name, IEnumerable<string> field_types, bool allow_arbitrary_field_name_entry, ValueRequiredTypes value_required_default = ValueRequiredTypes.Optional );
 
         /// <summary>
         /// Unlike ICustomFields, the template passed here must be the editable definition type.

@@ -28,5 +28,7 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         OnUpload = UserMandatory,
         // The name the Blackbaud payments connector (238) gives its required upload fields.
         Changed = UserMandatory,
+        // The name the IxmeVex connector (206) gives its fixed, required matter id field.
+        RequiredAlphabetic = SystemMandatory,
     }
 }

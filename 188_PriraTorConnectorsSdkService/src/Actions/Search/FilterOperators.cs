@@ -14,6 +14,8 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Search
         ,
         // Names the CyviRel connector (129) uses.
         EqualTo = Equals,
-        BeginsWith = StartsWith
+        BeginsWith = StartsWith,
+        // The name the IxmeVex connector (206) uses for Contains.
+        Like = Contains
     }
 }

@@ -30,7 +30,7 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
             string name,
             IEnumerable<string> field_types,
             bool allow_arbitrary_field_name_entry,
-            ValueRequiredTypes value_required_default);
+            ValueRequiredTypes value_required_default = default);
 
         /// <summary>
         /// Copies a template given as IReadOnlyFieldSetDefinition, the type the Templates above

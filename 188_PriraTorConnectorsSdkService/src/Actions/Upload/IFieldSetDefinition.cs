@@ -39,7 +39,7 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
             string name,
             IEnumerable<string> field_types,
             bool allow_arbitrary_field_name_entry,
-            ValueRequiredTypes value_required_default);
+            ValueRequiredTypes value_required_default = default);
 
         /// <summary>
         /// Takes a mutable IFieldSetDefinition as template, whereas ICustomFields takes the

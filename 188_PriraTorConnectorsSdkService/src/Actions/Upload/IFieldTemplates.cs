@@ -26,6 +26,6 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
             string name,
             IEnumerable<string> field_types,
             bool allow_arbitrary_field_name_entry,
-            ValueRequiredTypes value_required_default);
+            ValueRequiredTypes value_required_default = default);
     }
 }

@@ -14,6 +14,8 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         Never = Optional,
         // Names the WebDAV connector (196) uses: required of the user; optional (the user is prompted).
         Required = UserMandatory,
-        OptionalWithPrompt = Optional
+        OptionalWithPrompt = Optional,
+        // The name the IxmeVex connector (206) gives its fixed, required matter id field.
+        RequiredAndFixed = SystemMandatory
     }
 }

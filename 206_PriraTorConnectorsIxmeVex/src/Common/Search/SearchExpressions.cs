@@ -28,7 +28,7 @@ public abstract class SearchExpression<T> : SearchObject, IEnumerable<T> where T
 /// <summary>
 /// AndSearchExpression
 /// </summary>
-public class AndSearchExpression : SearchExpression<SearchObject>
+public class AndSearchExpression : SearchExpression
 {
     public AndSearchExpression(params SearchObject[] objects)
     {
@@ -70,7 +70,7 @@ public class AndSearchExpression : SearchExpression<SearchObject>
 /// <summary>
 /// OrSearchExpression
 /// </summary>
-public class OrSearchExpression : SearchExpression<SearchObject>
+public class OrSearchExpression : SearchExpression
 {
     /// <summary>
     /// An empty OR evaluates to false, because ret starts false and no element sets it.

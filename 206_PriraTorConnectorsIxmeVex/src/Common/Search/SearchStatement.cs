@@ -5,19 +5,6 @@ using System.Runtime.CompilerServices;
 
 namespace PriraTor.Connectors.IxmeVex.Common.Search;
 
-public enum SearchOperatorTypes
-{
-    Equals,
-    NotEquals,
-    LessThan,
-    LessThanOrEquals,
-    GreatherThan,
-    GreatherThanOrEquals,
-    Contains,
-    StartsWith,
-    EndsWith
-}
-
 /// <summary>
 /// Immutable field/operator/value triple exposed through ITuple; the typed comparator is built on
 /// first evaluation and cached.

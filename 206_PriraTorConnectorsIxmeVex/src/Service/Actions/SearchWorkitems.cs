@@ -28,7 +28,7 @@ namespace PriraTor.Connectors.IxmeVex.Service.Actions
 
             Search_type.Fields.AddRange(fields);
 
-            var Result = new GetSearchTypesResult(StatusCodes.Success, [Search_type]);
+            var Result = new GetSearchTypesResult(StatusCodes.Success, search_types: [Search_type]);
 
             return Task.FromResult(Result);
         }
@@ -37,7 +37,7 @@ namespace PriraTor.Connectors.IxmeVex.Service.Actions
         /// The query is converted to an invoice search, so the nodes returned are invoices rather
         /// than work items.
         /// </summary>
-        public async Task<(IEnumerable<SearchNode>? List, SearchNodesResult? Exception)> Search(SearchQuery search_query, SearchSettings search_settings, IxmeVexClient client)
+        public async Task<(IEnumerable<SearchNode>?, SearchNodesResult?)> Search(SearchQuery search_query, SearchSettings search_settings, IxmeVexClient client)
         {
             var request = SearchAction.QueryConvert<InvoiceSearchRequest>(search_query);
 

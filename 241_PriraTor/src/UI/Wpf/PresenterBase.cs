@@ -86,14 +86,14 @@ public abstract class PresenterBase<TViewModel, TView>
     /// Maps each listed property name to the commands to refresh. Registering a command twice for
     /// one name refreshes it twice.
     /// </summary>
-    protected IDelegateCommand Register(IDelegateCommand delegate_command, params string[] watches_properties)
+    protected IDelegateCommand Register(IDelegateCommand commandProcessor, params string[] propertiesToNotifyChangeFor)
     {
         if (_watchedProperties == null)
         {
             _watchedProperties = [];
         }
 
-        foreach (string property in watches_properties)
+        foreach (string property in propertiesToNotifyChangeFor)
         {
             if (!_watchedProperties.TryGetValue(property, out List<IDelegateCommand>? value))
             {
@@ -101,10 +101,10 @@ public abstract class PresenterBase<TViewModel, TView>
                 _watchedProperties.Add(property, value);
             }
 
-            value.Add(delegate_command);
+            value.Add(commandProcessor);
         }
 
-        return delegate_command;
+        return commandProcessor;
     }
 
     protected virtual void OnViewModelPropertyChanged(object? sender, PropertyChangedEventArgs? e)

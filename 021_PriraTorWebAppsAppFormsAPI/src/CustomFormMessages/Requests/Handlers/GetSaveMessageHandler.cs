@@ -1,8 +1,6 @@
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Forms;
 using PriraTor.WebApps.App.Forms.API.CustomFormMessages.Models;
-using PriraTor.WebApps.App.Forms.API.Models.Submission;
-using PriraTor.WebApps.App.Forms.API.Requests.Forms;
 using PriraTor.WebApps.Forms.Forms;
 using PriraTor.WebApps.Forms.Models;
 using PriraTor.WebApps.Forms.Queries;
@@ -66,8 +64,8 @@ public class GetSaveMessageHandler : IRequestHandler<GetSaveMessageRequest, GetS
 
 	private FilterHelper buildFilter(GetSaveMessageRequest request, IFormsPage page, IForm formData)
 	{
-		var continueUrl = _urlHelper.Action(nameof(FormController.Generate), "Forms", new { request.PageId, Token = request.SaveToken });
-		var startOverUrl = _urlHelper.Action(nameof(FormController.Generate), "Forms", new { pageId = page.Id });
+		var continueUrl = _urlHelper.Action("Generate", "Forms", new { request.PageId, Token = request.SaveToken });
+		var startOverUrl = _urlHelper.Action("Generate", "Forms", new { pageId = page.Id });
 
 		var builder = new FilterContextBuilderFactory().Default();
 

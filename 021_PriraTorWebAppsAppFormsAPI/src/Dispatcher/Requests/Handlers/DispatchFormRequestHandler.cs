@@ -10,7 +10,6 @@ using PriraTor.WebApps.App.Forms.API.Dispatcher.Models;
 using PriraTor.WebApps.App.Forms.Commands;
 using PriraTor.WebApps.Authorization.Contracts.Pages.Forms;
 using PriraTor.WebApps.Authorization.PermissionService;
-using PriraTor.WebApps.API.Contracts.Forms;
 using PriraTor.WebApps.Forms.EF;
 using PriraTor.WebApps.Forms.EF.Model;
 using PriraTor.WebApps.Forms.Forms;
@@ -123,15 +122,15 @@ namespace PriraTor.WebApps.App.Forms.API.Dispatcher.Requests.Handlers
         {
             await PollyHelpers
                 .PollWithTimeout<bool>(
-                    action: async token => {
+                    query: async token => {
                         return await _readContext.Forms.AsNoTracking()
                             .Where(dto => dto.Id == formId && dto.Email == email)
                             .AnyAsync(cancellationToken: token);
                     },
-                    isRetryable: b => { return !b; },
+                    test: b => { return !b; },
                     timeout: TimeSpan.FromSeconds(30),
-                    durationProvider: (i) => { return TimeSpan.FromMilliseconds(i * 100); },
-                    ct: cancellationToken);
+                    wait: (i) => { return TimeSpan.FromMilliseconds(i * 100); },
+                    cancellationToken: cancellationToken);
         }
 
         private async Task sendNotification(Guid formId, Guid? shareLinkId = null, CancellationToken cancellationToken = default)

@@ -30,7 +30,7 @@ namespace PriraTor.WebApps.App.Forms.API.Management.Requests.Handlers
                 {
                     Id = c.Id,
                     Name = c.Name,
-                    Status = c.Status,
+                    Status = (PriraTor.WebApps.App.Forms.API.Management.Models.CampaignStatus)c.Status,
                     Pending = c.Pending,
                     Active = c.Active,
                     Expiry = c.Expiry,

@@ -21,6 +21,7 @@ using MediatR;
 
 namespace PriraTor.WebApps.App.Forms.API.Management.Requests.Handlers
 {
+    using CampaignSummary = PriraTor.WebApps.App.Forms.API.Management.Models.CampaignSummary;
     public class GetFormsRequestHandler : ApiRequestHandler<GetFormsRequest, GetFormsResponse>
     {
 

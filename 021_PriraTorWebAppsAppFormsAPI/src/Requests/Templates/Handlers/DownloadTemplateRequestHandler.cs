@@ -36,7 +36,7 @@ namespace PriraTor.WebApps.App.Forms.API.Requests.Templates.Handlers
 
         private void guard(DownloadTemplateRequest request)
         {
-            if (!_authz.Authorize(_user, FormsResource.ForPage(request.PageId), FormsOperations.Page.Create))
+            if (!_authz.Authorize(_user, FormsResource.ForPage(request.PageId), FormsOperations.Page.Manage))
             {
                 throw new HttpResponseException(HttpStatusCode.Forbidden);
             }

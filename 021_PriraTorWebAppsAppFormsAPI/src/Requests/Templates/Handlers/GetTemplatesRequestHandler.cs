@@ -42,7 +42,7 @@ public class GetTemplatesRequestHandler
 
     private void guard(GetTemplatesRequest request)
     {
-        if (!_authz.Authorize(_user, FormsResource.ForPage(request.PageId), FormsOperations.Page.Create))
+        if (!_authz.Authorize(_user, FormsResource.ForPage(request.PageId), FormsOperations.Page.Manage))
         {
             throw new HttpResponseException(HttpStatusCode.Forbidden);
         }

@@ -32,7 +32,7 @@ public class UploadTemplateRequestHandler : IRequestHandler<UploadTemplateReques
 
     private void guard(UploadTemplateRequest request)
     {
-        if (!_authz.Authorize(_user, FormsResource.ForPage(request.PageId), FormsOperations.Page.Create))
+        if (!_authz.Authorize(_user, FormsResource.ForPage(request.PageId), FormsOperations.Page.Manage))
         {
             throw new HttpResponseException(HttpStatusCode.Forbidden);
         }

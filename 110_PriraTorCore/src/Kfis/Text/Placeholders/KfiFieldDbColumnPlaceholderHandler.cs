@@ -1,3 +1,4 @@
+using PriraTor.Primitives;
 using System;
 using System.Data;
 using PriraTor.Data;
@@ -71,7 +72,7 @@ internal class KfiFieldDbColumnPlaceholderHandler : IPlaceholderHandler
                     return new ReplaceResult { Value = value.ToNonNullString() };   
                 }
 
-                log_message($"Unable to replace placeholder '{placeholder_text}' as the row index '{row_index}' is outside the range of the {data_table.Rows.Count.PluraliseWithNumber("row")} returned in the query results attached to Field #{field_number}");
+                log_message($"Unable to replace placeholder '{placeholder_text}' as the row index '{row_index}' is outside the range of the {Int32Formatting.PluraliseWithNumber(data_table.Rows.Count, "row")} returned in the query results attached to Field #{field_number}");
             }
             else
             {

@@ -10,14 +10,14 @@ namespace PriraTor.Recognition.Text
     Fast,     // Most speed, but least accuracy
     ShortProcess = Fast,
     // Names Core (110) uses; new members.
-    Accuracy = 3,
-    AccuracyOverSpeed = 4,
+    Accuracy = Accurate,
+    AccuracyOverSpeed = Accurate,
     BestAvailable = 5,
-    HighAccuracy = 6,
+    HighAccuracy = Accurate,
     ImprovedAccuracy = 7,
     Quality = 8,
     Slow = 9,
-    Speed = 10,
-    SpeedOverAccuracy = 11,
+    Speed = Fast,
+    SpeedOverAccuracy = Fast,
   }
 }

@@ -274,6 +274,6 @@ namespace PriraTor.Recognition.Text
     Ocr = SmartZoneOcr,
     Icr = SmartZoneIcr,
     // Names Core (110) uses; new members.
-    PdfTextLayer = 7,
+    PdfTextLayer = PdfText,
   }
 }

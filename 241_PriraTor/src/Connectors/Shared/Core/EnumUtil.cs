@@ -32,7 +32,7 @@ internal static class EnumUtil
     /// <summary>
     /// Same lookup as TryGetValue but throws when no member's description matches.
     /// </summary>
-    public static T GetValue<T>(string description) where T : Enum
+    public static T GetValue<T>(this string description) where T : Enum
     {
         foreach (T value_i in Enum.GetValues(typeof(T)).Cast<T>())
         {

@@ -16,5 +16,14 @@ namespace PriraTor.Connectors.Leap.ApiClients
         /// Kept separate from Error so callers can handle authorization on its own.
         /// </summary>
         Unauthorised,
+
+        // The names the connector (146) matches on: its service side (OK, UnhandledError, AuthenticationException)
+        // and its client side (Authenticated, Failed, NoRegisterObject) each cover the four outcomes above.
+        OK = Success,
+        Authenticated = Success,
+        UnhandledError = Error,
+        Failed = Error,
+        AuthenticationException = Unauthorised,
+        NoRegisterObject = Unauthorised,
     }
 }

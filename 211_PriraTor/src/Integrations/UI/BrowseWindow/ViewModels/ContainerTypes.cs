@@ -7,6 +7,9 @@ namespace PriraTor.Integrations.UI.BrowseWindow.ViewModels {
 		None,
 		Root,
 		Folder,
-		SearchResults
+		SearchResults,
+		// The names the browse window's breadcrumbs (241) give a root and a folder.
+		Group = Root,
+		Object = Folder
 	}
 }

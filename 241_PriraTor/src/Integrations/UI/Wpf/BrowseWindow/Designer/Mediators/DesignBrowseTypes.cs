@@ -14,5 +14,9 @@ namespace PriraTor.Integrations.UI.Wpf.BrowseWindow.Designer.Mediators
         public static readonly BrowseObjectDefinition FOLDER = new BrowseObjectDefinition("Folder");
         public static readonly BrowseObjectDefinition DOCUMENT = new BrowseObjectDefinition("Document");
 
+        public DesignBrowseTypes(params IBrowseObjectDefinition[] args) : base(args)
+        {
+        }
+
     }
 }

@@ -1,0 +1,18 @@
+using Newtonsoft.Json;
+
+namespace PriraTor.iManageWork.RestApi.Models;
+
+/// <summary>
+/// A library user (GET .../users/{alias}, .../users/me, the user search).
+/// </summary>
+public class User
+{
+    [JsonProperty("id", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+    public string? Id { get; set; }
+
+    [JsonProperty("full_name", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+    public string? FullName { get; set; }
+
+    [JsonProperty("email", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+    public string? Email { get; set; }
+}

@@ -1,0 +1,18 @@
+namespace PriraTor.WebApps.Connectors.Sdk.Actions
+{
+    public enum NodePropertyTypes
+    {
+        /// <summary>
+        /// Boolean is value 0, the default for an unset property type.
+        /// </summary>
+        Boolean, 
+        Date,
+        DateTime,
+        Number,
+        Text,
+        // The name the LDAP connector (200) uses for Text.
+        String = Text,
+        // The WebDAV connector (196) marks its id and name properties as searchable ids.
+        IdSearchable
+    }
+}

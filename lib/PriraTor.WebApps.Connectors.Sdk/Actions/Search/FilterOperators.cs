@@ -1,0 +1,19 @@
+namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
+{
+    public enum FilterOperators
+    {
+        /// <summary>
+        /// Equals is value 0, the default for an unset operator.
+        /// </summary>
+        Equals,
+        Contains,
+        StartsWith,
+        EndsWith,
+        // The name the LDAP connector (200) uses for Equals.
+        Equal = Equals
+        ,
+        // Names the CyviRel connector (129) uses.
+        EqualTo = Equals,
+        BeginsWith = StartsWith
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+
+namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
+{
+	/// <summary>
+	/// One searchable field of a search type and the filter operators it accepts.
+	/// </summary>
+	public class SearchField
+	{
+		/// <summary>
+		/// Get-only, so the list is only filled through the constructor or by adding to it.
+		/// </summary>
+		public List<FilterOperators> Operators { get; } = new();
+
+		public SearchField()
+		{
+		}
+
+		public SearchField(string id, string name, IEnumerable<FilterOperators>? operators = null, string? default_value = null)
+		{
+			Id = id;
+			Name = name;
+			// A null operators argument leaves the list empty instead of null.
+			Operators.AddRange(operators ?? Array.Empty<FilterOperators>());
+			DefaultValue = default_value;
+		}
+
+		/// <summary>
+		/// Property ID.
+		/// </summary>
+		public string? Id { get; set; }
+
+		/// <summary>
+		/// Display name for property.
+		/// </summary>
+		public string? Name { get; set; }
+
+		/// <summary>
+		/// Default filter value, if any.
+		/// </summary>
+		public string? DefaultValue { get; set; }
+	}
+}

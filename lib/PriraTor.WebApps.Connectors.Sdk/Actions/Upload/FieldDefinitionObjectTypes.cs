@@ -1,0 +1,9 @@
+namespace PriraTor.WebApps.Connectors.Sdk.Actions.Upload
+{
+    public enum FieldDefinitionObjectTypes
+    {
+        Undefined,
+        TargetField,
+        FieldSet,
+    }
+}

@@ -1,0 +1,16 @@
+namespace PriraTor.WebApps.Connectors.Sdk.Actions.Upload
+{
+    /// <summary>
+    /// Whether a field must have a value: never, when the user marks it so, or always.
+    /// </summary>
+    public enum ValueRequiredTypes
+    {
+        NotRequired,
+        UserMandatory,
+        SystemMandatory,
+        // The names the web app's upload (038) uses for the three above.
+        False = NotRequired,
+        MandatoryByUserSelection = UserMandatory,
+        AlwaysMandatory = SystemMandatory,
+    }
+}

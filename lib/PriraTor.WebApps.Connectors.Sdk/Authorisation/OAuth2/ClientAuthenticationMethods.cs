@@ -1,0 +1,16 @@
+namespace PriraTor.WebApps.Connectors.Sdk.Authorisation.OAuth2
+{
+    /// <summary>
+    /// How the client's id and secret are sent to the token endpoint.
+    /// </summary>
+    public enum ClientAuthenticationMethods
+    {
+        None,
+        /// <summary>In the form body.</summary>
+        Body,
+        /// <summary>In a basic authorization header.</summary>
+        Header,
+        /// <summary>In the form body, with the user's details.</summary>
+        PsuInfoInBody,
+    }
+}

@@ -1,0 +1,19 @@
+namespace PriraTor.WebApps.Connectors.Sdk
+{
+    /// <summary>
+    /// The outcome of a connector action.
+    /// </summary>
+    public enum StatusCodes
+    {
+        Ok = 0,
+        Error = 1,
+        NotFound = 2,
+        Unsupported = 3,
+        Unexpected = 4,
+        NoData = 5,
+        // The names the upload action and the authentication test (038) use for Ok and Error.
+        Success = Ok,
+        OK = Ok,
+        Fail = Error,
+    }
+}

@@ -1,0 +1,19 @@
+namespace PriraTor.WebApps.Connectors.Sdk
+{
+    /// <summary>
+    /// How a text setting's value is checked. The first five carry the integration service's
+    /// values (005), so they map one to one.
+    /// </summary>
+    public enum TextBoxValidations
+    {
+        None = 0,
+        Numeric = 1,
+        Text = 2,
+        UpperCase = 3,
+        LowerCase = 4,
+        Integer = 5,
+        PositiveInteger = 6,
+        Decimal = 7,
+        PositiveDecimal = 8,
+    }
+}
