@@ -64,7 +64,7 @@ public class ServerMaintenance
                     _logger.LogInformation(success_message);
 
                     if (_appContext.HasConsole) Console.WriteLine(success_message);
-                    else System.Windows.Forms.MessageBox.Show(success_message, "Service Install Succeeded");
+                    else ShowMessageBox(success_message, "Service Install Succeeded", false);
                     return 0;
                 }
 
@@ -78,8 +78,7 @@ public class ServerMaintenance
                 }
                 else
                 {
-                    System.Windows.Forms.MessageBox.Show(error_message, "Service Install Failed",
-                        System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                    ShowMessageBox(error_message, "Service Install Failed", true);
                 }
 
                 return 1;
@@ -98,7 +97,7 @@ public class ServerMaintenance
                     _logger.LogInformation(success_message);
 
                     if (_appContext.HasConsole) Console.WriteLine(success_message);
-                    else System.Windows.Forms.MessageBox.Show(success_message, "Service Uninstall Succeeded");
+                    else ShowMessageBox(success_message, "Service Uninstall Succeeded", false);
                     return 0;
                 }
 
@@ -112,8 +111,7 @@ public class ServerMaintenance
                 }
                 else
                 {
-                    System.Windows.Forms.MessageBox.Show(error_message, "Service Uninstall Failed",
-                        System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                    ShowMessageBox(error_message, "Service Uninstall Failed", true);
                 }
 
                 return 1;
@@ -132,7 +130,7 @@ public class ServerMaintenance
                     _logger.LogInformation(success_message);
 
                     if (_appContext.HasConsole) Console.WriteLine(success_message);
-                    else System.Windows.Forms.MessageBox.Show(success_message, "Service Description Update Succeeded");
+                    else ShowMessageBox(success_message, "Service Description Update Succeeded", false);
                     return 0;
                 }
 
@@ -146,9 +144,7 @@ public class ServerMaintenance
                 }
                 else
                 {
-                    System.Windows.Forms.MessageBox.Show(error_message,
-                        "Service Description Update Failed",
-                        System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                    ShowMessageBox(error_message, "Service Description Update Failed", true);
                 }
 
                 return 1;
@@ -160,6 +156,24 @@ public class ServerMaintenance
         }
 
         return 1;
+    }
+
+    /// <summary>
+    /// Kept in its own method so Execute compiles without Windows Forms where it is not
+    /// available; it runs only when there is no console.
+    /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    private static void ShowMessageBox(string message, string caption, bool error)
+    {
+        if (error)
+        {
+            System.Windows.Forms.MessageBox.Show(message, caption,
+                System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+        }
+        else
+        {
+            System.Windows.Forms.MessageBox.Show(message, caption);
+        }
     }
 
     private bool InstallService()

@@ -1,4 +1,4 @@
-using PriraTor.Connectors.IxmeVex.UI.WPF.SearchWindow.Presenters;
+using PriraTor.Connectors.IxmeVex.UI.WPF.SearchWindow;
 using PriraTor.Connectors.IxmeVex.UI.WPF.SearchWindow.ViewModels;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.UI;

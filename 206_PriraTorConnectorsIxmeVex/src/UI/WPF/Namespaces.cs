@@ -3,3 +3,4 @@
 namespace PriraTor.Connectors.IxmeVex.Infrastructure.Mediator { }
 namespace PriraTor.Connectors.IxmeVex.UI.WPF.Common.Presenters { }
 namespace PriraTor.Connectors.IxmeVex.UI.WPF.Common.Command { }
+namespace PriraTor.Connectors.IxmeVex.UI.WPF.SearchWindow.Presenters { }

@@ -7,7 +7,7 @@ using PriraTor.Connectors.IxmeVex.UI.WPF.SearchWindow.ViewModels;
 using PriraTor.UI.Wpf.Framework;
 using Microsoft.Extensions.Logging;
 
-namespace PriraTor.Connectors.IxmeVex.UI.WPF.SearchWindow.Presenters;
+namespace PriraTor.Connectors.IxmeVex.UI.WPF.SearchWindow;
 
 /// <summary>
 /// Presenter for the search dialog (written for the build: not shipped with this part; as part 124's presenter, with
