@@ -18,13 +18,15 @@ internal static class ClientAuthorisationMapper
     }
 
     /// <summary>
-    /// Only OAuth and OAuth2 have a counterpart; any other value, including an undefined enum
-    /// value, throws ArgumentException instead of being passed through.
+    /// None (no interactive sign-in, as a default authorisation has), OAuth and OAuth2 have a
+    /// counterpart; any other value, including an undefined enum value, throws ArgumentException
+    /// instead of being passed through.
     /// </summary>
     private static AuthOut.InteractiveAuthorisationTypes Map(AuthIn.InteractiveAuthenticationTypes input)
     {
         return input switch
         {
+            AuthIn.InteractiveAuthenticationTypes.None => AuthOut.InteractiveAuthorisationTypes.None,
             AuthIn.InteractiveAuthenticationTypes.OAuth => AuthOut.InteractiveAuthorisationTypes.OAuth,
             AuthIn.InteractiveAuthenticationTypes.OAuth2 => AuthOut.InteractiveAuthorisationTypes.OAuth2,
             _ => throw new ArgumentException(

@@ -1,4 +1,5 @@
 using PriraTor.IntegrationServices.Client;
+using PriraTor.WebApps.Connectors.Sdk;
 
 namespace PriraTor.WebApps.Connectors;
 

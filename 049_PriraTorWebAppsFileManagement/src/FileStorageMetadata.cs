@@ -23,6 +23,8 @@ internal class FileStorageMetadata : IMetadataCollection
         // The old entries are cleared before the incoming ones are copied in, so keys are
         // replaced, not merged.
         _dto.Metadata.Clear();
+        // An import without a metadata file hands on no collection: the file then has none.
+        if (collection == null) return;
         foreach (IMetaDataItem metadata in collection)
         {
             Add(metadata);

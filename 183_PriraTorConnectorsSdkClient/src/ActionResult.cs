@@ -49,6 +49,12 @@ namespace PriraTor.Connectors.Sdk.Client
         NotImplemented = NotSupported,
         // The name the Melviria connector (228) returns for a missing or invalid setting value.
         InvalidSettingsValue = Error,
+        // Names the DocuShare Flex connector (237) returns: a failure that stops the job, one worth retrying, a Yes answer.
+        FatalFail = Halt,
+        FailedRetry = Retry,
+        Yes = UserAccepted,
+        // The Australian Business Register connector (152): a failure worth retrying.
+        TransientFailure = Retry,
     }
 
     /// <summary>

@@ -23,6 +23,13 @@ namespace PriraTor.Connectors.Sdk.Client
         NoBrowseButton = CustomBrowseButton,
         // The name the ZenviNix connector (161) gives format settings whose browse button its own handler serves.
         SettingPlaceholder = CustomBrowseButton,
+        // The DocuShare Flex connector's (237) browse buttons: each opens its own dialog.
+        Both = CustomBrowseButton,
+        Button1 = CustomBrowseButton,
+        CustomList = CustomBrowseButton,
+        Ellipsis = CustomBrowseButton,
+        // The Australian Business Register connector (152): format settings whose browse button its own handler serves.
+        Text = CustomBrowseButton,
     }
 
     public enum ConnectorEditModes
@@ -53,6 +60,8 @@ namespace PriraTor.Connectors.Sdk.Client
         ReadWriteSetup = FreeFormEntry,
         // The name the browse window's settings (241) give their list settings: values may also be typed.
         ReadEdit = FreeFormEntry,
+        // The DocuShare Flex connector (237): typed or browsed.
+        All = FreeFormEntry,
         // The name the CyviRel connector (129) gives a list whose one value is chosen from it.
         Single = GuidedEntry,
         // Names the Bellerio connector (093) uses: free entry; a value set through the browse button only.
@@ -60,6 +69,8 @@ namespace PriraTor.Connectors.Sdk.Client
         ForceBrowse = ReadOnly,
         // The name the IxmeVex connector (206) gives its list settings, whose value is chosen from the list.
         ComboBoxList = GuidedEntry,
+        // The Azure Blob Storage connector (114): a list whose values are the system's own, chosen from it.
+        System = GuidedEntry,
     }
 
     /// <summary>
@@ -124,5 +135,9 @@ namespace PriraTor.Connectors.Sdk.Client
         AllowNumbersOnly = IntegerValidation,
         // The name the Bellerio connector (093) uses for a count of zero or more.
         ZeroOrGreater = PositiveIntegerValidation,
+        // The DocuShare Flex connector (237).
+        PositiveInteger = PositiveIntegerValidation,
+        // The Azure Blob Storage connector (114): any text.
+        Any = NoValidation,
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 
 namespace PriraTor.Connectors.Sdk.Client
@@ -68,5 +69,10 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         public static ITargetFieldDefinition AddField(this IFieldSetDefinition field_set, string name, string value, bool visible, IEnumerable<string> available_field_types,
             string field_type, int min_length, int max_length, ValueRequiredTypes value_required_type, bool prompt_if_invalid)
             => field_set.AddField(name, value, false, available_field_types, field_type, max_length, max_length, value_required_type);
+
+        /// <summary>AddField in the form the Azure Blob Storage connector (114) calls it: the field's type is the first of its types.</summary>
+        public static ITargetFieldDefinition AddField(this IFieldSetDefinition field_set, string name, string static_value_default, bool default_to_static_value,
+            IEnumerable<string> field_types)
+            => field_set.AddField(name, static_value_default, default_to_static_value, field_types, field_types.FirstOrDefault() ?? string.Empty);
     }
 }

@@ -21,6 +21,6 @@ namespace PriraTor.Connectors.Sdk.Service
         /// <summary>
         /// The default here is a bool, choosing between checked_value and unchecked_value.
         /// </summary>
-        bool AddCheckBoxSetting(string id, string display_name, string tooltip, string checked_value, string unchecked_value, bool checked_by_default);
+        bool AddCheckBoxSetting(string id, string display_name, string tooltip, string checked_value, string unchecked_value, bool checked_by_default = false);
     }
 }

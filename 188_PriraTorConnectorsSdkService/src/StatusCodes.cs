@@ -31,6 +31,14 @@ namespace PriraTor.Connectors.Sdk.Service
         SUCCESS = Success,
         ERROR = Error,
         ServiceError = Error,
-        ConnectionFailed = ServiceUnavailable
+        ConnectionFailed = ServiceUnavailable,
+        // Names the Australian Business Register connector (152) uses: the service could not be reached, an error,
+        // a value the service refused, success; NotSupported is a new code.
+        ERROR_CONNECTION_FAILED = ServiceUnavailable,
+        System_Error = Error,
+        Unsuccessful = Error,
+        Invalid_Value = Error,
+        Successful = Success,
+        NotSupported = 7,
     }
 }

@@ -4,7 +4,7 @@ namespace Forms_Dispatcher
 {
     internal static class Helpers
     {
-        public static Guid? GetGuidOrNull(string str)
+        public static Guid? GetGuidOrNull(this string str)
         {
             if (string.IsNullOrEmpty(str) || Guid.Parse(str) == Guid.Empty)
             {

@@ -1,12 +1,15 @@
-using PriraTor.Connectors.Sdk.Core;
+using Microsoft.Extensions.Logging;
 
 namespace PriraTor.WebApps.Connectors.Sdk
 {
     /// <summary>
     /// The context handed to a connector and its actions: its logger and the services the host
-    /// registered for it (IContextBase).
+    /// registered for it.
     /// </summary>
-    public interface IContext : IContextBase
+    public interface IContext
     {
+        ILogger Logger { get; }
+
+        T GetService<T>();
     }
 }

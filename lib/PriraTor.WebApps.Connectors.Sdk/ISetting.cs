@@ -1,9 +1,18 @@
-using PriraTor.Connectors.Sdk.Core;
-
 namespace PriraTor.WebApps.Connectors.Sdk
 {
-    public interface ISetting : ISettingBase
+    /// <summary>
+    /// One setting a connector or action defines, with the value the host gives it.
+    /// </summary>
+    public interface ISetting
     {
+        string Id { get; }
+        string DisplayName { get; set; }
+        string Tooltip { get; set; }
+        string Value { get; set; }
+        string DefaultValue { get; set; }
+        bool Checked { get; set; }
+        IEnumerable<string> LookupValues { get; set; }
+
         SettingEditors SettingEditor { get; }
 
         TextBoxValidations TextBoxValidation { get; }

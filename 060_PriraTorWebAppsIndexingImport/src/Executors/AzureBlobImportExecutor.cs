@@ -25,6 +25,7 @@ using System.Linq;
 using PriraTor.WebApps.Indexing.Services.Grouper;
 using System.Text.RegularExpressions;
 using IFileGrouper = PriraTor.WebApps.Indexing.Services.Grouper.IFileGrouper;
+using AccessDelayFileGrouper = PriraTor.WebApps.Indexing.Services.Grouper.AccessDelayFileGrouper;
 using IFile = PriraTor.WebApps.FileManagement.IFile;
 
 namespace PriraTor.WebApps.Indexing.Import.Executors;
@@ -55,13 +56,13 @@ public class AzureBlobImportExecutor(SettingsManager settingsManager,
     /// </summary>
     private async Task<BlobContainerClient?> buildClient(AzureBlobImport configuration)
     {
-        if (!configuration.ExternalConnectionId.HasValue)
+        if (configuration.ExternalConnectionId == Guid.Empty)
         {
             _logger.LogWarning("External connection is hasn't been configured on this import");
             throw new Exception("External connection is hasn't been configured on this import");
         }
 
-        var containerClient = await azureStorageConnectionFactory.GetBlobContainerClient(configuration.ExternalConnectionId.Value, configuration.Container);
+        var containerClient = await azureStorageConnectionFactory.GetBlobContainerClient(configuration.ExternalConnectionId, configuration.Container);
 
         return containerClient;
     }
@@ -83,7 +84,7 @@ public class AzureBlobImportExecutor(SettingsManager settingsManager,
             // come back as prefixes and are dropped by the IsBlob filter.
             case AzureDepthMode.Directory:
                 directoryBlobs = _blobContainerClient
-                    .GetBlobsByHierarchy(prefix: importConfig.Directory, delimiter: "/", cancellationToken: cancellationToken)
+                    .GetBlobsByHierarchy(BlobTraits.None, BlobStates.None, prefix: importConfig.Directory, delimiter: "/", cancellationToken: cancellationToken)
                        .Where(y => y.IsBlob).Select(y => y.Blob).ToList();
                 break;
             case AzureDepthMode.TopLevel:
@@ -91,7 +92,7 @@ public class AzureBlobImportExecutor(SettingsManager settingsManager,
                 // Without a delimiter every blob whose name starts with the prefix is listed,
                 // however deep it sits.
                 directoryBlobs = _blobContainerClient
-                    .GetBlobs(prefix: importConfig.Directory, cancellationToken: cancellationToken)
+                    .GetBlobs(BlobTraits.None, BlobStates.None, prefix: importConfig.Directory, cancellationToken: cancellationToken)
                     .ToList();
                 break;
         }

@@ -28,6 +28,7 @@ using PriraTor.WebApps.Indexing.Commands;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Indexing.Services;
 using IFileGrouper = PriraTor.WebApps.Indexing.Services.Grouper.IFileGrouper;
+using AccessDelayFileGrouper = PriraTor.WebApps.Indexing.Services.Grouper.AccessDelayFileGrouper;
 using IFile = PriraTor.WebApps.FileManagement.IFile;
 
 namespace PriraTor.WebApps.Indexing.Import.Executors

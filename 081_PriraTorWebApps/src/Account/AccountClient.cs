@@ -41,6 +41,9 @@ namespace PriraTor.WebApps.Account
 
         protected override ILogger Logger => _logger;
 
+        /// <summary>Returns the user for the current token (the forms dispatcher calls it without a token).</summary>
+        public Task<User> CurrentUser() => CurrentUser(CancellationToken.None);
+
         /// <summary>
         /// Returns the user for the current token, or a signed-out user when the service answers
         /// 401.

@@ -64,6 +64,10 @@ public class PageClient : Client
         return pages;
     }
 
+    /// <summary>The page's metadata definitions (the forms dispatcher calls it without a token).</summary>
+    public Task<IEnumerable<MetadataDefinitionModel>> GetMetadataDefinitions(string pageId) =>
+        GetMetadataDefinitions(pageId, CancellationToken.None);
+
     /// <summary>
     /// This call does not use the generated API client. It sends the request by hand so the JSON
     /// can be read with the polymorphic converter.

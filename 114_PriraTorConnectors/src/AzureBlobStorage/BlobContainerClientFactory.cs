@@ -100,8 +100,7 @@ internal sealed class BlobContainerClientFactory
     {
         var account_uri = new Uri($"https://{storage_account_name}.blob.core.windows.net");
 
-        // isEncoded: true treats the container name as already URL-encoded.
-        return new BlobUriBuilder(account_uri, isEncoded: true)
+        return new BlobUriBuilder(account_uri)
         {
             BlobContainerName = blob_container_name
         }.ToUri();

@@ -39,7 +39,7 @@ internal class BlobDownloader
         // Using the separator as delimiter lists only the top level under the prefix; virtual
         // sub-folders come back as prefixes and are skipped.
         var iterator = _containerClient
-            .GetBlobsByHierarchyAsync(prefix: prefix, delimiter: BlobName.DIRECTORY_SEPARATOR.ToString(), cancellationToken: cancellation_token)
+            .GetBlobsByHierarchyAsync(BlobTraits.None, BlobStates.None, prefix: prefix, delimiter: BlobName.DIRECTORY_SEPARATOR.ToString(), cancellationToken: cancellation_token)
             .ConfigureAwait(false);
 
         var download_count = 0;
@@ -96,7 +96,7 @@ internal class BlobDownloader
             if (File.Exists(filepath))
             {
                 // Overwrite is not supported, but a versioned filename is good enough for this import plugin
-                filepath = new UniqueFilePathGenerator(_logger).GenerateVersionedFilePath(filepath, maximumTagLength: 0);
+                filepath = new UniqueFilePathGenerator(_logger).GenerateVersionedFilePath(filepath, 0);
             }
 
             // File.Create would truncate an existing file, so the existence check above must come

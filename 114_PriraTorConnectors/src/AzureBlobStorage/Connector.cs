@@ -214,7 +214,7 @@ namespace PriraTor.Connectors.AzureBlobStorage
             return factory.Create(options, blob_container_name);
         }
 
-        public async Task<(bool Success, string Message)> TestConnection(IContext context, ISettings connection_settings,
+        public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings,
             CancellationToken cancellation_token)
         {
             try

@@ -100,7 +100,7 @@ namespace PriraTor.Connectors.AustralianBusinessRegister.Client
 		/// Cancellation is rethrown so the host sees it as cancellation; every other failure is
 		/// reported as an unsuccessful test with its message.
 		/// </summary>
-		public async Task<(bool success, string failure_reason)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+		public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
 		{
 			try
 			{

@@ -8,6 +8,13 @@ using PriraTor.Connectors.Sdk.Service.Authorisation;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using System.ServiceModel;
+// The file names both SDK namespaces; this is the service connector.
+using ActionResult = PriraTor.Connectors.Sdk.Service.ActionResult;
+using IBasicContext = PriraTor.Connectors.Sdk.Service.IBasicContext;
+using IConnector = PriraTor.Connectors.Sdk.Service.IConnector;
+using IConnectorActions = PriraTor.Connectors.Sdk.Service.IConnectorActions;
+using IContext = PriraTor.Connectors.Sdk.Service.IContext;
+using ISettings = PriraTor.Connectors.Sdk.Service.ISettings;
 
 namespace PriraTor.Connectors.AustralianBusinessRegister.Service;
 
@@ -124,7 +131,7 @@ public class Connector : IConnector
         // The check succeeds only for the business-entity payload. Any other payload type counts
         // as a failed connection.
         return response_body is ResponseBusinessEntity201408
-            ? new ActionResult(StatusCodes.SUCCESS, null)
+            ? new ActionResult(StatusCodes.SUCCESS, (string)null)
             : new ActionResult(StatusCodes.ERROR_CONNECTION_FAILED, "Unexpected response type");
     }
 

@@ -32,9 +32,16 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         None = 0,
         // The Melviria connector's (228) field: a value made by its browse action (it gives no list).
         ValidatedListField = BrowseDialog,
+        // The DocuShare Flex connector's (237) fields: values picked in its own dialogs.
+        ObjectQueryPicker = BrowseDialog,
+        Window = BrowseDialog,
+        CustomChooseFromList = BrowseDialog,
         // Names the IxmeVex connector (206) answers: its results as a list that can also be browsed, or one value from its search dialog.
         KultivateTableList = SimpleListAndBrowseDialog,
         HotDocsString = BrowseDialog,
+        // Names the Australian Business Register connector (152) answers: a list of values, its browse dialog.
+        Enumeration = SimpleList,
+        Browse = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

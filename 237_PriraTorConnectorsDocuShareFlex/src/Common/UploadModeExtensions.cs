@@ -34,7 +34,7 @@ static class UploadModeExtensions {
     /// <summary>
     /// Returns the display name, not the enum value, and null on cancel.
     /// </summary>
-    public static string? PickUploadModeName(IContext context) {
+    public static string? PickUploadModeName(this IContext context) {
         var mode = PickUploadMode(context);
         if (!mode.HasValue) {
             return default;

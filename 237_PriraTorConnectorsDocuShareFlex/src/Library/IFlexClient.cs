@@ -69,16 +69,16 @@ public interface IFlexClient
 	Task<FlexClientResult<List<Version>>> GetVersionsAsync( string file_id, CancellationToken cancellation_token = default );
 
 	/// <summary>
-	/// Searches beneath root, an empty string by default, and returns at most max_items results,
+	/// Searches beneath containing_folder, an empty string by default, and returns at most max_results results,
 	/// 200 by default.
 	/// </summary>
-	Task<FlexClientResult<List<Folder>>> SearchFoldersAsync(List<SearchParameter> search_params, string root = "", int max_items = 200, CancellationToken cancellation_token = default );
+	Task<FlexClientResult<List<Folder>>> SearchFoldersAsync(List<SearchParameter> search_params, string containing_folder = "", int max_results = 200, CancellationToken cancellation_token = default );
 
-	Task<FlexClientResult<List<Document>>> SearchDocumentsAsync(List<SearchParameter> search_params, string root = "", int max_items = 200, CancellationToken cancellation_token = default );
+	Task<FlexClientResult<List<Document>>> SearchDocumentsAsync(List<SearchParameter> search_params, string containing_folder = "", int max_results = 200, CancellationToken cancellation_token = default );
 		
 	Task<FlexClientResult<List<FoundObject>>> SearchForFoldersOrDocumentsAsync(List<SearchParameter> search_params, string root = "", int max_items = 200, CancellationToken cancellation_token = default );
 
-	Task<FlexClientResult<List<User>>> SearchUsersAsync( List<SearchParameter> search_params, int max_items = 200, CancellationToken cancellation_token = default );
+	Task<FlexClientResult<List<User>>> SearchUsersAsync( List<SearchParameter> search_params, int max_results = 200, CancellationToken cancellation_token = default );
 
 	/// <summary>
 	/// On success the result holds a string, which the output action turns into its ActionResult.

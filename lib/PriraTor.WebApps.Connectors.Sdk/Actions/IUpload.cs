@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using PriraTor.Connectors.Sdk.Core;
 using PriraTor.WebApps.Connectors.Sdk.Actions.StaticValueBrowse;
 using PriraTor.WebApps.Connectors.Sdk.Actions.Upload;
 using PriraTor.WebApps.Connectors.Sdk.Authorisation;

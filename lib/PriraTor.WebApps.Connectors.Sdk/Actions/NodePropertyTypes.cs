@@ -10,9 +10,5 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions
         DateTime,
         Number,
         Text,
-        // The name the LDAP connector (200) uses for Text.
-        String = Text,
-        // The WebDAV connector (196) marks its id and name properties as searchable ids.
-        IdSearchable
     }
 }

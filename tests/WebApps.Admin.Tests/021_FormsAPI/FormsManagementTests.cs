@@ -13,6 +13,10 @@ using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
 using PriraTor.WebApps.App.Forms.API.Management.Models;
 using PriraTor.WebApps.App.Forms.API.Management.Requests;
 using PriraTor.WebApps.App.Forms.API.Management.Requests.Handlers;
+using PriraTor.WebApps.App.Forms.API.Requests;
+using PriraTor.WebApps.Administration.Infrastructure.Pages;
+using PriraTor.WebApps.Administration.Pages;
+using PriraTor.WebApps.Administration.Pages.Forms;
 using PriraTor.WebApps.App.Forms.Authorization.Executors;
 using PriraTor.WebApps.App.Forms.Authorization.Providers;
 using PriraTor.WebApps.Authorization;
@@ -50,8 +54,9 @@ public sealed class FormsManagementTests : IAsyncLifetime
     public async Task InitializeAsync()
     {
         Directory.CreateDirectory(_root);
-        var page = new DFAPage { Id = "leave", Name = "Leave", Enabled = true };
+        var page = new DFAPage { Id = "leave", Name = "Leave", Enabled = true, RequiresAuthentication = true };
         page.Permissions.AllowedUsers.Add(new() { UserName = "jo", Permission = PermissionLevel.Manager });
+        page.Permissions.AllowedUsers.Add(new() { UserName = "sam", Permission = PermissionLevel.User });
         _settings.AppPages.Add(page);
 
         var events = Path.Combine(_root, "events.db3");
@@ -75,6 +80,8 @@ public sealed class FormsManagementTests : IAsyncLifetime
         services.AddSingleton<ILoggerFactory>(NullLoggerFactory.Instance);
         services.AddTransient(typeof(ILogger<>), typeof(Logger<>));
         services.AddSingleton(Authorization());
+        services.AddSingleton<IPageManagementService>(new LegacyPageManagementService(_settings));
+        services.AddSingleton<IPageLocator<IFormsPage>, FormsPageLocator>();
         services.AddScoped<CurrentUser>();
         services.AddScoped<IPrincipal>(sp => sp.GetRequiredService<CurrentUser>().Principal);
         _services = services.BuildServiceProvider();
@@ -118,6 +125,19 @@ public sealed class FormsManagementTests : IAsyncLifetime
 
         Assert.Equal(403, refused.Status);
         Assert.Empty(_readContext.Forms);
+    }
+
+    [Fact]
+    public async Task The_forms_pages_listed_are_those_the_user_may_view()
+    {
+        Assert.Equal(["leave"], (await Send("jo", new GetFormsPages())).Select(p => p.Id));
+        Assert.Empty(await Send("al", new GetFormsPages()));
+    }
+
+    [Fact]
+    public async Task A_forms_page_is_not_shown_to_a_user_who_may_not_view_it()
+    {
+        await Assert.ThrowsAsync<UnauthorizedAccessException>(() => Send("al", new GetFormsPage("leave", Principal("al"))));
     }
 
     private async Task<T> Send<T>(string user, IRequest<T> request)

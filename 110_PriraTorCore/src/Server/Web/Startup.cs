@@ -90,9 +90,6 @@ public sealed class Startup
         services.AddSingleton(_routeStore);
         services.AddSingleton(_eventBus);
         services.AddSingleton(_metrics);
-        services.AddSingleton(_connectionSettingsManagerProvider);
-        services.AddSingleton(_connectionProfileRepository);
-        services.AddSingleton(_tokenRepositoryFactory);
         if (RequiresApiKey)
         {
             services.AddAuthentication(ApiKeyAuthenticationOptions.AuthenticationScheme)

@@ -60,7 +60,7 @@ namespace PriraTor.Connectors.AustralianBusinessRegister.Client.Actions
 					// resolves to an empty value.
 					var property_names = ObjectPropertyInspector.GetObjectPlaceholderNames(typeof(ResponseBusinessEntity), "");
 
-					if (e.Context.GetService<IFormTools>().ShowChooseFromListForm("Placeholder Names", "", property_names, null, true, out var selected_property_paths, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
+					if (e.Context.GetService<IFormTools>().ShowChooseFromListForm("Placeholder Names", "", property_names, (IEnumerable<string>)null, true, out var selected_property_paths, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
 					{
 						e.NewValue += string.Join(" ", selected_property_paths.Select(item => $"{{{item}}}"));
 					}

@@ -76,7 +76,7 @@ internal class AdvancedAbnLookupProvider : IAsyncKfiBrowse
           // Individual placeholder names come from the properties of the Individual type, since
           // those are the values that ObjectPlaceholderReplacer fills in.
           var placeholder_names = Common.ObjectPropertyInspector.GetObjectPlaceholderNames(typeof(AbrXmlSearch.Individual), "");
-          if (e.Context.GetService<IFormTools>().ShowChooseFromListForm("Placeholder Names", "", placeholder_names, null, true, out var selected_items,
+          if (e.Context.GetService<IFormTools>().ShowChooseFromListForm("Placeholder Names", "", placeholder_names, (IEnumerable<string>)null, true, out var selected_items,
             null, e.Context.OwnerWindowHandle) == ActionResult.Success)
           {
             // The chosen names are appended as "{name}" tokens, separated by spaces, after the
@@ -92,7 +92,7 @@ internal class AdvancedAbnLookupProvider : IAsyncKfiBrowse
         case DISPLAY_VALUE_FORMAT:
         {
           var placeholder_names = PlaceholderNames.All;
-          if (e.Context.GetService<IFormTools>().ShowChooseFromListForm("Placeholder Names", "", placeholder_names, null, true, out var selected_items,
+          if (e.Context.GetService<IFormTools>().ShowChooseFromListForm("Placeholder Names", "", placeholder_names, (IEnumerable<string>)null, true, out var selected_items,
             null, e.Context.OwnerWindowHandle) == ActionResult.Success)
           {
             e.NewValue += string.Join(" ", selected_items.Select(item => "{" + item + "}"));

@@ -229,7 +229,7 @@ namespace PriraTor.Connectors.DocuShare.Flex.Client.Actions
 							.ToList();
 
 						var options = context.GetService<IFormTools>()
-							.ShowChooseFromListForm("Choose Document Type", "", list, null, false, out var indices, null, context.OwnerWindowHandle);
+							.ShowChooseFromListForm("Choose Document Type", "", list, (IEnumerable<int>)null, false, out var indices, null, context.OwnerWindowHandle);
 
 						if (options == ActionResult.Ok)
 						{

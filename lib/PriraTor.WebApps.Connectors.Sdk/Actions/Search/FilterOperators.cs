@@ -9,11 +9,5 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
         Contains,
         StartsWith,
         EndsWith,
-        // The name the LDAP connector (200) uses for Equals.
-        Equal = Equals
-        ,
-        // Names the CyviRel connector (129) uses.
-        EqualTo = Equals,
-        BeginsWith = StartsWith
     }
 }

@@ -20,14 +20,6 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
 		{				
 		}
 
-		/// <summary>
-		/// The form the LDAP connector (200) answers with: a status, no search types and no errors.
-		/// </summary>
-		public GetSearchTypesResult(StatusCodes status)
-			: this(status, null, null)
-		{
-		}
-
 		public GetSearchTypesResult(StatusCodes status, IEnumerable<string>? errors)
 			: this (status, null, errors)
 		{				

@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Seedwork.API.Models.Json.Converters;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json;
 using PriraTor.WebApps.Administration.API.Models.Shared.Output.Models;

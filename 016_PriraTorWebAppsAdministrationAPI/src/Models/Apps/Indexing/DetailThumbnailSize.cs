@@ -1,7 +1,5 @@
 using PriraTor.WebApps.Administration.API.Models.Shared.Visibility.Model;
 using PriraTor.WebApps.Administration.API.Models.Shared.Templates;
-using PriraTor.WebApps.Seedwork.API.Models.Json.Converters;
-using PriraTor.WebApps.Seedwork.Models.Validation.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Runtime.Serialization;

@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Seedwork.Models.Validation.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Runtime.Serialization;

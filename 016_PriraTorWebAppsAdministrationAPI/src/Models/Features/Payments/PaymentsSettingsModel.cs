@@ -1,7 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using PriraTor.WebApps.Administration.API.Models.Shared.Templates;
-using PriraTor.WebApps.Seedwork.API.Models.DataAnnotations;
-using PriraTor.WebApps.Seedwork.API.Models.Json.Converters;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

@@ -1,5 +1,3 @@
-using PriraTor.WebApps.Seedwork.Models;
-using PriraTor.WebApps.Seedwork.Models.Criteria;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.ComponentModel.DataAnnotations;

@@ -1,6 +1,5 @@
 namespace PriraTor.WebApps.Administration.API.Models.Management.Forms;
 
-using PriraTor.WebApps.Seedwork.API.Models.DataAnnotations;
 
 /// <summary>
 /// Whether a campaign accepts submissions.

@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Seedwork.API.Models.DataAnnotations;
 
 namespace PriraTor.WebApps.Administration.API.Models.Management.Forms;
 

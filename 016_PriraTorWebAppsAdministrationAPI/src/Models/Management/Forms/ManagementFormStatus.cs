@@ -2,8 +2,6 @@ using PriraTor.WebApps.Administration.API.Models.Shared.Fields.Models;
 using PriraTor.WebApps.Administration.API.Models.Shared.Storage.Models;
 using PriraTor.WebApps.Administration.API.Models.Shared.Templates;
 using PriraTor.WebApps.Administration.API.Models.Shared.Users.Models;
-using PriraTor.WebApps.Seedwork.API.Models.DataAnnotations;
-using PriraTor.WebApps.Seedwork.API.Models.Json.Converters;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

@@ -1,5 +1,4 @@
 namespace PriraTor.WebApps.Administration.API.Models.Management.Usage;
-using PriraTor.WebApps.Seedwork.API.Models.DataAnnotations;
 
 /// <summary>
 /// The reporting window for usage statistics. The Last values are rolling periods and the This

@@ -1,5 +1,4 @@
 using PriraTor.WebApps.Administration.API.Models.Connections.ExternalConnections;
-using PriraTor.WebApps.Seedwork.API.JsonFormatter;
 using MediatR;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Connections.ExternalConnections;

@@ -16,6 +16,8 @@ namespace PriraTor.Connectors.Sdk
         // The names Core (110) uses for the members above.
         AppendPages = AppendToDocument,
         PrependPages = PrependToDocument,
+        // The name the DocuShare Flex connector (237) uses.
+        Append = AppendToDocument,
         Prepend = PrependToDocument,
         // The names the connector host (222) maps: AppendDocument is AppendToDocument; AppendPage is its own action.
         AppendDocument = AppendToDocument,

@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Seedwork.API.Models;
 
 namespace PriraTor.WebApps.Administration.API.Models.Shared.Fields.Models;
 

@@ -94,6 +94,8 @@ namespace PriraTor.Connectors.Sdk.Core
         String = Custom,
         Metadata = Custom,
         Hidden = Custom,
+        // The Azure Blob Storage connector (114) adds the blob's container and name as text.
+        Text = Custom,
     }
 
     /// <summary>

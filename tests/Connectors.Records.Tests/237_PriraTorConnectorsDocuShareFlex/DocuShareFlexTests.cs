@@ -1,0 +1,106 @@
+using Connectors.Tests.ConnectorHost;
+using Connectors.Tests.Shared;
+using PriraTor.ConnectorHost.Client;
+using PriraTor.ConnectorHost.Client.Mappers;
+using PriraTor.Connectors.Sdk.Client;
+using PriraTor.Connectors.Sdk.Client.Actions;
+using PriraTor.Connectors.Sdk.Client.Actions.Upload;
+using Stubs.DocuShareFlexService;
+using HostContracts = PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts;
+
+namespace Connectors.Records.Tests.DocuShareFlex;
+
+/// <summary>The DocuShare Flex connector, loaded through its manifest: a document uploaded to the stand-in is found again by its lookup.</summary>
+public sealed class DocuShareFlexTests : IAsyncLifetime, IDisposable
+{
+    private readonly string _folder = Directory.CreateTempSubdirectory("docushareflex").FullName;
+    private readonly ManifestConnector _connector = new(typeof(PriraTor.Connectors.DocuShare.Flex.Client.Connector), "DocuShare.Flex");
+    private DocuShareFlexServer _server = null!;
+
+    public async Task InitializeAsync() => _server = await DocuShareFlexServer.StartAsync("clerk", "s3cret");
+
+    public async Task DisposeAsync() => await _server.DisposeAsync();
+
+    public void Dispose()
+    {
+        _connector.Dispose();
+        Directory.Delete(_folder, true);
+    }
+
+    private ISettings Connection(ApplicationContext context, string service_url, string password = "s3cret") =>
+        Settings.Of(_connector.Instance.SettingDefinitions, context, ("ServiceUrl", service_url), ("Username", "clerk"), ("Password", password));
+
+    /// <summary>The upload's field set as the host maps it: the built-in fields and one custom field set (a property group).</summary>
+    private static IFieldSet Fields(string name, string invoice_number)
+    {
+        (string Name, string Value)[] builtin = [("Upload Mode", "CreateNew"), ("Folder", "Collection-7"), ("Parent Document", ""),
+            ("Document Type", "com.xerox.xcm.falcon.Document"), ("Name", name), ("Revision Comment", "")];
+        var definitions = builtin.Select(field => Contracts.FieldDefinition(field.Name)).ToList();
+        var invoice_field = Contracts.FieldDefinition("InvoiceNumber", is_user_custom: true);
+        var invoice = Definition("Invoice", true, [invoice_field]);
+        var root = Definition("Root", false, definitions, invoice);
+        return FieldSetMapper.Map(new HostContracts.FieldSet
+        {
+            Name = "Root", IsIgnored = false, Definition = root,
+            Fields = builtin.Select((field, index) => Field(definitions[index], field.Value)).ToList(),
+            FieldSets = [new HostContracts.FieldSet { Name = "Invoice", IsIgnored = false, Definition = invoice, Fields = [Field(invoice_field, invoice_number)], FieldSets = [] }]
+        });
+    }
+
+    private static HostContracts.TargetField Field(HostContracts.TargetFieldDefinition definition, string value) =>
+        new() { Definition = definition, Name = definition.Name, IsIgnored = false, Value = value, SelectedType = "String" };
+
+    private static HostContracts.FieldSetDefinition Definition(string name, bool user_custom, List<HostContracts.TargetFieldDefinition> fields, params HostContracts.FieldSetDefinition[] sets) => new()
+    {
+        Name = name, ObjectType = HostContracts.FieldDefinitionObjectTypes.FieldSet, IsUserCustom = user_custom, TemplateName = string.Empty,
+        Fields = fields, FieldSets = sets.ToList(), AllowArbitraryFieldNameEntry = true, AvailableFieldTypes = ["String"],
+        ValueRequired = default, ValueRequiredDefault = default, Templates = new HostContracts.FieldTemplates { Fields = [], FieldSets = [] }
+    };
+
+    private async Task<ActionResult> Upload(ApplicationContext context, ISettings connection, DocumentReferences references)
+    {
+        var document = Path.Combine(_folder, "scan.pdf");
+        File.WriteAllText(document, "%PDF-1.4 invoice 42");
+        var upload = _connector.Action<IAsyncUploadDocument>("UploadDocument");
+        return await upload.UploadDocumentAsync(context, connection, Settings.Of(upload.SettingDefinitions, context),
+            Fields("Invoice 42", "INV-42"), document, string.Empty, references, NullDocumentInfo.Instance, CancellationToken.None);
+    }
+
+    [Fact]
+    public async Task Uploaded_document_is_stored_with_its_fields_and_found_by_the_lookup()
+    {
+        var context = new ApplicationContext();
+        var references = new DocumentReferences();
+
+        var uploaded = await Upload(context, Connection(context, _server.ServiceUrl), references);
+
+        Assert.True(uploaded == ActionResult.Success, string.Join("; ", context.UserErrors));
+        var stored = Assert.Single(_server.Documents);
+        Assert.Equal(("Invoice 42.pdf", "%PDF-1.4 invoice 42"), (stored.FileName, System.Text.Encoding.UTF8.GetString(stored.Content)));
+        Assert.Equal(("Invoice 42", "Collection-7", "INV-42"),
+            (stored.Property("Displayable", "title"), stored.Property("Containable", "parent"), stored.Property("Invoice", "InvoiceNumber")));
+        Assert.Equal(stored.Handle, references.Single().InternalValue);
+
+        var lookup = _connector.Action<IAsyncKfiBrowse>("ObjectQuery");
+        var field = Settings.Of(lookup.SettingDefinitions, context,
+            ("RootFolder", "Collection-7"), ("LookupQuery", "document/name/equals/Invoice 42"), ("ReturnFormat", "{handle}: {name}"));
+        List<string> display = [], hidden = [];
+
+        Assert.Equal(ActionResult.Success, await lookup.ShowBrowseDialogAsync(context, Connection(context, _server.ServiceUrl), field, display, hidden, CancellationToken.None));
+        Assert.Equal([$"{stored.Handle}: Invoice 42"], display);
+    }
+
+    [Fact]
+    public async Task Wrong_settings_get_the_connectors_own_errors()
+    {
+        var context = new ApplicationContext();
+
+        Assert.Equal(ActionResult.Error, await Upload(context, Connection(context, "docushare.local"), new DocumentReferences()));
+        Assert.StartsWith("System.UriFormatException", Assert.Single(context.UserErrors));
+
+        context.UserErrors.Clear();
+        Assert.NotEqual(ActionResult.Success, await Upload(context, Connection(context, _server.ServiceUrl, password: "wrong"), new DocumentReferences()));
+        Assert.Single(context.UserErrors);
+        Assert.Empty(_server.Documents);
+    }
+}
