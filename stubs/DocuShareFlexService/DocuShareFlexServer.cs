@@ -5,7 +5,8 @@
 //   is kept with every property the request gives, under a new handle, and the answer is <objects><object handle=>;
 // - POST falcon/search/database: a <query> whose <where> holds <eq>/<ne> conditions (fieldName, value; * as a
 //   wildcard in values) and an optional <scope> (the ancestor folder); the answer is <found><objects> with the stored
-//   documents that match, each with its Displayable, Containable and ContentBearing groups.
+//   documents that match, each with its Displayable, Containable and ContentBearing groups;
+// - GET object/{handle}/falcon/children: the stored documents whose parent is that folder, in the same <found> form.
 // Every call needs the HTTP Basic credentials the server was started with; others get 401 and an <error> body. Calls
 // the stand-in does not serve (the class schema, ...) get 404 with an <error> body.
 using System.Security;
@@ -56,6 +57,8 @@ public sealed class DocuShareFlexServer : IAsyncDisposable
         });
         _app.MapPost("/docushare/xcm/v1/shadow/falcon/object", CreateObject);
         _app.MapPost("/docushare/xcm/v1/shadow/falcon/search/database", Search);
+        _app.MapGet("/docushare/xcm/v1/shadow/object/{handle}/falcon/children", (string handle) =>
+            Found(Documents.Where(d => d.Property("Containable", "parent") == handle)));
         _app.MapFallback(() => Error(StatusCodes.Status404NotFound, "Not found"));
     }
 
@@ -102,6 +105,11 @@ public sealed class DocuShareFlexServer : IAsyncDisposable
         var found = Documents.Where(d => string.IsNullOrEmpty(ancestor) || d.Property("Containable", "parent") == ancestor)
             .Where(d => conditions.All(c => Matches(FieldValue(d, c.Field), c.Value) == c.Equal));
 
+        return Found(found);
+    }
+
+    private static IResult Found(IEnumerable<StoredDocument> found)
+    {
         var objects = string.Concat(found.Select(d =>
             $"<object handle=\"{d.Handle}\" class=\"com.xerox.xcm.falcon.Document\" classType=\"{SecurityElement.Escape(d.ClassType)}\">" +
             $"<Displayable><title>{SecurityElement.Escape(d.Property("Displayable", "title") ?? "")}</title></Displayable>" +

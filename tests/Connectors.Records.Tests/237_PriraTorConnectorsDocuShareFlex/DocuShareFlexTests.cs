@@ -5,12 +5,16 @@ using PriraTor.ConnectorHost.Client.Mappers;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Client.Actions.Upload;
+using PriraTor.Connectors.Sdk.Service;
+using PriraTor.Connectors.Sdk.Service.Actions;
 using Stubs.DocuShareFlexService;
+using ActionResult = PriraTor.Connectors.Sdk.Client.ActionResult;
+using ISettings = PriraTor.Connectors.Sdk.Client.ISettings;
 using HostContracts = PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts;
 
 namespace Connectors.Records.Tests.DocuShareFlex;
 
-/// <summary>The DocuShare Flex connector, loaded through its manifest: a document uploaded to the stand-in is found again by its lookup.</summary>
+/// <summary>The DocuShare Flex connector, loaded through its manifest: a document uploaded to the stand-in is found again by a browse of its folder.</summary>
 public sealed class DocuShareFlexTests : IAsyncLifetime, IDisposable
 {
     private readonly string _folder = Directory.CreateTempSubdirectory("docushareflex").FullName;
@@ -67,7 +71,7 @@ public sealed class DocuShareFlexTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
-    public async Task Uploaded_document_is_stored_with_its_fields_and_found_by_the_lookup()
+    public async Task Uploaded_document_is_stored_with_its_fields_and_found_by_a_browse_of_its_folder()
     {
         var context = new ApplicationContext();
         var references = new DocumentReferences();
@@ -81,13 +85,17 @@ public sealed class DocuShareFlexTests : IAsyncLifetime, IDisposable
             (stored.Property("Displayable", "title"), stored.Property("Containable", "parent"), stored.Property("Invoice", "InvoiceNumber")));
         Assert.Equal(stored.Handle, references.Single().InternalValue);
 
-        var lookup = _connector.Action<IAsyncKfiBrowse>("ObjectQuery");
-        var field = Settings.Of(lookup.SettingDefinitions, context,
-            ("RootFolder", "Collection-7"), ("LookupQuery", "document/name/equals/Invoice 42"), ("ReturnFormat", "{handle}: {name}"));
-        List<string> display = [], hidden = [];
+        // The routing server's browse of the folder (the service connector of the same assembly) lists it. (The
+        // client's object-query lookup reads the browse window's WPF settings, which need the Windows desktop runtime.)
+        using var service = new ServiceConnector(typeof(PriraTor.Connectors.DocuShare.Flex.Client.Connector), "DocuShare.Flex");
+        var browse = service.Action<IBrowse>("DocumentAndFolder");
+        var children = await browse.GetChildrenAsync(service.Context,
+            service.ConnectionSettings(("ServiceUrl", _server.ServiceUrl), ("Username", "clerk"), ("Password", "s3cret")), null!,
+            service.ActionSettings(browse, ("BrowseDocuments", "true")), "Collection-7", CancellationToken.None);
 
-        Assert.Equal(ActionResult.Success, await lookup.ShowBrowseDialogAsync(context, Connection(context, _server.ServiceUrl), field, display, hidden, CancellationToken.None));
-        Assert.Equal([$"{stored.Handle}: Invoice 42"], display);
+        Assert.True(children.Status == StatusCodes.Success, string.Join(';', children.Errors ?? []));
+        var node = Assert.Single(children.Children!);
+        Assert.Equal((stored.Handle, "Invoice 42"), (node.Id, node.Name));
     }
 
     [Fact]
