@@ -55,6 +55,8 @@ namespace PriraTor.Connectors.Sdk.Client
         Yes = UserAccepted,
         // The Australian Business Register connector (152): a failure worth retrying.
         TransientFailure = Retry,
+        // The ZalsaRen Affinity connector (124) returns Updated once it has filled the field definitions.
+        Updated = UserAccepted,
     }
 
     /// <summary>

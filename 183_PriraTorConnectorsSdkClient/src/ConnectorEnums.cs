@@ -139,5 +139,10 @@ namespace PriraTor.Connectors.Sdk.Client
         PositiveInteger = PositiveIntegerValidation,
         // The Azure Blob Storage connector (114): any text.
         Any = NoValidation,
+        // Names the POP3 connector (245) uses.
+        NumberOnly = IntegerValidation,
+        PositiveWholeNumber = PositiveIntegerValidation,
+        // The ZalsaRen Affinity connector (124): a required whole number (the value check is the integer one).
+        RequiredInteger = IntegerValidation,
     }
 }

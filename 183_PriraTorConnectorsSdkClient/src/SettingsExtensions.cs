@@ -58,6 +58,26 @@ namespace PriraTor.Connectors.Sdk.Client
     }
 }
 
+namespace PriraTor.Connectors.Sdk.Client
+{
+    /// <summary>
+    /// The setting calls in the parameter names the POP3 connector (245) gives the parent setting (parent, filter_by_),
+    /// the default (default_value_) and the checked state (isChecked); each hands on to the ISettings member.
+    /// </summary>
+    public static class ParentSettingsExtensions
+    {
+        public static bool AddCheckBoxSetting(this ISettings settings, string id, string display_name, string tooltip, bool isChecked = false, string? parent = null)
+            => settings.AddCheckBoxSetting(id, display_name, tooltip, "true", "false", isChecked, parent);
+
+        public static bool AddTextSetting(this ISettings settings, string id, string display_name, string tooltip,
+            ConnectorTextBoxValidations textbox_validation = ConnectorTextBoxValidations.NoValidation, string default_value = "", string? parent = null)
+            => settings.AddTextSetting(id, display_name, tooltip, textbox_validation, default_value, parent);
+
+        public static bool AddTextSetting(this ISettings settings, string id, string display_name, string tooltip, string default_value_ = "", string? filter_by_ = null)
+            => settings.AddTextSetting(id, display_name, tooltip, ConnectorTextBoxValidations.NoValidation, default_value_, filter_by_);
+    }
+}
+
 namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
 {
     /// <summary>

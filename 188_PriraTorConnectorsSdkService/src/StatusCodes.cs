@@ -40,5 +40,15 @@ namespace PriraTor.Connectors.Sdk.Service
         Invalid_Value = Error,
         Successful = Success,
         NotSupported = 7,
+        // Names the ZalsaRen Affinity connector (124) uses: done; a refused request or any other failure; the service
+        // could not be reached; the sign-in was refused; the object asked for does not exist.
+        OperationCompleted = Success,
+        BadRequest = Error,
+        Other = Error,
+        ERROR_CANT_CONNECT = ServiceUnavailable,
+        ConnectionError = ServiceUnavailable,
+        Unavailable = ServiceUnavailable,
+        ERROR_AUTH_INVALID = Unauthorised,
+        RequestForInvalidObject = NotFound,
     }
 }

@@ -17,6 +17,9 @@ namespace PriraTor.Connectors.Sdk.Service
         Required = NoValidation,
         PositiveNonzeroInteger = PositiveIntegerValidation,
         // The name the Melviria connector (228) uses for no validation.
-        None = NoValidation
+        None = NoValidation,
+        // Names the ZalsaRen Affinity connector (124) uses for IntegerValidation.
+        Numeric = IntegerValidation,
+        NumericOnly = IntegerValidation,
     }
 }

@@ -147,5 +147,9 @@ public enum StatusCodes
     /// again, when access is refused. Like Error, this code always comes with a message, and
     /// Success is false for it.
     /// </summary>
-    Unauthorised
+    Unauthorised,
+    /// <summary>
+    /// The name the connector (124) checks a refused sign-in by: the Unauthorised code.
+    /// </summary>
+    BadRequest = Unauthorised
 }

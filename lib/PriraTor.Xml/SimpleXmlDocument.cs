@@ -63,6 +63,18 @@ public class SimpleXmlDocument
     }
 
     /// <summary>
+    /// Starts a new document with the given declaration and its document element in 'namespace_uri' (the HTML reader's
+    /// conversion of a page with an xmlns attribute).
+    /// </summary>
+    public SimpleXmlNode CreateDocumentWithRootNode(string root_node_name, string version, string encoding, string standalone, string namespace_uri,
+        bool preserve_whitespace)
+    {
+        CreateEmptyDocument($"version=\"{version ?? "1.0"}\"" + (encoding == null ? "" : $" encoding=\"{encoding}\"") +
+            (standalone == null ? "" : $" standalone=\"{standalone}\""), preserve_whitespace);
+        return AddDocumentNode(root_node_name, namespace_uri);
+    }
+
+    /// <summary>
     /// Starts a new document holding only the declaration; 'xml_declaration' is its inner text,
     /// e.g. version="1.0" encoding="utf-8". Empty gives version 1.0, UTF-8.
     /// </summary>
@@ -262,4 +274,19 @@ public class SimpleXmlDocument
     /// Turns entity and character references back into characters.
     /// </summary>
     public static string XmlDecode(string text) => text == null ? null : WebUtility.HtmlDecode(text);
+}
+
+/// <summary>
+/// Save in the form the POP3 connector (245) calls it: 'overwrite' false leaves a file already at 'path' in place and fails.
+/// </summary>
+public static class SimpleXmlDocumentExtensions
+{
+    public static void Save(this SimpleXmlDocument document, string path, bool overwrite)
+    {
+        if (!overwrite && File.Exists(path))
+        {
+            throw new IOException($"The file '{path}' already exists");
+        }
+        document.Save(path, false);
+    }
 }

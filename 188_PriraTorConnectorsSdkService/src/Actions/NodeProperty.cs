@@ -12,6 +12,14 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
 		{
 		}
 
+		/// <summary>
+		/// A text property (the form the ZalsaRen Affinity connector (124) uses).
+		/// </summary>
+		public NodeProperty(string id, string? display_name)
+			: this(id, display_name, NodePropertyTypes.Text)
+		{
+		}
+
 		public NodeProperty(string id, string? display_name, NodePropertyTypes type)
 		{
 			Id = id;

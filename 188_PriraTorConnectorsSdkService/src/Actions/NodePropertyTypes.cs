@@ -13,6 +13,8 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         // The name the LDAP connector (200) uses for Text.
         String = Text,
         // The WebDAV connector (196) marks its id and name properties as searchable ids.
-        IdSearchable
+        IdSearchable,
+        // The name the ZalsaRen Affinity connector (124) uses for Text.
+        String128 = Text,
     }
 }

@@ -21,7 +21,7 @@ public class MonitoringPagePermissionTests
     private const string View = "http://webapps.prirator.com/authorization/operations/monitoring/page#view";
     private const string Manage = "http://webapps.prirator.com/authorization/operations/monitoring/page#manage";
 
-    private static IPermissionsService permissions(MTFPage page)
+    internal static IPermissionsService Permissions(MTFPage page)
     {
         var settings = new SettingsModel();
         settings.AppPages.Add(page);
@@ -47,7 +47,7 @@ public class MonitoringPagePermissionTests
         page.Permissions.AllowedUsers.Add(new AllowedUsers { UserName = "alice", Permission = PermissionLevel.User });
         page.Permissions.AllowedUsers.Add(new AllowedUsers { UserName = "mona", Permission = PermissionLevel.Manager });
         page.Permissions.AllowedUsers.Add(new AllowedUsers { UserName = "bob", Permission = PermissionLevel.None });
-        var service = permissions(page);
+        var service = Permissions(page);
         var resource = MonitoringResource.ForPage("7");
 
         Assert.Equal(
@@ -59,7 +59,7 @@ public class MonitoringPagePermissionTests
     [Fact]
     public void A_page_without_entries_lets_everyone_view_but_not_manage()
     {
-        var service = permissions(new MTFPage { Id = "8", Name = "Open" });
+        var service = Permissions(new MTFPage { Id = "8", Name = "Open" });
         var resource = MonitoringResource.ForPage("8");
 
         Assert.True(service.Authorize(user("carol"), resource, View));

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using PriraTor.Connectors.ZalsaRen.Affinity.ApiClients;
 using PriraTor.Connectors.ZalsaRen.Affinity.Apis;
+using StatusCodes = PriraTor.Connectors.Sdk.Service.StatusCodes;
 using PriraTor.Connectors.ZalsaRen.Affinity.Common;
 using PriraTor.Connectors.ZalsaRen.Affinity.Models;
 using PriraTor.Connectors.ZalsaRen.Affinity.Models.Requests;

@@ -1,5 +1,6 @@
 using System.Reflection;
 using PriraTor.Connectors.ZalsaRen.Affinity.Apis;
+using StatusCodes = PriraTor.Connectors.Sdk.Service.StatusCodes;
 using PriraTor.Connectors.ZalsaRen.Affinity.ApiClients;
 using PriraTor.Connectors.ZalsaRen.Affinity.Common;
 using PriraTor.Connectors.Sdk.Extensions;

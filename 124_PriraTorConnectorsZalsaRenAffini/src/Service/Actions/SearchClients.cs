@@ -1,4 +1,5 @@
 using PriraTor.Connectors.ZalsaRen.Affinity.Apis;
+using StatusCodes = PriraTor.Connectors.Sdk.Service.StatusCodes;
 using PriraTor.Connectors.ZalsaRen.Affinity.ApiClients;
 using PriraTor.Connectors.ZalsaRen.Affinity.Models.Requests;
 using PriraTor.Connectors.Sdk.Service;

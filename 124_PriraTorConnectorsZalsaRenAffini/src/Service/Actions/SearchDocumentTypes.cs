@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using PriraTor.Connectors.ZalsaRen.Affinity.ApiClients;
 using PriraTor.Connectors.ZalsaRen.Affinity.Apis;
+using StatusCodes = PriraTor.Connectors.Sdk.Service.StatusCodes;
 using PriraTor.Connectors.ZalsaRen.Affinity.Common;
 using PriraTor.Connectors.ZalsaRen.Affinity.Common.Search;
 using PriraTor.Connectors.ZalsaRen.Affinity.Models;

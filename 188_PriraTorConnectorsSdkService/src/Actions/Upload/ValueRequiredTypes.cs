@@ -16,6 +16,9 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         Required = UserMandatory,
         OptionalWithPrompt = Optional,
         // The name the IxmeVex connector (206) gives its fixed, required matter id field.
-        RequiredAndFixed = SystemMandatory
+        RequiredAndFixed = SystemMandatory,
+        // Names the ZalsaRen Affinity connector (124) uses: required of the user at import; optional.
+        RequiredAtImport = UserMandatory,
+        NotRequired = Optional,
     }
 }

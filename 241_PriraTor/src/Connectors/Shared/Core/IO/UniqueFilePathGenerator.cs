@@ -94,7 +94,7 @@ internal class UniqueFilePathGenerator
     /// <param name="starting_version_number">The version number to start with</param>
     public UniqueFilePath GenerateUniqueFilePath(
         string target_file_path,
-        string leading_text, string trailing_text,
+        string leading_text, string trailing_text = "",
         int starting_version_number = 0)
     {
         var version_file_path = string.Empty;
