@@ -52,15 +52,15 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.Client.Actions
 
         public bool SettingDefinitions(IContext context, ISettings kfi_field_settings)
         {
-            kfi_field_settings
-                .AddBrowseSetting(SEARCH_EXPRESSION, "Search Expression", "The Search expression to use.")
-                .AddListSetting(SEARCH_RESULT_TYPE, "Primary Search Result Type", "Select return type for search results when using the Primary query", ConnectorEditModes.Read, SearchResultTypes.AllItems.GetDescription(), SEARCH_RESULT_TYPES)
-                .AddListSetting(SEARCH_FALLBACK_ACTION, "Search Fallback Action", "What to do when search returns 0 results", ConnectorEditModes.Read, SearchFallbackActions.Ignore.GetDescription(), SEARCH_FALLBACK_ACTIONS)
-                .AddListSetting(EXISTING_VALUE_ACTION, "Existing Value Action", "Action to perform when field already has a value", ConnectorEditModes.Read, ExistingValueActions.ReplaceExisting.GetDescription(), EXISTING_VALUE_ACTIONS)
-                .AddCheckBoxSetting(DISPLAY_AS_LIST, "Display Results as List", "If checked, displays search results as a list.", "true", "false", false)
-                .AddBrowseSetting(DISPLAY_VALUE_FORMAT, "Display Value Format", "Specify the fields and formatting to use to return values for the selected item. Eg, with 'Select Creditor' selected, '{FileAs}||{Reference}' will return the Creditors values \"ABC Pty Ltd||ABCPTYLTD\".")
-                .AddBrowseSetting(HIDDEN_VALUE_FORMAT, "Hidden Value Format", "Specify the fields and formatting to use to return values for the selected item into the Hidden KFI Partner field. Eg, with 'Select Creditor' selected, '{FileAs}||{Reference}' will return the Creditors values \"ABC Pty Ltd||ABCPTYLTD\".")
-                .AddTextSetting(MAX_RESULTS, "Max Results", "The Maximum number of results to return.", ConnectorTextBoxValidations.None,
+            // The SDK's Add...Setting members return bool (true once added), so each setting is added by its own call.
+            kfi_field_settings.AddBrowseSetting(SEARCH_EXPRESSION, "Search Expression", "The Search expression to use.");
+            kfi_field_settings.AddListSetting(SEARCH_RESULT_TYPE, "Primary Search Result Type", "Select return type for search results when using the Primary query", ConnectorEditModes.Read, SearchResultTypes.AllItems.GetDescription(), SEARCH_RESULT_TYPES);
+            kfi_field_settings.AddListSetting(SEARCH_FALLBACK_ACTION, "Search Fallback Action", "What to do when search returns 0 results", ConnectorEditModes.Read, SearchFallbackActions.Ignore.GetDescription(), SEARCH_FALLBACK_ACTIONS);
+            kfi_field_settings.AddListSetting(EXISTING_VALUE_ACTION, "Existing Value Action", "Action to perform when field already has a value", ConnectorEditModes.Read, ExistingValueActions.ReplaceExisting.GetDescription(), EXISTING_VALUE_ACTIONS);
+            kfi_field_settings.AddCheckBoxSetting(DISPLAY_AS_LIST, "Display Results as List", "If checked, displays search results as a list.", "true", "false", false);
+            kfi_field_settings.AddBrowseSetting(DISPLAY_VALUE_FORMAT, "Display Value Format", "Specify the fields and formatting to use to return values for the selected item. Eg, with 'Select Creditor' selected, '{FileAs}||{Reference}' will return the Creditors values \"ABC Pty Ltd||ABCPTYLTD\".");
+            kfi_field_settings.AddBrowseSetting(HIDDEN_VALUE_FORMAT, "Hidden Value Format", "Specify the fields and formatting to use to return values for the selected item into the Hidden KFI Partner field. Eg, with 'Select Creditor' selected, '{FileAs}||{Reference}' will return the Creditors values \"ABC Pty Ltd||ABCPTYLTD\".");
+            kfi_field_settings.AddTextSetting(MAX_RESULTS, "Max Results", "The Maximum number of results to return.", ConnectorTextBoxValidations.None,
                     default_value: $"{200}");
 
             // The browse handler is attached each time definitions are built, so repeated calls on

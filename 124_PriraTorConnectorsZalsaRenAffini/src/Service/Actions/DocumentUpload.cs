@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 
 using PriraTor.Connectors.ZalsaRen.Affinity.ApiClients;
 using PriraTor.Connectors.ZalsaRen.Affinity.Apis;
