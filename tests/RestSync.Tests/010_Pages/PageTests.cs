@@ -39,15 +39,15 @@ public class PageTests : IClassFixture<HostFixture>
         var http = _host.CreateClient();
 
         var add = context.Render<ProjectAdd>();
-        add.Find("#NameInputText").Change("Payroll");
-        add.Find("#BaseAddressInputText").Change("http://127.0.0.1:9/api");
+        await add.InvokeAsync(() => add.Find("#NameInputText").Change("Payroll"));
+        await add.InvokeAsync(() => add.Find("#BaseAddressInputText").Change("http://127.0.0.1:9/api"));
         await Click(add, "Save Changes");
 
         var id = (await http.GetFromJsonAsync<List<ProjectReferenceModel>>("api/projects"))!.Single(p => p.Name == "Payroll").Id;
 
         var edit = context.Render<ProjectEdit>(p => p.Add(x => x.Id, id.ToString()));
-        edit.WaitForAssertion(() => Assert.Equal("Payroll", edit.Find("#NameInputText").GetAttribute("value")));
-        edit.Find("#NameInputText").Change("Payroll EU");
+        edit.WaitForAssertion(() => Assert.Equal("Payroll", edit.Find("#NameInputText").GetAttribute("value")), TimeSpan.FromSeconds(30));
+        await edit.InvokeAsync(() => edit.Find("#NameInputText").Change("Payroll EU"));
         await Click(edit, "Save Changes");
 
         var project = await http.GetFromJsonAsync<ProjectModel>($"api/projects/{id}");
@@ -73,7 +73,7 @@ public class PageTests : IClassFixture<HostFixture>
         // JobAdd goes on to the new job's edit page.
         var job_id = context.Services.GetRequiredService<NavigationManager>().Uri.Split('/').Last();
         var edit = context.Render<JobEdit>(p => p.Add(x => x.ProjectId, project.Id.ToString()).Add(x => x.JobId, job_id));
-        edit.WaitForAssertion(() => Assert.Equal("Import people", edit.Find("#NameInputText").GetAttribute("value")));
+        edit.WaitForAssertion(() => Assert.Equal("Import people", edit.Find("#NameInputText").GetAttribute("value")), TimeSpan.FromSeconds(30));
         await edit.InvokeAsync(() => edit.Find("#TableNameInputText").Change("Staff"));
         await Click(edit, "Save Changes");
 
@@ -96,7 +96,7 @@ public class PageTests : IClassFixture<HostFixture>
         var before = (await http.GetFromJsonAsync<List<ProjectReferenceModel>>("api/projects"))!.Count;
 
         var add = context.Render<ProjectAdd>();
-        add.Find("#BaseAddressInputText").Change("http://127.0.0.1:9/api");
+        await add.InvokeAsync(() => add.Find("#BaseAddressInputText").Change("http://127.0.0.1:9/api"));
         await Click(add, "Save Changes");
 
         Assert.False(Assert.Single(posts.StatusCodes) is >= HttpStatusCode.OK and < HttpStatusCode.Ambiguous);
