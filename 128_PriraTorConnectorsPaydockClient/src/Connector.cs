@@ -143,7 +143,7 @@ public class Connector : IConnector, IConnectionTestFeature
           var names = gateways.Value.Select(x => x.name).ToList();
 
           if (e.Context.GetService<IFormTools>().ShowChooseFromListForm("Choose a Gateway", "", names,
-                null,
+                (IEnumerable<int>?)null,
                 false, out var selected_gateways, null, e.Context.OwnerWindowHandle) ==
               ActionResult.Success)
           {

@@ -31,6 +31,8 @@ namespace PriraTor.Connectors.Sdk.Client
         UserCancelled = Cancelled,
         Retry = 32,
         Halt = 64,
+        // The US spelling (145).
+        Unauthorized = Unauthorised,
     }
 
     /// <summary>

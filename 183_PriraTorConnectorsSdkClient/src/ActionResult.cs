@@ -57,6 +57,8 @@ namespace PriraTor.Connectors.Sdk.Client
         TransientFailure = Retry,
         // The ZalsaRen Affinity connector (124) returns Updated once it has filled the field definitions.
         Updated = UserAccepted,
+        // The US spelling (145).
+        Unauthorized = Unauthorised,
     }
 
     /// <summary>

@@ -30,6 +30,10 @@ namespace PriraTor.Connectors.Sdk.Client
         Ellipsis = CustomBrowseButton,
         // The Australian Business Register connector (152): format settings whose browse button its own handler serves.
         Text = CustomBrowseButton,
+        // The FentaRen Altus ECM connector (145).
+        All = CustomBrowseButton,
+        // The Paydock connector (128): its gateway setting's browse button, served by its own handler.
+        Add = CustomBrowseButton,
     }
 
     public enum ConnectorEditModes
@@ -71,6 +75,8 @@ namespace PriraTor.Connectors.Sdk.Client
         ComboBoxList = GuidedEntry,
         // The Azure Blob Storage connector (114): a list whose values are the system's own, chosen from it.
         System = GuidedEntry,
+        // The IMAP connector (133): values may be typed.
+        Editing = FreeFormEntry,
     }
 
     /// <summary>
@@ -142,6 +148,9 @@ namespace PriraTor.Connectors.Sdk.Client
         // Names the POP3 connector (245) uses.
         NumberOnly = IntegerValidation,
         PositiveWholeNumber = PositiveIntegerValidation,
+        // Names the IMAP connector (133) uses: digits only (its port); letters and digits only, a new validation.
+        NumericDigitsOnly = PositiveIntegerValidation,
+        AlphaNumericNoSplChars = 12,
         // The ZalsaRen Affinity connector (124): a required whole number (the value check is the integer one).
         RequiredInteger = IntegerValidation,
     }

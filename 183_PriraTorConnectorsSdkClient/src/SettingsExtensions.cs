@@ -75,6 +75,11 @@ namespace PriraTor.Connectors.Sdk.Client
 
         public static bool AddTextSetting(this ISettings settings, string id, string display_name, string tooltip, string default_value_ = "", string? filter_by_ = null)
             => settings.AddTextSetting(id, display_name, tooltip, ConnectorTextBoxValidations.NoValidation, default_value_, filter_by_);
+
+        /// <summary>AddBrowseSetting in the parameter names the IMAP connector (133) gives it.</summary>
+        public static bool AddBrowseSetting(this ISettings settings, string id, string displayName, string description, ConnectorBrowseButtons buttons,
+            ConnectorEditModes edit_mode = ConnectorEditModes.FreeFormEntry)
+            => settings.AddBrowseSetting(id, displayName, description, buttons, edit_mode);
     }
 }
 
@@ -89,6 +94,12 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         public static ITargetFieldDefinition AddField(this IFieldSetDefinition field_set, string name, string value, bool visible, IEnumerable<string> available_field_types,
             string field_type, int min_length, int max_length, ValueRequiredTypes value_required_type, bool prompt_if_invalid)
             => field_set.AddField(name, value, false, available_field_types, field_type, max_length, max_length, value_required_type);
+
+        /// <summary>AddField in the form the IMAP connector (133) calls it: 'required' makes the user give the field a value.</summary>
+        public static ITargetFieldDefinition AddField(this IFieldSetDefinition field_set, string name, string static_value_default, bool required,
+            IEnumerable<string> field_types, string selected_type)
+            => field_set.AddField(name, static_value_default, false, field_types, selected_type, 0, 0,
+                required ? ValueRequiredTypes.UserMandatory : ValueRequiredTypes.Optional);
 
         /// <summary>AddField in the form the Azure Blob Storage connector (114) calls it: the field's type is the first of its types.</summary>
         public static ITargetFieldDefinition AddField(this IFieldSetDefinition field_set, string name, string static_value_default, bool default_to_static_value,

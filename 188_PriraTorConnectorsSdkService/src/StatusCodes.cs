@@ -40,6 +40,8 @@ namespace PriraTor.Connectors.Sdk.Service
         Invalid_Value = Error,
         Successful = Success,
         NotSupported = 7,
+        // The IMAP connector's (133) client results: a server's error.
+        ServerError = Error,
         // Names the ZalsaRen Affinity connector (124) uses: done; a refused request or any other failure; the service
         // could not be reached; the sign-in was refused; the object asked for does not exist.
         OperationCompleted = Success,
@@ -50,5 +52,7 @@ namespace PriraTor.Connectors.Sdk.Service
         Unavailable = ServiceUnavailable,
         ERROR_AUTH_INVALID = Unauthorised,
         RequestForInvalidObject = NotFound,
+        // The US spelling (145).
+        Unauthorized = Unauthorised,
     }
 }

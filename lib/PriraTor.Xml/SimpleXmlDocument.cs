@@ -133,6 +133,42 @@ public class SimpleXmlDocument
     }
 
     /// <summary>
+    /// Loads the document from the XML text 'xml_text' (the IMAP connector's serialised index). False, with the
+    /// reason in 'error_message', when the text is not XML.
+    /// </summary>
+    public bool LoadDocumentNodeFromText(string xml_text, bool preserve_whitespace, out string error_message)
+    {
+        error_message = string.Empty;
+        try
+        {
+            var document = NewXmlDocument(preserve_whitespace);
+            using (var reader = XmlReader.Create(new StringReader(xml_text ?? string.Empty), new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null }))
+            {
+                document.Load(reader);
+            }
+            Reset(document);
+            return true;
+        }
+        catch (XmlException ex)
+        {
+            error_message = $"Unable to load the XML text - {ex.Message}";
+            return false;
+        }
+    }
+
+    /// <summary>The document as text, with its declaration; 'indent' lays it out one node a line.</summary>
+    public string Text(bool indent)
+    {
+        var settings = new XmlWriterSettings { Indent = indent, Encoding = new UTF8Encoding(false) };
+        using var stream = new MemoryStream();
+        using (var writer = XmlWriter.Create(stream, settings))
+        {
+            _document.Save(writer);
+        }
+        return new UTF8Encoding(false).GetString(stream.ToArray());
+    }
+
+    /// <summary>
     /// Loads the file at 'path'; 'xml_namespace' gets the document element's namespace as it was in
     /// the file. False (with the error logged) when the file can't be read as XML.
     /// </summary>

@@ -34,6 +34,8 @@ public class Email : IDisposable
     public string GetTo(int index) => _message.To[index].ToString();
     public string GetToAddr(int index) => (_message.To.Mailboxes.ElementAtOrDefault(index))?.Address ?? string.Empty;
     public string GetToName(int index) => (_message.To.Mailboxes.ElementAtOrDefault(index))?.Name ?? string.Empty;
+    public string GetCcAddr(int index) => (_message.Cc.Mailboxes.ElementAtOrDefault(index))?.Address ?? string.Empty;
+    public string GetBccAddr(int index) => (_message.Bcc.Mailboxes.ElementAtOrDefault(index))?.Address ?? string.Empty;
     public string GetCC(int index) => _message.Cc[index].ToString();
     public string GetBcc(int index) => _message.Bcc[index].ToString();
 
@@ -52,6 +54,8 @@ public class Email : IDisposable
     public string? GetPlainTextBody() => _message.TextBody;
 
     public string? GetAttachmentFilename(int index) => _attachments[index].FileName;
+
+    public int GetAttachmentSize(int index) => GetAttachmentData(index).Length;
 
     public byte[] GetAttachmentData(int index)
     {

@@ -83,7 +83,7 @@ namespace OutlookAddIn {
         }
 
         private void buttonLaunchWebApps_Click(object sender, RibbonControlEventArgs e) {
-            Process.Start(ThisAddIn.Settings.ServerUrl);
+            Process.Start(new ProcessStartInfo(ThisAddIn.Settings.ServerUrl) { UseShellExecute = true });
         }
 
         private async void buttonSendWebApps_Click(object sender, RibbonControlEventArgs e) {

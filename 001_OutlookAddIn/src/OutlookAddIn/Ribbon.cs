@@ -189,7 +189,7 @@ namespace OutlookAddIn
         {
             // Opens the configured server URL with the shell's default handler, usually the
             // browser.
-            Process.Start(ThisAddIn.Settings.ServerUrl);
+            Process.Start(new ProcessStartInfo(ThisAddIn.Settings.ServerUrl) { UseShellExecute = true });
         }
 
         #endregion

@@ -1,5 +1,6 @@
 using PriraTor.WebApps.Seedwork.API.Serialisation;
 using Newtonsoft.Json.Linq;
+using PriraTor.WebApps.App.Indexing.API.Models.Frontends;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Net.Mail;
 using PriraTor.WebApps.App.Indexing.API.Models.FieldConfiguration;
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Fields;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models
 {

@@ -1,7 +1,4 @@
-using PriraTor.WebApps.Administration.EF.Databases;
-using PriraTor.WebApps.Administration.EF.Models;
 using PriraTor.WebApps.Administration.Pages.Indexing;
-using PriraTor.WebApps.Administration.Pages.Indexing.Fields;
 using Newtonsoft.Json;
 using System;
 

@@ -1,6 +1,5 @@
 using PriraTor.WebApps.App.Indexing.API.Models.Frontends;
 using PriraTor.WebApps.App.Indexing.API.Models.Visibility;
-using PriraTor.WebApps.Models;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models
 {

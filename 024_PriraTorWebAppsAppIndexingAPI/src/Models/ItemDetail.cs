@@ -1,6 +1,5 @@
 using System;
 using PriraTor.WebApps.API.Contracts.Shared.Metadata;
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Preprocessing;
 using PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

@@ -1,6 +1,5 @@
 using AutoMapper;
 using PriraTor.WebApps.API.Contracts.Shared.Metadata;
-using PriraTor.WebApps.App.Indexing.API.Models.Extensions;
 using PriraTor.WebApps.Indexing.Domain.Aggregates.Item;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models

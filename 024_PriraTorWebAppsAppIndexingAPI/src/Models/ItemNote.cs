@@ -1,6 +1,5 @@
 using System;
 using PriraTor.WebApps.API.Contracts.Shared.Metadata;
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Notes;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models
 {

@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Preprocessing;
 using PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

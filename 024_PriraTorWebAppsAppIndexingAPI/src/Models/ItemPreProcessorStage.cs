@@ -1,5 +1,4 @@
 using System;
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Preprocessing;
 using PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Models;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models
 {

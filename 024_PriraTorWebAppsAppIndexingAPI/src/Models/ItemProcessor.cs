@@ -1,5 +1,4 @@
 using System;
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Preprocessing;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models
 {

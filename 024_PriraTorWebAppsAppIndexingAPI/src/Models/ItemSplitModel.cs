@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Items;
 using System;
 using System.Collections.Generic;
 

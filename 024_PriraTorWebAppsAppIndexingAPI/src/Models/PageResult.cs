@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2;
 using NJsonSchema.NewtonsoftJson.Converters;
-using Queue = PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2.Queue;
-using QueueType = PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2.QueueType;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models
 {

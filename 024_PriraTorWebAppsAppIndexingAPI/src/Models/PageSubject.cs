@@ -1,7 +1,5 @@
 using System;
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Storage;
 using NJsonSchema.NewtonsoftJson.Converters;
-using SearchRequestParameter = PriraTor.WebApps.Indexing.Domain.Aggregates.Storage.SearchRequestParameter;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models
 {

@@ -1,7 +1,6 @@
 using PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2;
 using NJsonSchema.NewtonsoftJson.Converters;
 using System;
-using QueueType = PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2.QueueType;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models
 {

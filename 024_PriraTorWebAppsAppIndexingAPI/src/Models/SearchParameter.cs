@@ -1,6 +1,4 @@
 using System;
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Storage;
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Storage.Fields;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models
 {

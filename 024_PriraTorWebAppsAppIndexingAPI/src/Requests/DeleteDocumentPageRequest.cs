@@ -22,7 +22,7 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests
         /// <summary>
         /// Rules: at least one page number, no empty page number, and a non-empty item id.
         /// </summary>
-        public class DeleteDocumentPageRequestValidator : AbstractValidator<RotateDocumentPageRequest>
+        public class DeleteDocumentPageRequestValidator : AbstractValidator<DeleteDocumentPageRequest>
         {
             public DeleteDocumentPageRequestValidator()
             {

@@ -1,6 +1,4 @@
 using PriraTor.WebApps.App.Indexing.API.Models;
-using PriraTor.WebApps.Indexing.Domain.Item.Exceptions;
-using PriraTor.WebApps.Indexing.Domain.Item.Models;
 using MediatR;
 
 

@@ -242,7 +242,7 @@ namespace PriraTor.Connectors.Paydock.Client.Actions
                         var ids = gateways.Select(x => x._id).ToList();
                         var names = gateways.Select(x => x.name).ToList();
 
-                        if (e.Context.GetService<IFormTools>().ShowChooseFromListForm("Choose a Gateway", "", names, null, false, out var selectedIndexes, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
+                        if (e.Context.GetService<IFormTools>().ShowChooseFromListForm("Choose a Gateway", "", names, (IEnumerable<int>?)null, false, out var selectedIndexes, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
                         {
                             // Only the first selection is used; multi-select is turned off in the
                             // call above.

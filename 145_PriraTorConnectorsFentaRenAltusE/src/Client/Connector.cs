@@ -174,7 +174,7 @@ public class Connector : IConnector, IAuthenticationFeature, IConnectionTestFeat
 			List<string> list = obj.Select((User x) => x.UserId).ToList();
 			List<string> list2 = obj.Select((User x) => x.FullName).ToList();
 			IEnumerable<int> selectedIndices = null;
-			if (e.Context.GetService<Sdk.UI.IFormTools>().ShowChooseFromListForm("Choose a User", "", list2, null, multi_select: false, out selectedIndices, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
+			if (e.Context.GetService<Sdk.UI.IFormTools>().ShowChooseFromListForm("Choose a User", "", list2, null, allow_multiselect: false, out selectedIndices, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
 			{
 				e.NewValue = list[selectedIndices.First()];
 			}
@@ -209,7 +209,7 @@ public class Connector : IConnector, IAuthenticationFeature, IConnectionTestFeat
 	/// Creates a client and calls HelloAsync; cancellation is rethrown, while every other failure
 	/// becomes (false, message).
 	/// </summary>
-	public async Task<(bool Success, string ErrorMessage)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+	public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
 	{
 		try
 		{

@@ -24,7 +24,7 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.Common;
                                                                          descriptionList,
                                                                          null,
                                                                          false,
-                                                                         out var selectedItems,
+                                                                         out IEnumerable<int> selectedItems,
                                                                          null,
                                                                          context.OwnerWindowHandle ) == ActionResult.Success )
             {

@@ -24,7 +24,7 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.Library;
 /// ClientResult rather than throwing: cancellations become Cancel results, and any other exception
 /// becomes an Error result.
 /// </summary>
-public class AltusEcmClient : JsonHttpClient, IAltusEcmClient
+public partial class AltusEcmClient : JsonHttpClient, IAltusEcmClient
 {
     internal int _maxResults;
     internal bool _paginated;

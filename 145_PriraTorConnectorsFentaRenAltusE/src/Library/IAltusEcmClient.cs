@@ -75,8 +75,8 @@ public interface IAltusEcmClient : IDisposable
 
     Task<ClientResult<Folder>> GetFolderAsync(string folder_id, CancellationToken cancellation_token = default);
 
-    /// <param name="browsing_files">Are we getting this from a file Browse Window?</param>
-    Task<ClientResult<List<IFolderChildren>>> GetFolderChildrenAsync(string folder_id, bool browsing_files = true, 
+    /// <param name="include_documents">Are the folder's documents wanted as well as its sub-folders (a file Browse Window)?</param>
+    Task<ClientResult<List<IFolderChildren>>> GetFolderChildrenAsync(string folder_id, bool include_documents = true, 
                                                                      CancellationToken cancellation_token = default);
 
     Task<ClientResult<List<Folder>>> GetUserFavouriteFoldersAsync(string folder_number = "", string folder_name = "", 

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Net.Http.Headers;
 using System.Security.Authentication;
 using PriraTor.Connectors.FentaRen.AltusEcm.Library.MessageHandlers;

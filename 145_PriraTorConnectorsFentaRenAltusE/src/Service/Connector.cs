@@ -1,6 +1,8 @@
 using PriraTor.Connectors.FentaRen.AltusEcm.Authentication;
 using PriraTor.Connectors.FentaRen.AltusEcm.Library;
 using PriraTor.Connectors.Sdk.Core;
+using PriraTor.Connectors.Sdk;
+using OAuth2GrantTypes = PriraTor.Integrations.Authentication.OAuth2.OAuth2GrantTypes;
 using PriraTor.Connectors.Sdk.Service;
 using PriraTor.Connectors.Sdk.Service.Actions;
 using PriraTor.Connectors.Sdk.Service.Authorisation;

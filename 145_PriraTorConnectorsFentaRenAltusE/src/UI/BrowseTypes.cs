@@ -11,5 +11,9 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.UI
         public static readonly BrowseObjectDefinition FOLDER = new BrowseObjectDefinition("Folder");
         public static readonly BrowseObjectDefinition RECORD = new BrowseObjectDefinition("Record");
         public static readonly BrowseObjectDefinition ATTACHMENT = new BrowseObjectDefinition("Attachment");
+
+        public BrowseTypes(params BrowseObjectDefinition[] args) : base(args)
+        {
+        }
     }
 }

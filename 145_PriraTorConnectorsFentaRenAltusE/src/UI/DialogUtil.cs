@@ -3,6 +3,7 @@ using PriraTor.Connectors.Sdk.UI;
 using PriraTor.Integrations.UI.BrowseWindow;
 using System.Collections.Generic;
 using System.Linq;
+using PriraTor.Connectors.FentaRen.AltusEcm.Library.Models.Read;
 
 namespace PriraTor.Connectors.FentaRen.AltusEcm.UI
 {
@@ -15,12 +16,12 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.UI
         public static TReturnType ShowBrowseWindow<TReturnType>(
             IContext context,
             IBrowseWindowBaseMediator mediator,
-            string root_folder_id,
-            IBrowseWindowSettings browse_window_settings
+            string current_value,
+            IBrowseWindowSettings settings
         ) where TReturnType : class
         {
             var browse_result = context.GetService<IBrowseWindowService>()
-                .ShowBrowseWindow(mediator, root_folder_id, context.OwnerWindowHandle, browse_window_settings);
+                .ShowBrowseWindow(mediator, current_value, context.OwnerWindowHandle, settings);
             TReturnType result = default;
             if (browse_result.Item1 == ActionResult.Success)
                 switch (browse_result.Item2)
@@ -41,6 +42,12 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.UI
 
             return result;
         }
+
+        /// <summary>
+        /// The folder chosen in the browse window (the upload's folder field), or null.
+        /// </summary>
+        public static Folder ShowBrowseWindow(this IContext context, IBrowseWindowBaseMediator mediator, string current_value, IBrowseWindowSettings settings)
+            => ShowBrowseWindow<Folder>(context, mediator, current_value, settings);
 
         /// <summary>
         /// With multi-select allowed and a non-empty first value, asks whether to append or

@@ -42,6 +42,10 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         // Names the Australian Business Register connector (152) answers: a list of values, its browse dialog.
         Enumeration = SimpleList,
         Browse = BrowseDialog,
+        // The FentaRen Altus ECM connector (145): a single-line value.
+        SingleLine = BrowseDialog,
+        // The Paydock connector (128): a field whose value (a token) its browse dialog gives.
+        string_type = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

@@ -15,4 +15,9 @@ public enum ClientAuthenticationMethods
     // Names the finance connectors use: 093 (the RFC 6749 name) and 238.
     client_secret_post = ClientSecretPost,
     BasicAuthenticationHeader = ClientSecretBasic,
+    // The IMAP connector (133).
+    BasicAuthentication = ClientSecretBasic,
+    // Names the FentaRen Altus ECM connector (145) uses: client id and secret in the form body.
+    BodyParameters = ClientSecretPost,
+    FormPost = ClientSecretPost,
 }

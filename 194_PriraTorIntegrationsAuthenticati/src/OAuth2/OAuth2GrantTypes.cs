@@ -12,4 +12,11 @@ public enum OAuth2GrantTypes
     Implicit,
     PasswordCredentials,
     TokenExchange,
+    // Names the IMAP connector (133) uses.
+    AUTHORIZATION_CODE = AuthorizationCode,
+    CLIENT_CREDENTIALS = ClientCredentials,
+    IMPLICIT = Implicit,
+    ImplicitGrant = Implicit,
+    // The FentaRen Altus ECM connector (145): the resource owner password grant.
+    Password = PasswordCredentials,
 }

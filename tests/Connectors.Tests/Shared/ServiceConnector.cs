@@ -15,7 +15,7 @@ namespace Connectors.Tests.Shared;
 /// </summary>
 internal sealed class ServiceConnector : IDisposable
 {
-    public ServiceConnector(Type any_type_of_the_assembly, string connector_id)
+    public ServiceConnector(Type any_type_of_the_assembly, string connector_id, Action<IServiceCollection>? application_services = null)
     {
         var assembly = new ConnectorAssembly(any_type_of_the_assembly.Assembly.Location, NullLogger.Instance);
         var info = assembly.GenerateManifest().ServiceConnectors.Single(connector => connector.Id == connector_id);
@@ -28,6 +28,7 @@ internal sealed class ServiceConnector : IDisposable
 
         var services = new ServiceCollection();
         services.AddSingleton<ILogger>(NullLogger.Instance);
+        application_services?.Invoke(services);
         if (!Instance.Load(context, services))
         {
             throw new InvalidOperationException($"Connector {connector_id} did not load");

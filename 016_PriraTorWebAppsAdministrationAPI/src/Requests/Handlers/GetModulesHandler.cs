@@ -1,5 +1,6 @@
 using PriraTor.WebApps.Administration.API.Models;
 using PriraTor.WebApps.License;
+using Module = PriraTor.WebApps.Administration.API.Models.Module;
 using MediatR;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Handlers

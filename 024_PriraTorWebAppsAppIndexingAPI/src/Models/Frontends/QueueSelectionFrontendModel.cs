@@ -1,6 +1,4 @@
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
-using PriraTor.WebApps.Administration.Pages.Indexing.Queues;
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Items;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models.Frontends
 {

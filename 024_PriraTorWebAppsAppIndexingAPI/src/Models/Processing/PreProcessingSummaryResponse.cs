@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Items;
 using System.Collections.Generic;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models.Processing

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Preprocessing;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models.Processing
 {

@@ -1,5 +1,4 @@
 using PriraTor.WebApps.App.Indexing.API.Models.Frontends;
-using PriraTor.WebApps.Models;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models.Visibility
 {

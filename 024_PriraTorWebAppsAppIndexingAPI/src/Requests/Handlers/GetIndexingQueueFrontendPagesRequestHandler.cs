@@ -11,6 +11,7 @@ using PriraTor.WebApps.Indexing;
 using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using MediatR;
+using PriraTor.WebApps.Administration.Pages.Indexing;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers;
 

@@ -17,6 +17,7 @@ using PriraTor.WebApps.Indexing.ReadModel.Dtos;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
+using PriraTor.WebApps.Indexing.Domain.Item;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers
 {
@@ -139,7 +140,7 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers
 
             model.File.Thumbnail = getThumbnail(item.Id, file);
             // A file with no subject passes a null name to Path.GetExtension, which returns null.
-            model.File.MimeType = MimeTypeMap.List.MimeTypeMap.GetMimeType(Path.GetExtension(file.Subject?.Name)).ToString();
+            model.File.MimeType = MimeTypeMap.List.MimeTypeMap.GetMimeType(Path.GetExtension(file.Subject?.Name)).FirstOrDefault();
 
             return model;
         }

@@ -6,7 +6,6 @@ using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing.Visibility;
 using PriraTor.WebApps.App.Indexing.API.Models;
-using PriraTor.WebApps.App.Indexing.API.Models.Fields;
 using PriraTor.WebApps.App.Indexing.API.Models.Frontends;
 using PriraTor.WebApps.App.Indexing.API.Models.Visibility;
 using PriraTor.WebApps.Authorization.Contracts.Pages.Indexing;

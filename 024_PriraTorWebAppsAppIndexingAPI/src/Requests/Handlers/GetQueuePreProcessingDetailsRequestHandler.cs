@@ -4,6 +4,7 @@ using PriraTor.WebApps.Indexing.ReadModel.Dtos;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 using PriraTor.WebApps.App.Indexing.API.Models;
+using PriraTor.WebApps.Indexing.Domain.Processor;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers
 {

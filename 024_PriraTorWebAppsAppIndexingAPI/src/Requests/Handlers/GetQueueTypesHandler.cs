@@ -4,7 +4,6 @@ using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.App.Indexing.API.Models;
 using PriraTor.WebApps.Authorization.Contracts.Pages.Indexing;
 using PriraTor.WebApps.Authorization.PermissionService;
-using PriraTor.WebApps.Util.Linq;
 using MediatR;
 using System;
 using System.Linq;

@@ -11,6 +11,7 @@ using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
 using Microsoft.EntityFrameworkCore;
+using PriraTor.WebApps.Indexing.ReadModel.Dtos;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers {
     public class GetRouteQueuesHandler : IRequestHandler<GetRouteQueues, IndexingQueueModel[]> {

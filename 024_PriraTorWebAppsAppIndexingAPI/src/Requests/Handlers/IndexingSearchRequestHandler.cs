@@ -18,6 +18,7 @@ using NJsonSchema;
 using Serilog;
 using Microsoft.AspNetCore.Mvc;
 using PriraTor.WebApps.Indexing.ReadModel.Dtos;
+using PriraTor.WebApps.App.Indexing.API.Requests.Handlers;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers
 {

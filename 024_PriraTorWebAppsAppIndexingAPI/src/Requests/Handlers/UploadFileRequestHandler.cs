@@ -32,6 +32,7 @@ using Microsoft.Extensions.Logging;
 
 using Polly;
 using Polly.Timeout;
+using NotePriority = PriraTor.WebApps.Indexing.Domain.Item.NotePriority;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers;
 

@@ -1,9 +1,10 @@
 using System;
 using MediatR;
-using Model = PriraTor.WebApps.App.Indexing.API.Models.Processing;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Processing
 {
+    // Inside the namespace, so that it is found before the namespace PriraTor.WebApps.App.Indexing.API.Model.
+    using Model = PriraTor.WebApps.App.Indexing.API.Models.Processing;
     /// <summary>
     /// Pages processing entries for one item, fifty per page by default.
     /// </summary>

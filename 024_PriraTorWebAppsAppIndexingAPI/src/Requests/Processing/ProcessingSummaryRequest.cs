@@ -1,10 +1,11 @@
 using MediatR;
-using Model = PriraTor.WebApps.App.Indexing.API.Models.Processing;
 using System;
 using PriraTor.WebApps.App.Indexing.API.Models;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Processing
 {
+    // Inside the namespace, so that it is found before the namespace PriraTor.WebApps.App.Indexing.API.Model.
+    using Model = PriraTor.WebApps.App.Indexing.API.Models.Processing;
     /// <summary>
     /// Pages processing entries for one queue, optionally narrowed to one processor, status and
     /// sort.

@@ -16,7 +16,7 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.Validators
 		/// Reports a failure only when the stream exists but is not readable; a null stream would
 		/// throw here, not fail validation.
 		/// </summary>
-		private void validateStream(Stream stream, FluentValidation.Validators.CustomContext context)
+		private void validateStream(Stream stream, ValidationContext<UploadFileRequest> context)
         {
             if (!stream.CanRead)
             {

@@ -18,6 +18,9 @@ namespace ImapConnector.Imap
         /// </summary>
         public const string DATETIME_FORMAT = "yyyyMMdd_HHmmss";
 
+        /// <summary>The form ImapUtil calls for an .eml document name: no attachment.</summary>
+        internal static string Replace(string input_string, Chilkat.Email email, string email_uid) => Replace(input_string, email, email_uid, null, 0);
+
         internal static string Replace(string input_string, Chilkat.Email email, string email_uid, string attachment_filename, int attachment_index)
         {
             // Email placeholders are expanded first, then attachment placeholders in that result,

@@ -101,9 +101,9 @@ internal static class ImapUtil
 			try
 			{
 				using SelectEmails_Form form = new();
-				// The form fills selected_emails by ref; it stays null when the dialog is not
+				// The form fills selected_emails as its out value; it stays null when the dialog is not
 				// confirmed.
-				DialogResult dialog_result = form.ShowSelectEmailsForm(context, connection_options, download_options, form_settings, imap_session, ref selected_emails);
+				DialogResult dialog_result = form.ShowSelectEmailsForm(context, connection_options, download_options, form_settings, imap_session, out selected_emails);
 				if (dialog_result != DialogResult.OK)
 				{
 					// Cancelling the dialog is reported as an error, and the finally block still

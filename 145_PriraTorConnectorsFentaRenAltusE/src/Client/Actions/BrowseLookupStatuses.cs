@@ -54,7 +54,7 @@ internal class BrowseLookupStatuses : IBrowseLookupHandler<BrowseLookupSettings>
         // index into values picks the matching key.
         var keys = dictionary_result.Value.Keys.ToList();
         var values = dictionary_result.Value.Values.ToList();
-        if ( context.GetService<IFormTools>().ShowChooseFromListForm("Choose Document Status", "", values, null, false, out var selected_indexes, null, context.OwnerWindowHandle) == ActionResult.Success)
+        if ( context.GetService<IFormTools>().ShowChooseFromListForm("Choose Document Status", "", values, null, false, out IEnumerable<int> selected_indexes, null, context.OwnerWindowHandle) == ActionResult.Success)
         {
             // Single selection is requested, so only the first selected index is used to map back
             // to its key.

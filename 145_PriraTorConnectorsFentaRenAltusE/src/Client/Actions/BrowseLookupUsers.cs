@@ -40,7 +40,7 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.Client.Actions
         /// Fills the drop-down list with every user ID; a failed search returns its result with no
         /// items, and a cancelled search is not logged.
         /// </summary>
-        public async Task<(ActionResult result, IEnumerable<string> list_items, IEnumerable<string> items)> ShowList(IContext context, BrowseLookupUsersSettings settings, IAltusEcmClient client, CancellationToken cancellation_token)
+        public async Task<(ActionResult, IEnumerable<string>, IEnumerable<string>)> ShowList(IContext context, BrowseLookupUsersSettings settings, IAltusEcmClient client, CancellationToken cancellation_token)
         {
             // An empty search term with a zero argument is passed to fetch users without filtering
             // by text.
@@ -59,7 +59,7 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.Client.Actions
             return (ActionResult.Success, items, null);
         }
 
-        public async Task<(ActionResult result, IEnumerable<string> items, IEnumerable<string> hidden_data)> ShowWindow(IContext context, BrowseLookupUsersSettings settings, IAltusEcmClient client, CancellationToken cancellation_token)
+        public async Task<(ActionResult, IEnumerable<string>, IEnumerable<string>)> ShowWindow(IContext context, BrowseLookupUsersSettings settings, IAltusEcmClient client, CancellationToken cancellation_token)
         {
             var client_result = await client.SearchUsersAsync("", 0, cancellation_token);
             if (!client_result.Success)

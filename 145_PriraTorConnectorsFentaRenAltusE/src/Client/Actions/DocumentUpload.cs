@@ -11,6 +11,7 @@ using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Client.Actions.Upload;
 using PriraTor.Connectors.Sdk.Core;
 using PriraTor.Connectors.Sdk.Core.UI;
+using PriraTor.Connectors.Sdk.UI;
 using PriraTor.Connectors.Shared.Core;
 using PriraTor.Connectors.Shared.Core.Collections;
 using PriraTor.Connectors.Shared.Core.Extensions;
@@ -203,7 +204,7 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.Client.Actions
                                 // from one dictionary, so their positions match.
                                 var displayNames = Result.Value.Keys.ToList();
                                 var values = Result.Value.Values.ToList();
-                                if (context.GetService<IFormTools>().ShowChooseFromListForm("Choose Content Type", "", values, null, false, out var selection, null, context.OwnerWindowHandle) == ActionResult.Success)
+                                if (context.GetService<IFormTools>().ShowChooseFromListForm("Choose Content Type", "", values, null, false, out IEnumerable<int> selection, null, context.OwnerWindowHandle) == ActionResult.Success)
                                 {
                                     field_value = displayNames[selection.First()];
                                     context.Logger.LogInformation("Item returned = " + field_value);
@@ -226,7 +227,7 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.Client.Actions
                             {
                                 var displayNames = Result.Value.Keys.ToList();
                                 var values = Result.Value.Values.ToList();
-                                if (context.GetService<IFormTools>().ShowChooseFromListForm("Choose Document Type", "", values, null, false, out var selection, null, context.OwnerWindowHandle) == ActionResult.Success)
+                                if (context.GetService<IFormTools>().ShowChooseFromListForm("Choose Document Type", "", values, null, false, out IEnumerable<int> selection, null, context.OwnerWindowHandle) == ActionResult.Success)
                                 {
                                     field_value = displayNames[selection.First()];
                                     context.Logger.LogInformation("Item returned = " + field_value);
@@ -258,7 +259,7 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.Client.Actions
                                 // lists for the other fields. The chosen ids are joined with " ||
                                 // ", which LoadFields later splits back into separate managers or
                                 // owners.
-                                if (context.GetService<IFormTools>().ShowChooseFromListForm("Choose a User", "", users_names, null, true, out var selection, null, context.OwnerWindowHandle) == ActionResult.Success)
+                                if (context.GetService<IFormTools>().ShowChooseFromListForm("Choose a User", "", users_names, null, true, out IEnumerable<int> selection, null, context.OwnerWindowHandle) == ActionResult.Success)
                                 {
                                     var value = selection.Select(x => users_ids[x]);
 
@@ -283,7 +284,7 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.Client.Actions
                             {
                                 var displayNames = Result.Value.Keys.ToList();
                                 var values = Result.Value.Values.ToList();
-                                if (context.GetService<IFormTools>().ShowChooseFromListForm("Choose Document Status", "", values, null, false, out var selection, null, context.OwnerWindowHandle) == ActionResult.Success)
+                                if (context.GetService<IFormTools>().ShowChooseFromListForm("Choose Document Status", "", values, null, false, out IEnumerable<int> selection, null, context.OwnerWindowHandle) == ActionResult.Success)
                                 {
                                     field_value = displayNames[selection.First()];
                                     context.Logger.LogInformation("Item returned = " + field_value);

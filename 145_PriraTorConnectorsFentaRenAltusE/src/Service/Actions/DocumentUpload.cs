@@ -14,6 +14,7 @@ using PriraTor.Connectors.FentaRen.AltusEcm.Utils.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using PriraTor.Connectors.Shared.Core;
+using Record = PriraTor.Connectors.FentaRen.AltusEcm.Library.Models.Create.Record;
 
 namespace PriraTor.Connectors.FentaRen.AltusEcm.Service.Actions
 {

@@ -30,5 +30,7 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         Changed = UserMandatory,
         // The name the IxmeVex connector (206) gives its fixed, required matter id field.
         RequiredAlphabetic = SystemMandatory,
+        // The FentaRen Altus ECM connector (145): required of the user for the import.
+        RequiredForImport = UserMandatory,
     }
 }

@@ -20,5 +20,7 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         // Names the ZalsaRen Affinity connector (124) uses: required of the user at import; optional.
         RequiredAtImport = UserMandatory,
         NotRequired = Optional,
+        // The FentaRen Altus ECM connector (145): required of the user on upload.
+        Upload = UserMandatory,
     }
 }

@@ -3,17 +3,7 @@ using Newtonsoft.Json.Converters;
 
 namespace PriraTor.WebApps.Administration.API.Models.Integrations.Connectors;
 
-/// <summary>
-/// How a condition's setting value is compared with its expected value.
-/// </summary>
-public enum ConnectorSettingComparisonOperator
-{
-    [JsonProperty("equal")]
-    Equal,
-
-    [JsonProperty("notEqual")]
-    NotEqual
-}
+// ConnectorSettingComparisonOperator (an older copy stood here) is the one in ConnectorSettingComparisonOperator.cs, which VisibilityRuleMapper uses.
 
 /// <summary>
 /// One test that compares another setting, found by SettingId, with Value using Operator.

@@ -3,17 +3,7 @@ using Newtonsoft.Json.Converters;
 
 namespace PriraTor.WebApps.Administration.API.Models.Integrations.Connectors;
 
-/// <summary>
-/// How a visibility rule combines its conditions: all must hold for And, any one for Or.
-/// </summary>
-public enum ConnectorSettingLogicalOperator
-{
-    [JsonProperty("and")]
-    And,
-
-    [JsonProperty("or")]
-    Or
-}
+// ConnectorSettingLogicalOperator (an older copy stood here) is the one in ConnectorSettingLogicalOperator.cs, which VisibilityRuleMapper uses.
 
 /// <summary>
 /// Rule used to control visibility of a connection setting in the UI.

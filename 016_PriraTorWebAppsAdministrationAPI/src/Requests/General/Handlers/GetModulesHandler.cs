@@ -3,6 +3,7 @@ using System.Linq;
 using PriraTor.WebApps.Administration.API.Models;
 
 using PriraTor.WebApps.License;
+using Module = PriraTor.WebApps.Administration.API.Models.Module;
 
 using MediatR;
 

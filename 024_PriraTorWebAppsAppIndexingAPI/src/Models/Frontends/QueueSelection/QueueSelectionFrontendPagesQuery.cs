@@ -1,5 +1,4 @@
 using PriraTor.WebApps.API.Contracts.Shared.Metadata;
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Items;
 using MediatR;
 using System;
 

@@ -1,5 +1,4 @@
 using PriraTor.WebApps.API.Contracts.Shared.Metadata;
-using PriraTor.WebApps.Indexing.Domain.Aggregates.Items;
 using System;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models.Frontends.QueueSelection

@@ -21,6 +21,7 @@ using PriraTor.WebApps.Indexing.ReadModel.Dtos;
 using PriraTor.WebApps.Indexing.Services;
 using PriraTor.WebApps.Util.Enumerable;
 using ProcessorV2Status = PriraTor.WebApps.Indexing.Domain.ProcessorV2.Status;
+using PriraTor.WebApps.Authorization.PermissionService;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Processing.Handlers
 {

@@ -2,7 +2,6 @@ using System.Net;
 using System.Security.Principal;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;
-using PriraTor.WebApps.App.Indexing.API.Requests.Gen2;
 using PriraTor.WebApps.Authorization.Contracts.Pages.Indexing;
 using PriraTor.WebApps.Authorization.PermissionService;
 using PriraTor.WebApps.Indexing.Domain.Commands.ProcessorV2;

@@ -13,6 +13,11 @@ namespace PriraTor.Connectors.Sdk
             Description = description;
         }
 
+        /// <summary>An action registered without a name (the IMAP connector's imports, 133): id and name empty.</summary>
+        public ActionDescription() : this("", "")
+        {
+        }
+
         public string Id { get; }
         public string Name { get; }
         public string Description { get; }

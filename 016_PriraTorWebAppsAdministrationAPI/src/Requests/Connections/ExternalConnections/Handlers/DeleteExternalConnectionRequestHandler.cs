@@ -1,6 +1,6 @@
 using System.Net;
 using AutoMapper;
-using PriraTor.WebApps.Administration.API.Profiles;
+using PriraTor.WebApps.Administration.API.Requests.Connections;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Connections;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;

@@ -6,7 +6,7 @@ using PriraTor.WebApps.Encryption;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using AutoMapper;
 using MediatR;
-using PriraTor.WebApps.Administration.API.Profiles;
+using PriraTor.WebApps.Administration.API.Requests.Connections;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Connections.PasswordStore.Handlers;
 
@@ -14,7 +14,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Connections.PasswordStore
 /// Adds a password store under a fresh id, storing its value encrypted and rejecting a name already
 /// used by another entry.
 /// </summary>
-public class CreatePasswordStoreHandler: IRequestHandler<CreatePasswordStoreRequest, Models.Connections.PasswordStore>
+public class CreatePasswordStoreHandler: IRequestHandler<CreatePasswordStoreRequest, Requests.Connections.PasswordStore.PasswordStore>
 {
 	private readonly SettingsManager _settingsManager;
 	private readonly IEncryptionHelper _encryption;
@@ -33,7 +33,7 @@ public class CreatePasswordStoreHandler: IRequestHandler<CreatePasswordStoreRequ
 		_encryption = encryptionHelper;
 	}
 
-	public async Task<Models.Connections.PasswordStore> Handle(CreatePasswordStoreRequest request, CancellationToken cancellationToken)
+	public async Task<Requests.Connections.PasswordStore.PasswordStore> Handle(CreatePasswordStoreRequest request, CancellationToken cancellationToken)
 	{
 		var model = request.PasswordStore!;
 		// Any id sent by the caller is replaced, so a create never overwrites an existing entry.

@@ -3,7 +3,7 @@ using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Connections;
 using AutoMapper;
 using MediatR;
-using PriraTor.WebApps.Administration.API.Profiles;
+using PriraTor.WebApps.Administration.API.Requests.Connections;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Connections.PasswordStore.Handlers;
 

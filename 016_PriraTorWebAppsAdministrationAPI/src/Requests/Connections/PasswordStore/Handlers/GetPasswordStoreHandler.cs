@@ -1,7 +1,7 @@
 using System.Net;
 using AutoMapper;
 using PriraTor.WebApps.Administration.API.Models;
-using PriraTor.WebApps.Administration.API.Profiles;
+using PriraTor.WebApps.Administration.API.Requests.Connections;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Encryption;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
@@ -12,7 +12,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Connections.PasswordStore
 /// <summary>
 /// Reads one password store by id with its secret value cleared.
 /// </summary>
-public class GetPasswordStoreHandler: IRequestHandler<GetPasswordStoreRequest, Models.Connections.PasswordStore>
+public class GetPasswordStoreHandler: IRequestHandler<GetPasswordStoreRequest, Requests.Connections.PasswordStore.PasswordStore>
 {
 	private readonly SettingsManager _settingsManager;
 	private readonly IEncryptionHelper _encryption;
@@ -35,7 +35,7 @@ public class GetPasswordStoreHandler: IRequestHandler<GetPasswordStoreRequest, M
 		_encryption = encryptionHelper;
 	}
 	
-	public async Task<Models.Connections.PasswordStore> Handle(GetPasswordStoreRequest request, CancellationToken cancellationToken)
+	public async Task<Requests.Connections.PasswordStore.PasswordStore> Handle(GetPasswordStoreRequest request, CancellationToken cancellationToken)
 	{
 		var existing =
 			_settingsManager.Cached.ConnectionPasswordStores.FirstOrDefault(r => r.Id == request.Id);
@@ -43,7 +43,7 @@ public class GetPasswordStoreHandler: IRequestHandler<GetPasswordStoreRequest, M
 		if (existing == null)
 			throw new HttpResponseException(HttpStatusCode.NotFound, null);
 		
-		var result = Mapper.Map<Models.Connections.PasswordStore>(existing);
+		var result = Mapper.Map<Requests.Connections.PasswordStore.PasswordStore>(existing);
 		// The stored value is cleared on the mapped copy so no secret, encrypted or not, leaves
 		// the API.
 		result.Value = null;

@@ -1,6 +1,6 @@
 using AutoMapper;
 using PriraTor.WebApps.Administration.API.Models;
-using PriraTor.WebApps.Administration.API.Profiles;
+using PriraTor.WebApps.Administration.API.Requests.Connections;
 using PriraTor.WebApps.Administration.Infrastructure;
 using MediatR;
 
@@ -9,7 +9,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Connections.PasswordStore
 /// <summary>
 /// Lists all password stores with every secret value cleared.
 /// </summary>
-public class GetPasswordStoresHandler: IRequestHandler<GetPasswordStoresRequest, Models.Connections.PasswordStore[]>
+public class GetPasswordStoresHandler: IRequestHandler<GetPasswordStoresRequest, Requests.Connections.PasswordStore.PasswordStore[]>
 {
 	private readonly SettingsManager _settingsManager;
 	private static readonly IMapper Mapper = createMapper();
@@ -29,11 +29,11 @@ public class GetPasswordStoresHandler: IRequestHandler<GetPasswordStoresRequest,
 		_settingsManager = settingsManager;
 	}
 
-	public async Task<Models.Connections.PasswordStore[]> Handle(GetPasswordStoresRequest request, CancellationToken cancellationToken)
+	public async Task<Requests.Connections.PasswordStore.PasswordStore[]> Handle(GetPasswordStoresRequest request, CancellationToken cancellationToken)
 	{
 		// Mapping gives new objects, so clearing their values does not touch the cached entries;
 		// an empty store list gives an empty array.
-		var results = Mapper.Map<Models.Connections.PasswordStore[]>(_settingsManager.Cached.ConnectionPasswordStores);
+		var results = Mapper.Map<Requests.Connections.PasswordStore.PasswordStore[]>(_settingsManager.Cached.ConnectionPasswordStores);
 		foreach (var result in results)
 		{
 			result.Value = null;

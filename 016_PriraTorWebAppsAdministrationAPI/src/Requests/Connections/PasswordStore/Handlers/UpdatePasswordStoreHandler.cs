@@ -5,7 +5,7 @@ using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Encryption;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using MediatR;
-using PriraTor.WebApps.Administration.API.Profiles;
+using PriraTor.WebApps.Administration.API.Requests.Connections;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Connections.PasswordStore.Handlers;
 
@@ -64,7 +64,7 @@ public class UpdatePasswordStoreHandler: IRequestHandler<UpdatePasswordStoreRequ
 		}
 		// The entry is replaced at the same position with a new object, so list order is kept and
 		// fields not in the payload are not carried over.
-		existing[courtIndex] = Mapper.Map<Models.Connections.PasswordStore, Infrastructure.Models.Connections.ConnectionPasswordStore>(model, new Infrastructure.Models.Connections.ConnectionPasswordStore());
+		existing[courtIndex] = Mapper.Map<Requests.Connections.PasswordStore.PasswordStore, Infrastructure.Models.Connections.ConnectionPasswordStore>(model, new Infrastructure.Models.Connections.ConnectionPasswordStore());
 		await _settingsManager.Save(true);
 	}
 }

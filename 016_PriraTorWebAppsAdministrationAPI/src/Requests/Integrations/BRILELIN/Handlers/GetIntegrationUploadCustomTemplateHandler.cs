@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.Http;
 using PriraTor.WebApps.Administration.API.Models.Integrations.BRILELIN;
 using PriraTor.WebApps.Integrations.BRILELIN;
 using PriraTor.WebApps.Session;
+using ISession = PriraTor.WebApps.Session.ISession;
 using PriraTor.IntegrationServices.Client;
 using PriraTor.WebApps.Util;
 using PriraTor.WebApps.Util.Filter;

@@ -6,6 +6,7 @@ using PriraTor.WebApps.Integrations;
 using PriraTor.WebApps.Integrations.Authentication;
 using PriraTor.WebApps.Integrations.Upload;
 using PriraTor.WebApps.Session;
+using ISession = PriraTor.WebApps.Session.ISession;
 using PriraTor.WebApps.Util;
 using PriraTor.WebApps.Util.Filter;
 using PriraTor.WebApps.Util.Query;

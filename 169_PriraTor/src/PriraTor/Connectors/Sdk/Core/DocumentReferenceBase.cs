@@ -96,6 +96,10 @@ namespace PriraTor.Connectors.Sdk.Core
         Hidden = Custom,
         // The Azure Blob Storage connector (114) adds the blob's container and name as text.
         Text = Custom,
+        // Names the FentaRen Altus ECM connector (145) uses: the document's key (searchable), a reference kept alongside.
+        PrimaryKey = DocumentId,
+        Searchable = DocumentId,
+        NonSearchable = Custom,
     }
 
     /// <summary>

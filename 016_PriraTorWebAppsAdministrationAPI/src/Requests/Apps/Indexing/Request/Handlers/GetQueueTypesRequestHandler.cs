@@ -7,9 +7,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using GetQueueTypesRequest =
-    PriraTor.WebApps.Administration.API.Requests.Apps.Indexing.Applications.BatchClasses.Queues.GetQueueTypes
-        .Request;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Apps.Indexing.Request.Handlers
 {

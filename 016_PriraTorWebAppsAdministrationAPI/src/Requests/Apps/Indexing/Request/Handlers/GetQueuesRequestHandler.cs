@@ -11,9 +11,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PriraTor.WebApps.Administration.Pages.Indexing;
-using GetQueuesRequest =
-    PriraTor.WebApps.Administration.API.Requests.Apps.Indexing.Applications.BatchClasses.Queues.GetQueues
-        .Request;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Apps.Indexing.Request.Handlers
 {

@@ -3,9 +3,6 @@ using MediatR;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using ImportCustomActionRequest =
-    PriraTor.WebApps.Administration.API.Requests.Apps.Indexing.Applications.BatchClasses.CustomActions
-    .ImportCustomAction.Request;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Apps.Indexing.Request.Handlers
 {

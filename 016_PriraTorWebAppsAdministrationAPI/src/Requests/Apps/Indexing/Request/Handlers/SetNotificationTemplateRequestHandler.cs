@@ -5,7 +5,6 @@ using System.IO;
 using System.IO.Abstractions;
 using System.Threading;
 using System.Threading.Tasks;
-using SetNotificationTemplateRequest = PriraTor.WebApps.Administration.API.Requests.Apps.Indexing.Applications.Pages.CustomerPages.SetNotification.Request;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Apps.Indexing.Request.Handlers
 {

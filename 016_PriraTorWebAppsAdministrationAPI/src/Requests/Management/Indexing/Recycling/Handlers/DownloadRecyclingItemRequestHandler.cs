@@ -1,6 +1,7 @@
 using System.IO.Abstractions;
 using System.Net;
 using PriraTor.WebApps.FileManagement;
+using IFile = PriraTor.WebApps.FileManagement.IFile;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using MediatR;
 using Microsoft.Extensions.Logging;
