@@ -3,7 +3,8 @@
 // - POST oauth/token: a form with grant_type, client_id and client_secret; the client the server was started with gets
 //   a bearer token, any other gets 401 and an OAuth2 error body;
 // - under rest/ (every call needs that bearer token; the EcmUserId header names the user the call runs as):
-//   GET hello; GET folders/hierarchy?parentrecid= (the folders under that folder, the top ones without it);
+//   GET hello; GET folders/hierarchy?parentrecid= (the folders under that folder, the top ones without it); GET
+//   folders/folderid/{id} (one folder; a folder's id is its record id here);
 //   GET folders?searchstring= (folders whose name or number holds the text); POST docs (multipart: "meta", the record as
 //   JSON, and "file"; the record is kept with its file under a new id, answered as the "documentId" message);
 //   GET docs?folderrecid= (the documents filed in that folder, by its record id or number) and GET docs?searchstring=
@@ -63,6 +64,8 @@ public sealed class FentaRenAltusEcmServer : IAsyncDisposable
             Json(new JsonArray(Folders.Where(f => f.ParentRecId == (parentrecid ?? "")).Select(FolderJson).ToArray())));
         _app.MapGet("/rest/folders", (string? searchstring) =>
             Json(new JsonArray(Folders.Where(f => Holds(f.FolderName, searchstring) || Holds(f.FolderNumber, searchstring)).Select(FolderJson).ToArray())));
+        _app.MapGet("/rest/folders/folderid/{id}", (string id) =>
+            Folders.FirstOrDefault(f => f.RecId == id) is { } f ? Json(FolderJson(f)) : Error(404, $"No folder {id}"));
         _app.MapPost("/rest/docs", Store);
         _app.MapGet("/rest/docs", (string? folderrecid, string? searchstring) =>
         {
@@ -142,7 +145,7 @@ public sealed class FentaRenAltusEcmServer : IAsyncDisposable
 
     private static JsonNode FolderJson(Folder folder) => new JsonObject
     {
-        ["recId"] = folder.RecId, ["parentRecId"] = folder.ParentRecId, ["folderNo"] = folder.FolderNumber,
+        ["recId"] = folder.RecId, ["folderId"] = folder.RecId, ["parentRecId"] = folder.ParentRecId, ["folderNo"] = folder.FolderNumber,
         ["folderName"] = folder.FolderName, ["hasChildren"] = "true"
     };
 

@@ -21,7 +21,7 @@ namespace OutlookAddIn {
             // The client is disposed only after GetPages completes, because the await sits inside
             // the using block.
             using (IndexingClient indexingClient = new IndexingClient(_settings.ServerUrl, _settings.ApplicationId, null, null, null)) {
-                return await indexingClient.GetPages(null, ct);
+                return await indexingClient.GetPages(ct);
             }
         }
     }

@@ -96,7 +96,7 @@ namespace OutlookAddIn
         {
             using (var client = new IndexingClient(_settings.ServerUrl, _settings.ApplicationId))
             {
-                var pages = await client.GetPages(null, CancellationToken.None);
+                var pages = await client.GetPages(CancellationToken.None);
                 var page = pages.FirstOrDefault(p => p.Id == pageId);
                 if (page != null)
                 {

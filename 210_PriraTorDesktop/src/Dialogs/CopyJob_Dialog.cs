@@ -11,6 +11,7 @@ using PriraTor.Core.Kfis;
 using PriraTor.Core.Settings;
 using PriraTor.Core.Settings.Models.Extensions;
 using PriraTor.Desktop.UI.WinForms;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Dialogs
 {

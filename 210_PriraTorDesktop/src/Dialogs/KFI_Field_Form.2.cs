@@ -14,7 +14,7 @@ using PriraTor.Configuration.Models;
 using PriraTor.Core.Abstractions;
 using PriraTor.Core.Abstractions.Progress;
 using PriraTor.Core.Common;
-using PriraTor.Core.Common.ApplicationInstance;
+using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Core.Data.DatabaseGateways;
 using PriraTor.Core.Drawing;
 using PriraTor.Core.Env;

@@ -4,6 +4,7 @@ using PriraTor.Core.Common;
 using PriraTor.Core.Settings;
 using PriraTor.IO;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.JobButtons
 {

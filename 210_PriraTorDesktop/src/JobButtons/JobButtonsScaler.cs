@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using Size = System.Windows.Size;
 
 namespace PriraTor.Desktop.JobButtons;
 

@@ -8,7 +8,7 @@ using PriraTor.Core.Abstractions;
 using PriraTor.Core.Abstractions.Integrations;
 using PriraTor.Core.Abstractions.Progress;
 using PriraTor.Core.Common;
-using PriraTor.Core.Common.ApplicationInstance;
+using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Core.Common.Notifications;
 using PriraTor.Core.Documents;
 using PriraTor.Core.Jobs.Output;

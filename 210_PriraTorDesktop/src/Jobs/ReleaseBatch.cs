@@ -20,6 +20,7 @@ using PriraTor.Environment;
 using PriraTor.Documents;
 using PriraTor.Documents.Abstractions;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Jobs;
 

@@ -4,6 +4,7 @@ using PriraTor.Desktop.Common;
 using PriraTor.Desktop.UI.WinForms;
 using PriraTor.Scanning;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Scanning
 {

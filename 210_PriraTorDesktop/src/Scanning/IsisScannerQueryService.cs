@@ -3,6 +3,7 @@ using PriraTor.Core.Common;
 using PriraTor.Scanning;
 using PriraTor.Scanning.Isis;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Scanning
 {

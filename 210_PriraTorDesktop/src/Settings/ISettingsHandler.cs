@@ -1,4 +1,5 @@
 using PriraTor.Desktop.UI.WinForms.Controls;
+using PropertyGrid = PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid;
 
 namespace PriraTor.Desktop.Settings
 {

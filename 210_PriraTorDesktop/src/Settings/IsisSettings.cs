@@ -3,6 +3,7 @@ using PriraTor.Desktop.Scanning;
 using PriraTor.Desktop.UI.WinForms.Controls;
 using PriraTor.Primitives.Extensions;
 using Microsoft.Extensions.Logging;
+using PropertyGrid = PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid;
 
 namespace PriraTor.Desktop.Settings;
 

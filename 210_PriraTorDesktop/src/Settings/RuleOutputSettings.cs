@@ -14,6 +14,8 @@ using Microsoft.Extensions.Logging;
 using PriraTor.Core.Common;
 using PriraTor.Core.Settings;
 using PriraTor.Core.Settings.Models.Extensions;
+using AppContext = PriraTor.Core.Common.AppContext;
+using PropertyGrid = PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid;
 
 namespace PriraTor.Desktop.Settings;
 

@@ -7,6 +7,7 @@ using PriraTor.Collections.Extensions;
 using System.Linq;
 using System;
 using PriraTor.Desktop.Scanning;
+using PropertyGrid = PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid;
 
 namespace PriraTor.Desktop.Settings
 {

@@ -1,6 +1,6 @@
 using PriraTor.Desktop.Logging;
 using PriraTor.Desktop.Windows.WinFormsUi.Common;
-using PriraTor.Core.Common.ApplicationInstance;
+using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Environment.CommandLine;
 using System.Windows.Forms;
 

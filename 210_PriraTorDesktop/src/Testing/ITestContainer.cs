@@ -1,4 +1,5 @@
 using PriraTor.Core.Common;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Testing
 {

@@ -88,7 +88,7 @@ public sealed class FentaRenAltusEcmTests : IAsyncLifetime, IDisposable
     public async Task Uploaded_document_is_stored_with_its_fields_and_found_by_a_browse_of_its_folder()
     {
         var folder = _server.AddFolder("2026/0042", "Correspondence");
-        var context = new ApplicationContext();
+        var context = new ApplicationContext(_connector.Services.CreateScope().ServiceProvider);
         var references = new DocumentReferences();
 
         var uploaded = await Upload(context, Connection(context, _server.ServiceUrl), references, folder.FolderNumber);
@@ -117,12 +117,16 @@ public sealed class FentaRenAltusEcmTests : IAsyncLifetime, IDisposable
     public async Task Wrong_settings_get_the_connectors_own_errors()
     {
         var folder = _server.AddFolder("2026/0042", "Correspondence");
-        var context = new ApplicationContext();
+        var context = new ApplicationContext(_connector.Services.CreateScope().ServiceProvider);
 
+        // No Service URL: the client is not made.
         Assert.Equal(ActionResult.Failed, await Upload(context, Connection(context, ""), new DocumentReferences(), folder.FolderNumber));
+        Assert.StartsWith("System.ArgumentNullException", Assert.Single(context.UserErrors));
 
-        Assert.NotEqual(ActionResult.Success, await Upload(context, Connection(context, _server.ServiceUrl, secret: "wrong"), new DocumentReferences(), folder.FolderNumber));
-        Assert.Single(context.UserErrors);
+        // A wrong client secret: the token endpoint refuses it and the upload is not sent.
+        context.UserErrors.Clear();
+        Assert.Equal(ActionResult.Failed, await Upload(context, Connection(context, _server.ServiceUrl, secret: "wrong"), new DocumentReferences(), folder.FolderNumber));
+        Assert.Equal(["Not authorised."], context.UserErrors);
         Assert.Empty(_server.Documents);
     }
 }

@@ -4,6 +4,7 @@ using PriraTor.Connectors.Box.Library;
 using PriraTor.Connectors.Box.UI;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
+using PriraTor.Connectors.Sdk.Core;
 using Extensions;
 using Integrations.UI.BrowseWindow;
 using Microsoft.Extensions.Logging;

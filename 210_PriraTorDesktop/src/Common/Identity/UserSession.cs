@@ -6,6 +6,7 @@ using PriraTor.Core;
 using PriraTor.Core.Common;
 using PriraTor.Core.Common.Identity;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Common.Identity
 {

@@ -6,6 +6,7 @@ using PriraTor.Desktop.Jobs.Input;
 using PriraTor.Desktop.Properties;
 using PriraTor.Desktop.UI.WinForms;
 using PriraTor.Windows.WinForms.Controls;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.IO.UI
 {

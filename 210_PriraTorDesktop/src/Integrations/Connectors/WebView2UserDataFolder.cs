@@ -1,6 +1,7 @@
 using PriraTor.Core.Common;
 using PriraTor.Core.Integrations.Connectors;
 using PriraTor.IO;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Integrations.Connectors
 {

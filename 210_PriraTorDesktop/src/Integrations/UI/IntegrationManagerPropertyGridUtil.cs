@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging;
 using PriraTor.Core.Integrations;
 using PriraTor.Desktop.UI.WinForms.Controls;
+using PropertyGrid = PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid;
 
 namespace PriraTor.Desktop.Integrations.UI;
 

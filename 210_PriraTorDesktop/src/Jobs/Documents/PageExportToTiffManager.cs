@@ -14,6 +14,7 @@ using PriraTor.IO;
 using PriraTor.IO.Windows;
 using PriraTor.Windows.Native;
 using System.Threading.Tasks;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Jobs.Documents;
 

@@ -45,10 +45,11 @@ using PriraTor.Desktop.Extensions.OnScreenKeyboard;
 using PriraTor.Desktop.IO.ImageLoaders;
 using PriraTor.Desktop.Jobs.Editor.Init;
 using PriraTor.Desktop.Scanning;
-using PriraTor.Desktop.UI.WinForms.CombineFileOrder_Dialog;
+using static PriraTor.Desktop.UI.WinForms.CombineFileOrder_Dialog;
 using PriraTor.Images.Enums;
 using PriraTor.Images.Loaders;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Jobs.Input;
 

@@ -17,6 +17,7 @@ using PriraTor.Desktop.UI.WinForms.Memory;
 using PriraTor.IO;
 using PriraTor.Placeholders;
 using PriraTor.Windows.Native;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Jobs.Input;
 

@@ -12,7 +12,7 @@ using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Core.Abstractions;
 using PriraTor.Core.Auditing;
 using PriraTor.Core.Common;
-using PriraTor.Core.Common.ApplicationInstance;
+using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Core.Common.Identity;
 using PriraTor.Core.Common.Notifications;
 using PriraTor.Core.Documents;

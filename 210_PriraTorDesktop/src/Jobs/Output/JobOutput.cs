@@ -4,7 +4,7 @@ using PriraTor.Core.Abstractions;
 using PriraTor.Core.Abstractions.Progress;
 using PriraTor.Core.Auditing;
 using PriraTor.Core.Common;
-using PriraTor.Core.Common.ApplicationInstance;
+using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Core.Common.Notifications;
 using PriraTor.Core.Documents;
 using PriraTor.Core.Documents.Contexts;

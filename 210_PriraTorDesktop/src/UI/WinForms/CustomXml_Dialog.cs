@@ -2,6 +2,7 @@ using PriraTor.Core.Common;
 using Microsoft.Extensions.Logging;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.UI.WinForms
 {

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using PriraTor.Core.Common;
 
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.UI.WinForms;
 

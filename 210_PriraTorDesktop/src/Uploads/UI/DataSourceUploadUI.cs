@@ -7,6 +7,7 @@ using PriraTor.Uploads;
 using Microsoft.Extensions.Logging;
 using System.Linq;
 using System.Windows.Forms;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Uploads.UI;
 

@@ -63,6 +63,9 @@ namespace PriraTor.WebApps.Pages.Indexing
 
         protected override ILogger Logger { get; }
 
+        // The add-in (001) asks for every page with only a token.
+        public Task<IEnumerable<IndexingPage>> GetPages(CancellationToken cancellationToken) => GetPages(null, cancellationToken);
+
         public async Task<IEnumerable<IndexingPage>> GetPages(string pageId = null, CancellationToken CancellationToken = default)
         {
             SwaggerResponse<ObservableCollection<IndexingPageModel>> response;

@@ -6,6 +6,7 @@ using PriraTor.Core.Recognition.Barcode;
 using PriraTor.Desktop.Logging;
 using PriraTor.Desktop.UI.WinForms;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Barcodes.UI.WinForms;
 

@@ -5,6 +5,7 @@ using PriraTor.Core.Common;
 using PriraTor.Core.Integrations.Connectors;
 using PriraTor.Desktop.UI.WinForms.Controls;
 using Microsoft.Extensions.Logging;
+using PropertyGrid = PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid;
 
 namespace PriraTor.Desktop.Integrations.Connectors.UI;
 

@@ -5,6 +5,7 @@ using PriraTor.Core.Integrations.Connectors;
 using PriraTor.Desktop.UI;
 using PriraTor.Integrations.Authentication.OAuth2;
 using PriraTor.UI.Wpf.Framework;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.Integrations.UI.Wpf;
 

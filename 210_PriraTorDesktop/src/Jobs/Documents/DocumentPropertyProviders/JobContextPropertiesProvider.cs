@@ -3,6 +3,7 @@ using PriraTor.Core.Documents;
 using PriraTor.Core.Documents.DocumentPropertyProviders;
 using PriraTor.Documents;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Jobs.Documents.DocumentPropertyProviders
 {

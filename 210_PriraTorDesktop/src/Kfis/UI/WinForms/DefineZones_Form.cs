@@ -22,6 +22,7 @@ using PriraTor.Integrations.Http.Metadata;
 using MediatR;
 using Microsoft.Extensions.Logging.Abstractions;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms;
 

@@ -5,7 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 using Drarivan.ImagXpressSdk;
 using PriraTor.Configuration.Models;
-using PriraTor.Core.Common.ApplicationInstance;
+using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Core.Documents.ImportRendering.Images;
 using PriraTor.Core.Images;
 using PriraTor.Core.IO;

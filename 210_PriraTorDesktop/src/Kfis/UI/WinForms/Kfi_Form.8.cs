@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using PriraTor.Configuration.Models;
 using PriraTor.Core;
 using PriraTor.Core.Common;
-using PriraTor.Core.Common.ApplicationInstance;
+using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Core.Common.Identity;
 using PriraTor.Core.Connectors.Manifest;
 using PriraTor.Core.Integrations;

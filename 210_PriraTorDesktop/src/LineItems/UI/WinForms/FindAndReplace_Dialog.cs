@@ -1,6 +1,7 @@
 using PriraTor.Core.Common;
 using PriraTor.Desktop.UI.WinForms;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.LineItems.UI.WinForms;
 

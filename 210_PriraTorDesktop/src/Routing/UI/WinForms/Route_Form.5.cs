@@ -67,7 +67,7 @@ using PriraTor.IO;
 using PriraTor.Json.Application;
 using PriraTor.Primitives.Extensions.ListExtensions;
 using PriraTor.Primitives.Extensions.NumericExtensions;
-using PriraTor.Primitives.Extensions.StringExtensions;
+using static PriraTor.Primitives.Extensions.StringExtensions;
 using PriraTor.Resources;
 using PriraTor.Settings;
 using PriraTor.Settings.Serialisers;

@@ -10,7 +10,7 @@ using PriraTor.Desktop.IO;
 using PriraTor.Desktop.Routing.UI.Wpf.RouteCascadeOrder;
 using PriraTor.Desktop.Routing.UI.Wpf.RouteEditor;
 using PriraTor.Desktop.UI.WinForms;
-using PriraTor.Desktop.UI.WinForms.Controls.VerticalNavbar;
+using static PriraTor.Desktop.UI.WinForms.Controls.VerticalNavbar;
 using PriraTor.Documents.Abstractions;
 using PriraTor.Extensions;
 using PriraTor.Images.Abstractions;
@@ -929,17 +929,6 @@ internal partial class Route_Form : FenveTia,
     
     #region Grid
 
-    private int _mondayColumnIndex;
-    private int _tuesdayColumnIndex;
-    private int _wednesdayColumnIndex;
-    private int _thursdayColumnIndex;
-    private int _fridayColumnIndex;
-    private int _saturdayColumnIndex;
-    private int _sundayColumnIndex;
-    private int _startTimeColumnIndex;
-    private int _finishTimeColumnIndex;
-    private int _enabledColumnIndex;
-    private int _scheduleColumnIndex;
 
     private void SetupScheduleTab()
     {

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Media;
 using MediaColor = System.Windows.Media.Color;
+using Brush = System.Drawing.Brush;
 
 namespace PriraTor.Desktop.UI.Wpf.AnnotationToolbar;
 

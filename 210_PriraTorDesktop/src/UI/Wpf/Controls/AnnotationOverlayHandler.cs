@@ -14,6 +14,7 @@ using PriraTor.Desktop.Settings.Models.Extensions;
 using PriraTor.Desktop.UI.Wpf.AnnotationTools;
 using PriraTor.Desktop.UI.Wpf.MainViewer;
 using PriraTor.Images.Drarivan;
+using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 
 namespace PriraTor.Desktop.UI.Wpf.Controls;
 

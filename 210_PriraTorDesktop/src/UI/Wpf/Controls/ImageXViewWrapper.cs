@@ -11,6 +11,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
 using Rectangle = System.Drawing.Rectangle;
+using UserControl = System.Windows.Controls.UserControl;
+using ContextMenu = System.Windows.Controls.ContextMenu;
 
 namespace PriraTor.Desktop.UI.Wpf.Controls
 {

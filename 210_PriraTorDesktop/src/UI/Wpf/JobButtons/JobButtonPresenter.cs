@@ -17,6 +17,7 @@ using PriraTor.Extensions;
 using PriraTor.UI.Wpf.Framework;
 using Microsoft.Extensions.Logging;
 using AppContext = PriraTor.Core.Common.AppContext;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.UI.Wpf.JobButtons
 {

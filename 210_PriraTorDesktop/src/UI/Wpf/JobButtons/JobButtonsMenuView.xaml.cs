@@ -4,6 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using PriraTor.Desktop.JobButtons;
 using PriraTor.UI.Wpf.Framework.Extensions;
+using UserControl = System.Windows.Controls.UserControl;
+using Button = System.Windows.Controls.Button;
 
 namespace PriraTor.Desktop.UI.Wpf.JobButtons
 {

@@ -12,6 +12,8 @@ using PriraTor.Desktop.JobButtons;
 using PriraTor.Desktop.UI.Wpf.Extensions;
 using PriraTor.UI.Wpf.Framework;
 using Window = System.Windows.Window;
+using UserControl = System.Windows.Controls.UserControl;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.UI.Wpf.JobButtons
 {

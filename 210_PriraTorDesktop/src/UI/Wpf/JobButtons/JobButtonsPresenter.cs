@@ -18,6 +18,7 @@ using PriraTor.UI.Wpf.Framework;
 using MediatR;
 using Microsoft.Extensions.Logging;
 using AppContext = PriraTor.Core.Common.AppContext;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.UI.Wpf.JobButtons
 {

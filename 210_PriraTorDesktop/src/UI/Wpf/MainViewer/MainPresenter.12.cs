@@ -31,6 +31,7 @@ using PriraTor.UI.Wpf.Framework;
 using Microsoft.Extensions.Logging;
 using NodaTime.Text;
 using ThreadingTasks = System.Threading.Tasks;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer;
 

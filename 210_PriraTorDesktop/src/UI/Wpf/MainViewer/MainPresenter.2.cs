@@ -120,6 +120,7 @@ using PriraTor.Desktop.UI.Wpf.AnnotationToolbar.Messages;
 using PriraTor.Desktop.Common.Connection;
 using PriraTor.Core.Common.Connection;
 using AppContext = PriraTor.Core.Common.AppContext;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer
 {

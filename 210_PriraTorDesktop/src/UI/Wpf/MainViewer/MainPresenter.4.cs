@@ -46,6 +46,7 @@ using PriraTor.Windows.Native;
 using PriraTor.Windows.Wpf;
 using Task = System.Threading.Tasks.Task;
 using HorizontalAlignment = PriraTor.Drawing.HorizontalAlignment;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer
 {

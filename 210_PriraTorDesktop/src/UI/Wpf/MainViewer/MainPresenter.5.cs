@@ -70,6 +70,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using ItemProgress = PriraTor.Desktop.Common.Progress.ItemProgress;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer
 {

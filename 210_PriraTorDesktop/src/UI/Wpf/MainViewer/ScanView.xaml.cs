@@ -7,6 +7,8 @@ using System.Windows.Media.Imaging;
 using PriraTor.Core.Images;
 using PriraTor.Images;
 using Microsoft.Extensions.Logging.Abstractions;
+using UserControl = System.Windows.Controls.UserControl;
+using Size = System.Windows.Size;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer
 {

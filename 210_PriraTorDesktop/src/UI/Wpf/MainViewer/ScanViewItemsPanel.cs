@@ -1,5 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
+using Size = System.Windows.Size;
+using Panel = System.Windows.Controls.Panel;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer
 {

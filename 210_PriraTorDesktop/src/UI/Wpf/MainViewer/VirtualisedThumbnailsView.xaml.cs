@@ -13,6 +13,10 @@ using PriraTor.Desktop.UI.Wpf.Extensions;
 using PriraTor.UI.Wpf.Framework.Controls;
 using PriraTor.UI.Wpf.Framework.Extensions;
 using Microsoft.Extensions.Logging;
+using ContextMenu = System.Windows.Controls.ContextMenu;
+using MouseEventArgs = System.Windows.Input.MouseEventArgs;
+using DragEventArgs = System.Windows.DragEventArgs;
+using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer;
 

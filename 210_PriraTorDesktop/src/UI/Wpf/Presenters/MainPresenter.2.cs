@@ -33,6 +33,7 @@ using PriraTor.Configuration.Models;
 using Microsoft.Extensions.Logging;
 
 using AppContext = PriraTor.Core.Common.AppContext;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.UI.Wpf.Presenters
 {

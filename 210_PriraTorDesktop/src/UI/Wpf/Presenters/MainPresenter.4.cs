@@ -67,6 +67,7 @@ using System.Windows.Controls;
 using DialogResult=System.Windows.Forms.DialogResult;
 using HorizontalAlignment=PriraTor.Drawing.HorizontalAlignment;
 using IWin32Window=System.Windows.Forms.IWin32Window;
+using UserControl = System.Windows.Controls.UserControl;
 
 #endregion
 

@@ -67,6 +67,7 @@ using IWin32Window = System.Windows.Forms.IWin32Window;
 using DialogResult = System.Windows.Forms.DialogResult;
 using MessageBox = System.Windows.MessageBox;
 using PriraTor.Core.Kfis.Discovery.UI.Models;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.UI.Wpf.Presenters
 {

@@ -50,6 +50,7 @@ using PriraTor.Desktop.UI.Wpf.AnnotationToolbar;
 using Microsoft.Win32;
 using WPFLocalizeExtension.Engine;
 using AppContext = PriraTor.Core.Common.AppContext;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.UI.Wpf.Presenters
 {

@@ -7,6 +7,7 @@ using PriraTor.Core.Settings;
 using PriraTor.Desktop.Logging;
 using PriraTor.Windows.Wpf;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.UI.Wpf.SearchAndRedact;
 

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows;
 using PriraTor.Desktop.UI.Wpf.Controls;
 using PriraTor.UI.Wpf.Controls;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.UI.Wpf.Views
 {

@@ -13,6 +13,10 @@ using PriraTor.Desktop.UI.Wpf.Presenters;
 using PriraTor.Desktop.UI.Wpf.ViewModels;
 using PriraTor.UI.Wpf.Framework.Controls;
 using PriraTor.UI.Wpf.Framework.Extensions;
+using MouseEventArgs = System.Windows.Input.MouseEventArgs;
+using DragEventArgs = System.Windows.DragEventArgs;
+using KeyEventArgs = System.Windows.Input.KeyEventArgs;
+using ContextMenu = System.Windows.Controls.ContextMenu;
 
 namespace PriraTor.Desktop.UI.Wpf.Views
 {

@@ -2,7 +2,7 @@ using PriraTor.Configuration;
 using PriraTor.Configuration.Models;
 using PriraTor.Connectors.Sdk.Payloads.Settings;
 using PriraTor.Core.Common;
-using PriraTor.Core.Common.ApplicationInstance;
+using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Core.Common.Text;
 using PriraTor.Core.Common.Uploads;
 using PriraTor.Core.Converters.Primitives;

@@ -1,4 +1,5 @@
 using PriraTor.Desktop.UI.WinForms.Controls;
+using PropertyGrid = PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid;
 
 namespace PriraTor.Desktop.Uploads.UI.WinForms
 {
@@ -1065,24 +1066,14 @@ namespace PriraTor.Desktop.Uploads.UI.WinForms
         private System.Windows.Forms.StatusStrip Upload_StatusStrip;
         private System.Windows.Forms.ToolStripStatusLabel Label_ToolStripStatusLabel;
         private System.Windows.Forms.ToolStripStatusLabel Status_ToolStripStatusLabel;
-        private System.Windows.Forms.ToolStripProgressBar Upload_ToolStripProgressBar;
         private System.Windows.Forms.ToolStripStatusLabel Evaluation_ToolStripStatusLabel;
-        private System.Windows.Forms.ComboBox Upload_ComboBox;
         private System.Windows.Forms.Label UploadType_Label;
-        private IconButton New_Button;
-        private IconButton Copy_Button;
-        private IconButton Rename_Button;
-        private IconButton Delete_Button;
         private IconButton ReverseFile_Button;
-        private IconButton Run_Button;
-        private IconButton Stop_Button;
-        private IconButton ViewLog_Button;
         private IconButton Explorer_Button;
         private System.Windows.Forms.Button EditNotes_Button;
         private System.Windows.Forms.Button Browse_Button;
         private GrabHandleSplitContainer Vertical_SplitContainer;
         private System.Windows.Forms.GroupBox Upload_PropertyGrid_GroupBox;
-        private PropertyGrid Upload_PropertyGrid;
         private System.Windows.Forms.TableLayoutPanel FieldPanel_TableLayoutPanel;
         private System.Windows.Forms.GroupBox DocumentPath_GroupBox;
         private System.Windows.Forms.TableLayoutPanel DocumentPath_TableLayoutPanel;
@@ -1102,14 +1093,7 @@ namespace PriraTor.Desktop.Uploads.UI.WinForms
         private System.Windows.Forms.ToolStripMenuItem SortByTargetField_ToolStripMenuItem;
         private System.Windows.Forms.TableLayoutPanel CustomFields_TableLayoutPanel;
         private System.Windows.Forms.Label FieldTemplates_Label;
-        private System.Windows.Forms.Button RemoveCustomFields_Button;
         private System.Windows.Forms.ComboBox FieldTemplates_ComboBox;
-        private System.Windows.Forms.Button AutoPopulate_Button;
-        private IconButton AddField_Button;
-        private IconButton RemoveField_Button;
-        private System.Windows.Forms.Button OK_Button;
-        private System.Windows.Forms.Button Apply_Button;
-        private System.Windows.Forms.Button Cancel_Button;
         private System.Windows.Forms.ToolTip Upload_Form_Tooltip;
         private System.Windows.Forms.TableLayoutPanel Header_TableLayoutPanel;
         private System.Windows.Forms.TableLayoutPanel Footer_TableLayoutPanel;

@@ -643,30 +643,7 @@ namespace PriraTor.Desktop.Uploads.UI.WinForms
         #region Controls
         private IContainer components;
         internal ToolStripProgressBar Upload_ToolStripProgressBar;
-        private Label UploadType_Label;
-        private GrabHandleSplitContainer Horizontal_SplitContainer;
-        private GroupBox File_GroupBox;
-        private Button Browse_Button;
-        private TextBox FilePath_TextBox;
-        private TextBox FileContents_TextBox;
-        private GrabHandleSplitContainer Vertical_SplitContainer;
-        private DoubleBufferedDataGridView Field_GridView;
-        private StatusStrip Upload_StatusStrip;
-        private ToolStripStatusLabel Label_ToolStripStatusLabel;
-        private ToolStripStatusLabel Status_ToolStripStatusLabel;
-        private ToolStripStatusLabel Evaluation_ToolStripStatusLabel;
-        private IconButton ReverseFile_Button;
-        private ToolTip Upload_Form_Tooltip;
-        private GroupBox DocumentPath_GroupBox;
-        private ComboBox DocumentPathSource_ComboBox;
-        private TextBox DocumentPathStaticValue_TextBox;
-        private Label ValueFrom_Label;
-        private Label DocumentPathStaticValue_Label;
-        private Button DocumentBrowse_Button;
-        private IconButton Explorer_Button;
-        private GroupBox Upload_PropertyGrid_GroupBox;
         internal PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid Upload_PropertyGrid;
-        private GroupBox FieldMapping_GroupBox;
         internal IconButton Rename_Button;
         internal IconButton New_Button;
         internal IconButton Copy_Button;
@@ -682,23 +659,6 @@ namespace PriraTor.Desktop.Uploads.UI.WinForms
         internal IconButton ViewLog_Button;
         internal Button AutoPopulate_Button;
         internal Button RemoveCustomFields_Button;
-        private TableLayoutPanel FieldMapping_TableLayoutPanel;
-        private TableLayoutPanel DocumentPath_TableLayoutPanel;
-        private TableLayoutPanel FieldPanel_TableLayoutPanel;
-        private TableLayoutPanel File_TableLayoutPanel;
-        private TableLayoutPanel Header_TableLayoutPanel;
-        private TableLayoutPanel Footer_TableLayoutPanel;
-        private TableLayoutPanel Main_TableLayoutPanel;
-        private Button EditNotes_Button;
-        private ContextMenuStrip FieldColumn_ContextMenuStrip;
-        private ToolStripMenuItem SortByDefault_ToolStripMenuItem;
-        private ToolStripMenuItem SortByTargetField_ToolStripMenuItem;
-        private TextBox DocumentPathInputValue_TextBox;
-        private Label DocumentPathInputValue_Label;
-        private BreadcrumbsControl FieldNavigation_BreadcrumbsControl;
-        private Label FieldTemplates_Label;
-        private ComboBox FieldTemplates_ComboBox;
-        private TableLayoutPanel CustomFields_TableLayoutPanel;
         #endregion
     }
 }

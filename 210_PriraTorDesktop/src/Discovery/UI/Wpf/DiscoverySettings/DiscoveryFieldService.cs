@@ -19,6 +19,7 @@ using PriraTor.Kfis.Models;
 using PriraTor.Placeholders;
 using PriraTor.Windows;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Discovery.UI.Wpf.DiscoverySettings
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using PriraTor.UI.Wpf.Framework.Extensions;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.JobButtons.UI.Wpf.JobButtons
 {

@@ -11,6 +11,7 @@ using PriraTor.Core.Common;
 using PriraTor.UI.Wpf.Framework;
 using Microsoft.Extensions.Logging;
 using AppContext = PriraTor.Core.Common.AppContext;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.JobButtons.UI.Wpf.JobButtons
 {

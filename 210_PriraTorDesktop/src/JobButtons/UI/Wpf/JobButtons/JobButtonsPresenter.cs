@@ -27,6 +27,7 @@ using MediatR;
 using Microsoft.Extensions.Logging;
 
 using AppContext = PriraTor.Core.Common.AppContext;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.JobButtons.UI.Wpf.JobButtons;
 

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Xaml.Behaviors;
+using TreeView = System.Windows.Controls.TreeView;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor
 {

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using AppContext = PriraTor.Core.Common.AppContext;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor;
 

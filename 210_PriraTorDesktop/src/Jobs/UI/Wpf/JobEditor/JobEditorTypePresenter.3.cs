@@ -20,6 +20,7 @@ using PriraTor.Placeholders;
 using PriraTor.UI.Wpf.Framework;
 using PriraTor.Windows.Native;
 using Microsoft.Extensions.Logging;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor
 {

@@ -8,6 +8,7 @@ using PriraTor.Desktop.Jobs.UI.Wpf.Presenters;
 using PriraTor.Desktop.UI.Wpf;
 using PriraTor.Windows.Wpf;
 using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 // ReSharper disable PossiblyMistakenUseOfParamsMethod
 

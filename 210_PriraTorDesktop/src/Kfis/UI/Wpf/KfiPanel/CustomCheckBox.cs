@@ -1,4 +1,5 @@
 using System.Windows.Input;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
 namespace PriraTor.Desktop.Kfis.UI.Wpf.KfiPanel;
 

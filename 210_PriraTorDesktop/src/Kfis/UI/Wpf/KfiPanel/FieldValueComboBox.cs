@@ -1,5 +1,7 @@
 using System.Windows.Controls;
 using System.Windows.Input;
+using ComboBox = System.Windows.Controls.ComboBox;
+using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 
 namespace PriraTor.Desktop.Kfis.UI.Wpf.KfiPanel;
 

@@ -50,6 +50,7 @@ using AppContext = PriraTor.Core.Common.AppContext;
 using UnitConverter = PriraTor.Windows.Wpf.UnitConverter;
 using static System.Windows.Input.Keyboard;
 using Rectangle = System.Drawing.Rectangle;
+using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 
 namespace PriraTor.Desktop.Kfis.UI.Wpf.KfiPanel;
 

@@ -10,6 +10,8 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using AppContext = PriraTor.Core.Common.AppContext;
+using PropertyGrid = PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid;
 
 namespace PriraTor.Desktop.LineItems.UI.WinForms.GridSettingsEditor {
 

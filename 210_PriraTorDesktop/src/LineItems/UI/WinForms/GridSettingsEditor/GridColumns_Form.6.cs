@@ -12,6 +12,7 @@ using PriraTor.Kfis.Data;
 using Microsoft.Extensions.Logging;
 using System.Collections.Specialized;
 using PriraTor.Desktop.UI.WinForms;
+using PropertyGrid = PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid;
 
 
 namespace PriraTor.Desktop.LineItems.UI.WinForms.GridSettingsEditor;

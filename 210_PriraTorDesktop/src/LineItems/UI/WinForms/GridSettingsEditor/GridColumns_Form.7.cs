@@ -31,7 +31,6 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms.GridSettingsEditor;
         const string CSV_FILE = "CSV";
         const string XML_FILE = "XML";
 
-        System.ComponentModel.IContainer components;
 
         System.Windows.Forms.TextBox GridSeparateOutputPath_TextBox;
 

@@ -60,7 +60,6 @@ internal partial class GridColumns_Form : FenveTia, IGridColumnsEditorPresenter
     private readonly KfiConfiguration _kfi;
     private readonly KfiFieldConfiguration _kfiField;
     private readonly IGridProfileManager _profileManager;
-    private readonly PlaceholderReplacer _placeholderReplacer;
     private readonly bool _shownDuringProcessing;
     private ValueMapper<GridDataInclusionModes, string> _dataInclusionMapper;
     private readonly ValueMapper<IgnoreConfidenceModes, string> _ignoreConfidenceMapper = new();
@@ -73,7 +72,6 @@ internal partial class GridColumns_Form : FenveTia, IGridColumnsEditorPresenter
     private bool _refreshingOutputDocumentList;
     private bool _addingInputProperties;
     private readonly string _initialInputDocument = string.Empty;
-    private List<GridOutputDocumentViewModel> _outputDocuments = new();
     private GridOutputDocumentViewModel? _currentOutputDocument;
     private GridOutputDocumentViewModel? _defaultOutputDocument;
     private bool _outputReferenceIsDirty = true;
@@ -82,7 +80,6 @@ internal partial class GridColumns_Form : FenveTia, IGridColumnsEditorPresenter
     private DataSourceConnectionPresenter _lookupDataSourcePresenter;
     private DataSourceConnectionPresenter _validationDataSourcePresenter;
 
-    private bool _loadingItem;
     private bool _loadingInputColumn;
     private bool _loadingOutputColumn;
     private bool _loadingDefaultMap;
@@ -95,7 +92,6 @@ internal partial class GridColumns_Form : FenveTia, IGridColumnsEditorPresenter
     private int _inputColumnNameColumn;
     private int _inputColumnOutputMapColumn;
     private int _outputColumnNameColumn;
-    private readonly IItemProgressFactory _itemProgressFactory;
 
     private const string ALLOW_MAPPING_ID = "Allow Mapping";
     private const string DESCRIPTION_ID = "Description";
@@ -137,10 +133,7 @@ internal partial class GridColumns_Form : FenveTia, IGridColumnsEditorPresenter
     private const string SET_CAPTION = "(set)";
     private const string UNSET_CAPTION = "(unset)";
     private const string TABLE_CAPTION = "Database Table";
-    private const string CSV_FILE = "CSV";
-    private const string XML_FILE = "XML";
 
-    private IContainer components;
     private TableLayoutPanel Input_TableLayout;
     private FlowLayoutPanel flowLayoutPanel2;
     private Button InputPrevious_Button;
@@ -291,7 +284,6 @@ internal partial class GridColumns_Form : FenveTia, IGridColumnsEditorPresenter
     private CheckBox GridOutputHeaders_CheckBox;
     private CheckBox GridToSeparateOutputFile_CheckBox;
     private Label GridSeparateOutputPath_Label;
-    private TextBox GridSeparateOutputPath_TextBox;
     private Button GridSeparateOutputPathBrowse_Button;
     private CheckBox GridRowsOnNewLine_CheckBox;
     private CheckBox GridRemoveOutputRowDelimiters_CheckBox;

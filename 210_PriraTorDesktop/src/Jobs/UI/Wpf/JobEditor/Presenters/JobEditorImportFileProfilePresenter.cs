@@ -7,6 +7,7 @@ using SettingsProfile = PriraTor.Configuration.Models.Profile;
 using Microsoft.Extensions.Logging;
 using System.Collections.Generic;
 using PriraTor.Desktop.UI;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Presenters
 {

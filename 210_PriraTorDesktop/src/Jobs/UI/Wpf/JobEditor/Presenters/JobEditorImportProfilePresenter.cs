@@ -18,6 +18,7 @@ using PriraTor.UI.Wpf.Framework;
 using Microsoft.Extensions.Logging;
 
 using AppContext = PriraTor.Core.Common.AppContext;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Presenters
 {

@@ -34,6 +34,7 @@ using Microsoft.Extensions.Logging;
 using PriraTor.Configuration.Models;
 using AppContext = PriraTor.Core.Common.AppContext;
 using MessageBox = System.Windows.Forms.MessageBox;
+using Size = System.Drawing.Size;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Presenters
 {

@@ -25,6 +25,7 @@ using PriraTor.Configuration.Models.Extensions;
 using PriraTor.UI.Wpf.Framework;
 
 using PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.ViewModels;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Presenters
 {

@@ -25,6 +25,7 @@ using PriraTor.Windows;
 using PriraTor.Windows.Native;
 using PriraTor.Windows.Wpf;
 using Microsoft.Extensions.Logging;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Presenters
 {

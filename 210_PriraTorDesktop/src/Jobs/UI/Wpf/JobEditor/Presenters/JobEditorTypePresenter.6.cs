@@ -21,6 +21,7 @@ using Application = System.Windows.Application;
 using Cursor = System.Windows.Input.Cursor;
 using MessageBox = System.Windows.MessageBox;
 using Timer = System.Timers.Timer;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Presenters
 {

@@ -16,6 +16,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using DialogResult = System.Windows.Forms.DialogResult;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Presenters {
     partial class JobEditorTypePresenter : PresenterBaseDeprecated<JobTypeViewModel, UserControl>, IJobEditorTypePresenter {

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.ViewModels;
+using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Views
 {
