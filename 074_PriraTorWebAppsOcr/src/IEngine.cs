@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using PriraTor.WebApps.Ocr.Extensions;
 using PriraTor.WebApps.Ocr.Recognition;
 
@@ -19,6 +20,13 @@ namespace PriraTor.WebApps.Ocr
 		/// <param name="tiff_page_stream">Single page tiff object from the MemoryStream</param>
 		/// <returns>List of recognised words</returns>
 		List<PriraTor.WebApps.Ocr.Recognition.RecognitionWord> OcrTiffPage(MemoryStream tiff_page_stream);
+
+		/// <summary>
+		/// Performs OCR on the supplied page image stream (TIFF or PNG)
+		/// </summary>
+		/// <param name="image_stream">Single page image, read from its current position</param>
+		/// <returns>List of recognised words</returns>
+		Task<List<PriraTor.WebApps.Ocr.Recognition.RecognitionWord>> OcrImageAsync(Stream image_stream);
 
 		/// <summary>
 		/// Determines the rotation required to correct the ocr page

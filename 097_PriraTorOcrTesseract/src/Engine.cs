@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Threading.Tasks;
 using Tesseract;
 
 namespace PriraTor.Ocr.Tesseract
@@ -57,12 +58,28 @@ namespace PriraTor.Ocr.Tesseract
         
         public List<RecognitionWord> OcrTiffPage(MemoryStream tiff_page_stream)
         {
-            var words = new List<RecognitionWord>();
-
             _log.Info("Loading TIFF memory stream as Pix");
             // ToArray copies the whole stream regardless of its current Position, so the caller
             // need not rewind it first.
-            using (var image = Pix.LoadTiffFromMemory(tiff_page_stream.ToArray()))
+            return ocrImage(Pix.LoadTiffFromMemory(tiff_page_stream.ToArray()));
+        }
+
+        public async Task<List<RecognitionWord>> OcrImageAsync(Stream image_stream)
+        {
+            using (var buffer = new MemoryStream())
+            {
+                await image_stream.CopyToAsync(buffer).ConfigureAwait(false);
+
+                _log.Info("Loading image stream as Pix");
+                return ocrImage(Pix.LoadFromMemory(buffer.ToArray()));
+            }
+        }
+
+        private List<RecognitionWord> ocrImage(Pix loaded_image)
+        {
+            var words = new List<RecognitionWord>();
+
+            using (var image = loaded_image)
             {
                 _log.Info($"Recognising text on image: Width={image.Width} Height={image.Height}");
                 using (var page = _engine.Process(image, PageSegMode.Auto))

@@ -59,6 +59,13 @@ namespace PriraTor.Connectors.Sdk.Client
         Updated = UserAccepted,
         // The US spelling (145).
         Unauthorized = Unauthorised,
+        // Names the Box connector (091) uses: done, cancelled (or nothing chosen), failed.
+        SUCCESS = UserAccepted,
+        CANCEL = UserCancelled,
+        NoAction = UserCancelled,
+        ABORT = Error,
+        // The DocuWare connector (148): the browse ended without a choice (cancelled).
+        Abort = UserCancelled,
     }
 
     /// <summary>

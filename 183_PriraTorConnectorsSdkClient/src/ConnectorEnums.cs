@@ -77,6 +77,8 @@ namespace PriraTor.Connectors.Sdk.Client
         System = GuidedEntry,
         // The IMAP connector (133): values may be typed.
         Editing = FreeFormEntry,
+        // The Box connector (091): its OAuth registration, chosen from the list.
+        Administration = GuidedEntry,
     }
 
     /// <summary>

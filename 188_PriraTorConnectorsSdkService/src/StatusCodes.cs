@@ -54,5 +54,12 @@ namespace PriraTor.Connectors.Sdk.Service
         RequestForInvalidObject = NotFound,
         // The US spelling (145).
         Unauthorized = Unauthorised,
+        // Names the Box connector (091) uses: success, a failed call to the service, sign-in required.
+        Good = Success,
+        ServiceCallFailure = Error,
+        AuthRequired = Unauthorised,
+        // Names the DocuWare connector (148) uses.
+        UNAUTHORISED = Unauthorised,
+        FORBIDDEN = Forbidden,
     }
 }

@@ -21,5 +21,7 @@ namespace PriraTor.Connectors.Sdk.Service
         // Names the ZalsaRen Affinity connector (124) uses for IntegerValidation.
         Numeric = IntegerValidation,
         NumericOnly = IntegerValidation,
+        // The name the DocuWare connector (148) uses for a required text (no format check here).
+        NotEmpty = NoValidation,
     }
 }

@@ -524,7 +524,6 @@ namespace PriraTor.Desktop.Context { }
 namespace PriraTor.Desktop.Controls.VerticalNavbar { }
 namespace PriraTor.Desktop.Correction.UI { }
 namespace PriraTor.Desktop.Coversheets.UI.WinForms { }
-namespace PriraTor.Desktop.CsvDatabase.Query_Form { }
 namespace PriraTor.Desktop.Customisations { }
 namespace PriraTor.Desktop.Data { }
 namespace PriraTor.Desktop.Data.Windows { }
@@ -706,7 +705,6 @@ namespace PriraTor.Desktop.Jobs.Otp { }
 namespace PriraTor.Desktop.Jobs.Otp.Extensions { }
 namespace PriraTor.Desktop.Jobs.Otp.Model { }
 namespace PriraTor.Desktop.Jobs.Output.Processing { }
-namespace PriraTor.Desktop.Jobs.Plugin { }
 namespace PriraTor.Desktop.Jobs.Processing.KfiPass { }
 namespace PriraTor.Desktop.Jobs.Rendering.Output { }
 namespace PriraTor.Desktop.Jobs.Scanning { }
@@ -774,7 +772,6 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms.Forms.KfiField_Form { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Helpers { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Implementations { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Interfaces { }
-namespace PriraTor.Desktop.Kfis.UI.WinForms.Kfi_Form.RestrictionTypes { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Models { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Services.Commands { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.SheetLabelsManager { }
@@ -903,7 +900,6 @@ namespace PriraTor.Desktop.UI.BatchUpload { }
 namespace PriraTor.Desktop.UI.Behaviors { }
 namespace PriraTor.Desktop.UI.Common { }
 namespace PriraTor.Desktop.UI.Comparers { }
-namespace PriraTor.Desktop.UI.DataGridView.Ext { }
 namespace PriraTor.Desktop.UI.Dialogs { }
 namespace PriraTor.Desktop.UI.Events { }
 namespace PriraTor.Desktop.UI.Extensions { }
@@ -1369,3 +1365,5 @@ namespace PriraTor.Xml.Kfi { }
 namespace PriraTor.Xml.Schema { }
 namespace PriraTor.Xml.Serialisers { }
 namespace PriraTors.Server.Extensions { }
+namespace PriraTor.Desktop.UI.Wpf.Presenters { }
+namespace PriraTor.Desktop.UI.Wpf.Views { }

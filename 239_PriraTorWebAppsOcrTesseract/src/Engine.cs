@@ -32,12 +32,27 @@ public class Engine : IEngine, IDisposable
     /// </summary>
     public List<RecognitionWord> OcrTiffPage(MemoryStream tiff_page_stream)
     {
-        var recognition_words = new List<RecognitionWord>();
-
         // set image data to recognise text on
         _logger.LogInformation("Loading TIFF memory stream as Pix");
 
-        using (Pix img = Pix.LoadTiffFromMemory(tiff_page_stream.ToArray()))
+        return ocrImage(Pix.LoadTiffFromMemory(tiff_page_stream.ToArray()));
+    }
+
+    public async Task<List<RecognitionWord>> OcrImageAsync(Stream image_stream)
+    {
+        using var buffer = new MemoryStream();
+        await image_stream.CopyToAsync(buffer).ConfigureAwait(false);
+
+        _logger.LogInformation("Loading image stream as Pix");
+
+        return ocrImage(Pix.LoadFromMemory(buffer.ToArray()));
+    }
+
+    private List<RecognitionWord> ocrImage(Pix image)
+    {
+        var recognition_words = new List<RecognitionWord>();
+
+        using (Pix img = image)
         {
             _logger.LogInformation($"Recognising text on image: Width={img.Width} Height={img.Height}");
 

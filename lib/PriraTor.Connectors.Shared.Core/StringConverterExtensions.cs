@@ -6,4 +6,7 @@ namespace PriraTor.Connectors.Shared.Core;
 internal static class StringConverterExtensions
 {
     public static bool ConvertToBoolean(this string input_string) => StringConverter.ConvertToBoolean(input_string);
+
+    // The form the DocuWare connector (148) calls.
+    public static int ForceConvertToInteger(this string input_string, int force_invalid_values_to) => StringConverter.ForceConvertToInteger(input_string, force_invalid_values_to);
 }

@@ -24,6 +24,14 @@ namespace PriraTor.Interfaces
         LOG_WARNING = PI_DBG_WARN,
         LOG_ERROR = PI_DBG_ERROR,
         LOG_CRITICAL = PI_DBG_CRITICAL,
+
+        // A third set of names (ValsaRo, 153): one distinct level each, as its console logger switches on them.
+        InfoVerboseDetail = PI_DBG_TRACE,
+        TodoItem = PI_DBG_DEBUG,
+        InfoNormalDetail = PI_DBG_INFO,
+        WarningNormalDetail = PI_DBG_WARN,
+        WarningSevere = PI_DBG_ERROR,
+        ErrorSevere = PI_DBG_CRITICAL,
     }
 
     /// <summary>Logging handed to a plug-in by its host.</summary>
@@ -152,6 +160,12 @@ namespace PriraTor.Interfaces
         PathSave = 25,
         CustomLabel = 26,
         LookupList = 27,
+        // Names ValsaRo (153) uses: a choice from the lookup values, a multi-line text, a value the plug-in edits
+        // in its own dialog (EditCustomParameter).
+        MultipleChoice = Lookup,
+        New = Lookup,
+        TextArea = MultiLineText,
+        BrowseField = Custom,
     }
 
     /// <summary>A connection or upload parameter a plug-in exposes for the user to set.</summary>

@@ -105,6 +105,25 @@ namespace Tesseract
             return new Pix(bytes, width, height, bits * samples);
         }
 
+        /// <summary>
+        /// Loads a TIFF or PNG image from memory (the formats the project's engines hand in); the
+        /// PNG's size and depth are read from its header.
+        /// </summary>
+        public static Pix LoadFromMemory(byte[] bytes)
+        {
+            if (bytes.Length >= 4 && ((bytes[0] == 'I' && bytes[1] == 'I' && bytes[2] == 42 && bytes[3] == 0)
+                || (bytes[0] == 'M' && bytes[1] == 'M' && bytes[2] == 0 && bytes[3] == 42)))
+                return LoadTiffFromMemory(bytes);
+            byte[] png = { 137, 80, 78, 71, 13, 10, 26, 10 };
+            if (bytes.Length >= 26 && bytes.AsSpan(0, 8).SequenceEqual(png))
+            {
+                int readInt(int at) => (bytes[at] << 24) | (bytes[at + 1] << 16) | (bytes[at + 2] << 8) | bytes[at + 3];
+                int channels = bytes[25] switch { 2 => 3, 4 => 2, 6 => 4, _ => 1 };
+                return new Pix(bytes, readInt(16), readInt(20), bytes[24] * channels);
+            }
+            throw new IOException("Failed to load image from memory.");
+        }
+
         /// <summary>The stand-in finds no skew: the image comes back as it is.</summary>
         public Pix Deskew(out Scew scew)
         {

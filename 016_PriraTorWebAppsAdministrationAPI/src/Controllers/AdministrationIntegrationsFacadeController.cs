@@ -8,6 +8,7 @@ using PriraTor.IntegrationServices.Client;
 using PriraTor.WebApps.Administration.API.Controllers.Permissions;
 using PriraTor.WebApps.Administration.API.Models.Integrations.BRILELIN;
 using PriraTor.WebApps.Administration.API.Models.Integrations.Facade;
+using IntegrationInstance = PriraTor.WebApps.Administration.API.Models.Integrations.Facade.IntegrationInstance;
 using PriraTor.WebApps.Administration.API.Requests.Integrations.Facade;
 using MediatR;
 using Microsoft.AspNetCore.Authorization;

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Linq;
+using System.Numerics;
 using PriraTor.WebApps.Ocr.Extensions;
 
 namespace PriraTor.WebApps.Ocr.Recognition;
@@ -150,7 +151,31 @@ public class RecognitionWord : ICloneable
 	
 	public string FontFamily => _letters.Count > 0 ? _letters[0].FontFamily : "";
 	
-	public double FontSize => _letters.Count > 0 ? _letters[0].FontSize : 0;
+	/// <summary>
+	/// Null when the word has no letters or the engine gave no size.
+	/// </summary>
+	public double? FontSize => _letters.Count > 0 && _letters[0].FontSize > 0 ? _letters[0].FontSize : null;
+
+	/// <summary>
+	/// The word's box in image pixels, built from its letters' area.
+	/// </summary>
+	public BoundingBox BoundingBox
+	{
+		get
+		{
+			var area = Area;
+			return new BoundingBox(
+				new Vector2(area.Left, area.Top),
+				new Vector2(area.Right, area.Top),
+				new Vector2(area.Left, area.Bottom),
+				new Vector2(area.Right, area.Bottom));
+		}
+	}
+
+	/// <summary>
+	/// Angle of the word's baseline in degrees, where the engine reports one; null when unknown.
+	/// </summary>
+	public float? BaselineAngle { get; set; }
 
 	public object Clone()
 	{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Numerics;
 
 namespace PriraTor.WebApps.Ocr.Recognition;
 
@@ -81,5 +82,80 @@ public static class RecognitionWordSorter
 				recognition_words.Sort((word1, word2) => word1.Area.Left.CompareTo(word2.Area.Left));
 				break;
 		}
+	}
+
+	/// <summary>
+	/// Groups the words into lines in reading order: each line is seeded with the top-most remaining
+	/// word and grown to the left, then to the right, with the nearest word on the same line (the
+	/// line building of 056's DocumentWordSorter).
+	/// </summary>
+	public static IReadOnlyList<RecognitionLine> SortWords(IReadOnlyList<RecognitionWord> recognition_words)
+	{
+		var lines = new List<RecognitionLine>();
+		var remaining = recognition_words.OrderBy(x => x.BoundingBox.Points.Min(p => p.Y)).ToList();
+		while (remaining.Count > 0)
+		{
+			var word = remaining[0];
+			remaining.RemoveAt(0);
+			var line = new RecognitionLine();
+			line.Append(word);
+			lines.Add(line);
+
+			for (var left = nextAdjacent(word, remaining, toLeft: true); left != null; left = nextAdjacent(left, remaining, toLeft: true))
+			{
+				line.Prepend(left);
+				remaining.Remove(left);
+			}
+			for (var right = nextAdjacent(word, remaining, toLeft: false); right != null; right = nextAdjacent(right, remaining, toLeft: false))
+			{
+				line.Append(right);
+				remaining.Remove(right);
+			}
+		}
+		return lines;
+	}
+
+	private static RecognitionWord nextAdjacent(RecognitionWord current, List<RecognitionWord> remaining, bool toLeft)
+	{
+		var box = current.BoundingBox;
+		return remaining
+			.Select(x => (word: x, box: x.BoundingBox))
+			.OrderBy(x => toLeft ? Vector2.Distance(x.box.LowerRight, box.LowerLeft) : Vector2.Distance(x.box.LowerLeft, box.LowerRight))
+			.Where(x => (toLeft ? isLeftOf(x.box, box) : isRightOf(x.box, box)) && isOnSameLine(x.box, box))
+			.Select(x => x.word)
+			.FirstOrDefault();
+	}
+
+	private static bool isLeftOf(BoundingBox a, BoundingBox b) =>
+		Vector2.Distance(a.LowerLeft, b.LowerLeft) > Vector2.Distance(a.LowerRight, b.LowerLeft);
+
+	private static bool isRightOf(BoundingBox a, BoundingBox b) =>
+		Vector2.Distance(a.LowerRight, b.LowerRight) > Vector2.Distance(a.LowerLeft, b.LowerRight);
+
+	/// <summary>
+	/// Baselines more than 5 degrees apart never match; otherwise the tops or the baselines must lie
+	/// within half the other word's height, unless the boxes overlap vertically.
+	/// </summary>
+	private static bool isOnSameLine(BoundingBox a, BoundingBox b)
+	{
+		var aBottom = new LineSegment(a.LowerLeft, a.LowerRight);
+		var bTop = new LineSegment(b.UpperLeft, b.UpperRight);
+		var bBottom = new LineSegment(b.LowerLeft, b.LowerRight);
+		if (Math.Abs(aBottom.Angle - bBottom.Angle) > 5)
+		{
+			return false;
+		}
+
+		var topBottomDistance = bTop.ShortestDistanceToPoint(a.LowerLeft);
+		var topTopDistance = bTop.ShortestDistanceToPoint(a.UpperLeft);
+		var bottomBottomDistance = bBottom.ShortestDistanceToPoint(a.LowerLeft);
+		var bottomTopDistance = bBottom.ShortestDistanceToPoint(a.UpperLeft);
+		var threshold = (double)b.Height * 0.5;
+
+		if (bottomTopDistance < bottomBottomDistance || topBottomDistance < topTopDistance)
+		{
+			return topTopDistance < threshold || bottomBottomDistance < threshold;
+		}
+		return true;
 	}
 }

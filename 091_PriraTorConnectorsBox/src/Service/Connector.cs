@@ -143,7 +143,7 @@ internal class Connector : IConnector
 			if (result.Success)
 			{
 				context.Logger.LogInformation("Connection successful");
-				return new ActionResult(StatusCodes.Success, null);
+				return new ActionResult(StatusCodes.Success, (string?)null);
 			}
 			else
 			{

@@ -10,5 +10,9 @@ namespace PriraTor.Connectors.Box.UI
         public static readonly BrowseObjectDefinition ROOT = new BrowseObjectDefinition("Root");
         public static readonly BrowseObjectDefinition FOLDER = new BrowseObjectDefinition("Folder");
         public static readonly BrowseObjectDefinition DOCUMENT = new BrowseObjectDefinition("Document");
+
+        public BrowseTypes(params IBrowseObjectDefinition[] args) : base(args)
+        {
+        }
     }
 }

@@ -96,7 +96,7 @@ namespace ValsaRo.Library
             return true;
         }
 
-        public static List<string> GetSearchFormDisplayColumns(Type type, string query)
+        public static List<string> GetSearchFormDisplayColumns(Type type, string query = "")
         {
             var display_headers = new List<string>();
             if (!string.IsNullOrEmpty(query))

@@ -3,7 +3,7 @@ using ValsaRo.Library.Enums;
 using ValsaRo.Library.Exceptions;
 using ValsaRo.Library.Interfaces;
 using ValsaRo.Library.Models;
-using ValsaRo.Plugin.Connection;
+using static ValsaRo.Plugin.Connection;
 using ValsaRo.Properties;
 using System;
 using System.Collections.Generic;

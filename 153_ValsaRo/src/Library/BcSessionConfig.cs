@@ -1,6 +1,6 @@
 using ValsaRo.Library.Models;
 using ValsaRo.Properties;
-using ValsaRo.Plugin.Connection;
+using static ValsaRo.Plugin.Connection;
 using System;
 using System.Linq;
 using System.Data;

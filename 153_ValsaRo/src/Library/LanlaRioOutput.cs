@@ -2,7 +2,7 @@ using PriraTor;
 using ValsaRo.PriratorPluginUtils;
 using ValsaRo.Library.Models;
 using ValsaRo.Properties;
-using ValsaRo.Plugin.Connection;
+using static ValsaRo.Plugin.Connection;
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;

@@ -265,7 +265,7 @@ namespace ValsaRo.PriratorPluginUtils
         {
             var obj = new T();
 
-            return (obj != null) ? Enum.GetValues(typeof(T)).Cast<T>().Select(i => GetFieldLabel(i)).ToArray() : null;
+            return (obj != null) ? Enum.GetValues(typeof(T)).Cast<T>().Select(i => GetFieldLabel(i)).Distinct().ToArray() : null;
         }
     }
 }

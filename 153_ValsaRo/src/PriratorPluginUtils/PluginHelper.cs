@@ -22,7 +22,7 @@ namespace ValsaRo.PriratorPluginUtils
             return parameter_array.Where(param => param.ID == parameter_id).FirstOrDefault();
         }
 
-        internal static string GetParameterValue(UserConfigurableParameter[] parameter_array, string parameter_id)
+        internal static string GetParameterValue(this UserConfigurableParameter[] parameter_array, string parameter_id)
         {
             var parameter = GetParameterById(parameter_array, parameter_id);
             return parameter.Value;

@@ -172,7 +172,7 @@ namespace ValsaRo.PriratorPluginUtils
             return _systemSettings.PathSetting(GetSettingPath(setting_store, setting_name), default_value);
         }
 
-        public string GetStringSetting(SettingStores setting_store, string setting_name, string default_value)
+        public string GetStringSetting(SettingStores setting_store, string setting_name, string default_value = "")
         {
             if (_systemSettings == null)
                 throw new SettingsNotInitialisedException();

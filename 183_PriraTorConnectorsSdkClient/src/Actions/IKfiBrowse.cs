@@ -22,6 +22,8 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         // Names the CyviRel connector (129) answers: a drop-down list, or its search dialog.
         DropDownList = SimpleList,
         Search = BrowseDialog,
+        // The DocuWare connector (148): its values come from its browse dialog only.
+        Select = BrowseDialog,
         // Names the payment connectors (229, 238) answer: a value made by the browse dialog; a list that can also be browsed.
         GeneratedNew = BrowseDialog,
         PluginValueEditedExternally = BrowseDialog,
@@ -46,6 +48,9 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         SingleLine = BrowseDialog,
         // The Paydock connector (128): a field whose value (a token) its browse dialog gives.
         string_type = BrowseDialog,
+        // The Box connector (091): a value its browse dialog gives.
+        Input = BrowseDialog,
+        SingleLineText = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

@@ -20,4 +20,6 @@ public enum ClientAuthenticationMethods
     // Names the FentaRen Altus ECM connector (145) uses: client id and secret in the form body.
     BodyParameters = ClientSecretPost,
     FormPost = ClientSecretPost,
+    // The Box connector (091): Box's token endpoint takes the client id and secret in the form body.
+    StandardBehaviour = ClientSecretPost,
 }

@@ -133,6 +133,8 @@ namespace Mivoza.Pdf.Graphics
 
         public void DrawRectangle(PdfPen pen, PdfBrush brush, double x, double y, double width, double height) => DrawRectangle(pen, brush, x, y, width, height, 0);
 
+        public void DrawRectangle(PdfPen pen, double x, double y, double width, double height, double orientation) => DrawRectangle(pen, null, x, y, width, height, orientation);
+
         /// <summary>A rectangle turned by the angle (degrees) around its top left corner.</summary>
         public void DrawRectangle(PdfPen pen, PdfBrush brush, double x, double y, double width, double height, double orientation)
         {

@@ -11,12 +11,19 @@ namespace Mivoza.Pdf.Graphics
 {
     public class PdfStandardFont : PdfFont
     {
-        private readonly UglyToad.PdfPig.Fonts.AdobeFontMetrics.AdobeFontMetrics afm;
+        private UglyToad.PdfPig.Fonts.AdobeFontMetrics.AdobeFontMetrics afm;
 
         public PdfStandardFont(PdfStandardFontFace fontFace, double size)
         {
-            FontFace = fontFace;
             Size = size;
+            UseFace(fontFace);
+        }
+
+        // Sets the face with its metrics and font dictionary; Bold and Italic switch to the styled face of
+        // the same family.
+        private void UseFace(PdfStandardFontFace fontFace)
+        {
+            FontFace = fontFace;
             string baseFont = BaseFontName(fontFace);
             afm = Standard14.GetAdobeFontMetrics(baseFont);
             bool symbolic = fontFace == PdfStandardFontFace.Symbol || fontFace == PdfStandardFontFace.ZapfDingbats;
@@ -41,7 +48,51 @@ namespace Mivoza.Pdf.Graphics
         {
         }
 
-        public PdfStandardFontFace FontFace { get; }
+        public PdfStandardFontFace FontFace { get; private set; }
+
+        public bool Bold
+        {
+            get => FontFace is PdfStandardFontFace.HelveticaBold or PdfStandardFontFace.HelveticaBoldItalic
+                or PdfStandardFontFace.TimesRomanBold or PdfStandardFontFace.TimesRomanBoldItalic
+                or PdfStandardFontFace.CourierBold or PdfStandardFontFace.CourierBoldItalic;
+            set => UseFace(StyledFace(FontFace, value, Italic));
+        }
+
+        public bool Italic
+        {
+            get => FontFace is PdfStandardFontFace.HelveticaItalic or PdfStandardFontFace.HelveticaBoldItalic
+                or PdfStandardFontFace.TimesRomanItalic or PdfStandardFontFace.TimesRomanBoldItalic
+                or PdfStandardFontFace.CourierItalic or PdfStandardFontFace.CourierBoldItalic;
+            set => UseFace(StyledFace(FontFace, Bold, value));
+        }
+
+        // Symbol and ZapfDingbats have no styled faces and stay as they are.
+        private static PdfStandardFontFace StyledFace(PdfStandardFontFace face, bool bold, bool italic)
+        {
+            switch (face)
+            {
+                case PdfStandardFontFace.Helvetica:
+                case PdfStandardFontFace.HelveticaBold:
+                case PdfStandardFontFace.HelveticaItalic:
+                case PdfStandardFontFace.HelveticaBoldItalic:
+                    return bold ? (italic ? PdfStandardFontFace.HelveticaBoldItalic : PdfStandardFontFace.HelveticaBold)
+                        : (italic ? PdfStandardFontFace.HelveticaItalic : PdfStandardFontFace.Helvetica);
+                case PdfStandardFontFace.TimesRoman:
+                case PdfStandardFontFace.TimesRomanBold:
+                case PdfStandardFontFace.TimesRomanItalic:
+                case PdfStandardFontFace.TimesRomanBoldItalic:
+                    return bold ? (italic ? PdfStandardFontFace.TimesRomanBoldItalic : PdfStandardFontFace.TimesRomanBold)
+                        : (italic ? PdfStandardFontFace.TimesRomanItalic : PdfStandardFontFace.TimesRoman);
+                case PdfStandardFontFace.Courier:
+                case PdfStandardFontFace.CourierBold:
+                case PdfStandardFontFace.CourierItalic:
+                case PdfStandardFontFace.CourierBoldItalic:
+                    return bold ? (italic ? PdfStandardFontFace.CourierBoldItalic : PdfStandardFontFace.CourierBold)
+                        : (italic ? PdfStandardFontFace.CourierItalic : PdfStandardFontFace.Courier);
+                default:
+                    return face;
+            }
+        }
 
         internal override double OrderTemplate => Size * ((afm?.Ascender ?? 750) - (afm?.Descender ?? -250)) / 1000;
 

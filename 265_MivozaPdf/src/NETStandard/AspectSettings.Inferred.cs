@@ -5,8 +5,6 @@ namespace Mivoza.Pdf.NetStandard
     partial class AspectSettings
     {
         internal dynamic transformedStreams { get; set; }
-        internal global::System.Collections.Generic.List<global::Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperator> outputOperators { get; set; }
         internal void Setup() { throw new global::System.NotSupportedException("AspectSettings.Setup is not available in this build."); }
-        internal object context { get; set; }
     }
 }

@@ -4,6 +4,5 @@ namespace Mivoza.Pdf.Transforms
 {
     partial class PdfPageTransform
     {
-        internal void ConnectConfig(global::Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperator p0) { throw new global::System.NotSupportedException("PdfPageTransform.ConnectConfig is not available in this build."); }
     }
 }

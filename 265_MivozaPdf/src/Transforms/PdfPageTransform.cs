@@ -37,9 +37,18 @@ namespace Mivoza.Pdf.Transforms
 {
     public abstract partial class PdfPageTransform
     {
+        // The page being transformed, and the operators the transform hands on for it.
+        internal object context;
+        internal List<PdfContentStreamOperator> outputOperators;
+
         internal virtual void IncreaseQueue() { }
         protected virtual void TransformOperator(PdfContentStreamOperator input, List<PdfContentStreamOperator> output) { }
         protected virtual void CleanUp() { }
+
+        // The content parser hands each parsed operator here.
+        internal void ConnectConfig(PdfContentStreamOperator input) => TransformOperator(input, outputOperators);
+
+        internal void EndTransform() => CleanUp();
         protected virtual void TransformShading(PdfShading shading) { }
     }
 }

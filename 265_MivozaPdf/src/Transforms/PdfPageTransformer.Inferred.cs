@@ -4,7 +4,6 @@ namespace Mivoza.Pdf.Transforms
 {
     partial class PdfPageTransformer
     {
-        internal PdfPageTransformer(global::Mivoza.Pdf.PdfPage p0) { }
         internal void ApplyTransform(global::Mivoza.Pdf.NETStandard.PluginConverter p0) { throw new global::System.NotSupportedException("PdfPageTransformer.ApplyTransform is not available in this build."); }
     }
 }

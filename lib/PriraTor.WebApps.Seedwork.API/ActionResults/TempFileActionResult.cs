@@ -21,6 +21,8 @@ namespace PriraTor.WebApps.Seedwork.API.ActionResults
 
         public string Name => _file.Name;
 
+        internal StreamTemporaryFile File => _file;
+
         public async Task ExecuteResultAsync(ActionContext context)
         {
             using (_file)

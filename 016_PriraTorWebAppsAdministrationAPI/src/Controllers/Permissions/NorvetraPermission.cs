@@ -19,9 +19,28 @@ public class NorvetraPermission : Microsoft.AspNetCore.Mvc.Filters.ActionFilterA
         Icon = icon;
     }
 
+    /// <summary>
+    /// The form the connections controller uses: the permission id is the page and the name the
+    /// permission.
+    /// </summary>
+    public NorvetraPermission(string permissionId, string permissionName)
+        : this(permissionId, permissionName, 0)
+    {
+    }
+
+    /// <summary>
+    /// The form the integration controllers use, naming the access the permission grants.
+    /// </summary>
+    public NorvetraPermission(string page, string permission, RequiredPermission.Permission requiredPermission)
+        : this(page, permission, 0)
+    {
+        RequiredAccess = requiredPermission;
+    }
+
     public string Page { get; set; }
     public string Permission { get; set; }
     public int PermissionOrder { get; set; }
     public string Description { get; set; }
     public string Icon { get; set; }
+    public RequiredPermission.Permission RequiredAccess { get; set; }
 }

@@ -10,6 +10,7 @@ using PriraTor.WebApps.Indexing.ReadModel.Enums;
 using PriraTor.WebApps.Util;
 using MediatR;
 using Microsoft.Extensions.Logging;
+using QueueStatus = PriraTor.WebApps.Indexing.ReadModel.Enums.QueueStatus;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers;
 

@@ -32,6 +32,8 @@ using Microsoft.Extensions.Logging;
 
 using Polly;
 using Polly.Timeout;
+using QueueStatus = PriraTor.WebApps.Indexing.ReadModel.Enums.QueueStatus;
+using Status = PriraTor.WebApps.Indexing.ReadModel.Enums.Status;
 using NotePriority = PriraTor.WebApps.Indexing.Domain.Item.NotePriority;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers;

@@ -180,7 +180,7 @@ internal class BrowseMetadataSelect : IAsyncKfiBrowse
 
 							if (formTools.ShowChooseFromListForm(
 									"Choose Metadata Type", "",
-									friendly_names, null, false,
+									friendly_names, (IEnumerable<int>?)null, false,
 									out var indices, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
 							{
 								// Only the first chosen index is used.
@@ -225,7 +225,7 @@ internal class BrowseMetadataSelect : IAsyncKfiBrowse
 
 							if (formTools.ShowChooseFromListForm(
 									"Choose Metadata Type", "",
-									friendly_names, null, false,
+									friendly_names, (IEnumerable<int>?)null, false,
 									out var indices, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
 							{
 								string? item = items[indices.First()];

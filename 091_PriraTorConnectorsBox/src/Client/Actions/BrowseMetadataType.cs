@@ -80,7 +80,7 @@ internal class BrowseMetadataType : IAsyncKfiBrowse
             var display = result.Value.Select(x => x.DisplayName).ToList();
 
             IFormTools tools = context.GetService<IFormTools>();
-            var action_result = tools.ShowChooseFromListForm("Choose Metadata Type", string.Empty, display, null, false, out var selectedRows, null, context.OwnerWindowHandle);
+            var action_result = tools.ShowChooseFromListForm("Choose Metadata Type", string.Empty, display, (IEnumerable<int>?)null, false, out var selectedRows, null, context.OwnerWindowHandle);
 
             if (action_result == ActionResult.SUCCESS)
             {

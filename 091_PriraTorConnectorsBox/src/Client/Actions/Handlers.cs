@@ -18,5 +18,5 @@ public interface ISelectHandler
 {
     string FieldType { get; }
 
-    (ActionResult ActionResult, string[] Values) GetItems(IContext context, string[] options);
+    (ActionResult Result, string[] Items) GetItems(IContext context, string[] options);
 }

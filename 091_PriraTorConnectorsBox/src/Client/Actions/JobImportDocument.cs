@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using Box.V2.Models;
 using PriraTor.Connectors.Box.Library;
 using PriraTor.Connectors.Box.Library.Extensions;

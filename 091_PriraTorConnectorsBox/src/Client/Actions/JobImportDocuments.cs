@@ -1,3 +1,5 @@
+using Microsoft.Extensions.Logging;
+using Box.V2.Models;
 using PriraTor.Connectors.Box.Library;
 using PriraTor.Connectors.Box.Library.Extensions;
 using PriraTor.Connectors.Box.UI;

@@ -28,7 +28,7 @@ public class MultiSelectHandler : ISelectHandler
     /// Returns the items available to select from
     /// </summary>
     /// <returns>The action result and the selected values.</returns>
-    public (ActionResult ActionResult, string[] Values) GetItems(
+    public (ActionResult Result, string[] Items) GetItems(
      IContext context,
      string[] options
 )
@@ -39,7 +39,7 @@ public class MultiSelectHandler : ISelectHandler
                                                                      "Choose field value",
                                                                      /*label:*/ string.Empty,
                                                                      options,
-                                                                     /*selected:*/ null,
+                                                                     /*selected:*/ (IEnumerable<int>?)null,
                                                                      /*multi_select:*/ true,
                                                                      out var multiple_selected_indices,
                                                                      /*display_member:*/ null,

@@ -10,6 +10,9 @@ namespace ValsaRo.Library.Enums
         [FieldLabel("", "", "", Label = "Replace Existing")]
         ReplaceExisting,
         [FieldLabel("", "", "", Label = "Show Search")]
-        ShowSearch
+        ShowSearch,
+        // The name BrowseField checks: an existing value is kept and the browse cancelled.
+        [FieldLabel("", "", "", Label = "Keep Existing")]
+        Ignore = KeepExisting
     }
 }

@@ -2,21 +2,6 @@ using PriraTor.UI.Wpf.Framework;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer
 {
-    /// <summary>
-    /// Lists the screens the single content area can show; CurrentView holds exactly one of these
-    /// at a time.
-    /// </summary>
-    internal enum ApplicationViews
-    {
-        SettingsView,
-        AboutView,
-        PriraTorView,
-        ScanningView,
-        SeparatorPagesView,
-        ImportFolderView,
-        ExportFolderView
-    }
-
     internal class AppViewModel : ObservableObject
     {
         private ApplicationViews _currentView;
@@ -24,7 +9,7 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
         private string _scannerName = string.Empty;
 
         /// <summary>
-        /// Defaults to SettingsView, the zero value of the enum, until something assigns it.
+        /// Defaults to Main, the zero value of the enum, until something assigns it.
         /// </summary>
         public ApplicationViews CurrentView
         {

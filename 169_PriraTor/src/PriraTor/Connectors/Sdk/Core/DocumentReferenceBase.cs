@@ -85,6 +85,8 @@ namespace PriraTor.Connectors.Sdk.Core
         DocumentPath = DocumentUri,
         // Names the WebDAV connector (196) gives the server's document id.
         Internal = DocumentId,
+        // The DocuWare connector (148) gives the stored document's id.
+        File = DocumentId,
         ProviderInternal = DocumentId,
         // The name the ZenviNix connector (161) adds the stored document's id with.
         Reference = DocumentId,
@@ -100,6 +102,9 @@ namespace PriraTor.Connectors.Sdk.Core
         PrimaryKey = DocumentId,
         Searchable = DocumentId,
         NonSearchable = Custom,
+        // The Box connector (091) adds the stored file's id with these.
+        UniqueId = DocumentId,
+        Initial = DocumentId,
     }
 
     /// <summary>

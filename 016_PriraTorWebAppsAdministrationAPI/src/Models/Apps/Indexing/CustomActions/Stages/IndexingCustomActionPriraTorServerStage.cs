@@ -2,6 +2,7 @@ using PriraTor.WebApps.Administration.API.Models.Integrations.BRILELIN;
 using PriraTor.WebApps.Administration.API.Models.Shared.Output.Models;
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
 using PriraTor.WebApps.Administration.Pages.Shared;
+using MetadataExportConfig = PriraTor.WebApps.Administration.Pages.Indexing.Processing.MetadataExportConfig;
 
 namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing.CustomActions.Stages;
 
