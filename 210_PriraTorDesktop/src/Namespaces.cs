@@ -508,14 +508,6 @@ namespace PriraTor.Desktop.Components.ConnectorManager.UI { }
 namespace PriraTor.Desktop.Components.GroupFeatures.Services { }
 namespace PriraTor.Desktop.Components.Gui.Services { }
 namespace PriraTor.Desktop.Components.Imaging { }
-namespace PriraTor.Desktop.Configuration { }
-namespace PriraTor.Desktop.Configuration.Models { }
-namespace PriraTor.Desktop.Configuration.Models.Adapter { }
-namespace PriraTor.Desktop.Configuration.Models.DisplayTemplate { }
-namespace PriraTor.Desktop.Configuration.Serialisation { }
-namespace PriraTor.Desktop.Configuration.UI.WinForms { }
-namespace PriraTor.Desktop.Configuration.UI.Wpf { }
-namespace PriraTor.Desktop.Configuration.Utilities { }
 namespace PriraTor.Desktop.Connectors { }
 namespace PriraTor.Desktop.Connectors.Sdk { }
 namespace PriraTor.Desktop.Connectors.Sdk.HostFunctions { }
