@@ -33,6 +33,8 @@ namespace PriraTor.Connectors.Sdk.Client
         Halt = 64,
         // The US spelling (145).
         Unauthorized = Unauthorised,
+        // The Dropbox connector (211).
+        AuthenticationFailed = Unauthorised,
     }
 
     /// <summary>

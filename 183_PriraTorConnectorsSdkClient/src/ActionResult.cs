@@ -64,6 +64,8 @@ namespace PriraTor.Connectors.Sdk.Client
         CANCEL = UserCancelled,
         NoAction = UserCancelled,
         ABORT = Error,
+        // The Dropbox connector (211): an action that failed.
+        ActionErrored = Error,
         // The DocuWare connector (148): the browse ended without a choice (cancelled).
         Abort = UserCancelled,
     }

@@ -5,6 +5,8 @@ namespace PriraTor.Connectors.Sdk.Client
         CustomBrowseButton = 0,
         FileBrowseButton = 1,
         FolderBrowseButton = 2,
+        // The Dropbox connector (211): its own browse window.
+        Browse = CustomBrowseButton,
         // The name connectors give settings that show no browse button; only browse editors read the value.
         None = CustomBrowseButton,
         // Names Core (110) uses; new members, or aliases where the name means a button above.
@@ -79,6 +81,9 @@ namespace PriraTor.Connectors.Sdk.Client
         Editing = FreeFormEntry,
         // The Box connector (091): its OAuth registration, chosen from the list.
         Administration = GuidedEntry,
+        // The Dropbox connector (211): its OAuth registration and authorisation type, chosen from the list; folders that may also be typed.
+        NewConnection = GuidedEntry,
+        AllowKeyboardInput = FreeFormEntry,
     }
 
     /// <summary>
@@ -128,6 +133,9 @@ namespace PriraTor.Connectors.Sdk.Client
         AnyText = NoValidation,
         Decimal = DecimalValidation,
         DecimalPositive = PositiveDecimalValidation,
+        // The Dropbox connector (211).
+        AnyValue = NoValidation,
+        PositiveIntegerTextBox = PositiveIntegerValidation,
         Integer = IntegerValidation,
         IntegerPositive = PositiveIntegerValidation,
         Numbers = 10,

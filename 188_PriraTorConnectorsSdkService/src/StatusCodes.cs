@@ -58,6 +58,12 @@ namespace PriraTor.Connectors.Sdk.Service
         Good = Success,
         ServiceCallFailure = Error,
         AuthRequired = Unauthorised,
+        // Names the Dropbox connector (211) uses.
+        UnexpectedError = Error,
+        eInternalServerError = Error,
+        eOk = Success,
+        eUnauthorised = Unauthorised,
+        IncorrectAuthentication = Unauthorised,
         // Names the DocuWare connector (148) uses.
         UNAUTHORISED = Unauthorised,
         FORBIDDEN = Forbidden,

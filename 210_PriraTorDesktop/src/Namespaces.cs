@@ -19,7 +19,6 @@ namespace PriraTor.AuthorityServer.Core.Messages { }
 namespace PriraTor.Barcodes { }
 namespace PriraTor.Barcodes.UI.WinForms { }
 namespace PriraTor.Client.Interfaces { }
-namespace PriraTor.Client.Interfaces.ILocalFilingEndPoint { }
 namespace PriraTor.ClientApi.Remote { }
 namespace PriraTor.Collections.ComponentModel { }
 namespace PriraTor.CommandLine.Windows { }
@@ -31,7 +30,6 @@ namespace PriraTor.Configuration.Contracts.IntegrationServices.Http.Requests.Tok
 namespace PriraTor.Configuration.Editors { }
 namespace PriraTor.Configuration.Extensions { }
 namespace PriraTor.Configuration.Interfaces.Connectors { }
-namespace PriraTor.Configuration.Models.Actions { }
 namespace PriraTor.Configuration.Models.Auditing { }
 namespace PriraTor.Configuration.Models.CollectionNameExtensions { }
 namespace PriraTor.Configuration.Models.Connectors.Outputs.Data.Windows.Odbc { }
@@ -114,7 +112,6 @@ namespace PriraTor.Core.Common.Models.Extensions { }
 namespace PriraTor.Core.Common.Naming { }
 namespace PriraTor.Core.Common.Notifications.Events { }
 namespace PriraTor.Core.Common.Ocr { }
-namespace PriraTor.Core.Common.OptionUtil { }
 namespace PriraTor.Core.Common.Persistence { }
 namespace PriraTor.Core.Common.Primitives { }
 namespace PriraTor.Core.Common.Processing { }
@@ -130,7 +127,6 @@ namespace PriraTor.Core.CommonObsolete.Repositories { }
 namespace PriraTor.Core.Configuration.Extensions { }
 namespace PriraTor.Core.Configuration.Models { }
 namespace PriraTor.Core.Configuration.Models.Sync { }
-namespace PriraTor.Core.Configuration.RestrictionSettingsHandler { }
 namespace PriraTor.Core.Configuration.Serialisation.Kfi { }
 namespace PriraTor.Core.Configuration.Workstation { }
 namespace PriraTor.Core.Configurations.Binders { }
@@ -195,11 +191,9 @@ namespace PriraTor.Core.Encoding { }
 namespace PriraTor.Core.Enhancements { }
 namespace PriraTor.Core.Env { }
 namespace PriraTor.Core.Environment.Constants { }
-namespace PriraTor.Core.Environment.EnvironmentExtensions { }
 namespace PriraTor.Core.Environment.PdfDotNet { }
 namespace PriraTor.Core.Events.Jobs { }
 namespace PriraTor.Core.Exceptions { }
-namespace PriraTor.Core.Exceptions.ExceptionUtil { }
 namespace PriraTor.Core.Execution { }
 namespace PriraTor.Core.Extensions.Collections.Lists { }
 namespace PriraTor.Core.Extraction.OcrRecognition { }
@@ -223,7 +217,6 @@ namespace PriraTor.Core.ImageProcessing.Zoom { }
 namespace PriraTor.Core.Images.Documents { }
 namespace PriraTor.Core.Images.Extensions { }
 namespace PriraTor.Core.Images.Primitives { }
-namespace PriraTor.Core.Images.ScanSettings { }
 namespace PriraTor.Core.Images.Themes { }
 namespace PriraTor.Core.Imaging.Common { }
 namespace PriraTor.Core.Imaging.Providers { }
@@ -239,13 +232,11 @@ namespace PriraTor.Core.Integrations.Connector { }
 namespace PriraTor.Core.Integrations.Connectors.Serialiser { }
 namespace PriraTor.Core.Integrations.Entities { }
 namespace PriraTor.Core.Integrations.Export { }
-namespace PriraTor.Core.Integrations.ExportSettings { }
 namespace PriraTor.Core.Integrations.Extraction { }
 namespace PriraTor.Core.Integrations.Integrator { }
 namespace PriraTor.Core.Integrations.Jobs.Model { }
 namespace PriraTor.Core.Integrations.Model { }
 namespace PriraTor.Core.Integrations.Models { }
-namespace PriraTor.Core.Integrations.OtherSettings { }
 namespace PriraTor.Core.Integrations.PlatformIntegrations { }
 namespace PriraTor.Core.Integrations.Plugins.Parameters { }
 namespace PriraTor.Core.Integrations.Services.Submitting { }
@@ -390,7 +381,6 @@ namespace PriraTor.Core.ServiceFacades { }
 namespace PriraTor.Core.Services { }
 namespace PriraTor.Core.Services.Host.Utilities { }
 namespace PriraTor.Core.Services.Log { }
-namespace PriraTor.Core.Settings.Common.SettingHelper { }
 namespace PriraTor.Core.Settings.Converters { }
 namespace PriraTor.Core.Settings.Descriptors { }
 namespace PriraTor.Core.Settings.Descriptors.Converters { }
@@ -435,7 +425,6 @@ namespace PriraTor.Data.Configuration.Extensions.Cultures { }
 namespace PriraTor.Data.DI { }
 namespace PriraTor.Data.Entities { }
 namespace PriraTor.Data.Exceptions { }
-namespace PriraTor.Data.FileProcessingLog.InfrastructureImplementationFactory { }
 namespace PriraTor.Data.Integrations.Extensions { }
 namespace PriraTor.Data.LineItems { }
 namespace PriraTor.Data.Lookups { }
@@ -483,7 +472,6 @@ namespace PriraTor.Desktop.Common.Deskewing { }
 namespace PriraTor.Desktop.Common.Diagnostics { }
 namespace PriraTor.Desktop.Common.Events { }
 namespace PriraTor.Desktop.Common.Extensions { }
-namespace PriraTor.Desktop.Common.FormUtil { }
 namespace PriraTor.Desktop.Common.Hosting { }
 namespace PriraTor.Desktop.Common.IO { }
 namespace PriraTor.Desktop.Common.Imaging { }
@@ -496,10 +484,8 @@ namespace PriraTor.Desktop.Common.Messaging.DeliveryHandlers { }
 namespace PriraTor.Desktop.Common.Models { }
 namespace PriraTor.Desktop.Common.Ocr { }
 namespace PriraTor.Desktop.Common.Operations { }
-namespace PriraTor.Desktop.Common.PlaceHolders { }
 namespace PriraTor.Desktop.Common.Tokens { }
 namespace PriraTor.Desktop.Common.UI { }
-namespace PriraTor.Desktop.Common.UiSettingsV5 { }
 namespace PriraTor.Desktop.Common.Utils { }
 namespace PriraTor.Desktop.Common.Windows.Async { }
 namespace PriraTor.Desktop.Common.Windows.Progress { }
@@ -617,7 +603,6 @@ namespace PriraTor.Desktop.Dialogs.PostProcStratos_Field.ExecuteStratosRule { }
 namespace PriraTor.Desktop.Dialogs.PostProcStratos_Field.SelectAliases { }
 namespace PriraTor.Desktop.Dialogs.PostProcessMacros.CreateDataTableMacro_1 { }
 namespace PriraTor.Desktop.Dialogs.PostProcessMacros.StratosRuleMacro { }
-namespace PriraTor.Desktop.Dialogs.PostProcessMacros.UpdateFieldFromMapFile.UpdateFieldFromMapFile_Form { }
 namespace PriraTor.Desktop.Dialogs.Recognition.Settings { }
 namespace PriraTor.Desktop.Dialogs.Route { }
 namespace PriraTor.Desktop.Dialogs.Scan { }
@@ -643,10 +628,8 @@ namespace PriraTor.Desktop.GearsHandlings.Documents { }
 namespace PriraTor.Desktop.GearsHandlings.MarkupLoaders { }
 namespace PriraTor.Desktop.GearsHandlings.Models { }
 namespace PriraTor.Desktop.Global { }
-namespace PriraTor.Desktop.Global.Defaults.FieldProcessingCondition { }
 namespace PriraTor.Desktop.Global.Enums { }
 namespace PriraTor.Desktop.Global.Functions { }
-namespace PriraTor.Desktop.Global.Functions.DesktopGlobal { }
 namespace PriraTor.Desktop.Global.Functions.WaitCursor { }
 namespace PriraTor.Desktop.Global.Functions.WaitCursor.Impl { }
 namespace PriraTor.Desktop.Helpers { }
@@ -722,7 +705,6 @@ namespace PriraTor.Desktop.KfiSettings.Models { }
 namespace PriraTor.Desktop.KfiSettings.TestTab { }
 namespace PriraTor.Desktop.Kfis { }
 namespace PriraTor.Desktop.Kfis.App { }
-namespace PriraTor.Desktop.Kfis.App.KfiAppResources { }
 namespace PriraTor.Desktop.Kfis.DataExchange { }
 namespace PriraTor.Desktop.Kfis.Discovery { }
 namespace PriraTor.Desktop.Kfis.Drawing.Zones.Rectangles { }
@@ -759,14 +741,12 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms.Converters.DateTimes { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.EditingControls.DateTimes { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.EditorControls.OmrZones { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Extensions { }
-namespace PriraTor.Desktop.Kfis.UI.WinForms.FieldHelpers { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Forms.KfiField_Form { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Helpers { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Implementations { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Interfaces { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Models { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Services.Commands { }
-namespace PriraTor.Desktop.Kfis.UI.WinForms.SheetLabelsManager { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.UserControls { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.UserControls.DataFields { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.UserControls.OmrGroups { }
@@ -886,7 +866,6 @@ namespace PriraTor.Desktop.Support.UI.Wpf.LogPresenter { }
 namespace PriraTor.Desktop.TagHelpers { }
 namespace PriraTor.Desktop.Testing.Extensions { }
 namespace PriraTor.Desktop.ToolBox.Enhance { }
-namespace PriraTor.Desktop.TypeMappers.TypeMappers { }
 namespace PriraTor.Desktop.Type_Converters { }
 namespace PriraTor.Desktop.UI.BatchUpload { }
 namespace PriraTor.Desktop.UI.Behaviors { }
@@ -904,7 +883,6 @@ namespace PriraTor.Desktop.UI.Types { }
 namespace PriraTor.Desktop.UI.Validation { }
 namespace PriraTor.Desktop.UI.WPF { }
 namespace PriraTor.Desktop.UI.Widgets { }
-namespace PriraTor.Desktop.UI.WinForms.BarcodeProfileHandler { }
 namespace PriraTor.Desktop.UI.WinForms.Classes { }
 namespace PriraTor.Desktop.UI.WinForms.Common { }
 namespace PriraTor.Desktop.UI.WinForms.Docs { }
@@ -912,10 +890,8 @@ namespace PriraTor.Desktop.UI.WinForms.ErrorProviders { }
 namespace PriraTor.Desktop.UI.WinForms.Events { }
 namespace PriraTor.Desktop.UI.WinForms.Extensions { }
 namespace PriraTor.Desktop.UI.WinForms.Fields { }
-namespace PriraTor.Desktop.UI.WinForms.FormHelper { }
 namespace PriraTor.Desktop.UI.WinForms.Forms { }
 namespace PriraTor.Desktop.UI.WinForms.Forms.Settings { }
-namespace PriraTor.Desktop.UI.WinForms.Global.ApplicationStatics { }
 namespace PriraTor.Desktop.UI.WinForms.Handlers { }
 namespace PriraTor.Desktop.UI.WinForms.Handlers.ExtractionHandling { }
 namespace PriraTor.Desktop.UI.WinForms.HotKeys { }
@@ -1077,7 +1053,6 @@ namespace PriraTor.Images.Zones { }
 namespace PriraTor.Integrations.Abstractions.Placeholders { }
 namespace PriraTor.Integrations.Abstractions.Progress { }
 namespace PriraTor.Integrations.AuthorityServer { }
-namespace PriraTor.Integrations.BarcodeProfile.BarcodeInputProfile { }
 namespace PriraTor.Integrations.Calmevia.Kofax { }
 namespace PriraTor.Integrations.Client { }
 namespace PriraTor.Integrations.Connectors.ClientLicenses { }
@@ -1322,8 +1297,6 @@ namespace PriraTor.Windows.Logging { }
 namespace PriraTor.Windows.Native { }
 namespace PriraTor.Windows.Native.Custom { }
 namespace PriraTor.Windows.Printing.Static { }
-namespace PriraTor.Windows.PriraTorReportGeneration { }
-namespace PriraTor.Windows.PriraTorReportParameters { }
 namespace PriraTor.Windows.Properties { }
 namespace PriraTor.Windows.Services { }
 namespace PriraTor.Windows.UI.Extensions { }
@@ -1339,7 +1312,6 @@ namespace PriraTor.Windows.WinForms.Controls.Dialogs { }
 namespace PriraTor.Windows.WinForms.Extensions { }
 namespace PriraTor.Windows.WinForms.Extensions.ControlExtensions { }
 namespace PriraTor.Windows.WinForms.Extensions.DataGridViewExtensions { }
-namespace PriraTor.Windows.WinForms.Extensions.ListBoxExtensions { }
 namespace PriraTor.Windows.WinForms.Extensions.ListViewExtensions { }
 namespace PriraTor.Windows.WinForms.Extensions.ProcessExtensions { }
 namespace PriraTor.Windows.WinForms.Helpers { }

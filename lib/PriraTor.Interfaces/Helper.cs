@@ -45,5 +45,13 @@ namespace PriraTor.Interfaces
                 isCustomLookup = is_custom_lookup,
             };
         }
+
+        /// <summary>Appends a field to a plug-in's field array (CalneTix, 149, builds its built-in fields so).</summary>
+        public void AddField(ref UploadTargetField[] fields, ref UploadTargetField field)
+        {
+            var length = fields?.Length ?? 0;
+            System.Array.Resize(ref fields, length + 1);
+            fields[length] = field;
+        }
     }
 }

@@ -55,9 +55,12 @@ namespace Box.V2
             return response;
         }
 
-        public async Task<T> GetJsonAsync<T>(HttpMethod method, string path, object? body = null, bool upload = false)
+        public Task<T> GetJsonAsync<T>(HttpMethod method, string path, object? body = null) =>
+            GetJsonAsync<T>(method, path, body == null ? null : JsonContent.Create(body, body.GetType()), false);
+
+        public async Task<T> GetJsonAsync<T>(HttpMethod method, string path, HttpContent? content, bool upload)
         {
-            using var response = await SendAsync(method, path, body == null ? null : JsonContent.Create(body, body.GetType()), upload).ConfigureAwait(false);
+            using var response = await SendAsync(method, path, content, upload).ConfigureAwait(false);
             return (await response.Content.ReadFromJsonAsync<T>().ConfigureAwait(false))!;
         }
 
@@ -77,7 +80,7 @@ namespace Box.V2
             using var content = new MultipartFormDataContent();
             content.Add(new StringContent(JsonSerializer.Serialize(file_request)), "attributes");
             content.Add(new StreamContent(stream), "file", file_request.Name ?? "file");
-            var files = await _requests.GetJsonAsync<BoxCollection<BoxFile>>(HttpMethod.Post, "files/content", null, true).ConfigureAwait(false);
+            var files = await _requests.GetJsonAsync<BoxCollection<BoxFile>>(HttpMethod.Post, "files/content", content, true).ConfigureAwait(false);
             return files.Entries.First();
         }
 

@@ -49,7 +49,15 @@ public sealed class BoxServer : IAsyncDisposable
                 context.Response.StatusCode = 401;
                 return;
             }
-            await next(context);
+            try
+            {
+                await next(context);
+            }
+            catch (Exception ex) when (!context.Response.HasStarted)
+            {
+                context.Response.StatusCode = 500;
+                await context.Response.WriteAsJsonAsync(new JsonObject { ["type"] = "error", ["code"] = "internal_server_error", ["message"] = ex.Message });
+            }
         });
         _app.MapGet("/folders/{id}", (string id) => Lookup(id, "folder", item => Results.Json(Json(item, true))));
         _app.MapGet("/folders/{id}/items", (string id, int? limit, int? offset) => Lookup(id, "folder", folder =>

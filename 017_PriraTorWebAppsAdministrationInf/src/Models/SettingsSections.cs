@@ -140,10 +140,6 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
     {
     }
 
-    public class ReportServiceConfiguration
-    {
-    }
-
     /// <summary>
     /// A named group of routing-server instances that an upload can target as one: the members are
     /// instance ids, tried least loaded first (066's upload facade, 016's pool handlers).
@@ -209,6 +205,14 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Permissions
 
 namespace PriraTor.WebApps.Administration.Infrastructure.Models.Reporting
 {
+    /// <summary>
+    /// Settings of the report service: reports older than RemoveReportAfterXDays are removed (none when unset).
+    /// </summary>
+    public class ReportServiceConfiguration
+    {
+        public int? RemoveReportAfterXDays { get; set; }
+    }
+
     /// <summary>
     /// A stored report definition; recurring reports run on their cron expression.
     /// </summary>

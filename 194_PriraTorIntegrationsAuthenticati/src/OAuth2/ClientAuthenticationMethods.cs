@@ -22,4 +22,6 @@ public enum ClientAuthenticationMethods
     FormPost = ClientSecretPost,
     // The Box connector (091): Box's token endpoint takes the client id and secret in the form body.
     StandardBehaviour = ClientSecretPost,
+    // The Dropbox connector (211): client id and secret in the form body.
+    PostMethod = ClientSecretPost,
 }

@@ -19,4 +19,6 @@ public enum OAuth2GrantTypes
     ImplicitGrant = Implicit,
     // The FentaRen Altus ECM connector (145): the resource owner password grant.
     Password = PasswordCredentials,
+    // The Dropbox connector (211) spells it the British way.
+    AuthorisationCode = AuthorizationCode,
 }

@@ -351,7 +351,9 @@ namespace Mivoza.Pdf.Graphics
             Op("BT");
             BookmarkHelper.SortCommand(Output, fontName + " ");
             Op("Tf", font.Size);
+            // A brush without a colour paints nothing: with no pen the text is invisible (a hidden text layer).
             int mode = font.TextRenderingMode != PdfTextRenderingMode.Default ? (int)font.TextRenderingMode
+                : appearance.Pen == null && appearance.Brush != null && appearance.Brush.Color == null ? 3
                 : appearance.Pen != null && appearance.Brush != null ? 2 : appearance.Pen != null ? 1 : 0;
             Op("Tr", mode);
             for (int i = 0; i < lines.Count; i++)

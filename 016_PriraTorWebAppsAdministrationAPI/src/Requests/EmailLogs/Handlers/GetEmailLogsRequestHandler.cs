@@ -2,6 +2,7 @@ using AutoMapper;
 using PriraTor.WebApps.Administration.API.Models.EmailLogs;
 using PriraTor.WebApps.Administration.Storage;
 using PriraTor.WebApps.Administration.Storage.Dto.Audit;
+using PriraTor.WebApps.Administration.Storage.Dto.SMTP;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 using System.Collections.Generic;

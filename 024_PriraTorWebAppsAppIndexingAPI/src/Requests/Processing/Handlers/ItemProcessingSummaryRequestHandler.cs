@@ -64,7 +64,7 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.Processing.Handlers
         {
             // Runs before any run data is read, so a denied user gets the exception and no data.
             await guardQueue(request.ItemId);
-            var query = _readModel.ProcessorsV2.AsNoTracking().Include(p => p.Item).ThenInclude(i => i.Queue)
+            IQueryable<ProcessorV2Dto> query = _readModel.ProcessorsV2.AsNoTracking().Include(p => p.Item).ThenInclude(i => i.Queue)
                 .Include(dto => dto.Item).ThenInclude(dto => dto.File).Include(dto => dto.Stages).ThenInclude(dto => dto.Jobs)
                 .Where(dto => dto.Item.Id == request.ItemId)
                 .OrderByDescending(dto => dto.Finished);

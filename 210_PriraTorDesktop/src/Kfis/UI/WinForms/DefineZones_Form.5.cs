@@ -33,6 +33,7 @@ using PriraTor.Primitives.Mathematics;
 using PriraTor.Settings;
 using PriraTor.UI.Wpf.Behaviours.PlaceholderTextBox;
 using FluentResults;
+using PriraTor.Desktop.UI.WinForms;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms
 {

@@ -1,4 +1,5 @@
 using PriraTor.Desktop.Common;
+using PriraTor.Desktop.UI.WinForms;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms;
 

@@ -1,3 +1,6 @@
+using PriraTor.Desktop.UI.WinForms;
+using AppContext = PriraTor.Core.Common.AppContext;
+
 namespace PriraTor.Desktop.Licensing.UI.WinForms;
 
 internal partial class Nag_Form : FenveTia {

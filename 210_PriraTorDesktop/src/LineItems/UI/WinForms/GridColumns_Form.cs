@@ -30,6 +30,7 @@ using PriraTor.Windows.Async;
 using PriraTor.Windows.WinForms.Controls.DataGridViews;
 using Microsoft.Extensions.Logging;
 using Task = System.Threading.Tasks.Task;
+using PriraTor.Desktop.UI.WinForms.Controls;
 
 namespace PriraTor.Desktop.LineItems.UI.WinForms
 {

@@ -263,7 +263,7 @@ public class Connector : IConnector, IAuthenticationFeature, IConnectionTestFeat
     /// Cancellation is rethrown so the caller sees it; every other failure becomes (false,
     /// message).
     /// </summary>
-    public async Task<(bool success, string message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+    public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
     {
         try
         {

@@ -15,40 +15,6 @@ using FileMode = System.IO.FileMode;
 
 namespace PriraTor.Connectors.Dropbox.Library;
 
-public interface IDropboxClient
-{
-    bool IsConnected { get; }
-
-    Task<ClientResult<Metadata>> GetFileAsync(string? file_id = null, CancellationToken cancellation_token = default);
-
-    Task<ClientResult<IList<Metadata>>> SearchAsync(string search_term, string? parent_folder_id = null, CancellationToken cancellation_token = default);
-
-    Task<ClientResult<IList<FolderMetadata>>> SearchFoldersAsync(string search_term, string? parent_folder_id = null, CancellationToken cancellation_token = default);
-
-    Task<ClientResult<IList<FileMetadata>>> SearchDocumentsAsync(string search_term, string? parent_folder_id = null, CancellationToken cancellation_token = default);
-
-    Task<ClientResult<IList<Metadata>>> GetFolderChildrenAsync(string? folder_id = null, CancellationToken cancellation_token = default);
-
-    Task<ClientResult<FileMetadata>> UploadFileAsync(string file_path, Metadata? file, string? upload_folder_id = null, CancellationToken cancellation_token = default);
-
-    Task<ClientResult<FileMetadata>> UploadFileAsync(string file_path, string? upload_folder_id = null, CancellationToken cancellation_token = default);
-
-    Task<ClientResult<FolderMetadata>> CreateFolderAsync(string name, string? parent_folder_id = null, CancellationToken cancellation_token = default);
-
-    Task<ClientResult<bool>> DirectoryExistsAsync(string directory_id, CancellationToken cancellation_token = default);
-
-    Task<ClientResult<bool>> DirectoryExistsAsync(Metadata? folder, CancellationToken cancellation_token = default);
-
-    Task<ClientResult<string>> DownloadFileAsync(string file_id, string output_directory, bool delete_server_file, CancellationToken cancellation_token = default);
-
-    Task<ClientResult<IList<string>>> DownloadFilesAsync(string folder_id, string download_matching_wildcards, string? delete_matching_wildcards, string output_directory, bool delete_server_file, int file_count_limit,
-                                                         CancellationToken cancellation_token = default);
-
-    Task<ClientResult> DeleteObjectAsync(string file_id, CancellationToken cancellation_token = default);
-
-    Task<ClientResult<Metadata>> RenameObjectAsync(string new_name, string object_id, CancellationToken cancellation_token = default);
-}
-
 public class DropboxClient : IDropboxClient
 {
     private readonly ILogger _logger;

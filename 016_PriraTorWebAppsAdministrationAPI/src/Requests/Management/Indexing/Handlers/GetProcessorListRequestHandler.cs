@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using AutoMapper;
 using PriraTor.WebApps.Administration.API.Models.Indexing;
 using PriraTor.WebApps.Administration.API.Models.Indexing.Processor;
+using PriraTor.WebApps.Administration.API.Requests.Indexing;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Indexing.Domain.ProcessorV2;

@@ -105,6 +105,8 @@ namespace PriraTor.Connectors.Sdk.Core
         // The Box connector (091) adds the stored file's id with these.
         UniqueId = DocumentId,
         Initial = DocumentId,
+        // The Dropbox connector (211) adds the stored file's id with this.
+        Id = DocumentId,
     }
 
     /// <summary>

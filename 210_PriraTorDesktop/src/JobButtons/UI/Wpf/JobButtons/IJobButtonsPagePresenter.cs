@@ -1,4 +1,5 @@
 using System;
+using PriraTor.Desktop.UI.Wpf.JobButtons;
 
 namespace PriraTor.Desktop.JobButtons.UI.Wpf.JobButtons
 {

@@ -6,6 +6,7 @@ using PriraTor.Desktop.UI.Wpf;
 using PriraTor.Desktop.UI.Wpf.Themes;
 using PriraTor.UI.Wpf.Framework;
 using Microsoft.Extensions.Logging;
+using PriraTor.Desktop.UI.Wpf.JobButtons;
 using MsUserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.JobButtons.UI.Wpf.JobButtons;

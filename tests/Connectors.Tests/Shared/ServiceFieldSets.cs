@@ -1,0 +1,65 @@
+using System.Collections;
+using PriraTor.Connectors.Sdk.Service.Actions.Upload;
+
+namespace Connectors.Tests.Shared;
+
+/// <summary>
+/// A service-side upload field set (188's IFieldSet) as the routing server hands one to a service upload action:
+/// one root set of named fields with their values (type "String"). It carries no definitions.
+/// </summary>
+internal static class ServiceFieldSets
+{
+    public static IFieldSet Of(params (string Name, string Value)[] fields)
+    {
+        var root = new FieldSet("Root");
+        foreach (var (name, value) in fields)
+        {
+            root.Items.Add(new TargetField(name, value, root));
+        }
+        return root;
+    }
+
+    private sealed class FieldSet(string name) : IFieldSet
+    {
+        public List<IFieldObject> Items { get; } = [];
+        public string Name => name;
+        public bool IsIgnored => false;
+        public IFieldSet Root => this;
+        public IFieldSet Parent => null!;
+        public IReadOnlyFieldSetDefinition Definition => null!;
+        public IFieldsView<ITargetField> Fields => new View<ITargetField>(Items.OfType<ITargetField>());
+        public IFieldsView<ITargetField> BuiltinFields => Fields;
+        public IFieldsView<ITargetField> CustomFields => new View<ITargetField>([]);
+        public IFieldsView<IFieldSet> FieldSets => new View<IFieldSet>(Items.OfType<IFieldSet>());
+        public IFieldsView<IFieldSet> BuiltinFieldSets => FieldSets;
+        public IFieldsView<IFieldSet> CustomFieldSets => new View<IFieldSet>([]);
+        public IFieldObject this[int index] => Items[index];
+        public IFieldObject this[string field_name] => Items.First(item => item.Name == field_name);
+        public int Count => Items.Count;
+        public bool Contains(string field_name) => Items.Any(item => item.Name == field_name);
+        public IEnumerator<IFieldObject> GetEnumerator() => Items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    private sealed class TargetField(string name, string value, IFieldSet parent) : ITargetField
+    {
+        public string Name => name;
+        public bool IsIgnored => false;
+        public IFieldSet Root => parent.Root;
+        public IFieldSet Parent => parent;
+        public IReadOnlyTargetFieldDefinition Definition => null!;
+        public string Value { get; set; } = value;
+        public string SelectedType { get; set; } = "String";
+    }
+
+    private sealed class View<T>(IEnumerable<T> items) : IFieldsView<T> where T : IFieldObject
+    {
+        private readonly List<T> _items = items.ToList();
+        public T this[int index] => _items[index];
+        public T this[string field_name] => _items.First(item => item.Name == field_name);
+        public int Count => _items.Count;
+        public bool Contains(string field_name) => _items.Any(item => item.Name == field_name);
+        public IEnumerator<T> GetEnumerator() => _items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}
