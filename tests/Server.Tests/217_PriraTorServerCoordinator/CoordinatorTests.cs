@@ -102,6 +102,32 @@ public sealed class CoordinatorTests : IDisposable
         Assert.Contains("Too many worker restarts, stopping Coordinator", output.ToString());
     }
 
+    [Fact]
+    public void The_real_server_is_started_as_the_worker_and_restarted_when_it_stops_at_its_licence_check()
+    {
+        var base_port = FreeBasePort();
+        var common_data = Directory.CreateDirectory(Path.Combine(_folder, "CommonData")).FullName;
+        CopyCoordinator(base_port, "exit 1");
+        // PriraTor.Console.exe is the server's own apphost (094), run from its output folder.
+        var worker = Path.Combine(_folder, "PriraTor.Console.exe");
+        File.Delete(worker);
+        File.CreateSymbolicLink(worker, Path.Combine(Programs.OutputFolder("094_part", "net10.0-windows"), "PriraTor.Console"));
+
+        var output = new StringBuilder();
+        _coordinator = Programs.Start(Path.Combine(_folder, "PriraTor.Server.Coordinator"), $"-Instance 2 -CommonData \"{common_data}\"", output, _folder);
+
+        // Each worker is the server in worker mode; without a licence it ends with 1, and the
+        // coordinator starts it again until it gives up.
+        Assert.True(_coordinator.WaitForExit(120_000), output.ToString());
+        _coordinator.WaitForExit();
+        var text = output.ToString();
+        var starts = System.Text.RegularExpressions.Regex.Matches(text,
+            $@"Starting process '[^']*PriraTor\.Console\.exe' with arguments '-SpawnWorker {base_port + 2} {base_port + 3} {_coordinator.Id} Global\\[0-9a-f-]{{36}} -Instance 2 -CommonData ""{System.Text.RegularExpressions.Regex.Escape(common_data)}""'");
+        Assert.Equal(7, starts.Count);
+        Assert.Contains("Your PriraTor Server is not currently licensed.", text);
+        Assert.Contains("Too many worker restarts, stopping Coordinator", text);
+    }
+
     private void CopyCoordinator(int base_port, string worker_ending)
     {
         var output_folder = Programs.OutputFolder("217_PriraTorServerCoordinator", "net10.0");
