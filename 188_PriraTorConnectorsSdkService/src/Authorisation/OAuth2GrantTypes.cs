@@ -6,6 +6,8 @@ namespace PriraTor.Connectors.Sdk.Service.Authorisation
         /// Implicit is value 0, so an unset grant type reads as Implicit.
         /// </summary>
         Implicit,
-        AuthorizationCode
+        AuthorizationCode,
+        // The Dropbox connector (211) spells it the British way.
+        AuthorisationCode = AuthorizationCode,
     }
 }

@@ -114,15 +114,16 @@ public sealed class CoordinatorTests : IDisposable
         File.CreateSymbolicLink(worker, Path.Combine(Programs.OutputFolder("094_part", "net10.0-windows"), "PriraTor.Console"));
 
         var output = new StringBuilder();
-        _coordinator = Programs.Start(Path.Combine(_folder, "PriraTor.Server.Coordinator"), $"-Instance 2 -CommonData \"{common_data}\"", output, _folder);
+        _coordinator = Programs.Start(Path.Combine(_folder, "PriraTor.Server.Coordinator"), $"-Instance 2 -CommonData {common_data} -Debug", output, _folder);
 
         // Each worker is the server in worker mode; without a licence it ends with 1, and the
         // coordinator starts it again until it gives up.
         Assert.True(_coordinator.WaitForExit(120_000), output.ToString());
         _coordinator.WaitForExit();
         var text = output.ToString();
+        File.WriteAllText("/tmp/h10/coord.txt", text);
         var starts = System.Text.RegularExpressions.Regex.Matches(text,
-            $@"Starting process '[^']*PriraTor\.Console\.exe' with arguments '-SpawnWorker {base_port + 2} {base_port + 3} {_coordinator.Id} Global\\[0-9a-f-]{{36}} -Instance 2 -CommonData ""{System.Text.RegularExpressions.Regex.Escape(common_data)}""'");
+            $@"Starting process '[^']*PriraTor\.Console\.exe' with arguments '-SpawnWorker {base_port + 2} {base_port + 3} {_coordinator.Id} Global\\[0-9a-f-]{{36}} -Instance 2 -CommonData {System.Text.RegularExpressions.Regex.Escape(common_data)} -Debug'");
         Assert.Equal(7, starts.Count);
         Assert.Contains("Your PriraTor Server is not currently licensed.", text);
         Assert.Contains("Too many worker restarts, stopping Coordinator", text);

@@ -597,13 +597,13 @@ public class DropboxClient : IDropboxClient
 
                     // Download patterns are checked first, so a name matching both sets is
                     // downloaded, never deleted through this list.
-                    if (new Wildcard(download_matching_wildcards).MatchesFilename(filename))
+                    if (new Wildcard(download_matching_wildcards).MatchesFilename(filename, true))
                     {
                         _logger.LogDebug($"Adding Dropbox file (name: {file.Name}, id: {file.Id}) to download filenames");
                         
                         files_to_download.Add(file.Id);
                     }
-                    else if (new Wildcard(delete_matching_wildcards).MatchesFilename(filename))
+                    else if (new Wildcard(delete_matching_wildcards).MatchesFilename(filename, true))
                     {
                         _logger.LogDebug($"Adding Dropbox file (name: {file.Name}, id: {file.Id}) to delete filenames");
                         

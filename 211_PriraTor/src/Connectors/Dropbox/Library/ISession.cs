@@ -7,10 +7,10 @@ namespace PriraTor.Connectors.Dropbox.Library {
 	/// invalidated.
 	/// </summary>
 	public interface ISession {
-		Task<string> GetAccessTokenAsync (CancellationToken cancellation_token);
+		Task<string> GetAccessTokenAsync (CancellationToken cancellation_token = default);
 
 		bool CanBeInvalidated { get; }
 
-		Task InvalidateAsync (CancellationToken cancellation_token);
+		Task InvalidateAsync (CancellationToken cancellation_token = default);
 	}
 }

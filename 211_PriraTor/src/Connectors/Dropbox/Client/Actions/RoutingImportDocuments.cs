@@ -3,6 +3,7 @@ using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Client.Actions.Import;
 using PriraTor.Connectors.Sdk.Extensions;
+using PriraTor.Integrations.UI.BrowseWindow;
 using Microsoft.Extensions.Logging;
 
 namespace PriraTor.Connectors.Dropbox.Client.Actions
