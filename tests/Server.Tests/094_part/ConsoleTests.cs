@@ -24,7 +24,11 @@ public sealed class ConsoleTests : IDisposable
     {
         var output = new StringBuilder();
         using var process = Programs.Start(Executable, arguments, output, _commonData);
-        Assert.True(process.WaitForExit(60_000), "the console did not end: " + output);
+        var ended = process.WaitForExit(60_000);
+        lock (output)
+        {
+            Assert.True(ended, "the console did not end: " + output);
+        }
         process.WaitForExit();
         lock (output)
         {

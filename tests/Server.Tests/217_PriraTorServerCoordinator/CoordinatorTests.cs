@@ -118,14 +118,18 @@ public sealed class CoordinatorTests : IDisposable
 
         // Each worker is the server in worker mode; without a licence it ends with 1, and the
         // coordinator starts it again until it gives up.
-        Assert.True(_coordinator.WaitForExit(120_000), output.ToString());
+        var ended = _coordinator.WaitForExit(120_000);
+        // Waits for the end of the redirected output as well.
         _coordinator.WaitForExit();
         var text = output.ToString();
-        File.WriteAllText("/tmp/h10/coord.txt", text);
+        Assert.True(ended, text);
         var starts = System.Text.RegularExpressions.Regex.Matches(text,
             $@"Starting process '[^']*PriraTor\.Console\.exe' with arguments '-SpawnWorker {base_port + 2} {base_port + 3} {_coordinator.Id} Global\\[0-9a-f-]{{36}} -Instance 2 -CommonData {System.Text.RegularExpressions.Regex.Escape(common_data)} -Debug'");
         Assert.Equal(7, starts.Count);
-        Assert.Contains("Your PriraTor Server is not currently licensed.", text);
+        // Each start ran the server itself (instance 2's server name), which logged its command line
+        // and ended at the licence check.
+        Assert.Equal(7, System.Text.RegularExpressions.Regex.Matches(text, @"Command line: '[^']*PriraTor\.Console\.dll -SpawnWorker ").Count);
+        Assert.Equal(7, System.Text.RegularExpressions.Regex.Matches(text, @"Your PriraTor Server2 is not currently licensed\.").Count);
         Assert.Contains("Too many worker restarts, stopping Coordinator", text);
     }
 

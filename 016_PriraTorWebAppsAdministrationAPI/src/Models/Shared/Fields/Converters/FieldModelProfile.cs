@@ -56,7 +56,7 @@ internal class FieldModelProfile : Profile
         CreateMap<FieldVisibilitySettings, FieldVisibilitySettingsModel>().ReverseMap();
         CreateMap<FieldVisibility, FieldVisibilityModel>().ReverseMap();
         CreateMap<FieldVisiblityAction, FieldVisibilityActionModel>().ReverseMap();
-        CreateMap<Administration.Visibility.Fields.ComparisonVisibility, Visibility.ComparisonVisibility>().ReverseMap();
+        CreateMap<Administration.Visibility.Fields.ComparisonVisibility, Visibility.ComparisonVisibilityModel>().ReverseMap();
         mapVisibility<ComparisonFieldVisibility, ComparisonFieldVisibilityModel>();
         // Query Field Visibility
         mapVisibility<QueryFieldVisibility, QueryFieldVisibilityModel>();
