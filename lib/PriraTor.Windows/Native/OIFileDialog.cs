@@ -1,3 +1,4 @@
+using System.IO;
 using System.Windows.Forms;
 
 namespace PriraTor.Windows.Native;

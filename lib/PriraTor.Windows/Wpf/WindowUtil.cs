@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
+using Size = System.Windows.Size;
 
 namespace PriraTor.Windows.Wpf;
 

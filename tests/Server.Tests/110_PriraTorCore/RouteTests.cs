@@ -18,8 +18,10 @@ namespace Server.Tests.Core;
 /// <summary>
 /// A route made for the run, routed by Core's RouteLoop from behind its licence check: the context is
 /// set up as the console start sets it up (application info, logging, settings, AppContext.Initialise,
-/// the core services), then the loop's own AcquireBatch and RouteBatch run for the route. No licence is
-/// loaded and the check is not called.
+/// the core and routing server services), then the loop's own AcquireBatch runs for the route. No licence
+/// is loaded and the check is not called. Rendering imported images goes through the ImagXpress engine
+/// (127), which needs its native worker library; a file no renderer can read takes the error path
+/// wherever the test runs.
 /// </summary>
 public sealed class RouteTests : IDisposable
 {

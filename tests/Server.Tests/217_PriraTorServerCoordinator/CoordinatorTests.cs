@@ -95,9 +95,10 @@ public sealed class CoordinatorTests : IDisposable
         var output = new StringBuilder();
         _coordinator = Programs.Start(Path.Combine(_folder, "PriraTor.Server.Coordinator"), "", output, _folder);
 
-        Assert.True(_coordinator.WaitForExit(30000), output.ToString());
+        var ended = _coordinator.WaitForExit(30000);
         // Waits for the end of the redirected output as well.
         _coordinator.WaitForExit();
+        Assert.True(ended, output.ToString());
         Assert.Equal(7, StartedWorkers().Count);
         Assert.Contains("Too many worker restarts, stopping Coordinator", output.ToString());
     }

@@ -6,6 +6,7 @@ using PriraTor.WebApps.Account.Profile;
 using PriraTor.WebApps.Administration.API.Models.Shared.Permissions.Models;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Authentication;
+using PriraTor.WebApps.Authorization.PermissionService;
 using MediatR;
 using Microsoft.Extensions.Logging;
 

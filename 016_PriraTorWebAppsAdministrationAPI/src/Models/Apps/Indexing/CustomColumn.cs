@@ -1,0 +1,17 @@
+using NJsonSchema.NewtonsoftJson.Converters;
+using Newtonsoft.Json;
+
+namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing;
+
+/// <summary>
+/// A column of an indexing list's detail view; Type names the kind of column and picks the subclass
+/// when read from JSON.
+/// </summary>
+[JsonConverter(typeof(JsonInheritanceConverter), "type")]
+[JsonInheritance("action", typeof(ActionColumn))]
+[JsonInheritance("status", typeof(StatusColumn))]
+[JsonInheritance("thumbnail", typeof(ThumbnailColumn))]
+public abstract class CustomColumn
+{
+    public abstract string Type { get; }
+}
