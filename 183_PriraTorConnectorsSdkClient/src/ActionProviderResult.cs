@@ -35,6 +35,11 @@ namespace PriraTor.Connectors.Sdk.Client
         Unauthorized = Unauthorised,
         // The Dropbox connector (211).
         AuthenticationFailed = Unauthorised,
+        // Names the Norvetra connector (140) maps its client results onto.
+        SUCCESS = Accepted,
+        ERROR = Error,
+        CANCELLED = Cancelled,
+        UNAUTHORISED = Unauthorised,
     }
 
     /// <summary>

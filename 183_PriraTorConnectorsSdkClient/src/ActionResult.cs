@@ -68,6 +68,16 @@ namespace PriraTor.Connectors.Sdk.Client
         ActionErrored = Error,
         // The DocuWare connector (148): the browse ended without a choice (cancelled).
         Abort = UserCancelled,
+        // Names the Norvetra connector (140) returns: a field filled (UPDATED, Changed), nothing chosen (IGNORED), a document sent (UPLOADED); FAILED as 244's below.
+        ERROR = Error,
+        CANCELLED = UserCancelled,
+        IGNORED = UserCancelled,
+        UNAUTHORISED = Unauthorised,
+        UPDATED = UserAccepted,
+        UPLOADED = UserAccepted,
+        Changed = UserAccepted,
+        // The name the DocuShare connector (244) returns when nothing was done.
+        NONE = UserCancelled,
     }
 
     /// <summary>

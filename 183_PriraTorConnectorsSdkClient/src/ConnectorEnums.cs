@@ -73,6 +73,8 @@ namespace PriraTor.Connectors.Sdk.Client
         // Names the Bellerio connector (093) uses: free entry; a value set through the browse button only.
         Normal = FreeFormEntry,
         ForceBrowse = ReadOnly,
+        // The Norvetra connector (140): the same, a value set through the browse button only.
+        ForceBrowseOnly = ReadOnly,
         // The name the IxmeVex connector (206) gives its list settings, whose value is chosen from the list.
         ComboBoxList = GuidedEntry,
         // The Azure Blob Storage connector (114): a list whose values are the system's own, chosen from it.

@@ -67,5 +67,10 @@ namespace PriraTor.Connectors.Sdk.Service
         // Names the DocuWare connector (148) uses.
         UNAUTHORISED = Unauthorised,
         FORBIDDEN = Forbidden,
+        // Names the DocuShare connector (244) maps its connect results to: forbidden, not found, login refused, other.
+        UnauthorisedOperation = Forbidden,
+        DataNotFound = NotFound,
+        AuthorisationInvalid = Unauthorised,
+        UnknownError = Error,
     }
 }

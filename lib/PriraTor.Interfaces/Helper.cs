@@ -53,5 +53,13 @@ namespace PriraTor.Interfaces
             System.Array.Resize(ref fields, length + 1);
             fields[length] = field;
         }
+
+        /// <summary>Appends a parameter to a plug-in's parameter array (CalneTix, 149, builds its KFI parameters so).</summary>
+        public void AddParameter(ref UserConfigurableParameter[] parameters, ref UserConfigurableParameter parameter)
+        {
+            var length = parameters?.Length ?? 0;
+            System.Array.Resize(ref parameters, length + 1);
+            parameters[length] = parameter;
+        }
     }
 }

@@ -166,6 +166,11 @@ namespace PriraTor.Interfaces
         New = Lookup,
         TextArea = MultiLineText,
         BrowseField = Custom,
+        // Names CalneTix (149) uses: a text value, a lookup list the user filters, a number, a file that exists.
+        Text = String,
+        LookupWithFilter = Lookup,
+        Number = Numeric,
+        ExistingFile = FilePath,
     }
 
     /// <summary>A connection or upload parameter a plug-in exposes for the user to set.</summary>

@@ -6,7 +6,7 @@ using PriraTor.WebApps.Administration.API.Requests.General;
 using PriraTor.WebApps.Administration.API.Requests.GlobalPlaceholders;
 using PriraTor.WebApps.Administration.API.Requests.Management.SearchService;
 using PriraTor.WebApps.Administration.API.Requests.Resources;
-using PriraTor.WebApps.Search.SearchService;
+using static PriraTor.WebApps.Search.SearchService;
 using MediatR;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;

@@ -24,6 +24,31 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
         public string OtherAdminUsers { get; set; }
         public bool ShowRiaSearchBox { get; set; }
         public int QueueScannerInterval { get; set; }
+
+        // The rest of the general settings the administration API (016) reads and writes: the RIA
+        // search default, the login page's help text, the home page (089's page permissions read
+        // it; 018 moves an older root-level section here) and front-end field editing.
+        public bool RiaSearchAllOnDefault { get; set; }
+        public bool ShowIntray { get; set; }
+        public string LoginHelpTextHtml { get; set; }
+        public GlobalMessageConfiguration GlobalMessageConfiguration { get; set; }
+        public HomePageSettings HomePageSettings { get; set; } = new HomePageSettings();
+        public bool EnableFrontEndFieldEditing { get; set; }
+    }
+
+    /// <summary>
+    /// Home page settings: whether anonymous users see the app pages.
+    /// </summary>
+    public class HomePageSettings
+    {
+        public bool ShowAppPagesForAnonymousUsers { get; set; }
+    }
+
+    /// <summary>
+    /// The site-wide message settings; no caller reads a member of it yet.
+    /// </summary>
+    public class GlobalMessageConfiguration
+    {
     }
 
     /// <summary>

@@ -28,20 +28,20 @@ public class Connector : IConnector, IConnectionTestFeature
     public void RegisterActions(IBasicContext context, IConnectorActions actions)
     {
         actions.RegisterType<IAsyncUploadDocument, DfaUpload>(() => new DfaUpload(this),
-            new ActionDescription(name: "DfaUpload", display_name: "Upload Metadata to DFA",
+            new ActionDescription(id: "DfaUpload", name: "Upload Metadata to DFA",
                 description: "Upload a Document to Digital Forms Assistant."));
 
         actions.RegisterType<IAsyncKfiBrowse, PageBrowse>(() => new PageBrowse(this),
-            new ActionDescription(name: "PageKfi", display_name: "Browse for Page", description: "Browse for a Page."));
+            new ActionDescription(id: "PageKfi", name: "Browse for Page", description: "Browse for a Page."));
         actions.RegisterType<IAsyncKfiBrowse, QueueTypeBrowse>(() => new QueueTypeBrowse(this),
-            new ActionDescription(name: "QueueTypeKfi", display_name: "Browse for Queue Type", description: "Browse for a Queue Type."));
+            new ActionDescription(id: "QueueTypeKfi", name: "Browse for Queue Type", description: "Browse for a Queue Type."));
         actions.RegisterType<IAsyncKfiBrowse, QueueBrowse>(() => new QueueBrowse(this),
-            new ActionDescription(name: "QueueKfi", display_name: "Browse for Queue", description: "Browse for a Queue."));
+            new ActionDescription(id: "QueueKfi", name: "Browse for Queue", description: "Browse for a Queue."));
 
         actions.RegisterType<IAsyncUploadDocument, RiaUpload>(() => new RiaUpload(this),
-            new ActionDescription(name: "RiaUpload", display_name: "Upload Document to RIA", description: "Upload a Document to Remote Indexing Assistant."));
+            new ActionDescription(id: "RiaUpload", name: "Upload Document to RIA", description: "Upload a Document to Remote Indexing Assistant."));
         actions.RegisterType<IRoutingOutputDocument, RiaRoutingOutput>(() => new RiaRoutingOutput(this),
-            new ActionDescription(name: "RiaRoutingOutput", display_name: "Route Output Document to RIA", description: "Output a Document to Remote Indexing Assistant using a Routing Output."));
+            new ActionDescription(id: "RiaRoutingOutput", name: "Route Output Document to RIA", description: "Output a Document to Remote Indexing Assistant using a Routing Output."));
     }
 
     public bool SettingDefinitions(IContext context, ISettings setting_definitions)
@@ -224,7 +224,7 @@ public class Connector : IConnector, IConnectionTestFeature
     /// Cancellation comes out as OperationCanceledException; every other failure comes back as
     /// (false, message).
     /// </summary>
-    public async Task<(bool isConnected, string errorMessage)> TestConnection(
+    public async Task<(bool, string)> TestConnection(
         IContext context,
         ISettings connection_settings,
         CancellationToken cancellation_token)

@@ -309,13 +309,13 @@ namespace PriraTor.Connectors.Norvetra.Library
               return ClientResult<IEnumerable<MetadataDefinitionModel>>.Ok(metadata ?? []);
           });
 
-        public Task<ClientResult<SavedForm>> CreateDfaFormAsync(string page_id, IMetadataCollection? metadata = null, System.Guid? campaign_id = null, string? notification_address = null, CancellationToken cancellation_token = default)
+        public Task<ClientResult<SavedForm>> CreateDfaFormAsync(string pageId, IMetadataCollection? fieldValues = null, System.Guid? campaignId = null, string? notifyAddress = null, CancellationToken cancellation_token = default)
         {
             return ClientCall(async () =>
             {
                 using FormsClient client = CreateFormsClient();
 
-                return ClientResult<SavedForm>.Ok(await client.CreatedSavedForm(page_id, notification_address, cancellation_token, metadata, campaign_id).ConfigureAwait(false));
+                return ClientResult<SavedForm>.Ok(await client.CreatedSavedForm(pageId, notifyAddress, cancellation_token, fieldValues, campaignId).ConfigureAwait(false));
             });
         }
     }

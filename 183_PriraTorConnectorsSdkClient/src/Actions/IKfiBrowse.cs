@@ -51,6 +51,10 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         // The Box connector (091): a value its browse dialog gives.
         Input = BrowseDialog,
         SingleLineText = BrowseDialog,
+        // The Norvetra connector (140): a moniker its browse dialog gives.
+        KfiFieldTypeString = BrowseDialog,
+        // The DocuShare connector's (244) lookup field: a value made by its lookup (it gives no list).
+        TextAllowOverride = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

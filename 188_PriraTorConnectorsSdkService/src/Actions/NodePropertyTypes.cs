@@ -16,5 +16,7 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         IdSearchable,
         // The name the ZalsaRen Affinity connector (124) uses for Text.
         String128 = Text,
+        // The name the DocuShare connector (244) uses for Boolean.
+        Bool = Boolean,
     }
 }

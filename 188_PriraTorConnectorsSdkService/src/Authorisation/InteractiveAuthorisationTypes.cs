@@ -14,5 +14,8 @@ namespace PriraTor.Connectors.Sdk.Service.Authorisation
         Native = Username,
         // The Melviria connector (228) has no interactive sign-in.
         Unknown = None
+        ,
+        // The DocuShare connector (244) asks for a user name and password.
+        UsernameAndPassword = Username
     }
 }

@@ -1,3 +1,4 @@
+using PriraTor.Desktop.UI.WinForms.Controls;
 namespace PriraTor.Desktop.Controls
 {
     /// <summary>

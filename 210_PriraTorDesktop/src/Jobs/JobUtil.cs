@@ -1,3 +1,4 @@
+using PriraTor.Desktop.Dialogs;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Abstractions.Progress;
 using PriraTor.Core.Common;

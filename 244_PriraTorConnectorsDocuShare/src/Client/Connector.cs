@@ -161,7 +161,7 @@ public class Connector : IConnector, IConnectionTestFeature
     /// Runs the same connect path as the actions use, so a passing test means those actions can
     /// connect with the same settings. The work is synchronous and is wrapped in a completed task.
     /// </summary>
-    public Task<(bool Success, string Message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+    public Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
     {
         try
         {

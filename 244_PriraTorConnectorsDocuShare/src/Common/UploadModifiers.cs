@@ -1,5 +1,3 @@
-using PriraTor.Connectors.DocuShare.Library.Utilities;
-
 namespace PriraTor.Connectors.DocuShare.Common;
 
 /// <summary>

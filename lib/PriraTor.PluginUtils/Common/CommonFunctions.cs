@@ -1,3 +1,4 @@
+// PriraTor.PluginUtils: shared helpers of the older plug-ins; follows 153 ValsaRo's own copy of this class.
 using System;
 using System.Collections.Generic;
 using System.Data;

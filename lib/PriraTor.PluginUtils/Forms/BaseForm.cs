@@ -1,3 +1,4 @@
+// PriraTor.PluginUtils: shared helpers of the older plug-ins; follows 153 ValsaRo's own copy of this class.
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -21,6 +22,17 @@ namespace PriraTor.PluginUtils.Forms
 		/// </summary>
 		protected SettingStores SettingsStore { get; set; }
 
+		/// <summary>The logger under the name the plug-ins' forms use.</summary>
+		protected PluginLogger _pluginLogger => PluginLogger;
+
+		/// <summary>For the designer: a form made so has no settings store or logger, and loads and saves nothing.</summary>
+		protected BaseForm()
+		{
+			PluginSettings = null!;
+			PluginLogger = null!;
+			InitializeComponent();
+		}
+
 		public BaseForm(PluginSettings settings, PluginLogger logger)
 		{
 			PluginSettings = settings;
@@ -36,7 +48,7 @@ namespace PriraTor.PluginUtils.Forms
 		/// </summary>
 		protected override void OnShown(EventArgs e)
 		{
-			if (!DesignMode)
+			if (!DesignMode && PluginSettings != null)
 			{
 				try
 				{
@@ -57,7 +69,7 @@ namespace PriraTor.PluginUtils.Forms
 		/// </summary>
 		protected override void OnClosing(CancelEventArgs e)
 		{
-			if (!DesignMode)
+			if (!DesignMode && PluginSettings != null)
 			{
 				try
 				{
@@ -75,13 +87,11 @@ namespace PriraTor.PluginUtils.Forms
 
 		private void InitializeComponent()
 		{
-			ComponentResourceManager resources = new ComponentResourceManager(typeof(BaseForm));
 			this.SuspendLayout();
 			// 
 			//BaseForm
 			//
 			ClientSize = new System.Drawing.Size(284, 262);
-			Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			Name = "BaseForm";
 			this.ResumeLayout(false);
 

@@ -32,89 +32,164 @@ public sealed class RouteTests : IDisposable
     [Fact]
     public async Task A_document_the_route_cannot_render_is_picked_up_and_its_copy_moved_to_the_routes_errors_folder()
     {
-        var input = Directory.CreateDirectory(Path.Combine(_root, "In")).FullName;
-        var output = Directory.CreateDirectory(Path.Combine(_root, "Out")).FullName;
-        var errors = Directory.CreateDirectory(Path.Combine(_root, "Errors")).FullName;
-        var common_data = Directory.CreateDirectory(Path.Combine(_root, "CommonData")).FullName;
-
-        // The start's own steps (RoutingConsole.Start / Initialise), up to where it loads the licence.
-        ApplicationInstance.SetApplicationInfo("PriraTor", ExecutableInfo.GetCurrent());
-        var logger = new ApplicationLoggerFactory(new NullEventLogPropertiesListener(), new ServerEventLoggersFactory()).Create("RouteTests");
-        var app_context = new AppContext { HasConsole = true, CommonDataFolder = common_data };
-        app_context.OnLoggingInitialised(logger, PriraTor.Core.AuthorityServer.AuthorityServerClientFactoryOptionsDefaults.ForServer());
-        var event_notifier = new EventNotifierWithLogging(logger, new NullEventNotifier());
-
-        var kfi = new KfiConfiguration { Name = "Invoice" };
-        kfi.Fields.Add(new KfiFieldConfiguration { Name = "Account", DefaultValue = "ACC42" });
-        var route = new RouteConfiguration
-        {
-            Name = "Invoices",
-            RoutingType = RoutingModes.KFI,
-            SourcePath = new PathSetting(input) { Value = input },
-            ErrorPath = new PathSetting(errors) { Value = errors },
-            SecondsToIgnoreFile = 0,
-        };
-        route.Kfi = new NamedObjectReference<KfiConfiguration> { Name = kfi.Name, Uid = kfi.Meta.Uid };
-        route.RoutingRules[0].TargetPath = new PathSetting(output) { Value = output };
-        route.RoutingRules[0].BaseFileName = "<Account>";
-        app_context.AppConfig = new ApplicationConfiguration();
-        app_context.AppConfig.Kfis.Add(kfi);
-        app_context.AppConfig.Routes.Add(route);
-        Assert.True(app_context.Initialise(new PriraTor.Core.Integrations.Connectors.NotSupportedDesktopSignInHandlerFactory(), new PriraTor.Core.Integrations.Connectors.NotSupportedWebView2EnvironmentFactory(), event_notifier));
-
-        var services = new ServiceCollection()
-            .AddCoreServices(app_context, new MutexCollection(logger), event_notifier, PriraTor.Core.Logging.LoggerFactory.Instance, logger)
-            .AddRoutingServerServices(logger)
-            .BuildServiceProvider();
-        using var scope = services.CreateScope();
-        var provider = scope.ServiceProvider;
+        using var run = new RouteRun(_root, RoutingModes.KFI);
 
         // A file of a type the route imports that no renderer can read.
-        File.WriteAllText(Path.Combine(input, "letter.png"), "not an image");
+        File.WriteAllText(Path.Combine(run.Input, "letter.png"), "not an image");
 
-        var metrics = new RouteServerMetrics();
-        metrics.Routes.Add(route.Name, new RouteMetrics(route.Name));
-        using var server_context = new RouteServerContext(metrics);
-        var events = new RoutingEventsAdapter(new RoutingEventBus(), metrics);
-        var aborting = new PriraTor.Core.Routing.Notifications.NotificationHandlerFactory(app_context, ApplicationInstance.ApplicationInfo, event_notifier, logger).CreateAbortingNotificationHandler();
-        var loop = new RouteLoop(app_context,
-            provider.GetRequiredService<PriraTor.Core.Documents.Persistence.IGlobalCountersService>(),
-            provider.GetRequiredService<PriraTor.Core.Kfis.Persistence.IKfiGlobalsService>(),
-            new RouteChainManager(new List<RouteUid>()), server_context, events, ApplicationInstance.Errors,
-            new PriraTor.Core.Abstractions.Progress.NullItemProgressFactory(logger), null!, aborting,
-            provider.GetRequiredService<IMediator>(), event_notifier,
-            provider.GetRequiredService<PriraTor.Core.Abstractions.IMemoryServices>(), logger);
-
-        // What Execute builds for the route before its licence check.
-        var errors_folder_path = ErrorsFolderPath.ForRoute(app_context, route, logger);
-        var error_counters = new ConsecutiveErrorCounters();
-        using var kfi_sessions = new PriraTor.Kfis.Session.KfiSessions();
-        var route_context = new PriraTor.Core.Routing.Contexts.RouteContext
-        {
-            Route = route,
-            Metrics = metrics.Routes[route.Name],
-            ItemProgressFactory = new PriraTor.Core.Abstractions.Progress.NullItemProgressFactory(logger),
-            EventNotifier = event_notifier,
-            KfiSessions = kfi_sessions,
-            AuditLogger = (PriraTor.Core.Routing.Logging.AuditLogger)Private("CreateAuditLogger").Invoke(loop, [route])!,
-            ErrorsFolderPath = errors_folder_path,
-            ErrorLogger = new PriraTor.Core.Routing.Logging.ErrorLogger(errors_folder_path, logger),
-            ConsecutiveErrorCounter = error_counters.ForRoute(route),
-        };
-        var integration_events = new IntegrationUnauthorisedAlertEventHandler(app_context, route, event_notifier, logger);
-        var acquire = Private("AcquireBatch");
-        var import_folder_options = Activator.CreateInstance(acquire.GetParameters()[6].ParameterType)!;
-
-        await (Task)acquire.Invoke(loop, [CancellationToken.None, null, route_context, route, integration_events, error_counters, import_folder_options])!;
+        await run.Acquire();
 
         // Import picked the file up, staged a copy in a batch, failed to render it and moved the copy
         // to the route's errors folder (a dated subfolder); the batch is deleted, nothing is left to
         // route and nothing reaches the output.
-        Assert.Null(route_context.BatchContext);
-        Assert.Empty(Directory.GetFiles(output));
-        var moved = Assert.Single(Directory.GetFiles(errors, "letter.png", SearchOption.AllDirectories));
+        Assert.Null(run.RouteContext.BatchContext);
+        Assert.Empty(Directory.GetFiles(run.Output));
+        var moved = Assert.Single(Directory.GetFiles(run.Errors, "letter.png", SearchOption.AllDirectories));
         Assert.Equal("not an image", File.ReadAllText(moved));
-        Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(common_data, "Batches")));
+        Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(run.CommonData, "Batches")));
+    }
+
+    [Fact]
+    public async Task A_tiff_document_is_picked_up_its_kfi_extracted_and_written_to_the_output_under_the_kfi_value()
+    {
+        using var run = new RouteRun(_root, RoutingModes.KnowledgeBase);
+        WriteTiff(Path.Combine(run.Input, "scan.tif"));
+        var fce = new System.Collections.Concurrent.ConcurrentQueue<string>();
+        AppDomain.CurrentDomain.FirstChanceException += (o, e) => fce.Enqueue(e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + e.Exception.StackTrace);
+
+        await run.Acquire();
+        Assert.True(run.RouteContext.BatchContext != null, string.Join("\n----\n", Directory.GetFiles(run.Errors, "*", SearchOption.AllDirectories).Select(f => f + "\n" + (f.EndsWith(".tif") ? "" : File.ReadAllText(f)))) + string.Join("\n=====\n", fce));
+        await (Task)Private("RouteBatch").Invoke(run.Loop, [CancellationToken.None, run.RouteContext, run.IntegrationEvents, run.Route])!;
+
+        Assert.Null(run.RouteContext.BatchContext);
+        Assert.Empty(Directory.GetFiles(run.Errors, "*", SearchOption.AllDirectories));
+        var written = Assert.Single(Directory.GetFiles(run.Output));
+        Assert.Equal("ACC42.tif", Path.GetFileName(written));
+    }
+
+    /// <summary>A one-page bitonal TIFF, 64 x 32 pixels.</summary>
+    private static void WriteTiff(string path)
+    {
+        using var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(path, "w");
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, 64);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH, 32);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.BITSPERSAMPLE, 1);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.SAMPLESPERPIXEL, 1);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PHOTOMETRIC, BitMiracle.LibTiff.Classic.Photometric.MINISWHITE);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.ROWSPERSTRIP, 32);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.XRESOLUTION, 200.0);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.YRESOLUTION, 200.0);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.RESOLUTIONUNIT, BitMiracle.LibTiff.Classic.ResUnit.INCH);
+        var row = new byte[8];
+        for (var y = 0; y < 32; y++)
+            tiff.WriteScanline(row, y);
+    }
+
+    /// <summary>
+    /// The context, services, route and loop the console start builds, and what Execute builds for the
+    /// route before its licence check.
+    /// </summary>
+    private sealed class RouteRun : IDisposable
+    {
+        private static readonly List<bool> Registered = new();
+        private readonly List<IDisposable> _owned = new();
+        public readonly string Input, Output, Errors, CommonData;
+        public readonly RouteConfiguration Route;
+        public readonly RouteLoop Loop;
+        public readonly PriraTor.Core.Routing.Contexts.RouteContext RouteContext;
+        public readonly IntegrationUnauthorisedAlertEventHandler IntegrationEvents;
+        private readonly ConsecutiveErrorCounters _errorCounters = new();
+
+        public RouteRun(string root, RoutingModes routing_type)
+        {
+            Input = Directory.CreateDirectory(Path.Combine(root, "In")).FullName;
+            Output = Directory.CreateDirectory(Path.Combine(root, "Out")).FullName;
+            Errors = Directory.CreateDirectory(Path.Combine(root, "Errors")).FullName;
+            CommonData = Directory.CreateDirectory(Path.Combine(root, "CommonData")).FullName;
+
+            // The engine stand-in behind the ImagXpress face (127) that the renderers create.
+            Drarivan.ImagXpressEngine.ImagXpressEngine.Install();
+
+            // The start's own steps (RoutingConsole.Start / Initialise), up to where it loads the licence.
+            ApplicationInstance.SetApplicationInfo("PriraTor", ExecutableInfo.GetCurrent());
+            var logger = new ApplicationLoggerFactory(new NullEventLogPropertiesListener(), new ServerEventLoggersFactory()).Create("RouteTests");
+            var app_context = new AppContext { HasConsole = true, CommonDataFolder = CommonData };
+            app_context.OnLoggingInitialised(logger, PriraTor.Core.AuthorityServer.AuthorityServerClientFactoryOptionsDefaults.ForServer());
+            var event_notifier = new EventNotifierWithLogging(logger, new NullEventNotifier());
+            // The start registers the licensing proxies and recognition engines once per process.
+            lock (Registered)
+            {
+                if (Registered.Count == 0)
+                    StartupCompositionRoot.RegisterCommonServices(logger, app_context.Startup);
+                Registered.Add(true);
+            }
+
+            var kfi = new KfiConfiguration { Name = "Invoice" };
+            kfi.Fields.Add(new KfiFieldConfiguration { Name = "Account", DefaultValue = "ACC42" });
+            Route = new RouteConfiguration
+            {
+                Name = "Invoices",
+                RoutingType = routing_type,
+                SourcePath = new PathSetting(Input) { Value = Input },
+                ErrorPath = new PathSetting(Errors) { Value = Errors },
+                SecondsToIgnoreFile = 0,
+            };
+            Route.Kfi = new NamedObjectReference<KfiConfiguration> { Name = kfi.Name, Uid = kfi.Meta.Uid };
+            Route.RoutingRules[0].TargetPath = new PathSetting(Output) { Value = Output };
+            Route.RoutingRules[0].BaseFileName = "<Account>";
+            app_context.AppConfig = new ApplicationConfiguration();
+            app_context.AppConfig.Kfis.Add(kfi);
+            app_context.AppConfig.Routes.Add(Route);
+            Assert.True(app_context.Initialise(new PriraTor.Core.Integrations.Connectors.NotSupportedDesktopSignInHandlerFactory(), new PriraTor.Core.Integrations.Connectors.NotSupportedWebView2EnvironmentFactory(), event_notifier));
+
+            var scope = new ServiceCollection()
+                .AddCoreServices(app_context, new MutexCollection(logger), event_notifier, PriraTor.Core.Logging.LoggerFactory.Instance, logger)
+                .AddRoutingServerServices(logger)
+                .BuildServiceProvider()
+                .CreateScope();
+            _owned.Add(scope);
+            var provider = scope.ServiceProvider;
+
+            var metrics = new RouteServerMetrics();
+            metrics.Routes.Add(Route.Name, new RouteMetrics(Route.Name));
+            var server_context = new RouteServerContext(metrics);
+            _owned.Add(server_context);
+            var kfi_sessions = new PriraTor.Kfis.Session.KfiSessions();
+            _owned.Add(kfi_sessions);
+            var events = new RoutingEventsAdapter(new RoutingEventBus(), metrics);
+            var aborting = new PriraTor.Core.Routing.Notifications.NotificationHandlerFactory(app_context, ApplicationInstance.ApplicationInfo, event_notifier, logger).CreateAbortingNotificationHandler();
+            Loop = new RouteLoop(app_context,
+                provider.GetRequiredService<PriraTor.Core.Documents.Persistence.IGlobalCountersService>(),
+                provider.GetRequiredService<PriraTor.Core.Kfis.Persistence.IKfiGlobalsService>(),
+                new RouteChainManager(new List<RouteUid>()), server_context, events, ApplicationInstance.Errors,
+                new PriraTor.Core.Abstractions.Progress.NullItemProgressFactory(logger), null!, aborting,
+                provider.GetRequiredService<IMediator>(), event_notifier,
+                provider.GetRequiredService<PriraTor.Core.Abstractions.IMemoryServices>(), logger);
+
+            var errors_folder_path = ErrorsFolderPath.ForRoute(app_context, Route, logger);
+            RouteContext = new PriraTor.Core.Routing.Contexts.RouteContext
+            {
+                Route = Route,
+                Metrics = metrics.Routes[Route.Name],
+                ItemProgressFactory = new PriraTor.Core.Abstractions.Progress.NullItemProgressFactory(logger),
+                EventNotifier = event_notifier,
+                KfiSessions = kfi_sessions,
+                AuditLogger = (PriraTor.Core.Routing.Logging.AuditLogger)Private("CreateAuditLogger").Invoke(Loop, [Route])!,
+                ErrorsFolderPath = errors_folder_path,
+                ErrorLogger = new PriraTor.Core.Routing.Logging.ErrorLogger(errors_folder_path, logger),
+                ConsecutiveErrorCounter = _errorCounters.ForRoute(Route),
+            };
+            IntegrationEvents = new IntegrationUnauthorisedAlertEventHandler(app_context, Route, event_notifier, logger);
+        }
+
+        public void Dispose() => _owned.ForEach(owned => owned.Dispose());
+
+        public Task Acquire()
+        {
+            var acquire = Private("AcquireBatch");
+            var import_folder_options = Activator.CreateInstance(acquire.GetParameters()[6].ParameterType)!;
+            return (Task)acquire.Invoke(Loop, [CancellationToken.None, null, RouteContext, Route, IntegrationEvents, _errorCounters, import_folder_options])!;
+        }
     }
 
     private static MethodInfo Private(string name) =>

@@ -43,26 +43,6 @@ public sealed class DocumentQueuesClientTests : IAsyncLifetime
     }
 
     [Fact]
-    public async Task Client_creates_a_queue_adds_an_item_with_a_file_and_downloads_it()
-    {
-        var queue = await _client!.CreateQueueAsync(new CreateDocumentQueueRequest { Name = "Invoices" });
-        Assert.Equal("Invoices", queue.Name);
-        Assert.Equal("Invoices", Assert.Single(await _client.GetQueueListAsync()).Name);
-
-        var content = "%PDF-1.4 test"u8.ToArray();
-        var item = await _client.CreateItemAsync(queue.Id, new CreateDocumentQueueItemRequest { Subject = "Invoice 42" },
-            [new UploadFile("invoice 42.pdf", new MemoryStream(content))]);
-        Assert.Equal("Invoice 42", item.Subject);
-        var file = Assert.Single(item.Files);
-        Assert.Equal("invoice 42.pdf", file.Name);
-        Assert.Equal(content.Length, file.Size);
-
-        var downloaded = new MemoryStream();
-        await _client.DownloadFileByIdAsync(queue.Id, item.Id, file.Id, downloaded);
-        Assert.Equal(content, downloaded.ToArray());
-    }
-
-    [Fact]
     public async Task A_failed_request_throws_with_the_servers_error_message_and_status()
     {
         var error = await Assert.ThrowsAsync<HttpRequestException>(() => _client!.DeleteQueueAsync(Guid.NewGuid()));

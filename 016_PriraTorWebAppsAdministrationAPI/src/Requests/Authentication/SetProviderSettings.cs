@@ -6,7 +6,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Authentication;
 /// <summary>
 /// Request to overwrite the sign-in provider settings with the given model.
 /// </summary>
-public class SetProviderSettings : IRequest
+public class SetProviderSettings : IRequest<Unit>
 {
     public SetProviderSettings(AdminAuthenticationSettings settings)
     {

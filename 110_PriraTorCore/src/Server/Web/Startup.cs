@@ -1,8 +1,9 @@
 // Written for the build (not shipped; no part declares the routing server's web host): the web API the
 // routing service (RouteService) hosts on ServerSettings.BaseAddress when EnableWebService is set. It answers
 // from the running route server: identification, status, metrics, routes and the file log settings, as the
-// models of the server API contracts (163). Calls need the service API key when one is set. Document queues
-// (130's client) and the connection-profile/token endpoints are not served (see the build notes).
+// models of the server API contracts (163), and the document queues of 130's client (api/queues, kept by the
+// DocumentQueueStore in ServiceConfiguration.DocumentQueues). Calls need the service API key when one is set. The
+// connection-profile/token endpoints are not served (see the build notes).
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -12,7 +13,9 @@ using Microsoft.Extensions.Logging;
 using PriraTor.Integrations.TokenServices.Persistence;
 using PriraTor.Routing;
 using PriraTor.Server.Api.Contracts.Models;
+using PriraTor.Server.Api.Contracts.Requests;
 using PriraTor.Server.Api.Contracts.Responses;
+using PriraTor.Server.DocumentQueues;
 using PriraTor.Server.Events;
 using PriraTor.Server.Metrics;
 using PriraTor.Core.Server.Web.ConnectionProfiles;
@@ -21,13 +24,6 @@ using PriraTor.WebServices.Authentication.ApiKey;
 using Route = PriraTor.Server.Api.Contracts.Models.Route;
 
 namespace PriraTor.Server.Web;
-
-public sealed class DocumentQueuesConfiguration
-{
-    public string SqliteDatabasePath { get; init; } = string.Empty;
-    public string FileStoreDirectory { get; init; } = string.Empty;
-    public TimeSpan ClaimsExpireAfter { get; init; }
-}
 
 public sealed class ServiceConfiguration
 {
@@ -56,6 +52,7 @@ public sealed class Startup
     private readonly IConnectionProfileRepository _connectionProfileRepository;
     private readonly ITokenRepositoryFactory _tokenRepositoryFactory;
     private readonly object _tokenManagerServiceFactory;
+    private readonly DocumentQueueStore _documentQueues;
 
     public Startup(ILogger logger, ServiceConfiguration configuration, IFileLogger file_logger, IServerIdentification identification,
         IRouteServer route_server, IRouteStore route_store, IRouteImportFolderProvider import_folder_provider, IRoutePathsProvider paths_provider,
@@ -78,6 +75,7 @@ public sealed class Startup
         _connectionProfileRepository = connection_profile_repository;
         _tokenRepositoryFactory = token_repository_factory;
         _tokenManagerServiceFactory = token_manager_service_factory;
+        _documentQueues = new DocumentQueueStore(configuration.DocumentQueues);
     }
 
     private bool RequiresApiKey => !string.IsNullOrEmpty(_configuration.AuthenticationOptions.ServiceApiKey);
@@ -130,6 +128,7 @@ public sealed class Startup
                 LogDirectory = _fileLogger.LogDirectory,
                 CurrentFilePath = _fileLogger.CurrentFilePath
             });
+            MapDocumentQueues(endpoints);
         });
         _logger.LogInformation("Routing web API configured for server {Name}", _identification.Name);
     }
@@ -147,6 +146,89 @@ public sealed class Startup
             builder.RequireAuthorization();
         }
     }
+
+    private void MapDocumentQueues(IEndpointRouteBuilder endpoints)
+    {
+        Secure(endpoints.MapPost("api/queues", async (HttpContext context) =>
+        {
+            var request = await ReadJsonAsync<CreateDocumentQueueRequest>(context.Request.Body);
+            return request is null ? Error(StatusCodes.Status400BadRequest, "Invalid queue request")
+                : Results.Json(_documentQueues.CreateQueue(request.Name), JsonOptions, statusCode: StatusCodes.Status201Created);
+        }));
+        Secure(endpoints.MapGet("api/queues", () =>
+            Results.Json(new ApiCollectionResponse<DocumentQueue>(_documentQueues.GetQueues()), JsonOptions)));
+        Secure(endpoints.MapGet("api/queues/{queue_id:guid}", (Guid queue_id) =>
+            _documentQueues.GetQueue(queue_id) is { } queue ? Results.Json(queue, JsonOptions) : QueueNotFound()));
+        Secure(endpoints.MapDelete("api/queues/{queue_id:guid}", (Guid queue_id) =>
+            _documentQueues.DeleteQueue(queue_id) ? Results.NoContent() : QueueNotFound()));
+
+        Secure(endpoints.MapPost("api/queues/{queue_id:guid}/items", async (Guid queue_id, HttpContext context) =>
+        {
+            if (!context.Request.HasFormContentType)
+            {
+                return Error(StatusCodes.Status400BadRequest, "Expected multipart form content");
+            }
+            var form = await context.Request.ReadFormAsync(context.RequestAborted);
+            var request = await ReadJsonAsync<CreateDocumentQueueItemRequest>(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(form["item"].ToString())));
+            if (request is null)
+            {
+                return Error(StatusCodes.Status400BadRequest, "Invalid item request");
+            }
+            var files = form.Files.Where(f => f.Name == "file").Select(f => (f.FileName, f.OpenReadStream())).ToList();
+            var item = await _documentQueues.CreateItemAsync(queue_id, request.Subject, files, context.RequestAborted);
+            return item is null ? QueueNotFound() : Results.Json(item, JsonOptions, statusCode: StatusCodes.Status201Created);
+        }));
+        Secure(endpoints.MapGet("api/queues/{queue_id:guid}/items", (Guid queue_id) =>
+            _documentQueues.GetItems(queue_id) is { } items
+                ? Results.Json(new ApiCollectionResponse<DocumentQueueItem>(items), JsonOptions) : QueueNotFound()));
+        Secure(endpoints.MapGet("api/queues/{queue_id:guid}/items/{item_id:guid}", (Guid queue_id, Guid item_id) =>
+            _documentQueues.GetItem(queue_id, item_id) is { } item ? Results.Json(item, JsonOptions) : ItemNotFound()));
+        Secure(endpoints.MapDelete("api/queues/{queue_id:guid}/items/{item_id:guid}", (Guid queue_id, Guid item_id, Guid claim_id) =>
+            _documentQueues.DeleteItem(queue_id, item_id, claim_id) switch
+            {
+                DeleteItemResult.Deleted => Results.NoContent(),
+                DeleteItemResult.NotClaimed => Error(StatusCodes.Status409Conflict, "Item is not held by this claim"),
+                _ => ItemNotFound()
+            }));
+        Secure(endpoints.MapGet("api/queues/{queue_id:guid}/items/{item_id:guid}/files/{file_id:guid}", (Guid queue_id, Guid item_id, Guid file_id) =>
+            _documentQueues.OpenFile(queue_id, item_id, file_id) is { } file
+                ? Results.Stream(file.Content, "application/octet-stream", file.Name) : Error(StatusCodes.Status404NotFound, "File not found")));
+
+        Secure(endpoints.MapPost("api/queues/{queue_id:guid}/items/{item_id:guid}/claim", (Guid queue_id, Guid item_id) =>
+            _documentQueues.ClaimItem(queue_id, item_id) is { } claim ? Results.Json(claim, JsonOptions)
+                : Error(StatusCodes.Status404NotFound, "Item not found or already claimed")));
+        Secure(endpoints.MapPost("api/queues/{queue_id:guid}/claims", (Guid queue_id) =>
+            _documentQueues.ClaimNextItem(queue_id) is { } claim ? Results.Json(claim, JsonOptions)
+                : Error(StatusCodes.Status404NotFound, "No unclaimed item in the queue")));
+        Secure(endpoints.MapDelete("api/queues/{queue_id:guid}/claims/{claim_id:guid}", (Guid queue_id, Guid claim_id) =>
+            _documentQueues.ReleaseClaim(queue_id, claim_id) ? Results.NoContent() : Error(StatusCodes.Status404NotFound, "Claim not found")));
+    }
+
+    private void Secure(IEndpointConventionBuilder builder)
+    {
+        if (RequiresApiKey)
+        {
+            builder.RequireAuthorization();
+        }
+    }
+
+    private static async Task<T?> ReadJsonAsync<T>(Stream body) where T : class
+    {
+        try
+        {
+            return await JsonSerializer.DeserializeAsync<T>(body, JsonOptions);
+        }
+        catch (JsonException)
+        {
+            return null;
+        }
+    }
+
+    private static IResult Error(int status_code, string message) => Results.Json(new ApiError(message), JsonOptions, statusCode: status_code);
+
+    private static IResult QueueNotFound() => Error(StatusCodes.Status404NotFound, "Queue not found");
+
+    private static IResult ItemNotFound() => Error(StatusCodes.Status404NotFound, "Item not found");
 
     private ServerIdentificationDto Identification() => new()
     {

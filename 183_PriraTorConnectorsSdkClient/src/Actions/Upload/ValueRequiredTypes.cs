@@ -32,5 +32,7 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         RequiredAlphabetic = SystemMandatory,
         // The FentaRen Altus ECM connector (145): required of the user for the import.
         RequiredForImport = UserMandatory,
+        // The DocuShare connector (244): required of the user before the document is stored.
+        RequiredOnStore = UserMandatory,
     }
 }

@@ -1,3 +1,4 @@
+using PriraTor.Core.Jobs.Managers;
 using PriraTor.Core.Documents;
 using PriraTor.Core.Jobs.Output;
 using PriraTor.Documents;

@@ -1,3 +1,4 @@
+using PriraTor.Core.Jobs.Managers;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Abstractions.Integrations;
 using PriraTor.Core.Jobs.Output;

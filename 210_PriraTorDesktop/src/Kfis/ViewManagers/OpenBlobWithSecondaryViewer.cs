@@ -1,3 +1,4 @@
+using AppContext = PriraTor.Core.Common.AppContext;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Abstractions.Progress;
 using PriraTor.Core.Documents.ImportRendering;

@@ -1,3 +1,4 @@
+using AppContext = PriraTor.Core.Common.AppContext;
 using PriraTor.Core.Kfis.ViewManagers;
 using PriraTor.Desktop.Kfis.UI.WinForms;
 using PriraTor.Text.Spelling;

@@ -1,3 +1,4 @@
+using AppContext = PriraTor.Core.Common.AppContext;
 using Models = PriraTor.Configuration.Models;
 
 namespace PriraTor.Desktop.Settings.ImportExport;

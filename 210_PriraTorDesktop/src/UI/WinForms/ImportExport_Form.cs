@@ -1,3 +1,4 @@
+using PriraTor.Desktop.UI.WinForms;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -65,6 +65,29 @@ internal class DocumentAndCollectionSearchProvider(Connector connector) : ISearc
         }
     }
 
+    /// <summary>
+    /// Offers the search type chosen in the action settings, with the fields SearchNodesAsync maps
+    /// to the library's search types; any other field id is searched as a custom property.
+    /// </summary>
+    public Task<GetSearchTypesResult> GetSearchTypesAsync(IContext context, ISettings connection_settings, ClientAuthorisation client_authorisation, ISettings search_settings, CancellationToken cancellation_token)
+    {
+        var settings = LoadSettings(search_settings);
+        string type_id = string.IsNullOrEmpty(settings.SearchType) ? SEARCH_TYPE_DOCUMENT : settings.SearchType;
+        FilterOperators[] operators = [FilterOperators.Contains, FilterOperators.StartsWith, FilterOperators.EndsWith, FilterOperators.EqualTo];
+        var fields = new List<SearchField>
+        {
+            new("displayname", "Title", operators),
+            new("content", "Content", operators),
+            new("document", "File Name", operators),
+            new("getcontenttype", "File Type", [FilterOperators.EqualTo]),
+            new("keywords", "Keywords", operators),
+            new("entityowner", "Owner", operators),
+            new("creationdate", "Created", [FilterOperators.EqualTo]),
+            new("getlastmodified", "Modified", [FilterOperators.EqualTo]),
+        };
+        return Task.FromResult(new GetSearchTypesResult(Sdk.Service.StatusCodes.Ok, new[] { new SearchType(type_id, type_id, fields) }));
+    }
+
     public Task<SearchNodesResult> SearchNodesAsync(IContext context, ISettings connection_settings, ClientAuthorisation client_authorisation, ISettings search_settings, Sdk.Service.Actions.Search.SearchQuery search_query, string? parent_id, CancellationToken cancellation_token)
     {
         SearchParameter MakeSearchParameter(Sdk.Service.Actions.Search.SearchFilter search_filter)

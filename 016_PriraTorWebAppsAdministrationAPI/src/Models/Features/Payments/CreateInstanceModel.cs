@@ -1,4 +1,3 @@
-using PriraTor.WebApps.API.Models;
 
 namespace PriraTor.WebApps.Administration.API.Models.Features.Payments
 {

@@ -1,6 +1,5 @@
 using System;
 using PriraTor.WebApps.API.Contracts.Shared.Metadata;
-using PriraTor.WebApps.API.Models;
 
 namespace PriraTor.WebApps.Administration.API.Models.Features.Payments
 {

@@ -4,7 +4,7 @@ using MediatR;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Authentication.Handlers;
 
-public class SetProviderSettingsHandler : IRequestHandler<SetProviderSettings>
+public class SetProviderSettingsHandler : IRequestHandler<SetProviderSettings, Unit>
 {
     private readonly SettingsManager _settingsManager;
     private readonly IEncryptionHelper _encryption;

@@ -1,3 +1,4 @@
+using Drarivan.NotateXpressSdk;
 using PriraTor.Desktop.Common;
 using PriraTor.Desktop.UI.WinForms;
 

@@ -1,3 +1,4 @@
+using PriraTor.Core.Integrations.Wrappers;
 using System;
 using System.ComponentModel;
 using System.Drawing;

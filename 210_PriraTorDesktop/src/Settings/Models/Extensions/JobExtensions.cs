@@ -1,3 +1,4 @@
+using AppContext = PriraTor.Core.Common.AppContext;
 namespace PriraTor.Desktop.Settings.Models.Extensions;
 
 internal static class JobExtensions

@@ -1,3 +1,4 @@
+using PriraTor.Documents.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

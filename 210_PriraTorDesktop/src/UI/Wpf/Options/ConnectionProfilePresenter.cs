@@ -1,3 +1,4 @@
+using PriraTor.RestSync.Api.Models;
 using System.ComponentModel;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Integrations;

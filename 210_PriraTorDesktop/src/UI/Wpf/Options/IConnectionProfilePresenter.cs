@@ -1,3 +1,4 @@
+using PriraTor.RestSync.Api.Models;
 using PriraTor.Configuration.Models;
 
 namespace PriraTor.Desktop.UI.Wpf.Options

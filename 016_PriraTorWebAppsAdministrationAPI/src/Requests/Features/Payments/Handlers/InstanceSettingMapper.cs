@@ -6,6 +6,7 @@ using PriraTor.WebApps.Administration.Payments;
 using PriraTor.WebApps.Payments.Settings;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using Serilog;
+using SettingValue = PriraTor.WebApps.Administration.API.Models.Features.Payments.SettingValue;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Features.Payments.Handlers;
 

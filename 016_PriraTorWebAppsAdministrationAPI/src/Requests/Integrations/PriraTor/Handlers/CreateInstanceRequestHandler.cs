@@ -6,6 +6,7 @@ using PriraTor.WebApps.Administration.API.Models.Integrations.PriraTor;
 using PriraTor.WebApps.Integrations.PriraTor;
 using MediatR;
 using PriraTorIntegration = PriraTor.WebApps.Integrations.PriraTor.Instance;
+using Instance = PriraTor.WebApps.Administration.API.Models.Integrations.PriraTor.Instance;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Integrations.PriraTor.Handlers;
 

@@ -3,6 +3,7 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using PriraTor.WebApps.Integrations.Authentication.OAuth;
+using PriraTor.WebApps.Integrations.BRILELIN;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using PriraTor.WebApps.Session;
 using MediatR;

@@ -107,6 +107,12 @@ namespace PriraTor.Connectors.Sdk.Core
         Initial = DocumentId,
         // The Dropbox connector (211) adds the stored file's id with this.
         Id = DocumentId,
+        // The Norvetra connector (140) adds the created item's id or form token with these.
+        PRIMARY_KEY = DocumentId,
+        SearchableHyperlink = DocumentId,
+        Referral = DocumentId,
+        // The DocuShare connector (244) gives the stored document's id.
+        External = DocumentId,
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor;
 
+using PriraTor.Core.Integrations.Wrappers;
 using System.Collections.Generic;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Common;

@@ -1,4 +1,5 @@
 #nullable disable
+using PriraTor.Core.Integrations.Wrappers;
 using System;
 using System.Collections.Generic;
 using System.Data;

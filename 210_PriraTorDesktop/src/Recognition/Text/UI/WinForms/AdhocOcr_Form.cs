@@ -1,3 +1,4 @@
+using PriraTor.Desktop.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.IO;

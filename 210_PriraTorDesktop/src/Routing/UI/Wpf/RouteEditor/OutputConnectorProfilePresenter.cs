@@ -1,3 +1,4 @@
+using PriraTor.Core.Integrations.Wrappers;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Common;
 using PriraTor.Core.Environment;

@@ -1,3 +1,4 @@
+using PriraTor.Core.Integrations.Wrappers;
 using PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.ViewModels;
 using PriraTor.Core.Common;
 using PriraTor.Core.Integrations;

@@ -1,3 +1,4 @@
+using PriraTor.Desktop.Barcodes.UI.WinForms;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

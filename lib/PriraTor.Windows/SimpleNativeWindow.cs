@@ -2,7 +2,7 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-namespace PriraTor.Windows.Native;
+namespace PriraTor.Windows;
 
 /// <summary>
 /// Wraps a raw window handle so it can be passed where Windows Forms expects an owner window.
