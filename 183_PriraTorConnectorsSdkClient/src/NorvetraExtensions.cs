@@ -22,6 +22,17 @@ namespace PriraTor.Connectors.Sdk.Client
             => settings.AddBrowseSetting(id, displayname, tooltip, ConnectorBrowseButtons.CustomBrowseButton);
     }
 
+    /// <summary>
+    /// Result codes the Norvetra connector's page browse (140) gives as ActionResult: done, closed without a
+    /// choice, and a failure that stops the job.
+    /// </summary>
+    public enum ReturnCode
+    {
+        Success = ActionResult.UserAccepted,
+        UserInputAborted = ActionResult.UserCancelled,
+        ActionAbortWorkflow = ActionResult.Halt,
+    }
+
     /// <summary>Field type names the Norvetra connector (140) gives its upload fields.</summary>
     public static class SdkFieldTypes
     {

@@ -19,6 +19,15 @@ namespace PriraTor.Connectors.Sdk.Service
 		}
 
 		/// <summary>
+		/// The form the DocuShare connector (244) calls with a named message: the same as the
+		/// (status_code, error_message) constructor.
+		/// </summary>
+		public ActionResult(StatusCodes status_code, string? message, bool message_is_error = true)
+			:this(status_code, SingleOrNullErrorMessages(message))
+		{
+		}
+
+		/// <summary>
 		/// Errors keeps the caller's sequence as given, so changes made to it afterwards show
 		/// through.
 		/// </summary>

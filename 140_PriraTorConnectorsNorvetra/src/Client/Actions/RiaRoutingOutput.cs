@@ -345,5 +345,9 @@ namespace PriraTor.Connectors.Norvetra.Client.Actions
         public Guid? StageId { get; set; }
 
         public Guid? ItemId { get; set; }
+
+        /// <summary>True when a destination is named: a stage, queue, queue type, queue name, page or item.</summary>
+        public bool AnyConfigured() => StageId.HasValue || QueueId.HasValue || QueueTypeId.HasValue || !string.IsNullOrWhiteSpace(QueueByName)
+            || !string.IsNullOrWhiteSpace(PageId) || ItemId.HasValue;
     }
 }

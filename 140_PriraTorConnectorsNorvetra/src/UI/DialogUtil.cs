@@ -1,0 +1,20 @@
+using PriraTor.Connectors.Sdk.Client;
+using PriraTor.Integrations.UI.BrowseWindow;
+
+namespace PriraTor.Connectors.Norvetra.UI;
+
+internal static class DialogUtil
+{
+    /// <summary>
+    /// Shows the application's browse window over the mediator, opened at root_folder_id, and gives the chosen
+    /// item's object, or null when the window was not confirmed or the item holds another kind of object.
+    /// </summary>
+    public static TReturnType? ShowBrowseWindow<TReturnType>(this IContext context, IBrowseWindowBaseMediator mediator,
+        string? root_folder_id, IBrowseWindowSettings browse_window_settings) where TReturnType : class
+    {
+        var (result, item) = context.GetService<IBrowseWindowService>()
+            .ShowBrowseWindow(mediator, root_folder_id, context.OwnerWindowHandle, browse_window_settings);
+
+        return result == ActionResult.Success ? item?.BaseObject as TReturnType : null;
+    }
+}
