@@ -52,7 +52,7 @@ public sealed class RouteTests : IDisposable
     [Fact]
     public async Task A_tiff_document_is_picked_up_its_kfi_extracted_and_written_to_the_output_under_the_kfi_value()
     {
-        using var run = new RouteRun(_root, RoutingModes.KnowledgeBase);
+        using var run = new RouteRun(_root, RoutingModes.KnowledgeBase, new NoUnlock());
         WriteTiff(Path.Combine(run.Input, "scan.tif"));
         var fce = new System.Collections.Concurrent.ConcurrentQueue<string>();
         AppDomain.CurrentDomain.FirstChanceException += (o, e) => fce.Enqueue(e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + e.Exception.StackTrace);
@@ -65,6 +65,17 @@ public sealed class RouteTests : IDisposable
         Assert.Empty(Directory.GetFiles(run.Errors, "*", SearchOption.AllDirectories));
         var written = Assert.Single(Directory.GetFiles(run.Output));
         Assert.Equal("ACC42.tif", Path.GetFileName(written));
+    }
+
+    /// <summary>
+    /// Begins behind the engines' unlock: Core's own licensing sets keys the engines refuse, which
+    /// fails every render (the test above). This leaves each engine as created, without a key.
+    /// </summary>
+    private sealed class NoUnlock : IExternalLicensing
+    {
+        public void Unlock(Drarivan.ImagXpressSdk.ImagXpress imagxpress) { }
+        public void Unlock(Drarivan.ScanFixXpressSdk.ScanFix scanfix) { }
+        public void Unlock(Drarivan.PrintProSdk.PrintPro printpro) { }
     }
 
     /// <summary>A one-page bitonal TIFF, 64 x 32 pixels.</summary>
@@ -100,7 +111,7 @@ public sealed class RouteTests : IDisposable
         public readonly IntegrationUnauthorisedAlertEventHandler IntegrationEvents;
         private readonly ConsecutiveErrorCounters _errorCounters = new();
 
-        public RouteRun(string root, RoutingModes routing_type)
+        public RouteRun(string root, RoutingModes routing_type, IExternalLicensing licensing = null)
         {
             Input = Directory.CreateDirectory(Path.Combine(root, "In")).FullName;
             Output = Directory.CreateDirectory(Path.Combine(root, "Out")).FullName;
@@ -123,6 +134,7 @@ public sealed class RouteTests : IDisposable
                     StartupCompositionRoot.RegisterCommonServices(logger, app_context.Startup);
                 Registered.Add(true);
             }
+            ExternalLicensingProxy.RegisterProxy(licensing ?? new ExternalLicensing());
 
             var kfi = new KfiConfiguration { Name = "Invoice" };
             kfi.Fields.Add(new KfiFieldConfiguration { Name = "Account", DefaultValue = "ACC42" });
