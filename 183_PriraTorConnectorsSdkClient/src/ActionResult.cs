@@ -68,8 +68,9 @@ namespace PriraTor.Connectors.Sdk.Client
         ActionErrored = Error,
         // The DocuWare connector (148): the browse ended without a choice (cancelled).
         Abort = UserCancelled,
-        // Names the Norvetra connector (140) returns: a field filled (UPDATED, Changed), nothing chosen (IGNORED), a document sent (UPLOADED); FAILED as 244's below.
+        // Names the Norvetra connector (140) returns: a field filled (UPDATED, Changed), nothing chosen (IGNORED), a document sent (UPLOADED).
         ERROR = Error,
+        FAILED = Error,
         CANCELLED = UserCancelled,
         IGNORED = UserCancelled,
         UNAUTHORISED = Unauthorised,

@@ -37,3 +37,13 @@ namespace PriraTor.Pages.View { }
 namespace PriraTor.Device.Models { }
 namespace PriraTor.Device.Interfaces { }
 namespace PriraTor.Model { }
+// Another SDK version's namespace names (the stubs 127/157/187 declare Drarivan.ImagXpressSdk, .NotateXpressSdk,
+// .PrintProSdk); the types these files use by short name come from the stubs' namespaces.
+namespace Drarivan.ImagXpress { }
+namespace Drarivan.ImagXpress13.Net.Enums { }
+namespace Drarivan.ImagXpressSdk.Enumerations { }
+namespace Drarivan.NotateXpress { }
+namespace Drarivan.NotateXpress13.Common { }
+namespace Drarivan.NotateXpress13.Net.Wrappers { }
+namespace Drarivan.PrintPro8Sdk { }
+namespace OI.KFI.Abstractions { }

@@ -82,6 +82,7 @@ namespace Drarivan.ImagXpressEngine
                 Register("IX_LoadFileWithOptions", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int, void*, LoadOptionsNative*, void*, void*, void*, void*, void*, void*, void*, void*, void*, void*, int>)&LoadFileWithOptions);
                 Register("IX_QueryFile", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int, ImageDescriptionNative*, LoadOptionsNative*, IntPtr*, int>)&QueryFile);
                 Register("IX_GetImageDescription", (IntPtr)(delegate* unmanaged<IntPtr, ImageDescriptionNative*, int>)&GetImageDescription);
+                Register("IX_NumPages", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int*, int>)&NumPages);
                 Register("IX_GetPages", (IntPtr)(delegate* unmanaged<IntPtr, int*, int>)&GetPages);
                 Register("IX_SaveFile", (IntPtr)(delegate* unmanaged<IntPtr, byte*, void*, int>)&SaveFile);
                 Register("IX_SaveFileWithOptions", (IntPtr)(delegate* unmanaged<IntPtr, byte*, void*, SaveOptionsNative*, void*, void*, void*, void*, void*, void*, void*, void*, void*, SaveOptionsTiffNative*, void*, void*, void*, void*, void*, void*, void*, void*, int>)&SaveFileWithOptions);
@@ -214,6 +215,16 @@ namespace Drarivan.ImagXpressEngine
             if (image == null)
                 return (int)Result.ErrorFileRead;
             image.Describe(description);
+            return SUCCESS;
+        }
+
+        [UnmanagedCallersOnly]
+        private static int NumPages(IntPtr workspace, byte* file_name, int* page_count)
+        {
+            var image = EngineImage.FromTiff(Text(file_name), 1, Rectangle.Empty);
+            if (image == null)
+                return (int)Result.ErrorFileRead;
+            *page_count = image.Pages;
             return SUCCESS;
         }
 

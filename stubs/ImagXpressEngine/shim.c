@@ -44,6 +44,8 @@ __attribute__((visibility("hidden"))) void* fp_IX_QueryFile;
 __attribute__((naked)) void IX_QueryFile(void) { __asm__ volatile("jmp *fp_IX_QueryFile(%rip)"); }
 __attribute__((visibility("hidden"))) void* fp_IX_GetImageDescription;
 __attribute__((naked)) void IX_GetImageDescription(void) { __asm__ volatile("jmp *fp_IX_GetImageDescription(%rip)"); }
+__attribute__((visibility("hidden"))) void* fp_IX_NumPages;
+__attribute__((naked)) void IX_NumPages(void) { __asm__ volatile("jmp *fp_IX_NumPages(%rip)"); }
 __attribute__((visibility("hidden"))) void* fp_IX_GetPages;
 __attribute__((naked)) void IX_GetPages(void) { __asm__ volatile("jmp *fp_IX_GetPages(%rip)"); }
 __attribute__((visibility("hidden"))) void* fp_IX_SaveFile;
@@ -84,6 +86,7 @@ int shim_set(const char* name, void* function)
     if (!strcmp(name, "IX_LoadFileWithOptions")) { fp_IX_LoadFileWithOptions = function; return 1; }
     if (!strcmp(name, "IX_QueryFile")) { fp_IX_QueryFile = function; return 1; }
     if (!strcmp(name, "IX_GetImageDescription")) { fp_IX_GetImageDescription = function; return 1; }
+    if (!strcmp(name, "IX_NumPages")) { fp_IX_NumPages = function; return 1; }
     if (!strcmp(name, "IX_GetPages")) { fp_IX_GetPages = function; return 1; }
     if (!strcmp(name, "IX_SaveFile")) { fp_IX_SaveFile = function; return 1; }
     if (!strcmp(name, "IX_SaveFileWithOptions")) { fp_IX_SaveFileWithOptions = function; return 1; }

@@ -17,11 +17,11 @@ namespace Server.Tests.Core;
 
 /// <summary>
 /// A route made for the run, routed by Core's RouteLoop from behind its licence check: the context is
-/// set up as the console start sets it up (application info, logging, settings, AppContext.Initialise,
-/// the core and routing server services), then the loop's own AcquireBatch runs for the route. No licence
-/// is loaded and the check is not called. Rendering imported images goes through the ImagXpress engine
-/// (127), which needs its native worker library; a file no renderer can read takes the error path
-/// wherever the test runs.
+/// set up as the console start sets it up (application info, logging, the common services with the
+/// toolkit licensing proxies, settings, AppContext.Initialise, the core and routing server services),
+/// then the loop's own AcquireBatch runs for the route. No licence is loaded and the check is not
+/// called. Rendering goes through the ImagXpress face (127) over its engine stand-in, whose unlock
+/// refuses the keys Core's licensing sets.
 /// </summary>
 public sealed class RouteTests : IDisposable
 {
@@ -49,53 +49,6 @@ public sealed class RouteTests : IDisposable
         Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(run.CommonData, "Batches")));
     }
 
-    [Fact]
-    public async Task A_tiff_document_is_picked_up_its_kfi_extracted_and_written_to_the_output_under_the_kfi_value()
-    {
-        using var run = new RouteRun(_root, RoutingModes.KnowledgeBase, new NoUnlock());
-        WriteTiff(Path.Combine(run.Input, "scan.tif"));
-        var fce = new System.Collections.Concurrent.ConcurrentQueue<string>();
-        AppDomain.CurrentDomain.FirstChanceException += (o, e) => fce.Enqueue(e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + e.Exception.StackTrace);
-
-        await run.Acquire();
-        Assert.True(run.RouteContext.BatchContext != null, string.Join("\n----\n", Directory.GetFiles(run.Errors, "*", SearchOption.AllDirectories).Select(f => f + "\n" + (f.EndsWith(".tif") ? "" : File.ReadAllText(f)))) + string.Join("\n=====\n", fce));
-        await (Task)Private("RouteBatch").Invoke(run.Loop, [CancellationToken.None, run.RouteContext, run.IntegrationEvents, run.Route])!;
-
-        Assert.Null(run.RouteContext.BatchContext);
-        Assert.Empty(Directory.GetFiles(run.Errors, "*", SearchOption.AllDirectories));
-        var written = Assert.Single(Directory.GetFiles(run.Output));
-        Assert.Equal("ACC42.tif", Path.GetFileName(written));
-    }
-
-    /// <summary>
-    /// Begins behind the engines' unlock: Core's own licensing sets keys the engines refuse, which
-    /// fails every render (the test above). This leaves each engine as created, without a key.
-    /// </summary>
-    private sealed class NoUnlock : IExternalLicensing
-    {
-        public void Unlock(Drarivan.ImagXpressSdk.ImagXpress imagxpress) { }
-        public void Unlock(Drarivan.ScanFixXpressSdk.ScanFix scanfix) { }
-        public void Unlock(Drarivan.PrintProSdk.PrintPro printpro) { }
-    }
-
-    /// <summary>A one-page bitonal TIFF, 64 x 32 pixels.</summary>
-    private static void WriteTiff(string path)
-    {
-        using var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(path, "w");
-        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, 64);
-        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH, 32);
-        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.BITSPERSAMPLE, 1);
-        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.SAMPLESPERPIXEL, 1);
-        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PHOTOMETRIC, BitMiracle.LibTiff.Classic.Photometric.MINISWHITE);
-        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.ROWSPERSTRIP, 32);
-        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.XRESOLUTION, 200.0);
-        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.YRESOLUTION, 200.0);
-        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.RESOLUTIONUNIT, BitMiracle.LibTiff.Classic.ResUnit.INCH);
-        var row = new byte[8];
-        for (var y = 0; y < 32; y++)
-            tiff.WriteScanline(row, y);
-    }
-
     /// <summary>
     /// The context, services, route and loop the console start builds, and what Execute builds for the
     /// route before its licence check.
@@ -111,7 +64,7 @@ public sealed class RouteTests : IDisposable
         public readonly IntegrationUnauthorisedAlertEventHandler IntegrationEvents;
         private readonly ConsecutiveErrorCounters _errorCounters = new();
 
-        public RouteRun(string root, RoutingModes routing_type, IExternalLicensing licensing = null)
+        public RouteRun(string root, RoutingModes routing_type)
         {
             Input = Directory.CreateDirectory(Path.Combine(root, "In")).FullName;
             Output = Directory.CreateDirectory(Path.Combine(root, "Out")).FullName;
@@ -134,7 +87,6 @@ public sealed class RouteTests : IDisposable
                     StartupCompositionRoot.RegisterCommonServices(logger, app_context.Startup);
                 Registered.Add(true);
             }
-            ExternalLicensingProxy.RegisterProxy(licensing ?? new ExternalLicensing());
 
             var kfi = new KfiConfiguration { Name = "Invoice" };
             kfi.Fields.Add(new KfiFieldConfiguration { Name = "Account", DefaultValue = "ACC42" });

@@ -1,5 +1,6 @@
 using PriraTor.Connectors.DocuShare.Common;
 using PriraTor.Connectors.DocuShare.Library;
+using PriraTor.Connectors.DocuShare.Library.Exceptions;
 using PriraTor.Connectors.DocuShare.Library.Models;
 using PriraTor.Connectors.DocuShare.UI.Forms;
 using PriraTor.Connectors.Sdk.Client;

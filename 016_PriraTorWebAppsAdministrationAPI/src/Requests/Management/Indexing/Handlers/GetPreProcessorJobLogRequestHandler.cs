@@ -1,4 +1,5 @@
 using PriraTor.WebApps.Administration.API.Models.Indexing;
+using PriraTor.WebApps.Administration.API.Requests.Indexing;
 using PriraTor.WebApps.Indexing;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using PriraTor.WebApps.Seedwork.API.TemporaryFiles;

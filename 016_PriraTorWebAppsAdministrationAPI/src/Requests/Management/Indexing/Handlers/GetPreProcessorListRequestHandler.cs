@@ -1,5 +1,6 @@
 using AutoMapper;
 using PriraTor.WebApps.Administration.API.Models.Indexing;
+using PriraTor.WebApps.Administration.API.Requests.Indexing;
 using PriraTor.WebApps.Administration.API.Models.Indexing.PreProcessor;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;

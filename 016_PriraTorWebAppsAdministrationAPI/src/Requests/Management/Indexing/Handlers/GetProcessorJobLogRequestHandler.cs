@@ -1,5 +1,6 @@
 using System.Net;
 using PriraTor.WebApps.Administration.API.Models.Indexing;
+using PriraTor.WebApps.Administration.API.Requests.Indexing;
 using PriraTor.WebApps.Indexing.Processing.ProcessingV2;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using PriraTor.WebApps.Seedwork.API.TemporaryFiles;
