@@ -1,4 +1,4 @@
-using PriraTor.Core.Jobs.Managers;
+using OutputManagerOutcome = PriraTor.Core.Jobs.Managers.OutputManagerOutcome;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Abstractions.Integrations;
 using PriraTor.Core.Jobs.Output;

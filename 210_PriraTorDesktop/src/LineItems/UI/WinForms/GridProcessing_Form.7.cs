@@ -1,3 +1,4 @@
+using ScrollEventArgs = System.Windows.Forms.ScrollEventArgs;
 using Drarivan.ImagXpressSdk;
 using Drarivan.NotateXpressSdk;
 using PriraTor.Configuration.Models;

@@ -1,3 +1,4 @@
+using ScrollEventArgs = Drarivan.ImagXpressSdk.ScrollEventArgs;
 using Drarivan.ImagXpressSdk;
 using PriraTor.Desktop.Common;
 using PriraTor.Images.Drarivan;

@@ -1,3 +1,4 @@
+using CloseReason = PriraTor.Desktop.Jobs.ViewManagers.CloseReason;
 using PriraTor.Core.Abstractions;
 using PriraTor.Core.Common;
 using PriraTor.Core.Documents.Persistence;

@@ -1,0 +1,106 @@
+using Connectors.Tests.ConnectorHost;
+using Connectors.Tests.Shared;
+using PriraTor.ConnectorHost.Client;
+using PriraTor.ConnectorHost.Client.Mappers;
+using PriraTor.Connectors.Sdk.Client;
+using PriraTor.Connectors.Sdk.Client.Actions;
+using PriraTor.Connectors.Sdk.Client.Actions.Upload;
+using PriraTor.Connectors.Sdk.Service;
+using PriraTor.Connectors.Sdk.Service.Actions;
+using PriraTor.Connectors.Sdk.Service.Actions.Search;
+using Stubs.DocuShareService;
+using ActionResult = PriraTor.Connectors.Sdk.Client.ActionResult;
+using ISettings = PriraTor.Connectors.Sdk.Client.ISettings;
+using HostContracts = PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts;
+
+namespace Connectors.Records.Tests.DocuShare;
+
+/// <summary>The DocuShare connector, loaded through its manifest: a document uploaded to the stand-in is found again by a search on its title.</summary>
+public sealed class DocuShareTests : IAsyncLifetime, IDisposable
+{
+    private readonly string _folder = Directory.CreateTempSubdirectory("docushare").FullName;
+    private readonly ManifestConnector _connector = new(typeof(PriraTor.Connectors.DocuShare.Client.Connector), "DocuShare");
+    private DocuShareServer _server = null!;
+
+    public async Task InitializeAsync() => _server = await DocuShareServer.StartAsync("clerk", "s3cret");
+
+    public async Task DisposeAsync() => await _server.DisposeAsync();
+
+    public void Dispose()
+    {
+        _connector.Dispose();
+        Directory.Delete(_folder, true);
+    }
+
+    private ISettings Connection(ApplicationContext context, string server, string password = "s3cret") =>
+        Settings.Of(_connector.Instance.SettingDefinitions, context, ("Server", server), ("Username", "clerk"), ("Password", password));
+
+    /// <summary>The upload's field set as the host maps it: the built-in fields and one custom property.</summary>
+    private static IFieldSet Fields(string title, string invoice_number)
+    {
+        (string Name, string Value)[] builtin = [("DocuShare Folder/File", "Invoices -cf 12"), ("Object Type", "Document"), ("Title", title),
+            ("Author", ""), ("Comment", ""), ("Description", ""), ("Keywords", ""), ("Summary", ""), ("Collection Type", "")];
+        var definitions = builtin.Select(field => Contracts.FieldDefinition(field.Name)).ToList();
+        var invoice_field = Contracts.FieldDefinition("InvoiceNumber", is_user_custom: true);
+        definitions.Add(invoice_field);
+        var root = new HostContracts.FieldSetDefinition
+        {
+            Name = "Root", ObjectType = HostContracts.FieldDefinitionObjectTypes.FieldSet, IsUserCustom = false, TemplateName = string.Empty,
+            Fields = definitions, FieldSets = [], AllowArbitraryFieldNameEntry = true, AvailableFieldTypes = ["String"],
+            ValueRequired = default, ValueRequiredDefault = default, Templates = new HostContracts.FieldTemplates { Fields = [], FieldSets = [] }
+        };
+        var values = builtin.Select(field => field.Value).Append(invoice_number).ToList();
+        return FieldSetMapper.Map(new HostContracts.FieldSet
+        {
+            Name = "Root", IsIgnored = false, Definition = root, FieldSets = [],
+            Fields = definitions.Select((definition, index) => new HostContracts.TargetField { Definition = definition, Name = definition.Name, IsIgnored = false, Value = values[index], SelectedType = "String" }).ToList()
+        });
+    }
+
+    private async Task<ActionResult> Upload(ApplicationContext context, ISettings connection)
+    {
+        var document = Path.Combine(_folder, "scan.pdf");
+        File.WriteAllText(document, "%PDF-1.4 invoice 42");
+        var upload = _connector.Action<IAsyncUploadDocument>("UploadDocument");
+        return await upload.UploadDocumentAsync(context, connection, Settings.Of(upload.SettingDefinitions, context),
+            Fields("Invoice 42", "INV-42"), document, string.Empty, new DocumentReferences(), NullDocumentInfo.Instance, CancellationToken.None);
+    }
+
+    [Fact]
+    public async Task Uploaded_document_is_stored_with_its_fields_and_found_by_a_search_on_its_title()
+    {
+        var context = new ApplicationContext();
+
+        var uploaded = await Upload(context, Connection(context, _server.ServerUrl));
+
+        Assert.True(uploaded == ActionResult.Success, string.Join("; ", context.UserErrors) + context.Log);
+        var stored = Assert.Single(_server.Documents);
+        Assert.Equal(("scan.pdf", "%PDF-1.4 invoice 42"), (stored.FileName, System.Text.Encoding.UTF8.GetString(stored.Content)));
+        Assert.Equal(("Collection-12", "Invoice 42", "INV-42"), (stored.Property("parent"), stored.Property("title"), stored.Property("InvoiceNumber")));
+
+        // The routing server's search (the service connector of the same assembly) finds it by its title.
+        using var service = new ServiceConnector(typeof(PriraTor.Connectors.DocuShare.Client.Connector), "DocuShare");
+        var search = service.Action<ISearch>("DocumentAndCollection");
+        var found = await search.SearchNodesAsync(service.Context,
+            service.ConnectionSettings(("Server", _server.ServerUrl), ("Username", "clerk"), ("Password", "s3cret")), null!,
+            service.ActionSettings(search), new SearchQuery("Document", LogicalOperators.And, [new SearchFilter("displayname", FilterOperators.Contains, "Invoice 42")]),
+            null!, CancellationToken.None);
+
+        Assert.True(found.Status == StatusCodes.Success, string.Join(';', found.Errors ?? []));
+        var node = Assert.Single(found.Nodes!);
+        Assert.Equal((stored.Handle, "Invoice 42"), (node.Id, node.Name));
+    }
+
+    [Fact]
+    public async Task Wrong_settings_get_the_connectors_own_errors()
+    {
+        var context = new ApplicationContext();
+
+        Assert.NotEqual(ActionResult.Success, await Upload(context, Connection(context, "docushare.local")));
+        Assert.StartsWith("CreateClient Ex: ", Assert.Single(context.UserErrors));
+
+        var other = new ApplicationContext();
+        Assert.NotEqual(ActionResult.Success, await Upload(other, Connection(other, _server.ServerUrl, password: "wrong")));
+        Assert.Empty(_server.Documents);
+    }
+}
