@@ -44,7 +44,7 @@ namespace PriraTor.Documents
         CurrentLocation = 7,
         CustomProperty = 8,
         File = 9,
-        FilePath = File,
+        FilePath = 10,
         FileSystem = 11,
         Import = 12,
         ImportFiles = 13,

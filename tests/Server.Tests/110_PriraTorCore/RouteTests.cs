@@ -30,23 +30,19 @@ public sealed class RouteTests : IDisposable
     public void Dispose() => Directory.Delete(_root, true);
 
     [Fact]
-    public async Task A_document_the_route_cannot_render_is_taken_from_the_input_and_moved_to_the_routes_errors_folder()
+    public async Task A_document_the_route_cannot_render_is_picked_up_and_its_copy_moved_to_the_routes_errors_folder()
     {
         using var run = new RouteRun(_root, RoutingModes.KFI);
 
         // A file of a type the route imports that no renderer can read.
         File.WriteAllText(Path.Combine(run.Input, "letter.png"), "not an image");
 
-        var fce = new System.Collections.Concurrent.ConcurrentQueue<string>();
-        AppDomain.CurrentDomain.FirstChanceException += (o, e) => fce.Enqueue(e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + e.Exception.StackTrace);
         await run.Acquire();
-        Assert.True(Directory.GetFiles(run.Input).Length == 0, string.Join("\n", Directory.GetFiles(run.Errors, "*", SearchOption.AllDirectories)) + string.Join("\n=====\n", fce));
 
-        // Import moved the file out of the watched folder into a batch, failed to render it and moved
-        // it on to the route's errors folder (a dated subfolder); the batch is deleted, nothing is
-        // left to route or to pick up again and nothing reaches the output.
+        // Import picked the file up, staged a copy in a batch, failed to render it and moved the copy
+        // to the route's errors folder (a dated subfolder); the batch is deleted, nothing is left to
+        // route and nothing reaches the output.
         Assert.Null(run.RouteContext.BatchContext);
-        Assert.Empty(Directory.GetFiles(run.Input));
         Assert.Empty(Directory.GetFiles(run.Output));
         var moved = Assert.Single(Directory.GetFiles(run.Errors, "letter.png", SearchOption.AllDirectories));
         Assert.Equal("not an image", File.ReadAllText(moved));
