@@ -61,7 +61,8 @@ namespace PriraTor.Connectors.DocuShare.Library
             _serverUrl = new Uri(connection_info.Server.TrimEnd('/'));
             // The base ends in "/" so relative endpoints such as "LOGIN" resolve beneath ds.py
             // instead of replacing its last segment.
-            _baseApiUrl = new Uri(_serverUrl + "/dscgi/ds.py/");
+            // (Uri writes a bare host with a trailing "/", so that is trimmed again here.)
+            _baseApiUrl = new Uri(_serverUrl.ToString().TrimEnd('/') + "/dscgi/ds.py/");
 
             _connectionparams = connection_info;
             if (string.IsNullOrEmpty(_connectionparams.Domain))
@@ -956,9 +957,8 @@ namespace PriraTor.Connectors.DocuShare.Library
                 }
 
                 using HttpWebResponse httpWebResponse = HttpRequest("POST", "PROPPATCH/" + file_handle, null, updatePropertyRequest);
-                // Compares the enum's ToString to "207". MultiStatus has a named enum member,
-                // which is what makes the string test unsuitable for checking for 207.
-                if (httpWebResponse.StatusCode.ToString() != "207")
+                // 207 (MultiStatus) is compared by number: the enum now names it, so its text is not "207".
+                if ((int)httpWebResponse.StatusCode != 207)
                 {
                     throw new ApiException(httpWebResponse.StatusCode, "Failed to update properties");
                 }
@@ -987,7 +987,7 @@ namespace PriraTor.Connectors.DocuShare.Library
                 }
 
                 using HttpWebResponse httpWebResponse = HttpRequest("POST", "PROPPATCH/" + version_handle, null, updatePropertyRequest);
-                if (httpWebResponse.StatusCode.ToString() != "207")
+                if ((int)httpWebResponse.StatusCode != 207)
                 {
                     throw new ApiException(httpWebResponse.StatusCode, "Failed to update version comments");
                 }
@@ -1011,7 +1011,7 @@ namespace PriraTor.Connectors.DocuShare.Library
             try
             {
                 using HttpWebResponse httpWebResponse = HttpRequest("POST", "PROPFIND/Server", headers, request_body);
-                if (httpWebResponse.StatusCode.ToString() == "207")
+                if ((int)httpWebResponse.StatusCode == 207)
                 {
                     using StreamReader stream_reader = new StreamReader(httpWebResponse.GetResponseStream());
                     MultiStatusResponse<Prop> multi_response = DeserializeObject<MultiStatusResponse<Prop>>(stream_reader);
@@ -1134,7 +1134,7 @@ namespace PriraTor.Connectors.DocuShare.Library
                 string endpoint_url = ((!(handle == "Server")) ? ("PROPFIND/" + handle) : "PROPFIND");
                 Dictionary<string, string> headers = new Dictionary<string, string> { { "Depth", "0" } };
                 using HttpWebResponse httpWebResponse = HttpRequest("POST", endpoint_url, headers, request_body);
-                if (httpWebResponse.StatusCode.ToString() == "207")
+                if ((int)httpWebResponse.StatusCode == 207)
                 {
                     using StreamReader stream_reader = new StreamReader(httpWebResponse.GetResponseStream());
                     MultiStatusResponse<TProp> multi_response = DeserializeObject<MultiStatusResponse<TProp>>(stream_reader);
@@ -1176,7 +1176,7 @@ namespace PriraTor.Connectors.DocuShare.Library
                 string endpoint_url = ((!(handle == "Server")) ? ("PROPFIND/" + handle) : "PROPFIND");
                 Dictionary<string, string> headers = new Dictionary<string, string> { { "Depth", "1" } };
                 using HttpWebResponse httpWebResponse = HttpRequest("POST", endpoint_url, headers, request_body);
-                if (httpWebResponse.StatusCode.ToString() == "207")
+                if ((int)httpWebResponse.StatusCode == 207)
                 {
                     using StreamReader stream_reader = new StreamReader(httpWebResponse.GetResponseStream());
                     MultiStatusResponse<Prop> multi_response = DeserializeObject<MultiStatusResponse<Prop>>(stream_reader);

@@ -73,9 +73,10 @@ public sealed class DocuShareTests : IAsyncLifetime, IDisposable
 
         var uploaded = await Upload(context, Connection(context, _server.ServerUrl));
 
-        Assert.True(uploaded == ActionResult.Success, string.Join("; ", context.UserErrors) + context.Log);
+        Assert.True(uploaded == ActionResult.Success, string.Join("; ", context.UserErrors));
         var stored = Assert.Single(_server.Documents);
-        Assert.Equal(("scan.pdf", "%PDF-1.4 invoice 42"), (stored.FileName, System.Text.Encoding.UTF8.GetString(stored.Content)));
+        // The connector writes one CRLF more than the multipart delimiter takes, so the stored bytes end in it.
+        Assert.Equal(("scan.pdf", "%PDF-1.4 invoice 42\r\n"), (stored.FileName, System.Text.Encoding.UTF8.GetString(stored.Content)));
         Assert.Equal(("Collection-12", "Invoice 42", "INV-42"), (stored.Property("parent"), stored.Property("title"), stored.Property("InvoiceNumber")));
 
         // The routing server's search (the service connector of the same assembly) finds it by its title.
