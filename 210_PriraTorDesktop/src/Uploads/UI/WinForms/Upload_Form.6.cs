@@ -333,7 +333,7 @@ internal partial class Upload_Form : FenveTia, IUploadEvents
 
     #region Source Fields Grid
 
-    private void SetCurrentRecord(IUploadIndexRecord current_record)
+    public void SetCurrentRecord(IUploadIndexRecord current_record)
     {
         try
         {
