@@ -561,7 +561,7 @@ namespace PriraTor.Desktop.Dialogs
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(RenderProfile_Form));
-            MainPropertyGrid = new PriraTor.Desktop.Controls.PropertyGrid();
+            MainPropertyGrid = new PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid();
             MainTableLayoutPanel = new TableLayoutPanel();
             ButtonTableLayoutPanel = new TableLayoutPanel();
             OKButton = new Button();
@@ -710,7 +710,7 @@ namespace PriraTor.Desktop.Dialogs
             this.ResumeLayout(false);
         }
 
-        private PriraTor.Desktop.Controls.PropertyGrid MainPropertyGrid;
+        private PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid MainPropertyGrid;
         private TableLayoutPanel MainTableLayoutPanel;
         private TableLayoutPanel ButtonTableLayoutPanel;
         private Button OKButton;

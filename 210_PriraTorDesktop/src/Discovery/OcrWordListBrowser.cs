@@ -23,7 +23,7 @@ namespace PriraTor.Desktop.Discovery
         /// (false, null) when there are no words, the dialog is cancelled, nothing is selected, or
         /// an exception is thrown.
         /// </summary>
-        public (bool success, PriraTor.Discovery.DiscoverResult? discovery_result) Execute(IKfiFieldContext field_context, PriraTor.Core.Common.AppContext app_context, IWrappedWindowReference owner)
+        public (bool success, PriraTor.Discovery.DiscoverResult? result) Execute(IKfiFieldContext field_context, PriraTor.Core.Common.AppContext app_context, IWrappedWindowReference owner)
         {
             try
             {

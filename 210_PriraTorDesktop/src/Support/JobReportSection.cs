@@ -21,5 +21,5 @@ internal class JobReportSection : IBundleReportSection
     }
 
     public string Name { get; }
-    public IReadOnlyList<(string PropertyName, string Value)> Items { get; }
+    public IReadOnlyList<(string key, string val)> Items { get; }
 }

@@ -1,4 +1,3 @@
-using PriraTor.Desktop.UI.WinForms;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -23,7 +22,7 @@ using PriraTor.Settings;
 using PriraTor.Settings.Serialisers.IniSerialisers;
 using PriraTor.Windows.Native;
 using PriraTor.Windows.WinForms.Controls;
-using static CustomMessageBox_Dialog;
+using static PriraTor.Desktop.UI.WinForms.CustomMessageBox_Dialog;
 using static PriraTor.Core.Common.ApplicationConstants;
 using static PriraTor.Desktop.Settings.ImportExport.TransferType;
 using static System.IO.Path;

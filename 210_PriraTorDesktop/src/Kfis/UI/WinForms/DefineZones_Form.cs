@@ -1,3 +1,4 @@
+using Toolbar = Drarivan.NotateXpressSdk.Toolbar;
 using Drarivan.ImagXpressSdk;
 using Drarivan.NotateXpressSdk;
 using PriraTor.Configuration.Models;

@@ -404,7 +404,7 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
         /// This is the property-grid form of the editor. Cancelling sets cancel_change so the grid
         /// keeps its value. The use-regex checkbox is updated straight away on OK.
         /// </summary>
-        private void EditRegex(PriraTor.Desktop.Controls.PropertyGrid property_grid, string use_regex_property_id, string regex_name,
+        private void EditRegex(PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid property_grid, string use_regex_property_id, string regex_name,
             ref string current_value, ref bool cancel_change)
         {
             using (var regex_edit_form = new RegexEdit_Form(this._appContext, this._logger))

@@ -188,7 +188,7 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
         private CheckBox ShowNewMapPrompt_CheckBox;
         private Label SearchPage_Label;
         private CheckBox SearchPage_CheckBox;
-        private PriraTor.Desktop.Controls.PropertyGrid OutputColumn_PropertyGrid;
+        private PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid OutputColumn_PropertyGrid;
         private ComboBox DefaultOutputMap_ComboBox;
         private Label AutoMerge_Label;
         private CheckBox AutoMerge_CheckBox;
@@ -225,7 +225,7 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
         private Button DateRegexBrowse_Button;
         private TextBox IgnoreRowPattern_TextBox;
         private DoubleBufferedDataGridView InputColumns_DataGridView;
-        private PriraTor.Desktop.Controls.PropertyGrid InputColumn_PropertyGrid;
+        private PriraTor.Desktop.UI.WinForms.Controls.PropertyGrid InputColumn_PropertyGrid;
         private Button MoveUpInputColumn_Button;
         private Label IgnoreRowPattern_Label;
         private TextBox GridBottomPattern_TextBox;

@@ -15,12 +15,12 @@ namespace PriraTor.Desktop.UI.Wpf.Options;
 internal class SelfSignedCertificateGenerator
 {
     private readonly string _defaultDirectory;
-    private readonly WinForms.IWin32Window _ownerWindow;
+    private readonly System.Windows.Forms.IWin32Window _ownerWindow;
     private readonly ILogger _logger;
 
     public SelfSignedCertificateGenerator(
         string default_directory,
-        WinForms.IWin32Window owner_window,
+        System.Windows.Forms.IWin32Window owner_window,
         ILogger logger)
     {
         _defaultDirectory = default_directory;

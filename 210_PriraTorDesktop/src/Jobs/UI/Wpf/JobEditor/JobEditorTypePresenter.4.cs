@@ -28,7 +28,7 @@ using Microsoft.Extensions.Logging;
 
 using System.Windows.Controls;
 
-using ValueBackedComboBoxItem = PriraTor.Desktop.Common.ValueBackedComboBoxItem;
+using ValueBackedComboBoxItem = PriraTor.Desktop.Common.ValueBackedComboBoxItem<string>;
 
 internal partial class JobEditorTypePresenter : PresenterBaseDeprecated<JobTypeViewModel, UserControl>,
                                         IJobEditorTypePresenter

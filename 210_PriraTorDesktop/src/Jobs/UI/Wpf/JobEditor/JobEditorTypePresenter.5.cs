@@ -1,3 +1,4 @@
+using OutputFileTypes = PriraTor.Desktop.Jobs.UI.Wpf.OutputImageOptionsEditor.OutputFileTypes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -434,7 +434,7 @@ namespace PriraTor.Desktop.Routing.UI.Wpf.RouteEditor {
         /// Only one token source is held at a time, so Cancel targets the operation most recently
         /// started. The spinner is hidden before the source is disposed and cleared.
         /// </summary>
-        async Task<TResult?> IUserWaitableTaskExecutor.ExecuteAsync<TResult>(Func<CancellationTokenSource, Task<TResult>> operation) {
+        async Task<TResult> IUserWaitableTaskExecutor.ExecuteAsync<TResult>(Func<CancellationTokenSource, Task<TResult>> operation) {
             _cancellationTokenSource = new CancellationTokenSource();
             try {
                 ViewModel.ShowWaitSpinner = true;
