@@ -9,6 +9,7 @@ using PriraTor.WebApps.Web.Models.Shared.Fields;
 using PriraTor.WebApps.Web.Requests.ExternalApi;
 using PriraTor.WebApps.Web.Requests.Fields;
 using MediatR;
+using PriraTor.WebApps.ExternalApi.Operations;
 using Microsoft.AspNetCore.Mvc;
 using NJsonSchema.Annotations;
 using NSwag.Annotations;

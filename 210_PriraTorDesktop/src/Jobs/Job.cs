@@ -77,7 +77,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using static PriraTor.Desktop.UI.WinForms.CustomMessageBox_Dialog;
 using AppContext = PriraTor.Core.Common.AppContext;
-using JobCore = PriraTor.Desktop.Jobs.Otp.JobCore;
 
 namespace PriraTor.Desktop.Jobs;
 

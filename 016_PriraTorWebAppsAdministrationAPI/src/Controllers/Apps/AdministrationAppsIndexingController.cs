@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using PriraTor.WebApps.Administration.API.Models.Apps.Indexing;
 using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.CustomActions;
 using PriraTor.WebApps.Administration.API.Requests.Apps.Indexing;
-using PriraTor.WebApps.Administration.API.Requests.Apps.Indexing.Request.GetIndexingPage;
+using static PriraTor.WebApps.Administration.API.Requests.Apps.Indexing.Request.GetIndexingPage;
 using PriraTor.WebApps.Administration.API.Controllers.Permissions;
 using MediatR;
 using Microsoft.AspNetCore.Authorization;

@@ -1,5 +1,4 @@
 using PriraTor.WebApps.Administration.API.Models.Dashboard;
-using PriraTor.WebApps.Administration.API.Models.Stats;
 using MediatR;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Pages

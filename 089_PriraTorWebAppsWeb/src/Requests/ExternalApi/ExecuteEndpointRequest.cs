@@ -1,6 +1,7 @@
 namespace PriraTor.WebApps.Web.Requests.ExternalApi;
 
 using MediatR;
+using PriraTor.WebApps.ExternalApi.Operations;
 using Models.Shared.Fields;
 
 /// <summary>

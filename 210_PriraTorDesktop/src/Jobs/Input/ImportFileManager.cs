@@ -23,7 +23,6 @@ using PriraTor.Desktop.UI.WinForms;
 using PriraTor.UI.Wpf;
 using PriraTor.Core.Abstractions.ISIS.SelectionItems;
 using PriraTor.Core.Context;
-using DocumentReferencesService = PriraTor.Desktop.Documents.ImportService.DocumentReferencesService;
 using PriraTor.Core.Abstractions.Exceptions;
 using PriraTor.Core.Annotations;
 using PriraTor.Core.Context.Abstractions;

@@ -31,6 +31,12 @@ public class OutputFileItemConverter : JsonConverter<OutputFileItem>
                 return jObject.ToObject<BundleOutputFileItem>();
             case "PriraTor.OutputItem.Metadata":
                 return jObject.ToObject<MetadataOutputFileItem>();
+            case OutputFiles.AttachmentOutputFileItem.DefaultTypeId:
+                return jObject.ToObject<OutputFiles.AttachmentOutputFileItem>();
+            case OutputFiles.MetadataJsonOutputFileItem.DefaultTypeId:
+                return jObject.ToObject<OutputFiles.MetadataJsonOutputFileItem>();
+            case OutputFiles.MetadataCsvOutputFileItem.DefaultTypeId:
+                return jObject.ToObject<OutputFiles.MetadataCsvOutputFileItem>();
         }
         
         // Unknown type ids yield a null item instead of an error, so arrays can hold null entries.

@@ -1,6 +1,6 @@
 namespace PriraTor.WebApps.Administration.API.Models.Apps.Forms;
 
-public sealed class PdfGeneratorModel : Generated
+public sealed class PdfGeneratorModel : Artefacts.GeneratedArtefact
 {
     /// <summary>
     /// This value must match the typeId in stored JSON, since GeneratedConverter dispatches on it.

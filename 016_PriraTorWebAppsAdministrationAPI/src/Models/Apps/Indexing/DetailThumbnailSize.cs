@@ -1,4 +1,3 @@
-using PriraTor.WebApps.Administration.API.Models.Shared.Visibility.Model;
 using PriraTor.WebApps.Administration.API.Models.Shared.Templates;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

@@ -1,7 +1,5 @@
 using PriraTor.WebApps.Administration.API.Models.Shared.Fields.Models;
-using PriraTor.WebApps.Administration.API.Models.Shared.Storage.Models;
 using PriraTor.WebApps.Administration.API.Models.Shared.Templates;
-using PriraTor.WebApps.Administration.API.Models.Shared.Users.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

@@ -7,7 +7,7 @@ using PriraTor.WebApps.License;
 using FluentValidation;
 using MediatR;
 using Serilog;
-using PriraTor.WebApps.Administration.API.Apps.Indexing.Request.Handlers;
+using PriraTor.WebApps.Administration.API.Requests.Apps.Indexing.Request.Handlers;
 using PriraTor.WebApps.Administration.API.Models.Shared.Fields;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
 using FormsPage = PriraTor.WebApps.Administration.API.Models.Apps.Forms.FormsPage;

@@ -29,7 +29,7 @@ using Microsoft.Extensions.Primitives;
 
 namespace PriraTor.WebApps.Web.Requests.Fields.Handlers;
 
-public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibility, bool>
+public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibilityRequest, bool>
 {
     private readonly IFieldLocatorStrategy _fieldLocator;
     private readonly ILogger<ExecuteQueryVisibilityHandler> _logger;
@@ -66,7 +66,7 @@ public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibil
         _readContext = readContext;
     }
 
-    public async Task<bool> Handle(ExecuteQueryVisibility request, CancellationToken cancellationToken)
+    public async Task<bool> Handle(ExecuteQueryVisibilityRequest request, CancellationToken cancellationToken)
     {
         // A missing field or rule throws KeyNotFoundException instead of returning false.
         var field = _fieldLocator.GetField(request.PageId, request.FieldId)
@@ -113,7 +113,7 @@ public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibil
         IMetadataCollection metadata,
         Field field,
         IProfile profile,
-        ExecuteQueryVisibility request,
+        ExecuteQueryVisibilityRequest request,
         CancellationToken cancellationToken)
     {
         var filterContext = await getFilter(metadata, profile, field, request);
@@ -206,7 +206,7 @@ public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibil
     }
 
     private async Task<FilterContextBuilder> getFilter(IMetadataCollection metadata, IProfile profile, Field currentField,
-            ExecuteQueryVisibility request)
+            ExecuteQueryVisibilityRequest request)
     {
         var parametersContext = new FilterContextBuilderFactory()
             .Default()

@@ -18,7 +18,6 @@ using PriraTor.Desktop.Logging;
 using PriraTor.Desktop.UI.WinForms.Extensions;
 using PriraTor.Kfis.Models;
 using Microsoft.Extensions.Logging;
-using ButtonState = Drarivan.ImagXpressSdk.ButtonState;
 using HatchStyle = Drarivan.NotateXpressSdk.HatchStyle;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using RectangleTool = Drarivan.NotateXpressSdk.RectangleTool;

@@ -22,11 +22,9 @@ using PriraTor.Images.Enhancements;
 using PriraTor.Images.Enhancements.Drarivan;
 using Microsoft.Extensions.Logging;
 using Element = Drarivan.NotateXpressSdk.Element;
-using ImageType = PriraTor.Configuration.Models.ImageType;
 using Layer = Drarivan.NotateXpressSdk.Layer;
 using LoadOptions = Drarivan.ImagXpressSdk.LoadOptions;
 using MenuType = Drarivan.NotateXpressSdk.MenuType;
-using PixelFormat = Drarivan.ImagXpressSdk.PixelFormat;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms
 {

@@ -8,7 +8,6 @@ using PriraTor.Core.Kfis.Discovery.UI.Models;
 using PriraTor.Desktop.UI.WinForms;
 using PriraTor.Placeholders;
 using Microsoft.Extensions.Logging;
-using RectangleF = Drarivan.NotateXpressSdk.RectangleF;
 
 using PriraTor.Core.Abstractions;
 using PriraTor.Core.Abstractions.Progress;

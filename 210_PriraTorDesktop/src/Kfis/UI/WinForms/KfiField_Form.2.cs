@@ -62,9 +62,6 @@ using PriraTor.Drawing;
 using PriraTor.Kfis.CloudApi.DataEntry;
 using PriraTor.IO;
 using PriraTor.Scanning.Interfaces;
-using LogLvl = PriraTor.Core.Common.Notifications.LogLevel;
-using ZoneRecognitionError = PriraTor.Ocr.Models.ZoneRecognitionError;
-using ZoneRecognitionResult = PriraTor.Ocr.Models.ZoneRecognitionResult;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms
 {

@@ -29,7 +29,6 @@ using PriraTor.Primitives;
 using PriraTor.Primitives.Extensions;
 using PriraTor.Windows.WinForms.Extensions;
 using PriraTor.Desktop.Kfis.UI.Forms;
-using ConnectorForm = PriraTor.Desktop.Connectors.Sdk.ConnectorForm;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms
 {

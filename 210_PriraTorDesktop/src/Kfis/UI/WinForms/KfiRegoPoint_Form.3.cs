@@ -42,10 +42,7 @@ using PriraTor.WebServices.Abstractions.Models;
 using PriraTor.Windows.Formatting;
 using Microsoft.Extensions.DependencyInjection;
 using PriraTor.Core.Abstractions.Progress;
-using ConnectorForm = PriraTor.Connectors.Integrations.Forms.ConnectorForm;
-using ArgumentConstants = PriraTor.Core.Common.Argument.ArgumentConstants;
 using PriraTor.Connectors.Sdk;
-using ErrorEventArgs = PriraTor.Core.ErrorEventArgs;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms
 {

@@ -50,7 +50,6 @@ using System.Linq;
 using System.Threading.Channels;
 using System.Windows.Forms;
 using System.Windows.Media;
-using CollectionExtensions = PriraTor.Collections.Extensions.CollectionExtensions;
 using Font = System.Drawing.Font;
 using Path = System.IO.Path;
 using RadioButton = System.Windows.Forms.RadioButton;

@@ -41,8 +41,6 @@ using PriraTor.Uploads.Intermediates;
 using PriraTor.Windows.WinForms.Extensions;
 using FluentResults;
 using Microsoft.Extensions.Logging;
-using OmrIndexFile = PriraTor.Kfis.Stationary.OmrIndexFile;
-using OmrZone = PriraTor.Kfis.Stationary.OmrZone;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -33,7 +33,6 @@ using FluentResults;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using UIKfiFieldDataType = PriraTor.Desktop.UI.WinForms.Kfis.KfiFieldDataType;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms;
 

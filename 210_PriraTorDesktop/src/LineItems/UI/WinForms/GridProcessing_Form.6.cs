@@ -36,8 +36,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using ForeignUIStrings = PriraTor.Desktop.LineItems.UI.WinForms.Properties.Strings;
-using UIStrings = PriraTor.Ocr.UI.WinForms.Properties.Strings;
 
 namespace PriraTor.Desktop.LineItems.UI.WinForms
 {

@@ -69,7 +69,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using ItemProgress = PriraTor.Desktop.Common.Progress.ItemProgress;
+using ItemProgress = PriraTor.Core.Abstractions.Progress.ItemProgress;
 using UserControl = System.Windows.Controls.UserControl;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer

@@ -62,7 +62,6 @@ using Microsoft.Extensions.Logging;
 using PriraTor.Core.Documents.Imaging;
 using PriraTor.Core.Documents.Managers;
 using PriraTor.Core.Recognition;
-using Document = PriraTor.Core.Documents.Document;
 using SearchAreaPercent = PriraTor.Core.Recognition.SearchAreaPercent;
 using PriraTor.Desktop.Jobs.Rendering.Output;
 using PriraTor.Desktop.Common.CustomDocumentEvents;

@@ -40,11 +40,8 @@ using PriraTor.Uploads.Processing;
 using PriraTor.Uploads.Sources;
 using PriraTor.Uploads.UploadActions;
 using PriraTor.Xml;
-using ActionType = PriraTor.Configuration.Models.ActionType;
-using GridCustomPropertyEdit = PriraTor.Desktop.UI.WinForms.GridCustomPropertyEdit;
 using PropertyGrid = System.Windows.Forms.PropertyGrid;
 using TreeView = System.Windows.Forms.TreeView;
-using Win32_Field = PriraTor.Uploads.Win32Field;
 
 namespace PriraTor.Desktop.Uploads.UI.WinForms
 {

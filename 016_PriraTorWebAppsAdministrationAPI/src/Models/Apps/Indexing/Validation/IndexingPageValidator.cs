@@ -18,7 +18,7 @@ internal class IndexingPageValidator : AbstractValidator<IndexingPage>
         RuleFor(page => page).Custom(ensureStageProcessorsExist);
     }
 
-    private void ensureStageProcessorsExist(IndexingPage page, CustomContext context)
+    private void ensureStageProcessorsExist(IndexingPage page, ValidationContext<IndexingPage> context)
     {
         foreach (var stage in page.PreProcessing.Stages)
         {
@@ -36,7 +36,7 @@ internal class IndexingPageValidator : AbstractValidator<IndexingPage>
     /// A capture entry is matched to the first page field with the same Id; duplicate page Ids
     /// never surface the later ones.
     /// </summary>
-    private void ensureCaptureExist(IndexingPage page, CustomContext context)
+    private void ensureCaptureExist(IndexingPage page, ValidationContext<IndexingPage> context)
     {
         var captureFields = page.Import.Capture?.Fields;
         if (captureFields is not null && captureFields.Any())

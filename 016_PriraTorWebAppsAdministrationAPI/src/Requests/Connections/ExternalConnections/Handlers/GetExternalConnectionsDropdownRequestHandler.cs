@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using AutoMapper;
 using PriraTor.WebApps.Administration.API.Models.Connections.ExternalConnections;
-using PriraTor.WebApps.Administration.API.Services.Connections.ExternalConnections;
 using PriraTor.WebApps.Administration.Infrastructure;
 using MediatR;
 

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using AutoMapper;
 using PriraTor.WebApps.Administration.API.Models.Connections.ExternalConnections;
-using PriraTor.WebApps.Administration.API.Services.Connections.ExternalConnections;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Encryption;
 using MediatR;

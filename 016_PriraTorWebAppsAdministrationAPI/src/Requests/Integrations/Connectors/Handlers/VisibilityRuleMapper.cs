@@ -2,7 +2,7 @@ using PriraTor.WebApps.Administration.API.Models.Integrations.Connectors;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Integrations.Connectors.Handlers;
 
-using SettingsSdk = PriraTor.WebApps.Connectors.Sdk;
+using SettingsSdk = global::PriraTor.WebApps.Connectors.Sdk;
 
 /// <summary>
 /// Maps a setting's visibility rule and its conditions from the SDK model to the API model.

@@ -96,7 +96,7 @@ public class BrowseIntegrationUploadFieldValueHandler
     /// Returns null when the request has no session id, or when no live session matches it, so
     /// callers get no session rather than an error.
     /// </summary>
-    private PriraTor.WebApps.Session.ISession? getSession()
+    private global::PriraTor.WebApps.Session.ISession? getSession()
     {
         // HttpContext is asserted non-null, so this handler must only run inside an HTTP request.
         var sessionId = _httpContextAccessor.HttpContext!.GetSessionId();

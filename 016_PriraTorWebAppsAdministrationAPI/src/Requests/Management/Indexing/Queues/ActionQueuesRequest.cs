@@ -1,5 +1,4 @@
 using System;
-using PriraTor.WebApps.Administration.API.Models.Management.Common;
 using PriraTor.WebApps.Administration.API.Models.Management.Indexing.Queues;
 using MediatR;
 

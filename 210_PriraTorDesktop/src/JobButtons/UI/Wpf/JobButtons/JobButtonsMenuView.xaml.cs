@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using PriraTor.UI.Wpf.Framework.Extensions;
-using DependencyObjectExtensions = PriraTor.UI.Wpf.Framework.Extensions.DependencyObjectExtensions;
 using ObservableObject = PriraTor.UI.Wpf.Framework.ObservableObject;
 
 namespace PriraTor.Desktop.JobButtons.UI.Wpf.JobButtons

@@ -1,0 +1,78 @@
+using AutoMapper;
+using PriraTor.WebApps.Administration.API.Models.Pages;
+using PriraTor.WebApps.Administration.API.Models.Shared.Fields.Models;
+using PriraTor.WebApps.Administration.API.Models.Shared.Permissions.Models;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+
+namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing;
+
+/// <summary>
+/// Maps the grouped IndexingPage to and from the flat stored RIAPage. Same-named members (Id, Name,
+/// Description, MenuItemHidden, ColumnCount) map by name; the Import group maps onto the page's
+/// import, upload and capture columns. Fields and permissions are carried by their own strategies.
+/// Pre-processing stages, custom actions and import sources are not mapped here yet: their model and
+/// stored classes differ per processor/stage/source type.
+/// </summary>
+internal partial class AdministrationIndexingPageProfile
+{
+    private static readonly IMapper FieldMapper = new MapperConfiguration(expression =>
+        {
+            expression.AddProfile<FieldModelProfile>();
+        })
+        .CreateMapper();
+
+    private void buildProfile()
+    {
+        CreateMap<HomePageDisplay, HomePageDisplayModel>().ReverseMap();
+
+        CreateMap<IndexingPage, RIAPage>(MemberList.None)
+            .ForMember(page => page.Fields, cfg => cfg.Ignore())
+            .ForMember(page => page.Permissions, cfg => cfg.Ignore())
+            .ForMember(page => page.PreProcessing, cfg => cfg.Ignore())
+            .ForMember(page => page.Actions, cfg => cfg.Ignore())
+            .ForMember(page => page.Imports, cfg => cfg.Ignore())
+            .ForMember(page => page.PendingDirectory, cfg => cfg.MapFrom(model => model.Import.Path))
+            .ForMember(page => page.RequireImportMetadata, cfg => cfg.MapFrom(model => model.Import.RequireImportMetadata))
+            .ForMember(page => page.ScanProfiles, cfg => cfg.MapFrom(model => model.Import.ScanProfileId.ToList()))
+            .ForMember(page => page.AllowUploads, cfg => cfg.MapFrom(model => model.Import.AllowUploads))
+            .ForMember(page => page.FileTypeWhitelist, cfg => cfg.MapFrom(model => model.Import.FileTypeWhitelist))
+            .ForMember(page => page.UploadUsers, cfg => cfg.MapFrom(model => model.Import.UploadUsers.Select(toStored).ToList()))
+            .ForMember(page => page.CaptureFields, cfg => cfg.MapFrom(model => model.Import.Capture.Fields));
+
+        CreateMap<RIAPage, IndexingPage>(MemberList.None)
+            .ForMember(model => model.Fields, cfg => cfg.MapFrom(page => FieldMapper.Map<Field[]>(page.Fields)))
+            .ForMember(model => model.Permissions, cfg => cfg.Ignore())
+            .ForMember(model => model.PreProcessing, cfg => cfg.Ignore())
+            .ForMember(model => model.Actions, cfg => cfg.Ignore())
+            .ForMember(model => model.Imports, cfg => cfg.Ignore())
+            .ForMember(model => model.Import, cfg => cfg.MapFrom(page => new Import
+            {
+                Path = page.PendingDirectory,
+                RequireImportMetadata = page.RequireImportMetadata,
+                ScanProfileId = (page.ScanProfiles ?? new List<Guid>()).ToArray(),
+                AllowUploads = page.AllowUploads,
+                FileTypeWhitelist = page.FileTypeWhitelist ?? Array.Empty<string>(),
+                UploadUsers = (page.UploadUsers ?? new List<Infrastructure.Models.Shared.Permission>()).Select(toModel).ToArray(),
+                Capture = new Capture { Fields = page.CaptureFields ?? Array.Empty<string>() }
+            }));
+    }
+
+    private static Infrastructure.Models.Shared.Permission toStored(Permission model) => new()
+    {
+        Allow = model.Grant,
+        Type = model.Principal.Type,
+        Agent = model.Principal.Id,
+        Name = model.Principal.Name
+    };
+
+    private static Permission toModel(Infrastructure.Models.Shared.Permission permission) => new()
+    {
+        Grant = permission.Allow,
+        Principal = new AuthorizationEntryModel
+        {
+            Type = permission.Type,
+            Id = permission.Agent,
+            Name = permission.Name
+        }
+    };
+}
