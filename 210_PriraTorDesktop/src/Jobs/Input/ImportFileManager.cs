@@ -39,7 +39,7 @@ using PriraTor.Core.Controls.Capture;
 using PriraTor.Core.Controls.Capture.Processing;
 using PriraTor.Core.Integrations.Plugins.Parameters;
 using PriraTor.Desktop.Core.Pdfs.Exports;
-using PriraTor.Desktop.Core.Pdfs.PdfReports;
+using PriraTor.Core.Pdfs.PdfReports;
 using PriraTor.Desktop.Extensions.OnScreenKeyboard;
 using PriraTor.Desktop.IO.ImageLoaders;
 using PriraTor.Desktop.Jobs.Editor.Init;

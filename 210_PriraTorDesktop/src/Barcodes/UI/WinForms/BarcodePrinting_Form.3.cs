@@ -16,7 +16,7 @@ using PriraTor.Desktop.Configuration.UI.Wpf;
 using PriraTor.Desktop.Configuration.UI.WinForms;
 using PriraTor.Desktop.Common;
 using PriraTor.Desktop.Configuration.Utilities;
-using PriraTor.Desktop.Drawing;
+using PriraTor.Drawing;
 using PriraTor.Desktop.Drawing.Extensions;
 using PriraTor.Desktop.Drawing.NotateXpress;
 using PriraTor.Desktop.Integrations.Connectors;

@@ -10,7 +10,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
     using Controls;
     using Common;
     using Common.Colors;
-    using Common.Enums;
+    using PriraTor.Core.Common.Enums;
     using Configuration.Models;
     using Core.Recognition.Barcode;
     using Core.Recognition.Text;

@@ -13,7 +13,7 @@ using PriraTor.Core.Kfis.Models;
 using PriraTor.Core.Kfis.Odbc;
 using PriraTor.Core.Recognition.Discovery;
 using PriraTor.Core.Settings.Models.Extensions;
-using PriraTor.Desktop.Application;
+using PriraTor.Core.Application;
 using PriraTor.Desktop.Common;
 using PriraTor.Desktop.Discovery.UI;
 using PriraTor.Desktop.Imaging;

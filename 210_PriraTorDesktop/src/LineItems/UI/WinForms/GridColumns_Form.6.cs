@@ -25,10 +25,10 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
     using Integrations;
     using Logging;
     using GridSettingsEditor;
-    using Collections.Extensions;
+    using PriraTor.Collections.Extensions;
     using PriraTor.Windows.Native;
     using Microsoft.Extensions.Logging;
-    using Scan;
+    using PriraTor.Desktop.Dialogs.Scan;
     using PriraTor.Desktop.UI.WinForms;
 
     // ReSharper disable once InconsistentNaming

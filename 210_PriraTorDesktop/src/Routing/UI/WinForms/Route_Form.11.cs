@@ -5,7 +5,7 @@ using Drarivan.PrintProSdk;
 using PriraTor.Desktop.Routing;
 using PriraTor.Desktop.UI.WinForms;
 using PriraTor.Desktop.UI.WinForms.Controls;
-using PriraTor.Desktop.Core;
+using PriraTor.Core;
 using PriraTor.Desktop.Routing.ImportProcessing;
 using PriraTor.Desktop.Routing.IndexerProcessing;
 using PriraTor.Desktop.Routing.OutputProcessing;

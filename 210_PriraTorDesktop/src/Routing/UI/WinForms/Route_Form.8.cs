@@ -15,7 +15,7 @@ using PriraTor.Desktop.Barcodes.UI.WinForms;
 using PriraTor.Desktop.Routing.UI.Wpf.RouteEditor;
 using PriraTor.Desktop.UI.WinForms;
 using PriraTor.Desktop.UI.WinForms.Controls;
-using PriraTor.Desktop.Windows;
+using PriraTor.Windows;
 using PriraTor.IO;
 using PriraTor.Ocr;
 using PriraTor.Ocr.Tesseract;

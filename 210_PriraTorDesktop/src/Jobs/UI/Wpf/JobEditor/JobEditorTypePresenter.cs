@@ -26,7 +26,7 @@ using PriraTor.Desktop.Common.Impl.Services;
 using PriraTor.Desktop.Common.Mapping;
 using PriraTor.Desktop.Common.Models;
 using PriraTor.Desktop.Common.Progress;
-using PriraTor.Desktop.Configuration;
+using PriraTor.Configuration;
 using PriraTor.Desktop.Integrations;
 using PriraTor.Desktop.IO;
 using PriraTor.Desktop.Jobs.Impl.Commands.Input;

@@ -2,7 +2,7 @@
 using PriraTor.Core.Integrations;
 using PriraTor.Core.LineItems;
 using PriraTor.Desktop.Common;
-using PriraTor.Desktop.Configuration;
+using PriraTor.Configuration;
 using PriraTor.Desktop.Environment;
 using PriraTor.Desktop.Integrations;
 using PriraTor.Desktop.Logging;
