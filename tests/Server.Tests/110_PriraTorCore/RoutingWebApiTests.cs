@@ -35,7 +35,7 @@ public sealed class RoutingWebApiTests
 
         var startup = new Startup(NullLogger.Instance,
             new ServiceConfiguration { AuthenticationOptions = new AuthenticationOptions { ServiceApiKey = settings.ServiceApiKey } },
-            new FakeFileLogger(), new FakeIdentification(), new FakeRouteServer(), new FakeRouteStore(route), null!, null!,
+            new FakeFileLogger(), new FakeIdentification(), new FakeRouteServer(), new FakeRouteStore([route]), null!, null!,
             new RoutingEventBus(), metrics, new RouteChainManager(new List<RouteUid>()), null!, null!, null!, null!);
 
         using var logger_factory = LoggerFactory.Create(_ => { });
@@ -68,31 +68,6 @@ public sealed class RoutingWebApiTests
         }
     }
 
-    private sealed class FakeIdentification : IServerIdentification
-    {
-        public string Name => "Server A";
-        public string Description => "Test server";
-        public int InstanceNumber => 3;
-    }
-
-    private sealed class FakeRouteServer : IRouteServer
-    {
-        public IServerIdentification Identification { get; } = new FakeIdentification();
-        public ServerStatus Status => ServerStatus.Running;
-        public event EventHandler<AbortReason>? Aborting { add { } remove { } }
-        public void Start() { }
-        public void Stop() { }
-        public bool Wait(TimeSpan timeout) => true;
-    }
-
-    private sealed class FakeRouteStore(RouteConfiguration route) : IRouteStore
-    {
-        public IEnumerable<RouteConfiguration> Routes => new[] { route };
-        public RouteConfiguration? FindByUid(RouteUid uid) => uid.Value == route.Meta.Uid ? route : null;
-        public void Update(RouteConfiguration changed) { }
-        public void SetPrimaryRoute(RouteConfiguration? primary = null) { }
-        public void SaveChanges() { }
-    }
 
     private sealed class FakeFileLogger : IFileLogger
     {

@@ -103,7 +103,7 @@ public sealed class DocumentQueuesRoutingWebApiTests : IDisposable
             }
         };
         Directory.CreateDirectory(_folder);
-        var startup = new Startup(NullLogger.Instance, configuration, null!, new Identification(), new RouteServer(), new RouteStore(), null!, null!,
+        var startup = new Startup(NullLogger.Instance, configuration, null!, new FakeIdentification(), new FakeRouteServer(), new FakeRouteStore(), null!, null!,
             new RoutingEventBus(), new RouteServerMetrics(), new RouteChainManager(new List<RouteUid>()), null!, null!, null!, null!);
         _host = new WebServiceHost(_loggerFactory);
         _host.Start(new StartOptions { BaseAddress = _baseAddress }, startup.ConfigureServices, startup.Configure);
@@ -121,29 +121,4 @@ public sealed class DocumentQueuesRoutingWebApiTests : IDisposable
         }
     }
 
-    private sealed class Identification : IServerIdentification
-    {
-        public string Name => "Server A";
-        public string Description => string.Empty;
-        public int InstanceNumber => 1;
-    }
-
-    private sealed class RouteServer : IRouteServer
-    {
-        public IServerIdentification Identification { get; } = new Identification();
-        public ServerStatus Status => ServerStatus.Running;
-        public event EventHandler<AbortReason>? Aborting { add { } remove { } }
-        public void Start() { }
-        public void Stop() { }
-        public bool Wait(TimeSpan timeout) => true;
-    }
-
-    private sealed class RouteStore : IRouteStore
-    {
-        public IEnumerable<RouteConfiguration> Routes => [];
-        public RouteConfiguration? FindByUid(RouteUid uid) => null;
-        public void Update(RouteConfiguration route) { }
-        public void SetPrimaryRoute(RouteConfiguration? route = null) { }
-        public void SaveChanges() { }
-    }
 }
