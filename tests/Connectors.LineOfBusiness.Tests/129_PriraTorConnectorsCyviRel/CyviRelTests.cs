@@ -44,21 +44,14 @@ public sealed class CyviRelTests : IAsyncLifetime, IDisposable
             [("Object Type", "0 - Document", false), ("Class", "1 - Invoice", false), ("Create Document", "true", false), ("Parent Document", "", false),
              ("Single File Document", "true", false), ("Name or title", title, true)];
         var definitions = fields.Select(field => Contracts.FieldDefinition(field.Name, field.Custom)).ToList();
-        var sub_objects = Definition("Sub Objects", []);
+        var sub_objects = Contracts.FieldSetDefinition("Sub Objects", []);
         return FieldSetMapper.Map(new HostContracts.FieldSet
         {
-            Name = "Root", IsIgnored = false, Definition = Definition("Root", definitions, sub_objects),
+            Name = "Root", IsIgnored = false, Definition = Contracts.FieldSetDefinition("Root", definitions, sub_objects),
             Fields = fields.Select((field, index) => new HostContracts.TargetField { Definition = definitions[index], Name = field.Name, IsIgnored = false, Value = field.Value, SelectedType = "String" }).ToList(),
             FieldSets = [new HostContracts.FieldSet { Name = "Sub Objects", IsIgnored = true, Definition = sub_objects, Fields = [], FieldSets = [] }]
         });
     }
-
-    private static HostContracts.FieldSetDefinition Definition(string name, List<HostContracts.TargetFieldDefinition> fields, params HostContracts.FieldSetDefinition[] sets) => new()
-    {
-        Name = name, ObjectType = HostContracts.FieldDefinitionObjectTypes.FieldSet, IsUserCustom = false, TemplateName = string.Empty,
-        Fields = fields, FieldSets = sets, AllowArbitraryFieldNameEntry = true, AvailableFieldTypes = ["String"],
-        ValueRequired = default, ValueRequiredDefault = default, Templates = new HostContracts.FieldTemplates { Fields = [], FieldSets = [] }
-    };
 
     [Fact]
     public async Task Upload_creates_the_document_object_and_the_value_list_lookup_answers_its_items()

@@ -40,8 +40,8 @@ public sealed class ZenviNixTests : IAsyncLifetime, IDisposable
     private static IFieldSet Fields(params (string Name, string Value)[] fields)
     {
         var definitions = fields.Select(field => Contracts.FieldDefinition(field.Name)).ToList();
-        var items = Definition("Invoice Items", []);
-        var root = Definition("Root", definitions, items);
+        var items = Contracts.FieldSetDefinition("Invoice Items", []);
+        var root = Contracts.FieldSetDefinition("Root", definitions, items);
         return FieldSetMapper.Map(new HostContracts.FieldSet
         {
             Name = "Root", IsIgnored = false, Definition = root,
@@ -49,13 +49,6 @@ public sealed class ZenviNixTests : IAsyncLifetime, IDisposable
             FieldSets = [new HostContracts.FieldSet { Name = "Invoice Items", IsIgnored = true, Definition = items, Fields = [], FieldSets = [] }]
         });
     }
-
-    private static HostContracts.FieldSetDefinition Definition(string name, List<HostContracts.TargetFieldDefinition> fields, params HostContracts.FieldSetDefinition[] sets) => new()
-    {
-        Name = name, ObjectType = HostContracts.FieldDefinitionObjectTypes.FieldSet, IsUserCustom = false, TemplateName = string.Empty,
-        Fields = fields, FieldSets = sets, AllowArbitraryFieldNameEntry = true, AvailableFieldTypes = ["String"],
-        ValueRequired = default, ValueRequiredDefault = default, Templates = new HostContracts.FieldTemplates { Fields = [], FieldSets = [] }
-    };
 
     [Fact]
     public async Task Upload_stores_the_document_with_its_properties_and_lookup_answers_the_matching_buildings()

@@ -46,12 +46,12 @@ public sealed class IxmeVexTests : IAsyncLifetime, IDisposable
         (string Name, string Value)[] builtin = [("ContainerId", container_id.ToString()), ("Name", name), ("Description", ""), ("FolderPath", "")];
         var definitions = builtin.Select(field => Contracts.FieldDefinition(field.Name)).ToList();
         var property_definition = Contracts.FieldDefinition(property.Name, true);
-        var properties = Definition("Properties", [property_definition]);
-        var labels = Definition("Labels", []);
-        var notes = Definition("Notes", []);
+        var properties = Contracts.FieldSetDefinition("Properties", [property_definition]);
+        var labels = Contracts.FieldSetDefinition("Labels", []);
+        var notes = Contracts.FieldSetDefinition("Notes", []);
         return FieldSetMapper.Map(new HostContracts.FieldSet
         {
-            Name = "Root", IsIgnored = false, Definition = Definition("Root", definitions, properties, labels, notes),
+            Name = "Root", IsIgnored = false, Definition = Contracts.FieldSetDefinition("Root", definitions, properties, labels, notes),
             Fields = builtin.Select((field, index) => Field(definitions[index], field.Name, field.Value)).ToList(),
             FieldSets =
             [
@@ -64,13 +64,6 @@ public sealed class IxmeVexTests : IAsyncLifetime, IDisposable
 
     private static HostContracts.TargetField Field(HostContracts.TargetFieldDefinition definition, string name, string value) =>
         new() { Definition = definition, Name = name, IsIgnored = false, Value = value, SelectedType = "String" };
-
-    private static HostContracts.FieldSetDefinition Definition(string name, List<HostContracts.TargetFieldDefinition> fields, params HostContracts.FieldSetDefinition[] sets) => new()
-    {
-        Name = name, ObjectType = HostContracts.FieldDefinitionObjectTypes.FieldSet, IsUserCustom = false, TemplateName = string.Empty,
-        Fields = fields, FieldSets = sets, AllowArbitraryFieldNameEntry = true, AvailableFieldTypes = ["String"],
-        ValueRequired = default, ValueRequiredDefault = default, Templates = new HostContracts.FieldTemplates { Fields = [], FieldSets = [] }
-    };
 
     [Fact]
     public async Task Upload_stores_the_document_in_its_container_and_the_matter_search_answers_the_matching_matters()

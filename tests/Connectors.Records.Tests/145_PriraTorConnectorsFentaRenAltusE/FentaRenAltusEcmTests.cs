@@ -55,25 +55,15 @@ public sealed class FentaRenAltusEcmTests : IAsyncLifetime, IDisposable
         (string Name, string Value)[] builtin = [("Upload Mode", "CreateNew"), ("Folders", folder), ("Content Type", "LETTER"), ("Document Type", "INT"),
             ("Managers", ""), ("Owners", "clerk || auditor"), ("Received Date", ""), ("Status", "Open"), ("Summary", summary)];
         var definitions = builtin.Select(field => Contracts.FieldDefinition(field.Name)).ToList();
-        var related = Definition("Related Apps", false, []);
-        var root = Definition("Root", false, definitions, related);
+        var related = Contracts.FieldSetDefinition("Related Apps", false, []);
+        var root = Contracts.FieldSetDefinition("Root", false, definitions, related);
         return FieldSetMapper.Map(new HostContracts.FieldSet
         {
             Name = "Root", IsIgnored = false, Definition = root,
-            Fields = builtin.Select((field, index) => Field(definitions[index], field.Value)).ToList(),
+            Fields = builtin.Select((field, index) => Contracts.Field(definitions[index], field.Value)).ToList(),
             FieldSets = [new HostContracts.FieldSet { Name = "Related Apps", IsIgnored = true, Definition = related, Fields = [], FieldSets = [] }]
         });
     }
-
-    private static HostContracts.TargetField Field(HostContracts.TargetFieldDefinition definition, string value) =>
-        new() { Definition = definition, Name = definition.Name, IsIgnored = false, Value = value, SelectedType = "String" };
-
-    private static HostContracts.FieldSetDefinition Definition(string name, bool user_custom, List<HostContracts.TargetFieldDefinition> fields, params HostContracts.FieldSetDefinition[] sets) => new()
-    {
-        Name = name, ObjectType = HostContracts.FieldDefinitionObjectTypes.FieldSet, IsUserCustom = user_custom, TemplateName = string.Empty,
-        Fields = fields, FieldSets = sets.ToList(), AllowArbitraryFieldNameEntry = true, AvailableFieldTypes = ["String"],
-        ValueRequired = default, ValueRequiredDefault = default, Templates = new HostContracts.FieldTemplates { Fields = [], FieldSets = [] }
-    };
 
     private async Task<ActionResult> Upload(ApplicationContext context, ISettings connection, DocumentReferences references, string folder)
     {

@@ -41,25 +41,15 @@ public sealed class DocuShareFlexTests : IAsyncLifetime, IDisposable
             ("Document Type", "com.xerox.xcm.falcon.Document"), ("Name", name), ("Revision Comment", "")];
         var definitions = builtin.Select(field => Contracts.FieldDefinition(field.Name)).ToList();
         var invoice_field = Contracts.FieldDefinition("InvoiceNumber", is_user_custom: true);
-        var invoice = Definition("Invoice", true, [invoice_field]);
-        var root = Definition("Root", false, definitions, invoice);
+        var invoice = Contracts.FieldSetDefinition("Invoice", true, [invoice_field]);
+        var root = Contracts.FieldSetDefinition("Root", false, definitions, invoice);
         return FieldSetMapper.Map(new HostContracts.FieldSet
         {
             Name = "Root", IsIgnored = false, Definition = root,
-            Fields = builtin.Select((field, index) => Field(definitions[index], field.Value)).ToList(),
-            FieldSets = [new HostContracts.FieldSet { Name = "Invoice", IsIgnored = false, Definition = invoice, Fields = [Field(invoice_field, invoice_number)], FieldSets = [] }]
+            Fields = builtin.Select((field, index) => Contracts.Field(definitions[index], field.Value)).ToList(),
+            FieldSets = [new HostContracts.FieldSet { Name = "Invoice", IsIgnored = false, Definition = invoice, Fields = [Contracts.Field(invoice_field, invoice_number)], FieldSets = [] }]
         });
     }
-
-    private static HostContracts.TargetField Field(HostContracts.TargetFieldDefinition definition, string value) =>
-        new() { Definition = definition, Name = definition.Name, IsIgnored = false, Value = value, SelectedType = "String" };
-
-    private static HostContracts.FieldSetDefinition Definition(string name, bool user_custom, List<HostContracts.TargetFieldDefinition> fields, params HostContracts.FieldSetDefinition[] sets) => new()
-    {
-        Name = name, ObjectType = HostContracts.FieldDefinitionObjectTypes.FieldSet, IsUserCustom = user_custom, TemplateName = string.Empty,
-        Fields = fields, FieldSets = sets.ToList(), AllowArbitraryFieldNameEntry = true, AvailableFieldTypes = ["String"],
-        ValueRequired = default, ValueRequiredDefault = default, Templates = new HostContracts.FieldTemplates { Fields = [], FieldSets = [] }
-    };
 
     private async Task<ActionResult> Upload(ApplicationContext context, ISettings connection, DocumentReferences references)
     {

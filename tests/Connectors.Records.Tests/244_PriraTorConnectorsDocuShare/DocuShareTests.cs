@@ -43,17 +43,12 @@ public sealed class DocuShareTests : IAsyncLifetime, IDisposable
         var definitions = builtin.Select(field => Contracts.FieldDefinition(field.Name)).ToList();
         var invoice_field = Contracts.FieldDefinition("InvoiceNumber", is_user_custom: true);
         definitions.Add(invoice_field);
-        var root = new HostContracts.FieldSetDefinition
-        {
-            Name = "Root", ObjectType = HostContracts.FieldDefinitionObjectTypes.FieldSet, IsUserCustom = false, TemplateName = string.Empty,
-            Fields = definitions, FieldSets = [], AllowArbitraryFieldNameEntry = true, AvailableFieldTypes = ["String"],
-            ValueRequired = default, ValueRequiredDefault = default, Templates = new HostContracts.FieldTemplates { Fields = [], FieldSets = [] }
-        };
+        var root = Contracts.FieldSetDefinition("Root", definitions);
         var values = builtin.Select(field => field.Value).Append(invoice_number).ToList();
         return FieldSetMapper.Map(new HostContracts.FieldSet
         {
             Name = "Root", IsIgnored = false, Definition = root, FieldSets = [],
-            Fields = definitions.Select((definition, index) => new HostContracts.TargetField { Definition = definition, Name = definition.Name, IsIgnored = false, Value = values[index], SelectedType = "String" }).ToList()
+            Fields = definitions.Select((definition, index) => Contracts.Field(definition, values[index])).ToList()
         });
     }
 

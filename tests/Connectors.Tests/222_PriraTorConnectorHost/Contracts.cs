@@ -33,6 +33,27 @@ internal static class Contracts
         IsCustomLookup = false
     };
 
+    public static TargetField Field(TargetFieldDefinition definition, string value) =>
+        new() { Definition = definition, Name = definition.Name, IsIgnored = false, Value = value, SelectedType = "String" };
+
+    public static FieldSetDefinition FieldSetDefinition(string name, List<TargetFieldDefinition> fields, params FieldSetDefinition[] sets) =>
+        FieldSetDefinition(name, false, fields, sets);
+
+    public static FieldSetDefinition FieldSetDefinition(string name, bool user_custom, List<TargetFieldDefinition> fields, params FieldSetDefinition[] sets) => new()
+    {
+        Name = name,
+        ObjectType = FieldDefinitionObjectTypes.FieldSet,
+        IsUserCustom = user_custom,
+        TemplateName = string.Empty,
+        Fields = fields,
+        FieldSets = sets.ToList(),
+        AllowArbitraryFieldNameEntry = true,
+        AvailableFieldTypes = ["String"],
+        ValueRequired = default,
+        ValueRequiredDefault = default,
+        Templates = new FieldTemplates { Fields = [], FieldSets = [] }
+    };
+
     public static FieldSet FieldSet(params (string Name, string Value)[] fields) => FieldSet(false, fields);
 
     public static FieldSet FieldSet(bool user_custom, params (string Name, string Value)[] fields)
@@ -43,28 +64,8 @@ internal static class Contracts
         {
             Name = "Root",
             IsIgnored = false,
-            Definition = new FieldSetDefinition
-            {
-                Name = "Root",
-                ObjectType = FieldDefinitionObjectTypes.FieldSet,
-                IsUserCustom = false,
-                TemplateName = string.Empty,
-                Fields = definitions,
-                FieldSets = [],
-                AllowArbitraryFieldNameEntry = true,
-                AvailableFieldTypes = ["String"],
-                ValueRequired = default,
-                ValueRequiredDefault = default,
-                Templates = new FieldTemplates { Fields = [], FieldSets = [] }
-            },
-            Fields = fields.Select((field, index) => new TargetField
-            {
-                Definition = definitions[index],
-                Name = field.Name,
-                IsIgnored = false,
-                Value = field.Value,
-                SelectedType = "String"
-            }).ToList(),
+            Definition = FieldSetDefinition("Root", definitions),
+            Fields = definitions.Select((definition, index) => Field(definition, fields[index].Value)).ToList(),
             FieldSets = []
         };
     }
