@@ -7,9 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Abstractions;
-using System.Linq;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 using PriraTor.WebApps.Util.Templates.Email.Models;
 
 namespace PriraTor.WebApps.Util.Templates.Email
@@ -37,58 +35,31 @@ namespace PriraTor.WebApps.Util.Templates.Email
     {
         public const string TemplateDirectory = "~/App_Data/Templates/EmailTemplates/";
 
-        private readonly IFileSystem _fileSystem;
+        private readonly JsonTemplateFiles<EmailTemplate> _files;
 
         public EmailTemplateService(IFileSystem fileSystem)
         {
-            _fileSystem = fileSystem;
+            _files = new JsonTemplateFiles<EmailTemplate>(fileSystem, TemplateDirectory, "e-mail", template => template.Id);
         }
 
-        public Task<EmailTemplate> LoadTemplate(Guid id)
-        {
-            var path = pathOf(id);
-            return Task.FromResult(_fileSystem.File.Exists(path) ? read(_fileSystem.File.ReadAllText(path)) : null);
-        }
+        public Task<EmailTemplate> LoadTemplate(Guid id) => Task.FromResult(_files.Load(id));
 
-        public Task<IEnumerable<EmailTemplate>> GetTemplateList()
-        {
-            if (!_fileSystem.Directory.Exists(TemplateDirectory))
-                return Task.FromResult(System.Linq.Enumerable.Empty<EmailTemplate>());
-
-            var templates = _fileSystem.Directory.GetFiles(TemplateDirectory, "*.json")
-                .Select(path => read(_fileSystem.File.ReadAllText(path)))
-                .Where(template => template != null)
-                .ToList();
-            return Task.FromResult<IEnumerable<EmailTemplate>>(templates);
-        }
+        public Task<IEnumerable<EmailTemplate>> GetTemplateList() => Task.FromResult(_files.List());
 
         public Task SaveTemplate(EmailTemplate template)
         {
             template.Modified = DateTimeOffset.Now;
-            _fileSystem.Directory.CreateDirectory(TemplateDirectory);
-            _fileSystem.File.WriteAllText(pathOf(template.Id), JsonConvert.SerializeObject(template, Formatting.Indented));
+            _files.Save(template);
             return Task.CompletedTask;
         }
 
-        public async Task UploadTemplate(Stream file)
-        {
-            using var reader = new StreamReader(file);
-            var template = read(await reader.ReadToEndAsync())
-                           ?? throw new InvalidDataException("The file holds no e-mail template");
-            await SaveTemplate(template);
-        }
+        public async Task UploadTemplate(Stream file) => await SaveTemplate(await _files.Read(file));
 
         public Task DeleteTemplate(Guid id)
         {
-            var path = pathOf(id);
-            if (_fileSystem.File.Exists(path))
-                _fileSystem.File.Delete(path);
+            _files.Delete(id);
             return Task.CompletedTask;
         }
-
-        private string pathOf(Guid id) => _fileSystem.Path.Combine(TemplateDirectory, $"{id:D}.json");
-
-        private static EmailTemplate read(string json) => JsonConvert.DeserializeObject<EmailTemplate>(json);
     }
 }
 

@@ -6,9 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Abstractions;
-using System.Linq;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 using PriraTor.WebApps.Util.Templates.Html.Models;
 
 namespace PriraTor.WebApps.Util.Templates.Html
@@ -36,58 +34,31 @@ namespace PriraTor.WebApps.Util.Templates.Html
     {
         public const string TemplateDirectory = "~/App_Data/Templates/HtmlTemplates/";
 
-        private readonly IFileSystem _fileSystem;
+        private readonly JsonTemplateFiles<HtmlTemplate> _files;
 
         public HtmlTemplateService(IFileSystem fileSystem)
         {
-            _fileSystem = fileSystem;
+            _files = new JsonTemplateFiles<HtmlTemplate>(fileSystem, TemplateDirectory, "HTML", template => template.Id);
         }
 
-        public HtmlTemplate LoadTemplate(Guid id)
-        {
-            var path = pathOf(id);
-            return _fileSystem.File.Exists(path) ? read(_fileSystem.File.ReadAllText(path)) : null;
-        }
+        public HtmlTemplate LoadTemplate(Guid id) => _files.Load(id);
 
-        public Task<IEnumerable<HtmlTemplate>> GetTemplateList()
-        {
-            if (!_fileSystem.Directory.Exists(TemplateDirectory))
-                return Task.FromResult(System.Linq.Enumerable.Empty<HtmlTemplate>());
-
-            var templates = _fileSystem.Directory.GetFiles(TemplateDirectory, "*.json")
-                .Select(path => read(_fileSystem.File.ReadAllText(path)))
-                .Where(template => template != null)
-                .ToList();
-            return Task.FromResult<IEnumerable<HtmlTemplate>>(templates);
-        }
+        public Task<IEnumerable<HtmlTemplate>> GetTemplateList() => Task.FromResult(_files.List());
 
         public Task SaveTemplate(HtmlTemplate template)
         {
             template.Modified = DateTimeOffset.Now;
-            _fileSystem.Directory.CreateDirectory(TemplateDirectory);
-            _fileSystem.File.WriteAllText(pathOf(template.Id), JsonConvert.SerializeObject(template, Formatting.Indented));
+            _files.Save(template);
             return Task.CompletedTask;
         }
 
-        public async Task UploadTemplate(Stream file)
-        {
-            using var reader = new StreamReader(file);
-            var template = read(await reader.ReadToEndAsync())
-                           ?? throw new InvalidDataException("The file holds no HTML template");
-            await SaveTemplate(template);
-        }
+        public async Task UploadTemplate(Stream file) => await SaveTemplate(await _files.Read(file));
 
         public Task DeleteTemplate(Guid id)
         {
-            var path = pathOf(id);
-            if (_fileSystem.File.Exists(path))
-                _fileSystem.File.Delete(path);
+            _files.Delete(id);
             return Task.CompletedTask;
         }
-
-        private string pathOf(Guid id) => _fileSystem.Path.Combine(TemplateDirectory, $"{id:D}.json");
-
-        private static HtmlTemplate read(string json) => JsonConvert.DeserializeObject<HtmlTemplate>(json);
     }
 }
 
