@@ -297,6 +297,11 @@ namespace Drarivan.ImagXpressSdk
                             // our 2nd chance, display a nice messagebox for hint user to drop ImagXpress Component
                             if (bInDesignMode == true)
                             {
+                                // A local function is a method of its own: Initialize then compiles
+                                // where the Windows Forms assembly is absent (the server here).
+                                ShowHint();
+                                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                                static void ShowHint() =>
                                 System.Windows.Forms.MessageBox.Show(
                                     "Please drop an ImagXpress component on the form first!"
                                     );

@@ -55,7 +55,10 @@ public enum ResultStatus
     /// <summary>
     /// The user did not have sufficient permissions to complete the operation
     /// </summary>
-    Unauthorised
+    Unauthorised,
+    // The names the connector (107) uses: a connection refused for its credentials is Unauthorised.
+    Successful = Success,
+    ConnectionError = Unauthorised,
 }
 
 /// <summary>
@@ -98,5 +101,11 @@ public enum EmailSearchFilter
 {
     None,
     HasAttachments,
-    NoAttachments
+    NoAttachments,
+    // The names the connector (107) uses.
+    Any = None,
+    WithAttachments = HasAttachments,
+    WithoutAttachments = NoAttachments,
+    WithFileAttachments = HasAttachments,
+    AnyAttachments = HasAttachments,
 }

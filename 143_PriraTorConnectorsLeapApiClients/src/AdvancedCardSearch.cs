@@ -34,6 +34,9 @@ namespace PriraTor.Connectors.Leap.ApiClients.Models
             /// </summary>
             [EnumMember(Value = "ExactMatch")]
             ExactMatch = 2,
+            // The name the Leap connector (146) sends for a wildcard match.
+            [EnumMember(Value = "AllowWildcard")]
+            Contains = AllowWildcard,
         }
 
         /// <summary>

@@ -28,7 +28,14 @@ public  class MatterSearchTerm {
     /// Enum ExactMatch for ExactMatch
     /// </summary>
     [EnumMember(Value = "ExactMatch")]
-    ExactMatch = 2  }
+    ExactMatch = 2,
+    // The names the Leap connector (146) sends: a wildcard match (Contains), an exact one (Exact, Equals).
+    [EnumMember(Value = "AllowWildcard")]
+    Contains = AllowWildcard,
+    [EnumMember(Value = "ExactMatch")]
+    Exact = ExactMatch,
+    [EnumMember(Value = "ExactMatch")]
+    Equals = ExactMatch  }
   /// <summary>
   /// Gets or Sets TermOption
   /// </summary>
@@ -130,7 +137,10 @@ public  class MatterSearchTerm {
     /// Enum State for state
     /// </summary>
     [EnumMember(Value = "state")]
-    State = 17  }
+    State = 17,
+    // The name the Leap connector's (146) client side gives the firm term (it sends the session's firm id).
+    [EnumMember(Value = "firmid")]
+    Firm_Name = FirmId  }
   /// <summary>
   /// Gets or Sets TermName
   /// </summary>

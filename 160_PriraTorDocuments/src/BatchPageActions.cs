@@ -24,8 +24,9 @@ namespace PriraTor.Documents
         /// Replace page.
         /// </summary>
         Replace,
-        // Names Core (110) uses; new members.
-        Keep = 4,
+        // Names Core (110) uses; new members. A route import keeps the batch's pages and adds
+        // the new ones after them.
+        Keep = Append,
         NotApplicable = 5,
         Overwrite = Replace,
         Prepend = 7,

@@ -40,6 +40,15 @@ namespace PriraTor.Connectors.Sdk.Client
         ERROR = Error,
         CANCELLED = Cancelled,
         UNAUTHORISED = Unauthorised,
+        // The Leap connector (146): a call that failed with an exception.
+        Exception = Error,
+        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        OK = Accepted,
+        CONFIGURED = Accepted,
+        INVALID_SETTING = Error,
+        FAILED = Error,
+        NOT_CONFIGURED = Error,
+        ConnectionError = Unauthorised,
     }
 
     /// <summary>

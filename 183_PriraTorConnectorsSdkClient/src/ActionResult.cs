@@ -79,6 +79,37 @@ namespace PriraTor.Connectors.Sdk.Client
         Changed = UserAccepted,
         // The name the DocuShare connector (244) returns when nothing was done.
         NONE = UserCancelled,
+        // The TalnoRel connector (142): a record was picked in the search window.
+        DataFetched = UserAccepted,
+        Continue = UserAccepted,
+        // Names the Leap connector (146) returns: accepted (Okay), declined (Reject), not supported, a fault in the action.
+        Okay = UserAccepted,
+        Reject = UserCancelled,
+        NOT_IMPLEMENTED = NotSupported,
+        ProgramaticError = Error,
+        // The Ixlevan Authority Purchases connector (247).
+        ReturnOk = UserAccepted,
+        Ignored = UserCancelled,
+        // The Google Drive connector (109): a browse that filled the field, one that left it as it was, a failure.
+        DATACHANGED = UserAccepted,
+        NODATACHANGE = UserCancelled,
+        ERRORWARN = Error,
+        // Issue 14 (OneDrive 137): names the connector uses.
+        Canceled = UserCancelled,
+        ConnectionFailed = Error,
+        SelectedItems = UserAccepted,
+        FailedRetryImmediately = Retry,
+        Warning = 10,
+        Successful = UserAccepted,
+        // The MYOB AccountRight connector (115).
+        Skipped = UserCancelled,
+        Noop = UserCancelled,
+        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        FATAL_ERROR = Error,
+        SUCCEEDED = UserAccepted,
+        Undefined = UserCancelled,
+        IdentityNotValid = Error,
+        ConnectionError = Unauthorised,
     }
 
     /// <summary>

@@ -36,6 +36,13 @@ namespace PriraTor.Connectors.Sdk.Client
         All = CustomBrowseButton,
         // The Paydock connector (128): its gateway setting's browse button, served by its own handler.
         Add = CustomBrowseButton,
+        // The TalnoRel connector (142): the connector's own browse button.
+        Default = CustomBrowseButton,
+        // Issue 14 (OneDrive 137): names the connector uses.
+        LookupAndBrowse = CustomBrowseButton,
+        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        PROVIDED = CustomBrowseButton,
+        SelectFolder = CustomBrowseButton,
     }
 
     public enum ConnectorEditModes
@@ -86,6 +93,27 @@ namespace PriraTor.Connectors.Sdk.Client
         // The Dropbox connector (211): its OAuth registration and authorisation type, chosen from the list; folders that may also be typed.
         NewConnection = GuidedEntry,
         AllowKeyboardInput = FreeFormEntry,
+        // Names the TalnoRel connector (142) uses: a fixed list, a value the user types.
+        Fixed = GuidedEntry,
+        UserEditable = FreeFormEntry,
+        // The Leap connector (146): a list whose value may also be typed (SemiEditable), a list to pick from (Insert).
+        SemiEditable = FreeFormEntry,
+        Insert = GuidedEntry,
+        // The Ixlevan Authority Purchases connector (247).
+        SelectOnly = GuidedEntry,
+        AllowUndefined = FreeFormEntry,
+        // Issue 14 (OneDrive 137): names the connector uses.
+        Edit = FreeFormEntry,
+        AllowUserEdit = FreeFormEntry,
+        ForceValueFromList = GuidedEntry,
+        // The MYOB AccountRight connector (115).
+        Preset = GuidedEntry,
+        allow_edit = FreeFormEntry,
+        Upload = GuidedEntry,
+        MultipleSelect = GuidedEntry,
+        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        ALLOW_CUSTOM_VALUE = FreeFormEntry,
+        Required = GuidedEntry,
     }
 
     /// <summary>
@@ -165,5 +193,15 @@ namespace PriraTor.Connectors.Sdk.Client
         AlphaNumericNoSplChars = 12,
         // The ZalsaRen Affinity connector (124): a required whole number (the value check is the integer one).
         RequiredInteger = IntegerValidation,
+        // The TalnoRel connector (142): no check.
+        Default = NoValidation,
+        // The Leap connector (146): a whole number.
+        Int32 = IntegerValidation,
+        // Issue 14 (OneDrive 137): names the connector uses.
+        NonNegativeInteger = PositiveIntegerValidation,
+        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        STRING = NoValidation,
+        DigitsOnly = IntegerValidation,
+        OnlyAcceptInteger = IntegerValidation,
     }
 }

@@ -21,11 +21,6 @@ namespace PriraTor.Connectors.Sdk.Client
             => settings.AddBrowseSetting(id, caption, description, buttons, mode, default_value);
     }
 
-    /// <summary>AddTextSetting in the names 145's routing import gives it (id/caption/validation/default_value).</summary>
-    public static class FentaRenAltusEcmRoutingSettingsExtensions
-    {
-        public static bool AddTextSetting(this ISettings settings, string id, string caption, string description,
-                                          ConnectorTextBoxValidations validation, string default_value)
-            => settings.AddTextSetting(id, caption, description, validation, default_value);
-    }
+    // AddTextSetting in the names 145's routing import gives it (id/caption/validation/default_value) is in
+    // NamedTextSettingsExtensions (SettingsExtensions.cs), beside the form that the same named call also fits.
 }

@@ -21,9 +21,10 @@ namespace PriraTor.Connectors.Sdk.Client
                                           ConnectorEditModes edit_mode, string default_value, IEnumerable<string> options)
             => settings.AddListSetting(id, caption, description, edit_mode, default_value, options);
 
-        // The setting calls in the parameter names the Bellerio connector (093) gives the default value (defaultValue).
+        // The setting calls in the parameter names the Bellerio connector (093) gives the default value (defaultValue);
+        // the Leap connector (146) gives it with no validation.
         public static bool AddTextSetting(this ISettings settings, string id, string display_name, string tooltip,
-                                          ConnectorTextBoxValidations textbox_validation, string defaultValue)
+                                          ConnectorTextBoxValidations textbox_validation = ConnectorTextBoxValidations.NoValidation, string defaultValue = "")
             => settings.AddTextSetting(id, display_name, tooltip, textbox_validation, defaultValue);
 
         public static bool AddBrowseSetting(this ISettings settings, string id, string display_name, string tooltip,
@@ -47,14 +48,32 @@ namespace PriraTor.Connectors.Sdk.Client
         public static bool AddTextSetting(this ISettings settings, string id, string display_name, string tooltip, ConnectorTextBoxValidations validation_type, string default_value)
             => settings.AddTextSetting(id, display_name, tooltip, validation_type, default_value);
 
-        public static bool AddTextSetting(this ISettings settings, string name, string label, string description, string default_value, ConnectorTextBoxValidations validation)
-            => settings.AddTextSetting(name, label, description, validation, default_value);
+        // AddTextSetting(name, label, description, default_value, validation) is in NamedTextSettingsExtensions below.
 
         public static bool AddCheckBoxSetting(this ISettings settings, string name, string label, string description, string defaultValue, string unCheckedValue)
             => settings.AddCheckBoxSetting(name, label, description, "true", unCheckedValue, !string.Equals(defaultValue, unCheckedValue, System.StringComparison.OrdinalIgnoreCase));
 
         public static bool AddListSetting(this ISettings settings, string name, string label, string description, ConnectorEditModes connectorEditMode, string defaultValue, IEnumerable<string> options)
             => settings.AddListSetting(name, label, description, connectorEditMode, defaultValue, options);
+    }
+}
+
+namespace PriraTor.Connectors.Sdk.Client
+{
+    /// <summary>
+    /// Two AddTextSetting forms that a call naming only validation and default_value (109, 224) fits alike: the FTP
+    /// connector's (117: name, label, description, default_value, validation) and 145's routing import's (id, caption,
+    /// validation, default_value). Both add the same setting; kept in one class so the second one is taken.
+    /// </summary>
+    public static class NamedTextSettingsExtensions
+    {
+        public static bool AddTextSetting(this ISettings settings, string name, string label, string description, string default_value, ConnectorTextBoxValidations validation)
+            => settings.AddTextSetting(name, label, description, validation, default_value);
+
+        [System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
+        public static bool AddTextSetting(this ISettings settings, string id, string caption, string description,
+                                          ConnectorTextBoxValidations validation, string default_value)
+            => settings.AddTextSetting(id, caption, description, validation, default_value);
     }
 }
 

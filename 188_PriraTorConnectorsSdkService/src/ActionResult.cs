@@ -13,6 +13,9 @@ namespace PriraTor.Connectors.Sdk.Service
 		/// A null or empty message leaves Errors null rather than holding a blank entry, so callers
 		/// can treat a null Errors as "no errors".
 		/// </summary>
+		// A message given as null (new ActionResult(status, null)) takes this form rather than the list's: both leave
+		// Errors null.
+		[System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
 		public ActionResult(StatusCodes status_code, string? error_message = null)
 			:this(status_code, SingleOrNullErrorMessages(error_message))
 		{			

@@ -72,5 +72,41 @@ namespace PriraTor.Connectors.Sdk.Service
         DataNotFound = NotFound,
         AuthorisationInvalid = Unauthorised,
         UnknownError = Error,
+        // Names the TalnoRel connector (142) uses: a failure of the service or the connector, nothing found.
+        ErrProvider = Error,
+        ErrObjectsNotFound = NotFound,
+        OperatorError = Error,
+        InternalError = Error,
+        STATUS_OK = Success,
+        STATUS_BAD_REQUEST = Error,
+        FAILED_CHECK_PRINT = Error,
+        BadUnknownResponse = Error,
+        CompletedWithExceptions = Error,
+        // Names the Leap connector (146) returns: aliases of the codes above; Warning is a state of its own (the session's token was refused).
+        SUCCESSFUL = Success,
+        FAILED = Error,
+        INTERNAL_SERVER_ERROR = Error,
+        NONSPECIFIC_ERROR = Error,
+        ConfigurationError = Error,
+        RESOURCE_NOT_FOUND = NotFound,
+        Warning = 8,
+        // Names the Google Drive connector (109) uses: a failed call, a refused or missing sign-in.
+        CriticalError = Error,
+        ExecuteFailed = Error,
+        InvalidAuthorisation = Unauthorised,
+        UserAuthorisationFailed = Unauthorised,
+        // Issue 14 (OneDrive 137): names the connector uses.
+        AuthorizationFailed = Unauthorised,
+        LoginFailed = Unauthorised,
+        InvalidCredentials = Unauthorised,
+        // The MYOB AccountRight connector (115).
+        Default = Success,
+        GeneralError = Error,
+        DestinationError = Error,
+        RejectDocument = Error,
+        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        SUCCEEDED = Success,
+        // A failure that ends the whole job, told apart from FAILED (107's StatusCodeConverter maps the two apart).
+        FATAL_ERROR = 9,
     }
 }

@@ -23,5 +23,12 @@ namespace PriraTor.Connectors.Sdk.Service
         NumericOnly = IntegerValidation,
         // The name the DocuWare connector (148) uses for a required text (no format check here).
         NotEmpty = NoValidation,
+        // The TalnoRel connector (142): a whole number (0 for no limit).
+        IntegersOnly = IntegerValidation,
+        // The Ixlevan Authority Purchases connector (247).
+        NumbersOnly = IntegerValidation,
+        // The MYOB AccountRight connector (115).
+        Any = NoValidation,
+        PositiveInteger = PositiveIntegerValidation,
     }
 }

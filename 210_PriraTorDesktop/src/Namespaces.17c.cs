@@ -19,17 +19,13 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms.Controls.ProcessComponents { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Controls.MultiValueSelectors { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Controls.ExceptionProcessing { }
 namespace PriraTor.Desktop.Kfis.UI.Controls { }
-namespace PriraTor.Desktop.Kfis.Properties { }
 namespace PriraTor.Desktop.Kfis.Controls { }
 namespace PriraTor.Desktop.UI.WinForms.View.FontTab { }
 namespace PriraTor.Desktop.Xml.Editors.WinForms { }
 namespace PriraTor.Controls.Wpf.Toolkits { }
-namespace PriraTor.Desktop.Resources.Localization { }
 namespace PriraTor.Desktop.Custom.Attributes { }
 namespace PriraTor.Desktop.Actions.Expressions.Tokens { }
 namespace PriraTor.Desktop.Backup.Windows.Wpf { }
-namespace PriraTor.Desktop.Environment.IO { }
-namespace PriraTor.Desktop.Images { }
 namespace PriraTor.Desktop.Placeholders { }
 namespace PriraTor.Platform.Shared.Windows.Native { }
 namespace PriraTor.Resources { }

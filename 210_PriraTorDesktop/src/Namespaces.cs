@@ -1331,3 +1331,4 @@ namespace PriraTor.Xml.Serialisers { }
 namespace PriraTors.Server.Extensions { }
 namespace PriraTor.Desktop.UI.Wpf.Presenters { }
 namespace PriraTor.Desktop.UI.Wpf.Views { }
+namespace PriraTor.UI.Wpf.Framework.Bell { }

@@ -4,6 +4,17 @@ using PriraTor.Documents.Abstractions;
 
 namespace PriraTor.Server.Events;
 
+/// <summary>
+/// What every routing event is: the desktop client's route form takes them all through one
+/// <see cref="IRoutingEventSubscriber"/>.
+/// </summary>
+public interface IRoutingEvent { }
+
+public interface IRoutingEventSubscriber
+{
+    void EventReceived(IRoutingEvent message);
+}
+
 public interface IRoutingEventPublisher
 {
     void Publish<TEvent>(TEvent routing_event) where TEvent : class;
@@ -33,6 +44,14 @@ public sealed class RoutingEventBus : IRoutingEventPublisher
         });
     }
 
+    /// <summary>
+    /// Hands every routing event to <paramref name="subscriber"/>.
+    /// </summary>
+    public IDisposable Subscribe(IRoutingEventSubscriber subscriber)
+    {
+        return Subscribe<IRoutingEvent>(subscriber.EventReceived);
+    }
+
     public void Publish<TEvent>(TEvent routing_event) where TEvent : class
     {
         (Type EventType, Action<object> Handler)[] subscribers;
@@ -55,33 +74,33 @@ public sealed class RoutingEventBus : IRoutingEventPublisher
     }
 }
 
-public class StartRouteEvent { public string RouteName { get; init; } = string.Empty; }
+public class StartRouteEvent : IRoutingEvent { public string RouteName { get; init; } = string.Empty; }
 
-public class StatusChangedEvent { public string StatusText { get; init; } = string.Empty; }
+public class StatusChangedEvent : IRoutingEvent { public string StatusText { get; init; } = string.Empty; }
 
-public class ScheduleInfoChangedEvent
+public class ScheduleInfoChangedEvent : IRoutingEvent
 {
     public string Text { get; init; } = string.Empty;
     public bool UsesScheduling { get; init; }
 }
 
-public class PollingCountdownEvent { public int SecondsRemaining { get; init; } }
+public class PollingCountdownEvent : IRoutingEvent { public int SecondsRemaining { get; init; } }
 
-public class StartDocumentEvent { public IFilePageReference? PageReference { get; init; } }
+public class StartDocumentEvent : IRoutingEvent { public IFilePageReference? PageReference { get; init; } }
 
-public class RuleTextChangedEvent { public string MatchedText { get; init; } = string.Empty; }
+public class RuleTextChangedEvent : IRoutingEvent { public string MatchedText { get; init; } = string.Empty; }
 
-public class StartRuleEvent
+public class StartRuleEvent : IRoutingEvent
 {
     public string TargetFileName { get; init; } = string.Empty;
     public string RuleAction { get; init; } = string.Empty;
     public string RuleName { get; init; } = string.Empty;
 }
 
-public class FinishRuleEvent { public string RuleAction { get; init; } = string.Empty; }
+public class FinishRuleEvent : IRoutingEvent { public string RuleAction { get; init; } = string.Empty; }
 
-public class FinishDocumentEvent { public long RoutedDocumentCount { get; init; } }
+public class FinishDocumentEvent : IRoutingEvent { public long RoutedDocumentCount { get; init; } }
 
-public class StartBatchEvent { public Guid BatchId { get; init; } }
+public class StartBatchEvent : IRoutingEvent { public Guid BatchId { get; init; } }
 
-public class FinishBatchEvent { public Guid BatchId { get; init; } }
+public class FinishBatchEvent : IRoutingEvent { public Guid BatchId { get; init; } }

@@ -21,7 +21,13 @@ namespace PriraTor.WebApps.Connectors.Sdk
         /// The service collection lets the connector add its own dependencies; false leaves the
         /// connector unloaded.
         /// </summary>
-        bool Load(IContext context, IServiceCollection services);
+        bool Load(IContext context, IServiceCollection services) => Load(context);
+
+        /// <summary>
+        /// The load of a connector that adds no services of its own (the Financial Edge NXT connector, 249); the host
+        /// calls the form above.
+        /// </summary>
+        bool Load(IContext context) => true;
 
         bool SettingDefinitions(IContext context, ISettings settingDefinitions);
 

@@ -1,7 +1,8 @@
 // Stand-in for the native ImagXpress imaging engine, the Windows DLL that the managed face in part
 // 127 (Drarivan.ImagXpressSdk) loads and calls. That DLL cannot be had here, so this stand-in keeps
 // only the entry points that creating a page of one colour, opening, querying, counting and saving a
-// TIFF, and handing an image to another engine as a DIB, go through, and it does
+// TIFF, handing an image to another engine as a DIB, and creating and releasing an image processor
+// (no processing is run on it) go through, and it does
 // that work for real with BitMiracle.LibTiff.NET: images are 1, 8 or 24 bits per pixel, loaded from
 // one page of a TIFF (cropped when the load options ask for it) and saved as TIFF (CCITT group 4
 // or LZW when asked for, else uncompressed; appended as a page when the TIFF options say
@@ -91,6 +92,10 @@ namespace Drarivan.ImagXpressEngine
                 Register("IX_CreateImage", (IntPtr)(delegate* unmanaged<IntPtr, int, int, int, int, ResolutionNative*, int, int>)&CreateImage);
                 Register("IX_GetDib", (IntPtr)(delegate* unmanaged<IntPtr, IntPtr*, int, int>)&GetDib);
                 Register("GlobalFree", (IntPtr)(delegate* unmanaged<IntPtr, IntPtr>)&GlobalFree);
+                Register("IX_ProcessorInit", (IntPtr)(delegate* unmanaged<int*, IntPtr, int>)&ProcessorInit);
+                Register("IX_RegisterProcessorEventDelegate", (IntPtr)(delegate* unmanaged<int, IntPtr, int>)&ProcessorDelegate);
+                Register("IX_ReleaseProcessorEventDelegate", (IntPtr)(delegate* unmanaged<int, int>)&ProcessorRelease);
+                Register("IX_ProcessorDelete", (IntPtr)(delegate* unmanaged<int, int>)&ProcessorRelease);
 
                 NativeLibrary.SetDllImportResolver(typeof(ImageX).Assembly, (name, assembly, search_path) =>
                     name.StartsWith("kernel32", StringComparison.OrdinalIgnoreCase) || name.StartsWith("Drarivan.ImagXpress13", StringComparison.Ordinal)
@@ -290,6 +295,21 @@ namespace Drarivan.ImagXpressEngine
             Marshal.FreeHGlobal(memory);
             return IntPtr.Zero;
         }
+
+        // ---- processors: created and released; the stand-in runs no processing on them ----
+
+        [UnmanagedCallersOnly]
+        private static int ProcessorInit(int* processor_id, IntPtr workspace)
+        {
+            *processor_id = (int)NewHandle();
+            return SUCCESS;
+        }
+
+        [UnmanagedCallersOnly]
+        private static int ProcessorDelegate(int processor_id, IntPtr function) => SUCCESS;
+
+        [UnmanagedCallersOnly]
+        private static int ProcessorRelease(int processor_id) => SUCCESS;
 
         // ---- tags: the stand-in keeps none ----
 

@@ -58,6 +58,14 @@ __attribute__((visibility("hidden"))) void* fp_IX_FirstTag;
 __attribute__((naked)) void IX_FirstTag(void) { __asm__ volatile("jmp *fp_IX_FirstTag(%rip)"); }
 __attribute__((visibility("hidden"))) void* fp_IX_GetDib;
 __attribute__((naked)) void IX_GetDib(void) { __asm__ volatile("jmp *fp_IX_GetDib(%rip)"); }
+__attribute__((visibility("hidden"))) void* fp_IX_ProcessorInit;
+__attribute__((naked)) void IX_ProcessorInit(void) { __asm__ volatile("jmp *fp_IX_ProcessorInit(%rip)"); }
+__attribute__((visibility("hidden"))) void* fp_IX_RegisterProcessorEventDelegate;
+__attribute__((naked)) void IX_RegisterProcessorEventDelegate(void) { __asm__ volatile("jmp *fp_IX_RegisterProcessorEventDelegate(%rip)"); }
+__attribute__((visibility("hidden"))) void* fp_IX_ReleaseProcessorEventDelegate;
+__attribute__((naked)) void IX_ReleaseProcessorEventDelegate(void) { __asm__ volatile("jmp *fp_IX_ReleaseProcessorEventDelegate(%rip)"); }
+__attribute__((visibility("hidden"))) void* fp_IX_ProcessorDelete;
+__attribute__((naked)) void IX_ProcessorDelete(void) { __asm__ volatile("jmp *fp_IX_ProcessorDelete(%rip)"); }
 __attribute__((visibility("hidden"))) void* fp_GlobalFree;
 __attribute__((naked)) void GlobalFree(void) { __asm__ volatile("jmp *fp_GlobalFree(%rip)"); }
 __attribute__((visibility("hidden"))) void* fp_IX_CreateImage;
@@ -95,5 +103,9 @@ int shim_set(const char* name, void* function)
     if (!strcmp(name, "IX_GetDib")) { fp_IX_GetDib = function; return 1; }
     if (!strcmp(name, "GlobalFree")) { fp_GlobalFree = function; return 1; }
     if (!strcmp(name, "IX_CreateImage")) { fp_IX_CreateImage = function; return 1; }
+    if (!strcmp(name, "IX_ProcessorInit")) { fp_IX_ProcessorInit = function; return 1; }
+    if (!strcmp(name, "IX_RegisterProcessorEventDelegate")) { fp_IX_RegisterProcessorEventDelegate = function; return 1; }
+    if (!strcmp(name, "IX_ReleaseProcessorEventDelegate")) { fp_IX_ReleaseProcessorEventDelegate = function; return 1; }
+    if (!strcmp(name, "IX_ProcessorDelete")) { fp_IX_ProcessorDelete = function; return 1; }
     return 0;
 }

@@ -9,6 +9,8 @@ namespace PriraTor.Core.Common
         IntegerValidation,
         PositiveIntegerValidation,
         DecimalValidation,
-        PositiveDecimalValidation
+        PositiveDecimalValidation,
+        // The desktop client's (210) property grid names "no validation" so.
+        None = NoValidation,
     }
 }

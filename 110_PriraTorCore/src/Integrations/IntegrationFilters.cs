@@ -15,5 +15,9 @@ public enum IntegrationFilters
     SupportsRoutingImport = 64,
     SupportsRoutingOutput = 128,
     SupportsDataSourceLookup = 256,
+    // The data-source screens of the desktop client (210) name the data-source filter so.
+    DataSource = SupportsDataSourceLookup,
+    DataSourceProvider = SupportsDataSourceLookup,
+    DataSourceLookupProvider = SupportsDataSourceLookup,
     SupportsAny = SupportsImportDocument | SupportsImportDocuments | SupportsOutputDocument | SupportsKfiBrowsing | SupportsKfiValidation | SupportsUploadDocument | SupportsRoutingImport | SupportsRoutingOutput | SupportsDataSourceLookup,
 }

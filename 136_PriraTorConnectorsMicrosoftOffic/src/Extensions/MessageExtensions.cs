@@ -58,7 +58,7 @@ public static class MessageExtensions
     /// Drops inline attachments and anything that is neither a file nor an item attachment, then
     /// expands the rest. Output keeps the input order.
     /// </summary>
-    public static List<Attachment> ExpandAttachments(IList<Attachment> attachments)
+    public static List<Attachment> ExpandAttachments(this IList<Attachment> attachments)
     {
         bool IncludeAttachment(Attachment attachment) => attachment.IsInline != true && attachment switch
         {
@@ -79,7 +79,7 @@ public static class MessageExtensions
     /// children. Any other attachment comes back alone and unchanged. A signed attachment with no
     /// such parts yields an empty list, so it vanishes from the result.
     /// </summary>
-    public static List<Attachment> ExpandAttachment(Attachment attachment)
+    public static List<Attachment> ExpandAttachment(this Attachment attachment)
     {
         var streams = new List<Stream>();  // List of memory streams to be disposed later
         var expanded_attachments = new List<Attachment>();

@@ -55,6 +55,19 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         KfiFieldTypeString = BrowseDialog,
         // The DocuShare connector's (244) lookup field: a value made by its lookup (it gives no list).
         TextAllowOverride = BrowseDialog,
+        // The TalnoRel connector (142): a drop-down list, or the search window.
+        ComboDropDown = SimpleList,
+        Simple = BrowseDialog,
+        // The Leap connector (146): results shown as a list (ListExisting) or picked in its browse (ListNew), a value given at upload through the browse (ProvidedOnUpload).
+        ListExisting = SimpleList,
+        ListNew = BrowseDialog,
+        ProvidedOnUpload = BrowseDialog,
+        // Issue 14 (OneDrive 137): names the connector uses.
+        SingleValueText = BrowseDialog,
+        MultiValueList = SimpleListAndBrowseDialog,
+        // The MYOB AccountRight connector (115).
+        ListBox = SimpleList,
+        ArrowButton = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

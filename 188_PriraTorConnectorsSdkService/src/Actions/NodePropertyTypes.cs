@@ -18,5 +18,10 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         String128 = Text,
         // The name the DocuShare connector (244) uses for Boolean.
         Bool = Boolean,
+        // The Ixlevan Authority Purchases connector (247).
+        Int = Number,
+        Integer = Number,
+        // The Google Drive connector (109): a text value taken from the node's property dictionary.
+        Dictionary = Text,
     }
 }

@@ -16,6 +16,13 @@ namespace PriraTor.Connectors.Sdk.Service.Authorisation
         Unknown = None
         ,
         // The DocuShare connector (244) asks for a user name and password.
-        UsernameAndPassword = Username
+        UsernameAndPassword = Username,
+        // The TalnoRel connector (142) signs in by itself.
+        NoAuthorisation = None,
+        // Issue 14 (OneDrive 137): names the connector uses.
+        NotAvailable = None,
+        WebBrowser = OAuth2,
+        // The MYOB AccountRight connector (115).
+        Interactive = OAuth2,
     }
 }

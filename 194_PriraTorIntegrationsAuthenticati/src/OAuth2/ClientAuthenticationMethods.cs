@@ -24,4 +24,15 @@ public enum ClientAuthenticationMethods
     StandardBehaviour = ClientSecretPost,
     // The Dropbox connector (211): client id and secret in the form body.
     PostMethod = ClientSecretPost,
+    // The Leap connector (146): the client credentials in the POST body.
+    PostBody = ClientSecretPost,
+    // The Ixlevan Authority connectors (247, 202).
+    PostValues = ClientSecretPost,
+    // The Google Drive connector (109): client id and secret in the request body.
+    RequestBody = ClientSecretPost,
+    // Issue 14 (OneDrive 137): names the connector uses.
+    ClientSecret = ClientSecretPost,
+    FormValues = ClientSecretPost,
+    // The MYOB AccountRight connector (115).
+    PostClientCredentials = ClientSecretPost,
 }

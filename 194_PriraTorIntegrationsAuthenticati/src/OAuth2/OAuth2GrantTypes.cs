@@ -21,4 +21,9 @@ public enum OAuth2GrantTypes
     Password = PasswordCredentials,
     // The Dropbox connector (211) spells it the British way.
     AuthorisationCode = AuthorizationCode,
+    // The Ixlevan Authority connectors (247, 202): the authorization code grant with PKCE, and the resource owner password grant.
+    AuthorizationCodePkce = 5,
+    ResourceOwnerPasswordCredentials = PasswordCredentials,
+    // Issue 14 (OneDrive 137): names the connector uses.
+    ClientCredential = ClientCredentials,
 }

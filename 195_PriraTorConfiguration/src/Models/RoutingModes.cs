@@ -22,7 +22,7 @@ namespace PriraTor.Configuration.Models
         KFI = RouteUsingKfi,
         KfiDataMatching = 14,
         KfiIndexed = 15,
-        KnowledgeBase = 16,
+        KnowledgeBase = RouteUsingKfi,
         MultipleDestinations = 17,
         OutputViaRecognition = 18,
         PdfProperties = 19,

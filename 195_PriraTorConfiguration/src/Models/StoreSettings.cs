@@ -283,7 +283,7 @@ namespace PriraTor.Configuration.Models
         Grayscale = BinariseForceGrayscale,
         // Names Core (110) uses; new members.
         BinariseAdvanced = 4,
-        BinariseNoChange = 5,
+        BinariseNoChange = NoBinarise,
         Greyscale = BinariseForceGrayscale,
         InvertedColour = 7,
     }
@@ -582,7 +582,7 @@ namespace PriraTor.Configuration.Models
         FAX = FaxDeskew,
         Fax = FaxDeskew,
         Normal = NormalDeskew,
-        Smart = 6,
+        Smart = NormalDeskew,
     }
 
     /// <summary>
@@ -609,7 +609,7 @@ namespace PriraTor.Configuration.Models
         LastPagesOfFirstDocument = 4,
 
         // Names used by callers in other files; an alias only where the name says the same member.
-        DoNot = 5,
+        DoNot = None,
         FirstFromFirstDocumentAndPageStartBits = 6,
         FirstFromFirstDocumentAndPageStartBitsAfterBarcode = 7,
         // Names Core (110) uses; new members.

@@ -1,5 +1,4 @@
 using PriraTor.Configuration.Models;
-using PriraTor.Desktop.ViewModels;
 
 namespace PriraTor.Desktop.JobButtons
 {

@@ -5,7 +5,6 @@ using PriraTor.Core.Documents;
 using PriraTor.Core.Logging;
 using PriraTor.Core.Pdf;
 using PriraTor.Core.Placeholders;
-using PriraTor.Desktop.Images;
 using PriraTor.IO;
 using PriraTor.Core.Recognition.Text;
 using PriraTor.Server;

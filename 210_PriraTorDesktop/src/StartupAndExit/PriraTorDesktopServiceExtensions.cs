@@ -6,7 +6,6 @@ using PriraTor.Core;
 using PriraTor.Core.Common;
 using PriraTor.Core.Data;
 using PriraTor.Core.Integrations.Connectors.CsvLookups;
-using PriraTor.Desktop.Data.PriraTor.WebService;
 using PriraTor.Desktop.UI.Wpf.MainViewer;
 using PriraTor.UI.Wpf.MainViewer.JobPage.SecondViewer;
 

@@ -2,7 +2,6 @@ using PriraTor.Core.Common;
 using PriraTor.Core.IO;
 using PriraTor.Core.SupportResult;
 using PriraTor.Core.Tools;
-using PriraTor.Desktop.Windows.WinFormsUi.Common;
 using PriraTor.Documents.Abstractions;
 using PriraTor.Environment.CommandLine;
 using Microsoft.Extensions.Logging;

@@ -1,5 +1,4 @@
 using PriraTor.Desktop.Logging;
-using PriraTor.Desktop.Windows.WinFormsUi.Common;
 using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Environment.CommandLine;
 using System.Windows.Forms;

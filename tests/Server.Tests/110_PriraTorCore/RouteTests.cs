@@ -49,6 +49,58 @@ public sealed class RouteTests : IDisposable
         Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(run.CommonData, "Batches")));
     }
 
+    [Fact]
+    public async Task A_tiff_dropped_in_the_input_is_routed_by_its_kfi_and_written_to_the_output_under_its_key_field()
+    {
+        System.Runtime.Loader.AssemblyLoadContext.Default.Resolving += (ctx, name) => { var f = Path.Combine(Environment.GetEnvironmentVariable("HOME")!, ".nuget/packages/microsoft.windowsdesktop.app.runtime.win-x64/10.0.15/runtimes/win-x64/lib/net10.0", name.Name + ".dll"); return File.Exists(f) ? ctx.LoadFromAssemblyPath(f) : null; }; //DBG
+        var dbg = new StreamWriter("/tmp/h10r/log.txt") { AutoFlush = true }; System.Console.SetOut(dbg); new ApplicationLoggerFactory(new NullEventLogPropertiesListener(), new ServerEventLoggersFactory()).Create("dbg"); //DBG
+        using var run = new RouteRun(_root, RoutingModes.KFI, new NoUnlock());
+
+        // A one-page bitonal TIFF whose name carries the account number.
+        WriteTiff(Path.Combine(run.Input, "ACC-7731.tif"));
+
+        await run.Acquire();
+        Assert.NotNull(run.RouteContext.BatchContext);
+        await run.RouteBatch();
+
+        var output = Assert.Single(Directory.GetFiles(run.Output, "*", SearchOption.AllDirectories));
+        Assert.Equal("ACC-7731.tif", Path.GetFileName(output));
+        Assert.Empty(Directory.GetFiles(run.Input));
+        Assert.Empty(Directory.GetFiles(run.Errors, "*", SearchOption.AllDirectories));
+    }
+
+    private static void WriteTiff(string path)
+    {
+        using var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(path, "w");
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, 400);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH, 200);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.BITSPERSAMPLE, 1);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.SAMPLESPERPIXEL, 1);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PHOTOMETRIC, BitMiracle.LibTiff.Classic.Photometric.MINISWHITE);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.XRESOLUTION, 200.0);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.YRESOLUTION, 200.0);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.RESOLUTIONUNIT, BitMiracle.LibTiff.Classic.ResUnit.INCH);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.ROWSPERSTRIP, 200);
+        var row = new byte[400 / 8];
+        for (var y = 0; y < 200; y++)
+        {
+            // A black bar across the middle of the page.
+            Array.Fill(row, y is >= 90 and < 110 ? (byte)0xFF : (byte)0);
+            tiff.WriteScanline(row, y);
+        }
+    }
+
+    /// <summary>
+    /// The toolkit licensing a test begins behind: it unlocks nothing (no key is set), so the engine
+    /// stand-in runs as it does before any unlock.
+    /// </summary>
+    private sealed class NoUnlock : PriraTor.Core.Common.IExternalLicensing
+    {
+        public void Unlock(Drarivan.ImagXpressSdk.ImagXpress imagxpress) { }
+        public void Unlock(Drarivan.ScanFixXpressSdk.ScanFix scanfix) { }
+        public void Unlock(Drarivan.PrintProSdk.PrintPro printpro) { }
+    }
+
     /// <summary>
     /// The context, services, route and loop the console start builds, and what Execute builds for the
     /// route before its licence check.
@@ -64,7 +116,9 @@ public sealed class RouteTests : IDisposable
         public readonly IntegrationUnauthorisedAlertEventHandler IntegrationEvents;
         private readonly ConsecutiveErrorCounters _errorCounters = new();
 
-        public RouteRun(string root, RoutingModes routing_type)
+        private readonly PriraTor.Core.Common.IExternalLicensing _registeredLicensing;
+
+        public RouteRun(string root, RoutingModes routing_type, PriraTor.Core.Common.IExternalLicensing toolkit_licensing = null)
         {
             Input = Directory.CreateDirectory(Path.Combine(root, "In")).FullName;
             Output = Directory.CreateDirectory(Path.Combine(root, "Out")).FullName;
@@ -76,7 +130,8 @@ public sealed class RouteTests : IDisposable
 
             // The start's own steps (RoutingConsole.Start / Initialise), up to where it loads the licence.
             ApplicationInstance.SetApplicationInfo("PriraTor", ExecutableInfo.GetCurrent());
-            var logger = new ApplicationLoggerFactory(new NullEventLogPropertiesListener(), new ServerEventLoggersFactory()).Create("RouteTests");
+            Microsoft.Extensions.Logging.ILogger logger = new ApplicationLoggerFactory(new NullEventLogPropertiesListener(), new ServerEventLoggersFactory()).Create("RouteTests");
+            logger = new DbgLogger(); //DBG
             var app_context = new AppContext { HasConsole = true, CommonDataFolder = CommonData };
             app_context.OnLoggingInitialised(logger, PriraTor.Core.AuthorityServer.AuthorityServerClientFactoryOptionsDefaults.ForServer());
             var event_notifier = new EventNotifierWithLogging(logger, new NullEventNotifier());
@@ -87,9 +142,13 @@ public sealed class RouteTests : IDisposable
                     StartupCompositionRoot.RegisterCommonServices(logger, app_context.Startup);
                 Registered.Add(true);
             }
+            _registeredLicensing = PriraTor.Core.Common.ExternalLicensingProxy.Instance;
+            if (toolkit_licensing != null)
+                PriraTor.Core.Common.ExternalLicensingProxy.RegisterProxy(toolkit_licensing);
 
             var kfi = new KfiConfiguration { Name = "Invoice" };
-            kfi.Fields.Add(new KfiFieldConfiguration { Name = "Account", DefaultValue = "ACC42" });
+            kfi.Meta.Uid = Guid.NewGuid().ToString("D");
+            kfi.Fields.Add(new KfiFieldConfiguration { Name = "Account", DefaultValue = "<S6>" });
             Route = new RouteConfiguration
             {
                 Name = "Invoices",
@@ -97,6 +156,8 @@ public sealed class RouteTests : IDisposable
                 SourcePath = new PathSetting(Input) { Value = Input },
                 ErrorPath = new PathSetting(Errors) { Value = Errors },
                 SecondsToIgnoreFile = 0,
+                // No enhancement: the engine stand-in runs no image processing.
+                EnhancementProfiles = new(),
             };
             Route.Kfi = new NamedObjectReference<KfiConfiguration> { Name = kfi.Name, Uid = kfi.Meta.Uid };
             Route.RoutingRules[0].TargetPath = new PathSetting(Output) { Value = Output };
@@ -146,7 +207,11 @@ public sealed class RouteTests : IDisposable
             IntegrationEvents = new IntegrationUnauthorisedAlertEventHandler(app_context, Route, event_notifier, logger);
         }
 
-        public void Dispose() => _owned.ForEach(owned => owned.Dispose());
+        public void Dispose()
+        {
+            _owned.ForEach(owned => owned.Dispose());
+            PriraTor.Core.Common.ExternalLicensingProxy.RegisterProxy(_registeredLicensing);
+        }
 
         public Task Acquire()
         {
@@ -154,8 +219,19 @@ public sealed class RouteTests : IDisposable
             var import_folder_options = Activator.CreateInstance(acquire.GetParameters()[6].ParameterType)!;
             return (Task)acquire.Invoke(Loop, [CancellationToken.None, null, RouteContext, Route, IntegrationEvents, _errorCounters, import_folder_options])!;
         }
+
+        public Task RouteBatch() =>
+            (Task)Private("RouteBatch").Invoke(Loop, [CancellationToken.None, RouteContext, IntegrationEvents, Route])!;
     }
 
     private static MethodInfo Private(string name) =>
         typeof(RouteLoop).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)!;
+
+    private sealed class DbgLogger : Microsoft.Extensions.Logging.ILogger //DBG
+    {
+        public IDisposable BeginScope<TState>(TState state) where TState : notnull => null!;
+        public bool IsEnabled(LogLevel level) => true;
+        public void Log<TState>(LogLevel level, EventId id, TState state, Exception? ex, Func<TState, Exception?, string> f)
+            => File.AppendAllText("/tmp/h10r/log.txt", level + " " + f(state, ex) + " " + ex + "\n");
+    }
 }

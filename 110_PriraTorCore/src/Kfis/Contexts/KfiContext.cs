@@ -101,7 +101,9 @@ public class KfiContext : IKfiContext, IDisposable
         IntegrationManager integration_manager,
         DependencyGraphManager dependency_graph_manager,
         IWrappedWindowReference window_reference,
-        System.Windows.Window wpf_owner_window,
+        // The owner window is not read here; as object, routing on a server without the WPF
+        // assemblies can call this (a System.Windows.Window is still passed by the desktop).
+        object wpf_owner_window,
         JobOrRoute job_or_route,
         ILogger logger)
     {

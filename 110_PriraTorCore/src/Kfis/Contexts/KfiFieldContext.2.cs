@@ -29,10 +29,11 @@ public class KfiFieldContext : IKfiFieldContext
     public required IProcessingFieldState State { get; set; }
 
     // The interface's default methods, reachable on the class (added for the build: callers hold a
-    // KfiFieldContext, not the interface).
-    public bool HasValidationError() => ((IKfiFieldContext)this).HasValidationError();
+    // KfiFieldContext, not the interface). Declared here they implement the interface's members, so
+    // they hand on to the same logic in the interface's extensions (205), not back to the interface.
+    public bool HasValidationError() => PriraTor.Kfis.Contexts.Extensions.IKfiFieldContextExtensions.HasValidationError(this);
 
-    public bool NeedsValidation() => ((IKfiFieldContext)this).NeedsValidation();
+    public bool NeedsValidation() => PriraTor.Kfis.Contexts.Extensions.IKfiFieldContextExtensions.NeedsValidation(this);
 
-    public string GridFieldValue() => ((IKfiFieldContext)this).GridFieldValue();
+    public string GridFieldValue() => PriraTor.Kfis.Contexts.Extensions.IKfiFieldContextExtensions.GridFieldValue(this);
 }

@@ -23,7 +23,7 @@ namespace PriraTor.Connectors.MyobAccountRight.Client
     /// Connector entry point: registers upload actions, defines connection settings, builds API
     /// clients and supplies OAuth options and the connection test to the host.
     /// </summary>
-    public class Connector : IConnector, IAuthenticationFeature, IConnectionTestFeature
+    public partial class Connector : IConnector, IAuthenticationFeature, IConnectionTestFeature
 
     {
         private const string SERVICE_URL = "ServiceURL";
@@ -300,7 +300,7 @@ namespace PriraTor.Connectors.MyobAccountRight.Client
             return null;
         }
 
-        public Task<(bool success, string? error_message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+        public Task<(bool, string?)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
         {
             try
             {

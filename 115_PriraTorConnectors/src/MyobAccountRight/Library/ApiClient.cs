@@ -28,7 +28,7 @@ using PriraTor.Connectors.MyobAccountRight.Library.Extensions;
 
 namespace PriraTor.Connectors.MyobAccountRight.Library
 {
-    internal class ApiClient
+    internal partial class ApiClient
     {
         private readonly ILogger _logger;
         /// <summary>

@@ -146,7 +146,7 @@ namespace PriraTor.Connectors.TalnoRel.Client
             return ActionResult.Success;
         }
 
-        public async Task<(bool Success, string Message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+        public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
         {
             try
             { 

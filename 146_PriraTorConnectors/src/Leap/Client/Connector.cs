@@ -249,7 +249,7 @@ namespace PriraTor.Connectors.Leap.Client
         /// Reports failure as (false, message), except cancellation, which is rethrown so the
         /// caller can tell a cancel apart from a failed test.
         /// </summary>
-        public async Task<(bool Success, string ErrorMessage)> TestConnection(IContext context, ISettings connection_settings, System.Threading.CancellationToken cancellation_token)
+        public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, System.Threading.CancellationToken cancellation_token)
         {
             try
             {

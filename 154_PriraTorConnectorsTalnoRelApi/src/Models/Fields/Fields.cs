@@ -8,6 +8,7 @@ public enum ContactFields
     Acn,
     Address,
     AddressAddressLine,
+    AddressAddressLine1,
     AddressCountry,
     AddressPostcode,
     AddressState,
@@ -55,11 +56,13 @@ public enum ContactFields
 public enum JobFields
 {
     AddressAddressLine,
+    AddressAddressLine1,
     AddressCountry,
     AddressPostcode,
     AddressState,
     AddressSuburb,
     Address_AddressLine,
+    Address_AddressLine1,
     Address_Country,
     Address_Postcode,
     Address_State,

@@ -43,6 +43,7 @@ public class CreateAccountsPayableInvoice
     [JsonProperty("accountsPayableInvoiceStatusName")] public string? AccountsPayableInvoiceStatusName { get; set; }
     [JsonProperty("approvalStatus")] public string? ApprovalStatus { get; set; }
     [JsonProperty("amount")] public decimal? Amount { get; set; }
+    [JsonProperty("approvalNote")] public string? ApprovalNote { get; set; }
     [JsonProperty("attachmentId")] public string? AttachementId { get; set; }
     [JsonProperty("dueDate")] public DateTime? DueDate { get; set; }
     [JsonProperty("invoicedDate")] public DateTime? InvoicedDate { get; set; }
@@ -69,4 +70,18 @@ public class CreateJobExpenseInvoice
     [JsonProperty("noTax")] public bool? NoTax { get; set; }
 }
 
-public class UpdateWorkOrder;
+/// <summary>A work order's attributes sent back on update (142 copies them from the fetched work order).</summary>
+public class UpdateWorkOrder
+{
+    [JsonProperty("attachmentId")] public string? AttachmentId { get; set; }
+    [JsonProperty("costTaxTotal")] public decimal? CostTaxTotal { get; set; }
+    [JsonProperty("end")] public string? End { get; set; }
+    [JsonProperty("endTime")] public string? EndTime { get; set; }
+    [JsonProperty("jobId")] public string? JobId { get; set; }
+    [JsonProperty("labourCostTotal")] public decimal? LabourCostTotal { get; set; }
+    [JsonProperty("materialCostTotal")] public decimal? MaterialCostTotal { get; set; }
+    [JsonProperty("start")] public string? Start { get; set; }
+    [JsonProperty("startTime")] public string? StartTime { get; set; }
+    [JsonProperty("version")] public int? Version { get; set; }
+    [JsonProperty("workOrderStatus")] public string? WorkOrderStatus { get; set; }
+}

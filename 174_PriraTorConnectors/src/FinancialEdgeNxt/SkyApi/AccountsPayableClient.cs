@@ -7,7 +7,7 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.SkyApi;
 /// <summary>
 /// The Blackbaud SKY API client for Accounts Payable.
 /// </summary>
-internal class AccountsPayableClient : AccountsPayableApi, IApiClient, IDisposable
+public class AccountsPayableClient : AccountsPayableApi, IApiClient, IDisposable
 {
     private readonly HttpClient _httpClient;
     private bool _isDisposed;

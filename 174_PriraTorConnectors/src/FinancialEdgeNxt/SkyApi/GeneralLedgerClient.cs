@@ -7,7 +7,7 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.SkyApi
     /// <summary>
     /// The Blackbaud SKY API client for General Ledger.
     /// </summary>
-    internal class GeneralLedgerClient : GeneralLedgerApi, IApiClient, IDisposable
+    public class GeneralLedgerClient : GeneralLedgerApi, IApiClient, IDisposable
     {
         private readonly HttpClient _httpClient;
         private bool _isDisposed;

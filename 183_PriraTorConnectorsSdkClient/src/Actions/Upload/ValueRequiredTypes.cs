@@ -34,5 +34,26 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         RequiredForImport = UserMandatory,
         // The DocuShare connector (244): required of the user before the document is stored.
         RequiredOnStore = UserMandatory,
+        // The MYOB AccountRight connector (115): required of the user (Yes) or not (No); a default value that is sent as it is (SentValue).
+        Yes = UserMandatory,
+        No = Optional,
+        SentValue = Optional,
+        // The TalnoRel connector (142): a value the user must give; a value that may be empty.
+        NotEmpty = UserMandatory,
+        NotNull = Optional,
+        // The Leap connector (146): no value needed (NONE), a value advised but not required (RECOMMEND), a value required (Value).
+        NONE = Optional,
+        RECOMMEND = Optional,
+        Value = UserMandatory,
+        // The Ixlevan Authority Purchases connector (247).
+        YesBrowsable = UserMandatory,
+        // Issue 14 (OneDrive 137): names the connector uses.
+        MetadataOnly = Optional,
+        // The MYOB AccountRight connector (115).
+        Recommended = Optional,
+        Require = UserMandatory,
+        RequireIfIncluded = Optional,
+        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        DEFAULT_VALUE_ONLY = Optional,
     }
 }

@@ -16,6 +16,12 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Search
         EqualTo = Equals,
         BeginsWith = StartsWith,
         // The name the IxmeVex connector (206) uses for Contains.
-        Like = Contains
+        Like = Contains,
+        // The comparisons the Ixlevan Authority Purchases connector (247) offers on numbers, dates and text.
+        NotEquals = 4,
+        GreaterThan = 5,
+        LessThan = 6,
+        GreaterThanOrEquals = 7,
+        LessThanOrEquals = 8,
     }
 }

@@ -22,5 +22,20 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         NotRequired = Optional,
         // The FentaRen Altus ECM connector (145): required of the user on upload.
         Upload = UserMandatory,
+        // The TalnoRel connector (142): a field in use that may arrive empty.
+        InUse = Optional,
+        // The Leap connector (146).
+        MUST_SUPPLY_VALUE = UserMandatory,
+        OPTIONAL_VALUE = Optional,
+        // The Ixlevan Authority Purchases connector (247).
+        AlwaysRequired = SystemMandatory,
+        // The MYOB AccountRight connector (115).
+        False = Optional,
+        True = UserMandatory,
+        UploadJobRequired = UserMandatory,
+        UploadJobNotRequired = Optional,
+        Custom = Optional,
+        FixedValue = SystemMandatory,
+        MappedFromDocument = Optional,
     }
 }

@@ -97,7 +97,7 @@ namespace PriraTor.Desktop.Jobs.Output
         /// Turns connector outcomes and any exception into a ConnectorOutputResult, so this method
         /// never throws to Execute.
         /// </summary>
-        private ConnectorOutputResult OutputToConnector(Core.Common.AppContext app_context, string output_file, SourceFile? imported_index_file, Configuration.Models.JobConfiguration job, Core.Abstractions.Integrations.IIntegrationDocumentReferences? import_document_references, Placeholders.PlaceholderReplacer placeholder_replacer, IWrappedWindowReference owner_window, Core.Abstractions.Progress.IItemProgressFactory item_progress_factory)
+        private ConnectorOutputResult OutputToConnector(Core.Common.AppContext app_context, string output_file, SourceFile? imported_index_file, Configuration.Models.JobConfiguration job, Core.Abstractions.Integrations.IIntegrationDocumentReferences? import_document_references, global::PriraTor.Placeholders.PlaceholderReplacer placeholder_replacer, IWrappedWindowReference owner_window, Core.Abstractions.Progress.IItemProgressFactory item_progress_factory)
         {
             try
             {

@@ -6,7 +6,6 @@ using PriraTor.Core.Abstractions;
 using PriraTor.Core.Documents.Managers;
 using PriraTor.Core.Jobs.Output;
 using PriraTor.Core.Kfis.Contexts;
-using PriraTor.Desktop.Documents.ViewModels;
 using PriraTor.Desktop.Jobs.Kfis;
 using PriraTor.Desktop.Jobs.Kfis.Actions;
 using PriraTor.Desktop.Jobs.Kfis.States;

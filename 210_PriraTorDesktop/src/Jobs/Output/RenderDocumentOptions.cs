@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Documents.Renderers.Pdfs;
-using PriraTor.Desktop.Documents.Pdfs;
 using PriraTor.Documents;
 using PriraTor.Documents.Abstractions;
 using PriraTor.Kfis.Models;

@@ -425,7 +425,7 @@ internal sealed class ConfigurationExporter
         }
     }
 
-    private bool TransferTemplateImages(BaseDirectories base_directories, PrimaryConfigurationCollection<Models.KfiConfiguration> source_kfis, PrimaryConfigurationCollection<Models.KfiConfiguration> target_kfis, List<string> selected_kfi_names)
+    private bool TransferTemplateImages(BaseDirectories base_directories, PrimaryConfigurationCollection<global::PriraTor.Configuration.Models.KfiConfiguration> source_kfis, PrimaryConfigurationCollection<global::PriraTor.Configuration.Models.KfiConfiguration> target_kfis, List<string> selected_kfi_names)
     {
         try
         {

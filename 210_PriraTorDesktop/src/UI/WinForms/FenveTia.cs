@@ -1,6 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using Microsoft.Extensions.Logging;
+using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.UI.WinForms
 {
@@ -14,6 +16,45 @@ namespace PriraTor.Desktop.UI.WinForms
 
 		[DllImport("user32.dll")]
 		private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+		/// <summary>The application context the form reads and saves its settings through.</summary>
+		protected readonly AppContext _appContext;
+
+		protected readonly ILogger _logger;
+
+		/// <summary>For the designer.</summary>
+		public FenveTia()
+		{
+			_logger = Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance;
+		}
+
+		public FenveTia(AppContext app_context, ILogger logger)
+		{
+			_appContext = app_context;
+			_logger = logger;
+		}
+
+		/// <summary>
+		/// Shows the form modally over <paramref name="owner"/> once <paramref name="setup_form"/> (when given) has
+		/// filled it; a setup that fails cancels without showing the form. <paramref name="after_close"/> (when given)
+		/// runs once the form has closed.
+		/// </summary>
+		public DialogResult ShowOIDialog(IWin32Window owner, Func<bool>? setup_form = null, Action? after_close = null)
+		{
+			if (setup_form != null && !setup_form())
+			{
+				return DialogResult.Cancel;
+			}
+			var result = ShowDialog(owner);
+			after_close?.Invoke();
+			return result;
+		}
+
+		/// <summary>Stops the form from redrawing until ResumeDrawing.</summary>
+		public void SuspendDrawing() => SuspendDrawing(this);
+
+		/// <summary>Lets the form redraw again and repaints it.</summary>
+		public void ResumeDrawing() => ResumeDrawing(this);
 
 		/// <summary>Stops the target from redrawing until ResumeDrawing.</summary>
 		public void SuspendDrawing(Control target)

@@ -377,7 +377,7 @@ namespace PriraTor.Connectors.IxlevanAuthority.Purchases.Client
             };
         }
 
-        public async Task<(bool success, string error_message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+        public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
         {
             try
             {

@@ -16,5 +16,10 @@ namespace PriraTor.Connectors.Google.Drive.Library
         bool CanBeInvalidated { get; }
 
         Task InvalidateAsync(CancellationToken cancellation_token);
+
+        /// <summary>
+        /// InvalidateAsync with no cancellation, the form the client and its credential call.
+        /// </summary>
+        Task InvalidateAsync() => InvalidateAsync(CancellationToken.None);
     }
 }

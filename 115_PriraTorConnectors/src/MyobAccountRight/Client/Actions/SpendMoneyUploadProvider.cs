@@ -10,6 +10,7 @@ using PriraTor.Connectors.MyobAccountRight.Utils;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Client.Actions.Upload;
+using PriraTor.Connectors.Sdk.Core;
 using PriraTor.Connectors.Shared.Core;
 using PriraTor.Connectors.Shared.Core.Collections;
 using Microsoft.Extensions.Logging;

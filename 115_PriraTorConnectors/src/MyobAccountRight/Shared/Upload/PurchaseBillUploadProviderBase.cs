@@ -254,6 +254,11 @@ namespace PriraTor.Connectors.MyobAccountRight.Shared.Upload
             public const string Item = "Item";
             public const string Professional = "Professional";
             public const string Miscellaneous = "Miscellaneous";
+            // The names the service-side upload (Service/Actions/PurchaseBillUploadProvider) switches on.
+            public const string ITEM = Item;
+            public const string SERVICE = Service;
+            public const string PROFESSIONAL = Professional;
+            public const string MISCELLANEOUS = Miscellaneous;
 
             #endregion
 

@@ -7,7 +7,7 @@ namespace PriraTor.Connectors.MyobAccountRight.Shared.Upload
 	/// Type names offered for upload fields, kept as plain strings so they can be stored and
 	/// compared as text.
 	/// </summary>
-	public static class UploadFieldTypes
+	public static partial class UploadFieldTypes
 	{
 		public const string Boolean = "Boolean";
 		public const string Currency = "Currency";

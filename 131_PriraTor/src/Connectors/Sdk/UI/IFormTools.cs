@@ -21,6 +21,8 @@ namespace PriraTor.Connectors.Sdk.UI
         /// Selection by zero-based position in available_items, which avoids ambiguity when items
         /// share the same text.
         /// </summary>
+        /// <remarks>Preferred when the preselection is given as null and the result as out var (the callers then index by position).</remarks>
+        [System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
         ActionResult ShowChooseFromListForm(string form_caption, string frame_caption, IEnumerable<string> available_items, IEnumerable<int> preselected_indices, bool allow_multiselect, out IEnumerable<int> selected_indices, string list_tooltip = null, IntPtr? owner_handle = null);
 
         /// <summary>

@@ -351,7 +351,7 @@ public class Connector : IConnector, IAuthenticationFeature, IConnectionTestFeat
 	/// Cancellation is rethrown while any other exception comes back as a failed result with its
 	/// message.
 	/// </summary>
-	public async Task<(bool Success, string Message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+	public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
 	{
 		try
 		{

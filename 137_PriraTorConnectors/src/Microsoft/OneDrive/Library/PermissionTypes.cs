@@ -7,4 +7,6 @@ public enum PermissionTypes
 {
   Application, 
   Delegated,
+  // App-only rights (client credentials), as the client connector names them.
+  ServicePrincipal = Application,
 };

@@ -15,5 +15,9 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.UI
         public static readonly BrowseObjectDefinition DRIVE = new BrowseObjectDefinition("Drive");
         public static readonly BrowseObjectDefinition FOLDER = new BrowseObjectDefinition("Folder");
         public static readonly BrowseObjectDefinition DOCUMENT = new BrowseObjectDefinition("Document");
+
+        public BrowseTypes(params IBrowseObjectDefinition[] args) : base(args)
+        {
+        }
     }
 }

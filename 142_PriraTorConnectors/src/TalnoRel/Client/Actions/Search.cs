@@ -158,7 +158,7 @@ namespace PriraTor.Connectors.TalnoRel.Client.Actions
                         e.Context.Logger.LogInformation("Getting object properties for display fields list");
                         
                         var model_fields = _searchHandler.GetModelFields();
-                        if (e.Context.GetService<PriraTor.Connectors.Sdk.UI.IFormTools>().ShowChooseFromListForm("Fields", "", model_fields, null, true, out var selected_items, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
+                        if (e.Context.GetService<PriraTor.Connectors.Sdk.UI.IFormTools>().ShowChooseFromListForm("Fields", "", model_fields, default(IEnumerable<string>), true, out var selected_items, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
                             e.NewValue = string.Join(",", selected_items);
                     }
                         break;
@@ -168,7 +168,7 @@ namespace PriraTor.Connectors.TalnoRel.Client.Actions
                         e.Context.Logger.LogInformation("Getting object properties for placeholder names list");
 
                         var model_fields = _searchHandler.GetModelFields();
-                        if (e.Context.GetService<PriraTor.Connectors.Sdk.UI.IFormTools>().ShowChooseFromListForm("Fields", "", model_fields, null, true, out var selected_items, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
+                        if (e.Context.GetService<PriraTor.Connectors.Sdk.UI.IFormTools>().ShowChooseFromListForm("Fields", "", model_fields, default(IEnumerable<string>), true, out var selected_items, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
                         {
                             // Each chosen field becomes a placeholder joined by " || ", so Name
                             // and City give "{Name} || {City}".
@@ -185,11 +185,11 @@ namespace PriraTor.Connectors.TalnoRel.Client.Actions
                         var form_tools = e.Context.GetService<PriraTor.Connectors.Sdk.UI.IFormTools>();
                         // Multi-select is off here, so only one sort field is chosen and the first
                         // selection is used.
-                        if (form_tools.ShowChooseFromListForm("Fields", "", model_fields, null, false, out var selected_items, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
+                        if (form_tools.ShowChooseFromListForm("Fields", "", model_fields, default(IEnumerable<string>), false, out var selected_items, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
                         {
                             var selected_field = selected_items.FirstOrDefault();
                             var order_items = new[] { "ASC", "DESC" };
-                            if (form_tools.ShowChooseFromListForm("Fields", "", order_items, null, false, out var selected_order_items, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
+                            if (form_tools.ShowChooseFromListForm("Fields", "", order_items, default(IEnumerable<string>), false, out var selected_order_items, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
                             {
                                 var selected_order = selected_order_items.FirstOrDefault();
                                 // The stored form is field and direction separated by a pipe, for

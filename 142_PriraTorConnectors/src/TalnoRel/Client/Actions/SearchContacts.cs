@@ -65,7 +65,7 @@ namespace PriraTor.Connectors.TalnoRel.Client.Actions
             }
         }
 
-        public (ActionResult Result, Contact? SearchResult) ShowSearchWindow(IContext context, PrimeClient client, SearchOptions search_params, IReadOnlyList<Contact>? initial_search_results)
+        public (ActionResult, Contact?) ShowSearchWindow(IContext context, PrimeClient client, SearchOptions search_params, IReadOnlyList<Contact>? initial_search_results)
         {
             // Display fields keep the configured order, which sets the column order in the search
             // window.

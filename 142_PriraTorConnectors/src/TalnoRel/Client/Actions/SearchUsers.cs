@@ -74,7 +74,7 @@ internal class SearchUsers : ISearchHandler<User>
         }
     }
 
-    public (ActionResult Result, User? Model) ShowSearchWindow(
+    public (ActionResult, User?) ShowSearchWindow(
         IContext context, 
         PrimeClient client, 
         SearchOptions search_params, 

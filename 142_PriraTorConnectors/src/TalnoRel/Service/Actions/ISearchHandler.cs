@@ -15,7 +15,8 @@ internal interface ISearchHandler<TModel>
 
 	string NameFieldId {get;}
 
-	IReadOnlyList<(string Id, string Name)>
+	// The search (Search.cs) reads each field's id as Name and its display name as Label.
+	IReadOnlyList<(string Name, string Label)>
 		GetModelFields();
 
 	/// <summary>

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using PriraTor.Connectors.TalnoRel.Api;
+using PriraTor.Connectors.TalnoRel.Api.Models;
 using PriraTor.Connectors.TalnoRel.Api.Models.Responses;
 using PriraTor.Connectors.Sdk.Core;
 using PriraTor.Connectors.Sdk.Extensions;

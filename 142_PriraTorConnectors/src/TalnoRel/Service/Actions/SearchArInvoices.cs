@@ -19,7 +19,7 @@ internal class SearchArInvoices : ISearchHandler<ArInvoice>
     private readonly SearchArInvoicesDisplayFields _displayFields = new();
     private readonly ArInvoiceSearchApiFieldsMapper _searchApiFieldsMapper = new();
 
-    public (string Action, string Name) SearchType => ("SearchArInvoices", "Search for Ar Invoices");
+    public (string, string) SearchType => ("SearchArInvoices", "Search for Ar Invoices");
 
     public string NameFieldId => "invoiceNumber";
     /// <summary>
@@ -27,7 +27,7 @@ internal class SearchArInvoices : ISearchHandler<ArInvoice>
     /// </summary>
     public IFieldExtractor<ArInvoice> FieldExtractor => new ArInvoiceFieldExtractor();
 
-    public IReadOnlyList<(string Id, string Name)> GetModelFields()
+    public IReadOnlyList<(string, string)> GetModelFields()
     {
         // Only enum values that have a display entry are listed, so a field with no display
         // definition is never offered to the user; the list is ordered by mapped id, not by

@@ -20,7 +20,7 @@ namespace PriraTor.Connectors.TalnoRel.Service.Actions;
 /// </summary>
 internal class SearchContacts : ISearchHandler<Contact>
 {
-  public (string? Id, string Name) SearchType => ("SearchContacts", "Search for Contacts");
+  public (string?, string) SearchType => ("SearchContacts", "Search for Contacts");
 
   public string NameFieldId => "name";
 
@@ -33,7 +33,7 @@ internal class SearchContacts : ISearchHandler<Contact>
   /// Only enum members that have a display entry and map to a non-null name are offered; they are
   /// sorted by that mapped name, not by display name.
   /// </summary>
-  public IReadOnlyList<(string Id, string Name)> GetModelFields() =>
+  public IReadOnlyList<(string, string)> GetModelFields() =>
     Enum.GetValues(typeof(ContactFields))
       .Cast<ContactFields>()
       .Where(x => _displayFields.Fields.ContainsKey(x))

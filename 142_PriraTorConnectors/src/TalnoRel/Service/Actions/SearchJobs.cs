@@ -25,7 +25,7 @@ internal class SearchJobs : ISearchHandler<Job>
 
     public IFieldExtractor<Job> FieldExtractor => new JobFieldExtractor();
 
-    public IReadOnlyList<(string model_field, string display_name)> GetModelFields()
+    public IReadOnlyList<(string, string)> GetModelFields()
     {
         // Only enum values with a display entry and a non-null mapped name are listed, sorted by
         // model field name.

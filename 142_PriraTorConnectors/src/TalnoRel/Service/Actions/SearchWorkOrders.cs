@@ -28,7 +28,7 @@ namespace PriraTor.Connectors.TalnoRel.Service.Actions
 		private readonly WorkOrderSearchApiFieldsMapper _searchApiFieldsMapper = new();
 
 
-		public (string name, string display_name) SearchType => ("SearchWorkOrders", "Search for Work Orders");
+		public (string, string) SearchType => ("SearchWorkOrders", "Search for Work Orders");
 
         public string NameFieldId => "label";
 
@@ -37,7 +37,7 @@ namespace PriraTor.Connectors.TalnoRel.Service.Actions
         /// Lists only the WorkOrderFields values that have a display entry, sorted by their lookup
         /// string, so adding an enum value alone does not expose it.
         /// </summary>
-        public IReadOnlyList<(string model_field_id, string display_name)> GetModelFields() =>
+        public IReadOnlyList<(string, string)> GetModelFields() =>
             Enum.GetValues(typeof(Api.Models.Fields.WorkOrderFields))
             .Cast<Api.Models.Fields.WorkOrderFields>()
             .Where(x => _displayFields.Fields.ContainsKey(x))

@@ -10,6 +10,11 @@ using PriraTor.Connectors.Sdk.Service.Services;
 using PriraTor.Connectors.Sdk.UI;
 using Microsoft.Extensions.Logging;
 using System.Collections;
+// The upload is a client-side action: the names both SDKs hold are the client SDK's here.
+using ActionResult = PriraTor.Connectors.Sdk.Client.ActionResult;
+using IContext = PriraTor.Connectors.Sdk.Client.IContext;
+using ISettings = PriraTor.Connectors.Sdk.Client.ISettings;
+using FolderBrowserDialog = System.Windows.Forms.FolderBrowserDialog;
 
 namespace PriraTor.Connectors.Leap.Client.Actions
 {

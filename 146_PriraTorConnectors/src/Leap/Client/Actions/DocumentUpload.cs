@@ -1,4 +1,5 @@
 using PriraTor.Connectors.Leap.ApiClients.Models;
+using PriraTor.Connectors.Leap.ApiClients.Models.Extensions;
 using PriraTor.Connectors.Leap.Common;
 using PriraTor.Connectors.Leap.Common.Upload;
 using PriraTor.Connectors.Leap.UI;
@@ -17,6 +18,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Diagnostics.CodeAnalysis;
+using DocumentUploadSettings = PriraTor.Connectors.Leap.Service.Actions.DocumentUploadSettings;
 
 namespace PriraTor.Connectors.Leap.Client.Actions
 {

@@ -45,7 +45,7 @@ namespace PriraTor.Connectors.Leap.Service.Actions
             return Task.FromResult(new GetSearchTypesResult(StatusCodes.Success, [cards_search_type]));
         }
 
-        public async Task<(IEnumerable<SearchNode>? search_results, SearchNodesResult? failure_result)> Search(SearchQuery search_query, SearchSettings search_settings, LeapClient client, CancellationToken cancellation_token)
+        public async Task<(IEnumerable<SearchNode>?, SearchNodesResult?)> Search(SearchQuery search_query, SearchSettings search_settings, LeapClient client, CancellationToken cancellation_token)
         {
             var query = QueryConvert(search_query);
 

@@ -59,7 +59,7 @@ namespace PriraTor.Connectors.Leap.Service.Actions
             return Task.FromResult(new GetSearchTypesResult(StatusCodes.Success, [fees_search_type]));
         }
 
-        public async Task<(IEnumerable<SearchNode>? search_results, SearchNodesResult? failure_result)> Search(SearchQuery search_query, SearchFeesSettings search_settings, LeapClient client, CancellationToken cancellation_token)
+        public async Task<(IEnumerable<SearchNode>?, SearchNodesResult?)> Search(SearchQuery search_query, SearchFeesSettings search_settings, LeapClient client, CancellationToken cancellation_token)
         {
             var converter = new SearchQueryConverter();
             var query = converter.QueryConvert(search_query);

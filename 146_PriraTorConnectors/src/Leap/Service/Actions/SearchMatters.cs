@@ -46,7 +46,7 @@ namespace PriraTor.Connectors.Leap.Service.Actions
             return Task.FromResult(new GetSearchTypesResult(StatusCodes.Success, new[] { matters_type }));
         }
 
-        public async Task<(IEnumerable<SearchNode>? matters, SearchNodesResult? failure_result)> Search(SearchQuery search_query, SearchSettings search_settings, LeapClient client, CancellationToken cancellation_token)
+        public async Task<(IEnumerable<SearchNode>?, SearchNodesResult?)> Search(SearchQuery search_query, SearchSettings search_settings, LeapClient client, CancellationToken cancellation_token)
         {
             // The firm id from the session is needed to build the query, so a failed session
             // lookup throws instead of returning a failure result.

@@ -40,7 +40,7 @@ namespace PriraTor.Connectors.Leap.Service.Actions
             return Task.FromResult(new GetSearchTypesResult(StatusCodes.Success, new[] { staff_type }));
         }
 
-        public async Task<(IEnumerable<SearchNode>? staff, SearchNodesResult? failure_result)> Search(SearchQuery search_query, SearchSettings search_settings, LeapClient client, CancellationToken cancellation_token)
+        public async Task<(IEnumerable<SearchNode>?, SearchNodesResult?)> Search(SearchQuery search_query, SearchSettings search_settings, LeapClient client, CancellationToken cancellation_token)
         {
             var converter = new SearchQueryConverter();
             var query = converter.QueryConvert(search_query);

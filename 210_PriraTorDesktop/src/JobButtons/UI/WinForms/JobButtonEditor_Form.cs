@@ -55,7 +55,7 @@ namespace PriraTor.Desktop.JobButtons.UI.WinForms
         /// </summary>
         private readonly AppContext _appContext;
         private readonly ILogger _logger;
-        private readonly Data.CsvDb.CsvDatabase _lookupsCache;
+        private readonly global::PriraTor.Data.CsvDb.CsvDatabase _lookupsCache;
         private readonly JobButtonEditorViewModel _jobButton;
 
         /// <summary>

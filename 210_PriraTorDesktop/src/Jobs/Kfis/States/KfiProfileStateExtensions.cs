@@ -32,7 +32,7 @@ namespace PriraTor.Desktop.Jobs.Kfis.States
 		public static void TransitionToDeleted(
 			this IKfiProfileState state, 
 			IProfileContext profile_context,
-			Documents.OutputDocumentResult delete_result
+			global::PriraTor.Documents.OutputDocumentResult delete_result
 		)
 		{
 			// Terminal transition; unlike idle and abort, the view manager is not notified here.
@@ -61,7 +61,7 @@ namespace PriraTor.Desktop.Jobs.Kfis.States
 		public static void TransitionToRedirected(
 			this IKfiProfileState state, 
 			IProfileContext profile_context,
-			Documents.OutputDocumentResult redirect_result
+			global::PriraTor.Documents.OutputDocumentResult redirect_result
 		)
 		{
 			profile_context.SetState(new RedirectedState(state.Kfi, state.KfiContext, redirect_result));

@@ -11,7 +11,7 @@ namespace PriraTor.Desktop.Jobs.UI.WinForms
         private int _startingPage = 0;
         private int _pagesToReplace = 0;
         private bool _importFromEdrms = false;
-        private Documents.BatchPageActions _batchPageAction;
+        private global::PriraTor.Documents.BatchPageActions _batchPageAction;
         private PriraTor.Configuration.Models.JobConfiguration _job;
 
         public Import_Form(Core.Common.AppContext app_context, Microsoft.Extensions.Logging.ILogger logger)

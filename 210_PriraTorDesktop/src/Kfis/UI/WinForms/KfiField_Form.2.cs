@@ -24,7 +24,6 @@ using PriraTor.Desktop.Common;
 using PriraTor.Desktop.Common.Progress;
 using PriraTor.Desktop.Logging;
 using PriraTor.Desktop.UI;
-using PriraTor.Desktop.UI.DataGridView.Ext;
 using PriraTor.Desktop.UI.Dialogs;
 using PriraTor.Desktop.UI.Helpers;
 using PriraTor.Desktop.UI.WinForms;

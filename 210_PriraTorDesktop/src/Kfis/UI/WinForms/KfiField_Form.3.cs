@@ -11,8 +11,6 @@ using OI.KFI;
 using OI.KFI.Abstractions;
 using System;
 using static System.String;
-using static PriraTor.Desktop.Common.PlaceHolders;
-using static PriraTor.Desktop.Common.UiSettingsV5;
 
 internal partial class KfiField_Form : FenveTia
 {

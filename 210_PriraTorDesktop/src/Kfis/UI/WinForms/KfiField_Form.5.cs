@@ -21,7 +21,6 @@ using PriraTor.Desktop.UI.WinForms;
 using PriraTor.Desktop.UI.WinForms.Classes;
 using Drarivan.NotateXpress;
 using Microsoft.Extensions.Logging;
-using PriraTor.Desktop.PriraTor;
 using PriraTor.Desktop.Kfis.Placeholders.PlaceholdersResolver;
 using PriraTor.Hosting;
 using PriraTor.Placeholders;

@@ -9,7 +9,6 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
     using AuthorityServer.Contracts.LineItems;
     using Controls;
     using Common;
-    using Common.Colors;
     using PriraTor.Core.Common.Enums;
     using Configuration.Models;
     using Core.Recognition.Barcode;
@@ -18,18 +17,12 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
     using Core.Settings.Models.Extensions;
     using PriraTor.Core.Common;
     using Core.Settings.Validation;
-    using Desktop.ExceptionHandling;
-    using Integrations.Sse.Desktop.Client;
-    using UI.Enums;
     using Documents;
-    using Dto.Models.LineItems;
     using PriraTor.Collections.Extensions;
     using PriraTor.Desktop.UI.WinForms;
     using PriraTor.Kfis;
     using PriraTor.Primitives.Extensions;
     using PriraTor.Windows.WinForms.Extensions;
-    using Images.Toolkits.Images;
-    using Communications;
     using Desktop.Logging;
     using Drarivan.NotateXpressSdk;
     using Microsoft.Extensions.Logging;

@@ -14,7 +14,6 @@ using PriraTor.UI.WinForms;
 using PriraTor.Windows.WinForms.Extensions;
 using PriraTor.Windows.WinForms.PropertyGrid;
 
-using static PriraTor.Desktop.Kfis.UI.WinForms.FieldHelpers;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms;
 

@@ -11,7 +11,6 @@ using PriraTor.Core.Extraction.OcrRecognition.RecognitionSettings.Form;
 using PriraTor.Desktop.Kfis.Extensions;
 using PriraTor.Desktop.Kfis.Helpers;
 using PriraTor.Desktop.Kfis.Model;
-using PriraTor.Desktop.Kfis.Properties;
 using PriraTor.Desktop.UI.WinForms;
 using PriraTor.Images;
 using PriraTor.Windows.Forms.Controls;

@@ -13,7 +13,6 @@ using PriraTor.Core.Models;
 using PriraTor.Core.Server.Models;
 using PriraTor.Core.UI;
 using PriraTor.Data.Windows;
-using PriraTor.Desktop.Core.Utilities;
 using PriraTor.Desktop.Kfis.UI.WinForms.Utilities;
 using PriraTor.Desktop.UI.WinForms;
 using PriraTor.Device.Interfaces;

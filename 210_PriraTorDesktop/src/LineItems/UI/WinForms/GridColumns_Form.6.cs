@@ -21,7 +21,6 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
     using PriraTor.Core.IO;
     using PriraTor.Desktop.Integrations.UI;
     using PriraTor.Integrations.UI;
-    using File;
     using Integrations;
     using Logging;
     using GridSettingsEditor;

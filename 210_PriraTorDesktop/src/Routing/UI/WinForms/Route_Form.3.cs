@@ -27,7 +27,6 @@ using Microsoft.Extensions.Logging;
 using PriraTor.Desktop.Authentication;
 using PriraTor.Desktop.Common;
 using PriraTor.Desktop.Extensions;
-using PriraTor.Desktop.Images;
 using PriraTor.Desktop.Integrations.Connectors.Odbc.Client.Common;
 using PriraTor.Desktop.Jobs;
 using PriraTor.Desktop.Logging.Windows.Event;

@@ -7,7 +7,6 @@ using Microsoft.Extensions.Logging;
 using PriraTor.Windows.WinForms.Extensions;
 using PriraTor.Collections.Extensions;
 using PriraTor.Desktop.Common;
-using PriraTor.Desktop.License;
 using PriraTor.Desktop.Logging;
 using PriraTor.Collections;
 using PriraTor.Configuration.Common.Extensions;

@@ -14,7 +14,7 @@ using PriraTor.Desktop.Settings.Models.Extensions;
 using PriraTor.Desktop.UI.Wpf.AnnotationTools;
 using PriraTor.Desktop.UI.Wpf.MainViewer;
 using PriraTor.Images.Drarivan;
-using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
+using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 
 namespace PriraTor.Desktop.UI.Wpf.Controls;
 

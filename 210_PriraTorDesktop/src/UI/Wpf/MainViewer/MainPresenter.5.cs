@@ -26,7 +26,6 @@ using PriraTor.Desktop.Jobs;
 using PriraTor.Desktop.Jobs.Output;
 using PriraTor.Desktop.Jobs.Serialisation;
 using PriraTor.Desktop.Jobs.ViewManagers;
-using PriraTor.Desktop.Jobs.Plugin;
 using PriraTor.Desktop.Kfis.UI;
 using PriraTor.Desktop.Kfis.UI.WinForms;
 using PriraTor.Desktop.Licensing.UI.WinForms;

@@ -24,8 +24,6 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
 	using PriraTor.Desktop.Jobs.ViewManagers;
 	using PriraTor.Desktop.Kfis;
 	using PriraTor.Desktop.Logging;
-	using PriraTor.Desktop.Platform;
-	using PriraTor.Desktop.Resources.Localization;
 	using PriraTor.Desktop.Scanners;
 	using PriraTor.Desktop.UI.WinForms;
 	using PriraTor.Desktop.UI.Wpf.AnnotationToolbar;

@@ -507,7 +507,7 @@ namespace PriraTor.Connectors.IxlevanAuthority.Purchases.Client.Actions {
             } catch (OperationCanceledException oce) {
                 context.Logger.LogInformation(oce.Message);
                 return ActionResult.Ignored;
-            } catch (Ixlevan.Authority.Purchases.WebApi.SwaggerException swaggerEx) {
+            } catch (global::Ixlevan.Authority.Purchases.WebApi.SwaggerException swaggerEx) {
                 context.Logger.LogWarning(swaggerEx, swaggerEx.ToString());
                 context.Logger.LogWarning("Response = " + swaggerEx.Response);
                 context.LogUserErrorMessage($"{nameof(UploadDocumentAsync)} Ex: {swaggerEx.Message}\nResponse={swaggerEx.Response}");

@@ -6,11 +6,13 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-using Ixlevan.Authority.Purchases.WebApi;
+using global::Ixlevan.Authority.Purchases.WebApi;
 
 using PriraTor.Connectors.Sdk.Service;
 using PriraTor.Connectors.Sdk.Service.Actions;
 using PriraTor.Connectors.Sdk.Service.Authorisation;
+// The SDK's Lookup namespace, which System.Linq's Lookup<,> would hide.
+using Lookup = PriraTor.Connectors.Sdk.Service.Actions.Lookup;
 
 using Microsoft.Extensions.Logging;
 using PriraTor.Connectors.IxlevanAuthority.Utils;

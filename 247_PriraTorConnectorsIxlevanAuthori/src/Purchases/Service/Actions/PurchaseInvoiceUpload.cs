@@ -123,7 +123,7 @@ namespace PriraTor.Connectors.IxlevanAuthority.Purchases.Service.Actions
             upload_field_set.AddField(MEMO_TEXT, "", false, STRING_TYPES, STRING_TYPE, 0, 0, ValueRequiredTypes.NotRequired);
             upload_field_set.AddField(MEMO_NUMBER, "", false, INTEGER_TYPES, INTEGER_TYPE, 0, 0, ValueRequiredTypes.NotRequired);
 
-            return Task.FromResult(new ActionResult(StatusCodes.Ok, null));
+            return Task.FromResult(new ActionResult(StatusCodes.Ok));
         }
 
         public Task<ActionResult> GetCustomUploadFieldsAsync(IContext context,
@@ -134,7 +134,7 @@ namespace PriraTor.Connectors.IxlevanAuthority.Purchases.Service.Actions
             ICustomFields custom_fields,
             CancellationToken cancellation_token)
         {
-            return Task.FromResult(new ActionResult(StatusCodes.Ok, null));
+            return Task.FromResult(new ActionResult(StatusCodes.Ok));
         }
 
         public async Task<ActionResult> UploadDocumentAsync(IContext context,
@@ -250,12 +250,12 @@ namespace PriraTor.Connectors.IxlevanAuthority.Purchases.Service.Actions
                 // same id string fills all three value slots.
                 document_references.Add("RecordId", "Record Id", $"{record.Id}", $"{record.Id}", $"{record.Id}", DocumentReferenceTypes.IxlevanAuthority);
 
-                return new ActionResult(StatusCodes.Ok, null);
+                return new ActionResult(StatusCodes.Ok);
             }
             catch (OperationCanceledException ex)
             {
                 context.Logger.LogInformation(ex.Message);
-                return new ActionResult(StatusCodes.Ok, null);
+                return new ActionResult(StatusCodes.Ok);
             }
             catch (SwaggerException ex)
             {

@@ -324,6 +324,9 @@ namespace PriraTor.Connectors.IxlevanAuthority.Purchases.Service.Actions
         public class SearchSettings
         {
             public int MaxResults { get; set; }
+
+            // The handlers take the namespace's SearchSettings (SearchSettings.cs), a repeat of this one.
+            public static implicit operator Actions.SearchSettings(SearchSettings settings) => new() { MaxResults = settings.MaxResults };
         }
     }
 }

@@ -5,6 +5,8 @@ using PriraTor.Connectors.IxlevanAuthority.Purchases.Authentication;
 using PriraTor.Connectors.Sdk.Service;
 using PriraTor.Connectors.Sdk.Service.Authorisation;
 using PriraTor.Integrations.Authentication.OAuth2;
+// The options' grant type (the SDK's Authorisation namespace has an OAuth2GrantTypes of its own).
+using OAuth2GrantTypes = PriraTor.Integrations.Authentication.OAuth2.OAuth2GrantTypes;
 using Microsoft.Extensions.Logging;
 
 namespace PriraTor.Connectors.IxlevanAuthority.Purchases.Service.Authentication;

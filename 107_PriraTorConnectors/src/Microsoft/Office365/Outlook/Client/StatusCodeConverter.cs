@@ -1,5 +1,6 @@
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Service;
+using ActionResult = PriraTor.Connectors.Sdk.Client.ActionResult;
 
 namespace PriraTor.Connectors.Microsoft.Office365.Outlook.Client
 {

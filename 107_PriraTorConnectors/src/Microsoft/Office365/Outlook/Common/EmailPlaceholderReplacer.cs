@@ -16,6 +16,13 @@ internal static class EmailPlaceholderReplacer
 
     public const string DATETIME_FORMAT = "yyyyMMdd_HHmmss";
 
+    /// <summary>
+    /// The form for a name made for the email itself (no attachment): attachment placeholders take the given file
+    /// name and number 0.
+    /// </summary>
+    internal static string Replace(string input_string, global::Microsoft.Graph.Message email, string attachment_filename) =>
+        Replace(input_string, email, attachment_filename, 0);
+
     internal static string Replace(string input_string, global::Microsoft.Graph.Message email, string attachment_filename, int attachment_index)
     {
         // Email placeholders are replaced first, then attachment placeholders; a null input

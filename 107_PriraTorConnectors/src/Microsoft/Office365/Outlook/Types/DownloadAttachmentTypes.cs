@@ -6,5 +6,7 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.Types;
 internal enum DownloadAttachmentTypes
 {
   ImportTypesOnly,
-  All
+  All,
+  // Attachments filtered by the extensions of the types the job imports.
+  Extensions = ImportTypesOnly,
 }

@@ -41,7 +41,7 @@ internal static class DialogUtil
         string? root_folder_id,
         IBrowseWindowSettings settings)
     {
-        var result = context.GetService<IBrowseWindowService>()
+        (ActionResult action_result, PriraTor.Integrations.UI.BrowseWindow.ViewModels.IViewerItem view_item) result = context.GetService<IBrowseWindowService>()
             .ShowBrowseWindow(mediator, root_folder_id, context.OwnerWindowHandle, settings);
 
         // Any outcome other than OK returns null. A selection that is not a folder item throws

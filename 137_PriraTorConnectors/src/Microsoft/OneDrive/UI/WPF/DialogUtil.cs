@@ -64,7 +64,7 @@ internal static class DialogUtil
         return selected_item;
     }
 
-    public static (bool? result, IdHandler) ShowBrowseWindowForId<TBrowseWindowBaseMediator>(IContext context,
+    public static (bool? is_ok, IdHandler result) ShowBrowseWindowForId<TBrowseWindowBaseMediator>(IContext context,
         TBrowseWindowBaseMediator mediator, string root_folder_id,
         IBrowseWindowSettings settings)
         where TBrowseWindowBaseMediator : IBrowseWindowBaseMediator

@@ -11,15 +11,19 @@ public class SortOrder<TField>(TField field, SortDirection direction)
     /// <summary>
     /// Gets the field to sort on
     /// </summary>
-    public TField Field { get; } = field;
+    public TField Field { get; init; } = field;
 
     /// <summary>
     /// Gets the direction to sort in
     /// </summary>
-    public SortDirection Direction { get; } = direction;
+    public SortDirection Direction { get; init; } = direction;
 
-    // The names the client (154) reads: the same field and direction.
-    public TField SortField => Field;
+    // The names the client (154) reads and the lookup field mappers (142) set: the same field and direction.
+    public SortOrder() : this(default!, default)
+    {
+    }
 
-    public SortDirection SortDirection => Direction;
+    public TField SortField { get => Field; init => Field = value; }
+
+    public SortDirection SortDirection { get => Direction; init => Direction = value; }
 }

@@ -13,6 +13,7 @@ namespace PriraTor.Connectors.TalnoRel.UI.Search.ArInvoices;
 /// </summary>
 public record SearchArInvoicesWindowOptions : SearchWindowOptions
 {
+    [System.Diagnostics.CodeAnalysis.SetsRequiredMembers]
     public SearchArInvoicesWindowOptions(IReadOnlyList<ArInvoiceFields>? display_fields = null)
     {
         WindowTitle = "Search for Ar Invoices";

@@ -7,10 +7,11 @@ using PriraTor.Connectors.TalnoRel.Api.Models.Fields;
 using PriraTor.Connectors.TalnoRel.Api.Models.Requests;
 using PriraTor.Connectors.TalnoRel.Api.Models.SearchFieldsMappers;
 using PriraTor.Integrations.UI.Wpf.SearchWindow;
-using Api = PriraTor.Connectors.TalnoRel.Api.Models.Responses;
 
 
 namespace PriraTor.Connectors.TalnoRel.UI.Search.Contacts;
+
+using Api = PriraTor.Connectors.TalnoRel.Api.Models.Responses;
 
 
     /// <summary>

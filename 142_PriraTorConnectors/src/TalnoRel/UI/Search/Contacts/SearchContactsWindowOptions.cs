@@ -13,6 +13,8 @@ public record SearchContactsWindowOptions : SearchWindowOptions
 {
     private static readonly SearchContactsDisplayFields _displayFields = new();
 
+    [System.Diagnostics.CodeAnalysis.SetsRequiredMembers]
+
     public SearchContactsWindowOptions(IReadOnlyList<ContactFields>? display_fields = default)
     {
         WindowTitle = "Search for Contacts";

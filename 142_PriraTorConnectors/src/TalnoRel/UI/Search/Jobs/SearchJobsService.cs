@@ -82,6 +82,8 @@ namespace PriraTor.Connectors.TalnoRel.UI.Search.Jobs
     {
         private static readonly SearchJobDisplayFields _displayFields = new SearchJobDisplayFields();
 
+        [System.Diagnostics.CodeAnalysis.SetsRequiredMembers]
+
         public SearchJobsWindowOptions(IReadOnlyList<JobFields>? display_fields = null)
         {
             WindowTitle = "Search for Jobs";

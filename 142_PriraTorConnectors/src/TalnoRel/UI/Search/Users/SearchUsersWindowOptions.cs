@@ -9,6 +9,8 @@ namespace PriraTor.Connectors.TalnoRel.UI.Search.Users
     {
         private static readonly SearchUserDisplayFields _displayFields = new SearchUserDisplayFields();
 
+        [System.Diagnostics.CodeAnalysis.SetsRequiredMembers]
+
         public SearchUsersWindowOptions(IReadOnlyList<UserFields> display_fields = null)
         {
             WindowTitle = "Search for User";

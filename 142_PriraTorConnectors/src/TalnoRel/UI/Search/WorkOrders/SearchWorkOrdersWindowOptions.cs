@@ -9,6 +9,8 @@ namespace PriraTor.Connectors.TalnoRel.UI.Search.WorkOrders
     {     
         private static readonly SearchWorkOrdersDisplayFields _displayFields = new SearchWorkOrdersDisplayFields();
 
+        [System.Diagnostics.CodeAnalysis.SetsRequiredMembers]
+
         public SearchWorkOrdersWindowOptions(IReadOnlyList<WorkOrderFields> display_fields = null)
         {      
             WindowTitle = "Search for Work Orders";

@@ -113,6 +113,23 @@ namespace PriraTor.Connectors.Sdk.Core
         Referral = DocumentId,
         // The DocuShare connector (244) gives the stored document's id.
         External = DocumentId,
+        // The Leap connector (146): the document's id (IDs), a cost recovery's transaction number (TransactionID), a plain value (STRING).
+        IDs = DocumentId,
+        TransactionID = DocumentId,
+        STRING = Custom,
+        // The Ixlevan Authority Purchases connector (247): the record id of the held invoice.
+        IxlevanAuthority = DocumentId,
+        // The Google Drive connector (109) adds the stored file's id as a link reference.
+        Url = DocumentUri,
+        // Issue 14 (OneDrive 137): names the connector uses.
+        Primary = DocumentId,
+        // The MYOB AccountRight connector (115).
+        Identifier = DocumentId,
+        DocumentNumber = DocumentId,
+        Visible = Custom,
+        NotVisible = Custom,
+        MetadataField = Custom,
+        Mandatory = Custom,
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor;
 
 using Common;
-using Windows.FileSystem;
 using Common.Extensions;
 
 using PriraTor.Core.Abstractions.Progress;

@@ -38,7 +38,6 @@ using PriraTor.UI.Wpf.Dialogs.Impl;
 using PriraTor.UI.Wpf.Framework;
 using PriraTor.Xml.Extensions;
 using Microsoft.Extensions.Logging;
-using static PriraTor.Core.Common.OptionUtil;
 using static PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.JobEditorScanViewModel;
 using static PriraTor.Desktop.Settings.UI.SettingsItemNameUIUtil;
 

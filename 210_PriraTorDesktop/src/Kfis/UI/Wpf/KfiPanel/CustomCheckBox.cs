@@ -1,5 +1,5 @@
 using System.Windows.Input;
-using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 
 namespace PriraTor.Desktop.Kfis.UI.Wpf.KfiPanel;
 

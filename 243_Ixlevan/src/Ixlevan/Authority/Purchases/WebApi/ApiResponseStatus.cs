@@ -10,5 +10,7 @@ namespace Ixlevan.Authority.Purchases.WebApi
         Success = 0,
         [System.Runtime.Serialization.EnumMember(Value = "Error")]
         Error = 1,
+        /// <summary>The same state as Success (the login form names it so).</summary>
+        OK = Success,
     }
 }

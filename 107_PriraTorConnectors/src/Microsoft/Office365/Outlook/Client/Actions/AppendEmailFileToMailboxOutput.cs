@@ -10,6 +10,9 @@ using SdkActions = PriraTor.Connectors.Sdk.Client.Actions;
 
 namespace PriraTor.Connectors.Microsoft.Office365.Outlook.Client.Actions
 {
+    // Inside this namespace "Sdk" would name the PriraTor.Connectors.Sdk namespace before the file's alias.
+    using Sdk = global::PriraTor.Connectors.Sdk.Client;
+
     /// <summary>
     /// Appends a captured email file into a mailbox folder, either as a job output or as a routing
     /// output, and records the new message id as a document reference.

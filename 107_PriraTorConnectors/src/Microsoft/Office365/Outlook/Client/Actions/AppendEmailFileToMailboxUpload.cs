@@ -12,6 +12,9 @@ using SdkActions = PriraTor.Connectors.Sdk.Client.Actions;
 
 namespace PriraTor.Connectors.Microsoft.Office365.Outlook.Client.Actions
 {
+    // Inside this namespace "Sdk" would name the PriraTor.Connectors.Sdk namespace before the file's alias.
+    using Sdk = global::PriraTor.Connectors.Sdk.Client;
+
     /// <summary>
     /// Upload-step variant of the mailbox append; mailbox and folder come from upload fields rather
     /// than action settings.

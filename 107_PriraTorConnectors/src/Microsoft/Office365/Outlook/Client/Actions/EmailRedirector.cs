@@ -9,6 +9,9 @@ using PriraTor.Connectors.Sdk.Client.Actions.Import;
 using PriraTor.Connectors.Sdk.Core;
 using PriraTor.Connectors.Sdk.Extensions;
 using PriraTor.Connectors.Sdk.Service;
+using ActionResult = PriraTor.Connectors.Sdk.Client.ActionResult;
+using IContext = PriraTor.Connectors.Sdk.Client.IContext;
+using ISettings = PriraTor.Connectors.Sdk.Client.ISettings;
 using PriraTor.Integrations.UI.BrowseWindow;
 using PriraTor.Integrations.UI.BrowseWindow.ViewModels;
 

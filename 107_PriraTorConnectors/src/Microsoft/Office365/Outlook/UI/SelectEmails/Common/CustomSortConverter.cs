@@ -8,7 +8,7 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.UI.SelectEmails.Common
     /// Accepts both header captions and bound property names, for example "Size" or
     /// "FormattedSize", so either form of sort key maps to the same sort type.
     /// </summary>
-    public static SortTypes ParseHeaderSort(object header)
+    public static SortTypes ParseHeaderSort(this object header)
     {
       switch (header as string)
       {
@@ -38,7 +38,7 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.UI.SelectEmails.Common
     /// Returns the property-name form of each key, not the caption, so a round trip through
     /// ParseHeaderSort gives back the same sort type.
     /// </summary>
-    public static string SortTypetoHeader(SortTypes sort_type)
+    public static string SortTypetoHeader(this SortTypes sort_type)
     {
       switch(sort_type)
       {

@@ -2,7 +2,7 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.UI.SelectEmails.Presen
 
 using System.Runtime.CompilerServices;
 using ApiLibrary.Pagination;
-using Graph;
+using global::Microsoft.Graph;
 using Models.MailMessage;
 using Models.MailMessage.Filters;
 using ViewModels;

@@ -253,6 +253,9 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.UI.SelectEmails.Presen
 			};
 		}
 
+		// The form the select command's delegate (a method group, whose parameter type the generic form cannot infer) takes.
+		private Action<MessageGridItemViewModel> PresenterCall(Action<MessageGridItemViewModel> func) => PresenterCall<MessageGridItemViewModel>(func);
+
 		private Action<T> PresenterCall<T>(Action<T> func)
 		{
 			return delegate (T arg) {

@@ -1,0 +1,7 @@
+// Namespaces the Leap connector (146) imports beside PriraTor.Connectors.Sdk.Service; the types it uses live in the
+// namespaces beside them (AddTextSetting in ISettings, ClientAuthorisation in .Authorisation).
+// A namespace with no type is not written to the assembly, so each holds an internal marker.
+namespace PriraTor.Connectors.Sdk.Service.SettingBuilders { internal static class NamespaceMarker { } }
+namespace PriraTor.Connectors.Sdk.Service.Extensions { internal static class NamespaceMarker { } }
+namespace PriraTor.Connectors.Sdk.Service.Services { internal static class NamespaceMarker { } }
+namespace PriraTor.Connectors.Sdk.Service.Authentication { internal static class NamespaceMarker { } }

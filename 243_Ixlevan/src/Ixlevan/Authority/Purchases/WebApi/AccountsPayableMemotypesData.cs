@@ -1,0 +1,16 @@
+using System = global::System;
+
+namespace Ixlevan.Authority.Purchases.WebApi
+{
+    /// <summary>
+    /// A memo type of the accounts-payable module (written for the build: the generated model was not shipped; its members are those the purchases connector (247) reads).
+    /// </summary>
+    public class AccountsPayableMemotypesData
+    {
+        [global::Newtonsoft.Json.JsonProperty("type", Required = global::Newtonsoft.Json.Required.Default, NullValueHandling = global::Newtonsoft.Json.NullValueHandling.Ignore)]
+        public int? Type { get; set; }
+
+        [global::Newtonsoft.Json.JsonProperty("description", Required = global::Newtonsoft.Json.Required.Default, NullValueHandling = global::Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string Description { get; set; }
+    }
+}

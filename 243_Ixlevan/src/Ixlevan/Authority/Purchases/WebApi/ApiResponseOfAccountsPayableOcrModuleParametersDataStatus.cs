@@ -1,0 +1,17 @@
+namespace Ixlevan.Authority.Purchases.WebApi
+{
+    /// <summary>
+    /// Status of an ApiResponseOfAccountsPayableOcrModuleParametersData (written for the build: the generated enum was not shipped; the wire names are those of
+    /// ApiResponseStatus).
+    /// </summary>
+    public enum ApiResponseOfAccountsPayableOcrModuleParametersDataStatus
+    {
+        [System.Runtime.Serialization.EnumMember(Value = "Success")]
+        Success = 0,
+        [System.Runtime.Serialization.EnumMember(Value = "Error")]
+        Error = 1,
+        /// <summary>The same state as Success (the connectors name both).</summary>
+        Ok = Success,
+        OK = Success,
+    }
+}

@@ -1,0 +1,19 @@
+using System = global::System;
+
+namespace Ixlevan.Authority.Purchases.WebApi
+{
+    /// <summary>
+    /// A memo to add to a held invoice (written for the build: the generated model was not shipped; its members are those the purchases connector (247) reads).
+    /// </summary>
+    public class MemoRequestData
+    {
+        [global::Newtonsoft.Json.JsonProperty("type", Required = global::Newtonsoft.Json.Required.Default, NullValueHandling = global::Newtonsoft.Json.NullValueHandling.Ignore)]
+        public int Type { get; set; }
+
+        [global::Newtonsoft.Json.JsonProperty("number", Required = global::Newtonsoft.Json.Required.Default, NullValueHandling = global::Newtonsoft.Json.NullValueHandling.Ignore)]
+        public int? Number { get; set; }
+
+        [global::Newtonsoft.Json.JsonProperty("text", Required = global::Newtonsoft.Json.Required.Default, NullValueHandling = global::Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string Text { get; set; }
+    }
+}

@@ -1,0 +1,28 @@
+// Written for the build: the operator enums that FilterExpressionWriter and OrderbyExpressionWriter take (not shipped).
+namespace PriraTor.Connectors.IxlevanAuthority.OData
+{
+    /// <summary>
+    /// The OData operators FilterExpressionWriter.WriteLogicalOperator writes (and, or, not and the comparisons).
+    /// </summary>
+    public enum LogicalOperators
+    {
+        And,
+        Or,
+        Not,
+        Equal,
+        NotEqual,
+        GreaterThan,
+        GreaterThanOrEqual,
+        LessThan,
+        LessThanOrEqual
+    }
+
+    /// <summary>
+    /// The direction OrderbyExpressionWriter.WritePropertyAndOrder writes (asc, desc).
+    /// </summary>
+    public enum SortOrder
+    {
+        Ascending,
+        Descending
+    }
+}

@@ -1,0 +1,131 @@
+using Connectors.Tests.Shared;
+using Microsoft.Extensions.DependencyInjection;
+using PriraTor.ConnectorHost.Client;
+using PriraTor.Connectors.Sdk.Service.Actions;
+using PriraTor.Connectors.Sdk.Service.Actions.Browse;
+using PriraTor.Connectors.Sdk.Service.Authorisation;
+using PriraTor.Integrations.Authentication.OAuth2;
+using Stubs.MicrosoftGraphService;
+using StatusCodes = PriraTor.Connectors.Sdk.Service.StatusCodes;
+
+namespace Connectors.Tests.OneDrive;
+
+/// <summary>
+/// The OneDrive connector's service side, loaded through its manifest, against the Graph stand-in
+/// (stubs/MicrosoftGraphService) on 127.0.0.1: the stubbed Graph SDK (stubs/Microsoft.Graph.V4) takes the stand-in's
+/// address from MICROSOFT_GRAPH_BASE_ADDRESS, and the application's OAuth2 handler factory is a plain sign-in
+/// stand-in handing out the token the server was made with. (The client side's output action loads the WPF
+/// browse-window settings, which need the Windows desktop runtime.)
+/// </summary>
+[Collection("MicrosoftGraph")]
+public sealed class OneDriveTests : IAsyncLifetime, IDisposable
+{
+    private const string TOKEN = "graph-test-token";
+    private static readonly Type ServiceConnectorType =
+        Type.GetType("PriraTor.Connectors.Microsoft.OneDrive.Service.Connector, PriraTor.Connectors.Microsoft.OneDrive", true)!;
+    private static readonly ClientAuthorisation SignedIn = new() { Type = InteractiveAuthorisationTypes.OAuth2 };
+    private readonly string _folder = Directory.CreateTempSubdirectory("onedrive").FullName;
+    private GraphServer _server = null!;
+    private GraphServer.User _user = null!;
+
+    public async Task InitializeAsync()
+    {
+        _server = await GraphServer.StartAsync(TOKEN);
+        _user = _server.AddUser("Avery Quinn", "avery@contoso.example");
+        Environment.SetEnvironmentVariable("MICROSOFT_GRAPH_BASE_ADDRESS", _server.BaseUrl);
+    }
+
+    public async Task DisposeAsync()
+    {
+        Environment.SetEnvironmentVariable("MICROSOFT_GRAPH_BASE_ADDRESS", null);
+        await _server.DisposeAsync();
+    }
+
+    public void Dispose() => Directory.Delete(_folder, true);
+
+    private static ServiceConnector Load(string token = TOKEN) => new(ServiceConnectorType, "Microsoft.OneDrive",
+        services => services.AddSingleton<IOAuth2AuthenticationHandlerFactory>(new SignIn(token)));
+
+    [Fact]
+    public async Task Upload_creates_the_missing_sub_folder_and_stores_the_document_there()
+    {
+        var invoices = _server.AddFolder(_user, "Invoices");
+        var document = Path.Combine(_folder, "scan-0042.pdf");
+        File.WriteAllText(document, "%PDF-1.4 invoice 42");
+
+        using var connector = Load();
+        var upload = connector.Action<IUpload>("UploadDocument");
+        var references = new DocumentReferences();
+        var result = await upload.UploadDocumentAsync(connector.Context, connector.ConnectionSettings(), SignedIn,
+            connector.ActionSettings(upload, ("CreateMissingFolders", "true")),
+            ServiceFieldSets.Of(("Folder", invoices.Id), ("Sub Folder Name", "2026/December")),
+            document, string.Empty, references, CancellationToken.None);
+
+        Assert.True(result.Status == StatusCodes.Success, string.Join(';', result.Errors ?? []));
+        var year = Assert.Single(_server.Items, item => item.ParentId == invoices.Id);
+        var month = Assert.Single(_server.Items, item => item.ParentId == year.Id);
+        Assert.Equal(("2026", true, "December", true), (year.Name, year.IsFolder, month.Name, month.IsFolder));
+        var stored = Assert.Single(_server.Items, item => !item.IsFolder);
+        Assert.Equal(("scan-0042.pdf", month.Id, "%PDF-1.4 invoice 42"), (stored.Name, stored.ParentId, System.Text.Encoding.UTF8.GetString(stored.Content)));
+        Assert.Equal(stored.Id, Assert.Single(references).InternalValue);
+    }
+
+    [Fact]
+    public async Task Browse_walks_from_the_users_tab_to_the_drive_and_lists_its_folders_and_documents()
+    {
+        var invoices = _server.AddFolder(_user, "Invoices");
+        _server.AddFile(_user, "readme.txt", "hello"u8.ToArray());
+
+        using var connector = Load();
+        var browse = connector.Action<IBrowse>("DriveFolderDocument");
+        var settings = connector.ActionSettings(browse, ("BrowseFolders", "true"), ("BrowseDocuments", "true"));
+
+        async Task<List<IBrowseNode>> Children(string? node_id)
+        {
+            var children = await browse.GetChildrenAsync(connector.Context, connector.ConnectionSettings(), SignedIn, settings, node_id, CancellationToken.None);
+            Assert.True(children.Status == StatusCodes.Success, string.Join(';', children.Errors ?? []));
+            return children.Children!.ToList();
+        }
+
+        var users_tab = Assert.Single(await Children(null), node => node.Name == "Users");
+        var user = Assert.Single(await Children(users_tab.Id));
+        Assert.Equal("Avery Quinn", user.Name);
+        var drive = Assert.Single(await Children(user.Id));
+        var items = await Children(drive.Id);
+        Assert.Equal(["Invoices", "readme.txt"], items.Select(node => node.Name));
+        Assert.True(items[0].IsContainer);
+        Assert.False(items[1].IsContainer);
+    }
+
+    [Fact]
+    public async Task A_rejected_token_is_reported_as_unauthorised()
+    {
+        var invoices = _server.AddFolder(_user, "Invoices");
+        using var connector = Load("expired-token");
+        var browse = connector.Action<IBrowse>("DriveFolderDocument");
+        var settings = connector.ActionSettings(browse, ("BrowseFolders", "true"));
+
+        var users_tab = (await browse.GetChildrenAsync(connector.Context, connector.ConnectionSettings(), SignedIn, settings, null, CancellationToken.None)).Children!.Single(node => node.Name == "Users");
+        var users = await browse.GetChildrenAsync(connector.Context, connector.ConnectionSettings(), SignedIn, settings, users_tab.Id, CancellationToken.None);
+
+        Assert.Equal(StatusCodes.Unauthorised, users.Status);
+    }
+
+    /// <summary>The application's OAuth2 handler factory, as a plain sign-in stand-in: every handler hands out one token.</summary>
+    private sealed class SignIn(string token) : IOAuth2AuthenticationHandlerFactory, IOAuth2AuthenticationHandler, IOAuth2Token
+    {
+        public IOAuth2AuthenticationHandler Create(OAuth2AuthenticationOptions options) => this;
+        public Task<IOAuth2Token> GetCurrentTokenAsync(CancellationToken cancellation_token) => Task.FromResult<IOAuth2Token>(this);
+        public Task<IOAuth2Token> GetOrRenewTokenAsync(CancellationToken cancellation_token) => Task.FromResult<IOAuth2Token>(this);
+        public Task InvalidateTokenAsync(CancellationToken cancellation_token) => Task.CompletedTask;
+        public string AccessToken => token;
+        public IReadOnlyDictionary<string, object> AdditionalProperties { get; } = new Dictionary<string, object>();
+        public string ErrorCode => null!;
+        public string ErrorDescription => null!;
+        public string ErrorUri => null!;
+        public DateTimeOffset? ExpiresAt => null;
+        public string RefreshToken => null!;
+        public string Scope => null!;
+        public string TokenType => "Bearer";
+    }
+}
