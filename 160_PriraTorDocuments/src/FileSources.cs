@@ -44,7 +44,8 @@ namespace PriraTor.Documents
         CurrentLocation = 7,
         CustomProperty = 8,
         File = 9,
-        FilePath = 10,
+        // A file taken from a watched folder's path, as File.
+        FilePath = File,
         FileSystem = 11,
         Import = 12,
         ImportFiles = 13,

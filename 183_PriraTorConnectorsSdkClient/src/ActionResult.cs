@@ -110,6 +110,20 @@ namespace PriraTor.Connectors.Sdk.Client
         Undefined = UserCancelled,
         IdentityNotValid = Error,
         ConnectionError = Unauthorised,
+        // The Authority Altitude connector (202).
+        CriticalError = Error,
+        UnexpectedError = Error,
+        // The Ixlevan Authority connector (131): a browse that failed.
+        GeneralError = Error,
+        // Names the Financial Edge NXT connector (174) returns: refused by the service, the user stopped, a failed
+        // call, and a session to sign in again.
+        AccessDenied = Unauthorised,
+        AuthenticationFailed = Unauthorised,
+        CredentialsFailed = Unauthorised,
+        DoNotProceed = UserCancelled,
+        CannotConnect = Error,
+        TransactionFailed = Error,
+        Reconnect = Retry,
     }
 
     /// <summary>

@@ -43,6 +43,12 @@ namespace PriraTor.Connectors.Sdk.Client
         // Issue 14 (Office 365 Outlook 107): names the connector uses.
         PROVIDED = CustomBrowseButton,
         SelectFolder = CustomBrowseButton,
+        // The Authority Altitude connector (202).
+        BrowseButtonOnly = CustomBrowseButton,
+        // The Ixlevan Authority connector (131): a file to open.
+        OpenFile = FileBrowseButton,
+        // The Financial Edge NXT connector (174).
+        RequiredOnly = CustomBrowseButton,
     }
 
     public enum ConnectorEditModes
@@ -114,6 +120,14 @@ namespace PriraTor.Connectors.Sdk.Client
         // Issue 14 (Office 365 Outlook 107): names the connector uses.
         ALLOW_CUSTOM_VALUE = FreeFormEntry,
         Required = GuidedEntry,
+        // The Authority Altitude connector (202): typing allowed in the list, or the value set by its browse only.
+        AllowTypeaheadEdit = FreeFormEntry,
+        BrowseOnlyOnMenu = ReadOnly,
+        // The Ixlevan Authority connector (131): a list the user may add to (AddAndEdit), a list to pick from (DropDown).
+        AddAndEdit = FreeFormEntry,
+        DropDown = GuidedEntry,
+        // The Financial Edge NXT connector (174): a list the user picks from.
+        RequiredAndVisible = GuidedEntry,
     }
 
     /// <summary>
@@ -203,5 +217,8 @@ namespace PriraTor.Connectors.Sdk.Client
         STRING = NoValidation,
         DigitsOnly = IntegerValidation,
         OnlyAcceptInteger = IntegerValidation,
+        // The Authority Altitude connector (202).
+        PositiveNonZeroNumbers = PositiveIntegerValidation,
+        String = NoValidation,
     }
 }

@@ -27,3 +27,17 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
                 value_required_default, browseValue);
     }
 }
+
+namespace PriraTor.Connectors.Sdk.Client
+{
+    /// <summary>
+    /// AddBrowseSetting in the parameter names the Ixlevan Authority connector (131) gives it (name, description,
+    /// browse_buttons, edit_modes, value); it hands on to the ISettings member.
+    /// </summary>
+    public static class IxlevanAuthoritySettingsExtensions
+    {
+        public static bool AddBrowseSetting(this ISettings settings, string id, string name, string description, ConnectorBrowseButtons browse_buttons,
+            ConnectorEditModes edit_modes, string value)
+            => settings.AddBrowseSetting(id, name, description, browse_buttons, edit_modes, value);
+    }
+}

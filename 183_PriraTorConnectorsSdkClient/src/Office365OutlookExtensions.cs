@@ -37,19 +37,23 @@ namespace PriraTor.Connectors.Sdk.Client
                                               string unchecked_value, bool checked_by_default, string dependency_property_id)
             => settings.AddCheckBoxSetting(id, display_name, tooltip, checked_value, unchecked_value, checked_by_default, dependency_property_id);
     }
+}
 
+namespace PriraTor.Connectors.Sdk.Core
+{
     /// <summary>
     /// The output action's setting calls (107's AppendEmailFileToMailboxOutput): setting_id, description,
-    /// validation_type, browse_button and value.
+    /// validation_type, browse_button and value. In the namespace that file imports (it names the client SDK by an
+    /// alias only).
     /// </summary>
     public static class Office365OutlookOutputSettingsExtensions
     {
-        public static bool AddTextSetting(this ISettings settings, string setting_id, string display_name, string description,
-                                          ConnectorTextBoxValidations validation_type, string value = "")
+        public static bool AddTextSetting(this PriraTor.Connectors.Sdk.Client.ISettings settings, string setting_id, string display_name, string description,
+                                          PriraTor.Connectors.Sdk.Client.ConnectorTextBoxValidations validation_type, string value = "")
             => settings.AddTextSetting(setting_id, display_name, description, validation_type, value);
 
-        public static bool AddBrowseSetting(this ISettings settings, string setting_id, string display_name, string description,
-                                            ConnectorBrowseButtons browse_button, ConnectorEditModes edit_mode, string value)
+        public static bool AddBrowseSetting(this PriraTor.Connectors.Sdk.Client.ISettings settings, string setting_id, string display_name, string description,
+                                            PriraTor.Connectors.Sdk.Client.ConnectorBrowseButtons browse_button, PriraTor.Connectors.Sdk.Client.ConnectorEditModes edit_mode, string value)
             => settings.AddBrowseSetting(setting_id, display_name, description, browse_button, edit_mode, value);
     }
 }

@@ -108,5 +108,11 @@ namespace PriraTor.Connectors.Sdk.Service
         SUCCEEDED = Success,
         // A failure that ends the whole job, told apart from FAILED (107's StatusCodeConverter maps the two apart).
         FATAL_ERROR = 9,
+        // Names the Financial Edge NXT connector (174) uses: refused sign-in, expired session, access denied, its own failure.
+        UNAUTHORISED_UNAUTHORISED = Unauthorised,
+        UNAUTHORISED_UNAUTHENTICATED = Unauthorised,
+        SessionExpired = Unauthorised,
+        AccessDenied = Forbidden,
+        GenericConnectorError = Error,
     }
 }

@@ -30,5 +30,7 @@ namespace PriraTor.Connectors.Sdk.Service
         // The MYOB AccountRight connector (115).
         Any = NoValidation,
         PositiveInteger = PositiveIntegerValidation,
+        // The Financial Edge NXT connector (174): a whole number.
+        TextIsNumeric = IntegerValidation,
     }
 }

@@ -11,4 +11,15 @@ public class CustomMessageBoxButton(string text, string tooltip = "", bool enabl
     public string Tooltip { get; } = tooltip;
 
     public bool Enabled { get; } = enabled;
+
+    /// <summary>
+    /// The form the Ixlevan Authority connector (131) builds its buttons in: the third flag named reset_buttons, a
+    /// state of its own that the button carries (the buttons are enabled).
+    /// </summary>
+    public CustomMessageBoxButton(string text, string tooltip, bool reset_buttons, bool enabled = true) : this(text, tooltip, enabled)
+    {
+        ResetButtons = reset_buttons;
+    }
+
+    public bool ResetButtons { get; }
 }

@@ -14,7 +14,7 @@ namespace PriraTor.WebApps.Connectors.Sdk
 
         bool Add(string id, string displayName, string tooltip, SettingEditors editor, TextBoxValidations textboxValidation,
             string value, string defaultValue, IEnumerable<string> lookupValues, string checkedValue, string uncheckedValue);
-        bool AddTextSetting(string id, string displayName, string tooltip, TextBoxValidations textboxValidation, string defaultValue);
+        bool AddTextSetting(string id, string displayName, string tooltip, TextBoxValidations textboxValidation = TextBoxValidations.None, string defaultValue = "");
         bool AddPasswordSetting(string id, string displayName, string tooltip, string defaultValue);
         bool AddListSetting(string id, string displayName, string tooltip, string defaultValue, IEnumerable<string> lookupValues);
         bool AddCheckBoxSetting(string id, string displayName, string tooltip, string checkedValue, string uncheckedValue, bool checkedByDefault);

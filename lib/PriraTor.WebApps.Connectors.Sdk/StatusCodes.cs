@@ -15,5 +15,11 @@ namespace PriraTor.WebApps.Connectors.Sdk
         Success = Ok,
         OK = Ok,
         Fail = Error,
+        // The names the Financial Edge NXT connector (249) uses: bad settings, a failure it did not expect; and the
+        // service refusing the user's authorisation, a state of its own.
+        InvalidConfiguration = Error,
+        Exception = Unexpected,
+        UnexpectedError = Unexpected,
+        NotAuthorised = 6,
     }
 }

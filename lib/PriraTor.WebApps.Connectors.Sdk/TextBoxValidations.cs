@@ -15,5 +15,7 @@ namespace PriraTor.WebApps.Connectors.Sdk
         PositiveInteger = 6,
         Decimal = 7,
         PositiveDecimal = 8,
+        // The Financial Edge NXT connector (249) marks a value it needs (no format check here).
+        Required = None,
     }
 }

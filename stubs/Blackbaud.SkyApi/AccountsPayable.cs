@@ -16,10 +16,16 @@ public class AccountsPayableApi(HttpClient http_client) : ApiClientBase(http_cli
     public Task<CustomFieldOptionsCollection> ListInvoiceCustomFieldsAsync(CancellationToken cancellationToken = default) =>
         GetAsync<CustomFieldOptionsCollection>(ROOT + "invoices/customfields", cancellationToken);
 
-    public Task<ApiCollectionOfInvoiceSummary> ListInvoicesAsync(string? vendor_name = null, string? invoice_number = null, int? offset = null, int? limit = null,
+    /// <summary>The invoices by vendor name, invoice number and (a part of) the record id.</summary>
+    public Task<ApiCollectionOfInvoiceSummary> ListInvoicesAsync(int? offset = null, int? limit = null, string? vendorName = null, string? invoiceNumber = null,
+        string? recordId_like = null, CancellationToken cancellationToken = default) =>
+        GetAsync<ApiCollectionOfInvoiceSummary>(Query(ROOT + "invoices", ("offset", offset), ("limit", limit), ("vendor_name", vendorName),
+            ("invoice_number", invoiceNumber), ("record_id_like", recordId_like)), cancellationToken);
+
+    /// <summary>The same list in the parameter names the service-side upload (174) gives.</summary>
+    public Task<ApiCollectionOfInvoiceSummary> ListInvoicesAsync(string? vendor_name, string? invoice_number, int? offset, int? limit,
         CancellationToken cancellation_token = default) =>
-        GetAsync<ApiCollectionOfInvoiceSummary>(Query(ROOT + "invoices", ("vendor_name", vendor_name), ("invoice_number", invoice_number), ("offset", offset), ("limit", limit)),
-            cancellation_token);
+        ListInvoicesAsync(offset, limit, vendor_name, invoice_number, null, cancellation_token);
 
     public Task<PostResponse> CreateInvoiceAsync(CreateInvoice invoice, CancellationToken cancellation_token = default) =>
         PostAsync<PostResponse>(ROOT + "invoices", invoice, cancellation_token);
@@ -58,8 +64,8 @@ public class AccountsPayableApi(HttpClient http_client) : ApiClientBase(http_cli
     public Task<VendorAddressCollection> ListVendorAddressesSingleVendorAsync(int vendor_id, CancellationToken cancellation_token = default) =>
         GetAsync<VendorAddressCollection>(ROOT + $"vendors/{vendor_id}/addresses", cancellation_token);
 
-    public Task<List<TaxEntity>> ListTaxEntitiesAsync(CancellationToken cancellation_token = default) =>
-        GetAsync<List<TaxEntity>>(ROOT + "taxentities", cancellation_token);
+    public Task<TaxEntityCollection> ListTaxEntitiesAsync(CancellationToken cancellation_token = default) =>
+        GetAsync<TaxEntityCollection>(ROOT + "taxentities", cancellation_token);
 
     public Task<List<TransactionCode>> ListTransactionCodesAsync(CancellationToken cancellationToken = default) =>
         GetAsync<List<TransactionCode>>(ROOT + "transactioncodes", cancellationToken);
@@ -81,7 +87,7 @@ public class PostResponse
 
 public class MediaType
 {
-    public string? Name { get; set; }
+    public string? Value { get; set; }
 }
 
 public class MediaTypeCollection
@@ -89,9 +95,22 @@ public class MediaTypeCollection
     public List<MediaType> Results { get; set; } = [];
 }
 
+public enum CustomFieldOptionsType
+{
+    Text,
+    Number,
+    Date,
+    Currency,
+    Table,
+    // The name the desktop upload (174) checks: the same kind.
+    Tablebased = Table,
+}
+
 public class CustomFieldOptions
 {
     public string? Name { get; set; }
+    public CustomFieldOptionsType Type { get; set; }
+    public List<string> TableValues { get; set; } = [];
 }
 
 public class CustomFieldOptionsCollection
@@ -101,7 +120,7 @@ public class CustomFieldOptionsCollection
 
 public class InvoiceSummary
 {
-    public int? Id { get; set; }
+    public int? InvoiceId { get; set; }
     public int? VendorId { get; set; }
     public string? InvoiceNumber { get; set; }
 }
@@ -124,6 +143,7 @@ public class VendorSummary
     public int? VendorId { get; set; }
     public string? VendorName { get; set; }
     public string? UiDefinedId { get; set; }
+    public string? CustomerNumber { get; set; }
 }
 
 public class ApiCollectionOfVendorSummary
@@ -132,15 +152,52 @@ public class ApiCollectionOfVendorSummary
     public List<VendorSummary> Value { get; set; } = [];
 }
 
+public enum CreateVendorVendorType
+{
+    INDIVIDUAL,
+    ORGANIZATION,
+}
+
+public enum CreateVendorVendorStatus
+{
+    Active,
+    Inactive,
+    OnHold,
+}
+
+public enum VendorPaymentDefaultPaymentMethod
+{
+    CHECK,
+    EFT,
+    BANKDRAFT,
+}
+
+public enum VendorPaymentDefaultPaymentOption
+{
+    ONEPERINVOICE,
+    ONEFORALL,
+}
+
+public class VendorPaymentDefault
+{
+    public VendorPaymentDefaultPaymentMethod? PaymentMethod { get; set; }
+    public VendorPaymentDefaultPaymentOption? PaymentOption { get; set; }
+}
+
 public class CreateVendor
 {
-    public string? Name { get; set; }
+    public string? VendorName { get; set; }
+    public string? CustomerNumber { get; set; }
+    public CreateVendorVendorType? VendorType { get; set; }
+    public CreateVendorVendorStatus? VendorStatus { get; set; }
+    public VendorPaymentDefault? VendorPaymentDefault { get; set; }
 }
 
 public class VendorDefaultBoxNumber
 {
     public string? Number { get; set; }
     public string? State { get; set; }
+    public double? Percent { get; set; }
 }
 
 public class Vendor1099Information
@@ -156,12 +213,18 @@ public class VendorAddress
 public class VendorAddressCollection
 {
     public int? Count { get; set; }
-    public List<VendorAddress> Value { get; set; } = [];
+    public List<VendorAddress> Results { get; set; } = [];
 }
 
 public class TaxEntity
 {
-    public string? Name { get; set; }
+    public int Id { get; set; }
+    public string? Value { get; set; }
+}
+
+public class TaxEntityCollection
+{
+    public List<TaxEntity> Value { get; set; } = [];
 }
 
 public class TransactionCode
@@ -179,14 +242,14 @@ public class TransactionCodeValue
 
 public enum CreateInvoiceApprovalStatus
 {
+    Unapproved,
     Approved,
-    Pending,
 }
 
 public enum CreateInvoicePostStatus
 {
+    Unposted,
     DoNotPost,
-    NotYetPosted,
 }
 
 public enum CreateInvoicePaymentDetailsPaymentMethod
@@ -199,13 +262,23 @@ public enum CreateInvoicePaymentDetailsPaymentMethod
 
 public enum CreateDistributionTypeCode
 {
-    Regular,
+    Distribution,
+    Discount,
+    Tax,
+}
+
+/// <summary>The kinds of an invoice's distributions (the upload's default text; CreateDistributionTypeCode reads it back).</summary>
+public enum DistributionTypeCode
+{
+    Distribution,
+    Discount,
     Tax,
 }
 
 public class CreateInvoice
 {
     public int VendorId { get; set; }
+    public int? TaxEntityId { get; set; }
     public string? InvoiceNumber { get; set; }
     public string? Description { get; set; }
     public double Amount { get; set; }

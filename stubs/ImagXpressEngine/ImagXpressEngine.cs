@@ -1,9 +1,9 @@
 // Stand-in for the native ImagXpress imaging engine, the Windows DLL that the managed face in part
 // 127 (Drarivan.ImagXpressSdk) loads and calls. That DLL cannot be had here, so this stand-in keeps
 // only the entry points that creating a page of one colour, opening, querying, counting and saving a
-// TIFF, handing an image to another engine as a DIB, and creating and releasing an image processor
-// (no processing is run on it) go through, and it does
-// that work for real with BitMiracle.LibTiff.NET: images are 1, 8 or 24 bits per pixel, loaded from
+// TIFF, inserting, deleting and compacting the pages of TIFF files, handing an image to another engine
+// as a DIB, and creating and releasing an image processor (no processing is run on it) go through,
+// and it does that work for real with BitMiracle.LibTiff.NET: images are 1, 8 or 24 bits per pixel, loaded from
 // one page of a TIFF (cropped when the load options ask for it) and saved as TIFF (CCITT group 4
 // or LZW when asked for, else uncompressed; appended as a page when the TIFF options say
 // multi-page). Other formats, image processing, views and tags are not rebuilt. The Windows calls
@@ -92,6 +92,10 @@ namespace Drarivan.ImagXpressEngine
                 Register("IX_CreateImage", (IntPtr)(delegate* unmanaged<IntPtr, int, int, int, int, ResolutionNative*, int, int>)&CreateImage);
                 Register("IX_GetDib", (IntPtr)(delegate* unmanaged<IntPtr, IntPtr*, int, int>)&GetDib);
                 Register("GlobalFree", (IntPtr)(delegate* unmanaged<IntPtr, IntPtr>)&GlobalFree);
+                Register("IX_InsertPages", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int, int, byte*, int, int>)&InsertPages);
+                Register("IX_DeletePage", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int, int>)&DeletePage);
+                Register("IX_DeletePages", (IntPtr)(delegate* unmanaged<IntPtr, byte*, int, int, int>)&DeletePages);
+                Register("IX_CompactFile", (IntPtr)(delegate* unmanaged<IntPtr, byte*, byte*, int>)&CompactFile);
                 Register("IX_ProcessorInit", (IntPtr)(delegate* unmanaged<int*, IntPtr, int>)&ProcessorInit);
                 Register("IX_RegisterProcessorEventDelegate", (IntPtr)(delegate* unmanaged<int, IntPtr, int>)&ProcessorDelegate);
                 Register("IX_ReleaseProcessorEventDelegate", (IntPtr)(delegate* unmanaged<int, int>)&ProcessorRelease);
@@ -294,6 +298,74 @@ namespace Drarivan.ImagXpressEngine
         {
             Marshal.FreeHGlobal(memory);
             return IntPtr.Zero;
+        }
+
+        // ---- pages of TIFF files: inserted, deleted and compacted by rewriting the file ----
+
+        /// <summary>Inserts pages of one file before a page (1 is the first) of another, which is made when missing.</summary>
+        [UnmanagedCallersOnly]
+        private static int InsertPages(IntPtr image_pointer, byte* source_file, int source_page, int page_count, byte* target_file, int target_page)
+        {
+            var source = ReadPages(Text(source_file));
+            if (source == null || source_page < 1 || page_count < 1 || source_page - 1 + page_count > source.Count)
+                return (int)Result.ErrorFileRead;
+            var target_name = Text(target_file);
+            var target = File.Exists(target_name) ? ReadPages(target_name) : new System.Collections.Generic.List<EngineImage>();
+            if (target == null)
+                return (int)Result.ErrorFileRead;
+            target.InsertRange(Math.Clamp(target_page - 1, 0, target.Count), source.GetRange(source_page - 1, page_count));
+            return WritePages(target_name, target);
+        }
+
+        [UnmanagedCallersOnly]
+        private static int DeletePage(IntPtr image_pointer, byte* file_name, int page) => RemovePages(Text(file_name), page, 1);
+
+        [UnmanagedCallersOnly]
+        private static int DeletePages(IntPtr image_pointer, byte* file_name, int page, int page_count) => RemovePages(Text(file_name), page, page_count);
+
+        /// <summary>Writes the pages of one file afresh to another, leaving out space no page uses.</summary>
+        [UnmanagedCallersOnly]
+        private static int CompactFile(IntPtr image_pointer, byte* source_file, byte* target_file)
+        {
+            var pages = ReadPages(Text(source_file));
+            return pages == null ? (int)Result.ErrorFileRead : WritePages(Text(target_file), pages);
+        }
+
+        private static int RemovePages(string file_name, int page, int page_count)
+        {
+            var pages = ReadPages(file_name);
+            if (pages == null || page < 1 || page_count < 1 || page - 1 + page_count > pages.Count)
+                return (int)Result.ErrorFileRead;
+            pages.RemoveRange(page - 1, page_count);
+            return WritePages(file_name, pages);
+        }
+
+        private static System.Collections.Generic.List<EngineImage> ReadPages(string file_name)
+        {
+            var first = EngineImage.FromTiff(file_name, 1, Rectangle.Empty);
+            if (first == null)
+                return null;
+            var pages = new System.Collections.Generic.List<EngineImage> { first };
+            for (int page = 2; page <= first.Pages; page++)
+            {
+                var image = EngineImage.FromTiff(file_name, page, Rectangle.Empty);
+                if (image == null)
+                    return null;
+                pages.Add(image);
+            }
+            return pages;
+        }
+
+        /// <summary>Each page keeps the compression it was read with.</summary>
+        private static int WritePages(string file_name, System.Collections.Generic.List<EngineImage> pages)
+        {
+            File.Delete(file_name);
+            foreach (var page in pages)
+            {
+                if (!page.SaveTiff(file_name, page.Compression, true))
+                    return (int)Result.ErrorFileRead;
+            }
+            return SUCCESS;
         }
 
         // ---- processors: created and released; the stand-in runs no processing on them ----

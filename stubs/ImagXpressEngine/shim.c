@@ -58,6 +58,14 @@ __attribute__((visibility("hidden"))) void* fp_IX_FirstTag;
 __attribute__((naked)) void IX_FirstTag(void) { __asm__ volatile("jmp *fp_IX_FirstTag(%rip)"); }
 __attribute__((visibility("hidden"))) void* fp_IX_GetDib;
 __attribute__((naked)) void IX_GetDib(void) { __asm__ volatile("jmp *fp_IX_GetDib(%rip)"); }
+__attribute__((visibility("hidden"))) void* fp_IX_InsertPages;
+__attribute__((naked)) void IX_InsertPages(void) { __asm__ volatile("jmp *fp_IX_InsertPages(%rip)"); }
+__attribute__((visibility("hidden"))) void* fp_IX_DeletePage;
+__attribute__((naked)) void IX_DeletePage(void) { __asm__ volatile("jmp *fp_IX_DeletePage(%rip)"); }
+__attribute__((visibility("hidden"))) void* fp_IX_DeletePages;
+__attribute__((naked)) void IX_DeletePages(void) { __asm__ volatile("jmp *fp_IX_DeletePages(%rip)"); }
+__attribute__((visibility("hidden"))) void* fp_IX_CompactFile;
+__attribute__((naked)) void IX_CompactFile(void) { __asm__ volatile("jmp *fp_IX_CompactFile(%rip)"); }
 __attribute__((visibility("hidden"))) void* fp_IX_ProcessorInit;
 __attribute__((naked)) void IX_ProcessorInit(void) { __asm__ volatile("jmp *fp_IX_ProcessorInit(%rip)"); }
 __attribute__((visibility("hidden"))) void* fp_IX_RegisterProcessorEventDelegate;
@@ -103,6 +111,10 @@ int shim_set(const char* name, void* function)
     if (!strcmp(name, "IX_GetDib")) { fp_IX_GetDib = function; return 1; }
     if (!strcmp(name, "GlobalFree")) { fp_GlobalFree = function; return 1; }
     if (!strcmp(name, "IX_CreateImage")) { fp_IX_CreateImage = function; return 1; }
+    if (!strcmp(name, "IX_InsertPages")) { fp_IX_InsertPages = function; return 1; }
+    if (!strcmp(name, "IX_DeletePage")) { fp_IX_DeletePage = function; return 1; }
+    if (!strcmp(name, "IX_DeletePages")) { fp_IX_DeletePages = function; return 1; }
+    if (!strcmp(name, "IX_CompactFile")) { fp_IX_CompactFile = function; return 1; }
     if (!strcmp(name, "IX_ProcessorInit")) { fp_IX_ProcessorInit = function; return 1; }
     if (!strcmp(name, "IX_RegisterProcessorEventDelegate")) { fp_IX_RegisterProcessorEventDelegate = function; return 1; }
     if (!strcmp(name, "IX_ReleaseProcessorEventDelegate")) { fp_IX_ReleaseProcessorEventDelegate = function; return 1; }

@@ -8,6 +8,10 @@
 // rows of that creditor. POST heldinvoices/noorder|ordertotals|orderlines stores a held invoice (its creditor and category,
 // or its order, must be held) and answers its new id; heldinvoices/{id}/attachments (multipart) and heldinvoices/{id}/memos
 // add to it. Answers are the API's wrapper {"result", "resultCount", "totalCount", "status", "errors"}.
+// The Authority Altitude API (230's clients, used by the Altitude connector (202)) is served by the same stand-in: its
+// accounts-payable calls go to the same paths; its OData module endpoints (api/v2/...) answer the rows added under their
+// path; and POST idsrv/core/connect/token answers a bearer token to the OAuth password grant of the registered client
+// and user (400 invalid_client / invalid_grant otherwise).
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -34,6 +38,7 @@ public sealed class IxlevanAuthorityServer : IAsyncDisposable
     private readonly List<HeldInvoice> _heldInvoices = new();
     private readonly HashSet<string> _tokens = new();
     private readonly (string UserName, string Password) _user;
+    private readonly (string? Id, string? Secret) _client;
     private readonly WebApplication _app;
     private long _nextId = 1000;
 
@@ -45,9 +50,10 @@ public sealed class IxlevanAuthorityServer : IAsyncDisposable
 
     public List<string> Requests { get; } = new();
 
-    private IxlevanAuthorityServer(string user_name, string password)
+    private IxlevanAuthorityServer(string user_name, string password, string? client_id, string? client_secret)
     {
         _user = (user_name, password);
+        _client = (client_id, client_secret);
         var builder = WebApplication.CreateSlimBuilder();
         builder.Logging.ClearProviders();
         builder.WebHost.UseUrls("http://127.0.0.1:0");
@@ -64,6 +70,21 @@ public sealed class IxlevanAuthorityServer : IAsyncDisposable
             lock (_tokens) _tokens.Add(token);
             return Answer(new JsonObject { ["accessToken"] = token, ["tokenType"] = "Bearer", ["expiresIn"] = 3600, ["expiryDateUtc"] = DateTime.UtcNow.AddHours(1).ToString("O") });
         }));
+
+        _app.MapPost("/idsrv/core/connect/token", (Func<HttpContext, Task<IResult>>)(async c =>
+        {
+            lock (Requests) Requests.Add(c.Request.Path);
+            var form = await c.Request.ReadFormAsync();
+            if (_client.Id == null || form["client_id"] != _client.Id || form["client_secret"] != _client.Secret)
+                return Results.Json(new { error = "invalid_client" }, statusCode: StatusCodes.Status400BadRequest);
+            if (form["grant_type"] != "password" || form["username"] != _user.UserName || form["password"] != _user.Password)
+                return Results.Json(new { error = "invalid_grant" }, statusCode: StatusCodes.Status400BadRequest);
+
+            var token = Guid.NewGuid().ToString("N");
+            lock (_tokens) _tokens.Add(token);
+            return Results.Json(new { access_token = token, token_type = "Bearer", expires_in = 3600, scope = form["scope"].ToString() });
+        }));
+        _app.MapGet("/api/v2/{**path}", (Func<HttpContext, Task<IResult>>)(c => Authorised(c, () => Task.FromResult(Query(c, Rows(c.Request.Path.Value!.TrimStart('/')))))));
 
         foreach (var list in new[] { "gstcodes", "creditorcategorysites", "availablepurchaseorders", "availablepurchaseorders/totals", "memotypes", "invoices", "requisitioners", "heldinvoicestatustypecodes" })
             _app.MapGet(OCR + list, (Func<HttpContext, Task<IResult>>)(c => Authorised(c, () => Task.FromResult(Query(c, Rows(list))))));
@@ -169,9 +190,10 @@ public sealed class IxlevanAuthorityServer : IAsyncDisposable
         return known ? await result() : Results.StatusCode(StatusCodes.Status401Unauthorized);
     }
 
-    public static async Task<IxlevanAuthorityServer> StartAsync(string user_name, string password)
+    /// <summary>Starts the stand-in for the user (Login, or the OAuth password grant of the client given).</summary>
+    public static async Task<IxlevanAuthorityServer> StartAsync(string user_name, string password, string? client_id = null, string? client_secret = null)
     {
-        var server = new IxlevanAuthorityServer(user_name, password);
+        var server = new IxlevanAuthorityServer(user_name, password, client_id, client_secret);
         await server._app.StartAsync();
         server.BaseUrl = server._app.Urls.First().TrimEnd('/');
         return server;

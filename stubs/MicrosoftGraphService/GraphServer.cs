@@ -133,6 +133,17 @@ public sealed class GraphServer : IAsyncDisposable
         get { lock (_lock) return _items.Values.ToList(); }
     }
 
+    /// <summary>Adds a mail folder below the mailbox's root (or below the given folder).</summary>
+    public MailFolder AddMailFolder(User user, string display_name, MailFolder? parent = null)
+    {
+        lock (_lock)
+        {
+            var folder = new MailFolder { Id = NextId("folder"), UserId = user.Id, DisplayName = display_name, ParentId = parent?.Id ?? MailFolderOf(user, "msgfolderroot").Id };
+            _folders[folder.Id] = folder;
+            return folder;
+        }
+    }
+
     public MailFolder Folder(User user, string display_name)
     {
         lock (_lock) return _folders.Values.Single(f => f.UserId == user.Id && f.DisplayName == display_name);

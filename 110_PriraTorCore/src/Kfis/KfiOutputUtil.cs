@@ -633,6 +633,11 @@ namespace PriraTor.Core.Kfis
                                 { 
                                     // The conflict handler may return a new path, or null to
                                     // cancel. Null aborts all remaining copies and returns false.
+                                    ResolveConflict();
+                                    // A local function is a method of its own: this method then
+                                    // compiles where Windows Forms is absent (the server here).
+                                    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                                    void ResolveConflict() =>
                                     path = file_name_conflict_handler.Invoke(path, (owner.Value ?? new NullWindowReference()) as IWin32Window);
                                     if (path == null)
                                         return false;

@@ -99,7 +99,8 @@ namespace Drarivan.ImagXpressSdk
 
 	public enum Compression
 	{
-		None = 0,
+		// The face's "no compression" is Native (SaveOptionsTiff accepts it as such); None names it too.
+		None = Native,
 		Native = 1,
 		Rle = 2,
 		Group3Fax1d = 3,

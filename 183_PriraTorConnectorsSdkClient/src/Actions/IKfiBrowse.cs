@@ -68,6 +68,21 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         // The MYOB AccountRight connector (115).
         ListBox = SimpleList,
         ArrowButton = BrowseDialog,
+        // The Authority Altitude connector (202): a table of values, and a compound value, both chosen in its browse dialog.
+        Table = BrowseDialog,
+        Compound = BrowseDialog,
+        // The Ixlevan Authority connector (131): a text field filled by its browse, its value kept hidden.
+        TextWithBrowse = BrowseDialog,
+        Hidden = BrowseDialog,
+        // Names the Financial Edge NXT connector (174) uses: a list, or the search dialog, or both.
+        Browse_DropDownList = SimpleListAndBrowseDialog,
+        ListSingleSelect = SimpleList,
+        DropDown = SimpleList,
+        ComboFixed = SimpleList,
+        Picker = SimpleList,
+        SingleEdit = BrowseDialog,
+        Edit = BrowseDialog,
+        GridView = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

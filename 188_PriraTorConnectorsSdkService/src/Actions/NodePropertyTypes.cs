@@ -23,5 +23,7 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         Integer = Number,
         // The Google Drive connector (109): a text value taken from the node's property dictionary.
         Dictionary = Text,
+        // The Financial Edge NXT connector (174).
+        Numeric = Number,
     }
 }

@@ -9,5 +9,7 @@ namespace PriraTor.Connectors.Sdk.Service.Authorisation
         AuthorizationCode,
         // The Dropbox connector (211) spells it the British way.
         AuthorisationCode = AuthorizationCode,
+        // The Financial Edge NXT connector (174).
+        Authorization_Code = AuthorizationCode,
     }
 }

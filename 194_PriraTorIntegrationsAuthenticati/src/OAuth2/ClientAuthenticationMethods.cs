@@ -35,4 +35,7 @@ public enum ClientAuthenticationMethods
     FormValues = ClientSecretPost,
     // The MYOB AccountRight connector (115).
     PostClientCredentials = ClientSecretPost,
+    ClientIdAndClientSecretInPostBody = ClientSecretPost,
+    // The Financial Edge NXT connector (174): the client's credentials in a Basic header.
+    AuthorizationHeader = ClientSecretBasic,
 }

@@ -26,4 +26,6 @@ public enum OAuth2GrantTypes
     ResourceOwnerPasswordCredentials = PasswordCredentials,
     // Issue 14 (OneDrive 137): names the connector uses.
     ClientCredential = ClientCredentials,
+    // The Financial Edge NXT connector (174).
+    Authorization_Code = AuthorizationCode,
 }

@@ -11,5 +11,9 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         OpaqueWithAlpha = 3,
         OpaqueWithCurrentColor = 4,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Clear = Transparent,
+        Solid = 5,
     }
 }

@@ -12,5 +12,16 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         SortByCreateTimeAscending = 4,
         SortByCreateTimeDescending = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Alphabetical = SortByNameAscending,
+        DateAsc = SortByDateAscending,
+        DateAscending = SortByDateAscending,
+        DateDesc = SortByDateDescending,
+        DateDescending = SortByDateDescending,
+        FileNameAsc = SortByNameAscending,
+        FileNameDesc = SortByNameDescending,
+        NameAscending = SortByNameAscending,
+        NameDescending = SortByNameDescending,
     }
 }

@@ -22,5 +22,10 @@ namespace PriraTor.Configuration.Models
         PdfA1 = PdfA1b,
         PdfA2 = PdfA2b,
         PdfA3 = PdfA3b,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Image = 10,
+        Pdf14 = Pdf1_4,
+        PdfCompressed = 11,
     }
 }

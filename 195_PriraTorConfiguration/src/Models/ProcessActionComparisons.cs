@@ -21,5 +21,10 @@ namespace PriraTor.Configuration.Models
         IsNotBlank = 11,
         IsNotEqual = 12,
         Starts = 13,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        EndsWidth = ValueEndsWith,
+        NotEquals = ValueDoesNotEqual,
+        StartsWith = ValueStartsWith,
     }
 }

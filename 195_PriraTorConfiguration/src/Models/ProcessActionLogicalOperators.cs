@@ -11,5 +11,9 @@ namespace PriraTor.Configuration.Models
         // Names used by callers in other files; an alias only where the name says the same member.
         AND = ProcessActionLogicalOperator_And,
         OR = ProcessActionLogicalOperator_Or,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        And = ProcessActionLogicalOperator_And,
+        Or = ProcessActionLogicalOperator_Or,
     }
 }

@@ -17,5 +17,9 @@ namespace PriraTor.Configuration.Models
         PunchHoleRemoval5mm = 4,
         PunchHoleRemoval7mm = 5,
         PunchHoleRemovalNone = Disabled,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        NoDots = 6,
+        None = Disabled,
     }
 }

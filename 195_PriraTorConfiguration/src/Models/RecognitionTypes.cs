@@ -54,5 +54,23 @@ namespace PriraTor.Configuration.Models
         Text = 42,
         WebCamPhoto = 43,
         Zone = 44,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        BarcodeRecognition = BcrRecognition,
+        Bcr = BcrRecognition,
+        DiscoveryForm = DiscoveryRecognition,
+        DiscoveryOCR = DiscoveryRecognition,
+        Full = 45,
+        InformationDiscovery = DiscoveryRecognition,
+        LegalAmountField = 46,
+        Llmr = LineMarkRecognition,
+        Micr = MicrRecognition,
+        OCRDocument = OcrRecognition,
+        OMRZone = OmrRecognition,
+        OmrMark = OmrRecognition,
+        Shapes = 47,
+        Zonal = 48,
+        r_DiscoveryProfileExtraction = DiscoveryRecognition,
+        r_None = NoRecognition,
     };
 }

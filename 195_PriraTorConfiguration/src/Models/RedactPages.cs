@@ -10,5 +10,9 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         AllPages = RedactAllPages,
         CurrentPage = RedactCurrentPage,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        All = RedactAllPages,
+        Current = RedactCurrentPage,
     }
 }

@@ -10,5 +10,16 @@ namespace PriraTor.Configuration.Models
         OnOutput = 2,
         // Names Core (110) uses; new members.
         OnBatchCreated = 3,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AtOutput = OnOutput,
+        Import = OnImport,
+        Imported = OnImport,
+        Manual = OnUser,
+        None = 4,
+        OnArrival = OnImport,
+        OnDemand = OnUser,
+        OnExport = OnOutput,
+        OnImportComplete = OnImport,
     }
 }

@@ -23,5 +23,20 @@ namespace PriraTor.Configuration.Models
         Tiff = 14,
         Word = MicrosoftWord,
         Zip = ZipRenderType,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        CadDrawing = CadDrawingRenderType,
+        Custom = CustomRenderType,
+        Image = ImageRenderType,
+        ImportCommandLine = 15,
+        ImportEmail = Email,
+        ImportExcelToPdf = MicrosoftExcel,
+        ImportImageToImage = ImageRenderType,
+        ImportPdfToPdf = AdobePdf,
+        ImportPowerPointToPdf = MicrosoftPowerPoint,
+        ImportToOtherFormat = 16,
+        ImportWordToPdf = MicrosoftWord,
+        ImportZip = ZipRenderType,
+        ZipArchive = ZipRenderType,
     }
 }

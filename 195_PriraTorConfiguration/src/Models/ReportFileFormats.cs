@@ -10,5 +10,11 @@ namespace PriraTor.Configuration.Models
         CsvNoTitles,
         // Names Core (110) uses; new members.
         Htm = Html,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        CSVWithTitles = Csv,
+        CSVWithoutTitles = CsvNoTitles,
+        HTML = Html,
+        Text = 3,
     };
 }

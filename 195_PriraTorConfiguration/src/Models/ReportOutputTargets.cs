@@ -7,6 +7,10 @@ namespace PriraTor.Configuration.Models
     {
         Display,
         File,
-        Email
+        Email,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        DisplayOnly = Display,
+        SaveToFolder = File,
     };
 }

@@ -9,6 +9,10 @@ namespace PriraTor.Configuration.Models
         InProgress,
         Completed,
         Deleted,
-        Routed
+        Routed,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        OustandingWork = OutstandingWork,
+        Outstanding = OutstandingWork,
     };
 }

@@ -8,6 +8,14 @@ namespace PriraTor.Configuration.Models
         Never,
         JobStart,
         BatchStart,
-        DocumentStart
+        DocumentStart,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Batch = BatchStart,
+        Document = DocumentStart,
+        Job = JobStart,
+        JobLoad = 4,
+        None = Never,
+        SwitchToImportFolder = 5,
     }
 }

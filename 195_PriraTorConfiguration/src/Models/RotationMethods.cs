@@ -34,5 +34,22 @@ namespace PriraTor.Configuration.Models
         RotatePortraitTopLeft = 25,
         RotatePortraitTopRight = 26,
         RotateRight = 27,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Auto = 28,
+        AutoDeskews = 29,
+        AutoOM = 30,
+        Automatic = 31,
+        AutomaticOrientation = 32,
+        LandscapeLeft = RotateLandscapeLeft,
+        LandscapeRight = RotateLandscapeRight,
+        Left90 = 33,
+        Osd = 34,
+        PortraitLeft = RotatePortraitLeft,
+        PortraitRight = RotatePortraitRight,
+        Right90 = 35,
+        TesseractOcr = 36,
+        UsingBcr = RotateUsingBcr,
+        UsingOcr = RotateUsingOcr,
     };
 }

@@ -13,5 +13,9 @@ namespace PriraTor.Configuration.Models
         Disabled = 3,
         DisabledOnlyDuringSetSchedules = 4,
         EnabledOnlyDuringSetSchedules = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Exclude = OutsideTime,
+        Include = WithinTime,
     }
 }

@@ -29,5 +29,21 @@ namespace PriraTor.Configuration.Models
         ThirdPartyUpload = RouteUsingUpload,
         UseFolderNameForDocumentType = 21,
         WildcardMatching = 22,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        BCR = RouteUsingBcr,
+        Barcode = RouteUsingBcr,
+        ByFolder = RouteUsingFolders,
+        ByUpload = RouteUsingUpload,
+        CascadedRoute = 23,
+        Fax = RouteToFax_Deprecated,
+        File = 24,
+        KfiProcessing = RouteUsingKfi,
+        NoIndexing = 25,
+        OCR = RouteUsingOcr,
+        ProcessCascadeWhenNoRuleMatched = 26,
+        ProcessOneFlatMultiDocuments = 27,
+        RegoRouting = 28,
+        VerifyKfiRouting = 29,
     }
 }

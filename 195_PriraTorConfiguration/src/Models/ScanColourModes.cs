@@ -38,5 +38,14 @@ namespace PriraTor.Configuration.Models
         GrayScale = Grayscale,
         GrayscaleFrontGrayscaleBackBlackWhite = 20,
         Monochrome = BlackWhite,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AutoGreyscale = AutoGrayscale,
+        AutoMonochrome = 21,
+        Color = Colour,
+        Color_DeSpeck = 22,
+        ColourAutoDetect = AutoColour,
+        GrayscaleAutoDetect = AutoGrayscale,
+        Mono = BlackWhite,
     }
 }

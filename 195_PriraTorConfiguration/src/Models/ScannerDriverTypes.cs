@@ -7,6 +7,15 @@ namespace PriraTor.Configuration.Models
     {
         TwainDriver,
         IsisDriver,
-        WiaDriver
+        WiaDriver,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Default = 3,
+        ISIS = IsisDriver,
+        Isis = IsisDriver,
+        TWAIN = TwainDriver,
+        Twain = TwainDriver,
+        WIA = WiaDriver,
+        Wia = WiaDriver,
     }
 }

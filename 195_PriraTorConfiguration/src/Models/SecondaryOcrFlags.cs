@@ -9,5 +9,10 @@ namespace PriraTor.Configuration.Models
         ImproveConfOfLowConfChars,
         // Names Core (110) uses; new members.
         Off = OcrFlagsNone,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        EnableSecondaryOcr = 2,
+        Enabled = 3,
+        None = OcrFlagsNone,
     }
 }

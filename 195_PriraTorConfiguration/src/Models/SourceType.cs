@@ -27,5 +27,21 @@ namespace PriraTor.Configuration.Models
         RenderedPages = 18,
         XML = XmlSource,
         XSTSTS = 20,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Csv = CsvSource,
+        HpsFile = HpsSource,
+        Ini = IniSource,
+        IniFile = IniSource,
+        Ntf = 21,
+        Scan = 22,
+        SpireData = 23,
+        TextFile = 24,
+        TextFile2 = 25,
+        VerifyKfi = 26,
+        Xml = XmlSource,
+        XmlFile = XmlSource,
+        Xst = XstSource,
+        XstFile = XstSource,
     }
 }

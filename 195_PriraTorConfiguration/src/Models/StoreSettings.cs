@@ -9,6 +9,11 @@ namespace PriraTor.Configuration.Models
         Opaque = 0,
         Translucent = 1,
         Invert = 2,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Horizontal = 3,
+        Transparent = 4,
+        Vertical = 5,
     }
 
     public enum AnnotationLineStyles
@@ -18,6 +23,12 @@ namespace PriraTor.Configuration.Models
         Dot = 2,
         DashDot = 3,
         DashDotDot = 4,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Dashed = Dash,
+        Dotted = Dot,
+        HatchedCoarse = 5,
+        HatchedFine = 6,
     }
 
     public enum AuditDatabaseLocations
@@ -31,6 +42,11 @@ namespace PriraTor.Configuration.Models
         Custom = CustomDirectory,
         Local = 6,
         Shared = 7,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        CurrentUserDataDirectory = CurrentUsersDataDirectory,
+        PriraTorCommonDataFolder = AllUsersDataDirectory,
+        Roaming = 8,
     }
 
     public enum AuditDatabaseType
@@ -43,6 +59,10 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         ACCESS = Access,
         ODBC = Odbc,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Default = LocalAuto,
+        Microsoft = Access,
     }
 
     public enum AutoBrowseIntegrationWhen
@@ -54,6 +74,10 @@ namespace PriraTor.Configuration.Models
         Always = 2,
         // Names Core (110) uses; new members.
         DependencyFieldValuesChange = 3,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Off = Never,
+        OnFirstPass = OnlyOnFirstPass,
     }
 
     /// <summary>
@@ -67,6 +91,19 @@ namespace PriraTor.Configuration.Models
         StartOnImportFolder = 1,
         StartOnImportFile = 2,
         StartOnScan = 4,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ImportFileCompleted = 8,
+        ImportFiles = StartOnImportFile,
+        ImportFolderCompleted = 16,
+        ImportFolders = StartOnImportFolder,
+        None = StartOnNone,
+        OnImportingFiles = StartOnImportFile,
+        OnImportingFolders = StartOnImportFolder,
+        OnScanning = StartOnScan,
+        ProfilingCompleted = 32,
+        Scanning = StartOnScan,
+        Unknown = 64,
     }
 
     public enum AutoSubmitDocumentWhen
@@ -81,6 +118,10 @@ namespace PriraTor.Configuration.Models
         None = 3,
         OnEachDocument = 4,
         OnSeconaryDocuments = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        LastField = 6,
+        WithoutFirstDoc = NotFirstDocument,
     }
 
     public enum ChecksumValidationTypes
@@ -95,6 +136,11 @@ namespace PriraTor.Configuration.Models
         Modulo = ModnChecksum,
         Modulus = ModnChecksum,
         None = NoChecksum,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Abn = AbnChecksum,
+        Ird = IrdChecksum,
+        Mod36 = 5,
     }
 
     public enum BarcodeAutoPrintAction
@@ -104,6 +150,12 @@ namespace PriraTor.Configuration.Models
         PrintCoversheets = 2,
         PrintFromQuery = 3,
         PrintToFile = 4,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ImportIntoTemporaryFolder = 5,
+        PrintBarcodeAndCoversheet = PrintCoversheets,
+        PrintBarcodeOnly = PrintLabels,
+        SaveToImageFile = PrintToFile,
     }
 
     public enum BarcodeImportActions
@@ -113,6 +165,13 @@ namespace PriraTor.Configuration.Models
         SaveBarcodes = 2,
         SaveBarcodeImages = 3,
         PrintCoversheets = 4,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Print = PrintBarcodes,
+        PrintCoversheet = PrintCoversheets,
+        SaveImage = SaveBarcodeImages,
+        SaveSettings = SaveBarcodes,
+        Unknown = NoAction,
     }
 
     public enum BarcodeSearchLocations
@@ -138,6 +197,13 @@ namespace PriraTor.Configuration.Models
         ThirdQuarter = 17,
         TopLeftCorner = TopLeft,
         TopRightCorner = TopRight,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AnyCornerOnPage = Corners,
+        AnyWhereOnPage = EntirePage,
+        Bottom = BottomThird,
+        Middle = MiddleThird,
+        Top = TopThird,
     }
 
     /// <summary>
@@ -237,6 +303,19 @@ namespace PriraTor.Configuration.Models
         All = 0 - 4,
         MaxicodeFlag = 0 - 5,
         BarcodeTypeBestEffort = TypeIndustry2of5 | TypeInterleaved2of5 | TypeIATA2of5 | TypeDataLogic2of5 | TypeInvertiert2of5 | TypeBCDMatrix | TypeMatrix2of5 | TypeCode32 | TypeCode39 | TypeCodabar | TypeCode93 | TypeCode128 | TypeEAN13 | TypeEAN8 | TypeUPCA | TypeUPCE | TypeAdd5 | TypeAdd2 | TypeEAN128 | TypePatchCode | TypePostNet | TypePDF417 | TypeDataMatrix | TypeCode39Extended | TypeCode93Extended | TypeQRCode | TypeIntelligentMail | TypeRoyalPost4State | TypeAustraliaPost4State | TypeAztec | TypeAustraliaPost4StateCustomDigits,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AllBarcodesExcept1D = -6,
+        AllBarcodesExcept2D = -7,
+        AllBarcodesExceptPDF417 = -8,
+        Disabled = -9,
+        Ean13 = TypeEAN13,
+        NonePageBreakFixedCount = TypeNoneFixedPageCount,
+        NonePageBreakForSeparatorPages = TypeNoneSeparatorPages,
+        NonePageBreakWithoutIndex = TypeNone,
+        OneDimensionalBarcode = -10,
+        TwoDimensionalBarcode = -11,
+        Unknown = TypeUnknown,
     }
 
     /// <summary>
@@ -250,6 +329,15 @@ namespace PriraTor.Configuration.Models
         RouteImportFileExceptions = 2,
         RouteScanExceptions = 4,
         RouteExceptionDocuments = 8,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Barcodes = 16,
+        DemarcationSheet = 32,
+        Footers = 64,
+        ImportFileFolder = 128,
+        InputFolder = RouteImportFolderExceptions,
+        IntegrationFolder = 256,
+        SuppressBarcodesOutput = 512,
     }
 
     public enum BatchIdentifierSources
@@ -268,6 +356,11 @@ namespace PriraTor.Configuration.Models
         // Members Core uses (added for the build).
         Global,
         Server,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        CounterService = 12,
+        Job = 13,
+        LocalResource = LocalSource,
     }
 
     public enum BinariseOption
@@ -286,6 +379,23 @@ namespace PriraTor.Configuration.Models
         BinariseNoChange = NoBinarise,
         Greyscale = BinariseForceGrayscale,
         InvertedColour = 7,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AutoDetect = BinariseAuto,
+        ColourOrBitonal = 8,
+        ColourOrGrayscale = 9,
+        ForceBitonal = BinariseForceBitonal,
+        ForceBw = BinariseForceBitonal,
+        ForceGrayscale = BinariseForceGrayscale,
+        ForceGreyscale = BinariseForceGrayscale,
+        GrayscaleOrBitonal = 10,
+        None = NoBinarise,
+        Prompt = 11,
+        Smart = 12,
+        UseAll = 13,
+        UseFile = 14,
+        UsePages = 15,
+        UseSurrounding = 16,
     }
 
     public enum BusinessNumberValidationTypes
@@ -303,6 +413,12 @@ namespace PriraTor.Configuration.Models
         Canadian = CanadianBusinessNumber,
         NewZealand = NewZealandGSTNumber,
         TaxFileNumber = AustralianTaxFileNumber,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Abn = AustralianBusinessNumber,
+        Bn = CanadianBusinessNumber,
+        Gst = NewZealandGSTNumber,
+        Tfn = AustralianTaxFileNumber,
     }
 
     public enum CaseChanges
@@ -325,6 +441,14 @@ namespace PriraTor.Configuration.Models
         NoChange = NoCaseChange,
         NotSet = 9,
         UpperLowerSwap = ToggleCase,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Invert = ToggleCase,
+        InvertProper = 10,
+        None = NoCaseChange,
+        Proper = TitleCase,
+        PropperCase = TitleCase,
+        ToTitleCase = TitleCase,
     }
 
     public enum CellFormatTypes
@@ -345,6 +469,14 @@ namespace PriraTor.Configuration.Models
         Integer = IntegerFormat,
         String = 13,
         Text = 14,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        None = AnyFormat,
+        Number = IntegerFormat,
+        Numeric = DecimalFormat,
+        RegEx = CustomFormat,
+        Regex = CustomFormat,
+        RegexValidation = CustomFormat,
     }
 
     public enum CellValueSources
@@ -373,12 +505,40 @@ namespace PriraTor.Configuration.Models
         SqlQueryManual = 14,
         SqlQueryWithList = 15,
         Static = 16,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AlternateEdrmsLookup = 17,
+        ColumnLookup = 18,
+        Connector = 19,
+        ConnectorAsList = 20,
+        DbSearch = SearchResult,
+        EDRMS = 21,
+        FieldOrLookup = 22,
+        Integration = 23,
+        IntegrationBrowse = 24,
+        IntegrationQuery = 25,
+        KfiConnector = 26,
+        KfiField = 27,
+        KfiSearch = 28,
+        ListLookup = 29,
+        LocationOffsetLookup = 30,
+        Lookup = LookupValue,
+        LookupOrField = 31,
+        PluginSearch = KfiPluginSearch,
+        SearchForm = 32,
+        SqlConnectorSearch = 33,
+        StaticValue = TextValue,
+        Template = 34,
     }
 
     public enum ChooseSubfolderDialogTabs
     {
         TreeViewTab = 0,
         ListViewTab = 1,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        FlatView = ListViewTab,
+        TreeView = TreeViewTab,
     }
 
     public enum ColourConversions
@@ -394,6 +554,13 @@ namespace PriraTor.Configuration.Models
         GreyscaleFilter = 7,
         HighQualityBinarise = ToBitonalAdvanced,
         InvertedColourFilter = 9,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Bitonal = ToBitonal,
+        BitonalAdvanced = ToBitonalAdvanced,
+        BitonalDynamic = 10,
+        GrayScale = ToGrayscale,
+        NoReduction = None,
     }
 
     public enum ColourDropoutTypes
@@ -403,6 +570,12 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         Background = 2,
         Exclusive = ColourDropoutExclusive,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ExclusiveRange = ColourDropoutExclusive,
+        Range = ColourDropoutInclusive,
+        RemoveExcludingSpecifiedColourRange = ColourDropoutExclusive,
+        RemoveSpecifiedColourRange = ColourDropoutInclusive,
     }
 
     public enum ColumnValidationTypes
@@ -417,6 +590,17 @@ namespace PriraTor.Configuration.Models
         Pattern = 6,
         RegEx = 7,
         Single = 8,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Lookup = 9,
+        NotSet = NoValidation,
+        PredefinedString = 10,
+        Query = QueryValidation,
+        QueryResult = 11,
+        Static = 12,
+        StaticText = 13,
+        StaticValue = ValueValidation,
+        UseRegularExpression = 14,
     }
 
     public enum CombineFileActions
@@ -433,6 +617,17 @@ namespace PriraTor.Configuration.Models
         File = 8,
         PageSeparator = 9,
         PromptIfPageCountNotEqual = 10,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Combine = 11,
+        CombineAsMultipleImports = 12,
+        CombineAsSeparatorPages = 13,
+        CombineAsSingleImport = AsSingleDocument,
+        CopyToNewLocation = 14,
+        Ignore = 15,
+        MergeFilesAndAddSeparatorPages = 16,
+        MergeFilesAsSeparateDocuments = AsSeparateDocuments,
+        None = 17,
     }
 
     public enum CombineFileOrders
@@ -443,6 +638,11 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         Name = CombineInNameOrder,
         Time = CombineInDateOrder,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AfterAllLoaded = 3,
+        Date = CombineInDateOrder,
+        Selected = CombineInSelectedOrder,
     }
 
     public enum ConnectionTypes
@@ -458,6 +658,10 @@ namespace PriraTor.Configuration.Models
         Export = 6,
         Disabled = 7,
         AliasOfPriraTorWeb = 8,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        NotSet = None,
+        Redirect = 9,
     }
 
     public enum CursorLocations
@@ -465,6 +669,12 @@ namespace PriraTor.Configuration.Models
         TextEnd = 0,
         TextStart = 1,
         SelectText = 2,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        All = 3,
+        End = TextEnd,
+        SelectAll = SelectText,
+        Start = TextStart,
     }
 
     public enum DbCaseTypes
@@ -481,6 +691,17 @@ namespace PriraTor.Configuration.Models
         UPPER = 7,
         alllower = 8,
         lower = 9,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AllLower = DbAllLower,
+        AllUpper = DbAllUpper,
+        Default = DbDefault,
+        Lowercase = 10,
+        Lowercase_accept_empty = 11,
+        Uppercase = 12,
+        Uppercase_accept_empty = 13,
+        UserLower = DbUserLower,
+        UserUpper = DbUserUpper,
     }
 
     public enum DbColumnStates
@@ -491,6 +712,12 @@ namespace PriraTor.Configuration.Models
 
         // Names used by callers in other files; an alias only where the name says the same member.
         Retain = RetainState,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Input = 3,
+        Locked = LockedState,
+        OutputOnly = 4,
+        SearchAndOutput = 5,
     }
 
     /// <summary>
@@ -598,6 +825,11 @@ namespace PriraTor.Configuration.Models
         DisableDeleting = 2,
 
         DisableSaving = 4,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Delete = DisableDeleting,
+        Print = DisablePrinting,
+        Save = DisableSaving,
     }
 
     public enum DiscardPagesType
@@ -619,6 +851,16 @@ namespace PriraTor.Configuration.Models
         EndOfFile = 11,
         EveryFirstXPages = 12,
         Limit = 13,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        DiscardLast = 14,
+        EndOfDocument = LastPages,
+        EndOfFirstDocument = LastPagesOfFirstDocument,
+        EndOfFirstOnly = 15,
+        FromEnd = 16,
+        StartOfDocument = FirstPages,
+        StartOfFirstDocument = FirstPagesOfFirstDocument,
+        StartOfFirstOnly = 17,
     }
 
     public enum DiscoveryActionTypes
@@ -631,6 +873,12 @@ namespace PriraTor.Configuration.Models
         None = 3,
         ProcessIfDocumentNotDiscovered = 4,
         SkipIfDocumentNotDiscovered = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Populate = 6,
+        Process = ProcessIfDocumentNotDiscovered,
+        Skip = SkipIfDocumentNotDiscovered,
+        Store = 7,
     }
 
     public enum DiscoveryAreas
@@ -666,6 +914,28 @@ namespace PriraTor.Configuration.Models
         Top_Right_Quad = ExpandToTopRightQuarterofPage,
         Top_Third = ExpandToTopThirdofPage,
         WholePage = ExpandToWholePage,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        All = 14,
+        Custom = ExpandToCustom,
+        CustomSearchZone = 15,
+        EveryPage = 16,
+        ExpandBottom33 = ExpandToBottomThirdofPage,
+        ExpandBottom50 = ExpandToBottomHalfofPage,
+        ExpandBottomLeft25 = ExpandToBottomLeftQuarterofPage,
+        ExpandBottomRight25 = ExpandToBottomRightQuarterofPage,
+        ExpandFull = ExpandToWholePage,
+        ExpandMiddle33 = ExpandToMiddleThirdofPage,
+        ExpandMiddle50 = ExpandToMiddleHalfofPage,
+        ExpandTop33 = ExpandToTopThirdofPage,
+        ExpandTop50 = ExpandToTopHalfofPage,
+        ExpandTopLeft25 = ExpandToTopLeftQuarterofPage,
+        ExpandTopRight25 = ExpandToTopRightQuarterofPage,
+        Fixed = FixedZone,
+        FixedRelative = FixedRelativeToCorner,
+        HeaderFooter = 17,
+        PageHeader = 18,
+        ProcessPage = 19,
     }
 
     public enum DiscoveryComparisonsTypes
@@ -714,6 +984,13 @@ namespace PriraTor.Configuration.Models
         FirstMatchOnly = First,
         MultipleDelimited = 6,
         MultipleWithIds = 7,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ReturnAllMatches = All,
+        ReturnDistinctMatches = Distinct,
+        ReturnFirstMatchOnly = First,
+        TextAndZone = 8,
+        Zone = 9,
     }
 
     public enum DiscoveryResultFilters
@@ -729,6 +1006,12 @@ namespace PriraTor.Configuration.Models
         LargestCurrencyOnly = 4,
         // Names Core (110) uses; new members.
         Disabled = None,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        CurrencyHighest = LargestCurrencyOnly,
+        CurrencyLowest = SmallestCurrencyOnly,
+        DateHighest = NewestDateOnly,
+        DateLowest = OldestDateOnly,
     }
 
     public enum DiscoverySearchTypes
@@ -753,6 +1036,14 @@ namespace PriraTor.Configuration.Models
         SimpleSearchTerms = 9,
         // Names Core (110) uses; new members.
         InvoiceTotal = 10,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ContentAdvanced = AdvancedStringSearchType,
+        ContentSimple = SimpleStringSearchType,
+        InvoiceItems = InvoiceItemSearchType,
+        None = NoSearchType,
+        SearchTerms = SearchTermSearchType,
+        WordPosition = PositionSearchType,
     }
 
     /// <summary>
@@ -778,6 +1069,14 @@ namespace PriraTor.Configuration.Models
         BlankPage = 2048,
         Dbcp = 4096,
         Other = 8192,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        BarcodeSeparator = 16384,
+        Barcodes = BarcodeDetection,
+        BatchCode128 = 32768,
+        Recognise = FormsRecognition,
+        Separator = SeparatorPages,
+        SeparatorPageWithBarcode = 65536,
     }
 
     /// <summary>
@@ -790,6 +1089,18 @@ namespace PriraTor.Configuration.Models
         FileSource = 2,
         FolderSource = 4,
         InternallyCreated = 8,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        File = FileSource,
+        Filesystem = FileSource,
+        ImportFile = FileSource,
+        ImportFolder = FolderSource,
+        InputQueue = 9,
+        None = UndefinedSource,
+        Queue = 10,
+        Scan = ScannerSource,
+        Scanner = ScannerSource,
+        Scanning = ScannerSource,
     }
 
     public enum DoubleFeedDetectionSensitivities
@@ -816,6 +1127,12 @@ namespace PriraTor.Configuration.Models
         PaperLength = ByLength,
         UltrasonicAndLengthDetection = Both,
         UltrasonicDetection = Ultrasonic,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        All = Both,
+        Length = ByLength,
+        LengthBased = ByLength,
+        Sensitivity = Ultrasonic,
     }
 
     public enum EmailAuthMethods
@@ -837,6 +1154,11 @@ namespace PriraTor.Configuration.Models
         Login = LoginAuthentication,
         NTLM = NtlmAuthentication,
         Plain = PlainAuthentication,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        CramMd5 = CramMD5Authentication,
+        None = NoAuthentication,
+        Ntlm = NtlmAuthentication,
     }
 
     public enum EmailClientTypes
@@ -846,6 +1168,14 @@ namespace PriraTor.Configuration.Models
         OutlookClientType = 1,
 
         MAPIClientType = 2,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        MAPI = MAPIClientType,
+        OUTLOOK = OutlookClientType,
+        Outlook = OutlookClientType,
+        SMTP = SMTPClientType,
+        SimpleMapi = MAPIClientType,
+        Smtp = SMTPClientType,
     }
 
     public enum EmailSecurityTypes
@@ -858,6 +1188,13 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         SSL_TLS_Explicit = ExplicitSSLTLS,
         SSL_TLS_Implicit = ImplicitSSLTLS,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Explicit = ExplicitSSLTLS,
+        ExplicitSslTls = ExplicitSSLTLS,
+        Implicit = ImplicitSSLTLS,
+        ImplicitSslTls = ImplicitSSLTLS,
+        None = NoSecurity,
     }
 
     public enum EnhancePagesRanges
@@ -897,6 +1234,20 @@ namespace PriraTor.Configuration.Models
         Merge = 5,
         OriginalOnly = 6,
         PdfTextFirst = 7,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Check = 8,
+        DisableOCR = 9,
+        Disabled = ExtractNone,
+        Embedded = 10,
+        Enabled = 11,
+        ExtractAndSave = 12,
+        ExtractPdfTextIfUsable = 13,
+        KeepPageAsImage = 14,
+        Never = ExtractNone,
+        Ocr = 15,
+        PdfText = 16,
+        UseIfAvailable = 17,
     }
 
     public enum ExceptionFileNamingAction
@@ -908,6 +1259,9 @@ namespace PriraTor.Configuration.Models
         OverwriteAppend = 3,
         SequenceNumberAppend = AppendVersion,
         TimestampAppend = AppendTimestamp,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Overwrite = OverwriteExisting,
     }
 
     public enum ExceptionReasonStates
@@ -915,6 +1269,10 @@ namespace PriraTor.Configuration.Models
         ExceptionReasonDisabled = 0,
         ExceptionReasonAllowed = 1,
         ExceptionReasonMandatory = 2,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Forced = ExceptionReasonMandatory,
+        None = ExceptionReasonDisabled,
     }
 
     /// <summary>
@@ -1001,6 +1359,9 @@ namespace PriraTor.Configuration.Models
         Pdf = 19,
         TIF = Tiff,
         Tif = Tiff,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Xps = 20,
     }
 
     public enum FieldActionTypes
@@ -1014,6 +1375,13 @@ namespace PriraTor.Configuration.Models
         None = 4,
         NotRequiredField = 5,
         RequiredFieldHideField = 6,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Hide = HideAndSkipActionType,
+        IgnoreIf = 7,
+        Process = ProcessActionType,
+        Processing = ProcessActionType,
+        Skip = SkipActionType,
     }
 
     public enum FieldConditions
@@ -1049,6 +1417,12 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         Binarise = 16,
         RemoveCombs = RemoveComb,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ConvertColour = ConvertColours,
+        RemoveDots = 17,
+        SmoothCharacters = Smooth,
+        ThickenThin = DynamicThickenThin,
     }
 
     public enum FieldVariableTypes
@@ -1105,6 +1479,10 @@ namespace PriraTor.Configuration.Models
         GroupBy = Group,
         Maximum = Max,
         Minimum = Min,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Concat = Concatenated,
+        NotSet = None,
     }
 
     public enum GridAutoMergeTemplateMode
@@ -1115,6 +1493,11 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         Enabled = 3,
         Scanagent = 4,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Disabled = PreventAutoMerge,
+        No = PreventAutoMerge,
+        None = InheritFieldPreference,
     }
 
     public enum GridDataInclusionModes
@@ -1136,6 +1519,9 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         NewlineDelimited = 2,
         Xml = XmlFile,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        CSV = CsvFile,
     }
 
     public enum GridFilterSources
@@ -1146,6 +1532,10 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; aliases of the stored members.
         FilterName = NameFilter,
         FilterTag = TagFilter,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Context = 3,
+        Manual = 4,
     }
 
     public enum GridPageFlags
@@ -1168,6 +1558,15 @@ namespace PriraTor.Configuration.Models
         ShowTotals = 2,
         ShowChecks = 4,
         ShowDifference = 8,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Differences = ShowDifference,
+        None = ShowNone,
+        OutputTo = ShowOutputTo,
+        ShowDifferences = ShowDifference,
+        ShowOutputDocumentName = ShowOutputTo,
+        Totals = ShowTotals,
+        Verified = ShowChecks,
     }
 
     /// <summary>
@@ -1192,6 +1591,22 @@ namespace PriraTor.Configuration.Models
         Page = 14,
         Sql = SQL,
         Xml = XML,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Coordinates = 15,
+        Image = 16,
+        Invisible = 17,
+        KeyValuePairs = 18,
+        ManualData = Manual,
+        ManualEntry = 22,
+        ManualHere = 23,
+        NotSet = None,
+        Odbc = SQL,
+        OdbcLookup = SQL,
+        Pdf = 19,
+        Undetermined = 20,
+        Visible = 21,
+        XmlFile = XML,
     }
 
     public enum GroupValueValidations
@@ -1217,6 +1632,10 @@ namespace PriraTor.Configuration.Models
         Ignore = IgnoreBody,
         Prepend = PrependBody,
         PrependIfAttachment = 10,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AppendPerDocument = AppendBodyToEachDocument,
+        PreprendPerDocument = PrependBodyToEachDocument,
     }
 
     [System.Flags]
@@ -1225,6 +1644,9 @@ namespace PriraTor.Configuration.Models
         None = 0,
         IgnoreOnServer = 1,
         IgnoreOnDesktop = 2,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        WhenParentIncludesIgnored = 4,
     }
 
     public enum IcrEngineTypes
@@ -1238,6 +1660,14 @@ namespace PriraTor.Configuration.Models
         Drarivan = 5,
         Inference = 6,
         OS = 7,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Adaptive = 8,
+        Auto = 9,
+        Basic = 10,
+        Icr = IcrRecognition,
+        Ocr = OcrRecognition,
+        Repair = 11,
     }
 
     public enum IcrFieldTypes
@@ -1262,12 +1692,25 @@ namespace PriraTor.Configuration.Models
         DocumentType = 16,
         EmailAddress = IcrEmail,
         Numeric = 18,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        CurrencyPlus = IcrCurrencyPlus,
+        Email = IcrEmail,
+        General = IcrDefault,
+        Regex = IcrRegularExpression,
+        Time = IcrTime,
+        Url = IcrUrl,
+        UsaPhone = IcrUsaTelephoneNumber,
+        UsaSsn = IcrUsaSocialSecurityNumber,
     }
 
     public enum IndexFileEncoding
     {
         Default = 0,
         Utf8 = 1,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Unset = Default,
     }
 
     public enum IndexFileTypes
@@ -1324,6 +1767,37 @@ namespace PriraTor.Configuration.Models
         ROUTE = 20,
         UPLOAD = UploadMode,
         UploadApproval = 22,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Audit = AuditMode,
+        Barcode = BarcodeMode,
+        BarcodePrint = BarcodeMode,
+        BatchManager = LaunchBatchManager,
+        Command = CommandMode,
+        CommandLine = CommandMode,
+        CommandUrl = URLMode,
+        Commit = CommitMode,
+        Document = 23,
+        HotKeys = KeyMode,
+        Hotkey = KeyMode,
+        ImportJob = JobMode,
+        JobButton = 24,
+        JobSettings = 25,
+        KeptBatches = 26,
+        Keystrokes = KeyMode,
+        KfiLookup = LookupMode,
+        Load = LoadMode,
+        LoadBatch = LoadMode,
+        LoadDocuments = LoadMode,
+        Lookup = LookupMode,
+        Route = RunRoute,
+        RoutingBatches = 27,
+        URL = URLMode,
+        Undefined = None,
+        Upload = UploadMode,
+        UploadEdrms = 28,
+        UploadRoute = 29,
+        Url = URLMode,
     }
 
     public enum JobEvents
@@ -1335,6 +1809,11 @@ namespace PriraTor.Configuration.Models
         Never = 3,
         OnNewBatch = 4,
         OnNewJob = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Batch = BatchStart,
+        Job = JobStart,
+        JobSwitchedToUserSelectedFolder = 6,
     }
 
     /// <summary>
@@ -1416,6 +1895,9 @@ namespace PriraTor.Configuration.Models
         None = NoPdfPropertyTarget,
         Subject = PdfDocumentSubject,
         Title = PdfDocumentTitle,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Keyword = PdfDocumentKeywords,
     }
 
     public enum KfiProcessingModes
@@ -1424,6 +1906,11 @@ namespace PriraTor.Configuration.Models
         ListLayoutMode = 1,
         // Names Core (110) uses; new members.
         Normal = 2,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Frames = 3,
+        SideFrame = 4,
+        Single = 5,
     }
 
     public enum KioskModes
@@ -1431,6 +1918,15 @@ namespace PriraTor.Configuration.Models
         NoKiosk = 0,
         DefaultKiosk = 1,
         EmbeddedKiosk = 2,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Disabled = NoKiosk,
+        Embedded = EmbeddedKiosk,
+        EmbeddedDesktop = 3,
+        EmbeddedInFiDeskApplication = 4,
+        Kiosk = DefaultKiosk,
+        None = NoKiosk,
+        Standard = DefaultKiosk,
     }
 
     public enum VelnetoAutoColourSensitivities
@@ -1449,6 +1945,9 @@ namespace PriraTor.Configuration.Models
         VelnetoAutoColourSensitivityHigh = HighSensitivity,
         VelnetoAutoColourSensitivityLow = LowSensitivity,
         VelnetoAutoColourSensitivityNormal = MediumSensitivity,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Auto = 4,
     }
 
     public enum VelnetoBkgdSmoothingModes
@@ -1463,6 +1962,13 @@ namespace PriraTor.Configuration.Models
         Automatic = 5,
         Manual = 6,
         Off = VelnetoBkgdSmoothingMode_None,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Advanced = VelnetoBkgdSmoothingMode_Advanced,
+        Custom = 7,
+        None = VelnetoBkgdSmoothingMode_None,
+        Normal = VelnetoBkgdSmoothingMode_Basic,
+        Smart = 8,
     }
 
     public enum VelnetoBlankPageModes
@@ -1475,6 +1981,14 @@ namespace PriraTor.Configuration.Models
         TwainStandard = 3,
         VelnetoUltrasonicAndBlankPageCompression = 4,
         VelnetoBlankPageCompression = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        CompressedSize = BasedOnCompressedSize,
+        Content = BasedOnContent,
+        ContentBased = BasedOnContent,
+        SizeAuto = 6,
+        SizeBased = BasedOnCompressedSize,
+        SuperAuto = 7,
     }
 
     public enum VelnetoColourBalanceModes
@@ -1487,6 +2001,11 @@ namespace PriraTor.Configuration.Models
         VelnetoColourBalanceModeNormal = 3,
         VelnetoColourBalanceModeSimple = 4,
         VelnetoColourBalanceModeAutomatic = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ColourBalance = AutomaticBasic,
+        ColourBalanceAdvanced = Automatic,
+        NoColourBalance = None,
     }
 
     public enum VelnetoColourBrightnessModes
@@ -1499,6 +2018,13 @@ namespace PriraTor.Configuration.Models
         VelnetoColourBrightnessModeNormal = 3,
         VelnetoColourBrightnessModeDetail = 4,
         VelnetoColourBrightnessModeBackground = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AutoColourBrightness = Automatic,
+        ColourAndBrightnessEnhancement = 6,
+        Disabled = None,
+        ManualColourBrightness = Manual,
+        Normal = 7,
     }
 
     public enum VelnetoDocumentTypes
@@ -1515,6 +2041,11 @@ namespace PriraTor.Configuration.Models
         VelnetoDocumentUnmixedADFLandscape = 7,
         VelnetoDocumentUnmixedADFPortrait = 8,
         VelnetoDocumentUnmixedScanner = 9,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Ignore = 10,
+        TxGr = TextWithGraphics,
+        TxPt = TextWithPhoto,
     }
 
     public enum VelnetoFeederModes
@@ -1527,6 +2058,13 @@ namespace PriraTor.Configuration.Models
         VelnetoFeederModeContinuousFeed = 3,
         VelnetoFeederModeBlankPageDetect = 4,
         VelnetoFeederModeBlankImageDetect = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        BadForStacking = 6,
+        Favour = 7,
+        FavourStacking = 8,
+        Manual = 9,
+        NormalMode = 10,
     }
 
     public enum VelnetoForegroundBoldnessModes
@@ -1539,6 +2077,11 @@ namespace PriraTor.Configuration.Models
         Off = 3,
         Low = 4,
         High = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Custom = 6,
+        NoDetail = None,
+        Normal = Basic,
     }
 
     public enum VelnetoIntelligentDocumentProtectionLevels
@@ -1553,6 +2096,9 @@ namespace PriraTor.Configuration.Models
         DPOff = 4,
         DPOn = 5,
         High = 6,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Disabled = None,
     }
 
     public enum VelnetoMultifeedResponseTypes
@@ -1577,6 +2123,15 @@ namespace PriraTor.Configuration.Models
         StopImageJob = 15,
         StopSideJob = 16,
         StopImageSideJob = 17,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Interactive = InteractiveMultifeedRecovery,
+        PauseGeneratePages = 18,
+        PauseKeepPaperAtExit = 19,
+        PauseKeepPaperInPath = 20,
+        StopGenerateImages = 21,
+        StopKeepPaperAtExit = 22,
+        StopKeepPaperInPath = 23,
     }
 
     public enum VelnetoOrthogonalRotation
@@ -1599,6 +2154,14 @@ namespace PriraTor.Configuration.Models
         AUTO90 = Automatic90,
         AUTO180 = Automatic180,
         AUTO270 = Automatic270,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AutomaticDefaultTo180 = Automatic180,
+        AutomaticDefaultTo270 = Automatic270,
+        AutomaticDefaultTo90 = Automatic90,
+        _180 = Rotate180,
+        _270 = Rotate270,
+        _90 = Rotate90,
     }
 
     public enum VelnetoPaperJamResponseTypes
@@ -1609,6 +2172,10 @@ namespace PriraTor.Configuration.Models
         // Names the scanner code (112) uses; a name meaning an existing setting shares its value.
         Stop = 2,
         Continue = 3,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        PauseScanning = 4,
+        StopScanning = 5,
     }
 
     public enum VelnetoPaperSources
@@ -1643,6 +2210,20 @@ namespace PriraTor.Configuration.Models
         TopAndBottomTrays = 25,
         BackTray = 26,
         ManualFeedTray = 27,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ADF = Adf,
+        Automatic = Auto,
+        ElevatorAutomatic100 = Automatic100Sheets,
+        ElevatorAutomatic250 = Automatic250Sheets,
+        ElevatorAutomatic300 = Automatic300Sheets,
+        ElevatorAutomatic500 = Automatic500Sheets,
+        ElevatorAutomatic750 = Automatic750Sheets,
+        ElevatorManual100 = Elevator100Sheets,
+        ElevatorManual250 = Elevator250Sheets,
+        ElevatorManual300 = Elevator300Sheets,
+        ElevatorManual500 = Elevator500Sheets,
+        ElevatorManual750 = Elevator750Sheets,
     }
 
     public enum VelnetoSharpenModes
@@ -1669,6 +2250,12 @@ namespace PriraTor.Configuration.Models
         VelnetoTransportTimeoutResponseContinueWaiting = 3,
         VelnetoTransportTimeoutResponseCancelScan = 4,
         VelnetoTransportTimeoutResponseDiscardDocument = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        None = 6,
+        PauseScanning = StopFeeder,
+        PauseScanningWaitForPaper = StopFeederWaitForPaper,
+        StopScanning = EndOfJob,
     }
 
     /// <summary>
@@ -1688,6 +2275,9 @@ namespace PriraTor.Configuration.Models
         File = LogToFile,
         None = LogNone,
         Screen = LogToScreen,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ScreenAndFile = LogToScreenAndFile,
     }
 
     public enum LookupsBackingDatabase
@@ -1698,6 +2288,9 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         Access2007 = Access,
         SqliteAccess2Sqlite = SqliteWithAccessTranslation,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        SqliteWithoutSaving = 3,
     }
 
     public enum MarkupBackColours
@@ -1734,6 +2327,19 @@ namespace PriraTor.Configuration.Models
         UploadUsesAdminPassword = 16,
         RoutingUsesAdminPassword = 64,
         ReportingUsesAdminPassword = 256,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AuditReporting = ReportingUsesAdminPassword,
+        DocumentRouting = RoutingUsesAdminPassword,
+        ExtractKeyfields = KfiUsesAdminPassword,
+        Jobs = 512,
+        KfiKeying = KfiUsesAdminPassword,
+        None = PasswordsDisabled,
+        Reporting = ReportingUsesAdminPassword,
+        RouteBatches = RoutingUsesAdminPassword,
+        ScanBatches = ScanUsesAdminPassword,
+        Upload = UploadUsesAdminPassword,
+        UploadBatches = UploadUsesAdminPassword,
     }
 
     public enum MoveLargeFilesTarget
@@ -1741,6 +2347,10 @@ namespace PriraTor.Configuration.Models
         None = 0,
         Folder = 1,
         Rule = 2,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        IntoRule = Rule,
+        MoveToTemporaryFolder = Folder,
     }
 
     public enum NamingConflictActions
@@ -1757,6 +2367,17 @@ namespace PriraTor.Configuration.Models
         AddVersion = AddVersionSuffix,
         OverwriteFile = OverwriteExisting,
         SaveFileAsCopy = 10,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Append = AppendToExisting,
+        AutoIncrement = 11,
+        Increment = 12,
+        Overwrite = OverwriteExisting,
+        Prepend = PrependToExisting,
+        Prompt = PromptUser,
+        PromptForNew = 13,
+        SubVersion = 14,
+        Version = AddVersionSuffix,
     }
 
     public enum NegateTypes
@@ -1769,6 +2390,12 @@ namespace PriraTor.Configuration.Models
         NegateAfterBinarize = 4,
         None = NegateNone,
         On = NegateAlways,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Always = NegateAlways,
+        Auto = NegateAuto,
+        NoNegation = NegateNone,
+        WhiteBackgroundOnBlackText = 5,
     }
 
     public enum NoiseFilterModes
@@ -1786,6 +2413,9 @@ namespace PriraTor.Configuration.Models
         LONE_PIXEL = LonePixel,
         MAJORITY_RULE = MajorityRule,
         NONE = None,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        SingleLonePixel = LonePixel,
     }
 
     // OCR character sets
@@ -1832,6 +2462,12 @@ namespace PriraTor.Configuration.Models
         NonCorrectionCharacterSets = 2048,
         StandardAlphaNumeric = 4096,
         Zone = 8192,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AlphaLower = 16384,
+        AlphaUpper = 32768,
+        Arithmetic = 65536,
+        None = 131072,
     }
 
     public enum OcrFillingMethods
@@ -1860,6 +2496,10 @@ namespace PriraTor.Configuration.Models
         BlobToNamedFile = 2,
         FilePath = ImagePathReturnType,
         ReturnBinaryContent = BlobImageReturnType,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Blob = BlobImageReturnType,
+        UrlUncPath = 3,
     }
 
     public enum OdbcLookupTypes
@@ -1889,6 +2529,27 @@ namespace PriraTor.Configuration.Models
         Reusable = 21,
         SQL = 22,
         ShowImage = 23,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Always = 24,
+        BuildListEveryKFI = BuildListKfiStartup,
+        BuildListEveryTime = BuildListDocument,
+        DataOnly = 25,
+        Disabled = None,
+        EmptyResults = 26,
+        Folder_name = 27,
+        ImageAndData = 28,
+        LoadListAfterMatching = 29,
+        Lookup = 30,
+        PlaceholderDatasourceLookupWithFallback = Fallback,
+        PreprocessingWithDependentFieldChanges = 31,
+        ProcessFileBasedOnReturnedFileValue = 32,
+        Table_style_dynamic = 33,
+        Table_style_static = 34,
+        Table_word = 35,
+        UserSearch = UserSearchLookupType,
+        WebService = 36,
+        Web_service = 37,
     }
 
     public enum OdbcParameterTypes
@@ -1901,6 +2562,10 @@ namespace PriraTor.Configuration.Models
         DateAndTime = 3,
         Integer = IntegerType,
         String = 4,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Text = TextType,
+        Varchar = VarCharType,
     }
 
     /// <summary>
@@ -1958,6 +2623,12 @@ namespace PriraTor.Configuration.Models
         XLS = Xls,
         XLSX = XlsX,
         Xls_Excel = Xls,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Docx = 26,
+        TIFF = Tif,
+        Tiff = Tif,
+        Xlsx = 27,
     }
 
     public enum PageOrderTypes
@@ -1986,5 +2657,9 @@ namespace PriraTor.Configuration.Models
         OutOfOrder = 5,
         // Names Core (110) uses; new members.
         NA = 6,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        None = NoOrderType,
+        SimpleBooklet = 7,
     }
 }

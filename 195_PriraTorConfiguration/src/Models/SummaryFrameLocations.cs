@@ -6,6 +6,10 @@ namespace PriraTor.Configuration.Models
     public enum SummaryFrameLocations
     {
         LeftOfImageView,
-        RightOfImageView
+        RightOfImageView,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Left = LeftOfImageView,
+        Right = RightOfImageView,
     }
 }

@@ -25,5 +25,8 @@ namespace PriraTor.Configuration.Models
         Date = DateDataType,
         None = 9,
         Numeric = NumericDataType,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        NotSet = 10,
     }
 }

@@ -20,5 +20,12 @@ namespace PriraTor.Configuration.Models
         After = 9,
         Before = 10,
         Below = BelowSearchTerm,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Down = BelowSearchTerm,
+        Left = LeftOfSearchTerm,
+        None = NoSearchDirection,
+        Right = RightOfSearchTerm,
+        Up = AboveSearchTerm,
     }
 }

@@ -13,5 +13,12 @@ namespace PriraTor.Configuration.Models
         OcrBased = AlignmentByOcr,
         RegistrationPoints = AlignmentByRegoPoints,
         RegistrationPointsBased = AlignmentByRegoPoints,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        None = FixedAlignment,
+        OCR = AlignmentByOcr,
+        RegistrationMarkAlign = AlignmentByRegoPoints,
+        UsePoints = 4,
+        UseRegoPoints = AlignmentByRegoPoints,
     }
 }

@@ -15,5 +15,9 @@ namespace PriraTor.Configuration.Models
         SkipFile = 6,
         TreatAs = 7,
         Warning = 8,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        IgnoreUnsupportedFiles = 9,
+        None = 10,
     }
 }

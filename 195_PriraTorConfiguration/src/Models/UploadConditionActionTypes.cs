@@ -10,5 +10,8 @@ namespace PriraTor.Configuration.Models
         SkipWhen,
         // Names Core (110) uses; new members.
         Always = AlwaysRun,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        None = AlwaysRun,
     }
 }

@@ -22,5 +22,11 @@ namespace PriraTor.Configuration.Models
         TargetField = 9,
         // Names Core (110) uses; new members.
         String = 12,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ObjectSet = 13,
+        Set = FieldSetObjectType,
+        alphanumeric = 14,
+        group = 15,
     }
 }

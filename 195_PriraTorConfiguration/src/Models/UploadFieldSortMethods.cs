@@ -10,5 +10,8 @@ namespace PriraTor.Configuration.Models
 
         // Names used by callers in other files; an alias only where the name says the same member.
         Alphabetically = 2,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Alphabetical = 3,
     }
 }

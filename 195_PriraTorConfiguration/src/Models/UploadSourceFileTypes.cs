@@ -7,5 +7,13 @@ namespace PriraTor.Configuration.Models
     {
         Csv,
         Xml,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        CSV = Csv,
+        CsvFile = Csv,
+        Delimited = 2,
+        Text = 3,
+        XML = Xml,
+        XmlFile = Xml,
     }
 }

@@ -15,5 +15,10 @@ namespace PriraTor.Configuration.Models
         // Names Core (110) uses; new members.
         Horizontal = HorizontalDirection,
         Vertical = VerticalDirection,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AllowHorizontalMove = HorizontalDirection,
+        AllowVerticalMove = VerticalDirection,
+        NoMove = DirectionNone,
     }
 }

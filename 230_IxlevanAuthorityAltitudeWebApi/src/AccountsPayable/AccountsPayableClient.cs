@@ -81,7 +81,7 @@ namespace Ixlevan.AuthorityAltitude.WebApi.AccountsPayable
         {
             var content = new MultipartFormDataContent();
             var file_content = new StreamContent(file.Data);
-            file_content.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse("application/octet-stream");
+            file_content.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse(file.ContentType ?? "application/octet-stream");
             content.Add(file_content, "file", file.FileName ?? "file");
             content.Add(new StringContent(fileName ?? string.Empty), "fileName");
             content.Add(new StringContent(description ?? string.Empty), "description");

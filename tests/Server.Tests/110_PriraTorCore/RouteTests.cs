@@ -52,7 +52,6 @@ public sealed class RouteTests : IDisposable
     [Fact]
     public async Task A_tiff_dropped_in_the_input_is_routed_by_its_kfi_and_written_to_the_output_under_its_key_field()
     {
-        System.Runtime.Loader.AssemblyLoadContext.Default.Resolving += (ctx, name) => { var f = Path.Combine(Environment.GetEnvironmentVariable("HOME")!, ".nuget/packages/microsoft.windowsdesktop.app.runtime.win-x64/10.0.15/runtimes/win-x64/lib/net10.0", name.Name + ".dll"); return File.Exists(f) ? ctx.LoadFromAssemblyPath(f) : null; }; //DBG
         var dbg = new StreamWriter("/tmp/h10r/log.txt") { AutoFlush = true }; System.Console.SetOut(dbg); new ApplicationLoggerFactory(new NullEventLogPropertiesListener(), new ServerEventLoggersFactory()).Create("dbg"); //DBG
         using var run = new RouteRun(_root, RoutingModes.KFI, new NoUnlock());
 
@@ -63,6 +62,7 @@ public sealed class RouteTests : IDisposable
         Assert.NotNull(run.RouteContext.BatchContext);
         await run.RouteBatch();
 
+        foreach (var f in Directory.GetFiles(_root, "*", SearchOption.AllDirectories)) File.AppendAllText("/tmp/h10r/log.txt", "FILE " + f + " " + new FileInfo(f).Length + "\n"); //DBG
         var output = Assert.Single(Directory.GetFiles(run.Output, "*", SearchOption.AllDirectories));
         Assert.Equal("ACC-7731.tif", Path.GetFileName(output));
         Assert.Empty(Directory.GetFiles(run.Input));
@@ -148,7 +148,15 @@ public sealed class RouteTests : IDisposable
 
             var kfi = new KfiConfiguration { Name = "Invoice" };
             kfi.Meta.Uid = Guid.NewGuid().ToString("D");
-            kfi.Fields.Add(new KfiFieldConfiguration { Name = "Account", DefaultValue = "<S6>" });
+            // The key field takes the import file name (<<S6>>) without its extension.
+            kfi.Fields.Add(new KfiFieldConfiguration
+            {
+                Name = "Account",
+                ChecksumValidation = ChecksumValidationTypes.None,
+                PrefixCharacters = "<<S6>>",
+                UseOutputReplaceRegex = true,
+                OutputReplaceRegex = [@"\.tif$", ""],
+            });
             Route = new RouteConfiguration
             {
                 Name = "Invoices",
@@ -161,7 +169,7 @@ public sealed class RouteTests : IDisposable
             };
             Route.Kfi = new NamedObjectReference<KfiConfiguration> { Name = kfi.Name, Uid = kfi.Meta.Uid };
             Route.RoutingRules[0].TargetPath = new PathSetting(Output) { Value = Output };
-            Route.RoutingRules[0].BaseFileName = "<Account>";
+            Route.RoutingRules[0].BaseFileName = "<<F1>>";
             app_context.AppConfig = new ApplicationConfiguration();
             app_context.AppConfig.Kfis.Add(kfi);
             app_context.AppConfig.Routes.Add(Route);
@@ -175,8 +183,9 @@ public sealed class RouteTests : IDisposable
             _owned.Add(scope);
             var provider = scope.ServiceProvider;
 
-            var metrics = new RouteServerMetrics();
-            metrics.Routes.Add(Route.Name, new RouteMetrics(Route.Name));
+            // The route service's metrics for the configured routes (a route and its rules).
+            var metrics = (RouteServerMetrics)typeof(RouteService).GetMethod("BuildServerMetrics", BindingFlags.Static | BindingFlags.NonPublic)!
+                .Invoke(null, [app_context.AppConfig.Routes])!;
             var server_context = new RouteServerContext(metrics);
             _owned.Add(server_context);
             var kfi_sessions = new PriraTor.Kfis.Session.KfiSessions();

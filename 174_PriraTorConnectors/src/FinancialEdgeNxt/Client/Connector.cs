@@ -207,7 +207,7 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Client
     #endregion // ILifetimeManager Implementation
     #region IConnectionTestFeature Implementation
 
-    public async Task<(bool Success, string Message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+    public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
     {
       try {
         var accounts_payable_client = CreateAccountsPayableClient(context, connection_settings);

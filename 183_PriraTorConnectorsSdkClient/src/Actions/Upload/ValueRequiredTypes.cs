@@ -55,5 +55,11 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         RequireIfIncluded = Optional,
         // Issue 14 (Office 365 Outlook 107): names the connector uses.
         DEFAULT_VALUE_ONLY = Optional,
+        // The Authority Altitude connector (202): required when uploading; Custom where the purchases connector (247) has Yes.
+        Uploading = UserMandatory,
+        Custom = UserMandatory,
+        // The Financial Edge NXT connector (174): a value the user must give; any value (none required).
+        RequireNonNullOrEmpty = UserMandatory,
+        All = Optional,
     }
 }

@@ -10,7 +10,11 @@ internal static class FieldSetDefinitionMapper
     /// </summary>
     public static FieldSetDefinition Map(PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts.FieldSetDefinition input)
     {
-        var field_set = new FieldSetDefinition(input.Name, input.IsUserCustom);
+        var field_set = new FieldSetDefinition(input.Name, input.IsUserCustom)
+        {
+            // A field set made from a template (a line item) keeps the template's name, which connectors check.
+            TemplateName = input.TemplateName,
+        };
 
         PriraTor.ConnectorHost.Shared.ConnectorHostServices.Mappers.FieldSetDefinitionMapper.MapTo(
             input,

@@ -29,6 +29,14 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Lookup
 		/// <summary>
 		/// Success form: Errors stays null.
 		/// </summary>
+		/// <summary>
+		/// The values found (status Ok), as the Financial Edge NXT connector (249) answers.
+		/// </summary>
+		public LookupValuesResult(IEnumerable<ILookupValue>? values)
+			: this(StatusCodes.Ok, values, null)
+		{
+		}
+
 		public LookupValuesResult(StatusCodes status, IEnumerable<ILookupValue>? values)
 			: this(status, values, null)
 		{				

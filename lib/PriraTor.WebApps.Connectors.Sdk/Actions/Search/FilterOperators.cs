@@ -9,5 +9,7 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
         Contains,
         StartsWith,
         EndsWith,
+        // The Financial Edge NXT connector (249) offers a partial match under this name.
+        Like = Contains,
     }
 }

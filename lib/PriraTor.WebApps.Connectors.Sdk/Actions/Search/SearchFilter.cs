@@ -33,5 +33,8 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
 		/// Optional value to use for filtering.
 		/// </summary>
 		public string? Value { get; set; }
+
+		/// <summary>The searched text under the name the Financial Edge NXT connector (249) reads: the Value.</summary>
+		public string? Term { get => Value; set => Value = value; }
 	}
 }

@@ -41,6 +41,15 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
 		}
 
 		/// <summary>
+		/// Nodes found under the search's parameters (the Financial Edge NXT connector, 249).
+		/// </summary>
+		public SearchNodesResult(StatusCodes status, IEnumerable<ISearchNode>? nodes, SearchResultsParameter? parameters)
+			: this(status, null, nodes, null)
+		{
+			Parameters = parameters;
+		}
+
+		/// <summary>
 		/// Private so that every public form sets only the members that fit its case.
 		/// </summary>
 		private SearchNodesResult(StatusCodes status, IEnumerable<NodeProperty>? display_properties, IEnumerable<ISearchNode>? nodes, IEnumerable<string>? errors)
@@ -60,5 +69,10 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
 		/// Nodes which matched the search filters.
 		/// </summary>		
 		public IEnumerable<ISearchNode>? Nodes { get; set; }
+
+		/// <summary>
+		/// The parameters the search ran with (the most results it asked for).
+		/// </summary>
+		public SearchResultsParameter? Parameters { get; set; }
 	}
 }

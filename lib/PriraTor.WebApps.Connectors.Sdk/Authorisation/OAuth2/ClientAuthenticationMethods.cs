@@ -12,5 +12,7 @@ namespace PriraTor.WebApps.Connectors.Sdk.Authorisation.OAuth2
         Header,
         /// <summary>In the form body, with the user's details.</summary>
         PsuInfoInBody,
+        // The Financial Edge NXT connector (249): the client's id and secret in the token request's body.
+        ClientSecretPost = Body,
     }
 }

@@ -6,7 +6,7 @@ namespace PriraTor.Connectors.Shared.Core.Cache
     /// A keyed registry of typed caches. It is not thread-safe, and every key-based operation
     /// except Add and GetCache throws KeyNotFoundException for an unknown key.
     /// </summary>
-    internal class CacheManager
+    public class CacheManager
     {
         Dictionary<string, ICacheProvider> _caches = new Dictionary<string, ICacheProvider>();
 

@@ -4,7 +4,7 @@ namespace PriraTor.Connectors.Shared.Core.Cache;
 /// Time-based cache state. HasExpired also holds when nothing has been cached yet, so the first
 /// read always fills the cache.
 /// </summary>
-internal interface ICacheProvider
+public interface ICacheProvider
 {
   /// <summary>
   /// Gets or sets the lifetime that the cached data is considered valid.
@@ -42,7 +42,7 @@ internal interface ICacheProvider
   DateTime? LastUpdated { get; }
 }
 
-internal interface ICacheProvider<T> : ICacheProvider
+public interface ICacheProvider<T> : ICacheProvider
 {
   /// <summary>
   /// Gets or sets the readonly list of cached objects

@@ -203,7 +203,7 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Client.Actions
                     // cache all addresses of the vendor
                     if (!client.Session.Cache.Contains($"Addresses{vendor_id}"))
                     {
-                        var cache = new Shared.Core.Cache.MemoryCache<Blackbaud.SkyApi.AccountsPayable.VendorAddress>()
+                        var cache = new Connectors.Shared.Core.Cache.MemoryCache<Blackbaud.SkyApi.AccountsPayable.VendorAddress>()
                         {
                             Items = CollectionUtil.GetAll((offset, limit) =>
                             {
@@ -289,7 +289,7 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Client.Actions
             {
                 // A bad property name is logged and gives null instead of failing the whole list.
                 // The slash is the separator between nested property names.
-                property_value = new Shared.Core.InstancePropertyReader(property_name, new char[] { '/' }, false).ReadValue(input_object);
+                property_value = new Connectors.Shared.Core.InstancePropertyReader(property_name, new char[] { '/' }, false).ReadValue(input_object);
             }
             catch (Exception ex)
             {

@@ -8,6 +8,7 @@ using PriraTor.Connectors.FinancialEdgeNxt.SkyApi;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Client.Actions.Upload;
+using PriraTor.Connectors.Sdk.Core;
 using Microsoft.Extensions.Logging;
 
 namespace PriraTor.Connectors.FinancialEdgeNxt.Client.Actions;
@@ -238,7 +239,7 @@ internal class PurchaseInvoiceAttachmentUpload :
 
       var fileinfo = new FileInfo(document_path);
       // The MIME type comes only from the file extension and is not taken from the content.
-      string mimeType = Shared.Core.IO.Windows.MimeTypeMapper.Instance.QueryMimeType(fileinfo.Extension);
+      string mimeType = Connectors.Shared.Core.IO.Windows.MimeTypeMapper.Instance.QueryMimeType(fileinfo.Extension);
 
       // Create and upload attachment.
       await PostAttachmentAsync(

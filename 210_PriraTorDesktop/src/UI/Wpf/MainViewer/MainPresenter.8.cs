@@ -29,7 +29,6 @@ using PriraTor.Core.Settings.Models.Extensions;
 using PriraTor.Core.Variables;
 using PriraTor.Core.Xml;
 using PriraTor.Desktop.Common;
-using PriraTor.Desktop.Environment;
 using PriraTor.Desktop.Imaging.DocumentPropertyProviders;
 using PriraTor.Desktop.Jobs;
 using PriraTor.Desktop.Jobs.Documents.DocumentPropertyProviders;

@@ -48,6 +48,9 @@ public class Connector : IConnector
   public string DisplayName { get; } = "Financial Edge NXT";
   public string Description { get; } = "Financial Edge NXT connector";
 
+  /// <summary>The failures the actions report (SearchProviderBase tracks them here).</summary>
+  public PriraTor.Utilities.ConnectorTelemetry Telemetry { get; } = new();
+
   #endregion Properties
 
   #region Methods

@@ -130,6 +130,11 @@ namespace PriraTor.Connectors.Sdk.Core
         NotVisible = Custom,
         MetadataField = Custom,
         Mandatory = Custom,
+        // The Authority Altitude connector (202): the path of the index file.
+        IndexFile = DocumentUri,
+        // The Financial Edge NXT connector (174): the created record's id.
+        DatabaseField = DocumentId,
+        Individual = DocumentId,
     }
 
     /// <summary>

@@ -3,7 +3,6 @@ using PriraTor.Core.Integrations;
 using PriraTor.Core.LineItems;
 using PriraTor.Desktop.Common;
 using PriraTor.Configuration;
-using PriraTor.Desktop.Environment;
 using PriraTor.Desktop.Integrations;
 using PriraTor.Desktop.Logging;
 using PriraTor.Desktop.LineItems;
