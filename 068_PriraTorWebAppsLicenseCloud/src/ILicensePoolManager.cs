@@ -1,4 +1,4 @@
-namespace PriraTor.WebApps.License.Cloud
+namespace PriraTor.WebApps.License
 {
     /// <summary>
     /// Hands a newly loaded licence on to the quota pools (implemented by LicensePoolManager, called by LicenseCloudService

@@ -30,5 +30,11 @@ public enum ScannerResult
     /// <summary>
     /// Paper double feed detected
     /// </summary>
-    PaperDoubleFeed = 4
+    PaperDoubleFeed = 4,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    AdfAFed = 5,
+    AdfBFed = 6,
+    Failure = ScannerError,
+    None = 7,
 }

@@ -13,5 +13,8 @@ namespace PriraTor.Licensing.Models
         Recognition = 5,
         // Names Core (110) uses; new members.
         Professional = Pro,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        LiteLicense = Lite,
     }
 }

@@ -20,5 +20,11 @@ namespace PriraTor.Licensing.Models
         LICENSE_FILE = 9,
         Ltd = 10,
         Svr = 11,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Development = 12,
+        Server = Svr,
+        Standard = 13,
+        Trial = Evaluation,
     }
 }

@@ -15,5 +15,8 @@ namespace PriraTor.Documents
         PageModel = 1,
         // Names Core (110) uses; new members.
         Unspecified = 2,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        None = Unspecified,
     }
 }

@@ -30,5 +30,13 @@ namespace PriraTor.Documents
         NotApplicable = 5,
         Overwrite = Replace,
         Prepend = 7,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AddNewPage = 8,
+        AppendNow = Append,
+        AppendOnly = 10,
+        InsertNow = Insert,
+        New = 9,
+        ReplaceNow = Replace,
     }
 }

@@ -30,5 +30,21 @@ namespace PriraTor.Documents
         WorkflowTask = 6,
         // Members Core uses (added for the build).
         WorkingForm,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Automatic = 8,
+        ExchangeRepository = 9,
+        ExistingFile = 10,
+        File = ImportFile,
+        FileOrFolder = 11,
+        Folder = ImportFolder,
+        Import = 12,
+        ImportImages = 13,
+        KFI = 14,
+        MultipleCaptureMobile = 15,
+        OpenFile = 16,
+        Scanned = Scan,
+        Scanner = Scan,
+        Scanning = Scan,
     }
 }

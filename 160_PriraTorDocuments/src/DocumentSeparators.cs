@@ -49,5 +49,13 @@ namespace PriraTor.Documents
         FixedExceptionSeparator = 16,
         Full = 17,
         Rejected = 18,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        EndOfDocument = 19,
+        NotSeparator = None,
+        Other = 20,
+        SeparatorPage = 21,
+        SeparatorPageColour = 22,
+        StartOfDocument = 23,
     }
 }

@@ -55,5 +55,11 @@ namespace PriraTor.Documents
         Kfi = 17,
         LastLocation = 18,
         LocalBatchRerun = 19,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ImportFile = ImportFiles,
+        ImportFolder = 20,
+        Imported = ImportedFile,
+        Recovery = 21,
     }
 }

@@ -33,5 +33,9 @@ namespace PriraTor.Documents
         RejectedDocument = 10,
         SearchablePdf = 11,
         Separator = 12,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ColourSeparator = 13,
+        Single = 14,
     }
 }

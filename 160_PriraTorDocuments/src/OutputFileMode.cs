@@ -19,5 +19,12 @@ namespace PriraTor.Documents
         Prepend = 2,
         // Names Core (110) uses; new members.
         Copy = 3,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        CopyMove = 4,
+        Create = 5,
+        Direct = 6,
+        MoveCopy = 7,
+        Standard = 8,
     }
 }

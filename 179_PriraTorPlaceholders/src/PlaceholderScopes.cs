@@ -53,5 +53,10 @@ namespace PriraTor.Placeholders
         Page = 16777216,
         Script = 33554432,
         Scripting = 67108864,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Input = 134217728,
+        Prohibited = 268435456,
+        SystemItem = 536870912,
     }
 }

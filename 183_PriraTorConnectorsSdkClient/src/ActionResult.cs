@@ -124,6 +124,11 @@ namespace PriraTor.Connectors.Sdk.Client
         CannotConnect = Error,
         TransactionFailed = Error,
         Reconnect = Retry,
+        // The Xero connector (138).
+        Completed = UserAccepted,
+        Succeeded = UserAccepted,
+        Terminate = Error,
+        Unchanged = UserCancelled,
     }
 
     /// <summary>

@@ -114,5 +114,12 @@ namespace PriraTor.Connectors.Sdk.Service
         SessionExpired = Unauthorised,
         AccessDenied = Forbidden,
         GenericConnectorError = Error,
+        // The Xero connector (138).
+        ValidationFailed = Error,
+        // Names the SharePoint 2016 library (199) maps its connect failures to: 403, 401, 503, any other failure.
+        LogonFailed = Forbidden,
+        LogonDenied = Unauthorised,
+        ConnectionDropped = ServiceUnavailable,
+        LogonFatalError = Error,
     }
 }

@@ -32,5 +32,8 @@ namespace PriraTor.Connectors.Sdk.Service
         PositiveInteger = PositiveIntegerValidation,
         // The Financial Edge NXT connector (174): a whole number.
         TextIsNumeric = IntegerValidation,
+        // The Xero connector (138).
+        Integer0Plus = PositiveIntegerValidation,
+        Mandatory = NoValidation,
     }
 }

@@ -29,6 +29,10 @@ public enum FieldErrorCodes
     ValueErasedDueToFilter = 23,
     WrongNumberOfMarks = 24,
     ZeroResults = 25,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    FieldCommandReturnedNoResult = 26,
+    FieldValueFailedListMatch = 27,
 }
 
 public enum GroupErrorCodes

@@ -47,4 +47,9 @@ public enum AutoCompleteDateStatus
     // Names Core (110) uses; new members (an alias where the name means a member above).
     AlreadyMatches = 3,
     Success = Succeeded,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    CompletedOk = Succeeded,
+    FailedToParse = Failed,
+    NotApplied = Unmodified,
 }

@@ -15,6 +15,13 @@ public class StreamHelper
 
     public bool SetStreamToBeDeletedOnClose(FileStream file_stream)
     {
+        // The handle's delete disposition is a Windows call (added for the build): elsewhere (the
+        // server here) the callers' fallback, truncating and then deleting the file, removes it.
+        if (!OperatingSystem.IsWindows())
+        {
+            return false;
+        }
+
         // File deletion will occur when all handles to a file are closed.
         // Although we have so far prevented write / delete, there will be
         // an existing read handle to the source file.

@@ -6,6 +6,9 @@ namespace PriraTor.Drawing
     {
         Inches,
         Millimeters,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Millimetres = Millimeters,
     }
 
     /// <summary>

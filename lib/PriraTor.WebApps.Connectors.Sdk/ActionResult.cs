@@ -13,6 +13,8 @@ namespace PriraTor.WebApps.Connectors.Sdk
 		/// A null or empty message leaves Errors null rather than holding a blank entry, so callers
 		/// can treat a null Errors as "no errors".
 		/// </summary>
+		// Preferred where the message is a null literal (the Xero connector, 138, passes null).
+		[System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
 		public ActionResult(StatusCodes status_code, string? error_message = null)
 			:this(status_code, SingleOrNullErrorMessages(error_message))
 		{			

@@ -23,5 +23,10 @@ namespace PriraTor.WebApps.Connectors.Sdk
         string CheckedValue { get; }
 
         string UncheckedValue { get; }
+
+        /// <summary>
+        /// When the setting is shown, or null when it always is.
+        /// </summary>
+        SettingVisibilityRule VisibilityRule { get; }
     }
 }

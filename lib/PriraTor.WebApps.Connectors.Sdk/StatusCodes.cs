@@ -21,5 +21,11 @@ namespace PriraTor.WebApps.Connectors.Sdk
         Exception = Unexpected,
         UnexpectedError = Unexpected,
         NotAuthorised = 6,
+        // The Xero connector (138).
+        ValidationFailed = Error,
+        InvalidAuthorisation = NotAuthorised,
+        Unauthorised = NotAuthorised,
+        AccessDenied = NotAuthorised,
+        Failed = Error,
     }
 }

@@ -17,5 +17,7 @@ namespace PriraTor.WebApps.Connectors.Sdk
         PositiveDecimal = 8,
         // The Financial Edge NXT connector (249) marks a value it needs (no format check here).
         Required = None,
+        // The Xero connector (138).
+        IsInteger = Integer,
     }
 }

@@ -2,7 +2,7 @@
 // the members that the project's PDF layer calls. The licence check stays in force: SetLicense
 // accepts no licence, as the real library does when it can't load a valid one. Past it, images
 // are held as 32-bit ARGB pixels in memory; TIFF reading and writing are handed on to LibTiff.NET,
-// JPEG writing to LibJpeg.NET.
+// JPEG writing to LibJpeg.NET, PNG reading and writing to BigGustave; ICO files are written with PNG pages.
 using System;
 using System.IO;
 using System.Linq;
@@ -106,11 +106,19 @@ namespace Aspose.Imaging
 
     public abstract class Image : IDisposable
     {
-        /// <summary>Reads a TIFF image (all that the project's code loads here).</summary>
+        /// <summary>Reads a PNG image (handed on to BigGustave) or else a TIFF image.</summary>
         public static Image Load(Stream stream)
         {
+            if (FileFormats.Png.PngCodec.IsPng(stream))
+                return FileFormats.Png.PngCodec.Read(stream);
             return FileFormats.Tiff.TiffImage.Read(stream);
         }
+
+        public abstract void Resize(int width, int height, ResizeType type);
+
+        public abstract void Save(Stream stream);
+
+        public abstract void Save(Stream stream, ImageOptionsBase options);
 
         public static Image Create(ImageOptionsBase options, int width, int height)
         {
@@ -166,7 +174,7 @@ namespace Aspose.Imaging
             Height = r.Height;
         }
 
-        public void Resize(int width, int height, ResizeType type)
+        public override void Resize(int width, int height, ResizeType type)
         {
             var resized = new int[width * height];
             for (int y = 0; y < height; y++)
@@ -237,16 +245,19 @@ namespace Aspose.Imaging
         }
 
         /// <summary>Writes the image with the options it was loaded with.</summary>
-        public void Save(Stream stream) => Save(stream, GetOriginalOptions());
+        public override void Save(Stream stream) => Save(stream, GetOriginalOptions());
 
         /// <summary>
-        /// Writes a TIFF (TiffOptions: CCITT G4 for one bit per pixel, else 8-bit grey or RGB with the
+        /// Writes a PNG (PngOptions), a TIFF (TiffOptions: CCITT G4 for one bit per pixel, else 8-bit grey or RGB with the
         /// compression asked for) or a JPEG (JpegOptions). The stream is left open.
         /// </summary>
-        public void Save(Stream stream, ImageOptionsBase options)
+        public override void Save(Stream stream, ImageOptionsBase options)
         {
             switch (options)
             {
+                case ImageOptions.PngOptions png:
+                    FileFormats.Png.PngCodec.Write(this, png, stream);
+                    break;
                 case ImageOptions.TiffOptions tiff:
                     FileFormats.Tiff.TiffWriter.Write(this, tiff, stream);
                     break;
@@ -535,6 +546,16 @@ namespace Aspose.Imaging.ImageOptions
         public TiffOptions Clone() => (TiffOptions)MemberwiseClone();
     }
 
+    public class PngOptions : ImageOptionsBase
+    {
+        public FileFormats.Png.PngColorType ColorType { get; set; } = FileFormats.Png.PngColorType.TruecolorWithAlpha;
+    }
+
+    /// <summary>Options of an ICO file; its pages are written as PNG images.</summary>
+    public class IcoOptions : ImageOptionsBase
+    {
+    }
+
     public class JpegOptions : ImageOptionsBase
     {
         public JpegCompressionColorMode ColorType { get; set; }
@@ -542,5 +563,137 @@ namespace Aspose.Imaging.ImageOptions
         public int Quality { get; set; } = 75;
         public ResolutionSetting ResolutionSettings { get; set; }
         public ResolutionUnit ResolutionUnit { get; set; }
+    }
+}
+
+namespace Aspose.Imaging.FileFormats.Png
+{
+    public enum PngColorType
+    {
+        Grayscale,
+        Truecolor,
+        TruecolorWithAlpha
+    }
+
+    /// <summary>PNG reading and writing, handed on to BigGustave.</summary>
+    internal static class PngCodec
+    {
+        private static readonly byte[] Signature = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
+
+        public static bool IsPng(Stream stream)
+        {
+            if (!stream.CanSeek)
+                return false;
+            var start = stream.Position;
+            var head = new byte[Signature.Length];
+            int read = 0, n;
+            while (read < head.Length && (n = stream.Read(head, read, head.Length - read)) > 0)
+                read += n;
+            stream.Position = start;
+            return read == head.Length && head.SequenceEqual(Signature);
+        }
+
+        public static RasterImage Read(Stream stream)
+        {
+            var png = BigGustave.Png.Open(stream);
+            var argb = new int[png.Width * png.Height];
+            for (int y = 0; y < png.Height; y++)
+                for (int x = 0; x < png.Width; x++)
+                {
+                    var p = png.GetPixel(x, y);
+                    argb[y * png.Width + x] = Color.FromArgb(p.A, p.R, p.G, p.B).ToArgb();
+                }
+            return new RasterImage(png.Width, png.Height, argb, new ImageOptions.PngOptions());
+        }
+
+        public static void Write(RasterImage image, ImageOptions.PngOptions options, Stream stream)
+        {
+            bool alpha = options.ColorType == PngColorType.TruecolorWithAlpha;
+            var builder = BigGustave.PngBuilder.Create(image.Width, image.Height, alpha);
+            for (int y = 0; y < image.Height; y++)
+                for (int x = 0; x < image.Width; x++)
+                {
+                    var c = Color.FromArgb(image.Pixels[y * image.Width + x]);
+                    if (options.ColorType == PngColorType.Grayscale)
+                    {
+                        var g = (byte)RasterImage.Grey(c.ToArgb());
+                        builder.SetPixel(new BigGustave.Pixel(g, g, g, 255, false), x, y);
+                    }
+                    else
+                        builder.SetPixel(new BigGustave.Pixel(c.R, c.G, c.B, alpha ? c.A : (byte)255, false), x, y);
+                }
+            builder.Save(stream);
+        }
+    }
+}
+
+namespace Aspose.Imaging.FileFormats.Ico
+{
+    using System.Collections.Generic;
+    using Aspose.Imaging.ImageOptions;
+
+    /// <summary>
+    /// A multi-size icon: the image it is made from and the pages added to it, each written into the ICO
+    /// file as a PNG image (sizes up to 256 pixels).
+    /// </summary>
+    public class IcoImage : Image
+    {
+        private readonly List<Image> _pages = new List<Image>();
+
+        public IcoImage(Image image, IcoOptions options)
+        {
+            _pages.Add(image);
+        }
+
+        public void AddPage(Image page)
+        {
+            _pages.Add(page);
+        }
+
+        public override void Resize(int width, int height, ResizeType type)
+        {
+            foreach (var page in _pages)
+                page.Resize(width, height, type);
+        }
+
+        public override void Save(Stream stream, ImageOptionsBase options) => Save(stream);
+
+        public override void Save(Stream stream)
+        {
+            var images = new List<(RasterImage Page, byte[] Png)>();
+            foreach (var page in _pages)
+            {
+                var raster = (RasterImage)page;
+                using var png = new MemoryStream();
+                raster.Save(png, new PngOptions { ColorType = Png.PngColorType.TruecolorWithAlpha });
+                images.Add((raster, png.ToArray()));
+            }
+
+            using var writer = new BinaryWriter(stream, System.Text.Encoding.ASCII, leaveOpen: true);
+            writer.Write((ushort)0);
+            writer.Write((ushort)1);
+            writer.Write((ushort)images.Count);
+            int offset = 6 + 16 * images.Count;
+            foreach (var (page, png) in images)
+            {
+                writer.Write((byte)(page.Width >= 256 ? 0 : page.Width));
+                writer.Write((byte)(page.Height >= 256 ? 0 : page.Height));
+                writer.Write((byte)0);
+                writer.Write((byte)0);
+                writer.Write((ushort)1);
+                writer.Write((ushort)32);
+                writer.Write(png.Length);
+                writer.Write(offset);
+                offset += png.Length;
+            }
+            foreach (var (_, png) in images)
+                writer.Write(png);
+        }
+
+        public override void Dispose()
+        {
+            foreach (var page in _pages)
+                page.Dispose();
+        }
     }
 }

@@ -69,7 +69,7 @@ namespace Xero.NetStandard.OAuth2.Client
             }
             else if (raw_body != null)
             {
-                request.AddParameter(new BodyParameter(raw_body, "application/octet-stream"));
+                request.AddBody(raw_body, ContentType.Binary);
             }
             InterceptRequest(request);
 
@@ -158,6 +158,10 @@ namespace Xero.NetStandard.OAuth2.Api
         public Task<BankTransactions> CreateBankTransactionsAsync(string accessToken, string xeroTenantId, BankTransactions bankTransactions, bool? summarizeErrors = null, int? unitdp = null) =>
             _client.CallAsync<BankTransactions>(_configuration, Method.Put, "BankTransactions", accessToken, xeroTenantId,
                 [("summarizeErrors", summarizeErrors?.ToString().ToLowerInvariant()), ("unitdp", Page(unitdp))], bankTransactions);
+
+        public Task<Contacts> CreateContactsAsync(string accessToken, string xeroTenantId, Contacts contacts, bool? summarizeErrors = null) =>
+            _client.CallAsync<Contacts>(_configuration, Method.Put, "Contacts", accessToken, xeroTenantId,
+                [("summarizeErrors", summarizeErrors?.ToString().ToLowerInvariant())], contacts);
 
         public Task<Payments> CreatePaymentAsync(string accessToken, string xeroTenantId, Payment payment) =>
             _client.CallAsync<Payments>(_configuration, Method.Put, "Payments", accessToken, xeroTenantId, null, payment);

@@ -54,6 +54,10 @@ namespace Xero.NetStandard.OAuth2.Model.Accounting
         public string TaxNumber { get; set; }
         public bool? IsSupplier { get; set; }
         public bool? IsCustomer { get; set; }
+        public string SalesDefaultAccountCode { get; set; }
+        public string PurchasesDefaultAccountCode { get; set; }
+        public string AccountsReceivableTaxType { get; set; }
+        public string AccountsPayableTaxType { get; set; }
     }
 
     public class Currency

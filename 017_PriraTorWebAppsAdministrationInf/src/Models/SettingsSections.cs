@@ -56,7 +56,18 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
     /// </summary>
     public class AuthenticationSettings
     {
-        public string Provider { get; set; }
+        /// <summary>
+        /// The sign-in providers the administration API (016) chooses between; the account API (012)
+        /// lets local users change their password only under LocalUsers.
+        /// </summary>
+        public enum AuthenticationProviders
+        {
+            LocalUsers,
+            ActiveDirectory,
+            Azure
+        }
+
+        public AuthenticationProviders Provider { get; set; }
 
         public string ServerAddress { get; set; }
 
@@ -210,7 +221,7 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Permissions
     /// </summary>
     public class AdminUserPermissionSettings
     {
-        public Authorization.PermissionService.PermissionModel OtherAdminUsers { get; set; } = new();
+        public Pages.PermissionModel OtherAdminUsers { get; set; } = new();
 
         public List<AdminUserPermissions> OtherAdminUserAccess { get; set; } = new List<AdminUserPermissions>();
     }

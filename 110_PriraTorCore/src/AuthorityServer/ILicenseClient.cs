@@ -31,5 +31,8 @@ namespace PriraTor.Core.AuthorityServer
         None = 0,
         SettingsFile = 1,
         ConcurrentLicense = 2,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Concurrent = ConcurrentLicense,
     }
 }

@@ -9,4 +9,9 @@ public enum LicenseValidationResults
     Invalid,
     Valid,
     ExitApplication,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Cancelled = 4,
+    Failed = Invalid,
+    Success = Valid,
 }

@@ -7,5 +7,12 @@ public enum PropertyBrowseButtons
 {
     CustomBrowseButton = 0,
     FileBrowseButton = 1,
-    FolderBrowseButton = 2
+    FolderBrowseButton = 2,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Custom = CustomBrowseButton,
+    File = FileBrowseButton,
+    Folder = FolderBrowseButton,
+    FolderBrowse = FolderBrowseButton,
+    None = 3,
 }

@@ -12,5 +12,19 @@ namespace PriraTor.Core.Common
         TextWithBrowseButtonPropertyEditor = 4,
         CheckBoxPropertyEditor = 5,
         ButtonPropertyEditor = 6,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Browsable = TextWithBrowseButtonPropertyEditor,
+        Button = ButtonPropertyEditor,
+        CheckBox = CheckBoxPropertyEditor,
+        Combo = ComboBoxPropertyEditor,
+        ComboBox = ComboBoxPropertyEditor,
+        Label = 7,
+        Lookup = 8,
+        None = UndefinedPropertyEditor,
+        Password = PasswordPropertyEditor,
+        Text = TextBoxPropertyEditor,
+        TextBox = TextBoxPropertyEditor,
+        TextBoxWithBrowseButton = TextWithBrowseButtonPropertyEditor,
     }
 }

@@ -17,6 +17,11 @@ namespace PriraTor.Core.Common
         SW_SHOWMINNOACTIVE = 7,
         SW_SHOWNA = 8,
         SW_RESTORE = 9,
-        SW_SHOWDEFAULT = 10
+        SW_SHOWDEFAULT = 10,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Minimized = SW_SHOWMINIMIZED,
+        NoShow = SW_HIDE,
+        Normal = SW_SHOWNORMAL,
     }
 }

@@ -7,5 +7,8 @@ public enum PathComparisonResults
     /// </summary>
     Different = -1,
     Equal = 0,
-    Child = 1
+    Child = 1,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    SourceIsWithinTarget = Child,
 }

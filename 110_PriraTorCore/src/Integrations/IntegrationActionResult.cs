@@ -10,4 +10,7 @@ public enum IntegrationActionResult
     UserAccepted,
     UserCancelled,
     Unauthorised,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Failed = Error,
 }

@@ -20,4 +20,23 @@ public enum IntegrationFilters
     DataSourceProvider = SupportsDataSourceLookup,
     DataSourceLookupProvider = SupportsDataSourceLookup,
     SupportsAny = SupportsImportDocument | SupportsImportDocuments | SupportsOutputDocument | SupportsKfiBrowsing | SupportsKfiValidation | SupportsUploadDocument | SupportsRoutingImport | SupportsRoutingOutput | SupportsDataSourceLookup,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Action = 512,
+    All = SupportsAny,
+    Browse = SupportsKfiBrowsing,
+    Data = DataSource,
+    Edrms = 1024,
+    File = SupportsImportDocument,
+    Folder = SupportsImportDocuments,
+    KfiBrowse = SupportsKfiBrowsing,
+    LicensedEdrms = 2048,
+    OutputOnly = SupportsOutputDocument,
+    Routing = SupportsRoutingImport | SupportsRoutingOutput,
+    Scanning = 4096,
+    SupportsRecognition = 8192,
+    Upload = SupportsUploadDocument,
+    UploadIntegration = SupportsUploadDocument,
+    UploadProvider = SupportsUploadDocument,
+    Validation = SupportsKfiValidation,
 }

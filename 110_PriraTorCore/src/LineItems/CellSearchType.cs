@@ -7,4 +7,9 @@ public enum CellSearchType
     None,
     List,
     Browse,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Lookup = List,
+    Numeric = 3,
+    Text = 4,
 }

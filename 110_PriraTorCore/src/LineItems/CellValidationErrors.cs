@@ -16,4 +16,8 @@ public enum CellValidationErrors
     QueryFailed = 128,
     ValueNotInLookup = 256,
     AllErrors = ComputeFailed | FailedInputRegex | FailedOutputRegex | FailedInputValidation | FailedOutputValidation | LowOcrConfidence | NeedsValidating | QueryFailed | ValueNotInLookup,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Formula = ComputeFailed,
+    LowConfidence = LowOcrConfidence,
 }

@@ -10,4 +10,8 @@ public enum CellValueSourceTypes
     ComputedText = 2,
     UserEntered = 4,
     Any = OcrText | ComputedText | UserEntered,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Manual = UserEntered,
+    UserEdition = UserEntered,
 }

@@ -15,7 +15,10 @@ public enum PdfImportColourTypes
     AutoDetect,
     Bitonal,
     Grayscale,
-    Colour
+    Colour,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Auto = AutoDetect,
 }
 
 public interface IPdfPageImportDpiRangeLimiter

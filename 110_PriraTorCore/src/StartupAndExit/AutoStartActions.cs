@@ -11,4 +11,14 @@ public enum AutoStartActions {
     RunRoute = 4,
     RunJobButton = 5,
     RunTests = 6,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Import = RunImportFolder,
+    JobButton = RunJobButton,
+    Route = RunRoute,
+    RunImportFolderJob = RunImportFolder,
+    ScanBatch = 7,
+    ShowScanForm = ShowScanTab,
+    Test = RunTests,
+    Upload = RunUpload,
 }

@@ -15,6 +15,12 @@ public enum ToolActions
     LargeOcr,
     LargeRotateOcr,
     ExtractPdfWords,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    LargeOcrInterruptible = 10,
+    Render = RenderFile,
+    Upload = UploadTask,
+    ValidateClassificationConfig = 11,
 }
 
 /// <summary>
@@ -25,5 +31,9 @@ public enum UploadCommands
     GetConnectionSettings,
     GetDefaultProperties,
     UpdateProperties,
-    UploadDocument
+    UploadDocument,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    GetDefaultUploadProperties = GetDefaultProperties,
+    UpdateUploadProperties = UpdateProperties,
 }

@@ -19,7 +19,7 @@ namespace PriraTor.Connectors.Xero.Actions
     /// Upload action that builds one invoice with a single line item from the captured header
     /// fields, creates it through the client and then attaches the scanned file to the new invoice.
     /// </summary>
-    internal class InvoiceHeaderUploadProvider : IUpload
+    internal partial class InvoiceHeaderUploadProvider : IUpload
     {
         // Header flat fields
         private static class HeaderFields

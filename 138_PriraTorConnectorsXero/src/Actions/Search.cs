@@ -18,7 +18,7 @@ namespace PriraTor.Connectors.Xero.Actions
     /// <summary>
     /// Xero SEARCH action
     /// </summary>
-    internal class Search<TSearchResult> : ISearch
+    internal partial class Search<TSearchResult> : ISearch
         where TSearchResult : class, new()
     {
         private readonly Connector _connector;

@@ -218,7 +218,7 @@ namespace PriraTor.Connectors.Xero.Client
         }
 
         /// <inheritdoc />
-        public async Task<(bool success, string error_message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+        public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
         {
             try
             {

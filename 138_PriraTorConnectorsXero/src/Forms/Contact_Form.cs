@@ -1,5 +1,10 @@
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Service;
+// The desktop SDK's types, where the service SDK's namespace is imported too.
+using ActionResult = PriraTor.Connectors.Sdk.Client.ActionResult;
+using IContext = PriraTor.Connectors.Sdk.Client.IContext;
+using ISetting = PriraTor.Connectors.Sdk.Client.ISetting;
+using ISettings = PriraTor.Connectors.Sdk.Client.ISettings;
 using PriraTor.Connectors.Sdk.UI;
 using PriraTor.Connectors.Xero.Library;
 using PriraTor.Integrations.Authentication.Abstractions.Clients;

@@ -94,6 +94,10 @@ public class XeroClient
         UploadAsync("bank transaction", async token =>
             (await _api.CreateBankTransactionsAsync(token, Tenant, new BankTransactions { _BankTransactions = [transaction] }, true, unit_decimal_places).ConfigureAwait(false))._BankTransactions.Single());
 
+    public Task<ApiResult<Contact>> CreateContactAsync(Contact contact) =>
+        UploadAsync("contact", async token =>
+            (await _api.CreateContactsAsync(token, Tenant, new Contacts { _Contacts = [contact] }, true).ConfigureAwait(false))._Contacts.Single());
+
     public Task<ApiResult<Payment>> UploadPaymentAsync(Payment payment) =>
         UploadAsync("payment", async token =>
             (await _api.CreatePaymentAsync(token, Tenant, payment).ConfigureAwait(false))._Payments.Single());

@@ -17,5 +17,8 @@ public enum ScheduleDays
     Thursday  = 8,
     Friday    = 16,
     Saturday  = 32,
-    Sunday    = 64
+    Sunday    = 64,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    None = 128,
 }

@@ -38,4 +38,7 @@ public enum ClientAuthenticationMethods
     ClientIdAndClientSecretInPostBody = ClientSecretPost,
     // The Financial Edge NXT connector (174): the client's credentials in a Basic header.
     AuthorizationHeader = ClientSecretBasic,
+    // The Xero connector (138).
+    BasicAuthorizationHeader = ClientSecretBasic,
+    HttpPostBody = ClientSecretPost,
 }

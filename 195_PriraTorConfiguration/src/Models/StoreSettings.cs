@@ -115,9 +115,9 @@ namespace PriraTor.Configuration.Models
         NotFirstDocument = 2,
 
         // Names used by callers in other files; an alias only where the name says the same member.
-        None = 3,
-        OnEachDocument = 4,
-        OnSeconaryDocuments = 5,
+        None = Never,
+        OnEachDocument = Always,
+        OnSeconaryDocuments = NotFirstDocument,
 
         // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
         LastField = 6,
@@ -2464,10 +2464,10 @@ namespace PriraTor.Configuration.Models
         Zone = 8192,
 
         // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
-        AlphaLower = 16384,
-        AlphaUpper = 32768,
-        Arithmetic = 65536,
-        None = 131072,
+        AlphaLower = Lowercase,
+        AlphaUpper = Uppercase,
+        Arithmetic = Maths,
+        None = Default,
     }
 
     public enum OcrFillingMethods
@@ -2625,10 +2625,10 @@ namespace PriraTor.Configuration.Models
         Xls_Excel = Xls,
 
         // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
-        Docx = 26,
+        Docx = DocX,
         TIFF = Tif,
         Tiff = Tif,
-        Xlsx = 27,
+        Xlsx = XlsX,
     }
 
     public enum PageOrderTypes

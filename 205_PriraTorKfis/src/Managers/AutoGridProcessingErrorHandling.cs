@@ -12,5 +12,9 @@ namespace PriraTor.Kfis.Managers
         DoNotAvoidExceptions = 3,
         Paused = 4,
         StopProcessing = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AbortProcessing = 6,
+        SendToException = 7,
     }
 }

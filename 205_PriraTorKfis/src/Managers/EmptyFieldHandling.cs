@@ -11,5 +11,8 @@ namespace PriraTor.Kfis.Managers
         // Names Core (110) uses; new members.
         LeaveEmpty = 2,
         Skip = 3,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        None = 4,
     }
 }

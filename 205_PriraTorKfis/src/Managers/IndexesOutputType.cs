@@ -11,5 +11,8 @@ namespace PriraTor.Kfis.Managers
         KfiOutputIndexFiles = 2,
         SkipOutput = 3,
         UseOutputFiles = 4,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        KfiFilesOnly = KfiOutputIndexFiles,
     }
 }

@@ -13,5 +13,10 @@ namespace PriraTor.Kfis.Managers
         Output = 4,
         PrepareIfIndexRequired = 5,
         SendToException = 6,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Delete = DeleteDocument,
+        Redirect = RedirectDocument,
+        Submit = SubmitDocument,
     }
 }

@@ -18,5 +18,14 @@ namespace PriraTor.Kfis.Managers
         ManualRedirected = ManualRedirectGridDocument,
         Redirected = RedirectDocument,
         Succeeded = 10,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Abort = Aborted,
+        Accept = 11,
+        Continue = 12,
+        Exception = 13,
+        RedirectToException = RedirectDocument,
+        RedirectToJob = 14,
+        Submit = ReadyForSubmit,
     }
 }

@@ -12,5 +12,8 @@ namespace PriraTor.Kfis.Managers
         Complete = 3,
         Ignore = 4,
         NotComplete = 5,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Accept = Complete,
     }
 }

@@ -14,5 +14,9 @@ namespace PriraTor.Kfis.Managers
         Exception = 5,
         FieldValidation = 6,
         RegistrationPointException = RegoPointException,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Manual = UserInitiated,
+        ReroutingException = Exception,
     }
 }

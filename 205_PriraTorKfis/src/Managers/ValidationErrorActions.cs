@@ -17,5 +17,8 @@ namespace PriraTor.Kfis.Managers
         ContinueToOperatorExceptions = 8,
         OpenJob = 9,
         SpecialHandling = 10,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        RedisplayKfi = 11,
     }
 }

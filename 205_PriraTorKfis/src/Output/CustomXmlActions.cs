@@ -8,5 +8,11 @@ namespace PriraTor.Kfis.Output
         CreateOnce,
         Append,
         Replace,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AppendNew = Append,
+        Create = CreateOnce,
+        CreateIfNotExists = 3,
+        OverwriteExisting = Replace,
     }
 }

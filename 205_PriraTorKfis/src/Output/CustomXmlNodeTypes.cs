@@ -13,6 +13,14 @@ namespace PriraTor.Kfis.Output
         Batch           = 1 << 1,
         Document        = 1 << 2,
         Item            = 1 << 3,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        File = FileCreation,
+        OncePerBatch = Batch,
+        OncePerDocument = Document,
+        OncePerImportSession = 16,
+        OncePerLineItem = Item,
+        OncePerPage = 32,
     }
     
     /// <summary>
@@ -27,5 +35,10 @@ namespace PriraTor.Kfis.Output
         DocumentElement = 4,
         DocType         = 5,
         Comment         = 6,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        ArrayElement = 7,
+        Doctype = DocType,
+        Schema = 8,
     }
 }

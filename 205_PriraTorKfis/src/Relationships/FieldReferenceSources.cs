@@ -27,5 +27,8 @@ namespace PriraTor.Kfis.Relationships
         FieldReferencedByTooltipMessage = 8192,
         FieldReferencedByValidationExpression = 16384,
         FieldReferencedByVisibilityExpression = 32768,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        FieldValue = 65536,
     }
 }

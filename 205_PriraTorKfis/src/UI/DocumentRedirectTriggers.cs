@@ -7,6 +7,11 @@ namespace PriraTor.Kfis.UI
     {
         UserInitiated,
         FieldException,
-        RegoPointException
+        RegoPointException,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        DataException = 3,
+        Exception = FieldException,
+        RegoException = 4,
     }
 }

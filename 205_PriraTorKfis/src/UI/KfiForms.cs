@@ -7,6 +7,12 @@ namespace PriraTor.Kfis.UI
     {
         Admin,
         Field,
-        Discovery
+        Discovery,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        DiscoveryEditor = Discovery,
+        Editor = 3,
+        FieldEditor = Field,
+        KfiEditor = Admin,
     }
 }

@@ -8,6 +8,10 @@ namespace PriraTor.Kfis.UI
         BestFit,
         FitToHeight,
         FitToWidth,
-        Cropped
+        Cropped,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        FitWidth = FitToWidth,
+        Percentage = 4,
     }
 }

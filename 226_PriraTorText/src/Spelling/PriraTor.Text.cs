@@ -23,6 +23,10 @@ namespace PriraTor.Text.Spelling
         ChangedSpelling = 7,
         Deleted = 8,
         MisSpelled = Misspelt,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Added = 9,
+        Change = Changed,
     }
 
     public class SpellingDictionary

@@ -10,5 +10,8 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions
         DateTime,
         Number,
         Text,
+        // The Xero connector (138).
+        String = Text,
+        Integer = Number,
     }
 }

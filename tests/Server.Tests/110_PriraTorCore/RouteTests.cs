@@ -19,9 +19,10 @@ namespace Server.Tests.Core;
 /// A route made for the run, routed by Core's RouteLoop from behind its licence check: the context is
 /// set up as the console start sets it up (application info, logging, the common services with the
 /// toolkit licensing proxies, settings, AppContext.Initialise, the core and routing server services),
-/// then the loop's own AcquireBatch runs for the route. No licence is loaded and the check is not
-/// called. Rendering goes through the ImagXpress face (127) over its engine stand-in, whose unlock
-/// refuses the keys Core's licensing sets.
+/// then the loop's own AcquireBatch (import) and RouteBatch (routing and output) run for the route.
+/// No licence is loaded and the check is not called. Rendering goes through the ImagXpress face (127)
+/// over its engine stand-in, whose unlock refuses the keys Core's licensing sets; a test that routes a
+/// document to the output registers toolkit licensing that sets no key, so it begins behind the unlock.
 /// </summary>
 public sealed class RouteTests : IDisposable
 {
@@ -52,40 +53,48 @@ public sealed class RouteTests : IDisposable
     [Fact]
     public async Task A_tiff_dropped_in_the_input_is_routed_by_its_kfi_and_written_to_the_output_under_its_key_field()
     {
-        var dbg = new StreamWriter("/tmp/h10r/log.txt") { AutoFlush = true }; System.Console.SetOut(dbg); new ApplicationLoggerFactory(new NullEventLogPropertiesListener(), new ServerEventLoggersFactory()).Create("dbg"); //DBG
+        // The toolkit licensing is one that sets no key: the test begins behind the engine's unlock.
         using var run = new RouteRun(_root, RoutingModes.KFI, new NoUnlock());
 
         // A one-page bitonal TIFF whose name carries the account number.
-        WriteTiff(Path.Combine(run.Input, "ACC-7731.tif"));
+        WriteTiff(Path.Combine(run.Input, "ACC-7731.tif"), 400, 200);
 
         await run.Acquire();
-        Assert.NotNull(run.RouteContext.BatchContext);
         await run.RouteBatch();
 
-        foreach (var f in Directory.GetFiles(_root, "*", SearchOption.AllDirectories)) File.AppendAllText("/tmp/h10r/log.txt", "FILE " + f + " " + new FileInfo(f).Length + "\n"); //DBG
-        var output = Assert.Single(Directory.GetFiles(run.Output, "*", SearchOption.AllDirectories));
-        Assert.Equal("ACC-7731.tif", Path.GetFileName(output));
+        // The original was moved out of the input into the batch; the KFI's key field took the
+        // import file name without its extension, the rule named the document after it and the KFI
+        // wrote its index file beside it; nothing went to the errors folder and the batch is gone.
         Assert.Empty(Directory.GetFiles(run.Input));
+        Assert.Equal(["Invoice-ACC-7731.tif", "Invoice-ACC-7731.txt"], Directory.GetFiles(run.Output).Select(Path.GetFileName).Order());
+        using (var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(Path.Combine(run.Output, "Invoice-ACC-7731.tif"), "r"))
+        {
+            Assert.Equal((400, 200, 1), (tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH)[0].ToInt(),
+                tiff.GetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH)[0].ToInt(), (int)tiff.NumberOfDirectories()));
+        }
+        var index = File.ReadAllText(Path.Combine(run.Output, "Invoice-ACC-7731.txt")).Trim().Split(',');
+        Assert.Equal(("\"Invoice-ACC-7731.tif\"", "\"ACC-7731\""), (index.First(), index.Last()));
         Assert.Empty(Directory.GetFiles(run.Errors, "*", SearchOption.AllDirectories));
+        Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(run.CommonData, "Batches")));
     }
 
-    private static void WriteTiff(string path)
+    private static void WriteTiff(string path, int width, int height)
     {
         using var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(path, "w");
-        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, 400);
-        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH, 200);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, width);
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH, height);
         tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.BITSPERSAMPLE, 1);
         tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.SAMPLESPERPIXEL, 1);
         tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PHOTOMETRIC, BitMiracle.LibTiff.Classic.Photometric.MINISWHITE);
         tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.XRESOLUTION, 200.0);
         tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.YRESOLUTION, 200.0);
         tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.RESOLUTIONUNIT, BitMiracle.LibTiff.Classic.ResUnit.INCH);
-        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.ROWSPERSTRIP, 200);
-        var row = new byte[400 / 8];
-        for (var y = 0; y < 200; y++)
+        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.ROWSPERSTRIP, height);
+        var row = new byte[(width + 7) / 8];
+        for (var y = 0; y < height; y++)
         {
             // A black bar across the middle of the page.
-            Array.Fill(row, y is >= 90 and < 110 ? (byte)0xFF : (byte)0);
+            Array.Fill(row, y >= height * 2 / 5 && y < height * 3 / 5 ? (byte)0xFF : (byte)0);
             tiff.WriteScanline(row, y);
         }
     }
@@ -130,8 +139,7 @@ public sealed class RouteTests : IDisposable
 
             // The start's own steps (RoutingConsole.Start / Initialise), up to where it loads the licence.
             ApplicationInstance.SetApplicationInfo("PriraTor", ExecutableInfo.GetCurrent());
-            Microsoft.Extensions.Logging.ILogger logger = new ApplicationLoggerFactory(new NullEventLogPropertiesListener(), new ServerEventLoggersFactory()).Create("RouteTests");
-            logger = new DbgLogger(); //DBG
+            var logger = new ApplicationLoggerFactory(new NullEventLogPropertiesListener(), new ServerEventLoggersFactory()).Create("RouteTests");
             var app_context = new AppContext { HasConsole = true, CommonDataFolder = CommonData };
             app_context.OnLoggingInitialised(logger, PriraTor.Core.AuthorityServer.AuthorityServerClientFactoryOptionsDefaults.ForServer());
             var event_notifier = new EventNotifierWithLogging(logger, new NullEventNotifier());
@@ -148,14 +156,13 @@ public sealed class RouteTests : IDisposable
 
             var kfi = new KfiConfiguration { Name = "Invoice" };
             kfi.Meta.Uid = Guid.NewGuid().ToString("D");
-            // The key field takes the import file name (<<S6>>) without its extension.
+            // The key field is filled, while empty, with the import file name without its extension.
             kfi.Fields.Add(new KfiFieldConfiguration
             {
                 Name = "Account",
                 ChecksumValidation = ChecksumValidationTypes.None,
-                PrefixCharacters = "<<S6>>",
-                UseOutputReplaceRegex = true,
-                OutputReplaceRegex = [@"\.tif$", ""],
+                ReplaceInputStringFrom = "E_M_P_T_Y",
+                ReplaceInputStringTo = "<<S6(-EXT)>>",
             });
             Route = new RouteConfiguration
             {
@@ -169,7 +176,7 @@ public sealed class RouteTests : IDisposable
             };
             Route.Kfi = new NamedObjectReference<KfiConfiguration> { Name = kfi.Name, Uid = kfi.Meta.Uid };
             Route.RoutingRules[0].TargetPath = new PathSetting(Output) { Value = Output };
-            Route.RoutingRules[0].BaseFileName = "<<F1>>";
+            Route.RoutingRules[0].BaseFileName = "Invoice-<<F1>>";
             app_context.AppConfig = new ApplicationConfiguration();
             app_context.AppConfig.Kfis.Add(kfi);
             app_context.AppConfig.Routes.Add(Route);
@@ -235,12 +242,4 @@ public sealed class RouteTests : IDisposable
 
     private static MethodInfo Private(string name) =>
         typeof(RouteLoop).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)!;
-
-    private sealed class DbgLogger : Microsoft.Extensions.Logging.ILogger //DBG
-    {
-        public IDisposable BeginScope<TState>(TState state) where TState : notnull => null!;
-        public bool IsEnabled(LogLevel level) => true;
-        public void Log<TState>(LogLevel level, EventId id, TState state, Exception? ex, Func<TState, Exception?, string> f)
-            => File.AppendAllText("/tmp/h10r/log.txt", level + " " + f(state, ex) + " " + ex + "\n");
-    }
 }

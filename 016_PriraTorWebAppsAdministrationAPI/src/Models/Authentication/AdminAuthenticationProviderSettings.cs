@@ -1,5 +1,5 @@
 using System;
-using PriraTor.WebApps.Administration.Infrastructure.Models.AuthenticationSettings;
+using static PriraTor.WebApps.Administration.Infrastructure.Models.AuthenticationSettings;
 
 namespace PriraTor.WebApps.Administration.API.Models.Authentication
 {

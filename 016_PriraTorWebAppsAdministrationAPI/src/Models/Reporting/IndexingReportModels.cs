@@ -40,7 +40,7 @@ public class IndexingReportLine
     /// The raw metadata collection is left out of JSON; only LineMetadata is sent.
     /// </summary>
     [JsonIgnore]
-    public Metadata.IMetadataCollection? MetaDataCollection { get; set; }
+    public WebApps.Metadata.IMetadataCollection? MetaDataCollection { get; set; }
     public MetadataPair[] LineMetadata { get; set; }
 }
 

@@ -391,7 +391,7 @@ namespace PriraTor.Connectors.SharePoint2016.Client
         /// Completes synchronously; the cancellation token is not observed. The created client is
         /// discarded.
         /// </summary>
-        public Task<(bool success, string error_message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+        public Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
         {
             try
             {

@@ -8,5 +8,13 @@ public enum RenderEngines
     None,
     ImagXpressImage,
     TrackerPdf,
-    ImageGearText
+    ImageGearText,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    AsposeDocument = 4,
+    ImageDocument = ImagXpressImage,
+    Images = 5,
+    Mivoza = 6,
+    PdfDocument = TrackerPdf,
+    Unknown = None,
 }

@@ -8,5 +8,8 @@ public enum BrandAnnotationsOutcome
     Unknown,
     Completed,
     Skipped,
-    Failed
+    Failed,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Branded = 4,
 }

@@ -6,5 +6,9 @@ public enum JustificationTypes
     /// HorizontalJustification is zero, the default.
     /// </summary>
     HorizontalJustification,
-    VerticalJustification
+    VerticalJustification,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Horizontal = HorizontalJustification,
+    Vertical = VerticalJustification,
 }

@@ -8,5 +8,9 @@ public enum RedactWordsOutcome
     Unknown,
     Ignored,
     Completed,
-    Failed
+    Failed,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Changed = 4,
+    Succeeded = Completed,
 }

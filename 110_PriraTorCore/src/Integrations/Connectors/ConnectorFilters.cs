@@ -18,4 +18,10 @@ public enum ConnectorFilters
     SupportsDataSourceLookup = 256,
     SupportsTableQuery = 512,
     SupportsAll = SupportsImportDocument | SupportsImportDocuments | SupportsOutputDocument | SupportsKfiBrowsing | SupportsValidateValues | SupportsUploadDocument | SupportsRoutingImport | SupportsRoutingOutput | SupportsDataSourceLookup | SupportsTableQuery,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    ImageEditAction = 1024,
+    IsOutput = 2048,
+    SupportsTableQueryAction = SupportsTableQuery,
+    TaskEnabled = 4096,
 }

@@ -13,4 +13,8 @@ public enum ConnectorSettingCategories
     ValidateValues,
     UploadDocument,
     TableQuery,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    ActionType = 9,
+    None = 10,
 }

@@ -7,4 +7,8 @@ public enum PluginActionResult
     Error,
     UserAccepted,
     UserCancelled,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    Cancelled = UserCancelled,
+    Success = UserAccepted,
 }

@@ -12,4 +12,10 @@ public enum PluginFilters
     SupportsKfiBrowsing = 4,
     SupportsUploadDocument = 8,
     SupportsAny = SupportsImportDocument | SupportsOutputDocument | SupportsKfiBrowsing | SupportsUploadDocument,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    AllowsImport = SupportsImportDocument,
+    Exclude_Actions = 16,
+    Import = SupportsImportDocument,
+    JobEditorTaskEnabled = 32,
 }

@@ -9,6 +9,11 @@ using PriraTor.Connectors.Shared.Core;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Service;
+// The desktop SDK's types, where the service SDK's namespace is imported too.
+using ActionResult = PriraTor.Connectors.Sdk.Client.ActionResult;
+using IContext = PriraTor.Connectors.Sdk.Client.IContext;
+using ISetting = PriraTor.Connectors.Sdk.Client.ISetting;
+using ISettings = PriraTor.Connectors.Sdk.Client.ISettings;
 using PriraTor.Connectors.Xero.Library;
 using Xero.NetStandard.OAuth2.Model.Accounting;
 

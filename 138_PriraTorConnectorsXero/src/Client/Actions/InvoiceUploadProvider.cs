@@ -1,6 +1,7 @@
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Client.Actions.Upload;
+using PriraTor.Connectors.Sdk.Core;
 using PriraTor.Connectors.Sdk.UI;
 using PriraTor.Connectors.Shared.Core;
 using PriraTor.Connectors.Shared.Core.Collections;

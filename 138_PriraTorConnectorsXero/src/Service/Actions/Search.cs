@@ -11,7 +11,7 @@ namespace PriraTor.Connectors.Xero.Service.Actions;
 /// filters become a query expression, and each result becomes a node with one string property per
 /// field.
 /// </summary>
-internal class Search<TSearchResult> : Sdk.Service.Actions.ISearch where TSearchResult : class, new()
+internal partial class Search<TSearchResult> : Sdk.Service.Actions.ISearch where TSearchResult : class, new()
 {
     #region Settings
 

@@ -61,5 +61,8 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         // The Financial Edge NXT connector (174): a value the user must give; any value (none required).
         RequireNonNullOrEmpty = UserMandatory,
         All = Optional,
+        // The Xero connector (138).
+        Default = Optional,
+        RequiredAtCurrentScope = UserMandatory,
     }
 }

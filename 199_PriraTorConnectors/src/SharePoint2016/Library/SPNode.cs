@@ -8,11 +8,7 @@ namespace PriraTor.Connectors.SharePoint2016.Library
     /// The SPNode represents an element within a SharePoint library.  
     ///     SPNodes are contained in SPCollections.
     /// 
-    public enum SPNodeType
-    {
-        Site, SubSite, Library, Metadata, Subject, PhysicalItem, Folder, Document,
-        List, Item
-    }
+    // SPNodeType (with these members) stands in SPNodeType.cs.
 
     /// 
     /// The SPNode class supports access to a single SharePoint library element.

@@ -9,6 +9,19 @@ namespace PriraTor.Connectors.SharePoint2016.Library
         DOCUMENTLIBRARY,
         GENERICLIST,
         FOLDER,
-        FILE
+        FILE,
+
+        // The names the browse and search callers use: the same kinds, and the older kinds of their own.
+        Site = SITE,
+        Library = DOCUMENTLIBRARY,
+        List = GENERICLIST,
+        Folder = FOLDER,
+        File = FILE,
+        Document = FILE,
+        SubSite,
+        Metadata,
+        Subject,
+        PhysicalItem,
+        Item
     }
 }

@@ -4,6 +4,10 @@ namespace PriraTor.Desktop.Settings.ImportExport
     {
         Full,
         AllItems,
-        SelectedItems
+        SelectedItems,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        AllSettings = AllItems,
+        WholeSystem = Full,
     }
 }

@@ -11,5 +11,8 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
         EndsWith,
         // The Financial Edge NXT connector (249) offers a partial match under this name.
         Like = Contains,
+        // The Xero connector (138).
+        IsEqualTo = Equals,
+        BeginsWith = StartsWith,
     }
 }

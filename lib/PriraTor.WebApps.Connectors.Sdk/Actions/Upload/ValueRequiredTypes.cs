@@ -12,5 +12,8 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Upload
         False = NotRequired,
         MandatoryByUserSelection = UserMandatory,
         AlwaysMandatory = SystemMandatory,
+        // The Xero connector (138).
+        NeverRequired = NotRequired,
+        RequiredWhenAdded = UserMandatory,
     }
 }

@@ -14,5 +14,7 @@ namespace PriraTor.WebApps.Connectors.Sdk.Authorisation.OAuth2
         PsuInfoInBody,
         // The Financial Edge NXT connector (249): the client's id and secret in the token request's body.
         ClientSecretPost = Body,
+        // The Xero connector (138): in the form body.
+        HttpPostBody = Body,
     }
 }

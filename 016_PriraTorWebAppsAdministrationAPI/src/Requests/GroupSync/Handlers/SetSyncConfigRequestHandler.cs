@@ -2,7 +2,7 @@ using AutoMapper;
 using PriraTor.WebApps.Administration.API.Models.Groups.SyncConfig;
 using PriraTor.WebApps.Administration.API.Models.Groups.SyncConfig.Azure;
 using PriraTor.WebApps.Administration.Infrastructure;
-using PriraTor.WebApps.Administration.Infrastructure.Models.AuthenticationSettings;
+using static PriraTor.WebApps.Administration.Infrastructure.Models.AuthenticationSettings;
 using PriraTor.WebApps.Administration.Infrastructure.Models.UserGroups.SyncConfig;
 using PriraTor.WebApps.Administration.Infrastructure.Models.UserGroups.SyncConfig.Azure;
 using MediatR;

@@ -11,7 +11,9 @@ using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using MediatR;
 using System.Security.Principal;
 using PriraTor.WebApps.IndexingPermissions;
+using PriraTor.WebApps.Services;
 using PriraTor.WebApps.Web.Helpers.Apps.Indexing;
+using PriraTor.WebApps.Web.Helpers.Apps.Indexing.Rules;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Pages.Handler
 {

@@ -12,7 +12,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv
     ///
     /// Only supports reading from .csv files.
     /// </summary>
-    internal class CsvReader
+    internal partial class CsvReader
     {
         private readonly ILogger _logger;
 

@@ -41,13 +41,14 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Service.Actions
         /// The client is disposed when this method returns, which happens before the returned
         /// paging task finishes, so later pages run against a disposed client.
         /// </summary>
-        protected override Task<IEnumerable<SkyApiGeneralLedger.AccountDetail>> LookupItemsAsync(IContext context, ISettings connection_settings, ClientAuthorisation client_authorisation, ISettings lookup_settings, int max_results)
+        protected override async Task<IEnumerable<SkyApiGeneralLedger.AccountDetail>> LookupItemsAsync(IContext context, ISettings connection_settings, ClientAuthorisation client_authorisation, ISettings lookup_settings, int max_results)
         {
             using (GeneralLedgerClient gl_client = Connector.CreateGeneralLedgerClient(context, connection_settings, client_authorisation))
             {
                 // Pages through SearchAccountsAsync by offset and limit until max_results items
                 // are gathered or the server runs out.
-                return CollectionUtil.GetAllAsync(async (offset, limit) =>
+                // Awaited inside the using: the client must outlive the paging.
+                return await CollectionUtil.GetAllAsync(async (offset, limit) =>
                 {
                     SkyApiGeneralLedger.ApiCollectionOfAccountDetail accounts_results = await gl_client.SearchAccountsAsync(offset, limit).ConfigureAwait(false);
                     // The server's total Count goes with each page so paging can stop when all

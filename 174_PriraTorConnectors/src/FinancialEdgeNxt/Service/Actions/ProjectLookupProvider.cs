@@ -42,13 +42,14 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Service.Actions
         /// The client is disposed when this method returns, which happens before the returned
         /// paging task finishes, so later pages run against a disposed client.
         /// </summary>
-        protected override Task<IEnumerable<SkyApiGeneralLedger.ProjectSummary>> LookupItemsAsync(IContext context, ISettings connection_settings, ClientAuthorisation client_authorisation, ISettings lookup_settings, int max_results)
+        protected override async Task<IEnumerable<SkyApiGeneralLedger.ProjectSummary>> LookupItemsAsync(IContext context, ISettings connection_settings, ClientAuthorisation client_authorisation, ISettings lookup_settings, int max_results)
         {
             using (GeneralLedgerClient gl_client = Connector.CreateGeneralLedgerClient(context, connection_settings, client_authorisation))
             {
                 // Pages through SearchProjectsAsync by offset and limit until max_results items
                 // are gathered or the server runs out.
-                return CollectionUtil.GetAllAsync(async (offset, limit) =>
+                // Awaited inside the using: the client must outlive the paging.
+                return await CollectionUtil.GetAllAsync(async (offset, limit) =>
                 {
                     SkyApiGeneralLedger.ApiCollectionOfProjectSummary projects_results = await gl_client.SearchProjectsAsync(offset, limit).ConfigureAwait(false);
                     // The server's total Count goes with each page so paging can stop when all

@@ -101,5 +101,8 @@ namespace PriraTor.Recognition.Barcode
     BarcodeTypeUnknown = UnknownBarcode,
     BarcodeTypeUpca = UPCABarcode,
     BarcodeTypeUpce = UPCEBarcode,
+
+    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    bc_None = UnknownBarcode,
   }
 }

@@ -13,6 +13,10 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
         Fields = 1,
         OMRGroups = 2,
         RegistrationPoints = 4,
-        OmitZones = 8
+        OmitZones = 8,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        DataFields = Fields,
+        RegoPoints = RegistrationPoints,
     }
 }

@@ -7,6 +7,9 @@ namespace PriraTor.Desktop.UI.Wpf.Controls
         TopRight,
         BottomLeft,
         BottomRight,
-        CustomArea
+        CustomArea,
+
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        NoZoom = None,
     }
 }

@@ -1,5 +1,6 @@
 using PriraTor.WebApps.Administration.API.Models.Indexing;
 using PriraTor.WebApps.Administration.API.Models.Users.Roles;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Sync.Azure;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

@@ -22,7 +22,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Features.Quota.Handlers
         {
             var config = new MapperConfiguration(expression =>
             {
-                expression.CreateMap<Indexing.Throughput.Queries.IPoolSummary, IndexingPoolSummary>()
+                expression.CreateMap<WebApps.Indexing.Throughput.Queries.IPoolSummary, IndexingPoolSummary>()
                     .ForMember(summary => summary.Total, exp => exp.MapFrom(summary => summary.TotalQuota))
                     .ForMember(summary => summary.Used, exp => exp.MapFrom(summary => summary.UsedQuota));
 
@@ -56,7 +56,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Features.Quota.Handlers
             return responseModels;
         }
 
-        private async Task<IEnumerable<Indexing.Throughput.Queries.IPoolSummary>> getPools(GetIndexingQuotaSummaryRequest request)
+        private async Task<IEnumerable<WebApps.Indexing.Throughput.Queries.IPoolSummary>> getPools(GetIndexingQuotaSummaryRequest request)
         {
             var pools = request.Expired ? await _facade.ExpiredPools() : await _facade.ActivePools();
 

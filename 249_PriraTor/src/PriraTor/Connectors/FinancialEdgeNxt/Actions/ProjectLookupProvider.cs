@@ -17,14 +17,13 @@ internal class ProjectLookupProvider(Connector connector) : LookupProviderBase<P
     protected override string DefaultDisplayValueFormat => "{ProjectId} - {Description}";
     protected override string DefaultOutputValueFormat => "{ProjectId}";
 
-    protected override Task<IEnumerable<ProjectSummary>> LookupItemsAsync(IContext context, ISettings connectionSettings,
+    protected override async Task<IEnumerable<ProjectSummary>> LookupItemsAsync(IContext context, ISettings connectionSettings,
         ClientAuthorisation clientAuthorisation, ISettings lookupSettings, int maxResults)
     {
         using var generalLedgerClient = Connector.CreateGeneralLedgerClient(context, connectionSettings, clientAuthorisation);
         
-        // The task is returned without awaiting, so the using declaration disposes the client when
-        // this method returns, while later pages may still be requested through it.
-        return CollectionUtil.GetAllAsync(
+        // Awaited, so the using declaration disposes the client only after the last page.
+        return await CollectionUtil.GetAllAsync(
             async (offset, limit) =>
             {
                 var response = await generalLedgerClient.SearchProjectsAsync(offset, limit).ConfigureAwait(false);

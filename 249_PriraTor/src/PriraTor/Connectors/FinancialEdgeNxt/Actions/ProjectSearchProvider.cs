@@ -36,7 +36,7 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Actions
         }
 
         /// <inheritdoc />
-        protected override Task<IEnumerable<ProjectSummary>> SearchItemsAsync(
+        protected override async Task<IEnumerable<ProjectSummary>> SearchItemsAsync(
             IContext context, ISettings connectionSettings, ClientAuthorisation clientAuthorisation,
             string searchText, int maxResults)
         {
@@ -46,7 +46,8 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Actions
             {
                 // GetAllAsync requests pages by offset and limit until the service's reported
                 // total or maxResults is reached, whichever comes first.
-                return CollectionUtil.GetAllAsync(async (offset, limit) =>
+                // Awaited inside the using: the client must outlive the paging.
+                return await CollectionUtil.GetAllAsync(async (offset, limit) =>
                 {
                     // The search text is passed to the service unchanged, so matching rules are
                     // those of the project search endpoint.

@@ -29,7 +29,7 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Actions
         }
 
         /// <inheritdoc />
-        protected override Task<IEnumerable<VendorSummary>> LookupItemsAsync(
+        protected override async Task<IEnumerable<VendorSummary>> LookupItemsAsync(
             IContext context, ISettings connectionSettings, ClientAuthorisation clientAuthorisation,
             ISettings lookupSettings, int maxResults)
         {
@@ -39,7 +39,8 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Actions
             {
                 // GetAllAsync requests pages by offset and limit until the service's reported
                 // total or maxResults is reached, whichever comes first.
-                return CollectionUtil.GetAllAsync(async (offset, limit) =>
+                // Awaited inside the using: the client must outlive the paging.
+                return await CollectionUtil.GetAllAsync(async (offset, limit) =>
                 {
                     // No search text is passed, so the lookup lists all vendors up to maxResults;
                     // lookup settings are not used.
