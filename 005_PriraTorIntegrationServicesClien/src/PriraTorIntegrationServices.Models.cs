@@ -24,6 +24,9 @@ namespace PriraTor.IntegrationServices.Client
         SERVICEUNAVAILABLE = 4,
         [System.Runtime.Serialization.EnumMember(Value = @"ERROR")]
         ERROR = 5,
+        // The names the administration API's login check (016) gives the first two outcomes.
+        Success = SUCCESS,
+        Unauthorized = UNAUTHORISED,
         // Outcomes the web app's connectors (038) report beside the ones above.
         [System.Runtime.Serialization.EnumMember(Value = @"UNSUPPORTED")]
         Unsupported = 6,

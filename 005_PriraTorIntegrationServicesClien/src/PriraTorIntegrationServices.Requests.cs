@@ -16,6 +16,10 @@ namespace PriraTor.IntegrationServices.Client
         Choice = 2,
         [System.Runtime.Serialization.EnumMember(Value = @"BOOLEAN")]
         Boolean = 3,
+        // The names the administration API's connector settings mapping (016) gives the editors above.
+        TextBox = Text,
+        Lookup = Choice,
+        CheckBox = Boolean,
     }
 
     public enum TextBoxValidations
@@ -30,6 +34,13 @@ namespace PriraTor.IntegrationServices.Client
         UpperCase = 3,
         [System.Runtime.Serialization.EnumMember(Value = @"LOWER-CASE")]
         LowerCase = 4,
+        // The checks of the connector settings (016's SettingDefinitionMapper hands them on).
+        [System.Runtime.Serialization.EnumMember(Value = @"EMAIL")]
+        Email = 5,
+        [System.Runtime.Serialization.EnumMember(Value = @"URI")]
+        Uri = 6,
+        [System.Runtime.Serialization.EnumMember(Value = @"URI-ABSOLUTE")]
+        UriAbsolute = 7,
     }
 
     public enum InteractiveAuthorisationTypes

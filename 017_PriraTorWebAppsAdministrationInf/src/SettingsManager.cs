@@ -49,9 +49,10 @@ public class SettingsManager
 
     /// <summary>
     /// Writes Cached to the settings file. sendEvent and needsServerReload are taken from callers
-    /// that tell listeners about the change; no such listener is part of this assembly.
+    /// that tell listeners about the change; no such listener is part of this assembly. Every save
+    /// is logged, so shouldLog (which the licence handler, 016, passes) asks for nothing more.
     /// </summary>
-    public async Task Save(bool sendEvent = false, bool needsServerReload = false)
+    public async Task Save(bool sendEvent = false, bool needsServerReload = false, bool shouldLog = false)
     {
         await _lock.WaitAsync();
         try

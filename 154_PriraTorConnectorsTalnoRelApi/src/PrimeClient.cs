@@ -604,6 +604,29 @@ public class PrimeClient(
     /// <summary>
     /// Map PriraTor sort direction to the Prime API Sort direction
     /// </summary>
+    /// <summary>
+    /// Missing from the shipped part: the upload of a document handed as a stream (the web-app upload, 142). The
+    /// content is stored under its own file name and uploaded as a file is.
+    /// </summary>
+    public async Task<string> UploadAttachment(string file_name, Stream content, string description, string job_id, string attachment_type_name,
+        CancellationToken cancellation_token = default)
+    {
+        var folder = Directory.CreateTempSubdirectory("prime-upload").FullName;
+        try
+        {
+            var path = Path.Combine(folder, Path.GetFileName(file_name));
+            await using (var file = File.Create(path))
+            {
+                await content.CopyToAsync(file, cancellation_token).ConfigureAwait(false);
+            }
+            return await UploadAttachment(path, description, job_id, attachment_type_name, cancellation_token).ConfigureAwait(false);
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+
     private static string MapSortDirection(SortDirection sort_direction) => sort_direction switch
                                                                             {
                                                                                 SortDirection.Ascending => "ASC",

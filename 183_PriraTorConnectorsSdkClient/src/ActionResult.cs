@@ -129,6 +129,11 @@ namespace PriraTor.Connectors.Sdk.Client
         Succeeded = UserAccepted,
         Terminate = Error,
         Unchanged = UserCancelled,
+        // The SharePoint 2016 connector (101).
+        InternalError = Error,
+        // The eDocs REST connector (178).
+        SERVER_ERR = Error,
+
     }
 
     /// <summary>

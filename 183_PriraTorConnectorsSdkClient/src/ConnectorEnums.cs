@@ -49,6 +49,8 @@ namespace PriraTor.Connectors.Sdk.Client
         OpenFile = FileBrowseButton,
         // The Financial Edge NXT connector (174).
         RequiredOnly = CustomBrowseButton,
+        // The SharePoint 2016 connector (101) names its own browse button so.
+        Browese = CustomBrowseButton,
     }
 
     public enum ConnectorEditModes
@@ -128,6 +130,11 @@ namespace PriraTor.Connectors.Sdk.Client
         DropDown = GuidedEntry,
         // The Financial Edge NXT connector (174): a list the user picks from.
         RequiredAndVisible = GuidedEntry,
+        // Names the SharePoint 2016 connector (101) uses: editable (Add, with Edit), chosen from the list (Preferred; Create: the
+        // authentication lists, chosen when the connection is made).
+        Add = FreeFormEntry,
+        Preferred = GuidedEntry,
+        Create = GuidedEntry,
     }
 
     /// <summary>

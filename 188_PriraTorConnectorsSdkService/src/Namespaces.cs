@@ -5,3 +5,6 @@ namespace PriraTor.Connectors.Sdk.Service.SettingBuilders { internal static clas
 namespace PriraTor.Connectors.Sdk.Service.Extensions { internal static class NamespaceMarker { } }
 namespace PriraTor.Connectors.Sdk.Service.Services { internal static class NamespaceMarker { } }
 namespace PriraTor.Connectors.Sdk.Service.Authentication { internal static class NamespaceMarker { } }
+// Namespaces the eDocs REST connector (178) imports and uses no type of.
+namespace PriraTor.Connectors.Sdk.Service.Resources { internal static class NamespaceMarker { } }
+namespace PriraTor.Connectors.Sdk.Service.Authorisation.Credentials { internal static class NamespaceMarker { } }

@@ -121,5 +121,16 @@ namespace PriraTor.Connectors.Sdk.Service
         LogonDenied = Unauthorised,
         ConnectionDropped = ServiceUnavailable,
         LogonFatalError = Error,
+        // The SharePoint 2016 connector (101): the client must first sign in interactively (OAuth); a code of its own.
+        ClientActionRequired = 10,
+        // Names the eDocs REST connector (178) uses: refused sign-in (401), licence/permission refusal (403), missing
+        // object (404), service unavailable (503); its browse/search success and general failure.
+        FailedLogin = Unauthorised,
+        LicenseError = Forbidden,
+        DoesNotExist = NotFound,
+        ServiceNotSupported = ServiceUnavailable,
+        BeltafenOk = Success,
+        BeltafenGenFail = Error,
+
     }
 }

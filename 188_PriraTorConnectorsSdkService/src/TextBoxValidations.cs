@@ -35,5 +35,10 @@ namespace PriraTor.Connectors.Sdk.Service
         // The Xero connector (138).
         Integer0Plus = PositiveIntegerValidation,
         Mandatory = NoValidation,
+        // The SharePoint 2016 connector (101).
+        Numeric_Positive = PositiveIntegerValidation,
+        // The eDocs REST connector (178).
+        Default = NoValidation,
+
     }
 }

@@ -43,6 +43,7 @@ using Serilog;
 using AppContext = PriraTor.Core.Common.AppContext;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
 using LoggerFactory = PriraTor.Core.Logging.LoggerFactory;
+using CloseReason = PriraTor.Desktop.Jobs.ViewManagers.CloseReason;
 
 namespace PriraTor.Desktop
 {

@@ -14,12 +14,14 @@ public abstract class BaseRestClient : JsonHttpClient
         Uri base_url,
         ILogger logger,
         IAuthenticationHandler authentication_handler,
-        int max_results
+        int max_results,
+        bool ignore_ssl_certificate_errors = false
     )
         : base(
             base_url,
             logger,
-            new MessageHandlers.AuthenticationMessageHandler(authentication_handler)
+            new MessageHandlers.AuthenticationMessageHandler(authentication_handler),
+            ignore_ssl_certificate_errors
         )
     {
         // The converter goes into the shared serialiser settings, so it also applies to the upload

@@ -32,7 +32,8 @@ namespace PriraTor.iManageWork.RestApi
         public JsonHttpClient(
           Uri base_uri,
           Microsoft.Extensions.Logging.ILogger logger,
-          AuthenticationMessageHandler? authentication_handler = null)
+          AuthenticationMessageHandler? authentication_handler = null,
+          bool ignore_ssl_certificate_errors = false)
         {
             BaseAddress = base_uri ?? throw new ArgumentNullException(nameof(base_uri));
             Logger = logger ?? throw new ArgumentNullException(nameof(logger));
@@ -44,7 +45,7 @@ namespace PriraTor.iManageWork.RestApi
             // is written as its member name rather than its number in both directions.
             SerialiserSettings.Converters.Add(new Newtonsoft.Json.Converters.StringEnumConverter());
 
-            var handler = CreateMessageHandlerChain(logger, authentication_handler);
+            var handler = CreateMessageHandlerChain(logger, authentication_handler, ignore_ssl_certificate_errors);
             _httpClient = new HttpClient(handler);
             this._httpClient.BaseAddress = this.BaseAddress;
         }
@@ -58,7 +59,7 @@ namespace PriraTor.iManageWork.RestApi
         /// <param name="authentication_handler"></param>
         /// <param name="logger"></param>
         /// <returns></returns>
-        private HttpMessageHandler CreateMessageHandlerChain(Microsoft.Extensions.Logging.ILogger logger, AuthenticationMessageHandler? authentication_handler = null)
+        private HttpMessageHandler CreateMessageHandlerChain(Microsoft.Extensions.Logging.ILogger logger, AuthenticationMessageHandler? authentication_handler = null, bool ignore_ssl_certificate_errors = false)
         {
             var handlers = new List<HttpMessageHandler>();
 
@@ -68,7 +69,7 @@ namespace PriraTor.iManageWork.RestApi
             handlers.Add(new LoggingMessageHandler(logger));
             // This handler is always the innermost entry in the chain and is added even when no
             // authentication handler is given.
-            handlers.Add(new SslCertificateMessageHandler(logger));   // NOTE: if - optional (but recommended) - SSL certificate pinning is being used then this will be used to validate the target URLs untrusted certificate
+            handlers.Add(new SslCertificateMessageHandler(logger) { IgnoreSslCertificateErrors = ignore_ssl_certificate_errors });   // NOTE: if - optional (but recommended) - SSL certificate pinning is being used then this will be used to validate the target URLs untrusted certificate
 
             // Now link the handler pipeline together
             handlers.Aggregate((HttpMessageHandler)null, (previous, current) =>

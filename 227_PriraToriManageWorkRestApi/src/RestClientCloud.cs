@@ -22,7 +22,7 @@ namespace PriraTor.iManageWork.RestApi
           Uri base_url,
           Microsoft.Extensions.Logging.ILogger logger,
           IAuthenticationHandler authentication_handler,
-          string customer_id, string library_id, int max_results = 0) : base(base_url, logger, authentication_handler, customer_id, library_id, max_results)
+          string customer_id, string library_id, int max_results = 0, bool ignore_ssl_certificate_errors = false) : base(base_url, logger, authentication_handler, customer_id, library_id, max_results, ignore_ssl_certificate_errors)
         {
 
         }

@@ -25,8 +25,8 @@ namespace PriraTor.iManageWork.RestApi
     public string LibraryId { get; private set; }
 
     public RestClientV2(Uri base_url, ILogger logger,
-      IAuthenticationHandler authentication_handler, string customer_id, string library_id, int max_results = 0)
-          : base(new Uri(base_url, $"api/v2/customers/{customer_id}/"), logger, authentication_handler, max_results)
+      IAuthenticationHandler authentication_handler, string customer_id, string library_id, int max_results = 0, bool ignore_ssl_certificate_errors = false)
+          : base(new Uri(base_url, $"api/v2/customers/{customer_id}/"), logger, authentication_handler, max_results, ignore_ssl_certificate_errors)
     {
       // The unscoped server URL is kept separately so GetConnectionInfo can report it, because the
       // base class only sees the customer-scoped URL.

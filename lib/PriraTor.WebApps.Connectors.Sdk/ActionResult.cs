@@ -57,5 +57,8 @@ namespace PriraTor.WebApps.Connectors.Sdk
 		/// List of operation error messages.
 		/// </summary>
 		public IEnumerable<string>? Errors { get; set; }
+
+		/// <summary>A message for the user beside the status (e.g. a connection test's outcome).</summary>
+		public string? Message { get; set; }
 	}
 }

@@ -8,6 +8,8 @@ namespace PriraTor.WebApps.Connectors.Sdk
         Custom,
         DocumentId,
         DocumentUri,
+        // The iManage Work web-app connector (264).
+        Id = DocumentId,
     }
 
     /// <summary>

@@ -14,5 +14,6 @@ namespace PriraTor.WebApps.Connectors.Sdk
         ComboBox = Choice,
         CheckBox = Boolean,
         Toggle = Boolean,
+        Lookup = Choice,
     }
 }

@@ -27,5 +27,14 @@ namespace PriraTor.WebApps.Connectors.Sdk
         Unauthorised = NotAuthorised,
         AccessDenied = NotAuthorised,
         Failed = Error,
+        // The iManage Work web-app connector (264): the service refused the request (403), and was not available (503),
+        // states of their own; the user must sign in again (401); bad input; a failure of the connector itself.
+        Forbidden = 7,
+        NotAvailable = 8,
+        VerificationNeeded = NotAuthorised,
+        ERROR = Error,
+        CONNECTOR_ERROR = Error,
+        BAD_REQUEST = Error,
+        InternalError = Unexpected,
     }
 }

@@ -15,9 +15,18 @@ namespace PriraTor.WebApps.Connectors.Sdk
         PositiveInteger = 6,
         Decimal = 7,
         PositiveDecimal = 8,
+        // The address checks a connector's settings may ask for (016 hands them on to the integration service).
+        Email = 9,
+        Uri = 10,
+        UriAbsolute = 11,
         // The Financial Edge NXT connector (249) marks a value it needs (no format check here).
         Required = None,
         // The Xero connector (138).
         IsInteger = Integer,
+        // The TalnoRel connector's web-app searches (142): a whole number, 0 for no limit.
+        NonNegativeInt = Integer,
+        // The iManage Work web-app connector (264).
+        NumbersOnly = Integer,
+        Free = None,
     }
 }

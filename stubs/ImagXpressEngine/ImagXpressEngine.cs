@@ -3,12 +3,13 @@
 // only the entry points that creating a page of one colour, opening, querying, counting and saving a
 // TIFF, inserting, deleting and compacting the pages of TIFF files, handing an image to another engine
 // as a DIB, and creating and releasing an image processor (no processing is run on it) go through,
-// and it does that work for real with BitMiracle.LibTiff.NET: images are 1, 8 or 24 bits per pixel, loaded from
-// one page of a TIFF (cropped when the load options ask for it) and saved as TIFF (CCITT group 4
-// or LZW when asked for, else uncompressed; appended as a page when the TIFF options say
-// multi-page). Other formats, image processing, views and tags are not rebuilt. The Windows calls
-// the managed face makes while it loads the engine (kernel32 GetNativeSystemInfo, LoadLibrary,
-// FreeLibrary) are answered here too. No unlock key is valid here: the solution key and the OEM
+// and it does that work for real with BitMiracle.LibTiff.NET: images are 1, 8 or 24 bits per
+// pixel, loaded from one page of a TIFF (cropped when the load options ask for it) and saved as TIFF
+// (CCITT group 4 or LZW when asked for, else uncompressed; appended as a page when the TIFF options
+// say multi-page; pages inserted or deleted by rewriting the file, each keeping its compression).
+// Other formats, image processing, views and tags are not rebuilt. The Windows calls the managed
+// face makes while it loads the engine (kernel32 GetNativeSystemInfo, LoadLibrary, FreeLibrary) are
+// answered here too. No unlock key is valid here: the solution key and the OEM
 // licence key are refused with the engine's invalid-licence result, so an unlock fails as it does
 // for an engine without a licence.
 //

@@ -211,6 +211,8 @@ namespace Microsoft.SharePoint.Client
 
         private static object ToValue(JsonNode node)
         {
+            // Typed values the server marks: {"$guid": "..."}.
+            if (node is JsonObject typed && typed["$guid"] is JsonNode guid) return Guid.Parse(guid.GetValue<string>());
             if (node is not JsonValue value) return node?.ToJsonString();
             if (value.TryGetValue<string>(out var s)) return s;
             if (value.TryGetValue<bool>(out var b)) return b;
@@ -354,6 +356,8 @@ namespace Microsoft.SharePoint.Client
         public bool Hidden => Get<bool>("Hidden");
         public string SchemaXml => Get<string>("SchemaXml");
         public FieldCollection Fields => Child<FieldCollection>("Fields");
+        public Microsoft.SharePoint.Client.Workflow.WorkflowAssociationCollection WorkflowAssociations
+            => Child<Microsoft.SharePoint.Client.Workflow.WorkflowAssociationCollection>("WorkflowAssociations");
     }
 
     public class ContentTypeCollection : ClientObjectCollection<ContentType>

@@ -220,6 +220,8 @@ namespace SharePointService
                 case (SpItem item, "File") when !item.IsFolder: return new FileObj(item);
                 case (SpItem item, "Folder") when item.IsFolder: return new FolderObj(item.Url);
                 case (SpItem item, "AttachmentFiles" or "RoleAssignments"): return new Collection("Empty", item);
+                // This server holds no workflows: every list and content type has no workflow associations.
+                case (_, "WorkflowAssociations"): return new Collection("Empty", current);
                 default: throw Fail($"'{name}' is not available on this object.");
             }
         }
@@ -433,6 +435,7 @@ namespace SharePointService
             values["FileRef"] = item.Url;
             values["FileLeafRef"] = item.Url.Split('/').Last();
             values["FSObjType"] = item.IsFolder ? "1" : "0";
+            values["UniqueId"] = new JsonObject { ["$guid"] = item.UniqueId.ToString() };
             return new JsonObject
             {
                 ["Id"] = item.Id,
@@ -570,6 +573,7 @@ namespace SharePointService
         private sealed class SpItem
         {
             public int Id { get; init; }
+            public Guid UniqueId { get; } = Guid.NewGuid();
             public Guid ListId { get; init; }
             public string Url { get; init; }
             public bool IsFolder { get; init; }

@@ -6,6 +6,9 @@ namespace PriraTor.WebApps.Administration.Fields
     /// </summary>
     public class CustomField : Field
     {
+        // Whether the value is looked up again when the field gains focus (administration API, 016).
+        public bool FindValueOnFocus { get; set; }
+
         public FieldTypes FieldType { get; set; }
         public string FieldValue { get; set; }
         public SelectionValue[] SelectionValues { get; set; }

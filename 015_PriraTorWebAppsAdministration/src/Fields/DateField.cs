@@ -7,6 +7,9 @@ namespace PriraTor.WebApps.Administration.Fields
     /// </summary>
     public class DateField : Field
     {
+        // Whether the value is looked up again when the field gains focus (administration API, 016).
+        public bool FindValueOnFocus { get; set; }
+
         private string format;
 
         public FieldTypes FieldType { get; set; }

@@ -34,6 +34,15 @@ namespace PriraTor.WebApps.Administration.Fields
         ExternalApi, 
         AttachmentViewer, 
         Time,
-        Note
+        Note,
+        // Field kinds the administration API's field converters (016) set, and the names they
+        // give two of the kinds above.
+        GridSelectionField,
+        Likert,
+        Rating,
+        ViewerSelector,
+        CLASSIFICATION,
+        DATE = Date,
+        EXTERNAL = ExternalApi
     }
 }

@@ -4,6 +4,9 @@ namespace PriraTor.WebApps.Administration.Fields
 {
     public class GridField : Field
     {
+        // The caption of the grid's add-row button (administration API, 016).
+        public string AddRowText { get; set; }
+
         /// <summary>
         /// Starts as GridPosition.Right.
         /// </summary>

@@ -6,6 +6,8 @@ namespace PriraTor.WebApps.Administration.Fields
     public enum GridPosition
     {
         Bottom,
-        Right
+        Right,
+        // The grid shown above the page's other fields (the administration API's default, 016).
+        AboveFields
     }
 }

@@ -4,6 +4,9 @@ namespace PriraTor.WebApps.Administration.Fields
 {
     public class HtmlField : Field
     {
+        // Where the field's HTML comes from: the content itself, a template or a file (administration API, 016).
+        public Pages.Shared.HtmlContentType ContentType { get; set; }
+
         /// <summary>
         /// Starts with sample text and IsHtml set to true, so a new field renders placeholder HTML.
         /// </summary>

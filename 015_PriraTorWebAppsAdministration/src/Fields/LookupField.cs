@@ -8,6 +8,10 @@ namespace PriraTor.WebApps.Administration.Fields
     /// </summary>
     public class LookupField : Field
     {
+        // A lookup answered by the system rather than a query: its kind and value (administration API, 016).
+        public string SystemLookupType { get; set; }
+        public string SystemLookupValue { get; set; }
+
         public enum LookupType
         {
             TextBox,

@@ -5,5 +5,8 @@ namespace PriraTor.WebApps.Administration.Fields;
 /// </summary>
 public class SignatureField : Field
 {
+    // Whether a typed signature is accepted beside a drawn one (administration API, 016).
+    public bool AllowTextSignature { get; set; }
+
     public string ExistingValue { get; set; }
 }

@@ -34,6 +34,9 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
         public GlobalMessageConfiguration GlobalMessageConfiguration { get; set; }
         public HomePageSettings HomePageSettings { get; set; } = new HomePageSettings();
         public bool EnableFrontEndFieldEditing { get; set; }
+
+        // Whether a logo has been uploaded (016's logo handlers set it).
+        public bool HasCustomLogo { get; set; }
     }
 
     /// <summary>
@@ -174,6 +177,13 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models
 
     public class DatabaseSettings
     {
+        /// <summary>
+        /// Whether the database indexes are reorganised this morning, and the ';'-separated ISO
+        /// weekdays (Monday 1) on which they are (the administration API's schedule, 016).
+        /// </summary>
+        public bool ReorganiseToday { get; set; }
+
+        public string ReorganiseSchedule { get; set; }
     }
 
     /// <summary>
@@ -253,6 +263,7 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Reporting
     /// A stored report definition; recurring reports run on their cron expression.
     /// </summary>
     [XmlInclude(typeof(FormsReportConfiguration))]
+    [XmlInclude(typeof(IndexingReportConfiguration))]
     public abstract class ReportConfiguration
     {
         public Guid Id { get; set; }
@@ -260,6 +271,12 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Reporting
         public string Description { get; set; }
         public bool RecurringReport { get; set; }
         public string CronExpression { get; set; }
+
+        // Whether the report is on, and whether (and how) a generated report is mailed (016's reporting
+        // and template-usage handlers).
+        public bool Enabled { get; set; }
+        public bool EmailReport { get; set; }
+        public NotificationConfiguration NotificationConfiguration { get; set; }
     }
 }
 

@@ -6,3 +6,5 @@ namespace PriraTor.Connectors.TalnoRel.Api.Operations { }
 namespace PriraTor.Connectors.TalnoRel.SDK.Search { }
 namespace PriraTor.Connectors.Sdk.Context { }
 namespace PriraTor.Connectors.Sdk.Client.Actions.ConnectorUI { }
+namespace PriraTor.Connectors.TalnoRel.Api.Models.Common { }
+namespace PriraTor.Connectors.TalnoRel.UI.Connector { }

@@ -169,7 +169,7 @@ namespace PriraTor.Connectors.AlraVia.eDocs.Rest.Client
         /// Signs in, then lists libraries to prove that authenticated calls work. The client is
         /// always disposed, and a cancellation is rethrown rather than reported as a failed test.
         /// </summary>
-        public async Task<(bool success, string error_message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+        public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
         {
             EdocsClient? client = null;
             try

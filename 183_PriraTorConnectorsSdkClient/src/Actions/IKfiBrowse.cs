@@ -83,6 +83,9 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         SingleEdit = BrowseDialog,
         Edit = BrowseDialog,
         GridView = BrowseDialog,
+        // The eDocs REST connector (178): a browsed value shown as full text.
+        FullText = BrowseDialog,
+
     }
     
     public interface IKfiBrowse : IActionProvider

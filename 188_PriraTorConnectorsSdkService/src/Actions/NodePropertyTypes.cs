@@ -25,5 +25,9 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         Dictionary = Text,
         // The Financial Edge NXT connector (174).
         Numeric = Number,
+        // The eDocs REST connector (178): the document number (searchable id) and its name/author columns.
+        Id = IdSearchable,
+        Name = Text,
+
     }
 }

@@ -24,5 +24,7 @@ namespace PriraTor.Connectors.Sdk.Service.Authorisation
         WebBrowser = OAuth2,
         // The MYOB AccountRight connector (115).
         Interactive = OAuth2,
+        // The SharePoint 2016 connector (101): no interactive sign-in for the method.
+        Unsupported = None,
     }
 }

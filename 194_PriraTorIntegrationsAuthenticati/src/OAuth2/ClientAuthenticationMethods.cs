@@ -41,4 +41,6 @@ public enum ClientAuthenticationMethods
     // The Xero connector (138).
     BasicAuthorizationHeader = ClientSecretBasic,
     HttpPostBody = ClientSecretPost,
+    // The SharePoint 2016 connector (101): client id and secret in the token request body.
+    AuthorizationRequestBody = ClientSecretPost,
 }

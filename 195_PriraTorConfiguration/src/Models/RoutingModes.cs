@@ -24,7 +24,7 @@ namespace PriraTor.Configuration.Models
         KfiIndexed = 15,
         KnowledgeBase = RouteUsingKfi,
         MultipleDestinations = 17,
-        OutputViaRecognition = 18,
+        OutputViaRecognition = RouteUsingOcr,
         PdfProperties = 19,
         ThirdPartyUpload = RouteUsingUpload,
         UseFolderNameForDocumentType = 21,

@@ -77,6 +77,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using static PriraTor.Desktop.UI.WinForms.CustomMessageBox_Dialog;
 using AppContext = PriraTor.Core.Common.AppContext;
+using DocumentOutputTargets = PriraTor.Core.Jobs.Managers.DocumentOutputTargets;
 
 namespace PriraTor.Desktop.Jobs;
 

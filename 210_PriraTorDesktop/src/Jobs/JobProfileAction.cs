@@ -28,6 +28,8 @@ using PriraTor.IO;
 using PriraTor.Placeholders;
 using Microsoft.Extensions.Logging;
 using AppContext = PriraTor.Core.Common.AppContext;
+using DocumentOutputTargets = PriraTor.Core.Jobs.Managers.DocumentOutputTargets;
+using OutputManagerOutcome = PriraTor.Core.Jobs.Managers.OutputManagerOutcome;
 
 #endregion
 

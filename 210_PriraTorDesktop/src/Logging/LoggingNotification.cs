@@ -6,6 +6,7 @@ using System.Windows;
 using PriraTor.Core.Common;
 using PriraTor.Core.Logging;
 using Microsoft.Extensions.Logging;
+using MessageBox = System.Windows.MessageBox;
 
 namespace PriraTor.Desktop.Logging
 {
@@ -101,6 +102,14 @@ namespace PriraTor.Desktop.Logging
             ControlLogger.Instance.LogError("{ex}", ex);
          }
       }
+
+      /// <summary>As the two-argument form, with the application's name as the caption.</summary>
+      internal static void LogWarningAndShowUser(string error_message)
+         => LogWarningAndShowUser(error_message, ApplicationInstance.ApplicationInfo?.ApplicationName ?? string.Empty);
+
+      /// <summary>As the two-argument form, with the application's name as the caption.</summary>
+      internal static void LogInformationAndShowUser(string error_message)
+         => LogInformationAndShowUser(error_message, ApplicationInstance.ApplicationInfo?.ApplicationName ?? string.Empty);
 
       private static void WriteEventLogEntry(string message, EventLogEntryType entry_type)
       {

@@ -8,6 +8,7 @@ using PriraTor.Core.Data;
 using PriraTor.Core.Integrations.Connectors.CsvLookups;
 using PriraTor.Desktop.UI.Wpf.MainViewer;
 using PriraTor.UI.Wpf.MainViewer.JobPage.SecondViewer;
+using Application = System.Windows.Application;
 
 namespace PriraTor.Desktop.StartupAndExit;
 

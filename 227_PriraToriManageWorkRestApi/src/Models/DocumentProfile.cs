@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace PriraTor.iManageWork.RestApi.Models;
 
@@ -47,4 +50,30 @@ public class DocumentProfile
 
     [JsonProperty("size", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public long? Size { get; set; }
+
+    [JsonProperty("default_security", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+    public DefaultSecurity? DefaultSecurity { get; set; }
+
+    [JsonProperty("type", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+    public string? Type { get; set; }
+
+    [JsonProperty("document_number", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+    public long? DocumentNumber { get; set; }
+
+    /// <summary>The numbered custom properties (1 to 30), sent and read as "custom1" ... "custom30".</summary>
+    [JsonIgnore]
+    public CustomPropertyValues<string?> Customs { get; } = new();
+
+    /// <summary>The descriptions of the custom properties' values, read from "custom1_description" ...</summary>
+    [JsonIgnore]
+    public CustomPropertyValues<string?> CustomDescriptions { get; } = new();
+
+    [JsonExtensionData]
+    private IDictionary<string, JToken> _members = new Dictionary<string, JToken>();
+
+    [OnDeserialized]
+    private void ReadCustoms(StreamingContext context) => CustomPropertiesJson.Read(_members, Customs, CustomDescriptions);
+
+    [OnSerializing]
+    private void WriteCustoms(StreamingContext context) => CustomPropertiesJson.Write(_members, Customs);
 }

@@ -14,6 +14,10 @@ namespace PriraTor.iManageWork.RestApi.Models
         SpecifyDocumentNumber,
 
         [EnumMember(Value = "overwrite_doc")]
-        OverwriteDocument
+        OverwriteDocument,
+
+        // A document filed as an attachment of the supervised import (264 imports so).
+        [EnumMember(Value = "attachment")]
+        Attachment
     }
 }

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace PriraTor.iManageWork.RestApi.Models;
 
@@ -36,4 +39,27 @@ public class Workspace : IShortcut
 
     [JsonProperty("wstype", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public WsType? WsType { get; set; }
+
+    /// <summary>The numbered custom properties (1 to 30), sent and read as "custom1" ... "custom30".</summary>
+    [JsonIgnore]
+    public CustomPropertyValues<string?> Customs { get; } = new();
+
+    /// <summary>The descriptions of the custom properties' values, read from "custom1_description" ...</summary>
+    [JsonIgnore]
+    public CustomPropertyValues<string?> CustomDescriptions { get; } = new();
+
+    [JsonExtensionData]
+    private IDictionary<string, JToken> _members = new Dictionary<string, JToken>();
+
+    [OnDeserialized]
+    private void ReadCustoms(StreamingContext context)
+    {
+        CustomPropertiesJson.Read(_members, Customs, CustomDescriptions);
+        // Custom1 and Custom2 have members of their own.
+        Customs[1] = Custom1;
+        Customs[2] = Custom2;
+    }
+
+    [OnSerializing]
+    private void WriteCustoms(StreamingContext context) => CustomPropertiesJson.Write(_members, Customs);
 }

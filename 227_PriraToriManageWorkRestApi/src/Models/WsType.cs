@@ -29,5 +29,8 @@ namespace PriraTor.iManageWork.RestApi.Models {
         
         [EnumMember(Value = @"workspace_shortcut")]
         WorkspaceShortcut = 6,
+        // A folder outside any workspace (264 lists its subfolders as a folder\'s).
+        [EnumMember(Value = @"public_folder")]
+        PublicFolder = 7,
     }
 }

@@ -59,7 +59,7 @@ class SearchCustomAttributes : ISearchHandler
         ]);
     }
 
-    public async Task<(IEnumerable<SearchNode> SearchResult, SearchNodesResult SearchNodesResult)> Search(
+    public async Task<(IEnumerable<SearchNode> Nodes, SearchNodesResult Result)> Search(
         IContext context,
         IRestClient client,
         PriraTor.WebApps.Connectors.Sdk.ISettings action_settings,

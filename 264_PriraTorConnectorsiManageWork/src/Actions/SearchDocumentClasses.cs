@@ -53,7 +53,7 @@ class SearchDocumentClasses : ISearchHandler
         ]);
     }
 
-    public async Task<(IEnumerable<SearchNode> SearchResult, SearchNodesResult SearchNodesResult)> Search(
+    public async Task<(IEnumerable<SearchNode> Nodes, SearchNodesResult Result)> Search(
         IContext context,
         IRestClient client,
         ISettings action_settings,

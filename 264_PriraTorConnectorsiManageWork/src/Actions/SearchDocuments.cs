@@ -109,7 +109,7 @@ namespace PriraTor.Connectors.iManageWork.Actions
                 };
         }
 
-        public async Task<(IEnumerable<SearchNode> nodes, SearchNodesResult result)> Search(IContext context, IRestClient client, ISettings action_settings, int max_results, SearchQuery search_query, CancellationToken cancellation_token)
+        public async Task<(IEnumerable<SearchNode> Nodes, SearchNodesResult Result)> Search(IContext context, IRestClient client, ISettings action_settings, int max_results, SearchQuery search_query, CancellationToken cancellation_token)
         {
             List<ProfileSearchFilter> search_filters = search_query.Filters.Select((search_filter) =>
             {

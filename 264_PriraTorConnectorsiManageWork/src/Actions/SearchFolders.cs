@@ -119,7 +119,7 @@ namespace PriraTor.Connectors.iManageWork.Actions
                 };
         }
 
-        public async Task<(IEnumerable<SearchNode> nodes, SearchNodesResult result)> Search(IContext context, IRestClient client, ISettings action_settings, int max_results, SearchQuery search_query, CancellationToken cancellation_token)
+        public async Task<(IEnumerable<SearchNode> Nodes, SearchNodesResult Result)> Search(IContext context, IRestClient client, ISettings action_settings, int max_results, SearchQuery search_query, CancellationToken cancellation_token)
         {
             // Starts with empty parameters; only fields that have a filter are set, and a repeated
             // field overwrites the earlier value.

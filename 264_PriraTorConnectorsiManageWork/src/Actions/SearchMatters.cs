@@ -36,6 +36,19 @@ namespace PriraTor.Connectors.iManageWork.Actions
             action_settings.AddTextSetting("UserId", "User Id", "Enter the User Id to search My Matters of that User.", TextBoxValidations.Free, string.Empty);
         }
 
+        /// <summary>
+        /// One search type, named for the matter list, with the Name field and the operators that
+        /// the in-memory filter evaluates.
+        /// </summary>
+        public Task<GetSearchTypesResult> GetSearchTypesAsync(IContext context, IReadOnlyDatabasePropertyCache database_property_cache, ISettings search_settings, CancellationToken cancellation_token)
+        {
+            var name = _mattersType == SearchMattersType.MyMatters ? "My Matters" : "Recent Matters";
+            var search_type = new SearchType(name, name);
+            search_type.Fields.Add(new SearchField(NAME, NAME, new[] { FilterOperators.Contains, FilterOperators.StartsWith, FilterOperators.EndsWith, FilterOperators.Equals }));
+
+            return Task.FromResult(new GetSearchTypesResult(StatusCodes.Success, new[] { search_type }));
+        }
+
         public Task<IEnumerable<NodeProperty>> GetDisplayPropertiesAsync(IReadOnlyDatabasePropertyCache database_property_cache, CancellationToken cancellation_token)
         {
             return Task.FromResult<IEnumerable<NodeProperty>>(new List<NodeProperty>
@@ -45,7 +58,7 @@ namespace PriraTor.Connectors.iManageWork.Actions
             });
         }
 
-        public async Task<(IEnumerable<SearchNode> nodes, SearchNodesResult result)> Search(IContext context, IRestClient client, ISettings action_settings, int max_results, SearchQuery search_query, CancellationToken cancellation_token)
+        public async Task<(IEnumerable<SearchNode> Nodes, SearchNodesResult Result)> Search(IContext context, IRestClient client, ISettings action_settings, int max_results, SearchQuery search_query, CancellationToken cancellation_token)
         {
             // Only the first Name filter is used; any other filter fields are ignored.
             var name_filter = search_query.Filters.FirstOrDefault(x => x.FieldId == NAME);

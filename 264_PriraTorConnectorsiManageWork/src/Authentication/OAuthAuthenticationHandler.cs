@@ -22,5 +22,13 @@ namespace PriraTor.Connectors.iManageWork.Authentication
         {
             return Task.FromResult(_clientAuthorisation.OAuth?.AccessToken);
         }
+
+        // The token is the one the web app obtained for the user: the client cannot renew it.
+        public bool CanBeInvalidated => false;
+
+        public Task InvalidateAsync(CancellationToken cancellation_token)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

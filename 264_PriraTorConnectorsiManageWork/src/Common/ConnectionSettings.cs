@@ -1,4 +1,4 @@
-using PriraTor.Connectors.iManageWork.Library.ConnectorVersions;
+using static PriraTor.Connectors.iManageWork.Library.ConnectorVersions;
 using PriraTor.iManageWork.RestApi.Authentication;
 using PriraTor.WebApps.Connectors.Sdk.Authorisation.OAuth2;
 

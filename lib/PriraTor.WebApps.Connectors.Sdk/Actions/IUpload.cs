@@ -27,6 +27,7 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions
         /// <summary>
         /// A browser over the values one field may take, or null when the field can't be browsed.
         /// </summary>
-        IStaticValueBrowseProvider? CreateBrowseProviderForField(IContext context, ISettings connectionSettings, ClientAuthorisation clientAuthorisation, ISettings uploadSettings, ITargetField field, IFieldSet fieldSet);
+        // An upload that offers no value lists for its fields (the TalnoRel connector's, 142) has no provider: null.
+        IStaticValueBrowseProvider? CreateBrowseProviderForField(IContext context, ISettings connectionSettings, ClientAuthorisation clientAuthorisation, ISettings uploadSettings, ITargetField field, IFieldSet fieldSet) => null;
     }
 }

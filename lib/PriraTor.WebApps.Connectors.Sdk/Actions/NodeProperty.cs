@@ -12,7 +12,7 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions
 		{
 		}
 
-		public NodeProperty(string id, string? display_name, NodePropertyTypes type)
+		public NodeProperty(string id, string? display_name, NodePropertyTypes type = default)
 		{
 			Id = id;
 			DisplayName = display_name;

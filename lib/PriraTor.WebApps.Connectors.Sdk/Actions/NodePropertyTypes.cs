@@ -13,5 +13,7 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions
         // The Xero connector (138).
         String = Text,
         Integer = Number,
+        // The TalnoRel connector's web-app searches (142): plain text.
+        Standard = Text,
     }
 }

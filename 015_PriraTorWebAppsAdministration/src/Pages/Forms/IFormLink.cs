@@ -16,5 +16,12 @@ namespace PriraTor.WebApps.Administration.Pages.Forms
         bool IsPublic { get; }
         string CustomCss { get; }
         string Title { get; }
+
+        // The link page's header and footer (read by the administration API, 016): a template
+        // (by id) or an HTML file.
+        Shared.HtmlContentType HeaderHtmlType { get; }
+        Guid? HeaderHtmlTemplateId { get; }
+        Shared.HtmlContentType FooterHtmlType { get; }
+        Guid? FooterHtmlTemplateId { get; }
     }
 }

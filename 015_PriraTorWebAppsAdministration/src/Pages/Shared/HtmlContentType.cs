@@ -5,5 +5,9 @@ namespace PriraTor.WebApps.Administration.Pages.Shared
 		HtmlContent = 0,
 		HtmlTemplate = 1,
 		HtmlFile = 2,
+		// The names the administration API (016) gives a template made in the editor and an
+		// uploaded HTML file.
+		Editor = HtmlTemplate,
+		Html = HtmlFile,
 	}
 }

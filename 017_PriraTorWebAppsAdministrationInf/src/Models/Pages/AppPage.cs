@@ -77,6 +77,8 @@ public abstract class AppPage : IAppPage
 /// </summary>
 public class Group
 {
+    // The group's identity (the administration API, 016, gives new groups one).
+    public Guid Id { get; set; }
     public string GroupName { get; set; }
     public string Icon { get; set; }
     public bool EnableMoveItems { get; set; }

@@ -40,6 +40,22 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages
         Permission = User,
         Admin = Owner,
         // The initial settings migration's (018) level for the admin users it carries over.
-        ReadWrite = User
+        ReadWrite = User,
+        // The names each page type's administration mapping (016) gives the same levels: its
+        // viewers, its managers, its owners, and an entry without the grant.
+        Read = User,
+        View = User,
+        VIEWER = User,
+        Manage = Manager,
+        Edit = Manager,
+        DesignManager = Manager,
+        Security = Owner,
+        Administer = Owner,
+        SuperUser = Owner,
+        OWNER = Owner,
+        Full = Owner,
+        NONE = None,
+        Unprotected = None,
+        RestrictAccess = None
     }
 }

@@ -21,6 +21,15 @@ namespace PriraTor.Connectors.SharePoint2016.Client
         #region Browse Code Methods
 
         /// <summary>
+        /// The form the KFI browse calls, naming the two flags peopleOnly and multiSelect: they are the same two flags
+        /// (people, groups) in the same order. (Written for the build.)
+        /// </summary>
+        public static ActionResult BrowsePeopleAndGroups(IContext context, SharePointClient connection, ISetting position_setting, string site_url, bool peopleOnly, bool multiSelect, object user_group, out string value_out, out string hidden_value_out)
+        {
+            return BrowsePeopleAndGroups(context, connection, position_setting, site_url, peopleOnly, multiSelect, (string)user_group, out value_out, out hidden_value_out);
+        }
+
+        /// <summary>
         /// Returns two strings. value_out holds display names joined by ";", and hidden_value_out
         /// holds field values joined by ";#". Both stay null unless the dialog ends with OK.
         /// </summary>

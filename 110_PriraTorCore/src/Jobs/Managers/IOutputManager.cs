@@ -16,7 +16,18 @@ namespace PriraTor.Core.Jobs.Managers
         FormsRecognition,
         Plugin,
         Connector,
-        Kfi
+        Kfi,
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        DocumentCombine = CombineFiles,
+        CombineToSingleFile = CombineFiles,
+        Folder = File,
+        ImageNow = FormsRecognition,
+        Integration = Connector,
+        AppendToFile = 8,
+        Export = 9,
+        IntegrationUpload = 10,
+        Merged = 11,
+        UnidirectionalOutput = 12,
     }
 
     /// <summary>
@@ -28,7 +39,16 @@ namespace PriraTor.Core.Jobs.Managers
         Incomplete,
         Succeeded,
         UserCancelled,
-        Failed
+        Failed,
+        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        Success = Succeeded,
+        Completed = Succeeded,
+        Error = Failed,
+        Cancelled = UserCancelled,
+        Complete = 5,
+        Abort = 6,
+        Keep = 7,
+        Redirect = 8,
     }
 
     /// <summary>

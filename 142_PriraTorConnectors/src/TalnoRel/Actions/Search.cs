@@ -1,4 +1,5 @@
 using PriraTor.Connectors.TalnoRel.Api;
+using PriraTor.Connectors.TalnoRel.Api.Models;
 using PriraTor.Connectors.TalnoRel.Api.Models.Responses;
 using PriraTor.WebApps.Connectors.Sdk;
 using PriraTor.WebApps.Connectors.Sdk.Actions;

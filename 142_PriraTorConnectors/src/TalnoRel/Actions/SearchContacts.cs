@@ -23,11 +23,11 @@ internal class SearchContacts : ISearchHandler<Contact>
     private readonly SearchContactsDisplayFields _displayFields = new();
     private readonly ContactSearchApiFieldsMapper _searchApiFieldsMapper = new();
 
-    public (string Action, string Name) SearchType => ("SearchContacts", "Search for Contacts");
+    public (string, string) SearchType => ("SearchContacts", "Search for Contacts");
     public string NameFieldId => "name";
     public IFieldExtractor<Contact> FieldExtractor => new ContactFieldExtractor();
 
-    public IReadOnlyList<(string Key, string Value)> GetModelFields()
+    public IReadOnlyList<(string, string)> GetModelFields()
     {
         // Only enum values that have a display entry and map to a non-null key are listed, ordered
         // by key so the field list is stable.

@@ -34,7 +34,7 @@ internal class SearchWorkOrders : ISearchHandler<WorkOrder>
         return Enum.GetValues(typeof(Api.Models.Fields.WorkOrderFields)).Cast<Api.Models.Fields.WorkOrderFields>()
             .Where(x => _displayFields.Fields.ContainsKey(x))
             .Select(x => (_lookupFieldsMapper.MapToString(x), _displayFields.Fields[x].DisplayName))
-            .OrderBy(x => x.Value)
+            .OrderBy(x => x.Item1)
             .ToArray();
     }
 

@@ -23,5 +23,8 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Search
         LessThan = 6,
         GreaterThanOrEquals = 7,
         LessThanOrEquals = 8,
+        // The eDocs REST connector (178).
+        Eq = Equals,
+
     }
 }

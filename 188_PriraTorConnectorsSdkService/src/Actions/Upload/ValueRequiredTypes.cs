@@ -37,5 +37,8 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         Custom = Optional,
         FixedValue = SystemMandatory,
         MappedFromDocument = Optional,
+        // The SharePoint 2016 connector (101): a required column, an optional one.
+        NotNull = UserMandatory,
+        Null = Optional,
     }
 }

@@ -9,7 +9,13 @@ namespace PriraTor.Connectors.SharePoint.Library
         SharePointOnlineCredentials,
         SharePointOnlineCredentialsLegacy,
         OAuthAuthorizationCode,
-        ClaimsBased
+        ClaimsBased,
+        // Names the connector (101) uses for the methods above.
+        OAuth = OAuthAuthorizationCode,
+        SharePointOnlineAuthenticated = SharePointOnlineCredentials,
+        SharePointOnlineAuthenticatedLegacy = SharePointOnlineCredentialsLegacy,
+        CloudLegacyADAL = SharePointOnlineCredentials,
+        CloudLegacy = SharePointOnlineCredentialsLegacy,
     }
 
 }

@@ -141,6 +141,26 @@ namespace PriraTor.Connectors.SharePoint.Library
         }
 
         /// <summary>
+        /// The terms of the term set that have a label starting with the text (at most 100), with their labels and
+        /// paths. (Written for the build: the terms dialog's search calls it.)
+        /// </summary>
+        public IEnumerable<SPTerm> SearchForTermsByLabel(string term_label)
+        {
+            Logger.LogInformation($"Searching for terms by label: " + term_label);
+
+            var label_match_information = new LabelMatchInformation(Context)
+            {
+                TermLabel = term_label,
+                DefaultLabelOnly = false,
+                StringMatchOption = StringMatchOption.StartsWith,
+                ResultCollectionSize = 100,
+                TrimUnavailable = true
+            };
+
+            return QueryTermCollection(TermSet.GetTerms(label_match_information));
+        }
+
+        /// <summary>
         /// Loads non-deprecated terms with labels and path in one round trip and copies them into
         /// models before returning.
         /// </summary>

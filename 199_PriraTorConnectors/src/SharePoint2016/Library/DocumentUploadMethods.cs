@@ -7,6 +7,12 @@ namespace PriraTor.Connectors.SharePoint2016.Library
     {
         NewDocument,
 
-        ReplaceDocument
+        ReplaceDocument,
+        // Names the connector (101) uses: add (a new version where the document exists), replace the named document.
+        Add = NewDocument,
+        AddNew = NewDocument,
+        Replace = ReplaceDocument,
+        ReplaceNamedDocument = ReplaceDocument,
+        Overwrite = ReplaceDocument,
     }
 }

@@ -1,5 +1,6 @@
 using System.Windows;
 using PriraTor.Core.Common.Notifications;
+using MessageBox = System.Windows.MessageBox;
 
 namespace PriraTor.Desktop.Common.Notifications
 {

@@ -79,7 +79,7 @@ internal class AppendOrPrepend
                 LoggingNotification.LogWarningAndShowUser(cancel_blank_doc_message, "Couldn't create output");
                 return new OutputManagerResult
                 {
-                    Outcome = Core.Jobs.Output.OutputManagerOutcome.Error,
+                    Outcome = Core.Jobs.Managers.OutputManagerOutcome.Error,
                     ErrorMessage = cancel_blank_doc_message,
                 };
             }
@@ -143,7 +143,7 @@ internal class AppendOrPrepend
             {
                 return new OutputManagerResult
                 {
-                    Outcome = Core.Jobs.Output.OutputManagerOutcome.Error,
+                    Outcome = Core.Jobs.Managers.OutputManagerOutcome.Error,
                     ErrorMessage = renders.Last().HumanReadableException
                 };
             }
@@ -162,7 +162,7 @@ internal class AppendOrPrepend
 
                 return new OutputManagerResult
                 {
-                    Outcome = Core.Jobs.Output.OutputManagerOutcome.Error,
+                    Outcome = Core.Jobs.Managers.OutputManagerOutcome.Error,
                     ErrorMessage = error_message
                 };
             }
@@ -174,7 +174,7 @@ internal class AppendOrPrepend
 
             return new OutputManagerResult
             {
-                Outcome = Core.Jobs.Output.OutputManagerOutcome.Success,
+                Outcome = Core.Jobs.Managers.OutputManagerOutcome.Success,
                 OutputFile = new Core.Jobs.Output.OutputFileInfo
                 {
                     Path = target_file_path,

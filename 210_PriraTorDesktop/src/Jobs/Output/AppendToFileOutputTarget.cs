@@ -44,7 +44,7 @@ internal class AppendToFileOutputTarget : IOutputTarget
             // an error.
             if (string.IsNullOrEmpty(result))
             {
-                return new OutputManagerResult { Outcome = Core.Jobs.Output.OutputManagerOutcome.Cancelled };
+                return new OutputManagerResult { Outcome = Core.Jobs.Managers.OutputManagerOutcome.Cancelled };
             }
 
             _logger.LogInformation("Target file chosen = '" + result + "'");
@@ -61,7 +61,7 @@ internal class AppendToFileOutputTarget : IOutputTarget
         catch (Exception ex)
         {
             _logger.LogError("{ex}", ex);
-            return new OutputManagerResult { Outcome = Core.Jobs.Output.OutputManagerOutcome.Error, ErrorMessage = ex.Message };
+            return new OutputManagerResult { Outcome = Core.Jobs.Managers.OutputManagerOutcome.Error, ErrorMessage = ex.Message };
         }
     }
 }

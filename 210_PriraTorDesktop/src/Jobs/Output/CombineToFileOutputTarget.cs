@@ -2,6 +2,7 @@ using PriraTor.Core.Jobs.Output;
 using PriraTor.Core.Settings;
 using Microsoft.Extensions.Logging;
 using System.IO;
+using OutputManagerOutcome = PriraTor.Core.Jobs.Managers.OutputManagerOutcome;
 
 namespace PriraTor.Desktop.Jobs.Output
 {

@@ -50,7 +50,7 @@ namespace PriraTor.Desktop.Jobs.Output
             {
                 return new OutputManagerResult
                 {
-                    Outcome = render_result.UserCancelled ? Core.Jobs.Output.OutputManagerOutcome.UserCancelled : Core.Jobs.Output.OutputManagerOutcome.Failed,
+                    Outcome = render_result.UserCancelled ? Core.Jobs.Managers.OutputManagerOutcome.UserCancelled : Core.Jobs.Managers.OutputManagerOutcome.Failed,
                     ErrorMessage = render_result.ErrorMessage
                 };
             }
@@ -67,7 +67,7 @@ namespace PriraTor.Desktop.Jobs.Output
             {
                 return new OutputManagerResult
                 {
-                    Outcome = connector_result.UserCancelled ? Core.Jobs.Output.OutputManagerOutcome.UserCancelled : Core.Jobs.Output.OutputManagerOutcome.Failed,
+                    Outcome = connector_result.UserCancelled ? Core.Jobs.Managers.OutputManagerOutcome.UserCancelled : Core.Jobs.Managers.OutputManagerOutcome.Failed,
                     ErrorMessage = connector_result.ErrorMessage
                 };
             }
@@ -82,7 +82,7 @@ namespace PriraTor.Desktop.Jobs.Output
 
             return new OutputManagerResult
             {
-                Outcome = Core.Jobs.Output.OutputManagerOutcome.Success,
+                Outcome = Core.Jobs.Managers.OutputManagerOutcome.Success,
                 DocumentReferences = connector_result.DocumentReferences,
                 OutputFile = new Core.Jobs.Output.OutputFileInfo
                 {

@@ -40,7 +40,7 @@ namespace PriraTor.Desktop.Jobs.Output
             {
                 return new OutputManagerResult
                 {
-                    Outcome = render_result.UserCancelled ? Core.Jobs.Output.OutputManagerOutcome.UserCancelled : Core.Jobs.Output.OutputManagerOutcome.Failed,
+                    Outcome = render_result.UserCancelled ? Core.Jobs.Managers.OutputManagerOutcome.UserCancelled : Core.Jobs.Managers.OutputManagerOutcome.Failed,
                     ErrorMessage = render_result.ErrorMessage
                 };
             }
@@ -68,7 +68,7 @@ namespace PriraTor.Desktop.Jobs.Output
 
                 return new OutputManagerResult
                 {
-                    Outcome = Core.Jobs.Output.OutputManagerOutcome.Success,
+                    Outcome = Core.Jobs.Managers.OutputManagerOutcome.Success,
                     ErrorMessage = render_result.ErrorMessage,
                     OutputFile = new Core.Jobs.Output.OutputFileInfo
                     {
@@ -82,7 +82,7 @@ namespace PriraTor.Desktop.Jobs.Output
             // Reached only when sending fails; the rendered file is not described in this result.
             return new OutputManagerResult
             {
-                Outcome = save_email_result.UserCancelled ? Core.Jobs.Output.OutputManagerOutcome.UserCancelled : Core.Jobs.Output.OutputManagerOutcome.Failed,
+                Outcome = save_email_result.UserCancelled ? Core.Jobs.Managers.OutputManagerOutcome.UserCancelled : Core.Jobs.Managers.OutputManagerOutcome.Failed,
                 ErrorMessage = save_email_result.ErrorMessage
             };
         }

@@ -49,7 +49,7 @@ namespace PriraTor.Desktop.Jobs.Output
 
                 return new OutputManagerResult
                 {
-                    Outcome = Core.Jobs.Output.OutputManagerOutcome.Success,
+                    Outcome = Core.Jobs.Managers.OutputManagerOutcome.Success,
                     ErrorMessage = render_result.ErrorMessage,
                     OutputFile = new Core.Jobs.Output.OutputFileInfo
                     {
@@ -62,7 +62,7 @@ namespace PriraTor.Desktop.Jobs.Output
 
             return new OutputManagerResult
             {
-                Outcome = render_result.UserCancelled ? Core.Jobs.Output.OutputManagerOutcome.UserCancelled : Core.Jobs.Output.OutputManagerOutcome.Failed,
+                Outcome = render_result.UserCancelled ? Core.Jobs.Managers.OutputManagerOutcome.UserCancelled : Core.Jobs.Managers.OutputManagerOutcome.Failed,
                 ErrorMessage = render_result.ErrorMessage
             };
         }

@@ -11,6 +11,7 @@ using PriraTor.Desktop.Jobs.Kfis.Actions;
 using PriraTor.Desktop.Jobs.Kfis.States;
 using PriraTor.Documents.Abstractions;
 using Microsoft.Extensions.Logging;
+using OutputManagerOutcome = PriraTor.Core.Jobs.Managers.OutputManagerOutcome;
 
 // ReSharper disable once InconsistentNaming
 

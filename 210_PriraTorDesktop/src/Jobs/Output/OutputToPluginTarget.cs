@@ -15,6 +15,7 @@ using PriraTor.Documents;
 using PriraTor.Integrations.Plugins;
 using PriraTor.Placeholders;
 using Microsoft.Extensions.Logging;
+using OutputManagerOutcome = PriraTor.Core.Jobs.Managers.OutputManagerOutcome;
 
 // ReSharper disable once InconsistentNaming
 

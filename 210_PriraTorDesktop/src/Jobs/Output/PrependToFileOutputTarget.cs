@@ -6,6 +6,7 @@ using PriraTor.Core.Jobs.Output;
 using PriraTor.Core.Settings;
 using PriraTor.Placeholders;
 using Microsoft.Extensions.Logging;
+using OutputManagerOutcome = PriraTor.Core.Jobs.Managers.OutputManagerOutcome;
 
 namespace PriraTor.Desktop.Jobs.Output
 {

@@ -14,5 +14,10 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
         // The Xero connector (138).
         IsEqualTo = Equals,
         BeginsWith = StartsWith,
+        // The iManage Work web-app connector (264).
+        Is = Equals,
+        IsLike = Contains,
+        Starts = StartsWith,
+        Ends = EndsWith,
     }
 }

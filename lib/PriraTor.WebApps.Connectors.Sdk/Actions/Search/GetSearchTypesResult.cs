@@ -29,8 +29,8 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
 		/// <summary>
 		/// Success form: Errors stays null.
 		/// </summary>
-		public GetSearchTypesResult(StatusCodes status, IEnumerable<SearchType>? search_types)
-			: this (status, search_types, null)
+		public GetSearchTypesResult(StatusCodes status_code, IEnumerable<SearchType>? search_types)
+			: this (status_code, search_types, null)
 		{				
 		}
 		
@@ -45,6 +45,9 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
 		/// <summary>
 		/// Search node types.
 		/// </summary>		
-		public IEnumerable<SearchType>? SearchTypes { get; set; }			
+		public IEnumerable<SearchType>? SearchTypes { get; set; }
+
+		/// <summary>The id of the search type the search screen opens with.</summary>
+		public string? DefaultSearchType { get; set; }			
 	}
 }

@@ -40,5 +40,27 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
 		/// Default filter value, if any.
 		/// </summary>
 		public string? DefaultValue { get; set; }
+
+		/// <summary>The field's id (another name for <see cref="Id"/>).</summary>
+		public string? FieldId
+		{
+			get => Id;
+			set => Id = value;
+		}
+
+		public string? Description { get; set; }
+
+		public SearchFieldTypes Type { get; set; }
+
+		/// <summary>The operators (another name for <see cref="Operators"/>).</summary>
+		public IEnumerable<FilterOperators> SupportedOperators
+		{
+			get => Operators;
+			set
+			{
+				Operators.Clear();
+				Operators.AddRange(value ?? Array.Empty<FilterOperators>());
+			}
+		}
 	}
 }

@@ -16,8 +16,8 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
 		/// A single error is always wrapped in a one-element array; DisplayProperties and Nodes
 		/// stay null.
 		/// </summary>
-		public SearchNodesResult(StatusCodes status, string? error)
-			: this(status, null, null, [error!])
+		public SearchNodesResult(StatusCodes status_code, string? error_message)
+			: this(status_code, null, null, [error_message!])
 		{				
 		}
 

@@ -27,11 +27,24 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Search
 		/// <summary>
 		/// Node type ID.
 		/// </summary>
-		public string? Id { get; }
+		public string? Id { get; set; }
 
 		/// <summary>
 		/// A descriptive name for the search node type.
 		/// </summary>
-		public string? Name { get; }
+		public string? Name { get; set; }
+
+		public string? Description { get; set; }
+
+		/// <summary>The fields (another name for <see cref="Fields"/>).</summary>
+		public IEnumerable<SearchField> SearchFields
+		{
+			get => Fields;
+			set
+			{
+				Fields.Clear();
+				Fields.AddRange(value ?? Array.Empty<SearchField>());
+			}
+		}
 	}
 }

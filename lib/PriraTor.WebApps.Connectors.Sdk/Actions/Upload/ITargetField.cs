@@ -13,7 +13,7 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Upload
         /// <summary>
         /// Value and SelectedType are settable per field, while Definition stays read-only.
         /// </summary>
-        string Value { get; set; }
+        new string Value { get; set; }
 
         string SelectedType { get; set; }
     }

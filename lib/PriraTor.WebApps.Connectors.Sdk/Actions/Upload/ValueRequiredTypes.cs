@@ -15,5 +15,10 @@ namespace PriraTor.WebApps.Connectors.Sdk.Actions.Upload
         // The Xero connector (138).
         NeverRequired = NotRequired,
         RequiredWhenAdded = UserMandatory,
+        // The TalnoRel connector's web-app uploads (142): required always, or where the user adds the field.
+        AlwaysRequired = SystemMandatory,
+        OptionallyRequired = NotRequired,
+        // The iManage Work web-app connector (264): required where the user selects the field.
+        UserSelectionRequired = UserMandatory,
     }
 }

@@ -16,5 +16,7 @@ namespace PriraTor.WebApps.Connectors.Sdk.Authorisation.OAuth2
         ClientSecretPost = Body,
         // The Xero connector (138): in the form body.
         HttpPostBody = Body,
+        // The iManage Work web-app connector (264).
+        RequestBody = Body,
     }
 }

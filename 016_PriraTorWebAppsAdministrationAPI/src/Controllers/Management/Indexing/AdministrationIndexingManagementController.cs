@@ -7,6 +7,7 @@ using PriraTor.WebApps.Administration.API.Controllers.Permissions;
 using PriraTor.WebApps.Administration.API.Models.Indexing;
 using PriraTor.WebApps.Administration.API.Models.Indexing.PreProcessor;
 using PriraTor.WebApps.Administration.API.Models.Indexing.Processor;
+using PriraTor.WebApps.Administration.API.Requests.Indexing;
 using PriraTor.WebApps.Administration.API.Requests.Management.Indexing;
 using PriraTor.WebApps.Administration.API.Requests.Management.Indexing.Actions;
 

@@ -33,6 +33,8 @@ using PriraTor.WebApps.Administration.Pages.Shared;
 using PriraTor.WebApps.Administration.Payments;
 using PriraTor.WebApps.Util.Encoding;
 using Serilog;
+using Permissions = PriraTor.WebApps.Administration.API.Models.Apps.Forms.Permissions;
+using SettingValue = PriraTor.WebApps.Administration.API.Models.Features.Payments.SettingValue;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Apps.Forms
 {

@@ -114,7 +114,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Integrations.BRILELIN.Han
             var fcPostProfile = filterContextBuilder.AddUser(profile);
             var fcPostGlobal = fcPostProfile.AddGlobalPlaceholders(_settingsModel);
             var fcPostIntegrationCreds = fcPostGlobal
-                .AddIntegrationCredentials(userPassword: session?.Credentials?.Password ?? string.Empty);
+                .AddIntegrationCredentials(session?.Credentials?.Password ?? string.Empty);
 
             return fcPostIntegrationCreds.AddPasswords(_connectionStringService.GetPasswords()).Build();
         }

@@ -140,6 +140,14 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms
     {
         public bool AppendAttachments { get; set; }
         public bool AppendUnmatchedMetadata { get; set; }
+
+        // The names the administration API's forms mapping (016) gives the two switches above.
+        [System.Xml.Serialization.XmlIgnore]
+        public bool AttachmentAppendix { get => AppendAttachments; set => AppendAttachments = value; }
+
+        [System.Xml.Serialization.XmlIgnore]
+        public bool IncludeUnmatchedMetadata { get => AppendUnmatchedMetadata; set => AppendUnmatchedMetadata = value; }
+
         public string[] IncludeFields { get; set; } = Array.Empty<string>();
         public string[] ExcludeFields { get; set; } = Array.Empty<string>();
     }

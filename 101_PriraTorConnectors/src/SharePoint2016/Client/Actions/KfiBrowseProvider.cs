@@ -606,11 +606,11 @@ internal class KfiBrowseProvider : IKfiBrowse
     /// </summary>
     private class SearchParameters
     {
-        public int Field { get; set; }
+        public SearchFolders_Form.SearchFields Field { get; set; }
 
         public string SearchText { get; set; }
 
-        public int Comparison { get; set; }
+        public SearchFolders_Form.ComparisonOperators Comparison { get; set; } = SearchFolders_Form.ComparisonOperators.Contains;
 
         public uint RowLimit { get; set; } = 200u;
     }

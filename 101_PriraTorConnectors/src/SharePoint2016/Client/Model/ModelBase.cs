@@ -60,6 +60,14 @@ namespace PriraTor.Connectors.SharePoint2016.Client.Model
             AddFieldValue(object_field, field_value.FieldName, field_value.RawValue, field_value.Value);
         }
 
+        /// <summary>
+        /// The form the service upload action calls, naming the raw text to_parse (written for the build).
+        /// </summary>
+        internal void AddFieldValue(ObjectFields object_field, string field_name, object to_parse, object parsed_value)
+        {
+            AddFieldValue(object_field, field_name, (string)to_parse, parsed_value);
+        }
+
         internal void AddFieldValue(ObjectFields object_field, string field_name, string text_value, object parsed_value)
         {
             _logger.LogDebug($"Added object field: SourceField='{field_name}'; Value='{text_value}'");

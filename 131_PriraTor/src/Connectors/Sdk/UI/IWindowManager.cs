@@ -20,6 +20,8 @@ namespace PriraTor.Connectors.Sdk.UI
         CenterScreen,
         StaggeredParent,
         // The name the CyviRel connector (129) uses for CenterOwner.
-        CenterParent = CenterOwner
+        CenterParent = CenterOwner,
+        // The name the eDocs REST connector (178) uses for CenterOwner.
+        Owner = CenterOwner
     }
 }

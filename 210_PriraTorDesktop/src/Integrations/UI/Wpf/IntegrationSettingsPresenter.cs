@@ -5,6 +5,7 @@ using PriraTor.Windows;
 using PriraTor.Windows.Native;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
+using OpenFileDialog = Microsoft.Win32.OpenFileDialog;
 
 namespace PriraTor.Desktop.Integrations.UI.Wpf
 {

@@ -28,7 +28,11 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
         Default_Mode = 0,
         Align_Mode = 1,
         Clone_Mode = 2,
-        Resize_Mode = 3
+        Resize_Mode = 3,
+        // Names the form's files use that the enum did not hold (states of their own).
+        None = 4,
+        Normal_Mode = 5,
+        Select_Mode = 6,
     }
 
     internal enum TemplateMode_Enum
@@ -38,7 +42,10 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
         Group_Mode = 2,
         Omit_Mode = 3,
         Rego_Mode = 4,
-        Grid_Mode = 5
+        Grid_Mode = 5,
+        // Names the form's files use that the enum did not hold (states of their own).
+        None = 6,
+        Page_Mode = 7,
     }
 
     /// <summary>
@@ -64,8 +71,9 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
         AdjustGroup_Mode = 16,
         Modify_Mode = 17,
         Test_Mode = 18,
-        Duplicate_Mode = 19
-
+        Duplicate_Mode = 19,
+        // Names the form's files use that the enum did not hold (states of their own).
+        Zoom_Mode = 20,
     }
 
     /// <summary>

@@ -10,6 +10,9 @@ using PriraTor.Windows;
 using PriraTor.Windows.Wpf;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
+using MessageBox = System.Windows.MessageBox;
+using OpenFileDialog = Microsoft.Win32.OpenFileDialog;
+using Size = System.Windows.Size;
 
 namespace PriraTor.Desktop.Logging.UI.Logger;
 

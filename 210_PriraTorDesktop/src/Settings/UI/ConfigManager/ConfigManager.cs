@@ -17,6 +17,8 @@ using PriraTor.Settings;
 using PriraTor.Settings.Serialisers.IniSerialisers;
 using PriraTor.UI.Wpf;
 using PriraTor.UI.Wpf.Framework;
+using MessageBox = System.Windows.MessageBox;
+using OpenFileDialog = Microsoft.Win32.OpenFileDialog;
 
 namespace PriraTor.Desktop.Settings.UI.ConfigManager
 {

@@ -2,6 +2,7 @@ using System.Windows;
 
 using PriraTor.Configuration.Models;
 using PriraTor.UI.Wpf.Framework;
+using Clipboard = System.Windows.Clipboard;
 
 namespace PriraTor.Desktop.Settings.UI.ConfigManager
 {

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using UserControl = System.Windows.Controls.UserControl;
+using ToolBar = System.Windows.Controls.ToolBar;
 
 namespace PriraTor.Desktop.UI.Wpf.AnnotationToolbar;
 

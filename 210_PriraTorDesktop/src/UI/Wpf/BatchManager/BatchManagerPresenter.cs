@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
+using MessageBox = System.Windows.MessageBox;
 
 namespace PriraTor.Desktop.UI.Wpf.BatchManager
 {

@@ -13,6 +13,8 @@ using PriraTor.UI.Wpf;
 using PriraTor.UI.Wpf.Framework;
 using PriraTor.Windows;
 using Microsoft.Extensions.Logging;
+using Clipboard = System.Windows.Clipboard;
+using PrintDialog = System.Windows.Controls.PrintDialog;
 
 namespace PriraTor.Desktop.UI.Wpf.HelpAbout;
 

@@ -44,6 +44,8 @@ using PriraTor.Desktop.Routing.UI;
 using System.Threading;
 using PriraTor.Desktop.Testing;
 using PriraTor.Core.Documents.Serialisation;
+using Size = System.Windows.Size;
+using MessageBox = System.Windows.MessageBox;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer
 {

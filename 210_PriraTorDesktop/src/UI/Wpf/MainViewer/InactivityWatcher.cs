@@ -2,6 +2,7 @@ using System;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Microsoft.Extensions.Logging;
+using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer;
 

@@ -44,6 +44,7 @@ using Clipboard = System.Windows.Clipboard;
 using Color = System.Drawing.Color;
 using DialogResult = System.Windows.Forms.DialogResult;
 using UserControl = System.Windows.Controls.UserControl;
+using CloseReason = PriraTor.Desktop.Jobs.ViewManagers.CloseReason;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer
 {

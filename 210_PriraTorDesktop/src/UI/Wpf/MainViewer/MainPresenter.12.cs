@@ -32,6 +32,8 @@ using Microsoft.Extensions.Logging;
 using NodaTime.Text;
 using ThreadingTasks = System.Threading.Tasks;
 using UserControl = System.Windows.Controls.UserControl;
+using MessageBox = System.Windows.MessageBox;
+using ToolBar = System.Windows.Controls.ToolBar;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer;
 

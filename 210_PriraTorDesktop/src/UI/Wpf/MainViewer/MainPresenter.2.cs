@@ -121,6 +121,7 @@ using PriraTor.Desktop.Common.Connection;
 using PriraTor.Core.Common.Connection;
 using AppContext = PriraTor.Core.Common.AppContext;
 using UserControl = System.Windows.Controls.UserControl;
+using CloseReason = PriraTor.Desktop.Jobs.ViewManagers.CloseReason;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer
 {

@@ -70,6 +70,7 @@ using System.Windows;
 using System.Windows.Controls;
 using ItemProgress = PriraTor.Core.Abstractions.Progress.ItemProgress;
 using UserControl = System.Windows.Controls.UserControl;
+using MessageBox = System.Windows.MessageBox;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer
 {

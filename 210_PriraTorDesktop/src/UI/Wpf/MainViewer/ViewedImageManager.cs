@@ -7,6 +7,7 @@ using PriraTor.Desktop.UI.Wpf.Controls;
 using PriraTor.Drawing;
 using PriraTor.Kfis.UI;
 using PriraTor.Kfis.ViewManagers;
+using HorizontalAlignment = PriraTor.Drawing.HorizontalAlignment;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer;
 

@@ -17,6 +17,10 @@ using ContextMenu = System.Windows.Controls.ContextMenu;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using DragEventArgs = System.Windows.DragEventArgs;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
+using ScrollBar = System.Windows.Controls.Primitives.ScrollBar;
+using DataGridCell = System.Windows.Controls.DataGridCell;
+using DragDropEffects = System.Windows.DragDropEffects;
+using DataGrid = System.Windows.Controls.DataGrid;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer;
 

@@ -56,6 +56,7 @@ using NodaTime;
 using Forms = System.Windows.Forms;
 using IWin32Window = System.Windows.Forms.IWin32Window;
 using MessageBox = System.Windows.MessageBox;
+using OpenFileDialog = Microsoft.Win32.OpenFileDialog;
 
 namespace PriraTor.Desktop.UI.Wpf.Options;
 

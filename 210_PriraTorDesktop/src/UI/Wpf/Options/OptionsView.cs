@@ -9,6 +9,8 @@ using ListBox = System.Windows.Controls.ListBox;
 using TextBox = System.Windows.Controls.TextBox;
 using CheckBox = System.Windows.Controls.CheckBox;
 using Label = System.Windows.Controls.Label;
+using TabControl = System.Windows.Controls.TabControl;
+using ComboBox = System.Windows.Controls.ComboBox;
 
 namespace PriraTor.Desktop.UI.Wpf.Options;
 

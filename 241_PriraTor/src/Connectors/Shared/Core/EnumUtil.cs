@@ -14,7 +14,7 @@ internal static class EnumUtil
     /// Matching ignores case under the current culture; on no match value_out is the enum's
     /// default, which may itself be a valid member.
     /// </summary>
-    public static bool TryGetValue<T>(string description, out T value_out) where T : Enum
+    public static bool TryGetValue<T>(this string description, out T value_out) where T : Enum
     {
         foreach (T value_i in Enum.GetValues(typeof(T)).Cast<T>())
         {

@@ -12,5 +12,7 @@ public enum HtmlFieldRenderType
     [EnumMember(Value = "html")]
     Html,
     [EnumMember(Value = "text")]
-    Text
+    Text,
+    // The name HtmlFieldConverter gives text content.
+    PlainText = Text
 }

@@ -15,7 +15,7 @@ using PriraTor.WebApps.Administration.Validation.Fields;
 using PriraTor.WebApps.Administration.Visibility.Fields;
 using MediatR;
 
-namespace PriraTor.WebApps.Administration.API.Requests.Connections.DataSource.Handlers;
+namespace PriraTor.WebApps.Administration.API.Requests.Connections.DataSources.Handlers;
 
 /// <summary>
 /// Collects every place in the cached page settings that references the requested data connection

@@ -89,7 +89,7 @@ public class GetIntegrationsConfigurationHandler : IRequestHandler<GetIntegratio
                 integrationInstance.ConnectorUsages = usages.Usages.Count;
             }
         }
-        catch (PriraTor.IntegrationServices.Client.ApiException apiException)
+        catch (global::PriraTor.IntegrationServices.Client.ApiException apiException)
         {
             result.ErrorMessage = $"Integration responded with code: {apiException.StatusCode}";
 

@@ -45,7 +45,7 @@ public class GetIntegrationUploadCustomTemplateHandler(
         // of the options can resolve credential placeholders.
         var passwordContext = createPasswordFilter();
         var integrationOptions =
-            new PriraTor.WebApps.Integrations.Abstractions.IntegrationOptions(filterContext, authorisation, null,
+            new global::PriraTor.WebApps.Integrations.Abstractions.IntegrationOptions(filterContext, authorisation, null,
                 passwordContext);
         var integration = await _integrationProviderResolver.ForInstance(request.InstanceId, cancellationToken);
         // Unlike the template handlers, this provider gets real options, because populating fields

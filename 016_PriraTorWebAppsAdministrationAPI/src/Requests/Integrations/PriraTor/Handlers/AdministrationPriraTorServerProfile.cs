@@ -3,6 +3,7 @@ using PriraTor.WebApps.Administration.API.Models.Integrations.PriraTor;
 using PriraTor.WebApps.Administration.Infrastructure.Models;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Integrations.PriraTor;
 using PriraTorIntegration = PriraTor.WebApps.Integrations.PriraTor.Instance;
+using PriraTorServerInstance = PriraTor.WebApps.Administration.Infrastructure.Models.Integrations.PriraTor.PriraTorServerInstance;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Integrations.PriraTor.Handlers;
 

@@ -1,7 +1,7 @@
 // Written for the build: the bulk-index requests that AdministrationIndexingBulkIndexController sends (not
 // shipped), handled over 057's IndexingCleanupService.
 using System.Security.Principal;
-using PriraTor.WebApps.Account;
+using PriraTor.WebApps.Util;
 using PriraTor.WebApps.Administration.API.Models.Management.BulkIndex;
 using PriraTor.WebApps.Administration.API.Requests.Management.Indexing.Cleanup;
 using PriraTor.WebApps.Indexing.Cleaner;

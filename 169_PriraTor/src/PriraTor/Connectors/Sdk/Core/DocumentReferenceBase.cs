@@ -135,6 +135,17 @@ namespace PriraTor.Connectors.Sdk.Core
         // The Financial Edge NXT connector (174): the created record's id.
         DatabaseField = DocumentId,
         Individual = DocumentId,
+        // The SharePoint 2016 connector (101): the URL of an imported or uploaded document, folder or document set.
+        ImportUrl = DocumentUri,
+        Index = DocumentUri,
+        Document = DocumentUri,
+        // The eDocs REST connector (178): the document number (Preferred, Primary, InterimValue) and its other values.
+        Preferred = DocumentId,
+        InterimValue = DocumentId,
+        Normal = Custom,
+        Other = Custom,
+        Value = Custom,
+
     }
 
     /// <summary>

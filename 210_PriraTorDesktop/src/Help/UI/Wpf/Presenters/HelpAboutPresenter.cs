@@ -20,6 +20,7 @@ using PriraTor.UI.Wpf;
 using PriraTor.UI.Wpf.Framework;
 using PriraTor.Windows;
 using PriraTor.Environment;
+using PrintDialog = System.Windows.Controls.PrintDialog;
 
 
 namespace PriraTor.Desktop.Help.UI.Wpf.Presenters;

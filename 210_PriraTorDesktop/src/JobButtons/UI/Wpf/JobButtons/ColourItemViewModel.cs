@@ -1,4 +1,5 @@
 using System.Windows;
+using SystemColors = System.Windows.SystemColors;
 
 namespace PriraTor.Desktop.JobButtons.UI.Wpf.JobButtons;
 

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using PriraTor.UI.Wpf.Framework.Extensions;
 using UserControl = System.Windows.Controls.UserControl;
+using Size = System.Windows.Size;
 
 namespace PriraTor.Desktop.JobButtons.UI.Wpf.JobButtons
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using PriraTor.UI.Wpf.Framework.Extensions;
 using ObservableObject = PriraTor.UI.Wpf.Framework.ObservableObject;
+using Size = System.Windows.Size;
 
 namespace PriraTor.Desktop.JobButtons.UI.Wpf.JobButtons
 {

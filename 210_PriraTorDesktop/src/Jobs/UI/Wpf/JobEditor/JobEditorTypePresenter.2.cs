@@ -17,6 +17,7 @@ using Microsoft.Extensions.Logging;
 
 using WinFormsDialogResult = System.Windows.Forms.DialogResult;
 using WpfUserControl = System.Windows.Controls.UserControl;
+using MessageBox = System.Windows.MessageBox;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor;
 

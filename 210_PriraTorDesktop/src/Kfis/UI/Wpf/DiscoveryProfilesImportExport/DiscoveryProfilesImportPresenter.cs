@@ -6,6 +6,8 @@ using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using OpenFileDialog = Microsoft.Win32.OpenFileDialog;
+using MessageBox = System.Windows.MessageBox;
 
 namespace PriraTor.Desktop.Kfis.UI.Wpf.DiscoveryProfilesImportExport
 {

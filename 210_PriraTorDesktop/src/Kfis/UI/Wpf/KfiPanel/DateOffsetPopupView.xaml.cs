@@ -1,6 +1,7 @@
 using System.Windows.Markup;
 using System.Windows;
 using System.Windows.Controls;
+using Point = System.Windows.Point;
 
 namespace PriraTor.Desktop.Kfis.UI.Wpf.KfiPanel;
 

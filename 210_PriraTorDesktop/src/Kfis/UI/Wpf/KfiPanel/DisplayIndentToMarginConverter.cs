@@ -6,6 +6,8 @@ using System.Windows.Media;
 using PriraTor.Desktop.Logging;
 
 using Microsoft.Extensions.Logging;
+using FlowDirection = System.Windows.FlowDirection;
+using Brushes = System.Windows.Media.Brushes;
 
 namespace PriraTor.Desktop.Kfis.UI.Wpf.KfiPanel;
 

@@ -7,6 +7,9 @@ using System.Windows.Media;
 using PriraTor.Desktop.Logging;
 
 using Microsoft.Extensions.Logging;
+using Control = System.Windows.Controls.Control;
+using FlowDirection = System.Windows.FlowDirection;
+using Brushes = System.Windows.Media.Brushes;
 
 namespace PriraTor.Desktop.Kfis.UI.Wpf.KfiPanel;
 

@@ -10,6 +10,8 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using System.IO;
 using System.Windows;
+using MessageBox = System.Windows.MessageBox;
+using SaveFileDialog = Microsoft.Win32.SaveFileDialog;
 
 
 namespace PriraTor.Desktop.Support.UI.Wpf.CreatePackage
