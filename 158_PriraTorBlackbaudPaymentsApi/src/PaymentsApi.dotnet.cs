@@ -423,9 +423,15 @@ namespace PriraTor.Blackbaud.PaymentsApi
         /// paths such as "cardtokens" are appended to it rather than replacing its last segment.
         /// </summary>
         internal PaymentsHttpClient(HttpMessageHandler message_handler)
-            : base(new("https://api.sky.blackbaud.com/payments/v1/"), message_handler)
+            : base(new(Environment.GetEnvironmentVariable(BaseAddressSetting) is { Length: > 0 } base_address ? base_address : "https://api.sky.blackbaud.com/payments/v1/"), message_handler)
         {
         }
+
+        /// <summary>
+        /// The process setting (environment variable) that points the client at another payments API address, such as a
+        /// local stand-in; unset, the SKY API's own address is used.
+        /// </summary>
+        public const string BaseAddressSetting = "BLACKBAUD_PAYMENTS_API_BASE_ADDRESS";
 
         public Task<CardTokenResponse> TokeniseCardAsync(
             CardTokenRequest request, CancellationToken cancellation_token = default(CancellationToken))

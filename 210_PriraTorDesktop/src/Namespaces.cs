@@ -1312,7 +1312,6 @@ namespace PriraTor.Windows.WinForms.Controls.Dialogs { }
 namespace PriraTor.Windows.WinForms.Extensions { }
 namespace PriraTor.Windows.WinForms.Extensions.ControlExtensions { }
 namespace PriraTor.Windows.WinForms.Extensions.DataGridViewExtensions { }
-namespace PriraTor.Windows.WinForms.Extensions.ListViewExtensions { }
 namespace PriraTor.Windows.WinForms.Extensions.ProcessExtensions { }
 namespace PriraTor.Windows.WinForms.Helpers { }
 namespace PriraTor.Windows.WinForms.Prompters { }

@@ -15,6 +15,9 @@ namespace PriraTor.iManageWork.RestApi
     public interface IRestClient : IDisposable
     {
         ConnectionInfo GetConnectionInfo();
+
+        /// <summary>Administrative calls on the library.</summary>
+        IAdminApi AdminApi { get; }
         /// <summary>
         /// Locale defaults to US English (1033); captions come back as a read-only list.
         /// </summary>

@@ -37,6 +37,8 @@ namespace PriraTor.iManageWork.RestApi
 
     public ConnectionInfo GetConnectionInfo() { return new ConnectionInfo(_serverUrl, CustomerId, LibraryId); }
 
+    public IAdminApi AdminApi => new AdminApi(this);
+
     /// <summary>
     /// Caches the user from the first successful call for the lifetime of this client, so later
     /// calls make no request. If the call fails, nothing is cached and the next call tries again.

@@ -9,7 +9,7 @@ public class RestFile : IDisposable
     public string? Path;
     public string? Extension;
     public int Length;
-    public FileStream? Stream;
+    public Stream? Stream;
     public string? MimeType;
     private bool _isDisposed = false;
 

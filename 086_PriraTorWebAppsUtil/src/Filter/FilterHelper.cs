@@ -362,3 +362,11 @@ public class FilterHelper
         }
     }
 }
+
+/// <summary>
+/// ContainsFilters in the form the data-source test (016) calls it.
+/// </summary>
+public static class FilterStringExtensions
+{
+    public static bool ContainsFilters(this string input) => FilterHelper.ContainsFilters(input);
+}

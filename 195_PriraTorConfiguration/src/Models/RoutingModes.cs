@@ -13,21 +13,22 @@ namespace PriraTor.Configuration.Models
         RouteUsingFormsRecognition,
         RouteUsingUpload,
         RoutePdfDocumentForOcr,
-        // Names Core (110) uses; new members.
+        // Names Core (110) uses: an alias where RouteLoop's switch shows the same state (its seven cases are the seven
+        // routing modes above), else a new member.
         BarcodeRouting = RouteUsingBcr,
         ContentMatching = 9,
         FormsRecognition = RouteUsingFormsRecognition,
         ImportToBatchesAndAssumeEmpty = 11,
-        IndexFile = 12,
+        IndexFile = RouteUsingUpload,
         KFI = RouteUsingKfi,
         KfiDataMatching = 14,
         KfiIndexed = 15,
         KnowledgeBase = RouteUsingKfi,
         MultipleDestinations = 17,
         OutputViaRecognition = RouteUsingOcr,
-        PdfProperties = 19,
+        PdfProperties = RoutePdfDocumentForOcr,
         ThirdPartyUpload = RouteUsingUpload,
-        UseFolderNameForDocumentType = 21,
+        UseFolderNameForDocumentType = RouteUsingFolders,
         WildcardMatching = 22,
 
         // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.

@@ -1003,7 +1003,7 @@ internal sealed partial class Job
                             // A failed audit update only raises a warning. The batch is still
                             // removed.
                             _eventNotifier.NotifyWarning(
-                                new NotificationEvent($"Failed to update Current_Work statistics - {string.Join(Environment.NewLine, result.Errors.Select(e => e.Message))}", ApplicationInfo.ApplicationName));
+                                new NotificationEvent($"Failed to update Current_Work statistics - {string.Join(System.Environment.NewLine, result.Errors.Select(e => e.Message))}", ApplicationInfo.ApplicationName));
                         }
                         // Work out batch files that have been 'deleted'
                         foreach (var source_file in batch.SourceDocumentsInUse().Where(f => f.Source == FileSources.ImportFolder).ToList())
@@ -1013,7 +1013,7 @@ internal sealed partial class Job
                             if (deleted_result.IsFailed)
                             {
                                 _eventNotifier.NotifyWarning(
-                                    new NotificationEvent($"Failed to update Deleted_Work statistics - {string.Join(Environment.NewLine, deleted_result.Errors.Select(e => e.Message))}",
+                                    new NotificationEvent($"Failed to update Deleted_Work statistics - {string.Join(System.Environment.NewLine, deleted_result.Errors.Select(e => e.Message))}",
                                         ApplicationInfo.ApplicationName));
                             }
                         }

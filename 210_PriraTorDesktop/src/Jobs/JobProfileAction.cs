@@ -834,7 +834,7 @@ internal class JobProfileAction
             {
                 _eventNotifier.NotifyWarning(new NotificationEvent(
                     "Failed to update Current_Work statistics - " +
-                    string.Join(Environment.NewLine, result.Errors.Select(e => e.Message)),
+                    string.Join(System.Environment.NewLine, result.Errors.Select(e => e.Message)),
                     ApplicationInfo.ApplicationName));
             }
         }

@@ -51,7 +51,7 @@ namespace PriraTor.Desktop.Logging
       {
          // A window can only be shown in an interactive session. Otherwise the logger reports a
          // warning and stays disabled.
-         if (Environment.UserInteractive)
+         if (System.Environment.UserInteractive)
          {
             ShowDialogOnNewThread();
             _enabled = true;

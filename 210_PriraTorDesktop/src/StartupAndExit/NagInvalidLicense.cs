@@ -26,6 +26,6 @@ internal class NagInvalidLicense : INotifyInvalidLicense
         if (license.IsConcurrent)
             text = "Unable to obtain license from server";
 
-        frm.ShowNagForm(null, text, Environment.MachineName);                            
+        frm.ShowNagForm(null, text, System.Environment.MachineName);                            
     }
 }

@@ -368,8 +368,8 @@ namespace PriraTor.Connectors.iManageWork.Actions
                 // replacements. This flag is the only difference in how the file is attached to
                 // the profile.
                 UploadDocumentManager.SetUploadSettingsProfileFile(supervised_import_request, upload_file, true);
-                var create_document_result = await client.SupervisedImportAsync(parent_container.Id, supervised_import_request, upload_file).ConfigureAwait(false);
-                return create_document_result.Data;
+                var supervised_import_result = await client.SupervisedImportAsync(parent_container.Id, supervised_import_request, upload_file).ConfigureAwait(false);
+                return supervised_import_result.Data;
             }
 
             var create_document_request = new UploadDocument

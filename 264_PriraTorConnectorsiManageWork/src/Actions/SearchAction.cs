@@ -59,6 +59,8 @@ internal class SearchAction(Connector connector, ISearchHandler search_handler) 
     /// Wraps the search text in wildcards for the operator, e.g. "smith" with IsLike gives
     /// "*smith*", with Starts gives "smith*" and with Ends gives "*smith".
     /// </summary>
+    public static string ApplyOperators(FilterOperators filter, string exp) => ApplyOperators(filter, exp, false);
+
     public static string ApplyOperators(FilterOperators filter, string exp, bool exact_phrase_match)
     {
         switch (filter)

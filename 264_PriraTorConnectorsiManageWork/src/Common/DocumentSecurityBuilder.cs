@@ -39,6 +39,8 @@ namespace PriraTor.Connectors.iManageWork.Common
         /// </summary>
         /// <param name="cancellation_token">Cancellation token.</param>
         /// <returns>Returns a single collection of group trustees and a single collection of user trustees from all sources.</returns>
+        public Task<DocumentSecurityTrustees> BuildAsync() => BuildAsync(CancellationToken.None);
+
         public async Task<DocumentSecurityTrustees> BuildAsync(CancellationToken cancellation_token)
         {
             // Collected in the order parent, copied document, custom lists; Combine relies on this

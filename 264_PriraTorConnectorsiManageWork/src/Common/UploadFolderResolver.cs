@@ -341,8 +341,8 @@ namespace PriraTor.Connectors.iManageWork.Common
 					// skipped.
 					FolderType? folder_type = sub_folder switch
 					{
-						Folder folder => folder.FolderType,
-						Tab tab => tab.FolderType,
+						Folder folder => FolderTypeParser.Parse(folder.FolderType),
+						Tab tab => FolderTypeParser.Parse(tab.FolderType),
 						_ => null
 					};
 

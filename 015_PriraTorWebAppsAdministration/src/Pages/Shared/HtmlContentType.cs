@@ -6,8 +6,10 @@ namespace PriraTor.WebApps.Administration.Pages.Shared
 		HtmlTemplate = 1,
 		HtmlFile = 2,
 		// The names the administration API (016) gives a template made in the editor and an
-		// uploaded HTML file.
+		// uploaded HTML file (the share-link footer calls them DynamicHtml and CustomHtml).
 		Editor = HtmlTemplate,
 		Html = HtmlFile,
+		DynamicHtml = HtmlTemplate,
+		CustomHtml = HtmlFile,
 	}
 }

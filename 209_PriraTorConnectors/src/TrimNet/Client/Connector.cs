@@ -15,6 +15,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using ActionResult = PriraTor.Connectors.Sdk.Client.ActionResult;
+using IBasicContext = PriraTor.Connectors.Sdk.Client.IBasicContext;
+using IConnector = PriraTor.Connectors.Sdk.Client.IConnector;
+using IConnectorActions = PriraTor.Connectors.Sdk.Client.IConnectorActions;
+using IContext = PriraTor.Connectors.Sdk.Client.IContext;
 
 namespace PriraTor.Connectors.TrimNet.Client;
 
@@ -381,6 +386,10 @@ class Connector : IConnector, IConnectionTestFeature, IClientFactory
 
         return ActionResult.Success;
     }
+
+    // The host calls the feature's unnamed (bool, string) form.
+    Task<(bool, string)> IConnectionTestFeature.TestConnection(IContext context, Sdk.Client.ISettings connection_settings, CancellationToken cancellation_token)
+        => TestConnection(context, connection_settings, cancellation_token).ContinueWith(task => ((bool, string))task.Result, TaskContinuationOptions.ExecuteSynchronously);
 
     public Task<(bool Success, string Message)> TestConnection(IContext context, Sdk.Client.ISettings connection_settings, CancellationToken cancellation_token)
     {

@@ -1,3 +1,5 @@
+using PriraTor.Connectors.TrimNet.NetClient;
+
 namespace PriraTor.Connectors.TrimNet.Dto
 {
     /// <summary>

@@ -496,7 +496,7 @@ namespace PriraTor.Desktop.Jobs.Kfis {
 					// A missing created date is recorded as the current local time.
 					var delete_result = app_context.AuditDatabaseWriter.AddFileToDeletedWorkAuditTable(configuration.Name, source_file.CurrentLocation, source_file.CreatedDate ?? DateTime.Now);
 					if (delete_result.IsFailed)
-						event_notifier.NotifyWarning(new NotificationEvent("Failed to update Deleted_Work statistics - " + string.Join(Environment.NewLine, delete_result.Errors.Select(e => e.Message)), ApplicationInstance.ApplicationInfo.ApplicationName));
+						event_notifier.NotifyWarning(new NotificationEvent("Failed to update Deleted_Work statistics - " + string.Join(System.Environment.NewLine, delete_result.Errors.Select(e => e.Message)), ApplicationInstance.ApplicationInfo.ApplicationName));
 				}
 			}
 			return backup_result;
@@ -698,7 +698,7 @@ namespace PriraTor.Desktop.Jobs.Kfis {
 						redirect_to_job.Name, redirect_result.OutputFile);
 					// As with deletes, an audit failure only raises a warning.
 					if (update_result.IsFailed)
-						event_notifier.NotifyWarning(new NotificationEvent("Failed to update Routed_Work statistics - " + string.Join(Environment.NewLine, update_result.Errors.Select(e => e.Message)), ApplicationInstance.ApplicationInfo.ApplicationName));
+						event_notifier.NotifyWarning(new NotificationEvent("Failed to update Routed_Work statistics - " + string.Join(System.Environment.NewLine, update_result.Errors.Select(e => e.Message)), ApplicationInstance.ApplicationInfo.ApplicationName));
 				}
 			}
 

@@ -778,7 +778,7 @@ namespace PriraTor.Desktop.Jobs.Output
                 if (result.IsFailed)
                 {
                     event_notifier.NotifyError(new NotificationEvent(
-                        "Failed to update Completed_Work table - " + string.Join(Environment.NewLine, result.Errors.Select(e => e.Message)),
+                        "Failed to update Completed_Work table - " + string.Join(System.Environment.NewLine, result.Errors.Select(e => e.Message)),
                         ApplicationInfo.ApplicationName));
                 }
             }

@@ -135,7 +135,7 @@ namespace PriraTor.Desktop.UI.WinForms
                     selected_items[i] = Main_ListView.SelectedItems[i].Text;
                 }
                 // Copy to clipboard and separate with newlines to paste into different cells/rows
-                Clipboard.SetText(String.Join(Environment.NewLine, selected_items));
+                Clipboard.SetText(String.Join(System.Environment.NewLine, selected_items));
             }
         }
 

@@ -1,5 +1,6 @@
 using AutoMapper;
 using PriraTor.WebApps.Administration.API.Models.Pages;
+using PriraTor.WebApps.Administration.API.Models.Shared.Fields.Converters;
 using PriraTor.WebApps.Administration.API.Models.Shared.Fields.Models;
 using PriraTor.WebApps.Administration.API.Models.Shared.Permissions.Models;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;

@@ -11,6 +11,10 @@ namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing
         public QueueTargetModel? Queue { get; set; }
         public QueueTypeTargetModel? QueueType { get; set; }
         public PageTargetModel? Page { get; set; }
+        // The action templates' (GetActionTemplatesRequestHandler) choice between the queue
+        // targets above and a queue named by QueueByName.
+        public bool AdvancedMode { get; set; }
+        public string? QueueByName { get; set; }
     }
 
     public class QueueTargetModel

@@ -23,5 +23,8 @@ public enum TransactionStatus
 {
     Pending,
     Accepted,
-    Rejected
+    Rejected,
+    // The names the transaction handlers give a payment the provider accepted or refused.
+    Success = Accepted,
+    Failed = Rejected
 }

@@ -110,7 +110,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Apps.Forms.Handlers
             {
                 return link.Alias;
             }
-            return link.Id;
+            return link.Id.ToString();
         }
 
         private static IMapper getMapper()

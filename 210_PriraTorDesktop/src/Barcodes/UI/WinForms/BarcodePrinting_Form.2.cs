@@ -141,7 +141,7 @@ namespace PriraTor.Desktop.Barcodes.UI.WinForms
                     var header = _placeholderReplacer.Replace(current_barcode.BarcodeHeader ?? string.Empty);
                     // The header stores line breaks as a literal backslash followed by "n"; e.g.
                     // "Batch\nA" is shown on two lines.
-                    barcode_options.Header = header.Replace("\\n", Environment.NewLine);
+                    barcode_options.Header = header.Replace("\\n", System.Environment.NewLine);
 
                     // The barcode engine is disposed at the end of this block, after the image has
                     // been taken out of it.

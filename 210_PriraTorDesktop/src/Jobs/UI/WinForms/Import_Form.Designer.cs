@@ -103,14 +103,14 @@ namespace PriraTor.Desktop.Jobs.UI.WinForms
                 OnReplacePageRangeChanged();
                 switch (batch_page_action)
                 {
-                    case Documents.BatchPageActions.Insert:
+                    case global::PriraTor.Documents.BatchPageActions.Insert:
                         InsertPages_RadioButton.Checked = true;
                         break;
-                    case Documents.BatchPageActions.Replace:
+                    case global::PriraTor.Documents.BatchPageActions.Replace:
                         ReplacePages_RadioButton.Checked = true;
                         break;
-                    case Documents.BatchPageActions.Append:
-                    case Documents.BatchPageActions.NoOp:
+                    case global::PriraTor.Documents.BatchPageActions.Append:
+                    case global::PriraTor.Documents.BatchPageActions.NoOp:
                         AppendPages_RadioButton.Checked = true;
                         break;
                 }
@@ -134,7 +134,7 @@ namespace PriraTor.Desktop.Jobs.UI.WinForms
             {
                 if (InsertPages_RadioButton.Checked)
                 {
-                    _batchPageAction = Documents.BatchPageActions.Insert;
+                    _batchPageAction = global::PriraTor.Documents.BatchPageActions.Insert;
                     _startingPage = Convert.ToInt32(InsertBefore_NumericUpDown.Value);
                     _pagesToReplace = 0;
                 }
@@ -142,19 +142,19 @@ namespace PriraTor.Desktop.Jobs.UI.WinForms
                 {
                     int replace_from = Convert.ToInt32(ReplaceFrom_NumericUpDown.Value);
                     int replace_to = Convert.ToInt32(ReplaceTo_NumericUpDown.Value);
-                    _batchPageAction = Documents.BatchPageActions.Replace;
+                    _batchPageAction = global::PriraTor.Documents.BatchPageActions.Replace;
                     _startingPage = replace_from;
                     _pagesToReplace = replace_to - replace_from + 1;
                 }
                 else if (IsBatchLoaded)
                 {
-                    _batchPageAction = Documents.BatchPageActions.Append;
+                    _batchPageAction = global::PriraTor.Documents.BatchPageActions.Append;
                     _startingPage = 0;
                     _pagesToReplace = 0;
                 }
                 else
                 {
-                    _batchPageAction = Documents.BatchPageActions.NoOp;
+                    _batchPageAction = global::PriraTor.Documents.BatchPageActions.NoOp;
                     _startingPage = 0;
                     _pagesToReplace = 0;
                 }

@@ -287,7 +287,7 @@ internal class Licensing_Form : PriraTor.Desktop.UI.WinForms.FenveTia
 
         var restart_required = false;
 
-        open_file_browser.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+        open_file_browser.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
         open_file_browser.Title = "Browse for Licence File";
         open_file_browser.Filter = "License Files (*.lic)|*.lic";
         open_file_browser.DefaultExt = ".lic";

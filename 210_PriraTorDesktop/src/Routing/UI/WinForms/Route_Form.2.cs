@@ -24,7 +24,6 @@ using PriraTor.Desktop.UI.WinForms.Controls;
 using PriraTor.Images.Drarivan;
 using PriraTor.Windows.WinForms.Extensions;
 using PriraTor.Windows.WinForms.Extensions.DataGridViewExtensions;
-using PriraTor.Windows.WinForms.Extensions.ListViewExtensions;
 using FluentResults;
 using MediatR;
 using Microsoft.Extensions.Logging;

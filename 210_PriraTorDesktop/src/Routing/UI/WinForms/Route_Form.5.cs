@@ -21,7 +21,6 @@ using PriraTor.UI.Wpf.Dialogs.NamingConvention;
 using PriraTor.UI.Wpf.Dialogs.NamingConvention.Placeholders;
 using PriraTor.WebServices.Hosting;
 using PriraTor.WebServices.Hosting.TempFiles;
-using PriraTor.Windows.WinForms.Extensions.ListViewExtensions;
 using Microsoft.Extensions.Logging;
 using System.ComponentModel;
 using Microsoft.Extensions.DependencyInjection;

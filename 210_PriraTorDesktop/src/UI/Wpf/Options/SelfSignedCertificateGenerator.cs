@@ -65,9 +65,9 @@ internal class SelfSignedCertificateGenerator
 
             // Get the admin input.
             subject_name =
-                "CN=" + Environment.MachineName;
+                "CN=" + System.Environment.MachineName;
             string subject_alternative_names_string =
-                Environment.MachineName ?? string.Empty;
+                System.Environment.MachineName ?? string.Empty;
             string expiry_date_string =
                 DateTime.Today
                     .AddYears(2)

@@ -61,14 +61,14 @@ namespace PriraTor.WebApps.Administration.API.Requests.Apps.Forms.Handlers
             // other type leaves Content null, which still gives HasMessage false.
             switch (link.FooterHtmlType)
             {
-                case Pages.Shared.HtmlContentType.DynamicHtml:
+                case global::PriraTor.WebApps.Administration.Pages.Shared.HtmlContentType.DynamicHtml:
                     if (link.FooterHtmlTemplateId.HasValue)
                     {
                         var template = _htmlTemplateService.LoadTemplate(link.FooterHtmlTemplateId.Value);
                         response.Content = await filter.Process(template?.Content);
                     }
                     break;
-                case Pages.Shared.HtmlContentType.CustomHtml:
+                case global::PriraTor.WebApps.Administration.Pages.Shared.HtmlContentType.CustomHtml:
                     var templatePath = $"~/App_Data/Templates/Forms/{request.PageId}/{request.ShareLinkId}/footer.html";
                     if (_filesystem.File.Exists(templatePath))
                     {

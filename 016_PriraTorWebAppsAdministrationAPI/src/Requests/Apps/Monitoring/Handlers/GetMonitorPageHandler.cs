@@ -13,6 +13,7 @@ using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 using MediatR;
 using System.Net;
 using System.Security.Principal;
+using Observee = PriraTor.WebApps.Administration.API.Models.Apps.Monitoring.Observee;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Apps.Monitoring.Handlers;
 

@@ -1,6 +1,7 @@
 using AutoMapper;
 using PriraTor.WebApps.Administration.API.Models.Shared.Fields;
 using PriraTor.WebApps.Administration.API.Models.Shared.Fields.Converters;
+using PriraTor.WebApps.Administration.API.Models.Shared.Fields.Models;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Pages;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
