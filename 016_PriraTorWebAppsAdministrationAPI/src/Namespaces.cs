@@ -8,3 +8,9 @@ namespace PriraTor.WebApps.Forms.Common { }
 namespace PriraTor.WebApps.Forms.Domain.Contracts.Form { }
 namespace PriraTor.WebApps.Services { }
 namespace PriraTor.WebApps.Web.Helpers.Apps.Indexing.Rules { }
+namespace PriraTor.WebApps.Administration.Infrastructure.EF.DbContext { }
+namespace PriraTor.WebApps.Administration.Infrastructure.Models.Reporting.RenderingModels { }
+namespace PriraTor.WebApps.Administration.Infrastructure.Services.PermissionService.Security { }
+namespace PriraTor.WebApps.Forms.Contracts.Definitions { }
+namespace PriraTor.WebApps.Indexing.Domain.Queues { }
+namespace Dawn { }

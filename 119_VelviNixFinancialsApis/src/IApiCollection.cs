@@ -24,10 +24,23 @@ namespace VelviNix.FinancialsApis
     }
 
     /// <summary>
-    /// Missing from the shipped part: options of a search request (the endpoint suffix some searches name).
+    /// Missing from the shipped part: options of a search request (the endpoint suffix some searches name, the page size).
     /// </summary>
     public class RequestOptions
     {
+        public RequestOptions()
+        {
+        }
+
+        /// <summary>Options asking for pages of the given size (096's connection test asks for one record).</summary>
+        public RequestOptions(int page_size)
+        {
+            PageSize = page_size;
+        }
+
         public string? ApiEndpointSuffix { get; set; }
+
+        /// <summary>The number of records a page holds; 0 leaves it to the client.</summary>
+        public int PageSize { get; set; }
     }
 }

@@ -2128,6 +2128,9 @@ namespace Drarivan.NotateXpressSdk
 		/// <summary>
 		/// Allows the user to delete an existing menu item in the context or main menu of current tool.
 		/// </summary>
+		/// <summary>Deletes a top-level menu item (the desktop client's callers name no sub-item).</summary>
+		public bool MenuDeleteItem(MenuType menuType, AnnotationTool tool, int topMenuId) => MenuDeleteItem(menuType, tool, topMenuId, 0);
+
 		public bool MenuDeleteItem(MenuType menuType, AnnotationTool tool, int topMenuId, int subMenuId)
 		{
 			bool b;

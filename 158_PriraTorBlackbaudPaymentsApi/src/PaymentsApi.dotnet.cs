@@ -38,7 +38,7 @@ namespace PriraTor.Blackbaud.PaymentsApi
         {
             return string.Join(
                 Environment.NewLine,
-                errors.Select(e => $"[{e.ErrorName}] {e.ErrorName} - {e.Message}"));
+                errors.Select(e => $"[{e.ErrorCode}] {e.ErrorName} - {e.Message}"));
         }
     }
 

@@ -133,7 +133,15 @@ namespace PriraTor.Connectors.Sdk.Client
         InternalError = Error,
         // The eDocs REST connector (178).
         SERVER_ERR = Error,
+        // The AlraVia Content Server connector (241): an upload step failed (the document is left as it was).
+        NonFatalError = Error,
 
+
+        // The TRIM .NET connector (209): a browse left without a choice; a failure.
+        Escape = UserCancelled,
+        ExceptionOccurred = Error,
+        // The Therefore connector (141): a form the user cancelled or closed.
+        NotExecuted = UserCancelled,
     }
 
     /// <summary>

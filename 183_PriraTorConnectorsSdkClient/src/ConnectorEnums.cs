@@ -51,6 +51,10 @@ namespace PriraTor.Connectors.Sdk.Client
         RequiredOnly = CustomBrowseButton,
         // The SharePoint 2016 connector (101) names its own browse button so.
         Browese = CustomBrowseButton,
+        // The TRIM .NET connector (209): its own browse buttons and lists.
+        ComboList = CustomBrowseButton,
+        ForceBrowse = CustomBrowseButton,
+        FormsDropDownList = CustomBrowseButton,
     }
 
     public enum ConnectorEditModes
@@ -135,6 +139,12 @@ namespace PriraTor.Connectors.Sdk.Client
         Add = FreeFormEntry,
         Preferred = GuidedEntry,
         Create = GuidedEntry,
+        // The TRIM .NET connector (209): a choice from the list only, or free entry.
+        Dropdown = GuidedEntry,
+        ListOnly = GuidedEntry,
+        ReadonlyList = GuidedEntry,
+        SelectionOnly = GuidedEntry,
+        EnabledAlways = FreeFormEntry,
     }
 
     /// <summary>
@@ -227,5 +237,7 @@ namespace PriraTor.Connectors.Sdk.Client
         // The Authority Altitude connector (202).
         PositiveNonZeroNumbers = PositiveIntegerValidation,
         String = NoValidation,
+        // The TRIM .NET connector (209).
+        WholeNumber = PositiveIntegerValidation,
     }
 }

@@ -8,3 +8,5 @@ namespace PriraTor.Connectors.Sdk.Service.Authentication { internal static class
 // Namespaces the eDocs REST connector (178) imports and uses no type of.
 namespace PriraTor.Connectors.Sdk.Service.Resources { internal static class NamespaceMarker { } }
 namespace PriraTor.Connectors.Sdk.Service.Authorisation.Credentials { internal static class NamespaceMarker { } }
+// A namespace the VelviNix Financials connector's search presenters (096) import and use no type of.
+namespace PriraTor.Connectors.Sdk.Service.Parameters { internal static class NamespaceMarker { } }

@@ -132,5 +132,22 @@ namespace PriraTor.Connectors.Sdk.Service
         BeltafenOk = Success,
         BeltafenGenFail = Error,
 
+        // Names the SharePoint Online library (168) maps its connect failures to: settings, 403, 401, 503.
+        ErrorInvalidSettings = Error,
+        ErrorNoPrivileges = Forbidden,
+        ErrorWrongCredentials = Unauthorised,
+        ErrorServerUnavailable = ServiceUnavailable,
+        // Names the TRIM .NET connector (209) uses: a failed upload or operation, a missing record, a failed connection, a search that gave nothing.
+        UploadFailed = Error,
+        OperationFailed = Error,
+        RecordNotFound = NotFound,
+        ConnectFailed = ServiceUnavailable,
+        NotConnected = ServiceUnavailable,
+        DataUnavailable = NoDataAvailable,
+        // The Therefore connector (141): a failure of the system or its client library (SystemError); a step the user
+        // cancelled (Cancelled, Cancel), a state of its own.
+        SystemError = Error,
+        Cancelled = 11,
+        Cancel = Cancelled,
     }
 }

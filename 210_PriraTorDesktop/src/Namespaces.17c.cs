@@ -28,7 +28,6 @@ namespace PriraTor.Desktop.Actions.Expressions.Tokens { }
 namespace PriraTor.Desktop.Backup.Windows.Wpf { }
 namespace PriraTor.Desktop.Placeholders { }
 namespace PriraTor.Platform.Shared.Windows.Native { }
-namespace PriraTor.Resources { }
 namespace PriraTor.Pages.View { }
 namespace PriraTor.Device.Models { }
 namespace PriraTor.Device.Interfaces { }

@@ -27,6 +27,8 @@ public abstract class BaseRestClient : JsonHttpClient
         // The converter goes into the shared serialiser settings, so it also applies to the upload
         // profile serialised below.
         SerialiserSettings.Converters.Add(new ShortcutConverter());
+        // Ahead of the string enum converter: the enums that hold other names for a member.
+        SerialiserSettings.Converters.Insert(0, new AliasedEnumConverter());
         // Zero or negative means no default page size is sent.
         this.MaxResults = max_results;
     }

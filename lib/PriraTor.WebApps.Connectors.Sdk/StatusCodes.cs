@@ -36,5 +36,11 @@ namespace PriraTor.WebApps.Connectors.Sdk
         CONNECTOR_ERROR = Error,
         BAD_REQUEST = Error,
         InternalError = Unexpected,
+        // The AlraVia Content Server connector's web actions (241): a success, a created object, wrong settings, any
+        // other failure.
+        Successful = Ok,
+        Created = 9,
+        InvalidSettings = Error,
+        OtherError = Error,
     }
 }

@@ -36,6 +36,20 @@ namespace Microsoft.SharePoint.Client
         public ClientRequestException(string message) : base(message) { }
     }
 
+    /// <summary>A batch of queued loads and calls, as sent to the server.</summary>
+    public class ClientRequest
+    {
+        internal ClientRequest(List<(JsonObject op, Action<JsonNode> apply)> operations) { Operations = operations; }
+        internal List<(JsonObject op, Action<JsonNode> apply)> Operations { get; }
+    }
+
+    /// <summary>Holds a failed request in an exception's Data.</summary>
+    public class ClientRequestWrapper
+    {
+        public ClientRequestWrapper(ClientRequest value) { Value = value; }
+        public ClientRequest Value { get; }
+    }
+
     public class ClientResult<T>
     {
         public T Value { get; internal set; }
@@ -172,12 +186,34 @@ namespace Microsoft.SharePoint.Client
             return _pending.Count - 1;
         }
 
+        public string TraceCorrelationId { get; set; }
+
         /// <summary>Sends what was queued since the last call and fills the loaded objects and results.</summary>
         public virtual void ExecuteQuery()
         {
             if (_pending.Count == 0 && ServerVersion != null) return;
             // What was queued stays queued until the server has answered, so a caller may send it again after a failure.
-            var batch = _pending.ToList();
+            Send(_pending.ToList());
+        }
+
+        /// <summary>Sends a request that failed again (its WebException carries it as Data["ClientRequest"]).</summary>
+        public void RetryQuery(ClientRequest request) => Send(request.Operations);
+
+        private void Send(List<(JsonObject op, Action<JsonNode> apply)> batch)
+        {
+            try
+            {
+                SendBatch(batch);
+            }
+            catch (WebException e)
+            {
+                e.Data["ClientRequest"] = new ClientRequestWrapper(new ClientRequest(batch));
+                throw;
+            }
+        }
+
+        private void SendBatch(List<(JsonObject op, Action<JsonNode> apply)> batch)
+        {
 
             var ops = new JsonArray();
             foreach (var (op, _) in batch) ops.Add(op);
@@ -191,7 +227,7 @@ namespace Microsoft.SharePoint.Client
                 request_stream.Write(body, 0, body.Length);
             }
             executor.Execute();
-            _pending.RemoveRange(0, batch.Count);
+            _pending.RemoveAll(pending => batch.Contains(pending));
 
             JsonNode answer;
             using (var reader = new StreamReader(executor.GetResponseStream(), Encoding.UTF8))

@@ -185,6 +185,10 @@ namespace PriraTor.WebApps.Administration.Storage.Dto.Throughput.Indexing
         public string ProcessorId { get; set; }
         public DateTime Timestamp { get; set; }
         public int Units { get; set; }
+
+        // The page the quota breakdown (016) groups entries by; the IndexingQuotas table has no column
+        // for it, so the storage model leaves it out and every entry counts under no page.
+        [NotMapped] public string PageId { get; set; }
     }
 }
 

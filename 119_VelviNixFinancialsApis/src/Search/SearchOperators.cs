@@ -37,6 +37,16 @@ namespace VelviNix.FinancialsApis.Search
         /// That is, this is not the simple text EndsWith
         /// that you might be used to.
         /// </summary>
-        EndsWith
+        EndsWith,
+
+        /// <summary>
+        /// The name 096's supplier search uses for Equals.
+        /// </summary>
+        EqualTo = Equals,
+
+        /// <summary>
+        /// The name 096 uses for NotEquals.
+        /// </summary>
+        NotEqual = NotEquals
     }
 }

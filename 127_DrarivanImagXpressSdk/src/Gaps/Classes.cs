@@ -386,6 +386,9 @@ namespace Drarivan.ImagXpressSdk
 			Enabled = false;
 		}
 
+		/// <summary>Removes the selection from the view (as Stop does).</summary>
+		public void Clear() => Stop();
+
 		/// <summary>A new image of the area inside the rubberband.</summary>
 		public ImageX Copy() => ImageX.FromHdib(_workspace, WorkerImports.PS_CopyRubberbandDIB(_viewPointer));
 

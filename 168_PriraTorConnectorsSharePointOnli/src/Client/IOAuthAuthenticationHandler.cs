@@ -8,13 +8,13 @@ namespace PriraTor.Connectors.SharePointOnline.Client
     /// </summary>
     public interface IOAuthAuthenticationHandler
     {
-        Task<string> GetAccessTokenAsync(CancellationToken cancellation_token);
+        Task<string> GetAccessTokenAsync(CancellationToken cancellation_token = default);
 
         /// <summary>
         /// When false, a rejected token cannot be refreshed through InvalidateAsync.
         /// </summary>
         bool CanBeInvalidated { get; }
 
-        Task InvalidateAsync(CancellationToken cancellation_token);
+        Task InvalidateAsync(CancellationToken cancellation_token = default);
     }
 }

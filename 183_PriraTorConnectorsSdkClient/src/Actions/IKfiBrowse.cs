@@ -85,7 +85,13 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         GridView = BrowseDialog,
         // The eDocs REST connector (178): a browsed value shown as full text.
         FullText = BrowseDialog,
-
+        // The AlraVia Content Server connector (241): a hidden value chosen in a folder browse.
+        Hidden_HiddenOrSelectFolder = BrowseDialog,
+        // The TRIM .NET connector (209): a single choice from a list; a text value found by its browse dialog.
+        SingleSelect = SimpleList,
+        TextMaxLength127 = BrowseDialog,
+        // The Therefore connector (141): a value typed in or found by its browse dialog.
+        ManualSearchable = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

@@ -21,7 +21,6 @@ namespace PriraTor.iManageWork.RestApi.Models {
         [EnumMember(Value = @"private")]
         Private = 3,
         // The iManage Work web-app connector (264) names View so.
-        [EnumMember(Value = @"view")]
         Viewable = View,
     }
 }

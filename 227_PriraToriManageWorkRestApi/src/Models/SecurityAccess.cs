@@ -26,13 +26,9 @@ namespace PriraTor.iManageWork.RestApi.Models {
         [EnumMember(Value = @"unknown")]
         Unknown = 5,
         // The names the iManage Work web-app connector (264) uses.
-        [EnumMember(Value = @"full_access")]
         ALL = FullAccess,
-        [EnumMember(Value = @"no_access")]
         NONE = NoAccess,
-        [EnumMember(Value = @"read")]
         READ = Read,
-        [EnumMember(Value = @"read_write")]
         READ_WRITE = ReadWrite,
     }
 }

@@ -14,9 +14,7 @@ namespace PriraTor.iManageWork.RestApi.Models {
         [EnumMember(Value = @"group")]
         Group = 1,
         // The names the iManage Work web-app connector (264) uses.
-        [EnumMember(Value = @"user")]
         UserACL = User,
-        [EnumMember(Value = @"group")]
         GroupACL = Group,
     }
 }

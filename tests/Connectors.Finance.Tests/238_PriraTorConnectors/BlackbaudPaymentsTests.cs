@@ -54,7 +54,7 @@ public sealed class BlackbaudPaymentsTests : IAsyncLifetime, IDisposable
             ["Credit Card Name"] = "Jo Citizen", ["Credit Card Number"] = "4111111111111111", ["Credit Card Expiry Month"] = "7",
             ["Credit Card Expiry Year"] = "2029", ["Credit Card Security Code"] = "123", ["Donor Email"] = "jo@example.com",
         };
-        return FieldSetMapper.Map(Contracts.FieldSet(definitions.Select(f => (f.Name, values.GetValueOrDefault(f.Name, ""))).ToArray()));
+        return FieldSetMapper.Map(Contracts.FieldSet(((IEnumerable<PriraTor.ConnectorHost.Client.Upload.ICoreFieldDefinitionObject>)definitions).Select(f => (f.Name, values.GetValueOrDefault(f.Name, ""))).ToArray()));
     }
 
     private async Task<ActionResult> Upload(IContext context, IFieldSet fields, DocumentReferences references, string ignore_errors = "false")

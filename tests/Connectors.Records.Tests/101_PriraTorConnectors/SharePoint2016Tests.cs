@@ -69,6 +69,34 @@ public sealed class SharePoint2016Tests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Browsing_the_library_lists_the_uploaded_document_as_selectable()
+    {
+        Assert.Equal(StatusCodes.Success, (await Upload(Connection())).Status);
+
+        var browse = _connector.Action<IBrowse>("DocumentAndFolder");
+        var children = await browse.GetChildrenAsync(_connector.Context, Connection(), new ClientAuthorisation(),
+            _connector.ActionSettings(browse, ("BrowseType", "Documents")), _server.SiteUrl + "/Shared Documents", CancellationToken.None);
+
+        Assert.True(children.Status == StatusCodes.Success, string.Join(';', children.Errors ?? []));
+        var child = Assert.Single(children.Children!);
+        Assert.Equal(("invoice-42", true, false), (child.Name, child.CanSelect, child.IsContainer));
+    }
+
+    [Fact]
+    public async Task Download_returns_the_uploaded_content()
+    {
+        Assert.Equal(StatusCodes.Success, (await Upload(Connection())).Status);
+
+        var download = _connector.Action<IDownload>("Document");
+        using var result = await download.GetContentStreamAsync(_connector.Context, Connection(), new ClientAuthorisation(),
+            _connector.ActionSettings(download), _server.SiteUrl + "/Shared Documents/invoice-42.pdf", CancellationToken.None);
+
+        Assert.True(result.Status == StatusCodes.Success, string.Join(';', result.Errors ?? []));
+        Assert.Equal("invoice-42.pdf", result.FileName);
+        Assert.Equal("%PDF-1.4 invoice 42", new StreamReader(result.ContentStream!).ReadToEnd());
+    }
+
+    [Fact]
     public async Task Wrong_password_gets_the_connectors_logon_denied_status()
     {
         var result = await Upload(Connection(password: "wrong"));

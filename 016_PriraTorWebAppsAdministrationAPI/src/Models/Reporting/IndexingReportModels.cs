@@ -51,4 +51,8 @@ public class MetadataPair
 {
     public string Id { get; set; }
     public string? Value { get; set; }
+
+    // The name the report handler orders columns by.
+    [JsonIgnore]
+    public string Key => Id;
 }

@@ -14,5 +14,10 @@ namespace PriraTor.WebApps.Administration.API.Requests.License
         }
 
         public IFormFile LicenseFile { get; set; }
+
+        /// <summary>
+        /// The uploaded files as SetLicenseValidator counts them: the licence file, or none.
+        /// </summary>
+        public IReadOnlyList<IFormFile> Files => LicenseFile == null ? [] : [LicenseFile];
     }
 }

@@ -11,6 +11,9 @@ public class GenerateIndexingReportRequest : IRequest<IndexingReportSheet>
 {
     public Guid ReportConfigurationId { get; set; }
 
+    // The name the report handler reads it by.
+    public Guid ConfigurationId => ReportConfigurationId;
+
     public GenerateIndexingReportRequest(Guid reportConfigId)
     { 
         ReportConfigurationId = reportConfigId;

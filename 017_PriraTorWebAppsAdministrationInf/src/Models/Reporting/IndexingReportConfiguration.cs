@@ -16,7 +16,7 @@ public class IndexingReportConfiguration : ReportConfiguration
     public bool IndexedItems { get; set; }
     public bool DequeuedItems { get; set; }
     public string[] PageIds { get; set; } = [];
-    public string[] MetadataIds { get; set; } = [];
+    public List<string> MetadataIds { get; set; } = [];
     public bool IncludeMetada { get; set; }
     public bool RestrictFieldMetadataIds { get; set; }
     public ItemConstraint[] ItemConstraints { get; set; } = [];

@@ -39,6 +39,11 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Reporting
 
         public string Type { get; set; }
 
+        /// <summary>
+        /// The output action an item's last action must be (the indexing report, 016).
+        /// </summary>
+        public string Value { get; set; }
+
         public string FromDate { get; set; }
 
         public string ToDate { get; set; }

@@ -94,6 +94,12 @@ public sealed class Plugin : IDisposable
     public bool LicensedForKfi { get; }
     public bool LicensedForUpload { get; }
 
+    /// <summary>
+    /// Licensed when any single feature is (as a connector is, ConnectorLicenseQuery): the licence flags it was
+    /// made with decide it.
+    /// </summary>
+    public bool IsLicensed => LicensedForOutput || LicensedForKfi || LicensedForUpload;
+
     public bool IsLoaded { get; private set; }
 
     /// <summary>The context the plug-in's settings and logging currently go to, if any.</summary>

@@ -1,13 +1,14 @@
 namespace VelviNix.FinancialsApis.Search.SearchFields
 {
     /// <summary>
-    /// TotalReceiptAmount has no property of the same name on IGoodsReceiptDetailsCI.
+    /// TotalReceiptAmount searches IGoodsReceiptDetailsCI's TotalReceiptIncludingBaseAmount, the name it also goes by.
     /// </summary>
     public enum GoodsReceiptCISearchFields
     {
         PurchaseOrderNumber,
         LocationCode,
         TotalReceiptAmount,
-        BackOrderNumber
+        BackOrderNumber,
+        TotalReceiptIncludingBaseAmount = TotalReceiptAmount
     }
 }

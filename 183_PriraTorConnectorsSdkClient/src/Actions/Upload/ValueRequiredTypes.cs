@@ -64,5 +64,12 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         // The Xero connector (138).
         Default = Optional,
         RequiredAtCurrentScope = UserMandatory,
+        // The AlraVia Content Server connector (241): a required category attribute.
+        AtLeastOneRequired = UserMandatory,
+        // The TRIM .NET connector (209): values the user gives for each page, or once for the batch.
+        PageOnly = UserMandatory,
+        BatchOnly = UserMandatory,
+        // The Therefore connector (141): a value the user must give.
+        Must = UserMandatory,
     }
 }

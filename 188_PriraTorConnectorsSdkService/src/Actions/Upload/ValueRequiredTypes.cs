@@ -40,5 +40,8 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         // The SharePoint 2016 connector (101): a required column, an optional one.
         NotNull = UserMandatory,
         Null = Optional,
+        // The TRIM .NET connector (209): a value the user gives; an empty value blocks the upload.
+        RequiresValue = UserMandatory,
+        UploadBlock = SystemMandatory,
     }
 }

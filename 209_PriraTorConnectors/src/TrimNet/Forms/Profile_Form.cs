@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using Size = System.Drawing.Size;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;

@@ -5,6 +5,7 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using Size = System.Drawing.Size;
 using System.Linq;
 using System.Windows.Forms;
 

@@ -6,6 +6,9 @@ namespace PriraTor.Connectors.TrimNet.Library
 	public enum LogicalOperators
 	{
 		And,
-		Or
+		Or,
+		// The names the service search (RecordSearchProvider) uses.
+		AND = And,
+		OR = Or,
 	}
 }

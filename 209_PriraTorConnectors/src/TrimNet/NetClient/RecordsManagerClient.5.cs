@@ -617,7 +617,7 @@ public partial class RecordsManagerClient
             // searches records.
             if (object_type.ToUpper() == "LOCATION")
             {
-                if (SearchForLocations(search_filters, max_results, out var locations, out var error_message) && locations.Count > 0)
+                if (SearchForLocations(search_filters, max_results, out List<Location> locations, out var error_message) && locations.Count > 0)
                 {
                     switch (return_type)
                     {

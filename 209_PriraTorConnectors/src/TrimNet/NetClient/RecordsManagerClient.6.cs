@@ -31,7 +31,7 @@ public partial class RecordsManagerClient : IRecordsManagerClient, IDisposable
     {
         // On failure search_results is null and error_message holds the reason. Callers must check
         // the return value before using the list.
-        if (SearchForLocations(search_filters, max_results, out var sdk_results, out error_message))
+        if (SearchForLocations(search_filters, max_results, out List<Location> sdk_results, out error_message))
         {
             search_results = sdk_results.Select(location => LocationInfo.FromLocation(location)).Cast<LocationInfo>().ToList();
 

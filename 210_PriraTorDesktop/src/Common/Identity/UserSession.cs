@@ -175,8 +175,8 @@ namespace PriraTor.Desktop.Common.Identity
                     {
                         // build list of users base on local, POP and Admin
                         // check if job buttons' interface is active or autostart is set to a job button
-                        if ((app_config.UseJobButtonInterface && app_context.Startup.AutoStart.Action == StartupAndExit.AutoStartActions.NoAction) ||
-                            (app_context.Startup.AutoStart.Action == StartupAndExit.AutoStartActions.LaunchJobButton && app_context.Startup.AutoStart.JobButtonIndex > -1 && app_context.License.IsValid))
+                        if ((app_config.UseJobButtonInterface && app_context.Startup.AutoStart.Action == global::PriraTor.Core.StartupAndExit.AutoStartActions.NoAction) ||
+                            (app_context.Startup.AutoStart.Action == global::PriraTor.Core.StartupAndExit.AutoStartActions.LaunchJobButton && app_context.Startup.AutoStart.JobButtonIndex > -1 && app_context.License.IsValid))
                         {
                             // With a job button start the admin entry is offered alongside the
                             // local users.

@@ -47,6 +47,7 @@ using PriraTor.Images.Enums;
 using PriraTor.Images.Loaders;
 using Microsoft.Extensions.Logging;
 using AppContext = PriraTor.Core.Common.AppContext;
+using PathUtil = PriraTor.IO.PathUtil;
 
 namespace PriraTor.Desktop.Jobs.Input;
 

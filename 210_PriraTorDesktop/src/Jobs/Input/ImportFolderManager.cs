@@ -535,12 +535,12 @@ internal static class ImportFolderManager
                                                                              ui_context,
                                                                              cancellation_token,
                                                                              logger);
-                if(result.Result != Connectors.Sdk.Client.ActionProviderResult.Success)
+                if(result.Result != global::PriraTor.Connectors.Sdk.Client.ActionProviderResult.Success)
                 {
                     return new DownloadResult
                     {
                         Success = false,
-                        UserCancelled = result.Result == Connectors.Sdk.Client.ActionProviderResult.UserCancelled,
+                        UserCancelled = result.Result == global::PriraTor.Connectors.Sdk.Client.ActionProviderResult.UserCancelled,
                     };
                 }
             }

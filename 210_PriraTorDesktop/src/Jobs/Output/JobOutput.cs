@@ -658,7 +658,7 @@ namespace PriraTor.Desktop.Jobs.Output
                 {
                     // Only successfully redacted pages have their render replaced. Every page gets
                     // its redaction result recorded.
-                    batch_context.BatchRepository.StoreUpdatedPageRender(batch_context.Batch, document_page, new Documents.Abstractions.FilePageReference(1, result.SavePath));
+                    batch_context.BatchRepository.StoreUpdatedPageRender(batch_context.Batch, document_page, new global::PriraTor.Documents.Abstractions.FilePageReference(1, result.SavePath));
                 }
             }
 
@@ -725,7 +725,7 @@ namespace PriraTor.Desktop.Jobs.Output
                         {
                             var document_page = output_pages[page.PageNumber - 1];
                             document_page.AnnotationsBranded = true;
-                            batch_context.BatchRepository.StoreUpdatedPageRender(batch_context.Batch, document_page, new Documents.Abstractions.FilePageReference(1, page.SavePath));
+                            batch_context.BatchRepository.StoreUpdatedPageRender(batch_context.Batch, document_page, new global::PriraTor.Documents.Abstractions.FilePageReference(1, page.SavePath));
                         }
                     }
                 }

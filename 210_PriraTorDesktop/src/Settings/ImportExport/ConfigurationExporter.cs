@@ -1,5 +1,7 @@
 using AppContext = PriraTor.Core.Common.AppContext;
 using Models = PriraTor.Configuration.Models;
+using PathUtil = PriraTor.IO.PathUtil;
+using SettingsUtil = PriraTor.Core.Settings.SettingsUtil;
 
 namespace PriraTor.Desktop.Settings.ImportExport;
 

@@ -3,9 +3,15 @@ using MediatR;
 namespace PriraTor.WebApps.Administration.API.Requests.Features.Payments
 {
     /// <summary>
-    /// Request with no payload; the instance it acts on is not carried here.
+    /// The payment provider instance to act on.
     /// </summary>
     public class EnableInstanceRequest : IRequest
     {
+        public EnableInstanceRequest(System.Guid instanceId)
+        {
+            InstanceId = instanceId;
+        }
+
+        public System.Guid InstanceId { get; }
     }
 }

@@ -11,6 +11,8 @@ using Microsoft.Extensions.Logging;
 using NodaTime;
 using NodaTime.Extensions;
 using ItemDto = PriraTor.WebApps.Indexing.ReadModel.Dtos.ItemDto;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Reporting;
+using PriraTor.WebApps.Indexing.ReadModel.Enums;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers;
 

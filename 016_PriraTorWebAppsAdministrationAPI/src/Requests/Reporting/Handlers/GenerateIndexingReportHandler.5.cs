@@ -20,7 +20,7 @@ public partial class GenerateIndexingReportHandler : IRequestHandler<GenerateInd
     /// Adds at most one report line per item and may add new metadata columns; returns early
     /// without touching either list when the file is missing or a constraint rejects the item.
     /// </summary>
-    public async Task Handle(Indexing.ReadModel.Dtos.ItemDto item, IndexingReportConfiguration reportConfiguration, List<IndexingReportLine> reportLines, List<MetadataPair> metadataColumns, List<IQueueType> types)
+    public async Task Handle(WebApps.Indexing.ReadModel.Dtos.ItemDto item, IndexingReportConfiguration reportConfiguration, List<IndexingReportLine> reportLines, List<MetadataPair> metadataColumns, List<IQueueType> types)
     {
         // Obtain bundles for Document
         IFile[] documentFiles = await _fileStorage.Get([item.File.Id], true);

@@ -247,6 +247,10 @@ namespace PriraTor.Connectors.VelviNix.Financials.Client
 
         #region Connector Client Connection Test
 
+        /// <summary>The interface's form of TestConnection (its result names differ from this class's).</summary>
+        async Task<(bool, string)> IConnectionTestFeature.TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token) =>
+            await TestConnection(context, connection_settings, cancellation_token).ConfigureAwait(false);
+
         public async Task<(bool success, string comment)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
         {
             try

@@ -151,7 +151,7 @@ namespace PriraTor.Connectors.Therefore.Client
             }
         }
 
-        public Task<(bool success, string error)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+        public Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
         {
             try
             {

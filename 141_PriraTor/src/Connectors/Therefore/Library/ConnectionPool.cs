@@ -209,6 +209,14 @@ namespace PriraTor.Connectors.Therefore.Library
             _sync = new Semaphore(_size, _size);
         }
 
+        /// <summary>
+        /// The form the service connector creates the pool in: at most maxSize connections.
+        /// </summary>
+        public ConnectionPool(uint maxSize)
+            : this((int)maxSize)
+        {
+        }
+
         public IPooledConnection Acquire(ILogger logger, ConnectionParams parameters)
         {
             if (IsDisposed)

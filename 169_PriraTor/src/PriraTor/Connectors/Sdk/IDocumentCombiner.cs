@@ -22,6 +22,9 @@ namespace PriraTor.Connectors.Sdk
         // The names the connector host (222) maps: AppendDocument is AppendToDocument; AppendPage is its own action.
         AppendDocument = AppendToDocument,
         AppendPage = 2,
+        // The TRIM .NET connector (209).
+        AppendDocuments = AppendToDocument,
+        PrependDocuments = PrependToDocument,
     }
 
     /// <summary>

@@ -14,7 +14,7 @@ namespace PriraTor.Connectors.TrimNet.Client.Actions
     /// always releases the connection in a finally block. Subclasses override DoBrowse or DoLookup
     /// and SettingDefinitions.
     /// </summary>
-    internal abstract class KfiBaseBrowseProvider
+    internal abstract class KfiBaseBrowseProvider : IKfiBrowse
     {
         internal readonly IClientFactory _connector;
 

@@ -456,7 +456,7 @@ namespace PriraTor.Desktop.JobButtons.UI.WinForms
         private void EditCommandLine_Button_Click(object sender, EventArgs e)
         {
             // only show system level placeholders because they are the only ones that can be converted for saving into a button
-            string[] fields = (from p in PlaceholderDefinitions.System.Items where (p.Scope & Core.Placeholders.PlaceholderScopes.System) == Core.Placeholders.PlaceholderScopes.System select "(" + p.Description + ")").ToArray();
+            string[] fields = (from p in PlaceholderDefinitions.System.Items where (p.Scope & global::PriraTor.Placeholders.PlaceholderScopes.System) == global::PriraTor.Placeholders.PlaceholderScopes.System select "(" + p.Description + ")").ToArray();
 
             using RunCommandEditor_Form ed = new(CommandLine_Box.Text, fields, "PriraTor", _logger);
             if (ed.ShowDialog(this) == DialogResult.OK)

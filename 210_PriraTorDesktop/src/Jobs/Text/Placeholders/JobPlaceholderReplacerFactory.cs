@@ -33,7 +33,7 @@ namespace PriraTor.Desktop.Jobs.Text.Placeholders
 
             // The earliest scan source is looked up only for scanner batches. Other batches pass
             // null to the capabilities handler.
-            Documents.ScanSource earliest_scan_source = job_context.BatchContext.Batch.InitialSource == Documents.BatchSources.Scanner ? document.EarliestScanSource() : null;
+            global::PriraTor.Documents.ScanSource earliest_scan_source = job_context.BatchContext.Batch.InitialSource == global::PriraTor.Documents.BatchSources.Scanner ? document.EarliestScanSource() : null;
 
             // Date time of the first completed document, or if no documents have completed then the date the batch was created.
             NodaTime.Instant instant2 = job_context.BatchContext.Batch.CompletedDocuments.FirstOrDefault()?.DateCompleted ?? job_context.BatchContext.Batch.DateCreated;

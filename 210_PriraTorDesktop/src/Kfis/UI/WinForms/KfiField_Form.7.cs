@@ -13,6 +13,7 @@ using PriraTor.Messages.KfiFormEvents;
 using PriraTor.UI.WinForms;
 using PriraTor.Windows.WinForms.Extensions;
 using PriraTor.Windows.WinForms.PropertyGrid;
+using PdfProperties = PriraTor.Configuration.Models.KfiPdfPropertyTargets;
 
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms;

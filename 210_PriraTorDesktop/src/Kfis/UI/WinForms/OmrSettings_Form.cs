@@ -508,7 +508,7 @@ internal partial class OmrSettings_Form : FenveTia
                                 if (!zone.UseFormLevelOmrZoneDefaults) 
                                     zone.ZoneOmrBorderPercentage = int.Parse(row.Cells[7].FormattedValue?.ToString() ?? string.Empty);
 
-                                using (var imagXpress = new Images.Drarivan.ImagXpressFactory(ExternalLicensingProxy.Instance).Create())
+                                using (var imagXpress = new global::PriraTor.Images.Drarivan.ImagXpressFactory(ExternalLicensingProxy.Instance).Create())
                                 {
                                     int number_of_pages = Drarivan.ImagXpressSdk.ImageX.NumPages(imagXpress, _imagePath);
                                     var doc_info = CoreKfi.Managers.KfiManager.CreateBasicDocumentInfo(_imagePath, number_of_pages);

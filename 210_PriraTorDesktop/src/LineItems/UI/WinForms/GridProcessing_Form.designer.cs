@@ -558,11 +558,11 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
         {
             try
             {
-                var xml_doc = new Xml.SimpleXmlDocument(_logger);
+                var xml_doc = new global::PriraTor.Xml.SimpleXmlDocument(_logger);
                 var doc_node = xml_doc.CreateDefaultDocumentNode(kfi_field.Name);
 
-                var data_table_res = new Data.DataTableTextConverter(_logger).ConvertFromText(output_text, kfi_field.GridOutputColumnDelimiter, kfi_field.Name, true);
-                if (data_table_res.IsSuccess && Data.DataTableXmlConverter.AsXml(data_table_res.Value, doc_node, "row"))
+                var data_table_res = new global::PriraTor.Data.DataTableTextConverter(_logger).ConvertFromText(output_text, kfi_field.GridOutputColumnDelimiter, kfi_field.Name, true);
+                if (data_table_res.IsSuccess && global::PriraTor.Data.DataTableXmlConverter.AsXml(data_table_res.Value, doc_node, "row"))
                 {
                     return xml_doc.Text(true);
                 }

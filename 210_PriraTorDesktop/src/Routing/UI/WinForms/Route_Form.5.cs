@@ -67,7 +67,6 @@ using PriraTor.Json.Application;
 using PriraTor.Primitives.Extensions.ListExtensions;
 using PriraTor.Primitives.Extensions.NumericExtensions;
 using static PriraTor.Primitives.Extensions.StringExtensions;
-using PriraTor.Resources;
 using PriraTor.Settings;
 using PriraTor.Settings.Serialisers;
 using PriraTor.UI.Wpf.Dialogs.Messages;

@@ -1,4 +1,5 @@
 using AppContext = PriraTor.Core.Common.AppContext;
+using PathUtil = PriraTor.IO.PathUtil;
 namespace PriraTor.Desktop.Settings.Models.Extensions;
 
 internal static class JobExtensions

@@ -427,7 +427,7 @@ namespace PriraTor.Desktop.UI.Wpf.AnnotationToolbar
                 dialog.DefaultExt = ".tif";
                 dialog.Title = "Insert Picture";
                 // The dialog opens in the Pictures folder under the common data folder.
-                dialog.InitialDirectory = IO.PathUtil.Combine(_appContext.CommonDataFolder, "Pictures");
+                dialog.InitialDirectory = global::PriraTor.IO.PathUtil.Combine(_appContext.CommonDataFolder, "Pictures");
 
                 if (dialog.ShowDialog(_annotationViewer.ViewWin32Window) == System.Windows.Forms.DialogResult.OK)
                 {

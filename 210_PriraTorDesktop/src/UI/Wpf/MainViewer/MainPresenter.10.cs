@@ -94,6 +94,10 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
             return true;
         }
 
+        /// <summary>Inserts the separator page before the page at <paramref name="insert_at_index"/> (replacing none).</summary>
+        public Task<bool> InsertSeparatorPage(string separator_name, string separator_file_name, int insert_at_index)
+            => InsertSeparatorPage(separator_name, separator_file_name, insert_at_index, false);
+
         public async Task<bool> InsertSeparatorPage(string separator_name, string separator_file_name, int insert_at_index, bool replace_existing_page)
         {
             var job_config = _job!.JobConfiguration;

@@ -12,6 +12,9 @@ using WinForms = System.Windows.Forms;
 
 namespace PriraTor.Desktop.UI.Wpf.Options;
 
+// Here, where this namespace's own WinForms (PriraTor.Desktop.UI.WinForms) would otherwise hide the alias above.
+using WinForms = System.Windows.Forms;
+
 internal class SelfSignedCertificateGenerator
 {
     private readonly string _defaultDirectory;

@@ -17,6 +17,10 @@ internal class DisallowSearchDialogHandler<TOptions, TModel> : ISearchDialogHand
         _context = context;
     }
 
+    /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+    (ActionResult, IReadOnlyList<TModel>) ISearchDialogHandler<TOptions, TModel>.ShowSearchWindow(IFinancialsClient client, TOptions search_params, List<TModel> initial_search_results) =>
+        ShowSearchWindow(client, search_params, initial_search_results);
+
     public (ActionResult Result, IReadOnlyList<TModel> SelectedItems) ShowSearchWindow(IFinancialsClient client,
         TOptions search_params, List<TModel> initial_search_results)
     {

@@ -80,6 +80,11 @@ internal class SearchComponentCharts : ISearchHandler<ComponentChartSearchOption
         return client.SearchComponentChartListAsync(componentChartSearchFields, new RequestOptions(page_size), cancellation_token);
     }
 
+	/// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+	(ActionResult, IComponentChartDetails) ISearchHandler<ComponentChartSearchOptions, IComponentChartDetails>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+	    IEnumerable<string> display_fields, ComponentChartSearchOptions search_params, List<IComponentChartDetails> initial_search_results) =>
+	    ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
 	public (ActionResult result, IComponentChartDetails selected) ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position, IEnumerable<string> display_fields, ComponentChartSearchOptions search_params, List<IComponentChartDetails> initial_search_results)
 	{
 		var search_view = new SearchView();

@@ -63,6 +63,11 @@ internal class SearchContractClaims : ISearchHandler<ContractClaimSearchOptions,
 		return client.SearchContractClaimListAsync(searchFields, new RequestOptions(page_size), cancellation_token);
 	}
 
+	/// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+	(ActionResult, IContractClaimDetails) ISearchHandler<ContractClaimSearchOptions, IContractClaimDetails>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+	    IEnumerable<string> display_fields, ContractClaimSearchOptions search_params, List<IContractClaimDetails> initial_search_results) =>
+	    ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
 	public (ActionResult result, IContractClaimDetails selected) ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position, IEnumerable<string> display_fields, ContractClaimSearchOptions search_params, List<IContractClaimDetails> initial_search_results)
 	{
 		var search_view = new SearchView();

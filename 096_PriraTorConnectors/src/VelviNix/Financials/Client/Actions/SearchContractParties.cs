@@ -65,6 +65,11 @@ internal class SearchContractParties : ISearchHandler<ContractPartySearchOptions
 		return client.SearchContractPartyListAsync(searchFields, new RequestOptions(page_size), cancellation_token);
 	}
 
+	/// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+	(ActionResult, IContractPartyDetails) ISearchHandler<ContractPartySearchOptions, IContractPartyDetails>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+	    IEnumerable<string> display_fields, ContractPartySearchOptions search_params, List<IContractPartyDetails> initial_search_results) =>
+	    ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
 	public (ActionResult result, IContractPartyDetails selected) ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position, IEnumerable<string> display_fields, ContractPartySearchOptions search_params, List<IContractPartyDetails> initial_search_results)
 	{
 		var search_view = new SearchView();

@@ -165,6 +165,11 @@ internal class SearchContractScheduleLines : ISearchHandler<ContractScheduleLine
         return client.SearchContractScheduleLineListAsync(search, request_options, cancellation_token);
     }
 
+    /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+    (ActionResult, IContractScheduleLineDetails) ISearchHandler<ContractScheduleLineSearchOptions, IContractScheduleLineDetails>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+        IEnumerable<string> display_fields, ContractScheduleLineSearchOptions search_params, List<IContractScheduleLineDetails> initial_search_results) =>
+        ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
     /// <inheritdoc />
     public (ActionResult ActionResult, IContractScheduleLineDetails Result)
         ShowSearchWindow(

@@ -109,6 +109,11 @@ internal class SearchContractSchedules : ISearchHandler<ContractScheduleSearchOp
         return client.SearchContractScheduleListAsync(search, request_options, cancellation_token);
     }
 
+    /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+    (ActionResult, IContractScheduleDetails) ISearchHandler<ContractScheduleSearchOptions, IContractScheduleDetails>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+        IEnumerable<string> display_fields, ContractScheduleSearchOptions search_params, List<IContractScheduleDetails> initial_search_results) =>
+        ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
     /// <inheritdoc />
     public (ActionResult ActionResult, IContractScheduleDetails Result)
         ShowSearchWindow(

@@ -122,6 +122,11 @@ internal class SearchContracts : ISearchHandler<ContractSearchOptions, IContract
         return client.SearchContractListAsync(search, request_options, cancellation_token);
     }
 
+    /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+    (ActionResult, IContractDetails) ISearchHandler<ContractSearchOptions, IContractDetails>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+        IEnumerable<string> display_fields, ContractSearchOptions search_params, List<IContractDetails> initial_search_results) =>
+        ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
     /// <inheritdoc />
     public (ActionResult ActionResult, IContractDetails Result)
         ShowSearchWindow(

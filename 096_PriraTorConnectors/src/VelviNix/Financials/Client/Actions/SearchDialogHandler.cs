@@ -52,6 +52,10 @@ internal class SearchDialogHandler<TOptions, TModel> : ISearchDialogHandler<TOpt
 
     #region Public methods
 
+    /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+    (ActionResult, IReadOnlyList<TModel>) ISearchDialogHandler<TOptions, TModel>.ShowSearchWindow(IFinancialsClient client, TOptions search_params, List<TModel> initial_search_results) =>
+        ShowSearchWindow(client, search_params, initial_search_results);
+
     /// <inheritdoc />
     public (ActionResult ActionResult, IReadOnlyList<TModel> Result) ShowSearchWindow(
         IFinancialsClient client,

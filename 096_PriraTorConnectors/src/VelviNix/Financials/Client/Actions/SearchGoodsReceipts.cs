@@ -128,6 +128,11 @@ namespace PriraTor.Connectors.VelviNix.Financials.Client.Actions
             return client.SearchGoodsReceiptListAsync(searchElement, requestOptions, cancellation_token);
         }
 
+        /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+        (ActionResult, IGoodsReceiptDetails) ISearchHandler<GoodsReceiptSearchOptions, IGoodsReceiptDetails>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+            IEnumerable<string> display_fields, GoodsReceiptSearchOptions search_params, List<IGoodsReceiptDetails> initial_search_results) =>
+            ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
         /// <inheritdoc/>
         public (ActionResult Action, IGoodsReceiptDetails search_result_item) ShowSearchWindow(Sdk.Client.IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position, IEnumerable<string> display_fields, GoodsReceiptSearchOptions search_params, List<IGoodsReceiptDetails> initial_search_results)
         {

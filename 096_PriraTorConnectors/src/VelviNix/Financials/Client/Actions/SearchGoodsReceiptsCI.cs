@@ -98,6 +98,11 @@ namespace PriraTor.Connectors.VelviNix.Financials.Client.Actions
             return client.SearchGoodsReceiptListCIAsync(searchElement, requestOptions, cancellation_token);
         }
 
+        /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+        (ActionResult, IGoodsReceiptDetailsCI) ISearchHandler<GoodsReceiptCISearchOptions, IGoodsReceiptDetailsCI>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+            IEnumerable<string> display_fields, GoodsReceiptCISearchOptions search_params, List<IGoodsReceiptDetailsCI> initial_search_results) =>
+            ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
         /// <inheritdoc/>
         public (ActionResult Action, IGoodsReceiptDetailsCI search_result_item) ShowSearchWindow(Sdk.Client.IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position, IEnumerable<string> display_fields, GoodsReceiptCISearchOptions search_params, List<IGoodsReceiptDetailsCI> initial_search_results)
         {

@@ -79,6 +79,11 @@ internal sealed class SearchPurchaseOrderDissections : ISearchHandler<PurchaseOr
         return client.SearchPurchaseOrderDissectionListAsync(search, region, cancellation_token);
     }
 
+    /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+    (ActionResult, IPurchaseOrderDissectionDetails) ISearchHandler<PurchaseOrderDissectionSearchOptions, IPurchaseOrderDissectionDetails>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+        IEnumerable<string> display_fields, PurchaseOrderDissectionSearchOptions search_params, List<IPurchaseOrderDissectionDetails> initial_search_results) =>
+        ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
     /// <summary>
     /// Shows a modal search window seeded with the initial results. A selection is returned only
     /// when the dialog result is exactly true; false or null gives a failure with no item.

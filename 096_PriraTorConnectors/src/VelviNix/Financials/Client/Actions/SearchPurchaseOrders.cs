@@ -98,6 +98,11 @@ internal class SearchPurchaseOrders : ISearchHandler<PurchaseOrderSearchOptions,
         return client.SearchPurchaseOrderListAsync(search, region, cancellation_token);
     }
 
+    /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+    (ActionResult, IPurchaseOrderDetails) ISearchHandler<PurchaseOrderSearchOptions, IPurchaseOrderDetails>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+        IEnumerable<string> display_fields, PurchaseOrderSearchOptions search_params, List<IPurchaseOrderDetails> initial_search_results) =>
+        ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
     /// <summary>
     /// The presenter owns paging and selection in the window. The selected item is read only after
     /// a true dialog result; any other result returns failure and null.

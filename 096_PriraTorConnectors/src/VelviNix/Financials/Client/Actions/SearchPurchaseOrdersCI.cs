@@ -82,6 +82,11 @@ internal class SearchPurchaseOrdersCI : ISearchHandler<PurchaseOrderCISearchOpti
         return client.SearchPurchaseOrderListCIAsync(search, region, cancellation_token);
     }
 
+    /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+    (ActionResult, IPurchaseOrderDetailsCI) ISearchHandler<PurchaseOrderCISearchOptions, IPurchaseOrderDetailsCI>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+        IEnumerable<string> display_fields, PurchaseOrderCISearchOptions search_params, List<IPurchaseOrderDetailsCI> initial_search_results) =>
+        ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
     /// <summary>
     /// A true dialog result returns the presenter's selection; a false or null result returns
     /// failure with no item.

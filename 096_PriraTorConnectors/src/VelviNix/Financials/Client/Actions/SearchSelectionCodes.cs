@@ -81,6 +81,11 @@ class SearchSelectionCodes : ISearchHandler<SelectionCodeSearchOptions, ISelecti
     }
 
 
+    /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+    (ActionResult, ISelectionCodeDetail) ISearchHandler<SelectionCodeSearchOptions, ISelectionCodeDetail>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+        IEnumerable<string> display_fields, SelectionCodeSearchOptions search_params, List<ISelectionCodeDetail> initial_search_results) =>
+        ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
     /// <summary>
     /// Returns Ok with the presenter's selection only when the dialog result is exactly true; false
     /// or null both give Cancel with no item.

@@ -89,6 +89,11 @@ class SearchSuppliers : ISearchHandler<SupplierSearchOptions, IChartAccountDetai
         return client.SearchSupplierListAsync(suppliersearch, options, cancellation_token);
     }
 
+    /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+    (ActionResult, IChartAccountDetails) ISearchHandler<SupplierSearchOptions, IChartAccountDetails>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+        IEnumerable<string> display_fields, SupplierSearchOptions search_params, List<IChartAccountDetails> initial_search_results) =>
+        ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
     /// <summary>
     /// Unlike the other searches, this presenter is also given the localisation helper.
     /// </summary>

@@ -45,6 +45,11 @@ class SearchUsers : ISearchHandler<UserSearchOptions, IUserDetails>
         return client.SearchUserListAsync(usersearch, options, cancellation_token);
     }
 
+    /// <summary>The interface's form of ShowSearchWindow (its result names differ from this class's).</summary>
+    (ActionResult, IUserDetails) ISearchHandler<UserSearchOptions, IUserDetails>.ShowSearchWindow(IContext context, IFinancialsClient client, LocalisationHelper localisation, ISetting form_position,
+        IEnumerable<string> display_fields, UserSearchOptions search_params, List<IUserDetails> initial_search_results) =>
+        ShowSearchWindow(context, client, localisation, form_position, display_fields, search_params, initial_search_results);
+
     /// <summary>
     /// Here initial_search_results is declared non-nullable, while the other two searches accept
     /// null.

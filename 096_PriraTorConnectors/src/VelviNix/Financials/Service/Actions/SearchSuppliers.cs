@@ -1,4 +1,5 @@
 using PriraTor.Connectors.Sdk.Service;
+using PriraTor.Connectors.Sdk.Service.Actions;
 using PriraTor.Connectors.Sdk.Service.Actions.Search;
 using PriraTor.Connectors.VelviNix.Financials.Common;
 using PriraTor.Connectors.VelviNix.Financials.Localisation;

@@ -114,7 +114,7 @@ namespace PriraTor.Connectors.Therefore.Library.COM
         /// Allow user to select document
         /// </summary>
         /// <returns></returns>
-        public ClientResult<(int id, int stream_no)> SelectDocument()
+        public ClientResult<(int, int)> SelectDocument()
         {
             var selector = new TheDocument();
             try
@@ -215,7 +215,7 @@ namespace PriraTor.Connectors.Therefore.Library.COM
         /// Allow user to select category
         /// </summary>
         /// <returns></returns>
-        public ClientResult<(string name, int id)> SelectCategory()
+        public ClientResult<(string, int)> SelectCategory()
         {
             try
             {
@@ -796,7 +796,7 @@ namespace PriraTor.Connectors.Therefore.Library.COM
         /// <param name="search_index"></param>
         /// <param name="search_content"></param>
         /// <returns></returns>
-        public ClientResult<List<(int doc_no, string title)>> SearchDocuments(string query, List<int> category_ids = null, bool search_index = true, bool search_content = false)
+        public ClientResult<List<(int, string)>> SearchDocuments(string query, List<int> category_ids = null, bool search_index = true, bool search_content = false)
         {
             try
             {

@@ -23,5 +23,8 @@ public enum CategoryFieldTypes
     Table = 8,
     Custom = 9,
     SingleKeyword = 10,
-    MultipleKeyword = 11
+    MultipleKeyword = 11,
+    // The names the keyword browse gives the keyword fields: a drop-down list (one keyword) or a multiple selection list.
+    DropDownList = SingleKeyword,
+    MultipleSelectionList = MultipleKeyword
 }

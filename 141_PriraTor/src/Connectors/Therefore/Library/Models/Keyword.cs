@@ -30,6 +30,14 @@ namespace PriraTor.Connectors.Therefore.Library.Models
             AutoCreate = auto_create;
         }
 
+        /// <summary>
+        /// The form the upload field readers call: an id, or a name (with create_if_missing, made when missing).
+        /// </summary>
+        public KeywordValue(int keyword_id, string keyword_value = null, bool? create_if_missing = null)
+            : this(keyword_id, keyword_value, create_if_missing ?? false)
+        {
+        }
+
         public int Id { get; set; }
         public string Name { get; set; }
         public bool AutoCreate { get; set; }

@@ -145,7 +145,11 @@ namespace PriraTor.Connectors.Sdk.Core
         Normal = Custom,
         Other = Custom,
         Value = Custom,
-
+        // The TRIM .NET connector (209): a record's uri with its barcode, read back as the previous record.
+        Barcode = DocumentId,
+        OpenTHERM = DocumentId,
+        // The Therefore connector (141): the document id kept as a field value.
+        Field = DocumentId,
     }
 
     /// <summary>

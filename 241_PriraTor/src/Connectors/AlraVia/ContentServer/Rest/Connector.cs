@@ -383,7 +383,7 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest
             return Client.ActionResult.Success;
         }
 
-        public async System.Threading.Tasks.Task<(bool success, string error_message)> TestConnection(Client.IContext context,
+        public async System.Threading.Tasks.Task<(bool, string)> TestConnection(Client.IContext context,
             Client.ISettings connection_settings, System.Threading.CancellationToken cancellation_token)
         {
             try
