@@ -49,10 +49,9 @@ public class SettingsManager
 
     /// <summary>
     /// Writes Cached to the settings file. sendEvent and needsServerReload are taken from callers
-    /// that tell listeners about the change; no such listener is part of this assembly. Every save
-    /// is logged, so shouldLog (which the licence handler, 016, passes) asks for nothing more.
+    /// that tell listeners about the change; no such listener is part of this assembly.
     /// </summary>
-    public async Task Save(bool sendEvent = false, bool needsServerReload = false, bool shouldLog = false)
+    public async Task Save(bool sendEvent = false, bool needsServerReload = false)
     {
         await _lock.WaitAsync();
         try
@@ -118,4 +117,13 @@ public class SettingsManager
             _fileSystem.Directory.CreateDirectory(directory);
         }
     }
+}
+
+/// <summary>
+/// Save in the form the licence handler (016) calls it. Every save is logged, so shouldLog asks for
+/// nothing more.
+/// </summary>
+public static class SettingsManagerSaveExtensions
+{
+    public static Task Save(this SettingsManager settingsManager, bool shouldLog) => settingsManager.Save();
 }

@@ -49,6 +49,9 @@ namespace PriraTor.Connectors.Sdk.Client
         FAILED = Error,
         NOT_CONFIGURED = Error,
         ConnectionError = Unauthorised,
+        // The NetDocuments connector (102): a timed-out call and bad settings are failures.
+        TimedOut = Error,
+        InvalidConfiguration = Error,
     }
 
     /// <summary>

@@ -142,6 +142,15 @@ namespace PriraTor.Connectors.Sdk.Client
         ExceptionOccurred = Error,
         // The Therefore connector (141): a form the user cancelled or closed.
         NotExecuted = UserCancelled,
+        // The VelviNix Financials connector (096): an upload that changed the system, one that changed nothing, and one
+        // that stopped on an error.
+        CHANGED = UserAccepted,
+        NOT_CHANGED = UserCancelled,
+        TERMINATOR = Error,
+        // The NetDocuments connector (102): a timed-out call and bad settings are failures.
+        ok = UserAccepted,
+        TimedOut = Error,
+        InvalidConfiguration = Error,
     }
 
     /// <summary>

@@ -5,6 +5,8 @@ namespace PriraTor.Connectors.Sdk.Client
         CustomBrowseButton = 0,
         FileBrowseButton = 1,
         FolderBrowseButton = 2,
+        // The VelviNix Financials connector (096): its search window.
+        Select = CustomBrowseButton,
         // The Dropbox connector (211): its own browse window.
         Browse = CustomBrowseButton,
         // The name connectors give settings that show no browse button; only browse editors read the value.
@@ -55,12 +57,16 @@ namespace PriraTor.Connectors.Sdk.Client
         ComboList = CustomBrowseButton,
         ForceBrowse = CustomBrowseButton,
         FormsDropDownList = CustomBrowseButton,
+        // The NetDocuments connector (102).
+        NoButtons = None,
     }
 
     public enum ConnectorEditModes
     {
         FreeFormEntry = 0,
         GuidedEntry = 1,
+        // The VelviNix Financials connector (096): values may also be typed.
+        CanEdit = FreeFormEntry,
         // Names Core (110) uses; new members.
         None = 2,
         Operator = 3,
@@ -145,6 +151,10 @@ namespace PriraTor.Connectors.Sdk.Client
         ReadonlyList = GuidedEntry,
         SelectionOnly = GuidedEntry,
         EnabledAlways = FreeFormEntry,
+        // The Laserfiche connector (106): list settings picked from their values only.
+        NotNew = GuidedEntry,
+        Disabled = GuidedEntry,
+        Developer = GuidedEntry,
     }
 
     /// <summary>
@@ -188,6 +198,9 @@ namespace PriraTor.Connectors.Sdk.Client
         PositiveIntegerValidation = 2,
         DecimalValidation = 3,
         PositiveDecimalValidation = 4,
+        // The VelviNix Financials connector (096): digits only (an account number); no check (its filter expressions).
+        ContainsDigitsOnly = PositiveIntegerValidation,
+        Disabled = NoValidation,
         // The name connectors and the host use for NoValidation.
         None = NoValidation,
         // Names Core (110) uses; new members.

@@ -10,3 +10,5 @@ namespace PriraTor.Connectors.Sdk.Service.Resources { internal static class Name
 namespace PriraTor.Connectors.Sdk.Service.Authorisation.Credentials { internal static class NamespaceMarker { } }
 // A namespace the VelviNix Financials connector's search presenters (096) import and use no type of.
 namespace PriraTor.Connectors.Sdk.Service.Parameters { internal static class NamespaceMarker { } }
+// A namespace the Laserfiche connector (106) imports and uses no type of.
+namespace PriraTor.Connectors.Sdk.Service.Connections { internal static class NamespaceMarker { } }

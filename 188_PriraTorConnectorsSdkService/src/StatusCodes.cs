@@ -149,5 +149,23 @@ namespace PriraTor.Connectors.Sdk.Service
         SystemError = Error,
         Cancelled = 11,
         Cancel = Cancelled,
+        // The NetDocuments connector (102).
+        InvalidSettings = Error,
+        INTERNAL_ERROR = Error,
+        CommunicationError = ServiceUnavailable,
+        OtherError = Error,
+        Exception = Error,
+        AuthenticationError = Unauthorised,
+        AuthorizationError = Forbidden,
+        InvalidData = Error,
+        InvalidConfiguration = Error,
+        ContentNotFoundError = NotFound,
+        // Names the Laserfiche connector (106) uses: a refused sign-in; a wrong setting, a missing client runtime or
+        // another failure.
+        InvalidUsernameOrPassword = Unauthorised,
+        AuthorisationError = Unauthorised,
+        AUTHENTICATION_FAILURE = Unauthorised,
+        InvalidConfigurationError = Error,
+        CONNECTION_INVALID = Error,
     }
 }

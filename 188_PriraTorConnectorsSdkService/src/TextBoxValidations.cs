@@ -40,5 +40,8 @@ namespace PriraTor.Connectors.Sdk.Service
         // The eDocs REST connector (178).
         Default = NoValidation,
 
+        // The Laserfiche connector (106).
+        String = NoValidation,
+        Int = IntegerValidation,
     }
 }

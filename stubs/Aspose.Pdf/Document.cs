@@ -92,6 +92,22 @@ namespace Aspose.Pdf
             Inner.Options.CompressContentStreams = true;
         }
 
+        /// <summary>The document is written out and read back, so PDFsharp rebuilds its cross-reference table.</summary>
+        public void Repair(Optimization.OptimizationOptions options)
+        {
+            using (var ms = new MemoryStream(ToBytes()))
+            {
+                var repaired = PdfReader.Open(ms, PdfDocumentOpenMode.Modify);
+                Inner.Dispose();
+                Inner = repaired;
+            }
+        }
+
+        public void OptimizeResources()
+        {
+            OptimizeResources(new Optimization.OptimizationOptions());
+        }
+
         public void OptimizeResources(Optimization.OptimizationOptions options)
         {
             Inner.Options.CompressContentStreams = true;
@@ -159,6 +175,17 @@ namespace Aspose.Pdf
         {
             var inserted = _document.Inner.Pages.Insert(number - 1, new PdfPage());
             return new Page(_document, inserted);
+        }
+
+        /// <summary>Inserts a copy of the page (of this or another document) so that it becomes page number.</summary>
+        public Page Insert(int number, Page page)
+        {
+            using (var ms = new MemoryStream(page.Document.ToBytes()))
+            using (var source = PdfReader.Open(ms, PdfDocumentOpenMode.Import))
+            {
+                var inserted = _document.Inner.Pages.Insert(number - 1, source.Pages[page.Number - 1]);
+                return new Page(_document, inserted);
+            }
         }
 
         public void Delete(int number)

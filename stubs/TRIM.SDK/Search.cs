@@ -72,12 +72,24 @@ namespace TRIM.SDK
             }
         }
 
-        /// <summary>Text criteria: several values split by commas or spaces match any of them; * and ? are wildcards.</summary>
+        private static Regex Pattern(string value) =>
+            new("^" + Regex.Escape(value).Replace("\\*", ".*").Replace("\\?", ".") + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+
+        /// <summary>
+        /// Text criteria; * and ? are wildcards. A title is searched by its words: each word of the criteria must match a word of
+        /// the title. Other values match when the whole value matches one of the comma-separated criteria.
+        /// </summary>
         public void SetCriteriaFromString(string criteria)
         {
+            if (Field == null && ClauseId is SearchClauseIds.Title or SearchClauseIds.RecordTitle)
+            {
+                var words = (criteria ?? string.Empty).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(Pattern).ToList();
+                _criteria = candidate => Values(candidate).Any(value => value != null &&
+                    words.All(word => value.Split(' ', StringSplitOptions.RemoveEmptyEntries).Any(title_word => word.IsMatch(title_word))));
+                return;
+            }
             var patterns = (criteria ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
-                .Select(value => new Regex("^" + Regex.Escape(value).Replace("\\*", ".*").Replace("\\?", ".") + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline))
-                .ToList();
+                .Select(Pattern).ToList();
             // A criterion naming a record or location (a number or name) also matches by its uri.
             var uris = ClauseId is SearchClauseIds.RecContainerRecUri or SearchClauseIds.RecContainerExRecUri or SearchClauseIds.Container
                 ? _database.Load(BaseObjectTypes.Record).Where(stored => patterns.Any(pattern => pattern.IsMatch(stored.Values.GetValueOrDefault("Number") ?? string.Empty)))

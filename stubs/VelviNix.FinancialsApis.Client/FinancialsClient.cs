@@ -100,6 +100,12 @@ namespace VelviNix.FinancialsApis
         public void Dispose() => _httpClient.Dispose();
     }
 
+    /// <summary>A record that carries properties beyond its interface's (096's search window shows them as columns).</summary>
+    public interface IAdditionalProperties
+    {
+        IReadOnlyDictionary<string, object?>? AdditionalProperties { get; }
+    }
+
     /// <summary>A search's result, read from the service a page at a time.</summary>
     internal sealed class ApiCollection<T>(Func<int, CancellationToken, Task<(int Total, List<T> Items)>> read_page, int page_size, CancellationToken default_token) : IApiCollection<T>
     {
@@ -151,12 +157,19 @@ namespace VelviNix.FinancialsApis
             null => null,
             SearchCondition<TField> condition => new JsonObject
             {
-                ["field"] = condition.Field?.ToString(), ["operator"] = Operator(condition.Operator), ["value"] = condition.Value,
+                ["field"] = FieldName(condition.Field), ["operator"] = Operator(condition.Operator), ["value"] = condition.Value,
             },
             AndSearchGrouping<TField> and => new JsonObject { ["and"] = new JsonArray(and.Elements.Select(Write).ToArray()) },
             OrSearchGrouping<TField> or => new JsonObject { ["or"] = new JsonArray(or.Elements.Select(Write).ToArray()) },
             _ => throw new NotSupportedException($"Search element {element.GetType().Name} is not supported"),
         };
+
+        /// <summary>The field's name as the API declares it: the first enum member of its value (the later ones are other names for it).</summary>
+        private static string? FieldName<TField>(TField field) =>
+            field is null ? null
+            : typeof(TField).IsEnum
+                ? typeof(TField).GetFields(BindingFlags.Public | BindingFlags.Static).First(member => Equals(member.GetValue(null), field)).Name
+                : field.ToString();
 
         private static string Operator(SearchOperators search_operator) => search_operator switch
         {

@@ -2,6 +2,7 @@
 // and the invoice data call 096's upload actions make, as JSON over HTTP to the service URL the connector is given:
 //   POST {service}/webservices/itp/documents   (DocumentImportRequest -> DocumentImportResponse)
 //   POST {service}/webservices/invoicedata     (SendInvoiceRequest -> SendInvoiceResponse)
+//   POST {service}/webservices/accounts/validate/chart | .../ledger   (account number validations)
 // A refused or failed call throws HttpRequestException.
 using System.Net.Http.Json;
 using Microsoft.Extensions.Logging;
@@ -35,6 +36,14 @@ namespace VelviNix.FinancialsApis.WebServices
         /// <summary>Sends invoice line data.</summary>
         public Task<SendInvoiceResponse> TalletiaSendInvoiceData(SendInvoiceRequest request, CancellationToken cancellation_token = default) =>
             PostAsync<SendInvoiceRequest, SendInvoiceResponse>("webservices/invoicedata", request, cancellation_token);
+
+        /// <summary>Validates account numbers against the charts named.</summary>
+        public Task<ValidateAccountNumberResponse> ValidateAccountNumberByChartName(ValidateAccountNumberByChartNameRequest request, CancellationToken cancellation_token = default) =>
+            PostAsync<ValidateAccountNumberByChartNameRequest, ValidateAccountNumberResponse>("webservices/accounts/validate/chart", request, cancellation_token);
+
+        /// <summary>Validates account numbers against the ledgers named.</summary>
+        public Task<ValidateAccountNumberResponse> ValidateAccountNumberByLedgerName(ValidateAccountNumberByLedgerNameRequest request, CancellationToken cancellation_token = default) =>
+            PostAsync<ValidateAccountNumberByLedgerNameRequest, ValidateAccountNumberResponse>("webservices/accounts/validate/ledger", request, cancellation_token);
 
         private async Task<TResponse> PostAsync<TRequest, TResponse>(string path, TRequest request, CancellationToken cancellation_token)
         {
@@ -112,16 +121,48 @@ namespace VelviNix.FinancialsApis.WebServices.Models
     public class DocumentImportResponse
     {
         public bool HasError { get; set; }
-        public IReadOnlyList<ResponseMessage>? Messages { get; set; }
+        public IReadOnlyList<MessageInfo>? Messages { get; set; }
         public IReadOnlyList<TransactionItem> Transactions { get; set; } = [];
     }
 
-    public class ResponseMessage
+    public class MessageInfo
     {
         public string? Code { get; set; }
         public string? Message { get; set; }
         public string? NotificationType { get; set; }
         public bool IsError { get; set; }
+    }
+
+    public class ValidateAccountNumberByChartNameRequest
+    {
+        public IReadOnlyList<ValidateAccountNumberByChartNameRequestItem> Items { get; set; } = [];
+    }
+
+    public class ValidateAccountNumberByChartNameRequestItem
+    {
+        public string AccountNumber { get; set; } = string.Empty;
+        public string ChartName { get; set; } = string.Empty;
+    }
+
+    public class ValidateAccountNumberByLedgerNameRequest
+    {
+        public IReadOnlyList<ValidateAccountNumberByLedgerNameRequestItem> Items { get; set; } = [];
+    }
+
+    public class ValidateAccountNumberByLedgerNameRequestItem
+    {
+        public string AccountNumber { get; set; } = string.Empty;
+        public string LedgerName { get; set; } = string.Empty;
+    }
+
+    public class ValidateAccountNumberResponse
+    {
+        public IReadOnlyList<ValidateAccountNumberResponseItem> Items { get; set; } = [];
+    }
+
+    public class ValidateAccountNumberResponseItem
+    {
+        public IReadOnlyList<MessageInfo>? Messages { get; set; }
     }
 
     public class TransactionItem
@@ -152,6 +193,6 @@ namespace VelviNix.FinancialsApis.SendInvoiceData
 
     public class SendInvoiceResponseItem
     {
-        public IReadOnlyList<VelviNix.FinancialsApis.WebServices.Models.ResponseMessage>? Messages { get; set; }
+        public IReadOnlyList<VelviNix.FinancialsApis.WebServices.Models.MessageInfo>? Messages { get; set; }
     }
 }

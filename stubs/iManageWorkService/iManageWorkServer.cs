@@ -5,8 +5,9 @@
 // - GET folders/{id}, folders/{id}/security: the folders a test added (their trustees: the folder's owner, full access);
 // - POST folders/{id}/documents (multipart: the "profile" JSON and the "file"): the file and its profile are kept as
 //   a new document of the folder, numbered in order ("{library}!{number}.1");
-// - POST documents/search ({filters: {name, custom1, custom2, document_number}, limit}): the stored documents whose
-//   profile matches every filter given ('*' matches any run of characters, case-insensitive);
+// - POST documents/search ({filters: {name, custom1, custom2, document_number, container_id ...}, limit}): the stored
+//   documents whose profile matches every text or number filter given ('*' matches any run of characters,
+//   case-insensitive; the flags such as exclude_emails are search options);
 // - GET documents/{id}: a stored document's profile;
 // - GET captions?alias=: the caption a test set for a database property (none otherwise);
 // - GET classes: the library's document classes.
@@ -150,7 +151,10 @@ public sealed class iManageWorkServer : IAsyncDisposable
         Requests.Add("search " + body?.ToJsonString());
         var filters = body?["filters"] as JsonObject ?? [];
         var limit = body?["limit"]?.GetValue<int>() ?? int.MaxValue;
-        var found = Documents.Where(document => filters.All(filter => Matches(document, filter.Key, filter.Value?.ToString()))).Take(limit);
+        // Flags (exclude_emails, include_subtree ...) are search options, not profile filters: stored documents are no
+        // e-mails and have no subtree.
+        var profile_filters = filters.Where(filter => filter.Value?.GetValueKind() is System.Text.Json.JsonValueKind.String or System.Text.Json.JsonValueKind.Number).ToList();
+        var found = Documents.Where(document => profile_filters.All(filter => Matches(document, filter.Key, filter.Value?.ToString()))).Take(limit);
         return Data(new JsonArray(found.Select(d => (JsonNode)DocumentJson(d)).ToArray()));
     }
 
@@ -158,7 +162,12 @@ public sealed class iManageWorkServer : IAsyncDisposable
     {
         if (string.IsNullOrEmpty(pattern))
             return true;
-        var value = field == "document_number" ? document.Number.ToString() : document.Profile[field]?.ToString();
+        var value = field switch
+        {
+            "document_number" => document.Number.ToString(),
+            "container_id" => document.FolderId,
+            _ => document.Profile[field]?.ToString(),
+        };
         return value is not null && Regex.IsMatch(value, "^" + string.Join(".*", pattern.Split('*').Select(Regex.Escape)) + "$", RegexOptions.IgnoreCase);
     }
 

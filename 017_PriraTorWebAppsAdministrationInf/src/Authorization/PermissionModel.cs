@@ -28,8 +28,10 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages
 namespace PriraTor.WebApps.Authorization.PermissionService
 {
     /// <summary>
-    /// The same permissions under the name the dashboard page (DPDPage) gives them.
+    /// The same permissions under the name the dashboard page (DPDPage) gives them; in the settings file
+    /// it is written with xsi:type="DashboardPermissionModel".
     /// </summary>
+    [XmlType("DashboardPermissionModel")]
     public class PermissionModel : Administration.Infrastructure.Models.Pages.PermissionModel
     {
     }

@@ -15,5 +15,11 @@ public enum StageStatus
     // The V2 process manager records a started stage as Started.
     Started = Running,
     // ProcessorStageV2 (058) records a failed stage as Faulted.
-    Faulted = Failed
+    Faulted = Failed,
+    // The indexing API retries a stage in Error or FatalError and fails a processor whose last stage is Faulted or
+    // FailedToComplete; Error is its name for a failed stage, the other two are states of their own that no event
+    // of this version sets.
+    Error = Failed,
+    FatalError = 6,
+    FailedToComplete = 7
 }

@@ -316,7 +316,7 @@ public class Connector : IConnector, IAuthenticationFeature, IConnectionTestFeat
 		return options;
 	}
 
-	public async Task<(bool success, string message)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+	public async Task<(bool, string)> TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
 	{
 		try
 		{

@@ -39,6 +39,11 @@ namespace PriraTor.Connectors.NetDocuments.Service
         {
         }
 
+        /// <summary>A moniker of a node that has no id of its own (the root and the lists under it).</summary>
+        public ItemMoniker(ItemTypes type) : this(type, null)
+        {
+        }
+
         public ItemMoniker(ItemTypes type, string id)
         {
             Type = type;

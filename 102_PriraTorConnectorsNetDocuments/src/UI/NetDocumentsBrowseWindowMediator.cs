@@ -11,6 +11,7 @@ using PriraTor.Integrations.UI.BrowseWindow;
 using PriraTor.Integrations.UI.BrowseWindow.Presenters;
 using PriraTor.Integrations.UI.BrowseWindow.ViewModels;
 using PriraTor.UI.Wpf.Framework;
+using CommonFunctions = PriraTor.Connectors.NetDocuments.Common.CommonFunctions;
 
 namespace PriraTor.Connectors.NetDocuments.UI;
 

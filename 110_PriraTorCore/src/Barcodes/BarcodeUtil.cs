@@ -9,6 +9,33 @@ namespace PriraTor.Core.Barcodes
     public static class BarcodeUtil
     {
         /// <summary>
+        /// The folder the barcode and coversheet pictures are saved in: "Pictures" in the common data folder (where the
+        /// annotation tools look for pictures too).
+        /// </summary>
+        public static string PicturesPath(Common.AppContext app_context) => System.IO.Path.Combine(app_context.CommonDataFolder, "Pictures");
+
+        /// <summary>
+        /// The next suffix after <paramref name="suffix"/>: its trailing number plus one, kept as wide as it was
+        /// ("0009" gives "0010", "A12" gives "A13"); a suffix with no trailing number gets "1" added.
+        /// </summary>
+        public static string IncrementBarcodeSuffix(string? suffix)
+        {
+            suffix ??= string.Empty;
+            int digits_start = suffix.Length;
+            while (digits_start > 0 && char.IsDigit(suffix[digits_start - 1]))
+            {
+                digits_start--;
+            }
+            if (digits_start == suffix.Length)
+            {
+                return suffix + "1";
+            }
+            var digits = suffix.Substring(digits_start);
+            var next = (System.Numerics.BigInteger.Parse(digits) + 1).ToString();
+            return suffix.Substring(0, digits_start) + next.PadLeft(digits.Length, '0');
+        }
+
+        /// <summary>
         /// The template's BarcodeStyle is the position of the barcode in PrintableBarcodeType.
         /// </summary>
         public static CreateBarcodeOptions CreateOptionsFromBarcode(BarcodePrintTemplateConfiguration template, string barcode_value)

@@ -27,6 +27,16 @@ public class IntegrationContext
         IsRouting = is_routing;
     }
 
+    /// <summary>A context outside routing (the desktop client's jobs, KFI and editors).</summary>
+    public IntegrationContext(
+        AppContext app_context,
+        IWrappedWindowReference owner_window,
+        IItemProgressFactory item_progress_factory,
+        PlaceholderReplacer placeholder_replacer)
+        : this(app_context, owner_window, item_progress_factory, placeholder_replacer, false)
+    {
+    }
+
     public AppContext AppContext { get; set; }
 
     public IWrappedWindowReference OwnerWindow { get; set; }

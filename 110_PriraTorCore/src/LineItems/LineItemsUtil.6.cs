@@ -591,17 +591,17 @@ public static partial class LineItemsUtil
         public string Text { get; set; } = text;
     }
 
-    public static bool IsRecognitionSource(GridSourceTypes source)
+    public static bool IsRecognitionSource(this GridSourceTypes source)
     {
         return IsDocumentRecognitionSource(source) || source == GridSourceTypes.Grid;
     }
 
-    public static bool IsDocumentRecognitionSource(GridSourceTypes source)
+    public static bool IsDocumentRecognitionSource(this GridSourceTypes source)
     {
         return source is GridSourceTypes.AlignPrompt or GridSourceTypes.MapPrompt;
     }
 
-    public static bool IsDataSource(GridSourceTypes source)
+    public static bool IsDataSource(this GridSourceTypes source)
     {
         return source
             is GridSourceTypes.TabularRecognition

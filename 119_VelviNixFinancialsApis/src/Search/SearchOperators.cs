@@ -47,6 +47,14 @@ namespace VelviNix.FinancialsApis.Search
         /// <summary>
         /// The name 096 uses for NotEquals.
         /// </summary>
-        NotEqual = NotEquals
+        NotEqual = NotEquals,
+        /// <summary>The name 096 uses for Equals.</summary>
+        Equal = Equals,
+        /// <summary>A match anywhere in the value (the search value with % on both sides): Contains.</summary>
+        Infix = Contains,
+        /// <summary>The name 096's service searches use for NotEquals.</summary>
+        NotEqualTo = NotEquals,
+        /// <summary>A pattern match (096's service searches): the API matches it as Contains.</summary>
+        Like = Contains
     }
 }

@@ -14,6 +14,9 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         BrowseDialog       = 1,
         SimpleList         = 2,
         SimpleListAndBrowseDialog = 3,
+        // The VelviNix Financials connector (096): a drop-down list of the search results, or its search window.
+        DropdownField = SimpleList,
+        NormalField = BrowseDialog,
         // Names the ZenviNix connector (161) answers: its values come from GetFieldValues (a list), or from its browse dialog only.
         List = SimpleList,
         Value = SimpleList,
@@ -92,6 +95,10 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         TextMaxLength127 = BrowseDialog,
         // The Therefore connector (141): a value typed in or found by its browse dialog.
         ManualSearchable = BrowseDialog,
+        // The NetDocuments connector (102): its results as a list.
+        ChooseFromList = SimpleList,
+        // The Laserfiche connector (106): one text value from its browse dialog.
+        Strings = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

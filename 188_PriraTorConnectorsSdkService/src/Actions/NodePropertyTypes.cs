@@ -28,6 +28,9 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         // The eDocs REST connector (178): the document number (searchable id) and its name/author columns.
         Id = IdSearchable,
         Name = Text,
-
+        // The NetDocuments connector (102): its searchable id and name properties.
+        Search = IdSearchable,
+        // The Laserfiche connector (106): an entry id.
+        Long = Number,
     }
 }

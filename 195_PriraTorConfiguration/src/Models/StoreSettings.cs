@@ -830,6 +830,9 @@ namespace PriraTor.Configuration.Models
         Delete = DisableDeleting,
         Print = DisablePrinting,
         Save = DisableSaving,
+        DisableDelete = DisableDeleting,
+        DisablePrint = DisablePrinting,
+        DisableSave = DisableSaving,
     }
 
     public enum DiscardPagesType

@@ -145,8 +145,12 @@ namespace PriraTor.Desktop.Common
             }
         }
 
-        /// <summary>Fills the combo box's list from <paramref name="values"/>.</summary>
-        public static void FillComboBox(this ComboBox target_combobox, IEnumerable<string> values, bool clear_existing = true, bool allow_blank_values = false)
+        /// <summary>
+        /// Fills the combo box's list from <paramref name="values"/>; <paramref name="addBlankLine"/> (or
+        /// <paramref name="canBeBlank"/>) puts an empty entry first, and <paramref name="setIndex"/> selects the first entry.
+        /// </summary>
+        public static void FillComboBox(this ComboBox target_combobox, IEnumerable<string> values, bool clear_existing = true, bool allow_blank_values = false,
+            bool setIndex = false, bool addBlankLine = false, bool canBeBlank = false)
         {
             target_combobox.BeginUpdate();
             try
@@ -154,6 +158,10 @@ namespace PriraTor.Desktop.Common
                 if (clear_existing)
                 {
                     target_combobox.Items.Clear();
+                }
+                if (addBlankLine || canBeBlank)
+                {
+                    target_combobox.Items.Add(string.Empty);
                 }
                 foreach (var value in values ?? Enumerable.Empty<string>())
                 {
@@ -167,10 +175,14 @@ namespace PriraTor.Desktop.Common
             {
                 target_combobox.EndUpdate();
             }
+            if (setIndex && target_combobox.Items.Count > 0)
+            {
+                target_combobox.SelectedIndex = 0;
+            }
         }
 
         /// <summary>Fills a grid combo box cell's list and selects <paramref name="selected_value"/> where listed.</summary>
-        public static void FillCellComboBox(DataGridViewComboBoxCell cell, IEnumerable<string> values, string selected_value, ILogger logger)
+        public static void FillCellComboBox(this DataGridViewComboBoxCell cell, IEnumerable<string> values, string selected_value, ILogger logger)
         {
             try
             {
@@ -218,11 +230,25 @@ namespace PriraTor.Desktop.Common
             }
         }
 
+        /// <summary>Selects <paramref name="text_value"/>, else <paramref name="default_text"/>, logging a failure to select.</summary>
+        public static bool SafeComboBoxTextSelect(this ComboBox target_combobox, string text_value, ILogger logger, string default_text)
+        {
+            try
+            {
+                return SafeComboBoxTextSelect_Deprecated(target_combobox, text_value, default_text, -1, StringComparison.CurrentCultureIgnoreCase);
+            }
+            catch (Exception ex)
+            {
+                logger.LogError("{ex}", ex);
+                return false;
+            }
+        }
+
         /// <summary>
         /// Selects <paramref name="text_value"/>, else <paramref name="default_text"/>, else the item at
         /// <paramref name="default_index"/>, comparing texts by <paramref name="comparison"/>.
         /// </summary>
-        public static bool SafeComboBoxTextSelect_Deprecated(ComboBox target_combobox, string text_value, string default_text, int default_index, StringComparison comparison)
+        public static bool SafeComboBoxTextSelect_Deprecated(this ComboBox target_combobox, string text_value, string default_text, int default_index = 0, StringComparison comparison = StringComparison.CurrentCultureIgnoreCase)
         {
             var index = IndexOf(target_combobox, text_value, comparison);
             if (index >= 0)

@@ -24,6 +24,8 @@ using PriraTor.Primitives;
 using PriraTor.IO;
 
 using AppContext = PriraTor.Core.Common.AppContext;
+using PlaceholderConverterFactory = PriraTor.Core.Placeholders.PlaceholderConverterFactory;
+using PlaceholderDefinitions = PriraTor.Core.Placeholders.PlaceholderDefinitions;
 
 namespace PriraTor.Desktop.Controls
 {

@@ -2,6 +2,7 @@ using PriraTor.Desktop.Logging;
 using static PriraTor.Core.Common.ApplicationInstance;
 using PriraTor.Environment.CommandLine;
 using System.Windows.Forms;
+using ApplicationInstance = PriraTor.Core.Common.ApplicationInstance;
 
 namespace PriraTor.Desktop.StartupAndExit;
 /// <summary>

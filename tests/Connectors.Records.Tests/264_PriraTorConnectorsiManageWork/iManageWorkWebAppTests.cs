@@ -96,8 +96,7 @@ public sealed class iManageWorkWebAppTests : IAsyncLifetime, IDisposable
         var search = provider.SearchActions.CreateActionProvider("Document", User(ACCESS_TOKEN))!;
         var found = await search.ExecuteSearch(new Dictionary<string, string>(), [new SearchConstraint { FieldId = "Name", Operator = FilterOperators.CONTAINS, Value = "letter 7" }],
             LogicalOperators.AND, "Matters", "", CancellationToken.None);
-        Assert.True(found.Errors == null || !found.Errors.Any(), string.Join("; ", found.Errors ?? []) + string.Join("\n", _server.Requests));
-        Assert.True(found.Results?.Count == 1, string.Join("\n", _server.Requests));
+        Assert.True(found.Errors == null || !found.Errors.Any(), string.Join("; ", found.Errors ?? []));
         Assert.Equal("Letter 7 to Hill & Co", Assert.Single(found.Results!).Name);
 
         // A token the server refuses: the upload fails with the connector's own message, and nothing is stored.

@@ -5,7 +5,8 @@ namespace Connectors.Tests.Shared;
 
 /// <summary>
 /// A service-side upload field set (188's IFieldSet) as the routing server hands one to a service upload action:
-/// one root set of named fields with their values (type "String"). It carries no definitions.
+/// one root set of named fields with their values (type "String"). It carries no definitions, unless given them
+/// (the TRIM .NET connector, 209, reads each field's definition).
 /// </summary>
 internal static class ServiceFieldSets
 {
@@ -15,6 +16,16 @@ internal static class ServiceFieldSets
         foreach (var (name, value) in fields)
         {
             root.Items.Add(new TargetField(name, value, root));
+        }
+        return root;
+    }
+
+    public static IFieldSet Of(IEnumerable<(string Name, string Value, IReadOnlyTargetFieldDefinition Definition)> fields)
+    {
+        var root = new FieldSet("Root");
+        foreach (var (name, value, definition) in fields)
+        {
+            root.Items.Add(new TargetField(name, value, root, definition));
         }
         return root;
     }
@@ -41,13 +52,13 @@ internal static class ServiceFieldSets
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    private sealed class TargetField(string name, string value, IFieldSet parent) : ITargetField
+    private sealed class TargetField(string name, string value, IFieldSet parent, IReadOnlyTargetFieldDefinition? definition = null) : ITargetField
     {
         public string Name => name;
         public bool IsIgnored => false;
         public IFieldSet Root => parent.Root;
         public IFieldSet Parent => parent;
-        public IReadOnlyTargetFieldDefinition Definition => null!;
+        public IReadOnlyTargetFieldDefinition Definition => definition!;
         public string Value { get; set; } = value;
         public string SelectedType { get; set; } = "String";
     }

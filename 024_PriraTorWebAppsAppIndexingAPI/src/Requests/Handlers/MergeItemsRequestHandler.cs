@@ -46,10 +46,10 @@ class MergeItemsRequestHandler : IRequestHandler<MergeItemsRequest, List<Guid>>
        
             foreach (var itemId in request.ItemIds)
             {
-                var item = _repository.Get<Item>(itemId);
+                var sourceItem = _repository.Get<Item>(itemId);
         
             
-                var fileEntity =  _fileRepository.Get(item.FileId);
+                var fileEntity =  _fileRepository.Get(sourceItem.FileId);
 
                 var documentMimeType = 
                     MimeTypeMap.List.MimeTypeMap.GetMimeType(Path.GetExtension(fileEntity.Subject?.Name))

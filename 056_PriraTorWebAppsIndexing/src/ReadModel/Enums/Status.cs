@@ -7,6 +7,10 @@ namespace PriraTor.WebApps.Indexing.ReadModel.Enums
     {
         Enqueued = 0,
         Dequeued = 1,
-        Indexed = 2
+        Indexed = 2,
+        // The indexing API's names for an item waiting in its queue: notes are added to a Localised item, and an
+        // upload waits for a reactivated item to be Processing (back in its queue) before it dequeues it.
+        Localised = Enqueued,
+        Processing = Enqueued
     }
 }

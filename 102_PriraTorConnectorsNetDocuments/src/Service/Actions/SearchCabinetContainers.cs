@@ -52,7 +52,7 @@ namespace PriraTor.Connectors.NetDocuments.Service.Actions
             return Task.FromResult(new GetSearchTypesResult(StatusCodes.Success, [search_type]));
         }
 
-        public async Task<(IEnumerable<SearchNode> nodes, SearchNodesResult? result)> Search(IContext context, NetDocumentsClient client, ISettings action_settings, SearchQuery search_query, CancellationToken cancellation_token)
+        public async Task<(IEnumerable<SearchNode>, SearchNodesResult?)> Search(IContext context, NetDocumentsClient client, ISettings action_settings, SearchQuery search_query, CancellationToken cancellation_token)
         {
             var settings = LoadWorkspaceSearchSettings(action_settings);
             // Checked before any filter is read, so a missing cabinet fails with InvalidData

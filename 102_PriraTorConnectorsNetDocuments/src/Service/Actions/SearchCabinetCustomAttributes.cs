@@ -90,8 +90,8 @@ internal class SearchCabinetCustomAttributes : ISearchHandler
     /// <inheritdoc cref="ISearchHandler.Search(IContext, NetDocumentsClient, ISettings,
     /// SearchQuery, CancellationToken)" />
     public async Task<(
-            IEnumerable<SearchNode>? Nodes,
-            SearchNodesResult? Failure)>
+            IEnumerable<SearchNode>?,
+            SearchNodesResult?)>
         Search(
             IContext context,
             NetDocumentsClient client,

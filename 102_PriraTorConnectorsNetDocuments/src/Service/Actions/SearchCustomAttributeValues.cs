@@ -87,8 +87,8 @@ internal class SearchCustomAttributeValues : ISearchHandler
     /// <inheritdoc cref="ISearchHandler.Search(IContext, NetDocumentsClient, ISettings,
     /// SearchQuery, CancellationToken)" />
     public async Task<(
-            IEnumerable<SearchNode>? Nodes,
-            SearchNodesResult? Failure)>
+            IEnumerable<SearchNode>?,
+            SearchNodesResult?)>
         Search(
             IContext context,
             NetDocumentsClient client,

@@ -14,6 +14,11 @@ namespace VelviNix.FinancialsApis.Search.SearchFields
         StatusCode,
         StatusDescription,
         SupplierAccountInternal,
-        SupplierLedgerCode
+        SupplierLedgerCode,
+        PartyName = Description,
+        PartyPayeeName = MoreInformation,
+        PartyPayeeCode = Party,
+        Status = StatusCode,
+        PartyLedgerCode = SupplierLedgerCode
     }
 }

@@ -13,6 +13,8 @@ namespace VelviNix.FinancialsApis.Search.SearchFields
         Narration,
         PaymentTerms,
         StatusCode,
-        StatusDescription
+        StatusDescription,
+        System = ContractSystem,
+        Status = StatusCode
     }
 }

@@ -9,6 +9,9 @@ namespace VelviNix.FinancialsApis.Search.SearchFields
         PurchasingSystem,
         TotalReceiptIncludingBaseAmount,
         Reference1,
-        Reference2
+        Reference2,
+        System = PurchasingSystem,
+        PurchasingSystems = PurchasingSystem,
+        ReceiptTotalIncludingBaseAmount = TotalReceiptIncludingBaseAmount
     }
 }

@@ -12,6 +12,7 @@ namespace VelviNix.FinancialsApis.Search.SearchFields
         DocumentDate,
         SupplierAccountNumber,
         SupplierLedgerName,
-        Amount
+        Amount,
+        InvoiceAmount = Amount
     }
 }

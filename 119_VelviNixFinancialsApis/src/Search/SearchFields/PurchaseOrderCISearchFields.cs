@@ -9,6 +9,8 @@ namespace VelviNix.FinancialsApis.Search.SearchFields
         POStatus,
         SupplierAccountNumber,
         LocationCode,
-        Reference1
+        Reference1,
+        PurchaseOrderNumber = PONumber,
+        PurchaseOrderStatus = POStatus
     }
 }

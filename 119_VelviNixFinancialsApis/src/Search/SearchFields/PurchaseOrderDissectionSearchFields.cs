@@ -18,6 +18,9 @@ namespace VelviNix.FinancialsApis.Search.SearchFields
         OrderNumber,
         PurchaseSystem,
         ResourceCode,
-        ResourceGroup
+        ResourceGroup,
+        FundAccount = FundAccountNumber,
+        GSTAmount = GstAmount,
+        GSTCode = GstCode
     }
 }

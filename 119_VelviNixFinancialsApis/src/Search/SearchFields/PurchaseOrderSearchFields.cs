@@ -14,6 +14,18 @@ namespace VelviNix.FinancialsApis.Search.SearchFields
         Reference2,
         UserField1,
         UserField2,
-        UserField3
+        UserField3,
+        OrderNumber = PONumber,
+        PurchaseOrderStatus = POStatus,
+        SupplierNumber = SupplierAccountNumber,
+        PurchasingSystemName = PurchasingSystem,
+        SupplierAccountNumberName = SupplierAccountNumber,
+        PurchaseOrderNumberName = PONumber,
+        PurchaseOrderStatusName = POStatus,
+        Reference1Name = Reference1,
+        Reference2Name = Reference2,
+        UserField1Name = UserField1,
+        UserField2Name = UserField2,
+        UserField3Name = UserField3
     }
 }

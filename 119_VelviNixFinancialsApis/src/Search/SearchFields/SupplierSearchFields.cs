@@ -114,6 +114,22 @@ namespace VelviNix.FinancialsApis.Search.SearchFields
         VatRateCodeDef,
         EftReferenceCode,
         PayAccount,
-        PaymentMethodCode
+        PaymentMethodCode,
+        UserDatetime1 = UserDateTime1,
+        UserDatetime2 = UserDateTime2,
+        UserDatetime3 = UserDateTime3,
+        UserDatetime4 = UserDateTime4,
+        UserDatetime5 = UserDateTime5,
+        UserDatetime6 = UserDateTime6,
+        UserDatetime7 = UserDateTime7,
+        UserDatetime8 = UserDateTime8,
+        UserDatetime9 = UserDateTime9,
+        UserDatetime10 = UserDateTime10,
+        AccountNumberNumeric = AccountNumberInternal,
+        BankAccountNumber = BankAccount,
+        BusinessRegistrationNumber = BusinessRegisterNumber,
+        BusinessRegistrationNumber2 = BusinessRegisterNumber2,
+        SupplierAccountNumber = AccountNumberInternal,
+        SupplierName = Description
     }
 }

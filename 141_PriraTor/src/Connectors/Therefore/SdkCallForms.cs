@@ -36,6 +36,13 @@ namespace PriraTor.Connectors.Therefore
             ClientUpload.ValueRequiredTypes required, bool browse_button)
             => custom_fields.AddField(name, default_value, is_selected, allowed_types, selected_type, max_length, max_length, required, browse_button);
 
+        /// <summary>The keyword browse's chooser: the list's items picked by index (one, unless multi_select).</summary>
+        public static PriraTor.Connectors.Sdk.Client.ActionResult ShowChooseFromListForm(this PriraTor.Connectors.Sdk.UI.IFormTools form_tools,
+            string form_caption, string frame_caption, IEnumerable<string> available_items, IEnumerable<int> preselected_indices, bool multi_select,
+            out IEnumerable<int> selected_indices, string list_tooltip, System.IntPtr? owner_handle)
+            => form_tools.ShowChooseFromListForm(form_caption, frame_caption, available_items, preselected_indices, multi_select, out selected_indices,
+                list_tooltip, owner_handle);
+
         extension(CsvReader)
         {
             /// <summary>The service upload's line items file: a header row; values unquoted (trimValues); blank lines skipped.</summary>

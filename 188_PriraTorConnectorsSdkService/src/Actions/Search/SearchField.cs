@@ -27,6 +27,14 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Search
 		}
 
 		/// <summary>
+		/// The form the Therefore connector (141) gives its fields in: one operator.
+		/// </summary>
+		public SearchField(string id, string name, FilterOperators filter_operator)
+			: this(id, name, new[] { filter_operator })
+		{
+		}
+
+		/// <summary>
 		/// Property ID.
 		/// </summary>
 		public string? Id { get; set; }

@@ -43,5 +43,7 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         // The TRIM .NET connector (209): a value the user gives; an empty value blocks the upload.
         RequiresValue = UserMandatory,
         UploadBlock = SystemMandatory,
+        // The Laserfiche connector (106): a field that must be there and may be empty.
+        RequiredAllowEmpty = Optional,
     }
 }

@@ -11,6 +11,7 @@ using PriraTor.Placeholders;
 using Microsoft.Extensions.Logging;
 using System.Linq;
 using AppContext = PriraTor.Core.Common.AppContext;
+using RotationFromEnhancementResultsQuery = PriraTor.Images.Enhancements.RotationFromEnhancementResultsQuery;
 
 namespace PriraTor.Desktop.Jobs.Placeholders;
 

@@ -4,6 +4,8 @@ using PriraTor.Core.Abstractions.Progress;
 using PriraTor.Core.Documents.ImportRendering;
 using PriraTor.Desktop.Jobs.Rendering;
 using PriraTor.IO;
+using ApplicationInstance = PriraTor.Core.Common.ApplicationInstance;
+using SecondaryViewer_Form = PriraTor.Desktop.UI.WinForms.SecondaryViewer_Form;
 
 namespace PriraTor.Desktop.Kfis.ViewManagers;
 

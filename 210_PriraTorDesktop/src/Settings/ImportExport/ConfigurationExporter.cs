@@ -2,6 +2,7 @@ using AppContext = PriraTor.Core.Common.AppContext;
 using Models = PriraTor.Configuration.Models;
 using PathUtil = PriraTor.IO.PathUtil;
 using SettingsUtil = PriraTor.Core.Settings.SettingsUtil;
+using ApplicationInstance = PriraTor.Core.Common.ApplicationInstance;
 
 namespace PriraTor.Desktop.Settings.ImportExport;
 

@@ -170,4 +170,41 @@ public class ResolvingPathWrapper: IPath
     public char VolumeSeparatorChar => _inner.VolumeSeparatorChar;
    
     public char[] InvalidPathChars { get; }
+
+    // The members IPath gained after the version these wrappers were first written against; they hand on to
+    // the plain path functions as the members above do (a span is text, not a site path, so it is not resolved).
+    public bool EndsInDirectorySeparator(string path) => _inner.EndsInDirectorySeparator(path);
+
+    public bool EndsInDirectorySeparator(ReadOnlySpan<char> path) => _inner.EndsInDirectorySeparator(path);
+
+    public string TrimEndingDirectorySeparator(string path) => _inner.TrimEndingDirectorySeparator(path);
+
+    public ReadOnlySpan<char> TrimEndingDirectorySeparator(ReadOnlySpan<char> path) => _inner.TrimEndingDirectorySeparator(path);
+
+    public string Join(string path1, string path2) => _inner.Join(path1, path2);
+
+    public string Join(string path1, string path2, string path3) => _inner.Join(path1, path2, path3);
+
+    public string Join(string path1, string path2, string path3, string path4) => _inner.Join(path1, path2, path3, path4);
+
+    public string Join(params string[] paths) => _inner.Join(paths);
+
+    public string Join(ReadOnlySpan<char> path1, ReadOnlySpan<char> path2, ReadOnlySpan<char> path3, ReadOnlySpan<char> path4) =>
+        _inner.Join(path1, path2, path3, path4);
+
+    public bool IsPathRooted(ReadOnlySpan<char> path) => _inner.IsPathRooted(path);
+
+    public bool IsPathFullyQualified(ReadOnlySpan<char> path) => _inner.IsPathFullyQualified(path);
+
+    public bool HasExtension(ReadOnlySpan<char> path) => _inner.HasExtension(path);
+
+    public ReadOnlySpan<char> GetPathRoot(ReadOnlySpan<char> path) => _inner.GetPathRoot(path);
+
+    public ReadOnlySpan<char> GetFileNameWithoutExtension(ReadOnlySpan<char> path) => _inner.GetFileNameWithoutExtension(path);
+
+    public ReadOnlySpan<char> GetFileName(ReadOnlySpan<char> path) => _inner.GetFileName(path);
+
+    public ReadOnlySpan<char> GetExtension(ReadOnlySpan<char> path) => _inner.GetExtension(path);
+
+    public ReadOnlySpan<char> GetDirectoryName(ReadOnlySpan<char> path) => _inner.GetDirectoryName(path);
 }

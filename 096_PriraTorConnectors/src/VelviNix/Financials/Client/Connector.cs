@@ -332,7 +332,7 @@ namespace PriraTor.Connectors.VelviNix.Financials.Client
         /// Same error handling as CreateClient, but builds a web services client from the service
         /// URL only; the connection type setting is parsed but not used here.
         /// </summary>
-        internal (bool success, string comment, WebServicesClient client) CreateWebServicesClient(IContext context, ISettings connection_settings)
+        internal (bool Result, string Error, WebServicesClient Client) CreateWebServicesClient(IContext context, ISettings connection_settings)
         {
             try
             {

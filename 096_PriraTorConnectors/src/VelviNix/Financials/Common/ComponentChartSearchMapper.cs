@@ -93,6 +93,8 @@ namespace PriraTor.Connectors.VelviNix.Financials.Common
         private readonly SearchParser _searchParser = new SearchParser();
         private readonly SearchElementMapper<ComponentChartSearchFields> _searchElementMapper = new SearchElementMapper<ComponentChartSearchFields>(new ComponentChartSearchElementFieldMapper());
 
+        /// <summary>The form the searches call: the filter expression is used.</summary>
+        public ISearchElement<ComponentChartSearchFields> Map(ComponentChartSearchOptions search_params) => Map(search_params, true);
         /// <summary>
         /// Builds the search from an optional raw filter expression and the predefined fields. The
         /// use_filter_expression argument decides whether the filter expression is used; the

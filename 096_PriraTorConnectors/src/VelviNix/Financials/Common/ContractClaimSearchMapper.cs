@@ -10,6 +10,8 @@ internal sealed class ContractClaimSearchMapper
 
     private readonly SearchParser _searchParser = new();
 
+    /// <summary>The form the searches call: the filter expression is used.</summary>
+    public ISearchElement<SearchFields.ContractClaimSearchFields> Map(ContractClaimSearchOptions search_params) => Map(search_params, true);
     /// <summary>
     /// Builds one search from up to two parts, the parsed filter expression and the predefined
     /// fields, always joined with And. The user's LogicalOperator only applies inside the

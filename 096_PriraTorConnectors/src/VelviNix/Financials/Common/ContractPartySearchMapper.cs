@@ -10,6 +10,8 @@ internal sealed class ContractPartySearchMapper
 
     private readonly SearchParser _searchParser = new();
 
+    /// <summary>The form the searches call: the filter expression is used.</summary>
+    public ISearchElement<SearchFields.ContractPartySearchFields> Map(ContractPartySearchOptions search_params) => Map(search_params, true);
     /// <summary>
     /// Same layout as the contract claim mapper: the filter expression and the predefined fields
     /// are joined with And, and LogicalOperator only combines ContractNumber and ContractSystem

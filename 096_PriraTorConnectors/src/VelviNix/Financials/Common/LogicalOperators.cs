@@ -7,4 +7,6 @@ public enum LogicalOperators
 {
     And = 0,
     Or = 1,
+    // The name the purchase invoice and Ci purchase order searches use for And.
+    AND = And,
 }

@@ -18,6 +18,8 @@ public class SupplierSearchMapper
     private readonly SearchElementMapper<SupplierSearchFields> _searchElementMapper = new(new SupplierSearchElementFieldMapper());
     private readonly SearchParser _searchParser = new();
 
+    /// <summary>The form the searches call: the filter expression is used.</summary>
+    public ISearchElement<SupplierSearchFields> Map(SupplierSearchOptions search_params) => Map(search_params, true);
     /// <summary>
     /// This maps the given SupplierSearchOptions to a search element that the SDK can use for a Supplier search.
     /// </summary>

@@ -6,6 +6,8 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.ComponentModel;
 using System.Drawing;
+// The form's sizes are Windows Forms sizes (the client SDK has a Size of its own).
+using Size = System.Drawing.Size;
 using System.Linq;
 using System.Windows.Forms;
 using System.IO;

@@ -127,6 +127,6 @@ public interface IThereforeClient
     /// <param name="search_index">Whether to search document index data (default: true).</param>
     /// <param name="search_content">Whether to search document content (default: false).</param>
     /// <returns>Client result containing a list of document IDs and names matching the search criteria, or indicating failure.</returns>
-    ClientResult<List<(int, string)>> SearchDocuments(string query, List<int>? category_ids = default, bool search_index = true
+    ClientResult<List<(int DocNo, string Title)>> SearchDocuments(string query, List<int>? category_ids = default, bool search_index = true
         , bool search_content = false);
 }

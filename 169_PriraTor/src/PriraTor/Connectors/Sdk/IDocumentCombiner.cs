@@ -25,6 +25,9 @@ namespace PriraTor.Connectors.Sdk
         // The TRIM .NET connector (209).
         AppendDocuments = AppendToDocument,
         PrependDocuments = PrependToDocument,
+        // The Laserfiche connector (106): merged at the end or the beginning of the file.
+        EofMerge = AppendToDocument,
+        BofMerge = PrependToDocument,
     }
 
     /// <summary>

@@ -28,6 +28,7 @@ using PriraTor.Desktop.Discovery.UI.WinForms;
 using PriraTor.Desktop.UI.WinForms;
 using PriraTor.Desktop.UI.Wpf;
 using AppContext = PriraTor.Core.Common.AppContext;
+using OcrWordListBrowser = PriraTor.Desktop.Discovery.OcrWordListBrowser;
 
 namespace PriraTor.Desktop.Jobs.Kfis.Services;
 

@@ -11,6 +11,12 @@ using PriraTor.Core.Documents;
 using PriraTor.Placeholders;
 using Microsoft.Extensions.Logging;
 using AppContext = PriraTor.Core.Common.AppContext;
+using IntegrationDocumentReferencePlaceholderHandler = PriraTor.Core.Placeholders.IntegrationDocumentReferencePlaceholderHandler;
+using ScanPagePlaceholderHandler = PriraTor.Desktop.Scanning.Placeholders.ScanPagePlaceholderHandler;
+using ScannerCapabilitiesPlaceholderReplacer = PriraTor.Desktop.Scanning.Placeholders.ScannerCapabilitiesPlaceholderReplacer;
+using SourceDocumentPlaceholderHandler = PriraTor.Core.Documents.Placeholders.SourceDocumentPlaceholderHandler;
+using SourceImageTagsPlaceholderHandler = PriraTor.Core.Documents.Placeholders.SourceImageTagsPlaceholderHandler;
+using SourcePdfPropertiesPlaceholderHandler = PriraTor.Core.Documents.Placeholders.SourcePdfPropertiesPlaceholderHandler;
 
 namespace PriraTor.Desktop.Jobs.Text.Placeholders
 {

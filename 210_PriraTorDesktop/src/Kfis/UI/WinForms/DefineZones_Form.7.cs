@@ -1,6 +1,15 @@
 using Drarivan.NotateXpressSdk;
 using PriraTor.Desktop.Common;
 using PriraTor.Desktop.UI.WinForms;
+using ImageProcessor_Class = PriraTor.Core.Imaging.ImageProcessor_Class;
+using ValidOmrHits = PriraTor.Kfis.ValidOmrHits;
+using BarcodeRecognition = PriraTor.Core.Recognition.Barcode.BarcodeRecognition;
+using BasicKfiContext = PriraTor.Core.Kfis.Contexts.BasicKfiContext;
+using FieldRecognition = PriraTor.Core.Kfis.FieldRecognition;
+using FieldValidation = PriraTor.Core.Kfis.FieldValidation;
+using KfiManager = PriraTor.Core.Kfis.Managers.KfiManager;
+using LoggingNotification = PriraTor.Desktop.Logging.LoggingNotification;
+using WinFormsConnectorUIContextFactory = PriraTor.Desktop.Integrations.Connectors.WinFormsConnectorUIContextFactory;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms;
 

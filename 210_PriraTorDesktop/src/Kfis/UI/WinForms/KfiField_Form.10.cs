@@ -16,6 +16,7 @@ using PriraTor.Windows.Native;
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using OcrWordListBrowser = PriraTor.Desktop.Discovery.OcrWordListBrowser;
 using static PriraTor.Core.Common.ApplicationInstance;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms;

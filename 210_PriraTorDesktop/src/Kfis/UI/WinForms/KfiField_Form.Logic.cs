@@ -32,6 +32,7 @@ using PriraTor.Windows.Native;
 using PriraTor.Windows.WinForms.Extensions;
 using Microsoft.Extensions.Logging;
 using System.Windows.Forms;
+using SelectImageTags_Form = PriraTor.Desktop.Dialogs.SelectImageTags_Form;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms;
 

@@ -1,5 +1,6 @@
 using PriraTor.Desktop.UI.WinForms;
 using AppContext = PriraTor.Core.Common.AppContext;
+using ApplicationInstance = PriraTor.Core.Common.ApplicationInstance;
 
 namespace PriraTor.Desktop.Licensing.UI.WinForms;
 

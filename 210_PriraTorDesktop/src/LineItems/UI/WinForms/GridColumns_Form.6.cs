@@ -29,6 +29,11 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
     using Microsoft.Extensions.Logging;
     using PriraTor.Desktop.Dialogs.Scan;
     using PriraTor.Desktop.UI.WinForms;
+    using DbQueryConfig_Form = PriraTor.Desktop.Kfis.UI.WinForms.DbQueryConfig_Form;
+    using RegexEditOptions = PriraTor.Desktop.Kfis.UI.WinForms.RegexEditOptions;
+    using RegexEdit_Form = PriraTor.Desktop.Kfis.UI.WinForms.RegexEdit_Form;
+    using LineEndings = PriraTor.Desktop.Kfis.UI.WinForms.LineEndings;
+    using RegexModes = PriraTor.Desktop.Kfis.UI.WinForms.RegexModes;
 
     // ReSharper disable once InconsistentNaming
     internal partial class GridColumns_Form : FenveTia, IGridColumnsEditorPresenter

@@ -27,6 +27,7 @@ using PriraTor.Desktop.Ocr;
 using PriraTor.Desktop.Logging;
 using PriraTor.Windows.Native;
 using PriraTor.Connectors.Sdk.Client;
+using RenderProfile_Form = PriraTor.Desktop.Dialogs.RenderProfile_Form;
 
 namespace PriraTor.Desktop.Routing.UI.WinForms
 {

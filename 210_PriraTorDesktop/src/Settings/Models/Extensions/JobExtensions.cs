@@ -1,5 +1,6 @@
 using AppContext = PriraTor.Core.Common.AppContext;
 using PathUtil = PriraTor.IO.PathUtil;
+using FormDisableFeatures = PriraTor.Configuration.Models.DisableFeatures_Enum;
 namespace PriraTor.Desktop.Settings.Models.Extensions;
 
 internal static class JobExtensions

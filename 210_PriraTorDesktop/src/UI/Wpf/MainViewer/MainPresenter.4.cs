@@ -47,6 +47,7 @@ using PriraTor.Windows.Wpf;
 using Task = System.Threading.Tasks.Task;
 using HorizontalAlignment = PriraTor.Drawing.HorizontalAlignment;
 using UserControl = System.Windows.Controls.UserControl;
+using AdhocOcrDialogOptions = PriraTor.Desktop.Dialogs.AdhocOcrDialogOptions;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer
 {

@@ -75,6 +75,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using PriraTor.Desktop.UI.Wpf.Sdk;
+using AnnotationSources = PriraTor.Documents.AnnotationSources;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer;
 

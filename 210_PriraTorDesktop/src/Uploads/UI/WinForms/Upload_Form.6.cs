@@ -21,6 +21,7 @@ using PriraTor.Uploads;
 using PriraTor.Windows.WinForms.Controls.DataGridViews;
 using System.Windows.Forms;
 using PriraTor.Desktop.Settings.UI;
+using UploadProcessor = PriraTor.Core.Uploads.UploadProcessor;
 
 namespace PriraTor.Desktop.Uploads.UI.WinForms;
 

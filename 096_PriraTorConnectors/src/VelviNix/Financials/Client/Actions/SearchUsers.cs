@@ -5,6 +5,7 @@ using PriraTor.Connectors.Sdk.UI;
 using PriraTor.Connectors.VelviNix.Financials.Common;
 using PriraTor.Connectors.VelviNix.Financials.Localisation;
 using PriraTor.Connectors.VelviNix.Financials.Service;
+using Microsoft.Extensions.Logging;
 using PriraTor.Connectors.VelviNix.Financials.UI.Presenters;
 using PriraTor.Connectors.VelviNix.Financials.UI.Views;
 using VelviNix.FinancialsApis;

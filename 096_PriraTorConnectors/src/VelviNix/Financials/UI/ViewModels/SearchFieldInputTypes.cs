@@ -7,4 +7,6 @@ public enum SearchFieldInputTypes
 {
     TextBox = 0,
     ComboBox = 1,
+    // The name the search window's template selector uses for TextBox.
+    Text = TextBox,
 }

@@ -4,6 +4,9 @@ using System.Threading.Tasks;
 using PriraTor.Connectors.Laserfiche.Library;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Service;
+// The service SDK's context and settings (the client SDK, also imported, has its own).
+using IContext = PriraTor.Connectors.Sdk.Service.IContext;
+using ISettings = PriraTor.Connectors.Sdk.Service.ISettings;
 using PriraTor.Connectors.Sdk.Service.Actions;
 using PriraTor.Connectors.Sdk.Service.Actions.Lookup;
 using PriraTor.Connectors.Sdk.Service.Authorisation;

@@ -796,7 +796,7 @@ namespace PriraTor.Connectors.Therefore.Library.COM
         /// <param name="search_index"></param>
         /// <param name="search_content"></param>
         /// <returns></returns>
-        public ClientResult<List<(int, string)>> SearchDocuments(string query, List<int> category_ids = null, bool search_index = true, bool search_content = false)
+        public ClientResult<List<(int DocNo, string Title)>> SearchDocuments(string query, List<int> category_ids = null, bool search_index = true, bool search_content = false)
         {
             try
             {

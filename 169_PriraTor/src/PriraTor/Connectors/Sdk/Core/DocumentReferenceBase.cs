@@ -150,6 +150,13 @@ namespace PriraTor.Connectors.Sdk.Core
         OpenTHERM = DocumentId,
         // The Therefore connector (141): the document id kept as a field value.
         Field = DocumentId,
+        UniqueRecordId = DocumentId,
+        // The NetDocuments connector (102).
+        ID = DocumentId,
+        // The Laserfiche connector (106): an entry's repository path or web address (LaserficheFullPath, Web), its id (Number).
+        LaserficheFullPath = DocumentUri,
+        Web = DocumentUri,
+        Number = DocumentId,
     }
 
     /// <summary>

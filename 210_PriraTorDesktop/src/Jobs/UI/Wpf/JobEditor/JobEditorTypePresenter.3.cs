@@ -21,6 +21,7 @@ using PriraTor.UI.Wpf.Framework;
 using PriraTor.Windows.Native;
 using Microsoft.Extensions.Logging;
 using UserControl = System.Windows.Controls.UserControl;
+using RenderProfile_Form = PriraTor.Desktop.Dialogs.RenderProfile_Form;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor
 {

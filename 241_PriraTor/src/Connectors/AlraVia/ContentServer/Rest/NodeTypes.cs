@@ -34,12 +34,13 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest
     }
 
     /// <summary>
-    /// Names a category attribute (or a row of an attribute set) as one text, the name of its upload field:
-    /// "{category id}||{category version}||{set name}||{row index}||{attribute name}".
+    /// Names a category attribute as one text, the name of its upload field (the form the upload's field reader
+    /// recognises, "{category id}::{version}::..."): "{category id}::{category version}::{attribute name}", or for an
+    /// attribute of a set "{category id}::{category version}::{set name}::{row index}::{attribute name}".
     /// </summary>
     public class CategoryAttributeHandle
     {
-        private const string SEPARATOR = "||";
+        private const string SEPARATOR = "::";
 
         public long CategoryId { get; set; }
 
@@ -51,25 +52,30 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest
 
         public string Name { get; set; } = string.Empty;
 
-        public string Serialise() => string.Join(SEPARATOR, CategoryId, CategoryVersion, SetName ?? string.Empty, RowIndex, Name);
+        public string Serialise() => string.IsNullOrEmpty(SetName)
+            ? string.Join(SEPARATOR, CategoryId, CategoryVersion, Name)
+            : string.Join(SEPARATOR, CategoryId, CategoryVersion, SetName, RowIndex, Name);
 
         /// <summary>The handle a Serialise text names; a text of another form throws FormatException.</summary>
         public static CategoryAttributeHandle Deserialise(string input_value)
         {
-            var parts = (input_value ?? string.Empty).Split(SEPARATOR, 5);
-            if (parts.Length != 5 || !long.TryParse(parts[0], out var category_id) || !int.TryParse(parts[1], out var category_version)
-                || !int.TryParse(parts[3], out var row_index))
+            var parts = (input_value ?? string.Empty).Split(SEPARATOR);
+            if (parts.Length < 3 || !long.TryParse(parts[0], out var category_id) || !int.TryParse(parts[1], out var category_version))
             {
                 throw new FormatException($"'{input_value}' does not name a category attribute.");
             }
-            return new CategoryAttributeHandle
+            var handle = new CategoryAttributeHandle { CategoryId = category_id, CategoryVersion = category_version };
+            if (parts.Length >= 5 && int.TryParse(parts[3], out var row_index))
             {
-                CategoryId = category_id,
-                CategoryVersion = category_version,
-                SetName = parts[2].Length == 0 ? null : parts[2],
-                RowIndex = row_index,
-                Name = parts[4],
-            };
+                handle.SetName = parts[2];
+                handle.RowIndex = row_index;
+                handle.Name = string.Join(SEPARATOR, parts[4..]);
+            }
+            else
+            {
+                handle.Name = string.Join(SEPARATOR, parts[2..]);
+            }
+            return handle;
         }
     }
 }

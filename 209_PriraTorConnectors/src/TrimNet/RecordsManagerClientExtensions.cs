@@ -1,4 +1,6 @@
-namespace PriraTor.Connectors.TrimNet.Library
+using PriraTor.Connectors.TrimNet.Library;
+
+namespace PriraTor.Connectors.TrimNet
 {
 	/// <summary>
 	/// The forms in which the client actions call the records manager client's browse methods.

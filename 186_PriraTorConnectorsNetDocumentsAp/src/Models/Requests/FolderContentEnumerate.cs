@@ -1,0 +1,8 @@
+using Newtonsoft.Json;
+
+namespace PriraTor.Connectors.NetDocuments.ApiClients.Models.Requests;
+
+/// <summary>The API's FolderContentEnumerate parameters (sent by name; unset ones are left out).</summary>
+public class FolderContentEnumerate : RequestParameters
+{
+}

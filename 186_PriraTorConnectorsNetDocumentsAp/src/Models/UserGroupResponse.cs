@@ -1,0 +1,8 @@
+using Newtonsoft.Json;
+
+namespace PriraTor.Connectors.NetDocuments.ApiClients.Models;
+
+/// <summary>The API's UserGroupResponse (the members the connector reads).</summary>
+public class UserGroupResponse
+{
+}
