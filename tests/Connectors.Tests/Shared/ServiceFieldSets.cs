@@ -30,17 +30,29 @@ internal static class ServiceFieldSets
         return root;
     }
 
+    /// <summary>The root set with custom fields (of the given types, as the user picked them) beside the built-in ones.</summary>
+    public static IFieldSet Of((string Name, string Value)[] builtin, (string Name, string Value, string Type)[] custom)
+    {
+        var root = (FieldSet)Of(builtin);
+        foreach (var (name, value, type) in custom)
+        {
+            root.Custom.Add(new TargetField(name, value, root) { SelectedType = type });
+        }
+        return root;
+    }
+
     private sealed class FieldSet(string name) : IFieldSet
     {
         public List<IFieldObject> Items { get; } = [];
+        public List<ITargetField> Custom { get; } = [];
         public string Name => name;
         public bool IsIgnored => false;
         public IFieldSet Root => this;
         public IFieldSet Parent => null!;
         public IReadOnlyFieldSetDefinition Definition => null!;
-        public IFieldsView<ITargetField> Fields => new View<ITargetField>(Items.OfType<ITargetField>());
-        public IFieldsView<ITargetField> BuiltinFields => Fields;
-        public IFieldsView<ITargetField> CustomFields => new View<ITargetField>([]);
+        public IFieldsView<ITargetField> Fields => new View<ITargetField>(Items.OfType<ITargetField>().Concat(Custom));
+        public IFieldsView<ITargetField> BuiltinFields => new View<ITargetField>(Items.OfType<ITargetField>());
+        public IFieldsView<ITargetField> CustomFields => new View<ITargetField>(Custom);
         public IFieldsView<IFieldSet> FieldSets => new View<IFieldSet>(Items.OfType<IFieldSet>());
         public IFieldsView<IFieldSet> BuiltinFieldSets => FieldSets;
         public IFieldsView<IFieldSet> CustomFieldSets => new View<IFieldSet>([]);

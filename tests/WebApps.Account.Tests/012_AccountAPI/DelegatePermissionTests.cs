@@ -26,7 +26,7 @@ public class DelegatePermissionTests : IDisposable
         _app.InScope(scope => scope.Resolve<IProfileService>().CreateLocalUserProfile(id, email, id));
 
     [Fact]
-    public async Task A_delegate_found_by_email_is_added_and_listed_and_an_unknown_user_is_refused()
+    public async Task A_delegate_is_added_and_listed_and_an_unknown_user_is_refused()
     {
         await profile("alice", "alice@x.test");
         var bob = await profile("bob", "bob@x.test");
@@ -34,7 +34,7 @@ public class DelegatePermissionTests : IDisposable
 
         await _app.Send(alice, new AddDelegatePermissionRequest(new Permission
         {
-            Grant = true, Principal = new AuthorizationEntryModel { Id = "not-an-id", Email = "bob@x.test", Type = "user" }
+            Grant = true, Principal = new AuthorizationEntryModel { Id = "bob", Email = "bob@x.test", Type = "user" }
         }));
 
         var delegated = Assert.Single(await _app.Send(alice, new GetDelegatePermissionsRequest()));

@@ -1,0 +1,129 @@
+using System.Net;
+using System.Security.Claims;
+using System.Security.Principal;
+using MediatR;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using PriraTor.WebApps.Administration.Infrastructure.Models;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing;
+using PriraTor.WebApps.Administration.Infrastructure.Pages;
+using PriraTor.WebApps.Administration.Pages.Indexing;
+using PriraTor.WebApps.App.Indexing.API.Requests.Processing;
+using PriraTor.WebApps.App.Indexing.API.Requests.Processing.Handlers;
+using PriraTor.WebApps.Authorization.Contracts.Pages.Indexing;
+using PriraTor.WebApps.Authorization.PermissionService;
+using PriraTor.WebApps.Common.Domain;
+using PriraTor.WebApps.Common.Infrastructure.EventStore;
+using PriraTor.WebApps.Indexing.Commands;
+using PriraTor.WebApps.Indexing.Domain.Commands.Item;
+using PriraTor.WebApps.Indexing.Domain.Commands.Queue;
+using PriraTor.WebApps.Indexing.Domain.ProcessorV2;
+using PriraTor.WebApps.Indexing.ReadModel;
+using PriraTor.WebApps.Seedwork.API.ErrorHandling;
+using DomainItem = PriraTor.WebApps.Indexing.Domain.Item.Item;
+using Run = PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2.ProcessorV2;
+
+namespace WebApps.Indexing.Tests.IndexingApi;
+
+/// <summary>
+/// The indexing API's fail and retry requests for a processing run, through their handlers on the app's SQLite
+/// stores and the page settings: each acts only when the run's last stage has failed.
+/// </summary>
+public class ProcessorRequestsTests : IDisposable
+{
+    private readonly IndexingStore _store = new();
+    private readonly SettingsModel _settings = new();
+    private readonly SharedQueue _invoices = new() { Name = "Invoices" };
+
+    public ProcessorRequestsTests()
+    {
+        var page = new RIAPage { Id = "idx", Name = "Indexing", Actions = Array.Empty<PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomAction>() };
+        page.Queues.Add(_invoices);
+        _settings.AppPages.Add(page);
+    }
+
+    public void Dispose() => _store.Dispose();
+
+    [Fact]
+    public async Task A_run_whose_last_stage_failed_is_failed_and_one_still_running_is_a_conflict()
+    {
+        var (queue, failed) = await run(failLastStage: true);
+        var (_, running) = await run(failLastStage: false);
+
+        Assert.Equal(queue, await send(p => new FailProcessorRequestHandler(p.GetRequiredService<IMediator>(),
+            p.GetRequiredService<IndexingReadContext>(), new LegacyPageManagementService(_settings), principal(), new Allowed()), new FailProcessorRequest(failed)));
+        var conflict = await Assert.ThrowsAsync<HttpResponseException>(() => send(p => new FailProcessorRequestHandler(p.GetRequiredService<IMediator>(),
+            p.GetRequiredService<IndexingReadContext>(), new LegacyPageManagementService(_settings), principal(), new Allowed()), new FailProcessorRequest(running)));
+        await _store.Project();
+
+        Assert.Equal((int)HttpStatusCode.Conflict, conflict.Status);
+        Assert.Equal(Status.Failed, processor(failed).Status);
+        Assert.Equal(Status.Running, processor(running).Status);
+    }
+
+    [Fact]
+    public async Task Retrying_a_run_queues_its_failed_stage_again_and_one_still_running_is_a_conflict()
+    {
+        var (queue, failed) = await run(failLastStage: true);
+        var (_, running) = await run(failLastStage: false);
+
+        Assert.Equal(queue, await send(p => new RetryProcessorRequestHandler(p.GetRequiredService<IMediator>(),
+            p.GetRequiredService<IndexingReadContext>(), new Allowed(), principal(), new LegacyPageManagementService(_settings)), new RetryProcessorRequest(failed)));
+        var conflict = await Assert.ThrowsAsync<HttpResponseException>(() => send(p => new RetryProcessorRequestHandler(p.GetRequiredService<IMediator>(),
+            p.GetRequiredService<IndexingReadContext>(), new Allowed(), principal(), new LegacyPageManagementService(_settings)), new RetryProcessorRequest(running)));
+        await _store.Project();
+
+        Assert.Equal((int)HttpStatusCode.Conflict, conflict.Status);
+        Assert.Equal(StageStatus.Queued, processor(failed).Stages.Single().Status);
+        Assert.Equal(StageStatus.Running, processor(running).Stages.Single().Status);
+    }
+
+    /// <summary>An item of the page's queue type taken into a run with one started stage, failed on request.</summary>
+    private async Task<(Guid Queue, Guid Processor)> run(bool failLastStage)
+    {
+        var queue = await _store.Send(new CreateQueueCommand(new OpenSharedQueueConfiguration(new SharedQueueType { Id = _invoices.Id, Name = "Invoices" }, "Inbox" + Guid.NewGuid())));
+        var file = await _store.StoreFile("invoice.pdf", new byte[] { 1, 2, 3 });
+        var item = await _store.Send(new CreateItemCommand("importer", queue, file, "invoice.pdf", 3));
+        await _store.Send(new EnqueueItemCommand(item));
+        using var scope = _store.Services.CreateScope();
+        var repository = scope.ServiceProvider.GetRequiredService<IRepository<IDomainEvent>>();
+        repository.Get<DomainItem>(item).Dequeue();
+        var processor = Run.Run(item, Guid.NewGuid(), new ProcessorV2Payload(), "alice", queue);
+        var stage = Guid.NewGuid();
+        processor.QueueStage(stage);
+        var job = processor.StartStage(stage);
+        if (failLastStage)
+            processor.FailStage(stage, job);
+        repository.Add(processor);
+        await repository.UnitOfWork.Commit(CancellationToken.None);
+        await _store.Project();
+        return (queue, processor.Id);
+    }
+
+    private async Task<Guid> send<TRequest>(Func<IServiceProvider, IRequestHandler<TRequest, Guid>> handler, TRequest request)
+        where TRequest : IRequest<Guid>
+    {
+        using var scope = _store.Services.CreateScope();
+        return await handler(scope.ServiceProvider).Handle(request, CancellationToken.None);
+    }
+
+    private PriraTor.WebApps.Indexing.ReadModel.Dtos.ProcessorV2Dto processor(Guid id)
+    {
+        using var scope = _store.Services.CreateScope();
+        return scope.ServiceProvider.GetRequiredService<IndexingReadContext>().ProcessorsV2.AsNoTracking()
+            .Include(p => p.Stages).Single(p => p.Id == id);
+    }
+
+    private static IPrincipal principal() =>
+        new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, "mona") }, "test"));
+
+    /// <summary>A page manager who may view every queue and manage every page.</summary>
+    private class Allowed : IPermissionsService
+    {
+        public bool Authorize(IPrincipal principal, string resource, string operation) =>
+            operation == IndexingOperations.Queue.View || operation == "http://webapps.prirator.com/authorization/operations/indexing/page#manage";
+
+        public IEnumerable<UserSummary> Authorized(string resource, string operation) => Enumerable.Empty<UserSummary>();
+    }
+}
