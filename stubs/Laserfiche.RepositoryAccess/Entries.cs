@@ -261,6 +261,15 @@ namespace Laserfiche.RepositoryAccess
             }
             var template = _template;
             var fields = _fields.ToStored();
+            // The repository refuses a template whose required fields have no value.
+            var definition = Session.Store.Read(s => s.Templates.Single(t => t.Name == template));
+            foreach (var field in definition.Fields.Where(f => f.Required))
+            {
+                if (!fields.TryGetValue(field.Name, out var values) || !values.Any(v => !string.IsNullOrEmpty(v)))
+                {
+                    throw new LaserficheRepositoryException($"The required field '{field.Name}' has no value.");
+                }
+            }
             Record = Session.Store.Update(s =>
             {
                 var record = s.Entries.Single(e => e.Id == Id);

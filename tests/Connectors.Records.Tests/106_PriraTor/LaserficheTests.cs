@@ -102,9 +102,9 @@ public sealed class LaserficheTests : IDisposable
         Assert.Equal(StatusCodes.Unauthorised, unreachable.Status);
         Assert.Contains("'nowhere' could not be reached", Assert.Single(unreachable.Errors!));
 
-        // A required template field left empty: nothing is filed.
+        // A required template field left empty: the repository refuses the template (the document made first stays without it).
         var missing = await Upload(Connection(), new DocumentReferences(), invoice_number: "");
-        Assert.Equal(StatusCodes.Error, missing.Status);
-        Assert.Empty(_repository.Entries.Where(e => e.Type == EntryType.Document));
+        Assert.Equal((StatusCodes.Error, "Upload document failed: The required field 'Invoice Number' has no value."), (missing.Status, Assert.Single(missing.Errors!)));
+        Assert.Null(Assert.Single(_repository.Entries, e => e.Type == EntryType.Document).Template);
     }
 }
