@@ -151,6 +151,11 @@ namespace PriraTor.Connectors.Sdk.Client
         ok = UserAccepted,
         TimedOut = Error,
         InvalidConfiguration = Error,
+        // The VelviNix ECM connector (184): a value chosen (CONTINUE), an error (FAIL), nothing done (Ignore, NOTHING).
+        CONTINUE = UserAccepted,
+        FAIL = Error,
+        Ignore = UserCancelled,
+        NOTHING = UserCancelled,
     }
 
     /// <summary>

@@ -155,6 +155,8 @@ namespace PriraTor.Connectors.Sdk.Client
         NotNew = GuidedEntry,
         Disabled = GuidedEntry,
         Developer = GuidedEntry,
+        // The VelviNix ECM connector (184): values may also be typed.
+        ReadAndWrite = FreeFormEntry,
     }
 
     /// <summary>

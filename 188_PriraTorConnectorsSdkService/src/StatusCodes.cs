@@ -167,5 +167,8 @@ namespace PriraTor.Connectors.Sdk.Service
         AUTHENTICATION_FAILURE = Unauthorised,
         InvalidConfigurationError = Error,
         CONNECTION_INVALID = Error,
+        // The VelviNix ECM connector (184).
+        S_OK = Success,
+        E_FAILURE = Error,
     }
 }

@@ -43,5 +43,8 @@ namespace PriraTor.Connectors.Sdk.Service
         // The Laserfiche connector (106).
         String = NoValidation,
         Int = IntegerValidation,
+        // The VelviNix ECM connector (184): a result count.
+        Numbers = IntegerValidation,
+        WholeNumber = PositiveIntegerValidation,
     }
 }

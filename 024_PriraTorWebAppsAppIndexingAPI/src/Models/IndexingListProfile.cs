@@ -5,13 +5,16 @@ using PriraTor.WebApps.Indexing.ReadModel.Dtos;
 using PriraTor.WebApps.Metadata;
 using ReadStatus = PriraTor.WebApps.Indexing.ReadModel.Enums.Status;
 using ReadNotePriority = PriraTor.WebApps.Indexing.ReadModel.Enums.NotePriority;
+using PreProcessingStatus = PriraTor.WebApps.Indexing.ReadModel.PreProcessing.Status;
+using PreProcessingStageStatus = PriraTor.WebApps.Indexing.ReadModel.PreProcessing.StageStatus;
+using ReadJobStatus = PriraTor.WebApps.Indexing.ReadModel.Enums.JobStatus;
 using ProcessorV2 = PriraTor.WebApps.Indexing.Domain.ProcessorV2;
 
 namespace PriraTor.WebApps.App.Indexing.API.Models;
 
 /// <summary>
 /// Maps the read model's items and the stored files to the indexing API's list and detail models (item status,
-/// file, history, notes and claim). Metadata items go through MetadataProfile, which callers add beside it.
+/// file, history, notes, claim, pre-processing and processing runs). Metadata items go through MetadataProfile, which callers add beside it.
 /// </summary>
 public class IndexingListProfile : Profile
 {
@@ -53,9 +56,10 @@ public class IndexingListProfile : Profile
         CreateMap<ProcessorV2.Status, ItemProcessorStatus>().ConvertUsing(status => (ItemProcessorStatus)(int)status);
         CreateMap<ProcessorV2.StageStatus, ItemProcessorStageStatus>().ConvertUsing(status => stageStatus(status));
 
+        // The details name the configured stage by its id; callers that know the page's actions add its name and type.
         CreateMap<ProcessorV2StageDto, ItemProcessorStage>()
             .ForMember(s => s.Id, o => o.MapFrom(s => s.StageId))
-            .ForMember(s => s.Details, o => o.Ignore());
+            .ForMember(s => s.Details, o => o.MapFrom(s => new ItemProcessorStageDetails { Id = s.StageId }));
 
         // The item is mapped by the callers that show it beside the processor.
         CreateMap<ProcessorV2Dto, ItemProcessor>()
@@ -63,10 +67,24 @@ public class IndexingListProfile : Profile
             .ForMember(p => p.RunsPreProcessors, o => o.Ignore())
             .ForMember(p => p.PreProcessorComplete, o => o.Ignore());
 
+        // The pre-processing enums hold the same states at the same values as the read model's.
+        CreateMap<PreProcessingStatus, ItemPreProcessingStatus>().ConvertUsing(status => (ItemPreProcessingStatus)(int)status);
+        CreateMap<PreProcessingStageStatus, StageStatus>().ConvertUsing(status => (StageStatus)(int)status);
+        CreateMap<ReadJobStatus, JobStatus>().ConvertUsing(status => (JobStatus)(int)status);
+        CreateMap<PreProcessorJobDto, ItemPreProcessorJob>();
+        CreateMap<PreProcessorStageDto, ItemPreProcessorStage>()
+            .ForMember(s => s.Id, o => o.MapFrom(s => s.StageId))
+            .ForMember(s => s.Children, o => o.Ignore());
+        CreateMap<PreProcessorDto, ItemPreProcessor>()
+            .ForMember(p => p.Parent, o => o.Ignore());
+
         CreateMap<ItemDto, ItemDetail>()
             .ForMember(d => d.Modified, o => o.MapFrom(i => i.Modified ?? i.Added))
             .ForMember(d => d.Claim, o => o.MapFrom(i => i.Claimed))
-            .ForMember(d => d.PreProcessing, o => o.Ignore())
+            .ForMember(d => d.PreProcessing, o => o.MapFrom((i, d, m, ctx) => new ItemPreProcessing
+            {
+                Processors = ctx.Mapper.Map<ItemPreProcessor[]>(i.PreProcessors)
+            }))
             .ForMember(d => d.Processing, o => o.MapFrom((i, d, m, ctx) => new ItemProcessing
             {
                 Processors = ctx.Mapper.Map<ItemProcessor[]>(i.ProcesorsV2)

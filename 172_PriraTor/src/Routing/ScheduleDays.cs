@@ -20,5 +20,5 @@ public enum ScheduleDays
     Sunday    = 64,
 
     // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
-    None = 128,
+    None = 0,
 }

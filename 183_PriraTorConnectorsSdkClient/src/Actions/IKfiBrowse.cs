@@ -99,6 +99,10 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         ChooseFromList = SimpleList,
         // The Laserfiche connector (106): one text value from its browse dialog.
         Strings = BrowseDialog,
+        // The VelviNix ECM connector (184): values from its browse dialogs only.
+        INDEX_FIELD = BrowseDialog,
+        Output = BrowseDialog,
+        SSingle = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

@@ -32,5 +32,7 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         Search = IdSearchable,
         // The Laserfiche connector (106): an entry id.
         Long = Number,
+        // The VelviNix ECM connector (184): a user or group name.
+        File = Text,
     }
 }

@@ -11,5 +11,7 @@ namespace PriraTor.Connectors.Sdk.Service.Authorisation
         AuthorisationCode = AuthorizationCode,
         // The Financial Edge NXT connector (174).
         Authorization_Code = AuthorizationCode,
+        // The VelviNix ECM connector (184): a new grant: the client obtains the authorisation and hands it to the service.
+        ClientAuthorisation = 2,
     }
 }

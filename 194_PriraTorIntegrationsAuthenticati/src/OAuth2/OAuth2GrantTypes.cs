@@ -28,4 +28,6 @@ public enum OAuth2GrantTypes
     ClientCredential = ClientCredentials,
     // The Financial Edge NXT connector (174).
     Authorization_Code = AuthorizationCode,
+    // The VelviNix ECM connector (184): a new grant: the authorisation the client side already obtained, handed to the service.
+    ClientAuthorisation = 6,
 }

@@ -26,6 +26,7 @@ using PriraTor.Core.Common;
 using System.Linq;
 using PriraTor.Core.Json.Deserializer;
 using PriraTor.Desktop.Jobs.Deserialization;
+using LoggerFactory = PriraTor.Core.Logging.LoggerFactory;
 
 namespace PriraTor.Desktop.Testing
 {

@@ -45,5 +45,8 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         UploadBlock = SystemMandatory,
         // The Laserfiche connector (106): a field that must be there and may be empty.
         RequiredAllowEmpty = Optional,
+        // The VelviNix ECM connector (184): a mandatory field (Yes) or not (No).
+        Yes = UserMandatory,
+        No = Optional,
     }
 }

@@ -470,6 +470,12 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Client
             }
         }
 
+        // The SDK's interface names its tuple elements otherwise; this hands its calls to the method above.
+        System.Threading.Tasks.Task<(bool, string)> IConnectionTestFeature.TestConnection(
+            IContext context, ISettings connection_settings, System.Threading.CancellationToken cancellation_token)
+            => TestConnection(context, connection_settings, cancellation_token)
+                .ContinueWith(t => ((bool, string))t.Result, cancellation_token, System.Threading.Tasks.TaskContinuationOptions.ExecuteSynchronously, System.Threading.Tasks.TaskScheduler.Default);
+
         public string Id { get; } = "VelviNix.Ecm.Cmis";
         public string DisplayName { get; } = "VelviNix ECM (CMIS)";
         public string Description { get; } = "VelviNix ECM CMIS Connector";

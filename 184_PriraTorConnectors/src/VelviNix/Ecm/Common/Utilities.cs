@@ -12,6 +12,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using MemberInfo = PriraTor.Connectors.VelviNix.Ecm.Library.Models.MemberInfo;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 

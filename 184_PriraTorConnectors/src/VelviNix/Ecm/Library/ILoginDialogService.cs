@@ -2,5 +2,5 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Library;
 
 public interface ILoginDialogService
 {
-    (bool, string, string) ShowDialog();
+    (bool success, string username, string password) ShowDialog();
 }

@@ -11,6 +11,7 @@ using PriraTor.Core.Logging;
 using PriraTor.Windows.WinForms.Controls.DataGridViews;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
+using LoggerFactory = PriraTor.Core.Logging.LoggerFactory;
 
 namespace PriraTor.Desktop.UI.WinForms.Controls
 {

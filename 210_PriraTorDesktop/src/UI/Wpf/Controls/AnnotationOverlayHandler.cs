@@ -15,6 +15,7 @@ using PriraTor.Desktop.UI.Wpf.AnnotationTools;
 using PriraTor.Desktop.UI.Wpf.MainViewer;
 using PriraTor.Images.Drarivan;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
+using LoggerFactory = PriraTor.Core.Logging.LoggerFactory;
 
 namespace PriraTor.Desktop.UI.Wpf.Controls;
 

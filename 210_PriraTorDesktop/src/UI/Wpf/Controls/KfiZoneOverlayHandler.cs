@@ -14,6 +14,7 @@ using System.Windows.Input;
 using Application = System.Windows.Forms.Application;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using Point = System.Drawing.Point;
+using LoggerFactory = PriraTor.Core.Logging.LoggerFactory;
 
 namespace PriraTor.Desktop.UI.Wpf.Controls
 {

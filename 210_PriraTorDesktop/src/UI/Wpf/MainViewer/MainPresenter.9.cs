@@ -36,6 +36,7 @@ using System.Threading.Tasks;
 using PriraTor.Core.Recognition.Text;
 using ImageSaveOptions = PriraTor.Images.Drarivan.ImageSaveOptions;
 using ImageXView = Drarivan.ImagXpressSdk.ImageXView;
+using NotSupportedException = System.NotSupportedException;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer;
 

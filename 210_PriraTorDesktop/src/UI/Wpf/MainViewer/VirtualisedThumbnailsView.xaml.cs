@@ -21,6 +21,7 @@ using ScrollBar = System.Windows.Controls.Primitives.ScrollBar;
 using DataGridCell = System.Windows.Controls.DataGridCell;
 using DragDropEffects = System.Windows.DragDropEffects;
 using DataGrid = System.Windows.Controls.DataGrid;
+using LoggerFactory = PriraTor.Core.Logging.LoggerFactory;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer;
 

@@ -375,7 +375,7 @@ internal class Connector: IConnector, IAuthenticationFeature, IConnectionTestFea
   /// A cancellation is rethrown so the caller sees a cancel rather than a failed test. Any other
   /// error is logged and returned as its message. The client is disposed on every path.
   /// </summary>
-  public async Task<(bool success, string? error_message)> TestConnection(
+  public async Task<(bool, string?)> TestConnection(
     IContext          context,
     ISettings         connection_settings,
     CancellationToken cancellation_token

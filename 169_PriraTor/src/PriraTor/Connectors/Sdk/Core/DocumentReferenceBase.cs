@@ -157,6 +157,9 @@ namespace PriraTor.Connectors.Sdk.Core
         LaserficheFullPath = DocumentUri,
         Web = DocumentUri,
         Number = DocumentId,
+        // The VelviNix ECM connector (184): the document id and document set id.
+        All = DocumentId,
+        Filterable = DocumentId,
     }
 
     /// <summary>

@@ -11,6 +11,7 @@ using System.Linq;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
+using EmptyResultHandlingOptions = PriraTor.Connectors.VelviNix.Ecm.Client.Actions.EmptyResultHandlingOptions;
 
 namespace PriraTor.Connectors.VelviNix.Ecm.Service.Actions;
 

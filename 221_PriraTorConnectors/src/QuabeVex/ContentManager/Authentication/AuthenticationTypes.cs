@@ -1,0 +1,11 @@
+namespace PriraTor.Connectors.QuabeVex.ContentManager.Authentication;
+
+/// <summary>
+/// The ways the connector signs in to the Service API.
+/// </summary>
+internal enum AuthenticationTypes
+{
+    Basic,
+    Windows,
+    OpenIdConnect,
+}
