@@ -156,6 +156,13 @@ namespace PriraTor.Connectors.Sdk.Client
         FAIL = Error,
         Ignore = UserCancelled,
         NOTHING = UserCancelled,
+        // The iManage Work desktop connector (224).
+        Complete = UserAccepted,
+        Incomplete = UserCancelled,
+        Sucesss = UserAccepted,
+        NotHandled = NotSupported,
+        // The QuabeVex Content Manager connector (221): the action does not handle the call (the host does).
+        Unhandled = NotSupported,
     }
 
     /// <summary>

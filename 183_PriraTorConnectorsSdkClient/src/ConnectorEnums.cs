@@ -59,6 +59,8 @@ namespace PriraTor.Connectors.Sdk.Client
         FormsDropDownList = CustomBrowseButton,
         // The NetDocuments connector (102).
         NoButtons = None,
+        // The QuabeVex Content Manager connector (221): its query editor's button.
+        Plus = CustomBrowseButton,
     }
 
     public enum ConnectorEditModes
@@ -254,5 +256,7 @@ namespace PriraTor.Connectors.Sdk.Client
         String = NoValidation,
         // The TRIM .NET connector (209).
         WholeNumber = PositiveIntegerValidation,
+        // The iManage Work desktop connector (224).
+        NumericOnly = PositiveIntegerValidation,
     }
 }

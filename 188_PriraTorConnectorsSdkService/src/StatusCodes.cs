@@ -170,5 +170,24 @@ namespace PriraTor.Connectors.Sdk.Service
         // The VelviNix ECM connector (184).
         S_OK = Success,
         E_FAILURE = Error,
+        // The iManage Work desktop connector (224).
+        TemporaryError = ServiceUnavailable,
+        ActionCompletedSuccessfully = Success,
+        ActionFailed = Error,
+        UnexpectedFailure = Error,
+        CONNECTOR_ERROR = Error,
+        NOT_AUTHORISED = Unauthorised,
+        NeedsAuthentication = Unauthorised,
+        RecordLocked = Forbidden,
+        GenericError = Error,
+        // The QuabeVex Content Manager connector (221): an error of the connector or sign-in, the action's outcome;
+        // RetryUpload (new) is an upload that failed and may be tried again.
+        ConnectorError = Error,
+        AuthFailed = Unauthorised,
+        Complete = Success,
+        ActionSuccess = Success,
+        ActionError = Error,
+        ActionSecurityError = Unauthorised,
+        RetryUpload = 12,
     }
 }

@@ -22,4 +22,15 @@ public class CustomMessageBoxButton(string text, string tooltip = "", bool enabl
     }
 
     public bool ResetButtons { get; }
+
+    /// <summary>
+    /// The form the QuabeVex Content Manager connector (221) builds its buttons in: a button marked as the default
+    /// one (a state of its own; the buttons are enabled).
+    /// </summary>
+    public CustomMessageBoxButton(string text, string tooltip, bool? isDefaultButton) : this(text, tooltip, true)
+    {
+        IsDefaultButton = isDefaultButton == true;
+    }
+
+    public bool IsDefaultButton { get; }
 }

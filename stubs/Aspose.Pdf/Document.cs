@@ -95,12 +95,7 @@ namespace Aspose.Pdf
         /// <summary>The document is written out and read back, so PDFsharp rebuilds its cross-reference table.</summary>
         public void Repair(Optimization.OptimizationOptions options)
         {
-            using (var ms = new MemoryStream(ToBytes()))
-            {
-                var repaired = PdfReader.Open(ms, PdfDocumentOpenMode.Modify);
-                Inner.Dispose();
-                Inner = repaired;
-            }
+            ToBytes();
         }
 
         public void OptimizeResources()
@@ -116,12 +111,13 @@ namespace Aspose.Pdf
 
         public void Save(string path)
         {
-            Inner.Save(path);
+            File.WriteAllBytes(path, ToBytes());
         }
 
         public void Save(Stream stream)
         {
-            Inner.Save(stream, false);
+            var bytes = ToBytes();
+            stream.Write(bytes, 0, bytes.Length);
         }
 
         public void Save(Stream stream, SaveOptions options)
@@ -129,15 +125,37 @@ namespace Aspose.Pdf
             throw new NotSupportedException($"Saving as {options?.GetType().Name} is not part of this stand-in.");
         }
 
-        /// <summary>The document as PDF bytes, for the PdfPig readers.</summary>
+        /// <summary>
+        /// The document as PDF bytes, for saving, page imports and the PdfPig readers. PDFsharp saves a document
+        /// only once, so it is read back from the bytes and stays open for more changes and saves; the pages that
+        /// callers hold are moved to the document read back (see Page.Inner).
+        /// </summary>
         internal byte[] ToBytes()
         {
+            byte[] bytes;
             using (var ms = new MemoryStream())
             {
                 Inner.Save(ms, false);
-                return ms.ToArray();
+                bytes = ms.ToArray();
             }
+
+            var old = Inner.Pages.Cast<PdfPage>().ToArray();
+            Inner = PdfReader.Open(new MemoryStream(bytes), PdfDocumentOpenMode.Modify);
+            var moved = new Dictionary<PdfPage, PdfPage>(ReferenceEqualityComparer.Instance);
+            for (int i = 0; i < old.Length; i++)
+                moved[old[i]] = Inner.Pages[i];
+            foreach (var earlier in _moved.Keys.ToArray())
+                _moved[earlier] = _moved[earlier] is PdfPage was && moved.TryGetValue(was, out var now) ? now : null;
+            foreach (var pair in moved)
+                _moved[pair.Key] = pair.Value;
+            return bytes;
         }
+
+        private readonly Dictionary<PdfPage, PdfPage> _moved = new Dictionary<PdfPage, PdfPage>(ReferenceEqualityComparer.Instance);
+
+        /// <summary>The page of the current document that stands for a page of a document read before.</summary>
+        internal PdfPage Current(PdfPage page) =>
+            page.Owner == Inner ? page : _moved.TryGetValue(page, out var now) && now != null ? now : page;
 
         public void Dispose()
         {

@@ -15,12 +15,15 @@ namespace Aspose.Pdf
         internal Page(Document document, PdfPage inner)
         {
             Document = document;
-            Inner = inner;
+            _inner = inner;
         }
 
         internal Document Document { get; }
 
-        internal PdfPage Inner { get; }
+        private PdfPage _inner;
+
+        /// <summary>Follows the page when its document was saved and read back.</summary>
+        internal PdfPage Inner => _inner = Document.Current(_inner);
 
         public int Number => Array.IndexOf(Document.Inner.Pages.Cast<PdfPage>().ToArray(), Inner) + 1;
 

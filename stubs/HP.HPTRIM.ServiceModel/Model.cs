@@ -7,19 +7,27 @@ using ServiceStack;
 namespace HP.HPTRIM.ServiceModel;
 
 /// <summary>A value of a record's property or user field.</summary>
-public interface ITrimProperty { }
+public interface ITrimProperty
+{
+    /// <summary>The value as text (empty when the property has no value).</summary>
+    string StringValue { get; }
+}
 
 /// <summary>A typed property value; a null Value is an empty property.</summary>
 public class TrimProperty<T> : ITrimProperty where T : struct
 {
     public T? Value { get; set; }
+    public string StringValue => Value?.ToString() ?? string.Empty;
     public static implicit operator TrimProperty<T>(T value) => new() { Value = value };
+    public static implicit operator T(TrimProperty<T> property) => property?.Value ?? default;
 }
 
 public class TrimStringProperty : ITrimProperty
 {
     public string Value { get; set; }
+    public string StringValue => Value ?? string.Empty;
     public static implicit operator TrimStringProperty(string value) => new() { Value = value };
+    public static implicit operator string(TrimStringProperty property) => property?.Value;
     public override string ToString() => Value;
 }
 
@@ -27,7 +35,8 @@ public class TrimDateTime : ITrimProperty
 {
     public bool IsClear { get; set; }
     public bool IsTimeClear { get; set; }
-    public DateTime DateTime { get; set; }
+    public DateTime? DateTime { get; set; }
+    public string StringValue => IsClear || DateTime == null ? string.Empty : IsTimeClear ? DateTime.Value.ToString("yyyy-MM-dd") : DateTime.Value.ToString("o");
 }
 
 /// <summary>The assembly's anchor type (the serialiser looks property types up in its assembly).</summary>
@@ -61,20 +70,17 @@ public class PropertyOrFieldDefList : List<string> { }
 public class SearchClauseOrFieldDefList : List<string> { }
 public class UserOptionPropertyDefList : List<string> { }
 
-/// <summary>A reference to a main object: its unique id (Uri), or a name/number the server finds it by.</summary>
-public class TrimMainObjectRef
-{
-    public long Uri { get; set; }
-    public string FindBy { get; set; }
-}
-
-public class RecordRef : TrimMainObjectRef { }
-public class RecordTypeRef : TrimMainObjectRef { }
-public class LocationRef : TrimMainObjectRef { }
-public class ClassificationRef : TrimMainObjectRef { }
-public class JurisdictionRef : TrimMainObjectRef { }
-public class SecurityCaveatRef : TrimMainObjectRef { }
-public class SecurityLevelRef : TrimMainObjectRef { }
+// A reference to a main object is the object itself with its unique id (Uri) or a name/number the server finds it by
+// (FindBy) set; the references the records hold carry the referenced object's other properties when asked for.
+public class RecordRef : Record { }
+public class RecordTypeRef : RecordType { }
+public class LocationRef : Location { }
+public class ClassificationRef : Classification { }
+public class JurisdictionRef : Jurisdiction { }
+public class SecurityCaveatRef : TrimMainObject { }
+public class SecurityLevelRef : TrimMainObject { }
+public partial class Classification : TrimMainObject { }
+public partial class Jurisdiction : TrimMainObject { }
 
 /// <summary>Asks the server to delete the object named.</summary>
 public class DeleteMainObject
@@ -86,6 +92,7 @@ public class DeleteMainObject
 public class TrimMainObject
 {
     public long Uri { get; set; }
+    public string FindBy { get; set; }
     public BaseObjectTypes TrimType { get; set; }
     public FieldDictionary Fields { get; set; }
     public PropertiesDictionary Properties { get; set; }
@@ -106,7 +113,7 @@ public class SetAssignee
 
 public class SetAsFinal { }
 
-public class Record : TrimMainObject
+public partial class Record : TrimMainObject
 {
     public TrimStringProperty Title { get; set; }
     public TrimStringProperty Number { get; set; }
@@ -119,7 +126,18 @@ public class Record : TrimMainObject
     public SetAsFinal SetAsFinal { get; set; }
     /// <summary>The server-side path of an uploaded file that the record takes as its document.</summary>
     public string FilePath { get; set; }
+    public List<RecordRendition> ChildRenditions { get; set; }
+    /// <summary>Posted with an existing record's Uri: the file becomes a new revision of that record.</summary>
+    public bool? makeNewRevision { get; set; }
+    public string comments { get; set; }
+    public Checkout Checkout { get; set; }
+    public UndoCheckout UndoCheckout { get; set; }
 }
+
+public class Checkout { public string Comments { get; set; } }
+public class UndoCheckout { public string Comments { get; set; } }
+
+public enum RenditionType { Original, OCR, Redacted, Other }
 
 public class RecordType : TrimMainObject
 {
@@ -134,20 +152,30 @@ public class FieldDefinition : TrimMainObject
     public TrimProperty<UserFieldFormats> Format { get; set; }
 }
 
-public class Location : TrimMainObject
+public partial class Location : TrimMainObject
 {
     public TrimStringProperty LongName { get; set; }
+    public string NameString { get; set; }
 }
 
 public class Revision : TrimMainObject
 {
     public RecordRef Record { get; set; }
+    public TrimProperty<long> RevisionNumber { get; set; }
+    public TrimProperty<long> Bytes { get; set; }
+    public TrimStringProperty Extension { get; set; }
 }
 
-public class RecordRendition : TrimMainObject { }
+public class RecordRendition : TrimMainObject
+{
+    /// <summary>The server-side path of the uploaded file the rendition takes.</summary>
+    public string FromFileName { get; set; }
+    public RenditionType TypeOfRendition { get; set; }
+    public string Description { get; set; }
+}
 
 /// <summary>An error the server reports for an object it could not create or update.</summary>
-public class UpdateErrorResult
+public class UpdateErrorResponse
 {
     public string ErrorCode { get; set; }
     public string Message { get; set; }
@@ -157,8 +185,11 @@ public class TrimResponse<T>
 {
     public List<T> Results { get; set; } = [];
     public long TotalResults { get; set; }
+    /// <summary>The number of objects the search found (asked for with countResults).</summary>
+    public long Count { get; set; }
+    public string SearchTitle { get; set; }
     public bool HasMoreItems { get; set; }
-    public List<UpdateErrorResult> UpdateErrorResults { get; set; }
+    public List<UpdateErrorResponse> UpdateErrorResults { get; set; }
     public ResponseStatus ResponseStatus { get; set; }
 }
 
@@ -166,6 +197,14 @@ public class RecordsResponse : TrimResponse<Record> { }
 public class RecordTypesResponse : TrimResponse<RecordType> { }
 public class FieldDefinitionsResponse : TrimResponse<FieldDefinition> { }
 public class LocationsResponse : TrimResponse<Location> { }
+
+/// <summary>A location search: the query text and the columns (properties) to return.</summary>
+[Route("/Location", "GET")]
+public class LocationsRequest
+{
+    public string Where { get; set; }
+    public List<string> Columns { get; set; } = [];
+}
 public class RevisionsResponse : TrimResponse<Revision> { }
 
 public class VersionResponse

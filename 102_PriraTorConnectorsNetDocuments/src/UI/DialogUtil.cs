@@ -72,6 +72,15 @@ namespace PriraTor.Connectors.NetDocuments.UI
             return result;
         }
 
+        /// <summary>The browse window with its default settings.</summary>
+        public static string? ShowBrowseWindowForId(IContext context, IBrowseWindowBaseMediator mediator, string root_folder_id) =>
+            ShowBrowseWindowForId(context, mediator, root_folder_id, (IBrowseWindowSettings)null!);
+
+        /// <summary>The form the search settings call: browseId is the id the window opens at; the window keeps no
+        /// tree id of its own, so treeId has no counterpart.</summary>
+        public static string? ShowBrowseWindowForId(IContext context, IBrowseWindowBaseMediator mediator, string browseId, string? treeId) =>
+            ShowBrowseWindowForId(context, mediator, browseId, (IBrowseWindowSettings)null!);
+
         /// <summary>
         /// Same selection rules as ShowBrowseWindow, but returns the item's Id.
         /// </summary>

@@ -43,7 +43,7 @@ namespace PriraTor.Core.Common
         /// Fewer than two entries, meaning not even one pair, serialises to an empty string. That
         /// mirrors RegexPairsFromString.
         /// </summary>
-        public static string RegexPairsToString(System.Collections.Generic.IEnumerable<string> regex_pairs)
+        public static string RegexPairsToString(this System.Collections.Generic.IEnumerable<string> regex_pairs)
         {
             if (regex_pairs == null || regex_pairs.Count() < 2)
             {
@@ -52,7 +52,7 @@ namespace PriraTor.Core.Common
             return string.Join(",", regex_pairs.SurroundWithQuotes("\""));
         }
 
-        public static System.Collections.Generic.IEnumerable<string> RegexPairsFromString(string regex_string)
+        public static System.Collections.Generic.IEnumerable<string> RegexPairsFromString(this string regex_string)
         {
             if (string.IsNullOrWhiteSpace(regex_string))
             {
@@ -72,7 +72,7 @@ namespace PriraTor.Core.Common
         /// Invalid patterns or a regex timeout are logged and reported as no match rather than
         /// thrown.
         /// </summary>
-        public static bool IsMatchNoThrow(string input, string pattern, System.Text.RegularExpressions.RegexOptions options, Microsoft.Extensions.Logging.ILogger logger)
+        public static bool IsMatchNoThrow(this string input, string pattern, System.Text.RegularExpressions.RegexOptions options, Microsoft.Extensions.Logging.ILogger logger)
         {
             try
             {

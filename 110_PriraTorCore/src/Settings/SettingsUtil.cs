@@ -420,7 +420,7 @@ namespace PriraTor.Core.Settings
         /// Queues the save rather than writing now. The configuration is cloned first so later
         /// edits to the live configuration do not leak into the queued write.
         /// </summary>
-        public static void SerialiseAndSaveAppSettings(AppContext app_context, ILogger logger)
+        public static void SerialiseAndSaveAppSettings(this AppContext app_context, ILogger logger)
         {
             var cloned_app_config = app_context.AppConfig.DeepClone();
             

@@ -103,6 +103,10 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         INDEX_FIELD = BrowseDialog,
         Output = BrowseDialog,
         SSingle = BrowseDialog,
+        // The iManage Work desktop connector (224).
+        SingleSelectList = SimpleList,
+        // The QuabeVex Content Manager connector (221): a single looked-up value.
+        Single = SimpleList,
     }
     
     public interface IKfiBrowse : IActionProvider

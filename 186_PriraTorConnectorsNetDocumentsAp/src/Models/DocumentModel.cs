@@ -14,4 +14,7 @@ public class DocumentModel
     public List<CustomAttributeInfoModel>? CustomAttributes { get; set; }
 
     public LocationsModel? Locations { get; set; }
+
+    /// <summary>The containers above the item, the nearest first.</summary>
+    public List<BasicContainerInformation>? Ancestors { get; set; }
 }

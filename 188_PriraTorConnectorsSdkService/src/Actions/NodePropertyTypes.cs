@@ -34,5 +34,7 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         Long = Number,
         // The VelviNix ECM connector (184): a user or group name.
         File = Text,
+        // The iManage Work desktop connector (224): a plain text column.
+        None = Text,
     }
 }

@@ -26,5 +26,9 @@ namespace PriraTor.Connectors.Sdk.Service.Authorisation
         Interactive = OAuth2,
         // The SharePoint 2016 connector (101): no interactive sign-in for the method.
         Unsupported = None,
+        // The iManage Work desktop connector (224).
+        UserNamePassword = Username,
+        // The QuabeVex Content Manager connector (221) asks for a user name and password.
+        Credential = Username,
     }
 }

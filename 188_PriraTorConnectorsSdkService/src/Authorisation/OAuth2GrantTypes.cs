@@ -13,5 +13,7 @@ namespace PriraTor.Connectors.Sdk.Service.Authorisation
         Authorization_Code = AuthorizationCode,
         // The VelviNix ECM connector (184): a new grant: the client obtains the authorisation and hands it to the service.
         ClientAuthorisation = 2,
+        // The iManage Work desktop connector (224): the authorisation-code grant with a proof key.
+        PKCE = AuthorizationCode,
     }
 }

@@ -30,4 +30,6 @@ public enum OAuth2GrantTypes
     Authorization_Code = AuthorizationCode,
     // The VelviNix ECM connector (184): a new grant: the authorisation the client side already obtained, handed to the service.
     ClientAuthorisation = 6,
+    // The QuabeVex Content Manager connector (221): a new grant, the device authorisation grant (no flow of 194 runs it).
+    DeviceCode = 7,
 }

@@ -6,5 +6,6 @@ namespace PriraTor.Connectors.iManageWork.Actions;
 public enum SearchMattersType
 {
     MyMatters = 0,
-    RecentMatters = 1
+    RecentMatters = 1,
+    AllMatters = 2
 }

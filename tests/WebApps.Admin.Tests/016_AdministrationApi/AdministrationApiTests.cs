@@ -12,10 +12,12 @@ using PriraTor.WebApps.Account.Profile.Sqlite.Services;
 using PriraTor.WebApps.Account.UserDefined;
 using PriraTor.WebApps.Administration.API.Models;
 using PriraTor.WebApps.Administration.API.Models.Authentication;
+using PriraTor.WebApps.Administration.API.Models.Notifications;
 using PriraTor.WebApps.Administration.API.Models.Reporting.Configuration;
 using PriraTor.WebApps.Administration.API.Requests.Authentication.LocalUsers;
 using PriraTor.WebApps.Administration.API.Requests.Authentication.ServiceKeys;
 using PriraTor.WebApps.Administration.API.Requests.General;
+using PriraTor.WebApps.Administration.API.Requests.Notifications;
 using PriraTor.WebApps.Administration.API.Requests.Reporting;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models;
@@ -93,6 +95,28 @@ public class AdministrationApiTests : IDisposable
         var read = await send(new GetGeneralSettingsRequest());
         Assert.Equal("<p>Changed</p>", read.LoginHelpTextHtml);
         Assert.Equal(storedPassword, reloaded().GeneralSettings.AdminPassword);
+    }
+
+    [Fact]
+    public async Task Notification_settings_are_stored_with_the_smtp_password_encrypted_and_a_bad_time_kept()
+    {
+        await send(new SetSmtpSettingsRequest(new AdminNotificationsSettings
+        {
+            SmtpHostName = "127.0.0.1", SmtpPort = 2525, SmtpUsername = "mailer", SmtpPassword = "Smtp#Pass", SmtpFromAdddress = "noreply@example.test"
+        }));
+        await send(new SetSmtpSettingsRequest(new AdminNotificationsSettings { SmtpHostName = "127.0.0.1", SmtpPort = 2526, SmtpPassword = "" }));
+        var saved = await send(new SetReminderSettingsRequest(new AdminNotificationsSettings
+        {
+            ReminderTime = "07:45", ReminderDays = ["1", "3"], DigestTime = "not a time", RemindersEnabled = true
+        }));
+
+        var stored = reloaded().NotificationSettings;
+        Assert.Equal("2526", stored.SmtpPort);
+        Assert.Equal("Smtp#Pass", _services.GetRequiredService<IEncryptionHelper>().Decrypt(stored.SmtpPassword));
+        Assert.Equal((7, 45), (stored.RemindTime.Hour, stored.RemindTime.Minute));
+        Assert.Equal(["1", "3"], stored.RemindDays);
+        Assert.Equal(("07:45", "09:00", 2526), (saved.ReminderTime, saved.DigestTime, saved.SmtpPort));
+        Assert.Null(saved.SmtpPassword);
     }
 
     [Fact]

@@ -27,8 +27,8 @@ using Run = PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2.ProcessorV2;
 namespace WebApps.Indexing.Tests.IndexingApi;
 
 /// <summary>
-/// The indexing API's fail and retry requests for a processing run, through their handlers on the app's SQLite
-/// stores and the page settings: each acts only when the run's last stage has failed.
+/// The indexing API's fail, retry and skip requests for processing and pre-processing runs, through their handlers
+/// on the app's SQLite stores and the page settings: fail and retry act only when the run's last stage has failed.
 /// </summary>
 public class ProcessorRequestsTests : IDisposable
 {
@@ -79,6 +79,38 @@ public class ProcessorRequestsTests : IDisposable
         Assert.Equal(StageStatus.Running, processor(running).Stages.Single().Status);
     }
 
+    [Fact]
+    public async Task A_cancelled_pre_processor_is_skipped_for_a_page_manager_only()
+    {
+        var queue = await _store.Send(new CreateQueueCommand(new OpenSharedQueueConfiguration(new SharedQueueType { Id = _invoices.Id, Name = "Invoices" }, "Inbox")));
+        var file = await _store.StoreFile("invoice.pdf", new byte[] { 1, 2, 3 });
+        var item = await _store.Send(new CreateItemCommand("importer", queue, file, "invoice.pdf", 3));
+        Guid preProcessor;
+        using (var scope = _store.Services.CreateScope())
+        {
+            var repository = scope.ServiceProvider.GetRequiredService<IRepository<IDomainEvent>>();
+            var run = PriraTor.WebApps.Indexing.Domain.PreProcessor.PreProcessor.Create(item, null, queue);
+            run.Start(Guid.NewGuid());
+            run.Cancel();
+            repository.Add(run);
+            await repository.UnitOfWork.Commit(CancellationToken.None);
+            preProcessor = run.Id;
+        }
+        await _store.Project();
+
+        Task<Guid> skip(IPermissionsService authz) => send(p => new SkipPreProcessorHandler(p.GetRequiredService<IndexingReadContext>(),
+            p.GetRequiredService<IMediator>(), new LegacyPageManagementService(_settings), authz, principal()), new SkipPreProcessorRequest(preProcessor));
+
+        var refused = await Assert.ThrowsAsync<HttpResponseException>(() => skip(new QueueViewer()));
+        Assert.Equal((int)HttpStatusCode.Unauthorized, refused.Status);
+        Assert.Equal(queue, await skip(new Allowed()));
+        await _store.Project();
+
+        using var read = _store.Services.CreateScope();
+        Assert.Equal(PriraTor.WebApps.Indexing.ReadModel.PreProcessing.Status.Skipped,
+            read.ServiceProvider.GetRequiredService<IndexingReadContext>().PreProcessors.AsNoTracking().Single(p => p.Id == preProcessor).Status);
+    }
+
     /// <summary>An item of the page's queue type taken into a run with one started stage, failed on request.</summary>
     private async Task<(Guid Queue, Guid Processor)> run(bool failLastStage)
     {
@@ -117,6 +149,14 @@ public class ProcessorRequestsTests : IDisposable
 
     private static IPrincipal principal() =>
         new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, "mona") }, "test"));
+
+    /// <summary>A user who may view every queue and manage no page.</summary>
+    private class QueueViewer : IPermissionsService
+    {
+        public bool Authorize(IPrincipal principal, string resource, string operation) => operation == IndexingOperations.Queue.View;
+
+        public IEnumerable<UserSummary> Authorized(string resource, string operation) => Enumerable.Empty<UserSummary>();
+    }
 
     /// <summary>A page manager who may view every queue and manage every page.</summary>
     private class Allowed : IPermissionsService

@@ -28,6 +28,9 @@ public struct IndexingOperations
         public const string Overview = "http://webapps.prirator.com/authorization/operations/indexing/page#overview";
         public const string Search = "http://webapps.prirator.com/authorization/operations/indexing/page#search";
         public const string Manage = "http://webapps.prirator.com/authorization/operations/indexing/page#manage";
+        // The page configuration request's names for the same operations.
+        public const string ManagePage = Manage;
+        public const string PageView = View;
     }
 
     /// <summary>

@@ -10,6 +10,7 @@ using PriraTor.Connectors.Sdk.Service.Authorisation;
 using PriraTor.Connectors.NetDocuments.ApiClients.Models.Responses;
 using PriraTor.Connectors.Sdk.Service.Actions;
 using Microsoft.Extensions.Logging;
+using System.IO;
 using CommonFunctions = PriraTor.Connectors.NetDocuments.Common.CommonFunctions;
 
 namespace PriraTor.Connectors.NetDocuments.Service.Actions

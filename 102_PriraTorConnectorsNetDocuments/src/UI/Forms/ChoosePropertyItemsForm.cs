@@ -26,6 +26,12 @@ namespace PriraTor.Connectors.NetDocuments.UI.Forms
 
         public string FormName { get; set; }
 
+        /// <summary>The form the browse settings call: the text put before and after a chosen property, and the text chosen before.</summary>
+        public ChoosePropertyItemsForm(Type type, string prefix, string suffix, object? selectedHistoryItem)
+            : this(type, prefix, suffix, selectedHistoryItem?.ToString()!)
+        {
+        }
+
         /// <summary>
         /// Initializes a new instance of the <see cref="ChoosePropertyItemsForm"/> class.
         /// </summary>

@@ -54,6 +54,19 @@ internal class DocumentAndFolderSearchProvider : ISearch
     }
 
     /// <summary>
+    /// Offers the three search types, each searchable by the two fields and four operators that
+    /// SearchQueryToSearchFilter translates.
+    /// </summary>
+    public Task<GetSearchTypesResult> GetSearchTypesAsync(IContext context, ISettings connectionSettings,
+        ClientAuthorisation clientAuthorisation, ISettings searchSettings, CancellationToken cancellationToken)
+    {
+        FilterOperators[] operators = [FilterOperators.Contains, FilterOperators.StartsWith, FilterOperators.EndsWith, FilterOperators.IsEqualTo];
+        var searchTypes = _searchTypes.Select(type => new SearchType(type, type,
+            [new SearchField(nameof(SpNode.Name), "Name", operators), new SearchField("Title", "Title", operators)]));
+        return Task.FromResult(new GetSearchTypesResult(StatusCodes.Success, searchTypes));
+    }
+
+    /// <summary>
     /// Resolves an empty parent id in a fixed order: the configured list URL first, then the
     /// connection's site URL. A non-empty nodeId is returned unchanged.
     /// </summary>

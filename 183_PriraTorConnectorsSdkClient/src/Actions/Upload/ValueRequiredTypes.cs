@@ -71,5 +71,12 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         BatchOnly = UserMandatory,
         // The Therefore connector (141): a value the user must give.
         Must = UserMandatory,
+        // The iManage Work desktop connector (224).
+        Normal = Optional,
+        // The QuabeVex Content Manager connector (221): optional fields (Not, AllTypes: any value or none), required of the user.
+        Not = Optional,
+        AllTypes = Optional,
+        YesWithoutDefault = UserMandatory,
+        AtUploadAndValidate = UserMandatory,
     }
 }

@@ -29,6 +29,8 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Lookup
 		/// <summary>
 		/// Success form: Errors stays null.
 		/// </summary>
+		// An empty collection literal (new LookupValuesResult(status, [])) takes this form: no values, no errors.
+		[System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
 		public LookupValuesResult(StatusCodes status, IEnumerable<ILookupValue>? values)
 			: this(status, values, null)
 		{				

@@ -26,5 +26,7 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Search
         // The eDocs REST connector (178).
         Eq = Equals,
 
+        // The QuabeVex Content Manager connector (221).
+        Is = Equals,
     }
 }

@@ -53,6 +53,11 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Search
 		/// <summary>
 		/// Search node types.
 		/// </summary>		
-		public IEnumerable<SearchType>? SearchTypes { get; set; }			
+		public IEnumerable<SearchType>? SearchTypes { get; set; }
+
+		/// <summary>
+		/// Which search type is offered under which browsed nodes (by the parent's global id).
+		/// </summary>
+		public IEnumerable<SearchTypeMapping>? SearchTypeMapping { get; set; }			
 	}
 }

@@ -27,11 +27,11 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Search
 		/// <summary>
 		/// Node type ID.
 		/// </summary>
-		public string? Id { get; }
+		public string? Id { get; protected init; }
 
 		/// <summary>
 		/// A descriptive name for the search node type.
 		/// </summary>
-		public string? Name { get; }
+		public string? Name { get; protected init; }
 	}
 }

@@ -48,5 +48,9 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         // The VelviNix ECM connector (184): a mandatory field (Yes) or not (No).
         Yes = UserMandatory,
         No = Optional,
+        // The QuabeVex Content Manager connector (221).
+        None = Optional,
+        RequireNotEmpty = UserMandatory,
+        RequireNotNull = UserMandatory,
     }
 }

@@ -50,6 +50,18 @@ namespace PriraTor.Connectors.Shared.Core.Json
         }
 
         /// <summary>
+        /// Serializes an object to a JSON string with the contract of its own type (for callers that name no type,
+        /// e.g. 221's settings of arrays); null gives an empty string.
+        /// </summary>
+        public static string Serialize(object obj)
+        {
+            if (obj == null) return string.Empty;
+            using var m = new MemoryStream();
+            new DataContractJsonSerializer(obj.GetType()).WriteObject(m, obj);
+            return Encoding.Default.GetString(m.ToArray());
+        }
+
+        /// <summary>
         /// Deserializes a JSON stream to an object of type T
         /// </summary>
         /// <typeparam name="T">The type to deserialize to</typeparam>

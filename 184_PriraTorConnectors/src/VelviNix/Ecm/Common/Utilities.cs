@@ -108,6 +108,10 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Common
         /// The caption parameter is not passed to the form, which is shown with a fixed title. On
         /// OK the selected member becomes "name -obj$ID id".
         /// </summary>
+        // The group chooser keeps its member names as a read-only list.
+        internal static EcmClientResult<string> BrowseMembers(IContext context, IEcmClient client, string caption, IReadOnlyList<string> member_names_filter, IntPtr owner_handle, ISetting position_setting = null)
+            => BrowseMembers(context, client, caption, member_names_filter?.ToArray(), owner_handle, position_setting);
+
         internal static EcmClientResult<string> BrowseMembers(IContext context, IEcmClient client, string caption, string[] member_names_filter, IntPtr owner_handle, ISetting position_setting = null)
         {
             try

@@ -6,6 +6,8 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Utils;
 
 internal static class UtilitiesCallForms
 {
+    public static string JoinDocumentIndexStrings(this string[] document_index_strings) => Utilities.JoinDocumentIndexStrings(document_index_strings);
+
     public static string[] SplitDocumentIndexesString(this string value) => Utilities.SplitDocumentIndexesString(value);
 
     public static long GetIdFromObjectReference(this string object_reference) => Utilities.GetIdFromObjectReference(object_reference);

@@ -24,6 +24,7 @@ using PriraTor.Core;
 using PriraTor.Placeholders;
 using PriraTor.Windows.Extensions;
 using Microsoft.Extensions.Logging;
+using RouteScheduleDaysInRange = PriraTor.Routing.ScheduleDays;
 
 namespace PriraTor.Desktop.Routing.UI.WinForms;
 

@@ -160,6 +160,17 @@ namespace PriraTor.Connectors.Sdk.Core
         // The VelviNix ECM connector (184): the document id and document set id.
         All = DocumentId,
         Filterable = DocumentId,
+        // The iManage Work desktop connector (224): the document id.
+        Internal1 = DocumentId,
+        // The QuabeVex Content Manager connector (221): the record number (the document's id) and the record's URI.
+        SystemGenerated = DocumentId,
+        RecordNumber = DocumentId,
+        Exported = DocumentId,
+        Record = DocumentId,
+        Secondary = Custom,
+        SystemStore1 = Custom,
+        RecordUri = Custom,
+        DocumentCustom = Custom,
     }
 
     /// <summary>
