@@ -137,7 +137,7 @@ public partial class Record : TrimMainObject
 public class Checkout { public string Comments { get; set; } }
 public class UndoCheckout { public string Comments { get; set; } }
 
-public enum RenditionType { Original, OCR, Redacted, Other }
+public enum RenditionType { Original, OCR, Redacted, Other, Ocr = OCR, AsIs = Original, Copy = Other }
 
 public class RecordType : TrimMainObject
 {
@@ -161,7 +161,7 @@ public partial class Location : TrimMainObject
 public class Revision : TrimMainObject
 {
     public RecordRef Record { get; set; }
-    public TrimProperty<long> RevisionNumber { get; set; }
+    public TrimProperty<int> RevisionNumber { get; set; }
     public TrimProperty<long> Bytes { get; set; }
     public TrimStringProperty Extension { get; set; }
 }

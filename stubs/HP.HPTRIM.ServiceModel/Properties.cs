@@ -3,6 +3,10 @@ namespace HP.HPTRIM.ServiceModel;
 
 public partial class Record
 {
+    /// <summary>Where the record's document is kept (set when the record has an electronic document).</summary>
+    public LocationRef Location { get; set; }
+    public string HomeFilename { get; set; }
+    public ExternalVersionProperty ExternalVersion { get; set; }
     public TrimStringProperty AccessControl { get; set; }
     public TrimStringProperty AccessionNumber { get; set; }
     public TrimStringProperty Actions { get; set; }
@@ -149,7 +153,7 @@ public partial class Record
     public TrimStringProperty ReviewState { get; set; }
     public TrimDateTime ReviewStateDate { get; set; }
     public TrimProperty<long> RevisionCount { get; set; }
-    public TrimProperty<long> RevisionNumber { get; set; }
+    public TrimProperty<int> RevisionNumber { get; set; }
     public RecordRef RootPartRecord { get; set; }
     public TrimDateTime SapArchiveDate { get; set; }
     public TrimStringProperty SapArchiveLinkVsn { get; set; }
@@ -322,4 +326,10 @@ public partial class Jurisdiction
     public TrimStringProperty JurisdictionType { get; set; }
     public TrimStringProperty Members { get; set; }
     public TrimStringProperty Name { get; set; }
+}
+
+/// <summary>The external (document) version of a record: its text, and the name of the document file.</summary>
+public class ExternalVersionProperty : TrimStringProperty
+{
+    public string Filename { get; set; }
 }

@@ -378,6 +378,14 @@ namespace Microsoft.SharePoint.Client
             return result;
         }
 
+        /// <summary>Queues a method whose answer is read by the caller's own parser when the batch returns.</summary>
+        internal ClientResult<TValue> InvokeParsed<TValue>(string name, Func<JsonNode, TValue> parse, params object[] args)
+        {
+            var result = new ClientResult<TValue>();
+            Context.Enqueue(InvokeOp(name, args), node => result.Value = parse(node));
+            return result;
+        }
+
         protected internal void InvokeMethod(string name, params object[] args)
         {
             Context.Enqueue(InvokeOp(name, args), null);

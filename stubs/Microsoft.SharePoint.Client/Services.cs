@@ -208,3 +208,93 @@ namespace Microsoft.SharePoint.ApplicationPages.ClientPickerQuery
         }
     }
 }
+
+namespace Microsoft.SharePoint.Client.Search.Query
+{
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Collections.Specialized;
+    using System.Linq;
+    using System.Text.Json.Nodes;
+
+    /// <summary>A keyword (KQL) search over the site: the query text, the row limit and the managed properties asked for.</summary>
+    public class KeywordQuery
+    {
+        public KeywordQuery(ClientRuntimeContext context) { Context = context; }
+        internal ClientRuntimeContext Context { get; }
+        public string QueryText { get; set; }
+        public int RowLimit { get; set; } = 50;
+        public bool TrimDuplicates { get; set; }
+        public StringCollection SelectProperties { get; } = new();
+    }
+
+    /// <summary>Queues a keyword query on the batch; its result tables are read once the batch has run.</summary>
+    public class SearchExecutor
+    {
+        private readonly ClientRuntimeContext _context;
+
+        public SearchExecutor(ClientRuntimeContext context) { _context = context; }
+
+        public ClientResult<ResultTableCollection> ExecuteQuery(KeywordQuery query)
+        {
+            var raw = ((ClientContext)_context).Web.InvokeValue<string>("SearchQuery", new JsonObject
+            {
+                ["QueryText"] = query.QueryText,
+                ["RowLimit"] = query.RowLimit,
+                ["SelectProperties"] = new JsonArray(query.SelectProperties.Cast<string>().Select(p => (JsonNode)p).ToArray()),
+            });
+            return new ClientResult<ResultTableCollection> { Value = new ResultTableCollection(raw) };
+        }
+    }
+
+    /// <summary>The result tables of a query (here the one table of relevant results).</summary>
+    public class ResultTableCollection : IEnumerable<ResultTable>
+    {
+        private readonly ClientResult<string> _raw;
+        private List<ResultTable> _tables;
+
+        internal ResultTableCollection(ClientResult<string> raw) { _raw = raw; }
+
+        private List<ResultTable> Tables => _tables ??= new List<ResultTable>
+        {
+            new ResultTable((JsonNode.Parse(_raw.Value ?? "[]") as JsonArray ?? new JsonArray())
+                .Select(row => (IDictionary<string, object>)row!.AsObject().ToDictionary(p => p.Key, p => (object)p.Value?.ToString()))
+                .ToList())
+        };
+
+        public ResultTable this[int index] => Tables[index];
+        public int Count => Tables.Count;
+        public IEnumerator<ResultTable> GetEnumerator() => Tables.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class ResultTable
+    {
+        internal ResultTable(List<IDictionary<string, object>> rows) { ResultRows = rows; }
+        public IEnumerable<IDictionary<string, object>> ResultRows { get; }
+        public int RowCount => ResultRows.Count();
+        public int TotalRows => RowCount;
+    }
+}
+
+namespace Microsoft.SharePoint.Client.CompliancePolicy
+{
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Text.Json.Nodes;
+
+    /// <summary>A retention label (compliance tag) that can be applied to the site's items.</summary>
+    public class ComplianceTag
+    {
+        public string TagName { get; set; }
+    }
+
+    public static class SPPolicyStoreProxy
+    {
+        /// <summary>Queues the query for the retention labels available to the site; read once the batch has run.</summary>
+        public static ClientResult<IList<ComplianceTag>> GetAvailableTagsForSite(ClientRuntimeContext context, string siteUrl)
+            => ((ClientContext)context).Web.InvokeParsed<IList<ComplianceTag>>("GetAvailableTagsForSite",
+                node => (node as JsonArray ?? new JsonArray()).Select(tag => new ComplianceTag { TagName = tag?["TagName"]?.ToString() }).ToList(),
+                siteUrl);
+    }
+}

@@ -2,7 +2,9 @@
 // (POST <site>/_vti_bin/client.svc/ProcessQuery, {"ops":[...]}) that stubs/Microsoft.SharePoint.Client sends: the web,
 // its document libraries and lists with their fields, folders, files with their field values, list items, and CAML
 // queries over them (Eq, Neq, BeginsWith, EndsWith, Contains, IsNull, IsNotNull, And, Or; folder scope; row limit).
-// Everything is held in memory. Requests need the Basic credentials the server was started with, else 401.
+// Keyword (KQL) queries (the SharePoint Online library's search) over the stored files and folders.
+// Everything is held in memory. Requests need the Basic credentials the server was started with (or the Bearer
+// AccessToken a test sets), else 401.
 using System.Net;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -119,8 +121,18 @@ namespace SharePointService
             await http.Response.WriteAsync(answer.ToJsonString());
         }
 
+        /// <summary>
+        /// An OAuth access token that the server also accepts (Authorization: Bearer), as a SharePoint Online site
+        /// accepts one its sign-in issued; the tests hand the same token to the connector.
+        /// </summary>
+        public string AccessToken { get; set; }
+
+        /// <summary>The retention labels the site offers (GetAvailableTagsForSite).</summary>
+        public List<string> RetentionLabels { get; } = new();
+
         private bool Authorised(string header)
         {
+            if (AccessToken != null && header == "Bearer " + AccessToken) return true;
             if (!header.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase)) return false;
             string decoded;
             try
@@ -271,6 +283,10 @@ namespace SharePointService
         {
             switch (target, name)
             {
+                case (WebObj, "GetAvailableTagsForSite"):
+                    return new JsonArray(RetentionLabels.Select(label => (JsonNode)new JsonObject { ["TagName"] = label }).ToArray());
+                case (WebObj, "SearchQuery"):
+                    return Search(args[0]!.AsObject());
                 case (WebObj, "WebUrlFromPageUrl"):
                     {
                         var page = new Uri(Arg(args, 0));
@@ -512,6 +528,124 @@ namespace SharePointService
                 case "ID": return item.Id.ToString();
                 default: return item.Fields.GetValueOrDefault(field);
             }
+        }
+
+        // ---- keyword (KQL) search ----
+
+        /// <summary>
+        /// Evaluates a keyword query over the stored files and folders: property restrictions field:"value" (with *
+        /// wildcards at either end) and field:*, joined by AND, OR, NOT and parentheses; a bare word matches the name.
+        /// Properties: filename/FileLeafRef (the name), title, path (URL prefix), IsDocument, IsContainer, else a field.
+        /// </summary>
+        private JsonArray Search(JsonObject query)
+        {
+            var tokens = KqlTokens(query["QueryText"]?.GetValue<string>() ?? "");
+            var limit = query["RowLimit"]?.GetValue<int>() ?? 50;
+            var rows = new JsonArray();
+            foreach (var item in _items.Where(i => Kql(i, tokens)).Take(limit))
+            {
+                var name = item.Url.Split('/').Last();
+                rows.Add(new JsonObject
+                {
+                    ["Path"] = BaseAddress + item.Url,
+                    ["Title"] = item.Fields.GetValueOrDefault("Title") ?? name,
+                    ["FileName"] = name,
+                    ["UniqueId"] = item.UniqueId.ToString(),
+                    ["IsDocument"] = (!item.IsFolder).ToString(),
+                    ["IsContainer"] = item.IsFolder.ToString(),
+                });
+            }
+            return rows;
+        }
+
+        private static List<string> KqlTokens(string text)
+        {
+            var tokens = new List<string>();
+            var current = new StringBuilder();
+            var quoted = false;
+            foreach (var c in text)
+            {
+                if (c == '"') { quoted = !quoted; current.Append(c); }
+                else if (!quoted && (c == '(' || c == ')' || char.IsWhiteSpace(c)))
+                {
+                    if (current.Length > 0) { tokens.Add(current.ToString()); current.Clear(); }
+                    if (!char.IsWhiteSpace(c)) tokens.Add(c.ToString());
+                }
+                else current.Append(c);
+            }
+            if (current.Length > 0) tokens.Add(current.ToString());
+            return tokens;
+        }
+
+        private bool Kql(SpItem item, List<string> tokens)
+        {
+            if (tokens.Count == 0) return true;
+            var position = 0;
+            var result = KqlOr(item, tokens, ref position);
+            if (position != tokens.Count) throw Fail("The search query could not be parsed.");
+            return result;
+        }
+
+        private bool KqlOr(SpItem item, List<string> tokens, ref int position)
+        {
+            var result = KqlAnd(item, tokens, ref position);
+            while (position < tokens.Count && tokens[position] == "OR")
+            {
+                position++;
+                result |= KqlAnd(item, tokens, ref position);
+            }
+            return result;
+        }
+
+        private bool KqlAnd(SpItem item, List<string> tokens, ref int position)
+        {
+            var result = KqlTerm(item, tokens, ref position);
+            while (position < tokens.Count && tokens[position] != "OR" && tokens[position] != ")")
+            {
+                if (tokens[position] == "AND") position++;
+                result &= KqlTerm(item, tokens, ref position);
+            }
+            return result;
+        }
+
+        private bool KqlTerm(SpItem item, List<string> tokens, ref int position)
+        {
+            if (position >= tokens.Count) throw Fail("The search query could not be parsed.");
+            var token = tokens[position++];
+            if (token == "NOT") return !KqlTerm(item, tokens, ref position);
+            if (token == "(")
+            {
+                var inner = KqlOr(item, tokens, ref position);
+                if (position >= tokens.Count || tokens[position++] != ")") throw Fail("The search query could not be parsed.");
+                return inner;
+            }
+
+            var colon = token.IndexOf(':');
+            var property = colon > 0 ? token[..colon] : "filename";
+            var pattern = (colon > 0 ? token[(colon + 1)..] : token).Trim('"');
+            string actual = property.ToLowerInvariant() switch
+            {
+                "filename" or "fileleafref" => item.Url.Split('/').Last(),
+                "title" => item.Fields.GetValueOrDefault("Title") ?? item.Url.Split('/').Last(),
+                "path" => BaseAddress + item.Url,
+                "isdocument" => (!item.IsFolder).ToString(),
+                "iscontainer" => item.IsFolder.ToString(),
+                _ => item.Fields.GetValueOrDefault(property),
+            };
+            if (pattern == "*") return !string.IsNullOrEmpty(actual);
+            if (actual == null) return false;
+            if (property.Equals("path", StringComparison.OrdinalIgnoreCase))
+                return actual.StartsWith(pattern.TrimEnd('*').TrimEnd('/') + "/", StringComparison.OrdinalIgnoreCase);
+            var starts = pattern.EndsWith('*');
+            var ends = pattern.StartsWith('*');
+            var core = pattern.Trim('*');
+            return (starts, ends) switch
+            {
+                (true, true) => actual.Contains(core, StringComparison.OrdinalIgnoreCase),
+                (true, false) => actual.StartsWith(core, StringComparison.OrdinalIgnoreCase),
+                (false, true) => actual.EndsWith(core, StringComparison.OrdinalIgnoreCase),
+                _ => string.Equals(actual, core, StringComparison.OrdinalIgnoreCase),
+            };
         }
 
         // ---- helpers ----

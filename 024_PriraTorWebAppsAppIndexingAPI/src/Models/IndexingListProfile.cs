@@ -14,7 +14,8 @@ namespace PriraTor.WebApps.App.Indexing.API.Models;
 
 /// <summary>
 /// Maps the read model's items and the stored files to the indexing API's list and detail models (item status,
-/// file, history, notes, claim, pre-processing and processing runs). Metadata items go through MetadataProfile, which callers add beside it.
+/// file, history, notes, claim, pre-processing and processing runs). Metadata items go through MetadataProfile,
+/// which callers add beside it.
 /// </summary>
 public class IndexingListProfile : Profile
 {

@@ -13,6 +13,12 @@ namespace PriraTor.Connectors.SharePointOnline.Client
         /// <summary>
         /// Replace existing document / Create new when not found
         /// </summary>
-        ReplaceDocument            
+        ReplaceDocument,
+
+        // The names the connector's service and web-app generations give the same two methods.
+        Insert = NewDocument,
+        UploadAsNew = NewDocument,
+        Overwrite = ReplaceDocument,
+        UploadAsVersion = ReplaceDocument
     }
 }

@@ -7,13 +7,13 @@ using Microsoft.Extensions.Logging;
 using Microsoft.SharePoint.Client;
 using PriraTor.Connectors.SharePoint.Library;
 using PriraTor.Connectors.SharePointOnline.Client.Search;
+using Microsoft.SharePoint.Client.Search.Query;
 
 namespace PriraTor.Connectors.SharePointOnline.Client;
 
 /// <summary>
-/// The browse and search half of SharePointClient (written for the build: GetSubNodes and the connectors' search
-/// providers call these, and the shipped part held only the other half): the folders and files below a folder, and
-/// the files and folders of a list, or of every visible list of the web, that match a search filter.
+/// The browse and search half of SharePointClient: the folders and files below a folder, and the files and folders
+/// below a URL that match a search filter (a keyword search of the site).
 /// </summary>
 public partial class SharePointClient
 {
@@ -46,8 +46,8 @@ public partial class SharePointClient
     }
 
     /// <summary>
-    /// Finds the files and/or folders matching the filter, below the list folder the URL points at, or in every
-    /// visible document library and list of the web when it points at the web; at most max_results of them.
+    /// Finds the files and/or folders matching the filter below the URL with a keyword (KQL) search of the site, the
+    /// way SharePoint Online searches; at most max_results of them.
     /// </summary>
     public List<SpNode> SearchForNodes(string url, IEnumerable<SpNodeType> include_types, ISearchFilter filter,
         int max_results)
@@ -55,76 +55,59 @@ public partial class SharePointClient
         using var client_context = GetClientContext(url, out var file_weburl);
 
         var types = include_types.ToList();
-        var include_files = types.Contains(SpNodeType.FILE);
-        var include_folders = types.Contains(SpNodeType.FOLDER);
+        var include_files = types.Contains(SpNodeType.File);
+        var include_folders = types.Contains(SpNodeType.Folder);
         var results = new List<SpNode>();
         if (!include_files && !include_folders)
         {
             return results;
         }
 
-        var conditions = new List<XElement>();
+        var conditions = new List<string>();
         if (filter != null && !(filter is GroupSearchFilter { Items.Count: 0 }))
         {
-            conditions.Add(filter.ToCamlQuery());
+            conditions.Add("(" + filter.ToKqlQuery() + ")");
         }
 
+        conditions.Add("path:\"" + url.TrimEnd('/') + "\"");
         if (include_files != include_folders)
         {
-            conditions.Add(FileSystemObjectTypeCondition(include_files ? SpNodeType.FILE : SpNodeType.FOLDER));
+            conditions.Add(include_files ? "IsDocument:true" : "IsContainer:true");
         }
 
-        var query_element = new XElement("Query");
-        if (conditions.Count > 0)
+        var query = new KeywordQuery(client_context)
         {
-            query_element.Add(new XElement("Where",
-                conditions.Count == 1 ? conditions[0] : new XElement("And", conditions)));
-        }
-
-        var view_xml = new XElement("View", new XAttribute("Scope", "RecursiveAll"), query_element,
-            new XElement("RowLimit", max_results)).ToString(SaveOptions.DisableFormatting);
-
-        List<List> lists;
-        string folder_url = null;
-        if (string.IsNullOrEmpty(file_weburl.ListRootFolder))
+            QueryText = string.Join(" AND ", conditions),
+            RowLimit = max_results,
+            TrimDuplicates = false
+        };
+        foreach (var property in new[] { "Title", "Path", "FileName", "UniqueId", "IsDocument" })
         {
-            var visible_lists = client_context.LoadQuery(
-                client_context.Web.Lists.Where(list =>
-                        (list.BaseType == BaseType.DocumentLibrary || list.BaseType == BaseType.GenericList) &&
-                        !list.IsApplicationList &&
-                        !list.IsCatalog &&
-                        !list.Hidden)
-                    .IncludeWithDefaultProperties(item => item.RootFolder));
-            client_context.ExecuteQuery();
-            lists = visible_lists.ToList();
+            query.SelectProperties.Add(property);
         }
-        else
+
+        _logger.LogInformation($"Searching: {query.QueryText}");
+        var search_result = new SearchExecutor(client_context).ExecuteQuery(query);
+        client_context.ExecuteQuery();
+
+        foreach (var row in search_result.Value.SelectMany(table => table.ResultRows))
         {
-            lists = new List<List> { GetListFromWebByRootFolder(client_context, file_weburl.ListRootFolder) };
-            folder_url = "/" + SpHelper.UrlJoin(client_context.Web.ServerRelativeUrl, file_weburl.FileUrl).Trim('/');
+            var path = row["Path"]?.ToString();
+            var is_document = string.Equals(row["IsDocument"]?.ToString(), "true", StringComparison.OrdinalIgnoreCase);
+            var node = SpNode.Create(is_document ? row["FileName"]?.ToString() : row["Title"]?.ToString(), path,
+                is_document ? SpNodeType.File : SpNodeType.Folder);
+            node.Id = row["UniqueId"]?.ToString();
+            node.ServerRelativeUrl = Uri.TryCreate(path, UriKind.Absolute, out var uri) ? Uri.UnescapeDataString(uri.AbsolutePath) : path;
+            results.Add(node);
         }
 
-        foreach (var list in lists)
-        {
-            _logger.LogInformation($"Searching list '{list.Title}': {view_xml}");
-            var items = list.GetItems(new CamlQuery { ViewXml = view_xml, FolderServerRelativeUrl = folder_url });
-            client_context.Load(items);
-            client_context.ExecuteQuery();
-
-            results.AddRange(items.Select(item => GetListItemInfo(client_context, item)));
-            if (results.Count >= max_results)
-            {
-                return results.Take(max_results).ToList();
-            }
-        }
-
-        return results;
+        return results.Take(max_results).ToList();
     }
 
     private static XElement FileSystemObjectTypeCondition(SpNodeType type)
     {
         return new XElement("Eq", new XElement("FieldRef", new XAttribute("Name", FILE_SYSTEM_OBJECT_TYPE_FIELD)),
             new XElement("Value", new XAttribute("Type", "Integer"),
-                type == SpNodeType.FOLDER ? (int)FileSystemObjectType.Folder : (int)FileSystemObjectType.File));
+                type == SpNodeType.Folder ? (int)FileSystemObjectType.Folder : (int)FileSystemObjectType.File));
     }
 }

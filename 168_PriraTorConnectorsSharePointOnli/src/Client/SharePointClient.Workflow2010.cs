@@ -68,7 +68,7 @@ public partial class SharePointClient
 
             _logger.LogInformation($"Starting SharePoint 2010 workflow '{association.Name}' on '{document_info.Url}'");
             using var workflow_client = new WorkflowSoapClient(binding, new EndpointAddress(service_uri));
-            workflow_client.ClientCredentials.Windows.ClientCredential = SpHelper.CreateNetworkCredential(_connectionSettings, _logger);
+            workflow_client.ClientCredentials.Windows.ClientCredential = new System.Net.NetworkCredential(_connectionSettings.Username, _connectionSettings.Password);
             workflow_client.StartWorkflow(new StartWorkflowRequest(
                 new StartWorkflowRequestBody(document_info.Url, association.Id.ToString("B"), parameters)));
 

@@ -326,7 +326,7 @@ public partial class SharePointClient : IDisposable
         }
         catch (Exception e)
         {
-            throw new Exception(("Could not get content types, URL = '" + page_url + "'"), e);
+            throw new Exception(("Could not get content types, Url = '" + page_url + "'"), e);
         }
     }
 
@@ -581,8 +581,8 @@ public partial class SharePointClient : IDisposable
     {
         var site_info = new SpNode()
         {
-            ID = web.Id.ToString(), Name = web.Title, ServerRelativeUrl = web.ServerRelativeUrl,
-            URL = GetNodeUrl(client_context, web.ServerRelativeUrl), Type = SpNodeType.SITE,
+            Id = web.Id.ToString(), Name = web.Title, ServerRelativeUrl = web.ServerRelativeUrl,
+            Url = GetNodeUrl(client_context, web.ServerRelativeUrl), Type = SpNodeType.SITE,
         };
         return site_info;
     }
@@ -602,10 +602,10 @@ public partial class SharePointClient : IDisposable
     private SpNode GetListInfo(ClientContext client_context, List list)
     {
         var list_info = new SpNode();
-        list_info.ID = list.Id.ToString();
+        list_info.Id = list.Id.ToString();
         list_info.Name = list.Title;
         list_info.ServerRelativeUrl = list.RootFolder.ServerRelativeUrl;
-        list_info.URL = GetNodeUrl(client_context, list_info.ServerRelativeUrl);
+        list_info.Url = GetNodeUrl(client_context, list_info.ServerRelativeUrl);
         switch (list.BaseType)
         {
             case BaseType.GenericList:
@@ -644,10 +644,10 @@ public partial class SharePointClient : IDisposable
     private SpNode GetListItemInfo(ClientContext client_context, ListItem list_item)
     {
         var info = new SpNode();
-        info.ID = list_item.Id.ToString();
+        info.Id = list_item.Id.ToString();
         info.Name = list_item.DisplayName;
         info.ServerRelativeUrl = list_item["FileRef"].ToString();
-        info.URL = GetNodeUrl(client_context, info.ServerRelativeUrl);
+        info.Url = GetNodeUrl(client_context, info.ServerRelativeUrl);
 
         switch (list_item.FileSystemObjectType)
         {
@@ -995,6 +995,15 @@ public partial class SharePointClient : IDisposable
         DocumentUploadMethods upload_method, out SpFile document_info, out bool is_existing_document,
         out string error_message)
     {
+        using var stream = System.IO.File.OpenRead(file_path);
+        return UploadDocument(new FileContent(Path.GetFileName(file_path), stream.Length, stream), destination_uri, options,
+            upload_method, out document_info, out is_existing_document, out error_message);
+    }
+
+    public bool UploadDocument(FileContent file_content, string destination_uri, UploadDocumentOptions options,
+        DocumentUploadMethods upload_method, out SpFile document_info, out bool is_existing_document,
+        out string error_message)
+    {
         is_existing_document = false;
         document_info = null;
         error_message = null;
@@ -1010,10 +1019,10 @@ public partial class SharePointClient : IDisposable
                     switch (document_library.BaseType)
                     {
                         case BaseType.GenericList:
-                            return CreateListItem(client_context, document_library, file_path, options, out document_info,
+                            return CreateListItem(client_context, document_library, file_content, options, out document_info,
                                 out error_message);
                         case BaseType.DocumentLibrary:
-                            return UploadDocument(client_context, file_path, file_weburl,
+                            return UploadDocument(client_context, file_content, file_weburl,
                                 document_library.Id, options, upload_method, out document_info, out is_existing_document,
                                 out error_message);
                         default:
@@ -1038,7 +1047,7 @@ public partial class SharePointClient : IDisposable
         }
     }
 
-    private bool UploadDocument(ClientContext client_context, string file_path, WebUrl file_web_url,
+    private bool UploadDocument(ClientContext client_context, FileContent file_content, WebUrl file_web_url,
         Guid library_id, UploadDocumentOptions options,
         DocumentUploadMethods upload_method, out SpFile file_info, out bool is_existing_document, out string error_message)
     {
@@ -1077,7 +1086,7 @@ public partial class SharePointClient : IDisposable
             _logger.LogDebug("Document detected at Uri. Using UploadNewVersion");
 
             if (!UploadNewVersion(
-                    client_context, file_path, file_info, file_web_url, library_id, options, out error_message))
+                    client_context, file_content, file_info, file_web_url, library_id, options, out error_message))
             {
                 _logger.LogWarning("Upload version failed");
                 error_message = "Upload version failed - " + error_message;
@@ -1090,7 +1099,7 @@ public partial class SharePointClient : IDisposable
 
         _logger.LogDebug("Folder detected at Uri. Using UploadNewDocument");
 
-        if (!UploadNewDocument(client_context, file_path, file_web_url,
+        if (!UploadNewDocument(client_context, file_content, file_web_url,
                 library_id, options, out file_info, out error_message))
         {
             _logger.LogWarning("Upload document failed");
@@ -1178,7 +1187,7 @@ public partial class SharePointClient : IDisposable
     /// Uploads a file in one request. Existing files have their content replaced, and new files are
     /// created through the library root folder's Files.Add.
     /// </summary>
-    private bool UploadFile(ClientContext client_context, string file_path, WebUrl file_web_url, out string error_message)
+    private bool UploadFile(ClientContext client_context, FileContent file_content, WebUrl file_web_url, out string error_message)
     {
         // The original timeout is saved before any change so the finally block can put it back
         // whether the upload succeeds or throws.
@@ -1203,8 +1212,9 @@ public partial class SharePointClient : IDisposable
                 SpHelper.UrlJoin(client_context.Web.ServerRelativeUrl,
                     file_web_url.FileUrl);
             _logger.LogInformation("Opening file stream");
-            using (var stream = System.IO.File.OpenRead(file_path))
+            // The caller owns the content stream.
             {
+                var stream = file_content.Stream;
                 File upload_file;
                 try
                 {
@@ -1273,7 +1283,7 @@ public partial class SharePointClient : IDisposable
     /// <summary>
     /// Same flow as UploadFile, but the content is sent in CHUNK_SIZE pieces.
     /// </summary>
-    private bool UploadChunkedFile(ClientContext client_context, string file_path, WebUrl file_web_url, out string error_message)
+    private bool UploadChunkedFile(ClientContext client_context, FileContent file_content, WebUrl file_web_url, out string error_message)
     {
         var orig_request_timeout = client_context.RequestTimeout;
 
@@ -1293,8 +1303,9 @@ public partial class SharePointClient : IDisposable
                 SpHelper.UrlJoin(client_context.Web.ServerRelativeUrl,
                     file_web_url.FileUrl);
             _logger.LogInformation("Opening file stream");
-            using (var stream = System.IO.File.OpenRead(file_path))
+            // The caller owns the content stream.
             {
+                var stream = file_content.Stream;
                 File upload_file;
                 try
                 {
@@ -1521,6 +1532,14 @@ public partial class SharePointClient : IDisposable
     public bool UploadNewVersion(string file_path, string destination_uri, UploadDocumentOptions options,
         out SpFile file_info, out string error_message)
     {
+        using var stream = System.IO.File.OpenRead(file_path);
+        return UploadNewVersion(new FileContent(Path.GetFileName(file_path), stream.Length, stream), destination_uri,
+            options, out file_info, out error_message);
+    }
+
+    public bool UploadNewVersion(FileContent file_content, string destination_uri, UploadDocumentOptions options,
+        out SpFile file_info, out string error_message)
+    {
         file_info = null;
         error_message = null;
 
@@ -1553,7 +1572,7 @@ public partial class SharePointClient : IDisposable
                     return false;
                 }
 
-                return UploadNewVersion(client_context, file_path, file_info, file_web_url, document_library.Id, options,
+                return UploadNewVersion(client_context, file_content, file_info, file_web_url, document_library.Id, options,
                     out error_message);
             }
         }
@@ -1569,7 +1588,7 @@ public partial class SharePointClient : IDisposable
     /// Checks the document out, replaces its content, optionally rewrites its metadata, then checks
     /// it in as a major version.
     /// </summary>
-    private bool UploadNewVersion(ClientContext client_context, string file_path, SpFile file_info,
+    private bool UploadNewVersion(ClientContext client_context, FileContent file_content, SpFile file_info,
         WebUrl file_web_url, Guid library_id, UploadDocumentOptions options, out string error_message)
     {
         // A new version needs the file checked out. An already checked-out file is used as it is,
@@ -1586,7 +1605,7 @@ public partial class SharePointClient : IDisposable
         }
 
         _logger.LogInformation("Uploading file");
-        var length = new FileInfo(file_path).Length;
+        var length = file_content.Length;
 
         var isOnline = client_context.IsSharePointOnline();
         // Chunked upload is chosen only when the server reports major version 16 or later (or is
@@ -1598,8 +1617,8 @@ public partial class SharePointClient : IDisposable
                             length >= LARGE_FILE_SIZE;
 
         if (!(usingChunking
-                ? UploadChunkedFile(client_context, file_path, file_web_url, out error_message)
-                : UploadFile(client_context, file_path, file_web_url, out error_message)))
+                ? UploadChunkedFile(client_context, file_content, file_web_url, out error_message)
+                : UploadFile(client_context, file_content, file_web_url, out error_message)))
         {
             _logger.LogWarning("Unable to upload file: " + file_info.Url);
             error_message = "Upload file failed - " + error_message;
@@ -1643,7 +1662,7 @@ public partial class SharePointClient : IDisposable
     /// Uploads a new document, then checks it out, tags it and secures it, deleting the document if
     /// any of those steps fails.
     /// </summary>
-    private bool UploadNewDocument(ClientContext client_context, string file_path,
+    private bool UploadNewDocument(ClientContext client_context, FileContent file_content,
         WebUrl file_web_url, Guid library_id, UploadDocumentOptions options, out SpFile file_info, out string error_message)
     {
 
@@ -1658,7 +1677,7 @@ public partial class SharePointClient : IDisposable
         {
             _logger.LogInformation("Uploading file");
             
-            var length = new FileInfo(file_path).Length;
+            var length = file_content.Length;
             var isOnline = client_context.IsSharePointOnline();
             // Same chunking rule as for a new version. LARGE_FILE_SIZE is 10,000,000 bytes,
             // slightly below 10 MiB, so files between 10,000,000 and 10,485,760 bytes are also
@@ -1667,8 +1686,8 @@ public partial class SharePointClient : IDisposable
                                 length >= LARGE_FILE_SIZE;
 
             if (!(usingChunking
-                    ? UploadChunkedFile(client_context, file_path, file_web_url, out error_message)
-                    : UploadFile(client_context, file_path, file_web_url, out error_message)))
+                    ? UploadChunkedFile(client_context, file_content, file_web_url, out error_message)
+                    : UploadFile(client_context, file_content, file_web_url, out error_message)))
             {
                 _logger.LogWarning($"Unable to upload file: {file_web_url}");
                 error_message = "Upload file failed - " + error_message;
@@ -1766,7 +1785,7 @@ public partial class SharePointClient : IDisposable
     /// Creates a list item with metadata and permissions, then attaches the file to it. The item is
     /// deleted if metadata or permissions fail.
     /// </summary>
-    private bool CreateListItem(ClientContext client_context, List list, string attachment_path,
+    private bool CreateListItem(ClientContext client_context, List list, FileContent attachment_content,
         UploadDocumentOptions options,
         out SpFile list_item_info, out string error_message)
     {
@@ -1807,11 +1826,11 @@ public partial class SharePointClient : IDisposable
                 }
             }
 
-            _logger.LogInformation("Opening file stream '" + attachment_path + "'");
-            using (var stream = new FileStream(attachment_path, FileMode.Open, FileAccess.Read))
+            _logger.LogInformation("Reading attachment '" + attachment_content.Name + "'");
             {
+                var stream = attachment_content.Stream;
                 var attachment_info = new AttachmentCreationInformation();
-                attachment_info.FileName = Path.GetFileName(attachment_path);
+                attachment_info.FileName = attachment_content.Name;
                 attachment_info.ContentStream = stream;
 
                 _logger.LogInformation($"Adding attachment file '{attachment_info.FileName}', Size = {stream.Length} bytes");

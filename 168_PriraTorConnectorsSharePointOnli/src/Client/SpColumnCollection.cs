@@ -9,5 +9,13 @@ namespace PriraTor.Connectors.SharePointOnline.Client;
 /// </summary>
 public class SpColumnCollection : Collection<SpColumn>
 {
+    public SpColumnCollection()
+    {
+    }
+
+    public SpColumnCollection(IList<SpColumn> columns) : base(columns)
+    {
+    }
+
     public SpColumn[] GetVisibleColumns() => Items.Where(column => !column.IsHidden).ToArray();
 }

@@ -17,5 +17,14 @@ namespace PriraTor.iManageWork.RestApi.Models
 		/// </summary>
 		[JsonProperty("wstype", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
 		public WsType? WsType { get; set; }
+
+		/// <summary>
+		/// The workspace the document is filed in (read by the desktop connector (224)).
+		/// </summary>
+		[JsonProperty("workspace_id", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+		public string? WorkspaceId { get; set; }
+
+		[JsonProperty("version", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+		public int Version { get; set; }
 	}
 }

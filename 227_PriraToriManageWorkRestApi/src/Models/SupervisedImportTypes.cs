@@ -18,6 +18,9 @@ namespace PriraTor.iManageWork.RestApi.Models
 
         // A document filed as an attachment of the supervised import (264 imports so).
         [EnumMember(Value = "attachment")]
-        Attachment
+        Attachment,
+
+        // The desktop connector (224): a new profile, i.e. a new document number.
+        NewProfile = NewDocumentNumber
     }
 }

@@ -15,4 +15,13 @@ public class User
 
     [JsonProperty("email", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public string? Email { get; set; }
+
+    /// <summary>
+    /// The user's logon id (the desktop connector (224) names Id so).
+    /// </summary>
+    [JsonIgnore]
+    public string? UserId => Id;
+
+    [JsonProperty("user_domain", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+    public string? UserDomain { get; set; }
 }

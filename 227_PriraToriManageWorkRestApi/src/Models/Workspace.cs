@@ -22,6 +22,9 @@ public class Workspace : IShortcut
     [JsonProperty("class", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public string? Class { get; set; }
 
+    [JsonProperty("subclass", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
+    public string? SubClass { get; set; }
+
     [JsonProperty("custom1", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
     public string? Custom1 { get; set; }
 

@@ -32,5 +32,11 @@ namespace PriraTor.iManageWork.RestApi.Models {
         // A folder outside any workspace (264 lists its subfolders as a folder\'s).
         [EnumMember(Value = @"public_folder")]
         PublicFolder = 7,
+        // The desktop connector (224) also lists subfolders of a user's personal folder and desktop.
+        [EnumMember(Value = @"personal")]
+        Personal = 8,
+
+        [EnumMember(Value = @"desktop")]
+        DeskTop = 9,
     }
 }

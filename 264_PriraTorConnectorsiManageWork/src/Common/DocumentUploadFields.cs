@@ -42,6 +42,7 @@ internal record DocumentUploadFields
     public string? WorkspaceByCustomProperty { get; init; }
     public string? WorkspaceByDescription { get; init; }
     public string? WorkspaceByName { get; init; }
+    public string? WorkspaceById { get; init; }
     public string? CopyProfileFromDocument { get; init; }
     public string? CopySecurityFromDocument { get; init; }
     public IReadOnlyDictionary<int, CustomPropertyValue>? CustomProperties { get; init; }

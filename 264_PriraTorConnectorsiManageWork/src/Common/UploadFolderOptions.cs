@@ -22,6 +22,11 @@ internal class UploadFolderOptions
     public string WorkspaceByName { get; init; }
 
     /// <summary>
+    /// The target workspace by its id (the desktop connector (224) takes it from a field).
+    /// </summary>
+    public string WorkspaceById { get; init; }
+
+    /// <summary>
     /// Path segments in order from the outermost folder, e.g. "A\B" gives ["A","B"].
     /// </summary>
     public IReadOnlyList<string> SubFolderPath { get; init; }

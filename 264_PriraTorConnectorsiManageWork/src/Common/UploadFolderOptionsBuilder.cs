@@ -29,6 +29,7 @@ internal class UploadFolderOptionsBuilder
             WorkspaceByCustomProperties = ParseWorkspaceByCustomPropertyOrNull(fields.WorkspaceByCustomProperty),
             WorkspaceByDescription = fields.WorkspaceByDescription,
             WorkspaceByName = fields.WorkspaceByName,
+            WorkspaceById = fields.WorkspaceById,
             SubFolderPath = SubFolderPathOrNull(fields.SubFolder),
             WorkspaceTab = fields.WorkspaceTab,
             CreateMissingFoldersAndTabs = settings.CreateMissingFolders,

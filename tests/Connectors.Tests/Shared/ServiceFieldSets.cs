@@ -41,14 +41,27 @@ internal static class ServiceFieldSets
         return root;
     }
 
-    private sealed class FieldSet(string name) : IFieldSet
+    /// <summary>The root set with a field set of its own (e.g. a profile's fields) beside the built-in fields.</summary>
+    public static IFieldSet Of((string Name, string Value)[] builtin, string field_set_name, params (string Name, string Value)[] field_set_fields)
+    {
+        var root = (FieldSet)Of(builtin);
+        var field_set = new FieldSet(field_set_name, root);
+        foreach (var (name, value) in field_set_fields)
+        {
+            field_set.Items.Add(new TargetField(name, value, field_set));
+        }
+        root.Items.Add(field_set);
+        return root;
+    }
+
+    private sealed class FieldSet(string name, IFieldSet? parent = null) : IFieldSet
     {
         public List<IFieldObject> Items { get; } = [];
         public List<ITargetField> Custom { get; } = [];
         public string Name => name;
         public bool IsIgnored => false;
-        public IFieldSet Root => this;
-        public IFieldSet Parent => null!;
+        public IFieldSet Root => parent?.Root ?? this;
+        public IFieldSet Parent => parent!;
         public IReadOnlyFieldSetDefinition Definition => null!;
         public IFieldsView<ITargetField> Fields => new View<ITargetField>(Items.OfType<ITargetField>().Concat(Custom));
         public IFieldsView<ITargetField> BuiltinFields => new View<ITargetField>(Items.OfType<ITargetField>());

@@ -17,10 +17,13 @@ using PriraTor.WebApps.Administration.API.Models.Reporting.Configuration;
 using PriraTor.WebApps.Administration.API.Requests.Authentication.LocalUsers;
 using PriraTor.WebApps.Administration.API.Requests.Authentication.ServiceKeys;
 using PriraTor.WebApps.Administration.API.Requests.General;
+using PriraTor.WebApps.Administration.API.Requests.Logs.Indexing;
 using PriraTor.WebApps.Administration.API.Requests.Notifications;
 using PriraTor.WebApps.Administration.API.Requests.Reporting;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.Imports;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Reporting;
 using PriraTor.WebApps.Administration.Storage;
 using PriraTor.WebApps.Encryption;
@@ -181,25 +184,29 @@ public class AdministrationApiTests : IDisposable
 }
 
 /// <summary>
-/// The site icon upload writes under the site's "~/App_Data" folder, which the web host resolves against
-/// its working directory; the test makes a folder the working directory for its run, so it runs alone.
+/// The site icons and the import logs live under the site's "~/App_Data" folder, which the web host resolves
+/// against its working directory; these tests make a folder the working directory for their run, so they run
+/// alone.
 /// </summary>
-[CollectionDefinition(nameof(SiteIconTests), DisableParallelization = true)]
-public class SiteIconCollection;
+[CollectionDefinition(nameof(SiteFolderTests), DisableParallelization = true)]
+public class SiteFolderCollection;
 
-[Collection(nameof(SiteIconTests))]
-public class SiteIconTests : IDisposable
+[Collection(nameof(SiteFolderTests))]
+public class SiteFolderTests : IDisposable
 {
     private readonly string _root = Directory.CreateTempSubdirectory("admin-icons-").FullName;
     private readonly string _previousDirectory = Directory.GetCurrentDirectory();
     private readonly ServiceProvider _services;
     private readonly IMediator _mediator;
 
-    public SiteIconTests()
+    private readonly SettingsModel _settings = new();
+
+    public SiteFolderTests()
     {
         Directory.SetCurrentDirectory(_root);
         var services = new ServiceCollection();
         services.AddSingleton<IFileSystem>(new FileSystem());
+        services.AddSingleton(_settings);
         services.AddMediatR(cfg => cfg.RegisterServicesFromAssembly(typeof(GetGeneralSettingsRequest).Assembly));
         _services = services.BuildServiceProvider();
         _mediator = _services.GetRequiredService<IMediator>();
@@ -237,5 +244,26 @@ public class SiteIconTests : IDisposable
 
         var refused = await Assert.ThrowsAsync<HttpResponseException>(() => _mediator.Send(new UploadIconRequest(null)));
         Assert.Equal((int)HttpStatusCode.BadRequest, refused.Status);
+    }
+
+    [Fact]
+    public async Task An_imports_logs_are_listed_and_read_and_a_name_outside_its_folder_is_not_found()
+    {
+        var import = new FileSystemImportConfiguration { Name = "Scanner share" };
+        _settings.AppPages.Add(new RIAPage { Id = "invoices", Name = "Invoices", Imports = [import] });
+        var folder = Path.Combine(_root, "~", "App_Data", "_internal", "indexing", "imports", "logs", "invoices", import.Id.ToString());
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "run-1.log"), "imported 3 files");
+        File.WriteAllText(Path.Combine(_root, "secret.log"), "not a log of the import");
+
+        var imports = await _mediator.Send(new GetIndexingImportsRequest("invoices"));
+        var logs = await _mediator.Send(new GetIndexingImportLogsRequest("invoices", import.Id));
+        using var log = await _mediator.Send(new GetIndexingImportLogRequest("invoices", import.Id, "run-1.log"));
+
+        Assert.Equal(("Scanner share", nameof(FileSystemImportConfiguration)), (Assert.Single(imports).Name, imports.Single().Type));
+        Assert.Equal("run-1.log", Assert.Single(logs).Name);
+        Assert.Equal("imported 3 files", new StreamReader(log.Log).ReadToEnd());
+        await Assert.ThrowsAsync<HttpResponseException>(() =>
+            _mediator.Send(new GetIndexingImportLogRequest("invoices", import.Id, "../../../../../../../secret.log")));
     }
 }

@@ -18,6 +18,7 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Download
 		/// <summary>
 		/// A single error is always wrapped in a one-element array; ContentStream stays null.
 		/// </summary>
+		[System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
 		public GetContentStreamResult(StatusCodes status, string? error)
 			:this(status, [error!])
 		{			
@@ -28,6 +29,27 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Download
 			Status = status;
 			Errors = errors;
 		}
+
+		/// <summary>
+		/// The form the QuabeVex Content Manager connector (221) answers in: the content is a temporary file, read as
+		/// the ContentStream and deleted when it is closed.
+		/// </summary>
+		public GetContentStreamResult(StatusCodes status, FileStreamResult file)
+		{
+			Status = status;
+			if (file?.TempFileName == null)
+				return;
+			var disposition = string.IsNullOrEmpty(file.ContentDisposition) ? null : System.Net.Http.Headers.ContentDispositionHeaderValue.Parse(file.ContentDisposition);
+			FileName = disposition?.FileNameStar ?? disposition?.FileName?.Trim('"');
+			ContentType = file.ContentType;
+			ContentStream = new FileStream(file.TempFileName, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Delete, 4096, FileOptions.DeleteOnClose);
+			ContentLength = ContentStream.Length;
+		}
+
+		/// <summary>
+		/// The content's media type, where the connector gives it.
+		/// </summary>
+		public string? ContentType { get; set; }
 
 		/// <summary>
 		/// Name of the file associated with the content stream.

@@ -27,6 +27,15 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Search
 		}
 
 		/// <summary>
+		/// The form the QuabeVex Content Manager connector (221) names its operators in (supportedOperators); the same
+		/// field as the form above.
+		/// </summary>
+		public SearchField(string id, string name, IEnumerable<FilterOperators>? supportedOperators)
+			: this(id, name, supportedOperators, null)
+		{
+		}
+
+		/// <summary>
 		/// The form the Therefore connector (141) gives its fields in: one operator.
 		/// </summary>
 		public SearchField(string id, string name, FilterOperators filter_operator)

@@ -35,6 +35,16 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Search
 		{				
 		}
 
+		/// <summary>
+		/// The form the QuabeVex Content Manager connector (221) starts an empty result in (new() is a new list); it
+		/// takes precedence only where the forms above would be ambiguous.
+		/// </summary>
+		[System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
+		public SearchNodesResult(StatusCodes status, List<ISearchNode>? nodes)
+			: this(status, null, nodes, null)
+		{
+		}
+
 		public SearchNodesResult(StatusCodes status, IEnumerable<NodeProperty>? display_properties, IEnumerable<ISearchNode>? nodes)
 			: this(status, display_properties, nodes, null)
 		{				

@@ -39,47 +39,47 @@ namespace PriraTor.Connectors.iManageWork.Client
 
         public void RegisterActions(IBasicContext context, IConnectorActions actions)
         {
-            _ = actions.RegisterType<IJobImportDocument, Actions.JobImportDocument>(
+            actions.RegisterType<IJobImportDocument, Actions.JobImportDocument>(
                 () => new Actions.JobImportDocument(this),
                 new ActionDescription("ImportDocument", "Import Document", "Import a Document for processing.")
             );
-            _ = actions.RegisterType<IJobOutputDocument, Actions.JobOutputDocument>(
+            actions.RegisterType<IJobOutputDocument, Actions.JobOutputDocument>(
                 () => new Actions.JobOutputDocument(this),
                 new ActionDescription("OutputDocument", "Output Document", "Output a Document without Upload mapping.")
             );
-            _ = actions.RegisterType<IAsyncKfiBrowse, Actions.BrowseDocumentOrFolder>(
+            actions.RegisterType<IAsyncKfiBrowse, Actions.BrowseDocumentOrFolder>(
                 () => new Actions.BrowseDocumentOrFolder(this, new Actions.DocumentBrowseHandler()),
                 new ActionDescription("BrowseFiles", "Browse or search files", "Browse or search for a File.")
             );
-            _ = actions.RegisterType<IAsyncKfiBrowse, Actions.BrowseDocumentOrFolder>(
+            actions.RegisterType<IAsyncKfiBrowse, Actions.BrowseDocumentOrFolder>(
                 () => new Actions.BrowseDocumentOrFolder(this, new Actions.FolderBrowseHandler()),
                 new ActionDescription("BrowseFolder", "Browse or search folders", "Browse or search for a Folder.")
             );
-            _ = actions.RegisterType<IAsyncKfiBrowse, Actions.BrowseLookup>(
+            actions.RegisterType<IAsyncKfiBrowse, Actions.BrowseLookup>(
                 () => new Actions.BrowseLookup(this),
                 new ActionDescription("BrowseLookup", "Lookup queries", "Perform a lookup for metadata for Custom Attributes, Workspaces, Folders or Documents.")
             );
-            _ = actions.RegisterType<IKfiBrowse, Actions.BrowseMetadataClasses>(
+            actions.RegisterType<IKfiBrowse, Actions.BrowseMetadataClasses>(
                 () => new Actions.BrowseMetadataClasses(this),
                 new ActionDescription("BrowseClasses", "Browse Classes", "Browse for a Class.")
             );
-            _ = actions.RegisterType<IKfiBrowse, Actions.BrowseMetadataCustom>(
+            actions.RegisterType<IKfiBrowse, Actions.BrowseMetadataCustom>(
                 () => new Actions.BrowseMetadataCustom(this),
                 new ActionDescription("BrowseCustoms", "Browse Customs", "Browse for a Custom Attribute.")
             );
-            _ = actions.RegisterType<IKfiBrowse, Actions.BrowseMetadataSubClasses>(
+            actions.RegisterType<IKfiBrowse, Actions.BrowseMetadataSubClasses>(
                 () => new Actions.BrowseMetadataSubClasses(this),
                 new ActionDescription("BrowseSubClasses", "Browse Sub Classes", "Browse for a Sub Class.")
             );
-            _ = actions.RegisterType<IKfiBrowse, Actions.BrowseMetadataUsers>(
+            actions.RegisterType<IKfiBrowse, Actions.BrowseMetadataUsers>(
                 () => new Actions.BrowseMetadataUsers(this),
                 new ActionDescription("BrowseUsers", "Browse Users", "Browse for a User.")
             );
-            _ = actions.RegisterType<IAsyncUploadDocument, Actions.DocumentUpload>(
+            actions.RegisterType<IAsyncUploadDocument, Actions.DocumentUpload>(
                 () => new Actions.DocumentUpload(this),
                 new ActionDescription("UploadDocument", "Upload Document", "Upload a New Document or Revised Document.")
             );
-            _ = actions.RegisterType<IValidation, Actions.CustomAttributeValidation>(
+            actions.RegisterType<IValidation, Actions.CustomAttributeValidation>(
                 () => new Actions.CustomAttributeValidation(this),
                 new ActionDescription("CustomAttributeValidation", "Validate Custom Attribute", "Validate Custom Attribute exists.")
             );
@@ -306,6 +306,14 @@ namespace PriraTor.Connectors.iManageWork.Client
             );
             return success;
         }
+        // The forms the actions call: maxResults: (the search limit) and database: (the library used
+        // instead of the configured one).
+        internal bool CreateClient(IContext context, ISettings connection_settings, out IRestClient? rest_client, int maxResults)
+            => CreateClient(context, connection_settings, out rest_client, max_results: maxResults);
+
+        internal bool CreateClient(IContext context, ISettings connection_settings, out IRestClient? rest_client, string? database)
+            => CreateClient(context, connection_settings, out rest_client, override_library_id: database);
+
         internal (bool, string?, IRestClient?) CreateClient(
             IContext context,
             ISettings connection_settings,

@@ -16,6 +16,11 @@ namespace PriraTor.Connectors.iManageWork.UI;
 /// </summary>
 class ClassesSearchWindow : SearchWindowBase
 {
+    // The form the upload action calls (autoSearch:).
+    public ClassesSearchWindow(IContext context, IRestClient client, bool autoSearch) : this(context, client, auto_search: autoSearch)
+    {
+    }
+
     public ClassesSearchWindow(IContext context, IRestClient client, bool auto_search = false, int max_results = 0) : base(context, client, auto_search, max_results)
     {
         Title = "PriraTor - iManage Work Class Lookup";

@@ -20,6 +20,11 @@ class CustomsSearchWindow : SearchWindowBase
     public int CustomNumber { get; set; }
     public string ParentCustomAlias { get; set; }
 
+    // The form the upload action calls (autoSearch:).
+    public CustomsSearchWindow(IContext context, IRestClient client, int custom_number, bool autoSearch) : this(context, client, custom_number, auto_search: autoSearch)
+    {
+    }
+
     public CustomsSearchWindow(IContext context, IRestClient client, int custom_number, string parent_custom_alias = "", bool auto_search = false, int max_results = 0) : base(context, client, auto_search, max_results)
     {
         Title = "PriraTor - iManage Work Custom Attribute Lookup";

@@ -30,6 +30,16 @@ namespace PriraTor.Connectors.iManageWork.UI
 			return result;
 		}
 
+		// The forms the upload and browse actions call: no window position (the default place), and
+		// no browse window settings (the defaults).
+		public static bool? ShowSearchWindow<TSearchWindow, TReturnType>(TSearchWindow search_window, IContext context, out TReturnType result) where TSearchWindow : SearchWindowBase
+			=> ShowSearchWindow(search_window, context, null, out result);
+
+		public static TReturnType ShowBrowseWindow<TBrowseWindowBaseMediator, TReturnType>(IContext context, TBrowseWindowBaseMediator mediator, string root_folder_id)
+			where TBrowseWindowBaseMediator : IBrowseWindowBaseMediator
+			where TReturnType : class
+			=> ShowBrowseWindow<TBrowseWindowBaseMediator, TReturnType>(context, mediator, root_folder_id, null);
+
 		public static TReturnType ShowBrowseWindow<TBrowseWindowBaseMediator, TReturnType>(
 			IContext context,
 			TBrowseWindowBaseMediator mediator,

@@ -347,6 +347,11 @@ namespace PriraTor.Connectors.iManageWork.UI
     /// </summary>
     internal class UsersSearchWindow : SearchWindowBase
     {
+        // The form the upload action calls (autoSearch:).
+        public UsersSearchWindow(IContext context, IRestClient client, bool autoSearch) : this(context, client, auto_search: autoSearch)
+        {
+        }
+
         public UsersSearchWindow(IContext context, IRestClient client, bool auto_search = false,
             int max_results = 0) : base(context, client, auto_search, max_results)
         {

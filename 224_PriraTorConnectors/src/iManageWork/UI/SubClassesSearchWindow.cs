@@ -13,6 +13,11 @@ class SubClassesSearchWindow : ClassesSearchWindow
 {
     public string ParentClass { get; set; }
 
+    // The form the upload action calls (autoSearch:).
+    public SubClassesSearchWindow(IContext context, IRestClient client, string parent_class, bool autoSearch) : this(context, client, parent_class, auto_search: autoSearch)
+    {
+    }
+
     public SubClassesSearchWindow(IContext context, IRestClient client, string parent_class, bool auto_search = false, int max_results = 0) : base(context, client, auto_search, max_results)
     {
         Title = "PriraTor - iManage Work SubClass Lookup";

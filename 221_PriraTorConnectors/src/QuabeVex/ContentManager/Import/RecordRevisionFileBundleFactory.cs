@@ -45,6 +45,52 @@ internal sealed class RecordRevisionFileBundleFactory
 		}
 	}
 
+	/// <summary>
+	/// Opens the files an earlier run left for the revision ("{uri}_v{revision}.xml" and the document beside it); false
+	/// when either is missing.
+	/// </summary>
+	public bool TryCreateExisting(long record_uri, int revision_number, out RecordRevisionFileBundle? bundle)
+	{
+		bundle = null;
+		var base_name = $"{record_uri}_v{revision_number}";
+		var metadata_file_path = Path.Join(_targetFolder, base_name + ".xml");
+		var document_file_path = Directory.Exists(_targetFolder)
+			? Directory.EnumerateFiles(_targetFolder, base_name + ".*").FirstOrDefault(path => !string.Equals(path, metadata_file_path, StringComparison.OrdinalIgnoreCase))
+			: null;
+		if (document_file_path == null || !File.Exists(metadata_file_path))
+			return false;
+
+		var document_file = new FileStream(document_file_path, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+		try
+		{
+			var metadata_file = new FileStream(metadata_file_path, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+			bundle = new RecordRevisionFileBundle(record_uri, revision_number, document_file, metadata_file, _logger);
+			return true;
+		}
+		catch
+		{
+			document_file.Dispose();
+			throw;
+		}
+	}
+
+	/// <summary>
+	/// The revision numbers of the record that have files in the target folder.
+	/// </summary>
+	public IEnumerable<int> FindAllRevisions(long record_uri)
+	{
+		if (!Directory.Exists(_targetFolder))
+			return [];
+		var prefix = $"{record_uri}_v";
+		return Directory.EnumerateFiles(_targetFolder, prefix + "*.xml")
+			.Select(path => Path.GetFileNameWithoutExtension(path).Substring(prefix.Length))
+			.Select(number => int.TryParse(number, out var revision) ? revision : (int?)null)
+			.Where(revision => revision.HasValue)
+			.Select(revision => revision!.Value)
+			.Distinct()
+			.ToList();
+	}
+
 	private (string document_path, string metadata_path) GenerateUniquePaths(long record_uri, int revision_number, string document_extension)
 	{
 		// For record 1234, revision 2, extension "pdf": "1234_v2.pdf" and "1234_v2.xml".

@@ -16,5 +16,12 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.Library
 		public string PropertySets { get; init; } = null;
 
 		public string PropertyValue { get; init; } = "Both";
+
+		/// <summary>
+		/// Asks for the record as it was at one revision (RevisionNumber) rather than its current state.
+		/// </summary>
+		public bool Versionless { get; init; }
+
+		public int? RevisionNumber { get; init; }
 	}
 }

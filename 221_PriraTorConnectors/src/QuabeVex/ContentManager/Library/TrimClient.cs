@@ -80,6 +80,12 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.Library
                 url_builder.AppendParameter(@"propertyValue", options.PropertyValue);
             }
             
+            if (options.Versionless)
+                url_builder.AppendParameter("versionless", "true");
+
+            if (options.RevisionNumber.HasValue)
+                url_builder.AppendParameter("revisionNumber", options.RevisionNumber.Value);
+
             var algo_path = url_builder.Build();
 
             _logger.LogInformation("Executing record fetch: " + algo_path);

@@ -76,6 +76,16 @@ namespace PriraTor.Connectors.iManageWork.Service.Actions
 			}
 		}
 
+		/// <summary>
+		/// Pattern matching the node ids (serialised monikers) of one folder item type, with or
+		/// without a client id, e.g. "type=Document&amp;objectid=...".
+		/// </summary>
+		static public string GetFolderItemGlobalIdRegex(FolderItemTypes type)
+		{
+			var prefix = new FolderItemMoniker(type, "").Serialise();
+			return "^" + System.Text.RegularExpressions.Regex.Escape(prefix) + "[^&]*(&clientid=[^&]*)?$";
+		}
+
 		static public string ApplyOperators(FilterOperators filter, string exp, bool exact_phrase_match)
 		{
 			// Wildcards use '*': with exp "smith", Contains gives "*smith*", StartsWith "smith*",

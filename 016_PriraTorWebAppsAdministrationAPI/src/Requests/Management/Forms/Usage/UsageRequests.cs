@@ -1,5 +1,7 @@
-// Written for the build: the forms usage requests that AdministrationFormsUsageController sends (not shipped).
+// Written for the build: the forms usage requests that AdministrationFormsUsageController sends (not shipped),
+// and whether they can be used.
 using PriraTor.WebApps.Administration.API.Models.Management.Usage;
+using PriraTor.WebApps.Forms.EF;
 using MediatR;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Management.Forms.Usage;
@@ -13,4 +15,18 @@ public class GetFormsUsageStatisticsRequest : IRequest<FormsUsageStatisticsResul
 
 public class CanUseFormsUsageRequest : IRequest<bool>
 {
+}
+
+/// <summary>
+/// The usage statistics are SQL Server queries (as the forms app's own, 021), so they can be used only when
+/// the forms read model is on SQL Server.
+/// </summary>
+internal class CanUseFormsUsageRequestHandler : IRequestHandler<CanUseFormsUsageRequest, bool>
+{
+    private readonly FormsReadContext _readContext;
+
+    public CanUseFormsUsageRequestHandler(FormsReadContext readContext) => _readContext = readContext;
+
+    public Task<bool> Handle(CanUseFormsUsageRequest request, CancellationToken cancellationToken) =>
+        Task.FromResult(_readContext.Database.ProviderName == "Microsoft.EntityFrameworkCore.SqlServer");
 }

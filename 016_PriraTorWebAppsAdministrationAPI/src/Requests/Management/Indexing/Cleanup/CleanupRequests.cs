@@ -81,3 +81,17 @@ internal class GetCleanCountRequestHandler : IRequestHandler<GetCleanCountReques
         return _readModel.Items.CountAsync(item => item.Added < olderThan, cancellationToken);
     }
 }
+
+/// <summary>
+/// The clean-up (057's IndexingCleanupService) deletes through SQL Server statements, so it can be used only
+/// when the indexing read model is on SQL Server.
+/// </summary>
+internal class GetCanUseCleanupRequestHandler : IRequestHandler<GetCanUseCleanupRequest, bool>
+{
+    private readonly IndexingReadContext _readModel;
+
+    public GetCanUseCleanupRequestHandler(IndexingReadContext readModel) => _readModel = readModel;
+
+    public Task<bool> Handle(GetCanUseCleanupRequest request, CancellationToken cancellationToken) =>
+        Task.FromResult(_readModel.Database.ProviderName == "Microsoft.EntityFrameworkCore.SqlServer");
+}

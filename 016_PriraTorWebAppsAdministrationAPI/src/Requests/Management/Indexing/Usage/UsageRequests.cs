@@ -1,6 +1,7 @@
 // Written for the build: the indexing usage requests that AdministrationIndexingUsageController sends (not
-// shipped).
+// shipped), and whether they can be used.
 using PriraTor.WebApps.Administration.API.Models.Management.Usage;
+using PriraTor.WebApps.Indexing.ReadModel;
 using MediatR;
 
 namespace PriraTor.WebApps.Administration.API.Requests.Management.Indexing.Usage;
@@ -14,4 +15,18 @@ public class GetIndexingUsageStatisticsRequest : IRequest<IndexingUsageStatistic
 
 public class CanUseIndexingUsageRequest : IRequest<bool>
 {
+}
+
+/// <summary>
+/// The usage statistics are SQL Server queries (IndexingAdminSqlServerQueries), so they can be used only when
+/// the indexing read model is on SQL Server.
+/// </summary>
+internal class CanUseIndexingUsageRequestHandler : IRequestHandler<CanUseIndexingUsageRequest, bool>
+{
+    private readonly IndexingReadContext _readContext;
+
+    public CanUseIndexingUsageRequestHandler(IndexingReadContext readContext) => _readContext = readContext;
+
+    public Task<bool> Handle(CanUseIndexingUsageRequest request, CancellationToken cancellationToken) =>
+        Task.FromResult(_readContext.Database.ProviderName == "Microsoft.EntityFrameworkCore.SqlServer");
 }

@@ -1,4 +1,4 @@
-using Interop = Interop.TRIMSDK;
+using Interop.TRIMSDK;
 
 namespace PriraTor.Connectors.HPRecordsManager.Library
 {
@@ -18,32 +18,32 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
         /// <summary>
         /// Matching ignores case, so "viewrecord" and "ViewRecord" both give dxViewRecord.
         /// </summary>
-        public static Interop.dxRecordAccess Parse (string input_value)
+        public static dxRecordAccess Parse (string input_value)
         {
             // Null input skips ToUpperInvariant through ?., matches no case and falls to the
             // default throw, so null is reported as an unsupported type.
             switch (input_value?.ToUpperInvariant())
             {
                 case AddContents:
-                        return Interop.dxRecordAccess.dxAddContents;
+                        return dxRecordAccess.dxAddContents;
 
                 case ViewDocument:
-                    return Interop.dxRecordAccess.dxViewDocument;
+                    return dxRecordAccess.dxViewDocument;
 
                 case ViewRecord:
-                    return Interop.dxRecordAccess.dxViewRecord;
+                    return dxRecordAccess.dxViewRecord;
 
                 case UpdateDocument:
-                    return Interop.dxRecordAccess.dxUpdateDocument;
+                    return dxRecordAccess.dxUpdateDocument;
 
                 case UpdateMetadata:
-                    return Interop.dxRecordAccess.dxUpdateMetadata;
+                    return dxRecordAccess.dxUpdateMetadata;
 
                 case ModifyAccess:
-                    return Interop.dxRecordAccess.dxModifyAccess;
+                    return dxRecordAccess.dxModifyAccess;
 
                 case DeleteRecord:
-                    return Interop.dxRecordAccess.dxDeleteRecord;
+                    return dxRecordAccess.dxDeleteRecord;
 
                 // Any name outside the seven constants throws ArgumentException quoting the input;
                 // adding a new access type needs both a constant and a case here.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using PriraTor.Connectors.QuabeVex.ContentManager.Library;
+using PriraTor.Connectors.QuabeVex.ContentManager.Service.Actions.Uploads;
 using PriraTor.Connectors.Sdk.Core;
 using PriraTor.Connectors.Sdk.Service;
 using PriraTor.Connectors.Sdk.Service.Actions;

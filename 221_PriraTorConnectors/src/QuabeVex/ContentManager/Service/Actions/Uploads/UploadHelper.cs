@@ -86,6 +86,11 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.Service.Actions.Uploads
 			return records.Results.First();
 		}
 
+		/// <summary>
+		/// A browse node id that is a record's unique id (a positive number) rather than its record number.
+		/// </summary>
+		public static bool TryParseRecordUri(string value, out long uri) => long.TryParse(value, out uri) && uri > 0;
+
 		private static readonly string[] BOOLEAN_TRUE_VALUES = new string[] { "True", "T", "Yes", "Y", "1" };
 		private static readonly string[] BOOLEAN_FALSE_VALUES = new string[] { "False", "F", "No", "N", "0" };
 
