@@ -254,6 +254,8 @@ internal class Connector : IConnector
 
     public bool Load(IBasicContext context, Microsoft.Extensions.DependencyInjection.IServiceCollection service_collection)
     {
+        // CreateServiceClient takes the factory from the services, as the desktop connector registers it.
+        Microsoft.Extensions.DependencyInjection.ServiceCollectionServiceExtensions.AddScoped<TrimClientFactory>(service_collection);
         return true;
     }
 
