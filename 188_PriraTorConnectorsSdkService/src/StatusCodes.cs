@@ -189,5 +189,8 @@ namespace PriraTor.Connectors.Sdk.Service
         ActionError = Error,
         ActionSecurityError = Unauthorised,
         RetryUpload = 12,
+        // The SharePoint Online connector's service generation (162): success, failure, a missing or refused sign-in,
+        // any other failure.
+        StatusOK = Success, StatusFail = Error, BadUserAuthorisation = Unauthorised, GeneralFailure = Error,
     }
 }

@@ -46,5 +46,7 @@ namespace PriraTor.Connectors.Sdk.Service
         // The VelviNix ECM connector (184): a result count.
         Numbers = IntegerValidation,
         WholeNumber = PositiveIntegerValidation,
+        // The SharePoint Online connector (162).
+        NoValidations = NoValidation, IsInteger = IntegerValidation,
     }
 }

@@ -29,12 +29,43 @@ namespace Interop.TRIMSDK
     }
 
     /// <summary>A document handed to a record: the file it is read from.</summary>
-    public class InputDocument : IInputDocument, Interop.TRIMSDK82.IInputDocument
+    public class InputDocument : IInputDocument, Interop.TRIMSDK82.InputDocument
     {
         public string FileName { get; private set; }
         public string MessageId { get; set; }
 
         public void SetAsFile(string FileName) => this.FileName = FileName;
+    }
+
+    /// <summary>The property definitions of an object type: the properties its interface declares, captioned by name.</summary>
+    public class PropertyDefs
+    {
+        private readonly List<PropertyDef> _items = [];
+
+        public int Count => _items.Count;
+
+        public PropertyDef this[int index] => _items[index];
+
+        public void SelectAll(btyBaseObjectTypes ObjectType)
+        {
+            _items.Clear();
+            var type = typeof(PropertyDefs).Assembly.GetType("Interop.TRIMSDK.I" + ObjectType.ToString()[3..]);
+            var id = 0;
+            foreach (var property in type?.GetProperties() ?? [])
+            {
+                _items.Add(new PropertyDefObject(++id, ObjectType, property.Name));
+            }
+        }
+
+        private sealed class PropertyDefObject(int id, btyBaseObjectTypes object_type, string caption) : PropertyDef
+        {
+            public int Id { get; set; } = id;
+            public btyBaseObjectTypes ObjectType => object_type;
+            public string GetCaption(Database ForDatabase, bool GetShortForm = false) => caption;
+            public void _VtblGap1_1() { }
+            public void _VtblGap2_7() { }
+            public void _VtblGap3_4() { }
+        }
     }
 
     public class TrimObject : DispatchProxy
@@ -57,7 +88,7 @@ namespace Interop.TRIMSDK
             return proxy;
         }
 
-        internal static Database ForDatabase(TRIM.SDK.Database session) => (Database)Create(typeof(Database), session, nameof(Database), null, null);
+        internal static Database ForDatabase(TRIM.SDK.Database session) => (Database)Create(typeof(DatabaseObject), session, nameof(Database), null, null);
 
         /// <summary>The object type's name in the store: the interface's name (RecordType, Location, ...).</summary>
         private static string KindOf(Type type) => type.Name.StartsWith('I') && char.IsUpper(type.Name[1]) ? type.Name[1..] : type.Name;
@@ -211,7 +242,8 @@ namespace Interop.TRIMSDK
             {
                 case "GetEnumerator": return Items.ToList().GetEnumerator();
                 case "get_Count": return Items.Count;
-                case "Item": return Items[Convert.ToInt32(args[0], CultureInfo.InvariantCulture) - 1];
+                // The callers index the collections from 0 to Count - 1.
+                case "Item": return Items[Convert.ToInt32(args[0], CultureInfo.InvariantCulture)];
                 case "Next":
                     if (Items.Count == 0)
                     {

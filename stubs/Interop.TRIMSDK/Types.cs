@@ -14,6 +14,8 @@ namespace Interop.TRIMSDK
     public enum cpClassificationPurpose { cpRecordSelection, cpForRecordCreation }
 
     public interface Database : IDatabase { }
+    /// <summary>The database object: the type library's Database in each of its versions.</summary>
+    public interface DatabaseObject : Database, Interop.TRIMSDK82.Database { }
     public interface Record : IRecord { }
     public interface Location : ILocation { }
     public interface Locations : ILocations, IEnumerable { }
@@ -24,49 +26,249 @@ namespace Interop.TRIMSDK
     public interface Classification : IClassification { }
     public interface Classifications : IClassifications, IEnumerable { }
 
-    public interface IRecordType { }
+    public enum bhRecordBehaviour { bhDocument, bhContainer }
+    public enum etEAddressType { etMail, etWeb }
+
+    public interface IRecordType
+    {
+        string Name { get; set; }
+        object Uri { get; }
+        bool AllowReplace { get; set; }
+        bool AllowVersions { get; set; }
+        tsUseStoreType StoreType { get; set; }
+        bhRecordBehaviour UsualBehaviour { get; set; }
+        FieldDefinitions UserFields();
+    }
     public interface RecordType : IRecordType { }
-    public interface RecordTypes : IEnumerable { }
-    public interface IRecordSearch { }
+    public interface RecordTypes : IEnumerable
+    {
+        int Count { get; }
+        RecordType Item(int Index);
+        void SelectAll();
+        void SetFilter(rfRecordTypeFilter Filter);
+        RecordType ChooseOneUI(int ParentHWND);
+    }
+    public interface IRecordSearch
+    {
+        string Name { get; set; }
+        object Uri { get; }
+        int ErrorCode { get; }
+        string ErrorMessage { get; }
+        void Start();
+        void And();
+        void Or();
+        void FilterClear(sfSearchFilterTypes FilterType);
+        void FilterFileTypes(string FileTypes);
+        void FilterRecordType(RecordType RecordType, bool Include);
+        void AddBarcodeClause(string Barcode, bool Internal = false);
+        void AddClassificationClause(Classification Classification);
+        void AddContainedWithinAltClause(Record Container, bool IncludeAll);
+        void AddContainedWithinClause(Record Container);
+        void AddDateClosedClause(DateTime From, DateTime To);
+        void AddDateCreatedClause(DateTime From, DateTime To);
+        void AddExternalIDClause(string From, string To);
+        void AddRecordNumberClause(string Number);
+        void AddTitleWordClause(string Words);
+        void AddTrayClause(ttTrayType Tray);
+        void AddUrisClause(string Uris);
+        void AddUserFieldClause(FieldDefinition Field, object Value, object ValueTo = null);
+        bool EditQueryUI(int ParentHWND);
+        Record GetNext();
+        Records GetRecords();
+    }
     public interface RecordSearch : IRecordSearch { }
-    public interface RecordSearches : IEnumerable { }
-    public interface Records : IEnumerable { }
-    public interface ActionDefs : IEnumerable { }
-    public interface FieldDefinition { }
+    public interface RecordSearches : IEnumerable
+    {
+        RecordSearch ChooseOneUI(int ParentHWND);
+    }
+    public interface Records : IEnumerable
+    {
+        int Count { get; }
+        Record Item(int Index);
+        Record Next();
+        void SelectContentsOf(Record Container);
+        void SelectFavorites();
+        Record ChooseOneUI(int ParentHWND);
+    }
+    public interface ActionDefs : IEnumerable
+    {
+        void SelectAll();
+        ActionDef ChooseOneUI(int ParentHWND);
+    }
+    public interface FieldDefinition
+    {
+        string Name { get; set; }
+        object Uri { get; }
+        bool Enabled { get; set; }
+        ufUserFieldFormats Format { get; set; }
+        int Length { get; set; }
+        LookupSet LookupSet { get; set; }
+        btyBaseObjectTypes ObjectType { get; set; }
+    }
+    public interface FieldDefinitions : IEnumerable
+    {
+        int Count { get; }
+        FieldDefinition Item(int Index);
+    }
     public interface Field { }
-    public interface LookupSets : IEnumerable { }
-    public interface Schedule { }
-    public interface Schedules : IEnumerable { }
-    public interface SecurityCaveat { }
-    public interface SecurityCaveats : IEnumerable { }
-    public interface SecurityLevel { }
-    public interface SecurityLevels : IEnumerable { }
-    public interface Workflow { }
-    public interface Workflows : IEnumerable { }
-    public interface WorkflowTemplate { }
-    public interface WorkflowTemplates : IEnumerable { }
-    public interface Activity { }
+    public interface LookupSets : IEnumerable
+    {
+        LookupSet ChooseOneUI(int ParentHWND);
+    }
+    public interface ISchedule
+    {
+        string Name { get; set; }
+        object Uri { get; }
+    }
+    public interface Schedule : ISchedule { }
+    public interface Schedules : IEnumerable
+    {
+        Schedule ChooseOneUI(int ParentHWND);
+    }
+    public interface ISecurityCaveat
+    {
+        string Name { get; set; }
+        object Uri { get; }
+    }
+    public interface SecurityCaveat : ISecurityCaveat { }
+    public interface SecurityCaveats : IEnumerable
+    {
+        int Count { get; }
+        SecurityCaveat Item(int Index);
+        void SelectAll();
+        SecurityCaveats ChooseManyUI(int ParentHWND);
+    }
+    public interface ISecurityLevel
+    {
+        string Name { get; set; }
+        object Uri { get; }
+    }
+    public interface SecurityLevel : ISecurityLevel { }
+    public interface SecurityLevels : IEnumerable
+    {
+        void SelectAll();
+        SecurityLevel ChooseOneUI(int ParentHWND);
+    }
+    public interface Workflow
+    {
+        string Name { get; set; }
+        object Uri { get; }
+        string JobNumber { get; set; }
+        int ErrorCode { get; }
+        string ErrorMessage { get; }
+        int ActivityCount { get; }
+        Activity GetActivity(int Index);
+        WkfDocuments WkfDocuments { get; }
+        void Save();
+    }
+    public interface WkfDocuments : IEnumerable
+    {
+        void NewReference(Record Record);
+    }
+    public interface Workflows : IEnumerable
+    {
+        int Count { get; }
+        Workflow Item(int Index);
+        void Start();
+        void SelectByWorkflowRecords(Record Record);
+    }
+    public interface IWorkflowTemplate
+    {
+        string Name { get; set; }
+        object Uri { get; }
+        Workflow NewWorkflow(Record ReferenceDocument);
+    }
+    public interface WorkflowTemplate : IWorkflowTemplate { }
+    public interface WorkflowTemplates : IEnumerable
+    {
+        WorkflowTemplate ChooseOneUI(int ParentHWND);
+    }
+    public interface Activity
+    {
+        string Name { get; set; }
+        Location AssignedTo { get; set; }
+        wasActivityStates State { get; set; }
+        void Save();
+    }
     public interface RecRendition { }
-    public interface RecRelationship { }
-    public interface RecRelationships : IEnumerable { }
-    public interface RecLocations : IEnumerable { }
-    public interface LocAddress { }
-    public interface LocAddresses : IEnumerable { }
-    public interface LocEAddresses : IEnumerable { }
-    public interface CdsLookupItems : IEnumerable { }
+    public interface RecRelationship
+    {
+        Record RelatedRecord { get; set; }
+        rrRecordRelationship RelationType { get; set; }
+    }
+    public interface RecRelationships : IEnumerable
+    {
+        int Count { get; }
+        RecRelationship Item(int Index);
+    }
+    public interface RecLocations : IEnumerable
+    {
+        int Count { get; }
+        RecLocation Item(int Index);
+    }
+    public interface RecLocation
+    {
+        rlRecordLocationType RecLocType { get; set; }
+        lsRecLocSubTypes SubType { get; set; }
+        Location Location { get; set; }
+    }
+    public interface LocAddress
+    {
+        atAddressTypes AddressType { get; set; }
+        string AddressLines { get; set; }
+        string City { get; set; }
+        string Country { get; set; }
+        string Postcode { get; set; }
+        string State { get; set; }
+        string Suburb { get; set; }
+    }
+    public interface LocAddresses : IEnumerable
+    {
+        LocAddress New();
+    }
+    public interface LocEAddresses : IEnumerable
+    {
+        LocEAddress New();
+    }
+    public interface LocEAddress
+    {
+        string EAddress { get; set; }
+        etEAddressType EAddressType { get; set; }
+    }
+    public interface CdsLookupItems : IEnumerable
+    {
+        LookupItem ChooseOneUI(int ParentHWND);
+    }
+    public interface LookupItem
+    {
+        string Name { get; set; }
+    }
 }
 
 namespace Interop.TRIMSDK82
 {
-    public interface Database : IDatabase, Interop.TRIMSDK.Database { }
+    public interface Database : IDatabase { }
+    public interface InputDocument : IInputDocument { }
     public interface Classification : Interop.TRIMSDK.Classification { }
     public interface Classifications : IClassifications, Interop.TRIMSDK.Classifications { }
     public interface LookupSet : ILookupSet, Interop.TRIMSDK.LookupSet { }
-    public interface LookupItems : System.Collections.IEnumerable { }
+    public interface LookupItems : System.Collections.IEnumerable
+    {
+        string SearchString { get; set; }
+        Interop.TRIMSDK.LookupItem ChooseOneUI(int ParentHWND);
+    }
 }
 
 namespace Interop.TRIMSDK92
 {
     public interface Classification : IClassification, Interop.TRIMSDK.Classification { }
-    public interface PlnOnlyRecordTypes : System.Collections.IEnumerable { }
+    public interface PlnOnlyRecordTypes : System.Collections.IEnumerable
+    {
+        int Count { get; }
+        PlnOnlyRecordType Item(int Index);
+    }
+    public interface PlnOnlyRecordType
+    {
+        Interop.TRIMSDK.RecordType RecordType { get; set; }
+    }
 }

@@ -10,7 +10,9 @@
 //   case-insensitive; the flags such as exclude_emails are search options);
 // - GET documents/{id}: a stored document's profile;
 // - GET captions?alias=: the caption a test set for a database property (none otherwise);
-// - GET classes: the library's document classes.
+// - GET classes: the library's document classes;
+// - PUT api/v1/session/login ({user_id, password, persona}, no token needed): the access token, for the user and
+//   password a test allowed (AllowLogin); any other gets 401.
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
@@ -39,6 +41,7 @@ public sealed class iManageWorkServer : IAsyncDisposable
     private readonly string _customer;
     private readonly string _library;
     private readonly string _accessToken;
+    private (string UserId, string Password)? _login;
 
     public List<Folder> Folders { get; } = [];
 
@@ -62,6 +65,11 @@ public sealed class iManageWorkServer : IAsyncDisposable
         _app.Use(async (context, next) =>
         {
             Requests.Add($"{context.Request.Method} {context.Request.Path}{context.Request.QueryString}");
+            if (context.Request.Path == "/api/v1/session/login")
+            {
+                await next(context);
+                return;
+            }
             if (context.Request.Headers["X-Auth-Token"].ToString() != _accessToken)
             {
                 await Error(StatusCodes.Status401Unauthorized, "Access token is missing, invalid or expired").ExecuteAsync(context);
@@ -69,6 +77,7 @@ public sealed class iManageWorkServer : IAsyncDisposable
             }
             await next(context);
         });
+        _app.MapPut("/api/v1/session/login", (Delegate)Login);
         var root = "/api/v2/customers/{customer}/libraries/{library}/";
         _app.MapGet(root + "folders/{id}", (string customer, string library, string id) =>
             InLibrary(customer, library, () => WithFolder(id, folder => Data(FolderJson(folder)))));
@@ -99,6 +108,18 @@ public sealed class iManageWorkServer : IAsyncDisposable
         await server._app.StartAsync();
         server.ServiceUrl = server._app.Urls.First() + "/";
         return server;
+    }
+
+    /// <summary>Lets this user sign in with this password (PUT api/v1/session/login gives the access token).</summary>
+    public void AllowLogin(string user_id, string password) => _login = (user_id, password);
+
+    private async Task<IResult> Login(HttpRequest request)
+    {
+        var body = await JsonNode.ParseAsync(request.Body);
+        var (user_id, password) = ((string?)body?["user_id"], (string?)body?["password"]);
+        return _login is { } login && login.UserId == user_id && login.Password == password
+            ? Json(new JsonObject { ["X-Auth-Token"] = _accessToken, ["max_age"] = 3600, ["user"] = new JsonObject { ["id"] = user_id } })
+            : Error(StatusCodes.Status401Unauthorized, "Invalid user name or password");
     }
 
     public Folder AddFolder(string name, string owner)

@@ -273,14 +273,14 @@ namespace PriraTor.WebApps.Indexing.Domain.Item
             Apply(new Events.Dequeued());
         }
 
-        public void Move(Guid targetId)
+        public void Move(Guid targetId, bool ignoreState = false)
         {
             // The same-queue check comes first, so a move to the current queue is refused whatever
             // the status.
             if (QueueId == targetId)
                 throw new InvalidOperationException("Already in queue");
 
-            if (Status != ItemStatus.Dequeued)
+            if (!ignoreState && Status != ItemStatus.Dequeued)
                 throw new InvalidOperationException("Item needs to be dequeued before it can be moved");
             Apply(new Moved(QueueId, targetId));
         }

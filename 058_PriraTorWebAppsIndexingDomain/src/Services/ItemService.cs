@@ -24,8 +24,10 @@ public class ItemService
     /// <summary>
     /// Retries up to three more times on EventConcurrencyException, so at most four attempts; other
     /// exceptions propagate at once.
+    /// With ignoreState (a queue merge) an item moves whatever its state, and only a dequeued item
+    /// is enqueued in the target.
     /// </summary>
-    public async Task<MoveToQueueResult> MoveToQueue(Guid itemId, Guid targetQueueId, CancellationToken cancellationToken = default, bool enqueue = true)
+    public async Task<MoveToQueueResult> MoveToQueue(Guid itemId, Guid targetQueueId, CancellationToken cancellationToken = default, bool enqueue = true, bool ignoreState = false)
     {
         return await Policy.Handle<EventConcurrencyException>()
             .RetryAsync(3, (exception, i) => { _logger.Warning(exception, "Concurrency failure. Trying again"); })
@@ -52,11 +54,11 @@ public class ItemService
                     item.Dequeue();
                 }
 
-                item.Move(targetQueueId);
+                item.Move(targetQueueId, ignoreState);
 
                 // With enqueue false the item is moved but left out of the target queue's waiting
                 // set.
-                if (enqueue)
+                if (enqueue && (!ignoreState || item.Status == ItemStatus.Dequeued))
                 {
                     item.Enqueue();
                 }

@@ -7,6 +7,10 @@ namespace PriraTor.Connectors.SharePointOnline.Client
     {
         SharePointOnlineCredentials,
         SharePointOnlineCredentialsLegacy,
-        OAuth
+        OAuth,
+
+        // The names the connector's service generation gives the two credential methods.
+        SharePointOnline = SharePointOnlineCredentials,
+        SharePointOnlineLegacy = SharePointOnlineCredentialsLegacy
     }
 }

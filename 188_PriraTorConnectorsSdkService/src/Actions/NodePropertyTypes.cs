@@ -36,5 +36,7 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         File = Text,
         // The iManage Work desktop connector (224): a plain text column.
         None = Text,
+        // The SharePoint Online connector (162).
+        Text_Type = Text,
     }
 }

@@ -43,4 +43,7 @@ public enum ClientAuthenticationMethods
     HttpPostBody = ClientSecretPost,
     // The SharePoint 2016 connector (101): client id and secret in the token request body.
     AuthorizationRequestBody = ClientSecretPost,
+    // The SharePoint Online connector (162): the client signs its token request with its certificate (a JWT
+    // assertion).
+    CertificateBearerToken = PrivateKeyJwt,
 }

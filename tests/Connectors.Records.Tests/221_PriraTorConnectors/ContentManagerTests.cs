@@ -1,5 +1,6 @@
 using Connectors.Tests.ConnectorHost;
 using Connectors.Tests.Shared;
+using Microsoft.Extensions.DependencyInjection;
 using PriraTor.ConnectorHost.Client;
 using PriraTor.ConnectorHost.Client.Mappers;
 using PriraTor.Connectors.Sdk.Client;
@@ -19,7 +20,8 @@ public sealed class ContentManagerTests : IAsyncLifetime, IDisposable
     private const string CONNECTOR_ID = "QuabeVex.ContentManager";
 
     private readonly string _folder = Directory.CreateTempSubdirectory("contentmanager").FullName;
-    private readonly ManifestConnector _connector = new(typeof(PriraTor.Connectors.QuabeVex.ContentManager.Client.Connector), CONNECTOR_ID);
+    // The connector classes are internal: a public type of the assembly names it.
+    private readonly ManifestConnector _connector = new(typeof(PriraTor.Connectors.QuabeVex.ContentManager.Service.Actions.Uploads.UploadFieldTypes), CONNECTOR_ID);
     private ContentManagerServer _server = null!;
 
     public async Task InitializeAsync()
@@ -79,10 +81,10 @@ public sealed class ContentManagerTests : IAsyncLifetime, IDisposable
         Assert.Equal([stored.Number, stored.Uri.ToString()], references.Select(reference => reference.InternalValue));
 
         // The records lookup finds it by its user field and answers the lookup's return format.
-        var lookup = _connector.Action<IKfiBrowse>("LookupRecordsQuery");
+        var lookup = _connector.Action<IAsyncKfiBrowse>("LookupRecordsQuery");
         var display = new List<string>();
-        var found = lookup.ShowBrowseDialog(context, Connection(context),
-            Settings.Of(lookup.SettingDefinitions, context, ("Query", "clientReference:CR-7"), ("ReturnFormat", "{Number} - {Title}")), display, []);
+        var found = await lookup.ShowBrowseDialogAsync(context, Connection(context),
+            Settings.Of(lookup.SettingDefinitions, context, ("Query", "clientReference:CR-7"), ("ReturnFormat", "{Number} - {Title}")), display, [], CancellationToken.None);
 
         Assert.True(found == ActionResult.Success, string.Join("; ", context.UserErrors));
         Assert.Equal([$"{stored.Number} - Letter to J. Smith"], display);

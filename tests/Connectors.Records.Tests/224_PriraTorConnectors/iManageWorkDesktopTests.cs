@@ -39,11 +39,23 @@ public sealed class iManageWorkDesktopTests : IAsyncLifetime, IDisposable
     private static ClientAuthorisation User() =>
         new() { Type = InteractiveAuthorisationTypes.OAuth2, OAuth = new OAuth2ClientAuthorisation { AccessToken = ACCESS_TOKEN } };
 
+    private static readonly string[] BuiltinFields =
+    [
+        "Description", "Author", "Class", "Comments", "Database", "Declare As Record", "Folder", "Location", "Operator",
+        "Parent Document New Version", "Parent Document Replace Version", "Populate Client Using Matter", "Private Search Folder",
+        "Public Search Folder", "Security Default Visibility", "Security Include External Users/Groups", "Security Inherited",
+        "Security User ACL", "Security Group ACL", "SharedAs", "SubClass", "Sub Folder", "Workspace Tab", "Type",
+        "Workspace By Custom Property", "Workspace By Description", "Workspace By Name", "Copy Profile From Document",
+        "Copy Security From Document", .. Enumerable.Range(1, 30).Select(i => $"Custom{i}"),
+    ];
+
     private async Task<PriraTor.Connectors.Sdk.Service.ActionResult> Upload(string service_url, string folder_id)
     {
         var document = Path.Combine(_folder, "letter-7.pdf");
         File.WriteAllText(document, "%PDF-1.4 letter 7");
-        var fields = ServiceFieldSets.Of(("Description", "Letter 7 to Hill & Co"), ("Author", "clerk"), ("Folder", folder_id), ("Custom1", "C-100"));
+        // The routing server hands the upload every built-in field it defined, most of them empty here.
+        var values = new Dictionary<string, string> { ["Description"] = "Letter 7 to Hill & Co", ["Author"] = "clerk", ["Folder"] = folder_id, ["Custom1"] = "C-100" };
+        var fields = ServiceFieldSets.Of(BuiltinFields.Select(name => (name, values.GetValueOrDefault(name, ""))).ToArray());
         var upload = _connector.Action<IUpload>("UploadDocument");
         return await upload.UploadDocumentAsync(_connector.Context, Connection(service_url), User(), _connector.ActionSettings(upload),
             fields, document, string.Empty, new DocumentReferences(), CancellationToken.None);

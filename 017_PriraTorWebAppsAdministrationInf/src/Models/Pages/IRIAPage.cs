@@ -56,6 +56,8 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages
         Full = Owner,
         NONE = None,
         Unprotected = None,
-        RestrictAccess = None
+        RestrictAccess = None,
+        // The custom action permissions' (056) denied entry.
+        Prohibit = None
     }
 }

@@ -637,6 +637,8 @@ namespace Interop.TRIMSDK {
         
         lcUnknown = 0,
         
+        lcUnspecified = lcUnknown,
+        
         lcOrganization = 1,
         
         lcGroup = 2,

@@ -43,6 +43,14 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Search
 		}
 		
 		
+		/// <summary>
+		/// The search types offered, a success (the form the SharePoint Online connector, 162, answers with).
+		/// </summary>
+		public GetSearchTypesResult(IEnumerable<SearchType>? search_types)
+			: this (StatusCodes.Success, search_types, null)
+		{
+		}
+
 		public GetSearchTypesResult(StatusCodes status, IEnumerable<SearchType>? search_types, IEnumerable<string>? errors)
 		{
 			Status = status;

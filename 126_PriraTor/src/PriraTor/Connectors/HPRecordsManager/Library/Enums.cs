@@ -12,7 +12,8 @@ public enum LogicalOperators {
 
 public enum RecordTypeFilters {
   DocumentTypes,
-  ContainerTypes
+  ContainerTypes,
+  RecordTypes
 }
 
 public enum RelationshipType {

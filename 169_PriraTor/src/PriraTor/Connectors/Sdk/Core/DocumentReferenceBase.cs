@@ -171,6 +171,8 @@ namespace PriraTor.Connectors.Sdk.Core
         SystemStore1 = Custom,
         RecordUri = Custom,
         DocumentCustom = Custom,
+        // The SharePoint Online connector (162): the URL of the uploaded document or folder.
+        Href = DocumentUri,
     }
 
     /// <summary>

@@ -1,0 +1,53 @@
+namespace PriraTor.Connectors.HPRecordsManager.Client.Actions
+{
+    using PriraTor.Connectors.Sdk.Client;
+    using PriraTor.Connectors.Sdk.Client.Actions;
+    using PriraTor.Connectors.HPRecordsManager.Common;
+    using PriraTor.Connectors.HPRecordsManager.Library;
+
+    /// <summary>
+    /// Provides lookup/browse features for container fields types
+    /// </summary>
+    internal class KfiContainersBrowseProvider : KfiBaseBrowseProvider, IKfiBrowse
+    {
+        /// <summary>
+        /// Checked by default, which enables the append or overwrite prompt when the field already
+        /// has a value.
+        /// </summary>
+        private const string ALLOW_MULTI_SELECT_PARAM_ID = "AllowMultiSelect";
+
+        public KfiContainersBrowseProvider(Connector connector) : base(connector) { }
+
+        public override bool SettingDefinitions(IContext context, ISettings kfi_field_settings)
+        {
+            kfi_field_settings.AddCheckBoxSetting(
+                id_: ALLOW_MULTI_SELECT_PARAM_ID,
+                name: "Allow Multiple Selections",
+                description: "Allow multiple selections when browsing containers or records",
+                checked_value: "True",
+                unchecked_value: "False",
+                is_checked: true
+            );
+
+            return true;
+        }
+
+        protected override ActionResult DoBrowse(IContext context, ISettings kfi_field_settings, Connection connection, string field_value, ref string return_value, ref bool allow_update_prompt, ref string update_prompt_message)
+        {
+            RecordInfo container = connection.ClientProxy.BrowseContainers(context.OwnerWindowHandle);
+            // A null result means the dialog was dismissed. Cancelled leaves the field untouched.
+            if (container == null)
+                return ActionResult.Cancelled;
+
+            // The container number is stored, and with multi-select on it can be appended to the
+            // existing value.
+            return_value = container.Number;
+            update_prompt_message = "Existing Container Value Detected";
+            allow_update_prompt = kfi_field_settings[ALLOW_MULTI_SELECT_PARAM_ID].Checked;
+
+
+            return ActionResult.Success;
+        }
+
+    }
+}

@@ -1,0 +1,1 @@
+namespace PriraTor.ObjectiveEcmApi.Extensions { internal static class NamespaceMarker { } }

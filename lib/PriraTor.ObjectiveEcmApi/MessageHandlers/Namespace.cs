@@ -1,0 +1,1 @@
+namespace PriraTor.ObjectiveEcmApi.MessageHandlers { internal static class NamespaceMarker { } }

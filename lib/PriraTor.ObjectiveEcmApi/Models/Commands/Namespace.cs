@@ -1,0 +1,1 @@
+namespace PriraTor.ObjectiveEcmApi.Models.Commands { internal static class NamespaceMarker { } }

@@ -1,0 +1,1 @@
+namespace PriraTor.ObjectiveEcmApi.Query { internal static class NamespaceMarker { } }

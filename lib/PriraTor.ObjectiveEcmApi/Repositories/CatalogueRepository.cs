@@ -1,0 +1,1 @@
+namespace PriraTor.ObjectiveEcmApi.Repositories { internal static class NamespaceMarker { } }
