@@ -1,4 +1,5 @@
 using Connectors.Tests.Shared;
+using PriraTor.ConnectorHost.Client;
 using PriraTor.Connectors.Sdk.Service.Actions;
 using PriraTor.Connectors.Sdk.Service.Actions.Search;
 using PriraTor.Connectors.Sdk.Service.Authorisation;

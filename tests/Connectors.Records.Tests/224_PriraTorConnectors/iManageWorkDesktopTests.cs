@@ -1,10 +1,14 @@
 using Connectors.Tests.Shared;
+using Microsoft.Extensions.DependencyInjection;
 using PriraTor.ConnectorHost.Client;
+using PriraTor.ConnectorHost.Client.Mappers;
+using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Service.Actions;
 using PriraTor.Connectors.Sdk.Service.Actions.Search;
 using PriraTor.Connectors.Sdk.Service.Authorisation;
 using Stubs.iManageWorkService;
 using StatusCodes = PriraTor.Connectors.Sdk.Service.StatusCodes;
+using Contracts = Connectors.Tests.ConnectorHost.Contracts;
 
 namespace Connectors.Records.Tests.iManageWorkDesktop;
 
@@ -12,7 +16,8 @@ namespace Connectors.Records.Tests.iManageWorkDesktop;
 /// The iManage Work desktop connector's service side (224 over the REST client 227), loaded through its manifest: a
 /// document uploaded with its profile fields to a folder of the stand-in REST API (stubs/iManageWorkService) with the
 /// user's token is filed with them and found again by the document search; a malformed Service URL gets the
-/// connector's own error.
+/// connector's own error. Its desktop side (the client connector, signing in with a user name and password) files a
+/// document the same way; a wrong password gets the connector's error and nothing is filed.
 /// </summary>
 public sealed class iManageWorkDesktopTests : IAsyncLifetime, IDisposable
 {
@@ -20,6 +25,7 @@ public sealed class iManageWorkDesktopTests : IAsyncLifetime, IDisposable
     private const string ACCESS_TOKEN = "imanage-desktop-token";
     private readonly string _folder = Directory.CreateTempSubdirectory("imanage-desktop-").FullName;
     private readonly ServiceConnector _connector = new(typeof(PriraTor.Connectors.iManageWork.Client.Connector), CONNECTOR_ID);
+    private readonly ManifestConnector _desktop = new(typeof(PriraTor.Connectors.iManageWork.Client.Connector), CONNECTOR_ID);
     private iManageWorkServer _server = null!;
 
     public async Task InitializeAsync() => _server = await iManageWorkServer.StartAsync("cust-7", "ACTIVE", ACCESS_TOKEN);
@@ -29,6 +35,7 @@ public sealed class iManageWorkDesktopTests : IAsyncLifetime, IDisposable
     public void Dispose()
     {
         _connector.Dispose();
+        _desktop.Dispose();
         Directory.Delete(_folder, true);
     }
 
@@ -94,5 +101,37 @@ public sealed class iManageWorkDesktopTests : IAsyncLifetime, IDisposable
         Assert.Equal(StatusCodes.Error, result.Status);
         Assert.Equal("Service URL is not formatted correctly: Value=not a url", Assert.Single(result.Errors!));
         Assert.Empty(_server.Documents);
+    }
+
+    [Fact]
+    public async Task Desktop_upload_signs_in_and_files_the_document_and_a_wrong_password_gets_the_connectors_error()
+    {
+        _server.AllowLogin("clerk", "s3cret");
+        var folder = _server.AddFolder("Correspondence", "clerk");
+        var document = Path.Combine(_folder, "memo-3.pdf");
+        File.WriteAllText(document, "%PDF-1.4 memo 3");
+        var context = new ApplicationContext(_desktop.Services.CreateScope().ServiceProvider);
+        var upload = _desktop.Action<IAsyncUploadDocument>("UploadDocument");
+        PriraTor.Connectors.Sdk.Client.ISettings Connection(string password) => Settings.Of(_desktop.Instance.SettingDefinitions, context,
+            ("ConnectorVersion", "V2"), ("SERVICE_URL", _server.ServiceUrl), ("AuthenticationType", "Login"), ("CustomerId", "cust-7"),
+            ("LibraryId", "ACTIVE"), ("AccessLevel", "user"), ("USER_NAME", "clerk"), ("PASSWORD", password), ("AuthorisationType", "Implicit"));
+        var definitions = new PriraTor.ConnectorHost.Client.Upload.FieldSetDefinition("Document", false);
+        upload.GetBuiltinUploadFields(context, Connection("s3cret"), Settings.Of(upload.SettingDefinitions, context), definitions);
+        var values = new Dictionary<string, string> { ["Description"] = "Memo 3", ["Author"] = "clerk", ["Folder"] = folder.Id };
+        var fields = FieldSetMapper.Map(Contracts.FieldSet(((IEnumerable<PriraTor.ConnectorHost.Client.Upload.ICoreFieldDefinitionObject>)definitions)
+            .Select(f => (f.Name, values.GetValueOrDefault(f.Name, ""))).ToArray()));
+        async Task<PriraTor.Connectors.Sdk.Client.ActionResult> Upload(string password, DocumentReferences references) =>
+            await upload.UploadDocumentAsync(context, Connection(password), Settings.Of(upload.SettingDefinitions, context), fields, document, "", references, null!, CancellationToken.None);
+
+        var references = new DocumentReferences();
+        Assert.Equal(PriraTor.Connectors.Sdk.Client.ActionResult.Success, await Upload("s3cret", references));
+
+        var stored = Assert.Single(_server.Documents);
+        Assert.Equal((folder.Id, "Memo 3", "clerk"), (stored.FolderId, (string?)stored.Profile["name"], (string?)stored.Profile["author"]));
+        Assert.Equal(stored.Id, references["DOCID"].InternalValue);
+
+        Assert.Equal(PriraTor.Connectors.Sdk.Client.ActionResult.Error, await Upload("wrong", new DocumentReferences()));
+        Assert.Contains(context.UserErrors, error => error.Contains("Invalid user name or password"));
+        Assert.Single(_server.Documents);
     }
 }
