@@ -119,18 +119,16 @@ public partial class EcmHttpClient : IDisposable
     internal Task<T> GetAsync<T>(string path, ExpandOptions expand = null, CancellationToken cancellation_token = default)
         => SendAsync<T>(HttpMethod.Get, Query(path, ("expand", expand?.ToString())), null, cancellation_token);
 
-    /// <summary>Pages through a listing: page and size query parameters, until a page comes back short.</summary>
-    internal async IAsyncEnumerable<IPageResult<T>> PagesAsync<T>(string path, int page_size, Func<int, int, HttpMethod, Task<PageResult<T>>> fetch = null,
+    /// <summary>Pages through a listing (page and size query parameters) until a page comes back short.</summary>
+    internal async IAsyncEnumerable<IPageResult<List<T>>> PagesAsync<T>(string path, int page_size,
         [EnumeratorCancellation] CancellationToken cancellation_token = default)
     {
         for (var page = 0; ; page++)
         {
-            var result = fetch != null
-                ? await fetch(page, page_size, HttpMethod.Get).ConfigureAwait(false)
-                : await SendAsync<PageResult<T>>(HttpMethod.Get, Query(path, ("page", page.ToString()), ("size", page_size.ToString())), null, cancellation_token).ConfigureAwait(false);
+            var result = await SendAsync<ResponseList<T>>(HttpMethod.Get, Query(path, ("page", page.ToString()), ("size", page_size.ToString())), null, cancellation_token).ConfigureAwait(false)
+                         ?? new ResponseList<T>();
 
-            result ??= new PageResult<T>();
-            yield return result;
+            yield return new PageResult<List<T>> { Content = result.Content, Range = PageRange.FromCount(page * page_size, result.Content.Count) };
 
             if (result.Content.Count < page_size || (page + 1) * page_size >= result.TotalElements)
             {
@@ -155,16 +153,17 @@ public class AdvancedSearchClient
     public Task<ResponseAdvancedSearch> PostAsync(SearchOptions options, CancellationToken cancellation_token = default)
         => _client.SendAsync<ResponseAdvancedSearch>(HttpMethod.Post, "api/search", options, cancellation_token);
 
-    public async IAsyncEnumerable<ResponseAdvancedSearch> PostPaginatedAsync(SearchOptions options, int page_size = 50,
+    public async IAsyncEnumerable<IPageResult<ResponseAdvancedSearch>> PostPaginatedAsync(SearchOptions options, int page_size = 50,
         [EnumeratorCancellation] CancellationToken cancellation_token = default)
     {
         for (var start = 0; ; start += page_size)
         {
             var page = options.WithRange(start, page_size);
             var result = await PostAsync(page, cancellation_token).ConfigureAwait(false);
-            yield return result;
+            yield return new PageResult<ResponseAdvancedSearch> { Content = result, Range = PageRange.FromCount(start, result?.Hits?.Count ?? 0) };
 
-            if (result?.Hits == null || result.Hits.Count < page_size || start + page_size >= result.TotalHits)
+            if (result?.Hits == null || result.Hits.Count < page.Size || start + page_size >= result.HitCount
+                || (options.MaxResults is { } max && start + page_size >= max))
             {
                 yield break;
             }

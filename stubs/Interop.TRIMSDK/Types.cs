@@ -209,7 +209,7 @@ namespace Interop.TRIMSDK
     public interface RecLocation
     {
         rlRecordLocationType RecLocType { get; set; }
-        lsRecLocSubTypes SubType { get; set; }
+        ctContactType SubType { get; set; }
         Location Location { get; set; }
     }
     public interface LocAddress
@@ -251,7 +251,7 @@ namespace Interop.TRIMSDK82
     public interface InputDocument : IInputDocument { }
     public interface Classification : Interop.TRIMSDK.Classification { }
     public interface Classifications : IClassifications, Interop.TRIMSDK.Classifications { }
-    public interface LookupSet : ILookupSet, Interop.TRIMSDK.LookupSet { }
+    public interface LookupSet : ILookupSet { }
     public interface LookupItems : System.Collections.IEnumerable
     {
         string SearchString { get; set; }

@@ -79,4 +79,13 @@ public sealed class SharePointOnlineTests : IAsyncLifetime, IDisposable
         Assert.Equal((StatusCodes.BadUserAuthorisation, "Client requires OAuth authorisation"), (result.Status, result.Errors?.Single()));
         Assert.Null(_server.GetFile(_server.WebPath + "/Shared Documents/invoice-42.pdf"));
     }
+
+    [Fact]
+    public async Task A_token_the_site_refuses_gets_the_wrong_credentials_status()
+    {
+        var result = await Upload(Token("expired"));
+
+        Assert.Equal(StatusCodes.ErrorWrongCredentials, result.Status);
+        Assert.Null(_server.GetFile(_server.WebPath + "/Shared Documents/invoice-42.pdf"));
+    }
 }

@@ -21,7 +21,7 @@ using Microsoft.Extensions.Logging;
 
 namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Client
 {
-    internal class Connector : IConnector, IAuthenticationFeature, IApiClientFactory, IConnectionTestFeature
+    internal partial class Connector : IConnector, IAuthenticationFeature, IApiClientFactory, IConnectionTestFeature
     {
         private const string SERVER_URL = "ServerUrl";
         private const string AUTH_TYPE = "AuthenticationType";

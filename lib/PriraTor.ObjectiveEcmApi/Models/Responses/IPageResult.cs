@@ -1,13 +1,20 @@
 namespace PriraTor.ObjectiveEcmApi.Models.Responses;
 
-/// <summary>One page of a paged listing, as the server sends it.</summary>
-public interface IPageResult<T>
+/// <summary>One page of a paged request: what the server sent for that page.</summary>
+public interface IPageResult<out T>
 {
-    List<T> Content { get; }
-    int TotalElements { get; }
+    T Content { get; }
+    PageRange Range { get; }
 }
 
 public class PageResult<T> : IPageResult<T>
+{
+    public T Content { get; set; }
+    public PageRange Range { get; set; }
+}
+
+/// <summary>A page of a listing as the server sends it: the items and the total count.</summary>
+public class ResponseList<T>
 {
     public List<T> Content { get; set; } = new();
     public int TotalElements { get; set; }

@@ -81,6 +81,8 @@ public partial class ResponseFieldView
 
 public partial class ResponseAdvancedSearch
 {
+    public int HitCount { get; set; }
+    public List<SearchHit> Hits { get; set; }
 }
 
 public partial class ResponseWorkflow
@@ -141,6 +143,7 @@ public partial class ResponseObjectType
 
 public partial class SearchHit
 {
+    public ResponseRef Result { get; set; }
 }
 
 public partial class PageItemsOfResponseKeyword

@@ -1,3 +1,6 @@
+// The owner-window wrapper the client's message boxes use: the one built copy, in lib/PriraTor.Windows.
+global using SimpleNativeWindow = PriraTor.Windows.SimpleNativeWindow;
+
 // Namespaces the connector's client library imports and uses no type of. A namespace with no type is not written to the
 // assembly, so each holds an internal marker.
 namespace PriraTor.Connectors.HPRecordsManager.Enums { internal static class NamespaceMarker { } }

@@ -7,18 +7,18 @@ namespace PriraTor.Connectors.HPRecordsManager
 	/// </summary>
 	internal static class RecordsManagerClientExtensions
 	{
-		public static LookupSetInfo BrowseLookupSets(this IRecordsManagerClient client, nint owner_window)
+		public static ILookupSetInfo BrowseLookupSets(this IRecordsManagerClient client, nint owner_window)
 			=> client.BrowseLookupSets(owner_window);
 
 		public static string BrowseLookupSetItems(this IRecordsManagerClient client, string lookup_set_name, nint owner_window)
 			=> client.BrowseLookupSetItems(lookup_set_name, owner_window);
 
 		/// <summary>Browses all records, whatever their file type.</summary>
-		public static RecordInfo BrowseRecords(this IRecordsManagerClient client, nint owner_window)
+		public static IRecordInfo BrowseRecords(this IRecordsManagerClient client, nint owner_window)
 			=> client.BrowseRecords(string.Empty, owner_window);
 
 		/// <summary>Browses all classifications, for no particular record type.</summary>
-		public static ClassificationInfo BrowseClassifications(this IRecordsManagerClient client, nint parent_handle)
+		public static IClassificationInfo BrowseClassifications(this IRecordsManagerClient client, nint parent_handle)
 			=> client.BrowseClassifications(parent_handle, string.Empty);
 	}
 

@@ -19,7 +19,7 @@ namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Client.Actions
   /// Browse action that shows a field's validation list values and writes the chosen values into
   /// the capture field as one joined string.
   /// </summary>
-  internal class BrowseFieldValidValues : IAsyncKfiBrowse
+  internal partial class BrowseFieldValidValues : IAsyncKfiBrowse
   {
     private const string ALLOW_MULTI_SELECT = "AllowMultiSelect";
     private const string LOOKUP_LIST_FIELD = "LookupListField";

@@ -68,6 +68,18 @@ namespace PriraTor.Connectors.HPRecordsManager.Common
             }
         }
 
+        /// <summary>An SEHException in the client leaves it unusable: the connection is closed rather than pooled again.</summary>
+        public bool ShouldCloseOnException(ILogger logger, ClientErrorInfo error_info)
+        {
+            if (error_info.TypeName == typeof(System.Runtime.InteropServices.SEHException).FullName)
+            {
+                logger.LogWarning($"Detected unrecoverable SEHException: ErrorCode={error_info.ErrorCode}");
+                return true;
+            }
+
+            return false;
+        }
+
         public bool IsDisposed => _isDisposed;
 
         public void Dispose()

@@ -57,7 +57,7 @@ internal static class WorkflowStartInfoParser
         return infos;
     }
 
-    private static WorkflowTemplateInfo ResolveTemplateFromName(IContext context, IRecordsManagerClient client, string input_value)
+    private static IWorkflowTemplateInfo ResolveTemplateFromName(IContext context, IRecordsManagerClient client, string input_value)
     {
         if (String.IsNullOrWhiteSpace(input_value))
         {
@@ -68,7 +68,7 @@ internal static class WorkflowStartInfoParser
         return client.GetWorkflowTemplate(input_value);
     }
 
-    private static LocationInfo ResolveNextAssigneeFromName(IContext context, IRecordsManagerClient client, string input_value)
+    private static ILocationInfo ResolveNextAssigneeFromName(IContext context, IRecordsManagerClient client, string input_value)
     {
         if (!String.IsNullOrWhiteSpace(input_value))
         {

@@ -138,7 +138,7 @@ public partial class Import_Form : Form
         UpdateButtons();
     }
 
-    private void AddRecordInfoToList(RecordInfo record_info, int insert_at = -1)
+    private void AddRecordInfoToList(IRecordInfo record_info, int insert_at = -1)
     {
         // Every new row is created selected. With MultiSelect off, the newest added row ends up as
         // the single selection.
@@ -182,7 +182,7 @@ public partial class Import_Form : Form
 
         try
         {
-            RecordInfo? record_info = null;
+            IRecordInfo? record_info = null;
 
             // An empty box opens the browse dialog; any text, even spaces, is looked up by number
             // after trimming.
@@ -227,7 +227,7 @@ public partial class Import_Form : Form
         }
     }
 
-    private bool CanRecordByImported(RecordInfo record_info)
+    private bool CanRecordByImported(IRecordInfo record_info)
     {
         if (!record_info.IsElectronic)
         {
@@ -244,9 +244,9 @@ public partial class Import_Form : Form
         return true;
     }
 
-    private RecordInfo? GetSelectedRecord()
+    private IRecordInfo? GetSelectedRecord()
     {
-        if (TrimRecords_ListView.SelectedItems.Count == 1) return TrimRecords_ListView.SelectedItems[0].Tag as RecordInfo;
+        if (TrimRecords_ListView.SelectedItems.Count == 1) return TrimRecords_ListView.SelectedItems[0].Tag as IRecordInfo;
 
         return null;
     }
@@ -266,10 +266,10 @@ public partial class Import_Form : Form
             {
                 _context.Logger.LogInformation("File imported successfully");
 
-                DocumentReferencesFactory.PopulateDocumentReferences(record_info.Number, record_info.Uri, _clientProxy, _documentReferences);
+                SettingsUtil.PopulateDocumentReferences(record_info.Number, record_info.Uri, _clientProxy, _documentReferences);
 
                 // Add the record numbers selected so far into the settings
-                _formSettings.PreviousRecordNumbers = TrimRecords_ListView.Items.Cast<ListViewItem>().Select(i => (i.Tag as RecordInfo).Number).Take(PREVIOUS_RECORD_NUMBERS_LIMIT);
+                _formSettings.PreviousRecordNumbers = TrimRecords_ListView.Items.Cast<ListViewItem>().Select(i => (i.Tag as IRecordInfo).Number).Take(PREVIOUS_RECORD_NUMBERS_LIMIT);
 
                 // Setting OK here is what lets ShowDialog return the imported path.
                 DialogResult = DialogResult.OK;

@@ -66,7 +66,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
         /// <summary>
         /// The value is 0 until an action succeeds.
         /// </summary>
-        private long _profiledRecordUri;
+        private int _profiledRecordUri;
 
         private IContainer components;
 
@@ -184,7 +184,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
         /// <summary>
         /// Gets or sets the profiled record URI.
         /// </summary>
-        public long ProfiledRecordUri
+        public int ProfiledRecordUri
         {
             get { return _profiledRecordUri; }
 
@@ -295,7 +295,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
                     {
                         // A number that no longer resolves, or whose lookup throws, is skipped, so
                         // a stale entry drops out of the next save.
-                        RecordInfo? record_info = _clientProxy.GetRecordInfoByNumber(record_number);
+                        IRecordInfo? record_info = _clientProxy.GetRecordInfoByNumber(record_number);
 
                         if (record_info != null)
                         {
@@ -349,7 +349,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
                 // The list order is the saved order, and searches insert at the top, so the newest
                 // records are kept. For example, with six items A to F only A to E are stored.
                 _formSettings.PreviousRecordNumbers = (from ListViewItem i in TrimRecords_ListView.Items
-                                                       select (i.Tag as RecordInfo)!.Number).Take(PREVIOUS_RECORD_NUMBERS_LIMIT);
+                                                       select (i.Tag as IRecordInfo)!.Number).Take(PREVIOUS_RECORD_NUMBERS_LIMIT);
             }
             catch (Exception error)
             {
@@ -413,7 +413,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
             // actions disabled.
             if (TrimRecords_ListView.SelectedItems.Count == 1)
             {
-                RecordInfo? record_info = TrimRecords_ListView.SelectedItems[0].Tag as RecordInfo;
+                IRecordInfo? record_info = TrimRecords_ListView.SelectedItems[0].Tag as IRecordInfo;
 
                 if (record_info != null)
                 {
@@ -458,7 +458,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
         /// Adds the record information to list.
         /// </summary>
         /// <param name="record_info">The record information.</param>
-        private void AddRecordInfoToList(RecordInfo record_info, int insert_at = -1, bool selected = true)
+        private void AddRecordInfoToList(IRecordInfo record_info, int insert_at = -1, bool selected = true)
         {
             ListViewItem newItem = new ListViewItem(new string[] { record_info.Number!, record_info.Title! })
             {
@@ -506,7 +506,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
 
             try
             {
-                RecordInfo? record_info = null;
+                IRecordInfo? record_info = null;
 
                 // Only an exactly empty box opens the browse dialog; any other text is trimmed and
                 // looked up as a number.
@@ -578,7 +578,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
 
             try
             {
-                RecordInfo? record_info = null;
+                IRecordInfo? record_info = null;
 
                 bool success = true;
 
@@ -590,7 +590,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
                 {
                     if (TrimRecords_ListView.SelectedItems.Count == 1)
                     {
-                        record_info = TrimRecords_ListView.SelectedItems[0].Tag as RecordInfo;
+                        record_info = TrimRecords_ListView.SelectedItems[0].Tag as IRecordInfo;
 
                         if (record_info == null)
                         {
@@ -626,7 +626,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
                                 {
                                     _context.Logger.LogInformation("Prompting user for record type");
 
-                                    RecordTypeInfo? record_type = _clientProxy.BrowseRecordTypes(RecordTypeFilters.DocumentTypes, _parentHandle);
+                                    IRecordTypeInfo? record_type = _clientProxy.BrowseRecordTypes(RecordTypeFilters.DocumentTypes, _parentHandle);
 
                                     if (record_type != null)
                                     {
@@ -647,7 +647,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
                                 {
                                     // Placeholders in the title are expanded only after the record
                                     // type is known, because the type is one of the inputs.
-                                    options.DefaultTitle = TrimPlaceholderReplacer.ReplacePlaceholders(_context, options.DefaultTitle, options.DefaultContainer, options.RecordType, _clientProxy.CurrentUserID);
+                                    options.DefaultTitle = SettingsUtil.ReplacePlaceholders(_context, options.DefaultTitle, options.DefaultContainer, options.RecordType, _clientProxy.CurrentUserID);
 
                                     _context.Logger.LogInformation("Preforming output method: NewRecord");
 
@@ -668,7 +668,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
                                 {
                                     _context.Logger.LogInformation("Prompting user for record type");
 
-                                    RecordTypeInfo? record_type = _clientProxy.BrowseRecordTypes(RecordTypeFilters.DocumentTypes, _parentHandle);
+                                    IRecordTypeInfo? record_type = _clientProxy.BrowseRecordTypes(RecordTypeFilters.DocumentTypes, _parentHandle);
 
                                     if (record_type != null)
                                     {
@@ -687,7 +687,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
 
                                 if (success == true)
                                 {
-                                    options.DefaultTitle = TrimPlaceholderReplacer.ReplacePlaceholders(_context, options.DefaultTitle, options.DefaultContainer, options.RecordType, _clientProxy.CurrentUserID);
+                                    options.DefaultTitle = SettingsUtil.ReplacePlaceholders(_context, options.DefaultTitle, options.DefaultContainer, options.RecordType, _clientProxy.CurrentUserID);
 
                                     _context.Logger.LogInformation("Preforming output method: RedactionOf");
 
@@ -706,7 +706,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
                                 {
                                     _context.Logger.LogInformation("Prompting user for record type");
 
-                                    RecordTypeInfo? record_type = _clientProxy.BrowseRecordTypes(RecordTypeFilters.DocumentTypes, _parentHandle);
+                                    IRecordTypeInfo? record_type = _clientProxy.BrowseRecordTypes(RecordTypeFilters.DocumentTypes, _parentHandle);
 
                                     if (record_type != null)
                                     {
@@ -725,7 +725,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
 
                                 if (success == true)
                                 {
-                                    options.DefaultTitle = TrimPlaceholderReplacer.ReplacePlaceholders(_context, options.DefaultTitle, options.DefaultContainer, options.RecordType, _clientProxy.CurrentUserID);
+                                    options.DefaultTitle = SettingsUtil.ReplacePlaceholders(_context, options.DefaultTitle, options.DefaultContainer, options.RecordType, _clientProxy.CurrentUserID);
 
                                     _context.Logger.LogInformation("Preforming output method: RelateTo");
 
@@ -942,7 +942,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
         /// Builds the create options from the settings, and the caller sets the parent and
         /// relationship. A null UserFieldValue is passed through unchanged.
         /// </summary>
-        private static CreateRecordOptions GetCreateRecordOptions(ProfileFormSettings output_settings, long parent_record_uri, RelationshipType parent_relationship)
+        private static CreateRecordOptions GetCreateRecordOptions(ProfileFormSettings output_settings, int parent_record_uri, RelationshipType parent_relationship)
         {
             return new CreateRecordOptions()
             {

@@ -201,7 +201,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
 
         private void BrowseActions_Button_Click(object sender, EventArgs e)
         {
-            ActionInfo action_info = _clientProxy.BrowseActions(Handle);
+            IActionInfo action_info = _clientProxy.BrowseActions(Handle);
             if (action_info != null)
             {
                 AddAction(action_info.ActionName);
@@ -210,7 +210,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
 
         private void BrowseLocations_Button_Click(object sender, EventArgs e)
         {
-            LocationInfo location_info = _clientProxy.BrowseResponsibleLocations(_formSettings.LocationOptions, Handle);
+            ILocationInfo location_info = _clientProxy.BrowseResponsibleLocations(_formSettings.LocationOptions, Handle);
             if (location_info != null)
             {
                 string location = CommonFunctions.GetLocationString(location_info);

@@ -7,10 +7,10 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
     internal class WorkflowStartInfo
     {
         public WorkflowStartInfo() { }
-        public WorkflowTemplateInfo Template { get; set; }
+        public IWorkflowTemplateInfo Template { get; set; }
         public string TemplateName => Template?.Name;
         public string Title { get; set; }
-        public LocationInfo NextAssignee { get; set; }
+        public ILocationInfo NextAssignee { get; set; }
         public string NextAssigneeName => NextAssignee?.SortName;
     }
 }

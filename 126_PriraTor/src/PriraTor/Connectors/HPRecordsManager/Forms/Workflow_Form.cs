@@ -19,7 +19,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Forms
 		private BindingList<WorkflowStartInfo> _bindingList;
 		private bool _isLoading;
 
-		private long _nextAssigneeUri;
+		private int _nextAssigneeUri;
 
 		private bool _selectingNextAssignee;
 

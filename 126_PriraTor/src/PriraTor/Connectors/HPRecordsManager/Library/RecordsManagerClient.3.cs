@@ -623,7 +623,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
                         }
                     }
                 }
-                if (location.Type == lcLocationType.lcUnspecified)
+                if (location.LocType == lcLocationType.lcUnspecified)
                 {
                     Logger.LogWarning("Location Type was not found in fields");
                 }

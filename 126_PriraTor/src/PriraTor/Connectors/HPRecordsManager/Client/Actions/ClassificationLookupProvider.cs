@@ -178,14 +178,14 @@ namespace PriraTor.Connectors.HPRecordsManager.Client.Actions
             return result;
         }
 
-        private static string ReplaceClassificationPropertyPlaceholders(ILogger log, string input_text, ClassificationInfo classification)
+        private static string ReplaceClassificationPropertyPlaceholders(ILogger log, string input_text, IClassificationInfo classification)
         {
             // Replaces each {Name} token with the matching classification property, e.g.
             // "{IdNumber} - {Title}" gives the id number, a dash and the title.
             return Regex.Replace(input_text, @"\{([^\}]+)\}", match => GetClassificationPropertyValue(log, classification, match.Groups[1].Value));
         }
 
-        private static string GetClassificationPropertyValue(ILogger logger, ClassificationInfo classification, string property_name)
+        private static string GetClassificationPropertyValue(ILogger logger, IClassificationInfo classification, string property_name)
         {
             logger.LogDebug($"Getting classification property: {property_name}");
 

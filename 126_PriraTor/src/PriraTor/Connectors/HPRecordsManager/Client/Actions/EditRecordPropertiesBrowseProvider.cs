@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PriraTor.Connectors.Sdk.Client;
+using PriraTor.Connectors.HPRecordsManager.Library.Models;
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.HPRecordsManager.Common;
 using PriraTor.Connectors.HPRecordsManager.Library;

@@ -155,7 +155,7 @@ internal class KfiLookupQueryProvider : KfiBaseBrowseProvider, IKfiBrowse
 		// split from the query.
 		var term_count = search_filter_terms.Count();
 
-		search_filter_terms = search_filter_terms.Select(i => TrimPlaceholderReplacer.ReplacePlaceholders(context, i));
+		search_filter_terms = search_filter_terms.Select(i => SettingsUtil.ReplacePlaceholders(context, i));
 
 		// Three terms is the minimum: object type, field and value, e.g. "Record/Number/<<F1>>".
 		if (term_count < 3)

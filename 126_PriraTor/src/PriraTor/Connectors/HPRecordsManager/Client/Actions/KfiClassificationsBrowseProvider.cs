@@ -87,7 +87,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Client.Actions
             // setting may hold placeholders instead of a literal name.
             var server_record_type_name = context.ReplacePlaceholders(kfi_field_settings[RECORD_TYPE_NAME].Value);
 
-            ClassificationInfo classification = connection.ClientProxy.BrowseClassifications(context.OwnerWindowHandle, server_record_type_name);
+            IClassificationInfo classification = connection.ClientProxy.BrowseClassifications(context.OwnerWindowHandle, server_record_type_name);
             if (classification == null)
                 return ActionResult.Cancelled;
 

@@ -34,7 +34,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Client.Actions
 
         protected override ActionResult DoBrowse(IContext context, ISettings kfi_field_settings, Connection connection, string field_value, ref string return_value, ref bool allow_update_prompt, ref string update_prompt_message)
         {
-            RecordInfo container = connection.ClientProxy.BrowseContainers(context.OwnerWindowHandle);
+            IRecordInfo container = connection.ClientProxy.BrowseContainers(context.OwnerWindowHandle);
             // A null result means the dialog was dismissed. Cancelled leaves the field untouched.
             if (container == null)
                 return ActionResult.Cancelled;

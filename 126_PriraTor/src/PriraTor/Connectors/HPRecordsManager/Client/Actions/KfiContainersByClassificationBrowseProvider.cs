@@ -34,7 +34,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Client.Actions
 
         protected override ActionResult DoBrowse(IContext context, ISettings kfi_field_settings, Connection connection, string field_value, ref string return_value, ref bool allow_update_prompt, ref string update_prompt_message)
         {
-            RecordInfo container = connection.ClientProxy.BrowseContainersByClassification(context.OwnerWindowHandle);
+            IRecordInfo container = connection.ClientProxy.BrowseContainersByClassification(context.OwnerWindowHandle);
             // A null container means the user cancelled, so the field keeps its current value.
             if (container == null)
                 return ActionResult.Cancelled;

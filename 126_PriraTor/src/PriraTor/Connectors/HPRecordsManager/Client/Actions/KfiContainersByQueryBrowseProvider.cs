@@ -58,7 +58,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Client.Actions
             {
                 // Every browsable setting of this provider opens the saved-search picker, and only
                 // the search name is stored.
-                RecordSearchInfo find_search = connection.ClientProxy.BrowseRecordSearches(e.Context.OwnerWindowHandle);
+                IRecordSearchInfo find_search = connection.ClientProxy.BrowseRecordSearches(e.Context.OwnerWindowHandle);
                 if (find_search != null)
                 {
                     e.NewValue = find_search.Name;
@@ -87,7 +87,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Client.Actions
             // Unlike the classification provider, the saved search name is passed as written,
             // without placeholder replacement.
             var search_name = kfi_field_settings[SAVED_SEARCH_PARAM_ID].Value;
-            RecordInfo container = connection.ClientProxy.BrowseContainersByQuery(search_name, context.OwnerWindowHandle);
+            IRecordInfo container = connection.ClientProxy.BrowseContainersByQuery(search_name, context.OwnerWindowHandle);
             if (container == null)
                 return ActionResult.Cancelled;
 

@@ -83,7 +83,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Client.Actions
             // take effect on the next browse.
             LocationDialogOptions browse_options = CreateLocationDialogOptions(kfi_field_settings);
 
-            LocationInfo location = connection.ClientProxy.BrowseLocations(browse_options, context.OwnerWindowHandle);
+            ILocationInfo location = connection.ClientProxy.BrowseLocations(browse_options, context.OwnerWindowHandle);
             if (location == null)
                 return ActionResult.Cancelled;
 

@@ -536,7 +536,7 @@ internal class UploadDocumentProvider : IUploadDocument
                     context.Logger.LogDebug("Replacing placeholder on upload field '" + f.Name + "'");
                     // The current user id comes from the live connection, which is why this step
                     // happens here and not earlier.
-                    f.Value = Common.TrimPlaceholderReplacer.ReplacePlaceholders(context, f.Value, "", "", client_proxy.CurrentUserID);
+                    f.Value = Common.SettingsUtil.ReplacePlaceholders(context, f.Value, "", "", client_proxy.CurrentUserID);
                 }
             }
 
@@ -547,7 +547,7 @@ internal class UploadDocumentProvider : IUploadDocument
             // found or created.
             if (!upload_settings[BYPASS_DOCUMENT_UPLOAD].Checked)
             {
-                RecordInfo record_info = null;
+                IRecordInfo record_info = null;
                 bool record_found = true;
 
                 // The first non-ignored, non-blank parent field in field-set order decides the
@@ -584,7 +584,7 @@ internal class UploadDocumentProvider : IUploadDocument
                             if (record_found) //we were able to update the record, now add the attachment
                             {
                                 context.Logger.LogInformation("Replace version completed");
-                                DocumentReferencesFactory.PopulateDocumentReferences(record_info.Number, record_info.Uri, client_proxy, document_references);
+                                SettingsUtil.PopulateDocumentReferences(record_info.Number, record_info.Uri, client_proxy, document_references);
                             }
 
                             success = record_found;
@@ -654,7 +654,7 @@ internal class UploadDocumentProvider : IUploadDocument
                             {
                                 context.Logger.LogInformation("Upload revision completed");
                                 //Only if we were able to checkin/create a revision do we continue, otherwise continue to error handling.
-                                DocumentReferencesFactory.PopulateDocumentReferences(record_info.Number, record_info.Uri, client_proxy, document_references);
+                                SettingsUtil.PopulateDocumentReferences(record_info.Number, record_info.Uri, client_proxy, document_references);
                             }
 
                             // Only the checked-out working copy is removed. Delete failures are
@@ -733,7 +733,7 @@ internal class UploadDocumentProvider : IUploadDocument
                             {
                                 context.Logger.LogInformation("Upload revision completed");
                                 //Only if we were able to checkin/create a revision do we continue, otherwise continue to error handling.
-                                DocumentReferencesFactory.PopulateDocumentReferences(record_info.Number, record_info.Uri, client_proxy, document_references);
+                                SettingsUtil.PopulateDocumentReferences(record_info.Number, record_info.Uri, client_proxy, document_references);
                             }
 
                             if (delete_temp_file && File.Exists(checkout_path))
@@ -774,7 +774,7 @@ internal class UploadDocumentProvider : IUploadDocument
                             if (record_found) //we were able to update the record, now add the attachment
                             {
                                 context.Logger.LogInformation("New version completed");
-                                DocumentReferencesFactory.PopulateDocumentReferences(record_info.Number, record_info.Uri, client_proxy, document_references);
+                                SettingsUtil.PopulateDocumentReferences(record_info.Number, record_info.Uri, client_proxy, document_references);
                             }
 
                             success = record_found;
@@ -811,7 +811,7 @@ internal class UploadDocumentProvider : IUploadDocument
                                 if (record_found) //we were able to update the record, now add the attachment
                                 {
                                     context.Logger.LogInformation("New version completed");
-                                    DocumentReferencesFactory.PopulateDocumentReferences(record_info.Number, record_info.Uri, client_proxy, document_references);
+                                    SettingsUtil.PopulateDocumentReferences(record_info.Number, record_info.Uri, client_proxy, document_references);
                                 }
 
                                 success = record_found;
@@ -882,7 +882,7 @@ internal class UploadDocumentProvider : IUploadDocument
                     if (record_found)
                     {
                         context.Logger.LogInformation("Upload document completed");
-                        DocumentReferencesFactory.PopulateDocumentReferences(record_info.Number, record_info.Uri, client_proxy, document_references);
+                        SettingsUtil.PopulateDocumentReferences(record_info.Number, record_info.Uri, client_proxy, document_references);
                     }
                     else
                     {
@@ -966,7 +966,7 @@ internal class UploadDocumentProvider : IUploadDocument
             {
                 try
                 {
-                    RecordTypeInfo record_type_info = client_proxy.BrowseRecordTypes(RecordTypeFilters.ContainerTypes, e.Context.OwnerWindowHandle);
+                    IRecordTypeInfo record_type_info = client_proxy.BrowseRecordTypes(RecordTypeFilters.ContainerTypes, e.Context.OwnerWindowHandle);
                     if (record_type_info != null)
                     {
                         e.NewValue = record_type_info.Name;
@@ -1039,7 +1039,7 @@ internal class UploadDocumentProvider : IUploadDocument
     /// returns false with error_message set when the field is unsupported, the barcode is invalid,
     /// or no record is found.
     /// </summary>
-    private bool GetUploadParentRecord(IContext context, IRecordsManagerClient client_proxy, ITargetField upload_field, ref RecordInfo parent_record, ref string error_message)
+    private bool GetUploadParentRecord(IContext context, IRecordsManagerClient client_proxy, ITargetField upload_field, ref IRecordInfo parent_record, ref string error_message)
     {
         // We do not know explicitly what we are looking for. It can be now container or a record, or a barcode 
         bool success = true;
@@ -1268,7 +1268,7 @@ internal class UploadDocumentProvider : IUploadDocument
                             // A new record is titled with the id and placed in the default
                             // container. Its custom fields are applied only after creation
                             // succeeds, using the number the system assigned.
-                            if (client_proxy.CreateRecord(context.OwnerWindowHandle, "", createOptions, false, ref error_message, out RecordInfo trim_record_info) == TrimActionResult.Success)
+                            if (client_proxy.CreateRecord(context.OwnerWindowHandle, "", createOptions, false, ref error_message, out IRecordInfo trim_record_info) == TrimActionResult.Success)
                             {
                                 doc_num = trim_record_info.Number;
                                 client_proxy.SetRecordCustomFields(fields.ToArray(), doc_num, ref error_message);

@@ -3,9 +3,9 @@ using PriraTor.Connectors.HPRecordsManager.Library;
 
 namespace PriraTor.Connectors.HPRecordsManager.Common;
 
-internal static class DocumentReferencesFactory
+internal static partial class SettingsUtil
 {
-    public static void PopulateDocumentReferences(string record_number, long record_uri, IRecordsManagerClient trim_proxy, IDocumentReferenceCollection document_references)
+    public static void PopulateDocumentReferences(string record_number, int record_uri, IRecordsManagerClient trim_proxy, IDocumentReferenceCollection document_references)
     {
         // The barcode is built from the "R" prefix, the current database id and the record URI.
         var barcode = BarcodeUtil.EncodeValue("R", trim_proxy.CurrentDatabaseID, record_uri);

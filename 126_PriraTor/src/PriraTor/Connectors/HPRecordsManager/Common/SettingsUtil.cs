@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 
 namespace PriraTor.Connectors.HPRecordsManager.Common;
 
-internal static class TrimPlaceholderReplacer
+internal static partial class SettingsUtil
 {
     /// <summary>
     /// Returns the input unchanged when it is null or empty, or when any replacement throws.

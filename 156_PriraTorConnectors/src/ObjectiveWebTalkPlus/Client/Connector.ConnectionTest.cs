@@ -1,0 +1,15 @@
+using PriraTor.Connectors.Sdk.Client;
+using PriraTor.Connectors.Sdk.Core;
+
+namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Client
+{
+    internal partial class Connector
+    {
+        // The SDK's connection test names no tuple elements; the connector's own method names them.
+        Task<(bool, string)> IConnectionTestFeature.TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+            => TestConnectionNamed(context, connection_settings, cancellation_token);
+
+        private async Task<(bool, string)> TestConnectionNamed(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
+            => await TestConnection(context, connection_settings, cancellation_token).ConfigureAwait(false);
+    }
+}
