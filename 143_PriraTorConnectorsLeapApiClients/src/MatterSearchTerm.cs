@@ -29,12 +29,11 @@ public  class MatterSearchTerm {
     /// </summary>
     [EnumMember(Value = "ExactMatch")]
     ExactMatch = 2,
-    // The names the Leap connector (146) sends: a wildcard match (Contains), an exact one (Exact, Equals).
-    [EnumMember(Value = "AllowWildcard")]
+    // The names the Leap connector (146) sends: a wildcard match (Contains), an exact one (Exact, Equals). They
+    // carry no EnumMember of their own (a repeated EnumMember name makes StringEnumConverter throw); on the wire
+    // they are the members they stand for.
     Contains = AllowWildcard,
-    [EnumMember(Value = "ExactMatch")]
     Exact = ExactMatch,
-    [EnumMember(Value = "ExactMatch")]
     Equals = ExactMatch  }
   /// <summary>
   /// Gets or Sets TermOption
@@ -138,8 +137,8 @@ public  class MatterSearchTerm {
     /// </summary>
     [EnumMember(Value = "state")]
     State = 17,
-    // The name the Leap connector's (146) client side gives the firm term (it sends the session's firm id).
-    [EnumMember(Value = "firmid")]
+    // The name the Leap connector's (146) client side gives the firm term (it sends the session's firm id); no
+    // EnumMember of its own, so on the wire it is FirmId's "firmid".
     Firm_Name = FirmId  }
   /// <summary>
   /// Gets or Sets TermName

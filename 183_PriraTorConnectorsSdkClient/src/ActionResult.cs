@@ -163,6 +163,14 @@ namespace PriraTor.Connectors.Sdk.Client
         NotHandled = NotSupported,
         // The QuabeVex Content Manager connector (221): the action does not handle the call (the host does).
         Unhandled = NotSupported,
+        // The Objective WebTalk Plus connector (156): a failed or refused sign-in (LoginFailed), settings that leave the connector unusable (Disabled), a failure
+        // reported to the user (UserError), a completed import (Result); NotPerformed (new): a sign-in prompt the user dismissed,
+        // which the connection test tells apart from a cancel.
+        LoginFailed = Unauthorised,
+        Disabled = Error,
+        UserError = Error,
+        Result = UserAccepted,
+        NotPerformed = 11,
     }
 
     /// <summary>

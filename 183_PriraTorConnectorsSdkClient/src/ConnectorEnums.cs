@@ -159,6 +159,8 @@ namespace PriraTor.Connectors.Sdk.Client
         Developer = GuidedEntry,
         // The VelviNix ECM connector (184): values may also be typed.
         ReadAndWrite = FreeFormEntry,
+        // The Objective WebTalk Plus connector (156): a list setting chosen from its fixed values.
+        Global = GuidedEntry,
     }
 
     /// <summary>
@@ -258,5 +260,8 @@ namespace PriraTor.Connectors.Sdk.Client
         WholeNumber = PositiveIntegerValidation,
         // The iManage Work desktop connector (224).
         NumericOnly = PositiveIntegerValidation,
+        // The Objective WebTalk Plus connector (156).
+        AllowOnlyIntegers = IntegerValidation,
+        NumericInteger = IntegerValidation,
     }
 }

@@ -25,6 +25,8 @@ namespace PriraTor.Connectors.Sdk.Client
         UserFeedback = UserWarnings,
         // The name the shared connector UI (241) tests for the prompts it may show.
         NoPrompts = UserPrompts,
+        // The Objective WebTalk Plus connector (156): a sign-in prompt is a user prompt.
+        UserCredentials = UserPrompts,
     }
 
     public interface IContext : IContextBase

@@ -192,5 +192,10 @@ namespace PriraTor.Connectors.Sdk.Service
         // The SharePoint Online connector's service generation (162): success, failure, a missing or refused sign-in,
         // any other failure.
         StatusOK = Success, StatusFail = Error, BadUserAuthorisation = Unauthorised, GeneralFailure = Error,
+        // The Objective WebTalk Plus connector (156): failures, and a sign-in the user must give again.
+        FAIL = Error,
+        GetSearchTypesError = Error,
+        SearchNodeError = Error,
+        FORCE_USER_AUTHENTICATION = Unauthorised,
     }
 }

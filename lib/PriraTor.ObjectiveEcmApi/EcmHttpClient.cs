@@ -36,7 +36,7 @@ public partial class EcmHttpClient : IDisposable
         AdvancedSearch = new AdvancedSearchClient(this);
     }
 
-    public Uri ServerUrl => _http.BaseAddress;
+    public Uri BaseAddress => _http.BaseAddress;
 
     /// <summary>The search endpoint (api/search).</summary>
     public AdvancedSearchClient AdvancedSearch { get; }
@@ -120,7 +120,7 @@ public partial class EcmHttpClient : IDisposable
         => SendAsync<T>(HttpMethod.Get, Query(path, ("expand", expand?.ToString())), null, cancellation_token);
 
     /// <summary>Pages through a listing (page and size query parameters) until a page comes back short.</summary>
-    internal async IAsyncEnumerable<IPageResult<List<T>>> PagesAsync<T>(string path, int page_size,
+    internal async IAsyncEnumerable<IPageResult<IList<T>>> PagesAsync<T>(string path, int page_size,
         [EnumeratorCancellation] CancellationToken cancellation_token = default)
     {
         for (var page = 0; ; page++)
@@ -128,9 +128,10 @@ public partial class EcmHttpClient : IDisposable
             var result = await SendAsync<ResponseList<T>>(HttpMethod.Get, Query(path, ("page", page.ToString()), ("size", page_size.ToString())), null, cancellation_token).ConfigureAwait(false)
                          ?? new ResponseList<T>();
 
-            yield return new PageResult<List<T>> { Content = result.Content, Range = PageRange.FromCount(page * page_size, result.Content.Count) };
+            var more = result.Content.Count == page_size && (page + 1) * page_size < result.TotalElements;
+            yield return new PageResult<IList<T>> { Content = result.Content, Range = PageRange.FromCount(page * page_size, result.Content.Count), HasMoreItems = more };
 
-            if (result.Content.Count < page_size || (page + 1) * page_size >= result.TotalElements)
+            if (!more)
             {
                 yield break;
             }
@@ -160,10 +161,11 @@ public class AdvancedSearchClient
         {
             var page = options.WithRange(start, page_size);
             var result = await PostAsync(page, cancellation_token).ConfigureAwait(false);
-            yield return new PageResult<ResponseAdvancedSearch> { Content = result, Range = PageRange.FromCount(start, result?.Hits?.Count ?? 0) };
+            var more = result?.Hits != null && result.Hits.Count == page.Size && start + page_size < result.HitCount
+                       && !(options.MaxResults is { } max && start + page_size >= max);
+            yield return new PageResult<ResponseAdvancedSearch> { Content = result, Range = PageRange.FromCount(start, result?.Hits?.Count ?? 0), HasMoreItems = more };
 
-            if (result?.Hits == null || result.Hits.Count < page.Size || start + page_size >= result.HitCount
-                || (options.MaxResults is { } max && start + page_size >= max))
+            if (!more)
             {
                 yield break;
             }

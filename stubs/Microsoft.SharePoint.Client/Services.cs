@@ -1,5 +1,6 @@
 // Stand-in for the SharePoint client object model (CSOM): taxonomy (managed metadata), workflow associations and
-// services, and the people picker, with only the members the SharePoint connectors call. Each goes to the server
+// services, the people picker, keyword (KQL) search and retention labels, with only the members the SharePoint
+// connectors call. Each goes to the server
 // through the same queued batch as the site objects.
 using System.Text.Json.Nodes;
 using Microsoft.SharePoint.Client;

@@ -20,7 +20,7 @@ public class FormDto
 
     public string? VerificationToken { get; set; }
 
-    public FormStatusEnum? Status { get; set; }
+    public FormStatusEnum Status { get; set; }
 
     public DateTimeOffset Created { get; set; }
 

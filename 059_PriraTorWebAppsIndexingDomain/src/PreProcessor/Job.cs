@@ -10,7 +10,10 @@ public enum JobResultStatus
     Skipped,
     Cancelled,
     // The PreProcessor aggregate's (058) name for a successful result.
-    Successful = Success
+    Successful = Success,
+    // The pre-processing coordinator's and job handlers' (056) names for the same results.
+    Succeeded = Success,
+    Failure = Failed
 }
 
 /// <summary>

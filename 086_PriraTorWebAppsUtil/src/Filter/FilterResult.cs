@@ -13,6 +13,9 @@ public sealed class FilterResult
 
     public string Value { get; }
 
+    // The stage executors' (056) name for the produced text.
+    public string Result => Value;
+
     public override string ToString() => Value ?? string.Empty;
 
     public static implicit operator string(FilterResult result) => result?.Value;

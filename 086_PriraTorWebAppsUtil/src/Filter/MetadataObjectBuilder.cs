@@ -14,6 +14,9 @@ public static class MetadataObjectBuilder
         return new FilterObjectData(name, getMetadataMembers(metadata));
     }
 
+    /// <summary>An object with no members, so its placeholders resolve to nothing.</summary>
+    public static IFilterData For(string name) => For(name, new MetadataCollection());
+
     public static IFilterData ForObject(string name, ObjectMetadataItem metadata)
     {
         return new FilterObjectData(name, getMetadataMembers(metadata));

@@ -13,14 +13,6 @@ internal class ClientAuthorisationAuthenticationHandler : IOAuthAuthenticationHa
     }
 
     /// <summary>
-    /// The service connector's form: the token of the service SDK's client authorisation.
-    /// </summary>
-    public ClientAuthorisationAuthenticationHandler(PriraTor.Connectors.Sdk.Service.Authorisation.ClientAuthorisation clientAuthorisation)
-        : this(new ClientAuthorisation { OAuth = new PriraTor.WebApps.Connectors.Sdk.Authorisation.OAuth2.OAuth2ClientAuthorisation { AccessToken = clientAuthorisation.OAuth?.AccessToken } })
-    {
-    }
-
-    /// <summary>
     /// Always false, because this handler has no way to get a new token.
     /// </summary>
     public bool CanBeInvalidated => false;

@@ -107,6 +107,9 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         SingleSelectList = SimpleList,
         // The QuabeVex Content Manager connector (221): a single looked-up value.
         Single = SimpleList,
+        // The Objective WebTalk Plus connector (156): fields it fills by a lookup.
+        SingleLineTextBox = BrowseDialog,
+        ReadOnlySingleLineTextBox = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

@@ -38,5 +38,7 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         None = Text,
         // The SharePoint Online connector (162).
         Text_Type = Text,
+        // The Objective WebTalk Plus connector (156).
+        StringValue = Text,
     }
 }

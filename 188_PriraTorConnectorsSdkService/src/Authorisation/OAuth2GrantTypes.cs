@@ -15,5 +15,8 @@ namespace PriraTor.Connectors.Sdk.Service.Authorisation
         ClientAuthorisation = 2,
         // The iManage Work desktop connector (224): the authorisation-code grant with a proof key.
         PKCE = AuthorizationCode,
+        // The Objective WebTalk Plus connector (156): the authorisation-code grant; the pass-through token the client obtains and hands on.
+        AuthenticationCode = AuthorizationCode,
+        Passthrough = ClientAuthorisation,
     }
 }

@@ -46,4 +46,7 @@ public enum ClientAuthenticationMethods
     // The SharePoint Online connector (162): the client signs its token request with its certificate (a JWT
     // assertion).
     CertificateBearerToken = PrivateKeyJwt,
+    // The Objective WebTalk Plus connector (156).
+    Post = ClientSecretPost,
+    BasicAuth = ClientSecretBasic,
 }

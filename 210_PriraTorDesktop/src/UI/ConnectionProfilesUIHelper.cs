@@ -52,7 +52,7 @@ public sealed class ConnectionProfilesUIHelper
     /// the profile it names) is target_id; and the choice that reference points at (None when it points at
     /// nothing listed).
     /// </summary>
-    public (IList<ConnectionProfileItem> Items, ConnectionProfileItem Selected) GetProfilesAndSelectionForTarget(
+    public ConnectionProfilesAndSelection GetProfilesAndSelectionForTarget(
         string target_id, ConnectionProfileReference reference)
     {
         var items = new List<ConnectionProfileItem> { ConnectionProfileItem.None, ConnectionProfileItem.Dynamic };
@@ -80,7 +80,7 @@ public sealed class ConnectionProfilesUIHelper
                 selected = items.Skip(2).FirstOrDefault(i => string.Equals(i.Name, reference.Name, StringComparison.CurrentCultureIgnoreCase)) ?? ConnectionProfileItem.None;
         }
 
-        return (items, selected);
+        return new ConnectionProfilesAndSelection(items, selected);
     }
 
     /// <summary>The reference saved for a choice; for Dynamic, the name typed beside it.</summary>
@@ -94,4 +94,17 @@ public sealed class ConnectionProfilesUIHelper
 
         return new ConnectionProfileReference { Uid = item.Uid, Name = item.Name };
     }
+}
+
+/// <summary>
+/// The connection-profile choices for a connector and the one a reference points at. The editors read the list as
+/// Items or Profiles and the choice as Selected, Selection or SelectedProfile; it also deconstructs as (items, selected).
+/// </summary>
+public sealed record ConnectionProfilesAndSelection(IList<ConnectionProfileItem> Items, ConnectionProfileItem Selected)
+{
+    public IList<ConnectionProfileItem> Profiles => Items;
+
+    public ConnectionProfileItem Selection => Selected;
+
+    public ConnectionProfileItem SelectedProfile => Selected;
 }

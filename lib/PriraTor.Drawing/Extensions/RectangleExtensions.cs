@@ -49,6 +49,20 @@ namespace PriraTor.Drawing.Extensions
         public static Rectangle Union(this Rectangle rectangle, Rectangle other) => Rectangle.Union(rectangle, other);
 
         /// <summary>
+        /// Moves the top edge by <paramref name="top_offset"/> (the bottom edge stays) and then the
+        /// bottom edge by <paramref name="height_offset"/>.
+        /// </summary>
+        public static Rectangle StretchVertically(this Rectangle rectangle, int top_offset, int height_offset) =>
+            new Rectangle(rectangle.X, rectangle.Y + top_offset, rectangle.Width, rectangle.Height - top_offset + height_offset);
+
+        /// <summary>
+        /// Moves the left edge by <paramref name="left_offset"/> (the right edge stays) and then the
+        /// right edge by <paramref name="width_offset"/>.
+        /// </summary>
+        public static Rectangle StretchHorizontally(this Rectangle rectangle, int left_offset, int width_offset) =>
+            new Rectangle(rectangle.X + left_offset, rectangle.Y, rectangle.Width - left_offset + width_offset, rectangle.Height);
+
+        /// <summary>
         /// The smallest rectangle holding all of them; empty when there are none.
         /// </summary>
         public static Rectangle Union(this System.Collections.Generic.IEnumerable<Rectangle> rectangles)

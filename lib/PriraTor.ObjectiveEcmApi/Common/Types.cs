@@ -3,8 +3,12 @@ using Newtonsoft.Json;
 
 namespace PriraTor.ObjectiveEcmApi.Common;
 
+/// <summary>A value for a catalogue's field, the field named.</summary>
 public partial class CatalogueFieldValue
 {
+    public string CatalogueId { get; set; }
+    public string FieldName { get; set; }
+    public string FieldValue { get; set; }
 }
 
 public partial class SearchCondition
@@ -35,5 +39,9 @@ public partial class SearchConditions
         _conditions.Add(condition);
         return this;
     }
+
+    /// <summary>The conditions as a metadata query: field operator "value", joined by and.</summary>
+    public string GetQueryString()
+        => string.Join(" and ", _conditions.Select(c => $"{c.Field} {c.Operator} \"{c.Value?.Replace("\"", "\\\"")}\""));
 }
 

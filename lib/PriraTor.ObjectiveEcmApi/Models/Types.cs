@@ -27,13 +27,15 @@ public partial class ExpressionConjunction : IExpression
     [JsonProperty("type")] public string Type => "conjunction";
     /// <summary>"and" or "or".</summary>
     public string Conjunction { get; set; }
-    public IExpression[] Expressions { get; set; }
+    public IList<IExpression> Expressions { get; set; }
 }
 
 public partial class Operator
 {
     public string Id { get; set; }
     public string Label { get; set; }
+    /// <summary>The field type definition the operator applies to.</summary>
+    public ObjectDefinition FieldType { get; set; }
 }
 
 public partial class SearchOptions
@@ -61,12 +63,12 @@ public partial class SearchOptions
 
 public partial class PageRange
 {
-    public int StartIndex { get; set; }
-    public int EndIndex { get; set; }
-    public int Count => EndIndex - StartIndex + 1;
+    public long StartIndex { get; set; }
+    public long EndIndex { get; set; }
+    public long Count => EndIndex - StartIndex + 1;
 
     /// <summary>The range of count items from start_index (EndIndex is inclusive).</summary>
-    public static PageRange FromCount(int start_index, int count) => new() { StartIndex = start_index, EndIndex = start_index + count - 1 };
+    public static PageRange FromCount(long start_index, long count) => new() { StartIndex = start_index, EndIndex = start_index + count - 1 };
 }
 
 public partial class ObjectDefinition

@@ -11,5 +11,9 @@ public enum DirectoryOutputFormat
     [EnumMember(Value = "all")] All,
     [EnumMember(Value = "selected")] Selected,
     [EnumMember(Value = "subject")] Subject,
-    [EnumMember(Value = "metadata")] Metadata
+    [EnumMember(Value = "metadata")] Metadata,
+    // The output file generator's (056) names for the same formats.
+    SelectionOnly = Selected,
+    SubjectOnly = Subject,
+    MetadataOnly = Metadata
 }

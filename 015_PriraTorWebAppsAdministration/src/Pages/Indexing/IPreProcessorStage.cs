@@ -14,5 +14,11 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
         bool Enabled { get; set; }
 
         string ShortName { get; set; }
+
+        // Read by 056's pre-processing coordinator for its job log and failure handling; stages
+        // without them have no name and stop on failure.
+        string Name => null;
+
+        bool SkipOnFailure => false;
     }
 }

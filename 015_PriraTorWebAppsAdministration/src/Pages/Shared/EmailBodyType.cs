@@ -8,8 +8,10 @@ namespace PriraTor.WebApps.Administration.Pages.Shared
 		// The default the legacy forms notifications (017) fall back to: the body set up in the
 		// email settings. A new value, as none of the above names it.
 		EmailSettings = 3,
-		// The forms e-mail output's and notifier's (051) names for set content and a template.
+		// The forms e-mail output's and notifier's (051) names for set content and a template, and
+		// the report e-mail's (080) name for set content.
 		Basic = EmailContent,
+		TextOrHtmlBody = EmailContent,
 		Html = EmailContent,
 		Template = EmailTemplate
 	}

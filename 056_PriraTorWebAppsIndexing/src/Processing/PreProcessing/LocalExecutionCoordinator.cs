@@ -17,6 +17,7 @@ using PriraTor.WebApps.Indexing.Domain.PreProcessor;
 using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Indexing.ReadModel.Dtos;
 using PriraTor.WebApps.Indexing.Services;
+using PriraTor.WebApps.Metadata;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;

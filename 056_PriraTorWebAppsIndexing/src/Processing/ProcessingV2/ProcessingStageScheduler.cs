@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
@@ -39,6 +40,7 @@ namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2
         private readonly ConfigurationService _configurationService;
         private readonly CancellationTokenSource _cts = new CancellationTokenSource();
         private readonly ILifetimeScope _lifetimeScope;
+        private readonly ConcurrentDictionary<(Guid, Guid, Guid), StageRequest> _waiting = new();
 
         public ProcessingStageScheduler(IMediator mediator, ILogger<ProcessingStageScheduler> logger,
             IJobLoggerFactory jobLoggerFactory, IActionLocator actionLocator, IRepository<IDomainEvent> repository,
@@ -68,7 +70,21 @@ namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2
             // The request is built synchronously on the caller's thread, so a missing processor,
             // item or page throws here rather than inside the worker. Post's return value is
             // ignored, and once the block has stopped accepting, the request is dropped.
-            _runBlock.Post(getRequest(processorId, actionId, stageId));
+            var request = getRequest(processorId, actionId, stageId);
+            _waiting[(processorId, actionId, stageId)] = request;
+            _runBlock.Post(request);
+
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Marks a stage that is scheduled but not yet started so that it is dropped; a stage already
+        /// running is stopped only by Shutdown's shared token.
+        /// </summary>
+        public Task Cancel(Guid processorId, Guid actionId, Guid stageId)
+        {
+            if (_waiting.TryRemove((processorId, actionId, stageId), out var request))
+                request.Cancel();
 
             return Task.CompletedTask;
         }
@@ -115,6 +131,13 @@ namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2
 
         private async Task runRequest(StageRequest request, CancellationToken ct)
         {
+            _waiting.TryRemove((request.ProcessorId, request.ActionId, request.StageId), out _);
+            if (request.CancellationRequested)
+            {
+                _logger.LogInformation("Stage {stageId} of processor {processorId} was cancelled before it started", request.StageId, request.ProcessorId);
+                return;
+            }
+
             Guid jobId;
             try
             {
@@ -369,8 +392,8 @@ namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2
             public string PageId { get; set; }
             public Guid QueueId { get; set; }
             /// <summary>
-            /// Nothing in the scheduler reads this flag, because cancellation is driven only by the
-            /// shared token.
+            /// Set by the scheduler's Cancel while the request waits; a set request is dropped before
+            /// its stage starts.
             /// </summary>
             public bool CancellationRequested { get; private set; }
 

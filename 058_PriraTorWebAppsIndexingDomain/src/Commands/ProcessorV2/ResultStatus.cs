@@ -10,6 +10,12 @@ namespace PriraTor.WebApps.Indexing.Domain.Commands.ProcessorV2
         Skip = 2,
         Index = 3,
         External = 4,
-        Cancelled = 5
+        Cancelled = 5,
+        // The processing stage scheduler's (056) name for a failed result.
+        Failed = Fail,
+        // The API endpoint stage's (056) names for a finished stage, and for one whose item then
+        // waits to be indexed.
+        Complete = Success,
+        CompleteAwaitingIndex = Index
     }
 }

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 
 namespace PriraTor.WebApps.Web.Bootstrap.Features
 {
+    using Server = PriraTor.WebApps.SMTP.Infrastructure.SmtpServer.Server;
     public class SmtpBootstrap : IBootstrapComponent
     {
         private readonly MessageRespository _repository;

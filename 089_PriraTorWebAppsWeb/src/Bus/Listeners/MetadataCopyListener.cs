@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using PriraTor.WebApps.Indexing.Domain.Item.Events;
 using PriraTor.WebApps.Indexing.Metadata;
 using PriraTor.WebApps.Search;

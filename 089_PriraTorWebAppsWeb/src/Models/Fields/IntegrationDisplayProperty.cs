@@ -1,6 +1,7 @@
 using PriraTor.IntegrationServices.Client;
 using Newtonsoft.Json.Converters;
 using System.Text.Json.Serialization;
+using PropertyTypes = PriraTor.IntegrationServices.Client.NodePropertyType;
 
 namespace PriraTor.WebApps.Web.Models.Fields
 {

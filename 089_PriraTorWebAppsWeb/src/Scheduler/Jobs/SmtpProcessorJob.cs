@@ -6,6 +6,7 @@ using Quartz;
 
 namespace PriraTor.WebApps.Web.Scheduler.Jobs;
 
+using Server = PriraTor.WebApps.SMTP.Infrastructure.SmtpServer.Server;
 [DisallowConcurrentExecution]
 class SmtpProcessorJob : IJob
 {

@@ -157,8 +157,8 @@ namespace Interop.TRIMSDK
             [In, MarshalAs(UnmanagedType.BStr)] string WithFirstInitialOf = "",
             [In, MarshalAs(UnmanagedType.BStr)] string WithSecondInitialOf = "",
             [In, MarshalAs(UnmanagedType.BStr)] string WithThirdInitialOf = "",
-            [In] DateTime WithDateOfBirthFrom = default,
-            [In] DateTime WithDateOfBirthTo = default);
+            [In, Optional, DateTimeConstant(599264352000000000L)] DateTime WithDateOfBirthFrom,
+            [In, Optional, DateTimeConstant(599264352000000000L)] DateTime WithDateOfBirthTo);
         [DispId(2005)]
         void SelectAndLogin([In, MarshalAs(UnmanagedType.BStr)] string WithLoginNameOf);
         [DispId(2006)]

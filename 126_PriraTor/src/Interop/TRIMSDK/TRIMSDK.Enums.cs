@@ -637,8 +637,6 @@ namespace Interop.TRIMSDK {
         
         lcUnknown = 0,
         
-        lcUnspecified = lcUnknown,
-        
         lcOrganization = 1,
         
         lcGroup = 2,

@@ -78,5 +78,9 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         AllTypes = Optional,
         YesWithoutDefault = UserMandatory,
         AtUploadAndValidate = UserMandatory,
+        // The Objective WebTalk Plus connector (156): a value the user must give (Mandatory, NotBlank); a value with a default the user may change.
+        Mandatory = UserMandatory,
+        NotBlank = UserMandatory,
+        TextValue = Optional,
     }
 }

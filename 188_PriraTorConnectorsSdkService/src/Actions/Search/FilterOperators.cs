@@ -28,5 +28,9 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Search
 
         // The QuabeVex Content Manager connector (221).
         Is = Equals,
+        // The Objective WebTalk Plus connector (156).
+        Begins = StartsWith,
+        Ends = EndsWith,
+        IsExact = Equals,
     }
 }

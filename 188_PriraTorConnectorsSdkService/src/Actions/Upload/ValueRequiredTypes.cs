@@ -52,5 +52,8 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         None = Optional,
         RequireNotEmpty = UserMandatory,
         RequireNotNull = UserMandatory,
+        // The Objective WebTalk Plus connector (156).
+        Mandatory = UserMandatory,
+        NotMandatory = Optional,
     }
 }

@@ -22,6 +22,12 @@ namespace PriraTor.Desktop.UI.WinForms
 
 		protected readonly ILogger _logger;
 
+		/// <summary>The window the form was last shown over by ShowOIDialog; set before the setup runs.</summary>
+		protected IWin32Window? _owner;
+
+		/// <summary>How the last ShowOIDialog ended; Cancel until the form has been shown and closed.</summary>
+		protected DialogResult _dialogResult = DialogResult.Cancel;
+
 		/// <summary>For the designer.</summary>
 		public FenveTia()
 		{
@@ -41,13 +47,15 @@ namespace PriraTor.Desktop.UI.WinForms
 		/// </summary>
 		public DialogResult ShowOIDialog(IWin32Window owner, Func<bool>? setup_form = null, Action? after_close = null)
 		{
+			_owner = owner;
+			_dialogResult = DialogResult.Cancel;
 			if (setup_form != null && !setup_form())
 			{
 				return DialogResult.Cancel;
 			}
-			var result = ShowDialog(owner);
+			_dialogResult = ShowDialog(owner);
 			after_close?.Invoke();
-			return result;
+			return _dialogResult;
 		}
 
 		/// <summary>Stops the form from redrawing until ResumeDrawing.</summary>

@@ -1,12 +1,9 @@
 namespace PriraTor.ObjectiveEcmApi.API.Exceptions;
 
-/// <summary>An error status from the server, with its message.</summary>
-public class ObjectiveServerException : Exception
+/// <summary>An error status from the server, with the server's message.</summary>
+public class ObjectiveServerException : ApiException
 {
-    public ObjectiveServerException(System.Net.HttpStatusCode status_code, string message) : base(message)
+    public ObjectiveServerException(System.Net.HttpStatusCode status_code, string message) : base(status_code, message)
     {
-        StatusCode = status_code;
     }
-
-    public System.Net.HttpStatusCode StatusCode { get; }
 }

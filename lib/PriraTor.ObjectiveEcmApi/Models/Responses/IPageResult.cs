@@ -5,12 +5,14 @@ public interface IPageResult<out T>
 {
     T Content { get; }
     PageRange Range { get; }
+    bool HasMoreItems { get; }
 }
 
 public class PageResult<T> : IPageResult<T>
 {
     public T Content { get; set; }
     public PageRange Range { get; set; }
+    public bool HasMoreItems { get; set; }
 }
 
 /// <summary>A page of a listing as the server sends it: the items and the total count.</summary>

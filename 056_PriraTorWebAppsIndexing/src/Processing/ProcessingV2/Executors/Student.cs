@@ -16,30 +16,24 @@ namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2.Executors
     using Domain.Commands.ProcessorV2;
     using FileManagement;
     using Indexing.Services;
-    using Metadata;
-    using Metadata.Values;
+    using PriraTor.WebApps.Metadata;
+    using PriraTor.WebApps.Metadata.Values;
     using Microsoft.Extensions.Logging;
     using Bundle;
     using Encryption;
-    using FileManagement.Attachments;
     using Indexing.Domain;
-    using Extensions.Bundle;
-    using FileManagement.Attachments.Overlay;
     using Administration.Infrastructure.Filters;
     using ReadModel;
     using ReadModel.Dtos;
-    using Writers;
     using Administration.Infrastructure.Models.Connections;
     using Indexing.Processing.Processing;
-    using Metadata.Serialization.Json;
+    using PriraTor.WebApps.Metadata.Serialization.Json;
     using System.IO;
     using PriraTor.WebApps.Serialization.Readers;
-    using Util.Http;
     using Util.Filter;
     using Util.Filter.Data;
     using Util.Filter.Runtime;
     using Microsoft.EntityFrameworkCore;
-    using Util.Queries;
     using ApiEndpointProcessorStage = Administration.Pages.Indexing.Processing.ApiEndpointProcessorStage;
 
     public static class ActionMetadataExtension

@@ -15,7 +15,7 @@ public class GenerateModel
     public PageModel Page { get; set; }
     public SessionModel Session { get; set; }
     public Guid? ShareLinkId { get; set; }
-    public PriraTor.WebApps.Forms.Models.RejectionModel Rejection { get; set; }
+    public RejectionModel? Rejection { get; set; }
     public PaymentModel Payment { get; set; }
     public bool TokenValid { get; set; } = true;
     public bool RequireToken { get; set; }

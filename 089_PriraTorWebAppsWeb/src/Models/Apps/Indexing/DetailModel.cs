@@ -5,6 +5,7 @@ using PriraTor.WebApps.Web.Models.Shared.Fields;
 using PriraTor.WebApps.Web.Models.Shared.Fields.Vue;
 using PriraTor.WebApps.Web.Models.Apps.Indexing;
 
+using PriraTor.WebApps.App.Indexing.API.Models.Processing;
 namespace PriraTor.WebApps.Web.Models.Apps.Indexing
 {
     public class DetailModel

@@ -1,5 +1,6 @@
 using System;
 using PriraTor.WebApps.Indexing.ReadModel;
+using PriraTor.WebApps.Indexing.ReadModel.Enums;
 
 namespace PriraTor.WebApps.Web.Models.Apps.Indexing
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 
+using PriraTor.WebApps.App.Indexing.API.Models.Processing;
 namespace PriraTor.WebApps.Web.Models.Apps.Indexing
 {
     public class PreProcessingSummaryResponse

@@ -1,3 +1,5 @@
+using PriraTor.WebApps.App.Indexing.API.Models.Processing;
+
 namespace PriraTor.WebApps.Web.Models.Apps.Indexing
 {
     public class ProcessingSummaryResponse

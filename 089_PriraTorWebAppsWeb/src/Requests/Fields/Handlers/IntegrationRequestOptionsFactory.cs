@@ -22,6 +22,7 @@ using Util;
 using Util.Filter;
 using Util.Filter.Runtime;
 using Util.Query;
+using IProfile = PriraTor.WebApps.Account.IProfile;
 
 /// <summary>
 /// Constructs an <see cref="IntegrationRequestOptions"/>, that contains getting a resolved <see cref="FilterHelper" />, settings, ect from

@@ -18,6 +18,7 @@ using Microsoft.Extensions.Primitives;
 using Models.Fields.LookupGrid;
 using Seedwork.API.ErrorHandling;
 using Seedwork.API.Utilities;
+using LookupGridDataQueryRequest = PriraTor.WebApps.Web.Requests.Fields.LookupGridDataQueryRequest;
 
 public sealed class LookupGridDataQueryRequestHandler :
         IRequestHandler<LookupGridDataQueryRequest, LookupGridDataQueryResult>

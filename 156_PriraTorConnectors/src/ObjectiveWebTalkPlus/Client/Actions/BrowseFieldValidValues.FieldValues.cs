@@ -1,5 +1,5 @@
 using PriraTor.Connectors.Sdk.Client.Actions;
-using PriraTor.Connectors.Sdk.Core;
+using PriraTor.Connectors.Sdk.Client;
 
 namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Client.Actions
 {

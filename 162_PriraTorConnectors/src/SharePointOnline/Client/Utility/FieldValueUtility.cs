@@ -1,8 +1,10 @@
 namespace PriraTor.Connectors.SharePointOnline.Client.Utility;
 
 /// <summary>
-/// The service and desktop connectors' name for the upload field-key helper, which the part holds as
-/// PriraTor.Connectors.SharePointOnline.Actions.Upload.FieldValueUtility.
+/// The upload field-key helper under the name the service connector and the upload model (Client/Model) use. The
+/// part holds it in the desktop connector's file (Client/Connector.cs, left out of the build with the desktop
+/// generation) and as PriraTor.Connectors.SharePointOnline.Actions.Upload.FieldValueUtility, which this hands on to;
+/// drop this file when Client/Connector.cs is built.
 /// </summary>
 internal static class FieldValueUtility
 {

@@ -27,6 +27,7 @@ using PriraTor.Placeholders;
 using PriraTor.Primitives.Constants;
 using PriraTor.Primitives.Extensions;
 using Microsoft.Extensions.Logging;
+using Orientation = Drarivan.PrintProSdk.Orientation;
 
 namespace PriraTor.Desktop.Barcodes.UI.WinForms
 {

@@ -17,6 +17,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
 
 namespace PriraTor.Desktop.Barcodes.UI.WinForms
 {

@@ -25,6 +25,7 @@ using Element = Drarivan.NotateXpressSdk.Element;
 using Layer = Drarivan.NotateXpressSdk.Layer;
 using LoadOptions = Drarivan.ImagXpressSdk.LoadOptions;
 using MenuType = Drarivan.NotateXpressSdk.MenuType;
+using SaveOptions = Drarivan.ImagXpressSdk.SaveOptions;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms
 {

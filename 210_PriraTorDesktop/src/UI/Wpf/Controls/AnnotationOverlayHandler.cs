@@ -16,6 +16,11 @@ using PriraTor.Desktop.UI.Wpf.MainViewer;
 using PriraTor.Images.Drarivan;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using LoggerFactory = PriraTor.Core.Logging.LoggerFactory;
+using SaveOptions = Drarivan.NotateXpressSdk.SaveOptions;
+using LoadOptions = Drarivan.NotateXpressSdk.LoadOptions;
+using LineTool = PriraTor.Desktop.UI.Wpf.AnnotationTools.LineTool;
+using RectangleTool = PriraTor.Desktop.UI.Wpf.AnnotationTools.RectangleTool;
+using TextTool = PriraTor.Desktop.UI.Wpf.AnnotationTools.TextTool;
 
 namespace PriraTor.Desktop.UI.Wpf.Controls;
 

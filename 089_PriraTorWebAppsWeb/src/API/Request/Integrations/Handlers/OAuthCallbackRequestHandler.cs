@@ -16,6 +16,7 @@ using IntegrationAuthentication = PriraTor.WebApps.Integrations.Authentication;
 
 namespace PriraTor.WebApps.Web.API.Request.Integrations.Handlers;
 
+using Session = PriraTor.WebApps.Session;
 public class OAuthCallbackRequestHandler : IRequestHandler<OAuthCallbackRequest>
 {
     private readonly IHttpContextAccessor _accessor;

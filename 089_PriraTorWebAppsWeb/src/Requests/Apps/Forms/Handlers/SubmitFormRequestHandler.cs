@@ -38,6 +38,7 @@ using Serilog;
 
 namespace PriraTor.WebApps.Web.Requests.Apps.Forms.Handlers;
 
+using ISessionService = PriraTor.WebApps.Forms.Sessions.ISessionService;
 public class SubmitFormRequestHandler : IRequestHandler<SubmitFormRequest, SubmitResultModel>
 {
     private readonly IMediator _mediator;

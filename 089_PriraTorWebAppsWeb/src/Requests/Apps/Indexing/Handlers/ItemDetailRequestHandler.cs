@@ -40,6 +40,7 @@ using PriraTor.WebApps.Web.Models.Apps.Indexing.FrontEnds;
 using PriraTor.WebApps.Web.Models.Apps.Indexing.Visibility;
 using PriraTor.WebApps.Web.Models.Shared.Fields;
 using PriraTor.WebApps.Web.Models.Shared.Fields.Vue;
+using PageModel = PriraTor.WebApps.App.Indexing.API.Models.Processing.PageModel;
 using MediatR;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;

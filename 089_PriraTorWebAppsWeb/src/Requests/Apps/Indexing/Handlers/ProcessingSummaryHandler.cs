@@ -14,6 +14,7 @@ using PriraTor.WebApps.Indexing;
 using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Util;
 using PriraTor.WebApps.Web.Models.Apps.Indexing;
+using PageModel = PriraTor.WebApps.App.Indexing.API.Models.Processing.PageModel;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 

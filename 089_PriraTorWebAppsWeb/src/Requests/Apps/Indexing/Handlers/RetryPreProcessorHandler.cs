@@ -8,6 +8,7 @@ using PriraTor.WebApps.Authorization.Contracts.Pages.Indexing;
 using PriraTor.WebApps.Indexing.Domain.Commands.PreProcessor;
 using PriraTor.WebApps.Indexing.ReadModel;
 using MediatR;
+using RetryPreProcessor = PriraTor.WebApps.App.Indexing.API.Requests.Processing.RetryPreProcessorRequest;
 using Microsoft.EntityFrameworkCore;
 
 namespace PriraTor.WebApps.Web.Requests.Apps.Indexing.Handlers

@@ -12,8 +12,7 @@ public enum LogicalOperators {
 
 public enum RecordTypeFilters {
   DocumentTypes,
-  ContainerTypes,
-  RecordTypes
+  ContainerTypes
 }
 
 public enum RelationshipType {

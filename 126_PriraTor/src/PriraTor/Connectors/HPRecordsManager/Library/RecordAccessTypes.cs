@@ -1,4 +1,4 @@
-using Interop.TRIMSDK;
+using Interop = Interop.TRIMSDK;
 
 namespace PriraTor.Connectors.HPRecordsManager.Library
 {
@@ -18,32 +18,32 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
         /// <summary>
         /// Matching ignores case, so "viewrecord" and "ViewRecord" both give dxViewRecord.
         /// </summary>
-        public static dxRecordAccess Parse (string input_value)
+        public static Interop.dxRecordAccess Parse (string input_value)
         {
             // Null input skips ToUpperInvariant through ?., matches no case and falls to the
             // default throw, so null is reported as an unsupported type.
             switch (input_value?.ToUpperInvariant())
             {
                 case AddContents:
-                        return dxRecordAccess.dxAddContents;
+                        return Interop.dxRecordAccess.dxAddContents;
 
                 case ViewDocument:
-                    return dxRecordAccess.dxViewDocument;
+                    return Interop.dxRecordAccess.dxViewDocument;
 
                 case ViewRecord:
-                    return dxRecordAccess.dxViewRecord;
+                    return Interop.dxRecordAccess.dxViewRecord;
 
                 case UpdateDocument:
-                    return dxRecordAccess.dxUpdateDocument;
+                    return Interop.dxRecordAccess.dxUpdateDocument;
 
                 case UpdateMetadata:
-                    return dxRecordAccess.dxUpdateMetadata;
+                    return Interop.dxRecordAccess.dxUpdateMetadata;
 
                 case ModifyAccess:
-                    return dxRecordAccess.dxModifyAccess;
+                    return Interop.dxRecordAccess.dxModifyAccess;
 
                 case DeleteRecord:
-                    return dxRecordAccess.dxDeleteRecord;
+                    return Interop.dxRecordAccess.dxDeleteRecord;
 
                 // Any name outside the seven constants throws ArgumentException quoting the input;
                 // adding a new access type needs both a constant and a case here.

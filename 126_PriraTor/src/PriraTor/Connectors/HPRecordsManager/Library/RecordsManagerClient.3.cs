@@ -623,7 +623,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
                         }
                     }
                 }
-                if (location.LocType == lcLocationType.lcUnspecified)
+                if (location.Type == lcLocationType.lcUnspecified)
                 {
                     Logger.LogWarning("Location Type was not found in fields");
                 }

@@ -1,5 +1,5 @@
 using System;
-using Interop.TRIMSDK;
+using Interop = Interop.TRIMSDK;
 
 namespace PriraTor.Connectors.HPRecordsManager.Library
 {
@@ -13,7 +13,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
 		/// Returns null for a null schedule, so callers must check the result before reading Name
 		/// or Uri.
 		/// </summary>
-		internal static ScheduleInfo FromSchedule(ISchedule schedule)
+		internal static ScheduleInfo FromSchedule(Interop.ISchedule schedule)
 		{
 			if (schedule == null)
 				return null;

@@ -1,5 +1,5 @@
 using System;
-using Interop.TRIMSDK;
+using Interop = Interop.TRIMSDK;
 
 namespace PriraTor.Connectors.HPRecordsManager.Library
 {
@@ -12,7 +12,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
 		/// <summary>
 		/// A null caveat maps to null rather than throwing; callers must handle that.
 		/// </summary>
-		internal static SecurityCaveatInfo FromSecurityCaveat(ISecurityCaveat security_caveat)
+		internal static SecurityCaveatInfo FromSecurityCaveat(Interop.ISecurityCaveat security_caveat)
 		{
 			if (security_caveat == null)
 				return null;

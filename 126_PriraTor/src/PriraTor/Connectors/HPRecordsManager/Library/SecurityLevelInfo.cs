@@ -1,5 +1,5 @@
 using System;
-using Interop.TRIMSDK;
+using Interop = Interop.TRIMSDK;
 
 namespace PriraTor.Connectors.HPRecordsManager.Library
 {
@@ -12,7 +12,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
 		/// <summary>
 		/// Null in gives null out, so callers must check the result before use.
 		/// </summary>
-		internal static SecurityLevelInfo FromSecurityLevel(ISecurityLevel security_level)
+		internal static SecurityLevelInfo FromSecurityLevel(Interop.ISecurityLevel security_level)
 		{
 			if (security_level == null)
 				return null;

@@ -1,5 +1,5 @@
 using System;
-using Interop.TRIMSDK;
+using Interop = Interop.TRIMSDK;
 
 namespace PriraTor.Connectors.HPRecordsManager.Library
 {
@@ -15,7 +15,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
         /// <summary>
         /// A null template yields null; the Uri is narrowed to int and overflow throws.
         /// </summary>
-        internal static WorkflowTemplateInfo FromWorkflowTemplate(IWorkflowTemplate template)
+        internal static WorkflowTemplateInfo FromWorkflowTemplate(Interop.IWorkflowTemplate template)
 		{
 			if (template == null)
 				return null;

@@ -173,6 +173,9 @@ namespace PriraTor.Connectors.Sdk.Core
         DocumentCustom = Custom,
         // The SharePoint Online connector (162): the URL of the uploaded document or folder.
         Href = DocumentUri,
+        // The Objective WebTalk Plus connector (156): the document's object id.
+        ObjectId = DocumentId,
+        GUID = DocumentId,
     }
 
     /// <summary>

@@ -3,6 +3,7 @@ using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Web.Models.Apps.Indexing;
 using IPage = PriraTor.WebApps.Administration.Pages.IPage;
 
+using PriraTor.WebApps.App.Indexing.API.Models.Processing;
 namespace PriraTor.WebApps.Web.Areas.Apps.Indexing.Converters.Main.Indexing;
 
 internal class PageModelConverter : ITypeConverter<IIndexingPage, PageModel>

@@ -3,6 +3,7 @@ using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Indexing.ReadModel.Dtos;
 using PriraTor.WebApps.Web.Models.Apps.Indexing;
 
+using PriraTor.WebApps.App.Indexing.API.Models.Processing;
 namespace PriraTor.WebApps.Web.Areas.Apps.Indexing.Converters.Main.Indexing;
 
 internal class QueueModelConverter : ITypeConverter<QueueDto, QueueModel>

@@ -2,6 +2,7 @@ using AutoMapper;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Web.Models.Apps.Indexing;
 
+using PriraTor.WebApps.App.Indexing.API.Models;
 namespace PriraTor.WebApps.Web.Areas.Apps.Indexing.Converters.Main.Indexing;
 
 internal class QueueTypeModelConverter : ITypeConverter<IQueueType, QueueTypeModel>

@@ -2,6 +2,8 @@ using AutoMapper;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Web.Models.Apps.Indexing;
 
+using PriraTor.WebApps.App.Indexing.API.Models;
+using PriraTor.WebApps.App.Indexing.API.Models.Processing;
 namespace PriraTor.WebApps.Web.Areas.Apps.Indexing.Converters.Main.Indexing;
 
 internal class QueueTypeToQueueModelConverter : ITypeConverter<IQueueType, QueueModel>

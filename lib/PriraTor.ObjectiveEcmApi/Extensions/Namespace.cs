@@ -1,1 +1,0 @@
-namespace PriraTor.ObjectiveEcmApi.Extensions { internal static class NamespaceMarker { } }
