@@ -37,7 +37,6 @@ namespace PriraTor.WebApps.Web.Health { }
 namespace PriraTor.WebApps.Web.Helpers.Encryption { }
 namespace PriraTor.WebApps.Web.ModelView.Forms { }
 namespace PriraTor.WebApps.Web.Models.Accounts { }
-namespace PriraTor.WebApps.Web.Models.Apps.Indexing.FrontEnds { }
 namespace PriraTor.WebApps.Web.Models.Apps.Indexing.Visibility { }
 namespace PriraTor.WebApps.Web.Models.Apps.NewsAndUpdates { }
 namespace PriraTor.WebApps.Web.Models.Infrastructure { }

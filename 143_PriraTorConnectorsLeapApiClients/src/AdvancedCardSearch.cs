@@ -17,6 +17,7 @@ namespace PriraTor.Connectors.Leap.ApiClients.Models
         /// Gets or Sets TermOption
         /// </summary>
         [DataMember(Name = "TermOption", EmitDefaultValue = false)]
+        [JsonConverter(typeof(AliasedEnumConverter))]
         public TermOptionEnum? TermOption { get; set; }
         /// <summary>
         /// Defines TermOption
@@ -34,8 +35,8 @@ namespace PriraTor.Connectors.Leap.ApiClients.Models
             /// </summary>
             [EnumMember(Value = "ExactMatch")]
             ExactMatch = 2,
-            // The name the Leap connector (146) sends for a wildcard match.
-            [EnumMember(Value = "AllowWildcard")]
+            // The name the Leap connector (146) sends for a wildcard match; on the wire it is AllowWildcard's (see
+            // AliasedEnumConverter).
             Contains = AllowWildcard,
         }
 

@@ -29,9 +29,8 @@ public  class MatterSearchTerm {
     /// </summary>
     [EnumMember(Value = "ExactMatch")]
     ExactMatch = 2,
-    // The names the Leap connector (146) sends: a wildcard match (Contains), an exact one (Exact, Equals). They
-    // carry no EnumMember of their own (a repeated EnumMember name makes StringEnumConverter throw); on the wire
-    // they are the members they stand for.
+    // The names the Leap connector (146) sends: a wildcard match (Contains), an exact one (Exact, Equals). On the
+    // wire they are the members they stand for (see AliasedEnumConverter).
     Contains = AllowWildcard,
     Exact = ExactMatch,
     Equals = ExactMatch  }
@@ -39,6 +38,7 @@ public  class MatterSearchTerm {
   /// Gets or Sets TermOption
   /// </summary>
   [DataMember(Name="termOption", EmitDefaultValue=false)]
+  [JsonConverter(typeof(AliasedEnumConverter))]
   public TermOptionEnum? TermOption { get; set; }
 
   /// <summary>
@@ -137,13 +137,14 @@ public  class MatterSearchTerm {
     /// </summary>
     [EnumMember(Value = "state")]
     State = 17,
-    // The name the Leap connector's (146) client side gives the firm term (it sends the session's firm id); no
-    // EnumMember of its own, so on the wire it is FirmId's "firmid".
+    // The name the Leap connector's (146) client side gives the firm term (it sends the session's firm id); on the
+    // wire it is FirmId's "firmid" (see AliasedEnumConverter).
     Firm_Name = FirmId  }
   /// <summary>
   /// Gets or Sets TermName
   /// </summary>
   [DataMember(Name="termName", EmitDefaultValue=false)]
+  [JsonConverter(typeof(AliasedEnumConverter))]
   public TermNameEnum TermName { get; set; }
 
   /// <summary>

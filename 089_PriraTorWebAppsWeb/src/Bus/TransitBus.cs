@@ -2,6 +2,7 @@ using PriraTor.WebApps.Common.Domain;
 using PriraTor.WebApps.Common.Infrastructure.Bus;
 using MassTransit;
 using Microsoft.Extensions.Logging;
+using IUnitOfWork = PriraTor.WebApps.Common.Domain.IUnitOfWork;
 
 namespace PriraTor.WebApps.Web.Bus;
 

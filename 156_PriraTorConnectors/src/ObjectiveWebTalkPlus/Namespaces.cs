@@ -3,7 +3,6 @@ namespace PriraTor.Connectors.ObjectiveWebTalkPlus.UI.Browse { internal static c
 namespace PriraTor.Connectors.ObjectiveWebTalkPlus.UI.Resources { internal static class NamespaceMarker { } }
 namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Objective { internal static class NamespaceMarker { } }
 namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Import.Search { internal static class NamespaceMarker { } }
-namespace PriraTor.Connectors.ObjectiveCommon { internal static class NamespaceMarker { } }
 // Using lines of the shared copies (the XML helpers are built in lib/PriraTor.Xml, whose namespace the project imports).
 namespace PriraTor.Connectors.Shared.Core.Xml { internal static class NamespaceMarker156 { } }
 namespace PriraTor.Connectors.Sdk.Client.Extensions { internal static class NamespaceMarker156 { } }

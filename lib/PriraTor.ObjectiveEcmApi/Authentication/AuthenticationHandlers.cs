@@ -84,10 +84,10 @@ public class QueryOAuthEndpoints : IDisposable
         _serverUrl = server_url;
     }
 
-    public async Task<OAuthEndpoints> Query()
+    public async Task<OAuthEndpoints> Query(CancellationToken cancellation_token = default)
     {
         var url = new Uri(EcmHttpClient.WithSlash(_serverUrl), ".well-known/openid-configuration");
-        var json = await _client.GetStringAsync(url).ConfigureAwait(false);
+        var json = await _client.GetStringAsync(url, cancellation_token).ConfigureAwait(false);
         var document = Newtonsoft.Json.Linq.JObject.Parse(json);
 
         return new OAuthEndpoints

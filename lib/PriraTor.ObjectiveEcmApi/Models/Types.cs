@@ -30,6 +30,13 @@ public partial class ExpressionConjunction : IExpression
     public IList<IExpression> Expressions { get; set; }
 }
 
+/// <summary>An expression in brackets, so that its and/or binds as one term.</summary>
+public partial class ExpressionGroup : IExpression
+{
+    [JsonProperty("type")] public string Type => "group";
+    public IExpression Expression { get; set; }
+}
+
 public partial class Operator
 {
     public string Id { get; set; }

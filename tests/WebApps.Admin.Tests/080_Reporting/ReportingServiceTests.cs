@@ -22,6 +22,9 @@ using PriraTor.WebApps.Administration.Storage;
 using PriraTor.WebApps.Administration.Storage.Dto.Reports;
 using PriraTor.WebApps.Encryption;
 using PriraTor.WebApps.FileManagement;
+using PriraTor.WebApps.Forms.EF;
+using PriraTor.WebApps.Forms.EF.Model;
+using PriraTor.WebApps.Forms.EF.Sqlite;
 using PriraTor.WebApps.FileManagement.Infrastructure.EF;
 using PriraTor.WebApps.IndexingPermissions;
 using PriraTor.WebApps.Indexing.ReadModel;
@@ -75,6 +78,7 @@ public sealed class ReportingServiceTests : IAsyncLifetime
             .AddSingleton(_settings)
             .AddSingleton<IPageManagementService>(new LegacyPageManagementService(_settings.Cached))
             .AddDbContext<IndexingReadContext, IndexingSqliteReadContext>(o => o.UseSqlite(read))
+            .AddDbContext<FormsReadContext, FormsSqliteReadContext>(o => o.UseSqlite($"Data Source={Path.Combine(_root, "forms.db3")}"))
             .AddScoped(_ => new FileStorageContext(files))
             .AddSingleton<IFileStore>(fileStore)
             .AddScoped<IFileStorageRepository, FileStorageRepository>()
@@ -83,7 +87,10 @@ public sealed class ReportingServiceTests : IAsyncLifetime
             .AddMediatR(c => c.RegisterServicesFromAssembly(typeof(GenerateIndexingReportRequest).Assembly))
             .BuildServiceProvider();
         using (var scope = _services.CreateScope())
+        {
             await scope.ServiceProvider.GetRequiredService<IndexingReadContext>().Database.EnsureCreatedAsync();
+            await scope.ServiceProvider.GetRequiredService<FormsReadContext>().Database.EnsureCreatedAsync();
+        }
 
         var smtp = new SmtpService(_settings, new LegacyEncryptionHelper(_fileSystem, Path.Combine(_root, "key")), new SmtpLoggingService(_storageContext));
         _reporting = new ReportingService(_storageContext, _services.GetRequiredService<IMediator>(), NullLogger<ReportingService>.Instance,
@@ -140,6 +147,35 @@ public sealed class ReportingServiceTests : IAsyncLifetime
         Assert.Contains("invoice-17.pdf", texts);
         Assert.Contains("Accounts", texts);
         Assert.DoesNotContain("ItemId", texts);
+    }
+
+    [Fact]
+    public async Task A_forms_report_lists_the_forms_in_its_statuses()
+    {
+        var config = new FormsReportConfiguration
+        {
+            Id = Guid.NewGuid(), Name = "Approved forms", Enabled = true, PageIds = [], FormStatuses = [(int)FormStatusEnum.Approved]
+        };
+        _settings.Cached.ReportConfigurations.Add(config);
+        using (var scope = _services.CreateScope())
+        {
+            var forms = scope.ServiceProvider.GetRequiredService<FormsReadContext>();
+            forms.Forms.AddRange(
+                new FormDto { Id = Guid.NewGuid(), Token = "A1", PageId = "leave", Status = FormStatusEnum.Approved, Created = DateTimeOffset.Now, Modified = DateTimeOffset.Now },
+                new FormDto { Id = Guid.NewGuid(), Token = "S1", PageId = "leave", Status = FormStatusEnum.Saved, Created = DateTimeOffset.Now, Modified = DateTimeOffset.Now });
+            await forms.SaveChangesAsync();
+        }
+        _storageContext.Add(new StoredReportDto { ReportConfigurationId = config.Id, Name = config.Name });
+        await _storageContext.SaveChangesAsync();
+
+        await _reporting.RunReports();
+
+        var report = await _storageContext.Reports.SingleAsync();
+        Assert.Equal(1, report.RowCount);
+        Assert.Contains("\"A1\"", report.ReportData);
+        Assert.Contains("Approved", report.ReportData);
+        Assert.DoesNotContain("\"S1\"", report.ReportData);
+        Assert.Empty(_smtp.Received);
     }
 
     [Fact]

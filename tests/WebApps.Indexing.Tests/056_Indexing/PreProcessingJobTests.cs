@@ -34,7 +34,7 @@ public class PreProcessingJobTests : IDisposable
         var first = new PreProcessingStage { Name = "Note", Processor = new AddNotePreProcessorStage() };
         var disabled = new PreProcessingStage { Name = "Off", Enabled = false, Processor = new AddNotePreProcessorStage() };
         var third = new PreProcessingStage { Name = "Last", Processor = new AddNotePreProcessorStage() };
-        var page = new RIAPage { Id = "idx", Name = "Indexing" };
+        var page = new RIAPage { Id = "idx", Name = "Indexing", Actions = Array.Empty<PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomAction>() };
         page.PreProcessing.Stages.AddRange(new[] { first, disabled, third });
         var settings = new SettingsModel();
         settings.AppPages.Add(page);

@@ -16,5 +16,5 @@ public interface IDocumentImportHandler
     /// <param name="document_info">The <see cref="ResponseEDocument"/> associated with the downloaded document</param>
     /// <param name="progress">A progress flag</param>
     /// <param name="cancellation_token">Required for cancelling the import operation</param>
-    Task ExecuteAsync (ResponseEDocument document_info, IProgress<int> progress, CancellationToken cancellation_token);
+    Task ExecuteAsync (ResponseEDocument document_info, IProgress<int> progress, CancellationToken cancellation_token = default);
 }

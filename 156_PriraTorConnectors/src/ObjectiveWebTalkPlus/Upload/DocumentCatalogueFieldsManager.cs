@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PriraTor.Connectors.ObjectiveCommon;
 using PriraTor.ObjectiveEcmApi.Models.Requests;
 using PriraTor.ObjectiveEcmApi.Models.Responses;
 using Microsoft.Extensions.Logging;
@@ -63,7 +62,7 @@ namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Upload
     public async Task<IList<RequestCatalogue>> BuildCatalogueUpdatesFromCustomFields(
       IReadOnlyList<IReadOnlyCustomField> custom_fields,
       CatalogueFieldResolver field_resolver,
-      bool allow_blank_catalogue_name,
+      bool supply_existing_values,
       ICatalogueFieldValueFormatter value_formatter)
     {
       var update_catalogues = new Dictionary<string, RequestCatalogue>();
@@ -73,7 +72,7 @@ namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Upload
         {
           _logger.LogInformation(custom_field.Name + " = '" + custom_field.Value + "'");
           var (catalogue_name, field_name) = ParseFieldName(custom_field.Name,
-            allow_blank_catalogue_name);
+            supply_existing_values);
           var field_reference = await field_resolver.FindByName(catalogue_name,
             field_name).ConfigureAwait(false);
           // Lookup is keyed by the resolved id, not by the name, so two names that resolve to the

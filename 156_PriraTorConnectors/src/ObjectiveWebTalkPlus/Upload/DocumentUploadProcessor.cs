@@ -291,7 +291,7 @@ internal class DocumentUploadProcessor
         }
     }
 
-    public async Task<UploadResult> RunWorkflow(PriraTor.Connectors.ObjectiveWebTalkPlus.Common.CreateWorkflowSlipOptions create_slip_options, string document_id, CancellationToken cancellation_token)
+    public async Task<UploadResult> RunWorkflow(PriraTor.Connectors.ObjectiveWebTalkPlus.Common.CreateWorkflowSlipOptions create_slip_options, string document_id, CancellationToken cancellation_token = default)
     {
         try
         {

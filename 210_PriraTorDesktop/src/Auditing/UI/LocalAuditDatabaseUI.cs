@@ -11,6 +11,7 @@ using PriraTor.Desktop.Logging;
 using PriraTor.IO;
 using Microsoft.Extensions.Logging;
 using AppContext = PriraTor.Core.Common.AppContext;
+using Password_Dialog = PriraTor.Desktop.UI.WinForms.Password_Dialog;
 
 namespace PriraTor.Desktop.Auditing.UI
 {

@@ -10,6 +10,11 @@ namespace PriraTor.Desktop.Settings.UI
 {
   internal class SettingsItemNameUIUtil
   {
+    /// <summary>As the full form; a name that differs from an existing one only in case counts as taken.</summary>
+    internal static bool PromptForNewName(string prompt, string title, string already_exists_message,
+      string old_name, ref string new_name, IEnumerable<string> existing_names)
+      => PromptForNewName(prompt, title, already_exists_message, old_name, ref new_name, existing_names, false);
+
     /// <summary>
     /// Loops until the user cancels or enters a non-empty name that is not in existing_names after
     /// invalid characters are stripped. Returns false only on cancel; new_name then holds whatever

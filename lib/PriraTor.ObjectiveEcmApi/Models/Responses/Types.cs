@@ -67,7 +67,7 @@ public partial class ResponsePhysicalObject : ResponseHierarchyObject { }
 public partial class ResponsePhysicalDocument : ResponseHierarchyObject { }
 public partial class ResponsePhysicalContainer : ResponseHierarchyObject { }
 public partial class ResponseGroup : ResponseCatalogueableObject { }
-public partial class ResponseUser : ResponseGroup
+public partial class ResponseUser : ResponseCatalogueableObject
 {
     public ResponseRef HomeFolder { get; set; }
 }
@@ -135,6 +135,10 @@ public partial class ResponseCatalogueValue : ResponseRef
 {
     public ResponseRef Catalogue { get; set; }
     public List<ResponseFieldValue> FieldValues { get; set; } = new();
+
+    /// <summary>The value of the field with this name (ignoring case), or null.</summary>
+    public ResponseFieldValue FindFieldValueByName(string field_name)
+        => FieldValues?.FirstOrDefault(f => string.Equals(f.Field?.Name, field_name, StringComparison.CurrentCultureIgnoreCase));
 }
 
 public partial class ResponseFieldValue
@@ -157,6 +161,7 @@ public partial class ResponseSecurityDetails : ResponseRef
 public partial class ResponsePrivilege : ResponseRef
 {
     public bool CanCreate { get; set; }
+    public bool CanSee { get; set; }
 }
 
 public partial class PageItemsOfResponseKeyword : ResponseList<ResponseKeyword> { }

@@ -19,11 +19,11 @@ internal class CachedWorkgroupRepository : IWorkgroupRepository
     /// The key includes both query and limit, so the same query with a different limit is searched
     /// again rather than served from cache.
     /// </summary>
-    public async Task<IReadOnlyList<Workgroup>> Search(string metadata_query, int max_results)
+    public async Task<IReadOnlyList<Workgroup>> Search(string metadata_query, int maximum_rows)
     {
         return await _cache.GetOrCreateResultSet(
-            $"Search_{metadata_query}_{max_results}",
-            () => _repository.Search(metadata_query, max_results)
+            $"Search_{metadata_query}_{maximum_rows}",
+            () => _repository.Search(metadata_query, maximum_rows)
         ).ConfigureAwait(false);
     }
 

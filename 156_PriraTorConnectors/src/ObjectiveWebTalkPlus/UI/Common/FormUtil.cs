@@ -34,19 +34,19 @@ public static class FormUtil
 	/// UseWaitCursor covers the control and its children; Cursor.Current lasts only until messages
 	/// are next processed, so both are reset.
 	/// </summary>
-	public static void SetDefaultCursor(Control parent)
+	public static void SetDefaultCursor(this Control parent)
 	{
 		parent.UseWaitCursor = false;
 		Cursor.Current = Cursors.Default;
 	}
 
-	public static void SetWaitCursor(Control parent)
+	public static void SetWaitCursor(this Control parent)
 	{
 		parent.UseWaitCursor = true;
 		Cursor.Current = Cursors.WaitCursor;
 	}
 
-	public static void FillComboBox(ComboBox target_combobox, string[] values_array)
+	public static void FillComboBox(this ComboBox target_combobox, string[] values_array)
 	{
 		FillComboBox(target_combobox, values_array, true, false);
 	}
@@ -84,7 +84,7 @@ public static class FormUtil
 	/// With empty default_text this writes text_value into an editable box; otherwise it selects
 	/// item 0.
 	/// </summary>
-	public static bool SafeComboBoxTextSelect(ComboBox target_combobox, string text_value, string default_text)
+	public static bool SafeComboBoxTextSelect(this ComboBox target_combobox, string text_value, string default_text)
 	{
 		return SafeComboBoxTextSelect(target_combobox, text_value, default_text, 0);
 	}
@@ -131,6 +131,11 @@ public static class FormUtil
 		target_combobox.SelectedIndex = index;
 
 		return match_found;
+	}
+
+	public static void FillListView(this ListView target_listview, ref string[] values_array, bool clear_items = true)
+	{
+		FillListView(target_listview, ref values_array, clear_items, false);
 	}
 
 	public static void FillListView(ListView target_listview, ref string[] values_array, bool clear_existing, bool allow_blank_values)

@@ -37,8 +37,8 @@ internal class TreeViewContainerThenDocumentNodeSorter : IComparer
         }
         
         // The object type is derived from the node Name, used as an object id.
-        ObjectTypeEnum type_x = Common.ObjectiveHelper.GetObjectTypeFromObjectId(x?.Name);
-        ObjectTypeEnum type_y = Common.ObjectiveHelper.GetObjectTypeFromObjectId(y?.Name);
+        ObjectTypeEnum type_x = ObjectiveWebTalkPlus.Common.ObjectiveHelper.GetObjectTypeFromObjectId(x?.Name);
+        ObjectTypeEnum type_y = ObjectiveWebTalkPlus.Common.ObjectiveHelper.GetObjectTypeFromObjectId(y?.Name);
 
         if (IsFolderOrFile(type_x) && IsFolderOrFile(type_y))
         {

@@ -10,6 +10,7 @@ using FieldValidation = PriraTor.Core.Kfis.FieldValidation;
 using KfiManager = PriraTor.Core.Kfis.Managers.KfiManager;
 using LoggingNotification = PriraTor.Desktop.Logging.LoggingNotification;
 using WinFormsConnectorUIContextFactory = PriraTor.Desktop.Integrations.Connectors.WinFormsConnectorUIContextFactory;
+using DiscoveryUIServices = PriraTor.Desktop.Discovery.UI.DiscoveryUIServices;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms;
 

@@ -32,6 +32,8 @@ public class DataGridViewBrowseCell : DataGridViewTextBoxCell
 
     public override bool KeyEntersEditMode(KeyEventArgs e) => !AllowBrowsingOnly && base.KeyEntersEditMode(e);
 
+    public override Type EditType => typeof(DataGridViewBrowseEditingControl);
+
     public override void InitializeEditingControl(int rowIndex, object? initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
     {
         base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
@@ -93,6 +95,27 @@ public class DataGridViewBrowseCell : DataGridViewTextBoxCell
         {
             Value = value;
         }
+    }
+}
+
+/// <summary>
+/// The text box a browse cell is edited in; F4 (or Alt+Down) browses from the keyboard as the button does.
+/// </summary>
+public class DataGridViewBrowseEditingControl : DataGridViewTextBoxEditingControl
+{
+    public override bool EditingControlWantsInputKey(Keys keyData, bool dataGridViewWantsInputKey)
+        => keyData == Keys.F4 || keyData == (Keys.Alt | Keys.Down) || base.EditingControlWantsInputKey(keyData, dataGridViewWantsInputKey);
+
+    protected override void OnKeyDown(KeyEventArgs e)
+    {
+        if ((e.KeyCode == Keys.F4 || (e.Alt && e.KeyCode == Keys.Down)) && EditingControlDataGridView?.CurrentCell is DataGridViewBrowseCell cell)
+        {
+            e.Handled = true;
+            cell.Browse();
+            Text = cell.Value?.ToString() ?? string.Empty;
+            return;
+        }
+        base.OnKeyDown(e);
     }
 }
 

@@ -18,6 +18,7 @@ using MediatR;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json;
 using IntegrationAuthentication = PriraTor.WebApps.Integrations.Authentication;
+using OAuth2GrantTypes = PriraTor.WebApps.Integrations.Authentication.OAuth.OAuth2GrantTypes;
 using ISession = PriraTor.WebApps.Session.ISession;
 using PriraTor.WebApps.Integrations.Authentication.OAuth;
 

@@ -15,6 +15,10 @@ using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Util;
 using PriraTor.WebApps.Web.Models.Apps.Indexing;
 using PageModel = PriraTor.WebApps.App.Indexing.API.Models.Processing.PageModel;
+using PriraTor.WebApps.Web.Areas.Apps.Indexing.Converters.Main.Indexing;
+using PriraTor.WebApps.Indexing.ReadModel.Dtos;
+using QueueModel = PriraTor.WebApps.App.Indexing.API.Models.Processing.QueueModel;
+using GroupModel = PriraTor.WebApps.App.Indexing.API.Models.Processing.GroupModel;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 

@@ -34,13 +34,13 @@ internal sealed class SavedSearchCriteriaRow
     /// <summary>
     ///     Create a default instance.
     /// </summary>
-    /// <param name="enabled">
+    /// <param name="isFirst">
     ///     <see langword="true" /> to enable; otherwise, <see langword="false" /> to disable.
     /// </param>
-    public static SavedSearchCriteriaRow CreateDefault(bool enabled) =>
+    public static SavedSearchCriteriaRow CreateDefault(bool isFirst) =>
         new()
         {
-            Enabled = enabled,
+            Enabled = isFirst,
             Conjunction = "and",
             Field = "name",
             Operator = "begins",

@@ -14,7 +14,7 @@ using Microsoft.Extensions.Logging;
 
 namespace PriraTor.Connectors.ObjectiveWebTalkPlus.UI.Wpf.SearchObjects;
 
-internal sealed class SearchObjectsPresenter :
+internal sealed partial class SearchObjectsPresenter :
     PresenterWindow<SearchObjectsViewModel, SearchObjectsView>
 {
     private readonly SearchObjectsDialogOptions _options;

@@ -22,6 +22,8 @@ using PriraTor.Windows.Native;
 using Microsoft.Extensions.Logging;
 using UserControl = System.Windows.Controls.UserControl;
 using RenderProfile_Form = PriraTor.Desktop.Dialogs.RenderProfile_Form;
+using JobTypeImportViewModel = PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.JobEditorImportViewModel;
+using JobTypeIntegrationViewModel = PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.JobEditorIntegrationViewModel;
 
 namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor
 {

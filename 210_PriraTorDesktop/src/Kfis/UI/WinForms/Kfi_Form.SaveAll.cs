@@ -1,0 +1,11 @@
+namespace PriraTor.Desktop.Kfis.UI.WinForms
+{
+    internal partial class Kfi_Form
+    {
+        /// <summary>
+        /// Saves the grid's pending edits into the KFI being edited without committing them to the settings, as the
+        /// field grid's commands do before they change fields.
+        /// </summary>
+        private bool SaveAll(bool ignore_warnings = false) => SaveAll(ignore_warnings, false);
+    }
+}
