@@ -21,6 +21,7 @@ public partial class EcmHttpClient : IDisposable
     internal static readonly JsonSerializerSettings JsonSettings = new()
     {
         NullValueHandling = NullValueHandling.Ignore,
+        ContractResolver = new Newtonsoft.Json.Serialization.CamelCasePropertyNamesContractResolver(),
         TypeNameHandling = TypeNameHandling.None
     };
 
@@ -162,7 +163,7 @@ public class AdvancedSearchClient
             var page = options.WithRange(start, page_size);
             var result = await PostAsync(page, cancellation_token).ConfigureAwait(false);
             var more = result?.Hits != null && result.Hits.Count == page.Size && start + page_size < result.HitCount
-                       && !(options.MaxResults is { } max && start + page_size >= max);
+                       && !(options.MaxResults is > 0 and var max && start + page_size >= max);
             yield return new PageResult<ResponseAdvancedSearch> { Content = result, Range = PageRange.FromCount(start, result?.Hits?.Count ?? 0), HasMoreItems = more };
 
             if (!more)

@@ -252,11 +252,13 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Permissions
 namespace PriraTor.WebApps.Administration.Infrastructure.Models.Reporting
 {
     /// <summary>
-    /// Settings of the report service: reports older than RemoveReportAfterXDays are removed (none when unset).
+    /// Settings of the report service: reports older than RemoveReportAfterXDays are removed (none when unset);
+    /// the web app's report job (089) runs again ReportServiceInterval seconds after each run (30 when unset).
     /// </summary>
     public class ReportServiceConfiguration
     {
         public int? RemoveReportAfterXDays { get; set; }
+        public int? ReportServiceInterval { get; set; }
     }
 
     /// <summary>

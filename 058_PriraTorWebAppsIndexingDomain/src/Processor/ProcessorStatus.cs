@@ -15,6 +15,10 @@ namespace PriraTor.WebApps.Indexing.Domain.Processor
         Configuring = Pending,
         Created = Pending,
         Started = Running,
-        Successful = Completed
+        Successful = Completed,
+        // The SQL Server read-model projector's (056) names: a new processor is Received, a
+        // finished one Success.
+        Received = Pending,
+        Success = Completed
     }
 }

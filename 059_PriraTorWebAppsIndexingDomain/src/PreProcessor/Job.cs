@@ -13,7 +13,9 @@ public enum JobResultStatus
     Successful = Success,
     // The pre-processing coordinator's and job handlers' (056) names for the same results.
     Succeeded = Success,
-    Failure = Failed
+    Failure = Failed,
+    // The cancel-running-stage handler's (056) name for a running job that is stopped.
+    QuitInstance = Cancelled
 }
 
 /// <summary>

@@ -20,6 +20,8 @@ public enum StageStatus
     Successful = Completed,
     Error = Failed,
     Fault = Failed,
+    // The SQL Server read-model projector's (056) name for a started stage.
+    Processing = Running,
 }
 public class ProcessorStageResult
 {

@@ -21,5 +21,9 @@ public enum StageStatus
     // of this version sets.
     Error = Failed,
     FatalError = 6,
-    FailedToComplete = 7
+    FailedToComplete = 7,
+    // The SQL Server read-model projectors' (056) names: a stage added or queued is Received, a
+    // finished one Success.
+    Received = Queued,
+    Success = Successful
 }

@@ -12,4 +12,9 @@ public enum Status
     // The V2 process manager calls a processor in progress Queued; it never sets it, so it reads the
     // default, Running.
     Queued = Running,
+    // The SQL Server read-model projectors' (056) names: a started processor is Received or
+    // Pending, a failed one Fail.
+    Received = Running,
+    Pending = Running,
+    Fail = Failed,
 }

@@ -117,7 +117,9 @@ namespace PriraTor.Desktop.Jobs
     Cancel,
     Keep,
     Release,
-    Delete
+    Delete,
+    // Name the job's batch handling uses: no choice was made (the user aborted); a state of its own.
+    None
   }
 
   /// <summary>

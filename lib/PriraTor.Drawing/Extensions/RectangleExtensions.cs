@@ -55,6 +55,10 @@ namespace PriraTor.Drawing.Extensions
         public static Rectangle StretchVertically(this Rectangle rectangle, int top_offset, int height_offset) =>
             new Rectangle(rectangle.X, rectangle.Y + top_offset, rectangle.Width, rectangle.Height - top_offset + height_offset);
 
+        /// <summary>A copy of the rectangle moved by the offsets; the rectangle itself is left as it is.</summary>
+        public static Rectangle OffsetAsNew(this Rectangle rectangle, int x_offset, int y_offset) =>
+            new Rectangle(rectangle.X + x_offset, rectangle.Y + y_offset, rectangle.Width, rectangle.Height);
+
         /// <summary>
         /// Moves the left edge by <paramref name="left_offset"/> (the right edge stays) and then the
         /// right edge by <paramref name="width_offset"/>.

@@ -63,7 +63,7 @@ public partial class SearchOptions
     {
         var copy = (SearchOptions) MemberwiseClone();
         copy.Start = start;
-        copy.Size = MaxResults is { } max ? Math.Min(size, Math.Max(0, max - start)) : size;
+        copy.Size = MaxResults is > 0 and var max ? Math.Min(size, Math.Max(0, max - start)) : size;
         return copy;
     }
 }

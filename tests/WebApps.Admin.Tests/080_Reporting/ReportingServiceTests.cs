@@ -73,12 +73,13 @@ public sealed class ReportingServiceTests : IAsyncLifetime
         using (var context = new FileStorageContext(files))
             await context.Database.EnsureCreatedAsync();
         var read = $"Data Source={Path.Combine(_root, "read.db3")}";
+        var forms = $"Data Source={Path.Combine(_root, "forms.db3")}";
         var fileStore = new FileStore(Path.Combine(_root, "files"), _fileSystem);
         _services = new ServiceCollection()
             .AddSingleton(_settings)
             .AddSingleton<IPageManagementService>(new LegacyPageManagementService(_settings.Cached))
-            .AddDbContext<IndexingReadContext, IndexingSqliteReadContext>(o => o.UseSqlite(read))
-            .AddDbContext<FormsReadContext, FormsSqliteReadContext>(o => o.UseSqlite($"Data Source={Path.Combine(_root, "forms.db3")}"))
+            .AddScoped<IndexingReadContext>(_ => new IndexingSqliteReadContext(new DbContextOptionsBuilder().UseSqlite(read).Options))
+            .AddScoped<FormsReadContext>(_ => new FormsSqliteReadContext(new DbContextOptionsBuilder().UseSqlite(forms).Options))
             .AddScoped(_ => new FileStorageContext(files))
             .AddSingleton<IFileStore>(fileStore)
             .AddScoped<IFileStorageRepository, FileStorageRepository>()

@@ -19,6 +19,7 @@ using ProcessorStatus = PriraTor.WebApps.Indexing.Domain.Processor.ProcessorStat
 using QueueStatus = PriraTor.WebApps.Indexing.ReadModel.Enums.QueueStatus;
 using StageStatus = PriraTor.WebApps.Indexing.ReadModel.PreProcessing.StageStatus;
 using Status = PriraTor.WebApps.Indexing.ReadModel.PreProcessing.Status;
+using JobStatus = PriraTor.WebApps.Indexing.ReadModel.Enums.JobStatus;
 
 namespace PriraTor.WebApps.Indexing.ReadModel.SqlSchema;
 
@@ -1334,6 +1335,16 @@ ELSE
                 Timestamp = DateTimeOffset.UtcNow,
                 CurrentId = currentId
             }, txn);
+
+    /// <summary>
+    /// Removes items that have reached Indexed; their claims, files and processors go with them by
+    /// the tables' cascades. SQL Server reuses freed space itself, so vacuum asks for nothing more.
+    /// </summary>
+    public async Task Clean(bool vacuum = false)
+    {
+        await using var conn = await createConnection();
+        await conn.ExecuteAsync("DELETE FROM [IndexingRead].[Items] WHERE Status = @Indexed", new { Indexed = ReadModel.Enums.Status.Indexed });
+    }
 
     /// <summary>
     /// Returns an open connection. The caller owns it and disposes it.

@@ -18,6 +18,9 @@ using Serilog;
 
 namespace PriraTor.WebApps.Indexing.ReadModel.SqlServer;
 
+// The metadata library's namespace, which 056's own PriraTor.WebApps.Indexing.Metadata would hide.
+using Metadata = PriraTor.WebApps.Metadata;
+
 /// <summary>
 /// Applies domain events to the SQL Server read model in one transaction per batch, and stores the
 /// id of the last applied event in LastEvent.
@@ -1055,6 +1058,16 @@ ELSE
             }, transaction: txn);
     }
 
+
+    /// <summary>
+    /// Removes items that have reached Indexed; their claims, files and processors go with them by
+    /// the tables' cascades. SQL Server reuses freed space itself, so vacuum asks for nothing more.
+    /// </summary>
+    public async Task Clean(bool vacuum = false)
+    {
+        await using var conn = await createConnection();
+        await conn.ExecuteAsync("DELETE FROM Items WHERE Status = @Indexed", new { Indexed = ReadModel.Enums.Status.Indexed });
+    }
 
     /// <summary>
     /// Opens a new connection on every call. The caller owns it and must dispose it.

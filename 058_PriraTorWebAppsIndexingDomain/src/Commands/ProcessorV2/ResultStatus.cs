@@ -16,6 +16,10 @@ namespace PriraTor.WebApps.Indexing.Domain.Commands.ProcessorV2
         // The API endpoint stage's (056) names for a finished stage, and for one whose item then
         // waits to be indexed.
         Complete = Success,
-        CompleteAwaitingIndex = Index
+        CompleteAwaitingIndex = Index,
+        // The stage-result handler's (056) names: a finished stage, and one that ends the processor
+        // with its item sent for indexing.
+        Succeeded = Success,
+        QuitInstance = Index
     }
 }

@@ -18,7 +18,12 @@ namespace PriraTor.Desktop.Jobs.Output
     /// <summary>
     /// Output as a Multipage TIFF file
     /// </summary>
-    MultiPageTiff
+    MultiPageTiff,
+
+    // Names the output targets use: the original file alone is the member above; an original file whose type
+    // differs from the configured type is a state of its own.
+    OriginalFileOnly = OriginalImportedFile,
+    OriginalFileInconsistentType = 3
   }
 
   /// <summary>

@@ -1,5 +1,5 @@
 // Written for the build (lib/PriraTor.Windows): stops and restarts a control's painting around bulk changes
-// (the KFI forms' recognition panels, the image tags grid).
+// (the KFI forms' recognition panels, the image tags grid, image views and editors: control.SuspendDrawing()).
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -10,7 +10,7 @@ public static class ControlUtil
     private const int WM_SETREDRAW = 0x000B;
 
     /// <summary>Stops the control (and its children) from repainting until <see cref="ResumeDrawing"/>.</summary>
-    public static void SuspendDrawing(Control control)
+    public static void SuspendDrawing(this Control control)
     {
         if (control.IsHandleCreated)
         {
@@ -19,7 +19,7 @@ public static class ControlUtil
     }
 
     /// <summary>Lets the control repaint again and repaints it now.</summary>
-    public static void ResumeDrawing(Control control)
+    public static void ResumeDrawing(this Control control)
     {
         if (control.IsHandleCreated)
         {

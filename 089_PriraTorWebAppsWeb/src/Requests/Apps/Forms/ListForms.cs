@@ -6,4 +6,10 @@ namespace PriraTor.WebApps.Web.Requests.Apps.Forms;
 
 public class ListForms : IRequest<ListModel>
 {
+    public ListForms(IPrincipal user)
+    {
+        User = user;
+    }
+
+    public IPrincipal User { get; }
 }

@@ -11,6 +11,7 @@ using KfiManager = PriraTor.Core.Kfis.Managers.KfiManager;
 using LoggingNotification = PriraTor.Desktop.Logging.LoggingNotification;
 using WinFormsConnectorUIContextFactory = PriraTor.Desktop.Integrations.Connectors.WinFormsConnectorUIContextFactory;
 using DiscoveryUIServices = PriraTor.Desktop.Discovery.UI.DiscoveryUIServices;
+using PriraTor.Desktop.Jobs;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms;
 

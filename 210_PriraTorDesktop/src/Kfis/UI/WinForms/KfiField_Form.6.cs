@@ -27,6 +27,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
     using Drarivan.NotateXpressSdk;
     using Microsoft.Extensions.Logging;
     using File = System.IO.File;
+    using MovementDirection = PriraTor.Configuration.Models.ZoneMovementDirections;
 
     internal partial class KfiField_Form : FenveTia
     {

@@ -186,6 +186,9 @@ public class VueHelper
                 case GridField gridField:
                 fieldModel = new VueGridFieldModel(gridField);
                 break;
+            case LookupGridField lookupGridField:
+                fieldModel = new VueLookupGridFieldModel(lookupGridField);
+                break;
 
             // we don't support the rest
             default:

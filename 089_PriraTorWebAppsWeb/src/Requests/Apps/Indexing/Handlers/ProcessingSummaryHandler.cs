@@ -19,6 +19,7 @@ using PriraTor.WebApps.Web.Areas.Apps.Indexing.Converters.Main.Indexing;
 using PriraTor.WebApps.Indexing.ReadModel.Dtos;
 using QueueModel = PriraTor.WebApps.App.Indexing.API.Models.Processing.QueueModel;
 using GroupModel = PriraTor.WebApps.App.Indexing.API.Models.Processing.GroupModel;
+using GroupMemberModel = PriraTor.WebApps.App.Indexing.API.Models.Processing.GroupMemberModel;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 

@@ -22,6 +22,8 @@ internal class GridOutputColumnViewModel
     public required bool                UseReplaceRegexes { get; set; }
     public required string              ReplaceRegexes { get; set; }
     public required GridCellFormatViewModel FormatType { get; set; }
+    /// <summary>The custom regex a value must match when the format type is a regex; empty otherwise.</summary>
+    public string                       FormatRegex { get; set; } = string.Empty;
     public required ColumnValidationTypes   TotalValidationType { get; set; }
     public required string              TotalValidationText { get; set; }
     public required string              TotalValidationQuery { get; set; }

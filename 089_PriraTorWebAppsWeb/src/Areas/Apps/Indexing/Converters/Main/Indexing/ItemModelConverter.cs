@@ -2,7 +2,6 @@ using AutoMapper;
 using PriraTor.WebApps.Indexing.ReadModel.Dtos;
 using PriraTor.WebApps.Web.Models.Apps.Indexing;
 
-using PriraTor.WebApps.App.Indexing.API.Models;
 namespace PriraTor.WebApps.Web.Areas.Apps.Indexing.Converters.Main.Indexing;
 
 internal class ItemModelConverter : ITypeConverter<ItemDto, ItemModel>
