@@ -130,7 +130,7 @@ public partial class EcmHttpClient : IDisposable
                          ?? new ResponseList<T>();
 
             var more = result.Content.Count == page_size && (page + 1) * page_size < result.TotalElements;
-            yield return new PageResult<IList<T>> { Content = result.Content, Range = PageRange.FromCount(page * page_size, result.Content.Count), HasMoreItems = more };
+            yield return new PageResult<IList<T>> { Content = result.Content, HasMoreItems = more };
 
             if (!more)
             {
@@ -164,7 +164,7 @@ public class AdvancedSearchClient
             var result = await PostAsync(page, cancellation_token).ConfigureAwait(false);
             var more = result?.Hits != null && result.Hits.Count == page.Size && start + page_size < result.HitCount
                        && !(options.MaxResults is > 0 and var max && start + page_size >= max);
-            yield return new PageResult<ResponseAdvancedSearch> { Content = result, Range = PageRange.FromCount(start, result?.Hits?.Count ?? 0), HasMoreItems = more };
+            yield return new PageResult<ResponseAdvancedSearch> { Content = result, HasMoreItems = more };
 
             if (!more)
             {

@@ -98,6 +98,11 @@ namespace Aspose.Pdf
             ToBytes();
         }
 
+        public void Repair()
+        {
+            Repair(new Optimization.OptimizationOptions());
+        }
+
         public void OptimizeResources()
         {
             OptimizeResources(new Optimization.OptimizationOptions());

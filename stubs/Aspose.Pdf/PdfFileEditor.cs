@@ -1,4 +1,5 @@
-// Stand-in for Aspose.PDF's file editor facade (paid, not served for use here): joining whole PDF files.
+// Stand-in for Aspose.PDF's file editor facade (paid, not served for use here): joining whole PDF files and
+// splitting one at a page.
 // The work is handed on to PDFsharp, which imports every page of each source into one new document.
 using System.IO;
 using PdfSharp.Pdf;
@@ -23,6 +24,31 @@ namespace Aspose.Pdf.Facades
                         foreach (var page in source.Pages)
                             target.AddPage(page);
                     }
+                }
+
+                target.Save(outputStream, false);
+            }
+
+            return true;
+        }
+
+        /// <summary>Writes the source's pages from location (1-based) to the last to the output.</summary>
+        public bool SplitToEnd(Stream inputStream, int location, Stream outputStream) =>
+            copyPages(inputStream, outputStream, index => index + 1 >= location);
+
+        /// <summary>Writes the source's pages from the first to location (1-based) to the output.</summary>
+        public bool SplitFromFirst(Stream inputStream, int location, Stream outputStream) =>
+            copyPages(inputStream, outputStream, index => index + 1 <= location);
+
+        private static bool copyPages(Stream inputStream, Stream outputStream, System.Func<int, bool> keep)
+        {
+            using (var source = PdfReader.Open(inputStream, PdfDocumentOpenMode.Import))
+            using (var target = new PdfDocument())
+            {
+                for (var i = 0; i < source.PageCount; i++)
+                {
+                    if (keep(i))
+                        target.AddPage(source.Pages[i]);
                 }
 
                 target.Save(outputStream, false);

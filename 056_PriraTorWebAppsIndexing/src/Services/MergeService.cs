@@ -8,6 +8,7 @@ using PriraTor.WebApps.FileManagement;
 using PriraTor.WebApps.Indexing.Domain.Commands.Item;
 using PriraTor.WebApps.Indexing.Domain.Contracts.Commands;
 using PriraTor.WebApps.Indexing.ReadModel;
+using PriraTor.WebApps.Metadata;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 using MimeTypeMap.List;

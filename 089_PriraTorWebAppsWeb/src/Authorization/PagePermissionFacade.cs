@@ -22,6 +22,7 @@ using PriraTor.WebApps.Authorization.PermissionService;
 using System.Linq;
 using System.Security.Principal;
 
+using MonitoringResource = PriraTor.WebApps.Authorization.Contracts.Pages.Monitoring.MonitoringResource;
 namespace PriraTor.WebApps.Web.Authorization
 {
     public class PagePermissionFacade

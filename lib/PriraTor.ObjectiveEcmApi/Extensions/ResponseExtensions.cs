@@ -11,6 +11,4 @@ public static class ResponseExtensions
 
     /// <summary>True for containers (folders and files).</summary>
     public static bool IsFolder(this ResponseRef @object) => @object is ResponseFolder or ResponseFile;
-
-    public static string GetName(this ResponseFieldDefinition field) => field?.Name;
 }

@@ -17,6 +17,11 @@ public class CreateItemCommand: IRequest<Guid>
         Size = size;
     }
 
+    /// <summary>The queue scanner's (056) form: an item for a stored file, with no name or size given.</summary>
+    public CreateItemCommand(string userId, Guid queueId, Guid fileId) : this(userId, queueId, fileId, null, 0)
+    {
+    }
+
     public string UserId { get; }
     public Guid QueueId { get; }
     public Guid FileId { get; }

@@ -1,3 +1,4 @@
+using NodaTime.Extensions;
 using PriraTor.WebApps.Search;
 using Microsoft.Extensions.Logging;
 using Quartz;

@@ -1,3 +1,4 @@
+using NodaTime.Extensions;
 using PriraTor.WebApps.Administration.Storage;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;

@@ -7,9 +7,6 @@ namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Client
     {
         // The SDK's connection test names no tuple elements; the connector's own method names them.
         Task<(bool, string)> IConnectionTestFeature.TestConnection(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
-            => TestConnectionNamed(context, connection_settings, cancellation_token);
-
-        private async Task<(bool, string)> TestConnectionNamed(IContext context, ISettings connection_settings, CancellationToken cancellation_token)
-            => await TestConnection(context, connection_settings, cancellation_token).ConfigureAwait(false);
+            => TestConnection(context, connection_settings, cancellation_token);
     }
 }

@@ -4,14 +4,12 @@ namespace PriraTor.ObjectiveEcmApi.Models.Responses;
 public interface IPageResult<out T>
 {
     T Content { get; }
-    PageRange Range { get; }
     bool HasMoreItems { get; }
 }
 
 public class PageResult<T> : IPageResult<T>
 {
     public T Content { get; set; }
-    public PageRange Range { get; set; }
     public bool HasMoreItems { get; set; }
 }
 

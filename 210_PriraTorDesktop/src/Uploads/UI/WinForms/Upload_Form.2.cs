@@ -42,6 +42,7 @@ using PriraTor.Uploads.UploadActions;
 using PriraTor.Xml;
 using PropertyGrid = System.Windows.Forms.PropertyGrid;
 using TreeView = System.Windows.Forms.TreeView;
+using UploadFieldSorted = PriraTor.Uploads.UploadFieldRow;
 
 namespace PriraTor.Desktop.Uploads.UI.WinForms
 {

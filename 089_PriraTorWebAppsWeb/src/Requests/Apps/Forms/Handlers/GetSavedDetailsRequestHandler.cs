@@ -17,6 +17,7 @@ using Polly;
 
 namespace PriraTor.WebApps.Web.Requests.Apps.Forms.Handlers;
 
+using GetSaveMessageRequest = PriraTor.WebApps.App.Forms.API.CustomFormMessages.Models.GetSaveMessageRequest;
 /// <summary>
 /// Builds the view model for a saved, partly filled form: resume token, share-link header and
 /// footer, stylesheet URL, save message and contact email.

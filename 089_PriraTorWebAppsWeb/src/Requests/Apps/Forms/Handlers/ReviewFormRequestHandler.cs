@@ -29,6 +29,7 @@ using PriraTor.WebApps.Web.Models.Shared.Fields.Vue;
 
 namespace PriraTor.WebApps.Web.Requests.Apps.Forms.Handlers;
 
+using ISubmission = PriraTor.WebApps.Forms.Submissions.Queries.ISubmission;
 public class ReviewFormRequestHandler : IRequestHandler<ReviewFormRequest, ReviewFormResponse>
 {
   private readonly IPermissionsService _authz;

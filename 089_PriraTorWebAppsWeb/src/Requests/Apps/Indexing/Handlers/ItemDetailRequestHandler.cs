@@ -48,10 +48,12 @@ using ItemModel = PriraTor.WebApps.Web.Models.Apps.Indexing.ItemModel;
 using GroupMemberModel = PriraTor.WebApps.App.Indexing.API.Models.Processing.GroupMemberModel;
 using HistoryEvent = PriraTor.WebApps.App.Indexing.API.Models.HistoryEvent;
 using MediatR;
+using NodaTime.Extensions;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.EntityFrameworkCore;
 
+using PriraTorServerStage = PriraTor.WebApps.Administration.Pages.Indexing.PriraTorServerStage;
 namespace PriraTor.WebApps.Web.Requests.Apps.Indexing.Handlers
 {
     internal class ItemDetailRequestHandler : IRequestHandler<ItemDetailRequest, DetailModel>

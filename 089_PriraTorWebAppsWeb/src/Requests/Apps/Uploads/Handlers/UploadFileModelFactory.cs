@@ -7,6 +7,7 @@ using PriraTor.WebApps.Administration.Pages.Upload;
 
 namespace PriraTor.WebApps.Web.Requests.Apps.Uploads.Handlers;
 
+using MimeTypes = MimeKit.MimeTypes;
 public class UploadFileModelFactory
 {
     private readonly IUrlHelper _url;

@@ -80,6 +80,22 @@ internal class KfiPanelViewModel : ObservableObject
         set => SetValueProperty(ref _showHiddenFields, value);
     }
 
+    private bool _useLargeButtons;
+    /// <summary>Larger buttons for touch use (the embedded kiosk).</summary>
+    public bool UseLargeButtons
+    {
+        get => _useLargeButtons;
+        set => SetValueProperty(ref _useLargeButtons, value);
+    }
+
+    private bool _focusOnSubmit;
+    /// <summary>Pulsed true then false by the presenter to move the focus to Submit.</summary>
+    public bool FocusOnSubmit
+    {
+        get => _focusOnSubmit;
+        set => SetValueProperty(ref _focusOnSubmit, value);
+    }
+
     private bool _showAddZoneButton;
     public bool ShowAddZoneButton
     {
