@@ -20,6 +20,11 @@ namespace Aspose.Cells
         {
             throw new InvalidOperationException($"Aspose.Cells: the licence '{licenseName}' is not valid here.");
         }
+
+        public void SetLicense(System.IO.Stream licenseStream)
+        {
+            throw new InvalidOperationException("Aspose.Cells: the licence given as a stream is not valid here.");
+        }
     }
 
     public class PdfSaveOptions

@@ -21,6 +21,11 @@ namespace Aspose.Email
         {
             throw new InvalidOperationException($"Aspose.Email: the licence '{licenseName}' is not valid here.");
         }
+
+        public void SetLicense(System.IO.Stream licenseStream)
+        {
+            throw new InvalidOperationException("Aspose.Email: the licence given as a stream is not valid here.");
+        }
     }
 
     [Flags]

@@ -16,6 +16,11 @@ namespace Aspose.Imaging
         {
             throw new InvalidOperationException($"Aspose.Imaging: the licence '{licenseName}' is not valid here.");
         }
+
+        public void SetLicense(System.IO.Stream licenseStream)
+        {
+            throw new InvalidOperationException("Aspose.Imaging: the licence given as a stream is not valid here.");
+        }
     }
 
     public struct Color : IEquatable<Color>

@@ -11,6 +11,18 @@ namespace Aspose.Pdf
         {
             throw new InvalidOperationException($"Aspose.Pdf: the licence '{licenseName}' is not valid here.");
         }
+
+        public void SetLicense(System.IO.Stream licenseStream)
+        {
+            throw new InvalidOperationException("Aspose.Pdf: the licence given as a stream is not valid here.");
+        }
+    }
+
+    public class FontNotFoundException : Exception
+    {
+        public FontNotFoundException(string message) : base(message)
+        {
+        }
     }
 
     public class InvalidPasswordException : Exception

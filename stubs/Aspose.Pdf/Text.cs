@@ -41,6 +41,29 @@ namespace Aspose.Pdf.Text
                 throw new ArgumentException("A font name is needed.", nameof(name));
             return new Font(name);
         }
+
+        public static Font FindFont(string name) => FindFont(name, false);
+
+        /// <summary>Fonts to use in place of others (the web app adds Helvetica for Arial when Arial can't be found).</summary>
+        public static List<FontSubstitution> Substitutions { get; } = new();
+    }
+
+    public abstract class FontSubstitution
+    {
+    }
+
+    public class SimpleFontSubstitution : FontSubstitution
+    {
+        public SimpleFontSubstitution(string originalFontName, string substitutionFontName, bool strictMatch)
+        {
+            OriginalFontName = originalFontName;
+            SubstitutionFontName = substitutionFontName;
+            StrictMatch = strictMatch;
+        }
+
+        public string OriginalFontName { get; }
+        public string SubstitutionFontName { get; }
+        public bool StrictMatch { get; }
     }
 
     public sealed class Position

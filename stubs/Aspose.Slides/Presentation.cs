@@ -16,6 +16,11 @@ namespace Aspose.Slides
         {
             throw new InvalidOperationException($"Aspose.Slides: the licence '{licenseName}' is not valid here.");
         }
+
+        public void SetLicense(System.IO.Stream licenseStream)
+        {
+            throw new InvalidOperationException("Aspose.Slides: the licence given as a stream is not valid here.");
+        }
     }
 
     public class Presentation : IDisposable

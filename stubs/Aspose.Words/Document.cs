@@ -23,6 +23,11 @@ namespace Aspose.Words
         {
             throw new InvalidOperationException($"Aspose.Words: the licence '{licenseName}' is not valid here.");
         }
+
+        public void SetLicense(System.IO.Stream licenseStream)
+        {
+            throw new InvalidOperationException("Aspose.Words: the licence given as a stream is not valid here.");
+        }
     }
 
     public enum LoadFormat

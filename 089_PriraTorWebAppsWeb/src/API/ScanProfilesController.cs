@@ -12,6 +12,7 @@ using Infrastructure = PriraTor.WebApps.Administration.Infrastructure;
 
 namespace PriraTor.WebApps.Web.API
 {
+    using Infrastructure = PriraTor.WebApps.Administration.Infrastructure;
     /// <summary>
     /// Routes combine with each action's own route, so profile lookups sit under
     /// api/scanProfiles/profiles.

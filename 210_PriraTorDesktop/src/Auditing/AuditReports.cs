@@ -18,6 +18,7 @@ namespace PriraTor.Desktop.Auditing
     using System.IO;
     using System.Linq;
     using AppContext = PriraTor.Core.Common.AppContext;
+    using PriraTor.Core.Auditing;
 
     /// <summary>
     /// Builds audit reports from the audit database, writes them as HTML or CSV, then opens or

@@ -51,6 +51,13 @@ namespace PriraTor.Desktop.Common
     internal const int SWP_NOSIZE = 0x0001;
     internal const int SWP_NOMOVE = 0x0002;
     internal const int SWP_NOACTIVATE = 0x0010;
+    /// <summary>The SetWindowPos flags above, under the grouped name the grid processing form uses (Win32.SWP.SWP_NOSIZE).</summary>
+    internal static class SWP
+    {
+      internal const int SWP_NOSIZE = Win32.SWP_NOSIZE;
+      internal const int SWP_NOMOVE = Win32.SWP_NOMOVE;
+      internal const int SWP_NOACTIVATE = Win32.SWP_NOACTIVATE;
+    }
 
     /// <summary>
     /// Field order must match the native WINDOWPOS. flags holds SWP_ values.

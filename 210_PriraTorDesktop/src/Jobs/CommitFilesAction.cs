@@ -13,6 +13,7 @@ using PriraTor.Desktop.UI.WinForms;
 using PriraTor.IO;
 using Microsoft.Extensions.Logging;
 using AppContext = PriraTor.Core.Common.AppContext;
+using PriraTor.Collections.Extensions;
 
 namespace PriraTor.Desktop.Jobs;
 

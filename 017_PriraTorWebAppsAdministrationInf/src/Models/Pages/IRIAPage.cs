@@ -58,6 +58,13 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages
         Unprotected = None,
         RestrictAccess = None,
         // The custom action permissions' (056) denied entry.
-        Prohibit = None
+        Prohibit = None,
+        // The names the web app's page permission providers (089) give the same levels: an entry with the
+        // grant, an entry without it, and the page's owner.
+        HasAccess = User,
+        Allow = User,
+        DoesNotHaveAccess = None,
+        Deny = None,
+        IsOwner = Owner
     }
 }

@@ -26,7 +26,7 @@ public class CaptureDevicesAuthenticationService : ICaptureDevicesAuthentication
         return _deviceService.Get(deviceId);
     }
 
-    public async Task<(Guid key, IDevice? device)?> GetToken(string serial)
+    public async Task<(Guid Token, IDevice Device)?> GetToken(string serial)
     {
         // Retreive the device model
         var device = await _deviceService.ForSerial(serial, null);
@@ -57,4 +57,7 @@ public class CaptureDevicesAuthenticationService : ICaptureDevicesAuthentication
 
         return (key, device);
     }
+
+    // The interface names the tuple's elements otherwise; this hands on to GetToken above.
+    async Task<(Guid key, IDevice? device)?> ICaptureDevicesAuthenticationService.GetToken(string serial) => await GetToken(serial);
 }

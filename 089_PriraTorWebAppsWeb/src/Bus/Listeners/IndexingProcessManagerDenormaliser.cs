@@ -2,6 +2,7 @@ using System.Collections.Concurrent;
 using PriraTor.WebApps.Indexing.Domain.Item.Events;
 using PriraTor.WebApps.Indexing.Infrastructure.ProcessManagers;
 using MassTransit;
+using Microsoft.Extensions.Logging;
 
 namespace PriraTor.WebApps.Web.Bus.Listeners;
 

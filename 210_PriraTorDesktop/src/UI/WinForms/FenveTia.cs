@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.Extensions.Logging;
+using PriraTor.Desktop.Common;
 using AppContext = PriraTor.Core.Common.AppContext;
 
 namespace PriraTor.Desktop.UI.WinForms
@@ -25,8 +26,16 @@ namespace PriraTor.Desktop.UI.WinForms
 		/// <summary>The window the form was last shown over by ShowOIDialog; set before the setup runs.</summary>
 		protected IWin32Window? _owner;
 
+		/// <summary>Handle of the window the form was shown over (zero when shown without one).</summary>
+		protected IntPtr OwnerHandle => _owner?.Handle ?? IntPtr.Zero;
+
 		/// <summary>How the last ShowOIDialog ended; Cancel until the form has been shown and closed.</summary>
 		protected DialogResult _dialogResult = DialogResult.Cancel;
+
+		private ResourceLoader? _resourceLoader;
+
+		/// <summary>The form's embedded images and other resources (the UI culture's satellite assembly first).</summary>
+		private protected ResourceLoader ResourceLoader => _resourceLoader ??= new ResourceLoader();
 
 		/// <summary>For the designer.</summary>
 		public FenveTia()

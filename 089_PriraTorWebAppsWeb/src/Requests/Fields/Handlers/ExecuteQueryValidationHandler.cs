@@ -27,6 +27,7 @@ using MediatR;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Primitives;
+using ExecuteQueryValidation = PriraTor.WebApps.Web.Requests.Fields.ExecuteQueryValidationRequest;
 
 namespace PriraTor.WebApps.Web.Requests.Fields.Handlers
 {
@@ -34,7 +35,7 @@ namespace PriraTor.WebApps.Web.Requests.Fields.Handlers
     /// Checks one query rule on one form field. Returns true when the rule's query yields a passing
     /// result, and false otherwise, including for an unknown provider.
     /// </summary>
-    public class ExecuteQueryValidationHandler : IRequestHandler<ExecuteQueryValidationRequest, bool>
+    public class ExecuteQueryValidationHandler : IRequestHandler<ExecuteQueryValidation, bool>
     {
         private readonly IFieldLocatorStrategy _fieldLocator;
         private readonly ILogger<ExecuteQueryValidationHandler> _logger;
@@ -73,7 +74,7 @@ namespace PriraTor.WebApps.Web.Requests.Fields.Handlers
         /// Throws KeyNotFoundException when the field or the rule cannot be found. An empty result
         /// from the query is reported as a failed validation and is not an error.
         /// </summary>
-        public async Task<bool> Handle(ExecuteQueryValidationRequest request, CancellationToken cancellationToken)
+        public async Task<bool> Handle(ExecuteQueryValidation request, CancellationToken cancellationToken)
         {
             var field = _fieldLocator.GetField(request.PageId, request.FieldId) ?? 
                         throw new KeyNotFoundException($"Unable to find field with id: {request.FieldId}");
@@ -119,7 +120,7 @@ namespace PriraTor.WebApps.Web.Requests.Fields.Handlers
             return await _metadataFactory.From(values, fields, cancellationToken, true);
         }
 
-        private async Task<bool> runQueryValidation(QueryFieldValidation validation, IMetadataCollection metadata, Field field, IProfile? profile, ExecuteQueryValidationRequest request, CancellationToken cancellationToken)
+        private async Task<bool> runQueryValidation(QueryFieldValidation validation, IMetadataCollection metadata, Field field, IProfile? profile, ExecuteQueryValidation request, CancellationToken cancellationToken)
         {
             var filterContext = await getFilter(metadata, profile, field, request);
             // Provider names must match exactly, with ordinal, case-sensitive comparison. Any
@@ -195,7 +196,7 @@ namespace PriraTor.WebApps.Web.Requests.Fields.Handlers
         /// filter.
         /// </summary>
         private async Task<FilterContextBuilder> getFilter(IMetadataCollection metadata, IProfile? profile, Field currentField, 
-            ExecuteQueryValidationRequest request)
+            ExecuteQueryValidation request)
         {
             var parametersContext = new FilterContextBuilderFactory().Default()
                 .AddUser(profile)

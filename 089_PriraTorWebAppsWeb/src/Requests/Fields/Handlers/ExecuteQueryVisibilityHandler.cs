@@ -26,10 +26,11 @@ using MediatR;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Primitives;
+using ExecuteQueryVisibility = PriraTor.WebApps.Web.Requests.Fields.ExecuteQueryVisibilityRequest;
 
 namespace PriraTor.WebApps.Web.Requests.Fields.Handlers;
 
-public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibilityRequest, bool>
+public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibility, bool>
 {
     private readonly IFieldLocatorStrategy _fieldLocator;
     private readonly ILogger<ExecuteQueryVisibilityHandler> _logger;
@@ -66,7 +67,7 @@ public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibil
         _readContext = readContext;
     }
 
-    public async Task<bool> Handle(ExecuteQueryVisibilityRequest request, CancellationToken cancellationToken)
+    public async Task<bool> Handle(ExecuteQueryVisibility request, CancellationToken cancellationToken)
     {
         // A missing field or rule throws KeyNotFoundException instead of returning false.
         var field = _fieldLocator.GetField(request.PageId, request.FieldId)
@@ -113,7 +114,7 @@ public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibil
         IMetadataCollection metadata,
         Field field,
         IProfile profile,
-        ExecuteQueryVisibilityRequest request,
+        ExecuteQueryVisibility request,
         CancellationToken cancellationToken)
     {
         var filterContext = await getFilter(metadata, profile, field, request);
@@ -206,7 +207,7 @@ public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibil
     }
 
     private async Task<FilterContextBuilder> getFilter(IMetadataCollection metadata, IProfile profile, Field currentField,
-            ExecuteQueryVisibilityRequest request)
+            ExecuteQueryVisibility request)
     {
         var parametersContext = new FilterContextBuilderFactory()
             .Default()

@@ -13,6 +13,9 @@ internal static class ConnectorsPropertyGridExtensions
     internal static void ExtractSettingsFromPropertyGrid(this PropertyGrid property_grid, ISettings settings, ILogger logger, string prefix = "")
         => ConnectorsPropertyGridUtil.ExtractSettingsFromPropertyGrid(property_grid, settings, logger, prefix);
 
+    internal static void LoadSettingsIntoPropertyGrid(this PropertyGrid property_grid, ISettings settings, ILogger logger, string prefix = "", string default_category = "")
+        => ConnectorsPropertyGridUtil.LoadSettingsIntoPropertyGrid(property_grid, settings, logger, prefix, default_category);
+
     internal static void UpdateSettingsInPropertyGrid(this PropertyGrid property_grid, ISettings settings, ILogger logger, string prefix = "", int skip_index = -1)
         => ConnectorsPropertyGridUtil.UpdateSettingsInPropertyGrid(property_grid, settings, logger, prefix, skip_index);
 }

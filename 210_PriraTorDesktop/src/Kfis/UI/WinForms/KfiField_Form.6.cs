@@ -28,6 +28,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
     using Microsoft.Extensions.Logging;
     using File = System.IO.File;
     using MovementDirection = PriraTor.Configuration.Models.ZoneMovementDirections;
+    using PriraTor.Core.Recognition.Text;
 
     internal partial class KfiField_Form : FenveTia
     {

@@ -28,6 +28,7 @@ using PriraTor.Desktop.Logging;
 using PriraTor.Windows.Native;
 using PriraTor.Connectors.Sdk.Client;
 using RenderProfile_Form = PriraTor.Desktop.Dialogs.RenderProfile_Form;
+using DiscardPageType = PriraTor.Configuration.Models.DiscardPagesType;
 
 namespace PriraTor.Desktop.Routing.UI.WinForms
 {

@@ -14,5 +14,9 @@ namespace PriraTor.WebApps.Web.Models.Shared.Fields.Results {
       IEnumerable<Field>        fields,
       CancellationToken         ct
     );
+
+    // The grid converter calls it without a token.
+    Task<IMetadataCollection> ParseFieldResults(IEnumerable<IFieldResult> results, IEnumerable<Field> fields)
+      => ParseFieldResults(results, fields, CancellationToken.None);
   }
 }
