@@ -18,5 +18,7 @@ namespace PriraTor.Documents
 
         // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
         None = Unspecified,
+        // Annotations drawn with the viewer's toolbar, not yet committed to the page.
+        Toolbar = 3,
     }
 }

@@ -38,5 +38,6 @@ namespace PriraTor.Documents
         InsertNow = Insert,
         New = 9,
         ReplaceNow = Replace,
+        NoOp = None,
     }
 }

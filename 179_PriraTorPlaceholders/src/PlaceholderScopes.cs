@@ -58,5 +58,6 @@ namespace PriraTor.Placeholders
         Input = 134217728,
         Prohibited = 268435456,
         SystemItem = 536870912,
+        System = SystemItem,
     }
 }

@@ -49,6 +49,8 @@ public sealed class IndexingStore : IDisposable
             .AddScoped<IReadBootstrap, SqliteReadBootstrap>()
             .AddScoped(_ => new FileStorageContext(_files))
             .AddSingleton<IFileStore>(_fileStore)
+            .AddSingleton<PriraTor.WebApps.Indexing.IPreProcessingRepository>(
+                new PriraTor.WebApps.Indexing.FilesystemProcessingRepository(Path.Combine(Folder, "processing"), new System.IO.Abstractions.FileSystem()))
             .AddScoped<IFileStorageRepository, FileStorageRepository>()
             .AddSingleton(new SettingsModel())
             .AddSingleton<IConfiguration>(new ConfigurationBuilder().Build())

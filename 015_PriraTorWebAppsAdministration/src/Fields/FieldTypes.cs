@@ -42,7 +42,34 @@ namespace PriraTor.WebApps.Administration.Fields
         Rating,
         ViewerSelector,
         CLASSIFICATION,
+        // Kinds the web app's pages name (089): a lookup grid, a lookup answered by a search, and the
+        // metadata data types its page metadata definitions list.
+        LookupGrid,
+        LookupSearch,
+        CHARACTER,
+        TEXT,
+        PICK,
+        LOOKUP,
+        YESNO,
+        MULTIVALUE,
+        PICKLIST,
+        MULTIVALUE_LOOKUP,
         DATE = Date,
-        EXTERNAL = ExternalApi
+        EXTERNAL = ExternalApi,
+        // The web app's (089) names for kinds above.
+        Text = TextBox,
+        Radio = RadioButtons,
+        CustomDateField = Date,
+        SystemDate = Date,
+        NUMERIC = Numeric,
+        Lookup = DatabaseLookup,
+        Grid = GridView,
+        TableGrid = LookupGrid,
+        IdCounter = IDCounter,
+        IDField = IDCounter,
+        PaymentField = Payment,
+        IntegrationFind = Find,
+        GridSelection = GridSelectionField,
+        ClassificationInfo = CLASSIFICATION
     }
 }

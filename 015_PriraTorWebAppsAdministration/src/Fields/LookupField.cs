@@ -21,7 +21,29 @@ namespace PriraTor.WebApps.Administration.Fields
             MultiSelect,
             RadioButtons,
             QueryableDropdown,
-            QueryableMulti
+            QueryableMulti,
+            // The web app's (089) lookup kinds: the source a lookup's posted values come from ...
+            MSSQL,
+            InformationScanner,
+            ODBC,
+            D365,
+            ODBCV2,
+            File,
+            DataverseAPI,
+            CosmosDB,
+            Smartstream,
+            Excel,
+            // ... and the metadata data type a lookup gives in a page's metadata definitions.
+            CHARACTER,
+            TEXT,
+            PICK,
+            PERMISSIVE,
+            LOOKUP,
+            NUMERIC,
+            DATE,
+            PICKLIST,
+            MULTIVALUE,
+            PERMISSIVE_LOOKUP
         } 
 
         public LookupType FieldType { get; set; }

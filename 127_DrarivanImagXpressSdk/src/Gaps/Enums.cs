@@ -129,6 +129,18 @@ namespace Drarivan.ImagXpressSdk
 		JpegNew = 25,
 		LZW = Lzw,
 		Uncompressed = None,
+		// Names the desktop client (210) uses.
+		GroupIV = Group4,
+		JpegB = Jpeg,
+	}
+
+	/// <summary>The turn applied while an image loads, in degrees counter-clockwise (LoadOptions.Rotation; the desktop client's template loader sets it).</summary>
+	public enum RotateAngle
+	{
+		NoRotation = 0,
+		CounterClockwise90 = 90,
+		Clockwise180 = 180,
+		CounterClockwise270 = 270,
 	}
 
 	public enum ContrastMethod

@@ -40,7 +40,7 @@ namespace Drarivan.ImagXpressSdk
 
 		public ImageXFormat ImageXFormat { get => _data.format; set => _data.format = value; }
 
-		public int Rotation { get => _data.rotation; set => _data.rotation = value; }
+		public RotateAngle Rotation { get => (RotateAngle)_data.rotation; set => _data.rotation = (int)value; }
 
 		public Size Resize
 		{

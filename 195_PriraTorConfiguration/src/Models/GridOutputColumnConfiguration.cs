@@ -85,6 +85,9 @@ namespace PriraTor.Configuration.Models
 
         public ICellFormat FormatType { get; set; } = AnyCellFormat.SharedInstance;
 
+        // The pattern the grid column editor (210) keeps beside FormatType.
+        public string FormatRegex { get; set; } = string.Empty;
+
         public IgnoreConfidenceModes IgnoreConfidence { get; set; }
 
         /// <summary>

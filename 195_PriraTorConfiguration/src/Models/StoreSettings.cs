@@ -1209,6 +1209,8 @@ namespace PriraTor.Configuration.Models
         None = 3,
         RotateFirstPages = 4,
         RotateRemainingPages = 5,
+        // Names the desktop client (210) uses: an alias where the name is the same state.
+        All = AllPages,
     }
 
     /// <summary>
@@ -1570,6 +1572,10 @@ namespace PriraTor.Configuration.Models
         ShowOutputDocumentName = ShowOutputTo,
         Totals = ShowTotals,
         Verified = ShowChecks,
+        Total = ShowTotals,
+        CompareTo = ShowChecks,
+        Difference = ShowDifference,
+        OutputValues = ShowOutputTo,
     }
 
     /// <summary>

@@ -14,6 +14,8 @@ using PriraTor.WebApps.App.Forms.API.Management.Models;
 using PriraTor.WebApps.App.Forms.API.Management.Requests;
 using PriraTor.WebApps.App.Forms.API.Management.Requests.Handlers;
 using PriraTor.WebApps.App.Forms.API.Requests;
+using PriraTor.WebApps.App.Forms.API.Requests.Templates;
+using PriraTor.WebApps.App.Forms.API.UserManagement;
 using PriraTor.WebApps.Administration.Infrastructure.Pages;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Forms;
@@ -32,6 +34,8 @@ using PriraTor.WebApps.Forms.EF.Sqlite;
 using PriraTor.WebApps.Forms.Forms;
 using PriraTor.WebApps.Forms.Infrastructure;
 using PriraTor.WebApps.Forms.ReadModel;
+using PriraTor.WebApps.Forms.Sessions;
+using PriraTor.WebApps.Forms.Templates;
 using PriraTor.WebApps.Infrastructure.EventStore.Sqlite;
 using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
@@ -57,6 +61,7 @@ public sealed class FormsManagementTests : IAsyncLifetime
         var page = new DFAPage { Id = "leave", Name = "Leave", Enabled = true, RequiresAuthentication = true };
         page.Permissions.AllowedUsers.Add(new() { UserName = "jo", Permission = PermissionLevel.Manager });
         page.Permissions.AllowedUsers.Add(new() { UserName = "sam", Permission = PermissionLevel.User });
+        page.ControlPanelSettings.UserEnabled = true;
         _settings.AppPages.Add(page);
 
         var events = Path.Combine(_root, "events.db3");
@@ -82,6 +87,11 @@ public sealed class FormsManagementTests : IAsyncLifetime
         services.AddSingleton(Authorization());
         services.AddSingleton<IPageManagementService>(new LegacyPageManagementService(_settings));
         services.AddSingleton<IPageLocator<IFormsPage>, FormsPageLocator>();
+        services.AddSingleton<IPageLocator, PageLocator>();
+        services.AddSingleton(_settings);
+        // Not reached on the refused paths tested here: each handler refuses before it stores or reads.
+        services.AddSingleton<IFormTemplateService>(_ => null!);
+        services.AddSingleton<ISessionService>(_ => null!);
         services.AddScoped<CurrentUser>();
         services.AddScoped<IPrincipal>(sp => sp.GetRequiredService<CurrentUser>().Principal);
         _services = services.BuildServiceProvider();
@@ -140,11 +150,43 @@ public sealed class FormsManagementTests : IAsyncLifetime
         await Assert.ThrowsAsync<UnauthorizedAccessException>(() => Send("al", new GetFormsPage("leave", Principal("al"))));
     }
 
+    [Fact]
+    public async Task A_template_is_not_deleted_by_a_user_who_may_not_create_forms_on_the_page()
+    {
+        var refused = await Assert.ThrowsAsync<HttpResponseException>(() =>
+            Send("sam", new PriraTor.WebApps.App.Forms.API.Requests.Templates.DeleteTemplateRequest("leave", Guid.NewGuid())));
+
+        Assert.Equal(403, refused.Status);
+    }
+
+    [Fact]
+    public async Task A_form_that_is_not_the_users_own_is_not_found_for_cloning()
+    {
+        await Assert.ThrowsAsync<KeyNotFoundException>(() => Send("sam", new CloneUserFormRequest("leave", Guid.NewGuid())));
+    }
+
+    [Fact]
+    public async Task The_status_of_a_form_on_a_page_that_needs_sign_in_is_refused_to_an_anonymous_caller()
+    {
+        using var scope = _services.CreateScope();
+        scope.ServiceProvider.GetRequiredService<CurrentUser>().Principal = new ClaimsPrincipal(new ClaimsIdentity());
+
+        await Assert.ThrowsAsync<UnauthorizedAccessException>(() =>
+            scope.ServiceProvider.GetRequiredService<IMediator>().Send(new GetFormStatusRequest("leave", Guid.NewGuid(), null)));
+    }
+
     private async Task<T> Send<T>(string user, IRequest<T> request)
     {
         using var scope = _services.CreateScope();
         scope.ServiceProvider.GetRequiredService<CurrentUser>().Principal = Principal(user);
         return await scope.ServiceProvider.GetRequiredService<IMediator>().Send(request);
+    }
+
+    private async Task Send(string user, IRequest request)
+    {
+        using var scope = _services.CreateScope();
+        scope.ServiceProvider.GetRequiredService<CurrentUser>().Principal = Principal(user);
+        await scope.ServiceProvider.GetRequiredService<IMediator>().Send(request);
     }
 
     private static ClaimsPrincipal Principal(string user) =>

@@ -80,7 +80,7 @@ public class PreProcessingCoordinatorTests : IDisposable
         var configuration = new ConfigurationService(new ConfigurationBuilder().Build(), settings);
         var coordinator = new LocalExecutionCoordinator(container,
             new JobLoggerFactory(configuration, new System.IO.Abstractions.FileSystem(), Path.Combine(_store.Folder, "joblogs")),
-            pages, mediator, new ConfigurationBuilder().Build(), files, resolver, new TraceLog(), container, configuration);
+            pages, mediator, new ConfigurationBuilder().Build(), files, resolver, NullLogger<LocalExecutionCoordinator>.Instance, container, configuration);
 
         PreProcessor stored = null;
         await _store.WhileProjecting(async () =>
@@ -100,13 +100,5 @@ public class PreProcessingCoordinatorTests : IDisposable
         var done = (CollectionMetadataItem)after.ServiceProvider.GetRequiredService<IFileStorageRepository>().Get(file).Metadata
             .Single(m => m.Id == "preprocessing.stages");
         Assert.Contains(done, m => m.Id == "note");
-    }
-
-    private class TraceLog : ILogger<LocalExecutionCoordinator>
-    {
-        public IDisposable BeginScope<TState>(TState state) where TState : notnull => null;
-        public bool IsEnabled(LogLevel logLevel) => true;
-        public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter) =>
-            File.AppendAllText("/tmp/coord.log", formatter(state, exception) + " " + exception + "\n");
     }
 }

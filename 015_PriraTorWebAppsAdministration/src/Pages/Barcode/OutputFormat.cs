@@ -5,6 +5,9 @@ namespace PriraTor.WebApps.Administration.Pages.Barcode
     /// </summary>
     public enum OutputFormat
     {
-        WebPage, Pdf
+        WebPage, Pdf,
+        // The coversheet print action's (089) names.
+        html = WebPage,
+        pdf = Pdf
     }
 }

@@ -7,6 +7,10 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
     {
         PageDefault,
         ReloadPage,
-        BackToQueue
+        BackToQueue,
+        // The web app's (089) names: no redirect of the action's own, back to the item, back to the list.
+        None = PageDefault,
+        Detail = ReloadPage,
+        List = BackToQueue
     }
 }

@@ -15,5 +15,7 @@ public enum DirectoryOutputFormat
     // The output file generator's (056) names for the same formats.
     SelectionOnly = Selected,
     SubjectOnly = Subject,
-    MetadataOnly = Metadata
+    MetadataOnly = Metadata,
+    // The item page's (089) name for the format whose files the selection includes one by one.
+    Directory = Selected
 }

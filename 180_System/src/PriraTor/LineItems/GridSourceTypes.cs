@@ -32,5 +32,7 @@ namespace PriraTor.LineItems
         TabularRecognition = 21,
         Upload = 22,
         Xml = XML,
+        // Names the desktop client (210) uses: a state of its own.
+        ExtractionLayout = 23,
     }
 }
