@@ -27,6 +27,8 @@ namespace PriraTor.IntegrationServices.Client
         // The names the administration API's login check (016) gives the first two outcomes.
         Success = SUCCESS,
         Unauthorized = UNAUTHORISED,
+        // The web app's integration lookup (089) name.
+        Unathorised = UNAUTHORISED,
         // Outcomes the web app's connectors (038) report beside the ones above.
         [System.Runtime.Serialization.EnumMember(Value = @"UNSUPPORTED")]
         Unsupported = 6,

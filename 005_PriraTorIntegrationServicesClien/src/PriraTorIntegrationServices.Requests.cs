@@ -56,6 +56,9 @@ namespace PriraTor.IntegrationServices.Client
         OpenBrowser = 3,
         [System.Runtime.Serialization.EnumMember(Value = @"OPEN-EXTERNAL-BROWSER")]
         OpenExternalBrowser = 4,
+        // The web app's sign-in parameters (089) names: an OAuth 2 sign-in, and no kind it can start.
+        OAuth = OAuth2,
+        Unknown = None,
     }
 
     public enum OAuth2GrantTypes

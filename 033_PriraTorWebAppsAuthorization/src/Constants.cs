@@ -37,6 +37,10 @@ namespace PriraTor.WebApps.Authorization
         Optimistic,
         // The names the indexing permission executors (025) give the optimistic test.
         Opt = Optimistic,
-        FailFastOptimistic = Optimistic
+        FailFastOptimistic = Optimistic,
+        // The web app's (089) page permission executors' names: a grant wins where a grant and a
+        // denial both match; every matching rule must allow.
+        PreferGrant = Optimistic,
+        Deny = Pessimistic
     }
 }

@@ -39,7 +39,7 @@ using PriraTor.WebApps.Administration.API.Controllers;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.App.Forms.API;
 using PriraTor.WebApps.App.Indexing.API;
-//TEMPusing PriraTor.WebApps.App.Monitoring.API.Controllers;
+using PriraTor.WebApps.App.Monitoring.API.Controllers;
 using PriraTor.WebApps.Account.API;
 using PriraTor.WebApps.Account.API.Controllers;
 using PriraTor.WebApps.Account.Profile;

@@ -27,6 +27,10 @@ namespace PriraTor.Connectors.Sdk.Client
         NoPrompts = UserPrompts,
         // The Objective WebTalk Plus connector (156): a sign-in prompt is a user prompt.
         UserCredentials = UserPrompts,
+        // The name the desktop client (210) uses when it hands every filter on.
+        AllPages = All,
+        Any = All,
+        AnyFile = All,
     }
 
     public interface IContext : IContextBase

@@ -71,4 +71,43 @@ public static class DirectoryUtil
             deleter.Delete(file_path);
         }
     }
+
+    /// <summary>
+    /// The folders below 'base_folder' down to 'max_depth' levels (0 = none, a negative value =
+    /// every level), each folder's subfolders before the folder itself, so a caller deleting empty
+    /// folders meets the children first. A missing base folder gives none.
+    /// </summary>
+    public static System.Collections.Generic.IEnumerable<DirectoryInfo> EnumerateDirectories(string base_folder, int max_depth)
+    {
+        if (max_depth == 0 || !Directory.Exists(base_folder)) yield break;
+
+        foreach (var child in new DirectoryInfo(base_folder).EnumerateDirectories())
+        {
+            foreach (var descendant in EnumerateDirectories(child.FullName, max_depth > 0 ? max_depth - 1 : max_depth))
+            {
+                yield return descendant;
+            }
+
+            yield return child;
+        }
+    }
+
+    /// <summary>
+    /// Deletes 'folder_path' (with its contents when 'recursive'); a missing folder is nothing to
+    /// do, and a failure is logged, not thrown.
+    /// </summary>
+    public static void SafeDelete(string folder_path, bool recursive, ILogger logger)
+    {
+        try
+        {
+            if (Directory.Exists(folder_path))
+            {
+                Directory.Delete(folder_path, recursive);
+            }
+        }
+        catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+        {
+            logger.LogWarning(ex, $"Cannot delete directory '{folder_path}'. {ex.Message}");
+        }
+    }
 }

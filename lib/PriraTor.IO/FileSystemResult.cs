@@ -38,4 +38,7 @@ public enum FileSystemResult
   Okay = Success,
   PartialFailure = 108,
   UnknownFileCopyError = 109,
+  // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+  FileNotExists = FileNotFound,
+  NoFilesExist = 110,
 }

@@ -163,6 +163,26 @@ public static class PathUtil
     }
 
     /// <summary>
+    /// A path in 'directory' with a random folder name at which neither a file nor a folder exists
+    /// yet; the folder is not created. Throws IOException after 100 collisions.
+    /// </summary>
+    public static string GenerateTempFolderPath(string directory)
+    {
+        string folder_path;
+        int attempts = 0;
+        do
+        {
+            folder_path = Path.Combine(directory, Path.GetFileNameWithoutExtension(Path.GetRandomFileName()));
+            if (++attempts > 100)
+            {
+                throw new IOException($"Unable to create a unique temporary folder name under path '{directory}'.");
+            }
+        }
+        while (Directory.Exists(folder_path) || File.Exists(folder_path));
+        return folder_path;
+    }
+
+    /// <summary>
     /// True when both paths lead to the same full path under 'comparison'.
     /// </summary>
     public static bool AreEqual(string path_a, string path_b, StringComparison comparison = StringComparison.OrdinalIgnoreCase)

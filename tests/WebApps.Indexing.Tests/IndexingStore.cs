@@ -28,7 +28,8 @@ public sealed class IndexingStore : IDisposable
     private readonly DbContextOptions _files;
     private readonly FileStore _fileStore;
 
-    public IndexingStore()
+    /// <param name="configure">Further services of the app that a test joins in (its page settings, coordinators).</param>
+    public IndexingStore(Action<IServiceCollection> configure = null)
     {
         var events = Path.Combine(Folder, "events.db3");
         new SqliteEventBootstrapper(events).Bootstrap(CancellationToken.None).GetAwaiter().GetResult();
@@ -37,7 +38,7 @@ public sealed class IndexingStore : IDisposable
             context.Database.EnsureCreated();
         _fileStore = new FileStore(Path.Combine(Folder, "files"), new System.IO.Abstractions.FileSystem());
         var read = $"Data Source={Path.Combine(Folder, "read.db3")}";
-        Services = new ServiceCollection()
+        var services = new ServiceCollection()
             .AddSingleton<IEventStorage<IDomainEvent>>(new SqliteEventStorage<IDomainEvent>(events))
             .AddScoped<IIdentityMap<IDomainEvent>, IdentityMap<IDomainEvent>>()
             .AddScoped<IEventStoreUnitOfWork<IDomainEvent>>(sp => new EventStoreUnitOfWork<IDomainEvent>(
@@ -56,8 +57,9 @@ public sealed class IndexingStore : IDisposable
             .AddSingleton<IConfiguration>(new ConfigurationBuilder().Build())
             .AddSingleton(typeof(Microsoft.Extensions.Logging.ILogger<>), typeof(NullLogger<>))
             .AddTransient<IndexingProjectionStreamer>()
-            .AddMediatR(c => c.RegisterServicesFromAssemblies(typeof(IndexingProjectionStreamer).Assembly))
-            .BuildServiceProvider();
+            .AddMediatR(c => c.RegisterServicesFromAssemblies(typeof(IndexingProjectionStreamer).Assembly));
+        configure?.Invoke(services);
+        Services = services.BuildServiceProvider();
     }
 
     public async Task<T> Send<T>(IRequest<T> request)

@@ -9,5 +9,8 @@ namespace PriraTor.WebApps.Administration.Fields
         Static = 1,
         Today = 2,
         Placeholder = 3,
+        // The date field's (089) names: a fixed date, and the value of another field (DefaultValue names it).
+        SpecifyDate = Static,
+        FieldValue = 4,
     }
 }

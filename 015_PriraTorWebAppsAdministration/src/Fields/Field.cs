@@ -98,6 +98,8 @@ namespace PriraTor.WebApps.Administration.Fields
 
     public class FieldValidationSettings
     {
+        // Whether the rules run as soon as the field loads (administration API, 016; web app, 089).
+        public bool RunValidationOnLoad { get; set; }
         public List<FieldValidation> Rules { get; set; } = new List<FieldValidation>();
     }
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace PriraTor.WebApps.Administration.Fields
 {
-    public class GridField : Field
+    public class GridField : Field, IGridField
     {
         // The caption of the grid's add-row button (administration API, 016).
         public string AddRowText { get; set; }

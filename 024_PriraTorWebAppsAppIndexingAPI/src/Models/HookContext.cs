@@ -8,7 +8,9 @@ namespace PriraTor.WebApps.App.Indexing.API.Models;
 public enum HookActionResultType
 {
     NoOp,
-    WaitForAction
+    WaitForAction,
+    // The web app's (089) name: a post-action hook is still running.
+    PendingForPostAction = WaitForAction
 }
 
 public enum HookActionType
@@ -21,5 +23,9 @@ public enum HookActionType
     SplitPrimary,
     SplitSecondary,
     EditPdf,
-    EditPdfSplit
+    EditPdfSplit,
+    // The web app's (089) names for the hooks run after its split, page rotate and page delete.
+    PostSplit = SplitPrimary,
+    PostPageRotate = RotatePage,
+    PostPageDelete = DeletePage
 }

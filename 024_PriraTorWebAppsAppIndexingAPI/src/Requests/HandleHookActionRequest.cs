@@ -1,6 +1,7 @@
 using System;
 using PriraTor.WebApps.App.Indexing.API.Models;
 using PriraTor.WebApps.Metadata;
+using PriraTor.WebApps.Metadata.Values;
 using MediatR;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests
@@ -19,6 +20,12 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests
             Action = action;
             PageId = pageId;
             EventMetadata = eventMetadata;
+        }
+
+        // The web app (089) hands the event metadata as a collection it builds, under the name metadata.
+        public HandleHookActionRequest(Guid itemId, HookActionType action, string pageId, MetadataCollection metadata)
+            : this(itemId, action, pageId, (IMetadataCollection)metadata)
+        {
         }
 
         public Guid ItemId { get; set; }

@@ -67,7 +67,7 @@ namespace PriraTor.WebApps.Authentication.Providers
                 return principal;
             }
 
-            if (principal.Identity.AuthenticationType != "Forms" && principal.Identity.AuthenticationType != "http://norvetra.prirator.example/security/authenticationTypes/api")
+            if (principal.Identity.AuthenticationType != "Forms" && principal.Identity.AuthenticationType != "http://norvetra.prirator.com.au/security/authenticationTypes/api")
             {
                 throw new SecurityException($"Authentication of type {user.Identity.AuthenticationType} is not supported by current authentication provider ({GetType().FullName})");
             }
@@ -176,11 +176,11 @@ namespace PriraTor.WebApps.Authentication.Providers
 
         private static UserSummary createUser(LocalUser u)
         {
-            return new UserSummary() { DisplayName = u.UserName, Email = u.EmailAddress, Id = u.UserName, ServiceType = "http://norvetra.prirator.example/security/authenticationTypes/local" };
+            return new UserSummary() { DisplayName = u.UserName, Email = u.EmailAddress, Id = u.UserName, ServiceType = "http://norvetra.prirator.com.au/security/authenticationTypes/local" };
         }
 
         protected override ILogger Logger { get; }
-        public override string ServiceType => "http://norvetra.prirator.example/security/authenticationTypes/local";
+        public override string ServiceType => "http://norvetra.prirator.com.au/security/authenticationTypes/local";
         public override bool TryValidateUser(string username, string password, out ClaimsPrincipal principal)
         {
             principal = null;
@@ -239,11 +239,11 @@ namespace PriraTor.WebApps.Authentication.Providers
             {
                 if (_adminPermissionService.CanOnlyEditOwner(principal))
                 {
-                    claims.Add(new Claim(ClaimTypes.Role, "http://norvetra.prirator.example/security/roles/administratorEditOwner"));
+                    claims.Add(new Claim(ClaimTypes.Role, "http://norvetra.prirator.com.au/security/roles/administratorEditOwner"));
                 }
                 else
                 {
-                    claims.Add(new Claim(ClaimTypes.Role, "http://norvetra.prirator.example/security/roles/administrator"));
+                    claims.Add(new Claim(ClaimTypes.Role, "http://norvetra.prirator.com.au/security/roles/administrator"));
                 }
             }
 

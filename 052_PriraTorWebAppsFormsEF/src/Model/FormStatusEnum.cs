@@ -23,5 +23,7 @@ public enum FormStatusEnum
     Active = Saved,
     Rejected = Saved,
     Pending = Submitted,
-    Completed = Approved
+    Completed = Approved,
+    // The web app's saved-form cleaner (089) name for a form still being filled in.
+    Incomplete = Saved
 }

@@ -85,6 +85,9 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Indexed
             _connection.Dispose();
         }
 
+        // The web app's bundle download (089) imports with no token to cancel on.
+        public Task Import(IBundle file) => Import(file, CancellationToken.None);
+
         /// <summary>
         /// Copies everything from another bundle into this one. Attachments get new ids, and
         /// metadata references to them are rewritten, so metadata must be assigned before the

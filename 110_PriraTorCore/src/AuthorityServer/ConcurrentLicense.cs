@@ -333,7 +333,12 @@ namespace PriraTor.Core.AuthorityServer
             Timeout = 2,
             Invalid = 3,
             Rejected = 4,
-            Other = 5
+            Other = 5,
+            // Names the desktop client (210) uses: aliases for the states above.
+            serverOffline = ServerNotFound,
+            serverUnreachable = Timeout,
+            requestDenied = Rejected,
+            serverError = Other,
         }
 
         public void Dispose() => Dispose(true);

@@ -21,4 +21,6 @@ public enum AutoStartActions {
     ShowScanForm = ShowScanTab,
     Test = RunTests,
     Upload = RunUpload,
+    NoAction = None,
+    LaunchJobButton = RunJobButton,
 }

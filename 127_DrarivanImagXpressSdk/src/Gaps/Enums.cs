@@ -132,6 +132,8 @@ namespace Drarivan.ImagXpressSdk
 		// Names the desktop client (210) uses.
 		GroupIV = Group4,
 		JpegB = Jpeg,
+		Group4Fax = Group4,
+		CCITT3 = Ccitt_3,
 	}
 
 	/// <summary>The turn applied while an image loads, in degrees counter-clockwise (LoadOptions.Rotation; the desktop client's template loader sets it).</summary>

@@ -37,6 +37,7 @@ using PriraTor.Core.Common.Notifications;
 using AppContext = PriraTor.Core.Common.AppContext;
 using MessageBox = System.Windows.MessageBox;
 using OpenFileDialog = Microsoft.Win32.OpenFileDialog;
+using ServerIdentificationFromSettings = PriraTor.Core.ServerIdentificationFromSettings;
 
 #pragma warning disable IDE0063 // Use simple using statement
 

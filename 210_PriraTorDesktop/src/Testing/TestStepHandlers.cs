@@ -27,6 +27,7 @@ using System.Linq;
 using PriraTor.Core.Json.Deserializer;
 using PriraTor.Desktop.Jobs.Deserialization;
 using LoggerFactory = PriraTor.Core.Logging.LoggerFactory;
+using ImportFolderOptions = PriraTor.Desktop.Jobs.Input.ImportFolderOptions;
 
 namespace PriraTor.Desktop.Testing
 {

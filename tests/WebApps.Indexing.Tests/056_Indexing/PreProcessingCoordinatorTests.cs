@@ -33,6 +33,8 @@ namespace WebApps.Indexing.Tests.Indexing;
 /// executor for the stage is resolved and run (a note is added), the file records the stage as done, and the
 /// finished job queues the page's next stage.
 /// </summary>
+// The coordinator keeps its mediator in a static field (one coordinator per app), so tests that build one run one at a time.
+[Collection("Pre-processing coordinator")]
 public class PreProcessingCoordinatorTests : IDisposable
 {
     private readonly IndexingStore _store = new();

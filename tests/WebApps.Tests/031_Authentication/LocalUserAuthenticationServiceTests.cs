@@ -6,6 +6,9 @@ using Microsoft.Extensions.Logging.Abstractions;
 using PriraTor.WebApps.Account.Profile.Sqlite.Services;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Permissions;
+using PriraTor.WebApps.Authentication;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
 using PriraTor.WebApps.Administration.Storage;
 using PriraTor.WebApps.Authentication.Providers;
@@ -72,6 +75,17 @@ public class LocalUserAuthenticationServiceTests : IDisposable
 
         await auth.UserLoggedIn(user);
         Assert.Equal("Jane Doe", (await _profiles.GetSummary("jdoe")).Name);
+    }
+
+    [Fact]
+    public void A_local_user_of_an_admin_group_signs_in_with_the_administrator_role_the_permission_checks_read()
+    {
+        var admins = _settingsManager.Cached.AdminPermissions;
+        admins.OtherAdminUsers.AllowedGroups.Add(new AllowedGroups { GroupName = "Accounts" });
+        admins.OtherAdminUserAccess.Add(new AdminUserPermissions { UserId = "Accounts", Type = "role", Permissions = ["apppages.pages.editall"] });
+
+        Assert.True(service().TryValidateUser("jdoe", "s3cret!", out var user));
+        Assert.True(user.IsInRole(GlobalAdmin.AdministratorRole));
     }
 
     [Fact]

@@ -16,6 +16,8 @@ namespace PriraTor.WebApps.Administration.Pages.Forms
         bool IsPublic { get; }
         string CustomCss { get; }
         string Title { get; }
+        // When the link stops opening the form; null for never (read by the web app's form page, 089).
+        DateTimeOffset? Expiry { get; }
 
         // The link page's header and footer (read by the administration API, 016): a template
         // (by id) or an HTML file.

@@ -24,6 +24,10 @@ namespace PriraTor.WebApps.Administration.Pages.Forms
 
         string CustomCss { get; }
 
+        // The form page's start-over button and its modal listing invalid fields (web app, 089).
+        bool ShowStartOverButton { get; }
+        bool ShowInvalidFieldsModal { get; }
+
         /// <summary>
         /// Review, verification, display, notification and control panel settings each have their
         /// own object.

@@ -10,6 +10,9 @@ namespace PriraTor.WebApps.Administration.Pages.Forms
         /// </summary>
         int RetentionDays { get; }
         int SubmissionRetentionDays { get; }
+        // The form cleaner jobs' (089) names: approved forms are the submissions, saved forms the sessions.
+        int ApprovedFormRetentionDays { get; }
+        int SavedFormRetentionDays { get; }
         bool EnableSaving { get; }
         
         bool PersistSaveTokenInBrowserStorage { get; }

@@ -44,6 +44,8 @@ internal class LinkFormPageProxy : ILinkedFormsPage
     /// </summary>
     public IFormLink Link => Page.Links.First(l => l.Id == _id);
     public string CustomCss => Page.CustomCss;
+    public bool ShowStartOverButton => Page.ShowStartOverButton;
+    public bool ShowInvalidFieldsModal => Page.ShowInvalidFieldsModal;
     public IReview Review => Page.Review;
     public IDisplay Display => Page.Display;
     public INotifications Notifications => Page.Notifications;

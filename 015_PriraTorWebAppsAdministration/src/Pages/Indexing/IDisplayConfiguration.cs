@@ -8,5 +8,7 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
         IGeneralDisplayConfiguration General { get; }
         IListDisplayConfiguration List { get; }
         IProcessDisplayConfiguration Process { get; }
+        // Whether the item page lists invalid fields in a modal (web app, 089).
+        bool ShowInvalidFieldsModal { get; }
     }
 }

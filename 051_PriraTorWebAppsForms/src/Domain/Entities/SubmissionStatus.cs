@@ -9,4 +9,7 @@ public enum SubmissionStatus
     Running,
     Successful,
     Failed,
+    // The web app's (089) names for the two states before an end state: made, and running.
+    Open = Created,
+    InProgress = Running
 }

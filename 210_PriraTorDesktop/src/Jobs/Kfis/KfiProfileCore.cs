@@ -71,6 +71,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using AppContext = PriraTor.Core.Common.AppContext;
+using DocumentIdentifiers = PriraTor.Kfis.Models.DocumentIdentifiers;
 
 namespace PriraTor.Desktop.Jobs.Kfis {
 	internal static class KfiProfileCore {

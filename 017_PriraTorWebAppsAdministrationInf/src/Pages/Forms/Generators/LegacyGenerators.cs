@@ -12,12 +12,16 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Pages.Forms.Generators
         {
             Id = configuration.Id;
             IncludeUnmatchedMetadata = configuration.AppendUnmatchedMetadata;
+            IncludeAppendices = configuration.AppendAttachments;
             Selection = new FieldSelection(configuration.IncludeFields ?? Array.Empty<string>(), configuration.ExcludeFields ?? Array.Empty<string>());
         }
 
         public Guid Id { get; }
 
         public bool IncludeUnmatchedMetadata { get; }
+
+        // Whether the form's attachments are appended to the PDF (the form download, 089; 051's PDF strategy).
+        public bool IncludeAppendices { get; }
 
         public PriraTor.WebApps.Administration.Pages.Forms.Generator.IPdfRenderFieldSelection Selection { get; }
 

@@ -45,6 +45,7 @@ using PriraTor.Placeholders;
 using PriraTor.Ocr.Models;
 using PriraTor.Recognition.Barcodes;
 using PriraTor.Core.Plugins;
+using ApplicationConstants = PriraTor.Core.Common.ApplicationConstants;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms
 {

@@ -68,6 +68,8 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
             OMR_Mode = 5,
             MICR_Mode = 6,
             LineMark_Mode = 7,
+            // The name the form's field initialiser uses.
+            None = None_Mode,
         }
 
         private enum SelectedTabBackwardsCompatibility_Enum : int
@@ -87,6 +89,8 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
             GridSettings_Tab = 17,
             Exception_Tab = 18,
             Action_Tab = 19,
+            // No tab selected yet (the form's field initialiser).
+            None = -1,
         }
 
         private enum SmartZoneCharacterSetTypes_Enum : int

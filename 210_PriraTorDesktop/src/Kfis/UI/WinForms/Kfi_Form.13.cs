@@ -193,6 +193,8 @@ internal partial class Kfi_Form : FenveTia
 		/// highest of the three; any check that compares levels numerically depends on this order
 		/// being kept.
 		/// </summary>
-		DisableAllSettings
+		DisableAllSettings,
+		// The name KfiEditorUtil uses when the editor opens on a single document: switching KFI is locked.
+		RestrictToDocument = DisableSwitchingKfi,
 	}
 }

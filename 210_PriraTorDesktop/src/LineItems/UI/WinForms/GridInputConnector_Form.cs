@@ -24,6 +24,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using ConnectorSettings = PriraTor.Core.Integrations.Connectors.ConnectorSettings;
+using IActionDescriptor = PriraTor.Connectors.Manifest.Client.IActionDescriptor;
 
 namespace PriraTor.Desktop.LineItems.UI.WinForms;
 

@@ -46,6 +46,7 @@ using PriraTor.Desktop.Testing;
 using PriraTor.Core.Documents.Serialisation;
 using Size = System.Windows.Size;
 using MessageBox = System.Windows.MessageBox;
+using ImportFolderOptions = PriraTor.Desktop.Jobs.Input.ImportFolderOptions;
 
 namespace PriraTor.Desktop.UI.Wpf.MainViewer
 {

@@ -26,6 +26,7 @@ using PriraTor.Windows;
 using Color = System.Drawing.Color;
 using AppContext = PriraTor.Core.Common.AppContext;
 using ConnectorSettings = PriraTor.Core.Integrations.Connectors.ConnectorSettings;
+using IActionDescriptor = PriraTor.Connectors.Manifest.Client.IActionDescriptor;
 
 namespace PriraTor.Desktop.UI.Wpf.SearchAndRedact
 {

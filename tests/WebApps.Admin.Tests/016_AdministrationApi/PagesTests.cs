@@ -1,0 +1,78 @@
+using System.IO.Abstractions;
+using System.Net;
+using System.Security.Claims;
+using System.Security.Principal;
+using MediatR;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+using PriraTor.WebApps.Administration.API.Requests.Pages;
+using PriraTor.WebApps.Administration.Infrastructure;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
+using PriraTor.WebApps.Administration.Infrastructure.Services;
+using PriraTor.WebApps.Authorization;
+using PriraTor.WebApps.Authorization.Executors;
+using PriraTor.WebApps.Authorization.PermissionService;
+using PriraTor.WebApps.Seedwork.API.ErrorHandling;
+
+namespace WebApps.Admin.Tests.AdministrationApi;
+
+/// <summary>
+/// The administration API's page list and page delete (AdministrationPagesController) through their request
+/// handlers over the page service (017) and a settings file made for the test, for a full administrator.
+/// </summary>
+public sealed class PagesTests : IDisposable
+{
+    private readonly string _root = Directory.CreateTempSubdirectory("admin-pages-").FullName;
+    private readonly ServiceProvider _services;
+
+    public PagesTests()
+    {
+        var fileSystem = new FileSystem();
+        var settings = new SettingsManager(Path.Combine(_root, "settings.xml"), Path.Combine(_root, "settings.bak"), fileSystem, null);
+        settings.Cached.AppPages.Add(new RIAPage { Id = "invoices", UrlName = "invoices", Name = "Invoices" });
+        settings.Cached.AppPages.Add(new DFAPage { Id = "leave", UrlName = "leave", Name = "Leave" });
+        _services = new ServiceCollection()
+            .AddSingleton(settings)
+            .AddSingleton<IFileSystem>(fileSystem)
+            .AddSingleton<ILoggerFactory>(NullLoggerFactory.Instance)
+            .AddTransient(typeof(ILogger<>), typeof(Logger<>))
+            .AddSingleton<IPrincipal>(new ClaimsPrincipal(new ClaimsIdentity(
+                [new Claim(ClaimTypes.NameIdentifier, "admin"), new Claim(ClaimTypes.Role, "http://norvetra.prirator.com.au/security/roles/administrator")], "test")))
+            .AddSingleton<IPermissionsService>(new IntrospectivePermissionsService(Array.Empty<IPermissionExecutor>()))
+            .AddSingleton<IAdminPermissionService, AdminPermissionService>()
+            .AddSingleton<IExportService, JsonExportService>()
+            .AddSingleton<ExportBundleFactory>()
+            .AddSingleton<IPageCloner<IAppPage>, FormsPageCloner>()
+            .AddSingleton<IPageCloner<IAppPage>, IndexingPageCloner>()
+            .AddSingleton<IPageCloner, PageCloner>()
+            .AddSingleton<IPageService, LegacyPageService>()
+            .AddMediatR(cfg => cfg.RegisterServicesFromAssembly(typeof(GetAppPagesRequest).Assembly))
+            .BuildServiceProvider();
+    }
+
+    public void Dispose()
+    {
+        _services.Dispose();
+        Directory.Delete(_root, true);
+    }
+
+    private IMediator mediator => _services.GetRequiredService<IMediator>();
+
+    [Fact]
+    public async Task Pages_are_listed_and_deleted_and_a_delete_naming_an_unknown_page_removes_none()
+    {
+        var listed = await mediator.Send(new GetAppPagesRequest());
+
+        var refused = await Assert.ThrowsAsync<HttpResponseException>(() => mediator.Send(new DeletePagesRequest(["leave", "holidays"])));
+        Assert.Equal((int)HttpStatusCode.Unauthorized, refused.Status);
+        Assert.Equal(2, (await mediator.Send(new GetAppPagesRequest())).Count);
+
+        Assert.True(await mediator.Send(new DeletePagesRequest(["leave"])));
+
+        Assert.Equal([("invoices", "Invoices"), ("leave", "Leave")], listed.Select(p => (p.Id, p.Name)));
+        var stored = new SettingsManager(Path.Combine(_root, "settings.xml"), Path.Combine(_root, "settings.bak"), new FileSystem(), null).Cached;
+        Assert.Equal(["invoices"], stored.AppPages.Select(p => p.Id));
+    }
+}
