@@ -14,5 +14,7 @@ namespace PriraTor.Kfis.Managers
         GeneratePdfWithChildFolder,
         OriginalFormat = OriginalImportedFile,
         OriginalDocument = OriginalImportedFile,
+        // The name the desktop client (210) uses for the configured, rendered output.
+        RenderedOutput = ConfiguredType,
     }
 }

@@ -23,7 +23,11 @@ namespace PriraTor.Desktop.Jobs.Output
     // Names the output targets use: the original file alone is the member above; an original file whose type
     // differs from the configured type is a state of its own.
     OriginalFileOnly = OriginalImportedFile,
-    OriginalFileInconsistentType = 3
+    OriginalFileInconsistentType = 3,
+    // Names the KFI and plug-in outputs use: the configured (rendered) output and the original file alone.
+    RenderKfiOutput = ConfiguredType,
+    StandardOutputs = ConfiguredType,
+    OriginalDocumentOnly = OriginalImportedFile,
   }
 
   /// <summary>
