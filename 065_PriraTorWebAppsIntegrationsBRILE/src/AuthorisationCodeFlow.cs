@@ -22,10 +22,27 @@ namespace PriraTor.WebApps.Integrations.BRILELIN
             _clientFactory = clientFactory ?? throw new ArgumentNullException(nameof(clientFactory));
         }
 
+        // The web app's OAuth callback (089) sets the token endpoint and the client authentication
+        // method after construction, and redeems the code with no flag of its own.
+        public AuthorisationCodeFlow(TokenHttpClientFactory clientFactory)
+        {
+            _clientFactory = clientFactory ?? throw new ArgumentNullException(nameof(clientFactory));
+        }
+
+        public PriraTor.WebApps.Integrations.Authentication.OAuth.ClientAuthenticationMethods ClientAuthenticationMethod { get; set; }
+
+        /// <summary>
+        /// Sends the client credentials in a basic authorisation header when the client
+        /// authentication method says so.
+        /// </summary>
+        public System.Threading.Tasks.Task<Token> GetTokenFromCodeAsync(OAuthClient client, string authorisationCode)
+            => GetTokenFromCodeAsync(client, authorisationCode,
+                ClientAuthenticationMethod == PriraTor.WebApps.Integrations.Authentication.OAuth.ClientAuthenticationMethods.ClientSecretBasic);
+
         /// <summary>
         /// Gets the token endpoint location.
         /// </summary>
-        public Uri TokenEndpointUri { get; }
+        public Uri TokenEndpointUri { get; set; }
 
         /// <summary>
         /// Gets or sets the optional parameters for the token endpoint request (e.g., resource).
