@@ -236,6 +236,9 @@ public class ImportToIndexedTests : IDisposable
         var recorded = ((PriraTor.WebApps.Bundle.IBundle)after.ServiceProvider.GetRequiredService<IFileStorageRepository>().Get(file)).History
             .Single(h => h.Type == "PriraTor.WebApps.Indexing.Action");
         Assert.Equal("alice", recorded.User);
+        var routed = ((PriraTor.WebApps.Bundle.IBundle)after.ServiceProvider.GetRequiredService<IFileStorageRepository>().Get(file)).History
+            .Single(h => h.Type == "ItemRouted");
+        Assert.Equal("alice", routed.User);
         var payload = (ObjectMetadataItem)recorded.Metadata.Single(m => m.Id == "payload");
         Assert.Equal("INV-42", payload.OfType<SingleMetadataItem>().Single(m => m.Id == "InvoiceNumber").Value);
         var read = after.ServiceProvider.GetRequiredService<IndexingReadContext>();

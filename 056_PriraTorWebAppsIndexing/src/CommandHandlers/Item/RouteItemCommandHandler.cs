@@ -56,6 +56,24 @@ public class RouteItemCommandHandler : IRequestHandler<RouteItemCommand>
     
     private async System.Threading.Tasks.Task addFileRoutedEvent(Domain.Item.Item item, string requestUserId, Guid sourceQueueId, Guid targetQueueId, string comments = null)
     {
+        // The file's history gets the routed entry, naming the indexing pages whose queue types hold the source and
+        // target queues (as the process managers' route handler does, with the queues' types from the domain).
+        var bundle = _fileStorage.Get(item.FileId);
+        if (bundle == null)
+        {
+            _logger.Warning("Failed to find file {fileId}", item.FileId);
+            return;
+        }
+
+        var sourceQueue = _repository.Get<Domain.Queue.Queue>(sourceQueueId);
+        var targetQueue = _repository.Get<Domain.Queue.Queue>(targetQueueId);
+        var pages = _pageManagement.GetPages().OfType<PriraTor.WebApps.Administration.Pages.Indexing.IIndexingPage>().ToList();
+        var sourcePage = pages.FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == sourceQueue.QueueType));
+        var targetPage = pages.FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == targetQueue.QueueType));
+
+        bundle.History.Add(new PriraTor.WebApps.Indexing.Domain.History.ItemRoutedEvent(sourcePage.Id, targetPage.Id, sourceQueueId, targetQueueId, comments, requestUserId));
+
+        await _fileStorage.Commit();
     }
 
     /// <summary>
