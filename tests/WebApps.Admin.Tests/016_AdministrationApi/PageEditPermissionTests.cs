@@ -1,0 +1,101 @@
+using System.IO.Abstractions;
+using System.Net;
+using System.Security.Claims;
+using System.Security.Principal;
+using MediatR;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+using PriraTor.WebApps.Administration.API.Controllers.Apps;
+using PriraTor.WebApps.Administration.API.Models.Shared.Fields;
+using PriraTor.WebApps.Administration.Infrastructure;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Permissions;
+using PriraTor.WebApps.Administration.Infrastructure.Services;
+using PriraTor.WebApps.Authorization;
+using PriraTor.WebApps.Authorization.Executors;
+using PriraTor.WebApps.Authorization.PermissionService;
+using PriraTor.WebApps.Seedwork.API.ErrorHandling;
+using ApiFields = PriraTor.WebApps.Administration.API.Models.Shared.Fields.Models;
+using StoredFields = PriraTor.WebApps.Administration.Fields;
+
+namespace WebApps.Admin.Tests.AdministrationApi;
+
+/// <summary>
+/// The apps controller's page field endpoints (AdministrationAppsController) through their handlers, with
+/// the page edit permission decided by 017's AppPageOwnerPermissionExecutor over a settings file made
+/// for the test: the built-in admin edits any page, an edit-owner admin only the pages it owns.
+/// </summary>
+public sealed class PageEditPermissionTests : IDisposable
+{
+    private readonly string _root = Directory.CreateTempSubdirectory("admin-page-edit-").FullName;
+
+    public PageEditPermissionTests()
+    {
+        var settings = newSettings();
+        settings.Cached.GeneralSettings.EnableFrontEndFieldEditing = true;
+        settings.Cached.AppPages.Add(new RIAPage { Id = "invoices", UrlName = "invoices", Name = "Invoices",
+            Fields = [new StoredFields.DateField { FieldName = "due", DisplayName = "Due" }] });
+        var leave = new DFAPage { Id = "leave", UrlName = "leave", Name = "Leave" };
+        leave.Permissions.AllowedUsers.Add(new AllowedUsers { UserName = "clerk", Permission = PermissionLevel.Owner });
+        settings.Cached.AppPages.Add(leave);
+        settings.Cached.AdminPermissions.OtherAdminUsers.AllowedUsers.Add(new AllowedUsers { UserName = "clerk", Permission = PermissionLevel.User });
+        settings.Cached.AdminPermissions.OtherAdminUserAccess.Add(new AdminUserPermissions
+            { UserId = "clerk", Type = "user", Permissions = ["apppages.pages", "apppages.pages.editowner"] });
+        settings.Save(true).GetAwaiter().GetResult();
+    }
+
+    public void Dispose() => Directory.Delete(_root, true);
+
+    private SettingsManager newSettings() =>
+        new(Path.Combine(_root, "settings.xml"), Path.Combine(_root, "settings.bak"), new FileSystem(), null);
+
+    private ServiceProvider servicesFor(string userId)
+    {
+        var settings = newSettings();
+        var admins = new AdminPermissionService(settings);
+        return new ServiceCollection()
+            .AddSingleton(settings)
+            .AddSingleton<IFileSystem>(new FileSystem())
+            .AddSingleton<ILoggerFactory>(NullLoggerFactory.Instance)
+            .AddTransient(typeof(ILogger<>), typeof(Logger<>))
+            .AddSingleton<IPrincipal>(new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.NameIdentifier, userId)], "test")))
+            .AddSingleton<IAdminPermissionService>(admins)
+            .AddSingleton<IPermissionsService>(new IntrospectivePermissionsService(
+                [new AppPageOwnerPermissionExecutor(settings, admins)]))
+            .AddSingleton<IFieldPostMapStrategy, FieldPostMapStrategy>()
+            .AddSingleton<IExportService, JsonExportService>()
+            .AddSingleton<ExportBundleFactory>()
+            .AddSingleton<IPageCloner<IAppPage>, FormsPageCloner>()
+            .AddSingleton<IPageCloner<IAppPage>, IndexingPageCloner>()
+            .AddSingleton<IPageCloner, PageCloner>()
+            .AddSingleton<IPageService, LegacyPageService>()
+            .AddMediatR(cfg => cfg.RegisterServicesFromAssembly(typeof(AdministrationAppsController).Assembly))
+            .BuildServiceProvider();
+    }
+
+    [Fact]
+    public async Task Admin_gets_and_updates_a_pages_fields_and_an_edit_owner_admin_is_refused_a_page_it_does_not_own()
+    {
+        using (var admin = servicesFor("admin"))
+        {
+            var apps = new AdministrationAppsController(admin.GetRequiredService<IMediator>());
+            var fields = (ApiFields.Field[])((OkObjectResult)await apps.GetPageFields("invoices")).Value!;
+            Assert.Equal([("due", "Due")], fields.Select(f => (f.Id, f.Name)));
+
+            var updated = await apps.UpdateFieldedPageField("invoices", 0, new ApiFields.DateField { Id = "due", Name = "Due date" }, default);
+            Assert.Equal(true, ((OkObjectResult)updated).Value);
+        }
+
+        var stored = Assert.IsType<RIAPage>(newSettings().Cached.AppPages.Single(p => p.Id == "invoices"));
+        Assert.Equal("Due date", Assert.Single(stored.Fields).DisplayName);
+
+        using var clerk = servicesFor("clerk");
+        var clerkApps = new AdministrationAppsController(clerk.GetRequiredService<IMediator>());
+        Assert.IsType<OkObjectResult>(await clerkApps.GetPageFields("leave"));
+        var refused = await Assert.ThrowsAsync<HttpResponseException>(() => clerkApps.GetPageFields("invoices"));
+        Assert.Equal((int)HttpStatusCode.Unauthorized, refused.Status);
+    }
+}
