@@ -16,7 +16,9 @@ namespace Connectors.Finance.Tests.TalnoRel;
 /// context: its accounts payable upload posts the invoice with the scan to the stand-in, signing in through the web
 /// app's OAuth2 handlers, and its contact lookup finds the supplier by ABN.
 /// </summary>
-public sealed class TalnoRelWebAppTests : IAsyncLifetime, IDisposable
+// The temporary folder is not deleted: the plug-in assemblies loaded from it stay in the process, and code that reads
+// the loaded assemblies' files (153's scripting) runs after this class.
+public sealed class TalnoRelWebAppTests : IAsyncLifetime
 {
     private const string PLUGIN = "PriraTor.Connectors.TalnoRel";
     private readonly string _root = Directory.CreateTempSubdirectory("talnorel-web-").FullName;
@@ -30,11 +32,6 @@ public sealed class TalnoRelWebAppTests : IAsyncLifetime, IDisposable
     }
 
     public async Task DisposeAsync() => await _server.DisposeAsync();
-
-    public void Dispose()
-    {
-        try { Directory.Delete(_root, true); } catch (IOException) { }
-    }
 
     [Fact]
     public async Task Invoice_is_posted_and_the_supplier_looked_up_through_the_loaded_connector()

@@ -17,7 +17,9 @@ namespace Connectors.Finance.Tests.FinancialEdgeNxtWebApp;
 /// searches only; invoices are posted by the desktop/service connector, 174.)
 /// </summary>
 [Collection(SkyApiCollection.NAME)]
-public sealed class FinancialEdgeNxtWebAppTests : IAsyncLifetime, IDisposable
+// The temporary folder is not deleted: the plug-in assemblies loaded from it stay in the process, and code that reads
+// the loaded assemblies' files (153's scripting) runs after this class.
+public sealed class FinancialEdgeNxtWebAppTests : IAsyncLifetime
 {
     private const string PLUGIN = "PriraTor.WebApps.Connectors.FinancialEdgeNxt";
     // The subscription key the connector sends (its SkyApiSubscription) and the token the web app obtained for the user.
@@ -39,11 +41,6 @@ public sealed class FinancialEdgeNxtWebAppTests : IAsyncLifetime, IDisposable
     {
         Environment.SetEnvironmentVariable(Blackbaud.AccountsPayableApis.HttpClientFactory.BaseAddressSetting, null);
         await _server.DisposeAsync();
-    }
-
-    public void Dispose()
-    {
-        try { Directory.Delete(_root, true); } catch (IOException) { }
     }
 
     private static IntegrationOptions User(string token) =>
