@@ -197,5 +197,11 @@ namespace PriraTor.Connectors.Sdk.Service
         GetSearchTypesError = Error,
         SearchNodeError = Error,
         FORCE_USER_AUTHENTICATION = Unauthorised,
+        // The AlraVia Content Server web services connector (189): its client results' success and failed request, an
+        // unexpected failure of a browse, a lookup that cannot go on.
+        Fine = Success,
+        RequestError = Error,
+        BadUnknown = Error,
+        UnrecoverableError = Error,
     }
 }

@@ -40,5 +40,10 @@ namespace PriraTor.Connectors.Sdk.Service.Actions
         Text_Type = Text,
         // The Objective WebTalk Plus connector (156).
         StringValue = Text,
+        // The AlraVia Content Server web services connector (189): a shown text column, and a column carried with each
+        // node and not shown (a type of its own).
+        Public = Text,
+        Hidden = 6,
+        HIDDEN = Hidden,
     }
 }

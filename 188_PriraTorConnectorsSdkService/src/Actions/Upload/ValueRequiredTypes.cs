@@ -55,5 +55,8 @@ namespace PriraTor.Connectors.Sdk.Service.Actions.Upload
         // The Objective WebTalk Plus connector (156).
         Mandatory = UserMandatory,
         NotMandatory = Optional,
+        // The AlraVia Content Server web services connector (189): a category attribute's field, required or not.
+        MustHaveValue = UserMandatory,
+        MayHaveValue = Optional,
     }
 }

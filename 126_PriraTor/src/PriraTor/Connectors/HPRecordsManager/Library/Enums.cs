@@ -12,6 +12,8 @@ public enum LogicalOperators {
 
 public enum RecordTypeFilters {
   DocumentTypes,
+  // The name the record type browse's switch gives the document types.
+  RecordTypes = DocumentTypes,
   ContainerTypes
 }
 

@@ -1,7 +1,8 @@
-using Interop = Interop.TRIMSDK;
 
 namespace PriraTor.Connectors.HPRecordsManager.Library
 {
+    using Interop = Interop.TRIMSDK;
+
     /// <summary>
     /// Provides a mapping between human friendly names and TRIM access names
     /// </summary>

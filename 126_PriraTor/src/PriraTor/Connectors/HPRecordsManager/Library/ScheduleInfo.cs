@@ -1,8 +1,9 @@
 using System;
-using Interop = Interop.TRIMSDK;
 
 namespace PriraTor.Connectors.HPRecordsManager.Library
 {
+	using Interop = Interop.TRIMSDK;
+
 	public class ScheduleInfo : IScheduleInfo
 	{
 		public string Name { get; set; }

@@ -1,8 +1,9 @@
 using System;
-using Interop = Interop.TRIMSDK;
 
 namespace PriraTor.Connectors.HPRecordsManager.Library
 {
+	using Interop = Interop.TRIMSDK;
+
 	public class SecurityLevelInfo : ISecurityLevelInfo
 	{
 		public string Name { get; set; }

@@ -1,8 +1,9 @@
 using System;
-using Interop = Interop.TRIMSDK;
 
 namespace PriraTor.Connectors.HPRecordsManager.Library
 {
+	using Interop = Interop.TRIMSDK;
+
 	/// <summary>
 	/// Represents info about a workflow template defined in HP RM.
 	/// </summary>

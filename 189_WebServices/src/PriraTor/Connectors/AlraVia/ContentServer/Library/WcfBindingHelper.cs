@@ -53,4 +53,12 @@ static class WcfBindingHelper {
 
 		return binding;
 	}
+
+	/// <summary>
+	/// The form the content server client calls: allowTransfers builds the binding for file content (MTOM, streamed),
+	/// as use_mtom_encoding does.
+	/// </summary>
+	public static BasicHttpBinding CreateBasicHttpBinding(bool https, bool use_windows_auth, bool? allowTransfers = null) {
+		return CreateBasicHttpBinding(https, use_windows_auth, allowTransfers == true);
+	}
 }

@@ -69,13 +69,13 @@ public class Connector : IConnector
 
     public void RegisterActions(IBasicContext context, IConnectorActions actions)
     {
-        _ = actions.RegisterType<ILookup, LookupCategoryAttributeValues>(() => new LookupCategoryAttributeValues(this), new ActionDescription("LookupCategoryAttributeValues", "Select a Category Attribute Value", "Select an item from a Category Attribute's values list."));
-        _ = actions.RegisterType<ILookup, LookupSecurityLevels>(() => new LookupSecurityLevels(this), new ActionDescription("LookupSecurityLevels", "Select a Security Level", "Select a Security Level (requires Security Clearance module)."));
-        _ = actions.RegisterType<ILookup, LookupSupplementalMarkings>(() => new LookupSupplementalMarkings(this), new ActionDescription("LookupSupplementalMarkings", "Select a Supplemental Marking", "Select a Supplemental Marking (requires Security Clearance module)."));
-        _ = actions.RegisterType<IBrowse, BrowseClassifications>(() => new BrowseClassifications(this), new ActionDescription("BrowseClassifications", "Browse for Classification", "Browse for a Classification (requires Records Management module)."));
-        _ = actions.RegisterType<IBrowse, BrowseDocumentsAndFolders>(() => new BrowseDocumentsAndFolders(this), new ActionDescription("BrowseDocumentsAndFolders", "Browse for a Document or Folder", "Browse for a Document or Folder."));
-        _ = actions.RegisterType<ISearch, SearchUsersAndGroups>(() => new SearchUsersAndGroups(this), new ActionDescription("SearchUsersAndGroups", "Search for User or Group", "Search for a user or group."));
-        _ = actions.RegisterType<IUpload, UploadDocument>(() => new UploadDocument(this), new ActionDescription("UploadDocument", "Upload Document", "Upload a new document or revision."));
+        actions.RegisterType<ILookup, LookupCategoryAttributeValues>(() => new LookupCategoryAttributeValues(this), new ActionDescription("LookupCategoryAttributeValues", "Select a Category Attribute Value", "Select an item from a Category Attribute's values list."));
+        actions.RegisterType<ILookup, LookupSecurityLevels>(() => new LookupSecurityLevels(this), new ActionDescription("LookupSecurityLevels", "Select a Security Level", "Select a Security Level (requires Security Clearance module)."));
+        actions.RegisterType<ILookup, LookupSupplementalMarkings>(() => new LookupSupplementalMarkings(this), new ActionDescription("LookupSupplementalMarkings", "Select a Supplemental Marking", "Select a Supplemental Marking (requires Security Clearance module)."));
+        actions.RegisterType<IBrowse, BrowseClassifications>(() => new BrowseClassifications(this), new ActionDescription("BrowseClassifications", "Browse for Classification", "Browse for a Classification (requires Records Management module)."));
+        actions.RegisterType<IBrowse, BrowseDocumentsAndFolders>(() => new BrowseDocumentsAndFolders(this), new ActionDescription("BrowseDocumentsAndFolders", "Browse for a Document or Folder", "Browse for a Document or Folder."));
+        actions.RegisterType<ISearch, SearchUsersAndGroups>(() => new SearchUsersAndGroups(this), new ActionDescription("SearchUsersAndGroups", "Search for User or Group", "Search for a user or group."));
+        actions.RegisterType<IUpload, UploadDocument>(() => new UploadDocument(this), new ActionDescription("UploadDocument", "Upload Document", "Upload a new document or revision."));
     }
 
     public bool SettingDefinitions(IContext context, ISettings setting_definitions)

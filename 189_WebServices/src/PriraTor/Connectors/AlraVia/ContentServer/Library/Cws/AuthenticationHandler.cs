@@ -1,5 +1,5 @@
 using PriraTor.Connectors.AlraVia.ContentServer.Library.Models;
-using PriraTor.Connectors.AlraVia.ContentServer.Library.WebServices.Cws.Authentication;
+using WebServices.Cws.Authentication;
 using PriraTor.Connectors.Sdk.Service;
 using Microsoft.Extensions.Logging;
 using System;

@@ -1,10 +1,10 @@
 using PriraTor.Connectors.AlraVia.ContentServer.Library.Core.Http;
 using PriraTor.Connectors.AlraVia.ContentServer.Library.Core.Http.Soap;
-using PriraTor.Connectors.AlraVia.ContentServer.Library.Cws.WebServices;
-using PriraTor.Connectors.AlraVia.ContentServer.Library.Cws.WebServices.Cws.ContentService;
-using PriraTor.Connectors.AlraVia.ContentServer.Library.Cws.WebServices.Cws.DocumentManagement;
-using PriraTor.Connectors.AlraVia.ContentServer.Library.Cws.WebServices.Cws.MemberService;
-using PriraTor.Connectors.AlraVia.ContentServer.Library.Cws.WebServices.Cws.WorkflowService;
+using WebServices;
+using WebServices.Cws.ContentService;
+using WebServices.Cws.DocumentManagement;
+using WebServices.Cws.MemberService;
+using WebServices.Cws.WorkflowService;
 using PriraTor.Connectors.AlraVia.ContentServer.Library.Models;
 using Microsoft.Extensions.Logging;
 using System;
@@ -947,6 +947,14 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Library.Cws
             }
 
             return ClientResult.Ok(category_info);
+        }
+
+        /// <summary>
+        /// The form the actions call, without a category version (the version is not sent either way).
+        /// </summary>
+        public Task<ClientResult<CategoryInfo>> GetCategoryAsync(long category_volume_id, long category_id)
+        {
+            return GetCategoryAsync(category_volume_id, category_id, 0);
         }
 
         /// <summary>

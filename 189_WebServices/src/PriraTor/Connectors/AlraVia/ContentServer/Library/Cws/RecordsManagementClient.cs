@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using PriraTor.Connectors.AlraVia.ContentServer.Library.Models;
-using PriraTor.Connectors.AlraVia.ContentServer.Library.WebServices.Cws.RecordsManagement;
+using WebServices.Cws.RecordsManagement;
 using PriraTor.Connectors.Sdk.Service;
 using Microsoft.Extensions.Logging;
 using ClassificationInfo = PriraTor.Connectors.AlraVia.ContentServer.Library.Models.ClassificationInfo;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using PriraTor.Connectors.AlraVia.ContentServer.Library.Models;
-using PriraTor.Connectors.AlraVia.ContentServer.Library.WebServices.Cws.SecurityClearance;
+using WebServices.Cws.SecurityClearance;
 using PriraTor.Connectors.Sdk.Service;
 using Microsoft.Extensions.Logging;
 

@@ -3,6 +3,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PriraTor.Connectors.Sdk.Client;
+using IContext = PriraTor.Connectors.Sdk.Service.IContext;
+using ISettings = PriraTor.Connectors.Sdk.Service.ISettings;
 using PriraTor.Connectors.Sdk.Core;
 using PriraTor.Connectors.Sdk.Service.Actions.Lookup;
 using PriraTor.Connectors.Sdk.Service;
