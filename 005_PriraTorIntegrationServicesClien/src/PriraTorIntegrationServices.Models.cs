@@ -189,6 +189,52 @@ namespace PriraTor.IntegrationServices.Client
         public string Name { get; set; }
     }
 
+    /// <summary>
+    /// A node as a browse answers it: the node and what the browse tree shows of it.
+    /// </summary>
+    public class BrowseNode : Node
+    {
+        public bool? CanSelect { get; set; }
+
+        public bool? IsContainer { get; set; }
+
+        public bool? HasChildren { get; set; }
+
+        public string ParentId { get; set; }
+
+        public string ParentName { get; set; }
+
+        public IDictionary<string, string> Properties { get; set; }
+    }
+
+    /// <summary>
+    /// A node as a search answers it.
+    /// </summary>
+    public class SearchNode : Node
+    {
+        public bool? IsContainer { get; set; }
+
+        public bool? HasChildren { get; set; }
+
+        public string ParentId { get; set; }
+
+        public string ParentName { get; set; }
+
+        public IDictionary<string, string> Properties { get; set; }
+    }
+
+    /// <summary>
+    /// A property that browse and search results show for each node (the keys of the nodes' Properties).
+    /// </summary>
+    public class NodeProperty
+    {
+        public string Id { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public NodePropertyType? Type { get; set; }
+    }
+
     public class SearchType
     {
         public string Id { get; set; }
@@ -200,7 +246,7 @@ namespace PriraTor.IntegrationServices.Client
 
         public ICollection<string> Errors { get; set; }
 
-        public Node Node { get; set; }
+        public BrowseNode Node { get; set; }
     }
 
     public class GetNodeChildrenResponse
@@ -209,7 +255,9 @@ namespace PriraTor.IntegrationServices.Client
 
         public ICollection<string> Errors { get; set; }
 
-        public ICollection<Node> Children { get; set; }
+        public ICollection<BrowseNode> Children { get; set; }
+
+        public ICollection<NodeProperty> DisplayProperties { get; set; }
     }
 
     public class GetSearchTypesResponse
@@ -227,6 +275,8 @@ namespace PriraTor.IntegrationServices.Client
 
         public ICollection<string> Errors { get; set; }
 
-        public ICollection<Node> Results { get; set; }
+        public ICollection<SearchNode> Results { get; set; }
+
+        public ICollection<NodeProperty> DisplayProperties { get; set; }
     }
 }

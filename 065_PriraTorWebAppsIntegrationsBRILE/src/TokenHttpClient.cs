@@ -34,7 +34,7 @@ namespace PriraTor.WebApps.Integrations.BRILELIN
 
         public string Scope { get; set; }
 
-        public IDictionary<string, object> AdditionalProperties { get; set; }
+        public Dictionary<string, object> AdditionalProperties { get; set; }
 
         public string ErrorCode { get; set; }
 

@@ -1,5 +1,5 @@
-// Written for the build: reads and writes a bundle's info as an "Info" element with one child element per
-// value. Callers: ArchiveInfo (082), XmlBundleMetadataStrategy (051, 056), which add a "Name" element
+// Written for the build: reads and writes a bundle's info as a "File" element with one child element per
+// value (056's metadata outputs find it as NORVETRA-Document/File). Callers: ArchiveInfo (082), XmlBundleMetadataStrategy (051, 056), which add a "Name" element
 // to the written root themselves when the input has no name of its own.
 using System.IO;
 using System.Xml.Linq;
@@ -29,7 +29,7 @@ namespace PriraTor.WebApps.FileManagement.Bundle
 
         public void Write(IBundleInfo input, Stream stream)
         {
-            var root = new XElement("Info");
+            var root = new XElement("File");
             Add(root, "Id", input.Id);
             if (input is XmlBundleInfo { Name: not null } info)
                 Add(root, "Name", info.Name);

@@ -23,6 +23,8 @@ namespace PriraTor.Environment {
     KiloBytes = Kilobytes,
     Mb = MB,
     MegaBytes = Megabytes,
+    // The IEC binary prefixes (KiB, MiB ...), as the desktop's help-about names them.
+    Iec = Binary,
   }
 
   public static class ByteSizes {

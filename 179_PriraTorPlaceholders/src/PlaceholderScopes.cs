@@ -59,5 +59,7 @@ namespace PriraTor.Placeholders
         Prohibited = 268435456,
         SystemItem = 536870912,
         System = SystemItem,
+        // The run-command editor's name for the placeholders that hold for the whole process (Core's application scope).
+        Process = Application,
     }
 }

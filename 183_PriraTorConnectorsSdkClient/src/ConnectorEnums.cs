@@ -161,6 +161,8 @@ namespace PriraTor.Connectors.Sdk.Client
         ReadAndWrite = FreeFormEntry,
         // The Objective WebTalk Plus connector (156): a list setting chosen from its fixed values.
         Global = GuidedEntry,
+        // The AlraVia Content Server web services connector (189): a value chosen from the list.
+        List = GuidedEntry,
     }
 
     /// <summary>

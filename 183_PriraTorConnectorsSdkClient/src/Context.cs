@@ -31,6 +31,8 @@ namespace PriraTor.Connectors.Sdk.Client
         AllPages = All,
         Any = All,
         AnyFile = All,
+        // The desktop client's job output hands on errors and warnings, with no prompts.
+        Basic = SevereErrors | UserWarnings,
     }
 
     public interface IContext : IContextBase

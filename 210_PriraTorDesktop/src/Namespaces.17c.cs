@@ -20,7 +20,6 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms.Controls.MultiValueSelectors { }
 namespace PriraTor.Desktop.Kfis.UI.WinForms.Controls.ExceptionProcessing { }
 namespace PriraTor.Desktop.Kfis.UI.Controls { }
 namespace PriraTor.Desktop.Kfis.Controls { }
-namespace PriraTor.Desktop.UI.WinForms.View.FontTab { }
 namespace PriraTor.Desktop.Xml.Editors.WinForms { }
 namespace PriraTor.Controls.Wpf.Toolkits { }
 namespace PriraTor.Desktop.Custom.Attributes { }

@@ -6,7 +6,6 @@ namespace PriraTor.Abstractions.Integrations { }
 namespace PriraTor.Annotate.InkStrokeEditor { }
 namespace PriraTor.Annotate.Renderers { }
 namespace PriraTor.Annotate.Transforms { }
-namespace PriraTor.ApplicationContext { }
 namespace PriraTor.Authority.Client.Common.Extensions { }
 namespace PriraTor.Authority.Client.Helpers { }
 namespace PriraTor.AuthorityServer.Client.Protocol { }
@@ -485,7 +484,6 @@ namespace PriraTor.Desktop.Common.Models { }
 namespace PriraTor.Desktop.Common.Ocr { }
 namespace PriraTor.Desktop.Common.Operations { }
 namespace PriraTor.Desktop.Common.Tokens { }
-namespace PriraTor.Desktop.Common.UI { }
 namespace PriraTor.Desktop.Common.Utils { }
 namespace PriraTor.Desktop.Common.Windows.Async { }
 namespace PriraTor.Desktop.Common.Windows.Progress { }

@@ -282,7 +282,7 @@ namespace PriraTor.Desktop
             // Only created here; it is never referenced again in this method.
             var memory_event_listener = new MemoryEventListener(memory_services, ApplicationInstance.Errors, logger);
 
-            var command_line_tools = new CommandLineTools(_appContext, application_executable,
+            var command_line_tools = new StartupAndExit.CommandLineTools(_appContext, application_executable,
                 ApplicationInstance.ApplicationInfo, event_notifier, memory_services, logger);
             var tool_result = command_line_tools.StartTool();
 

@@ -106,6 +106,18 @@ public static class PathUtil
                                   Path.GetFileNameWithoutExtension(file_path) + text_to_append + Path.GetExtension(file_path));
     }
 
+    /// <summary>
+    /// True when the path is on a drive letter that maps a network share (a UNC path is not a mapped drive).
+    /// </summary>
+    public static bool IsOnMappedDrive(string path)
+    {
+        if (string.IsNullOrEmpty(path) || path.Length < 2 || path[1] != ':' || !char.IsLetter(path[0]))
+        {
+            return false;
+        }
+        return new DriveInfo(path.Substring(0, 1)).DriveType == DriveType.Network;
+    }
+
     public static bool IsPathTooLong(string path)
     {
         // Counts one extra for the terminator: 259 characters pass, 260 are too long.

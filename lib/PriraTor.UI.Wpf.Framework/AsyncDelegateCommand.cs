@@ -4,9 +4,9 @@ namespace PriraTor.UI.Wpf.Framework;
 /// A command that runs an asynchronous action (written for the build: the connectors' presenters create it without a
 /// parameter type, beside 241's AsyncDelegateCommand&lt;T&gt;). Without a predicate it is always enabled.
 /// </summary>
-public class AsyncDelegateCommand(Func<Task> execute, Func<bool>? can_execute = null) : IDelegateCommand
+public class AsyncDelegateCommand(Func<Task> action, Func<bool>? can_execute = null) : IDelegateCommand
 {
-    private readonly Func<Task> _execute = execute ?? throw new ArgumentNullException(nameof(execute));
+    private readonly Func<Task> _execute = action ?? throw new ArgumentNullException(nameof(action));
 
     public event EventHandler? CanExecuteChanged;
 

@@ -6,9 +6,14 @@ namespace PriraTor.UI.Wpf.Framework;
 /// A command that runs an action (written for the build: the connectors' view models create it beside
 /// AsyncDelegateCommand, which no part's copy of this framework holds). Without a predicate it is always enabled.
 /// </summary>
-public class DelegateCommand(Action execute, Func<bool>? can_execute = null) : IDelegateCommand
+public class DelegateCommand(Action action, Func<bool>? can_execute = null) : IDelegateCommand
 {
-    private readonly Action _execute = execute ?? throw new ArgumentNullException(nameof(execute));
+    private readonly Action _execute = action ?? throw new ArgumentNullException(nameof(action));
+
+    /// <summary>The form with the action named execute_action (the integration settings' browse command).</summary>
+    public DelegateCommand(Action execute_action) : this(execute_action, null)
+    {
+    }
 
     public event EventHandler? CanExecuteChanged;
 

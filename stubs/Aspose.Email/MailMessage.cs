@@ -1,7 +1,8 @@
 // Stand-in for Aspose.Email (paid, not served for use here), with only the members Core's email import
 // renderer calls. Licences are refused, as for the other Aspose stand-ins. The work is handed to MimeKit:
 // a MIME message (.eml) is loaded, its attachments listed and saved decoded, and the message is written as
-// MHTML (its HTML body, or its text body as HTML, with the header block when asked, and its inline parts).
+// MHTML (its HTML body, or its text body as HTML, with the header block when asked, and its inline parts),
+// or as one plain HTML document (the web app's e-mail content extractor reads its tables).
 // Outlook .msg files are read by the real library's own parser, which is not rebuilt: Load says so.
 using System;
 using System.Collections;
@@ -40,6 +41,24 @@ namespace Aspose.Email
     public abstract class SaveOptions
     {
         public static MhtSaveOptions DefaultMhtml => new MhtSaveOptions();
+
+        public static EmlSaveOptions DefaultEmlx => new EmlSaveOptions();
+
+        public static HtmlSaveOptions DefaultHtml => new HtmlSaveOptions();
+    }
+
+    /// <summary>
+    /// Saving as one HTML document: the message's HTML body (or its text body as HTML), without its parts.
+    /// </summary>
+    public class HtmlSaveOptions : SaveOptions
+    {
+    }
+
+    /// <summary>
+    /// Saving as the message's own MIME form (.eml).
+    /// </summary>
+    public class EmlSaveOptions : SaveOptions
+    {
     }
 
     public class MhtSaveOptions : SaveOptions
@@ -83,10 +102,30 @@ namespace Aspose.Email
         }
 
         /// <summary>
-        /// Writes the message as MHTML.
+        /// Reads a MIME message from the stream (an Outlook .msg file is refused as Load(string) refuses it).
+        /// </summary>
+        public static MailMessage Load(Stream stream)
+        {
+            var copy = new MemoryStream();
+            stream.CopyTo(copy);
+            var bytes = copy.ToArray();
+            if (bytes.Length >= 4 && bytes[0] == 0xD0 && bytes[1] == 0xCF && bytes[2] == 0x11 && bytes[3] == 0xE0)
+            {
+                throw new NotSupportedException("Aspose.Email: reading Outlook .msg files is the real library's own parser, which is not available here.");
+            }
+            return new MailMessage(MimeMessage.Load(new MemoryStream(bytes)));
+        }
+
+        /// <summary>
+        /// Writes the message as MHTML, or as its MIME form for EmlSaveOptions.
         /// </summary>
         public void Save(Stream stream, SaveOptions options)
         {
+            if (options is EmlSaveOptions)
+            {
+                _message.WriteTo(stream);
+                return;
+            }
             var mht_options = options as MhtSaveOptions ?? new MhtSaveOptions();
             var html = new StringBuilder("<html><head><meta charset=\"utf-8\"></head><body>");
 
@@ -120,6 +159,13 @@ namespace Aspose.Email
                 html.Append("<pre>").Append(WebUtility.HtmlEncode(_message.TextBody ?? string.Empty)).Append("</pre>");
             }
             html.Append("</body></html>");
+
+            if (options is HtmlSaveOptions)
+            {
+                var bytes = Encoding.UTF8.GetBytes(html.ToString());
+                stream.Write(bytes, 0, bytes.Length);
+                return;
+            }
 
             var builder = new BodyBuilder { HtmlBody = html.ToString() };
             foreach (var part in _message.BodyParts.OfType<MimePart>().Where(p => p.ContentId != null && !p.IsAttachment))

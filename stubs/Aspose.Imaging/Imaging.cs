@@ -66,10 +66,23 @@ namespace Aspose.Imaging
             Height = height;
         }
 
-        public int X { get; }
-        public int Y { get; }
-        public int Width { get; }
-        public int Height { get; }
+        public int X { get; set; }
+        public int Y { get; set; }
+        public int Width { get; set; }
+        public int Height { get; set; }
+    }
+
+    public enum DataRecoveryMode
+    {
+        Disabled,
+        ConsistentRecover,
+        MaximalRecover
+    }
+
+    /// <summary>How an image is read; the stand-in reads whole, valid files only, whatever the mode.</summary>
+    public class LoadOptions
+    {
+        public DataRecoveryMode DataRecoveryMode { get; set; }
     }
 
     public enum ResizeType
@@ -119,6 +132,8 @@ namespace Aspose.Imaging
             return FileFormats.Tiff.TiffImage.Read(stream);
         }
 
+        public static Image Load(Stream stream, LoadOptions options) => Load(stream);
+
         public abstract void Resize(int width, int height, ResizeType type);
 
         public abstract void Save(Stream stream);
@@ -132,6 +147,27 @@ namespace Aspose.Imaging
 
         public virtual void Dispose()
         {
+        }
+    }
+
+    /// <summary>A raster image whose pixels are held in memory (as every image of the stand-in is).</summary>
+    public class RasterCachedImage : RasterImage
+    {
+        internal RasterCachedImage(int width, int height, int[] argb, ImageOptionsBase options) : base(width, height, argb, options)
+        {
+        }
+
+        public void CacheData()
+        {
+        }
+
+        /// <summary>Pixels whose grey level is above the threshold become white, the others black.</summary>
+        public void BinarizeFixed(byte threshold)
+        {
+            var pixels = LoadPixels(Bounds);
+            for (int i = 0; i < pixels.Length; i++)
+                pixels[i] = Grey(pixels[i].ToArgb()) > threshold ? Color.FromArgb(255, 255, 255) : Color.FromArgb(0, 0, 0);
+            SavePixels(Bounds, pixels);
         }
     }
 
@@ -154,6 +190,8 @@ namespace Aspose.Imaging
         public int BitsPerPixel { get; internal set; }
 
         public ImageOptionsBase GetOriginalOptions() => _options;
+
+        public Rectangle Bounds => new Rectangle(0, 0, Width, Height);
 
         public Color[] LoadPixels(Rectangle r)
         {
@@ -608,7 +646,7 @@ namespace Aspose.Imaging.FileFormats.Png
                     var p = png.GetPixel(x, y);
                     argb[y * png.Width + x] = Color.FromArgb(p.A, p.R, p.G, p.B).ToArgb();
                 }
-            return new RasterImage(png.Width, png.Height, argb, new ImageOptions.PngOptions());
+            return new RasterCachedImage(png.Width, png.Height, argb, new ImageOptions.PngOptions());
         }
 
         public static void Write(RasterImage image, ImageOptions.PngOptions options, Stream stream)

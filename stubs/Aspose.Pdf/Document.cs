@@ -50,6 +50,30 @@ namespace Aspose.Pdf
         public Document(Stream stream)
         {
             Inner = Open(stream);
+            _source = stream;
+        }
+
+        private readonly Stream _source;
+
+        /// <summary>Writes the document back over the stream it was read from.</summary>
+        public async System.Threading.Tasks.Task SaveAsync(System.Threading.CancellationToken cancellationToken = default)
+        {
+            if (_source == null)
+                throw new InvalidOperationException("The document was not read from a stream.");
+            var bytes = ToBytes();
+            _source.Position = 0;
+            _source.SetLength(0);
+            await _source.WriteAsync(bytes, 0, bytes.Length, cancellationToken);
+            await _source.FlushAsync(cancellationToken);
+        }
+
+        /// <summary>
+        /// A document converted from another format (MHTML, HTML): that conversion is the real library's rendering
+        /// engine, which is not rebuilt.
+        /// </summary>
+        public Document(Stream stream, LoadOptions options)
+        {
+            throw new NotSupportedException($"Converting from {options?.GetType().Name} is not part of this stand-in.");
         }
 
         /// <summary>The document is read from the stream at once, so the stand-in never keeps or closes it.</summary>
@@ -125,6 +149,13 @@ namespace Aspose.Pdf
             stream.Write(bytes, 0, bytes.Length);
         }
 
+        public void Save(Stream stream, SaveFormat format)
+        {
+            if (format != SaveFormat.Pdf)
+                throw new NotSupportedException($"Saving as {format} is not part of this stand-in.");
+            Save(stream);
+        }
+
         public void Save(Stream stream, SaveOptions options)
         {
             throw new NotSupportedException($"Saving as {options?.GetType().Name} is not part of this stand-in.");
@@ -192,6 +223,20 @@ namespace Aspose.Pdf
                 var added = _document.Inner.AddPage(source.Pages[page.Number - 1]);
                 return new Page(_document, added);
             }
+        }
+
+        /// <summary>Appends copies of all the pages of another document.</summary>
+        public void Add(PageCollection pages)
+        {
+            foreach (var page in pages.ToList())
+                Add(page);
+        }
+
+        /// <summary>Lets the absorber visit every page in turn.</summary>
+        public void Accept(Text.TextFragmentAbsorber absorber)
+        {
+            foreach (var page in this.ToList())
+                page.Accept(absorber);
         }
 
         public Page Insert(int number)

@@ -55,6 +55,8 @@ namespace Aspose.Pdf
             }
         }
 
+        public Rectangle Rect => Rectangle.From(Inner.MediaBox);
+
         public Rectangle CropBox => Rectangle.From(Inner.CropBox.IsZero ? Inner.MediaBox : Inner.CropBox);
 
         public Rectangle GetPageRect(bool considerRotation)
@@ -86,7 +88,10 @@ namespace Aspose.Pdf
             using (var pig = UglyToad.PdfPig.PdfDocument.Open(Document.ToBytes()))
             {
                 var page = pig.GetPage(Number);
+                var before = absorber.TextFragments.Count;
                 absorber.Visit(page);
+                foreach (var fragment in absorber.TextFragments.Skip(before))
+                    fragment.Page = this;
             }
         }
 

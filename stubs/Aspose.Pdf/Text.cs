@@ -110,6 +110,42 @@ namespace Aspose.Pdf.Text
         public Position BaselinePosition { get; set; }
         public Position Position { get; set; }
         public Rectangle Rectangle { get; set; }
+        /// <summary>The page the fragment was found on (set when an absorber visits a page).</summary>
+        public Page Page { get; internal set; }
+
+        /// <summary>The boxes of the fragment's characters, when read from a page.</summary>
+        internal List<Rectangle> Letters { get; set; }
+
+        /// <summary>
+        /// The part of the fragment's text from startIndex, length characters long, as one segment whose
+        /// rectangle encloses those characters (an equal share of the fragment's width each when their boxes
+        /// are not known). A range outside the text gives no segment.
+        /// </summary>
+        public TextSegmentCollection IsolateTextSegments(int startIndex, int length)
+        {
+            var segments = new TextSegmentCollection();
+            var text = Text ?? string.Empty;
+            if (startIndex < 0 || length <= 0 || startIndex + length > text.Length)
+                return segments;
+            Rectangle box;
+            if (Letters != null && Letters.Count == text.Length)
+            {
+                var letters = Letters.Skip(startIndex).Take(length).ToList();
+                box = new Rectangle(letters.Min(l => l.LLX), letters.Min(l => l.LLY), letters.Max(l => l.URX), letters.Max(l => l.URY));
+            }
+            else
+            {
+                var whole = Rectangle ?? new Rectangle(0, 0, 0, 0);
+                var share = whole.Width / text.Length;
+                box = new Rectangle(whole.LLX + share * startIndex, whole.LLY, whole.LLX + share * (startIndex + length), whole.URY);
+            }
+            segments.Add(new TextSegment(text.Substring(startIndex, length), TextState) { Rectangle = box });
+            return segments;
+        }
+    }
+
+    public class TextSegmentCollection : List<TextSegment>
+    {
     }
 
     public class TextSegment
@@ -122,6 +158,7 @@ namespace Aspose.Pdf.Text
 
         public string Text { get; }
         public TextState TextState { get; }
+        public Rectangle Rectangle { get; internal set; }
     }
 
     public class TextExtractionOptions
@@ -157,6 +194,24 @@ namespace Aspose.Pdf.Text
 
     public class TextFragmentAbsorber
     {
+        private readonly System.Text.RegularExpressions.Regex _search;
+
+        public TextFragmentAbsorber()
+        {
+        }
+
+        /// <summary>Finds the phrase: one fragment per place on a page where its words read as the phrase.</summary>
+        public TextFragmentAbsorber(string phrase)
+            : this(new System.Text.RegularExpressions.Regex(System.Text.RegularExpressions.Regex.Escape(phrase ?? string.Empty)))
+        {
+        }
+
+        /// <summary>Finds the matches of the expression in a page's words (joined by single spaces).</summary>
+        public TextFragmentAbsorber(System.Text.RegularExpressions.Regex regex)
+        {
+            _search = regex;
+        }
+
         public TextFragmentCollection TextFragments { get; } = new TextFragmentCollection();
         public TextExtractionOptions ExtractionOptions { get; set; }
         public TextSearchOptions TextSearchOptions { get; set; }
@@ -166,6 +221,12 @@ namespace Aspose.Pdf.Text
         internal void Visit(UglyToad.PdfPig.Content.Page page)
         {
             Text = page.Text;
+            if (_search != null)
+            {
+                VisitMatches(page);
+                return;
+            }
+
             foreach (var word in page.GetWords())
             {
                 var fragment = new TextFragment(word.Text);
@@ -177,7 +238,35 @@ namespace Aspose.Pdf.Text
                 }
                 fragment.Position = new Position(word.BoundingBox.Left, word.BoundingBox.Bottom);
                 fragment.Rectangle = new Rectangle(word.BoundingBox.Left, word.BoundingBox.Bottom, word.BoundingBox.Right, word.BoundingBox.Top);
+                fragment.Letters = word.Letters.Select(l => new Rectangle(l.GlyphRectangle.Left, l.GlyphRectangle.Bottom, l.GlyphRectangle.Right, l.GlyphRectangle.Top)).ToList();
                 TextFragments.Add(fragment);
+            }
+        }
+
+        private void VisitMatches(UglyToad.PdfPig.Content.Page page)
+        {
+            var words = page.GetWords().ToList();
+            var starts = new List<int>();
+            var text = new System.Text.StringBuilder();
+            foreach (var word in words)
+            {
+                if (text.Length > 0)
+                    text.Append(' ');
+                starts.Add(text.Length);
+                text.Append(word.Text);
+            }
+
+            foreach (System.Text.RegularExpressions.Match match in _search.Matches(text.ToString()))
+            {
+                if (match.Length == 0)
+                    continue;
+                var run = words.Where((w, i) => starts[i] < match.Index + match.Length && starts[i] + w.Text.Length > match.Index).ToList();
+                TextFragments.Add(new TextFragment(match.Value)
+                {
+                    Position = new Position(run[0].BoundingBox.Left, run[0].BoundingBox.Bottom),
+                    Rectangle = new Rectangle(run.Min(w => w.BoundingBox.Left), run.Min(w => w.BoundingBox.Bottom),
+                        run.Max(w => w.BoundingBox.Right), run.Max(w => w.BoundingBox.Top))
+                });
             }
         }
     }

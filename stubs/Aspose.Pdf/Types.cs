@@ -128,6 +128,27 @@ namespace Aspose.Pdf
     {
     }
 
+    public enum SaveFormat
+    {
+        Pdf,
+        Doc,
+        DocX,
+        Excel,
+        Html
+    }
+
+    public abstract class LoadOptions
+    {
+    }
+
+    public class MhtLoadOptions : LoadOptions
+    {
+    }
+
+    public class HtmlLoadOptions : LoadOptions
+    {
+    }
+
     public class DocSaveOptions : SaveOptions
     {
         public enum DocFormat

@@ -61,23 +61,6 @@ namespace PriraTor.WebApps.Administration.Storage.Dto.SMTP
         public MailItemStatus Status { get; set; }
         public string Summary { get; set; }
     }
-
-    /// <summary>
-    /// One e-mail sent (or attempted) by the web app, with the server's response.
-    /// </summary>
-    public class EmailLogDto
-    {
-        public Guid Id { get; set; }
-        public bool Success { get; set; }
-        public string Source { get; set; }
-        public string SourceId { get; set; }
-        public string To { get; set; }
-        public string CC { get; set; }
-        public string From { get; set; }
-        public string Subject { get; set; }
-        public string Response { get; set; }
-        public DateTimeOffset Created { get; set; } = DateTimeOffset.Now;
-    }
 }
 
 namespace PriraTor.WebApps.Administration.Storage.Dto.Classification
@@ -232,5 +215,25 @@ namespace PriraTor.WebApps.Administration.Storage.Dto.Throughput.Capture
         public string File { get; set; }
         public int Units { get; set; }
         public DateTimeOffset Timestamp { get; set; }
+    }
+}
+
+namespace PriraTor.WebApps.Administration.Storage.Dto.Audit
+{
+    /// <summary>
+    /// One e-mail sent (or attempted) by the web app, with the server's response.
+    /// </summary>
+    public class EmailLogDto
+    {
+        public Guid Id { get; set; }
+        public bool Success { get; set; }
+        public string Source { get; set; }
+        public string SourceId { get; set; }
+        public string To { get; set; }
+        public string CC { get; set; }
+        public string From { get; set; }
+        public string Subject { get; set; }
+        public string Response { get; set; }
+        public DateTimeOffset Created { get; set; } = DateTimeOffset.Now;
     }
 }

@@ -13,7 +13,7 @@ public class UserSummary
 
     public string ServiceType { get; set; }
 
-    public IEnumerable<string> Roles { get; set; }
+    public string[] Roles { get; set; }
 }
 
 /// <summary>

@@ -46,5 +46,9 @@ internal class BrowseActionProvider : ConnectorActionProvider<IBrowse>, IIntegra
         });
     }
 
-    private static IntegrationClient.Node Map(IBrowseNode node) => new() { Id = node.Id, Name = node.Name };
+    private static IntegrationClient.BrowseNode Map(IBrowseNode node) => new()
+    {
+        Id = node.Id, Name = node.Name, CanSelect = node.CanSelect, IsContainer = node.IsContainer, HasChildren = node.HasChildren,
+        ParentId = node.ParentId, ParentName = node.ParentName, Properties = node.Properties
+    };
 }

@@ -46,7 +46,11 @@ internal class SearchActionProvider : ConnectorActionProvider<ISearch>, IIntegra
             {
                 StatusCode = StatusCodeMapper.Map(result.Status),
                 Errors = Errors(result),
-                Results = result.Nodes?.Select(node => new IntegrationClient.Node { Id = node.Id, Name = node.Name }).ToList() ?? []
+                Results = result.Nodes?.Select(node => new IntegrationClient.SearchNode
+                {
+                    Id = node.Id, Name = node.Name, IsContainer = node.IsContainer, HasChildren = node.HasChildren,
+                    ParentId = node.ParentId, ParentName = node.ParentName, Properties = node.Properties
+                }).ToList() ?? []
             };
         });
     }

@@ -13,5 +13,7 @@ public enum FormStatus
     Submitted,
     Held,
     Processing,
-    Processed
+    Processed,
+    // The web app's name (089's form page) for a form end users may open again: a saved one.
+    Open = Saved
 }

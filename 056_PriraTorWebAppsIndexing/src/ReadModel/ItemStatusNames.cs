@@ -6,11 +6,17 @@ namespace PriraTor.WebApps.Indexing.ReadModel
     /// The pre-processing listener's name for the read model's item status (Enums.Status); its
     /// default is Enqueued, the state the listener waits for.
     /// </summary>
-    internal readonly struct ItemStatus
+    public readonly struct ItemStatus
     {
         private readonly Status _value;
 
         public ItemStatus(Status value) => _value = value;
+
+        /// <summary>
+        /// An item still waiting in its queue (089's thumbnail job), as the read model's status, so a query
+        /// compares it as the column's own value.
+        /// </summary>
+        public static Status Active => Status.Active;
 
         public static implicit operator Status(ItemStatus status) => status._value;
         public static implicit operator ItemStatus(Status status) => new ItemStatus(status);

@@ -44,6 +44,7 @@ public class FilterHelper
 
         var output = new StringBuilder();
         var position = 0;
+        var success = true;
         while (position < input.Length)
         {
             var start = input.IndexOf("{{", position, StringComparison.Ordinal);
@@ -65,6 +66,7 @@ public class FilterHelper
             {
                 _logger.LogWarning(e, "Unable to evaluate placeholder {placeholder}", placeholder);
                 output.Append(placeholder);
+                success = false;
             }
             catch (FilterHelperException)
             {
@@ -78,7 +80,7 @@ public class FilterHelper
             position = end + 2;
         }
 
-        return new FilterResult(output.ToString());
+        return new FilterResult(output.ToString(), success);
     }
 
     /// <summary>
@@ -90,6 +92,12 @@ public class FilterHelper
     {
         return context == null ? Process(input, wrap) : new FilterHelper(context, _logger).Process(input, wrap);
     }
+
+    /// <summary>
+    /// A builder over this helper's context, for callers that add members of their own (the indexing
+    /// CSV metadata output (056) adds each grid row).
+    /// </summary>
+    public FilterContextBuilder ToBuilder() => new FilterContextBuilder(_context.Methods, _context.Members);
 
     public static string MaintainFileExtension(string name, string originalName)
     {
@@ -115,6 +123,36 @@ public class FilterHelper
 
         var start = input.IndexOf("{{", StringComparison.Ordinal);
         return start >= 0 && input.IndexOf("}}", start + 2, StringComparison.Ordinal) >= 0;
+    }
+
+    /// <summary>
+    /// The filter data of a source that is one placeholder ("{{ fields[\"Lines\"] }}") or its bare
+    /// expression, for callers that map whole values (grids, collections) rather than text (the
+    /// update-metadata stages of 056). A source that can't be evaluated gives null.
+    /// </summary>
+    public async Task<IFilterData> GetFilterData(string source)
+    {
+        var expression = source?.Trim();
+        if (string.IsNullOrEmpty(expression))
+        {
+            return null;
+        }
+
+        if (expression.StartsWith("{{", StringComparison.Ordinal) && expression.EndsWith("}}", StringComparison.Ordinal) &&
+            expression.IndexOf("}}", StringComparison.Ordinal) == expression.Length - 2)
+        {
+            expression = expression.Substring(2, expression.Length - 4);
+        }
+
+        try
+        {
+            return await Evaluate(expression);
+        }
+        catch (Exception e)
+        {
+            _logger.LogWarning(e, "Unable to evaluate {source}", source);
+            return null;
+        }
     }
 
     /// <summary>

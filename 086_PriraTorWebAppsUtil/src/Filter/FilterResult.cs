@@ -6,15 +6,20 @@ namespace PriraTor.WebApps.Util.Filter;
 /// </summary>
 public sealed class FilterResult
 {
-    public FilterResult(string value)
+    public FilterResult(string value, bool isSuccess = true)
     {
         Value = value;
+        IsSuccess = isSuccess;
     }
 
     public string Value { get; }
 
     // The stage executors' (056) name for the produced text.
     public string Result => Value;
+
+    // False when a placeholder could not be evaluated and was kept as written (the export stage
+    // (056) then stops before writing).
+    public bool IsSuccess { get; }
 
     public override string ToString() => Value ?? string.Empty;
 

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using MimeKit;
 using PriraTor.WebApps.Administration.Storage;
-using PriraTor.WebApps.Administration.Storage.Dto.SMTP;
+using PriraTor.WebApps.Administration.Storage.Dto.Audit;
 
 namespace PriraTor.WebApps.Util.Smtp.Logging
 {

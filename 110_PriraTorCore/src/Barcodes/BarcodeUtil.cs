@@ -81,6 +81,118 @@ namespace PriraTor.Core.Barcodes
             }
         }
 
+        private const string CODE39_CHARACTERS = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%";
+        private const string DIGITS = "0123456789";
+
+        private static string AsciiRange(int first, int last) =>
+            new string(Enumerable.Range(first, last - first + 1).Select(c => (char)c).ToArray());
+
+        private static PrintableBarcode Printable(PrintableBarcodeType type, string name, string description, string validation, string allowed) =>
+            new() { Type = type, Name = name, Description = description, PegasusType = ToBarcodeType(type), ValidationString = validation, AllowedCharacters = allowed };
+
+        /// <summary>
+        /// The printable barcode types, one per <see cref="PrintableBarcodeType"/> (Unknown aside) in its order, so a
+        /// template's BarcodeStyle is a position in this list. An empty AllowedCharacters allows any character.
+        /// </summary>
+        public static PrintableBarcode[] GetSupportedBarcodes() =>
+        [
+            Printable(PrintableBarcodeType.Code39Narrow, "Code 39 (Narrow)", "Code 39, narrow bars", @"^[0-9A-Z\-\. \$/\+%]+$", CODE39_CHARACTERS),
+            Printable(PrintableBarcodeType.Code39ExtendedNarrow, "Code 39 Extended (Narrow)", "Code 39 full ASCII, narrow bars", @"^[\x00-\x7F]+$", AsciiRange(0, 127)),
+            Printable(PrintableBarcodeType.Code39Wide, "Code 39 (Wide)", "Code 39, wide bars", @"^[0-9A-Z\-\. \$/\+%]+$", CODE39_CHARACTERS),
+            Printable(PrintableBarcodeType.Code39ExtendedWide, "Code 39 Extended (Wide)", "Code 39 full ASCII, wide bars", @"^[\x00-\x7F]+$", AsciiRange(0, 127)),
+            Printable(PrintableBarcodeType.Industry2of5, "Industry 2 of 5", "Industrial 2 of 5 (digits)", @"^[0-9]+$", DIGITS),
+            Printable(PrintableBarcodeType.Interleaved2of5, "Interleaved 2 of 5", "Interleaved 2 of 5 (an even number of digits)", @"^([0-9]{2})+$", DIGITS),
+            Printable(PrintableBarcodeType.CodabarRationalized, "Codabar (Rationalized)", "Codabar, optional A-D start and stop characters", @"^[A-Da-d]?[0-9\-\$:/\.\+]+[A-Da-d]?$", DIGITS + "-$:/.+ABCDabcd"),
+            Printable(PrintableBarcodeType.Code128A, "Code 128A", "Code 128 set A (upper case and control characters)", @"^[\x00-\x5F]+$", AsciiRange(0, 95)),
+            Printable(PrintableBarcodeType.Code128B, "Code 128B", "Code 128 set B (upper and lower case)", @"^[\x20-\x7F]+$", AsciiRange(32, 127)),
+            Printable(PrintableBarcodeType.Code128C, "Code 128C", "Code 128 set C (pairs of digits)", @"^([0-9]{2})+$", DIGITS),
+            Printable(PrintableBarcodeType.Code128, "Code 128", "Code 128 (set chosen from the value)", @"^[\x00-\x7F]+$", AsciiRange(0, 127)),
+            Printable(PrintableBarcodeType.UpcA, "UPC-A", "UPC-A (11 digits, or 12 with the check digit)", @"^[0-9]{11,12}$", DIGITS),
+            Printable(PrintableBarcodeType.UpcE, "UPC-E", "UPC-E (6 to 8 digits)", @"^[0-9]{6,8}$", DIGITS),
+            Printable(PrintableBarcodeType.Ean8, "EAN-8", "EAN-8 (7 digits, or 8 with the check digit)", @"^[0-9]{7,8}$", DIGITS),
+            Printable(PrintableBarcodeType.Ean13, "EAN-13", "EAN-13 (12 digits, or 13 with the check digit)", @"^[0-9]{12,13}$", DIGITS),
+            Printable(PrintableBarcodeType.Ean128, "EAN-128", "EAN/UCC-128", @"^[\x00-\x7F]+$", AsciiRange(0, 127)),
+            Printable(PrintableBarcodeType.Code93, "Code 93", "Code 93", @"^[0-9A-Z\-\. \$/\+%]+$", CODE39_CHARACTERS),
+            Printable(PrintableBarcodeType.Code93Extended, "Code 93 Extended", "Code 93 full ASCII", @"^[\x00-\x7F]+$", AsciiRange(0, 127)),
+            Printable(PrintableBarcodeType.PatchCode, "Patch Code", "Patch code (1, 2, 3, 4, 6 or T)", @"^[12346T]$", "12346T"),
+            Printable(PrintableBarcodeType.Pdf417, "PDF417", "PDF417 (2D)", @"^.+$", string.Empty),
+            Printable(PrintableBarcodeType.DataMatrix, "DataMatrix", "DataMatrix (2D)", @"^.+$", string.Empty),
+        ];
+
+        public static string[] GetBarcodeNamesFromBarcodeTypeDetailsArray(PrintableBarcode[] barcodes) =>
+            barcodes.Select(b => b.Name).ToArray();
+
+        /// <summary>The printable barcode of this name (case ignored), or null.</summary>
+        public static PrintableBarcode? GetBarcodeTypeDetails(string barcode_name) =>
+            GetSupportedBarcodes().FirstOrDefault(b => string.Equals(b.Name, barcode_name, StringComparison.CurrentCultureIgnoreCase));
+
+        /// <summary>The first printable barcode the engine draws as this type, or null.</summary>
+        public static PrintableBarcode? GetBarcodeTypeDetails(BarcodeType barcode_type) =>
+            GetSupportedBarcodes().FirstOrDefault(b => b.PegasusType == barcode_type);
+
+        /// <summary>
+        /// The position of the first character of <paramref name="value"/> that the barcode type does not allow, or -1
+        /// when all are allowed (or the type is unknown, or allows any character).
+        /// </summary>
+        public static int FindFirstInvalidCharacter(string value, PrintableBarcode? barcode)
+        {
+            if (barcode is null || string.IsNullOrEmpty(barcode.AllowedCharacters) || string.IsNullOrEmpty(value))
+            {
+                return -1;
+            }
+            for (var i = 0; i < value.Length; i++)
+            {
+                if (barcode.AllowedCharacters.IndexOf(value[i]) < 0)
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        /// <summary>A stored barcode style (a position in <see cref="PrintableBarcodeType"/>) as the engine's type.</summary>
+        public static BarcodeType IntegerToDrarivanBarcodeType(int barcode_style) =>
+            ToBarcodeType(Enum.IsDefined(typeof(PrintableBarcodeType), barcode_style) ? (PrintableBarcodeType)barcode_style : PrintableBarcodeType.Unknown);
+
+        /// <summary>
+        /// A barcode style given by name (a printable barcode's name, a <see cref="PrintableBarcodeType"/> name or the
+        /// engine's type name, case ignored) as the engine's type; Code 39 when none matches.
+        /// </summary>
+        public static BarcodeType StringToDrarivanBarcodeType(string barcode_style)
+        {
+            var details = GetBarcodeTypeDetails(barcode_style ?? string.Empty);
+            if (details is not null)
+            {
+                return details.PegasusType;
+            }
+            if (Enum.TryParse<PrintableBarcodeType>(barcode_style, true, out var printable_type))
+            {
+                return ToBarcodeType(printable_type);
+            }
+            return Enum.TryParse<BarcodeType>(barcode_style, true, out var barcode_type) ? barcode_type : ToBarcodeType(PrintableBarcodeType.Unknown);
+        }
+
+        /// <summary>The barcode style (position in <see cref="PrintableBarcodeType"/>) of the engine's type, or -1.</summary>
+        public static int DrarivanBarcodeTypeToInteger(BarcodeType barcode_type) =>
+            GetBarcodeTypeDetails(barcode_type) is { } details ? (int)details.Type : -1;
+
+        /// <summary>
+        /// The printed size, in pixels of the printer, of a barcode image: a positive percentage of the page's print
+        /// width sets its width (height kept in proportion); else the image's own size. Sets the printer to pixel units.
+        /// </summary>
+        public static System.Drawing.Size ApplyBarcodeAutoSizing(Drarivan.PrintProSdk.Printer printer, System.Drawing.Image barcode_image, decimal percent_width_of_page, ILogger logger)
+        {
+            printer.PrintUnits = Drarivan.PrintProSdk.PrintingUnit.Pixel;
+            if (percent_width_of_page <= 0 || barcode_image.Width <= 0)
+            {
+                return barcode_image.Size;
+            }
+            var width = (int)Math.Round((decimal)printer.PrintWidth * percent_width_of_page / 100m);
+            var height = (int)Math.Round((decimal)barcode_image.Height * width / barcode_image.Width);
+            logger.LogDebug("Barcode sized to {percent}% of the page width: {width} x {height}", percent_width_of_page, width, height);
+            return new System.Drawing.Size(width, height);
+        }
+
         private static BarcodeType ToBarcodeType(PrintableBarcodeType type) => type switch
         {
             PrintableBarcodeType.Code39ExtendedNarrow or PrintableBarcodeType.Code39ExtendedWide => BarcodeType.Code39ExtendedBarcode,

@@ -50,10 +50,11 @@ public class ChecksumUtil : IChecksumValidator, PriraTor.Discovery.IChecksumVali
     }
 
     /// <summary>
-    /// The check characters to append to a value: for modulus-n the weighted digit sum's complement
-    /// (n - sum mod n) mod n, for Luhn the digit that makes the Luhn sum a multiple of 10.
+    /// The check character to append to a value: for modulus-n the weighted digit sum's complement
+    /// (n - sum mod n) mod n as one base-36 digit (0-9, then A-Z for 10 to 35), for Luhn the digit that makes
+    /// the Luhn sum a multiple of 10. Mod36 is modulus-n with n 36.
     /// </summary>
-    public static string GetChecksum(ChecksumValidationTypes validation_type, string input_value, int modulo_number, string modulo_weighting_mask)
+    public static char GetChecksum(ChecksumValidationTypes validation_type, string input_value, int modulo_number, string modulo_weighting_mask)
     {
         switch (validation_type)
         {
@@ -61,15 +62,24 @@ public class ChecksumUtil : IChecksumValidator, PriraTor.Discovery.IChecksumVali
                 for (int digit = 0; digit <= 9; digit++)
                 {
                     if (ValidateStringUsingLuhnChecksum(input_value + digit))
-                        return digit.ToString();
+                        return (char)('0' + digit);
                 }
                 throw new ArgumentException($"'{input_value}' is not numeric");
             case ChecksumValidationTypes.ModnChecksum:
-                return ModnCheckValue(input_value, modulo_number, modulo_weighting_mask).ToString();
+                return CheckCharacter(ModnCheckValue(input_value, modulo_number, modulo_weighting_mask));
+            case ChecksumValidationTypes.Mod36:
+                return CheckCharacter(ModnCheckValue(input_value, 36, modulo_weighting_mask));
             default:
-                return string.Empty;
+                throw new ArgumentException($"The checksum type {validation_type} gives no check character", nameof(validation_type));
         }
     }
+
+    private const string CHECK_CHARACTERS = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+
+    private static char CheckCharacter(int check_value) =>
+        check_value < CHECK_CHARACTERS.Length
+            ? CHECK_CHARACTERS[check_value]
+            : throw new ArgumentException($"The check value {check_value} does not fit one character (modulus over 36)");
 
     public static bool ValidateStringUsingLuhnChecksum(string input_value)
     {
@@ -109,7 +119,8 @@ public class ChecksumUtil : IChecksumValidator, PriraTor.Discovery.IChecksumVali
         {
             string data = value[..^check_length];
             string check = value[^check_length..];
-            if (data.All(char.IsDigit) && ModnCheckValue(data, modulo_number, modulo_weighting_mask).ToString() == check)
+            if (data.All(char.IsDigit) && ModnCheckValue(data, modulo_number, modulo_weighting_mask) is var check_value
+                && (check_value.ToString() == check || (check.Length == 1 && check_value < CHECK_CHARACTERS.Length && CHECK_CHARACTERS[check_value] == char.ToUpperInvariant(check[0]))))
                 return true;
         }
         return false;

@@ -37,6 +37,23 @@ public class IntegrationContext
     {
     }
 
+    /// <summary>
+    /// The named form the query editors use: a context outside routing that may skip the connector handshake.
+    /// </summary>
+    public IntegrationContext(
+        AppContext app_context,
+        IWrappedWindowReference owner_window,
+        IItemProgressFactory item_progress_factory,
+        PlaceholderReplacer placeholder_replacer,
+        bool? skipHandshake)
+        : this(app_context, owner_window, item_progress_factory, placeholder_replacer, false)
+    {
+        SkipHandshake = skipHandshake == true;
+    }
+
+    /// <summary>True when the connector is used without its sign-in handshake first.</summary>
+    public bool SkipHandshake { get; set; }
+
     public AppContext AppContext { get; set; }
 
     public IWrappedWindowReference OwnerWindow { get; set; }

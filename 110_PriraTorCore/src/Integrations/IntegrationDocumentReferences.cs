@@ -26,6 +26,12 @@ public class IntegrationDocumentReferences : IIntegrationDocumentReferences
         _documentReferences = document_references != null ? document_references.ToList() : new List<IntegrationDocumentReference>();
     }
 
+    /// <summary>A copy of another integration's references (the job placeholders name the integration given).</summary>
+    public IntegrationDocumentReferences(string integrationName, IIntegrationDocumentReferences? references)
+        : this(integrationName, (IEnumerable<IntegrationDocumentReference>?)references)
+    {
+    }
+
     public string IntegrationName { get; }
 
     public IReadOnlyList<IntegrationDocumentReference> Items

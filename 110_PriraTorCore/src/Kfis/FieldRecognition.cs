@@ -1017,6 +1017,29 @@ namespace PriraTor.Core.Kfis
         }
 
         /// <summary>
+        /// The form the KFI field editor calls (the zone images by ref): as the out form below.
+        /// </summary>
+        public static FieldRecognitionResult PerformRecognitionOnField(
+            ImageProcessor_Class image_processor,
+            IKfiContext kfi_context, IKfiFieldContext field_context, IDocumentSummary document_info,
+            AppContext app_context, DiscoveryProfileRepositoryFactory discovery_profile_repository_factory,
+            PlaceholderReplacer placeholder_replacer,
+            bool update_zone_anchors, bool find_all_discovery_matches, bool? apply_zone_offsets,
+            IDataSourceLookupHandlerFactory data_source_lookup_handler_factory,
+            IEventNotifier event_notifier,
+            ref ImageX? before_image, ref ImageX? after_image,
+            IMemoryServices memory_services,
+            ILogger logger)
+        {
+            var result = PerformRecognitionOnField(image_processor, kfi_context, field_context, document_info, app_context, discovery_profile_repository_factory,
+                placeholder_replacer, update_zone_anchors, find_all_discovery_matches, apply_zone_offsets == true, data_source_lookup_handler_factory, event_notifier,
+                out var before, out var after, memory_services, logger);
+            before_image = before;
+            after_image = after;
+            return result;
+        }
+
+        /// <summary>
         /// The designer preview runs the test recognition, then loads the zone image twice: once
         /// before the OMR border offset and enhancement ("before"), and once after both ("after").
         /// A discovery hit previews its search area rather than the field zone.
@@ -1085,6 +1108,20 @@ namespace PriraTor.Core.Kfis
         /// to 0 before the read, so the offset is measured against the page origin. For barcode and
         /// discovery fields they are then set to the match position.
         /// </summary>
+        /// <summary>
+        /// The named form the zone editor tests a field in: direct_to_new (a zone just drawn) resets the zone anchors.
+        /// </summary>
+        public static FieldRecognitionResult PerformRecognitionOnFieldForTesting(
+            ImageProcessor_Class image_processor,
+            IKfiContext kfi_context, IKfiFieldContext field_context, IDocumentSummary document_info,
+            AppContext app_context, DiscoveryProfileRepositoryFactory discovery_profile_repository_factory,
+            PlaceholderReplacer placeholder_replacer,
+            bool? direct_to_new, IDataSourceLookupHandlerFactory data_source_lookup_handler_factory,
+            IEventNotifier event_notifier,
+            IMemoryServices memory_services, ILogger logger)
+            => PerformRecognitionOnFieldForTesting(image_processor, kfi_context, field_context, document_info, app_context, discovery_profile_repository_factory,
+                placeholder_replacer, direct_to_new == true, data_source_lookup_handler_factory, event_notifier, memory_services, logger);
+
         public static FieldRecognitionResult PerformRecognitionOnFieldForTesting(
             ImageProcessor_Class image_processor,
             IKfiContext kfi_context, IKfiFieldContext field_context, IDocumentSummary document_info,

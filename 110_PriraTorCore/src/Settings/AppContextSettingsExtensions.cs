@@ -6,6 +6,6 @@ namespace PriraTor.Core;
 
 public static class AppContextSettingsExtensions
 {
-    public static void SerialiseAndSaveAppSettings(this Common.AppContext app_context, ILogger logger) =>
+    public static System.Threading.Tasks.Task SerialiseAndSaveAppSettings(this Common.AppContext app_context, ILogger logger) =>
         SettingsUtil.SerialiseAndSaveAppSettings(app_context, logger);
 }

@@ -418,15 +418,16 @@ namespace PriraTor.Core.Settings
 
         /// <summary>
         /// Queues the save rather than writing now. The configuration is cloned first so later
-        /// edits to the live configuration do not leak into the queued write.
+        /// edits to the live configuration do not leak into the queued write. Returns the queued save, which
+        /// callers may await or discard.
         /// </summary>
-        public static void SerialiseAndSaveAppSettings(this AppContext app_context, ILogger logger)
+        public static Task SerialiseAndSaveAppSettings(this AppContext app_context, ILogger logger)
         {
             var cloned_app_config = app_context.AppConfig.DeepClone();
             
             // Read now, on the caller's thread, and captured with the clone for the queued work.
             var application_version = ApplicationInstance.ApplicationInfo.FullVersion;
-            app_context.SaveTaskManager.Queue(() =>
+            return app_context.SaveTaskManager.Queue(() =>
             {
                 // The environment info is written before serialising, so it goes out in the same
                 // Save call.

@@ -57,6 +57,25 @@ public class UploadProcessor
     }
 
 
+    /// <summary>An upload outside routing (the desktop's upload form).</summary>
+    public UploadProcessor(IUploadEvents upload_events_handler, IErrorReporterFactory error_reporter_factory,
+        IMarkupWriterFactory markup_writer_factory, IIntegrationEvents integration_events_handler,
+        IKfiOutputDataQuery kfi_output_data_query, AppContext app_context, IMemoryServices memory_services, ILogger logger)
+        : this(upload_events_handler, error_reporter_factory, markup_writer_factory, integration_events_handler, kfi_output_data_query, app_context, memory_services, logger, false)
+    {
+    }
+
+    /// <summary>
+    /// The named form the KFI output's upload uses: an upload outside routing. (The upload's target is made ready by
+    /// the upload run itself; prepare_target asks nothing more of the processor.)
+    /// </summary>
+    public UploadProcessor(IUploadEvents upload_events_handler, IErrorReporterFactory error_reporter_factory,
+        IMarkupWriterFactory markup_writer_factory, IIntegrationEvents integration_events_handler,
+        IKfiOutputDataQuery kfi_output_data_query, AppContext app_context, IMemoryServices memory_services, ILogger logger, bool? prepare_target)
+        : this(upload_events_handler, error_reporter_factory, markup_writer_factory, integration_events_handler, kfi_output_data_query, app_context, memory_services, logger, false)
+    {
+    }
+
     public async Task<Result<IIntegrationDocumentReferences>> RunCurrentUpload(PlaceholderReplacer placeholder_replacer,
         IReadOnlyList<string> index_file_paths, bool file_upload_only,
         IWrappedWindowReference owner, IItemProgressFactory item_progress_factory)

@@ -14,7 +14,7 @@ using System.Windows.Forms;
 
 namespace PriraTor.Scanning.Isis;
 
-public class IsisScanner : IScanner
+public class IsisScanner : IScanner, IDisposable
 {
     private const int TAG_BRIGHTNESSMODE = 5973;
     private const int CANON_SPEED_TAG = 1882;

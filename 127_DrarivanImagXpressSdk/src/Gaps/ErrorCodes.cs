@@ -10,3 +10,16 @@ namespace Drarivan.ImagXpressSdk.Exceptions
 		public const Result NoFeatureFoundError = (Result)1032;
 	}
 }
+
+namespace Drarivan.ImagXpressSdk
+{
+	/// <summary>The engine results the zone editor tests an exception's Result against.</summary>
+	public static class ErrorCodes
+	{
+		/// <summary>The engine ran out of memory (the error handler's out-of-memory result).</summary>
+		public const Result NoMemory = Result.ErrorOutOfMemory;
+
+		/// <summary>There is no image to work on.</summary>
+		public const Result NoImage = Result.ErrorNoImage;
+	}
+}

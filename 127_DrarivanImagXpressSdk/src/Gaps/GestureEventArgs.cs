@@ -20,9 +20,16 @@ namespace Drarivan.ImagXpressSdk
 		internal ZoomFactorChangedEventArgs(ZoomFactorChangedEventInfo eventInfo)
 		{
 			ZoomFactor = eventInfo.zoomFactor;
+			OldValue = eventInfo.previousZoomFactor;
 		}
 
 		public double ZoomFactor { get; }
+
+		/// <summary>The zoom factor after the change (the same as ZoomFactor).</summary>
+		public double NewValue => ZoomFactor;
+
+		/// <summary>The zoom factor before the change.</summary>
+		public double OldValue { get; }
 	}
 
 	/// <summary>Provides data while a zoom gesture goes on.</summary>

@@ -102,6 +102,8 @@ namespace Drarivan.ImagXpressSdk
 	internal struct ZoomFactorChangedEventInfo
 	{
 		public double zoomFactor;
+		/// <summary>The view's zoom factor before the change.</summary>
+		public double previousZoomFactor;
 	}
 
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]

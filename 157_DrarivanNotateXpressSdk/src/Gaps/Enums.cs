@@ -120,6 +120,14 @@ namespace Drarivan.NotateXpressSdk
 		Inches = 0,
 	}
 
+	/// <summary>
+	/// The ids of the built-in top-level items of the annotation context menu (the desktop hides each of them).
+	/// This stand-in's menu has no built-in items, so none is named.
+	/// </summary>
+	public enum TopMenuId
+	{
+	}
+
 	public enum MenuType
 	{
 		Permanent = 0,

@@ -21,7 +21,7 @@ public sealed class SignInResult
 /// <summary>
 /// A state value no one can guess (RFC 6749 10.12): 32 random bytes, URL-safe base64.
 /// </summary>
-internal sealed class UniqueOAuthStateGenerator
+public sealed class UniqueOAuthStateGenerator
 {
     public string Generate() =>
         Convert.ToBase64String(RandomNumberGenerator.GetBytes(32)).TrimEnd('=').Replace('+', '-').Replace('/', '_');

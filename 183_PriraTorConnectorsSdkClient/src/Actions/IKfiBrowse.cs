@@ -110,6 +110,8 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         // The Objective WebTalk Plus connector (156): fields it fills by a lookup.
         SingleLineTextBox = BrowseDialog,
         ReadOnlySingleLineTextBox = BrowseDialog,
+        // The desktop's send-to-second-viewer connector (210): the field runs its browse action (opens the viewer).
+        Action = BrowseDialog,
     }
     
     public interface IKfiBrowse : IActionProvider

@@ -253,6 +253,13 @@ namespace PriraTor.Configuration.Models
         public FileSortModes ImportFolderFolderSortMode { get; set; }
         public bool ImportFromEdrms { get; set; }
         public int ImportImageFromSource { get; set; }
+
+        /// <summary>The values ImportImageFromSource holds: where the import form takes the image from.</summary>
+        public static class ImageSourceEnum
+        {
+            public const int Filesystem = 0;
+            public const int Edrms = 1;
+        }
         public bool ImportZoneExceptions { get; set; }
         public string IncrementingBatchSuffix { get; set; }        
         public List<RenderProfileConfiguration> InputRenderProfiles { get; set; } = new List<RenderProfileConfiguration>();

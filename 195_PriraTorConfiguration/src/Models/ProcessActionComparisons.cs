@@ -13,18 +13,19 @@ namespace PriraTor.Configuration.Models
         ValueEndsWith,
         ValueContains,
 
-        // Names used by callers in other files; an alias only where the name says the same member.
-        Contains = 7,
-        Ends = 8,
-        IsBlank = 9,
-        IsEqual = 10,
-        IsNotBlank = 11,
-        IsNotEqual = 12,
-        Starts = 13,
+        // Names used by callers in other files (205's evaluator, the desktop's editor): the same states.
+        Contains = ValueContains,
+        Ends = ValueEndsWith,
+        IsBlank = ValueIsBlank,
+        IsEqual = ValueEquals,
+        IsNotBlank = ValueIsNotBlank,
+        IsNotEqual = ValueDoesNotEqual,
+        Starts = ValueStartsWith,
 
         // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
         EndsWidth = ValueEndsWith,
         NotEquals = ValueDoesNotEqual,
         StartsWith = ValueStartsWith,
+        Equals = ValueEquals,
     }
 }

@@ -608,14 +608,15 @@ namespace PriraTor.Configuration.Models
         AsSingleDocument = 0,
         AsSeparateDocuments = 1,
         WithSeparatorPages = 2,
-        // Names Core (110) uses; new members.
+        // Names Core (110) uses; new members, but for the render profile's attachment separation (Core's email and zip
+        // handlers), which are the stored states the render profile form saves.
         CombineFiles = 3,
         CreateSeparatePages = 4,
         DoNotCombine = 5,
-        Document = 6,
-        DocumentSeparator = 7,
-        File = 8,
-        PageSeparator = 9,
+        Document = AsSeparateDocuments,
+        DocumentSeparator = AsSeparateDocuments,
+        File = WithSeparatorPages,
+        PageSeparator = WithSeparatorPages,
         PromptIfPageCountNotEqual = 10,
 
         // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
@@ -625,9 +626,9 @@ namespace PriraTor.Configuration.Models
         CombineAsSingleImport = AsSingleDocument,
         CopyToNewLocation = 14,
         Ignore = 15,
-        MergeFilesAndAddSeparatorPages = 16,
+        MergeFilesAndAddSeparatorPages = WithSeparatorPages,
         MergeFilesAsSeparateDocuments = AsSeparateDocuments,
-        None = 17,
+        None = AsSingleDocument,
     }
 
     public enum CombineFileOrders
@@ -963,17 +964,17 @@ namespace PriraTor.Configuration.Models
 
         ValueContainsRegex = 9,
 
-        // Names used by callers in other files; an alias only where the name says the same member.
-        BeginsWith = 10,
-        Contains = 11,
-        ContainsAny = 12,
-        EndsWith = 13,
-        EqualsAny = 14,
-        IsEqual = 15,
-        IsNotEqual = 16,
-        IsNotNull = 17,
-        IsNull = 18,
-        REGEX = 19,
+        // Names used by callers in other files (236's evaluator): the same states.
+        BeginsWith = ValueStartsWith,
+        Contains = ValueContains,
+        ContainsAny = ValueContainsAny,
+        EndsWith = ValueEndsWith,
+        EqualsAny = ValueInArray,
+        IsEqual = ValueEquals,
+        IsNotEqual = ValueDoesNotEqual,
+        IsNotNull = ValueIsNotBlank,
+        IsNull = ValueIsBlank,
+        REGEX = ValueContainsRegex,
     }
 
     public enum DiscoveryMatchReturnMode
@@ -1803,6 +1804,7 @@ namespace PriraTor.Configuration.Models
         RoutingBatches = 27,
         URL = URLMode,
         Undefined = None,
+        unassigned = None,
         Upload = UploadMode,
         UploadEdrms = 28,
         UploadRoute = 29,
@@ -1920,6 +1922,8 @@ namespace PriraTor.Configuration.Models
         Frames = 3,
         SideFrame = 4,
         Single = 5,
+        // The list layout shows the fields' summary list (the KFI form's summary frame location is for it).
+        Summary = ListLayoutMode,
     }
 
     public enum KioskModes

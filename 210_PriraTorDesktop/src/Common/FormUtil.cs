@@ -126,11 +126,15 @@ namespace PriraTor.Desktop.Common
         }
 
         /// <summary>True for the controls a user types or picks values in.</summary>
-        public static bool IsUserEditableControl(Control control)
+        public static bool IsUserEditableControl(this Control control)
         {
             return control is TextBoxBase or ComboBox or ListControl or CheckBox or RadioButton or NumericUpDown
                 or DateTimePicker or DataGridView or TrackBar;
         }
+
+        /// <summary>The combo box's items as the texts it shows, in order.</summary>
+        public static IEnumerable<string> ItemStringValues(this ComboBox combo_box)
+            => combo_box.Items.Cast<object>().Select(item => combo_box.GetItemText(item)).ToList();
 
         #endregion
 
@@ -335,7 +339,7 @@ namespace PriraTor.Desktop.Common
         #region Forms and windows
 
         /// <summary>Gives a form the client's common look: the main window's icon.</summary>
-        public static void SetupPriraTorForm(Form form, ResourceLoader? resource_loader = null)
+        public static void SetupPriraTorForm(this Form form, ResourceLoader? resource_loader = null)
         {
             if (Application.OpenForms.Count > 0 && Application.OpenForms[0] != form)
             {

@@ -1,4 +1,5 @@
 using PriraTor.Configuration.Models;
+using ButtonTypes = PriraTor.Configuration.Models.JobButtonTypes;
 
 namespace PriraTor.Desktop.JobButtons
 {

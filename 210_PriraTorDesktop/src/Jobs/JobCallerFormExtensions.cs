@@ -8,7 +8,7 @@ namespace PriraTor.Desktop.Jobs
 {
     /// <summary>
     /// The member-call form the main viewer, KFI panel and zone editor use for job and field helpers
-    /// (job.JobPlaceholderReplacer(...), app_context.CurrentJob(), field.FormatCurrentDate()); each hands on to the
+    /// (job.JobPlaceholderReplacer(...), app_context.CurrentJob(), field.FormatCurrentDate(), field.AutoCompleteDateText(...)); each hands on to the
     /// static helper that does the work.
     /// </summary>
     internal static class JobCallerFormExtensions
@@ -22,5 +22,11 @@ namespace PriraTor.Desktop.Jobs
         public static JobConfiguration CurrentJob(this AppContext app_context) => SettingsUtil.CurrentJob(app_context);
 
         public static string FormatCurrentDate(this KfiFieldConfiguration field) => FieldProcessing.FormatCurrentDate(field);
+
+        public static PriraTor.Kfis.AutoCompleteDateResult AutoCompleteDateText(this KfiFieldConfiguration field, string current_value, ILogger logger)
+            => FieldProcessing.AutoCompleteDateText(field, current_value, logger);
+
+        public static PriraTor.Kfis.DateOffsetResult ApplyDateOffset(this KfiFieldConfiguration field, string current_value, int offset_days, ILogger logger)
+            => FieldProcessing.ApplyDateOffset(field, current_value, offset_days, logger);
     }
 }

@@ -264,6 +264,12 @@ namespace PriraTor.Desktop.Jobs
         /// Shows a Save dialog for a replacement name. It returns the chosen full path, or an empty
         /// string if the user cancels.
         /// </summary>
+        /// <summary>
+        /// The short form: the dialog is owned by the active window (or none).
+        /// </summary>
+        internal static string PromptForOutputName(string output_file_path, string dialog_title)
+            => PromptForOutputName(output_file_path, dialog_title, PriraTor.Windows.SimpleNativeWindow.UnsureOwner() ?? PriraTor.Windows.SimpleNativeWindow.NoWindow());
+
         internal static string PromptForOutputName(string output_file_path, string dialog_title, IWin32Window owner)
         {
             using (OIFileDialog oIFileDialog = new OIFileDialog(FileDialogTypes.Save, false))

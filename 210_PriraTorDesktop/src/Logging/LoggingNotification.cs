@@ -16,7 +16,8 @@ namespace PriraTor.Desktop.Logging
    /// </summary>
    internal static class LoggingNotification
    {
-      internal static void LogErrorAndShowUser(string error_message, string caption_text)
+      /// <summary>True when the message went to a dialog; false when dialogs are suppressed and it went to the event log.</summary>
+      internal static bool LogErrorAndShowUser(string error_message, string caption_text)
       {
          try
          {
@@ -47,9 +48,11 @@ namespace PriraTor.Desktop.Logging
             // exception leaves the method.
             ControlLogger.Instance.LogError("{ex}", ex);
          }
+         return !ApplicationInstance.SuppressDialogs;
       }
 
-      internal static void LogWarningAndShowUser(string error_message, string caption_text)
+      /// <summary>True when the message went to a dialog; false when dialogs are suppressed and it went to the event log.</summary>
+      internal static bool LogWarningAndShowUser(string error_message, string caption_text)
       {
          try
          {
@@ -74,9 +77,11 @@ namespace PriraTor.Desktop.Logging
          {
             ControlLogger.Instance.LogError("{ex}", ex);
          }
+         return !ApplicationInstance.SuppressDialogs;
       }
 
-      internal static void LogInformationAndShowUser(string error_message, string caption_text)
+      /// <summary>True when the message went to a dialog; false when dialogs are suppressed and it went to the event log.</summary>
+      internal static bool LogInformationAndShowUser(string error_message, string caption_text)
       {
          try
          {
@@ -101,14 +106,15 @@ namespace PriraTor.Desktop.Logging
          {
             ControlLogger.Instance.LogError("{ex}", ex);
          }
+         return !ApplicationInstance.SuppressDialogs;
       }
 
       /// <summary>As the two-argument form, with the application's name as the caption.</summary>
-      internal static void LogWarningAndShowUser(string error_message)
+      internal static bool LogWarningAndShowUser(string error_message)
          => LogWarningAndShowUser(error_message, ApplicationInstance.ApplicationInfo?.ApplicationName ?? string.Empty);
 
       /// <summary>As the two-argument form, with the application's name as the caption.</summary>
-      internal static void LogInformationAndShowUser(string error_message)
+      internal static bool LogInformationAndShowUser(string error_message)
          => LogInformationAndShowUser(error_message, ApplicationInstance.ApplicationInfo?.ApplicationName ?? string.Empty);
 
       private static void WriteEventLogEntry(string message, EventLogEntryType entry_type)

@@ -642,7 +642,7 @@ namespace PriraTor.Desktop.StartupAndExit
                if (!readonly_config)
                {
                   bool added = false;
-                  SettingsUtil.PopulateMissingUids(app_context.AppConfig, new NullItemProgressFactory(logger), logger, ref added);
+                  SettingsUtil.PopulateMissingUids(app_context.AppConfig, new NullItemProgressFactory(logger), logger, out added);
 
                   if (app_context.Startup.CreatedConfig)
                   {

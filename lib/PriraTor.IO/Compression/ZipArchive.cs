@@ -54,11 +54,32 @@ namespace PriraTor.IO.Compression
         /// </summary>
         public void AddFolder(string folder_path)
         {
-            var root = Path.GetFileName(Path.TrimEndingDirectorySeparator(folder_path));
+            AddFolder(folder_path, Path.GetFileName(Path.TrimEndingDirectorySeparator(folder_path)));
+        }
+
+        /// <summary>
+        /// Adds every file below the folder under entry_folder and their relative paths.
+        /// </summary>
+        public void AddFolder(string folder_path, string entry_folder)
+        {
+            AddFiles(folder_path, string.IsNullOrEmpty(entry_folder) ? string.Empty : entry_folder.TrimEnd('/', '\\') + "/");
+        }
+
+        /// <summary>
+        /// Adds every file below the folder at the root of the zip, under their relative paths (the
+        /// folder's own name is left out).
+        /// </summary>
+        public void AddFolderContents(string folder_path)
+        {
+            AddFiles(folder_path, string.Empty);
+        }
+
+        private void AddFiles(string folder_path, string entry_prefix)
+        {
             foreach (var file in Directory.EnumerateFiles(folder_path, "*", SearchOption.AllDirectories))
             {
                 var relative = Path.GetRelativePath(folder_path, file).Replace('\\', '/');
-                var entry = _archive.CreateEntry(root + "/" + relative);
+                var entry = _archive.CreateEntry(entry_prefix + relative);
                 using var source = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
                 using var target = entry.Open();
                 source.CopyTo(target);

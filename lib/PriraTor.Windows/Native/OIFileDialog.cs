@@ -112,14 +112,14 @@ public sealed class OIFileDialog : IDisposable
     }
 
     /// <summary>Asks for a folder; true with the chosen path on OK.</summary>
-    public static bool BrowseForFolder(IWin32Window? owner, string description, string? initial_directory, out string selected_path)
+    public static bool BrowseForFolder(IWin32Window? owner, string prompt, string? initialPath, out string selected_path)
     {
         using var dialog = new FolderBrowserDialog
         {
-            Description = description,
+            Description = prompt,
             UseDescriptionForTitle = true,
-            InitialDirectory = initial_directory ?? string.Empty,
-            SelectedPath = initial_directory ?? string.Empty,
+            InitialDirectory = initialPath ?? string.Empty,
+            SelectedPath = initialPath ?? string.Empty,
         };
         var result = owner is null ? dialog.ShowDialog() : dialog.ShowDialog(owner);
         selected_path = result == DialogResult.OK ? dialog.SelectedPath : string.Empty;

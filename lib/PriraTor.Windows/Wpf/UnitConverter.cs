@@ -3,7 +3,7 @@ using System.Windows.Media;
 
 namespace PriraTor.Windows.Wpf;
 
-/// <summary>Converts between device-independent units (1/96 inch), inches and device pixels for a visual.</summary>
+/// <summary>Converts between device-independent units (1/96 inch), inches and device pixels (whole pixels) for a visual.</summary>
 public static class UnitConverter
 {
     private const double DipsPerInch = 96.0;
@@ -12,7 +12,7 @@ public static class UnitConverter
 
     public static double ConvertInchesToDips(Visual visual, double inches) => inches * DipsPerInch;
 
-    public static double ConvertDipsToPixelsX(Visual visual, double dips) => dips * VisualTreeHelper.GetDpi(visual).DpiScaleX;
+    public static int ConvertDipsToPixelsX(Visual visual, double dips) => (int)Math.Round(dips * VisualTreeHelper.GetDpi(visual).DpiScaleX);
 
-    public static double ConvertDipsToPixelsY(Visual visual, double dips) => dips * VisualTreeHelper.GetDpi(visual).DpiScaleY;
+    public static int ConvertDipsToPixelsY(Visual visual, double dips) => (int)Math.Round(dips * VisualTreeHelper.GetDpi(visual).DpiScaleY);
 }

@@ -1,4 +1,5 @@
 using Connectors.Tests.Shared;
+using Microsoft.Extensions.DependencyInjection;
 using PriraTor.Connectors.Sdk.Service.Actions;
 using PriraTor.Connectors.Sdk.Service.Actions.Browse;
 using PriraTor.Connectors.Sdk.Service.Actions.Upload;
@@ -10,8 +11,10 @@ using StatusCodes = PriraTor.Connectors.Sdk.Service.StatusCodes;
 namespace Connectors.Records.Tests.ContentServerCws;
 
 /// <summary>
-/// The Content Server web services connector's service side, loaded through its manifest: a document uploaded with a
-/// category value to the stand-in Content Web Services (stubs/ContentServerCwsService) is found again by the browse.
+/// The Content Server web services connector, loaded through its manifest, against the stand-in Content Web Services
+/// (stubs/ContentServerCwsService): on the service side a document uploaded with a category value is found again by the
+/// browse. The desktop connector's sign-in creates its Windows Forms logon prompt in the method every desktop action
+/// runs, which can't load here.
 /// </summary>
 public sealed class ContentServerCwsTests : IAsyncLifetime, IDisposable
 {

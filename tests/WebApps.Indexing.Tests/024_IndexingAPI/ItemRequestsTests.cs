@@ -8,6 +8,7 @@ using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.App.Indexing.API.Models;
+using ItemStatus = PriraTor.WebApps.App.Indexing.API.Models.ItemStatus;
 using PriraTor.WebApps.App.Indexing.API.Requests;
 using PriraTor.WebApps.App.Indexing.API.Requests.Handlers;
 using PriraTor.WebApps.Authorization.Contracts.Pages.Indexing;

@@ -15,6 +15,7 @@ using PriraTor.WebApps.Administration.Infrastructure.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.App.Indexing.API.Helpers;
 using PriraTor.WebApps.App.Indexing.API.Models;
+using ItemStatus = PriraTor.WebApps.App.Indexing.API.Models.ItemStatus;
 using PriraTor.WebApps.App.Indexing.API.Requests;
 using PriraTor.WebApps.App.Indexing.API.Requests.Handlers;
 using PriraTor.WebApps.Authorization.Contracts.Pages.Indexing;

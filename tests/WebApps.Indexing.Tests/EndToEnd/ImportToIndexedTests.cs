@@ -48,6 +48,7 @@ using PriraTor.WebApps.Indexing.Processing.ProcessingV2.Executors;
 using PriraTor.WebApps.Indexing.Domain.Commands.Queue;
 using PriraTor.WebApps.Indexing.Commands;
 using PriraTor.WebApps.Indexing.Processing.PreProcessing;
+using PriraTor.WebApps.Indexing.Processing.Processing;
 using PriraTor.WebApps.Indexing.Processing.PreProcessing.Executors;
 using PriraTor.WebApps.Indexing.ProcessManagers.CreateNewItem;
 using PriraTor.WebApps.Indexing.ProcessManagers.PreProcessItem;
@@ -68,10 +69,10 @@ namespace WebApps.Indexing.Tests.EndToEnd;
 /// add-note stage; the pre-processing manager enqueues the item; one indexer claims it through the API while a
 /// second is refused; the indexer's action with its key fields takes the item out of the queue, and the
 /// processing scheduler runs the action's route stage, which moves the item to the approval queue, where the
-/// finished run enqueues it. The bus that carries events to the managers is the test's pump: it hands each
+/// finished run enqueues it. There the approver claims it and runs the export action: its export stage writes
+/// the file and its metadata to the folder its settings name, and, being set to index, ends the run with the
+/// item indexed. The bus that carries events to the managers is the test's pump: it hands each
 /// stored event to the managers' handlers and sends the commands they suggest through MediatR.
-/// The stages that index and export an item (complete-indexing, export-file, and the output generator they
-/// call) are left out of 056's build, so the chain ends with the routed item; indexing itself is in ItemFlowTests.
 /// </summary>
 // The coordinator keeps its mediator in a static field (one coordinator per app), so tests that build one run one at a time.
 [Collection("Pre-processing coordinator")]
@@ -100,13 +101,20 @@ public class ImportToIndexedTests : IDisposable
     public void Dispose() => _store.Dispose();
 
     [Fact]
-    public async Task An_imported_file_is_pre_processed_enqueued_claimed_by_one_indexer_and_routed_by_its_action_with_its_history()
+    public async Task An_imported_file_is_pre_processed_enqueued_claimed_by_one_indexer_routed_by_its_action_and_exported_with_its_history()
     {
         var note = new PreProcessingStage { Name = "Note", ShortName = "note", Processor = new AddNotePreProcessorStage { Title = "Imported", Message = "Check the total" } };
         var route = new RouteActionStage { Name = "Route", Alias = "route", Comments = "Approved by indexing", Target = new QueueLookup { Queue = new QueueTarget() } };
         var action = new CustomAction { Id = Guid.NewGuid(), Name = "Approve", Stages = new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomActionStage[] { route } };
+        var exportFolder = Path.Combine(_store.Folder, "export");
+        var exportStage = new FilesystemActionStage
+        {
+            Name = "Export", Alias = "export", Index = true, IncludeMetadata = true, UniqueFilename = true,
+            Directory = Path.Combine(exportFolder, "{{ fields[\"InvoiceNumber\"] }}"), Outputs = new OutputSelection(), Naming = new UploadNamingSettings()
+        };
+        var export = new CustomAction { Id = Guid.NewGuid(), Name = "Export", Stages = new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomActionStage[] { exportStage } };
         var settings = new SettingsManager(Path.Combine(_store.Folder, "settings.xml"), Path.Combine(_store.Folder, "backups"), new System.IO.Abstractions.FileSystem(), null);
-        var ria = new RIAPage { Id = "idx", Name = "Invoices", Actions = new[] { action } };
+        var ria = new RIAPage { Id = "idx", Name = "Invoices", Actions = new[] { action, export } };
         var invoices = new SharedQueue { Name = "Invoices" };
         ria.Queues.Add(invoices);
         ria.PreProcessing.Stages.Add(note);
@@ -169,6 +177,11 @@ public class ImportToIndexedTests : IDisposable
                 new QueueLocator(readContext(), _pages, NullLogger<QueueLocator>.Instance, null), new ActionLocator(_pages), settings.Cached,
                 procScope.ServiceProvider.GetRequiredService<IFileStorageRepository>(), readContext(), NullLogger<RouteProcessorStageV2Executor>.Instance))
             .As<IStageExecutor<RouteProcessorStage>>();
+        procBuilder.Register(_ => new ExportFileProcessorStageV2Executor(new FileStorageService(procScope.ServiceProvider.GetRequiredService<IFileStorageRepository>()),
+                new XmlIndexingMetadataOutputStrategy(new XmlBundleMetadataStrategy(), new Profiles(), readContext(), new CsvBundleMetadataStrategy()),
+                new System.IO.Abstractions.FileSystem(), _pages, new Profiles(), new ActionLocator(_pages), readContext(), settings.Cached,
+                NullLogger<ExportFileProcessorStageV2Executor>.Instance))
+            .As<IStageExecutor<ExportFileProcessorStage>>();
         procBuilder.RegisterGeneric(typeof(NullLogger<>)).As(typeof(ILogger<>));
         await using var procContainer = procBuilder.Build();
         _scheduler = new ProcessingStageScheduler(procMediator, NullLogger<ProcessingStageScheduler>.Instance,
@@ -243,6 +256,27 @@ public class ImportToIndexedTests : IDisposable
         Assert.Equal("INV-42", payload.OfType<SingleMetadataItem>().Single(m => m.Id == "InvoiceNumber").Value);
         var read = after.ServiceProvider.GetRequiredService<IndexingReadContext>();
         Assert.Null(read.Items.AsNoTracking().Include(i => i.Claimed).Single(i => i.Id == item).Claimed);
+
+        // Export: the approver claims the item in the approval queue and runs the export action; the file and its
+        // metadata land in the folder the stage's settings name (its placeholder filled from the key fields), and
+        // the stage, set to index, ends the run with the item indexed and the run charged to throughput.
+        Assert.False((await claim(item, "bob")).AlreadyClaimed);
+        var exportRun = await _store.Send(new ProcessItemV2Command(item, export.Id, "bob", keyFields, null));
+        await pumpUntil(() => state(item).Item1 == PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Indexed);
+        await _store.Project();
+        Assert.Equal(PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Indexed, state(item).Item1);
+        var exported = Path.Combine(exportFolder, "INV-42", "invoice-42.pdf");
+        Assert.Equal(new byte[] { 37, 80, 68, 70 }, File.ReadAllBytes(exported));
+        var sidecar = System.Xml.Linq.XDocument.Load(Path.ChangeExtension(exported, "xml"));
+        Assert.Equal("bob", sidecar.Root.Element("File").Element("OutputByUser").Value);
+        Assert.Equal("Export", sidecar.Root.Element("File").Element("Output").Element("Action").Element("Name").Value);
+        Assert.Contains("ItemRouted", sidecar.Root.Element("history").Elements("event").Select(e => e.Attribute("type").Value));
+        using var exportedScope = _store.Services.CreateScope();
+        Assert.Equal("Successful", exportedScope.ServiceProvider.GetRequiredService<IRepository<IDomainEvent>>().GetNoTracking<ProcessorV2>(exportRun).Status.ToString());
+        Assert.Equal(1, _quota.Charged);
+        var exportHistory = _store.Services.GetRequiredService<IEventStorage<IDomainEvent>>().GetEvents(item).Select(e => e.GetType().Name)
+            .Where(n => n is "Routed" or "Enqueued" or "Claimed" or "Dequeued" or "Released" or "Indexed").ToList();
+        Assert.Equal(new[] { "Routed", "Enqueued", "Claimed", "Dequeued", "Released", "Indexed" }, exportHistory.Skip(exportHistory.IndexOf("Routed")));
     }
 
     private IndexingReadContext readContext() =>
@@ -297,7 +331,12 @@ public class ImportToIndexedTests : IDisposable
     /// <summary>The profile store's summary of the indexer.</summary>
     private class Profiles : IProfileService
     {
-        public Task<IProfile>? GetSummary(string identityId) => Task.FromResult<IProfile>(identityId == "alice" ? new Profile("alice", "Alice Smith") : null);
+        public Task<IProfile>? GetSummary(string identityId) => Task.FromResult<IProfile>(identityId switch
+        {
+            "alice" => new Profile("alice", "Alice Smith"),
+            "bob" => new Profile("bob", "Bob Jones"),
+            _ => null
+        });
         public Task<IProfile[]> GetSummary(params string[] identityId) => throw new NotSupportedException();
         public Task<IProfile?> GetSummaryFromEmail(string email) => throw new NotSupportedException();
         public Task<IProfile[]> GetSummaryFromEmail(List<string> emails) => throw new NotSupportedException();

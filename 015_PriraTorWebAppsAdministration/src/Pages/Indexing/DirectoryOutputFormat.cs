@@ -17,5 +17,7 @@ public enum DirectoryOutputFormat
     SubjectOnly = Subject,
     MetadataOnly = Metadata,
     // The item page's (089) name for the format whose files the selection includes one by one.
-    Directory = Selected
+    Directory = Selected,
+    // The server upload stage's (056) name for the format that writes every file.
+    Everything = All
 }

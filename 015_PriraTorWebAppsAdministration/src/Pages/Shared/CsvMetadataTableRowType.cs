@@ -10,6 +10,8 @@ namespace PriraTor.WebApps.Administration.Pages.Shared
 		Grid = 2,
 		// The forms CSV metadata output's (051) names for a data row and a grid (collection) row.
 		Row = Data,
-		Collection = Grid
+		Collection = Grid,
+		// The indexing CSV metadata output's (056) name for a data row of fixed fields.
+		FixedField = Data
 	}
 }

@@ -32,5 +32,12 @@ public enum SmtpAttachmentFileSelection
     /// Interchanges normal email base64 encoded strings with their source bytes before saving each export file.
     /// Eml and Msg files keep being binary format output due to additional structure.
     /// </summary>
-    RawEmail
+    RawEmail,
+
+    // The names the SMTP Azure blob action runner (085) gives the same selections; Automatic takes the body
+    // only when the message has no attachments.
+    Attachments = AttachmentsOnly,
+    Body = EmailBody,
+    BodyOnFail = Automatic,
+    Raw = RawEmail
 }

@@ -1,6 +1,7 @@
 using AutoMapper;
 using PriraTor.WebApps.App.Indexing.API.Models;
 using PriraTor.WebApps.Indexing.ReadModel;
+using ItemStatus = PriraTor.WebApps.App.Indexing.API.Models.ItemStatus;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 using System;

@@ -65,6 +65,7 @@ public class SucceedProcessorStageV2CommandHandler : IRequestHandler<SucceedProc
             case ResultStatus.QuitInstance:
                 processor.SucceedStage(request.StageId, request.JobId, true, request.Result.Metadata, request.Result.StageName);
                 break;
+            case ResultStatus.Continue:
             case ResultStatus.Succeeded:
                 processor.SucceedStage(request.StageId, request.JobId, request.Result.NextStage, request.Result.Metadata, request.Result.StageName);
                 break;

@@ -8,6 +8,8 @@ using PriraTor.WebApps.Serialization.Readers;
 
 namespace PriraTor.WebApps.Indexing.Processing.Processing
 {
+  using Metadata = PriraTor.WebApps.Metadata;
+
   /// <summary>
   /// Combines the bundle's info, metadata and history into one XML document with an NORVETRA-Document
   /// root, in that order.

@@ -272,9 +272,9 @@ namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2
                     metadataJson);
             }
 
-            // A next stage is only filled in for results that are not Success, and a NextStage the
+            // A next stage is filled in for every result but a failure, and a NextStage the
             // executor already set is kept as it is.
-            if (result.Status != ResultStatus.Success)
+            if (result.Status != ResultStatus.Failed)
             {
                 try
                 {

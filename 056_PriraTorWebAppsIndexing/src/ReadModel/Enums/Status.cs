@@ -11,6 +11,10 @@ namespace PriraTor.WebApps.Indexing.ReadModel.Enums
         // The indexing API's names for an item waiting in its queue: notes are added to a Localised item, and an
         // upload waits for a reactivated item to be Processing (back in its queue) before it dequeues it.
         Localised = Enqueued,
-        Processing = Enqueued
+        Processing = Enqueued,
+        // The web app's (089) names: an item waiting in its queue, not taken by anyone, is Idle (its detail page
+        // opens only then), and the thumbnail job's Active items are those still waiting in their queue.
+        Idle = Enqueued,
+        Active = Enqueued
     }
 }

@@ -12,5 +12,7 @@ public enum StageStatus
     Skipped = 4,
     Failed = 5,
     Cancelled = 6,
-    Split = 7
+    Split = 7,
+    // A stage whose job did not answer in time (089's retry handler retries it as it does a failed one).
+    TimedOut = 8
 }

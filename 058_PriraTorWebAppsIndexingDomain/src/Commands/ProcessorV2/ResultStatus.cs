@@ -20,6 +20,21 @@ namespace PriraTor.WebApps.Indexing.Domain.Commands.ProcessorV2
         // The stage-result handler's (056) names: a finished stage, and one that ends the processor
         // with its item sent for indexing.
         Succeeded = Success,
-        QuitInstance = Index
+        QuitInstance = Index,
+        // The complete-indexing and export stages' (056) names for a stage that ends the processor
+        // with its item sent for indexing (the export stage's when its Index setting is on).
+        Finished = Index,
+        Faulted = Index,
+        // The update-metadata and query stages' (056) names for the same two ends: a finished
+        // stage, and one that ends the processor with its item sent for indexing.
+        Completed = Success,
+        CompleteNoProcessing = Success,
+        LegacyComplete = Index,
+        // The server upload stage's (056) names for the same two ends.
+        Ok = Success,
+        Indexed = Index,
+        // The condition stages' (056) state: the stage succeeded and the action goes on, to the
+        // next stage the stage names or else the one the scheduler finds in the action.
+        Continue = 6
     }
 }

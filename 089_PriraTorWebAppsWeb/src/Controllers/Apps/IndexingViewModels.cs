@@ -1,14 +1,6 @@
-// Written for the build: the models IndexingController hands its search-all and pending-item views.
+// Written for the build: the model IndexingController hands its pending-item view (the search-all view's model is
+// Models/Apps/Indexing/SearchAllModel.cs, in the namespace the compiled view names).
 namespace PriraTor.WebApps.Web.Controllers.Apps;
-
-public class SearchAllModel
-{
-    public string Term { get; set; }
-    public string Constraints { get; set; }
-    public string PageIds { get; set; }
-    public bool IncludeProcessed { get; set; }
-    public bool SearchAllOnLoad { get; set; }
-}
 
 /// <summary>An item whose processing was started and is not done yet (the page polls the processor).</summary>
 public class PendingItemModel

@@ -16,6 +16,8 @@ using System.IO.Abstractions;
 
 namespace PriraTor.WebApps.Web.Injection.Features;
 
+using Server = PriraTor.WebApps.SMTP.Infrastructure.SmtpServer.Server;
+
 public class SmtpModule : Module
 {
     protected override void Load(ContainerBuilder builder)

@@ -31,6 +31,15 @@ public class OutputPdfDocumentPlaceholderHandler : IPlaceholderHandler
 		UnmodifiedPassThruPageCount = unmodified_pass_thru_page_count;
 	}
 
+	/// <summary>
+	/// A handler for an output PDF with no pages passed through (the KFI output registers it once the file is known
+	/// to be a PDF).
+	/// </summary>
+	public OutputPdfDocumentPlaceholderHandler()
+		: this(0, 0)
+	{
+	}
+
 	public ReplaceResult GetValue(string placeholder_text, string uppercase_placeholder_text)
 	{
 		if (uppercase_placeholder_text.StartsWith("OUTPUTPDF:"))

@@ -15,6 +15,13 @@ namespace PriraTor.Core.Documents.Renderers
     public static class DocumentRenderer
     {
         /// <summary>
+        /// The form callers name the listeners in: the before-document listener hears the pages render, the
+        /// after-document listener the document build. (The trailing flag only tells this form from the positional one.)
+        /// </summary>
+        public static DocumentRenderResult Render(IReadOnlyList<IFilePageReference> source_pages, string target_file_path, IDocumentRendererFactory renderer_factory, IRenderOptions render_options, CancellationToken cancellation_token, ILogger logger, PageResultCache page_result_cache, IDocumentRenderListener before_document_listener, IDocumentRenderListener after_document_listener, bool named_listeners = true)
+            => Render(source_pages, target_file_path, renderer_factory, render_options, cancellation_token, logger, page_result_cache, page_render_listener: before_document_listener, document_build_listener: after_document_listener);
+
+        /// <summary>
         /// A Page can be either the entire document or a specific page in the document
         /// </summary>
         public static DocumentRenderResult Render(IReadOnlyList<IFilePageReference> source_pages, string target_file_path, IDocumentRendererFactory renderer_factory, IRenderOptions render_options, CancellationToken cancellation_token, ILogger logger, PageResultCache page_result_cache = null, IDocumentRenderListener page_render_listener = null, IDocumentRenderListener document_build_listener = null)

@@ -12,7 +12,7 @@ using IActionDescriptor = PriraTor.Connectors.Manifest.Client.IActionDescriptor;
 
 namespace PriraTor.Core.Integrations.Connectors;
 
-internal static class IOperationContextExtensions
+public static class IOperationContextExtensions
 {
     /// <summary>
     /// Searches the specified operation context for action descriptors of the specified type

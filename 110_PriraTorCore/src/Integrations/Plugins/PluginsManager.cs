@@ -71,6 +71,15 @@ public sealed class PluginsManager : IPluginsManager, IDisposable
         }
     }
 
+    /// <summary>True when a plugin of this id (case ignored) is loaded.</summary>
+    public bool ContainsId(string plugin_id)
+    {
+        lock (_lock)
+        {
+            return _plugins.Any(p => string.Equals(p.Id, plugin_id, StringComparison.CurrentCultureIgnoreCase));
+        }
+    }
+
     public Plugin this[string plugin_id]
     {
         get

@@ -555,6 +555,12 @@ public static class PluginsUtil
         return PluginActionResult.Error;
     }
 
+    /// <summary>
+    /// The form the desktop's import passes its results in by ref: as the out form below.
+    /// </summary>
+    public static int ImportFromPlugin(PluginContext plugin_context, string import_folder, AppContext app_context, JobConfiguration job_settings, PluginsManager plugins_manager, IIntegrationDocumentReferences document_references, ILogger logger, ref string returned_document_path, ref string user_error_message)
+        => ImportFromPlugin(plugin_context, import_folder, app_context, job_settings, (IPluginsManager)plugins_manager, document_references, logger, out returned_document_path, out user_error_message);
+
     public static int ImportFromPlugin(PluginContext plugin_context, string import_folder, AppContext app_context, JobConfiguration job_settings, IPluginsManager plugins_manager, IIntegrationDocumentReferences document_references, ILogger logger, out string returned_document_path, out string user_error_message)
     {
         returned_document_path = string.Empty;

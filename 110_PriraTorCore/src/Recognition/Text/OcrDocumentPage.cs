@@ -61,6 +61,21 @@ public class OcrDocumentPage
     }
 
     /// <summary>
+    /// The form the ad hoc OCR form calls: the processing action and template result come back as out values,
+    /// starting from Continue.
+    /// </summary>
+    public bool OcrPage(
+        ImageX page_image, IFilePageReference page_reference,
+        bool? requires_image_copy,
+        PdfRenderSourceDetails? pdf_render_source_details,
+        out RecognitionWord[] page_words, out OcrProcessingActions processing_action, out AdhocOcrTemplateDialogResult form_result)
+    {
+        processing_action = OcrProcessingActions.Continue;
+        form_result = AdhocOcrTemplateDialogResult.Continue;
+        return OcrPage(page_image, page_reference, requires_image_copy == true, pdf_render_source_details, out page_words, ref processing_action, ref form_result);
+    }
+
+    /// <summary>
     /// Returns false only when the OCR engine gives no result; page_words is always assigned, and
     /// is empty when the user chose a processing action during correction.
     /// </summary>

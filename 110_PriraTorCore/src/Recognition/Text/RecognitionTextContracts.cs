@@ -6,13 +6,17 @@ using PriraTor.Recognition.Text;
 
 namespace PriraTor.Core.Recognition.Text;
 
+/// <summary>
+/// What the user chose while correcting a page's words. Carrying on is no action at all: the callers that set or
+/// return Continue/ContinueProcessing (the PDF OCR page, the null verifier) mean the state the OCR page tests as None.
+/// </summary>
 public enum OcrProcessingActions
 {
     None,
-    Continue,
-    ContinueProcessing,
-    QuitPage,
-    QuitAll
+    Continue = None,
+    ContinueProcessing = None,
+    QuitPage = 3,
+    QuitAll = 4
 }
 
 public enum AdhocOcrTemplateDialogResult

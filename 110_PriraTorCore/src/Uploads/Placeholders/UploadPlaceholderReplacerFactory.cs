@@ -16,6 +16,13 @@ namespace PriraTor.Core.Uploads.Placeholders;
 public static class UploadPlaceholderReplacerFactory
 {
     /// <summary>
+    /// Creates an instance of placeholder replacer with no field values (the two forms below both take three
+    /// arguments with their defaults, so a three-argument call needs this one).
+    /// </summary>
+    public static PlaceholderReplacer Create(UploadConfiguration upload, AppContext app_context, ILogger logger)
+        => Create(upload, app_context, logger, (ReplaceUploadFieldValuePlaceholdersSource?)null);
+
+    /// <summary>
     /// Creates an instance of placeholder replacer.
     /// Used when the value source has been provided.
     /// </summary>

@@ -82,5 +82,7 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         Mandatory = UserMandatory,
         NotBlank = UserMandatory,
         TextValue = Optional,
+        // The AlraVia Content Server web services connector (189): its title and target fields, required of the user.
+        OnDefaultType = UserMandatory,
     }
 }

@@ -10,13 +10,13 @@ internal static class IntegrationManagerPropertyGridUtil
 	/// <summary>
 	/// Copies enabled, value and visibility back from the grid into each setting whose prefixed id
 	/// the grid holds; settings absent from the grid keep their values. Does nothing when settings
-	/// is null.
+	/// is null. Returns the settings it was given (filled in).
 	/// </summary>
-	internal static void ExtractSettingsFromPropertyGrid( PropertyGrid property_grid, IIntegrationSettings settings, ILogger logger, string prefix = "" )
+	internal static IIntegrationSettings ExtractSettingsFromPropertyGrid( PropertyGrid property_grid, IIntegrationSettings settings, ILogger logger, string prefix = "" )
 	{
 		if (settings == null)
 		{
-			return;
+			return settings;
 		}
 		try
 		{
@@ -36,6 +36,7 @@ internal static class IntegrationManagerPropertyGridUtil
 		{
 			logger.LogError( "{ex}", ex );
 		}
+		return settings;
 	}
 
 	/// <summary>

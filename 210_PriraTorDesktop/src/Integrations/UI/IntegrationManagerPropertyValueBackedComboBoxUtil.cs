@@ -56,6 +56,12 @@ internal class IntegrationManagerPropertyValueBackedComboBoxUtil
 	}
 
 	/// <summary>
+	/// The short form: connectors only (no plugins), with no none option.
+	/// </summary>
+	internal static List<ValueBackedComboBoxItem<string>> GetIntegrationsComboBoxItems(IntegrationManager integrations, IntegrationFilters filter, string selected_integration_id)
+		=> GetIntegrationsComboBoxItems(integrations, filter, selected_integration_id, false);
+
+	/// <summary>
 	/// Builds action drop-down items sorted by name; null providers give an empty list, plus a
 	/// "(not found)" entry for an unknown selected id.
 	/// </summary>

@@ -836,7 +836,7 @@ namespace PriraTor.Desktop.Jobs.Output
                     var pages = branded_pages?.Select(page => new PageRedactionInfo
                     {
                         PageNumber = page.PageNumber,
-                        Annotations = page.BrandedAnnotations ?? Array.Empty<BrandedAnnotationInfo>(),
+                        Annotations = page.BrandedAnnotations ?? [],
                     });
 
                     var log_writer = new XmlRedactionLogWriter(logger);

@@ -1,3 +1,4 @@
+using PriraTor.Core.Documents.Contexts.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -90,6 +90,31 @@ namespace PriraTor.Desktop.Kfis.UI
             }
         }
 
+        /// <summary>
+        /// Shows the invalid lookups message once the caller's current work is done (posted to the UI thread), so the
+        /// lookups editor opens behind it; the task ends when the message is closed.
+        /// </summary>
+        public static Task ShowInvalidLookupsMessageAsync(IEnumerable<InvalidTableInfo> invalid_lookup_tables)
+        {
+            var tables = invalid_lookup_tables.ToList();
+            var shown = new TaskCompletionSource();
+            var context = SynchronizationContext.Current;
+            void Show(object? _)
+            {
+                ShowInvalidLookupsMessage(tables);
+                shown.TrySetResult();
+            }
+            if (context is null)
+            {
+                Show(null);
+            }
+            else
+            {
+                context.Post(Show, null);
+            }
+            return shown.Task;
+        }
+
         public static void ShowInvalidLookupsMessage(IEnumerable<InvalidTableInfo> invalid_lookup_tables)
         {
             var message_builder = new StringBuilder();

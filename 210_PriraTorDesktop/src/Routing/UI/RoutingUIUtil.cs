@@ -15,6 +15,21 @@ namespace PriraTor.Desktop.Routing.UI;
 internal static class RoutingUIUtil
 {
     /// <summary>
+    /// The named form the job buttons use: a fast-track launch is the restricted mode, a keyboard-shortcut launch
+    /// starts routing (in restricted mode).
+    /// </summary>
+    internal static void ShowRoutingForm(bool? fastTrack, bool isKeyboardShortcutLaunch, PriraTor.Core.Common.AppContext app_context, IWin32Window owner,
+        IRouteTimeoutMonitor timeout_monitor, IMediator mediator, IEventNotifier event_notifier, ILogger logger)
+        => ShowRoutingForm(fastTrack == true, isKeyboardShortcutLaunch, app_context, owner, timeout_monitor, mediator, event_notifier, logger);
+
+    /// <summary>
+    /// The named form the start-up route uses: localised is the restricted mode, auto release starts routing.
+    /// </summary>
+    internal static void ShowRoutingForm(bool localised, bool? auto_release, PriraTor.Core.Common.AppContext app_context, IWin32Window owner,
+        IRouteTimeoutMonitor timeout_monitor, IMediator mediator, IEventNotifier event_notifier, ILogger logger)
+        => ShowRoutingForm(localised, auto_release == true, app_context, owner, timeout_monitor, mediator, event_notifier, logger);
+
+    /// <summary>
     /// Shows the route form.
     /// </summary>
     /// <param name="restricted_mode">

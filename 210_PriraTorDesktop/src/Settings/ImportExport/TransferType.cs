@@ -7,7 +7,8 @@ namespace PriraTor.Desktop.Settings.ImportExport
         SelectedItems,
 
         // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
-        AllSettings = AllItems,
+        AllSettings = Full,
         WholeSystem = Full,
+        TransferLeavingAllExisting = AllItems,
     }
 }

@@ -16,6 +16,14 @@ namespace PriraTor.Desktop.Settings.UI
       => PromptForNewName(prompt, title, already_exists_message, old_name, ref new_name, existing_names, false);
 
     /// <summary>
+    /// The named form other callers use: a rename (rename, mustDiffer) lets a case-only change through, as
+    /// allow_case_only_change does; useInputBox names the prompt, which is always the input box.
+    /// </summary>
+    internal static bool PromptForNewName(string prompt, string title, string already_exists_message,
+      string old_name, ref string new_name, IEnumerable<string> existing_names, bool rename = false, bool mustDiffer = false, bool useInputBox = true)
+      => PromptForNewName(prompt, title, already_exists_message, old_name, ref new_name, existing_names, rename || mustDiffer);
+
+    /// <summary>
     /// Loops until the user cancels or enters a non-empty name that is not in existing_names after
     /// invalid characters are stripped. Returns false only on cancel; new_name then holds whatever
     /// was last typed.

@@ -40,6 +40,17 @@ namespace PriraTor.Desktop.UI.WinForms
       public string Tooltip { get; set; }
 
       public bool Enabled { get; set; }
+
+      /// <summary>
+      /// A button that asks to be the default (Enter) choice; used when the dialog is shown with no default index.
+      /// </summary>
+      public CustomMessageBoxButton(string text, T value, string tooltip, bool isDefaultButton, bool enabled = true)
+        : this(text, value, tooltip, enabled)
+      {
+        IsDefaultButton = isDefaultButton;
+      }
+
+      public bool IsDefaultButton { get; set; }
     }
     private readonly AppContext _appContext;
     private readonly ILogger _logger;
@@ -181,6 +192,42 @@ namespace PriraTor.Desktop.UI.WinForms
       {
         throw new InvalidOperationException("Failed to show message box due to an error during loading");
       }
+    }
+
+    /// <summary>
+    /// As the full form, with no caption.
+    /// </summary>
+    public T ShowCustomMessageBoxDialog<T>(IWin32Window owner, string message_text, IEnumerable<CustomMessageBoxButton<T>> buttons, CustomMessageBoxIcons icon_image, int default_button, int cancel_button)
+    {
+      return ShowCustomMessageBoxDialog(owner, message_text, buttons, icon_image, default_button, cancel_button, string.Empty);
+    }
+
+    /// <summary>
+    /// The form callers give by name: a negative default index takes the first button marked as default; a positive
+    /// timeout closes the dialog after that many milliseconds (answering as Esc would, the first button's value as there
+    /// is no cancel button).
+    /// </summary>
+    public T ShowCustomMessageBoxDialog<T>(IWin32Window owner, string message_text, IEnumerable<CustomMessageBoxButton<T>> buttons, CustomMessageBoxIcons icon_image,
+      string messageBoxTitle = "", int messageBoxDefaultButton = -1, int messageBoxTimeoutMs = 0)
+    {
+      if (messageBoxDefaultButton < 0 && buttons != null)
+      {
+        messageBoxDefaultButton = Max(0, buttons.ToList().FindIndex(b => b.IsDefaultButton));
+      }
+
+      using var timeout_timer = new System.Windows.Forms.Timer();
+      if (messageBoxTimeoutMs > 0)
+      {
+        timeout_timer.Interval = messageBoxTimeoutMs;
+        timeout_timer.Tick += (_, _) =>
+        {
+          timeout_timer.Stop();
+          Close();
+        };
+        timeout_timer.Start();
+      }
+
+      return ShowCustomMessageBoxDialog(owner, message_text, buttons, icon_image, messageBoxDefaultButton, -1, messageBoxTitle);
     }
 
     internal static T Show<T>(AppContext app_context, IWin32Window owner, string message_text, IEnumerable<CustomMessageBoxButton<T>> buttons, CustomMessageBoxIcons icon_image, int default_button, int cancel_button, string dialog_caption, ILogger logger)

@@ -69,6 +69,13 @@ namespace PriraTor.Desktop
             }
         }
 
+        /// <summary>
+        /// The form with a window to show over as well as the owner: the notice is shown over <paramref name="over_form"/>
+        /// when one is given, else over <paramref name="owner"/>.
+        /// </summary>
+        public static void Show(string message, IWin32Window? owner, Form? over_form, ILogger logger, int duration_ms = 2000, int step_ms = 50, bool error = false)
+            => Show(message, over_form ?? owner, logger, duration_ms, step_ms, error);
+
         /// <summary>Shows the notice over <paramref name="owner"/> and returns at once; it closes itself when faded.</summary>
         public static void Show(string message, IWin32Window? owner, ILogger logger, int duration_ms = 2000, int step_ms = 50, bool error = false)
         {

@@ -368,6 +368,15 @@ namespace PriraTor.Desktop.UI.WinForms
 
 		#region Public Methods
 
+		/// <summary>
+		/// The short form: shown modally over the whole page, the file kept when the viewer closes.
+		/// </summary>
+		internal static bool ShowSecondaryViewer(AppContext app_context,
+			IWin32Window owner, ILogger logger,
+			IFilePageReference[] pages, int page_index, bool read_only,
+			string alternate_title_text)
+			=> ShowSecondaryViewer(app_context, owner, logger, pages, page_index, read_only, alternate_title_text, Rectangle.Empty, false, false);
+
 		internal static bool ShowSecondaryViewer(AppContext app_context,
 			IWin32Window owner, ILogger logger,
 			IFilePageReference[] pages, int page_index, bool read_only,

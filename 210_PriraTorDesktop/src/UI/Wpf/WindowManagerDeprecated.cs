@@ -63,6 +63,29 @@ static class WindowManagerDeprecated
             window_name);
     }
 
+    /// <summary>The named form: alignment is where the dialog starts.</summary>
+    public static bool? PositionAndSetTitleAndShowDialog<TView>(
+        IConfigFile config_file,
+        IPresenterDeprecated<Window> presenter,
+        string title_suffix,
+        System.Windows.Forms.IWin32Window? owner,
+        ILogger logger,
+        WindowStartPositions? alignment,
+        string? window_name = null)
+        where TView : Window, new()
+        => PositionAndSetTitleAndShowDialog<TView>(config_file, presenter, title_suffix, owner, logger, alignment ?? WindowStartPositions.Default, window_name);
+
+    /// <summary>The named form the search-and-redact dialogs use (settings, title, window_start_position).</summary>
+    public static bool? PositionAndSetTitleAndShowDialog<TView>(
+        IConfigFile settings,
+        IPresenterDeprecated<Window> presenter,
+        string title,
+        System.Windows.Forms.IWin32Window? owner,
+        ILogger logger,
+        WindowStartPositions window_start_position)
+        where TView : Window, new()
+        => PositionAndSetTitleAndShowDialog<TView>(settings, presenter, title, owner, logger, window_start_position, null);
+
     public static bool? PositionAndSetTitleAndShowDialog<TView>(
         IConfigFile config_file,
         IPresenterDeprecated<Window> presenter,

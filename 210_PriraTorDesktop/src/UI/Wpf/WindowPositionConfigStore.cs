@@ -6,10 +6,13 @@ namespace PriraTor.Desktop.UI.Wpf;
 
 /// <summary>
 /// Stores one window's state and bounds as settings named after the window, for example
-/// "MyDialog_Left" and "MyDialog_State".
+/// "MyDialog_Left" and "MyDialog_State". Disposing the store writes the config file when the store
+/// saved a position into it.
 /// </summary>
-class WindowPositionConfigStore : PriraTor.Windows.Wpf.IWindowPositionStore
+class WindowPositionConfigStore : PriraTor.Windows.Wpf.IWindowPositionStore, IDisposable
 {
+    private bool _saved;
+
     private readonly string _windowName;
     private readonly IConfigFile _configFile;
     private readonly string _sectionName;
@@ -117,6 +120,8 @@ class WindowPositionConfigStore : PriraTor.Windows.Wpf.IWindowPositionStore
                 _configFile.SaveSetting( _sectionName, GetSettingName("Width" ), position.Bounds.Width  );
                 _configFile.SaveSetting( _sectionName, GetSettingName("Height"), position.Bounds.Height );
             }
+
+            _saved = true;
         } 
         catch (Exception ex)
         {
@@ -145,5 +150,12 @@ class WindowPositionConfigStore : PriraTor.Windows.Wpf.IWindowPositionStore
         _ => System.Windows.WindowState.Normal   ,
     };
 
-
+    public void Dispose()
+    {
+        if (_saved && !_configFile.ReadOnly)
+        {
+            _saved = false;
+            _configFile.Save();
+        }
+    }
 }

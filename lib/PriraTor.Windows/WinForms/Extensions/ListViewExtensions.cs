@@ -58,6 +58,10 @@ public static class ListViewExtensions
         }
     }
 
+    /// <summary>Scrolls the first checked item into view (nothing when none is checked).</summary>
+    public static void ShowFirstCheckedItem(this ListView list_view)
+        => list_view.Items.Cast<ListViewItem>().FirstOrDefault(i => i.Checked)?.EnsureVisible();
+
     /// <summary>Checks the items whose texts are among <paramref name="values"/>.</summary>
     public static void CheckItems(this ListView list_view, IEnumerable<string> values)
     {

@@ -6,6 +6,8 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing.PreProcessing
     public enum PageRangeOptions
     {
         AllPages,
-        Range
+        Range,
+        // The barcode stage's (056) name for the pages the stage's page list selects.
+        CustomPages = Range
     }
 }

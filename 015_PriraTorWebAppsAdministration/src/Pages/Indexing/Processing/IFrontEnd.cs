@@ -23,7 +23,14 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
         Single,
         Remaining,
         Frontend,
-        All
+        All,
+        // The attachment-merge stages' (056) names: attachments chosen in a front end (a subject
+        // merge is one, refused in pre-processing), and those no earlier merge took.
+        FrontEndSelection = Frontend,
+        Subject = Frontend,
+        Unassigned = Remaining,
+        // The processing merge stage's (056) own choice: every attachment, merged or not.
+        Tags = 4
     }
 
     /// <summary>

@@ -12,6 +12,10 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
     {
         Append,
         Prepend,
-        NoAction
+        NoAction,
+        // The attachment-merge stage's (056) names: the attachment's pages added after the
+        // subject's, and put before them.
+        AttachmentFirst = Append,
+        AttachmentLast = Prepend
     }
 }

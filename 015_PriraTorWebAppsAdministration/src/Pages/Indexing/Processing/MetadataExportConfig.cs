@@ -14,6 +14,20 @@ public class MetadataExportConfig
     /// Starts empty, so rows can be appended without a null check.
     /// </summary>
     public List<CsvMetadataTableRow> CsvMetadataTableRows { get; set; } = new List<CsvMetadataTableRow>();
+
+    // The same settings under the shared name that the indexing metadata outputs (056) take.
+    public static implicit operator Shared.MetadataExportConfig(MetadataExportConfig config) => config == null ? null : new()
+    {
+        IncludeMetadata = config.IncludeMetadata,
+        MetadataFileName = config.MetadataFileName,
+        MetadataExportType = config.MetadataExportType,
+        CsvMetadataTableRows = config.CsvMetadataTableRows?.Select(r => new Shared.CsvMetadataTableRow
+        {
+            RowType = (Shared.CsvMetadataTableRowType)(int)r.RowType,
+            GridFieldId = r.GridFieldId,
+            Cell = r.Cell
+        }).ToList()
+    };
 }
 
 public class CsvMetadataTableRow

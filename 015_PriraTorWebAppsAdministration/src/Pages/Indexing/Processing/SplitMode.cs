@@ -6,7 +6,9 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
     public enum SplitMode { 
         FixedPageCount,
         Barcode,
-        SeparatorPage
+        SeparatorPage,
+        // Split where the rows of a grid field say (the admin API's (016) fourth mode).
+        GridList
     }
 
 }

@@ -6,6 +6,8 @@ using System.Net;
 using PriraTor.WebApps.Administration.API.Controllers.Permissions;
 using PriraTor.WebApps.Administration.API.Models.Management.Forms;
 using PriraTor.WebApps.Administration.API.Requests.Management.Forms;
+using GetFormOutputLogRequest = PriraTor.WebApps.App.Forms.API.Requests.GetFormOutputLogRequest;
+using RetryFormOutputRequest = PriraTor.WebApps.App.Forms.API.Requests.RetryFormOutputRequest;
 
 namespace PriraTor.WebApps.Administration.API.Controllers.Management.Forms;
 

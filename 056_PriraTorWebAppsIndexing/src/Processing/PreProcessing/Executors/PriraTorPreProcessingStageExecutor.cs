@@ -14,6 +14,7 @@ using PriraTor.WebApps.Indexing.Processing.Processing;
 using PriraTor.WebApps.Indexing.Services;
 using PriraTor.WebApps.Integrations.PriraTor;
 using Microsoft.Extensions.Logging;
+using IFile = PriraTor.WebApps.FileManagement.IFile;
 
 namespace PriraTor.WebApps.Indexing.Processing.PreProcessing.Executors;
 

@@ -9,6 +9,7 @@ using PriraTor.WebApps.Administration.Infrastructure.Models.Connections;
 using PriraTor.WebApps.Encryption;
 using PriraTor.WebApps.FileManagement;
 using PriraTor.WebApps.Indexing.ReadModel;
+using PriraTor.WebApps.Indexing.ReadModel.Dtos;
 using PriraTor.WebApps.Indexing.Services;
 using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Util.Filter;

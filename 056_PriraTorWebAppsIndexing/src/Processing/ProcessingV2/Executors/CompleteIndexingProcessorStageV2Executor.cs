@@ -6,6 +6,8 @@ using System.Threading.Tasks;
 
 namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2.Executors;
 
+using Metadata = PriraTor.WebApps.Metadata;
+
 /// <summary>
 /// Ends indexing for the item with a finished status and no metadata of its own, whatever the
 /// configuration holds.

@@ -27,6 +27,7 @@ using PriraTor.WebApps.Util.Filter.Runtime;
 using PriraTor.WebApps.Util.FileSystem;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
+using IFile = PriraTor.WebApps.FileManagement.IFile;
 
 namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2.Executors;
 

@@ -29,6 +29,7 @@ using PriraTor.WebApps.Util.Filter;
 using PriraTor.WebApps.Util.Filter.Data;
 using PriraTor.WebApps.Util.Filter.Runtime;
 using Microsoft.Extensions.Logging;
+using IFile = PriraTor.WebApps.FileManagement.IFile;
 using Newtonsoft.Json;
 using System.Text.Json;
 using System.Threading;

@@ -21,9 +21,13 @@ using PriraTor.WebApps.Util.Filter;
 using PriraTor.WebApps.Util.Filter.Runtime;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
-using ItemIdMetadataExtension = PriraTor.WebApps.Indexing.Indexing.Filters.ItemIdMetadataExtension;
+using IFile = PriraTor.WebApps.FileManagement.IFile;
+// 015 holds a PriraTorServerStage in both imported namespaces; the processor stage (IProcessorStage) is meant here.
+using PriraTorServerStage = PriraTor.WebApps.Administration.Pages.Indexing.PriraTorServerStage;
 
 namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2.Executors;
+
+using Metadata = PriraTor.WebApps.Metadata;
 
 /// <summary>
 /// Pipeline stage that writes the document's exported files and their metadata files into a fresh

@@ -38,6 +38,12 @@ public static class KfiFieldExtensions
     return field.PositionInFile;
   }
 
+  /// <summary>
+  /// The short form the field editor shows: the position as configured (no database source to derive it from).
+  /// </summary>
+  public static string PositionInFile( this KfiFieldConfiguration field, KfiConfiguration kfi )
+    => field.PositionInFile( kfi, SourceType.NoSource );
+
   public static IEnumerable<string> Names( this IEnumerable<KfiFieldConfiguration> fields )
     => fields.Select( field => field.Name );
 

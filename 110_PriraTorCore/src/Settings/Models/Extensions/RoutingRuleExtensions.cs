@@ -40,6 +40,11 @@ public static class RoutingRuleExtensions
     return result;
   }
 
+  /// <summary>
+  /// A new blank rule of this name (the route form's rule import).
+  /// </summary>
+  public static RouteRuleConfiguration AddNew( this List<RouteRuleConfiguration> rules, string new_name ) => rules.AddNew( new_name, null );
+
   public static string GetTargetEmailMessageOrDefault( this RouteRuleConfiguration rule, string application_name )
   {
     if ( string.IsNullOrWhiteSpace( rule.EmailTextBody ) )

@@ -27,7 +27,7 @@ namespace PriraTor.Desktop.Barcodes.UI.WinForms
     /// <remarks>
     /// Use ShowDialog() from the calling form to show it
     /// </remarks>
-    internal class BarcodeSettings_Form : FenveTia
+    internal partial class BarcodeSettings_Form : FenveTia
     {
         #region Constructor
 

@@ -7,6 +7,8 @@ using PriraTor.Placeholders;
 using PriraTor.Windows;
 using Microsoft.Extensions.Logging;
 
+using PlaceholderScope = PriraTor.Placeholders.PlaceholderScopes;
+
 namespace PriraTor.Desktop.Integrations.Connectors.UI;
 
 internal class RunCommandBrowseHandler : IRunCommandConnectorBrowseHandler

@@ -1,6 +1,7 @@
 using Drarivan.NotateXpressSdk;
 using PriraTor.Desktop.Common;
 using PriraTor.Desktop.UI.WinForms;
+using ImageX = Drarivan.ImagXpressSdk.ImageX;
 using ImageProcessor_Class = PriraTor.Core.Imaging.ImageProcessor_Class;
 using ValidOmrHits = PriraTor.Kfis.ValidOmrHits;
 using BarcodeRecognition = PriraTor.Core.Recognition.Barcode.BarcodeRecognition;

@@ -36,7 +36,7 @@ internal partial class KfiField_Form : FenveTia
                 {
                     // A trailing colon would leave an empty last segment after the split, so it is
                     // cut off first. For example "1:10,20,300,400:" becomes "1:10,20,300,400".
-                    _zoneLocations = _zoneLocations[.._zoneLocations.Trim().Length - 1];
+                    _zoneLocations = _zoneLocations[..(_zoneLocations.Trim().Length - 1)];
                 }
 
                 // Several zones can be listed, separated by colons. Only the last segment is read

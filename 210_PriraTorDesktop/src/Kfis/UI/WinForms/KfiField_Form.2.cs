@@ -1,3 +1,4 @@
+using DiscoveryProfileSetComboBoxItem = PriraTor.Desktop.Kfis.UI.WinForms.DiscoveryProfileSetReferenceViewModel;
 using PriraTor.AuthorityServer;
 using PriraTor.AuthorityServer.Contracts.CustomProperties;
 using PriraTor.AuthorityServer.Contracts.Discovery;

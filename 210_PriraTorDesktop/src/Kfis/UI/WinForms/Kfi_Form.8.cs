@@ -1,3 +1,4 @@
+using KfiProcessingMode = PriraTor.Configuration.Models.KfiProcessingModes;
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -194,7 +195,7 @@ internal partial class Kfi_Form : FenveTia
         {
             _logger.LogInformation("Deleting Current Field");
 
-            if (_currentField is >= 0 and < _kfiCopy.Fields.Count)
+            if (_currentField >= 0 && _currentField < _kfiCopy.Fields.Count)
             {
                 // Empty FieldName Cell Value (DataGridViewCell returns null FormattedVaue when not initialized
                 if (string.IsNullOrEmpty(Fields_DataGridView.Rows[_currentField].Cells[FIELD_NAME_COLUMN_INDEX].FormattedValue?.ToString()))

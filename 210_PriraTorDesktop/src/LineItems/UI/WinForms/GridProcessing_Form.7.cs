@@ -1,3 +1,4 @@
+using PriraTor.Desktop.LineItems.UI.WinForms.GridSettingsEditor;
 using ScrollEventArgs = System.Windows.Forms.ScrollEventArgs;
 using Drarivan.ImagXpressSdk;
 using Drarivan.NotateXpressSdk;

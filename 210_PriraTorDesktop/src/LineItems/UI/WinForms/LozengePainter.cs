@@ -8,8 +8,15 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms;
 /// Draws the rounded "lozenge" that marks an output column header while a new mapping is made, and the drag
 /// cursor that carries a source cell's value as a lozenge.
 /// </summary>
-internal sealed class LozengePainter
+internal sealed class LozengePainter : IDisposable
 {
+    /// <summary>Frees the last drag cursor.</summary>
+    public void Dispose()
+    {
+        CustomDragCursor?.Dispose();
+        CustomDragCursor = null;
+    }
+
     /// <summary>Gap, in pixels, between a cell's bounds and the lozenge drawn in it.</summary>
     public const int LozengePadding = 2;
 

@@ -1,3 +1,5 @@
+using PriraTor.Primitives.Extensions;
+using PriraTor.Windows.WinForms.Extensions;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Common;
 using PriraTor.Core.Exceptions;

@@ -90,7 +90,6 @@ using PriraTor.Uploads;
 using PriraTor.WebServices.Hosting;
 using FluentResults;
 using PriraTor.Core.Forms.Data;
-using PriraTor.Desktop.UI.WinForms.View.FontTab;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;

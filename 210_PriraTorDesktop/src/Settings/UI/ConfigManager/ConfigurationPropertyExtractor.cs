@@ -7,6 +7,8 @@ using System.Windows;
 
 namespace PriraTor.Desktop.Settings.UI.ConfigManager;
 
+using IntegrationServices = PriraTor.Configuration.Models.IntegrationServices;
+
 /// <summary>
 /// Walks an application configuration by reflection and builds a view-model tree holding only
 /// members that differ from a freshly constructed default instance of their type.

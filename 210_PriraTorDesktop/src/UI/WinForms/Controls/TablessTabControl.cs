@@ -52,6 +52,26 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
             }
         }
 
+        /// <summary>
+        /// Shows the page as the base control does; true when it was hidden and is now shown.
+        /// </summary>
+        public new bool ShowTab(TabPage page)
+        {
+            var was_visible = TabIsVisible(page);
+            base.ShowTab(page);
+            return !was_visible && TabIsVisible(page);
+        }
+
+        /// <summary>
+        /// Hides the page as the base control does; true when it was shown and is now hidden.
+        /// </summary>
+        public new bool HideTab(TabPage page)
+        {
+            var was_visible = TabIsVisible(page);
+            base.HideTab(page);
+            return was_visible && !TabIsVisible(page);
+        }
+
         public void SelectTab(string page_name)
         {
             var page = GetPage(page_name);

@@ -432,7 +432,7 @@ internal class RoutingWebPresenter :
     /// Only checks for an empty address when the service is enabled; a badly formed address that is
     /// not empty still passes.
     /// </summary>
-    public (bool valid, string error) Validate()
+    public (bool IsValid, string FailReason) Validate()
     {
         if (ViewModel.Enabled &&
             String.IsNullOrEmpty(ViewModel.BaseAddress))

@@ -35,7 +35,7 @@ internal class SelfSignedCertificateGenerator
     /// Returns (false, "") on cancel or failure and (true, path) only after the PFX has been
     /// written.
     /// </summary>
-    public async Task<(bool result, string file_path)> GenerateSelfSignedCertificate(
+    public async Task<(bool success, string generated_file_path)> GenerateSelfSignedCertificate(
         string certificate_filename,
         string password)
     {

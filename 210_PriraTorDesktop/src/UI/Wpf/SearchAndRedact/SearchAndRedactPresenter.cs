@@ -51,6 +51,14 @@ namespace PriraTor.Desktop.UI.Wpf.SearchAndRedact
 		internal delegate void SaveDelegate(List<RedactWordSearchConfiguration> new_value);
 
 		/// <summary>
+		/// The named form the search-and-redact view uses (profiles, is_admin_mode).
+		/// </summary>
+		internal SearchAndRedactPresenter(IEnumerable<RedactWordSearchConfiguration> profiles, SaveDelegate save_callback, AppContext app_context, ISearchAndRedactProvider search_provider, bool is_admin_mode, IItemProgressFactory item_progress_factory, RedactTriggers profile_filter, ILogger logger)
+			: this(profiles as List<RedactWordSearchConfiguration> ?? profiles?.ToList(), save_callback, app_context, search_provider, is_admin_mode, item_progress_factory, profile_filter, logger)
+		{
+		}
+
+		/// <summary>
 		/// save_callback and app_context are required. A null collection is treated as empty. A
 		/// null search_provider disables Redact through CanRedact.
 		/// </summary>

@@ -8,16 +8,17 @@ namespace PriraTor.Desktop.Uploads.UI.WinForms
     /// </summary>
     internal sealed class InputSourceParams
     {
-        public InputSourceParams(string column_names_from, UploadSourceFileTypes file_type, int file_number,
-            string csv_field_delimiter, int csv_override_field_count, string xml_record_mapping, bool read_backwards)
+        // The parameters carry the names the form's reverse-file button gives them by.
+        public InputSourceParams(string SourceHeaderRow, UploadSourceFileTypes FileType, int IndexFileNumber,
+            string FieldDelimiters, int FieldCountOverride, string RecordDelimiters, bool ReadBackwards)
         {
-            ColumnNamesFrom = column_names_from;
-            FileType = file_type;
-            FileNumber = file_number;
-            CsvFieldDelimiter = csv_field_delimiter;
-            CsvOverrideFieldCount = csv_override_field_count;
-            XmlRecordMapping = xml_record_mapping;
-            ReadBackwards = read_backwards;
+            ColumnNamesFrom = SourceHeaderRow;
+            this.FileType = FileType;
+            FileNumber = IndexFileNumber;
+            CsvFieldDelimiter = FieldDelimiters;
+            CsvOverrideFieldCount = FieldCountOverride;
+            XmlRecordMapping = RecordDelimiters;
+            this.ReadBackwards = ReadBackwards;
         }
 
         public string ColumnNamesFrom { get; }

@@ -18,6 +18,8 @@ namespace PriraTor.AuthorityServer.Client
         Task<ApiResult<IEnumerable<GridProfile>>> GetAllGridProfilesAsync();
         Task<ApiResult<GridProfile>> GetGridProfileAsync(Guid profile_id);
         Task<ApiResult<GridProfile>> CreateGridProfileAsync(GridProfile grid_profile);
+        Task<ApiResult<GridProfile>> UpdateGridProfileAsync(Guid profile_id, GridProfile grid_profile);
+        Task<ApiResult<GridProfile>> DeleteGridProfileAsync(Guid profile_id, GridProfile grid_profile);
         Task<ApiResult<IEnumerable<InputDocument>>> GetInputDocumentsAsync(Guid profile_id, DateTimeOffset? created_after, DateTimeOffset? modified_after);
         Task<ApiResult<InputDocument>> CreateInputDocumentAsync(Guid profile_id, InputDocument input_document);
         Task<ApiResult<InputDocument>> UpdateInputDocumentAsync(Guid profile_id, InputDocument input_document);
@@ -42,6 +44,11 @@ namespace PriraTor.AuthorityServer.Client
         public Task<ApiResult<GridProfile>> GetGridProfileAsync(Guid profile_id) => Envelope<GridProfile>(HttpMethod.Get, $"{BASE}/{profile_id}");
 
         public Task<ApiResult<GridProfile>> CreateGridProfileAsync(GridProfile grid_profile) => Envelope<GridProfile>(HttpMethod.Post, BASE, grid_profile);
+
+        public Task<ApiResult<GridProfile>> UpdateGridProfileAsync(Guid profile_id, GridProfile grid_profile) => Envelope<GridProfile>(HttpMethod.Put, $"{BASE}/{profile_id}", grid_profile);
+
+        // The profile is named so callers can say which one went; the server needs only its id.
+        public Task<ApiResult<GridProfile>> DeleteGridProfileAsync(Guid profile_id, GridProfile grid_profile) => Envelope<GridProfile>(HttpMethod.Delete, $"{BASE}/{profile_id}");
 
         public Task<ApiResult<IEnumerable<InputDocument>>> GetInputDocumentsAsync(Guid profile_id, DateTimeOffset? created_after, DateTimeOffset? modified_after) =>
             Envelope<IEnumerable<InputDocument>>(HttpMethod.Get, $"{BASE}/{profile_id}/inputdocuments{Since(created_after, modified_after)}");

@@ -42,6 +42,10 @@ using RejectionModel = PriraTor.WebApps.Web.Models.Apps.Forms.RejectionModel;
 
 namespace PriraTor.WebApps.Web.Requests.Apps.Forms.Handlers;
 
+// The form a FormQuery answers (051) and its status, over this project's request FormModel and the global FormStatus alias.
+using FormModel = PriraTor.WebApps.Forms.Models.FormModel;
+using FormStatus = PriraTor.WebApps.Forms.Models.FormStatus;
+
 public class GenerateFormRequestHandler : IRequestHandler<GenerateFormRequest, GenerateModel>
 {
         

@@ -54,6 +54,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.EntityFrameworkCore;
 
 using PriraTorServerStage = PriraTor.WebApps.Administration.Pages.Indexing.PriraTorServerStage;
+using Status = PriraTor.WebApps.Indexing.ReadModel.Enums.Status;
 namespace PriraTor.WebApps.Web.Requests.Apps.Indexing.Handlers
 {
     internal class ItemDetailRequestHandler : IRequestHandler<ItemDetailRequest, DetailModel>

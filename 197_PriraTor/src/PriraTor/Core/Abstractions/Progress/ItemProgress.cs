@@ -111,16 +111,19 @@ namespace PriraTor.Core.Abstractions.Progress
 
         /// <summary>
         /// Writes the message field directly, so OnStatusMessageChanged is not raised;
-        /// OnProgressCompleted sees the new message and still sees Completed false.
+        /// OnProgressCompleted sees the new message and still sees Completed false. True when this call
+        /// completed the progress (false when it was already complete).
         /// </summary>
-        public void Complete(string status_message)
+        public bool Complete(string status_message)
         {
             if (!Completed)
             {
                 _statusMessage = status_message ?? string.Empty;
                 OnProgressCompleted();
                 Completed = true;
+                return true;
             }
+            return false;
         }
 
         /// <summary>

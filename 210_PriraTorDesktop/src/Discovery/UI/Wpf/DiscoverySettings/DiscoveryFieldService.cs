@@ -101,7 +101,7 @@ namespace PriraTor.Desktop.Discovery.UI.Wpf.DiscoverySettings
             _logger.LogDebug("Executing PerformRecognitionOnField");
             var result = new FieldRecognitionResult();
             FieldRecognition.GetFieldValueUsingDiscovery(imageProcessor, _appContext, kfiTestContext, targetField, profileRepositoryFactory, placeholderReplacer, pageSummary, options, true,
-                lookupHandlerFactory, _eventNotifier, ref result, _memoryServices, _logger, cancellation_token);
+                lookupHandlerFactory, _eventNotifier, out result, _memoryServices, _logger, cancellation_token);
             return result;
         }
 

@@ -39,6 +39,9 @@ internal sealed class DiscoveryComparisonTypeViewModel
 
     public string DisplayName { get; }
 
+    /// <summary>The comparisons that test the value against a list of right operands (any of them).</summary>
+    public bool CanEditRightOperandList => Comparison is DiscoveryComparisonsTypes.ValueContainsAny or DiscoveryComparisonsTypes.ValueInArray;
+
     public override string ToString() => DisplayName;
 }
 

@@ -418,7 +418,7 @@ namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor
 
                 // Assumes SelectedColourOption already holds a value from an earlier load; it is
                 // read here before this profile's colour_option is assigned further down.
-                var current_mode = JobEditorScanViewModel.ALL_COLOUR_OPTIONS[ScanViewModel.SelectedColourOption!.Value].Name;
+                var current_mode = JobEditorScanViewModel.ALL_COLOUR_OPTIONS[ScanViewModel.SelectedColourOption].Name;
                 var current_scanner_and_mode = ScannerAndMode(ScanViewModel.SelectedScanner,current_mode);
 
                 // The scanner is only re-initialised when the scanner name or colour mode changes,

@@ -7,6 +7,7 @@ using PriraTor.WebApps.Indexing.Domain.Commands.Item;
 using PriraTor.WebApps.Indexing.Domain.Commands.Queue;
 using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Indexing.ReadModel.Enums;
+using ItemStatus = PriraTor.WebApps.Indexing.ReadModel.Enums.ItemStatus;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 

@@ -19,7 +19,7 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Client;
 /// Entry point of the connector. It declares settings and actions, builds authenticated clients
 /// from the settings, and keeps one live session per instance for reuse across calls.
 /// </summary>
-public class Connector : IConnector, IConnectionTestFeature
+public partial class Connector : IConnector, IConnectionTestFeature
 {
     public string Id => "AlraVia.ContentServer";
 

@@ -29,6 +29,8 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.UI.WinForms
             public List<NodeTypes> SelectableNodeTypes { get; } = new();
             public List<NodeTypes> VisibleNodeTypes { get; } = new();
             public List<ParentNodeType_Enum> RootWorkspaces { get; } = new();
+            /// <summary>Whether nodes the server lists as hidden are shown too.</summary>
+            public bool ShowHiddenItems { get; set; }
         }
 
         private readonly ILogger _logger;
@@ -105,7 +107,8 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.UI.WinForms
                 return;
             }
             selected_node.Nodes.Clear();
-            foreach (var child in children.Value.Where(child => _settings.VisibleNodeTypes.Count == 0 || _settings.VisibleNodeTypes.Contains(child.SubType)))
+            foreach (var child in children.Value.Where(child => (_settings.VisibleNodeTypes.Count == 0 || _settings.VisibleNodeTypes.Contains(child.SubType))
+                && (_settings.ShowHiddenItems || child.Display != DisplayTypes.Hidden)))
             {
                 selected_node.Nodes.Add(new TreeNode(child.Name) { Tag = child });
             }
