@@ -69,10 +69,11 @@ namespace WebApps.Indexing.Tests.EndToEnd;
 /// add-note stage; the pre-processing manager enqueues the item; one indexer claims it through the API while a
 /// second is refused; the indexer's action with its key fields takes the item out of the queue, and the
 /// processing scheduler runs the action's route stage, which moves the item to the approval queue, where the
-/// finished run enqueues it. There the approver claims it and runs the export action: its export stage writes
-/// the file and its metadata to the folder its settings name, and, being set to index, ends the run with the
-/// item indexed. The bus that carries events to the managers is the test's pump: it hands each
-/// stored event to the managers' handlers and sends the commands they suggest through MediatR.
+/// finished run enqueues it. There the approver claims it and runs the export action: its rename stage
+/// succeeds and hands on to the export stage, which writes the file under its new name and its metadata to
+/// the folder its settings name, and, being set to index, ends the run with the item indexed. The bus that
+/// carries events to the managers is the test's pump: it hands each stored event to the managers' handlers and
+/// sends the commands they suggest through MediatR.
 /// </summary>
 // The coordinator keeps its mediator in a static field (one coordinator per app), so tests that build one run one at a time.
 [Collection("Pre-processing coordinator")]
@@ -112,7 +113,8 @@ public class ImportToIndexedTests : IDisposable
             Name = "Export", Alias = "export", Index = true, IncludeMetadata = true, UniqueFilename = true,
             Directory = Path.Combine(exportFolder, "{{ fields[\"InvoiceNumber\"] }}"), Outputs = new OutputSelection(), Naming = new UploadNamingSettings()
         };
-        var export = new CustomAction { Id = Guid.NewGuid(), Name = "Export", Stages = new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomActionStage[] { exportStage } };
+        var rename = new RenameItemActionStage { Name = "Rename", Alias = "rename", NewName = "Invoice {{ fields[\"InvoiceNumber\"] }}" };
+        var export = new CustomAction { Id = Guid.NewGuid(), Name = "Export", Stages = new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomActionStage[] { rename, exportStage } };
         var settings = new SettingsManager(Path.Combine(_store.Folder, "settings.xml"), Path.Combine(_store.Folder, "backups"), new System.IO.Abstractions.FileSystem(), null);
         var ria = new RIAPage { Id = "idx", Name = "Invoices", Actions = new[] { action, export } };
         var invoices = new SharedQueue { Name = "Invoices" };
@@ -168,7 +170,7 @@ public class ImportToIndexedTests : IDisposable
             new JobLoggerFactory(configuration, new System.IO.Abstractions.FileSystem(), Path.Combine(_store.Folder, "joblogs")),
             _pages, preMediator, new ConfigurationBuilder().Build(), preFiles, resolver, NullLogger<LocalExecutionCoordinator>.Instance, preContainer, configuration);
 
-        // Processing: the scheduler runs an action's stages with the executors the app registers (here the route stage).
+        // Processing: the scheduler runs an action's stages with the executors the app registers (here route, rename and export).
         using var procScope = _store.Services.CreateScope();
         var procMediator = procScope.ServiceProvider.GetRequiredService<IMediator>();
         var procBuilder = new ContainerBuilder();
@@ -177,6 +179,9 @@ public class ImportToIndexedTests : IDisposable
                 new QueueLocator(readContext(), _pages, NullLogger<QueueLocator>.Instance, null), new ActionLocator(_pages), settings.Cached,
                 procScope.ServiceProvider.GetRequiredService<IFileStorageRepository>(), readContext(), NullLogger<RouteProcessorStageV2Executor>.Instance))
             .As<IStageExecutor<RouteProcessorStage>>();
+        procBuilder.Register(_ => new RenameItemProcessorStageV2Executor(new Profiles(), new ActionLocator(_pages),
+                procScope.ServiceProvider.GetRequiredService<IFileStorageRepository>(), procMediator, settings.Cached, NullLogger<RenameItemProcessorStageV2Executor>.Instance))
+            .As<IStageExecutor<RenameItemProcessorStage>>();
         procBuilder.Register(_ => new ExportFileProcessorStageV2Executor(new FileStorageService(procScope.ServiceProvider.GetRequiredService<IFileStorageRepository>()),
                 new XmlIndexingMetadataOutputStrategy(new XmlBundleMetadataStrategy(), new Profiles(), readContext(), new CsvBundleMetadataStrategy()),
                 new System.IO.Abstractions.FileSystem(), _pages, new Profiles(), new ActionLocator(_pages), readContext(), settings.Cached,
@@ -257,15 +262,16 @@ public class ImportToIndexedTests : IDisposable
         var read = after.ServiceProvider.GetRequiredService<IndexingReadContext>();
         Assert.Null(read.Items.AsNoTracking().Include(i => i.Claimed).Single(i => i.Id == item).Claimed);
 
-        // Export: the approver claims the item in the approval queue and runs the export action; the file and its
-        // metadata land in the folder the stage's settings name (its placeholder filled from the key fields), and
-        // the stage, set to index, ends the run with the item indexed and the run charged to throughput.
+        // Export: the approver claims the item in the approval queue and runs the export action; its rename stage
+        // succeeds and the run goes on to the export stage: the file, under its new name, and its metadata land in
+        // the folder the stage's settings name (placeholders filled from the key fields), and the stage, set to
+        // index, ends the run with the item indexed and the run charged to throughput.
         Assert.False((await claim(item, "bob")).AlreadyClaimed);
         var exportRun = await _store.Send(new ProcessItemV2Command(item, export.Id, "bob", keyFields, null));
         await pumpUntil(() => state(item).Item1 == PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Indexed);
         await _store.Project();
         Assert.Equal(PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Indexed, state(item).Item1);
-        var exported = Path.Combine(exportFolder, "INV-42", "invoice-42.pdf");
+        var exported = Path.Combine(exportFolder, "INV-42", "Invoice INV-42.pdf");
         Assert.Equal(new byte[] { 37, 80, 68, 70 }, File.ReadAllBytes(exported));
         var sidecar = System.Xml.Linq.XDocument.Load(Path.ChangeExtension(exported, "xml"));
         Assert.Equal("bob", sidecar.Root.Element("File").Element("OutputByUser").Value);

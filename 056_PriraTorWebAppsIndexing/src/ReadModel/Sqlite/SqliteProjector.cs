@@ -308,7 +308,7 @@ namespace PriraTor.WebApps.Indexing.ReadModel.Sqlite
                 "Update Files set name = @newName where itemId = @id",
                 new
                 {
-                    e.NewName,
+                    newName = e.NewName,
                     id = e.AggregateId
                 });
         }
