@@ -41,4 +41,6 @@ public enum FileSystemResult
   // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
   FileNotExists = FileNotFound,
   NoFilesExist = 110,
+  // DirectoryUtil.Create's result when the folder is there afterwards (made now or already).
+  DirectoryCreated = Success,
 }

@@ -54,22 +54,19 @@ namespace PriraTor.WebApps.Administration.Fields
         MULTIVALUE,
         PICKLIST,
         MULTIVALUE_LOOKUP,
+        // A field the web app's field views (090) post as a hidden input only; the kinds above keep their
+        // own Hidden setting.
+        Hidden,
         DATE = Date,
         EXTERNAL = ExternalApi,
-        // The web app's (089) names for kinds above.
+        // The web app's (089) names for kinds above, where its code needs them as constants (the other
+        // names, in FieldTypesNames, stay off the enum, whose names the web app writes to JSON).
         Text = TextBox,
         Radio = RadioButtons,
-        CustomDateField = Date,
-        SystemDate = Date,
         NUMERIC = Numeric,
-        Lookup = DatabaseLookup,
-        Grid = GridView,
-        TableGrid = LookupGrid,
         IdCounter = IDCounter,
         IDField = IDCounter,
         PaymentField = Payment,
-        IntegrationFind = Find,
-        GridSelection = GridSelectionField,
-        ClassificationInfo = CLASSIFICATION
+        IntegrationFind = Find
     }
 }

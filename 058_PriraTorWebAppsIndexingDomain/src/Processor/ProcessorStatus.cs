@@ -19,6 +19,9 @@ namespace PriraTor.WebApps.Indexing.Domain.Processor
         // The SQL Server read-model projector's (056) names: a new processor is Received, a
         // finished one Success.
         Received = Pending,
-        Success = Completed
+        Success = Completed,
+        // The indexing processing view's (090) names: a processor waiting to start, and one queued to run.
+        Waiting = Pending,
+        Enqueued = Queued
     }
 }

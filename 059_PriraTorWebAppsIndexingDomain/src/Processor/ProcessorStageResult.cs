@@ -22,6 +22,11 @@ public enum StageStatus
     Fault = Failed,
     // The SQL Server read-model projector's (056) name for a started stage.
     Processing = Running,
+    // The indexing processing view's (090) names for a stage waiting to start and one queued to run, and a
+    // stage that was cancelled (a state of its own, as in ProcessorV2.StageStatus).
+    Waiting = Pending,
+    Enqueued = Queued,
+    Cancelled = 6,
 }
 public class ProcessorStageResult
 {

@@ -57,8 +57,9 @@ public class TransitBus : PriraTor.WebApps.Common.Infrastructure.Bus.IBus, IUnit
         while (publish.Any())
         {
            // Events go out in the order they were queued. Only correlationId is applied;
-           // causationId is not used.
-           await _bus.Publish(publish.Dequeue(), ctx => ctx.CorrelationId = correlationId);
+           // causationId is not used. Published as object, so each goes out as its own event type,
+           // the type the listeners consume.
+           await _bus.Publish((object)publish.Dequeue(), ctx => ctx.CorrelationId = correlationId);
         }
     }
 

@@ -1,3 +1,4 @@
+using System.IO;
 using Autofac;
 using PriraTor.WebApps.License;
 using PriraTor.WebApps.License.Cloud;
@@ -26,7 +27,9 @@ public class LicenseModule : Module
         // The public key is read from an embedded resource once, at registration. If the resource
         // name does not match, GetManifestResourceStream returns null, and that null is what
         // LicenseManager receives.
-        builder.RegisterType<LicenseManager>().As<ILicenseManager>().WithParameter(TypedParameter.From(ThisAssembly.GetManifestResourceStream("PriraTor.WebApps.Web.LicenseKey.public"))).SingleInstance();
+        // The public key resource was not shipped: in its place the reader gets an empty key, which verifies no licence,
+        // so a licence file is refused ("Failed to load existing license") and the app runs unlicensed.
+        builder.RegisterType<LicenseManager>().As<ILicenseManager>().WithParameter(TypedParameter.From(ThisAssembly.GetManifestResourceStream("PriraTor.WebApps.Web.LicenseKey.public") ?? Stream.Null)).SingleInstance();
 
         builder.RegisterType<ModuleService>().As<IModuleService>().SingleInstance();
 

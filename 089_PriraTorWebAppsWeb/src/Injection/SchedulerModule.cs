@@ -19,6 +19,16 @@ namespace PriraTor.WebApps.Web.Injection
             // Lets Quartz create jobs through the container so their dependencies are injected.
             builder.RegisterModule(new Autofac.Extras.Quartz.QuartzAutofacFactoryModule());
 
+            // The one Quartz scheduler of the app, with the container's job factory; jobs may be put on it before it starts.
+            builder.Register(context =>
+                {
+                    var scheduler = new Quartz.Impl.StdSchedulerFactory().GetScheduler().GetAwaiter().GetResult();
+                    scheduler.JobFactory = context.Resolve<Quartz.Spi.IJobFactory>();
+                    return scheduler;
+                })
+                .As<Quartz.IScheduler>()
+                .SingleInstance();
+
             // Jobs are per dependency so each run gets new instances and no state carries over
             // between runs.
             builder.RegisterType<IndexingProjectionStreamerJob>().InstancePerDependency();

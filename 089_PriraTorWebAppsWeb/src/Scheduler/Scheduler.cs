@@ -1,26 +1,21 @@
-// Written for the build: Bootstrap starts this scheduler last and SchedulerModule registers it as one instance,
-// with the job types it runs resolved through the container. It makes the Quartz scheduler and starts it.
+// Written for the build: Bootstrap starts this scheduler last and SchedulerModule registers it as one instance. It
+// starts the container's Quartz scheduler (the one the process-manager bootstraps put their restart jobs on before it
+// starts), whose jobs are resolved through the container.
 using Quartz;
-using Quartz.Impl;
-using Quartz.Spi;
 
 namespace PriraTor.WebApps.Web.Scheduler;
 
 public class Scheduler
 {
-    private readonly IJobFactory? _jobFactory;
-    private IScheduler? _scheduler;
+    private readonly IScheduler _scheduler;
 
-    public Scheduler(IJobFactory? jobFactory = null)
+    public Scheduler(IScheduler scheduler)
     {
-        _jobFactory = jobFactory;
+        _scheduler = scheduler;
     }
 
     public async Task Start(CancellationToken cancellationToken = default)
     {
-        _scheduler ??= await new StdSchedulerFactory().GetScheduler(cancellationToken);
-        if (_jobFactory is not null)
-            _scheduler.JobFactory = _jobFactory;
         await _scheduler.Start(cancellationToken);
     }
 }

@@ -17,7 +17,8 @@ public interface IBatchRepository
     /// </summary>
     PrimaryItemContextStorageModel LoadState(Guid guid);
     IEnumerable<Guid> AvailableStates();
-    void Delete(Guid batch_guid);
+    /// <summary>True when the batch's folder is gone afterwards (deleted now, or never made).</summary>
+    bool Delete(Guid batch_guid);
     void StoreUpdatedPageRender(Batch batch, DocumentPage page, IFilePageReference page_reference);
     string LocalBatchFolder(Guid guid);
 }

@@ -48,7 +48,7 @@ namespace PriraTor.Core.Documents
 			return BuildBatchFolderPath(guid);
 		}
 
-		public void Delete(Guid batch_guid)
+		public bool Delete(Guid batch_guid)
 		{
 			if (batch_guid == Guid.Empty)
 			{
@@ -68,8 +68,10 @@ namespace PriraTor.Core.Documents
 				
 				_logger.LogInformation("Deleting batch folder '" + batch_folder_path + "'");
 				var safe_deleter = new DebugLoggedSafeDirectoryDeleter(_logger);
-				safe_deleter.Delete(batch_folder_path);
+				return safe_deleter.Delete(batch_folder_path);
 			}
+
+			return true;
 		}
 		
 		/// <summary>

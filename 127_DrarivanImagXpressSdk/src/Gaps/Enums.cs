@@ -134,6 +134,8 @@ namespace Drarivan.ImagXpressSdk
 		JpegB = Jpeg,
 		Group4Fax = Group4,
 		CCITT3 = Ccitt_3,
+		// The desktop's enhanced-page save (MainPresenter.6): deeper images go to JPEG in the TIFF.
+		Auto = Jpeg,
 	}
 
 	/// <summary>The turn applied while an image loads, in degrees counter-clockwise (LoadOptions.Rotation; the desktop client's template loader sets it).</summary>

@@ -11,6 +11,19 @@ namespace PriraTor.Configuration.Models
     /// </summary>
     public class EnhanceProfileConfiguration
     {
+        public EnhanceProfileConfiguration()
+        {
+        }
+
+        /// <summary>
+        /// A profile with default settings named by one character (the desktop viewer's stand-in profile, '-', when no
+        /// job is loaded).
+        /// </summary>
+        public EnhanceProfileConfiguration(char name) : this()
+        {
+            Name = name.ToString();
+        }
+
         /// <summary>
         /// Provide a simple default list to new workflows
         /// </summary>

@@ -47,6 +47,16 @@ public class ProcessActionEvaluatorTests
         Assert.Equal(result, evaluation.ActionResult);
     }
 
+    [Fact]
+    public void A_condition_saved_under_the_editors_state_name_is_evaluated()
+    {
+        // The desktop's process-action editor stores ValueEquals; the evaluator reads the same state as IsEqual.
+        var evaluation = Evaluate(new FieldValues("VOID", ""), Action(FieldActionTypes.ProcessActionType, 0, ProcessActionComparisons.ValueEquals, "void"));
+
+        Assert.Equal(ProcessActionEvaluator.EvaluationState.Success, evaluation.EvaluationState);
+        Assert.True(evaluation.ActionResult);
+    }
+
     [Theory]
     [InlineData("INV-1", "", false)]
     [InlineData("INV-1", "x", true)]

@@ -15,6 +15,11 @@ public class DocumentPageCountPlaceholderHandler : IPlaceholderHandler
         this._pageCount = page_count;
     }
 
+    /// <summary>The named form the desktop's barcode printing uses (the page count as pageCountNumber).</summary>
+    public DocumentPageCountPlaceholderHandler(long pageCountNumber) : this((int)pageCountNumber)
+    {
+    }
+
     public ReplaceResult GetValue(string placeholder_text,
                             string uppercase_placeholder_text)
     {

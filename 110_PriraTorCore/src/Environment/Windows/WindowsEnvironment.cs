@@ -79,6 +79,19 @@ public static class WindowsEnvironment
 
         return path;
     }
+
+    /// <summary>
+    /// Turns off the 32-bit process's file system redirection (System32 to SysWOW64) for this thread; old_value keeps
+    /// the state to give back to <see cref="Wow64RevertWow64FsRedirection"/>. False where there is no redirection.
+    /// </summary>
+    [DllImport("kernel32.dll", SetLastError = true)]
+    [return: MarshalAs(UnmanagedType.Bool)]
+    public static extern bool Wow64DisableWow64FsRedirection(ref IntPtr old_value);
+
+    /// <summary>Gives back the redirection state <see cref="Wow64DisableWow64FsRedirection"/> saved.</summary>
+    [DllImport("kernel32.dll", SetLastError = true)]
+    [return: MarshalAs(UnmanagedType.Bool)]
+    public static extern bool Wow64RevertWow64FsRedirection(IntPtr old_value);
 }
 
 /// <summary>

@@ -48,6 +48,10 @@ namespace PriraTor.Desktop
             label.Click += (_, _) => Close();
         }
 
+        /// <summary>The form the help-about copy uses; the notice carries no icon, so showIcon changes nothing.</summary>
+        public static void ShowDialog(string message, IWin32Window? owner, ILogger logger, int duration_ms, bool showIcon)
+            => ShowDialog(message, owner, logger, duration_ms, 50, false);
+
         /// <summary>Shows the notice over <paramref name="owner"/> and waits until it has faded.</summary>
         public static void ShowDialog(string message, IWin32Window? owner, ILogger logger, int duration_ms = 2000, int step_ms = 50, bool use_red_background = false)
         {

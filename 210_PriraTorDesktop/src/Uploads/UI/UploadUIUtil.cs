@@ -30,6 +30,25 @@ namespace PriraTor.Desktop.Uploads.UI;
 /// </summary>
 internal static class UploadUIUtil
 {
+    /// <summary>
+    /// The named form the auto-start uses: the cancel-upload button is shown when a document is loaded in the viewer,
+    /// run_on_start runs the upload at once, and without the upload-additional button the form closes when the upload
+    /// completes. (Nullable flags keep the signature apart from the form it hands on to.)
+    /// </summary>
+    internal static void RunUploadForm(
+        string upload_name,
+        string index_file_path,
+        bool? show_cancel_upload_button,
+        bool? run_on_start,
+        bool? show_upload_additional_button,
+        AppContext app_context,
+        IWin32Window owner,
+        IEventNotifier event_notifier,
+        Core.Abstractions.IMemoryServices memory_services,
+        ILogger logger)
+        => RunUploadForm(upload_name, index_file_path, show_cancel_upload_button ?? false, run_on_start ?? false,
+            !(show_upload_additional_button ?? true), app_context, owner, event_notifier, memory_services, logger);
+
     internal static void RunUploadForm(
         string upload_name,
         string index_file_path,

@@ -32,7 +32,14 @@ namespace PriraTor.WebApps.Web.Models.Shared.Fields
         public bool IsHtml { get; set; }
         public bool Disabled { get; set; }
         public bool Hidden { get; set; }
-        public List<List<ItemMetaDataField>> GridRows { get; set; }
+        // A grid's rows (one field per column in each), its row limits and display settings as its GridField holds
+        // them, and a lookup's related fields; the grid and field views (090) read them.
+        public List<ItemMetaDataField[]> GridRows { get; set; }
+        public int MinRows { get; set; }
+        public int MaxRows { get; set; }
+        public bool HideGridHeaders { get; set; }
+        public bool HideCloneButton { get; set; }
+        public string PlaceholderField { get; set; }
         public VueFieldModel Vue { get; set; }
         public GridDisplay GridDisplay { get; set; }
         public GridPosition GridPosition { get; set; }

@@ -170,8 +170,8 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
                         save_options,
                         _logger);
                     var tempBuildFiles = PathUtil.Combine(ApplicationInstance.TempFolder, "TempRender");
-                    // Any result other than DirectoryCreated is treated as failure here, including
-                    // the case where the folder already exists.
+                    // Any result other than DirectoryCreated (the folder is there, made now or
+                    // already) is treated as failure here.
                     if (DirectoryUtil.Create(tempBuildFiles, _logger) != FileSystemResult.DirectoryCreated)
                     {
                         throw new DirectoryNotFoundException($"Unable to create directory '{tempBuildFiles}'");

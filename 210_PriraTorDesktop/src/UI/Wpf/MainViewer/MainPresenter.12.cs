@@ -180,6 +180,7 @@ internal partial class MainPresenter : PresenterBaseDeprecated<MainViewModel, Us
 
         // Results are only stored when the extended properties and their density map exist.
         // Otherwise the analysis is discarded. An existing entry for the same page is overwritten.
+        var batch_extended_properties = _job?.BatchContext?.Batch.ExtendedProperties as PriraTor.Desktop.Jobs.BatchExtendedProperties;
         if (batch_extended_properties?.ImageDensityDetails != null)
         {
             batch_extended_properties.ImageDensityDetails[page_reference] = page_density_details;

@@ -111,6 +111,9 @@ internal class VirtualisedThumbnailsPresenter : PresenterBaseDeprecated<Virtuali
 	/// </summary>
 	public IEnumerable<int> SelectedPageIndexes => ViewModel.Thumbnails.Where(thumbnail => thumbnail.IsSelected).Select(thumbnail => thumbnail.BatchPageNumber - 1);
 
+	/// <summary>Selects the one page (the viewed page when nothing else is selected).</summary>
+	public void SelectPages(int page_index) => SelectPages(new[] { page_index });
+
 	public void SelectPages(IEnumerable<int> page_indexes)
 	{
         foreach(var page_index in page_indexes)

@@ -60,8 +60,8 @@ internal class ConnectionProfileViewModel : ObservableObject
         set => SetProperty(ref _errorMessage, value);
     }
 
-    private List<IntegrationSettingViewModel> _connectionSettings = new();
-    public List<IntegrationSettingViewModel> ConnectionSettings
+    private IReadOnlyList<IntegrationSettingViewModel> _connectionSettings = new List<IntegrationSettingViewModel>();
+    public IReadOnlyList<IntegrationSettingViewModel> ConnectionSettings
     {
         get => _connectionSettings;
         set => SetProperty(ref _connectionSettings, value);

@@ -1,0 +1,94 @@
+// Written for the build (issue 16): the indexing app's stores as Bootstrap's path resolves them (event store and its
+// bootstrapper, read model and projector, the projection streamer, the process managers and their replay) over SQLite in
+// App_Data/_internal/indexing, named as the database-info handler reads them ("indexing.event.db", "indexing.read.db").
+// Only the SQLite provider is joined; another provider is refused, as the files module refuses one it does not know.
+using Autofac;
+using PriraTor.WebApps.Common.Domain;
+using PriraTor.WebApps.Common.Infrastructure.EventStore;
+using PriraTor.WebApps.Indexing.Infrastructure.ProcessManagers;
+using PriraTor.WebApps.Indexing.Infrastructure.ProcessManagers.Memory;
+using PriraTor.WebApps.Indexing.ProcessManagers;
+using PriraTor.WebApps.Indexing.ProcessManagers.CreateNewItem;
+using PriraTor.WebApps.Indexing.ProcessManagers.PreProcessItem;
+using PriraTor.WebApps.Indexing.ProcessManagers.ProcessItem;
+using PriraTor.WebApps.Indexing.ProcessManagers.ProcessItemV2;
+using PriraTor.WebApps.Indexing.ReadModel;
+using PriraTor.WebApps.Indexing.ReadModel.Sqlite;
+using PriraTor.WebApps.Infrastructure.EventStore.Sqlite;
+using PriraTor.WebApps.Common.Infrastructure.Filesystem;
+using PriraTor.WebApps.Indexing.Domain.ProcessManagers.PreProcessItem;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+
+namespace PriraTor.WebApps.Web.Injection.Apps;
+
+public class IndexingModule : Module
+{
+    private const string EventDbPath = "~/App_Data/_internal/indexing/events.db3";
+    private const string ReadDbPath = "~/App_Data/_internal/indexing/read.db3";
+    private const string ProcessManagerScope = "PriraTor.WebApps.Indexing.ProcessManager";
+
+    public IConfiguration Configuration { get; }
+
+    public IndexingModule(IConfiguration configuration)
+    {
+        Configuration = configuration;
+    }
+
+    protected override void Load(ContainerBuilder builder)
+    {
+        foreach (var key in new[] { "apps:indexing:event:store:provider", "apps:indexing:read:provider", "apps:indexing:processManager:provider" })
+        {
+            if (Configuration[key] is not (null or "sqlite"))
+                throw new ArgumentOutOfRangeException(key, Configuration[key], "Only the sqlite provider is joined for the indexing app");
+        }
+
+        builder.Register(context => context.Resolve<IPathResolverHelper>().Resolve(EventDbPath)).Named<string>("indexing.event.path");
+        builder.Register(context => "Data Source=" + context.ResolveNamed<string>("indexing.event.path")).Named<string>("indexing.event.db");
+        builder.Register(context => "Data Source=" + context.Resolve<IPathResolverHelper>().Resolve(ReadDbPath)).Named<string>("indexing.read.db");
+
+        // The indexing app's event store is the default IEventStorage; the forms app names its own.
+        builder.Register(context => new SqliteEventStorage<IDomainEvent>(context.ResolveNamed<string>("indexing.event.path")))
+            .As<IEventStorage<IDomainEvent>>().SingleInstance();
+        // A request's unit of work: the aggregates it loads, and the events it stores, published through the bus on commit.
+        builder.RegisterType<IdentityMap<IDomainEvent>>().As<IIdentityMap<IDomainEvent>>().InstancePerLifetimeScope();
+        builder.Register(context => new EventStoreUnitOfWork<IDomainEvent>(context.Resolve<PriraTor.WebApps.Common.Infrastructure.Bus.IBus>(),
+                context.Resolve<IEventStorage<IDomainEvent>>(), context.Resolve<IIdentityMap<IDomainEvent>>()))
+            .As<IEventStoreUnitOfWork<IDomainEvent>>().As<PriraTor.WebApps.Common.Domain.IUnitOfWork>().InstancePerLifetimeScope();
+        builder.RegisterType<Repository<IDomainEvent>>().As<IRepository<IDomainEvent>>().InstancePerLifetimeScope();
+        builder.Register(context => new SqliteEventBootstrapper(context.ResolveNamed<string>("indexing.event.path")))
+            .Named<IEventBootstrapper>("indexing").SingleInstance();
+
+        builder.Register(context => new IndexingSqliteReadContext(new DbContextOptionsBuilder()
+                .UseSqlite(context.ResolveNamed<string>("indexing.read.db")).Options))
+            .As<IndexingReadContext>().InstancePerDependency();
+        builder.Register(context => new SqliteProjector(context.ResolveNamed<string>("indexing.read.db"))).As<IReadProjector>().SingleInstance();
+        builder.RegisterType<SqliteReadBootstrap>().As<IReadBootstrap>().InstancePerDependency();
+        builder.RegisterType<IndexingProjectionStreamer>().AsSelf().InstancePerDependency();
+
+        // The indexing app's command and query handlers, which its process managers and pages send to.
+        builder.RegisterMediatrHandlers(typeof(IndexingProjectionStreamer).Assembly);
+
+        // Process managers: one unit of work per process-manager scope, its repositories handed to the handlers.
+        builder.RegisterType<MemoryIndexingManagerUnitOfWork>().As<IIndexingManagerUnitOfWork>().InstancePerLifetimeScope();
+        builder.Register(context => context.Resolve<IIndexingManagerUnitOfWork>().PreProcessing).As<IPreProcessingItemManagerRepository>();
+        builder.Register(context => context.Resolve<IIndexingManagerUnitOfWork>().Processing).As<IProcessItemManagerRepository>();
+        builder.Register(context => context.Resolve<IIndexingManagerUnitOfWork>().CreateItem).As<ICreateItemManagerRepository>();
+        builder.Register(context => context.Resolve<IIndexingManagerUnitOfWork>().ProcessingV2).As<IProcessItemV2ManagerRepository>();
+        builder.RegisterType<PreProcessItemManagerHandler>().AsSelf();
+        builder.RegisterType<ProcessItemManagerHandler>().AsSelf();
+        builder.RegisterType<ProcessItemV2ManagerHandler>().AsSelf();
+        builder.RegisterType<CreateItemManagerHandler>().AsSelf();
+        builder.RegisterType<ProcessManagerReplay>().AsSelf();
+        builder.RegisterType<ProcessManagerStreamer>().AsSelf();
+        builder.RegisterType<MemoryProcessManagerBootstrap>().As<IProcessManagerBootstrap>();
+        builder.RegisterType<RestartIndexingProcessManagersJob>().AsSelf();
+
+        // The cache keeps its entries in static members, so an instance per dependency shares them.
+        builder.RegisterType<PriraTor.WebApps.Indexing.PermissionCache.IndexingPermissionCache>().As<PriraTor.WebApps.IndexingPermissions.IIndexingPermissionCache>();
+
+        builder.RegisterType<PriraTor.WebApps.Indexing.Bootstrap>().AsSelf().SingleInstance()
+            .WithParameter((info, _) => info.ParameterType == typeof(IEventBootstrapper),
+                (_, context) => context.ResolveNamed<IEventBootstrapper>("indexing"));
+    }
+}
