@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 
 namespace PriraTor.Placeholders;
 
-public class PlaceholderReplacer
+public class PlaceholderReplacer : IPlaceholderReplacer
 {
     /// <summary>
     /// Matches a token from "&lt;&lt;" to the first "&gt;&gt;"; the name inside may not contain

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.IO;
 using PriraTor.Documents;
+using PriraTor.Scanning;
 
 #nullable enable annotations
 
@@ -18,6 +21,28 @@ namespace PriraTor.Core.Documents
         public SourceFile? IndexFile { get; set; }
 
         public SourceFile? ZoneExceptionsFile { get; set; }
+
+        /// <summary>
+        /// SourceFile stays required in meaning: only an in-memory scan (MemoryStream set) comes
+        /// without one, and PageHarvester.HarvestPagesFromInputDocument stores one file per frame
+        /// for it. The attribute lets that initializer compile.
+        /// </summary>
+        [SetsRequiredMembers]
+        public InputDocument()
+        {
+            SourceFile = null!;
+        }
+
+        /// <summary>
+        /// A scan held in memory (a multi-frame TIFF) rather than in a file.
+        /// </summary>
+        public MemoryStream? MemoryStream { get; init; }
+
+        /// <summary>
+        /// For an in-memory scan: the input document stored for each frame, and the frame's place
+        /// in the scan.
+        /// </summary>
+        public Dictionary<InputDocument, ScannedPageInfo> InputDocumentToDocumentPageMappings { get; } = new();
         
         ISourceFile IInputDocument.SourceFile => SourceFile;
 

@@ -6,6 +6,7 @@ using PriraTor.Core.IO;
 using PriraTor.Documents;
 using PriraTor.Documents.Abstractions;
 using PriraTor.IO;
+using PriraTor.Scanning;
 using System.IO;
 
 namespace PriraTor.Core.Documents;
@@ -22,6 +23,49 @@ public class PageHarvester
     /// </summary>
     public static Task<List<DocumentPage>> HarvestPagesFromSourceFilesAsync(IBatchRepository batch_repository, Batch batch, IItemProgressFactory item_progress_factory, List<InputDocument> input_documents, ImportRenderer import_renderer, CombineFileActions combine_file_action, CancellationToken cancellation_token)
         => Task.Run(() => HarvestPagesFromSourceFiles(batch_repository, batch, item_progress_factory, input_documents, import_renderer, combine_file_action, cancellation_token), cancellation_token);
+
+    /// <summary>
+    /// Harvests an in-memory scan (a multi-frame TIFF): each frame is written to its own file and
+    /// stored in the batch as an input document, its pages are rendered as for any import, and
+    /// the frame each stored document came from is recorded in the scan's
+    /// InputDocumentToDocumentPageMappings.
+    /// </summary>
+    public static Task<List<DocumentPage>> HarvestPagesFromInputDocument(IBatchRepository batch_repository, Batch batch, IItemProgressFactory item_progress_factory, InputDocument scanned_document, ImportRenderer import_renderer)
+        => Task.Run(() =>
+        {
+            var memory_stream = scanned_document.MemoryStream ?? throw new ArgumentException("The input document holds no scan in memory", nameof(scanned_document));
+            memory_stream.Position = 0;
+
+            var frame_documents = new List<InputDocument>();
+            using (var image = System.Drawing.Image.FromStream(memory_stream))
+            {
+                var frame_count = image.GetFrameCount(System.Drawing.Imaging.FrameDimension.Page);
+                for (var frame_index = 0; frame_index < frame_count; frame_index++)
+                {
+                    image.SelectActiveFrame(System.Drawing.Imaging.FrameDimension.Page, frame_index);
+                    var frame_path = PathUtil.GenerateTempFilePath(ApplicationInstance.TempFolder, "tif");
+                    image.Save(frame_path, System.Drawing.Imaging.ImageFormat.Tiff);
+
+                    var frame_document = new InputDocument
+                    {
+                        SourceFile = SourceFile.CreateNew(new SourceDetailsFileSystem { OriginalLocation = frame_path },
+                                                          FileSources.Scanned,
+                                                          file_size: FileUtil.GetFileSize(frame_path),
+                                                          created_datetime: FileUtil.GetCreationDateTime(frame_path))
+                    };
+                    scanned_document.InputDocumentToDocumentPageMappings[frame_document] = new ScannedPageInfo(frame_index + 1, frame_path);
+                    frame_documents.Add(frame_document);
+                }
+            }
+
+            var store_result = batch_repository.StoreDocuments(batch, frame_documents);
+            if (store_result.FileSystemResult != FileSystemResult.OK)
+            {
+                throw new IOException(store_result.ErrorMessage);
+            }
+
+            return HarvestPagesFromSourceFiles(batch_repository, batch, item_progress_factory, frame_documents, import_renderer, CombineFileActions.CreateSeparatePages, CancellationToken.None);
+        });
 
     private static List<DocumentPage> HarvestPagesFromSourceFiles(IBatchRepository batch_repository, Batch batch, IItemProgressFactory item_progress_factory, List<InputDocument> input_documents, ImportRenderer import_renderer, CombineFileActions combine_file_action, CancellationToken cancellation_token)
     {

@@ -44,5 +44,13 @@ namespace PriraTor.Core.Documents
         /// If set, the pre-processing steps are used for the image passed to OCR.
         /// </summary>
         public required bool UseImageCleanupForOcr { get; init; }
+        /// <summary>
+        /// Set when the scan's demarcation sheet asked for the scanned batch to be cancelled.
+        /// </summary>
+        public bool DemarcationSheetCancel { get; init; }
+        /// <summary>
+        /// Set when the scan's demarcation sheet asked for the pages to be scanned again.
+        /// </summary>
+        public bool DemarcationSheetReScan { get; init; }
     }
 }

@@ -14,5 +14,9 @@ public class ProcessAcquiredPagesResult
     /// </summary>
     public int TotalPagesRemoved => TotalBlankPagesRemoved + TotalDuplicateColourSeparatorPagesRemoved;
     public int PagesInsertedAtIndex { get; set; }
+    /// <summary>
+    /// The same index as PagesInsertedAtIndex, under the name the desktop scan flow reads.
+    /// </summary>
+    public int InsertedAtIndex => PagesInsertedAtIndex;
     public List<BatchDocument> NewDocuments { get; set; } = [];
 }

@@ -39,6 +39,7 @@ namespace PriraTor.Configuration.Models
             to_return.PluginSettings = this.PluginSettings.DeepClone();
             to_return.RedactWordSearches = RedactWordSearches.Select(rw => rw.DeepClone()).ToList();
             to_return.ScanProfiles = ScanProfiles.Select(sp => sp.DeepClone()).ToList();
+            to_return.FootersProfile = FootersProfile?.DeepClone();
 
             return to_return;
         }
@@ -341,6 +342,11 @@ namespace PriraTor.Configuration.Models
         public bool SaveImageTwice { get; set; }
         public bool SaveScanEnhanceSettingsInPdfKeywords { get; set; }
         public List<ScanProfileConfiguration> ScanProfiles { get; set; } = new List<ScanProfileConfiguration>();
+
+        /// <summary>
+        /// The header/footer profile applied to scanned pages; null when the job has none.
+        /// </summary>
+        public HeaderFootersProfileConfiguration FootersProfile { get; set; }
         public int SecondsToIgnoreFile { get; set; }
         public string SelectKfiFromJobBarcode { get; set; }
         public decimal SeparatorPageSearchArea { get; set; }

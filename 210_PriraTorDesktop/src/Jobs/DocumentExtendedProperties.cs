@@ -16,6 +16,12 @@ internal sealed class DocumentExtendedProperties : IDocumentExtendedProperties {
 
     public Dictionary<Guid, IOutputTarget>? DocumentOutputManagers { get; set; }
 
+    /// <summary>
+    /// The scanned image with its header/footer overlay, PNG-encoded; null for pages that were not
+    /// scanned with one.
+    /// </summary>
+    public byte[]? OverlaidImage { get; set; }
+
     public IDocumentExtendedProperties Clone() {
         var clone = (DocumentExtendedProperties)MemberwiseClone();
         clone.OutputStates = OutputStates?.ToList();

@@ -308,6 +308,10 @@ internal sealed partial class Job
                 case JobFlowActions.ScanBatch:
                     scan_batch_options ??= user_action?.ScanPages
                                            ?? throw new InvalidOperationException("ScanBatchOptions is required to perform this operation");
+                    if (scan_batch_options.OwnerHandle == 0)
+                    {
+                        scan_batch_options.OwnerHandle = owner_handle;
+                    }
 
                     var scan_result = await ScanDocuments(scan_batch_options);
                     if (scan_result.Success)
@@ -481,6 +485,13 @@ internal sealed partial class Job
                             // There is no folder context, so there is nothing to report. The next
                             // step is still None, so this continue ends the loop.
                             continue;
+                        }
+
+                        // A render failure is shown now, or queued for the report below when
+                        // the import runs unattended.
+                        if (!string.IsNullOrEmpty(import_folder_result.ErrorMessage))
+                        {
+                            NotifyUserAboutFolderImportFailure(ImportFolderContext, import_folder_options, import_folder_result.ErrorsFolder ?? string.Empty, import_folder_result.ErrorMessage, _logger);
                         }
 
                         // These are errors that were only logged while the import ran unattended.
@@ -1561,6 +1572,16 @@ internal sealed partial class Job
             if (scan_result is { Success: true, ScanCancelled: true })
             {
                 return new ScanDocumentsResult { Success = false };
+            }
+
+            // A scan into an empty viewer starts its batch here, as a file selection does; a failed
+            // or cancelled scan never leaves an empty batch behind.
+            if (BatchContext == null)
+            {
+                start_new_batch = true;
+                var scan_input_folder = placeholder_replacer.Replace(new JobDefaultValues(_appContext).ExpandInputDirectoryOrDefault(job_configuration.DefInputDirectory));
+                CreateBatchContext(Batch.CreateNew(BatchSources.Scanner, scan_input_folder, () => new BatchExtendedProperties()));
+                OnBatchStart();
             }
 
             IPlaceholderReplacer replacePlaceholder;

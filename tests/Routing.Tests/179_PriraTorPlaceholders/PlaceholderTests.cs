@@ -78,6 +78,15 @@ public class PlaceholderReplacerTests
 
         Assert.Equal("a" + Environment.NewLine + "a", value);
     }
+
+    [Fact]
+    public void Form_fields_read_from_a_demarcation_sheet_fill_placeholders_ahead_of_the_job_values()
+    {
+        var replacer = Replacer(new DictionaryHandler(new() { ["CLIENT"] = "job default", ["DEPT"] = "Sales" }))
+            .SetFormFieldsDictionary(new Dictionary<string, string> { ["Client"] = "ACME" });
+
+        Assert.Equal("ACME/Sales", replacer.Replace("<<CLIENT>>/<<DEPT>>"));
+    }
 }
 
 public class PlaceholderFormatterTests

@@ -1,7 +1,9 @@
-// Written for the build (issue 16): the indexing app's stores as Bootstrap's path resolves them (event store and its
-// bootstrapper, read model and projector, the projection streamer, the process managers and their replay) over SQLite in
-// App_Data/_internal/indexing, named as the database-info handler reads them ("indexing.event.db", "indexing.read.db").
-// Only the SQLite provider is joined; another provider is refused, as the files module refuses one it does not know.
+// Written for the build (issue 16): the indexing app as the web app's start and its bus resolve it: the event store and its
+// bootstrapper, a request's unit of work and repository (publishing through the bus), the read model and projector, the
+// projection streamer, the process managers with their replay and restart job, the app's command and query handlers and
+// the permission cache, over SQLite in App_Data/_internal/indexing, named as the database-info handler reads them
+// ("indexing.event.db", "indexing.read.db"). Only the SQLite provider is joined; another provider is refused, as the
+// files module refuses one it does not know.
 using Autofac;
 using PriraTor.WebApps.Common.Domain;
 using PriraTor.WebApps.Common.Infrastructure.EventStore;

@@ -45,6 +45,12 @@ namespace PriraTor.Core.Documents.Managers;
 
 public static class DocumentImportManager
 {
+    /// <summary>
+    /// The scan flow's form, with the replacer holding the values read from a demarcation sheet.
+    /// </summary>
+    public static ProcessAcquiredPagesResult ProcessAcquiredPages(ProcessAcquiredPagesOptions options, List<DocumentPage> pages, PageRangeActionOptions page_action_options, AppContext app_context, IEventNotifier event_notifier, CancellationToken cancellation_token, IMemoryServices memory_services, ILogger logger, FilePageReferenceDictionary<ImageDensityDetails>? image_density_details, PriraTor.Placeholders.IPlaceholderReplacer placeholder_replacer)
+        => ProcessAcquiredPages(options, pages, page_action_options, app_context, event_notifier, cancellation_token, memory_services, logger, image_density_details);
+
     public static ProcessAcquiredPagesResult ProcessAcquiredPages(ProcessAcquiredPagesOptions options, List<DocumentPage> pages, PageRangeActionOptions page_action_options, AppContext app_context, IEventNotifier event_notifier, CancellationToken cancellation_token, IMemoryServices memory_services, ILogger logger, FilePageReferenceDictionary<ImageDensityDetails>? image_density_details = null)
     {
         // The arguments are ignored, so each call returns a fresh temp TIFF path.

@@ -14,4 +14,8 @@ public class ScanBatchOptions
     public required ScanProfileConfiguration ScanProfile { get; init; }
     public required int PagesToScan { get; init; }
     public required PageRangeActionOptions PagesActionOptions { get; set; }
+    /// <summary>
+    /// The window the scanner's dialogs are owned by; Process fills it with its owner when unset.
+    /// </summary>
+    public nint OwnerHandle { get; set; }
 }

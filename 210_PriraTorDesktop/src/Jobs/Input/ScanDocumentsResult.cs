@@ -7,4 +7,8 @@ internal class ScanDocumentsResult
     /// -1 means no page index has been set.
     /// </summary>
     public int PagesInsertedAtIndex { get; set; } = -1;
+    /// <summary>
+    /// The scan's transform events, with their placeholders expanded.
+    /// </summary>
+    public IReadOnlyList<string> TransformEvents { get; init; } = [];
 }

@@ -17,6 +17,21 @@ namespace PriraTor.Desktop.Jobs.Rendering
     /// </summary>
     internal static class ImportRendererFactory
 	{
+		/// <summary>
+		/// The renderer for a scan held in memory as TIFF: only the image handler, with the job's
+		/// image render profile and save options.
+		/// </summary>
+		public static ImportRenderer CreateForMemoryStreamTif(JobConfiguration job, ApplicationLicense license, ILogger logger)
+		{
+			var save_options = ImageDocumentRenderUtil.ImageSaveOptionsFromJob(job, ImageXFormat.Tiff);
+			var image_options = ImportRenderOptionsFactory.ImageImportRenderOptionsFromRenderProfile(
+				job.InputRenderProfiles.FirstOrDefault(rp => rp.RenderType == RenderTypes.ImportImageToImage), save_options);
+
+			var renderer = new ImportRenderer(logger);
+			renderer.RegisterHandler(new ImageImportRenderHandler(image_options, new PageRenderCounter(), logger));
+			return renderer;
+		}
+
 		public static ImportRenderer Create(JobConfiguration job, ApplicationLicense license, ILogger logger)
 		{
 			var save_options = ImageDocumentRenderUtil.ImageSaveOptionsFromJob(job, ImageXFormat.Tiff);

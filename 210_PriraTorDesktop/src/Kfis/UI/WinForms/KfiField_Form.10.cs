@@ -17,6 +17,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using OcrWordListBrowser = PriraTor.Desktop.Discovery.OcrWordListBrowser;
+using DiscoverySettings = PriraTor.Desktop.Discovery.UI.Wpf.DiscoverySettings;
 using static PriraTor.Core.Common.ApplicationInstance;
 
 namespace PriraTor.Desktop.Kfis.UI.WinForms;
