@@ -18,6 +18,11 @@ namespace PriraTor.WebApps.Indexing.ReadModel
         /// </summary>
         public static Status Active => Status.Active;
 
+        /// <summary>
+        /// An item done with: indexed (the indexing API closes a queue only when all its items are).
+        /// </summary>
+        public static Status Complete => Status.Indexed;
+
         public static implicit operator Status(ItemStatus status) => status._value;
         public static implicit operator ItemStatus(Status status) => new ItemStatus(status);
         public static bool operator ==(Status left, ItemStatus right) => left == right._value;

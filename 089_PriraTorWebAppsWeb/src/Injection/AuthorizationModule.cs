@@ -32,6 +32,13 @@ public class AuthorizationModule : Module
             .As<ILegacyPermissionProvider>().InstancePerDependency();
         builder.RegisterType<LegacyPermissionsRepository>().As<IPermissionsRepository>().InstancePerDependency();
 
+        // The policies' requirement handlers beside the one Startup adds: administrators pass the "administrator" policy
+        // (UserInOtherAdminsRequirementHandler leaves them to this one), and service keys the "AdminAccessKey" policy.
+        builder.RegisterType<PriraTor.WebApps.Web.Authorization.Requirements.UserHasAdministratorRoleHandler>()
+            .As<Microsoft.AspNetCore.Authorization.IAuthorizationHandler>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Web.Authorization.Requirements.AdminServiceKeyRequirementHandler>()
+            .As<Microsoft.AspNetCore.Authorization.IAuthorizationHandler>().InstancePerDependency();
+
         builder.RegisterType<IntrospectivePermissionsService>().AsSelf().InstancePerDependency();
         // One cache for the app: its answers last ten seconds.
         builder.Register(context => new CachedPermissionService(context.Resolve<IntrospectivePermissionsService>()))

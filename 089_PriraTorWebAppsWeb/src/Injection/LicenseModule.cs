@@ -33,6 +33,10 @@ public class LicenseModule : Module
 
         builder.RegisterType<ModuleService>().As<IModuleService>().SingleInstance();
 
+        // The seats in use (069): one list of the signed-in users for the app, which the concurrent-user pages read.
+        builder.RegisterType<PriraTor.WebApps.License.ConcurrentUsers.ConcurrentUserServiceBase>()
+            .As<PriraTor.WebApps.License.ConcurrentUsers.IConcurrentUserService>().SingleInstance();
+
         builder.RegisterType<LicenseBootstrap>().AsSelf().SingleInstance();
     }
 }

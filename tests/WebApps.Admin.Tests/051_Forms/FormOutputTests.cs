@@ -9,7 +9,9 @@ using PriraTor.WebApps.IndexingPermissions;
 using PriraTor.WebApps.Account.Profile;
 using PriraTor.WebApps.Account.Profile.Sqlite.Services;
 using PriraTor.WebApps.Administration.Infrastructure;
+using Azure.Storage.Blobs;
 using PriraTor.WebApps.Administration.Infrastructure.Models;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Connections.ExternalConnections;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms.OutputConfigurations;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms.OutputItems;
@@ -29,6 +31,7 @@ using PriraTor.WebApps.Forms.Forms;
 using PriraTor.WebApps.Forms.Generators;
 using PriraTor.WebApps.Forms.Infrastructure;
 using PriraTor.WebApps.Forms.Output;
+using PriraTor.WebApps.Forms.Output.Azure;
 using PriraTor.WebApps.Forms.Output.Email;
 using PriraTor.WebApps.Forms.Output.Filesystem;
 using PriraTor.WebApps.Forms.Output.Items;
@@ -38,13 +41,15 @@ using PriraTor.WebApps.Util.Smtp;
 using PriraTor.WebApps.Util.Smtp.Logging;
 using PriraTor.WebApps.Util.Templates.Email;
 using WebApps.Admin.Tests.Shared;
+using WebApps.Integrations.Tests;
 
 namespace WebApps.Admin.Tests.Forms;
 
 /// <summary>
 /// A filled-in form is submitted and approved (the forms domain over the SQLite event store), its
 /// data kept in the filesystem form store (053), and each of its page's outputs is run by the
-/// run-output handler as the web app wires it: to a folder and by mail to a local SMTP server.
+/// run-output handler as the web app wires it: to a folder, by mail to a local SMTP server and to a blob
+/// container on Azurite.
 /// </summary>
 public sealed class FormOutputTests : IAsyncLifetime
 {
@@ -56,6 +61,7 @@ public sealed class FormOutputTests : IAsyncLifetime
     private Repository<IDomainEvent> _repository;
     private IFormStorageRepository _formStorage;
     private IContainer _container;
+    private IEncryptionHelper _encryption;
 
     public async Task InitializeAsync()
     {
@@ -83,11 +89,15 @@ public sealed class FormOutputTests : IAsyncLifetime
         builder.Register(_ => _settings.Cached).As<SettingsModel>();
         builder.RegisterInstance(_fileSystem).As<IFileSystem>();
         builder.RegisterInstance(new ProfileService(storageContext, new NoPermissionCache(), _settings.Cached, new ProfileUserDefinedService(storageContext, _settings.Cached))).As<IProfileService>();
-        builder.RegisterInstance(new SmtpService(_settings, new LegacyEncryptionHelper(_fileSystem, Path.Combine(_root, "key")), new SmtpLoggingService(storageContext))).As<ISmtpService>();
+        _encryption = new LegacyEncryptionHelper(_fileSystem, Path.Combine(_root, "key"));
+        builder.RegisterInstance(_encryption).As<IEncryptionHelper>();
+        builder.RegisterInstance(new SmtpService(_settings, _encryption, new SmtpLoggingService(storageContext))).As<ISmtpService>();
+        builder.RegisterType<AzureStorageConnectionFactory>().AsSelf();
         builder.RegisterType<EmailTemplateService>().As<IEmailTemplateService>();
         builder.RegisterType<OutputStrategy>().As<IOutputStrategy>();
         builder.RegisterType<FilesystemOutputStrategy>().AsImplementedInterfaces();
         builder.RegisterType<EmailOutputStrategy>().AsImplementedInterfaces();
+        builder.RegisterType<AzureBlobStorageOutputStrategy>().AsImplementedInterfaces();
         builder.RegisterType<OutputItemRunner>().As<IOutputItemRunner>();
         builder.RegisterType<AttachmentItemRunner>().AsImplementedInterfaces();
         builder.RegisterType<MetadataItemRunner>().AsImplementedInterfaces();
@@ -139,6 +149,36 @@ public sealed class FormOutputTests : IAsyncLifetime
             Assert.Equal("doctor's note", System.Text.Encoding.UTF8.GetString(attachment.ToArray()));
         }
         Assert.All(outputs.Values, id => Assert.Equal(FormOutputStatus.Successful, _repository.Get<FormOutput>(id).Status));
+    }
+
+    [Fact]
+    public async Task A_submitted_form_goes_to_its_blob_container_through_its_external_connection()
+    {
+        using var azurite = new Azurite();
+        var connection = new AzureStorageExternalConnection
+        {
+            Id = Guid.NewGuid(), Name = "Azurite", AuthenticationType = "AzureStorage.AuthenticationType.ConnectionString",
+            ConnectionString = _encryption.Encrypt(azurite.ConnectionString)
+        };
+        _settings.Cached.ExternalConnections.Add(connection);
+        var toBlob = new AzureBlobStorageOutputConfiguration
+        {
+            ExternalConnectionId = connection.Id, Container = "forms", OutputDirectory = "leave",
+            Items = [new AttachmentOutputItem { AllAttachments = true }, new MetadataJsonOutputItem { FileName = "metadata" }]
+        };
+        var form = await SubmitAndApprove(toBlob);
+        var formOutputId = CreateOutput(form, toBlob.Id);
+        await _repository.UnitOfWork.Commit();
+
+        await RunOutput(form, toBlob.Id, formOutputId);
+
+        Assert.Equal(FormOutputStatus.Successful, _repository.Get<FormOutput>(formOutputId).Status);
+        var container = new BlobServiceClient(azurite.ConnectionString).GetBlobContainerClient("forms");
+        var blobs = container.GetBlobs().Select(b => b.Name).ToList();
+        Assert.Equal("doctor's note", (await container.GetBlobClient(Assert.Single(blobs, n => n.EndsWith(".txt"))).DownloadContentAsync()).Value.Content.ToString());
+        var metadata = Assert.Single(blobs, n => n.StartsWith("leave/metadata"));
+        Assert.Contains("Annual leave", (await container.GetBlobClient(metadata).DownloadContentAsync()).Value.Content.ToString());
+        Assert.All(blobs, n => Assert.StartsWith("leave/", n));
     }
 
     [Fact]

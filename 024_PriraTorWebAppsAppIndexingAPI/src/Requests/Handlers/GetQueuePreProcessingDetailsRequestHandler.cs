@@ -5,6 +5,7 @@ using MediatR;
 using Microsoft.EntityFrameworkCore;
 using PriraTor.WebApps.App.Indexing.API.Models;
 using PriraTor.WebApps.Indexing.Domain.Processor;
+using ProcessorStatus = PriraTor.WebApps.Indexing.ReadModel.PreProcessing.Status;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers
 {

@@ -4,6 +4,8 @@ using PriraTor.WebApps.Indexing.ReadModel.Dtos;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 using PriraTor.WebApps.App.Indexing.API.Models;
+using ProcessorV2Status = PriraTor.WebApps.Indexing.Domain.ProcessorV2.Status;
+using ProcessorV2StageStatus = PriraTor.WebApps.Indexing.Domain.ProcessorV2.StageStatus;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers
 {

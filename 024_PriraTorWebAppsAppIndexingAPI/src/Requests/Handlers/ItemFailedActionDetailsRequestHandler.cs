@@ -13,6 +13,8 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using Status = PriraTor.WebApps.Indexing.Domain.ProcessorV2.Status;
+using StageStatus = PriraTor.WebApps.Indexing.Domain.ProcessorV2.StageStatus;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers;
 

@@ -13,5 +13,8 @@ public enum Status
     Cancelled = 5,
     Split = 6,
     Queued = 7,
-    Skipped = 8
+    Skipped = 8,
+    // A run done with its stages and waiting for its output to be exported; the indexing API counts it as still
+    // running. No event of this version sets it.
+    AwaitingExport = 9
 }

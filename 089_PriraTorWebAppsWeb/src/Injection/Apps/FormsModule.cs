@@ -1,8 +1,9 @@
 // Written for the build (issue 16): the forms app's stores as Bootstrap's path resolves them (its own event store and
 // bootstrapper, the read projector and its context, the process managers, their replay and bootstrap) over SQLite in
 // App_Data/_internal/forms, named as the database-info handler reads them ("forms.db.*.connectionString"). The forms
-// app keeps its events apart from the indexing app's: its parts take the event store named "forms". Only the SQLite
-// provider is joined; another provider is refused.
+// app keeps its events apart from the indexing app's: its parts take the event store named "forms", and its command
+// handlers (051) a request's unit of work and repository over that store. The forms API's (021) request handlers are
+// registered here too. Only the SQLite provider is joined; another provider is refused.
 using Autofac;
 using Autofac.Core;
 using PriraTor.WebApps.Common.Domain;
@@ -26,6 +27,10 @@ public class FormsModule : Module
     private const string EventDbPath = "~/App_Data/_internal/forms/events.db3";
     private const string ReadDbPath = "~/App_Data/_internal/forms/read.db3";
     private const string ProcessManagerDbPath = "~/App_Data/_internal/forms/processManager.db3";
+    private const string StoredFormsPath = "~/App_Data/_internal/forms/stored";
+    private const string SessionsPath = "~/App_Data/_internal/forms/sessions";
+    private const string OutputLogsPath = "~/App_Data/_internal/forms/outputs";
+    private const string SubmissionsPath = "~/App_Data/_internal/forms/submissions";
 
     public IConfiguration Configuration { get; }
 
@@ -59,6 +64,45 @@ public class FormsModule : Module
                 context.ResolveNamed<IEventStorage<IDomainEvent>>("forms"), context.Resolve<FormsReadContext>()))
             .As<IFormsProjector>().InstancePerDependency();
         builder.RegisterType<FormsProjectionStreamer>().AsSelf().WithParameter(formsEvents());
+
+        // A request's forms unit of work: the aggregates it loads, and the events it stores in the forms store, published
+        // through the bus on commit (the request's bus, as the indexing unit of work's).
+        builder.RegisterType<IdentityMap<IDomainEvent>>().Named<IIdentityMap<IDomainEvent>>("forms").InstancePerLifetimeScope();
+        builder.Register(context => new EventStoreUnitOfWork<IDomainEvent>(context.Resolve<PriraTor.WebApps.Common.Infrastructure.Bus.IBus>(),
+                context.ResolveNamed<IEventStorage<IDomainEvent>>("forms"), context.ResolveNamed<IIdentityMap<IDomainEvent>>("forms")))
+            .Named<IEventStoreUnitOfWork<IDomainEvent>>("forms").InstancePerLifetimeScope();
+        builder.Register(context => new Repository<IDomainEvent>(context.ResolveNamed<IEventStoreUnitOfWork<IDomainEvent>>("forms"),
+                context.ResolveNamed<IIdentityMap<IDomainEvent>>("forms")))
+            .Named<IRepository<IDomainEvent>>("forms").InstancePerLifetimeScope();
+
+        // What the forms handlers take: the stored forms (053) in the folder the approved-form cleaner job clears
+        // (App_Data/_internal/forms/stored), the form sessions, submissions and output logs beside them, the templates, tokens and
+        // notifier (051).
+        builder.Register(context => new PriraTor.WebApps.Forms.Forms.FilesystemFormStorageRepository(context.Resolve<System.IO.Abstractions.IFileSystem>(),
+                context.Resolve<IPathResolverHelper>().Resolve(StoredFormsPath)))
+            .As<PriraTor.WebApps.Forms.Forms.IFormStorageRepository>().InstancePerLifetimeScope();
+        builder.Register(context =>
+            {
+                var fileSystem = context.Resolve<System.IO.Abstractions.IFileSystem>();
+                return new PriraTor.WebApps.Forms.Sessions.DirectSessionService(fileSystem.DirectoryInfo.FromDirectoryName(context.Resolve<IPathResolverHelper>().Resolve(SessionsPath)),
+                    context.Resolve<PriraTor.WebApps.Forms.Forms.IFormStorageRepository>(), fileSystem, context.Resolve<PriraTor.WebApps.Forms.Templates.IFormTemplateService>());
+            })
+            .As<PriraTor.WebApps.Forms.Sessions.ISessionService>().InstancePerDependency();
+        builder.Register(context => new PriraTor.WebApps.Forms.Infrastructure.FilesystemFormOutputRepository(context.Resolve<IPathResolverHelper>().Resolve(OutputLogsPath),
+                context.Resolve<System.IO.Abstractions.IFileSystem>()))
+            .As<PriraTor.WebApps.Forms.Infrastructure.IFormOutputRepository>().InstancePerDependency();
+        builder.Register(context => new PriraTor.WebApps.Forms.Submissions.FilesystemSubmissionService(context.Resolve<IPathResolverHelper>().Resolve(SubmissionsPath),
+                context.Resolve<PriraTor.WebApps.Administration.Pages.IPageLocator>(), context.Resolve<System.IO.Abstractions.IFileSystem>()))
+            .As<PriraTor.WebApps.Forms.Submissions.ISubmissionService>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Forms.Templates.FormTemplateService>().As<PriraTor.WebApps.Forms.Templates.IFormTemplateService>().InstancePerDependency();
+        builder.RegisterType<TokenGenerator>().AsSelf().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Forms.Infrastructure.FormsNotifier>().As<PriraTor.WebApps.Forms.Notifier.IFormsNotifier>().InstancePerDependency();
+
+        // The forms app's command and query handlers (051), over the forms store, and the forms API's (021).
+        builder.RegisterMediatrHandlers(typeof(FormsBootstrap).Assembly).WithParameter(new ResolvedParameter(
+            (info, _) => info.ParameterType == typeof(IRepository<IDomainEvent>),
+            (_, context) => context.ResolveNamed<IRepository<IDomainEvent>>("forms")));
+        builder.RegisterMediatrHandlers(typeof(PriraTor.WebApps.App.Forms.API.Controllers.FormsController).Assembly);
 
         // Process managers: one unit of work per process-manager scope, its repositories handed to the receivers.
         builder.Register(context => new SqliteFormsManagerUnitOfWork(context.ResolveNamed<string>("forms.db.processManager.connectionString"),

@@ -70,6 +70,52 @@ public class IndexingModule : Module
 
         // The indexing app's command and query handlers, which its process managers and pages send to.
         builder.RegisterMediatrHandlers(typeof(IndexingProjectionStreamer).Assembly);
+        // What the indexing API's handlers take: the app's services (056, 058), the cleaner (057), the imports (060),
+        // the thumbnails (050), the API's own field
+        // configuration factory and history decorator (024), and the job logs under the folders the log cleanup job
+        // clears (App_Data/_internal/indexing/preProcessing/logs and processing/logs).
+        builder.RegisterType<PriraTor.WebApps.Indexing.Services.QueueService>().As<PriraTor.WebApps.Indexing.Services.IQueueService>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Services.SplitService>().As<PriraTor.WebApps.Indexing.Services.ISplitService>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Services.RecyclingService>().As<PriraTor.WebApps.Indexing.Services.IRecyclingService>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Services.CustomActionPermissionService>().As<PriraTor.WebApps.Indexing.Services.ICustomActionPermissionService>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Services.ActionLocator>().As<PriraTor.WebApps.Indexing.Services.IActionLocator>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Services.ClaimKeepAlive>().AsSelf().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Domain.Services.ItemService>().AsSelf().InstancePerDependency();
+        // The imports (060): the service the import job runs and its executors, one per import kind.
+        builder.RegisterAssemblyTypes(typeof(PriraTor.WebApps.Indexing.Import.IndexingImportService).Assembly)
+            .Where(t => typeof(PriraTor.WebApps.Indexing.Import.IIndexingImportExecutor).IsAssignableFrom(t))
+            .As<PriraTor.WebApps.Indexing.Import.IIndexingImportExecutor>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Import.IndexingImportService>().AsSelf().InstancePerDependency();
+        // The thumbnails (050): one dispatcher for the app holds the files waiting for their thumbnails, and its
+        // generators, one per document kind.
+        builder.RegisterAssemblyTypes(typeof(PriraTor.WebApps.FileManagement.ThumbnailGenerator.ThumbnailDispatcher).Assembly)
+            .Where(t => typeof(PriraTor.WebApps.FileManagement.ThumbnailGenerator.IThumbnailGenerator).IsAssignableFrom(t))
+            .As<PriraTor.WebApps.FileManagement.ThumbnailGenerator.IThumbnailGenerator>().SingleInstance();
+        builder.RegisterType<PriraTor.WebApps.FileManagement.ThumbnailGenerator.ThumbnailDispatcher>().AsSelf().SingleInstance();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Services.QueueLocator>().As<PriraTor.WebApps.Indexing.Services.IQueueLocator>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Services.QueueCreator>().As<PriraTor.WebApps.Indexing.Services.IQueueCreator>().InstancePerDependency();
+        // The sort cache keeps each user's sort for the app's lifetime.
+        builder.RegisterType<PriraTor.WebApps.Indexing.Services.IndexingSortCache>().As<PriraTor.WebApps.Indexing.Services.IIndexingSortCache>().SingleInstance();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Processing.PreProcessing.PreProcessingService>()
+            .As<PriraTor.WebApps.Indexing.Processing.PreProcessing.IPreProcessingService>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Utilities.AsposePdfDocumentUtility>().As<PriraTor.WebApps.Indexing.Utilities.IPdfDocumentUtility>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Cleaner.IndexingCleanupService>().AsSelf().InstancePerDependency();
+        builder.Register(context => new PriraTor.WebApps.Indexing.FilesystemProcessingRepository(
+                context.Resolve<IPathResolverHelper>().Resolve("~/App_Data/_internal/indexing/preProcessing/logs"), context.Resolve<System.IO.Abstractions.IFileSystem>()))
+            .As<PriraTor.WebApps.Indexing.IPreProcessingRepository>().InstancePerDependency();
+        builder.Register(context =>
+            {
+                var fileSystem = context.Resolve<System.IO.Abstractions.IFileSystem>();
+                return new PriraTor.WebApps.Indexing.Processing.ProcessingV2.DirectoryJobLoggerFactory(fileSystem.DirectoryInfo.FromDirectoryName(
+                    context.Resolve<IPathResolverHelper>().Resolve("~/App_Data/_internal/indexing/processing/logs")), fileSystem, LoggerConfiguration.LevelSwitch);
+            })
+            .As<PriraTor.WebApps.Indexing.Processing.ProcessingV2.IJobLogRepository>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.App.Indexing.API.Models.FieldConfiguration.FieldConfigurationFactory>()
+            .As<PriraTor.WebApps.App.Indexing.API.Models.FieldConfiguration.IFieldConfigurationFactory>().SingleInstance();
+        builder.RegisterType<PriraTor.WebApps.App.Indexing.API.Helpers.HistoryDecorator>().AsSelf().InstancePerDependency();
+
+        // The indexing API's (024) request handlers, which its controllers send to.
+        builder.RegisterMediatrHandlers(typeof(PriraTor.WebApps.App.Indexing.API.Controllers.IndexingController).Assembly);
 
         // Process managers: one unit of work per process-manager scope, its repositories handed to the handlers.
         builder.RegisterType<MemoryIndexingManagerUnitOfWork>().As<IIndexingManagerUnitOfWork>().InstancePerLifetimeScope();

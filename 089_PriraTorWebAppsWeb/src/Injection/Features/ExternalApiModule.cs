@@ -14,6 +14,11 @@ public class ExternalApiModule : Module
         // Endpoint modules are registered before the endpoint service that consumes them.
         loadEndpointModules(builder);
 
+        // The endpoint instances kept in the settings (047), which the endpoint service and the administration API read.
+        builder.RegisterType<PriraTor.WebApps.ExternalApi.Legacy.ExternalApiEndpointInstanceRepository>()
+               .As<PriraTor.WebApps.Administration.ExternalApi.IExternalApiEndpointInstanceRepository>()
+               .InstancePerDependency();
+
         builder.RegisterType<ExternalApiEndpointService>()
                .AsImplementedInterfaces()
                .SingleInstance();

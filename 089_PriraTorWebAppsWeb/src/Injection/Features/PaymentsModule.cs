@@ -19,6 +19,11 @@ public class PaymentsModule : Module
                .AsImplementedInterfaces()
                .SingleInstance();
 
+        // The provider instances kept in the settings (077), which the administration API lists and edits.
+        builder.RegisterType<PriraTor.WebApps.Payments.Legacy.PaymentProviderInstanceRepository>()
+               .As<PriraTor.WebApps.Administration.Payments.IPaymentProviderInstanceRepository>()
+               .InstancePerDependency();
+
         builder.RegisterType<PaymentModelStrategy>()
                .AsImplementedInterfaces()
                .SingleInstance();

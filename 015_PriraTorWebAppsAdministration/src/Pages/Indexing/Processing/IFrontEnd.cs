@@ -41,7 +41,10 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
         CurrentPage,
         PageSelection,
         CurrentGroup,
-        UserAccessiblePages
+        UserAccessiblePages,
+        // The pages of one app page group, named by the front end's SpecificGroupId (the stored settings' fifth
+        // selection type, which maps onto this enum).
+        SpecificGroup
     }
 
 

@@ -63,6 +63,9 @@ namespace PriraTor.WebApps.Common.Infrastructure.Filesystem.AzureBlob
         public override IDirectoryInfo Directory =>
             new AzureBlobDirectoryInfo(_fileSystem, _client, BlobLocation.Parse(DirectoryName));
         public override Stream OpenRead() => BlobOperations.OpenRead(_client, _location);
+        public override Stream Open(FileMode mode, FileAccess access) => mode == FileMode.Open && access == FileAccess.Read
+            ? BlobOperations.OpenRead(_client, _location)
+            : BlobOperations.OpenWrite(_client, _location, mode);
         public override Stream OpenWrite() => BlobOperations.OpenWrite(_client, _location, FileMode.OpenOrCreate);
         public override Stream Create() => BlobOperations.OpenWrite(_client, _location, FileMode.Create);
         public override void Delete() => BlobOperations.Delete(_client, _location);
