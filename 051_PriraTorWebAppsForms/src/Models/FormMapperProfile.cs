@@ -39,6 +39,10 @@ namespace PriraTor.WebApps.Forms.Models
             CreateMap<CampaignDto, CampaignSummary>()
                 .ForMember(model => model.Status,
                     cfg => { cfg.MapFrom(dto => dto.Active ? CampaignStatus.Open : CampaignStatus.Closed); });
+            // The same map for the campaign summary of the queries (CampaignsForPageQueryHandler maps to that one).
+            CreateMap<CampaignDto, Queries.Handlers.CampaignSummary>()
+                .ForMember(model => model.Status,
+                    cfg => { cfg.MapFrom(dto => dto.Active ? CampaignStatus.Open : CampaignStatus.Closed); });
         }
     }
 }

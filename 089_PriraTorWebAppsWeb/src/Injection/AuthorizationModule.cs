@@ -39,6 +39,8 @@ public class AuthorizationModule : Module
         builder.RegisterType<PriraTor.WebApps.Web.Authorization.Requirements.AdminServiceKeyRequirementHandler>()
             .As<Microsoft.AspNetCore.Authorization.IAuthorizationHandler>().InstancePerDependency();
 
+        // Which pages the caller may view (the page API's handlers ask it).
+        builder.RegisterType<PriraTor.WebApps.Web.Authorization.PagePermissionFacade>().AsSelf().InstancePerDependency();
         builder.RegisterType<IntrospectivePermissionsService>().AsSelf().InstancePerDependency();
         // One cache for the app: its answers last ten seconds.
         builder.Register(context => new CachedPermissionService(context.Resolve<IntrospectivePermissionsService>()))

@@ -67,7 +67,6 @@ public sealed class FormsAdministrationTests : IAsyncLifetime
         var storage = new SqliteEventStorage<IDomainEvent>(events);
         var read = $"Data Source={Path.Combine(_root, "forms.db")};pooling=false;";
         _readContext = new FormsSqliteReadContext(new DbContextOptionsBuilder().UseSqlite(read).Options);
-        await _readContext.Database.EnsureCreatedAsync();
         var projector = new FormsSqliteReadProjector(read, storage, _readContext);
         await projector.Bootstrap(CancellationToken.None);
         var identityMap = new IdentityMap<IDomainEvent>();

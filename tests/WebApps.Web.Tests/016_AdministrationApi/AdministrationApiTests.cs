@@ -1,0 +1,53 @@
+using System.Net;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace WebApps.Web.Tests;
+
+/// <summary>The administration API (016) on the started app, over HTTP, for the run's signed-in administrator.</summary>
+[Collection("Web app")]
+public class AdministrationApiTests(WebApp app)
+{
+    [Fact]
+    public async Task An_administrator_creates_a_forms_page_that_the_admin_API_then_lists()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            var created = await admin.PostAsync("/api/administration/apps/forms/page", json("""{"id":"admin-api-leave","name":"Leave form","fields":[]}"""));
+            Assert.Equal(HttpStatusCode.OK, created.StatusCode);
+            Assert.Equal("admin-api-leave", (string?)JObject.Parse(await created.Content.ReadAsStringAsync())["id"]);
+
+            var listed = await admin.GetAsync("/api/administration/pages");
+            Assert.Equal(HttpStatusCode.OK, listed.StatusCode);
+            var page = Assert.Single(JArray.Parse(await listed.Content.ReadAsStringAsync()), p => (string?)p["id"] == "admin-api-leave");
+            Assert.Equal("Leave form", (string?)page["name"]);
+            Assert.Equal("digitalFormsAssistant", (string?)page["type"]);
+        }
+    }
+
+    [Fact]
+    public async Task A_user_who_is_no_administrator_is_refused_and_an_existing_page_id_is_not_created_again()
+    {
+        var (user, _) = await RunUsers.SignedIn(app, "not-an-admin", "Plain-Pass-1");
+        using (user)
+        {
+            // The cookie scheme answers a refused user with its access-denied page.
+            var refused = await user.GetAsync("/api/administration/pages");
+            Assert.Equal(HttpStatusCode.Redirect, refused.StatusCode);
+            Assert.StartsWith("/Account/AccessDenied", refused.Headers.Location!.AbsolutePath);
+        }
+
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json("""{"id":"twice-leave","name":"Once","fields":[]}"""))).StatusCode);
+            var again = await admin.PostAsync("/api/administration/apps/forms/page", json("""{"id":"twice-leave","name":"Twice","fields":[]}"""));
+            Assert.False(again.IsSuccessStatusCode);
+            var pages = JArray.Parse(await (await admin.GetAsync("/api/administration/pages")).Content.ReadAsStringAsync());
+            Assert.Equal("Once", (string?)Assert.Single(pages, p => (string?)p["id"] == "twice-leave")["name"]);
+        }
+    }
+
+    private static StringContent json(string body) => new(body, Encoding.UTF8, "application/json");
+}

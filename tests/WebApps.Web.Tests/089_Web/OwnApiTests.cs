@@ -1,0 +1,180 @@
+using System.Net;
+using Autofac;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
+using PriraTor.WebApps.Administration.Infrastructure;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.QuickLinks;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Upload;
+using PriraTor.WebApps.Administration.Infrastructure.Models.ScanProfiles;
+
+namespace WebApps.Web.Tests;
+
+/// <summary>089's own API controllers (pages, scan profiles, capture-device authentication, the integrations' OAuth callback, log levels) and its pages
+/// (the home page's menu, an app page behind its licence) on the started app, over HTTP.</summary>
+[Collection("Web app")]
+public class OwnApiTests(WebApp app)
+{
+    private static readonly Guid ScanProfileId = Guid.Parse("5d0c3f52-7a55-4c43-9a3e-0e9b1f0c2a11");
+
+    /// <summary>Pages and a scan profile of the settings the tests read (added once to the shared app).</summary>
+    private async Task ensureSettings()
+    {
+        await using var scope = app.Host.Services.GetRequiredService<ILifetimeScope>().BeginLifetimeScope();
+        var settings = scope.Resolve<SettingsManager>();
+        lock (settings)
+        {
+            if (settings.Cached.AppPages.Any(p => p.Id == "own-upload"))
+                return;
+            settings.Cached.AppPages.Add(new FUAPage { Id = "own-upload", Name = "Own uploads", UrlName = "own-upload", Description = "Send files" });
+            settings.Cached.AppPages.Add(new QLAPage { Id = "own-hidden", Name = "Own hidden link", UrlName = "own-hidden", MenuItemHidden = true });
+            settings.Cached.AppPages.Add(new QLAPage { Id = "own-disabled", Name = "Own disabled link", UrlName = "own-disabled", Enabled = false });
+            settings.Cached.ScanProfiles.Add(new ScanProfile { Id = ScanProfileId, Name = "Greyscale duplex",
+                ScanSettings = new ScanSettings { Colour = ScanSettings.ColourOptions.Greyscale, Dpi = 300, Duplex = ScanSettings.DuplexOptions.DoubleSided } });
+        }
+        await settings.Save();
+    }
+
+    [Fact]
+    public async Task The_pages_API_lists_the_enabled_pages_by_type_and_an_unknown_page_is_refused()
+    {
+        await ensureSettings();
+        using (var anonymous = app.Client())
+            Assert.Equal(HttpStatusCode.Unauthorized, (await anonymous.GetAsync("/api/pages")).StatusCode);
+
+        var (client, _) = await RunUsers.SignedIn(app, "pages-user", "Pages-Pass-1");
+        using (client)
+        {
+            var listed = await client.GetAsync("/api/pages");
+            Assert.Equal(HttpStatusCode.OK, listed.StatusCode);
+            var pages = JArray.Parse(await listed.Content.ReadAsStringAsync());
+            var upload = Assert.Single(pages, p => (string?)p["id"] == "own-upload");
+            Assert.Equal(("FUA", "Own uploads"), ((string?)upload["type"], (string?)upload["name"]));
+            Assert.Equal("QLA", (string?)Assert.Single(pages, p => (string?)p["id"] == "own-hidden")["type"]);
+            Assert.DoesNotContain(pages, p => (string?)p["id"] == "own-disabled");
+
+            // A page the user may not view (here: none of that id) is refused by the detail handler's check.
+            var unknown = await client.GetAsync("/api/pages/no-such-page");
+            Assert.Equal(HttpStatusCode.InternalServerError, unknown.StatusCode);
+            Assert.StartsWith("Unauthorized access | RequestId:", await unknown.Content.ReadAsStringAsync());
+        }
+    }
+
+    [Fact]
+    public async Task The_scan_profiles_API_reads_the_settings_profiles_and_refuses_an_id_that_is_no_guid()
+    {
+        await ensureSettings();
+        var (client, _) = await RunUsers.SignedIn(app, "scan-user", "Scan-Pass-1");
+        using (client)
+        {
+            var profiles = JArray.Parse(await client.GetStringAsync("/api/scanProfiles/profiles"));
+            Assert.Equal("Greyscale duplex", (string?)Assert.Single(profiles, p => (string?)p["id"] == ScanProfileId.ToString())["name"]);
+
+            // The profile's settings go out as the capture device's job request (RicohJsonFormatter).
+            var job = JObject.Parse(await client.GetStringAsync($"/api/scanProfiles/profiles/{ScanProfileId}/settings"))["jobSetting"]!;
+            Assert.Equal(("grayscale", "300", "top_to_bottom"), ((string?)job["scanColor"], (string?)job["scanResolution"], (string?)job["originalSide"]));
+
+            Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync($"/api/scanProfiles/profiles/{Guid.NewGuid()}/settings")).StatusCode);
+            var invalid = await client.GetAsync("/api/scanProfiles/profiles/not-a-guid");
+            Assert.Equal(HttpStatusCode.BadRequest, invalid.StatusCode);
+            Assert.Equal("Invalid Id", await invalid.Content.ReadAsStringAsync());
+        }
+    }
+
+    [Fact]
+    public async Task A_capture_device_keeps_its_token_and_an_anonymous_caller_gets_none()
+    {
+        using (var anonymous = app.Client())
+            Assert.Equal(HttpStatusCode.Unauthorized, (await anonymous.GetAsync("/api/authorization/capture?serial=SN-1")).StatusCode);
+
+        var (client, _) = await RunUsers.SignedIn(app, "capture-user", "Capture-Pass-1");
+        using (client)
+        {
+            var first = await client.GetAsync("/api/authorization/capture?serial=SN-1");
+            Assert.Equal(HttpStatusCode.OK, first.StatusCode);
+            var token = Guid.Parse((await first.Content.ReadAsStringAsync()).Trim('"'));
+            Assert.Equal(token, Guid.Parse((await client.GetStringAsync("/api/authorization/capture?serial=SN-1")).Trim('"')));
+            Assert.NotEqual(token, Guid.Parse((await client.GetStringAsync("/api/authorization/capture?serial=SN-2")).Trim('"')));
+        }
+    }
+
+    [Fact]
+    public async Task The_OAuth_callback_keeps_the_token_for_the_session_integration_of_its_state_and_refuses_a_missing_state()
+    {
+        var (client, _) = await RunUsers.SignedIn(app, "oauth-user", "OAuth-Pass-1");
+        using (client)
+        {
+            var sessions = app.Host.Services.GetRequiredService<ILifetimeScope>().Resolve<PriraTor.WebApps.Session.ISessionService>();
+            var session = sessions.Initiate(new System.Security.Claims.ClaimsPrincipal(new System.Security.Claims.ClaimsIdentity(
+                new[] { new System.Security.Claims.Claim(System.Security.Claims.ClaimTypes.NameIdentifier, "oauth-user") }, "test")));
+            var integrationId = Guid.NewGuid();
+            session.GetOrCreateIntegration(integrationId);
+            string state(string sessionId) => Uri.EscapeDataString(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(
+                new JObject { ["SessionId"] = sessionId, ["IntegrationId"] = integrationId }.ToString())));
+
+            var kept = await client.GetAsync($"/api/integrations/oAuthCallback?state={state(session.Token)}&access_token=provider-token&expires_in=3600");
+            Assert.Equal(HttpStatusCode.OK, kept.StatusCode);
+            Assert.True(session.TryGetIntegration(integrationId, out var integration));
+            var authorisation = Assert.IsType<PriraTor.WebApps.Integrations.Authentication.ClientAuthorisation>(integration.ClientAuthorisation);
+            Assert.Equal("provider-token", authorisation.OAuth.AccessToken);
+
+            var unknown = await client.GetAsync($"/api/integrations/oAuthCallback?state={state("no-such-session")}&access_token=t&expires_in=60");
+            Assert.Equal(HttpStatusCode.BadRequest, unknown.StatusCode);
+            Assert.Contains("Session id does not exist: no-such-session", await unknown.Content.ReadAsStringAsync());
+            var missing = await client.GetAsync("/api/integrations/oAuthCallback?code=abc");
+            Assert.Equal(HttpStatusCode.BadRequest, missing.StatusCode);
+            Assert.Contains("OAuth callback 'state' parameter is missing", await missing.Content.ReadAsStringAsync());
+        }
+    }
+
+    [Fact]
+    public async Task An_administrator_sets_and_resets_the_log_level_and_a_user_is_refused()
+    {
+        var (user, _) = await RunUsers.SignedIn(app, "log-user", "Log-Pass-1");
+        using (user)
+        {
+            var refused = await user.PutAsync("/api/administration/logs/local/verbosity?level=Debug", null);
+            Assert.Equal(HttpStatusCode.Redirect, refused.StatusCode);
+            Assert.StartsWith("/Account/AccessDenied", refused.Headers.Location!.AbsolutePath);
+        }
+
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PutAsync("/api/administration/logs/local/verbosity?level=Warning", null)).StatusCode);
+            Assert.Equal(Serilog.Events.LogEventLevel.Warning, PriraTor.WebApps.Web.LoggerConfiguration.LevelSwitch.MinimumLevel);
+            Assert.Equal("\"warning\"", await admin.GetStringAsync("/api/administration/logs/local/verbosity"));
+
+            Assert.Equal(HttpStatusCode.OK, (await admin.DeleteAsync("/api/administration/logs/local/verbosity")).StatusCode);
+            Assert.Equal(Serilog.Events.LogEventLevel.Information, PriraTor.WebApps.Web.LoggerConfiguration.LevelSwitch.MinimumLevel);
+        }
+    }
+
+    [Fact]
+    public async Task The_home_page_shows_the_menu_of_viewable_pages_and_an_app_page_stays_behind_its_licence()
+    {
+        await ensureSettings();
+        using (var anonymous = app.Client())
+        {
+            var page = await anonymous.GetAsync("/");
+            Assert.Equal(HttpStatusCode.OK, page.StatusCode);
+            Assert.Contains("No app pages are available.", await page.Content.ReadAsStringAsync());
+        }
+
+        var (client, _) = await RunUsers.SignedIn(app, "home-user", "Home-Pass-1");
+        using (client)
+        {
+            var home = await client.GetAsync("/");
+            Assert.Equal(HttpStatusCode.OK, home.StatusCode);
+            var html = await home.Content.ReadAsStringAsync();
+            Assert.Contains("<li class=\"app-page\" id=\"page-own-upload\">Own uploads <small>Send files</small></li>", html);
+            Assert.DoesNotContain("own-hidden", html);
+            Assert.DoesNotContain("own-disabled", html);
+
+            // The upload app is licensed (module FUA); the app runs unlicensed, so its page sends the user to the licence status.
+            var upload = await client.GetAsync("/app/upload/page/own-upload");
+            Assert.Equal(HttpStatusCode.Redirect, upload.StatusCode);
+            Assert.Equal("/License/Status", upload.Headers.Location!.OriginalString.Split('?')[0]);
+            Assert.Contains("not%20licensed%20for%20module%20%22FUA%22", upload.Headers.Location.OriginalString);
+        }
+    }
+}
