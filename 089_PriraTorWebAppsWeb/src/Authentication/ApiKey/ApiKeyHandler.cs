@@ -1,31 +1,47 @@
 // Written for the build: the "API Key" scheme's handler that AddApiKey (ApiKeyAuthenticationHandler.cs) registers.
 // A capture device sends the key it was issued (CaptureDeviceAuthenticationController, IssueCaptureToken) in the
 // X-API-KEY header; the key is resolved to its device (ICaptureDevicesAuthenticationService.ForToken), and an
-// active, unblocked device is signed in under its serial. A request without the header is not this scheme's.
+// active, unblocked device is signed in under its serial. A user's application key (created on the account API,
+// api/account/applications, and kept by IKeyManagerService) comes as "Authorization: Key <key>" (081's and 212's
+// clients, the Outlook add-in): an enabled key signs in its user as an API identity (NorvetraAuthenticationTypes.API),
+// which the authentication service maps to the user's principal as it does a forms sign-in.
+// A request with neither header is not this scheme's.
 using System.Security.Claims;
 using System.Text.Encodings.Web;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
+using PriraTor.WebApps.Account.Keys;
+using PriraTor.WebApps.Authorization.Contracts;
 using PriraTor.WebApps.Web.Authentication.CaptureDevices;
+using IAuthenticationService = PriraTor.WebApps.Authentication.IAuthenticationService;
 
 namespace PriraTor.WebApps.Web.Authentication.ApiKey;
 
 internal class ApiKeyAuthenticationHandler : AuthenticationHandler<ApiKeyAuthenticationOptions>
 {
     public const string HeaderName = "X-API-KEY";
+    public const string AuthorizationScheme = "Key";
 
     private readonly ICaptureDevicesAuthenticationService _captureDevices;
+    private readonly IKeyManagerService _keys;
+    private readonly IAuthenticationService _authentication;
 
     public ApiKeyAuthenticationHandler(IOptionsMonitor<ApiKeyAuthenticationOptions> options, ILoggerFactory logger,
-        UrlEncoder encoder, ICaptureDevicesAuthenticationService captureDevices)
+        UrlEncoder encoder, ICaptureDevicesAuthenticationService captureDevices, IKeyManagerService keys, IAuthenticationService authentication)
         : base(options, logger, encoder)
     {
         _captureDevices = captureDevices;
+        _keys = keys;
+        _authentication = authentication;
     }
 
     protected override async Task<AuthenticateResult> HandleAuthenticateAsync()
     {
+        if (System.Net.Http.Headers.AuthenticationHeaderValue.TryParse(Request.Headers.Authorization.ToString(), out var authorization)
+            && string.Equals(authorization.Scheme, AuthorizationScheme, StringComparison.OrdinalIgnoreCase))
+            return await applicationKey(authorization.Parameter);
+
         if (!Request.Headers.TryGetValue(HeaderName, out var values) || string.IsNullOrWhiteSpace(values.ToString()))
             return AuthenticateResult.NoResult();
 
@@ -42,5 +58,28 @@ internal class ApiKeyAuthenticationHandler : AuthenticationHandler<ApiKeyAuthent
             new Claim(ClaimTypes.Name, device.Serial)
         }, Options.AuthenticationType);
         return AuthenticateResult.Success(new AuthenticationTicket(new ClaimsPrincipal(identity), Scheme.Name));
+    }
+
+    private async Task<AuthenticateResult> applicationKey(string? value)
+    {
+        var key = _keys.GetApplicationKey(value?.Trim() ?? "");
+        if (key is null || !key.Enabled)
+            return AuthenticateResult.Fail("Invalid application key");
+
+        var identity = new ClaimsIdentity(new[]
+        {
+            new Claim(ClaimTypes.NameIdentifier, key.User),
+            new Claim(ClaimTypes.Name, key.User)
+        }, NorvetraAuthenticationTypes.API);
+        ClaimsPrincipal? user;
+        try
+        {
+            user = await _authentication.MapAuthenticatedUser(new ClaimsPrincipal(identity));
+        }
+        catch (System.Security.SecurityException e)
+        {
+            return AuthenticateResult.Fail(e);
+        }
+        return user is null ? AuthenticateResult.Fail("Invalid application key") : AuthenticateResult.Success(new AuthenticationTicket(user, Scheme.Name));
     }
 }

@@ -31,6 +31,7 @@ public class FormsModule : Module
     private const string SessionsPath = "~/App_Data/_internal/forms/sessions";
     private const string OutputLogsPath = "~/App_Data/_internal/forms/outputs";
     private const string SubmissionsPath = "~/App_Data/_internal/forms/submissions";
+    private const string TemplatesPath = "~/App_Data/_internal/forms/templates";
 
     public IConfiguration Configuration { get; }
 
@@ -76,7 +77,7 @@ public class FormsModule : Module
             .Named<IRepository<IDomainEvent>>("forms").InstancePerLifetimeScope();
 
         // What the forms handlers take: the stored forms (053) in the folder the approved-form cleaner job clears
-        // (App_Data/_internal/forms/stored), the form sessions, submissions and output logs beside them, the templates, tokens and
+        // (App_Data/_internal/forms/stored), the form sessions, submissions and output logs beside them, the templates (051's, and 053's template folders), tokens and
         // notifier (051).
         builder.Register(context => new PriraTor.WebApps.Forms.Forms.FilesystemFormStorageRepository(context.Resolve<System.IO.Abstractions.IFileSystem>(),
                 context.Resolve<IPathResolverHelper>().Resolve(StoredFormsPath)))
@@ -95,6 +96,10 @@ public class FormsModule : Module
                 context.Resolve<PriraTor.WebApps.Administration.Pages.IPageLocator>(), context.Resolve<System.IO.Abstractions.IFileSystem>()))
             .As<PriraTor.WebApps.Forms.Submissions.ISubmissionService>().InstancePerDependency();
         builder.RegisterType<PriraTor.WebApps.Forms.Templates.FormTemplateService>().As<PriraTor.WebApps.Forms.Templates.IFormTemplateService>().InstancePerDependency();
+        builder.Register(context => new PriraTor.WebApps.Forms.Templates.FilesystemTemplateService(context.Resolve<IPathResolverHelper>().Resolve(TemplatesPath),
+                context.Resolve<System.IO.Abstractions.IFileSystem>(), context.Resolve<PriraTor.WebApps.Administration.Pages.IPageLocator<PriraTor.WebApps.Administration.Pages.Forms.IFormsPage>>(),
+                new PriraTor.WebApps.Forms.Templates.XmlTemplateReader()))
+            .As<PriraTor.WebApps.Forms.Templates.ITemplateService>().InstancePerDependency();
         builder.RegisterType<TokenGenerator>().AsSelf().InstancePerDependency();
         builder.RegisterType<PriraTor.WebApps.Forms.Infrastructure.FormsNotifier>().As<PriraTor.WebApps.Forms.Notifier.IFormsNotifier>().InstancePerDependency();
 

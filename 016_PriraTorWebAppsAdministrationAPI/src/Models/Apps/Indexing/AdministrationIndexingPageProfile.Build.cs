@@ -10,9 +10,10 @@ namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing;
 /// <summary>
 /// Maps the grouped IndexingPage to and from the flat stored RIAPage. Same-named members (Id, Name,
 /// Description, MenuItemHidden, ColumnCount) map by name; the Import group maps onto the page's
-/// import, upload and capture columns. Fields and permissions are carried by their own strategies.
-/// Pre-processing stages, custom actions and import sources are not mapped here yet: their model and
-/// stored classes differ per processor/stage/source type.
+/// import, upload and capture columns. Fields and permissions are carried by their own strategies;
+/// custom actions by the .Actions part. Pre-processing stages and import sources are not mapped:
+/// their model and stored classes differ in shape per processor/source type, so an update keeps the
+/// stored ones and a read shows none.
 /// </summary>
 internal partial class AdministrationIndexingPageProfile
 {
@@ -38,7 +39,8 @@ internal partial class AdministrationIndexingPageProfile
             .ForMember(page => page.AllowUploads, cfg => cfg.MapFrom(model => model.Import.AllowUploads))
             .ForMember(page => page.FileTypeWhitelist, cfg => cfg.MapFrom(model => model.Import.FileTypeWhitelist))
             .ForMember(page => page.UploadUsers, cfg => cfg.MapFrom(model => model.Import.UploadUsers.Select(toStored).ToList()))
-            .ForMember(page => page.CaptureFields, cfg => cfg.MapFrom(model => model.Import.Capture.Fields));
+            .ForMember(page => page.CaptureFields, cfg => cfg.MapFrom(model => model.Import.Capture.Fields))
+            .AfterMap((model, page) => page.Actions = toStoredActions(model.Actions, page.Actions));
 
         CreateMap<RIAPage, IndexingPage>(MemberList.None)
             .ForMember(model => model.Fields, cfg => cfg.MapFrom(page => FieldMapper.Map<Field[]>(page.Fields)))
@@ -55,7 +57,8 @@ internal partial class AdministrationIndexingPageProfile
                 FileTypeWhitelist = page.FileTypeWhitelist ?? Array.Empty<string>(),
                 UploadUsers = (page.UploadUsers ?? new List<Infrastructure.Models.Shared.Permission>()).Select(toModel).ToArray(),
                 Capture = new Capture { Fields = page.CaptureFields ?? Array.Empty<string>() }
-            }));
+            }))
+            .AfterMap((page, model) => model.Actions = toModelActions(page.Actions));
     }
 
     private static Infrastructure.Models.Shared.Permission toStored(Permission model) => new()
