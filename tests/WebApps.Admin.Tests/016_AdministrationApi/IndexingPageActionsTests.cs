@@ -10,6 +10,9 @@ using PriraTor.WebApps.Administration.API.Controllers.Apps;
 using PriraTor.WebApps.Administration.API.Models.Apps.Indexing;
 using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.CustomActions;
 using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.CustomActions.Stages;
+using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.Imports;
+using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.Imports.Cleanups;
+using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.Processors;
 using PriraTor.WebApps.Administration.API.Models.Shared.Fields;
 using PriraTor.WebApps.Administration.API.Models.Shared.Permissions.Models;
 using PriraTor.WebApps.Administration.Infrastructure;
@@ -23,13 +26,15 @@ using PriraTor.WebApps.Indexing.Services;
 using PriraTor.WebApps.IndexingPermissions;
 using PriraTor.WebApps.License;
 using StoredStages = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages;
+using StoredImports = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.Imports;
+using StoredProcessors = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.PreProcessing.Stages;
 
 namespace WebApps.Admin.Tests.AdministrationApi;
 
 /// <summary>
 /// An indexing page created through the indexing apps controller (AdministrationAppsIndexingController) with a
-/// custom action is stored with that action and its stage, and read back with them, over a settings file made
-/// for the test. No licence is installed: the licence service answers that the module is over its limit.
+/// custom action, a pre-processing stage and a folder import is stored with them (the action's stage, the stage's
+/// processor, the import's cleanup) and read back with them, over a settings file made for the test. No licence is installed: the licence service answers that the module is over its limit.
 /// </summary>
 public sealed class IndexingPageActionsTests : IDisposable
 {
@@ -41,7 +46,7 @@ public sealed class IndexingPageActionsTests : IDisposable
         new(Path.Combine(_root, "settings.xml"), Path.Combine(_root, "settings.bak"), new FileSystem(), null);
 
     [Fact]
-    public async Task An_indexing_page_created_with_a_route_action_is_stored_and_read_back_with_it()
+    public async Task An_indexing_page_created_with_an_action_a_stage_and_an_import_is_stored_and_read_back_with_them()
     {
         var settings = newSettings();
         var admins = new AdminPermissionService(settings);
@@ -79,6 +84,18 @@ public sealed class IndexingPageActionsTests : IDisposable
                     Id = actionId, Name = "Send to review", Alias = "review",
                     Stages = [new IndexingCustomActionRouteStage { Name = "Route", Comments = "to review", CreateQueue = true }]
                 }
+            ],
+            PreProcessing = new Pipeline
+            {
+                Stages = [new PipelineStage { Name = "Convert", ShortName = "conv", Processor = new ConverterProcessor { Recursive = true, ConvertWord = false } }]
+            },
+            Imports =
+            [
+                new IndexingFileSystemImportModel
+                {
+                    Name = "Inbox", Enabled = true, ImportDirectory = "/data/inbox", Depth = FileSystemDepthModel.Root,
+                    FileExtensions = [".pdf"], Cleanup = new IndexingMoveCleanupModel { MoveDestination = "/data/done" }
+                }
             ]
         }, default);
 
@@ -88,12 +105,23 @@ public sealed class IndexingPageActionsTests : IDisposable
         var route = Assert.IsType<IndexingCustomActionRouteStage>(Assert.Single(action.Stages!));
         Assert.Equal(("Route", "to review", true), (route.Name, route.Comments, route.CreateQueue));
         Assert.Equal(["invoices"], queues.Pages);
+        var stage = Assert.Single(page.PreProcessing.Stages);
+        var converter = Assert.IsType<ConverterProcessor>(stage.Processor);
+        Assert.Equal(("Convert", "conv", true, false), (stage.Name, stage.ShortName, converter.Recursive, converter.ConvertWord));
+        var import = Assert.IsType<IndexingFileSystemImportModel>(Assert.Single(page.Imports));
+        Assert.NotEqual(Guid.Empty, import.Id);
+        Assert.Equal(("Inbox", "/data/inbox", FileSystemDepthModel.Root, ".pdf"), (import.Name, import.ImportDirectory, import.Depth, Assert.Single(import.FileExtensions)));
+        Assert.Equal("/data/done", Assert.IsType<IndexingMoveCleanupModel>(import.Cleanup).MoveDestination);
 
         var stored = Assert.IsType<RIAPage>(newSettings().Cached.AppPages.Single(p => p.Id == "invoices"));
         var storedRoute = Assert.IsType<StoredStages.RouteActionStage>(Assert.Single(Assert.Single(stored.Actions).Stages));
         Assert.Equal("to review", storedRoute.Comments);
-        Assert.Empty(stored.Imports);
-        Assert.Empty(stored.PreProcessing.Stages);
+        var storedStage = Assert.Single(stored.PreProcessing.Stages);
+        Assert.Equal((stage.Id, "Convert"), (storedStage.Id, storedStage.Name));
+        Assert.False(Assert.IsType<StoredProcessors.ConverterPreProcessingStage>(storedStage.Processor).ConvertWord);
+        var storedImport = Assert.IsType<StoredImports.FileSystemImportConfiguration>(Assert.Single(stored.Imports));
+        Assert.Equal((import.Id, "/data/inbox", StoredImports.FileSystemDepthModeConfig.Root), (storedImport.Id, storedImport.ImportDirectory, storedImport.Depth));
+        Assert.Equal("/data/done", Assert.IsType<StoredImports.Cleanups.MoveCleanupConfiguration>(storedImport.Cleanup).MoveDestination);
     }
 
     private sealed class RecordingQueueCreator : IQueueCreator

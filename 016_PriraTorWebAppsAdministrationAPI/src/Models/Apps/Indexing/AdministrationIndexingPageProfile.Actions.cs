@@ -5,16 +5,24 @@ using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.CustomActions;
 using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.CustomActions.Stages;
 using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.CustomActions.Visibility;
 using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.CustomActions.Visibility.Rules;
+using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.Imports;
+using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.Imports.Cleanups;
+using PriraTor.WebApps.Administration.API.Models.Apps.Indexing.Processors;
 using Stored = PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
 using StoredActions = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
 using StoredStages = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages;
 using StoredRules = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Visibility.Rules;
+using StoredPre = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.PreProcessing;
+using StoredProcessors = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.PreProcessing.Stages;
+using StoredImports = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.Imports;
+using StoredCleanups = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.Imports.Cleanups;
 
 namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing;
 
 /// <summary>
-/// Custom actions of an indexing page between the API model (IndexingCustomAction, JSON with
-/// discriminators) and the stored CustomAction (XML). Each stage, frontend and visibility rule is
+/// Custom actions, pre-processing stages and import sources of an indexing page between the API
+/// model (JSON with discriminators) and the stored classes (XML). For custom actions
+/// (IndexingCustomAction to CustomAction) each stage, frontend and visibility rule is
 /// paired with its stored class below and copied by its same-named members. An item whose type has
 /// no stored counterpart, or whose members do not convert, keeps the stored item of the same id;
 /// stored items the model cannot show are kept in place on update. The per-action permission lists
@@ -137,6 +145,130 @@ internal partial class AdministrationIndexingPageProfile
         }).ToArray();
     }
 
+    private static readonly (Type Model, Type Stored)[] ProcessorPairs =
+    [
+        (typeof(PriraTorProcessor), typeof(StoredProcessors.PriraTorServerPreProcessingStage)),
+        (typeof(ConverterProcessor), typeof(StoredProcessors.ConverterPreProcessingStage)),
+        (typeof(OCRProcessor), typeof(StoredProcessors.OCRPreProcessingStage)),
+        (typeof(UpdataMetadataProcessor), typeof(StoredProcessors.UpdateMetadataPreProcessorStage)),
+        (typeof(ModifyPdfDocumentProcessor), typeof(StoredProcessors.ModifyPdfDocumentPreProcessorStage)),
+        (typeof(PdfComplianceProcessor), typeof(StoredProcessors.PdfCompatibilityProcessingStage)),
+        (typeof(AzureFormsRecognizerProcessor), typeof(StoredProcessors.AzureFormsRecognizerPreProcessingStage)),
+        (typeof(MapMetadataProcessor), typeof(StoredProcessors.MapMetadataPreProcessorStage)),
+        (typeof(IncrementCounterProcessor), typeof(StoredProcessors.IncrementCounterPreProcessorStage)),
+        (typeof(RenameItemProcessor), typeof(StoredProcessors.RenameItemPreProcessorStage)),
+        (typeof(SplitProcessor), typeof(StoredProcessors.SplitPreProcessorStage)),
+        (typeof(BarcodeRecognizerProcessor), typeof(StoredProcessors.BarcodeRecognizerPreProcessingStage)),
+        (typeof(AutoProcessProcessor), typeof(StoredProcessors.AutoProcessPreProcessorStage)),
+        (typeof(QueryProcessor), typeof(StoredProcessors.SqlQueryPreProcessorStage)),
+        (typeof(SqlQueryProcessor), typeof(StoredProcessors.SqlQueryPreProcessorStage)),
+        (typeof(PageCountProcessor), typeof(StoredProcessors.PageCountPreProcessorStage)),
+        (typeof(ClassificationProcessor), typeof(StoredProcessors.ClassificationPreProcessorStage)),
+        (typeof(ConditionProcessor), typeof(StoredProcessors.ConditionPreProcessorStage)),
+        (typeof(ConditionEndProcessor), typeof(StoredProcessors.ConditionEndPreProcessorStage)),
+        (typeof(AzureOpenAIProcessor), typeof(StoredProcessors.AzureOpenAIPreProcessorStage)),
+        (typeof(MovePageProcessor), typeof(StoredProcessors.MovePagePreProcessorStage)),
+        (typeof(DuplicateItemProcessor), typeof(StoredProcessors.DuplicateItemPreProcessorStage)),
+        (typeof(EmailContentExtractorProcessor), typeof(StoredProcessors.EmailContentExtractorPreProcessingStage)),
+        (typeof(DownloadLinkProcessor), typeof(StoredProcessors.DownloadLinkPreProcessorStage)),
+        (typeof(MergeAttachmentsProcessor), typeof(StoredProcessors.MergeAttachmentsPreProcessorStage)),
+        (typeof(AddNoteProcessor), typeof(StoredProcessors.AddNotePreProcessorStage)),
+        (typeof(PopulateDefaultProcessor), typeof(StoredProcessors.PopulateDefaultPreProcessorStage)),
+        (typeof(IdentifyInfoProcessor), typeof(StoredProcessors.IdentifyInfoProcessingStage)),
+        (typeof(DeletePageProcessor), typeof(StoredProcessors.DeletePagePreProcessorStage)),
+    ];
+
+    private static readonly (Type Model, Type Stored)[] ImportPairs =
+    [
+        (typeof(IndexingFileSystemImportModel), typeof(StoredImports.FileSystemImportConfiguration)),
+        (typeof(IndexingAzureBlobImportModel), typeof(StoredImports.AzureBlobImportConfiguration)),
+        (typeof(IndexingMicrosoftEmailImportModel), typeof(StoredImports.MicrosoftEmailImportConfiguration)),
+    ];
+
+    private static readonly (Type Model, Type Stored)[] CleanupPairs =
+    [
+        (typeof(IndexingDeleteCleanupModel), typeof(StoredCleanups.DeleteCleanupConfiguration)),
+        (typeof(IndexingMoveCleanupModel), typeof(StoredCleanups.MoveCleanupConfiguration)),
+        (typeof(IndexingMoveEmailCleanupModel), typeof(StoredCleanups.MoveEmailCleanupConfiguration)),
+    ];
+
+    /// <summary>
+    /// Pre-processing stages: the stage's same-named members (Id, Name, Description, ShortName, Enabled)
+    /// are copied, its processor goes by ProcessorPairs; Cascade and SkipOnFailure, which the model
+    /// does not show, stay as stored. A stage whose processor does not convert keeps the stored stage.
+    /// </summary>
+    private static List<StoredPre.PreProcessingStage> toStoredPreProcessing(Pipeline? model, StoredPre.PreProcessing? existing)
+    {
+        var previous = existing?.Stages?.ToArray();
+        return toStored(model?.Stages, previous, s => s.Id, s => s.Id, stage =>
+        {
+            var processor = pairOf<StoredPre.StageProcessor>(stage.Processor, ProcessorPairs);
+            if (processor == null || convert(stage, [typeof(StoredPre.PreProcessingStage)], typeof(StoredPre.PreProcessingStage), null,
+                    nameof(PipelineStage.Processor)) is not StoredPre.PreProcessingStage stored)
+            {
+                return null;
+            }
+            var old = previous?.FirstOrDefault(s => s.Id == stored.Id);
+            stored.Cascade = old?.Cascade ?? stored.Cascade;
+            stored.SkipOnFailure = old?.SkipOnFailure ?? stored.SkipOnFailure;
+            stored.Processor = processor;
+            return stored;
+        }, stored => toModelStage(stored) != null).ToList();
+    }
+
+    private static Pipeline toModelPreProcessing(StoredPre.PreProcessing? stored) => new()
+    {
+        Stages = toModel<StoredPre.PreProcessingStage, PipelineStage>(stored?.Stages, toModelStage)
+    };
+
+    private static PipelineStage? toModelStage(StoredPre.PreProcessingStage stored)
+    {
+        var processor = pairOf<StageProcessor>(stored.Processor, ProcessorPairs);
+        if (processor == null || convert(stored, [typeof(PipelineStage)], typeof(PipelineStage), null,
+                nameof(StoredPre.PreProcessingStage.Processor)) is not PipelineStage model)
+        {
+            return null;
+        }
+        model.Processor = processor;
+        return model;
+    }
+
+    /// <summary>
+    /// Import sources by ImportPairs, their cleanup by CleanupPairs. A source whose type or cleanup does
+    /// not convert keeps the stored source of the same id; a new source (empty id) gets a fresh one.
+    /// </summary>
+    private static StoredImports.ImportConfiguration[] toStoredImports(IndexingImportModel[]? models, StoredImports.ImportConfiguration[]? existing)
+    {
+        return toStored(models, existing, i => i.Id, i => i.Id, model =>
+        {
+            var stored = pairOf<StoredImports.ImportConfiguration>(model, ImportPairs, nameof(IndexingImportModel.Cleanup));
+            if (stored == null)
+            {
+                return null;
+            }
+            if (stored.Id == Guid.Empty)
+            {
+                stored.Id = Guid.NewGuid();
+            }
+            stored.Cleanup = pairOf<StoredCleanups.CleanupConfiguration>(model.Cleanup, CleanupPairs);
+            return model.Cleanup != null && stored.Cleanup == null ? null : stored;
+        }, stored => toModelImport(stored) != null);
+    }
+
+    private static IndexingImportModel[] toModelImports(StoredImports.ImportConfiguration[]? stored) =>
+        toModel<StoredImports.ImportConfiguration, IndexingImportModel>(stored, toModelImport);
+
+    private static IndexingImportModel? toModelImport(StoredImports.ImportConfiguration stored)
+    {
+        var model = pairOf<IndexingImportModel>(stored, ImportPairs, nameof(StoredImports.ImportConfiguration.Cleanup));
+        if (model == null)
+        {
+            return null;
+        }
+        model.Cleanup = pairOf<IndexingCleanupModel>(stored.Cleanup, CleanupPairs)!;
+        return stored.Cleanup != null && model.Cleanup == null ? null : model;
+    }
+
     /// <summary>
     /// Model items in their order, each converted to its paired stored class, or (no pair, or a
     /// member that does not convert) the stored item of the same id; stored items the model cannot
@@ -145,20 +277,23 @@ internal partial class AdministrationIndexingPageProfile
     private static TStored[] toStored<TModel, TStored>(TModel[]? models, TStored[]? existing, (Type Model, Type Stored)[] pairs,
         Func<TModel, Guid?> modelId, Func<TStored, Guid> storedId)
         where TModel : class where TStored : class
+        => toStored(models, existing, modelId, storedId, model => pairOf<TStored>(model, pairs), stored => pairOf<TModel>(stored, pairs) != null);
+
+    private static TStored[] toStored<TModel, TStored>(TModel[]? models, TStored[]? existing, Func<TModel, Guid?> modelId,
+        Func<TStored, Guid> storedId, Func<TModel, TStored?> convertItem, Func<TStored, bool> shown)
+        where TModel : class where TStored : class
     {
         var result = new List<TStored>();
         foreach (var model in models ?? [])
         {
-            var stored = convert(model, pairs.Where(p => p.Model == model.GetType()).Select(p => p.Stored), typeof(TStored), null) as TStored
-                         ?? existing?.FirstOrDefault(s => modelId(model) == storedId(s));
+            var stored = convertItem(model) ?? existing?.FirstOrDefault(s => modelId(model) == storedId(s));
             if (stored != null)
             {
                 result.Add(stored);
             }
         }
 
-        var kept = (existing ?? []).Select((stored, index) => (stored, index))
-            .Where(s => toModel<TStored, TModel>([s.stored], pairs).Length == 0);
+        var kept = (existing ?? []).Select((stored, index) => (stored, index)).Where(s => !shown(s.stored));
         foreach (var (stored, index) in kept)
         {
             result.Insert(Math.Min(index, result.Count), stored);
@@ -168,14 +303,30 @@ internal partial class AdministrationIndexingPageProfile
 
     private static TModel[] toModel<TStored, TModel>(IEnumerable<TStored>? items, (Type Model, Type Stored)[] pairs)
         where TModel : class
+        => toModel(items, item => pairOf<TModel>(item, pairs));
+
+    private static TModel[] toModel<TStored, TModel>(IEnumerable<TStored>? items, Func<TStored, TModel?> convertItem)
+        where TModel : class
+        => (items ?? []).Select(convertItem).Where(model => model != null).ToArray()!;
+
+    /// <summary>
+    /// A model item converted to its paired stored class, or a stored item to its (first) paired
+    /// model class; null where the type has no pair or a member does not convert. The nested member
+    /// (an item of another paired family) is left out for the caller to convert.
+    /// </summary>
+    private static T? pairOf<T>(object? item, (Type Model, Type Stored)[] pairs, string? nested = null) where T : class
     {
-        return (items ?? []).Select(item => convert(item!, pairs.Where(p => p.Stored == item.GetType()).Select(p => p.Model).Take(1), typeof(TModel),
-                discriminatorOf(pairs, item.GetType())) as TModel)
-            .Where(model => model != null)
-            .ToArray()!;
+        if (item == null)
+        {
+            return null;
+        }
+        var type = item.GetType();
+        return pairs.Any(p => p.Model == type)
+            ? convert(item, pairs.Where(p => p.Model == type).Select(p => p.Stored), typeof(T), null, nested) as T
+            : convert(item, pairs.Where(p => p.Stored == type).Select(p => p.Model).Take(1), typeof(T), discriminatorOf(pairs, type), nested) as T;
     }
 
-    private static object? convert(object item, IEnumerable<Type> targets, Type baseType, string? discriminator)
+    private static object? convert(object item, IEnumerable<Type> targets, Type baseType, string? discriminator, string? nested = null)
     {
         var target = targets.FirstOrDefault(baseType.IsAssignableFrom);
         if (target == null)
@@ -185,15 +336,19 @@ internal partial class AdministrationIndexingPageProfile
 
         // Enum values go by name first; where a name (e.g. an alias) has no member of that name on the
         // other side, by number.
-        return convert(item, target, baseType, discriminator, ActionSerializer)
-               ?? convert(item, target, baseType, discriminator, NumericSerializer);
+        return convert(item, target, baseType, discriminator, nested, ActionSerializer)
+               ?? convert(item, target, baseType, discriminator, nested, NumericSerializer);
     }
 
-    private static object? convert(object item, Type target, Type baseType, string? discriminator, JsonSerializer serializer)
+    private static object? convert(object item, Type target, Type baseType, string? discriminator, string? nested, JsonSerializer serializer)
     {
         try
         {
             var json = JObject.FromObject(item, serializer);
+            if (nested != null)
+            {
+                json.Remove(nested);
+            }
             if (discriminator != null)
             {
                 json["discriminator"] = discriminator;

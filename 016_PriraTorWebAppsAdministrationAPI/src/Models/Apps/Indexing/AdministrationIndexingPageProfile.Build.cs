@@ -4,6 +4,7 @@ using PriraTor.WebApps.Administration.API.Models.Shared.Fields.Converters;
 using PriraTor.WebApps.Administration.API.Models.Shared.Fields.Models;
 using PriraTor.WebApps.Administration.API.Models.Shared.Permissions.Models;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PreProcessing = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.PreProcessing.PreProcessing;
 
 namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing;
 
@@ -11,9 +12,8 @@ namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing;
 /// Maps the grouped IndexingPage to and from the flat stored RIAPage. Same-named members (Id, Name,
 /// Description, MenuItemHidden, ColumnCount) map by name; the Import group maps onto the page's
 /// import, upload and capture columns. Fields and permissions are carried by their own strategies;
-/// custom actions by the .Actions part. Pre-processing stages and import sources are not mapped:
-/// their model and stored classes differ in shape per processor/source type, so an update keeps the
-/// stored ones and a read shows none.
+/// custom actions, pre-processing stages and import sources by the .Actions part (each model type
+/// paired with its stored class).
 /// </summary>
 internal partial class AdministrationIndexingPageProfile
 {
@@ -40,7 +40,12 @@ internal partial class AdministrationIndexingPageProfile
             .ForMember(page => page.FileTypeWhitelist, cfg => cfg.MapFrom(model => model.Import.FileTypeWhitelist))
             .ForMember(page => page.UploadUsers, cfg => cfg.MapFrom(model => model.Import.UploadUsers.Select(toStored).ToList()))
             .ForMember(page => page.CaptureFields, cfg => cfg.MapFrom(model => model.Import.Capture.Fields))
-            .AfterMap((model, page) => page.Actions = toStoredActions(model.Actions, page.Actions));
+            .AfterMap((model, page) =>
+            {
+                page.Actions = toStoredActions(model.Actions, page.Actions);
+                page.PreProcessing = new PreProcessing { Stages = toStoredPreProcessing(model.PreProcessing, page.PreProcessing) };
+                page.Imports = toStoredImports(model.Imports, page.Imports);
+            });
 
         CreateMap<RIAPage, IndexingPage>(MemberList.None)
             .ForMember(model => model.Fields, cfg => cfg.MapFrom(page => FieldMapper.Map<Field[]>(page.Fields)))
@@ -58,7 +63,12 @@ internal partial class AdministrationIndexingPageProfile
                 UploadUsers = (page.UploadUsers ?? new List<Infrastructure.Models.Shared.Permission>()).Select(toModel).ToArray(),
                 Capture = new Capture { Fields = page.CaptureFields ?? Array.Empty<string>() }
             }))
-            .AfterMap((page, model) => model.Actions = toModelActions(page.Actions));
+            .AfterMap((page, model) =>
+            {
+                model.Actions = toModelActions(page.Actions);
+                model.PreProcessing = toModelPreProcessing(page.PreProcessing);
+                model.Imports = toModelImports(page.Imports);
+            });
     }
 
     private static Infrastructure.Models.Shared.Permission toStored(Permission model) => new()
