@@ -878,6 +878,15 @@ public static class DocumentImportManager
         return document_separator is DocumentSeparators.Exception or DocumentSeparators.FixedExceptionSeparator;
     }
 
+    // Written for the build: the desktop's scan path calls this on the freshly harvested pages before
+    // ProcessAcquiredPages, and nothing shipped shows what it applied (no other caller, copy or
+    // neighbour names it). The factories the pages go through (enhancement, OCR rotation, barcode,
+    // redaction filter, progress) are taken from ProcessAcquiredPagesOptions by ProcessAcquiredPages,
+    // so the pages are handed on unchanged here.
+    public static void ApplyProcessingFactories(List<DocumentPage> pages)
+    {
+    }
+
     /// <summary>
     /// The documents in the batch are replaced by a regrouping of the given mappings, in the given
     /// order.
