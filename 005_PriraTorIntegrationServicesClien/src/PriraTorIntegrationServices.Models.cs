@@ -75,6 +75,9 @@ namespace PriraTor.IntegrationServices.Client
     public enum UploadTaskStatus
     {
         Success = 0,
+        // The forms integration output's (051) names for Error and Success. Where an alias stands decides the name
+        // Newtonsoft writes for a value: these two places keep the written names ("FilesImported", "Error") as they were.
+        Failed = Error,
         Error = 1,
         Cancelled = 2,
         // The task's document has reached the routing server and waits in a route's import, post-process or
@@ -85,6 +88,7 @@ namespace PriraTor.IntegrationServices.Client
         Created = 6,
         // The name the web app's connector upload (038) gives a finished upload.
         FilesImported = Success,
+        Succeeded = Success,
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 // Written for the build: one artefact blob of a stored file (FileStorageArtefacts hands these out). The
-// record keeps its name and the full path of its blob; the other artefact details live with the instance.
+// record keeps its name, the full path of its blob, and the type and tool it was made with; its
+// description lives with the instance.
 using System.IO.Abstractions;
 using PriraTor.WebApps.Bundle;
 using PriraTor.WebApps.FileManagement.Infrastructure.EF.Dto;
@@ -69,17 +70,19 @@ internal class StoredFileArtefact : IArtefact
             ? Instant.FromDateTimeUtc(_artefact.Blob.CreationTimeUtc)
             : default;
 
-        private string _type;
-
-        // A type set by the tool that made the artefact (a thumbnail, a preview) is kept like
-        // Tool; otherwise the artefact's extension stands for its type.
+        // A type set by the tool that made the artefact (a thumbnail, a preview) is kept with the
+        // record like Tool; otherwise the artefact's extension stands for its type.
         public string Type
         {
-            get => _type ?? Path.GetExtension(_artefact._dto.Name);
-            set => _type = value;
+            get => _artefact._dto.Type ?? Path.GetExtension(_artefact._dto.Name);
+            set => _artefact._dto.Type = value;
         }
 
-        public string Tool { get; set; }
+        public string Tool
+        {
+            get => _artefact._dto.Tool;
+            set => _artefact._dto.Tool = value;
+        }
 
         public long Length => _artefact.Blob.Exists ? _artefact.Blob.Length : 0;
     }

@@ -37,4 +37,10 @@ public static class QueueExtensions
             _ => "unknown"
         };
     }
+
+    /// <summary>
+    /// Written for the build: the type of the queue, given its queue type (the indexing API's search, 024, names it
+    /// from the queue); as <see cref="ResolveType(IQueueType)"/>.
+    /// </summary>
+    public static string ResolveType(this QueueDto queue, IQueueType type) => type.ResolveType();
 }

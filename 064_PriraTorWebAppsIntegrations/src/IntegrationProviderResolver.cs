@@ -21,7 +21,7 @@ public class IntegrationProviderResolver
     /// Creates the provider of the instance with the first factory that can create it.
     /// </summary>
     /// <exception cref="IntegrationNotFoundException">No factory knows the instance.</exception>
-    public Task<IIntegrationProvider> ForInstance(Guid instanceId, CancellationToken cancellationToken)
+    public Task<IIntegrationProvider> ForInstance(Guid instanceId, CancellationToken cancellationToken = default)
     {
         var factory = _factories.FirstOrDefault(f => f.CanCreate(instanceId));
         if (factory == null)

@@ -1,5 +1,6 @@
 // Written for the build: the session helpers that the integration callers (016's integration handlers, 024, 056,
 // 089) use to build an integration's options (not shipped).
+using Microsoft.Extensions.Logging;
 using PriraTor.WebApps.Integrations.Authentication;
 using PriraTor.WebApps.Session;
 
@@ -22,6 +23,23 @@ public static class ClientAuthorisationFactory
 
         return new ClientAuthorisation();
     }
+
+    /// <summary>
+    /// As above, logging when the default is used (the forms integration output (051) runs with or without a
+    /// user's session).
+    /// </summary>
+    public static ClientAuthorisation FromSessionOrDefault(ISession? session, Guid integrationId, ILogger logger)
+    {
+        if (session != null && session.TryGetIntegration(integrationId, out var integration) &&
+            integration.ClientAuthorisation is ClientAuthorisation authorisation)
+            return authorisation;
+
+        logger.LogDebug("No session authorisation for integration {integrationId}; using the default", integrationId);
+        return new ClientAuthorisation();
+    }
+
+    /// <summary>The default authorisation (no interactive authorisation), for callers without a session.</summary>
+    public static ClientAuthorisation CreateDefault() => new ClientAuthorisation();
 }
 
 /// <summary>

@@ -1,8 +1,10 @@
 // Stand-in for Aspose.Cells (paid, not served for use here), with only the members Core's Excel import
-// renderer and the web app's report export (080) call. Licences are refused, as for the other Aspose
-// stand-ins. A workbook is opened and checked for real through DocumentFormat.OpenXml (.xlsx family); a new
-// workbook filled from a DataTable is written as .xlsx through it too; rendering sheets to PDF is the real
-// library's layout engine, which is not rebuilt: Save says so.
+// renderer, the web app's report export (080) and its file conversion runners (056) call. Licences are
+// refused, as for the other Aspose stand-ins. A workbook is opened and its sheets' cell text read through
+// DocumentFormat.OpenXml (.xlsx family), or read from comma-separated text (CSV); a new workbook filled from
+// a DataTable is written as .xlsx through it too. Saving as PDF writes each sheet's cells as a plain table
+// (text only, no cell formats, one page width per sheet) laid out by MigraDocCore; the older binary .xls
+// format is read by the real engine only, and such a workbook is not rendered: Save says so.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -65,7 +67,7 @@ namespace Aspose.Cells
             return table.Rows.Count;
         }
 
-        private void Set(int row, int column, string value)
+        internal void Set(int row, int column, string value)
         {
             if (!Rows.TryGetValue(row, out var cells))
             {
@@ -80,6 +82,23 @@ namespace Aspose.Cells
         public string Name { get; internal set; }
 
         public Cells Cells { get; } = new Cells();
+
+        /// <summary>Column widths in characters, by column index, for columns fitted to their text.</summary>
+        internal Dictionary<int, double> ColumnWidths { get; } = new Dictionary<int, double>();
+
+        /// <summary>Widens or narrows each column to its longest cell text.</summary>
+        public void AutoFitColumns()
+        {
+            ColumnWidths.Clear();
+            foreach (var cells in Cells.Rows.Values)
+            {
+                foreach (var (column, text) in cells)
+                {
+                    double width = (text ?? string.Empty).Split('\n').Max(line => line.Length);
+                    ColumnWidths[column] = Math.Max(ColumnWidths.TryGetValue(column, out var w) ? w : 0, width);
+                }
+            }
+        }
     }
 
     public class WorksheetCollection : List<Worksheet>
@@ -88,8 +107,11 @@ namespace Aspose.Cells
 
     public class Workbook : IDisposable
     {
-        // Set for a workbook opened from a file or stream, whose sheets this stand-in doesn't read.
+        // Set for a workbook opened from a file or stream.
         private readonly bool _opened;
+
+        // Set for an opened workbook of the older binary format, whose sheets this stand-in doesn't read.
+        private bool _unread;
 
         public WorksheetCollection Worksheets { get; } = new WorksheetCollection();
 
@@ -102,13 +124,13 @@ namespace Aspose.Cells
         {
             _opened = true;
             using var stream = File.OpenRead(fileName);
-            Check(stream, fileName);
+            Read(stream, fileName);
         }
 
         public Workbook(Stream stream)
         {
             _opened = true;
-            Check(stream, "the stream");
+            Read(stream, "the stream");
             stream.Position = 0;
         }
 
@@ -116,15 +138,91 @@ namespace Aspose.Cells
         {
         }
 
-        private static void Check(Stream stream, string fileName)
+        private void Read(Stream stream, string fileName)
         {
-            // Older binary and text formats are read by the real engine only; the Open XML family is checked here.
-            if (stream.Length > 4 && stream.ReadByte() == 0x50 && stream.ReadByte() == 0x4B)
+            var header = new byte[4];
+            int read = stream.Read(header, 0, header.Length);
+            stream.Position = 0;
+            if (read == 4 && header[0] == 0x50 && header[1] == 0x4B)
             {
-                stream.Position = 0;
                 using var package = SpreadsheetDocument.Open(stream, false);
-                _ = package.WorkbookPart ?? throw new InvalidDataException($"'{fileName}' holds no workbook.");
+                var workbookPart = package.WorkbookPart ?? throw new InvalidDataException($"'{fileName}' holds no workbook.");
+                ReadSheets(workbookPart);
             }
+            else if (read == 4 && header[0] == 0xD0 && header[1] == 0xCF && header[2] == 0x11 && header[3] == 0xE0)
+            {
+                // The older binary format (an OLE compound file) is read by the real engine only.
+                _unread = true;
+            }
+            else
+            {
+                ReadCsv(stream);
+            }
+        }
+
+        private void ReadSheets(WorkbookPart workbookPart)
+        {
+            var shared = workbookPart.SharedStringTablePart?.SharedStringTable?.Elements<SharedStringItem>().Select(i => i.InnerText).ToList()
+                ?? new List<string>();
+            foreach (var sheet in workbookPart.Workbook.Sheets?.Elements<Sheet>() ?? Enumerable.Empty<Sheet>())
+            {
+                var worksheet = new Worksheet { Name = sheet.Name?.Value };
+                Worksheets.Add(worksheet);
+                if (workbookPart.GetPartById(sheet.Id!) is not WorksheetPart part)
+                {
+                    continue;
+                }
+                int rowIndex = -1;
+                foreach (var row in part.Worksheet.Descendants<Row>())
+                {
+                    rowIndex = row.RowIndex != null ? (int)row.RowIndex.Value - 1 : rowIndex + 1;
+                    int columnIndex = -1;
+                    foreach (var cell in row.Elements<Cell>())
+                    {
+                        columnIndex = cell.CellReference?.Value is string reference ? ColumnIndex(reference) : columnIndex + 1;
+                        string text = cell.DataType?.Value == CellValues.SharedString && int.TryParse(cell.CellValue?.Text, out var index) && index < shared.Count
+                            ? shared[index]
+                            : cell.DataType?.Value == CellValues.InlineString ? cell.InlineString?.InnerText : cell.CellValue?.Text;
+                        if (text != null)
+                        {
+                            worksheet.Cells.Set(rowIndex, columnIndex, text);
+                        }
+                    }
+                }
+            }
+        }
+
+        private void ReadCsv(Stream stream)
+        {
+            var worksheet = new Worksheet { Name = "Sheet1" };
+            Worksheets.Add(worksheet);
+            using var parser = new Microsoft.VisualBasic.FileIO.TextFieldParser(stream, System.Text.Encoding.UTF8, true, true)
+            {
+                TextFieldType = Microsoft.VisualBasic.FileIO.FieldType.Delimited,
+                HasFieldsEnclosedInQuotes = true,
+                TrimWhiteSpace = false
+            };
+            parser.SetDelimiters(",");
+            int rowIndex = 0;
+            while (!parser.EndOfData)
+            {
+                var fields = parser.ReadFields() ?? Array.Empty<string>();
+                for (int c = 0; c < fields.Length; c++)
+                {
+                    worksheet.Cells.Set(rowIndex, c, fields[c]);
+                }
+                rowIndex++;
+            }
+        }
+
+        private static int ColumnIndex(string reference)
+        {
+            int index = 0;
+            foreach (char ch in reference.TakeWhile(char.IsLetter))
+            {
+                index = index * 26 + (char.ToUpperInvariant(ch) - 'A' + 1);
+            }
+            return index - 1;
         }
 
         public void Save(Stream stream, SaveFormat saveFormat)
@@ -134,7 +232,72 @@ namespace Aspose.Cells
                 WriteXlsx(stream);
                 return;
             }
+            if (saveFormat == SaveFormat.Pdf && !_unread)
+            {
+                WritePdf(stream);
+                return;
+            }
             throw new NotSupportedException($"Aspose.Cells: rendering a workbook as {saveFormat} is the layout engine of the real library, which is not available here.");
+        }
+
+        // A column's width in characters when it is not fitted (the spreadsheet default), and the points
+        // one character takes in the 10-point table font (wide enough for capitals), with the cell padding.
+        private const double DefaultColumnWidth = 8.43;
+        private const double PointsPerCharacter = 7;
+
+        /// <summary>
+        /// Each sheet as one section: a bordered table of its cells' text, the page as wide as the table.
+        /// </summary>
+        private void WritePdf(Stream stream)
+        {
+            var document = new MigraDocCore.DocumentObjectModel.Document();
+            document.Styles["Normal"].Font.Size = 10;
+            foreach (var worksheet in Worksheets)
+            {
+                var section = document.AddSection();
+                var rows = worksheet.Cells.Rows;
+                if (rows.Count == 0)
+                {
+                    continue;
+                }
+                int columns = rows.Values.Max(cells => cells.Keys.DefaultIfEmpty(-1).Max()) + 1;
+                var table = section.AddTable();
+                table.Borders.Width = 0.5;
+                double tableWidth = 0;
+                for (int c = 0; c < columns; c++)
+                {
+                    double characters = worksheet.ColumnWidths.TryGetValue(c, out var fitted) ? fitted : DefaultColumnWidth;
+                    double width = Math.Max(characters, 1) * PointsPerCharacter + 10;
+                    table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromPoint(width));
+                    tableWidth += width;
+                }
+                int lastRow = rows.Keys.Max();
+                for (int r = 0; r <= lastRow; r++)
+                {
+                    var row = table.AddRow();
+                    if (!rows.TryGetValue(r, out var cells))
+                    {
+                        continue;
+                    }
+                    foreach (var (column, text) in cells.Where(c => c.Value != null))
+                    {
+                        row.Cells[column].AddParagraph(text);
+                    }
+                }
+                var pageSetup = section.PageSetup;
+                pageSetup.PageFormat = MigraDocCore.DocumentObjectModel.PageFormat.A4;
+                double margin = 36;
+                pageSetup.LeftMargin = pageSetup.RightMargin = pageSetup.TopMargin = pageSetup.BottomMargin = MigraDocCore.DocumentObjectModel.Unit.FromPoint(margin);
+                pageSetup.PageWidth = MigraDocCore.DocumentObjectModel.Unit.FromPoint(Math.Max(595.3, tableWidth + 2 * margin));
+                pageSetup.PageHeight = MigraDocCore.DocumentObjectModel.Unit.FromPoint(841.9);
+            }
+            if (document.Sections.Count == 0)
+            {
+                document.AddSection();
+            }
+            var renderer = new MigraDocCore.Rendering.PdfDocumentRenderer(true) { Document = document };
+            renderer.RenderDocument();
+            renderer.PdfDocument.Save(stream, false);
         }
 
         private void WriteXlsx(Stream stream)
@@ -179,7 +342,8 @@ namespace Aspose.Cells
 
         public void Save(string fileName, PdfSaveOptions saveOptions)
         {
-            throw new NotSupportedException("Aspose.Cells: rendering a workbook to PDF is the layout engine of the real library, which is not available here.");
+            using var stream = File.Create(fileName);
+            Save(stream, SaveFormat.Pdf);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Aspose.Email (paid, not served for use here), with only the members Core's email import
-// renderer calls. Licences are refused, as for the other Aspose stand-ins. The work is handed to MimeKit:
+// renderer and the web app's e-mail conversion runner call. Licences are refused, as for the other Aspose stand-ins. The work is handed to MimeKit:
 // a MIME message (.eml) is loaded, its attachments listed and saved decoded, and the message is written as
 // MHTML (its HTML body, or its text body as HTML, with the header block when asked, and its inline parts),
 // or as one plain HTML document (the web app's e-mail content extractor reads its tables).
@@ -86,6 +86,16 @@ namespace Aspose.Email
         }
 
         public AttachmentCollection Attachments { get; }
+
+        public MailAddressCollection To => new MailAddressCollection(_message.To.Mailboxes.Select(m => new MailAddress(m.Address, m.Name)).ToList());
+
+        /// <summary>The first sender, or null when the message names none.</summary>
+        public MailAddress From => _message.From.Mailboxes.Select(m => new MailAddress(m.Address, m.Name)).FirstOrDefault();
+
+        public string Subject => _message.Subject;
+
+        /// <summary>The sent date, as the message's Date header gives it (in UTC).</summary>
+        public DateTime Date => _message.Date.UtcDateTime;
 
         public static MailMessage Load(string fileName)
         {
@@ -202,6 +212,32 @@ namespace Aspose.Email
         }
     }
 
+    public class MailAddress
+    {
+        public MailAddress(string address, string displayName)
+        {
+            Address = address;
+            DisplayName = displayName;
+        }
+
+        public string Address { get; }
+
+        public string DisplayName { get; }
+    }
+
+    public class MailAddressCollection : IEnumerable<MailAddress>
+    {
+        private readonly IReadOnlyList<MailAddress> _addresses;
+
+        internal MailAddressCollection(IReadOnlyList<MailAddress> addresses) => _addresses = addresses;
+
+        public int Count => _addresses.Count;
+
+        public IEnumerator<MailAddress> GetEnumerator() => _addresses.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
     public class AttachmentCollection : IEnumerable<Attachment>
     {
         private readonly IReadOnlyList<Attachment> _attachments;
@@ -255,6 +291,14 @@ namespace Aspose.Email
             using var stream = File.Create(fileName);
             _part.Content?.DecodeTo(stream);
         }
+
+        /// <summary>
+        /// Writes the decoded content to the stream.
+        /// </summary>
+        public void Save(Stream stream)
+        {
+            _part.Content?.DecodeTo(stream);
+        }
     }
 }
 
@@ -280,5 +324,14 @@ namespace Aspose.Email.Mime
         EightBit,
         QuotedPrintable,
         Base64
+    }
+}
+
+namespace Aspose.Email.Mapi
+{
+    // The web app's e-mail conversion runner names this namespace and calls none of its members
+    // (Outlook .msg files are the real library's own parser, see MailMessage.Load).
+    internal static class NamespaceHolder
+    {
     }
 }

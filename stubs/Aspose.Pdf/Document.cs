@@ -67,6 +67,14 @@ namespace Aspose.Pdf
             await _source.FlushAsync(cancellationToken);
         }
 
+        /// <summary>Writes the document to the stream.</summary>
+        public async System.Threading.Tasks.Task SaveAsync(Stream output, System.Threading.CancellationToken cancellationToken = default)
+        {
+            var bytes = ToBytes();
+            await output.WriteAsync(bytes, 0, bytes.Length, cancellationToken);
+            await output.FlushAsync(cancellationToken);
+        }
+
         /// <summary>
         /// A document converted from another format (MHTML, HTML): that conversion is the real library's rendering
         /// engine, which is not rebuilt.
@@ -237,6 +245,12 @@ namespace Aspose.Pdf
         {
             foreach (var page in this.ToList())
                 page.Accept(absorber);
+        }
+
+        /// <summary>Appends a new blank page.</summary>
+        public Page Add()
+        {
+            return new Page(_document, _document.Inner.AddPage());
         }
 
         public Page Insert(int number)

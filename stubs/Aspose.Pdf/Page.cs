@@ -20,6 +20,15 @@ namespace Aspose.Pdf
 
         internal Document Document { get; }
 
+        private PageInfo _pageInfo;
+        private Paragraphs _paragraphs;
+
+        /// <summary>The page's size and margins.</summary>
+        public PageInfo PageInfo => _pageInfo ??= new PageInfo(this);
+
+        /// <summary>What is placed on the page (see Image.cs).</summary>
+        public Paragraphs Paragraphs => _paragraphs ??= new Paragraphs(this);
+
         private PdfPage _inner;
 
         /// <summary>Follows the page when its document was saved and read back.</summary>
@@ -117,6 +126,19 @@ namespace Aspose.Pdf
             if (filter is UglyToad.PdfPig.Tokens.ArrayToken array && array.Data.Count > 0 && array.Data[array.Data.Count - 1] is UglyToad.PdfPig.Tokens.NameToken last)
                 return last.Data;
             return null;
+        }
+
+        public Annotations.AnnotationCollection Annotations => new Annotations.AnnotationCollection(this);
+
+        public void Accept(Annotations.AnnotationSelector selector)
+        {
+            selector.Visit(this);
+        }
+
+        /// <summary>Draws the stamp's text into the page's content.</summary>
+        public void AddStamp(TextStamp stamp)
+        {
+            stamp.Put(this);
         }
 
         /// <summary>The page background colour; none (null) unless one is set.</summary>

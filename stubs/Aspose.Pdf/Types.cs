@@ -16,7 +16,19 @@ namespace Aspose.Pdf
             URY = ury;
         }
 
+        /// <summary>With normalizeCoordinates set, the corners are sorted so that LL is below and left of UR.</summary>
+        public Rectangle(double llx, double lly, double urx, double ury, bool normalizeCoordinates)
+            : this(normalizeCoordinates ? Math.Min(llx, urx) : llx, normalizeCoordinates ? Math.Min(lly, ury) : lly,
+                normalizeCoordinates ? Math.Max(llx, urx) : urx, normalizeCoordinates ? Math.Max(lly, ury) : ury)
+        {
+        }
+
+        public static Rectangle Trivial => new Rectangle(0, 0, 0, 0);
+
         internal static Rectangle From(PdfRectangle r) => new Rectangle(r.X1, r.Y1, r.X2, r.Y2);
+
+        /// <summary>The four corners: lower left, upper left, upper right, lower right.</summary>
+        public Point[] ToPoints() => new[] { new Point(LLX, LLY), new Point(LLX, URY), new Point(URX, URY), new Point(URX, LLY) };
 
         public double LLX { get; }
         public double LLY { get; }
@@ -51,6 +63,20 @@ namespace Aspose.Pdf
         public static Color Transparent { get; } = new Color(0, 0, 0, 0);
 
         public static Color FromRgb(double r, double g, double b) => new Color((byte)(r * 255), (byte)(g * 255), (byte)(b * 255));
+
+        public static Color FromRgb(System.Drawing.Color color) => new Color(color.R, color.G, color.B);
+    }
+
+    public sealed class Point
+    {
+        public Point(double x, double y)
+        {
+            X = x;
+            Y = y;
+        }
+
+        public double X { get; set; }
+        public double Y { get; set; }
     }
 
     public enum HorizontalAlignment

@@ -1,8 +1,11 @@
 // Stand-in for Aspose.Words (paid, not served for use here), with only the members the callers use
-// (Core's Word and email import renderers, its PDF-to-RTF converter). Licences are refused, as for the
-// other Aspose stand-ins. A Word-processing document is loaded and its tracked changes are read and
-// rejected for real through DocumentFormat.OpenXml (the .docx family); laying out and saving a document
-// as PDF or RTF is the real library's rendering engine, which is not rebuilt: Save says so.
+// (Core's Word and email import renderers, its PDF-to-RTF converter, the web app's file conversion
+// runners). Licences are refused, as for the other Aspose stand-ins. A Word-processing document is loaded
+// and its tracked changes are read and rejected for real through DocumentFormat.OpenXml (the .docx family).
+// Saving as PDF writes the document's text as plain paragraphs and tables (no fonts, styles, pictures or
+// fields of its own), laid out by MigraDocCore: a .docx document's body (through DocumentFormat.OpenXml),
+// an MHTML or HTML document's HTML text (MimeKit, HtmlAgilityPack), plain text. Laying out the older binary
+// .doc and RTF, and saving as RTF, are the real library's rendering engine, which is not rebuilt: Save says so.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -181,13 +184,24 @@ namespace Aspose.Words
             _content = stream.ToArray();
         }
 
-        public void Save(string fileName, PdfSaveOptions saveOptions) => throw NotRendered("PDF");
+        public void Save(string fileName, PdfSaveOptions saveOptions)
+        {
+            using var stream = File.Create(fileName);
+            Save(stream, saveOptions);
+        }
 
-        public void Save(Stream stream, PdfSaveOptions saveOptions) => throw NotRendered("PDF");
+        public void Save(Stream stream, PdfSaveOptions saveOptions) => Save(stream, SaveFormat.Pdf);
 
-        public void Save(Stream stream, SaveFormat saveFormat) => throw NotRendered(saveFormat.ToString());
+        public void Save(Stream stream, SaveFormat saveFormat)
+        {
+            if (saveFormat != SaveFormat.Pdf)
+            {
+                throw NotRendered(saveFormat.ToString());
+            }
+            PdfWriter.Write(this, _content, _format, stream);
+        }
 
-        private static NotSupportedException NotRendered(string format) =>
+        internal static NotSupportedException NotRendered(string format) =>
             new NotSupportedException($"Aspose.Words: laying out and saving a document as {format} is the rendering engine of the real library, which is not available here.");
 
         private static bool IsZipPackage(byte[] content) => content.Length > 4 && content[0] == 0x50 && content[1] == 0x4B;

@@ -15,7 +15,10 @@ namespace Autofac.Extras.Quartz
         }
     }
 
-    /// <summary>Resolves each job of a firing trigger from the container; a job the container holds no registration for fails to start.</summary>
+    /// <summary>
+    /// Resolves each job of a firing trigger in a lifetime scope of its own, disposed (with what the job took from it)
+    /// when the job returns; a job the container holds no registration for fails to start.
+    /// </summary>
     public class AutofacJobFactory : IJobFactory
     {
         private readonly ILifetimeScope _scope;
@@ -28,19 +31,33 @@ namespace Autofac.Extras.Quartz
         public IJob NewJob(TriggerFiredBundle bundle, IScheduler scheduler)
         {
             var jobType = bundle.JobDetail.JobType;
+            var scope = _scope.BeginLifetimeScope();
             try
             {
-                return (IJob)_scope.Resolve(jobType);
+                var job = (IJob)scope.Resolve(jobType);
+                _jobScopes.AddOrUpdate(job, scope);
+                return job;
             }
             catch (Exception e)
             {
+                scope.Dispose();
                 throw new SchedulerException($"The job {jobType.FullName} could not be made by the container.", e);
             }
         }
 
         public void ReturnJob(IJob job)
         {
-            (job as IDisposable)?.Dispose();
+            if (_jobScopes.TryGetValue(job, out var scope))
+            {
+                _jobScopes.Remove(job);
+                scope.Dispose();
+            }
+            else
+            {
+                (job as IDisposable)?.Dispose();
+            }
         }
+
+        private readonly System.Runtime.CompilerServices.ConditionalWeakTable<IJob, ILifetimeScope> _jobScopes = new();
     }
 }

@@ -1,3 +1,5 @@
+using System.Xml.Serialization;
+
 namespace PriraTor.WebApps.Administration.Integrations;
 
 /// <summary>
@@ -5,5 +7,13 @@ namespace PriraTor.WebApps.Administration.Integrations;
 /// </summary>
 public class UploadFunctionSettings : IntegrationFunctionSettings
 {
+    /// <summary>
+    /// The configured upload metadata (fields and field sets), stored as a field set stores its items.
+    /// </summary>
+    [XmlArray("Fields")]
+    [XmlArrayItem(ElementName = "Field", Type = typeof(UploadFieldConfiguration))]
+    [XmlArrayItem(ElementName = "FieldSet", Type = typeof(UploadFieldSetConfiguration))]
+    public UploadMetadataConfiguration[] Fields { get; set; } = [];
+
     public IntegrationSetting[] Upload { get; set; } = [];
 }

@@ -39,8 +39,8 @@ public class FormsProcessManagerStreamer
         var timer = new Stopwatch();
         timer.Start();
 
-        // The loop only ends when no events remain; a failing batch is rolled back and retried on
-        // the next pass from the same checkpoint.
+        // The loop ends when no events remain or the token is cancelled; a failing batch is rolled
+        // back and retried on the next pass from the same checkpoint.
         while (true)
         {
 
@@ -72,7 +72,8 @@ public class FormsProcessManagerStreamer
                     replayedEvents += batchEvents.LongCount();
                     await uow.Commit(true);
                 }
-                catch (Exception e)
+                // Once the token is cancelled (the host stopping), the failure ends the loop instead of a retry.
+                catch (Exception e) when (!cancellationToken.IsCancellationRequested)
                 {
                     _logger.LogError(e, "Failed to stream process manager events");
                     await uow.Rollback();

@@ -7,9 +7,12 @@ using PriraTor.WebApps.Util.Filter;
 using PriraTor.WebApps.Util.Filter.Data;
 using PriraTor.WebApps.Util.Filter.Queries;
 using PriraTor.WebApps.Util.Filter.Runtime;
-using FilterHelper = PriraTor.WebApps.Util.Filter.Runtime.FilterHelper;
 
 namespace PriraTor.WebApps.Indexing.Processing;
+
+// Moved inside the namespace for the build: at the top it repeated this part's global FilterHelper alias (CS1537);
+// here it hides that alias in this file, as the line meant.
+using FilterHelper = PriraTor.WebApps.Util.Filter.Runtime.FilterHelper;
 
 /// <summary>
 /// Builds the upload template from stored upload configuration, replacing placeholder text with

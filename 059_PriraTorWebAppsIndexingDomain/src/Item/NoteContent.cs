@@ -15,6 +15,8 @@ public enum NotePriority
     Success,
     Warning,
     Danger,
+    // The download-link pre-processing stage's (056) name for the lowest priority that is shown.
+    Low = Information,
 }
 
 /// <summary>

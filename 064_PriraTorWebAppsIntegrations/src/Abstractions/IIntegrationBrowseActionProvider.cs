@@ -16,4 +16,11 @@ public interface IIntegrationBrowseActionProvider
     Task<GetNodeResponse> GetNodeDetails(IDictionary<string, string> browseSettings, string nodeId, CancellationToken cancellationToken);
 
     Task<IEnumerable<Setting>> SettingsDefinitions(CancellationToken cancellationToken);
+
+    // The populate-default pre-processing stage's (056) forms, without a token.
+    Task<GetNodeChildrenResponse> GetNodeChildren(IDictionary<string, string> browseSettings, string nodeId) =>
+        GetNodeChildren(browseSettings, nodeId, CancellationToken.None);
+
+    Task<GetNodeResponse> GetNodeDetails(IDictionary<string, string> browseSettings, string nodeId) =>
+        GetNodeDetails(browseSettings, nodeId, CancellationToken.None);
 }

@@ -17,4 +17,8 @@ public interface IIntegrationLookupActionProvider
     /// </summary>
     Task<LookupResult> ExecuteLookup(IDictionary<string, string> lookupSettings,
         CancellationToken cancellationToken);
+
+    // The populate-default pre-processing stage's (056) form, without a token.
+    Task<LookupResult> ExecuteLookup(IDictionary<string, string> lookupSettings) =>
+        ExecuteLookup(lookupSettings, CancellationToken.None);
 }

@@ -20,6 +20,16 @@ public class IntegrationOptions
         PasswordFilter = passwordFilter;
     }
 
+    /// <summary>
+    /// The same options under the names the populate-default pre-processing stage (056) gives them:
+    /// context is the filter, settings the instance overrides and contextWithPasswords the
+    /// password filter.
+    /// </summary>
+    public IntegrationOptions(ClientAuthorisation? clientAuthorisation, IFilterContext? context, IFilterContext? contextWithPasswords,
+        IDictionary<string, string>? settings)
+        : this(context, clientAuthorisation, settings, contextWithPasswords)
+    {
+    }
 
     /// <summary>
     /// Filter object to use when performing any operations using the Integration

@@ -94,6 +94,16 @@ public class FilterHelper
     }
 
     /// <summary>
+    /// As Process above, with inputData as the current item: the item's members (or, for data that is
+    /// not an object, the item under its own name) are reached by name ahead of the context's (the
+    /// upload settings projector (056) fills a field set's fields from each record of its source).
+    /// </summary>
+    public Task<FilterResult> Process(string input, IFilterData inputData)
+    {
+        return inputData == null ? Process(input) : new FilterHelper(new InputContext(_context, inputData), _logger).Process(input);
+    }
+
+    /// <summary>
     /// A builder over this helper's context, for callers that add members of their own (the indexing
     /// CSV metadata output (056) adds each grid row).
     /// </summary>
@@ -156,6 +166,15 @@ public class FilterHelper
     }
 
     /// <summary>
+    /// As GetFilterData above, with the source resolved relative to the given item as Process with
+    /// input data does, so a nested field set can name a collection of its enclosing record (056).
+    /// </summary>
+    public Task<IFilterData> GetFilterData(string source, IFilterData relativeTo)
+    {
+        return relativeTo == null ? GetFilterData(source) : new FilterHelper(new InputContext(_context, relativeTo), _logger).GetFilterData(source);
+    }
+
+    /// <summary>
     /// Evaluates one expression (the text between the braces) to its filter data.
     /// </summary>
     public Task<IFilterData> Evaluate(string expression)
@@ -175,6 +194,40 @@ public class FilterHelper
             IFilterCollectionData collection => string.Join(", ", collection.Select(Render)),
             _ => value.ToString()
         };
+    }
+
+    /// <summary>
+    /// A context whose members are the current item's, then the outer context's.
+    /// </summary>
+    private sealed class InputContext : IFilterContext, IFilterMemberCollection
+    {
+        private readonly IFilterContext _outer;
+        private readonly IFilterData _input;
+
+        public InputContext(IFilterContext outer, IFilterData input)
+        {
+            _outer = outer;
+            _input = input;
+        }
+
+        public IFilterMethodCollection Methods => _outer.Methods;
+
+        public IFilterMemberCollection Members => this;
+
+        public IFilterData this[string key] => Own(key) ?? _outer.Members[key];
+
+        public IEnumerator<IFilterData> GetEnumerator()
+        {
+            var own = _input is IFilterObjectData data ? data.ToList() : new List<IFilterData> { _input };
+            return own.Concat(_outer.Members.Where(m => Own(m.Name) == null)).GetEnumerator();
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+
+        private IFilterData Own(string key)
+        {
+            return _input is IFilterObjectData data ? data[key] : _input.Name == key ? _input : null;
+        }
     }
 
     private delegate Task<IFilterData> Node(IFilterContext context);

@@ -23,5 +23,8 @@ public sealed class FilterResult
 
     public override string ToString() => Value ?? string.Empty;
 
+    // The populate-default pre-processing stage (056) tests the produced text as it tests strings.
+    public bool IsNullOrWhitespace() => string.IsNullOrWhiteSpace(Value);
+
     public static implicit operator string(FilterResult result) => result?.Value;
 }

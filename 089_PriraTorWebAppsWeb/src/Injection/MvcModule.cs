@@ -15,6 +15,7 @@ using PriraTor.WebApps.Web.Requests.Home.Handlers;
 using PriraTor.WebApps.Web.Session;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Routing;
 using Microsoft.AspNetCore.Mvc.Infrastructure;
 using Microsoft.AspNetCore.Mvc.Routing;
 using Microsoft.AspNetCore.StaticFiles;
@@ -45,6 +46,17 @@ namespace PriraTor.WebApps.Web.Injection
                     return urlHelperFactory.GetUrlHelper(actionContextAccessor.ActionContext);
                 })
                 .As<IUrlHelper>()
+                .InstancePerDependency();
+            // The forms API's token-error message handler (021) takes the concrete helper: one over the current action,
+            // or over the current request where the handler is sent outside an action.
+            builder
+                .Register(context =>
+                {
+                    var actionContext = context.Resolve<IActionContextAccessor>().ActionContext;
+                    var httpContext = context.Resolve<IHttpContextAccessor>().HttpContext ?? new DefaultHttpContext();
+                    return new UrlHelper(actionContext ?? new ActionContext(httpContext, httpContext.GetRouteData(), new Microsoft.AspNetCore.Mvc.Abstractions.ActionDescriptor()));
+                })
+                .AsSelf()
                 .InstancePerDependency();
 
             builder.RegisterType<MenuItemFactory>().AsSelf();

@@ -1,6 +1,7 @@
 // Written for the build: Bootstrap starts this scheduler last and SchedulerModule registers it as one instance. It
 // starts the container's Quartz scheduler (the one the process-manager bootstraps put their restart jobs on before it
-// starts), whose jobs are resolved through the container.
+// starts), whose jobs are resolved through the container, and puts on it the thumbnail rendering job, which draws the
+// thumbnails the thumbnail listener asks for and puts itself on again after each run.
 using Quartz;
 
 namespace PriraTor.WebApps.Web.Scheduler;
@@ -17,5 +18,7 @@ public class Scheduler
     public async Task Start(CancellationToken cancellationToken = default)
     {
         await _scheduler.Start(cancellationToken);
+        await _scheduler.ScheduleJob(JobBuilder.Create<Jobs.ThumbnailRenderingJob>().WithIdentity("thumbnailRendering").Build(),
+            TriggerBuilder.Create().StartNow().Build(), cancellationToken);
     }
 }

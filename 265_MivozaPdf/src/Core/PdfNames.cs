@@ -449,6 +449,7 @@ namespace Mivoza.Pdf.Core
         public static readonly PdfCosName MaxWidth = new PdfCosName("/MaxWidth");
         public static readonly PdfCosName StemH = new PdfCosName("/StemH");
         public static readonly PdfCosName DCTDecode = new PdfCosName("/DCTDecode");
+        public static readonly PdfCosName JPXDecode = new PdfCosName("/JPXDecode");
         public static readonly PdfCosName Alternate = new PdfCosName("/Alternate");
         public static readonly PdfCosName Separation = new PdfCosName("/Separation");
         public static readonly PdfCosName Fit = new PdfCosName("/Fit");

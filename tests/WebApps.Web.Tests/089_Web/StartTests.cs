@@ -79,11 +79,14 @@ public class StartTests(WebApp app)
         var scheduler = app.Host.Services.GetRequiredService<IScheduler>();
         Assert.True(scheduler.IsStarted);
         Assert.False(scheduler.IsShutdown);
-        // The process-manager bootstraps of both apps put their restart jobs on it, to run ten seconds after the start;
-        // the scheduler runs them through the container.
-        for (var waited = 0; waited < 300 && (await scheduler.GetMetaData()).NumberOfJobsExecuted < 2; waited++)
+        // The process-manager bootstraps of both apps put their restart jobs on it, to run once ten seconds after the start;
+        // the scheduler runs them through the container (and then drops them).
+        var restarts = new[] { new JobKey("indexingProcessRestart"), new JobKey("formsProcessRestart") };
+        for (var waited = 0; waited < 300 && (await scheduler.CheckExists(restarts[0]) || await scheduler.CheckExists(restarts[1])); waited++)
             await Task.Delay(100);
-        Assert.Equal(2, (await scheduler.GetMetaData()).NumberOfJobsExecuted);
+        Assert.False(await scheduler.CheckExists(restarts[0]));
+        Assert.False(await scheduler.CheckExists(restarts[1]));
+        Assert.True((await scheduler.GetMetaData()).NumberOfJobsExecuted >= 2);
     }
 
     [Fact]

@@ -38,6 +38,8 @@ public sealed class WebApp : IAsyncLifetime
         Host = Microsoft.Extensions.Hosting.Host.CreateDefaultBuilder(new[] { "--contentRoot", Folder, "--urls", Address.ToString(), "--EnvironmentDirectory:Path", Folder })
             .UseServiceProviderFactory(new AutofacServiceProviderFactory())
             .ConfigureWebHostDefaults(web => web.UseStartup<Startup>())
+            .ConfigureContainer<ContainerBuilder>(builder => builder.RegisterType<TestThumbnails>()
+                .As<PriraTor.WebApps.FileManagement.ThumbnailGenerator.IThumbnailGenerator>().SingleInstance())
             .ConfigureServices(services =>
             {
                 services.Remove(services.Single(d => d.ImplementationType == typeof(WebAppsHostedService)));
@@ -55,6 +57,12 @@ public sealed class WebApp : IAsyncLifetime
         try { Directory.Delete(Folder, true); } catch (IOException) { }
     }
 
+    /// <summary>
+    /// The name ending of documents whose thumbnails the test generator draws: the app's own generators draw with
+    /// System.Drawing, which runs only on Windows.
+    /// </summary>
+    public const string TestThumbnailExtension = ".thumbtest";
+
     public HttpClient Client(bool cookies = true) => new(new HttpClientHandler { UseCookies = cookies, AllowAutoRedirect = false }) { BaseAddress = Address };
 
     private static int freePort()
@@ -64,6 +72,21 @@ public sealed class WebApp : IAsyncLifetime
         var port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         return port;
+    }
+
+    /// <summary>Draws a document's thumbnail as the document's own first bytes.</summary>
+    private sealed class TestThumbnails : PriraTor.WebApps.FileManagement.ThumbnailGenerator.IThumbnailGenerator
+    {
+        public bool CanCreate(string filename) => filename.EndsWith(TestThumbnailExtension);
+
+        public async Task Generate(Stream inFile, Stream outFile)
+        {
+            var head = new byte[Math.Min(inFile.Length, 64)];
+            await inFile.ReadExactlyAsync(head);
+            await outFile.WriteAsync(head);
+        }
+
+        public string ToolName => "WebApps.Web.Tests";
     }
 
     /// <summary>Bootstrap.Run's steps but the Aspose licences.</summary>

@@ -18,6 +18,10 @@ using MediatR;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using PriraTor.WebApps.Indexing.Domain.Item;
+// Written for the build: Item.Status below names the item states of ItemFilter.ItemStates (see there), whose namespace
+// also brings the comparison of the read model's status with their numbers.
+using Item = PriraTor.WebApps.App.Indexing.API.Requests.Handlers.ItemFilter.ItemStates;
+using PriraTor.WebApps.App.Indexing.API.Requests.Handlers.ItemFilter;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers
 {

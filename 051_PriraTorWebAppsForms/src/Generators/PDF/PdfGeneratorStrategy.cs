@@ -5,6 +5,7 @@ using PriraTor.WebApps.Administration.Pages.Forms.Generator;
 using PriraTor.WebApps.Bundle;
 using PriraTor.WebApps.Forms.Output;
 using Serilog;
+using IPdfGenerator = PriraTor.WebApps.Administration.Pages.Forms.Generator.IPdfGenerator;
 
 namespace PriraTor.WebApps.Forms.Generators.PDF;
 

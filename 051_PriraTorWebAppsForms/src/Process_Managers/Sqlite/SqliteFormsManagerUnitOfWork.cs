@@ -78,8 +78,9 @@ public class SqliteFormsManagerUnitOfWork : IFormsManagerUnitOfWork
 
     private async Task updateLastPlayed()
     {
-        // The constant lock key keeps LastEvent to one row, which REPLACE overwrites. If nothing
-        // was handled, a null Guid? gives an empty string.
+        // The constant lock key keeps LastEvent to one row, which REPLACE overwrites. A unit of
+        // work that handled no events (the restart job's) keeps the stored position.
+        if (_lastHandled is null) return;
         await _conn.ExecuteAsync("INSERT OR REPLACE INTO LastEvent(lock, id) VALUES ('X', @id)",
             new { id = _lastHandled.ToString() }, _txn);
     }

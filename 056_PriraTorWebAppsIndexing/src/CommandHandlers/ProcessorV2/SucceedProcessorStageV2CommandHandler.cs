@@ -7,6 +7,8 @@ using Domain.Aggregates.ProcessorV2;
 using Domain.Commands.ProcessorV2;
 using PriraTor.WebApps.Common.Domain;
 using PriraTor.WebApps.Common.Infrastructure.EventStore;
+using PriraTor.WebApps.FileManagement;
+using PriraTor.WebApps.Indexing.Domain.History;
 using MediatR;
 
 /// <summary>
@@ -16,10 +18,20 @@ using MediatR;
 public class SucceedProcessorStageV2CommandHandler : IRequestHandler<SucceedProcessorStageV2Command>
 {
     private readonly IRepository<IDomainEvent> _repository;
+    private readonly IFileStorageRepository _fileStorage;
 
     public SucceedProcessorStageV2CommandHandler(IRepository<IDomainEvent> repository)
     {
         _repository = repository;
+    }
+
+    /// <summary>
+    /// With the file store, a Delete result also records the deletion in the item's file history.
+    /// </summary>
+    public SucceedProcessorStageV2CommandHandler(IRepository<IDomainEvent> repository, IFileStorageRepository fileStorage)
+        : this(repository)
+    {
+        _fileStorage = fileStorage;
     }
 
     public async Task Handle(SucceedProcessorStageV2Command request, CancellationToken cancellationToken)
@@ -65,6 +77,12 @@ public class SucceedProcessorStageV2CommandHandler : IRequestHandler<SucceedProc
             case ResultStatus.QuitInstance:
                 processor.SucceedStage(request.StageId, request.JobId, true, request.Result.Metadata, request.Result.StageName);
                 break;
+            // Delete ends the processor as QuitInstance does: the item leaves its queue as an indexed
+            // item does, its stored file marked for deletion (or removed where recycling is off), and a
+            // NextStage is not followed.
+            case ResultStatus.Delete:
+                processor.SucceedStage(request.StageId, request.JobId, true, request.Result.Metadata, request.Result.StageName);
+                break;
             case ResultStatus.Continue:
             case ResultStatus.Succeeded:
                 processor.SucceedStage(request.StageId, request.JobId, request.Result.NextStage, request.Result.Metadata, request.Result.StageName);
@@ -78,5 +96,14 @@ public class SucceedProcessorStageV2CommandHandler : IRequestHandler<SucceedProc
         }
 
         await _repository.UnitOfWork.Commit(cancellationToken);
+
+        // The deletion is written to the file's history once the processor's end is committed, as
+        // the older processor's delete action did, by the user who ran the action.
+        if (request.Result.Status == ResultStatus.Delete && _fileStorage != null)
+        {
+            var item = _repository.GetNoTracking<Domain.Item.Item>(processor.ItemId);
+            _fileStorage.Get(item.FileId).History.Add(new DeletedEvent(processor.UserId));
+            await _fileStorage.Commit();
+        }
     }
 }

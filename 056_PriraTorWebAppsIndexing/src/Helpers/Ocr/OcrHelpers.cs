@@ -25,5 +25,8 @@ namespace PriraTor.WebApps.Indexing.Helpers.Ocr
 
             return angle;
         }
+
+        // The Azure Forms Recognizer stage passes a word box's baseline angle, a double.
+        public static int GetClosest90DegreeAngle(double rotation) => GetClosest90DegreeAngle((float?)rotation);
     }
 }

@@ -64,8 +64,8 @@ namespace PriraTor.WebApps.Indexing.Infrastructure.ProcessManagers
                         var batchEvents = (await _storage.GetEventsSince(lastEvent, BatchSize)).ToList();
 
                         // If a handler throws, the batch rolls back and the same batch is read
-                        // again on the next pass, so a failure that keeps repeating loops without
-                        // end.
+                        // again on the next pass, so a failure that keeps repeating loops until
+                        // the token is cancelled.
                         await handle(scope, batchEvents);
 
                         // Set last handled
@@ -75,7 +75,8 @@ namespace PriraTor.WebApps.Indexing.Infrastructure.ProcessManagers
                         // Commits with commands dispatched, unlike the replay.
                         await uow.Commit();
                     }
-                    catch (Exception ex)
+                    // Once the token is cancelled (the host stopping), the failure ends the loop instead of a retry.
+                    catch (Exception ex) when (!cancellationToken.IsCancellationRequested)
                     {
                         _logger.Error(ex, "Failed to stream process manager events");
                         await uow.Rollback();

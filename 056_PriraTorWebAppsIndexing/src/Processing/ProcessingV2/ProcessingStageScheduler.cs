@@ -96,9 +96,12 @@ namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2
 
         public async Task Shutdown()
         {
-            // Cancelling alone does not complete the block, so awaiting Completion here relies on
-            // the block being completed somewhere else.
+            // Cancelling stops the running stages; the waiting ones are dropped before they start, and the block,
+            // completed, takes no more requests, so its completion follows once the running stages return.
             _cts.Cancel();
+            foreach (var waiting in _waiting.Values)
+                waiting.Cancel();
+            _runBlock.Complete();
             await _runBlock.Completion;
         }
 

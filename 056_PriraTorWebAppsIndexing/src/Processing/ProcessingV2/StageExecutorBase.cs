@@ -16,6 +16,15 @@ namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2
     {
         public abstract Task<Domain.Commands.ProcessorV2.ProcessorStageV2Result> Execute(TStage configuration, ProcessorStageV2Context context, CancellationToken cancellationToken);
 
+        /// <summary>
+        /// The form that takes the job's logger (the SQL query stage's). An executor that writes it
+        /// overrides both and hands the logger in from the typed overload; any other runs as above.
+        /// </summary>
+        public virtual Task<Domain.Commands.ProcessorV2.ProcessorStageV2Result> Execute(TStage configuration, ProcessorStageV2Context context, Microsoft.Extensions.Logging.ILogger logger, CancellationToken cancellationToken)
+        {
+            return Execute(configuration, context, cancellationToken);
+        }
+
         public Task<Domain.Commands.ProcessorV2.ProcessorStageV2Result> Execute(IProcessorStage configuration, ProcessorStageV2Context context, CancellationToken cancellationToken)
         {
             // A configuration of the wrong type is rejected before dispatch, so the typed overload

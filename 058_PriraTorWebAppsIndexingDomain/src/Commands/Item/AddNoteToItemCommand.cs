@@ -16,6 +16,14 @@ public class AddNoteToItemCommand: IRequest<Guid>
         IsSticky = isSticky;
     }
 
+    /// <summary>
+    /// A note that the system adds (the download-link pre-processing stage), under the user
+    /// "System" as the add-note pre-processing stage writes its notes.
+    /// </summary>
+    public AddNoteToItemCommand(Guid itemId, Domain.Item.NoteContent content) : this(itemId, content, "System")
+    {
+    }
+
     public bool IsSticky { get; set; }
 
     public Guid ItemId { get; }

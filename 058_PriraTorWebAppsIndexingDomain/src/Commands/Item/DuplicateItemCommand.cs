@@ -15,4 +15,11 @@ public class DuplicateItemCommand: IRequest<Guid>
         SourceId = sourceId;
         TargetQueue = targetQueue;
     }
+
+    /// <summary>
+    /// The duplicate-item stages' (056) form: a copy made by the system, with no user.
+    /// </summary>
+    public DuplicateItemCommand(Guid sourceId, Guid targetQueue) : this(sourceId, targetQueue, null)
+    {
+    }
 }

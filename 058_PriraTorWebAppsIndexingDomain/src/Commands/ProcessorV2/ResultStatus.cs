@@ -33,8 +33,16 @@ namespace PriraTor.WebApps.Indexing.Domain.Commands.ProcessorV2
         // The server upload stage's (056) names for the same two ends.
         Ok = Success,
         Indexed = Index,
+        // The output-to-forms stage's (056) name for a stage that ends the processor with its item
+        // sent for indexing, and the redaction stage's for a stage that redacted nothing.
+        Handled = Index,
+        Skipped = Skip,
         // The condition stages' (056) state: the stage succeeded and the action goes on, to the
         // next stage the stage names or else the one the scheduler finds in the action.
-        Continue = 6
+        Continue = 6,
+        // The delete stage's (056) state: the stage ends the processor and the item is deleted, taken out
+        // of its queue on the path the cleaner also uses (it is marked indexed and its stored file marked
+        // for deletion, or removed where recycling is off), with the deletion in its file's history.
+        Delete = 7
     }
 }

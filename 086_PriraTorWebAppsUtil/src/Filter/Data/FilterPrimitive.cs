@@ -17,6 +17,14 @@ namespace PriraTor.WebApps.Util.Filter.Data
             Attributes = attributes;
         }
 
+        /// <summary>
+        /// The form that also names the value's type (the populate-default pre-processing stage
+        /// (056) passes none for its password values); the value's type is T.
+        /// </summary>
+        public FilterPrimitive(string name, T value, Type type) : this(name, value)
+        {
+        }
+
         public T Value { get; }
 
         public Dictionary<string, string> Attributes { get; }

@@ -32,6 +32,7 @@ public class FormsModule : Module
     private const string OutputLogsPath = "~/App_Data/_internal/forms/outputs";
     private const string SubmissionsPath = "~/App_Data/_internal/forms/submissions";
     private const string TemplatesPath = "~/App_Data/_internal/forms/templates";
+    private const string ImagesPath = "~/App_Data/_internal/images";
 
     public IConfiguration Configuration { get; }
 
@@ -101,6 +102,19 @@ public class FormsModule : Module
                 new PriraTor.WebApps.Forms.Templates.XmlTemplateReader()))
             .As<PriraTor.WebApps.Forms.Templates.ITemplateService>().InstancePerDependency();
         builder.RegisterType<TokenGenerator>().AsSelf().InstancePerDependency();
+        // The form output runner (051): its generator strategy (the built-in PDF layout), the image fields that draws (in
+        // App_Data/_internal/images, a folder chosen for the build), the log of each output run, and the outputs and their
+        // items, each kind handled by the strategy or runner for its configuration.
+        builder.RegisterType<PriraTor.WebApps.Forms.Generators.PDF.PdfGeneratorStrategy>().As<PriraTor.WebApps.Forms.Generators.IGeneratorStrategy>().InstancePerDependency();
+        builder.Register(context => new PriraTor.WebApps.Administration.Infrastructure.Fields.LegacyImageFieldRepository(
+                context.Resolve<IPathResolverHelper>().Resolve(ImagesPath), context.Resolve<System.IO.Abstractions.IFileSystem>()))
+            .As<PriraTor.WebApps.Administration.Fields.IImageFieldRepository>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Forms.Infrastructure.FormOutputLoggerFactory>().As<PriraTor.WebApps.Forms.Infrastructure.IFormOutputLoggerFactory>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Forms.Output.OutputStrategy>().As<PriraTor.WebApps.Forms.Output.IOutputStrategy>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Forms.Output.Items.OutputItemRunner>().As<PriraTor.WebApps.Forms.Output.Items.IOutputItemRunner>().InstancePerDependency();
+        builder.RegisterAssemblyTypes(typeof(FormsBootstrap).Assembly)
+            .Where(t => t.IsClosedTypeOf(typeof(PriraTor.WebApps.Forms.Output.IOutputStrategy<>)) || t.IsClosedTypeOf(typeof(PriraTor.WebApps.Forms.Output.Items.IOutputItemRunner<>)))
+            .AsImplementedInterfaces().InstancePerDependency();
         builder.RegisterType<PriraTor.WebApps.Forms.Infrastructure.FormsNotifier>().As<PriraTor.WebApps.Forms.Notifier.IFormsNotifier>().InstancePerDependency();
 
         // The forms app's command and query handlers (051), over the forms store, and the forms API's (021).

@@ -132,6 +132,8 @@ public class IndexingModule : Module
         builder.RegisterType<MemoryProcessManagerBootstrap>().As<IProcessManagerBootstrap>();
         builder.RegisterType<RestartIndexingProcessManagersJob>().AsSelf();
 
+        // The queue counts are held by one cache for the app, which the count and queue-creation listeners keep up to date.
+        builder.RegisterType<PriraTor.WebApps.Indexing.CountCache.IndexingCountCache>().As<PriraTor.WebApps.IndexingPermissions.IIndexingCountCache>().SingleInstance();
         // The cache keeps its entries in static members, so an instance per dependency shares them.
         builder.RegisterType<PriraTor.WebApps.Indexing.PermissionCache.IndexingPermissionCache>().As<PriraTor.WebApps.IndexingPermissions.IIndexingPermissionCache>();
 

@@ -363,19 +363,29 @@ public class IniSerialiser
 
     private static void SetOrFill(object model, PropertyInfo property, object values)
     {
-        if (property.CanWrite)
+        if (property.CanWrite && property.PropertyType.IsInstanceOfType(values))
         {
             property.SetValue(model, values);
             return;
         }
 
-        // A read-only collection property is refilled in place.
+        // A read-only collection property, or one of its own collection type (the primary configuration
+        // collections), is refilled in place.
         if (property.GetValue(model) is IList target && values is IEnumerable source)
         {
             target.Clear();
             foreach (var value in source)
             {
                 target.Add(value);
+            }
+        }
+        else if (property.GetValue(model) is { } collection && values is IEnumerable items
+                 && collection.GetType().GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(ICollection<>)) is { } collection_type)
+        {
+            collection_type.GetMethod(nameof(ICollection<object>.Clear))!.Invoke(collection, null);
+            foreach (var value in items)
+            {
+                collection_type.GetMethod(nameof(ICollection<object>.Add))!.Invoke(collection, [value]);
             }
         }
     }

@@ -609,10 +609,11 @@ sealed class ConfigurationImporter
                         source_file_path = Path.Combine(base_directories.Source, template_name);
                     }
 
-                    var target_file_path = Path.Combine(base_directories.Target, template_name);
+                    var target_file_path = Path.Combine(base_directories.Target, DataFolders.Templates, template_name);
                     // A missing template image is skipped silently and still counts as success.
                     if (File.Exists(source_file_path))
                     {
+                        Directory.CreateDirectory(Path.GetDirectoryName(target_file_path)!);
                         File.Copy(source_file_path, target_file_path, true);
                     }
                 }

@@ -8,6 +8,8 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing.PreProcessing
         AllPages,
         Range,
         // The barcode stage's (056) name for the pages the stage's page list selects.
-        CustomPages = Range
+        CustomPages = Range,
+        // The Azure Forms Recognizer stage's (056) name for the same.
+        Custom = Range
     }
 }

@@ -15,8 +15,8 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
     /// </summary>
     public class RedactionProcessorStage : IProcessorStage
     {
-        public string Source { get; set; }
-        public string Mask { get; set; }
+        public Redaction.Source.RedactionSourceConfiguration Source { get; set; }
+        public Redaction.Mask.RedactionMaskConfiguration Mask { get; set; }
         public string Destination { get; set; }
         public Guid Id { get; set; }
         public string Name { get; set; }

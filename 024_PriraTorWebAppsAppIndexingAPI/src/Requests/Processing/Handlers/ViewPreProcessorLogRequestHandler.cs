@@ -12,6 +12,8 @@ using System.Security.Principal;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+// The queue's operations under the name this handler gives them (034's IndexingOperations.Queue).
+using IndexingQueueOperations = PriraTor.WebApps.Authorization.Contracts.Pages.Indexing.IndexingOperations.Queue;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Processing.Handlers
 {

@@ -14,4 +14,9 @@ public class StoredFileArtefactDto
     public string Name { get; set; }
 
     public string Path { get; set; }
+
+    /// <summary>The artefact's type as the tool that made it set it (a preview, a thumbnail); null for none.</summary>
+    public string Type { get; set; }
+
+    public string Tool { get; set; }
 }

@@ -47,6 +47,10 @@ internal static class InitialFileStorage
             });
         }
 
+        // An artefact also keeps the type and tool it was made with.
+        migration.AddColumn<string>("Type", "Artefacts", schema: schema, nullable: true);
+        migration.AddColumn<string>("Tool", "Artefacts", schema: schema, nullable: true);
+
         migration.CreateTable("Metadata", schema: schema, columns: t => new
         {
             Id = t.Column<Guid>(nullable: false),

@@ -78,7 +78,8 @@ public class MemoryIndexingManagerUnitOfWork : IIndexingManagerUnitOfWork
             throw new InvalidOperationException("Unit of work is not currently active");
         }
 
-        _lastEvent = _cachedLastHandled;
+        // A unit of work that handled no events (the restart job's) keeps the position it read.
+        _lastEvent = _cachedLastHandled ?? _lastEvent;
         
         if (publishCommands)
         {

@@ -11,6 +11,7 @@ using PriraTor.WebApps.Indexing.Helpers;
 using PriraTor.WebApps.Indexing.History;
 using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Indexing.Services;
+using PriraTor.WebApps.Metadata;
 using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Util.Filter;
 using PriraTor.WebApps.Util.Filter.Runtime;

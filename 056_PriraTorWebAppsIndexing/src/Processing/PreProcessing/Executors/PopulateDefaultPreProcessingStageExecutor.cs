@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using PriraTor.WebApps.Administration.Fields;
 using PriraTor.WebApps.Administration.Fields.Integration;
 using PriraTor.WebApps.Administration.Infrastructure;
+using PriraTor.WebApps.Administration.Infrastructure.Filters;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Administration.Pages.Indexing.PreProcessing;

@@ -1,5 +1,6 @@
 using PriraTor.WebApps.Account;
 using PriraTor.WebApps.Account.Profile;
+using PriraTor.WebApps.Administration.Infrastructure.Filters;
 using PriraTor.WebApps.Administration.Infrastructure.Models;
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
 using PriraTor.WebApps.App.Forms.Commands;

@@ -25,6 +25,8 @@ using PriraTor.WebApps.Util.Templates.Email;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
+using PriraTor.WebApps.Account;
+using IFile = PriraTor.WebApps.FileManagement.IFile;
 
 namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2.Executors;
 
@@ -144,11 +146,11 @@ public class SmtpProcessorStageV2Executor : StageExecutorBase<SmtpProcessorStage
                 }
             }
             
-            // Index decides the flow: true lets later stages run, false stops processing after the
-            // email is sent.
+            // Index decides the flow, as in every other stage: true ends processing with the item
+            // sent for indexing once the email is sent, false lets later stages run.
             return new ProcessorStageV2Result
             {
-                Status = configuration.Index ? ResultStatus.Continue : ResultStatus.Halt,
+                Status = configuration.Index ? ResultStatus.Halt : ResultStatus.Continue,
                 Metadata = metadata,
                 StageName = configuration.Alias
             };

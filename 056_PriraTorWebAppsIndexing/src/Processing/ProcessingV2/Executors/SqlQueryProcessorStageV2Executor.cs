@@ -53,6 +53,23 @@ namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2.Executors
             _pageLocator = pageLocator;
         }
 
+        private readonly ILogger _logger;
+
+        /// <summary>
+        /// With the job's logger, which the scheduler's job scope hands in: the query is run through
+        /// the form that takes it.
+        /// </summary>
+        public SqlQueryProcessorStageV2Executor(SettingsManager settingsManager, IEncryptionHelper encryptionHelper, IProfileService profileService, IActionLocator actionLocator, IFileStorageService fileStorage, IndexingReadContext indexingReadModel, IPageLocator<IPage> pageLocator, ILogger<SqlQueryProcessorStageV2Executor> logger)
+            : this(settingsManager, encryptionHelper, profileService, actionLocator, fileStorage, indexingReadModel, pageLocator)
+        {
+            _logger = logger;
+        }
+
+        public override Task<ProcessorStageV2Result> Execute(SqlQueryStage configuration, ProcessorStageV2Context context, CancellationToken cancellationToken)
+        {
+            return Execute(configuration, context, _logger ?? Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance, cancellationToken);
+        }
+
         /// <summary>
         /// Runs the configured query against the configured data source and turns each result row
         /// into a collection of metadata items.

@@ -35,6 +35,7 @@ namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2.Executors
     using Util.Filter.Runtime;
     using Microsoft.EntityFrameworkCore;
     using ApiEndpointProcessorStage = Administration.Pages.Indexing.Processing.ApiEndpointProcessorStage;
+    using FilterHelper = Util.Filter.FilterHelper;
 
     public static class ActionMetadataExtension
     {

@@ -1,7 +1,8 @@
 // Written for the build: the barcode coversheet app's requests that BCGController sends, and their handlers. The
-// page is the coversheet page of the URL name (or id); its fields are mapped as the other apps map theirs; the
-// posted values become the coversheet's barcode text (BarcodeCoversheetService), drawn by the barcode generator
-// and, for PDF output, laid out by the PDF generator (lib/PriraTor.WebApps.Barcodes).
+// page is the coversheet page of the URL name (or id); its fields are mapped as the other apps map theirs (their
+// defaults resolved with the default filter context); the posted values become the coversheet's barcode text
+// (BarcodeCoversheetService), drawn by the barcode generator and, for PDF output, laid out by the PDF generator
+// (lib/PriraTor.WebApps.Barcodes).
 using System.Collections.Specialized;
 using MediatR;
 using Microsoft.AspNetCore.Http;
@@ -131,7 +132,8 @@ public class BarcodeCoversheetRequestHandler :
     public Task<BarcodeInputModel> Handle(BarcodeInputRequest request, CancellationToken cancellationToken)
     {
         var coversheet = page(request.UrlName);
-        var fields = _mapper.Translate(coversheet.Fields ?? Enumerable.Empty<Administration.Fields.Field>()).ToList();
+        var fields = _mapper.Translate(coversheet.Fields ?? Enumerable.Empty<Administration.Fields.Field>(),
+            new FilterContextBuilderFactory().Default().Build()).ToList();
         if (request.Data != null)
         {
             foreach (var field in fields.Where(f => request.Data[f.FieldName] != null))

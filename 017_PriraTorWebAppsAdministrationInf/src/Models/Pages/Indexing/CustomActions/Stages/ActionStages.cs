@@ -10,8 +10,8 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.C
 
     public class RedactionActionStage : CustomActionStage
     {
-        public string Source { get; set; }
-        public string Mask { get; set; }
+        public PriraTor.WebApps.Administration.Pages.Indexing.Redaction.Source.RedactionSourceConfiguration Source { get; set; }
+        public PriraTor.WebApps.Administration.Pages.Indexing.Redaction.Mask.RedactionMaskConfiguration Mask { get; set; }
         public string Destination { get; set; }
     }
 

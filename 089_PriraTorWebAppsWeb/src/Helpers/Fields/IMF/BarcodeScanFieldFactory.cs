@@ -1,0 +1,34 @@
+// Written for the build: ItemMetadataFieldFactory asks for the factory of each field's own type; none was shipped for
+// this one.
+using PriraTor.WebApps.Administration.Fields;
+using PriraTor.WebApps.Util.Filter;
+using PriraTor.WebApps.Web.Models.Shared.Fields;
+
+namespace PriraTor.WebApps.Web.Helpers.Fields.IMF
+{
+    /// <summary>
+    /// Builds the screen model for a barcode scan field.
+    /// </summary>
+    internal class BarcodeScanFieldFactory : IItemMetadataFieldFactory<BarcodeScanField>
+    {
+        private readonly VueHelper _vueHelper;
+
+        public BarcodeScanFieldFactory(VueHelper vueHelper)
+        {
+            _vueHelper = vueHelper;
+        }
+
+        public ItemMetaDataField Create(BarcodeScanField field, IFilterContext filterContext = null)
+        {
+            return new ItemMetaDataField
+            {
+                FieldType = field.FieldType,
+                FieldValue = field.FieldValue,
+                CanEdit = !field.ReadOnly && !field.Hidden,
+                ShowInSummary = field.ShowInSummary,
+                CustomCss = field.CustomCss,
+                Vue = _vueHelper.For(field)
+            };
+        }
+    }
+}
