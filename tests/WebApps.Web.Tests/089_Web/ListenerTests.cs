@@ -43,9 +43,8 @@ public class ListenerTests(WebApp app)
                 new MetadataCollection(), scope.Resolve<IHttpContextAccessor>().HttpContext!.User);
             fileId = file.Id;
             var mediator = scope.Resolve<IMediator>();
-            var itemId = await mediator.Send(new CreateItemCommand("admin", queueId, file.Id, "scan" + WebApp.TestThumbnailExtension, 4));
-            // The page runs no pre-processing, so the item is put in its queue as the indexing API's enqueue does.
-            await mediator.Send(new EnqueueItemCommand(itemId));
+            // The page runs no pre-processing: the item's create manager puts it straight in its queue.
+            await mediator.Send(new CreateItemCommand("admin", queueId, file.Id, "scan" + WebApp.TestThumbnailExtension, 4));
         }
 
         await until(() => Task.FromResult(counts.CountForQueue(queueId) == 1), "The item was never counted in its queue");

@@ -87,6 +87,28 @@ public class StartTests(WebApp app)
         Assert.False(await scheduler.CheckExists(restarts[0]));
         Assert.False(await scheduler.CheckExists(restarts[1]));
         Assert.True((await scheduler.GetMetaData()).NumberOfJobsExecuted >= 2);
+
+        // The jobs that put themselves on again after each run are put on at the start, each with a trigger.
+        foreach (var job in new[] { "thumbnailRendering", "indexingLogCleanup", "licenseSync", "runReports", "searchServiceIndex", "storageContextCleanup" })
+            Assert.True((await scheduler.GetTriggersOfJob(new JobKey(job))).Count > 0, job);
+
+        // A run of the storage-context cleanup removes a sign-in log older than its 90 days.
+        var old = new PriraTor.WebApps.Administration.Storage.Dto.Audit.UserLoginLog
+            { Id = Guid.NewGuid(), Username = "old-user", Action = "Login", Status = "Success", LoginDateTime = DateTimeOffset.Now.AddDays(-91) };
+        await using (var storage = app.Host.Services.GetRequiredService<ILifetimeScope>().Resolve<PriraTor.WebApps.Administration.Storage.StorageContext>())
+        {
+            storage.UserLoginLogs.Add(old);
+            await storage.SaveChangesAsync();
+        }
+        await scheduler.TriggerJob(new JobKey("storageContextCleanup"));
+        var kept = true;
+        for (var waited = 0; waited < 100 && kept; waited++)
+        {
+            await Task.Delay(100);
+            await using var storage = app.Host.Services.GetRequiredService<ILifetimeScope>().Resolve<PriraTor.WebApps.Administration.Storage.StorageContext>();
+            kept = await Microsoft.EntityFrameworkCore.EntityFrameworkQueryableExtensions.AnyAsync(storage.UserLoginLogs, l => l.Id == old.Id);
+        }
+        Assert.False(kept);
     }
 
     [Fact]

@@ -55,7 +55,7 @@ public class FormsModule : Module
         builder.Register(context => "Data Source=" + context.Resolve<IPathResolverHelper>().Resolve(ProcessManagerDbPath)).Named<string>("forms.db.processManager.connectionString");
 
         builder.Register(context => new SqliteEventStorage<IDomainEvent>(context.ResolveNamed<string>("forms.db.event.path")))
-            .Named<IEventStorage<IDomainEvent>>("forms").SingleInstance();
+            .Named<IEventStorage<IDomainEvent>>("forms").InstancePerLifetimeScope();
         builder.Register(context => new SqliteEventBootstrapper(context.ResolveNamed<string>("forms.db.event.path")))
             .Named<IEventBootstrapper>("forms").SingleInstance();
 

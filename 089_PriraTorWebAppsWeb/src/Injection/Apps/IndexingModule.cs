@@ -50,8 +50,9 @@ public class IndexingModule : Module
         builder.Register(context => "Data Source=" + context.Resolve<IPathResolverHelper>().Resolve(ReadDbPath)).Named<string>("indexing.read.db");
 
         // The indexing app's event store is the default IEventStorage; the forms app names its own.
+        // One per unit of work: a storage holds the connection and transaction of the unit that began it.
         builder.Register(context => new SqliteEventStorage<IDomainEvent>(context.ResolveNamed<string>("indexing.event.path")))
-            .As<IEventStorage<IDomainEvent>>().SingleInstance();
+            .As<IEventStorage<IDomainEvent>>().InstancePerLifetimeScope();
         // A request's unit of work: the aggregates it loads, and the events it stores, published through the bus on commit.
         builder.RegisterType<IdentityMap<IDomainEvent>>().As<IIdentityMap<IDomainEvent>>().InstancePerLifetimeScope();
         builder.Register(context => new EventStoreUnitOfWork<IDomainEvent>(context.Resolve<PriraTor.WebApps.Common.Infrastructure.Bus.IBus>(),
