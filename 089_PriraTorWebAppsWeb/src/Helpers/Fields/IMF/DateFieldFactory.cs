@@ -8,42 +8,16 @@ using PriraTor.WebApps.Web.Models.Shared.Fields;
 namespace PriraTor.WebApps.Web.Helpers.Fields.IMF
 {
     /// <summary>
-    /// Builds the screen model for a date field. Its default (a fixed date as dd/MM/yyyy) is resolved through the
-    /// filter facade (where a filter context is given); a read-only or hidden field takes that default as its selected
-    /// value. The Vue model works out the default of its default type itself.
+    /// Builds the screen model for a date field (its default a fixed date as dd/MM/yyyy). The Vue model works out the
+    /// default of its default type itself.
     /// </summary>
-    internal class DateFieldFactory : IItemMetadataFieldFactory<DateField>
+    internal class DateFieldFactory : DefaultValueFieldFactory<DateField>
     {
-        private readonly VueHelper _vueHelper;
-        private readonly IFilterFacade _filterFacade;
-
-        public DateFieldFactory(VueHelper vueHelper, IFilterFacade filterFacade)
+        public DateFieldFactory(VueHelper vueHelper, IFilterFacade filterFacade) : base(vueHelper, filterFacade)
         {
-            _vueHelper = vueHelper;
-            _filterFacade = filterFacade;
         }
 
-        public ItemMetaDataField Create(DateField field, IFilterContext filterContext = null)
-        {
-            var imf = new ItemMetaDataField
-            {
-                FieldType = field.FieldType,
-                FieldValue = field.FieldValue,
-                CanEdit = !field.ReadOnly && !field.Hidden,
-                ShowInSummary = field.ShowInSummary,
-                CustomCss = field.CustomCss,
-                // With no filter context (the forms review page's reject comments) the default stands as it is.
-                DefaultValue = filterContext == null
-                    ? field.DefaultValue
-                    : (string)_filterFacade.Process(filterContext, field.DefaultValue).ConfigureAwait(false).GetAwaiter().GetResult(),
-                Vue = _vueHelper.For(field)
-            };
-            if (field.ReadOnly || field.Hidden)
-            {
-                imf.SelectedValue = imf.DefaultValue;
-            }
-
-            return imf;
-        }
+        public override ItemMetaDataField Create(DateField field, IFilterContext filterContext = null) =>
+            Create(field, field.FieldType, field.FieldValue, field.DefaultValue, false, filterContext);
     }
 }

@@ -8,41 +8,15 @@ using PriraTor.WebApps.Web.Models.Shared.Fields;
 namespace PriraTor.WebApps.Web.Helpers.Fields.IMF
 {
     /// <summary>
-    /// Builds the screen model for a viewer selector field. Its default is resolved through the filter facade (where a
-    /// filter context is given); a read-only or hidden field takes that default as its selected value.
+    /// Builds the screen model for a viewer selector field.
     /// </summary>
-    internal class ViewerSelectorFieldFactory : IItemMetadataFieldFactory<ViewerSelectorField>
+    internal class ViewerSelectorFieldFactory : DefaultValueFieldFactory<ViewerSelectorField>
     {
-        private readonly VueHelper _vueHelper;
-        private readonly IFilterFacade _filterFacade;
-
-        public ViewerSelectorFieldFactory(VueHelper vueHelper, IFilterFacade filterFacade)
+        public ViewerSelectorFieldFactory(VueHelper vueHelper, IFilterFacade filterFacade) : base(vueHelper, filterFacade)
         {
-            _vueHelper = vueHelper;
-            _filterFacade = filterFacade;
         }
 
-        public ItemMetaDataField Create(ViewerSelectorField field, IFilterContext filterContext = null)
-        {
-            var imf = new ItemMetaDataField
-            {
-                FieldType = field.FieldType,
-                FieldValue = field.FieldValue,
-                CanEdit = !field.ReadOnly && !field.Hidden,
-                ShowInSummary = field.ShowInSummary,
-                CustomCss = field.CustomCss,
-                // With no filter context (the forms review page's reject comments) the default stands as it is.
-                DefaultValue = filterContext == null
-                    ? field.DefaultValue
-                    : (string)_filterFacade.Process(filterContext, field.DefaultValue).ConfigureAwait(false).GetAwaiter().GetResult(),
-                Vue = _vueHelper.For(field)
-            };
-            if (field.ReadOnly || field.Hidden)
-            {
-                imf.SelectedValue = imf.DefaultValue;
-            }
-
-            return imf;
-        }
+        public override ItemMetaDataField Create(ViewerSelectorField field, IFilterContext filterContext = null) =>
+            Create(field, field.FieldType, field.FieldValue, field.DefaultValue, false, filterContext);
     }
 }
