@@ -13,7 +13,7 @@ namespace PriraTor.RestSync.Api;
 
 /// <summary>
 /// The REST API that 010's pages call (api/projects, api/projects/{id}/jobs, api/connection-profiles),
-/// with 008's import and export. Each change is told to the hub's clients.
+/// with 008's import and export and the run of a project's jobs. Each change is told to the hub's clients.
 /// </summary>
 public static class ApiEndpoints
 {
@@ -54,6 +54,17 @@ public static class ApiEndpoints
             await db.SaveChangesAsync();
             await NotificationHub.SendAsync(hub, Severity.Success, $"Project '{project.Name}' saved");
             return Results.Ok();
+        });
+
+        // Run Jobs: the run goes on in the background and reports on the hub.
+        api.MapPost("/projects/{id:guid}/run", async (Guid id, IProjectRepository projects, IServiceScopeFactory scopes) =>
+        {
+            var project = await projects.GetByIdAsync(id);
+            if (project == null)
+                return Results.NotFound();
+
+            ScheduledRuns.RunInBackground(scopes, project);
+            return Results.Accepted();
         });
 
         api.MapGet("/projects/{project_id:guid}/jobs/{job_id:guid}", async (Guid project_id, Guid job_id, AppDbContext db, IMapper mapper) =>

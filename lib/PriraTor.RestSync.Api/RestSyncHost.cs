@@ -1,6 +1,8 @@
 using AutoMapper;
 using Microsoft.AspNetCore.Components;
+using PriraTor.RestSync.Domain.Entities;
 using PriraTor.RestSync.Domain.Repositories;
+using PriraTor.RestSync.Domain.Services;
 using PriraTor.RestSync.ImportExport;
 using PriraTor.RestSync.Persistence.SqlServer;
 using PriraTor.RestSync.Persistence.SqlServer.Repositories;
@@ -11,7 +13,8 @@ namespace PriraTor.RestSync.Api;
 
 /// <summary>
 /// Builds the service: 009's context and repositories, 008's import and export, the API, 010's
-/// pages and 147's hub. RestSync:DatabaseProvider picks SqlServer (009 as shipped, migrated by its
+/// pages, 147's hub and 007's run of a project's jobs (on request and by its daily schedules).
+/// RestSync:DatabaseProvider picks SqlServer (009 as shipped, migrated by its
 /// DatabaseMigrator) or Sqlite (the same context on SQLite, created from the model);
 /// ConnectionStrings:RestSync is handed to it.
 /// </summary>
@@ -41,6 +44,10 @@ public static class RestSyncHost
         services.AddScoped<IContinuationPointRepository, ContinuationPointRepository>();
         services.AddScoped<IOAuthAccessTokenRepository, OAuthAccessTokenRepository>();
         services.AddScoped<IImportExportService, ImportExportService>();
+        services.AddSingleton<IFileDataSourceFactory<SftpConnectionProfile, SftpFileDataSource>, SftpFileDataSourceFactory>();
+        // Its destination database is SQLite as well when the host's own store is.
+        services.AddScoped(sp => ActivatorUtilities.CreateInstance<ProjectRunner>(sp, use_sqlite));
+        services.AddHostedService<ScheduledRuns>();
         services.AddSingleton<IMapper>(sp => new MapperConfiguration(c => c.AddProfile<EntityToApiModelProfile>()).CreateMapper());
 
         services.AddSignalR();

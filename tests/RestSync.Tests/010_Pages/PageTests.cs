@@ -85,6 +85,20 @@ public class PageTests : IClassFixture<HostFixture>
     }
 
     [Fact]
+    public async Task Run_button_starts_a_run_of_the_project()
+    {
+        using var context = CreateContext();
+        var project = await (await _host.CreateClient().PostAsJsonAsync("api/projects", new ProjectModel { Name = "Rota", Authentication = new NoneAuthenticationModel() }))
+            .Content.ReadFromJsonAsync<ProjectModel>();
+        var edit = context.Render<ProjectEdit>(p => p.Add(x => x.Id, project!.Id.ToString()));
+        edit.WaitForAssertion(() => Assert.Equal("Rota", edit.Find("#NameInputText").GetAttribute("value")), TimeSpan.FromSeconds(30));
+
+        var notifications = await _host.WatchHubAsync(() => edit.InvokeAsync(() => Click(edit, "Run Jobs")), "run finished");
+
+        Assert.Equal("Project 'Rota' run started", notifications[0].Message);
+    }
+
+    [Fact]
     public async Task Project_without_its_required_name_is_not_stored()
     {
         // The pages hold no validation of their own: the name is required by 009's model, so

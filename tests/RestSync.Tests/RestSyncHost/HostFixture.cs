@@ -1,8 +1,10 @@
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.DependencyInjection;
 using PriraTor.RestSync.Api;
+using PriraTor.RestSync.SignalR;
 
 namespace RestSync.Tests.RestSyncHost;
 
@@ -32,6 +34,26 @@ public sealed class HostFixture : IAsyncLifetime
     }
 
     public HttpClient CreateClient() => new() { BaseAddress = BaseAddress };
+
+    /// <summary>
+    /// The hub's notifications from <paramref name="start"/> on, up to the first whose message holds <paramref name="until"/>.
+    /// </summary>
+    public async Task<List<Notification>> WatchHubAsync(Func<Task> start, string until)
+    {
+        await using var connection = new HubConnectionBuilder().WithUrl(new Uri(BaseAddress, NotificationHub.Path.TrimStart('/'))).Build();
+        var notifications = new List<Notification>();
+        var done = new TaskCompletionSource();
+        connection.On<Notification>(NotificationHub.ReceiveNotification, n =>
+        {
+            notifications.Add(n);
+            if (n.Message.Contains(until))
+                done.TrySetResult();
+        });
+        await connection.StartAsync();
+        await start();
+        await done.Task.WaitAsync(TimeSpan.FromSeconds(60));
+        return notifications;
+    }
 
     public async Task DisposeAsync()
     {
