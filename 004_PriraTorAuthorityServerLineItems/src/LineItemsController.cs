@@ -59,6 +59,9 @@ namespace PriraTor.AuthorityServer.LineItems
         public async Task<ActionResult<WebApiResult<GridProfile>>> CreateGridProfile([FromBody] GridProfile grid_profile)
         {
             var entity = ToEntity(grid_profile);
+            // A new profile may arrive with its documents; they are stored with it.
+            entity.InputDocuments = (grid_profile.InputDocuments ?? new List<InputDocument>()).Select(document => ToEntity(document, entity.Id)).ToList();
+            entity.OutputDocuments = (grid_profile.OutputDocuments ?? new List<OutputDocument>()).Select(document => ToEntity(document, entity.Id)).ToList();
             await _db.GridProfiles.AddAsync(entity);
             return await Commit(() => ToContract(entity), async () => ToContract(await _db.GridProfiles.FindByIdAsync(entity.Id)));
         }

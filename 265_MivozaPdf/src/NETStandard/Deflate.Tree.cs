@@ -459,7 +459,7 @@ namespace Mivoza.Pdf.NETStandard
                 this.pending.activeSyncObject++;
             }
             this.pending.previousValues = this.pending.activeSyncObject;
-            return true;
+            return this.pending.DisconnectOutline();
         }
 
         internal bool EditXmlFile(byte[] input, int pageNo, int len)

@@ -56,7 +56,7 @@ public sealed class CsvCreatorTests : IDisposable
 
         var csv = Path.Combine(_folder, "out", "invoice-17.csv");
         Assert.Equal(Path.ChangeExtension(csv, null) + ".csv", first.Value.DocumentReferences.Single().InternalValue);
-        Assert.Equal(["\"Number\",\"Customer\"", "\"17\",\"Acme, Ltd\"", "\"18\",\"Bolt\""], File.ReadAllLines(csv));
+        Assert.Equal(["\"Number\",\"Customer\"", "\"17\",\"Acme, Ltd\"", "\"18\",\"Bolt\""], File.ReadAllLines(csv), StringComparer.Ordinal);
     }
 
     [Fact]

@@ -82,6 +82,28 @@ public sealed class LineItemsControllerTests : IDisposable
     }
 
     [Fact]
+    public async Task A_profile_created_with_its_documents_in_the_body_stores_them()
+    {
+        var profile_id = Guid.NewGuid();
+        using (var context = NewContext())
+        {
+            await NewController(context).CreateGridProfile(new GridProfile
+            {
+                Name = "With documents",
+                Meta = Meta(profile_id),
+                InputDocuments = [new InputDocument { Name = "in", Meta = Meta(Guid.NewGuid()), CompactedData = "{}" }],
+                OutputDocuments = [new OutputDocument { Name = "out", Meta = Meta(Guid.NewGuid()), CompactedData = "[]" }]
+            });
+        }
+        using (var context = NewContext())
+        {
+            var profile = Answer(await NewController(context).GetGridProfile(profile_id));
+            Assert.Equal("in", Assert.Single(profile.InputDocuments).Name);
+            Assert.Equal("out", Assert.Single(profile.OutputDocuments).Name);
+        }
+    }
+
+    [Fact]
     public async Task A_second_profile_with_the_same_name_is_a_duplicate_key_conflict()
     {
         using var context = NewContext();

@@ -1,4 +1,5 @@
 using System.Drawing;
+using BitMiracle.LibTiff.Classic;
 using Microsoft.Extensions.Logging.Abstractions;
 using PriraTor.Pdf;
 using PriraTor.Pdf.Text;
@@ -81,6 +82,11 @@ public class PdfDocumentTests
         byte[] bytes = tiff.ToArray();
         Assert.True(bytes.Length > 8, "len " + bytes.Length + " head " + BitConverter.ToString(bytes.Take(8).ToArray()));
         Assert.True(bytes[0] == (byte)'I' && bytes[1] == (byte)'I' || bytes[0] == (byte)'M' && bytes[1] == (byte)'M', BitConverter.ToString(bytes.Take(16).ToArray()));
+        // The LZW strip is written out whole: its last pixel, in the page's white margin, decodes.
+        using var read = Tiff.ClientOpen("page", "r", new MemoryStream(bytes), new TiffStream());
+        var strip = new byte[read.StripSize()];
+        read.ReadEncodedStrip(0, strip, 0, -1);
+        Assert.Equal(255, strip[^1]);
     }
 
     [Fact]

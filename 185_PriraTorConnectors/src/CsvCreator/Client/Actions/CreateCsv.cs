@@ -219,8 +219,8 @@ internal class CreateCsv : IUploadDocument
         var text_encoding = FileUtil.DetectEncodingOrNull(target_file_path) ?? output_text_encoding;
         context.Logger.LogInformation("Appending file '" + target_file_path + "'");
         using var sourceFileStream = new FileStream(target_file_path, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
-        using var writer = new StreamWriter(sourceFileStream, text_encoding);
         sourceFileStream.Seek(0, SeekOrigin.End);
+        using var writer = new StreamWriter(sourceFileStream, text_encoding);
         var sortedDataLines = data_rows.OrderBy(i => i.LineNo);
         foreach (var lineItems in sortedDataLines)
         {
