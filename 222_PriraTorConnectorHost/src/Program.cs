@@ -13,7 +13,8 @@ namespace PriraTor.ConnectorHost;
 /// The connector host process, started by its parent with the arguments CommandLineArguments
 /// writes: it serves the connectors of one assembly over gRPC on a loopback port, reaches the
 /// parent's application services on ApplicationPort, hands its own port back through the named
-/// memory map, sets the named ready event, and stops when the parent exits or Kill is called.
+/// memory map and sets the named ready event (on Windows; elsewhere it logs the port), and stops
+/// when the parent exits or Kill is called.
 /// </summary>
 internal static class Program
 {
@@ -31,7 +32,14 @@ internal static class Program
 
         var server = CreateServer(options.AssemblyPath, channel, cts, out var logger);
 
-        using (var ready_event_wait_handle = EventWaitHandle.OpenExisting(options.ReadyEventWaitHandleName))
+        // Named events and memory maps exist on Windows only: elsewhere the parent learns the port from the
+        // "Connector host started" log message it receives.
+        if (!OperatingSystem.IsWindows())
+        {
+            server.Start();
+            logger.LogInformation("Connector host started on port {port}", server.Port);
+        }
+        else using (var ready_event_wait_handle = EventWaitHandle.OpenExisting(options.ReadyEventWaitHandleName))
         {
             try
             {

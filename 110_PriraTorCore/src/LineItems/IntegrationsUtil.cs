@@ -6,7 +6,6 @@ using PriraTor.Core.Integrations;
 using PriraTor.Placeholders;
 using Microsoft.Extensions.Logging;
 using AppContext = PriraTor.Core.Common.AppContext;
-using static PriraTor.Core.LineItems.LineItemRecogniser;
 
 namespace PriraTor.Core.LineItems;
 

@@ -130,14 +130,15 @@ public class StartupCommon
             if (shared_arguments.TempFolder.Provided)
             {
                 var temp_folder = System.Environment.ExpandEnvironmentVariables(shared_arguments.TempFolder.Values[0]);
-                // TMP and TEMP are repointed only when the folder exists or could be created, so a
-                // bad path leaves the old temp location in use.
+                // TMP and TEMP (TMPDIR off Windows) are repointed only when the folder exists or could
+                // be created, so a bad path leaves the old temp location in use.
                 if (DirectoryUtil.Create(temp_folder, logger) == FileSystemResult.Success)
                 {
                     logger.LogInformation("Overriding temp path variables with: '" +
                                           temp_folder + "'");
                     System.Environment.SetEnvironmentVariable("TMP", temp_folder);
                     System.Environment.SetEnvironmentVariable("TEMP", temp_folder);
+                    System.Environment.SetEnvironmentVariable("TMPDIR", temp_folder);
                     // The cached temp location must be refreshed after the variables change, or
                     // the instance keeps using the old folder.
                     ApplicationInstance.RefreshTempFolderLocation();

@@ -129,6 +129,29 @@ public sealed class ConsoleTests : IDisposable
     }
 
     [Fact]
+    public void TempFolder_option_moves_the_temp_path_and_the_instance_temp_folder_into_the_folder()
+    {
+        var temp = Path.Combine(_commonData, "temp");
+        var parser = new ArgumentParser("General Options", false, Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance);
+        var shared = new SharedArguments(parser);
+        parser.Parse(new[] { "-TempFolder", temp });
+        var saved = new[] { "TMP", "TEMP", "TMPDIR" }.ToDictionary(name => name, Environment.GetEnvironmentVariable);
+        PriraTor.Core.Common.ApplicationInstance.SetApplicationInfo("PriraTor", PriraTor.Core.Common.ExecutableInfo.GetCurrent());
+        try
+        {
+            Assert.True(StartupCommon.ProcessSharedCommandLineArguments(shared, new PriraTor.Core.Common.AppContext(), Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance));
+            Assert.Equal(temp, Path.TrimEndingDirectorySeparator(Path.GetTempPath()));
+            Assert.Equal(temp, Path.GetDirectoryName(PriraTor.Core.Common.ApplicationInstance.TempFolder));
+        }
+        finally
+        {
+            foreach (var (name, value) in saved)
+                Environment.SetEnvironmentVariable(name, value);
+            PriraTor.Core.Common.ApplicationInstance.RefreshTempFolderLocation();
+        }
+    }
+
+    [Fact]
     public void Spawn_worker_and_run_once_are_parsed_with_their_values()
     {
         var parser = new ArgumentParser("General Options", false, Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance);

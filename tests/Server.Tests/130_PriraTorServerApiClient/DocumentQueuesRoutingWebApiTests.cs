@@ -1,37 +1,25 @@
 using System.Net;
-using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using PriraTor.Configuration.Models;
-using PriraTor.Routing;
-using PriraTor.Routing.Metrics;
-using PriraTor.Server;
 using PriraTor.Server.Api.Client;
 using PriraTor.Server.Api.Contracts.Requests;
-using PriraTor.Server.DocumentQueues;
-using PriraTor.Server.Events;
-using PriraTor.Server.Web;
-using PriraTor.WebServices;
-using PriraTor.WebServices.Hosting;
 using Server.Tests.Common;
 
 namespace Server.Tests.ServerApiClient;
 
 /// <summary>
 /// 130's document-queue client against the routing server's own web API (Core's Startup hosted by 190's
-/// WebServiceHost, as RouteService starts it), its queues in a SQLite file and a file store in a temporary folder,
-/// behind the service API key.
+/// WebServiceHost, as RouteService starts it), its queues in a SQLite file and a file store in a temporary common
+/// data folder, behind the service API key.
 /// </summary>
 public sealed class DocumentQueuesRoutingWebApiTests : IDisposable
 {
     private readonly string _folder = Path.Combine(Path.GetTempPath(), "queues-" + Guid.NewGuid().ToString("N"));
-    private readonly ILoggerFactory _loggerFactory = LoggerFactory.Create(_ => { });
-    private WebServiceHost? _host;
+    private RoutingWebApi? _api;
 
     public void Dispose()
     {
-        _host?.Stop();
-        _host?.Dispose();
-        _loggerFactory.Dispose();
+        _api?.Dispose();
         Directory.Delete(_folder, true);
     }
 
@@ -68,7 +56,7 @@ public sealed class DocumentQueuesRoutingWebApiTests : IDisposable
         Assert.Equal(HttpStatusCode.Conflict, not_held.StatusCode);
         await client.DeleteItemAsync(queue.Id, item.Id, next.ClaimId);
         Assert.Empty(await client.GetItemListAsync(queue.Id));
-        Assert.Empty(Directory.GetFiles(Path.Combine(_folder, "Files")));
+        Assert.Empty(Directory.GetFiles(Path.Combine(_folder, "DocumentQueues", "Files")));
     }
 
     [Fact]
@@ -82,43 +70,16 @@ public sealed class DocumentQueuesRoutingWebApiTests : IDisposable
         await Task.Delay(600);
         Assert.Equal(item.Id, (await client.ClaimNextItemAsync(queue.Id)).Item.Id);
 
-        var without_key = new DocumentQueuesClient(new Uri(_baseAddress!), new SocketsHttpHandler(), NullLogger.Instance);
+        var without_key = new DocumentQueuesClient(new Uri(_api!.BaseAddress), new SocketsHttpHandler(), NullLogger.Instance);
         var refused = await Assert.ThrowsAsync<HttpRequestException>(() => without_key.GetQueueListAsync());
         Assert.Equal(HttpStatusCode.Unauthorized, refused.StatusCode);
     }
 
-    private string? _baseAddress;
-
     private DocumentQueuesClient Start(TimeSpan claims_expire_after)
     {
-        _baseAddress = $"http://127.0.0.1:{Programs.FreePort()}/";
-        var configuration = new ServiceConfiguration
-        {
-            AuthenticationOptions = new AuthenticationOptions { ServiceApiKey = "key-1" },
-            DocumentQueues = new DocumentQueuesConfiguration
-            {
-                SqliteDatabasePath = Path.Combine(_folder, "DocumentQueues.db"),
-                FileStoreDirectory = Path.Combine(_folder, "Files"),
-                ClaimsExpireAfter = claims_expire_after
-            }
-        };
-        Directory.CreateDirectory(_folder);
-        var startup = new Startup(NullLogger.Instance, configuration, null!, new FakeIdentification(), new FakeRouteServer(), new FakeRouteStore(), null!, null!,
-            new RoutingEventBus(), new RouteServerMetrics(), new RouteChainManager(new List<RouteUid>()), null!, null!, null!, null!);
-        _host = new WebServiceHost(_loggerFactory);
-        _host.Start(new StartOptions { BaseAddress = _baseAddress }, startup.ConfigureServices, startup.Configure);
-        return new DocumentQueuesClient(new Uri(_baseAddress), new ApiKeyHandler(), NullLogger.Instance);
+        var settings = new ApplicationConfiguration();
+        settings.ServerSettings.ServiceApiKey = "key-1";
+        _api = new RoutingWebApi(_folder, settings, claims_expire_after);
+        return _api.Queues();
     }
-
-    private sealed class ApiKeyHandler : DelegatingHandler
-    {
-        public ApiKeyHandler() : base(new SocketsHttpHandler()) { }
-
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellation_token)
-        {
-            request.Headers.Add("X-Api-Key", "key-1");
-            return base.SendAsync(request, cancellation_token);
-        }
-    }
-
 }

@@ -2,6 +2,8 @@ using System.IO.Abstractions;
 using Autofac;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
+using PriraTor.Configuration.Models;
+using PriraTor.Server.Api.Contracts.Requests;
 using PriraTor.WebApps.Administration.Infrastructure.Models;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Upload;
@@ -9,7 +11,7 @@ using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Upload.Output;
 using PriraTor.WebApps.Integrations.PriraTor;
 using PriraTor.WebApps.Integrations.PriraTor.Authentication;
 using PriraTor.WebApps.Metadata.Values;
-using Stubs.RoutingServerApi;
+using Server.Tests.Common;
 using WebApps.Integrations.Tests.Upload;
 
 namespace WebApps.Integrations.Tests.PriraTorServer;
@@ -17,24 +19,42 @@ namespace WebApps.Integrations.Tests.PriraTorServer;
 /// <summary>
 /// The PriraTor server integrations (066, 067): the instances and pools of the site's settings, and the
 /// uploads to a routing server's route, pool or document queue through the upload facade - here to the
-/// routing-server API stand-in in stubs/, which records what it receives and wants the instance's API key.
+/// routing server's own web API (110's, started in-process over a settings file made for the test), which
+/// wants the instance's API key and puts a route's files in the folder that route imports from.
 /// </summary>
-public sealed class PriraTorServerTests : IAsyncLifetime, IDisposable
+public sealed class PriraTorServerTests : IDisposable
 {
     private readonly TestSite _site = new();
-    private RoutingServer _server = null!;
-    private LegacyPriraTorServerService _service = null!;
+    private readonly List<RoutingWebApi> _servers = new();
+    private readonly LegacyPriraTorServerService _service;
 
-    public async Task InitializeAsync()
+    public PriraTorServerTests() => _service = new LegacyPriraTorServerService(_site.Settings,
+        new AuthenticationHandlerFactory(NullLoggerFactory.Instance), NullLogger<LegacyPriraTorServerService>.Instance);
+
+    public void Dispose()
     {
-        _server = await RoutingServer.StartAsync("routing-key");
-        _service = new LegacyPriraTorServerService(_site.Settings, new AuthenticationHandlerFactory(NullLoggerFactory.Instance),
-            NullLogger<LegacyPriraTorServerService>.Instance);
+        _servers.ForEach(server => server.Dispose());
+        _site.Dispose();
     }
 
-    public async Task DisposeAsync() => await _server.DisposeAsync();
+    /// <summary>A routing server with its API key and routes, each importing from server/route under the site.</summary>
+    private RoutingWebApi server(string name, string api_key, params string[] routes)
+    {
+        var settings = new ApplicationConfiguration();
+        settings.ServerSettings.ServiceApiKey = api_key;
+        foreach (var route_name in routes)
+        {
+            var input = Directory.CreateDirectory(Path.Combine(_site.Root, name, route_name)).FullName;
+            var route = new RouteConfiguration { Name = route_name, SourcePath = new PathSetting(input) { Value = input } };
+            route.Meta.Uid = Guid.NewGuid().ToString();
+            settings.Routes.Add(route);
+        }
+        _servers.Add(new RoutingWebApi(Path.Combine(_site.Root, name), settings));
+        return _servers[^1];
+    }
 
-    public void Dispose() => _site.Dispose();
+    private string[] input(string server, string route) =>
+        Directory.GetFiles(Path.Combine(_site.Root, server, route)).Select(Path.GetFileName).Order(StringComparer.Ordinal).ToArray()!;
 
     private Task<Guid> instance(string name, string endpoint, string apiKey) => _service.CreateInstance(new Instance
     {
@@ -54,9 +74,8 @@ public sealed class PriraTorServerTests : IAsyncLifetime, IDisposable
     [Fact]
     public async Task An_upload_pages_server_output_sends_the_session_files_and_records_to_the_named_route()
     {
-        _server.AddRoute("Accounts");
-        var invoices = _server.AddRoute("Invoices");
-        var target = await instance("Routing", _server.BaseUrl, "routing-key");
+        var routing = server("routing", "routing-key", "Accounts", "Invoices");
+        var target = await instance("Routing", routing.BaseAddress, "routing-key");
         _site.Settings.Cached.AppPages.Add(new FUAPage
         {
             Id = "upload-2",
@@ -84,26 +103,25 @@ public sealed class PriraTorServerTests : IAsyncLifetime, IDisposable
         await uploads.AddFileToSession("upload-2", "s1", "bill.pdf", new MemoryStream("%PDF bill"u8.ToArray()), default);
         Assert.True(await uploads.CommitSession("upload-2", "s1", UploadTests.user(), new MetadataCollection { new SingleMetadataItem("ref", "R-9") }, default));
 
-        Assert.Equal(new[] { "bill.pdf", "bill.xml" }, _server.Files.Select(f => f.FileName).OrderBy(n => n, StringComparer.Ordinal));
-        Assert.All(_server.Files, f => Assert.Equal(invoices.Uid, f.Target));
-        Assert.Equal("%PDF bill", System.Text.Encoding.UTF8.GetString(_server.Files.Single(f => f.FileName == "bill.pdf").Content));
-        Assert.Contains("R-9", System.Text.Encoding.UTF8.GetString(_server.Files.Single(f => f.FileName == "bill.xml").Content));
+        // The route's import folder, where the route loop reads them.
+        Assert.Equal(new[] { "bill.pdf", "bill.xml" }, input("routing", "Invoices"));
+        Assert.Empty(input("routing", "Accounts"));
+        Assert.Equal("%PDF bill", File.ReadAllText(Path.Combine(_site.Root, "routing", "Invoices", "bill.pdf")));
+        Assert.Contains("R-9", File.ReadAllText(Path.Combine(_site.Root, "routing", "Invoices", "bill.xml")));
     }
 
     [Fact]
     public async Task A_pool_target_is_uploaded_to_the_member_that_has_the_route()
     {
-        await using var other = await RoutingServer.StartAsync("other-key");
-        var route = _server.AddRoute("Invoices");
-        var refused = await instance("Wrong key", other.BaseUrl, "not-the-key");
-        var serving = await instance("Routing", _server.BaseUrl, "routing-key");
+        var refused = await instance("Wrong key", server("other", "other-key", "Invoices").BaseAddress, "not-the-key");
+        var serving = await instance("Routing", server("routing", "routing-key", "Invoices").BaseAddress, "routing-key");
         _site.Settings.Cached.PriraTorServerPool.Add(new PriraTorServerPool { Id = Guid.NewGuid(), Name = "All", Enabled = true, Members = [refused, serving] });
         var pool = _site.Settings.Cached.PriraTorServerPool.Single().Id;
 
         await facade().Upload(pool, new TargetRoute { Name = "Invoices" }, [file("a.pdf", "A")], default);
 
-        Assert.Equal(("a.pdf", route.Uid), (Assert.Single(_server.Files).FileName, _server.Files[0].Target));
-        Assert.Empty(other.Files);
+        Assert.Equal(new[] { "a.pdf" }, input("routing", "Invoices"));
+        Assert.Empty(input("other", "Invoices"));
         await Assert.ThrowsAsync<InvalidOperationException>(() =>
             facade().Upload(pool, new TargetRoute { Name = "Nowhere" }, [file("b.pdf", "B")], default));
     }
@@ -111,8 +129,9 @@ public sealed class PriraTorServerTests : IAsyncLifetime, IDisposable
     [Fact]
     public async Task Files_sent_to_a_document_queue_become_one_item_with_the_subject()
     {
-        var queue = _server.AddQueue("Review");
-        var target = await instance("Routing", _server.BaseUrl, "routing-key");
+        var routing = server("routing", "routing-key");
+        var queue = await routing.Queues().CreateQueueAsync(new CreateDocumentQueueRequest { Name = "Review" });
+        var target = await instance("Routing", routing.BaseAddress, "routing-key");
         // The instance and its key are kept in the site's settings file.
         var reloaded = new PriraTor.WebApps.Administration.Infrastructure.SettingsManager(
             Path.Combine(_site.Root, "settings.xml"), Path.Combine(_site.Root, "backups"), new FileSystem(), null!);
@@ -123,7 +142,8 @@ public sealed class PriraTorServerTests : IAsyncLifetime, IDisposable
         Assert.Equal(new[] { "Review" }, (await _service.GetQueues(target, default)).Select(q => q.Name));
         await facade().UploadToDocumentQueue(target, queue.Id, [file("c.pdf", "C"), file("c.xml", "<x/>")], default, "Claim 42");
 
-        Assert.All(_server.Files, f => Assert.Equal((queue.Id.ToString(), "Claim 42"), (f.Target, f.Subject)));
-        Assert.Equal(2, _server.Files.Count);
+        var item = Assert.Single(await routing.Queues().GetItemListAsync(queue.Id));
+        Assert.Equal("Claim 42", item.Subject);
+        Assert.Equal(new[] { "c.pdf", "c.xml" }, item.Files.Select(f => f.Name).Order());
     }
 }

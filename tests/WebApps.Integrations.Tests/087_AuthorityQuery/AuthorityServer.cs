@@ -34,10 +34,9 @@ public sealed class AuthorityServer : IAsyncLifetime
     private static string program()
     {
         var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-        var framework = output.Name;
         var configuration = output.Parent!.Name;
         var root = output.Parent!.Parent!.Parent!.Parent!.Parent!.FullName;
-        return Path.Combine(root, "155_PriraTorAuthorityServer", "bin", configuration, framework, "GaldeVel.dll");
+        return Path.Combine(root, "155_PriraTorAuthorityServer", "bin", configuration, "net10.0", "GaldeVel.dll");
     }
 
     private ProcessStartInfo console(params string[] args)

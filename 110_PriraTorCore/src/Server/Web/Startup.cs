@@ -1,8 +1,9 @@
 // Written for the build (not shipped; no part declares the routing server's web host): the web API the
 // routing service (RouteService) hosts on ServerSettings.BaseAddress when EnableWebService is set. It answers
 // from the running route server: identification, status, metrics, routes and the file log settings, as the
-// models of the server API contracts (163), and the document queues of 130's client (api/queues, kept by the
-// DocumentQueueStore in ServiceConfiguration.DocumentQueues). Calls need the service API key when one is set. The
+// models of the server API contracts (163), takes files into a route's import folder (api/routes/{uid}/import,
+// multipart "file" parts, where the route loop reads them), and the document queues of 130's client (api/queues,
+// kept by the DocumentQueueStore in ServiceConfiguration.DocumentQueues). Calls need the service API key when one is set. The
 // connection-profile/token endpoints are not served (see the build notes).
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
@@ -121,6 +122,25 @@ public sealed class Startup
                 Name = r.Name,
                 Enabled = r.Enabled
             }).ToList()));
+            Secure(endpoints.MapPost("api/routes/{uid}/import", async (string uid, HttpContext context) =>
+            {
+                if (_routeStore.FindByUid(uid) is not { } route)
+                {
+                    return Error(StatusCodes.Status404NotFound, "Route not found");
+                }
+                var folder = Directory.CreateDirectory(_importFolderProvider.ForRoute(route).Path).FullName;
+                var files = new List<PriraTor.Server.Api.Contracts.Models.FileInfo>();
+                foreach (var file in (await context.Request.ReadFormAsync(context.RequestAborted)).Files.Where(f => f.Name == "file"))
+                {
+                    var path = new PriraTor.IO.UniqueFilePathGenerator(_logger).GenerateVersionedFilePath(Path.Combine(folder, Path.GetFileName(file.FileName)));
+                    await using (var target = File.Create(path))
+                    {
+                        await file.CopyToAsync(target, context.RequestAborted);
+                    }
+                    files.Add(new PriraTor.Server.Api.Contracts.Models.FileInfo { Path = path, Length = file.Length });
+                }
+                return Results.Json(new AddFilesToImportQueueResponse(files), JsonOptions);
+            }));
             Map(endpoints, "api/logging/file", () => new FileLoggerInfo
             {
                 Enabled = _fileLogger.Enabled,
