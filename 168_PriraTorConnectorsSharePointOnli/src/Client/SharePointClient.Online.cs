@@ -1,30 +1,16 @@
 using Microsoft.Extensions.Logging;
 using Microsoft.SharePoint.Client;
 using Microsoft.SharePoint.Client.CompliancePolicy;
+using PriraTor.Connectors.SharePointOnline.Client;
 
-namespace PriraTor.Connectors.SharePointOnline.Client;
+namespace PriraTor.Connectors.SharePoint2016.Library;
 
 /// <summary>
-/// The members SharePoint Online adds to the client: retention labels, and the names the web-app connector gives
-/// the library lookup and the workflow starts.
+/// The members SharePoint Online adds to 199's SharePointClient: retention labels.
 /// </summary>
 public partial class SharePointClient
 {
     private const string COMPLIANCE_TAG_FIELD = "_ComplianceTag";
-
-    public SpList DocumentLibraryFromUrl(string page_url) => DocumentLibraryFromURL(page_url);
-
-    public bool StartSp2010Workflow(SpFile document_info, WorkflowAssociationTypes association_type,
-        string association_name, string content_type_name, Dictionary<string, object> initiation_parameters,
-        out string error_message) =>
-        StartSP2010Workflow(document_info, association_type, association_name, content_type_name,
-            initiation_parameters, out error_message);
-
-    public bool StartSp2013Workflow(SpFile document_info, WorkflowAssociationTypes association_type,
-        string association_name, string content_type_name, Dictionary<string, object> initiation_parameters,
-        out string error_message) =>
-        StartSP2013Workflow(document_info, association_type, association_name, content_type_name,
-            initiation_parameters, out error_message);
 
     /// <summary>
     /// The retention labels the site at the URL offers.
@@ -48,7 +34,7 @@ public partial class SharePointClient
     /// <summary>
     /// Applies the retention label to the uploaded document's list item.
     /// </summary>
-    public SpClientResult SetRetentionLabel(SpFile document_info, RetentionLabel retention_label)
+    public SpClientResult SetRetentionLabel(SPFile document_info, RetentionLabel retention_label)
     {
         try
         {

@@ -9,33 +9,23 @@ using Microsoft.SharePoint.Client.Workflow;
 using PriraTor.Connectors.SharePoint.Library;
 using PriraTor.Connectors.SharePoint2016.Library.WorkflowService;
 
-namespace PriraTor.Connectors.SharePointOnline.Client;
+namespace PriraTor.Connectors.SharePoint2016.Library;
 
 /// <summary>
-/// SharePoint 2010 workflows (written for the build: the connector's upload actions and workflow browse call these,
-/// and the shipped part held only the 2013 workflow half): the workflow associations of a list's content type, and
-/// starting an associated workflow on a document through the web's workflow web service (workflow.asmx, whose
-/// client the part holds in WorkflowService).
+/// SharePoint 2010 workflows (written for the build: the connector's upload actions call this, and the shipped client
+/// holds only the 2013 workflow half): starting an associated workflow on a document through the web's workflow web
+/// service (workflow.asmx, whose client 199 holds in WorkflowService). 199's copy builds the credential from 199's own
+/// connection settings (with a domain), which this client does not hold.
 /// </summary>
 public partial class SharePointClient
 {
     private const string WORKFLOW_SERVICE_PATH = "_vti_bin/workflow.asmx";
 
-    /// <summary>The enabled, manually started workflow associations of the named content type of the page's list.</summary>
-    public IEnumerable<SpWorkflowAssociation> GetContentTypeWorkflowAssociations(string page_url, string content_type_name)
-    {
-        using ClientContext client_context = GetClientContext(page_url, out WebUrl file_weburl);
-        var list = GetListFromWebByRootFolder(client_context, file_weburl.ListRootFolder);
-        return GetWorkflowAssociations(client_context, list, WorkflowAssociationTypes.ContentType, content_type_name)
-            .Select(workflow_association => new SpWorkflowAssociation(workflow_association))
-            .ToArray();
-    }
-
     /// <summary>
     /// Starts the named 2010 workflow (associated with the document's list or with its content type) on the document,
     /// with the initiation parameters as the workflow's association data.
     /// </summary>
-    public bool StartSP2010Workflow(SpFile document_info, WorkflowAssociationTypes association_type,
+    public bool StartSP2010Workflow(SPFile document_info, WorkflowAssociationTypes association_type,
         string association_name, string content_type_name, Dictionary<string, object> initiation_parameters,
         out string error_message)
     {
@@ -60,7 +50,7 @@ public partial class SharePointClient
                 parameters.AppendChild(element);
             }
 
-            var service_uri = new Uri(SpHelper.UrlJoin(file_weburl.SiteUrl, WORKFLOW_SERVICE_PATH));
+            var service_uri = new Uri(SPHelper.UrlJoin(file_weburl.SiteUrl, WORKFLOW_SERVICE_PATH));
             var binding = new BasicHttpBinding(service_uri.Scheme == Uri.UriSchemeHttps
                 ? BasicHttpSecurityMode.Transport
                 : BasicHttpSecurityMode.TransportCredentialOnly);

@@ -47,23 +47,6 @@ namespace PriraTor.Connectors.SharePointOnline.Client
         }
 
         /// <summary>
-        /// The older connector generations' names for Id and Url.
-        /// </summary>
-        [Browsable(false)]
-        public string ID
-        {
-            get => _id;
-            set => _id = value;
-        }
-
-        [Browsable(false)]
-        public string URL
-        {
-            get => _url;
-            set => _url = value;
-        }
-
-        /// <summary>
         /// Lists and bound controls show the node by name; this returns null while Name is unset.
         /// </summary>
         public override string ToString()

@@ -23,11 +23,4 @@ namespace PriraTor.Connectors.SharePointOnline.Client
             OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
         }
     }
-
-    /// <summary>
-    /// The name the connector's older generations give the collection.
-    /// </summary>
-    public class SPObservableCollection<T> : SpObservableCollection<T>
-    {
-    }
 }
