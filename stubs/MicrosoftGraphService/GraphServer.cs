@@ -9,6 +9,8 @@
 //   $top/$skip paging and $count, create, get, update, delete, move) and their attachments.
 // Every call must carry the bearer token the server was made with (upload URLs excepted, as Graph's are
 // pre-authorised); others get 401. Errors answer Graph's {"error":{"code","message"}} shape.
+// It also serves the identity platform's token endpoint ({tenant}/oauth2/v2.0/token) for the refresh grant: the refresh
+// token the server was made with gets the access token it accepts; any other gets invalid_grant.
 using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -62,15 +64,17 @@ public sealed class GraphServer : IAsyncDisposable
     private readonly Dictionary<string, (DriveItem Parent, string Name, MemoryStream Data)> _sessions = new();
     private readonly WebApplication _app;
     private readonly string _token;
+    private readonly string? _refresh_token;
     private int _next_id = 1000;
 
     public string BaseUrl { get; private set; } = string.Empty;
 
     public List<string> Requests { get; } = new();
 
-    private GraphServer(string token)
+    private GraphServer(string token, string? refresh_token)
     {
         _token = token;
+        _refresh_token = refresh_token;
         var builder = WebApplication.CreateSlimBuilder();
         builder.Logging.ClearProviders();
         builder.WebHost.UseUrls("http://127.0.0.1:0");
@@ -78,9 +82,9 @@ public sealed class GraphServer : IAsyncDisposable
         _app.Run(HandleAsync);
     }
 
-    public static async Task<GraphServer> StartAsync(string token)
+    public static async Task<GraphServer> StartAsync(string token, string? refresh_token = null)
     {
-        var server = new GraphServer(token);
+        var server = new GraphServer(token, refresh_token);
         await server._app.StartAsync();
         server.BaseUrl = server._app.Urls.First().TrimEnd('/') + "/v1.0";
         return server;
@@ -181,6 +185,8 @@ public sealed class GraphServer : IAsyncDisposable
         {
             if (path.StartsWith("/upload/", StringComparison.Ordinal))
                 result = await UploadAsync(path["/upload/".Length..], context);
+            else if (path.EndsWith("/oauth2/v2.0/token", StringComparison.Ordinal))
+                result = await TokenAsync(context);
             else if (context.Request.Headers.Authorization.ToString() != "Bearer " + _token)
                 result = Error(401, "InvalidAuthenticationToken", "Access token is empty or invalid.");
             else if (!path.StartsWith("/v1.0/", StringComparison.Ordinal))
@@ -193,6 +199,14 @@ public sealed class GraphServer : IAsyncDisposable
             result = e.Result;
         }
         await result.ExecuteAsync(context);
+    }
+
+    private async Task<IResult> TokenAsync(HttpContext context)
+    {
+        var form = await context.Request.ReadFormAsync();
+        if (form["grant_type"] != "refresh_token" || _refresh_token is null || form["refresh_token"] != _refresh_token)
+            return Results.Json(new JsonObject { ["error"] = "invalid_grant", ["error_description"] = "The refresh token is not valid." }, statusCode: 400);
+        return Results.Json(new JsonObject { ["token_type"] = "Bearer", ["access_token"] = _token, ["expires_in"] = 3600, ["refresh_token"] = _refresh_token });
     }
 
     private static async Task<JsonObject> BodyAsync(HttpContext context) =>

@@ -1,10 +1,8 @@
 using System.Xml.Linq;
 using Connectors.Tests.Shared;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Logging;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
-using PriraTor.Integrations.Authentication.OAuth2;
 using Stubs.BellerioService;
 
 namespace Connectors.Finance.Tests.Bellerio;
@@ -13,15 +11,7 @@ namespace Connectors.Finance.Tests.Bellerio;
 public sealed class BellerioPeppolTests : IAsyncLifetime, IDisposable
 {
     private readonly string _folder = Directory.CreateTempSubdirectory("bellerio").FullName;
-    private readonly ManifestConnector _connector = new(typeof(PriraTor.Connectors.Bellerio.PEPPOL.Client.Connector), "Bellerio.PEPPOL", services =>
-    {
-        // The application hands the connectors its OAuth2 handler factory.
-        services.AddSingleton<IOAuth2TokenEndpointClientFactory>(p => new TokenEndpointClientFactory(p.GetRequiredService<ILogger>()));
-        services.AddSingleton<OAuth2AuthorisationFlowFactory>();
-        services.AddSingleton<IOAuth2SignInHandler, NotSupportedOAuth2SignInHandler>();
-        services.AddSingleton<IOAuth2TokenManager, InMemoryOAuth2TokenManager>();
-        services.AddSingleton<IOAuth2AuthenticationHandlerFactory, OAuth2AuthenticationHandlerFactory>();
-    });
+    private readonly ManifestConnector _connector = new(typeof(PriraTor.Connectors.Bellerio.PEPPOL.Client.Connector), "Bellerio.PEPPOL", OAuth2Services.Add);
     private BellerioServer _server = null!;
 
     public async Task InitializeAsync()

@@ -15,6 +15,7 @@ public sealed class MyobAccountRightTests : IAsyncLifetime, IDisposable
 {
     private static readonly Guid SupplierUid = Guid.NewGuid();
     private static readonly Guid BankUid = Guid.NewGuid();
+    private readonly string _folder = Directory.CreateTempSubdirectory("myob").FullName;
     private readonly ManifestConnector _connector = new(typeof(PriraTor.Connectors.MyobAccountRight.Client.Connector), "MYOB.AccountRight");
     private MyobAccountRightServer _server = null!;
 
@@ -31,7 +32,11 @@ public sealed class MyobAccountRightTests : IAsyncLifetime, IDisposable
 
     public async Task DisposeAsync() => await _server.DisposeAsync();
 
-    public void Dispose() => _connector.Dispose();
+    public void Dispose()
+    {
+        _connector.Dispose();
+        Directory.Delete(_folder, true);
+    }
 
     private ISettings Connection(IContext context, string company_file = "Harbour Trading") =>
         Settings.Of(_connector.Instance.SettingDefinitions, context,
@@ -100,8 +105,10 @@ public sealed class MyobAccountRightTests : IAsyncLifetime, IDisposable
         var upload = _connector.Action<IAsyncUploadDocument>("PurchaseBill");
         var settings = Settings.Of(upload.SettingDefinitions, context, ("BillType", "Service"), ("PayBill", "false"));
         var references = new PriraTor.ConnectorHost.Client.DocumentReferences();
+        var document = Path.Combine(_folder, "bill.pdf");
+        File.WriteAllText(document, "%PDF-1.4 bill HT-4471");
         var result = await upload.UploadDocumentAsync(context, connection, settings,
-            Bill(SupplierUid.ToString(), ("Pine framing 90x45", "6-1000", "120.00"), ("Delivery", "6-2000", "30.00")), "bill.pdf", "", references, null!, CancellationToken.None);
+            Bill(SupplierUid.ToString(), ("Pine framing 90x45", "6-1000", "120.00"), ("Delivery", "6-2000", "30.00")), document, "", references, null!, CancellationToken.None);
 
         Assert.True(result == ActionResult.Success, string.Join("; ", context.UserErrors));
         var bill = Assert.Single(_server.Bills);

@@ -4,7 +4,6 @@ using PriraTor.ConnectorHost.Client.Mappers;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Client.Actions.Upload;
-using PriraTor.Integrations.Authentication.OAuth2;
 using Stubs.XeroService;
 using Contracts = Connectors.Tests.ConnectorHost.Contracts;
 using HostContracts = PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts;
@@ -17,9 +16,9 @@ public sealed class XeroTests : IAsyncLifetime, IDisposable
     private const string AccessToken = "xero-access-token-1";
     private static readonly Guid SupplierId = Guid.NewGuid();
     private readonly string _folder = Directory.CreateTempSubdirectory("xero").FullName;
-    // The application hands the connector its OAuth2 sign-in: here a user already signed in, with the token the stand-in accepts.
+    // The host hands the connector its OAuth2 handler factory, for a user already signed in with the token the stand-in accepts.
     private readonly ManifestConnector _connector = new(typeof(PriraTor.Connectors.Xero.Client.Connector), "Xero.OAuth2",
-        services => services.AddSingleton<IOAuth2AuthenticationHandlerFactory>(new SignedIn(AccessToken)));
+        OAuth2Services.SignedIn(AccessToken));
     private XeroServer _server = null!;
 
     public async Task InitializeAsync()
@@ -153,23 +152,5 @@ public sealed class XeroTests : IAsyncLifetime, IDisposable
         var (connected, message) = await ((IConnectionTestFeature)_connector.Instance).TestConnection(context, Connection(context, ""), CancellationToken.None);
         Assert.False(connected);
         Assert.Equal("Invalid Tenant Name and Id defined in connection settings", message);
-    }
-
-    /// <summary>The application's OAuth2 handler for a user who has signed in: it holds the user's token.</summary>
-    private sealed class SignedIn(string access_token) : IOAuth2AuthenticationHandlerFactory, IOAuth2AuthenticationHandler, IOAuth2Token
-    {
-        public IOAuth2AuthenticationHandler Create(OAuth2AuthenticationOptions options) => this;
-        public Task<IOAuth2Token> GetCurrentTokenAsync(CancellationToken cancellation_token) => Task.FromResult<IOAuth2Token>(this);
-        public Task<IOAuth2Token> GetOrRenewTokenAsync(CancellationToken cancellation_token) => Task.FromResult<IOAuth2Token>(this);
-        public Task InvalidateTokenAsync(CancellationToken cancellation_token) => Task.CompletedTask;
-        public string AccessToken => access_token;
-        public IReadOnlyDictionary<string, object> AdditionalProperties { get; } = new Dictionary<string, object>();
-        public string ErrorCode => null!;
-        public string ErrorDescription => null!;
-        public string ErrorUri => null!;
-        public DateTimeOffset? ExpiresAt => DateTimeOffset.UtcNow.AddHours(1);
-        public string RefreshToken => null!;
-        public string Scope => "accounting.transactions";
-        public string TokenType => "Bearer";
     }
 }

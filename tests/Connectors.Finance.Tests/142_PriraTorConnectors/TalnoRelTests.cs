@@ -1,14 +1,12 @@
 using System.Text.Json.Nodes;
 using Connectors.Tests.Shared;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Logging;
 using PriraTor.ConnectorHost.Client;
 using PriraTor.ConnectorHost.Client.Mappers;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Client.Actions.Upload;
 using PriraTor.Connectors.Sdk.Service.Actions;
-using PriraTor.Integrations.Authentication.OAuth2;
 using Stubs.TalnoRelService;
 using Contracts = Connectors.Tests.ConnectorHost.Contracts;
 using StatusCodes = PriraTor.Connectors.Sdk.Service.StatusCodes;
@@ -20,18 +18,8 @@ public sealed class TalnoRelTests : IAsyncLifetime, IDisposable
 {
     private const string CONNECTOR_ID = "TalnoRel";
 
-    /// <summary>The application hands the connectors its OAuth2 handler factory.</summary>
-    private static void ApplicationServices(IServiceCollection services)
-    {
-        services.AddSingleton<IOAuth2TokenEndpointClientFactory>(p => new TokenEndpointClientFactory(p.GetRequiredService<ILogger>()));
-        services.AddSingleton<OAuth2AuthorisationFlowFactory>();
-        services.AddSingleton<IOAuth2SignInHandler, NotSupportedOAuth2SignInHandler>();
-        services.AddSingleton<IOAuth2TokenManager, InMemoryOAuth2TokenManager>();
-        services.AddSingleton<IOAuth2AuthenticationHandlerFactory, OAuth2AuthenticationHandlerFactory>();
-    }
-
     private readonly string _folder = Directory.CreateTempSubdirectory("talnorel").FullName;
-    private readonly ManifestConnector _connector = new(Type.GetType("PriraTor.Connectors.TalnoRel.Client.Connector, PriraTor.Connectors.TalnoRel", throwOnError: true)!, CONNECTOR_ID, ApplicationServices);
+    private readonly ManifestConnector _connector = new(Type.GetType("PriraTor.Connectors.TalnoRel.Client.Connector, PriraTor.Connectors.TalnoRel", throwOnError: true)!, CONNECTOR_ID, OAuth2Services.Add);
     private TalnoRelServer _server = null!;
 
     public async Task InitializeAsync()
@@ -87,7 +75,7 @@ public sealed class TalnoRelTests : IAsyncLifetime, IDisposable
         Assert.Equal((attachment.Id, "job-100", 3, "Open"), ((string?)work_order["attachmentId"], (string?)work_order["jobId"], (int)work_order["version"]!, (string?)work_order["workOrderStatus"]));
 
         // The supplier lookup runs through the service connector, as the routing server runs it: the ABN is no contact id, so the connector searches by ABN.
-        using var service = new ServiceConnector(_connector.Instance.GetType(), CONNECTOR_ID, ApplicationServices);
+        using var service = new ServiceConnector(_connector.Instance.GetType(), CONNECTOR_ID, OAuth2Services.Add);
         var lookup = service.Action<ILookup>("ContactLookup");
         var found = await lookup.LookupValuesAsync(service.Context, service.ConnectionSettings(Connection(_server.BaseUrl)), null!,
             service.ActionSettings(lookup, ("SearchFilter", "33102417032"), ("OutputFormat", "ID | Name | ContactType")), CancellationToken.None);

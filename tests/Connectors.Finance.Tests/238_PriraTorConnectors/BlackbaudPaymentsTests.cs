@@ -6,7 +6,6 @@ using PriraTor.ConnectorHost.Client.Mappers;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Client.Actions.Upload;
-using PriraTor.Integrations.Authentication.OAuth2;
 using Stubs.BlackbaudPaymentsService;
 using Contracts = Connectors.Tests.ConnectorHost.Contracts;
 
@@ -18,9 +17,9 @@ public sealed class BlackbaudPaymentsTests : IAsyncLifetime, IDisposable
     private const string AccessToken = "bbms-access-token-1";
     // The subscription key the connector sends (its ApiSubscription).
     private const string SubscriptionKey = "<PRIMARY_SUBSCRIPTION_KEY>";
-    // The application hands the connector its OAuth2 sign-in: here a user already signed in, with the token the stand-in accepts.
+    // The host hands the connector its OAuth2 handler factory, for a user already signed in with the token the stand-in accepts.
     private readonly ManifestConnector _connector = new(typeof(PriraTor.Connectors.BlackbaudPayments.Client.Connector), "Backbaud.Payments",
-        services => services.AddSingleton<IOAuth2AuthenticationHandlerFactory>(new SignedIn(AccessToken)));
+        OAuth2Services.SignedIn(AccessToken));
     private BlackbaudPaymentsServer _server = null!;
 
     public async Task InitializeAsync()
@@ -102,23 +101,5 @@ public sealed class BlackbaudPaymentsTests : IAsyncLifetime, IDisposable
         Assert.Equal(["Could not find payment configuration with name 'Winter Appeal'.", "Amount of '25.505' cannot be converted to whole cents due to too many decimal places."], context.UserErrors);
         Assert.Equal(["GET /payments/v1/paymentconfigurations", "GET /payments/v1/paymentconfigurations"], _server.Requests);
         Assert.Empty(_server.Transactions);
-    }
-
-    /// <summary>The application's OAuth2 handler for a user who has signed in: it holds the user's token.</summary>
-    private sealed class SignedIn(string access_token) : IOAuth2AuthenticationHandlerFactory, IOAuth2AuthenticationHandler, IOAuth2Token
-    {
-        public IOAuth2AuthenticationHandler Create(OAuth2AuthenticationOptions options) => this;
-        public Task<IOAuth2Token> GetCurrentTokenAsync(CancellationToken cancellation_token) => Task.FromResult<IOAuth2Token>(this);
-        public Task<IOAuth2Token> GetOrRenewTokenAsync(CancellationToken cancellation_token) => Task.FromResult<IOAuth2Token>(this);
-        public Task InvalidateTokenAsync(CancellationToken cancellation_token) => Task.CompletedTask;
-        public string AccessToken => access_token;
-        public IReadOnlyDictionary<string, object> AdditionalProperties { get; } = new Dictionary<string, object>();
-        public string ErrorCode => null!;
-        public string ErrorDescription => null!;
-        public string ErrorUri => null!;
-        public DateTimeOffset? ExpiresAt => DateTimeOffset.UtcNow.AddHours(1);
-        public string RefreshToken => null!;
-        public string Scope => "payments";
-        public string TokenType => "Bearer";
     }
 }

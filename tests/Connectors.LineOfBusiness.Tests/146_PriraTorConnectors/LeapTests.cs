@@ -1,7 +1,6 @@
 using System.Text;
 using Connectors.Tests.ConnectorHost;
 using Connectors.Tests.Shared;
-using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.Tokens;
 using PriraTor.ConnectorHost.Client;
 using PriraTor.ConnectorHost.Client.Mappers;
@@ -11,7 +10,6 @@ using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Service.Actions;
 using PriraTor.Connectors.Sdk.Service.Actions.Search;
 using PriraTor.Connectors.Sdk.Service.Authorisation;
-using PriraTor.Integrations.Authentication.OAuth2;
 using Stubs.LeapService;
 using StatusCodes = PriraTor.Connectors.Sdk.Service.StatusCodes;
 
@@ -20,7 +18,7 @@ namespace Connectors.LineOfBusiness.Tests.Leap;
 /// <summary>
 /// The LEAP connector, loaded through its manifest. Its API hosts are a fixed list of the vendor's regional domains,
 /// chosen by name: the test adds a domain of its own to that list (ApiDomains.All) that points at the stand-in on
-/// 127.0.0.1, and the application's OAuth2 handler factory is a plain sign-in stand-in (the sign-in endpoints are fixed
+/// 127.0.0.1, and the host's OAuth2 handler factory holds the signed-in user's token (the sign-in endpoints are fixed
 /// too). The document-type lookup needs no connection; a wrong domain or a missing sign-in stop before any request.
 /// </summary>
 public sealed class LeapTests : IAsyncLifetime, IDisposable
@@ -61,7 +59,7 @@ public sealed class LeapTests : IAsyncLifetime, IDisposable
     public async Task Upload_files_the_document_into_a_new_folder_of_its_matter_and_the_matter_search_finds_the_matter()
     {
         using var connector = new ManifestConnector(Type.GetType("PriraTor.Connectors.Leap.Client.Connector, PriraTor.Connectors.Leap", throwOnError: true)!, "Leap",
-            services => services.AddSingleton<IOAuth2AuthenticationHandlerFactory>(new SignIn(Token)));
+            OAuth2Services.SignedIn(Token));
         var context = new ApplicationContext(connector.Services);
         var document = Path.Combine(_folder, "lease.pdf");
         File.WriteAllText(document, "%PDF-1.4 lease");
@@ -124,23 +122,5 @@ public sealed class LeapTests : IAsyncLifetime, IDisposable
 
         Assert.Equal(StatusCodes.AuthRequired, staff.Status);
         Assert.Equal(["Client requires OAuth authorisation"], staff.Errors!);
-    }
-
-    /// <summary>The application's OAuth2 handler factory, as a plain sign-in stand-in: every handler hands out one token.</summary>
-    private sealed class SignIn(string token) : IOAuth2AuthenticationHandlerFactory, IOAuth2AuthenticationHandler, IOAuth2Token
-    {
-        public IOAuth2AuthenticationHandler Create(OAuth2AuthenticationOptions options) => this;
-        public Task<IOAuth2Token> GetCurrentTokenAsync(CancellationToken cancellation_token) => Task.FromResult<IOAuth2Token>(this);
-        public Task<IOAuth2Token> GetOrRenewTokenAsync(CancellationToken cancellation_token) => Task.FromResult<IOAuth2Token>(this);
-        public Task InvalidateTokenAsync(CancellationToken cancellation_token) => Task.CompletedTask;
-        public string AccessToken => token;
-        public IReadOnlyDictionary<string, object> AdditionalProperties { get; } = new Dictionary<string, object>();
-        public string ErrorCode => null!;
-        public string ErrorDescription => null!;
-        public string ErrorUri => null!;
-        public DateTimeOffset? ExpiresAt => null;
-        public string RefreshToken => null!;
-        public string Scope => null!;
-        public string TokenType => "Bearer";
     }
 }

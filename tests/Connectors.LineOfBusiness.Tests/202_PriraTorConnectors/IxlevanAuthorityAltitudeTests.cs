@@ -2,12 +2,10 @@ using System.Text.Json.Nodes;
 using Connectors.Tests.ConnectorHost;
 using Connectors.Tests.Shared;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Logging;
 using PriraTor.ConnectorHost.Client;
 using PriraTor.ConnectorHost.Client.Mappers;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
-using PriraTor.Integrations.Authentication.OAuth2;
 using Stubs.IxlevanAuthorityService;
 
 namespace Connectors.LineOfBusiness.Tests.IxlevanAuthorityAltitude;
@@ -17,15 +15,7 @@ namespace Connectors.LineOfBusiness.Tests.IxlevanAuthorityAltitude;
 public sealed class IxlevanAuthorityAltitudeTests : IAsyncLifetime, IDisposable
 {
     private readonly string _folder = Directory.CreateTempSubdirectory("altitude").FullName;
-    private readonly ManifestConnector _connector = new(Type.GetType("PriraTor.Connectors.AuthorityAltitude.Client.Connector, PriraTor.Connectors.AuthorityAltitude", throwOnError: true)!, "Ixlevan.Authority.Altitude", services =>
-    {
-        // The application hands the connectors its OAuth2 handler factory.
-        services.AddSingleton<IOAuth2TokenEndpointClientFactory>(p => new TokenEndpointClientFactory(p.GetRequiredService<ILogger>()));
-        services.AddSingleton<OAuth2AuthorisationFlowFactory>();
-        services.AddSingleton<IOAuth2SignInHandler, NotSupportedOAuth2SignInHandler>();
-        services.AddSingleton<IOAuth2TokenManager, InMemoryOAuth2TokenManager>();
-        services.AddSingleton<IOAuth2AuthenticationHandlerFactory, OAuth2AuthenticationHandlerFactory>();
-    });
+    private readonly ManifestConnector _connector = new(Type.GetType("PriraTor.Connectors.AuthorityAltitude.Client.Connector, PriraTor.Connectors.AuthorityAltitude", throwOnError: true)!, "Ixlevan.Authority.Altitude", OAuth2Services.Add);
     private IxlevanAuthorityServer _server = null!;
 
     public async Task InitializeAsync()

@@ -1,7 +1,6 @@
 using Connectors.Tests.ConnectorHost;
 using Connectors.Tests.Shared;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Logging;
 using PriraTor.ConnectorHost.Client;
 using PriraTor.ConnectorHost.Client.Mappers;
 using PriraTor.Connectors.Sdk.Client;
@@ -9,7 +8,6 @@ using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Client.Actions.Upload;
 using PriraTor.Connectors.Sdk.Service;
 using PriraTor.Connectors.Sdk.Service.Actions;
-using PriraTor.Integrations.Authentication.OAuth2;
 using Stubs.FentaRenAltusEcmService;
 using ActionResult = PriraTor.Connectors.Sdk.Client.ActionResult;
 using ISettings = PriraTor.Connectors.Sdk.Client.ISettings;
@@ -22,18 +20,8 @@ public sealed class FentaRenAltusEcmTests : IAsyncLifetime, IDisposable
 {
     private const string CONNECTOR_ID = "FentaRen.AltusEcm";
 
-    // The application hands the connectors its OAuth2 handler factory.
-    private static void ApplicationServices(IServiceCollection services)
-    {
-        services.AddSingleton<IOAuth2TokenEndpointClientFactory>(p => new TokenEndpointClientFactory(p.GetRequiredService<ILogger>()));
-        services.AddSingleton<OAuth2AuthorisationFlowFactory>();
-        services.AddSingleton<IOAuth2SignInHandler, NotSupportedOAuth2SignInHandler>();
-        services.AddSingleton<IOAuth2TokenManager, InMemoryOAuth2TokenManager>();
-        services.AddSingleton<IOAuth2AuthenticationHandlerFactory, OAuth2AuthenticationHandlerFactory>();
-    }
-
     private readonly string _folder = Directory.CreateTempSubdirectory("altusecm").FullName;
-    private readonly ManifestConnector _connector = new(typeof(PriraTor.Connectors.FentaRen.AltusEcm.Client.Connector), CONNECTOR_ID, ApplicationServices);
+    private readonly ManifestConnector _connector = new(typeof(PriraTor.Connectors.FentaRen.AltusEcm.Client.Connector), CONNECTOR_ID, OAuth2Services.Add);
     private FentaRenAltusEcmServer _server = null!;
 
     public async Task InitializeAsync() => _server = await FentaRenAltusEcmServer.StartAsync("PriraTor", "s3cret");
@@ -93,7 +81,7 @@ public sealed class FentaRenAltusEcmTests : IAsyncLifetime, IDisposable
 
         // The routing server's browse of the folder (the service connector of the same assembly) lists it with the folder's sub-folders.
         var sub_folder = _server.AddFolder("2026/0042/1", "Replies", folder.RecId);
-        using var service = new ServiceConnector(typeof(PriraTor.Connectors.FentaRen.AltusEcm.Client.Connector), CONNECTOR_ID, ApplicationServices);
+        using var service = new ServiceConnector(typeof(PriraTor.Connectors.FentaRen.AltusEcm.Client.Connector), CONNECTOR_ID, OAuth2Services.Add);
         var browse = service.Action<IBrowse>("DocumentAndFolder");
         var children = await browse.GetChildrenAsync(service.Context,
             service.ConnectionSettings(("ServiceUrl", _server.ServiceUrl), ("ClientId", "PriraTor"), ("ClientSecret", "s3cret"), ("Username", "clerk")), null!,

@@ -5,7 +5,6 @@ using MimeKit;
 using PriraTor.ConnectorHost.Client;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
-using PriraTor.Integrations.Authentication.OAuth2;
 using Stubs.MicrosoftGraphService;
 
 namespace Connectors.Tests.Office365Outlook;
@@ -13,8 +12,8 @@ namespace Connectors.Tests.Office365Outlook;
 /// <summary>
 /// The Office 365 Outlook connector (107, over its Graph library 136), loaded through its manifest, against the Graph
 /// stand-in (stubs/MicrosoftGraphService) on 127.0.0.1: the stubbed Graph SDK (stubs/Microsoft.Graph.V4) takes the
-/// stand-in's address from MICROSOFT_GRAPH_BASE_ADDRESS, and the application's OAuth2 handler factory is a plain
-/// sign-in stand-in handing out the token the server was made with.
+/// stand-in's address from MICROSOFT_GRAPH_BASE_ADDRESS, and the host's OAuth2 handler factory holds the signed-in
+/// user's token, the one the server was made with.
 /// </summary>
 [Collection("MicrosoftGraph")]
 public sealed class Office365OutlookTests : IAsyncLifetime, IDisposable
@@ -31,7 +30,7 @@ public sealed class Office365OutlookTests : IAsyncLifetime, IDisposable
         _user = _server.AddUser("Accounts Payable", "ap@contoso.example");
         Environment.SetEnvironmentVariable("MICROSOFT_GRAPH_BASE_ADDRESS", _server.BaseUrl);
         _connector = new ManifestConnector(typeof(PriraTor.Connectors.Microsoft.Office365.Outlook.Client.Connector), "Microsoft.Office365.Outlook",
-            services => services.AddSingleton<IOAuth2AuthenticationHandlerFactory>(new SignIn(TOKEN)));
+            OAuth2Services.SignedIn(TOKEN));
     }
 
     public async Task DisposeAsync()
@@ -97,23 +96,5 @@ public sealed class Office365OutlookTests : IAsyncLifetime, IDisposable
         Assert.Equal("%PDF-1.4 invoice 78", File.ReadAllText(Assert.Single(Directory.GetFiles(_folder, "*.pdf"))));
         var moved = Assert.Single(_server.Messages);
         Assert.Equal((processed.Id, true), (moved.FolderId, (bool?)moved.Json["isRead"]));
-    }
-
-    /// <summary>The application's OAuth2 handler factory, as a plain sign-in stand-in: every handler hands out one token.</summary>
-    private sealed class SignIn(string token) : IOAuth2AuthenticationHandlerFactory, IOAuth2AuthenticationHandler, IOAuth2Token
-    {
-        public IOAuth2AuthenticationHandler Create(OAuth2AuthenticationOptions options) => this;
-        public Task<IOAuth2Token> GetCurrentTokenAsync(CancellationToken cancellation_token) => Task.FromResult<IOAuth2Token>(this);
-        public Task<IOAuth2Token> GetOrRenewTokenAsync(CancellationToken cancellation_token) => Task.FromResult<IOAuth2Token>(this);
-        public Task InvalidateTokenAsync(CancellationToken cancellation_token) => Task.CompletedTask;
-        public string AccessToken => token;
-        public IReadOnlyDictionary<string, object> AdditionalProperties { get; } = new Dictionary<string, object>();
-        public string ErrorCode => null!;
-        public string ErrorDescription => null!;
-        public string ErrorUri => null!;
-        public DateTimeOffset? ExpiresAt => null;
-        public string RefreshToken => null!;
-        public string Scope => null!;
-        public string TokenType => "Bearer";
     }
 }

@@ -1,5 +1,4 @@
 using Connectors.Tests.Shared;
-using Microsoft.Extensions.DependencyInjection;
 using PriraTor.ConnectorHost.Client;
 using PriraTor.Connectors.Sdk.Service.Actions;
 using PriraTor.Connectors.Sdk.Service.Actions.Browse;
@@ -13,14 +12,15 @@ namespace Connectors.Tests.OneDrive;
 /// <summary>
 /// The OneDrive connector's service side, loaded through its manifest, against the Graph stand-in
 /// (stubs/MicrosoftGraphService) on 127.0.0.1: the stubbed Graph SDK (stubs/Microsoft.Graph.V4) takes the stand-in's
-/// address from MICROSOFT_GRAPH_BASE_ADDRESS, and the application's OAuth2 handler factory is a plain sign-in
-/// stand-in handing out the token the server was made with. (The client side's output action loads the WPF
+/// address from MICROSOFT_GRAPH_BASE_ADDRESS, and the host's OAuth2 handler factory holds the signed-in user's token,
+/// the one the server was made with. (The client side's output action loads the WPF
 /// browse-window settings, which need the Windows desktop runtime.)
 /// </summary>
 [Collection("MicrosoftGraph")]
 public sealed class OneDriveTests : IAsyncLifetime, IDisposable
 {
     private const string TOKEN = "graph-test-token";
+    private const string REFRESH_TOKEN = "graph-refresh-token";
     private static readonly Type ServiceConnectorType =
         Type.GetType("PriraTor.Connectors.Microsoft.OneDrive.Service.Connector, PriraTor.Connectors.Microsoft.OneDrive", true)!;
     private static readonly ClientAuthorisation SignedIn = new() { Type = InteractiveAuthorisationTypes.OAuth2 };
@@ -30,7 +30,7 @@ public sealed class OneDriveTests : IAsyncLifetime, IDisposable
 
     public async Task InitializeAsync()
     {
-        _server = await GraphServer.StartAsync(TOKEN);
+        _server = await GraphServer.StartAsync(TOKEN, REFRESH_TOKEN);
         _user = _server.AddUser("Avery Quinn", "avery@contoso.example");
         Environment.SetEnvironmentVariable("MICROSOFT_GRAPH_BASE_ADDRESS", _server.BaseUrl);
     }
@@ -43,8 +43,8 @@ public sealed class OneDriveTests : IAsyncLifetime, IDisposable
 
     public void Dispose() => Directory.Delete(_folder, true);
 
-    private static ServiceConnector Load(string token = TOKEN) => new(ServiceConnectorType, "Microsoft.OneDrive",
-        services => services.AddSingleton<IOAuth2AuthenticationHandlerFactory>(new SignIn(token)));
+    private ServiceConnector Load(string token = TOKEN, string? refresh_token = null) => new(ServiceConnectorType, "Microsoft.OneDrive",
+        OAuth2Services.SignedIn(new OAuthToken { AccessToken = token, RefreshToken = refresh_token, TokenType = "Bearer" }, _server.BaseUrl));
 
     [Fact]
     public async Task Upload_creates_the_missing_sub_folder_and_stores_the_document_there()
@@ -98,34 +98,21 @@ public sealed class OneDriveTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
-    public async Task A_rejected_token_is_reported_as_unauthorised()
+    public async Task A_rejected_token_is_refreshed_at_the_token_endpoint_and_a_refused_refresh_is_reported_as_unauthorised()
     {
-        var invoices = _server.AddFolder(_user, "Invoices");
-        using var connector = Load("expired-token");
-        var browse = connector.Action<IBrowse>("DriveFolderDocument");
-        var settings = connector.ActionSettings(browse, ("BrowseFolders", "true"));
+        async Task<StatusCodes> Users(string refresh_token)
+        {
+            using var connector = Load("expired-token", refresh_token);
+            var browse = connector.Action<IBrowse>("DriveFolderDocument");
+            var settings = connector.ActionSettings(browse, ("BrowseFolders", "true"));
+            var users_tab = (await browse.GetChildrenAsync(connector.Context, connector.ConnectionSettings(), SignedIn, settings, null, CancellationToken.None)).Children!.Single(node => node.Name == "Users");
+            return (await browse.GetChildrenAsync(connector.Context, connector.ConnectionSettings(), SignedIn, settings, users_tab.Id, CancellationToken.None)).Status;
+        }
 
-        var users_tab = (await browse.GetChildrenAsync(connector.Context, connector.ConnectionSettings(), SignedIn, settings, null, CancellationToken.None)).Children!.Single(node => node.Name == "Users");
-        var users = await browse.GetChildrenAsync(connector.Context, connector.ConnectionSettings(), SignedIn, settings, users_tab.Id, CancellationToken.None);
-
-        Assert.Equal(StatusCodes.Unauthorised, users.Status);
-    }
-
-    /// <summary>The application's OAuth2 handler factory, as a plain sign-in stand-in: every handler hands out one token.</summary>
-    private sealed class SignIn(string token) : IOAuth2AuthenticationHandlerFactory, IOAuth2AuthenticationHandler, IOAuth2Token
-    {
-        public IOAuth2AuthenticationHandler Create(OAuth2AuthenticationOptions options) => this;
-        public Task<IOAuth2Token> GetCurrentTokenAsync(CancellationToken cancellation_token) => Task.FromResult<IOAuth2Token>(this);
-        public Task<IOAuth2Token> GetOrRenewTokenAsync(CancellationToken cancellation_token) => Task.FromResult<IOAuth2Token>(this);
-        public Task InvalidateTokenAsync(CancellationToken cancellation_token) => Task.CompletedTask;
-        public string AccessToken => token;
-        public IReadOnlyDictionary<string, object> AdditionalProperties { get; } = new Dictionary<string, object>();
-        public string ErrorCode => null!;
-        public string ErrorDescription => null!;
-        public string ErrorUri => null!;
-        public DateTimeOffset? ExpiresAt => null;
-        public string RefreshToken => null!;
-        public string Scope => null!;
-        public string TokenType => "Bearer";
+        // The service rejects the signed-in token: the host's handler refreshes it at the token endpoint and the call goes through.
+        Assert.Equal(StatusCodes.Success, await Users(REFRESH_TOKEN));
+        Assert.Contains("POST /common/oauth2/v2.0/token", _server.Requests);
+        // A refresh token the token endpoint refuses: the connector reports the call as unauthorised.
+        Assert.Equal(StatusCodes.Unauthorised, await Users("revoked-refresh-token"));
     }
 }
