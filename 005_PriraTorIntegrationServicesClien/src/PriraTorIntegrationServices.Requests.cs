@@ -281,4 +281,16 @@ namespace PriraTor.IntegrationServices.Client
     {
         public ICollection<UploadField> CustomFields { get; set; }
     }
+
+    public class CheckUserAuthRequest : IntegrationRequest
+    {
+    }
+
+    public class CheckUserAuthResponse : IntegrationResponse
+    {
+    }
+
+    public class GetInteractiveAuthorisationParametersRequest : IntegrationRequest
+    {
+    }
 }

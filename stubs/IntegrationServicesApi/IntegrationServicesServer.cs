@@ -1,6 +1,8 @@
 // Stand-in for the routing server's integration-services API (the BRILELIN service of 110, whose web API is not
-// shipped), serving on 127.0.0.1 the upload part of the contract that 005's client calls (the paths are the
-// client's): an integration type's upload actions (GET integrations/{id}/upload) and their default properties
+// shipped), serving on 127.0.0.1 the instance and upload parts of the contract that 005's client calls (the paths are
+// the client's): the integration types with their connection settings (GET types, GET types/{id}/settings) and the
+// instances configured on it (GET integrations, GET integrations/{id}; 404 for another id), an integration type's
+// upload actions (GET integrations/{id}/upload) and their default properties
 // (POST integrations/{id}/upload/{action}/properties/default), and upload tasks (POST tasks, POST
 // tasks/{id}/files?fileName=, POST tasks/{id}/start, GET tasks/{id}, GET tasks?after=). A started task with a file
 // is handed to the route's import queue (status AwaitingImport); one without a file fails. With an API key set,
@@ -17,7 +19,7 @@ namespace Stubs.IntegrationServicesApi;
 
 public sealed class IntegrationServicesServer : IAsyncDisposable
 {
-    public record IntegrationType(string Id, ActionInfo UploadAction, List<UploadField> Fields);
+    public record IntegrationType(string Id, ActionInfo UploadAction, List<UploadField> Fields, List<Setting>? Settings = null);
 
     private static readonly JsonSerializerSettings _json = new() { Converters = { new StringEnumConverter() } };
     private readonly WebApplication _app;
@@ -28,6 +30,8 @@ public sealed class IntegrationServicesServer : IAsyncDisposable
     public string BaseUrl { get; private set; } = string.Empty;
 
     public List<IntegrationType> Types { get; } = new();
+
+    public List<IntegrationDescription> Integrations { get; } = new();
 
     /// <summary>The files received, by task id.</summary>
     public Dictionary<Guid, (string Name, byte[] Content)> Files { get; } = new();
@@ -48,6 +52,10 @@ public sealed class IntegrationServicesServer : IAsyncDisposable
             }
             await next();
         });
+        _app.MapGet("/types", () => Json(Types.Select(t => new IntegrationTypeDescription { Id = t.Id, DisplayName = t.Id, Uploadable = true }).ToList()));
+        _app.MapGet("/types/{id}/settings", (string id) => Json(Types.FirstOrDefault(t => t.Id == id)?.Settings ?? []));
+        _app.MapGet("/integrations", () => Json(Integrations));
+        _app.MapGet("/integrations/{id:guid}", (Guid id) => Integrations.FirstOrDefault(i => i.Id == id) is { } found ? Json(found) : Results.NotFound());
         _app.MapGet("/integrations/{id}/upload", (string id) =>
             Json(Types.Where(t => t.Id == id).Select(t => t.UploadAction).ToList()));
         _app.MapPost("/integrations/{id}/upload/{action}/properties/default", (string id, string action) =>

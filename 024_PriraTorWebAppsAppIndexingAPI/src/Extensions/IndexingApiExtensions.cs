@@ -56,14 +56,16 @@ internal sealed record PageQueue(Guid Id, string User);
 internal static class IndexingPageQueueExtensions
 {
     /// <summary>
-    /// The queue the page holds of its own. A page of this version (015's <see cref="IIndexingPage"/>) names queue
-    /// types, not a queue: it has none, and the next-item navigation stays in the caller's queue.
+    /// The queue the page holds of its own. A page of this version (015's <see cref="IIndexingPage"/>, stored as 017's
+    /// RIAPage) names queue types (QueueTypes, stored Queues), not a queue: it has none, so null is the right answer
+    /// and the next-item navigation stays in the caller's queue.
     /// </summary>
     public static PageQueue GetQueue(this IIndexingPage page) => null;
 
     /// <summary>
-    /// The items narrowed by the page's filter and related-document conditions; a page of this version holds none, so
-    /// the items are returned as they are.
+    /// The items narrowed by the page's filter and related-document conditions; a page of this version (015's
+    /// IIndexingPage, 017's RIAPage) holds no such conditions, so the items are rightly returned as they are (and the
+    /// caller asks only for a page whose GetQueue is not null).
     /// </summary>
     public static Task<IQueryable> ApplyFilterAndRelatedDocumentItemsConditions<T>(this IIndexingPage page, IQueryable<T> items) =>
         Task.FromResult<IQueryable>(items);

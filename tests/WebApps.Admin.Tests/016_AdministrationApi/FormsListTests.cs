@@ -6,7 +6,9 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using PriraTor.WebApps.Account.Profile;
 using PriraTor.WebApps.Administration.API.Models.Management.Forms;
+using PriraTor.WebApps.Administration.API.Models.Management.Usage;
 using PriraTor.WebApps.Administration.API.Requests.Management.Forms;
+using PriraTor.WebApps.Administration.API.Requests.Management.Forms.Usage;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
 using PriraTor.WebApps.Authentication;
@@ -20,8 +22,8 @@ using PriraTor.WebApps.Forms.Queries;
 namespace WebApps.Admin.Tests.AdministrationApi;
 
 /// <summary>
-/// The administration API's forms list (GetFormsRequest) over the forms read table (052) on SQLite,
-/// through MediatR as the forms controller sends it.
+/// The administration API's forms list (GetFormsRequest) and forms usage (GetFormsUsageStatisticsRequest) over the
+/// forms read table (052) on SQLite, through MediatR as the forms controllers send them.
 /// </summary>
 public sealed class FormsListTests : IDisposable
 {
@@ -69,6 +71,23 @@ public sealed class FormsListTests : IDisposable
         Assert.Equal(("A1", ManagementFormStatus.Approved, "Leave"), (listed.Token, listed.Status, listed.PageName));
         Assert.Equal(1, approved.Total);
         Assert.Equal("S1", Assert.Single(toReview.Forms!).Token);
+    }
+
+    [Fact]
+    public async Task Forms_usage_counts_the_forms_created_and_approved_in_each_hour_of_today()
+    {
+        using (var scope = _services.CreateScope())
+        {
+            var context = scope.ServiceProvider.GetRequiredService<FormsReadContext>();
+            context.Forms.AddRange(form("U1", FormStatusEnum.Approved), form("U2", FormStatusEnum.Submitted));
+            await context.SaveChangesAsync();
+        }
+
+        using var query = _services.CreateScope();
+        var usage = await query.ServiceProvider.GetRequiredService<IMediator>().Send(new GetFormsUsageStatisticsRequest(UsageStatisticType.Today));
+
+        var hour = Assert.Single(usage.Results, b => b.FormsCreated > 0);
+        Assert.Equal((DateTime.Now.Hour, 2, 1), (hour.DateData.Hour, hour.FormsCreated, hour.FormsApproved));
     }
 
     private async Task<GetFormManagementResponse> send(GetFormFilter filter)

@@ -79,6 +79,8 @@ public class PdfGenerator
 
         var pdf = document.Builder.Build();
         await target.WriteAsync(pdf);
+        // Rewound for the caller, which copies the form's PDF on from the stream (PdfGeneratorStrategy.Generate).
+        target.Position = 0;
     }
 
     private static bool selected(string name, IPdfGenerator generator)

@@ -82,6 +82,7 @@ namespace PriraTor.WebApps.Forms.Commands.Output.Handlers
             // Generator failures are rethrown, so the form output is never started when any
             // artefact fails.
             await generateArtefacts(outputContext);
+            await generateSubject(bundle);
             var formOutput = _repository.Get<FormOutput>(request.FormOutputId);
 
             if (formOutput == null)
@@ -191,6 +192,21 @@ namespace PriraTor.WebApps.Forms.Commands.Output.Handlers
                     throw;
                 }
             }
+        }
+
+        /// <summary>
+        /// The bundle's subject is the generated form document, its first artefact (as a bundle output makes it), which
+        /// the artefact output item writes; the artefact stays in the bundle for the outputs that take artefacts.
+        /// </summary>
+        private static async Task generateSubject(IBundle bundle)
+        {
+            var document = bundle.Artefacts.FirstOrDefault();
+            if (document == null)
+                return;
+            await bundle.Subject.Create(document.Info.Name);
+            await using var source = document.Open();
+            await using var target = bundle.Subject.Open();
+            await source.CopyToAsync(target);
         }
 
         private void updateInfo(IBundle bundle, Form form, IForm formData)

@@ -18,8 +18,8 @@ public class CanUseFormsUsageRequest : IRequest<bool>
 }
 
 /// <summary>
-/// The usage statistics are SQL Server queries (as the forms app's own, 021), so they can be used only when
-/// the forms read model is on SQL Server.
+/// The usage statistics are SQL Server queries (as the forms app's own, 021), or counted from the read model's forms
+/// on SQLite (the forms read model's other provider), so they can be used on either.
 /// </summary>
 internal class CanUseFormsUsageRequestHandler : IRequestHandler<CanUseFormsUsageRequest, bool>
 {
@@ -28,5 +28,5 @@ internal class CanUseFormsUsageRequestHandler : IRequestHandler<CanUseFormsUsage
     public CanUseFormsUsageRequestHandler(FormsReadContext readContext) => _readContext = readContext;
 
     public Task<bool> Handle(CanUseFormsUsageRequest request, CancellationToken cancellationToken) =>
-        Task.FromResult(_readContext.Database.ProviderName == "Microsoft.EntityFrameworkCore.SqlServer");
+        Task.FromResult(_readContext.Database.ProviderName is "Microsoft.EntityFrameworkCore.SqlServer" or "Microsoft.EntityFrameworkCore.Sqlite");
 }

@@ -18,8 +18,8 @@ public class CanUseIndexingUsageRequest : IRequest<bool>
 }
 
 /// <summary>
-/// The usage statistics are SQL Server queries (IndexingAdminSqlServerQueries), so they can be used only when
-/// the indexing read model is on SQL Server.
+/// The usage statistics are SQL Server queries (IndexingAdminSqlServerQueries), or counted from the read model's
+/// items on SQLite (the indexing read model's other provider), so they can be used on either.
 /// </summary>
 internal class CanUseIndexingUsageRequestHandler : IRequestHandler<CanUseIndexingUsageRequest, bool>
 {
@@ -28,5 +28,5 @@ internal class CanUseIndexingUsageRequestHandler : IRequestHandler<CanUseIndexin
     public CanUseIndexingUsageRequestHandler(IndexingReadContext readContext) => _readContext = readContext;
 
     public Task<bool> Handle(CanUseIndexingUsageRequest request, CancellationToken cancellationToken) =>
-        Task.FromResult(_readContext.Database.ProviderName == "Microsoft.EntityFrameworkCore.SqlServer");
+        Task.FromResult(_readContext.Database.ProviderName is "Microsoft.EntityFrameworkCore.SqlServer" or "Microsoft.EntityFrameworkCore.Sqlite");
 }

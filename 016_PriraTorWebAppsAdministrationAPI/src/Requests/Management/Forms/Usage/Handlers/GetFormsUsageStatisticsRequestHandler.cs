@@ -1,11 +1,12 @@
 // Written for the build: the handler of the administration forms usage statistics (not shipped), over the SQL
 // Server queries beside it (FormsAdminSqlServerQueries), as the indexing usage handler does: buckets of forms
-// created and approved over the chosen range, in the server's local time. On another database
-// (CanUseFormsUsageRequest answers false) it answers no buckets.
+// created and approved over the chosen range, in the server's local time. On another database the same buckets are
+// counted from the read model's forms (UsageBuckets).
 using System.Globalization;
 using Dapper;
 using PriraTor.WebApps.Administration.API.Models.Management.Usage;
 using PriraTor.WebApps.Forms.EF;
+using PriraTor.WebApps.Forms.EF.Model;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 
@@ -19,9 +20,6 @@ internal class GetFormsUsageStatisticsRequestHandler : IRequestHandler<GetFormsU
 
     public async Task<FormsUsageStatisticsResult> Handle(GetFormsUsageStatisticsRequest request, CancellationToken cancellationToken)
     {
-        if (_readContext.Database.ProviderName != "Microsoft.EntityFrameworkCore.SqlServer")
-            return new FormsUsageStatisticsResult();
-
         var now = DateTimeOffset.Now;
         var today = new DateTimeOffset(now.Date, now.Offset);
         var (query, start, end) = request.GraphType switch
@@ -37,6 +35,19 @@ internal class GetFormsUsageStatisticsRequestHandler : IRequestHandler<GetFormsU
             UsageStatisticType.ThisYear => (FormsAdminSqlServerQueries.LastYear, today.AddDays(1 - today.DayOfYear), today.AddDays(1 - today.DayOfYear).AddYears(1)),
             _ => throw new ArgumentOutOfRangeException(nameof(request.GraphType), request.GraphType, null)
         };
+
+        if (_readContext.Database.ProviderName != "Microsoft.EntityFrameworkCore.SqlServer")
+        {
+            // An approved form's Modified is when it was approved, as the SQL Server queries read it.
+            var forms = await _readContext.Forms.AsNoTracking().Select(f => new { f.Created, f.Modified, f.Status }).ToListAsync(cancellationToken);
+            return new FormsUsageStatisticsResult
+            {
+                Results = UsageBuckets.Count(request.GraphType, start, end, forms.Select(f => f.Created),
+                        forms.Where(f => f.Status == FormStatusEnum.Approved).Select(f => f.Modified))
+                    .Select(b => new FormsStatisticsResult { DateData = b.Date, DateDisplay = label(request.GraphType, b.Date), FormsCreated = b.Counts[0], FormsApproved = b.Counts[1] })
+                    .ToList()
+            };
+        }
 
         var results = (await _readContext.Database.GetDbConnection().QueryAsync<FormsStatisticsResult>(query, new
         {

@@ -1,7 +1,7 @@
 // Written for the build: the handler of the administration indexing usage statistics (not shipped), over the
 // SQL Server queries beside it (IndexingAdminSqlServerQueries), as the indexing app's own page statistics
 // (024) do for one page: buckets of uploaded and indexed items over the chosen range, in the server's local
-// time. On another database (CanUseIndexingUsageRequest answers false) it answers no buckets.
+// time. On another database the same buckets are counted from the read model's items (UsageBuckets).
 using System.Globalization;
 using Dapper;
 using PriraTor.WebApps.Administration.API.Models.Management.Usage;
@@ -19,9 +19,6 @@ internal class GetIndexingUsageStatisticsRequestHandler : IRequestHandler<GetInd
 
     public async Task<IndexingUsageStatisticsResult> Handle(GetIndexingUsageStatisticsRequest request, CancellationToken cancellationToken)
     {
-        if (_readContext.Database.ProviderName != "Microsoft.EntityFrameworkCore.SqlServer")
-            return new IndexingUsageStatisticsResult();
-
         var start = DateTimeOffset.Now;
         var end = DateTimeOffset.Now;
         var today = new DateTimeOffset(start.Date, start.Offset);
@@ -70,6 +67,18 @@ internal class GetIndexingUsageStatisticsRequestHandler : IRequestHandler<GetInd
                 break;
             default:
                 throw new ArgumentOutOfRangeException(nameof(request.GraphType), request.GraphType, null);
+        }
+
+        if (_readContext.Database.ProviderName != "Microsoft.EntityFrameworkCore.SqlServer")
+        {
+            var items = await _readContext.Items.AsNoTracking().Select(i => new { i.Added, i.Indexed }).ToListAsync(cancellationToken);
+            return new IndexingUsageStatisticsResult
+            {
+                Results = UsageBuckets.Count(request.GraphType, start, end, items.Select(i => i.Added),
+                        items.Where(i => i.Indexed != null).Select(i => i.Indexed!.Value))
+                    .Select(b => new IndexingStatisticsResult { DateData = b.Date, DateDisplay = label(request.GraphType, b.Date), ItemsUploaded = b.Counts[0], ItemsIndexed = b.Counts[1] })
+                    .ToList()
+            };
         }
 
         var results = (await _readContext.Database.GetDbConnection().QueryAsync<IndexingStatisticsResult>(query, new
