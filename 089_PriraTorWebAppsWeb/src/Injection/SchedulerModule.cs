@@ -64,6 +64,7 @@ namespace PriraTor.WebApps.Web.Injection
             // The typed string parameter fills the job's string constructor argument with the
             // stored-forms folder path.
             builder.RegisterType<FormApprovedCleanerJob>().AsSelf().WithParameter(TypedParameter.From("~/App_Data/_internal/forms/stored")).InstancePerDependency();
+            builder.RegisterType<FormSubmissionCleanerJob>().AsSelf().WithParameter(TypedParameter.From("~/App_Data/_internal/forms/stored")).InstancePerDependency();
 
             builder.RegisterType<IndexingFilesCleanupJob>().AsSelf().InstancePerDependency();
             

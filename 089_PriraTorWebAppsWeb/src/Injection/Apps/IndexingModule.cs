@@ -81,6 +81,16 @@ public class IndexingModule : Module
         builder.RegisterType<PriraTor.WebApps.Indexing.Services.CustomActionPermissionService>().As<PriraTor.WebApps.Indexing.Services.ICustomActionPermissionService>().InstancePerDependency();
         builder.RegisterType<PriraTor.WebApps.Indexing.Services.ActionLocator>().As<PriraTor.WebApps.Indexing.Services.IActionLocator>().InstancePerDependency();
         builder.RegisterType<PriraTor.WebApps.Indexing.Services.ClaimKeepAlive>().AsSelf().InstancePerDependency();
+        builder.RegisterType<CachedFilesUpdater>().AsSelf().InstancePerDependency();
+        // The digest and in-tray summary mails (056), which their jobs send each hour.
+        builder.RegisterType<PriraTor.WebApps.Indexing.Notifications.Digest.DigestNotificationService>()
+            .As<PriraTor.WebApps.Indexing.Notifications.Digest.IDigestNotificationService>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Notifications.Digest.DigestEmailService>()
+            .As<PriraTor.WebApps.Indexing.Notifications.Digest.IDigestEmailService>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Notifications.IntraySummary.IntraySummaryNotificationService>()
+            .As<PriraTor.WebApps.Indexing.Notifications.IntraySummary.IIntraySummaryNotificationService>().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Notifications.IntraySummary.IntraySummaryEmailService>()
+            .As<PriraTor.WebApps.Indexing.Notifications.IntraySummary.IIntraySummaryEmailService>().InstancePerDependency();
         builder.RegisterType<PriraTor.WebApps.Indexing.Domain.Services.ItemService>().AsSelf().InstancePerDependency();
         // The imports (060): the service the import job runs and its executors, one per import kind.
         builder.RegisterAssemblyTypes(typeof(PriraTor.WebApps.Indexing.Import.IndexingImportService).Assembly)

@@ -1,12 +1,35 @@
-// Written for the build: SchedulerModule registers this job, but its work was not shipped and the Scheduler
-// schedules no jobs (nothing says how often each runs), so nothing runs it. It refuses to run rather than
-// pretend to have done its work.
+using PriraTor.WebApps.Indexing.Services;
+using Microsoft.Extensions.Logging;
 using Quartz;
 
 namespace PriraTor.WebApps.Web.Scheduler.Jobs;
 
+/// <summary>
+/// Releases the claims whose heartbeats have stopped.
+/// </summary>
+[DisallowConcurrentExecution]
 public class ClaimKeepAliveJob : IJob
 {
-    public Task Execute(IJobExecutionContext context) =>
-        throw new NotSupportedException("ClaimKeepAliveJob: the job's work was not shipped");
+    private readonly ClaimKeepAlive _keepAlive;
+    private readonly ILogger _logger;
+
+    public ClaimKeepAliveJob(ClaimKeepAlive keepAlive, ILogger<ClaimKeepAliveJob> logger)
+    {
+        _keepAlive = keepAlive;
+        _logger = logger;
+    }
+
+    public async Task Execute(IJobExecutionContext context)
+    {
+        _logger.LogDebug("Claim keep alive executing");
+        try
+        {
+            await _keepAlive.Clean(context.CancellationToken);
+        }
+        catch (Exception e)
+        {
+            _logger.LogError(e, "Failure in releasing claims");
+            throw;
+        }
+    }
 }

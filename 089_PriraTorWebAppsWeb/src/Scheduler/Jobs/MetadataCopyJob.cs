@@ -1,12 +1,35 @@
-// Written for the build: SchedulerModule registers this job, but its work was not shipped and the Scheduler
-// schedules no jobs (nothing says how often each runs), so nothing runs it. It refuses to run rather than
-// pretend to have done its work.
+using PriraTor.WebApps.Indexing.Metadata;
+using Microsoft.Extensions.Logging;
 using Quartz;
 
 namespace PriraTor.WebApps.Web.Scheduler.Jobs;
 
+/// <summary>
+/// Copies the metadata of the items queued by the metadata copy listener into the read model.
+/// </summary>
+[DisallowConcurrentExecution]
 public class MetadataCopyJob : IJob
 {
-    public Task Execute(IJobExecutionContext context) =>
-        throw new NotSupportedException("MetadataCopyJob: the job's work was not shipped");
+    private readonly IMetadataService _metadataService;
+    private readonly ILogger _logger;
+
+    public MetadataCopyJob(IMetadataService metadataService, ILogger<MetadataCopyJob> logger)
+    {
+        _metadataService = metadataService;
+        _logger = logger;
+    }
+
+    public async Task Execute(IJobExecutionContext context)
+    {
+        _logger.LogDebug("Metadata copy executing");
+        try
+        {
+            await _metadataService.Execute();
+        }
+        catch (Exception e)
+        {
+            _logger.LogError(e, "Failure in copying metadata");
+            throw;
+        }
+    }
 }

@@ -1,6 +1,7 @@
-// Written for the build: SchedulerModule registers this job, but its work was not shipped and the Scheduler
-// schedules no jobs (nothing says how often each runs), so nothing runs it. It refuses to run rather than
-// pretend to have done its work.
+// Written for the build: SchedulerModule registers this job. Its work, 016's RebuildDatabaseIndexesHandler (on the days
+// of the database settings' reorganise schedule), reorganises the indexes of SQL Server databases only and does nothing
+// on the SQLite stores this host joins, so the Scheduler does not put it on. It refuses to run rather than pretend to
+// have done its work.
 using Quartz;
 
 namespace PriraTor.WebApps.Web.Scheduler.Jobs;
@@ -8,5 +9,5 @@ namespace PriraTor.WebApps.Web.Scheduler.Jobs;
 public class RebuildIndexesJob : IJob
 {
     public Task Execute(IJobExecutionContext context) =>
-        throw new NotSupportedException("RebuildIndexesJob: the job's work was not shipped");
+        throw new NotSupportedException("RebuildIndexesJob: this host has no SQL Server database to reorganise");
 }
