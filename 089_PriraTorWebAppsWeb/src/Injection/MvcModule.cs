@@ -1,5 +1,7 @@
 using System.Reflection;
 using Autofac;
+using Autofac.Core;
+using Autofac.Features.Indexed;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
 using PriraTor.WebApps.Session;
 using PriraTor.WebApps.Web.Helpers.Apps.Indexing;
@@ -97,6 +99,22 @@ namespace PriraTor.WebApps.Web.Injection
             // instance.
             builder.RegisterGeneratedFactory<MvcFormFieldCollectionProxy.Factory>().SingleInstance();
             builder.RegisterType<MvcFormFieldCollectionProxy>().InstancePerDependency();
+
+            // Each MvcFieldValueTranslator<TField> is keyed by its TField; a field type with none is read by the
+            // unknown-field translator. The translators log to Serilog under their own type.
+            builder.RegisterAssemblyTypes(ThisAssembly)
+                .Where(type => type.IsClosedTypeOf(typeof(MvcFieldValueTranslator<>)))
+                .Keyed<MvcFieldValueTranslator>(type => type.BaseType!.GetGenericArguments()[0])
+                .WithParameter(new ResolvedParameter((parameter, _) => parameter.ParameterType == typeof(Serilog.ILogger),
+                    (parameter, _) => Serilog.Log.ForContext(parameter.Member.DeclaringType!)))
+                .SingleInstance();
+            builder.RegisterType<UnknownFieldTranslator>().SingleInstance();
+            builder.Register<MvcFieldValueTranslator.Locate>(context =>
+            {
+                var translators = context.Resolve<IIndex<Type, MvcFieldValueTranslator>>();
+                var unknown = context.Resolve<UnknownFieldTranslator>();
+                return field => translators.TryGetValue(field.GetType(), out var translator) ? translator : unknown;
+            }).SingleInstance();
             
             builder.RegisterType<MetadataToFieldMapper>().As<IMetadataToFieldMapper>().SingleInstance();
             

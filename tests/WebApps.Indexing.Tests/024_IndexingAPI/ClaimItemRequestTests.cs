@@ -33,8 +33,9 @@ public class ClaimItemRequestTests : IDisposable
         var item = await enqueuedItem();
 
         Assert.False((await claim(item, "alice", "alice", "bob")).AlreadyClaimed);
+        // Sent right after, before the read model shows the first claim, and again after.
+        Assert.True((await claim(item, "bob", "alice", "bob")).AlreadyClaimed);
         await _store.Project();
-
         Assert.True((await claim(item, "bob", "alice", "bob")).AlreadyClaimed);
         // The holder claiming again only renews the claim.
         Assert.False((await claim(item, "alice", "alice", "bob")).AlreadyClaimed);

@@ -59,10 +59,11 @@ public class ClaimItemRequestHandler : IRequestHandler<ClaimItemRequest, ClaimIt
       _logger.LogDebug("Item not claimed. Requesting item claim");
       
       // Concurrent claim commands can fail with EventConcurrencyException, so the command is
-      // retried up to three more times. A fourth failure propagates to the caller.
-      await claimItem(request, cancellationToken, itemId);
+      // retried up to three more times. A fourth failure propagates to the caller. The command
+      // refuses an item another claim took before the read model showed it.
+      var claimed = await claimItem(request, cancellationToken, itemId);
       
-      return new ClaimItemResponse();
+      return new ClaimItemResponse { AlreadyClaimed = !claimed };
     }
 
     var claimedByMe = await alreadyClaimedByMe(claim, request.User);
@@ -94,16 +95,16 @@ public class ClaimItemRequestHandler : IRequestHandler<ClaimItemRequest, ClaimIt
     return item.Claimed;
   }
 
-  private async Task claimItem(ClaimItemRequest request, CancellationToken cancellationToken, Guid itemId)
+  private async Task<bool> claimItem(ClaimItemRequest request, CancellationToken cancellationToken, Guid itemId)
   {
-    await Policy.Handle<EventConcurrencyException>().RetryAsync(3).ExecuteAsync(async () =>
-    {
-      await _mediator.Send(new ClaimItemCommand(itemId, IdentityHelper.GetUserId(request.User), false, false), cancellationToken);
-    });
+    var claimed = await Policy.Handle<EventConcurrencyException>().RetryAsync(3).ExecuteAsync(async () =>
+      await _mediator.Send(new ClaimItemCommand(itemId, IdentityHelper.GetUserId(request.User), false, false), cancellationToken));
     
     // The heartbeat runs only after the claim command succeeds, so a failed claim never starts a
     // keep-alive.
-    sendHeartbeat(itemId, request.User);
+    if (claimed)
+      sendHeartbeat(itemId, request.User);
+    return claimed;
   }
 
   private void sendHeartbeat(Guid itemId, IPrincipal user)

@@ -93,7 +93,9 @@ class ExecuteSearchHandler : IRequestHandler< ExecuteSearch, SearchResults>
                                .Where( p => message.Model.Subjects.Any( s => s.Id == p.Id ) )
                                .Where( p => _permissionService.Authorize( _user, IndexingResource.ForPage( p.Id ), "http://webapps.prirator.com/authorization/operations/indexing/page#search" ) )
                                .SelectMany( p => p.QueueTypes )
+                               .Select( t => t.Id )
                                .ToList();
+    var started = DateTimeOffset.UtcNow.AddMinutes( -30 );
 
     var intermediate = _indexRepository.Items
                                        .Include( dto => dto.PreProcessors )
@@ -105,13 +107,13 @@ class ExecuteSearchHandler : IRequestHandler< ExecuteSearch, SearchResults>
                                        .Include( dto => dto.File )
                                        .Include( q => q.Queue )
                                        .Include( i => i.Claimed )
-                                       .Where( q => types.Any( t => t.Id == q.Queue.TypeId ) )
+                                       .Where( q => types.Contains( q.Queue.TypeId ) )
                                        .Where( item => item.Status == Item.State.QueuedAtStage
                                                        || item.Status == Item.State.ProcessingStage
                                                        || item.PreProcessors.OrderBy( processorDto => processorDto.Started )
                                                               .Any( p => p.Status == PreProcessorState.Processing )
                                                        && item.PreProcessors.SelectMany( p => p.Stages )
-                                                              .All( stageDto => stageDto.PreProcessor.Started > DateTimeOffset.UtcNow.AddMinutes( -30 ) ) );
+                                                              .All( stageDto => stageDto.PreProcessor.Started > started ) );
 
     // Materialized here because the constraint matching below runs in memory against file details
     // from file storage, not against the database.

@@ -127,6 +127,9 @@ public class GetItemStatusHandler : IRequestHandler<GetItemStatus, ItemProcessor
                             Status.Finalised => ItemProcessorStageStatus.Successful,
                             Status.Restarted => ItemProcessorStageStatus.Failed,
                             Status.RunCompleted => ItemProcessorStageStatus.Successful,
+                            Status.Cancelled => ItemProcessorStageStatus.Cancelled,
+                            Status.Split => ItemProcessorStageStatus.Successful,
+                            Status.Skipped => ItemProcessorStageStatus.Skipped,
                         },
                         Details = new ItemProcessorStageDetails()
                         {
@@ -181,6 +184,9 @@ public class GetItemStatusHandler : IRequestHandler<GetItemStatus, ItemProcessor
                     Status.Finalised => ItemProcessorStageStatus.Successful,
                     Status.Restarted => ItemProcessorStageStatus.Failed,
                     Status.RunCompleted => ItemProcessorStageStatus.Successful,
+                    Status.Cancelled => ItemProcessorStageStatus.Cancelled,
+                    Status.Split => ItemProcessorStageStatus.Successful,
+                    Status.Skipped => ItemProcessorStageStatus.Skipped,
                 },
                 Details = new ItemProcessorStageDetails()
                 {
@@ -189,8 +195,8 @@ public class GetItemStatusHandler : IRequestHandler<GetItemStatus, ItemProcessor
                 }
             }};
 
-            // The processor status mirrors the stage status, so Restarted shows as Failed and both
-            // Finalised and RunCompleted show as Successful.
+            // The processor status mirrors the stage status, so Restarted shows as Failed and
+            // Finalised, RunCompleted, Split and Skipped show as Successful.
             return new ItemProcessorStatusModel()
             {
                 Item = Mapper.Map<ItemSummary>(preprocessor.Item),
@@ -207,6 +213,9 @@ public class GetItemStatusHandler : IRequestHandler<GetItemStatus, ItemProcessor
                         Status.Finalised => ItemProcessorStatus.Successful,
                         Status.Restarted => ItemProcessorStatus.Failed,
                         Status.RunCompleted => ItemProcessorStatus.Successful,
+                        Status.Cancelled => ItemProcessorStatus.Cancelled,
+                        Status.Split => ItemProcessorStatus.Successful,
+                        Status.Skipped => ItemProcessorStatus.Successful,
                     },
                     Stages = stages
                 }

@@ -6,10 +6,11 @@
 // through the mediator of a lifetime scope of its own (as the indexing tests give them one), so their units of work are
 // shared with neither each other nor the root. The scheduler's start and stop are a hosted service's. Registered here:
 // the factories, what the pre-processing stages use to find the next stage, the output file generator (with its metadata
-// outputs) that stages attaching the item's document take, every V2 and pre-processing stage executor of 056 and what
-// they take that no other module registers (ODBC and authority-server queries, the notifications), the job loggers
-// (pre-processing logs under App_Data/_internal/indexing/preProcessing/logs, where the pre-processing repository reads
-// them; action logs where IndexingModule's job-log repository reads them), the coordinator and the scheduler.
+// outputs) that stages attaching the item's document take, every V2 and pre-processing stage executor of 056 and 122
+// (OCR) and what they take that no other module registers (ODBC and authority-server queries, the notifications), the
+// job loggers (pre-processing logs under App_Data/_internal/indexing/preProcessing/logs, where the pre-processing
+// repository reads them; action logs where IndexingModule's job-log repository reads them), the coordinator and the
+// scheduler.
 using Autofac;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
 using PriraTor.WebApps.Common.Infrastructure.Filesystem;
@@ -38,11 +39,11 @@ public class IndexingStagesModule : Module
         builder.RegisterType<XmlIndexingMetadataOutputStrategy>().As<IIndexingMetadataOutputStrategy>().InstancePerDependency();
         builder.RegisterType<OutputFileGenerator>().As<IOutputFileGenerator>().InstancePerDependency();
 
-        // Every stage executor of 056, under the stage type it executes (delete, SMTP, SQL query, duplicate item, file
-        // conversion and the others).
+        // Every stage executor of 056 and 122 (OCR), under the stage type it executes (delete, SMTP, SQL query, duplicate
+        // item, file conversion and the others).
         builder.RegisterAssemblyTypes(typeof(IStageExecutor<>).Assembly)
             .AsClosedTypesOf(typeof(IStageExecutor<>)).InstancePerDependency();
-        builder.RegisterAssemblyTypes(typeof(IPreProcessorStageExecutor<>).Assembly)
+        builder.RegisterAssemblyTypes(typeof(IPreProcessorStageExecutor<>).Assembly, typeof(PriraTor.WebApps.Indexing.PreProcessor.OCR.OcrStageExecutor).Assembly)
             .AsClosedTypesOf(typeof(IPreProcessorStageExecutor<>)).InstancePerDependency();
 
         // The file conversion stage's runners, which it resolves by type for each file it converts.
