@@ -24,19 +24,20 @@ namespace PriraTor.Documents
         /// Replace page.
         /// </summary>
         Replace,
-        // Names Core (110) uses; new members. A route import keeps the batch's pages and adds
-        // the new ones after them.
+        // Names Core (110) uses, aliases of the states they name. A route import keeps the batch's
+        // pages and adds the new ones after them; no action appends; Prepend inserts before.
         Keep = Append,
-        NotApplicable = 5,
+        NotApplicable = None,
         Overwrite = Replace,
-        Prepend = 7,
+        Prepend = Insert,
 
-        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
-        AddNewPage = 8,
+        // Names the desktop client (210) uses: an alias where the name is the same state (a new
+        // batch's pages are appended); AppendOnly (the job editor shows only Append) a state of its own.
+        AddNewPage = Append,
         AppendNow = Append,
         AppendOnly = 10,
         InsertNow = Insert,
-        New = 9,
+        New = Append,
         ReplaceNow = Replace,
         NoOp = None,
     }

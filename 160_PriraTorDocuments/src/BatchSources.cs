@@ -32,13 +32,14 @@ namespace PriraTor.Documents
         WorkingForm,
 
         // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        // Its job makes a file import's batch as ExchangeRepository and a folder import's as File.
         Automatic = 8,
-        ExchangeRepository = 9,
-        ExistingFile = 10,
-        File = ImportFile,
+        ExchangeRepository = ImportFile,
+        ExistingFile = ImportFile,
+        File = ImportFolder,
         FileOrFolder = 11,
         Folder = ImportFolder,
-        Import = 12,
+        Import = ImportFile,
         ImportImages = 13,
         KFI = 14,
         MultipleCaptureMobile = 15,

@@ -12,12 +12,12 @@ public enum AutoStartActions {
     RunJobButton = 5,
     RunTests = 6,
 
-    // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+    // Names the desktop client (210) uses: aliases of the states they name.
     Import = RunImportFolder,
     JobButton = RunJobButton,
     Route = RunRoute,
     RunImportFolderJob = RunImportFolder,
-    ScanBatch = 7,
+    ScanBatch = ShowScanTab,
     ShowScanForm = ShowScanTab,
     Test = RunTests,
     Upload = RunUpload,

@@ -80,7 +80,7 @@ namespace PriraTor.Configuration.Models
         public bool AllowChangeOfKfi { get; set; }
         public bool AppendToEdrmsBarcodeHeader { get; set; }
         public string AuditComment { get; set; }
-        public NamedObjectReference<ReportConfiguration> AuditReport { get; set; }
+        public NamedObjectReference<ReportConfiguration> AuditReport { get; set; } = NamedObjectReference<ReportConfiguration>.EmptyReference;
         public string AuditStampAdvUserDefinedText { get; set; }
         public string AuditStampAdvUserDefinedWatermark { get; set; }
         public string AuditStampBarcodeName { get; set; }
@@ -142,7 +142,7 @@ namespace PriraTor.Configuration.Models
         public string BarcodeModuloWeightingMask { get; set; }
         public BarcodeExceptionFlags BarcodeRouteExceptionFlags { get; set; }
         public bool BarcodeRouteExceptions { get; set; }
-        public string BarcodeRouteExceptionsDirectory { get; set; }
+        public string BarcodeRouteExceptionsDirectory { get; set; } = string.Empty;
         public int BarcodeScanDistance { get; set; }
         public string BarcodeStartsWith { get; set; }
         public BarcodeTypeFlags BarcodeTypes { get; set; }
@@ -181,7 +181,7 @@ namespace PriraTor.Configuration.Models
         /// Controls the maximum number of documents imported, queued and saved as a result of this job.
         /// </summary>
         public int CascadedJobImportDocLimit { get; set; }
-        public NamedObjectReference<JobConfiguration> CascadedJob { get; set; }
+        public NamedObjectReference<JobConfiguration> CascadedJob { get; set; } = NamedObjectReference<JobConfiguration>.EmptyReference;
         public ChooseSubfolderDialogTabs ChooseSubfolderDialogTab { get; set; }
         public bool CombineDocuments { get; set; }
         public string ConnectorOutputActionId { get; set; }
@@ -193,7 +193,7 @@ namespace PriraTor.Configuration.Models
         public bool CreateOcrTextfile { get; set; }
         public int CurrentFixedPageCount { get; set; }
         public string CurrentScanProfileName { get; set; }
-        public NamedObjectReference<KfiConfiguration> DefaultKfi { get; set; }
+        public NamedObjectReference<KfiConfiguration> DefaultKfi { get; set; } = NamedObjectReference<KfiConfiguration>.EmptyReference;
         public string DefInputDirectory { get; set; }
         public string DefOutputDirectory { get; set; }
         public bool DeleteAfterSave { get; set; }
@@ -211,7 +211,7 @@ namespace PriraTor.Configuration.Models
         public bool DisplaySaveDuplicatePrompt { get; set; }
         public bool DocumentRestartBatchDocID { get; set; }
         public string EdrmsBarcodeAppendedHeader { get; set; }
-        public NamedObjectReference<BarcodePrintTemplateConfiguration> EdrmsBarcodePrintTemplate { get; set; }   
+        public NamedObjectReference<BarcodePrintTemplateConfiguration> EdrmsBarcodePrintTemplate { get; set; } = NamedObjectReference<BarcodePrintTemplateConfiguration>.EmptyReference;   
         public string EdrmsReturnedDocIdPrefix { get; set; }
         public string EmailBody { get; set; }
         public string EmailCC { get; set; }
@@ -269,7 +269,7 @@ namespace PriraTor.Configuration.Models
         public int JpegChrominance { get; set; }
         public int JpegLuminance { get; set; }
         public bool KeepPolling { get; set; }
-        public NamedObjectReference<KfiConfiguration> Kfi { get; set; }
+        public NamedObjectReference<KfiConfiguration> Kfi { get; set; } = NamedObjectReference<KfiConfiguration>.EmptyReference;
         public CombineFileActions LastCombineFileAction { get; set; }
         public PathSetting LastImportSubFolder { get; set; }
         public bool MaintainCreatedDate { get; set; }
@@ -359,7 +359,7 @@ namespace PriraTor.Configuration.Models
         public bool SuppressProfileMessages { get; set; }
         public PriraTorFileType TreatUnsupportedFilesAs { get; set; }
         public bool UpdateAuditDatabase { get; set; }
-        public NamedObjectReference<UploadConfiguration> Upload { get; set; }
+        public NamedObjectReference<UploadConfiguration> Upload { get; set; } = NamedObjectReference<UploadConfiguration>.EmptyReference;
         public bool UseAuditStampTextAsBarcodeValue { get; set; }
         public bool UseAutoNaming { get; set; }
         public bool UseAutoProfiling { get; set; }

@@ -1,7 +1,9 @@
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using Microsoft.Extensions.Logging;
 using PriraTor.Configuration.Models;
+using PriraTor.Core.Abstractions.Progress;
 using PriraTor.Desktop.Jobs;
 using PriraTor.Desktop.Jobs.ViewManagers;
 using PriraTor.Desktop.Scanning;
@@ -38,9 +40,9 @@ internal sealed class FileScanResult
 }
 
 /// <summary>
-/// Scans one page for the job flow through the scanner manager (TWAIN, ISIS or WIA as the scan
-/// profile says) into a temporary file and hands it back as an image. The flow takes a single
-/// image per scan; further pages come from further scans (auto append).
+/// Scans the job's pages to scan for the job flow as the shipped ScanningUtil.StartScanning does
+/// (TWAIN, ISIS or WIA as the scan profile says) into a temporary folder and hands them back as one
+/// multi-frame image; further scans come from the job flow (auto append).
 /// </summary>
 internal static class FileScanManager
 {
@@ -65,43 +67,44 @@ internal static class FileScanManager
         Directory.CreateDirectory(target_folder);
         try
         {
-            var enhancement_profile = JobUtil.GetSelectedEnhancementProfile(job_configuration, DocumentSources.Scanner, logger)
-                                      ?? NoEnhanceProfileConfiguration.Create();
-            var scan_batch_result = await ScannerManager.Instance.StartScanning(target_folder,
-                                                                                job_configuration,
-                                                                                scan_profile,
-                                                                                enhancement_profile,
-                                                                                text => placeholder_replacer.Replace(text),
-                                                                                1,
-                                                                                app_context,
-                                                                                NoScanView.Instance,
-                                                                                NoScanView.Instance,
-                                                                                owner!);
-
-            if (scan_batch_result.Result == ScannerResult.Cancelled)
+            // The shipped scan loop, for the job's pages to scan; more scans come from the job flow's auto append.
+            var scan = await ScanningUtil.StartScanning(target_folder, scan_profile, job_configuration.PagesToScan, false, job_configuration,
+                                                        text => placeholder_replacer.Replace(text), app_context, NoScanView.Instance, NoScanView.Instance,
+                                                        new NullItemProgressFactory(logger), owner!, logger);
+            if (!scan.Succeeded)
             {
                 return new FileScanResult { Success = true, ScanCancelled = true };
             }
 
-            var page = scan_batch_result.Pages.FirstOrDefault(p => File.Exists(p.Info.Location));
-            if (page is null)
+            var pages = scan.Pages.Where(p => File.Exists(p.Info.Location)).ToList();
+            if (pages.Count == 0)
             {
                 return new FileScanResult { Success = false };
             }
 
-            var scan_source = ScanSourceMapper.Map(scan_profile);
-            if (scan_batch_result.ScannerInfo != null)
+            // Every scanned page becomes a frame of one TIFF in memory (so the temporary folder can be deleted).
+            var tiff = ImageCodecInfo.GetImageEncoders().First(codec => codec.FormatID == ImageFormat.Tiff.Guid);
+            var frames = new MemoryStream();
+            using (var first = Image.FromStream(new MemoryStream(File.ReadAllBytes(pages[0].Info.Location))))
             {
-                scan_source.SerialNumber = scan_batch_result.ScannerInfo.SerialNumber;
+                using var save = new EncoderParameters(1);
+                save.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
+                first.Save(frames, tiff, save);
+                save.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
+                foreach (var page in pages.Skip(1))
+                {
+                    using var next = Image.FromStream(new MemoryStream(File.ReadAllBytes(page.Info.Location)));
+                    first.SaveAdd(next, save);
+                }
+                save.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.Flush);
+                first.SaveAdd(save);
             }
 
-            // Read through a copy in memory so the temporary folder can be deleted.
-            using var file_image = Image.FromStream(new MemoryStream(File.ReadAllBytes(page.Info.Location)));
             return new FileScanResult
             {
                 Success = true,
-                ResultImage = new Bitmap(file_image),
-                ScanSource = scan_source,
+                ResultImage = new Bitmap(frames),
+                ScanSource = scan.ScanSource,
                 DocumentDetectionMethods = job_configuration.DocumentDetectionMethods,
             };
         }

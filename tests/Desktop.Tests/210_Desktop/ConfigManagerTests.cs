@@ -22,20 +22,23 @@ public sealed class ConfigManagerTests : IDisposable
         public void UpdateProgress(string status_message, int status_value) => Add(status_message);
     }
 
-    private static SelectedItems Select(string kfi, string lookup) => new()
+    private static SelectedItems Select(string kfi, string lookup, params string[] jobs) => new()
     {
-        ConnectionProfiles = [], Jobs = [], Uploads = [], Routes = [], Reports = [], Barcodes = [],
+        ConnectionProfiles = [], Jobs = [.. jobs], Uploads = [], Routes = [], Reports = [], Barcodes = [],
         Kfis = [kfi], Lookups = [lookup],
     };
 
     [Fact]
-    public void Selected_kfi_with_its_template_and_a_lookup_exported_and_imported_on_another_workstation()
+    public void Selected_job_kfi_with_its_template_and_a_lookup_exported_and_imported_on_another_workstation()
     {
-        // The exporting workstation: a KFI whose template sits in its Templates folder, and a lookup.
+        // The exporting workstation: a job, a KFI whose template sits in its Templates folder, and a lookup.
         var source = Desktop.Context(Path.Combine(_root, "A"));
         var invoice = new KfiConfiguration { Name = "Invoice", TemplatePath = new PathSetting("form.tif") };
         invoice.Meta.Uid = Guid.NewGuid().ToString("D");
         source.AppConfig.Kfis.Add(invoice);
+        var letters = new JobConfiguration { Name = "Letters", IntegrationType = "None" };
+        letters.Meta.Uid = Guid.NewGuid().ToString("D");
+        source.AppConfig.Jobs.Add(letters);
         Directory.CreateDirectory(Path.Combine(source.CommonDataFolder, "Templates"));
         File.WriteAllText(Path.Combine(source.CommonDataFolder, "Templates", "form.tif"), "template");
         Directory.CreateDirectory(Path.Combine(source.CommonDataFolder, "Lookups"));
@@ -50,7 +53,7 @@ public sealed class ConfigManagerTests : IDisposable
             TransferType = TransferType.SelectedItems, TargetFolder = export_folder, TargetConfigFilePath = export_file,
             ClearExistingContents = false, TransferCustomSeparators = false, TransferJobButtons = false,
             TransferKfiTemplates = true, TransferAnnotations = false, TransferDictionaries = false, TransferResources = false,
-        }, Select("Invoice", "Clients"), new SettingItems(source.AppConfig, source.ConfigFile), export_items);
+        }, Select("Invoice", "Clients", "Letters"), new SettingItems(source.AppConfig, source.ConfigFile), export_items);
 
         Assert.True(exported);
         Assert.Equal("Export Successful", _progress.Last());
@@ -66,7 +69,7 @@ public sealed class ConfigManagerTests : IDisposable
             TransferType = TransferType.SelectedItems, SourceFolder = export_folder, SourceConfigFilePath = export_file,
             TransferCustomSeparators = false, TransferJobButtons = false, TransferKfiTemplates = true,
             TransferAnnotations = false, TransferDictionaries = false, TransferResources = false,
-        }, Select("Invoice", "Clients"), new SettingItems(exported_config, file), new SettingItems(target.AppConfig, target.ConfigFile));
+        }, Select("Invoice", "Clients", "Letters"), new SettingItems(exported_config, file), new SettingItems(target.AppConfig, target.ConfigFile));
         target.WaitForPendingSaves();
 
         Assert.Equal((true, false), (imported, licence_imported));
@@ -80,6 +83,7 @@ public sealed class ConfigManagerTests : IDisposable
         saved_file.Load(target.ConfigFile.FilePath);
         new IniSerialiser(saved_file, Desktop.Log).Deserialise(saved);
         Assert.Equal("form.tif", (string)saved.Kfis["Invoice"].TemplatePath);
+        Assert.Equal("None", saved.Jobs["Letters"].IntegrationType);
     }
 
     [Fact]

@@ -12,6 +12,7 @@ namespace Desktop.Tests.Desktop;
 /// Program.Main's choice of execution mode from its command line, and the licence it loads before the
 /// desktop modes: Program's own steps, called in Main's order (Main itself opens WPF message boxes).
 /// </summary>
+[Collection("Desktop start")]
 public sealed class ProgramTests : IDisposable
 {
     private static readonly Type Program = typeof(PriraTor.Desktop.Program);
@@ -35,6 +36,9 @@ public sealed class ProgramTests : IDisposable
         Assert.True(Parse("-Route", "Invoices"));
         Assert.Equal((ExecutionMode.DesktopClient, AutoStartActions.RunRoute, "Invoices"),
             (Context.Startup.Mode, Context.Startup.AutoStart.Action, Context.Startup.AutoStart.RouteName));
+        // A scan on start is the action the main window's auto-start runs as a scan batch.
+        Assert.True(Parse("-Scan", "Letters"));
+        Assert.Equal((AutoStartActions.ScanBatch, "Letters"), (Context.Startup.AutoStart.Action, Context.Startup.AutoStart.JobName));
 
         // The licence Main loads from the common data folder (behind ApplicationStartup's registration of
         // the licensing service): with none there it is refused, and the client is not promoted to

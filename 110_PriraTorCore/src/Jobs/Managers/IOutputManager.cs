@@ -17,17 +17,18 @@ namespace PriraTor.Core.Jobs.Managers
         Plugin,
         Connector,
         Kfi,
-        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        // Names the desktop client (210) uses: aliases of the states they name (Job.cs sets one name,
+        // JobProfileAction's switch reads another).
         DocumentCombine = CombineFiles,
         CombineToSingleFile = CombineFiles,
         Folder = File,
         ImageNow = FormsRecognition,
-        Integration = Connector,
-        AppendToFile = 8,
-        Export = 9,
-        IntegrationUpload = 10,
-        Merged = 11,
-        UnidirectionalOutput = 12,
+        Integration = Plugin,
+        AppendToFile = File,
+        Export = File,
+        IntegrationUpload = Connector,
+        Merged = CombineFiles,
+        UnidirectionalOutput = CombineFiles,
     }
 
     /// <summary>
@@ -40,15 +41,16 @@ namespace PriraTor.Core.Jobs.Managers
         Succeeded,
         UserCancelled,
         Failed,
-        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        // Names the desktop client (210) uses: aliases of the states they name (its output targets
+        // answer Complete, Abort or Keep; JobProfileAction's switch reads Completed, Cancelled or Redirect).
         Success = Succeeded,
         Completed = Succeeded,
         Error = Failed,
         Cancelled = UserCancelled,
-        Complete = 5,
-        Abort = 6,
-        Keep = 7,
-        Redirect = 8,
+        Complete = Succeeded,
+        Abort = UserCancelled,
+        Keep = Incomplete,
+        Redirect = Incomplete,
     }
 
     /// <summary>
