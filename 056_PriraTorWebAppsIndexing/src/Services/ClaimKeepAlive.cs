@@ -21,7 +21,9 @@ public class ClaimKeepAlive
     private readonly IMediator _mediator;
     private readonly TimeSpan _ttl;
 
-    private readonly IDictionary<Guid, (DateTimeOffset expiry, string username)> _claims =
+    // One set of tracked claims for the app: the host makes a keep-alive per dependency (each request handler's
+    // heartbeats, the scheduled sweep), each with its own read context and mediator.
+    private static readonly IDictionary<Guid, (DateTimeOffset expiry, string username)> _claims =
         new ConcurrentDictionary<Guid, (DateTimeOffset expiry, string username)>();
     
     private readonly ILogger _logger = Log.ForContext<ClaimKeepAlive>();

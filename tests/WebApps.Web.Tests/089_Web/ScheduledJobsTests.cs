@@ -164,15 +164,20 @@ public class ScheduledJobsTests(WebApp app)
     }
 
     [Fact]
-    public async Task A_claim_whose_heartbeats_stopped_is_released()
+    public async Task A_claim_whose_heartbeats_stopped_is_released_and_one_with_heartbeats_is_kept()
     {
         var itemId = await enqueuedItem("claimed-invoices");
-        await using (var scope = root.BeginLifetimeScope())
+        var keptId = await enqueuedItem("kept-invoices");
+        foreach (var id in new[] { itemId, keptId })
         {
-            Assert.True(await scope.Resolve<IMediator>().Send(new ClaimItemCommand(itemId, "someone")));
-            await until(async () => await scope.Resolve<IndexingReadContext>().Items.AnyAsync(i => i.Id == itemId && i.Claimed != null), "The claim never reached the read model");
-            await scope.Resolve<IndexingReadContext>().Database.ExecuteSqlInterpolatedAsync($"UPDATE Claims SET Timestamp = '2000-01-01 00:00:00+00:00' WHERE ItemId = {itemId}");
+            await using var scope = root.BeginLifetimeScope();
+            Assert.True(await scope.Resolve<IMediator>().Send(new ClaimItemCommand(id, "someone")));
+            await until(async () => await scope.Resolve<IndexingReadContext>().Items.AnyAsync(i => i.Id == id && i.Claimed != null), "The claim never reached the read model");
+            await scope.Resolve<IndexingReadContext>().Database.ExecuteSqlInterpolatedAsync($"UPDATE Claims SET Timestamp = '2000-01-01 00:00:00+00:00' WHERE ItemId = {id}");
         }
+        // The item page's heartbeat, through the keep-alive its request handler is given.
+        await using (var scope = root.BeginLifetimeScope())
+            await scope.Resolve<ClaimKeepAlive>().Heartbeat(keptId, "someone");
         await app.Host.Services.GetRequiredService<IScheduler>().TriggerJob(new JobKey("claimKeepAlive"));
 
         await until(async () =>
@@ -180,6 +185,8 @@ public class ScheduledJobsTests(WebApp app)
             await using var scope = root.BeginLifetimeScope();
             return await scope.Resolve<IndexingReadContext>().Items.AnyAsync(i => i.Id == itemId && i.Claimed == null);
         }, "The stale claim was never released");
+        await using (var scope = root.BeginLifetimeScope())
+            Assert.True(await scope.Resolve<IndexingReadContext>().Items.AnyAsync(i => i.Id == keptId && i.Claimed != null));
     }
 
     [Fact]
