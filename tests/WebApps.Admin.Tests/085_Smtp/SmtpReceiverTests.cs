@@ -111,6 +111,8 @@ public sealed class SmtpReceiverTests : IAsyncLifetime
 
         await _server.Stop();
         _settings.SMTPSettings.AllowedNetworks = ["10.0.0.0-10.255.255.255"];
+        // A port of its own: the stopped listener may still hold the old one for a moment.
+        _settings.SMTPSettings.Port = FreePort();
         _server = new Server(_mailService, _settings);
         await _server.Start(CancellationToken.None);
         await Assert.ThrowsAsync<SmtpCommandException>(() => Send(Message("Refused")));
