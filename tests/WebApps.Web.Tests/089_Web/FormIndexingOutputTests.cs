@@ -45,7 +45,7 @@ public class FormIndexingOutputTests(WebApp app)
             await scope.Resolve<IQueueCreator>().EnsureQueuesCreatedForPage("forms-intake");
         }
         var queueId = Guid.Empty;
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             queueId = await scope.Resolve<IndexingReadContext>().Queues.Where(q => q.TypeId == typeId).Select(q => q.Id).FirstOrDefaultAsync();
@@ -90,7 +90,7 @@ public class FormIndexingOutputTests(WebApp app)
             formId = form.Id;
         }
 
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             return scope.ResolveNamed<IRepository<IDomainEvent>>("forms").Get<FormOutput>(formOutputId).Status is FormOutputStatus.Successful or FormOutputStatus.Failed;
@@ -99,7 +99,7 @@ public class FormIndexingOutputTests(WebApp app)
             Assert.Equal(FormOutputStatus.Successful, scope.ResolveNamed<IRepository<IDomainEvent>>("forms").Get<FormOutput>(formOutputId).Status);
 
         Guid fileId = Guid.Empty;
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             fileId = await scope.Resolve<IndexingReadContext>().Items.Where(i => i.QueueId == queueId).Select(i => i.File.Id).FirstOrDefaultAsync();
@@ -124,16 +124,5 @@ public class FormIndexingOutputTests(WebApp app)
         Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
         root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
         return root.BeginLifetimeScope();
-    }
-
-    private static async Task until(Func<Task<bool>> done, string failure)
-    {
-        for (var waited = 0; waited < 300; waited++)
-        {
-            if (await done())
-                return;
-            await Task.Delay(100);
-        }
-        Assert.Fail(failure);
     }
 }

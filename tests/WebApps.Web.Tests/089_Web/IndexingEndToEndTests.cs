@@ -88,7 +88,7 @@ public class IndexingEndToEndTests(WebApp app)
             await scope.Resolve<IQueueCreator>().EnsureQueuesCreatedForPage(page.Id);
         }
         Guid approvedQueue = Guid.Empty;
-        await until(async () => (approvedQueue = await read(r => r.Queues.Where(q => q.TypeId == approvedType).Select(q => q.Id).FirstOrDefaultAsync())) != Guid.Empty,
+        await WebApp.Until(async () => (approvedQueue = await read(r => r.Queues.Where(q => q.TypeId == approvedType).Select(q => q.Id).FirstOrDefaultAsync())) != Guid.Empty,
             "The page's queues never reached the read model");
 
         // Two settled PDFs in the watched folder; the scheduler's import job takes them on its own.
@@ -98,7 +98,7 @@ public class IndexingEndToEndTests(WebApp app)
             File.SetLastAccessTimeUtc(Path.Combine(import, name), DateTime.UtcNow.AddMinutes(-5));
         }
         var items = new Dictionary<string, Guid>();
-        await until(async () => (await read(r => r.Items.AsNoTracking().Include(i => i.File).Where(i => i.Queue.TypeId == typeId).ToListAsync()))
+        await WebApp.Until(async () => (await read(r => r.Items.AsNoTracking().Include(i => i.File).Where(i => i.Queue.TypeId == typeId).ToListAsync()))
             .All(i => items.TryAdd(i.File.Name, i.Id) || true) && items.Count == 2, "The scheduler never imported the files", 1200);
         Assert.Empty(Directory.GetFiles(import));
 
@@ -106,7 +106,7 @@ public class IndexingEndToEndTests(WebApp app)
         {
             // The OCR stage reaches the PDF engine's licence refusal and fails, rather than the run hanging.
             var run = Guid.Empty;
-            await until(async () => (run = await read(r => r.PreProcessors.Where(p => p.Item.Id == item && p.Status == PreProcessorStatus.Failed).Select(p => p.Id).FirstOrDefaultAsync())) != Guid.Empty,
+            await WebApp.Until(async () => (run = await read(r => r.PreProcessors.Where(p => p.Item.Id == item && p.Status == PreProcessorStatus.Failed).Select(p => p.Id).FirstOrDefaultAsync())) != Guid.Empty,
                 "The OCR stage never failed");
             await using (var scope = asAdmin())
             {
@@ -114,14 +114,14 @@ public class IndexingEndToEndTests(WebApp app)
                 Assert.Contains("licence", System.Text.Encoding.UTF8.GetString(log.Stream.ToArray()));
                 await scope.Resolve<IMediator>().Send(new CancelPreProcessorRequest(run));
             }
-            await until(async () => await read(r => r.PreProcessors.AnyAsync(p => p.Id == run && p.Status == PreProcessorStatus.Cancelled)), "The cancel was not handled");
+            await WebApp.Until(async () => await read(r => r.PreProcessors.AnyAsync(p => p.Id == run && p.Status == PreProcessorStatus.Cancelled)), "The cancel was not handled");
             await using (var scope = asAdmin())
             {
                 var status = await scope.Resolve<IMediator>().Send(new GetItemStatus(Guid.Empty, item));
                 Assert.Equal((ItemProcessorStatus.Cancelled, ItemProcessorStageStatus.Cancelled), (status.Processor.Status, status.Processor.Stages.Single().Status));
                 await scope.Resolve<IMediator>().Send(new SkipPreProcessorRequest(run));
             }
-            await until(async () => await read(r => r.Items.AnyAsync(i => i.Id == item && i.Status == ReadStatus.Enqueued)), "The skipped item never reached its queue");
+            await WebApp.Until(async () => await read(r => r.Items.AnyAsync(i => i.Id == item && i.Status == ReadStatus.Enqueued)), "The skipped item never reached its queue");
         }
 
         // Claimed by the administrator; a second user's claim sent right after is refused.
@@ -135,7 +135,7 @@ public class IndexingEndToEndTests(WebApp app)
 
         // Indexed from the item view's posted fields: the approve action routes it, the export action exports and indexes it.
         var approveRun = await process(invoice, approve.Id);
-        await until(async () => await read(r => r.Items.AnyAsync(i => i.Id == invoice && i.Status == ReadStatus.Enqueued && i.QueueId == approvedQueue)), "The item was never routed");
+        await WebApp.Until(async () => await read(r => r.Items.AnyAsync(i => i.Id == invoice && i.Status == ReadStatus.Enqueued && i.QueueId == approvedQueue)), "The item was never routed");
         await using (var scope = root.BeginLifetimeScope())
         {
             var payload = scope.Resolve<IRepository<IDomainEvent>>().GetNoTracking<ProcessorV2>(approveRun).Payload.Metadata.OfType<SingleMetadataItem>().ToList();
@@ -143,7 +143,7 @@ public class IndexingEndToEndTests(WebApp app)
             Assert.Equal(("14/12/2026", "Invoice date"), payload.Where(m => m.Id == "InvoiceDate").Select(m => (m.Value, m.Name)).Single());
         }
         await process(invoice, exportAction.Id);
-        await until(async () => await read(r => r.Items.AnyAsync(i => i.Id == invoice && i.Status == ReadStatus.Indexed)), "The item was never indexed");
+        await WebApp.Until(async () => await read(r => r.Items.AnyAsync(i => i.Id == invoice && i.Status == ReadStatus.Indexed)), "The item was never indexed");
         using (var exported = UglyToad.PdfPig.PdfDocument.Open(File.ReadAllBytes(Directory.GetFiles(Path.Combine(export, "INV-42"), "*.pdf").Single())))
             Assert.Contains("INV-42", exported.GetPage(1).Text);
 
@@ -160,7 +160,7 @@ public class IndexingEndToEndTests(WebApp app)
         try
         {
             var holdRun = await process(held, hold.Id);
-            await until(async () => await read(r => r.ProcessorsV2.AnyAsync(p => p.Id == holdRun && p.Stages.Any(s => s.Status == PriraTor.WebApps.Indexing.Domain.ProcessorV2.StageStatus.Running))),
+            await WebApp.Until(async () => await read(r => r.ProcessorsV2.AnyAsync(p => p.Id == holdRun && p.Stages.Any(s => s.Status == PriraTor.WebApps.Indexing.Domain.ProcessorV2.StageStatus.Running))),
                 "The mail stage never started");
             await using (var scope = asAdmin())
             {
@@ -170,7 +170,7 @@ public class IndexingEndToEndTests(WebApp app)
                 Assert.Equal(held, found.Pages.Single().Queues.Single().Items.Single().Id);
                 await scope.Resolve<IMediator>().Send(new CancelProcessorRequest(holdRun));
             }
-            await until(async () => await read(r => r.ProcessorsV2.AnyAsync(p => p.Id == holdRun && p.Stages.Any(s => s.Status == PriraTor.WebApps.Indexing.Domain.ProcessorV2.StageStatus.Cancelled))),
+            await WebApp.Until(async () => await read(r => r.ProcessorsV2.AnyAsync(p => p.Id == holdRun && p.Stages.Any(s => s.Status == PriraTor.WebApps.Indexing.Domain.ProcessorV2.StageStatus.Cancelled))),
                 "The run's stage was never cancelled");
         }
         finally
@@ -215,16 +215,5 @@ public class IndexingEndToEndTests(WebApp app)
         Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
         root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
         return root.BeginLifetimeScope();
-    }
-
-    private static async Task until(Func<Task<bool>> done, string failure, int tenths = 300)
-    {
-        for (var waited = 0; waited < tenths; waited++)
-        {
-            if (await done())
-                return;
-            await Task.Delay(100);
-        }
-        Assert.Fail(failure);
     }
 }

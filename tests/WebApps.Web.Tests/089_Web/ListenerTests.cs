@@ -47,9 +47,9 @@ public class ListenerTests(WebApp app)
             await mediator.Send(new CreateItemCommand("admin", queueId, file.Id, "scan" + WebApp.TestThumbnailExtension, 4));
         }
 
-        await until(() => Task.FromResult(counts.CountForQueue(queueId) == 1), "The item was never counted in its queue");
+        await WebApp.Until(() => Task.FromResult(counts.CountForQueue(queueId) == 1), "The item was never counted in its queue");
         // Once it is enqueued, the thumbnail listener asks for its thumbnail, which the rendering job draws.
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             return scope.Resolve<IFileStorageRepository>().Get(fileId).Artefacts
@@ -76,7 +76,7 @@ public class ListenerTests(WebApp app)
             second = queue.Id;
         }
 
-        await until(async () => queuesOf(await cache.GetOrAddPermissions(user), typeId).Contains(second),
+        await WebApp.Until(async () => queuesOf(await cache.GetOrAddPermissions(user), typeId).Contains(second),
             "The cached permissions never held the new queue");
     }
 
@@ -162,7 +162,7 @@ public class ListenerTests(WebApp app)
         }
 
         Guid queueId = Guid.Empty;
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             queueId = await scope.Resolve<IndexingReadContext>().Queues.Where(q => q.TypeId == typeId).Select(q => q.Id).FirstOrDefaultAsync();
@@ -170,21 +170,10 @@ public class ListenerTests(WebApp app)
         }, "The page's queue never reached the read model");
         // The queue-creation listener has handled the new queue once the cached permissions hold it (it then drops the
         // page's counts, which the callers load afresh).
-        await until(async () => queuesOf(await root.Resolve<IIndexingPermissionCache>().GetOrAddPermissions(admin()), typeId).Contains(queueId),
+        await WebApp.Until(async () => queuesOf(await root.Resolve<IIndexingPermissionCache>().GetOrAddPermissions(admin()), typeId).Contains(queueId),
             "The cached permissions never held the page's queue");
         await Task.Delay(500);
         return queueId;
-    }
-
-    private static async Task until(Func<Task<bool>> done, string failure)
-    {
-        for (var waited = 0; waited < 300; waited++)
-        {
-            if (await done())
-                return;
-            await Task.Delay(100);
-        }
-        Assert.Fail(failure);
     }
 
     private System.Security.Principal.IPrincipal admin()

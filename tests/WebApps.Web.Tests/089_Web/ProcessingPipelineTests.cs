@@ -56,7 +56,7 @@ public class ProcessingPipelineTests(WebApp app)
             await scope.Resolve<IQueueCreator>().EnsureQueuesCreatedForPage("pipeline-invoices");
         }
         var queueId = Guid.Empty;
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             queueId = await scope.Resolve<IndexingReadContext>().Queues.Where(q => q.TypeId == typeId).Select(q => q.Id).FirstOrDefaultAsync();
@@ -77,7 +77,7 @@ public class ProcessingPipelineTests(WebApp app)
         }
 
         // Pre-processing runs on its own: the page's stage renames the document and the item reaches its queue.
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             var item = await scope.Resolve<IndexingReadContext>().Items.AsNoTracking().SingleAsync(i => i.Id == itemId);
@@ -101,7 +101,7 @@ public class ProcessingPipelineTests(WebApp app)
         }
 
         ProcessorV2 processor = null!;
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             processor = scope.Resolve<IRepository<IDomainEvent>>().GetNoTracking<ProcessorV2>(run);
@@ -115,7 +115,7 @@ public class ProcessingPipelineTests(WebApp app)
             Assert.True(await scope.Resolve<IJobLogRepository>().GetLog(processor.Stages.Single().Jobs.Single().JobId, log));
             Assert.Contains("Stage Type: RenameItemProcessorStage", System.Text.Encoding.UTF8.GetString(log.ToArray()));
         }
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             var history = ((IBundle)scope.Resolve<IFileStorageRepository>().Get(fileId)).History.Select(h => h.Type).ToList();
@@ -133,16 +133,5 @@ public class ProcessingPipelineTests(WebApp app)
         Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
         root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
         return root.BeginLifetimeScope();
-    }
-
-    private static async Task until(Func<Task<bool>> done, string failure)
-    {
-        for (var waited = 0; waited < 300; waited++)
-        {
-            if (await done())
-                return;
-            await Task.Delay(100);
-        }
-        Assert.Fail(failure);
     }
 }

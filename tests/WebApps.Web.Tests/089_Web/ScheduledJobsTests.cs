@@ -62,7 +62,7 @@ public class ScheduledJobsTests(WebApp app)
         await File.WriteAllBytesAsync(dropped, "%PDF-1.4 dropped"u8.ToArray());
         File.SetLastAccessTimeUtc(dropped, DateTime.UtcNow.AddMinutes(-1));
 
-        await until(() => itemIn(typeId, "dropped.pdf"), "The dropped file was never imported", 1000);
+        await WebApp.Until(() => itemIn(typeId, "dropped.pdf"), "The dropped file was never imported", 1000);
         Assert.False(File.Exists(dropped));
     }
 
@@ -87,7 +87,7 @@ public class ScheduledJobsTests(WebApp app)
         }
         await app.Host.Services.GetRequiredService<IScheduler>().TriggerJob(new JobKey("smtpProcessor"));
 
-        await until(() => itemIn(typeId, "mailed.pdf"), "The mail's rule never created an item");
+        await WebApp.Until(() => itemIn(typeId, "mailed.pdf"), "The mail's rule never created an item");
     }
 
     [Fact]
@@ -110,10 +110,10 @@ public class ScheduledJobsTests(WebApp app)
             var file = await storedFile(scope, "notified.pdf");
             await scope.Resolve<IMediator>().Send(new CreateItemCommand(null, queueId, file.Id, file.Subject.Name, file.Subject.Length));
         }
-        await until(() => itemIn(typeId, "notified.pdf", PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Enqueued), "The item never reached its queue");
+        await WebApp.Until(() => itemIn(typeId, "notified.pdf", PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Enqueued), "The item never reached its queue");
         await app.Host.Services.GetRequiredService<IScheduler>().TriggerJob(new JobKey("indexingNotification"));
 
-        await until(() => Task.FromResult(listener.Received.ToArray().Any(m => m.To.Mailboxes.Any(a => a.Address == "notify@example.com") && m.Subject.Contains("contains 1 new items"))),
+        await WebApp.Until(() => Task.FromResult(listener.Received.ToArray().Any(m => m.To.Mailboxes.Any(a => a.Address == "notify@example.com") && m.Subject.Contains("contains 1 new items"))),
             "The notification never reached the listener");
     }
 
@@ -130,7 +130,7 @@ public class ScheduledJobsTests(WebApp app)
         }
         await app.Host.Services.GetRequiredService<IScheduler>().TriggerJob(new JobKey("indexingFilesCleanup"));
 
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             return await scope.Resolve<FileStorageContext>().Files.AnyAsync(f => f.Id == fileId && f.Deleted);
@@ -142,7 +142,7 @@ public class ScheduledJobsTests(WebApp app)
     {
         var itemId = await enqueuedItem("metadata-invoices", new SingleMetadataItem("invoiceNumber", "42"));
 
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             return await scope.Resolve<IndexingReadContext>().MetadataValues.AnyAsync(m => m.ItemId == itemId && m.FieldKey == "invoiceNumber" && m.FieldValue == "42");
@@ -156,7 +156,7 @@ public class ScheduledJobsTests(WebApp app)
         await using (var scope = root.BeginLifetimeScope())
             await scope.Resolve<IndexingReadContext>().Database.ExecuteSqlInterpolatedAsync($"UPDATE Files SET Cached = NULL, Size = 0 WHERE ItemId = {itemId}");
 
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             return await scope.Resolve<IndexingReadContext>().Items.AnyAsync(i => i.Id == itemId && i.File.Cached != null && i.File.Size == 15);
@@ -172,7 +172,7 @@ public class ScheduledJobsTests(WebApp app)
         {
             await using var scope = root.BeginLifetimeScope();
             Assert.True(await scope.Resolve<IMediator>().Send(new ClaimItemCommand(id, "someone")));
-            await until(async () => await scope.Resolve<IndexingReadContext>().Items.AnyAsync(i => i.Id == id && i.Claimed != null), "The claim never reached the read model");
+            await WebApp.Until(async () => await scope.Resolve<IndexingReadContext>().Items.AnyAsync(i => i.Id == id && i.Claimed != null), "The claim never reached the read model");
             await scope.Resolve<IndexingReadContext>().Database.ExecuteSqlInterpolatedAsync($"UPDATE Claims SET Timestamp = '2000-01-01 00:00:00+00:00' WHERE ItemId = {id}");
         }
         // The item page's heartbeat, through the keep-alive its request handler is given.
@@ -180,7 +180,7 @@ public class ScheduledJobsTests(WebApp app)
             await scope.Resolve<ClaimKeepAlive>().Heartbeat(keptId, "someone");
         await app.Host.Services.GetRequiredService<IScheduler>().TriggerJob(new JobKey("claimKeepAlive"));
 
-        await until(async () =>
+        await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
             return await scope.Resolve<IndexingReadContext>().Items.AnyAsync(i => i.Id == itemId && i.Claimed == null);
@@ -202,7 +202,7 @@ public class ScheduledJobsTests(WebApp app)
         await File.WriteAllTextAsync(info, System.Text.RegularExpressions.Regex.Replace(await File.ReadAllTextAsync(info), @"\d{4}-\d\d-\d\dT[^<]+", "2000-01-01T00:00:00Z"));
         await app.Host.Services.GetRequiredService<IScheduler>().TriggerJob(new JobKey("formSessionCleaner"));
 
-        await until(() => Task.FromResult(!File.Exists(info)), "The old session was never removed");
+        await WebApp.Until(() => Task.FromResult(!File.Exists(info)), "The old session was never removed");
     }
 
     private ILifetimeScope root => app.Host.Services.GetRequiredService<ILifetimeScope>();
@@ -229,11 +229,11 @@ public class ScheduledJobsTests(WebApp app)
         var typeId = await createPage(pageId, new SharedQueue { Id = Guid.NewGuid(), Name = "Inbox", Default = true });
         await using var scope = root.BeginLifetimeScope();
         var queueId = Guid.Empty;
-        await until(async () => (queueId = await scope.Resolve<IndexingReadContext>().Queues.Where(q => q.TypeId == typeId).Select(q => q.Id).FirstOrDefaultAsync()) != Guid.Empty,
+        await WebApp.Until(async () => (queueId = await scope.Resolve<IndexingReadContext>().Queues.Where(q => q.TypeId == typeId).Select(q => q.Id).FirstOrDefaultAsync()) != Guid.Empty,
             "The page's queue never reached the read model");
         var file = await storedFile(scope, "item.pdf", new MetadataCollection(metadata));
         var itemId = await scope.Resolve<IMediator>().Send(new CreateItemCommand(null, queueId, file.Id, file.Subject.Name, file.Subject.Length));
-        await until(() => itemIn(typeId, "item.pdf", PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Enqueued), "The item never reached its queue");
+        await WebApp.Until(() => itemIn(typeId, "item.pdf", PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Enqueued), "The item never reached its queue");
         return itemId;
     }
 
@@ -250,16 +250,5 @@ public class ScheduledJobsTests(WebApp app)
         await using var scope = root.BeginLifetimeScope();
         return await scope.Resolve<IndexingReadContext>().Items.AsNoTracking()
             .AnyAsync(i => i.Queue.TypeId == typeId && i.File.Name == name && (status == null || i.Status == status));
-    }
-
-    private static async Task until(Func<Task<bool>> done, string failure, int tries = 300)
-    {
-        for (var waited = 0; waited < tries; waited++)
-        {
-            if (await done())
-                return;
-            await Task.Delay(100);
-        }
-        Assert.Fail(failure);
     }
 }

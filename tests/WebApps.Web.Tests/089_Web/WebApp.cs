@@ -23,6 +23,20 @@ namespace WebApps.Web.Tests;
 /// </summary>
 public sealed class WebApp : IAsyncLifetime
 {
+    /// <summary>
+    /// Asks every tenth of a second, up to the given number of times, until the host has done what the test waits for.
+    /// </summary>
+    public static async Task Until(Func<Task<bool>> done, string failure, int tenths = 300)
+    {
+        for (var waited = 0; waited < tenths; waited++)
+        {
+            if (await done())
+                return;
+            await Task.Delay(100);
+        }
+        Assert.Fail(failure);
+    }
+
     public string Folder { get; } = Directory.CreateTempSubdirectory("webapp-").FullName;
     public Uri Address { get; } = new($"http://127.0.0.1:{freePort()}");
     public IHost Host { get; private set; } = null!;

@@ -33,7 +33,7 @@ public class CancelProcessorRequestHandler(IMediator mediator, IndexingReadConte
             }).FirstOrDefaultAsync(dto => dto.Id == request.ProcessorId, cancellationToken)
             ?? throw new HttpResponseException(HttpStatusCode.NotFound);
         var page = pageManagement.GetPages().Where(p => p.Enabled).OfType<IIndexingPage>().FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == processor.QueueType));
-        if (page == null || !authz.Authorize(user, IndexingResource.ForPage(page.Id), "http://webapps.prirator.com/authorization/operations/indexing/page#manage"))
+        if (page == null || !authz.Authorize(user, IndexingResource.ForPage(page.Id), IndexingPageOperations.Manage))
             throw new HttpResponseException(HttpStatusCode.Forbidden);
 
         if (processor.Stage is { } stage)
