@@ -25,8 +25,21 @@ public class PageTests : IClassFixture<HostFixture>
     private BunitContext CreateContext()
     {
         var context = new BunitContext();
-        context.Services.AddSingleton(_host.CreateClient());
+        context.Services.AddSingleton(new HttpClient(new BrowserLikeHandler()) { BaseAddress = _host.BaseAddress });
         return context;
+    }
+
+    /// <summary>
+    /// The browser's fetch answers only after the page's first render; a loopback answer may come back at once,
+    /// before the page's component references are set.
+    /// </summary>
+    private sealed class BrowserLikeHandler() : DelegatingHandler(new HttpClientHandler())
+    {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            await Task.Yield();
+            return await base.SendAsync(request, cancellationToken);
+        }
     }
 
     private static Task Click<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
