@@ -43,6 +43,11 @@ namespace PriraTor.Core.Documents
         /// in the scan.
         /// </summary>
         public Dictionary<InputDocument, ScannedPageInfo> InputDocumentToDocumentPageMappings { get; } = new();
+
+        /// <summary>
+        /// For an in-memory scan: the scanner's info of each frame, in frame order (its MICR value among them).
+        /// </summary>
+        public IReadOnlyList<ScannedPageInfo>? ScannedPageInfos { get; init; }
         
         ISourceFile IInputDocument.SourceFile => SourceFile;
 

@@ -27,8 +27,8 @@ public class PageHarvester
     /// <summary>
     /// Harvests an in-memory scan (a multi-frame TIFF): each frame is written to its own file and
     /// stored in the batch as an input document, its pages are rendered as for any import, and
-    /// the frame each stored document came from is recorded in the scan's
-    /// InputDocumentToDocumentPageMappings.
+    /// the frame each stored document came from, with the scanner's MICR value for it, is recorded
+    /// in the scan's InputDocumentToDocumentPageMappings.
     /// </summary>
     public static Task<List<DocumentPage>> HarvestPagesFromInputDocument(IBatchRepository batch_repository, Batch batch, IItemProgressFactory item_progress_factory, InputDocument scanned_document, ImportRenderer import_renderer)
         => Task.Run(() =>
@@ -53,7 +53,10 @@ public class PageHarvester
                                                           file_size: FileUtil.GetFileSize(frame_path),
                                                           created_datetime: FileUtil.GetCreationDateTime(frame_path))
                     };
-                    scanned_document.InputDocumentToDocumentPageMappings[frame_document] = new ScannedPageInfo(frame_index + 1, frame_path);
+                    scanned_document.InputDocumentToDocumentPageMappings[frame_document] = new ScannedPageInfo(frame_index + 1, frame_path)
+                    {
+                        MicrValue = scanned_document.ScannedPageInfos?.ElementAtOrDefault(frame_index)?.MicrValue ?? string.Empty
+                    };
                     frame_documents.Add(frame_document);
                 }
             }

@@ -1618,7 +1618,7 @@ internal sealed partial class Job
             var image_as_mem_stream = ImageToolkit.WriteImageAsMemoryStream(image_without_overlay, ImageFormat.Tiff);
             var encoded_image_with_overlay = Footer.RemoveFooterFromBitmapRefactored(image_with_overlay);
 
-            var input_document = new InputDocument { MemoryStream = image_as_mem_stream };
+            var input_document = new InputDocument { MemoryStream = image_as_mem_stream, ScannedPageInfos = scan_result.PageInfos };
             var renderer = ImportRendererFactory.CreateForMemoryStreamTif(job_configuration, _appContext.License, _logger);
             var document_pages = await PageHarvester.HarvestPagesFromInputDocument(
                                  BatchContext!.BatchRepository!, BatchContext.Batch, ItemProgressFactory, input_document,

@@ -37,6 +37,10 @@ internal sealed class FileScanResult
     /// Texts of the transform events the scan raised, placeholders not yet expanded.
     /// </summary>
     public IReadOnlyList<string> TransformEvents { get; init; } = [];
+    /// <summary>
+    /// The scanner's info of each page, in the image's frame order.
+    /// </summary>
+    public IReadOnlyList<ScannedPageInfo> PageInfos { get; init; } = [];
 }
 
 /// <summary>
@@ -105,6 +109,7 @@ internal static class FileScanManager
                 Success = true,
                 ResultImage = new Bitmap(frames),
                 ScanSource = scan.ScanSource,
+                PageInfos = pages.Select(page => page.Info).ToList(),
                 DocumentDetectionMethods = job_configuration.DocumentDetectionMethods,
             };
         }
