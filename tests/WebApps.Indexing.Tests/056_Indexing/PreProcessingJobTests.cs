@@ -58,14 +58,22 @@ public class PreProcessingJobTests : IDisposable
             await new CompletePreProcessingJobCommandHandler(new StageResolverHelper(new LegacyPageManagementService(settings)),
                     scope.ServiceProvider.GetRequiredService<IRepository<IDomainEvent>>())
                 .Handle(new CompletePreProcessingJobCommand(run.Id, first.Id, job), CancellationToken.None);
-            // The handler does not wait for its commit.
-            await Task.Delay(200);
+            // The handler does not wait for its commit, so its scope is kept until the stage reads back succeeded.
+            for (var tries = 0; tries < 100 && Stored().GetStage(first.Id).Status != StageStatus.Succeeded; tries++)
+            {
+                await Task.Delay(100);
+            }
         }
 
-        using var read = _store.Services.CreateScope();
-        var stored = read.ServiceProvider.GetRequiredService<IRepository<IDomainEvent>>().Get<PreProcessor>(run.Id);
+        var stored = Stored();
         Assert.Equal(StageStatus.Succeeded, stored.GetStage(first.Id).Status);
         Assert.Equal(third.Id, stored.CurrentStage);
         Assert.Equal(PreProcessorStatus.Running, stored.Status);
+
+        PreProcessor Stored()
+        {
+            using var read = _store.Services.CreateScope();
+            return read.ServiceProvider.GetRequiredService<IRepository<IDomainEvent>>().Get<PreProcessor>(run.Id);
+        }
     }
 }
