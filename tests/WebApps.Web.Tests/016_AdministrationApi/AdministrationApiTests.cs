@@ -49,5 +49,17 @@ public class AdministrationApiTests(WebApp app)
         }
     }
 
+    [Fact]
+    public async Task An_uploads_page_posted_without_permissions_is_created()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            var created = await admin.PostAsync("/api/administration/apps/uploads/page", json("""{"id":"admin-api-uploads","name":"Send files","fields":[]}"""));
+            Assert.Equal(HttpStatusCode.OK, created.StatusCode);
+            Assert.Equal("admin-api-uploads", (string?)JObject.Parse(await created.Content.ReadAsStringAsync())["id"]);
+        }
+    }
+
     private static StringContent json(string body) => new(body, Encoding.UTF8, "application/json");
 }

@@ -39,7 +39,8 @@ namespace PriraTor.WebApps.Administration.API.Requests.Apps.Upload
             CreateMap<UploadsPage, FUAPage>(MemberList.Source)
                 .ForMember(page => page.Permissions, cfg =>
                 {
-                    cfg.MapFrom(page => page.Permissions);
+                    // A page posted without permissions gets empty ones, as a forms page does.
+                    cfg.MapFrom(page => page.Permissions ?? new Permissions());
                 })
                 .AfterMap((page, bcgPage, ctx) =>
                 {
