@@ -13,7 +13,8 @@
 // with a one-second pause); the thumbnail generator checks the existing items once, at the start. The process-manager
 // and projection streamer jobs are not put on: the bus's denormaliser listeners already run those streamers on each
 // event. The index rebuild is not put on: its work (016's RebuildDatabaseIndexesHandler) reorganises SQL Server indexes
-// only.
+// only. Every job is stored durably: Quartz would delete a job once its last trigger ends (the thumbnail generator after
+// its run, reminders and training with no day set), and the admin API lists and runs the jobs it holds.
 using Quartz;
 
 namespace PriraTor.WebApps.Web.Scheduler;
@@ -55,6 +56,6 @@ public class Scheduler
     }
 
     private Task schedule<TJob>(string name, CancellationToken cancellationToken, TimeSpan? every = null) where TJob : IJob =>
-        _scheduler.ScheduleJob(JobBuilder.Create<TJob>().WithIdentity(name).Build(), every == null ? TriggerBuilder.Create().StartNow().Build()
+        _scheduler.ScheduleJob(JobBuilder.Create<TJob>().WithIdentity(name).StoreDurably().Build(), every == null ? TriggerBuilder.Create().StartNow().Build()
             : TriggerBuilder.Create().StartNow().WithSimpleSchedule(x => x.WithInterval(every.Value).RepeatForever()).Build(), cancellationToken);
 }

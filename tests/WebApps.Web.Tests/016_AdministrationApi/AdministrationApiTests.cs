@@ -1,5 +1,6 @@
 using System.Net;
 using System.Text;
+using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 
 namespace WebApps.Web.Tests;
@@ -58,6 +59,27 @@ public class AdministrationApiTests(WebApp app)
             var created = await admin.PostAsync("/api/administration/apps/uploads/page", json("""{"id":"admin-api-uploads","name":"Send files","fields":[]}"""));
             Assert.Equal(HttpStatusCode.OK, created.StatusCode);
             Assert.Equal("admin-api-uploads", (string?)JObject.Parse(await created.Content.ReadAsStringAsync())["id"]);
+        }
+    }
+
+    [Fact]
+    public async Task Every_job_the_scheduler_puts_on_stays_listed_and_runs_after_its_last_trigger_ended()
+    {
+        // The thumbnail generator runs once at the start; reminders and training end with no remind or training day set.
+        var ended = new[] { "indexingThumbnailGenerator", "indexingReminder", "classificationTraining" };
+        var scheduler = app.Host.Services.GetRequiredService<Quartz.IScheduler>();
+        await WebApp.Until(async () => (await Task.WhenAll(ended.Select(job => scheduler.GetTriggersOfJob(new Quartz.JobKey(job))))).All(t => t.Count == 0),
+            "A job's first run never ended");
+
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            var listed = JArray.Parse(await admin.GetStringAsync("/api/administration/jobs/list")).Select(j => (string?)j["jobName"]).ToArray();
+            Assert.All(ended.Concat(new[] { "thumbnailRendering", "indexingLogCleanup", "licenseSync", "runReports", "searchServiceIndex", "storageContextCleanup",
+                "indexingFilesCleanup", "indexingNotification", "indexingImport", "smtpProcessor", "indexingDigest", "indexingIntraySummary", "formSavedCleanup",
+                "formApprovedCleaner", "formSubmissionCleaner", "formSessionCleaner", "claimKeepAlive", "metadataCopy", "indexingReadFilesUpdater" }), job => Assert.Contains(job, listed));
+            foreach (var job in ended)
+                Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync($"/api/administration/jobs/run?jobName={job}", null)).StatusCode);
         }
     }
 

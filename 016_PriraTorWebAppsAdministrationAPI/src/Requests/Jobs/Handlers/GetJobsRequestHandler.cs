@@ -22,8 +22,8 @@ public class GetJobsRequestHandler : IRequestHandler<GetJobsRequest, ICollection
         foreach (var job in await _scheduler.GetJobKeys(GroupMatcher<JobKey>.AnyGroup(), cancellationToken))
         {
             var triggers = await _scheduler.GetTriggersOfJob(job, cancellationToken);
-            // First throws if a job has no triggers, so every listed job needs at least one.
-            var next = triggers.First().GetNextFireTimeUtc();
+            // A job with no trigger (a durable one whose last run is over) has no next run.
+            var next = triggers.FirstOrDefault()?.GetNextFireTimeUtc();
             results.Add(new JobDetailInfo
             {
                 JobName = job.Name,
