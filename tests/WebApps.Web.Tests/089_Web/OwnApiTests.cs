@@ -60,6 +60,20 @@ public class OwnApiTests(WebApp app)
     }
 
     [Fact]
+    public async Task The_pages_API_answers_the_detail_of_a_page_the_caller_may_view()
+    {
+        await ensureSettings();
+        var (client, _) = await RunUsers.SignedIn(app, "detail-user", "Detail-Pass-1");
+        using (client)
+        {
+            var detail = await client.GetAsync("/api/pages/own-upload");
+            Assert.Equal(HttpStatusCode.OK, detail.StatusCode);
+            var page = JObject.Parse(await detail.Content.ReadAsStringAsync());
+            Assert.Equal(("own-upload", "FUA"), ((string?)page["id"], (string?)page["type"]));
+        }
+    }
+
+    [Fact]
     public async Task The_scan_profiles_API_reads_the_settings_profiles_and_refuses_an_id_that_is_no_guid()
     {
         await ensureSettings();

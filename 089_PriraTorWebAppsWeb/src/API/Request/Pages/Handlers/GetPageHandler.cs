@@ -3,6 +3,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PriraTor.WebApps.Administration;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Pages;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Web.Authorization;
 using MediatR;
@@ -42,13 +44,9 @@ namespace PriraTor.WebApps.Web.API.Request.Pages.Handlers
             }
         }
 
-        private static PageDetail getPageModel(IPage page)
-        {
-            PageDetail model = null;
+        private static PageDetail getPageModel(IPage page) => new Detail(((LegacyPage)page).Page);
 
-            
-
-            return model;
-        }
+        /// <summary>Every page (each is a LegacyPage over its settings) is answered with what PageDetail holds: its id and type.</summary>
+        private sealed class Detail(IAppPage page) : PageDetail(page);
     }
 }
