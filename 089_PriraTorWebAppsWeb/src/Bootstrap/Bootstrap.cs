@@ -217,7 +217,36 @@ namespace PriraTor.WebApps.Web.Bootstrap
         public async Task Run(CancellationToken cancellationToken)
         {
             _fileSystem.DirectoryInfo.FromDirectoryName("~/App_Data/_internal/storage").CreateIfNotExists();
+            _fileSystem.DirectoryInfo.FromDirectoryName("~/App_Data/Customisation").CreateIfNotExists();
+            layOutDefaults();
             await _storageContext.Database.MigrateAsync(cancellationToken);
+        }
+
+        /// <summary>
+        /// The default mail templates and logo ship in the build output (App_Data/Templates, wwwroot/content/logo.png);
+        /// each one missing where the code reads it (the templates under ~/App_Data/Templates, the logo under the
+        /// current directory's wwwroot/content) is copied there, so an admin's edits stay.
+        /// </summary>
+        private void layOutDefaults()
+        {
+            var shipped = AppContext.BaseDirectory;
+            foreach (var template in Directory.EnumerateFiles(Path.Combine(shipped, "App_Data", "Templates"), "*", SearchOption.AllDirectories))
+            {
+                copyIfMissing(template, "~/" + Path.GetRelativePath(shipped, template));
+            }
+
+            copyIfMissing(Path.Combine(shipped, "wwwroot", "content", "logo.png"), Path.Combine(Environment.CurrentDirectory, "wwwroot", "content", "logo.png"));
+        }
+
+        private void copyIfMissing(string source, string target)
+        {
+            if (_fileSystem.File.Exists(target))
+            {
+                return;
+            }
+
+            _fileSystem.Directory.CreateDirectory(Path.GetDirectoryName(target));
+            _fileSystem.File.WriteAllBytes(target, File.ReadAllBytes(source));
         }
     }
 }
