@@ -149,8 +149,6 @@ public class IndexingEndToEndTests(WebApp app)
 
         // The other item's action mails a server that never answers: in flight, the search finds it and its run is cancelled.
         var held = items["hold-43.pdf"];
-        Directory.CreateDirectory(Path.Combine(app.Folder, "App_Data", "Customisation"));
-        File.WriteAllBytes(Path.Combine(app.Folder, "App_Data", "Customisation", "logo.png"), new byte[] { 137, 80, 78, 71 });
         var silent = new TcpListener(IPAddress.Loopback, 0);
         silent.Start();
         var notifications = root.Resolve<SettingsManager>().Cached.NotificationSettings;

@@ -96,11 +96,6 @@ public class ScheduledJobsTests(WebApp app)
         await using var listener = await SmtpCapture.Start();
         var notifications = root.Resolve<SettingsManager>().Cached.NotificationSettings;
         (notifications.SmtpHostName, notifications.SmtpPort, notifications.SmtpFromAdddress) = ("127.0.0.1", listener.Port.ToString(), "webapps@example.com");
-        var template = Path.Combine(app.Folder, "App_Data", "Templates", "Notifications", "Custom", "notify-invoices", "RIA-NewPendingFiles.html");
-        Directory.CreateDirectory(Path.GetDirectoryName(template)!);
-        await File.WriteAllTextAsync(template, "<p>New items</p>");
-        Directory.CreateDirectory(Path.Combine(app.Folder, "App_Data", "Customisation"));
-        await File.WriteAllBytesAsync(Path.Combine(app.Folder, "App_Data", "Customisation", "logo.png"), new byte[] { 137, 80, 78, 71 });
         var typeId = await createPage("notify-invoices", new PersonalQueue { Id = Guid.NewGuid(), Name = "Personal", Default = true }, page => page.EnableAddedNotification = true);
 
         await using (var scope = root.BeginLifetimeScope())
@@ -113,8 +108,14 @@ public class ScheduledJobsTests(WebApp app)
         await WebApp.Until(() => itemIn(typeId, "notified.pdf", PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Enqueued), "The item never reached its queue");
         await app.Host.Services.GetRequiredService<IScheduler>().TriggerJob(new JobKey("indexingNotification"));
 
-        await WebApp.Until(() => Task.FromResult(listener.Received.ToArray().Any(m => m.To.Mailboxes.Any(a => a.Address == "notify@example.com") && m.Subject.Contains("contains 1 new items"))),
+        await WebApp.Until(() => Task.FromResult(listener.Received.ToArray().Any(m => m.To.Mailboxes.Any(a => a.Address == "notify@example.com"))),
             "The notification never reached the listener");
+        // The default template (shipped with the host) with its placeholders filled, and the default logo it shows.
+        var mail = listener.Received.ToArray().Single(m => m.To.Mailboxes.Any(a => a.Address == "notify@example.com"));
+        Assert.Equal("Queue: notify-invoices - Personal contains 1 new items", mail.Subject);
+        Assert.Contains("<p>1 new item(s) are waiting in the queue.</p>", mail.HtmlBody);
+        Assert.Contains("src=\"cid:LogoImage\"", mail.HtmlBody);
+        Assert.Contains(mail.BodyParts, p => p.ContentId == "LogoImage");
     }
 
     [Fact]

@@ -1,0 +1,149 @@
+using System.Net;
+using System.Security.Claims;
+using Autofac;
+using MediatR;
+using Microsoft.AspNetCore.Http;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using MimeKit;
+using NodaTime;
+using PriraTor.WebApps.Administration.Infrastructure;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages;
+using PriraTor.WebApps.Administration.Infrastructure.Services;
+using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
+using PriraTor.WebApps.App.Indexing.API.Models;
+using PriraTor.WebApps.App.Indexing.API.Requests;
+using PriraTor.WebApps.Authentication;
+using PriraTor.WebApps.FileManagement;
+using PriraTor.WebApps.Indexing.Domain.Commands.Item;
+using PriraTor.WebApps.Indexing.ReadModel;
+using PriraTor.WebApps.Indexing.Services;
+using Quartz;
+using WebApps.Admin.Tests.Shared;
+
+namespace WebApps.Web.Tests;
+
+/// <summary>
+/// Mail on the app's fresh working folder, from the default templates and logo the host lays out at its start: an
+/// action's SMTP stage and the in-tray summary reach an SMTP listener on 127.0.0.1 with the page's and queue's names
+/// filled in; an administrator's logo upload is stored and served.
+/// </summary>
+[Collection("Web app")]
+public class MailDefaultsTests(WebApp app)
+{
+    [Fact]
+    public async Task An_actions_smtp_stage_mails_the_listener_with_the_pages_and_queues_names_and_the_logo()
+    {
+        await using var listener = await listen();
+        var action = new CustomAction { Id = Guid.NewGuid(), Name = "Mail", Stages = new CustomActionStage[]
+        {
+            new SmtpActionStage { Name = "Mail", Alias = "mail", To = "stage@example.com", From = "indexing@example.com", Subject = "{{ page.name }} - {{ item.queueTypeName }}",
+                Body = "{{ siteLogo }}", Selection = new OutputSelection(), Naming = new UploadNamingSettings() }
+        } };
+        var (queueId, itemId) = await enqueued("stage-invoices", "Stage inbox", action);
+        await using (var scope = asAdmin())
+            await scope.Resolve<IMediator>().Send(new BulkProcessItems(queueId,
+                new BulkProcessItemsRequest { Items = new[] { itemId }, Action = new ActionPayload { Id = action.Id, Frontend = Array.Empty<FrontendResult>() } }));
+
+        var mail = await received(listener, "stage@example.com");
+        Assert.Equal("stage-invoices - Stage inbox", mail.Subject);
+        Assert.Contains(mail.BodyParts, p => p.ContentId == "LogoImage");
+    }
+
+    [Fact]
+    public async Task The_in_tray_summary_mails_the_listener_with_the_pages_and_queues_names()
+    {
+        await using var listener = await listen();
+        await enqueued("summary-invoices", "Summary inbox");
+        var notifications = root.Resolve<SettingsManager>().Cached.NotificationSettings;
+        // The system-wide run of this hour, on every day: the administrator (no in-tray time of its own) is summarised.
+        (notifications.IntraySummaryEnabled, notifications.IntraySummaryDays, notifications.IntraySummaryTime) =
+            (true, Enum.GetNames<IsoDayOfWeek>(), LocalTime.FromHoursSinceMidnight(DateTime.Now.Hour));
+        await app.Host.Services.GetRequiredService<IScheduler>().TriggerJob(new JobKey("indexingIntraySummary"));
+
+        var mail = await received(listener, "admin@example.com");
+        Assert.Equal("PriraTor WebApps Intray", mail.Subject);
+        Assert.Contains("<h3>summary-invoices (1 item(s))</h3>", mail.HtmlBody);
+        Assert.Contains(">Summary inbox</a></td><td>1 item(s)</td>", mail.HtmlBody);
+    }
+
+    [Fact]
+    public async Task An_administrators_logo_upload_is_stored_and_served()
+    {
+        var logo = new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 42 };
+        var (client, _) = await RunUsers.Admin(app);
+        using (client)
+        {
+            using var form = new MultipartFormDataContent { { new ByteArrayContent(logo), "file", "company.png" } };
+            Assert.Equal(HttpStatusCode.OK, (await client.PostAsync("/api/administration/general/logo", form)).StatusCode);
+            try
+            {
+                Assert.Equal(logo, await File.ReadAllBytesAsync(Path.Combine(app.Folder, "App_Data", "Customisation", "logo.png")));
+                Assert.Equal(logo, await client.GetByteArrayAsync("/Partial/GetLogo"));
+            }
+            finally
+            {
+                // The other tests' mails show the default logo.
+                await client.DeleteAsync("/api/administration/general/logo");
+            }
+        }
+    }
+
+    private ILifetimeScope root => app.Host.Services.GetRequiredService<ILifetimeScope>();
+
+    /// <summary>An SMTP listener on 127.0.0.1 that the app's notification settings send to.</summary>
+    private async Task<SmtpCapture> listen()
+    {
+        var listener = await SmtpCapture.Start();
+        var notifications = root.Resolve<SettingsManager>().Cached.NotificationSettings;
+        (notifications.SmtpHostName, notifications.SmtpPort, notifications.SmtpFromAdddress) = ("127.0.0.1", listener.Port.ToString(), "webapps@example.com");
+        return listener;
+    }
+
+    private static async Task<MimeMessage> received(SmtpCapture listener, string to)
+    {
+        MimeMessage? mail = null;
+        await WebApp.Until(() => Task.FromResult((mail = listener.Received.ToArray().FirstOrDefault(m => m.To.Mailboxes.Any(a => a.Address == to))) != null),
+            $"No mail to {to} reached the listener");
+        return mail!;
+    }
+
+    /// <summary>A page with one shared queue and the given actions, and an item in the queue.</summary>
+    private async Task<(Guid Queue, Guid Item)> enqueued(string pageId, string queueName, params CustomAction[] actions)
+    {
+        var typeId = Guid.NewGuid();
+        await using var scope = asAdmin();
+        scope.Resolve<IPageService>().CreatePage(new RIAPage
+        {
+            Id = pageId, UrlName = pageId, Name = pageId, Enabled = true, Actions = actions,
+            Queues = { new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.SharedQueue { Id = typeId, Name = queueName, Default = true } },
+            DeleteId = Guid.NewGuid(), DownloadId = Guid.NewGuid(), ExceptionId = Guid.NewGuid(), RouteId = Guid.NewGuid(), SaveId = Guid.NewGuid(), SubmitId = Guid.NewGuid()
+        });
+        await scope.Resolve<IQueueCreator>().EnsureQueuesCreatedForPage(pageId);
+        var queueId = Guid.Empty;
+        await WebApp.Until(async () => (queueId = await scope.Resolve<IndexingReadContext>().Queues.Where(q => q.TypeId == typeId).Select(q => q.Id).FirstOrDefaultAsync()) != Guid.Empty,
+            "The page's queue never reached the read model");
+        var path = Path.Combine(Directory.CreateTempSubdirectory("mail-").FullName, "invoice.pdf");
+        await File.WriteAllBytesAsync(path, "%PDF-1.4 mailed"u8.ToArray());
+        var file = await scope.Resolve<DefaultFileImporter.Create>()(new DefaultFileImporterConfiguration())
+            .Import(new[] { new System.IO.Abstractions.FileSystem().FileInfo.FromFileName(path) });
+        var itemId = await scope.Resolve<IMediator>().Send(new CreateItemCommand(null, queueId, file.Id, file.Subject.Name, file.Subject.Length));
+        await WebApp.Until(async () =>
+        {
+            await using var read = root.BeginLifetimeScope();
+            return await read.Resolve<IndexingReadContext>().Items.AnyAsync(i => i.Id == itemId && i.Status == PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Enqueued);
+        }, "The item never reached its queue");
+        return (queueId, itemId);
+    }
+
+    /// <summary>A scope whose request user is the run's administrator, as the app's sign-in validates it.</summary>
+    private ILifetimeScope asAdmin()
+    {
+        RunUsers.Ensure(app, "admin", RunUsers.AdminPassword).GetAwaiter().GetResult();
+        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
+        root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
+        return root.BeginLifetimeScope();
+    }
+}
