@@ -57,9 +57,11 @@ namespace PriraTor.Documents
         LocalBatchRerun = 19,
 
         // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        // A folder import's file (and a file import's the job deletes after import) is a watched folder's file,
+        // moved into the batch; the main viewer shows a batch whose first page was scanned as "(scanned)".
         ImportFile = ImportFiles,
-        ImportFolder = 20,
+        ImportFolder = File,
         Imported = ImportedFile,
-        Recovery = 21,
+        Recovery = Scanned,
     }
 }

@@ -142,7 +142,9 @@ namespace PriraTor.Configuration.Models
         public string BarcodeModuloWeightingMask { get; set; }
         public BarcodeExceptionFlags BarcodeRouteExceptionFlags { get; set; }
         public bool BarcodeRouteExceptions { get; set; }
-        public string BarcodeRouteExceptionsDirectory { get; set; } = string.Empty;
+        // The default relative name (under the common data folder) that JobExtensions expands, as a route's default
+        // Output\<<ROUTE>>\Barcode1_Exceptions; the job's folder is read without placeholders.
+        public string BarcodeRouteExceptionsDirectory { get; set; } = @"Output\Barcode1_Exceptions";
         public int BarcodeScanDistance { get; set; }
         public string BarcodeStartsWith { get; set; }
         public BarcodeTypeFlags BarcodeTypes { get; set; }

@@ -1409,6 +1409,14 @@ internal sealed partial class Job
                     OnBatchStart();
                 }
 
+                // The folder's files are moved into the batch (as a file import stores its files), so the
+                // next read of the folder finds only new ones.
+                var store_result = BatchContext.BatchRepository!.StoreDocuments(BatchContext.Batch, input_documents);
+                if (store_result.FileSystemResult != FileSystemResult.Ok)
+                {
+                    throw new IOException(store_result.ErrorMessage);
+                }
+
                 var renderer = ImportRendererFactory.Create(JobConfiguration, _appContext.License, _logger);
                 var document_pages = await PageHarvester.HarvestPagesFromSourceFilesAsync(
                                      BatchContext.BatchRepository!, BatchContext.Batch, ItemProgressFactory, input_documents,

@@ -117,7 +117,8 @@ public sealed class JobFlowTests : IDisposable
     /// <summary>
     /// A folder import of one page as Job.ImportFolder runs it, from ShowImportFolderForm's steps on: the
     /// folder context, the next batch from the folder (ImportFolderManager, behind its licence check), the
-    /// job's exceptions folder; then a new batch named after the folder with the pages appended.
+    /// job's exceptions folder; then a new batch named after the folder, the files stored in it and the
+    /// pages appended.
     /// </summary>
     private async Task<(Job, BatchDocument)> ImportFolder(AppContext context, JobConfiguration configuration)
     {
@@ -127,17 +128,29 @@ public sealed class JobFlowTests : IDisposable
         configuration.FilesToImport = "*.*";
         var job = NewJob(context, configuration);
         job.ImportFolderContext = new ImportFolderContext { BaseFolder = input };
-        var found = Call(typeof(Job).Assembly.GetType("PriraTor.Desktop.Jobs.Input.ImportFolderManager")!, "GetBatchFromImportFolder", job, Desktop.Log)!;
-        Assert.Equal(context.CommonDataFolder, configuration.GetBarcodeRouteExceptionsDirectoryExpandingDefault(context));
+        var files = NextFromFolder(job);
+        Assert.Equal(Path.Combine(context.CommonDataFolder, @"Output\Barcode1_Exceptions"), configuration.GetBarcodeRouteExceptionsDirectoryExpandingDefault(context));
 
         Call(job, "CreateBatchContext", Batch.CreateNew(BatchSources.File, input, () => new BatchExtendedProperties()));
         Call(job, "OnBatchStart");
-        await Acquire(context, job, (List<InputDocument>)found.GetType().GetProperty("SourceDocuments")!.GetValue(found)!, BatchPageActions.Append);
+        job.BatchContext!.BatchRepository!.StoreDocuments(job.BatchContext.Batch, files);
+        await Acquire(context, job, files, BatchPageActions.Append);
         return (job, Assert.Single(job.BatchContext!.Batch.Documents));
     }
 
+    /// <summary>The files ImportFolderManager hands on for the next batch from the job's folder context.</summary>
+    private static List<InputDocument> NextFromFolder(Job job)
+    {
+        var found = Call(typeof(Job).Assembly.GetType("PriraTor.Desktop.Jobs.Input.ImportFolderManager")!, "GetBatchFromImportFolder", job, Desktop.Log)!;
+        return (List<InputDocument>)found.GetType().GetProperty("SourceDocuments")!.GetValue(found)!;
+    }
+
+    /// <summary>
+    /// The output itself is not run here: OutputToFolderTarget.Execute hands the owner window on as a
+    /// Windows Forms IWin32Window, which doesn't load here.
+    /// </summary>
     [Fact]
-    public async Task Folder_import_makes_a_batch_whose_document_goes_to_the_folder_target()
+    public async Task Folder_import_takes_the_file_into_a_batch_for_the_folder_target_and_the_next_read_finds_none()
     {
         var context = Desktop.Context(Path.Combine(_root, "data"));
         var configuration = new JobConfiguration { Name = "Letters", IntegrationType = "None", ImportFolderEnhancementProfile = "Folder" };
@@ -149,6 +162,10 @@ public sealed class JobFlowTests : IDisposable
         // Profiling: the job's targets, then the output target the profile action makes for the folder target.
         var state = Assert.Single((List<DocumentOutputState>)Call(job, "DetermineTargets", document)!);
         Assert.Equal("OutputToFolderTarget", Call(ProfileAction(context, job), "MakeOutputManager", document, state)!.GetType().Name);
+
+        // The file left the folder for the batch, so an unattended run's next read of the folder finds nothing.
+        Assert.Empty(Directory.GetFiles(Path.Combine(_root, "in")));
+        Assert.Empty(NextFromFolder(job));
     }
 
     [Fact]
