@@ -36,7 +36,7 @@ public sealed class ConfigManagerTests : IDisposable
         var invoice = new KfiConfiguration { Name = "Invoice", TemplatePath = new PathSetting("form.tif") };
         invoice.Meta.Uid = Guid.NewGuid().ToString("D");
         source.AppConfig.Kfis.Add(invoice);
-        var letters = new JobConfiguration { Name = "Letters", IntegrationType = "None" };
+        var letters = new JobConfiguration { Name = "Letters", IntegrationType = "None", Kfi = invoice.ToNamedReference() };
         letters.Meta.Uid = Guid.NewGuid().ToString("D");
         source.AppConfig.Jobs.Add(letters);
         Directory.CreateDirectory(Path.Combine(source.CommonDataFolder, "Templates"));
@@ -84,6 +84,31 @@ public sealed class ConfigManagerTests : IDisposable
         new IniSerialiser(saved_file, Desktop.Log).Deserialise(saved);
         Assert.Equal("form.tif", (string)saved.Kfis["Invoice"].TemplatePath);
         Assert.Equal("None", saved.Jobs["Letters"].IntegrationType);
+        // The job keeps its KFI.
+        Assert.Equal(invoice.Meta.Uid, saved.Jobs["Letters"].Kfi.Uid);
+    }
+
+    [Fact]
+    public void Settings_saved_with_two_jobs_on_two_kfis_read_back_each_link()
+    {
+        // The settings as the client saves them (SettingsUtil), then read back as its start reads them (StartupUtil).
+        var context = Desktop.Context(Path.Combine(_root, "A"));
+        foreach (var (job, kfi) in new[] { ("Letters", "Invoice"), ("Orders", "Order") })
+        {
+            var configuration = new KfiConfiguration { Name = kfi };
+            configuration.Meta.Uid = Guid.NewGuid().ToString("D");
+            context.AppConfig.Kfis.Add(configuration);
+            context.AppConfig.Jobs.Add(new JobConfiguration { Name = job, Kfi = configuration.ToNamedReference() });
+        }
+        PriraTor.Core.Settings.SettingsUtil.SerialiseAndSaveAppSettings(context, Desktop.Log);
+        context.WaitForPendingSaves();
+
+        var file = new RobustIniConfig(Desktop.Log);
+        file.Load(context.ConfigFile.FilePath);
+        var read = new ApplicationConfiguration();
+        Assert.True(new IniSerialiser(file, Desktop.Log).Deserialise(read).Succeeded);
+        Assert.Equal(["Invoice", "Order", ""], new[] { read.Jobs["Letters"].Kfi.Name, read.Jobs["Orders"].Kfi.Name, read.Jobs["Orders"].DefaultKfi.Name });
+        Assert.True(new JobConfiguration().Kfi.IsEmpty);
     }
 
     [Fact]

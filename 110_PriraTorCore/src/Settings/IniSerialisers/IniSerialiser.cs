@@ -299,8 +299,10 @@ public class IniSerialiser
                         continue;
                     }
 
+                    // A reference is read into an object of its own: the models default theirs to the one shared
+                    // NamedObjectReference<T>.EmptyReference, which a read into it would overwrite for every model.
                     var nested = property.GetValue(model);
-                    if (nested == null && property.CanWrite)
+                    if ((nested == null || nested is INamedObjectReference) && property.CanWrite)
                     {
                         nested = CreateModel(type);
                         property.SetValue(model, nested);
