@@ -1566,7 +1566,7 @@ internal sealed partial class Job
             // Tracked in OMG-136441, #OMG-140081.
             var scan_result =
                 await TaskManager.RunAsync(() => Platform.FileScanManager.StartScanning(
-                    SimpleNativeWindow.FromHandleOrNull(scan_params.OwnerHandle), scan_profile, job_configuration,
+                    SimpleNativeWindow.FromHandleOrNull(scan_params.OwnerHandle), scan_profile, job_configuration, scan_params.PagesToScan,
                     placeholder_replacer, _appContext, auto_sharpness_allowed, _logger));
 
             // If the scan returned no success, no cancel, no image. Then DTWAIN, Scanner is broken...

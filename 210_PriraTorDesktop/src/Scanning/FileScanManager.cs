@@ -44,7 +44,7 @@ internal sealed class FileScanResult
 }
 
 /// <summary>
-/// Scans the job's pages to scan for the job flow as the shipped ScanningUtil.StartScanning does
+/// Scans the pages to scan the job flow asks for as the shipped ScanningUtil.StartScanning does
 /// (TWAIN, ISIS or WIA as the scan profile says) into a temporary folder and hands them back as one
 /// multi-frame image; further scans come from the job flow (auto append).
 /// </summary>
@@ -53,6 +53,7 @@ internal static class FileScanManager
     public static async Task<FileScanResult> StartScanning(IWin32Window? owner,
                                                            ScanProfileConfiguration scan_profile,
                                                            JobConfiguration job_configuration,
+                                                           int pages_to_scan,
                                                            PlaceholderReplacer placeholder_replacer,
                                                            AppContext app_context,
                                                            bool auto_sharpness_allowed,
@@ -71,13 +72,15 @@ internal static class FileScanManager
         Directory.CreateDirectory(target_folder);
         try
         {
-            // The shipped scan loop, for the job's pages to scan; more scans come from the job flow's auto append.
-            var scan = await ScanningUtil.StartScanning(target_folder, scan_profile, job_configuration.PagesToScan, false, job_configuration,
+            // The shipped scan loop, for the pages the scan request asks for (0: all); more scans come from the job flow's auto append.
+            var scan = await ScanningUtil.StartScanning(target_folder, scan_profile, pages_to_scan, false, job_configuration,
                                                         text => placeholder_replacer.Replace(text), app_context, NoScanView.Instance, NoScanView.Instance,
                                                         new NullItemProgressFactory(logger), owner!, logger);
+            // A cancelled scan has its scan source; a scan that failed (its error logged) has none and is shown
+            // to the operator as a scanner problem.
             if (!scan.Succeeded)
             {
-                return new FileScanResult { Success = true, ScanCancelled = true };
+                return scan.ScanSource is null ? new FileScanResult { Success = false } : new FileScanResult { Success = true, ScanCancelled = true };
             }
 
             var pages = scan.Pages.Where(p => File.Exists(p.Info.Location)).ToList();
@@ -103,6 +106,7 @@ internal static class FileScanManager
                 save.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.Flush);
                 first.SaveAdd(save);
             }
+            frames.Position = 0;
 
             return new FileScanResult
             {
