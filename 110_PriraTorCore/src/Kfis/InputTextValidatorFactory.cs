@@ -96,9 +96,9 @@ public static class InputTextValidatorFactory
 
 		if (field.ChecksumValidation != ChecksumValidationTypes.None)
 		{
-			if (field.ChecksumValidation == ChecksumValidationTypes.Luhn)
+			if (field.ChecksumValidation == ChecksumValidationTypes.Modulo)
 			{
-				// Luhn needs both a modulo value and a weighting mask or no checksum validator is
+				// Mod N needs both a modulo value and a weighting mask or no checksum validator is
 				// added; an unparsable modulo becomes -1.
 				if (!string.IsNullOrEmpty(field.ModuloValue) && !string.IsNullOrEmpty(field.ModuloWeightingMask))
 				{
