@@ -12,20 +12,20 @@ namespace PriraTor.Kfis.Managers
         Completed,
         RedirectDocument,
         ManualRedirectGridDocument,
-        // Names Core (110) uses; new members (an alias where the name means a member above).
-        AllFieldsProcessed = 6,
+        // Names Core (110) uses: aliases of the states above they name.
+        AllFieldsProcessed = AwaitingInput,
         Cancelled = Aborted,
         ManualRedirected = ManualRedirectGridDocument,
         Redirected = RedirectDocument,
-        Succeeded = 10,
+        Succeeded = ReadyForSubmit,
 
-        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
+        // Names the desktop client (210) uses: aliases of the states above they name.
         Abort = Aborted,
-        Accept = 11,
-        Continue = 12,
-        Exception = 13,
+        Accept = ReadyForSubmit,
+        Continue = AwaitingInput,
+        Exception = RedirectDocument,
         RedirectToException = RedirectDocument,
-        RedirectToJob = 14,
+        RedirectToJob = ManualRedirectGridDocument,
         Submit = ReadyForSubmit,
     }
 }

@@ -30,7 +30,7 @@ public sealed class JobFlowTests : IDisposable
     private readonly string _root = Directory.CreateTempSubdirectory("jobflow-").FullName;
 
     /// <summary>The toolkit licensing the tests begin behind: it unlocks nothing (no key is set).</summary>
-    private sealed class NoUnlock : PriraTor.Core.Common.IExternalLicensing
+    internal sealed class NoUnlock : PriraTor.Core.Common.IExternalLicensing
     {
         public void Unlock(Drarivan.ImagXpressSdk.ImagXpress imagxpress) { }
         public void Unlock(Drarivan.ScanFixXpressSdk.ScanFix scanfix) { }
@@ -54,7 +54,7 @@ public sealed class JobFlowTests : IDisposable
             : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
     }
 
-    private static Job NewJob(AppContext context, JobConfiguration configuration)
+    internal static Job NewJob(AppContext context, JobConfiguration configuration)
     {
         var diagnostics = new DiagnosticsLogger(Desktop.Log, false, false);
         // Built as MainPresenter.CreateJobContext builds it; its window members stay unset (no window here).
@@ -69,7 +69,7 @@ public sealed class JobFlowTests : IDisposable
         return job;
     }
 
-    private static void WriteTiff(string path, int height = 300)
+    internal static void WriteTiff(string path, int height = 300)
     {
         using var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(path, "w");
         tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, 400);
@@ -95,7 +95,7 @@ public sealed class JobFlowTests : IDisposable
         return action;
     }
 
-    private static object? Call(object target, string method, params object?[] args) =>
+    internal static object? Call(object target, string method, params object?[] args) =>
         (target as Type ?? target.GetType()).GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!
             .Invoke(target is Type ? null : target, args);
 
@@ -104,7 +104,7 @@ public sealed class JobFlowTests : IDisposable
     /// harvested into the batch's pages (with the folder import's no-enhancement profile) and laid out
     /// in the batch by the page action.
     /// </summary>
-    private static async Task Acquire(AppContext context, Job job, List<InputDocument> files, BatchPageActions action, int first_page = 0)
+    internal static async Task Acquire(AppContext context, Job job, List<InputDocument> files, BatchPageActions action, int first_page = 0)
     {
         var batch = job.BatchContext!;
         var pages = await PageHarvester.HarvestPagesFromSourceFilesAsync(batch.BatchRepository!, batch.Batch, job.ItemProgressFactory, files,

@@ -1,0 +1,113 @@
+using System.Reflection;
+using PriraTor.Configuration.Models;
+using PriraTor.Core.Abstractions;
+using PriraTor.Core.Common.Notifications;
+using PriraTor.Core.Documents;
+using PriraTor.Core.Documents.Contexts;
+using PriraTor.Core.Documents.Contexts.Extensions;
+using PriraTor.Core.Kfis.Contexts;
+using PriraTor.Desktop.Integrations.Connectors;
+using PriraTor.Desktop.Jobs;
+using PriraTor.Desktop.Jobs.Kfis;
+using PriraTor.Desktop.Jobs.Output;
+using PriraTor.Desktop.Jobs.Placeholders;
+using PriraTor.Documents;
+using PriraTor.IO;
+using PriraTor.Kfis.Managers;
+using PriraTor.Kfis.Session.Extensions;
+using static Desktop.Tests.Desktop.JobFlowTests;
+using DocumentOutputTargets = PriraTor.Core.Jobs.Managers.DocumentOutputTargets;
+
+namespace Desktop.Tests.Desktop;
+
+/// <summary>
+/// A KFI job's document through Job.Process's order as far as it runs without the Windows desktop
+/// runtime: its targets, the document's start, the KFI target JobProfileAction makes and the steps of
+/// its ProcessState up to the submit. KfiProfileCore.CreateKfiContext, OutputToKfiTarget.Execute's
+/// profile context, ProcessState.Process and KfiProfileCore.SubmitDocument name Windows Forms or WPF
+/// types in their bodies, so the test builds their contexts without the window pieces and takes
+/// ProcessState.Process's steps itself.
+/// </summary>
+[Collection("Desktop start")]
+public sealed class KfiSubmitTests : IDisposable
+{
+    private readonly string _root = Directory.CreateTempSubdirectory("kfisubmit-").FullName;
+
+    public KfiSubmitTests()
+    {
+        Drarivan.ImagXpressEngine.ImagXpressEngine.Install();
+        typeof(PriraTor.Core.Common.ExternalLicensingProxy).GetMethod("RegisterProxy", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, [new NoUnlock()]);
+    }
+
+    public void Dispose() => Directory.Delete(_root, true);
+
+    [Fact]
+    public async Task Core_answers_a_good_kfi_submit_with_the_outcome_on_which_the_desktop_submits_the_document()
+    {
+        // The start's context (StartupUtil initialises it with the desktop's sign-in and WebView2 factories).
+        var context = Desktop.Context(Path.Combine(_root, "data"));
+        var web_view = new WebView2EnvironmentFactory(Desktop.Log, new WebView2UserDataFolder(context));
+        Assert.True(context.Initialise(new PriraTor.Desktop.Integrations.Connectors.UI.DesktopSignInHandlerFactory(context, web_view, Desktop.Log), web_view, new NullEventNotifier()));
+
+        // A KFI whose key field takes, while empty, the import file name without its extension.
+        var kfi = new KfiConfiguration { Name = "Invoice" };
+        kfi.Meta.Uid = Guid.NewGuid().ToString("D");
+        kfi.Fields.Add(new KfiFieldConfiguration { Name = "Account", ReplaceInputStringFrom = "E_M_P_T_Y", ReplaceInputStringTo = "<<S6(-EXT)>>" });
+        context.AppConfig.Kfis.Add(kfi);
+        var output = Path.Combine(_root, "out");
+        var job = NewJob(context, new JobConfiguration { Name = "Invoices", IntegrationType = "KFI", DefOutputDirectory = new PathSetting(output) { Value = output },
+            Kfi = new NamedObjectReference<KfiConfiguration> { Name = kfi.Name, Uid = kfi.Meta.Uid } });
+
+        // A one-page TIFF imported into a new batch.
+        Call(job, "CreateBatchContext", Batch.CreateNew(BatchSources.File, _root, () => new BatchExtendedProperties()));
+        var path = Path.Combine(_root, "ACC-7731.tif");
+        WriteTiff(path);
+        var files = new List<InputDocument> { new() { SourceFile = SourceFile.CreateNew(new SourceDetailsInsertedSeparator { SourceLocation = path }, FileSources.ImportFile, FileUtil.GetFileSize(path), FileUtil.GetCreationDateTime(path), null!) } };
+        job.BatchContext!.BatchRepository!.StoreDocuments(job.BatchContext.Batch, files);
+        await Acquire(context, job, files, BatchPageActions.Append);
+        var document = Assert.Single(job.BatchContext.Batch.Documents);
+
+        // Job.Process: the document's targets, then its start as the ProfileDocument step makes it.
+        var state = Assert.Single((List<DocumentOutputState>)Call(job, "DetermineTargets", document)!);
+        Assert.Equal(DocumentOutputTargets.Kfi, state.Target);
+        Call(job, "OnDocumentStarted", document);
+
+        // JobProfileAction.MakeOutputManager's KFI target, over the KFI context that
+        // KfiProfileCore.CreateKfiContext builds (its window, WinForms progress and connector UI
+        // replaced by a null window, the job's progress and no UI; no spelling, line items or grid
+        // services: the field uses none).
+        var batch_context = job.BatchContext;
+        var kfi_context = KfiContext.FromKfi(kfi, KfiProfileCore.CreateBatchSummary(batch_context), KfiProfileCore.CreateDocumentSummary(context, job, state, batch_context, document),
+            job.KfiSessions.GetOrAddFromKfi(kfi), null!, context.Integrations, context.DependencyGraphManager,
+            (PriraTor.Core.Common.IWrappedWindowReference)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(PriraTor.Desktop.Common.WrappedWindowReference)),
+            null, new PriraTor.Core.Settings.JobOrRoute(job.JobConfiguration), Desktop.Log);
+        kfi_context.OdbcImageViewer = job.ProfileViewManager;
+        kfi_context.IntegrationEvents = PriraTor.Core.Integrations.NullIntegrationEvents.Instance;
+        kfi_context.ConnectorActionExecutorFactory = context.ConnectorServices.CreateConnectorActionExecutorFactory(kfi_context.IntegrationEvents);
+        kfi_context.ViewManager = job.KfiViewManager;
+        kfi_context.FieldViewManager = DispatchProxy.Create<PriraTor.Kfis.ViewManagers.IKfiFieldViewManager, View>();
+        kfi_context.UserPrompts = job.ProfileViewManager;
+        kfi_context.EventNotifier = new NullEventNotifier();
+        kfi_context.ItemProgressFactory = job.ItemProgressFactory;
+        kfi_context.ConnectorUIContext = PriraTor.Core.Integrations.Connectors.ConnectorUIContext.NoUI(Desktop.Log);
+        var memory = (IMemoryServices)typeof(Job).GetField("_memoryServices", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(job)!;
+        var target = new OutputToKfiTarget(kfi, kfi_context, false, [], memory, Desktop.Log);
+
+        // The profile context OutputToKfiTarget.Execute makes (no owner window).
+        var profile_context = new ProfileContext { OutputTarget = target, AppContext = context, EventNotifier = new NullEventNotifier(), AvailableKfiNames = [],
+            BatchPropertiesForKfi = batch_context.GetOrCreateBatchPropertiesForKfi(Guid.Parse(kfi.Meta.Uid)), DocumentGuid = document.Guid, OutputTargetCount = 1,
+            DocumentOutputState = state, Job = job, ProfileViewManager = job.ProfileViewManager };
+
+        // ProcessState.Process: the options, the placeholder replacer and Core's KFI manager.
+        var options = KfiProfileCore.GetProcessKfiOptions(job.JobConfiguration, kfi, document, state.SourceIndexFile, state.ZoneExceptionsFile);
+        var replacer = KfiPlaceholderReplacerFactory.CreateFromProfileContext(profile_context, kfi_context, false, Desktop.Log);
+        var result = await new KfiManagerFactory(kfi_context, profile_context, memory, Desktop.Log).Create().Execute(kfi_context, replacer, options, CancellationToken.None);
+
+        // The field took its value and Core submitted; ProcessState hands the document to
+        // HandleSubmit (KfiProfileCore.SubmitDocument, which writes the output and index files) only
+        // on the Submit outcome.
+        Assert.Equal("ACC-7731", kfi_context.Fields[0].State.FieldValue);
+        Assert.True(kfi_context.State.IsCompleted);
+        Assert.Equal(KfiProcessOutcome.Submit, result.Outcome);
+    }
+}
