@@ -387,6 +387,8 @@ public class FormsNotifier : IFormsNotifier
 
         var filterHelper =
             await buildFormAcessUrlFilter(page, token, toAddress, cancellationToken, formId, savedFormUrl);
+        FilterResult result = await filterHelper.Process(body);
+        body = result;
 
         var message = AlternateView.CreateAlternateViewFromString(body, Encoding.Default, MediaTypeNames.Text.Html);
         addLogo(message);
@@ -887,7 +889,9 @@ public class FormsNotifier : IFormsNotifier
                 break;
         }
 
-        await buildVerifyFilter(page, token, toAddress, verifyUrl, formId);
+        var filterHelper = await buildVerifyFilter(page, token, toAddress, verifyUrl, formId);
+        FilterResult result = await filterHelper.Process(body);
+        body = result;
 
         var message = AlternateView.CreateAlternateViewFromString(body, Encoding.Default, MediaTypeNames.Text.Html);
         addLogo(message);
