@@ -46,6 +46,7 @@ public class CreateUpdateDigestTemplateRequestHandler : IRequestHandler<CreateUp
             _fileSystem.File.Delete(templatePath);
         }
 
+        _fileSystem.Directory.CreateDirectory(System.IO.Path.Combine(FolderPath, "Custom"));
         _fileSystem.File.WriteAllText(templatePath, request.Model.Content);
 
         return true;

@@ -34,6 +34,7 @@ public class CreateUpdateIntrayTemplateRequestHandler : IRequestHandler<CreateUp
             _fileSystem.File.Delete(location);
         }
 
+        _fileSystem.Directory.CreateDirectory(Path.Combine(FolderPath, "Custom"));
         // WriteAllText already replaces an existing file, so the check and delete above it make no
         // difference to the result.
         _fileSystem.File.WriteAllText(location, request.Model.Content);
