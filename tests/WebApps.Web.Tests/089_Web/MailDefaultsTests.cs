@@ -1,18 +1,27 @@
 using System.Net;
+using System.Net.Http.Json;
 using System.Security.Claims;
 using Autofac;
 using MediatR;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Abstractions;
+using Microsoft.AspNetCore.Mvc.Infrastructure;
+using Microsoft.AspNetCore.Routing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Primitives;
 using MimeKit;
 using NodaTime;
 using PriraTor.WebApps.Administration.Infrastructure;
+using PriraTor.WebApps.Administration.Fields;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
+using PriraTor.WebApps.App.Forms.API.Requests;
 using PriraTor.WebApps.App.Indexing.API.Models;
 using PriraTor.WebApps.App.Indexing.API.Requests;
 using PriraTor.WebApps.Authentication;
@@ -20,6 +29,7 @@ using PriraTor.WebApps.FileManagement;
 using PriraTor.WebApps.Indexing.Domain.Commands.Item;
 using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Indexing.Services;
+using PriraTor.WebApps.Web.Requests.Apps.Forms;
 using Quartz;
 using WebApps.Admin.Tests.Shared;
 
@@ -28,7 +38,9 @@ namespace WebApps.Web.Tests;
 /// <summary>
 /// Mail on the app's fresh working folder, from the default templates and logo the host lays out at its start: an
 /// action's SMTP stage and the in-tray summary reach an SMTP listener on 127.0.0.1 with the page's and queue's names
-/// filled in; an administrator's logo upload is stored and served.
+/// filled in, and a saved form's access-URL and verification mails with the page's name and the form's URL; an
+/// administrator's logo upload is stored and served, and its digest and in-tray templates are stored (the in-tray summary
+/// mails its own).
 /// </summary>
 [Collection("Web app")]
 public class MailDefaultsTests(WebApp app)
@@ -87,6 +99,67 @@ public class MailDefaultsTests(WebApp app)
             {
                 // The other tests' mails show the default logo.
                 await client.DeleteAsync("/api/administration/general/logo");
+            }
+        }
+    }
+
+    [Fact]
+    public async Task A_saved_forms_access_url_and_verification_mails_reach_the_listener_with_their_placeholders_filled()
+    {
+        await using var listener = await listen();
+        var page = new DFAPage { Id = "saved-leave", UrlName = "saved-leave", Name = "Saved leave", Enabled = true, EnableSaving = true, Fields = [new CustomField { FieldName = "leaveType", DisplayName = "Type of leave" }] };
+        await using var scope = asAdmin();
+        scope.Resolve<IPageService>().CreatePage(page);
+        var session = await scope.Resolve<PriraTor.WebApps.Forms.Sessions.ISessionService>().CreateNew(page.Id, CancellationToken.None);
+        var saved = await scope.Resolve<IMediator>().Send(new SubmitFormRequest(new FormCollection(new Dictionary<string, StringValues>
+            { [SubmitFormRequest.ActionKey] = SubmitFormRequest.Actions.Save, ["norvetra.sessionId"] = session.ToString(), ["leaveType"] = "Annual leave" }), page.Id, root.Resolve<IHttpContextAccessor>().HttpContext!.User));
+        var formId = Guid.Parse(saved.SavedId);
+
+        // As the forms API's EmailFormToken sends it.
+        await scope.Resolve<IMediator>().Send(new SendTokenEmailRequest(formId, "http://127.0.0.1/app/forms/page/saved-leave?savedToken=t1", "saver@example.com"));
+        var access = await received(listener, "saver@example.com");
+        Assert.Equal("Saved leave: your saved form", access.Subject);
+        Assert.Contains("saver@example.com, your form on Saved leave is saved.", access.HtmlBody);
+        Assert.Contains("<a href=\"http://127.0.0.1/app/forms/page/saved-leave?savedToken=t1\">", access.HtmlBody);
+
+        // As a submit on a page that verifies sends it (outside an action: a context whose URLs come from the app's routes).
+        var http = new DefaultHttpContext { User = root.Resolve<IHttpContextAccessor>().HttpContext!.User, RequestServices = app.Host.Services };
+        http.SetEndpoint(new Endpoint(null, null, null));
+        root.Resolve<IActionContextAccessor>().ActionContext = new ActionContext(http, new RouteData(), new ActionDescriptor());
+        Assert.Equal("admin@example.com", await scope.Resolve<IMediator>().Send(new SendVerificationEmailRequest(formId, page.Id, session)));
+        var verify = await received(listener, "admin@example.com");
+        Assert.Equal("Saved leave: verify your address", verify.Subject);
+        Assert.Contains("admin@example.com, verify your address to go on with your form on Saved leave.", verify.HtmlBody);
+    }
+
+    [Fact]
+    public async Task An_administrators_digest_and_in_tray_templates_are_stored_and_the_in_tray_summary_mails_its_own()
+    {
+        var (client, _) = await RunUsers.Admin(app);
+        using (client)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await client.PostAsJsonAsync("/api/administration/templates/permissions", new { name = "Digest-Template.html", content = "<p>Own digest</p>" })).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await client.PostAsJsonAsync("/api/administration/templates/intray",
+                new { name = "IntraySummary-Template.html", content = "<p>Own in-tray of {{ user.displayName }}</p>{{ riaIntrayTable }}" })).StatusCode);
+            try
+            {
+                Assert.Equal("<p>Own digest</p>", await File.ReadAllTextAsync(Path.Combine(app.Folder, "App_Data", "Templates", "Digest", "Custom", "Digest-Template.html")));
+                await using var listener = await listen();
+                await enqueued("own-summary", "Own inbox");
+                var notifications = root.Resolve<SettingsManager>().Cached.NotificationSettings;
+                (notifications.IntraySummaryEnabled, notifications.IntraySummaryDays, notifications.IntraySummaryTime) =
+                    (true, Enum.GetNames<IsoDayOfWeek>(), LocalTime.FromHoursSinceMidnight(DateTime.Now.Hour));
+                await app.Host.Services.GetRequiredService<IScheduler>().TriggerJob(new JobKey("indexingIntraySummary"));
+
+                var mail = await received(listener, "admin@example.com");
+                Assert.StartsWith("<p>Own in-tray of admin</p>", mail.HtmlBody);
+                Assert.Contains(">Own inbox</a></td><td>1 item(s)</td>", mail.HtmlBody);
+            }
+            finally
+            {
+                // The other tests' mails come from the defaults.
+                await client.DeleteAsync("/api/administration/templates/permissions?name=Digest-Template.html");
+                await client.DeleteAsync("/api/administration/templates/intray?name=IntraySummary-Template.html");
             }
         }
     }
