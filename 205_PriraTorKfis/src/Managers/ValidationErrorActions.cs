@@ -9,16 +9,17 @@ namespace PriraTor.Kfis.Managers
         Abort,
         Redirect,
         RedirectOnSubmit,
-        // Names Core (110) uses; new members.
+        // Names Core (110) uses: new members, and aliases where the name means a member above (OpenJob redirects
+        // to the handling's job at once, SpecialHandling at submit).
         AcceptAnyway = 4,
         AssignToExceptionField = 5,
         AutomaticallyProcess = 6,
         ClearErrors = 7,
         ContinueToOperatorExceptions = 8,
-        OpenJob = 9,
-        SpecialHandling = 10,
+        OpenJob = Redirect,
+        SpecialHandling = RedirectOnSubmit,
 
-        // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
-        RedisplayKfi = 11,
+        // Names the desktop client (210) uses: redisplaying the KFI stops at the field for the operator.
+        RedisplayKfi = ContinueToOperatorExceptions,
     }
 }

@@ -6,6 +6,7 @@ using PriraTor.Core.Documents;
 using PriraTor.Core.Documents.Contexts;
 using PriraTor.Core.Documents.Contexts.Extensions;
 using PriraTor.Core.Kfis.Contexts;
+using PriraTor.Core.Kfis.Managers;
 using PriraTor.Desktop.Integrations.Connectors;
 using PriraTor.Desktop.Jobs;
 using PriraTor.Desktop.Jobs.Kfis;
@@ -41,8 +42,8 @@ public sealed class KfiSubmitTests : IDisposable
 
     public void Dispose() => Directory.Delete(_root, true);
 
-    [Fact]
-    public async Task Core_answers_a_good_kfi_submit_with_the_outcome_on_which_the_desktop_submits_the_document()
+    /// <summary>A one-page document named after the file through a KFI job whose one field takes the file name.</summary>
+    private async Task<(KfiContext, KfiProcessResult)> Process(KfiFieldConfiguration field, string file_name)
     {
         // The start's context (StartupUtil initialises it with the desktop's sign-in and WebView2 factories).
         var context = Desktop.Context(Path.Combine(_root, "data"));
@@ -52,7 +53,9 @@ public sealed class KfiSubmitTests : IDisposable
         // A KFI whose key field takes, while empty, the import file name without its extension.
         var kfi = new KfiConfiguration { Name = "Invoice" };
         kfi.Meta.Uid = Guid.NewGuid().ToString("D");
-        kfi.Fields.Add(new KfiFieldConfiguration { Name = "Account", ReplaceInputStringFrom = "E_M_P_T_Y", ReplaceInputStringTo = "<<S6(-EXT)>>" });
+        field.ReplaceInputStringFrom = "E_M_P_T_Y";
+        field.ReplaceInputStringTo = "<<S6(-EXT)>>";
+        kfi.Fields.Add(field);
         context.AppConfig.Kfis.Add(kfi);
         var output = Path.Combine(_root, "out");
         var job = NewJob(context, new JobConfiguration { Name = "Invoices", IntegrationType = "KFI", DefOutputDirectory = new PathSetting(output) { Value = output },
@@ -60,7 +63,7 @@ public sealed class KfiSubmitTests : IDisposable
 
         // A one-page TIFF imported into a new batch.
         Call(job, "CreateBatchContext", Batch.CreateNew(BatchSources.File, _root, () => new BatchExtendedProperties()));
-        var path = Path.Combine(_root, "ACC-7731.tif");
+        var path = Path.Combine(_root, file_name + ".tif");
         WriteTiff(path);
         var files = new List<InputDocument> { new() { SourceFile = SourceFile.CreateNew(new SourceDetailsInsertedSeparator { SourceLocation = path }, FileSources.ImportFile, FileUtil.GetFileSize(path), FileUtil.GetCreationDateTime(path), null!) } };
         job.BatchContext!.BatchRepository!.StoreDocuments(job.BatchContext.Batch, files);
@@ -101,7 +104,13 @@ public sealed class KfiSubmitTests : IDisposable
         // ProcessState.Process: the options, the placeholder replacer and Core's KFI manager.
         var options = KfiProfileCore.GetProcessKfiOptions(job.JobConfiguration, kfi, document, state.SourceIndexFile, state.ZoneExceptionsFile);
         var replacer = KfiPlaceholderReplacerFactory.CreateFromProfileContext(profile_context, kfi_context, false, Desktop.Log);
-        var result = await new KfiManagerFactory(kfi_context, profile_context, memory, Desktop.Log).Create().Execute(kfi_context, replacer, options, CancellationToken.None);
+        return (kfi_context, await new KfiManagerFactory(kfi_context, profile_context, memory, Desktop.Log).Create().Execute(kfi_context, replacer, options, CancellationToken.None));
+    }
+
+    [Fact]
+    public async Task Core_answers_a_good_kfi_submit_with_the_outcome_on_which_the_desktop_submits_the_document()
+    {
+        var (kfi_context, result) = await Process(new KfiFieldConfiguration { Name = "Account" }, "ACC-7731");
 
         // The field took its value and Core submitted; ProcessState hands the document to
         // HandleSubmit (KfiProfileCore.SubmitDocument, which writes the output and index files) only
@@ -109,5 +118,15 @@ public sealed class KfiSubmitTests : IDisposable
         Assert.Equal("ACC-7731", kfi_context.Fields[0].State.FieldValue);
         Assert.True(kfi_context.State.IsCompleted);
         Assert.Equal(KfiProcessOutcome.Submit, result.Outcome);
+    }
+
+    [Fact]
+    public async Task A_value_that_fails_its_checksum_redisplays_the_kfi_for_the_operator_instead_of_submitting()
+    {
+        // Mod 10 weighted 2121: 77312 is the valid number, 77313 fails (a job with no data exception job redisplays the KFI).
+        var (kfi_context, result) = await Process(new KfiFieldConfiguration { Name = "Account", ModuloValue = "10", ModuloWeightingMask = "2121" }, "77313");
+
+        Assert.False(kfi_context.State.IsCompleted);
+        Assert.Equal(KfiProcessOutcome.Completed, result.Outcome);
     }
 }
