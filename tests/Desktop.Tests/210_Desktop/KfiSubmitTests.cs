@@ -27,7 +27,7 @@ namespace Desktop.Tests.Desktop;
 /// its ProcessState up to the submit. KfiProfileCore.CreateKfiContext, OutputToKfiTarget.Execute's
 /// profile context, ProcessState.Process and KfiProfileCore.SubmitDocument name Windows Forms or WPF
 /// types in their bodies, so the test builds their contexts without the window pieces and takes
-/// ProcessState.Process's steps itself.
+/// ProcessState.Process's and SubmitDocument's steps itself.
 /// </summary>
 [Collection("Desktop start")]
 public sealed class KfiSubmitTests : IDisposable
@@ -43,7 +43,7 @@ public sealed class KfiSubmitTests : IDisposable
     public void Dispose() => Directory.Delete(_root, true);
 
     /// <summary>A one-page document named after the file through a KFI job whose one field takes the file name.</summary>
-    private async Task<(KfiContext, KfiProcessResult)> Process(KfiFieldConfiguration field, string file_name)
+    private async Task<(KfiContext, ProfileContext, IMemoryServices, KfiProcessResult)> Process(KfiFieldConfiguration field, string file_name)
     {
         // The start's context (StartupUtil initialises it with the desktop's sign-in and WebView2 factories).
         var context = Desktop.Context(Path.Combine(_root, "data"));
@@ -104,27 +104,37 @@ public sealed class KfiSubmitTests : IDisposable
         // ProcessState.Process: the options, the placeholder replacer and Core's KFI manager.
         var options = KfiProfileCore.GetProcessKfiOptions(job.JobConfiguration, kfi, document, state.SourceIndexFile, state.ZoneExceptionsFile);
         var replacer = KfiPlaceholderReplacerFactory.CreateFromProfileContext(profile_context, kfi_context, false, Desktop.Log);
-        return (kfi_context, await new KfiManagerFactory(kfi_context, profile_context, memory, Desktop.Log).Create().Execute(kfi_context, replacer, options, CancellationToken.None));
+        return (kfi_context, profile_context, memory, await new KfiManagerFactory(kfi_context, profile_context, memory, Desktop.Log).Create().Execute(kfi_context, replacer, options, CancellationToken.None));
     }
 
     [Fact]
-    public async Task Core_answers_a_good_kfi_submit_with_the_outcome_on_which_the_desktop_submits_the_document()
+    public async Task A_good_kfi_submit_takes_the_outcome_on_which_the_desktop_submits_and_prepares_the_output_into_the_jobs_folder()
     {
-        var (kfi_context, result) = await Process(new KfiFieldConfiguration { Name = "Account" }, "ACC-7731");
+        var (kfi_context, profile_context, memory, result) = await Process(new KfiFieldConfiguration { Name = "Account" }, "ACC-7731");
 
         // The field took its value and Core submitted; ProcessState hands the document to
-        // HandleSubmit (KfiProfileCore.SubmitDocument, which writes the output and index files) only
-        // on the Submit outcome.
+        // HandleSubmit (KfiProfileCore.SubmitDocument) only on the Submit outcome.
         Assert.Equal("ACC-7731", kfi_context.Fields[0].State.FieldValue);
         Assert.True(kfi_context.State.IsCompleted);
         Assert.Equal(KfiProcessOutcome.Submit, result.Outcome);
+
+        // KfiProfileCore.SubmitDocument's steps up to its output: the KFI output, its preparation for
+        // the submit and the replacer that names the output folder. Its next step, JobOutput.GenerateOutputs,
+        // takes an IWin32Window owner window, so no call to it binds here.
+        var (context, job, state) = (profile_context.AppContext, profile_context.Job, profile_context.DocumentOutputState);
+        var output = KfiOutputManager.CreateOutput(kfi_context);
+        var prepared = KfiProfileCore.PrepareKfiOutput(context, job, kfi_context, output, profile_context.BatchPropertiesForKfi, new KfiProcessResult { Outcome = KfiProcessOutcome.Accept },
+            profile_context.Document, state, KfiOutputActions.Submit, new NullEventNotifier(), memory, Desktop.Log);
+        Assert.True(prepared.Success, prepared.ErrorMessage);
+        var replacer = KfiPlaceholderReplacerFactory.Create(context, job, profile_context.Document, state, prepared.SkipDiscardPages, kfi_context, profile_context.BatchPropertiesForKfi, Desktop.Log);
+        Assert.Equal(Path.Combine(_root, "out"), replacer.Replace(new PriraTor.Core.Settings.JobDefaultValues(context).ExpandOutputDirectoryOrDefault(job.JobConfiguration.DefOutputDirectory)));
     }
 
     [Fact]
     public async Task A_value_that_fails_its_checksum_redisplays_the_kfi_for_the_operator_instead_of_submitting()
     {
         // Mod 10 weighted 2121: 77312 is the valid number, 77313 fails (a job with no data exception job redisplays the KFI).
-        var (kfi_context, result) = await Process(new KfiFieldConfiguration { Name = "Account", ModuloValue = "10", ModuloWeightingMask = "2121" }, "77313");
+        var (kfi_context, _, _, result) = await Process(new KfiFieldConfiguration { Name = "Account", ModuloValue = "10", ModuloWeightingMask = "2121" }, "77313");
 
         Assert.False(kfi_context.State.IsCompleted);
         Assert.Equal(KfiProcessOutcome.Completed, result.Outcome);
