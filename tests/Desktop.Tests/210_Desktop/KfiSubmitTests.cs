@@ -118,16 +118,22 @@ public sealed class KfiSubmitTests : IDisposable
         Assert.True(kfi_context.State.IsCompleted);
         Assert.Equal(KfiProcessOutcome.Submit, result.Outcome);
 
-        // KfiProfileCore.SubmitDocument's steps up to its output: the KFI output, its preparation for
-        // the submit and the replacer that names the output folder. Its next step, JobOutput.GenerateOutputs,
-        // takes an IWin32Window owner window, so no call to it binds here.
+        // KfiProfileCore.SubmitDocument's steps: the KFI output, its preparation for the submit, the
+        // replacer that names the output folder, then the index files beside the output file. Its output
+        // step, JobOutput.GenerateOutputs, takes an IWin32Window owner window, so no call to it binds here:
+        // the output file's name is the test's.
         var (context, job, state) = (profile_context.AppContext, profile_context.Job, profile_context.DocumentOutputState);
         var output = KfiOutputManager.CreateOutput(kfi_context);
         var prepared = KfiProfileCore.PrepareKfiOutput(context, job, kfi_context, output, profile_context.BatchPropertiesForKfi, new KfiProcessResult { Outcome = KfiProcessOutcome.Accept },
             profile_context.Document, state, KfiOutputActions.Submit, new NullEventNotifier(), memory, Desktop.Log);
         Assert.True(prepared.Success, prepared.ErrorMessage);
         var replacer = KfiPlaceholderReplacerFactory.Create(context, job, profile_context.Document, state, prepared.SkipDiscardPages, kfi_context, profile_context.BatchPropertiesForKfi, Desktop.Log);
-        Assert.Equal(Path.Combine(_root, "out"), replacer.Replace(new PriraTor.Core.Settings.JobDefaultValues(context).ExpandOutputDirectoryOrDefault(job.JobConfiguration.DefOutputDirectory)));
+        var folder = replacer.Replace(new PriraTor.Core.Settings.JobDefaultValues(context).ExpandOutputDirectoryOrDefault(job.JobConfiguration.DefOutputDirectory));
+        Assert.Equal(Path.Combine(_root, "out"), folder);
+        var written = KfiOutputManager.ProcessOutput(kfi_context, output, replacer, new PriraTor.Kfis.KfiOutputSettings { RootFolderPath = folder, OutputBaseName = "ACC-7731",
+            IndexesOutputType = IndexesOutputType.KfiFilesOnly, ProfileExtension = ".tif", DestinationFolder = folder, SaveFileName = "ACC-7731.tif" }, null, context, Desktop.Log);
+        Assert.True(written.Success, written.FailureReason);
+        Assert.Contains("ACC-7731", File.ReadAllText(Assert.Single(written.IndexFilePathsCombined())));
     }
 
     [Fact]
