@@ -131,6 +131,13 @@ namespace PriraTor.WebApps.Web.Bus.Listeners
                 _isRunning = false;
                 Slim.Release();
             }
+
+            // An event recorded after the loop's last check, before the flag was cleared, started no run of its
+            // own: project again for it.
+            if (!_eventsToProcess.IsEmpty)
+            {
+                await Handle(context);
+            }
         }
         
         public async Task Consume(ConsumeContext<FormCreated> context)
