@@ -32,7 +32,7 @@ public class FormsApiTests(WebApp app)
             Assert.Equal("Module DFA unlicensed", (await refused.Content.ReadAsStringAsync()).Trim('"'));
         }
 
-        await using var scope = asAdmin();
+        await using var scope = RunUsers.AdminScope(app);
         var mediator = scope.Resolve<IMediator>();
         var campaignId = await mediator.Send(new CreateCampaignRequest("forms-api-leave", new CreateCampaignRequestPayload { Name = "Spring" }));
         Assert.NotEqual(Guid.Empty, campaignId);
@@ -40,7 +40,7 @@ public class FormsApiTests(WebApp app)
         // The forms read model projects the stored events when the bus hands them on.
         for (var waited = 0; waited < 100; waited++)
         {
-            await using var read = asAdmin();
+            await using var read = RunUsers.AdminScope(app);
             var campaigns = await read.Resolve<IMediator>().Send(new GetCampaignsRequest("forms-api-leave"));
             if (campaigns.Campaigns.Any(c => c.Id == campaignId))
                 return;
@@ -55,14 +55,5 @@ public class FormsApiTests(WebApp app)
         var (admin, _) = await RunUsers.Admin(app);
         using (admin)
             Assert.Equal(HttpStatusCode.NotFound, (await admin.GetAsync("/api/page/forms/no-such-page/management/campaigns")).StatusCode);
-    }
-
-    private ILifetimeScope asAdmin()
-    {
-        RunUsers.Ensure(app, "admin", RunUsers.AdminPassword).GetAwaiter().GetResult();
-        var root = app.Host.Services.GetRequiredService<ILifetimeScope>();
-        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
-        root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
-        return root.BeginLifetimeScope();
     }
 }

@@ -34,7 +34,7 @@ public class IndexingApiTests(WebApp app)
             Assert.Equal("Module RIA unlicensed", (await refused.Content.ReadAsStringAsync()).Trim('"'));
         }
 
-        await using var scope = asAdmin();
+        await using var scope = RunUsers.AdminScope(app);
         var typeId = Guid.NewGuid();
         createPage(scope, "api-invoices", "Invoices", typeId);
         await scope.Resolve<IQueueCreator>().EnsureQueuesCreatedForPage("api-invoices");
@@ -43,7 +43,7 @@ public class IndexingApiTests(WebApp app)
         // The page's shared queue type gets its default queue; the read model has it once the bus hands the event on.
         for (var waited = 0; waited < 100; waited++)
         {
-            await using var read = asAdmin();
+            await using var read = RunUsers.AdminScope(app);
             var queues = await read.Resolve<IMediator>().Send(new GetQueuesRequest(new GetQueuesRequestParameters { PageId = "api-invoices" }));
             if (queues.Queues.Any(q => q.Type.Id == typeId && q.Name == "default"))
                 return;
@@ -55,21 +55,12 @@ public class IndexingApiTests(WebApp app)
     [Fact]
     public async Task Behind_the_licence_a_queue_of_an_unknown_type_is_refused()
     {
-        await using var scope = asAdmin();
+        await using var scope = RunUsers.AdminScope(app);
         var refused = await Assert.ThrowsAsync<HttpResponseException>(() => scope.Resolve<IMediator>()
             .Send(new CreateQueue(new CreateQueueRequestModel { TypeId = Guid.NewGuid(), Name = "Nowhere" })));
         Assert.Equal((int)HttpStatusCode.Forbidden, refused.Status);
     }
 
-    /// <summary>A scope whose request user is the run's administrator, as the app's sign-in validates it.</summary>
-    private ILifetimeScope asAdmin()
-    {
-        RunUsers.Ensure(app, "admin", RunUsers.AdminPassword).GetAwaiter().GetResult();
-        var root = app.Host.Services.GetRequiredService<ILifetimeScope>();
-        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
-        root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
-        return root.BeginLifetimeScope();
-    }
 
     /// <summary>An indexing page in the settings, through the app's page service (as the administration API creates one).</summary>
     private static void createPage(ILifetimeScope scope, string id, string name, Guid typeId) =>

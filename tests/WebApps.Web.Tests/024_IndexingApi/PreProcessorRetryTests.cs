@@ -34,7 +34,7 @@ public class PreProcessorRetryTests(WebApp app)
     public async Task A_failed_pre_processor_shows_its_log_and_is_retried_at_its_failed_stage()
     {
         var typeId = Guid.NewGuid();
-        await using (var scope = asAdmin())
+        await using (var scope = RunUsers.AdminScope(app))
         {
             scope.Resolve<IPageService>().CreatePage(new RIAPage
             {
@@ -76,7 +76,7 @@ public class PreProcessorRetryTests(WebApp app)
                 .SelectMany(p => p.Stages).AnyAsync(s => s.Status == StageStatus.Failed);
         }, "The failed run never reached the read model");
 
-        await using (var scope = asAdmin())
+        await using (var scope = RunUsers.AdminScope(app))
         {
             using (var log = await scope.Resolve<IMediator>().Send(new ViewPreProcessorLogRequest(run)))
                 Assert.Contains("export refused", System.Text.Encoding.UTF8.GetString(log.Stream.ToArray()));
@@ -91,14 +91,6 @@ public class PreProcessorRetryTests(WebApp app)
 
     private ILifetimeScope root => app.Host.Services.GetRequiredService<ILifetimeScope>();
 
-    /// <summary>A scope whose request user is the run's administrator, as the app's sign-in validates it.</summary>
-    private ILifetimeScope asAdmin()
-    {
-        RunUsers.Ensure(app, "admin", RunUsers.AdminPassword).GetAwaiter().GetResult();
-        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
-        root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
-        return root.BeginLifetimeScope();
-    }
 
     private static async Task until(Func<Task<bool>> done, string failure)
     {

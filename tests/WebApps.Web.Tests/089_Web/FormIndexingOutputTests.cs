@@ -34,7 +34,7 @@ public class FormIndexingOutputTests(WebApp app)
     public async Task A_form_output_to_the_indexing_app_enqueues_an_item_holding_the_forms_fields()
     {
         var typeId = Guid.NewGuid();
-        await using (var scope = asAdmin())
+        await using (var scope = RunUsers.AdminScope(app))
         {
             scope.Resolve<IPageService>().CreatePage(new RIAPage
             {
@@ -116,13 +116,4 @@ public class FormIndexingOutputTests(WebApp app)
     }
 
     private ILifetimeScope root => app.Host.Services.GetRequiredService<ILifetimeScope>();
-
-    /// <summary>A scope whose request user is the run's administrator, as the app's sign-in validates it.</summary>
-    private ILifetimeScope asAdmin()
-    {
-        RunUsers.Ensure(app, "admin", RunUsers.AdminPassword).GetAwaiter().GetResult();
-        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
-        root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
-        return root.BeginLifetimeScope();
-    }
 }

@@ -71,11 +71,8 @@ public class FormSubmissionTests(WebApp app)
         settings.Cached.AppPages.Add(page);
         await settings.Save();
 
-        await RunUsers.Ensure(app, "admin", RunUsers.AdminPassword);
-        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
-        root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
         ISubmission submission;
-        await using (var scope = root.BeginLifetimeScope())
+        await using (var scope = RunUsers.AdminScope(app))
         {
             var session = await scope.Resolve<FormSessions>().CreateNew(page.Id, CancellationToken.None);
             var form = new FormCollection(new Dictionary<string, StringValues>
@@ -83,7 +80,7 @@ public class FormSubmissionTests(WebApp app)
                 [SubmitFormRequest.ActionKey] = SubmitFormRequest.Actions.Submit, ["norvetra.sessionId"] = session.ToString(),
                 ["leaveType"] = "Annual leave", ["days"] = "3"
             });
-            var result = await scope.Resolve<IMediator>().Send(new SubmitFormRequest(form, page.Id, principal));
+            var result = await scope.Resolve<IMediator>().Send(new SubmitFormRequest(form, page.Id, root.Resolve<IHttpContextAccessor>().HttpContext!.User));
             Assert.Null(result.Error);
             submission = (await scope.Resolve<IMediator>().Send(new SubmissionQuery(Guid.Parse(result.SubmissionId))))!;
             var stored = await scope.Resolve<IFormStorageRepository>().GetForm(submission.Form.Id, page.Id, CancellationToken.None);

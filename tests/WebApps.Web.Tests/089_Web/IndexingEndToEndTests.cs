@@ -82,7 +82,7 @@ public class IndexingEndToEndTests(WebApp app)
             DeleteId = Guid.NewGuid(), DownloadId = Guid.NewGuid(), ExceptionId = Guid.NewGuid(), RouteId = Guid.NewGuid(), SaveId = Guid.NewGuid(), SubmitId = Guid.NewGuid()
         };
         page.PreProcessing.Stages.Add(new PreProcessingStage { Name = "OCR", ShortName = "ocr", Processor = new OCRPreProcessingStage() });
-        await using (var scope = asAdmin())
+        await using (var scope = RunUsers.AdminScope(app))
         {
             scope.Resolve<IPageService>().CreatePage(page);
             await scope.Resolve<IQueueCreator>().EnsureQueuesCreatedForPage(page.Id);
@@ -108,14 +108,14 @@ public class IndexingEndToEndTests(WebApp app)
             var run = Guid.Empty;
             await WebApp.Until(async () => (run = await read(r => r.PreProcessors.Where(p => p.Item.Id == item && p.Status == PreProcessorStatus.Failed).Select(p => p.Id).FirstOrDefaultAsync())) != Guid.Empty,
                 "The OCR stage never failed");
-            await using (var scope = asAdmin())
+            await using (var scope = RunUsers.AdminScope(app))
             {
                 using var log = await scope.Resolve<IMediator>().Send(new ViewPreProcessorLogRequest(run));
                 Assert.Contains("licence", System.Text.Encoding.UTF8.GetString(log.Stream.ToArray()));
                 await scope.Resolve<IMediator>().Send(new CancelPreProcessorRequest(run));
             }
             await WebApp.Until(async () => await read(r => r.PreProcessors.AnyAsync(p => p.Id == run && p.Status == PreProcessorStatus.Cancelled)), "The cancel was not handled");
-            await using (var scope = asAdmin())
+            await using (var scope = RunUsers.AdminScope(app))
             {
                 var status = await scope.Resolve<IMediator>().Send(new GetItemStatus(Guid.Empty, item));
                 Assert.Equal((ItemProcessorStatus.Cancelled, ItemProcessorStageStatus.Cancelled), (status.Processor.Status, status.Processor.Stages.Single().Status));
@@ -126,7 +126,7 @@ public class IndexingEndToEndTests(WebApp app)
 
         // Claimed by the administrator; a second user's claim sent right after is refused.
         var invoice = items["invoice-42.pdf"];
-        await using (var scope = asAdmin())
+        await using (var scope = RunUsers.AdminScope(app))
         {
             Assert.False((await scope.Resolve<IMediator>().Send(new ClaimItemRequest(invoice, scope.Resolve<IHttpContextAccessor>().HttpContext!.User))).AlreadyClaimed);
             var bob = new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, "bob"), new Claim(ClaimTypes.Role, Administrator) }, "test"));
@@ -160,7 +160,7 @@ public class IndexingEndToEndTests(WebApp app)
             var holdRun = await process(held, hold.Id);
             await WebApp.Until(async () => await read(r => r.ProcessorsV2.AnyAsync(p => p.Id == holdRun && p.Stages.Any(s => s.Status == PriraTor.WebApps.Indexing.Domain.ProcessorV2.StageStatus.Running))),
                 "The mail stage never started");
-            await using (var scope = asAdmin())
+            await using (var scope = RunUsers.AdminScope(app))
             {
                 root.Resolve<IActionContextAccessor>().ActionContext = new ActionContext(root.Resolve<IHttpContextAccessor>().HttpContext!, new RouteData(), new ActionDescriptor());
                 var found = await scope.Resolve<IMediator>().Send(new ExecuteSearch(new ExecuteSearchRequest
@@ -181,7 +181,7 @@ public class IndexingEndToEndTests(WebApp app)
     /// <summary>The item view's index submit: the viewer's choices, the action and the page's fields, as posted.</summary>
     private async Task<Guid> process(Guid item, Guid action)
     {
-        await using var scope = asAdmin();
+        await using var scope = RunUsers.AdminScope(app);
         var form = new FormCollection(new Dictionary<string, StringValues>
         {
             ["data.viewer"] = "{\"include\":[]}", ["actionPayload"] = $"{{\"id\":\"{action}\",\"frontend\":[]}}", ["InvoiceNumber"] = "INV-42", ["InvoiceDate"] = "14/12/2026"
@@ -204,14 +204,5 @@ public class IndexingEndToEndTests(WebApp app)
     {
         await using var scope = root.BeginLifetimeScope();
         return await query(scope.Resolve<IndexingReadContext>());
-    }
-
-    /// <summary>A scope whose request user is the run's administrator, as the app's sign-in validates it.</summary>
-    private ILifetimeScope asAdmin()
-    {
-        RunUsers.Ensure(app, "admin", RunUsers.AdminPassword).GetAwaiter().GetResult();
-        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
-        root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
-        return root.BeginLifetimeScope();
     }
 }

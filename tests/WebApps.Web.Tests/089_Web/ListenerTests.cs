@@ -37,7 +37,7 @@ public class ListenerTests(WebApp app)
         Assert.Equal(0, await ((PriraTor.WebApps.Indexing.CountCache.IndexingCountCache)counts).CountForPage("listener-counts"));
 
         Guid fileId;
-        await using (var scope = asAdmin())
+        await using (var scope = RunUsers.AdminScope(app))
         {
             var file = await scope.Resolve<IFileCreationFacade>().Create(new MemoryStream(new byte[] { 1, 2, 3, 4 }), "scan" + WebApp.TestThumbnailExtension,
                 new MetadataCollection(), scope.Resolve<IHttpContextAccessor>().HttpContext!.User);
@@ -148,7 +148,7 @@ public class ListenerTests(WebApp app)
     /// <summary>An indexing page with one shared queue type, and its default queue once the read model holds it.</summary>
     private async Task<Guid> pageWithQueue(string pageId, Guid typeId, ListDetailThumbnailSize thumbnails)
     {
-        await using (var scope = asAdmin())
+        await using (var scope = RunUsers.AdminScope(app))
         {
             scope.Resolve<IPageService>().CreatePage(new RIAPage
             {
@@ -181,11 +181,5 @@ public class ListenerTests(WebApp app)
         RunUsers.Ensure(app, "admin", RunUsers.AdminPassword).GetAwaiter().GetResult();
         Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
         return principal;
-    }
-
-    private ILifetimeScope asAdmin()
-    {
-        root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)admin() };
-        return root.BeginLifetimeScope();
     }
 }

@@ -55,7 +55,7 @@ public class MailDefaultsTests(WebApp app)
                 Body = "{{ siteLogo }}", Selection = new OutputSelection(), Naming = new UploadNamingSettings() }
         } };
         var (queueId, itemId) = await enqueued("stage-invoices", "Stage inbox", action);
-        await using (var scope = asAdmin())
+        await using (var scope = RunUsers.AdminScope(app))
             await scope.Resolve<IMediator>().Send(new BulkProcessItems(queueId,
                 new BulkProcessItemsRequest { Items = new[] { itemId }, Action = new ActionPayload { Id = action.Id, Frontend = Array.Empty<FrontendResult>() } }));
 
@@ -69,11 +69,7 @@ public class MailDefaultsTests(WebApp app)
     {
         await using var listener = await listen();
         await enqueued("summary-invoices", "Summary inbox");
-        var notifications = root.Resolve<SettingsManager>().Cached.NotificationSettings;
-        // The system-wide run of this hour, on every day: the administrator (no in-tray time of its own) is summarised.
-        (notifications.IntraySummaryEnabled, notifications.IntraySummaryDays, notifications.IntraySummaryTime) =
-            (true, Enum.GetNames<IsoDayOfWeek>(), LocalTime.FromHoursSinceMidnight(DateTime.Now.Hour));
-        await app.Host.Services.GetRequiredService<IScheduler>().TriggerJob(new JobKey("indexingIntraySummary"));
+        await intraySummaryOfThisHour();
 
         var mail = await received(listener, "admin@example.com");
         Assert.Equal("PriraTor WebApps Intray", mail.Subject);
@@ -108,7 +104,7 @@ public class MailDefaultsTests(WebApp app)
     {
         await using var listener = await listen();
         var page = new DFAPage { Id = "saved-leave", UrlName = "saved-leave", Name = "Saved leave", Enabled = true, EnableSaving = true, Fields = [new CustomField { FieldName = "leaveType", DisplayName = "Type of leave" }] };
-        await using var scope = asAdmin();
+        await using var scope = RunUsers.AdminScope(app);
         scope.Resolve<IPageService>().CreatePage(page);
         var session = await scope.Resolve<PriraTor.WebApps.Forms.Sessions.ISessionService>().CreateNew(page.Id, CancellationToken.None);
         var saved = await scope.Resolve<IMediator>().Send(new SubmitFormRequest(new FormCollection(new Dictionary<string, StringValues>
@@ -146,10 +142,7 @@ public class MailDefaultsTests(WebApp app)
                 Assert.Equal("<p>Own digest</p>", await File.ReadAllTextAsync(Path.Combine(app.Folder, "App_Data", "Templates", "Digest", "Custom", "Digest-Template.html")));
                 await using var listener = await listen();
                 await enqueued("own-summary", "Own inbox");
-                var notifications = root.Resolve<SettingsManager>().Cached.NotificationSettings;
-                (notifications.IntraySummaryEnabled, notifications.IntraySummaryDays, notifications.IntraySummaryTime) =
-                    (true, Enum.GetNames<IsoDayOfWeek>(), LocalTime.FromHoursSinceMidnight(DateTime.Now.Hour));
-                await app.Host.Services.GetRequiredService<IScheduler>().TriggerJob(new JobKey("indexingIntraySummary"));
+                await intraySummaryOfThisHour();
 
                 var mail = await received(listener, "admin@example.com");
                 Assert.StartsWith("<p>Own in-tray of admin</p>", mail.HtmlBody);
@@ -175,6 +168,15 @@ public class MailDefaultsTests(WebApp app)
         return listener;
     }
 
+    /// <summary>The system-wide in-tray summary of this hour, on every day: the administrator (no in-tray time of its own) is summarised.</summary>
+    private async Task intraySummaryOfThisHour()
+    {
+        var notifications = root.Resolve<SettingsManager>().Cached.NotificationSettings;
+        (notifications.IntraySummaryEnabled, notifications.IntraySummaryDays, notifications.IntraySummaryTime) =
+            (true, Enum.GetNames<IsoDayOfWeek>(), LocalTime.FromHoursSinceMidnight(DateTime.Now.Hour));
+        await app.Host.Services.GetRequiredService<IScheduler>().TriggerJob(new JobKey("indexingIntraySummary"));
+    }
+
     private static async Task<MimeMessage> received(SmtpCapture listener, string to)
     {
         MimeMessage? mail = null;
@@ -187,7 +189,7 @@ public class MailDefaultsTests(WebApp app)
     private async Task<(Guid Queue, Guid Item)> enqueued(string pageId, string queueName, params CustomAction[] actions)
     {
         var typeId = Guid.NewGuid();
-        await using var scope = asAdmin();
+        await using var scope = RunUsers.AdminScope(app);
         scope.Resolve<IPageService>().CreatePage(new RIAPage
         {
             Id = pageId, UrlName = pageId, Name = pageId, Enabled = true, Actions = actions,
@@ -209,14 +211,5 @@ public class MailDefaultsTests(WebApp app)
             return await read.Resolve<IndexingReadContext>().Items.AnyAsync(i => i.Id == itemId && i.Status == PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Enqueued);
         }, "The item never reached its queue");
         return (queueId, itemId);
-    }
-
-    /// <summary>A scope whose request user is the run's administrator, as the app's sign-in validates it.</summary>
-    private ILifetimeScope asAdmin()
-    {
-        RunUsers.Ensure(app, "admin", RunUsers.AdminPassword).GetAwaiter().GetResult();
-        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
-        root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
-        return root.BeginLifetimeScope();
     }
 }

@@ -43,7 +43,7 @@ public class ProcessingPipelineTests(WebApp app)
             Id = Guid.NewGuid(), Name = "Finish",
             Stages = new CustomActionStage[] { new RenameItemActionStage { Name = "Rename", Alias = "rename", NewName = "Actioned" } }
         };
-        await using (var scope = asAdmin())
+        await using (var scope = RunUsers.AdminScope(app))
         {
             var page = new RIAPage
             {
@@ -65,7 +65,7 @@ public class ProcessingPipelineTests(WebApp app)
 
         // The upload, as the API's upload action sends it (its request type is the API's own).
         Guid itemId, fileId;
-        await using (var scope = asAdmin())
+        await using (var scope = RunUsers.AdminScope(app))
         {
             var upload = typeof(BulkProcessItems).Assembly.GetType("PriraTor.WebApps.App.Indexing.API.Requests.UploadFileRequest", true)!;
             var payload = new PostCreateUploadRequestModel { Filename = "scan.pdf", Target = new UploadTarget { PageId = "pipeline-invoices" } };
@@ -93,7 +93,7 @@ public class ProcessingPipelineTests(WebApp app)
             Assert.Equal(HttpStatusCode.Forbidden, refused.StatusCode);
         }
         Guid run;
-        await using (var scope = asAdmin())
+        await using (var scope = RunUsers.AdminScope(app))
         {
             var runs = await scope.Resolve<IMediator>().Send(new BulkProcessItems(queueId,
                 new BulkProcessItemsRequest { Items = new[] { itemId }, Action = new ActionPayload { Id = action.Id, Frontend = Array.Empty<FrontendResult>() } }));
@@ -125,13 +125,4 @@ public class ProcessingPipelineTests(WebApp app)
     }
 
     private ILifetimeScope root => app.Host.Services.GetRequiredService<ILifetimeScope>();
-
-    /// <summary>A scope whose request user is the run's administrator, as the app's sign-in validates it.</summary>
-    private ILifetimeScope asAdmin()
-    {
-        RunUsers.Ensure(app, "admin", RunUsers.AdminPassword).GetAwaiter().GetResult();
-        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", RunUsers.AdminPassword, out var principal));
-        root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
-        return root.BeginLifetimeScope();
-    }
 }

@@ -1,5 +1,7 @@
 using System.Net;
+using System.Security.Claims;
 using Autofac;
+using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using PriraTor.WebApps.Account.Profile;
 using PriraTor.WebApps.Account.UserDefined;
@@ -7,6 +9,7 @@ using PriraTor.WebApps.Administration.API.Requests.Authentication.LocalUsers;
 using PriraTor.WebApps.Administration.API.Requests.Authentication.LocalUsers.Handlers;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models;
+using PriraTor.WebApps.Authentication;
 using PriraTor.WebApps.Encryption;
 
 namespace WebApps.Web.Tests;
@@ -51,4 +54,14 @@ internal static class RunUsers
     }
 
     public static Task<(HttpClient Client, CookieContainer Cookies)> Admin(WebApp app) => SignedIn(app, "admin", AdminPassword);
+
+    /// <summary>A scope whose request user is the run's administrator, as the app's sign-in validates it.</summary>
+    public static ILifetimeScope AdminScope(WebApp app)
+    {
+        Ensure(app, "admin", AdminPassword).GetAwaiter().GetResult();
+        var root = app.Host.Services.GetRequiredService<ILifetimeScope>();
+        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("admin", AdminPassword, out var principal));
+        root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
+        return root.BeginLifetimeScope();
+    }
 }
