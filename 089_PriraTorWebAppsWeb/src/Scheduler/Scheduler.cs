@@ -11,10 +11,11 @@
 // each day (retention in days), claim release every 30 seconds (the claims' time to live), metadata copy every 5 seconds
 // (as the search indexing beside it, queued by the same listener) and the read files updater every second (its run ends
 // with a one-second pause); the thumbnail generator checks the existing items once, at the start. The process-manager
-// and projection streamer jobs are not put on: the bus's denormaliser listeners already run those streamers on each
-// event. The index rebuild is not put on: its work (016's RebuildDatabaseIndexesHandler) reorganises SQL Server indexes
-// only. Every job is stored durably: Quartz would delete a job once its last trigger ends (the thumbnail generator after
-// its run, reminders and training with no day set), and the admin API lists and runs the jobs it holds.
+// and projection streamer jobs put themselves on again a quarter second after each run: the bus's denormaliser
+// listeners run those streamers on each event, and the jobs take up an event a listener missed. The index rebuild is not
+// put on: its work (016's RebuildDatabaseIndexesHandler) reorganises SQL Server indexes only. Every job is stored
+// durably: Quartz would delete a job once its last trigger ends (the thumbnail generator after its run, reminders and
+// training with no day set), and the admin API lists and runs the jobs it holds.
 using Quartz;
 
 namespace PriraTor.WebApps.Web.Scheduler;
@@ -42,6 +43,9 @@ public class Scheduler
         await schedule<Jobs.IndexingNotificationJob>("indexingNotification", cancellationToken);
         await schedule<Jobs.IndexingReminderJob>("indexingReminder", cancellationToken);
         await schedule<Jobs.IndexingThumbnailGeneratorJob>("indexingThumbnailGenerator", cancellationToken);
+        await schedule<Jobs.IndexingProjectionStreamerJob>("indexingProjectionStreamer", cancellationToken);
+        await schedule<Jobs.IndexingProcessManagerStreamerJob>("indexingProcessManagerStreamer", cancellationToken);
+        await schedule<Jobs.FormsProcessManagerStreamerJob>("formsProcessManagerStreamer", cancellationToken);
         await schedule<Jobs.IndexingImportJob>("indexingImport", cancellationToken, TimeSpan.FromMinutes(1));
         await schedule<Jobs.SmtpProcessorJob>("smtpProcessor", cancellationToken, TimeSpan.FromMinutes(1));
         await schedule<Jobs.IndexingDigestJob>("indexingDigest", cancellationToken, TimeSpan.FromHours(1));

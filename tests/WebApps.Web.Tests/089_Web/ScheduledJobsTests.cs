@@ -16,6 +16,8 @@ using PriraTor.WebApps.Administration.Infrastructure.Services;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Authentication;
+using PriraTor.WebApps.Common.Domain;
+using PriraTor.WebApps.Common.Infrastructure.EventStore;
 using PriraTor.WebApps.FileManagement;
 using PriraTor.WebApps.FileManagement.Infrastructure.EF;
 using PriraTor.WebApps.Indexing.Commands;
@@ -206,6 +208,21 @@ public class ScheduledJobsTests(WebApp app)
         await WebApp.Until(() => Task.FromResult(!File.Exists(info)), "The old session was never removed");
     }
 
+    [Fact]
+    public async Task An_item_stored_while_no_listener_heard_it_reaches_its_queue_through_the_streamer_jobs()
+    {
+        var typeId = await createPage("unheard-invoices", new SharedQueue { Id = Guid.NewGuid(), Name = "Inbox", Default = true });
+        await using var scope = root.BeginLifetimeScope();
+        var file = await storedFile(scope, "unheard.pdf");
+        // Stored straight in the event store, as an event whose listeners missed it: the bus carries nothing.
+        var storage = scope.Resolve<IEventStorage<IDomainEvent>>();
+        storage.BeginTransaction();
+        storage.Save(PriraTor.WebApps.Indexing.Domain.Item.Item.Create(await queueOf(scope, typeId), file.Id, "admin", "unheard.pdf", file.Subject.Length));
+        await storage.Commit(CancellationToken.None);
+
+        await WebApp.Until(() => itemIn(typeId, "unheard.pdf", PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Enqueued), "The unheard item never reached its queue");
+    }
+
     private ILifetimeScope root => app.Host.Services.GetRequiredService<ILifetimeScope>();
 
     private async Task<Guid> createPage(string id, QueueBase queue, Action<RIAPage>? configure = null)
@@ -229,13 +246,19 @@ public class ScheduledJobsTests(WebApp app)
     {
         var typeId = await createPage(pageId, new SharedQueue { Id = Guid.NewGuid(), Name = "Inbox", Default = true });
         await using var scope = root.BeginLifetimeScope();
-        var queueId = Guid.Empty;
-        await WebApp.Until(async () => (queueId = await scope.Resolve<IndexingReadContext>().Queues.Where(q => q.TypeId == typeId).Select(q => q.Id).FirstOrDefaultAsync()) != Guid.Empty,
-            "The page's queue never reached the read model");
+        var queueId = await queueOf(scope, typeId);
         var file = await storedFile(scope, "item.pdf", new MetadataCollection(metadata));
         var itemId = await scope.Resolve<IMediator>().Send(new CreateItemCommand(null, queueId, file.Id, file.Subject.Name, file.Subject.Length));
         await WebApp.Until(() => itemIn(typeId, "item.pdf", PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Enqueued), "The item never reached its queue");
         return itemId;
+    }
+
+    private static async Task<Guid> queueOf(ILifetimeScope scope, Guid typeId)
+    {
+        var queueId = Guid.Empty;
+        await WebApp.Until(async () => (queueId = await scope.Resolve<IndexingReadContext>().Queues.Where(q => q.TypeId == typeId).Select(q => q.Id).FirstOrDefaultAsync()) != Guid.Empty,
+            "The page's queue never reached the read model");
+        return queueId;
     }
 
     private static async Task<IFile> storedFile(ILifetimeScope scope, string name, IMetadataCollection? metadata = null)

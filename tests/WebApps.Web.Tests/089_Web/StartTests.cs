@@ -89,7 +89,8 @@ public class StartTests(WebApp app)
         Assert.True((await scheduler.GetMetaData()).NumberOfJobsExecuted >= 2);
 
         // The jobs that put themselves on again after each run are put on at the start, each with a trigger.
-        foreach (var job in new[] { "thumbnailRendering", "indexingLogCleanup", "licenseSync", "runReports", "searchServiceIndex", "storageContextCleanup" })
+        foreach (var job in new[] { "thumbnailRendering", "indexingLogCleanup", "licenseSync", "runReports", "searchServiceIndex", "storageContextCleanup",
+                     "indexingProjectionStreamer", "indexingProcessManagerStreamer", "formsProcessManagerStreamer" })
             Assert.True((await scheduler.GetTriggersOfJob(new JobKey(job))).Count > 0, job);
 
         // A run of the storage-context cleanup removes a sign-in log older than its 90 days.
