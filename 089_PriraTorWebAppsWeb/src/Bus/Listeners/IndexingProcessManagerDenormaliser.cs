@@ -108,13 +108,6 @@ class IndexingProcessManagerDenormaliser :
             _isRunning = false;
             Slim.Release();
         }
-
-        // An event recorded after the loop's last check, before the flag was cleared, started no run of its
-        // own: project again for it.
-        if (!_eventsToProcess.IsEmpty)
-        {
-            await Handle(context);
-        }
     }
 
     public async Task Consume(ConsumeContext<PriraTor.WebApps.Indexing.Domain.ProcessorV2.Events.Failed> context)

@@ -128,13 +128,6 @@ class IndexingReadDenormaliser :
             _isRunning = false;
             Slim.Release();
         }
-
-        // An event recorded after the loop's last check, before the flag was cleared, started no run of its
-        // own: project again for it.
-        if (!_eventsToProcess.IsEmpty)
-        {
-            await Handle(context);
-        }
     }
 
     public async Task Consume(ConsumeContext<Created> context)
