@@ -42,20 +42,18 @@ public sealed class KfiSubmitTests : IDisposable
 
     public void Dispose() => Directory.Delete(_root, true);
 
-    /// <summary>A one-page document named after the file through a KFI job whose one field takes the file name.</summary>
-    private async Task<(KfiContext, ProfileContext, IMemoryServices, KfiProcessResult)> Process(KfiFieldConfiguration field, string file_name)
+    /// <summary>A one-page document named after the file through a KFI job with the fields given, up to ProcessState.Process's
+    /// steps: the returned call sets the user action as IdleState does (null for the document's first run) and runs them.</summary>
+    private async Task<(KfiContext, ProfileContext, IMemoryServices, Func<IKfiUserAction?, Task<KfiProcessResult>>)> Process(string file_name, params KfiFieldConfiguration[] fields)
     {
         // The start's context (StartupUtil initialises it with the desktop's sign-in and WebView2 factories).
         var context = Desktop.Context(Path.Combine(_root, "data"));
         var web_view = new WebView2EnvironmentFactory(Desktop.Log, new WebView2UserDataFolder(context));
         Assert.True(context.Initialise(new PriraTor.Desktop.Integrations.Connectors.UI.DesktopSignInHandlerFactory(context, web_view, Desktop.Log), web_view, new NullEventNotifier()));
 
-        // A KFI whose key field takes, while empty, the import file name without its extension.
         var kfi = new KfiConfiguration { Name = "Invoice" };
         kfi.Meta.Uid = Guid.NewGuid().ToString("D");
-        field.ReplaceInputStringFrom = "E_M_P_T_Y";
-        field.ReplaceInputStringTo = "<<S6(-EXT)>>";
-        kfi.Fields.Add(field);
+        kfi.Fields.AddRange(fields);
         context.AppConfig.Kfis.Add(kfi);
         var output = Path.Combine(_root, "out");
         var job = NewJob(context, new JobConfiguration { Name = "Invoices", IntegrationType = "KFI", DefOutputDirectory = new PathSetting(output) { Value = output },
@@ -102,26 +100,23 @@ public sealed class KfiSubmitTests : IDisposable
             DocumentOutputState = state, Job = job, ProfileViewManager = job.ProfileViewManager };
 
         // ProcessState.Process: the options, the placeholder replacer and Core's KFI manager.
-        var options = KfiProfileCore.GetProcessKfiOptions(job.JobConfiguration, kfi, document, state.SourceIndexFile, state.ZoneExceptionsFile);
-        var replacer = KfiPlaceholderReplacerFactory.CreateFromProfileContext(profile_context, kfi_context, false, Desktop.Log);
-        return (kfi_context, profile_context, memory, await new KfiManagerFactory(kfi_context, profile_context, memory, Desktop.Log).Create().Execute(kfi_context, replacer, options, CancellationToken.None));
+        return (kfi_context, profile_context, memory, user_action =>
+        {
+            kfi_context.UserAction = user_action;
+            var options = KfiProfileCore.GetProcessKfiOptions(job.JobConfiguration, kfi, document, state.SourceIndexFile, state.ZoneExceptionsFile);
+            var replacer = KfiPlaceholderReplacerFactory.CreateFromProfileContext(profile_context, kfi_context, false, Desktop.Log);
+            return new KfiManagerFactory(kfi_context, profile_context, memory, Desktop.Log).Create().Execute(kfi_context, replacer, options, CancellationToken.None);
+        });
     }
 
-    [Fact]
-    public async Task A_good_kfi_submit_takes_the_outcome_on_which_the_desktop_submits_and_prepares_the_output_into_the_jobs_folder()
+    /// <summary>
+    /// KfiProfileCore.SubmitDocument's steps after a good submit: the KFI output, its preparation for the submit, the
+    /// replacer that names the output folder, then the index files beside the output file. Its output step,
+    /// JobOutput.GenerateOutputs, takes an IWin32Window owner window, so no call to it binds here: the output file's
+    /// name is the test's. Answers the index file's text.
+    /// </summary>
+    private string Submit(KfiContext kfi_context, ProfileContext profile_context, IMemoryServices memory, string name)
     {
-        var (kfi_context, profile_context, memory, result) = await Process(new KfiFieldConfiguration { Name = "Account" }, "ACC-7731");
-
-        // The field took its value and Core submitted; ProcessState hands the document to
-        // HandleSubmit (KfiProfileCore.SubmitDocument) only on the Submit outcome.
-        Assert.Equal("ACC-7731", kfi_context.Fields[0].State.FieldValue);
-        Assert.True(kfi_context.State.IsCompleted);
-        Assert.Equal(KfiProcessOutcome.Submit, result.Outcome);
-
-        // KfiProfileCore.SubmitDocument's steps: the KFI output, its preparation for the submit, the
-        // replacer that names the output folder, then the index files beside the output file. Its output
-        // step, JobOutput.GenerateOutputs, takes an IWin32Window owner window, so no call to it binds here:
-        // the output file's name is the test's.
         var (context, job, state) = (profile_context.AppContext, profile_context.Job, profile_context.DocumentOutputState);
         var output = KfiOutputManager.CreateOutput(kfi_context);
         var prepared = KfiProfileCore.PrepareKfiOutput(context, job, kfi_context, output, profile_context.BatchPropertiesForKfi, new KfiProcessResult { Outcome = KfiProcessOutcome.Accept },
@@ -130,17 +125,58 @@ public sealed class KfiSubmitTests : IDisposable
         var replacer = KfiPlaceholderReplacerFactory.Create(context, job, profile_context.Document, state, prepared.SkipDiscardPages, kfi_context, profile_context.BatchPropertiesForKfi, Desktop.Log);
         var folder = replacer.Replace(new PriraTor.Core.Settings.JobDefaultValues(context).ExpandOutputDirectoryOrDefault(job.JobConfiguration.DefOutputDirectory));
         Assert.Equal(Path.Combine(_root, "out"), folder);
-        var written = KfiOutputManager.ProcessOutput(kfi_context, output, replacer, new PriraTor.Kfis.KfiOutputSettings { RootFolderPath = folder, OutputBaseName = "ACC-7731",
-            IndexesOutputType = IndexesOutputType.KfiFilesOnly, ProfileExtension = ".tif", DestinationFolder = folder, SaveFileName = "ACC-7731.tif" }, null, context, Desktop.Log);
+        var written = KfiOutputManager.ProcessOutput(kfi_context, output, replacer, new PriraTor.Kfis.KfiOutputSettings { RootFolderPath = folder, OutputBaseName = name,
+            IndexesOutputType = IndexesOutputType.KfiFilesOnly, ProfileExtension = ".tif", DestinationFolder = folder, SaveFileName = name + ".tif" }, null, context, Desktop.Log);
         Assert.True(written.Success, written.FailureReason);
-        Assert.Contains("ACC-7731", File.ReadAllText(Assert.Single(written.IndexFilePathsCombined())));
+        return File.ReadAllText(Assert.Single(written.IndexFilePathsCombined()));
+    }
+
+    [Fact]
+    public async Task A_good_kfi_submit_takes_the_outcome_on_which_the_desktop_submits_and_prepares_the_output_into_the_jobs_folder()
+    {
+        // A KFI whose key field takes, while empty, the import file name without its extension.
+        var (kfi_context, profile_context, memory, run) = await Process("ACC-7731", new KfiFieldConfiguration { Name = "Account", ReplaceInputStringFrom = "E_M_P_T_Y", ReplaceInputStringTo = "<<S6(-EXT)>>" });
+        var result = await run(null);
+
+        // The field took its value and Core submitted; ProcessState hands the document to
+        // HandleSubmit (KfiProfileCore.SubmitDocument) only on the Submit outcome.
+        Assert.Equal("ACC-7731", kfi_context.Fields[0].State.FieldValue);
+        Assert.True(kfi_context.State.IsCompleted);
+        Assert.Equal(KfiProcessOutcome.Submit, result.Outcome);
+        Assert.Contains("ACC-7731", Submit(kfi_context, profile_context, memory, "ACC-7731"));
+    }
+
+    [Fact]
+    public async Task Values_typed_in_the_kfi_panel_move_the_document_from_field_to_field_up_to_its_submit()
+    {
+        // Three mandatory fields: the document stops at the first empty one for the operator.
+        var (kfi_context, profile_context, memory, run) = await Process("scan-0001", new KfiFieldConfiguration { Name = "Account", IsMandatory = true },
+            new KfiFieldConfiguration { Name = "Invoice", IsMandatory = true }, new KfiFieldConfiguration { Name = "Amount", IsMandatory = true });
+        Assert.Equal(KfiProcessOutcome.Completed, (await run(null)).Outcome);
+        Assert.Equal(0, kfi_context.CurrentFieldIndex);
+
+        // The panel's actions as IdleState hands them on, each with the value typed in the current field:
+        // Enter on the first, a click on the third field from the second, the third's reset, then Submit on the third.
+        PendingFieldValue Typed(string value) => new() { FieldIndex = kfi_context.CurrentFieldIndex, FieldValue = value, SelectedIndex = -1 };
+        Assert.Equal(KfiProcessOutcome.Completed, (await run(new NextFieldUserAction { PendingFieldValue = Typed("ACC-7731") })).Outcome);
+        Assert.Equal(1, kfi_context.CurrentFieldIndex);
+        Assert.Equal(KfiProcessOutcome.Completed, (await run(new MoveToFieldUserAction { PendingFieldValue = Typed("INV-0042"), MoveToFieldIndex = 2, StopOnField = true })).Outcome);
+        Assert.Equal(2, kfi_context.CurrentFieldIndex);
+        await run(new InvokeFieldUserAction { PendingFieldValue = Typed("999"), FieldIndex = 2, FieldAction = new ResetFieldUserAction() });
+        Assert.Equal((2, ""), (kfi_context.CurrentFieldIndex, kfi_context.Fields[2].State.FieldValue));
+        Assert.Equal(KfiProcessOutcome.Submit, (await run(new SubmitDocumentUserAction { PendingFieldValue = Typed("118.50") })).Outcome);
+
+        var index = Submit(kfi_context, profile_context, memory, "scan-0001");
+        Assert.All(new[] { "ACC-7731", "INV-0042", "118.50" }, value => Assert.Contains(value, index));
     }
 
     [Fact]
     public async Task A_value_that_fails_its_checksum_redisplays_the_kfi_for_the_operator_instead_of_submitting()
     {
         // Mod 10 weighted 2121: 77312 is the valid number, 77313 fails (a job with no data exception job redisplays the KFI).
-        var (kfi_context, _, _, result) = await Process(new KfiFieldConfiguration { Name = "Account", ModuloValue = "10", ModuloWeightingMask = "2121" }, "77313");
+        var (kfi_context, _, _, run) = await Process("77313", new KfiFieldConfiguration { Name = "Account", ModuloValue = "10", ModuloWeightingMask = "2121",
+            ReplaceInputStringFrom = "E_M_P_T_Y", ReplaceInputStringTo = "<<S6(-EXT)>>" });
+        var result = await run(null);
 
         Assert.False(kfi_context.State.IsCompleted);
         Assert.Equal(KfiProcessOutcome.Completed, result.Outcome);

@@ -345,7 +345,7 @@ public class KfiManager
             // which picks them apart by their type. Unknown action types stop the flow.
             return kfi_context.UserAction.Type switch
             {
-                KfiUserActionTypes.Fields or KfiUserActionTypes.Submit or KfiUserActionTypes.Pending or KfiUserActionTypes.EnsureFieldsInitialised => KfiFlowActions.ProcessFields,
+                KfiUserActionTypes.Fields or KfiUserActionTypes.NextField or KfiUserActionTypes.MoveToField or KfiUserActionTypes.InvokeFieldAction or KfiUserActionTypes.Submit or KfiUserActionTypes.Pending or KfiUserActionTypes.EnsureFieldsInitialised => KfiFlowActions.ProcessFields,
                 KfiUserActionTypes.Abort => KfiFlowActions.Abort,
                 KfiUserActionTypes.Pause => KfiFlowActions.Pause,
 				_ => KfiFlowActions.NoAction,
