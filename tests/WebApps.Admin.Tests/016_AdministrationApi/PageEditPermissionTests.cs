@@ -36,9 +36,9 @@ public sealed class PageEditPermissionTests : IDisposable
     {
         var settings = newSettings();
         settings.Cached.GeneralSettings.EnableFrontEndFieldEditing = true;
-        settings.Cached.AppPages.Add(new RIAPage { Id = "invoices", UrlName = "invoices", Name = "Invoices",
+        settings.Cached.AppPages.Add(new RIAPage { Id = "invoices", Name = "Invoices",
             Fields = [new StoredFields.DateField { FieldName = "due", DisplayName = "Due" }] });
-        var leave = new DFAPage { Id = "leave", UrlName = "leave", Name = "Leave" };
+        var leave = new DFAPage { Id = "leave", Name = "Leave" };
         leave.Permissions.AllowedUsers.Add(new AllowedUsers { UserName = "clerk", Permission = PermissionLevel.Owner });
         settings.Cached.AppPages.Add(leave);
         settings.Cached.AdminPermissions.OtherAdminUsers.AllowedUsers.Add(new AllowedUsers { UserName = "clerk", Permission = PermissionLevel.User });

@@ -31,8 +31,8 @@ public sealed class PagesTests : IDisposable
     {
         var fileSystem = new FileSystem();
         var settings = new SettingsManager(Path.Combine(_root, "settings.xml"), Path.Combine(_root, "settings.bak"), fileSystem, null);
-        settings.Cached.AppPages.Add(new RIAPage { Id = "invoices", UrlName = "invoices", Name = "Invoices" });
-        settings.Cached.AppPages.Add(new DFAPage { Id = "leave", UrlName = "leave", Name = "Leave" });
+        settings.Cached.AppPages.Add(new RIAPage { Id = "invoices", Name = "Invoices" });
+        settings.Cached.AppPages.Add(new DFAPage { Id = "leave", Name = "Leave" });
         _services = new ServiceCollection()
             .AddSingleton(settings)
             .AddSingleton<IFileSystem>(fileSystem)

@@ -63,6 +63,29 @@ public class AdministrationApiTests(WebApp app)
     }
 
     [Fact]
+    public async Task Indexing_pages_an_administrator_creates_are_exported_deleted_and_answered_by_their_id()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            foreach (var id in new[] { "admin-api-invoices", "admin-api-receipts" })
+                Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/indexing/page", json($$"""{"id":"{{id}}","name":"{{id}}","fields":[]}"""))).StatusCode);
+
+            var export = await admin.PostAsync("/api/administration/pages", json("""["admin-api-receipts"]"""));
+            Assert.Equal(HttpStatusCode.OK, export.StatusCode);
+            Assert.Equal("admin-api-receipts", (string?)Assert.Single(JObject.Parse(await export.Content.ReadAsStringAsync())["Pages"]!["$values"]!)["Id"]);
+
+            var deleted = await admin.SendAsync(new HttpRequestMessage(HttpMethod.Delete, "/api/administration/pages/delete") { Content = json("""["admin-api-receipts"]""") });
+            Assert.Equal(HttpStatusCode.OK, deleted.StatusCode);
+            var pages = JArray.Parse(await admin.GetStringAsync("/api/administration/pages"));
+            Assert.DoesNotContain(pages, p => (string?)p["id"] == "admin-api-receipts");
+            Assert.Equal("admin-api-invoices", (string?)Assert.Single(pages, p => (string?)p["id"] == "admin-api-invoices")["url"]);
+
+            Assert.Equal("admin-api-invoices", (string?)JObject.Parse(await admin.GetStringAsync("/api/pages/admin-api-invoices"))["id"]);
+        }
+    }
+
+    [Fact]
     public async Task Every_job_the_scheduler_puts_on_stays_listed_and_runs_after_its_last_trigger_ended()
     {
         // The thumbnail generator runs once at the start; reminders and training end with no remind or training day set.

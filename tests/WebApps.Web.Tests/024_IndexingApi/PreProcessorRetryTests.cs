@@ -38,7 +38,7 @@ public class PreProcessorRetryTests(WebApp app)
         {
             scope.Resolve<IPageService>().CreatePage(new RIAPage
             {
-                Id = "retry-invoices", UrlName = "retry-invoices", Name = "Retry invoices", Enabled = true, Actions = Array.Empty<CustomAction>(),
+                Id = "retry-invoices", Name = "Retry invoices", Enabled = true, Actions = Array.Empty<CustomAction>(),
                 Queues = { new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.SharedQueue { Id = typeId, Name = "Inbox", Default = true } },
                 DeleteId = Guid.NewGuid(), DownloadId = Guid.NewGuid(), ExceptionId = Guid.NewGuid(), RouteId = Guid.NewGuid(), SaveId = Guid.NewGuid(), SubmitId = Guid.NewGuid()
             });

@@ -19,7 +19,7 @@ public class ErrorAndLicencePagesTests(WebApp app)
             var settings = scope.Resolve<SettingsManager>();
             lock (settings)
                 if (settings.Cached.AppPages.All(p => p.Id != "status-upload"))
-                    settings.Cached.AppPages.Add(new FUAPage { Id = "status-upload", Name = "Status uploads", UrlName = "status-upload" });
+                    settings.Cached.AppPages.Add(new FUAPage { Id = "status-upload", Name = "Status uploads" });
             await settings.Save();
         }
 

@@ -38,7 +38,7 @@ public class FormIndexingOutputTests(WebApp app)
         {
             scope.Resolve<IPageService>().CreatePage(new RIAPage
             {
-                Id = "forms-intake", UrlName = "forms-intake", Name = "Forms intake", Enabled = true, Actions = Array.Empty<PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomAction>(),
+                Id = "forms-intake", Name = "Forms intake", Enabled = true, Actions = Array.Empty<PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomAction>(),
                 Queues = { new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.SharedQueue { Id = typeId, Name = "Inbox", Default = true } },
                 DeleteId = Guid.NewGuid(), DownloadId = Guid.NewGuid(), ExceptionId = Guid.NewGuid(), RouteId = Guid.NewGuid(), SaveId = Guid.NewGuid(), SubmitId = Guid.NewGuid()
             });
@@ -57,7 +57,7 @@ public class FormIndexingOutputTests(WebApp app)
             Target = new QueueLookup { Page = new PageTarget { Id = "forms-intake" } },
             Items = [new MetadataJsonOutputItem { FileName = "claim" }]
         };
-        var page = new DFAPage { Id = "output-claims", Name = "Claims", UrlName = "output-claims", Enabled = true };
+        var page = new DFAPage { Id = "output-claims", Name = "Claims", Enabled = true };
         page.OutputSettings.Outputs.Add(toIndexing);
         var settings = root.Resolve<SettingsManager>();
         settings.Cached.AppPages.Add(page);

@@ -67,7 +67,7 @@ public class FormIntegrationOutputTests(WebApp app) : IDisposable
             },
             Items = [new MetadataJsonOutputItem { FileName = "claim" }]
         };
-        var page = new DFAPage { Id = "output-archive", Name = "Archive", UrlName = "output-archive", Enabled = true };
+        var page = new DFAPage { Id = "output-archive", Name = "Archive", Enabled = true };
         page.OutputSettings.Outputs.Add(toIntegration);
         var settings = root.Resolve<SettingsManager>();
         settings.Cached.AppPages.Add(page);

@@ -24,7 +24,7 @@ public class FormOutputRunTests(WebApp app)
     {
         var folder = Path.Combine(app.Folder, "leave-out");
         var toFolder = new FilesystemOutputConfiguration { OutputDirectory = folder, Items = [new MetadataJsonOutputItem { FileName = "metadata" }] };
-        var page = new DFAPage { Id = "output-leave", Name = "Leave", UrlName = "output-leave", Enabled = true };
+        var page = new DFAPage { Id = "output-leave", Name = "Leave", Enabled = true };
         page.OutputSettings.Artefacts.Add(new PdfArtefactConfiguration { AppendUnmatchedMetadata = true });
         page.OutputSettings.Outputs.Add(toFolder);
         var root = app.Host.Services.GetRequiredService<ILifetimeScope>();

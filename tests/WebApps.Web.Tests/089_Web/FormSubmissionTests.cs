@@ -56,7 +56,7 @@ public class FormSubmissionTests(WebApp app)
         var folder = Path.Combine(app.Folder, "leave-requests");
         var page = new DFAPage
         {
-            Id = "submit-leave", Name = "Leave request", UrlName = "submit-leave", Enabled = true,
+            Id = "submit-leave", Name = "Leave request", Enabled = true,
             Fields = [new CustomField { FieldName = "leaveType", DisplayName = "Type of leave" }, new NumericField { FieldName = "days", DisplayName = "Days away" }]
         };
         page.OutputSettings.Artefacts.Add(new PdfArtefactConfiguration());

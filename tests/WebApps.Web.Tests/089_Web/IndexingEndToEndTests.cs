@@ -74,7 +74,7 @@ public class IndexingEndToEndTests(WebApp app)
                 Selection = new OutputSelection(), Naming = new UploadNamingSettings() } } };
         var page = new RIAPage
         {
-            Id = "e2e-invoices", UrlName = "e2e-invoices", Name = "E2E invoices", Enabled = true, Actions = new[] { approve, exportAction, hold },
+            Id = "e2e-invoices", Name = "E2E invoices", Enabled = true, Actions = new[] { approve, exportAction, hold },
             Queues = { new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.SharedQueue { Id = typeId, Name = "Invoices", Default = true },
                 new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.SharedQueue { Id = approvedType, Name = "Approved" } },
             Fields = new List<Field> { new CustomField { FieldName = "InvoiceNumber", DisplayName = "Invoice number" }, new DateField { FieldName = "InvoiceDate", DisplayName = "Invoice date", Format = "dd/mm/yyyy" } },

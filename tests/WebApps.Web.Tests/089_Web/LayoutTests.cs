@@ -38,7 +38,7 @@ public class LayoutTests(WebApp app)
                 return;
             settings.Cached.AppPages.Add(new FUAPage
             {
-                Id = "layout-upload", Name = "Layout uploads", UrlName = "layout-upload", OutputButtonText = "Send them",
+                Id = "layout-upload", Name = "Layout uploads", OutputButtonText = "Send them",
                 SessionsDirectory = Path.Combine(app.Folder, "uploads", "sessions"),
                 RestrictFileTypes = true, RestrictFileTypesRegex = @"\.pdf$",
                 Fields = { new TimeField { FieldName = "Arrival", DisplayName = "Arrival", FieldType = FieldTypes.Time } }

@@ -152,7 +152,7 @@ public class ListenerTests(WebApp app)
         {
             scope.Resolve<IPageService>().CreatePage(new RIAPage
             {
-                Id = pageId, Name = pageId, UrlName = pageId, Enabled = true, Actions = Array.Empty<CustomAction>(), ListContentThumbnailSize = thumbnails,
+                Id = pageId, Name = pageId, Enabled = true, Actions = Array.Empty<CustomAction>(), ListContentThumbnailSize = thumbnails,
                 Queues = { new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.SharedQueue { Id = typeId, Name = "Inbox", Default = true } },
                 DeleteId = Guid.NewGuid(), DownloadId = Guid.NewGuid(), ExceptionId = Guid.NewGuid(), RouteId = Guid.NewGuid(), SaveId = Guid.NewGuid(), SubmitId = Guid.NewGuid()
             });

@@ -103,7 +103,7 @@ public class MailDefaultsTests(WebApp app)
     public async Task A_saved_forms_access_url_and_verification_mails_reach_the_listener_with_their_placeholders_filled()
     {
         await using var listener = await listen();
-        var page = new DFAPage { Id = "saved-leave", UrlName = "saved-leave", Name = "Saved leave", Enabled = true, EnableSaving = true, Fields = [new CustomField { FieldName = "leaveType", DisplayName = "Type of leave" }] };
+        var page = new DFAPage { Id = "saved-leave", Name = "Saved leave", Enabled = true, EnableSaving = true, Fields = [new CustomField { FieldName = "leaveType", DisplayName = "Type of leave" }] };
         await using var scope = RunUsers.AdminScope(app);
         scope.Resolve<IPageService>().CreatePage(page);
         var session = await scope.Resolve<PriraTor.WebApps.Forms.Sessions.ISessionService>().CreateNew(page.Id, CancellationToken.None);
@@ -192,7 +192,7 @@ public class MailDefaultsTests(WebApp app)
         await using var scope = RunUsers.AdminScope(app);
         scope.Resolve<IPageService>().CreatePage(new RIAPage
         {
-            Id = pageId, UrlName = pageId, Name = pageId, Enabled = true, Actions = actions,
+            Id = pageId, Name = pageId, Enabled = true, Actions = actions,
             Queues = { new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.SharedQueue { Id = typeId, Name = queueName, Default = true } },
             DeleteId = Guid.NewGuid(), DownloadId = Guid.NewGuid(), ExceptionId = Guid.NewGuid(), RouteId = Guid.NewGuid(), SaveId = Guid.NewGuid(), SubmitId = Guid.NewGuid()
         });

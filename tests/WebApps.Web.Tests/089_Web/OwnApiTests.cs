@@ -25,9 +25,9 @@ public class OwnApiTests(WebApp app)
         {
             if (settings.Cached.AppPages.Any(p => p.Id == "own-upload"))
                 return;
-            settings.Cached.AppPages.Add(new FUAPage { Id = "own-upload", Name = "Own uploads", UrlName = "own-upload", Description = "Send files" });
-            settings.Cached.AppPages.Add(new QLAPage { Id = "own-hidden", Name = "Own hidden link", UrlName = "own-hidden", MenuItemHidden = true });
-            settings.Cached.AppPages.Add(new QLAPage { Id = "own-disabled", Name = "Own disabled link", UrlName = "own-disabled", Enabled = false });
+            settings.Cached.AppPages.Add(new FUAPage { Id = "own-upload", Name = "Own uploads", Description = "Send files" });
+            settings.Cached.AppPages.Add(new QLAPage { Id = "own-hidden", Name = "Own hidden link", MenuItemHidden = true });
+            settings.Cached.AppPages.Add(new QLAPage { Id = "own-disabled", Name = "Own disabled link", Enabled = false });
             settings.Cached.ScanProfiles.Add(new ScanProfile { Id = ScanProfileId, Name = "Greyscale duplex",
                 ScanSettings = new ScanSettings { Colour = ScanSettings.ColourOptions.Greyscale, Dpi = 300, Duplex = ScanSettings.DuplexOptions.DoubleSided } });
         }

@@ -47,7 +47,7 @@ public class ProcessingPipelineTests(WebApp app)
         {
             var page = new RIAPage
             {
-                Id = "pipeline-invoices", UrlName = "pipeline-invoices", Name = "Pipeline invoices", Enabled = true, Actions = new[] { action },
+                Id = "pipeline-invoices", Name = "Pipeline invoices", Enabled = true, Actions = new[] { action },
                 Queues = { new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.SharedQueue { Id = typeId, Name = "Inbox", Default = true } },
                 DeleteId = Guid.NewGuid(), DownloadId = Guid.NewGuid(), ExceptionId = Guid.NewGuid(), RouteId = Guid.NewGuid(), SaveId = Guid.NewGuid(), SubmitId = Guid.NewGuid()
             };

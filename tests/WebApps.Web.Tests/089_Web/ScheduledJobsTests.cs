@@ -196,7 +196,7 @@ public class ScheduledJobsTests(WebApp app)
     public async Task A_form_session_past_its_pages_retention_days_is_removed()
     {
         var settings = root.Resolve<SettingsManager>();
-        settings.Cached.AppPages.Add(new DFAPage { Id = "session-claims", Name = "Claims", UrlName = "session-claims", Enabled = true, SavedFormRetentionDays = 1 });
+        settings.Cached.AppPages.Add(new DFAPage { Id = "session-claims", Name = "Claims", Enabled = true, SavedFormRetentionDays = 1 });
         await settings.Save();
         Guid session;
         await using (var scope = root.BeginLifetimeScope())
@@ -232,7 +232,7 @@ public class ScheduledJobsTests(WebApp app)
         root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)principal };
         var page = new RIAPage
         {
-            Id = id, UrlName = id, Name = id, Enabled = true, Queues = { queue }, Actions = Array.Empty<PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomAction>(),
+            Id = id, Name = id, Enabled = true, Queues = { queue }, Actions = Array.Empty<PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomAction>(),
             DeleteId = Guid.NewGuid(), DownloadId = Guid.NewGuid(), ExceptionId = Guid.NewGuid(), RouteId = Guid.NewGuid(), SaveId = Guid.NewGuid(), SubmitId = Guid.NewGuid()
         };
         configure?.Invoke(page);

@@ -86,7 +86,7 @@ public class UploadSessionTests(WebApp app)
             {
                 settings.Cached.AppPages.Add(new FUAPage
                 {
-                    Id = PageId, Name = "Session uploads", UrlName = PageId, SessionsDirectory = Path.Combine(app.Folder, "uploads", PageId),
+                    Id = PageId, Name = "Session uploads", SessionsDirectory = Path.Combine(app.Folder, "uploads", PageId),
                     Fields =
                     {
                         new NumericField { FieldName = "Amount", DisplayName = "Amount", FieldType = FieldTypes.Numeric, DefaultValue = "12", ReadOnly = true },

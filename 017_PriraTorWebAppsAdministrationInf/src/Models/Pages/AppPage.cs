@@ -34,7 +34,10 @@ public abstract class AppPage : IAppPage
     public string PageName { get; set; }
     public string Description { get; set; }
     public bool MenuItemHidden { get; set; }
-    public string UrlName { get; set; }
+    private string _urlName;
+    // A page's URL name is its id unless one is set; only a set one is stored (a cloned or imported copy then takes its own id).
+    public string UrlName { get => _urlName ?? Id; set => _urlName = value; }
+    public bool ShouldSerializeUrlName() => _urlName != null;
     public string AuditLogFilePath { get; set; }
     public PermissionModel Permissions { get; set; } = new PermissionModel();
     // Set by each page class's constructor; the derived type (xsi:type) already says which page it is.

@@ -42,6 +42,8 @@ internal partial class AdministrationIndexingPageProfile
             .ForMember(page => page.CaptureFields, cfg => cfg.MapFrom(model => model.Import.Capture.Fields))
             .AfterMap((model, page) =>
             {
+                // The field strategy copies nothing, so a new page gets the empty field list a forms page starts with.
+                page.Fields ??= new();
                 page.Actions = toStoredActions(model.Actions, page.Actions);
                 page.PreProcessing = new PreProcessing { Stages = toStoredPreProcessing(model.PreProcessing, page.PreProcessing) };
                 page.Imports = toStoredImports(model.Imports, page.Imports);
