@@ -63,17 +63,25 @@ public class AdministrationApiTests(WebApp app)
     }
 
     [Fact]
-    public async Task Indexing_pages_an_administrator_creates_are_exported_deleted_and_answered_by_their_id()
+    public async Task Indexing_pages_an_administrator_creates_are_cloned_exported_deleted_and_answered_by_their_id()
     {
         var (admin, _) = await RunUsers.Admin(app);
         using (admin)
         {
             foreach (var id in new[] { "admin-api-invoices", "admin-api-receipts" })
-                Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/indexing/page", json($$"""{"id":"{{id}}","name":"{{id}}","fields":[]}"""))).StatusCode);
+                Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/indexing/page",
+                    json($$"""{"id":"{{id}}","name":"{{id}}","fields":[{"type":"custom","id":"amount","name":"Amount"}]}"""))).StatusCode);
+
+            // A clone takes its own id as its URL name.
+            var cloned = await admin.PostAsync("/api/administration/pages/admin-api-invoices/clone", null);
+            Assert.Equal(HttpStatusCode.OK, cloned.StatusCode);
+            var clone = JObject.Parse(await cloned.Content.ReadAsStringAsync());
+            Assert.Equal((string?)clone["id"], (string?)clone["url"]);
 
             var export = await admin.PostAsync("/api/administration/pages", json("""["admin-api-receipts"]"""));
             Assert.Equal(HttpStatusCode.OK, export.StatusCode);
-            Assert.Equal("admin-api-receipts", (string?)Assert.Single(JObject.Parse(await export.Content.ReadAsStringAsync())["Pages"]!["$values"]!)["Id"]);
+            var exported = Assert.Single(JObject.Parse(await export.Content.ReadAsStringAsync())["Pages"]!["$values"]!);
+            Assert.Equal(("admin-api-receipts", "amount"), ((string?)exported["Id"], (string?)Assert.Single(exported["Fields"]!["$values"]!)["FieldName"]));
 
             var deleted = await admin.SendAsync(new HttpRequestMessage(HttpMethod.Delete, "/api/administration/pages/delete") { Content = json("""["admin-api-receipts"]""") });
             Assert.Equal(HttpStatusCode.OK, deleted.StatusCode);

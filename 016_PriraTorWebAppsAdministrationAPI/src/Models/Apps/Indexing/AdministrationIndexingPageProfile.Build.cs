@@ -11,8 +11,8 @@ namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing;
 /// <summary>
 /// Maps the grouped IndexingPage to and from the flat stored RIAPage. Same-named members (Id, Name,
 /// Description, MenuItemHidden, ColumnCount) map by name; the Import group maps onto the page's
-/// import, upload and capture columns. Fields and permissions are carried by their own strategies;
-/// custom actions, pre-processing stages and import sources by the .Actions part (each model type
+/// import, upload and capture columns. Fields go through the field converters (FieldModelProfile), permissions
+/// by their own strategy; custom actions, pre-processing stages and import sources by the .Actions part (each model type
 /// paired with its stored class).
 /// </summary>
 internal partial class AdministrationIndexingPageProfile
@@ -28,7 +28,7 @@ internal partial class AdministrationIndexingPageProfile
         CreateMap<HomePageDisplay, HomePageDisplayModel>().ReverseMap();
 
         CreateMap<IndexingPage, RIAPage>(MemberList.None)
-            .ForMember(page => page.Fields, cfg => cfg.Ignore())
+            .ForMember(page => page.Fields, cfg => cfg.MapFrom(model => FieldMapper.Map<List<PriraTor.WebApps.Administration.Fields.Field>>(model.Fields)))
             .ForMember(page => page.Permissions, cfg => cfg.Ignore())
             .ForMember(page => page.PreProcessing, cfg => cfg.Ignore())
             .ForMember(page => page.Actions, cfg => cfg.Ignore())
@@ -42,8 +42,6 @@ internal partial class AdministrationIndexingPageProfile
             .ForMember(page => page.CaptureFields, cfg => cfg.MapFrom(model => model.Import.Capture.Fields))
             .AfterMap((model, page) =>
             {
-                // The field strategy copies nothing, so a new page gets the empty field list a forms page starts with.
-                page.Fields ??= new();
                 page.Actions = toStoredActions(model.Actions, page.Actions);
                 page.PreProcessing = new PreProcessing { Stages = toStoredPreProcessing(model.PreProcessing, page.PreProcessing) };
                 page.Imports = toStoredImports(model.Imports, page.Imports);
