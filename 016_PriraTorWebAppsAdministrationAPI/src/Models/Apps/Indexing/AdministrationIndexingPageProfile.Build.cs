@@ -28,7 +28,7 @@ internal partial class AdministrationIndexingPageProfile
         CreateMap<HomePageDisplay, HomePageDisplayModel>().ReverseMap();
 
         CreateMap<IndexingPage, RIAPage>(MemberList.None)
-            .ForMember(page => page.Fields, cfg => cfg.MapFrom(model => FieldMapper.Map<List<PriraTor.WebApps.Administration.Fields.Field>>(model.Fields)))
+            .ForMember(page => page.Fields, cfg => cfg.MapFrom(model => FieldMapper.Map<List<Administration.Fields.Field>>(model.Fields)))
             .ForMember(page => page.Permissions, cfg => cfg.Ignore())
             .ForMember(page => page.PreProcessing, cfg => cfg.Ignore())
             .ForMember(page => page.Actions, cfg => cfg.Ignore())
