@@ -34,8 +34,9 @@ namespace PriraTor.Kfis.Managers
         // Names Core (110) uses; new members.
         Abort = AbortProcessing,
         Fields = 8,
-        Pause = 9,
+        // Core's user submit is its Pause (CanUserSubmit, then the submit): the desktop's SubmitDocument.
+        Pause = SubmitDocument,
         Pending = 10,
-        Submit = SubmitDocument,
+        Submit = 9,
     }
 }

@@ -14,6 +14,8 @@ namespace PriraTor.Kfis.Managers
         NotComplete = 5,
 
         // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
-        Accept = Complete,
+        // Accept is Core's interactive handling (its own EnsureFieldsInitialised's): a field left for the operator
+        // waits for the operator; Complete moves on from every field and submits after the last (unattended).
+        Accept = NotComplete,
     }
 }

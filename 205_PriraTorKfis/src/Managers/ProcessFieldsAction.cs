@@ -21,7 +21,8 @@ namespace PriraTor.Kfis.Managers
         InitialUserInput = 11,
         NormalProcess = 12,
         ProcessPendingFieldValue = 13,
-        ProcessUntilIndexExcluding = 14,
+        // A submit before the last field goes on through the fields (with SubmittedBeforeLastField) up to the last.
+        ProcessUntilIndexExcluding = ContinueSubmit,
         ReprocessFromFirstField = 15,
         ReprocessFromFlaggedField = 16,
         ResetExceptFlaggedField = 17,

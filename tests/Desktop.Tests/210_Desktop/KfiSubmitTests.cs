@@ -136,11 +136,13 @@ public sealed class KfiSubmitTests : IDisposable
     {
         // A KFI whose key field takes, while empty, the import file name without its extension.
         var (kfi_context, profile_context, memory, run) = await Process("ACC-7731", new KfiFieldConfiguration { Name = "Account", ReplaceInputStringFrom = "E_M_P_T_Y", ReplaceInputStringTo = "<<S6(-EXT)>>" });
-        var result = await run(null);
+        Assert.Equal(KfiProcessOutcome.Completed, (await run(null)).Outcome);
 
-        // The field took its value and Core submitted; ProcessState hands the document to
-        // HandleSubmit (KfiProfileCore.SubmitDocument) only on the Submit outcome.
+        // The field took its value and waits for the operator; on Submit Core submits, and ProcessState hands the
+        // document to HandleSubmit (KfiProfileCore.SubmitDocument) only on the Submit outcome.
         Assert.Equal("ACC-7731", kfi_context.Fields[0].State.FieldValue);
+        Assert.False(kfi_context.State.IsCompleted);
+        var result = await run(new SubmitDocumentUserAction { PendingFieldValue = new() { FieldIndex = 0, FieldValue = "ACC-7731", SelectedIndex = -1 } });
         Assert.True(kfi_context.State.IsCompleted);
         Assert.Equal(KfiProcessOutcome.Submit, result.Outcome);
         Assert.Contains("ACC-7731", Submit(kfi_context, profile_context, memory, "ACC-7731"));
@@ -168,6 +170,37 @@ public sealed class KfiSubmitTests : IDisposable
 
         var index = Submit(kfi_context, profile_context, memory, "scan-0001");
         Assert.All(new[] { "ACC-7731", "INV-0042", "118.50" }, value => Assert.Contains(value, index));
+    }
+
+    [Fact]
+    public async Task Optional_fields_wait_for_the_operator_and_submit_on_the_last_field_with_one_left_empty()
+    {
+        var (kfi_context, profile_context, memory, run) = await Process("scan-0002", new KfiFieldConfiguration { Name = "Customer" },
+            new KfiFieldConfiguration { Name = "Amount" }, new KfiFieldConfiguration { Name = "Reference" });
+        Assert.Equal(KfiProcessOutcome.Completed, (await run(null)).Outcome);
+        Assert.Equal((0, false), (kfi_context.CurrentFieldIndex, kfi_context.State.IsCompleted));
+
+        PendingFieldValue Typed(string value) => new() { FieldIndex = kfi_context.CurrentFieldIndex, FieldValue = value, SelectedIndex = -1 };
+        await run(new NextFieldUserAction { PendingFieldValue = Typed("Initech") });
+        await run(new NextFieldUserAction { PendingFieldValue = Typed("42.00") });
+        Assert.Equal((2, false), (kfi_context.CurrentFieldIndex, kfi_context.State.IsCompleted));
+        Assert.Equal(KfiProcessOutcome.Submit, (await run(new SubmitDocumentUserAction { PendingFieldValue = Typed("") })).Outcome);
+
+        Assert.Contains("\"Initech\",\"42.00\",\"\"", Submit(kfi_context, profile_context, memory, "scan-0002"));
+    }
+
+    [Fact]
+    public async Task A_submit_before_the_last_field_finishes_the_fields_and_submits_with_the_rest_empty()
+    {
+        var (kfi_context, profile_context, memory, run) = await Process("scan-0003", new KfiFieldConfiguration { Name = "Customer" },
+            new KfiFieldConfiguration { Name = "Amount" }, new KfiFieldConfiguration { Name = "Reference" });
+        await run(null);
+        PendingFieldValue Typed(string value) => new() { FieldIndex = kfi_context.CurrentFieldIndex, FieldValue = value, SelectedIndex = -1 };
+        await run(new NextFieldUserAction { PendingFieldValue = Typed("Umbrella") });
+
+        // Submit on the second field (the KFI does not ignore a submit before the last field).
+        Assert.Equal(KfiProcessOutcome.Submit, (await run(new SubmitDocumentUserAction { PendingFieldValue = Typed("7.25") })).Outcome);
+        Assert.Contains("\"Umbrella\",\"7.25\",\"\"", Submit(kfi_context, profile_context, memory, "scan-0003"));
     }
 
     [Fact]
