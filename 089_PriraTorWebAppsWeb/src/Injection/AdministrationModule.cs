@@ -43,5 +43,6 @@ public class AdministrationModule : Module
         builder.RegisterType<PriraTor.WebApps.Common.Infrastructure.Filesystem.AzureBlob.AzureBlobInfoService>().AsSelf().InstancePerDependency();
 
         builder.RegisterMediatrHandlers(typeof(PriraTor.WebApps.Administration.API.Controllers.AdministrationPagesController).Assembly);
+        builder.RegisterApiValidators(typeof(PriraTor.WebApps.Administration.API.Controllers.AdministrationPagesController).Assembly);
     }
 }

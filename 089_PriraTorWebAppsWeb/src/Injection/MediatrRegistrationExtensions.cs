@@ -36,8 +36,8 @@ namespace PriraTor.WebApps.Web.Injection
         public static IRegistrationBuilder<object, ScanningActivatorData, DynamicRegistrationStyle>
             RegisterApiValidators(this ContainerBuilder builder, Assembly assembly)
         {
-            // Only types that themselves close IValidator<> match, so a validator that gets the
-            // interface through a base class is not picked up by this check.
+            // IsClosedTypeOf looks through base types and interfaces, so a validator deriving from
+            // AbstractValidator<T> matches and is registered as IValidator<T>.
             return builder.RegisterAssemblyTypes(assembly)
                 .Where(t => t.IsClosedTypeOf(typeof(IValidator<>)))
                 .Where(t => true).AsImplementedInterfaces();

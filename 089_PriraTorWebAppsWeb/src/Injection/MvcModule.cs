@@ -83,6 +83,7 @@ namespace PriraTor.WebApps.Web.Injection
 
             // Scans this module's own assembly for MediatR handlers with no filter.
             builder.RegisterMediatrHandlers(ThisAssembly);
+            builder.RegisterApiValidators(ThisAssembly);
             
             builder
                 .RegisterType<ContextSessionAccessor>()

@@ -94,6 +94,25 @@ public class AdministrationApiTests(WebApp app)
     }
 
     [Fact]
+    public async Task A_PriraTor_instance_without_an_endpoint_is_refused_with_its_validator_s_message_and_one_with_an_endpoint_is_created()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            var refused = await admin.PostAsync("/api/administration/prirator/instances/create", json("""{"name":"No endpoint","endpoint":"","authentication":{"authenticationType":"none"}}"""));
+            Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
+            var error = Assert.Single(JObject.Parse(await refused.Content.ReadAsStringAsync())["errors"]!);
+            Assert.Equal(("Instance.Endpoint", "'Endpoint' must not be empty."), ((string?)error["name"], (string?)error["message"]));
+
+            var created = await admin.PostAsync("/api/administration/prirator/instances/create", json("""{"name":"With endpoint","endpoint":"http://127.0.0.1:9/","authentication":{"authenticationType":"none"}}"""));
+            Assert.Equal(HttpStatusCode.OK, created.StatusCode);
+            var instances = JArray.Parse(await admin.GetStringAsync("/api/administration/prirator/instances"));
+            Assert.DoesNotContain(instances, i => (string?)i["name"] == "No endpoint");
+            Assert.Equal((string?)JObject.Parse(await created.Content.ReadAsStringAsync())["id"], (string?)Assert.Single(instances, i => (string?)i["name"] == "With endpoint")["id"]);
+        }
+    }
+
+    [Fact]
     public async Task Every_job_the_scheduler_puts_on_stays_listed_and_runs_after_its_last_trigger_ended()
     {
         // The thumbnail generator runs once at the start; reminders and training end with no remind or training day set.

@@ -121,6 +121,7 @@ public class FormsModule : Module
         builder.RegisterMediatrHandlers(typeof(FormsBootstrap).Assembly).WithParameter(new ResolvedParameter(
             (info, _) => info.ParameterType == typeof(IRepository<IDomainEvent>),
             (_, context) => context.ResolveNamed<IRepository<IDomainEvent>>("forms")));
+        builder.RegisterApiValidators(typeof(FormsBootstrap).Assembly);
         builder.RegisterMediatrHandlers(typeof(PriraTor.WebApps.App.Forms.API.Controllers.FormsController).Assembly);
 
         // Process managers: one unit of work per process-manager scope, its repositories handed to the receivers.

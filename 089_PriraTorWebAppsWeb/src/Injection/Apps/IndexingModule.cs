@@ -125,8 +125,9 @@ public class IndexingModule : Module
             .As<PriraTor.WebApps.App.Indexing.API.Models.FieldConfiguration.IFieldConfigurationFactory>().SingleInstance();
         builder.RegisterType<PriraTor.WebApps.App.Indexing.API.Helpers.HistoryDecorator>().AsSelf().InstancePerDependency();
 
-        // The indexing API's (024) request handlers, which its controllers send to.
+        // The indexing API's (024) request handlers, which its controllers send to, and its request validators.
         builder.RegisterMediatrHandlers(typeof(PriraTor.WebApps.App.Indexing.API.Controllers.IndexingController).Assembly);
+        builder.RegisterApiValidators(typeof(PriraTor.WebApps.App.Indexing.API.Controllers.IndexingController).Assembly);
 
         // Process managers: one unit of work per process-manager scope, its repositories handed to the handlers.
         builder.RegisterType<MemoryIndexingManagerUnitOfWork>().As<IIndexingManagerUnitOfWork>().InstancePerLifetimeScope();
