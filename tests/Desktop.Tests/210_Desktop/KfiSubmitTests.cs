@@ -131,6 +131,12 @@ public sealed class KfiSubmitTests : IDisposable
         return File.ReadAllText(Assert.Single(written.IndexFilePathsCombined()));
     }
 
+    /// <summary>The value typed in the current field, as the panel's BeginAction hands it on with each action.</summary>
+    private static PendingFieldValue Typed(KfiContext kfi_context, string value) => new() { FieldIndex = kfi_context.CurrentFieldIndex, FieldValue = value, SelectedIndex = -1 };
+
+    /// <summary>Three fields that are not mandatory and have no validation.</summary>
+    private static KfiFieldConfiguration[] OptionalFields() => [new() { Name = "Customer" }, new() { Name = "Amount" }, new() { Name = "Reference" }];
+
     [Fact]
     public async Task A_good_kfi_submit_takes_the_outcome_on_which_the_desktop_submits_and_prepares_the_output_into_the_jobs_folder()
     {
@@ -142,7 +148,7 @@ public sealed class KfiSubmitTests : IDisposable
         // document to HandleSubmit (KfiProfileCore.SubmitDocument) only on the Submit outcome.
         Assert.Equal("ACC-7731", kfi_context.Fields[0].State.FieldValue);
         Assert.False(kfi_context.State.IsCompleted);
-        var result = await run(new SubmitDocumentUserAction { PendingFieldValue = new() { FieldIndex = 0, FieldValue = "ACC-7731", SelectedIndex = -1 } });
+        var result = await run(new SubmitDocumentUserAction { PendingFieldValue = Typed(kfi_context, "ACC-7731") });
         Assert.True(kfi_context.State.IsCompleted);
         Assert.Equal(KfiProcessOutcome.Submit, result.Outcome);
         Assert.Contains("ACC-7731", Submit(kfi_context, profile_context, memory, "ACC-7731"));
@@ -159,14 +165,13 @@ public sealed class KfiSubmitTests : IDisposable
 
         // The panel's actions as IdleState hands them on, each with the value typed in the current field:
         // Enter on the first, a click on the third field from the second, the third's reset, then Submit on the third.
-        PendingFieldValue Typed(string value) => new() { FieldIndex = kfi_context.CurrentFieldIndex, FieldValue = value, SelectedIndex = -1 };
-        Assert.Equal(KfiProcessOutcome.Completed, (await run(new NextFieldUserAction { PendingFieldValue = Typed("ACC-7731") })).Outcome);
+        Assert.Equal(KfiProcessOutcome.Completed, (await run(new NextFieldUserAction { PendingFieldValue = Typed(kfi_context, "ACC-7731") })).Outcome);
         Assert.Equal(1, kfi_context.CurrentFieldIndex);
-        Assert.Equal(KfiProcessOutcome.Completed, (await run(new MoveToFieldUserAction { PendingFieldValue = Typed("INV-0042"), MoveToFieldIndex = 2, StopOnField = true })).Outcome);
+        Assert.Equal(KfiProcessOutcome.Completed, (await run(new MoveToFieldUserAction { PendingFieldValue = Typed(kfi_context, "INV-0042"), MoveToFieldIndex = 2, StopOnField = true })).Outcome);
         Assert.Equal(2, kfi_context.CurrentFieldIndex);
-        await run(new InvokeFieldUserAction { PendingFieldValue = Typed("999"), FieldIndex = 2, FieldAction = new ResetFieldUserAction() });
+        await run(new InvokeFieldUserAction { PendingFieldValue = Typed(kfi_context, "999"), FieldIndex = 2, FieldAction = new ResetFieldUserAction() });
         Assert.Equal((2, ""), (kfi_context.CurrentFieldIndex, kfi_context.Fields[2].State.FieldValue));
-        Assert.Equal(KfiProcessOutcome.Submit, (await run(new SubmitDocumentUserAction { PendingFieldValue = Typed("118.50") })).Outcome);
+        Assert.Equal(KfiProcessOutcome.Submit, (await run(new SubmitDocumentUserAction { PendingFieldValue = Typed(kfi_context, "118.50") })).Outcome);
 
         var index = Submit(kfi_context, profile_context, memory, "scan-0001");
         Assert.All(new[] { "ACC-7731", "INV-0042", "118.50" }, value => Assert.Contains(value, index));
@@ -175,16 +180,14 @@ public sealed class KfiSubmitTests : IDisposable
     [Fact]
     public async Task Optional_fields_wait_for_the_operator_and_submit_on_the_last_field_with_one_left_empty()
     {
-        var (kfi_context, profile_context, memory, run) = await Process("scan-0002", new KfiFieldConfiguration { Name = "Customer" },
-            new KfiFieldConfiguration { Name = "Amount" }, new KfiFieldConfiguration { Name = "Reference" });
+        var (kfi_context, profile_context, memory, run) = await Process("scan-0002", OptionalFields());
         Assert.Equal(KfiProcessOutcome.Completed, (await run(null)).Outcome);
         Assert.Equal((0, false), (kfi_context.CurrentFieldIndex, kfi_context.State.IsCompleted));
 
-        PendingFieldValue Typed(string value) => new() { FieldIndex = kfi_context.CurrentFieldIndex, FieldValue = value, SelectedIndex = -1 };
-        await run(new NextFieldUserAction { PendingFieldValue = Typed("Initech") });
-        await run(new NextFieldUserAction { PendingFieldValue = Typed("42.00") });
+        await run(new NextFieldUserAction { PendingFieldValue = Typed(kfi_context, "Initech") });
+        await run(new NextFieldUserAction { PendingFieldValue = Typed(kfi_context, "42.00") });
         Assert.Equal((2, false), (kfi_context.CurrentFieldIndex, kfi_context.State.IsCompleted));
-        Assert.Equal(KfiProcessOutcome.Submit, (await run(new SubmitDocumentUserAction { PendingFieldValue = Typed("") })).Outcome);
+        Assert.Equal(KfiProcessOutcome.Submit, (await run(new SubmitDocumentUserAction { PendingFieldValue = Typed(kfi_context, "") })).Outcome);
 
         Assert.Contains("\"Initech\",\"42.00\",\"\"", Submit(kfi_context, profile_context, memory, "scan-0002"));
     }
@@ -192,14 +195,12 @@ public sealed class KfiSubmitTests : IDisposable
     [Fact]
     public async Task A_submit_before_the_last_field_finishes_the_fields_and_submits_with_the_rest_empty()
     {
-        var (kfi_context, profile_context, memory, run) = await Process("scan-0003", new KfiFieldConfiguration { Name = "Customer" },
-            new KfiFieldConfiguration { Name = "Amount" }, new KfiFieldConfiguration { Name = "Reference" });
+        var (kfi_context, profile_context, memory, run) = await Process("scan-0003", OptionalFields());
         await run(null);
-        PendingFieldValue Typed(string value) => new() { FieldIndex = kfi_context.CurrentFieldIndex, FieldValue = value, SelectedIndex = -1 };
-        await run(new NextFieldUserAction { PendingFieldValue = Typed("Umbrella") });
+        await run(new NextFieldUserAction { PendingFieldValue = Typed(kfi_context, "Umbrella") });
 
         // Submit on the second field (the KFI does not ignore a submit before the last field).
-        Assert.Equal(KfiProcessOutcome.Submit, (await run(new SubmitDocumentUserAction { PendingFieldValue = Typed("7.25") })).Outcome);
+        Assert.Equal(KfiProcessOutcome.Submit, (await run(new SubmitDocumentUserAction { PendingFieldValue = Typed(kfi_context, "7.25") })).Outcome);
         Assert.Contains("\"Umbrella\",\"7.25\",\"\"", Submit(kfi_context, profile_context, memory, "scan-0003"));
     }
 
