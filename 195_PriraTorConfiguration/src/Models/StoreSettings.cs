@@ -1915,8 +1915,8 @@ namespace PriraTor.Configuration.Models
     {
         WizardLayoutMode = 0,
         ListLayoutMode = 1,
-        // Names Core (110) uses; new members.
-        Normal = 2,
+        // Names Core (110) uses: its normal mode, the one without the summary list, is the wizard layout.
+        Normal = WizardLayoutMode,
 
         // Names the desktop client (210) uses: an alias where the name is the same state, else a state of its own.
         Frames = 3,

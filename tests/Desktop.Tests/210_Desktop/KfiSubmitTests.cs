@@ -34,6 +34,9 @@ public sealed class KfiSubmitTests : IDisposable
 {
     private readonly string _root = Directory.CreateTempSubdirectory("kfisubmit-").FullName;
 
+    /// <summary>The job's KFI, with the KFI form's settings as it saves them.</summary>
+    private readonly KfiConfiguration _kfi = new() { Name = "Invoice" };
+
     public KfiSubmitTests()
     {
         Drarivan.ImagXpressEngine.ImagXpressEngine.Install();
@@ -51,7 +54,7 @@ public sealed class KfiSubmitTests : IDisposable
         var web_view = new WebView2EnvironmentFactory(Desktop.Log, new WebView2UserDataFolder(context));
         Assert.True(context.Initialise(new PriraTor.Desktop.Integrations.Connectors.UI.DesktopSignInHandlerFactory(context, web_view, Desktop.Log), web_view, new NullEventNotifier()));
 
-        var kfi = new KfiConfiguration { Name = "Invoice" };
+        var kfi = _kfi;
         kfi.Meta.Uid = Guid.NewGuid().ToString("D");
         kfi.Fields.AddRange(fields);
         context.AppConfig.Kfis.Add(kfi);
@@ -202,6 +205,26 @@ public sealed class KfiSubmitTests : IDisposable
         // Submit on the second field (the KFI does not ignore a submit before the last field).
         Assert.Equal(KfiProcessOutcome.Submit, (await run(new SubmitDocumentUserAction { PendingFieldValue = Typed(kfi_context, "7.25") })).Outcome);
         Assert.Contains("\"Umbrella\",\"7.25\",\"\"", Submit(kfi_context, profile_context, memory, "scan-0003"));
+    }
+
+    [Fact]
+    public async Task A_wizard_kfi_that_ignores_a_submit_until_the_last_field_keeps_an_early_submit_at_its_field()
+    {
+        // The form's Indexing Method "Wizard" (saved as the combo's index, 0) and its box "Ignore Submit Until Last Field" ticked.
+        (_kfi.KfiProcessingMode, _kfi.IgnoreKfiSubmitUntilLastField) = (KfiProcessingModes.WizardLayoutMode, true);
+        var (kfi_context, profile_context, memory, run) = await Process("scan-0004", OptionalFields());
+        await run(null);
+        await run(new NextFieldUserAction { PendingFieldValue = Typed(kfi_context, "Soylent") });
+
+        // Submit on the second field is ignored: the document stays at its field and is not handed to the submit.
+        Assert.Equal(KfiProcessOutcome.Completed, (await run(new SubmitDocumentUserAction { PendingFieldValue = Typed(kfi_context, "3.10") })).Outcome);
+        Assert.Equal((1, false), (kfi_context.CurrentFieldIndex, kfi_context.State.IsCompleted));
+        Assert.False(Directory.Exists(Path.Combine(_root, "out")));
+
+        // Enter on to the last field, and Submit there.
+        await run(new NextFieldUserAction { PendingFieldValue = Typed(kfi_context, "3.10") });
+        Assert.Equal(KfiProcessOutcome.Submit, (await run(new SubmitDocumentUserAction { PendingFieldValue = Typed(kfi_context, "REF-9") })).Outcome);
+        Assert.Contains("\"Soylent\",\"3.10\",\"REF-9\"", Submit(kfi_context, profile_context, memory, "scan-0004"));
     }
 
     [Fact]
