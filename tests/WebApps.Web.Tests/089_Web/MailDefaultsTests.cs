@@ -1,13 +1,18 @@
+using System.ComponentModel;
 using System.Net;
 using System.Net.Http.Json;
 using System.Security.Claims;
+using System.Text.RegularExpressions;
 using Autofac;
 using MediatR;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Abstractions;
+using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.AspNetCore.Mvc.Infrastructure;
 using Microsoft.AspNetCore.Routing;
+using Microsoft.AspNetCore.Routing.Template;
+using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Primitives;
@@ -26,9 +31,12 @@ using PriraTor.WebApps.App.Indexing.API.Models;
 using PriraTor.WebApps.App.Indexing.API.Requests;
 using PriraTor.WebApps.Authentication;
 using PriraTor.WebApps.FileManagement;
+using PriraTor.WebApps.Forms.EF;
+using PriraTor.WebApps.Forms.EF.Model;
 using PriraTor.WebApps.Indexing.Domain.Commands.Item;
 using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Indexing.Services;
+using PriraTor.WebApps.Web.Controllers.Apps;
 using PriraTor.WebApps.Web.Requests.Apps.Forms;
 using Quartz;
 using WebApps.Admin.Tests.Shared;
@@ -38,9 +46,9 @@ namespace WebApps.Web.Tests;
 /// <summary>
 /// Mail on the app's fresh working folder, from the default templates and logo the host lays out at its start: an
 /// action's SMTP stage and the in-tray summary reach an SMTP listener on 127.0.0.1 with the page's and queue's names
-/// filled in, and a saved form's access-URL and verification mails with the page's name and the form's URL; an
-/// administrator's logo upload is stored and served, and its digest and in-tray templates are stored (the in-tray summary
-/// mails its own).
+/// filled in, and a saved form's access-URL and verification mails with the page's name and the form's URL (the
+/// verification link, bound to its action, approves the form; with another token it is refused); an administrator's logo
+/// upload is stored and served, and its digest and in-tray templates are stored (the in-tray summary mails its own).
 /// </summary>
 [Collection("Web app")]
 public class MailDefaultsTests(WebApp app)
@@ -100,10 +108,10 @@ public class MailDefaultsTests(WebApp app)
     }
 
     [Fact]
-    public async Task A_saved_forms_access_url_and_verification_mails_reach_the_listener_with_their_placeholders_filled()
+    public async Task A_saved_forms_access_url_and_verification_mails_reach_the_listener_with_their_placeholders_filled_and_the_verification_link_approves_the_form()
     {
         await using var listener = await listen();
-        var page = new DFAPage { Id = "saved-leave", Name = "Saved leave", Enabled = true, EnableSaving = true, Fields = [new CustomField { FieldName = "leaveType", DisplayName = "Type of leave" }] };
+        var page = new DFAPage { Id = "saved-leave", Name = "Saved leave", Enabled = true, EnableSaving = true, VerificationEnabled = true, Fields = [new CustomField { FieldName = "leaveType", DisplayName = "Type of leave" }] };
         await using var scope = RunUsers.AdminScope(app);
         scope.Resolve<IPageService>().CreatePage(page);
         var session = await scope.Resolve<PriraTor.WebApps.Forms.Sessions.ISessionService>().CreateNew(page.Id, CancellationToken.None);
@@ -118,14 +126,47 @@ public class MailDefaultsTests(WebApp app)
         Assert.Contains("saver@example.com, your form on Saved leave is saved.", access.HtmlBody);
         Assert.Contains("<a href=\"http://127.0.0.1/app/forms/page/saved-leave?savedToken=t1\">", access.HtmlBody);
 
-        // As a submit on a page that verifies sends it (outside an action: a context whose URLs come from the app's routes).
-        var http = new DefaultHttpContext { User = root.Resolve<IHttpContextAccessor>().HttpContext!.User, RequestServices = app.Host.Services };
+        // As a submit on a page that verifies sends it, for a user who doesn't manage the page (outside an action: a context whose
+        // URLs come from the app's routes).
+        await RunUsers.Ensure(app, "alice", "Alice-Pass-1");
+        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("alice", "Alice-Pass-1", out var alice));
+        var http = new DefaultHttpContext { User = (ClaimsPrincipal)alice, RequestServices = app.Host.Services };
         http.SetEndpoint(new Endpoint(null, null, null));
+        root.Resolve<IHttpContextAccessor>().HttpContext = http;
         root.Resolve<IActionContextAccessor>().ActionContext = new ActionContext(http, new RouteData(), new ActionDescriptor());
-        Assert.Equal("admin@example.com", await scope.Resolve<IMediator>().Send(new SendVerificationEmailRequest(formId, page.Id, session)));
-        var verify = await received(listener, "admin@example.com");
+        session = await scope.Resolve<PriraTor.WebApps.Forms.Sessions.ISessionService>().CreateNew(page.Id, CancellationToken.None);
+        var submitted = await scope.Resolve<IMediator>().Send(new SubmitFormRequest(new FormCollection(new Dictionary<string, StringValues>
+            { [SubmitFormRequest.ActionKey] = SubmitFormRequest.Actions.Submit, ["norvetra.sessionId"] = session.ToString(), ["leaveType"] = "Sick leave" }), page.Id, http.User));
+        Assert.Equal("alice@example.com", submitted.VerificationEmailAddress);
+        formId = Guid.Parse(submitted.SavedId);
+        var verify = await received(listener, "alice@example.com");
         Assert.Equal("Saved leave: verify your address", verify.Subject);
-        Assert.Contains("admin@example.com, verify your address to go on with your form on Saved leave.", verify.HtmlBody);
+        Assert.Contains("alice@example.com, verify your address to go on with your form on Saved leave.", verify.HtmlBody);
+
+        // Its link, bound to FormsController.VerifyForm as MVC binds it (behind the licence, as the other tests run the app's
+        // controllers): its path by the action's route, its query by the names the action declares. With another token it is
+        // refused and the form stays saved; as mailed it shows the Submitted view and the form is approved (the page has no review).
+        var link = WebUtility.HtmlDecode(Regex.Match(verify.HtmlBody, "<a href=\"([^\"]+)\">Verify</a>").Groups[1].Value);
+        var verifyForm = typeof(FormsController).GetMethod(nameof(FormsController.VerifyForm))!;
+        var route = app.Host.Services.GetRequiredService<EndpointDataSource>().Endpoints.OfType<RouteEndpoint>()
+            .Single(e => e.Metadata.GetMetadata<ControllerActionDescriptor>()?.MethodInfo == verifyForm).RoutePattern.RawText!;
+        Task<ActionResult> follow(string url)
+        {
+            var (uri, values) = (new Uri(app.Address, url), new RouteValueDictionary());
+            Assert.True(new TemplateMatcher(TemplateParser.Parse(route), new()).TryMatch(uri.AbsolutePath, values));
+            foreach (var (name, value) in QueryHelpers.ParseQuery(uri.Query))
+                values[name] = value.ToString();
+            var controller = ActivatorUtilities.CreateInstance<FormsController>(scope.Resolve<IServiceProvider>());
+            controller.ControllerContext.HttpContext = http;
+            return (Task<ActionResult>)verifyForm.Invoke(controller, verifyForm.GetParameters().Select(p => p.ParameterType == typeof(CancellationToken) ? CancellationToken.None
+                : values.TryGetValue(p.Name!, out var value) ? TypeDescriptor.GetConverter(p.ParameterType).ConvertFromInvariantString((string)value!) : null).ToArray())!;
+        }
+        var forms = scope.Resolve<FormsReadContext>().Forms.AsNoTracking();
+        var token = (await forms.SingleAsync(f => f.Id == formId)).VerificationToken!;
+        await Assert.ThrowsAsync<KeyNotFoundException>(() => follow(link.Replace(token, Guid.NewGuid().ToString())));
+        Assert.Equal(FormStatusEnum.Saved, (await forms.SingleAsync(f => f.Id == formId)).Status);
+        Assert.Equal("Submitted", Assert.IsType<ViewResult>(await follow(link)).ViewName);
+        await WebApp.Until(async () => (await forms.SingleAsync(f => f.Id == formId)).Status == FormStatusEnum.Approved, "The verified form was never approved");
     }
 
     [Fact]

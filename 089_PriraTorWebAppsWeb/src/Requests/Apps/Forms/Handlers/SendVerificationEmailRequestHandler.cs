@@ -86,7 +86,7 @@ namespace PriraTor.WebApps.Web.Requests.Apps.Forms.Handlers
             // without a double slash. For example, a base ending in "/" plus
             // "/Forms/VerifyForm?..." gives one slash.
             var verificationUrl = _settingsManager.Cached.NotificationSettings.EmailUrl.TrimEnd('/') +
-            _urlHelper.Action("VerifyForm", "Forms", new { pageId = request.PageId, sessionId = request.SessionId, formId = form.Id, token = form.VerificationToken });
+            _urlHelper.Action("VerifyForm", "Forms", new { pageId = request.PageId, sessionId = request.SessionId, formId = form.Id, verifyToken = form.VerificationToken });
             
             _logger.LogDebug("Generated verification url for form " + form.Id);
 
