@@ -164,6 +164,26 @@ public class OwnApiTests(WebApp app)
     }
 
     [Fact]
+    public async Task A_page_under_the_NorvetraAuthorize_policy_answers_a_signed_in_user_and_an_authorized_page_sends_an_anonymous_one_to_sign_in()
+    {
+        var settings = app.Host.Services.GetRequiredService<ILifetimeScope>().Resolve<SettingsManager>();
+        settings.Cached.GeneralSettings.EnableFrontEndFieldEditing = true;
+        await settings.Save();
+        var (client, _) = await RunUsers.SignedIn(app, "config-user", "Config-Pass-1");
+        using (client)
+        {
+            var shown = await client.GetAsync("/api/configuration/showEditField");
+            Assert.Equal(HttpStatusCode.OK, shown.StatusCode);
+            Assert.Equal("true", await shown.Content.ReadAsStringAsync());
+        }
+
+        using var anonymous = app.Client();
+        var intray = await anonymous.GetAsync("/intray");
+        Assert.Equal(HttpStatusCode.Redirect, intray.StatusCode);
+        Assert.Equal("/Account/LoginForms", intray.Headers.Location!.AbsolutePath);
+    }
+
+    [Fact]
     public async Task The_home_page_shows_the_menu_of_viewable_pages_and_an_app_page_stays_behind_its_licence()
     {
         await ensureSettings();

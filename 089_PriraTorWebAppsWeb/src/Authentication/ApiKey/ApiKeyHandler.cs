@@ -5,7 +5,7 @@
 // api/account/applications, and kept by IKeyManagerService) comes as "Authorization: Key <key>" (081's and 212's
 // clients, the Outlook add-in): an enabled key signs in its user as an API identity (NorvetraAuthenticationTypes.API),
 // which the authentication service maps to the user's principal as it does a forms sign-in.
-// A request with neither header is not this scheme's.
+// A request with neither header is not this scheme's, nor is its challenge (the cookie's sign-in redirect stays).
 using System.Security.Claims;
 using System.Text.Encodings.Web;
 using Microsoft.AspNetCore.Authentication;
@@ -59,6 +59,10 @@ internal class ApiKeyAuthenticationHandler : AuthenticationHandler<ApiKeyAuthent
         }, Options.AuthenticationType);
         return AuthenticateResult.Success(new AuthenticationTicket(new ClaimsPrincipal(identity), Scheme.Name));
     }
+
+    protected override Task HandleChallengeAsync(AuthenticationProperties properties) =>
+        Request.Headers.ContainsKey(HeaderName) || Request.Headers.Authorization.ToString().StartsWith(AuthorizationScheme + " ", StringComparison.OrdinalIgnoreCase)
+            ? base.HandleChallengeAsync(properties) : Task.CompletedTask;
 
     private async Task<AuthenticateResult> applicationKey(string? value)
     {

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Authorization;
+using PriraTor.WebApps.Web.Authorization.ForceAuthenticationMode;
 
 namespace PriraTor.WebApps.Web.Authorization.NorvetraAuthorization;
 
@@ -15,8 +16,9 @@ public class NorvetraAuthorizeAttribute : AuthorizeAttribute
 }
 
 /// <summary>
-/// The requirement of the "NorvetraAuthorize" policy.
+/// The requirement of the "NorvetraAuthorize" policy: the site-wide rule on anonymous callers, force-authentication mode,
+/// whose requirement is its own handler (the actions' handlers check sign-in themselves).
 /// </summary>
-public class NorvetraAuthorizeRequirement : IAuthorizationRequirement
+public class NorvetraAuthorizeRequirement : ForceAuthenticationModeRequirement
 {
 }
