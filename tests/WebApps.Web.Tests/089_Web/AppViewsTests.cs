@@ -1,0 +1,260 @@
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using Autofac;
+using Autofac.Extensions.DependencyInjection;
+using MediatR;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Abstractions;
+using Microsoft.AspNetCore.Mvc.Controllers;
+using Microsoft.AspNetCore.Mvc.Infrastructure;
+using Microsoft.AspNetCore.Routing;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Primitives;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
+using PriraTor.WebApps.Administration.Infrastructure.Services;
+using PriraTor.WebApps.App.Indexing.API.Models;
+using PriraTor.WebApps.App.Indexing.API.Requests;
+using PriraTor.WebApps.Bundle;
+using PriraTor.WebApps.FileManagement;
+using PriraTor.WebApps.Indexing.ReadModel;
+using PriraTor.WebApps.Indexing.Services;
+using PriraTor.WebApps.Web.Controllers;
+using PriraTor.WebApps.Web.Controllers.Apps;
+using PriraTor.WebApps.Web.Models.Intray;
+using PriraTor.WebApps.Web.Requests.Intray;
+
+namespace WebApps.Web.Tests;
+
+/// <summary>
+/// The apps' screens (views written for the build), each action run as MVC runs it behind its licence filter and its
+/// view found and drawn by the app's view engine: the indexing list, the search page, the monitoring page, the
+/// coversheet's fields posted to print, the files search with a file's history, and the in-tray.
+/// </summary>
+[Collection("Web app")]
+public class AppViewsTests(WebApp app)
+{
+    [Fact]
+    public async Task The_indexing_list_shows_the_queues_uploaded_items_each_linking_to_its_detail()
+    {
+        var (queueId, items) = await uploaded("views-list", "first.pdf", "second.pdf");
+        var (scope, http) = adminRequest();
+        await using (scope)
+        {
+            var list = controller<IndexingController>(scope, http, "List");
+            var html = await drawn(list, await list.List(queueId));
+
+            Assert.Contains("2 item(s)", html);
+            foreach (var (name, itemId) in items)
+                Assert.Contains($"<a href=\"/app/indexing/items/{itemId}?pageId=views-list&sourceQueueId={queueId}\">{name}</a>", html);
+        }
+    }
+
+    [Fact]
+    public async Task The_search_page_draws_its_form_and_a_terms_results_linking_to_their_detail()
+    {
+        var (queueId, items) = await uploaded("views-search", "needle-letter.pdf", "other.pdf");
+        var (scope, http) = adminRequest();
+        await using (scope)
+        {
+            var search = controller<SearchController>(scope, http, "Search");
+            var html = await drawn(search, search.Search("needle"));
+
+            Assert.Contains("<form method=\"get\" action=\"/search\">", html);
+            Assert.Contains("<input type=\"text\" name=\"term\" value=\"needle\" />", html);
+            Assert.Contains($"<a href=\"/app/indexing/items/{items["needle-letter.pdf"]}?pageId=views-search&sourceQueueId={queueId}\">needle-letter.pdf</a>", html);
+            Assert.DoesNotContain("other.pdf", html);
+        }
+    }
+
+    [Fact]
+    public async Task The_monitoring_page_made_through_the_admin_api_lists_its_observee_linking_to_its_nodes()
+    {
+        var observee = Guid.NewGuid();
+        var (client, _) = await RunUsers.Admin(app);
+        using (client)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await client.PostAsync("/api/administration/apps/monitor/page", json($$"""
+                {"id":"views-monitor","name":"Watched folders","observee":[{"type":"indexing","id":"{{observee}}","name":"Scans","enabled":true}]}
+                """))).StatusCode);
+        }
+        var (scope, http) = adminRequest();
+        await using (scope)
+        {
+            var monitoring = controller<MonitoringController>(scope, http, "Index");
+            var html = await drawn(monitoring, monitoring.Index("views-monitor"));
+
+            Assert.Contains("<h1>Watched folders</h1>", html);
+            Assert.Contains($"<a href=\"/api/app/monitor/pages/views-monitor/observees/{observee}/nodes\">Scans</a>", html);
+        }
+    }
+
+    [Fact]
+    public async Task The_coversheets_fields_page_posts_its_fields_to_print_which_shows_the_values()
+    {
+        var (client, _) = await RunUsers.Admin(app);
+        using (client)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await client.PostAsync("/api/administration/apps/barcodeCoversheets/page", json("""
+                {"id":"views-coversheet","name":"Coversheet","fields":[{"type":"custom","id":"reference","name":"Reference"}],"settings":{"outputFormat":"webPage","footerText":"Scan me"}}
+                """))).StatusCode);
+        }
+        var (scope, http) = adminRequest();
+        await using (scope)
+        {
+            var fields = controller<BCGController>(scope, http, "Fields", new { urlName = "views-coversheet" });
+            var html = await drawn(fields, await fields.Fields("views-coversheet"));
+
+            // The form as a browser posts it: to its action, each input by its name.
+            var form = Regex.Match(html, "<form method=\"post\" action=\"(/bcg/print/[^\"]+)\">");
+            Assert.Equal("/bcg/print/views-coversheet", form.Groups[1].Value);
+            var input = Regex.Match(html, "<input type=\"text\" id=\"[^\"]*\" name=\"([^\"]+)\"").Groups[1].Value;
+            Assert.Equal("reference", input);
+            http.Request.Form = new FormCollection(new Dictionary<string, StringValues> { [input] = "REF-42" });
+            var post = controller<BCGController>(scope, http, "Print", new { urlName = "views-coversheet" });
+            var redirect = Assert.IsType<RedirectToActionResult>(await post.Print("views-coversheet", null));
+
+            var print = controller<BCGController>(scope, http, "Print", new { urlName = "views-coversheet" });
+            html = await drawn(print, await print.Print((string)redirect.RouteValues!["data"]!, "views-coversheet", null));
+            Assert.Contains("<dt>reference</dt><dd class=\"value\">REF-42</dd>", html);
+            Assert.Contains("<p class=\"footer\">Scan me</p>", html);
+            Assert.Contains("<a href=\"/bcg/pdf/views-coversheet?data=reference%3DREF-42\">PDF</a>", html);
+        }
+    }
+
+    [Fact]
+    public async Task The_files_search_lists_both_files_of_the_name_and_a_files_history_shows_its_events()
+    {
+        var name = $"letter-{Guid.NewGuid():N}.pdf";
+        var (scope, http) = adminRequest();
+        await using (scope)
+        {
+            var letters = new List<IFile>();
+            foreach (var _ in new[] { 1, 2 })
+            {
+                var path = Path.Combine(Directory.CreateTempSubdirectory("letters-").FullName, name);
+                await File.WriteAllBytesAsync(path, "%PDF-1.4 letter"u8.ToArray());
+                letters.Add(await scope.Resolve<DefaultFileImporter.Create>()(new DefaultFileImporterConfiguration())
+                    .Import(new[] { new System.IO.Abstractions.FileSystem().FileInfo.FromFileName(path) }));
+            }
+
+            var files = controller<FileController>(scope, http, "Index");
+            Assert.Contains("<form method=\"post\" action=\"/files/search\">", await drawn(files, await files.Index()));
+            var search = controller<FileController>(scope, http, "Search");
+            var html = await drawn(search, await search.Search(name));
+            foreach (var letter in letters)
+                Assert.Contains($"<a href=\"/files/{letter.Id}/history?searchTerm={name}\">{name}</a>", html);
+
+            var history = controller<FileController>(scope, http, "History");
+            html = await drawn(history, await history.History(letters[0].Id.ToString(), name));
+            var events = ((IBundle)scope.Resolve<IFileStorageRepository>().Get(letters[0].Id)).History;
+            Assert.NotEmpty(events);
+            Assert.Equal(events.Count(), Regex.Matches(html, "<tr class=\"event\">").Count);
+            Assert.Contains($"<input type=\"hidden\" name=\"term\" value=\"{name}\" />", html);
+        }
+    }
+
+    [Fact]
+    public async Task The_intray_draws_the_users_intrays()
+    {
+        var (scope, http) = adminRequest();
+        // Stands in for the in-tray's queue handler (GetIntrayForQueuesRequest), not in this build yet: each in-tray empty.
+        await using var intrays = scope.BeginLifetimeScope(b => b.RegisterInstance<IRequestHandler<GetIntrayForQueuesRequest, GetIntrayResponse>>(new EmptyIntray()));
+        http.RequestServices = new AutofacServiceProvider(intrays);
+        var intray = controller<IntrayController>(intrays, http, "Index");
+        var html = await drawn(intray, await intray.Index());
+
+        Assert.Contains("<h2>Personal (0)</h2>", html);
+        Assert.Contains("<h2>Shared (0)</h2>", html);
+        Assert.DoesNotContain("<tr class=\"item\">", html);
+    }
+
+    private class EmptyIntray : IRequestHandler<GetIntrayForQueuesRequest, GetIntrayResponse>
+    {
+        public Task<GetIntrayResponse> Handle(GetIntrayForQueuesRequest request, CancellationToken cancellationToken) =>
+            Task.FromResult(new GetIntrayResponse(request.RequestType));
+    }
+
+    private ILifetimeScope root => app.Host.Services.GetRequiredService<ILifetimeScope>();
+
+    private static StringContent json(string body) => new(body, Encoding.UTF8, "application/json");
+
+    /// <summary>A request of the run's administrator (its scope, and its context with the app's services); not async, so
+    /// that the accessors' request state stays with the caller.</summary>
+    private (ILifetimeScope Scope, DefaultHttpContext Http) adminRequest()
+    {
+        var scope = RunUsers.AdminScope(app);
+        var http = (DefaultHttpContext)root.Resolve<IHttpContextAccessor>().HttpContext!;
+        http.RequestServices = new AutofacServiceProvider(scope);
+        http.SetEndpoint(new Endpoint(null, null, "app screen"));
+        root.Resolve<IActionContextAccessor>().ActionContext = new ActionContext(http, new RouteData(), new ActionDescriptor());
+        return (scope, http);
+    }
+
+    /// <summary>The controller as MVC makes it for one of its actions (its route values name the controller and action).</summary>
+    private static T controller<T>(ILifetimeScope scope, HttpContext http, string action, object? routeValues = null) where T : Controller
+    {
+        var name = typeof(T).Name[..^"Controller".Length];
+        var route = new RouteData(new RouteValueDictionary(routeValues)) { Values = { ["controller"] = name, ["action"] = action } };
+        // As a request of its own: its route values, and no URL helper of an earlier action (MVC keeps one in the request's items).
+        http.Request.RouteValues = route.Values;
+        http.Items.Remove(typeof(IUrlHelper));
+        var controller = ActivatorUtilities.CreateInstance<T>(scope.Resolve<IServiceProvider>());
+        controller.ControllerContext = new ControllerContext(new ActionContext(http, route, new ControllerActionDescriptor { ControllerName = name, ActionName = action }));
+        return controller;
+    }
+
+    /// <summary>The view the action answered, found and drawn as MVC executes a view result.</summary>
+    private static async Task<string> drawn(Controller controller, IActionResult result)
+    {
+        var body = new MemoryStream();
+        controller.HttpContext.Response.Body = body;
+        await Assert.IsType<ViewResult>(result).ExecuteResultAsync(controller.ControllerContext);
+        return WebUtility.HtmlDecode(Encoding.UTF8.GetString(body.ToArray()));
+    }
+
+    /// <summary>An indexing page with one shared queue, and documents uploaded to it (as the indexing API's upload sends
+    /// them) once they are in the queue.</summary>
+    private async Task<(Guid Queue, Dictionary<string, Guid> Items)> uploaded(string pageId, params string[] names)
+    {
+        var typeId = Guid.NewGuid();
+        await using (var scope = RunUsers.AdminScope(app))
+        {
+            scope.Resolve<IPageService>().CreatePage(new RIAPage
+            {
+                Id = pageId, Name = pageId, Enabled = true, Actions = Array.Empty<CustomAction>(),
+                Queues = { new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.SharedQueue { Id = typeId, Name = "Inbox", Default = true } },
+                DeleteId = Guid.NewGuid(), DownloadId = Guid.NewGuid(), ExceptionId = Guid.NewGuid(), RouteId = Guid.NewGuid(), SaveId = Guid.NewGuid(), SubmitId = Guid.NewGuid()
+            });
+            await scope.Resolve<IQueueCreator>().EnsureQueuesCreatedForPage(pageId);
+        }
+        var queueId = Guid.Empty;
+        await WebApp.Until(async () =>
+        {
+            await using var scope = root.BeginLifetimeScope();
+            return (queueId = await scope.Resolve<IndexingReadContext>().Queues.Where(q => q.TypeId == typeId).Select(q => q.Id).FirstOrDefaultAsync()) != Guid.Empty;
+        }, "The page's queue never reached the read model");
+
+        var items = new Dictionary<string, Guid>();
+        await using (var scope = RunUsers.AdminScope(app))
+        {
+            var upload = typeof(BulkProcessItems).Assembly.GetType("PriraTor.WebApps.App.Indexing.API.Requests.UploadFileRequest", true)!;
+            foreach (var name in names)
+            {
+                var payload = new PostCreateUploadRequestModel { Filename = name, Target = new UploadTarget { PageId = pageId } };
+                var request = Activator.CreateInstance(upload, payload, new MemoryStream("%PDF"u8.ToArray()), scope.Resolve<IHttpContextAccessor>().HttpContext!.User)!;
+                items[name] = ((UploadItemResponseModel)(await scope.Resolve<IMediator>().Send(request))!).ItemId!.Value;
+            }
+        }
+        await WebApp.Until(async () =>
+        {
+            await using var scope = root.BeginLifetimeScope();
+            return await scope.Resolve<IndexingReadContext>().Items.CountAsync(i => items.Values.Contains(i.Id) && i.QueueId == queueId
+                && i.Status == PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Enqueued) == names.Length;
+        }, "The uploaded items never reached their queue");
+        return (queueId, items);
+    }
+}
