@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Classification;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Classification;
+using PriraTor.WebApps.Administration.Infrastructure.Pages.Classification;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.App.Classification;
 using PriraTor.WebApps.License;
@@ -67,7 +68,7 @@ public class ClassificationTrainingJob : IJob
             }
 
             var dcaPages = _pageManagement.GetPages()
-                .OfType<DCAPage>()
+                .OfType<LegacyClassificationPage>().Select(p => p.Page)
                 .Where(y => y.Enabled && y.ScheduledTrainingEnabled);
 
             foreach (var page in dcaPages)
