@@ -8,6 +8,9 @@ namespace PriraTor.WebApps.Monitoring.Query
     {
         public static bool IsIncluded(IEnumerable<string> includedFileExtensions, IEnumerable<string> excludedFileExtensions, string filename)
         {
+            // Either list may be null (IObservee): a null list is an empty one.
+            includedFileExtensions ??= Enumerable.Empty<string>();
+            excludedFileExtensions ??= Enumerable.Empty<string>();
             // With neither list set, every file passes.
             if (!excludedFileExtensions.Any() && !includedFileExtensions.Any())
                 return true;

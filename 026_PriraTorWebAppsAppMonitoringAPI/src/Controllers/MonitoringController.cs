@@ -1,7 +1,8 @@
 // Written for the build: the monitoring app's API controller, whose assembly 089's Startup adds as an application
 // part and whose MediatR handlers MonitoringModule registers. It answers the monitoring page (089's
 // Controllers/Apps/MonitoringController) with an observee's node, its parents and children, and serves the shipped
-// file requests: a file's information, downloads and deletes. Every action needs the page's view permission.
+// file requests: a file's information, downloads and deletes. Every action needs the MTF licence (as every app API
+// controller) and the page's view permission.
 using System;
 using System.Linq;
 using System.Threading;
@@ -15,10 +16,12 @@ using PriraTor.WebApps.App.Monitoring.API.Models;
 using PriraTor.WebApps.App.Monitoring.API.Requests;
 using PriraTor.WebApps.Authorization.Contracts.Pages.Monitoring;
 using PriraTor.WebApps.Authorization.PermissionService;
+using PriraTor.WebApps.License.Filters;
 using PriraTor.WebApps.Monitoring.Query;
 
 namespace PriraTor.WebApps.App.Monitoring.API.Controllers;
 
+[LicensedApi("MTF")]
 [Authorize]
 [ApiController]
 [Route("api/app/monitor/pages/{pageId}/observees/{observeeId}")]
@@ -49,7 +52,7 @@ public class MonitoringController : ControllerBase
 
         var service = _resolver.For(observee);
         var node = await service.GetNode(observee, nodeId, cancellationToken);
-        var children = (await service.GetNodeChildren(observee, nodeId, cancellationToken)).ToList();
+        var children = (await service.GetNodeChildren(observee, nodeId ?? node.Id, cancellationToken)).ToList();
         var parents = nodeId == null ? Enumerable.Empty<INodeChild>() : await service.GetParents(observee, nodeId, cancellationToken);
         return new ObserveeNode
         {

@@ -50,12 +50,12 @@ namespace PriraTor.WebApps.Web.Controllers.Apps
                 Administration.Pages.Barcode.OutputFormat.html => RedirectToAction(nameof(Print), new
                 {
                     data = encodeAsUrl(result.Values),
-                    result.PageId
+                    urlName = result.PageId
                 }),
                 Administration.Pages.Barcode.OutputFormat.pdf => RedirectToAction(nameof(PDF), new
                 {
                     data = encodeAsUrl(result.Values),
-                    result.PageId
+                    urlName = result.PageId
                 }),
                 _ => throw new ArgumentOutOfRangeException()
             };

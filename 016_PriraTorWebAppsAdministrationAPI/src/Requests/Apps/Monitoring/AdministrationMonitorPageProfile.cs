@@ -82,7 +82,7 @@ class AdministrationMonitorPageProfile : Profile
                 // A QueueId that is missing or doesn't parse as a Guid is stored as null rather
                 // than throwing.
                 obs.QueueId = Guid.TryParse(model.QueueId, out var queueId) ? queueId : null;
-                obs.QueueTypeId = Guid.TryParse(model.QueueId, out var queueTypeId) ? queueTypeId : null;
+                obs.QueueTypeId = Guid.TryParse(model.QueueTypeId, out var queueTypeId) ? queueTypeId : null;
 
                 return obs;
             });

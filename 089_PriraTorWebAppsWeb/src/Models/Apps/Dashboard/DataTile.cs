@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 
 namespace PriraTor.WebApps.Web.Models.Apps.Dashboard;
 
@@ -20,9 +21,11 @@ public class DataTile
 }
 
 /// <summary>
-/// A tile of a panel that loads data through a connection; ErrorMessage holds why the load failed.
+/// A tile of a panel that loads data through a connection: Data holds the rows of its query, ErrorMessage why the load
+/// failed.
 /// </summary>
 public class DataTileConnection : DataTile
 {
+    public DataTable Data { get; set; }
     public string ErrorMessage { get; set; }
 }
