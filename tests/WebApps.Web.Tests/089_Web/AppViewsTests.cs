@@ -24,8 +24,6 @@ using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Indexing.Services;
 using PriraTor.WebApps.Web.Controllers;
 using PriraTor.WebApps.Web.Controllers.Apps;
-using PriraTor.WebApps.Web.Models.Intray;
-using PriraTor.WebApps.Web.Requests.Intray;
 
 namespace WebApps.Web.Tests;
 
@@ -158,24 +156,19 @@ public class AppViewsTests(WebApp app)
     }
 
     [Fact]
-    public async Task The_intray_draws_the_users_intrays()
+    public async Task The_intray_lists_the_uploaded_items_of_a_shared_queue_each_linking_to_its_detail()
     {
+        var (queueId, items) = await uploaded("views-intray", "intray-first.pdf", "intray-second.pdf");
         var (scope, http) = adminRequest();
-        // Stands in for the in-tray's queue handler (GetIntrayForQueuesRequest), not in this build yet: each in-tray empty.
-        await using var intrays = scope.BeginLifetimeScope(b => b.RegisterInstance<IRequestHandler<GetIntrayForQueuesRequest, GetIntrayResponse>>(new EmptyIntray()));
-        http.RequestServices = new AutofacServiceProvider(intrays);
-        var intray = controller<IntrayController>(intrays, http, "Index");
-        var html = await drawn(intray, await intray.Index());
+        await using (scope)
+        {
+            var intray = controller<IntrayController>(scope, http, "Index");
+            var html = await drawn(intray, await intray.Index());
 
-        Assert.Contains("<h2>Personal (0)</h2>", html);
-        Assert.Contains("<h2>Shared (0)</h2>", html);
-        Assert.DoesNotContain("<tr class=\"item\">", html);
-    }
-
-    private class EmptyIntray : IRequestHandler<GetIntrayForQueuesRequest, GetIntrayResponse>
-    {
-        public Task<GetIntrayResponse> Handle(GetIntrayForQueuesRequest request, CancellationToken cancellationToken) =>
-            Task.FromResult(new GetIntrayResponse(request.RequestType));
+            Assert.Matches("<h2>Shared \\([0-9]+\\)</h2>", html);
+            foreach (var (name, itemId) in items)
+                Assert.Contains($"<a href=\"/app/indexing/items/{itemId}?pageId=views-intray&sourceQueueId={queueId}\">{name}</a>", html);
+        }
     }
 
     private ILifetimeScope root => app.Host.Services.GetRequiredService<ILifetimeScope>();
