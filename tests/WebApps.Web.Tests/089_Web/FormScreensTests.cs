@@ -22,17 +22,18 @@ namespace WebApps.Web.Tests;
 
 /// <summary>
 /// The forms app's screens (089's views, written for the build) as MVC runs FormsController's actions behind the DFA
-/// licence: a form drawn, filled in its HTML form and submitted to the Submitted page, and a form saved to the Saved page
+/// licence: a form listed, drawn, filled in its HTML form and submitted to the Submitted page, and a form saved to the Saved page
 /// whose link opens it again.
 /// </summary>
 [Collection("Web app")]
 public class FormScreensTests(WebApp app)
 {
     [Fact]
-    public async Task A_form_drawn_with_its_two_fields_and_posted_back_is_stored_and_shows_the_submitted_page()
+    public async Task A_form_listed_drawn_with_its_two_fields_and_posted_back_is_stored_and_shows_the_submitted_page()
     {
         var pageId = created("screens-leave", saving: false);
         await using var scope = signedIn();
+        Assert.Contains($"<a href=\"/app/forms/page/{pageId}\">{pageId}</a>", await render(scope, "List", pageId, c => c.List(CancellationToken.None)));
 
         var html = await render(scope, "Generate", pageId, c => c.Generate(pageId));
         Assert.Contains("<label for=\"leaveType\">Type of leave</label>", html);
