@@ -52,6 +52,20 @@ public class AppViewsTests(WebApp app)
     }
 
     [Fact]
+    public async Task The_processing_page_links_to_the_list_of_its_queue_on_its_page()
+    {
+        var (queueId, _) = await uploaded("views-processing", "processed.pdf");
+        var (scope, http) = adminRequest();
+        await using (scope)
+        {
+            var processing = controller<IndexingController>(scope, http, "Processing");
+            var html = await drawn(processing, await processing.Processing(queueId));
+
+            Assert.Contains($"<a href=\"/app/indexing/queues/{queueId}/list?pageId=views-processing\">", html);
+        }
+    }
+
+    [Fact]
     public async Task The_search_page_draws_its_form_and_a_terms_results_linking_to_their_detail()
     {
         var (queueId, items) = await uploaded("views-search", "needle-letter.pdf", "other.pdf");

@@ -397,7 +397,7 @@ namespace PriraTor.WebApps.Web.Controllers.Apps
             var page = await _mediator.Send(new GetPageFromQueueRequest(queueId));
             ViewBag.PageName = page?.Name;
             ViewBag.PageId = page?.Id;
-            return View();
+            return View(await _mediator.Send(new Requests.Apps.Indexing.ProcessingSummary(queueId)));
         }
 
         [HttpGet("indexing/items/{itemId}/download")]
