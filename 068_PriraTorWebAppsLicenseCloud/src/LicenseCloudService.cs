@@ -209,9 +209,14 @@ namespace PriraTor.WebApps.License.Cloud
             stats.FormsProcessed = formsProcessed;
             stats.FormsCreated = formsCreated;
 
+            // The quota is null until a licence loads: no pool then is the current one.
+            var appCreditQuotaExpiry = _licenseManager.LicenseQuota?.AppCreditQuotaExpiry;
+            var indexingQuotaExpiry = _licenseManager.LicenseQuota?.IndexingQuotaExpiry;
+            var formsQuotaExpiry = _licenseManager.LicenseQuota?.FormsQuotaExpiry;
+
             // sum the app credits used for the current plan
             var currentAppCreditPoolId = await _storageContext.AppCreditPools
-                .Where(y => y.Expiry == _licenseManager.LicenseQuota.AppCreditQuotaExpiry)
+                .Where(y => y.Expiry == appCreditQuotaExpiry)
                 .Select(y => y.Id)
                 .FirstOrDefaultAsync();
 
@@ -227,7 +232,7 @@ namespace PriraTor.WebApps.License.Cloud
             
 
             var currentIndexingQuotaPoolId = await _storageContext.IndexingPools
-                .Where(y => y.Expiry == _licenseManager.LicenseQuota.IndexingQuotaExpiry)
+                .Where(y => y.Expiry == indexingQuotaExpiry)
                 .Select(y => y.Id)
                 .FirstOrDefaultAsync();
 
@@ -235,7 +240,7 @@ namespace PriraTor.WebApps.License.Cloud
                 .CountAsync();
 
             var currentFormQuotaPoolId = await _storageContext.FormPools
-                .Where(y => y.Expiry == _licenseManager.LicenseQuota.FormsQuotaExpiry)
+                .Where(y => y.Expiry == formsQuotaExpiry)
                 .Select(y => y.Id)
                 .FirstOrDefaultAsync();
 

@@ -1,5 +1,6 @@
 // Written for the build: Startup configures the app's Serilog logger through this class, and the administration
-// log-level API reads, sets and resets its level switch (Information until changed).
+// log-level API reads, sets and resets its level switch (Information until changed). The logger writes to the console
+// and to a file a day in App_Data/Logs, the folder the administration's log handlers list and read.
 using Microsoft.Extensions.Configuration;
 using Serilog;
 using Serilog.Core;
@@ -19,6 +20,7 @@ public static class LoggerConfiguration
             .MinimumLevel.ControlledBy(LevelSwitch)
             .Enrich.FromLogContext()
             .WriteTo.Console()
+            .WriteTo.File(new Helpers.PathResolverHelper(configuration).Resolve("~/App_Data/Logs/log-.log"), rollingInterval: RollingInterval.Day)
             .CreateLogger();
     }
 }

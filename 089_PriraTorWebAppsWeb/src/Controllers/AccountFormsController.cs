@@ -1,13 +1,15 @@
 // Written for the build (issue 16): the forms sign-in that Startup's cookie scheme names (LoginPath /Account/LoginForms,
 // LogoutPath /Account/Logout). The page posts a user name and password; the authentication service the settings choose
 // validates them, and a valid user is signed in with the cookie scheme (whose OnSignedIn records the login and the
-// profile). No view for it was shipped: the page is written here in its plainest form.
+// profile); a refused sign-in and a sign-out are recorded in the user audit here. No view for it was shipped: the page
+// is written here in its plainest form.
 using System.Net;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
+using PriraTor.WebApps.Account.UserAudit;
 using IAuthenticationService = PriraTor.WebApps.Authentication.IAuthenticationService;
 
 namespace PriraTor.WebApps.Web.Controllers;
@@ -18,10 +20,12 @@ namespace PriraTor.WebApps.Web.Controllers;
 public class AccountFormsController : Controller
 {
     private readonly IAuthenticationService _authentication;
+    private readonly IUserLoginService _logins;
 
-    public AccountFormsController(IAuthenticationService authentication)
+    public AccountFormsController(IAuthenticationService authentication, IUserLoginService logins)
     {
         _authentication = authentication;
+        _logins = logins;
     }
 
     [HttpGet("LoginForms")]
@@ -32,6 +36,7 @@ public class AccountFormsController : Controller
     {
         if (string.IsNullOrEmpty(username) || !_authentication.TryValidateUser(username, password, out var principal))
         {
+            await _logins.AddLoginFailedRecord(username, HttpContext.Connection.RemoteIpAddress?.ToString(), Request.Headers.UserAgent.ToString());
             Response.StatusCode = StatusCodes.Status401Unauthorized;
             return signInPage(returnUrl, "The user name or password is incorrect.");
         }
@@ -43,6 +48,8 @@ public class AccountFormsController : Controller
     [HttpGet("Logout"), HttpPost("Logout")]
     public async Task<IActionResult> Logout()
     {
+        if (User.Identity?.IsAuthenticated == true)
+            await _logins.AddLogoutRecord(User, HttpContext.Connection.RemoteIpAddress?.ToString(), Request.Headers.UserAgent.ToString());
         await HttpContext.SignOutAsync(CookieAuthenticationDefaults.AuthenticationScheme);
         return RedirectToAction(nameof(LoginForms));
     }

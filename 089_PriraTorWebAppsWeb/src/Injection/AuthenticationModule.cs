@@ -1,6 +1,6 @@
 // Written for the build (issue 16): the sign-in provider. The settings' authentication provider (LocalUsers,
 // ActiveDirectory, Azure) chooses which authentication service validates users and maps them; each is also registered as
-// itself (the administration API's provider test resolves the Active Directory one).
+// itself (the administration API's provider test resolves the Active Directory one), with the directory facade it takes.
 using Autofac;
 using PriraTor.WebApps.Administration.Infrastructure.Models;
 using PriraTor.WebApps.Authentication;
@@ -15,6 +15,7 @@ public class AuthenticationModule : Module
     {
         builder.RegisterType<LocalUserAuthenticationService>().AsSelf().InstancePerDependency();
         builder.RegisterType<ActiveDirectoryAuthenticationService>().AsSelf().InstancePerDependency();
+        builder.RegisterType<PriraTor.WebApps.Authentication.ActiveDirectory.ActiveDirectoryFacade>().As<PriraTor.WebApps.Authentication.ActiveDirectory.IActiveDirectoryFacade>().InstancePerDependency();
         builder.RegisterType<AzureActiveDirectoryAuthenticationService>().AsSelf().InstancePerDependency();
 
         // Chosen on each resolve, so a provider changed in the settings applies to the next request.

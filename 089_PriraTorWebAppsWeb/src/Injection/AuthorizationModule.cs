@@ -33,7 +33,7 @@ public class AuthorizationModule : Module
         builder.RegisterType<LegacyPermissionsRepository>().As<IPermissionsRepository>().InstancePerDependency();
 
         // The policies' requirement handlers beside the one Startup adds: administrators pass the "administrator" policy
-        // (UserInOtherAdminsRequirementHandler leaves them to this one), and service keys the "AdminAccessKey" policy.
+        // unless UserInOtherAdminsRequirementHandler fails a restricted one, and service keys the "AdminAccessKey" policy.
         builder.RegisterType<PriraTor.WebApps.Web.Authorization.Requirements.UserHasAdministratorRoleHandler>()
             .As<Microsoft.AspNetCore.Authorization.IAuthorizationHandler>().InstancePerDependency();
         builder.RegisterType<PriraTor.WebApps.Web.Authorization.Requirements.AdminServiceKeyRequirementHandler>()

@@ -26,5 +26,6 @@ public class ThroughputModule : Module
         builder.RegisterType<PriraTor.WebApps.AppCredit.Throughput.PoolUpdater>().As<PriraTor.WebApps.AppCredit.Throughput.IPoolUpdater>().InstancePerDependency();
         builder.RegisterType<PriraTor.WebApps.AppCredit.Throughput.AppCreditQuotaRepository>().As<PriraTor.WebApps.AppCredit.Throughput.IQuotaRepository>().InstancePerDependency();
         builder.RegisterMediatrHandlers(Assembly.GetAssembly(typeof(PriraTor.WebApps.AppCredit.Throughput.IAppCreditQuotaFacade)));
+        builder.RegisterMediatrHandlers(Assembly.GetAssembly(typeof(PriraTor.WebApps.AppCredit.Throughput.AppCreditQuotaRepository)));
     }
 }

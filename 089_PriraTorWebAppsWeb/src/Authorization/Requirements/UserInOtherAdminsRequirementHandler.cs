@@ -1,6 +1,6 @@
-// Written for the build: the handler Startup adds for the "administrator" policy's requirement, for users who are
-// not in the administrator role but are among the other administrators the admin permission settings name; what
-// they may reach is decided as for the service-key handler (AuthorizeAdminPermissionHandler).
+// Written for the build: the handler Startup adds for the "administrator" policy's requirement. What an administrator
+// the admin permission settings restrict may reach is decided on each request as for the service-key handler
+// (AuthorizeAdminPermissionHandler): a refused permission fails the requirement, whatever role the sign-in gave.
 using Microsoft.AspNetCore.Authorization;
 
 namespace PriraTor.WebApps.Web.Authorization.Requirements;
@@ -16,10 +16,6 @@ public class UserInOtherAdminsRequirementHandler : AuthorizationHandler<Administ
 
     protected override async Task HandleRequirementAsync(AuthorizationHandlerContext context, AdministrativeUserRequirement requirement)
     {
-        // Administrators are let through by UserHasAdministratorRoleHandler.
-        if (context.User.IsInRole("http://norvetra.prirator.com.au/security/roles/administrator"))
-            return;
-
         await _authorizeAdminHandler.ValidateAdminPermission(context, requirement);
     }
 }

@@ -24,7 +24,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Features.OAuth.Handlers
             // The external connection id is passed as metadata in the Guid's default string form,
             // under the same key the custom flow uses.
             metadata["externalConnectionId"] = request.ExternalConnectionId.ToString();
-            await _oAuthService.CreateProvider("microsoftInbuilt", (string?)null, request.Id, request.CallbackUrl, metadata);
+            await _oAuthService.CreateProvider("microsoft", (string?)null, request.Id, request.CallbackUrl, metadata);
         }
     }
 }

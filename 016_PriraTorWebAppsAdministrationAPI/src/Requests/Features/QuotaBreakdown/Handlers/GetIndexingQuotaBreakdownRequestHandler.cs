@@ -49,7 +49,7 @@ public class
             // matches a pool Expiry stored as the end of its day.
             since = since.AddMilliseconds(-3);
         }
-        else if(_licenseManager.LicenseQuota.IndexingQuotaExpiry != null)
+        else if(_licenseManager.LicenseQuota?.IndexingQuotaExpiry != null)
         {
             since = _licenseManager.LicenseQuota.IndexingQuotaExpiry.Value;
         }
