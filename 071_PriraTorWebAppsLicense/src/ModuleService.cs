@@ -48,55 +48,55 @@ namespace PriraTor.WebApps.License
 
             switch (pageType)
             {
-                case PageType.BarcodeCoversheetGenerator:
+                case PageType.BCG:
                     module.ShortName = "BCGPage";
                     module.FullName = "Barcode Coversheet Generator";
                     module.Description = "Generate coversheets from metadata, including referenceable barcodes";
                     break;
  
-                case PageType.FileUploadAssistant:
+                case PageType.FUA:
                     module.ShortName = "FUAPage";
                     module.FullName = "File Upload Assistant";
                     module.Description = "Upload and attach data to a collection of files.";
                     break;
 
-                case PageType.RemoteIndexingAssistant:
+                case PageType.RIA:
                     module.ShortName = "RIAPage";
                     module.FullName = "Remote Indexing Assistant";
                     module.Description = "Delegate, and organise a queue of files";
                     break;
 
-                case PageType.CustomBarcodeGenerator:
+                case PageType.CBG:
                     module.ShortName = "CBGPage";
                     module.FullName = "Custom Barcode Generator";
                     module.Description = "Generate a barcode from a numerical, or text input.";
                     break;
 
-                case PageType.MonitorTheseFolders:
+                case PageType.MTF:
                     module.ShortName = "MTFPage";
                     module.FullName = "Monitor These Folders";
                     module.Description = "Monitor a filesystem locaiton, and action files that appear";
                     break;
 
-                case PageType.DigitalFormsAssistant:
+                case PageType.DFA:
                     module.ShortName = "DFAPage";
                     module.FullName = "Digital Forms Assistant";
                     module.Description = "Create rich forms, that generate records-friendly output on submission";
                     break;
 
-                case PageType.QuickLinkAssistant:
+                case PageType.QLA:
                     module.ShortName = "QLAPage";
                     module.FullName = "Quick Link Assistant";
                     module.Description = "Quickly link to internal, or external sites and pages";
                     break;
 
-                case PageType.DataPanelDashboard:
+                case PageType.DPD:
                     module.ShortName = "DPDPage";
                     module.FullName = "Data Panel Dashboard";
                     module.Description = "Configurable dashboard page to show data from an external system";
                     break;
 
-                case PageType.DocumentClassificationAssistant:
+                case PageType.DCA:
                     module.ShortName = "DCAPage";
                     module.FullName = "Document Classification Assistant";
                     module.Description = "Automatically classify documents into specific Indexing pages";

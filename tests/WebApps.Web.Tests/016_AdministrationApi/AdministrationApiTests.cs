@@ -23,7 +23,7 @@ public class AdministrationApiTests(WebApp app)
             Assert.Equal(HttpStatusCode.OK, listed.StatusCode);
             var page = Assert.Single(JArray.Parse(await listed.Content.ReadAsStringAsync()), p => (string?)p["id"] == "admin-api-leave");
             Assert.Equal("Leave form", (string?)page["name"]);
-            Assert.Equal("digitalFormsAssistant", (string?)page["type"]);
+            Assert.Equal("dfa", (string?)page["type"]);
         }
     }
 

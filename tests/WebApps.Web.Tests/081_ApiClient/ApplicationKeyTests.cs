@@ -41,6 +41,19 @@ public class ApplicationKeyTests(WebApp app)
     }
 
     [Fact]
+    public async Task The_forms_dispatchers_page_list_holds_a_forms_page_by_its_short_type()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        Assert.Equal(HttpStatusCode.OK, (await admin.PostAsJsonAsync("/api/administration/apps/forms/page", new { id = "dispatch-leave", name = "Leave", fields = Array.Empty<object>() })).StatusCode);
+        var (_, key) = await newKey(admin);
+        admin.Dispose();
+
+        // As 250's MainPresenter lists the forms pages it dispatches to.
+        var pages = await new PageClient(app.Address.ToString(), key).GetPages();
+        Assert.Contains(pages, p => p.Id == "dispatch-leave" && p.Type == "DFA");
+    }
+
+    [Fact]
     public async Task A_wrong_or_deleted_key_is_refused()
     {
         var (user, _) = await RunUsers.SignedIn(app, "key-owner", "Owner-Pass-1");

@@ -25,7 +25,7 @@ public class GetFormStatisticsHandler : IRequestHandler<GetFormStatisticsRequest
 
         // Only enabled form-capture pages from the cached settings are counted. Forms of disabled
         // pages are excluded from every total.
-        var pageIds = _settingsManager.Cached.AppPages.Where(y => y.PageType == Infrastructure.Pages.PageType.FormCapture && y.Enabled).Select(y => y.Id).ToList();
+        var pageIds = _settingsManager.Cached.AppPages.Where(y => y.PageType == Infrastructure.Pages.PageType.DFA && y.Enabled).Select(y => y.Id).ToList();
         
         // The same filtered query is reused for each count. Each LongCountAsync call sends its own
         // query to the database.
