@@ -1,13 +1,28 @@
+using System.ComponentModel;
 using System.Net;
+using System.Net.Http.Json;
 using System.Security.Claims;
 using System.Text;
+using System.Text.RegularExpressions;
 using Autofac;
 using MediatR;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Abstractions;
+using Microsoft.AspNetCore.Mvc.Controllers;
+using Microsoft.AspNetCore.Mvc.Infrastructure;
+using Microsoft.AspNetCore.Routing;
+using Microsoft.AspNetCore.Routing.Template;
+using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 using PriraTor.WebApps.App.Forms.API.Management.Models;
 using PriraTor.WebApps.App.Forms.API.Management.Requests;
+using PriraTor.WebApps.App.Forms.API.CustomFormMessages.Models;
+using PriraTor.WebApps.App.Forms.API.Requests;
 using PriraTor.WebApps.Authentication;
+using PriraTor.WebApps.Web.Controllers.Apps;
+using PriraTor.WebApps.Web.Models.Apps.Forms;
 
 namespace WebApps.Web.Tests;
 
@@ -47,6 +62,83 @@ public class FormsApiTests(WebApp app)
             await Task.Delay(100);
         }
         Assert.Fail("The campaign never reached the forms read model");
+    }
+
+    [Fact]
+    public async Task A_share_links_url_from_the_admin_API_and_from_the_forms_API_opens_its_form()
+    {
+        var linkId = Guid.NewGuid();
+        var (admin, _) = await RunUsers.Admin(app);
+        string adminUrl;
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", new StringContent(
+                $$$"""{"id":"link-leave","name":"Linked leave","fields":[],"sharing":{"links":[{"id":"{{{linkId}}}","name":"Share","alias":"spring-leave","public":true}]}}""",
+                Encoding.UTF8, "application/json"))).StatusCode);
+            adminUrl = (string)Assert.Single(JObject.Parse(await admin.GetStringAsync("/api/administration/apps/forms/page/link-leave"))["sharing"]!["links"]!)["url"]!;
+        }
+
+        // Behind the licence, in a context whose URLs come from the app's routes; each link bound to FormsController.Generate
+        // as MVC binds it (its path by the action's route, its query by the names the action declares).
+        await using var scope = RunUsers.AdminScope(app);
+        var http = routed(scope);
+        var link = Assert.Single(await scope.Resolve<IMediator>().Send(new GetPageLinks("link-leave", http.User)));
+        foreach (var url in new[] { adminUrl, link.LinkUrl })
+        {
+            var view = Assert.IsType<ViewResult>(await follow(scope, http, url, nameof(FormsController.Generate)));
+            Assert.Equal(("Generate", linkId), (view.ViewName, ((GenerateModel)view.Model!).ShareLinkId));
+        }
+    }
+
+    [Fact]
+    public async Task A_form_made_through_the_management_API_answers_its_token_its_status_by_a_share_links_alias_and_its_save_messages_continue_link()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", new StringContent(
+                """{"id":"made-leave","name":"Made leave","fields":[],"sharing":{"links":[{"id":"2f4c1c3e-0d6b-4c55-9a43-5b1e0f3a7d21","name":"Share","alias":"made-link","public":true}]}}""",
+                Encoding.UTF8, "application/json"))).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsJsonAsync("/api/administration/apps/forms/page/made-leave/messages/save", "<a href=\"{{ continueUrl }}\">Continue</a>")).StatusCode);
+        }
+
+        await using var scope = RunUsers.AdminScope(app);
+        var http = routed(scope);
+        var mediator = scope.Resolve<IMediator>();
+        var made = await mediator.Send(new CreateFormRequest("made-leave", new CreateSessionPayload()));
+        Assert.NotNull(made.Token);
+        Assert.Equal(made.SavedId, (await mediator.Send(new GetFormStatusRequest("made-link", Guid.Empty, made.SavedId))).FormId);
+
+        // The continue link opens the saved form (a session recovered from it).
+        var message = await mediator.Send(new GetSaveMessageRequest("made-leave", made.Token, made.SavedId));
+        var view = Assert.IsType<ViewResult>(await follow(scope, http, Regex.Match(message.Content, "href=\"([^\"]+)\"").Groups[1].Value, nameof(FormsController.Generate)));
+        var session = await scope.Resolve<PriraTor.WebApps.Forms.Sessions.ISessionService>().GetSession(((GenerateModel)view.Model!).Session.SessionId, "made-leave");
+        Assert.Equal(made.SavedId, session!.FormId);
+    }
+
+    /// <summary>The request of the scope's administrator on the app's address, in a context whose URLs come from the app's routes.</summary>
+    private HttpContext routed(ILifetimeScope scope)
+    {
+        var http = scope.Resolve<IHttpContextAccessor>().HttpContext!;
+        (http.RequestServices, http.Request.Scheme, http.Request.Host) = (app.Host.Services, app.Address.Scheme, new HostString(app.Address.Authority));
+        http.SetEndpoint(new Endpoint(null, null, null));
+        scope.Resolve<IActionContextAccessor>().ActionContext = new ActionContext(http, new RouteData(), new ActionDescriptor());
+        return http;
+    }
+
+    private Task<ActionResult> follow(ILifetimeScope scope, HttpContext http, string url, string action)
+    {
+        var method = typeof(FormsController).GetMethod(action)!;
+        var route = app.Host.Services.GetRequiredService<EndpointDataSource>().Endpoints.OfType<RouteEndpoint>()
+            .Single(e => e.Metadata.GetMetadata<ControllerActionDescriptor>()?.MethodInfo == method).RoutePattern.RawText!;
+        var (uri, values) = (new Uri(app.Address, url), new RouteValueDictionary());
+        Assert.True(new TemplateMatcher(TemplateParser.Parse(route), new()).TryMatch(uri.AbsolutePath, values), $"{url} is no address of {action}");
+        foreach (var (name, value) in QueryHelpers.ParseQuery(uri.Query))
+            values[name] = value.ToString();
+        var controller = ActivatorUtilities.CreateInstance<FormsController>(scope.Resolve<IServiceProvider>());
+        controller.ControllerContext.HttpContext = http;
+        return (Task<ActionResult>)method.Invoke(controller, method.GetParameters().Select(p => p.ParameterType == typeof(CancellationToken) ? CancellationToken.None
+            : values.TryGetValue(p.Name!, out var value) ? TypeDescriptor.GetConverter(p.ParameterType).ConvertFromInvariantString((string)value!) : null).ToArray())!;
     }
 
     [Fact]

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using PriraTor.WebApps.Administration.Infrastructure.Pages.Forms;
 using PriraTor.WebApps.Administration.Pages;
+using PriraTor.WebApps.Administration.Pages.Forms;
 using PriraTor.WebApps.App.Forms.API.Models;
 using PriraTor.WebApps.Forms.EF;
 using PriraTor.WebApps.Forms.Sessions;
@@ -72,11 +73,12 @@ public class GetFormStatusRequestHandler(
 
     public void guard(GetFormStatusRequest request)
     {
-        var page = _pageLocator.GetPage(request.PageId);
+        var located = _pageLocator.GetPage(request.PageId);
+        var page = located is ILinkedFormsPage linked ? linked.Page : located;
 
         if(page is LegacyFormsPage curPage)
         {
-            var link = curPage.Page.Links.FirstOrDefault(y=>y.Id.ToString() == request.PageId);
+            var link = curPage.Page.Links.FirstOrDefault(y=>y.Id.ToString() == located.Id);
             if(link != null)
             {
                 if(link.Expiry != null && link.Expiry < DateTimeOffset.UtcNow)

@@ -48,7 +48,7 @@ public class GetPageLinksHandler(
             Public = link.IsPublic,
             LinkUrl = _urlHelper.Action("Generate", "Forms", new
             {
-                id = getBestLink(link)
+                pageId = getBestLink(link)
             }, context!.Request.Scheme)
         }).ToArray();
     }

@@ -96,13 +96,13 @@ namespace PriraTor.WebApps.Administration.API.Requests.Apps.Forms.Handlers
             foreach (var link in links)
             {
                 _logger.Debug("Generating best url for link {linkId}", link.Id);
-                link.Url = _urlHelper.Action("Generate", "Forms", new { id = getBestLink(link) }, httpContext.Request.Scheme);
+                link.Url = _urlHelper.Action("Generate", "Forms", new { pageId = getBestLink(link) }, httpContext.Request.Scheme);
             }
         }
 
         /// <summary>
         /// A non-empty alias wins over the id, so an aliased link gets an address like
-        /// ".../Generate/spring-signup" instead of one carrying the link id.
+        /// ".../app/forms/page/spring-signup" instead of one carrying the link id.
         /// </summary>
         private string getBestLink(Link link)
         {

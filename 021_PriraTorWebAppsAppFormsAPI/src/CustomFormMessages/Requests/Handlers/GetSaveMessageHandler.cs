@@ -64,7 +64,7 @@ public class GetSaveMessageHandler : IRequestHandler<GetSaveMessageRequest, GetS
 
 	private FilterHelper buildFilter(GetSaveMessageRequest request, IFormsPage page, IForm formData)
 	{
-		var continueUrl = _urlHelper.Action("Generate", "Forms", new { request.PageId, Token = request.SaveToken });
+		var continueUrl = _urlHelper.Action("Generate", "Forms", new { request.PageId, savedToken = request.SaveToken });
 		var startOverUrl = _urlHelper.Action("Generate", "Forms", new { pageId = page.Id });
 
 		var builder = new FilterContextBuilderFactory().Default();

@@ -20,6 +20,7 @@ using PriraTor.WebApps.Metadata;
 using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Metadata.Serialization.Mapping;
 using PriraTor.WebApps.Seedwork.API.ErrorHandling;
+using PriraTor.WebApps.Util;
 
 namespace PriraTor.WebApps.App.Forms.API.Management.Requests.Handlers
 {
@@ -101,10 +102,16 @@ namespace PriraTor.WebApps.App.Forms.API.Management.Requests.Handlers
             await formStorage.UpdateForm(form, cancellationToken);
             await formStorage.Commit();
 
-            var token = await readContext.Forms.AsNoTracking()
-                .Where(f => f.Id == formId)
-                .Select(f => f.Token)
-                .FirstOrDefaultAsync(cancellationToken);
+            // The form reaches the read model when the bus projects it: wait for it, as the dispatcher does.
+            var token = await PollyHelpers.PollWithTimeout(
+                query: ct => readContext.Forms.AsNoTracking()
+                    .Where(f => f.Id == formId)
+                    .Select(f => f.Token)
+                    .FirstOrDefaultAsync(ct),
+                test: t => t == null,
+                timeout: TimeSpan.FromSeconds(30),
+                wait: i => TimeSpan.FromMilliseconds(i * 100),
+                cancellationToken: cancellationToken);
 
             return new CreateFormResponse
             {
