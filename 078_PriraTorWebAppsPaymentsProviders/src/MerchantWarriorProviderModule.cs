@@ -42,6 +42,15 @@ public class MerchantWarriorProviderModule : IProviderModule
             Name = "API Key",
             Description = "The merchant's API key",
             Required = true
+        },
+        // The Apple Pay merchant session's environment (089's GetMerchantSessionRequestHandler).
+        new SelectProviderSetting
+        {
+            Id = "environment",
+            Name = "Environment",
+            Description = "The Merchant Warrior environment of the Apple Pay merchant session",
+            Required = false,
+            Options = new Dictionary<string, string> { { "production", "Production" }, { "camp", "CAMP (test)" } }
         }
     ];
 
@@ -68,7 +77,7 @@ public class MerchantWarriorProviderModule : IProviderModule
             common[setting.Id] = setting.Value ?? settings.GetSettingValue(setting.Id);
 
         var data = new MetadataCollection();
-        var immediate = settings.GetSetting("immediateAmount")?.Value;
+        var immediate = settings.GetSetting("immediateAmount")?.Value ?? settings.GetSettingValue("immediateAmount");
         if (!string.IsNullOrWhiteSpace(immediate))
         {
             // If this initial charge fails, no recurring bill is created.
@@ -97,8 +106,8 @@ public class MerchantWarriorProviderModule : IProviderModule
         {
             ["merchantUUID"] = connection.GetSettingValue("merchantUUID"),
             ["apiKey"] = connection.GetSettingValue("apiKey"),
-            ["acceptedCardTypes"] = settings.GetSetting("acceptedCardTypes")?.Value ?? "visa,mastercard",
-            ["style"] = settings.GetSetting("payframeStyling")?.Value
+            ["acceptedCardTypes"] = settings.GetSetting("acceptedCardTypes")?.Value ?? settings.GetSettingValue("acceptedCardTypes") ?? "visa,mastercard",
+            ["style"] = settings.GetSetting("payframeStyling")?.Value ?? settings.GetSettingValue("payframeStyling")
         };
     }
 

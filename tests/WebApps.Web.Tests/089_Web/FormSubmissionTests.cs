@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Http.Json;
 using System.Security.Claims;
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
@@ -7,6 +9,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Primitives;
 using MimeKit;
+using Newtonsoft.Json.Linq;
 using PriraTor.WebApps.Administration.Fields;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models;
@@ -21,6 +24,7 @@ using PriraTor.WebApps.Forms.Forms;
 using PriraTor.WebApps.Forms.Submissions.Queries;
 using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Web.Requests.Apps.Forms;
+using Stubs.MerchantWarriorService;
 using UglyToad.PdfPig;
 using WebApps.Admin.Tests.Shared;
 using WebApps.Integrations.Tests;
@@ -32,7 +36,8 @@ namespace WebApps.Web.Tests;
 /// A form filled in and submitted on the host (SubmitFormRequest, as FormsController sends it, behind the licence): the
 /// forms app stores it, approves it (the page has no review) and runs its outputs, each with the page's PDF item (the
 /// form's PDF, laid out by the page's PDF generator): to a folder, by mail to an SMTP listener and to a blob container on
-/// Azurite.
+/// Azurite. A form on a page whose Merchant Warrior payment an administrator set up through the admin API is charged on the
+/// stand-in with the settings as posted.
 /// </summary>
 [Collection("Web app")]
 public class FormSubmissionTests(WebApp app)
@@ -104,5 +109,55 @@ public class FormSubmissionTests(WebApp app)
             var text = string.Join("\n", document.GetPages().Select(p => p.Text));
             Assert.All(new[] { "Leave request", "Type of leave", "Annual leave", "Days away", "3" }, expected => Assert.Contains(expected, text));
         }
+    }
+
+    [Fact]
+    public async Task A_submitted_forms_merchant_warrior_payment_reaches_the_stand_in_with_the_settings_as_posted()
+    {
+        await using var gateway = await MerchantWarriorServer.StartAsync("merchant-1", "key-1");
+        gateway.ApprovePayments();
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            var created = await admin.PostAsJsonAsync("/api/administration/payments/instances", new
+            {
+                name = "Merchant Warrior", providerId = "merchantwarrior", settings = new[]
+                {
+                    new { id = "apiUrl", value = new[] { gateway.BaseUrl + "/" } }, new { id = "merchantUUID", value = new[] { "merchant-1" } },
+                    new { id = "apiKey", value = new[] { "key-1" } }, new { id = "environment", value = new[] { "camp" } }
+                }
+            });
+            Assert.Equal(HttpStatusCode.OK, created.StatusCode);
+            var instanceId = (string)JObject.Parse(await created.Content.ReadAsStringAsync())["id"]!;
+            // The Apple Pay merchant session's environment is kept.
+            Assert.Contains("camp", await admin.GetStringAsync($"/api/administration/payments/instances/{instanceId}"));
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsJsonAsync("/api/administration/apps/forms/page", new
+            {
+                id = "paid-leave", name = "Paid leave", fields = new[] { new { type = "payment", id = "card", name = "Card" } },
+                payments = new
+                {
+                    instanceId, capabilityId = "recurringCharge", charge = new { amount = "20.00", currency = "AUD" }, settings = new[]
+                    {
+                        new { id = "immediateAmount", value = new[] { "10.00" } }, new { id = "paymentFrequency", value = new[] { "cycle" } },
+                        new { id = "customerName", value = new[] { "Jo Citizen" } }, new { id = "transactionProduct", value = new[] { "Leave fee" } }
+                    }
+                }
+            })).StatusCode);
+        }
+
+        await using (var scope = RunUsers.AdminScope(app))
+        {
+            var session = await scope.Resolve<FormSessions>().CreateNew("paid-leave", CancellationToken.None);
+            var result = await scope.Resolve<IMediator>().Send(new SubmitFormRequest(new FormCollection(new Dictionary<string, StringValues>
+            {
+                [SubmitFormRequest.ActionKey] = SubmitFormRequest.Actions.Submit, ["norvetra.sessionId"] = session.ToString(),
+                ["card"] = """{"payframeToken":"tok-1","payframeKey":"key-9"}"""
+            }), "paid-leave", scope.Resolve<IHttpContextAccessor>().HttpContext!.User));
+            Assert.Null(result.Error);
+        }
+
+        var sent = gateway.Payments[0];
+        Assert.Equal(("processCard", "10.00", "tok-1", "Jo Citizen", "Leave fee", "cycle"),
+            (sent["method"], sent["transactionAmount"], sent["payframeToken"], sent["customerName"], sent["transactionProduct"], sent["paymentFrequency"]));
     }
 }

@@ -128,6 +128,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Apps.Forms
             CreateMap<ProviderSetting, SettingValue>()
                 .ForMember(value => value.Value, expression => expression.MapFrom(setting => setting.Values))
                 .ReverseMap()
+                .ForMember(setting => setting.Value, expression => expression.Ignore())
                 .ForMember(setting => setting.Values, expression => expression.MapFrom(value => value.Value));
             CreateMap<Charge, PaymentsCharge>(MemberList.Destination);
             CreateMap<PaymentsCharge, Charge>(MemberList.Source);
