@@ -14,6 +14,7 @@ namespace PriraTor.WebApps.Administration.Fields
     [XmlInclude(typeof(LookupField))]
     [XmlInclude(typeof(MoveFileToField))]
     [XmlInclude(typeof(GridField))]
+    [XmlInclude(typeof(LookupGridField))]
     [XmlInclude(typeof(ImageField))]
     [XmlInclude(typeof(UploadField))]
     [XmlInclude(typeof(UserInfoField))]

@@ -28,6 +28,19 @@ public class AdministrationApiTests(WebApp app)
     }
 
     [Fact]
+    public async Task A_forms_page_with_a_lookup_grid_field_is_saved_and_read_back()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page",
+                json("""{"id":"grid-orders","name":"Orders","fields":[{"type":"lookupGrid","id":"lines","name":"Order lines","columns":[{"type":"custom","id":"item","name":"Item"}]}]}"""))).StatusCode);
+            var field = Assert.Single(JObject.Parse(await admin.GetStringAsync("/api/administration/apps/forms/page/grid-orders"))["fields"]!);
+            Assert.Equal(("lookupGrid", "lines", "item"), ((string?)field["type"], (string?)field["id"], (string?)Assert.Single(field["columns"]!)["id"]));
+        }
+    }
+
+    [Fact]
     public async Task A_user_who_is_no_administrator_is_refused_and_an_existing_page_id_is_not_created_again()
     {
         var (user, _) = await RunUsers.SignedIn(app, "not-an-admin", "Plain-Pass-1");
