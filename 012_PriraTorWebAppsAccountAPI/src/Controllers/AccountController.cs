@@ -68,7 +68,7 @@ public class AccountController : Controller
     }
     
     [HttpPost, Route("intraySummary")]
-    public async Task<IActionResult> SetIntrayDaysTime(string intrayTime, string[] intrayDays, CancellationToken ct)
+    public async Task<IActionResult> SetIntrayDaysTime(string intrayTime, [FromQuery] string[] intrayDays, CancellationToken ct)
     {
         // Days are joined here and passed on to the handler, which joins its IntrayDays again with
         // ";".
