@@ -23,7 +23,20 @@ public class AdministrationApiTests(WebApp app)
             Assert.Equal(HttpStatusCode.OK, listed.StatusCode);
             var page = Assert.Single(JArray.Parse(await listed.Content.ReadAsStringAsync()), p => (string?)p["id"] == "admin-api-leave");
             Assert.Equal("Leave form", (string?)page["name"]);
-            Assert.Equal("digitalFormsAssistant", (string?)page["type"]);
+            Assert.Equal("dfa", (string?)page["type"]);
+        }
+    }
+
+    [Fact]
+    public async Task A_forms_page_with_a_lookup_grid_field_is_saved_and_read_back()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page",
+                json("""{"id":"grid-orders","name":"Orders","fields":[{"type":"lookupGrid","id":"lines","name":"Order lines","columns":[{"type":"custom","id":"item","name":"Item"}]}]}"""))).StatusCode);
+            var field = Assert.Single(JObject.Parse(await admin.GetStringAsync("/api/administration/apps/forms/page/grid-orders"))["fields"]!);
+            Assert.Equal(("lookupGrid", "lines", "item"), ((string?)field["type"], (string?)field["id"], (string?)Assert.Single(field["columns"]!)["id"]));
         }
     }
 
