@@ -14,9 +14,11 @@ using PriraTor.WebApps.Util;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 using Polly;
-using Domain = PriraTor.WebApps.Indexing.Domain;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers;
+
+// Inside the namespace, so that it is found before the namespace PriraTor.WebApps.Domain.
+using Domain = PriraTor.WebApps.Indexing.Domain;
 
 /// <summary>
 /// Handles a merge request: checks the queue and view permission, runs pre-merge hooks on the
@@ -66,10 +68,10 @@ public class MergeItemsHandler : IRequestHandler<MergeItems>
     private async Task waitForProjection(IEnumerable<Guid> payloadSources) =>
         await PollyHelpers.PollWithTimeout(
             token => _read.Items.Where(dto => payloadSources.Any(guid => dto.Id == guid))
-                .AllAsync(dto => dto.Status == Domain.Item.Status.Edited, token),
+                .AllAsync(dto => dto.Status == PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Indexed, token),
             result => !result,
             TimeSpan.FromSeconds(30),
-            sleepDurationProvider: i => TimeSpan.FromMilliseconds(100 * i));
+            wait: i => TimeSpan.FromMilliseconds(100 * i));
 
     private async Task waitForActionsToFinish(CancellationToken cancellationToken, List<Guid> processors)
     {
@@ -98,7 +100,7 @@ public class MergeItemsHandler : IRequestHandler<MergeItems>
 
                         // Equal counts ensure every awaited processor is present in the read model
                         // before all are treated as completed.
-                        if (awaiting.Count == processors.Count && awaiting.All(y => y.Status == Domain.ProcessorV2.Status.Completed))
+                        if (awaiting.Count == processors.Count && awaiting.All(y => y.Status != Domain.ProcessorV2.Status.Running))
                         {
                             foreach (var processorDto in awaiting)
                             {

@@ -110,7 +110,10 @@ public class IndexingModule : Module
         builder.RegisterType<PriraTor.WebApps.Indexing.Processing.PreProcessing.PreProcessingService>()
             .As<PriraTor.WebApps.Indexing.Processing.PreProcessing.IPreProcessingService>().InstancePerDependency();
         builder.RegisterType<PriraTor.WebApps.Indexing.Utilities.AsposePdfDocumentUtility>().As<PriraTor.WebApps.Indexing.Utilities.IPdfDocumentUtility>().InstancePerDependency();
-        builder.RegisterType<PriraTor.WebApps.Indexing.Cleaner.IndexingCleanupService>().AsSelf().InstancePerDependency();
+        // One cleaner for the app: its bulk index or cleanup runs on after the request that started it (with the read
+        // context it was made with), and the requests asking for its state or cancelling it reach that run.
+        builder.RegisterType<PriraTor.WebApps.Indexing.Cleaner.IndexingCleanupService>().AsSelf().SingleInstance();
+        builder.RegisterType<PriraTor.WebApps.Indexing.Services.MergeService>().As<PriraTor.WebApps.Indexing.Services.IMergeService>().InstancePerDependency();
         builder.Register(context => new PriraTor.WebApps.Indexing.FilesystemProcessingRepository(
                 context.Resolve<IPathResolverHelper>().Resolve("~/App_Data/_internal/indexing/preProcessing/logs"), context.Resolve<System.IO.Abstractions.IFileSystem>()))
             .As<PriraTor.WebApps.Indexing.IPreProcessingRepository>().InstancePerDependency();

@@ -33,7 +33,8 @@ namespace PriraTor.WebApps.Web.Requests.Apps.Indexing.Handlers;
 
 public class GetListQueueHandler(IQueueService queueService, IPageManagementService pageManagement,
     IndexingReadContext readModel, IPermissionsService permissions, IPermissionsService authz, IPrincipal user, IMetadataToFieldMapper imfMapper,
-    IQuotaFacade quotaFacade, IProfileService profileService, ICustomActionPermissionService customActionPermissions) : IRequestHandler<GetListQueue, ListModel>
+    IQuotaFacade quotaFacade, IProfileService profileService, ICustomActionPermissionService customActionPermissions) : IRequestHandler<GetListQueue, ListModel>,
+    IRequestHandler<GetDefaultQueue, Guid?>
 {
     private readonly IPageManagementService _pageManagement = pageManagement;
     private readonly IQueueService _queueService = queueService;
@@ -389,6 +390,10 @@ public class GetListQueueHandler(IQueueService queueService, IPageManagementServ
             .FirstOrDefault(p => p.QueueTypes.Any(t => (t.Id == typeId)));
         return page;
     }
+
+    /// <summary>The page's default queue (the caller's own where its default type is personal), for the page's list.</summary>
+    public Task<Guid?> Handle(GetDefaultQueue request, CancellationToken cancellationToken)
+        => getOrCreateDefaultQueue(request.PageId, cancellationToken, _user);
 
     private Task<Guid?> getOrCreateDefaultQueue(string pageId, CancellationToken ct, IPrincipal user)
         => _queueService.GetDefaultQueueForPage(pageId, ct, user);

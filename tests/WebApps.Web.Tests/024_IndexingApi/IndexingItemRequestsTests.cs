@@ -1,0 +1,163 @@
+using Autofac;
+using MediatR;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Abstractions;
+using Microsoft.AspNetCore.Routing;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
+using PriraTor.WebApps.App.Indexing.API.Models;
+using PriraTor.WebApps.App.Indexing.API.Requests;
+using PriraTor.WebApps.FileManagement;
+using PriraTor.WebApps.Indexing.Domain.Commands.Item;
+using PriraTor.WebApps.Indexing.ReadModel;
+using Status = PriraTor.WebApps.Indexing.ReadModel.Enums.Status;
+using QueueStatus = PriraTor.WebApps.Indexing.ReadModel.Enums.QueueStatus;
+
+namespace WebApps.Web.Tests;
+
+/// <summary>
+/// The indexing API's item and queue requests on the started app, behind the licence filter, through the app's mediator
+/// as the run's administrator: an uploaded item's detail, file and history, a queue's details, resume and reopen, and
+/// a merge of two items.
+/// </summary>
+[Collection("Web app")]
+public class IndexingItemRequestsTests(WebApp app)
+{
+    [Fact]
+    public async Task An_uploaded_and_routed_item_answers_its_detail_its_file_and_its_history()
+    {
+        var (inbox, approved) = await page("items-invoices");
+        var document = pdf(1);
+        var item = await upload(inbox, "invoice.pdf", document);
+        var approvedQueue = await queueOf(approved);
+        await using (var scope = RunUsers.AdminScope(app))
+        {
+            // Taken out of its queue, as a user's claim and index submit take it, then routed.
+            await scope.Resolve<IMediator>().Send(new DequeueItemCommand(item));
+            await scope.Resolve<IMediator>().Send(new RouteItemCommand(item, approvedQueue) { UserId = "admin" });
+        }
+        await WebApp.Until(async () => await read(r => r.Items.AnyAsync(i => i.Id == item && i.QueueId == approvedQueue)), "The item was never routed");
+
+        await using var request = RunUsers.AdminScope(app);
+        var mediator = request.Resolve<IMediator>();
+        var detail = await mediator.Send(new GetItemDetail(item));
+        Assert.Equal((item.ToString(), "invoice.pdf"), (detail.Id, detail.Name));
+
+        var fileId = await read(r => r.Items.Where(i => i.Id == item).Select(i => i.File.Id).SingleAsync());
+        var file = await mediator.Send(new GetItemFile("items-invoices", approvedQueue, item, fileId));
+        // Written out as MVC writes the action's result.
+        var http = new DefaultHttpContext { RequestServices = app.Host.Services, Response = { Body = new MemoryStream() } };
+        await file.ExecuteResultAsync(new ActionContext(http, new RouteData(), new ActionDescriptor()));
+        Assert.Equal("invoice.pdf", file.Name);
+        Assert.Equal(document, ((MemoryStream)http.Response.Body).ToArray());
+
+        await WebApp.Until(async () =>
+        {
+            await using var scope = RunUsers.AdminScope(app);
+            var history = await scope.Resolve<IMediator>().Send(new GetItemHistoryRequest(item));
+            return history.ItemId == item && history.Events.Any(e => e.Type.Contains("Routed", StringComparison.OrdinalIgnoreCase));
+        }, "The item's history never showed its route");
+    }
+
+    [Fact]
+    public async Task A_queue_created_through_the_API_answers_its_details_and_is_resumed_after_a_suspend_and_reopened_after_a_close()
+    {
+        var (inbox, _) = await page("queue-actions");
+        await using var scope = RunUsers.AdminScope(app);
+        var mediator = scope.Resolve<IMediator>();
+        var created = await mediator.Send(new CreateQueue(new CreateQueueRequestModel { TypeId = inbox, Name = "Overflow" }));
+        Assert.Equal(("Overflow", inbox, "queue-actions", 0L), (created.Name, created.Type.Id, created.Page.Id, created.Items));
+
+        await mediator.Send(new SuspendQueue(created.Id));
+        await statusIs(created.Id, QueueStatus.Suspended);
+        await mediator.Send(new ResumeQueue(created.Id));
+        await statusIs(created.Id, QueueStatus.Open);
+
+        await mediator.Send(new CloseQueue(created.Id));
+        await statusIs(created.Id, QueueStatus.Closed);
+        await mediator.Send(new ReopenQueue(created.Id));
+        await statusIs(created.Id, QueueStatus.Open);
+    }
+
+    [Fact]
+    public async Task Two_items_merged_through_the_API_become_the_target_s_document_and_the_source_leaves_its_queue()
+    {
+        var (inbox, _) = await page("merge-invoices");
+        var target = await upload(inbox, "first.pdf", pdf(2));
+        var source = await upload(inbox, "second.pdf", pdf(3));
+
+        await using (var scope = RunUsers.AdminScope(app))
+            await scope.Resolve<IMediator>().Send(new MergeItems(target, new MergeItemsPayload { Target = target, Sources = new[] { target, source } }));
+
+        Assert.Equal(Status.Indexed, await read(r => r.Items.Where(i => i.Id == source).Select(i => i.Status).SingleAsync()));
+        var fileId = await read(r => r.Items.Where(i => i.Id == target).Select(i => i.File.Id).SingleAsync());
+        await using (var scope = app.Host.Services.GetRequiredService<ILifetimeScope>().BeginLifetimeScope())
+        {
+            using var content = scope.Resolve<IFileStorageRepository>().Get(fileId).Subject.Open();
+            using var document = PdfReader.Open(content, PdfDocumentOpenMode.Import);
+            Assert.Equal(5, document.PageCount);
+        }
+    }
+
+    /// <summary>An indexing page with two shared queue types, made by the run's administrator through the administration API, and its queues.</summary>
+    private async Task<(Guid Inbox, Guid Approved)> page(string id)
+    {
+        var (inbox, approved) = (Guid.NewGuid(), Guid.NewGuid());
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            var created = await admin.PostAsync("/api/administration/apps/indexing/page", new StringContent($$"""
+                {"id":"{{id}}","name":"{{id}}","fields":[],"queues":[{"id":"{{inbox}}","name":"Inbox","type":"shared","default":true},{"id":"{{approved}}","name":"Approved","type":"shared"}]}
+                """, System.Text.Encoding.UTF8, "application/json"));
+            Assert.True(created.IsSuccessStatusCode);
+        }
+        await queueOf(inbox);
+        await queueOf(approved);
+        return (inbox, approved);
+    }
+
+    private async Task<Guid> queueOf(Guid type)
+    {
+        var queue = Guid.Empty;
+        await WebApp.Until(async () => (queue = await read(r => r.Queues.Where(q => q.TypeId == type).Select(q => q.Id).FirstOrDefaultAsync())) != Guid.Empty,
+            "The page's queue never reached the read model");
+        return queue;
+    }
+
+    /// <summary>A document uploaded to the queue type by the API's upload request (the API's own, internal type), waiting in its queue.</summary>
+    private async Task<Guid> upload(Guid type, string name, byte[] content)
+    {
+        Guid item;
+        await using (var scope = RunUsers.AdminScope(app))
+        {
+            var request = Activator.CreateInstance(typeof(BulkProcessItems).Assembly.GetType("PriraTor.WebApps.App.Indexing.API.Requests.UploadFileRequest", true)!,
+                new PostCreateUploadRequestModel { Filename = name, Target = new UploadTarget { QueueTypeId = type } }, new MemoryStream(content),
+                scope.Resolve<IHttpContextAccessor>().HttpContext!.User)!;
+            item = ((UploadItemResponseModel)(await scope.Resolve<IMediator>().Send(request))!).ItemId!.Value;
+        }
+        await WebApp.Until(async () => await read(r => r.Items.AnyAsync(i => i.Id == item && i.Status == Status.Enqueued)), "The upload never reached its queue");
+        return item;
+    }
+
+    private Task statusIs(Guid queue, QueueStatus status) =>
+        WebApp.Until(async () => await read(r => r.Queues.AnyAsync(q => q.Id == queue && q.Status == status)), $"The queue never became {status}");
+
+    private async Task<T> read<T>(Func<IndexingReadContext, Task<T>> query)
+    {
+        await using var scope = app.Host.Services.GetRequiredService<ILifetimeScope>().BeginLifetimeScope();
+        return await query(scope.Resolve<IndexingReadContext>());
+    }
+
+    private static byte[] pdf(int pages)
+    {
+        using var document = new PdfDocument();
+        for (var i = 0; i < pages; i++)
+            document.AddPage();
+        using var stream = new MemoryStream();
+        document.Save(stream, false);
+        return stream.ToArray();
+    }
+}
