@@ -1,7 +1,22 @@
 using System.Net;
+using System.Security.Claims;
 using System.Text;
+using Autofac;
+using MediatR;
+using Microsoft.AspNetCore.Http;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
+using PriraTor.WebApps.Administration.Infrastructure.Services;
+using PriraTor.WebApps.App.Indexing.API.Models;
+using PriraTor.WebApps.App.Indexing.API.Requests;
+using PriraTor.WebApps.Authentication;
+using PriraTor.WebApps.Indexing.ReadModel;
+using Status = PriraTor.WebApps.Indexing.ReadModel.Enums.Status;
+using PriraTor.WebApps.Indexing.Services;
 
 namespace WebApps.Web.Tests;
 
@@ -131,6 +146,94 @@ public class AdministrationApiTests(WebApp app)
             foreach (var job in ended)
                 Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync($"/api/administration/jobs/run?jobName={job}", null)).StatusCode);
         }
+    }
+
+    [Fact]
+    public async Task An_indexing_page_posted_with_two_queue_types_a_user_and_a_capture_dialog_keeps_them_and_takes_the_user_s_upload_into_each()
+    {
+        var (shared, personal) = (Guid.NewGuid(), Guid.NewGuid());
+        await RunUsers.Ensure(app, "queue-clerk", "Clerk-Pass-1");
+        var root = app.Host.Services.GetRequiredService<ILifetimeScope>();
+        Assert.True(root.Resolve<IAuthenticationService>().TryValidateUser("queue-clerk", "Clerk-Pass-1", out var clerk));
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/indexing/page", json($$$"""
+                {"id":"admin-api-post","name":"Post","fields":[],"permissions":{"users":[{"grant":true,"principal":{"type":"user","id":"queue-clerk"}}],"managers":[],"owners":[]},
+                 "queues":[{"id":"{{{shared}}}","name":"Inbox","type":"shared","default":true},{"id":"{{{personal}}}","name":"Mine","type":"personal"}],
+                 "actions":[{"name":"Approve","frontends":[{"discriminator":"capture","fields":[{"type":"custom","id":"reference","name":"Reference"}]}]}]}
+                """))).StatusCode);
+            var page = JObject.Parse(await admin.GetStringAsync("/api/administration/apps/indexing/page/admin-api-post"));
+            Assert.Equal(new[] { (shared.ToString(), "shared"), (personal.ToString(), "personal") },
+                page["queues"]!.Select(q => ((string?)q["id"], (string?)q["type"])).ToArray());
+            Assert.Equal("queue-clerk", (string?)Assert.Single(page["permissions"]!["users"]!)["principal"]!["id"]);
+            Assert.Equal("reference", (string?)Assert.Single(Assert.Single(Assert.Single(page["actions"]!)["frontends"]!)["fields"]!)["id"]);
+        }
+
+        // The clerk's personal queue, as the app's queue creation makes a user's queues (nothing in the host calls it yet).
+        await root.Resolve<PriraTor.WebApps.Web.Helpers.Apps.Indexing.LegacyQueueCreationFacade>().CreateQueuesForUser(clerk);
+        await WebApp.Until(async () =>
+        {
+            await using var scope = root.BeginLifetimeScope();
+            return await scope.Resolve<IndexingReadContext>().Queues.CountAsync(q => q.TypeId == shared || q.TypeId == personal) == 2;
+        }, "The page's queues never reached the read model");
+        foreach (var type in new[] { shared, personal })
+        {
+            root.Resolve<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = (ClaimsPrincipal)clerk };
+            await using var scope = root.BeginLifetimeScope();
+            var request = Activator.CreateInstance(typeof(BulkProcessItems).Assembly.GetType("PriraTor.WebApps.App.Indexing.API.Requests.UploadFileRequest", true)!,
+                new PostCreateUploadRequestModel { Filename = "letter.pdf", Target = new UploadTarget { QueueTypeId = type } }, new MemoryStream(new byte[] { 37, 80, 68, 70 }), clerk)!;
+            var item = ((UploadItemResponseModel)(await scope.Resolve<IMediator>().Send(request))!).ItemId;
+            Assert.Equal(type, await scope.Resolve<IndexingReadContext>().Items.Where(i => i.Id == item).Select(i => i.Queue.TypeId).SingleAsync());
+        }
+    }
+
+    [Fact]
+    public async Task A_bulk_index_started_over_the_admin_API_indexes_two_waiting_items_and_reports_its_run()
+    {
+        var type = Guid.NewGuid();
+        var items = new List<Guid>();
+        await using (var scope = RunUsers.AdminScope(app))
+        {
+            scope.Resolve<IPageService>().CreatePage(new RIAPage
+            {
+                Id = "bulk-index-invoices", Name = "Bulk index", Enabled = true, Actions = Array.Empty<CustomAction>(),
+                Queues = { new SharedQueue { Id = type, Name = "Inbox", Default = true } },
+                DeleteId = Guid.NewGuid(), DownloadId = Guid.NewGuid(), ExceptionId = Guid.NewGuid(), RouteId = Guid.NewGuid(), SaveId = Guid.NewGuid(), SubmitId = Guid.NewGuid()
+            });
+            await scope.Resolve<IQueueCreator>().EnsureQueuesCreatedForPage("bulk-index-invoices");
+        }
+        foreach (var name in new[] { "first.pdf", "second.pdf" })
+        {
+            await WebApp.Until(async () =>
+            {
+                await using var scope = RunUsers.AdminScope(app);
+                return await scope.Resolve<IndexingReadContext>().Queues.AnyAsync(q => q.TypeId == type);
+            }, "The page's queue never reached the read model");
+            await using var upload = RunUsers.AdminScope(app);
+            var request = Activator.CreateInstance(typeof(BulkProcessItems).Assembly.GetType("PriraTor.WebApps.App.Indexing.API.Requests.UploadFileRequest", true)!,
+                new PostCreateUploadRequestModel { Filename = name, Target = new UploadTarget { QueueTypeId = type } }, new MemoryStream(new byte[] { 37, 80, 68, 70 }),
+                upload.Resolve<IHttpContextAccessor>().HttpContext!.User)!;
+            items.Add(((UploadItemResponseModel)(await upload.Resolve<IMediator>().Send(request))!).ItemId!.Value);
+        }
+        await WebApp.Until(() => statuses(items, Status.Enqueued), "The uploads never reached their queue");
+
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            var olderThan = Uri.EscapeDataString(DateTime.UtcNow.AddMinutes(1).ToString("o"));
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync($"/api/administration/indexing/bulkIndex?olderThan={olderThan}", null)).StatusCode);
+            await WebApp.Until(() => statuses(items, Status.Indexed), "The bulk index never indexed the items");
+            var info = JObject.Parse(await admin.GetStringAsync("/api/administration/indexing/bulkIndex/info"));
+            Assert.Equal("Bulk Index", (string?)info["operation"]);
+            Assert.Equal("0", await admin.GetStringAsync($"/api/administration/indexing/bulkIndex/count?olderThan={olderThan}"));
+        }
+    }
+
+    private async Task<bool> statuses(List<Guid> items, Status status)
+    {
+        await using var scope = app.Host.Services.GetRequiredService<ILifetimeScope>().BeginLifetimeScope();
+        return await scope.Resolve<IndexingReadContext>().Items.CountAsync(i => items.Contains(i.Id) && i.Status == status) == items.Count;
     }
 
     private static StringContent json(string body) => new(body, Encoding.UTF8, "application/json");

@@ -113,7 +113,7 @@ internal partial class AdministrationIndexingPageProfile
             }
 
             action.Stages = toStored(model.Stages, previous?.Stages, StagePairs, s => s.Id, s => s.Id);
-            action.Frontends = toStored(model.Frontends, previous?.Frontends, FrontendPairs, f => f.Id, f => f.Id);
+            action.Frontends = toStored(model.Frontends, previous?.Frontends, f => f.Id, f => f.Id, toStoredFrontend, f => toModelFrontend(f) != null);
             action.Visibility = new StoredActions.CustomActionVisibility
             {
                 VisibilityRules = toStored(model.Visibility?.VisibilityRules.ToArray(), previous?.Visibility?.VisibilityRules?.ToArray(), RulePairs, r => r.Id, r => r.Id).ToList()
@@ -136,13 +136,36 @@ internal partial class AdministrationIndexingPageProfile
 
             var model = json.ToObject<IndexingCustomAction>(ActionSerializer)!;
             model.Stages = toModel<StoredActions.CustomActionStage, IndexingCustomActionStage>(action.Stages, StagePairs);
-            model.Frontends = toModel<StoredActions.CustomActionFrontend, IndexingCustomActionFrontend>(action.Frontends, FrontendPairs);
+            model.Frontends = toModel<StoredActions.CustomActionFrontend, IndexingCustomActionFrontend>(action.Frontends, toModelFrontend);
             model.Visibility = new IndexingCustomActionVisibility
             {
                 VisibilityRules = toModel<StoredRules.CustomActionVisibilityRule, IndexingCustomActionVisibilityRule>(action.Visibility?.VisibilityRules?.ToArray(), RulePairs).ToList()
             };
             return model;
         }).ToArray();
+    }
+
+    /// <summary>
+    /// Frontends by FrontendPairs; a capture frontend's fields go through the field converters, as the page's own do.
+    /// </summary>
+    private static StoredActions.CustomActionFrontend? toStoredFrontend(IndexingCustomActionFrontend model)
+    {
+        var stored = pairOf<StoredActions.CustomActionFrontend>(model, FrontendPairs, nameof(IndexingCustomActionCaptureFrontend.Fields));
+        if (stored is Stored.Frontends.CaptureFrontend capture && model is IndexingCustomActionCaptureFrontend captureModel)
+        {
+            capture.Fields = FieldMapper.Map<Administration.Fields.Field[]>(captureModel.Fields ?? []);
+        }
+        return stored;
+    }
+
+    private static IndexingCustomActionFrontend? toModelFrontend(StoredActions.CustomActionFrontend stored)
+    {
+        var model = pairOf<IndexingCustomActionFrontend>(stored, FrontendPairs, nameof(Stored.Frontends.CaptureFrontend.Fields));
+        if (model is IndexingCustomActionCaptureFrontend capture && stored is Stored.Frontends.CaptureFrontend storedCapture)
+        {
+            capture.Fields = FieldMapper.Map<Shared.Fields.Models.Field[]>(storedCapture.Fields);
+        }
+        return model;
     }
 
     private static readonly (Type Model, Type Stored)[] ProcessorPairs =

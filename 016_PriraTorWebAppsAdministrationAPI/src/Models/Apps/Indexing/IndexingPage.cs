@@ -21,6 +21,9 @@ public class IndexingPage : FieldedPageBase
     public IndexingImportModel[] Imports { get; set; } = System.Array.Empty<IndexingImportModel>();
 
     public Permissions Permissions { get; set; } = new();
+
+    /// <summary>The page's queue types (shared or personal), as GetQueueTypesRequest lists them.</summary>
+    public QueueTypeModel[] Queues { get; set; } = [];
 }
 
 /// <summary>
