@@ -20,8 +20,8 @@ namespace WebApps.Web.Tests;
 
 /// <summary>
 /// The indexing API's item and queue requests on the started app, behind the licence filter, through the app's mediator
-/// as the run's administrator: an uploaded item's detail, file and history, a queue's details, resume and reopen, and
-/// a merge of two items.
+/// as the run's administrator: an uploaded item's detail, file and history, a queue's details, resume and reopen, a
+/// merge of two items and a page rotated.
 /// </summary>
 [Collection("Web app")]
 public class IndexingItemRequestsTests(WebApp app)
@@ -100,6 +100,22 @@ public class IndexingItemRequestsTests(WebApp app)
             using var document = PdfReader.Open(content, PdfDocumentOpenMode.Import);
             Assert.Equal(5, document.PageCount);
         }
+    }
+
+    [Fact]
+    public async Task A_page_of_an_uploaded_PDF_is_rotated_in_its_file()
+    {
+        var (inbox, _) = await page("rotate-invoices");
+        var item = await upload(inbox, "scan.pdf", pdf(2));
+
+        await using (var scope = RunUsers.AdminScope(app))
+            Assert.Equal(2, (await scope.Resolve<IMediator>().Send(new RotateDocumentPageRequest(new[] { "2" }, 90, item))).PageNumber);
+
+        var fileId = await read(r => r.Items.Where(i => i.Id == item).Select(i => i.File.Id).SingleAsync());
+        await using var files = app.Host.Services.GetRequiredService<ILifetimeScope>().BeginLifetimeScope();
+        using var content = files.Resolve<IFileStorageRepository>().Get(fileId).Subject.Open();
+        using var document = PdfReader.Open(content, PdfDocumentOpenMode.Import);
+        Assert.Equal((0, 90), (document.Pages[0].Rotate, document.Pages[1].Rotate));
     }
 
     /// <summary>An indexing page with two shared queue types, made by the run's administrator through the administration API, and its queues.</summary>
