@@ -21,7 +21,7 @@ namespace WebApps.Web.Tests;
 /// <summary>
 /// The indexing API's item and queue requests on the started app, behind the licence filter, through the app's mediator
 /// as the run's administrator: an uploaded item's detail, file and history, a queue's details, resume and reopen, a
-/// merge of two items and a page rotated.
+/// merge of two items, a page rotated, a queue's pre-processing runs and the search parameters.
 /// </summary>
 [Collection("Web app")]
 public class IndexingItemRequestsTests(WebApp app)
@@ -118,15 +118,35 @@ public class IndexingItemRequestsTests(WebApp app)
         Assert.Equal((0, 90), (document.Pages[0].Rotate, document.Pages[1].Rotate));
     }
 
+    [Fact]
+    public async Task A_queue_s_pre_processing_runs_and_the_search_parameters_of_its_page_are_listed()
+    {
+        var (inbox, _) = await page("summary-invoices",
+            ""","preProcessing":{"stages":[{"name":"Rename","shortName":"rename","processor":{"discriminator":"renameItem","newName":"Renamed"}}]}""");
+        var item = await upload(inbox, "receipt.pdf", pdf(1));
+        var queue = await queueOf(inbox);
+
+        await using var scope = RunUsers.AdminScope(app);
+        var mediator = scope.Resolve<IMediator>();
+        var summary = await mediator.Send(new PriraTor.WebApps.App.Indexing.API.Requests.Processing.PreProcessingSummaryRequest(queue));
+        Assert.Equal((queue, "summary-invoices", 1L), (summary.Queue.Id, summary.Page.Id, summary.TotalPreProcessors));
+        Assert.Equal(("Renamed.pdf", item), (Assert.Single(summary.Items).Name, summary.Items.Single().Item.Id));
+
+        var search = await mediator.Send(new SearchParameters());
+        var subject = Assert.IsType<PageSubject>(Assert.Single(search.Subjects, s => s.Id == "summary-invoices"));
+        Assert.Contains(subject.Queues, q => q.Id == inbox.ToString() && q.QueueType == "shared");
+        Assert.Contains(subject.Parameters, p => p.Type == "metadata" && p.Id == "amount");
+    }
+
     /// <summary>An indexing page with two shared queue types, made by the run's administrator through the administration API, and its queues.</summary>
-    private async Task<(Guid Inbox, Guid Approved)> page(string id)
+    private async Task<(Guid Inbox, Guid Approved)> page(string id, string more = "")
     {
         var (inbox, approved) = (Guid.NewGuid(), Guid.NewGuid());
         var (admin, _) = await RunUsers.Admin(app);
         using (admin)
         {
             var created = await admin.PostAsync("/api/administration/apps/indexing/page", new StringContent($$"""
-                {"id":"{{id}}","name":"{{id}}","fields":[],"queues":[{"id":"{{inbox}}","name":"Inbox","type":"shared","default":true},{"id":"{{approved}}","name":"Approved","type":"shared"}]}
+                {"id":"{{id}}","name":"{{id}}","fields":[{"type":"custom","id":"amount","name":"Amount"}],"queues":[{"id":"{{inbox}}","name":"Inbox","type":"shared","default":true},{"id":"{{approved}}","name":"Approved","type":"shared"}]{{more}}}
                 """, System.Text.Encoding.UTF8, "application/json"));
             Assert.True(created.IsSuccessStatusCode);
         }
