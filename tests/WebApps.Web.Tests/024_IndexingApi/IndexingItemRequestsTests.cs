@@ -121,19 +121,19 @@ public class IndexingItemRequestsTests(WebApp app)
     [Fact]
     public async Task A_queue_s_pre_processing_runs_and_the_search_parameters_of_its_page_are_listed()
     {
-        var (inbox, _) = await page("summary-invoices",
-            ""","preProcessing":{"stages":[{"name":"Rename","shortName":"rename","processor":{"discriminator":"renameItem","newName":"Renamed"}}]}""");
+        var (inbox, _) = await page("preprocessed-invoices",
+            ""","preProcessing":{"stages":[{"name":"Rename","shortName":"summaryRename","processor":{"discriminator":"renameItem","newName":"Renamed"}}]}""");
         var item = await upload(inbox, "receipt.pdf", pdf(1));
         var queue = await queueOf(inbox);
 
         await using var scope = RunUsers.AdminScope(app);
         var mediator = scope.Resolve<IMediator>();
         var summary = await mediator.Send(new PriraTor.WebApps.App.Indexing.API.Requests.Processing.PreProcessingSummaryRequest(queue));
-        Assert.Equal((queue, "summary-invoices", 1L), (summary.Queue.Id, summary.Page.Id, summary.TotalPreProcessors));
+        Assert.Equal((queue, "preprocessed-invoices", 1L), (summary.Queue.Id, summary.Page.Id, summary.TotalPreProcessors));
         Assert.Equal(("Renamed.pdf", item), (Assert.Single(summary.Items).Name, summary.Items.Single().Item.Id));
 
         var search = await mediator.Send(new SearchParameters());
-        var subject = Assert.IsType<PageSubject>(Assert.Single(search.Subjects, s => s.Id == "summary-invoices"));
+        var subject = Assert.IsType<PageSubject>(Assert.Single(search.Subjects, s => s.Id == "preprocessed-invoices"));
         Assert.Contains(subject.Queues, q => q.Id == inbox.ToString() && q.QueueType == "shared");
         Assert.Contains(subject.Parameters, p => p.Type == "metadata" && p.Id == "amount");
     }
@@ -148,7 +148,7 @@ public class IndexingItemRequestsTests(WebApp app)
             var created = await admin.PostAsync("/api/administration/apps/indexing/page", new StringContent($$"""
                 {"id":"{{id}}","name":"{{id}}","fields":[{"type":"custom","id":"amount","name":"Amount"}],"queues":[{"id":"{{inbox}}","name":"Inbox","type":"shared","default":true},{"id":"{{approved}}","name":"Approved","type":"shared"}]{{more}}}
                 """, System.Text.Encoding.UTF8, "application/json"));
-            Assert.True(created.IsSuccessStatusCode);
+            Assert.True(created.IsSuccessStatusCode, await created.Content.ReadAsStringAsync());
         }
         await queueOf(inbox);
         await queueOf(approved);
