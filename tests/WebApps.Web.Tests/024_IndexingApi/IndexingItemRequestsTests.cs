@@ -15,13 +15,17 @@ using PriraTor.WebApps.Indexing.Domain.Commands.Item;
 using PriraTor.WebApps.Indexing.ReadModel;
 using Status = PriraTor.WebApps.Indexing.ReadModel.Enums.Status;
 using QueueStatus = PriraTor.WebApps.Indexing.ReadModel.Enums.QueueStatus;
+using PreProcessingStatus = PriraTor.WebApps.Indexing.ReadModel.PreProcessing.Status;
+using PriraTor.WebApps.App.Indexing.API.Models.Processing;
+using PriraTor.WebApps.App.Indexing.API.Requests.Processing;
 
 namespace WebApps.Web.Tests;
 
 /// <summary>
 /// The indexing API's item and queue requests on the started app, behind the licence filter, through the app's mediator
 /// as the run's administrator: an uploaded item's detail, file and history, a queue's details, resume and reopen, a
-/// merge of two items, a page rotated, a queue's pre-processing runs and the search parameters.
+/// merge of two items, a page rotated, a queue's pre-processing runs, the bulk pre-processor actions and the search
+/// parameters.
 /// </summary>
 [Collection("Web app")]
 public class IndexingItemRequestsTests(WebApp app)
@@ -128,7 +132,7 @@ public class IndexingItemRequestsTests(WebApp app)
 
         await using var scope = RunUsers.AdminScope(app);
         var mediator = scope.Resolve<IMediator>();
-        var summary = await mediator.Send(new PriraTor.WebApps.App.Indexing.API.Requests.Processing.PreProcessingSummaryRequest(queue));
+        var summary = await mediator.Send(new PreProcessingSummaryRequest(queue));
         Assert.Equal((queue, "preprocessed-invoices", 1L), (summary.Queue.Id, summary.Page.Id, summary.TotalPreProcessors));
         Assert.Equal(("Renamed.pdf", item), (Assert.Single(summary.Items).Name, summary.Items.Single().Item.Id));
 
@@ -136,6 +140,28 @@ public class IndexingItemRequestsTests(WebApp app)
         var subject = Assert.IsType<PageSubject>(Assert.Single(search.Subjects, s => s.Id == "preprocessed-invoices"));
         Assert.Contains(subject.Queues, q => q.Id == inbox.ToString() && q.QueueType == "shared");
         Assert.Contains(subject.Parameters, p => p.Type == "metadata" && p.Id == "amount");
+    }
+
+    [Fact]
+    public async Task A_failed_pre_processor_is_cancelled_and_skipped_into_its_queue_by_the_bulk_actions()
+    {
+        var (inbox, _) = await page("bulk-skip-invoices", ""","preProcessing":{"stages":[{"name":"OCR","shortName":"bulkSkipOcr","processor":{"discriminator":"ocr"}}]}""");
+        var item = await upload(inbox, "scan.pdf", pdf(1), queued: false);
+        // The OCR stage stops at the PDF engine's licence refusal.
+        var run = Guid.Empty;
+        await WebApp.Until(async () => (run = await read(r => r.PreProcessors.Where(p => p.Item.Id == item && p.Status == PreProcessingStatus.Failed)
+            .Select(p => p.Id).FirstOrDefaultAsync())) != Guid.Empty, "The OCR stage never failed");
+
+        await bulk(BulkPreProcessorAction.Cancel);
+        await WebApp.Until(async () => await read(r => r.PreProcessors.AnyAsync(p => p.Id == run && p.Status == PreProcessingStatus.Cancelled)), "The bulk cancel was not handled");
+        await bulk(BulkPreProcessorAction.Skip);
+        await WebApp.Until(async () => await read(r => r.Items.AnyAsync(i => i.Id == item && i.Status == Status.Enqueued)), "The bulk skip never put the item in its queue");
+
+        async Task bulk(BulkPreProcessorAction action)
+        {
+            await using var scope = RunUsers.AdminScope(app);
+            await scope.Resolve<IMediator>().Send(new BulkActionPreProcessorsRequest(new BulkActionPreProcessorsModel { Action = action, ProcessorIds = new() { run } }));
+        }
     }
 
     /// <summary>An indexing page with two shared queue types, made by the run's administrator through the administration API, and its queues.</summary>
@@ -164,7 +190,7 @@ public class IndexingItemRequestsTests(WebApp app)
     }
 
     /// <summary>A document uploaded to the queue type by the API's upload request (the API's own, internal type), waiting in its queue.</summary>
-    private async Task<Guid> upload(Guid type, string name, byte[] content)
+    private async Task<Guid> upload(Guid type, string name, byte[] content, bool queued = true)
     {
         Guid item;
         await using (var scope = RunUsers.AdminScope(app))
@@ -174,7 +200,8 @@ public class IndexingItemRequestsTests(WebApp app)
                 scope.Resolve<IHttpContextAccessor>().HttpContext!.User)!;
             item = ((UploadItemResponseModel)(await scope.Resolve<IMediator>().Send(request))!).ItemId!.Value;
         }
-        await WebApp.Until(async () => await read(r => r.Items.AnyAsync(i => i.Id == item && i.Status == Status.Enqueued)), "The upload never reached its queue");
+        if (queued)
+            await WebApp.Until(async () => await read(r => r.Items.AnyAsync(i => i.Id == item && i.Status == Status.Enqueued)), "The upload never reached its queue");
         return item;
     }
 
