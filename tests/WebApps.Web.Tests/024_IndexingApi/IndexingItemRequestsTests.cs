@@ -67,13 +67,16 @@ public class IndexingItemRequestsTests(WebApp app)
     }
 
     [Fact]
-    public async Task A_queue_created_through_the_API_answers_its_details_and_is_resumed_after_a_suspend_and_reopened_after_a_close()
+    public async Task A_queue_created_through_the_API_answers_its_details_the_page_its_default_queue_and_the_queue_is_resumed_and_reopened()
     {
         var (inbox, _) = await page("queue-actions");
+        var inboxQueue = await queueOf(inbox);
         await using var scope = RunUsers.AdminScope(app);
         var mediator = scope.Resolve<IMediator>();
         var created = await mediator.Send(new CreateQueue(new CreateQueueRequestModel { TypeId = inbox, Name = "Overflow" }));
         Assert.Equal(("Overflow", inbox, "queue-actions", 0L), (created.Name, created.Type.Id, created.Page.Id, created.Items));
+        // The page's default queue (089's list page goes to it) is its default type's own.
+        Assert.Equal(inboxQueue, await mediator.Send(new PriraTor.WebApps.Web.Requests.Apps.Indexing.GetDefaultQueue("queue-actions")));
 
         await mediator.Send(new SuspendQueue(created.Id));
         await statusIs(created.Id, QueueStatus.Suspended);
