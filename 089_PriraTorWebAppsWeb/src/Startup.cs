@@ -586,6 +586,13 @@ namespace PriraTor.WebApps.Web
 
             app.UseAuthentication();
             app.UseAuthorization();
+            // The signed-in user's own queues of the indexing pages (LegacyQueueCreationFacade, one for the app, runs at
+            // most every five minutes a user and again once a page changes).
+            app.Use(async (context, next) =>
+            {
+                await context.RequestServices.GetRequiredService<Helpers.Apps.Indexing.LegacyQueueCreationFacade>().CreateQueuesForUser(context.User);
+                await next();
+            });
 
             app.UseEndpoints(endpoints =>
             {

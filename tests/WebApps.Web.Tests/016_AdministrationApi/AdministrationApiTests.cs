@@ -183,8 +183,10 @@ public class AdministrationApiTests(WebApp app)
             Assert.Equal("reference", (string?)Assert.Single(Assert.Single(Assert.Single(page["actions"]!)["frontends"]!)["fields"]!)["id"]);
         }
 
-        // The clerk's personal queue, as the app's queue creation makes a user's queues (nothing in the host calls it yet).
-        await root.Resolve<PriraTor.WebApps.Web.Helpers.Apps.Indexing.LegacyQueueCreationFacade>().CreateQueuesForUser(clerk);
+        // The clerk's personal queue is made by the app on her next request.
+        var (signedIn, _) = await RunUsers.SignedIn(app, "queue-clerk", "Clerk-Pass-1");
+        using (signedIn)
+            await signedIn.GetAsync("/");
         await WebApp.Until(async () =>
         {
             await using var scope = root.BeginLifetimeScope();
