@@ -125,7 +125,12 @@ namespace PriraTor.WebApps.Web.Requests.Fields.Handlers
                     switch (customField.FieldType)
                     {
                         // Single-valued custom types map to one scalar entry named after the
-                        // field.
+                        // field. The kinds a custom field is stored as (016) are cased beside the
+                        // data type names: an alias on the enum would change the names it writes.
+                        case FieldTypes.TextBox:
+                        case FieldTypes.TextArea:
+                        case FieldTypes.DropDown:
+                        case FieldTypes.RadioButtons:
                         case FieldTypes.CHARACTER:
                         case FieldTypes.TEXT:
                         case FieldTypes.PICK:
@@ -139,6 +144,8 @@ namespace PriraTor.WebApps.Web.Requests.Fields.Handlers
                             };
                         // Multi-valued custom types become a collection whose items are scalars
                         // under the fixed member id "value".
+                        case FieldTypes.CheckBoxes:
+                        case FieldTypes.MultiSelect:
                         case FieldTypes.MULTIVALUE:
                         case FieldTypes.PICKLIST:
                         case FieldTypes.MULTIVALUE_LOOKUP:
@@ -214,6 +221,12 @@ namespace PriraTor.WebApps.Web.Requests.Fields.Handlers
                 case LookupField lookupField:
                     switch (lookupField.FieldType)
                     {
+                        // The kinds a lookup is stored as (016), as for custom fields above.
+                        case LookupField.LookupType.TextBox:
+                        case LookupField.LookupType.TextArea:
+                        case LookupField.LookupType.DropDown:
+                        case LookupField.LookupType.RadioButtons:
+                        case LookupField.LookupType.QueryableDropdown:
                         case LookupField.LookupType.CHARACTER:
                         case LookupField.LookupType.TEXT:
                         case LookupField.LookupType.PICK:
@@ -225,6 +238,9 @@ namespace PriraTor.WebApps.Web.Requests.Fields.Handlers
                             {
                                 Id = lookupField.FieldName
                             };
+                        case LookupField.LookupType.CheckBoxes:
+                        case LookupField.LookupType.MultiSelect:
+                        case LookupField.LookupType.QueryableMulti:
                         case LookupField.LookupType.PICKLIST:
                         case LookupField.LookupType.MULTIVALUE:
                         // PERMISSIVE maps to a single value but PERMISSIVE_LOOKUP to a collection.
