@@ -118,6 +118,8 @@ namespace PriraTor.WebApps.Web.Injection
             }).SingleInstance();
             
             builder.RegisterType<MetadataToFieldMapper>().As<IMetadataToFieldMapper>().SingleInstance();
+            // The fields API's handlers find a page's fields through the page service (written for the build).
+            builder.RegisterType<FieldLocatorStrategy>().As<IFieldLocatorStrategy>().InstancePerDependency();
             
             builder.RegisterType<ItemMetadataFieldFactory>().AsSelf().SingleInstance();
             

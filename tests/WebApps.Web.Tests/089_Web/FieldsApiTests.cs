@@ -30,5 +30,38 @@ public class FieldsApiTests(WebApp app)
         }
     }
 
+    [Fact]
+    public async Task A_lookup_field_s_search_answers_the_row_of_its_data_query_that_matches_the_posted_value()
+    {
+        // Two customers in a SQLite database, reached through Debian's SQLite ODBC driver.
+        var database = Path.Combine(app.Folder, "lookup-customers.db");
+        using (var connection = new System.Data.Odbc.OdbcConnection($"Driver=SQLite3;Database={database};"))
+        {
+            connection.Open();
+            using var command = connection.CreateCommand();
+            command.CommandText = "create table customers (code text, name text); insert into customers values ('A1', 'Acme'); insert into customers values ('B2', 'Bolt');";
+            command.ExecuteNonQuery();
+        }
+
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            var source = JObject.Parse(await (await admin.PostAsync("/administration/connections/datasources",
+                json($$"""{"name":"Customers","description":"","connectionString":"Driver=SQLite3;Database={{database}};","type":"odbc"}"""))).Content.ReadAsStringAsync());
+            var query = JObject.Parse(await (await admin.PostAsync("/administration/connections/dataqueries",
+                json("""{"name":"Customer by code","description":"","query":"select code, name from customers where code = {{fields[\"code\"]}}","type":"odbc"}"""))).Content.ReadAsStringAsync());
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json($$"""
+                {"id":"fields-api-lookup","name":"Customer","fields":[
+                  {"type":"custom","id":"code","name":"Code","display":"text"},
+                  {"type":"lookup","id":"customer","name":"Customer","display":"dropdown","provider":"System.Data.Odbc","dataSourceId":"{{source["id"]}}","dataQueryId":"{{query["id"]}}"}]}
+                """))).StatusCode);
+
+            var found = await admin.PostAsync("/api/pages/fields-api-lookup/fields/customer/lookup/search", json("""{"fields":{"code":"B2"}}"""));
+            Assert.Equal(HttpStatusCode.OK, found.StatusCode);
+            var row = Assert.Single(JObject.Parse(await found.Content.ReadAsStringAsync())["rows"]!);
+            Assert.Equal(("B2", "Bolt"), ((string?)row["code"], (string?)row["name"]));
+        }
+    }
+
     private static StringContent json(string body) => new(body, Encoding.UTF8, "application/json");
 }

@@ -35,10 +35,11 @@ namespace PriraTor.WebApps.Web.Models.Shared.Fields
     }
 
     /// <summary>
-    /// The answer of a lookup (no handler in this part yet; no caller reads a member).
+    /// The answer of a lookup: the rows its query gave, each by column name (ExecuteLookupRequestHandler).
     /// </summary>
     public class LookupResults
     {
+        public IEnumerable<IDictionary<string, string>> Rows { get; set; }
     }
 
     /// <summary>
