@@ -63,5 +63,41 @@ public class FieldsApiTests(WebApp app)
         }
     }
 
+    [Fact]
+    public async Task A_user_field_s_search_finds_a_user_by_name_with_the_value_its_info_type_fills_in()
+    {
+        await RunUsers.Ensure(app, "fields-api-owner", "Owner-Pass-1");
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json("""
+                {"id":"fields-api-users","name":"Owner","fields":[{"type":"user","id":"owner","name":"Owner","infoType":"email","userSearchMode":true}]}
+                """))).StatusCode);
+
+            var found = await admin.PostAsync("/api/pages/fields-api-users/fields/owner/user/search", json("""{"filter":"fields-api-own"}"""));
+            Assert.Equal(HttpStatusCode.OK, found.StatusCode);
+            var user = Assert.Single(JArray.Parse(await found.Content.ReadAsStringAsync()));
+            Assert.Equal(("fields-api-owner", "fields-api-owner@example.com"), ((string?)user["name"], (string?)user["populateValue"]));
+        }
+    }
+
+    [Fact]
+    public async Task A_field_s_placeholder_default_is_filled_from_the_posted_field_values()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json("""
+                {"id":"fields-api-placeholder","name":"Reference","fields":[
+                  {"type":"custom","id":"code","name":"Code","display":"text"},
+                  {"type":"custom","id":"reference","name":"Reference","display":"text","default":"REF-{{ fields[\"code\"] }}"}]}
+                """))).StatusCode);
+
+            var filled = await admin.PostAsync("/api/pages/fields-api-placeholder/fields/reference/placeholder/execute", json("""{"fields":{"code":"B2"}}"""));
+            Assert.Equal(HttpStatusCode.OK, filled.StatusCode);
+            Assert.Equal("REF-B2", (string?)JObject.Parse(await filled.Content.ReadAsStringAsync())["value"]);
+        }
+    }
+
     private static StringContent json(string body) => new(body, Encoding.UTF8, "application/json");
 }

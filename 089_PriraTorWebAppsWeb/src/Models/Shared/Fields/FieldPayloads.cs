@@ -51,10 +51,11 @@ namespace PriraTor.WebApps.Web.Models.Shared.Fields
     }
 
     /// <summary>
-    /// The answer of a placeholder rule (no handler in this part yet; no caller reads a member).
+    /// The answer of a placeholder rule: the field's default with its placeholders filled (ExecutePlaceholderRequestHandler).
     /// </summary>
     public class ExecutePlaceholderResult
     {
+        public string Value { get; set; }
     }
 
     /// <summary>
@@ -66,16 +67,23 @@ namespace PriraTor.WebApps.Web.Models.Shared.Fields
     }
 
     /// <summary>
-    /// The answer of a connector validation rule (no handler in this part yet; no caller reads a member).
+    /// The answer of a connector validation rule: whether the connector's validation passed, and its errors
+    /// (ExecuteConnectorValidationRequestHandler).
     /// </summary>
     public class ConnectorValidationResponse
     {
+        public bool Succeeded { get; set; }
+        public IEnumerable<string> Errors { get; set; }
     }
 
     /// <summary>
-    /// The answer of a field's external API call (no handler in this part yet; no caller reads a member).
+    /// The answer of a field's external API call: what the field's endpoint answered (ExecuteExternalApiHandler).
     /// </summary>
     public class ExternalApiResults
     {
+        public bool IsSuccess { get; set; }
+        public string Message { get; set; }
+        public string Reference { get; set; }
+        public IEnumerable<object> Data { get; set; }
     }
 }

@@ -26,11 +26,17 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Transactions;
 using System.Web;
+using System.Linq;
+using PriraTor.WebApps.Administration.Fields;
+using PriraTor.WebApps.ExternalApi;
+using PriraTor.WebApps.Web.Helpers.Fields;
+using PriraTor.WebApps.Web.Requests.ExternalApi;
 using Response = PriraTor.WebApps.Web.Models.Shared.Fields.ExecuteExternalApiResponse;
 
 namespace PriraTor.WebApps.Web.Requests.Fields.Handlers
 {
-  public class ExecuteExternalApiHandler : IRequestHandler<ExecuteExternalApiRequest, Response>
+  public class ExecuteExternalApiHandler : IRequestHandler<ExecuteExternalApiRequest, Response>,
+    IRequestHandler<ExecuteEndpointRequest, ExternalApiResults>
   {
     public class GeoscapeResult
     {
@@ -44,8 +50,29 @@ namespace PriraTor.WebApps.Web.Requests.Fields.Handlers
       public string Id { get; set; }
     }
 
-    public ExecuteExternalApiHandler()
+    private readonly IFieldLocatorStrategy _fieldLocator;
+    private readonly IExternalApiEndpointService _endpointService;
+
+    public ExecuteExternalApiHandler(IFieldLocatorStrategy fieldLocator, IExternalApiEndpointService endpointService)
     {
+      _fieldLocator = fieldLocator;
+      _endpointService = endpointService;
+    }
+
+    /// <summary>
+    /// An external API field's call (the fields API, written for the build): the payload goes to the endpoint instance
+    /// and capability the field is configured with, under the field's settings, and the endpoint's answer comes back.
+    /// </summary>
+    public async Task<ExternalApiResults> Handle(ExecuteEndpointRequest request, CancellationToken cancellationToken)
+    {
+      var config = (_fieldLocator.GetField<ExternalApiField>(request.PageId, request.FieldId)
+                    ?? throw new KeyNotFoundException($"Unable to find field with id: {request.FieldId}")).ExternalApiConfig;
+      var response = await _endpointService.ProcessRequest(config.InstanceId, config.CapabilityId, config.Settings, request.Payload, cancellationToken);
+
+      return new ExternalApiResults
+      {
+        IsSuccess = response.IsSuccess, Message = response.Message, Reference = response.Reference, Data = response.Data?.Cast<object>().ToArray()
+      };
     }
 
     public async Task<Response> Handle(ExecuteExternalApiRequest request, CancellationToken cancellationToken)

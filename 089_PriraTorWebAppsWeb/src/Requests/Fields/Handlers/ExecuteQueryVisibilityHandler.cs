@@ -11,6 +11,7 @@ using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Filters;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Connections;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Visibility.Rules;
 using PriraTor.WebApps.Administration.Visibility.Fields;
 using PriraTor.WebApps.Indexing.Processing.ProcessingV2.Executors;
 using PriraTor.WebApps.Indexing.ReadModel;
@@ -30,7 +31,8 @@ using ExecuteQueryVisibility = PriraTor.WebApps.Web.Requests.Fields.ExecuteQuery
 
 namespace PriraTor.WebApps.Web.Requests.Fields.Handlers;
 
-public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibility, bool>
+public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibility, bool>,
+    IRequestHandler<ExecuteActionQueryVisibilityRequest, bool>
 {
     private readonly IFieldLocatorStrategy _fieldLocator;
     private readonly ILogger<ExecuteQueryVisibilityHandler> _logger;
@@ -96,6 +98,26 @@ public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibil
         }
 
         return await runLookupAndReturnValuesAsTable(visibility, metadata, field, profile, request, cancellationToken);
+    }
+
+    /// <summary>
+    /// An indexing page action's query visibility rule (written for the build): the rule as the page's settings hold it,
+    /// run as a field's query rule is, with no current field.
+    /// </summary>
+    public async Task<bool> Handle(ExecuteActionQueryVisibilityRequest request, CancellationToken cancellationToken)
+    {
+        var rule = _settingsManager.Cached.AppPages.OfType<RIAPage>().FirstOrDefault(y => y.Id == request.PageId)?
+                       .Actions?.FirstOrDefault(y => y.Id == request.ActionId)?
+                       .Visibility?.VisibilityRules.OfType<CustomActionVisibilityQuery>().FirstOrDefault(y => y.Id == request.RuleId)
+                   ?? throw new KeyNotFoundException($"Unable to find rule with id: {request.RuleId}");
+        var visibility = new QueryFieldVisibility { Provider = rule.Provider, DataSourceId = rule.DataSourceId, DataQueryId = rule.DataQueryId };
+
+        var metadata = await getMetadata(request.PageId, request.Payload.Fields, cancellationToken);
+        var userId = IdentityHelper.GetUserId(_principal);
+        var profile = userId != null ? await _profileService.GetSummary(userId) : null;
+
+        return await runLookupAndReturnValuesAsTable(visibility, metadata, null, profile,
+            new ExecuteQueryVisibility(request.PageId, null, request.RuleId, request.Payload, request.EntityId), cancellationToken);
     }
 
     private async Task<IMetadataCollection> getMetadata(string pageId, Dictionary<string, string> requestFields,
@@ -216,7 +238,7 @@ public class ExecuteQueryVisibilityHandler : IRequestHandler<ExecuteQueryVisibil
         parametersContext.AddGlobalPlaceholders(_settingsManager);
         // The field's own submitted value is exposed to the query alongside the full form
         // metadata.
-        parametersContext.AddCurrentFieldValue(metadata, currentField.FieldName);
+        parametersContext.AddCurrentFieldValue(metadata, currentField?.FieldName);
 
         // The work item is added only when an entity id is given, the page is a RIAPage, and the
         // id parses as a Guid; otherwise the context has no item values.
