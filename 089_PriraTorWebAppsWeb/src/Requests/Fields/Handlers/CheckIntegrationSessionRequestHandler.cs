@@ -1,6 +1,6 @@
 // Written for the build: no handler of the fields API's integration session check (FieldsController
-// .CheckIntegrationSession) was shipped. For each integration instance the page's fields (and, where one is named, the
-// indexing page action's integration upload) call, it asks the integration, as the integration handlers do
+// .CheckIntegrationSession) was shipped. For each integration instance the page's fields and their connector validation
+// rules (and, where one is named, the indexing page action's integration upload) call, it asks the integration, as the integration handlers do
 // (IntegrationProviderResolver, with the options and the session's authorisation IntegrationRequestOptionsFactory
 // builds), whether the user's session with it is authorised, as the indexing API's AuthorisedToSubmit does.
 using System;
@@ -16,7 +16,9 @@ using PriraTor.WebApps.Administration.Fields.LookupGrid;
 using PriraTor.WebApps.Administration.Pages;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
+using PriraTor.WebApps.Administration.Validation.Fields;
 using PriraTor.WebApps.Integrations;
+using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Web.Helpers.Fields;
 using PriraTor.WebApps.Web.Models.Fields;
 
@@ -43,7 +45,7 @@ public class CheckIntegrationSessionRequestHandler : IRequestHandler<CheckIntegr
         var results = new List<IntegrationSessionResult>();
         foreach (var instanceId in instances(request).Distinct())
         {
-            var options = await _integrationRequestOptionsFactory.Build([], instanceId, new IntegrationFilterOptions(), cancellationToken);
+            var options = await _integrationRequestOptionsFactory.Build([], instanceId, new IntegrationFilterOptions { FieldsMetadata = MetadataCollection.Empty }, cancellationToken);
             var integration = await _integrationProviderResolver.ForInstance(instanceId, cancellationToken);
             var check = await integration.CheckUserAuth(options.Options, cancellationToken);
             results.Add(new IntegrationSessionResult
@@ -69,6 +71,9 @@ public class CheckIntegrationSessionRequestHandler : IRequestHandler<CheckIntegr
             };
             if (instanceId.HasValue)
                 yield return instanceId.Value;
+            foreach (var rule in field.FieldValidationSettings?.Rules?.OfType<ConnectorFieldValidation>() ?? [])
+                if (rule.InstanceId.HasValue)
+                    yield return rule.InstanceId.Value;
         }
 
         if (request.ActionId == null && request.Action == null)
