@@ -99,5 +99,29 @@ public class FieldsApiTests(WebApp app)
         }
     }
 
+    [Fact]
+    public async Task A_find_field_s_default_search_constraints_are_filled_from_the_related_fields()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json($$$$"""
+                {"id":"fields-api-find","name":"Matter","fields":[
+                  {"type":"custom","id":"client","name":"Client","display":"text"},
+                  {"type":"integration-find","id":"matter","name":"Matter","integrationId":"{{{{Guid.NewGuid()}}}}","browse":{"enabled":false,"display":{}},
+                   "search":{"enabled":true,"actionId":"search","settings":[],"display":{"defaultConstraints":{"enabled":true,"type":"matters",
+                     "constraints":[{"property":"client","operator":"equals","placeholder":"{{ fields[\"client\"] }}","hidden":true}]}}},
+                   "value":{"type":"simple","simple":{"keyProperty":"id","nameProperty":"name"}}}]}
+                """))).StatusCode);
+
+            var filled = await admin.PostAsync("/api/pages/fields-api-find/fields/matter/integration/search/constraints", json("""{"relatedFields":{"client":"C-7"}}"""));
+            Assert.Equal(HttpStatusCode.OK, filled.StatusCode);
+            var constraints = JObject.Parse(await filled.Content.ReadAsStringAsync());
+            var condition = Assert.Single(constraints["conditions"]!);
+            Assert.Equal(("matters", "client", "equals", "C-7", true),
+                ((string?)constraints["type"], (string?)condition["property"], (string?)condition["operator"], (string?)condition["value"], (bool)condition["hidden"]!));
+        }
+    }
+
     private static StringContent json(string body) => new(body, Encoding.UTF8, "application/json");
 }
