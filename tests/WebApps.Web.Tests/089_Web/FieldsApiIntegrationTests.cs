@@ -56,6 +56,32 @@ public class FieldsApiIntegrationTests(WebApp app) : IDisposable
         }
     }
 
+    [Fact]
+    public async Task An_external_api_field_s_call_is_answered_by_its_endpoint_instance()
+    {
+        // The business register's stand-in (stubs/AbnLookupService), where 044's endpoint module sends its lookups.
+        await using var register = await Stubs.AbnLookupService.AbnLookupServer.StartAsync("fields-api-guid");
+        register.Add(new("53004085616", "Harbour Freight Pty Ltd", "NSW", "2000"));
+        register.Add(new("98765432109", "Inland Haulage", "VIC", "3000"));
+        Environment.SetEnvironmentVariable("ABN_LOOKUP_BASE_URL", register.BaseUrl);
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            var instance = JObject.Parse(await (await admin.PostAsync("/administration/externalApi/api/instances",
+                json("""{"name":"Register","endpointId":"abnLookup","settings":[{"id":"apiKey","value":"fields-api-guid"}]}"""))).Content.ReadAsStringAsync());
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json($$$"""
+                {"id":"fields-api-abn","name":"Supplier","fields":[{"type":"externalApi","id":"abn","name":"ABN",
+                  "externalApiConfig":{"instanceId":"{{{instance["id"]}}}","capabilityId":"abnLookup","settings":[]}}]}
+                """))).StatusCode);
+
+            var answered = await admin.PostAsync("/api/pages/fields-api-abn/fields?fieldId=abn", json("""{"requestObject":"{\"searchText\":\"inland\"}"}"""));
+            Assert.Equal(HttpStatusCode.OK, answered.StatusCode);
+            var results = JObject.Parse(await answered.Content.ReadAsStringAsync());
+            Assert.True((bool)results["isSuccess"]!);
+            Assert.Equal("98765432109", (string?)Assert.Single(results["data"]!)["abn"]);
+        }
+    }
+
     private static readonly Guid RuleId = Guid.Parse("5b1d4b8e-53c1-4a53-9c1e-0000000000a1");
 
     /// <summary>The connector plug-in (this test assembly, as the app's catalogue lists it) and an instance of it.</summary>
