@@ -33,8 +33,53 @@ public class FieldsApiTests(WebApp app)
     [Fact]
     public async Task A_lookup_field_s_search_answers_the_row_of_its_data_query_that_matches_the_posted_value()
     {
-        // Two customers in a SQLite database, reached through Debian's SQLite ODBC driver.
-        var database = Path.Combine(app.Folder, "lookup-customers.db");
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            var (source, query) = await customerByCode(admin, "lookup");
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json($$"""
+                {"id":"fields-api-lookup","name":"Customer","fields":[
+                  {"type":"custom","id":"code","name":"Code","display":"text"},
+                  {"type":"lookup","id":"customer","name":"Customer","display":"dropdown","provider":"System.Data.Odbc","dataSourceId":"{{source}}","dataQueryId":"{{query}}"}]}
+                """))).StatusCode);
+
+            var found = await admin.PostAsync("/api/pages/fields-api-lookup/fields/customer/lookup/search", json("""{"fields":{"code":"B2"}}"""));
+            Assert.Equal(HttpStatusCode.OK, found.StatusCode);
+            var row = Assert.Single(JObject.Parse(await found.Content.ReadAsStringAsync())["rows"]!);
+            Assert.Equal(("B2", "Bolt"), ((string?)row["code"], (string?)row["name"]));
+        }
+    }
+
+    [Fact]
+    public async Task An_indexing_action_s_query_visibility_rule_shows_it_only_for_a_code_its_query_finds()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            var (source, query) = await customerByCode(admin, "action");
+            var actionId = Guid.NewGuid();
+            var ruleId = Guid.NewGuid();
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/indexing/page", json($$$"""
+                {"id":"fields-api-actions","name":"Customers","fields":[{"type":"custom","id":"code","name":"Code","display":"text"}],
+                 "actions":[{"id":"{{{actionId}}}","name":"Approve","stages":[],"visibility":{"visibilityRules":[{"discriminator":"query","id":"{{{ruleId}}}",
+                   "name":"Known customer","enabled":true,"provider":"System.Data.Odbc","dataSourceId":"{{{source}}}","dataQueryId":"{{{query}}}"}]}}]}
+                """))).StatusCode);
+
+            foreach (var (code, shown) in new[] { ("B2", "true"), ("Z9", "false") })
+            {
+                var visible = await admin.PostAsync($"/api/pages/fields-api-actions/fields/action/{actionId}/queryVisibility?ruleId={ruleId}",
+                    json($$$"""{"fields":{"code":"{{{code}}}"}}"""));
+                Assert.Equal(HttpStatusCode.OK, visible.StatusCode);
+                Assert.Equal(shown, await visible.Content.ReadAsStringAsync());
+            }
+        }
+    }
+
+    /// <summary>An ODBC data source over two customers in a SQLite database (Debian's SQLite ODBC driver) and a data
+    /// query for the customer whose code the form's "code" field holds, made through the admin API.</summary>
+    private async Task<(string Source, string Query)> customerByCode(HttpClient admin, string name)
+    {
+        var database = Path.Combine(app.Folder, $"{name}-customers.db");
         using (var connection = new System.Data.Odbc.OdbcConnection($"Driver=SQLite3;Database={database};"))
         {
             connection.Open();
@@ -43,24 +88,11 @@ public class FieldsApiTests(WebApp app)
             command.ExecuteNonQuery();
         }
 
-        var (admin, _) = await RunUsers.Admin(app);
-        using (admin)
-        {
-            var source = JObject.Parse(await (await admin.PostAsync("/administration/connections/datasources",
-                json($$"""{"name":"Customers","description":"","connectionString":"Driver=SQLite3;Database={{database}};","type":"odbc"}"""))).Content.ReadAsStringAsync());
-            var query = JObject.Parse(await (await admin.PostAsync("/administration/connections/dataqueries",
-                json("""{"name":"Customer by code","description":"","query":"select code, name from customers where code = {{fields[\"code\"]}}","type":"odbc"}"""))).Content.ReadAsStringAsync());
-            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json($$"""
-                {"id":"fields-api-lookup","name":"Customer","fields":[
-                  {"type":"custom","id":"code","name":"Code","display":"text"},
-                  {"type":"lookup","id":"customer","name":"Customer","display":"dropdown","provider":"System.Data.Odbc","dataSourceId":"{{source["id"]}}","dataQueryId":"{{query["id"]}}"}]}
-                """))).StatusCode);
-
-            var found = await admin.PostAsync("/api/pages/fields-api-lookup/fields/customer/lookup/search", json("""{"fields":{"code":"B2"}}"""));
-            Assert.Equal(HttpStatusCode.OK, found.StatusCode);
-            var row = Assert.Single(JObject.Parse(await found.Content.ReadAsStringAsync())["rows"]!);
-            Assert.Equal(("B2", "Bolt"), ((string?)row["code"], (string?)row["name"]));
-        }
+        var source = JObject.Parse(await (await admin.PostAsync("/administration/connections/datasources",
+            json($$"""{"name":"Customers {{name}}","description":"","connectionString":"Driver=SQLite3;Database={{database}};","type":"odbc"}"""))).Content.ReadAsStringAsync());
+        var query = JObject.Parse(await (await admin.PostAsync("/administration/connections/dataqueries",
+            json($$$"""{"name":"Customer by code {{{name}}}","description":"","query":"select code, name from customers where code = {{fields[\"code\"]}}","type":"odbc"}"""))).Content.ReadAsStringAsync());
+        return ((string)source["id"]!, (string)query["id"]!);
     }
 
     [Fact]
