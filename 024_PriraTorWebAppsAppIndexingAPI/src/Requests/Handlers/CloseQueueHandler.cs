@@ -16,7 +16,7 @@ using Microsoft.Extensions.Logging;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers;
 
-public class CloseQueueHandler : IRequestHandler<CloseQueue>
+public class CloseQueueHandler : IRequestHandler<CloseQueue>, IRequestHandler<ReopenQueue>
 {
   private readonly IPermissionsService _authz;
   private readonly IndexingReadContext _readModel;
@@ -46,6 +46,29 @@ public class CloseQueueHandler : IRequestHandler<CloseQueue>
       queueId, IdentityHelper.GetUserId(_user));
 
     await _mediator.Send(new CloseQueueCommand(queueId), cancellationToken);
+  }
+
+  // Written for the build: IndexingController.ReopenQueue sends ReopenQueue, which nothing handled. It sends the command
+  // 016's ActionQueueRequestHandler sends for "reopen", after that handler's check (the queue is not open), with the
+  // reopen permission.
+  public async Task Handle(ReopenQueue request, CancellationToken cancellationToken)
+  {
+    var queue = await _readModel.Queues.Where(q => q.Id == request.QueueId).FirstOrDefaultAsync(cancellationToken)
+                ?? throw new InvalidOperationException();
+
+    if (!_authz.Authorize(_user, IndexingResource.ForQueue(queue.Id), IndexingOperations.Queue.Reopen))
+    {
+      throw new UnauthorizedAccessException();
+    }
+
+    if (queue.Status == QueueStatus.Open)
+    {
+      throw new InvalidOperationException("Queue is already opened");
+    }
+
+    _logger.LogWarning("Processing queue reopen for queue id: {0} by user: {1}", queue.Id, IdentityHelper.GetUserId(_user));
+
+    await _mediator.Send(new ReopenQueueCommand(queue.Id), cancellationToken);
   }
 
   /// <summary>

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using PriraTor.WebApps.Authorization.Contracts.Pages.Indexing;
 using PriraTor.WebApps.Authorization.PermissionService;
+using PriraTor.WebApps.Indexing.Domain.Commands.Item;
 using PriraTor.WebApps.Indexing.Domain.Commands.Queue;
 using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Indexing.ReadModel.Enums;
@@ -15,7 +16,7 @@ using Microsoft.Extensions.Logging;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers
 {
-    public class SuspendQueueHandler : IRequestHandler<SuspendQueue>
+    public class SuspendQueueHandler : IRequestHandler<SuspendQueue>, IRequestHandler<ResumeQueue>
     {
         private readonly IPermissionsService _authz;
         private readonly IndexingReadContext _readModel;
@@ -39,6 +40,25 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers
             _logger.LogWarning("Processing queue suspension for queue id: {0} by user: {1}", queueId, _user.GetUserId());
             
             await _mediator.Send(new SuspendQueueCommand(queueId), cancellationToken);
+        }
+
+        // Written for the build: IndexingController.ResumeQueue sends ResumeQueue, which nothing handled. It sends the
+        // command 016's ActionQueueRequestHandler sends for "resume", after that handler's check (the queue is
+        // suspended), with the suspend permission it undoes.
+        public async Task Handle(ResumeQueue request, CancellationToken cancellationToken)
+        {
+            var queue = await _readModel.Queues.Where(q => q.Id == request.QueueId).FirstOrDefaultAsync(cancellationToken)
+                        ?? throw new InvalidOperationException();
+
+            if (!_authz.Authorize(_user, IndexingResource.ForQueue(queue.Id), IndexingOperations.Queue.Suspend))
+                throw new UnauthorizedAccessException();
+
+            if (queue.Status != QueueStatus.Suspended)
+                throw new InvalidOperationException("Queue is not suspended");
+
+            _logger.LogWarning("Processing queue resume for queue id: {0} by user: {1}", queue.Id, _user.GetUserId());
+
+            await _mediator.Send(new ResumeQueueCommand(queue.Id), cancellationToken);
         }
 
         private async Task<Guid> guardQueue(SuspendQueue request)
