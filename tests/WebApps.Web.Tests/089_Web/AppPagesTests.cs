@@ -54,7 +54,7 @@ public class AppPagesTests(WebApp app)
     public async Task The_shared_intray_lists_two_uploaded_items_of_the_users_queue_with_their_count()
     {
         var typeId = Guid.NewGuid();
-        var items = await uploaded("apps-intray", typeId, (typeId, "first.pdf"), (typeId, "second.pdf"));
+        var items = await uploaded(app, "apps-intray", typeId, (typeId, "first.pdf"), (typeId, "second.pdf"));
 
         var (clerk, _) = await RunUsers.SignedIn(app, "intray-clerk", "Intray-Pass-1");
         using (clerk)
@@ -131,7 +131,7 @@ public class AppPagesTests(WebApp app)
     public async Task A_queue_type_observee_lists_only_its_types_items_and_unlicensed_its_data_is_refused()
     {
         var (invoices, receipts) = (Guid.NewGuid(), Guid.NewGuid());
-        await uploaded("apps-monitored", invoices, (invoices, "invoice.pdf"), (receipts, "receipt.pdf"));
+        await uploaded(app, "apps-monitored", invoices, (invoices, "invoice.pdf"), (receipts, "receipt.pdf"));
         var observee = Guid.NewGuid();
         var (admin, _) = await RunUsers.Admin(app);
         using (admin)
@@ -159,9 +159,10 @@ public class AppPagesTests(WebApp app)
 
     /// <summary>An indexing page with a shared queue type for each id (the first the default, named by their order),
     /// its queues, and the named documents uploaded to their types as the indexing API's upload sends them, listed in
-    /// their queues.</summary>
-    private async Task<Guid[]> uploaded(string pageId, Guid defaultType, params (Guid Type, string Name)[] documents)
+    /// their queues (AppViewsTests' screens list them too).</summary>
+    internal static async Task<Guid[]> uploaded(WebApp app, string pageId, Guid defaultType, params (Guid Type, string Name)[] documents)
     {
+        var root = app.Host.Services.GetRequiredService<ILifetimeScope>();
         var types = documents.Select(d => d.Type).Prepend(defaultType).Distinct().ToList();
         await using var scope = RunUsers.AdminScope(app);
         var page = new RIAPage

@@ -3,7 +3,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
-using MediatR;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Abstractions;
@@ -13,15 +12,9 @@ using Microsoft.AspNetCore.Routing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Primitives;
-using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
-using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
-using PriraTor.WebApps.Administration.Infrastructure.Services;
-using PriraTor.WebApps.App.Indexing.API.Models;
-using PriraTor.WebApps.App.Indexing.API.Requests;
 using PriraTor.WebApps.Bundle;
 using PriraTor.WebApps.FileManagement;
 using PriraTor.WebApps.Indexing.ReadModel;
-using PriraTor.WebApps.Indexing.Services;
 using PriraTor.WebApps.Web.Controllers;
 using PriraTor.WebApps.Web.Controllers.Apps;
 
@@ -223,45 +216,14 @@ public class AppViewsTests(WebApp app)
         return WebUtility.HtmlDecode(Encoding.UTF8.GetString(body.ToArray()));
     }
 
-    /// <summary>An indexing page with one shared queue, and documents uploaded to it (as the indexing API's upload sends
-    /// them) once they are in the queue.</summary>
+    /// <summary>An indexing page with one shared queue, and documents uploaded to it (AppPagesTests' upload), with the
+    /// queue and each document's item.</summary>
     private async Task<(Guid Queue, Dictionary<string, Guid> Items)> uploaded(string pageId, params string[] names)
     {
-        var typeId = Guid.NewGuid();
-        await using (var scope = RunUsers.AdminScope(app))
-        {
-            scope.Resolve<IPageService>().CreatePage(new RIAPage
-            {
-                Id = pageId, Name = pageId, Enabled = true, Actions = Array.Empty<CustomAction>(),
-                Queues = { new PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.SharedQueue { Id = typeId, Name = "Inbox", Default = true } },
-                DeleteId = Guid.NewGuid(), DownloadId = Guid.NewGuid(), ExceptionId = Guid.NewGuid(), RouteId = Guid.NewGuid(), SaveId = Guid.NewGuid(), SubmitId = Guid.NewGuid()
-            });
-            await scope.Resolve<IQueueCreator>().EnsureQueuesCreatedForPage(pageId);
-        }
-        var queueId = Guid.Empty;
-        await WebApp.Until(async () =>
-        {
-            await using var scope = root.BeginLifetimeScope();
-            return (queueId = await scope.Resolve<IndexingReadContext>().Queues.Where(q => q.TypeId == typeId).Select(q => q.Id).FirstOrDefaultAsync()) != Guid.Empty;
-        }, "The page's queue never reached the read model");
-
-        var items = new Dictionary<string, Guid>();
-        await using (var scope = RunUsers.AdminScope(app))
-        {
-            var upload = typeof(BulkProcessItems).Assembly.GetType("PriraTor.WebApps.App.Indexing.API.Requests.UploadFileRequest", true)!;
-            foreach (var name in names)
-            {
-                var payload = new PostCreateUploadRequestModel { Filename = name, Target = new UploadTarget { PageId = pageId } };
-                var request = Activator.CreateInstance(upload, payload, new MemoryStream("%PDF"u8.ToArray()), scope.Resolve<IHttpContextAccessor>().HttpContext!.User)!;
-                items[name] = ((UploadItemResponseModel)(await scope.Resolve<IMediator>().Send(request))!).ItemId!.Value;
-            }
-        }
-        await WebApp.Until(async () =>
-        {
-            await using var scope = root.BeginLifetimeScope();
-            return await scope.Resolve<IndexingReadContext>().Items.CountAsync(i => items.Values.Contains(i.Id) && i.QueueId == queueId
-                && i.Status == PriraTor.WebApps.Indexing.ReadModel.Enums.Status.Enqueued) == names.Length;
-        }, "The uploaded items never reached their queue");
-        return (queueId, items);
+        var type = Guid.NewGuid();
+        var items = await AppPagesTests.uploaded(app, pageId, type, names.Select(name => (type, name)).ToArray());
+        await using var scope = root.BeginLifetimeScope();
+        var queue = await scope.Resolve<IndexingReadContext>().Queues.Where(q => q.TypeId == type).Select(q => q.Id).SingleAsync();
+        return (queue, names.Zip(items).ToDictionary(pair => pair.First, pair => pair.Second));
     }
 }
