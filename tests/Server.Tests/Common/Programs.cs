@@ -31,13 +31,26 @@ internal static class Programs
     public static string DotnetHost =>
         Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") is { Length: > 0 } path ? path : "dotnet";
 
+    /// <summary>
+    /// A port that is free now, taken below Linux's ephemeral range (32768 and up): a port that bind(0) hands out
+    /// there can be taken by the outgoing connections of the tests running beside these before the started program
+    /// binds it ("address already in use").
+    /// </summary>
     public static int FreePort()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
+        for (var port = Random.Shared.Next(20000, 32000); ; port++)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, port);
+            try
+            {
+                listener.Start();
+                listener.Stop();
+                return port;
+            }
+            catch (SocketException)
+            {
+            }
+        }
     }
 
     public static Process Start(string file_name, string arguments, StringBuilder output, string? working_directory = null)
