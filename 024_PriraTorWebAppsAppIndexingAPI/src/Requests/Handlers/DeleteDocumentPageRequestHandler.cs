@@ -23,7 +23,8 @@ using System.IO.Abstractions;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers;
 
-public class DeleteDocumentPageRequestHandler : IRequestHandler<DeleteDocumentPageRequest, DeleteDocumentPageResponse>
+public class DeleteDocumentPageRequestHandler : IRequestHandler<DeleteDocumentPageRequest, DeleteDocumentPageResponse>,
+    IRequestHandler<RotateDocumentPageRequest, RotateDocumentPageResponse>
 {
     private readonly IndexingReadContext _readModel;
     private readonly IPrincipal _user;
@@ -127,6 +128,62 @@ public class DeleteDocumentPageRequestHandler : IRequestHandler<DeleteDocumentPa
             ItemId = request.ItemId,
             PageNumber = pageNumber
         };
+    }
+
+    // Written for the build: 089's IndexingController.RotateDocumentPage sends RotateDocumentPageRequest and nothing
+    // handled it. As pages are deleted above: the item's PDF (refused where the caller may not view its queue, or for
+    // another kind of file) has the pages turned by IPdfDocumentUtility.RotatePages and is written back to its file;
+    // the thumbnail is made again where the first page turned. It answers the first page turned.
+    public async Task<RotateDocumentPageResponse> Handle(RotateDocumentPageRequest request, CancellationToken cancellationToken)
+    {
+        var itemDto = await _readModel.Items.AsNoTracking()
+                          .Include(dto => dto.File)
+                          .FirstOrDefaultAsync(i => i.Id == request.ItemId, cancellationToken)
+                      ?? throw new HttpResponseException(HttpStatusCode.BadRequest, $"Item {request.ItemId} does not exist");
+
+        if (!_authz.Authorize(_user, IndexingResource.ForQueue(itemDto.QueueId), IndexingOperations.Queue.View))
+        {
+            throw new InvalidOperationException("Item pages cannot be rotated");
+        }
+
+        if (MimeTypeMap.List.MimeTypeMap.GetMimeType(Path.GetExtension(itemDto.File.Name)).FirstOrDefault() != "application/pdf")
+        {
+            throw new HttpResponseException(HttpStatusCode.BadRequest, $"Can only rotate pages of PDF items. {request.ItemId}");
+        }
+
+        var file = _fileRepository.Get(itemDto.File.Id);
+
+        await using var tmpInputStream = _filesystem.FileStream.Create(_filesystem.Path.GetTempFileName(),
+            FileMode.Truncate, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
+        {
+            await using var jobInputStream = file.Subject.Open();
+            await jobInputStream.CopyToAsync(tmpInputStream, cancellationToken);
+        }
+
+        var pages = request.PageNumbers.Select(int.Parse).ToList();
+        await using var tmpOutputStream = _filesystem.FileStream.Create(_filesystem.Path.GetTempFileName(),
+            FileMode.Truncate, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
+        var result = await _pdfDocumentUtility.RotatePages(tmpInputStream, pages, request.RotateDegrees, tmpOutputStream);
+        if (!result.Success)
+        {
+            throw new HttpResponseException(HttpStatusCode.BadRequest, $"Could not rotate pdf document pages: {result.Message}");
+        }
+
+        await file.Subject.Create(file.Subject.Name, overwrite: true);
+        await using (var jobOutputStream = file.Subject.Open())
+        {
+            tmpOutputStream.Position = 0;
+            await tmpOutputStream.CopyToAsync(jobOutputStream, cancellationToken);
+        }
+
+        await _fileRepository.Commit();
+
+        if (pages.Contains(1))
+        {
+            _thumbnailDispatcher.Enqueue(file.Id);
+        }
+
+        return new RotateDocumentPageResponse { ItemId = request.ItemId, PageNumber = pages.First() };
     }
 
     private void guard(ItemDto itemDto)
