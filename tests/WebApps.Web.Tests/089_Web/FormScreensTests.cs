@@ -4,52 +4,62 @@ using System.Text.RegularExpressions;
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.ActionConstraints;
 using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.AspNetCore.Mvc.Infrastructure;
 using Microsoft.AspNetCore.Routing;
+using Microsoft.AspNetCore.Routing.Template;
+using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Primitives;
 using PriraTor.WebApps.Administration.Fields;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
 using PriraTor.WebApps.Authentication;
+using PriraTor.WebApps.Forms.EF;
+using PriraTor.WebApps.Forms.EF.Model;
 using PriraTor.WebApps.Forms.Forms;
+using PriraTor.WebApps.License.Filters;
 using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Web.Controllers.Apps;
 
 namespace WebApps.Web.Tests;
 
 /// <summary>
-/// The forms app's screens (089's views, written for the build) as MVC runs FormsController's actions behind the DFA
-/// licence: a form listed, drawn, filled in its HTML form and submitted to the Submitted page, and a form saved to the Saved page
-/// whose link opens it again.
+/// The forms app's screens (089's views, written for the build) as MVC runs FormsController's actions for their routes behind
+/// the DFA licence: a form listed, drawn, filled in its HTML form and submitted to the Submitted page, and its review approving
+/// it; a form saved to the Saved page whose link opens it again; and a page's share links.
 /// </summary>
 [Collection("Web app")]
 public class FormScreensTests(WebApp app)
 {
     [Fact]
-    public async Task A_form_listed_drawn_with_its_two_fields_and_posted_back_is_stored_and_shows_the_submitted_page()
+    public async Task A_form_listed_drawn_with_its_two_fields_and_posted_back_is_stored_and_its_review_posts_to_approve_it()
     {
-        var pageId = created("screens-leave", saving: false);
+        var pageId = created("screens-leave", review: true);
         await using var scope = signedIn();
-        Assert.Contains($"<a href=\"/app/forms/page/{pageId}\">{pageId}</a>", await render(scope, "List", pageId, c => c.List(CancellationToken.None)));
+        Assert.Contains($"<a href=\"/app/forms/page/{pageId}\">{pageId}</a>", await page(scope, "/app/forms/list"));
 
-        var html = await render(scope, "Generate", pageId, c => c.Generate(pageId));
+        var html = await page(scope, $"/app/forms/page/{pageId}");
         Assert.Contains("<label for=\"leaveType\">Type of leave</label>", html);
         Assert.Contains("<label for=\"days\">Days away</label>", html);
         var (action, form) = filled(html, "submit", ("leaveType", "Annual leave"), ("days", "3"));
         Assert.Equal($"/app/forms/forms/{pageId}/submit", action);
 
-        var redirect = Assert.IsType<RedirectToActionResult>(await run(scope, "Submit", pageId, c => c.Submit(pageId), form));
-        Assert.Equal("Submitted", redirect.ActionName);
-        var submissionId = (string)redirect.RouteValues!["submissionId"]!;
-        Assert.Contains("Your form was submitted.", await render(scope, "Submitted", pageId, c => c.Submitted(pageId, submissionId)));
+        var submitted = await redirected(scope, action, form);
+        Assert.StartsWith($"/app/forms/forms/{pageId}/submitted?", submitted);
+        Assert.Contains("Your form was submitted.", await page(scope, submitted));
+        var formId = await stored(scope, submitted, pageId, "Annual leave", "3");
 
-        var submission = (await scope.Resolve<MediatR.IMediator>().Send(new PriraTor.WebApps.Forms.Submissions.Queries.SubmissionQuery(Guid.Parse(submissionId))))!;
-        var stored = await scope.Resolve<IFormStorageRepository>().GetForm(submission.Form.Id, pageId, CancellationToken.None);
-        Assert.Equal("Annual leave", ((SingleMetadataItem)stored.Metadata["leaveType"]).Value);
-        Assert.Equal("3", ((SingleMetadataItem)stored.Metadata["days"]).Value);
+        // The review's form posts to the Approve route, which approves the form.
+        (action, form) = filled(await page(scope, $"/app/forms/forms/{formId}/review"), "approve");
+        Assert.Equal($"/app/forms/forms/{formId}/approve", action);
+        await redirected(scope, action, form);
+        await WebApp.Until(async () => (await scope.Resolve<FormsReadContext>().Forms.AsNoTracking().SingleAsync(f => f.Id == formId)).Status == FormStatusEnum.Approved,
+            "The reviewed form was never approved");
     }
 
     [Fact]
@@ -58,45 +68,43 @@ public class FormScreensTests(WebApp app)
         var pageId = created("screens-saved", saving: true);
         await using var scope = signedIn();
 
-        var html = await render(scope, "Generate", pageId, c => c.Generate(pageId));
-        var (_, form) = filled(html, "save", ("leaveType", "Parental leave"), ("days", "10"));
-        var redirect = Assert.IsType<RedirectToActionResult>(await run(scope, "Submit", pageId, c => c.Submit(pageId), form));
-        Assert.Equal("Saved", redirect.ActionName);
-        var savedId = (string)redirect.RouteValues!["savedId"]!;
-
-        var saved = await render(scope, "Saved", pageId, c => c.Saved(pageId, savedId, CancellationToken.None));
+        var (action, form) = filled(await page(scope, $"/app/forms/page/{pageId}"), "save", ("leaveType", "Parental leave"), ("days", "10"));
+        var saved = await page(scope, await redirected(scope, action, form));
         Assert.Contains("Your form was saved.", saved);
         var link = new Uri(new Uri("http://127.0.0.1"), Regex.Match(saved, "<a class=\"saved-link\" href=\"([^\"]+)\"").Groups[1].Value);
         Assert.Equal($"/app/forms/page/{pageId}", link.AbsolutePath);
-        var token = Microsoft.AspNetCore.WebUtilities.QueryHelpers.ParseQuery(link.Query)["savedToken"].ToString();
 
-        var reopened = await render(scope, "Generate", pageId, c => c.Generate(pageId, savedToken: token));
-        Assert.Contains("name=\"leaveType\" value=\"Parental leave\"", reopened);
+        Assert.Contains("name=\"leaveType\" value=\"Parental leave\"", await page(scope, link.PathAndQuery));
     }
 
     [Fact]
-    public async Task A_public_links_form_posts_to_the_public_submit_and_shows_the_submitted_page()
+    public async Task A_share_links_alias_opens_its_form_at_the_page_and_the_public_address_and_a_disabled_link_draws_SharedLinkDisabled()
     {
         var link = new SharingLink { Alias = "screens-public-link", Public = true };
-        created("screens-public", saving: false, link);
+        var disabled = new SharingLink { Alias = "screens-disabled-link", Public = true, Enabled = false };
+        var pageId = created("screens-public", links: [link, disabled]);
         await using var scope = signedIn(anonymous: true);
 
-        var html = await render(scope, "GeneratePublic", link.Alias, c => c.GeneratePublic(link.Alias));
-        var (action, form) = filled(html, "submit", ("leaveType", "Unpaid leave"), ("days", "1"));
-        Assert.Equal($"/app/forms/publicForm/{link.Id}/submit", action);
+        var (action, form) = filled(await page(scope, $"/app/forms/page/{link.Alias}"), "submit", ("leaveType", "Study leave"), ("days", "2"));
+        Assert.Equal($"/app/forms/forms/{link.Id}/submit", action);
+        await stored(scope, await redirected(scope, action, form), pageId, "Study leave", "2");
 
-        var redirect = Assert.IsType<RedirectToActionResult>(await run(scope, "SubmitPublic", link.Id.ToString(), c => c.SubmitPublic(link.Id.ToString()), form));
-        Assert.Equal("Submitted", redirect.ActionName);
-        Assert.Contains("Your form was submitted.", await render(scope, "Submitted", link.Id.ToString(), c => c.Submitted(link.Id.ToString(), (string)redirect.RouteValues!["submissionId"]!)));
+        (action, form) = filled(await page(scope, $"/app/forms/publicForm/{link.Alias}"), "submit", ("leaveType", "Unpaid leave"), ("days", "1"));
+        Assert.Equal($"/app/forms/publicForm/{link.Id}/submit", action);
+        var submitted = await redirected(scope, action, form);
+        Assert.StartsWith($"/app/forms/forms/{link.Id}/submitted?", submitted);
+        Assert.Contains("Your form was submitted.", await page(scope, submitted));
+
+        Assert.Contains("This form link is disabled.", await page(scope, $"/app/forms/page/{disabled.Alias}"));
     }
 
     /// <summary>A forms page with a text and a numeric field, made through the app's page service.</summary>
-    private string created(string pageId, bool saving, params SharingLink[] links)
+    private string created(string pageId, bool saving = false, bool review = false, params SharingLink[] links)
     {
         using var scope = RunUsers.AdminScope(app);
         scope.Resolve<IPageService>().CreatePage(new DFAPage
         {
-            Id = pageId, Name = pageId, Enabled = true, EnableSaving = saving, Links = [..links],
+            Id = pageId, Name = pageId, Enabled = true, EnableSaving = saving, ReviewEnabled = review, Links = [..links],
             Fields = [new CustomField { FieldName = "leaveType", DisplayName = "Type of leave" }, new NumericField { FieldName = "days", DisplayName = "Days away", FieldType = FieldTypes.Numeric }]
         });
         return pageId;
@@ -116,32 +124,55 @@ public class FormScreensTests(WebApp app)
         return scope;
     }
 
-    /// <summary>The action run on FormsController as MVC runs it (its route values, the posted form), behind the licence filter.</summary>
-    private static async Task<ActionResult> run(ILifetimeScope scope, string action, string pageId, Func<FormsController, Task<ActionResult>> call, IFormCollection? form = null)
+    /// <summary>The request as MVC runs it for the FormsController action whose route answers the method and address (the
+    /// route's values, the query, the posted form) with the action's filters but the licence filter (the tests begin behind it).</summary>
+    private static async Task<HttpResponse> send(ILifetimeScope scope, string method, string url, IFormCollection? form = null)
     {
         var http = scope.Resolve<IHttpContextAccessor>().HttpContext!;
-        if (form != null)
-            http.Request.Form = form;
-        var context = new ControllerContext(new ActionContext(http, new RouteData(new RouteValueDictionary { ["controller"] = "Forms", ["action"] = action, ["pageId"] = pageId }),
-            new ControllerActionDescriptor { ControllerName = "Forms", ActionName = action }));
-        scope.Resolve<IActionContextAccessor>().ActionContext = context;
-        var controller = ActivatorUtilities.CreateInstance<FormsController>(scope.Resolve<IServiceProvider>());
-        controller.ControllerContext = context;
-        var result = await call(controller);
-        if (result is ViewResult view)
+        var uri = new Uri(new Uri("http://127.0.0.1"), url);
+        http.Features.Set<IHttpRequestFeature>(new HttpRequestFeature { Method = method, Path = uri.AbsolutePath, QueryString = uri.Query });
+        http.Features.Set<IFormFeature>(new FormFeature(form ?? FormCollection.Empty));
+        http.Features.Set<IHttpResponseFeature>(new HttpResponseFeature());
+        http.Features.Set<IHttpResponseBodyFeature>(new StreamResponseBodyFeature(new MemoryStream()));
+        var (action, values) = scope.Resolve<IActionDescriptorCollectionProvider>().ActionDescriptors.Items.OfType<ControllerActionDescriptor>()
+            .Where(a => a.ControllerTypeInfo == typeof(FormsController) && a.ActionConstraints?.OfType<HttpMethodActionConstraint>().All(c => c.HttpMethods.Contains(method)) != false)
+            .Select(a => (a, values: new RouteValueDictionary(a.RouteValues)))
+            .Single(m => new TemplateMatcher(TemplateParser.Parse(m.a.AttributeRouteInfo!.Template!), new()).TryMatch(uri.AbsolutePath, m.values));
+        var descriptor = new ControllerActionDescriptor
         {
-            http.Response.Body = new MemoryStream();
-            await view.ExecuteResultAsync(context);
-        }
-        return result;
+            ControllerName = action.ControllerName, ActionName = action.ActionName, ControllerTypeInfo = action.ControllerTypeInfo, MethodInfo = action.MethodInfo,
+            Parameters = action.Parameters, BoundProperties = action.BoundProperties, RouteValues = action.RouteValues, AttributeRouteInfo = action.AttributeRouteInfo,
+            FilterDescriptors = action.FilterDescriptors.Where(f => f.Filter is not LicensedAttribute).ToList()
+        };
+        await scope.Resolve<IActionInvokerFactory>().CreateInvoker(new ActionContext(http, new RouteData(values), descriptor))!.InvokeAsync();
+        return http.Response;
     }
 
-    /// <summary>The page the action's view draws.</summary>
-    private static async Task<string> render(ILifetimeScope scope, string action, string pageId, Func<FormsController, Task<ActionResult>> call)
+    /// <summary>The page drawn for the address.</summary>
+    private static async Task<string> page(ILifetimeScope scope, string url)
     {
-        Assert.IsType<ViewResult>(await run(scope, action, pageId, call));
-        var body = (MemoryStream)scope.Resolve<IHttpContextAccessor>().HttpContext!.Response.Body;
-        return WebUtility.HtmlDecode(System.Text.Encoding.UTF8.GetString(body.ToArray()));
+        var response = await send(scope, HttpMethods.Get, url);
+        Assert.Equal(StatusCodes.Status200OK, response.StatusCode);
+        return WebUtility.HtmlDecode(System.Text.Encoding.UTF8.GetString(((MemoryStream)response.Body).ToArray()));
+    }
+
+    /// <summary>Where the form posted to the address redirects.</summary>
+    private static async Task<string> redirected(ILifetimeScope scope, string url, IFormCollection form)
+    {
+        var response = await send(scope, HttpMethods.Post, url, form);
+        Assert.Equal(StatusCodes.Status302Found, response.StatusCode);
+        return response.Headers.Location.ToString();
+    }
+
+    /// <summary>The form of the submission whose Submitted page the address is, stored on the page with the two values.</summary>
+    private static async Task<Guid> stored(ILifetimeScope scope, string submitted, string pageId, string leaveType, string days)
+    {
+        var submissionId = Guid.Parse(QueryHelpers.ParseQuery(new Uri(new Uri("http://127.0.0.1"), submitted).Query)["submissionId"]!);
+        var submission = (await scope.Resolve<MediatR.IMediator>().Send(new PriraTor.WebApps.Forms.Submissions.Queries.SubmissionQuery(submissionId)))!;
+        var form = await scope.Resolve<IFormStorageRepository>().GetForm(submission.Form.Id, pageId, CancellationToken.None);
+        Assert.Equal(leaveType, ((SingleMetadataItem)form.Metadata["leaveType"]).Value);
+        Assert.Equal(days, ((SingleMetadataItem)form.Metadata["days"]).Value);
+        return submission.Form.Id;
     }
 
     /// <summary>The page's HTML form as a browser posts it: its action, its inputs with the values typed into the named

@@ -129,7 +129,7 @@ public class ReviewFormRequestHandler : IRequestHandler<ReviewFormRequest, Revie
       ColumnCount = page.ColumnCount,
       Name = page.Name,
       Fields = fields,
-      SubmitUrl = _urlHelper.Action("Approve", "Forms", new { form.Id }),
+      SubmitUrl = _urlHelper.Action("Approve", "Forms", new { formId = form.Id }),
       Sections = getSections(page.Fields, session, page),
       Actions = getActions(page),
       SessionId = session.Id,
