@@ -157,6 +157,7 @@ namespace PriraTor.WebApps.Web
                 });
                 options.AddPolicy("NorvetraAuthorize", builder =>
                 {
+                    builder.AddAuthenticationSchemes(getSchemes().ToArray());
                     builder.AddRequirements(new NorvetraAuthorizeRequirement());
                 });
 

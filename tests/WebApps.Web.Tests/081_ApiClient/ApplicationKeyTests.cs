@@ -54,6 +54,26 @@ public class ApplicationKeyTests(WebApp app)
     }
 
     [Fact]
+    public async Task The_forms_dispatcher_reads_the_fields_of_a_page_that_requires_sign_in_with_the_keys_user()
+    {
+        var (user, _) = await RunUsers.SignedIn(app, "key-fields", "Fields-Pass-1");
+        var (_, key) = await newKey(user);
+        user.Dispose();
+        var (admin, _) = await RunUsers.Admin(app);
+        Assert.Equal(HttpStatusCode.OK, (await admin.PostAsJsonAsync("/api/administration/apps/forms/page", new
+        {
+            id = "dispatch-claim", name = "Claim",
+            fields = new[] { new { type = "custom", id = "claimant", name = "Claimant", display = "text" } },
+            permissions = new { requiresAuthentication = true, users = new[] { new { grant = true, principal = new { type = "user", id = "key-fields" } } } },
+        })).StatusCode);
+        admin.Dispose();
+
+        // As 250's MainPresenter reads the fields of the forms page it maps its rows to.
+        var fields = await new PageClient(app.Address.ToString(), key).GetMetadataDefinitions("dispatch-claim");
+        Assert.Equal(new[] { "claimant" }, fields.Select(f => f.Id));
+    }
+
+    [Fact]
     public async Task A_wrong_or_deleted_key_is_refused()
     {
         var (user, _) = await RunUsers.SignedIn(app, "key-owner", "Owner-Pass-1");
