@@ -33,6 +33,11 @@ namespace PriraTor.WebApps.Administration.Fields
     [XmlInclude(typeof(BarcodeScanField))]
     [XmlInclude(typeof(ExternalApiField))]
     [XmlInclude(typeof(TimeField))]
+    [XmlInclude(typeof(RatingField))]
+    [XmlInclude(typeof(LikertField))]
+    [XmlInclude(typeof(GridSelectionField))]
+    [XmlInclude(typeof(ViewerSelectorField))]
+    [XmlInclude(typeof(ClassificationInfoField))]
     public abstract class Field
     {
         /// <summary>

@@ -22,6 +22,8 @@ namespace PriraTor.WebApps.Administration.Fields
             RadioButtons,
             QueryableDropdown,
             QueryableMulti,
+            SingleTextbox,
+            SingleNumeric,
             // The web app's (089) lookup kinds: the source a lookup's posted values come from ...
             MSSQL,
             InformationScanner,

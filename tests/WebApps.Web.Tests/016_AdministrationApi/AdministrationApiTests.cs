@@ -56,6 +56,25 @@ public class AdministrationApiTests(WebApp app)
     }
 
     [Fact]
+    public async Task A_forms_page_with_rating_and_Likert_fields_is_saved_and_read_back_and_settings_are_saved_after_it()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json("""
+                {"id":"survey-service","name":"Service survey","fields":[
+                  {"type":"rating","id":"stars","name":"Stars","ratingsSelectionValues":[{"name":"Poor"},{"name":"Great"}]},
+                  {"type":"likert","id":"opinion","name":"Opinion","likertQuestions":[{"name":"Speed"}],"likertAnswers":[{"name":"Agree"}]}]}
+                """))).StatusCode);
+            var fields = JObject.Parse(await admin.GetStringAsync("/api/administration/apps/forms/page/survey-service"))["fields"]!;
+            Assert.Equal(new[] { ("rating", "stars"), ("likert", "opinion") }, fields.Select(f => ((string?)f["type"], (string?)f["id"])));
+            Assert.Equal(("Great", "Agree"), ((string?)fields[0]!["ratingsSelectionValues"]![1]!["value"], (string?)fields[1]!["likertAnswers"]![0]!["value"]));
+
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json("""{"id":"survey-after","name":"After","fields":[]}"""))).StatusCode);
+        }
+    }
+
+    [Fact]
     public async Task A_user_who_is_no_administrator_is_refused_and_an_existing_page_id_is_not_created_again()
     {
         var (user, _) = await RunUsers.SignedIn(app, "not-an-admin", "Plain-Pass-1");

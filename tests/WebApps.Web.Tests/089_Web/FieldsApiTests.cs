@@ -31,6 +31,23 @@ public class FieldsApiTests(WebApp app)
     }
 
     [Fact]
+    public async Task A_lookup_shown_as_a_single_text_box_is_a_single_value_in_its_page_s_metadata()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json("""
+                {"id":"fields-api-single-lookup","name":"Account","fields":[{"type":"lookup","id":"account","name":"Account","display":"singleTextbox"}]}
+                """))).StatusCode);
+
+            var metadata = await admin.GetAsync("/api/pages/fields-api-single-lookup/fields/metadata");
+            Assert.Equal(HttpStatusCode.OK, metadata.StatusCode);
+            var definition = Assert.Single(JArray.Parse(await metadata.Content.ReadAsStringAsync()));
+            Assert.Equal(("account", "single"), ((string?)definition["id"], (string?)definition["type"]));
+        }
+    }
+
+    [Fact]
     public async Task A_lookup_field_s_search_answers_the_row_of_its_data_query_that_matches_the_posted_value()
     {
         var (admin, _) = await RunUsers.Admin(app);

@@ -223,6 +223,8 @@ namespace PriraTor.WebApps.Web.Requests.Fields.Handlers
                     {
                         // The kinds a lookup is stored as (016), as for custom fields above.
                         case LookupField.LookupType.TextBox:
+                        case LookupField.LookupType.SingleTextbox:
+                        case LookupField.LookupType.SingleNumeric:
                         case LookupField.LookupType.TextArea:
                         case LookupField.LookupType.DropDown:
                         case LookupField.LookupType.RadioButtons:
