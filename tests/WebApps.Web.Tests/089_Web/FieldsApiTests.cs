@@ -10,7 +10,7 @@ namespace WebApps.Web.Tests;
 public class FieldsApiTests(WebApp app)
 {
     [Fact]
-    public async Task A_forms_page_s_metadata_lists_each_of_its_custom_fields_by_kind()
+    public async Task A_forms_page_s_metadata_lists_each_of_its_custom_fields_and_its_single_text_box_lookup_by_kind()
     {
         var (admin, _) = await RunUsers.Admin(app);
         using (admin)
@@ -19,31 +19,15 @@ public class FieldsApiTests(WebApp app)
                 {"id":"fields-api-order","name":"Order","fields":[
                   {"type":"custom","id":"customer","name":"Customer","display":"text"},
                   {"type":"custom","id":"size","name":"Size","display":"dropdown","values":"S;M;L"},
-                  {"type":"custom","id":"extras","name":"Extras","display":"check","values":"Bag;Card"}]}
+                  {"type":"custom","id":"extras","name":"Extras","display":"check","values":"Bag;Card"},
+                  {"type":"lookup","id":"account","name":"Account","display":"singleTextbox"}]}
                 """))).StatusCode);
 
             var metadata = await admin.GetAsync("/api/pages/fields-api-order/fields/metadata");
             Assert.Equal(HttpStatusCode.OK, metadata.StatusCode);
             var definitions = JArray.Parse(await metadata.Content.ReadAsStringAsync());
-            Assert.Equal(new[] { ("customer", "single", null), ("size", "single", null), ("extras", "collection", "value") },
+            Assert.Equal(new[] { ("customer", "single", null), ("size", "single", null), ("extras", "collection", "value"), ("account", "single", null) },
                 definitions.Select(d => ((string?)d["id"], (string?)d["type"], (string?)d["member"]?["id"])));
-        }
-    }
-
-    [Fact]
-    public async Task A_lookup_shown_as_a_single_text_box_is_a_single_value_in_its_page_s_metadata()
-    {
-        var (admin, _) = await RunUsers.Admin(app);
-        using (admin)
-        {
-            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json("""
-                {"id":"fields-api-single-lookup","name":"Account","fields":[{"type":"lookup","id":"account","name":"Account","display":"singleTextbox"}]}
-                """))).StatusCode);
-
-            var metadata = await admin.GetAsync("/api/pages/fields-api-single-lookup/fields/metadata");
-            Assert.Equal(HttpStatusCode.OK, metadata.StatusCode);
-            var definition = Assert.Single(JArray.Parse(await metadata.Content.ReadAsStringAsync()));
-            Assert.Equal(("account", "single"), ((string?)definition["id"], (string?)definition["type"]));
         }
     }
 
