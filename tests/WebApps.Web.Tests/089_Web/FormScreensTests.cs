@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Http.Json;
 using System.Security.Claims;
 using System.Text.RegularExpressions;
 using Autofac;
@@ -15,6 +16,10 @@ using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Primitives;
+using Newtonsoft.Json.Linq;
+using PriraTor.WebApps.App.Forms.API.CustomFormMessages;
+using PriraTor.WebApps.App.Forms.API.Models.Templates;
+using PriraTor.WebApps.App.Forms.API.Requests.Templates;
 using PriraTor.WebApps.Administration.Fields;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Forms;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
@@ -31,7 +36,8 @@ namespace WebApps.Web.Tests;
 /// <summary>
 /// The forms app's screens (089's views, written for the build) as MVC runs FormsController's actions for their routes behind
 /// the DFA licence: a form listed, drawn, filled in its HTML form and submitted to the Submitted page, and its review approving
-/// it; a form saved to the Saved page whose link opens it again; and a page's share links.
+/// it; a form saved to the Saved page whose link opens it again; and a page's share links, with a template and the save
+/// message reached through one.
 /// </summary>
 [Collection("Web app")]
 public class FormScreensTests(WebApp app)
@@ -98,6 +104,32 @@ public class FormScreensTests(WebApp app)
         Assert.Contains("This form link is disabled.", await page(scope, $"/app/forms/page/{disabled.Alias}"));
     }
 
+    [Fact]
+    public async Task A_template_opened_by_a_share_links_alias_draws_its_values_and_the_save_message_asked_for_by_the_alias_is_the_pages_own()
+    {
+        var link = new SharingLink { Alias = "screens-template-link", Public = true };
+        var pageId = created("screens-template", saving: true, links: [link]);
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsJsonAsync($"/api/administration/apps/forms/page/{pageId}/messages/save", "Keep {{ saveToken }}")).StatusCode);
+        await using var scope = signedIn();
+
+        // A template made as the templates API makes it, its values typed into its editing form and saved.
+        var templateId = Guid.NewGuid();
+        await scope.Resolve<MediatR.IMediator>().Send(new CreateUpdateTemplateRequest(pageId, new FormTemplateModel { Id = templateId, Name = "Usual leave" }));
+        var (action, form) = filled(await page(scope, $"/app/forms/page/{pageId}?editing={templateId}"), "save", ("leaveType", "Long service leave"), ("days", "20"));
+        await redirected(scope, action, form);
+        Assert.Contains("name=\"leaveType\" value=\"Long service leave\"", await page(scope, $"/app/forms/page/{link.Alias}?templateId={templateId}"));
+
+        // A form saved through the link: its save message asked for by the link's alias.
+        (action, form) = filled(await page(scope, $"/app/forms/page/{link.Alias}"), "save", ("leaveType", "Annual leave"), ("days", "3"));
+        var saved = await redirected(scope, action, form);
+        var token = QueryHelpers.ParseQuery(new Uri(new Uri("http://127.0.0.1"), Regex.Match(await page(scope, saved), "<a class=\"saved-link\" href=\"([^\"]+)\"").Groups[1].Value).Query)["savedToken"].ToString();
+        var savedId = QueryHelpers.ParseQuery(new Uri(new Uri("http://127.0.0.1"), saved).Query)["savedId"];
+        var message = JObject.Parse(await page(scope, $"/api/page/{link.Alias}/messages/save?token={Uri.EscapeDataString(token)}&savedId={savedId}"));
+        Assert.Equal($"Keep {token}", (string?)message["content"]);
+    }
+
     /// <summary>A forms page with a text and a numeric field, made through the app's page service.</summary>
     private string created(string pageId, bool saving = false, bool review = false, params SharingLink[] links)
     {
@@ -124,7 +156,7 @@ public class FormScreensTests(WebApp app)
         return scope;
     }
 
-    /// <summary>The request as MVC runs it for the FormsController action whose route answers the method and address (the
+    /// <summary>The request as MVC runs it for the FormsController (or FormMessagesController) action whose route answers the method and address (the
     /// route's values, the query, the posted form) with the action's filters but the licence filter (the tests begin behind it).</summary>
     private static async Task<HttpResponse> send(ILifetimeScope scope, string method, string url, IFormCollection? form = null)
     {
@@ -135,14 +167,14 @@ public class FormScreensTests(WebApp app)
         http.Features.Set<IHttpResponseFeature>(new HttpResponseFeature());
         http.Features.Set<IHttpResponseBodyFeature>(new StreamResponseBodyFeature(new MemoryStream()));
         var (action, values) = scope.Resolve<IActionDescriptorCollectionProvider>().ActionDescriptors.Items.OfType<ControllerActionDescriptor>()
-            .Where(a => a.ControllerTypeInfo == typeof(FormsController) && a.ActionConstraints?.OfType<HttpMethodActionConstraint>().All(c => c.HttpMethods.Contains(method)) != false)
+            .Where(a => (a.ControllerTypeInfo == typeof(FormsController) || a.ControllerTypeInfo == typeof(FormMessagesController)) && a.ActionConstraints?.OfType<HttpMethodActionConstraint>().All(c => c.HttpMethods.Contains(method)) != false)
             .Select(a => (a, values: new RouteValueDictionary(a.RouteValues)))
             .Single(m => new TemplateMatcher(TemplateParser.Parse(m.a.AttributeRouteInfo!.Template!), new()).TryMatch(uri.AbsolutePath, m.values));
         var descriptor = new ControllerActionDescriptor
         {
             ControllerName = action.ControllerName, ActionName = action.ActionName, ControllerTypeInfo = action.ControllerTypeInfo, MethodInfo = action.MethodInfo,
             Parameters = action.Parameters, BoundProperties = action.BoundProperties, RouteValues = action.RouteValues, AttributeRouteInfo = action.AttributeRouteInfo,
-            FilterDescriptors = action.FilterDescriptors.Where(f => f.Filter is not LicensedAttribute).ToList()
+            FilterDescriptors = action.FilterDescriptors.Where(f => f.Filter is not (LicensedAttribute or LicensedApi)).ToList()
         };
         await scope.Resolve<IActionInvokerFactory>().CreateInvoker(new ActionContext(http, new RouteData(values), descriptor))!.InvokeAsync();
         return http.Response;

@@ -44,7 +44,7 @@ public class GetSaveMessageHandler : IRequestHandler<GetSaveMessageRequest, GetS
 		var form = await getForm(request.SaveId, cancellationToken);
 		var formData = await getFormData(form, cancellationToken);
 
-		var filename = "~/App_Data/Templates/Forms/" + page.Id + "/save.html";
+		var filename = "~/App_Data/Templates/Forms/" + page.GetBasePage().Id + "/save.html";
 
 		var response = new GetSaveMessageResponse() { HasMessage = _filesystem.File.Exists(filename), Content = "" };
 
@@ -52,7 +52,7 @@ public class GetSaveMessageHandler : IRequestHandler<GetSaveMessageRequest, GetS
 
 		FilterHelper filter = buildFilter(request, page, formData);
 
-		var contentRequest = new GetSaveMessageContentRequest(page.Id);
+		var contentRequest = new GetSaveMessageContentRequest(page.GetBasePage().Id);
 		var content = await _mediator.Send(contentRequest, cancellationToken);
 
 		response.Content = (string)await filter.Process(content.Content, false);

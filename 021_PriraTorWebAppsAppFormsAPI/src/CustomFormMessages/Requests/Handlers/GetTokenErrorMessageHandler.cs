@@ -48,7 +48,7 @@ namespace PriraTor.WebApps.App.Forms.API.CustomFormMessages.Requests.Handlers
             var filename = string.Concat
             (
                 "~/App_Data/Templates/Forms/",
-                page!.Id,
+                page!.GetBasePage().Id,
                 "/tokenError.html"
             );
 
@@ -68,7 +68,7 @@ namespace PriraTor.WebApps.App.Forms.API.CustomFormMessages.Requests.Handlers
 
             // Reads the raw template through the mediator rather than from the file directly, so
             // the existence check and the read are separate steps.
-            var messageContent = await _mediator.Send(new GetTokenErrorMessageContentRequest(page.Id), cancellationToken);
+            var messageContent = await _mediator.Send(new GetTokenErrorMessageContentRequest(page.GetBasePage().Id), cancellationToken);
             var helper = await buildFilter(request, page);
             response.Content = (string)await helper.Process(messageContent.Content, false);
 

@@ -145,7 +145,7 @@ public class GenerateFormRequestHandler : IRequestHandler<GenerateFormRequest, G
                 templateId = tempId;
                 
                 //load the template to determine if auto submit is enabled
-                var template = await _formTemplateService.LoadTemplate(page.Id, tempId);
+                var template = await _formTemplateService.LoadTemplate(page.GetBasePage().Id, tempId);
                 autoSubmit = template.AutoSubmit;
             }
             else
