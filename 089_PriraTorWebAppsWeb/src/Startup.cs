@@ -152,6 +152,7 @@ namespace PriraTor.WebApps.Web
                 });
                 options.AddPolicy("AdminAccessKey", builder =>
                 {
+                    builder.AddAuthenticationSchemes(getSchemes().ToArray());
                     builder.AddRequirements(new AdminServiceKeyUserRequirement());
                     builder.RequireAuthenticatedUser();
                 });

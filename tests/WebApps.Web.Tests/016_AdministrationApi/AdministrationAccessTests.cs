@@ -147,6 +147,31 @@ public class AdministrationAccessTests(WebApp app)
         }
     }
 
+    [Fact]
+    public async Task A_temporary_admin_key_reads_its_connector_instance_until_deleted_and_an_expired_key_reads_none()
+    {
+        var instance = await FieldsApiIntegrationTests.CodesInstance(app, Path.Combine(app.Folder, "admin-keys"));
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        using (var caller = app.Client(false))
+        {
+            async Task<JObject> key(DateTimeOffset expiresAt) => JObject.Parse(await (await admin.PostAsync("/api/administration/tempAdminKeys/create",
+                json($$"""{"entityName":"connector","entityId":"{{instance}}","entityDisplayName":"Codes","expiresAt":"{{expiresAt:O}}"}"""))).Content.ReadAsStringAsync());
+            Task<HttpResponseMessage> read(JObject key, Guid id) =>
+                caller.SendAsync(new HttpRequestMessage(HttpMethod.Get, $"/api/administration/connectors/instances/{id}") { Headers = { { "X-API-KEY", (string)key["accessKey"]! } } });
+
+            var current = await key(DateTimeOffset.Now.AddHours(1));
+            var ok = await read(current, instance);
+            Assert.Equal(HttpStatusCode.OK, ok.StatusCode);
+            Assert.Equal("Codes", (string?)JObject.Parse(await ok.Content.ReadAsStringAsync())["name"]);
+            Assert.Equal(HttpStatusCode.Forbidden, (await read(current, Guid.NewGuid())).StatusCode);
+
+            Assert.Equal(HttpStatusCode.OK, (await admin.DeleteAsync($"/api/administration/tempAdminKeys?id={current["id"]}")).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, (await read(current, instance)).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, (await read(await key(DateTimeOffset.Now.AddMinutes(-1)), instance)).StatusCode);
+        }
+    }
+
     /// <summary>The cookie scheme answers a refused user with its access-denied page.</summary>
     private static void refused(HttpResponseMessage response)
     {

@@ -30,7 +30,7 @@ public class FieldsApiIntegrationTests(WebApp app) : IDisposable
     [Fact]
     public async Task A_page_s_integration_session_is_checked_and_a_connector_rule_validates_the_posted_code()
     {
-        var instanceId = await codesInstance();
+        var instanceId = await CodesInstance(app, _root);
         var (admin, _) = await RunUsers.Admin(app);
         using (admin)
         {
@@ -84,13 +84,13 @@ public class FieldsApiIntegrationTests(WebApp app) : IDisposable
 
     private static readonly Guid RuleId = Guid.Parse("5b1d4b8e-53c1-4a53-9c1e-0000000000a1");
 
-    /// <summary>The connector plug-in (this test assembly, as the app's catalogue lists it) and an instance of it.</summary>
-    private async Task<Guid> codesInstance()
+    /// <summary>The connector plug-in (this test assembly, as the app's catalogue in the folder lists it) and an instance of it.</summary>
+    internal static async Task<Guid> CodesInstance(WebApp app, string folder)
     {
-        var plugins = Directory.CreateDirectory(Path.Combine(_root, "connectors")).FullName;
+        var plugins = Directory.CreateDirectory(Path.Combine(folder, "connectors")).FullName;
         var testAssembly = typeof(CodesConnector).Assembly.Location;
         Directory.CreateSymbolicLink(Path.Combine(plugins, Path.GetFileNameWithoutExtension(testAssembly)), Path.GetDirectoryName(testAssembly)!);
-        var catalogue = new CatalogueFile(Path.Combine(_root, "catalogue.json"), NullLogger.Instance);
+        var catalogue = new CatalogueFile(Path.Combine(folder, "catalogue.json"), NullLogger.Instance);
         catalogue.Refresh(plugins);
         var root = app.Host.Services.GetRequiredService<ILifetimeScope>();
         var manager = (ConnectorsManager)root.Resolve<IConnectorsManager>();
