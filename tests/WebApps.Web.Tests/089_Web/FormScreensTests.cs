@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Http.Json;
 using System.Security.Claims;
 using System.Text.RegularExpressions;
 using Autofac;
@@ -60,6 +61,30 @@ public class FormScreensTests(WebApp app)
         await redirected(scope, action, form);
         await WebApp.Until(async () => (await scope.Resolve<FormsReadContext>().Forms.AsNoTracking().SingleAsync(f => f.Id == formId)).Status == FormStatusEnum.Approved,
             "The reviewed form was never approved");
+    }
+
+    [Fact]
+    public async Task A_form_posted_with_a_drop_down_lookup_s_value_and_two_check_box_lookup_values_stores_the_one_value_and_both_values()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsJsonAsync("/api/administration/apps/forms/page", new
+            {
+                id = "screens-lookups", name = "Lookups", fields = new object[]
+                {
+                    new { type = "custom", id = "leaveType", name = "Type of leave", display = "text" }, new { type = "numeric", id = "days", name = "Days away" },
+                    new { type = "lookup", id = "customer", name = "Customer", display = "dropdown" }, new { type = "lookup", id = "extras", name = "Extras", display = "check" }
+                }
+            })).StatusCode);
+        await using var scope = signedIn();
+
+        // The lookups are drawn as <lookup-field> components, whose inputs the browser posts under the fields' names.
+        var (action, form) = filled(await page(scope, "/app/forms/page/screens-lookups"), "submit", ("leaveType", "Annual leave"), ("days", "3"));
+        var posted = new FormCollection(new(form.ToDictionary(f => f.Key, f => f.Value)) { ["customer"] = "B2", ["extras"] = new(["Bag", "Card"]) });
+        var formId = await stored(scope, await redirected(scope, action, posted), "screens-lookups", "Annual leave", "3");
+        var metadata = (await scope.Resolve<IFormStorageRepository>().GetForm(formId, "screens-lookups", CancellationToken.None)).Metadata;
+        Assert.Equal("B2", ((SingleMetadataItem)metadata["customer"]).Value);
+        Assert.Equal(["Bag", "Card"], ((CollectionMetadataItem)metadata["extras"]).Select(v => ((SingleMetadataItem)v).Value));
     }
 
     [Fact]

@@ -55,8 +55,11 @@ namespace PriraTor.WebApps.Web.Models.Shared.Fields.Translators
                     };
                 }
                 case LookupField.LookupType.ODBC:
-                    // ODBC takes every posted value as is, with no parsing and no single-value
-                    // check.
+                case LookupField.LookupType.CheckBoxes:
+                case LookupField.LookupType.MultiSelect:
+                case LookupField.LookupType.QueryableMulti:
+                    // ODBC and the several-value display kinds (016) take every posted value as
+                    // is, with no parsing and no single-value check.
                     return new LookupFieldResult(field)
                     {
                         Values = values
@@ -68,6 +71,13 @@ namespace PriraTor.WebApps.Web.Models.Shared.Fields.Translators
                 case LookupField.LookupType.CosmosDB:
                 case LookupField.LookupType.Smartstream:
                 case LookupField.LookupType.Excel:
+                case LookupField.LookupType.TextBox:
+                case LookupField.LookupType.TextArea:
+                case LookupField.LookupType.DropDown:
+                case LookupField.LookupType.RadioButtons:
+                case LookupField.LookupType.QueryableDropdown:
+                case LookupField.LookupType.SingleTextbox:
+                case LookupField.LookupType.SingleNumeric:
                 {
                     _logger.Verbose("Getting first value");
                     // These types post a single plain string. SingleOrDefault throws on two or
