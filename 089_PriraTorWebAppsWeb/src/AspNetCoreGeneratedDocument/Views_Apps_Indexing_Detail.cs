@@ -149,9 +149,9 @@ using PriraTor.WebApps.Web.Models.Apps.Indexing.FrontEnds;
             WriteLiteral("\r\n<norvetra-form>\r\n    <div class=\"row px-0\">\r\n        <div class=\"col\">\r\n");
 #nullable restore
 #line 35 "/Views/Apps/Indexing/Detail.cshtml"
-             // The anonymous object adds Id, SourceQueueId and Filter as route values, taking
-             // their names from the member names. urlname and queueId are named explicitly.
-             using (Html.BeginForm("Process", "Indexing", new {urlname = Model.Page.Id, queueId = Model.Queue.Id, Model.Item.Id, Model.SourceQueueId, ViewBag.Filter}, FormMethod.Post, null, htmlAttributes: new {@class = "NORVETRA-MetaData-Form"}))
+             // The anonymous object adds SourceQueueId and Filter as route values, taking their
+             // names from the member names. pageId, queueId and itemId are named explicitly.
+             using (Html.BeginForm("Process", "Indexing", new {pageId = Model.Page.Id, queueId = Model.Queue.Id, itemId = Model.Item.Id, Model.SourceQueueId, ViewBag.Filter}, FormMethod.Post, null, htmlAttributes: new {@class = "NORVETRA-MetaData-Form"}))
             {
 
 #line default
@@ -377,9 +377,9 @@ WriteAttributeValue("", 5551, Model.Page.Group.ControlName, 5551, 29, false);
                 BeginWriteAttribute("action-url", " \r\n                                action-url=\"", 5581, "\"", 5753, 1);
 #nullable restore
 #line 103 "/Views/Apps/Indexing/Detail.cshtml"
-// The move URL carries the item id, SourceQueueId and Filter as route values, and Html.Raw writes
+// The move URL carries the itemId, SourceQueueId and Filter as route values, and Html.Raw writes
 // it without further HTML encoding.
-WriteAttributeValue("", 5628, Html.Raw(Url.Action("MoveItem", new {Model.Item.Id, Model.SourceQueueId, ViewBag.Filter})), 5628, 125, false);
+WriteAttributeValue("", 5628, Html.Raw(Url.Action("MoveItem", new {itemId = Model.Item.Id, Model.SourceQueueId, ViewBag.Filter})), 5628, 125, false);
 
 #line default
 #line hidden
@@ -448,9 +448,9 @@ WriteAttributeValue("", 6921, Model.Page.Id, 6921, 14, false);
                 BeginWriteAttribute("href", " href=\"", 7114, "\"", 7209, 1);
 #nullable restore
 #line 120 "/Views/Apps/Indexing/Detail.cshtml"
-// The back link passes the queue id as Id and keeps the current filter, so the list reopens with
-// the same filter.
-WriteAttributeValue("", 7121, Url.Action("List", "Indexing", new {Model.Queue.Id, ViewBag.Filter}), 7121, 88, false);
+// The back link passes the queue id as queueId and keeps the current filter, so the list reopens
+// with the same filter.
+WriteAttributeValue("", 7121, Url.Action("List", "Indexing", new {queueId = Model.Queue.Id, ViewBag.Filter}), 7121, 88, false);
 
 #line default
 #line hidden
@@ -609,7 +609,7 @@ __PriraTor_WebApps_Web_Helpers_DeferUntilAppLoadedScriptTagHelper.DeferUntilAppL
                     form.attr(""action"", """);
 #nullable restore
 #line 208 "/Views/Apps/Indexing/Detail.cshtml"
-                                             Write(Url.Action("SplitDocument", new {Model.Item.Id, ViewBag.Filter}));
+                                             Write(Url.Action("SplitDocument", new {itemId = Model.Item.Id, ViewBag.Filter}));
 
 #line default
 #line hidden
@@ -617,7 +617,7 @@ __PriraTor_WebApps_Web_Helpers_DeferUntilAppLoadedScriptTagHelper.DeferUntilAppL
                 WriteLiteral("\");\r\n                    form.submit();\r\n                });\r\n            \r\n                window.bus.on(\'edit-pdf\',\r\n                function (data) {\r\n                    var form = $(\'#NORVETRA-MetaData-Form\');\r\n                    form.find(\'#NORVETRAEditPdfPayload\').val(JSON.stringify(data));\r\n\r\n                    form.find(\'input:hidden[name=\"buttonAction\"]\').remove();\r\n                    window.store.dispatch(\'GLOBAL_POPULATE_GRID\');\r\n                    form.validate().settings.ignore = \"*\";\r\n                    console.log(\"form.valid = \" + form.valid());\r\n                    window.globalMethods.DisableNORVETRAIgnoreFields(form);\r\n                    form.unbind(\'submit\'); //unbind submit to stop jquery validate from stopping the form being submitted.\r\n                    form.attr(\"action\", \"");
 #nullable restore
 #line 223 "/Views/Apps/Indexing/Detail.cshtml"
-                                             Write(Url.Action("EditPdf", new {Model.Item.Id, ViewBag.Filter}));
+                                             Write(Url.Action("EditPdf", new {itemId = Model.Item.Id, ViewBag.Filter}));
 
 #line default
 #line hidden
@@ -625,7 +625,7 @@ __PriraTor_WebApps_Web_Helpers_DeferUntilAppLoadedScriptTagHelper.DeferUntilAppL
                 WriteLiteral("\");\r\n                    form.submit();\r\n                });\r\n\r\n              //Delete document page\r\n            window.bus.on(\'delete-document-page\',\r\n                function (data) {\r\n                    var form = $(\'#NORVETRA-MetaData-Form\');\r\n                    form.find(\'#deleteDocumentPageNumbers\').val(data.pageNumbers);\r\n\r\n                    form.find(\'input:hidden[name=\"buttonAction\"]\').remove();\r\n                    window.store.dispatch(\'GLOBAL_POPULATE_GRID\');\r\n                    form.validate().settings.ignore = \"*\";\r\n                    console.log(\"form.valid = \" + form.valid());\r\n                    window.globalMethods.DisableNORVETRAIgnoreFields(form);\r\n                    form.unbind(\'submit\');\r\n                    form.attr(\"action\", \"");
 #nullable restore
 #line 240 "/Views/Apps/Indexing/Detail.cshtml"
-                                             Write(Url.Action("DeleteDocumentPage", new {Model.Item.Id, ViewBag.Filter}));
+                                             Write(Url.Action("DeleteDocumentPage", new {itemId = Model.Item.Id, ViewBag.Filter}));
 
 #line default
 #line hidden
@@ -633,7 +633,7 @@ __PriraTor_WebApps_Web_Helpers_DeferUntilAppLoadedScriptTagHelper.DeferUntilAppL
                 WriteLiteral("\");\r\n                    form.submit();\r\n                });\r\n\r\n            window.bus.on(\'rotate-document-page\',\r\n                function (data) {\r\n                    var form = $(\'#NORVETRA-MetaData-Form\');\r\n                    form.find(\'#rotateDocumentPageNumbers\').val(data.pageNumbers);\r\n                    form.find(\'#rotateDocumentPageDegrees\').val(data.rotateDegrees);\r\n                    form.find(\'input:hidden[name=\"buttonAction\"]\').remove();\r\n                    window.store.dispatch(\'GLOBAL_POPULATE_GRID\');\r\n                    form.validate().settings.ignore = \"*\";\r\n                    console.log(\"form.valid = \" + form.valid());\r\n                    window.globalMethods.DisableNORVETRAIgnoreFields(form);\r\n                    form.unbind(\'submit\');\r\n                    form.attr(\"action\", \"");
 #nullable restore
 #line 257 "/Views/Apps/Indexing/Detail.cshtml"
-                                             Write(Url.Action("RotateDocumentPage", new {Model.Item.Id, ViewBag.Filter}));
+                                             Write(Url.Action("RotateDocumentPage", new {itemId = Model.Item.Id, ViewBag.Filter}));
 
 #line default
 #line hidden
@@ -660,7 +660,7 @@ __PriraTor_WebApps_Web_Helpers_DeferUntilAppLoadedScriptTagHelper.DeferUntilAppL
 #line 276 "/Views/Apps/Indexing/Detail.cshtml"
                                          // This MoveItem URL carries only the item id as a route
                                          // value.
-                                         Write(Url.Action("MoveItem", new {Model.Item.Id}));
+                                         Write(Url.Action("MoveItem", new {itemId = Model.Item.Id}));
 
 #line default
 #line hidden
@@ -752,7 +752,7 @@ WriteAttributeValue("", 17137, frontEnd.Id, 17137, 14, false);
 #line 313 "/Views/Apps/Indexing/Detail.cshtml"
          // Each frontend posts to its own action with its own id, separately from the main
          // metadata form.
-         using (Html.BeginForm("SubmitFrontendData", "IndexingCaptureFrontend", new {frontEnd.Id}, FormMethod.Post))
+         using (Html.BeginForm("SubmitFrontendData", "IndexingCaptureFrontend", new {frontendId = frontEnd.Id}, FormMethod.Post))
         {
 
 #line default

@@ -12,18 +12,29 @@ using Microsoft.AspNetCore.Routing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Primitives;
+using PriraTor.WebApps.Administration.Fields;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Frontends;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
+using PriraTor.WebApps.Administration.Infrastructure.Services;
 using PriraTor.WebApps.Bundle;
+using PriraTor.WebApps.Common.Domain;
+using PriraTor.WebApps.Common.Infrastructure.EventStore;
 using PriraTor.WebApps.FileManagement;
 using PriraTor.WebApps.Indexing.ReadModel;
+using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Web.Controllers;
 using PriraTor.WebApps.Web.Controllers.Apps;
+using PageGroup = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Group;
+using ProcessorV2 = PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2.ProcessorV2;
 
 namespace WebApps.Web.Tests;
 
 /// <summary>
 /// The apps' screens (views written for the build), each action run as MVC runs it behind its licence filter and its
-/// view found and drawn by the app's view engine: the indexing list, the search page, the monitoring page, the
-/// coversheet's fields posted to print, the files search with a file's history, and the in-tray.
+/// view found and drawn by the app's view engine: the indexing list, the item screen (its forms and links routed, its
+/// metadata form processing the item), the search page, the monitoring page, the coversheet's fields posted to print,
+/// the files search with a file's history, and the in-tray.
 /// </summary>
 [Collection("Web app")]
 public class AppViewsTests(WebApp app)
@@ -41,6 +52,46 @@ public class AppViewsTests(WebApp app)
             Assert.Contains("2 item(s)", html);
             foreach (var (name, itemId) in items)
                 Assert.Contains($"<a href=\"/app/indexing/items/{itemId}?pageId=views-list&sourceQueueId={queueId}\">{name}</a>", html);
+        }
+    }
+
+    [Fact]
+    public async Task The_item_screens_forms_and_links_route_to_their_actions_and_its_form_processes_the_item()
+    {
+        var (queueId, items) = await uploaded("views-detail", "detail.pdf");
+        var (itemId, action, frontendId) = (items["detail.pdf"], Guid.NewGuid(), Guid.NewGuid());
+        await using (var admin = RunUsers.AdminScope(app))
+        {
+            // A field, an action capturing metadata in a front end, and a group moving its items.
+            var pages = admin.Resolve<IPageService>();
+            var page = (RIAPage)pages.GetPages().Single(p => p.Id == "views-detail");
+            page.Fields = [new CustomField { FieldName = "reference", DisplayName = "Reference" }];
+            page.Actions = [new CustomAction { Id = action, Name = "Capture", Frontends = [new CaptureFrontend { Id = frontendId, Name = "Check" }] }];
+            pages.UpdatePage(page);
+            pages.UpdateGroups([new PageGroup { Id = Guid.NewGuid(), GroupName = "Desks", EnableMoveItems = true, MoveItemsName = "Move to", Pages = [new PageGroup.Page { Identifier = page.Id }] }]);
+        }
+        var (scope, _) = adminRequest();
+        await using (scope)
+        {
+            Assert.Equal("/app/indexing/pages/views-detail/defaultQueue", (await FormScreensTests.send(scope, HttpMethods.Get, "/app/indexing/pages/views-detail")).Headers.Location);
+            var html = await FormScreensTests.page(scope, $"/app/indexing/items/{itemId}?pageId=views-detail");
+
+            var process = Regex.Match(html, "<form action=\"([^\"]+)\" class=\"NORVETRA-MetaData-Form\"").Groups[1].Value;
+            Assert.Equal($"/app/indexing/items/{itemId}/process?pageId=views-detail&queueId={queueId}", process);
+            Assert.Equal(2, Regex.Matches(html, $"\"/app/indexing/items/{itemId}/move\"").Count);
+            Assert.Contains($"href=\"/app/indexing/queues/{queueId}/list\"", html);
+            foreach (var edit in new[] { "split", "editPdf", "deletePage", "rotatePage" })
+                Assert.Contains($"form.attr(\"action\", \"/app/indexing/indexing/items/{itemId}/{edit}\")", html);
+            Assert.Contains($"<form action=\"/api/app/indexing/frontends/{frontendId}/capture\" method=\"post\">", html);
+
+            await FormScreensTests.redirected(scope, process, new FormCollection(new Dictionary<string, StringValues>
+                { ["data.viewer"] = "{\"include\":[]}", ["actionPayload"] = $"{{\"id\":\"{action}\",\"frontend\":[]}}", ["reference"] = "REF-7" }));
+            // The action's run ends successfully, with the posted value.
+            var run = await scope.Resolve<IndexingReadContext>().ProcessorsV2.Where(p => p.Item.Id == itemId).Select(p => p.Id).SingleAsync();
+            ProcessorV2 processor = null!;
+            await WebApp.Until(() => Task.FromResult((processor = scope.Resolve<IRepository<IDomainEvent>>().GetNoTracking<ProcessorV2>(run)).Status
+                == PriraTor.WebApps.Indexing.Domain.ProcessorV2.Status.Successful), "The item was never processed");
+            Assert.Equal("REF-7", processor.Payload.Metadata.OfType<SingleMetadataItem>().Single(m => m.Id == "reference").Value);
         }
     }
 

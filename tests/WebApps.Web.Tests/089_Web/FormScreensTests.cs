@@ -24,7 +24,6 @@ using PriraTor.WebApps.Forms.EF.Model;
 using PriraTor.WebApps.Forms.Forms;
 using PriraTor.WebApps.License.Filters;
 using PriraTor.WebApps.Metadata.Values;
-using PriraTor.WebApps.Web.Controllers.Apps;
 
 namespace WebApps.Web.Tests;
 
@@ -124,9 +123,9 @@ public class FormScreensTests(WebApp app)
         return scope;
     }
 
-    /// <summary>The request as MVC runs it for the FormsController action whose route answers the method and address (the
-    /// route's values, the query, the posted form) with the action's filters but the licence filter (the tests begin behind it).</summary>
-    private static async Task<HttpResponse> send(ILifetimeScope scope, string method, string url, IFormCollection? form = null)
+    /// <summary>The request as MVC runs it for the action whose attribute route answers the method and address (the route's
+    /// values, the query, the posted form) with the action's filters but the licence filter (the tests begin behind it).</summary>
+    internal static async Task<HttpResponse> send(ILifetimeScope scope, string method, string url, IFormCollection? form = null)
     {
         var http = scope.Resolve<IHttpContextAccessor>().HttpContext!;
         var uri = new Uri(new Uri("http://127.0.0.1"), url);
@@ -135,7 +134,7 @@ public class FormScreensTests(WebApp app)
         http.Features.Set<IHttpResponseFeature>(new HttpResponseFeature());
         http.Features.Set<IHttpResponseBodyFeature>(new StreamResponseBodyFeature(new MemoryStream()));
         var (action, values) = scope.Resolve<IActionDescriptorCollectionProvider>().ActionDescriptors.Items.OfType<ControllerActionDescriptor>()
-            .Where(a => a.ControllerTypeInfo == typeof(FormsController) && a.ActionConstraints?.OfType<HttpMethodActionConstraint>().All(c => c.HttpMethods.Contains(method)) != false)
+            .Where(a => a.AttributeRouteInfo != null && a.ActionConstraints?.OfType<HttpMethodActionConstraint>().All(c => c.HttpMethods.Contains(method)) != false)
             .Select(a => (a, values: new RouteValueDictionary(a.RouteValues)))
             .Single(m => new TemplateMatcher(TemplateParser.Parse(m.a.AttributeRouteInfo!.Template!), new()).TryMatch(uri.AbsolutePath, m.values));
         var descriptor = new ControllerActionDescriptor
@@ -149,7 +148,7 @@ public class FormScreensTests(WebApp app)
     }
 
     /// <summary>The page drawn for the address.</summary>
-    private static async Task<string> page(ILifetimeScope scope, string url)
+    internal static async Task<string> page(ILifetimeScope scope, string url)
     {
         var response = await send(scope, HttpMethods.Get, url);
         Assert.Equal(StatusCodes.Status200OK, response.StatusCode);
@@ -157,7 +156,7 @@ public class FormScreensTests(WebApp app)
     }
 
     /// <summary>Where the form posted to the address redirects.</summary>
-    private static async Task<string> redirected(ILifetimeScope scope, string url, IFormCollection form)
+    internal static async Task<string> redirected(ILifetimeScope scope, string url, IFormCollection form)
     {
         var response = await send(scope, HttpMethods.Post, url, form);
         Assert.Equal(StatusCodes.Status302Found, response.StatusCode);

@@ -42,7 +42,7 @@ namespace PriraTor.WebApps.Web.Controllers.Apps
         public IActionResult Index(string pageId)
         {
             // Without a page id the landing view is shown; an authenticated user with a page id is
-            // sent to the list for that page.
+            // sent to the list of the page's default queue.
             if (pageId == null)
             {
                 return View();
@@ -51,7 +51,7 @@ namespace PriraTor.WebApps.Web.Controllers.Apps
             {
                 if (this.User.Identity.IsAuthenticated == true)
                 {
-                    return RedirectToAction("List", new {pageId = pageId });
+                    return RedirectToAction("DefaultQueue", new {pageId = pageId });
                 }
                 else
                 {
