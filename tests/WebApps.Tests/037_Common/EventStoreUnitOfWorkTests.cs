@@ -69,6 +69,32 @@ public class EventStoreUnitOfWorkTests : IDisposable
         Assert.Equal(1, (await repository()).GetNoTracking<Counter>(id).Total);
     }
 
+    [Fact]
+    public async Task After_a_conflicting_commit_the_same_unit_of_work_commits_only_what_is_tracked_next()
+    {
+        var id = Guid.NewGuid();
+        var first = new Counter(id);
+        first.Increment(1);
+        var other = await repository();
+        other.Add(first);
+        await other.UnitOfWork.Commit(CancellationToken.None);
+        var repo = await repository();
+        var stale = new Counter(id);
+        stale.Increment(9);
+        repo.Add(stale);
+        await Assert.ThrowsAsync<EventConcurrencyException>(() => repo.UnitOfWork.Commit(CancellationToken.None));
+        _bus.Published.Clear();
+
+        var next = new Counter(Guid.NewGuid());
+        next.Increment(5);
+        repo.Add(next);
+        await repo.UnitOfWork.Commit(CancellationToken.None);
+
+        Assert.Equal(new[] { 5 }, _bus.Published.Cast<CounterIncremented>().Select(e => e.By));
+        Assert.Equal(5, (await repository()).GetNoTracking<Counter>(next.Id).Total);
+        Assert.Equal(1, (await repository()).GetNoTracking<Counter>(id).Total);
+    }
+
     /// <summary>
     /// Records what the unit of work hands the bus (the web host's bus is MassTransit, in 089).
     /// </summary>

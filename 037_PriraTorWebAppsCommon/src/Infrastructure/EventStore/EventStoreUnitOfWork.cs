@@ -63,9 +63,15 @@ public class EventStoreUnitOfWork<TEvent> : IEventStoreUnitOfWork<TEvent>
         catch (Exception e)
         {
             _logger.Error(e, "Committing event changes failed. Discarding transaction");
-            // Storage is rolled back before the bus, and then the exception is rethrown.
+            // Storage is rolled back before the bus, the tracked items are discarded, and then the
+            // exception is rethrown.
             _storage.Rollback();
             _bus.Rollback();
+            foreach (var item in _eventProviders)
+            {
+                _identityMap.Remove(item.GetType(), item.Id);
+            }
+            _eventProviders.Clear();
             throw;
         }
 
