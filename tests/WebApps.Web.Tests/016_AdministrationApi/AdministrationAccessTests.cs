@@ -165,6 +165,10 @@ public class AdministrationAccessTests(WebApp app)
             Assert.Equal(HttpStatusCode.OK, ok.StatusCode);
             Assert.Equal("Codes", (string?)JObject.Parse(await ok.Content.ReadAsStringAsync())["name"]);
             Assert.Equal(HttpStatusCode.Forbidden, (await read(current, Guid.NewGuid())).StatusCode);
+            var applications = JArray.Parse(await admin.GetStringAsync("/api/account/applications")).Count;
+            Assert.Equal(HttpStatusCode.Unauthorized, (await caller.SendAsync(new HttpRequestMessage(HttpMethod.Post, "/api/account/applications")
+                { Content = json("{}"), Headers = { { "X-API-KEY", (string)current["accessKey"]! } } })).StatusCode);
+            Assert.Equal(applications, JArray.Parse(await admin.GetStringAsync("/api/account/applications")).Count);
 
             Assert.Equal(HttpStatusCode.OK, (await admin.DeleteAsync($"/api/administration/tempAdminKeys?id={current["id"]}")).StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, (await read(current, instance)).StatusCode);

@@ -2,7 +2,8 @@
 // A capture device sends the key it was issued (CaptureDeviceAuthenticationController, IssueCaptureToken) in the
 // X-API-KEY header; the key is resolved to its device (ICaptureDevicesAuthenticationService.ForToken), and an
 // active, unblocked device is signed in under its serial. Any other X-API-KEY value is looked up among the temporary
-// admin access keys (AdministrationTempAdminKeysController, 019's AdminAccessKeys): an active key not past its expiry
+// admin access keys (AdministrationTempAdminKeysController, 019's AdminAccessKeys): on an endpoint whose action carries
+// NorvetraAccessKeyPermission (elsewhere the key gives no result, as if absent), an active key not past its expiry
 // signs in an AdminAccessKey identity in the AdministratorServiceKey role, with the key's EntityName and EntityId
 // claims that the "AdminAccessKey" policy (AdminServiceKeyRequirementHandler) matches. A user's application key
 // (created on the account API, api/account/applications, and kept by IKeyManagerService) comes as
@@ -13,10 +14,13 @@
 using System.Security.Claims;
 using System.Text.Encodings.Web;
 using Microsoft.AspNetCore.Authentication;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using PriraTor.WebApps.Account.Keys;
+using PriraTor.WebApps.Administration.API.Controllers.Permissions;
 using PriraTor.WebApps.Administration.Storage;
 using PriraTor.WebApps.Authorization.Contracts;
 using PriraTor.WebApps.Web.Authentication.CaptureDevices;
@@ -75,6 +79,9 @@ internal class ApiKeyAuthenticationHandler : AuthenticationHandler<ApiKeyAuthent
 
     private async Task<AuthenticateResult> adminAccessKey(string value)
     {
+        if (Context.GetEndpoint()?.Metadata.OfType<ControllerActionDescriptor>().FirstOrDefault()?.MethodInfo
+                .GetCustomAttributes(typeof(NorvetraAccessKeyPermission), false).Any() != true)
+            return AuthenticateResult.NoResult();
         var key = await _storage.AdminAccessKeys.AsNoTracking().FirstOrDefaultAsync(y => y.AccessKey == value);
         if (key is null || !key.IsActive || key.ExpiresAt <= DateTimeOffset.Now)
             return AuthenticateResult.Fail("Invalid API key");
