@@ -11,6 +11,8 @@ using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
+using PriraTor.WebApps.Administration.Pages;
+using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.App.Indexing.API.Models;
 using PriraTor.WebApps.App.Indexing.API.Requests;
 using PriraTor.WebApps.Authentication;
@@ -220,6 +222,31 @@ public class AdministrationApiTests(WebApp app)
             var item = ((UploadItemResponseModel)(await scope.Resolve<IMediator>().Send(request))!).ItemId;
             Assert.Equal(type, await scope.Resolve<IndexingReadContext>().Items.Where(i => i.Id == item).Select(i => i.Queue.TypeId).SingleAsync());
         }
+    }
+
+    [Fact]
+    public async Task An_indexing_page_posted_with_its_display_settings_reads_them_back_and_the_app_reads_them_from_the_stored_page()
+    {
+        var action = Guid.NewGuid();
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/indexing/page", json($$$"""
+                {"id":"admin-api-display","name":"Display","fields":[],"actions":[{"id":"{{{action}}}","name":"Approve"}],
+                 "display":{"general":{"editPdfEnabled":true,"splitEnabled":true},"list":{"defaultListCount":50,"detail":{"bulkActions":{"actions":["{{{action}}}"]}} },
+                            "process":{"autoOpenType":"fileModified","autoOpenOrder":"ascending"}} }
+                """))).StatusCode);
+            var display = JObject.Parse(await admin.GetStringAsync("/api/administration/apps/indexing/page/admin-api-display"))["display"]!;
+            Assert.Equal((true, true, 50, action.ToString(), AutoOpenType.FileModified, AutoOpenOrder.Ascending),
+                ((bool)display["general"]!["editPdfEnabled"]!, (bool)display["general"]!["splitEnabled"]!, (int)display["list"]!["defaultListCount"]!,
+                 (string?)Assert.Single(display["list"]!["detail"]!["bulkActions"]!["actions"]!), Enum.Parse<AutoOpenType>((string)display["process"]!["autoOpenType"]!, true),
+                 Enum.Parse<AutoOpenOrder>((string)display["process"]!["autoOpenOrder"]!, true)));
+        }
+
+        await using var scope = RunUsers.AdminScope(app);
+        var stored = scope.Resolve<IPageManagementService>().GetPages().OfType<IIndexingPage>().Single(p => p.Id == "admin-api-display").Display;
+        Assert.Equal((true, true, 50, action, AutoOpenType.FileModified, AutoOpenOrder.Ascending),
+            (stored.General.EditPdfEnabled, stored.General.SplitEnabled, stored.List.DefaultShowCount, Assert.Single(stored.List.Detail.BulkActions).Id, stored.Process.AutoOpenType, stored.Process.AutoOpenOrder));
     }
 
     [Fact]

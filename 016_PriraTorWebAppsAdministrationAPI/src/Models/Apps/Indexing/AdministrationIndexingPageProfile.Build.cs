@@ -12,7 +12,7 @@ namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing;
 /// <summary>
 /// Maps the grouped IndexingPage to and from the flat stored RIAPage. Same-named members (Id, Name,
 /// Description, MenuItemHidden, ColumnCount) map by name; the Import group maps onto the page's
-/// import, upload and capture columns. Fields go through the field converters (FieldModelProfile), permissions
+/// import, upload and capture columns, the Display group by the .Display part. Fields go through the field converters (FieldModelProfile), permissions
 /// by the monitor page's maps (its model shares this Permissions class), queue types to and from the stored
 /// shared and personal queues (one the model leaves out is marked deleted); custom actions, pre-processing stages and import sources by the .Actions part (each model type
 /// paired with its stored class).
@@ -55,6 +55,10 @@ internal partial class AdministrationIndexingPageProfile
                 page.PreProcessing = new PreProcessing { Stages = toStoredPreProcessing(model.PreProcessing, page.PreProcessing) };
                 page.Imports = toStoredImports(model.Imports, page.Imports);
                 page.Queues = toStoredQueues(model.Queues, page.Queues);
+                if (model.Display != null)
+                {
+                    toStoredDisplay(model.Display, page);
+                }
             });
 
         CreateMap<RIAPage, IndexingPage>(MemberList.None)
@@ -70,6 +74,7 @@ internal partial class AdministrationIndexingPageProfile
             .ForMember(model => model.PreProcessing, cfg => cfg.Ignore())
             .ForMember(model => model.Actions, cfg => cfg.Ignore())
             .ForMember(model => model.Imports, cfg => cfg.Ignore())
+            .ForMember(model => model.Display, cfg => cfg.MapFrom(page => toModelDisplay(page)))
             .ForMember(model => model.Import, cfg => cfg.MapFrom(page => new Import
             {
                 Path = page.PendingDirectory,

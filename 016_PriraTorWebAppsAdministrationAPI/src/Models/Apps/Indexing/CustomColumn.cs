@@ -11,6 +11,7 @@ namespace PriraTor.WebApps.Administration.API.Models.Apps.Indexing;
 [JsonInheritance("action", typeof(ActionColumn))]
 [JsonInheritance("status", typeof(StatusColumn))]
 [JsonInheritance("thumbnail", typeof(ThumbnailColumn))]
+[JsonInheritance("fileInfo", typeof(FileInformationColumn))]
 public abstract class CustomColumn
 {
     public abstract string Type { get; }
