@@ -79,7 +79,7 @@ internal partial class AdministrationIndexingPageProfile
         {
             AutoOpenType.None => page.AutoOpenNextFileType,
             AutoOpenType.Size => "size",
-            AutoOpenType.Name => "alphabetical",
+            AutoOpenType.Name or AutoOpenType.Alphabetical => "alphabetical",
             AutoOpenType.Position => "position",
             // Created and FileModified: by the file's date.
             _ => process.AutoOpenOrder == AutoOpenOrder.Ascending ? "oldest" : "newest"
