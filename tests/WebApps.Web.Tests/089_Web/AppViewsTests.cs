@@ -16,7 +16,9 @@ using PriraTor.WebApps.Administration.Fields;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Frontends;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.Stages;
 using PriraTor.WebApps.Administration.Infrastructure.Services;
+using PriraTor.WebApps.Administration.Pages.Indexing.Processing;
 using PriraTor.WebApps.Bundle;
 using PriraTor.WebApps.Common.Domain;
 using PriraTor.WebApps.Common.Infrastructure.EventStore;
@@ -25,6 +27,7 @@ using PriraTor.WebApps.Indexing.ReadModel;
 using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Web.Controllers;
 using PriraTor.WebApps.Web.Controllers.Apps;
+using ReadStatus = PriraTor.WebApps.Indexing.ReadModel.Enums.Status;
 using PageGroup = PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Group;
 using ProcessorV2 = PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2.ProcessorV2;
 
@@ -33,7 +36,8 @@ namespace WebApps.Web.Tests;
 /// <summary>
 /// The apps' screens (views written for the build), each action run as MVC runs it behind its licence filter and its
 /// view found and drawn by the app's view engine: the indexing list, the item screen (its forms and links routed, its
-/// metadata form processing the item), the search page, the monitoring page, the coversheet's fields posted to print,
+/// metadata form processing the item; with auto-open, processing redirecting to the next waiting item's screen, and a
+/// moved item redirected to its screen), the search page, the monitoring page, the coversheet's fields posted to print,
 /// the files search with a file's history, and the in-tray.
 /// </summary>
 [Collection("Web app")]
@@ -92,6 +96,48 @@ public class AppViewsTests(WebApp app)
             await WebApp.Until(() => Task.FromResult((processor = scope.Resolve<IRepository<IDomainEvent>>().GetNoTracking<ProcessorV2>(run)).Status
                 == PriraTor.WebApps.Indexing.Domain.ProcessorV2.Status.Successful), "The item was never processed");
             Assert.Equal("REF-7", processor.Payload.Metadata.OfType<SingleMetadataItem>().Single(m => m.Id == "reference").Value);
+        }
+    }
+
+    [Fact]
+    public async Task Processing_with_auto_open_oldest_opens_the_next_waiting_item_and_a_moved_item_lands_on_its_screen()
+    {
+        // Uploaded oldest first, named so that by name they come the other way round.
+        var (queueId, items) = await uploaded("views-autoopen", "3-oldest.pdf", "2-indexed.pdf", "1-next.pdf");
+        await AppPagesTests.uploaded(app, "views-autoopen-moved", Guid.NewGuid());
+        var action = Guid.NewGuid();
+        await using (var admin = RunUsers.AdminScope(app))
+        {
+            var pages = admin.Resolve<IPageService>();
+            var page = (RIAPage)pages.GetPages().Single(p => p.Id == "views-autoopen");
+            page.Actions = [new CustomAction { Id = action, Name = "Export", Stages = [new FilesystemActionStage { Name = "Export", Alias = "export", Index = true,
+                Directory = Path.Combine(app.Folder, "views-autoopen"), Outputs = new OutputSelection(), Naming = new UploadNamingSettings() }] }];
+            // The page's auto-open as an administrator's stored page settings hold it (017 LegacyProcessDisplayConfiguration reads them).
+            (page.AutoOpenNextFile, page.AutoOpenNextFileType) = (true, "oldest");
+            pages.UpdatePage(page);
+        }
+        var form = new FormCollection(new Dictionary<string, StringValues> { ["data.viewer"] = "{\"include\":[]}", ["actionPayload"] = $"{{\"id\":\"{action}\",\"frontend\":[]}}" });
+        string process(string name) => $"/app/indexing/items/{items[name]}/process?pageId=views-autoopen&queueId={queueId}";
+
+        var (scope, _) = adminRequest();
+        await using (scope)
+        {
+            await FormScreensTests.redirected(scope, process("2-indexed.pdf"), form);
+            await WebApp.Until(() => scope.Resolve<IndexingReadContext>().Items.AnyAsync(i => i.Id == items["2-indexed.pdf"] && i.Status == ReadStatus.Indexed), "The item was never indexed");
+        }
+        (scope, _) = adminRequest();
+        await using (scope)
+        {
+            var next = await FormScreensTests.redirected(scope, process("3-oldest.pdf"), form);
+            Assert.Equal($"/app/indexing/items/{items["1-next.pdf"]}?PageId=views-autoopen&QueueId={queueId}", next);
+            await FormScreensTests.page(scope, next);
+        }
+        (scope, _) = adminRequest();
+        await using (scope)
+        {
+            var moved = await FormScreensTests.redirected(scope, $"/app/indexing/items/{items["1-next.pdf"]}/move?sourceQueueId={queueId}",
+                new FormCollection(new Dictionary<string, StringValues> { ["moveTo.target"] = "views-autoopen-moved" }));
+            await FormScreensTests.page(scope, moved);
         }
     }
 

@@ -13,12 +13,12 @@ public enum AutoOpenType
 
     // Names read by the legacy page conversion (017 LegacyProcessDisplayConfiguration) and the web
     // app (089 ProcessCompletedHandler). Off is None (see the summary above); CreationDate and
-    // FileSize name the same criteria as Created and Size. FileModified and Name have no
-    // counterpart above, so they are new values; FileName is Name.
+    // FileModified (the legacy "newest"/"oldest") name the same criterion as Created, and
+    // FileSize the same as Size. Name has no counterpart above, so it is a new value; FileName is Name.
     Off = None,
     CreationDate = Created,
     FileSize = Size,
-    FileModified = Position + 1,
-    Name,
+    FileModified = CreationDate,
+    Name = Position + 1,
     FileName = Name
 }

@@ -10,6 +10,9 @@ using PriraTor.WebApps.Indexing.Services;
 using PriraTor.WebApps.Seedwork.API.Extensions;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
+using PreProcessingStatus = PriraTor.WebApps.Indexing.ReadModel.PreProcessing.Status;
+using ProcessorV2Status = PriraTor.WebApps.Indexing.Domain.ProcessorV2.Status;
+using ReadModelStatus = PriraTor.WebApps.Indexing.ReadModel.Enums.Status;
 
 namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers;
 
@@ -70,6 +73,14 @@ public class GetNextItemIdByOrderRequestHandler : IRequestHandler<GetNextItemIdB
         // Apply page conditions (skip for Active pages with no queue)
         if (page is not null && page.GetQueue() is not null)
             itemsQuery = (IQueryable<ItemDto>)await page.ApplyFilterAndRelatedDocumentItemsConditions(itemsQuery);
+
+        // The auto-open request keeps only the items still waiting with no processor running, so the user is not
+        // handed an item already processed or still being worked on.
+        if (request.IsAutoOpenRequest)
+            itemsQuery = itemsQuery.Where(item => item.Status == ReadModelStatus.Enqueued && _context.Items.Any(y => y.Id == item.Id
+                && y.ProcesorsV2.All(p => p.Status != ProcessorV2Status.Running)
+                && y.PreProcessors.All(p => p.Status != PreProcessingStatus.Run && p.Status != PreProcessingStatus.Pending
+                                            && p.Status != PreProcessingStatus.RunCompleted && p.Status != PreProcessingStatus.Waiting)));
 
         // Apply sorting and filtering based on mode
         itemsQuery = await sortAndFilterItems(itemsQuery, destQueueId, request.ItemId, request.IsNext, request.SortBy, isAutoOpenRequest: request.IsAutoOpenRequest);

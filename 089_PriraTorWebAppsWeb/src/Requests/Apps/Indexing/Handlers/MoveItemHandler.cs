@@ -103,9 +103,9 @@ internal class MoveItemHandler : IRequestHandler<MoveItem, string>
         // Items handed to a pre-processor go to the Pending view; otherwise the user lands on the
         // item detail.
         if (isPreprocessor)
-            return _urlHelper.Action("Pending", "Indexing", new { item.Id, message.SourceQueueId, message.Filter });
+            return _urlHelper.Action("Pending", "Indexing", new { itemId = item.Id, message.SourceQueueId, message.Filter });
 
-        return _urlHelper.Action("Detail", "Indexing", new { item.Id, message.SourceQueueId, message.Filter });
+        return _urlHelper.Action("Detail", "Indexing", new { itemId = item.Id, message.SourceQueueId, message.Filter });
     }
 
     /// <summary>

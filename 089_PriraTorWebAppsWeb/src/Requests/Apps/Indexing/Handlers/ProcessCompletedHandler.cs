@@ -97,7 +97,7 @@ internal class ProcessCompletedHandler : IRequestHandler<ProcessCompleted, strin
                 switch (actionConfig.Redirect)
                 {
                     case ActionRedirect.Detail:
-                        return _urlHelper.Action("Pending", "Indexing", new { PageId=destPageId,QueueId=destQueueId, Id=message.ItemId, message.Filter, message.ProcessorId }) !;
+                        return _urlHelper.Action("Pending", "Indexing", new { PageId=destPageId,QueueId=destQueueId, itemId=message.ItemId, message.Filter, message.ProcessorId }) !;
                     case ActionRedirect.List:
                         return  _urlHelper.Action("List", "Indexing", new { PageId = destPageId, queueId = destQueueId, message.Filter  })!;
                 }
@@ -110,7 +110,8 @@ internal class ProcessCompletedHandler : IRequestHandler<ProcessCompleted, strin
         if (page.Display.Process.AutoOpenType != AutoOpenType.Off)
         {
             // The sort key gets a "-" prefix for descending and "+" for ascending, for example
-            // "-size" for the largest item first.
+            // "-size" for the largest item first; the request reads the column alone, so a
+            // descending order asks for the previous item, which is looked up in descending order.
             var descending = page.Display.Process.AutoOpenOrder == AutoOpenOrder.Desending;
             var sortDir = descending ? "-" : "+";
             string? sortBy = null;
@@ -128,13 +129,14 @@ internal class ProcessCompletedHandler : IRequestHandler<ProcessCompleted, strin
             }
 
 
-            // Finds the next item after the current one in the destination queue, skipping items
-            // with running processors; a null sort override keeps the default order.
+            // Finds the item after the current one in the auto-open order in the destination queue,
+            // among the items still waiting with no processor running; a null sort override keeps
+            // the default order.
             var nextItemId = await _mediator.Send(new GetNextItemIdByOrderRequest
                 {
                     CurrentItemId = message.ItemId.Value,
                     Filter = message.Filter,
-                    IsNext = true,
+                    IsNext = !descending,
                     QueueId = destQueueId,
                     CheckNoRunningProcessors = true,
                     SortByOverride = sortBy
@@ -146,7 +148,7 @@ internal class ProcessCompletedHandler : IRequestHandler<ProcessCompleted, strin
             // list.
             if (nextItemId is not null && nextItemId != Guid.Empty)
                 return _urlHelper.Action("Detail", "Indexing",
-                    new { PageId = destPageId, QueueId=destQueueId, id = nextItemId.Value.ToString("D"), Filter = message.Filter,  })!;
+                    new { PageId = destPageId, QueueId=destQueueId, itemId = nextItemId.Value.ToString("D"), Filter = message.Filter,  })!;
 
         }
 
