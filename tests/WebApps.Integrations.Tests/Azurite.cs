@@ -1,6 +1,5 @@
 using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
+using System.Text.RegularExpressions;
 
 namespace WebApps.Integrations.Tests;
 
@@ -23,31 +22,27 @@ public sealed class Azurite : IDisposable
     public Azurite()
     {
         Directory.CreateDirectory(_location);
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-
         _process = Process.Start(new ProcessStartInfo("azurite-blob",
-            $"--blobHost 127.0.0.1 --blobPort {Port} --location \"{_location}\" --silent --skipApiVersionCheck --loose")
+            $"--blobHost 127.0.0.1 --blobPort 0 --location \"{_location}\" --silent --skipApiVersionCheck --loose")
         {
             UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
         }) ?? throw new InvalidOperationException("azurite-blob did not start");
 
-        var deadline = DateTime.UtcNow.AddSeconds(30);
-        while (true)
+        // Azurite binds a free port itself and names it: "Azurite Blob service successfully listens on http://127.0.0.1:NNNNN"
+        var listening = Task.Run(() =>
         {
-            try
-            {
-                using var client = new TcpClient();
-                client.Connect(IPAddress.Loopback, Port);
-                return;
-            }
-            catch (SocketException) when (DateTime.UtcNow < deadline && !_process.HasExited)
-            {
-                Thread.Sleep(100);
-            }
+            for (string? line; (line = _process.StandardOutput.ReadLine()) != null;)
+                if (Regex.Match(line, @"successfully listens on http://[^:]+:(\d+)") is { Success: true } match)
+                    return int.Parse(match.Groups[1].Value);
+            return 0;
+        });
+        if (listening.Wait(TimeSpan.FromSeconds(30)) && listening.Result > 0)
+        {
+            Port = listening.Result;
+            return;
         }
+        _process.Kill(true);
+        throw new InvalidOperationException($"azurite-blob did not listen: {_process.StandardError.ReadToEnd()}");
     }
 
     public void Dispose()
