@@ -11,7 +11,12 @@ using OutlookAddIn.Models;
 namespace OutlookAddIn {
     public partial class MainRibbon {
 
+        private SynchronizationContext uiContext;
+
         private void MainRibbon_Load(object sender, RibbonUIEventArgs e) {
+            if (SynchronizationContext.Current == null)
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            uiContext = SynchronizationContext.Current;
             // Add the "Pages" to the Ribbon
             PopulatePagesDropDown();
 
@@ -31,6 +36,7 @@ namespace OutlookAddIn {
 
                 // Cached pages are replaced wholesale, not merged, so pages removed on the server
                 // disappear.
+                uiContext.Send(_ => {
                 ThisAddIn.Settings.AvailablePages.Clear();
 
                 foreach (var page in pages) {
@@ -45,6 +51,7 @@ namespace OutlookAddIn {
 
                     PopulatePagesDropDown();
                 }
+                }, null);
 
             }
             catch {
@@ -112,9 +119,9 @@ namespace OutlookAddIn {
                     string pageId = dropDownPage.SelectedItem.Tag.ToString();
 
                     UploadService uploadService = new UploadService(ThisAddIn.Settings);
-                    // Task.Run keeps the upload off the ribbon thread; awaiting it lets the catch
-                    // show upload errors.
-                    await Task.Run(() => uploadService.UploadEmailsToNorvetraAsync(itemsToUpload, pageId));
+                    // The upload starts on the ribbon thread, where the mail items belong; awaiting it
+                    // lets the catch show upload errors.
+                    await uploadService.UploadEmailsToNorvetraAsync(itemsToUpload, pageId);
 
                 }
                 catch (System.Exception exception) {

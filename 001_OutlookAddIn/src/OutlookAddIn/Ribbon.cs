@@ -168,9 +168,9 @@ namespace OutlookAddIn
                         itemsToUpload.Add(item);
                     }
 
-                    // Upload runs off the UI thread; awaiting it here lets a failure reach the
-                    // catch below and show a message.
-                    await Task.Run(async () => await uploadService.UploadEmailsToNorvetraAsync(itemsToUpload, ThisAddIn.Settings.SelectedPageId));
+                    // The upload starts on the ribbon thread, where the mail items belong; awaiting
+                    // it here lets a failure reach the catch below and show a message.
+                    await uploadService.UploadEmailsToNorvetraAsync(itemsToUpload, ThisAddIn.Settings.SelectedPageId);
 
                 }
                 catch (System.Exception ex)

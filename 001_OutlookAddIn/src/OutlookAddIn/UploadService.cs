@@ -40,9 +40,9 @@ namespace OutlookAddIn
 
             try
             {
-                // Blocks on the lookup by reading Result. If no queue is found or the id does not
-                // parse, Guid.Empty is used as the target.
-                Guid defaultQueueForPage = Guid.TryParse(getDefaultQueueForPage(pageId).Result, out var guid) ? guid : Guid.Empty;
+                // Awaits the lookup, as blocking on Result on the ribbon thread would deadlock. If no
+                // queue is found or the id does not parse, Guid.Empty is used as the target.
+                Guid defaultQueueForPage = Guid.TryParse(await getDefaultQueueForPage(pageId), out var guid) ? guid : Guid.Empty;
 
                 using (var client = new IndexingClient(_settings.ServerUrl, _settings.ApplicationId))
                 {
