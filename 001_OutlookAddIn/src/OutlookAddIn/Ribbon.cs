@@ -45,6 +45,10 @@ namespace OutlookAddIn
                 {
                     // Cleared only after a non-null fetch, so a failed or null response keeps the
                     // previously saved pages.
+                    if (ThisAddIn.Settings.AvailablePages == null)
+                    {
+                        ThisAddIn.Settings.AvailablePages = new List<RiaPage>();
+                    }
                     ThisAddIn.Settings.AvailablePages.Clear();
                     foreach (var page in pages)
                     {
@@ -101,7 +105,7 @@ namespace OutlookAddIn
 
         public int PageGetItemCount(IRibbonControl control)
         {
-            return ThisAddIn.Settings.AvailablePages.Count();
+            return ThisAddIn.Settings.AvailablePages?.Count() ?? 0;
         }
 
         /// <summary>
