@@ -58,6 +58,10 @@ namespace PriraTor.RestSync.UI.Blazor.Pages
         private async Task SaveChanges()
         {
             var result = await Http.PostAsJsonAsync($"api/projects/{ProjectId}/jobs", _job);
+            if (!result.IsSuccessStatusCode)
+            {
+                return;
+            }
             // The returned copy carries the id the server assigned, which the next URL needs.
             _job = (await result.Content.ReadFromJsonAsync<JobModel>())!;
             // BaseUri ends with '/', so trimming it avoids a double slash.
