@@ -32,8 +32,10 @@ public partial class ProjectAdd
     private async Task SaveChanges()
     {
         var result = await Http.PostAsJsonAsync($"api/projects", _configuration);
+        if (!result.IsSuccessStatusCode)
+            return;
 
-        // An empty relative URI resolves to the app's base address once the post has completed.
+        // An empty relative URI resolves to the app's base address once the post has succeeded.
         UriHelper.NavigateTo("");
     }
 }
