@@ -82,7 +82,10 @@ public partial class ProjectEdit
     private async Task SaveChanges()
     {
         var result = await Http.PostAsJsonAsync($"api/projects/{Id}", _configuration);
-        await Reload();
+        if (result.IsSuccessStatusCode)
+        {
+            await Reload();
+        }
     }
 
     private async Task Reload()
