@@ -72,6 +72,13 @@ namespace PriraTor.WebApps.Account.Profile.Sqlite.Services
             }
             _context.DelegatePermissions.Remove(permission);
             await _context.SaveChangesAsync();
+            var delegateProfile = await _context.Profiles
+                .AsNoTracking()
+                .FirstOrDefaultAsync(p => p.Id == permission.DelegateProfileId);
+            if (delegateProfile != null)
+            {
+                await _indexingPermissionCache.ClearPermissionsForUser(new SqliteProfile(delegateProfile).IdentityId);
+            }
         }
 
         /// <summary>
