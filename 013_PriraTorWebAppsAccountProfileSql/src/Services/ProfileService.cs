@@ -150,6 +150,7 @@ namespace PriraTor.WebApps.Account.Profile.Sqlite.Services
             // an existing profile the claim must also differ from the stored manager; for a new
             // profile any manager claim counts.
             var clearManager = false;
+            string oldManager = null;
             if (profile != null)
             {
                 profile.Email = principal.FindFirst(ClaimTypes.Email)?.Value;
@@ -165,6 +166,7 @@ namespace PriraTor.WebApps.Account.Profile.Sqlite.Services
                 {
                     if (principal.FindFirst(ClaimTypesExtensions.Manager)?.Value != profile.Manager)
                     {
+                        oldManager = profile.Manager;
                         profile.Manager = principal.FindFirst(ClaimTypesExtensions.Manager)?.Value;
                         clearManager = true;
                     }
@@ -199,9 +201,12 @@ namespace PriraTor.WebApps.Account.Profile.Sqlite.Services
             // Manager of someone may of changed
             if (clearManager)
             {
-                // Runs only after the save, so a cache rebuild sees the stored manager. The key is
-                // the manager value now on the profile, not the user whose profile changed.
+                // Runs only after the save, so a cache rebuild sees the stored manager. The keys
+                // are the manager value now on the profile and any manager it replaced, not the
+                // user whose profile changed.
                 await _indexingPermissionCache.ClearPermissionsForUser(profile.Manager);
+                if (oldManager != null)
+                    await _indexingPermissionCache.ClearPermissionsForUser(oldManager);
             }
             
             return new SqliteProfile(profile);
@@ -231,12 +236,15 @@ namespace PriraTor.WebApps.Account.Profile.Sqlite.Services
                 return null;
             }
 
-            // Also changes the user named as manager; the cache entry cleared below is the new
-            // manager's.
+            // Also changes the user named as manager; the cache entries cleared below are the new
+            // manager's and a different previous manager's.
+            var oldManager = dto.Manager;
             dto.Manager = manager;
             await _context.SaveChangesAsync();
             // Clear their indexing permissions cause they have a new manager
             await _indexingPermissionCache.ClearPermissionsForUser(manager);
+            if (oldManager != null && oldManager != manager)
+                await _indexingPermissionCache.ClearPermissionsForUser(oldManager);
             
             return new SqliteProfile(dto);
         }

@@ -125,6 +125,7 @@ namespace PriraTor.WebApps.Account.Profile.Sqlite.Services
                 return null; // not authenticated
             var profile = await _context.Profiles.FirstOrDefaultAsync(p => p.IdentityId == id);
             bool clearManager = false;
+            string oldManager = null;
 
             if (profile is not null)
             {
@@ -148,6 +149,7 @@ namespace PriraTor.WebApps.Account.Profile.Sqlite.Services
                     // will overwrite a stored manager.
                     if (principal.FindFirst("http://norvetra.prirator.com.au/account/claims/manager")?.Value != profile.Manager)
                     {
+                        oldManager = profile.Manager;
                         profile.Manager = principal.FindFirst("http://norvetra.prirator.com.au/account/claims/manager")?.Value;
                         clearManager = true;
                     }
@@ -180,11 +182,13 @@ namespace PriraTor.WebApps.Account.Profile.Sqlite.Services
             await _context.SaveChangesAsync();
 
             // The cache is cleared only after SaveChangesAsync succeeds, so a failed save leaves
-            // cached permissions untouched. The key is the new manager value, not the previous
-            // one.
+            // cached permissions untouched. Both the new manager and any replaced manager are
+            // cleared.
             if (clearManager)
             {
                 await _indexingPermissionCache.ClearPermissionsForUser(profile.Manager);
+                if (oldManager != null)
+                    await _indexingPermissionCache.ClearPermissionsForUser(oldManager);
             }
             return new SqliteProfile(profile);
         }
@@ -209,11 +213,14 @@ namespace PriraTor.WebApps.Account.Profile.Sqlite.Services
             var dto = await _context.Profiles.Include(p => p.ManagerProfile).FirstOrDefaultAsync(p => p.IdentityId == identityId);
             if (dto is null)
                 return null;
+            var oldManager = dto.Manager;
             dto.Manager = manager;
             await _context.SaveChangesAsync();
             // Permissions are cleared for the new manager even when it equals the old one or is
-            // null. The old manager's cached permissions are not cleared here.
+            // null. A different previous manager's cached permissions are cleared too.
             await _indexingPermissionCache.ClearPermissionsForUser(manager);
+            if (oldManager != null && oldManager != manager)
+                await _indexingPermissionCache.ClearPermissionsForUser(oldManager);
             return new SqliteProfile(dto);
         }
 
