@@ -113,11 +113,12 @@ public class FindFieldConverterDecorator : IEnumerable<Field>
         foreach (var group in nonDistinctGroups)
         {
             var nonUniqueList = group.ToList();
-            if (nonUniqueList.Count != 2) break;
+            if (nonUniqueList.Count != 2) continue;
 
-            // Single throws unless the group has exactly one search field and one browse field.
-            var search = nonUniqueList.OfType<ConnectorSearchField>().Single();
-            var browse = nonUniqueList.OfType<BrowseField>().Single();
+            // Groups without exactly one search field and one browse field are skipped.
+            var search = nonUniqueList.OfType<ConnectorSearchField>().FirstOrDefault();
+            var browse = nonUniqueList.OfType<BrowseField>().FirstOrDefault();
+            if (search == null || browse == null) continue;
 
             if (search.ConnectorSource != browse.ConnectorSource)
             {
