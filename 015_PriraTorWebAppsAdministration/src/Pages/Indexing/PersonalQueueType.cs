@@ -25,7 +25,7 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing
         public static string GetQueueForUser(IPrincipal principal = null)
         {
             principal = principal ?? Thread.CurrentPrincipal;
-            if (!principal.Identity.IsAuthenticated)
+            if (principal == null || !principal.Identity.IsAuthenticated)
                 return null;
             return (principal as System.Security.Claims.ClaimsPrincipal)?.FindFirst(ClaimTypes.Email)?.Value?.ToLowerInvariant() ??
                 (principal as System.Security.Claims.ClaimsPrincipal)?.Identity.Name ??
