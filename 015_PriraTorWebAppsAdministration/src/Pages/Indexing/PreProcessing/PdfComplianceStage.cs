@@ -24,7 +24,7 @@ public class PdfComplianceStage : IPreProcessorStage
     /// </summary>
     public Guid Id { get; }
 
-    public string? Worker { get; }
+    public string? Worker { get; } = WorkerName;
 
     public bool Enabled { get; set; }
 
