@@ -12,7 +12,7 @@ namespace PriraTor.WebApps.Administration.Pages.Indexing.Processing
         /// <summary>
         /// Computed from a fixed string on every read, so incoming Id values are ignored.
         /// </summary>
-        public Guid Id => GuidHelper.GenerateGuidFromString("addHistoryEvent");
+        public Guid Id => GuidHelper.GenerateGuidFromString("addExceptionEvent");
         public string Name { get => "Add History event"; }
         public string Alias { get; set; }
         public bool Cascade { get; set; }
