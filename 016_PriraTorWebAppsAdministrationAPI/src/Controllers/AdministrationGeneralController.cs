@@ -265,14 +265,13 @@ public class AdministrationGeneralController : Controller
     [HttpPost]
     [Route("search/rebuild")]
     [SwaggerResponse(HttpStatusCode.OK, typeof(void), Description = "Start rebuild on index")]
-    public Task<IActionResult> TriggerSearchServiceRebuild()
+    public async Task<IActionResult> TriggerSearchServiceRebuild()
     {
-        // The send is not awaited and takes no cancellation token. The response returns 200
-        // without waiting for the rebuild to start or finish, so clients should poll search/info
-        // for progress.
-        _mediator.Send(new StartRebuildRequest());
+        // The send is awaited and takes no cancellation token. The response returns 200 once the
+        // start request has been handled, so clients should poll search/info for progress.
+        await _mediator.Send(new StartRebuildRequest());
 
-        return Task.FromResult<IActionResult>(Ok());
+        return Ok();
     }
     
     /// <summary>
