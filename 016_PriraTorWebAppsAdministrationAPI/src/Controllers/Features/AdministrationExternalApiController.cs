@@ -68,11 +68,13 @@ namespace PriraTor.WebApps.Administration.API.Controllers.Features
         [SwaggerResponse(HttpStatusCode.OK, typeof(ApiInstanceConfigurationModel), Description = "Successfully created external api endpoint apiInstance")]
         public async Task<IActionResult> UpdateEndpoint(Guid apiInstanceId, [FromBody] UpdateApiInstanceModel endpoint, CancellationToken cancellationToken)
         {
-            // The handler's result, if any, is discarded and an empty 200 is returned, though the
-            // Swagger attribute declares a configuration model.
+            // The handler's result, if any, is discarded; the instance is read back afterwards so the
+            // response carries the configuration model the Swagger attribute declares.
             await _mediator.Send(new UpdateApiInstanceRequest(apiInstanceId, endpoint), cancellationToken);
 
-            return Ok();
+            var response = await _mediator.Send(new GetApiInstanceRequest(apiInstanceId), cancellationToken);
+
+            return Ok(response);
         }
 
         [HttpDelete]
