@@ -11,7 +11,7 @@ internal class ImportValidator : AbstractValidator<Import>
     public ImportValidator()
     {
         RuleFor(import => import.Capture).NotNull();
-        RuleFor(import => import.Capture.Fields).NotNull();
-        RuleForEach(import => import.Capture.Fields).NotNull();
+        RuleFor(import => import.Capture.Fields).NotNull().When(import => import.Capture != null);
+        RuleForEach(import => import.Capture.Fields).NotNull().When(import => import.Capture != null);
     }
 }
