@@ -23,7 +23,7 @@ namespace PriraTor.WebApps.Administration.API.Models.Integrations.AuthorityServe
                 .ForMember(f => f.Created, cfg => cfg.MapFrom(y => new DateTimeOffset(y.Created))).ReverseMap();
             // Leaves ApiKey out when stored settings are mapped to the API model.
             CreateMap<AuthorityServerSettings, AuthorityServerModel>().ForMember(y => y.ApiKey, cfg => cfg.Ignore());
-            CreateMap<AuthorityServerModel, AuthorityServerSettings>().ReverseMap();
+            CreateMap<AuthorityServerModel, AuthorityServerSettings>();
             CreateMap<WebApps.Integrations.AuthorityServer.Dto.ServerInfo, AuthorityServerInfo>().ReverseMap();
             CreateMap<WebApps.Integrations.AuthorityServer.Dto.IDCounter, AuthorityServerIDCounter>().ReverseMap();
         }

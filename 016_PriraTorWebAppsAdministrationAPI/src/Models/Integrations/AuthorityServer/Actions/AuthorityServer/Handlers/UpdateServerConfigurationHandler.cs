@@ -27,12 +27,14 @@ namespace PriraTor.WebApps.Administration.API.Models.Integrations.AuthorityServe
 
         /// <summary>
         /// The whole settings object is replaced, so any field missing from the payload is stored
-        /// as its default.
+        /// as its default, except the ApiKey: the read never returns it, so a payload without one
+        /// keeps the stored key.
         /// </summary>
         public async Task Handle(UpdateAuthorityServerConfigurationRequest request,
             CancellationToken cancellationToken)
         {
             var matSettings =Mapper.Map<AuthorityServerSettings>(request.Payload);
+            matSettings.ApiKey ??= _settingsManager.Cached.AuthorityServerSettings.ApiKey;
             // The cache is updated before saving, so later reads see the new values even if the
             // save fails.
             _settingsManager.Cached.AuthorityServerSettings = matSettings;
