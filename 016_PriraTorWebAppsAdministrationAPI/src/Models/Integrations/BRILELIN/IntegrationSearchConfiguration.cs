@@ -17,7 +17,7 @@ public class IntegrationSearchConfiguration
     /// Indicates whether the search functionality within an BRILELIN, should be enabled.
     /// </summary>
     [DefaultValue(true)]
-    public bool Enabled { get; set; }
+    public bool Enabled { get; set; } = true;
 
     /// <summary>
     /// The identifier of the execution action to be used for this search operation.
