@@ -32,6 +32,7 @@ public class CustomFieldConverter : ITypeConverter<CustomField, F.CustomField>,
             context.Mapper.Map<FieldVisibilitySettingsModel>(field.FieldVisibilitySettings);
         model.Name = field.DisplayName;
         model.CustomCss = field.CustomCss;
+        model.ShowInSummary = field.ShowInSummary;
         model.Values = field.FieldValue;
         // Explicit selection values take priority. Only when they are null is FieldValue split on
         // ';', giving each part a null Value; for example "a;b" gives two entries named "a" and
@@ -66,8 +67,8 @@ public class CustomFieldConverter : ITypeConverter<CustomField, F.CustomField>,
     }
 
     /// <summary>
-    /// Maps an API model back to a stored custom field. ShowInSummary is written only in this
-    /// direction; the other method never reads it back.
+    /// Maps an API model back to a stored custom field. ShowInSummary is written here and is
+    /// also read back by the other method.
     /// </summary>
     public F.CustomField Convert(CustomField model, F.CustomField field, ResolutionContext context)
     {
