@@ -34,6 +34,7 @@ public class DateFieldConverter : ITypeConverter<DateField, F.DateField>,
         model.CustomCss = field.CustomCss;
         model.LabelHidden = field.LabelHidden;
         model.InputPlaceholder = field.InputPlaceholder;
+        model.ShowInSummary = field.ShowInSummary;
         model.Values = field.FieldValue;
         model.Default = field.DefaultValue;
         model.ReadOnly = field.ReadOnly;
@@ -71,7 +72,7 @@ public class DateFieldConverter : ITypeConverter<DateField, F.DateField>,
         field.CustomCss = model.CustomCss;
         field.LabelHidden = model.LabelHidden;
         field.InputPlaceholder = model.InputPlaceholder;
-        // ShowInSummary is copied only from the model to the field; the other method does not read
+        // ShowInSummary is copied from the model to the field; the other method reads
         // it back.
         field.ShowInSummary = model.ShowInSummary;
         field.DefaultValue = model.Default;
