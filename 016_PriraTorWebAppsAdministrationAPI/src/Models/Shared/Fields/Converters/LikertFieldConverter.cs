@@ -37,6 +37,7 @@ public class LikertFieldConverter : ITypeConverter<LikertField, Administration.F
         model.HelpText = field.HelpText;
         model.HelpBubble = field.HelpBubble;
         model.ReuseValue = field.ReuseValue;
+        model.ShowInSummary = field.ShowInSummary;
         
         return model;
     }
@@ -62,8 +63,7 @@ public class LikertFieldConverter : ITypeConverter<LikertField, Administration.F
         field.LikertQuestions = model.LikertQuestions?.Select(value => new Administration.Fields.SelectionValue() { Name = value.Name, Value = value.Value }).ToArray();
         field.LikertAnswers = model.LikertAnswers?.Select(value => new Administration.Fields.SelectionValue() { Name = value.Name, Value = value.Value }).ToArray();
         field.CustomCss = model.CustomCss;
-        // ShowInSummary is copied only in this direction. The reverse Convert never sets it, so it
-        // does not reach the API model through this converter.
+        // ShowInSummary is copied in both directions by this converter.
         field.ShowInSummary = model.ShowInSummary;
         field.InputPlaceholder = model.InputPlaceholder;
         field.ReadOnly = model.ReadOnly;
