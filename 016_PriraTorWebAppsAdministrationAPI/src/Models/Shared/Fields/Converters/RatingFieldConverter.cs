@@ -24,6 +24,7 @@ public class RatingFieldConverter : ITypeConverter<Models.RatingField, Administr
         model.FieldVisibilitySettings = context.Mapper.Map<FieldVisibilitySettingsModel>(field.FieldVisibilitySettings);
         model.Name = field.DisplayName;
         model.CustomCss = field.CustomCss;
+        model.ShowInSummary = field.ShowInSummary;
         model.Value = field.FieldValue;
         // Explicit choices take priority. When there are none, the choices are built from
         // FieldValue as a semicolon-separated list. For example, "Poor;Good;Great" gives three
@@ -95,8 +96,7 @@ public class RatingFieldConverter : ITypeConverter<Models.RatingField, Administr
         field.HideSelectionName = model.HideSelectionName;
         field.SelectionColour = model.SelectionColour;
         field.CustomCss = model.CustomCss;
-        // ShowInSummary is only written in this direction. The model read back from a stored field
-        // never receives it.
+        // ShowInSummary is written in both directions, so a round trip keeps the stored setting.
         field.ShowInSummary = model.ShowInSummary;
         field.DefaultValue = model.Default;
         field.OverwriteExistingWithDefault = model.OverwriteExistingWithDefault;
