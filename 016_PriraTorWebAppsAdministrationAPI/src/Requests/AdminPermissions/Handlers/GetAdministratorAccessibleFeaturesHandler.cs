@@ -64,7 +64,7 @@ public class GetAdministratorAccessibleFeaturesHandler : IRequestHandler<GetAdmi
 
     /// <summary>
     /// Returns the node pruned to permitted descendants, or nothing. A permitted node with no
-    /// children is also left out, so a leaf must be permitted only through its parent.
+    /// children is returned as it is.
     /// </summary>
     IEnumerable<PermissionNode> FilterChildren(PermissionNode node, List<string> permissions)
     {
@@ -75,6 +75,7 @@ public class GetAdministratorAccessibleFeaturesHandler : IRequestHandler<GetAdmi
 
         if (!node.Children.Any())
         {
+            yield return node;
             yield break;
         }
 
@@ -91,8 +92,8 @@ public class GetAdministratorAccessibleFeaturesHandler : IRequestHandler<GetAdmi
 
                 foreach (var child in childChildren)
                 {
-                    // A permitted grandchild that is a leaf is dropped by the empty-children
-                    // check. So at this depth only permitted nodes with their own subtree remain.
+                    // A permitted grandchild that is a leaf is kept as it is. So at this depth
+                    // only permitted nodes remain.
                     nodeChild.Children.AddRange(FilterChildren(child, permissions));
                 }
 
