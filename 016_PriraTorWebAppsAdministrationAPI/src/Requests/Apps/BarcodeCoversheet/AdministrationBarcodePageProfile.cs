@@ -37,6 +37,7 @@ using Serilog;
             // member is mapped; Settings is not a BCGPage member and is applied in the after-map
             // below.
             CreateMap<BarcodesPage, BCGPage>(MemberList.Source)
+                .ForSourceMember(page => page.Settings, opt => opt.DoNotValidate())
                 .ForMember(
                     page => page.Permissions,
                     cfg => cfg.MapFrom(
