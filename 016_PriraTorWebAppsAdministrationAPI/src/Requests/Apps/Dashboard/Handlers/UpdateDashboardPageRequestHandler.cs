@@ -72,13 +72,11 @@ internal class UpdateDashboardPageRequestHandler : IRequestHandler<UpdateDashboa
         }
     }
 
-    private Task updatePage(DPDPage page, DashboardPage model)
+    private async Task updatePage(DPDPage page, DashboardPage model)
     {
         Mapper.Map(model, page);
-        // The result of FromModel is not awaited, so fields may still be updating when Save runs.
-        _fieldStrategy.FromModel(model.Fields, page.Fields);
-
-        return Task.CompletedTask;
+        // The result of FromModel is awaited, so fields are updated before Save runs.
+        await _fieldStrategy.FromModel(model.Fields, page.Fields);
     }
 
     private DPDPage getPage(string existingId)
