@@ -82,6 +82,8 @@ internal static class UpdateFormsPage
         {
             Guard(request.Id);
 
+            await guardExisting(request);
+
             // Looked up in the cached settings by the request Id, not by Page.Id.
             var page = getPage(request.Id);
 
