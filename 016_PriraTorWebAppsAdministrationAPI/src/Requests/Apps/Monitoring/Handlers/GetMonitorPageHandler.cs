@@ -40,6 +40,10 @@ public class GetMonitorPageHandler : IRequestHandler<GetMonitorPage, MonitorPage
         Guard(request.PageId);
 
         var sourcePage = _manager.Cached.AppPages.OfType<MTFPage>().FirstOrDefault(p => p.Id == request.PageId);
+        if (sourcePage == null)
+        {
+            return null;
+        }
 
         MonitorPageHelpers.HasValidMonitorPaths(Mapper.Map<Observee[]>(sourcePage.Observees), _manager.Cached.MTFAllowedPaths);
 
