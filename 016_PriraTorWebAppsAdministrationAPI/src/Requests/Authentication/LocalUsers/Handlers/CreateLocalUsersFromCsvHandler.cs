@@ -50,12 +50,21 @@ namespace PriraTor.WebApps.Administration.API.Requests.Authentication.LocalUsers
                             // The upload is copied to a temp file first; Truncate works because
                             // GetTempFileName has already created the file with zero length.
                             var tempFilePath = _fileSystem.Path.GetTempFileName();
-                            using (var stream = _fileSystem.FileStream.Create(tempFilePath, FileMode.Truncate, FileAccess.ReadWrite, FileShare.None, 4096))
+                            try
                             {
-                                await file.CopyToAsync(stream, cancellationToken);
+                                using (var stream = _fileSystem.FileStream.Create(tempFilePath, FileMode.Truncate, FileAccess.ReadWrite, FileShare.None, 4096))
+                                {
+                                    await file.CopyToAsync(stream, cancellationToken);
+                                }
+                            }
+                            catch
+                            {
+                                _fileSystem.File.Delete(tempFilePath);
+                                throw;
                             }
 
-                            using (var reader = new StreamReader(tempFilePath))
+                            // The temp file is removed when the reader is disposed.
+                            using (var reader = new StreamReader(_fileSystem.FileStream.Create(tempFilePath, FileMode.Open, FileAccess.Read, FileShare.None, 4096, FileOptions.DeleteOnClose)))
                             {
                                 // The first line must be the header row; a file with no lines at
                                 // all gets "The uploaded file has no headers."
