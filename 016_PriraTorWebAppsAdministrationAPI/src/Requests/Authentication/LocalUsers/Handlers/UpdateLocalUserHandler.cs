@@ -121,11 +121,8 @@ namespace PriraTor.WebApps.Administration.API.Requests.Authentication.LocalUsers
                 {
                     userToUpdate.Password = updateLocalUserPassword(userToUpdate, request.UpdateUser.Password);
                 }
-                else
-                {
-                    userToUpdate.UserName = request.UpdateUser.UserName;
-                }
 
+                userToUpdate.UserName = request.UpdateUser.UserName;
                 userToUpdate.EmailAddress = request.UpdateUser.EmailAddress;
                 userToUpdate.DisplayName = request.UpdateUser.DisplayName ?? request.UpdateUser.UserName;
 
