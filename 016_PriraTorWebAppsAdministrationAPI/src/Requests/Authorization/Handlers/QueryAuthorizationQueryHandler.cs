@@ -66,14 +66,15 @@ namespace PriraTor.WebApps.Administration.API.Requests.Authorization.Handlers
             if (profiles.Any())
             {
                 // A profile is dropped when a user entry already has the same id or the same
-                // email, ignoring case, so one person is not listed twice.
+                // non-empty email, ignoring case, so one person is not listed twice.
                 profiles = profiles
                     .Where(profile => !results
                         .Any(user => user.Type == "user" &&
                                      (string.Equals(user.Id, profile.Id,
                                           System.StringComparison.InvariantCultureIgnoreCase) ||
-                                      string.Equals(user.Email, profile.Email,
-                                          System.StringComparison.InvariantCultureIgnoreCase)))
+                                      (!string.IsNullOrEmpty(user.Email) &&
+                                       string.Equals(user.Email, profile.Email,
+                                           System.StringComparison.InvariantCultureIgnoreCase))))
                     ).ToList();
                 results = results.Concat(profiles.Select(profile => new AuthorizationEntryModel
                 {
