@@ -74,7 +74,8 @@ public class GetDataQueryUsageHandler : IRequestHandler<GetDataQueryUsageRequest
 
         // ActionManagement
         foreach (var page_ in _settingsManager.Cached.AppPages.Where(y => y is RIAPage riaPage && riaPage.Actions != null && riaPage.Actions.Any(a =>
-                     a.Frontends.Any(frontend => frontend is CaptureFrontend) || a.Stages.Any(stage => stage is SqlQueryActionStage))).Cast<RIAPage>().ToList())
+                     a.Frontends.Any(frontend => frontend is CaptureFrontend) || a.Stages.Any(stage => stage is SqlQueryActionStage) ||
+                     a.Visibility.VisibilityRules.Any(rule => rule is CustomActionVisibilityQuery))).Cast<RIAPage>().ToList())
         {
             // An action is listed once even when it references the query in several ways (capture
             // lookup, capture validator, SQL stage, visibility rule); Distinct only removes
