@@ -94,13 +94,9 @@ public class GetDataSourceUsageHandler : IRequestHandler<GetDataSourceUsageReque
             }
         }
         
-        // Only pages with at least one action that has a capture frontend or a SQL query stage get
-        // through this filter. On other pages, an action that uses the connection only through a
-        // visibility query is not reported.
+        // Only indexing pages that have an action list get through this filter.
         var indexingPages = _settingsManager.Cached.AppPages
-            .Where(y => y is RIAPage riaPage && riaPage.Actions != null && riaPage.Actions.Any(a =>
-                a.Frontends.Any(frontend => frontend is CaptureFrontend) ||
-                a.Stages.Any(stage => stage is SqlQueryActionStage)))
+            .Where(y => y is RIAPage riaPage && riaPage.Actions != null)
             .Cast<RIAPage>()
             .ToList();
         
