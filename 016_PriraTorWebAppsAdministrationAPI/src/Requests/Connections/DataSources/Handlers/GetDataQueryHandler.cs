@@ -35,6 +35,11 @@ public class GetDataQueryHandler : IRequestHandler<GetDataSourceRequest, DataSou
         var results = Mapper.Map<DataSource>(_settingsManager.Cached.ConnectionDataSources
             .FirstOrDefault(r => r.Id == request.Id));
 
+        if (results == null)
+        {
+            return null;
+        }
+
         if (!String.IsNullOrEmpty(results.ConnectionString))
         {
             results.ConnectionString = _encryption.Decrypt(results.ConnectionString);
