@@ -56,8 +56,12 @@ public class UpdateDataQueryHandler : IRequestHandler<UpdateDataSourceRequest>
         {
             model.ConnectionString = _encryption.Encrypt(model.ConnectionString);
         }
+        else
+        {
+            model.ConnectionString = record.ConnectionString;
+        }
 
-        source[pos] = Mapper.Map<DataSource, ConnectionDataSource>(model, new ConnectionDataSource());
+        source[pos] = Mapper.Map<DataSource, ConnectionDataSource>(model, record);
 
         await _settingsManager.Save();
     }
