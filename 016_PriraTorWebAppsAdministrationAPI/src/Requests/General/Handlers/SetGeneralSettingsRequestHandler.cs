@@ -44,7 +44,10 @@ namespace PriraTor.WebApps.Administration.API.Requests.General.Handlers
                 generalSettings.AdminPassword = currentSettings.GeneralSettings.AdminPassword;
             }
 
-            // The mapped object replaces the cached general settings wholesale, so any field the
+            // The mapping ignores the other admin users, so they are carried over from the current settings.
+            generalSettings.OtherAdminUsers = currentSettings.GeneralSettings.OtherAdminUsers;
+
+            // The mapped object replaces the cached general settings wholesale, so any other field the
             // mapping leaves unset is lost on save.
             currentSettings.GeneralSettings = generalSettings;
 
