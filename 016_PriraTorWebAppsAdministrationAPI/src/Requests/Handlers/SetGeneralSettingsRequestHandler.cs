@@ -35,8 +35,10 @@ namespace PriraTor.WebApps.Administration.API.Requests.Handlers
             else
                 updatedSettings.AdminPassword = settings.GeneralSettings.AdminPassword;
 
-            // Replaces the whole settings object, so any member the map does not set takes its
-            // default rather than the previous value.
+            updatedSettings.OtherAdminUsers = settings.GeneralSettings.OtherAdminUsers;
+
+            // Replaces the whole settings object, so any other member the map does not set takes
+            // its default rather than the previous value.
             settings.GeneralSettings = updatedSettings;
 
             await _settingsManager.Save(true);
