@@ -32,12 +32,14 @@ namespace PriraTor.WebApps.Administration.API.Requests.Indexing.Handlers
 
             using (var fs = tempFile.Open())
             {
-                var log = _jobRepository.GetLog(request.JobId);
-                // A present but zero-length stream counts as not found, yet it is still copied
-                // into the file.
-                found = log != null && log.Length > 0;
-                if (log != null)
-                    await log.CopyToAsync(fs);
+                using (var log = _jobRepository.GetLog(request.JobId))
+                {
+                    // A present but zero-length stream counts as not found, yet it is still copied
+                    // into the file.
+                    found = log != null && log.Length > 0;
+                    if (log != null)
+                        await log.CopyToAsync(fs);
+                }
             }
 
             // The 404 is thrown only after the using block has closed the file stream.
