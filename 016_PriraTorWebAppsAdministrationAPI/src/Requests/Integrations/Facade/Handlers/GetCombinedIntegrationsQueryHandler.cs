@@ -55,7 +55,8 @@ public class GetCombinedIntegrationsQueryHandler : IRequestHandler<GetCombinedIn
     }
 
     /// <summary>
-    /// An empty action-type list means no filtering. Otherwise an instance passes when its
+    /// An empty action-type list means no filtering by type, though an instance whose connector
+    /// definition is no longer found is still dropped. Otherwise an instance passes when its
     /// connector supports any one of the listed types, so Browse and Upload together keeps anything
     /// that does either.
     /// </summary>
@@ -63,7 +64,7 @@ public class GetCombinedIntegrationsQueryHandler : IRequestHandler<GetCombinedIn
     {
         if (supportsActionTypes.Count == 0)
         {
-            return true;
+            return _connectorsService.FindConnector(instance.ConnectorId) is not null;
         }
 
         var connector = _connectorsService.FindConnector(instance.ConnectorId);
@@ -94,9 +95,8 @@ public class GetCombinedIntegrationsQueryHandler : IRequestHandler<GetCombinedIn
     }
 
     /// <summary>
-    /// Looks the connector up again by id; FilterConnector only performs this lookup when
-    /// filtering, so with an empty type list an instance with a missing connector reaches this
-    /// mapping too.
+    /// Looks the connector up again by id; FilterConnector has already dropped any instance whose
+    /// connector is missing, with or without an action-type list.
     /// </summary>
     private IntegrationInstance MapConnector(ConnectorInstance instance)
     {
