@@ -26,8 +26,9 @@ namespace PriraTor.WebApps.Administration.API.Requests.Logs.Handlers
         {
             if (_configurationService.IsAzureMode) return await HandleAzure(request, cancellationToken);
 
-            // The request name is used as a search pattern, so the first match is returned; no
-            // match gives 404.
+            // The request name must be a plain file name in the log folder; no match gives 404.
+            if (!IsPlainFileName(request.Name))
+                throw new HttpResponseException(HttpStatusCode.NotFound);
             var logFile = _filesystem.DirectoryInfo.FromDirectoryName(LogDirectory)
                 ?.EnumerateFiles(request.Name)
                 .FirstOrDefault();
@@ -51,9 +52,19 @@ namespace PriraTor.WebApps.Administration.API.Requests.Logs.Handlers
             };
         }
 
+        private static bool IsPlainFileName(string name)
+        {
+            return !string.IsNullOrEmpty(name)
+                   && name != "." && name != ".."
+                   && name.IndexOfAny(new[] { '*', '?', '/', '\\', ':' }) < 0
+                   && name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0;
+        }
+
         public async Task<GetLogFileResponse> HandleAzure(GetLogFileRequest request, CancellationToken cancellationToken)
         {
             // Same lookup as the non-Azure path, but rooted in the working directory.
+            if (!IsPlainFileName(request.Name))
+                throw new HttpResponseException(HttpStatusCode.NotFound);
             var logFile = new DirectoryInfo(Path.Combine(Environment.CurrentDirectory,
                     LogDirectory.TrimStart('~')
                         .TrimStart('/')))
