@@ -33,7 +33,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Management.Indexing.Handl
             // flushed and closed before the file is handed on.
             using (var fs = tempFile.Open())
             {
-                var logContent =
+                using var logContent =
                     _jobRepository.GetLog(request.JobId, false);
                 // A null or empty log counts as not found and ends in a 404, even though an empty
                 // stream is still copied.
