@@ -100,9 +100,9 @@ namespace PriraTor.WebApps.Administration.API.Requests.Management.Indexing.Queue
             {
                 if (!string.IsNullOrEmpty(request.Filter.PageId))
                 {
-                    // Cast throws if the page with this id is not a RIAPage.
+                    // A page with this id that is not a RIAPage is treated as unknown.
                     var riaPage = _settingsModel.AppPages.Where(y => y.Id == request.Filter.PageId)
-                                               .Cast<Infrastructure.Models.Pages.RIAPage>()
+                                               .OfType<Infrastructure.Models.Pages.RIAPage>()
                                                .FirstOrDefault();
 
                     var queueTypeIds = riaPage?.Queues.Select(q => q.Id).ToList();
