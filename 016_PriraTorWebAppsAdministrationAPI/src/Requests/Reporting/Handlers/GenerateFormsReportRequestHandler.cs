@@ -67,6 +67,11 @@ namespace PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers
                 // The forms are read-only here, so change tracking is turned off. Submission is
                 // loaded with each form.
                 var formsQuery = _formsReadContext.Forms.AsNoTracking().Include(f => f.Submission).AsQueryable();
+                if (reportConfiguration.PageIds.Any())
+                {
+                    var pageIds = pages.Select(p => p.Id).ToList();
+                    formsQuery = formsQuery.Where(f => pageIds.Contains(f.PageId));
+                }
                         
                 if (reportConfiguration.FormStatuses.Any())
                 {
@@ -92,10 +97,9 @@ namespace PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers
                     }
                 }
 
-                // Constraints are read only when at least one has a from date, a to date or a
-                // positive day offset. If every constraint is "currentMonth" or "previousMonth"
-                // with no dates and a zero offset, no date filter is applied.
-                if (reportConfiguration.LastModifiedConstraints.Any(idc => !string.IsNullOrEmpty(idc.FromDate) || !string.IsNullOrEmpty(idc.ToDate) || idc.DaysOffset > 0))
+                // Constraints are read only when at least one has a from date, a to date, a
+                // positive day offset, or is a "currentMonth" or "previousMonth" constraint.
+                if (reportConfiguration.LastModifiedConstraints.Any(idc => !string.IsNullOrEmpty(idc.FromDate) || !string.IsNullOrEmpty(idc.ToDate) || idc.DaysOffset > 0 || idc.Type == "currentMonth" || idc.Type == "previousMonth"))
                 {
                     // Each constraint adds another Where, so all constraints must hold together.
                     // Unknown Type values add nothing.
@@ -155,9 +159,10 @@ namespace PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers
 
                             case "previousMonth":
                                 var startOfPreviousMonth = getStartOfMonthDateTime(-1);
-                                // The full timestamp is compared and there is no upper bound, so
-                                // forms from the current month also match.
-                                formsQuery = formsQuery.Where(i => i.Modified >= startOfPreviousMonth);
+                                var startOfCurrentMonth = getStartOfMonthDateTime();
+                                // The full timestamp is compared and the start of the current
+                                // month is the upper bound, so current-month forms do not match.
+                                formsQuery = formsQuery.Where(i => i.Modified >= startOfPreviousMonth && i.Modified < startOfCurrentMonth);
                                 break;
                         }
                     }
@@ -165,7 +170,7 @@ namespace PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers
 
                 // Same rules as the last-modified block above, applied to Created. Created and
                 // last-modified constraints also combine with each other.
-                if (reportConfiguration.CreatedConstraints.Any(idc => !string.IsNullOrEmpty(idc.FromDate) || !string.IsNullOrEmpty(idc.ToDate) || idc.DaysOffset > 0))
+                if (reportConfiguration.CreatedConstraints.Any(idc => !string.IsNullOrEmpty(idc.FromDate) || !string.IsNullOrEmpty(idc.ToDate) || idc.DaysOffset > 0 || idc.Type == "currentMonth" || idc.Type == "previousMonth"))
                 {
                     foreach (var idi in reportConfiguration.CreatedConstraints)
                     {
@@ -212,8 +217,10 @@ namespace PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers
 
                             case "previousMonth":
                                 var startOfPreviousMonth = getStartOfMonthDateTime(-1);
-                                // There is no upper bound, so current-month forms match too.
-                                formsQuery = formsQuery.Where(i => i.Created >= startOfPreviousMonth);
+                                var startOfCurrentMonth = getStartOfMonthDateTime();
+                                // The start of the current month is the upper bound, so
+                                // current-month forms do not match.
+                                formsQuery = formsQuery.Where(i => i.Created >= startOfPreviousMonth && i.Created < startOfCurrentMonth);
                                 break;
                         }
                     }
