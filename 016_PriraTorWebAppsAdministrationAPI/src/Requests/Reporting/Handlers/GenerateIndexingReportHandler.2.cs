@@ -42,11 +42,11 @@ public partial class GenerateIndexingReportHandler : IRequestHandler<GenerateInd
                   if (hasFromDate && hasToDate)
                   {
                       var dateRangeStartDate = DateTimeOffset.Parse(actionConstraint.FromDate).Date;
-                      var toDate = DateTimeOffset.Parse(actionConstraint.ToDate).Date;
+                      var toDate = DateTimeOffset.Parse(actionConstraint.ToDate).Date.AddDays(1);
                       filesQuery = filesQuery.Where(y => y.History.Any(historyEvent =>
                              historyEvent.Type == "PriraTor.WebApps.Indexing.Action" &&
                              historyEvent.Timestamp >= dateRangeStartDate
-                             && historyEvent.Timestamp <= toDate));
+                             && historyEvent.Timestamp < toDate));
                   }
                   else if (hasFromDate)
                   {
@@ -58,10 +58,10 @@ public partial class GenerateIndexingReportHandler : IRequestHandler<GenerateInd
                   }
                   else if (hasToDate)
                   {
-                      var toDate = DateTimeOffset.Parse(actionConstraint.ToDate).Date;
+                      var toDate = DateTimeOffset.Parse(actionConstraint.ToDate).Date.AddDays(1);
                       filesQuery = filesQuery.Where(y => y.History.Any(historyEvent =>
                              historyEvent.Type == "PriraTor.WebApps.Indexing.Action" &&
-                             historyEvent.Timestamp <= toDate));
+                             historyEvent.Timestamp < toDate));
                   }
                   // If neither date is given, no condition is added.
                   break;
@@ -72,12 +72,14 @@ public partial class GenerateIndexingReportHandler : IRequestHandler<GenerateInd
                          historyEvent.Timestamp >= startOfMonth));
                   break;
               case "previousMonth":
-                  // Only a lower bound is applied, so this keeps actions from the first of last
-                  // month up to now, including the current month.
+                  // Keeps actions from the first of last month up to, but not including, the
+                  // first of the current month.
                   var previousMonth = getStartOfMonthDateTime(-1);
+                  var currentMonthStart = getStartOfMonthDateTime(0);
                   filesQuery = filesQuery.Where(y => y.History.Any(historyEvent =>
                          historyEvent.Type == "PriraTor.WebApps.Indexing.Action" &&
-                         historyEvent.Timestamp >= previousMonth));
+                         historyEvent.Timestamp >= previousMonth
+                         && historyEvent.Timestamp < currentMonthStart));
                   break;
               // This keeps any file that was ever indexed, whatever the date.
               case "none":

@@ -320,17 +320,18 @@ public partial class GenerateIndexingReportHandler:
 
             var ids = new List<ItemDto>();
             // Action constraints run in a second phase because the last-action filter works on the
-            // file context, not the indexing read model. A "none" constraint enters this branch
-            // even with no dates or offset.
-            if (reportConfiguration.ActionConstraints.Any() && reportConfiguration.ActionConstraints.Any(ac=>!string.IsNullOrEmpty(ac.FromDate) || !string.IsNullOrEmpty(ac.ToDate) || ac.DaysOffset > 0 || ac.Type == "none"))
+            // file context, not the indexing read model. A "none" or month constraint enters this
+            // branch even with no dates or offset.
+            if (reportConfiguration.ActionConstraints.Any() && reportConfiguration.ActionConstraints.Any(ac=>!string.IsNullOrEmpty(ac.FromDate) || !string.IsNullOrEmpty(ac.ToDate) || ac.DaysOffset > 0 || ac.Type == "none" || ac.Type == "currentMonth" || ac.Type == "previousMonth"))
             {
                 var dateRanges = calculateModifiedDateTimes(reportConfiguration.ActionConstraints);
 
                 var modifiedQuery = query;
                 // The outer bounds from calculateModifiedDateTimes narrow the candidates by
-                // Modified before any file lookup. A missing bound leaves that side open.
+                // Modified before any file lookup; the upper bound takes in the whole of its day. A
+                // missing bound leaves that side open.
                 if (dateRanges.Item1.HasValue) modifiedQuery = modifiedQuery.Where(y => y.Modified >= dateRanges.Item1);
-                if (dateRanges.Item2.HasValue) modifiedQuery = modifiedQuery.Where(y => y.Modified <= dateRanges.Item2);
+                if (dateRanges.Item2.HasValue) modifiedQuery = modifiedQuery.Where(y => y.Modified < dateRanges.Item2.Value.AddDays(1));
                 
                 // Only file ids are read here. Full items are loaded later, per batch, once the
                 // file context has filtered them by last action.
