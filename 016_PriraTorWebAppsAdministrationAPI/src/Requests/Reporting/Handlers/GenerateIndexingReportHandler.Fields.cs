@@ -24,7 +24,7 @@ public partial class GenerateIndexingReportHandler(IPageManagementService pageMa
     private readonly IFileStorageRepository _fileStorage = fileStorage;
     private readonly ILogger<GenerateIndexingReportHandler> _logger = logger;
     private readonly IProfileService _profileService = profileService;
-    private readonly string EmailRegex = "^(?i)(?(\")(\".+?(?<!\\\\)\"@)|(([0-9a-z]((\\.(?!\\.))|[-!#\\$%&'\\*\\+/=\\?\\^`\\{\\}\\|~\\w])*)(?<=[0-9a-z])@))(?(\\[)(\\[(\\d{1,3}\\.){3}\\d{1,3}\\])|(([0-9a-z][-0-9a-z]*[0-9a-z]*\\.)+[a-z0-9][\\-a-z0-9]{0,22}[a-z0-9]))$";
+    private readonly string EmailRegex = "^(?i)(?(\")(\".+?(?<!\\\\)\"@)|(([0-9a-z]((\\.(?!\\.))|[-!#\\$%&'\\*\\+/=\\?\\^`\\{\\}\\|~\\w])*)(?<=[0-9a-z])@))(?(\\[)(\\[(\\d{1,3}\\.){3}\\d{1,3}\\])|(([0-9a-z][-0-9a-z]*\\.)+[a-z0-9][\\-a-z0-9]{0,22}[a-z0-9]))$";
 
     private Task processReportLine(WebApps.Indexing.ReadModel.Dtos.ItemDto item, IndexingReportConfiguration reportConfiguration,
         List<IndexingReportLine> reportLines, List<IQueueType> types, List<MetadataPair> metadataColumns) =>

@@ -32,7 +32,7 @@ public partial class GenerateIndexingReportHandler(IPageManagementService pageMa
     /// The pattern starts with (?i), so matching ignores case. It is anchored at both ends, so the
     /// whole address must match.
     /// </summary>
-    private readonly string EmailRegex = "^(?i)(?(\")(\".+?(?<!\\\\)\"@)|(([0-9a-z]((\\.(?!\\.))|[-!#\\$%&'\\*\\+/=\\?\\^`\\{\\}\\|~\\w])*)(?<=[0-9a-z])@))(?(\\[)(\\[(\\d{1,3}\\.){3}\\d{1,3}\\])|(([0-9a-z][-0-9a-z]*[0-9a-z]*\\.)+[a-z0-9][\\-a-z0-9]{0,22}[a-z0-9]))$";
+    private readonly string EmailRegex = "^(?i)(?(\")(\".+?(?<!\\\\)\"@)|(([0-9a-z]((\\.(?!\\.))|[-!#\\$%&'\\*\\+/=\\?\\^`\\{\\}\\|~\\w])*)(?<=[0-9a-z])@))(?(\\[)(\\[(\\d{1,3}\\.){3}\\d{1,3}\\])|(([0-9a-z][-0-9a-z]*\\.)+[a-z0-9][\\-a-z0-9]{0,22}[a-z0-9]))$";
 
     public async Task<IndexingReportSheet> Handle(GenerateIndexingReportRequest request, CancellationToken cancellationToken)
     {
@@ -63,11 +63,12 @@ public partial class GenerateIndexingReportHandler(IPageManagementService pageMa
             return output;
         }
 
+        var modifiedToDate = modifiedDateTo?.Date.AddDays(1);
         var docEntities = _indexingReadModel.DocEntities
             .Where(x => x.DocTypeId == request.ReportConstraint.DocTypeId
-                && x.CreatedOn >= modifiedDateFrom
-                && x.CreatedOn < modifiedDateTo!.Value.Date.AddDays(1)
-                && x.Deleted == false)
+                && x.CreatedOn >= modifiedFromDate
+                && (modifiedToDate == null || x.CreatedOn < modifiedToDate)
+                && (request.ReportConstraint.FilterOutDeleted == false || x.Deleted == false))
             .ToList();
 
         // The same empty sheet is returned when no document matches.
