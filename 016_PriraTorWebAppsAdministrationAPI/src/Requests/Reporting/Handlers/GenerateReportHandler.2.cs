@@ -40,13 +40,13 @@ namespace PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers
                     if (hasFromDate && hasToDate)
                     {
                         var dateRangeStartDate = DateTimeOffset.Parse(actionConstraint.FromDate).Date;
-                        var toDate = DateTimeOffset.Parse(actionConstraint.ToDate).Date;
-                        // The upper bound is midnight at the start of the to-date, so actions
-                        // later on that day fall outside: a range of 1 to 5 March keeps a 5 March
-                        // 10:00 action out.
+                        var toDate = DateTimeOffset.Parse(actionConstraint.ToDate).Date.AddDays(1);
+                        // The upper bound is midnight at the end of the to-date, so actions
+                        // throughout that day are kept: a range of 1 to 5 March keeps a 5 March
+                        // 10:00 action in.
                         filesQuery = filesQuery.Where(y => y.History.Any(
                             (historyEvent) => historyEvent.Type == "PriraTor.WebApps.Indexing.Action"
-                            && historyEvent.Timestamp >= dateRangeStartDate && historyEvent.Timestamp <= toDate
+                            && historyEvent.Timestamp >= dateRangeStartDate && historyEvent.Timestamp < toDate
                         ));
                     }
                     else if (hasFromDate && !hasToDate)
@@ -74,12 +74,13 @@ namespace PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers
                     ));
                     break;
                 case "previousMonth":
-                    // Only a lower bound is set, so this keeps actions from the start of last
-                    // month up to now, including the current month.
+                    // Keeps actions from the start of last month up to the start of the
+                    // current month.
                     var previousMonth = getStartOfMonthDateTime(-1);
+                    var endOfPreviousMonth = getStartOfMonthDateTime(0);
                     filesQuery = filesQuery.Where(y => y.History.Any(
                         (historyEvent) => historyEvent.Type == "PriraTor.WebApps.Indexing.Action"
-                        && historyEvent.Timestamp >= previousMonth
+                        && historyEvent.Timestamp >= previousMonth && historyEvent.Timestamp < endOfPreviousMonth
                     ));
                     break;
                 case "none":
