@@ -73,10 +73,11 @@ public partial class GenerateIndexingReportHandler:
 
             if (reportConfiguration.InQueueSinceConstraints.Any())
             {
-                // Constraints are applied only when at least one has a date or a positive offset.
-                // If so, every entry in the list is applied, including ones without values.
+                // Constraints are applied only when at least one has a date, a positive offset or a
+                // month type. If so, every entry in the list is applied, including ones without
+                // values.
                 if (reportConfiguration.InQueueSinceConstraints.Any(idc =>
-                        !string.IsNullOrEmpty(idc.FromDate) || !string.IsNullOrEmpty(idc.ToDate) || idc.DaysOffset > 0))
+                        !string.IsNullOrEmpty(idc.FromDate) || !string.IsNullOrEmpty(idc.ToDate) || idc.DaysOffset > 0 || idc.Type == "currentMonth" || idc.Type == "previousMonth"))
                 {
                     foreach (var idc in reportConfiguration.InQueueSinceConstraints)
                     {
@@ -130,16 +131,16 @@ public partial class GenerateIndexingReportHandler:
                                 break;
                             }
                             case "currentMonth":
-                                // The currentMonth and previousMonth cases set only a lower bound.
-                                // previousMonth therefore also includes the current month.
+                                // currentMonth sets only a lower bound; previousMonth ends where the
+                                // current month starts.
                                 var startOfMonth = getStartOfMonthDateTime();
                                 query = query.Where(i => i.InQueueSince != null && 
                                                          i.InQueueSince.Value.Date >= startOfMonth);
                                 break;
                             case "previousMonth":
                                 var startOfPreviousMonth = getStartOfMonthDateTime(-1);
-                               
-                                query = query.Where(i => i.InQueueSince >= startOfPreviousMonth);
+                                var startOfCurrentMonth = getStartOfMonthDateTime(0);
+                                query = query.Where(i => i.InQueueSince >= startOfPreviousMonth && i.InQueueSince < startOfCurrentMonth);
                                 break;
                         }
                     }
@@ -148,7 +149,7 @@ public partial class GenerateIndexingReportHandler:
             if (reportConfiguration.ItemDateConstraints.Any())
             {
                 if (reportConfiguration.ItemDateConstraints.Any(idc =>
-                        !string.IsNullOrEmpty(idc.FromDate) || !string.IsNullOrEmpty(idc.ToDate) || idc.DaysOffset > 0))
+                        !string.IsNullOrEmpty(idc.FromDate) || !string.IsNullOrEmpty(idc.ToDate) || idc.DaysOffset > 0 || idc.Type == "currentMonth" || idc.Type == "previousMonth"))
                 {
                     foreach (var idc in reportConfiguration.ItemDateConstraints)
                     {
@@ -195,7 +196,8 @@ public partial class GenerateIndexingReportHandler:
                                 break;
                             case "previousMonth":
                                 var startOfPreviousMonth = getStartOfMonthDateTime(-1);
-                                query = query.Where(i => i.Added >= startOfPreviousMonth);
+                                var startOfCurrentMonth = getStartOfMonthDateTime(0);
+                                query = query.Where(i => i.Added >= startOfPreviousMonth && i.Added < startOfCurrentMonth);
                                 break;
                         }
                     }
@@ -205,7 +207,7 @@ public partial class GenerateIndexingReportHandler:
             if (reportConfiguration.LastModifiedConstraints.Any())
             {
                 if (reportConfiguration.LastModifiedConstraints.Any(idc =>
-                        !string.IsNullOrEmpty(idc.FromDate) || !string.IsNullOrEmpty(idc.ToDate) || idc.DaysOffset > 0))
+                        !string.IsNullOrEmpty(idc.FromDate) || !string.IsNullOrEmpty(idc.ToDate) || idc.DaysOffset > 0 || idc.Type == "currentMonth" || idc.Type == "previousMonth"))
                 {
                     foreach (var idc in reportConfiguration.LastModifiedConstraints)
                     {
@@ -256,7 +258,8 @@ public partial class GenerateIndexingReportHandler:
                                 break;
                             case "previousMonth":
                                 var startOfPreviousMonth = getStartOfMonthDateTime(-1);
-                                query = query.Where(i => i.Modified >= startOfPreviousMonth);
+                                var startOfCurrentMonth = getStartOfMonthDateTime(0);
+                                query = query.Where(i => i.Modified >= startOfPreviousMonth && i.Modified < startOfCurrentMonth);
                                 break;
                         }
                     }

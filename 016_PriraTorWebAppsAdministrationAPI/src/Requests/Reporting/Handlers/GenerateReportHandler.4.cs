@@ -152,7 +152,8 @@ namespace PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers
                         else if (inQueueConstraint.Type == "previousMonth")
                         {
                             var startOfPreviousMonth = getStartOfMonthDateTime(-1);
-                            query = query.Where(i =>  i.InQueueSince >= startOfPreviousMonth);
+                            var startOfCurrentMonth = getStartOfMonthDateTime(0);
+                            query = query.Where(i =>  i.InQueueSince >= startOfPreviousMonth && i.InQueueSince < startOfCurrentMonth);
                         }
                     }
                 }
@@ -210,7 +211,8 @@ namespace PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers
                         else if (itemDateConstraint.Type == "previousMonth")
                         {
                             var startOfPreviousMonth = getStartOfMonthDateTime(-1);
-                            query = query.Where(i => i.Added >= startOfPreviousMonth);
+                            var startOfCurrentMonth = getStartOfMonthDateTime(0);
+                            query = query.Where(i => i.Added >= startOfPreviousMonth && i.Added < startOfCurrentMonth);
                         }
                     }
                 }
@@ -265,7 +267,8 @@ namespace PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers
                         else if (lastModifiedConstraint.Type == "previousMonth")
                         {
                             var startOfPreviousMonth = getStartOfMonthDateTime(-1);
-                            query = query.Where(i => i.Modified >= startOfPreviousMonth);
+                            var startOfCurrentMonth = getStartOfMonthDateTime(0);
+                            query = query.Where(i => i.Modified >= startOfPreviousMonth && i.Modified < startOfCurrentMonth);
                         }
                     }
                 }
