@@ -186,7 +186,7 @@ public partial class GenerateReportHandler : IRequestHandler<GenerateReportReque
                                 {
                                     if (profileEntry.ContainsKey("ProfileName"))
                                     {
-                                        profileIndexation.Add(step.Details);
+                                        profileIndexation.Add(JsonConvert.SerializeObject(profileEntry));
                                     }
                                     else
                                     {
@@ -211,8 +211,8 @@ public partial class GenerateReportHandler : IRequestHandler<GenerateReportReque
                     profile.ProfileName = "Default Profile";
                 }
 
-                // Steps are deserialised again here as whole Profile objects; the first pass only
-                // decided which steps to keep.
+                // The kept profile entries are deserialised here as whole Profile objects; the
+                // first pass only decided which entries to keep.
                 foreach (var profileContime in profileIndexation)
                 {
                     profile = JsonConvert.DeserializeObject<Profile>(profileContime);
@@ -222,7 +222,7 @@ public partial class GenerateReportHandler : IRequestHandler<GenerateReportReque
                         // A profile counts when the list holds its lower-cased name, its name with
                         // spaces turned into hyphens, or its id; the id test also depends on
                         // PageManagementVersion. Profiles that do not count are skipped.
-                        if (((profileIds.Contains(profile.ProfileName.ToLower()) || profileIds.Contains(profile.ProfileName.ToString().Replace(" ", "-"))) || profileIds.Contains(profile.Id.ToString()) && (string)profile.PageManagementVersion == "V2") || (profileIds.Contains(profile.Id.ToString()) && (string)profile.PageManagementVersion == "V1" && cases.Count() == 50000))
+                        if (((profileIds.Contains(profile.ProfileName.ToLower()) || profileIds.Contains(profile.ProfileName.ToString().Replace(" ", "-"))) || profileIds.Contains(profile.Id.ToString()) && (string)profile.PageManagementVersion == "V2") || (profileIds.Contains(profile.Id.ToString()) && (string)profile.PageManagementVersion == "V1"))
                         {
                             // An earlier entry that holds this profile name as a value is dropped
                             // first, so a later history step replaces an earlier one for the same
@@ -243,14 +243,13 @@ public partial class GenerateReportHandler : IRequestHandler<GenerateReportReque
                     var filterValue = (string)profile.ProfileFilterValue;
                     var filterType = profile.ProfileFilterType;
 
-                    // The filter constraint is dereferenced without a check, so every report that
-                    // reaches this point needs a "filter" entry.
+                    // A report without a "filter" entry applies no filter here.
                     var filter = reportConfig.ActionConstraints.FirstOrDefault(a => a.Type == "filter");
 
                     // The profile is skipped when its filter name differs from the report's filter
                     // type, unless the name is "Default Profile". It is also skipped when both it
                     // and the report give a non-empty filter value and the two differ.
-                    if ((filterName != "Default Profile" && filterName != filter.ProfileFilterType) || (filterValue != "" && filterValue != filter.ProfileFilterValue && filter.ProfileFilterValue != ""))
+                    if (filter != null && ((filterName != "Default Profile" && filterName != filter.ProfileFilterType) || (filterValue != "" && filterValue != filter.ProfileFilterValue && filter.ProfileFilterValue != "")))
                         continue;
 
                     var propGroups = new List<Dictionary<string, object>>();
