@@ -45,8 +45,9 @@ namespace PriraTor.WebApps.Administration.API.Requests.Reporting.Handlers
             }
 
 
-            // Any stored configuration whose id is missing from the request is dropped here and
-            // lost on save. An empty id list removes every report configuration.
+            // Any stored configuration whose id is missing from the request is kept, in its
+            // existing relative order, after the reordered ones.
+            newConfigOrder.AddRange(currentConfig.Where(c => !newConfigOrder.Contains(c)).ToList());
             _settingsManager.Cached.ReportConfigurations = newConfigOrder.ToList();
             await _settingsManager.Save();
 
