@@ -89,6 +89,8 @@ public class LegacyImageFieldRepository : IImageFieldRepository
         var matched = Regex.Match(mime, @"image/(?<subtype>.+)");
 
         if (!matched.Success) throw new ArgumentException("Mime type is not a valid image");
+        var subtype = matched.Groups["subtype"].Value;
+        if (subtype.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || subtype.Contains('\\')) throw new ArgumentException("Mime type is not a valid image");
             
         var id = Guid.NewGuid();
         var file = _fileSystem.FileInfo.FromFileName(Path.Combine(_baseDirectory.FullName, $"{id:D}.{matched.Groups["subtype"].Value}.ewaimagefield"));
