@@ -60,7 +60,7 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Pages.Forms
                         FieldVisibilitySettings = separator.FieldVisibilitySettings
                     };
                     
-                    fields.AddRange(sectionSeperator.Fields ?? Enumerable.Empty<Field>());
+                    fields.AddRange(separator.Fields ?? Enumerable.Empty<Field>());
                 }
                 else
                 {
