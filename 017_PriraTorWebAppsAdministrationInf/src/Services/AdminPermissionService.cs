@@ -92,7 +92,10 @@ namespace PriraTor.WebApps.Administration.Infrastructure.Services
                 // A named user takes only the first "user" entry whose UserId matches their id or
                 // email, ignoring case.
                 var foundAdmin = adminUsers.OtherAdminUserAccess.FirstOrDefault(y => (string.Equals(y.UserId, user.GetUserId(), System.StringComparison.InvariantCultureIgnoreCase) || string.Equals(y.UserId, user.GetEmail(), System.StringComparison.InvariantCultureIgnoreCase)) && y.Type == "user");
-                yield return foundAdmin;
+                if (foundAdmin != null)
+                {
+                    yield return foundAdmin;
+                }
             }
 
             if (adminUsers.OtherAdminUsers.AllowedGroups.Any())
