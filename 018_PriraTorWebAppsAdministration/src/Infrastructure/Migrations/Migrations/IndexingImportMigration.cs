@@ -69,11 +69,10 @@ public class IndexingImportMigration : ISettingsMigrationRunner
 
         foreach (var hiddenField in hiddenFields)
         {
-            // FieldValidationSettings is filled in when null, but the next line dereferences
-            // FieldVisibilitySettings, so this step relies on that object already being present.
-            if (hiddenField.FieldValidationSettings == null)
+            // FieldVisibilitySettings is filled in when null, since the next line dereferences it.
+            if (hiddenField.FieldVisibilitySettings == null)
             {
-                hiddenField.FieldValidationSettings = new FieldValidationSettings();
+                hiddenField.FieldVisibilitySettings = new FieldVisibilitySettings();
             }
             
             // Hidden fields keep submitting their value after the upgrade.
