@@ -305,6 +305,7 @@ public class StorageContextMigration(SettingsManager settingsManager,
             // Notifications and delegates depend on the profile mapping, so a profile failure
             // stops the whole profile step. The later migrations in Run still execute.
             _logger.LogError(e, "An error occured when migrating profiles");
+            _storageContext.ChangeTracker.Clear();
             return;
         }
 
@@ -350,6 +351,7 @@ public class StorageContextMigration(SettingsManager settingsManager,
         catch (Exception e)
         {
             _logger.LogError(e, "An error occured when migrating profiles notifications. Continuing");
+            _storageContext.ChangeTracker.Clear();
         }
 
 
@@ -406,6 +408,7 @@ public class StorageContextMigration(SettingsManager settingsManager,
         catch (Exception e)
         {
             _logger.LogError(e, "An error occured when migrating profiles notifications. Continuing");
+            _storageContext.ChangeTracker.Clear();
         }
     }
 
