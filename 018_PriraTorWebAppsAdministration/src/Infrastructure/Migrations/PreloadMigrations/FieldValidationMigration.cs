@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO.Abstractions;
 using System.Xml;
 using PriraTor.WebApps.Administration.API.Infrastructure.Migrations.Attributes;
@@ -157,9 +158,9 @@ public class FieldValidationMigration : IPreloadMigrationRunner
             // rule is still added, but disabled and with no limiter set.
             if(minValueLimiterNode != null || minValueNode != null || minValueFieldIdNode != null)
             {
-                // float.TryParse uses the current culture here. Text it cannot read leaves the
+                // float.TryParse uses the invariant culture here. Text it cannot read leaves the
                 // value at 0.
-                float.TryParse(minValueNode?.InnerText, out var minValue);
+                float.TryParse(minValueNode?.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var minValue);
         
                 var numericMinFieldValidation = new NumericMinFieldValidation()
                 {
@@ -190,7 +191,7 @@ public class FieldValidationMigration : IPreloadMigrationRunner
             var maxValueFieldIdNode = node.SelectSingleNode("MaxValueFieldId");
             if(maxValueLimiterNode != null || maxValueNode != null || maxValueFieldIdNode != null)
             {
-                float.TryParse(maxValueNode?.InnerText, out var maxValue);
+                float.TryParse(maxValueNode?.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var maxValue);
 
                 var numericMaxFieldValidation = new NumericMaxFieldValidation()
                 {
