@@ -1,6 +1,7 @@
 using PriraTor.WebApps.Administration.API.Infrastructure.Migrations.Attributes;
 using PriraTor.WebApps.Administration.API.Infrastructure.Migrations.Interfaces;
 using System.IO.Abstractions;
+using System.Linq;
 using System.Xml;
 
 namespace PriraTor.WebApps.Administration.Infrastructure.Migrations.PreloadMigrations;
@@ -34,7 +35,7 @@ public class GridReadOnlyMigration : IPreloadMigrationRunner
         {
             xmlDocument.Load(xmlStream);
         }
-        foreach (XmlNode readOnlyNode in xmlDocument.SelectNodes("//Field/Readonly"))
+        foreach (XmlNode readOnlyNode in xmlDocument.SelectNodes("//Field/Readonly").Cast<XmlNode>().ToList())
         {
             // Copying the text and then removing the old node keeps the field's value. The new
             // element is placed last among its parent's children, so sibling order changes.
