@@ -118,8 +118,7 @@ public class IntegrationUploadFieldsMigration : IPreloadMigrationRunner
         {
             var field = document.CreateElement("Field");
 
-            // Every child is copied over except Id, which becomes Name. Any existing Name child is
-            // copied as well, so a field can end up with two Name elements.
+            // Every child is copied over except Id, which becomes Name, and Name, which becomes Id.
             foreach (XmlNode childNode in integrationSettingNode.ChildNodes)
             {
                 if (childNode.Name == "Id")
@@ -128,6 +127,14 @@ public class IntegrationUploadFieldsMigration : IPreloadMigrationRunner
                     var nameNode = document.CreateElement("Name");
                     nameNode.InnerText = childNode.InnerText;
                     field.AppendChild(nameNode);
+                    continue;
+                }
+
+                if (childNode.Name == "Name")
+                {
+                    var idNode = document.CreateElement("Id");
+                    idNode.InnerText = childNode.InnerText;
+                    field.AppendChild(idNode);
                     continue;
                 }
 
@@ -294,8 +301,8 @@ public class IntegrationUploadFieldsMigration : IPreloadMigrationRunner
                     if (orderMatchFieldSetNode == null)
                     {
                         // Whenever a new order match set is created, the parent OrderMatches set
-                        // is marked ignored, even if it already existed with "false".
-                        orderMatchesIsIgnoredNode!.InnerText = "true";
+                        // is marked not ignored, even if it already existed with "true".
+                        orderMatchesIsIgnoredNode!.InnerText = "false";
                         
                         orderMatchFieldSetNode = xmlDocument.CreateElement("FieldSet");
                         
