@@ -25,6 +25,8 @@ namespace PriraTor.WebApps.API.Contracts.Metadata
         {
             // Property names are ignored on read; each item takes its Id from its own nested
             // object.
+            if ( reader.TokenType == JsonToken.Null )
+                return null;
             return JObject.Load ( reader ).Properties ( )
                 .Select ( p => p.Value.ToObject<MetadataItemModel> ( ) )
                 .ToArray ( );

@@ -31,6 +31,8 @@ namespace PriraTor.WebApps.API.Contracts.Shared.Metadata
         {
             // Property names are dropped when reading, so each child's Id must come from its own
             // body.
+            if (reader.TokenType == JsonToken.Null)
+                return null;
             var jsonObject = JObject.Load(reader);
             return jsonObject
                 .Properties()
