@@ -43,12 +43,12 @@ namespace PriraTor.WebApps.App.Forms.API.Controllers
 
         /// <summary>
         /// The route segment is named sessionId but the parameter is savedId. Since the names
-        /// differ, the Guid is not bound from the path by name.
+        /// differ, FromRoute names the segment so the Guid is bound from the path.
         /// </summary>
         [HttpDelete]
         [SwaggerResponse(HttpStatusCode.NoContent, typeof(void), Description = "Removed saved form")]
         [Route("saved/{sessionId}")]
-        public async Task<IActionResult> DeleteSession(Guid savedId, CancellationToken cancellationToken = default)
+        public async Task<IActionResult> DeleteSession([FromRoute(Name = "sessionId")] Guid savedId, CancellationToken cancellationToken = default)
         {
             await _mediator.Send(new DeleteSavedFormRequest(savedId), cancellationToken);
 
