@@ -98,6 +98,12 @@ namespace PriraTor.WebApps.App.Forms.API.Dispatcher.Requests.Handlers
 
         private async Task<DispatchFormResponse> redispatchForm(DispatchFormRequest request, CancellationToken cancellationToken)
         {
+            if (!await _readContext.Forms.AsNoTracking()
+                    .AnyAsync(y => y.Id == request.Payload.FormId.Value && y.PageId == request.PageId, cancellationToken))
+            {
+                throw new UnauthorizedAccessException();
+            }
+
             if (request.Payload.Addresses.Any())
             {
                 var form = await _readContext.Forms.AsNoTracking()
