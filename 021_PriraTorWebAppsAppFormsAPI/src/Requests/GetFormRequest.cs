@@ -85,10 +85,14 @@ namespace PriraTor.WebApps.App.Forms.API.Requests
     public async Task<GetFormResponse> Handle(GetFormRequest request, CancellationToken cancellationToken)
     {
 
-      // Reads .Form straight off the query result, so a null result throws here before guard runs.
-      var form = (await _mediator.Send(new FormQuery(request.FormId), cancellationToken)).Form;
+      // Reads .Form off the query result; a null result yields a null form.
+      var form = (await _mediator.Send(new FormQuery(request.FormId), cancellationToken))?.Form;
 
-      // guard uses form.PageId, so a null Form also fails there rather than as a 404.
+      // guard uses form.PageId, so a null Form is reported as a 404 before it runs.
+      if (form == null)
+      {
+        throw new HttpResponseException(HttpStatusCode.NotFound);
+      }
       guard(form);
 
       ICampaignSummary c = null;
