@@ -27,7 +27,7 @@ namespace PriraTor.WebApps.App.Forms.API.Requests.Handlers
             guard(request.User, page);
             return !(page is ILinkedFormsPage)
                 ? generateModel(page)
-                : null;
+                : Task.FromResult<FormsPage>(null);
         }
 
         private void guard(
