@@ -26,6 +26,10 @@ namespace PriraTor.WebApps.App.Forms.API.Requests.Templates.Handlers
         {
             guard(request);
             var template = await _formTemplateService.LoadTemplate(request.PageId, request.TemplateId);
+            if (template == null)
+            {
+                throw new HttpResponseException(HttpStatusCode.NotFound);
+            }
             var stream = await _formTemplateService.DownloadTemplate(template);
             return new DownloadTemplateResponse
             {
