@@ -44,8 +44,11 @@ namespace PriraTor.WebApps.App.Forms.API.UserManagement.Handlers
         {
             guard(request);
             var template = await _formTemplateService.LoadTemplate(request.PageId, request.TemplateId);
-            // A missing template id makes template null here, so TemplateName throws rather than
-            // returning not found.
+            // A missing template id makes template null here, which is reported as not found.
+            if (template == null)
+            {
+                throw new HttpResponseException(HttpStatusCode.NotFound);
+            }
             return new DownloadTemplateResponse
             {
                 Data = await _formTemplateService.DownloadTemplate(template),
