@@ -157,7 +157,7 @@ namespace PriraTor.WebApps.App.Forms.Authorization.Executors
             protected internal static string GetPageId(string resource)
             {
                 var match = Regex.Match(resource, @"http:\/\/webapps\.prirator\.com\/resource\/forms\/page#(.+)$");
-                if (match.Groups.Count == 2)
+                if (match.Success && match.Groups.Count == 2)
                     return match.Groups[1].Value;
                 return null;
             }

@@ -149,7 +149,7 @@ namespace PriraTor.WebApps.App.Forms.Authorization.Executors
             {
                 // The id is the text after "page#" up to the end. "…/forms/page#7f" yields "7f".
                 var match = Regex.Match(resource, @"http:\/\/webapps\.prirator\.com\/resource\/forms\/page#(.+)$");
-                if (match.Groups.Count == 2)
+                if (match.Success && match.Groups.Count == 2)
                     return match.Groups[1].Value;
 
                 return null;

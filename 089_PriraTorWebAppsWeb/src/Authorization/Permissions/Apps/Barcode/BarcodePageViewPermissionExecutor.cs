@@ -145,9 +145,9 @@ namespace PriraTor.WebApps.Web.Authorization.Permissions.Apps.Barcode
                 // Everything after "#" in a barcode page URL is the page id, e.g.
                 // ".../barcode/page#42" gives "42".
                 var match = Regex.Match(resource, "http:\\/\\/webapps\\.prirator\\.com\\/resource\\/barcode\\/page#(.+)$");
-                // A failed match still has one group, so two groups means the id capture
-                // succeeded.
-                if (match.Groups.Count == 2)
+                // A failed match still counts both groups, so Success tells whether the id
+                // capture succeeded.
+                if (match.Success && match.Groups.Count == 2)
                 {
                     return match.Groups[1].Value;
                 }

@@ -154,7 +154,7 @@ internal class ClassificationPageManagePermissionExecutor : PermissionExecutorBa
                 resource,
                 "http:\\/\\/webapps\\.prirator\\.com\\/resource\\/classification\\/page#(.+)$");
 
-            if (m.Groups.Count == 2)
+            if (m.Success && m.Groups.Count == 2)
                 return m.Groups[1].Value;
 
             return null;

@@ -178,7 +178,7 @@ namespace PriraTor.WebApps.Web.Authorization.Permissions.Apps.Classification
                 // The page id is everything after the fragment marker up to the end of the string.
                 // For example, "…/classification/page#42" gives "42".
                 var match = Regex.Match(resource, @"http:\/\/webapps\.prirator\.com\/resource\/classification\/page#(.+)$");
-                if (match.Groups.Count == 2)
+                if (match.Success && match.Groups.Count == 2)
                 {
                     return match.Groups[1].Value;
                 }

@@ -154,7 +154,7 @@ namespace PriraTor.WebApps.Web.Authorization.Permissions.Apps.Classification
             {
                 // Captures the text after "page#" to the end of the string as the page id.
                 var match = Regex.Match(resource, @"http:\/\/webapps\.prirator\.com\/resource\/classification\/page#(.+)$");
-                if (match.Groups.Count == 2)
+                if (match.Success && match.Groups.Count == 2)
                 {
                     return match.Groups[1].Value;
                 }

@@ -141,7 +141,7 @@ namespace PriraTor.WebApps.Web.Authorization.Permissions.Apps.Coversheet
                 // ".../coversheet/page#42" gives "42".
                 var match = Regex.Match(resource, @"http:\/\/webapps\.prirator\.com\/resource\/coversheet\/page#(.+)$");
 
-                if (match.Groups.Count == 2)
+                if (match.Success && match.Groups.Count == 2)
                 {
                     return match.Groups[1].Value;
                 }

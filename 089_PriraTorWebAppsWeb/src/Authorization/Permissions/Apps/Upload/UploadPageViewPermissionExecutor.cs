@@ -140,7 +140,7 @@ namespace PriraTor.WebApps.Web.Authorization.Permissions.Apps.Upload
             {
                 const string pattern = @"http:\/\/webapps\.prirator\.com\/resource\/upload\/page#(.+)$";
                 var m = Regex.Match(resource, pattern);
-                if (m.Groups.Count == 2)
+                if (m.Success && m.Groups.Count == 2)
                     return m.Groups[1].Value;
                 return null;
             }
