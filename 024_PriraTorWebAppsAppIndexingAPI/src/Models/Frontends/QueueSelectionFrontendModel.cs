@@ -11,11 +11,12 @@ namespace PriraTor.WebApps.App.Indexing.API.Models.Frontends
         public bool Required { get; set; }
         public bool FriendlyQueueNames { get; set; }
         /// <summary>
-        /// Has no parameterless constructor, so a serialiser cannot create it without this
-        /// argument.
+        /// Has no parameterless constructor, so a serialiser calls this one with a null argument
+        /// and then sets the properties itself.
         /// </summary>
         public QueueSelectionFrontendModel(QueueSelectionFrontend queueSelectionDialog) 
         {
+            if (queueSelectionDialog == null) return;
             Id = queueSelectionDialog.Id;
             Heading = queueSelectionDialog.Heading;
             DefaultPage = queueSelectionDialog.DefaultPage;
