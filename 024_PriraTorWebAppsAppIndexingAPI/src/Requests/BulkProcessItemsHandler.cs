@@ -106,7 +106,7 @@ public class BulkProcessItemsHandler : IRequestHandler<BulkProcessItems, Diction
         // the remaining items still run.
         foreach (var itemId in request.Payload.Items)
         {
-            var itemDto = itemDtos.First(y => y.Id == itemId);
+            var itemDto = itemDtos.FirstOrDefault(y => y.Id == itemId);
             try
             {
                 // If the file is missing this returns null, ToList then throws, and the item is
@@ -148,7 +148,7 @@ public class BulkProcessItemsHandler : IRequestHandler<BulkProcessItems, Diction
     private IMetadataCollection getFrontendData(FrontendResult[] results)
     {
         var collection = new MetadataCollection();
-        foreach (var result in results)
+        foreach (var result in results ?? Enumerable.Empty<FrontendResult>())
         {
             switch (result)
             {
