@@ -69,19 +69,14 @@ public class EditPdfRequestHandler : IRequestHandler<EditPdfRequest, HookActionR
         try
         {
             await HandleEdit(item, request, cancellationToken);
+            // The edit hook is only sent once the edit has completed. It runs after HandleEdit,
+            // so its metadata shows page numbers that shiftPages has already changed.
+            result = await pushEditHook(request);
         }
         catch (Exception e)
         {
             _logger.LogError(e, "An error occurred while editing pdf");
             throw;
-        }
-        finally
-        {
-            // This runs in the finally block, so the edit hook is sent even when the edit throws.
-            // In that case the exception still propagates after the hook and its response is
-            // discarded. It runs after HandleEdit, so its metadata shows page numbers that
-            // shiftPages has already changed.
-            result = await pushEditHook(request);
         }
 
         return result;
@@ -112,6 +107,10 @@ public class EditPdfRequestHandler : IRequestHandler<EditPdfRequest, HookActionR
         {
             // No stream if attempting to split
             var fileStream = guardFileType(item.File!.Id);
+            if (fileStream is null)
+            {
+                throw new InvalidOperationException("Unable to find a supported pdf file to edit");
+            }
 
             try
             {
@@ -170,13 +169,14 @@ public class EditPdfRequestHandler : IRequestHandler<EditPdfRequest, HookActionR
                         }
                         else
                         {
-                            lowerPage = newp;
+                            lowerPage = newp - 1;
                             upperPage = oldp;
                         }
 
                         movesProcessed.Add(move.Id);
 
-                        // Only pages strictly between source and destination are renumbered. Moves
+                        // Pages between source and destination are renumbered, including the target
+                        // page for a backward move. Moves
                         // that are already processed are excluded, so none is shifted twice.
                         var pagesAffected = modifications.Where(y => y.Action.Any(a => a == PdfModificationTypeModel.Split || a == PdfModificationTypeModel.Move)
                                                                      && !movesProcessed.Contains(y.Id)
@@ -477,7 +477,7 @@ public class EditPdfRequestHandler : IRequestHandler<EditPdfRequest, HookActionR
             if (artefact is null)
             {
                 _logger.LogInformation("Unable to find supported pdf subject file artefact. Skipping stage");
-                // Returns null when no usable PDF exists, and the caller dereferences the result.
+                // Returns null when no usable PDF exists, and the caller must handle that.
                 return null;
             }
         }
