@@ -77,7 +77,7 @@ public class GetItemProcessorStatusHandler : IRequestHandler<GetItemProcessorSta
             var file = files.FirstOrDefault(f => f.Id == processor.Item?.File?.Id);
             // The stored document's subject name replaces the name mapped from the item's file;
             // without a match the name becomes "(no name)".
-            item.Value.Item.Name = file?.Subject.Name ?? "(no name)";
+            item.Value.Item.Name = file?.Subject?.Name ?? "(no name)";
             // Stages are sorted by status, highest enum value first, then by start time, earliest
             // first within each status.
             item.Value.Processor.Stages = item.Value.Processor.Stages
