@@ -69,6 +69,9 @@ public class GetItemStatusHandler : IRequestHandler<GetItemStatus, ItemProcessor
 
         var @return = Mapper.Map<ItemProcessorStatusModel>(processor);
         
+        if (processor == null)
+            return null;
+
         var fileId = processor.Item.File.Id;
         var file = _fileStorageRepository.Get(fileId);
         // The name from file storage replaces the one mapped from the item's file, and "(no name)"
