@@ -50,9 +50,13 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers
 
         public async Task<ItemProcessingDetailsResponse> Handle(ItemProcessingDetailsRequest request, CancellationToken cancellationToken)
         {
-            // Returns null when no item has the id; guard then fails on item.QueueId before any
+            // Returns null when no item has the id; the request then ends with 404 before any
             // permission check.
             var itemDto = await getItemDto(request.ItemId);
+            if (itemDto == null)
+            {
+                throw new HttpResponseException(HttpStatusCode.NotFound);
+            }
 
             // Must run before getActions so a user without view rights on the queue never sees the
             // action list.
