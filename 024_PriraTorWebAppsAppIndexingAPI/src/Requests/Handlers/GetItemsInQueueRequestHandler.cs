@@ -108,7 +108,17 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers
 
             // Ordering must come before Skip and Take, otherwise the page boundaries would not
             // follow the requested sort.
-            var withLimits = orderItems(itemsQuery, request, page).Skip(offset).Take(limit);
+            var withLimits = orderItems(itemsQuery, request, page);
+
+            if (offset > 0)
+            {
+                withLimits = withLimits.Skip(offset);
+            }
+
+            if (limit > 0)
+            {
+                withLimits = withLimits.Take(limit);
+            }
 
             return new GetItemsInQueueResponse
             {
@@ -750,14 +760,14 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers
         private int getLimit(GetItemsInQueueRequest request)
         {
             // Limits above 100 are capped at 100 and a null limit means 100; values below -1 are
-            // raised to -1, and -1 or 0 lets the filtered path return everything.
+            // raised to -1, and -1 or 0 lets both paths return everything.
             return Math.Max(-1, Math.Min(100, request.Parameters.Limit ?? 100));
         }
 
         private int getOffset(GetItemsInQueueRequest request)
         {
-            // A null offset means 0; negative values are raised to -1, which the filtered path
-            // treats as no offset.
+            // A null offset means 0; negative values are raised to -1, which both paths treat as
+            // no offset.
             return Math.Max(-1, request.Parameters.Offset ?? 0);
         }
 
