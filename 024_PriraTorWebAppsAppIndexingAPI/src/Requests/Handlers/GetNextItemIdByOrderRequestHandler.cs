@@ -192,7 +192,7 @@ public class GetNextItemIdByOrderRequestHandler : IRequestHandler<GetNextItemIdB
         if (string.IsNullOrEmpty(orderBy))
         {
             var hasCaptureDate = await _context.FieldView().AsNoTracking()
-                .Where(field => field.FieldType == FieldType.System && field.FieldName == "")
+                .Where(field => field.FieldType == FieldType.System && field.FieldName == "CaptureDate")
                 .AnyAsync();
             orderBy = hasCaptureDate ? "CaptureDate" : "Name";
         }
@@ -253,6 +253,7 @@ public class GetNextItemIdByOrderRequestHandler : IRequestHandler<GetNextItemIdB
                     // below; the ItemId ordering then settles equal values.
                     var fieldFilter = from itemField in _context.ItemFieldView()
                                       where itemField.Field.FieldName == property
+                                      where baseQuery.Select(item => item.Id).Contains(itemField.ItemId)
                                       where isNext
                                           ? itemField.TypedValueAsDouble().Value >= doublePrimary
                                           : itemField.TypedValueAsDouble().Value <= doublePrimary
@@ -280,6 +281,7 @@ public class GetNextItemIdByOrderRequestHandler : IRequestHandler<GetNextItemIdB
 
                     var fieldFilter = from itemField in _context.ItemFieldView()
                                       where itemField.Field.FieldName == property
+                                      where baseQuery.Select(item => item.Id).Contains(itemField.ItemId)
                                       where isNext
                                           ? itemField.TypedValueAsDateTime().Value >= datePrimary
                                           : itemField.TypedValueAsDateTime().Value <= datePrimary
@@ -298,6 +300,7 @@ public class GetNextItemIdByOrderRequestHandler : IRequestHandler<GetNextItemIdB
             // Default
             var defaultQuery = from itemField in _context.ItemFieldView()
                                where itemField.Field.FieldName == property
+                               where baseQuery.Select(item => item.Id).Contains(itemField.ItemId)
                                where isNext ? string.Compare(itemField.Value, metadataPrimary, StringComparison.OrdinalIgnoreCase) >= 0 : string.Compare(itemField.Value, metadataPrimary, StringComparison.OrdinalIgnoreCase) <= 0
                                select itemField;
 
