@@ -59,8 +59,8 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.Handlers {
 
             //Restrict by group if set
             if (page.Group != null && queueSelection.RestrictRouteToGroup) {
-                // Group page ids that match no indexing page are dropped by NonNull.
-                targetPages = page.Group.Pages.Select(p => allIndexingPages.GetPage<IIndexingPage>(p)).NonNull();
+                // Group page ids that match no remaining target page are dropped by NonNull.
+                targetPages = page.Group.Pages.Select(p => targetPages.GetPage<IIndexingPage>(p)).NonNull().ToList();
             }
 
             // Disabled pages are filtered out last, whichever restriction produced the list.
