@@ -199,11 +199,11 @@ public class HandleHookActionRequestHandler : IRequestHandler<HandleHookActionRe
 			.Include(i => i.Queue)
 			.FirstOrDefaultAsync(i => i.Id == request.ItemId, cancellationToken);
 
-		// First throws when no page handles the queue type, so the null check on the result never
-		// applies; item or item.Queue being null here throws as well.
+		// When no page handles the queue type the result is null; item or item.Queue being null
+		// here throws.
 		var page = _pageManagement.GetPages()
 			.OfType<IIndexingPage>()
-			.First(p => p.QueueTypes.Any(t => t.Id == item.Queue.TypeId));
+			.FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == item.Queue.TypeId));
 
 		return page?.Id;
 	}
