@@ -163,7 +163,7 @@ public class MergeItemsHandler : IRequestHandler<MergeItems>
 
         if (queueIds.Count() != 1)
         {
-            throw new HttpResponseException(HttpStatusCode.OK);
+            throw new HttpResponseException(HttpStatusCode.BadRequest);
         }
 
         // The caller needs view permission on that one queue.
