@@ -65,6 +65,7 @@ class MergeItemsRequestHandler : IRequestHandler<MergeItemsRequest, List<Guid>>
             }
 
             fileManipulation.Concatenate(streams.ToArray(), newFileStream);
+            newFileStream.Position = 0;
             foreach (var stream in streams)
             {
                 stream?.Dispose();
