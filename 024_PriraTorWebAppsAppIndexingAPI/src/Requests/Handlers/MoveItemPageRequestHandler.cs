@@ -59,6 +59,10 @@ public class MoveItemPageRequestHandler : IRequestHandler<MoveItemPageRequest>
             .Include(dto => dto.File)
             .FirstOrDefaultAsync(i => i.Id == request.ItemId, cancellationToken);
 
+        if (itemDto == null)
+            throw new HttpResponseException(System.Net.HttpStatusCode.NotFound,
+                $"Item {request.ItemId} does not exist");
+
         guard(itemDto);
 
         var documentMimeType =
