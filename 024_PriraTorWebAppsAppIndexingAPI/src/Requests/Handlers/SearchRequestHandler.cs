@@ -182,7 +182,7 @@ internal class SearchRequestHandler(IPageManagementService pageManagement, Index
         if (fileList.Any())
         {
             var f = fileList.FirstOrDefault(f => f.Id == item.File.Id);
-            result.Thumbnail = getThumbnail(item.Id, f);
+            result.Thumbnail = f != null ? getThumbnail(item.Id, f) : new MimeThumbnail(_mimeMapper.Map(item.File.Name));
             // Metadata is sorted by Name after mapping.
             result.Metadata = Mapper.Map<MetadataItemModel[]>(f?.Metadata.AsEnumerable()
                     .Where(md => !IgnoredMetadataColumns.Contains(md.Id)).ToList())
