@@ -89,8 +89,8 @@ internal class UploadFileRequestHandler(
 
     /// <summary>
     /// Returns a failure response when the file's extension is not allowed by the target page, or
-    /// null to let the upload go ahead. Later checks overwrite earlier ones, so PageId beats
-    /// QueueTypeId, which beats QueueId, when choosing the page.
+    /// null to let the upload go ahead. The page is chosen in the same order as upload uses, so
+    /// QueueId beats QueueTypeId, which beats PageId.
     /// </summary>
     private async Task<UploadItemResponseModel> guardUpload(UploadFileRequest message,
         CancellationToken cancellationToken)
@@ -111,12 +111,12 @@ internal class UploadFileRequestHandler(
             }
         }
 
-        if (message.Payload.Target.QueueTypeId.HasValue(out var queueTypeId))
+        else if (message.Payload.Target.QueueTypeId.HasValue(out var queueTypeId))
             page = _pageService.GetPages().Where(p => p.Enabled)
                 .OfType<IIndexingPage>()
                 .FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == queueTypeId));
 
-        if (!message.Payload.Target.PageId.IsNullOrWhitespace())
+        else if (!message.Payload.Target.PageId.IsNullOrWhitespace())
             page = _pageService.GetPages().GetPage<IIndexingPage>(message.Payload.Target.PageId!);
 
         if (page is not null)
@@ -182,7 +182,7 @@ internal class UploadFileRequestHandler(
 
     /// <summary>
     /// Chooses the first target that is set, in this order: ItemId, StageId, QueueId, QueueTypeId,
-    /// PageId. This order differs from the one guardUpload uses to pick a page.
+    /// PageId. guardUpload picks the page in the same order from QueueId on.
     /// </summary>
     private async Task<Guid> upload(UploadFileRequest message, CancellationToken cancellationToken)
     {
@@ -413,14 +413,14 @@ internal class UploadFileRequestHandler(
         if (item!.Status != Status.Indexed)
             throw new HttpResponseException(HttpStatusCode.Conflict, "Item is not marked as indexed");
 
+        // Null means the reactivate command keeps its own default queue. A target that names a
+        // queue which cannot be resolved throws instead.
+        var queueId = await getBestQueue(message.Payload.Target, cancellationToken);
+
         // The file and name are updated before reactivation, so processing starts on the new
         // content.
         await updateFile(item.FileId, message);
         await updateItemName(itemId, item.Name!, message);
-
-        // Null means the reactivate command keeps its own default queue. A target that names a
-        // queue which cannot be resolved throws instead.
-        var queueId = await getBestQueue(message.Payload.Target, cancellationToken);
 
         var cmd = new ReactivateItemCommand(itemId, _user.GetUserId())
         {
