@@ -87,6 +87,9 @@ public class FailProcessorRequestHandler : IRequestHandler<FailProcessorRequest,
 
         var page = _pageManagement.GetPages().Where(p => p.Enabled).OfType<IIndexingPage>().FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == typeId));
 
+        if (page == null)
+            throw new HttpResponseException(HttpStatusCode.NotFound);
+
         if (!_authz.Authorize(_user, IndexingResource.ForPage(page.Id), "http://webapps.prirator.com/authorization/operations/indexing/page#manage"))
             throw new HttpResponseException(HttpStatusCode.Forbidden);
     }
