@@ -166,7 +166,7 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.Processing.Handlers
                 {
                     Id = queue.Id,
                     Name = queueName,
-                    Type = new QueueTypeModel
+                    Type = queueType == null ? null : new QueueTypeModel
                     {
                         Id = queueType.Id,
                         Default = queueType.Default,
@@ -174,7 +174,7 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.Processing.Handlers
                         Type = queueType.ResolveType()
                     }
                 },
-                Page = Mapper.Map<PageModel>(page)
+                Page = page == null ? null : Mapper.Map<PageModel>(page)
             };
 
             buildMoveGroups(page, model.Page);
@@ -184,8 +184,8 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.Processing.Handlers
 
         private void buildMoveGroups(IIndexingPage page, PageModel model)
         {
-            // Pages with no group get no move targets, so the model's group stays unset.
-            if (page.Group == null)
+            // A missing page or a page with no group gets no move targets, so the model's group stays unset.
+            if (page?.Group == null)
                 return;
 
             model.Group = new GroupModel

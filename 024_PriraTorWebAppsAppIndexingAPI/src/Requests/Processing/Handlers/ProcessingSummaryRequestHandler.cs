@@ -180,7 +180,7 @@ internal class ProcessingSummaryRequestHandler : IRequestHandler<ProcessingSumma
             {
                 Id = queue.Id,
                 Name = queueName,
-                Type = new QueueTypeModel
+                Type = queueTypeConfiguration == null ? null : new QueueTypeModel
                 {
                     Id = queueTypeConfiguration.Id,
                     Default = queueTypeConfiguration.Default,
@@ -188,7 +188,7 @@ internal class ProcessingSummaryRequestHandler : IRequestHandler<ProcessingSumma
                     Type = queueTypeConfiguration.ResolveType()
                 }
             },
-            Page = Mapper.Map<PageModel>(queueType)
+            Page = queueType == null ? null : Mapper.Map<PageModel>(queueType)
         };
 
         // Runs after Page is mapped because it fills in the Group of that mapped model.
@@ -199,8 +199,9 @@ internal class ProcessingSummaryRequestHandler : IRequestHandler<ProcessingSumma
 
     private void buildMoveGroups(IIndexingPage page, PageModel model)
     {
-        // Pages without a group get no move targets, and model.Group stays as the mapper left it.
-        if (page.Group == null)
+        // A missing page or a page without a group gets no move targets, and model.Group stays as
+        // the mapper left it.
+        if (page?.Group == null)
         {
             return;
         }
