@@ -35,10 +35,10 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests
                 RuleFor(request => request.ItemId).NotEmpty();
                 // Zero degrees is rejected.
                 RuleFor(request => request.RotateDegrees).NotEmpty();
-                // This rule only selects a bool expression and attaches no check to it.
-                RuleFor(request => request.RotateDegrees == 90
-                                   || request.RotateDegrees == 180
-                                   || request.RotateDegrees == 270);
+                // Only right angles of 90, 180 or 270 degrees are accepted.
+                RuleFor(request => request.RotateDegrees).Must(degrees => degrees == 90
+                                   || degrees == 180
+                                   || degrees == 270);
             }
         }
     }
