@@ -107,7 +107,7 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.UploadAttachment.Handlers
         /// </summary>
         private async Task guard(ItemDto item)
         {
-            if (!_authz.Authorize(_user, IndexingResource.ForQueue(item.Queue.Id), "http://webapps.prirator.com/authorization/operations/indexing/queue#view"))
+            if (item == null || !_authz.Authorize(_user, IndexingResource.ForQueue(item.Queue.Id), "http://webapps.prirator.com/authorization/operations/indexing/queue#view"))
             {
                 throw new HttpResponseException(HttpStatusCode.NotFound, "File not found");
             }
