@@ -12,7 +12,7 @@ namespace PriraTor.WebApps.App.Indexing.API.Requests.Validators
         public MergeItemsValidator()
         {
             RuleFor(items => items.Payload).NotNull();
-            RuleFor(items => items.Payload.Sources).NotEmpty();
+            RuleFor(items => items.Payload.Sources).NotEmpty().When(items => items.Payload != null);
         }
     }
 
