@@ -185,7 +185,7 @@ namespace PriraTor.WebApps.App.Indexing.Authorization.Executors
                 // The page id is everything after '#' up to the end of the string. For example,
                 // ".../resource/indexing/page#42" gives "42".
                 var match = Regex.Match(resource, @"http:\/\/webapps\.prirator\.com\/resource\/indexing\/page#(.+)$");
-                if (match.Groups.Count == 2)
+                if (match.Success && match.Groups.Count == 2)
                 {
                     return match.Groups[1].Value;
                 }

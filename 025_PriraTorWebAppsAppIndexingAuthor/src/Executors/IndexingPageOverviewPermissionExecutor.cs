@@ -192,7 +192,7 @@ namespace PriraTor.WebApps.App.Indexing.Authorization.Executors
                 // Captures the text after '#' to the end of the string as the page id. For
                 // example, "...page#abc" gives "abc".
                 var match = Regex.Match(resource, @"http:\/\/webapps\.prirator\.com\/resource\/indexing\/page#(.+)$");
-                if (match.Groups.Count == 2)
+                if (match.Success && match.Groups.Count == 2)
                 {
                     return match.Groups[1].Value;
                 }

@@ -243,7 +243,7 @@ namespace PriraTor.WebApps.App.Indexing.Authorization.Executors
                 // The page id is the text after '#' to the end of the string. For example,
                 // "...page#7" gives "7".
                 var match = Regex.Match(resource, @"http:\/\/webapps\.prirator\.com\/resource\/indexing\/page#(.+)$");
-                if (match.Groups.Count == 2)
+                if (match.Success && match.Groups.Count == 2)
                 {
                     return match.Groups[1].Value;
                 }

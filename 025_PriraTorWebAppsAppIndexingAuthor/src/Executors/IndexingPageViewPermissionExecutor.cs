@@ -198,7 +198,7 @@ namespace PriraTor.WebApps.App.Indexing.Authorization.Executors
             {
                 var match = Regex.Match(resource,
                     @"http:\/\/webapps\.prirator\.com\/resource\/indexing\/page#(.+)$");
-                return match.Groups.Count == 2 ? match.Groups[1].Value : null;
+                return match.Success && match.Groups.Count == 2 ? match.Groups[1].Value : null;
             }
         }
     }
