@@ -207,8 +207,8 @@ namespace PriraTor.WebApps.App.Indexing.Authorization.Executors
                         .FirstOrDefault(t => t.Id == queueTypeId);
 
                 // A personal queue is owned by the user whose name matches the queue's lower-cased
-                // name. An unknown or missing queue type adds no owner or shared rule, only the
-                // manager, owner and administrator rules.
+                // name. An unknown queue type adds no owner or shared rule, only the manager, owner
+                // and administrator rules; a missing one (null) only the administrator rule.
                 if (queueType is PersonalQueueType)
                 {
                     yield return getOwnPermission(resource, operation, queueName);
@@ -329,7 +329,7 @@ namespace PriraTor.WebApps.App.Indexing.Authorization.Executors
                 string operation,
                 IQueueType queue)
             {
-                var page = _pageManagement.GetPages().OfType<IIndexingPage>().FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == queue.Id));
+                var page = _pageManagement.GetPages().OfType<IIndexingPage>().FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == queue?.Id));
 
                 if (page == null)
                 {
@@ -368,7 +368,7 @@ namespace PriraTor.WebApps.App.Indexing.Authorization.Executors
                 string operation,
                 IQueueType queue)
             {
-                var page = _pageManagement.GetPages().OfType<IIndexingPage>().FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == queue.Id));
+                var page = _pageManagement.GetPages().OfType<IIndexingPage>().FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == queue?.Id));
 
                 if (page == null)
                 {
