@@ -46,8 +46,8 @@ namespace PriraTor.WebApps.App.Indexing.Authorization.Providers
         public IEnumerable<PriraTor.WebApps.Authorization.Permission> Get(string resource)
         {
             // Maintenance mode is checked before the page lookup, so it applies even to page ids
-            // that have no configured page. A null settings model skips this check, but the page
-            // lookup below still reads the settings model.
+            // that have no configured page. A null settings model skips this check, and the page
+            // lookup below then finds no page.
             if (_settingsModel.Value != null && _settingsModel.Value.GeneralSettings.InMaintenanceMode)
             {
                 return LegacyPermissionProvider.GetMaintenanceModePermissions(resource,
@@ -64,7 +64,9 @@ namespace PriraTor.WebApps.App.Indexing.Authorization.Providers
 
             // Only RIAPage entries are matched; other IAppPage kinds with the same id are ignored.
             // If ids repeat, the first match wins.
-            var page = _settingsModel.Value.AppPages.OfType<RIAPage>().FirstOrDefault(p => p.Id == id);
+            var page = _settingsModel.Value == null
+                ? null
+                : _settingsModel.Value.AppPages.OfType<RIAPage>().FirstOrDefault(p => p.Id == id);
 
             // A resource that yields a page id but has no matching RIAPage gets no permissions at
             // all, not a denial.
