@@ -141,12 +141,13 @@ namespace PriraTor.WebApps.App.Indexing.Authorization.Providers
             yield return Permission.Create(new RoleAgent("http://norvetra.prirator.com.au/security/roles/administrator"),
                 resource, "http://webapps.prirator.com/authorization/operations/indexing/queue#upload");
 
-            // Anyone may upload only when the page lists no upload entries at all. Adding a single
-            // entry removes this open access.
+            // Anyone may upload only when the page allows uploads and lists no upload entries at all.
+            // Adding a single entry removes this open access.
             if (!page.UploadUsers.Any())
             {
                 yield return Permission.Create(new GlobalAgent(),
-                    resource, "http://webapps.prirator.com/authorization/operations/indexing/queue#upload");
+                    resource, "http://webapps.prirator.com/authorization/operations/indexing/queue#upload",
+                    page.AllowUploads);
             }
 
             // Suspend, close and reopen come from this list only for administrators. Other agents
