@@ -107,12 +107,12 @@ namespace PriraTor.WebApps.App.Indexing.Authorization.Providers
             yield return Permission.Create(new RoleAgent("http://norvetra.prirator.com.au/security/roles/administrator"),
                     resource, IndexingOperations.Queue.Upload, true);
 
-            // With no configured upload users everyone may upload, and this grant ignores
-            // page.AllowUploads, unlike the per-user entries above.
+            // With no configured upload users everyone may upload when page.AllowUploads is set,
+            // as with the per-user entries above.
             if (!page.UploadUsers.Any())
             {
                 yield return Permission.Create(new GlobalAgent(),
-                    resource, IndexingOperations.Queue.Upload, true);
+                    resource, IndexingOperations.Queue.Upload, page.AllowUploads);
             }
 
             //Add Admin permissions.
