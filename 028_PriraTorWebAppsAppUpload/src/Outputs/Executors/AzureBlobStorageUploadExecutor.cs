@@ -96,7 +96,7 @@ namespace PriraTor.WebApps.App.Upload.Outputs.Executors
             // the container root.
             if (string.IsNullOrEmpty(directory) || directory == "/" || string.IsNullOrWhiteSpace(directory))
             {
-                directory = outputSettings.Container;
+                directory = "~/";
             }
 
             return fileSystem.DirectoryInfo.FromDirectoryName(directory);
@@ -135,6 +135,13 @@ namespace PriraTor.WebApps.App.Upload.Outputs.Executors
             // "x.pdf" for source "a.tif" becomes "x.tif". GetUniqueFile avoids overwriting
             // existing blobs.
             var targetName = outputDirectory.GetUniqueFile(fileSystem.Path.ChangeExtension(filename, file.Extension));
+            // The record takes the data file's base name, so a name whose record already exists is
+            // passed over.
+            while (fileSystem.File.Exists(Path.Combine(outputDirectory.FullName, fileSystem.Path.ChangeExtension(targetName, "xml"))))
+            {
+                targetName = outputDirectory.GetUniqueFile(fileSystem.Path.ChangeExtension(
+                    outputDirectory.GetUniqueFile(fileSystem.Path.ChangeExtension(targetName, "xml")), file.Extension));
+            }
             var targetPath = fileSystem.FileInfo.FromFileName(Path.Combine(outputDirectory.FullName, targetName));
 
             using (var target = targetPath.OpenWrite())
@@ -145,10 +152,11 @@ namespace PriraTor.WebApps.App.Upload.Outputs.Executors
                 }
             }
 
-            // The record takes the data file's path with the extension changed to "xml". Because
-            // of CreateNew, an existing record is never overwritten.
-            using (var fs = fileSystem.FileStream.Create(
-                       fileSystem.Path.ChangeExtension(targetPath.FullName, "xml"), FileMode.CreateNew))
+            // The record takes the data file's name with the extension changed to "xml"; only a data
+            // file that is itself XML gets a record of another name. Because of CreateNew, an
+            // existing record is never overwritten.
+            using (var fs = fileSystem.FileStream.Create(Path.Combine(outputDirectory.FullName,
+                       outputDirectory.GetUniqueFile(fileSystem.Path.ChangeExtension(targetName, "xml"))), FileMode.CreateNew))
             {
                 new XmlUploadFileMetadataTypeReader().Write(fileMetadata, fs);
             }
