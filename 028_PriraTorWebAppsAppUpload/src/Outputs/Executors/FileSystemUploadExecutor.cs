@@ -103,13 +103,23 @@ namespace PriraTor.WebApps.App.Upload.Outputs.Executors
             // "report.txt" for "scan.pdf" becomes "report.pdf" before being made unique in the
             // folder.
             var fileName = outputDirectory.GetUniqueFile(_fileSystem.Path.ChangeExtension(outputFileName, file.Extension));
+            // The metadata file takes the copy's base name, so a name whose metadata file already
+            // exists is passed over.
+            while (_fileSystem.File.Exists(_fileSystem.Path.Combine(outputDirectory.FullName, _fileSystem.Path.ChangeExtension(fileName, "xml"))))
+            {
+                fileName = outputDirectory.GetUniqueFile(_fileSystem.Path.ChangeExtension(
+                    outputDirectory.GetUniqueFile(_fileSystem.Path.ChangeExtension(fileName, "xml")), file.Extension));
+            }
             var outputFilePath = _fileSystem.Path.Combine(outputDirectory.FullName, fileName);
 
             // copy file to output directory
             file.CopyTo(outputFilePath);
 
-            // export file metadata
-            using (Stream stream = _fileSystem.FileStream.Create(_fileSystem.Path.ChangeExtension(outputFilePath, "xml"), FileMode.CreateNew))
+            // export file metadata; only a copy that is itself an XML file gets a metadata file of
+            // another name
+            var metadataFileName = outputDirectory.GetUniqueFile(_fileSystem.Path.ChangeExtension(fileName, "xml"));
+            var metadataFilePath = _fileSystem.Path.Combine(outputDirectory.FullName, metadataFileName);
+            using (Stream stream = _fileSystem.FileStream.Create(metadataFilePath, FileMode.CreateNew))
             {
                 new XmlUploadFileMetadataTypeReader().Write(fileMetadata, stream);
             }
