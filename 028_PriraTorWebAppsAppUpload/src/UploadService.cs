@@ -64,12 +64,13 @@ namespace PriraTor.WebApps.App.Upload
 
             try
             {
-                targetFile = _filesystem.Path.Combine(directory.FullName, nextName);
+                var path = _filesystem.Path.Combine(directory.FullName, nextName);
 
                 // CreateNew fails rather than overwrites if another upload claimed the same name
                 // between choosing it and creating it.
-                using (var fs = _filesystem.FileStream.Create(targetFile, FileMode.CreateNew))
+                using (var fs = _filesystem.FileStream.Create(path, FileMode.CreateNew))
                 {
+                    targetFile = path;
                     await source.CopyToAsync(fs, 4096, cancellationToken);
                     // Flushing before reading Length makes the returned size cover every copied
                     // byte.
@@ -90,6 +91,7 @@ namespace PriraTor.WebApps.App.Upload
         public async Task<IUploadFile> RemoveFileFromSession(string pageId, string sessionId, string name, CancellationToken cancellationToken = default)
         {
             var file = getSessionFile(pageId, sessionId, name, out var _);
+            if (file == null) return null;
             // The result is built before the delete, so its length is read while the file still
             // exists.
             var response = new UploadFile(file, true);

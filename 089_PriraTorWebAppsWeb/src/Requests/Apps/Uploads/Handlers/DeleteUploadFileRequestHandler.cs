@@ -1,5 +1,7 @@
+using System.Net;
 using MediatR;
 using PriraTor.WebApps.Administration.Pages;
+using PriraTor.WebApps.Seedwork.API.ErrorHandling;
 
 namespace PriraTor.WebApps.Web.Requests.Apps.Uploads.Handlers;
 
@@ -26,7 +28,8 @@ public class DeleteUploadFileRequestHandler : IRequestHandler<DeleteUploadFileRe
         
         var page = _pageManagement.GetPage<Administration.Pages.Upload.IUploadPage>(request.PageId);
         var uploadFile = await _uploadService.RemoveFileFromSession(
-            request.PageId, request.SessionId, request.Name, cancellationToken);
+            request.PageId, request.SessionId, request.Name, cancellationToken)
+            ?? throw new HttpResponseException(HttpStatusCode.NotFound);
 
         return _uploadModelFactory.GetFileModel(uploadFile, page, request.SessionId);
     }
