@@ -35,12 +35,13 @@ public class QuotaEntry : IOriginator<QuotaEntryMomento>
     public string? PageId { get; private set; }
 
     /// <summary>
-    /// Id is not copied into the momento, so restoring from it leaves Id as Guid.Empty.
+    /// Id is copied into the momento along with every other field.
     /// </summary>
     public QuotaEntryMomento CreateMomento()
     {
         return new QuotaEntryMomento()
         {
+            Id = Id,
             PoolId = PoolId,
             Timestamp = Timestamp,
             EntityId = EntityId,
