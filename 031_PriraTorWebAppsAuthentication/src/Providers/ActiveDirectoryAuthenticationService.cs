@@ -92,7 +92,7 @@ namespace PriraTor.WebApps.Authentication.Providers
             _logger.LogDebug("Attempting to get authenticated user {username}", existingUser.Identity!.Name);
             _logger.LogDebug("Testing authentication type: " + user.Identity!.AuthenticationType);
 
-            var context = createContext(_settingsManager.Cached.AuthenticationSettings);
+            using var context = createContext(_settingsManager.Cached.AuthenticationSettings);
 
             // The order of cases matters. Principals already issued by this service pass through
             // first, then anonymous users, then forms/API tickets, and Windows principals last.
