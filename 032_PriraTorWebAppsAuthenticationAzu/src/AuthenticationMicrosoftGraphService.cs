@@ -188,8 +188,7 @@ namespace PriraTor.WebApps.Authentication.Azure
             }
 
             // Results are cached per object id for three hours. ClearCacheForUser removes the
-            // entry under IdentityHelper.GetUserId, which only clears it when that id equals this
-            // object id.
+            // entry under the same object id.
             if (Cache.TryGetValue(objectIdentifier, out string[] cachedValue))
             {
                 return cachedValue;
@@ -234,12 +233,22 @@ namespace PriraTor.WebApps.Authentication.Azure
             }
 
             var groups = await client.Groups.GetAsync();
+            var allGroups = new List<Microsoft.Graph.Models.Group>();
+            // The page iterator follows the next-page links, so groups beyond the first page are
+            // stored too. The static list is shared by every instance and is only rebuilt when
+            // GetGroups is called again.
+            var pageIterator = PageIterator<Microsoft.Graph.Models.Group, GroupCollectionResponse>
+                .CreatePageIterator(client, groups, (group) =>
+                {
+                    allGroups.Add(group);
+                    return true;
+                });
 
-            // Only the first page of groups is stored. The static list is shared by every instance
-            // and is only rebuilt when GetGroups is called again.
-            _cachedGroups = groups.Value.ToList();
+            await pageIterator.IterateAsync();
 
-            return groups.Value.Select(y => new GroupSummary()
+            _cachedGroups = allGroups;
+
+            return allGroups.Select(y => new GroupSummary()
             {
                 Id = y.Id,
                 Name = y.DisplayName,
@@ -354,6 +363,12 @@ namespace PriraTor.WebApps.Authentication.Azure
 
             foreach (var user in userPagination)
             {
+                // With a role, only users whose memberships hold the role group are listed.
+                if (!roleId.IsNullOrWhitespace() && (user.MemberOf == null || !user.MemberOf.Any(y => y.Id == roleId)))
+                {
+                    continue;
+                }
+
                 var userSummary = new UserSummary()
                 {
                     Email = user.Mail,
@@ -402,7 +417,13 @@ namespace PriraTor.WebApps.Authentication.Azure
 
         public void ClearCacheForUser(ClaimsPrincipal principal)
         {
-            Cache.Remove(IdentityHelper.GetUserId(principal));
+            // GetUserGroups caches under the directory object id, not the local user id.
+            var objectIdentifier = principal.FindFirst("http://schemas.microsoft.com/identity/claims/objectidentifier")?.Value;
+
+            if (!string.IsNullOrEmpty(objectIdentifier))
+            {
+                Cache.Remove(objectIdentifier);
+            }
         }
 
         /// <summary>

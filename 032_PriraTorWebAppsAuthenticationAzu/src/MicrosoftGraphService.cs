@@ -164,9 +164,15 @@ public class MicrosoftGraphService : IMicrosoftGraphService
         if(client is null) return null;
         
         var groups = await client.Groups.Request().GetAsync();
-        _cachedGroups = groups.ToList();
+        var allGroups = groups.ToList();
+        while (groups.NextPageRequest is not null)
+        {
+            groups = await groups.NextPageRequest.GetAsync();
+            allGroups.AddRange(groups);
+        }
+        _cachedGroups = allGroups;
 
-        return groups.Select(y => new GroupSummary
+        return allGroups.Select(y => new GroupSummary
         {
             Id = y.Id,
             Name = y.DisplayName,
@@ -259,6 +265,7 @@ public class MicrosoftGraphService : IMicrosoftGraphService
         var summaries = new List<UserSummary>();
         foreach (var user in users)
         {
+            if (!StringExtensions.IsNullOrWhitespace(groupId) && (user.MemberOf is null || !user.MemberOf.Any(y => y.Id == groupId))) continue;
             var summary = new UserSummary() {
                 Email = user.Mail,
                 DisplayName = user.DisplayName,
@@ -299,7 +306,8 @@ public class MicrosoftGraphService : IMicrosoftGraphService
     }
     public void ClearCacheForUser(ClaimsPrincipal principal)
     {
-        Cache.Remove(principal.GetUserId());
+        var objectIdentifier = principal.FindFirst( "http://schemas.microsoft.com/identity/claims/objectidentifier")?.Value;
+        if (!string.IsNullOrEmpty(objectIdentifier)) Cache.Remove(objectIdentifier);
     }
 
 
@@ -407,7 +415,7 @@ public class MicrosoftGraphService : IMicrosoftGraphService
                 case AzureSyncComparisonOperator.Equals:
                     sb.Append($"{rule.Type.ToString().ToLower()}");
                     sb.Append(" eq ");
-                    sb.Append($"'{rule.Value}'");
+                    sb.Append($"'{rule.Value?.Replace("'", "''")}'");
                     break;
                 case AzureSyncComparisonOperator.Contains:
                     // The Contains operator is sent as startsWith, so it matches only at the start
@@ -415,7 +423,7 @@ public class MicrosoftGraphService : IMicrosoftGraphService
                     sb.Append(" startsWith( ");
                     sb.Append($"{rule.Type.ToString().ToLower()}");
                     sb.Append(", '");
-                    sb.Append($"{rule.Value}");
+                    sb.Append($"{rule.Value?.Replace("'", "''")}");
                     sb.Append("' ) ");
                     break;
                 default:
