@@ -53,12 +53,18 @@ namespace PriraTor.WebApps.Authorization.Executors
                     switch (permission.Agent)
                     {
                         case AuthenticatedAgent agent:
+                            if (!permission.Grant)
+                                continue;
+
                             yield return user;
                             break;
                         // Claims are not on UserSummary, so claims rules never select a user here.
                         case ClaimsAgent agent:
                             continue;
                         case GlobalAgent agent:
+                            if (!permission.Grant)
+                                continue;
+
                             yield return user;
                             break;
                         case RoleAgent agent:
