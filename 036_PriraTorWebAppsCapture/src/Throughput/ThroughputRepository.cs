@@ -85,10 +85,10 @@ public class ThroughputRepository(StorageContext storageContext) : IThroughputRe
 
     private static PoolDto toDto(Pool pool)
     {
-        // Id is not set here, so the stored pool keeps the default Guid unless the database or EF
-        // assigns one.
+        // Id is copied from the pool, so the stored row keeps the pool's own id.
         var res = new PoolDto
         {
+            Id = (Guid)pool.Id,
             Expiry = pool.Expiry,
             License = pool.License,
             Quota = pool.Quota
