@@ -31,5 +31,5 @@ public class ResolvingFilesystem : IFileSystem
     /// Drive info is taken directly from the plain FileSystem, without resolving.
     /// </summary>
     public IDriveInfoFactory DriveInfo => _filesystem.DriveInfo;
-    public IFileSystemWatcherFactory FileSystemWatcher { get; }
+    public IFileSystemWatcherFactory FileSystemWatcher => _filesystem.FileSystemWatcher;
 }
