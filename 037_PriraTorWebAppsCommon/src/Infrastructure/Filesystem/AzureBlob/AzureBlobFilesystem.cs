@@ -63,7 +63,7 @@ namespace PriraTor.WebApps.Common.Infrastructure.Filesystem.AzureBlob
 
         public IDirectoryInfoFactory DirectoryInfo { get; }
 
-        public IDriveInfoFactory DriveInfo => _fileSystem.DriveInfo;
+        public IDriveInfoFactory DriveInfo => _nativeFileSystem.DriveInfo;
 
         public IFileSystemWatcherFactory FileSystemWatcher { get; }
     }
