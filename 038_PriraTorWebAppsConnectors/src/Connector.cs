@@ -245,7 +245,7 @@ namespace PriraTor.WebApps.Connectors
                     {
                         var context = this.CreateBasicContext();
 
-                        if (!this.ConnectorInstance.Unload(context))
+                        if (this.ConnectorInstance.Unload(context))
                         {
                             // NOTE: Disposing the container destroys all component instances resolved by the connector
                             this.Container?.Dispose();
