@@ -138,7 +138,7 @@ namespace PriraTor.WebApps.Connectors.Common
                 return indexerList[index];
             }
             // ElementAtOrDefault returns null when the index is past the end.
-            return ((IEnumerable<object>)indexerValue).ElementAtOrDefault(index);
+            return ((System.Collections.IEnumerable)indexerValue).Cast<object>().ElementAtOrDefault(index);
         }
 
         /// <summary>
