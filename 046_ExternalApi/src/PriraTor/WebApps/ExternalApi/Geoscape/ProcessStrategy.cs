@@ -73,11 +73,11 @@ namespace PriraTor.WebApps.ExternalApi.Geoscape
 
 					// A new client is created for each request. The whole key value is sent as the
 					// Authorization scheme with no parameter.
-					var client = new HttpClient
+					using var client = new HttpClient
 					{
 						DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue(apiKey) }
 					};
-					var response = await  client.GetAsync(url, ct);
+					using var response = await  client.GetAsync(url, ct);
 					var recordData = new List<EndpointRecord>();
 					// A failed HTTP status still gives IsSuccess=true with an empty Data list.
 					if (response.IsSuccessStatusCode)
@@ -109,11 +109,11 @@ namespace PriraTor.WebApps.ExternalApi.Geoscape
 					// The id is encoded because it forms a path segment.
 					var addressId = System.Web.HttpUtility.UrlEncode(request["addressId"].ToString());
 					var url = new Uri($"{BaseUrl}/v1/addresses/{addressId}?include=addressDetails,localGovernmentArea");
-					var client = new HttpClient
+					using var client = new HttpClient
 					{
 						DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue(apiKey) }
 					};
-					var response = await client.GetAsync(url, ct);
+					using var response = await client.GetAsync(url, ct);
 					var recordData = new List<EndpointRecord>();
 					if (response.IsSuccessStatusCode)
 					{
