@@ -60,7 +60,7 @@ namespace PriraTor.WebApps.Feature.OAuth.Modules
 			// slashes.
 			var tenantUrl = "https://login.microsoftonline.com/" + azureAdOptions.OpenIdTenant + "/oauth2/v2.0/token";
 
-			var parameters = $"client_id={azureAdOptions.OpenIdClient}&client_secret={secret}&grant_type=client_credentials";
+			var parameters = $"client_id={Uri.EscapeDataString(azureAdOptions.OpenIdClient ?? string.Empty)}&client_secret={Uri.EscapeDataString(secret ?? string.Empty)}&grant_type=client_credentials";
 			// ".default" requests every application permission already granted to the client.
 			parameters += "&scope=https://graph.microsoft.com/.default";
 
