@@ -87,7 +87,7 @@ namespace PriraTor.WebApps.Feature.OAuth.Modules
 			var secret = _encryption.Decrypt(externalConnection.Secret);
 			var tenantUrl = "https://login.microsoftonline.com/" + externalConnection.TenantId + "/oauth2/v2.0/token";
 
-			var parameters = $"client_id={externalConnection.ClientId}&client_secret={secret}&grant_type={externalConnection.GrantType}&redirect_uri={HttpUtility.UrlEncode(provider.CallbackUrl)}";
+			var parameters = $"client_id={externalConnection.ClientId}&client_secret={HttpUtility.UrlEncode(secret)}&grant_type={externalConnection.GrantType}&redirect_uri={HttpUtility.UrlEncode(provider.CallbackUrl)}";
 
 
 			// offline_access asks for a refresh token under the authorization-code grant.
@@ -123,7 +123,7 @@ namespace PriraTor.WebApps.Feature.OAuth.Modules
 			var secret = _encryption.Decrypt(externalConnection.Secret);
 			var tenantUrl = "https://login.microsoftonline.com/" + externalConnection.TenantId + "/oauth2/v2.0/token";
 
-			var parameters = $"client_id={externalConnection.ClientId}&client_secret={secret}&redirect_uri={HttpUtility.UrlEncode(provider.CallbackUrl)}";
+			var parameters = $"client_id={externalConnection.ClientId}&client_secret={HttpUtility.UrlEncode(secret)}&redirect_uri={HttpUtility.UrlEncode(provider.CallbackUrl)}";
 
 			parameters += "&scope=https://graph.microsoft.com/.default%20offline_access";
 
