@@ -59,9 +59,9 @@ namespace PriraTor.WebApps.Feature.OAuth.Modules
 
 			using (var client = new HttpClient())
 			{
-				// The decrypted secret is concatenated without URL encoding, so reserved
-				// characters in it change the form.
-				var parameters = $"client_id={_settingsManager.Cached.AuthenticationSettings.OpenIdClient}&client_secret={_encryption.Decrypt(_settingsManager.Cached.AuthenticationSettings.OpenIdSecret)}&grant_type=client_credentials";
+				// The decrypted secret is URL encoded so reserved characters in it keep the form intact;
+				// a null secret is sent as an empty value.
+				var parameters = $"client_id={_settingsManager.Cached.AuthenticationSettings.OpenIdClient}&client_secret={Uri.EscapeDataString(_encryption.Decrypt(_settingsManager.Cached.AuthenticationSettings.OpenIdSecret) ?? string.Empty)}&grant_type=client_credentials";
 
 				parameters += "&scope=eim.groups.read";
 
