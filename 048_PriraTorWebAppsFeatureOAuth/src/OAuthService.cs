@@ -51,9 +51,9 @@ namespace PriraTor.WebApps.Feature.OAuth
 
 		public async Task<OAuthProvider> QueryProvider(Guid id)
 		{
-			// The wait result is not checked, so after 30 seconds the body runs without the lock
-			// and the finally still releases it, raising the count above one.
-			await Lock.WaitAsync(TimeSpan.FromSeconds(30));
+			// Waits until the lock is free, so the body always runs under the lock and the finally
+			// only releases a lock this call holds.
+			await Lock.WaitAsync();
 			try
 			{
 				var provider = _settings.Cached.OAuthProviders.Providers.Where(y => y.Id == id).FirstOrDefault();
