@@ -68,6 +68,7 @@ internal class FileStorageAttachments : IAttachmentCollection
             fi.Delete();
         }
 
+        _cache.Remove(id);
         return _dto.Attachments.Remove(dto);
     }
 
