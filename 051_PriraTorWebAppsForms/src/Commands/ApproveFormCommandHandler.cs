@@ -87,6 +87,8 @@ namespace PriraTor.WebApps.Forms.Commands
 
             await generateOutputs(outputIndex);
 
+            (bundle as IDisposable)?.Dispose();
+
             // A generator or output that fails is logged and skipped. The form is still marked
             // approved and committed.
             form.Approved();
