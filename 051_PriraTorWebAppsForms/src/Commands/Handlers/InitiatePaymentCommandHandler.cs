@@ -14,6 +14,7 @@ using PriraTor.WebApps.Payments.Settings;
 using PriraTor.WebApps.Payments.Transactions;
 using PriraTor.WebApps.Util;
 using PriraTor.WebApps.Util.Filter;
+using System.Globalization;
 using MediatR;
 using Newtonsoft.Json.Linq;
 using Serilog;
@@ -79,6 +80,10 @@ public class InitiatePaymentCommandHandler : IRequestHandler<InitiatePaymentComm
         
         // Process the payment
         ProviderChargeResult? chargeResult = await processPayment(page, form.Id, form.UserId, cancellationToken);
+        if (chargeResult == null)
+        {
+            return;
+        }
         
         // Record the result against the submission
         if (chargeResult!.IsSuccess)
@@ -143,9 +148,9 @@ public class InitiatePaymentCommandHandler : IRequestHandler<InitiatePaymentComm
                 ? (string)filterHelper.Process(page.Payments.Charge.Amount).GetAwaiter().GetResult()
                 : page.Payments.Charge.Amount;
 
-            // The amount is parsed with the current culture, so decimal separators follow the
-            // server's locale; for example "12.50" gives 12.50 under an en-GB culture.
-            if (!decimal.TryParse((string?)chargeAmount, out decimal amount))
+            // The amount is parsed with the invariant culture, so a dot is the decimal separator
+            // whatever the server's locale; for example "12.50" gives 12.50.
+            if (!decimal.TryParse((string?)chargeAmount, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal amount))
             {
                 _logger.Debug("Failed to provide valid charge amount");
                 throw new InvalidOperationException($"Cannot use charge amount {chargeAmount}");

@@ -211,9 +211,10 @@ public class RunPaymentCommandHandler : IRequestHandler<RunPaymentCommand>
             return Charge.Zero;
         }
             
-        // The amount is a placeholder template; its processed text must parse as a decimal or the
-        // call throws. Credit maps to Plus and anything else to Minus.
-        var parsed = new Charge(decimal.Parse(await placeholder.Process(charge.Amount)), charge.Currency, charge.Credit ? Charge.ChargeType.Plus : Charge.ChargeType.Minus);
+        // The amount is a placeholder template; its processed text must parse as a decimal (a dot
+        // as the decimal separator, whatever the server's locale) or the call throws. Credit maps
+        // to Plus and anything else to Minus.
+        var parsed = new Charge(decimal.Parse(await placeholder.Process(charge.Amount), System.Globalization.CultureInfo.InvariantCulture), charge.Currency, charge.Credit ? Charge.ChargeType.Plus : Charge.ChargeType.Minus);
             
         _logger.Debug("Created charge {@charge}", parsed);
 
