@@ -143,7 +143,15 @@ public class RunPaymentCommandHandler : IRequestHandler<RunPaymentCommand>
         
         // The provider reply is stored on the form only after the charge returns; when the charge
         // throws, the form is left unchanged.
-        await updateFieldMetadata(paymentField, result, cancellationToken, formData);
+        try
+        {
+            await updateFieldMetadata(paymentField, result, cancellationToken, formData);
+        }
+        catch (Exception e)
+        {
+            // The provider has already been charged, so the outcome is still returned.
+            _logger.Error(e, "Charge issued but storing the provider reply on the form failed. Returned: {@result}", result);
+        }
         
         _logger.Debug("Charge successful. Returned: {@result}", result);
 
