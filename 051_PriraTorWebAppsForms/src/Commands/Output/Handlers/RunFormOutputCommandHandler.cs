@@ -39,6 +39,7 @@ namespace PriraTor.WebApps.Forms.Commands.Output.Handlers
         private readonly ILifetimeScope _lifetimeScope;
         private readonly ILogger<RunFormOutputCommandHandler> _logger;
         private string _bundlePath;
+        private IBundle _bundle;
 
         public RunFormOutputCommandHandler(
             IRepository<IDomainEvent> repository, 
@@ -126,7 +127,7 @@ namespace PriraTor.WebApps.Forms.Commands.Output.Handlers
                 {
                     // Failures are logged and recorded on the form output instead of being
                     // rethrown.
-                    logger.LogError(e, "Failed to generate output {outputType} for {formId}", output.GetType(), context.FormData.Id);
+                    logger.LogError(e, "Failed to generate output {outputType} for {formId}", output?.GetType(), context.FormData.Id);
                     formOutput.Fail();
                 }
             }
@@ -173,7 +174,8 @@ namespace PriraTor.WebApps.Forms.Commands.Output.Handlers
                 bundle.Metadata = formData.Metadata;
                 updateInfo(bundle, form, formData);
             }
-            return new FormBundle(_bundlePath);
+            _bundle = new FormBundle(_bundlePath);
+            return _bundle;
         }
         
         private async Task generateArtefacts(OutputStrategyContext context)
@@ -236,6 +238,8 @@ namespace PriraTor.WebApps.Forms.Commands.Output.Handlers
 
         public void Dispose()
         {
+            (_bundle as IDisposable)?.Dispose();
+            _bundle = null;
             cleanupFile();
         }
 
