@@ -130,6 +130,8 @@ public class Form : AggregateRoot<IDomainEvent>
         Token = e.Token;
         VerificationToken = e.VerificationToken;
         Status = FormStatus.Saved;
+        if (e.Email != null || e.UserId != null)
+            Contact = new FormContact() { Email = e.Email, UserId = e.UserId };
     }
 
     public static Form Create(string pageId, string token, string? email = null, string? userId = null)
