@@ -19,7 +19,8 @@ namespace PriraTor.WebApps.Forms.Commands.Handlers
 
         /// <summary>
         /// A missing submission or form throws; a form that cannot take the submission marks the
-        /// submission failed instead of throwing.
+        /// submission failed instead of throwing, and a submission that has already failed is left
+        /// as it is.
         /// </summary>
         public async Task Handle(StartSubmissionCommand request, CancellationToken cancellationToken)
         {
@@ -32,6 +33,15 @@ namespace PriraTor.WebApps.Forms.Commands.Handlers
                 _logger.Warning("Failed to find submission {submissionId} to start", request.SubmissionId);
                 
                 throw new InvalidOperationException($"Failed to find submission with Id {request.SubmissionId}");
+            }
+
+            // The process manager asks again while its record still shows the submission Created,
+            // so a start of a submission that has already failed changes nothing.
+            if (submission.Status == SubmissionStatus.Failed)
+            {
+                _logger.Debug("Submission {submissionId} has already failed", request.SubmissionId);
+
+                return;
             }
 
             var form = _repository.Get<Domain.Entities.Form>(submission.FormId);

@@ -25,6 +25,7 @@ namespace PriraTor.WebApps.Forms.Domain.Entities
             Handle<SubmissionComplete>(onSubmissionComplete);
             Handle<SubmissionAutomaticallyApprove>(onAutomaticallyApprove);
             Handle<SubmissionManuallyReview>(onManualReview);
+            Handle<SubmissionFailed>(onFailed);
             Review = SubmissionReviewStatus.Undecided;
             Status = SubmissionStatus.Created;
             PaymentId = null;
@@ -75,6 +76,11 @@ namespace PriraTor.WebApps.Forms.Domain.Entities
         private void onSubmissionComplete(SubmissionComplete obj)
         {
             Status = SubmissionStatus.Successful;
+        }
+
+        private void onFailed(SubmissionFailed obj)
+        {
+            Status = SubmissionStatus.Failed;
         }
 
         /// <summary>
@@ -205,8 +211,8 @@ namespace PriraTor.WebApps.Forms.Domain.Entities
         }
  
         /// <summary>
-        /// Failing is allowed from Created as well as Running; no handler for SubmissionFailed is
-        /// registered, so Status is not changed here.
+        /// Failing is allowed from Created as well as Running; the SubmissionFailed handler moves
+        /// Status to Failed.
         /// </summary>
         public void Failed()
         {
