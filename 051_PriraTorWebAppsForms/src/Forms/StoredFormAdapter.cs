@@ -124,7 +124,7 @@ internal class StoredFormAdapterAttachments(Model.IForm formData, IFormStorageRe
         return GetEnumerator();
     }
 
-    public int Count { get; }
+    public int Count => _attachments.Count();
 
     public IAttachment Create(string filename, Guid? id = null)
     {
