@@ -63,7 +63,8 @@ public class PdfGeneratorStrategy : IGeneratorStrategy
                 
         await using var artefactStream = artefact.Open();
                 
-        // This copies from the stream's current position, which is wherever RenderForm left it.
+        // The stream is rewound so the whole rendered PDF is copied from the start.
+        ms.Position = 0;
         await ms.CopyToAsync(artefactStream);
                 
         _logger.Information("Generated DFA PDF successfully");
