@@ -13,10 +13,10 @@ namespace PriraTor.WebApps.Forms.Models
         public string? Token { get; set; }
         public string? PageId { get; set; }
         /// <summary>
-        /// Submission has no setter, so it is not filled from the DTO mapping like the other
+        /// Submission is filled from the DTO mapping like the other
         /// members.
         /// </summary>
-        public SubmissionModel? Submission { get; }
+        public SubmissionModel? Submission { get; set; }
         public FormContactModel? Contact { get; set; }
         public RejectionModel? Rejection { get; set; }
         public PaymentModel? Payment { get; set; }
