@@ -144,11 +144,11 @@ namespace PriraTor.WebApps.Forms.Output.Azure
             }
             _logger.LogDebug("Output path: {path}", path);
 
-            // An empty, whitespace-only or "/" path falls back to the unfiltered container
-            // setting, so files land at the container root.
+            // An empty, whitespace-only or "/" path falls back to the container-relative root,
+            // so files land at the container root.
             if (string.IsNullOrEmpty(path) || path == "/" || string.IsNullOrWhiteSpace(path))
             {
-                path = output.Container;
+                path = "~/";
             }
 
             return azureFileSystem.DirectoryInfo.FromDirectoryName(path);
