@@ -151,9 +151,8 @@ namespace PriraTor.WebApps.Forms.Output.Dispatch
         private static async Task<string[]> getAddresses(IDispatchOutput configuration, IFilterContext filter)
         {
             var addressResult = (string)await new FilterHelper(filter).Process(configuration.ToAddress);
-            // Split on ';' untrimmed, so a trailing ';' yields an empty address that still gets a
-            // form.
-            return addressResult.Split(';');
+            // Split on ';' with entries trimmed and empty entries dropped.
+            return addressResult.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
         }
     }
 }

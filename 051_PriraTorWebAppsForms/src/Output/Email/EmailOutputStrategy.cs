@@ -134,9 +134,8 @@ namespace PriraTor.WebApps.Forms.Output.Email
 				// Replaces \r\n with <br/> in the PriraTor outgoing email.
 				message.Body = Regex.Replace(message.Body, @"\r\n?|\n", "<br/>");
 
-				// Addresses are split on ';' with no trimming or empty-entry removal, so "a@x;b@x"
-				// gives two recipients and a trailing ';' gives an empty entry that the mail
-				// address collection rejects.
+				// Addresses are split on ';' with entries trimmed and empty entries dropped, so
+				// "a@x; b@x;" gives two recipients.
 				var addresses = await getAddresses(configuration, filter);
                 foreach (var address in addresses)
                 {
@@ -219,7 +218,7 @@ namespace PriraTor.WebApps.Forms.Output.Email
         private async Task<string[]> getAddresses(Administration.Pages.Forms.Output.IEmailOutput configuration, IFilterContext filter)
         {
             var addressResult = (string)await new FilterHelper(filter).Process(configuration.Address);
-            return addressResult.Split(';');
+            return addressResult.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
         }
 
         /// <summary>
