@@ -263,9 +263,8 @@ public class ApiEndpointOutputStrategy : IOutputStrategy<IApiEndpointOutput>
         var submission = await _formsReadContext.Submissions.Include(dto => dto.Payment)
             .FirstOrDefaultAsync(y => y.Id == submisssionId);
 
-        // Null when there is no submission or no transaction id. Payment itself is not
-        // null-checked, so a submission without a loaded payment throws here.
-        if (submission?.Payment.TransactionId is null)
+        // Null when there is no submission, no linked payment or no transaction id.
+        if (submission?.Payment?.TransactionId is null)
         {
             return null;
         }
