@@ -117,7 +117,7 @@ transactionId STRING,
 completed INTEGER NOT NULL,
 status INTEGER NOT NULL
 )
-");
+", transaction: txn);
                     txn.Commit();
                 }
             }
