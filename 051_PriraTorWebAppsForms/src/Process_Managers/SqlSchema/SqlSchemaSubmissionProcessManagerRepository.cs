@@ -69,9 +69,9 @@ public class SqlSchemaSubmissionProcessManagerRepository : ISubmissionProcessMan
                 WHERE id = @id AND completed = 0"
             , new { id = id.ToString() }, _txn);
 
-        // Unlike FindByFormId, a missing row is not checked for here, so a null dto is passed on
-        // to Map and Restore.
-        return SubmissionProcessManager.Restore(Mapper.Map<SubmissionProcessManagerMomento>(dto));
+        // As in FindByFormId, a missing row returns null instead of being passed on to Map and
+        // Restore.
+        return dto is null ? null : SubmissionProcessManager.Restore(Mapper.Map<SubmissionProcessManagerMomento>(dto));
     }
 
     /// <summary>
@@ -86,7 +86,7 @@ public class SqlSchemaSubmissionProcessManagerRepository : ISubmissionProcessMan
                 WHERE paymentId = @id AND completed = 0"
             , new { id = paymentId.ToString() }, _txn);
         
-        return SubmissionProcessManager.Restore(Mapper.Map<SubmissionProcessManagerMomento>(dto));
+        return dto is null ? null : SubmissionProcessManager.Restore(Mapper.Map<SubmissionProcessManagerMomento>(dto));
     }
 
     public async Task<SubmissionProcessManager?> FindByFormId(Guid formId)

@@ -41,7 +41,7 @@ namespace PriraTor.WebApps.Forms.Process_Managers.SqlServer
                 FROM Submission 
                 WHERE id = @id AND completed = 0", new { id = id.ToString() }, _txn);
 
-            return SubmissionProcessManager.Restore(Mapper.Map<SubmissionProcessManagerMomento>(x));
+            return x == null ? null : SubmissionProcessManager.Restore(Mapper.Map<SubmissionProcessManagerMomento>(x));
         }
         
         /// <summary>
@@ -55,7 +55,7 @@ namespace PriraTor.WebApps.Forms.Process_Managers.SqlServer
                 FROM Submission 
                 WHERE paymentId = @id AND completed = 0", new { id = paymentId.ToString() }, _txn);
 
-            return SubmissionProcessManager.Restore(Mapper.Map<SubmissionProcessManagerMomento>(x));
+            return x == null ? null : SubmissionProcessManager.Restore(Mapper.Map<SubmissionProcessManagerMomento>(x));
         }
         
         public async Task<SubmissionProcessManager> FindByFormId(Guid formId)
