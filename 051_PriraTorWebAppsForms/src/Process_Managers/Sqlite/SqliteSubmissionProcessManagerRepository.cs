@@ -114,7 +114,7 @@ public class SqliteSubmissionProcessManagerRepository : ISubmissionProcessManage
             dto.PaymentStatus = await reader.IsDBNullAsync("paymentStatus") ? null : reader.GetFieldValue<Domain.Entities.PaymentStatus>("paymentStatus");
             dto.FormStatus = reader.GetFieldValue<Domain.Entities.FormStatus>("formStatus");
             // sessionId was added later by ALTER and may be null in older rows.
-            dto.SessionId = reader["sessionId"]?.ToString();
+            dto.SessionId = await reader.IsDBNullAsync("sessionId") ? null : reader["sessionId"].ToString();
 
             dtos.Add(dto);
         }
