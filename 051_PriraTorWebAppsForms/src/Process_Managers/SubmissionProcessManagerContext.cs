@@ -156,7 +156,7 @@ formId STRING,
 paymentId STRING,
 completed INTEGER NOT NULL
 )
-");
+", transaction: txn);
                     txn.Commit();
                 }
             }
