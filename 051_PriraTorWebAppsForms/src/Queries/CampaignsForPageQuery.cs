@@ -40,9 +40,13 @@ namespace PriraTor.WebApps.Forms.Queries.Handlers
         public async Task<ICampaignsForPageQueryResponse> Handle(CampaignsForPageQuery request,
             CancellationToken cancellationToken)
         {
-            // Only active campaigns for the page are listed; IncludeClosed and Name are not
-            // applied here.
-            var query = _readContext.Campaigns.Where(y => y.PageId == request.PageId && y.Active == true) ;
+            // Only active campaigns for the page are listed unless IncludeClosed is set; Name
+            // narrows the list when supplied.
+            var query = _readContext.Campaigns.Where(y => y.PageId == request.PageId && (request.IncludeClosed || y.Active == true)) ;
+            if (!string.IsNullOrEmpty(request.Name))
+            {
+                query = query.Where(y => y.Name.Contains(request.Name));
+            }
             // Defaults to 100 when unset; unlike FormsQuery, the value is neither capped nor
             // clamped at zero.
             var limit = request.Limit ?? 100;
