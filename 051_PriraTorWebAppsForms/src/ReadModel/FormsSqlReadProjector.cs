@@ -173,8 +173,7 @@ public class FormsSqlReadProjector : IFormsProjector
     }
 
     /// <summary>
-    /// The row timestamp is the time of projection, not the event time. A replay writes the rebuild
-    /// time.
+    /// The row timestamp is the event time, so a replay keeps the submission's own time.
     /// </summary>
     private static async Task onSubmissionCreated(IDbTransaction txn, SubmissionCreated e)
     {
@@ -187,7 +186,7 @@ public class FormsSqlReadProjector : IFormsProjector
                                                   formId = e.FormId,
                                                   status = SubmissionStatus.Created,
                                                   userId = e.UserId,
-                                                  timestamp = DateTimeOffset.Now,
+                                                  timestamp = e.Timestamp,
                                                   sessionId = e.SessionId
                                               }, txn);
     }

@@ -158,7 +158,7 @@ INSERT INTO [FormsRead].[Submissions] (id, formId, status, userId, timestamp, se
                 formId = e.FormId, 
                 status = SubmissionStatus.Created, 
                 userId = e.UserId, 
-                timestamp = DateTimeOffset.Now, 
+                timestamp = e.Timestamp, 
                 sessionId = e.SessionId
             }, transaction: txn);
     }

@@ -172,14 +172,13 @@ namespace PriraTor.WebApps.Forms.ReadModel
          }
          
          /// <summary>
-         /// The row timestamp is the local clock at projection time, not the event time, so a
-         /// replay writes new values.
+         /// The row timestamp is the event time, so a replay keeps the submission's own time.
          /// </summary>
          private static async Task onSubmissionCreated(IDbConnection conn, SubmissionCreated e)
          {
              await conn.ExecuteAsync(
                  @"INSERT INTO Submissions (id, formId, status, userId, timestamp, sessionId) VALUES (@id, @formId, @status, @userId, @timestamp, @sessionId)",
-                 new { id = e.SubmissionId, formId = e.FormId, status = SubmissionStatus.Created, userId = e.UserId, timestamp = DateTimeOffset.Now, sessionId = e.SessionId});
+                 new { id = e.SubmissionId, formId = e.FormId, status = SubmissionStatus.Created, userId = e.UserId, timestamp = e.Timestamp, sessionId = e.SessionId});
          }
 
          /// <summary>
