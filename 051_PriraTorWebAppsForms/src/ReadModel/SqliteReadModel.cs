@@ -707,7 +707,7 @@ status INTEGER NOT NULL
 CREATE INDEX IF NOT EXISTS idx_forms_pageId ON Forms (pageId);
 CREATE INDEX IF NOT EXISTS idx_forms_token ON Forms (token);
 CREATE INDEX IF NOT EXISTS idx_campaign_pageId ON Campaigns (pageId);
-");
+", transaction: txn);
 
                     txn.Commit();
                 }
