@@ -173,7 +173,7 @@ public class FormTemplateService : IFormTemplateService
     /// </summary>
     public async Task<IEnumerable<FormTemplate>> GetTemplateList(string pageId)
     {
-        var dir = _fileSystem.DirectoryInfo.FromDirectoryName(GetPageDirectory(pageId));
+        var dir = _fileSystem.DirectoryInfo.FromDirectoryName(_resolver.Resolve(GetPageDirectory(pageId)));
         if (!dir.Exists)
         {
             return Enumerable.Empty<FormTemplate>();
