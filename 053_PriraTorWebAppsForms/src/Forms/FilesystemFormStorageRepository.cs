@@ -229,7 +229,7 @@ public class FilesystemFormStorageRepository : IFormStorageRepository, IDisposab
     private bool tryLoadExistingAsStaged(Guid formId, string pageId,out StagedForm? form)
     {
         form = null;
-        var existingDirectory = getBaseDirectory(pageId).CreateSubdirectory(formId.ToString("D"));
+        var existingDirectory = getBaseDirectory(pageId).EnumerateDirectories(formId.ToString("D")).FirstOrDefault();
 
         if (existingDirectory != null)
         {
@@ -303,9 +303,9 @@ public class FilesystemFormStorageRepository : IFormStorageRepository, IDisposab
 
     private async Task commitStaged(StagedForm staged)
     {
-        // A new form is written even when it has also been marked for deletion, because IsNew is
-        // checked first.
-        if(staged.IsNew)
+        // A new form is written only when it has not also been marked for deletion; otherwise it
+        // is removed like any other deleted form.
+        if(staged.IsNew && !staged.ShouldDelete)
         {
             await createForm(staged);
         }
@@ -351,7 +351,7 @@ public class FilesystemFormStorageRepository : IFormStorageRepository, IDisposab
                 ?.Delete();
         }
 
-        stored.Metadata = staged.Metadata;
+        stored.Metadata = staged.Metadata ?? stored.Metadata;
         // The snapshot must be taken after the files are written, because it reads the lengths of
         // the temporary files from this instance's folder.
         stored.Attachments = getAttachmentSnapshot(stored, staged)
@@ -389,7 +389,9 @@ public class FilesystemFormStorageRepository : IFormStorageRepository, IDisposab
         _staged.Clear();
         // Deleting this folder also removes its uploads, so staged additions can no longer be
         // committed after this call.
-        getContextDirectory().Delete(true);
+        var contextDirectory = getContextDirectory();
+        if (contextDirectory.Exists)
+            contextDirectory.Delete(true);
 
         return Task.CompletedTask;
     }
