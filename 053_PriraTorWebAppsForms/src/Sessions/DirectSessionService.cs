@@ -155,13 +155,11 @@ public class DirectSessionService : ISessionService
 
     private IDirectoryInfo getSessionDir(Guid sessionId, string? pageId)
     {
-        // Reading a session also creates its folder. So on this path the returned directory is
-        // never null and exists afterwards, which makes the null and Exists checks made by callers
-        // pass even for unknown ids.
+        // Reading a session does not create its folder. The returned directory is never null, so
+        // callers check Exists to detect unknown ids.
         IDirectoryInfo dir = _fileSystem.DirectoryInfo.FromDirectoryName(Path.Combine(getOrCreateBaseDir(pageId)
                                                                                  .FullName,
                                                                              sessionId.ToString()));
-        dir.CreateIfNotExists();
         return dir;
     }
 
@@ -286,7 +284,9 @@ public class DirectSessionService : ISessionService
         {
             if(sessionId == Guid.Empty)
                 continue;
-            formSessions.Add(await GetSession(sessionId, pageId, cancellationToken));
+            IFormSession? formSession = await GetSession(sessionId, pageId, cancellationToken);
+            if (formSession != null)
+                formSessions.Add(formSession);
         }
 
         return formSessions;
@@ -431,7 +431,7 @@ public class DirectSessionService : ISessionService
         CancellationToken cancellationToken = default)
     {
         IDirectoryInfo? sessionDir = getSessionDir(sessionId, pageId);
-        if (sessionDir == null)
+        if (sessionDir == null || !sessionDir.Exists)
             return false;
 
         SessionInfo index = await getIndexFile(sessionId, pageId, cancellationToken);
@@ -447,7 +447,7 @@ public class DirectSessionService : ISessionService
         CancellationToken cancellationToken = default)
     {
         IDirectoryInfo? sessionDir = getSessionDir(sessionId, pageId);
-        if (sessionDir == null)
+        if (sessionDir == null || !sessionDir.Exists)
             return false;
 
         SessionInfo index = await getIndexFile(sessionId, pageId, cancellationToken);
@@ -520,9 +520,9 @@ public class DirectSessionService : ISessionService
         form.Metadata = form.Metadata.CloneDeep().Merge(session.Metadata);
         foreach (SessionFile attachment in session.Attachments)
         {
-            // Ids already present on the form are skipped, so both re-uploads and deletion marks
-            // for existing files do nothing here.
-            if (form.Attachments.Any(a => a.Id == attachment.Id))
+            // Ids already present on the form are skipped unless marked deleted, so re-uploads
+            // do nothing here while deletion marks remove the stored file.
+            if (form.Attachments.Any(a => a.Id == attachment.Id) && !attachment.Deleted)
                 continue;
 
             if (attachment.Deleted && session.Attachments.Any(a => attachment.Id == a.Id))
