@@ -32,11 +32,11 @@ public partial class FilesystemFormSessionRepository : IFormSessionRepository, I
 
 	public Task<FormSession?> Get(Guid id, CancellationToken cancellationToken)
 	{
-		// An untracked id yields a null task, not a task holding null, so awaiting it throws.
+		// An untracked id yields a task holding null.
 		if (!_tracked.ContainsKey(id))
-			return null!;
+			return Task.FromResult<FormSession?>(null);
 
-		return _tracked.TryGetValue(id, out var session) ? Task.FromResult<FormSession?>(session) : null!;
+		return _tracked.TryGetValue(id, out var session) ? Task.FromResult<FormSession?>(session) : Task.FromResult<FormSession?>(null);
 	}
 
 	/// <inheritdoc />
