@@ -16,11 +16,11 @@ public partial class FormSession
     public ICollection<FormSessionAttachmentBase> Attachments { get; set; } = new List<FormSessionAttachmentBase>();
 
     /// <summary>
-    /// Both timestamps are get-only and set at construction, so Updated stays equal to the creation
-    /// time.
+    /// Both timestamps are set at construction; Created is get-only, while Updated can be moved forward
+    /// when the session is modified.
     /// </summary>
     public DateTimeOffset Created { get; } = DateTimeOffset.UtcNow;
-    public DateTimeOffset Updated { get; } = DateTimeOffset.UtcNow;
+    public DateTimeOffset Updated { get; set; } = DateTimeOffset.UtcNow;
 }
 
 public abstract class FormSessionAttachmentBase

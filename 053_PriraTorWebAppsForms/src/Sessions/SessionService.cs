@@ -203,6 +203,7 @@ public partial class SessionService : ISessionService
 			var session = await repository.Get(sessionId, cancellationToken);
 
 			var attachmentId = await session.AddAttachment(name, source);
+			session.Updated = DateTimeOffset.UtcNow;
 
 			await repository.Commit(cancellationToken);
 
@@ -229,6 +230,7 @@ public partial class SessionService : ISessionService
 
 			// Any failure, including a missing session, is logged and reported as false.
 			session.RemoveAttachment(attachmentId);
+			session.Updated = DateTimeOffset.UtcNow;
 
 			await repository.Commit(cancellationToken);
 			return true;
@@ -254,6 +256,7 @@ public partial class SessionService : ISessionService
 
         	// Replaces the whole collection rather than merging values into it.
         	session.Metadata = metadata;
+        	session.Updated = DateTimeOffset.UtcNow;
 
         	await repository.Commit(cancellationToken);
         }
