@@ -164,9 +164,9 @@ public partial class SessionService : ISessionService
 		var all = await repository.GetAll();
 		var removed = new List<Guid>();
 
-		// Uses strictly less than, so a session updated exactly at the cutoff is kept; pageId is
-		// not used to filter.
-		foreach (var session in all.Where(s => s.Updated < oldest))
+		// Uses strictly less than, so a session updated exactly at the cutoff is kept; only
+		// sessions of pageId are removed, or all when pageId is empty.
+		foreach (var session in all.Where(s => s.Updated < oldest && (string.IsNullOrEmpty(pageId) || s.PageId == pageId)))
 		{
 			await repository.Remove(session.Id);
 			removed.Add(session.Id);
