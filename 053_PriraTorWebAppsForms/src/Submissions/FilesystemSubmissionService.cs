@@ -131,8 +131,8 @@ public class FilesystemSubmissionService : ISubmissionService
             // should be titled a guid
             if (Guid.TryParse(_fileSystem.Path.GetFileNameWithoutExtension(bundle.Name), out var id))
             {
-                // The wrapper is not disposed here, whether or not its token matches.
-                var bundleItem = new IndexedSubmissionWrapper(new IndexedBundle(bundle.FullName));
+                // The wrapper is disposed whether or not its token matches.
+                using var bundleItem = new IndexedSubmissionWrapper(new IndexedBundle(bundle.FullName));
 
                 if (bundleItem.Token == token)
                     return Task.FromResult<Guid?>(id);
@@ -144,14 +144,14 @@ public class FilesystemSubmissionService : ISubmissionService
 
 
     /// <summary>
-    /// This looks for a subfolder named by the id, not for a "{id}.ewb" file; it returns false when
+    /// This looks for the "{id}.ewb" file; it returns false when
     /// none is found or the delete throws.
     /// </summary>
     public async Task<bool> Remove(string pageId, Guid sessionId)
     {
         var page = getPage(pageId);
         var pageLocation = getDirectory(page);
-        var sessionDirectory = pageLocation.EnumerateDirectories(sessionId.ToString()).FirstOrDefault();
+        var sessionDirectory = pageLocation.EnumerateFiles($"{sessionId}.ewb").FirstOrDefault();
         if (sessionDirectory is null)
         {
             return false;
@@ -160,7 +160,7 @@ public class FilesystemSubmissionService : ISubmissionService
         {
             await Task.Run(() =>
             {
-                sessionDirectory.Delete(true);
+                sessionDirectory.Delete();
             });
         }
         catch (Exception e)
@@ -208,7 +208,7 @@ public class FilesystemSubmissionService : ISubmissionService
     /// Passes bundle members through and exposes the id, page id and token read from the bundle's
     /// info and metadata.
     /// </summary>
-    public class IndexedSubmissionWrapper : ISubmission
+    public class IndexedSubmissionWrapper : ISubmission, IDisposable
     {
         private readonly IndexedBundle _submissionImplementation;
 
