@@ -52,10 +52,11 @@ public class Pool : IOriginator<PoolMomento>
     }
 
     /// <summary>
-    /// The momento carries no Id, so saving it does not include the pool's identity.
+    /// The momento carries the Id, so saving it includes the pool's identity.
     /// </summary>
     public PoolMomento CreateMomento() => new()
     {
+        Id = (Guid)Id,
         Expiry = Expiry,
         Quota = Quota
     };
