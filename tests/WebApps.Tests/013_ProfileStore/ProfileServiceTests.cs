@@ -81,6 +81,21 @@ public class ProfileServiceTests : IDisposable
         Assert.NotEmpty(_cache.Cleared);
     }
 
+    [Fact]
+    public async Task Moving_a_user_to_another_manager_clears_the_previous_managers_cached_permissions()
+    {
+        await _profiles.CreateLocalUserProfile("boss", "boss@x.test", "Boss");
+        await _profiles.CreateLocalUserProfile("boss2", "boss2@x.test", "Second Boss");
+        await _profiles.CreateLocalUserProfile("u2", "u2@x.test", "Second User");
+        await _profiles.SetManager("u2", "boss");
+        _cache.Cleared.Clear();
+
+        await _profiles.SetManager("u2", "boss2");
+
+        Assert.Equal("boss2", (await _profiles.GetSummary("u2")).Manager);
+        Assert.Contains("boss", _cache.Cleared);
+    }
+
     /// <summary>
     /// Records which users' cached indexing permissions were dropped (056's cache is not in this build).
     /// </summary>
