@@ -1,6 +1,7 @@
 using System.Security.Claims;
 using System.Security.Principal;
 using Microsoft.Extensions.Logging.Abstractions;
+using PriraTor.WebApps.Administration.Fields;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
 using PriraTor.WebApps.Administration.Infrastructure.Models.ScanProfiles;
@@ -47,6 +48,21 @@ public class PageConfigurationRequestTests : IDisposable
             new LegacyPageManagementService(settings.Cached), new FieldConfigurationFactory(),
             new LegacyScanProfileService(settings, NullLogger<LegacyScanProfileService>.Instance));
         await Assert.ThrowsAsync<InvalidOperationException>(() => refused.Handle(new GetPageConfigurationRequest("idx", user()), CancellationToken.None));
+    }
+
+    [Fact]
+    public async Task A_page_with_two_unnamed_fields_lists_all_its_fields()
+    {
+        var settings = new SettingsManager(Path.Combine(_folder, "settings.xml"), Path.Combine(_folder, "backups"), new System.IO.Abstractions.FileSystem(), null);
+        settings.Cached.AppPages.Add(new RIAPage { Id = "idx", Name = "Invoices", CaptureFields = new[] { "Supplier" }, Actions = Array.Empty<PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomAction>(),
+            Fields = new List<Field> { new HtmlField { DisplayName = "Instructions" }, new CustomField { FieldName = "Supplier", DisplayName = "Supplier" }, new HtmlField { DisplayName = "Notes" } } });
+        var handler = new GetPageConfigurationHandler(new Operations(IndexingOperations.Page.View),
+            new LegacyPageManagementService(settings.Cached), new FieldConfigurationFactory(),
+            new LegacyScanProfileService(settings, NullLogger<LegacyScanProfileService>.Instance));
+
+        var page = await handler.Handle(new GetPageConfigurationRequest("idx", user()), CancellationToken.None);
+
+        Assert.Equal(new[] { "Instructions", "Supplier", "Notes" }, page.Fields.Select(f => f.Name));
     }
 
     private static IPrincipal user() => new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, "mona") }, "test"));
