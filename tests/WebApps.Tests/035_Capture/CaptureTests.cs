@@ -59,4 +59,14 @@ public class CaptureTests : IDisposable
         var refusal = Assert.Throws<InvalidOperationException>(() => facade.UpdateRequiresThroughput());
         Assert.Equal("License is not valid", refusal.Message);
     }
+
+    [Fact]
+    public async Task A_capture_is_recorded_against_the_pool_id_that_creating_the_pool_answered()
+    {
+        var poolId = await _host.Mediator.Send(new CaptureThroughput.Commands.CreatePool.Command(Guid.NewGuid(), 10, DateTime.UtcNow.AddDays(30)));
+
+        await _host.Mediator.Send(new CaptureThroughput.Commands.RecordCapture.Request(poolId, Guid.NewGuid(), Guid.NewGuid(), "mona"));
+
+        Assert.Equal((Guid)poolId, Assert.Single(_host.Storage().CapturePools).Id);
+    }
 }
