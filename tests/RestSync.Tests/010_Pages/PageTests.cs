@@ -98,6 +98,23 @@ public class PageTests : IClassFixture<HostFixture>
     }
 
     [Fact]
+    public async Task Job_that_the_service_refuses_leaves_the_add_page_open()
+    {
+        using var context = CreateContext();
+        var navigation = context.Services.GetRequiredService<NavigationManager>();
+
+        // No project has this id, so the service answers the post with 404.
+        var add = context.Render<JobAdd>(p => p.Add(x => x.ProjectId, Guid.NewGuid().ToString()));
+        var page_uri = navigation.Uri;
+        await Click(add, "Save Changes");
+
+        // An exception the page leaves unhandled would end the user's circuit.
+        var failure = context.Renderer.UnhandledException;
+        Assert.False(failure.IsCompleted, failure.IsCompleted ? failure.Result.Message : null);
+        Assert.Equal(page_uri, navigation.Uri);
+    }
+
+    [Fact]
     public async Task Run_button_starts_a_run_of_the_project()
     {
         using var context = CreateContext();
