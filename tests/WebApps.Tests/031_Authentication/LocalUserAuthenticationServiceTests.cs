@@ -89,6 +89,17 @@ public class LocalUserAuthenticationServiceTests : IDisposable
     }
 
     [Fact]
+    public void A_local_user_listed_as_an_admin_without_an_access_entry_signs_in_as_a_plain_user()
+    {
+        _settingsManager.Cached.AdminPermissions.OtherAdminUsers.AllowedUsers.Add(new AllowedUsers { UserName = "jdoe" });
+        var auth = service();
+
+        Assert.True(auth.TryValidateUser("jdoe", "s3cret!", out var user));
+        Assert.False(user.IsInRole(GlobalAdmin.AdministratorRole));
+        Assert.False(auth.UserIsAdmin(user));
+    }
+
+    [Fact]
     public void The_built_in_admin_signs_in_only_while_an_admin_password_is_set()
     {
         Assert.False(service().TryValidateUser("admin", "", out _));
