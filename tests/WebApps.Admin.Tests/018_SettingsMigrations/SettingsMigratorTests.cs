@@ -1,8 +1,14 @@
+using System.Globalization;
 using System.IO.Abstractions;
+using System.Xml.Linq;
 using Autofac;
 using PriraTor.WebApps.Administration.API.Infrastructure.Migrations;
 using PriraTor.WebApps.Administration.API.Infrastructure.Migrations.Migrations;
+using PriraTor.WebApps.Administration.Fields;
 using PriraTor.WebApps.Administration.Infrastructure;
+using PriraTor.WebApps.Administration.Infrastructure.Migrations.PreloadMigrations;
+using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
+using PriraTor.WebApps.Administration.Validation.Fields;
 using PriraTor.WebApps.Encryption;
 
 namespace WebApps.Admin.Tests.SettingsMigrations;
@@ -48,5 +54,44 @@ public sealed class SettingsMigratorTests : IDisposable
         Assert.Equal(new[] { "jo", "al" }, migrated.AdminPermissions.OtherAdminUserAccess.Where(a => a.IsSuperAdmin).Select(a => a.UserId));
         Assert.Equal("legacy-key", Assert.Single(migrated.ServiceKeySettings.ServiceKeys).Key);
         Assert.Null(migrated.AuthenticationSettings.ServiceKey);
+    }
+
+    [Fact]
+    public async Task The_numeric_bounds_of_an_older_settings_file_keep_their_values_on_a_host_with_a_decimal_comma()
+    {
+        Directory.CreateDirectory(_root);
+        var path = Path.Combine(_root, "settings.xml");
+        var fileSystem = new FileSystem();
+        var old = new SettingsManager(path, Path.Combine(_root, "backups"), fileSystem, null);
+        old.Cached.Version = "3.9.0";
+        old.Cached.AppPages.Add(new RIAPage { Id = "3", Name = "Invoices", Fields = [new NumericField { FieldName = "amount" }] });
+        await old.Save(true);
+
+        // A 3.9 file holds a numeric field's bounds as the field's own elements.
+        var xml = XDocument.Load(path);
+        var field = xml.Descendants("Field").Single();
+        field.Element("FieldValidationSettings")?.Remove();
+        field.Add(new XElement("MinValue", "1.5"), new XElement("MaxValue", "2000.75"));
+        xml.Save(path);
+
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var builder = new ContainerBuilder();
+            builder.RegisterInstance<IFileSystem>(fileSystem);
+            builder.RegisterType<FieldValidationMigration>().AsSelf();
+            await using var container = builder.Build();
+            await new SettingsMigrator(path, fileSystem, container, null).RunPreloadMigrations();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+
+        var migrated = new SettingsManager(path, Path.Combine(_root, "backups"), fileSystem, null).Cached;
+        var rules = migrated.AppPages.OfType<RIAPage>().Single().Fields.Single().FieldValidationSettings.Rules;
+        Assert.Equal(1.5f, rules.OfType<NumericMinFieldValidation>().Single().MinValue);
+        Assert.Equal(2000.75f, rules.OfType<NumericMaxFieldValidation>().Single().MaxValue);
     }
 }
