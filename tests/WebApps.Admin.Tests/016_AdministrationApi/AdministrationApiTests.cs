@@ -143,6 +143,24 @@ public class AdministrationApiTests : IDisposable
     }
 
     [Fact]
+    public async Task A_local_user_renamed_with_a_new_password_is_stored_under_the_new_name()
+    {
+        await send(new CreateLocalUserRequest(new LocalUser
+        {
+            UserName = "jsmith", EmailAddress = "j.smith@example.test", DisplayName = "Jo Smith", Password = "Pa55word!"
+        }));
+
+        await send(new UpdateLocalUserRequest(new LocalUser
+        {
+            UserName = "jbrown", EmailAddress = "j.brown@example.test", DisplayName = "Jo Brown", Password = "N3w-Pa55word!"
+        }, "jsmith", ""));
+
+        var stored = Assert.Single(reloaded().LocalUsersSettings.Users);
+        Assert.Equal(("jbrown", "j.brown@example.test"), (stored.UserName, stored.EmailAddress));
+        Assert.Equal("N3w-Pa55word!", _services.GetRequiredService<IEncryptionHelper>().Decrypt(stored.Password));
+    }
+
+    [Fact]
     public async Task An_indexing_report_configuration_is_saved_and_listed()
     {
         var id = Guid.NewGuid();
