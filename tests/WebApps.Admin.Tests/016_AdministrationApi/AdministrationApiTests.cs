@@ -161,6 +161,20 @@ public class AdministrationApiTests : IDisposable
     }
 
     [Fact]
+    public async Task Reordering_the_forms_report_configurations_keeps_the_indexing_ones()
+    {
+        var indexing = new IndexingReportConfigurationModel { Id = Guid.NewGuid(), Name = "Waiting invoices" };
+        var leave = new FormsReportConfigurationModel { Id = Guid.NewGuid(), Name = "Leave forms" };
+        var expenses = new FormsReportConfigurationModel { Id = Guid.NewGuid(), Name = "Expense forms" };
+        foreach (var configuration in new ReportConfigurationModel[] { indexing, leave, expenses })
+            await send(new SaveReportConfigurationRequest(configuration));
+
+        await send(new ReorderReportConfigurationsRequest([expenses.Id.ToString(), leave.Id.ToString()]));
+
+        Assert.Equal([expenses.Id, leave.Id, indexing.Id], reloaded().ReportConfigurations.Select(c => c.Id));
+    }
+
+    [Fact]
     public async Task An_indexing_report_configuration_is_saved_and_listed()
     {
         var id = Guid.NewGuid();
