@@ -3,6 +3,7 @@ using System.Net;
 using MediatR;
 using Microsoft.Extensions.DependencyInjection;
 using PriraTor.WebApps.Administration.API.Models.Templates;
+using PriraTor.WebApps.Administration.API.Requests.Connections.DataSources;
 using PriraTor.WebApps.Administration.API.Requests.Connections.PasswordStore;
 using PriraTor.WebApps.Administration.API.Requests.Templates.EmailTemplates;
 using PriraTor.WebApps.Administration.Infrastructure;
@@ -72,6 +73,20 @@ public sealed class TemplatesAndConnectionsTests : IDisposable
         leave.NotificationSettings.ReviewEmailTemplateId = null;
         await send(new DeleteEmailTemplateRequest(template.Id));
         Assert.Empty(await send(new GetEmailTemplatesRequest()));
+    }
+
+    [Fact]
+    public async Task A_data_source_renamed_with_no_connection_string_keeps_its_stored_one()
+    {
+        var created = await send(new CreateDataSourceRequest(new DataSource
+        {
+            Name = "Accounts", Type = "SqlServer", ConnectionString = "Server=db1;Database=accounts"
+        }));
+
+        await send(new UpdateDataSourceRequest(created.Id!.Value, new DataSource { Name = "Accounts (live)", Type = "SqlServer", ConnectionString = "" }));
+
+        var read = await send(new GetDataSourceRequest(created.Id.Value));
+        Assert.Equal(("Accounts (live)", "Server=db1;Database=accounts"), (read.Name, read.ConnectionString));
     }
 
     [Fact]
