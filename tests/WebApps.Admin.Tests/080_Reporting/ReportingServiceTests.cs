@@ -180,6 +180,36 @@ public sealed class ReportingServiceTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task A_previous_month_forms_report_leaves_out_this_months_forms()
+    {
+        var config = new FormsReportConfiguration
+        {
+            Id = Guid.NewGuid(), Name = "Last month's forms", Enabled = true, PageIds = [], FormStatuses = [],
+            LastModifiedConstraints = [new LastModifiedConstraint { Type = "previousMonth" }]
+        };
+        _settings.Cached.ReportConfigurations.Add(config);
+        var now = DateTimeOffset.UtcNow;
+        var lastMonth = new DateTimeOffset(now.Year, now.Month, 2, 12, 0, 0, TimeSpan.Zero).AddMonths(-1);
+        using (var scope = _services.CreateScope())
+        {
+            var forms = scope.ServiceProvider.GetRequiredService<FormsReadContext>();
+            forms.Forms.AddRange(
+                new FormDto { Id = Guid.NewGuid(), Token = "L1", PageId = "leave", Status = FormStatusEnum.Approved, Created = lastMonth, Modified = lastMonth },
+                new FormDto { Id = Guid.NewGuid(), Token = "T1", PageId = "leave", Status = FormStatusEnum.Approved, Created = now, Modified = now });
+            await forms.SaveChangesAsync();
+        }
+        _storageContext.Add(new StoredReportDto { ReportConfigurationId = config.Id, Name = config.Name });
+        await _storageContext.SaveChangesAsync();
+
+        await _reporting.RunReports();
+
+        var report = await _storageContext.Reports.SingleAsync();
+        Assert.Equal(1, report.RowCount);
+        Assert.Contains("\"L1\"", report.ReportData);
+        Assert.DoesNotContain("\"T1\"", report.ReportData);
+    }
+
+    [Fact]
     public async Task A_recurring_report_is_scheduled_once_at_its_next_cron_time()
     {
         var daily = new IndexingReportConfiguration { Id = Guid.NewGuid(), Name = "Daily", Enabled = true, RecurringReport = true, CronExpression = "0 6 * * *" };
