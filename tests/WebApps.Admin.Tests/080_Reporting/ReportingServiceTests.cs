@@ -151,6 +151,33 @@ public sealed class ReportingServiceTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task A_previous_month_indexing_report_leaves_out_the_items_queued_this_month()
+    {
+        var invoices = new SharedQueue { Name = "Invoices" };
+        var page = new RIAPage { Id = "idx", Name = "Accounts", Enabled = true, Actions = [] };
+        page.Queues.Add(invoices);
+        _settings.Cached.AppPages.Add(page);
+        var now = DateTimeOffset.UtcNow;
+        await AddItem(invoices.Id, "invoice-last-month.pdf", new DateTimeOffset(now.Year, now.Month, 2, 12, 0, 0, TimeSpan.Zero).AddMonths(-1));
+        await AddItem(invoices.Id, "invoice-this-month.pdf");
+        var config = new IndexingReportConfiguration
+        {
+            Id = Guid.NewGuid(), Name = "Queued last month", Enabled = true,
+            InQueueSinceConstraints = [new InQueueSinceConstraint { Type = "previousMonth" }]
+        };
+        _settings.Cached.ReportConfigurations.Add(config);
+        _storageContext.Add(new StoredReportDto { ReportConfigurationId = config.Id, Name = config.Name });
+        await _storageContext.SaveChangesAsync();
+
+        await _reporting.RunReports();
+
+        var report = await _storageContext.Reports.SingleAsync();
+        Assert.Equal(1, report.RowCount);
+        Assert.Contains("invoice-last-month.pdf", report.ReportData);
+        Assert.DoesNotContain("invoice-this-month.pdf", report.ReportData);
+    }
+
+    [Fact]
     public async Task A_forms_report_lists_the_forms_in_its_statuses()
     {
         var config = new FormsReportConfiguration
@@ -244,7 +271,7 @@ public sealed class ReportingServiceTests : IAsyncLifetime
     }
 
     /// <summary>Stores a file as an import does and puts its item in the queue's read model.</summary>
-    private async Task AddItem(Guid queueTypeId, string name)
+    private async Task AddItem(Guid queueTypeId, string name, DateTimeOffset? inQueueSince = null)
     {
         using var scope = _services.CreateScope();
         var files = scope.ServiceProvider.GetRequiredService<FileStorageContext>();
@@ -254,7 +281,7 @@ public sealed class ReportingServiceTests : IAsyncLifetime
         var itemId = Guid.NewGuid();
         read.Add(new ItemDto
         {
-            Id = itemId, Added = DateTimeOffset.Now, InQueueSince = DateTimeOffset.Now, Status = Status.Enqueued,
+            Id = itemId, Added = DateTimeOffset.Now, InQueueSince = inQueueSince ?? DateTimeOffset.Now, Status = Status.Enqueued,
             Queue = new QueueDto { Id = Guid.NewGuid(), Name = "default", TypeId = queueTypeId, Status = QueueStatus.Open },
             File = new FileDto { Id = fileId, Name = name, Size = 12, Created = DateTimeOffset.Now, Updated = DateTimeOffset.Now, ItemId = itemId },
             Notes = new List<NoteDto>(), MetadataValues = new List<MetadataValueDto>()
