@@ -4,6 +4,7 @@ using MediatR;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages;
 using PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing;
@@ -35,8 +36,8 @@ using Run = PriraTor.WebApps.Indexing.Domain.Aggregates.ProcessorV2.ProcessorV2;
 namespace WebApps.Indexing.Tests.IndexingApi;
 
 /// <summary>
-/// The indexing API's queue close, queue run counts, processing summary and failed-action details, sent through the
-/// app's mediator as its controllers send them, on the app's SQLite stores, page settings and job logs.
+/// The indexing API's queue close, queue run counts, processing summary, bulk action and failed-action details, sent
+/// through the app's mediator as its controllers send them, on the app's SQLite stores, page settings and job logs.
 /// </summary>
 public class QueueRequestsTests : IDisposable
 {
@@ -120,6 +121,58 @@ public class QueueRequestsTests : IDisposable
         Assert.Contains(shown.Id, new[] { first.Processor, second.Processor });
         Assert.Equal(("Approve", "invoice.pdf"), (shown.Action.Name, shown.Name));
         Assert.Equal(("Rename", "RenameItemProcessorStage"), (shown.Stages.Single().Name, shown.Stages.Single().Type));
+    }
+
+    [Fact]
+    public async Task The_processing_summary_of_a_queue_whose_type_no_page_lists_has_no_type_and_no_page()
+    {
+        var queue = await _store.Send(new CreateQueueCommand(new OpenSharedQueueConfiguration(new SharedQueueType { Id = Guid.NewGuid(), Name = "Old invoices" }, "Inbox")));
+        var (_, processor) = await run(queue, failStage: false, failRun: false);
+        await _store.Project();
+
+        var summary = await _store.Send(new ProcessingSummaryRequest(queue) { Page = 1, PageSize = 10 });
+
+        Assert.Equal((queue, processor), (summary.Queue.Id, Assert.Single(summary.Processors).Id));
+        Assert.Null(summary.Queue.Type);
+        Assert.Null(summary.Page);
+    }
+
+    [Fact]
+    public async Task A_bulk_action_sent_without_frontend_results_starts_a_run_for_each_item()
+    {
+        var queue = await newQueue();
+        var first = await newItem(queue);
+        var second = await newItem(queue);
+        await _store.Project();
+        var settings = new SettingsManager(Path.Combine(_store.Folder, "settings.xml"), Path.Combine(_store.Folder, "backups"), new System.IO.Abstractions.FileSystem(), null);
+        settings.Cached.AppPages.AddRange(_settings.AppPages);
+
+        Dictionary<Guid, Guid?> runs;
+        using (var scope = _store.Services.CreateScope())
+        {
+            var services = scope.ServiceProvider;
+            // Bulk runs of an action are for administrators unless the action says otherwise.
+            var user = new ClaimsPrincipal(new ClaimsIdentity(new[]
+            {
+                new Claim(ClaimTypes.NameIdentifier, "admin"), new Claim(ClaimTypes.Role, "http://norvetra.prirator.com.au/security/roles/administrator")
+            }, "test"));
+            var authz = services.GetRequiredService<IPermissionsService>();
+            var handler = new BulkProcessItemsHandler(services.GetRequiredService<IndexingReadContext>(), services.GetRequiredService<IMediator>(), user,
+                services.GetRequiredService<IPageManagementService>(), authz, new CustomActionPermissionService(authz, user, settings),
+                services.GetRequiredService<PriraTor.WebApps.FileManagement.IFileStorageRepository>(),
+                new PriraTor.WebApps.Session.ContextSessionAccessor(new Microsoft.AspNetCore.Http.HttpContextAccessor(), null));
+            // As the API's bulk route receives it when the action asks the user nothing: no frontend results.
+            runs = await handler.Handle(new BulkProcessItems(queue, new PriraTor.WebApps.App.Indexing.API.Models.BulkProcessItemsRequest
+            {
+                Items = new[] { first, second }, Action = new PriraTor.WebApps.App.Indexing.API.Models.ActionPayload { Id = _approve.Id }
+            }), CancellationToken.None);
+        }
+        await _store.Project();
+
+        Assert.Equal(new[] { first, second }.OrderBy(g => g), runs.Keys.OrderBy(g => g));
+        Assert.All(runs.Values, run => Assert.NotNull(run));
+        Assert.Equal(new[] { first, second }.OrderBy(g => g),
+            read(r => r.ProcessorsV2.Where(p => p.ActionId == _approve.Id).Select(p => p.Item.Id).ToList()).OrderBy(g => g));
     }
 
     [Fact]
