@@ -27,7 +27,8 @@ namespace WebApps.Indexing.Tests.IndexingApi;
 
 /// <summary>
 /// An upload to an indexing page through the API's upload handler (internal to 024, so reached by reflection) and
-/// 056's queue service: the page's default shared queue is found and the file becomes an item in it.
+/// 056's queue service: the page's default shared queue is found and the file becomes an item in it; an upload that
+/// reactivates an indexed item into a queue that does not accept it changes nothing.
 /// </summary>
 public class UploadFileRequestTests : IDisposable
 {
@@ -66,6 +67,39 @@ public class UploadFileRequestTests : IDisposable
         Assert.Equal(queue, item.QueueId);
         Assert.Equal("invoice.pdf", item.File.Name);
         Assert.Equal(4, scope.ServiceProvider.GetRequiredService<IFileStorageRepository>().Get(item.File.Id).Subject.Length);
+    }
+
+    [Fact]
+    public async Task Reactivating_an_indexed_item_into_a_closed_queue_is_refused_and_leaves_its_file_as_it_was()
+    {
+        var type = new SharedQueueType { Id = _invoices.Id, Name = "Invoices" };
+        var queue = await _store.Send(new CreateQueueCommand(new OpenSharedQueueConfiguration(type, OpenSharedQueueConfiguration.DefaultName)));
+        var closed = await _store.Send(new CreateQueueCommand(new OpenSharedQueueConfiguration(type, "Archive")));
+        await _store.Send(new CloseQueueCommand(closed));
+        var file = await _store.StoreFile("invoice.pdf", new byte[] { 1, 2, 3 });
+        var item = await _store.Send(new PriraTor.WebApps.Indexing.Domain.Commands.Item.CreateItemCommand("importer", queue, file, "invoice.pdf", 3));
+        await _store.Send(new PriraTor.WebApps.Indexing.Domain.Commands.Item.EnqueueItemCommand(item));
+        using (var scope = _store.Services.CreateScope())
+        {
+            var repository = scope.ServiceProvider.GetRequiredService<IRepository<IDomainEvent>>();
+            var indexed = repository.Get<PriraTor.WebApps.Indexing.Domain.Item.Item>(item);
+            indexed.Dequeue();
+            indexed.Indexed("alice");
+            await repository.UnitOfWork.Commit(CancellationToken.None);
+        }
+        await _store.Project();
+
+        var refused = await Assert.ThrowsAsync<InvalidOperationException>(() => upload(new PostCreateUploadRequestModel
+        {
+            Target = new UploadTarget { ItemId = item, QueueId = closed },
+            Filename = "replacement.pdf",
+            Metadata = Array.Empty<PriraTor.WebApps.API.Contracts.Shared.Metadata.MetadataItemModel>()
+        }, new byte[] { 9, 9, 9, 9, 9 }));
+
+        Assert.Equal("Queue is not open, and accepting items", refused.Message);
+        using var files = _store.Services.CreateScope();
+        var stored = files.ServiceProvider.GetRequiredService<IFileStorageRepository>().Get(file);
+        Assert.Equal(("invoice.pdf", 3L), (stored.Subject.Name, stored.Subject.Length));
     }
 
     private async Task<UploadItemResponseModel> upload(PostCreateUploadRequestModel payload, byte[] content)
