@@ -28,7 +28,8 @@ namespace WebApps.Indexing.Tests.IndexingApi;
 
 /// <summary>
 /// The indexing API's PDF editor, through its handler on the app's SQLite stores and the page settings: pages of
-/// the item's stored PDF are rotated, moved and deleted in place, then the page's edit hook is asked for.
+/// the item's stored PDF are rotated, moved and deleted in place, then the page's edit hook is asked for; an edit that
+/// fails asks for none.
 /// </summary>
 public class EditPdfRequestTests : IDisposable
 {
@@ -83,6 +84,33 @@ public class EditPdfRequestTests : IDisposable
         }
         var hook = Assert.Single(hooks.Sent);
         Assert.Equal((item, HookActionType.EditPdf), (hook.ItemId, hook.Action));
+    }
+
+    [Fact]
+    public async Task An_edit_that_fails_asks_for_no_edit_hook()
+    {
+        var queue = await _store.Send(new CreateQueueCommand(new OpenSharedQueueConfiguration(new SharedQueueType { Id = _invoices.Id, Name = "Invoices" }, "Inbox")));
+        // A text file: there is no PDF to edit, so the edit fails.
+        var file = await _store.StoreFile("notes.txt", new byte[] { 65, 66, 67 });
+        var item = await _store.Send(new CreateItemCommand("importer", queue, file, "notes.txt", 3));
+        await _store.Send(new EnqueueItemCommand(item));
+        await _store.Project();
+
+        var hooks = new Hooks();
+        using (var scope = _store.Services.CreateScope())
+        {
+            var services = scope.ServiceProvider;
+            var handler = new EditPdfRequestHandler(services.GetRequiredService<IndexingReadContext>(), services.GetRequiredService<IFileStorageRepository>(),
+                NullLogger<EditPdfRequestHandler>.Instance, hooks,
+                new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, "alice") }, "test")),
+                null!, new System.IO.Abstractions.FileSystem(), null!, new QueueViewers(), new LegacyPageManagementService(_settings));
+            await Assert.ThrowsAnyAsync<Exception>(() => handler.Handle(new EditPdfRequest(item, new EditPdfPayload
+            {
+                Modifications = { new() { Action = { PdfModificationTypeModel.Rotate }, OriginalPageNumber = 1, RotateDegrees = 90 } }
+            }), CancellationToken.None));
+        }
+
+        Assert.Empty(hooks.Sent);
     }
 
     private static byte[] pdf(int pages)
