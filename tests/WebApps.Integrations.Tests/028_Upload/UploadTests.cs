@@ -131,6 +131,51 @@ public sealed class UploadTests : IDisposable
     }
 
     [Fact]
+    public async Task Session_files_sharing_a_base_name_are_each_sent_with_a_record_of_their_own_name()
+    {
+        var (_, folder, _) = await uploadPage("uploads");
+        var service = uploadService();
+        await service.CreateSession("upload-1", "s5");
+        await service.AddFileToSession("upload-1", "s5", "scan.pdf", new MemoryStream("scan.pdf"u8.ToArray()), default);
+        await service.AddFileToSession("upload-1", "s5", "scan.tif", new MemoryStream("scan.tif"u8.ToArray()), default);
+
+        Assert.True(await service.CommitSession("upload-1", "s5", user(), new MetadataCollection(), default));
+
+        var blobs = new BlobServiceClient(_azurite.ConnectionString).GetBlobContainerClient("uploads");
+        var outputs = new (string[] Names, Func<string, string> Read)[]
+        {
+            (Directory.GetFiles(folder).Select(f => Path.GetFileName(f)).ToArray(), name => File.ReadAllText(Path.Combine(folder, name))),
+            (blobs.GetBlobs().Select(b => b.Name["incoming/".Length..]).ToArray(),
+                name => blobs.GetBlobClient("incoming/" + name).DownloadContent().Value.Content.ToString())
+        };
+        foreach (var (names, read) in outputs)
+        {
+            // Each file keeps its extension, and the record of its own base name names it.
+            var files = names.Where(n => Path.GetExtension(n) != ".xml").ToArray();
+            Assert.Equal(new[] { ".pdf", ".tif" }, files.Select(Path.GetExtension).OrderBy(e => e));
+            Assert.Equal(4, names.Length);
+            foreach (var file in files)
+                Assert.Contains($"<FileName>{read(file)}</FileName>", read(Path.ChangeExtension(file, "xml")));
+        }
+    }
+
+    [Fact]
+    public async Task A_blob_output_without_a_folder_writes_to_the_container_root()
+    {
+        await uploadPage("uploads");
+        _site.Settings.Cached.AppPages.OfType<FUAPage>().Single().OutputDestinations
+            .OfType<FUAAzureBlobStorageOutputDestination>().Single().Directory = "";
+        var service = uploadService();
+        await service.CreateSession("upload-1", "s6");
+        await service.AddFileToSession("upload-1", "s6", "invoice.pdf", new MemoryStream("%PDF-1.4"u8.ToArray()), default);
+
+        Assert.True(await service.CommitSession("upload-1", "s6", user(), new MetadataCollection(), default));
+
+        var blobs = new BlobServiceClient(_azurite.ConnectionString).GetBlobContainerClient("uploads");
+        Assert.Equal(new[] { "invoice.pdf", "invoice.xml" }, blobs.GetBlobs().Select(b => b.Name).OrderBy(n => n, StringComparer.Ordinal));
+    }
+
+    [Fact]
     public async Task A_session_whose_output_fails_is_kept_and_the_commit_reports_failure()
     {
         var (sessions, folder, _) = await uploadPage("");
