@@ -105,4 +105,22 @@ public class ConnectorUploadTests : IDisposable
         Assert.IsType<InMemoryOAuth2TokenManager>(connectorContext.GetService<IOAuth2TokenManager>());
         Assert.NotNull(connectorContext.GetService<IOAuth2AuthenticationHandlerFactory>());
     }
+
+    [Fact]
+    public void A_loaded_connector_is_unloaded_when_asked()
+    {
+        var testAssembly = typeof(FolderConnector).Assembly.Location;
+        var connectorsFolder = Path.Combine(_root, "connectors");
+        Directory.CreateDirectory(connectorsFolder);
+        Directory.CreateSymbolicLink(Path.Combine(connectorsFolder, Path.GetFileNameWithoutExtension(testAssembly)), Path.GetDirectoryName(testAssembly)!);
+        var catalogue = new CatalogueFile(Path.Combine(_root, "catalogue.json"), NullLogger.Instance);
+        catalogue.Refresh(connectorsFolder);
+        using var manager = new ConnectorsManager(NullLoggerFactory.Instance, TimeSpan.FromMinutes(10));
+        Assert.True(manager.LoadFromCatalogue(catalogue.Assemblies));
+        var connector = Assert.Single(manager);
+        Assert.True(connector.EnsureLoaded());
+
+        Assert.True(connector.Unload());
+        Assert.False(connector.IsLoaded);
+    }
 }
