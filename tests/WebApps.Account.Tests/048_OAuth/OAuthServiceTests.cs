@@ -1,7 +1,11 @@
 using System.IO.Abstractions;
 using Autofac;
 using Autofac.Extensions.DependencyInjection;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.Infrastructure.Models.OAuth;
 using PriraTor.WebApps.Encryption;
@@ -104,6 +108,35 @@ public class OAuthServiceTests : IDisposable
         await service.QueryProvider(id);
         Assert.Equal(new[] { "GetToken", "RefreshToken" }, _testModule.Calls);
         Assert.Equal("token-2", storedProviders().Single().AccessToken);
+    }
+
+    [Fact]
+    public async Task The_identity_server_provider_asks_for_its_token_with_the_secret_as_stored()
+    {
+        // The site's identity server: a token endpoint on 127.0.0.1 that knows one client and its secret.
+        var builder = WebApplication.CreateSlimBuilder();
+        builder.Logging.ClearProviders();
+        builder.WebHost.UseUrls("http://127.0.0.1:0");
+        await using var identityServer = builder.Build();
+        identityServer.MapPost("/connect/token", async (HttpContext c) =>
+        {
+            var form = await c.Request.ReadFormAsync();
+            return form["client_id"] == "webapps" && form["client_secret"] == "p+q&r=s/t"
+                ? Results.Json(new { access_token = "eim-token", expires_in = 3600 })
+                : Results.Json(new { error = "invalid_client" }, statusCode: 400);
+        });
+        await identityServer.StartAsync();
+
+        var authentication = _container.Resolve<SettingsManager>().Cached.AuthenticationSettings;
+        authentication.ServerAddress = identityServer.Urls.First() + "/";
+        authentication.OpenIdClient = "webapps";
+        authentication.OpenIdSecret = _container.Resolve<IEncryptionHelper>().Encrypt("p+q&r=s/t");
+        var id = Guid.NewGuid();
+        await service.CreateProvider("eim", "start", id, null);
+
+        var provider = await service.QueryProvider(id);
+
+        Assert.Equal(("Authenticated", "eim-token"), (provider.Status, provider.AccessToken));
     }
 
     /// <summary>
