@@ -150,6 +150,21 @@ public sealed class FileStorageTests : IDisposable
     }
 
     [Fact]
+    public async Task A_removed_attachment_is_not_found_again_by_its_id()
+    {
+        using var context = NewContext();
+        var repository = new FileStorageRepository(context, _store);
+        var file = repository.Create();
+        await file.Attachments.Create("page.txt").OverwriteFrom(Text("p1"));
+        await repository.Commit();
+        var id = Assert.Single(file.Attachments).Info.Id;
+
+        Assert.True(file.Attachments.Remove(file.Attachments[id]!));
+
+        Assert.Null(file.Attachments[id]);
+    }
+
+    [Fact]
     public async Task A_file_marked_for_deletion_can_be_restored()
     {
         using var context = NewContext();
