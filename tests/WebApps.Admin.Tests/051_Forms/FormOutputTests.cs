@@ -199,6 +199,20 @@ public sealed class FormOutputTests : IAsyncLifetime
         Assert.Equal(FormOutputStatus.Failed, _repository.Get<FormOutput>(formOutputId).Status);
     }
 
+    [Fact]
+    public async Task An_output_the_page_no_longer_holds_is_recorded_as_failed()
+    {
+        var toFolder = new FilesystemOutputConfiguration { OutputDirectory = Path.Combine(_root, "out") };
+        var form = await SubmitAndApprove(toFolder);
+        var removed = Guid.NewGuid();
+        var formOutputId = CreateOutput(form, removed);
+        await _repository.UnitOfWork.Commit();
+
+        await RunOutput(form, removed, formOutputId);
+
+        Assert.Equal(FormOutputStatus.Failed, _repository.Get<FormOutput>(formOutputId).Status);
+    }
+
     private async Task<Form> SubmitAndApprove(params OutputConfiguration[] outputs)
     {
         var page = new DFAPage { Id = "leave", Name = "Leave", Enabled = true };
