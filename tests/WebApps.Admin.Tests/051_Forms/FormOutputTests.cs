@@ -213,6 +213,25 @@ public sealed class FormOutputTests : IAsyncLifetime
         Assert.Equal(FormOutputStatus.Failed, _repository.Get<FormOutput>(formOutputId).Status);
     }
 
+    [Fact]
+    public async Task A_mail_output_goes_to_the_forms_contact_and_each_address_of_its_list()
+    {
+        var byMail = new EmailOutputConfiguration
+        {
+            ToAddress = "{{ user.email }}; hr@example.test;", Subject = "Leave request", FromAddress = "forms@example.test",
+            HtmlContent = Convert.ToBase64String("<p>x</p>"u8.ToArray()), BodyType = EmailBodyType.EmailContent
+        };
+        var form = await SubmitAndApprove(byMail);
+        var formOutputId = CreateOutput(form, byMail.Id);
+        await _repository.UnitOfWork.Commit();
+
+        await RunOutput(form, byMail.Id, formOutputId);
+
+        Assert.Equal(FormOutputStatus.Successful, _repository.Get<FormOutput>(formOutputId).Status);
+        var mail = Assert.Single(_smtp.Received);
+        Assert.Equal(["jo@example.test", "hr@example.test"], mail.To.Mailboxes.Select(m => m.Address));
+    }
+
     private async Task<Form> SubmitAndApprove(params OutputConfiguration[] outputs)
     {
         var page = new DFAPage { Id = "leave", Name = "Leave", Enabled = true };
