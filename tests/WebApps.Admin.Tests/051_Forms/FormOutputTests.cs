@@ -232,6 +232,32 @@ public sealed class FormOutputTests : IAsyncLifetime
         Assert.Equal(["jo@example.test", "hr@example.test"], mail.To.Mailboxes.Select(m => m.Address));
     }
 
+    [Fact]
+    public async Task A_blob_output_without_a_folder_writes_at_the_root_of_its_container()
+    {
+        using var azurite = new Azurite();
+        var connection = new AzureStorageExternalConnection
+        {
+            Id = Guid.NewGuid(), Name = "Azurite", AuthenticationType = "AzureStorage.AuthenticationType.ConnectionString",
+            ConnectionString = _encryption.Encrypt(azurite.ConnectionString)
+        };
+        _settings.Cached.ExternalConnections.Add(connection);
+        var toBlob = new AzureBlobStorageOutputConfiguration
+        {
+            ExternalConnectionId = connection.Id, Container = "forms", OutputDirectory = "",
+            Items = [new MetadataJsonOutputItem { FileName = "metadata" }]
+        };
+        var form = await SubmitAndApprove(toBlob);
+        var formOutputId = CreateOutput(form, toBlob.Id);
+        await _repository.UnitOfWork.Commit();
+
+        await RunOutput(form, toBlob.Id, formOutputId);
+
+        Assert.Equal(FormOutputStatus.Successful, _repository.Get<FormOutput>(formOutputId).Status);
+        var blobs = new BlobServiceClient(azurite.ConnectionString).GetBlobContainerClient("forms").GetBlobs().Select(b => b.Name);
+        Assert.StartsWith("metadata", Assert.Single(blobs));
+    }
+
     private async Task<Form> SubmitAndApprove(params OutputConfiguration[] outputs)
     {
         var page = new DFAPage { Id = "leave", Name = "Leave", Enabled = true };
