@@ -65,6 +65,34 @@ public class FormsApiTests(WebApp app)
     }
 
     [Fact]
+    public async Task A_closed_campaign_is_still_listed_and_a_name_narrows_the_list()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page",
+                new StringContent("""{"id":"forms-api-seasons","name":"Seasons","fields":[]}""", Encoding.UTF8, "application/json"))).StatusCode);
+
+        await using var scope = RunUsers.AdminScope(app);
+        var mediator = scope.Resolve<IMediator>();
+        await mediator.Send(new CreateCampaignRequest("forms-api-seasons", new CreateCampaignRequestPayload { Name = "Spring" }));
+        var autumn = await mediator.Send(new CreateCampaignRequest("forms-api-seasons", new CreateCampaignRequestPayload { Name = "Autumn" }));
+        for (var waited = 0; waited < 100 && (await mediator.Send(new GetCampaignsRequest("forms-api-seasons"))).Campaigns.Length < 2; waited++)
+            await Task.Delay(100);
+
+        await mediator.Send(new CloseCampaignRequest(autumn));
+
+        for (var waited = 0; waited < 100; waited++)
+        {
+            await using var read = RunUsers.AdminScope(app);
+            var campaigns = (await read.Resolve<IMediator>().Send(new GetCampaignsRequest("forms-api-seasons") { Name = "Autumn" })).Campaigns;
+            if (campaigns.Length == 1 && campaigns[0].Id == autumn && campaigns[0].Status == CampaignStatus.Closed)
+                return;
+            await Task.Delay(100);
+        }
+        Assert.Fail("The closed campaign was not listed alone by its name");
+    }
+
+    [Fact]
     public async Task A_share_links_url_from_the_admin_API_and_from_the_forms_API_opens_its_form()
     {
         var linkId = Guid.NewGuid();
