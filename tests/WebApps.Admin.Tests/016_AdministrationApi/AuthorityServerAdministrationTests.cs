@@ -78,4 +78,19 @@ public sealed class AuthorityServerAdministrationTests : IClassFixture<Authority
         Assert.False(string.IsNullOrEmpty(info.ProductName));
         Assert.NotNull(ok<AuthorityServerCountersResponse>(await authority.GetIDCounters(default)).Counters);
     }
+
+    [Fact]
+    public async Task The_connection_settings_are_shown_without_the_api_key_and_saved_back_keep_it()
+    {
+        var authority = new AdministrationAuthorityServerController(_services.GetRequiredService<IMediator>(), NullLogger<AdministrationAuthorityServerController>.Instance);
+
+        var shown = ok<AuthorityServerConfiguration>(await authority.GetServerConfiguration());
+        Assert.Equal((true, _server.BaseAddress.ToString()), (shown.Enabled, shown.Url));
+        Assert.Null(shown.ApiKey);
+
+        shown.ClientID = "web-app";
+        Assert.Null(ok<AuthorityServerConfiguration>(await authority.UpdateServerConfiguration(shown, default)).ApiKey);
+        var stored = new SettingsManager(Path.Combine(_root, "settings.xml"), Path.Combine(_root, "backups"), new FileSystem(), null).Cached.AuthorityServerSettings;
+        Assert.Equal(("web-app", AuthorityServer.ApiKey), (stored.ClientID, stored.ApiKey));
+    }
 }
