@@ -98,4 +98,24 @@ public sealed class PageEditPermissionTests : IDisposable
         var refused = await Assert.ThrowsAsync<HttpResponseException>(() => clerkApps.GetPageFields("invoices"));
         Assert.Equal((int)HttpStatusCode.Unauthorized, refused.Status);
     }
+
+    [Fact]
+    public async Task A_fields_summary_flag_is_kept_when_the_field_is_read_and_saved_back()
+    {
+        var settings = newSettings();
+        settings.Cached.AppPages.Add(new RIAPage { Id = "claims", Name = "Claims",
+            Fields = [new StoredFields.DateField { FieldName = "lodged", DisplayName = "Lodged", ShowInSummary = true }] });
+        await settings.Save(true);
+
+        using (var admin = servicesFor("admin"))
+        {
+            var apps = new AdministrationAppsController(admin.GetRequiredService<IMediator>());
+            var field = Assert.Single((ApiFields.Field[])((OkObjectResult)await apps.GetPageFields("claims")).Value!);
+            field.Name = "Lodged on";
+            Assert.Equal(true, ((OkObjectResult)await apps.UpdateFieldedPageField("claims", 0, field, default)).Value);
+        }
+
+        var stored = Assert.Single(Assert.IsType<RIAPage>(newSettings().Cached.AppPages.Single(p => p.Id == "claims")).Fields);
+        Assert.Equal(("Lodged on", true), (stored.DisplayName, stored.ShowInSummary));
+    }
 }
