@@ -53,6 +53,29 @@ public class AdministrationAccessTests(WebApp app)
     }
 
     [Fact]
+    public async Task A_restricted_administrator_is_shown_the_options_granted_under_her_features()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            var grant = await admin.PostAsync("/api/administration/adminUsers", json("""
+                {"user":{"grant":true,"principal":{"id":"fern","name":"fern","type":"user"}},
+                 "otherAdminUserAccess":{"isSuperAdmin":false,"permissions":["templates","templates.digest"]}}
+                """));
+            Assert.Equal(HttpStatusCode.OK, grant.StatusCode);
+
+            var (fern, _) = await RunUsers.SignedIn(app, "fern", "Fern-Pass-1");
+            using (fern)
+            {
+                var features = JArray.Parse(await fern.GetStringAsync("/api/administration/adminUsers/access"));
+                var templates = Assert.Single(features);
+                Assert.Equal("templates", (string?)templates["id"]);
+                Assert.Equal(["templates.digest"], templates["children"]!.Select(c => (string?)c["permissionFullName"]));
+            }
+        }
+    }
+
+    [Fact]
     public async Task The_logs_list_holds_the_file_the_app_writes_and_it_is_read()
     {
         var (admin, _) = await RunUsers.Admin(app);
