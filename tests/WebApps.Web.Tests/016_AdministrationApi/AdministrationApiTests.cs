@@ -100,6 +100,23 @@ public class AdministrationApiTests(WebApp app)
     }
 
     [Fact]
+    public async Task A_forms_page_is_not_updated_onto_the_id_of_another_page()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+        {
+            foreach (var (id, name) in new[] { ("renamed-leave", "Leave"), ("renamed-travel", "Travel") })
+                Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page", json($$"""{"id":"{{id}}","name":"{{name}}","fields":[]}"""))).StatusCode);
+
+            var clash = await admin.PutAsync("/api/administration/apps/forms/page/renamed-leave", json("""{"id":"renamed-travel","name":"Leave","fields":[]}"""));
+            Assert.False(clash.IsSuccessStatusCode);
+            var pages = JArray.Parse(await (await admin.GetAsync("/api/administration/pages")).Content.ReadAsStringAsync());
+            Assert.Equal("Travel", (string?)Assert.Single(pages, p => (string?)p["id"] == "renamed-travel")["name"]);
+            Assert.Single(pages, p => (string?)p["id"] == "renamed-leave");
+        }
+    }
+
+    [Fact]
     public async Task An_uploads_page_posted_without_permissions_is_created()
     {
         var (admin, _) = await RunUsers.Admin(app);
