@@ -127,6 +127,14 @@ public sealed class FormsManagementTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task A_form_that_does_not_exist_is_not_found()
+    {
+        var missing = await Assert.ThrowsAsync<HttpResponseException>(() => Send("jo", new GetFormRequest(Guid.NewGuid())));
+
+        Assert.Equal(404, missing.Status);
+    }
+
+    [Fact]
     public async Task A_user_without_the_page_right_is_refused_with_403()
     {
         var refused = await Assert.ThrowsAsync<HttpResponseException>(() =>
