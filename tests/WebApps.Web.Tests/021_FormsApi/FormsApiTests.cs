@@ -144,6 +144,46 @@ public class FormsApiTests(WebApp app)
         Assert.Equal(made.SavedId, session!.FormId);
     }
 
+    [Fact]
+    public async Task An_attachment_removed_from_a_reopened_saved_form_is_gone_from_the_form_once_it_is_saved_again()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page",
+                new StringContent("""{"id":"detach-leave","name":"Detach leave","fields":[]}""", Encoding.UTF8, "application/json"))).StatusCode);
+
+        Guid formId, attachmentId;
+        await using (var scope = RunUsers.AdminScope(app))
+        {
+            var sessions = scope.Resolve<PriraTor.WebApps.Forms.Sessions.ISessionService>();
+            formId = (await scope.Resolve<IMediator>().Send(new CreateFormRequest("detach-leave", new CreateSessionPayload()))).SavedId;
+            var first = await sessions.CreateFromForm(formId, "detach-leave", CancellationToken.None);
+            attachmentId = await sessions.AddAttachment(first, "note.txt", new MemoryStream("note"u8.ToArray()), "detach-leave");
+            await sessions.Persist(first, formId, "detach-leave", CancellationToken.None);
+
+            var reopened = await sessions.CreateFromForm(formId, "detach-leave", CancellationToken.None);
+            Assert.True(await sessions.RemoveAttachment(reopened, attachmentId, "detach-leave"));
+            await sessions.Persist(reopened, formId, "detach-leave", CancellationToken.None);
+        }
+
+        await using var read = RunUsers.AdminScope(app);
+        var form = await read.Resolve<PriraTor.WebApps.Forms.Forms.IFormStorageRepository>().GetForm(formId, "detach-leave");
+        Assert.DoesNotContain(form.Attachments, a => a.Id == attachmentId);
+    }
+
+    [Fact]
+    public async Task The_status_asked_for_by_an_unknown_session_is_none_and_the_pages_sessions_are_still_cleaned()
+    {
+        var (admin, _) = await RunUsers.Admin(app);
+        using (admin)
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsync("/api/administration/apps/forms/page",
+                new StringContent("""{"id":"status-leave","name":"Status leave","fields":[]}""", Encoding.UTF8, "application/json"))).StatusCode);
+
+        await using var scope = RunUsers.AdminScope(app);
+        Assert.Null(await scope.Resolve<IMediator>().Send(new GetFormStatusRequest("status-leave", Guid.NewGuid(), null)));
+        Assert.Empty(await scope.Resolve<PriraTor.WebApps.Forms.Sessions.ISessionService>().Truncate(TimeSpan.FromDays(1), "status-leave"));
+    }
+
     /// <summary>The request of the scope's administrator on the app's address, in a context whose URLs come from the app's routes.</summary>
     private HttpContext routed(ILifetimeScope scope)
     {
