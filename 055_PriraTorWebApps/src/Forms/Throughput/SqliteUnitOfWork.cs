@@ -36,6 +36,9 @@ internal class SqliteUnitOfWork : IUnitOfWork, IDisposable
     /// </summary>
     public Task<IDbTransaction?> GetOrBeginTransaction()
     {
+        if (_transaction == null && _connection.State != ConnectionState.Open)
+            _connection.Open();
+
         _transaction ??= _connection.BeginTransaction();
 
         return Task.FromResult<IDbTransaction?>(_transaction);
