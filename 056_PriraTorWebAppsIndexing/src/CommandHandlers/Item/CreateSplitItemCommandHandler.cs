@@ -43,8 +43,8 @@ public class CreateSplitItemCommandHandler : IRequestHandler<CreateSplitItemComm
         //Send notification now we've added to the queue
         dispatchNotification(newItem);
         
-        // Returns the parent's id, not the new item's id.
-        return sourceItem.Id;
+        // Returns the new item's id.
+        return newItem.Id;
     }
 
     private void dispatchNotification(Domain.Item.Item item)
