@@ -54,9 +54,7 @@ public class CancelRunningStageCommandHandler : IRequestHandler<CancelRunningSta
             preProcessor.Cancel();
         }
 
-        // The commit is not awaited, so the handler returns before the save completes.
-        _repository.UnitOfWork.Commit(cancellationToken);
-
-        return Unit.Task;
+        // The commit task is returned, so the handler completes only when the save completes.
+        return _repository.UnitOfWork.Commit(cancellationToken);
     }
 }
