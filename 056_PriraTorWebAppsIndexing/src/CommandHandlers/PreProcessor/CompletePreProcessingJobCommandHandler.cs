@@ -25,7 +25,7 @@ public class CompletePreProcessingJobCommandHandler : IRequestHandler<CompletePr
         _repository = repository;
     }
 
-    public Task Handle(CompletePreProcessingJobCommand request, CancellationToken cancellationToken)
+    public async Task Handle(CompletePreProcessingJobCommand request, CancellationToken cancellationToken)
     {
         // A missing pre-processor throws with no message.
         var prep = _repository.Get<PreProcessor>(request.ProcessorId) ?? throw new InvalidOperationException();
@@ -37,8 +37,7 @@ public class CompletePreProcessingJobCommandHandler : IRequestHandler<CompletePr
             NextStage = _stageResolver.GetNextStage(request.StageId)
         });
 
-        // The commit is not awaited; the returned task completes before the save does.
-        _repository.UnitOfWork.Commit(cancellationToken);
-        return Unit.Task;
+        // The commit is awaited; the returned task completes after the save does.
+        await _repository.UnitOfWork.Commit(cancellationToken);
     }
 }
