@@ -194,11 +194,12 @@ namespace PriraTor.WebApps.Indexing.CountCache
 
                 foreach (var queue in queueType)
                 {
-                    // A queue already tracked gets the database value written over its tally; only
-                    // newly seen queues go into queueTypeCount.
+                    // A queue already tracked gets the database value written over its tally, and
+                    // the same instance goes into queueTypeCount.
                     if (_queues.TryGetValue(queue.QueueId, out var queueCount))
                     {
                         queueCount.Count = queue.QueueCount;
+                        queueTypeCount.QueueCounts.Add(queueCount);
                     }
                     else
                     {
