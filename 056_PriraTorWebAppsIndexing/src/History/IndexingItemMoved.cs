@@ -22,20 +22,22 @@ public class IndexingItemMoved: HistoryEvent
         var queueArray = queues as QueueDto[] ?? queues.ToArray();
 
         var sourceQueue = queueArray.FirstOrDefault(q => q.Id == sourceQueueId);
-        // An unknown source queue gives a null type here, and reading its Id on the next line then
-        // throws.
+        // An unknown source queue gives a null type here, so no page is looked up for it; the same
+        // holds for the target.
         var sourceQueueType = queueTypes.FirstOrDefault(q => q.Id == sourceQueue?.TypeId);
-        var sourcePage = pages.GetPageWithQueueType(sourceQueueType.Id);
+        var sourcePage = sourceQueueType != null ? pages.GetPageWithQueueType(sourceQueueType.Id) : null;
         
         Metadata.Add(IndexingMetadataBuilderExtensions.QueueMetadataFactory.GetQueue("sourceQueue", sourceQueueId, sourceQueue, sourceQueueType));
-        Metadata.Add(IndexingMetadataBuilderExtensions.PageMetadataFactory.BuildMetadata("sourcePage", sourcePage.Id, sourcePage));
+        if (sourcePage != null)
+            Metadata.Add(IndexingMetadataBuilderExtensions.PageMetadataFactory.BuildMetadata("sourcePage", sourcePage.Id, sourcePage));
 
         var targetQueue = queueArray.FirstOrDefault(q => q.Id == targetQueueId);
         var targetQueueType = queueTypes.FirstOrDefault(q => q.Id == targetQueue?.TypeId);
-        var targetPage = pages.GetPageWithQueueType(targetQueueType.Id);
+        var targetPage = targetQueueType != null ? pages.GetPageWithQueueType(targetQueueType.Id) : null;
         
         Metadata.Add(IndexingMetadataBuilderExtensions.QueueMetadataFactory.GetQueue("targetQueue", targetQueueId, targetQueue, targetQueueType));
-        Metadata.Add(IndexingMetadataBuilderExtensions.PageMetadataFactory.BuildMetadata("targetPage", targetPage.Id, targetPage));
+        if (targetPage != null)
+            Metadata.Add(IndexingMetadataBuilderExtensions.PageMetadataFactory.BuildMetadata("targetPage", targetPage.Id, targetPage));
     }
     
 }

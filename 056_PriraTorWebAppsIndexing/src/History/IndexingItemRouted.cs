@@ -20,20 +20,22 @@ public class IndexingItemRouted: HistoryEvent
         var queueArray = queues as QueueDto[] ?? queues.ToArray();
 
         var sourceQueue = queueArray.FirstOrDefault(q => q.Id == routed.SourceQueueId);
-        // A missing source queue leaves the type null, so reading its Id on the next line throws;
+        // A missing source queue leaves the type null, so no page is looked up for it;
         // the same holds for the target.
         var sourceQueueType = queueTypes.FirstOrDefault(q => q.Id == sourceQueue?.TypeId);
-        var sourcePage = pages.GetPageWithQueueType(sourceQueueType.Id);
+        var sourcePage = sourceQueueType != null ? pages.GetPageWithQueueType(sourceQueueType.Id) : null;
         
         Metadata.Add(IndexingMetadataBuilderExtensions.QueueMetadataFactory.GetQueue("sourceQueue", routed.SourceQueueId, sourceQueue, sourceQueueType));
-        Metadata.Add(IndexingMetadataBuilderExtensions.PageMetadataFactory.BuildMetadata("sourcePage", sourcePage.Id, sourcePage));
+        if (sourcePage != null)
+            Metadata.Add(IndexingMetadataBuilderExtensions.PageMetadataFactory.BuildMetadata("sourcePage", sourcePage.Id, sourcePage));
 
         var targetQueue = queueArray.FirstOrDefault(q => q.Id == routed.TargetQueueId);
         var targetQueueType = queueTypes.FirstOrDefault(q => q.Id == targetQueue?.TypeId);
-        var targetPage = pages.GetPageWithQueueType(targetQueueType.Id);
+        var targetPage = targetQueueType != null ? pages.GetPageWithQueueType(targetQueueType.Id) : null;
         
         Metadata.Add(IndexingMetadataBuilderExtensions.QueueMetadataFactory.GetQueue("targetQueue", routed.TargetQueueId, targetQueue, targetQueueType));
-        Metadata.Add(IndexingMetadataBuilderExtensions.PageMetadataFactory.BuildMetadata("targetPage", targetPage.Id, targetPage));
+        if (targetPage != null)
+            Metadata.Add(IndexingMetadataBuilderExtensions.PageMetadataFactory.BuildMetadata("targetPage", targetPage.Id, targetPage));
         
         // Comments are added last, after both queue and page entries.
         Metadata.Add(new SingleMetadataItem("comments", routed.Comments));
