@@ -78,7 +78,7 @@ public static class IndexingMetadataBuilderExtensions
         {
             var type = new ObjectMetadataItem("type")
             {
-                new SingleMetadataItem("id", (matchedType?.Id ?? matched!.TypeId).ToString()),
+                new SingleMetadataItem("id", (matchedType?.Id ?? matched?.TypeId)?.ToString()),
             };
 
             if (matchedType is null)
