@@ -77,8 +77,9 @@ namespace PriraTor.WebApps.Forms.Process_Managers.SqlSchema
 
         private async Task updateLastPlayed()
         {
+            if (_lastHandled is null) return;
+
             // HOLDLOCK stops two writers from both missing the single 'X' row and inserting twice.
-            // A null _lastHandled stores null.
             await _conn.ExecuteAsync(@"
                 MERGE [FormsProcessManager].[LastEvent] with (HOLDLOCK) as target
                 USING (VALUES (@id)) AS source (id) on target.lock = 'X'

@@ -65,6 +65,8 @@ public class SqlFormsManagerUnitOfWork : IFormsManagerUnitOfWork
 
     private async Task updateLastPlayed()
     {
+        if (_lastHandled is null) return;
+
         // LastEvent holds at most one row, keyed by the constant lock value 'X'; HOLDLOCK keeps
         // two concurrent upserts from both inserting.
         var sql = @"

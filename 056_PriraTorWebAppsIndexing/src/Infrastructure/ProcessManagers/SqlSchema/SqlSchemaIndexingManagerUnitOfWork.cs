@@ -40,12 +40,12 @@ public class SqlSchemaIndexingManagerUnitOfWork : IIndexingManagerUnitOfWork, IM
     }
 
     /// <summary>
-    /// Throws if Begin was never called, because the connection and transaction are set only there.
+    /// If Begin did not complete, the transaction or connection may be null here.
     /// </summary>
     public void Dispose()
     {
-        _txn.Dispose();
-        _conn.Dispose();
+        _txn?.Dispose();
+        _conn?.Dispose();
     }
 
     public async Task Begin()
@@ -79,6 +79,11 @@ public class SqlSchemaIndexingManagerUnitOfWork : IIndexingManagerUnitOfWork, IM
 
     private async Task updateLastPlayed()
     {
+        if (_lastHandled == null)
+        {
+            return;
+        }
+
         // The lock column is fixed to 'X', so the table holds a single row. HOLDLOCK stops two
         // concurrent merges from both inserting it.
         await _conn.ExecuteAsync("""

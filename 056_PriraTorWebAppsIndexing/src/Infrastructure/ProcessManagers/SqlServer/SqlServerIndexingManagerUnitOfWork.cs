@@ -35,12 +35,12 @@ namespace PriraTor.WebApps.Indexing.Infrastructure.ProcessManagers.SqlServer
         }
 
         /// <summary>
-        /// Begin must have run, otherwise the transaction and connection are null here.
+        /// If Begin did not complete, the transaction or connection may be null here.
         /// </summary>
         public void Dispose()
         {
-            _txn.Dispose();
-            _conn.Dispose();
+            _txn?.Dispose();
+            _conn?.Dispose();
         }
 
         public async Task Begin()
@@ -83,6 +83,11 @@ namespace PriraTor.WebApps.Indexing.Infrastructure.ProcessManagers.SqlServer
 
         private async Task updateLastPlayed()
         {
+            if (_lastHandled == null)
+            {
+                return;
+            }
+
             // Need to upsert
             await _conn.ExecuteAsync(@"
 MERGE [dbo].[LastEvent] with (HOLDLOCK) as target
