@@ -149,7 +149,7 @@ namespace PriraTor.WebApps.Indexing.Notifications.IntraySummary
             builder.AddMember("pageLink", getPageLink(queue.QueueId));
             builder.AddMember("queueId", queue.QueueId);
             // A queue named "default" is shown under its queue type's name instead.
-            if (queue.QueueName == "default")
+            if (queue.QueueName == "default" && queue.QueueType != null)
             {
                 builder.AddMember("queueName", queue.QueueType.Name);
             }
