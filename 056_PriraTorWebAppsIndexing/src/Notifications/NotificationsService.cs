@@ -250,7 +250,7 @@ namespace PriraTor.WebApps.Indexing.Notifications
             where TPayload : INotificationPayload
         {
             return batch
-                .Select(i => new Tuple<ItemDto, INotificationPayload>(i, _queued[i.Id]))
+                .Select(i => new Tuple<ItemDto, INotificationPayload>(i, _queued.TryGetValue(i.Id, out var p) ? p : null))
                 .Where(b => b.Item2 is TPayload)
                 .Select((tuple, i) => new Tuple<ItemDto, TPayload>(tuple.Item1, (TPayload)tuple.Item2));
         }
@@ -1071,7 +1071,7 @@ namespace PriraTor.WebApps.Indexing.Notifications
             var settings = _settings.AppPages.OfType<RIAPage>().FirstOrDefault(p => p.Id == page.Id);
             return new NotificationContext
             {
-                Enabled = settings?.ReminderNotificationDays != 0,
+                Enabled = (settings?.ReminderNotificationDays ?? 0) != 0,
                 OlderThan = settings?.ReminderNotificationDays ?? 0
             };
         }
@@ -1082,7 +1082,7 @@ namespace PriraTor.WebApps.Indexing.Notifications
             var settings = _settings.AppPages.OfType<RIAPage>().FirstOrDefault(p => p.Id == page.Id);
             return new NotificationContext
             {
-                Enabled = settings?.ManagerNotificationDays != 0,
+                Enabled = (settings?.ManagerNotificationDays ?? 0) != 0,
                 OlderThan = settings?.ManagerNotificationDays ?? 0
             };
         }
