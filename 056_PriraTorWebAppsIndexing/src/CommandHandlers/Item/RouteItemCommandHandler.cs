@@ -71,7 +71,7 @@ public class RouteItemCommandHandler : IRequestHandler<RouteItemCommand>
         var sourcePage = pages.FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == sourceQueue.QueueType));
         var targetPage = pages.FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == targetQueue.QueueType));
 
-        bundle.History.Add(new PriraTor.WebApps.Indexing.Domain.History.ItemRoutedEvent(sourcePage.Id, targetPage.Id, sourceQueueId, targetQueueId, comments, requestUserId));
+        bundle.History.Add(new PriraTor.WebApps.Indexing.Domain.History.ItemRoutedEvent(sourcePage?.Id, targetPage?.Id, sourceQueueId, targetQueueId, comments, requestUserId));
 
         await _fileStorage.Commit();
     }

@@ -97,8 +97,7 @@ namespace PriraTor.WebApps.Indexing.ProcessManagers.CreateNewItem
                 return;
             }
 
-            // FirstOrDefault can return null here; the TypeId lookups below read it without a
-            // check.
+            // FirstOrDefault can return null here; a missing queue matches no page below.
             var sourceQueue = _readModel.Queues.Where(q => q.Id == sourceQueueId)
                 .FirstOrDefault();
 
@@ -108,19 +107,19 @@ namespace PriraTor.WebApps.Indexing.ProcessManagers.CreateNewItem
             // find appropriate pages
             var pages = _pageManagement.GetPages();
 
-            // Takes the first indexing page that lists the queue's type; if none does, sourcePage
-            // is null and reading Id below fails.
+            // Takes the first indexing page that lists the queue's type; if none does, the page id
+            // in the history entry is null.
             var sourcePage = pages
                 .OfType<IIndexingPage>()
-                .FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == sourceQueue.TypeId));
+                .FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == sourceQueue?.TypeId));
 
             var targetPage = pages
                 .OfType<IIndexingPage>()
-                .FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == targetQueue.TypeId));
+                .FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == targetQueue?.TypeId));
 
             bundle.History.Add(new ItemRoutedEvent(
-                sourcePage.Id,
-                targetPage.Id,
+                sourcePage?.Id,
+                targetPage?.Id,
                 sourceQueueId, 
                 targetQueueId,
                 comments, requestUserId));
