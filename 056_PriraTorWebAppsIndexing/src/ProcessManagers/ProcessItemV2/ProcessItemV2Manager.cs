@@ -43,7 +43,7 @@ public class ProcessItemV2Manager : IManager<ProcessItemV2ManagerMomento>
             })
             .Condition(manager => manager.Status == Status.Started && manager.StageStatus == WebApps.Indexing.Domain.ProcessorV2.StageStatus.Pending,  builder =>
             {
-                builder.Command(manager => new Commands.UnblockJobStageCommand(manager.Id));
+                builder.Command(manager => new WebApps.Indexing.Domain.ProcessorV2.Commands.UnblockJobStageCommand(manager.Id));
             })
             .Condition(manager => manager.Completed && manager.Status == Status.Completed,  builder =>
             {
