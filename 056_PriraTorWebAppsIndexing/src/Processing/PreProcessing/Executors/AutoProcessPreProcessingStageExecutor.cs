@@ -260,7 +260,7 @@ public class AutoProcessPreProcessingStageExecutor : PreProcessorStageExecutorBa
         if (fieldMetadata == null)
         {
             _logger.LogDebug("No metadata info found for field \"{0}\"", field.FieldName);
-            return true;
+            return null;
         }
 
         // Only the keys "Confidence" and "confidence" are matched; other casings are not found and
@@ -269,7 +269,7 @@ public class AutoProcessPreProcessingStageExecutor : PreProcessorStageExecutorBa
         if (confidenceMetadata == null || string.IsNullOrEmpty(confidenceMetadata.Value))
         {
             _logger.LogDebug("No confidence info found for field \"{0}\"", field.FieldName);
-            return true;
+            return null;
         }
 
         // A confidence attribute that is present but unparsable fails the field, unlike a missing
@@ -294,6 +294,12 @@ public class AutoProcessPreProcessingStageExecutor : PreProcessorStageExecutorBa
 
     private async Task<bool> iterateValidators(Field field, IMetaDataItem? currentFieldMetadata, IFile file)
     {
+        if (field.FieldValidationSettings?.Rules == null)
+        {
+            _logger.LogInformation("Validation passed for field: [\"{0}\"]", field.FieldName);
+            return true;
+        }
+
         // Go through each validator and validate
         foreach (var validator in field.FieldValidationSettings?.Rules?.Where(y => y.Enabled)!)
         {
@@ -316,8 +322,8 @@ public class AutoProcessPreProcessingStageExecutor : PreProcessorStageExecutorBa
                     var res = validateConfidence(field, confidenceFieldValidation.MinimumConfidenceLevel,
                         currentFieldMetadata);
                     // A null result means there was nothing to check, so the rule's own
-                    // SkipIfNoConfidenceLevel setting decides. As validateConfidence is written,
-                    // it returns true rather than null when metadata or the attribute is missing.
+                    // SkipIfNoConfidenceLevel setting decides. validateConfidence returns null
+                    // when metadata or the attribute is missing.
                     result = res == null ? confidenceFieldValidation.SkipIfNoConfidenceLevel : res.GetValueOrDefault();
                     break;
                 default:
