@@ -99,6 +99,9 @@ public class AzureOpenAIPreProcessingStageExecutor : PreProcessorStageExecutorBa
              Regex.Match(configuration.Prompt, matchText).Success) &&
             !Regex.Match(configuration.Prompt, matchTextPerPage).Success) {
             documentText = getDocumentText(context);
+            if (documentText == null) {
+                return skipResult(context);
+            }
             textLayer = "regular";
         }
         else if (Regex.Match(configuration.Prompt, matchTextPerPage).Success) {
@@ -176,7 +179,12 @@ public class AzureOpenAIPreProcessingStageExecutor : PreProcessorStageExecutorBa
                 // instruction.
                 openAiMessages.Add(new SystemChatMessage(
                     "You are a helpful assistant that reads multi-page documents and answers instructions based on the entire content. Each page is in an individual message and has '<Start Page #>' and '<End Page #>' to mark the start and end of the page. Please retain all information until the final instruction is received"));
-                foreach (var page in getDocumentTextByPage(context)) {
+                var pages = getDocumentTextByPage(context).ToList();
+                // No page is read when the subject is not a PDF and has no converted artefact.
+                if (!pages.Any()) {
+                    return skipResult(context);
+                }
+                foreach (var page in pages) {
                     openAiMessages.Add(new UserChatMessage(page));
                 }
 
@@ -259,11 +267,22 @@ public class AzureOpenAIPreProcessingStageExecutor : PreProcessorStageExecutorBa
         };
     }
 
+    private PreProcessorStageExecutionResult skipResult(PreProcessorStageContext context) {
+        return new PreProcessorStageExecutionResult(context.JobId) {
+            NextStage = _stageResolver.GetNextStage(context, false),
+            External = false,
+            IsIndexed = false,
+            Splits = false,
+            IsError = false,
+            IsSkip = true
+        };
+    }
+
 
     /// <summary>
     /// This is a lazy iterator. The file stream stays open until enumeration finishes or is
-    /// abandoned, and the finally block then disposes it. Callers should enumerate it fully, as the
-    /// foreach in Execute does.
+    /// abandoned, and the finally block then disposes it. Callers should enumerate it fully, as
+    /// Execute does. It yields nothing when the subject has no PDF to read.
     /// </summary>
     private IEnumerable<string> getDocumentTextByPage(PreProcessorStageContext context) {
         _logger.LogInformation("Getting subject file text layer");
@@ -271,6 +290,10 @@ public class AzureOpenAIPreProcessingStageExecutor : PreProcessorStageExecutorBa
         Stream? subjectFileStream = null;
         try {
             subjectFileStream = getFileStream(context.FileId);
+
+            if (subjectFileStream == null) {
+                yield break;
+            }
 
             var document = new Aspose.Pdf.Document(subjectFileStream);
 
@@ -292,12 +315,16 @@ public class AzureOpenAIPreProcessingStageExecutor : PreProcessorStageExecutorBa
         }
     }
 
-    private string getDocumentText(PreProcessorStageContext context) {
+    private string? getDocumentText(PreProcessorStageContext context) {
         _logger.LogInformation("Getting subject file text layer");
 
         Stream? subjectFileStream = null;
         try {
             subjectFileStream = getFileStream(context.FileId);
+
+            if (subjectFileStream == null) {
+                return null;
+            }
 
             var document = new Aspose.Pdf.Document(subjectFileStream);
             var text = new StringBuilder();
