@@ -55,6 +55,12 @@ namespace PriraTor.WebApps.Indexing.Processing.PreProcessing.Executors
             // The stream is disposed in the finally block whether the pages were deleted or an
             // error was rethrown.
             var (docStream, _) = getFileStream(context.FileId);
+            if (docStream is null)
+            {
+                var skipResult = successResult(context);
+                skipResult.IsSkip = true;
+                return skipResult;
+            }
 
             try
             {
@@ -95,8 +101,8 @@ namespace PriraTor.WebApps.Indexing.Processing.PreProcessing.Executors
                     continue;
                 }
 
-                // The last page and the bounds check both use the page count taken when the
-                // document was opened, before any deletion in this loop.
+                // The last page and the bounds check both use the current page count, which is
+                // refreshed after each deletion in this loop.
                 var page = await calculatePage(document, config.Target, filter, documentLength);
 
                 // An unresolved target fails the whole stage rather than skipping, unlike an
@@ -123,6 +129,7 @@ namespace PriraTor.WebApps.Indexing.Processing.PreProcessing.Executors
                 // guardPageNumber.
                 var pageToDelete = document.Pages[actualPage];
                 document.Pages.Delete(pageToDelete.Number);
+                documentLength = document.Pages.Count;
 
                 instructionCount += 1;
             }
@@ -215,7 +222,7 @@ namespace PriraTor.WebApps.Indexing.Processing.PreProcessing.Executors
                 case DeletePageFirst:
                     return 1;
 
-                // This uses the page count taken at load time, not the current count.
+                // This uses the page count passed in by the caller.
                 case DeletePageLast:
                     return documentLength;
 
