@@ -60,7 +60,7 @@ public class DownloadLinkPreProcessingStageExecutor : PreProcessorStageExecutorB
 
         if(configuration.DomainWhitelist != null && configuration.DomainWhitelist.Any())
         {
-            downloadLinks = downloadLinks.Where(y => configuration.DomainWhitelist.Any(d => y.StartsWith(d, StringComparison.InvariantCultureIgnoreCase))).ToList();
+            downloadLinks = downloadLinks.Where(y => configuration.DomainWhitelist.Any(d => isWhitelisted(y, d))).ToList();
         }
 
         var failedUrls = new List<string>();
@@ -109,6 +109,23 @@ public class DownloadLinkPreProcessingStageExecutor : PreProcessorStageExecutorB
         }
 
         return successResult(context);
+    }
+
+    private static bool isWhitelisted(string link, string entry)
+    {
+        if(!link.StartsWith(entry, StringComparison.InvariantCultureIgnoreCase))
+        {
+            return false;
+        }
+
+        if(!Uri.TryCreate(link, UriKind.Absolute, out var linkUri))
+        {
+            return false;
+        }
+
+        var entryHost = Uri.TryCreate(entry, UriKind.Absolute, out var entryUri) ? entryUri.Host : entry;
+
+        return string.Equals(linkUri.Host, entryHost, StringComparison.OrdinalIgnoreCase);
     }
 
     private async Task createNote(List<string> links, PreProcessorStageContext context)
