@@ -76,7 +76,7 @@ public class DuplicateItemPreProcessingStageExecutor : PreProcessorStageExecutor
         if(item == null)
         {
             _logger.LogError("Unable to locate duplicated item in order to add history");
-            return new PreProcessorStageExecutionResult(context.StageId)
+            return new PreProcessorStageExecutionResult(context.JobId)
             {
                 NextStage = null,
                 IsError = true
