@@ -20,7 +20,7 @@ public class FileConversionStageExecutor : PreProcessorStageExecutorBase<FileCon
     private readonly IFileStorageRepository _fileRepository;
     private readonly IStageResolverHelper _stageLocator;
     private readonly ILogger<FileConversionStageExecutor> _logger;
-    private static IComponentContext _componentContext;
+    private readonly IComponentContext _componentContext;
 
     public FileConversionStageExecutor(
         IFileStorageRepository fileRepository,
