@@ -119,6 +119,8 @@ public class IdentifyInfoPreProcessingStageExecutor : PreProcessorStageExecutorB
                 .ToList();
             
             fileStreamForRedaction = getFileStream(context.FileId);
+            if (fileStreamForRedaction == null)
+                return skipResult(context);
 
             var fileToRedact = new Document(fileStreamForRedaction);
 
@@ -353,6 +355,8 @@ public class IdentifyInfoPreProcessingStageExecutor : PreProcessorStageExecutorB
         try
         {
             fileStreamForRedaction = getFileStream(context.FileId);
+            if (fileStreamForRedaction == null)
+                return skipResult(context);
             var count = 1;
             var fileToRedact = new Document(fileStreamForRedaction);
             // Entity names are upper-cased before sending, and an empty entry stays in the array.
@@ -445,6 +449,8 @@ public class IdentifyInfoPreProcessingStageExecutor : PreProcessorStageExecutorB
         try
         {
             fileStreamForRedaction = getFileStream(context.FileId);
+            if (fileStreamForRedaction == null)
+                return skipResult(context);
             var count = 1;
             var fileToRedact = new Document(fileStreamForRedaction);
 
@@ -500,6 +506,8 @@ public class IdentifyInfoPreProcessingStageExecutor : PreProcessorStageExecutorB
         try
         {
             fileStreamForRedaction = getFileStream(context.FileId);
+            if (fileStreamForRedaction == null)
+                return skipResult(context);
             var count = 1;
             var fileToRedact = new Document(fileStreamForRedaction);
             
@@ -622,8 +630,8 @@ public class IdentifyInfoPreProcessingStageExecutor : PreProcessorStageExecutorB
         var file = _fileStorage.Get(fileId);
         IArtefact? artefactToFindIn = null;
         // A file that is not a PDF falls back to the first artefact generated directly from the
-        // file, excluding thumbnails. If there is none, null is returned and the Document
-        // constructor receives null.
+        // file, excluding thumbnails. If there is none, null is returned and the stage is
+        // skipped.
         if (Path.GetExtension(file.Subject.File.Info.Name).ToLowerInvariant() != ".pdf")
         {
             _logger.LogInformation("Unable to find supported subject file");
@@ -710,6 +718,19 @@ public class IdentifyInfoPreProcessingStageExecutor : PreProcessorStageExecutorB
             Splits = false,
             NextStage = getNextStage(context),
             IsSkip = false,
+            IsError = false,
+            IsIndexed = false,
+            External = false
+        };
+    }
+
+    private PreProcessorStageExecutionResult skipResult(PreProcessorStageContext context)
+    {
+        return new PreProcessorStageExecutionResult(context.JobId)
+        {
+            Splits = false,
+            NextStage = getNextStage(context),
+            IsSkip = true,
             IsError = false,
             IsIndexed = false,
             External = false
