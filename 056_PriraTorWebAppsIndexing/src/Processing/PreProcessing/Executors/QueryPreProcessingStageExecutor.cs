@@ -267,9 +267,9 @@ public class QueryPreProcessingStageExecutor : PreProcessorStageExecutorBase<Que
     private async Task ApplyMetadata(QueryStage configuration, IFile file,
         IMetaDataItem metadata)
     {
-        // The key is OutputMetadataId with spaces removed, while the item itself was named with
-        // the raw id or "queryStageResult"; the two may differ.
-        string outputMetadataName = configuration.OutputMetadataId.RemoveSpaces();
+        // The key is OutputMetadataId (or "queryStageResult") with spaces removed, while the item
+        // itself was named with the raw id or "queryStageResult"; the two may differ.
+        string outputMetadataName = (configuration.OutputMetadataId ?? "queryStageResult").RemoveSpaces();
         file.Metadata[outputMetadataName] = metadata;
         // Each apply commits storage straight away, so metadata persists even if a later stage
         // fails.
