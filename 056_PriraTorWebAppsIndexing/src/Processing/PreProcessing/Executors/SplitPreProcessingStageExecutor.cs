@@ -276,7 +276,7 @@ public class SplitPreProcessingStageExecutor
             return skipResult(context);
         }
         
-        pagePositions = pagePositions.OrderByDescending(y => y).ToList();
+        pagePositions = pagePositions.Distinct().OrderByDescending(y => y).ToList();
 
         _logger.LogInformation("Calculated following pages to be split from result: {0}",
             string.Join(", ", pagePositions));
@@ -365,6 +365,7 @@ public class SplitPreProcessingStageExecutor
         using var tempStream = new MemoryStream();
         await stream.CopyToAsync(tempStream);
         stream.Dispose();
+        tempStream.Position = 0;
 
 
         using var pdf = new Document(tempStream);
@@ -372,10 +373,10 @@ public class SplitPreProcessingStageExecutor
         // order, matching the order splitPages uses.
         foreach (var page in pdf.Pages.OrderByDescending(y => y.Number))
         {
-            _logger.LogInformation("Parsing page: {0} for barcodes with type: {1}", page.Number, decodeType.TypeName);
+            _logger.LogInformation("Parsing page: {0} for barcodes with type: {1}", page.Number, decodeType?.TypeName);
             using var pageMemoryStream = page.ConvertToPNGMemoryStream();
                 pageMemoryStream.Position = 0;
-                using var reader = new BarCodeReader(pageMemoryStream, decodeType);
+                using var reader = new BarCodeReader(pageMemoryStream, decodeType ?? DecodeType.AllSupportedTypes);
                 // The recognition timeout is in milliseconds, so each page gets 10 seconds. When
                 // it is exceeded, RecognitionAbortedException is logged below and the page counts
                 // as having no barcode.
