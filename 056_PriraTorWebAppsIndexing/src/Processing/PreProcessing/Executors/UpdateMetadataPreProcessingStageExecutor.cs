@@ -225,6 +225,7 @@ namespace PriraTor.WebApps.Indexing.Processing.PreProcessing.Executors
             else
             {
                 rowResultObject = new CollectionMetadataItem(gridId);
+                metadata.Add(rowResultObject);
             }
 
             // Cast to grid
@@ -297,6 +298,7 @@ namespace PriraTor.WebApps.Indexing.Processing.PreProcessing.Executors
             else
             {
                 rowResultObject = new CollectionMetadataItem(gridId);
+                metadata.Add(rowResultObject);
             }
 
             // Cast the object to a CollectionMetadataObject

@@ -254,6 +254,7 @@ public class UpdateFileMetadataProcessorStageV2Executor:StageExecutorBase<Update
         else
         {
             result = new CollectionMetadataItem(gridId);
+            metadata.Add(result);
         }
 
         var objectArray = result as CollectionMetadataItem;
@@ -364,6 +365,7 @@ public class UpdateFileMetadataProcessorStageV2Executor:StageExecutorBase<Update
         else
         {
             grid = new CollectionMetadataItem(gridId);
+            metadata.Add(grid);
         }
 
         var gridCollection = grid as CollectionMetadataItem;
