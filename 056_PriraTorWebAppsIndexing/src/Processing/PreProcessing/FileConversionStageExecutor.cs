@@ -298,6 +298,7 @@ namespace PriraTor.WebApps.Indexing.Processing.PreProcessing
             // FileMode.CreateNew fails if the renamed path already exists; DeleteOnClose removes
             // the file when the stream is disposed at the end of the method.
             await using var source = _filesystem.FileStream.Create(tempFilePath, FileMode.CreateNew, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
+            _filesystem.File.Delete(path);
             await _fileStorage.ReadSubject(context.FileId, source, CancellationToken.None);
 
             // Rewind after ReadSubject so Image.Load reads from the first byte.
