@@ -90,6 +90,7 @@ namespace PriraTor.WebApps.Indexing.Processing.PreProcessing
                 if (queueTypes.Count <= 1)
                 {
                     _logger.LogDebug("route result is a queue within the same type. Skipping preprocessor requeue");
+                    return;
                 }
                 _logger.LogDebug("Found {0} queue types from read", queueTypes.Count);
                 // Counts the indexing pages that serve any of the found queue types. When one page
