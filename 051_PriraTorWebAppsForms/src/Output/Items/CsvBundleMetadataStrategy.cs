@@ -65,6 +65,8 @@ public class CsvBundleMetadataStrategy
                         continue;
                     if (item is SingleMetadataItem i)
                         csv.WriteField(i.Value);
+                    else
+                        csv.WriteField(string.Empty);
                 }
             }
             else

@@ -53,8 +53,8 @@ namespace PriraTor.WebApps.Indexing.Processing.Processing
                 await csv.NextRecordAsync();
 
 
-                // Non-single items that are not collections or objects are left out here but not
-                // in the header row, which would shift the values out of line with the names.
+                // Non-single items that are not collections or objects get an empty field here so
+                // the values stay in line with the names in the header row.
                 foreach (var metadataItem in file.Metadata)
                 {
                     if (metadataItem is CollectionMetadataItem || metadataItem is ObjectMetadataItem)
@@ -63,6 +63,10 @@ namespace PriraTor.WebApps.Indexing.Processing.Processing
                     if (metadataItem is SingleMetadataItem single)
                     {
                         csv.WriteField(single.Value);
+                    }
+                    else
+                    {
+                        csv.WriteField(string.Empty);
                     }
                 }
             }
