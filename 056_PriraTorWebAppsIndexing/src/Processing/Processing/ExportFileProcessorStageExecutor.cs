@@ -523,7 +523,7 @@ namespace PriraTor.WebApps.Indexing.Processing.Processing
             }
 
             // determine path
-            var outputPath = resolveOutputPath(outputDir, name);
+            var outputPath = getOuputFilename(outputDir, name);
 
             IFileInfo fileInfo = _filesystem.FileInfo.FromFileName(outputPath);
 
@@ -560,7 +560,7 @@ namespace PriraTor.WebApps.Indexing.Processing.Processing
             }
 
             // determine path
-            var outputPath = resolveOutputPath(outputDir, generatedName);
+            var outputPath = getOuputFilename(outputDir, generatedName);
 
             IFileInfo fileInfo = _filesystem.FileInfo.FromFileName(outputPath);
             // write artefact
