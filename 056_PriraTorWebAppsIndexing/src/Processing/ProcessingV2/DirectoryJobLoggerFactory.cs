@@ -72,7 +72,7 @@ namespace PriraTor.WebApps.Indexing.Processing.ProcessingV2
                 return false;
             }
 
-            await using var fs = file.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
+            await using var fs = file.Open(FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             await fs.CopyToAsync(target);
             return true;
         }
