@@ -147,16 +147,13 @@ public class ConditionPreProcessingStageExecutor : PreProcessorStageExecutorBase
     }
 
     /// <summary>
-    /// Metadata is read from file before the null check on file, so a null file fails here rather
-    /// than being skipped.
+    /// File metadata and path are only added when the file was found.
     /// </summary>
     private async Task<FilterHelper> GetFilterHelper(
         PreProcessorStageContext context, IFile file, IPage page = null)
     {
         var filterContext = new FilterContextBuilderFactory()
             .Default()
-            .AddFileMetadata(file.Metadata)
-            .AddMetadata(file.Metadata)
             .AddGlobalPlaceholders(_settingsModel);
 
         // GetItem may return null when no item has this id; the null is passed to AddItem as is.
@@ -166,6 +163,7 @@ public class ConditionPreProcessingStageExecutor : PreProcessorStageExecutorBase
 
         if (file is not null)
         {
+            filterContextBuilder.AddFileMetadata(file.Metadata).AddMetadata(file.Metadata);
             filterContextBuilder.AddFilePath(file.Subject.Name);
         }
 

@@ -377,8 +377,7 @@ public class ConditionProcessorStageV2Executor : StageExecutorBase<ConditionProc
 	/// </summary>
 	private async Task<FilterHelper> GetFilterHelper(ProcessorStageV2Context context, IFile file, IPage page = null)
 	{
-		// Though the file is checked for null further down, file.Metadata is read before that, so
-		// a missing file fails here first.
+		// File metadata and path are only added when the file was found.
 		var profile = await _profileService.GetSummary(context.UserId);
 
 		var item = await GetItem(context.ItemId);
@@ -386,7 +385,6 @@ public class ConditionProcessorStageV2Executor : StageExecutorBase<ConditionProc
 		var filterContext = new FilterContextBuilderFactory().Default()
 			.AddUser(profile)
 			.AddMetadata(context.Metadata)
-			.AddFileMetadata(file.Metadata)
 			.AddFrontends(context.Frontends,getActionFrontends(context))
 			.AddAction(_actionLocator.For(context.ActionId))
 			.AddStages(context.Stages)
@@ -394,7 +392,10 @@ public class ConditionProcessorStageV2Executor : StageExecutorBase<ConditionProc
 			.AddItem(item, _settingsModel);
 
 		if (file != null)
+		{
+			filterContext.AddFileMetadata(file.Metadata);
 			filterContext.AddFilePath(file.Subject.Name);
+		}
 
 		if (page != null)
 			filterContext.AddPage(page);
