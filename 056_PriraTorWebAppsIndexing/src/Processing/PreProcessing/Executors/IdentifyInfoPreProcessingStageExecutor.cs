@@ -359,12 +359,13 @@ public class IdentifyInfoPreProcessingStageExecutor : PreProcessorStageExecutorB
                 return skipResult(context);
             var count = 1;
             var fileToRedact = new Document(fileStreamForRedaction);
-            // Entity names are upper-cased before sending, and an empty entry stays in the array.
-            var configuredEntities = configuration.Entities.Split(";").Select(y => y.Trim().ToUpper()).ToArray();
+            // Entity names are upper-cased before sending, and empty entries are dropped.
+            var configuredEntities = configuration.Entities?.Split(";").Select(y => y.Trim().ToUpper())
+                .Where(y => !string.IsNullOrEmpty(y)).ToArray();
 
             var metadataCollection = new CollectionMetadataItem(string.IsNullOrEmpty(configuration.TargetMetadataId) ? "identifiedInfo" : configuration.TargetMetadataId);
             
-            _logger.LogInformation("Using entities: {0}", string.Join(",", configuredEntities));
+            _logger.LogInformation("Using entities: {0}", string.Join(",", configuredEntities ?? Array.Empty<string>()));
             var analyseUrl = presidioExternalConnection!.Endpoint;
             // A trailing slash is ensured so that "analyze" is appended as a path segment and not
             // joined to the last segment of the endpoint.

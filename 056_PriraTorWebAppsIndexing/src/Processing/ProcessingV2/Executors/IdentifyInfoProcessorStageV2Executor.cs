@@ -165,9 +165,19 @@ public class IdentifyInfoProcessorStageV2Executor : StageExecutorBase<IdentifyIn
             var categories =
                 configuredEntities ?? new List<string>();
 
-            _logger.LogInformation("Using entities: {0}", string.Join(",", configuredEntities));
+            _logger.LogInformation("Using entities: {0}", string.Join(",", categories));
 
             stream = getFileStream(context.FileId);
+
+            if (stream is null)
+            {
+                return new ProcessorStageV2Result
+                {
+                    Metadata = stageResult,
+                    StageName = stageConfiguration.Alias,
+                    Status = ResultStatus.Success
+                };
+            }
 
 
             var detectionResult =
@@ -258,9 +268,9 @@ public class IdentifyInfoProcessorStageV2Executor : StageExecutorBase<IdentifyIn
 
                 var file = _fileStorage.Get(context.FileId);
 
-                // Storing the collection under TargetMetadataId replaces any earlier value under
+                // Storing the collection under its id replaces any earlier value under
                 // that key. The file is only touched when at least one zone was found.
-                file.Metadata[configuration.TargetMetadataId] = detectionResult;
+                file.Metadata[detectionResult.Id] = detectionResult;
 
                 await _fileStorage.Commit();
 
@@ -455,20 +465,31 @@ public class IdentifyInfoProcessorStageV2Executor : StageExecutorBase<IdentifyIn
 
             stream = getFileStream(context.FileId);
 
+            if (stream is null)
+            {
+                return new ProcessorStageV2Result
+                {
+                    Metadata = stageResult,
+                    StageName = stageConfiguration.Alias,
+                    Status = ResultStatus.Success
+                };
+            }
+
             int count = 1;
 
             Aspose.Pdf.Document pdf = new Aspose.Pdf.Document(stream);
 
-            // Entity names are trimmed and upper-cased before being sent. Unlike the cloud path,
-            // empty entries are kept here.
-            var configuredEntities = configuration.Entities.Split(";").Select(y => y.Trim().ToUpper()).ToArray();
+            // Entity names are trimmed and upper-cased before being sent. As on the cloud path,
+            // empty entries are dropped.
+            var configuredEntities = configuration.Entities?.Split(";").Select(y => y.Trim().ToUpper())
+                .Where(y => !string.IsNullOrEmpty(y)).ToArray();
 
             var detectionResult =
                 new CollectionMetadataItem(string.IsNullOrEmpty(configuration.TargetMetadataId)
                     ? "identifiedInfo"
                     : configuration.TargetMetadataId);
 
-            _logger.LogInformation("Using entities: {0}", string.Join(",", configuredEntities));
+            _logger.LogInformation("Using entities: {0}", string.Join(",", configuredEntities ?? Array.Empty<string>()));
 
             var analyseUrl = connection.Endpoint;
 
@@ -544,7 +565,7 @@ public class IdentifyInfoProcessorStageV2Executor : StageExecutorBase<IdentifyIn
 
                 var file = _fileStorage.Get(context.FileId);
 
-                file.Metadata[configuration.TargetMetadataId] = detectionResult;
+                file.Metadata[detectionResult.Id] = detectionResult;
 
                 await _fileStorage.Commit();
 
@@ -594,6 +615,16 @@ public class IdentifyInfoProcessorStageV2Executor : StageExecutorBase<IdentifyIn
         {
             stream = getFileStream(context.FileId);
 
+            if (stream is null)
+            {
+                return new ProcessorStageV2Result
+                {
+                    Metadata = stageResult,
+                    StageName = stageConfiguration.Alias,
+                    Status = ResultStatus.Success
+                };
+            }
+
             var count = 1;
 
             var pdf = new Document(stream);
@@ -640,7 +671,7 @@ public class IdentifyInfoProcessorStageV2Executor : StageExecutorBase<IdentifyIn
 
                 var file = _fileStorage.Get(context.FileId);
 
-                file.Metadata[configuration.TargetMetadataId] = detectionResult;
+                file.Metadata[detectionResult.Id] = detectionResult;
 
                 await _fileStorage.Commit();
 
@@ -677,6 +708,16 @@ public class IdentifyInfoProcessorStageV2Executor : StageExecutorBase<IdentifyIn
         try
         {
             stream = getFileStream(context.FileId);
+
+            if (stream is null)
+            {
+                return new ProcessorStageV2Result
+                {
+                    Metadata = stageResult,
+                    StageName = stageConfiguration.Alias,
+                    Status = ResultStatus.Success
+                };
+            }
 
             var count = 1;
 
