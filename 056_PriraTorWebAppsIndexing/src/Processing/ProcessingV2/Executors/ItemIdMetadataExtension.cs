@@ -37,9 +37,9 @@ public static class ItemIdMetadataExtension
 			new("name", item.File.Name),
 			new("size", item.File.Size.ToString()),
 			new("queueId", item.QueueId.ToString()),
-			new("queue", item.Queue.Name),
-			new("queueName", item.Queue.Name),
-			new("queueTypeId", item.Queue.TypeId.ToString())
+			new("queue", item.Queue?.Name),
+			new("queueName", item.Queue?.Name),
+			new("queueTypeId", item.Queue?.TypeId.ToString())
 		});
 		
 		if (settingsModel != null && item.Queue != null)
