@@ -540,10 +540,9 @@ public class PriraTorServerProcessorStageV2Executor: StageExecutorBase<PriraTorS
 
         var context1 = await buildContext(context, file, preview.Info.Name);
 
-        // The unrenamed preview keeps its full stored name, unlike originals and artefacts, which
-        // are cut to their last segment.
+        // Like originals and artefacts, the unrenamed preview is cut to its last segment.
         var attachmentName =  configuration.Naming.Attachments.IsNullOrWhitespace() 
-            ? preview.Info.Name
+            ? preview.Info.Name.Split('/').Last()
             : (string)await context1.Process(configuration.Naming.Attachments);
 
         var targetFile = getOutputFilename(outputDir, attachmentName);
