@@ -285,12 +285,11 @@ public class QueryPreProcessingStageExecutor : PreProcessorStageExecutorBase<Que
         // Create filter helper
         FilterContextBuilder contextBuilder = new FilterContextBuilderFactory().Default()
             .AddGlobalPlaceholders(_settingsManager)
-            .AddFileMetadata(file.Metadata)
-            .AddMetadata(file.Metadata)
             .AddItem(item)
         ;
         if (file != null)
         {
+            contextBuilder.AddFileMetadata(file.Metadata).AddMetadata(file.Metadata);
             contextBuilder.AddFilePath(file.Subject.Name);
         }
 

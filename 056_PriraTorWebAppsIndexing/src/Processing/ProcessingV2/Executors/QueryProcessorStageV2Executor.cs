@@ -252,7 +252,6 @@ public class QueryProcessorStageV2Executor : StageExecutorBase<QueryProcessorSta
                                                              .AddGlobalPlaceholders(_settingsManager)
                                                              .AddUser(userProfile)
                                                              .AddMetadata(context.Metadata)
-                                                             .AddFileMetadata(file.Metadata)
                                                              .AddFrontends(context.Frontends, getActionFrontends(context))
                                                              .AddAction(_actionLocator.For(context.ActionId))
                                                              .AddStages(context.Stages)
@@ -260,6 +259,7 @@ public class QueryProcessorStageV2Executor : StageExecutorBase<QueryProcessorSta
 
         if (file != null)
         {
+            filterContext.AddFileMetadata(file.Metadata);
             filterContext.AddFilePath(file.Subject.Name);
         }
 
