@@ -88,6 +88,10 @@ public class RedactionProcessorStageV2Executor : StageExecutorBase<RedactionProc
         try
         {
             source = getFileStream(context.FileId);
+            if (source == null)
+            {
+                return GetResult(context, configuration, 0);
+            }
 
             var pdf = new Document(source);
             // Aspose page collections are 1-based, so pageNumber equal to Count is still valid. A
@@ -173,6 +177,10 @@ public class RedactionProcessorStageV2Executor : StageExecutorBase<RedactionProc
         try
         {
             source = getFileStream(context.FileId);
+            if (source == null)
+            {
+                return GetResult(context, configuration, 0);
+            }
 
             var pdf = new Document(source);
 
@@ -260,6 +268,10 @@ public class RedactionProcessorStageV2Executor : StageExecutorBase<RedactionProc
             }
 
             source = getFileStream(context.FileId);
+            if (source == null)
+            {
+                return GetResult(context, configuration, 0);
+            }
 
             var pdf = new Document(source);
 
@@ -344,9 +356,9 @@ public class RedactionProcessorStageV2Executor : StageExecutorBase<RedactionProc
                     // Rows are removed from the deep clone, not from fieldValue, because
                     // fieldValue is still being enumerated by the outer loop. A row matches when
                     // its value column carries a boundingRegions attribute whose text equals the
-                    // one just redacted. Rows redacted by page number have a null coordinates
-                    // value, so nothing matches them.
-                    foreach (var child in updatedMetadata!.Where(y => y is ObjectMetadataItem).Cast<ObjectMetadataItem>().Where(obj => obj.Any(objItem => objItem.Id == sourceConfig.ValueColumn && objItem is SingleMetadataItem single && single.Attributes.Any(att => att.Key == "boundingRegions" && att.Value == coordinates!.Value))).ToList())
+                    // one just redacted. Rows redacted by page number match when their value
+                    // column has no region data and the same page value.
+                    foreach (var child in updatedMetadata!.Where(y => y is ObjectMetadataItem).Cast<ObjectMetadataItem>().Where(obj => obj.Any(objItem => objItem.Id == sourceConfig.ValueColumn && objItem is SingleMetadataItem single && (coordinates != null ? single.Attributes.Any(att => att.Key == "boundingRegions" && att.Value == coordinates.Value) : !single.Attributes.Any(att => att.Key == "boundingRegions") && single.Value == valueColumn.Value))).ToList())
                     {
                         updatedMetadata.Remove(child);
                     }
@@ -426,7 +438,13 @@ public class RedactionProcessorStageV2Executor : StageExecutorBase<RedactionProc
                 {
                     throw new InvalidOperationException("Unable to mask black box without a region input.");
                 }
-                (page, redaction) = await BlackBoxMask(document, area, blackBoxMask.StampRedaction);
+                // Redact() runs in StampRedaction once the colours are set.
+                foreach (var extraArea in area.Skip(1))
+                {
+                    var (extraPage, extraRedaction) = await BlackBoxMask(document, new[] { extraArea }, false);
+                    await StampRedaction(extraPage, extraRedaction, context, mask, metadata);
+                }
+                (page, redaction) = await BlackBoxMask(document, area, false);
                 break;
             case Administration.Pages.Indexing.Redaction.Mask.RedactionMaskConfigurationEntirePage entirePageMask:
                 var n = pageNumber ?? area?.FirstOrDefault()?.PageNumber;
@@ -434,7 +452,7 @@ public class RedactionProcessorStageV2Executor : StageExecutorBase<RedactionProc
                 {
                     throw new InvalidOperationException("Unable to find pageNumber");
                 }
-                (page, redaction) = await EntirePageMask(document, n.Value, entirePageMask.StampRedaction);
+                (page, redaction) = await EntirePageMask(document, n.Value, false);
                 break;
             default:
                 throw new ArgumentOutOfRangeException("Invalid/unsupported mask");
@@ -473,6 +491,11 @@ public class RedactionProcessorStageV2Executor : StageExecutorBase<RedactionProc
                 {
                     var c = Aspose.Pdf.Color.FromRgb(ColorTranslator.FromHtml(blackBox.BorderColour));
                     redaction.BorderColor = c;
+                }
+
+                if (blackBox.StampRedaction)
+                {
+                    redaction.Redact();
                 }
 
                 // An empty caption after placeholder filtering leaves only the colours applied.
@@ -538,6 +561,11 @@ public class RedactionProcessorStageV2Executor : StageExecutorBase<RedactionProc
                     redaction.FillColor = c;
                     redaction.Color = c;
                     redaction.BorderColor = c;
+                }
+
+                if (entirePage.StampRedaction)
+                {
+                    redaction.Redact();
                 }
 
                 if (string.IsNullOrEmpty(result2))
@@ -672,7 +700,7 @@ public class RedactionProcessorStageV2Executor : StageExecutorBase<RedactionProc
                     StringComparison.InvariantCultureIgnoreCase))
             {
                 attachment = file.Artefacts.Where(y =>
-                        getGeneratedParent(file, y) == file.Id
+                        getGeneratedParent(file, y) == file.Id && string.Equals(Path.GetExtension(y.Info.Name), ".pdf", StringComparison.InvariantCultureIgnoreCase) && y.Info.Type != "http://norvetra.prirator.com.au/bundle/artefacts/type/thumbnail"
                     )
                     .FirstOrDefault();
                 if (attachment is null)
@@ -816,12 +844,12 @@ public class RedactionProcessorStageV2Executor : StageExecutorBase<RedactionProc
         var file = _fileRepository.Get(fileId);
         IArtefact? subjectArtefact = null;
         // A generated non-thumbnail PDF artefact takes priority over the subject. A non-PDF
-        // subject with no such artefact yields null, which then reaches the Document constructor.
+        // subject with no such artefact yields null, and the caller then skips the stage.
         if (file.Artefacts.Any(y => getGeneratedParent(file, y) == file.Id && string.Equals(Path.GetExtension(y.Info.Name), ".pdf", StringComparison.InvariantCultureIgnoreCase) && y.Info.Type != "http://norvetra.prirator.com.au/bundle/artefacts/type/thumbnail"))
         {
-            // The selection here does not repeat the .pdf check from the Any test. It picks the
-            // first generated non-thumbnail artefact, whatever its extension.
-            subjectArtefact = file.Artefacts.Where(y => getGeneratedParent(file, y) == file.Id && y.Info.Type != "http://norvetra.prirator.com.au/bundle/artefacts/type/thumbnail").FirstOrDefault();
+            // The selection here repeats the .pdf check from the Any test. It picks the first
+            // generated non-thumbnail PDF artefact.
+            subjectArtefact = file.Artefacts.Where(y => getGeneratedParent(file, y) == file.Id && string.Equals(Path.GetExtension(y.Info.Name), ".pdf", StringComparison.InvariantCultureIgnoreCase) && y.Info.Type != "http://norvetra.prirator.com.au/bundle/artefacts/type/thumbnail").FirstOrDefault();
         }
         else if (!string.Equals(Path.GetExtension(file.Subject.File.Info.Name), ".pdf",
                      StringComparison.InvariantCultureIgnoreCase))
