@@ -216,6 +216,12 @@ namespace PriraTor.WebApps.Indexing.Processing.PreProcessing.Executors
                 return null;
             }
 
+            if (rowIndex < 1)
+            {
+                _logger.LogWarning("row number must be 1 or more");
+                return null;
+            }
+
             // Get the grid (if it exists
             IMetaDataItem? rowResultObject = null;
             if (metadata.Any(y => y.Id == gridId))
@@ -390,7 +396,7 @@ namespace PriraTor.WebApps.Indexing.Processing.PreProcessing.Executors
                     foreach (var item in a)
                     {
                         var result = parseAndNormalise(item);
-                        resultants.Add(result.Value);
+                        resultants.Add(result?.Value);
                     }
 
                     return new FilterPrimitive<string>("string", string.Join("||", resultants));

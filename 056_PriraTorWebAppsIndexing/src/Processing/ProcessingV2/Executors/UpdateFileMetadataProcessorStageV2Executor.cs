@@ -321,7 +321,7 @@ public class UpdateFileMetadataProcessorStageV2Executor:StageExecutorBase<Update
     /// <summary>
     /// Sets one cell "grid.column.row", where row is 1-based. Missing rows are added so the grid
     /// reaches that row. Returns null if the source is empty, the format is wrong or the row is not
-    /// an integer.
+    /// a positive integer.
     /// </summary>
     private async Task<IMetaDataItem> parseCellMapping(IMetadataCollection metadata, FilterHelper filterHelper, string source,
         string target, UpdateMetadataProcessorStage configuration)
@@ -355,6 +355,12 @@ public class UpdateFileMetadataProcessorStageV2Executor:StageExecutorBase<Update
             _logger.LogWarning("row count isn't a valid int");
             return null;
         }
+
+        if (rowCount < 1)
+        {
+            _logger.LogWarning("row number must be 1 or more");
+            return null;
+        }
         
         IMetaDataItem grid = null;
         
@@ -381,8 +387,7 @@ public class UpdateFileMetadataProcessorStageV2Executor:StageExecutorBase<Update
             }
         }
 
-        // A row number of 0 or below reaches this line without any rows being added and gives an
-        // index of -1 or less.
+        // Row numbers below 1 were rejected above, so the index here is never negative.
         var rowObject = gridCollection.ElementAt(rowCount - 1) as ObjectMetadataItem;
         if (rowObject.Any((y => y.Id == columnId)))
         {
@@ -427,9 +432,8 @@ public class UpdateFileMetadataProcessorStageV2Executor:StageExecutorBase<Update
             foreach (var item in collVal)
             {
                 var innerValue = parseAndNormalise(item);
-                // A nested value of an unsupported type gives null here, and innerValue.Value is
-                // still read.
-                values.Add(innerValue.Value);
+                // A nested value of an unsupported type gives null here and adds an empty entry.
+                values.Add(innerValue?.Value);
             }
 
             return new FilterPrimitive<string>("string", string.Join("||", values));
