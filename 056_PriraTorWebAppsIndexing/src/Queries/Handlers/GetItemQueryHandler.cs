@@ -37,7 +37,8 @@ public class GetItemQueryHandler : IRequestHandler<ItemQuery, IItem>
         {
             Queue = new Queue { Id = item.queue.id, TypeId = item.queue.typeId, Name = item.queue.name },
             Id = item.itemId,
-            FileId = item.fileId
+            FileId = item.fileId,
+            Name = item.name
         };
     }
 
