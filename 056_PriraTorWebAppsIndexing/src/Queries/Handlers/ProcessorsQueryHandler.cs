@@ -106,7 +106,8 @@ namespace PriraTor.WebApps.Indexing.Queries.Handlers
         private IQueryable<ProcessorDto> restrictQuery(ProcessorsQuery request)
         {
             IQueryable<ProcessorDto> items = _readModel.Processors
-                                  .Include(dto => dto.Stages);
+                                  .Include(dto => dto.Stages)
+                                  .Include(dto => dto.Item);
 
             if (request.IncludeItems)
             {
