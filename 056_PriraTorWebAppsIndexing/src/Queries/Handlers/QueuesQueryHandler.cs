@@ -95,7 +95,7 @@ namespace PriraTor.WebApps.Indexing.Queries.Handlers
             var result = new QueuesQueryResult
             {
                 Offset = 0,
-                Limit = await queryCount.CountAsync(cancellationToken),
+                Limit = resultValues.Count,
                 Queues = resultValues
                 .Select(r => new QueueSummary
                 {
@@ -130,6 +130,8 @@ namespace PriraTor.WebApps.Indexing.Queries.Handlers
                     Newest = null
                 });
             }
+
+            result.Limit = result.Queues.Count;
 
             watch.Stop();
             _logger.Debug($"Queue query successful. Took {{timespan}}", watch.Elapsed);
