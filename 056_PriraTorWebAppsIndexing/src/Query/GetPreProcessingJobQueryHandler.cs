@@ -90,6 +90,11 @@ internal class GetPreProcessingJobQueryHandler : IRequestHandler<GetPreProcessin
             .Include(dto => dto.Stage.PreProcessor.Item.File)
             .FirstOrDefaultAsync(dto => dto.Id == request.JobId, cancellationToken);
 
+        if (job == null)
+        {
+            return null;
+        }
+
         // Walks job, then stage, preprocessor, item and queue, following the includes above.
         var stage = job.Stage;
         var preProcessor = stage.PreProcessor;
