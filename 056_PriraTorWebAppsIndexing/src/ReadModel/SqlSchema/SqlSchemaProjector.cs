@@ -81,7 +81,7 @@ public class SqlSchemaProjector : IReadProjector
 
         using var conn = await createConnection();
 
-        using var txn = conn.BeginTransaction(IsolationLevel.ReadUncommitted);
+        using var txn = conn.BeginTransaction(IsolationLevel.ReadCommitted);
         // Declared outside the try so the catch block can log which event was being handled when
         // the failure happened.
         IDomainEvent currentEvent = null;
@@ -785,7 +785,7 @@ INSERT INTO [IndexingRead].[Claims] (ItemId, UserId, Timestamp) VALUES (@ItemId,
             {
                 ProcessorId = e.AggregateId,
                 e.StageId,
-                Status = Status.Running
+                Status = StageStatus.Running
             }, txn);
 
         await txn.Connection.ExecuteAsync(

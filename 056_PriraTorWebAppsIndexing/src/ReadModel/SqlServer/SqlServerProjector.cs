@@ -71,7 +71,7 @@ public class SqlServerProjector : IReadProjector
         using var conn = await createConnection();
         // The transaction is started before the expected-last check, so the check and the handlers
         // run in the same transaction.
-        using var txn = conn.BeginTransaction(IsolationLevel.ReadUncommitted);
+        using var txn = conn.BeginTransaction(IsolationLevel.ReadCommitted);
 
         IDomainEvent? currentEvent = null;
         
