@@ -631,7 +631,7 @@ INSERT INTO Claims (ItemId, UserId, Timestamp) VALUES (@ItemId, @UserId, @Timest
         await txn.Connection.ExecuteAsync(
             "UPDATE PreProcessorStages SET Status = @Status WHERE ProcessorId = @ProcessorId AND StageId = @StageId", new
             {
-                ProcessorId = e.AggregateId, e.StageId, Status = ReadModel.PreProcessing.Status.Running
+                ProcessorId = e.AggregateId, e.StageId, Status = ReadModel.PreProcessing.StageStatus.Running
             }, transaction: txn);
 
         await txn.Connection.ExecuteAsync(

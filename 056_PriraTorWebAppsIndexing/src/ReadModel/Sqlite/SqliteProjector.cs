@@ -809,7 +809,7 @@ namespace PriraTor.WebApps.Indexing.ReadModel.Sqlite
                 {
                     ProcessorId = e.AggregateId,
                     e.StageId,
-                    Status = Indexing.ReadModel.PreProcessing.Status.Running,
+                    Status = Indexing.ReadModel.PreProcessing.StageStatus.Running,
                 });
 
             await conn.ExecuteAsync(
