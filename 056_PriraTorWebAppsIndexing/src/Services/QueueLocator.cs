@@ -74,7 +74,10 @@ namespace PriraTor.WebApps.Indexing.Services
                 if (createQueue)
                 {
                     var queue = await createQueueFromTarget(target);
-                    return logAndReturn(target, queue);
+                    if ((bool)queue)
+                    {
+                        return logAndReturn(target, queue);
+                    }
                 }
                 
                 _logger.LogWarning("Failed to resolve lookup {@target} to a queue", target);
@@ -332,7 +335,8 @@ namespace PriraTor.WebApps.Indexing.Services
         /// <summary>
         /// Resolves the queue type in two ways. The first is through the indexing page found for
         /// the target, matched against the queue type lookup. The second, used only when no page is
-        /// found and a queue lookup is present, goes through a single open queue and the type it
+        /// found or no queue type lookup is given, and a queue lookup is present, goes through a
+        /// single open queue and the type it
         /// belongs to. Returns null when neither way gives exactly one answer.
         /// </summary>
         private async Task<IQueueType> tryGetType(QueueLookup target)
@@ -340,7 +344,7 @@ namespace PriraTor.WebApps.Indexing.Services
             _logger.LogInformation("Trying to find Queue Type value");
             // Attempt to resolve a page that contains the queue.
             var indexingPage = tryGetIndexingPage(target);
-            if(indexingPage != null)
+            if(indexingPage != null && target.QueueType != null)
             {
                 _logger.LogInformation("Indexing page found for queue type");
 
@@ -372,8 +376,8 @@ namespace PriraTor.WebApps.Indexing.Services
                 return queueType;
             }
 
-            // This branch is reached only when no page resolved, so the type has to come from the
-            // queue itself.
+            // This branch is reached only when no page resolved or no queue type lookup was given,
+            // so the type has to come from the queue itself.
             if (target.Queue != null) 
             {
                 var queueSearchQuery = _read.Queues
