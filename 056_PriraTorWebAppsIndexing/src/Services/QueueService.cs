@@ -217,12 +217,9 @@ namespace PriraTor.WebApps.Indexing.Services
             var queue = await defaultQuery
                 .ToListAsync(ct);
 
-            // When the list is empty, FirstOrDefault is null and this throws "Queue does not
-            // exist" instead of returning null.
+            // When the list is empty, null is returned so other types can be tried.
             return queue.Any() ? queue.FirstOrDefault()?.Id : 
-                                  (queue.FirstOrDefault() ?? 
-                                                throw new InvalidOperationException("Queue does not exist"))
-                                                           .Id;
+                                  null;
         }
 
         private async Task<Guid?> getPersonalQueue(IQueueType personalQueueType, IPrincipal? principal,
