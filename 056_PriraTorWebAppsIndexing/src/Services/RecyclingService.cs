@@ -108,6 +108,7 @@ namespace PriraTor.WebApps.Indexing.Services
             catch (Exception e)
             {
                 Logger.Error(e, "Unable to reactivate item");
+                throw;
             }
         }
 
