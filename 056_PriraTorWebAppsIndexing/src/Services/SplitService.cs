@@ -141,6 +141,8 @@ namespace PriraTor.WebApps.Indexing.Services
             // DeleteOnClose removes each temp file when its stream is disposed.
             await using var tempOriginalStream = _filesystem.FileStream.Create(_filesystem.Path.GetTempFileName(), FileMode.Truncate, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
             await using var subjectStream = guardFileType(sourceFile);
+            if (subjectStream == null)
+                throw new InvalidOperationException("No pdf subject or artefact found to split");
             await subjectStream.CopyToAsync(tempOriginalStream);
             tempOriginalStream.Position = 0;
 
