@@ -141,6 +141,8 @@ public class IndexingCleanupService
             var logger = GetLogger();
             logger.Information($"Starting indexing bulk index");
 
+            var failedIds = new List<Guid>();
+
             while (items.Any())
             {
                 logger.Information($"Bulk indexing {items.Count()} items older than {olderThanDate}");
@@ -154,6 +156,7 @@ public class IndexingCleanupService
                     catch (Exception e)
                     {
                         logger.Error(e, "An error occurred while indexing the item the items");
+                        failedIds.Add(item.Id);
                     }
                     // Checked only after each item finishes, so a cancel never interrupts an item
                     // halfway through its commands.
@@ -172,6 +175,12 @@ public class IndexingCleanupService
                     .Take(100)
                     .AsNoTracking()
                     .ToListAsync();
+
+                if (failedIds.Any() && items.Any() && items.All(y => failedIds.Contains(y.Id)))
+                {
+                    logger.Error("All remaining items have attempted to be indexed. Aborting bulk index");
+                    return;
+                }
             }
 
             logger.Information("Finished indexing bulk index");
@@ -192,8 +201,8 @@ public class IndexingCleanupService
             var logger = GetLogger();
             logger.Information($"Starting indexing cleanup");
 
-            // Ids of items that threw, kept for the whole run so repeated failures can be
-            // recognised across batches.
+            // Ids of items that threw or were skipped, kept for the whole run so repeated attempts
+            // can be recognised across batches.
             var invalidIds = new List<Guid>();
             var errorCount = 0;
             
@@ -211,6 +220,7 @@ public class IndexingCleanupService
                         if (await guardDeletingLastEvent(eventProviders, logger))
                         {
                             logger.Warning("Skipping deleting item as it contains latest event");
+                            invalidIds.Add(item.Id);
                             // Skipped items still match the query and come back on the next fetch,
                             // so a batch holding only that one item would loop endlessly without
                             // this return.
@@ -226,6 +236,7 @@ public class IndexingCleanupService
                         if (await guardDeletingLastProcessEvent(eventProviders, logger))
                         {
                             logger.Warning("Skipping deleting item as it contains latest process event");
+                            invalidIds.Add(item.Id);
                             if (items.Count == 1)
                             {
                                 logger.Information("Final item contains last process event. Completing cleanup");
