@@ -57,7 +57,7 @@ public class PreProcessor : AggregateRoot<IDomainEvent>
         // null-forgiving operator hides a missing job.
         var job = stage.Jobs.Find(job => job.Id == obj.JobId)!;
 
-        job.Status = JobStatus.Cancelled;
+        job.Status = JobStatus.Failed;
     }
 
     void onFailed(Events.Failed obj)
