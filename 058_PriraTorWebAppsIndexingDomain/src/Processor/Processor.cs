@@ -124,6 +124,9 @@ public partial class Processor : AggregateRoot<IDomainEvent>
         if (currentStage.Id != result.Id)
             throw new InvalidOperationException("Current stage does not match the result stage");
 
+        if (currentStage.Status is StageStatus.Completed or StageStatus.Failed)
+            throw new InvalidOperationException("Current stage is already finished");
+
         switch (result.State)
         {
             // Skipped results are recorded as StageCompleted, so later code sees a skipped stage
