@@ -182,6 +182,10 @@ namespace PriraTor.WebApps.Indexing.Import.Executors
                     fileId.Subject.Name,
                     fileId.Subject.Length,
                     cancellationToken);
+
+                    // Cleanup runs only after the file has been enqueued. If the import yields
+                    // nothing, the originals stay where they are and are scanned again next time.
+                    await handleCleanup(fileGroup.Files, importConfig);
                 }
             }
         }
@@ -316,10 +320,6 @@ namespace PriraTor.WebApps.Indexing.Import.Executors
                 return null;
             }
 
-            // Cleanup runs only after the importer has returned a file. If the import yields
-            // nothing, the originals stay where they are and are scanned again next time.
-            await handleCleanup(files, importConfig);
-
             _logger.LogDebug("Imported new file {fileId}", file.Id);
             return file;
         }
@@ -337,12 +337,11 @@ namespace PriraTor.WebApps.Indexing.Import.Executors
 
                     break;
                 case MoveCleanup moveCleanupConfig:
-                    // This directory info is built before the empty-path check, but it is only
-                    // used inside the non-empty branch.
-                    var moveDestination = _fileSystem.DirectoryInfo.FromDirectoryName(moveCleanupConfig.MoveDestination);
-
                     if (!string.IsNullOrEmpty(moveCleanupConfig.MoveDestination))
                     {
+                        // This directory info is built after the empty-path check and is only
+                        // used inside the non-empty branch.
+                        var moveDestination = _fileSystem.DirectoryInfo.FromDirectoryName(moveCleanupConfig.MoveDestination);
                         if (!_fileSystem.Directory.Exists(moveCleanupConfig.MoveDestination))
                         {
                             _fileSystem.Directory.CreateDirectory(moveCleanupConfig.MoveDestination);
