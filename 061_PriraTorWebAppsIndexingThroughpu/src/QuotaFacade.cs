@@ -121,12 +121,12 @@ namespace PriraTor.WebApps.Indexing.Throughput
 
 			var typeId = queue.QueueType;
 
-			// FirstOrDefault can return null, so a queue type with no indexing page fails on the
-			// next line.
+			// FirstOrDefault can return null, so a queue type with no indexing page yields no
+			// action.
 			var page = _pageManagement.GetPages()
 				.OfType<IIndexingPage>()
 				.FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == typeId));
-			var action = page.Actions.FirstOrDefault(a => a.Id.ToString() == processor.Payload.ActionId);
+			var action = page?.Actions.FirstOrDefault(a => a.Id.ToString() == processor.Payload.ActionId);
 
 			if (action == null)
 			{
@@ -199,7 +199,7 @@ namespace PriraTor.WebApps.Indexing.Throughput
 			var page = _pageManagement.GetPages()
 				.OfType<IIndexingPage>()
 				.FirstOrDefault(p => p.QueueTypes.Any(t => t.Id == typeId));
-			var action = page.Actions.FirstOrDefault(a => a.Id == processor.ActionId);
+			var action = page?.Actions.FirstOrDefault(a => a.Id == processor.ActionId);
 
 			if (action == null)
 			{
