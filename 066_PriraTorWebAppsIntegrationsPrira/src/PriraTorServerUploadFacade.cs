@@ -160,6 +160,11 @@ public class PriraTorServerUploadFacade : IPriraTorServerUploadFacade
 
             await uploadToInstance(instance, targetRoute.Id, files, cancellationToken);
         }
+        else
+        {
+            _logger.LogWarning("Target has no route id or name on instance {instanceId}. Cannot resolve", instance.Id);
+            throw new InvalidOperationException("Cannot find target route to upload to");
+        }
     }
 
     /// <summary>
