@@ -103,8 +103,11 @@ public class OAuthAuthenticationHandler : IAuthenticationHandler
         var timeout = TimeSpan.FromSeconds(tokenResponse.ExpiresIn);
         // Concurrent misses each fetch a token and the last Set wins; earlier tokens stay valid
         // but are no longer cached.
-        ClientCredentials.Set(target.ToString(), tokenResponse, timeout);
-        _logger.LogDebug("Stored token for {target} expiring at {expiration}", target, timeout);
+        if (tokenResponse.ExpiresIn > 0)
+        {
+            ClientCredentials.Set(target.ToString(), tokenResponse, timeout);
+            _logger.LogDebug("Stored token for {target} expiring at {expiration}", target, timeout);
+        }
         
         return tokenResponse;
     }
