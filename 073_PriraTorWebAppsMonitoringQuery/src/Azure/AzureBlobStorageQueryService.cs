@@ -150,7 +150,7 @@ namespace PriraTor.WebApps.Monitoring.Query.Azure
                     // for Count and once for Modified, so each subfolder costs two extra listings.
                     var filteredBlobs = client.GetBlobs(BlobTraits.None, BlobStates.None,
                             cancellationToken: cancellationToken,
-                            prefix: item.Prefix.TrimEnd('/'))
+                            prefix: item.Prefix)
                         .Where(b => ExclusionStrategies.IsIncluded(observee.IncludedFileExtensions,
                             observee.ExcludedFileExtensions,
                             b.Name));
@@ -216,16 +216,18 @@ namespace PriraTor.WebApps.Monitoring.Query.Azure
             };
 
             var pathParts = id.Split("/");
-            // Each segment becomes a crumb whose id is only that segment. The last crumb is
+            // Each segment becomes a crumb whose id is the path up to and including it. The last crumb is
             // removed because it is the current node, so "a/b/c" yields the observee, "a" and "b".
             if (pathParts.Length > 1)
             {
+                var crumbPath = "";
                 foreach (var part in pathParts)
                 {
+                    crumbPath = crumbPath.Length == 0 ? part : crumbPath + "/" + part;
                     parentNodes.Add(new DirectoryNodeChild
                     {
                         Name = part,
-                        Id = part,
+                        Id = crumbPath,
                     });
                 }
 
