@@ -197,7 +197,7 @@ namespace PriraTor.WebApps.Monitoring.Query.Directory
             await fs.CopyToAsync(target, cancellationToken);
         }
         /// <summary>
-        /// Ignores a trailing separator and letter case. For example "C:\Data\" matches "c:\data".
+        /// Ignores a trailing separator. For example "C:\Data\" matches "C:\Data".
         /// </summary>
         private bool isPathSame(string path1, string path2)
         {
@@ -205,7 +205,7 @@ namespace PriraTor.WebApps.Monitoring.Query.Directory
             bool matches = String.Equals(path1.TrimEnd(_filesystem.Path.DirectorySeparatorChar,
                         _filesystem.Path.AltDirectorySeparatorChar), path2.TrimEnd(_filesystem.Path.DirectorySeparatorChar,
                         _filesystem.Path.AltDirectorySeparatorChar),
-                    StringComparison.InvariantCultureIgnoreCase);
+                    StringComparison.Ordinal);
             _logger.Debug("Result: {match}", matches ? "match" : "no match");
             return matches;
         }
@@ -294,7 +294,7 @@ namespace PriraTor.WebApps.Monitoring.Query.Directory
         /// </summary>
         private string? getId(DirectoryObservee observee, IFileSystemInfo info)
         {
-            // This is an exact, case-sensitive comparison, unlike isPathSame. A root path written
+            // This is an exact comparison, unlike isPathSame, which ignores a trailing separator. A root path written
             // with a trailing separator or different casing falls through.
             if (_filesystem.DirectoryInfo.FromDirectoryName(observee.Path).FullName == info.FullName)
             {
