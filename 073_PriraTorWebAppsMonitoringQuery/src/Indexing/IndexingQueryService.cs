@@ -70,7 +70,7 @@ namespace PriraTor.WebApps.Monitoring.Query.Indexing
                 }
                 // An id holding only a QueueTypeId under a type-scoped observee falls through to
                 // the general id handling below.
-                if (idModel.QueueId != null)
+                if (idModel.ItemId == null && idModel.QueueId != null)
                 {
                     if (!Guid.TryParse(idModel.QueueId, out var queueId))
                     {
