@@ -72,7 +72,7 @@ public class RecognitionWord : ICloneable
 	public RecognitionLetter this[int index]
 	{
 		get { return _letters[index]; }
-		set { _letters[index]= value; }
+		set { _letters[index]= value; ClearCache(); }
 	}
 
 	public string Text
@@ -192,8 +192,8 @@ public class RecognitionWord : ICloneable
 	private void LoadCache()
 	{
 
-		// The cache is only rebuilt when the letter count changes, so editing a letter in place,
-		// or through the indexer, leaves stale values until ClearCache runs.
+		// The cache is only rebuilt when the letter count changes, so editing a letter in place
+		// leaves stale values until ClearCache runs.
 		if(_cachedLetterCount == _letters.Count)
 			return;
 

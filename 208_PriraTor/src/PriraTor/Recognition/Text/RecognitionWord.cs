@@ -190,14 +190,10 @@ namespace PriraTor.Recognition.Text
       }
     }
 
-    /// <summary>
-    /// Changing a letter through the indexer keeps the count the same, so cached values are not
-    /// refreshed.
-    /// </summary>
     public RecognitionLetter this[int index]
     {
       get => _letters[index];
-      set => _letters[index] = value;
+      set { _letters[index] = value; ClearCache(); }
     }
 
     /// <summary>
