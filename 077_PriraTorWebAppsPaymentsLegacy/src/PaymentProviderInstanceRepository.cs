@@ -100,10 +100,9 @@ namespace PriraTor.WebApps.Payments.Legacy
             {
                 var oldSetting = oldSettings.FirstOrDefault(setting => setting.Id == s.Id);
                 // Secret values are never sent back in update calls, so a secret setting with no
-                // Values counts as "not sent" and keeps the stored setting. The check reads
-                // Values, not Value, so a secret sent only in Value with Values null or empty is
-                // dropped in favour of the stored one.
-                if (s.Secret && s.Values?.Any() != true)
+                // Values and no Value counts as "not sent" and keeps the stored setting.
+                if (s.Secret && s.Values?.Any() != true
+                    && string.IsNullOrEmpty(instance.Settings.FirstOrDefault(i => i.Id == s.Id)?.Value))
                 {
                     // We don't receive secret values in update calls - only non-secret values will be continue to be included (they will be read-only in the UI).
                     // If no secret values were provided in the update, update the setting to have our existing value.
