@@ -28,7 +28,7 @@ namespace PriraTor.WebApps.Pdf
             Serif = new List<string> { "Calisto MT", "DejaVu Serif", "Georgia", "Times", "Times New Roman" };
             // Entries must match the incoming name exactly apart from case; a spelling that
             // differs is not matched.
-            SansSerif = new List<string> { "Arial", "Comic Sans", "DejaVu Sanes", "Helvetica", "Segoe UI", "Tahoma", "Veranda" };
+            SansSerif = new List<string> { "Arial", "Comic Sans", "DejaVu Sans", "Helvetica", "Segoe UI", "Tahoma", "Verdana" };
             Monospace = new List<string> { "Consolas", "Courier", "Courier New", "DejaVu Sans Mono", "Monospace" };
         }
     }
