@@ -23,8 +23,17 @@ internal class PdfPageTiffRasteriserWithCache : IDisposable, IPdfPageTiffRaster
     {
         if (_cacheMemoryStream == null)
         {
-             _cacheMemoryStream = new MemoryStream();
-            _renderer.RenderPageToStream(_cacheMemoryStream);
+            var stream = new MemoryStream();
+            try
+            {
+                _renderer.RenderPageToStream(stream);
+            }
+            catch
+            {
+                stream.Dispose();
+                throw;
+            }
+            _cacheMemoryStream = stream;
 
         }
         // Rewinds on every access, because callers share one cached stream and an earlier read may
