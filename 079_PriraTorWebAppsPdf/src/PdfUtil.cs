@@ -57,7 +57,12 @@ namespace PriraTor.WebApps.Pdf
                 convertToPdfA(newDocument, outputOptions.PdfACompliance);
 
                 // Resave the PDF document to the same original stream
-                newDocument.Save(outputStream);
+                using var convertedStream = new MemoryStream();
+                newDocument.Save(convertedStream);
+                outputStream.Position = 0;
+                outputStream.SetLength(0);
+                convertedStream.Position = 0;
+                convertedStream.CopyTo(outputStream);
 
                 // Do not forget to update the output stream before leaving the scope
                 outputStream.Flush();
