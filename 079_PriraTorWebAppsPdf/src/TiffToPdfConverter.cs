@@ -112,8 +112,10 @@ public class TiffToPdfConverter
             _logger.LogWarning(e, e.ToString());
         }
 
-        // If the pass-through save failed partway, the output stream may already hold some bytes
-        // when the re-encode starts.
+        // If the pass-through save failed partway, the output stream may already hold some bytes,
+        // so it is emptied before the re-encode starts.
+        outputStream.SetLength(0);
+        outputStream.Position = 0;
         if (tiffFrame.BitsPerPixel == 1)
             return (convertToCcitt4TiffImage(tiffFrame, outputStream), pageDpi);
 
