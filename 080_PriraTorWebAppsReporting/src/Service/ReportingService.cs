@@ -326,7 +326,10 @@ namespace PriraTor.WebApps.Reporting.Service
                         // columns, so they keep that line's order.
                         foreach (var lineMetadata in row.LineMetadata)
                         {
-                            dataTable.Columns.Add(new DataColumn(lineMetadata.Id));
+                            if (dataTable.Columns[lineMetadata.Id] == null)
+                            {
+                                dataTable.Columns.Add(new DataColumn(lineMetadata.Id));
+                            }
                         }
                         headersPresent = true;
                     }
