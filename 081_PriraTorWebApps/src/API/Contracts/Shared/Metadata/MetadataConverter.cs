@@ -103,7 +103,7 @@ namespace PriraTor.WebApps.API.Contracts.Shared.Metadata
                 case JValue jValue:
                     return new SingleMetadataModel()
                     {
-                        Value = jValue.Value!.ToString()
+                        Value = jValue.Value?.ToString()!
                     };
             }
             // Any other token kind is kept as its raw text in a single value.
