@@ -128,8 +128,7 @@ namespace PriraTor.WebApps.Metadata
                     continue;
                 }
 
-                // A child of any other type (grid or multiple) falls through every case and is
-                // left out of the result.
+                // A child of any other type (grid or multiple) is copied whole from the new side.
                 switch (newItem)
                 {
                     case CollectionMetadataItem arg2:
@@ -146,7 +145,9 @@ namespace PriraTor.WebApps.Metadata
                         mapSingleMetadataItem(arg, (SingleMetadataItem)existingItem, out var newMappedSingleValue);
                         newCollectionMetadataItem.Add(newMappedSingleValue);
                         break;
-
+                    default:
+                        newCollectionMetadataItem.Add(newItem.Clone());
+                        break;
                 }
             }
 
@@ -197,7 +198,9 @@ namespace PriraTor.WebApps.Metadata
                         mapSingleMetadataItem(arg, (SingleMetadataItem)existingItem, out var newMappedSingleValue);
                         newObjectMetadataItem.Add(newMappedSingleValue);
                         break;
-
+                    default:
+                        newObjectMetadataItem.Add(newItem.Clone());
+                        break;
                 }
             }
 
@@ -356,6 +359,10 @@ namespace PriraTor.WebApps.Metadata
                 case SingleMetadataItem arg1:
                     // Whitespace counts as a value; only null or "" is empty.
                     return !String.IsNullOrEmpty(arg1.Value);
+                case GridMetadataItem arg4:
+                    return arg4.Rows.Any();
+                case MultipleMetadataItem arg5:
+                    return arg5.Values.Any();
                 default:
                   return false;
             }

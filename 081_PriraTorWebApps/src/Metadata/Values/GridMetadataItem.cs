@@ -6,7 +6,7 @@ using System.Linq;
 namespace PriraTor.WebApps.Metadata.Values
 {
     /// <summary>
-    /// Kept for stored data; clone still handles it, but merge, flatten and the value check do not.
+    /// Kept for stored data; clone, merge and the value check still handle it, but flatten does not.
     /// </summary>
     [Obsolete("Use Collection metadata item containing objects")]
     public class GridMetadataItem : IMetaDataItem
