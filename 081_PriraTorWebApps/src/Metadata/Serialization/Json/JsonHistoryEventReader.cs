@@ -82,7 +82,7 @@ namespace PriraTor.WebApps.Metadata.Serialization.Json
                 _metadataItemReader.Write(item, ms);
                 ms.Position = 0;
                 using var streamReader = new StreamReader(ms);
-                using var jsonTextReader = new JsonTextReader(streamReader);
+                using var jsonTextReader = new JsonTextReader(streamReader) { DateParseHandling = DateParseHandling.None };
                 
                 var itemObj = JObject.Load(jsonTextReader);
                 // Items are keyed by Id. JObject.Add throws if two items share an Id.
@@ -117,7 +117,7 @@ namespace PriraTor.WebApps.Metadata.Serialization.Json
         {
             // Disposing the StreamReader also disposes the stream that was passed in.
             using var streamReader = new StreamReader(stream);
-            using var reader = new JsonTextReader(streamReader);
+            using var reader = new JsonTextReader(streamReader) { DateParseHandling = DateParseHandling.None };
             var token = JToken.ReadFrom(reader);
             return Tokeniser.Read(token);
         }

@@ -15,7 +15,7 @@ namespace PriraTor.WebApps.Metadata.Serialization.Json
         public IMetadataCollection Read(Stream stream)
         {
             using (var sr = new StreamReader(stream))
-            using (var jr = new JsonTextReader(sr))
+            using (var jr = new JsonTextReader(sr) { DateParseHandling = DateParseHandling.None })
             {
                 var token = JToken.ReadFrom(jr);
                 return Tokeniser.Read(token);
