@@ -77,7 +77,7 @@ namespace PriraTor.WebApps.Metadata.Serialization.Json
                         {
                             // A path such as "a[0].b" keeps its last dot after the bracket and is
                             // sanitised whole, giving "a0b".
-                            if (path.LastIndexOf(".") < path.LastIndexOf("]"))
+                            if (path.LastIndexOf(".") > path.LastIndexOf("]"))
                             {
                                 return sanitiseKey(path);
                             }
