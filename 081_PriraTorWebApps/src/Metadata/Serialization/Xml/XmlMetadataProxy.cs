@@ -63,7 +63,7 @@ namespace PriraTor.WebApps.Metadata.Serialization.Xml
         /// </summary>
         public void ReadXml (XmlReader reader)
         {
-            var xml = XElement.Load (reader.ReadSubtree());
+            var xml = (XElement) XNode.ReadFrom (reader);
             xml.Name = "Metadata";
 
             using (var stream = new MemoryStream())
