@@ -122,11 +122,10 @@ namespace PriraTor.WebApps.Metadata.Serialization.Xml
             _logger.Trace ("Reading object metadata from element {0}", el.Name);
             _logger.Trace ("Element:\n{0}", el.ToString (SaveOptions.None));
 
-            // The id is the raw local name and is not decoded, unlike getId, so encoded names stay
-            // encoded here.
-            var item = new ObjectMetadataItem (el.Name.LocalName)
+            // The id is decoded through getId, like the other item kinds.
+            var item = new ObjectMetadataItem (getId (el))
             {
-                Id = el.Name.LocalName,
+                Id = getId (el),
                 Name = getName (el),
                 Attributes = getAttributes (el)
             };
