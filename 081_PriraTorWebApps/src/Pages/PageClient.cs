@@ -99,8 +99,9 @@ public class PageClient : Client
                     .ConfigureAwait(false);
             }
 
-            // The status code is never checked, so an error body is handed to the deserializer
-            // like any other content.
+            // A non-success status code throws here, so only a successful body reaches the
+            // deserializer.
+            response.EnsureSuccessStatusCode();
             var content = await response.Content.ReadAsStringAsync();
 
             var definitions = JsonConvert.DeserializeObject<MetadataDefinitionModel[]>(
