@@ -264,6 +264,7 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Archive
             _info = new ArchiveInfo(_archive, XmlBundleInfoReader, @readonly);
             _history = new ArchiveHistory(_archive, XmlHistoryReader, @readonly);
             _readonly = @readonly;
+            IsOpen = true;
         }
 
         void Load(Stream stream, bool @readonly)
@@ -280,6 +281,7 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Archive
             if (!_readonly) this.Flush();
 
             _archive?.Dispose();
+            IsOpen = false;
         }
 
         public IAttachmentCollection Attachments => _attachments;
@@ -381,7 +383,7 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Archive
                 set => throw new InvalidOperationException();
             }
 
-            public bool Exists { get; }
+            public bool Exists => GetEntry() is not null;
             public Stream Open() => GetEntry()!.Open(); 
 
             public Task Create(string name, bool overwrite = false) => throw new InvalidOperationException();
@@ -389,7 +391,7 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Archive
             public Guid? AttachmentId { get; } = Guid.Empty;
         }
 
-        public bool IsOpen { get; }
+        public bool IsOpen { get; private set; }
 
         /// <summary>
         /// Each part rewrites its own file; none of them depends on another being written first.
