@@ -153,9 +153,6 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Forms
 
             public override void Flush()
             {
-                // Rewinding changes the position a caller sees, so reads or writes after a Flush
-                // start at offset 0.
-                _stream.Position = 0;
                 var cmd = new SqliteCommand("UPDATE attachments SET data = @data WHERE id = @id", _connection);
                 // Writes the full buffer, so bytes beyond a SetLength cut are dropped from the row
                 // too.
@@ -207,6 +204,7 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Forms
             {
                 // Close writes the buffer back, so even a read-only Open rewrites the blob once
                 // the stream is disposed.
+                if (!_stream.CanRead) return;
                 Flush();
                 _stream.Dispose();
                 base.Close();
