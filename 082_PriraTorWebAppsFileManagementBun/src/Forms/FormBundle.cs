@@ -124,14 +124,17 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Forms
 
         public async Task Import(IBundle file, CancellationToken ct)
         {
-            // Created and LastWrite throw when the source has no Info, and the casts require the
-            // source info to be a FormInfoCollection.
+            // Created and LastWrite throw when the source has no Info; the token and creator
+            // fields are copied only when the source info is a FormInfoCollection.
             Info.Id = file.Info?.Id;
             Info.Created = (file.Info?.Created).Value;
             Info.LastWrite = (file.Info?.LastWrite).Value;
-            Info.Token = (file.Info as FormInfoCollection).Token;
-            Info.CreatedBy = (file.Info as FormInfoCollection).CreatedBy;
-            Info.CreatedByUser = (file.Info as FormInfoCollection).CreatedByUser;
+            if (file.Info is FormInfoCollection formInfo)
+            {
+                Info.Token = formInfo.Token;
+                Info.CreatedBy = formInfo.CreatedBy;
+                Info.CreatedByUser = formInfo.CreatedByUser;
+            }
 
             foreach (var @event in file.History)
             {
