@@ -93,8 +93,8 @@ public class FormMetadataCollection : IMetadataCollection
     }
 
     /// <summary>
-    /// Replaces the stored rows with the in-memory list. The delete runs before the transaction
-    /// opens, so if an insert fails and the transaction rolls back, the table is left empty.
+    /// Replaces the stored rows with the in-memory list. The delete runs inside the same
+    /// transaction, so if an insert fails and the transaction rolls back, the stored rows are kept.
     /// </summary>
     private void Flush()
     {
@@ -102,16 +102,16 @@ public class FormMetadataCollection : IMetadataCollection
 
         using var nestedLogger = LogProvider.OpenNestedContext("SQLite");
 
-        _connection.Execute(SqlDropMetadata);
-
-        _logger.Trace(SqlDropMetadata);
-
         _connection.Open();
         
         // Rows are inserted one by one inside a single transaction, so the whole batch commits or
         // rolls back together.
         using (var transaction = _connection.BeginTransaction())
         {
+            _connection.Execute(SqlDropMetadata, transaction: transaction);
+
+            _logger.Trace(SqlDropMetadata);
+
             foreach (var dto in _metadata.Select(WriteDto))
             {
                 _logger.Trace(SqlInsertMetadataItem);
@@ -146,9 +146,13 @@ public class FormMetadataCollection : IMetadataCollection
     public IMetaDataItem this[string id]
     {
         get => _metadata.SingleOrDefault(item => item.Id == id);
-        // The id argument is ignored and the item is appended, so this setter can add a duplicate
-        // id that Add would reject.
-        set => _metadata.Add(value);
+        // An existing item with this id is replaced; otherwise the item is appended.
+        set
+        {
+            var existing = _metadata.FirstOrDefault(item => item.Id == id);
+            if (existing is null) _metadata.Add(value);
+            else _metadata[_metadata.IndexOf(existing)] = value;
+        }
     }
 
     #endregion Implementation of IReadOnlyMetadataCollection
@@ -167,8 +171,7 @@ public class FormMetadataCollection : IMetadataCollection
 
     public void Remove(string id)
     {
-        // SingleOrDefault throws if two items share this id, which can happen through the indexer
-        // setter.
+        // SingleOrDefault throws if two items share this id.
         var item = _metadata.SingleOrDefault(dataItem => dataItem.Id == id);
         if (item is null) return;
         Remove(item);
