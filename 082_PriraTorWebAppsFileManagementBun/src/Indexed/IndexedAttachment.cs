@@ -62,6 +62,7 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Indexed
             private readonly string _id;
 
             private readonly MemoryStream _stream;
+            private bool _closed;
 
             public AttachmentStream(string id, SqliteConnection connection)
             {
@@ -102,15 +103,17 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Indexed
             }
 
             /// <summary>
-            /// Rewinds the buffer before writing, so Position is always 0 after a flush, even in
-            /// the middle of reading or writing.
+            /// Writes the whole buffer and then restores Position, so reading or writing can
+            /// continue where it left off after a flush.
             /// </summary>
             public override void Flush()
             {
+                var position = _stream.Position;
                 _stream.Position = 0;
                 var command = new SqliteCommand("UPDATE attachments SET data = @data WHERE id = @id", _connection);
                 command.Parameters.Add(new SqliteParameter("@data", SqliteType.Blob, (int)_stream.Length) { Value = _stream.ToArray() });
                 command.Parameters.Add(new SqliteParameter("@id", SqliteType.Text) { Value = _id });
+                _stream.Position = position;
 
                 try
                 {
@@ -160,6 +163,12 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Indexed
             /// </summary>
             public override void Close()
             {
+                if (_closed)
+                {
+                    return;
+                }
+
+                _closed = true;
                 Flush();
                 _stream.Dispose();
                 base.Close();
