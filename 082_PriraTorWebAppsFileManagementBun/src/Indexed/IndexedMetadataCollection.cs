@@ -103,15 +103,15 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Indexed
             _logger.Debug("Flushing metadata file");
             using (LogProvider.OpenNestedContext("SQLite"))
             {
-                _connection.Execute(SqlDropMetadata);
-                _logger.Trace(SqlDropMetadata);
                 // The connection is opened explicitly so the transaction and the inserts share one
                 // open connection, and it is closed again after the commit.
                 _connection.Open();
                 using (var transaction = _connection.BeginTransaction())
                 {
+                    _connection.Execute(SqlDropMetadata, transaction: transaction);
+                    _logger.Trace(SqlDropMetadata);
                     // Two items with the same id would break the primary key and abort the commit,
-                    // leaving the table emptied by the earlier delete.
+                    // leaving the table as it was before the delete.
                     foreach (var dto in _metadata.Select(WriteDto))
                     {
                         _logger.Trace(SqlInsertMetadataItem);
@@ -140,13 +140,18 @@ namespace PriraTor.WebApps.FileManagement.Bundle.Indexed
         public int Count => _metadata.Count;
 
         /// <summary>
-        /// The getter throws if more than one item shares the id; the setter appends without
-        /// checking for duplicates or using the id.
+        /// The getter throws if more than one item shares the id; the setter replaces the item with
+        /// that id, or appends if there is none.
         /// </summary>
         public IMetaDataItem this[string id]
         {
             get { return _metadata.SingleOrDefault(item => item.Id == id); }
-            set { _metadata.Add(value); }
+            set
+            {
+                var existing = _metadata.SingleOrDefault(item => item.Id == id);
+                if (existing != null) _metadata[_metadata.IndexOf(existing)] = value;
+                else _metadata.Add(value);
+            }
         }
 
 
