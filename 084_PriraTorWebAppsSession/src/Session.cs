@@ -61,14 +61,14 @@ namespace PriraTor.WebApps.Session
       }
 
       /// <summary>
-      /// Only the read of the reference is locked; enumerating the live dictionary happens outside
-      /// the lock while GetOrCreateIntegration may add to it.
+      /// Returns a snapshot copied under the lock, so enumeration is unaffected by concurrent
+      /// additions from GetOrCreateIntegration.
       /// </summary>
       public IEnumerable<KeyValuePair<Guid, SessionIntegration>> Integrations
       {
           get
           {
-              lock (_syncObject) return _integrations;
+              lock (_syncObject) return new List<KeyValuePair<Guid, SessionIntegration>>(_integrations);
           }
       }
 
