@@ -120,11 +120,12 @@ public class MailService : IMailService
         _logger.Debug("Processing message {messageId}", messageId);
         ReceivedMessage message = await _repository.GetById(messageId);
 
-        // A message that is not processible is marked Faulted, but the rules still run afterwards
-        // and may overwrite that status.
+        // A message that is not processible is marked Faulted, and the rules are not run for it.
         if (!await ensureProcessible(message, inclusion, cancellationToken))
         {
             await failPermanent(message);
+            await _repository.Update(message);
+            return;
         }
 
         IRuleContext context = new RuleContext()
