@@ -162,7 +162,8 @@ public class AzureBlobActionRunner : IActionRunner<AzureBlobAction>
             ms.Position = 0;
 
             // Content-Disposition filename wins over the Content-Type name; both can be null.
-            var fileName = getAttachmentFileName(attachment.ContentDisposition.FileName ?? attachment.ContentType.Name);
+            var fileName = getAttachmentFileName(attachment.ContentDisposition.FileName ?? attachment.ContentType.Name)
+                ?? $"attachment_{DateTimeOffset.UtcNow.Ticks}";
 
             await OutputFileToAzure(context, action, ms, fileName);
         }
