@@ -70,6 +70,10 @@ public class SimpleConditionRunner : IConditionRunner
                 "subject", (message, mimeMessage, condition) => 
                     SimpleTests.TestString(condition.Constraint, message.Summary.Subject, condition.Value)
             },
+            {
+                "body", (message, mimeMessage, condition) => 
+                    SimpleTests.TestString(condition.Constraint, mimeMessage.TextBody ?? mimeMessage.HtmlBody ?? string.Empty, condition.Value)
+            },
         };
     }
 
