@@ -19,8 +19,8 @@ namespace PriraTor.WebApps.Util.Filter.Data
             // Cannot compare instant as type that inherits from object.
             if (bundleInfo.Created != NodaTime.Instant.MinValue)
             {
-                // "hh" is a 12-hour clock with no AM/PM, so 01:00 and 13:00 render alike.
-                Add(new FilterPrimitive<string>("created", bundleInfo.Created.ToDateTimeOffset().ToString("yyyy-MM-dd hh-mm-ss") ?? string.Empty));            
+                // "HH" is a 24-hour clock, so 01:00 and 13:00 render distinctly.
+                Add(new FilterPrimitive<string>("created", bundleInfo.Created.ToDateTimeOffset().ToString("yyyy-MM-dd HH-mm-ss") ?? string.Empty));            
             }
             Add(new FilterPrimitive<string>("createdByUser", bundleInfo.CreatedByUser ?? string.Empty));
             Add(new FilterPrimitive<string>("createdBy", bundleInfo.CreatedBy ?? string.Empty));
