@@ -92,7 +92,7 @@ public class AsVariableDateMethod : IFilterMethod
         if (year_value.Length == 2)
         {
             var test_date = "01/01/" + year_value;
-            const string format = "dd/MM/yy";
+            const string format = "dd'/'MM'/'yy";
             if (DateFromNativeFormat(test_date, format, out var date))
                 return date.Year.ToString();
         }
