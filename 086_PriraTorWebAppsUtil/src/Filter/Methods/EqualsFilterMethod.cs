@@ -32,12 +32,12 @@ public class EqualsFilterMethod : IFilterMethod
         }
 
         // Object inputs compare with Equals, so boxed values of different types are never equal.
-        return Task.FromResult((IFilterData)new FilterPrimitive<bool>("equals", source.Value.Equals(target.Value)));
+        return Task.FromResult((IFilterData)new FilterPrimitive<bool>("equals", Equals(source.Value, target.Value)));
     }
 
     /// <summary>
-    /// Inputs other than string, int or double leave the value null, and the Equals call then
-    /// throws.
+    /// Inputs other than string, int or double leave the value null, and the comparison then
+    /// returns false.
     /// </summary>
     private bool attemptEquals(IFilterData input, IFilterData target)
     {
@@ -83,6 +83,6 @@ public class EqualsFilterMethod : IFilterMethod
                 v2 = plainStringPrimitive.Value?.ToString();
                 break;
         }
-        return v1.Equals(v2);
+        return v1 != null && v1.Equals(v2);
     }
 }
