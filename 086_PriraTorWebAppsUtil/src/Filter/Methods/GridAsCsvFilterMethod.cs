@@ -33,7 +33,7 @@ namespace PriraTor.WebApps.Util.Filter.Methods
 
             if (args.Length >= 1)
             {
-                renderHeader = (args[0] as IFilterPrimitive<object>).Value as bool? ?? false;
+                renderHeader = (args[0] as IFilterPrimitive<object>)?.Value as bool? ?? false;
             }
 
             var output = new StringBuilder();
