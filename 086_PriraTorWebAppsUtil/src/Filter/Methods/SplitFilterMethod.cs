@@ -12,8 +12,8 @@ namespace PriraTor.WebApps.Util.Filter.Methods
 
         public Task<IFilterData> Execute(IFilterData input, params IFilterData[] args)
         {
-            // Only string values wrapped as object primitives are accepted here; a string-typed
-            // primitive fails this cast and is rejected.
+            // IFilterPrimitive is covariant, so a string-typed primitive passes this cast as well
+            // as a string wrapped as an object primitive.
             var str = (input as IFilterPrimitive<object>)?.Value as string;
 
             if (str == null)
