@@ -113,8 +113,7 @@ namespace PriraTor.WebApps.Util.Filter.Methods
                     break;
                 case IFilterObjectData obj:
                 {
-                    // A record with no property name yields a null entry, which the type checks
-                    // below then read.
+                    // A record with no property name counts as zero.
                     if (objectProp != null)
                     {
                         var prop = obj[objectProp];
@@ -127,7 +126,7 @@ namespace PriraTor.WebApps.Util.Filter.Methods
                     }
                     else
                     {
-                        yield return null;
+                        yield return new FilterPrimitive<object>("number", 0);
                     }
                     
 
