@@ -19,9 +19,9 @@ namespace PriraTor.WebApps.Util.Filter.Methods
                 throw new FilterHelperException("Can only operate on strings");
             }
 
-            // Empty or null text yields a null task instead of a result.
+            // Empty or null text yields an empty result.
             if (string.IsNullOrEmpty(str.Value))
-                return null;
+                return Task.FromResult((IFilterData)new FilterPrimitive<string>("result", string.Empty));
 
             // Matches a leading lowercase letter, or ".", "!" or "?" followed by whitespace and
             // one character; upper-casing the whole match leaves punctuation and spaces unchanged.
