@@ -14,7 +14,7 @@ namespace PriraTor.WebApps
 
         public static bool None<T>(this IEnumerable<T> value, Func<T, bool> predicate)
         {
-            return value.All(predicate) == false;
+            return value.Any(predicate) == false;
         }
 
         public static bool IsNullOrEmpty<T>(this IEnumerable<T> enumerable)
@@ -113,7 +113,7 @@ namespace PriraTor.WebApps
             if (orderedSourceItems.Count() != sourceItems.Count())
             {
                 notOrderedItems = sourceItems
-                .Where(x => !orderedKeys.Contains(func.Invoke(x)));
+                .Where(x => !orderedKeys.Contains(func.Invoke(x), comparer));
             }
 
             return orderedSourceItems.Concat(notOrderedItems);
