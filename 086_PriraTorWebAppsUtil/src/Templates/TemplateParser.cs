@@ -30,7 +30,7 @@ namespace PriraTor.WebApps.Util.Templates
 
                     var line = await reader.ReadLineAsync();
 
-                    await writer.WriteAsync((await filterHelper.Process(line)).ToString());
+                    await writer.WriteLineAsync((await filterHelper.Process(line)).ToString());
                 }
 
                 return;
