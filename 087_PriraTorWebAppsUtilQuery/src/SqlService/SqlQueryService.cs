@@ -182,9 +182,14 @@ namespace PriraTor.WebApps.Util.Query.SqlService
             
             await using var connection = new SqlConnection(connectionString);
             
-            // An unknown query id gives a null query, which skips placeholder processing and
-            // leaves the command text null.
-            var queryObject = await replacePlaceholdersWithParameters(getDataQuery(dataQueryId), queryFilter);
+            // An unknown query id gives a null query, so there is nothing to run and null is returned.
+            var dataQuery = getDataQuery(dataQueryId);
+            if (dataQuery == null)
+            {
+                _logger.LogWarning("Data query not found, unable to execute query");
+                return null;
+            }
+            var queryObject = await replacePlaceholdersWithParameters(dataQuery, queryFilter);
             _logger.LogDebug("Query to run: {0}", queryObject.Query);
             
             await using var command = connection.CreateCommand();
