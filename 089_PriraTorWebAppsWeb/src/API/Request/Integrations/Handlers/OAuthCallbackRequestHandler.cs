@@ -82,7 +82,10 @@ public class OAuthCallbackRequestHandler : IRequestHandler<OAuthCallbackRequest>
         if(query.ContainsKey("access_token"))
         {
             var token = query["access_token"];
-            var expiresIn = int.Parse(query["expires_in"]);
+            if(!int.TryParse(query["expires_in"], out var expiresIn))
+            {
+                throw BadRequest("OAuth callback 'expires_in' parameter is missing or invalid");
+            }
             var expires = DateTime.Now.AddSeconds(expiresIn);
             return new Token
             {
