@@ -54,6 +54,7 @@ namespace PriraTor.WebApps.Web.Bus.Listeners
         /// </summary>
         private static bool _isRunning = false;
         private static readonly SemaphoreSlim Slim = new SemaphoreSlim(1);
+        private static readonly object Gate = new object();
         /// <summary>
         /// Event id mapped to the time it was seen while a run was in progress. Ids are unique
         /// keys, so a redelivered event keeps its first timestamp.
@@ -77,11 +78,14 @@ namespace PriraTor.WebApps.Web.Bus.Listeners
             _logger.LogTrace($"Handling event {context.Message.GetType()} - {context.Message.Id}:");
             // Use a semaphore as the event we're listening for (i.e item moved) could fire globally
             // and we only want to have one running at any one time to avoid concurrency issues.
-            if (_isRunning)
+            lock (Gate)
             {
-                _logger.LogDebug("Already projecting. Returning as notified");
-                _eventsToProcess.TryAdd(context.Message.Id.ToString(), DateTime.Now);
-                return;
+                if (_isRunning)
+                {
+                    _logger.LogDebug("Already projecting. Returning as notified");
+                    _eventsToProcess.TryAdd(context.Message.Id.ToString(), DateTime.Now);
+                    return;
+                }
             }
             try
             {
@@ -106,7 +110,7 @@ namespace PriraTor.WebApps.Web.Bus.Listeners
                     {
                         _logger.LogInformation($"Still some events left to replay {_eventsToProcess.Count}");
                     }
-                } while (_eventsToProcess.Count > 0);
+                } while (!FinishIfNoneLeft());
             }
             catch (Exception e)
             {
@@ -121,6 +125,19 @@ namespace PriraTor.WebApps.Web.Bus.Listeners
                 // can start a run.
                 _isRunning = false;
                 Slim.Release();
+            }
+        }
+
+        private static bool FinishIfNoneLeft()
+        {
+            lock (Gate)
+            {
+                if (_eventsToProcess.Count > 0)
+                {
+                    return false;
+                }
+                _isRunning = false;
+                return true;
             }
         }
 
