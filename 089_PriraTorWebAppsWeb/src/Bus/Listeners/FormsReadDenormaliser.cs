@@ -67,6 +67,7 @@ namespace PriraTor.WebApps.Web.Bus.Listeners
         // process-manager listener's state, because static fields belong to each class.
         private static bool _isRunning = false;
         private static readonly SemaphoreSlim Slim = new SemaphoreSlim(1);
+        private static readonly object FlagLock = new object();
         // Keys are event ids and values are the local time each was recorded during a run. A
         // repeated id keeps its original time.
         private static ConcurrentDictionary<string, DateTime> _eventsToProcess = new ConcurrentDictionary<string, DateTime>();
@@ -86,17 +87,20 @@ namespace PriraTor.WebApps.Web.Bus.Listeners
             _logger.LogTrace($"Handling event {context.Message.GetType()} - {context.Message.Id}:");
             // Use a semaphore as the event we're listening for (i.e item moved) could fire globally
             // and we only want to have one running at any one time to avoid concurrency issues.
-            if (_isRunning)
+            lock (FlagLock)
             {
-                _logger.LogDebug("Already projecting. Returning as notified");
-                _eventsToProcess.TryAdd(context.Message.Id.ToString(), DateTime.Now);
-                return;
-            }
-            try
-            {
+                if (_isRunning)
+                {
+                    _logger.LogDebug("Already projecting. Returning as notified");
+                    _eventsToProcess.TryAdd(context.Message.Id.ToString(), DateTime.Now);
+                    return;
+                }
                 // The flag goes up before the semaphore wait, so events arriving during the wait
                 // are recorded for the loop instead of queueing more runs.
                 _isRunning = true;
+            }
+            try
+            {
                 await Slim.WaitAsync();
                 do
                 {
@@ -115,7 +119,7 @@ namespace PriraTor.WebApps.Web.Bus.Listeners
                     {
                         _logger.LogInformation($"Still some events left to replay {_eventsToProcess.Count}");
                     }
-                } while (_eventsToProcess.Count > 0);
+                } while (!TryFinishRun());
             }
             catch (Exception e)
             {
@@ -131,15 +135,21 @@ namespace PriraTor.WebApps.Web.Bus.Listeners
                 _isRunning = false;
                 Slim.Release();
             }
-
-            // An event recorded after the loop's last check, before the flag was cleared, started no run of its
-            // own: project again for it.
-            if (!_eventsToProcess.IsEmpty)
-            {
-                await Handle(context);
-            }
         }
         
+        private static bool TryFinishRun()
+        {
+            lock (FlagLock)
+            {
+                if (_eventsToProcess.Count > 0)
+                {
+                    return false;
+                }
+                _isRunning = false;
+                return true;
+            }
+        }
+
         public async Task Consume(ConsumeContext<FormCreated> context)
         {
             await Handle(context);
