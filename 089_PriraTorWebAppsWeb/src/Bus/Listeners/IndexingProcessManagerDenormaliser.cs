@@ -60,9 +60,14 @@ class IndexingProcessManagerDenormaliser :
         // instead of projecting in parallel.
         if (_isRunning)
         {
-            _logger.LogDebug("Already projecting. Returning as notified");
             _eventsToProcess.TryAdd(context.Message.Id.ToString(), DateTime.Now);
-            return;
+            // Checked again after recording, so a pass that is just finishing either sees this
+            // entry or has cleared the flag and this call projects itself.
+            if (_isRunning)
+            {
+                _logger.LogDebug("Already projecting. Returning as notified");
+                return;
+            }
         }
 
         try
@@ -91,6 +96,14 @@ class IndexingProcessManagerDenormaliser :
 
                 if (_eventsToProcess.Count > 0)
                     _logger.LogInformation($"Still some events left to replay {_eventsToProcess.Count}");
+                else
+                {
+                    // Clear the flag before a last look, so an event recorded meanwhile is either
+                    // seen here or starts its own pass.
+                    _isRunning = false;
+                    if (_eventsToProcess.Count > 0)
+                        _isRunning = true;
+                }
 
             } while (_eventsToProcess.Count > 0);
         }
