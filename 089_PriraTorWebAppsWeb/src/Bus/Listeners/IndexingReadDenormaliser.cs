@@ -61,6 +61,7 @@ class IndexingReadDenormaliser :
     private readonly IndexingProjectionStreamer _projectionStreamer;
     private readonly Microsoft.Extensions.Logging.ILogger<IndexingReadDenormaliser> _logger;
     private static readonly SemaphoreSlim Slim = new SemaphoreSlim(1);
+    private static readonly object FlagLock = new object();
     // Pending event ids seen while a projection was running, stamped with local arrival time;
     // duplicates by id collapse into one entry.
     private static ConcurrentDictionary<string, DateTime> _eventsToProcess = new ConcurrentDictionary<string, DateTime>();
@@ -76,20 +77,23 @@ class IndexingReadDenormaliser :
         _logger.LogTrace($"Handling event {context.Message.GetType()} - {context.Message.Id}:");
 
         // When a projection is already in progress, the event is recorded and the consume
-        // completes straight away, relying on the running loop to pick up its effect. The unlocked
-        // check may let two callers through; the second then waits on the semaphore.
-        if (_isRunning)
+        // completes straight away, relying on the running loop to pick up its effect. The check
+        // and record share a lock with the loop's exit test, so a finishing pass cannot miss it.
+        lock (FlagLock)
         {
-            _logger.LogDebug("Already projecting. Returning as notified");
-            _eventsToProcess.TryAdd(context.Message.Id.ToString(), DateTime.Now);
-            return;
+            if (_isRunning)
+            {
+                _logger.LogDebug("Already projecting. Returning as notified");
+                _eventsToProcess.TryAdd(context.Message.Id.ToString(), DateTime.Now);
+                return;
+            }
+            // Marked running before waiting so arrivals during the wait are queued instead of each
+            // starting their own pass.
+            _isRunning = true;
         }
 
         try
         {
-            // Marked running before waiting so arrivals during the wait are queued instead of each
-            // starting their own pass.
-            _isRunning = true;
             await Slim.WaitAsync();
 
             do
@@ -113,7 +117,7 @@ class IndexingReadDenormaliser :
                 if (_eventsToProcess.Count > 0)
                     _logger.LogInformation($"Still some events left to replay {_eventsToProcess.Count}");
 
-            } while (_eventsToProcess.Count > 0);
+            } while (!TryFinishPass());
         }
         catch (Exception e)
         {
@@ -127,6 +131,17 @@ class IndexingReadDenormaliser :
             // merely queued.
             _isRunning = false;
             Slim.Release();
+        }
+    }
+
+    private static bool TryFinishPass()
+    {
+        lock (FlagLock)
+        {
+            if (_eventsToProcess.Count > 0)
+                return false;
+            _isRunning = false;
+            return true;
         }
     }
 
