@@ -36,12 +36,12 @@ namespace PriraTor.WebApps.Web.Controllers.Apps
         
         [HttpGet("Image")]
         [AllowAnonymous]
-        public FileStreamResult Image(string data, string type, int? dpi = null)
+        public async Task<FileStreamResult> Image(string data, string type, int? dpi = null)
         {
             var ms = new MemoryStream();
             try
             {
-                _mediator.Send(new GenerateCustomBarcodeImageRequest(ms, HttpUtility.UrlDecode(data), type, dpi));
+                await _mediator.Send(new GenerateCustomBarcodeImageRequest(ms, HttpUtility.UrlDecode(data), type, dpi));
 
                 ms.Position = 0;
 
