@@ -35,7 +35,7 @@ public class FormsController : Controller
     {
         if (pageId != null)
         {
-            return RedirectToAction(nameof(Generate), new[] { pageId });
+            return RedirectToAction(nameof(Generate), new { pageId });
         }
 
         return RedirectToAction(nameof(List));
