@@ -40,7 +40,7 @@ public class HomeController : Controller
     [Route("spa")]
     public IActionResult SinglePageApplication([FromQuery]string route = null)
     {
-        return View(route);
+        return View((object)route);
     }
 
     [AllowAnonymous]
