@@ -40,7 +40,7 @@ namespace PriraTor.WebApps.Web.Helpers.Fields.Transformers
                 return;
             }
 
-            foreach (var rule in imf.Vue?.FieldValidationSettings?.Rules)
+            foreach (var rule in imf.Vue?.FieldValidationSettings?.Rules ?? [])
             {
                 if (rule is ComparisonFieldValidation compRule)
                 {
@@ -110,7 +110,7 @@ namespace PriraTor.WebApps.Web.Helpers.Fields.Transformers
                 }
             }
 
-            foreach (var visibilityRule in imf.Vue?.FieldVisibilitySettings?.Rules)
+            foreach (var visibilityRule in imf.Vue?.FieldVisibilitySettings?.Rules ?? [])
             {
                 if (visibilityRule is QueryFieldVisibility queryRule)
                 {
