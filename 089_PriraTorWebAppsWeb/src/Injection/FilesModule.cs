@@ -21,7 +21,7 @@ namespace PriraTor.WebApps.Web.Injection;
 /// services and metadata for the indexing app. The database and store backends are both chosen from
 /// configuration.
 /// </summary>
-internal class FilesModule : Module
+internal class FilesModule : Autofac.Module
 {
     private const string FilesPath = "~/App_Data/_internal/files";
     private const string FileDbPath = "~/App_Data/_internal/files/db.db3";
