@@ -14,7 +14,8 @@ namespace PriraTor.WebApps.Web.Models.Fields
 
         public string DisplayName { get; set; }
 
-        [JsonConverter(typeof(StringEnumConverter))]
+        [Newtonsoft.Json.JsonConverter(typeof(StringEnumConverter))]
+        [JsonConverter(typeof(JsonStringEnumConverter))]
         public PropertyTypes? Type { get; set; }
     }
 }
