@@ -7,6 +7,7 @@ using PriraTor.WebApps.Administration.Fields;
 using PriraTor.WebApps.Metadata;
 using PriraTor.WebApps.Metadata.Values;
 using PriraTor.WebApps.Web.Models.Shared.Fields.Translators;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Serilog;
 
@@ -303,7 +304,15 @@ internal class FieldResultConverter : IFieldResultConverter
                     
                     if (!string.IsNullOrEmpty(c.Value))
                     {
-                        var token = JToken.Parse(c.Value);
+                        JToken token;
+                        try
+                        {
+                            token = JToken.Parse(c.Value);
+                        }
+                        catch (JsonReaderException)
+                        {
+                            break;
+                        }
 
                         if (token is JObject)
                         {
