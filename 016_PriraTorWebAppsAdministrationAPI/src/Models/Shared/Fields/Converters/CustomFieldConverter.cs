@@ -34,12 +34,12 @@ public class CustomFieldConverter : ITypeConverter<CustomField, F.CustomField>,
         model.CustomCss = field.CustomCss;
         model.ShowInSummary = field.ShowInSummary;
         model.Values = field.FieldValue;
-        // Explicit selection values take priority. Only when they are null is FieldValue split on
+        // Explicit selection values take priority. Only when they are null or empty is FieldValue split on
         // ';', giving each part a null Value; for example "a;b" gives two entries named "a" and
         // "b". When both are null, SelectionValues stays null.
-        model.SelectionValues = field.SelectionValues?.Select(value => new SelectionValue(value.Name, value.Value)
+        model.SelectionValues = field.SelectionValues?.Any() == true ? field.SelectionValues.Select(value => new SelectionValue(value.Name, value.Value)
                            ).ToArray() 
-                         ?? field.FieldValue?.Split(';').Select(s => new SelectionValue(s, null))
+                         : field.FieldValue?.Split(';').Select(s => new SelectionValue(s, null))
                                    .ToArray();
         // Display is derived from the stored FieldType through the mapper, and the reverse method
         // maps it back the same way, so the two enum maps must stay inverse to each other.

@@ -27,11 +27,11 @@ internal class VueCustomFieldModel : VueFieldModel
         Values = field.SelectionValues?.Any() == true ? null : field.FieldValue;
         // Configured options win; otherwise Values is split on ';' into options whose name equals
         // value, e.g. "A;B" gives two options. A missing option Value falls back to its Name.
-        SelectionValues = field.SelectionValues?.Select(value => new SelectionValue
+        SelectionValues = field.SelectionValues?.Any() == true ? field.SelectionValues.Select(value => new SelectionValue
             {
                 Name = value.Name,
                 Value = value.Value ?? value.Name
-            }).ToArray() ??
+            }).ToArray() :
             Values
                 ?.Split(';')
                 .Select(s => new SelectionValue
