@@ -117,15 +117,15 @@ internal class VueDateFieldModel : VueFieldModel
                 return inputValue.AddDays(defaultConfig.DefaultOffset * 7);
             case "weekStart":
             {
-                // Moves back to Monday; for Sunday (DayOfWeek 0) this adds one day, so the result
-                // is the following Monday.
-                var d = inputValue.AddDays(((int) inputValue.DayOfWeek - 1) * -1);
+                // Moves back to Monday; for Sunday (DayOfWeek 0) this goes back six days, so the
+                // result is the Monday of the same week.
+                var d = inputValue.AddDays(-(((int) inputValue.DayOfWeek + 6) % 7));
                 return d.AddDays(defaultConfig.DefaultOffset * 7);
             }
             case "weekEnd":
             {
-                // Moves forward to Sunday; a Sunday moves a full week ahead, to the next Sunday.
-                var d = inputValue.AddDays(7 - (int) inputValue.DayOfWeek);
+                // Moves forward to Sunday; a Sunday stays where it is.
+                var d = inputValue.AddDays((7 - (int) inputValue.DayOfWeek) % 7);
                 return d.AddDays(defaultConfig.DefaultOffset * 7);
             }
             case "monthOffset":
@@ -140,11 +140,11 @@ internal class VueDateFieldModel : VueFieldModel
                 // Last day of the month: the 1st, plus one month, minus one day; e.g. February
                 // 2024 gives the 29th.
                 var d = new DateTimeOffset(inputValue.Year, inputValue.Month, 1, 0, 0, 0, inputValue.Offset);
-                d = d.AddMonths(1);
+                d = d.AddMonths(defaultConfig.DefaultOffset + 1);
                 d = d.AddDays(-1);
-                // The month offset comes after the end is found, so from the 30th of April plus
-                // one month gives the 30th of May, not the 31st.
-                return d.AddMonths(defaultConfig.DefaultOffset);
+                // The month offset comes before the end is found, so from the 30th of April plus
+                // one month gives the 31st of May.
+                return d;
             }
             case "yearOffset":
                 return inputValue.AddYears(defaultConfig.DefaultOffset);
