@@ -672,8 +672,8 @@ public class GenerateFormRequestHandler : IRequestHandler<GenerateFormRequest, G
                          || (foundFormField?.FieldType == FieldTypes.LookupSearch))
                         && singleDataItem.Attributes.Any())
                     {
-                        itemMetaData.ConnectorExistingValueName = singleDataItem.Attributes.First().Value;
-                        itemMetaData.ConnectorExistingValueId = singleDataItem.Attributes.First().Key;
+                        itemMetaData.ConnectorExistingValueName = singleDataItem.Attributes.First().Key;
+                        itemMetaData.ConnectorExistingValueId = singleDataItem.Attributes.First().Value;
                     }
                     VueHelper.ApplyMetadata(foundVueField, itemMetaData);
                 }
