@@ -39,6 +39,10 @@ public class GetAttachmentDataRequestHandler : IRequestHandler<GetAttachmentData
         
         _logger.Debug("Requested reading of attachment {attachmentId} from session {sessionId}", attachmentId, sessionId);
         var page = guardPage(request.PageId);
+        if (page == null)
+        {
+            throw new UnauthorizedAccessException();
+        }
         var pageId = page is ILinkedFormsPage linked ? linked.Page.Id : page.Id;
 
         var session = await _sessionService.GetSession(sessionId, pageId, cancellationToken);

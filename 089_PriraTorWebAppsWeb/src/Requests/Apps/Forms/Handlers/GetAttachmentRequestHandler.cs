@@ -44,6 +44,10 @@ namespace PriraTor.WebApps.Web.Requests.Apps.Forms.Handlers
             var sessionId = message.SessionId;
             var attachmentId = message.AttachmentId;
             var page = guardPage(message.PageId);
+            if (page == null)
+            {
+                throw new UnauthorizedAccessException();
+            }
             
             _logger.Debug("Requested reading of attachment {attachmentId} from session {sessionId}", attachmentId, sessionId);
 
