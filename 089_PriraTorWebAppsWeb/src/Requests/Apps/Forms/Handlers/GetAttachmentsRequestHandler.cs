@@ -39,8 +39,14 @@ public class GetAttachmentsRequestHandler : IRequestHandler<GetAttachmentsReques
         _logger.Debug("Requested reading of attachments from session {sessionId}", sessionId);
         
         var page = guardPage(message);
-        var session = await _sessionService.GetSession(message.SessionId, page is ILinkedFormsPage linked ? linked.Page.Id : page.Id, cancellationToken);
         var response = new GetAttachmentsResponse();
+
+        if (page == null)
+        {
+            return response;
+        }
+
+        var session = await _sessionService.GetSession(message.SessionId, page is ILinkedFormsPage linked ? linked.Page.Id : page.Id, cancellationToken);
         
         foreach (var attachment in session.Attachments)
         {
