@@ -42,6 +42,11 @@ public class GetMerchantSessionRequestHandler : IRequestHandler<GetMerchantSessi
     {
         var page = guardPage(request.PageId);
 
+        if (page == null)
+        {
+            throw new InvalidOperationException("Page is not enabled");
+        }
+
         var instance = await _paymentProviderService.GetInstance(page.Payments.InstanceId);
         var endpoint = getEndpoint(instance.Settings.Where(y => y.Id == "environment").FirstOrDefault().Values.FirstOrDefault());
         var parameters = new Dictionary<string, string>
