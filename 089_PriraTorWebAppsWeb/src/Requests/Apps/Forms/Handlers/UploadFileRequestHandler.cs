@@ -63,6 +63,7 @@ namespace PriraTor.WebApps.Web.Requests.Apps.Forms.Handlers
             catch (Exception e)
             {
                 _logger.Error(e, "Failed to add attachment to session {sessionId}", message.SessionId);
+                throw;
             }
 
             _logger.Debug("Successfully uploaded attachment {attachmentId} to session {sessionId}", attachmentId, message.SessionId);
@@ -83,7 +84,7 @@ namespace PriraTor.WebApps.Web.Requests.Apps.Forms.Handlers
             var page = _pageLocator.GetPage(pageId);
             if (!page.Enabled)
             {
-                return null;
+                throw new HttpResponseException(HttpStatusCode.NotFound, "Page is not enabled");
             }
 
             if (isPublicLinked(page, out var _))
