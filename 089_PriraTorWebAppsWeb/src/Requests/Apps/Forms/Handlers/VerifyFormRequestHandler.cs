@@ -95,7 +95,7 @@ namespace PriraTor.WebApps.Web.Requests.Apps.Forms.Handlers
             
             if (!page.Enabled)
             {
-                return null;
+                throw new KeyNotFoundException();
             }
 
             // Public linked pages return here and never reach the permission check.
