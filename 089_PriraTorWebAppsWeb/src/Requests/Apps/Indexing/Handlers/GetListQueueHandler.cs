@@ -127,7 +127,7 @@ public class GetListQueueHandler(IQueueService queueService, IPageManagementServ
 
         // Page access is checked before queue access. A user without page view rights gets a model
         // with no queue id and no page name, so the page's existence is not revealed.
-        if (!guardPage(page.Id))
+        if (page == null || !guardPage(page.Id))
         {
             return new ListModel()
             {
@@ -383,7 +383,7 @@ public class GetListQueueHandler(IQueueService queueService, IPageManagementServ
         var typeId = await _readModel.Queues.Where(queue => queue.Id == queueId).Select(dto => dto.TypeId).FirstOrDefaultAsync();
         // The first indexing page whose queue types include the queue's type wins, so the order
         // from GetPages decides between pages that share a type. The method returns null when
-        // nothing matches, and Handle reads page.Id without a check.
+        // nothing matches, and Handle then returns the same model as a denied page.
         var page = _pageManagement
             .GetPages()
             .OfType<IIndexingPage>()
