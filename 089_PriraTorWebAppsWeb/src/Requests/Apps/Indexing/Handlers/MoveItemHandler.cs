@@ -128,6 +128,8 @@ internal class MoveItemHandler : IRequestHandler<MoveItem, string>
         // Optimistic timeout relies on the delegate honouring its token: the loop checks it and
         // passes it to Delay and Reload. On timeout a warning is logged and the method carries on
         // to create the pre-processor anyway.
+        try
+        {
         await Policy.TimeoutAsync(TimeSpan.FromSeconds(30), TimeoutStrategy.Optimistic, (context, span, result) =>
             {
                 _logger.LogWarning("Failed to wait for refresh.");
@@ -151,6 +153,10 @@ internal class MoveItemHandler : IRequestHandler<MoveItem, string>
                     await Task.Delay(50, ct);
                 }
             }, cancellationToken);
+        }
+        catch (TimeoutRejectedException)
+        {
+        }
 
         await  _mediator
             .Send(new CreatePreProcessorCommand(message.ItemId),
@@ -275,6 +281,8 @@ internal class MoveItemHandler : IRequestHandler<MoveItem, string>
 
     private async Task waitForRead(CancellationToken cancellationToken, ItemDto item, Guid targetQueue)
     {
+        try
+        {
         await Policy.TimeoutAsync(TimeSpan.FromSeconds(30), TimeoutStrategy.Optimistic, (context, span, result) =>
             {
                 _logger.LogWarning("Failed to wait for refresh.");
@@ -295,5 +303,9 @@ internal class MoveItemHandler : IRequestHandler<MoveItem, string>
                     await Task.Delay(50, ct);
                 }
             }, cancellationToken);
+        }
+        catch (TimeoutRejectedException)
+        {
+        }
     }
 }
