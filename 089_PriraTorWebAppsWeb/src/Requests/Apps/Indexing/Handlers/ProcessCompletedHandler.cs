@@ -82,6 +82,8 @@ internal class ProcessCompletedHandler : IRequestHandler<ProcessCompleted, strin
                 .FirstOrDefaultAsync(cancellationToken);
 
             var destPage = _pageManagement.GetPages().OfType<IIndexingPage>().First(p => p.QueueTypes.Any(t => t.Id == destQueue.TypeId));
+            if (!_permissions.Authorize(_user, IndexingResource.ForPage(destPage.Id), OperationList.IndexingPageView))
+                throw new InvalidOperationException("Cannot find page");
             destPageId = destPage.Id;
             destQueueId = destQueue.Id;
         }
