@@ -185,9 +185,9 @@ using PriraTor.WebApps.Indexing.Domain.Processor;
         public override async Task ExecuteAsync()
         {
             WriteLiteral("\r\n");
-            // Model.Page and Model.Queue are dereferenced with no null check. A response missing
-            // either one fails with NullReferenceException before any row is written.
-            ViewBag.Title = Model.Page.Name;
+            // Model.Queue is dereferenced with no null check. Model.Page is null for a queue whose
+            // type no indexing page lists; the title and links then carry no page.
+            ViewBag.Title = Model.Page?.Name;
             ViewBag.SubTitle = "Processing Status";
             WriteLiteral(@"
 <div class=""card"">
@@ -199,7 +199,7 @@ using PriraTor.WebApps.Indexing.Domain.Processor;
 // Url.Action targets the List action of the current controller. The anonymous-object property
 // names must match that action's parameter or route names; any that don't become query-string
 // values instead.
-WriteAttributeValue("", 396, Url.Action("List", new {pageId = Model.Page.Id, queueId = Model.Queue.Id}), 396, 75, false);
+WriteAttributeValue("", 396, Url.Action("List", new {pageId = Model.Page?.Id, queueId = Model.Queue.Id}), 396, 75, false);
 
 #line default
 #line hidden
@@ -355,7 +355,7 @@ WriteAttributeValue("", 4648, item.Started.GetValueOrDefault().ToLocalTime().ToS
 #line 112 "D:\Source\PriraTor\prirator-ria\PriraTor.WebApp.Core\Views\Apps\Indexing\Processing.cshtml"
 // Same route rules as the List link above, plus itemId. Each row links to the Detail view of its
 // own item.
-WriteAttributeValue("", 4936, Url.Action("Detail", new {pageId = Model.Page.Id, queueId = Model.Queue.Id, itemId = item.ItemId}), 4936, 99, false);
+WriteAttributeValue("", 4936, Url.Action("Detail", new {pageId = Model.Page?.Id, queueId = Model.Queue.Id, itemId = item.ItemId}), 4936, 99, false);
 
 #line default
 #line hidden

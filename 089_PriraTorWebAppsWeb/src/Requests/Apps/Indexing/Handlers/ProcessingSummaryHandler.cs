@@ -58,7 +58,7 @@ namespace PriraTor.WebApps.Web.Requests.Apps.Indexing.Handlers
     private void buildMoveGroups(IIndexingPage page, PageModel model)
     {
       // Pages without a group leave model.Group unset, so no move targets are offered.
-      if (page.Group == null)
+      if (page == null || page.Group == null)
       {
         return;
       }
