@@ -39,7 +39,8 @@ namespace PriraTor.WebApps.Web.Requests.Partial.Handlers
             // system's full name for the same path, and the raw name must not contain "..", so a
             // name such as "../web.config" is rejected even when it resolves cleanly.
             if (!normalisedFileName.EndsWith(normalisedOriginalFilename, System.StringComparison.InvariantCultureIgnoreCase) ||  // file name is not normalised 
-                request.FileName.Contains(".."))  // resource name contains ".."
+                request.FileName.Contains("..") ||  // resource name contains ".."
+                !normalisedFileName.StartsWith(normalisedRoot.TrimEnd('\\') + "\\", System.StringComparison.InvariantCultureIgnoreCase))  // file is outside the resources folder
             {
                 // assume they're trying a directory traversal attack
                 return null;
