@@ -64,11 +64,6 @@ public class CachedSessionService : ISessionService
 
         var session = new WebApps.Session.Session(user, sessionId);
 
-        _sessions.Set(session.Token, session, new MemoryCacheEntryOptions
-        {
-            SlidingExpiration = TimeSpan.FromDays(14)
-        });
-
         string userId;
         if (user.Identity != null && user.Identity.IsAuthenticated)
         {
@@ -78,6 +73,15 @@ public class CachedSessionService : ISessionService
         {
             userId = session.Token;
         }
+
+        var entryOptions = new MemoryCacheEntryOptions
+        {
+            SlidingExpiration = TimeSpan.FromDays(14)
+        };
+        entryOptions.RegisterPostEvictionCallback((key, value, reason, state) =>
+            userSessions.TryRemove(new KeyValuePair<string, string>(userId, (string)key)));
+
+        _sessions.Set(session.Token, session, entryOptions);
 
         userSessions[userId] = session.Token;
 
