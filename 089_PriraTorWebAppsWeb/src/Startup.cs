@@ -283,14 +283,14 @@ namespace PriraTor.WebApps.Web
                         case "Cookie":
                         case "cookie":
                         case "Cookies":
-                            addCookie(authenticationBuilder, cookieDefaults, Configuration);
+                            if (!providers.GetChildren().Any(section => section.Key == "WsFederation" || section.Key == "OpenIdConnect"))
+                                addCookie(authenticationBuilder, cookieDefaults, Configuration);
                             break;
                         case "WsFederation":
                             authenticationBuilder.AddWsFederation(options => provider.Bind(options));
                             // The parameterless AddCookie registers the "Cookies" scheme that
-                            // WsFederation signs into by default. Configuring both Cookie and
-                            // WsFederation would register the same scheme twice, which throws at
-                            // startup.
+                            // WsFederation signs into by default. When WsFederation is configured,
+                            // the Cookie provider does not register its own cookie scheme.
                             authenticationBuilder.AddCookie();
                             break;
                         case "Negotiate":
@@ -395,8 +395,8 @@ namespace PriraTor.WebApps.Web
         /// <summary>
         /// Picks the default scheme from the Providers children. No providers gives Cookies; one
         /// provider gives its key, with any casing of "cookie" mapped to Cookies; several providers
-        /// give DefaultProvider, falling back to the first key. For example, Providers {Negotiate,
-        /// Cookie} without DefaultProvider yields "Negotiate".
+        /// give DefaultProvider, falling back to the first key, mapped the same way. For example,
+        /// Providers {Negotiate, Cookie} without DefaultProvider yields "Cookies".
         /// </summary>
         private string getDefaultScheme(IConfiguration configuration)
         {
@@ -411,7 +411,10 @@ namespace PriraTor.WebApps.Web
                     : providers.First().Key;
             }
 
-            return configuration["DefaultProvider"] ?? providers.First()?.Key;
+            return configuration["DefaultProvider"] ??
+                   (string.Equals(providers.First().Key, "cookie", StringComparison.InvariantCultureIgnoreCase)
+                       ? CookieAuthenticationDefaults.AuthenticationScheme
+                       : providers.First().Key);
         }
 
         private static void addCookie(AuthenticationBuilder authenticationBuilder,
