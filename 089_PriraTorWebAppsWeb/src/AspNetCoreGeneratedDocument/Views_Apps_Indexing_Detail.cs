@@ -241,7 +241,7 @@ WriteAttributeValue("", 3500, viewerHeightStyle, 3500, 18, false);
 #line 72 "/Views/Apps/Indexing/Detail.cshtml"
 // The payload is JSON full of double quotes. It has to be HTML-encoded to stay inside the payload
 // attribute, and the browser decodes the entities before the viewer reads the value.
-WriteAttributeValue("", 3593, Html.Encode(item), 3593, 27, false);
+WriteAttributeValue("", 3593, item, 3593, 27, false);
 
 #line default
 #line hidden

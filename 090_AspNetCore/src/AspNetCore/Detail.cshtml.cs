@@ -153,7 +153,7 @@ WriteAttributeValue("", 3032, fieldsMargin, 3032, 18, false);
 #line 54 "/Views/Apps/Indexing/Detail.cshtml"
 // The JSON is HTML-encoded because it sits inside a double-quoted attribute. Without encoding, its
 // own quotes would end the attribute early.
-WriteAttributeValue("", 3125, Html.Encode(json), 3125, 27, false);
+WriteAttributeValue("", 3125, json, 3125, 27, false);
 
 #line default
 #line hidden
@@ -684,14 +684,14 @@ WriteAttributeValue("", 14976, currentRoutePage, 14976, 9, false);
 #line 227 "/Views/Apps/Indexing/Detail.cshtml"
 // Attributes prefixed with ':' are evaluated as expressions by the client component, so these
 // values are written as literal JSON, such as true or an array.
-WriteAttributeValue("", 15014, Json.Serialize(Model.Actions.OfType<RouteActionModel>().FirstOrDefault().Routing.RouteCommentsMandatory), 15014, 60, false);
+WriteAttributeValue("", 15014, Json.Serialize(Model.Actions.OfType<RouteActionModel>().FirstOrDefault().Routing.RouteCommentsMandatory).ToString(), 15014, 60, false);
 
 #line default
 #line hidden
             EndWriteAttribute();
             BeginWriteAttribute(":can-route-to-page", " :can-route-to-page=\"", 15075, "\"", 15144, 1);
 #line 227 "/Views/Apps/Indexing/Detail.cshtml"
-WriteAttributeValue("", 15096, Json.Serialize(Model.Actions.OfType<RouteActionModel>().FirstOrDefault().Routing.Selectable), 15096, 48, false);
+WriteAttributeValue("", 15096, Json.Serialize(Model.Actions.OfType<RouteActionModel>().FirstOrDefault().Routing.Selectable).ToString(), 15096, 48, false);
 
 #line default
 #line hidden
