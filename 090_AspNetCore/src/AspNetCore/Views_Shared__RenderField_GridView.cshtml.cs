@@ -207,7 +207,7 @@ WriteAttributeValue("", 2077, isHidden, 2077, 14, false);
                                 // Blank rows render the column definition itself as the field, so
                                 // they carry the column's type and defaults. Data rows pick their
                                 // cell by matching FieldName.
-                                var field = (datarow != null) ? datarow.FirstOrDefault(i => (i.FieldName == col.FieldName)) : col;
+                                var field = (datarow != null) ? (datarow.FirstOrDefault(i => (i.FieldName == col.FieldName)) ?? col) : col;
                                 // A new Guid per cell keeps id, name and data-valmsg-for unique
                                 // across all rows, blank ones included.
                                 var renderId = "gridComponent_" + Guid.NewGuid().ToString();
