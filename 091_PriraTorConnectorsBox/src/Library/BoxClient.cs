@@ -249,6 +249,7 @@ namespace PriraTor.Connectors.Box.Library
 
         public Task<ClientResult<BoxFile>> UploadFileAsync(string file_path, BoxFileRequest? upload_request, string? upload_folder_id = null, string? template_name = null, Dictionary<string, object>? metadata_values = null, CancellationToken cancellation_token = default(CancellationToken))
         {
+            var requested_name = upload_request?.Name;
             return ClientCall(async () =>
             {
                 // A null folder id fails this lookup, but the null case is still allowed below and
@@ -262,8 +263,9 @@ namespace PriraTor.Connectors.Box.Library
                     var extension = Path.GetExtension(file_path);
                     var content_type = MimeTypeMapper.Instance.QueryMimeType(extension);
 
-                    if (upload_request == null)
-                        upload_request = new BoxFileRequest()
+                    var request = upload_request;
+                    if (request == null)
+                        request = new BoxFileRequest()
                         {
                             Name = filename + extension,
                             Parent = new BoxRequestEntity() { Id = upload_folder_id ?? BoxConstants.ROOT_ID }
@@ -273,16 +275,16 @@ namespace PriraTor.Connectors.Box.Library
                         // A caller-supplied Name gets the local file's extension appended, so it
                         // should be given without one. For example, a Name of "scan" with a path
                         // of "a.pdf" uploads as "scan.pdf".
-                        upload_request.Name = upload_request.Name + extension;
+                        request.Name = requested_name + extension;
                         // An existing Parent on the request wins over upload_folder_id.
-                        upload_request.Parent = upload_request.Parent ?? new BoxRequestEntity() { Id = upload_folder_id ?? BoxConstants.ROOT_ID };
+                        request.Parent = request.Parent ?? new BoxRequestEntity() { Id = upload_folder_id ?? BoxConstants.ROOT_ID };
                     }
 
                     bool is_complete = false;
                     BoxFile? result = null;
                     using (FileStream stream = new FileStream(file_path, FileMode.Open, FileAccess.Read))
                     {
-                        result = await CancellationWrapper(this._service.FilesManager.UploadAsync(upload_request, (Stream)stream), cancellation_token).ConfigureAwait(false);
+                        result = await CancellationWrapper(this._service.FilesManager.UploadAsync(request, (Stream)stream), cancellation_token).ConfigureAwait(false);
                         // Only set after UploadAsync returns. A failed upload throws out of the
                         // lambda instead of reaching the else branch.
                         is_complete = true;
@@ -295,7 +297,10 @@ namespace PriraTor.Connectors.Box.Library
                         // given. If applying it fails, the file stays uploaded but the result is
                         // an error.
                         if (template_name != null && metadata_values != null)
-                            return (await AddFileMetadataAsync(result.Id, template_name, metadata_values, cancellation_token).ConfigureAwait(false)).AsType<BoxFile>();
+                        {
+                            var metadata_result = await AddFileMetadataAsync(result.Id, template_name, metadata_values, cancellation_token).ConfigureAwait(false);
+                            return metadata_result.Success ? ClientResult<BoxFile>.Ok(result) : metadata_result.AsType<BoxFile>();
+                        }
                         else
                             return ClientResult<BoxFile>.Ok(result);
                     }
@@ -515,8 +520,8 @@ namespace PriraTor.Connectors.Box.Library
             {
                 List<string> files_to_delete = null;
 
-                // The listing runs synchronously outside ClientCall's retry path. Any failure
-                // there, including an authorisation failure, only yields this generic error.
+                // The listing runs synchronously. An authorisation failure there propagates to
+                // ClientCall's retry path; any other failure only yields this generic error.
                 if (!GetDownloadFilenames(folder_id, download_matching_wildcards, delete_matching_wildcards, file_count_limit, out List<string> files_to_download, out files_to_delete))
                     return ClientResult<IList<string>>.Error("Unable to get filenames from Box directory");
 
@@ -570,9 +575,9 @@ namespace PriraTor.Connectors.Box.Library
 
                 // Take all files that match the expression
                 var file_regex = new Regex(filter_regex_command);
-                // Only the first 100 entries are listed, with no pagination, and .Result blocks
-                // the calling thread.
-                var filenames = _service.FoldersManager.GetFolderItemsAsync(folder_id ?? BoxConstants.ROOT_ID, 100, 0, autoPaginate: false).Result.Entries
+                // All pages are listed, 100 entries at a time, and the call blocks the calling
+                // thread.
+                var filenames = _service.FoldersManager.GetFolderItemsAsync(folder_id ?? BoxConstants.ROOT_ID, 100, 0, autoPaginate: true).GetAwaiter().GetResult().Entries
                      .Where(x => !IsDirectory(x))
                     .Where(x => file_regex.IsMatch(x.Name));
 
@@ -610,7 +615,7 @@ namespace PriraTor.Connectors.Box.Library
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is BoxSessionInvalidatedException) && !(ex is BoxAPIException api_ex && api_ex.StatusCode == HttpStatusCode.Unauthorized))
             {
                 _logger.LogWarning(ex, ex.ToString());
                 return false;
