@@ -48,8 +48,8 @@ namespace PriraTor.Connectors.Box.Service.Actions
                 {
                     context.Logger.LogWarning(ret.ErrorMessage);
                     // status is OK at this point, so a failed template request is returned with an
-                    // OK status and only the error message.
-                    return new LookupValuesResult(status.Status, ret.ErrorMessage);
+                    // Error status and only the error message.
+                    return new LookupValuesResult(StatusCodes.Error, ret.ErrorMessage);
                 }
 
                 // A null template list yields an empty result rather than an exception; sorting by
