@@ -56,7 +56,9 @@ namespace PriraTor.Connectors.Box.UI
 
             try
             {
-                var folder = (await Client.GetFolderAsync(root_folder_id, cancellation_token).ConfigureAwait(false)).Value;
+                var folder_result = await Client.GetFolderAsync(root_folder_id, cancellation_token).ConfigureAwait(false);
+                ThrowIfFailedOrCancelled(folder_result);
+                var folder = folder_result.Value;
 
                 // Walks upward until a folder with no parent is reached; each ancestor is inserted
                 // at index 0, so the list ends ordered root first and the start folder last.
@@ -65,7 +67,9 @@ namespace PriraTor.Connectors.Box.UI
                     var view_item = new BoxViewerItemFolder(folder);
                     viewer_items.Insert(0, view_item);
 
-                    folder = (await Client.GetFolderAsync(folder?.Parent?.Id, cancellation_token).ConfigureAwait(false)).Value;
+                    var parent_result = await Client.GetFolderAsync(folder?.Parent?.Id, cancellation_token).ConfigureAwait(false);
+                    ThrowIfFailedOrCancelled(parent_result);
+                    folder = parent_result.Value;
                 }
 
                 // The loop exits on the parentless folder, so it becomes the root item. If the
