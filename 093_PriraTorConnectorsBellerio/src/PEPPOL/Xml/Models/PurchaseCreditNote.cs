@@ -17,8 +17,8 @@ public class PurchaseCreditNote : IInvoiceType
     {
         get => "PurchaseCreditNote";
         // The setter exists only because XmlSerializer needs a public setter to include the
-        // property; setting it, as on deserialisation, throws.
-        set => throw new NotSupportedException();
+        // property; a value set on it, as on deserialisation, is ignored.
+        set { }
     }
 
     [XmlElement("InvoiceId")]
