@@ -19,8 +19,8 @@ public class PurchaseInvoice : IInvoiceType
     public string? Type
     {
         get => "PurchaseInvoice";
-        // Setting throws, so deserializing XML that carries a Type element fails for this class.
-        set => throw new NotSupportedException();
+        // Setting ignores the incoming value, so XML that carries a Type element still reads.
+        set { }
     }
 
     [XmlElement("InvoiceId")]
