@@ -210,6 +210,10 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.ApiClients
             HttpResponseMessage response = await _httpClient.SendAsync(request).ConfigureAwait(false);
             await ThrowErrorIfNotSuccessful(response).ConfigureAwait(false);
 
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return default;
+            }
             return DeserialiseObject<TResponse>(await response.Content.ReadAsStreamAsync().ConfigureAwait(false));
         }
 
@@ -235,6 +239,10 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.ApiClients
             HttpResponseMessage response = await _httpClient.SendAsync(request).ConfigureAwait(false);
             await ThrowErrorIfNotSuccessful(response).ConfigureAwait(false);
 
+            if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
+            {
+                return default;
+            }
             return DeserialiseObject<TResponse>(await response.Content.ReadAsStreamAsync().ConfigureAwait(false));
         }
 
