@@ -14,9 +14,9 @@ namespace PriraTor.Connectors.VelviNix.Financials.Actions
 			if (string.IsNullOrEmpty(value))
 				return value;
 
-			// Parsing uses the current culture, so the accepted input separators follow the host
-			// locale.
-			if (decimal.TryParse(value, out var v))
+			// Parsing uses the invariant culture, so the accepted input separators do not depend
+			// on the host locale.
+			if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out var v))
 				return v.ToString(CultureInfo.InvariantCulture);
 			
 			throw new FormatException(
