@@ -81,9 +81,9 @@ namespace PriraTor.Connectors.VelviNix.Financials.Actions
 		
 		public static decimal ParseDecimalFieldValue(ITargetField field)
 		{
-			// Decimal and integer values are parsed with the current culture, so the accepted
-			// separators depend on the host.
-			if (!decimal.TryParse(field.Value, out var value))
+			// Decimal values are parsed with the invariant culture, so the decimal separator is
+			// always a point.
+			if (!decimal.TryParse(field.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out var value))
 				throw new Exception($"Unable to convert field value '{field.Value}' to decimal. Field='{field.Name}'");
 
 			return value;

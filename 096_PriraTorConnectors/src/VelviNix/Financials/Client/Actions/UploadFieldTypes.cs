@@ -103,9 +103,11 @@ internal static class UploadFieldTypes
 	public static decimal ParseDecimalFieldValue(
 		ITargetField field)
 	{
-		// Parses with the current culture, so the decimal separator depends on machine settings.
+		// Parses with the invariant culture, so the decimal separator is always a point.
 		var success = decimal.TryParse(
 			field.Value,
+			NumberStyles.Number,
+			CultureInfo.InvariantCulture,
 			out var value);
 
 		if (!success)
