@@ -57,6 +57,7 @@ namespace PriraTor.Connectors.VelviNix.Financials.Client.Actions
 			{
 				FilterExpression = context.ReplacePlaceholders(validation_settings[FILTER_EXPRESSION].Value),
 				BusinessRegistrationNumber = context.ReplacePlaceholders(validation_settings[BUSINESS_REGISTRATION_NUMBER].Value),
+				BusinessRegistrationNumber2 = context.ReplacePlaceholders(validation_settings[BUSINESS_REGISTRATION_NUMBER_2].Value),
 				BankAccountNumber = context.ReplacePlaceholders(validation_settings[BANK_ACCOUNT_NUMBER].Value),
 				ChartName = context.ReplacePlaceholders(validation_settings[CHART_NAME].Value),
 				ChartType = context.ReplacePlaceholders(validation_settings[CHART_TYPE].Value),
