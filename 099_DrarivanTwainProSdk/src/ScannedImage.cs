@@ -953,11 +953,12 @@ namespace Drarivan.TwainProSdk
 				SetOriginalCapValues(originalCapability, origCapAdvanced);
 				return null;
 			}
-			// Unlike the other failures, this path returns without restoring the capability values
-			// that were saved at the start.
+			// Like the other failures, this path restores the capability values that were saved
+			// at the start before returning.
 			if (!supported)
 			{
 				ErrorHandler.HandleError(this.twainDeviceId, 7040);
+				SetOriginalCapValues(originalCapability, origCapAdvanced);
 				return null;
 			}
 
