@@ -1650,10 +1650,16 @@ namespace Drarivan.TwainProSdk
         private void Dispose(bool disposing)
         {
             // Clean up the sub-components
-            Caption.Dispose();
+            if (myCaption != null)
+            {
+                myCaption.Dispose();
+            }
             // The sub-objects are disposed before the native device is destroyed. This happens on
             // the finalizer path as well as through Dispose.
-            myAppId.Dispose();
+            if (myAppId != null)
+            {
+                myAppId.Dispose();
+            }
 
             // After the first full dispose twainDeviceId is zero, so later calls skip destroying
             // the native device.
