@@ -752,7 +752,10 @@ namespace Drarivan.TwainProSdk
             // flag and the loader field change together.
             lock (typeof(WorkerImports))
             {
-                workerLoader = new Loader.Net.WorkerLoader();
+                if(!workerDllLoaded)
+                {
+                    workerLoader = new Loader.Net.WorkerLoader();
+                }
                 try
                 {
                     // The flag is read inside the lock, so a second caller that waits on the lock

@@ -422,10 +422,10 @@ namespace Drarivan.ISISXpressSdk
             {
                 // increment the count of instances that need this Dll loaded.
                 Interlocked.Increment(ref _Instance);
-                // The loader is replaced on every call, even when the engine is already loaded.
-                // UnloadWorkerDll terminates through whichever loader this field holds at that
-                // time.
-                workerLoader = new WorkerLoader();
+                // The loader is made only while the engine is not loaded, so UnloadWorkerDll
+                // terminates through the loader that initialized it.
+                if (!workerDllLoaded)
+                    workerLoader = new WorkerLoader();
                 try
                 {
                     // if the dll is already loaded, we're done!
