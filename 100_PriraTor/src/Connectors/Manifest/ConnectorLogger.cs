@@ -30,10 +30,9 @@ public class ConnectorLogger : ILogger
             
             // The rebuilt state is a different type from TState, so the original formatter has to
             // be called with the untouched original state.
-            var passthru_formatter = new PassthruFormatter<TState>(state, formatter);
+            var passthru_formatter = new PassthruFormatter<TState>(state, new PrefixedFormatter<TState>(_messagePrefix, formatter).Format);
 
-            // The formatted message handed to the formatter stays unprefixed on this path; only
-            // the template gets the prefix.
+            // The formatted message gets the prefix on this path too, as well as the template.
             _logger.Log(logLevel, eventId, prefixed_enumerable, exception,
                 passthru_formatter.Format<IEnumerable<KeyValuePair<string, object>>>);
         }

@@ -42,7 +42,7 @@ namespace PriraTor.Integrations.Connectors
           eventId,
           PrefixOriginalFormat(log_state),
           exception,
-          new PassthruFormatter<TState>(state, formatter).Format
+          new PassthruFormatter<TState>(state, new PrefixedFormatter<TState>(_messagePrefix, formatter).Format).Format
         );
       }
       else
@@ -115,7 +115,7 @@ namespace PriraTor.Integrations.Connectors
 
     /// <summary>
     /// Ignores the state it is given and formats the original captured state, whose template
-    /// carries no prefix, so the prefix shows only through {OriginalFormat}.
+    /// carries no prefix, so any prefix in the text must come from the wrapped formatter.
     /// </summary>
     private class PassthruFormatter<TState>
     {
