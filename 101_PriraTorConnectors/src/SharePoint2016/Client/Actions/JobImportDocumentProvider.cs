@@ -96,11 +96,12 @@ namespace PriraTor.Connectors.SharePoint2016.Client.Actions
       const string BROWSE_FORM_POSITION = "BrowseFormPosition";
       
       returned_document_path = null;
+      Library.SharePointClient connection = null;
 
       try
       {
-        // The connection made here is never disposed on any path in this method.
-        if (!_connector.CreateConnection(context, connection_settings, out Library.SharePointClient connection))
+        // The connection made here is disposed on every path in this method.
+        if (!_connector.CreateConnection(context, connection_settings, out connection))
         {
           return ActionResult.Failed;
         }
@@ -174,6 +175,10 @@ namespace PriraTor.Connectors.SharePoint2016.Client.Actions
         context.Logger.LogWarning(ex, ex.ToString());
         context.LogUserErrorMessage(ex.Message);
         return ActionResult.Failed;
+      }
+      finally
+      {
+        connection?.Dispose();
       }
     }
   }
