@@ -258,7 +258,8 @@ namespace PriraTor.Connectors.SharePoint2016.Client.Actions
               // file name keeps the real file type. For example, title "Invoice 12" with
               // document_path "a.pdf" gives "Invoice 12.pdf". The unmodified title still goes into
               // the Title field.
-              string updated_title = Path.ChangeExtension(title, Path.GetExtension(document_path));
+              string output_extension = Path.GetExtension(document_path);
+              string updated_title = title.EndsWith(output_extension, StringComparison.OrdinalIgnoreCase) ? title : title + output_extension;
               updated_title = new InvalidCharacters(context.Logger).RemoveFromFilename(updated_title);
               return UploadDocumentToFolder(context, connection, document_path, updated_title, title, initial_folder, document_references);
             case OutputMode.VERSION:
