@@ -589,6 +589,7 @@ namespace PriraTor.Connectors.SharePoint2016.Forms
             this.TermSet_TreeView.BeforeExpand += new TreeViewCancelEventHandler(this.TermSet_TreeView_BeforeExpand);
             this.TermSet_TreeView.AfterSelect += new TreeViewEventHandler(this.TermSet_TreeView_AfterSelect);
             this.TermSet_TreeView.KeyPress += new KeyPressEventHandler(this.TermSet_TreeView_KeyPress);
+            this.TermSet_TreeView.NodeMouseDoubleClick += new TreeNodeMouseClickEventHandler(this.TermSet_TreeView_NodeMouseDoubleClick);
             //
             // SearchFor_TextBox
             //
