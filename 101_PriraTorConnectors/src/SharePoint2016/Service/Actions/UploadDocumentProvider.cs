@@ -496,9 +496,8 @@ namespace PriraTor.Connectors.SharePoint2016.Service.Actions
                             return folder_results;
                         }
 
-                        // The document set is created beneath target_url, but the document itself
-                        // is still uploaded to destination_url, which does not include the set
-                        // name.
+                        // The document set is created beneath target_url, and the document itself
+                        // is then uploaded into the set.
                         if (bUploadDocumentSet)
                         {
                             // Support the creation of document set folders that might not yet exist
@@ -512,6 +511,8 @@ namespace PriraTor.Connectors.SharePoint2016.Service.Actions
 
                                 if (document_set_results.Status == StatusCodes.OK)
                                 {
+                                    destination_url = target_url;
+
                                     // Create document reference if bypass upload.
                                     //
                                     if (upload_settings_object.BypassDocumentUpload)
@@ -551,6 +552,8 @@ namespace PriraTor.Connectors.SharePoint2016.Service.Actions
                             }
 
                             destination_url = SPHelper.UrlJoin(destination_url, document_name);
+
+                            document_exists = connection.TryGetDocumentInfo(fileID.Id, destination_url, out document_info);
 
                             context.Logger.LogDebug($"Using document url '{destination_url}'");
                         }
@@ -670,7 +673,7 @@ namespace PriraTor.Connectors.SharePoint2016.Service.Actions
                     return new ActionResult(StatusCodes.Error, error_message);
                 }
 
-                if (!connection.CreateDocumentSet(document_set_url, document_set_content_type, null))
+                if (!connection.CreateDocumentSet(document_set_url, document_set_content_type, formatted_metadata_fields))
                 {
                     context.Logger.LogWarning("Could not create/verify the destination documentset: '" + document_set_url + "'");
                     return new ActionResult(StatusCodes.Error, "Could not create/verify the destination documentset: '" + document_set_url + "'");
