@@ -137,7 +137,7 @@ internal class UserAndGroupSearchProvider : ISearch
                     var nodes = people_searcher.Search(search_query.Filters.FirstOrDefault()!.Value, max_results).Select(item =>
                     {
                         return ConvertToSearchNode(people_searcher, item);
-                    });
+                    }).ToList();
 
                     return new SearchNodesResult(StatusCodes.Ok, properties, nodes);
                 }
@@ -155,7 +155,7 @@ internal class UserAndGroupSearchProvider : ISearch
                     var nodes = people_searcher.Search(search_query.Filters.FirstOrDefault()!.Value, max_results).Select(item =>
                     {
                         return ConvertToSearchNode(people_searcher, item);
-                    });
+                    }).ToList();
 
                     return new SearchNodesResult(StatusCodes.Ok, properties, nodes);
                 }
@@ -173,7 +173,7 @@ internal class UserAndGroupSearchProvider : ISearch
                     var nodes = people_searcher.Search(search_query.Filters.FirstOrDefault()!.Value, max_results).Select(item =>
                     {
                         return ConvertToSearchNode(people_searcher, item);
-                    });
+                    }).ToList();
 
                     return new SearchNodesResult(StatusCodes.Ok, properties, nodes);
                 }
