@@ -68,6 +68,44 @@ public class RedactionStageTests : IDisposable
         Assert.DoesNotContain("SECRET", text);
         Assert.Contains("PUBLIC", text);
     }
+
+    [Fact]
+    public async Task Every_region_of_a_field_that_spans_two_lines_is_taken_out()
+    {
+        var file = await _store.StoreFile("letter.pdf", TestPdf.WithLines(("SECRET", 700), ("HIDDEN", 500), ("PUBLIC", 400)));
+        // SECRET is 1.0 to 1.4 inches down the page and HIDDEN (baseline 500pt) 3.8 to 4.2.
+        var region = JsonConvert.SerializeObject(new[]
+        {
+            new { PageNumber = 1, BoundingPolygon = new[] { new PointF(0.9f, 1.0f), new PointF(3f, 1.0f), new PointF(3f, 1.4f), new PointF(0.9f, 1.4f) } },
+            new { PageNumber = 1, BoundingPolygon = new[] { new PointF(0.9f, 3.8f), new PointF(3f, 3.8f), new PointF(3f, 4.2f), new PointF(0.9f, 4.2f) } }
+        });
+        var account = new SingleMetadataItem("Account", "SECRET HIDDEN").AddAttribute("boundingRegions", region);
+        var stage = new RedactionProcessorStage
+        {
+            Id = Guid.NewGuid(), Name = "Redact", Alias = "redact", Destination = "subject",
+            Source = new RedactionSourceConfigurationSingleField { FieldId = "Account" },
+            Mask = new RedactionMaskConfigurationBlackBox { StampRedaction = true }
+        };
+
+        using (var scope = _store.Services.CreateScope())
+        {
+            var services = scope.ServiceProvider;
+            var executor = new RedactionProcessorStageV2Executor(new NoProfiles(), new ActionLocator(new LegacyPageManagementService(new SettingsModel())),
+                services.GetRequiredService<IFileStorageRepository>(), services.GetRequiredService<SettingsModel>(), NullLogger<RedactionProcessorStageV2Executor>.Instance);
+            await executor.Execute(stage, new ProcessorStageV2Context
+            {
+                FileId = file, UserId = "alice", Metadata = new MetadataCollection { account },
+                Frontends = new MetadataCollection(), Stages = new MetadataCollection()
+            }, CancellationToken.None);
+        }
+
+        using var after = _store.Services.CreateScope();
+        using var subject = after.ServiceProvider.GetRequiredService<IFileStorageRepository>().Get(file).Subject.Open();
+        var text = TestPdf.Text(subject);
+        Assert.DoesNotContain("SECRET", text);
+        Assert.DoesNotContain("HIDDEN", text);
+        Assert.Contains("PUBLIC", text);
+    }
 }
 
 /// <summary>PDFs made for the tests, and their text as a reader finds it.</summary>
