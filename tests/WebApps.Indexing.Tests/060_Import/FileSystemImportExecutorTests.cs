@@ -74,6 +74,39 @@ public class FileSystemImportExecutorTests : IDisposable
         Assert.False(File.Exists(scanned));
         Assert.True(File.Exists(fresh));
     }
+
+    [Fact]
+    public async Task A_move_cleanup_without_a_destination_still_enqueues_the_file_and_deletes_the_original()
+    {
+        var settings = new SettingsModel();
+        var ria = new RIAPage { Id = "idx", Name = "Indexing", Actions = Array.Empty<PriraTor.WebApps.Administration.Infrastructure.Models.Pages.Indexing.CustomActions.CustomAction>() };
+        ria.Queues.Add(new SharedQueue { Name = "Invoices" });
+        var importFolder = Path.Combine(_store.Folder, "import");
+        var scanned = settledFile(Path.Combine(importFolder, "Invoices"), "scan.pdf");
+
+        await _store.Project();
+        using (var scope = _store.Services.CreateScope())
+        {
+            var services = scope.ServiceProvider;
+            DefaultFileImporter.Create importer = configuration => new DefaultFileImporter(
+                services.GetRequiredService<IFileStorageRepository>(), configuration,
+                new FileCreation(services.GetRequiredService<IFileStorageRepository>()));
+            IIndexingImportExecutor executor = new FileSystemImportExecutor(services.GetRequiredService<IMediator>(),
+                services.GetRequiredService<IndexingReadContext>(), importer, new System.IO.Abstractions.FileSystem(),
+                null, settings, NullLogger<FileSystemImportExecutor>.Instance);
+
+            await executor.Execute(new LegacyIndexingPage(ria, settings), new FileSystemImport
+            {
+                ImportDirectory = importFolder, Enabled = true, Cleanup = new PriraTor.WebApps.Administration.Pages.Indexing.Imports.Cleanups.MoveCleanup()
+            }, CancellationToken.None);
+        }
+
+        await _store.Project();
+        using var read = _store.Services.CreateScope();
+        var item = read.ServiceProvider.GetRequiredService<IndexingReadContext>().Items.AsNoTracking().Include(i => i.File).Single();
+        Assert.Equal("scan.pdf", item.File.Name);
+        Assert.False(File.Exists(scanned));
+    }
 }
 
 /// <summary>
