@@ -70,6 +70,28 @@ public class UploadFileRequestTests : IDisposable
     }
 
     [Fact]
+    public async Task A_file_uploaded_to_a_page_whose_default_type_has_no_default_queue_goes_to_another_types_default_queue()
+    {
+        var claims = new SharedQueue { Name = "Claims" };
+        ((RIAPage)_settings.AppPages.Single()).Queues.Add(claims);
+        var queue = await _store.Send(new CreateQueueCommand(new OpenSharedQueueConfiguration(
+            new SharedQueueType { Id = claims.Id, Name = "Claims" }, OpenSharedQueueConfiguration.DefaultName)));
+        await _store.Project();
+
+        UploadItemResponseModel response = null;
+        await _store.WhileProjecting(async () => response = await upload(new PostCreateUploadRequestModel
+        {
+            Target = new UploadTarget { PageId = "idx" },
+            Filename = "claim.pdf",
+            Metadata = Array.Empty<PriraTor.WebApps.API.Contracts.Shared.Metadata.MetadataItemModel>()
+        }, new byte[] { 1, 2 }));
+
+        using var scope = _store.Services.CreateScope();
+        Assert.Equal(queue, (await scope.ServiceProvider.GetRequiredService<IndexingReadContext>().Items.AsNoTracking()
+            .SingleAsync(i => i.Id == response.ItemId)).QueueId);
+    }
+
+    [Fact]
     public async Task Reactivating_an_indexed_item_into_a_closed_queue_is_refused_and_leaves_its_file_as_it_was()
     {
         var type = new SharedQueueType { Id = _invoices.Id, Name = "Invoices" };
