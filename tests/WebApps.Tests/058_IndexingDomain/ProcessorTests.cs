@@ -48,4 +48,17 @@ public class ProcessorTests
         processor.Failed();
         Assert.Equal(ProcessorStatus.Failed, processor.Status);
     }
+
+    [Fact]
+    public void A_failed_stage_cannot_be_finished_again_as_completed()
+    {
+        var processor = Processor.Create(Guid.NewGuid(), new ProcessPayload());
+        processor.StartProcessing();
+        var stage = Guid.NewGuid();
+        processor.StartStage(stage);
+        processor.FinishStage(new ProcessorStageResult { Id = stage, State = StageStatus.Error });
+
+        Assert.Throws<InvalidOperationException>(() => processor.FinishStage(new ProcessorStageResult { Id = stage, State = StageStatus.Success }));
+        Assert.Equal(StageStatus.Failed, processor.Stages.Single().Status);
+    }
 }
