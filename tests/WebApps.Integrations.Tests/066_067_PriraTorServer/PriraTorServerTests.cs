@@ -127,6 +127,15 @@ public sealed class PriraTorServerTests : IDisposable
     }
 
     [Fact]
+    public async Task An_upload_to_an_instance_without_a_route_id_or_name_is_refused()
+    {
+        var target = await instance("Routing", server("routing", "routing-key", "Invoices").BaseAddress, "routing-key");
+
+        await Assert.ThrowsAsync<InvalidOperationException>(() => facade().Upload(target, new TargetRoute(), [file("d.pdf", "D")], default));
+        Assert.Empty(input("routing", "Invoices"));
+    }
+
+    [Fact]
     public async Task Files_sent_to_a_document_queue_become_one_item_with_the_subject()
     {
         var routing = server("routing", "routing-key");
