@@ -1,4 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
+using PriraTor.WebApps.FileManagement;
 using PriraTor.WebApps.Administration.Pages.Indexing;
 using PriraTor.WebApps.Administration.Pages.Monitoring;
 using PriraTor.WebApps.Indexing.Domain.Commands.Item;
@@ -41,5 +43,26 @@ public class IndexingQueryServiceTests : IDisposable
 
         Assert.Equal(("Inbox", 1, true), (node.Name, node.Items, node.Exists));
         Assert.NotNull(node.Modified);
+    }
+
+    [Fact]
+    public async Task A_queue_type_observee_opens_an_item_listed_in_one_of_its_queues_as_that_item()
+    {
+        var type = Guid.NewGuid();
+        var queue = await _store.Send(new CreateQueueCommand(new OpenSharedQueueConfiguration(new SharedQueueType { Id = type }, "Inbox")));
+        var item = await _store.Send(new CreateItemCommand("importer", queue, await _store.StoreFile("a.pdf", new byte[] { 1 }), "a.pdf", 1));
+        await _store.Send(new EnqueueItemCommand(item));
+        await _store.Project();
+
+        using var scope = _store.Services.CreateScope();
+        var encoding = new EncodingHelper();
+        IObserveeQueryService query = new IndexingQueryService(scope.ServiceProvider.GetRequiredService<IndexingReadContext>(),
+            encoding, null, scope.ServiceProvider.GetRequiredService<IFileStorageRepository>());
+        var observee = new IndexingObservee { QueueTypeId = type, PageId = Guid.NewGuid().ToString() };
+        var child = Assert.Single(await query.GetNodeChildren(observee, encoding.ToBase64(JsonConvert.SerializeObject(new { QueueId = queue.ToString("D") }))));
+
+        var node = await query.GetNode(observee, child.Id);
+
+        Assert.Equal(("a.pdf", child.Id), (node.Name, node.Id));
     }
 }
