@@ -151,6 +151,44 @@ public sealed class ReportingServiceTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task A_report_with_a_metadata_field_named_like_a_column_is_mailed_as_a_spreadsheet()
+    {
+        var invoices = new SharedQueue { Name = "Invoices" };
+        var page = new RIAPage { Id = "idx", Name = "Accounts", Enabled = true, Actions = [] };
+        page.Queues.Add(invoices);
+        _settings.Cached.AppPages.Add(page);
+        await AddItem(invoices.Id, "invoice-18.pdf");
+        using (var scope = _services.CreateScope())
+        {
+            var files = scope.ServiceProvider.GetRequiredService<IFileStorageRepository>();
+            var file = files.Get(await scope.ServiceProvider.GetRequiredService<IndexingReadContext>().Items.Select(i => i.File.Id).SingleAsync());
+            file.Metadata["Name"] = new SingleMetadataItem("Name", "Acme Pty Ltd");
+            await files.Commit();
+        }
+        var config = new IndexingReportConfiguration
+        {
+            Id = Guid.NewGuid(), Name = "Suppliers", Enabled = true, IncludeMetada = true, EmailReport = true,
+            NotificationConfiguration = new NotificationConfiguration
+            {
+                To = "finance@example.test", Subject = "Suppliers report", BodyType = EmailBodyType.TextOrHtmlBody,
+                Body = "Report attached", IncludeAttachment = true
+            }
+        };
+        _settings.Cached.ReportConfigurations.Add(config);
+        _storageContext.Add(new StoredReportDto { ReportConfigurationId = config.Id, Name = config.Name });
+        await _storageContext.SaveChangesAsync();
+
+        await _reporting.RunReports();
+
+        var attachment = (MimePart)Assert.Single(Assert.Single(_smtp.Received).Attachments);
+        using var content = new MemoryStream();
+        await attachment.Content.DecodeToAsync(content);
+        content.Position = 0;
+        using var workbook = SpreadsheetDocument.Open(content, false);
+        Assert.Contains("Acme Pty Ltd", workbook.WorkbookPart!.WorksheetParts.Single().Worksheet.Descendants<DocumentFormat.OpenXml.Spreadsheet.Text>().Select(t => t.Text));
+    }
+
+    [Fact]
     public async Task A_previous_month_indexing_report_leaves_out_the_items_queued_this_month()
     {
         var invoices = new SharedQueue { Name = "Invoices" };
