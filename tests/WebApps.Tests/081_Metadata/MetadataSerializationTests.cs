@@ -52,6 +52,23 @@ public class MetadataSerializationTests
     }
 
     [Fact]
+    public void Json_gives_back_date_like_text_as_written_in_history_events_and_collections()
+    {
+        var due = new SingleMetadataItem("due", "2024-01-05T10:00:00");
+        var history = new JsonHistoryEventReader(new JsonMetadataItemReader());
+        var stream = new MemoryStream();
+        history.Write(new HistoryEvent { Type = "edit", User = "alice", Metadata = new MetadataCollection(new IMetaDataItem[] { due }) }, stream);
+        stream.Position = 0;
+        Assert.Equal("2024-01-05T10:00:00", ((SingleMetadataItem)history.Read(stream).Metadata["due"]).Value);
+
+        var collection = new JsonMetadataReader();
+        stream = new MemoryStream();
+        collection.Write(new MetadataCollection(new IMetaDataItem[] { due }), stream);
+        stream.Position = 0;
+        Assert.Equal("2024-01-05T10:00:00", ((SingleMetadataItem)collection.Read(stream)["due"]).Value);
+    }
+
+    [Fact]
     public void Api_models_map_to_items_and_back_through_the_profile()
     {
         var mapper = new MapperConfiguration(c => c.AddProfile<MetadataProfile>()).CreateMapper();
