@@ -69,6 +69,19 @@ public class MetadataSerializationTests
     }
 
     [Fact]
+    public void Xml_gives_back_the_id_of_an_object_whose_id_has_a_space()
+    {
+        var address = new ObjectMetadataItem("postal address");
+        address.Add(new SingleMetadataItem("city", "Perth"));
+        var reader = new XmlMetadataReader();
+        var stream = new MemoryStream();
+        reader.Write(new MetadataCollection(new IMetaDataItem[] { address }), stream);
+        stream.Position = 0;
+
+        Assert.Equal("Perth", ((SingleMetadataItem)Assert.IsType<ObjectMetadataItem>(reader.Read(stream)["postal address"])["city"]).Value);
+    }
+
+    [Fact]
     public void Api_models_map_to_items_and_back_through_the_profile()
     {
         var mapper = new MapperConfiguration(c => c.AddProfile<MetadataProfile>()).CreateMapper();
