@@ -58,6 +58,37 @@ public class BundleTests
         }
     }
 
+    private static IBundle Open(string kind, string path) =>
+        kind == "form" ? new PriraTor.WebApps.FileManagement.Bundle.Forms.FormBundle(path) : new IndexedBundle(path);
+
+    [Theory]
+    [InlineData("indexed")]
+    [InlineData("form")]
+    public void An_attachment_keeps_what_is_written_after_a_flush_and_may_be_closed_twice(string kind)
+    {
+        var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ewb");
+        try
+        {
+            using (var bundle = (IDisposable)Open(kind, path))
+            {
+                var stream = ((IBundle)bundle).Attachments.Create("log.txt").Open();
+                var writer = new StreamWriter(stream);
+                writer.Write("first ");
+                writer.Flush();
+                writer.Write("second");
+                writer.Dispose();
+                stream.Dispose();
+            }
+
+            using (var reopened = (IDisposable)Open(kind, path))
+                Assert.Equal("first second", ReadAll(Assert.Single(((IBundle)reopened).Attachments).Open()));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
 #pragma warning disable CS0618 // the archive bundle is kept for reading older bundles
     [Fact]
     public void An_archive_bundle_writes_its_parts_into_the_zip_and_reads_them_back()
