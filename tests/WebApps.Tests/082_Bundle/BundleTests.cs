@@ -89,6 +89,30 @@ public class BundleTests
         }
     }
 
+    [Theory]
+    [InlineData("indexed")]
+    [InlineData("form")]
+    public void Setting_metadata_by_an_existing_id_replaces_the_item(string kind)
+    {
+        var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ewb");
+        try
+        {
+            using (var bundle = (IDisposable)Open(kind, path))
+            {
+                var metadata = ((IBundle)bundle).Metadata;
+                metadata.Add(new SingleMetadataItem("customer", "ACME"));
+                metadata["customer"] = new SingleMetadataItem("customer", "Globex");
+            }
+
+            using (var reopened = (IDisposable)Open(kind, path))
+                Assert.Equal("Globex", Assert.IsType<SingleMetadataItem>(Assert.Single(((IBundle)reopened).Metadata)).Value);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
 #pragma warning disable CS0618 // the archive bundle is kept for reading older bundles
     [Fact]
     public void An_archive_bundle_writes_its_parts_into_the_zip_and_reads_them_back()
