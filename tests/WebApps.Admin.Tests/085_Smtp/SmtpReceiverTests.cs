@@ -118,6 +118,24 @@ public sealed class SmtpReceiverTests : IAsyncLifetime
         await Assert.ThrowsAsync<SmtpCommandException>(() => Send(Message("Refused")));
     }
 
+    [Fact]
+    public async Task A_rule_on_the_body_matches_a_message_whose_text_holds_its_value()
+    {
+        _settings.SMTPRules.Add(new SmtpRule
+        {
+            Id = Guid.NewGuid(),
+            Conditions = { new SmtpCondition { Property = SmtpConditionProperty.Body, Constraint = SmtpConditionConstraint.Contains, Value = "attached" } },
+            Action = new SmtpDeleteAction()
+        });
+        await _server.Start(CancellationToken.None);
+
+        await Send(Message("Hello"));
+        var stored = Assert.Single(await _repository.GetAllPending());
+        await _mailService.ProcessAllPending();
+
+        Assert.Equal(MailItemStatus.Removed, (await _repository.GetById(stored.Id)).Status);
+    }
+
     private static MimeMessage Message(string subject, params (string Name, string Content)[] attachments)
     {
         var message = new MimeMessage();
