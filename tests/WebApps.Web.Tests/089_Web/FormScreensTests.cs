@@ -91,6 +91,25 @@ public class FormScreensTests(WebApp app)
     }
 
     [Fact]
+    public async Task The_forms_index_asked_for_a_page_redirects_to_its_form_and_an_external_api_field_posted_as_plain_text_is_stored_as_that_text()
+    {
+        using (var admin = RunUsers.AdminScope(app))
+            admin.Resolve<IPageService>().CreatePage(new DFAPage
+            {
+                Id = "screens-abn", Name = "screens-abn", Enabled = true,
+                Fields = [new CustomField { FieldName = "leaveType", DisplayName = "Type of leave" }, new NumericField { FieldName = "days", DisplayName = "Days away", FieldType = FieldTypes.Numeric },
+                    new ExternalApiField { FieldName = "abn", DisplayName = "Business", FieldType = FieldTypes.ExternalApi }]
+            });
+        await using var scope = signedIn();
+        Assert.Equal("/app/forms/page/screens-abn", (await send(scope, HttpMethods.Get, "/app/forms?pageId=screens-abn")).Headers.Location.ToString());
+
+        var (action, form) = filled(await page(scope, "/app/forms/page/screens-abn"), "submit", ("leaveType", "Annual leave"), ("days", "3"));
+        var posted = new FormCollection(new(form.ToDictionary(f => f.Key, f => f.Value)) { ["abn"] = "Acme" });
+        var formId = await stored(scope, await redirected(scope, action, posted), "screens-abn", "Annual leave", "3");
+        Assert.Equal("Acme", ((SingleMetadataItem)(await scope.Resolve<IFormStorageRepository>().GetForm(formId, "screens-abn", CancellationToken.None)).Metadata["abn"]).Value);
+    }
+
+    [Fact]
     public async Task A_saved_form_shows_the_saved_page_whose_link_opens_it_again()
     {
         var pageId = created("screens-saved", saving: true);
