@@ -110,6 +110,24 @@ public class FormScreensTests(WebApp app)
     }
 
     [Fact]
+    public void A_form_s_date_defaults_keep_to_the_week_and_month_they_name_and_its_drop_down_with_an_empty_option_list_offers_its_values()
+    {
+        static DateField date(string name, string day, string change, int offset) => new()
+        {
+            FieldName = name, DisplayName = name, FieldType = FieldTypes.Date, DefaultType = DateFieldDefaultTypeModel.SpecifyDate, DefaultValue = day,
+            DateDefaultModifications = [new() { DefaultType = change, DefaultOffset = offset }]
+        };
+        // The field models the form's screen is drawn from, as the forms handlers map its fields (7 January 2024 is a Sunday).
+        var fields = JArray.FromObject(app.Host.Services.GetRequiredService<ILifetimeScope>().Resolve<PriraTor.WebApps.Web.Helpers.Fields.IMetadataToFieldMapper>().Translate(
+        [
+            date("weekStart", "07/01/2024", "weekStart", 0), date("weekEnd", "07/01/2024", "weekEnd", 0), date("monthEnd", "30/04/2023", "monthEnd", 1),
+            new CustomField { FieldName = "size", DisplayName = "Size", FieldType = FieldTypes.DropDown, FieldValue = "S;M;L", SelectionValues = [] }
+        ]).Select(f => f.Vue));
+        Assert.Equal(["01/01/2024", "07/01/2024", "31/05/2023"], fields.Take(3).Select(f => (string?)f["defaultValue"]));
+        Assert.Equal(["S", "M", "L"], fields[3]["selectionValues"]!.Select(v => (string?)v["Name"]));
+    }
+
+    [Fact]
     public async Task A_saved_form_shows_the_saved_page_whose_link_opens_it_again()
     {
         var pageId = created("screens-saved", saving: true);
