@@ -1,6 +1,7 @@
 using System.Net;
 using Autofac;
 using MassTransit;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using PriraTor.WebApps.Account.Profile;
 using PriraTor.WebApps.Account.UserDefined;
@@ -137,6 +138,31 @@ public class StartTests(WebApp app)
             await Task.Delay(100);
         }
         Assert.Fail("The item never reached the read model");
+    }
+
+    [Fact]
+    public async Task A_cookie_provider_beside_another_one_registers_the_cookie_scheme_once_as_the_default()
+    {
+        var logger = Serilog.Log.Logger;
+        try
+        {
+            foreach (var other in new[] { "Negotiate", "OpenIdConnect" })
+            {
+                var services = new ServiceCollection();
+                new PriraTor.WebApps.Web.Startup(new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?>
+                {
+                    ["EnvironmentDirectory:Path"] = app.Folder, ["Authentication:Providers:Cookie:Enabled"] = "true", [$"Authentication:Providers:{other}:Enabled"] = "true"
+                }).Build(), new Microsoft.Extensions.Hosting.Internal.HostingEnvironment()).ConfigureServices(services);
+                await using var provider = services.BuildServiceProvider();
+                var schemes = provider.GetRequiredService<Microsoft.AspNetCore.Authentication.IAuthenticationSchemeProvider>();
+                Assert.Equal("Cookies", (await schemes.GetDefaultAuthenticateSchemeAsync())?.Name);
+            }
+        }
+        finally
+        {
+            // The start configures the global logger; the shared app's stays.
+            Serilog.Log.Logger = logger;
+        }
     }
 
     private async Task createUser(string userName, string password)
