@@ -72,6 +72,22 @@ public class CompiledViewsTests
     }
 
     [Fact]
+    public async Task Grid_row_without_a_cell_for_a_column_draws_that_column_empty()
+    {
+        var grid = new ItemMetaDataField
+        {
+            FieldName = "Lines", DisplayName = "Lines", FieldType = FieldTypes.GridView, MaxRows = 1,
+            Columns = new() { new() { FieldName = "Qty", DisplayName = "Qty", FieldType = FieldTypes.Numeric }, new() { FieldName = "Price", DisplayName = "Price", FieldType = FieldTypes.Numeric } },
+            GridRows = new() { new[] { new ItemMetaDataField { FieldName = "Qty", FieldType = FieldTypes.Numeric, SelectedValue = "7" } } }
+        };
+
+        var html = await render("/Views/Shared/_RenderFields.cshtml", (IEnumerable<ItemMetaDataField>)new List<ItemMetaDataField> { grid });
+
+        Assert.Contains("data-norvetra-field-id=\"Qty\" value=\"7\"", html);
+        Assert.Contains("data-norvetra-field-id=\"Price\" readonly", html);
+    }
+
+    [Fact]
     public async Task Processing_page_shows_each_processor_and_stage_status()
     {
         var model = new ProcessingSummaryResponse
