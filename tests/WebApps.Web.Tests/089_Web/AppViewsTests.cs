@@ -100,6 +100,20 @@ public class AppViewsTests(WebApp app)
     }
 
     [Fact]
+    public async Task The_item_screens_viewer_payload_reads_as_JSON_once_its_attribute_is_decoded()
+    {
+        var (_, items) = await uploaded("views-payload", "payload.pdf");
+        var (scope, _) = adminRequest();
+        await using (scope)
+        {
+            var response = await FormScreensTests.send(scope, HttpMethods.Get, $"/app/indexing/items/{items["payload.pdf"]}?pageId=views-payload");
+            var payload = Regex.Match(Encoding.UTF8.GetString(((MemoryStream)response.Body).ToArray()), "<ria-viewer payload=\"([^\"]*)\"").Groups[1].Value;
+
+            Assert.Equal(Newtonsoft.Json.Linq.JTokenType.Object, Newtonsoft.Json.Linq.JToken.Parse(WebUtility.HtmlDecode(payload)).Type);
+        }
+    }
+
+    [Fact]
     public async Task Processing_with_auto_open_oldest_opens_the_next_waiting_item_and_a_moved_item_lands_on_its_screen()
     {
         // Uploaded oldest first, named so that by name they come the other way round.
