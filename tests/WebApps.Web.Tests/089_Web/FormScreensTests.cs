@@ -189,6 +189,17 @@ public class FormScreensTests(WebApp app)
         Assert.Equal($"Keep {token}", (string?)message["content"]);
     }
 
+    [Fact]
+    public async Task A_file_uploaded_into_a_session_that_is_gone_is_not_answered_as_stored()
+    {
+        var pageId = created("screens-upload");
+        await using var scope = signedIn();
+        var files = new FormFileCollection { new FormFile(new MemoryStream([1, 2, 3]), 0, 3, "file", "scan.pdf") };
+
+        var failed = await Record.ExceptionAsync(() => send(scope, HttpMethods.Post, $"/app/forms/session/{Guid.NewGuid()}/{pageId}/attachments", new FormCollection(new(), files)));
+        Assert.NotNull(failed);
+    }
+
     /// <summary>A forms page with a text and a numeric field, made through the app's page service.</summary>
     private string created(string pageId, bool saving = false, bool review = false, params SharingLink[] links)
     {
