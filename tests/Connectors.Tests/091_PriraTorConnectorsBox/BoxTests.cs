@@ -62,6 +62,28 @@ public sealed class BoxTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Upload_with_a_metadata_type_stores_the_metadata_and_references_the_file()
+    {
+        var invoices = _server.AddFolder("Invoices");
+        var document = Path.Combine(_folder, "scan-0043.pdf");
+        File.WriteAllText(document, "%PDF-1.4 invoice 43");
+
+        using var connector = new ServiceConnector(ClientConnectorType, "Box");
+        var upload = connector.Action<IUpload>("UploadDocument");
+        var references = new DocumentReferences();
+        var result = await upload.UploadDocumentAsync(connector.Context, connector.ConnectionSettings(), SignedIn,
+            connector.ActionSettings(upload),
+            ServiceFieldSets.Of(("Folder", invoices.Id), ("Sub Folder Name", ""), ("Name", "invoice-43"), ("Metadata Type", "invoiceData"),
+                ("Mixins:invoiceData:number", "INV-43")),
+            document, string.Empty, references, CancellationToken.None);
+
+        Assert.True(result.Status == StatusCodes.Success, string.Join(';', result.Errors ?? []));
+        var stored = Assert.Single(_server.Items, item => item.Type == "file");
+        Assert.Equal("INV-43", (string?)stored.Metadata["invoiceData"]["number"]);
+        Assert.Equal(stored.Id, Assert.Single(references).InternalValue);
+    }
+
+    [Fact]
     public async Task Service_browse_lists_a_folder_and_asks_for_sign_in_without_a_token()
     {
         var invoices = _server.AddFolder("Invoices");
