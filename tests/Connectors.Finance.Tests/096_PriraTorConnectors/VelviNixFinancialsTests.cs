@@ -125,6 +125,26 @@ public sealed class VelviNixFinancialsTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public void Supplier_validation_searches_by_the_second_business_registration_number()
+    {
+        _server.Add("suppliers", new JsonObject
+        {
+            ["AccountNumberInternal"] = "KAUR03", ["Description"] = "Kauri Joinery", ["BusinessRegisterNumber"] = "123-456-789",
+            ["BusinessRegisterNumber2"] = "9429041234567", ["ChartType"] = "AP", ["ChartName"] = "CAUAP", ["Status"] = "A",
+        });
+        var context = new ApplicationContext();
+        var connection = Connection(context, _server.BaseUrl);
+        var validation = _connector.Action<IValidation>("ValidateSupplier");
+
+        Assert.Equal(ActionResult.Success, validation.ValidateValues(context, connection,
+            Settings.Of(validation.SettingDefinitions, context, ("BusinessRegistrationNumber2", "9429041234567")), [], new List<string>(), out bool held));
+        Assert.True(held, string.Join("; ", context.UserErrors));
+        Assert.Equal(ActionResult.Success, validation.ValidateValues(context, connection,
+            Settings.Of(validation.SettingDefinitions, context, ("BusinessRegistrationNumber2", "9429000000000")), [], new List<string>(), out bool unknown));
+        Assert.False(unknown);
+    }
+
+    [Fact]
     public async Task Unknown_supplier_and_wrong_settings_get_the_connectors_own_errors()
     {
         // The service refuses an invoice for a supplier it does not hold: its message reaches the user.
