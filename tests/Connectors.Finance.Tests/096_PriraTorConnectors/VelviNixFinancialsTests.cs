@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.Json.Nodes;
 using Connectors.Tests.Shared;
 using PriraTor.ConnectorHost.Client;
@@ -142,6 +143,25 @@ public sealed class VelviNixFinancialsTests : IAsyncLifetime, IDisposable
         Assert.Equal(ActionResult.Success, validation.ValidateValues(context, connection,
             Settings.Of(validation.SettingDefinitions, context, ("BusinessRegistrationNumber2", "9429000000000")), [], new List<string>(), out bool unknown));
         Assert.False(unknown);
+    }
+
+    [Fact]
+    public async Task Line_amounts_keep_their_value_on_a_host_whose_decimal_separator_is_a_comma()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var context = new ApplicationContext();
+            var (result, _) = await Upload(context, Connection(context, _server.BaseUrl), Invoice("HARB01"));
+
+            Assert.True(result == ActionResult.Success, string.Join("; ", context.UserErrors));
+            Assert.Equal([120m, 30m], Assert.Single(_server.Documents).Document["documentLines"]!.AsArray().Select(line => (decimal)line!["amount1"]!));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
