@@ -69,6 +69,21 @@ public sealed class SharePoint2016Tests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Upload_with_a_document_set_stores_the_document_inside_the_set()
+    {
+        var document = Path.Combine(_folder, "invoice-42.pdf");
+        File.WriteAllText(document, "%PDF-1.4 invoice 42");
+        var fields = ServiceFieldSets.Of(("Folder", "Shared Documents"), ("DocumentSet", "Case-42"), ("Document Set Content Type", "Document"));
+        var upload = _connector.Action<IUpload>("UploadDocument");
+        var result = await upload.UploadDocumentAsync(_connector.Context, Connection(), new ClientAuthorisation(), _connector.ActionSettings(upload),
+            fields, document, string.Empty, new DocumentReferences(), CancellationToken.None);
+
+        Assert.True(result.Status == StatusCodes.Success, string.Join(';', result.Errors ?? []));
+        Assert.NotNull(_server.GetFile(_server.WebPath + "/Shared Documents/Case-42/invoice-42.pdf"));
+        Assert.Null(_server.GetFile(_server.WebPath + "/Shared Documents/invoice-42.pdf"));
+    }
+
+    [Fact]
     public async Task Browsing_the_library_lists_the_uploaded_document_as_selectable()
     {
         Assert.Equal(StatusCodes.Success, (await Upload(Connection())).Status);
