@@ -84,6 +84,21 @@ public sealed class SharePoint2016Tests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task A_new_version_whose_workflow_fails_leaves_the_existing_document_in_place()
+    {
+        Assert.Equal(StatusCodes.Success, (await Upload(Connection())).Status);
+
+        var document = Path.Combine(_folder, "invoice-42.pdf");
+        var fields = ServiceFieldSets.Of(("Folder", "Shared Documents"), ("RunWorkflow", "Approval"));
+        var upload = _connector.Action<IUpload>("UploadDocument");
+        var result = await upload.UploadDocumentAsync(_connector.Context, Connection(), new ClientAuthorisation(), _connector.ActionSettings(upload),
+            fields, document, string.Empty, new DocumentReferences(), CancellationToken.None);
+
+        Assert.Equal(StatusCodes.Error, result.Status);
+        Assert.NotNull(_server.GetFile(_server.WebPath + "/Shared Documents/invoice-42.pdf"));
+    }
+
+    [Fact]
     public async Task Browsing_the_library_lists_the_uploaded_document_as_selectable()
     {
         Assert.Equal(StatusCodes.Success, (await Upload(Connection())).Status);
