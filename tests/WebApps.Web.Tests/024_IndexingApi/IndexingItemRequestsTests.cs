@@ -67,6 +67,32 @@ public class IndexingItemRequestsTests(WebApp app)
     }
 
     [Fact]
+    public async Task An_item_routed_to_a_queue_of_a_type_no_page_lists_is_routed_and_its_file_records_the_route()
+    {
+        var (inbox, _) = await page("items-unlisted");
+        var item = await upload(inbox, "invoice.pdf", pdf(1));
+        var archiveType = Guid.NewGuid();
+        Guid archive;
+        await using (var scope = RunUsers.AdminScope(app))
+        {
+            var mediator = scope.Resolve<IMediator>();
+            archive = await mediator.Send(new PriraTor.WebApps.Indexing.Domain.Commands.Queue.CreateQueueCommand(new PriraTor.WebApps.Indexing.Commands.OpenSharedQueueConfiguration(
+                new PriraTor.WebApps.Administration.Pages.Indexing.SharedQueueType { Id = archiveType, Name = "Archive" }, "Archive")));
+            await mediator.Send(new DequeueItemCommand(item));
+            await mediator.Send(new RouteItemCommand(item, archive) { UserId = "admin" });
+        }
+
+        await WebApp.Until(async () => await read(r => r.Items.AnyAsync(i => i.Id == item && i.QueueId == archive)), "The item was never routed");
+        var fileId = await read(r => r.Items.Where(i => i.Id == item).Select(i => i.File.Id).SingleAsync());
+        await WebApp.Until(async () =>
+        {
+            await using var scope = app.Host.Services.GetRequiredService<ILifetimeScope>().BeginLifetimeScope();
+            var history = ((PriraTor.WebApps.Bundle.IBundle)scope.Resolve<IFileStorageRepository>().Get(fileId)).History.Select(h => h.Type).ToList();
+            return history.Contains("ItemRouted") && history.Contains("PriraTor.WebApps.Indexing.Routed");
+        }, "The file's history never recorded the route");
+    }
+
+    [Fact]
     public async Task A_queue_created_through_the_API_answers_its_details_the_page_its_default_queue_and_the_queue_is_resumed_and_reopened()
     {
         var (inbox, _) = await page("queue-actions");
