@@ -95,7 +95,6 @@ namespace PriraTor.WebApps.Indexing.Queries.Handlers
             var result = new QueuesQueryResult
             {
                 Offset = 0,
-                Limit = resultValues.Count,
                 Queues = resultValues
                 .Select(r => new QueueSummary
                 {
