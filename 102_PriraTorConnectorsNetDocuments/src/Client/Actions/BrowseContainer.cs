@@ -90,14 +90,17 @@ namespace PriraTor.Connectors.NetDocuments.Client.Actions
         }
 
         /// <summary>
-        /// Hidden data is reported from the repository hidden format alone. The other hidden
-        /// formats do not affect this flag.
+        /// Hidden data is reported when any of the repository, cabinet, workspace or folder hidden
+        /// formats is set.
         /// </summary>
         public ActionResult FieldReturnsHiddenData(IContext context, ISettings connection_settings, ISettings kfi_field_settings, out bool returns_hidden_data)
         {
             returns_hidden_data = false;
 
             returns_hidden_data |= !string.IsNullOrEmpty(kfi_field_settings[REPOSITORY_HIDDEN_VALUE_FORMAT].Value);
+            returns_hidden_data |= !string.IsNullOrEmpty(kfi_field_settings[CABINET_HIDDEN_VALUE_FORMAT].Value);
+            returns_hidden_data |= !string.IsNullOrEmpty(kfi_field_settings[WORKSPACE_HIDDEN_VALUE_FORMAT].Value);
+            returns_hidden_data |= !string.IsNullOrEmpty(kfi_field_settings[FOLDER_HIDDEN_VALUE_FORMAT].Value);
 
             return ActionResult.Success;
         }
