@@ -390,8 +390,21 @@ namespace PriraTor.Connectors.NetDocuments.Client.Actions
                 SanitiseName = upload_settings[SettingIds.SanitiseDocumentName].Checked,
                 Sent = GetFieldValue(FieldNames.SentDate, field_set, null),
                 VerName = GetFieldValue(FieldNames.VersionName, field_set, null),
-                FolderName = GetFieldValue(FieldNames.SubFolderPath, field_set, null)
+                FolderName = GetFieldValue(FieldNames.SubFolderPath, field_set, null),
+                UploadMode = ParseUploadMode(GetFieldValue(FieldNames.UploadMode, field_set, null))
             };
+        }
+
+        private static UploadMode ParseUploadMode(string? value)
+        {
+            foreach (UploadMode mode in Enum.GetValues<UploadMode>())
+            {
+                if (string.Equals(mode.GetDisplayName(), value, StringComparison.OrdinalIgnoreCase) || string.Equals(mode.ToString(), value, StringComparison.OrdinalIgnoreCase))
+                {
+                    return mode;
+                }
+            }
+            return UploadMode.CreateNew;
         }
 
         /// <summary>
