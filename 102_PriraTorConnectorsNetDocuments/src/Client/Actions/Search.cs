@@ -140,7 +140,7 @@ internal class Search : IKfiBrowse, IActionProvider
             {
                 var options = LoadKfiSearchSettings(e.Context, e.ActionSettings);
 
-                var initial_text = ResolveInitialValue(options, e.CurrentSetting.Id);
+                var initial_text = e.ActionSettings[e.CurrentSetting.Id].Value;
                 var search_type = ResolveSearchType(e.CurrentSetting.Id);
                 var prefix = "{";
                 var suffix = ResolveSuffix(e.CurrentSetting.Id);
@@ -233,13 +233,13 @@ internal class Search : IKfiBrowse, IActionProvider
     }
 
     /// <summary>
-    /// Placeholders are resolved in the expression and both formats when loading.
-    /// ExecutePrimaryQuery and the search window resolve the expression again before parsing it.
+    /// Placeholders are resolved in both formats when loading.
+    /// ExecutePrimaryQuery and the search window resolve the expression before parsing it.
     /// </summary>
     public static KfiSearchSettings LoadKfiSearchSettings(IContext context, ISettings action_settings) =>
         new()
         {
-            SearchExpression = context.ReplacePlaceholders(action_settings[SEARCH_EXPRESSION].Value),
+            SearchExpression = action_settings[SEARCH_EXPRESSION].Value,
             MaxResults = action_settings[MAX_RESULTS].ValueAsInt32(200),
             PrimarySearchResultType = EnumUtil.GetValue<SearchResultTypes>(action_settings[SEARCH_RESULT_TYPE].Value),
             SearchFallbackAction = EnumUtil.GetValue<SearchFallbackActions>(action_settings[SEARCH_FALLBACK_ACTION].Value),

@@ -126,7 +126,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.Client.Actions
             {
                 var search_settings = LoadSearchSettings(e.Context, e.ActionSettings);
 
-                var initial_value = ResolveInitialValue(search_settings, e.CurrentSetting.Id);
+                var initial_value = e.ActionSettings[e.CurrentSetting.Id].Value;
                 var search_type = ResolveSearchType(search_settings, e.CurrentSetting.Id);
                 var prefix = "{";
                 var suffix = ResolveSuffix(e.CurrentSetting.Id);
@@ -152,12 +152,12 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.Client.Actions
 
         private SearchSettings LoadSearchSettings(IContext context, ISettings action_settings)
         {
-            // The text settings have placeholders replaced at load time. ExecutePrimaryQuery,
-            // ShowAvailableItems and ShowSearchForm replace placeholders in SearchExpression a
-            // second time before parsing it.
+            // The other text settings have placeholders replaced at load time. ExecutePrimaryQuery,
+            // ShowAvailableItems and ShowSearchForm replace placeholders in SearchExpression
+            // before parsing it.
             return new SearchSettings
             {
-                SearchExpression = context.ReplacePlaceholders(action_settings[SEARCH_EXPRESSION].Value),
+                SearchExpression = action_settings[SEARCH_EXPRESSION].Value,
                 MaxResults = action_settings[MAX_RESULTS].ValueAsInt32(200),
                 PrimarySearchResultType = EnumUtil.GetValue<SearchResultTypes>(action_settings[SEARCH_RESULT_TYPE].Value),
                 SearchFallbackAction = EnumUtil.GetValue<SearchFallbackActions>(action_settings[SEARCH_FALLBACK_ACTION].Value),

@@ -115,7 +115,7 @@ namespace PriraTor.Connectors.IxmeVex.Client.Actions
             try
             {
                 var options = LoadSearchSettings(e.Context, e.ActionSettings);
-                var initial_value = ResolveInitialValue(options, e.CurrentSetting.Id);
+                var initial_value = e.ActionSettings[e.CurrentSetting.Id].Value;
                 var search_type = ResolveSearchType(e.CurrentSetting.Id);
                 var prefix = "{";
                 var suffix = ResolveSuffix(e.CurrentSetting.Id);
@@ -141,14 +141,14 @@ namespace PriraTor.Connectors.IxmeVex.Client.Actions
         }
 
         /// <summary>
-        /// Placeholders in the expression and formats are replaced at load time. MaxResults falls
+        /// Placeholders in the formats are replaced at load time, in the expression before parsing. MaxResults falls
         /// back to 200 when the setting can't be read as an integer.
         /// </summary>
         private SearchSettings LoadSearchSettings(IContext context, ISettings action_settings)
         {
             return new SearchSettings
             {
-                SearchExpression = context.ReplacePlaceholders(action_settings[SEARCH_EXPRESSION].Value),
+                SearchExpression = action_settings[SEARCH_EXPRESSION].Value,
                 MaxResults = action_settings[MAX_RESULTS].ValueAsInt32(200),
                 PrimarySearchResultType = action_settings[SEARCH_RESULT_TYPE].Value.GetValue<SearchResultTypes>(),
                 SearchFallbackAction = action_settings[SEARCH_FALLBACK_ACTION].Value.GetValue<SearchFallbackActions>(),

@@ -128,8 +128,8 @@ namespace PriraTor.Connectors.Leap.Client.Actions
 
 			try
 			{
-				// Settings are reloaded from ActionSettings so the picker starts from the current,
-				// placeholder-resolved values.
+				// Settings are reloaded from ActionSettings; the pickers start from the stored values,
+				// placeholders unresolved.
 				var options = LoadSettings(e.Context, e.ActionSettings);
 
 				switch (e.CurrentSetting.Id)
@@ -152,7 +152,7 @@ namespace PriraTor.Connectors.Leap.Client.Actions
 
 					case DISPLAY_VALUE_FORMAT:
 					case HIDDEN_VALUE_FORMAT:
-						var currentValue = ResolveInitialValue(options, e.CurrentSetting.Id);
+						var currentValue = e.ActionSettings[e.CurrentSetting.Id].Value;
 						var prefix = "{";
 						var suffix = ResolveSuffix(e.CurrentSetting.Id);
 						// The format type comes from the handler, so each picker lists the

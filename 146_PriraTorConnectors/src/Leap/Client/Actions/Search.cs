@@ -185,7 +185,7 @@ internal class Search<TSettings> : IKfiBrowse where TSettings : SearchSettings, 
         {
             var search_options = LoadSearchSettings(e.Context, e.ActionSettings);
 
-            var field_name = ResolveInitialValue(search_options, e.CurrentSetting.Id);
+            var field_name = e.ActionSettings[e.CurrentSetting.Id].Value;
 
             var search_type = ResolveSearchType(e.CurrentSetting.Id);
 
@@ -224,7 +224,7 @@ internal class Search<TSettings> : IKfiBrowse where TSettings : SearchSettings, 
         // setting is not a valid Int32, matching the default given in SettingDefinitions.
         var settings = new TSettings
         {
-            SearchExpression = context.ReplacePlaceholders(action_settings[SEARCH_EXPRESSION].Value),
+            SearchExpression = action_settings[SEARCH_EXPRESSION].Value,
 
             MaxResults = action_settings[MAX_RESULTS].ValueAsInt32(200),
 

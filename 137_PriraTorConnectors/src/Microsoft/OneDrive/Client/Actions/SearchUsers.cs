@@ -141,7 +141,7 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Client.Actions
             try
             {
                 var search_users_settings = LoadKfiSearchUsersSettings(e.Context, e.ActionSettings);
-                var initial_value = ResolveInitialValue(search_users_settings, e.CurrentSetting.Id);
+                var initial_value = e.ActionSettings[e.CurrentSetting.Id].Value;
                 var search_type = ResolveSearchType(search_users_settings, e.CurrentSetting.Id);
                 var prefix = "{";
                 var suffix = ResolveSuffix(e.CurrentSetting.Id);
@@ -173,7 +173,7 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Client.Actions
         {
             return new SearchUsersSettings()
             {
-                SearchExpression = context.ReplacePlaceholders(action_settings[SEARCH_EXPRESSION].Value),
+                SearchExpression = action_settings[SEARCH_EXPRESSION].Value,
                 MaxResults = action_settings[MAX_RESULTS].ValueAsInt32(200),
                 PrimarySearchResultType = action_settings[SEARCH_RESULT_TYPE].Value.GetValue<SearchResultTypes>(),
                 SearchFallbackAction = action_settings[SEARCH_FALLBACK_ACTION].Value.GetValue<SearchFallbackActions>(),
