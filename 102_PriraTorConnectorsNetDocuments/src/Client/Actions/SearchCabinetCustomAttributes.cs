@@ -80,10 +80,16 @@ internal class SearchCabinetCustomAttributes : ISearchHandler
         }
 
         var result = await client.CabinetCustomAttributesGetAsync(settings.RootCabinet).ConfigureAwait(false);
-        // A cancelled call does not throw; it carries on with whatever result.Value holds.
+        // A cancelled call does not throw; it carries on with whatever result.Value holds,
+        // and yields no items when there is none.
         if (!result.Success && !result.Cancelled)
         {
             throw new Exception(result.ErrorMessage);
+        }
+
+        if (result.Value == null)
+        {
+            return Enumerable.Empty<object>();
         }
 
         // With no evaluator the full definition list is returned, otherwise it is filtered in

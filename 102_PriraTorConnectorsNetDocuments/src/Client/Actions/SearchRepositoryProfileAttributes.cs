@@ -113,7 +113,7 @@ namespace PriraTor.Connectors.NetDocuments.Client.Actions
             }
 
             // Convert back to Object as tasks can't directly runs as covariant
-            return (query?.Evaluator != null) ? result.Value.Where<object>(query.Evaluator) : result.Value;
+            return (query?.Evaluator != null) ? result.Value?.Where<object>(query.Evaluator) : result.Value;
         }
     }
 
