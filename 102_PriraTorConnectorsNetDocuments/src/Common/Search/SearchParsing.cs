@@ -15,9 +15,9 @@ namespace PriraTor.Connectors.NetDocuments.Common.Search
             @"({(?<field>([^{}]|\{|\})*?)}\s+(?<operator>(eq|neq|lt|leq|gt|geq|contains|startswith|endswith)?)\s+{(?<value>([^{}]|\{|\})*?)})";
 
         /// <summary>
-        /// Greedy: it spans from the first "(" to the last ")".
+        /// Balanced: it spans from a "(" to the ")" that closes it.
         /// </summary>
-        private static readonly string ANY_GROUPING = @"(\(.*\))";
+        private static readonly string ANY_GROUPING = @"(\((?>[^()]+|\((?<depth>)|\)(?<-depth>))*(?(depth)(?!))\))";
 
         /// <summary>
         /// The combine group repeats, so every and/or joiner is read from Captures. Value holds
@@ -69,6 +69,12 @@ namespace PriraTor.Connectors.NetDocuments.Common.Search
             var ending_backets_match = ENDING_BRACKETS_REGEX.Match(search_string);
             var closing_brackets = ending_backets_match.Value.Count(x => x == ')');
             var bracket_count = Math.Min(opening_brackets, closing_brackets);
+            var depth = opening_brackets;
+            for (var i = opening_brackets; i < search_string.Length - closing_brackets && bracket_count > 0; i++)
+            {
+                if (search_string[i] == '(') depth++;
+                else if (search_string[i] == ')') bracket_count = Math.Min(bracket_count, --depth);
+            }
 
 
             if (bracket_count > 0)
