@@ -175,6 +175,18 @@ namespace PriraTor.Connectors.NetDocuments.Service.Actions
                             properties = GetFolderDisplayProperties();
                         }
                         break;
+                    case ItemTypes.Document:
+                        {
+                            var document = await ndClient.ContainerGetInfoAsync(browse_object.Id, cancellationToken: cancellation_token).ConfigureAwait(false);
+                            if (!document.Success)
+                            {
+                                return new GetNodeResult(document.ToStatusCode(), document.ErrorMessage);
+                            }
+
+                            end_node = MakeBrowseNode(document.Value!, settings);
+                            properties = GetDocumentDisplayProperties();
+                        }
+                        break;
                     default:
                         // This throw is caught below and reported as CommunicationError with this
                         // message.
