@@ -567,6 +567,12 @@ namespace PriraTor.Connectors.NetDocuments.Service.Actions
 							context.Logger.LogWarning(get_folder_id_result.ErrorMessage);
 							return new ActionResult(get_folder_id_result.ToStatusCode(), get_folder_id_result.ErrorMessage ?? "");
 						}
+
+						if (get_folder_id_result.Value == null && !string.IsNullOrEmpty(document_upload_fields.FolderName) && !document_upload_settings.CreateMissingFolders)
+						{
+							context.Logger.LogWarning($"Sub folder not found: {document_upload_fields.FolderName}");
+							return new ActionResult(StatusCodes.Error, $"Sub folder not found: {document_upload_fields.FolderName}");
+						}
 						
 						var documentCreate = LoadDocument(document_upload_fields);
 
@@ -802,6 +808,11 @@ namespace PriraTor.Connectors.NetDocuments.Service.Actions
 					// Names are compared ignoring case under the current culture, and when several
 					// folders match, the first one listed wins.
 					output_id = results?.Where(x => string.Equals(x?.Attributes?.Name, current_folder_name, StringComparison.CurrentCultureIgnoreCase)).FirstOrDefault()?.DocId;
+
+					if (output_id == null && !create_missing_folders)
+					{
+						break;
+					}
 
 					// Without create_missing_folders, an unmatched segment leaves output_id null.
 					if (output_id == null && create_missing_folders)
