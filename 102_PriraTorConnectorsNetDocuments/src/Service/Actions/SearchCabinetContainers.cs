@@ -38,7 +38,7 @@ namespace PriraTor.Connectors.NetDocuments.Service.Actions
         public Task<GetSearchTypesResult> GetSearchTypesAsync(IContext context, ISettings connection_settings, Sdk.Service.Authorisation.ClientAuthorisation client_authorisation, ISettings search_settings, CancellationToken cancellation_token)
         {
             var workspace_search_settings = LoadWorkspaceSearchSettings(search_settings);
-            var operators = new[] { FilterOperators.Like, FilterOperators.Equal };
+            var operators = new[] { FilterOperators.Like, FilterOperators.Equals };
             // One search type is offered whichever of workspaces or folders is configured, and its
             // Custom fields take their display names from the settings.
             var search_type = new SearchType("SearchWorkspaces", "Search Workspaces");
