@@ -115,10 +115,10 @@ namespace PriraTor.Connectors.NetDocuments.Service
 
             try
             {
-                // An access token is required even for the client credentials grant, because this
-                // check runs before the grant type is considered; without one the call returns
+                // An access token is required for the authorization code grant, while client
+                // credentials obtains its own token; without one the call returns
                 // Unauthorized and no client is built.
-                if (string.IsNullOrEmpty(client_authorisation.OAuth?.AccessToken))
+                if (settings.GrantType is OAuth2GrantTypes.AuthorizationCode && string.IsNullOrEmpty(client_authorisation.OAuth?.AccessToken))
                 {
                     context.Logger.LogWarning("Client requires OAuth authorisation");
                     error_message = "Client requires OAuth authorisation";
