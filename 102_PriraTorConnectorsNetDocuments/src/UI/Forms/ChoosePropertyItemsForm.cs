@@ -19,6 +19,8 @@ namespace PriraTor.Connectors.NetDocuments.UI.Forms
 
         private List<string> listItems;
 
+        private bool isRecolouring;
+
         /// <summary>
         /// Inputs that can be optionally set after initialisation.
         /// </summary>
@@ -72,7 +74,20 @@ namespace PriraTor.Connectors.NetDocuments.UI.Forms
 
         private void tbxFieldValue_TextChanged(object sender, EventArgs e)
         {
-            ChangeTextcolor("?", tbxFieldValue);
+            if (isRecolouring)
+            {
+                return;
+            }
+
+            isRecolouring = true;
+            try
+            {
+                ChangeTextcolor("?", tbxFieldValue);
+            }
+            finally
+            {
+                isRecolouring = false;
+            }
         }
 
         private void ChangeTextcolor(string textToMark, RichTextBox rtb)

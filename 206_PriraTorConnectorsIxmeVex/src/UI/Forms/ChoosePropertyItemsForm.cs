@@ -16,6 +16,7 @@ namespace PriraTor.Connectors.IxmeVex.UI.Forms
         private string beginProperty;
         private string endProperty;
         private List<string> listItems;
+        private bool isRecolouring;
         #endregion
 
         #region Properties
@@ -69,7 +70,20 @@ namespace PriraTor.Connectors.IxmeVex.UI.Forms
         private void tbxFieldValue_TextChanged(object sender, EventArgs e)
         {
             // Every edit re-marks all question marks, including text appended by a double-click.
-            this.ChangeTextcolor("?", tbxFieldValue);
+            if (isRecolouring)
+            {
+                return;
+            }
+
+            isRecolouring = true;
+            try
+            {
+                this.ChangeTextcolor("?", tbxFieldValue);
+            }
+            finally
+            {
+                isRecolouring = false;
+            }
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ public class ChoosePropertyItemsForm : Form
     private readonly string beginProperty;
     private readonly string endProperty;
     private readonly List<string> listItems;
+    private bool isRecolouring;
     private System.ComponentModel.IContainer components = null;
     private ListBox lbxItems;
     private Label lblFieldValue;
@@ -60,7 +61,20 @@ public class ChoosePropertyItemsForm : Form
 
     private void tbxFieldValue_TextChanged(object sender, EventArgs e)
     {
-        ChangeTextcolor("?", tbxFieldValue);
+        if (isRecolouring)
+        {
+            return;
+        }
+
+        isRecolouring = true;
+        try
+        {
+            ChangeTextcolor("?", tbxFieldValue);
+        }
+        finally
+        {
+            isRecolouring = false;
+        }
     }
     #endregion
 

@@ -16,6 +16,7 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.UI.Forms
         private String beginProperty;
         private String endProperty;
         private List<string> listItems;
+        private bool isRecolouring;
 
         public ChoosePropertyItemsForm(Type type, String beginProperty, String endProperty, String initialText)
         {
@@ -58,7 +59,20 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.UI.Forms
 
         private void tbxFieldValue_TextChanged(object sender, EventArgs e)
         {
-            ChangeTextcolor("?", this.tbxFieldValue);
+            if (isRecolouring)
+            {
+                return;
+            }
+
+            isRecolouring = true;
+            try
+            {
+                ChangeTextcolor("?", this.tbxFieldValue);
+            }
+            finally
+            {
+                isRecolouring = false;
+            }
         }
 
         /// <summary>
