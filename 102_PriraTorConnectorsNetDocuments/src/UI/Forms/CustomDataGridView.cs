@@ -11,7 +11,7 @@ namespace PriraTor.Connectors.NetDocuments.UI.Forms
         {
             // While a cell is being edited, Enter arrives here rather than in OnKeyDown. Returning
             // true stops the default move down.
-            if (keyData == Keys.Enter)
+            if (keyData == Keys.Enter && this.CurrentCell != null)
             {
                 var columnIndex = this.CurrentCell.ColumnIndex;
                 var rowIndex = this.CurrentCell.RowIndex;
@@ -28,7 +28,7 @@ namespace PriraTor.Connectors.NetDocuments.UI.Forms
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (e.KeyData == Keys.Enter)
+            if (e.KeyData == Keys.Enter && this.CurrentCell != null)
             {
                 var columnIndex = this.CurrentCell.ColumnIndex;
                 var rowIndex = this.CurrentCell.RowIndex;

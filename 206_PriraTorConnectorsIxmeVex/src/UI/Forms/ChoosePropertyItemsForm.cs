@@ -137,7 +137,7 @@ namespace PriraTor.Connectors.IxmeVex.UI.Forms
     {
         protected override bool ProcessDialogKey(Keys keyData)
         {
-            if (keyData == Keys.Enter)
+            if (keyData == Keys.Enter && CurrentCell != null)
             {
                 int colindex = CurrentCell.ColumnIndex;
                 int rowindex = CurrentCell.RowIndex;
@@ -149,7 +149,7 @@ namespace PriraTor.Connectors.IxmeVex.UI.Forms
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (e.KeyData == Keys.Enter)
+            if (e.KeyData == Keys.Enter && CurrentCell != null)
             {
                 int colindex = CurrentCell.ColumnIndex;
                 int rowindex = CurrentCell.RowIndex;

@@ -13,7 +13,7 @@ namespace PriraTor.Connectors.Leap.UI.Forms
     {
         protected override bool ProcessDialogKey(Keys keyData)
         {
-            if (keyData == Keys.Enter)
+            if (keyData == Keys.Enter && this.CurrentCell != null)
             {
                 // Making the current cell current again keeps the selection in place instead of
                 // moving to the next row.
@@ -31,7 +31,7 @@ namespace PriraTor.Connectors.Leap.UI.Forms
         {
             // Enter arrives here when the grid itself has the key press. ProcessDialogKey covers
             // the other route, so both are overridden.
-            if (e.KeyData == Keys.Enter)
+            if (e.KeyData == Keys.Enter && this.CurrentCell != null)
             {
                 var currentColumn = this.CurrentCell.ColumnIndex;
                 var currentRow = this.CurrentCell.RowIndex;

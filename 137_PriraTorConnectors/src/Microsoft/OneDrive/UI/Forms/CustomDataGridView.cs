@@ -10,7 +10,7 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.UI.Forms
     {
         protected override bool ProcessDialogKey(Keys keyData)
         {
-            if (keyData == Keys.Enter)
+            if (keyData == Keys.Enter && this.CurrentCell != null)
             {
                 this.CurrentCell = this[this.CurrentCell.ColumnIndex, this.CurrentCell.RowIndex];
                 return true;
@@ -20,7 +20,7 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.UI.Forms
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (e.KeyData == Keys.Enter)
+            if (e.KeyData == Keys.Enter && this.CurrentCell != null)
             {
                 this.CurrentCell = this[this.CurrentCell.ColumnIndex, this.CurrentCell.RowIndex];
                 e.Handled = true;
