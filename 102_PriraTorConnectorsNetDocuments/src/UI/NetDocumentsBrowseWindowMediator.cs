@@ -523,7 +523,7 @@ public class NetDocumentsBrowseWindowMediator : IBrowseWindowMultiRootMediator, 
 		{
 			CanSelect = PermittedSelection.Contains(BrowseTypes.CABINET),
 		},
-		BasicContainerInformation.TypeEnum.Workspace => new NetDocumentsViewerItemFolder(container)
+		BasicContainerInformation.TypeEnum.Workspace => new NetDocumentsViewerItemWorkspace(container)
 		{
 			CanSelect = PermittedSelection.Contains(BrowseTypes.WORKSPACE),
 		},
