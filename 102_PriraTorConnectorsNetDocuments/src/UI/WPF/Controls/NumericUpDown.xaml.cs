@@ -19,13 +19,13 @@ namespace PriraTor.Connectors.NetDocuments.UI.WPF.Controls
         private static readonly decimal DefaultChange = decimal.One;
 
         private static readonly DependencyProperty MinimumValueProperty =
-            DependencyProperty.Register(nameof(Minimum), typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMinimumValue));
+            DependencyProperty.Register(nameof(Minimum), typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMinimumValue, OnRangeChanged));
 
         private static readonly DependencyProperty MaximumValueProperty =
-            DependencyProperty.Register(nameof(Maximum), typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMaximumValue));
+            DependencyProperty.Register(nameof(Maximum), typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMaximumValue, OnRangeChanged));
 
         private static readonly DependencyProperty DecimalPlacesProperty =
-            DependencyProperty.Register(nameof(DecimalPlaces), typeof(int), typeof(NumericUpDown), new PropertyMetadata(DefaultDecimalPlaces));
+            DependencyProperty.Register(nameof(DecimalPlaces), typeof(int), typeof(NumericUpDown), new PropertyMetadata(DefaultDecimalPlaces, OnRangeChanged));
 
         private static readonly DependencyProperty ChangeProperty =
             DependencyProperty.Register(nameof(Change), typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultChange));
@@ -37,16 +37,24 @@ namespace PriraTor.Connectors.NetDocuments.UI.WPF.Controls
         private static readonly RoutedEvent ValueChangedEvent =
             EventManager.RegisterRoutedEvent(nameof(ValueChanged), RoutingStrategy.Bubble, typeof(RoutedPropertyChangedEventHandler<decimal>), typeof(NumericUpDown));
 
+        private static void OnRangeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
+        {
+            obj.CoerceValue(ValueProperty);
+        }
+
         public NumericUpDown()
         {
-            // Class-level bindings are registered in every constructor call, so each new instance
-            // adds another copy of the same class bindings.
             InitializeComponent();
+        }
+
+        static NumericUpDown()
+        {
+            // Class-level bindings are registered once for the type and shared by all instances.
 
             // Commands
             IncrementCommand = new RoutedCommand(nameof(IncrementCommand), typeof(NumericUpDown));
-            // The static commands are replaced by each new instance, so bindings made earlier
-            // point at an older command object.
+            // The static commands are created once, so all bindings point at the same command
+            // object.
             DecrementCommand = new RoutedCommand(nameof(DecrementCommand), typeof(NumericUpDown));
 
             // Command Bindings
