@@ -124,9 +124,9 @@ namespace PriraTor.Connectors.NetDocuments.UI.WPF.Controls
 
         private void DisplayMembersCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // The sender of CollectionChanged is the collection, not the grid, so this cast yields
-            // null and only the re-sort below runs.
-            SortableDataGrid data_grid = sender as SortableDataGrid;
+            // The sender of CollectionChanged is the collection, not the grid, so the columns of
+            // this grid are updated before the re-sort below runs.
+            SortableDataGrid data_grid = this;
 
             if (data_grid != null)
             {
@@ -134,7 +134,7 @@ namespace PriraTor.Connectors.NetDocuments.UI.WPF.Controls
                 {
                     data_grid.Columns.Clear();
 
-                    foreach (DisplayMember display_member in e.NewItems)
+                    foreach (DisplayMember display_member in data_grid.DisplayMembers)
                     {
                         data_grid.Columns.Add(ConvertColumn(display_member));
                     }
@@ -154,7 +154,7 @@ namespace PriraTor.Connectors.NetDocuments.UI.WPF.Controls
                 {
                     foreach (DisplayMember display_member in e.OldItems)
                     {
-                        data_grid.Columns.Remove(ConvertColumn(display_member));
+                        data_grid.Columns.RemoveAt(e.OldStartingIndex);
                     }
                 }
                 else if (e.Action == NotifyCollectionChangedAction.Replace)
@@ -209,9 +209,8 @@ namespace PriraTor.Connectors.NetDocuments.UI.WPF.Controls
         {
             base.OnItemsSourceChanged(oldValue, newValue);
 
-            // The hard cast assumes the default view is a ListCollectionView, which holds for list
-            // sources; a null source yields null and skips the updates.
-            ListCollectionView collection = (ListCollectionView)CollectionViewSource.GetDefaultView(newValue);
+            // Any default view type is accepted; a null source yields null and skips the updates.
+            ICollectionView collection = CollectionViewSource.GetDefaultView(newValue);
             if (collection != null)
             {
                 ApplyBoundDisplayMembersToCollection(collection);
@@ -228,9 +227,11 @@ namespace PriraTor.Connectors.NetDocuments.UI.WPF.Controls
             // Marking the event handled stops the built-in sort; sorting instead goes through
             // SortingDisplayMember and the collection view.
             eventArgs.Handled = true;
-            // The column's current direction is mapped before toggling, so the member receives the
-            // direction it had, not the next one.
-            FormsSortOrder new_sort_order = ConvertSortOrder(eventArgs.Column.SortDirection);
+            // The column's current direction is toggled, so the member receives the next
+            // direction; an unsorted column starts ascending.
+            FormsSortOrder new_sort_order = eventArgs.Column.SortDirection == ListSortDirection.Ascending
+                ? FormsSortOrder.Descending
+                : FormsSortOrder.Ascending;
             // Falls back to the header when there is no sort path, which only matches if a
             // member's Name equals that header.
             object member_name = eventArgs.Column.SortMemberPath ?? eventArgs.Column.Header;
@@ -249,6 +250,8 @@ namespace PriraTor.Connectors.NetDocuments.UI.WPF.Controls
                 // Setting this property two-way pushes the choice back to the view model and
                 // re-sorts through the change callback.
                 SortingDisplayMember = sorting_display_member;
+                ApplyBoundDisplayMembersToCollection(this.Items);
+                UpdateColumnSortDirections(this.Items);
             }
         }
 
