@@ -9,8 +9,9 @@ namespace PriraTor.Connectors.NetDocuments.UI.WPF.Controls
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             // values[1] must be an int; the "f" format then prints exactly that many decimals,
-            // e.g. 3 with 2 places shows "3.00".
-            var nfi = new NumberFormatInfo { NumberDecimalDigits = (int)values[1] }; // values[1] is the decimalplaces property
+            // e.g. 3 with 2 places shows "3.00" (separator from the current thread culture).
+            var nfi = (NumberFormatInfo)CultureInfo.CurrentCulture.NumberFormat.Clone();
+            nfi.NumberDecimalDigits = (int)values[1]; // values[1] is the decimalplaces property
             if (values[0] is decimal)
             {
                 decimal d = (decimal)values[0]; // 0 is the value
