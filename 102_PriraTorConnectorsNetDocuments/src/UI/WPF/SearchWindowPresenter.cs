@@ -80,6 +80,8 @@ using System.Collections.ObjectModel;
             ViewModel.OkCommand = new DelegateCommand(PresenterCall(OkCommandDelegate), OkPermittedDelegate);
             ViewModel.RefreshCommand = new DelegateCommand(PresenterCall(RefreshCommandDelegate));
 
+            SearchStatement preset_statement = null;
+
             if (query != null)
             {
                 // Only the first plain statement is used; nested or further statements in the
@@ -91,9 +93,10 @@ using System.Collections.ObjectModel;
                     ((SearchWindowViewModel)ViewModel).SelectedSearchField = view_model.SearchFields?.FirstOrDefault(x => string.Equals(x.Name, first_statement.Field));
                     ((SearchWindowViewModel)ViewModel).SelectedSearchOperator = view_model.SearchOperators?.FirstOrDefault(x => x.Type == first_statement.Comparison);
                     // The operator set just above is chosen from SearchOperators as they stood
-                    // before UpdateSearchOperators runs below, which resets the selection to the
-                    // first operator for the field.
+                    // before UpdateSearchOperators runs below, so it is chosen again once the
+                    // operators for the field are rebuilt.
                     ViewModel.SearchTerm = first_statement.Value;
+                    preset_statement = first_statement;
                 }
             }
             else if (form_settings != null)
@@ -115,6 +118,9 @@ using System.Collections.ObjectModel;
             // below does it once.
             AttachViewModelEvents();
             UpdateSearchOperators(ViewModel.SelectedSearchField);
+
+            if (preset_statement != null)
+                ((SearchWindowViewModel)ViewModel).SelectedSearchOperator = ViewModel.SearchOperators?.FirstOrDefault(x => x.Type == preset_statement.Comparison) ?? ViewModel.SelectedSearchOperator;
         }
 
         /// <summary>
@@ -227,7 +233,7 @@ using System.Collections.ObjectModel;
             }
 
             // Logger may be null when built through the design-time constructor.
-            Logger.LogWarning(ex, ex.Message);
+            Logger?.LogWarning(ex, ex.Message);
 
             MessageBox.Show(ex.Message, "", MessageBoxButton.OK, MessageBoxImage.Error);
         }
