@@ -52,6 +52,7 @@ namespace Drarivan.SmartZoneOCRSdk
         Email,
         RegularExpression,
         Time,
+        Url,
         UsaSocialSecurityNumber,
         UsaTelephoneNumber
     }

@@ -108,7 +108,7 @@ namespace PriraTor.Recognition.SmartZone.Ocr
                 case SmartZoneFieldTypes.Time:
                     return FieldType.Time;
                 case SmartZoneFieldTypes.Url:
-                    return FieldType.CurrencySimple;
+                    return FieldType.Url;
                 default:
                     return FieldType.Default;
             }
