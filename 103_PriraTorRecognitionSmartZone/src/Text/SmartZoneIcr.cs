@@ -108,7 +108,7 @@ public class SmartZoneIcr : IDisposable
             SmartZoneFieldTypes.UsaSocialSecurityNumber => FieldType.UsaSocialSecurityNumber,
             SmartZoneFieldTypes.UsaTelephoneNumber => FieldType.UsaTelephoneNumber,
             SmartZoneFieldTypes.Time => FieldType.Time,
-            SmartZoneFieldTypes.Url => FieldType.CurrencySimple,
+            SmartZoneFieldTypes.Url => FieldType.URL,
             _ => FieldType.Default,
         };
     }
