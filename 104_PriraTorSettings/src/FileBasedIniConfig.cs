@@ -448,9 +448,9 @@ public abstract class FileBasedIniConfig : IConfigFile
 
 		try
 		{
-			// The reader detects a byte order mark and otherwise falls back to its own default.
-			// The encoding passed in is stored for saving but is not used for reading the file.
-			using (var stream_reader = new StreamReader(FilePath, true))
+			// The reader detects a byte order mark and otherwise falls back to the encoding passed
+			// in, which is also stored for saving.
+			using (var stream_reader = new StreamReader(FilePath, Encoding, true))
 			{
 				LoadInternal(stream_reader);
 				return true;
