@@ -166,7 +166,7 @@ namespace PriraTor.Connectors.Laserfiche.Client.Actions
             // The destination fields take either a repository path or a numeric entry ID.
             // ParseEntryFieldValue treats an all-digit value as an ID.
             upload_field_set.AddField(PARENT_FIELD_NAME, "", false, BUILTIN_FIELD_TYPES, FIELD_TYPE_STRING, 0, 0,
-                PriraTor.Connectors.Sdk.Client.Actions.Upload.ValueRequiredTypes.Always, true);
+                PriraTor.Connectors.Sdk.Client.Actions.Upload.ValueRequiredTypes.Never, true);
             upload_field_set.AddField(PARENT_ENTRY_ID_FIELD_NAME, "", false, BUILTIN_FIELD_TYPES, FIELD_TYPE_STRING, 0, 0,
                 PriraTor.Connectors.Sdk.Client.Actions.Upload.ValueRequiredTypes.Never, true);
             upload_field_set.AddField(APPEND_DOCUMENT_FIELD_NAME, "", false, BUILTIN_FIELD_TYPES, FIELD_TYPE_STRING, 0, 0,
