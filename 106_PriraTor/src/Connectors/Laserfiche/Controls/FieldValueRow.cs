@@ -152,13 +152,13 @@ namespace PriraTor.Connectors.Laserfiche.Controls
                 switch (System.Globalization.CultureInfo.CurrentCulture.Name)
                 { 
                     case "en-US":
-                        value = date.ToString("MM/dd/yyyy HH:mm:ss tt");
+                        value = date.ToString("MM/dd/yyyy hh:mm:ss tt");
                         break;
                     case "en-AU":
-                        value = date.ToString("dd/MM/yyyy HH:mm:ss tt");
+                        value = date.ToString("dd/MM/yyyy hh:mm:ss tt");
                         break;
                     default:
-                        value = date.ToString("dd/MM/yyyy HH:mm:ss tt");
+                        value = date.ToString("dd/MM/yyyy hh:mm:ss tt");
                         break;
                 }
                 FieldValue_MaskedTextbox.Text = value;
