@@ -192,7 +192,7 @@ namespace PriraTor.Connectors.Laserfiche.Controls
             this.Header_TableLayout.ColumnCount = 2;
             this.Header_TableLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
             this.Header_TableLayout.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.Header_TableLayout.Controls.Add(this.Template_Combo, 0, 0);
+            this.Header_TableLayout.Controls.Add(this.Template_Combo, 1, 0);
             this.Header_TableLayout.Controls.Add(this.Template_Label, 0, 0);
             this.Header_TableLayout.Dock = System.Windows.Forms.DockStyle.Fill;
             this.Header_TableLayout.ForeColor = System.Drawing.Color.Black;
