@@ -140,7 +140,7 @@ class PooledConnection : IPooledConnection
             {
                 Close();
             }
-            else
+            else if( IsInUse )
             {
                 _pool.Release( this );
             }

@@ -103,7 +103,7 @@ internal class PooledConnection : IPooledConnection
 			{
 				Close();
 			}
-			else
+			else if (IsInUse)
 			{
 				_pool.Release(this);
 			}

@@ -162,6 +162,16 @@ namespace PriraTor.Connectors.Laserfiche.Library
 			}
 			else
 			{
+				lock (this)
+				{
+					if (!IsInUse)
+					{
+						return;
+					}
+
+					IsInUse = false;
+				}
+
 				_pool.Release(Logger, this);
 			}
 		}

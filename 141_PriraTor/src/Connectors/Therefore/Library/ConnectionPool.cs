@@ -182,7 +182,10 @@ namespace PriraTor.Connectors.Therefore.Library
                     return;
                 }
 
-                _pool.Release(this);
+                if (IsInUse)
+                {
+                    _pool.Release(this);
+                }
             }
         }
     }

@@ -175,7 +175,7 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Library
                 {
                     Close();
                 }
-                else
+                else if (IsInUse)
                 {
                     _pool.Release(this);
                 }

@@ -120,7 +120,7 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Service
                 // invalidated here so it does not stay open on the server.
                 if (_pool.IsDisposed)
                     Close();
-                else
+                else if (IsInUse)
                     _pool.Release(this);
             }
         }
