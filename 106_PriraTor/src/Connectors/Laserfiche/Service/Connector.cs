@@ -211,7 +211,7 @@ namespace PriraTor.Connectors.Laserfiche.Service
                 // Acquiring a connection is the sign-in test, and the connection itself is not
                 // used. An AuthenticationException is reported as a bad username or password, and
                 // any other failure is reported as an internal error.
-                _ = GetOrCreateConnection(context.Logger, connection_settings);
+                using (GetOrCreateConnection(context.Logger, connection_settings)) { }
                 return new ActionResult(StatusCodes.Success, null);
             }
             catch (AuthenticationException ae)
