@@ -390,10 +390,10 @@ public static class ClientUtils
                                 // try to get any new pages first
                                 collection_has_messages = await page_collection.GetFirstPageAsync(cancellation_token).ConfigureAwait(false);
 
-                                // if there are no new results then something failed
+                                // if there are no new results then all emails have been processed
                                 if (!collection_has_messages)
                                 {
-                                    return new ImportItems() { Result = get_messages_result };
+                                    break;
                                 }
                             }
                             else
