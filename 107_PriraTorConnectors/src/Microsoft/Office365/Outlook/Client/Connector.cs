@@ -258,10 +258,10 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.Client
                     // The grant type is read from the saved settings because only the registration
                     // is changing; the grant type branch below does the reverse, reading the saved
                     // registration.
-                    UpdateAuthSettingsVisibility(e.NewValue, e.ActionSettings[GRANT_TYPE].Value, e.ConnectionSettings);
+                    UpdateAuthSettingsVisibility(e.NewValue, e.ActionSettings[GRANT_TYPE].Value, e.ActionSettings);
                     break;
                 case GRANT_TYPE:
-                    UpdateAuthSettingsVisibility(e.ActionSettings[OAUTH_REGISTRATION].Value, e.NewValue, e.ConnectionSettings);
+                    UpdateAuthSettingsVisibility(e.ActionSettings[OAUTH_REGISTRATION].Value, e.NewValue, e.ActionSettings);
                     break;
             }
         }
