@@ -232,7 +232,7 @@ public class EmailImporter
                     return (download_result, output_file_paths, index_file_paths);
                 }
 
-                var content_stream = download_result.Value;
+                using var content_stream = download_result.Value;
 
                 _logger.LogInformation("Reading mime content");
 
