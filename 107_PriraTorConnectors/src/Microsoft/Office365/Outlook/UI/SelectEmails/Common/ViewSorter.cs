@@ -76,8 +76,8 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.UI.SelectEmails.Common
         //Sorts Sent column
         case SortTypes.ByDate:
           // The offset is dropped and only the local clock reading is compared; a null
-          // SentDateTime throws InvalidOperationException.
-          return DateTime.Compare(x.DataSource.SentDateTime.Value.DateTime, y.DataSource.SentDateTime.Value.DateTime);
+          // SentDateTime sorts before any date.
+          return Nullable.Compare(x.DataSource.SentDateTime?.DateTime, y.DataSource.SentDateTime?.DateTime);
 
         //sorts Attachments column
         case SortTypes.ByAttachments:
