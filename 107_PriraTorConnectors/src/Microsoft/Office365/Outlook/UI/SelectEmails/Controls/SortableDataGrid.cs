@@ -165,6 +165,11 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.UI.SelectEmails.Contro
 
       // Clearing first keeps at most one sort description, which is what ViewSorter expects, since
       // it compares by a single description.
+      if (SortDescriptions == null)
+      {
+        SetCurrentValue(SortDescriptionsProperty, new ObservableCollection<SortDescription>());
+      }
+
       SortDescriptions.Clear();
       SortDescriptions.Add(sort_description);
     }
