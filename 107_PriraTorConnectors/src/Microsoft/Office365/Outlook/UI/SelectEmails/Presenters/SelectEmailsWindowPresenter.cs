@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Threading;
 using Microsoft.Extensions.Logging;
 using PriraTor.Connectors.Microsoft.Office365.Outlook.ApiLibrary;
 using PriraTor.Connectors.Microsoft.Office365.Outlook.ApiLibrary.Pagination;
@@ -80,7 +81,7 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.UI.SelectEmails.Presen
 			}
 
 			// Start asynchronous load of the initial folder
-			View.Dispatcher.InvokeAsync(GotoRootFolder);
+			View.Dispatcher.InvokeAsync(PresenterCall(GotoRootFolder));
 		}
 
 		private readonly List<MessageGridItemViewModel> _selectedItems = new List<MessageGridItemViewModel>();
@@ -115,9 +116,12 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.UI.SelectEmails.Presen
 			var source_list = new IncrementalLoadingList<MessageGridItemViewModel>(source, DownloadOptions.MessageFilterOptions.DownloadCountLimit);
 			source_list.NewBatchLoaded += CurrentItemsNewBatchLoaded;
 
-			VM.CurrentItems = source_list;
-			VM.SortedItems = (ListCollectionView)CollectionViewSource.GetDefaultView(VM.CurrentItems);
-			VM.SortedItems.CustomSort = VM.ItemSorter;
+			await View.Dispatcher.InvokeAsync(() =>
+			{
+				VM.CurrentItems = source_list;
+				VM.SortedItems = (ListCollectionView)CollectionViewSource.GetDefaultView(VM.CurrentItems);
+				VM.SortedItems.CustomSort = VM.ItemSorter;
+			}, DispatcherPriority.Normal, _fetchMessagesCts.Token);
 
 			await VM.CurrentItems.InitialiseAsync(_fetchMessagesCts.Token);
 
@@ -463,6 +467,7 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.UI.SelectEmails.Presen
 			// The fetch runs off the UI thread, so each VM change inside FetchMessagesAsync goes
 			// through the dispatcher.
 			_fetchMessagesTask = Task.Run(() => FetchMessagesAsync(folder, _fetchMessagesCts.Token));
+			_fetchMessagesTask.ContinueWith(t => View.Dispatcher.InvokeAsync(() => ExceptionHandler(t.Exception)), TaskContinuationOptions.OnlyOnFaulted);
 		}
 
 		private async Task FetchMessagesAsync(MailFolderViewModel folder, CancellationToken cancellation_token)
