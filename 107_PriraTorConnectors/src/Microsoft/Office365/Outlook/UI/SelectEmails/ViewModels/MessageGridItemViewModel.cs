@@ -26,7 +26,7 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.UI.SelectEmails.ViewMo
             From = email.From?.EmailAddress?.Address == null ? "" : email.From.EmailAddress.Address;
             // "f" gives the long date with short time in the current culture, converted to local
             // time.
-            Received = email.SentDateTime.Value.LocalDateTime.ToString("f");
+            Received = email.SentDateTime?.LocalDateTime.ToString("f") ?? "";
             HasAttachments = email.HasAttachments.GetValueOrDefault();
             // Body character count plus attachment sizes, e.g. a body of 1,200 characters and
             // attachments of 3,000 and 500 give 4,700.
