@@ -105,8 +105,8 @@ namespace PriraTor.ConnectorHost.Shared.ConnectorHostServices.Mappers
 				fieldSet.AppendTo(subSet);
 			}
 
-			// Templates are added to the collection of the target passed in.
-			MapTo(source.Templates, target.Templates);
+			// Templates are added to the collection of the new child set.
+			MapTo(source.Templates, subSet.Templates);
 		}
 
 		/// <summary>
