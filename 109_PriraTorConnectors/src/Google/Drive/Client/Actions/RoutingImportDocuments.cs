@@ -131,7 +131,7 @@ namespace PriraTor.Connectors.Google.Drive.Client.Actions
                 if (files_to_delete is not null)
                     files_to_delete_string = string.Join("|", files_to_delete);
 
-                var result = await drive_client.DownloadFilesAsync(settings.ImportFolder?.Id, files_to_import_string, files_to_delete_string, target_folder, settings.DeleteOnDownload, settings.FileCountLimit).ConfigureAwait(false);
+                var result = await drive_client.DownloadFilesAsync(settings.ImportFolder?.Id, files_to_import_string, files_to_delete_string, target_folder, settings.DeleteOnDownload, settings.FileCountLimit, cancellation_token).ConfigureAwait(false);
 
                 //  If the download was cancelled, just return the cancelled result, 
                 //  otherwise report the failure in the user log
