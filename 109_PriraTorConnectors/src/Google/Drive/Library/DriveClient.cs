@@ -489,12 +489,13 @@ public class DriveClient
 
 
   /// <summary>
-  /// Needs an extra metadata request. The default field set is expected to include modifiedTime,
-  /// which the check below depends on.
+  /// Needs an extra metadata request. The requested field set includes modifiedTime, which the
+  /// check below depends on.
   /// </summary>
   private async Task<bool> FileIsInUse(string file_id, CancellationToken cancellation_token = default)
   {
     var file_request = _service.Files.Get(file_id);
+    file_request.Fields = DOCUMENT_FIELDS ?? "";
     file_request.SupportsAllDrives = true;
 
     var file = await file_request.ExecuteAsync(cancellation_token).ConfigureAwait(false);
@@ -696,7 +697,7 @@ public class DriveClient
 
       List<(string, string)> wildcards_to_query = new List<(string, string)>();
 
-      foreach (var wildcard in download_wildcards)
+      foreach (var wildcard in download_wildcards.Concat(delete_wildcards))
       {
         // Splits a pattern such as "*.pdf" into a name part "*" and an extension that is mapped to
         // a mime type. Only the text before the first dot is kept as the name part.
@@ -734,7 +735,7 @@ public class DriveClient
 
         // A bare "*" with no extension adds no condition, so that pattern does not narrow the
         // server query.
-        if (string.IsNullOrEmpty(wildcard.Item1) || wildcard.Item1 == "*")
+        if (string.IsNullOrEmpty(wildcard.Item1?.Trim('*')))
         {
           if (string.IsNullOrEmpty(wildcard.Item2))
           {
@@ -748,13 +749,14 @@ public class DriveClient
         }
         else
         {
+          var name_condition = string.Join(" and ", wildcard.Item1.Split(new[] { '*' }, StringSplitOptions.RemoveEmptyEntries).Select(x => $"name contains '{EscapeQueryValue(x)}'"));
           if (!string.IsNullOrEmpty(wildcard.Item2))
           {
-            query_part = $"name contains '{EscapeQueryValue(wildcard.Item1)}' and mimeType = '{wildcard.Item2}'";
+            query_part = $"{name_condition} and mimeType = '{wildcard.Item2}'";
           }
           else
           {
-            query_part = $"name contains '{EscapeQueryValue(wildcard.Item1)}'";
+            query_part = name_condition;
           }
         }
         parts.Add(query_part);
