@@ -38,7 +38,7 @@ namespace PriraTor.Connectors.Google.Drive.Library
         public Task DeleteAsync<T>(string key)
         {
             // Removing a key that is absent is a no-op.
-            var store = GetStore<T>(nameof(T));
+            var store = GetStore<T>(typeof(T).ToString());
             if (store.ContainsKey(key))
             {
                 store.Remove(key);
@@ -49,7 +49,7 @@ namespace PriraTor.Connectors.Google.Drive.Library
 
         public Task<T> GetAsync<T>(string key)
         {
-            var store = GetStore<T>(nameof(T));
+            var store = GetStore<T>(typeof(T).ToString());
             // A missing key yields default(T), not an exception.
             store.TryGetValue(key, out T value);
 
@@ -58,7 +58,7 @@ namespace PriraTor.Connectors.Google.Drive.Library
 
         public Task StoreAsync<T>(string key, T value)
         {
-            var store = GetStore<T>(nameof(T));
+            var store = GetStore<T>(typeof(T).ToString());
             // Overwrites any earlier value for the same key.
             store[key] = value;
 
