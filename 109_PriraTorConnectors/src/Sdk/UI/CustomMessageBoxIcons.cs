@@ -12,9 +12,9 @@ namespace PriraTor.Connectors.Sdk.UI
         /// they can be cast straight across.
         /// </summary>
         DefaultIcon = -1,
-        CriticalIcon = MessageBoxIcon.Error,
-        QuestionIcon = MessageBoxIcon.Question,
-        ExclamationIcon = MessageBoxIcon.Exclamation,
-        InformationIcon = MessageBoxIcon.Information
+        CriticalIcon = (int)MessageBoxIcon.Error,
+        QuestionIcon = (int)MessageBoxIcon.Question,
+        ExclamationIcon = (int)MessageBoxIcon.Exclamation,
+        InformationIcon = (int)MessageBoxIcon.Information
     }
 }
