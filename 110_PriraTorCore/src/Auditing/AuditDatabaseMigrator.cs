@@ -122,9 +122,14 @@ public class AuditDatabaseMigrator
 
     private void BackupDatabase(string path)
     {
-        // Sources with the same file name backed up in the same second get the same backup path,
-        // and the second move then fails.
-        var backup_path = PathUtil.Combine(_backupFolder, $"{DateTime.Now:yyyyMMdd_HHmmss}_{Path.GetFileName(path)}");
+        // Sources with the same file name backed up in the same second would get the same backup
+        // path, so a counter is added until the name is free.
+        var stamp = $"{DateTime.Now:yyyyMMdd_HHmmss}";
+        var backup_path = PathUtil.Combine(_backupFolder, $"{stamp}_{Path.GetFileName(path)}");
+        for (var i = 1; File.Exists(backup_path); i++)
+        {
+            backup_path = PathUtil.Combine(_backupFolder, $"{stamp}_{i}_{Path.GetFileName(path)}");
+        }
         _logger.LogInformation("Backing up '{path:l}' to '{backup_path:l}'", path, backup_path);
         File.Move(path, backup_path);
     }
