@@ -40,13 +40,13 @@ namespace PriraTor.Core.AuthorityServer
         public string TenantId => ServerEndpoint?.TenantId;
 
         /// <summary>
-        /// The passed options argument is not used; the desktop defaults are always applied.
+        /// The passed options are used as the defaults.
         /// </summary>
         public AuthorityServerContext(
             AuthorityServerClientFactoryOptions default_client_factory_options,
             ILogger logger)
         {
-            _defaultClientFactoryOptions = AuthorityServerClientFactoryOptionsDefaults.ForDesktop();
+            _defaultClientFactoryOptions = default_client_factory_options;
             _logger = logger;
         }
 
