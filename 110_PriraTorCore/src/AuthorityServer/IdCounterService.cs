@@ -187,26 +187,29 @@ public sealed class IdCounterService
         // only in case share one value.
         var key = $"{counter_name.ToLowerInvariant()}-{request_id}";
 
-        LazyIDCounter counter;
-        if (_activeCounters.ContainsKey(key))
+        lock (_activeCounters)
         {
-            counter = _activeCounters[key];
-        }
-        else
-        {
-            counter = new LazyIDCounter(counter_name, request_id);
-            // Entries are added and never removed, so the dictionary grows by one per distinct
-            // counter name and request id.
-            _activeCounters.Add(key, counter);
-        }
+            LazyIDCounter counter;
+            if (_activeCounters.ContainsKey(key))
+            {
+                counter = _activeCounters[key];
+            }
+            else
+            {
+                counter = new LazyIDCounter(counter_name, request_id);
+                // Entries are added and never removed, so the dictionary grows by one per distinct
+                // counter name and request id.
+                _activeCounters.Add(key, counter);
+            }
 
-        // If no value is held yet, increment the counter on the server
-        if (string.IsNullOrEmpty(counter.OutputValue))
-        {
-            counter = IncrementIDCounter(counter);
-        }
+            // If no value is held yet, increment the counter on the server
+            if (string.IsNullOrEmpty(counter.OutputValue))
+            {
+                counter = IncrementIDCounter(counter);
+            }
 
-        return counter.OutputValue;
+            return counter.OutputValue;
+        }
     }
 
 
