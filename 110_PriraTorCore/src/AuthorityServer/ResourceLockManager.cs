@@ -45,6 +45,8 @@ namespace PriraTor.Core.AuthorityServer
 		{
 			// Failures are logged rather than thrown, so callers always receive a ResourceLock
 			// object and must check its state instead of catching exceptions.
+			claim.Locked = false;
+
 			try
 			{
 				// Blocks the caller on the async client call; Task.Run keeps the await off the
@@ -53,6 +55,7 @@ namespace PriraTor.Core.AuthorityServer
 
 				if (result.Success)
 				{
+					claim.Locked = true;
 					_logger.LogDebug("Obtained a lock on resource {Resource}-{ID} for {Length} seconds", claim.Resource, claim.ID, claim.Length);
 				}
 				else
@@ -64,8 +67,6 @@ namespace PriraTor.Core.AuthorityServer
 			{
 				_logger.LogWarning("Claiming a resource lock failed: " + exception.Message);
 			}
-
-			claim.Locked = false;
 
 			return new ResourceLock(this, claim);
 		}
