@@ -92,9 +92,12 @@ namespace PriraTor.Core.AuthorityServer
 						continue;
 					}
 
-					// The download result is ignored, so a failed table still counts as cached and
-					// is skipped next time while its LastModified has not changed.
-					DownloadTableToFile(table, TableCachePath);
+					// A failed download clears LastModified in the cached info, so the table is
+					// downloaded again on the next refresh.
+					if (!DownloadTableToFile(table, TableCachePath))
+					{
+						table.LastModified = default;
+					}
 				}
 
 				List<string> filesToDelete = new List<string>();
