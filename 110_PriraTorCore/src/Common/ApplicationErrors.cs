@@ -69,7 +69,7 @@ public class ApplicationErrors
         {
             ProcessBarcodeXpressException( bex );
         }
-        else if( ex is OutOfMemoryException )
+        else if( ex is System.OutOfMemoryException )
         {
             OnOutOfMemoryDetected();
         }
