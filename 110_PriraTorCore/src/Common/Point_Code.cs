@@ -25,6 +25,15 @@ namespace PriraTor.Core.Common
                     Microsoft.Extensions.Logging.LoggerExtensions.LogDebug(logger, "Not enough points found to determine scale, calculating based on image resolution instead");
                     average_scale = current_scale;
                 }
+                // An axis that no pair could measure takes the caller's current_scale.
+                if (average_scale.X == 0.0f)
+                {
+                    average_scale.X = current_scale.X;
+                }
+                if (average_scale.Y == 0.0f)
+                {
+                    average_scale.Y = current_scale.Y;
+                }
                 // Clamps each axis to 1.0 when it is at or below 0.1, so a missing or degenerate
                 // scale cannot collapse the offsets.
                 average_scale = SanitiseRegoScaling(average_scale);
@@ -126,7 +135,10 @@ namespace PriraTor.Core.Common
                                         (PointExtensions.VerticalDistanceTo(found_points[i], found_points[j]) /
                                          PointExtensions.VerticalDistanceTo(original_points[i], original_points[j]));
                                 }
-                                point_scales.Add(scale_point);
+                                if (scale_point.X != 0.0f || scale_point.Y != 0.0f)
+                                {
+                                    point_scales.Add(scale_point);
+                                }
                             }
                         }
                     }
