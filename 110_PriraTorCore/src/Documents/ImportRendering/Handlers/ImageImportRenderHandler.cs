@@ -88,7 +88,10 @@ public partial class ImageImportRenderHandler : IImportRenderHandler
             // Tag 274 is the EXIF orientation tag.
             var orientation_tag = src.Tags?.Cast<ImageXTag>().FirstOrDefault(t => t.TagNumber == 274);
             // A missing tag list, a missing tag or an empty value all give 0, meaning no rotation.
-            return orientation_tag?.GetTagUInt16().FirstOrDefault() ?? 0;
+            var orientation = orientation_tag?.GetTagUInt16().FirstOrDefault() ?? 0;
+            // Only the codes that RenderPage turns (3, 6 and 8) count as a rotation; 1 (upright)
+            // and any other code give 0.
+            return orientation is 3 or 6 or 8 ? orientation : 0;
         }
         catch (Exception ex)
         {
