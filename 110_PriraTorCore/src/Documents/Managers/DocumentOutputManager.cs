@@ -282,17 +282,17 @@ public static class DocumentOutputManager
     // Guids of source files used by completed documents or by pages outside the given set; any
     // overlap means a source file is shared.
     var all_successful_pages_file_guids = batch.CompletedDocuments
-      .SelectMany(cd => cd.Document.Pages.Select(page => page.SourceDocument.SourceFile.Guid));
+      .SelectMany(cd => cd.Document.Pages.Select(page => page.SourceDocument?.SourceFile?.Guid));
     var other_pages_file_guids = batch.Pages()
       .Except(pages)
-      .Select(page => page.SourceDocument.SourceFile.Guid)
+      .Select(page => page.SourceDocument?.SourceFile?.Guid)
       .Concat(all_successful_pages_file_guids)
       .Distinct()
       .ToArray();
 
     return !other_pages_file_guids
-      .Intersect(pages.Select(page => page.SourceDocument.SourceFile.Guid))
-      .Any();
+      .Intersect(pages.Select(page => page.SourceDocument?.SourceFile?.Guid))
+      .Any(guid => guid != null);
   }
 
   public static void ApplyCreatedDate(ISourceFile source_file, IEnumerable<string> output_paths, ILogger logger)
