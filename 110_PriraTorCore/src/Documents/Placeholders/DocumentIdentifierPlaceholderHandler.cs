@@ -45,7 +45,7 @@ public class DocumentIdentifierPlaceholderHandler : IPlaceholderHandler
                                             placeholder_text.Length - "S14(HEX)".Length);
                         var value = _documentIdentifiers.GlobalDocumentId?.GetValue();
                         // Int32.Parse throws if the ID is not a decimal int.
-                        return new ReplaceResult() { Value = Int32Formatting.ToHexPadded(Int32.Parse(value), pad) };
+                        return new ReplaceResult() { Value = value == null ? null : Int32Formatting.ToHexPadded(Int32.Parse(value), pad) };
                     }
                     // This is the long-name form of the same hex variant, with padding worked out
                     // the same way.
@@ -54,7 +54,7 @@ public class DocumentIdentifierPlaceholderHandler : IPlaceholderHandler
                         var pad = Math.Max(0,
                                            placeholder_text.Length - "(UNIQUE DOC ID)(HEX)".Length);
                         var value = _documentIdentifiers.GlobalDocumentId?.GetValue();
-                        return new ReplaceResult() { Value = Int32Formatting.ToHexPadded(Int32.Parse(value), pad) };
+                        return new ReplaceResult() { Value = value == null ? null : Int32Formatting.ToHexPadded(Int32.Parse(value), pad) };
                     }
                     break;
             }

@@ -41,8 +41,8 @@ namespace PriraTor.Core.Documents.Text.Placeholders
 						var additional_chars_to_subtract = Math.Max(0, placeholder_text.Length - "S14(HEX)".Length);
 
 						// Throws if the global id is not an integer.
-						var source = int.Parse(_documentIdentifiers.GlobalDocumentId.GetValue());
-						var dest = source.ToHexPadded(additional_chars_to_subtract);
+						var source = _documentIdentifiers.GlobalDocumentId?.GetValue();
+						var dest = source == null ? null : int.Parse(source).ToHexPadded(additional_chars_to_subtract);
 						return new ReplaceResult() { Value = dest };
 					}
 
@@ -54,8 +54,8 @@ namespace PriraTor.Core.Documents.Text.Placeholders
 			{
 				var additional_chars_to_subtract = Math.Max(0, placeholder_text.Length - "(UNIQUE DOC ID)(HEX)".Length);
 
-				var source = int.Parse(_documentIdentifiers.GlobalDocumentId.GetValue());
-				var dest = source.ToHexPadded(additional_chars_to_subtract);
+				var source = _documentIdentifiers.GlobalDocumentId?.GetValue();
+				var dest = source == null ? null : int.Parse(source).ToHexPadded(additional_chars_to_subtract);
 				return new ReplaceResult() { Value = dest };
 			}
 
