@@ -40,8 +40,16 @@ public class ImageDocumentBuilder : IDocumentBuilder
         else
         {
             // Image isn't a multipage TIF, have a simple render
-            File.Copy(source_pages.First()
-                                  .Path, target_file_path, true);
+            IFilePageReference first_page = source_pages.First();
+            if ((render_options.DocumentFormat == ImageXFormat.Tiff) && (first_page.PageNumber != 1))
+            {
+                CreateTifFromPage(target_file_path, lazy_ix, first_page);
+            }
+            else
+            {
+                File.Copy(first_page
+                              .Path, target_file_path, true);
+            }
         }
 
         document_build_listener.UpdateProgress(100);
