@@ -63,9 +63,10 @@ public class EnsureImagePageIsFirstPage : IPageRenderStep
 
             return render_context.RenderSuccess(output_file_path, 1);
         }
-        finally
+        catch
         {
             PriraTor.Core.IO.FileDeleter.Instance.Delete(output_file_path);
+            throw;
         }
     }
 
