@@ -58,9 +58,10 @@ public class ImageDocumentRendererFactory : IDocumentRendererFactory, IDisposabl
         string[] accepted_extensions = ExtensionsFromImageFormat(image_render_options.DocumentFormat)
                                            .ToArray();
 
-        // The temp name includes the page number so pages from the same multi-page source don't
-        // overwrite each other. The first accepted extension is used, for example "jpg" or "tif".
-        string new_target_path = PathUtil.Combine(document_render_options.TempBuildFolder, $"{Path.GetFileNameWithoutExtension(source_page.Path)}_P{source_page.PageNumber}.{accepted_extensions.First()}");
+        // The temp name includes the page number and output page index so pages from the same
+        // multi-page source, or from same-named files in different folders, don't overwrite each
+        // other. The first accepted extension is used, for example "jpg" or "tif".
+        string new_target_path = PathUtil.Combine(document_render_options.TempBuildFolder, $"{Path.GetFileNameWithoutExtension(source_page.Path)}_P{source_page.PageNumber}_{page_index}.{accepted_extensions.First()}");
 
         // PDFs are checked first. Pages already in the target format take the keep-or-re-save
         // path, and all other images are converted.

@@ -125,10 +125,10 @@ public class MivozaPdfDocumentRendererFactory : IDocumentRendererFactory, IDispo
         // extension is treated as an image.
         var ext = Path.GetExtension(source_page.Path).ToLowerInvariant().TrimStart('.');
 
-        // The temporary page file name combines the source file name and page number, so pages
-        // with the same file name from different folders share a path.
+        // The temporary page file name combines the source file name, page number and output page
+        // index, so pages with the same file name from different folders get separate paths.
         string pdf_path = PathUtil.Combine(document_render_options.TempBuildFolder,
-                                           $"{Path.GetFileNameWithoutExtension(source_page.Path)}_P{source_page.PageNumber}.pdf");
+                                           $"{Path.GetFileNameWithoutExtension(source_page.Path)}_P{source_page.PageNumber}_{page_index}.pdf");
 
         if (ext == "pdf")
         {
