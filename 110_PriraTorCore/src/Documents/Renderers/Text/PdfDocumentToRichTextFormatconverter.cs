@@ -20,11 +20,11 @@ public sealed class PdfDocumentToRichTextFormatConverter(ILogger logger) : IPdfD
     {
         EnsureLicenseUnlocked();
 
-        // The temp file is never deleted here, so each call leaves one file behind in the temp
+        // The temp file is deleted when the stream is closed, so no file is left behind in the temp
         // folder.
         string path = Path.GetTempFileName();
 
-        using FileStream file_stream = new(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+        using FileStream file_stream = new(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None, 4096, FileOptions.DeleteOnClose);
 
         PriraTor.Pdf.Toolkits.Aspose.PdfDocumentToOfficeFormatConverter converter = new(_logger);
 
