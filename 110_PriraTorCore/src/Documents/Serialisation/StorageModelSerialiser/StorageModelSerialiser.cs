@@ -102,17 +102,34 @@ public static class StorageModelSerialiser
 
         // First, extract the main input documents (which don't include links to their
         // created from documents (call them sources) so they must be added first.
-        var source_file_lookup = (batch.InputDocuments?
-		        .Select(d => d.SourceFile) ?? Array.Empty<SourceFile>())
-		    .ToDictionary(d => d.Guid);
+        var source_file_lookup = new Dictionary<Guid, SourceFile>();
+        foreach (var input_document in batch.InputDocuments ?? Enumerable.Empty<InputDocument>())
+        {
+            AddSourceFileOnceToDictionary(source_file_lookup, input_document.SourceFile);
+            if (input_document.IndexFile != null)
+            {
+                AddSourceFileOnceToDictionary(source_file_lookup, input_document.IndexFile);
+            }
+            if (input_document.ZoneExceptionsFile != null)
+            {
+                AddSourceFileOnceToDictionary(source_file_lookup, input_document.ZoneExceptionsFile);
+            }
+        }
 
-        // Finally, add any unadded/source files that are linked to by companions
+        // Then add any unadded/source files that are linked to by companions
         foreach (var source_file in batch.InputDocuments?
                      .Where(d => d.CompanionFiles != null)
                      .SelectMany(d => d.CompanionFiles!) ?? Array.Empty<SourceFile>())
         {
             // Make sure the source document and all of its ancestors get added (they won't
             // be as they aren't directly referenced as inputs to the batch.
+            AddSourceFileOnceToDictionary(source_file_lookup, source_file);
+        }
+
+        // Finally, add any files (and their ancestors) reachable from completed documents and
+        // from the pages of every snapshot
+        foreach (var source_file in ExtractSourceFiles(snapshots, batch.CompletedDocuments).Values)
+        {
             AddSourceFileOnceToDictionary(source_file_lookup, source_file);
         }
 
