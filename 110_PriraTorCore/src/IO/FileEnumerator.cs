@@ -244,6 +244,7 @@ namespace PriraTor.Core.IO
             // removed per call, from the first subtree that still holds one.
             if (_folderNodes.FindIndex(f => f.RemoveCurrentFile(is_inuse, ref local_remove_parent)) > -1)
             {
+                handled = true;
                 if (local_remove_parent)
                 {
                     // Only index 0 is removed because, when no new children were added, the child
