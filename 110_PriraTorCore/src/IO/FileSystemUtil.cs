@@ -117,6 +117,7 @@ public static class FileSystemUtil
                 // After the first exception, later attempt messages are logged at Information
                 // instead of Debug so they show up in normal logs.
                 log_level = LogLevel.Information;
+                Task.Delay(sleep_delay).Wait();
             }
 
         } while (File.Exists(file_to_delete) && delete_attempts < max_attempts);
@@ -647,17 +648,21 @@ public static class FileSystemUtil
             }
 
             // Copy each sub dir recursively
+            var result = FileSystemResult.Success;
             foreach (DirectoryInfo subdir in source.GetDirectories())
             {
                 DirectoryInfo nextTargetSubDir =
                     target.CreateSubdirectory(subdir.Name);
 
-                // The result of a nested copy is ignored, so a failure in a subfolder is only
-                // logged and the top call can still return Success.
-                CopyFolder(subdir, nextTargetSubDir, logger);
+                // A failure in a subfolder is returned once the other subfolders are copied.
+                var sub_result = CopyFolder(subdir, nextTargetSubDir, logger);
+                if (sub_result != FileSystemResult.Success)
+                {
+                    result = sub_result;
+                }
             }
 
-            return FileSystemResult.Success;
+            return result;
         }
         catch (Exception ex)
         {
