@@ -102,9 +102,12 @@ public static class MarkupUtil
                 lazy_text_extractor,
                 logger);
 
-            // The tag is rewritten even when nothing was branded, using whatever data the result
+            // The tag is rewritten only when branding completed, using the data the result
             // carries.
-            annotation_tag_rw.Write(results.AnnotationData);
+            if (results.Outcome == BrandAnnotationsOutcome.Completed)
+            {
+                annotation_tag_rw.Write(results.AnnotationData);
+            }
 
             return results;
         }
@@ -2070,7 +2073,7 @@ public static class MarkupUtil
                                     // reading it twice.
                                     while ((more_words = redaction_word_enumerator.MoveNext()) && redaction_word_enumerator.Current.IsOnSameLineAs(word_result))
                                     {
-                                        merge_area = word_result.TextArea.Union(redaction_word_enumerator.Current.TextArea);
+                                        merge_area = merge_area.Union(redaction_word_enumerator.Current.TextArea);
                                     }
 
                                     if (AddRedactionAnnotation(
