@@ -39,7 +39,10 @@ public class MultiPageTiffOutputHandler : IPageOutputHandler
         // The save options follow the image's own bit depth.
         var save_options = format.SelectSaveOptions(new BitDepthForSaving(image).Query());
         save_options.Annotations.Save = save_annotations;
-        ReplacePage(imagxpress, image, save_options, Path, page_number);
+        if (!ReplacePage(imagxpress, image, save_options, Path, page_number))
+        {
+            throw new InvalidOperationException("The annotated page could not be written to " + Path + ".");
+        }
     }
 
     /// <summary>
