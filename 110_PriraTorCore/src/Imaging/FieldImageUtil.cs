@@ -107,7 +107,7 @@ public static class FieldImageUtil
     {
         var lineRemovalOptions = new ImageLineRemovalOptions
         {
-            MinimumHorizontalLength = System.Convert.ToInt32(System.Math.Round(field_settings.RemoveHLinesMinLength * image_scale.Height)),
+            MinimumHorizontalLength = System.Convert.ToInt32(System.Math.Round(field_settings.RemoveHLinesMinLength * image_scale.Width)),
             MinimumVerticalLength = System.Convert.ToInt32(System.Math.Round(field_settings.RemoveVLinesMinLength * image_scale.Height)),
             MaximumGap = field_settings.ZoneRemoveLineMaxPixelGapWidth,
             MaximumThickness = System.Convert.ToInt32(System.Math.Round(field_settings.ZoneRemoveLineLteWidthPixels * image_scale.Width)),
