@@ -277,7 +277,7 @@ namespace PriraTor.Core.Imaging
                 // The validator's result decides whether the depth has to change; when it does,
                 // the image goes through the processor to be converted, then comes back to _image
                 // before being handed to ScanFix.
-                if (ScanFixColourDepthValidator.IsValid(_image))
+                if (!ScanFixColourDepthValidator.IsValid(_image))
                 {
                     // Scan Fix Requires Specific Colour Depth
                     // Transfer Image To Processor to Change Colour Depth
