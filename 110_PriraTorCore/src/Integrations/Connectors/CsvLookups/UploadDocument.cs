@@ -243,7 +243,7 @@ namespace PriraTor.Core.Integrations.Connectors.CsvLookups
                 }
 
                 // commit transaction
-                if (upload_settings.UseTransaction) db_connection.Commit();
+                if (upload_settings.UseTransaction && result) db_connection.Commit();
 
                 return result;
             }
@@ -313,6 +313,14 @@ namespace PriraTor.Core.Integrations.Connectors.CsvLookups
                             case ">":
                                 logger.LogInformation($"Evaluating condition: {last_rows_returned} > {operand}");
                                 condition = ((last_rows_returned) > operand);
+                                break;
+                            case ">=":
+                                logger.LogInformation($"Evaluating condition: {last_rows_returned} >= {operand}");
+                                condition = ((last_rows_returned) >= operand);
+                                break;
+                            case "<=":
+                                logger.LogInformation($"Evaluating condition: {last_rows_returned} <= {operand}");
+                                condition = ((last_rows_returned) <= operand);
                                 break;
                         }
 

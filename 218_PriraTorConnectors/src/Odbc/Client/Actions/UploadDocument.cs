@@ -240,7 +240,7 @@ internal class UploadDocument: IUploadDocument
 				}
 			}
 
-			if (upload_settings.UseTransaction)
+			if (upload_settings.UseTransaction && success)
 			{
 				odbc_connection.Commit();
 			}
@@ -339,6 +339,16 @@ internal class UploadDocument: IUploadDocument
 						case ">":
 							logger.LogInformation($"Evaluating condition: {last_rows_returned} > {conditional_matching_rows}");
 							condition_succeeded = (last_rows_returned > conditional_matching_rows);
+							break;
+
+						case ">=":
+							logger.LogInformation($"Evaluating condition: {last_rows_returned} >= {conditional_matching_rows}");
+							condition_succeeded = (last_rows_returned >= conditional_matching_rows);
+							break;
+
+						case "<=":
+							logger.LogInformation($"Evaluating condition: {last_rows_returned} <= {conditional_matching_rows}");
+							condition_succeeded = (last_rows_returned <= conditional_matching_rows);
 							break;
 					}
 
