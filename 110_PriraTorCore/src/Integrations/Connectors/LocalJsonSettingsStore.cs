@@ -75,6 +75,7 @@ internal sealed class LocalJsonSettingsStore : ILocalSettingsStore
 
     private Dictionary<string, string> LoadItems()
     {
+        _fileInfo.Refresh();
         if (!_fileInfo.Exists)
         {
             return [];
@@ -121,7 +122,7 @@ internal sealed class LocalJsonSettingsStore : ILocalSettingsStore
 
         _logger.LogInformation("Creating event wait handle '{EventName:l}'", event_name);
         // An auto-reset event that starts signalled works as a lock. The first WaitOne takes it,
-        // and disposing the handle is what callers rely on to release it.
+        // and disposing the returned lock signals the event again to release it.
         var handle = EventWaitHandleAcl.Create(
             initialState: true,
             mode: EventResetMode.AutoReset,
@@ -137,7 +138,16 @@ internal sealed class LocalJsonSettingsStore : ILocalSettingsStore
             throw new TimeoutException($"Timeout waiting for exclusive local settings lock. ConnectorId='{_connectorId}'");
         }
 
-        return handle;
+        return new EventLock(handle);
+    }
+
+    private sealed class EventLock(System.Threading.EventWaitHandle handle) : IDisposable
+    {
+        public void Dispose()
+        {
+            handle.Set();
+            handle.Dispose();
+        }
     }
 
     private static string GenerateEventWaitHandleName(params string[] segments)
