@@ -461,7 +461,7 @@ public static class PluginsUtil
             return false;
         }
 
-        return (!(plugin.IsLoaded) || (plugin.Load()));
+        return (plugin.IsLoaded || (plugin.Load()));
     }
 
     public static PluginActionResult OutputToPlugin(Plugin plugin, PluginContext plugin_context,
