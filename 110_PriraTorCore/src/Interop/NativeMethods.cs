@@ -93,9 +93,9 @@ internal static class NativeMethods
         Unknown = -1,
         NotFound = 0,
         Stop = 1,
-        Run = 2,
+        Run = 4,
         Stopping = 3,
-        Starting = 4,
+        Starting = 2,
     }
 
     /// <summary>
