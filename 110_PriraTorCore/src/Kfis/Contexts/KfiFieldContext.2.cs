@@ -11,7 +11,7 @@ namespace PriraTor.Core.Kfis.Contexts;
 /// Number is the one-based form of Index used in placeholder codes.
 /// </summary>
 [DebuggerDisplay("Index={Index} Name='{Field?.Name}' Value='{State.FieldValue}'")]
-public class KfiFieldContext : IKfiFieldContext
+public partial class KfiFieldContext : IKfiFieldContext
 {
     public required KfiFieldConfiguration FieldConfiguration { get; set; }
 
