@@ -818,7 +818,7 @@ namespace PriraTor.Core.Kfis
                 }
 
                 bool filters_applied = cleaned_up.ProcessingFiltersApplied;
-                if (filters_applied == false)
+                if (filters_applied == true)
                     field_context.State.ProcessingFiltersApplied = true;
 
                 //	Return the OMR/BCR/ICR result
@@ -1978,8 +1978,8 @@ namespace PriraTor.Core.Kfis
             {
                 field_context.State.ZoneResolutionResize = new()
                 {
-                    X = template_resolution.Width / source_image_info.ResolutionX,
-                    Y = template_resolution.Height / source_image_info.ResolutionY
+                    X = ((template_resolution.Width > 0) && (source_image_info.ResolutionX > 0)) ? template_resolution.Width / source_image_info.ResolutionX : 1,
+                    Y = ((template_resolution.Height > 0) && (source_image_info.ResolutionY > 0)) ? template_resolution.Height / source_image_info.ResolutionY : 1
                 };
             }
             else

@@ -1395,7 +1395,7 @@ public class KfiFieldManager
                         _logger.LogInformation("Final zone text = " + text);
 
                         field_value_manager.SelectListItemOrSetText(field_context.FieldConfiguration, text, FieldSourceInformation.Manual(ManualValueSources.NotSet), true);
-                        if (validation_result.ProcessingFiltersApplied == false)
+                        if (validation_result.ProcessingFiltersApplied == true)
                         {
                             field_context.State.ProcessingFiltersApplied = true;
                         }

@@ -131,7 +131,7 @@ internal class JobsKfiFieldBrowseService : IKfiFieldBrowseService
                         validation_result.CleansedText,
                         ManualValueSources.User);
 
-                    if (!validation_result.ProcessingFiltersApplied)
+                    if (validation_result.ProcessingFiltersApplied)
                     {
                         field_context.State.ProcessingFiltersApplied = true;
                     }
