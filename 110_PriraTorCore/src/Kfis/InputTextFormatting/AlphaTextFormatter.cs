@@ -179,6 +179,7 @@ namespace PriraTor.Core.Kfis.InputTextFormatting
                 return InputTextValidationResult.Success();
             }
             
+            input_value = input_value ?? string.Empty;
             var is_valid = true;
             
             switch (Format) 
