@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using PriraTor.Core.Kfis.InputTextValidation;
@@ -204,7 +205,7 @@ namespace PriraTor.Core.Kfis.InputTextFormatting
 				}
 				else if (string.Equals(Format, "999.99"))
 				{
-					if (double.TryParse(num, out var res))
+					if (double.TryParse(num, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var res))
 					{
 						// Input without a dot is taken as cents, e.g. "1250" becomes "12.50"; a
 						// single digit is not divided.
@@ -212,7 +213,7 @@ namespace PriraTor.Core.Kfis.InputTextFormatting
 						{
 							res /= 100;
 						}
-						num = res.ToString("#0.00");
+						num = res.ToString("#0.00", CultureInfo.InvariantCulture);
 					}
 					else
 					{
@@ -341,13 +342,17 @@ namespace PriraTor.Core.Kfis.InputTextFormatting
 
 			if (RangeFrom != null && RangeTo != null)
 			{
-				// int.Parse throws on values that passed format checks but are not plain integers,
-				// e.g. "12.50"; ranges run only when both ends are set.
-				if (int.Parse(input_text) < RangeFrom)
+				// Values that passed format checks but are not numbers fail the format rule;
+				// ranges run only when both ends are set.
+				if (!double.TryParse(input_text, NumberStyles.Float, CultureInfo.InvariantCulture, out var range_value))
+				{
+					return InputTextValidationResult.Failure($"Invalid field format, requires {Format} number format", ValidationErrorCodes.FORMAT_FAILED);
+				}
+				if (range_value < RangeFrom)
 				{
 					return InputTextValidationResult.Failure($"Minimum range rule violated, this field requires a value >= {RangeFrom}", ValidationErrorCodes.FORMAT_FAILED);
 				}
-				if (int.Parse(input_text) > RangeTo)
+				if (range_value > RangeTo)
 				{
 					return InputTextValidationResult.Failure($"Maximum range rule violated, this field requires a value <= {RangeTo}", ValidationErrorCodes.FORMAT_FAILED);
 				}
