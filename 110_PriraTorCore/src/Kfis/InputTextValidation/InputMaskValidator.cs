@@ -96,6 +96,12 @@ public class InputMaskValidator : IInputTextValidator
                 case '\\':
                 case '^':
                 case '|':
+                case '(':
+                case ')':
+                case '[':
+                case ']':
+                case '{':
+                case '}':
                     regex.Append('\\');
                     regex.Append(c);
                     break;
