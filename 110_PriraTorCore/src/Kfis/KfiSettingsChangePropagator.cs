@@ -88,11 +88,13 @@ public class KfiSettingsChangePropagator {
 
                     if (KfiSettingsHaveChanged(kfi, modified_kfi)) {
                         PublishKfiChanges(kfi, modified_kfi);
+                        // The snapshot entry is replaced after changes are published, so later
+                        // calls compare against the last published settings.
+                        _inUseKfisSnapshot.Remove(kfi);
+                        _inUseKfisSnapshot.Add(modified_kfi.DeepClone());
                     }
 
                 } else {
-                    // The snapshot entry is not replaced after changes are published, so later
-                    // calls compare against the original settings.
                     _dependencyGraphManager.Invalidate(kfi);
 
                     _inUseKfisSnapshot.Remove(kfi);
