@@ -224,9 +224,9 @@ public class FieldValueManager
 
         if (!clear_existing)
         {
-            // The existing list object is appended to in place, and the previous selection is kept
-            // when more than one item results.
-            items = FieldState.ListItems ?? new List<string>();
+            // The existing items are copied into a new list and appended to, and the previous
+            // selection is kept when more than one item results.
+            items = new List<string>(FieldState.ListItems ?? new List<string>());
             keep_index = FieldState.ListIndex;
         }
         if (list_values != null && list_values.Any())
