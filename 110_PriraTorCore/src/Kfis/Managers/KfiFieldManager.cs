@@ -771,7 +771,7 @@ public class KfiFieldManager
     /// </summary>
     private int DetermineAndSelectActivePage(KfiConfiguration kfi, KfiFieldConfiguration field, IDocumentSummary document_summary, IKfiViewManager view_manager, int zone_page_number)
     {
-        if (view_manager.CanViewPages && zone_page_number != view_manager.ActiveDocument.ViewedPageIndex + 1)
+        if (view_manager.CanViewPages && zone_page_number > 0 && zone_page_number != view_manager.ActiveDocument.ViewedPageIndex + 1)
         {
             // With MaintainViewedPage on, the operator's current page is kept and returned, unless
             // the field has a non-empty zone rectangle or uses recognition other than grid
