@@ -1581,7 +1581,7 @@ public class KfiManager
 			}
 
 			// all dependency fields that have changed need to have been processed and validated for automatic re-processing to work
-			if (!dependent_field.State.IsProcessed || !dependent_field.NeedsValidation() || dependent_field.HasValidationError())
+			if (!dependent_field.State.IsProcessed || dependent_field.NeedsValidation() || dependent_field.HasValidationError())
 			{
 				return false;
 			}
