@@ -305,6 +305,7 @@ public static class KfiOdbc
             var lookup_parameters = new DataSourceLookupParameters
             {
                 DataSource = lookup_settings.DataSource,
+                CurrentValue = value ?? string.Empty,
                 SqlQuery = lookup_settings.SqlStatement?.Trim() ?? string.Empty
             };
 
