@@ -31,7 +31,7 @@ internal class KfiGlobalsRepository : IKfiGlobalsRepository
         }
         else
         {
-            _dbContext.KfiGlobals.Update(global_variable_dto);
+            _dbContext.Entry(existing_global).CurrentValues.SetValues(global_variable_dto);
         }
 
         await _dbContext.SaveChangesAsync().ConfigureAwait(false);
