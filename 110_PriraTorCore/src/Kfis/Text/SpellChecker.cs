@@ -166,8 +166,12 @@ namespace PriraTor.Core.Kfis.Text
 			{
 				logger.LogInformation($"Converting dictionary '{wdc_path}' to '{oidic_path}'");
 				var dictionary = new SpellingDictionary(logger);
-				// The Load result is ignored here, so a failed load still repacks and saves.
-				dictionary.Load(wdc_path);
+				// A failed load stops the conversion before anything is saved.
+				if (!dictionary.Load(wdc_path))
+				{
+					logger.LogWarning($"Failed to load Dictionary file '{wdc_path}'");
+					return false;
+				}
 				dictionary.Repack(true);
 				dictionary.Save(oidic_path);
 				return true;
