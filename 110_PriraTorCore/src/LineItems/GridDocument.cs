@@ -603,9 +603,8 @@ namespace PriraTor.Core.LineItems
         {
             get
             {
-                // Primary has no bounds check against the list. Callers must ensure a table exists
-                // at PrimaryIndex.
-                if (CurrentIndex < 0)
+                // Returns null when no table has been stored at PrimaryIndex yet.
+                if (CurrentIndex < 0 || PrimaryIndex >= _gridProcessingTables.Count)
                 {
                     return null;
                 }
@@ -765,7 +764,7 @@ namespace PriraTor.Core.LineItems
                     var data_source_lookup_handler_factory = this.CreateDataSourceLookupHandlerFactory(query_handler_placeholder_replacer);
 
                     // Any returned row marks the total as valid. An empty result means invalid.
-                    if (!LineItemsUtil.QueryOdbcTotalValue(data_source_lookup_handler_factory, Primary.ColumnDetails(column_index).OutputColumn, query ?? string.Empty, _logger).Any())
+                    if (LineItemsUtil.QueryOdbcTotalValue(data_source_lookup_handler_factory, Primary.ColumnDetails(column_index).OutputColumn, query ?? string.Empty, _logger).Any())
                     {
                         return true;
                     }
@@ -1102,9 +1101,9 @@ namespace PriraTor.Core.LineItems
 
             foreach (var table in this._gridProcessingTables)
             {
-                // Page numbers come from FirstPage plus the slot position. The loop assumes no
+                // Page numbers come from InitialFirstPage plus the slot position. The loop assumes no
                 // slot is null.
-                var page_number = this.FirstPage + table_index;
+                var page_number = this.InitialFirstPage + table_index;
 
                 foreach (var row_info in table.OutputRowInfos())
                 {
