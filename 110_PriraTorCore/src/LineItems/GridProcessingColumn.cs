@@ -247,7 +247,7 @@ namespace PriraTor.Core.LineItems
 			{
 				// The output format takes precedence, and the type clean-up rules come from the
 				// field configuration.
-				var base_set = GetReplaceRegexForCellType(OutputColumn?.FormatType.DataType ?? InputFormat.DataType, _kfiField);
+				var base_set = GetReplaceRegexForCellType(OutputColumn?.FormatType?.DataType ?? InputFormat.DataType, _kfiField);
 				// The set is returned only when it holds two or more patterns; zero or one gives
 				// an empty result.
 				if (base_set.Count() > 1)
