@@ -500,7 +500,7 @@ namespace PriraTor.Core.LineItems
                 var column_refs = KfiPlaceholders.ExtractGridInputColumnReferences(text).Distinct()
                     .Concat(
                         output_refs.Where(column => column < OutputColumnIndexes.Count)
-                            .Select(column => OutputColumnIndexes[column])
+                            .Select(column => OutputColumnIndexes[column]).Where(column => column > -1)
                     )
                     .Distinct()
                     .ToList();
@@ -1099,7 +1099,7 @@ namespace PriraTor.Core.LineItems
             for (int i = 0; i < static_columns; i++)
             {
                 _columnDetails.Add(new(-1, _kfiField, _parentDocument.SourceType));
-                OnColumnInserted(new(i));
+                OnColumnInserted(new(ocr_columns + i));
             }
 
             _tableRows = new(grid_rows + GRID_LIST_BUFFER);
