@@ -293,6 +293,7 @@ public static partial class LineItemsUtil
 								continue;
 							}
 
+							current_image?.Dispose();
 							ApplyZoneImageEnhancements(kfi_context, field_context, page_summary,
 								repair_zone, imagxpress, logger,
 								out current_image);
@@ -473,21 +474,22 @@ public static partial class LineItemsUtil
 							var second_pass = page_words.Where(i =>
 								(int) Math.Floor(i.Area.VerticalRange().Mean()) > header_rect.Top &&
 								header_rect.Contains(i.Area));
-							// Words at or above the header's top are taken from the second pass,
+							// Words outside the header band are taken from the second pass,
 							// so only the header band itself is replaced by first-pass words.
 							if (first_pass.Count(i => i.Confidence > 50) > second_pass.Count(i => i.Confidence > 50))
 							{
 								logger.LogInformation("Keeping higher confidence header from first run");
 								page_words = first_pass.Concat(
 									page_words.Where(i =>
-										(int) Math.Floor(i.Area.VerticalRange().Mean()) <= header_rect.Top)).ToArray();
+										!((int) Math.Floor(i.Area.VerticalRange().Mean()) > header_rect.Top &&
+										  header_rect.Contains(i.Area)))).ToArray();
 							}
 						}
 
 						// Words whose vertical midpoint lies at or above the grid top come from
 						// the original page words and are prepended, so text above the grid
 						// survives the re-read of the grid area alone.
-						page_words = grid_recognition_results.PageWords.Where(i =>
+						page_words = grid_recognition_results.PageWords.Where(i => apply_secondary_recognition &&
 							(int) Math.Floor(i.Area.VerticalRange().Mean()) <= grid_rect.Top).Concat(
 							page_words).ToArray();
 						// This comparer has no left-to-right tie-break, unlike the first sort, so
