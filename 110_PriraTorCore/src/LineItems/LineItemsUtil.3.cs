@@ -476,9 +476,9 @@ namespace PriraTor.Core.LineItems
             // lower the score without being counted twice.
             var total_chars_count = expected_column_words.Where(w => !string.IsNullOrEmpty(w.Text)).Sum(w => w.Text.Length) + Math.Max(found_chars_count, used_chars_count);
 
-            // The summed word confidences are divided by total_chars_count, which is zero only
+            // The length-weighted word confidences are divided by total_chars_count, which is zero only
             // when there are no expected characters and no unmatched found words.
-            var confidence = (decimal)word_map_copy.Sum(w => w.Confidence) / total_chars_count;
+            var confidence = (decimal)word_map_copy.Sum(w => w.Confidence * w.Word.Text.Length) / total_chars_count;
 
             logger.LogInformation($"Final Confidence for '{input_document.Name}' is {confidence:0.0}%");
 
