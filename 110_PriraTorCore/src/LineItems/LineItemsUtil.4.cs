@@ -190,7 +190,7 @@ public static partial class LineItemsUtil
             .ThenBy(w => w.PositionSubIndex))
         {
             //Where a column is matched more than once, remove any matches after the first
-            if (column == match.MatchColumn && last_match > match.MatchWordIndex)
+            if (column == match.MatchColumn && last_match >= match.MatchWordIndex)
             {
                 logger.LogDebug($"Bad word match '{match.Word.Text}' = {match.MatchColumn}");
                 match.Unmatch();
