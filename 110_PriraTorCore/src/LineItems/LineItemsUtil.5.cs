@@ -34,7 +34,7 @@ namespace PriraTor.Core.LineItems
 				// the counts differ. A detected set with the right count is kept as it is.
 				if (force_match && specific_input_document.Columns.Count > 0)
 				{
-					if (grid_recognition_results.ColumnLocations.Count != specific_input_document.ColumnLocations.Count)
+					if (grid_recognition_results.ColumnLocations.Count != specific_input_document.Columns.Count + 1)
 					{
 						// The detected count is shown as the number of columns, which is one less
 						// than the number of edges.
