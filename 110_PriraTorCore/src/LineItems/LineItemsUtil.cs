@@ -136,13 +136,12 @@ namespace PriraTor.Core.LineItems
                         // The index of the last boundary left of the zone is compared with the
                         // zone's own index. A match means the columns already line up.
                         var location_index = column_locations.FindLastIndex(l => l < zone.Start);
-                        if (location_index < i)
+                        if (location_index >= 0 && location_index < i)
                         {
                             //Too few columns -> split (if spare space)
                             var required_columns = i - location_index;
                             // A location_index of -1, meaning no boundary lies left of the zone,
-                            // satisfies this branch when i is 0, and then indexing
-                            // column_locations with it throws.
+                            // is excluded above, as there is no boundary to split from.
                             var space_available = zone.Start - column_locations[location_index];
                             if (space_available >= (required_columns * 5))
                             {
@@ -183,7 +182,7 @@ namespace PriraTor.Core.LineItems
                         // boundary, which is the grid's right edge, stays last. Each new value is
                         // computed while the list is still unchanged, because the Select runs
                         // before InsertRange alters Count.
-                        column_locations.InsertRange(column_locations.Count - 2, Enumerable.Range(1, required_columns_addition).Select(i => column_locations[column_locations.Count - 2] + (i * (space_available_end / required_columns_addition))));
+                        column_locations.InsertRange(column_locations.Count - 1, Enumerable.Range(1, required_columns_addition).Select(i => column_locations[column_locations.Count - 2] + (i * (space_available_end / required_columns_addition))).ToList());
                     }
                 }
                 else if (grid_recognition_results.FuzzyHeaderZones.Count < (column_locations.Count - 1))
