@@ -414,6 +414,10 @@ namespace PriraTor.Core.LineItems.Remoting
 
                         _logger.LogDebug("Writing changes to input document '" + server_document.Name + "' Uid=" + server_document.Meta.Uid);
                         input_document.CopyPropertiesTo(document_tracker.LocalDocument);
+                        if (refresh_all)
+                        {
+                            _fieldInputDocuments.Add(document_tracker.LocalDocument);
+                        }
                     }
                     else if (local_cache.ContainsUid(server_document.Meta.Uid))
                     {
