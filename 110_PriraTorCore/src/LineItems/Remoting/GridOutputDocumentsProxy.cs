@@ -490,6 +490,10 @@ namespace PriraTor.Core.LineItems.Remoting
 
                         _logger.LogDebug("Writing changes to output document '" + server_document.Name + "' Uid=" + server_document.Meta.Uid);
                         server_document_config.CopyPropertiesTo(tracker_item.LocalDocument);                   
+                        if (refresh_all)
+                        {
+                            _fieldOutputDocuments.Add(tracker_item.LocalDocument);
+                        }
                     }
                     else if (field_output_documents.ContainsUid(server_document.Meta.Uid))
                     {
