@@ -40,8 +40,7 @@ namespace PriraTor.Core.Logging
         }
 
         /// <summary>
-        /// Critical has no colour here, so a Critical event throws from this switch before anything
-        /// is written.
+        /// Maps each severity to the colour its console line is written in.
         /// </summary>
         private static ConsoleColor SeverityColour(LogLevel severity)
         {
@@ -51,6 +50,7 @@ namespace PriraTor.Core.Logging
                 LogLevel.Debug => ConsoleColor.Gray,
                 LogLevel.Warning => ConsoleColor.DarkYellow,
                 LogLevel.Error => ConsoleColor.Red ,
+                LogLevel.Critical => ConsoleColor.DarkRed,
                 LogLevel.Trace => ConsoleColor.Blue ,
                 _ => throw new ArgumentOutOfRangeException(nameof(severity))
             };
