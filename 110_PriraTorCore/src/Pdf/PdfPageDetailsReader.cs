@@ -54,6 +54,8 @@ namespace PriraTor.Core.Pdf
                 !_importResolutionMin.IsEmpty)
             { 
                 result.Colour = PdfColourTypes.Colour;
+                result.Width = UnitConverter.PointsToPixels(page_info.MediaBox.Width, _importResolutionMin.Horizontal, page_info.UserSpaceResolution);
+                result.Height = UnitConverter.PointsToPixels(page_info.MediaBox.Height, _importResolutionMin.Vertical, page_info.UserSpaceResolution);
             }
             else
             {
