@@ -93,9 +93,9 @@ namespace PriraTor.Core.Pdf
                     options.TargetFolder = source_pdf_folder;
                 }
 
-                if (Directory.Exists(source_pdf_folder) == false)
+                if (Directory.Exists(options.TargetFolder) == false)
                 {
-                    Directory.CreateDirectory(source_pdf_folder);
+                    Directory.CreateDirectory(options.TargetFolder);
                 }
 
                 var multiple = new Wildcard(Path.GetFileName(options.SourceFilePattern));
@@ -235,6 +235,17 @@ namespace PriraTor.Core.Pdf
                                         {
                                             page_removal_done = true;
                                             pages_to_remove = Math.Max(1, min_range_is_same_as_upper);
+                                            if (interim_pdf.Pages.Count > pages_to_remove)
+                                            {
+                                                for (var i = interim_pdf.Pages.Count; i > pages_to_remove; i--)
+                                                {
+                                                    interim_pdf.Pages.RemoveAt(i - 1);
+                                                }
+
+                                                interim_pdf.Save(interim_pdf_path);
+                                                new_file_size = new FileInfo(interim_pdf_path).Length;
+                                            }
+
                                             file_size = new_file_size;
                                         }
                                     }
