@@ -132,7 +132,7 @@ public class PrintUtil : IDisposable
         processor.Rotate(rotation_angle);
     }
 
-    private void PrintPage(PrintJob print_job, PrintSourcePage source_page, AnnotationsToPrint printing_annotations, PrintingZoomTypes printing_zoom, System.Drawing.Rectangle crop_rectangle)
+    private bool PrintPage(PrintJob print_job, PrintSourcePage source_page, AnnotationsToPrint printing_annotations, PrintingZoomTypes printing_zoom, System.Drawing.Rectangle crop_rectangle)
     {
         using var image = LoadImageFromFile(source_page.Path, source_page.PageNumber);
 
@@ -174,7 +174,7 @@ public class PrintUtil : IDisposable
         }
 
         // Print the image from HDIB
-        PrintPageDIB(print_job, image.ToHdib(false), _logger);
+        return PrintPageDIB(print_job, image.ToHdib(false), _logger);
     }
 
     // Helper function to print a DIB (Device Independent Bitmap)
@@ -247,7 +247,8 @@ public class PrintUtil : IDisposable
                 if (current_index > 0)
                     printJob.NewPage();
 
-                PrintPage(printJob, pages[current_index], AnnotationsToPrint.None, PrintingZoomTypes.FullPage, Rectangle.Empty);
+                if (!PrintPage(printJob, pages[current_index], AnnotationsToPrint.None, PrintingZoomTypes.FullPage, Rectangle.Empty))
+                    throw new Exception("Failed to print page " + pages[current_index].PageNumber + " of " + pages[current_index].Path);
 
                 progress_manager.StatusValue = current_page_num;
 
@@ -302,7 +303,8 @@ public class PrintUtil : IDisposable
                     Path = source_file_path,
                     PageNumber = i
                 };
-                PrintPage(printJob, print_source_page, AnnotationsToPrint.None, PrintingZoomTypes.FullPage, Rectangle.Empty);
+                if (!PrintPage(printJob, print_source_page, AnnotationsToPrint.None, PrintingZoomTypes.FullPage, Rectangle.Empty))
+                    throw new Exception("Failed to print page " + i + " of " + source_file_path);
 
                 progress_item.StatusValue = i;
             }
