@@ -77,7 +77,7 @@ public class BarcodeRecognition : IDisposable
                 _logger.LogInformation("Retrying barcode detection using image repair mode 3 (Despeckle 3x3)");
 
                 if (image.BitsPerPixel != 1) ip.BinariseAdvanced(ImageProcessor_Class.DefaultAdvancedBinariseOptions());
-                ip.DespeckleImage(new ImageDespeckleOptions { SpeckleHeight = 1, SpeckleWidth = 1 });
+                ip.DespeckleImage(new ImageDespeckleOptions { SpeckleHeight = 3, SpeckleWidth = 3 });
                 break;
 
         }
@@ -451,10 +451,6 @@ public class BarcodeRecognition : IDisposable
                     // previously we would have given back a checksum digit with the barcode data and so needed to remove it
                     // now it comes back in a different part of the data structure and we get back just the data so trimming
                     // is now destructive!
-                    if (search.Conditions?.Any(c => c is ChecksumCondition) ?? false)
-                        foreach (var m in matches)
-                            m.Value = m.Value[..Math.Max(0, m.Value.Length - 1)];
-                    
                     search_result.BarcodeResults = matches;
                 }
                 else
