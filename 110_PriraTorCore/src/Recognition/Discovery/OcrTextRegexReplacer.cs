@@ -349,8 +349,9 @@ internal class OcrTextRegexReplacer
 
 		if (text == "\n")
 		{
-			InsertLineBreak(page, current.LineIndex, current.WordIndex, tokens);
+			InsertLineBreak(page, current.LineIndex, current.WordIndex + 1, tokens);
 			current.LineIndex += 1;
+			current.WordIndex = -1;
 		}
 		else if (text == " ")
 		{
