@@ -306,8 +306,9 @@ public class PointRecognition : IDisposable
             }
             if (registration_point.ResizeHorizontally > 0 || registration_point.ResizeVertically > 0)
             {
-                // imageInfo still holds the size from before the template-resolution resize and
-                // the point rotation, so the percentages apply to that earlier size.
+                // Refreshed so the percentages apply to the size after the template-resolution
+                // resize and the point rotation.
+                imageInfo = ImageProcessor.GetImageInfo();
                 PriraTor.Images.Enhancements.ImageResizeOptions resizeOptions2 = CreateRegistrationPointResizeOptions(registration_point, imageInfo);
                 flag = ImageProcessor.ResizeImage(resizeOptions2);
                 _logger.LogDebug($"ResizeImage={flag}");
