@@ -58,12 +58,12 @@ internal class DetectImageRotationExternally(ILogger logger)
                 // Drarivan does not support TIFF LZW compression. The OCR software seems treats the image as a bad-TIFF if it has a header of II42
                 // Instead, if the image is B&W, a compression type of Group4 is chosen, otherwise no compression is used.
                 var save_options = new SaveOptions();
-                // These compression options are built but not passed to Save.
+                // These compression options are passed to Save.
                 if (image.BitsPerPixel == 1)
                     save_options.Tiff.Compression = Compression.Group4;
                 else
                     save_options.Tiff.Compression = Compression.Uncompressed;
-                image.Save(settings.ImagePath);
+                image.Save(settings.ImagePath, save_options);
 
                 var serializer = new JsonSerializer();
                 serializer.Formatting = Newtonsoft.Json.Formatting.Indented;
