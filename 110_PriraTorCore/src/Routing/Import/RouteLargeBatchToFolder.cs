@@ -146,12 +146,12 @@ internal sealed class RouteLargeBatchToFolder
     private void UpdateDocumentPathWhileOutputtingIndexFile(DocumentToMove document, string versioned_document_path, IndexFileToMove index_file, string versioned_index_file_path)
     {
         this._logger.LogInformation($"Updating contents of index file '{index_file.TargetFileName}' and saving to '{versioned_index_file_path}'");
-        // Read with the default encoding but written with the detected one, so the content is
-        // re-encoded in the source file's detected encoding.
-        string file_contents = File.ReadAllText(index_file.SourceLocation, System.Text.Encoding.Default);
+        // Read and written with the detected encoding, so the content keeps the source file's
+        // encoding.
+        System.Text.Encoding encoding = FileUtil.DetectEncoding(index_file.SourceLocation);
+        string file_contents = File.ReadAllText(index_file.SourceLocation, encoding);
         file_contents = file_contents.Replace(document.TargetFileName, Path.GetFileName(versioned_document_path), StringComparison.CurrentCultureIgnoreCase);
 
-        System.Text.Encoding encoding = FileUtil.DetectEncoding(index_file.SourceLocation);
         File.WriteAllText(versioned_index_file_path, file_contents, encoding);
     }
 
