@@ -104,7 +104,13 @@ public class RouteByFormsRecognitionManager
             _logger.LogDebug("Finished RecogniseRoutingBatch");
 
             // When recognition fails, for example because no usable recognition routes are left,
-            // nothing is routed and the method still reports success.
+            // nothing is routed and the method reports a failure.
+            if (!batch_result.Success)
+            {
+                return new RouteDocumentResult
+                    { Success = false, FailureReason = "Routing using Forms Recognition error - recognition failed" };
+            }
+
             if (batch_result.Success)
             {
                 _eventsHandler.OnStatusChanged("Processing Forms Recognition Matches");
@@ -305,9 +311,9 @@ public class RouteByFormsRecognitionManager
             }
 
             // Route to the unmatched folder
-            var original_file_name = Path.GetFileNameWithoutExtension(original_file.SourceDetails.OriginalFileName);
+            var original_file_name = Path.GetFileNameWithoutExtension(original_file?.SourceDetails?.OriginalFileName ?? string.Empty);
             var file_name =
-                DocumentOutputManagerBase.GenerateRuleOutputFileName(original_file.SourceDetails.OriginalFileName,
+                DocumentOutputManagerBase.GenerateRuleOutputFileName(original_file?.SourceDetails?.OriginalFileName ?? string.Empty,
                     primary_route,
                     RuleQueries.GetUnmatchedRule(primary_route),
                     placeholder_replacer,
@@ -375,7 +381,7 @@ public class RouteByFormsRecognitionManager
                 target,
                 document_output_options.SubFolderPath,
                 output_file,
-                original_file.CurrentLocation,
+                original_file?.CurrentLocation,
                 original_file?.SourceDetails?.OriginalFileName,
                 source_index_path);
 

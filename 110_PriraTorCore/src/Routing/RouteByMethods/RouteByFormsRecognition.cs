@@ -244,6 +244,11 @@ public class RouteByFormsRecognition : IRouteByMethod
             else
             {
                 _logger.LogInformation("Not Routing using Forms Recognition");
+                return new RouteDocumentResult
+                {
+                    Success = false,
+                    FailureReason = "Routing using Forms Recognition error - recognition failed"
+                };
             }
 
             _logger.LogInformation("Route using forms recognition completed");
@@ -317,10 +322,10 @@ public class RouteByFormsRecognition : IRouteByMethod
             }
 
             var output_file_name_without_extension =
-                    Path.GetFileNameWithoutExtension(original_file.SourceDetails.OriginalFileName);
+                    Path.GetFileNameWithoutExtension(original_file?.SourceDetails?.OriginalFileName ?? string.Empty);
                 
             var output_file_name = DocumentOutputManagerBase.GenerateRuleOutputFileName(
-                original_file.SourceDetails.OriginalFileName,
+                original_file?.SourceDetails?.OriginalFileName ?? string.Empty,
                 primary_route,
                 RuleQueries.GetUnmatchedRule(primary_route),
                 placeholder_replacer,
@@ -385,8 +390,8 @@ public class RouteByFormsRecognition : IRouteByMethod
                         rule_target,
                         output_options.SubFolderPath,
                         formed_route_source_file_path,
-                        original_file.CurrentLocation,
-                        original_file.SourceDetails.OriginalFileName,
+                        original_file?.CurrentLocation,
+                        original_file?.SourceDetails?.OriginalFileName,
                         index_file_location,
                         string.Empty,
                         null,
@@ -419,7 +424,7 @@ public class RouteByFormsRecognition : IRouteByMethod
                 {
                     // The elapsed time runs from when the source file was added to now, rounded to
                     // whole seconds. For example, 90.6 seconds is stored as 91.
-                    var file_scan_time_span = SystemClock.Instance.GetCurrentInstant() - original_file.DateAdded;
+                    var file_scan_time_span = SystemClock.Instance.GetCurrentInstant() - (original_file?.DateAdded ?? SystemClock.Instance.GetCurrentInstant());
                     var file_scan_duration = Convert.ToInt32(file_scan_time_span.TotalSeconds);
                     var auditEvent = new CompletedDocumentAuditEventParams
                     {
@@ -561,7 +566,7 @@ public class RouteByFormsRecognition : IRouteByMethod
 
     /// <summary>
     /// This returns Success = false when recognition fails or no form types are configured. In that
-    /// case the caller routes nothing and still reports success.
+    /// case the caller routes nothing and reports a failure.
     /// </summary>
     private RecogniseRoutingBatchResult RecogniseRoutingBatch(
         RouteContext route_context,
