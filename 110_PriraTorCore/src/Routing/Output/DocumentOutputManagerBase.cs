@@ -696,9 +696,13 @@ namespace PriraTor.Core.Routing.Output
                 var output_format = route.ForceTIFOnly ? OutputFileTypes.TIF : rule.OutputFileType;
 
                 DocumentPage[] pages_to_be_output;
-                // EndOfFile drops pages from the end; any other discard type drops them from the
-                // start.
-                if (actual_pages_to_discard.DiscardType == DiscardPagesType.EndOfFile)
+                // Exception rules keep all pages. Otherwise EndOfFile drops pages from the end;
+                // any other discard type drops them from the start.
+                if (RuleQueries.IsExceptionRule(route, rule, kfi))
+                {
+                    pages_to_be_output = document.OutputPages().ToArray();
+                }
+                else if (actual_pages_to_discard.DiscardType == DiscardPagesType.EndOfFile)
                 {
                     pages_to_be_output = document.OutputPages().Take(document.PageCount - actual_pages_to_discard.ActualPagesToDiscard).ToArray();
                 }
