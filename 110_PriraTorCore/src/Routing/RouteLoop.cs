@@ -340,6 +340,11 @@ internal class RouteLoop
             await RouteDocument(cancel_token, route_context, document, integration_events, route);
         }
 
+        if (route_context.BatchContext.Batch.Documents.Count > 0)
+        {
+            return;
+        }
+
         OnBatchCompleted(route_context);
 
         // Local batch state is deleted only after every document completed. An early exit from the
