@@ -98,20 +98,12 @@ namespace PriraTor.Core.Server
         protected abstract Task ExecuteCoreAsync(CancellationToken stopping_token);
 
         /// <summary>
-        /// The base BackgroundService.StopAsync is not called, so this method cancels nothing and
-        /// does not wait for ExecuteAsync. It only throws when the service is not running.
+        /// Delegates to the base BackgroundService.StopAsync, which cancels the stopping token and
+        /// waits for ExecuteAsync. A service that is not running, or has already failed, stops quietly.
         /// </summary>
         public override Task StopAsync(CancellationToken cancellation_token)
         {
-            lock (_syncLock)
-            {
-                if (!_isRunning)
-                {
-                    throw new InvalidOperationException("Application service is not running");
-                }
-            }
-
-            return Task.CompletedTask;
+            return base.StopAsync(cancellation_token);
         }
     }
 }
