@@ -109,12 +109,12 @@ internal class ServiceWrapper : IDisposable
     /// </summary>
     public bool Delete()
     {
-        // A failed delete is logged with the native error code but still reports true, so callers
-        // cannot tell success from failure.
+        // A failed delete is logged with the native error code and reports false.
         if (UnsafeNativeMethods.DeleteService(_serviceHandle) == 0)
         {
             var last_error = Marshal.GetLastWin32Error();
             _logger.LogWarning($"Could not delete service '{Name}' - error code {last_error}");
+            return false;
         }
 
         return true;
