@@ -149,7 +149,7 @@ namespace PriraTor.Core.Settings.Models.Extensions
             {
                 // Splits are shown as pieces, not cut lines: 2 row splits and 1 column split give
                 // "Sp R 3, C2".
-                lengths.Add($"Sp R {enhancement_profile.RowSplits.Count + 1}, C{enhancement_profile.ColumnSplits.Count + 1}");
+                lengths.Add($"Sp R {(enhancement_profile.RowSplits?.Count ?? 0) + 1}, C{(enhancement_profile.ColumnSplits?.Count ?? 0) + 1}");
             }
 
 
