@@ -16,9 +16,9 @@ public static class SettingsModelComparer
         TModel left,
         TModel right)
     {
-        // The root is always compared member by member, even when TModel is a string or a
-        // collection.
-        var comparer = ValueComparerFactory.CreateMemberComparer(typeof(TModel));
+        // The root is compared as its type is, so a string or a collection root is compared by
+        // value or by its items.
+        var comparer = ValueComparerFactory.CreateComparerForType(typeof(TModel));
         return comparer.Compare(options, left, right);
     }
 
@@ -42,14 +42,14 @@ public static class SettingsModelComparer
 
             // Dictionaries are matched before lists, so a type implementing both is compared by
             // key.
-            var readonly_dictionary_type = type.GetInterfaces()?.FirstOrDefault(@interface =>
+            var readonly_dictionary_type = type.GetInterfaces()?.Prepend(type).FirstOrDefault(@interface =>
                 @interface.IsGenericType &&
                 @interface.GetGenericTypeDefinition() == typeof(IReadOnlyDictionary<,>));
             if (readonly_dictionary_type != null)
                 return CreateDictionaryComparer(readonly_dictionary_type.GenericTypeArguments[0],
                     readonly_dictionary_type.GenericTypeArguments[1]);
 
-            var readonly_list_type = type.GetInterfaces()?.FirstOrDefault(@interface =>
+            var readonly_list_type = type.GetInterfaces()?.Prepend(type).FirstOrDefault(@interface =>
                 @interface.IsGenericType &&
                 @interface.GetGenericTypeDefinition() == typeof(IReadOnlyList<>));
             if (readonly_list_type != null)
@@ -236,9 +236,9 @@ public static class SettingsModelComparer
                 if (options.IgnoreTypeMembers != null && options.IgnoreTypeMembers.TryGetValue(type, out var ignored_members) && ignored_members.Contains(property.Name))
                     continue;
 
-                // Write-only properties are skipped, and an indexed property would throw here
-                // because no index is supplied.
-                if (property.CanRead)
+                // Write-only properties are skipped, and so are indexed properties, because no
+                // index is supplied.
+                if (property.CanRead && property.GetIndexParameters().Length == 0)
                 {
                     var left_value = property.GetValue(left);
                     var right_value = property.GetValue(right);
