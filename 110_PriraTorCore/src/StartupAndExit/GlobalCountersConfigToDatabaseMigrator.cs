@@ -53,8 +53,7 @@ public sealed class GlobalCountersConfigToDatabaseMigrator
         {
             // The key is removed even when its value is not a number or is 1 or less, so the
             // config still counts as modified and the key is dropped without being transferred.
-            var (counter_val_str, was_removed) = GetAndRemoveSettingOrDefault("IncrementingBatchSuffix", string.Empty);
-            config_was_modified = was_removed;
+            var counter_val_str = _appContext.ConfigFile.GetSetting("Settings", "IncrementingBatchSuffix", string.Empty);
             // Only values above 1 are transferred. "1", "0", an empty string or text that does not
             // parse are dropped.
             if (int.TryParse(counter_val_str, out var counter_value) && counter_value > 1)
@@ -64,6 +63,8 @@ public sealed class GlobalCountersConfigToDatabaseMigrator
                 // overwritten.
                 await _globalCounters.CreateBatchCounterIfNotExists(counter_value).ConfigureAwait(false);
             }
+            var (_, was_removed) = GetAndRemoveSettingOrDefault("IncrementingBatchSuffix", string.Empty);
+            config_was_modified = was_removed;
         }
         catch (Exception ex)
         {
@@ -79,13 +80,14 @@ public sealed class GlobalCountersConfigToDatabaseMigrator
         
         try
         {
-            var (counter_val_str, was_removed) = GetAndRemoveSettingOrDefault("IncrementingDocumentIdentifier", string.Empty);
-            config_was_modified = was_removed;
+            var counter_val_str = _appContext.ConfigFile.GetSetting("Settings", "IncrementingDocumentIdentifier", string.Empty);
             if (int.TryParse(counter_val_str, out var counter_value) && counter_value > 1)
             {
                 _logger.LogInformation("Transferring IncrementingDocumentIdentifier config value {CounterValue} to global counters", counter_val_str);
                 await _globalCounters.CreateDocumentCounterIfNotExists(counter_value).ConfigureAwait(false);
             }
+            var (_, was_removed) = GetAndRemoveSettingOrDefault("IncrementingDocumentIdentifier", string.Empty);
+            config_was_modified = was_removed;
         }
         catch (Exception ex)
         {
@@ -103,10 +105,8 @@ public sealed class GlobalCountersConfigToDatabaseMigrator
         {
             // With no stored date, the 1900 default never matches today, so the daily counter is
             // discarded.
-            var (counter_last_reset_date, removed_1) = GetAndRemoveSettingOrDefault("DocumentIdentifierForDayLastResetDate", DEFAULT_RESET_DATE);
-            config_was_modified = removed_1;
-            var (counter_val_str, removed_2) = GetAndRemoveSettingOrDefault("IncrementingDocumentIdentifierForDay", string.Empty);
-            config_was_modified |= removed_2;
+            var counter_last_reset_date = _appContext.ConfigFile.GetDateSetting("Settings", "DocumentIdentifierForDayLastResetDate", DEFAULT_RESET_DATE);
+            var counter_val_str = _appContext.ConfigFile.GetSetting("Settings", "IncrementingDocumentIdentifierForDay", string.Empty);
             
             var now = _timeProvider.GetLocalNow();
             var reset_date_local = TimeZoneInfo.ConvertTime(counter_last_reset_date.ToDateTimeOffset(), _timeProvider.LocalTimeZone);
@@ -118,6 +118,10 @@ public sealed class GlobalCountersConfigToDatabaseMigrator
                 _logger.LogInformation("Transferring IncrementingDocumentIdentifierForDay config value {CounterValue} to global counters. LastResetDate={LastResetDate}", counter_val_str, counter_last_reset_date);
                 await _globalCounters.CreateDailyDocumentCounterIfNotExists(counter_value).ConfigureAwait(false);
             }
+            var (_, removed_1) = GetAndRemoveSettingOrDefault("DocumentIdentifierForDayLastResetDate", DEFAULT_RESET_DATE);
+            config_was_modified = removed_1;
+            var (_, removed_2) = GetAndRemoveSettingOrDefault("IncrementingDocumentIdentifierForDay", string.Empty);
+            config_was_modified |= removed_2;
         }
         catch (Exception ex)
         {
