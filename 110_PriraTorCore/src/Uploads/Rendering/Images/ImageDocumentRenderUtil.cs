@@ -78,7 +78,7 @@ public static class ImageDocumentRenderUtil
 
         if (save_options.Format == ImageXFormat.Tiff)
         {
-            // Group 3 fax compression replaces the Group 4 set for colour TIFFs.
+            // Group 3 fax compression replaces the JPEG compression set for colour TIFFs.
             save_options.Tiff.Compression = Compression.Ccitt_3;
         }
 
@@ -93,7 +93,7 @@ public static class ImageDocumentRenderUtil
         switch (save_options.Format)
         {
             case ImageXFormat.Tiff:
-                // For TIFF this sets only the JPEG sub-options; the Group 4 compression from the
+                // For TIFF this sets only the JPEG sub-options; the JPEG compression from the
                 // colour options stays as it was.
                 save_options.Jpeg.Grayscale = true;
                 break;
@@ -129,9 +129,9 @@ public static class ImageDocumentRenderUtil
                 break;
 
             case ImageXFormat.Tiff:
-                // Each TIFF is written as one page per file, and the JPEG values here only matter
-                // if the compression changes to JPEG.
-                save_options.Tiff.Compression = Compression.Ccitt_4;
+                // Each TIFF is written as one page per file, and the JPEG values here apply
+                // to the JPEG compression.
+                save_options.Tiff.Compression = Compression.Jpeg;
                 save_options.Jpeg.Luminance = 10;
                 save_options.Jpeg.Chrominance = 10;
                 save_options.Jpeg.Grayscale = false;
