@@ -102,16 +102,18 @@ public class UploadProcessor
                 _markupWriterFactory,
                 _kfiOutputDataQuery, owner, item_progress_factory, _isRouting, _memoryServices, _logger);
 
+        var upload_started = false;
         try
         {
             var success = false;
             List<IError> errors = [];
             
             // Only one upload runs at a time. A call made while the flag is set skips the whole
-            // body and returns a failure with an empty error list.
+            // body and returns a failure.
             if (!_uploadIsRunning)
             {
                 _uploadIsRunning = true;
+                upload_started = true;
                 var log_appender_factory = new LogFileAppenderFactory(upload.LogFolder, _logger);
                 
                 // The progress item wraps both validation and upload and is disposed before the
@@ -156,21 +158,25 @@ public class UploadProcessor
 
             // A successful result can still carry null references when no document references were
             // produced. Neither branch running counts as failure, and the errors list is returned
-            // as filled by the processor, possibly empty.
+            // as filled by the processor, with a general error added when it is empty.
+            if (!success && errors.Count == 0)
+                errors.Add(new FluentResults.Error("Upload was not started"));
             return success ? Result.Ok(document_references) : Result.Fail(errors);
         }
         catch (Exception ex)
         {
             // Exceptions are logged and turned into a failed result rather than rethrown.
             _logger.LogError("{ex}", ex);
-            _uploadIsRunning = false;
+            if (upload_started)
+                _uploadIsRunning = false;
             return Result.Fail(new ExceptionalError(ex));
         }
         finally
         {
-            // Clears the flag on every exit path, including exceptions, so a failed run does not
-            // block later uploads.
-            _uploadIsRunning = false;
+            // Clears the flag on every exit path of a started run, including exceptions, so a
+            // failed run does not block later uploads.
+            if (upload_started)
+                _uploadIsRunning = false;
         }
     }
 }
