@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.Data.OleDb;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using PriraTor.Data;
@@ -113,8 +114,13 @@ namespace PriraTor.Data.CsvDb.Access
             {
                 // Column names and row values both follow table.Columns order, so each value lines
                 // up with its column.
-                query.ExecuteNonQueryNoThrow(shared_connection, 
+                var insert_result = query.ExecuteNonQueryNoThrow(shared_connection, 
                                              String.Format(insert_values_base, $"{String.Join(", ", RowTextValues(data_row, table.Columns))}"));
+
+                if (!insert_result.Succeeded)
+                {
+                    return Result.Fail(new Error(insert_result.ErrorMessage));
+                }
             }
 
             return Result.Ok();
@@ -204,7 +210,7 @@ namespace PriraTor.Data.CsvDb.Access
                 return SqlValue.Quote(value.ToString());
             }
 
-            return value?.ToString() ?? String.Empty;
+            return Convert.ToString(value, CultureInfo.InvariantCulture) ?? String.Empty;
         }
 
         private static bool DbDataTypeRequiresQuotes(Type data_type)

@@ -117,9 +117,13 @@ namespace PriraTor.Data.CsvDb.Sqlite
             string insert_script = $"insert into {table_name} ({string.Join(", ", FormattedColumnNames(table.Columns))}) values ({{0}})";
             foreach (DataRow row in table.Rows)
             {
-                // The result of each insert is not checked; a failing row does not stop the load
-                // or the commit.
-                sql_query.ExecuteNonQueryNoThrow(connection, string.Format(insert_script, string.Join(", ", RowTextValues(row, table.Columns))), timeout_seconds: -1, transaction: transaction);
+                // A failing row rolls back the create and every insert before it.
+                var insert_result = sql_query.ExecuteNonQueryNoThrow(connection, string.Format(insert_script, string.Join(", ", RowTextValues(row, table.Columns))), timeout_seconds: -1, transaction: transaction);
+                if (insert_result.Succeeded == false)
+                {
+                    transaction.Rollback();
+                    return new FluentResults.Error(insert_result.ErrorMessage);
+                }
             }
 
             transaction.Commit();
@@ -185,7 +189,7 @@ namespace PriraTor.Data.CsvDb.Sqlite
                 return $"{SqlValue.Quote(value.ToString())}";
             }
 
-            return value.ToString();
+            return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         static bool DbDataTypeRequiresQuotes(Type data_type)
