@@ -33,6 +33,10 @@ internal class IniFile
 		string lpString, string lpFileName);
 
 
+	[DllImport("kernel32.dll", ExactSpelling = true)]
+	private static extern uint GetACP();
+
+
 	public IniFile(string file_path)
 		: this(file_path, NullLogger.Instance)
 	{
@@ -74,14 +78,15 @@ internal class IniFile
 
 	public static void ConvertFromUnicodeToAnsi(string source_file_path, string target_file_path, ILogger logger)
 	{
-		// Encoding.Default on .NET Core is UTF-8, so both conversions may write UTF-8 in practice.
-		ConvertFileEncoding(source_file_path, Encoding.UTF8, target_file_path, Encoding.Default, logger);
+		// Encoding.Default on .NET Core is UTF-8, so the target uses the system ANSI code page instead.
+		Encoding ansi_encoding = CodePagesEncodingProvider.Instance.GetEncoding((int)GetACP()) ?? Encoding.Default;
+		ConvertFileEncoding(source_file_path, Encoding.UTF8, target_file_path, ansi_encoding, logger);
 	}
 
 
 	public static void ConvertFromAnsiToUnicode(string source_file_path, string target_file_path, ILogger logger)
 	{
-		ConvertFileEncoding(source_file_path, Encoding.Default, target_file_path, Encoding.UTF8, logger);
+		ConvertFileEncoding(source_file_path, CodePagesEncodingProvider.Instance.GetEncoding((int)GetACP()) ?? Encoding.Default, target_file_path, Encoding.UTF8, logger);
 	}
 
 
