@@ -1,6 +1,7 @@
 namespace PriraTor.Scanning.Isis
 {
     using System;
+    using System.Globalization;
     using System.Linq;
     using System.Text.RegularExpressions;
 
@@ -55,11 +56,11 @@ namespace PriraTor.Scanning.Isis
 
                 if (match.Success)
                 {
-                    // decimal.Parse uses the current culture, so whether "8,5" reads as 8.5
-                    // depends on the locale. A parse failure is caught below and leaves the size
+                    // A comma is read as the decimal separator whatever the locale, so "8,5"
+                    // reads as 8.5. A parse failure is caught below and leaves the size
                     // unset.
-                    var width = decimal.Parse(match.Groups["width"].Value);
-                    var height = decimal.Parse(match.Groups["length"].Value);
+                    var width = decimal.Parse(match.Groups["width"].Value.Replace(',', '.'), CultureInfo.InvariantCulture);
+                    var height = decimal.Parse(match.Groups["length"].Value.Replace(',', '.'), CultureInfo.InvariantCulture);
                     var units = PaperSizeUnits.Inches;
 
                     if (match.Groups["units"].Success)
