@@ -515,7 +515,7 @@ public class IsisScanner : IScanner, IDisposable
             }
 
             // apply halftones settings
-            if (_scannerOverrides.IsVelnetoISeries && pixel_type == ColourTypes.Bitonal && !current_scan_profile.HalfTones.Equals("(None)", StringComparison.CurrentCultureIgnoreCase))
+            if (Overrides.IsVelnetoISeries && pixel_type == ColourTypes.Bitonal && !current_scan_profile.HalfTones.Equals("(None)", StringComparison.CurrentCultureIgnoreCase))
             {
                 Logger.LogInformation("Applying halftones setting to the selected Velneto Alaris Scanner");
                 if (current_scan_profile.HalfTones.Equals("Fixed Thresholding", StringComparison.CurrentCultureIgnoreCase))
@@ -539,7 +539,7 @@ public class IsisScanner : IScanner, IDisposable
                     Window.SetContrast(current_scan_profile.Contrast);
                 }
             }
-            else if (_scannerOverrides.UsesColourBrightnessAndContrast && pixel_type != ColourTypes.Bitonal)
+            else if (Overrides.UsesColourBrightnessAndContrast && pixel_type != ColourTypes.Bitonal)
             {
                 // The brightness mode tag is written only when the driver reports it. The colour
                 // brightness and contrast tags are written either way.
