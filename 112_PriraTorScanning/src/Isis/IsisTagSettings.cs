@@ -718,9 +718,9 @@ internal class IsisTagSettings
         if (source_min == target_min && source_max == target_max)
             return source_value;
         _logger.LogInformation($"Normalizing value {source_value}: SourceRange={source_min} to {source_max}; TargetRange={target_min} to {target_max}");
-        // The span is taken as |min| + |max| and the source value is not offset by source_min, so
-        // this is exact only for ranges anchored at zero or symmetric about it. Example: 50 from
+        // The source value is offset by source_min and scaled by the ratio of the two spans
+        // (max - min). Example: 50 from
         // 0..100 into 0..255 gives 0 + 50 * 2.55 = 127 after truncation.
-        return (int)(target_min + source_value * ((double)(Math.Abs(target_min) + Math.Abs(target_max)) / (Math.Abs(source_min) + Math.Abs(source_max))));
+        return (int)(target_min + (source_value - (double)source_min) * (((double)target_max - target_min) / ((double)source_max - source_min)));
     }
 }
