@@ -20,10 +20,9 @@ internal static class ScannerIniUtil
 
 
 	/// <summary>
-	/// Needs at least one character after '=', so "key=" does not match and the whole line is kept
-	/// as the value.
+	/// Captures everything after the first '=', so "key=" yields an empty value.
 	/// </summary>
-	private const string INI_VALUE_REGEX = @"^[^=]+=(.+)$";
+	private const string INI_VALUE_REGEX = @"^[^=]+=(.*)$";
 
 
 	internal static CapabilityValue GetINISettingFromString(string section_name, string line)
