@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using PriraTor.Drawing;
@@ -158,7 +159,8 @@ internal class ScanningUtil(ILogger logger)
 				_logger.LogInformation($"Converting scanner inifile {input_file} from unicode to ansi in temporary file {output_file}");
 				// Reads as UTF-16, not UTF-8 as IniFile does.
 				string content = File.ReadAllText(input_file, Encoding.Unicode);
-				File.WriteAllText(output_file, content, Encoding.Default);
+				Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+				File.WriteAllText(output_file, content, Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage));
 				return output_file;
 			}
 			else
