@@ -116,7 +116,7 @@ namespace PriraTor.Scanning.Twain
                     text = "[DSDATA]\r\n" + text;
                 }
 
-                File.WriteAllText(input_file, text, Encoding.Default);
+                File.WriteAllText(temp_ini_file, text, Encoding.Default);
 
                 return temp_ini_file;
             }
@@ -149,7 +149,7 @@ namespace PriraTor.Scanning.Twain
                     text = text.Replace("\r\n", ":", StringComparison.CurrentCultureIgnoreCase);
                 }
 
-                File.WriteAllText(input_file, text, Encoding.Default);
+                File.WriteAllText(temp_ini_file, text, Encoding.Default);
 
                 return temp_ini_file;
             }
