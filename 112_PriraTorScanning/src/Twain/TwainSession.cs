@@ -56,6 +56,7 @@ namespace PriraTor.Scanning.Twain
 
                 try
                 {
+                    ApplyExtendedImageInfo(e.ScannedImage, page.Info);
                     var data = e.ScannedImage.ScannedImageData;
                     var image_details =
                         $"BPP={data.BitsPerPixel} PixelType={data.PixelType} Width={data.Width} Height={data.Height} ResolutionX={data.ResolutionX} ResolutionY={data.ResolutionY} Compression={data.Compression}";
