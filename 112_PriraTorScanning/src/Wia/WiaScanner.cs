@@ -289,10 +289,10 @@ public partial class WiaScanner : IScanner
                     {
                         page_number += 1;
                         var scanned_page = new ScannedPage(target_folder, page_number, image_file_extension);
-                        scanned_pages.Add(scanned_page);
 
                         bool cancel = false;
                         OnPageScanned(temp_file_path, frame_number, scanned_page.Info, out cancel);
+                        scanned_pages.Add(scanned_page);
 
                         if (cancel)
                         {
@@ -391,6 +391,7 @@ public partial class WiaScanner : IScanner
         catch (Exception ex)
         {
             _logger.LogError("{ex}", ex);
+            throw;
         }
     }
 
@@ -612,6 +613,7 @@ public partial class WiaScanner : IScanner
     {
         try
         {
+            _scanContext = scan_context;
             if (!scan_profile.UseTwainSettings)
             {
                 if (!ShowScannerUI(scan_profile, owner, out var basic_settings))
