@@ -60,7 +60,7 @@ internal class BlobName
     public BlobName Append(BlobName name)
     {
         var text = _name;
-        if (text.Length > 0)
+        if (text.Length > 0 && text.Last() != DIRECTORY_SEPARATOR)
         {
             text += DIRECTORY_SEPARATOR;
         }
