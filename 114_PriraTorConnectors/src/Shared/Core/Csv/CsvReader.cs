@@ -105,7 +105,7 @@ internal class CsvReader
         }
 
         // Read in the columns
-        var column_names = HasHeaderRow ? all_lines.First() : [];
+        var column_names = HasHeaderRow && all_lines.Length > 0 ? all_lines[0] : [];
 
         // Read in remaining data lines
         _csvLines = all_lines

@@ -113,7 +113,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv
                 }
 
                 // use first line as column names
-                string[] column_names = HasHeaderRow ? lines.First() : Array.Empty<string>();
+                string[] column_names = HasHeaderRow && lines.Length > 0 ? lines[0] : Array.Empty<string>();
                 int start_index = HasHeaderRow ? 1 : 0;
 
                 // Every line shares the same header array, so lookup by name is case sensitive and
