@@ -431,9 +431,9 @@ namespace PriraTor.Connectors.MyobAccountRight.Client.Actions
                             break;
 
                         case "Monthly Charge For Late Payment":
-                            // Although this and the two day fields are offered as decimal or
-                            // string fields, they are converted to integers here.
-                            invoice.Terms.MonthlyChargeForLatePayment = field.Value.ConvertToInteger();
+                            // The decimal is cast to double to match the Terms property type; the
+                            // two day fields below are converted to integers.
+                            invoice.Terms.MonthlyChargeForLatePayment = (double)field.Value.ConvertToDecimal();
                             break;
 
                         case "Balance Due Date":

@@ -452,9 +452,9 @@ internal class SalesInvoiceUploadProvider(Connector connector) : SalesInvoiceUpl
                     invoice.InvoiceDeliveryStatus = EnumUtil.GetValue<DocumentAction>(@field.Value);
                     break;
                 case "Monthly Charge For Late Payment":
-                    // The field is defined as Decimal, but here it is converted to an integer. Its
-                    // value must therefore be accepted by ConvertToInteger.
-                    invoice.Terms.MonthlyChargeForLatePayment = StringConverter.ConvertToInteger(@field.Value);
+                    // The decimal is cast to double because that is the type of the Terms property
+                    // being assigned.
+                    invoice.Terms.MonthlyChargeForLatePayment = (double)StringConverter.ConvertToDecimal(@field.Value);
                     break;
                 case "Balance Due Date":
                     // Balance Due Date and Discount Date are string fields holding a number, and
