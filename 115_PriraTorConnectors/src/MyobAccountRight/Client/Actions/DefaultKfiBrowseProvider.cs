@@ -621,9 +621,16 @@ namespace PriraTor.Connectors.MyobAccountRight.Client.Actions
           BaseSearch_Form.SearchDelegate search = (ODataQueryBuilder query_builder, bool force_refresh) =>
           {
             // The additional filter is ANDed into every search the form runs, so the user cannot
-            // widen results beyond it. Unlike the path in ShowAvailableItems, any "&$orderby="
-            // text is not split off here.
-            AppendFilterToQueryBuilder(context, query_builder, browse_options.AdditionSearchFilter);
+            // widen results beyond it. As in ShowAvailableItems, any "&$orderby=" text is split
+            // off and passed as ordering.
+            string additional_filter = browse_options.AdditionSearchFilter;
+            int orderby_index = additional_filter?.IndexOf("&$orderby=", StringComparison.CurrentCultureIgnoreCase) ?? -1;
+            if (orderby_index > -1)
+            {
+              query_builder.OrderBy(additional_filter.Substring(orderby_index + "&$orderby=".Length));
+              additional_filter = additional_filter.Substring(0, orderby_index);
+            }
+            AppendFilterToQueryBuilder(context, query_builder, additional_filter);
 
             return LookupItems(context, connection, browse_options, query_builder.Text, force_refresh, false);
           };
