@@ -194,9 +194,9 @@ internal class SalesInvoiceUploadProvider(Connector connector) : SalesInvoiceUpl
                 return ActionResult.Failed;
 
             // The payment prefix is tested before the line field pattern. A name starting with
-            // "Payment" is therefore always routed to the payment lookup, even if it would also
-            // match as a line field.
-            if (field_name.StartsWith(PAYMENT_FIELD_NAME))
+            // "Payment", other than the "Payment Is Due" header field, is therefore routed to the
+            // payment lookup, even if it would also match as a line field.
+            if (field_name.StartsWith(PAYMENT_FIELD_NAME) && field_name != "Payment Is Due")
             {
                 // Only the prefix's length is removed. Whatever follows "Payment", including any
                 // separator, is passed on as the field name.
