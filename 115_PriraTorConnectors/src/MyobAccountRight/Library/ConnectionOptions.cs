@@ -47,4 +47,21 @@ public sealed record ConnectionOptions
                && StringComparer.CurrentCulture.Equals( x.DeveloperSecret ?? string.Empty, y.DeveloperSecret ?? string.Empty )
                && StringComparer.CurrentCulture.Equals( x.RedirectUri ?? string.Empty, y.RedirectUri ?? string.Empty );
     }
+
+    /// <summary>
+    /// Hash code consistent with <see cref="Equals(ConnectionOptions)"/>. ServiceUrl is left out,
+    /// since it is compared only by scheme and server.
+    /// </summary>
+    public override int GetHashCode()
+    {
+        return HashCode.Combine(
+            IsCloudServer,
+            GrantType,
+            StringComparer.CurrentCultureIgnoreCase.GetHashCode( Username ?? string.Empty ),
+            StringComparer.CurrentCulture.GetHashCode( Password ?? string.Empty ),
+            StringComparer.CurrentCultureIgnoreCase.GetHashCode( CompanyFile ?? string.Empty ),
+            StringComparer.CurrentCulture.GetHashCode( DeveloperKey ?? string.Empty ),
+            StringComparer.CurrentCulture.GetHashCode( DeveloperSecret ?? string.Empty ),
+            StringComparer.CurrentCulture.GetHashCode( RedirectUri ?? string.Empty ) );
+    }
 }
