@@ -354,7 +354,7 @@ namespace PriraTor.Connectors.MyobAccountRight.Service.Actions
                         result.InvoiceDeliveryStatus = EnumUtil.GetValue<DocumentAction>(targetField.Value);
                         break;
                     case "Monthly Charge For Late Payment":
-                        result.Terms.MonthlyChargeForLatePayment = StringConverter.ConvertToInteger(targetField.Value);
+                        result.Terms.MonthlyChargeForLatePayment = (double)StringConverter.ConvertToDecimal(targetField.Value);
                         break;
                     case "Balance Due Date":
                         result.Terms.BalanceDueDate = StringConverter.ConvertToInteger(targetField.Value);
