@@ -257,8 +257,8 @@ namespace PriraTor.Connectors.MyobAccountRight.Service
                 {
                     ex.Log(logger, LogLevel.Warning);
                     error_message = ex.FormatUserErrorMessage();
-                    requires_interactive_authorisation = connetion_options.IsCloudServer;
-                    return StatusCodes.Unauthorized;
+                    requires_interactive_authorisation = false;
+                    return StatusCodes.InternalServerError;
                 }
             }
             catch (Exception ex)
