@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using PriraTor.PluginHost.Shared.ApplicationServices;
@@ -28,6 +30,7 @@ namespace PriraTor.PluginHost
         {
             // The worker thread writes this result; it is read safely after Join.
             TResult invoke_result = default!;
+            ExceptionDispatchInfo? worker_error = null;
 
             // The plugin runs under its own message loop, so any forms or dialogs it opens get
             // pumped on this thread.
@@ -37,18 +40,32 @@ namespace PriraTor.PluginHost
                 {
                     // The scope is created on the worker thread so that PluginScope.Current
                     // resolves while the plugin runs.
-                    using var scope = _scopeFactory.Create(context);
+                    try
+                    {
+                        using var scope = _scopeFactory.Create(context);
 
-                    var plugin = _pluginFactory.Create();
+                        var plugin = _pluginFactory.Create();
 
-                    invoke_result = func(plugin);
+                        invoke_result = func(plugin);
+                    }
+                    catch (Exception ex)
+                    {
+                        worker_error = ExceptionDispatchInfo.Capture(ex);
+                    }
 
                 }, _logger))
                 {
 
                     // Blocks until the callback context ends the loop; an exception from func is
-                    // not caught in this method.
-                    Application.Run(callback_context);
+                    // captured and rethrown on the calling thread.
+                    try
+                    {
+                        Application.Run(callback_context);
+                    }
+                    catch (Exception ex)
+                    {
+                        worker_error ??= ExceptionDispatchInfo.Capture(ex);
+                    }
 
                     _logger.LogTrace("Application loop exited");
                 }
@@ -64,6 +81,8 @@ namespace PriraTor.PluginHost
             uiThread.Start();
             // Blocks the calling thread until the plugin call and its message loop have ended.
             uiThread.Join();
+
+            worker_error?.Throw();
 
             return invoke_result;
         }
