@@ -48,7 +48,7 @@ internal static class Program
 
                 // The port is written as a four-byte int at offset zero.
                 using var port_memory_mapped_file = MemoryMappedFile.OpenExisting(options.PortMemoryMapFileName, MemoryMappedFileRights.Write);
-                using var port_memory_mapped_view_accessor = port_memory_mapped_file.CreateViewAccessor();
+                using var port_memory_mapped_view_accessor = port_memory_mapped_file.CreateViewAccessor(0, 0, MemoryMappedFileAccess.Write);
                 port_memory_mapped_view_accessor.Write(0, server.Port);
             }
             finally

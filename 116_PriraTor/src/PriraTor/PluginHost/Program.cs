@@ -97,7 +97,7 @@ namespace PriraTor.PluginHost
                         // Signal the Application that we are ready
                         using (var portMemoryMappedFile = MemoryMappedFile.OpenExisting(options.PortMemoryMapFileName, MemoryMappedFileRights.Write))
                         {
-                            using (var portMemoryMappedViewAccessor = portMemoryMappedFile.CreateViewAccessor())
+                            using (var portMemoryMappedViewAccessor = portMemoryMappedFile.CreateViewAccessor(0, 0, MemoryMappedFileAccess.Write))
                             {
                                 // The port is written as a four-byte int at offset zero, so the
                                 // parent must read it the same way.
