@@ -122,7 +122,10 @@ internal class UploadDocumentProvider : IUploadDocument
                 case STORE_OPTION_BOTH:
                     filesToProcess.Add(document_path);
                     // index_file_path may be null.
-                    filesToProcess.Add(index_file_path);
+                    if (!string.IsNullOrEmpty(index_file_path))
+                    {
+                        filesToProcess.Add(index_file_path);
+                    }
                     break;
 
                 case STORE_OPTION_DOCUMENT:

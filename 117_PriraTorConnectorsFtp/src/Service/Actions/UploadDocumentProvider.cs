@@ -68,7 +68,10 @@ namespace PriraTor.Connectors.Ftp.Service.Actions
 						// Order matters: the document goes before the index file, and a failure on
 						// the document means the index file is never sent.
 						files.Add(document_path);
-						files.Add(index_file_path);
+						if (!string.IsNullOrEmpty(index_file_path))
+						{
+							files.Add(index_file_path);
+						}
 						break;
 					case STORE_OPTION_DOCUMENT:
 						files.Add(document_path);

@@ -80,6 +80,7 @@ namespace PriraTor.Connectors.AzureBlobStorage.Client.Actions
                 // This runs before the progress item exists, so an unknown Store value ends in the
                 // outer catch as a warning without a progress item.
                 var (store_document, store_index_file) = LoadStoreOptions(upload_settings[STORE].Value);
+                store_index_file &= !(store_document && string.IsNullOrEmpty(index_file_path));
 
                 var container_client = _containerClientFactory.Create(context.Logger, connection_settings, container);
                 var blob_uploader = new BlobUploader(context.Logger, container_client);

@@ -212,6 +212,7 @@ internal class DocumentUpload : IUploadDocument
             var uploadFields = LoadFields(upload_field_set);
 
             var (uploadDocument, uploadIndexFile) = LoadStoreOptions(uploadSettings);
+            uploadIndexFile &= !(uploadDocument && string.IsNullOrEmpty(index_file_path));
 
             // With no recognised store option the action returns Cancel rather than Failed and
             // writes nothing to the server.

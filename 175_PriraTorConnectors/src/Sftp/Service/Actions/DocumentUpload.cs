@@ -130,6 +130,7 @@ internal class DocumentUpload : IUpload
             var action_settings = LoadSettings(upload_settings);
             var action_fields = LoadFields(upload_field_set);
             var (upload_document, upload_index_file) = LoadStoreOptions(action_settings);
+            upload_index_file &= !(upload_document && string.IsNullOrEmpty(index_file_path));
 
             // Reached when the saved Store value matches none of the options; this is reported as
             // a failure, not as success with nothing done.

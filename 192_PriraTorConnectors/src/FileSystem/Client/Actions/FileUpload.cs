@@ -333,7 +333,10 @@ internal class FileUpload(Connector connector) : IAsyncUploadDocument
             {
                 case FileUploadStoreOption.DocumentAndIndexFile:
                     files_to_upload.Add(document_path);
-                    files_to_upload.Add(index_file_path);
+                    if (!string.IsNullOrEmpty(index_file_path))
+                    {
+                        files_to_upload.Add(index_file_path);
+                    }
                     break;
 
                 case FileUploadStoreOption.DocumentOnly:
