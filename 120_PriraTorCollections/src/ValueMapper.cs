@@ -39,8 +39,12 @@ namespace PriraTor.Collections
 			get => _mappingForwards[item];
 			set
 			{
-				// The indexer overwrites without removing the old pairing, so replacing a value
-				// leaves a stale backward entry pointing at this item.
+				// The indexer removes any old pairing of this item or of this value before
+				// storing the new one, so both directions stay in step.
+				if (_mappingForwards.TryGetValue(item, out var oldValue))
+					_mappingBackwards.Remove(oldValue);
+				if (_mappingBackwards.TryGetValue(value, out var oldItem))
+					_mappingForwards.Remove(oldItem);
 				_mappingForwards[item] = value;
 				_mappingBackwards[value] = item;
 			}
