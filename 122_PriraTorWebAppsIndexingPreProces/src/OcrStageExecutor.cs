@@ -90,6 +90,12 @@ namespace PriraTor.WebApps.Indexing.PreProcessor.OCR
         {
             // Non-PDF subjects can still get here, because shouldSkip may be cleared by a later
             // group.
+            if (!file.Subject.Exists)
+            {
+                _logger.Debug("Skipping processing subject file as it does not exist.");
+                return;
+            }
+
             if (!fileIsPdf(file.Subject.Name))
             {
                 _logger.Debug("Skipping processing subject file '" + file.Subject.Name + "' as it is not supported.");
@@ -263,7 +269,7 @@ namespace PriraTor.WebApps.Indexing.PreProcessor.OCR
         }
 
         /// <summary>
-        /// The result is decided by the last enabled group, not by the groups combined. A later
+        /// The stage is skipped only when no enabled group has a PDF to process. A later
         /// group with at least one PDF clears a skip set by an earlier group: a missing subject
         /// still runs if any attachment is a PDF. An enabled group with no items leaves the earlier
         /// decision unchanged. If nothing is enabled, or no enabled group has items, the stage runs
@@ -274,6 +280,7 @@ namespace PriraTor.WebApps.Indexing.PreProcessor.OCR
             _logger.Debug("Checking if process stage should skip.");
 
             var skip = false;
+            var hasPdf = false;
             if (configuration.ProcessSubject)
             {
                 _logger.Debug("Processing subject file is enabled.");
@@ -289,6 +296,7 @@ namespace PriraTor.WebApps.Indexing.PreProcessor.OCR
                     _logger.Debug("Subject file is not pdf, marking for skip");
                     skip = true;
                 }
+                hasPdf = !skip;
             }
 
             if (configuration.ProcessAttachments)
@@ -303,6 +311,7 @@ namespace PriraTor.WebApps.Indexing.PreProcessor.OCR
                     {
                         _logger.Debug("File is a pdf, so we shouldn't skip");
                         skip = false;
+                        hasPdf = true;
                         break;
                     }
                     _logger.Debug("Attachment is not a pdf, marking for skip");
@@ -320,6 +329,7 @@ namespace PriraTor.WebApps.Indexing.PreProcessor.OCR
                     {
                         _logger.Debug("File is a pdf, so we shouldn't skip");
                         skip = false;
+                        hasPdf = true;
                         break;
                     }
 
@@ -328,6 +338,7 @@ namespace PriraTor.WebApps.Indexing.PreProcessor.OCR
                 }
             }
 
+            skip = skip && !hasPdf;
             _logger.Debug($"Process stage skip result: {skip}.");
             return skip;
         }
