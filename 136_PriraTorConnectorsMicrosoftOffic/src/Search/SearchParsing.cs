@@ -13,9 +13,9 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.ApiLibrary.Search
         /// </summary>
         private static readonly string SIMPLE_SEARCH_STATEMENT = "({(?<field>([^{}]|\\{|\\})*?)}\\s+(?<operator>(eq|neq|lt|leq|gt|geq|contains|not contains|startswith|not startswith|endswith|not endswith)?)\\s+{(?<value>([^{}]|\\{|\\})*?)})";
         /// <summary>
-        /// Greedy, so a single match runs from the first "(" to the last ")" in the text.
+        /// A single match runs from a "(" to its own matching ")".
         /// </summary>
-        private static readonly string ANY_GROUPING = "(\\(.*\\))";
+        private static readonly string ANY_GROUPING = "(\\((?>[^()]+|\\((?<depth>)|\\)(?<-depth>))*(?(depth)(?!))\\))";
         /// <summary>
         /// Splits the top level into groups, "and"/"or" words and statements, so the captures of
         /// the combine group mark where to cut.
@@ -58,6 +58,11 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.ApiLibrary.Search
             var front_brackets = BEGINNING_BRACKETS_REGEX.Match(search_string).Value.Count(x => x == '(');
             var end_brackets = ENDING_BRACKETS_REGEX.Match(search_string).Value.Count(x => x == ')');
             var trim_amount = Math.Min(front_brackets, end_brackets);
+            for (int i = front_brackets, depth = front_brackets; i < search_string.Length - end_brackets && trim_amount > 0; i++)
+            {
+                if (search_string[i] == '(') depth++;
+                else if (search_string[i] == ')') trim_amount = Math.Min(trim_amount, --depth);
+            }
             if (trim_amount > 0)
             {
                 search_string = search_string.Substring(trim_amount, search_string.Length - 2 * trim_amount);

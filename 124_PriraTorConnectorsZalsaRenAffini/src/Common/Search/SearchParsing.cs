@@ -16,7 +16,7 @@ public static class SearchParsing
     /// operator is a bare word of letters or underscores.
     /// </summary>
     private static readonly string SIMPLE_SEARCH_STATEMENT = @"({(?<field>([^{}]|\{|\})*?)}\s+(?<operator>[a-zA-Z_]+?)\s+{(?<value>([^{}]|\{|\})*?)})";
-    private static readonly string ANY_GROUPING = @"(\(.*\))";
+    private static readonly string ANY_GROUPING = @"(\((?>[^()]+|\((?<depth>)|\)(?<-depth>))*(?(depth)(?!))\))";
     /// <summary>
     /// Used only to find where the top-level "and"/"or" words sit, so the text between them can be
     /// cut out as operands.
@@ -50,11 +50,11 @@ public static class SearchParsing
         List<SearchObject> evaluatables = [];
         SearchExpression? expression = null;
 
-        // For "((a) and (b))" this gives 2 leading and 2 trailing brackets; the lower count
-        // decides how many are stripped from each end.
+        // For "((a) and (b))" this gives 2 leading and 2 trailing brackets; of the lower count,
+        // only the brackets that enclose the whole text are stripped from each end.
         int beginning_brackets = BEGINNING_BRACKETS_REGEX.Match(search_string).Value.Count(x => x == '(');
         int ending_brackets = ENDING_BRACKETS_REGEX.Match(search_string).Value.Count(x => x == ')');
-        int min_brackets = Math.Min(beginning_brackets, ending_brackets);
+        int min_brackets = CountEnclosingBrackets(search_string, Math.Min(beginning_brackets, ending_brackets));
         if (min_brackets > 0)
         {
             // Removes min_brackets characters from each end, e.g. length 20 with 2 brackets keeps
@@ -144,6 +144,32 @@ public static class SearchParsing
 
         // Returns null when nothing in the string could be parsed.
         return expression;
+    }
+
+    private static int CountEnclosingBrackets(string text, int max)
+    {
+        for (int i = 0; i < max; i++)
+        {
+            int depth = 0;
+            for (int j = i; j <= text.Length - 1 - i; j++)
+            {
+                if (text[j] == '(')
+                {
+                    depth++;
+                }
+                else if (text[j] == ')')
+                {
+                    depth--;
+                }
+
+                if (depth == 0 && j < text.Length - 1 - i)
+                {
+                    return i;
+                }
+            }
+        }
+
+        return max;
     }
 
     public static SearchStatement? ParseSearchStatement(string search_string)

@@ -31,11 +31,11 @@ public static class SearchParsing
         @"({(?<field>([^{}]|\{|\})*?)}\s+(?<operator>[a-zA-Z_]+?)\s+{(?<value>([^{}]|\{|\})*?)})";
 
     /// <summary>
-    /// Matches everything from the first opening bracket to the last closing bracket.
+    /// Matches from an opening bracket to its own matching closing bracket.
     /// 
     /// i.e. ({Searches through everything in here} {and everything in here})
     /// </summary>
-    private static readonly string ANY_GROUPING = @"(\(.*\))";
+    private static readonly string ANY_GROUPING = @"(\((?>[^()]+|\((?<depth>)|\)(?<-depth>))*(?(depth)(?!))\))";
 
     // Regular expressions for expressions made up of multiple combined statements (using and/or)
 
@@ -129,10 +129,14 @@ public static class SearchParsing
             .Value
             .Count(x => x == ')');
 
-        // Only bracket pairs present at both ends are removed, e.g. "(({a} eq {b})" loses one from
-        // each side. This also strips "({a} eq {b}) and ({c} eq {d})" into "{a} eq {b}) and ({c}
-        // eq {d}", so outer brackets are assumed to wrap the whole text.
+        // Only bracket pairs present at both ends that wrap the whole text are removed, e.g.
+        // "(({a} eq {b})" loses one from each side and "({a} eq {b}) and ({c} eq {d})" none.
         var to_remove = Math.Min(starting_brackets_count, ending_brackets_count);
+        for (int i = starting_brackets_count, depth = starting_brackets_count; i < search_string.Length - ending_brackets_count && to_remove > 0; i++)
+        {
+            if (search_string[i] == '(') depth++;
+            else if (search_string[i] == ')') to_remove = Math.Min(to_remove, --depth);
+        }
 
         if (to_remove > 0)
         {

@@ -12,9 +12,9 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Common.Search
         /// </summary>
         private static readonly string SIMPLE_SEARCH_STATEMENT = @"({(?<field>([^{}]|\{|\})*?)}\s+(?<operator>(eq|neq|lt|leq|gt|geq|contains|startswith|endswith)?)\s+{(?<value>([^{}]|\{|\})*?)})";   // (field operator value) -> single search condition
         /// <summary>
-        /// Greedy match from the first "(" to the last ")", so nested groups are taken whole.
+        /// A bracketed group up to its own matching ")", so nested groups are taken whole.
         /// </summary>
-        private static readonly string ANY_GROUPING = @"(\(.*\))";      // any statement in brackets <will work with mutlilayers which is which is the desired intent>
+        private static readonly string ANY_GROUPING = @"(\((?>[^()]+|\((?<depth>)|\)(?<-depth>))*(?(depth)(?!))\))";      // any statement in brackets <will work with mutlilayers which is which is the desired intent>
         private static readonly string TOP_COMBINES_SPLITTER = @$"^\s*((?<group>{ANY_GROUPING})|(?<combine>\s*(and|or)\s*?)|(?<statement>{SIMPLE_SEARCH_STATEMENT}?))+\s*$";
         private static readonly string TOP_ANDS_SEARCH_STATEMENT = @$"^\s*(\s*({ANY_GROUPING}|{SIMPLE_SEARCH_STATEMENT})(\s*and\s*)({ANY_GROUPING}|{SIMPLE_SEARCH_STATEMENT})\s*)+\s*$";
         private static readonly string TOP_ORS_SEARCH_STATEMENT = @$"^\s*(\s*({ANY_GROUPING}|{SIMPLE_SEARCH_STATEMENT})(\s*or\s*)({ANY_GROUPING}|{SIMPLE_SEARCH_STATEMENT})\s*)+\s*$";
@@ -46,6 +46,11 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Common.Search
             var opening_brackets = BEGINNING_BRACKETS_REGEX.Match(search_string).Value.Count(x => x == '(');
             var closing_brackets = ENDING_BRACKETS_REGEX.Match(search_string).Value.Count(x => x == ')');
             int bracket_pairs = Math.Min(opening_brackets, closing_brackets);
+            for (int i = opening_brackets, depth = opening_brackets; i < search_string.Length - closing_brackets && bracket_pairs > 0; i++)
+            {
+                if (search_string[i] == '(') depth++;
+                else if (search_string[i] == ')') bracket_pairs = Math.Min(bracket_pairs, --depth);
+            }
             if (bracket_pairs > 0)
             {
                 search_string = search_string.Substring(bracket_pairs, search_string.Length - 2 * bracket_pairs);
