@@ -200,8 +200,8 @@ namespace PriraTor.Connectors.NetDocuments.Common.Search
         {
             var reader = new InstancePropertyReader(field_name);
             // The value that is read is cast straight to TOut, so the property must hold that
-            // exact type.
-            return x => (Tout)reader.ReadValue(x);
+            // exact type; a null value gives default(Tout).
+            return x => reader.ReadValue(x) is { } field_value ? (Tout)field_value : default;
         }
     }
 }

@@ -123,10 +123,11 @@ public partial class SearchStatement
         else if (type.IsAssignableFrom(typeof(string)))
         {
             // String comparisons ignore case using the invariant culture; operators with no case
-            // listed here mean Equals, including NotEquals.
+            // listed here mean Equals.
             return operator_types switch
             {
                 SearchOperatorTypes.Equals => (x, y) => ((x as string)?.Equals(y as string, StringComparison.InvariantCultureIgnoreCase)) ?? false,
+                SearchOperatorTypes.NotEquals => (x, y) => !(((x as string)?.Equals(y as string, StringComparison.InvariantCultureIgnoreCase)) ?? false),
                 SearchOperatorTypes.Contains => (x, y) => ((x as string)?.IndexOf(y as string, StringComparison.InvariantCultureIgnoreCase) >= 0),
                 SearchOperatorTypes.StartsWith => (x, y) => ((x as string)?.StartsWith(y as string, StringComparison.InvariantCultureIgnoreCase)) ?? false,
                 SearchOperatorTypes.EndsWith => (x, y) => ((x as string)?.EndsWith(y as string, StringComparison.InvariantCultureIgnoreCase)) ?? false,
@@ -152,6 +153,10 @@ public partial class SearchStatement
     {
         // The cast throws if the property value is not of type Tout, and a null from the property
         // becomes default(Tout).
-        return x => (Tout?)x?.GetType().GetProperty(field_name)!.GetValue(x);
+        return x =>
+        {
+            var field_value = x?.GetType().GetProperty(field_name)!.GetValue(x);
+            return field_value is null ? default : (Tout?)field_value;
+        };
     }
 }

@@ -139,8 +139,7 @@ public class SearchStatement : SearchObject, ITuple
             };
         }
 
-        // String tests ignore case; operators other than the four listed, including NotEquals,
-        // fall back to equality.
+        // String tests ignore case; operators other than the five listed fall back to equality.
         if (type_to_compare.IsAssignableFrom(typeof(string)))
         {
             return operator_types switch
@@ -148,6 +147,10 @@ public class SearchStatement : SearchObject, ITuple
                 SearchOperatorTypes.Equals => (x, y) =>
                 {
                     return (x as string)?.Equals(y as string, StringComparison.InvariantCultureIgnoreCase) ?? false;
+                },
+                SearchOperatorTypes.NotEquals => (x, y) =>
+                {
+                    return !((x as string)?.Equals(y as string, StringComparison.InvariantCultureIgnoreCase) ?? false);
                 },
                 SearchOperatorTypes.StartsWith => (x, y) =>
                 {
@@ -186,7 +189,7 @@ public class SearchStatement : SearchObject, ITuple
     private static Func<object, Tout> GenerateFieldLookup<Tout>(string field_name)
     {
         // The cast throws when the property's runtime value is not exactly Tout, and a null value
-        // unboxes with an exception for value types.
-        return x => (Tout)(x?.GetType().GetProperty(field_name).GetValue(x));
+        // gives default(Tout).
+        return x => x?.GetType().GetProperty(field_name).GetValue(x) is { } field_value ? (Tout)field_value : default;
     }
 }
