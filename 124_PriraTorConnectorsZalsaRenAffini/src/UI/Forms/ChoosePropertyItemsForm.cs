@@ -14,6 +14,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.Forms
         private string beginProperty;
         private string endProperty;
         private List<string> listItems;
+        private bool markingText;
         #endregion
 
         #region Properties
@@ -67,7 +68,19 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.Forms
         private void tbxFieldValue_TextChanged(object sender, EventArgs e)
         {
             // Every edit re-marks all question marks, including text appended by a double-click.
-            this.ChangeTextcolor("?", tbxFieldValue);
+            if (markingText)
+            {
+                return;
+            }
+            markingText = true;
+            try
+            {
+                this.ChangeTextcolor("?", tbxFieldValue);
+            }
+            finally
+            {
+                markingText = false;
+            }
         }
 
         /// <summary>
@@ -121,7 +134,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.Forms
     {
         protected override bool ProcessDialogKey(Keys keyData)
         {
-            if (keyData == Keys.Enter)
+            if (keyData == Keys.Enter && CurrentCell != null)
             {
                 int colindex = CurrentCell.ColumnIndex;
                 int rowindex = CurrentCell.RowIndex;
@@ -133,7 +146,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.Forms
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (e.KeyData == Keys.Enter)
+            if (e.KeyData == Keys.Enter && CurrentCell != null)
             {
                 int colindex = CurrentCell.ColumnIndex;
                 int rowindex = CurrentCell.RowIndex;

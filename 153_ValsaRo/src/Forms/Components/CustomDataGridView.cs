@@ -14,7 +14,7 @@ namespace ValsaRo.Forms.Components
         /// </summary>
         protected override bool ProcessDialogKey(Keys key_data)
         {
-            if (key_data == Keys.Return)
+            if (key_data == Keys.Return && CurrentCell != null)
             {
                 int col = CurrentCell.ColumnIndex;
                 int row = CurrentCell.RowIndex;
@@ -30,7 +30,7 @@ namespace ValsaRo.Forms.Components
         /// </summary>
         protected override void OnKeyDown(System.Windows.Forms.KeyEventArgs e)
         {
-            if (e.KeyData == Keys.Return)
+            if (e.KeyData == Keys.Return && CurrentCell != null)
             {
                 int col = CurrentCell.ColumnIndex;
                 int row = CurrentCell.RowIndex;
