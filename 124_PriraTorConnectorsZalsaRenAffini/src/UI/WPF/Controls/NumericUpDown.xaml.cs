@@ -14,12 +14,14 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
         #region Commands
 
         /// <summary>
-        /// These are static but are reassigned in every constructor, so each new instance replaces
-        /// the commands created before it.
+        /// These are static and are created by the first constructor, which registers them once for
+        /// the class.
         /// </summary>
         public static RoutedCommand IncrementCommand { get; set; }
 
         public static RoutedCommand DecrementCommand { get; set; }
+
+        private static bool _commandsRegistered;
 
         #endregion
 
@@ -29,11 +31,16 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
         {
             InitializeComponent();
 
+            if (_commandsRegistered)
+            {
+                return;
+            }
+            _commandsRegistered = true;
+
             IncrementCommand = new RoutedCommand("IncrementCommand", typeof(NumericUpDown));
             DecrementCommand = new RoutedCommand("DecrementCommand", typeof(NumericUpDown));
 
-            // Class bindings are registered again on every construction. Each call adds one more
-            // binding for the newly created commands.
+            // Class bindings are registered once, on the first construction.
             CommandManager.RegisterClassCommandBinding(typeof(NumericUpDown), new CommandBinding(IncrementCommand, OnIncrementCommand));
             CommandManager.RegisterClassCommandBinding(typeof(NumericUpDown), new CommandBinding(DecrementCommand, OnDecrementCommand));
 
@@ -56,7 +63,12 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
 
         private static readonly DependencyProperty MinimumValueProperty =
             DependencyProperty.Register("Minimum", typeof(decimal), typeof(NumericUpDown),
-                new PropertyMetadata(0m));
+                new PropertyMetadata(0m, OnLimitChanged));
+
+        private static void OnLimitChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
+        {
+            obj.CoerceValue(ValueProperty);
+        }
 
         public decimal Minimum
         {
@@ -70,7 +82,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
         /// </summary>
         private static readonly DependencyProperty MaximumValueProperty =
             DependencyProperty.Register("Maximum", typeof(decimal), typeof(NumericUpDown),
-                new PropertyMetadata(int.MaxValue * 1m));
+                new PropertyMetadata(int.MaxValue * 1m, OnLimitChanged));
 
         public decimal Maximum
         {
@@ -158,8 +170,8 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
         }
 
         /// <summary>
-        /// Coercion runs only against the current limits. Changing Minimum, Maximum or
-        /// DecimalPlaces later does not re-coerce a Value that is already stored.
+        /// Coercion runs only against the current limits. Changing DecimalPlaces later does not
+        /// re-coerce a Value that is already stored.
         /// </summary>
         private static object CoerceValue(DependencyObject obj, object value)
         {
