@@ -114,6 +114,8 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
                     Columns.Add(ConvertColumn(display_member));
                 }
 
+                UpdateColumnWidths();
+
                 var collection = Items;
 
                 if (collection != null)
@@ -166,13 +168,15 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
 
         private void DisplayMembersCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (sender is SortableDataGrid sortable_data_grid)
+            var sortable_data_grid = this;
+
+            if (sender is ObservableCollection<DisplayMember> display_members)
             {
                 if (e.Action == NotifyCollectionChangedAction.Reset)
                 {
                     sortable_data_grid.Columns.Clear();
 
-                    foreach (DisplayMember display_member in e.NewItems)
+                    foreach (DisplayMember display_member in display_members)
                     {
                         sortable_data_grid.Columns.Add(ConvertColumn(display_member));
                     }
@@ -192,7 +196,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
                 {
                     foreach (DisplayMember display_member in e.OldItems)
                     {
-                        sortable_data_grid.Columns.Remove(ConvertColumn(display_member));
+                        sortable_data_grid.Columns.RemoveAt(e.OldStartingIndex);
                     }
                 }
                 else if (e.Action == NotifyCollectionChangedAction.Replace)
@@ -251,7 +255,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
             base.OnItemsSourceChanged(oldValue, newValue);
             // GetDefaultView gives null for a null source, so clearing ItemsSource skips sorting
             // and sizing.
-            var collection = (ListCollectionView)CollectionViewSource.GetDefaultView(newValue);
+            var collection = CollectionViewSource.GetDefaultView(newValue);
 
             if (collection == null)
             {
