@@ -6,7 +6,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
 {
     /// <summary>
     /// Formats a number using the decimal place count supplied as the second bound value. The first
-    /// value is the number and the second must be an int, or the cast throws.
+    /// value is the number and the second should be an int; otherwise the default precision is used.
     /// </summary>
     public class ValuePrecisionConverter : IMultiValueConverter
     {
@@ -15,7 +15,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
             // This is a fresh invariant NumberFormatInfo, so the separator is always "." whatever
             // the culture argument says.
             var format = new NumberFormatInfo();
-            format.NumberDecimalDigits = (int)values[1];
+            format.NumberDecimalDigits = values[1] is int digits ? digits : format.NumberDecimalDigits;
             switch (values[0])
             {
                 // With NumberDecimalDigits set to 2, the value 3.456m formats as "3.46".
@@ -32,13 +32,13 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
             switch (value)
             {
                 case string s:
-                    // Parsing uses the current thread culture, not the invariant format used by
-                    // Convert, so a comma-decimal culture may read the displayed text differently.
+                    // Parsing uses the same invariant format as Convert, so the displayed text is
+                    // read back the same way whatever the current thread culture.
                     // Decimal is tried first, and it accepts any integer text that int would.
-                    if (decimal.TryParse(s, out decimal d)) { return new object[] { d }; }
-                    if (int.TryParse(s, out int i)) { return new object[] { i }; }
-                    if (float.TryParse(s, out float f)) { return new object[] { f }; }
-                    if (double.TryParse(s, out double g)) { return new object[] { g }; }
+                    if (decimal.TryParse(s, NumberStyles.Number, NumberFormatInfo.InvariantInfo, out decimal d)) { return new object[] { d }; }
+                    if (int.TryParse(s, NumberStyles.Integer, NumberFormatInfo.InvariantInfo, out int i)) { return new object[] { i }; }
+                    if (float.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out float f)) { return new object[] { f }; }
+                    if (double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out double g)) { return new object[] { g }; }
                     break;
             }
             // Unparseable or non-string input is handed back unchanged as the single source value.
