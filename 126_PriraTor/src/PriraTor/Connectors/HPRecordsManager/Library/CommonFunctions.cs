@@ -94,9 +94,9 @@ namespace PriraTor.Connectors.HPRecordsManager.Library {
 				if (sanitised_field_value_array.Length > 0) {
 					sanitised_field_value = sanitised_field_value_array[sanitised_field_value_array.GetUpperBound(0)];
 					uri_is_numeric = int.TryParse(sanitised_field_value, out sanitised_field_value_as_int);
-					// The OR means any value with " - " counts as numeric even when its last part
-					// does not parse. For example, "Report - ABC" gives "ABC" with the flag true.
-					uri_is_numeric = uri_is_numeric | sanitised_field_value_array.Length > 1;
+					// The AND requires both a parsed integer and more than one part. For example,
+					// "Report - ABC" gives "ABC" with the flag false.
+					uri_is_numeric = uri_is_numeric & sanitised_field_value_array.Length > 1;
 				}
 			} else if (field_value.ToLower().Contains("uri=")) {
 				string[] sanitised_field_value_array = field_value.Split("=".ToCharArray());
