@@ -151,39 +151,39 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
                     return GetRecordPropertyValue(record.AltContainer, property_path);
 
                 case "AUTHORLOC":
-                    // Only the second path segment goes to the contact lookup.
-                    // "AuthorLoc.Address.Suburb" therefore passes just "Address", and "Suburb" is
-                    // dropped. A missing segment arrives as null, which defaults to the formatted
+                    // The remaining path segments go to the contact lookup.
+                    // "AuthorLoc.Address.Suburb" therefore passes "Address.Suburb". A missing
+                    // segment arrives as an empty string, which defaults to the formatted
                     // ID.
-                    return GetRecordContactPropertyValue(record, ctContactType.ctAuthor, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctAuthor, index, String.Join(".", properties_paths.Skip(1)));
                 case "ADDRESSEELOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctAddressee, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctAddressee, index, String.Join(".", properties_paths.Skip(1)));
                 case "CLIENTLOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctClient, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctClient, index, String.Join(".", properties_paths.Skip(1)));
                 case "OTHERLOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctOther, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctOther, index, String.Join(".", properties_paths.Skip(1)));
                 case "REPRESENTATIVELOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctRepresentative, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctRepresentative, index, String.Join(".", properties_paths.Skip(1)));
                 case "CUSTOM1LOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom1, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom1, index, String.Join(".", properties_paths.Skip(1)));
                 case "CUSTOM2LOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom2, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom2, index, String.Join(".", properties_paths.Skip(1)));
                 case "CUSTOM3LOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom3, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom3, index, String.Join(".", properties_paths.Skip(1)));
                 case "CUSTOM4LOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom4, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom4, index, String.Join(".", properties_paths.Skip(1)));
                 case "CUSTOM5LOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom5, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom5, index, String.Join(".", properties_paths.Skip(1)));
                 case "CUSTOM6LOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom6, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom6, index, String.Join(".", properties_paths.Skip(1)));
                 case "CUSTOM7LOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom7, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom7, index, String.Join(".", properties_paths.Skip(1)));
                 case "CUSTOM8LOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom8, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom8, index, String.Join(".", properties_paths.Skip(1)));
                 case "CUSTOM9LOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom9, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom9, index, String.Join(".", properties_paths.Skip(1)));
                 case "CUSTOM10LOC":
-                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom10, index, properties_paths.ElementAtOrDefault(1));
+                    return GetRecordContactPropertyValue(record, ctContactType.ctCustom10, index, String.Join(".", properties_paths.Skip(1)));
                 case "URI":
                     return record.Uri.ToString();
                 case "WORKFLOW":
@@ -777,9 +777,9 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
         private bool SetRecordDocument(Record record, InputDocument document, bool make_new_revision)
         {
             DateTime orig_date_created = record.DateCreated;
-            // The boolean arguments differ from the call in UploadDocument. make_new_revision is
-            // not passed on.
-            bool ret = record.SetDocument(document, true, false);
+            // make_new_revision decides whether a new version is created or the current one is
+            // replaced.
+            bool ret = record.SetDocument(document, make_new_revision, false);
 
             // preserve Date Created where possible
             if (_database.SdkVersion >= 92 && orig_date_created > new DateTime(1899, 12, 30) && record.DateCreated != orig_date_created)
@@ -933,11 +933,10 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
                             }
                         }
                     }
-                    // The error check reads the record's error state as it was before SetDocument.
-                    // The result of SetDocument itself is not checked.
-                    if (record.ErrorCode == 0)
+                    // The result of SetDocument and the record's error state afterwards are both
+                    // checked.
+                    if (record.SetDocument(inputDocument, false, false) && record.ErrorCode == 0)
                     {
-                        record.SetDocument(inputDocument, false, false);
                         if (!String.Equals(record.TypedTitle, cacheTypedTitle, StringComparison.CurrentCulture))
                         {
                             Logger.LogInformation($"Record typed title was changed to '{record.TypedTitle}' when attaching the file, restoring old value '{cacheTypedTitle}'");
