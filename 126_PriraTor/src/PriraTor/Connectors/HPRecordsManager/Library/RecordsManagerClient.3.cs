@@ -490,7 +490,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
                         l_strSurname = loc_details[l_intSurnamePos + 1];
                         l_strOrganisation = loc_details[l_intOrganisationPos + 1];
                         l_strRegion = loc_details[l_intRegionPos + 1];
-                        l_strForceNew = loc_details[l_intForceNewPos + 1];
+                        l_strForceNew = l_intForceNewPos > -1 ? loc_details[l_intForceNewPos + 1] : "";
                     }
                     else
                     {
@@ -505,7 +505,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
                         // surname value as the organisation name.
                         l_blnCheckSimilarNames = ((l_strRegion.ToUpper() == "PERSON"));
                         // Check if force new
-                        if (l_strForceNew.Substring(0, 1).ToUpper() != "T")
+                        if (l_strForceNew.Length == 0 || l_strForceNew.Substring(0, 1).ToUpper() != "T")
                         {
                             // Check if location already exists and extract the information
                             bool l_blnLocationExists = false;
@@ -801,12 +801,14 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
                     Logger.LogWarning("Save new location failed: " + location.ErrorMessage);
                     // On a failed save the COM object is released here.
                     Marshal.ReleaseComObject(location);
+                    location = null;
                     return_value = false;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogWarning(ex, ex.ToString());
+                location = null;
             }
             
             return return_value;
@@ -956,6 +958,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
                 Logger.LogWarning(ex, ex.ToString());
 
                 error_message = ex.Message;
+                success = false;
             }
 
 
