@@ -196,7 +196,10 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
                     for (int index = 0; index < field_names.Length; index++)
                     {
                         Logger.LogInformation($"Adding container search clause for field {field_names[index]}={field_values[index]}");
-                        AddRecordSearchClause(search, field_names[index], field_values[index]);
+                        if (!AddRecordSearchClause(search, field_names[index], field_values[index]))
+                        {
+                            return false;
+                        }
 
                         // The first clause has nothing before it to join, so And() is only applied
                         // from the second clause on. Each And() combines the clause just added
