@@ -48,11 +48,12 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
                 classifications.SelectAll();
                 var selected_classification = classifications.ChooseOneUI((int)parent_handle);
 
-                // Only the classification's Uri is carried over, and it is fetched as a record
-                // from the database, so the result is a record that shares that Uri. If the user
-                // cancels the dialog, selected_classification is likely null and dereferencing it
-                // throws; the catch then turns the cancel into a null return.
-                return RecordInfo.FromRecord(_database.GetRecord((int)selected_classification.Uri));
+                // The records in the selected classification are searched and the user picks one
+                // of them. If the user cancels the dialog, selected_classification is likely null
+                // and the search throws; the catch then turns the cancel into a null return.
+                var search = _database.NewRecordSearch();
+                search.AddClassificationClause(selected_classification);
+                return RecordInfo.FromRecord(search.GetRecords().ChooseOneUI((int)parent_handle));
             }
             catch (Exception ex)
             {
