@@ -604,7 +604,7 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
 								break;
 
 							// An unknown name sets the error but the loop keeps going, and the
-							// Save below still runs. The error only stops the steps after this
+							// Save below is skipped. The error also stops the steps after this
 							// block.
 							default:
 								error_message = "Currently unsupported SDF field " + tmpFieldUpper;
@@ -617,7 +617,8 @@ namespace PriraTor.Connectors.HPRecordsManager.Library
 					this.Logger.LogInformation("Saving inherited SDF values");
 					// This save happens before the document, relationships and finalisation are
 					// applied. A failure of a later step can still leave this record saved.
-					rec.Save();
+					if (success)
+						rec.Save();
 				}
 
 				if(success && !String.IsNullOrWhiteSpace(options.InheritUDFValues) && parentRecord != null)
