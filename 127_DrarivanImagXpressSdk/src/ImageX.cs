@@ -149,11 +149,12 @@ public class ImageX : MarshalByRefObject, IDisposable
             // Callbacks are registered only when the native side returned a buffer.
             if (_imagePointer != IntPtr.Zero)
             {
-                // The delegate is stored in a field and pinned with a GCHandle.
+                // The delegate is stored in a field, which keeps it alive as long as this instance.
                 // GetFunctionPointerForDelegate does not keep the delegate alive, and native code
-                // may call back for as long as the buffer exists.
+                // may call back for as long as the buffer exists. The GCHandle is weak so that it
+                // does not keep this instance reachable and the finalizer can still run.
                 _eventsDelegate = OnImageXWorkerEvent;
-                _eventHandle = GCHandle.Alloc(_eventsDelegate);
+                _eventHandle = GCHandle.Alloc(_eventsDelegate, GCHandleType.Weak);
                 result = WorkerImports.IX_RegisterImageBufferEventDelegate(_imagePointer,
                     Marshal.GetFunctionPointerForDelegate(_eventsDelegate));
                 if (result != Result.ErrorNone)
@@ -162,7 +163,7 @@ public class ImageX : MarshalByRefObject, IDisposable
                 }
 
                 _imageChangedDelegate = OnImageChanged;
-                _imageChangedHandle = GCHandle.Alloc(_imageChangedDelegate);
+                _imageChangedHandle = GCHandle.Alloc(_imageChangedDelegate, GCHandleType.Weak);
                 result = WorkerImports.IX_RegisterImageBufferChangedDelegate(_imagePointer,
                     Marshal.GetFunctionPointerForDelegate(_imageChangedDelegate));
                 if (result != Result.ErrorNone)
@@ -1708,13 +1709,23 @@ public class ImageX : MarshalByRefObject, IDisposable
         set
         {
             _page = value;
-            if (_loadOptions == null)
+            // The caller keeps this object, so a failed reload must not dispose it.
+            bool wasConstructed = imageXConstructedSuccessfully;
+            imageXConstructedSuccessfully = false;
+            try
             {
-                LoadFile(_fileName, value);
+                if (_loadOptions == null)
+                {
+                    LoadFile(_fileName, value);
+                }
+                else
+                {
+                    LoadFile(_fileName, value, _loadOptions);
+                }
             }
-            else
+            finally
             {
-                LoadFile(_fileName, value, _loadOptions);
+                imageXConstructedSuccessfully = wasConstructed;
             }
             System.GC.KeepAlive(this);
         }
@@ -2097,6 +2108,10 @@ public class ImageX : MarshalByRefObject, IDisposable
                 short tType = WorkerImports.IX_GetTagType(image._imagePointer);
                 WorkerImports.IX_GetTagDataPtr(image._imagePointer, out tDataRef);
 
+                if (_tags == null)
+                {
+                    _tags = new ImageXTagCollection();
+                }
                 _tags.NewAdd(new ImageXTag(tNumber, tLevel, tDataRef, (TagTypes)tType));
 
                 tagResult = WorkerImports.IX_NextTag(image._imagePointer);
