@@ -141,10 +141,16 @@ namespace Drarivan.ImagXpressSdk
                     throw new ArgumentOutOfRangeException(string.Format(CultureInfo.CurrentUICulture, "Bad index: {0}", index));
                 }
 
-                ImageXTag tag1 = GetTag(value.TagNumber, value.TagLevel);
+                ImageXTag tag1 = GetTagInternal(value.TagNumber, value.TagLevel);
                 if (tag1 != null)
                 {
-                    Remove(tag1);
+                    int pos = IndexOf(tag1);
+                    if (pos != index)
+                    {
+                        Remove(tag1);
+                        if (pos >= 0 && pos < index)
+                            index--;
+                    }
                     value.IsTagModified = true;
                 }
                 Dirty = true;
