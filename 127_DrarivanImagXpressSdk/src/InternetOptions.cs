@@ -35,7 +35,7 @@ public class InternetOptions
 
     private void FillData()
     {
-        Uri proxyAddress = _proxySettings.Address;
+        Uri proxyAddress = _proxySettings?.Address;
         if (proxyAddress != null) { 
             _data.proxyServer = proxyAddress.Authority;
         }
