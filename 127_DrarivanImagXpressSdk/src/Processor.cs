@@ -2101,6 +2101,11 @@ namespace Drarivan.ImagXpressSdk
             // results are not copied back.
             if(bUseRedeyeRectangles == true)
             {
+                if((_error = WorkerImports.IX_DeleteAllRedeyeRectangles(_image._imagePointer, ProcessorId)) != Result.Success)
+                {
+                    ErrorHandler.HandleError(this, _error);
+                }
+                GC.KeepAlive(this);
                 return;
             }
 
