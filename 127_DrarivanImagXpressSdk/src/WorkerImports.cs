@@ -1160,10 +1160,10 @@ namespace Drarivan.ImagXpressSdk
 		
 		#region Kernel
 		/// <summary>
-		/// QueryPerformanceCounter is a stdcall Windows API. The Cdecl setting is declared here,
-		/// and on x64 there is only one calling convention, so the two coincide there.
+		/// QueryPerformanceCounter is a stdcall Windows API, and it is declared with StdCall here
+		/// to match.
 		/// </summary>
-		[DllImport("Kernel32.dll", CallingConvention=CallingConvention.Cdecl) ]
+		[DllImport("Kernel32.dll", CallingConvention=CallingConvention.StdCall) ]
 		internal static extern uint QueryPerformanceCounter(out long performanceCount);
 		#endregion
 		
