@@ -39,7 +39,7 @@ public sealed class NetDocumentsTests : IAsyncLifetime, IDisposable
         new() { Type = InteractiveAuthorisationTypes.OAuth2, OAuth = new OAuth2ClientAuthorisation { AccessToken = token, ExpiresAt = DateTime.UtcNow.AddHours(1) } };
 
     private async Task<PriraTor.Connectors.Sdk.Service.ActionResult> Upload(PriraTor.Connectors.Sdk.Service.ISettings connection, ClientAuthorisation authorisation,
-        string parent_container, DocumentReferences references)
+        string parent_container, DocumentReferences references, string folder_name = "")
     {
         var document = Path.Combine(_folder, "engagement-letter.pdf");
         File.WriteAllText(document, "%PDF-1.4 engagement letter");
@@ -49,7 +49,7 @@ public sealed class NetDocumentsTests : IAsyncLifetime, IDisposable
         (string, string)[] builtin = [("Upload Mode", "CreateNew"), ("Acl", ""), ("Acl Status", ""), ("Add to Recent", ""), ("Add To Recent Locations", ""),
             ("Allow Closed", ""), ("Checkout Comment", ""), ("Email", ""), ("Extension", ""), ("Fail On Error", "true"), ("Ignore Iug", ""), ("Modified", ""),
             ("Name", "Engagement letter"), ("Parent Container", parent_container), ("Parent Document", ""), ("Partial Profiling", ""), ("Return Value", ""),
-            ("Sanitise Name", ""), ("Sent", ""), ("Update Recent Attributes", ""), ("Ver Name", ""), ("Folder Name", "")];
+            ("Sanitise Name", ""), ("Sent", ""), ("Update Recent Attributes", ""), ("Ver Name", ""), ("Folder Name", folder_name)];
         var fields = ServiceFieldSets.Of(builtin, "Profile", ("Client", "ACME-001"), ("Matter", "M-2026-42"));
         return await upload.UploadDocumentAsync(_connector.Context, connection, authorisation, _connector.ActionSettings(upload),
             fields, document, string.Empty, references, CancellationToken.None);
@@ -86,6 +86,18 @@ public sealed class NetDocumentsTests : IAsyncLifetime, IDisposable
         var document_node = Assert.Single(await Children(folder_node.Id));
         Assert.Equal("Engagement letter", document_node.Name);
         Assert.Contains("id=" + stored.Id, document_node.Id);
+    }
+
+    [Fact]
+    public async Task A_missing_sub_folder_fails_the_upload_when_missing_folders_are_not_created()
+    {
+        var cabinet = _server.AddCabinet("NG-8HQ2K4TZ", "Litigation", "CA-4T7Q2W9X", ("1001", "Client"), ("1002", "Matter"));
+        var folder = _server.AddFolder(cabinet.Id, "Correspondence");
+
+        var result = await Upload(Connection(_server.ServiceUrl), SignedIn(), folder.Id, new DocumentReferences(), "Archive");
+
+        Assert.Equal((StatusCodes.Error, "Sub folder not found: Archive"), (result.Status, Assert.Single(result.Errors!)));
+        Assert.Empty(_server.Documents);
     }
 
     [Fact]
