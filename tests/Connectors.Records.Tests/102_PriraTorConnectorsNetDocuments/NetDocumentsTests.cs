@@ -101,6 +101,23 @@ public sealed class NetDocumentsTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task A_document_node_from_a_folder_listing_is_found_again_by_its_id()
+    {
+        var cabinet = _server.AddCabinet("NG-8HQ2K4TZ", "Litigation", "CA-4T7Q2W9X", ("1001", "Client"), ("1002", "Matter"));
+        var folder = _server.AddFolder(cabinet.Id, "Correspondence");
+        await Upload(Connection(_server.ServiceUrl), SignedIn(), folder.Id, new DocumentReferences());
+        var browse = _connector.Action<IBrowse>("BrowseMattersFolders");
+        var browse_settings = _connector.ActionSettings(browse, ("BrowseFolders", "true"), ("BrowseDocuments", "true"));
+        var children = await browse.GetChildrenAsync(_connector.Context, Connection(_server.ServiceUrl), SignedIn(), browse_settings, "type=Folder&id=" + folder.Id, CancellationToken.None);
+        var document_node = Assert.Single(children.Children!);
+
+        var node = await browse.GetNodeAsync(_connector.Context, Connection(_server.ServiceUrl), SignedIn(), browse_settings, document_node.Id, CancellationToken.None);
+
+        Assert.True(node.Status == StatusCodes.Success, string.Join("; ", node.Errors ?? []));
+        Assert.Equal(("Engagement letter", document_node.Id), (node.Node.Name, node.Node.Id));
+    }
+
+    [Fact]
     public async Task Wrong_settings_get_the_connectors_own_errors()
     {
         var cabinet = _server.AddCabinet("NG-8HQ2K4TZ", "Litigation", "CA-4T7Q2W9X", ("1001", "Client"), ("1002", "Matter"));
