@@ -118,6 +118,15 @@ public sealed class NetDocumentsTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public void Two_bracketed_groups_joined_by_or_parse_as_both_statements()
+    {
+        var expression = PriraTor.Connectors.NetDocuments.Common.Search.SearchParsing.ParseSearchExpression("({Name} eq {a}) or ({Name} eq {b})");
+
+        var or_expression = Assert.IsType<PriraTor.Connectors.NetDocuments.Common.Search.OrSearchExpression>(expression);
+        Assert.Equal(["a", "b"], or_expression.Select(x => Assert.IsType<PriraTor.Connectors.NetDocuments.Common.Search.AndSearchExpression>(x).Cast<PriraTor.Connectors.NetDocuments.Common.Search.SearchStatement>().Single().Value));
+    }
+
+    [Fact]
     public async Task Wrong_settings_get_the_connectors_own_errors()
     {
         var cabinet = _server.AddCabinet("NG-8HQ2K4TZ", "Litigation", "CA-4T7Q2W9X", ("1001", "Client"), ("1002", "Matter"));
