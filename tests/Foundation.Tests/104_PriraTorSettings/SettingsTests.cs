@@ -57,6 +57,17 @@ public sealed class IniConfigTests : IDisposable
     }
 
     [Fact]
+    public void A_file_without_byte_order_mark_is_read_in_the_given_encoding()
+    {
+        var path = PathOf("latin1.cfg");
+        File.WriteAllBytes(path, Encoding.Latin1.GetBytes("[S]\nName=Müller\n"));
+        var config = new IniConfig(NullLogger.Instance);
+
+        Assert.True(config.Load(path, Encoding.Latin1));
+        Assert.Equal("Müller", config.GetSetting("S", "Name", ""));
+    }
+
+    [Fact]
     public void Missing_or_unreadable_settings_give_the_default()
     {
         var config = new IniConfig(NullLogger.Instance);
