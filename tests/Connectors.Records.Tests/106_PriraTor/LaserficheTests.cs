@@ -107,4 +107,16 @@ public sealed class LaserficheTests : IDisposable
         Assert.Equal((StatusCodes.Error, "Upload document failed: The required field 'Invoice Number' has no value."), (missing.Status, Assert.Single(missing.Errors!)));
         Assert.Null(Assert.Single(_repository.Entries, e => e.Type == EntryType.Document).Template);
     }
+
+    [Fact]
+    public async Task Sign_in_checks_give_their_connection_back_to_the_pool()
+    {
+        // The pool holds 50 connections: the 51st check waits for one of them.
+        var checks = Task.Run(() => Enumerable.Range(0, 51).Select(_ => _connector.Instance.CheckUserAuth(_connector.Context, Connection(), new ClientAuthorisation())).ToList());
+
+        var results = await checks.WaitAsync(TimeSpan.FromSeconds(30));
+
+        Assert.All(results, result => Assert.Equal(StatusCodes.Success, result.Status));
+    }
+
 }
