@@ -119,4 +119,21 @@ public sealed class LaserficheTests : IDisposable
         Assert.All(results, result => Assert.Equal(StatusCodes.Success, result.Status));
     }
 
+    [Fact]
+    public void A_pooled_connection_disposed_twice_is_given_back_once()
+    {
+        using var pool = new PriraTor.Connectors.Laserfiche.Library.ConnectionPool(1);
+        var settings = new PriraTor.Connectors.Laserfiche.Library.ConnectionSettings
+        {
+            Server = SERVER, Repository = "Records", Username = "clerk", Password = "s3cret",
+            AuthenticationType = PriraTor.Connectors.Laserfiche.Library.AuthenticationTypes.Laserfiche,
+        };
+
+        var connection = pool.Acquire(Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance, settings);
+        connection.Dispose();
+        connection.Dispose();
+
+        using var again = pool.Acquire(Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance, settings);
+        Assert.Same(connection, again);
+    }
 }
