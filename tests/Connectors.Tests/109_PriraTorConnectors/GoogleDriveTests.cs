@@ -83,4 +83,25 @@ public sealed class GoogleDriveTests : IAsyncLifetime, IDisposable
         var refused = await browse.GetChildrenAsync(connector.Context, connection, SignedIn("expired-token"), settings, invoices.Id, CancellationToken.None);
         Assert.Equal(StatusCodes.Unauthorised, refused.Status);
     }
+
+    private async Task<PriraTor.Connectors.Google.Drive.Library.DriveClient> Client()
+    {
+        var session = (PriraTor.Connectors.Google.Drive.Library.ISession)Activator.CreateInstance(
+            Type.GetType("PriraTor.Connectors.Google.Drive.Service.OAuthSession, PriraTor.Connectors.Google.Drive", true)!, SignedIn())!;
+        var client = new PriraTor.Connectors.Google.Drive.Library.DriveClient(Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance, session);
+        Assert.True((await client.ConnectAsync()).Success);
+        return client;
+    }
+
+    [Fact]
+    public async Task Download_pattern_with_an_asterisk_inside_the_name_downloads_its_files()
+    {
+        var inbox = _server.AddFolder("Inbox");
+        _server.AddFile("invoice-7.pdf", "application/pdf", [1, 2, 3], inbox.Id, DateTimeOffset.UtcNow.AddMinutes(-5));
+
+        var result = await (await Client()).DownloadFilesAsync(inbox.Id, "inv*7.pdf", "", _folder, false, 0);
+
+        Assert.True(result.Success, result.ErrorMessage);
+        Assert.Equal("invoice-7.pdf", Path.GetFileName(Assert.Single(result.Value!)));
+    }
 }
