@@ -104,4 +104,18 @@ public sealed class GoogleDriveTests : IAsyncLifetime, IDisposable
         Assert.True(result.Success, result.ErrorMessage);
         Assert.Equal("invoice-7.pdf", Path.GetFileName(Assert.Single(result.Value!)));
     }
+
+    [Fact]
+    public async Task Files_matching_only_the_delete_pattern_are_deleted()
+    {
+        var inbox = _server.AddFolder("Inbox");
+        _server.AddFile("invoice-7.pdf", "application/pdf", [1, 2, 3], inbox.Id, DateTimeOffset.UtcNow.AddMinutes(-5));
+        _server.AddFile("notes.txt", "text/plain", [4], inbox.Id, DateTimeOffset.UtcNow.AddMinutes(-5));
+
+        var result = await (await Client()).DownloadFilesAsync(inbox.Id, "*.pdf", "*.txt", _folder, false, 0);
+
+        Assert.True(result.Success, result.ErrorMessage);
+        Assert.Equal("invoice-7.pdf", Path.GetFileName(Assert.Single(result.Value!)));
+        Assert.DoesNotContain(_server.Items, item => item.Name == "notes.txt");
+    }
 }
