@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging.Abstractions;
 using PriraTor.Configuration.Models;
 using PriraTor.Core.Kfis;
+using PriraTor.Core.Kfis.InputTextValidation;
 
 namespace Server.Tests.PriraTorCore;
 
@@ -43,4 +44,18 @@ public class KfiFieldInputFilterTests
 
         Assert.Equal("42-scan.tif", text);
     }
+
+    [Fact]
+    public void A_decimal_value_inside_the_fields_range_passes_validation()
+    {
+        var field = new KfiFieldConfiguration { IsNumeric = true, Format = "999.99", RangeFrom = "0", RangeTo = "100" };
+        var formatter = InputTextFormatterFactory.Create(field, NullLogger.Instance);
+
+        var result = formatter.ValidateValue("12.50", null, ContextFor(field));
+
+        Assert.True(result.IsValid);
+    }
+
+    private static InputTextValidationContext ContextFor(KfiFieldConfiguration field) =>
+        new(null!, null!, field, null!, null!, null, true, null, null, null);
 }
