@@ -56,6 +56,16 @@ public class KfiFieldInputFilterTests
         Assert.True(result.IsValid);
     }
 
+    [Fact]
+    public void A_value_in_the_shape_of_a_mask_with_parentheses_passes_validation()
+    {
+        var field = new KfiFieldConfiguration { InputValidationMask = "(999) 999-9999" };
+
+        var result = new InputMaskValidator(field.InputValidationMask, NullLogger.Instance).ValidateValue("(555) 123-4567", null, ContextFor(field));
+
+        Assert.True(result.IsValid);
+    }
+
     private static InputTextValidationContext ContextFor(KfiFieldConfiguration field) =>
         new(null!, null!, field, null!, null!, null, true, null, null, null);
 }
