@@ -63,4 +63,27 @@ public sealed class OdbcTests : IDisposable
         var columns = await lookup.GetTableColumnsAsync(context, connection, Settings.Of((_, _) => true, context), "customers", CancellationToken.None);
         Assert.Equal(["id", "name"], columns.Value!.Select(column => column.ColumnName));
     }
+
+    [Fact]
+    public async Task An_upload_in_a_transaction_whose_later_statement_fails_leaves_no_rows()
+    {
+        using var connector = new ManifestConnector(typeof(PriraTor.Connectors.Odbc.Client.Connector), "Odbc");
+        var context = new ApplicationContext(connector.Services);
+        var connection = Settings.Of(connector.Instance.SettingDefinitions, context, ("DataSourceName", "TestDocuments"), ("ConnectionTimeout", "10"));
+        var upload = connector.Action<IAsyncUploadDocument>("UploadDocument");
+        var document = Path.Combine(_folder, "letter.pdf");
+        File.WriteAllText(document, "%PDF-1.4 letter");
+
+        var uploaded = await upload.UploadDocumentAsync(context, connection,
+            Settings.Of(upload.SettingDefinitions, context, ("UseTransaction", "Yes"), ("SqlStatement", "insert into documents (name, source) values ('letter', 'scanner'); insert into archive (name) values ('letter')")),
+            FieldSets.Of(false), document, string.Empty, new DocumentReferences(), NullDocumentInfo.Instance, CancellationToken.None);
+
+        // The second statement names no table of the database, so the first one's row is rolled back.
+        Assert.Equal(PriraTor.Connectors.Sdk.Client.ActionResult.Failure, uploaded);
+        using var database = new OdbcConnection("DSN=TestDocuments;");
+        database.Open();
+        using var count = database.CreateCommand();
+        count.CommandText = "select count(*) from documents";
+        Assert.Equal(0L, Convert.ToInt64(count.ExecuteScalar()));
+    }
 }
