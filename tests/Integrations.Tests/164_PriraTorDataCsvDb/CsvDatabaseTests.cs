@@ -65,6 +65,28 @@ public sealed class CsvDatabaseTests : IDisposable
     }
 
     [Fact]
+    public void A_fraction_added_under_a_comma_decimal_culture_keeps_its_value()
+    {
+        var database = Open();
+        var table = new DataTable();
+        table.Columns.Add("Rate", typeof(double));
+        table.Rows.Add(1.5);
+
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Assert.True(database.BackingDatabase.AddTable(table, "Prices").IsSuccess);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+
+        Assert.Equal([1.5], Rows(database, "SELECT Rate FROM Prices").Select(r => Convert.ToDouble(r[0])));
+    }
+
+    [Fact]
     public void Desktop_database_expressions_are_translated()
     {
         var database = Open();
