@@ -78,6 +78,21 @@ public sealed class RouteTests : IDisposable
         Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(run.CommonData, "Batches")));
     }
 
+    [Fact]
+    public async Task A_batch_stopped_before_its_documents_are_routed_keeps_its_saved_state_for_recovery()
+    {
+        using var run = new RouteRun(_root, RoutingModes.KFI, new NoUnlock());
+        WriteTiff(Path.Combine(run.Input, "ACC-7731.tif"), 400, 200);
+
+        await run.Acquire();
+        await run.RouteBatch(new CancellationToken(true));
+
+        // Nothing was routed, so the batch and its saved state stay for the next start to resume.
+        Assert.NotNull(run.RouteContext.BatchContext);
+        Assert.Empty(Directory.GetFiles(run.Output));
+        Assert.NotEmpty(Directory.GetFileSystemEntries(Path.Combine(run.CommonData, "Batches")));
+    }
+
     private static void WriteTiff(string path, int width, int height)
     {
         using var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(path, "w");
@@ -236,8 +251,8 @@ public sealed class RouteTests : IDisposable
             return (Task)acquire.Invoke(Loop, [CancellationToken.None, null, RouteContext, Route, IntegrationEvents, _errorCounters, import_folder_options])!;
         }
 
-        public Task RouteBatch() =>
-            (Task)Private("RouteBatch").Invoke(Loop, [CancellationToken.None, RouteContext, IntegrationEvents, Route])!;
+        public Task RouteBatch(CancellationToken cancel_token = default) =>
+            (Task)Private("RouteBatch").Invoke(Loop, [cancel_token, RouteContext, IntegrationEvents, Route])!;
     }
 
     private static MethodInfo Private(string name) =>
