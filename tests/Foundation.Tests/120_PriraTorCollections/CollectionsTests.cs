@@ -93,6 +93,18 @@ public class DictionaryTests
         Assert.Equal("one", mapper[1]);
         Assert.Equal(new[] { 1, 2 }, mapper.Lookup("one", "two"));
     }
+
+    [Fact]
+    public void ValueMapper_indexer_replaces_the_old_pairing_in_both_directions()
+    {
+        var mapper = new ValueMapper<string, int>().Add("one", 1).Add("two", 2);
+        mapper["one"] = 3;
+        mapper["two"] = 3;
+        Assert.False(mapper.Contains(1));
+        Assert.False(mapper.Contains(2));
+        Assert.False(mapper.Contains("one"));
+        Assert.Equal("two", mapper[3]);
+    }
 }
 
 public class EnumerableExtensionsTests
