@@ -74,6 +74,23 @@ public class OcrStageExecutorTests : IDisposable
         Assert.Equal(source, stored.ToArray());
     }
 
+    [Fact]
+    public async Task A_pdf_subject_is_not_skipped_when_its_attachments_are_not_pdfs()
+    {
+        var fileId = await _store.StoreFile("scan.pdf", pageWithStaleOcrLayer());
+        var stage = new PriraTor.WebApps.Administration.Infrastructure.Pages.Indexing.OcrStage(Guid.NewGuid()) { ProcessAttachments = true, SkipPagesWithText = false };
+
+        using var scope = _store.Services.CreateScope();
+        var repository = scope.ServiceProvider.GetRequiredService<IFileStorageRepository>();
+        repository.Get(fileId).Attachments.Create("notes.txt");
+        await repository.Commit();
+        var executor = new OcrStageExecutor(repository, new System.IO.Abstractions.FileSystem(), new FixedNextStage(Guid.NewGuid()));
+
+        // The subject goes to OCR, which stops at the stand-in's PDF licence, rather than the stage being skipped.
+        await Assert.ThrowsAnyAsync<Exception>(() => executor.Execute(
+            new PreProcessorStageContext(Guid.NewGuid(), Guid.NewGuid(), stage, fileId, null), stage, CancellationToken.None));
+    }
+
     /// <summary>
     /// Behind the licence check: the page pipeline that PdfUtil runs, with the OCR filter as the stage
     /// builds it.
