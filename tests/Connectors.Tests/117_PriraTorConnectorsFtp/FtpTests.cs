@@ -73,4 +73,20 @@ public sealed class FtpTests : IAsyncLifetime
         Assert.True(children.Status == StatusCodes.Success, string.Join(';', children.Errors ?? []));
         Assert.Equal("invoice-17.pdf", Assert.Single(children.Children!).Name);
     }
+
+    [Fact]
+    public async Task Upload_with_the_default_store_and_no_index_file_sends_the_document()
+    {
+        var document = Path.Combine(_folder, "invoice-18.pdf");
+        File.WriteAllText(document, "%PDF-1.4 invoice");
+
+        using var connector = new ManifestConnector(typeof(PriraTor.Connectors.Ftp.Client.Connector), "FTP");
+        var upload = connector.Action<IAsyncUploadDocument>("");
+        var context = new ApplicationContext(connector.Services);
+        var result = await upload.UploadDocumentAsync(context, Settings.Of(connector.Instance.SettingDefinitions, context, Connection()),
+            Settings.Of(upload.SettingDefinitions, context), FieldSets.Of(false, ("Folder", "/inbox")), document, null!, new DocumentReferences(), NullDocumentInfo.Instance, CancellationToken.None);
+
+        Assert.True(result == PriraTor.Connectors.Sdk.Client.ActionResult.Success, string.Join(';', context.UserErrors));
+        Assert.Equal("%PDF-1.4 invoice", File.ReadAllText(Path.Combine(_folder, "root", "inbox", "invoice-18.pdf")));
+    }
 }
