@@ -52,4 +52,22 @@ public sealed class AzureBlobStorageTests : IDisposable
         Assert.Equal("%PDF-1.4 invoice", File.ReadAllText(Path.Combine(target, "invoice-17.pdf")));
         Assert.False(await blob.ExistsAsync());
     }
+
+    [Fact]
+    public async Task Output_into_a_folder_ending_in_a_slash_names_the_blob_with_one_separator()
+    {
+        var container = new BlobContainerClient(_azurite.ConnectionString, "scans");
+        await container.CreateAsync();
+        var document = Path.Combine(_folder, "invoice-18.pdf");
+        File.WriteAllText(document, "%PDF-1.4 invoice");
+
+        using var connector = new ManifestConnector(ConnectorType, "AzureBlobStorage");
+        var context = new ApplicationContext(connector.Services);
+        var output = connector.Action<IJobOutputDocument>("OutputDocument");
+        var result = output.OutputDocument(context, Settings.Of(connector.Instance.SettingDefinitions, context, ("AuthenticationMethod", "Account Connection String"), ("ConnectionString", _azurite.ConnectionString)),
+            Settings.Of(output.SettingDefinitions, context, ("Container", "scans"), ("OutputFolder", "inbox/")), document, new DocumentReferences(), NullDocumentInfo.Instance);
+
+        Assert.True(result == ActionResult.Accept, string.Join(';', context.UserErrors));
+        Assert.True(await container.GetBlobClient("inbox/invoice-18.pdf").ExistsAsync());
+    }
 }
