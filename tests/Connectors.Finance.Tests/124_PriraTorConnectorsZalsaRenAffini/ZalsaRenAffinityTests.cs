@@ -7,6 +7,7 @@ using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.Client.Actions.Upload;
 using PriraTor.Connectors.Sdk.Service.Actions;
 using PriraTor.Connectors.Sdk.Service.Actions.Search;
+using PriraTor.Connectors.ZalsaRen.Affinity.Common.Search;
 using Stubs.ZalsaRenAffinityService;
 using ServiceActionResult = PriraTor.Connectors.Sdk.Service.ActionResult;
 using StatusCodes = PriraTor.Connectors.Sdk.Service.StatusCodes;
@@ -114,4 +115,14 @@ public sealed class ZalsaRenAffinityTests : IAsyncLifetime, IDisposable
         Assert.Equal(StatusCodes.ERROR_CANT_CONNECT, check.Status);
         Assert.Empty(_server.Documents);
     }
+
+    [Fact]
+    public void A_search_expression_of_two_bracketed_terms_keeps_both_terms()
+    {
+        var expression = SearchParsing.ParseSearchExpression("({Code} eq {HARB01}) or ({Code} eq {HILL02})");
+
+        AffinityServer.PhoneBookEntry[] entries = [new(501, "HARB01", "Harbour Timber Ltd", "", "", "", ""), new(502, "HILL02", "Hillside Stationery", "", "", "", ""), new(503, "QUAY03", "Quay Supplies", "", "", "", "")];
+        Assert.Equal(["HARB01", "HILL02"], entries.Where(entry => expression!.Evaluator(entry)).Select(entry => entry.Code));
+    }
+
 }
