@@ -125,4 +125,12 @@ public sealed class ZalsaRenAffinityTests : IAsyncLifetime, IDisposable
         Assert.Equal(["HARB01", "HILL02"], entries.Where(entry => expression!.Evaluator(entry)).Select(entry => entry.Code));
     }
 
+    [Fact]
+    public void A_not_equals_term_on_a_text_field_leaves_out_the_equal_entries()
+    {
+        var expression = SearchParsing.ParseSearchExpression("{Code} neq {HARB01}");
+
+        AffinityServer.PhoneBookEntry[] entries = [new(501, "HARB01", "Harbour Timber Ltd", "", "", "", ""), new(502, "HILL02", "Hillside Stationery", "", "", "", "")];
+        Assert.Equal(["HILL02"], entries.Where(entry => expression!.Evaluator(entry)).Select(entry => entry.Code));
+    }
 }
