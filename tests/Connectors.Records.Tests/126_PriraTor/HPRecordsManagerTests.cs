@@ -102,4 +102,12 @@ public sealed class HPRecordsManagerTests : IDisposable
         Assert.Equal(["Connect failed - Could not find Database Id 99."], context.UserErrors);
         Assert.Empty(TrimStore.RecordsOf("45"));
     }
+
+    [Fact]
+    public void A_record_number_after_the_title_separator_is_kept_as_the_record_number()
+    {
+        PriraTor.Connectors.HPRecordsManager.Library.CommonFunctions.ExtractRecordIdentifierFromValue("Letter to J. Smith - REC/7", out var number, out var uri);
+
+        Assert.Equal(("REC/7", 0), (number, uri));
+    }
 }
