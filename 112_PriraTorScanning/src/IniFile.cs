@@ -78,15 +78,20 @@ internal class IniFile
 
 	public static void ConvertFromUnicodeToAnsi(string source_file_path, string target_file_path, ILogger logger)
 	{
-		// Encoding.Default on .NET Core is UTF-8, so the target uses the system ANSI code page instead.
-		Encoding ansi_encoding = CodePagesEncodingProvider.Instance.GetEncoding((int)GetACP()) ?? Encoding.Default;
-		ConvertFileEncoding(source_file_path, Encoding.UTF8, target_file_path, ansi_encoding, logger);
+		ConvertFileEncoding(source_file_path, Encoding.UTF8, target_file_path, AnsiEncoding(), logger);
 	}
 
 
 	public static void ConvertFromAnsiToUnicode(string source_file_path, string target_file_path, ILogger logger)
 	{
-		ConvertFileEncoding(source_file_path, CodePagesEncodingProvider.Instance.GetEncoding((int)GetACP()) ?? Encoding.Default, target_file_path, Encoding.UTF8, logger);
+		ConvertFileEncoding(source_file_path, AnsiEncoding(), target_file_path, Encoding.UTF8, logger);
+	}
+
+
+	// Encoding.Default on .NET Core is UTF-8, so the system ANSI code page is used instead.
+	private static Encoding AnsiEncoding()
+	{
+		return CodePagesEncodingProvider.Instance.GetEncoding((int)GetACP()) ?? Encoding.Default;
 	}
 
 
