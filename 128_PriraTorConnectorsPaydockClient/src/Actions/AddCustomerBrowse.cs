@@ -181,6 +181,13 @@ namespace PriraTor.Connectors.Paydock.Client.Actions
                 if (display_values != null && display_values.Any() && !display_values.All(x => string.IsNullOrEmpty(x)))
                     return ActionResult.Cancel;
 
+                // Without a list to receive the new customer ID, no customer is created.
+                if (display_values == null)
+                {
+                    context.LogUserErrorMessage("Add card error - no field value list was supplied.");
+                    return ActionResult.Error;
+                }
+
                 // The SDK call is async but this interface is synchronous, so it blocks on the
                 // result; any exception it throws is caught below and reported as an error.
                 var result = client.AddCustomerAsync(CreateCustomer(browse_settings, cSettings.GatewayId)).GetAwaiter().GetResult();
