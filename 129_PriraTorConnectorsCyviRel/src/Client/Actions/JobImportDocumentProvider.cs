@@ -62,9 +62,9 @@ internal class JobImportDocumentProvider : PriraTor.Connectors.Sdk.Client.Action
                     // Throws if the file name from the vault would resolve outside target_folder.
                     returned_document_path = CombineInFolder(target_folder, selectedVersion.FileName);
 
-                    // OpenOrCreate does not truncate, so an existing longer file would keep
-                    // trailing bytes beyond the copied content.
-                    using (var fileStream = new FileStream(returned_document_path, FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None, bufferSize: 4096, System.IO.FileOptions.None))
+                    // Create truncates an existing file, so no trailing bytes remain beyond the
+                    // copied content.
+                    using (var fileStream = new FileStream(returned_document_path, FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None, bufferSize: 4096, System.IO.FileOptions.None))
                     {
                         try
                         {
