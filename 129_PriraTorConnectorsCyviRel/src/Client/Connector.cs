@@ -138,7 +138,7 @@ internal class Connector : IConnector, IConnectionTestFeature
 
             // Prevent reuse of session if any parameter changes
             if (_lastSession is not null 
-                && Uri.Compare(endpointUri, _lastSession.EndpointUri, UriComponents.SchemeAndServer, UriFormat.SafeUnescaped, StringComparison.CurrentCultureIgnoreCase) == 0
+                && Uri.Compare(endpointUri, _lastSession.EndpointUri, UriComponents.SchemeAndServer | UriComponents.PathAndQuery, UriFormat.SafeUnescaped, StringComparison.CurrentCultureIgnoreCase) == 0
                 && authenticationType == _lastSession.AuthenticationType
                 && string.Equals(username, _lastSession.Username, StringComparison.InvariantCultureIgnoreCase)
                 && string.Equals(password, _lastSession.Password, StringComparison.InvariantCulture)
