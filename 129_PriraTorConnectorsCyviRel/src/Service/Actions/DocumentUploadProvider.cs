@@ -427,6 +427,16 @@ namespace PriraTor.Connectors.CyviRel.Service.Actions
                             };
                             break;
 
+                        case MFDataType.Integer64:
+                            long integer64_value = Convert.ToInt64(target_value);
+                            logger.LogInformation($"Setting integer field Value: {integer64_value}");
+                            property_value.TypedValue = new TypedValue()
+                            {
+                                DataType = MFDataType.Integer64,
+                                Value = integer64_value
+                            };
+                            break;
+
                         case MFDataType.Date:
                             // Dates are sent as text in yyyy-MM-dd form. For example, 5 March 2024
                             // becomes "2024-03-05".
