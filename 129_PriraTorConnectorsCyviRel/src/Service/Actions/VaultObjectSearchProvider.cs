@@ -108,7 +108,7 @@ namespace PriraTor.Connectors.CyviRel.Service.Actions
                         name_filter = new NameFilterCondition(SearchOperator.StartsWith, filter.Value);
                         break;
                      case FilterOperators.EndsWith:
-                        name_filter = new NameFilterCondition(SearchOperator.StartsWith, filter.Value);
+                        name_filter = new NameFilterCondition(SearchOperator.EndsWith, filter.Value);
                         break;
                   }
                   // Both branches pass the same cap, so filtered and unfiltered searches return at
