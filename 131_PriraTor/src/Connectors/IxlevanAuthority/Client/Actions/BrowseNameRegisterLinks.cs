@@ -98,8 +98,8 @@ namespace PriraTor.Connectors.IxlevanAuthority.Client.Actions
                     var config_path = e.ActionSettings[NAR_CONFIG_PATH].Value;
                     e.Context.Logger.LogInformation("Passing existing value: " + existing_value);
 
-                    // When parsing fails, parameter_value may not be usable, yet it is still
-                    // logged after the dialog is accepted.
+                    // When parsing fails, parameter_value may not be usable, so the raw string
+                    // value is what gets logged after the dialog is accepted.
                     if (!ModuleCollection.TryParse(existing_value, out var parameter_value, out var error))
                     {
                         e.Context.Logger.LogWarning("Link Modules parameter is invalid: " + error);
@@ -113,7 +113,7 @@ namespace PriraTor.Connectors.IxlevanAuthority.Client.Actions
                         // the dialog returns true.
                         if (form.ShowDialog(config_path, ref existing_value))
                         {
-                            e.Context.Logger.LogInformation("New parameter value: " + parameter_value.WriteToString());
+                            e.Context.Logger.LogInformation("New parameter value: " + existing_value);
                             e.NewValue = existing_value;
                         }
                     }
