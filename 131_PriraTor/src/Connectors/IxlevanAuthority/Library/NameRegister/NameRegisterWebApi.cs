@@ -95,7 +95,7 @@ namespace PriraTor.Connectors.IxlevanAuthority.Library.NameRegister
 
         channel.BasicQos(prefetchSize: 0, prefetchCount: 1, global: false);
 
-        var tcs = new TaskCompletionSource<string>();
+        var tcs = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
 
         // Cancelling faults the wait with TaskCanceledException, after which the connection is
         // disposed.
