@@ -516,16 +516,14 @@ namespace ImapConnector.Forms
             try
             {
                 // Request cancellation first
-                if ((_getAvailableEmailsTask != null) && (_getAvailableEmailsTask.Status == TaskStatus.Running))
+                if ((_getAvailableEmailsTask != null) && !_getAvailableEmailsTask.IsCompleted)
                 {
                     _context.Logger.LogDebug("Cancelling GetAvailableEmails task");
                     _cancellationTokenSource.Cancel();
 
-                    if (!_getAvailableEmailsTask.Wait(500))
-                    {
-                        _context.Logger.LogWarning("Unable to close form, waiting for task to complete");
-                        e.Cancel = true;
-                    }
+                    _context.Logger.LogWarning("Unable to close form, waiting for task to complete");
+                    e.Cancel = true;
+                    _getAvailableEmailsTask.ContinueWith(_ => { if (Visible) Close(); }, TaskScheduler.FromCurrentSynchronizationContext());
                 }
 
                 if (!e.Cancel)
@@ -666,6 +664,10 @@ namespace ImapConnector.Forms
             else if (sort_column == _subjectColumnIndex)
             {
                 items = items.OrderBy(email => email.Subject).ToList();
+            }
+            else if (sort_column == _fromColumnIndex)
+            {
+                items = items.OrderBy(email => email.From).ToList();
             }
             // Other columns are mapped to cell values that can be sorted.
             if (sort_column == _localDateColumnIndex)
