@@ -255,7 +255,7 @@ internal static class ImapUtil
 				}
 				// output_folder_path may still be null or empty here; Path.Combine then yields
 				// just the file name, relative to the current directory.
-				string target_file_path = Path.Combine(output_folder_path, document_basename + ".eml");
+				string target_file_path = Path.Combine(output_folder_path ?? string.Empty, document_basename + ".eml");
 				// Appends an underscore suffix when the file already exists so earlier downloads
 				// are not overwritten.
 				target_file_path = new UniqueFilePathGenerator(context.Logger).GenerateUniqueFilePath(target_file_path, "_", string.Empty).Path;
