@@ -31,18 +31,19 @@ public static class MessageExtensions
         var attachments = new MessageAttachmentsCollectionPage();
         foreach (var attachment in eml.Attachments)
         {
-            // WriteTo serializes the whole MIME entity, headers included, so ContentBytes holds
-            // the encoded part rather than just the decoded file.
+            // A MIME part is decoded to the file bytes; any other entity is serialized whole,
+            // headers included.
             using var ms = new MemoryStream();
-            attachment.WriteTo(ms);
-            attachments.Add(new FileAttachment { ContentBytes = ms.ToArray(), Name = attachment.ContentId });
+            if (attachment is MimePart part) part.Content.DecodeTo(ms); else attachment.WriteTo(ms);
+            attachments.Add(new FileAttachment { ContentBytes = ms.ToArray(), Name = attachment.ContentDisposition?.FileName ?? attachment.ContentType?.Name ?? attachment.ContentId });
         }
+        var from = eml.Sender ?? eml.From?.Mailboxes.FirstOrDefault();
         var message = new Message
         {
             ToRecipients = eml?.To?.Where(x => x is MailboxAddress).Cast<MailboxAddress>().Select(x => new Recipient { EmailAddress = new EmailAddress { Address = x.Address, Name = x.Name } }),
             CcRecipients = eml?.Cc?.Where(x => x is MailboxAddress).Cast<MailboxAddress>().Select(x => new Recipient { EmailAddress = new EmailAddress { Address = x.Address, Name = x.Name } }),
             BccRecipients = eml?.Bcc?.Where(x => x is MailboxAddress).Cast<MailboxAddress>().Select(x => new Recipient { EmailAddress = new EmailAddress { Address = x.Address, Name = x.Name } }),
-            From = new Recipient { EmailAddress = new EmailAddress { Address = eml?.Sender?.Address, Name = eml?.Sender?.Name } },
+            From = new Recipient { EmailAddress = new EmailAddress { Address = from?.Address, Name = from?.Name } },
             Subject = eml!.Subject,
             SentDateTime = eml!.Date,
             InternetMessageId = eml.MessageId,
