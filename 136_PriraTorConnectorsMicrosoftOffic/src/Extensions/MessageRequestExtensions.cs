@@ -96,7 +96,7 @@ public static class MessageRequestExtensions
             else
             {
                 // Expression types other than And and Or join their clauses with and.
-                filter_query_list.Add(new QueryOption("$filter", ODataUtil.CombineFilters(" and ", filters))); // default
+                if (filters.Any()) filter_query_list.Add(new QueryOption("$filter", ODataUtil.CombineFilters(" and ", filters))); // default
             }
             // return
             emails_request.Header("ConsistencyLevel", "eventual");
@@ -110,16 +110,16 @@ public static class MessageRequestExtensions
     public static IUserMessagesCollectionRequest WithEmailExclusionFilter(this IUserMessagesCollectionRequest emails_request, SearchExpression? filter_expression)
     {
         var query_options = EmailExclusionFilter(emails_request, filter_expression);
-        // A new request is built from the URL, the client and the computed options, and the caller
-        // must use the returned one.
-        return new UserMessagesCollectionRequest(emails_request.RequestUrl, emails_request.Client, query_options);
+        // A new request is built from the URL, the client, the computed options and the headers,
+        // and the caller must use the returned one.
+        return new UserMessagesCollectionRequest(emails_request.RequestUrl, emails_request.Client, query_options.Concat<Option>(emails_request.Headers));
     }
 
     public static IMailFolderMessagesCollectionRequest WithEmailExclusionFilter(this IMailFolderMessagesCollectionRequest emails_request, SearchExpression? filter_expression)
     {
         var query_options = EmailExclusionFilter(emails_request, filter_expression);
         // Same rebuild as the user-messages overload, for folder requests.
-        return new MailFolderMessagesCollectionRequest(emails_request.RequestUrl, emails_request.Client, query_options);
+        return new MailFolderMessagesCollectionRequest(emails_request.RequestUrl, emails_request.Client, query_options.Concat<Option>(emails_request.Headers));
     }
 
     /// <summary>
@@ -136,13 +136,13 @@ public static class MessageRequestExtensions
     public static IUserMessagesCollectionRequest WithMessageCountFlag(this IUserMessagesCollectionRequest emails_request)
     {
         var query_options = EmailCountFlag(emails_request);
-        return new UserMessagesCollectionRequest(emails_request.RequestUrl, emails_request.Client, query_options);
+        return new UserMessagesCollectionRequest(emails_request.RequestUrl, emails_request.Client, query_options.Concat<Option>(emails_request.Headers));
     }
 
     public static IMailFolderMessagesCollectionRequest WithMessageCountFlag(this IMailFolderMessagesCollectionRequest emails_request)
     {
         var query_options = EmailCountFlag(emails_request);
-        return new MailFolderMessagesCollectionRequest(emails_request.RequestUrl, emails_request.Client, query_options);
+        return new MailFolderMessagesCollectionRequest(emails_request.RequestUrl, emails_request.Client, query_options.Concat<Option>(emails_request.Headers));
     }
 
     /// <summary>
@@ -243,7 +243,7 @@ public static class MessageRequestExtensions
         // we could do it client side but we don't have that info
         // However, ordering a second time is basically a no-op
         var query_options = EnsureReceivedDateTimeIncludedInFilterForOrdering(emails_request);
-        var emails_request_subset = new UserMessagesCollectionRequest(emails_request.RequestUrl, emails_request.Client, query_options);
+        var emails_request_subset = new UserMessagesCollectionRequest(emails_request.RequestUrl, emails_request.Client, query_options.Concat<Option>(emails_request.Headers));
         // Sorts by receivedDateTime, newest first when the flag is true and oldest first when it
         // is false.
         return emails_request_subset.OrderBy(download_newest_emails_first ? "receivedDateTime desc" : "receivedDateTime asc");
@@ -255,7 +255,7 @@ public static class MessageRequestExtensions
         // we could do it client side but we don't have that info
         // However, ordering a second time is basically a no-op
         var query_options = EnsureReceivedDateTimeIncludedInFilterForOrdering(emails_request);
-        var emails_request_subset = new MailFolderMessagesCollectionRequest(emails_request.RequestUrl, emails_request.Client, query_options);
+        var emails_request_subset = new MailFolderMessagesCollectionRequest(emails_request.RequestUrl, emails_request.Client, query_options.Concat<Option>(emails_request.Headers));
         // Same ordering as the user-messages overload; it relies on the receivedDateTime clause
         // added just above.
         return emails_request_subset.OrderBy(download_newest_emails_first ? "receivedDateTime desc" : "receivedDateTime asc");
