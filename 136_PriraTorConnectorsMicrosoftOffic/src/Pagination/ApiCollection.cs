@@ -49,8 +49,8 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.ApiLibrary.Pagination
             TotalCount = total_count;
         }
 
-        // Returns false on an empty first page even if later pages exist, so callers walking pages
-        // stop here.
+        // Returns false on an empty first page even if later pages exist: the import loops take that
+        // as nothing left to process, while ToListAsync and ToAsyncEnumerable go on to later pages.
         return Items.Any(); // first page may be empty but subsequent pages may not be
       }
       else
@@ -85,7 +85,7 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.ApiLibrary.Pagination
     /// </summary>
     public async IAsyncEnumerable<TRecord> ToAsyncEnumerable([EnumeratorCancellation] CancellationToken cancellation_token = default(CancellationToken))
     {
-      if (await GetFirstPageAsync(cancellation_token).ConfigureAwait(false))
+      if (await GetFirstPageAsync(cancellation_token).ConfigureAwait(false) || Items != null)
       {
         if (Items != null)
           foreach (var item in Items)
@@ -99,13 +99,13 @@ namespace PriraTor.Connectors.Microsoft.Office365.Outlook.ApiLibrary.Pagination
     }
 
     /// <summary>
-    /// Loads every page into memory before returning; an empty first page gives an empty list.
+    /// Loads every page into memory before returning; an empty first page does not end the walk.
     /// </summary>
     public async Task<List<TRecord>> ToListAsync(CancellationToken cancellation_token = default(CancellationToken))
     {
       var list = new List<TRecord>();
 
-      if (await GetFirstPageAsync(cancellation_token).ConfigureAwait(false))
+      if (await GetFirstPageAsync(cancellation_token).ConfigureAwait(false) || Items != null)
       {
         if (Items != null)
           list.AddRange(Items);
