@@ -169,15 +169,16 @@ internal class RoutingImportDocuments : IRoutingImportDocuments
             // files_to_delete is optional, so null is normalised to an empty string the same way
             // as the import list.
             var filesToDelete = files_to_delete != null ? string.Join("|", files_to_delete) : string.Empty;
-            // The cancellation token is not passed on, so a cancel request does not stop a
-            // download already in progress here.
+            // The cancellation token is passed on, so a cancel request stops a download in
+            // progress here.
             var result = await client.DownloadFilesAsync(
                                                          settings.ImportFolder?.Id,
                                                          filesToImport,
                                                          filesToDelete,
                                                          target_folder,
                                                          settings.DeleteOnDownload,
-                                                         settings.FileCountLimit).ConfigureAwait(false);
+                                                         settings.FileCountLimit,
+                                                         cancellation_token).ConfigureAwait(false);
 
             // A cancelled run is not reported as a failure, so only genuine errors reach the user
             // log.

@@ -176,7 +176,8 @@ internal class RoutingImportDocuments : IRoutingImportDocuments
                                                 download_points,
                                                 delete_points,
                                                 target_folder,
-                                                settings.FileCountLimit)
+                                                settings.FileCountLimit,
+                                                cancellation_token)
                             .ConfigureAwait(continueOnCapturedContext: false);
 
             // A cancelled download is not reported as a failure to the user.

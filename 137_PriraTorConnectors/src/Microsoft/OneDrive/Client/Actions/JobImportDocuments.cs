@@ -92,7 +92,7 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Client.Actions
                 var id = IdHandler.Deserialise(settings.ImportFolder);
 
                 // Download and return the local paths
-                var result = await od_client.DownloadFilesAsync(id?.ItemId, serialised_to_import, serialised_to_delete, target_folder, settings.DeleteOnImport, settings.FileCountLimit, id?.DriveId, id?.UserId).ConfigureAwait(continueOnCapturedContext: false);
+                var result = await od_client.DownloadFilesAsync(id?.ItemId, serialised_to_import, serialised_to_delete, target_folder, settings.DeleteOnImport, settings.FileCountLimit, id?.DriveId, id?.UserId, cancellation_token).ConfigureAwait(continueOnCapturedContext: false);
 
                 if (result.Success)
                 {

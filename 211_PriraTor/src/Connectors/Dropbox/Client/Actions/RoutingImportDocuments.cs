@@ -158,7 +158,7 @@ namespace PriraTor.Connectors.Dropbox.Client.Actions
             var pathToImport = files_to_import != null ? string.Join("|", files_to_import) : string.Empty;
             var filesToDelete = files_to_delete != null ? string.Join("|", files_to_delete) : string.Empty; 
             var result = await client
-                .DownloadFilesAsync(settings.ImportFolder, pathToImport, filesToDelete, target_folder, settings.DeleteOnDownload, settings.FileCountLimit)
+                .DownloadFilesAsync(settings.ImportFolder, pathToImport, filesToDelete, target_folder, settings.DeleteOnDownload, settings.FileCountLimit, cancellation_token)
                 .ConfigureAwait(false);
 
             if (result.Success)
