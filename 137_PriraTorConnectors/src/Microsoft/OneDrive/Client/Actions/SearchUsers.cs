@@ -340,14 +340,17 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Client.Actions
                 // On success the display list is cleared even when results is null, so a
                 // zero-result search with the Ignore fallback empties the field.
                 display_values.Clear();
+                // Hidden values are replaced only when a hidden format is configured;
+                // otherwise the hidden list keeps whatever it held before.
+                if (!string.IsNullOrEmpty(search_users_settings.HiddenValueFormat))
+                {
+                    hidden_values.Clear();
+                }
                 if (sorted_results != null)
                 {
                     display_values.AddRange(sorted_results.Select(i => i.Item1));
-                    // Hidden values are replaced only when a hidden format is configured;
-                    // otherwise the hidden list keeps whatever it held before.
                     if (!string.IsNullOrEmpty(search_users_settings.HiddenValueFormat))
                     {
-                        hidden_values.Clear();
                         hidden_values.AddRange(sorted_results.Select(i => i.Item2));
                     }
                 }
