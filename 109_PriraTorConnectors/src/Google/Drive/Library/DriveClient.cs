@@ -570,10 +570,10 @@ public class DriveClient
 
       // The mapped extension is used only when the cleaned name has none. For example, "Report"
       // with application/pdf gives "Report.pdf".
-      var extension = PriraTor.Connectors.Shared.Core.IO.Windows.MimeTypeMapper.Instance.QueryExtension(file.MimeType).TrimStart('.');
+      var extension = PriraTor.Connectors.Shared.Core.IO.Windows.MimeTypeMapper.Instance.QueryExtension(file.MimeType)?.TrimStart('.') ?? "";
 
       var name_without_invalid_characters = new PriraTor.Connectors.Shared.Core.IO.InvalidCharacters(_logger).RemoveFromFilename(file.Name);
-      if (string.IsNullOrEmpty(System.IO.Path.GetExtension(name_without_invalid_characters)))
+      if (string.IsNullOrEmpty(System.IO.Path.GetExtension(name_without_invalid_characters)) && !string.IsNullOrEmpty(extension))
       {
         name_without_invalid_characters = $"{name_without_invalid_characters}.{extension}";
       }
@@ -785,9 +785,9 @@ public class DriveClient
           continue;
 
         var name_without_invalid_characters = new PriraTor.Connectors.Shared.Core.IO.InvalidCharacters(_logger).RemoveFromFilename(file.Name);
-        var extension = PriraTor.Connectors.Shared.Core.IO.Windows.MimeTypeMapper.Instance.QueryExtension(file.MimeType).TrimStart('.');
+        var extension = PriraTor.Connectors.Shared.Core.IO.Windows.MimeTypeMapper.Instance.QueryExtension(file.MimeType)?.TrimStart('.') ?? "";
 
-        if (string.IsNullOrEmpty(System.IO.Path.GetExtension(name_without_invalid_characters)))
+        if (string.IsNullOrEmpty(System.IO.Path.GetExtension(name_without_invalid_characters)) && !string.IsNullOrEmpty(extension))
         {
           name_without_invalid_characters = $"{name_without_invalid_characters}.{extension}";
         }

@@ -73,6 +73,22 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Library
         /// </summary>
         private static string EscapeFilterValue(string value) => value?.Replace("'", "''");
 
+        private static async Task<List<DriveItem>> GetAllChildrenAsync(IDriveItemChildrenCollectionRequest request)
+        {
+            var children = new List<DriveItem>();
+
+            while (request != null)
+            {
+                var page = await request.GetAsync().ConfigureAwait(false);
+
+                children.AddRange(page);
+
+                request = page.NextPageRequest;
+            }
+
+            return children;
+        }
+
         /// <summary>
         /// This only builds the Graph client, and no request is made, so bad credentials surface on
         /// the first call. Every other method needs this to have run first, because _service is
@@ -472,7 +488,7 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Library
         }
 
         /// <summary>
-        /// drive_id is accepted but never used, so this search always runs in the default drive.
+        /// A null drive_id means the default drive of the user or the caller.
         /// </summary>
         public async Task<ClientResult<List<DriveItem>>> SearchAsync(string search_term, string parent_folder_id = null, string drive_id = null, string user_id = null, CancellationToken cancellation_token = default)
         {
@@ -485,12 +501,12 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Library
                 if (parent_folder_id == null)
                 {
                     _logger.LogInformation("Searching Microsoft OneDrive root for folders and/or documents with names matching '" + search_term + "'");
-                    request = request_builder.Drive.Root.Search(search_term).Request();
+                    request = (drive_id == null ? request_builder.Drive.Root : request_builder.Drives[drive_id].Root).Search(search_term).Request();
                 }
                 else
                 {
                     _logger.LogInformation($"Searching Microsoft OneDrive folder '{parent_folder_id}' for folders and/or documents with names matching '{search_term}'");
-                    request = request_builder.Drive.Items[parent_folder_id].Search(search_term).Request();
+                    request = (drive_id == null ? request_builder.Drive.Items[parent_folder_id] : request_builder.Drives[drive_id].Items[parent_folder_id]).Search(search_term).Request();
                 }
 
                 var result = await request.GetAsync(cancellation_token).ConfigureAwait(false);
@@ -610,19 +626,19 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Library
                     request = request_builder.Drives[drive_id].Items[folder_id].Children.Request();
                 }
 
-                // Only the first page of children is returned, with no paging, and the
-                // cancellation token is not passed to either request.
+                // Every page of children is followed, and the
+                // cancellation token is not passed to any request.
                 if (include_files)
                 {
-                    var all_children = await request.GetAsync().ConfigureAwait(false);
+                    var all_children = await GetAllChildrenAsync(request).ConfigureAwait(false);
 
-                    return ClientResult.Ok(all_children.ToList());
+                    return ClientResult.Ok(all_children);
                 }
                 else
                 {
-                    var folder_children = await request.Filter("folder ne null").GetAsync().ConfigureAwait(false);
+                    var folder_children = await GetAllChildrenAsync(request.Filter("folder ne null")).ConfigureAwait(false);
 
-                    return ClientResult.Ok(folder_children.ToList());
+                    return ClientResult.Ok(folder_children);
                 }
             }
             catch (Exception ex)
@@ -1116,17 +1132,17 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Library
                 var all_file_regex = all_download_regex.Concat(all_delete_regex);
 
                 // The download and delete patterns are anchored together, so "^(.*\.pdf|scan_.*)$"
-                // must match the whole server name. It only preselects candidates; the Wildcard
-                // checks below decide which list a file joins.
+                // must match the whole server name, unless that name has no extension. It only
+                // preselects candidates; the Wildcard checks below decide which list a file joins.
                 var filter_regex = "^(" + string.Join("|", all_file_regex) + ")$";
 
                 var file_regex = new Regex(filter_regex);
 
-                // Only the first page of folder children is read, so the limit applies to that
-                // page alone. Folders are dropped here, before the count.
+                // Every page of folder children is read. Folders are dropped here, before the
+                // count.
                 var files = GetFolderChildrenAsync(folder_id, drive_id, user_id).GetAwaiter().GetResult().Value
                     .Where(x => !IsDirectory(x))
-                    .Where(x => file_regex.IsMatch(x.Name));
+                    .Where(x => file_regex.IsMatch(x.Name) || string.IsNullOrEmpty(Path.GetExtension(x.Name)));
 
                 // A limit of zero or less means no limit. Otherwise at most that many files are
                 // examined; files skipped as in use or unmatched still use up the count.
@@ -1138,14 +1154,14 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Library
                     {
                         var file_name = new InvalidCharacters(_logger).RemoveFromFilename(file.Name);
 
-                        // Unlike DownloadFileAsync, an unknown MIME type here raises an exception.
-                        // The outer catch then makes the whole listing return false.
-                        var file_extension = MimeTypeMapper.Instance.QueryExtension(file.File.MimeType).TrimStart('.');
+                        // As in DownloadFileAsync, an unknown or missing MIME type gives an empty extension,
+                        // so no extension is added below.
+                        var file_extension = MimeTypeMapper.Instance.QueryExtension(file.File?.MimeType)?.TrimStart('.') ?? "";
 
                         // The extension from the MIME type is added only for matching, so "report"
                         // with "application/pdf" is tested as "report.pdf". The ids collected
                         // still refer to the server names.
-                        if (string.IsNullOrEmpty(Path.GetExtension(file_name)))
+                        if (string.IsNullOrEmpty(Path.GetExtension(file_name)) && !string.IsNullOrEmpty(file_extension))
                         {
                             file_name = file_name + "." + file_extension;
                         }
@@ -1238,10 +1254,11 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Library
                     Name = new_name
                 };
 
-                // The update always goes to the default drive of the user or the caller, even when
-                // drive_id is given, while the lookup above does use drive_id.
-                file = await GetUserRequestBuilder(user_id)
-                    .Drive
+                // The update goes to drive_id when it is given, or else to the default drive of
+                // the user or the caller, matching the lookup above.
+                var request_builder = GetUserRequestBuilder(user_id);
+
+                file = await (drive_id == null ? request_builder.Drive : request_builder.Drives[drive_id])
                     .Items[object_id]
                     .Request()
                     .UpdateAsync(object_to_update, cancellation_token)
