@@ -393,7 +393,7 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Service.Actions
                 Properties = new() {
                         { "Id", id },
                         { "Name", file.Name },
-                        { "Size", ByteFormatter.FormatValue((int)file.Size!, ByteFormats.Auto) },
+                        { "Size", ByteFormatter.FormatValue((long)file.Size!, ByteFormats.Auto) },
                         { "Type", is_directory ? "Folder" : "Document"}
                 }
             };
