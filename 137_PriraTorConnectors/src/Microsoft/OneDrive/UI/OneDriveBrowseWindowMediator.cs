@@ -618,7 +618,7 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.UI
 
                 case PermissionTypes.Delegated:
                     ClientResult<List<Site>> sites_results = await _client.GetSitesAsync(cancellation_token).ConfigureAwait(false);
-                    ThrowIfFailedOrCancelled(sites_results);
+                    if (sites_results.Cancelled) throw new OperationCanceledException(sites_results.ErrorMessage);
 
                     // get the signed in user's drive
                     ClientResult<DriveItem> root_item = await _client.GetFileAsync(null, null, null, cancellation_token).ConfigureAwait(false);
