@@ -84,7 +84,7 @@ namespace PriraTor.Connectors.Box.UI
             {
                 Properties = new Dictionary<string, object>() 
                 { 
-                    { "Size", ByteFormatter.FormatValue((int)doc.Size.Value, ByteFormats.Auto,"#,##0", "#,##0.0") } 
+                    { "Size", ByteFormatter.FormatValue(doc.Size.Value, ByteFormats.Auto,"#,##0", "#,##0.0") } 
                 };
             }
 

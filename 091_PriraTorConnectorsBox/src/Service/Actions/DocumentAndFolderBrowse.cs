@@ -225,7 +225,7 @@ internal class DocumentAndFolderBrowse : IBrowse
 				{
 					{ "Id", file.Id },
 					{ "Name", file.Name },
-					{ "Size", file.Size == null ? null : PriraTor.Connectors.Shared.Core.Environment.ByteFormatter.FormatValue((int)file.Size, ByteFormats.Auto, "#,##0", "#,##0.0") },
+					{ "Size", file.Size == null ? null : PriraTor.Connectors.Shared.Core.Environment.ByteFormatter.FormatValue((long)file.Size, ByteFormats.Auto, "#,##0", "#,##0.0") },
 					{ "Type", "Document" }
 				}
 			};

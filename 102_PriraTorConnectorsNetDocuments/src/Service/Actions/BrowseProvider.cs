@@ -539,7 +539,7 @@ namespace PriraTor.Connectors.NetDocuments.Service.Actions
                 default:
                     item_node = new ItemMoniker(ItemTypes.Document, item.Id);
                     // Missing attributes or a missing size are formatted as 0.
-                    var formatted_size = ByteFormatter.FormatValue((int)(item?.Attributes?.Size ?? 0), ByteFormats.Auto, "#,##0", "#,##0.0");
+                    var formatted_size = ByteFormatter.FormatValue(item?.Attributes?.Size ?? 0, ByteFormats.Auto, "#,##0", "#,##0.0");
                     properties.Add("Size", formatted_size);
                     properties.Add("CreatedBy", item?.Attributes?.CreatedBy!);
                     properties.Add("Ext", item?.Attributes?.Ext!);

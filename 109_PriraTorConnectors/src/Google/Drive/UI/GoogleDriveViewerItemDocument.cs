@@ -39,7 +39,7 @@ public class GoogleDriveViewerItemDocument : GoogleDriveViewerItem
             { "Id", queryItem.Id },
             { "MimeType", queryItem.MimeType }, 
             { "Owner", queryItem.Owners?.FirstOrDefault()?.DisplayName },
-            { "Size", ByteFormatter.FormatValue((int)queryItem.Size.GetValueOrDefault(), ByteFormats.Auto, "#,##0", "#,##0.0") }
+            { "Size", ByteFormatter.FormatValue(queryItem.Size.GetValueOrDefault(), ByteFormats.Auto, "#,##0", "#,##0.0") }
         };
         // Marks the item as a selectable document type for the browse window.
         Tag = BrowseTypes.DOCUMENT;

@@ -14,8 +14,8 @@ public class OneDriveViewerItemDocument(DriveItem document, string user_id = nul
 
     public override void Initialise()
     {
-        // The Graph size is a long; casting to int wraps for files of 2 GiB or more, and a null
-        // Size throws here.
+        // The Graph size is a long and may be missing; it is formatted as a long, and a null
+        // Size leaves the entry empty.
         var drive_item = (DriveItem)BaseObject;
 
         Id = drive_item.Id;
@@ -25,7 +25,7 @@ public class OneDriveViewerItemDocument(DriveItem document, string user_id = nul
         {
             { "MimeType", drive_item.File?.MimeType },
             { "Owner", drive_item.CreatedBy?.User?.DisplayName },
-            { "Size", ByteFormatter.FormatValue((int)drive_item.Size, ByteFormats.Auto) }
+            { "Size", drive_item.Size.HasValue ? ByteFormatter.FormatValue(drive_item.Size.Value, ByteFormats.Auto) : null }
         };
     }
 }

@@ -60,7 +60,7 @@ namespace PriraTor.Connectors.Dropbox.UI
             Name = document.Name;
             Properties = new Dictionary<string, object>()
             {
-                { "Size", ByteFormatter.FormatValue((int)document.Size, ByteFormats.Auto, "#,##0", "#,##0.0") },
+                { "Size", ByteFormatter.FormatValue((long)document.Size, ByteFormats.Auto, "#,##0", "#,##0.0") },
             };
             Tag = BrowseTypes.DOCUMENT;
         }

@@ -202,7 +202,7 @@ namespace PriraTor.Connectors.Dropbox.Service.Actions
                         {
                             {"Id", file.Id},
                             {"Name", file.Name},
-                            {"Size", ByteFormatter.FormatValue((int)file.Size)},
+                            {"Size", ByteFormatter.FormatValue((long)file.Size)},
                             {"Type", "Document"},
                         }
                     };
