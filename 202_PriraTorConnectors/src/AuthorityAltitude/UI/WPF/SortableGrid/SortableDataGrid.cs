@@ -139,15 +139,14 @@ namespace PriraTor.Connectors.AuthorityAltitude.UI.WPF.SortableGrid
 
         private void DisplayMembersCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            // The sender is the collection, not the grid, so this branch is skipped and only the
-            // resort below runs.
-            if (sender is SortableDataGrid dg)
+            var dg = this;
+            if (dg != null)
             {
                 if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
                 {
                     dg.Columns.Clear();
 
-                    foreach (DisplayMember item in e.NewItems)
+                    foreach (DisplayMember item in DisplayMembers)
                     {
                         dg.Columns.Add(ConvertColumn(item));
                     }
@@ -167,7 +166,7 @@ namespace PriraTor.Connectors.AuthorityAltitude.UI.WPF.SortableGrid
                 {
                     foreach (DisplayMember item in e.OldItems)
                     {
-                        dg.Columns.Remove(ConvertColumn(item));
+                        dg.Columns.RemoveAt(e.OldStartingIndex);
                     }
                 }
                 else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace)

@@ -141,13 +141,13 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.UI.WPF.Controls
         /// </summary>
         private void DisplayMembersCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            var grid = sender as SortableDataGrid;
+            var grid = this;
             if (grid != null)
             {
                 if (e.Action == NotifyCollectionChangedAction.Reset)
                 {
                     grid.Columns.Clear();
-                    foreach (DisplayMember item in e.NewItems)
+                    foreach (DisplayMember item in DisplayMembers)
                     {
                         grid.Columns.Add(ConvertColumn(item));
                     }
@@ -167,7 +167,7 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.UI.WPF.Controls
                 {
                     foreach (DisplayMember item in e.OldItems)
                     {
-                        grid.Columns.Remove(ConvertColumn(item));
+                        grid.Columns.RemoveAt(e.OldStartingIndex);
                     }
                 }
                 else if (e.Action == NotifyCollectionChangedAction.Replace)
