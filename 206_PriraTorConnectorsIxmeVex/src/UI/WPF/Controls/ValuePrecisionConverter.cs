@@ -38,21 +38,21 @@ namespace PriraTor.Connectors.IxmeVex.UI.WPF.Controls
         {
             if (value is string text)
             {
-                // Parses with the current culture rather than the converter's culture argument.
+                // Parses with the invariant culture, as Convert formats with the invariant ".".
                 // Decimal is tried first, so in practice most numeric text comes back as decimal.
-                if (decimal.TryParse(text, out var dec))
+                if (decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out var dec))
                 {
                     return new object[] { dec };
                 }
-                if (int.TryParse(text, out var i))
+                if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i))
                 {
                     return new object[] { i };
                 }
-                if (float.TryParse(text, out var f))
+                if (float.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var f))
                 {
                     return new object[] { f };
                 }
-                if (double.TryParse(text, out var d))
+                if (double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var d))
                 {
                     return new object[] { d };
                 }

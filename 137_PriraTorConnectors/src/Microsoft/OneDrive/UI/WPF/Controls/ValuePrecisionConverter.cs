@@ -36,13 +36,13 @@ public class ValuePrecisionConverter : IMultiValueConverter
     /// </summary>
     public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture) =>
         value is string strValue
-            ? decimal.TryParse(strValue, out var dValue)
+            ? decimal.TryParse(strValue, NumberStyles.Number, CultureInfo.InvariantCulture, out var dValue)
                 ? new object[] { dValue }
-                : int.TryParse(strValue, out var iValue)
+                : int.TryParse(strValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out var iValue)
                     ? new object[] { iValue }
-                    : float.TryParse(strValue, out var fValue)
+                    : float.TryParse(strValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var fValue)
                         ? new object[] { fValue }
-                        : double.TryParse(strValue, out var d1Value)
+                        : double.TryParse(strValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var d1Value)
                             ? new object[] { d1Value }
                             : new[] { value }
             : new[] { value };
