@@ -168,7 +168,7 @@ namespace PriraTor.Connectors.Xero.Actions
 
                     // Line Items
                     case HeaderFields.TaxAmount:
-                        lineItem.TaxAmount = StringConverter.ConvertToDecimal(field.Value);
+                        lineItem.TaxAmount = StringConverter.ConvertToCurrency(field.Value);
                         break;
 
                     case HeaderFields.TaxRate:

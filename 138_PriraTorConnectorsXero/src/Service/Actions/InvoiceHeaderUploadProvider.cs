@@ -176,7 +176,7 @@ namespace PriraTor.Connectors.Xero.Service.Actions
                             line_item.AccountCode = tf.Value;
                             break;
                         case HeaderFields.TaxAmount:
-                            line_item.TaxAmount = StringConverter.ConvertToDecimal(tf.Value);
+                            line_item.TaxAmount = StringConverter.ConvertToCurrency(tf.Value);
                             break;
                         case HeaderFields.TaxRate:
                             // The Tax Rate field holds the tax type code, which is what the tax
@@ -260,8 +260,6 @@ namespace PriraTor.Connectors.Xero.Service.Actions
 
             // Line item fields
             upload_field_set.AddField(HeaderFields.Description,     "", false, STRING_FIELD_TYPES,   STRING_FIELD_TYPE,   0, 0);
-            // Total and Tax Amount are typed as Currency here, but Tax Amount goes through
-            // ConvertToDecimal when parsed.
             upload_field_set.AddField(HeaderFields.Total,           "", false, CURRENCY_FIELD_TYPES, CURRENCY_FIELD_TYPE, 0, 0);
             upload_field_set.AddField(HeaderFields.TaxAmount,       "", false, CURRENCY_FIELD_TYPES, CURRENCY_FIELD_TYPE, 0, 0);
 
