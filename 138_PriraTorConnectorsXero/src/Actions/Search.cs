@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -76,13 +77,14 @@ namespace PriraTor.Connectors.Xero.Actions
         /// </summary>
         private string MakeSearchExpression(string field, NodePropertyTypes? field_type, FilterOperators filter_operator, string search_value)
         {
-            // Integer fields match no case here and throw, so filters on numeric properties fail
-            // the whole search. A null type passes the raw value through unquoted.
+            // Integer fields are emitted as plain invariant numbers. A null type passes the raw
+            // value through unquoted.
             string converted_search_value =
                 field_type switch
                 {
                     NodePropertyTypes.Boolean => StringConverter.ConvertToBoolean(search_value).ToString(),
-                    NodePropertyTypes.DateTime => StringConverter.ConvertToDate(search_value).ToString("yyyy-MM-dd"),
+                    NodePropertyTypes.DateTime => "DateTime(" + StringConverter.ConvertToDate(search_value).ToString("yyyy, MM, dd") + ")",
+                    NodePropertyTypes.Integer => decimal.Parse(search_value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture),
                     NodePropertyTypes.String => '"' + search_value + '"',
                     null => search_value,
                     _ => throw new Exception("Unsupported search field type")

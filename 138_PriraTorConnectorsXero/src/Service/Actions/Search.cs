@@ -2,6 +2,7 @@ using PriraTor.Connectors.Sdk.Extensions;
 using PriraTor.Connectors.Sdk.Service;
 using PriraTor.Connectors.Shared.Core;
 using Microsoft.Extensions.Logging;
+using System.Globalization;
 using Xero.NetStandard.OAuth2.Model.Accounting;
 
 namespace PriraTor.Connectors.Xero.Service.Actions;
@@ -61,8 +62,7 @@ internal partial class Search<TSearchResult> : Sdk.Service.Actions.ISearch where
 
     /// <summary>
     /// Builds one filter clause such as Name!=null AND Name.ToLower().Contains("ab".ToLower());
-    /// Number fields reach the default branch and throw, so only String, Boolean and DateTime
-    /// fields can be filtered.
+    /// Number fields are emitted as plain invariant numbers.
     /// </summary>
     private string MakeSearchExpression(string field, Sdk.Service.Actions.NodePropertyTypes? field_type, Sdk.Service.Actions.Search.FilterOperators filter_operator, string search_value) {
         string search_template, search_param;
@@ -79,6 +79,9 @@ internal partial class Search<TSearchResult> : Sdk.Service.Actions.ISearch where
                     // Backslashes are escaped before quotes so that the backslashes added for
                     // quotes are not doubled; a"b becomes "a\"b".
                     search_param = "\"" + search_value.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
+                    break;
+                case Sdk.Service.Actions.NodePropertyTypes.Number:
+                    search_param = decimal.Parse(search_value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
                     break;
                 default:
                     throw new Exception("Unsupported search field type");
