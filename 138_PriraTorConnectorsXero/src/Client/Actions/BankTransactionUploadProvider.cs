@@ -542,9 +542,10 @@ namespace PriraTor.Connectors.Xero.Client.Actions
 
             // Each field under the tracking categories set becomes one tracking entry. The field
             // name is the category and the field value is the option.
-            if (!field_set[LineFields.TrackingCategories].IsIgnored)
+            var tracking_categories = field_set.FieldSets.FirstOrDefault((i) => i.Name == LineFields.TrackingCategories);
+            if (tracking_categories != null && !tracking_categories.IsIgnored)
             {
-                foreach (var tracking_category_field_set in (field_set.FieldSets[LineFields.TrackingCategories].Fields as IEnumerable<ITargetField>)!)
+                foreach (var tracking_category_field_set in (tracking_categories.Fields as IEnumerable<ITargetField>)!)
                 {
                     var tracking_category = new LineItemTracking();
 
