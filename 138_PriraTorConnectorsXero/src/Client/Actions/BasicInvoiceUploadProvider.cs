@@ -201,8 +201,11 @@ internal class BasicInvoiceUploadProvider :
                 {
                     var selected_account = accounts.ElementAt(selected_account_idxs.First());
 
-                    // The "D" format writes the 36-character hyphenated GUID without braces.
-                    field_value = selected_account.AccountID!.Value.ToString("D");
+                    // The code field receives the account code. For the ID field, the "D" format
+                    // writes the 36-character hyphenated GUID without braces.
+                    field_value = field_name == PAYMENT_FIELD_PREFIX + "Account Code"
+                        ? selected_account.Code
+                        : selected_account.AccountID!.Value.ToString("D");
                 }
 
                 return result;
