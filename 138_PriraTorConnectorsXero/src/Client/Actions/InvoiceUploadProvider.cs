@@ -278,7 +278,8 @@ internal class InvoiceUploadProvider : IAsyncUploadDocument, IActionProvider
                 case "Account Code":
                 case "Account Id":
                     // Only bank accounts and accounts that accept payments are offered. Both
-                    // payment account fields use this list and store the account GUID.
+                    // payment account fields use this list; Account Code stores the account code
+                    // and Account Id stores the account GUID.
                     var accounts = api_client.GetAccountsAsync("Type == \"BANK\" OR EnablePaymentsToAccount == true", 0, true).GetAwaiter().GetResult().OrderBy(i => i.Code);
                     var payment_account_options = accounts.Select(i => $"{i.Code} - {i.Name}");
 
@@ -290,7 +291,7 @@ internal class InvoiceUploadProvider : IAsyncUploadDocument, IActionProvider
                         var payment_account = accounts.ElementAt(payment_account_indicies.First());
                         // The "D" format has no braces, so the value is 36 characters. That fits
                         // within the 38 allowed for a GUID field.
-                        field_value = payment_account.AccountID!.Value.ToString("D");
+                        field_value = field_name == PaymentFields.AccountCode ? payment_account.Code : payment_account.AccountID!.Value.ToString("D");
                     }
 
                     return payment_account_result;
