@@ -136,6 +136,8 @@ internal partial class Contact_Form : Form
     /// </summary>
     private async void OK_Button_Click(object sender, EventArgs e)
     {
+        var ok_button = sender as Control;
+        if (ok_button != null) ok_button.Enabled = false;
         try
         {
             var contact = new Contact
@@ -173,6 +175,10 @@ internal partial class Contact_Form : Form
                     .LogWarning(ex, ex.ToString());
 
             MessageBox.Show(ex.Message, "Create Contact Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
+        finally
+        {
+            if (ok_button != null) ok_button.Enabled = true;
         }
     }
 
