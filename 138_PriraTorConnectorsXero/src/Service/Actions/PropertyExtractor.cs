@@ -12,14 +12,14 @@ namespace PriraTor.Connectors.Xero.Service.Actions
         internal string ExtractProperty(ILogger logger, TLookupResult model, string field_id) => GetMemberValue(Library.XeroUtility.GetObjectPropertyValueString(logger, model, field_id));
 
         /// <summary>
-        /// Booleans become "True"/"False" and dates use a 12-hour "hh" pattern with no AM/PM, so
-        /// 14:05 and 02:05 both render as "02:05".
+        /// Booleans become "True"/"False" and dates use a 24-hour "HH" pattern, so
+        /// 14:05 and 02:05 render distinctly.
         /// </summary>
         string GetMemberValue(object member_value) =>
             member_value switch
             {
                 bool o => o ? "True" : "False",
-                DateTime o => o.ToString("yyyy-MM-dd hh:mm:ss"),
+                DateTime o => o.ToString("yyyy-MM-dd HH:mm:ss"),
                 _ => member_value?.ToString() ?? string.Empty
             };
     }
