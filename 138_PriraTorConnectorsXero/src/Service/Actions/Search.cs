@@ -73,7 +73,7 @@ internal partial class Search<TSearchResult> : Sdk.Service.Actions.ISearch where
                     search_param = StringConverter.ConvertToBoolean(search_value).ToString();
                     break;
                 case Sdk.Service.Actions.NodePropertyTypes.DateTime:
-                    search_param = StringConverter.ConvertToDate(search_value).ToString("yyyy-MM-dd");
+                    search_param = StringConverter.ConvertToDate(search_value).ToString("'DateTime('yyyy', 'MM', 'dd')'");
                     break;
                 case Sdk.Service.Actions.NodePropertyTypes.String:
                     // Backslashes are escaped before quotes so that the backslashes added for
