@@ -166,7 +166,7 @@ namespace PriraTor.Connectors.Norvetra.Client.Actions
 
         public Task<ActionResult> GetFieldValuesAsync(IContext context, ISettings connection_settings, ISettings kfi_field_settings, List<string> display_values, List<string> hidden_values, CancellationToken cancellation_token)
         {
-            return Task.FromResult(ActionResult.Cancel);
+            return Task.FromResult(ActionResult.Success);
         }
     }
 
