@@ -253,8 +253,8 @@ public class RiaUpload : IAsyncUploadDocument
                     Sticky = sticky,
                 };
 
-                // The check is for null only; a message that is an empty string is still kept.
-                if (!ignore_when_message_is_empty || note.Message != null)
+                // A message that is null or an empty string counts as empty.
+                if (!ignore_when_message_is_empty || !string.IsNullOrEmpty(note.Message))
                 {
                     result.Add(note);
                 }
