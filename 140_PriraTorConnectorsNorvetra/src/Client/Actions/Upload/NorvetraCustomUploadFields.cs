@@ -380,10 +380,12 @@ namespace PriraTor.Connectors.Norvetra.Client.Actions.Upload
 				Name = field_set.Name
 			};
 
-			// Plain fields are read even when ignored; only the nested field sets below check
-			// IsIgnored.
+			// Ignored plain fields are skipped, as are ignored nested field sets below.
 			foreach (ITargetField field in field_set.Fields)
 			{
+				if (field.IsIgnored)
+					continue;
+
 				var single_field = ReadSingleFields(field);
 				object_item.Add(single_field);
 			}
