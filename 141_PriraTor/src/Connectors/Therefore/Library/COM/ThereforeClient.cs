@@ -676,6 +676,20 @@ namespace PriraTor.Connectors.Therefore.Library.COM
                 // than 1 is reported as a lock held by another user.
                 doc.Retrieve(document_id, 0, "", _server, false);
 
+                _logger.LogInformation("Checking stream file type");
+                var stream_name = "";
+                // Only stream 0 is replaced, and only when the new file's extension matches,
+                // ignoring case; for example .PDF matches .pdf. It is checked before the
+                // check-out, so a mismatch does not leave the document checked out.
+                doc.GetStreamInfo(0, out stream_name);
+                var stream_type = Path.GetExtension(stream_name);
+                var file_type = Path.GetExtension(file_path);
+
+                if (!string.Equals(stream_type, file_type, StringComparison.CurrentCultureIgnoreCase))
+                {
+                    return ClientResult<int>.Error($"File type '{file_type}' is incompatible with stream type '{stream_type}'");
+                }
+
                 var current_user_name = "";
                 var check_out_code = 0;
 
@@ -683,21 +697,6 @@ namespace PriraTor.Connectors.Therefore.Library.COM
                 var check_out_result = doc.CheckOut(_server, 0, out current_user_name, out check_out_code);
                 if (check_out_result == 1)
                 {
-                    _logger.LogInformation("Checking stream file type");
-                    var stream_name = "";
-                    // Only stream 0 is replaced, and only when the new file's extension matches,
-                    // ignoring case; for example .PDF matches .pdf.
-                    doc.GetStreamInfo(0, out stream_name);
-                    var stream_type = Path.GetExtension(stream_name);
-                    var file_type = Path.GetExtension(file_path);
-
-                    if (!string.Equals(stream_type, file_type, StringComparison.CurrentCultureIgnoreCase))
-                    {
-                        // This return leaves the document checked out, because nothing in this
-                        // path checks it back in.
-                        return ClientResult<int>.Error($"File type '{file_type}' is incompatible with stream type '{stream_type}'");
-                    }
-
                     using (var filestream = File.OpenRead(file_path))
                     {                      
                         _logger.LogInformation("Getting stream 0");
