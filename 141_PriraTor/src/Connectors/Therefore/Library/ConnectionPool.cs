@@ -191,6 +191,36 @@ namespace PriraTor.Connectors.Therefore.Library
     }
 
     /// <summary>
+    /// One caller's hold on a pooled connection. Disposing it a second time does nothing, so it
+    /// cannot hand back the connection after the pool has given it to another caller.
+    /// </summary>
+    internal class PooledConnectionLease
+        : IPooledConnection
+    {
+        private PooledConnection _connection;
+
+        public PooledConnectionLease(PooledConnection connection)
+        {
+            _connection = connection;
+        }
+
+        public IThereforeClient Instance
+        {
+            get { return (_connection ?? throw new ObjectDisposedException("PooledConnection")).Instance; }
+        }
+
+        public ConnectionParams Parameters
+        {
+            get { return (_connection ?? throw new ObjectDisposedException("PooledConnection")).Parameters; }
+        }
+
+        public void Dispose()
+        {
+            Interlocked.Exchange(ref _connection, null)?.Dispose();
+        }
+    }
+
+    /// <summary>
     /// Caps concurrent users at size with a semaphore and keeps idle connections for reuse by
     /// matching credentials. Every successful Acquire must be paired with exactly one Release,
     /// normally by disposing the returned connection.
@@ -243,7 +273,7 @@ namespace PriraTor.Connectors.Therefore.Library
                     {
                         connection.IsInUse = true;
                         logger.LogInformation("Using existing connection: UserID=" + connection.Instance.Username);
-                        return connection;
+                        return new PooledConnectionLease(connection);
                     }
 
                     // When the list is full, one idle connection of another user is closed to make
@@ -257,7 +287,7 @@ namespace PriraTor.Connectors.Therefore.Library
                     connection.IsInUse = true;
                     _connections.Add(connection);
                     logger.LogInformation("Added new connection. Count=" + _connections.Count);
-                    return connection;
+                    return new PooledConnectionLease(connection);
                 }
             }
             catch
@@ -271,17 +301,25 @@ namespace PriraTor.Connectors.Therefore.Library
 
         public void Release(PooledConnection connection)
         {
-            // A connection closed elsewhere is taken out of the list so it cannot be handed out
-            // again.
-            if (connection.IsDisposed)
+            lock (_locker)
             {
-                lock (_locker)
+                // A connection that is not in use has already been handed back, so its slot is
+                // not released a second time.
+                if (!connection.IsInUse)
+                {
+                    return;
+                }
+
+                // A connection closed elsewhere is taken out of the list so it cannot be handed out
+                // again.
+                if (connection.IsDisposed)
                 {
                     _connections.Remove(connection);
                 }
+
+                connection.IsInUse = false;
             }
 
-            connection.IsInUse = false;
             _sync.Release();
         }
 
