@@ -208,7 +208,7 @@ namespace PriraTor.Connectors.Therefore.Client.Actions
                 // the call fails with a message to the user.
                 if (!string.IsNullOrEmpty(action_fields.CategoryName))
                 {
-                    var result = GetCategoryByReferenceOrName(client, action_fields.CategoryName);
+                    var result = GetCategoryByReferenceOrName(client, GetFieldValue(current_field_set, CATEGORY_FIELD_NAME));
 
                     if (!result.Success)
                     {
@@ -381,7 +381,7 @@ namespace PriraTor.Connectors.Therefore.Client.Actions
                             {
                                 if (!string.IsNullOrEmpty(action_fields.CategoryName))
                                 {
-                                    var result = GetCategoryByReferenceOrName(client, action_fields.CategoryName);
+                                    var result = GetCategoryByReferenceOrName(client, GetFieldValue(current_field_set, CATEGORY_FIELD_NAME));
 
                                     if (!result.Success)
                                     {

@@ -189,7 +189,7 @@ namespace PriraTor.Connectors.Therefore.Service.Actions
 				// without it.
 				if (!string.IsNullOrEmpty(field_set.CategoryName))
 				{
-                    var category_result = GetCategoryByReferenceOrName(client, field_set.CategoryName);
+                    var category_result = GetCategoryByReferenceOrName(client, GetFieldValue(current_field_set, CATEGORY_FIELD_NAME, ""));
 
 					if (!category_result.Success)
 					        return Task.FromResult(
