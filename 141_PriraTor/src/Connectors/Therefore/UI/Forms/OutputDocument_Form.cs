@@ -88,6 +88,10 @@ namespace PriraTor.Connectors.Therefore.UI.Forms
         {
             var result = _client.SelectDocument();
             // Only a real failure shows a message. A cancelled pick is not reported.
+            if (result.Cancelled)
+            {
+                return;
+            }
             if (!result.Success && !result.Cancelled)
             {
                 MessageBox.Show("Select document error - " + result.ErrorMessage, "", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -180,7 +184,7 @@ namespace PriraTor.Connectors.Therefore.UI.Forms
                 {
                     MessageBox.Show("Create document error - " + result.ErrorMessage, "", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
-                else
+                else if (result.Success)
                 {
                     _newDocumentId = result.Value;
                     DialogResult = DialogResult.OK;
@@ -197,7 +201,7 @@ namespace PriraTor.Connectors.Therefore.UI.Forms
                 {
                     MessageBox.Show("Add version error - " + result.ErrorMessage, "", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
-                else
+                else if (result.Success)
                 {
                     _newDocumentId = result.Value;
                     DialogResult = DialogResult.OK;
@@ -260,6 +264,7 @@ namespace PriraTor.Connectors.Therefore.UI.Forms
             }
             else
             {
+                e.Handled = !char.IsDigit(e.KeyChar) && !char.IsControl(e.KeyChar);
                 AllowDigitsOnly(DocumentId_TextBox, true);
             }
         }
@@ -283,6 +288,10 @@ namespace PriraTor.Connectors.Therefore.UI.Forms
         private void SelectCategory_Button_Click(object sender, EventArgs e)
         {
             var result = _client.SelectCategory();
+            if (result.Cancelled)
+            {
+                return;
+            }
             if (!result.Success && !result.Cancelled)
             {
                 MessageBox.Show("Select category error - " + result.ErrorMessage, "", MessageBoxButtons.OK, MessageBoxIcon.Error);
