@@ -95,9 +95,9 @@ namespace PriraTor.Connectors.TalnoRel.Actions
                             // without regard to case.
                             var property = model.Attributes.GetType().GetProperty(format.Trim(), BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public);
                             // Unlike the contact lookup, any property type is accepted through
-                            // ToString, but a null value or an unknown field name throws and fails
-                            // the lookup, and empty values are not replaced with "N/A".
-                            var val = property.GetValue(model.Attributes).ToString();
+                            // ToString and a null value becomes empty, but an unknown field name throws
+                            // and fails the lookup, and empty values are not replaced with "N/A".
+                            var val = property.GetValue(model.Attributes)?.ToString() ?? "";
                             if (key == "")
                                 key = val.ToString();
                             else

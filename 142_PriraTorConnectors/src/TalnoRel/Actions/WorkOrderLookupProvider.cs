@@ -97,10 +97,10 @@ internal class WorkOrderLookupProvider : ILookup
                     else
                     {
                         // Other items are resolved by reflection against the attribute type's
-                        // public properties, ignoring case; an unknown name or a null property
-                        // value throws and ends up in the caller's catch.
+                        // public properties, ignoring case; a null property value becomes empty,
+                        // and an unknown name throws and ends up in the caller's catch.
                         var p = model.Attributes.GetType().GetProperty(item.Trim(), System.Reflection.BindingFlags.IgnoreCase | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
-                        var value = p.GetValue(model.Attributes).ToString();
+                        var value = p.GetValue(model.Attributes)?.ToString() ?? "";
                         if (output == "") output = value;
                         else output = output + "||" + value;
 
