@@ -274,12 +274,12 @@ internal class Search<TSearchResult> : ISearch
     private string GetMemberValue(object memberValue)
     {
 #pragma warning disable S1121
-        // Booleans render as "True"/"False" and DateTime values as "yyyy-MM-dd hh:mm:ss". Because
-        // "hh" is a 12-hour clock, 14:05 shows as 02:05. Null renders as an empty string.
+        // Booleans render as "True"/"False" and DateTime values as "yyyy-MM-dd HH:mm:ss". Because
+        // "HH" is a 24-hour clock, 14:05 shows as 14:05. Null renders as an empty string.
         var retVal = memberValue switch
         {
             bool boolVal => boolVal ? "True" : "False",
-            DateTime dateVal => dateVal.ToString("yyyy-MM-dd hh:mm:ss"),
+            DateTime dateVal => dateVal.ToString("yyyy-MM-dd HH:mm:ss"),
             _ => memberValue?.ToString() ?? string.Empty,
         };
 
