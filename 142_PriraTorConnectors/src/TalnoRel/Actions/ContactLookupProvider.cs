@@ -105,7 +105,7 @@ namespace PriraTor.Connectors.TalnoRel.Actions
             context.Logger.LogInformation("Prime: Using output format: " + outputFormat);
             // With no pipe the whole format is treated as one field name, so "ID | Name" gives two
             // fields and "Name" gives one.
-            string[] formats = outputFormat.Split('|');
+            string[] formats = string.IsNullOrWhiteSpace(outputFormat) ? new[] { "ID" } : outputFormat.Split('|');
             LookupValueList results = new LookupValueList();
 
             string key = "";

@@ -67,7 +67,7 @@ namespace PriraTor.Connectors.TalnoRel.Actions
         private LookupValueList SerializeToResultList(IReadOnlyList<Job> models, string outputFormat, IContext context)
         {
             context.Logger.LogInformation("Prime: Using output format: " + outputFormat);
-            string[] formats = outputFormat.Split('|');
+            string[] formats = string.IsNullOrWhiteSpace(outputFormat) ? new[] { "ID" } : outputFormat.Split('|');
             LookupValueList results = new LookupValueList();
 
             if (models.Count() > 0)

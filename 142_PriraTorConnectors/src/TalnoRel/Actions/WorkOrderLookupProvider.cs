@@ -77,7 +77,7 @@ internal class WorkOrderLookupProvider : ILookup
 
         // The format is a '|' separated list of items, e.g. "Id|Label" gives one value per work
         // order such as "<id>||<label>"; items are matched case-insensitively after trimming.
-        var outputs = outputFormat.Split('|');
+        var outputs = string.IsNullOrWhiteSpace(outputFormat) ? new[] { "ID" } : outputFormat.Split('|');
         var valueList = new LookupValueList();
         if (models.Count > 0)
         {
