@@ -102,10 +102,10 @@ namespace PriraTor.Connectors.TalnoRel.Service.Actions
                            .Select(filter =>
                            {
                                string field = _searchHandler.ConvertModelFieldToSearch(filter.FieldId);
-                               (string op, string value) = MapSearchOperatorAndValue(filter.Operator, filter.Value);
+                               (string op, string value) = MapSearchOperatorAndValue(filter.Operator, filter.Value.Replace("'", "''"));
                                // Each filter becomes 'field'.op('value'). For example, Contains on
                                // Title with abc gives 'Title'.like('%abc%'). The value is inserted
-                               // exactly as the user typed it.
+                               // as the user typed it, with single quotes doubled.
                                return $"'{field}'.{op}('{value}')";
                            });
 
