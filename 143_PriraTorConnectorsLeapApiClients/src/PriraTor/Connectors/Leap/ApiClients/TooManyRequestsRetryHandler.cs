@@ -47,7 +47,7 @@ public class TooManyRequestsRetryHandler : DelegatingHandler
 
     /// <summary>
     /// A server Retry-After value takes priority over the local backoff. A Date that is already
-    /// past gives a negative TimeSpan.
+    /// past gives a zero delay.
     /// </summary>
     private static TimeSpan CalculateRetryDelay(HttpResponseMessage response, int retry_count)
     {
@@ -56,7 +56,8 @@ public class TooManyRequestsRetryHandler : DelegatingHandler
         {
             if (response.Headers.RetryAfter.Date.HasValue)
             {
-                return response.Headers.RetryAfter.Date.Value - DateTimeOffset.Now;
+                var date_delay = response.Headers.RetryAfter.Date.Value - DateTimeOffset.Now;
+                return date_delay > TimeSpan.Zero ? date_delay : TimeSpan.Zero;
             }
 
             if (response.Headers.RetryAfter.Delta.HasValue)
