@@ -524,6 +524,7 @@ public partial class AltusEcmClient : JsonHttpClient, IAltusEcmClient
     {
         return ClientCall(async () =>
         {
+            record ??= new Models.Create.Record();
             var extension = Path.GetExtension(file_path).TrimStart('.');
             // The uploaded file name takes its stem from the record Summary and its extension from
             // the local file. Example: Summary "Invoice 12.docx" with file "C:\in\x.pdf" gives
