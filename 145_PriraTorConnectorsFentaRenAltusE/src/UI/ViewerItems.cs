@@ -48,7 +48,7 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.UI
             // A non-null BaseObject that is not a Folder throws an invalid cast.
             var folder = (Folder)BaseObject;
 
-            Id = folder?.FolderId;
+            Id = folder?.RecId;
             Name = folder?.FolderName ?? "Root";
 
             Tag = BrowseTypes.ROOT;
