@@ -127,10 +127,9 @@ namespace PriraTor.Connectors.Leap.Client.Actions
 
 					if (options.AllowMultiSelect)
 					{
-						// Fees without a FeeId are dropped from the hidden list, so hidden_values
-						// can end up shorter than display_values and no longer line up by
-						// position.
-						var hiddenValues = indices.Select(x => fees_result.Value[x].FeeId).Where(x => x.HasValue).Select(x => x.ToString());
+						// Fees without a FeeId get an empty string, so hidden_values stays
+						// aligned with display_values by position.
+						var hiddenValues = indices.Select(x => fees_result.Value[x].FeeId?.ToString() ?? "");
 
 						display_values.AddRange(indices.Select(x => items[x]));
 						hidden_values.AddRange(hiddenValues);

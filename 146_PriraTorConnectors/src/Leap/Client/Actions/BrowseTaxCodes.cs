@@ -89,13 +89,12 @@ internal class BrowseTaxCodes : IKfiBrowse
                 display_values.Clear();
                 hidden_values.Clear();
 
-                // In multi-select mode, entries whose TaxCodeId has no value are dropped from the
-                // hidden list only, so the display and hidden lists can differ in length.
+                // In multi-select mode, entries whose TaxCodeId has no value get an empty string,
+                // so the display and hidden lists stay aligned by position.
                 if (browse_settings.AllowMultiSelect)
                 {
-                    // remove nulls - since we can only input string lists,
-                    // and nulls are not acceptable.
-                    var hidden_list = result_indices.Select(x => tax_codes_result.Value[x].TaxCodeId).Where(x => x.HasValue).Select(x => x.ToString());
+                    // nulls are not acceptable in the string lists, so they become empty strings.
+                    var hidden_list = result_indices.Select(x => tax_codes_result.Value[x].TaxCodeId?.ToString() ?? "");
 
                     display_values.AddRange(result_indices.Select(x => valList[x]));
                     hidden_values.AddRange(hidden_list);
