@@ -497,6 +497,13 @@ namespace PriraTor.Connectors.Leap.Client.Actions
                     chain.Add(current_folder_id);
                 }
 
+                // A missing segment with the setting off leaves no level to search, so the
+                // remaining segments are not found either.
+                if (current_folder_id is null && !create_missing_folders)
+                {
+                    folders_lookup = null;
+                }
+
                 // A missing segment is created only when the setting is on. Otherwise
                 // current_folder_id stays null for this segment.
                 if (current_folder_id is null && create_missing_folders)
