@@ -71,7 +71,15 @@ namespace PriraTor.Connectors.Leap.Client.Actions
                 // returns, so display formats work on both paths. Only the first email web address
                 // is kept, and missing collections become null rather than throwing.
                 if (result.Success)
-                    return result.Value.Data.Select(x => new CloudSearchCardDetails { CardId = $"{x.CardId}", Cardtype = $"{x.Type}", Emailaddress = x.WebAddresses?.FirstOrDefault(y => y.Type == CardsReadWebAddress.TypeEnum.Email)?.Value, Fullname = x.FullName, Contactnumbers = x.PhoneNumbers?.Select(y => $"{y}").ToList(), Shortname = x.ShortName }).ToArray();
+                {
+                    var cards = result.Value.Data.Select(x => new CloudSearchCardDetails { CardId = $"{x.CardId}", Cardtype = $"{x.Type}", Emailaddress = x.WebAddresses?.FirstOrDefault(y => y.Type == CardsReadWebAddress.TypeEnum.Email)?.Value, Fullname = x.FullName, Contactnumbers = x.PhoneNumbers?.Select(y => $"{y}").ToList(), Shortname = x.ShortName }).ToArray();
+                    if (query is not null)
+                    {
+                        var condConvert = new SearchElementToExpressionConverter<CloudSearchCardDetails>(new ObjectConditionFactory<CloudSearchCardDetails>());
+                        return cards.Where(condConvert.Convert(query).Evaluate).ToArray();
+                    }
+                    return cards;
+                }
                 else
                 {
                     if (result.Cancelled)
