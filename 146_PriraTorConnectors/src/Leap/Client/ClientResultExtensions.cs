@@ -28,8 +28,8 @@ public static class ClientResultExtensions
         return client_result.Status switch
         {
             ResultStatus.Authenticated => ActionProviderResult.Success,
-            ResultStatus.Failed => ActionProviderResult.Cancelled,
-            ResultStatus.Cancelled => ActionProviderResult.Error,
+            ResultStatus.Failed => ActionProviderResult.Error,
+            ResultStatus.Cancelled => ActionProviderResult.Cancelled,
             ResultStatus.NoRegisterObject => ActionProviderResult.Exception,
             _ => throw new ArgumentException("Invalid Result Status"),
         };
