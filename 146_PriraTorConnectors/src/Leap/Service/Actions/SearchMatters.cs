@@ -56,14 +56,27 @@ namespace PriraTor.Connectors.Leap.Service.Actions
             var session_info = session_result.Value;
             
             // FirmId is turned into a string because every search term value is a string.
-            var query = QueryConvert(search_query, session_info.FirmId.ToString());
+            var firm_id = session_info.FirmId.ToString();
+            // An Or query with filters is sent as one query per filter and the matches are merged.
+            var queries = search_query.Operator == LogicalOperators.And || !search_query.Filters.Any()
+                ? new List<MatterSearchQuery> { QueryConvert(search_query, firm_id) }
+                : OrQueryConvert(search_query, firm_id);
 
-            var result = await client.MattersSearchPostAsync(query).ConfigureAwait(false);
+            var result = await client.MattersSearchPostAsync(queries[0]).ConfigureAwait(false);
+            var matters = result.Success ? result.Value.AsEnumerable() : null;
+            foreach (var extra_query in queries.Skip(1))
+            {
+                if (!result.Success)
+                    break;
+                result = await client.MattersSearchPostAsync(extra_query).ConfigureAwait(false);
+                if (result.Success)
+                    matters = matters!.Concat(result.Value);
+            }
 
             // Returns either nodes or a failure result, never both; the node sequence is lazy and
             // is projected when enumerated.
             return result.Success 
-                ? (result.Value.Select(matter => 
+                ? (matters!.GroupBy(matter => matter.MatterId).Select(group => group.First()).Select(matter => 
                         new SearchNode()
                         {
                             Id = $"{matter.MatterId}",
@@ -87,7 +100,7 @@ namespace PriraTor.Connectors.Leap.Service.Actions
         
         /// <summary>
         /// Only an And query turns its filters into terms; any other operator sends just the firm
-        /// id term, so every matter of the firm comes back.
+        /// id term, so Search sends Or filters through OrQueryConvert instead.
         /// </summary>
         private static MatterSearchQuery QueryConvert(SearchQuery search_query, string firm_id)
         {
@@ -133,6 +146,29 @@ namespace PriraTor.Connectors.Leap.Service.Actions
 
             return query;
         }
+
+        /// <summary>
+        /// Builds one query per filter, each scoped to the firm, for an Or search.
+        /// </summary>
+        private static List<MatterSearchQuery> OrQueryConvert(SearchQuery search_query, string firm_id)
+            => search_query.Filters.Select(filter => new MatterSearchQuery
+            {
+                SearchTerms = new List<MatterSearchTerm>
+                {
+                    new MatterSearchTerm()
+                    {
+                        TermName = (MatterSearchTerm.TermNameEnum)Enum.Parse(typeof(MatterSearchTerm.TermNameEnum), filter.FieldId, true),
+                        TermOption = MatterSearchTerm.TermOptionEnum.Contains,
+                        TermValue = filter.Value
+                    },
+                    new MatterSearchTerm()
+                    {
+                        TermName = MatterSearchTerm.TermNameEnum.FirmId,
+                        TermOption = MatterSearchTerm.TermOptionEnum.Exact,
+                        TermValue = firm_id
+                    }
+                }
+            }).ToList();
 
         /// <summary>
         /// Keys must match the Properties dictionary keys built in Search.
