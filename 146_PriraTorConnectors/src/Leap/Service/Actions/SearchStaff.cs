@@ -59,15 +59,15 @@ namespace PriraTor.Connectors.Leap.Service.Actions
                         new ObjectConditionFactory<Staff>());
                     var expression = expression_converter.Convert(query);
 
-                    // StaffList may be null, and then filtered_results is null and the Select
-                    // below throws.
+                    // StaffList may be null, and then filtered_results is null and an empty
+                    // list is used below.
                     filtered_results = result.Value.StaffList?.Where(expression.Evaluate);
                 }
                 else
                     filtered_results = result.Value.StaffList;
 
                 // Lazy projection: filtering and node building run when the caller enumerates.
-                return (filtered_results.Select(staff_member =>
+                return ((filtered_results ?? Enumerable.Empty<Staff>()).Select(staff_member =>
                         new SearchNode()
                         {
                             Id = staff_member.StaffId ?? "",
