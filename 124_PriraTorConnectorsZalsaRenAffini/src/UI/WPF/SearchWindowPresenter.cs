@@ -89,10 +89,10 @@ internal class SearchWindowPresenter<TViewModel> : PresenterWindowBaseDeprecated
 
 			if (first_statement != null)
 			{
-				// Field names are matched case-sensitively; no match leaves the field null, and
-				// line 120 then falls back to the first field.
+				// Field names are matched case-sensitively, with their dots as the query stores
+				// them (slashes); no match leaves the field null, and the first field is used.
 				ViewModel.SelectedSearchField = view_model.SearchFields?.FirstOrDefault(x =>
-					string.Equals(x.Name, first_statement.Field));
+					string.Equals(x.Name?.Replace(".", "/"), first_statement.Field));
 
 				// This matches against the operators already on the view model, which may not be
 				// the ones for the chosen field; the operator is matched again once the list for

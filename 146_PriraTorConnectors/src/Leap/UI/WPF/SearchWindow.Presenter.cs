@@ -76,6 +76,8 @@ namespace PriraTor.Connectors.Leap.UI.WPF
             ViewModel.OkCommand = new DelegateCommand(PresenterCall(OkCommandDelegate), OkPermittedDelegate);
             ViewModel.RefreshCommand = new DelegateCommand(PresenterCall(RefreshCommandDelegate));
 
+            SearchCondition restored_statement = null;
+
             if (query != null)
             {
                 // Only the first plain condition of a grouping is restored; nested groupings and
@@ -87,12 +89,13 @@ namespace PriraTor.Connectors.Leap.UI.WPF
                 if (first_statement != null)
                 {
                     ((SearchWindowViewModel)ViewModel).SelectedSearchField =
-                        view_model.SearchFields?.FirstOrDefault(x => string.Equals(x.Name, first_statement.Field));
+                        view_model.SearchFields?.FirstOrDefault(x => string.Equals(x.Name?.Replace(".", "/"), first_statement.Field));
 
                     ((SearchWindowViewModel)ViewModel).SelectedSearchOperator =
                         view_model.SearchOperators?.FirstOrDefault(x => x.Type == first_statement.Operator);
 
                     ViewModel.SearchTerm = first_statement.Value;
+                    restored_statement = first_statement;
                 }
             }
             else if (form_options != null)
@@ -118,6 +121,13 @@ namespace PriraTor.Connectors.Leap.UI.WPF
             // before construction ends.
             AttachViewModelEvents();
             UpdateSearchOperators(ViewModel.SelectedSearchField);
+
+            if (restored_statement != null)
+            {
+                ((SearchWindowViewModel)ViewModel).SelectedSearchOperator =
+                    ViewModel.SearchOperators?.FirstOrDefault(x => x.Type == restored_statement.Operator)
+                    ?? ViewModel.SelectedSearchOperator;
+            }
         }
 
         private SearchWindowPresenter(Window parent, ILogger logger)

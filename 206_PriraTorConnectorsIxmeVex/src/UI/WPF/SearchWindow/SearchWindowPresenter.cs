@@ -79,22 +79,23 @@ internal class SearchWindowPresenter<TViewModel> : PresenterWindowBaseDeprecated
 		ViewModel.OkCommand = new DelegateCommand(PresenterCall(OkCommandDelegate), OkPermittedDelegate);
 		ViewModel.RefreshCommand = new DelegateCommand(PresenterCall(RefreshCommandDelegate));
 
+		SearchStatement first_statement = null;
 		if (query != null)
 		{
 			// Only the first plain statement seeds the form; nested expressions stay in the preset
 			// query untouched.
-			var first_statement = query.Where(x => x is SearchStatement).Cast<SearchStatement>().FirstOrDefault();
+			first_statement = query.Where(x => x is SearchStatement).Cast<SearchStatement>().FirstOrDefault();
 
 			if (first_statement != null)
 			{
-				// Field names are matched case-sensitively; no match leaves the field null, and
-				// line 120 then falls back to the first field.
+				// Field names are matched case-sensitively, with their dots as the query stores
+				// them (slashes); no match leaves the field null, and the first field is used.
 				ViewModel.SelectedSearchField = view_model.SearchFields?.FirstOrDefault(x =>
-					string.Equals(x.Name, first_statement.Field));
+					string.Equals(x.Name?.Replace(".", "/"), first_statement.Field));
 
 				// This matches against the operators already on the view model, which may not be
-				// the ones for the chosen field; line 125 replaces the list and resets the
-				// operator to its first entry.
+				// the ones for the chosen field; the operator is matched again once the list for
+				// the chosen field is built below.
 				ViewModel.SelectedSearchOperator =
 					view_model.SearchOperators?.FirstOrDefault(x => x.Type == first_statement.Comparison);
 
@@ -140,6 +141,10 @@ internal class SearchWindowPresenter<TViewModel> : PresenterWindowBaseDeprecated
 		AttachViewModelEvents();
 
 		UpdateSearchOperators(ViewModel.SelectedSearchField);
+
+		if (first_statement != null)
+			ViewModel.SelectedSearchOperator =
+				ViewModel.SearchOperators?.FirstOrDefault(x => x.Type == first_statement.Comparison) ?? ViewModel.SelectedSearchOperator;
 	}
 
 	public SearchExpression _initial_search_expression;

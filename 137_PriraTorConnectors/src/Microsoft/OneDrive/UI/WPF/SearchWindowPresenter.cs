@@ -33,10 +33,11 @@ internal class SearchWindowPresenter<TViewModel> : PresenterWindowBaseDeprecated
         ViewModel.OkCommand = new DelegateCommand(() => View.DialogResult = true, () => ViewModel.SelectedItem != null);
         ViewModel.RefreshCommand = new DelegateCommand(() => ViewModel.RefreshOnNextSearch = true);
 
+        SearchStatement first_statement = null;
         if (query != null)
         {
             // The first plain statement seeds the form; the others stay as the base of every search.
-            var first_statement = query.OfType<SearchStatement>().FirstOrDefault();
+            first_statement = query.OfType<SearchStatement>().FirstOrDefault();
             if (first_statement != null)
             {
                 ViewModel.SelectedSearchField = ViewModel.SearchFields?.FirstOrDefault(x => string.Equals(x.Name, first_statement.Field));
@@ -61,6 +62,9 @@ internal class SearchWindowPresenter<TViewModel> : PresenterWindowBaseDeprecated
 
         AttachViewModelEvents();
         UpdateSearchOperators(ViewModel.SelectedSearchField);
+        // The list for the chosen field starts at its first operator, so the query's operator is matched again.
+        if (first_statement != null)
+            ViewModel.SelectedSearchOperator = ViewModel.SearchOperators?.FirstOrDefault(x => x.Type == first_statement.Comparison) ?? ViewModel.SelectedSearchOperator;
     }
 
     protected override void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
