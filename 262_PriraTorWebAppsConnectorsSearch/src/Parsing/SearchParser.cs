@@ -109,6 +109,12 @@ namespace PriraTor.WebApps.Connectors.Search.Parsing
             break;
           }
 
+          // A nested continuation leaves the ')' for the group that opened it.
+          if (starting_grouping_operator != GroupingOperator.Unknown)
+          {
+            break;
+          }
+
           throw new SearchSyntaxException($"Found a closing ')' without a matching opening '(' at {_index + 1}");
         }
 

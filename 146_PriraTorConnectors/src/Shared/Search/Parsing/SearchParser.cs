@@ -116,6 +116,11 @@ internal class SearchParser
                     break;
                 }
 
+                if (starting_grouping_operator is not GroupingOperator.Unknown)
+                {
+                    break;
+                }
+
                 throw new SearchSyntaxException($"Found a closing ')' without a matching opening '(' at {_index + 1}");
             }
 
@@ -156,7 +161,7 @@ internal class SearchParser
                 {
                     // A different operator takes the last element as its left side, so "{a} and
                     // {b} or {c}" becomes And({a}, Or({b}, {c})); the nested call also consumes
-                    // the rest of this level, including its closing ')'.
+                    // the rest of this level, leaving its closing ')' for this level.
                     elements[^1] = ParseGrouping(operator_on_condition, elements[^1]);
                 }
                 else
