@@ -143,9 +143,10 @@ namespace PriraTor.Connectors.DocuWare.Client.Actions
                     case "Number":
                         try
                         {
-                            // Commas are stripped first, so "1,234.50" parses as 1234.50; the rest
-                            // is still parsed with the current culture.
-                            value = decimal.Parse(sval.Replace(",", ""));
+                            // Group separators of the current culture are stripped first, so "1,234.50"
+                            // parses as 1234.50 where the comma groups digits; the rest is still parsed
+                            // with the current culture.
+                            value = decimal.Parse(sval.Replace(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator, ""));
                             field_type = CabinetFieldTypes.Numeric;
                         }
                         catch
