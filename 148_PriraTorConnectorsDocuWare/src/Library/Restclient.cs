@@ -398,14 +398,14 @@ internal class RestClient(ILogger logger) : IDisposable
                         switch (input_field.DWFieldType)
                         {
                             case DWFieldType.Date:
-                                value = ((DateTime)obj).ToShortDateString();
+                                value = DateTime.TryParse((string)obj, out DateTime date_value) ? date_value.ToShortDateString() : (string)obj;
                                 break;
 
                             case DWFieldType.Numeric:
                                 // need to remove decimal place manually: 932000 -> 9320.00
-                                value = ((int)obj).ToString();
+                                value = (string)obj;
 
-                                if (value.Length > input_field.Precision)
+                                if (long.TryParse(value, out _) && value.Length > input_field.Precision)
                                 {
                                     int insert_at = value.Length - input_field.Precision;
                                     value = value.Insert(insert_at, ".");
