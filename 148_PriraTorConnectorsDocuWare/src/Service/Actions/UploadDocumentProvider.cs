@@ -194,9 +194,9 @@ namespace PriraTor.Connectors.DocuWare.Service.Actions
 
                     try
                     {
-                      // Thousands commas are stripped first, so "1,234.50" becomes 1234.50; in a
-                      // culture using the comma as decimal separator "1,5" would become 15.
-                      typed_value = decimal.Parse(value.Replace(",",""));
+                      // Group and decimal separators follow the current culture, so "1,234.50"
+                      // becomes 1234.50 in en-US and "1,5" becomes 1.5 where comma is decimal.
+                      typed_value = decimal.Parse(value, NumberStyles.Number, CultureInfo.CurrentCulture);
                     }
                     catch
                     {
