@@ -265,6 +265,11 @@ namespace CalneTix.Forms
 
         private bool UpdateFieldMap()
         {
+            List<Field> saved_fields = null;
+            List<Module> saved_modules = null;
+            List<List<Field>> saved_module_fields = null;
+            List<string> saved_module_ids = null;
+
             try
             {
                 _pluginLogger.LogInfoNormal("Loading Grid = {0}", _loadingGrid);
@@ -277,6 +282,12 @@ namespace CalneTix.Forms
 
                     // Build a list of correct field map
                     List<FieldDetails> field_map_details_list = new List<FieldDetails>();
+
+                    // Keep the current map contents so they can be put back if the rebuild fails
+                    saved_fields = _fieldMap.Fields.ToList();
+                    saved_modules = _fieldMap.Modules.ToList();
+                    saved_module_fields = saved_modules.Select(m => m.Fields?.ToList()).ToList();
+                    saved_module_ids = saved_modules.Select(m => m.ID).ToList();
 
                     // Clear the fieldmap
                     _fieldMap.Fields.Clear();
@@ -375,6 +386,34 @@ namespace CalneTix.Forms
             catch (Exception ex)
             {
                 _pluginLogger.LogException(ex);
+                if (saved_module_ids != null)
+                {
+                    // Put the map back as it was before the rebuild started
+                    _fieldMap.Fields.Clear();
+                    foreach (Field field in saved_fields)
+                    {
+                        _fieldMap.Fields.Add(field);
+                    }
+                    _fieldMap.Modules.Clear();
+                    for (int i = 0; i < saved_modules.Count; i++)
+                    {
+                        Module module = saved_modules[i];
+                        module.ID = saved_module_ids[i];
+                        if (saved_module_fields[i] == null)
+                        {
+                            module.Fields = null;
+                        }
+                        else
+                        {
+                            module.Fields.Clear();
+                            foreach (Field field in saved_module_fields[i])
+                            {
+                                module.Fields.Add(field);
+                            }
+                        }
+                        _fieldMap.Modules.Add(module);
+                    }
+                }
                 return false;
             }
         }
