@@ -659,6 +659,7 @@ namespace CalneTix.Plugin
 							using (var form = new FieldBrowse_Form(_connection))
 							{
 								var fieldMap = SerializationUtil.DeserializeObject<FieldMap>(fileStream);
+								fileStream.Close();
 
 								// Serialize selected columns in this field
 								var selectedColumns = value_out.Split(new[] { NAR_DELIMITER }, StringSplitOptions.None).ToList();
