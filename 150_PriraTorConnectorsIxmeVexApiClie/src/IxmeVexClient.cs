@@ -120,7 +120,7 @@ namespace PriraTor.Connectors.IxmeVex.ApiClients
         {
             return ClientCall( async () =>
             {
-                file_name = file_name ?? document.Name;
+                file_name = file_name ?? Path.GetFileName( document.Name?.Replace( '\\', '/' ) );
                 var extension = document.Extension.TrimStart( '.' );
                 var file_path = Path.Combine( output_directory, $"{file_name}.{extension}" );
 
