@@ -282,6 +282,17 @@ internal class AdvancedAbnLookupProvider : IAsyncKfiBrowse
               context.Logger.LogInformation($"Found name: '{name1}'");
               ProcessResult(name1);
             }
+            else if (response_business_entity.entityType?.entityTypeCode == "IND")
+            {
+              var individual = response_business_entity.Items.OfType<AbrXmlSearch.Individual>().FirstOrDefault();
+              if (individual != null)
+              {
+                var place_holder_replacer = new Common.ObjectPlaceholderReplacer(context.Logger);
+                var name1 = place_holder_replacer.ReplacePlaceholders(kfi_field_settings[INDIVIDUAL_NAME_FORMAT].Value ?? "", individual).TrimEnd();
+                context.Logger.LogInformation($"Found name: '{name1}'");
+                ProcessResult(name1);
+              }
+            }
           }
         }
 

@@ -171,7 +171,7 @@ namespace PriraTor.Connectors.AustralianBusinessRegister.Service.Actions
                                 var nodes = doc.DocumentElement.SelectNodes("//abr:mainName/abr:organisationName|//abr:mainTradingName/abr:organisationName", namespaces);
 
                                 // With no match the result is a success with an empty list, not an
-                                // error.
+                                // error; an individual ("IND") gets the formatted individual name.
                                 if (nodes.Count > 0)
                                 {
                                     string name = nodes[0].InnerText;
@@ -179,6 +179,18 @@ namespace PriraTor.Connectors.AustralianBusinessRegister.Service.Actions
                                     context.Logger.LogInformation("Found name: '" + name + "'");
 
                                     display_values.Add(name);
+                                }
+                                else if (responseBusinessEntity.entityType?.entityTypeCode == "IND")
+                                {
+                                    var individual = responseBusinessEntity.Items.OfType<Individual>().FirstOrDefault();
+                                    if (individual != null)
+                                    {
+                                        var name = new ObjectPlaceholderReplacer(context.Logger).ReplacePlaceholders(lookup_settings[INDIVIDUAL_NAME_FORMAT].Value ?? "", individual).TrimEnd();
+
+                                        context.Logger.LogInformation("Found name: '" + name + "'");
+
+                                        display_values.Add(name);
+                                    }
                                 }
                             }
                         }

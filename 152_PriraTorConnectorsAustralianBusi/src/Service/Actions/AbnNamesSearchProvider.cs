@@ -225,8 +225,9 @@ namespace PriraTor.Connectors.AustralianBusinessRegister.Service.Actions
 
                                 // The union returns nodes in document order, and only the first is
                                 // used, so whichever of mainName or mainTradingName appears first
-                                // in the XML wins. If neither exists, the result is successful
-                                // with no names.
+                                // in the XML wins. If neither exists, an individual ("IND") gets
+                                // the formatted individual name; otherwise the result is
+                                // successful with no names.
                                 var nameNodes = document.DocumentElement.SelectNodes("//abr:mainName/abr:organisationName|//abr:mainTradingName/abr:organisationName", namespaceManager);
 
                                 if (nameNodes.Count > 0)
@@ -236,6 +237,18 @@ namespace PriraTor.Connectors.AustralianBusinessRegister.Service.Actions
                                     context.Logger.LogInformation($"Found name: '{name}'");
 
                                     names.Add(name);
+                                }
+                                else if (entity.entityType?.entityTypeCode == "IND")
+                                {
+                                    var individual = entity.Items.OfType<Individual>().FirstOrDefault();
+                                    if (individual != null)
+                                    {
+                                        var individualName = new ObjectPlaceholderReplacer(context.Logger).ReplacePlaceholders(search_settings[INDIVIDUAL_NAME_FORMAT].Value ?? "", individual).TrimEnd();
+
+                                        context.Logger.LogInformation($"Found name: '{individualName}'");
+
+                                        names.Add(individualName);
+                                    }
                                 }
                             }
 
