@@ -386,6 +386,7 @@ namespace ValsaRo.Forms
                     SetLoadingState(false);
                     return;
                 }
+                SetLoadingState(false);
                 MessageBox.Show($"An error occurred searching database:\r\n{t.Exception.InnerException}");
             }
             else
