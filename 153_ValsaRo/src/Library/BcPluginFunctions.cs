@@ -37,15 +37,15 @@ namespace ValsaRo.Library
         }
 
         /// <summary>
-        /// Writes each property as "{Name=value}" so that CreateDictionaryFromPlaceholders can read
-        /// it back; a null value is written as empty text.
+        /// Writes each property as "{Name=value}", with any "}" in the value doubled, so that
+        /// CreateDictionaryFromPlaceholders can read it back; a null value is written as empty text.
         /// </summary>
         private static string GetConnProfileSettingString(BcConnProfile bc_conn_profile)
         {
             var return_str = "";
             foreach (var prop in bc_conn_profile.GetType().GetProperties())
             {
-                return_str += "{" + prop.Name + "=" + prop.GetValue(bc_conn_profile)?.ToString() + "}";
+                return_str += "{" + prop.Name + "=" + prop.GetValue(bc_conn_profile)?.ToString()?.Replace("}", "}}") + "}";
             }
             return return_str;
         }
@@ -282,12 +282,12 @@ namespace ValsaRo.Library
             var dict = new Dictionary<string, string>();
             // "{Host=srv}{Port=1433}" gives Host→"srv" and Port→"1433". The value may be empty, as
             // in "{Name=}", and a repeated key makes Add throw.
-            Regex regex = new Regex(@"\{([^=]+)=([^\}]*)");
+            Regex regex = new Regex(@"\{([^=]+)=((?:[^\}]|\}\})*)");
 
             foreach (Match match in regex.Matches(query))
             {
                 var property = regex.Replace(match.ToString(), "$1");
-                var search_term = regex.Replace(match.ToString(), "$2");
+                var search_term = regex.Replace(match.ToString(), "$2").Replace("}}", "}");
                 dict.Add(property, search_term);
             }
             return dict;
