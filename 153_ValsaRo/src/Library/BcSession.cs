@@ -387,9 +387,10 @@ namespace ValsaRo.Library
                 // Retry rule: on an OdbcException, connections are refreshed and the same command
                 // runs again. Because the counter is checked before it is incremented, the command
                 // runs at most three times (0 → 1 → 2) before a SessionException is thrown. The
-                // counter goes back to 0 only after a retry succeeds.
+                // counter goes back to 0 after a retry succeeds or when that exception is thrown.
                 if (_retryAttempts > 1)
                 {
+                    _retryAttempts = 0;
                     throw new SessionException(ex.Message, ex);
                 }
                 RefreshConnections();
@@ -579,9 +580,13 @@ namespace ValsaRo.Library
                                 WHERE VENMASA.VM_VENNO = ?";
             query.SqlParameters = new List<QueryParameter>();
             query.SqlParameters.Add(new QueryParameter { Type = typeof(string), Value = vendor_code });
-            // Assumes the query returns at least one row. Rows[0] throws when no vendor or
-            // category row matches.
-            DataRow dr = GetOdbcDataTable(query).Rows[0];
+            // Returns null when no vendor or category row matches.
+            DataTable dt = GetOdbcDataTable(query);
+            if (dt.Rows.Count == 0)
+            {
+                return null;
+            }
+            DataRow dr = dt.Rows[0];
             return dr.Field<string>("VCT_MATCH");
         }
         private bool IsVendorInSameCategory(string vendor1, string vendor2)
@@ -636,22 +641,22 @@ namespace ValsaRo.Library
                 {
                     // Uses whichever allowance is larger. Example: with available 1000 and
                     // tolerance amount 50, the amount-based limit is 1050.
-                    // Config.PoTolerancePercentage 10 becomes 0.10 at the line above and is
-                    // divided by 100 again here, which gives 1000 + 1000 * 0.10 / 100 = 1001. The
-                    // limit is therefore 1050.
-                    lenience_amount = ((available_po_amount + tolerance_amount > available_po_amount + available_po_amount * tolerance_percentage / 100M) ? (available_po_amount + tolerance_amount) : (available_po_amount + available_po_amount * tolerance_percentage / 100M));
+                    // Config.PoTolerancePercentage 10 becomes 0.10 at the line above, which gives
+                    // 1000 + 1000 * 0.10 = 1100. The limit is therefore 1100.
+                    lenience_amount = ((available_po_amount + tolerance_amount > available_po_amount + available_po_amount * tolerance_percentage) ? (available_po_amount + tolerance_amount) : (available_po_amount + available_po_amount * tolerance_percentage));
                 }
                 else
                 {
                     // When only one tolerance is set, only that one forms the limit. When both are
-                    // zero, lenience stays 0, so any positive net amount exceeds it.
+                    // zero, the limit is the available amount.
+                    lenience_amount = available_po_amount;
                     if (tolerance_amount != 0M)
                     {
                         lenience_amount = available_po_amount + tolerance_amount;
                     }
                     if (tolerance_percentage != 0M)
                     {
-                        lenience_amount = available_po_amount + available_po_amount * tolerance_percentage / 100M;
+                        lenience_amount = available_po_amount + available_po_amount * tolerance_percentage;
                     }
                 }
                 if (net_amount > lenience_amount)
@@ -859,6 +864,7 @@ namespace ValsaRo.Library
             {
                 if (_retryAttempts > 1)
                 {
+                    _retryAttempts = 0;
                     throw new SessionException(ex.Message, ex);
                 }
                 RefreshConnections();
