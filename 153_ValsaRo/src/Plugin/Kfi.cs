@@ -749,6 +749,30 @@ namespace ValsaRo.Plugin
                         }
                         return 1;
 
+                    case BrowseMode.ValidateInvoiceDateErrorMessage:
+                        if (!string.IsNullOrEmpty(display_format))
+                        {
+                            var date_script_obj = BcPluginFunctions.CreateScriptObjectFromQueryString(_connection.Session, query_string);
+                            var date_result = ScriptEngine.ExecuteScript<DateTime>(display_format, date_script_obj, typeof(ScriptObject), true);
+                            if (!string.IsNullOrEmpty(date_script_obj.ValidationError))
+                            {
+                                Connection.Settings.ValidationErrorMessage = date_script_obj.ValidationError;
+                            }
+                            values_out = new string[] { date_result.ToString("dd/MM/yyyy") };
+                            return 1;
+                        }
+                        else
+                        {
+                            var date_script_obj = BcPluginFunctions.CreateObjectFromQueryString<ScriptObject>(query_string);
+                            if (date_script_obj.InvoiceDate > DateTime.Today || date_script_obj.InvoiceDate < _connection.Session.Config.CurrentPeriodStartDate)
+                            {
+                                tmp = Resources.DATE_InvalidFormat;
+                                Connection.Settings.ValidationErrorMessage = tmp;
+                                values_out = new string[] { tmp };
+                            }
+                            return 1;
+                        }
+
                     default:
                         throw new Exception("BrowseField(): Invalid browse mode selected: " + browse_mode.ToString());
                 }
