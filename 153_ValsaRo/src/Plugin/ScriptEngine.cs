@@ -33,11 +33,11 @@ namespace ValsaRo.Plugin
                     Scripts.Add(code, script);
                 }
 
-                // The cast to Script<T> throws if the same code was cached earlier with a
-                // different T or through PreCompile, because PreCompile stores an untyped
-                // Script<object>.
-                var cachedScript = (Script<T>)Scripts[code];
-                return cachedScript.RunAsync(globals).Result.ReturnValue;
+                // The cached script may have been stored with a different T or through PreCompile,
+                // which stores an untyped Script<object> without globals, so it is run untyped (with
+                // the globals only where it takes them) and its value cast to T.
+                var cachedScript = Scripts[code];
+                return (T)cachedScript.RunAsync(cachedScript.GlobalsType == null ? null : globals).Result.ReturnValue;
             }
 
             var quickScript = CSharpScript.Create<T>(code, GetScriptOptions(), globalsType: globals_type);
@@ -46,8 +46,7 @@ namespace ValsaRo.Plugin
         
         /// <summary>
         /// Dictionary.Add throws if this exact code is already cached, so each script may be
-        /// precompiled only once. A later ExecuteScript call with a T other than object will fail
-        /// on the cast.
+        /// precompiled only once. A later ExecuteScript call casts the script's return value to its T.
         /// </summary>
         public static void PreCompile(string code)
         {
