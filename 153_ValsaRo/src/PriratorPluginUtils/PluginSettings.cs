@@ -54,7 +54,7 @@ namespace ValsaRo.PriratorPluginUtils
 
         public string ValidationErrorMessage
         {
-            get { return GetStringSetting(SettingStores.PluginGlobal, "ValidationErrorMessage", ""); }
+            get { return GetStringSetting(SettingStores.SystemGlobal, "ValidationErrorMessage", ""); }
             set { SetStringSetting(SettingStores.SystemGlobal, "ValidationErrorMessage", value); }
         }
 
