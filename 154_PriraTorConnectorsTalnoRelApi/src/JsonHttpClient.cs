@@ -296,6 +296,7 @@ internal class JsonHttpClient : IDisposable
             RequestUri = AppendPathToUri(_baseAddress, path),
             Method = HttpMethod.Get
         };
+        SetRequestHeaders(request);
 
         HttpResponseMessage response = await _httpClient.SendAsync(request, cancellation_token).ConfigureAwait(false);
         await ThrowErrorIfNotSuccessful(response).ConfigureAwait(false);
