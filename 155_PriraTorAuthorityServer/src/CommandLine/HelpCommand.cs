@@ -37,7 +37,7 @@ public class HelpCommand : ICommand
                 argument_parser.Arguments.AddRange(command.Arguments);
                 // Subtracting one from the buffer width keeps lines from reaching the last column.
                 // BufferWidth can throw when output is redirected.
-                Console.WriteLine(argument_parser.HelpText(Console.BufferWidth - 1));
+                Console.WriteLine(argument_parser.HelpText(Console.IsOutputRedirected ? int.MaxValue : Console.BufferWidth - 1));
             }
             Console.WriteLine();
         }

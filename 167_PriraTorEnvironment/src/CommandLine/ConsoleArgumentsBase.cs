@@ -31,7 +31,7 @@ namespace PriraTor.Environment.CommandLine {
     protected override void DisplayHelp() {
       // One column short of the buffer width keeps wrapped lines from triggering an extra console
       // line break.
-      Console.WriteLine(_argumentParser.HelpText(Console.BufferWidth - 1));
+      Console.WriteLine(_argumentParser.HelpText(Console.IsOutputRedirected ? int.MaxValue : Console.BufferWidth - 1));
     }
   }
 }
