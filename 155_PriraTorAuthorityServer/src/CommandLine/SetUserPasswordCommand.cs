@@ -129,6 +129,7 @@ public class SetUserPasswordCommand : ICommand
         // The hash is set directly, so password validators are not run on the new password.
         // UpdateAsync only persists the change.
         user.PasswordHash = password_hasher.HashPassword(user, password);
+        user.SecurityStamp = Guid.NewGuid().ToString("N");
 
         var identity_result = await user_manager.UpdateAsync(user);
 
