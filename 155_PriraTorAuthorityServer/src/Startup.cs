@@ -47,6 +47,7 @@ using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Authentication.OpenIdConnect;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Authorization.Policy;
 using PriraTor.AuthorityServer.Authorisation;
 using PriraTor.AuthorityServer.Authentication.IdentityManagement;
 using Microsoft.AspNetCore.Identity;
@@ -123,8 +124,28 @@ namespace PriraTor.AuthorityServer
 
             app.UseForwardedHeaders();
 
+            app.UseAuthentication();
+
             if (Settings.UseConfigProfiles)
             {
+                app.UseWhen(ctx => ctx.Request.Path.StartsWithSegments("/profiles"), branch =>
+                {
+                    branch.Use(async (ctx, next) =>
+                    {
+                        var policy = await ctx.RequestServices.GetRequiredService<IAuthorizationPolicyProvider>().GetDefaultPolicyAsync();
+                        var evaluator = ctx.RequestServices.GetRequiredService<IPolicyEvaluator>();
+                        var authn = await evaluator.AuthenticateAsync(policy, ctx);
+                        var authz = await evaluator.AuthorizeAsync(policy, authn, ctx, null);
+                        if (!authz.Succeeded)
+                        {
+                            ctx.Response.StatusCode = authz.Forbidden ? 403 : 401;
+                            return;
+                        }
+
+                        await next();
+                    });
+                });
+
                 app.UseFileServer(new FileServerOptions
                 {
                     FileProvider = new PhysicalFileProvider(app_folders.ConfigProfileRoot),
@@ -135,7 +156,6 @@ namespace PriraTor.AuthorityServer
                 });
             }
 
-            app.UseAuthentication();
             app.UseRouting();
             app.UseAuthorization();
             app.UseEndpoints(endpoints =>
