@@ -259,6 +259,7 @@ namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Client.Actions
                     context.LogUserErrorMessage("Upload new version faild. Error=" + ex.Message);
                     context.Logger.LogWarning(ex, ex.ToString());
                     await RevertDocumentNoThrow(context, document_id, objective_client).ConfigureAwait(false);
+                    return ActionResult.Failed;
 
                 }
 
