@@ -87,6 +87,7 @@ internal class NexusConnector : IConnector
 			ServerUrl = server_url,
 			AuthenticationType = AuthenticationTypes.OpenIdConnect,
 			AuthenticationOptions = oidc_options,
+			IgnoreSslCertificateErrors = ignore_ssl_cert_errors,
 		};
 		return connection_options;
 	}
