@@ -91,9 +91,9 @@ namespace PriraTor.Connectors.ObjectiveWebTalkPlus
             }
             finally
             {
-                // Set even when the request fails or the object is not catalogueable, so a failed
-                // load is never retried and later calls read a null object.
-                _isLoaded = true;
+                // Set only when a catalogueable object was obtained, so a failed load is tried
+                // again on the next call.
+                _isLoaded = _catalogueableObject != null;
             }
         }
     }
