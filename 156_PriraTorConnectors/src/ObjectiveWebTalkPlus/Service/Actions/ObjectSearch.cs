@@ -309,9 +309,9 @@ internal class ObjectSearch(IApiClientFactory clientFactory) : ISearch
                                 foreach (var field_value in metadataCatalogue.FieldValues)
                                 {
                                     // Yields null when the catalogue has no view for this field,
-                                    // and the null-forgiving dereference on the next line then
-                                    // throws.
+                                    // and such values are skipped.
                                     var cat_field = catalogue.FieldViews?.FirstOrDefault(f => f.Field.Id == field_value.Field.Id);
+                                    if (cat_field == null) continue;
 
                                     // Key is "<catalogue name>|<field name>"; a catalogue
                                     // "Finance" with field "Cost Centre" gives "Finance|Cost
