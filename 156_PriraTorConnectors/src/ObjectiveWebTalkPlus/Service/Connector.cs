@@ -156,9 +156,11 @@ internal class Connector : IConnector, IApiClientFactory
             {
                 var grant_type = GrantTypeNames.Parse(settings[GRANT_TYPE].Value);
 
-                // Only the authorization code flow redirects the browser back to the app, so the
-                // redirect URI is kept for that grant alone and is null for every other grant.
-                var request_token = grant_type == OAuth2GrantTypes.AuthorisationCode;
+                // Only the authorization code and token exchange flows redirect the browser back to
+                // the app, so the redirect URI is kept for those grants alone and is null for every
+                // other grant.
+                var request_token = grant_type == OAuth2GrantTypes.AuthorisationCode
+                    || grant_type == OAuth2GrantTypes.TokenExchange;
 
                 // Endpoint discovery uses the same certificate setting as the main client, so a
                 // server with a certificate the machine does not accept can still be reached when
