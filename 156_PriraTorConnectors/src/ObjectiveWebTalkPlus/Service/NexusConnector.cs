@@ -113,6 +113,8 @@ internal class NexusConnector : IConnector, IApiClientFactory
         {
             ServerUrl = serverUrlSetting!,
 
+            IgnoreSslCertificateErrors = ignoreSslCertificateErrors,
+
             // OpenIdConnect authentication is only authentication type currently supported.
             AuthenticationType = AuthenticationTypes.OpenIdConnect,
 
