@@ -113,10 +113,14 @@ public static class FormUtil
 				// If the default text is blank it means allow writing the text value directly
 				// to the combobox. This only works if the combobox is not set to select list mode.
 				if (target_combobox.DropDownStyle != ComboBoxStyle.DropDownList && default_index == 0)
+				{
+					target_combobox.SelectedIndex = -1;
 					target_combobox.Text = text_value;
+					return match_found;
+				}
 				else
 					// If the default index is zero, select the first item if there is one
-					index = default_index;
+					index = default_index < items_array.Length ? default_index : -1;
 			}
 			else
 				// Find the item match for the default_text argument
