@@ -450,12 +450,12 @@ internal partial class DocTypeBrowse_Form : Form
     {
         if (Objective_TreeView.SelectedNode != null)
         {
-            // Keeps the button state in step with keyboard navigation. Enter selects only when a
-            // node is selected, and SelectCurrentItemAndClose does not check whether the Select
-            // button is enabled.
-            UpdateSelectButton();
+            // Keeps the button state in step with keyboard navigation. Enter selects only when the
+            // selected node's level matches the browse mode, and SelectCurrentItemAndClose does not
+            // check whether the Select button is enabled.
+            var can_select = UpdateSelectButton();
 
-            if (e.KeyCode == Keys.Enter)
+            if (can_select && e.KeyCode == Keys.Enter)
             {
                 SelectCurrentItemAndClose();
             }
