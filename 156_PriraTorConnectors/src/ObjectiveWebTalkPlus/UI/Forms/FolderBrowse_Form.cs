@@ -203,9 +203,9 @@ internal class FolderBrowse_Form : Form
         {
             string folder_id = selected_node.Name;
 
-            // One page of at most FOLDER_OBJECTS_LIMIT items is requested, starting at offset 0;
-            // no further pages are fetched.
-            var pagination = PageRange.FromCount(0, FOLDER_OBJECTS_LIMIT);
+            // One page of at most FOLDER_OBJECTS_LIMIT + 1 items is requested, starting at offset 0,
+            // so a folder over the limit can be detected; no further pages are fetched.
+            var pagination = PageRange.FromCount(0, FOLDER_OBJECTS_LIMIT + 1);
 
             var options = new ListResourcesOptions
             {
