@@ -309,7 +309,7 @@ internal partial class GroupUserBrowse_Form : Form
     private void SelectCurrentItemAndClose()
     {
         // Checked again here because Enter reaches this method without the button's enabled state.
-        if (IsValidSelection(Objective_TreeView.SelectedNode.Name))
+        if (Objective_TreeView.SelectedNode is not null && IsValidSelection(Objective_TreeView.SelectedNode.Name))
         {
             _selectedMember = new(Objective_TreeView.SelectedNode.Name, Objective_TreeView.SelectedNode.Text);
             // Setting DialogResult before Close lets ShowDialog return the selection; any other
