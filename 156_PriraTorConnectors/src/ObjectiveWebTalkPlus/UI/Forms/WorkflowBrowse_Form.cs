@@ -132,8 +132,8 @@ internal partial class WorkflowBrowse_Form : Form
 
             var workflowDefinitions = await _objectiveClient.GetWorkflowsAsync(options);
 
-            // When no published workflows come back, the combo and _workflowIds keep the previous
-            // object type's entries rather than being cleared.
+            // When no published workflows come back, the combo and _workflowIds are cleared so the
+            // previous object type's entries cannot be selected.
             if (workflowDefinitions.Any())
             {
                 _workflowIds = workflowDefinitions.Select(x => x.Id).ToArray();
@@ -144,6 +144,13 @@ internal partial class WorkflowBrowse_Form : Form
                     Workflow_ComboBox.FillComboBox(workflowNames);
                     Workflow_ComboBox.SafeComboBoxTextSelect(workflowNames[0], "");
                 }
+            }
+            else
+            {
+                _workflowIds = Array.Empty<string>();
+                Workflow_ComboBox.Items.Clear();
+                Workflow_ComboBox.Text = string.Empty;
+                EnableSlipControls();
             }
         }
         catch (Exception ex)
