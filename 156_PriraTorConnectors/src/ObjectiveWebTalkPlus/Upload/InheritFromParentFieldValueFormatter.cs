@@ -34,9 +34,8 @@ internal class InheritFromParentFieldValueFormatter : ICatalogueFieldValueFormat
             // Format is INHERIT_FROM_FILE || <Catalogue Name> || <Field Name>
             var values = input_value.Trim().Split(new[] { "||" }, StringSplitOptions.None);
 
-            // If there are exactly two parts, values[2] throws. The form needs both a catalogue
-            // name and a field name.
-            if (values.Length > 1)
+            // Looking up by name needs both a catalogue name and a field name.
+            if (values.Length > 2)
             {
                 // Parts are not trimmed, so "INHERIT_FROM_FILE || Cat || Field" passes " Cat " and
                 // " Field " on with their spaces.
