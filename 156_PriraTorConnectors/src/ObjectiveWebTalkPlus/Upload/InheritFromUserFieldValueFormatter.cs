@@ -30,9 +30,9 @@ internal class InheritFromUserFieldValueFormatter : ICatalogueFieldValueFormatte
             // Format is INHERIT_FROM_USER || <Catalogue Name> || <Field Name>
             var values = input_value.Trim().Split(new[] { "||" }, StringSplitOptions.None);
 
-            // If there are exactly two parts, values[2] throws. The form needs both a catalogue
+            // With fewer than three parts, no names are used. The form needs both a catalogue
             // name and a field name, and neither is trimmed.
-            if (values.Length > 1)
+            if (values.Length > 2)
             {
                 string catalogue_name = values[1];
                 string field_name = values[2];
