@@ -57,6 +57,7 @@ namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Upload
                     // The name condition is a prefix match, not an exact match, and at most 50
                     // results are requested.
                     matching_folders = await SearchObjects<ResponseFolder>(type_definition.Name, search_conditions, 50).ConfigureAwait(false);
+                    matching_folders = matching_folders?.Where(f => string.Equals(f.Name, parent_options.FolderName, StringComparison.InvariantCultureIgnoreCase)).ToList();
                 }
                 else
                 {
@@ -68,8 +69,8 @@ namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Upload
                     matching_folders = await SearchObjects<ResponseFolder>(type_definition.Name, search_conditions, 50).ConfigureAwait(false);
                 }
 
-                // A name search with "begins" can match several folders. The first result is
-                // taken, and it may be a longer name that only starts with FolderName.
+                // A name search keeps only folders whose whole name equals FolderName. The first
+                // remaining result is taken.
                 if (matching_folders != null && matching_folders.Any())
                 {
                     // The result order comes from the server search, so which match wins depends
@@ -143,6 +144,7 @@ namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Upload
                     {
                         return (false, null, "Search returned an error");
                     }
+                    matching_files = matching_files.Where(f => string.Equals(f.Name, parent_options.FileName, StringComparison.InvariantCultureIgnoreCase)).ToList();
                 }
                 else
                 {
@@ -158,7 +160,7 @@ namespace PriraTor.Connectors.ObjectiveWebTalkPlus.Upload
 
                 if (matching_files != null && matching_files.Any())
                 {
-                    // Like the folder search, the first hit from a prefix or condition search is
+                    // Like the folder search, the first exact-name or condition hit is
                     // taken.
                     var match = matching_files[0];
                     _logger.LogInformation($"Returning file '{match.Name}' ({match.Id})");
