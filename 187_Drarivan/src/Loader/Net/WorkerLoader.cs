@@ -80,10 +80,19 @@ namespace Drarivan.Loader.Net
                 {
                     if ((!m_bInitialized))
                     {
-                        LoadWorkerDllFromAssemblyResource();
-                        // Runs only after a successful load, because
-                        // LoadWorkerDllFromAssemblyResource throws when no handle is obtained.
-                        WorkerCleanUp.Initialize(GetExtractionNameAndPath(), m_hWorkerLib);
+                        try
+                        {
+                            LoadWorkerDllFromAssemblyResource();
+                            // Runs only after a successful load, because
+                            // LoadWorkerDllFromAssemblyResource throws when no handle is obtained.
+                            WorkerCleanUp.Initialize(GetExtractionNameAndPath(), m_hWorkerLib);
+                        }
+                        catch
+                        {
+                            // A failed load gives its reference back, so a later caller retries it.
+                            m_iRefCount = m_iRefCount - 1;
+                            throw;
+                        }
                         m_bInitialized = true;
                     }
                 }
@@ -124,11 +133,16 @@ namespace Drarivan.Loader.Net
 
             for (int i = 0; i < iMaxLockTry; ++i)
             {
+                // A bare file name from DetermineWorkerPath is left to LoadLibrary's normal DLL
+                // search order.
+                if (!Path.IsPathRooted(m_strWorkerLibNameAndPath))
+                {
+                    m_hWorkerLib = LoadLibrary(m_strWorkerLibNameAndPath);
+                    break;
+                }
+
                 try
                 {
-                    // When DetermineWorkerPath returns the bare file name, this opens it relative
-                    // to the current directory, while LoadLibrary uses the normal DLL search
-                    // order.
                     sCacopyWorkerDll = File.Open(m_strWorkerLibNameAndPath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 }
                 catch (IOException)

@@ -92,8 +92,17 @@ namespace Drarivan.Loader.Net
             
 			if( (++m_iRefCount == 1) && (m_bInitialized == false))
 			{
-                LoadWorkerDllFromAssemblyResource(); // it loads the dll into memory.
-                WorkerCleanUp.Initialize(GetExtractionNameAndPath(), m_hWorkerLib);
+                try
+                {
+                    LoadWorkerDllFromAssemblyResource(); // it loads the dll into memory.
+                    WorkerCleanUp.Initialize(GetExtractionNameAndPath(), m_hWorkerLib);
+                }
+                catch
+                {
+                    // A failed load gives its reference back, so a later caller retries it.
+                    --m_iRefCount;
+                    throw;
+                }
 				m_bInitialized = true;
 			}
         }
@@ -125,11 +134,17 @@ namespace Drarivan.Loader.Net
         // See if we can load the dll and if not retry
         // will attempt to load for approximately 10 seconds(to allow for NAS shared disk to be ready)
         System.IO.FileStream rwStr = null;
-        // Only a failed open pauses for 100 ms; a failed LoadLibrary retries at once. A missing
-        // file is retried too, because FileNotFoundException derives from IOException.
+        // Only a failed open pauses for 100 ms; a failed LoadLibrary retries at once. A bare
+        // file name is left to LoadLibrary's own search path.
         int iMilliSeconds = 100;
         for (int i = 0; i < 100; i ++ )
         {
+            if (!System.IO.Path.IsPathRooted(m_strWorkerLibNameAndPath))
+            {
+                m_hWorkerLib = LoadLibrary(m_strWorkerLibNameAndPath);
+                break;
+            }
+
             try
             {
                 // The file is held open with read-only sharing while LoadLibrary runs, so it
@@ -162,8 +177,8 @@ namespace Drarivan.Loader.Net
 
 	/// <summary>
 	/// Search order: next to this assembly, then runtimes/&lt;rid&gt;/native, then the Windows
-	/// system folder. The last resort is the bare file name, which File.Open resolves against the
-	/// current directory and LoadLibrary resolves through its own search path.
+	/// system folder. The last resort is the bare file name, which LoadLibrary resolves through
+	/// its own search path.
 	/// </summary>
 	private string DetermineWorkerPath()
 	{

@@ -106,15 +106,23 @@ namespace Drarivan.Loader.Net
                 // Check if already Initialized. Increment reference count
                 if (Interlocked.Increment(ref m_iRefCount) == 1)
                 {
-                    // If the first load threw, m_bInitialized stays false while the count stays
-                    // raised, so later callers skip loading and get false back.
+                    // If the first load threw, m_bInitialized stays false and the count is
+                    // lowered again, so a later caller retries the load.
                     if (!m_bInitialized)
                     {
-                        LoadWorkerDllFromAssemblyResource();
+                        try
+                        {
+                            LoadWorkerDllFromAssemblyResource();
 
-                        // Registers the loaded handle for release at process exit; the path
-                        // argument is ignored by WorkerCleanUp.
-                        WorkerCleanUp.Initialize(GetExtractionNameAndPath(), m_hWorkerLib);
+                            // Registers the loaded handle for release at process exit; the path
+                            // argument is ignored by WorkerCleanUp.
+                            WorkerCleanUp.Initialize(GetExtractionNameAndPath(), m_hWorkerLib);
+                        }
+                        catch
+                        {
+                            Interlocked.Decrement(ref m_iRefCount);
+                            throw;
+                        }
 
                         m_bInitialized = true;
                     }
@@ -143,8 +151,8 @@ namespace Drarivan.Loader.Net
         // Load the worker Dll from the determined path
         private void LoadWorkerDllFromAssemblyResource()
         {
-            // The path may be a bare file name, in which case File.Open resolves it against the
-            // current directory.
+            // The path may be a bare file name, in which case LoadLibrary resolves it through the
+            // standard DLL search order.
             m_strWorkerLibNameAndPath = DetermineWorkerPath();
 
             FileStream fStream = null;
@@ -156,6 +164,12 @@ namespace Drarivan.Loader.Net
             // exceptions propagate.
             for (int i = 0; i < 100; i++)
             {
+                if (!System.IO.Path.IsPathRooted(m_strWorkerLibNameAndPath))
+                {
+                    m_hWorkerLib = LoadLibrary(m_strWorkerLibNameAndPath);
+                    break;
+                }
+
                 try
                 {
                     // The file is held open with read sharing while LoadLibrary runs, so it cannot

@@ -78,8 +78,17 @@ namespace Drarivan.Loader.Net
 				{
 					if (m_bInitialized == false)
 					{
-						LoadWorkerDllFromAssemblyResource();
-						WorkerCleanUp.Initialize(this.GetExtractionNameAndPath(), m_hWorkerLib);
+						try
+						{
+							LoadWorkerDllFromAssemblyResource();
+							WorkerCleanUp.Initialize(this.GetExtractionNameAndPath(), m_hWorkerLib);
+						}
+						catch
+						{
+							// A failed load gives its reference back, so a later caller retries it.
+							--m_iRefCount;
+							throw;
+						}
 						m_bInitialized = true;
 					}
 				}
@@ -111,6 +120,13 @@ namespace Drarivan.Loader.Net
 			int sleepTime = 100;
 			for (int i = 0; i < attempts; i++)
 			{
+				// A bare file name is left to LoadLibrary's DLL search order.
+				if (!Path.IsPathRooted(m_strWorkerLibNameAndPath))
+				{
+					m_hWorkerLib = WorkerLoader.LoadLibrary(m_strWorkerLibNameAndPath);
+					break;
+				}
+
 				try
 				{
 					// Opening the file with read sharing checks that no other writer holds it
