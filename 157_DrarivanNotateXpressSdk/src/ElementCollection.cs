@@ -910,7 +910,8 @@ namespace Drarivan.NotateXpressSdk
 			{
 				// Goes through RemoveElement, so the native element is deleted as well as the
 				// managed entry.
-				RemoveElement(this[index]);
+				if (RemoveElement(this[index]))
+					List.RemoveAt(index);
 			}
 		}
 		
@@ -1129,8 +1130,8 @@ namespace Drarivan.NotateXpressSdk
 		    if (!this.disposed && disposing) 
 			{
 				// RemoveAt deletes each element through the engine.
-				for (int LCount = 0; LCount < Count; LCount++)
-					RemoveAt(LCount);
+				for (int LCount = Count; LCount > 0; LCount--)
+					RemoveAt(LCount - 1);
 			}
 			disposed = true;
 		}
