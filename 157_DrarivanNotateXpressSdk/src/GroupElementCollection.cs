@@ -446,7 +446,8 @@ namespace Drarivan.NotateXpressSdk {
 					{
 						// Only the other group's managed list is changed; that group's engine-side
 						// membership is left to the engine call above.
-						element.Parent.Parent.Groups[i].GroupElements.List.Remove(element);
+						element.Parent.Parent.Groups[i].GroupElements.List.Remove(
+							element.Parent.Parent.Groups[i].GroupElements.FindElementID(element.ElementId));
 					}
 				}
 			}
