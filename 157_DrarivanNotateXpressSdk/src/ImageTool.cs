@@ -61,7 +61,7 @@ namespace Drarivan.NotateXpressSdk
 				ErrorHandler.HandleNotateError(ret);
 			
             // The handle travels through the ulong attribute slot with its full pointer width. The
-            // DibHandle setter instead narrows it to int.
+            // DibHandle setter also passes it at full width.
             ret = WorkerImports.WrkrPrgSetElementAttributeLong(internalNotateId, ElementId, 
                 (int)NotateConstants.AnnotationAttributes.attribDIBHANDLE, (ulong)lclDibHandle);
             if (ret != (int)NotateConstants.NotateStatus.NOTATE_SUCCESS)
@@ -188,7 +188,7 @@ namespace Drarivan.NotateXpressSdk
                 if (NotateId != IntPtr.Zero)
                 {
                     ret = WorkerImports.WrkrSetObjectAttributeLong(NotateId, LayerId, ElementId,
-                        (int)NotateConstants.AnnotationAttributes.attribDIBHANDLE, (int)value);
+                        (int)NotateConstants.AnnotationAttributes.attribDIBHANDLE, (long)value);
                     if (ret != (int)NotateConstants.NotateStatus.NOTATE_SUCCESS)
                         ErrorHandler.HandleNotateError(ret);
                 }
