@@ -529,9 +529,9 @@ namespace Drarivan.NotateXpressSdk
 
 			SetLoadOptions(loadOptions);
 
-			// GetBuffer ignores Position and returns the whole backing buffer, including capacity
-			// beyond Length. For example, 100 bytes written with capacity 256 passes 256 bytes.
-			object vArray = stream.GetBuffer();
+			// ToArray ignores Position and copies exactly Length bytes, never the unused capacity.
+			// For example, 100 bytes written with capacity 256 passes 100 bytes.
+			object vArray = stream.ToArray();
 
 
 			int LayerID, NErr;
@@ -678,6 +678,12 @@ namespace Drarivan.NotateXpressSdk
 
 			// Tell Notate.dll to create a new layer..
 			int NErr = WorkerImports.WrkrCreateLayer(NotateId, out LayerID);
+			if (NErr != (int)(NotateXpressResult.Success))
+			{
+				WorkerImports.WrkrSetIsRefuseEvents(NotateId, false);
+				ErrorHandler.HandleNotateError(NErr);
+				return false;
+			}
 
 			// Fetch/assign the layer's ID.
 			layer.SetLayerID(LayerID);
