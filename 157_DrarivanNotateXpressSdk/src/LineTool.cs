@@ -255,14 +255,14 @@ namespace Drarivan.NotateXpressSdk
         }
 
         /// <summary>
-        /// The native read only reports errors; the value returned is always the cached begin
-        /// style.
+        /// Reads back the native begin style whenever the element is attached, refreshing the
+        /// cache; otherwise returns the cached begin style.
         /// </summary>
         public EndPointStyle BeginPointStyle
         {
             get
             {
-                long temp = (long)lclPenFillStyle;
+                long temp = (long)lclBeginPointStyle;
                 if (NotateId != System.IntPtr.Zero)
                 {
                     int ret = WorkerImports.WrkrGetObjectAttributeLong(NotateId,
@@ -275,6 +275,7 @@ namespace Drarivan.NotateXpressSdk
                         ErrorHandler.HandleNotateError(ret);
                     }
                 }
+                lclBeginPointStyle = (EndPointStyle)(int)temp;
                 return lclBeginPointStyle;
             }
             set
@@ -296,13 +297,14 @@ namespace Drarivan.NotateXpressSdk
         }
 
         /// <summary>
-        /// The native read only reports errors; the value returned is always the cached end style.
+        /// Reads back the native end style whenever the element is attached, refreshing the
+        /// cache; otherwise returns the cached end style.
         /// </summary>
         public EndPointStyle EndPointStyle
         {
             get
             {
-                long temp = (long)lclPenFillStyle;
+                long temp = (long)lclEndPointStyle;
                 if (NotateId != System.IntPtr.Zero)
                 {
                     int ret = WorkerImports.WrkrGetObjectAttributeLong(NotateId,
@@ -315,6 +317,7 @@ namespace Drarivan.NotateXpressSdk
                         ErrorHandler.HandleNotateError(ret);
                     }
                 }
+                lclEndPointStyle = (EndPointStyle)(int)temp;
                 return lclEndPointStyle;
             }
             set
