@@ -517,12 +517,12 @@ namespace Drarivan.NotateXpressSdk
 			if(NotateId != new IntPtr(0))
 			{
 				long holdLng;
-				// The read values, beginStyle and holdLng, are never stored. This getter always
-				// returns the cached lclBeginPointStyle, whatever the native element holds.
+				// The native value read into holdLng replaces the cached lclBeginPointStyle.
 				beginStyle = (int)this.lclPenFillStyle;
 				int error = Drarivan.NotateXpressSdk.WorkerImports.WrkrGetObjectAttributeLong(NotateId, LayerId, ElementId, 13, out holdLng);
 				if(error != 0)
 					ErrorHandler.HandleNotateError(error);
+				this.lclBeginPointStyle = (EndPointStyle)(int)holdLng;
 			}
 			return this.lclBeginPointStyle;			
 		}
@@ -549,12 +549,12 @@ namespace Drarivan.NotateXpressSdk
 			if(NotateId != new IntPtr(0))
 			{		
 				long holdLng;
-				// The same applies here: the native end style is fetched but the cached value is
-				// returned.
+				// The same applies here: the native end style replaces the cached value.
 				endStyle = (int)this.lclPenFillStyle;
 				int error = Drarivan.NotateXpressSdk.WorkerImports.WrkrGetObjectAttributeLong(NotateId, LayerId, ElementId, 14, out holdLng);
 				if(error != 0)
 					ErrorHandler.HandleNotateError(error);
+				this.lclEndPointStyle = (EndPointStyle)(int)holdLng;
 			}
 			return this.lclEndPointStyle;	
 		}
@@ -693,8 +693,8 @@ namespace Drarivan.NotateXpressSdk
 		{
 		get
 		{
-			// The native unit is read into l but never stored, so this returns the cached value,
-			// like the point style getters.
+			// When connected, the native unit read into l replaces the cached value, like the
+			// point style getters.
 			long l = (int)this.lclMeasurementUnit;
 			if(NotateId != new IntPtr(0))
 			{
@@ -702,6 +702,7 @@ namespace Drarivan.NotateXpressSdk
 				int error = Drarivan.NotateXpressSdk.WorkerImports.WrkrGetObjectAttributeLong(NotateId, LayerId, ElementId, 2113, out l);
 				if(error != 0)
 					ErrorHandler.HandleNotateError(error);
+				lclMeasurementUnit = (MeasurementUnit)(int)l;
 			}
 			return lclMeasurementUnit;
 		}
