@@ -74,8 +74,8 @@ namespace PriraTor.Documents
                     }
                 case PageOrderTypes.OutOfOrder:
                 default:
-                    // Unlike the other orders, this one is one-based: for 3 pages it gives 1,2,3.
-                    return Enumerable.Range(1, _pageCount);
+                    // Like the other orders, this one is zero-based: for 3 pages it gives 0,1,2.
+                    return Enumerable.Range(0, _pageCount);
             }
         }
     }

@@ -2666,7 +2666,7 @@ namespace PriraTor.Configuration.Models
         // Moves the first page to the end.
         Amalgamate = 4,
 
-        // One-based page numbers in their original order.
+        // Page indexes in their original order.
         OutOfOrder = 5,
         // Names Core (110) uses; new members.
         NA = 6,

@@ -12,7 +12,7 @@ public class DocumentsTests
     [InlineData(PageOrderTypes.Amalgamate, 3, new[] { 1, 2, 0 })]
     [InlineData(PageOrderTypes.Amalgamate, 0, new int[0])]
     [InlineData(PageOrderTypes.Booklet, 8, new[] { 1, 2, 5, 6, 7, 4, 3, 0 })]
-    [InlineData(PageOrderTypes.OutOfOrder, 3, new[] { 1, 2, 3 })]
+    [InlineData(PageOrderTypes.OutOfOrder, 3, new[] { 0, 1, 2 })]
     public void Pages_are_ordered_by_the_order_type(PageOrderTypes order, int page_count, int[] expected)
     {
         Assert.Equal(expected, new PageOrderQuery(order, page_count).Query());
