@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using PriraTor.Connectors.Sdk.Client;
 using PriraTor.Connectors.Sdk.Client.Actions;
 using PriraTor.Connectors.Sdk.UI;
@@ -46,10 +47,10 @@ internal class SearchBuildings : IKfiBrowse
     }
 
     /// <summary>
-    /// The method is async void, so the event raiser does not wait for the await below; changes to
-    /// e.NewValue and e.Cancel made after it happen once the raiser may already have moved on.
+    /// The method blocks until the divisions call completes, so changes to e.NewValue and e.Cancel
+    /// are made before the event raiser continues.
     /// </summary>
-    async void OnSettingBrowsing(object sender, SettingBrowsingEventArgs e)
+    void OnSettingBrowsing(object sender, SettingBrowsingEventArgs e)
     {
         // A client is created for every browse, even for settings this handler ignores.
         if (!_clientPool.CreateClient(e.Context, e.ConnectionSettings, out var api_client))
@@ -62,7 +63,7 @@ internal class SearchBuildings : IKfiBrowse
         {
             if (e.CurrentSetting.Id == DIVISION_ID)
             {
-                var result = await api_client.GetDivisions();
+                var result = Task.Run(async () => await api_client.GetDivisions()).GetAwaiter().GetResult();
                 var list = result.Data.Select(division => division.Name);
                 if (e.Context.GetService<IFormTools>().ShowChooseFromListForm("Divisions", "Select a Division", list,
                         null, false, out IEnumerable<int> selected_items, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
