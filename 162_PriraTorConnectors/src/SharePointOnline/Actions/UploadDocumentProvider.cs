@@ -429,7 +429,7 @@ namespace PriraTor.Connectors.SharePointOnline.Actions
                 // make sure document folder exists - do not reset currentUrlExists
                 if (!currentUrlIsDocument || !currentUrlExists)
                 {
-                    var folderResult = EnsureDocumentFolder(context, connection, targetUrl, settings.CreateMissingFolders);
+                    var folderResult = EnsureDocumentFolder(context, connection, documentFolder, settings.CreateMissingFolders);
                     switch (folderResult.Status)
                     {
                         case StatusCodes.SUCCESS:
@@ -459,6 +459,7 @@ namespace PriraTor.Connectors.SharePointOnline.Actions
                         // Change targetUrl folder target to the Documents Set Folder
                         //
                         documentFolder = SpHelper.UrlJoin(documentFolder, documentSet);
+                        targetUrl = documentFolder;
 
                         var setResult = EnsureDocumentSet(context, connection, documentFolder, documentSet, documentSetContentType, documentSetMetadataFields);
                         switch(setResult.Status)
@@ -527,7 +528,7 @@ namespace PriraTor.Connectors.SharePointOnline.Actions
                     List<string> messages = new List<string>();
                     var fileContent = new FileContent(fileInfo.Name, fileInfo.Length, fileInfo.Stream);
                     var success = connection.UploadDocument(fileContent, targetUrl, options, uploadMethod,
-                        out var newDocumentInfo, out var deleteDocumentOnFailure, out var resultMessage);
+                        out var newDocumentInfo, out var isExistingDocument, out var resultMessage);
                     if (!success)
                         messages.Add(resultMessage);
 
@@ -573,9 +574,9 @@ namespace PriraTor.Connectors.SharePointOnline.Actions
                     }
 
                     //
-                    // Cleanup by deleting document
+                    // Cleanup by deleting document, unless it existed before this upload
                     //
-                    if (!deleteDocumentOnFailure)
+                    if (!isExistingDocument)
                     {
                         // Attempt delete item in SharePoint
                         if (!connection.DeleteDocument(targetUrl, out var warningMessage))

@@ -448,6 +448,7 @@ namespace PriraTor.Connectors.SharePointOnline.Service.Actions
                             // The document set sits as a child folder named by the DocumentSet
                             // value under the target folder.
                             target_folder_path = SPHelper.UrlJoin(target_folder_path, document_set);
+                            target_url = target_folder_path;
                             target_folder_result = EnsureDocumentSet(context, connection, target_folder_path, document_set, document_set_content_type, document_set_metadata_fields);
                             if (target_folder_result.Status == StatusCodes.Successful)
                             {
