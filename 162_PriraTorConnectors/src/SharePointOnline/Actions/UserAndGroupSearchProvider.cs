@@ -164,9 +164,9 @@ namespace PriraTor.Connectors.SharePointOnline.Actions
 							// Uses the first filter's value only; with no filters FirstOrDefault
 							// gives the default filter, whose Value is read here.
 							var memberInfos = peopleSearcher.Search(searchQuery.Filters.FirstOrDefault().Value, maxResults);
-							// Select is lazy, so ConvertToSearchNode runs only when the result is
-							// enumerated, possibly after the searcher above has been disposed.
-							var searchNodes = memberInfos.Select(item => ConvertToSearchNode(peopleSearcher, item));
+							// The nodes are converted into a list here, while the searcher above
+							// is still alive.
+							var searchNodes = memberInfos.Select(item => ConvertToSearchNode(peopleSearcher, item)).ToList();
 							return Task.FromResult(new SearchNodesResult(StatusCodes.Success, users, searchNodes));
 						}
 					case Groups:
@@ -179,7 +179,7 @@ namespace PriraTor.Connectors.SharePointOnline.Actions
 							};
 							using var peopleSearcher = client.CreatePeopleSearcher(parentId, false, true, userGroup);
 							var memberInfos = peopleSearcher.Search(searchQuery.Filters.FirstOrDefault().Value, maxResults);
-							var searchNodes = memberInfos.Select(item => ConvertToSearchNode(peopleSearcher, item));
+							var searchNodes = memberInfos.Select(item => ConvertToSearchNode(peopleSearcher, item)).ToList();
 							return Task.FromResult(new SearchNodesResult(StatusCodes.Success, groups, searchNodes));
 						}
 					case UsersAndGroups:
@@ -192,7 +192,7 @@ namespace PriraTor.Connectors.SharePointOnline.Actions
 							};
 							using var peopleSearcher = client.CreatePeopleSearcher(parentId, true, true, userGroup);
 							var memberInfos = peopleSearcher.Search(searchQuery.Filters.FirstOrDefault().Value, maxResults);
-							var searchNodes = memberInfos.Select(item => ConvertToSearchNode(peopleSearcher, item));
+							var searchNodes = memberInfos.Select(item => ConvertToSearchNode(peopleSearcher, item)).ToList();
 							return Task.FromResult(new SearchNodesResult(StatusCodes.Success, combined, searchNodes));
 						}
 					default:
