@@ -229,8 +229,8 @@ namespace PriraTor.Connectors.SharePointOnline.Client.Actions
 
                         var form_settings = new OutputProfile_Form.FormSettings();
                         form_settings.Title = title;
-                        // Always empty at this point, so the form opens with no preset folder URL.
-                        form_settings.InitialFolderUrl = output_document_url;
+                        // The form opens with the configured or remembered folder URL, if any.
+                        form_settings.InitialFolderUrl = output_folder;
                         form_settings.ReuseFolder = reuse_folder;
                         form_settings.ImportedDocumentUrl = imported_document_url;
                         form_settings.PositionSetting = output_settings[PROFILE_FORM_POSITION];
