@@ -171,6 +171,8 @@ namespace PriraTor.Connectors.SharePointOnline.Client.Actions
                     return ActionResult.Fail;
                 }
 
+                spContentType = connection.GetContentType(the_folder, spContentType.ID);
+
                 foreach (SPColumn column in spContentType.Columns)
                 {
                     // Reserved columns are filled by the built-in fields or by the platform, so
@@ -632,7 +634,7 @@ namespace PriraTor.Connectors.SharePointOnline.Client.Actions
                         Permissions = documentAccessControlList,
                     };
 
-                    bool uploadSuccess = connection.UploadDocument(document_path, targetUrl, uploadDocumentOptions, uploadMethod, out SPFile dataFile, out var createdNewFile, out var errorMessage);
+                    bool uploadSuccess = connection.UploadDocument(document_path, targetUrl, uploadDocumentOptions, uploadMethod, out SPFile dataFile, out var isExistingDocument, out var errorMessage);
 
                     if (!uploadSuccess)
                     {
@@ -670,11 +672,10 @@ namespace PriraTor.Connectors.SharePointOnline.Client.Actions
                     }
                     else
                     {
-                        // The upload succeeded but a later step failed, so the file is removed to
-                        // avoid a half-filed document. When createdNewFile is true the delete is
-                        // skipped. The file can also be left alone when the upload itself failed
-                        // and the flag stayed false.
-                        if (!createdNewFile)
+                        // A later step failed, so a newly created file is removed to avoid a
+                        // half-filed document. A document that already existed (the upload added a
+                        // version to it) is never deleted.
+                        if (!isExistingDocument)
                         {
                             if (!connection.DeleteDocument(targetUrl, ref errorMessage))
                             {

@@ -516,7 +516,7 @@ namespace PriraTor.Connectors.SharePointOnline.Service.Actions
                         // field_method is the one set by whichever of Folder or DocumentToReplace
                         // came last in the field loop, because both cases overwrite it.
                         var upload_result = connection.UploadDocument(document_path, target_url, upload_options, field_method,
-                            out SPFile uploaded_document, out bool remove_on_error, out string uploader_error);
+                            out SPFile uploaded_document, out bool is_existing_document, out string uploader_error);
                         if (!upload_result) errors.Add(uploader_error);
 
                         // Each later step runs only while every earlier step succeeded, so the
@@ -527,7 +527,7 @@ namespace PriraTor.Connectors.SharePointOnline.Service.Actions
                             if (retention_label != null)
                             {
                                 // The label is applied after the upload, so a failure here leaves
-                                // the file uploaded unless remove_on_error lets it be deleted.
+                                // the file uploaded unless it is a new file, which is deleted below.
                                 var set_retention_label_result = connection.SetRetentionLabel(uploaded_document, retention_label);
                                 if (!set_retention_label_result.Succeeded)
                                 {
@@ -558,10 +558,10 @@ namespace PriraTor.Connectors.SharePointOnline.Service.Actions
                         }
                         else
                         {
-                            // remove_on_error comes from the uploader; a failed label or workflow
-                            // step deletes the new file only when it is set, and a failed delete
-                            // adds its own error.
-                            if (remove_on_error)
+                            // A failed label or workflow step deletes the file only when the
+                            // upload created it; a document that already existed keeps its earlier
+                            // versions. A failed delete adds its own error.
+                            if (!is_existing_document)
                             {
                                 // Remove the file that was uploaded.
                                 if (!connection.DeleteDocument(target_url, out string error))
