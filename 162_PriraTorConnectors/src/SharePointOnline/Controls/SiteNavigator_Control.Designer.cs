@@ -246,6 +246,9 @@ namespace PriraTor.Connectors.SharePointOnline.Controls
 					_fetchTask.Wait();
 				}
 
+				// queued size updates cannot run while this thread waits, so bring the list size up to date here
+				SP_ListView.VirtualListSize = _nodeCollection.Count;
+
 				foreach (var node in _nodeCollection)
 				{
 					if (node.Type == SPNodeType.Folder && string.Equals(node.Name, folder_name, StringComparison.CurrentCultureIgnoreCase))
@@ -352,8 +355,13 @@ namespace PriraTor.Connectors.SharePointOnline.Controls
 				{
 					// the entire set of nodes in SharePoint may change from request to request as permissions do.
 					// We need to update the ListView's size to reflect the new cardinality.
-					_logger.LogInformation($"Setting virtual list size = {this._nodeCollection.Count}");
-					this.SP_ListView.VirtualListSize = this._nodeCollection.Count;
+					var collection = this._nodeCollection;
+					if (collection == null)
+					{
+						return;
+					}
+					_logger.LogInformation($"Setting virtual list size = {collection.Count}");
+					this.SP_ListView.VirtualListSize = collection.Count;
 				}));
 			}
 		}
