@@ -475,7 +475,7 @@ namespace PriraTor.Connectors.SharePoint2016.Service.Actions
                         context.Logger.LogDebug("Setting SharePoint document metadata");
 
                         // Ensure document folder exists
-                        var folder_results = EnsureDocumentFolder(context, connection, destination_url, upload_settings_object.CreateMissingFolders);
+                        var folder_results = EnsureDocumentFolder(context, connection, target_url, upload_settings_object.CreateMissingFolders);
 
                         if (folder_results.Status == StatusCodes.OK)
                         {

@@ -422,11 +422,11 @@ namespace PriraTor.Connectors.SharePointOnline.Service.Actions
                     }
 
                     // Folder and document set checks run unless the target URL names an existing
-                    // document. With DocumentToReplace set but not found, this branch still runs
-                    // on the document URL itself.
+                    // document. With DocumentToReplace set but not found, this branch runs on the
+                    // document's parent folder.
                     if (!(to_document_set && document_found))   // Skip folders checks when replacing a document
                     {
-                        ActionResult target_folder_result = EnsureDocumentFolder(context, connection, target_url, settings.CreateMissingFolders);
+                        ActionResult target_folder_result = EnsureDocumentFolder(context, connection, target_folder_path, settings.CreateMissingFolders);
                         if (target_folder_result.Status == StatusCodes.Successful)
                         {
                             if (settings.BypassDocumentUpload)
@@ -605,16 +605,16 @@ namespace PriraTor.Connectors.SharePointOnline.Service.Actions
             {
                 context.Logger.LogInformation($"Creating DocumentSet: Url='{document_set_url}', ContentType='{document_set_content_type}'");
 
-                // The formatted fields are only used to reject bad values such as unparsable
-                // dates; null is passed as the set's fields when it is created.
-                var formatted_fields_result = FormatUploadTargetFields(context, document_set_metadata_fields, out _, out string formatted_fields_error);
+                // Bad values such as unparsable dates are rejected; the formatted fields are
+                // passed as the set's fields when it is created.
+                var formatted_fields_result = FormatUploadTargetFields(context, document_set_metadata_fields, out List<MetadataField> document_set_fields, out string formatted_fields_error);
                 if (!formatted_fields_result)
                 {
                     context.Logger.LogWarning("Unable to format upload fields. Exiting upload");
                     return new ActionResult(StatusCodes.Failed, formatted_fields_error);
                 }
 
-                var create_result = connection.CreateDocumentSet(document_set_url, document_set_content_type, null);
+                var create_result = connection.CreateDocumentSet(document_set_url, document_set_content_type, document_set_fields);
                 if (!create_result)
                 {
                     context.Logger.LogWarning("Could not create/verify the destination documentset: '" + document_set_url + "'");
