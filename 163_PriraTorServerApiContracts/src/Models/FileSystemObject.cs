@@ -14,6 +14,7 @@ namespace PriraTor.Server.Api.Contracts.Models;
 /// <param name="SizeInBytes">The size of the file in bytes.</param>
 /// <param name="CreatedAt">The time when the file or folder was created.</param>
 /// <param name="ModifiedAt">The time when the file or folder was last modified.</param>
+[DataContract]
 public sealed record FileSystemObject
 {
     /// <summary>
