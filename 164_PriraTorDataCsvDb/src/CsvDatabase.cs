@@ -115,8 +115,6 @@ namespace PriraTor.Data.CsvDb
                 .AvailableTables()
                 .Select(t => new CsvDbTableSourceInfoLink{ Source = s, FileInfo = t})).ToArray();
             
-            // Clears any pending queue so that only tables found in this pass get backed.
-            _unbackedTables.Clear();
             // add new or updated tables
             foreach (var t in current_tables)
             {
@@ -137,6 +135,9 @@ namespace PriraTor.Data.CsvDb
                 BackingDatabase.RemoveTable(k);
                 _tables.Remove(k);
             }
+
+            // Drops pending tables that were removed or replaced, so only current tables get backed.
+            _unbackedTables.RemoveAll(l => _tables.TryGetValue(l.Name, out var current) == false || current != l);
         }
 
         private bool TableIsNewOrUpdated(CsvDbTableSourceInfoLink table)
@@ -159,7 +160,7 @@ namespace PriraTor.Data.CsvDb
         /// </summary>
         private void RefreshTableBackings()
         {
-            foreach (var link in _unbackedTables)
+            foreach (var link in _unbackedTables.ToArray())
             {
                 _logger.LogInformation($"Loading table '{link.Name}'");
                 var result = link.Source.LoadTable(link.FileInfo);
@@ -174,6 +175,7 @@ namespace PriraTor.Data.CsvDb
                     link.Valid = false;
                     link.Errors = result.Errors;
                 }
+                _unbackedTables.Remove(link);
             }
             // Clearing after the loop stops a table from being loaded twice on the next refresh.
             _unbackedTables.Clear();
