@@ -17,6 +17,7 @@ namespace PriraTor.Data.CsvDb
         private const string FIELD_DELIMITER = ",";
         private const string QUOTE = "\"";
         private const string ESCAPED_QUOTE = "\"\"";
+        private static readonly char[] CHARS_REQUIRING_ESCAPING = { ',', '"' };
 
         public static IEnumerable<string> ToText(DataTable table)
         {
@@ -40,9 +41,9 @@ namespace PriraTor.Data.CsvDb
                 for (int i = 0; i < table.Columns.Count; i++)
                 {
                     column_values[i] = row[i]?.ToString() ?? string.Empty;
-                    // Only string columns are quoted; other values are written with ToString and
-                    // stay unquoted.
-                    if (table.Columns[i].DataType == typeof(string)) 
+                    // String columns are always quoted; other values only when their text holds a
+                    // comma or quote, so a value such as 1,5 stays one field.
+                    if (table.Columns[i].DataType == typeof(string) || column_values[i].IndexOfAny(CHARS_REQUIRING_ESCAPING) > -1) 
                     {
                         column_values[i] = SurroundWithQuotes(column_values[i]);
                     }
