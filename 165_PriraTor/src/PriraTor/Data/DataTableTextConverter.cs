@@ -278,14 +278,18 @@ namespace PriraTor.Data
                         }
                     }
                 }
-                for (int x = 0; x < field_count; x++)
+                for (int x = 0; x < columns.Count; x++)
                 {
                     var column = columns[x];
                     // Columns with no non-empty value in any row fall back to string regardless of
                     // their starting type.
-                    if (!field_has_values[x])
+                    if (x >= field_count || !field_has_values[x])
                     {
                         column.Type = typeof(string);
+                    }
+                    if (x >= field_count)
+                    {
+                        column.AllowNull = true;
                     }
                     if (column.Type == typeof(string))
                     {
