@@ -102,10 +102,14 @@ namespace PriraTor.Data
 					command.CommandTimeout = timeout_seconds;
 
 				var data_table = new DataTable();
+				var data_set = new DataSet { EnforceConstraints = false };
+				data_set.Tables.Add(data_table);
 				var data_reader = command.ExecuteReader();
 				try {
 					data_table.Load(data_reader);
 					RemoveUniqueRowIdConstraint(data_table);
+					data_set.EnforceConstraints = true;
+					data_set.Tables.Remove(data_table);
 					return new DbQueryResult(data_table);
 				} catch (Exception ) {
 					throw;
@@ -114,7 +118,7 @@ namespace PriraTor.Data
 		}
 
 		/// <summary>
-		/// Drops unique constraints whose first column is rowid, so Load does not reject rows that
+		/// Drops unique constraints whose first column is rowid, so the table does not reject rows that
 		/// repeat it. Removing an item shifts the list, so the index only advances when nothing was
 		/// removed.
 		/// </summary>

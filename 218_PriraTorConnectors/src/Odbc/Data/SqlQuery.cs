@@ -121,6 +121,8 @@ namespace PriraTor.Connectors.Odbc.Data
                 }
 
                 var data_table = new System.Data.DataTable();
+                var data_set = new DataSet { EnforceConstraints = false };
+                data_set.Tables.Add(data_table);
 
                 var data_reader = command.ExecuteReader();
                 try
@@ -134,6 +136,8 @@ namespace PriraTor.Connectors.Odbc.Data
                      * Some drivers return 'rowid' as a unique column constraint. Remove it if we find one.
                      */
                     RemoveUniqueRowIdConstraint(data_table);
+                    data_set.EnforceConstraints = true;
+                    data_set.Tables.Remove(data_table);
 
                     return new DbQueryResult(data_table);
                 }
