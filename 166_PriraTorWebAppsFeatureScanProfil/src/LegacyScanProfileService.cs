@@ -86,6 +86,10 @@ namespace PriraTor.WebApps.Feature.ScanProfiles
             lock (_settings)
             {
                 int index = _settings.Cached.ScanProfiles.FindIndex(p => id == p.Id.ToString("D"));
+                if (index < 0)
+                {
+                    return false;
+                }
                 _settings.Cached.ScanProfiles.RemoveAt(index);
                 _settings.Save(true);
             }
