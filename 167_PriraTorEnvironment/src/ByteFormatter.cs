@@ -41,13 +41,13 @@ namespace PriraTor.Environment
 					// Integer division truncates before formatting, so 1536 bytes shows as "1 KB".
 					return (bytes / 1024L).ToString(small_format_specification) + " KB";
 				case ByteFormats.Megabytes:
-					// The quotient is already a whole number, so the decimal format always shows
-					// ".0", and 1.5 MB shows as "1.0 MB".
-					return (bytes / (1024L * 1024)).ToString(large_format_specification) + " MB";
+					// The quotient keeps its fraction for the decimal format, so 1.5 MB shows as
+					// "1.5 MB".
+					return (bytes / (1024.0 * 1024)).ToString(large_format_specification) + " MB";
 				case ByteFormats.Gigabytes:
-					return (bytes / (1024L * 1024 * 1024)).ToString(large_format_specification) + " GB";
+					return (bytes / (1024.0 * 1024 * 1024)).ToString(large_format_specification) + " GB";
 				case ByteFormats.Terabytes:
-					return (bytes / (1024L * 1024 * 1024 * 1024)).ToString(large_format_specification) + " TB";
+					return (bytes / (1024.0 * 1024 * 1024 * 1024)).ToString(large_format_specification) + " TB";
 				default:
 					return bytes.ToString(small_format_specification) + " bytes";
 			}
