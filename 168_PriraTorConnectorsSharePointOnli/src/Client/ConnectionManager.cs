@@ -27,7 +27,7 @@ public static class ConnectionManager
         }
 
         if (IsValidHostName(connection_settings.SiteUrl))
-            connection_settings.SiteUrl = "http://" + connection_settings.SiteUrl + "/";
+            connection_settings.SiteUrl = "https://" + connection_settings.SiteUrl + "/";
     }
 
     private static bool IsValidHostName(string hostname)
