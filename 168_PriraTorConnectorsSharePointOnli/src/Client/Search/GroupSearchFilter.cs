@@ -34,9 +34,8 @@ namespace PriraTor.Connectors.SharePointOnline.Client.Search
             switch (Operator)
             {
                 case LogicalOperators.And:
-                    // No parentheses are added, so a nested group mixing AND and OR relies on KQL
-                    // operator precedence.
-                    return string.Join(" AND ", Items.Select(item => item.ToKqlQuery()));
+                    // Each item is wrapped in parentheses, so a nested group keeps its own grouping.
+                    return string.Join(" AND ", Items.Select(item => "(" + item.ToKqlQuery() + ")"));
                 case LogicalOperators.Or:
                     return string.Join(" OR ", Items.Select(item => item.ToKqlQuery()));
                 default:
