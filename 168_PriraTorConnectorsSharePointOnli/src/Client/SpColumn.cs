@@ -447,9 +447,11 @@ namespace PriraTor.Connectors.SharePointOnline.Client
                         return "";
                     for (int i = 0; i < selectedNames.Length; i++)
                     {
-                        // Every pair is followed by a separator: names A and B with ids 1 and 2
-                        // give "1;#A;#2;#B;#".
-                        outputVal += selectedIds[i] + ValueSeparator + selectedNames[i] + ValueSeparator;
+                        // Pairs are joined by a separator: names A and B with ids 1 and 2
+                        // give "1;#A;#2;#B".
+                        if (i > 0)
+                            outputVal += ValueSeparator;
+                        outputVal += selectedIds[i] + ValueSeparator + selectedNames[i];
                     }
                     break;
             }

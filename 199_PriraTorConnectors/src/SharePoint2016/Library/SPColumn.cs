@@ -563,12 +563,12 @@ namespace PriraTor.Connectors.SharePoint2016.Library
                     if (selected_names.Length != selected_ids.Length) return "";
                     for (int i = 0; i < selected_names.Length; ++i)
                     {
-                        // Each pair ends with a separator, e.g. ids 1,2 and names A,B give
-                        // "1;#A;#2;#B;#".
+                        // Pairs are joined by a separator, e.g. ids 1,2 and names A,B give
+                        // "1;#A;#2;#B".
+                        if (i > 0) result += SPColumn.VALUE_SEPARATOR;
                         result += selected_ids[i] +
                                   SPColumn.VALUE_SEPARATOR +
-                                  selected_names[i] +
-                                  SPColumn.VALUE_SEPARATOR;
+                                  selected_names[i];
                     }
                     break;
             }
