@@ -110,9 +110,9 @@ public class ExtendedDataParser
     private static string ReadStringToken(Token token)
     {
         var value = token.Value;
-        // Backslashes are unescaped before quotes, then the surrounding quotes are dropped:
-        // 'it\'s' becomes it's.
-        value = value.Replace(@"\\", @"\").Replace(@"\'", "'");
+        // Each backslash escape is undone in one pass, then the surrounding quotes are dropped:
+        // 'it\'s' becomes it's and 'C:\\' becomes C:\.
+        value = System.Text.RegularExpressions.Regex.Replace(value, @"\\([\\'])", "$1");
         return value.Substring(1, value.Length - 1 - 1);
     }
 

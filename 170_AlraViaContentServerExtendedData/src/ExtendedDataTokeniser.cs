@@ -115,15 +115,18 @@ internal class ExtendedDataTokeniser
                 var token = new StringBuilder();
                 token.Append(reader.Read(1).ToArray());
 
-                // Stops at a quote not preceded by a backslash; at end of input the string stays
-                // unterminated. token[^2] always exists because the opening quote is already
-                // appended.
+                // Stops at a quote not escaped by a backslash; at end of input the string stays
+                // unterminated. A backslash escapes the next character, including another
+                // backslash.
+                var escaped = false;
                 while (reader.TryRead(out var c))
                 {
                     token.Append(c);
 
-                    if (c == '\'' && token[^2] != '\\')
+                    if (c == '\'' && !escaped)
                         break;
+
+                    escaped = c == '\\' && !escaped;
                 }
 
                 yield return new Token(TokenTypes.String, token.ToString());
