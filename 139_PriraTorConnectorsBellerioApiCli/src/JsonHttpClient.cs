@@ -134,13 +134,9 @@ internal sealed class JsonHttpClient
         return DeserialiseObject<TResponse>(response_stream);
     }
 
-    /// <summary>
-    /// This overload serialises with JsonConvert defaults, not the shared settings, so enums go out
-    /// as numbers and dates are not forced to UTC.
-    /// </summary>
     public Task<TResponse> PutAsync<TRequest, TResponse>(string path, TRequest request, CancellationToken cancellation_token = default)
     {
-        var request_content = new StringContent(JsonConvert.SerializeObject(request),
+        var request_content = new StringContent(JsonConvert.SerializeObject(request, _serialiserSettings),
                                                 System.Text.Encoding.UTF8,
                                                 "application/json");
         return PutAsync<TResponse>(path, request_content, cancellation_token);

@@ -238,9 +238,8 @@ namespace PriraTor.ZenviNix.WebApi
         /// <param name="cancellation_token">Stop waiting for a response when triggered.</param>
         protected Task<TResponse> PutAsync<TRequest, TResponse>(string path, TRequest request, Dictionary<string, string> query_params = null, CancellationToken cancellation_token = default)
         {
-            // PUT bodies are serialised with Json.NET defaults, not SerialiserSettings, so enums
-            // go as integers here unless attributed on the type.
-            string json = JsonConvert.SerializeObject(request);
+            // PUT bodies use SerialiserSettings, so enums go as names.
+            string json = JsonConvert.SerializeObject(request, SerialiserSettings);
             StringContent content = new StringContent(json, Encoding.UTF8, "application/json");
             return PutAsync<TResponse>(path, content, query_params, cancellation_token);
         }
