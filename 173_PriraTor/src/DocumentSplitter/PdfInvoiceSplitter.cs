@@ -71,14 +71,21 @@ namespace DocumentSplitter
             if (!string.IsNullOrEmpty(output_folder))
             {
                 var original_xml_path = Path.Combine(parent_directory, source_name + ".xml");
+                var duplicate_name = splits
+                    .GroupBy(split => split.Pages[0].IndexData.filename)
+                    .FirstOrDefault(group => group.Count() > 1);
+                if (duplicate_name != null)
+                {
+                    throw new InvalidDataException($"More than one split uses the output file name '{duplicate_name.Key}'");
+                }
+
                 foreach (var split in splits)
                 {
                     _logger.LogDebug("Creating output directory '{OutputDirectory}'", output_folder);
                     Directory.CreateDirectory(output_folder);
 
-                    // Each split is named after its first page's filename index value. Two splits
-                    // with the same value target the same file, and File.Copy without overwrite
-                    // then throws on the second XML.
+                    // Each split is named after its first page's filename index value. Splits
+                    // sharing a value are rejected above, before any file is written.
                     var output_name = split.Pages[0].IndexData.filename;
 
                     var target_file = CombineWithinFolder(output_folder, output_name + ".pdf");
