@@ -72,8 +72,8 @@ internal class CsvReader
             lines = lines.Select(StripSurroundingColumnStringsQuotes).ToArray();
         }
 
-        // With a header row, an empty file makes First() throw.
-        var columnNames = HasHeaderRow ? lines.First() : [];
+        // With a header row, an empty file gives no column names and no lines.
+        var columnNames = HasHeaderRow ? lines.FirstOrDefault() ?? [] : [];
         var offset = HasHeaderRow ? 1 : 0;
         // All rows share one column-name array; rows without a header get an empty array, so
         // lookups by name return null.

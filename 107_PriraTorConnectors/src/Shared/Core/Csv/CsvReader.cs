@@ -66,8 +66,8 @@ internal class CsvReader
                 rows = rows.Select(StripSurroundingColumnStringsQuotes).ToArray();
             }
 
-            // First() throws on an empty file when HasHeaderRow is set.
-            var column_names = HasHeaderRow ? rows.First() : Array.Empty<string>();
+            // An empty file gives no column names and no lines when HasHeaderRow is set.
+            var column_names = HasHeaderRow ? rows.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
             var row_index = HasHeaderRow ? 1 : 0;
 
             _csvLines = rows

@@ -78,9 +78,9 @@ namespace PriraTor.Connectors.Shared.Core.Csv
                 if (RemoveQuotes)
                     lines = lines.Select(StripSurroundingColumnStringsQuotes).ToArray();
 
-                // With a header row, an empty file makes First throw. Without one, the names are
+                // With a header row, an empty file gives no names. Without one, the names are
                 // empty and only index lookup works.
-                String[] column_names = HasHeaderRow ? lines.First() : [];
+                String[] column_names = HasHeaderRow ? lines.FirstOrDefault() ?? [] : [];
                 _csvLines = lines.Skip(HasHeaderRow ? 1 : 0).Select(l => new CsvLineData(column_names, l)).ToArray();
             }
         }

@@ -63,8 +63,8 @@ namespace PriraTor.Connectors.Shared.Core.Csv
                     lines = lines.Select(StripSurroundingColumnStringsQuotes).ToArray();
                 }
             
-                // With HasHeaderRow set, a file with no rows left throws from First().
-                string[] column_names = HasHeaderRow ? lines.First() : Array.Empty<string>();
+                // With HasHeaderRow set, a file with no rows left gives no column names and no lines.
+                string[] column_names = HasHeaderRow ? lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
                 int skip_amount = HasHeaderRow ? 1 : 0;
                 _csvLines = lines.Skip(skip_amount).Select(l => new CsvLineData(column_names, l)).ToArray();
             }

@@ -125,8 +125,8 @@ namespace PriraTor.Connectors.Shared.Core.Csv
             if (RemoveQuotes)
                 processed_lines = processed_lines.Select(StripSurroundingColumnStringsQuotes).ToArray();
 
-            // With a header row, a file with no remaining lines makes First throw.
-            var column_names = HasHeaderRow ? processed_lines.First() : Array.Empty<string>();
+            // With a header row, a file with no remaining lines gives no column names and no lines.
+            var column_names = HasHeaderRow ? processed_lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
 
             // Every row shares the same column_names array. A row shorter than the header returns
             // null for the missing columns.

@@ -83,8 +83,8 @@ internal class CsvReader
                 lines = lines.Select(StripSurroundingColumnStringsQuotes).ToArray();
             }
 
-            // With HasHeaderRow set, an empty file throws here because First has no element.
-            var column_names = this.HasHeaderRow ? lines.First() : System.Array.Empty<string>();
+            // With HasHeaderRow set, an empty file gives no column names and no lines.
+            var column_names = this.HasHeaderRow ? lines.FirstOrDefault() ?? System.Array.Empty<string>() : System.Array.Empty<string>();
 
             this._csvLines = lines.Skip(this.HasHeaderRow ? 1 : 0)
                 .Select(l => new CsvLineData(column_names, l))

@@ -55,8 +55,8 @@ namespace PriraTor.Connectors.Shared.Core.Csv
 				filtered_lines = filtered_lines.Select(StripSurroundingColumnStringsQuotes).ToArray();
 			}
 
-			// With a header row, First throws when the file has no non-blank lines.
-			var column_names = HasHeaderRow ? filtered_lines.First() : Array.Empty<string>();
+			// With a header row, a file with no non-blank lines gives no column names and no lines.
+			var column_names = HasHeaderRow ? filtered_lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
 			_csvLines = filtered_lines
 				.Skip(HasHeaderRow ? 1 : 0)
 				.Select(l => new CsvLineData(column_names, l))

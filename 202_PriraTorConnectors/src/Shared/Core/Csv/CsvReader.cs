@@ -67,8 +67,8 @@ internal class CsvReader
             all_lines = all_lines.Select(StripSurroundingColumnStringsQuotes).ToArray();
         }
 
-        // With a header row, a file with no lines at all makes First throw.
-        var column_names = HasHeaderRow ? all_lines.First() : Array.Empty<string>();
+        // With a header row, a file with no lines at all gives no column names and no lines.
+        var column_names = HasHeaderRow ? all_lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
         var start_index = HasHeaderRow ? 1 : 0;
 
         _csvLines = all_lines.Skip(start_index).Select(l => new CsvLineData(column_names, l)).ToArray();

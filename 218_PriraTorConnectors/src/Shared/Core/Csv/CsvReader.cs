@@ -72,9 +72,9 @@ internal class CsvReader
 				csvLines = csvLines.Select(StripSurroundingColumnStringsQuotes).ToArray();
 			}
 
-			// First() throws on a file with no lines when HasHeaderRow is set. Without a header
+			// A file with no lines gives no column names when HasHeaderRow is set. Without a header
 			// the names are empty, so only index lookups return values.
-			string[] column_names = HasHeaderRow ? csvLines.First() : [];
+			string[] column_names = HasHeaderRow ? csvLines.FirstOrDefault() ?? [] : [];
 			int startIndex = HasHeaderRow ? 1 : 0;
 			_csvLines = csvLines.Skip(startIndex)
 					.Select(l => new CsvLineData(column_names, l))

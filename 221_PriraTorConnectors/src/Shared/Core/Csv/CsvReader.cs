@@ -77,9 +77,9 @@ namespace PriraTor.Connectors.Shared.Core.Csv
                 if (RemoveQuotes)
                     lines = lines.Select(StripSurroundingColumnStringsQuotes).ToArray();
 
-                // With a header row the first kept line gives the names; First throws if the file
-                // has no lines.
-                var column_names = HasHeaderRow ? lines.First() : Array.Empty<string>();
+                // With a header row the first kept line gives the names; a file with no lines gives
+                // none.
+                var column_names = HasHeaderRow ? lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
                 var line_skips = HasHeaderRow ? 1 : 0;
 
                 _csvLines = lines

@@ -68,8 +68,8 @@ class CsvReader
             lines = lines.Select(StripSurroundingColumnStringsQuotes).ToArray();
         }
 
-        // With a header row, an empty file makes First throw InvalidOperationException.
-        var column_names = HasHeaderRow ? lines.First() : [];
+        // With a header row, an empty file gives no column names and no lines.
+        var column_names = HasHeaderRow ? lines.FirstOrDefault() ?? [] : [];
 
         _csvLines = [.. lines.Skip(HasHeaderRow ? 1 : 0).Select(l => new CsvLineData(column_names, l))];
     }

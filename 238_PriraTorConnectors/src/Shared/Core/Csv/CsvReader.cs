@@ -72,8 +72,8 @@ namespace PriraTor.Connectors.Shared.Core.Csv
                 lines = lines.Select(StripSurroundingColumnStringsQuotes).ToArray();
             }
 
-            // With a header row and an empty file, First() throws InvalidOperationException.
-            var columnNames = HasHeaderRow ? lines.First() : Array.Empty<string>();
+            // With a header row, an empty file gives no column names and no lines.
+            var columnNames = HasHeaderRow ? lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
 
             var offset = HasHeaderRow ? 1 : 0;
             // Every row shares the same header array.

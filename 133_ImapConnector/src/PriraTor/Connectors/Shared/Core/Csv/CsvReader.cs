@@ -70,8 +70,8 @@ internal class CsvReader
             lines = lines.Select(StripSurroundingColumnStringsQuotes).ToArray();
         }
 
-        // With a header row, an empty file makes First() throw InvalidOperationException.
-        var column_names = HasHeaderRow ? lines.First() : Array.Empty<string>();
+        // With a header row, an empty file gives no column names and no lines.
+        var column_names = HasHeaderRow ? lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
         var lines_to_skip = HasHeaderRow ? 1 : 0;
         _csvLines = lines
             .Skip(lines_to_skip)

@@ -66,9 +66,9 @@ namespace PriraTor.Connectors.Shared.Core.Csv
                 all_lines = all_lines.Select(StripSurroundingColumnStringsQuotes).ToArray();
             }
 
-            // First() throws on a file with a header row but no lines left after blank-line
-            // filtering.
-            var column_names = HasHeaderRow ? all_lines.First() : Array.Empty<string>();
+            // A file with a header row but no lines left after blank-line filtering yields no
+            // column names and no lines.
+            var column_names = HasHeaderRow ? all_lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
             var values = all_lines.Skip(HasHeaderRow ? 1 : 0);
 
             _csvLines = values.Select(l => new CsvLineData(column_names, l)).ToArray();
