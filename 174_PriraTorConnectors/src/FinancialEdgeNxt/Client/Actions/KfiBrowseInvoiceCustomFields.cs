@@ -185,8 +185,8 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Client.Actions
                         // Both formats are applied to the single chosen field, so the display and
                         // hidden lists each end up with exactly one entry.
                         display_values.Add(ReplaceValueFormatPlaceholders(context, kfi_field_settings[DISPLAY_VALUE_FORMAT].Value, custom_field));
-                        hidden_values.Clear();
-                        hidden_values.Add(ReplaceValueFormatPlaceholders(context, kfi_field_settings[HIDDEN_VALUE_FORMAT].Value, custom_field));
+                        hidden_values?.Clear();
+                        hidden_values?.Add(ReplaceValueFormatPlaceholders(context, kfi_field_settings[HIDDEN_VALUE_FORMAT].Value, custom_field));
                         return ActionResult.OK;
                     }
                 }
@@ -213,10 +213,10 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Client.Actions
             display_values.Clear();
             display_values.AddRange(lookup_items.Select(item => item.DisplayValue));
 
-            // This assumes hidden_values is non-null, because the list is dereferenced without a
-            // null check.
-            hidden_values.Clear();
-            hidden_values.AddRange(lookup_items.Select(item => item.HiddenValue));
+            // hidden_values may be null when the field returns no hidden data, and is then
+            // left untouched.
+            hidden_values?.Clear();
+            hidden_values?.AddRange(lookup_items.Select(item => item.HiddenValue));
         }
 
         /// <summary>
