@@ -401,7 +401,7 @@ internal class PurchaseInvoiceUpload : PurchaseInvoiceUploadBase, IAsyncUploadDo
 
                 return Task.FromResult(ActionResult.Success);
             }
-            else if (current_field_set.Name == "Splits" && current_field_set.Parent.Definition.TemplateName == "Split")
+            else if (current_field_set.Name == "Splits" && current_field_set.Parent.Definition.TemplateName == "Distribution")
             {
                 var split_fields_field_set_definition = custom_fields.Templates.FieldSets["Split"];
                 var split = $"Split[{current_field_set.Count + 1}]";
