@@ -66,7 +66,7 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Client.Actions
             // flag, and they are the two that BrowseAttachmentStaticFields can fill.
             upload_field_set.AddField("Type", "", false, STRING_FIELD_TYPES, STRING, 0, 0, default(ValueRequiredTypes), true);
             upload_field_set.AddField("Link URL", "", false, STRING_FIELD_TYPES, STRING);
-            upload_field_set.AddField("Media Type", "", false, INTEGER_FIELD_TYPES, INTEGER, 0, 0, default(ValueRequiredTypes), true);
+            upload_field_set.AddField("Media Type", "", false, STRING_FIELD_TYPES, STRING, 0, 0, default(ValueRequiredTypes), true);
         }
 
         private async Task<IEnumerable<MediaType>> GetAttachmentMediaTypesCachedAsync(IContext context, ISettings connection_settings)
