@@ -51,7 +51,9 @@ public class AddVendor_Form : Form {
   #region Event Handlers
 
   void Save_Button_Click(object sender, EventArgs e) {
-    CreateVendor();
+    if (ValidateFields()) {
+      CreateVendor();
+    }
   }
 
   void Cancel_Button_Click(object sender, EventArgs e) {
