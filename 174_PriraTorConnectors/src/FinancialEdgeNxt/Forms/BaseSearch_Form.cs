@@ -178,6 +178,7 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Forms
             {
                 if (SearchFields != null)
                 {
+                    SearchField_ComboBox.DataSource = null;
                     SearchField_ComboBox.Items.Clear();
                     SearchField_ComboBox.DisplayMember = "Caption";
                     SearchField_ComboBox.DataSource = SearchFields;
@@ -360,7 +361,7 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Forms
         private void UpdateOKButton()
         {
             OK_Button.Enabled = List_DataGridView.SelectedRows.Count == 1
-                                && CanSelectItem(List_DataGridView.SelectedRows[0].Tag);
+                                && CanSelectItem(List_DataGridView.SelectedRows[0].DataBoundItem);
         }
 
         private void OK_Button_Click(object sender, EventArgs e)
