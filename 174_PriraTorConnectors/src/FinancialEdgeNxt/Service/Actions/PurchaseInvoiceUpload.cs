@@ -193,7 +193,7 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Service.Actions
           var distribution_name = $"Distribution[{current_field_set.Count + 1}]";
           custom_fields.AddFieldSet(distribution_name, template, ValueRequiredTypes.NotRequired);
         }
-        else if (current_field_set.Name == "Splits" && current_field_set.Parent.Definition.TemplateName == "Split")
+        else if (current_field_set.Name == "Splits" && current_field_set.Parent.Definition.TemplateName == "Distribution")
         {
           var template = custom_fields.Templates.FieldSets["Split"];
           var split_name = $"Split[{current_field_set.Count + 1}]";
