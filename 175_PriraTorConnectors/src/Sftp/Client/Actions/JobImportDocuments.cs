@@ -107,7 +107,7 @@ namespace PriraTor.Connectors.Sftp.Client.Actions
             {
                 var action_params = LoadSettings(context, import_documents_settings);
 
-                var client_result = await _connector.CreateClientAsync(context, connection_settings, cancellation_token).ConfigureAwait(false);
+                var client_result = await _connector.CreateClientAsync(context, connection_settings, cancellation_token).ConfigureAwait(true);
                 if (!client_result.IsSuccess)
                 {
                     context.LogUserErrorMessage("Connect failed. Error=" + client_result.ErrorMessage);
