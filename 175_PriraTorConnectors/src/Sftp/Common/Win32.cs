@@ -11,7 +11,7 @@ namespace PriraTor.Connectors.Sftp.Common;
 public struct SHFILEINFO
 {
     public IntPtr hIcon;
-    public IntPtr iIcon;
+    public int iIcon;
     public uint dwAttributes;
     [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
     public string szDisplayName;
