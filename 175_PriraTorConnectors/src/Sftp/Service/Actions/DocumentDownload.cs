@@ -74,18 +74,28 @@ internal class DocumentDownload : IDownload
 
             FileStream? document = null;
 
-            // The server file is written into the shared temp folder under the name the client
-            // returns, so two downloads of the same name land on the same path.
-            string path = Path.GetTempPath();
+            // The server file is written into a folder of its own under the temp folder, then moved
+            // to a unique temp path, so two downloads of the same name never share a path.
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(path);
             var result = client.DownloadFile(node_id, path, action_settings.DeleteOnDownload);
             if (!result.IsSuccess)
             {
+                Directory.Delete(path, true);
                 return Task.FromResult(new GetContentStreamResult(StatusCodes.Failed,
                     result.ErrorMessage!));
             }
 
             string file_name = result.Value!;
-            string temp_file = Path.Combine(path, file_name);
+
+            // The name reported to the caller is a versioned form of the server file name; the
+            // stream itself reads the unique temp path.
+            var unique_version_generator = new UniqueFilePathGenerator(context.Logger);
+            var file_unique_name = unique_version_generator.GenerateVersionedFilePath(file_name);
+
+            string temp_file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            File.Move(Path.Combine(path, file_name), temp_file);
+            Directory.Delete(path, true);
 
             context.Logger.LogInformation("Downloaded file from SFTP server: " + node_id, null);
             context.Logger.LogInformation("Opening file stream with DeleteOnClose option '" + temp_file + "'", null);
@@ -94,11 +104,6 @@ internal class DocumentDownload : IDownload
             // the caller owns cleanup. FileShare.Read lets other readers open it meanwhile.
             document = new FileStream(temp_file, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read, 4096, FileOptions.DeleteOnClose);
 
-
-            // The name reported to the caller is a versioned form of the server file name; the
-            // stream itself still reads the unversioned temp path.
-            var unique_version_generator = new UniqueFilePathGenerator(context.Logger);
-            var file_unique_name = unique_version_generator.GenerateVersionedFilePath(file_name);
 
             return Task.FromResult(new GetContentStreamResult
             {
