@@ -36,7 +36,7 @@ internal class GetNewTokenAcquirer : IOAuth2TokenAcquirer
                 RedirectUri = _redirectUri,
                 StateCode = state_code
             };
-            var result = await _signInHandler.SignInAsync(signin_context, default).ConfigureAwait(false);
+            var result = await _signInHandler.SignInAsync(signin_context, cancellation_token).ConfigureAwait(false);
             context = new AcquireTokenContext(_redirectUri, result?.CallbackUri, state_code);
         }
 
