@@ -193,9 +193,8 @@ namespace PriraTor.Connectors.AlraVia.eDocs.Rest.Service.Actions
             }
 
             node.Properties.Add("DOCNAME", item.DocumentName);
-            // The document number is stored under DOCNUMBER while the declared property is DOCNUM,
-            // so the two keys differ.
-            node.Properties.Add("DOCNUMBER", item.Id.ToString());
+            // The document number is stored under DOCNUM, matching the declared property.
+            node.Properties.Add("DOCNUM", item.Id.ToString());
             node.Properties.Add("AUTHOR_ID", item.AuthorId);
             node.Properties.Add("TYPIST_ID", item.TypistId);
 
