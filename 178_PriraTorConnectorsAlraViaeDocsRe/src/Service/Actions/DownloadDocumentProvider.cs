@@ -124,6 +124,7 @@ namespace PriraTor.Connectors.AlraVia.eDocs.Rest.Service.Actions
                     
                     await client.DocumentsVersionsByIdAndVersionGetAsync(document_number, version_id, client.ConnectionInfo.Library, 
                         null, null, file_stream);
+                    file_stream.Position = 0;
 
                     if (download_settings[CHECKOUT].Checked)
                     {
