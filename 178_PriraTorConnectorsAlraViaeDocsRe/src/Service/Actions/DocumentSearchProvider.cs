@@ -57,17 +57,17 @@ namespace PriraTor.Connectors.AlraVia.eDocs.Rest.Service.Actions
 
                 var document_type = new SearchType("Documents", "Documents", null);
                 // Document number only supports equality, since wildcard matching has no meaning
-                // for a numeric id; the text fields accept every operator.
+                // for a numeric id; the text fields accept the operators mapped in the search.
                 document_type.Fields.Add(new SearchField("DOCNUM", "Document Number",
                     new[] { FilterOperators.Eq }));
                 document_type.Fields.Add(new SearchField("DOCNAME", "Document Name",
-                    Enum.GetValues(typeof(FilterOperators)).Cast<FilterOperators>().ToArray()));
+                    new[] { FilterOperators.Contains, FilterOperators.StartsWith, FilterOperators.EndsWith, FilterOperators.Eq }));
                 document_type.Fields.Add(new SearchField("AUTHOR_ID", "Author",
-                    Enum.GetValues(typeof(FilterOperators)).Cast<FilterOperators>().ToArray()));
+                    new[] { FilterOperators.Contains, FilterOperators.StartsWith, FilterOperators.EndsWith, FilterOperators.Eq }));
                 document_type.Fields.Add(new SearchField("APP_ID", "Application",
-                       Enum.GetValues(typeof(FilterOperators)).Cast<FilterOperators>().ToArray()));
+                       new[] { FilterOperators.Contains, FilterOperators.StartsWith, FilterOperators.EndsWith, FilterOperators.Eq }));
                     document_type.Fields.Add(new SearchField("TYPIST_ID", "Typist",
-                Enum.GetValues(typeof(FilterOperators)).Cast<FilterOperators>().ToArray()));
+                new[] { FilterOperators.Contains, FilterOperators.StartsWith, FilterOperators.EndsWith, FilterOperators.Eq }));
 
                 return new GetSearchTypesResult(StatusCodes.OK, new[] { document_type });
             }

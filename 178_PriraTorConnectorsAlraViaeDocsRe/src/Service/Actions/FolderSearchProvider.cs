@@ -88,7 +88,7 @@ namespace PriraTor.Connectors.AlraVia.eDocs.Rest.Service.Actions
                     return new GetSearchTypesResult(StatusCodes.BeltafenGenFail, "A valid form name is required.");
                 }
 
-                // DOCNUM allows only Equal, while the text fields accept every filter operator.
+                // DOCNUM allows only Equal, while the text fields accept the operators mapped in the search.
                 var result = new SearchType(
                     "Folders",
                     "Folders")
@@ -104,22 +104,22 @@ namespace PriraTor.Connectors.AlraVia.eDocs.Rest.Service.Actions
                         new SearchField(
                             "DOCNAME",
                             "Document Name",
-                            Enum.GetValues(typeof(FilterOperators)).Cast<FilterOperators>(),
+                            new[] { FilterOperators.Contains, FilterOperators.StartsWith, FilterOperators.EndsWith, FilterOperators.Equal },
                             null),
                         new SearchField(
                             "AUTHOR_ID",
                             "Author",
-                            Enum.GetValues(typeof(FilterOperators)).Cast<FilterOperators>(),
+                            new[] { FilterOperators.Contains, FilterOperators.StartsWith, FilterOperators.EndsWith, FilterOperators.Equal },
                             null),
                         new SearchField(
                             "APP_ID",
                             "Application",
-                            Enum.GetValues(typeof(FilterOperators)).Cast<FilterOperators>(),
+                            new[] { FilterOperators.Contains, FilterOperators.StartsWith, FilterOperators.EndsWith, FilterOperators.Equal },
                             null),
                         new SearchField(
                             "TYPIST_ID",
                             "Typist",
-                            Enum.GetValues(typeof(FilterOperators)).Cast<FilterOperators>(),
+                            new[] { FilterOperators.Contains, FilterOperators.StartsWith, FilterOperators.EndsWith, FilterOperators.Equal },
                             null),
                     }
                 };
