@@ -157,7 +157,7 @@ namespace PriraTor.Connectors.AlraVia.eDocs.Rest.Service.Actions
                             client.ConnectionInfo.Library, form_data, 0, 250, "DOCNAME", null);
 
                     // Return nodes
-                    IEnumerable<SearchNode> nodes = data.List.Select(GetSearchNodeForItem).ToList();
+                    IEnumerable<SearchNode> nodes = data.List?.Select(GetSearchNodeForItem).ToList() ?? new List<SearchNode>();
                     return new SearchNodesResult(StatusCodes.OK, nodes);
                 }
             }

@@ -217,7 +217,7 @@ namespace PriraTor.Connectors.AlraVia.eDocs.Rest.Service.Actions
                     // applied to the query.
                     return new SearchNodesResult(
                         StatusCodes.BeltafenOk,
-                        results.List.Select(x => GetSearchNodeForItem(x)).ToList());
+                        results.List?.Select(x => GetSearchNodeForItem(x)).ToList() ?? new List<SearchNode>());
                 }
             }
             catch (Exception ex)

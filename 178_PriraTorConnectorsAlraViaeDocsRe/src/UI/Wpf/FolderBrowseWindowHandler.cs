@@ -275,7 +275,7 @@ namespace PriraTor.Connectors.AlraVia.eDocs.Rest.UI.Wpf
 
                 // Search results are capped at the first 250 matches, sorted by DOCNAME.
                 var response = await Client.SearchesEvaluationPostAsync(Client.ConnectionInfo.Library, search, 0, 250, "DOCNAME", null, cancellation_token);
-                return response.List.Select(FromObject).ToList();
+                return response.List?.Select(FromObject).ToList() ?? new List<IViewerItem>();
             }
 
             return null;
