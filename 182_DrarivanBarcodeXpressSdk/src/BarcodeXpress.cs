@@ -152,7 +152,7 @@ namespace Drarivan.BarcodeXpressSdk
 						int ret = WorkerImports.WorkerDestroyBarcode ( this.BarcodeId );
 						this.BarcodeId = System.IntPtr.Zero;
 					
-						if (ret != 0) 
+						if (disposing && ret != 0) 
 						{
 							ErrorHandler.HandleBarcodeError(ret);
 						}
@@ -160,7 +160,7 @@ namespace Drarivan.BarcodeXpressSdk
 						// The workspace is torn down after the barcode that lives inside it.
 						int ret2 = WorkerImports.WorkerDestroyWorkspace ( this.WorkspaceId );
 
-						if (ret2 != 0) 
+						if (disposing && ret2 != 0) 
 						{
 							ErrorHandler.HandleBarcodeError(ret2);
 						}
