@@ -45,11 +45,11 @@ public class IndexValidation : IValidation
 
     private static IndexValidationSettings LoadSettings(IContext context, ISettings validation_settings)
     {
-        // Placeholders are replaced here and the query is escaped and replaced again before it is
+        // Placeholders are left in place here; the query is escaped and replaced before it is
         // run.
         return new()
         {
-            LookupQuery = context.ReplacePlaceholders(validation_settings[LOOKUP_QUERY].Value),
+            LookupQuery = validation_settings[LOOKUP_QUERY].Value,
             ValidationMode = validation_settings[VALIDATION_MODE].Value.GetValue<IndexValidationModes>()
         };
     }
@@ -67,16 +67,16 @@ public class IndexValidation : IValidation
 
             var settings = LoadSettings(context, validation_settings);
 
+            string lookupQuery = LookupQueryUtil.EscapeAndReplacePlaceholders(context, settings.LookupQuery);
+
             // A query that is empty after placeholder replacement is an error, not a pass or a
             // fail.
-            if (string.IsNullOrEmpty(settings.LookupQuery))
+            if (string.IsNullOrEmpty(lookupQuery))
             {
                 context.Logger.LogWarning("Validation lookup must not be blank");
                 validation_errors.Add("Validation lookup must not be blank");
                 return ActionResult.Error;
             }
-
-            string lookupQuery = LookupQueryUtil.EscapeAndReplacePlaceholders(context, settings.LookupQuery);
 
             context.Logger.LogInformation("Executing validation lookup");
 
