@@ -95,7 +95,14 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Client.Actions
 
                 var result = client.SearchView(lookupQuery);
 
-                if (!result.Success || !result.Value.Any())
+                if (!result.Success)
+                {
+                    context.Logger.LogInformation("Lookup query failed, returning error");
+                    context.LogUserErrorMessage("Lookup query failed.");
+                    return ActionResult.FAIL;
+                }
+
+                if (!result.Value.Any())
                 {
                     switch (settings.EmptyResultHandling)
                     {
