@@ -355,9 +355,8 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Client.Actions
         }
 
         /// <summary>
-        /// Serialises a view as "Name" or "Name|Field", e.g. "Invoices|Number". Only the first
-        /// field is written, so any further fields are lost when the string is read back by
-        /// ConvertStringToViewSearchSettings.
+        /// Serialises a view as "Name" or "Name|F1,F2", e.g. "Invoices|Number". All fields are
+        /// written as a comma list, as read back by ConvertStringToViewSearchSettings.
         /// </summary>
         private static string ConvertViewSearchSettingsToString(ViewSearchSettings view_search_settings)
         {
@@ -365,8 +364,7 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Client.Actions
 
             if (view_search_settings.Fields?.Any() == true)
             {
-                var field = view_search_settings.Fields[0];
-                profile_text += "|" + field.FieldName;
+                profile_text += "|" + string.Join(",", view_search_settings.Fields.Select(field => field.FieldName));
             }
 
             return profile_text;
