@@ -798,9 +798,9 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Client.Actions
                                 var document_field = default(FieldValue);
                                 document_field.Caption = field.Name;
 
-                                // There is no break, so when several definitions match by Name or
-                                // DisplayName, the last one wins. If none match, Defintion stays
-                                // at its default value.
+                                // The loop stops at the first definition that matches by Name or
+                                // DisplayName. If none match, Defintion stays at its default
+                                // value.
                                 foreach (var def in document_fields)
                                 {
                                     if (string.Equals(field.Name, def.Name, StringComparison.CurrentCultureIgnoreCase) ||
@@ -809,6 +809,7 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Client.Actions
                                     {
                                         logger.LogDebug("Located field defintion for upload field: " + field.Name);
                                         document_field.Defintion = def;
+                                        break;
                                     }
                                 }
 

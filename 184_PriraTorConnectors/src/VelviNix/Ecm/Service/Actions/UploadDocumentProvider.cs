@@ -576,9 +576,9 @@ internal class UploadDocumentProvider : IUpload, IActionProvider
                                 docField.Caption = uploadField.Name;
 
                                 // A field is matched against both the internal name and the
-                                // display name, ignoring case. The loop does not stop at the first
-                                // hit, so if several definitions match, the last one wins. If none
-                                // matches, Defintion stays unset.
+                                // display name, ignoring case. The loop stops at the first hit,
+                                // as the field listing does. If none matches, Defintion stays
+                                // unset.
                                 foreach (var definition in fieldDefinitions)
                                 {
                                     if (string.Equals(uploadField.Name, definition.Name,
@@ -589,6 +589,7 @@ internal class UploadDocumentProvider : IUpload, IActionProvider
                                         logger.LogDebug("Located field defintion for upload field: " +
                                             uploadField.Name);
                                         docField.Defintion = definition;
+                                        break;
                                     }
                                 }
 
