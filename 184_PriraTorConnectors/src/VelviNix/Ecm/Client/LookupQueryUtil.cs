@@ -34,11 +34,12 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Client
 
                     // Replace the value in the placeholder
                     string val = node.Value;
+                    bool is_raw = val.StartsWith("~");
                     val = context.ReplacePlaceholders(val, null, null);
 
                     // The '~' is removed and the value goes in unescaped; every other value is
                     // passed through QueryBuilder.EscapeString.
-                    if (val.StartsWith("~"))
+                    if (is_raw)
                     {
                         val = val.Remove(0, 1);
                     }
