@@ -72,6 +72,25 @@ public sealed class DocuWareTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Select_list_lookup_of_a_date_field_lists_its_stored_dates()
+    {
+        var cabinet = _server.AddCabinet("Correspondence", "Store", new DocuWareServer.Field("SUBJECT"), new DocuWareServer.Field("DOCDATE", "Date"));
+        // A document stored earlier with its date.
+        _server.Documents.Add(new DocuWareServer.StoredDocument
+        {
+            Id = 1, CabinetId = cabinet.Id, FileName = "letter-7.pdf", Content = [],
+            Fields = new(StringComparer.OrdinalIgnoreCase) { ["SUBJECT"] = "Letter 7", ["DOCDATE"] = "2024-03-05" }
+        });
+
+        var lookup = _connector.Action<ILookup>("SelectListLookup");
+        var values = await lookup.LookupValuesAsync(_connector.Context, Connection(), new ClientAuthorisation(),
+            _connector.ActionSettings(lookup, ("FileCabinet", "Correspondence"), ("FileCabinetDialog", "Store"), ("FileCabinetField", "DOCDATE")), CancellationToken.None);
+
+        Assert.True(values.Status == StatusCodes.Success, string.Join(';', values.Errors ?? []));
+        Assert.Equal([new DateTime(2024, 3, 5).ToShortDateString()], values.Values!.Select(value => value.Name));
+    }
+
+    [Fact]
     public async Task Upload_with_a_parent_document_checks_in_a_new_version_of_it()
     {
         _server.AddCabinet("Correspondence", "Store", new DocuWareServer.Field("SUBJECT"), new DocuWareServer.Field("SENDER"));
