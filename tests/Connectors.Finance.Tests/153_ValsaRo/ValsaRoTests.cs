@@ -84,6 +84,17 @@ public sealed class ValsaRoTests : IDisposable, IClassFixture<ValsaRoTests.Lanla
         Assert.Contains("API login failed: Invalid user name or password.", _log.UserErrors);
     }
 
+    [Fact]
+    public void Profile_whose_password_holds_a_closing_brace_is_read_back_whole()
+    {
+        StartPlugin();
+        BcPluginFunctions.SaveBcConnectionProfiles([new BcConnProfile { Id = "Test", Description = "Test", CompanyPassword = "de}mo", BizCraftUser = "clerk" }]);
+
+        var profile = Assert.Single(BcPluginFunctions.GetBcConnectionProfiles());
+
+        Assert.Equal(("Test", "de}mo", "clerk"), (profile.Id, profile.CompanyPassword, profile.BizCraftUser));
+    }
+
     private sealed class MemoryLog : ILogging
     {
         public List<string> UserErrors { get; } = [];
