@@ -203,6 +203,21 @@ public class ServeTests
     }
 
     [Fact]
+    public async Task Profile_files_are_served_to_a_signed_in_client_only()
+    {
+        var name = Unique("Branch");
+        Directory.CreateDirectory(Path.Combine(_server.DataFolder, "Profiles", name));
+        File.WriteAllText(Path.Combine(_server.DataFolder, "Profiles", name, "Station1.ini"), "[General]\nName=Station1\n");
+
+        Assert.Equal(HttpStatusCode.Unauthorized, (await _server.NewClient().GetAsync($"profiles/{name}/Station1.ini")).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await _server.NewClient().GetAsync($"profiles/{name}/")).StatusCode);
+
+        var client = _server.NewClient();
+        client.DefaultRequestHeaders.Add("X-Api-Key", AuthorityServerFixture.API_KEY);
+        Assert.Equal("[General]\nName=Station1\n", await client.GetStringAsync($"profiles/{name}/Station1.ini"));
+    }
+
+    [Fact]
     public async Task Resource_lock_is_taken_held_against_others_and_released()
     {
         var admin = await _server.AdminClientAsync();
