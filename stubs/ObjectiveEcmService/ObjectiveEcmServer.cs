@@ -140,7 +140,7 @@ public sealed class ObjectiveEcmServer : IAsyncDisposable
             ["id"] = "cv" + document.Id, ["type"] = "catalogueValue", ["catalogue"] = new JsonObject { ["id"] = "cA1", ["type"] = "catalogue" },
             ["fieldValues"] = new JsonArray(document.Fields.Select(f => (JsonNode) new JsonObject
             {
-                ["field"] = new JsonObject { ["id"] = f.Key, ["type"] = "field", ["name"] = FIELDS.First(x => x.Id == f.Key).Name },
+                ["field"] = new JsonObject { ["id"] = f.Key, ["type"] = "field", ["name"] = FIELDS.FirstOrDefault(x => x.Id == f.Key).Name },
                 ["values"] = new JsonArray(new JsonObject { ["value"] = f.Value })
             }).ToArray())
         })

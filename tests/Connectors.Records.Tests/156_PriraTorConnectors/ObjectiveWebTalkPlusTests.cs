@@ -77,6 +77,22 @@ public sealed class ObjectiveWebTalkPlusTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task A_hit_with_a_field_value_that_the_catalogue_has_no_view_of_is_still_found()
+    {
+        Assert.Equal(StatusCodes.Success, (await Upload(Connection(_server.ServerUrl), new DocumentReferences())).Status);
+        Assert.Single(_server.Documents).Fields["tA9"] = "no view";
+
+        var search = _connector.Action<ISearch>("ObjectSearch");
+        var search_settings = _connector.ActionSettings(search, ("ObjectTypes", "document"), ("MaxResults", "50"));
+        var types = await search.GetSearchTypesAsync(_connector.Context, Connection(_server.ServerUrl), new ClientAuthorisation(), search_settings, CancellationToken.None);
+        var found = await search.SearchNodesAsync(_connector.Context, Connection(_server.ServerUrl), new ClientAuthorisation(), search_settings,
+            new SearchQuery(types.SearchTypes!.Single().Id!, LogicalOperators.And, [new SearchFilter("tA1", FilterOperators.IsExact, "R-2026-042")]), null, CancellationToken.None);
+
+        Assert.True(found.Status == StatusCodes.Success, string.Join("; ", found.Errors ?? []));
+        Assert.Equal("R-2026-042", Assert.Single(found.Nodes!).Properties["Records|Reference"]);
+    }
+
+    [Fact]
     public async Task A_server_url_that_is_no_url_gets_the_connectors_own_error()
     {
         var result = await Upload(Connection("objective server"), new DocumentReferences());
