@@ -40,11 +40,11 @@ public sealed class SharePointOnlineTests : IAsyncLifetime, IDisposable
 
     private static ClientAuthorisation Token(string? access_token) => new() { OAuth = new OAuth2ClientAuthorisation { AccessToken = access_token } };
 
-    private async Task<PriraTor.Connectors.Sdk.Service.ActionResult> Upload(ClientAuthorisation authorisation)
+    private async Task<PriraTor.Connectors.Sdk.Service.ActionResult> Upload(ClientAuthorisation authorisation, params (string Name, string Value)[] other_fields)
     {
         var document = Path.Combine(_folder, "invoice-42.pdf");
         File.WriteAllText(document, "%PDF-1.4 invoice 42");
-        var fields = ServiceFieldSets.Of(("Folder", "Shared Documents"), ("Reference", "INV-42"));
+        var fields = ServiceFieldSets.Of([("Folder", "Shared Documents"), ("Reference", "INV-42"), .. other_fields]);
         var upload = _connector.Action<IUpload>("UploadDocument");
         return await upload.UploadDocumentAsync(_connector.Context, Connection(), authorisation, _connector.ActionSettings(upload),
             fields, document, string.Empty, new DocumentReferences(), CancellationToken.None);
@@ -69,6 +69,16 @@ public sealed class SharePointOnlineTests : IAsyncLifetime, IDisposable
         Assert.True(found.Status == StatusCodes.Success, string.Join(';', found.Errors ?? []));
         var node = Assert.Single(found.Nodes!);
         Assert.Equal((_server.SiteUrl + "/Shared Documents/invoice-42.pdf", false), (node.Id, node.IsContainer));
+    }
+
+    [Fact]
+    public async Task A_document_set_gets_the_document_inside_it()
+    {
+        var result = await Upload(Token("token-42"), ("DocumentSet", "Case 42"), ("Document Set Content Type", "Document"));
+
+        Assert.True(result.Status == StatusCodes.Success, string.Join(';', result.Errors ?? []));
+        Assert.NotNull(_server.GetFile(_server.WebPath + "/Shared Documents/Case 42/invoice-42.pdf"));
+        Assert.Null(_server.GetFile(_server.WebPath + "/Shared Documents/invoice-42.pdf"));
     }
 
     [Fact]
