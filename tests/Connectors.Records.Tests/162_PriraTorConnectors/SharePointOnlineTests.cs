@@ -82,6 +82,18 @@ public sealed class SharePointOnlineTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task A_failed_step_after_a_new_version_keeps_the_existing_document()
+    {
+        Assert.True((await Upload(Token("token-42"))).Status == StatusCodes.Success);
+
+        // The library has no retention label column, so applying the label fails after the upload.
+        var result = await Upload(Token("token-42"), ("Retention Label", "Keep"));
+
+        Assert.NotEqual(StatusCodes.Success, result.Status);
+        Assert.NotNull(_server.GetFile(_server.WebPath + "/Shared Documents/invoice-42.pdf"));
+    }
+
+    [Fact]
     public async Task Upload_without_a_token_gets_the_connectors_authorisation_error()
     {
         var result = await Upload(Token(null));
