@@ -143,6 +143,20 @@ public sealed class CsvDatabaseTests : IDisposable
     }
 
     [Fact]
+    public void A_file_changed_before_the_names_are_read_is_loaded_on_refresh()
+    {
+        var database = Open();
+        var path = Path.Combine(_tables, "Rates.txt");
+
+        File.WriteAllLines(path, ["\"Code\",\"Name\",\"Rate\"", "\"Z9\",\"Zeta\",4"]);
+        File.SetLastWriteTimeUtc(path, DateTime.UtcNow.AddMinutes(1));
+        Assert.Equal(["Rates"], database.Names);
+        database.Load(force_refresh: true);
+
+        Assert.Equal(["Zeta"], Rows(database, "SELECT Name FROM Rates").Select(r => r[0]));
+    }
+
+    [Fact]
     public void Refresh_waits_for_the_ignore_period()
     {
         var database = Open();
