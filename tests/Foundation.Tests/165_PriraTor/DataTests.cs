@@ -133,6 +133,16 @@ public class TextTableTests
     }
 
     [Fact]
+    public void LoadFromText_takes_header_columns_that_no_row_fills()
+    {
+        var result = new DataTableTextConverter().LoadFromText("Id,Name,Note\n1,Smith\n", ",", true, false, true, false);
+
+        Assert.True(result.IsSuccess);
+        Assert.Equal(typeof(string), result.Value.Columns["Note"]!.DataType);
+        Assert.Equal("Smith", result.Value.Rows[0]["Name"]);
+    }
+
+    [Fact]
     public void ConvertFromText_names_extra_columns_by_position()
     {
         var table = new DataTableTextConverter().ConvertFromText("A\n1,2", ",", "grid", true).Value;
