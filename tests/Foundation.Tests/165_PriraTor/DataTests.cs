@@ -44,6 +44,17 @@ public sealed class SqliteDataAccessTests : IDisposable
     }
 
     [Fact]
+    public void Rows_that_repeat_a_rowid_are_all_read()
+    {
+        using var db = new DbConnectionUtil(NullLogger.Instance, SqliteFactory.Instance, _connection, leave_connection_open: true);
+        Assert.True(db.ExecuteNonQuery("CREATE TABLE People (Name TEXT); INSERT INTO People VALUES ('Smith'); CREATE TABLE Phones (Number TEXT); INSERT INTO Phones VALUES ('1'), ('2')").Succeeded);
+
+        using var result = SqlQuery.ExecuteWithoutAdapter(_connection, "SELECT People.rowid, Name, Number FROM People, Phones ORDER BY Number");
+
+        Assert.Equal(new[] { "1||Smith||1", "1||Smith||2" }, result.FlattenedResults);
+    }
+
+    [Fact]
     public void A_failing_statement_gives_an_error_result_instead_of_throwing()
     {
         using var db = new DbConnectionUtil(NullLogger.Instance, SqliteFactory.Instance, _connection, leave_connection_open: true);
