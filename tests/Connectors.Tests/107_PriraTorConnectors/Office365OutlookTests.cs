@@ -70,6 +70,36 @@ public sealed class Office365OutlookTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Upload_keeps_the_senders_address_and_the_attachments_file_bytes_and_name()
+    {
+        var context = new ApplicationContext(_connector.Services.CreateScope().ServiceProvider);
+        var upload = _connector.Action<IAsyncUploadDocument>("AppendEmailFileToMailbox");
+        var inbox = _server.Folder(_user, "Inbox");
+
+        // A From header and no Sender header, and a base64-encoded file attachment, as most mail files have.
+        var eml = new MimeMessage();
+        eml.From.Add(new MailboxAddress("Harbour Timber", "accounts@harbourtimber.example"));
+        eml.To.Add(new MailboxAddress("Accounts Payable", "ap@contoso.example"));
+        eml.Subject = "Invoice 79";
+        var body = new BodyBuilder { TextBody = "Invoice 79 is attached." };
+        body.Attachments.Add("invoice-79.pdf", "%PDF-1.4 invoice 79"u8.ToArray(), new ContentType("application", "pdf"));
+        eml.Body = body.ToMessageBody();
+        var document = Path.Combine(_folder, "invoice-79.eml");
+        await eml.WriteToAsync(document);
+
+        var result = await upload.UploadDocumentAsync(context, Settings.Of(_connector.Instance.SettingDefinitions, context), Settings.Of(upload.SettingDefinitions, context),
+            FieldSets.Of(false, ("Mailbox", ""), ("Folder", inbox.Id)), document, string.Empty, new DocumentReferences(), NullDocumentInfo.Instance, CancellationToken.None);
+
+        Assert.True(result == ActionResult.Success, context.Log + string.Join("; ", context.UserErrors));
+        var stored = Assert.Single(_server.Messages);
+        Assert.Equal(("accounts@harbourtimber.example", "Harbour Timber"),
+            ((string?)stored.Json["from"]?["emailAddress"]?["address"], (string?)stored.Json["from"]?["emailAddress"]?["name"]));
+        var attachment = Assert.Single(stored.Attachments);
+        Assert.Equal(("invoice-79.pdf", "%PDF-1.4 invoice 79"),
+            ((string?)attachment["name"], System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)attachment["contentBytes"]!))));
+    }
+
+    [Fact]
     public async Task Routing_import_downloads_the_attachment_of_a_message_in_the_folder_and_moves_the_message()
     {
         var inbox = _server.Folder(_user, "Inbox");
