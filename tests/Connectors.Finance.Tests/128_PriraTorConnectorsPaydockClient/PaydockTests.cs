@@ -26,13 +26,13 @@ public sealed class PaydockTests : IAsyncLifetime, IDisposable
         Settings.Of(_connector.Instance.SettingDefinitions, context,
             ("Environment", _server.BaseUrl + "/"), ("GatewayId", "gw-1"), ("PublicKey", public_key), ("SecretKey", PasswordEncrypt.EncryptPassword(secret_key)!));
 
-    private (ActionResult Result, List<string> Values) AddCustomer(ApplicationContext context, ISettings connection)
+    private (ActionResult Result, List<string> Values) AddCustomer(ApplicationContext context, ISettings connection, bool with_value_list = true)
     {
         // The host records the sync browse under its async interface, as it runs it.
         var action = _connector.Action<IAsyncKfiBrowse>("AddCustomer");
         var field = Settings.Of(action.SettingDefinitions, context, ("CardName", "Jo Citizen"), ("CardNumber", "4111111111111111"), ("ExpiryDate", "07/29"),
             ("FirstName", "Jo"), ("LastName", "Citizen"), ("EmailAddress", "jo@example.com"), ("Reference", "INV-2041"));
-        var values = new List<string>();
+        var values = with_value_list ? new List<string>() : null!;
         return (action.ShowBrowseDialogAsync(context, connection, field, values, [], CancellationToken.None).GetAwaiter().GetResult(), values);
     }
 
@@ -53,6 +53,16 @@ public sealed class PaydockTests : IAsyncLifetime, IDisposable
         Assert.Equal([customer.Id], values);
         Assert.Equal(("Jo", "Citizen", "INV-2041", "gw-1", "1111", "07", "2029"),
             (customer.FirstName, customer.LastName, customer.Reference, customer.Card.GatewayId, customer.Card.Last4, customer.Card.ExpireMonth, customer.Card.ExpireYear));
+    }
+
+    [Fact]
+    public void Without_a_field_value_list_no_customer_is_created_at_the_gateway()
+    {
+        _server.AcceptCards();
+        var context = new ApplicationContext();
+
+        Assert.Equal(ActionResult.Error, AddCustomer(context, Connection(context), with_value_list: false).Result);
+        Assert.Empty(_server.Customers);
     }
 
     [Fact]
