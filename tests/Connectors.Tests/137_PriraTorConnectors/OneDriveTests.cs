@@ -98,6 +98,29 @@ public sealed class OneDriveTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Browse_lists_every_page_of_a_folders_children()
+    {
+        // The Graph stand-in answers children in pages of 100, as Graph does.
+        var scans = _server.AddFolder(_user, "Scans");
+        for (var n = 1; n <= 101; n++)
+            _server.AddFile(_user, $"scan-{n:000}.pdf", "%PDF-1.4"u8.ToArray(), scans.Id);
+
+        using var connector = Load();
+        var browse = connector.Action<IBrowse>("DriveFolderDocument");
+        var settings = connector.ActionSettings(browse, ("BrowseFolders", "true"), ("BrowseDocuments", "true"));
+        async Task<List<IBrowseNode>> Children(string? node_id) =>
+            (await browse.GetChildrenAsync(connector.Context, connector.ConnectionSettings(), SignedIn, settings, node_id, CancellationToken.None)).Children!.ToList();
+
+        var users_tab = Assert.Single(await Children(null), node => node.Name == "Users");
+        var drive = Assert.Single(await Children(Assert.Single(await Children(users_tab.Id)).Id));
+        var folder = Assert.Single(await Children(drive.Id));
+        var documents = await Children(folder.Id);
+
+        Assert.Equal(101, documents.Count);
+        Assert.Contains(documents, node => node.Name == "scan-101.pdf");
+    }
+
+    [Fact]
     public async Task A_rejected_token_is_refreshed_at_the_token_endpoint_and_a_refused_refresh_is_reported_as_unauthorised()
     {
         async Task<StatusCodes> Users(string refresh_token)
