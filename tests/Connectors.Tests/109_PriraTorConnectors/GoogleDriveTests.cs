@@ -106,6 +106,19 @@ public sealed class GoogleDriveTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task A_file_of_a_type_with_no_known_extension_does_not_stop_the_folders_download()
+    {
+        var inbox = _server.AddFolder("Inbox");
+        _server.AddFile("invoice-7.pdf", "application/pdf", [1, 2, 3], inbox.Id, DateTimeOffset.UtcNow.AddMinutes(-5));
+        _server.AddFile("scan.raw", "application/x-scanner-raw", [4], inbox.Id, DateTimeOffset.UtcNow.AddMinutes(-5));
+
+        var result = await (await Client()).DownloadFilesAsync(inbox.Id, "*", "", _folder, false, 0);
+
+        Assert.True(result.Success, result.ErrorMessage);
+        Assert.Equal(["invoice-7.pdf", "scan.raw"], result.Value!.Select(Path.GetFileName).Order());
+    }
+
+    [Fact]
     public async Task Files_matching_only_the_delete_pattern_are_deleted()
     {
         var inbox = _server.AddFolder("Inbox");
