@@ -121,6 +121,25 @@ public sealed class OneDriveTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Download_takes_a_file_named_without_extension_by_its_type_and_a_file_of_an_unknown_type()
+    {
+        var inbox = _server.AddFolder(_user, "Inbox");
+        _server.AddFile(_user, "report", "%PDF-1.4"u8.ToArray(), inbox.Id).MimeType = "application/pdf";
+        _server.AddFile(_user, "scan.raw", [4], inbox.Id).MimeType = "application/x-scanner-raw";
+
+        using var connector = Load();
+        object?[] create = [connector.Context, connector.ConnectionSettings(), SignedIn, null];
+        connector.Instance.GetType().GetMethod("CreateClient", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!
+            .Invoke(connector.Instance, create);
+        var client = (PriraTor.Connectors.Microsoft.OneDrive.Library.OneDriveClient)create[3]!;
+
+        var result = await client.DownloadFilesAsync(inbox.Id, "*.pdf|*.raw", "", _folder, false, 0);
+
+        Assert.True(result.Success, result.ErrorMessage);
+        Assert.Equal(["report.pdf", "scan.raw"], result.Value!.Select(Path.GetFileName).Order());
+    }
+
+    [Fact]
     public async Task A_rejected_token_is_refreshed_at_the_token_endpoint_and_a_refused_refresh_is_reported_as_unauthorised()
     {
         async Task<StatusCodes> Users(string refresh_token)
