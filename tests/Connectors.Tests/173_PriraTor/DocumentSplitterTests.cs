@@ -65,4 +65,34 @@ public sealed class DocumentSplitterTests : IDisposable
         Assert.Equal(1, PageCount(Path.Combine(output, "inv-2.pdf")));
         Assert.False(File.Exists(index_path));
     }
+
+    [Fact]
+    public async Task Two_invoices_named_alike_write_no_file_and_keep_the_index()
+    {
+        var input = Directory.CreateDirectory(Path.Combine(_folder, "in")).FullName;
+        var document_path = Path.Combine(input, "batch.pdf");
+        var pdf = new PdfFixedDocument();
+        pdf.Pages.Add();
+        pdf.Pages.Add();
+        pdf.Save(document_path);
+        var index_path = Path.Combine(input, "batch.xml");
+        File.WriteAllText(index_path, "<prirator_kfi_indexes>" + Page("inv-1", "111", "A1", 1) + Page("inv-1", "222", "B7", 2) + "</prirator_kfi_indexes>");
+
+        var output = Path.Combine(_folder, "out");
+        var result = await _host.Client<IUploadDocumentService>().UploadDocumentAsync(new UploadDocumentRequest
+        {
+            ConnectorId = "DocumentSplitter",
+            ActionId = "SplitInvoicesUpload",
+            Context = Contracts.Context(),
+            ConnectionSettings = [],
+            UploadSettings = [Contracts.Setting("OutputFolder", output), Contracts.Setting("CopyIndexFile", "false")],
+            FieldSet = Contracts.FieldSet(),
+            DocumentPath = document_path,
+            IndexFilePath = index_path
+        }, CancellationToken.None);
+
+        Assert.Equal(ActionResult.Error, result.Value!.ActionResult);
+        Assert.False(File.Exists(Path.Combine(output, "inv-1.pdf")));
+        Assert.True(File.Exists(index_path));
+    }
 }
