@@ -102,4 +102,23 @@ public sealed class SftpTests : IDisposable
         Assert.True(children.Status == StatusCodes.Success, string.Join(';', children.Errors ?? []));
         Assert.Equal("statement.pdf", Assert.Single(children.Children!).Name);
     }
+
+    [Fact]
+    public async Task Service_browse_shows_the_size_of_a_file_over_2_GiB()
+    {
+        var remote = Directory.CreateDirectory(Path.Combine(_folder, "remote")).FullName;
+        using (var archive = File.Create(Path.Combine(remote, "archive.zip")))
+        {
+            archive.SetLength(3L << 30);
+        }
+
+        using var service = new ServiceConnector(typeof(PriraTor.Connectors.Sftp.Client.Connector), "SFTP");
+        var browse = service.Action<IBrowse>("DocumentAndFolder");
+        var children = await browse.GetChildrenAsync(service.Context,
+            service.ConnectionSettings(("Server", "127.0.0.1"), ("Port", _port.ToString()), ("Username", Environment.UserName), ("KeyFile", $"{_folder}/user_key"), ("UseConnectionPooling", "false")),
+            null!, service.ActionSettings(browse), remote, CancellationToken.None);
+
+        Assert.True(children.Status == StatusCodes.Success, string.Join(';', children.Errors ?? []));
+        Assert.Equal(3.0.ToString("#,##0.0") + " GB", Assert.Single(children.Children!).Properties["Size"]);
+    }
 }
