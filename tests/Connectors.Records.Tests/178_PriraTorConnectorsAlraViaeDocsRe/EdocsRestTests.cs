@@ -78,6 +78,25 @@ public sealed class EdocsRestTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Document_search_fills_the_document_number_column()
+    {
+        _server.Documents.Add(new EdocsServer.StoredDocument
+        {
+            Number = "4711", FormName = "DEF_PROF", FolderId = "public", FileName = "minutes.pdf", Content = [],
+            Profile = new() { ["DOCNAME"] = "Minutes", ["AUTHOR_ID"] = "HILL", ["TYPIST_ID"] = "CLERK" }
+        });
+
+        var search = _connector.Action<ISearch>("SearchDocuments");
+        var query = new SearchQuery();
+        query.Filters.Add(new SearchFilter("DOCNUM", FilterOperators.Eq, "4711"));
+        var found = await search.SearchNodesAsync(_connector.Context, Connection(), new ClientAuthorisation(), _connector.ActionSettings(search),
+            query, string.Empty, CancellationToken.None);
+
+        Assert.True(found.Status == StatusCodes.Success, string.Join(';', found.Errors ?? []));
+        Assert.Equal("4711", Assert.Single(found.Nodes!).Properties["DOCNUM"]);
+    }
+
+    [Fact]
     public async Task Wrong_settings_get_the_connectors_own_errors()
     {
         // A wrong password: the server refuses the sign-in.
