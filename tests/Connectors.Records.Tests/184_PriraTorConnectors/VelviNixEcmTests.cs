@@ -91,4 +91,22 @@ public sealed class VelviNixEcmTests : IAsyncLifetime, IDisposable
         Assert.Equal((StatusCodes.GeneralError, "Authentication method Kerberos is not supported"), (unknown.Status, Assert.Single(unknown.Errors!)));
         Assert.Empty(_server.Documents);
     }
+
+    [Fact]
+    public async Task Object_lookup_reports_a_failed_lookup_query_as_an_error()
+    {
+        using var client = new ManifestConnector(typeof(PriraTor.Connectors.VelviNix.Ecm.Client.CmisConnector), CONNECTOR_ID);
+        var context = new ApplicationContext();
+        var connection = Settings.Of(client.Instance.SettingDefinitions, context, ("Server", _server.ServerUrl), ("Repository", "records"),
+            ("AuthenticationMethod", "Default"), ("Username", "clerk"), ("Password", "s3cret"));
+        var lookup = client.Action<PriraTor.Connectors.Sdk.Client.Actions.IAsyncKfiBrowse>("ObjectLookup");
+
+        // The server has no "Letters" view, so the query fails; an empty result would be a success here.
+        var display_values = new List<string>();
+        var result = await lookup.ShowBrowseDialogAsync(context, connection, Settings.Of(lookup.SettingDefinitions, context,
+            ("LookupQuery", "SELECT * FROM Letters"), ("EmptyResultHandling", "Return Success"), ("ReturnField", "{1:cmis:precis}")), display_values, [], CancellationToken.None);
+
+        Assert.Equal((PriraTor.Connectors.Sdk.Client.ActionResult.FAIL, "Lookup query failed."), (result, Assert.Single(context.UserErrors)));
+        Assert.Empty(display_values);
+    }
 }
