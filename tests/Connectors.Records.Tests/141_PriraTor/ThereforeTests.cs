@@ -88,6 +88,21 @@ public sealed class ThereforeTests : IDisposable
     }
 
     [Fact]
+    public void A_version_of_another_file_type_is_refused_and_leaves_the_document_checked_in()
+    {
+        var client = Client();
+        var created = client.CreateDocument(Letter(), "Correspondence", 0, "first filing", [Value("Subject", CategoryFieldTypes.String, "Letter 7")], false);
+        Assert.True(created.Success, created.ErrorMessage);
+        var notes = Path.Combine(_folder, "notes.txt");
+        File.WriteAllText(notes, "notes");
+
+        var refused = client.AddVersion(notes, created.Value, "notes");
+
+        Assert.Equal((false, "File type '.txt' is incompatible with stream type '.pdf'"), (refused.Success, refused.ErrorMessage));
+        Assert.Null(Assert.Single(_store.Documents).CheckedOutBy);
+    }
+
+    [Fact]
     public void Wrong_settings_and_missing_values_get_the_clients_errors()
     {
         // A wrong password: the server refuses the logon and the pool gets no connection.
