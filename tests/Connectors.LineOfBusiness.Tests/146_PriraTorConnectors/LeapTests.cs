@@ -93,6 +93,20 @@ public sealed class LeapTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Matter_search_with_or_finds_only_the_matters_that_match_a_filter()
+    {
+        var search = _service.Action<ISearch>("SearchMatters");
+        var query = new SearchQuery("Matters", LogicalOperators.Or,
+            [new SearchFilter("FileNumber", FilterOperators.Contains, "2026-146"), new SearchFilter("CustomDescription", FilterOperators.Contains, "lease")]);
+
+        var found = await search.SearchNodesAsync(_service.Context, _service.ConnectionSettings(("ApiDomain", DOMAIN)),
+            new ClientAuthorisation { OAuth = new OAuth2ClientAuthorisation { AccessToken = Token } }, _service.ActionSettings(search), query, string.Empty, CancellationToken.None);
+
+        Assert.True(found.Status == StatusCodes.Success, string.Join("; ", found.Errors ?? []));
+        Assert.Equal([Lease.ToString()], found.Nodes!.Cast<SearchNode>().Select(matter => matter.Id));
+    }
+
+    [Fact]
     public async Task Document_type_lookup_answers_the_upload_models_document_types()
     {
         var lookup = _service.Action<ILookup>("LookupDocTypes");
