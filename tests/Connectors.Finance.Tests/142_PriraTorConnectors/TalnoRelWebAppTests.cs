@@ -99,4 +99,38 @@ public sealed class TalnoRelWebAppTests : IAsyncLifetime
         Assert.Contains("Service URL is not formatted correctly: Value=prime-server", failed.StatusMessage);
         Assert.Single(_server.AccountsPayableInvoices);
     }
+
+    [Fact]
+    public async Task Contact_lookup_with_the_format_left_empty_gives_the_contacts_id()
+    {
+        var plugin = Directory.CreateDirectory(Path.Combine(_root, "connectors", PLUGIN)).FullName;
+        File.Copy(Path.Combine(AppContext.BaseDirectory, PLUGIN + ".dll"), Path.Combine(plugin, PLUGIN + ".dll"));
+        var catalogue = new CatalogueFile(Path.Combine(_root, "catalogue.json"), NullLogger.Instance);
+        catalogue.Refresh(Path.Combine(_root, "connectors"));
+        using var manager = new ConnectorsManager(NullLoggerFactory.Instance, TimeSpan.FromMinutes(10));
+        Assert.True(manager.LoadFromCatalogue(catalogue.Assemblies));
+        var encryption = new LegacyEncryptionHelper(new FileSystem(), Path.Combine(_root, "key"));
+        var instances = new ConnectorInstancesRepository(new SettingsManager(Path.Combine(_root, "settings.xml"), Path.Combine(_root, "backups"), new FileSystem(), null));
+        var instance = instances.Add(new ConnectorInstance
+        {
+            Id = Guid.Empty,
+            ConnectorId = Assert.Single(manager).Id,
+            Name = "Prime",
+            Description = "",
+            ConnectionSettings =
+            [
+                new ConnectorInstanceSetting { Id = "ServerUrl", Value = _server.BaseUrl }, new ConnectorInstanceSetting { Id = "ClientId", Value = "scan-app" },
+                new ConnectorInstanceSetting { Id = "ClientSecret", Value = encryption.Encrypt("app-secret") }, new ConnectorInstanceSetting { Id = "UserName", Value = "accounts" },
+                new ConnectorInstanceSetting { Id = "Password", Value = encryption.Encrypt("s3cret-pw") }
+            ]
+        });
+        var provider = await new IntegrationProviderFactory(NullLoggerFactory.Instance, instances, new ConnectorsService(NullLoggerFactory.Instance, manager), encryption)
+            .CreateAsync(instance, CancellationToken.None);
+
+        var found = await provider.LookupActions.CreateActionProvider("ContactLookup")!
+            .ExecuteLookup(new Dictionary<string, string> { ["SearchFilter"] = "33102417032", ["OutputFormat"] = "" }, CancellationToken.None);
+
+        Assert.True(!found.Errors.Any(), string.Join("; ", found.Errors));
+        Assert.Equal("c-502", Assert.Single(found.Values!).Value);
+    }
 }
