@@ -37,6 +37,12 @@ public class SearchExpressionTests
     }
 
     [Fact]
+    public void A_bracketed_group_that_changes_from_and_to_or_is_parsed()
+    {
+        Assert.Equal(new[] { "Smith lease" }, search("({Number} > {100} and {Client.Active} == {false} or {Name} contains {Brown})"));
+    }
+
+    [Fact]
     public void Operators_compare_by_the_property_type()
     {
         Assert.Equal(new[] { "Estate of Brown" }, search("{Opened} lt {2022-01-01}"));
