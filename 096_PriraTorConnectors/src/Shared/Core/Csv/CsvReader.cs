@@ -73,7 +73,7 @@ internal class CsvReader
         }
 
         // With a header row, an empty file gives no column names and no lines.
-        var columnNames = HasHeaderRow ? lines.FirstOrDefault() ?? [] : [];
+        var columnNames = HasHeaderRow && lines.Length > 0 ? lines[0] : [];
         var offset = HasHeaderRow ? 1 : 0;
         // All rows share one column-name array; rows without a header get an empty array, so
         // lookups by name return null.

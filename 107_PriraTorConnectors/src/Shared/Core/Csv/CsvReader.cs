@@ -67,7 +67,7 @@ internal class CsvReader
             }
 
             // An empty file gives no column names and no lines when HasHeaderRow is set.
-            var column_names = HasHeaderRow ? rows.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
+            var column_names = HasHeaderRow && rows.Length > 0 ? rows[0] : Array.Empty<string>();
             var row_index = HasHeaderRow ? 1 : 0;
 
             _csvLines = rows

@@ -80,7 +80,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv
 
                 // With a header row, an empty file gives no names. Without one, the names are
                 // empty and only index lookup works.
-                String[] column_names = HasHeaderRow ? lines.FirstOrDefault() ?? [] : [];
+                String[] column_names = HasHeaderRow && lines.Length > 0 ? lines[0] : [];
                 _csvLines = lines.Skip(HasHeaderRow ? 1 : 0).Select(l => new CsvLineData(column_names, l)).ToArray();
             }
         }

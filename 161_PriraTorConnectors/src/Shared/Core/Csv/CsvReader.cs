@@ -64,7 +64,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv
                 }
             
                 // With HasHeaderRow set, a file with no rows left gives no column names and no lines.
-                string[] column_names = HasHeaderRow ? lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
+                string[] column_names = HasHeaderRow && lines.Length > 0 ? lines[0] : Array.Empty<string>();
                 int skip_amount = HasHeaderRow ? 1 : 0;
                 _csvLines = lines.Skip(skip_amount).Select(l => new CsvLineData(column_names, l)).ToArray();
             }

@@ -84,7 +84,7 @@ internal class CsvReader
             }
 
             // With HasHeaderRow set, an empty file gives no column names and no lines.
-            var column_names = this.HasHeaderRow ? lines.FirstOrDefault() ?? System.Array.Empty<string>() : System.Array.Empty<string>();
+            var column_names = this.HasHeaderRow && lines.Length > 0 ? lines[0] : System.Array.Empty<string>();
 
             this._csvLines = lines.Skip(this.HasHeaderRow ? 1 : 0)
                 .Select(l => new CsvLineData(column_names, l))

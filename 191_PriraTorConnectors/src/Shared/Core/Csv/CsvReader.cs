@@ -56,7 +56,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv
 			}
 
 			// With a header row, a file with no non-blank lines gives no column names and no lines.
-			var column_names = HasHeaderRow ? filtered_lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
+			var column_names = HasHeaderRow && filtered_lines.Length > 0 ? filtered_lines[0] : Array.Empty<string>();
 			_csvLines = filtered_lines
 				.Skip(HasHeaderRow ? 1 : 0)
 				.Select(l => new CsvLineData(column_names, l))

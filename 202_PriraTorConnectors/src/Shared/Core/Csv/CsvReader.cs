@@ -68,7 +68,7 @@ internal class CsvReader
         }
 
         // With a header row, a file with no lines at all gives no column names and no lines.
-        var column_names = HasHeaderRow ? all_lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
+        var column_names = HasHeaderRow && all_lines.Length > 0 ? all_lines[0] : Array.Empty<string>();
         var start_index = HasHeaderRow ? 1 : 0;
 
         _csvLines = all_lines.Skip(start_index).Select(l => new CsvLineData(column_names, l)).ToArray();

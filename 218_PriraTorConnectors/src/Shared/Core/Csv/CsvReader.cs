@@ -74,7 +74,7 @@ internal class CsvReader
 
 			// A file with no lines gives no column names when HasHeaderRow is set. Without a header
 			// the names are empty, so only index lookups return values.
-			string[] column_names = HasHeaderRow ? csvLines.FirstOrDefault() ?? [] : [];
+			string[] column_names = HasHeaderRow && csvLines.Length > 0 ? csvLines[0] : [];
 			int startIndex = HasHeaderRow ? 1 : 0;
 			_csvLines = csvLines.Skip(startIndex)
 					.Select(l => new CsvLineData(column_names, l))

@@ -79,7 +79,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv
 
                 // With a header row the first kept line gives the names; a file with no lines gives
                 // none.
-                var column_names = HasHeaderRow ? lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
+                var column_names = HasHeaderRow && lines.Length > 0 ? lines[0] : Array.Empty<string>();
                 var line_skips = HasHeaderRow ? 1 : 0;
 
                 _csvLines = lines

@@ -69,7 +69,7 @@ class CsvReader
         }
 
         // With a header row, an empty file gives no column names and no lines.
-        var column_names = HasHeaderRow ? lines.FirstOrDefault() ?? [] : [];
+        var column_names = HasHeaderRow && lines.Length > 0 ? lines[0] : [];
 
         _csvLines = [.. lines.Skip(HasHeaderRow ? 1 : 0).Select(l => new CsvLineData(column_names, l))];
     }

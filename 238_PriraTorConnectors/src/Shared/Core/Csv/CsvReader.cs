@@ -73,7 +73,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv
             }
 
             // With a header row, an empty file gives no column names and no lines.
-            var columnNames = HasHeaderRow ? lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
+            var columnNames = HasHeaderRow && lines.Length > 0 ? lines[0] : Array.Empty<string>();
 
             var offset = HasHeaderRow ? 1 : 0;
             // Every row shares the same header array.

@@ -73,7 +73,7 @@ namespace PriraTor.Desktop.Logging.UI.Logger.Csv
                 parsed_lines = parsed_lines.Select(StripSurroundingQuotes).ToArray();
 
             // Remove first row if header row
-            var column_names = HasHeaderRow ? parsed_lines.FirstOrDefault() ?? [] : [];
+            var column_names = HasHeaderRow && parsed_lines.Length > 0 ? parsed_lines[0] : [];
             _csvLines = parsed_lines.Skip(HasHeaderRow ? 1 : 0).Select(l => new CsvLineData(column_names, l)).ToArray();
         }
 

@@ -71,7 +71,7 @@ internal class CsvReader
         }
 
         // With a header row, an empty file gives no column names and no lines.
-        var column_names = HasHeaderRow ? lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
+        var column_names = HasHeaderRow && lines.Length > 0 ? lines[0] : Array.Empty<string>();
         var lines_to_skip = HasHeaderRow ? 1 : 0;
         _csvLines = lines
             .Skip(lines_to_skip)

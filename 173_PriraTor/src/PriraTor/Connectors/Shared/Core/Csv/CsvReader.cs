@@ -68,7 +68,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv
 
             // A file with a header row but no lines left after blank-line filtering yields no
             // column names and no lines.
-            var column_names = HasHeaderRow ? all_lines.FirstOrDefault() ?? Array.Empty<string>() : Array.Empty<string>();
+            var column_names = HasHeaderRow && all_lines.Length > 0 ? all_lines[0] : Array.Empty<string>();
             var values = all_lines.Skip(HasHeaderRow ? 1 : 0);
 
             _csvLines = values.Select(l => new CsvLineData(column_names, l)).ToArray();
