@@ -186,8 +186,7 @@ namespace PriraTor.Connectors.NetDocuments.UI
             switch (BaseObject)
             {
                 case DocumentModel document:
-                    // The size is cast to int before formatting, so a value over int.MaxValue
-                    // (about 2 GB) does not fit; a null model or null size formats as 0.
+                    // A null model or null size formats as 0.
                     var size = Shared.Core.Environment.ByteFormatter.FormatValue(document?.Attributes?.Size ?? 0, Shared.Core.Environment.ByteFormats.Auto, "#,##0", "#,##0.0");
                     Id = document?.DocId ?? "";
                     Name = document?.Attributes?.Name;

@@ -98,9 +98,9 @@ namespace PriraTor.Connectors.IxlevanAuthority.Client.Actions
                     var config_path = e.ActionSettings[NAR_CONFIG_PATH].Value;
                     e.Context.Logger.LogInformation("Passing existing value: " + existing_value);
 
-                    // When parsing fails, parameter_value may not be usable, so the raw string
-                    // value is what gets logged after the dialog is accepted.
-                    if (!ModuleCollection.TryParse(existing_value, out var parameter_value, out var error))
+                    // The value is only checked here; the raw string is what gets logged after the
+                    // dialog is accepted.
+                    if (!ModuleCollection.TryParse(existing_value, out _, out var error))
                     {
                         e.Context.Logger.LogWarning("Link Modules parameter is invalid: " + error);
                         e.Context.Logger.LogWarning("Parameter value = " + existing_value);
