@@ -62,21 +62,20 @@ namespace PriraTor.Connectors.Leap.Service.Actions
                 ? new List<MatterSearchQuery> { QueryConvert(search_query, firm_id) }
                 : OrQueryConvert(search_query, firm_id);
 
-            var result = await client.MattersSearchPostAsync(queries[0]).ConfigureAwait(false);
-            var matters = result.Success ? result.Value.AsEnumerable() : null;
-            foreach (var extra_query in queries.Skip(1))
+            var matters = new List<MatterSearchItem>();
+            var result = default(ClientResult<List<MatterSearchItem>>);
+            foreach (var matter_query in queries)
             {
+                result = await client.MattersSearchPostAsync(matter_query).ConfigureAwait(false);
                 if (!result.Success)
                     break;
-                result = await client.MattersSearchPostAsync(extra_query).ConfigureAwait(false);
-                if (result.Success)
-                    matters = matters!.Concat(result.Value);
+                matters.AddRange(result.Value);
             }
 
             // Returns either nodes or a failure result, never both; the node sequence is lazy and
             // is projected when enumerated.
             return result.Success 
-                ? (matters!.GroupBy(matter => matter.MatterId).Select(group => group.First()).Select(matter => 
+                ? (matters.DistinctBy(matter => matter.MatterId).Select(matter => 
                         new SearchNode()
                         {
                             Id = $"{matter.MatterId}",
@@ -151,24 +150,7 @@ namespace PriraTor.Connectors.Leap.Service.Actions
         /// Builds one query per filter, each scoped to the firm, for an Or search.
         /// </summary>
         private static List<MatterSearchQuery> OrQueryConvert(SearchQuery search_query, string firm_id)
-            => search_query.Filters.Select(filter => new MatterSearchQuery
-            {
-                SearchTerms = new List<MatterSearchTerm>
-                {
-                    new MatterSearchTerm()
-                    {
-                        TermName = (MatterSearchTerm.TermNameEnum)Enum.Parse(typeof(MatterSearchTerm.TermNameEnum), filter.FieldId, true),
-                        TermOption = MatterSearchTerm.TermOptionEnum.Contains,
-                        TermValue = filter.Value
-                    },
-                    new MatterSearchTerm()
-                    {
-                        TermName = MatterSearchTerm.TermNameEnum.FirmId,
-                        TermOption = MatterSearchTerm.TermOptionEnum.Exact,
-                        TermValue = firm_id
-                    }
-                }
-            }).ToList();
+            => search_query.Filters.Select(filter => QueryConvert(new SearchQuery { Operator = LogicalOperators.And, Filters = { filter } }, firm_id)).ToList();
 
         /// <summary>
         /// Keys must match the Properties dictionary keys built in Search.
