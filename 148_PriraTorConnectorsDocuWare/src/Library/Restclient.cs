@@ -382,9 +382,9 @@ internal class RestClient(ILogger logger) : IDisposable
 
                     var select_list_result = dialog.PostToSelectListRelationForSelectListResult(select_list_param);
 
-                    // Every item is cast by the field's declared type below. An item that is null
-                    // or of another runtime type throws, and the catch then empties the whole
-                    // list.
+                    // Items are text. Date and number items are reformatted from that text, and text
+                    // that does not parse is kept as it is. A null item throws only in the default
+                    // case, and the catch then empties the whole list.
                     List<string?> items = select_list_result.Value!;
 
                     _logger.LogInformation($"No of select list items found = {items.Count}");
