@@ -33,18 +33,17 @@ public sealed class TalnoRelWebAppTests : IAsyncLifetime
 
     public async Task DisposeAsync() => await _server.DisposeAsync();
 
-    [Fact]
-    public async Task Invoice_is_posted_and_the_supplier_looked_up_through_the_loaded_connector()
+    /// <summary>Loads the connector from its plug-in folder as the web app does; gives the provider factory and a way to add an instance by service URL.</summary>
+    private (ConnectorsManager Manager, IntegrationProviderFactory Factory, Func<string, Guid> Instance) Load()
     {
         // The plug-in folder holds the connector's assembly; what it shares with the web app resolves there.
         var plugin = Directory.CreateDirectory(Path.Combine(_root, "connectors", PLUGIN)).FullName;
         File.Copy(Path.Combine(AppContext.BaseDirectory, PLUGIN + ".dll"), Path.Combine(plugin, PLUGIN + ".dll"));
         var catalogue = new CatalogueFile(Path.Combine(_root, "catalogue.json"), NullLogger.Instance);
         catalogue.Refresh(Path.Combine(_root, "connectors"));
-        using var manager = new ConnectorsManager(NullLoggerFactory.Instance, TimeSpan.FromMinutes(10));
+        var manager = new ConnectorsManager(NullLoggerFactory.Instance, TimeSpan.FromMinutes(10));
         Assert.True(manager.LoadFromCatalogue(catalogue.Assemblies));
         var connector = Assert.Single(manager);
-        Assert.Equal("TalnoRel", connector.Id);
 
         var fileSystem = new FileSystem();
         var encryption = new LegacyEncryptionHelper(fileSystem, Path.Combine(_root, "key"));
@@ -63,6 +62,15 @@ public sealed class TalnoRelWebAppTests : IAsyncLifetime
             ]
         });
         var factory = new IntegrationProviderFactory(NullLoggerFactory.Instance, instances, new ConnectorsService(NullLoggerFactory.Instance, manager), encryption);
+        return (manager, factory, Instance);
+    }
+
+    [Fact]
+    public async Task Invoice_is_posted_and_the_supplier_looked_up_through_the_loaded_connector()
+    {
+        var (manager, factory, Instance) = Load();
+        using var _ = manager;
+        Assert.Equal("TalnoRel", Assert.Single(manager).Id);
         var provider = await factory.CreateAsync(Instance(_server.BaseUrl), CancellationToken.None);
 
         var upload = provider.UploadActions.CreateActionProvider("APUpload")!;
@@ -103,29 +111,9 @@ public sealed class TalnoRelWebAppTests : IAsyncLifetime
     [Fact]
     public async Task Contact_lookup_with_the_format_left_empty_gives_the_contacts_id()
     {
-        var plugin = Directory.CreateDirectory(Path.Combine(_root, "connectors", PLUGIN)).FullName;
-        File.Copy(Path.Combine(AppContext.BaseDirectory, PLUGIN + ".dll"), Path.Combine(plugin, PLUGIN + ".dll"));
-        var catalogue = new CatalogueFile(Path.Combine(_root, "catalogue.json"), NullLogger.Instance);
-        catalogue.Refresh(Path.Combine(_root, "connectors"));
-        using var manager = new ConnectorsManager(NullLoggerFactory.Instance, TimeSpan.FromMinutes(10));
-        Assert.True(manager.LoadFromCatalogue(catalogue.Assemblies));
-        var encryption = new LegacyEncryptionHelper(new FileSystem(), Path.Combine(_root, "key"));
-        var instances = new ConnectorInstancesRepository(new SettingsManager(Path.Combine(_root, "settings.xml"), Path.Combine(_root, "backups"), new FileSystem(), null));
-        var instance = instances.Add(new ConnectorInstance
-        {
-            Id = Guid.Empty,
-            ConnectorId = Assert.Single(manager).Id,
-            Name = "Prime",
-            Description = "",
-            ConnectionSettings =
-            [
-                new ConnectorInstanceSetting { Id = "ServerUrl", Value = _server.BaseUrl }, new ConnectorInstanceSetting { Id = "ClientId", Value = "scan-app" },
-                new ConnectorInstanceSetting { Id = "ClientSecret", Value = encryption.Encrypt("app-secret") }, new ConnectorInstanceSetting { Id = "UserName", Value = "accounts" },
-                new ConnectorInstanceSetting { Id = "Password", Value = encryption.Encrypt("s3cret-pw") }
-            ]
-        });
-        var provider = await new IntegrationProviderFactory(NullLoggerFactory.Instance, instances, new ConnectorsService(NullLoggerFactory.Instance, manager), encryption)
-            .CreateAsync(instance, CancellationToken.None);
+        var (manager, factory, instance) = Load();
+        using var _ = manager;
+        var provider = await factory.CreateAsync(instance(_server.BaseUrl), CancellationToken.None);
 
         var found = await provider.LookupActions.CreateActionProvider("ContactLookup")!
             .ExecuteLookup(new Dictionary<string, string> { ["SearchFilter"] = "33102417032", ["OutputFormat"] = "" }, CancellationToken.None);
