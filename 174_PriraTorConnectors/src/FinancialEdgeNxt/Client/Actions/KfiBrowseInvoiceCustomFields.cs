@@ -182,8 +182,8 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Client.Actions
                     {
                         // return format of values resulting from selection
                         display_values.Clear();
-                        // Both formats are applied to the single chosen field, so the display and
-                        // hidden lists each end up with exactly one entry.
+                        // Both formats are applied to the single chosen field, so the display list
+                        // (and the hidden list, when given) ends up with exactly one entry.
                         display_values.Add(ReplaceValueFormatPlaceholders(context, kfi_field_settings[DISPLAY_VALUE_FORMAT].Value, custom_field));
                         hidden_values?.Clear();
                         hidden_values?.Add(ReplaceValueFormatPlaceholders(context, kfi_field_settings[HIDDEN_VALUE_FORMAT].Value, custom_field));
