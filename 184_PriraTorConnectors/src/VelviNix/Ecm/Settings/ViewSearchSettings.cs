@@ -49,7 +49,7 @@ namespace PriraTor.Connectors.VelviNix.Ecm.Settings
         [DefaultValue(false)]
         public bool AutoExpandResults { get; set; }
 
-        [DefaultValue(false)]
+        [DefaultValue(true)]
         public bool EnableAddIndexButton { get; set; }
 
         [DefaultValue(false)]
