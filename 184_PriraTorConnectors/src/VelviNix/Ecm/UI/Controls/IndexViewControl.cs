@@ -136,7 +136,7 @@ namespace PriraTor.Connectors.VelviNix.Ecm.UI.Controls
                     }
                     return list;
                 }
-                else if (_currentSearchControl == SearchResults_TreeView)
+                else if (_currentSearchControl == SearchResults_TreeView && SearchResults_TreeView.SelectedNode != null)
                 {
                     // The tree allows only one selection, so at most one item is returned from it.
                     list.Add((IndexInfo)SearchResults_TreeView.SelectedNode.Tag);
