@@ -399,7 +399,7 @@ public partial class SearchPanelControl : UserControl
 
         // Get the displayable fields (can allow searching more than one view level)
         var caption_array = _viewFields
-            .Where(field => { return !current_fields.Any(f => string.Equals(f, field.FieldName, StringComparison.CurrentCultureIgnoreCase)); })
+            .Where(field => { return !current_fields.Any(f => string.Equals(f, field.QueryName, StringComparison.CurrentCultureIgnoreCase)); })
             .OrderBy(field => field.Caption)
             .Select(field => field.Caption)
             .ToArray();
