@@ -184,13 +184,18 @@ namespace PriraTor.Connectors.VelviNix.Ecm.UI.Forms
 
 			ResetPeriods();
 
-			// Dates before the moment the controls were set up cannot be picked.
-			Deadline_DateTimePicker.MinDate = DateTime.Now;
+			// Dates before today cannot be picked.
+			Deadline_DateTimePicker.MinDate = DateTime.Today;
 
 			// The task must be restored first, because the defaults are looked up from its Tag.
 			PopulateTaskNameTextBox();
 
 			SetCurrentTaskDefaults();
+
+			if (!string.IsNullOrEmpty(_defaultAssigneeId))
+			{
+				PopulateAssigneesListBox();
+			}
 
 			SelectTask_Button.Focus();
 
@@ -560,6 +565,7 @@ namespace PriraTor.Connectors.VelviNix.Ecm.UI.Forms
 					}
 					else
 					{
+						ResetPeriods();
 						if (gridRow.Cells["Minutes_Column"].FormattedValue.ToString() != "0")
 						{
 							Period_RadioButton.Checked = true;
