@@ -34,6 +34,8 @@ internal partial class OutputDocument_Form : BaseForm
     private string[] _selectedIndexes;
     private SearchFormProfile _searchIndexesProfile;
     private CreateTaskOptions[] _taskOptionsArray; //use array to support multiple tasks
+    private bool _documentCreated;
+    private int _tasksCreated;
     /// <summary>
     /// The same chunk size is passed to both UploadRevision and CreateDocument.
     /// </summary>
@@ -392,7 +394,7 @@ internal partial class OutputDocument_Form : BaseForm
                 {
                     var definition_object = row.Tag as DocumentFieldDefinition;
                     //document fields
-                    var has_row_value = row.Cells[1].Value != null;
+                    var has_row_value = row.Cells[1].Value != null && !(row.Cells[1].Value is DBNull);
                     if (has_row_value)
                     {
                         _logger.LogInformation($"Extracting value from DataGridView. Field={definition_object.Name}");
@@ -441,18 +443,22 @@ internal partial class OutputDocument_Form : BaseForm
                 }
 
                 _logger.LogInformation($"Executing CreateDocument");
-                var result = _client.CreateDocument(_documentPath, true, _uploadChunkSize, create_doc_info);
-                if (result.Success)
+                var result = _documentCreated ? null : _client.CreateDocument(_documentPath, true, _uploadChunkSize, create_doc_info);
+                if (_documentCreated || result.Success)
                 {
-                    // A missing id becomes 0 here, unlike the new-version branch, where .Value
-                    // throws and the catch below turns that into an error result.
-                    _documentId = result.Value.DocumentId.GetValueOrDefault();
-                    _documentSetId = result.Value.DocumentSetId.GetValueOrDefault();
+                    if (!_documentCreated)
+                    {
+                        // A missing id becomes 0 here, unlike the new-version branch, where .Value
+                        // throws and the catch below turns that into an error result.
+                        _documentId = result.Value.DocumentId.GetValueOrDefault();
+                        _documentSetId = result.Value.DocumentSetId.GetValueOrDefault();
+                        _documentCreated = true;
+                    }
 
                     //action tasks
                     if (_taskOptionsArray != null && _taskOptionsArray.Length > 0)
                     {
-                        for (int i = 0; i < _taskOptionsArray.Length; i++)
+                        for (int i = _tasksCreated; i < _taskOptionsArray.Length; i++)
                         {
                             _logger.LogInformation($"Executing CreateTask");
                             var create_task_result = _client.CreateTask(_documentId, _taskOptionsArray[i]);
@@ -466,6 +472,7 @@ internal partial class OutputDocument_Form : BaseForm
                                 client_result = EcmClientResult.Error(create_task_result.ErrorMessage);
                                 return client_result;
                             }
+                            _tasksCreated = i + 1;
                         }
                     }
 
