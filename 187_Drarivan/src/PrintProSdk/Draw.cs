@@ -89,6 +89,7 @@ namespace Drarivan.PrintProSdk
 			// Unlocked only after PP_SetFont has returned, so the pointer stays valid for the
 			// whole native call.
 			NativeMethods.GlobalUnlock(pLogFont);
+			System.Runtime.InteropServices.Marshal.FreeHGlobal(pLogFont);
 		}
 
 		/// <summary>
