@@ -999,11 +999,14 @@ namespace Drarivan.PrintProSdk
 			//
 			if (_PrintJobFinished == false) {
 				if (_PrintProDisposed == false) {
-					// If Finish throws, the printer and workspace are not disposed in this call.
-					// The finished flag is already set by then, so calling Dispose again skips
-					// Finish and goes on to disposal.
+					// If Finish throws, the error is not passed on, so the printer and workspace
+					// are still disposed in this call. The finished flag is already set by then.
 					if (_PrintPro != null && _PrintPro._worker != IntPtr.Zero) {
-						Finish();
+						try {
+							Finish();
+						}
+						catch(Exception) {
+						}
 					}
 				}
 			}
