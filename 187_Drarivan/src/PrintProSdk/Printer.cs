@@ -1648,7 +1648,7 @@ namespace Drarivan.PrintProSdk
                 int prevValue = 0;
                 _ErrorHandler.HandleError(_printPro._worker, WorkerImports.PP_GetMediaType(_printPro._worker, out prevValue));
 
-                if (prevValue == (int)value)
+                if (prevValue == mediaType)
                 {
                     return;
                 }
