@@ -1418,9 +1418,9 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Client.Actions
                         }
                     }
 
-                    // Any non-null MarkOfficial marks the document as official, including an
-                    // explicit false. The value itself is never checked here.
-                    if (properties.MarkOfficial != null)
+                    // Only an explicit true MarkOfficial marks the document as official. Null and
+                    // false both leave it unmarked.
+                    if (properties.MarkOfficial == true)
                     {
                         context.Logger.LogInformation("Marking uploaded document as official");
                         upload_status.Update("Marking uploaded document as official", upload_status.StatusValue + 1);
