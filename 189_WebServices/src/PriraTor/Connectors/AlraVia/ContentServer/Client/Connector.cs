@@ -281,13 +281,15 @@ public partial class Connector : IConnector, IConnectionTestFeature
     }
 
     /// <summary>
-    /// Maps the Server Version setting to the web-service family. Only V10.0 and V10.5 have a
+    /// Maps the Server Version setting to the web-service family. Each offered version has a
     /// mapping, and any other value throws.
     /// </summary>
     private static ServerVersions ServerVersionFromName(string input_value)
     {
         switch (input_value)
         {
+            case SERVER_VERSION_970:
+            case SERVER_VERSION_971:
             case SERVER_VERSION_100: return ServerVersions.EnterpriseWebServices;
             case SERVER_VERSION_105: return ServerVersions.ContentWebServices;
         }
