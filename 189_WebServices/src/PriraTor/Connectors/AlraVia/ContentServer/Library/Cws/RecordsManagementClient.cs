@@ -56,14 +56,14 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Library.Cws
         }
         
         /// <summary>
-        /// Selectable is cast from a nullable bool, so this throws when the server leaves it unset.
+        /// Selectable is read from a nullable bool and counts as false when the server leaves it unset.
         /// </summary>
         private ClassificationInfo ConvertClassInfo(RMClassDefInfo class_info)
         {
             return new ClassificationInfo
             {
                 FileNumber = class_info.FileNumber,
-                Selectable = (bool)class_info.Selectable,
+                Selectable = class_info.Selectable ?? false,
                 Id = class_info.NodeID,
                 Name = class_info.Name
             };
