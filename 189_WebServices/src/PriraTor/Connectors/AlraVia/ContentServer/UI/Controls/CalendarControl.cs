@@ -47,8 +47,9 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.UI.Controls
             Day_ComboBox.Items.AddRange(GetDayListItems(1970, 1));
 
             Year_ComboBox.Width = TextRenderer.MeasureText("2000", this.Font).Width + SystemInformation.VerticalScrollBarWidth;
-            // Years 1990 to 2026 (1990 + 37 - 1); a date with another year cannot be selected.
-            Year_ComboBox.Items.AddRange(GetYearListItems(1990, 37));
+            // Years 1990 to 2026 (1990 + 37 - 1), or to the current year if later; a date with
+            // another year cannot be selected.
+            Year_ComboBox.Items.AddRange(GetYearListItems(1990, Math.Max(37, DateTime.Now.Year - 1990 + 1)));
 
             Time_ComboBox.Width = TextRenderer.MeasureText("12 PM", this.Font).Width + SystemInformation.VerticalScrollBarWidth;
             Time_ComboBox.Items.AddRange(GetTimeListItems());
@@ -189,7 +190,7 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.UI.Controls
             Day_ComboBox.Items.Clear();
             Day_ComboBox.Items.Add(new ListItem(-1, ""));
 
-            if ((int)year_item.Value > 0 && (int)month_item.Value > 0)
+            if (year_item != null && month_item != null && (int)year_item.Value > 0 && (int)month_item.Value > 0)
             {
                 Day_ComboBox.Items.AddRange(GetDayListItems((int)year_item.Value, (int)month_item.Value));
             }
@@ -245,6 +246,18 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.UI.Controls
                     }
                     else
                     {
+                        // Rebuild the days when the year or month changes the day count, keeping
+                        // the chosen day up to the last day of the month.
+                        ListItem year_item = Year_ComboBox.SelectedItem as ListItem;
+                        ListItem month_item = Month_ComboBox.SelectedItem as ListItem;
+                        if (cmb == Day_ComboBox && selected_item != null && (int)selected_item.Value > 0
+                            && year_item != null && (int)year_item.Value > 0 && month_item != null && (int)month_item.Value > 0
+                            && cmb.Items.Count != DateTime.DaysInMonth((int)year_item.Value, (int)month_item.Value) + 1)
+                        {
+                            UpdateDayListItems();
+                            SelectComboxBoxListItemByValue(cmb, Math.Min((int)selected_item.Value, cmb.Items.Count - 1));
+                        }
+
                         // Update the combo box if its currently selected item is the 'blank' item
                         if (selected_item == null || (int)selected_item.Value == -1)
                         {
@@ -265,10 +278,10 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.UI.Controls
                                 case "Day_ComboBox":
                                     {
                                         // The day list is rebuilt first, so a day past the end of
-                                        // the chosen month, such as 31 in February, is not found
-                                        // and stays blank.
+                                        // the chosen month, such as 31 in February, gives the last
+                                        // day of that month.
                                         UpdateDayListItems();
-                                        SelectComboxBoxListItemByValue(cmb, DateTime.Now.Day);
+                                        SelectComboxBoxListItemByValue(cmb, Math.Min(DateTime.Now.Day, cmb.Items.Count - 1));
                                         break;
                                     }
                                 case "Time_ComboBox":
