@@ -43,7 +43,7 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.UI.Controls
                                 text = ((int)val).ToString();
                                 break;
                             case AttributeTypes.RealPopup:
-                                text = ((decimal)val).ToString();
+                                text = ((double)val).ToString();
                                 break;
                             case AttributeTypes.StringPopup:
                                 text = (string)val;
