@@ -66,16 +66,21 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.UI.Controls
         {
             try
             {
+                // Both lists are reset before the call, so markings picked for an earlier user
+                // never stay selected.
+                Selected_ListBox.Items.Clear();
+                Available_ListBox.Items.Clear();
+
                 // Blocks the UI thread until the client call returns.
                 var result = _client.GetUserSupplementalMarkingsAsync(user_id).GetAwaiter().GetResult();
 
                 if (result.Success)
                 {
-                    // Both lists are reset only when the call succeeds. A failed result leaves
-                    // them unchanged, and markings picked for an earlier user stay selected.
-                    Selected_ListBox.Items.Clear();
-                    Available_ListBox.Items.Clear();
                     Available_ListBox.Items.AddRange(result.Value.ToArray());
+                }
+                else
+                {
+                    MessageBox.Show(string.Format("{0}: {1}", MODULE_NAME, result.ErrorMessage), "Unable to SecurityClearance Supplemental Markings");
                 }
             }
             catch (Exception ex)
