@@ -96,8 +96,8 @@ public class Connector : IConnector
                 return true;
             }
 
-            // A new client is pooled before its initialisation is checked, so an uninitialised
-            // client stays in the pool and later calls reuse it.
+            // A new client is pooled before its initialisation is checked; an uninitialised
+            // client is removed from the pool again so later calls do not reuse it.
             if (_archivePool.Add(settings.ArchivePath, new ArchiverClient(settings.ArchivePath, context.Logger)))
             {
                 // When the client was added but is not initialised, control falls through to
@@ -112,6 +112,8 @@ public class Connector : IConnector
 
                     return true;
                 }
+
+                _archivePool.Remove(settings.ArchivePath);
             }
             else
             {
