@@ -349,8 +349,8 @@ namespace PriraTor.Connectors.Archiver.Library
                 string destination_path = Path.Combine(save_path, document_filename);
                 File.Copy(document_path, destination_path);
                 copied_files.Add(destination_path);
-                // Each file's size is added only after its copy succeeds. A later failure does not
-                // subtract it again.
+                // Each file's size is added only after its copy succeeds. A failed copy does not
+                // subtract it again; a failed index save below does.
                 _archiveSizeInBytes += document_file_info.Length;
 
                 if (_store?.Settings?.StoreIndexes == true)
@@ -405,13 +405,16 @@ namespace PriraTor.Connectors.Archiver.Library
             // Only the serialized record, without an XML declaration, is added, which approximates
             // how much the index grows. This keeps SizeInBytes close to the total of copied files
             // plus index text.
-            _archiveSizeInBytes += XmlBytes(record, false);
+            long record_bytes = XmlBytes(record, false);
+            _archiveSizeInBytes += record_bytes;
 
             // Update archive
             var save_result = SaveArchive();
             if(!save_result.Success)
             {
                 Rollback(copied_files);
+                _store.Records.Remove(record);
+                _archiveSizeInBytes -= record_bytes + document_size + index_size;
                 return ClientResult<uint>.Error(save_result);
             }
 
@@ -585,6 +588,7 @@ namespace PriraTor.Connectors.Archiver.Library
                 {
                     _store = DeserialiseObject<Store>(stream);
                 }
+                _archiveSizeInBytes = (long)(_store?.Settings?.SizeInBytes ?? 0);
 
                 // The write time is recorded right after reading, to compare against later
                 // changes.
