@@ -14,7 +14,7 @@ public class AnyCellFormat : ICellFormat
     /// </summary>
     public static AnyCellFormat SharedInstance { get; } = new AnyCellFormat();
 
-    public static string DataTypeName { get; } = "Any";
+    public static string DataTypeName => "Any";
 
     public CellFormatTypes DataType { get; }
 
