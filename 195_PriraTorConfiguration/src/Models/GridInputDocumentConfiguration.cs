@@ -194,9 +194,8 @@ namespace PriraTor.Configuration.Models
         public void CopyPropertiesTo(GridInputDocumentConfiguration target)
         {
             // This copies onto an existing target instead of making a new one. XmlFilePath,
-            // XmlXPath and ConnectorSettings-related settings are handled by the lines below, but
-            // XmlFilePath and XmlXPath are not among them. A new property must be added here as
-            // well as in DeepClone.
+            // XmlXPath and ConnectorSettings-related settings are handled by the lines below. A new
+            // property must be added here as well as in DeepClone.
             target.GridType = GridType;
             target.RowDistances = RowDistances.ToList();
             target.RememberRows = RememberRows;
@@ -224,6 +223,8 @@ namespace PriraTor.Configuration.Models
             target.AlternativeConnectorId = AlternativeConnectorId;
             target.AutoMergeTemplateMode = AutoMergeTemplateMode;
             target.SqlQuery = SqlQuery;
+            target.XmlFilePath = XmlFilePath;
+            target.XmlXPath = XmlXPath;
             target.SkipEndPages = SkipEndPages;
             target.SkipStartPages = SkipStartPages;
         }
