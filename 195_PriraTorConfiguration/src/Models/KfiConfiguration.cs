@@ -425,11 +425,11 @@ namespace PriraTor.Configuration.Models
         /// <summary>
         /// Rewrites the field placeholders and field references across the whole configuration,
         /// using the map from old to new indexes. A value of -1 in the map marks a deleted field.
-        /// With one field or none, no reference can point elsewhere, so nothing is visited.
+        /// With no fields, no reference can point elsewhere, so nothing is visited.
         /// </summary>
         private Result ApplyFieldReferenceChanges(IReadOnlyList<int> old_to_new_index_map, ILogger logger)
         {
-            if (Fields.Count > 1)
+            if (Fields.Count > 0)
             {
                 // Only indexes whose position changes are passed to the replacer.
                 var indexes_changed = Enumerable.Range(0, old_to_new_index_map.Count).Where(index => index != old_to_new_index_map[index]).ToList();
