@@ -27,10 +27,27 @@ namespace PriraTor.Configuration.Models
         public bool IsReadOnly => ((IList<T>)_items).IsReadOnly;
 
         /// <summary>
-        /// Setting by index replaces the list entry only; the name and uid dictionaries keep
-        /// pointing at the old item.
+        /// Setting by index replaces the list entry and updates the name and uid dictionaries;
+        /// if the new item cannot be added, the old item is put back.
         /// </summary>
-        public T this[int index] { get => _items[index]; set => _items[index] = value; }
+        public T this[int index]
+        {
+            get => _items[index];
+            set
+            {
+                var old_item = _items[index];
+                RemoveAt(index);
+                try
+                {
+                    Insert(index, value);
+                }
+                catch
+                {
+                    Insert(index, old_item);
+                    throw;
+                }
+            }
+        }
 
         /// <summary>
         /// Indexer property that does a case-insensitive index look up for the object.
@@ -297,6 +314,17 @@ namespace PriraTor.Configuration.Models
                 throw new ArgumentException($"Can't remove item of type {typeof(T).Name} with null Meta object");
             }
 
+            T stored_by_name = null;
+            T stored_by_uid = null;
+            if (!string.IsNullOrEmpty(item.Name))
+            {
+                _nameDictionary.TryGetValue(item.Name, out stored_by_name);
+            }
+            if (!string.IsNullOrEmpty(item.Meta.Uid))
+            {
+                _uidDictionary.TryGetValue(item.Meta.Uid, out stored_by_uid);
+            }
+
             bool removed_name = false;
             bool removed_uid = false;
             
@@ -326,11 +354,11 @@ namespace PriraTor.Configuration.Models
             {
                 if (removed_name)
                 {
-                    _nameDictionary.Add(item.Name, item);
+                    _nameDictionary.Add(item.Name, stored_by_name);
                 }
                 if (removed_uid)
                 {
-                    _uidDictionary.Add(item.Meta.Uid, item);
+                    _uidDictionary.Add(item.Meta.Uid, stored_by_uid);
                 }
                 throw;
             }
@@ -450,9 +478,18 @@ namespace PriraTor.Configuration.Models
 
         public void ReplaceItem(T old_item, T new_item)
         {
-            // If Add fails after Remove, the old item is already gone and is not restored.
+            // If Add fails after Remove, the old item is put back at its former position.
+            var old_index = IndexOf(old_item);
             Remove(old_item);
-            Add(new_item);
+            try
+            {
+                Add(new_item);
+            }
+            catch
+            {
+                Insert(old_index, old_item);
+                throw;
+            }
         }
 
         public void ReplaceItemByUid(string old_uid, T new_item)
