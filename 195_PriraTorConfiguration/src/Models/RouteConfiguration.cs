@@ -186,6 +186,7 @@ namespace PriraTor.Configuration.Models
             clone.Meta = Meta.DeepClone();
 
             clone.DiscardPagesOptions = DiscardPagesOptions.DeepClone();
+            clone.EnhancementProfiles = EnhancementProfiles.Select(enhance_profile => enhance_profile.DeepClone()).ToList();
             clone.ImportFolderConnectorProfiles = ImportFolderConnectorProfiles.Select(connector_profile => connector_profile.DeepClone()).ToList();
             clone.ImportRedactWordSearches = ImportRedactWordSearches.Select(redact_word_search => redact_word_search.DeepClone()).ToList();
             clone.InputRenderProfiles = InputRenderProfiles.Select(render_profile => render_profile.DeepClone()).ToList();
