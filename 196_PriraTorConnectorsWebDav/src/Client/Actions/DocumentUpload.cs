@@ -243,6 +243,7 @@ class DocumentUpload : IUploadDocument
         return action_field_set.Fields
             .Where(x => !FIELD_NAMES.Contains(x.Name) && !x.IsIgnored)
             .Select(ConvertFieldToProp)
+            .OfType<PropValue>()
             .ToList();
     }
 

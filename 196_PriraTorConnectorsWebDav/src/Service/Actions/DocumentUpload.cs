@@ -188,7 +188,7 @@ namespace PriraTor.Connectors.WebDav.Service.Actions
         {
             // Built-in names are left out here because LoadUploadProps already maps them to their
             // D: property names. Keeping them in would send them twice.
-            var props = action_field_set.Fields.Where(x => !FIELD_NAMES.Contains(x.Name) && !x.IsIgnored).Select(ConvertFieldToProp).ToList() ?? new List<Models.PropValue>();
+            var props = action_field_set.Fields.Where(x => !FIELD_NAMES.Contains(x.Name) && !x.IsIgnored).Select(ConvertFieldToProp).OfType<Models.PropValue>().ToList() ?? new List<Models.PropValue>();
 
             return props;
         }
