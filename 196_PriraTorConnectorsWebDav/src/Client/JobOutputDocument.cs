@@ -98,11 +98,11 @@ namespace PriraTor.Connectors.WebDav.Client
                         MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes;
                 }
 
-                // Choosing a new version reuses the imported document's path. remote_path_selected
-                // stays false, so this branch reaches no upload and returns Fallthrough.
+                // Choosing a new version reuses the imported document's path and uploads there.
                 if (save_as_new_version)
                 {
                     remote_path = previous_document_reference;
+                    remote_path_selected = true;
                 }
                 else
                 {
