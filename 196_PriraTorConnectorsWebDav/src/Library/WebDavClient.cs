@@ -109,7 +109,7 @@ namespace PriraTor.Connectors.WebDav.Library
                 rst.Close();
             }
 
-            // The response is never disposed by callers that ignore it, such as MKCOL and PUT.
+            // The response holds its connection until it, or its stream, is disposed.
             return (HttpWebResponse)request.GetResponse();
         }
 
@@ -121,7 +121,7 @@ namespace PriraTor.Connectors.WebDav.Library
             var nodeInfo = new NodeInfo();
             // Throws a NullReferenceException if the response has no href. The same applies below
             // to displayname, which must be present.
-            nodeInfo.FullPath = Uri.UnescapeDataString(node.SelectSingleNode("d:href", ns).InnerXml);
+            nodeInfo.FullPath = Uri.UnescapeDataString(node.SelectSingleNode("d:href", ns).InnerText);
             nodeInfo.RelativePath = GetRelativeRemotePath(nodeInfo.FullPath);
             nodeInfo.DisplayName = node.SelectSingleNode("d:propstat/d:prop/d:displayname", ns).InnerText;
             nodeInfo.IsCollection = node.SelectSingleNode("d:propstat/d:prop/d:resourcetype/d:collection", ns) != null;
@@ -226,7 +226,9 @@ namespace PriraTor.Connectors.WebDav.Library
                 var uri = GetRemoteUri(remote_folder_path, true);
                 var rmName = "MKCOL".ToString();
 
-                DoWebRequest(uri, rmName, null);
+                using (DoWebRequest(uri, rmName, null))
+                {
+                }
 
                 return WebDavClientResult.Ok();
             }
@@ -244,7 +246,6 @@ namespace PriraTor.Connectors.WebDav.Library
                 var uri = GetRemoteUri(remote_file_path, false);
                 var rmName = "GET".ToString();
                 var response = DoWebRequest(uri, rmName, null);
-                var contentLen = int.Parse(response.GetResponseHeader("Content-Length"));
                 using (var dataStream = response.GetResponseStream())
                 {
                     using (var fileStream = new FileStream(local_file_path, FileMode.Create, FileAccess.Write))
@@ -317,7 +318,9 @@ namespace PriraTor.Connectors.WebDav.Library
 
                 var file_contents = File.ReadAllBytes(local_file_path);
 
-                DoWebRequest(remote_uri, "PUT", null, file_contents);
+                using (DoWebRequest(remote_uri, "PUT", null, file_contents))
+                {
+                }
 
                 // If the properties fail to apply, this throws after the file has already been
                 // stored. The file stays on the server, but the call reports an error.
