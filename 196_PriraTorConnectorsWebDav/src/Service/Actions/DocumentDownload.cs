@@ -56,9 +56,10 @@ internal class DocumentDownload : IDownload
             // Trailing slashes are trimmed first, since GetFileName on a path ending in '/'
             // returns an empty string.
             var filename = System.IO.Path.GetFileName(get_path_result.Value.RelativePath.TrimEnd('/') );
-            // The temp name is the bare file name, so two downloads of files with the same name
-            // share one temp path.
-            var temp_path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), filename);
+            // The temp name carries a unique prefix, so two downloads of files with the same name
+            // each get their own temp path.
+            var temp_path = System.IO.Path.Combine(System.IO.Path.GetTempPath(),
+                $"{Guid.NewGuid():N}_{filename}");
             
             var download_result = client.DownloadFile(node_id, temp_path);
 
