@@ -13,9 +13,8 @@ namespace PriraTor.Connectors.SharePoint.Library
     internal class SPOnlineLegacyClientContext : DefaultClientContext
     {
         /// <summary>
-        /// Shared across all instances and threads; a Dictionary is not thread-safe, so concurrent
-        /// first requests can race on the check-then-add below and Add can throw on a duplicate
-        /// key.
+        /// Shared across all instances and threads; a Dictionary is not thread-safe, so the
+        /// check-then-add below is done while holding a lock on it.
         /// </summary>
         private static Dictionary<string, MsOnlineClaimsHelper> Cache { get; }
 
@@ -46,17 +45,20 @@ namespace PriraTor.Connectors.SharePoint.Library
                 // The key holds the site, user and password, so a changed password yields a new
                 // helper instead of reusing cookies from the old one.
                 var cache_key = GenerateCacheKey(Url, UserName, Password);
-                if (Cache.ContainsKey(cache_key))
+                lock (Cache)
                 {
-                    ClaimsHelper = Cache[cache_key];
-                }
-                else
-                {
-                    _logger.LogInformation("Initialising MsOnlineClaimsHelper. Username=" + UserName);
-                    // Cached helpers are never removed, so the cache grows by one entry per
-                    // distinct site, user and password.
-                    ClaimsHelper = new MsOnlineClaimsHelper(new Uri(this.Url), this.UserName, this.Password, true);
-                    Cache.Add(cache_key, ClaimsHelper);
+                    if (Cache.ContainsKey(cache_key))
+                    {
+                        ClaimsHelper = Cache[cache_key];
+                    }
+                    else
+                    {
+                        _logger.LogInformation("Initialising MsOnlineClaimsHelper. Username=" + UserName);
+                        // Cached helpers are never removed, so the cache grows by one entry per
+                        // distinct site, user and password.
+                        ClaimsHelper = new MsOnlineClaimsHelper(new Uri(this.Url), this.UserName, this.Password, true);
+                        Cache.Add(cache_key, ClaimsHelper);
+                    }
                 }
             }
 
