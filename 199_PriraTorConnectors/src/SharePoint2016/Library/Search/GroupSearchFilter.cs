@@ -25,9 +25,9 @@ public class GroupSearchFilter : ISearchFilter {
     } else {
       switch (Operator) {
         case LogicalOperators.And:
-          return new XElement("And", Items.Select(item => item.ToCamlQuery()));
+          return Items.Select(item => item.ToCamlQuery()).Aggregate((left, right) => new XElement("And", left, right));
         case LogicalOperators.Or:
-          return new XElement("Or", Items.Select(item => item.ToCamlQuery()));
+          return Items.Select(item => item.ToCamlQuery()).Aggregate((left, right) => new XElement("Or", left, right));
         default:
           throw new ArgumentException("Operator type is not supported");
       }
