@@ -965,7 +965,8 @@ public partial class SharePointClient : IDisposable
             file_info = GetDocumentInfo(client_context, list_id, file_web_url);
             return true;
         }
-        catch
+        catch (Microsoft.SharePoint.Client.ServerException e)
+            when (e.ServerErrorTypeName == "System.IO.FileNotFoundException")
         {
             file_info = null;
             return false;
@@ -1060,8 +1061,8 @@ public partial class SharePointClient : IDisposable
         Guid library_id, UploadDocumentOptions options,
         DocumentUploadMethods upload_method, out SPFile file_info, out bool is_existing_document, out string error_message)
     {
-        // Existence is decided by whether GetDocumentInfo succeeds. Any failure, not only "not
-        // found", makes the document count as new.
+        // Existence is decided by whether GetDocumentInfo succeeds. Only a "not found" failure
+        // makes the document count as new; other failures propagate.
         is_existing_document = TryGetDocumentInfo(client_context, library_id, file_web_url, out file_info);
 
         if (is_existing_document)
