@@ -462,6 +462,12 @@ namespace PriraTor.Connectors.AuthorityAltitude.Actions
                 // api_response is always assigned here because the default case returns; record.Id
                 // is needed for the attachment, memo and document reference.
                 var record = api_response.Result;
+                if (record?.Id == null)
+                {
+                    context.Logger.LogWarning("Post invoice failed - " + api_response.Errors?.FirstOrDefault());
+                    context.LogUserErrorMessage("Post invoice failed - " + api_response.Errors?.FirstOrDefault());
+                    return ActionResult.Error;
+                }
 
                 if (StringConverter.ConvertToBoolean(builtin_upload_fields[ATTACH_DOCUMENT].Value))
                 {

@@ -429,9 +429,13 @@ namespace PriraTor.Connectors.IxlevanAuthority.Purchases.Client.Actions {
                 }
 
                 // The held invoice is posted before the attachment and the memo, because both need
-                // the record id it returns. If Result or Id is null, the exception lands in the
-                // general catch below and the upload reports Error after the invoice was created.
+                // the record id it returns. A response without a record id stops the upload here.
                 var recordResponse = accounts_payable_response.Result;
+                if (recordResponse?.Id == null) {
+                    context.Logger.LogWarning($"Post invoice failed - {accounts_payable_response.Errors?.FirstOrDefault()}");
+                    context.LogUserErrorMessage($"Post invoice failed - {accounts_payable_response.Errors?.FirstOrDefault()}");
+                    return ActionResult.Error;
+                }
 
                 // The Attach Document field decides this, and it defaults to "Yes". When it is
                 // false, no attachment is tried and the memo step still runs.

@@ -184,6 +184,11 @@ namespace PriraTor.Connectors.IxlevanAuthority.Purchases.Service.Actions
                 // Both posting paths return the created record's id here. It is used for the
                 // attachment, the memo and the document reference.
                 var record = result.Result;
+                if (record?.Id == null)
+                {
+                    context.Logger.LogWarning($"Post invoice failed - {result.Errors?.FirstOrDefault()}");
+                    return new ActionResult(StatusCodes.InternalError, $"Post invoice failed - {result.Errors?.FirstOrDefault()}");
+                }
 
                 if (StringConverter.ConvertToBoolean(builtin_upload_fields[ATTACH_DOCUMENT].Value))
                 {
