@@ -53,17 +53,18 @@ namespace PriraTor.Connectors.AuthorityAltitude.Actions
                 e.Context.Logger.LogInformation($"Getting list of properties on type '{nameof(AvailablePurchaseOrderData)}'");
                 var names = props.Select(p => p.Name).OrderBy(p => p);
                 var result = e.Context.GetService<IFormTools>().ShowChooseFromListForm(
-                    "Available Columns", "Select columns to return", names, null, true, out var selected, null, e.Context.OwnerWindowHandle);
+                    "Available Columns", "Select columns to return", names, null, true, out IEnumerable<string> selected, null, e.Context.OwnerWindowHandle);
                 if (result == ActionResult.Ok)
                 {
+                    var existing = (e.NewValue ?? string.Empty).Split('|').Select(d => d.Split('=')[0]).ToList();
                     // required by expected delimiter for columns setting 
-                    if (!string.IsNullOrEmpty(e.NewValue) && !e.NewValue.EndsWith("|"))
+                    if (!string.IsNullOrEmpty(e.NewValue) && !e.NewValue.EndsWith("|") && selected.Any(name => !existing.Contains(name)))
                         e.NewValue += "|";
 
                     // Each chosen property becomes "Name={Name}", so picking OrderId and
                     // CreditorId yields "OrderId={OrderId}|CreditorId={CreditorId}", appended
                     // after any existing descriptors.
-                    var vals = selected.Select(name => $"{name}={{{name}}}");
+                    var vals = selected.Where(name => !existing.Contains(name)).Select(name => $"{name}={{{name}}}");
                     e.NewValue += string.Join("|", vals);
                 }
                 else
