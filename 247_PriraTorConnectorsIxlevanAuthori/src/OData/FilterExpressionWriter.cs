@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 
 #nullable enable
@@ -262,7 +263,7 @@ namespace PriraTor.Connectors.IxlevanAuthority.OData
         public void WriteValue(Decimal value)
         {
             // Decimals carry an M suffix, so 12.5 gives 12.5M.
-            _stringBuilder.Append($"{value}M");
+            _stringBuilder.Append($"{value.ToString(CultureInfo.InvariantCulture)}M");
         }
 
         /// <summary>
@@ -274,7 +275,7 @@ namespace PriraTor.Connectors.IxlevanAuthority.OData
         public void WriteValue(Double value)
         {
             // Doubles carry a d suffix, so 1.5 gives 1.5d.
-            _stringBuilder.Append($"{value}d");
+            _stringBuilder.Append($"{value.ToString(CultureInfo.InvariantCulture)}d");
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 
 namespace PriraTor.Connectors.MyobAccountRight.OData;
@@ -142,12 +143,12 @@ internal class ODataFilterBuilder
   public void WriteValue(decimal value)
   {
     // The M suffix marks an OData decimal literal, and d below marks a double.
-    _stringBuilder.Append($"{value}M");
+    _stringBuilder.Append($"{value.ToString(CultureInfo.InvariantCulture)}M");
   }
 
   public void WriteValue(double value)
   {
-    _stringBuilder.Append($"{value}d");
+    _stringBuilder.Append($"{value.ToString(CultureInfo.InvariantCulture)}d");
   }
 
   public void WriteValue(DateTime value)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 
 namespace PriraTor.Connectors.AuthorityAltitude.OData;
@@ -159,13 +160,13 @@ internal class FilterExpressionWriter
 
     public void WriteValue(decimal value)
     {
-        // Uses the current culture, so a comma decimal separator would give text such as 1,5M.
-        _stringBuilder.Append($"{value}M");
+        // Uses the invariant culture, so the decimal separator is always a period, as in 1.5M.
+        _stringBuilder.Append($"{value.ToString(CultureInfo.InvariantCulture)}M");
     }
 
     public void WriteValue(double value)
     {
-        _stringBuilder.Append($"{value}d");
+        _stringBuilder.Append($"{value.ToString(CultureInfo.InvariantCulture)}d");
     }
 
     public void WriteValue(DateTime value)
