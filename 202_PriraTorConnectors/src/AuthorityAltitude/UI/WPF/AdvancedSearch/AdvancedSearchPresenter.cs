@@ -120,7 +120,7 @@ internal class AdvancedSearchPresenter
                             }
                             else if (search_field.Value.StartsWith('*'))
                             {
-                                filter.WriteStartsWith(field_path, search_field.Value.TrimStart('*'));
+                                filter.WriteEndsWith(field_path, search_field.Value.TrimStart('*'));
                             }
                             else if (search_field.Value.EndsWith('*'))
                             {

@@ -228,9 +228,8 @@ namespace PriraTor.Connectors.AuthorityAltitude.UI.WPF.SortableGrid
         {
             base.OnItemsSourceChanged(oldValue, newValue);
 
-            // The default view is cast to ListCollectionView, so a source whose default view is
-            // another type throws here.
-            var collection = (ListCollectionView) CollectionViewSource.GetDefaultView(newValue);
+            // The default view is used through ICollectionView, whatever its concrete type.
+            var collection = CollectionViewSource.GetDefaultView(newValue);
 
             if (collection != null)
             {

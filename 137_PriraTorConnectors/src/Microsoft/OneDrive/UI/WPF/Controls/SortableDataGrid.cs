@@ -221,14 +221,14 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.UI.WPF.Controls
 
         /// <summary>
         /// Sort descriptions live on the source's default view, so they are re-applied whenever the
-        /// source is swapped. The source must yield a ListCollectionView or the cast throws. A null
-        /// source gives a null view and is skipped.
+        /// source is swapped, whatever the type of the view. A null source gives a null view and is
+        /// skipped.
         /// </summary>
         protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
         {
             base.OnItemsSourceChanged(oldValue, newValue);
 
-            var collection = (ListCollectionView)CollectionViewSource.GetDefaultView(newValue);
+            var collection = CollectionViewSource.GetDefaultView(newValue);
             if (collection != null)
             {
                 ApplyBoundDisplayMembersToCollection(collection);
