@@ -212,9 +212,9 @@ public class ValuePrecisionConverter : IMultiValueConverter
   {
     if (value is string text)
     {
-      // Decimal is tried first and parses with the current culture; int, float and double are
-      // reached only when it fails.
-      if (decimal.TryParse(text, out decimal decimal_value))
+      // Decimal is tried first and parses with the invariant culture used by Convert; int, float
+      // and double are reached only when it fails.
+      if (decimal.TryParse(text, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal decimal_value))
       {
         return [
           decimal_value
@@ -228,14 +228,14 @@ public class ValuePrecisionConverter : IMultiValueConverter
         ];
       }
 
-      if (float.TryParse(text, out float float_value))
+      if (float.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float float_value))
       {
         return [
           float_value
         ];
       }
 
-      if (double.TryParse(text, out double double_value))
+      if (double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double double_value))
       {
         return [
           double_value

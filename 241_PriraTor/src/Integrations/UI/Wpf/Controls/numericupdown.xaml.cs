@@ -304,8 +304,8 @@ public class ValuePrecisionConverter: IMultiValueConverter {
       case string s:
         // Types are tried from widest precision to narrowest, so any text decimal accepts comes
         // back as decimal; the later parsers only see text decimal rejects, such as exponent
-        // forms.
-        if (decimal.TryParse(s, out var d)) {
+        // forms. Decimal is read with the invariant culture, matching the "." that Convert writes.
+        if (decimal.TryParse(s, NumberStyles.Number, CultureInfo.InvariantCulture, out var d)) {
           return new object[] { d };
         }
 
@@ -313,11 +313,11 @@ public class ValuePrecisionConverter: IMultiValueConverter {
           return new object[] { i };
         }
 
-        if (float.TryParse(s, out float f)) {
+        if (float.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float f)) {
           return new object[] { f };
         }
 
-        if (double.TryParse(s, out var d1)) {
+        if (double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var d1)) {
           return new object[] { d1 };
         }
 
