@@ -39,10 +39,15 @@ public class SearchDocumentsRequest : BaseSearchPaginatedRequest, IDocument
         // them.
         base.AppendTo(dictionary);
 
-        // Phonebook is never sent.
+        // Phonebook is sent after the matter.
         if (!string.IsNullOrEmpty(Matter))
         {
             dictionary.Add("MATTER", Matter);
+        }
+
+        if (!string.IsNullOrEmpty(Phonebook))
+        {
+            dictionary.Add("PHONEBOOK", Phonebook);
         }
 
         if (!string.IsNullOrEmpty(ClientCode))
