@@ -120,14 +120,14 @@ public class SearchClientsRequest : BaseSearchPaginatedRequest, IClient
 
         if (IntroducedSince.HasValue)
         {
-            // Dates are written with the current culture's default format, for example "31/01/2024
-            // 00:00:00" under en-GB and "1/31/2024 12:00:00 AM" under en-US.
-            dictionary.Add("INTRODUCEDSINCE", $"{IntroducedSince}");
+            // Dates are written with the invariant culture's format, for example "01/31/2024
+            // 00:00:00", whatever the machine's culture.
+            dictionary.Add("INTRODUCEDSINCE", FormattableString.Invariant($"{IntroducedSince}"));
         }
 
         if (IntroducedBefore.HasValue)
         {
-            dictionary.Add("INTRODUCEDBEFORE", $"{IntroducedBefore}");
+            dictionary.Add("INTRODUCEDBEFORE", FormattableString.Invariant($"{IntroducedBefore}"));
         }
 
         // The Include and Exclude values are passed through as given; their format is left to the
@@ -164,12 +164,12 @@ public class SearchClientsRequest : BaseSearchPaginatedRequest, IClient
 
         if (ClientHeldSince.HasValue)
         {
-            dictionary.Add("CLIENTHELDSINCE", $"{ClientHeldSince}");
+            dictionary.Add("CLIENTHELDSINCE", FormattableString.Invariant($"{ClientHeldSince}"));
         }
 
         if (ClientHeldBefore.HasValue)
         {
-            dictionary.Add("CLIENTHELDBEFORE", $"{ClientHeldBefore}");
+            dictionary.Add("CLIENTHELDBEFORE", FormattableString.Invariant($"{ClientHeldBefore}"));
         }
 
     }

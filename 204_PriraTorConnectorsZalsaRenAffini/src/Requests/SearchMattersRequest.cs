@@ -239,50 +239,50 @@ public class SearchMattersRequest : BaseSearchPaginatedRequest, IMatter
 
         if (ModifiedSince.HasValue)
         {
-            // DateTime filters use the current culture's date format, so the text differs between
-            // machines with different locales.
-            dictionary.Add("MODIFIEDSINCE", $"{ModifiedSince}");
+            // DateTime filters use the invariant culture's date format, so the text is the same on
+            // every machine.
+            dictionary.Add("MODIFIEDSINCE", FormattableString.Invariant($"{ModifiedSince}"));
         }
 
         if (ModifiedBefore.HasValue)
         {
-            dictionary.Add("MODIFIEDBEFORE", $"{ModifiedBefore}");
+            dictionary.Add("MODIFIEDBEFORE", FormattableString.Invariant($"{ModifiedBefore}"));
         }
 
         if (OpenedSince.HasValue)
         {
-            dictionary.Add("OPENEDSINCE", $"{OpenedSince}");
+            dictionary.Add("OPENEDSINCE", FormattableString.Invariant($"{OpenedSince}"));
         }
 
         if (OpenedBefore.HasValue)
         {
-            dictionary.Add("OPENEDBEFORE", $"{OpenedBefore}");
+            dictionary.Add("OPENEDBEFORE", FormattableString.Invariant($"{OpenedBefore}"));
         }
 
         // CurrentMatters is a date value, sent in the same format as the other dates.
         if (CurrentMatters.HasValue)
         {
-            dictionary.Add("CURRENTMATTERS", $"{CurrentMatters}");
+            dictionary.Add("CURRENTMATTERS", FormattableString.Invariant($"{CurrentMatters}"));
         }
 
         if (CompletedSince.HasValue)
         {
-            dictionary.Add("COMPLETEDSINCE", $"{CompletedSince}");
+            dictionary.Add("COMPLETEDSINCE", FormattableString.Invariant($"{CompletedSince}"));
         }
 
         if (CompletedBefore.HasValue)
         {
-            dictionary.Add("COMPLETEDBEFORE", $"{CompletedBefore}");
+            dictionary.Add("COMPLETEDBEFORE", FormattableString.Invariant($"{CompletedBefore}"));
         }
 
         if (ArchivedSince.HasValue)
         {
-            dictionary.Add("ARCHIVEDSINCE", $"{ArchivedSince}");
+            dictionary.Add("ARCHIVEDSINCE", FormattableString.Invariant($"{ArchivedSince}"));
         }
 
         if (ArchivedBefore.HasValue)
         {
-            dictionary.Add("ARCHIVEDBEFORE", $"{ArchivedBefore}");
+            dictionary.Add("ARCHIVEDBEFORE", FormattableString.Invariant($"{ArchivedBefore}"));
         }
 
         if (!string.IsNullOrEmpty(SourceCountry))
