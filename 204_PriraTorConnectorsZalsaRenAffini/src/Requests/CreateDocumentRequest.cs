@@ -64,14 +64,14 @@ public class CreateDocumentRequest : BaseRequest
 
         if (DateCreated.HasValue)
         {
-            // Formatted with the current culture's default date and time pattern, so the text
-            // depends on the machine's locale.
-            dictionary.Add("D_CREATE", $"{DateCreated}");
+            // Formatted with the invariant culture's date and time pattern, as UpdateDocument
+            // sends it, so the text does not depend on the machine's locale.
+            dictionary.Add("D_CREATE", FormattableString.Invariant($"{DateCreated}"));
         }
 
         if (DateMailed.HasValue)
         {
-            dictionary.Add("D_MAILED", $"{DateMailed}");
+            dictionary.Add("D_MAILED", FormattableString.Invariant($"{DateMailed}"));
         }
 
         if (!string.IsNullOrEmpty(Author))

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace PriraTor.Connectors.ZalsaRen.Affinity.Models.Requests;
 
@@ -80,15 +81,15 @@ public class UpdateDocumentRequest : BaseRequest
         {
             dictionary.Add("EMAILDESCR", Emaildescr);
         }
-        // Interpolating a DateTime uses the current culture's general format, which gives a date
-        // plus a long time and no zone. The text sent therefore changes with the thread culture.
+        // Dates use the invariant culture's general format, which gives a date plus a long time
+        // and no zone. The text sent therefore does not change with the thread culture.
         if (DCreate.HasValue)
         {
-            dictionary.Add("D_CREATE", $"{DCreate}");
+            dictionary.Add("D_CREATE", DCreate.Value.ToString(CultureInfo.InvariantCulture));
         }
         if (DMailed.HasValue)
         {
-            dictionary.Add("D_MAILED", $"{DMailed}");
+            dictionary.Add("D_MAILED", DMailed.Value.ToString(CultureInfo.InvariantCulture));
         }
         if (!string.IsNullOrEmpty(Auth))
         {
