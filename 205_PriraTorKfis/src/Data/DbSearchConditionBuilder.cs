@@ -123,7 +123,7 @@ public class DbSearchConditionBuilder
 			DateTime.TryParse (value, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out _);
 		if (is_date &&
 			!value.Contains ('\'') &&
-			(string.IsNullOrEmpty (date_delimiter) || !value.Contains (date_delimiter)))
+			!string.IsNullOrEmpty (date_delimiter) && !value.Contains (date_delimiter))
 		{
 			return $"{date_delimiter}{value}{date_delimiter}";
 		}
