@@ -51,10 +51,10 @@ public class IndexFileReader
                 }
 
                 // A numeric index is taken as 1-based and shifted past the zone columns. With 6
-                // columns and 2 zones, index 1 becomes 5.
+                // columns and 2 zones, index 1 becomes 2.
                 if (ZoneCount > -1 && CsvColumnCount > ZoneCount)
 				{
- 					column_index += CsvColumnCount - ZoneCount;
+ 					column_index += ZoneCount - 1;
 				}
 				else
 				{
@@ -84,15 +84,15 @@ public class IndexFileReader
 			Path = file_path;
 			FileType = file_type;
 
+			// Clears the previous document so a failed load cannot leave values from an earlier
+			// file behind.
+			ClearDocuments();
+
             // Path and FileType are recorded even when the file is missing.
             if (File.Exists(file_path) == false)
 			{
 				return false;
 			}
-
-			// Clears the previous document so a failed load cannot leave values from an earlier
-			// file behind.
-			ClearDocuments();
 
 			switch (file_type)
 			{
