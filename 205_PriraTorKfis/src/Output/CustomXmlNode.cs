@@ -594,7 +594,7 @@ namespace PriraTor.Kfis.Output
 
                         // When nothing matched and nothing was created, existing_node can be null
                         // here.
-                        if (appendChildren)
+                        if (appendChildren && (existing_node != null))
                         {
                             // Process child nodes for the node
                             UpdateXmlNode(childAction, existing_node, process_level, createNode, placeholder_replacer);
