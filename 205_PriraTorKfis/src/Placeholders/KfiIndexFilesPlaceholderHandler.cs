@@ -46,11 +46,11 @@ namespace PriraTor.Kfis.Placeholders
             if (filenameMatch.Groups["number"].Length > 0 &&
                 int.TryParse(filenameMatch.Groups["number"].Value, out var indexFileNumberParsedFromPlaceholder))
             {
-                // INDEXFILE0 parses to index -1, which the length check below does not catch.
+                // INDEXFILE0 parses to index -1, which the bounds check below rejects.
                 indexFileNumber = indexFileNumberParsedFromPlaceholder - 1;
             }
 
-            if (indexFileNumber < _indexFilePaths.Length && !string.IsNullOrEmpty(_indexFilePaths[indexFileNumber]))
+            if (indexFileNumber >= 0 && indexFileNumber < _indexFilePaths.Length && !string.IsNullOrEmpty(_indexFilePaths[indexFileNumber]))
             {
                 if (placeholder_text.Length == match.Length)
                 {
