@@ -298,7 +298,7 @@ public class DependencyGraphManager
                                 );
                         }
 
-                        kfi.PluginSettings?.ValidationProperties?.Values?.ToList()
+                        field.PluginSettings?.ValidationProperties?.Values?.ToList()
                             .ForEach(v =>
                                 AddPlaceholderDependenciesToField(field_node, 
                                     v, 
