@@ -542,6 +542,11 @@ namespace PriraTor.Connectors.IxmeVex.Client.Actions
 
                 return (ActionResult.Failed, search_results);
             }
+            catch (OperationCanceledException oce)
+            {
+                context.Logger.LogInformation(oce.ToString());
+                return (ActionResult.Cancelled, search_results);
+            }
             catch (Exception ex)
             {
                 context.Logger.LogWarning(ex, ex.ToString());

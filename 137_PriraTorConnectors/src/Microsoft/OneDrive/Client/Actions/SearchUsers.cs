@@ -660,6 +660,11 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Client.Actions
                 }
                 return (ActionResult.Error, null);
             }
+            catch (OperationCanceledException ex)
+            {
+                context.Logger.LogInformation(ex.Message);
+                return (ActionResult.Warning, null);
+            }
             catch (Exception ex)
             {
                 context.Logger.LogWarning(ex, ex.ToString());
