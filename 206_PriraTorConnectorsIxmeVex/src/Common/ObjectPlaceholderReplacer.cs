@@ -85,7 +85,7 @@ public class ObjectPlaceholderReplacer
             else if(output_value is decimal value2 && string.IsNullOrEmpty(user_format))
             {
                 // Decimals and doubles without a format default to two places, so 3.456 becomes
-                // "3.46". Other types, such as dates, ignore user_format.
+                // "3.46". Dates honour user_format; other types ignore it.
                 output_value = value2.ToString("0.00");
             }
             // value and specified number format
@@ -97,6 +97,15 @@ public class ObjectPlaceholderReplacer
             else if (output_value is double value4 && string.IsNullOrEmpty(user_format))
             {
                 output_value = value4.ToString("0.00");
+            }
+            // date value and specified date format
+            else if (output_value is DateTime date_value && !string.IsNullOrEmpty(user_format))
+            {
+                output_value = date_value.ToString(user_format);
+            }
+            else if (output_value is DateTimeOffset date_offset_value && !string.IsNullOrEmpty(user_format))
+            {
+                output_value = date_offset_value.ToString(user_format);
             }
         }
         catch (Exception ex)
