@@ -160,6 +160,9 @@ namespace PriraTor.Connectors.IxmeVex.ApiClients.Models
         [System.Runtime.Serialization.DataMember(Name = "id", EmitDefaultValue = false)]
         public System.Guid? Id { get; set; }
 
+        [System.Runtime.Serialization.DataMember(Name = "matterId", EmitDefaultValue = false)]
+        public System.Guid? MatterId { get; set; }
+
         [System.Runtime.Serialization.DataMember(Name = "invoiceNumber", EmitDefaultValue = false)]
         public string InvoiceNumber { get; set; }
 

@@ -57,7 +57,7 @@ namespace PriraTor.Connectors.IxmeVex.Service.Actions
                     IsContainer = false,
                     Name = invoice.InvoiceNumber,
                     HasChildren = false,
-                    Properties = new Dictionary<string, string>() { { "Id", $"{invoice.Id}" }, { "MatterId", $"{invoice.Id}" }, { "InvoiceNumber", invoice.InvoiceNumber }, { "InvoiceDate", invoice.InvoiceDate.ToString() } },
+                    Properties = new Dictionary<string, string>() { { "Id", $"{invoice.Id}" }, { "MatterId", $"{invoice.MatterId}" }, { "InvoiceNumber", invoice.InvoiceNumber }, { "InvoiceDate", invoice.InvoiceDate.ToString() } },
                 }), null);
             }
 
