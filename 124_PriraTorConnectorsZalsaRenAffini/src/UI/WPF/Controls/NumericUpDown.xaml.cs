@@ -92,7 +92,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
 
         private static readonly DependencyProperty DecimalPlacesProperty =
             DependencyProperty.Register("DecimalPlaces", typeof(int), typeof(NumericUpDown),
-                new PropertyMetadata(DefaultDecimalPlaces));
+                new PropertyMetadata(DefaultDecimalPlaces, OnLimitChanged));
 
         public int DecimalPlaces
         {
@@ -170,8 +170,8 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.UI.WPF.Controls
         }
 
         /// <summary>
-        /// Coercion runs only against the current limits. Changing DecimalPlaces later does not
-        /// re-coerce a Value that is already stored.
+        /// Coercion runs against the current limits. Changing a limit or DecimalPlaces later
+        /// re-coerces a Value that is already stored.
         /// </summary>
         private static object CoerceValue(DependencyObject obj, object value)
         {

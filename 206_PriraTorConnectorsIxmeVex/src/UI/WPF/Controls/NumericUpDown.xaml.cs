@@ -24,13 +24,17 @@ namespace PriraTor.Connectors.IxmeVex.UI.WPF.Controls
         public static RoutedCommand IncrementCommand { get; set; }
         public static RoutedCommand DecrementCommand { get; set; }
 
-        /// <summary>
-        /// These static commands are recreated and the class bindings registered again on every
-        /// construction, so a later instance swaps in fresh command objects.
-        /// </summary>
         public NumericUpDown()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// These static commands are created and the class bindings registered once for the type,
+        /// so every instance shares the same command objects.
+        /// </summary>
+        static NumericUpDown()
+        {
             IncrementCommand = new RoutedCommand("IncrementCommand", typeof(NumericUpDown));
             DecrementCommand = new RoutedCommand("DecrementCommand", typeof(NumericUpDown));
             CommandManager.RegisterClassCommandBinding(typeof(NumericUpDown), new CommandBinding(IncrementCommand, OnIncrementCommand));
@@ -44,9 +48,15 @@ namespace PriraTor.Connectors.IxmeVex.UI.WPF.Controls
             CommandManager.RegisterClassInputBinding(typeof(NumericUpDown), new InputBinding(DecrementCommand, new KeyGesture(Key.Left)));
         }
 
-        private static readonly DependencyProperty MinimumValueProperty = DependencyProperty.Register("Minimum", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMinimumValue));
-        private static readonly DependencyProperty MaximumValueProperty = DependencyProperty.Register("Maximum", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMaximumValue));
-        private static readonly DependencyProperty DecimalPlacesProperty = DependencyProperty.Register("DecimalPlaces", typeof(int), typeof(NumericUpDown), new PropertyMetadata(DefaultDecimalPlaces));
+        private static readonly DependencyProperty MinimumValueProperty = DependencyProperty.Register("Minimum", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMinimumValue, OnRangeChanged));
+        private static readonly DependencyProperty MaximumValueProperty = DependencyProperty.Register("Maximum", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMaximumValue, OnRangeChanged));
+        private static readonly DependencyProperty DecimalPlacesProperty = DependencyProperty.Register("DecimalPlaces", typeof(int), typeof(NumericUpDown), new PropertyMetadata(DefaultDecimalPlaces, OnRangeChanged));
+
+        private static void OnRangeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
+        {
+            obj.CoerceValue(ValueProperty);
+        }
+
         private static readonly DependencyProperty ChangeProperty = DependencyProperty.Register("Change", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultChange));
         /// <summary>
         /// Two-way binding by default, so a bound source gets the coerced value back; CoerceValue

@@ -10,13 +10,12 @@ namespace PriraTor.Connectors.AuthorityAltitude.UI.WPF.Controls;
 public partial class NumericUpDown : UserControl
 {
   /// <summary>
-  /// Replaced every time a control is created; the class bindings registered then refer to that
-  /// instance's commands.
+  /// Created once for the type, with the class bindings; every control shares them.
   /// </summary>
   public static RoutedCommand IncrementCommand { get; set; }
   public static RoutedCommand DecrementCommand { get; set; }
   private static readonly DependencyProperty MinimumValueProperty = DependencyProperty.Register(nameof(Minimum), typeof(decimal), typeof(NumericUpDown),
-    new PropertyMetadata(DefaultMinimumValue));
+    new PropertyMetadata(DefaultMinimumValue, OnRangeChanged));
 
   public decimal Minimum
   {
@@ -25,7 +24,7 @@ public partial class NumericUpDown : UserControl
   }
 
   private static readonly DependencyProperty MaximumValueProperty = DependencyProperty.Register(nameof(Maximum), typeof(decimal),
-    typeof(NumericUpDown), new PropertyMetadata(DefaultMaximumValue));
+    typeof(NumericUpDown), new PropertyMetadata(DefaultMaximumValue, OnRangeChanged));
 
   public decimal Maximum
   {
@@ -34,7 +33,7 @@ public partial class NumericUpDown : UserControl
   }
 
   private static readonly DependencyProperty DecimalPlacesProperty = DependencyProperty.Register(nameof(DecimalPlaces), typeof(int), typeof(NumericUpDown),
-    new PropertyMetadata(DefaultDecimalPlaces));
+    new PropertyMetadata(DefaultDecimalPlaces, OnRangeChanged));
 
   public int DecimalPlaces
   {
@@ -124,13 +123,15 @@ public partial class NumericUpDown : UserControl
   private const decimal DefaultValue = 0;
   private const decimal DefaultChange = 1;
 
-  /// <summary>
-  /// Class bindings are registered again on every construction.
-  /// </summary>
+  private static void OnRangeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args) => obj.CoerceValue(ValueProperty);
+
   public NumericUpDown()
   {
     InitializeComponent();
+  }
 
+  static NumericUpDown()
+  {
     IncrementCommand = new RoutedCommand(nameof(IncrementCommand), typeof(NumericUpDown));
     DecrementCommand = new RoutedCommand(nameof(DecrementCommand), typeof(NumericUpDown));
 

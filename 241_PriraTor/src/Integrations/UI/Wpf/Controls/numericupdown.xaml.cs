@@ -14,17 +14,17 @@ public partial class NumericUpDown: UserControl {
   /// <summary>
   /// Minimum value property
   /// </summary>
-  private static readonly DependencyProperty MinimumValueProperty = DependencyProperty.Register("Minimum", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMinimumValue));
+  private static readonly DependencyProperty MinimumValueProperty = DependencyProperty.Register("Minimum", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMinimumValue, OnRangeChanged));
 
   /// <summary>
   /// Maximum value property
   /// </summary>
-  private static readonly DependencyProperty MaximumValueProperty = DependencyProperty.Register("Maximum", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMaximumValue));
+  private static readonly DependencyProperty MaximumValueProperty = DependencyProperty.Register("Maximum", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMaximumValue, OnRangeChanged));
 
   /// <summary>
   /// DecimalPlaces property
   /// </summary>
-  private static readonly DependencyProperty DecimalPlacesProperty = DependencyProperty.Register("DecimalPlaces", typeof(int), typeof(NumericUpDown), new PropertyMetadata(DefaultDecimalPlaces));
+  private static readonly DependencyProperty DecimalPlacesProperty = DependencyProperty.Register("DecimalPlaces", typeof(int), typeof(NumericUpDown), new PropertyMetadata(DefaultDecimalPlaces, OnRangeChanged));
 
   /// <summary>
   /// Change value property
@@ -237,6 +237,10 @@ public partial class NumericUpDown: UserControl {
   /// </summary>
   public NumericUpDown() {
     InitializeComponent();
+  }
+
+  private static void OnRangeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args) {
+    obj.CoerceValue(ValueProperty);
   }
 
 

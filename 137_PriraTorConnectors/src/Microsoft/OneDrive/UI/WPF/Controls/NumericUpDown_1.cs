@@ -15,9 +15,9 @@ public partial class NumericUpDown : UserControl
     private const decimal DefaultMaximumValue = 2147483647M;
     private const decimal DefaultValue = 0M;
     private const decimal DefaultChange = 1M;
-    private static readonly DependencyProperty MinimumValueProperty = DependencyProperty.Register("Minimum", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMinimumValue));
-    private static readonly DependencyProperty MaximumValueProperty = DependencyProperty.Register("Maximum", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMaximumValue));
-    private static readonly DependencyProperty DecimalPlacesProperty = DependencyProperty.Register("DecimalPlaces", typeof(int), typeof(NumericUpDown), new PropertyMetadata(DefaultDecimalPlaces));
+    private static readonly DependencyProperty MinimumValueProperty = DependencyProperty.Register("Minimum", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMinimumValue, OnRangeChanged));
+    private static readonly DependencyProperty MaximumValueProperty = DependencyProperty.Register("Maximum", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultMaximumValue, OnRangeChanged));
+    private static readonly DependencyProperty DecimalPlacesProperty = DependencyProperty.Register("DecimalPlaces", typeof(int), typeof(NumericUpDown), new PropertyMetadata(DefaultDecimalPlaces, OnRangeChanged));
     private static readonly DependencyProperty ChangeProperty = DependencyProperty.Register("Change", typeof(decimal), typeof(NumericUpDown), new PropertyMetadata(DefaultChange));
     /// <summary>
     /// Binds two way by default so bound sources receive the coerced value; every assignment passes
@@ -25,12 +25,17 @@ public partial class NumericUpDown : UserControl
     /// </summary>
     private static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(decimal), typeof(NumericUpDown), new FrameworkPropertyMetadata(DefaultValue, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged, CoerceValue));
 
+    private static void OnRangeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args) => obj.CoerceValue(ValueProperty);
+
     public NumericUpDown()
     {
         InitializeComponent();
+    }
 
-        // These static commands and class bindings are created again for every new instance, so
-        // the last instance constructed replaces the shared command objects.
+    static NumericUpDown()
+    {
+        // These static commands and class bindings are created once for the type, and every
+        // instance shares the same command objects.
         IncrementCommand = new RoutedCommand("IncrementCommand", typeof(NumericUpDown));
         DecrementCommand = new RoutedCommand("DecrementCommand", typeof(NumericUpDown));
         CommandManager.RegisterClassCommandBinding(typeof(NumericUpDown), new CommandBinding(IncrementCommand, OnIncrementCommand));
@@ -117,7 +122,7 @@ public partial class NumericUpDown : UserControl
     }
 
     /// <summary>
-    /// Changing Minimum, Maximum or DecimalPlaces later does not re-coerce the existing Value.
+    /// Changing Minimum, Maximum or DecimalPlaces later re-coerces the existing Value.
     /// </summary>
     private static object CoerceValue(DependencyObject obj, object value)
     {
