@@ -135,7 +135,7 @@ namespace PriraTor.Recognition.Text
 
         // Words overlapping the current word horizontally compete for one slot; the one whose
         // baseline is nearest the first word wins, and the rest are discarded.
-        var available_words = possible_line.Where(word => word.Left <= next_word.Area.Right);
+        var available_words = possible_line.Where(word => word.Left <= next_word.Area.Right).ToArray();
         if (available_words.Count() > 1)
         {
           next_word = available_words.OrderBy(word => AbsoluteDistanceFromTargetBaseLine(word, target_word)).FirstOrDefault();
