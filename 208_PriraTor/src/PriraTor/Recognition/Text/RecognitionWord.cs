@@ -355,6 +355,7 @@ namespace PriraTor.Recognition.Text
             letter.AlternateCharacters = (letter.AlternateCharacters?.AsEnumerable() ?? Enumerable.Empty<string>()).Append(letter.Character.ToString()).ToArray();
 
             letter.Character = pseudo_char;
+            word.ClearCache();
           }
         }
       }
