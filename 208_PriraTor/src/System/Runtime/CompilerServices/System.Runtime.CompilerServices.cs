@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace System.Runtime.CompilerServices;
 
-#if !NET6_0_OR_GREATER
+#if !NET9_0_OR_GREATER
 [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = false, Inherited = false)]
 [ExcludeFromCodeCoverage]
 internal sealed class OverloadResolutionPriorityAttribute(int priority) : Attribute
