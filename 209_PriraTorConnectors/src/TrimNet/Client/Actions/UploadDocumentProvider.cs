@@ -1227,6 +1227,11 @@ internal class UploadDocumentProvider : IUploadDocument
                             // Each field is "name::value" with an optional "::type". The cap of
                             // three keeps any later "::" inside the type part.
                             var fieldsplit = record_field.Split(new string[] { FIELD_DELIMITER }, 3, System.StringSplitOptions.None);
+                            if (fieldsplit.Length < 2)
+                            {
+                                context.Logger.LogWarning("Invalid field in related records string");
+                                return false;
+                            }
 
                             var field = new CustomField();
                             field.Name = fieldsplit[0];

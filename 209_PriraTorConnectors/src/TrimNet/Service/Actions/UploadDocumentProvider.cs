@@ -776,6 +776,11 @@ namespace PriraTor.Connectors.TrimNet.Service.Actions
                             {
                                 // Split the field into it's parts                                    
                                 string[] mapping = mapping_string.Split(new string[] { FIELD_DELIMITER }, 3, StringSplitOptions.None);
+                                if (mapping.Length < 2)
+                                {
+                                    context.Logger.LogWarning("Invalid field in related records string");
+                                    return false;
+                                }
                                 CustomField custom_filed = new CustomField()
                                 {
                                     Name = mapping[0],
