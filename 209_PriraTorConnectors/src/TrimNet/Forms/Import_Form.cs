@@ -188,7 +188,7 @@ public partial class Import_Form : Form
             // after trimming.
             if (RecordNumber_TextBox.Text == string.Empty)
             {
-                var file_types = string.Join(",", _formSettings.ImportFileTypes);
+                var file_types = string.Join(",", (_formSettings.ImportFileTypes ?? []).Where(t => !string.IsNullOrEmpty(t)));
 
                 if (string.IsNullOrEmpty(file_types)) file_types = DEFAULT_IMPORT_FILE_TYPES;
 
@@ -269,7 +269,7 @@ public partial class Import_Form : Form
                 DocumentReferencesFactory.PopulateDocumentReferences(record_info.Number, record_info.Uri, _clientProxy, _documentReferences);
 
                 // Add the record numbers selected so far into the settings
-                _formSettings.PreviousRecordNumbers = TrimRecords_ListView.Items.Cast<ListViewItem>().Select(i => (i.Tag as RecordInfo).Number).Take(PREVIOUS_RECORD_NUMBERS_LIMIT);
+                _formSettings.PreviousRecordNumbers = TrimRecords_ListView.Items.Cast<ListViewItem>().Select(i => (i.Tag as RecordInfo).Number).Take(PREVIOUS_RECORD_NUMBERS_LIMIT).ToList();
 
                 // Setting OK here is what lets ShowDialog return the imported path.
                 DialogResult = DialogResult.OK;

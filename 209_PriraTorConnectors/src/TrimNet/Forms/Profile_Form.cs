@@ -349,7 +349,7 @@ namespace PriraTor.Connectors.TrimNet.Forms
                 // The list order is the saved order, and searches insert at the top, so the newest
                 // records are kept. For example, with six items A to F only A to E are stored.
                 _formSettings.PreviousRecordNumbers = (from ListViewItem i in TrimRecords_ListView.Items
-                                                       select (i.Tag as RecordInfo)!.Number).Take(PREVIOUS_RECORD_NUMBERS_LIMIT);
+                                                       select (i.Tag as RecordInfo)!.Number).Take(PREVIOUS_RECORD_NUMBERS_LIMIT).ToList();
             }
             catch (Exception error)
             {
