@@ -847,6 +847,16 @@ namespace PriraTor.Connectors.TrimNet.Forms
             catch (Exception error)
             {
                 _context.Logger.LogWarning(error, "{error}", error);
+
+                if (Visible == false)
+                {
+                    Show();
+
+                    BringToFront();
+                }
+
+                MessageBox.Show(error.Message, "Output document failed",
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
