@@ -89,9 +89,9 @@ namespace PriraTor.Connectors.TrimNet.Forms
 				WorkflowTitle_Column.DataPropertyName = nameof(WorkflowStartInfo.Title);
 				NextAssignee_Column.DataPropertyName = nameof(WorkflowStartInfo.NextAssigneeName);
 
-				// The binding list wraps _workflowItems rather than copying it, so grid edits
-				// change the caller's list too, even if the dialog is cancelled.
-				_bindingList = new BindingList<WorkflowStartInfo>(_workflowItems);
+				// The binding list wraps a copy of _workflowItems, so grid edits reach the
+				// caller only through the list returned on OK.
+				_bindingList = new BindingList<WorkflowStartInfo>(_workflowItems.ToList());
 				Workflows_DataGridView.DataSource = _bindingList;
 
 				if (_workflowItems.Count > 0)
