@@ -100,8 +100,8 @@ namespace PriraTor.Connectors.TrimNet.Library
         }
 
         /// <summary>
-        /// For " - " input, any value with a separator counts as numeric even when the last part is
-        /// not a number, because of the |=.
+        /// For " - " input, a value with a separator counts as numeric only when the last part is
+        /// a number.
         /// </summary>
         public static string CalculateIfFieldValueIsNumericURI(string field_value, ref bool uri_is_numeric)
         {
@@ -114,7 +114,7 @@ namespace PriraTor.Connectors.TrimNet.Library
                 {
                     uri = split_value[split_value.GetUpperBound(0)];
                     uri_is_numeric = Int64.TryParse(uri, out output_value);
-                    uri_is_numeric |= split_value.Length > 1;
+                    uri_is_numeric &= split_value.Length > 1;
                 }
             }
             else if (field_value.ToLower().Contains("uri="))
