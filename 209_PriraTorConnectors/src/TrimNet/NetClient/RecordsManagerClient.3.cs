@@ -415,7 +415,7 @@ namespace PriraTor.Connectors.TrimNet.NetClient
 						_locationSurname = _fields[_indexSurname + 1];
 						_locationGiven = _fields[_indexGivenNames + 1];
 						_locationType = _fields[_indexType + 1];
-						_forceNew = _fields[_indexForceNew + 1];
+						_forceNew = _indexForceNew > -1 ? _fields[_indexForceNew + 1] : "";
 					}
 					else
 					{
@@ -432,7 +432,7 @@ namespace PriraTor.Connectors.TrimNet.NetClient
 						_isIndividual = (_locationType.ToUpper() == "PERSON");
 
 						// ONLY SEARCH WHEN USER HAS NOT FORCED A NEW LOCATION
-						if (_forceNew.Substring(0, 1).ToUpper() != "T")
+						if (!_forceNew.StartsWith("T", StringComparison.InvariantCultureIgnoreCase))
 						{
 							bool _locationFound = false;
 
@@ -503,7 +503,6 @@ namespace PriraTor.Connectors.TrimNet.NetClient
 								_success = true;
 							}
 						}
-						_success = true;
 					}
 					else
 					{
@@ -519,6 +518,10 @@ namespace PriraTor.Connectors.TrimNet.NetClient
                 Logger.LogWarning(ex, ex.ToString());
             }
 
+			if (!_success)
+			{
+				location = null;
+			}
 
 			return _success;
 		}
@@ -889,9 +892,10 @@ namespace PriraTor.Connectors.TrimNet.NetClient
 			catch(Exception e)
 			{
 				Logger.LogWarning(e, e.ToString());
-				// Exceptions are logged and their message is put into error_message, but success
-				// is not changed here.
+				// Exceptions are logged, their message is put into error_message, and success
+				// is set to false.
 				error_message = e.Message;
+				success = false;
 			}
 
 			return success;
