@@ -906,9 +906,17 @@ namespace PriraTor.Connectors.TrimNet.NetClient
                 FieldDefinition fieldDefinition = null;
                 if (update_ok)
                 {
-                    fieldDefinition = new FieldDefinition(_database, field_name);
+                    try
+                    {
+                        fieldDefinition = new FieldDefinition(_database, field_name);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.LogDebug(ex, $"No field definition found for '{field_name}'");
+                        fieldDefinition = null;
+                    }
 
-                    // Probably unnecessary, as the FieldDefinition constructor seems to throw inappropriate events?
+                    // The FieldDefinition constructor throws for a name that is not a user field, so fall back to a record property
                     if (fieldDefinition == null)
                     {
                         propertyDefinition = GetPropertyDefinition(field_name, BaseObjectTypes.Record);
