@@ -404,7 +404,7 @@ public partial class RecordsManagerClient
 
             RecordType r = new RecordType(_database, record_type);
 
-            TRIM.SDK.TrimSearchClause clause_record_type = new TRIM.SDK.TrimSearchClause(_database, BaseObjectTypes.RecordType, SearchClauseIds.RecordType);
+            TRIM.SDK.TrimSearchClause clause_record_type = new TRIM.SDK.TrimSearchClause(_database, BaseObjectTypes.Record, SearchClauseIds.RecordType);
             clause_record_type.SetCriteriaFromObject(r);
             containers.AddFilterClause(clause_record_type);
 
