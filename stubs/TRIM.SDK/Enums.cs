@@ -19,7 +19,7 @@ namespace TRIM.SDK
         Unknown, Title, RecordTitle, RecordNumber, RecordUri, RecordType, RecordExternalDocumentNumber, RecordDateCreated, RecordDateClosed,
         RecContainerRecUri, RecContainerExRecUri, Container, Classification, ParentClassification, DocumentFileType, DocumentRecord, Disabled,
         RecordIsContainerOrDocumentOrFolder, RecordIsContainerOrFolder, CompanyName, GivenNames, Surname, IdNumber, LocationEMailAddress,
-        LocationForm, LocationIDNumber, LocationIsExternal, LocationLoginName, WorkflowRecord, ExternalDocumentNumber2, InternalBarcode
+        LocationForm, LocationIDNumber, LocationIsExternal, LocationLoginName, LocationUri, WorkflowRecord, ExternalDocumentNumber2, InternalBarcode
     }
     public enum PropertyIds { Unknown, ExternalDocumentNumber2, InternalBarcode }
     public enum UserFieldFormats { String, Text, MultiLineText, Number, Decimal, Currency, Date, DateTime, Boolean, Location, Object }

@@ -37,7 +37,7 @@ namespace TRIM.SDK
             {
                 SearchClauseIds.Title or SearchClauseIds.RecordTitle => [candidate.Get("Title") ?? candidate.Name],
                 SearchClauseIds.RecordNumber => [candidate.Get("Number")],
-                SearchClauseIds.RecordUri => [candidate.Uri.ToString()],
+                SearchClauseIds.RecordUri or SearchClauseIds.LocationUri => [candidate.Uri.ToString()],
                 SearchClauseIds.RecordType => [candidate.Get("RecordType")],
                 SearchClauseIds.RecordExternalDocumentNumber => [candidate.Get("ExternalReference")],
                 SearchClauseIds.RecContainerRecUri or SearchClauseIds.Container => [candidate.Get("Container")],

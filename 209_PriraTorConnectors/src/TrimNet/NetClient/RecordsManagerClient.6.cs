@@ -130,7 +130,7 @@ public partial class RecordsManagerClient : IRecordsManagerClient, IDisposable
                         continue;
 
                     case "URI":
-                        var uri_clause = new TrimSearchClause(_database, BaseObjectTypes.Location, SearchClauseIds.RecordUri);
+                        var uri_clause = new TrimSearchClause(_database, BaseObjectTypes.Location, SearchClauseIds.LocationUri);
 
                         uri_clause.SetCriteriaFromString(search_filter.Value);
 
