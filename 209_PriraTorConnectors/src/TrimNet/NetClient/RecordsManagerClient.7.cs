@@ -294,9 +294,9 @@ namespace PriraTor.Connectors.TrimNet.NetClient
                     else
                     {
                         Logger.LogWarning($"Save failed - {record.ErrorMessage} [{record.Error.ErrorCode}]");
-                        // This path returns Success along with the error message, so callers must
-                        // check the message as well as the result code to see the save failure.
-                        return new DisplayRecordPropertiesForEditResult(TrimActionResult.Success, record.ErrorMessage);
+                        // This path returns Error along with the error message, so callers can
+                        // see the save failure from the result code.
+                        return new DisplayRecordPropertiesForEditResult(TrimActionResult.Error, record.ErrorMessage);
                     }
                 }
                 else
