@@ -670,8 +670,8 @@ namespace PriraTor.Connectors.TrimNet.NetClient
         }
 
         /// <summary>
-        /// Treats any failure to load a record by that number as not available, so lookup errors
-        /// block creation rather than allowing a possible duplicate.
+        /// Treats a failure to load a record by that number as available, since loading a
+        /// record number that does not exist throws.
         /// </summary>
         private bool IsRecordNumberAvailable(string long_record_number)
         {
@@ -683,7 +683,7 @@ namespace PriraTor.Connectors.TrimNet.NetClient
             catch (Exception e)
             {
                 Logger.LogWarning(e, e.ToString());
-                return false;
+                return true;
             }
         }
 
