@@ -242,8 +242,9 @@ namespace PriraTor.Connectors.TrimNet.Service.Actions
                     if (parent_record_field != null)
                     {
                         // Replace names go to UploadReplaceRecord and append names to
-                        // UploadAppendRecord. Prepend, Record, Record Barcode and Container
-                        // Barcode/Record Barcode names all go to UploadNewVersion.
+                        // UploadAppendRecord. Prepend names go to UploadPrependRecord. Record,
+                        // Record Barcode and Container Barcode/Record Barcode names all go to
+                        // UploadNewVersion.
                         switch (parent_record_field.Name)
                         {
                             case "Record To Replace":
@@ -254,6 +255,7 @@ namespace PriraTor.Connectors.TrimNet.Service.Actions
                                 return UploadAppendRecord(context, client_proxy, field_dictionary, parent_record_field, document_path, container_record_type, create_missing_containers, attach_document_to_record, latest_file_part_when_closed, document_references);
                             case "Record To Prepend To":
                             case "Record Barcode To Prepend To":
+                                return UploadPrependRecord(context, client_proxy, field_dictionary, parent_record_field, document_path, container_record_type, create_missing_containers, attach_document_to_record, latest_file_part_when_closed, document_references);
                             case "Record":
                             case "Record Barcode":
                             case "Container Barcode/Record Barcode":
