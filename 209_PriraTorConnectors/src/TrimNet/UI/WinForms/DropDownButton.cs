@@ -223,7 +223,7 @@ namespace PriraTor.Connectors.TrimNet.UI.WinForms
                 if (!_downArrowRectangle.IsEmpty || DetermineDownArrowRectangle())
                 {
                     bool isOverRect = _isOverDownArrow;
-                    _isOverDownArrow = _downArrowRectangle.Contains(mevent.Location);
+                    _isOverDownArrow = _needsDownArrow && _downArrowRectangle.Contains(mevent.Location);
                     if (isOverRect != _isOverDownArrow)
                     {
                         Invalidate(_downArrowRectangle);

@@ -399,7 +399,7 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
 
                 // Only the arrow area is repainted, and only when the pointer crosses its edge.
                 var wasOverDownArrow = _isOverDownArrow;
-                _isOverDownArrow = _downArrowRectangle.Contains(mevent.Location);
+                _isOverDownArrow = _needsDownArrow && _downArrowRectangle.Contains(mevent.Location);
 
                 if (wasOverDownArrow != _isOverDownArrow)
                 {
