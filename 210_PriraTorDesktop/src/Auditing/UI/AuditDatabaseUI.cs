@@ -36,7 +36,7 @@ namespace PriraTor.Desktop.Auditing.UI
 
         /// <summary>
         /// Saves the app settings and asks for the Admin password before any change is made.
-        /// Exceptions are logged only and are not shown to the user.
+        /// Exceptions are logged and shown to the user.
         /// </summary>
         public void InitialiseWithPrompts(string database_folder, IWin32Window owner)
         {
@@ -118,6 +118,7 @@ namespace PriraTor.Desktop.Auditing.UI
             catch (Exception ex)
             {
                 _logger.LogError("{ex}", ex);
+                MessageBox.Show(owner, $"Unable to re-initialise the audit database - {ex.Message}", ApplicationInstance.ApplicationInfo.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

@@ -142,9 +142,10 @@ Please reselect a valid audit directory.", string.Empty);
             }
             catch(Exception ex)
             {
-                // Any other failure, including during backup or delete, is only logged and never
-                // shown to the user.
+                // Any other failure, including during backup or delete, is logged and shown to the
+                // user.
                 _logger.LogError(ex, ex.ToString());
+                MessageBox.Show(owner, $"Unable to re-initialise the audit database - {ex.Message}", ApplicationInstance.ApplicationInfo.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
     }
