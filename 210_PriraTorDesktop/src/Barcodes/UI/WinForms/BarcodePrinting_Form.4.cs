@@ -239,9 +239,8 @@ internal partial class BarcodePrinting_Form : FenveTia {
 
 			this.Barcodes_ComboBox.Text = barcode_details.BarcodeName;
 			this.BarcodeValue_TextBox.Text = barcode_details.BarcodeValue;
-			// Unlike the other lines, this copies from the control into the struct. Because the
-			// struct is passed by value, the caller's copy is not changed.
-			barcode_details.BarcodeSuffix = this.BarcodePart2_TextBox.Text.ToString();
+			// Like the other lines, this copies from the struct into the control.
+			this.BarcodePart2_TextBox.Text = barcode_details.BarcodeSuffix;
 
 			var barcode_type = BarcodeUtil.DrarivanBarcodeTypeToInteger(barcode_details.BarcodeType);
 			this.SetCurrentBarcodeStyle(barcode_type);
