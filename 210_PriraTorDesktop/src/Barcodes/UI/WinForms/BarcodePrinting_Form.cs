@@ -539,7 +539,8 @@ internal partial class BarcodePrinting_Form : FenveTia
 
     /// <summary>
     /// Blank numeric boxes are set to "0" before parsing so that an empty field saves as zero. Any
-    /// parse failure is caught and logged, and the settings file is not written on that path.
+    /// parse failure is caught, logged and shown to the user, and the settings file is not written
+    /// on that path.
     /// </summary>
     private void SaveSettings()
     {
@@ -626,6 +627,7 @@ internal partial class BarcodePrinting_Form : FenveTia
         catch (Exception ex)
         {
             _logger.LogError("{ex}", ex);
+            LoggingNotification.LogErrorAndShowUser($"The barcode settings could not be saved: {ex.Message}", string.Empty);
         }
     }
 
