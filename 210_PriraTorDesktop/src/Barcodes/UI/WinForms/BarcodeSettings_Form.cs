@@ -537,6 +537,7 @@ namespace PriraTor.Desktop.Barcodes.UI.WinForms
                 // Only the batch header keeps the restart flag, and its check box is visible only
                 // in this mode.
                 this._currentJob.BatchRestartBatchDocID = current_barcode.restart_batch_document;
+                this._currentJob.BatchHeaderLastBatchDocId = this.IdentificationNextBatchID_TextBox.Text;
 
                 this._currentJob.BatchHeaderUseBarcodeMask = current_barcode.column_mask_1;
                 this._currentJob.BatchHeaderBarcodeMaskStartingColumn = current_barcode.mask_start_column;
