@@ -112,10 +112,12 @@ internal partial class BarcodeType_Dialog : FenveTia
         AutoSizeRows(BarcodeTypes_TableLayoutPanel); // the list of barcodes may be appearing from no existences, so we need to recalculate the rows to show.
 
         SpecifyTypes_RadioButton.Visible = _barcodeCheckboxes.Count > 0;
-        if (_barcodeCheckboxes.Count > 0)
+        if (_barcodeCheckboxes.Count > 0
+            && !_barcodeTypes.IsRegularBarcodeType())
         {
-            // When there are type checkboxes, the assumed SpecifyTypes choice is dropped. The
-            // block below then falls back to Unknown if no other radio matched the incoming value.
+            // When there are type checkboxes and the incoming value is not a regular barcode mask,
+            // the assumed SpecifyTypes choice is dropped. The block below then falls back to
+            // Unknown if no other radio matched the incoming value.
             SpecifyTypes_RadioButton.Checked = false; // go with unknown by default
         }
 
