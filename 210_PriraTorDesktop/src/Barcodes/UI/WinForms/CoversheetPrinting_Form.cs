@@ -269,10 +269,10 @@ internal class CoversheetPrinting_Form : FenveTia
                     {
                         p.SetArea(barcodeRect);
 
-                        // The Or merge combines the barcode with what is already in that area of
-                        // the sheet. The area must be set before merging so the barcode is fitted
-                        // into barcodeRect.
-                        p.Merge(ref barcodeImage, MergeSize.InArea, MergeStyle.Or, false, Color.White, 100, 0);
+                        // The Normal merge places the barcode over that area of the sheet. The
+                        // area must be set before merging so the barcode is fitted into
+                        // barcodeRect.
+                        p.Merge(ref barcodeImage, MergeSize.InArea, MergeStyle.Normal, false, Color.White, 100, 0);
 
                         p.EnableArea = false;
 
