@@ -197,9 +197,10 @@ internal partial class OdbcMapping_Form : FenveTia
       }
       else
       {
-        // A row that is neither blank nor a known field gets only a message. It adds nothing to
-        // the order, so every later entry moves up by one.
+        // A row that is neither blank nor a known field gets a message. It is stored as a blank
+        // row, so every later entry keeps its position.
         System.Windows.Forms.MessageBox.Show($"An invalid list item was encountered at index {i}: {ImportedItems_ListView.Items[i].Text.TrimEnd()}");
+        field_order += "-1,";
       }
     }
     // Each entry is written with a trailing comma, and the last comma is dropped here. If no row
@@ -229,14 +230,16 @@ internal partial class OdbcMapping_Form : FenveTia
 
   private void ImportedItems_ListView_ScrollEvent(object sender, EventArgs e)
   {
-    // The two lists scroll together so each imported row stays beside its barcode field. This
-    // assumes the other list has at least as many items as the top index.
-    this.BarcodeFields_ListView.TopItem = this.BarcodeFields_ListView.Items[this.ImportedItems_ListView.TopItem.Index];
+    // The two lists scroll together so each imported row stays beside its barcode field. The
+    // other list only follows while it has an item at the top index.
+    if (this.ImportedItems_ListView.TopItem.Index < this.BarcodeFields_ListView.Items.Count)
+      this.BarcodeFields_ListView.TopItem = this.BarcodeFields_ListView.Items[this.ImportedItems_ListView.TopItem.Index];
   }
 
   private void BarcodeFields_ListView_ScrollEvent(object sender, EventArgs e)
   {
-    this.ImportedItems_ListView.TopItem = this.ImportedItems_ListView.Items[this.BarcodeFields_ListView.TopItem.Index];
+    if (this.BarcodeFields_ListView.TopItem.Index < this.ImportedItems_ListView.Items.Count)
+      this.ImportedItems_ListView.TopItem = this.ImportedItems_ListView.Items[this.BarcodeFields_ListView.TopItem.Index];
   }
 
   private void BarcodeFields_ListView_Resize(object sender, EventArgs e)
