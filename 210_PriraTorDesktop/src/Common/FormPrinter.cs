@@ -77,7 +77,7 @@ namespace PriraTor.Desktop.Common
                             // The delete runs only after the stream is disposed, because an open
                             // handle would block it.
                             if (File.Exists(temp_image_file)) File.Delete(temp_image_file);
-                            return true;
+                            return String.IsNullOrEmpty(error_message);
                         }
                     }
                     finally
@@ -112,7 +112,7 @@ namespace PriraTor.Desktop.Common
 
             // Scale the image to fill one margin dimension while keeping its aspect ratio. The
             // other dimension is derived from it below.
-            if ((width / e.MarginBounds.Width) > (height / e.MarginBounds.Height))
+            if (((float)width / e.MarginBounds.Width) > ((float)height / e.MarginBounds.Height))
             {
                 width = e.MarginBounds.Width;
                 // Height follows the width ratio. A 1000x500 image on a 650-wide margin gives
