@@ -244,7 +244,10 @@ namespace PriraTor.Desktop.Common.Progress
                     }
                     _showFormTimer = null;
                 }
-                Items.Clear();
+                lock (ItemLock)
+                {
+                    Items.Clear();
+                }
             }
             catch (Exception ex)
             {
