@@ -43,8 +43,9 @@ namespace PriraTor.Desktop.Common
             try
             {
                 // A name missing from the satellite assembly may return null here rather than
-                // throw. The fallback below covers only the exception case.
-                return _satelliteAssembly.GetManifestResourceStream(name);
+                // throw. Both the null result and the exception fall back to the main assembly.
+                return _satelliteAssembly.GetManifestResourceStream(name)
+                    ?? _currentAssembly.GetManifestResourceStream(name);
             }
             catch (MissingManifestResourceException)
             {
