@@ -24,12 +24,26 @@ namespace PriraTor.Desktop.Common
             using var results = searcher.Get();
 
             return (from r in results.Cast<ManagementObject>()
+                    // WMI reports ProcessId as an unsigned 32-bit value, so it is unboxed as
+                    // uint before narrowing to int.
+                    let process = TryGetProcess((int)(uint)r["ProcessId"])
+                    where process != null
                     select new RuntimeProcess {
-                        // WMI reports ProcessId as an unsigned 32-bit value, so it is unboxed as
-                        // uint before narrowing to int.
-                        Process = Process.GetProcessById((int)(uint)r["ProcessId"]),
+                        Process = process!,
                         Path = (string)r["ExecutablePath"],
                         CommandLine = (string)r["CommandLine"] }).ToList();
+        }
+
+        private static Process? TryGetProcess(int id)
+        {
+            try
+            {
+                return Process.GetProcessById(id);
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
         }
 
         /// <summary>
