@@ -13,7 +13,7 @@ public class SimpleFileEnumerator
     public string RootFolder
     {
         get => _rootFolder;
-        // A missing or empty path leaves _rootInfo unchanged, so it keeps any earlier valid root.
+        // A missing or empty path clears _rootInfo, so enumeration then yields nothing.
         set
         {
             _rootFolder = value;
@@ -21,6 +21,10 @@ public class SimpleFileEnumerator
             if( !string.IsNullOrEmpty( _rootFolder ) && Directory.Exists( _rootFolder ) )
             {
                 _rootInfo = new DirectoryInfo( _rootFolder );
+            }
+            else
+            {
+                _rootInfo = null;
             }
         }
     }

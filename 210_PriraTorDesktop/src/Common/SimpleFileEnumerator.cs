@@ -13,14 +13,18 @@ namespace PriraTor.Desktop.Common
         internal string RootFolder
         {
             get => _rootFolder;
-            // _rootInfo is only replaced when the new path exists, so setting a missing or empty
-            // path leaves the previous root in place.
+            // _rootInfo is only set when the new path exists, so setting a missing or empty
+            // path clears the root and enumeration yields nothing.
             set
             {
                 _rootFolder = value;
                 if (!string.IsNullOrEmpty(_rootFolder) && Directory.Exists(_rootFolder))
                 {
                     _rootInfo = new DirectoryInfo(_rootFolder);
+                }
+                else
+                {
+                    _rootInfo = null;
                 }
             }
         }
