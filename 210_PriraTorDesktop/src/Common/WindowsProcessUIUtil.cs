@@ -89,6 +89,10 @@ namespace PriraTor.Desktop.Common
                             if (!closed)
                             {
                                 closed = CloseWindow(main_window_handle);
+                                if (!closed)
+                                {
+                                    tries--;
+                                }
                             }
 
                             if (closed)
