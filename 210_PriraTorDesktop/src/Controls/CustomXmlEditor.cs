@@ -958,7 +958,7 @@ namespace PriraTor.Desktop.Controls
         {
             // Takes the first enabled custom XML index file that has packed nodes. This matches
             // the test that enables the menu item.
-            _packedNodes = KfiOutputUtil.EnabledIndexFiles(CurrentKfi).FirstOrDefault(f => f.UseCustomFormat && (f.FileType == IndexFileTypes.Xml) && ((f.XmlFormat?.Count ?? 0) > 0)).XmlFormat ?? new List<string>();
+            _packedNodes = KfiOutputUtil.EnabledIndexFiles(CurrentKfi).FirstOrDefault(f => f.UseCustomFormat && (f.FileType == IndexFileTypes.Xml) && ((f.XmlFormat?.Count ?? 0) > 0))?.XmlFormat ?? new List<string>();
 
             LoadFromPackedNodes();
         }
