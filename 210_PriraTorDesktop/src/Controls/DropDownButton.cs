@@ -134,6 +134,10 @@ namespace PriraTor.Desktop.Controls
             if (menu_text != null)
             {
                 _dropDownMenu.Items[index].Text = menu_text;
+                if (index == 0)
+                {
+                    _firstItemText = menu_text;
+                }
 
                 if (index == PrimaryItem)
                 {
@@ -452,6 +456,16 @@ namespace PriraTor.Desktop.Controls
             }
         }
 
+        protected override void OnMouseLeave(System.EventArgs e)
+        {
+            base.OnMouseLeave(e);
+            if (_isOverDownArrow)
+            {
+                _isOverDownArrow = false;
+                Invalidate(_downArrowRectangle);
+            }
+        }
+
         protected override void OnClick(System.EventArgs e)
         {
             try
@@ -577,12 +591,11 @@ namespace PriraTor.Desktop.Controls
                 }
                 else
                 {
-                    // While slot 0 is primary it is hidden, so only its width, made from spaces,
-                    // matters.
+                    // While slot 0 is primary it is hidden, so it gets no padding.
                     first.Text = String.Empty;
                 }
                 var i = 0;
-                while (_dropDownMenu.Width < Width)
+                while (first.Available && _dropDownMenu.Width < Width)
                 {
                     i += 1;
                     first.Text += " ";

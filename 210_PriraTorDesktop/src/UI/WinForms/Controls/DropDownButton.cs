@@ -92,6 +92,10 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
             if (menu_text != null)
             {
                 _dropDownMenu.Items[index].Text = menu_text;
+                if (index == 0)
+                {
+                    _firstItemText = menu_text;
+                }
 
                 if (index == PrimaryItem)
                 {
@@ -412,6 +416,16 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
             }
         }
 
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            base.OnMouseLeave(e);
+            if (_isOverDownArrow)
+            {
+                _isOverDownArrow = false;
+                Invalidate(_downArrowRectangle);
+            }
+        }
+
         protected override void OnClick(EventArgs e)
         {
             try
@@ -545,7 +559,7 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
 
                 int foundAtWidth = 0;
 
-                while (_dropDownMenu.Width < Width)
+                while (theFirstItem.Available && _dropDownMenu.Width < Width)
                 {
                     foundAtWidth++;
                     theFirstItem.Text += " ";
