@@ -16,10 +16,14 @@ namespace PriraTor.Desktop.Controls
         protected override void OnFontChanged(EventArgs e)
         {
             // Setting Font calls this override again, but the new font is underlined, so the
-            // recursion stops. base.OnFontChanged is not called.
+            // recursion stops. base.OnFontChanged is called only once the font is underlined.
             if (!Font.Underline)
             {
                 Font = new Font(Font, FontStyle.Underline);
+            }
+            else
+            {
+                base.OnFontChanged(e);
             }
         }
 

@@ -19,6 +19,10 @@ internal class Hyperlink : Label
             // Setting Font raises OnFontChanged again; the Underline check stops the recursion.
             Font = new Font(Font, FontStyle.Underline);
         }
+        else
+        {
+            base.OnFontChanged(e);
+        }
     }
 
     protected override void OnMouseEnter(EventArgs e)
