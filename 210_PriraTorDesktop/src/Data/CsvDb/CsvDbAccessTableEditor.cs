@@ -215,9 +215,12 @@ namespace PriraTor.Desktop.Data.CsvDb
             {
                 return "Integer";
             }
+            if (data_type == typeof(System.DateTime))
+            {
+                return "Datetime";
+            }
             if (data_type == typeof(double)
                 || data_type == typeof(decimal)
-                || data_type == typeof(System.DateTime)
                 || data_type == typeof(string))
             {
                 return data_type.Name;
@@ -245,11 +248,11 @@ namespace PriraTor.Desktop.Data.CsvDb
 
         public override bool AlterColumn(DataTable data_table, string old_column_name, string new_column_name, string column_type_name)
         {
-            // A same-type call is treated as a rename; comparing names means a column read as
-            // Int16 still counts as "Integer".
+            // A same-type call or a new name is done as a rename, which also sets the type;
+            // comparing names means a column read as Int16 still counts as "Integer".
             bool change_type = ColumnTypeNameForType(data_table.Columns[old_column_name].DataType) != column_type_name;
 
-            if (!change_type)
+            if (!change_type || old_column_name != new_column_name)
             {
                 // ordinal position of old column
                 var ordinal_of_old_column_name = data_table.Columns.IndexOf(old_column_name);
