@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Globalization;
 using System.Linq;
 using PriraTor.Data;
 using PriraTor.Data.CsvDb;
@@ -167,7 +168,7 @@ namespace PriraTor.Desktop.Data.CsvDb
 			}
 			else
 			{
-				return value?.ToString() ?? string.Empty;
+				return System.Convert.ToString(value, CultureInfo.InvariantCulture);
 			}
 		}
 
@@ -268,6 +269,11 @@ namespace PriraTor.Desktop.Data.CsvDb
 				// map type name to system type
 				var column_type = ConvertColumnTypeNameToType(column_type_name);
 
+				if (!CanConvertColumn(data_table, old_column_name, column_type))
+				{
+					return false;
+				}
+
 				// A Data Column cannot be changed if it is part of DataRelation. So must
 				// duplicate then remove the original and rename the new one
 				if (string.Equals(old_column_name, new_column_name, System.StringComparison.CurrentCultureIgnoreCase))
@@ -281,8 +287,7 @@ namespace PriraTor.Desktop.Data.CsvDb
 					data_table.BeginLoadData();
 					foreach (DataRow row in data_table.Rows)
 					{
-						// ChangeType throws on a value that will not convert, such as "abc" to
-						// double, and the throw leaves the table half changed.
+						// Every value was checked above, so ChangeType does not throw here.
 						row[copy_column_name] = row[old_column_name] == System.DBNull.Value ? System.DBNull.Value : System.Convert.ChangeType(row[old_column_name], column_type);
 					}
 					data_table.Columns.Remove(old_column);
@@ -345,5 +350,25 @@ namespace PriraTor.Desktop.Data.CsvDb
 		}
 
 		private const string temporary_column_name = "PRIRATOR_COPY_COLUMN";
+
+		private static bool CanConvertColumn(DataTable data_table, string column_name, System.Type column_type)
+		{
+			foreach (DataRow row in data_table.Rows)
+			{
+				if (row[column_name] == System.DBNull.Value)
+				{
+					continue;
+				}
+				try
+				{
+					System.Convert.ChangeType(row[column_name], column_type);
+				}
+				catch (System.Exception ex) when (ex is System.FormatException || ex is System.InvalidCastException || ex is System.OverflowException)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
 	}
 }
