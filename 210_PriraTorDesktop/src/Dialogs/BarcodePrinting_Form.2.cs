@@ -171,12 +171,8 @@ namespace PriraTor.Desktop.Dialogs
                 }
                 else
                 {
-                    // An invalid but non-empty value keeps the previous image, so the return value
-                    // can be true for an older, valid barcode.
-                    if (string.IsNullOrEmpty(GetFullBarcodeValue(current_barcode)))
-                    {
-                        Preview_ImageXView.Image = null;
-                    }
+                    // An invalid value clears the previous image, so the return value is false.
+                    CloseViewedImage(Preview_ImageXView);
                 }
                 // The dirty flag is cleared even when validation fails, so the next call without
                 // force_update does nothing until another edit.
@@ -561,6 +557,15 @@ namespace PriraTor.Desktop.Dialogs
         {
             if (ValidateAndDisplayBarcode(GetCurrentBarcodeDetails(), true))
             {
+                // GetCurrentBarcodeDetails has set blank offsets to 0; any other non-number stops
+                // the attach before the file is written.
+                int x_offset, y_offset;
+                if (!int.TryParse(AttachmentXOffset_TextBox.Text, out x_offset) ||
+                    !int.TryParse(AttachmentYOffset_TextBox.Text, out y_offset))
+                {
+                    LoggingNotification.LogWarningAndShowUser("Attachment offsets must be whole numbers.", string.Empty);
+                    return;
+                }
                 var save_options = new SaveOptions()
                 {
                     Format = ImageXFormat.Tiff,
@@ -583,10 +588,9 @@ namespace PriraTor.Desktop.Dialogs
                 _barcodeImagePath = default_filename;
                 _barcodeAnnotated = true;
                 _barcodeOffset = new Point();
-                // int.Parse throws on empty or non-numeric offsets, and nothing in this method
-                // catches the exception.
-                _barcodeOffset.X = int.Parse(AttachmentXOffset_TextBox.Text);
-                _barcodeOffset.Y = int.Parse(AttachmentYOffset_TextBox.Text);
+                // The offsets were checked as whole numbers above.
+                _barcodeOffset.X = x_offset;
+                _barcodeOffset.Y = y_offset;
                 // The caller reads the saved path and the offsets after the dialog closes with OK.
                 DialogResult = DialogResult.OK;
                 Close();

@@ -245,9 +245,10 @@ namespace PriraTor.Desktop.Barcodes.UI.WinForms
                 {
                     DisplayBarcode(current_barcode, GetFullBarcodeValue(current_barcode));
                 }
-                else if (string.IsNullOrEmpty(GetFullBarcodeValue(current_barcode)))
+                else
                 {
-                    Preview_ImageXView.Image = null;
+                    // An invalid value clears the previous image, so the result is false.
+                    CloseViewedImage(Preview_ImageXView);
                 }
                 // The change flag is reset whatever the outcome, so the next non-forced call
                 // redraws only after another edit.
@@ -741,6 +742,15 @@ namespace PriraTor.Desktop.Barcodes.UI.WinForms
             // Make sure the barcode is valid before attempting to attach it ...
             if (ValidateAndDisplayBarcode(GetCurrentBarcodeDetails(), true))
             {
+                // GetCurrentBarcodeDetails has set blank offsets to 0; any other non-number stops
+                // the attach before the file is written.
+                if (!int.TryParse(AttachmentXOffset_TextBox.Text, out var x_offset) ||
+                    !int.TryParse(AttachmentYOffset_TextBox.Text, out var y_offset))
+                {
+                    LoggingNotification.LogWarningAndShowUser("Attachment offsets must be whole numbers.", string.Empty);
+                    return;
+                }
+
                 // Save the generated barcode image to the pictures folder under an unused name ...
 
                 var filename = string.Empty;
@@ -772,9 +782,9 @@ namespace PriraTor.Desktop.Barcodes.UI.WinForms
                 _barcodeAnnotated = true;
                 _barcodeOffset = new Point();
                 // The offsets are read from the attachment boxes when attaching, not from the
-                // saved template.
-                _barcodeOffset.X = int.Parse(AttachmentXOffset_TextBox.Text);
-                _barcodeOffset.Y = int.Parse(AttachmentYOffset_TextBox.Text);
+                // saved template; they were checked as whole numbers above.
+                _barcodeOffset.X = x_offset;
+                _barcodeOffset.Y = y_offset;
 
                 // An OK result tells the caller an attachment is ready; any other close means
                 // nothing was attached.
