@@ -118,7 +118,7 @@ internal partial class BarcodePrinting_Form : FenveTia
                                         var result = dialog.ShowCustomMessageBoxDialog(this, "The imported barcode has not got a defined value. What would you like to do?",
                                             userOptions, CustomMessageBox_Dialog.CustomMessageBoxIcons.Critical, defaultButton: 1, defaultOption: 0, title: "Missing value");
 
-                                        if (result == 1)
+                                        if (result == 0)
                                         {
                                             _logger.LogWarning("Missing value detected: Skipping barcode.");
                                             process_barcode = false; // Skip the barcode and continue
