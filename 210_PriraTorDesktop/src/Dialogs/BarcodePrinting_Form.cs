@@ -604,7 +604,7 @@ namespace PriraTor.Desktop.Dialogs
 			try
 			{
 				// Assumes _currentBarcode names an existing template; a missing one throws here
-				// and is only logged, leaving nothing saved.
+				// and is logged and reported, leaving nothing saved.
 				var barcode_template = _appContext.AppConfig.BarcodePrintTemplates.ItemOrNullByName(_currentBarcode);
 				barcode_template.BarcodeStyle = GetCurrentBarcodeStyleIndex();
 				barcode_template.BarcodeValue = BarcodeValue_TextBox.Text;
@@ -693,6 +693,7 @@ namespace PriraTor.Desktop.Dialogs
 			catch (Exception ex)
 			{
 				_logger.LogError(ex, ex.ToString());
+				LoggingNotification.LogErrorAndShowUser(String.Format("Barcode settings could not be saved: {0}", ex.Message), string.Empty);
 			}
 		}
 
@@ -708,6 +709,14 @@ namespace PriraTor.Desktop.Dialogs
 				if (_unsavedChanges && MessageBox.Show("Do you want to save your changes?", string.Empty, System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
 				{
 					SaveSettings();
+					if (_unsavedChanges)
+					{
+						// Saving did not complete; stay on the current profile so the edits are kept.
+						_showingBarcode = true;
+						Barcodes_ComboBox.Text = _currentBarcode;
+						_showingBarcode = false;
+						return;
+					}
 				}
 
 				LoadBarcode(Barcodes_ComboBox.Text, string.Empty, string.Empty, string.Empty);
