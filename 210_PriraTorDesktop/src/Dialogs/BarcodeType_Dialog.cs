@@ -104,9 +104,10 @@ namespace PriraTor.Desktop.Dialogs
             BarcodeTypes_TableLayoutPanel.Controls.AddRange(_barcodeCheckboxes.ToArray());
             AutoSizeRows(BarcodeTypes_TableLayoutPanel);
 
-            // Specify mode is hidden when no accepted type produced a checkbox.
+            // Specify mode is hidden when no accepted type produced a checkbox. With checkboxes, a
+            // stored regular barcode mask keeps specify mode.
             SpecifyTypes_RadioButton.Visible = _barcodeCheckboxes.Count > 0;
-            if (_barcodeCheckboxes.Count > 0)
+            if (_barcodeCheckboxes.Count > 0 && !_barcodeTypes.IsRegularBarcodeType())
             {
                 SpecifyTypes_RadioButton.Checked = false;
             }
