@@ -240,6 +240,12 @@ namespace PriraTor.Desktop.Dialogs
                 // and returned to the caller matches what was validated.
                 NewJobName_TextBox.Text = SettingsItemNameUtil.RemoveInvalidNameCharacters(NewJobName_TextBox.Text);
 
+                if (string.IsNullOrWhiteSpace(NewJobName_TextBox.Text))
+                {
+                    LoggingNotification.LogWarningAndShowUser("Please enter a valid Job Name.", string.Empty);
+                    return false;
+                }
+
                 if (_appContext.AppConfig.Jobs.ContainsName(NewJobName_TextBox.Text))
                 {
                     LoggingNotification.LogWarningAndShowUser("The Job Name '" + NewJobName_TextBox.Text + "' already exists. Please enter a different name.", string.Empty);
