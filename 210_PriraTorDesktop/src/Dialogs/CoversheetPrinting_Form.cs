@@ -445,6 +445,8 @@ namespace PriraTor.Desktop.Dialogs
                         barcode_print_template.BarcodeSuffix = BarcodeUtil.IncrementBarcodeSuffix(barcode_print_template.BarcodeSuffix);
                         SettingsUtil.SerialiseAndSaveAppSettings(_appContext, _logger);
 
+                        _topPosition = 0;
+                        CloseViewedImage(Main_ImageXView);
                         LoadCoversheetImage();
                         AddBarcode();
                     }
