@@ -42,8 +42,8 @@ namespace PriraTor.Desktop.Dialogs
 
         private DbSearchSettings _searchSettings;
         /// <summary>
-        /// Taken once when the dialog is shown. Reset clones it back into _searchSettings, which
-        /// drops the values and operators written in by searches and OK.
+        /// Taken once when the dialog is shown. Reset copies its search values and operators back
+        /// into _searchSettings, which drops the values and operators written in by searches and OK.
         /// </summary>
         private DbSearchSettings _defaultSettings;
         private bool _editMode;
@@ -750,6 +750,12 @@ namespace PriraTor.Desktop.Dialogs
             {
                 string[] rangeCheck = criteria_text.Split(new[] {" and "}, 2, StringSplitOptions.RemoveEmptyEntries);
 
+                if (rangeCheck.Length < 2)
+                {
+                    return_errors.Add(field_name + " requires the word ' and ' between the two search values.");
+                    return false;
+                }
+
                 if (!CheckCriteria(field_name, string.Empty, rangeCheck[0], field_type, ref return_errors))
                 {
                     valid_values = false;
@@ -777,7 +783,7 @@ namespace PriraTor.Desktop.Dialogs
                     // parse.
                     intCheck = 0;
                     valid_values = string.IsNullOrEmpty(criteria_text) || Int32.TryParse(criteria_text, out intCheck);
-                    valid_values = valid_values && intCheck > 0;
+                    valid_values = valid_values && (string.IsNullOrEmpty(criteria_text) || intCheck > 0);
                     type = "Integer";
                 }
                 else if (DbDataType.IsNumericDBType(field_type))
@@ -822,13 +828,18 @@ namespace PriraTor.Desktop.Dialogs
         }
 
         /// <summary>
-        /// Discards all edits by recloning the defaults and rebuilding the columns, which reassigns
-        /// the four index fields.
+        /// Discards all edits by copying back the default values and operators and rebuilding the
+        /// columns, which reassigns the four index fields.
         /// </summary>
         private void ResetSearchParametersGrid()
         {
-            _searchSettings = _defaultSettings.Clone();
+            List<DbColumnInfo> default_columns = _defaultSettings.ColumnsToSearch();
             List<DbColumnInfo> search_columns = _searchSettings.ColumnsToSearch();
+            for (int i = 0; i < search_columns.Count && i < default_columns.Count; i++)
+            {
+                search_columns[i].Value = default_columns[i].Value;
+                search_columns[i].Operator = default_columns[i].Operator;
+            }
 
             _logger.LogDebug("Resetting Grid");
 
