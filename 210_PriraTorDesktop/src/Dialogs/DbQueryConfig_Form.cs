@@ -274,14 +274,14 @@ internal partial class DbQueryConfig_Form : UI.WinForms.FenveTia, IDataSourceQue
 
             ConnectorUIContext ui_context = WinFormsConnectorUIContextFactory.Create(this, _logger);
 
-            // ConfigureAwait(false) lets the code after this await resume off the UI thread, even
-            // though the grid and status text are set there.
+            // ConfigureAwait(true) resumes the code after this await on the UI thread, where the
+            // grid and status text are set.
             var response = await KfiOdbc.ExecuteLookupAsync(
                 _appContext.ConnectorServices.CreateDataSourceLookupHandlerFactory(_placeholderReplacer, ui_context),
                 lookup_params,
                 cancellation_token,
                 _logger
-            ).ConfigureAwait(false);
+            ).ConfigureAwait(true);
 
             // A failed response still falls through, so whatever DataTable it carries is bound to
             // the grid below.
