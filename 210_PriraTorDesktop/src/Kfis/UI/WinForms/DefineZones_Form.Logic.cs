@@ -129,7 +129,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                         File.Delete(temp_file_path);
                         // Compact the saved image - prevents blank page appearing as page 1
                         ImageX.CompactFile(ImagXpress_Control, _imageFilePath, temp_file_path);
-                        File.Move(temp_file_path, _imageFilePath);
+                        File.Move(temp_file_path, _imageFilePath, true);
 
                         _logger.LogInformation("Saving Page Zones");
                         SettingsUtil.SerialiseAndSaveAppSettings(_appContext, _logger);
@@ -141,7 +141,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                         // When _tempImageFilePath is set, a rotation has already produced a full
                         // rewritten copy of the document, so it simply replaces the original; the
                         // app settings are not saved on this branch.
-                        File.Move(_tempImageFilePath, _imageFilePath);
+                        File.Move(_tempImageFilePath, _imageFilePath, true);
                     }
                     // The viewed image was closed on the multi-page branches, so it is reloaded
                     // from the saved file; the single-page branch reloads too, keeping the viewer
