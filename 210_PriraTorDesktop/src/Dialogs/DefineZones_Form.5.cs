@@ -701,7 +701,7 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
                         if (!force_redraw && _currentTemplateMode == TemplateMode_Enum.Group_Mode)
                             ClearZoneAnnotations(false, true, false, false);
                         else if (!force_redraw && _currentTemplateMode == TemplateMode_Enum.Omit_Mode)
-                            ClearZoneAnnotations(false, true, true, false);
+                            DisplayExistingDataZones();
                         else
                         {
                             InitialiseZones();
@@ -719,7 +719,8 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
                         }
                         else if (!force_redraw && _currentTemplateMode == TemplateMode_Enum.Omit_Mode)
                         {
-                            ClearZoneAnnotations(false, false, true, false);
+                            DisplayExistingGroupZones();
+                            DisplayExistingDataZones();
                         }
                         else
                         {
