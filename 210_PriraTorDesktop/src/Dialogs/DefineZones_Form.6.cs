@@ -513,9 +513,9 @@ namespace PriraTor.Desktop.Dialogs
                     while (current_index != -1)
                     {
                         var element_bounds = this.CurrentLayer.Elements[current_index].BoundingRectangle;
-                        // Each selected element lying wholly inside the current best becomes the
-                        // new best, so the result is the innermost one of a nested set.
-                        if (bound.Contains(cursor_position) && bound.Contains(element_bounds))
+                        // Each selected element under the cursor lying wholly inside the current
+                        // best becomes the new best, so the result is the innermost one of a nested set.
+                        if (element_bounds.Contains(cursor_position) && bound.Contains(element_bounds))
                         {
                             selected_tool = this.CurrentLayer.Elements[current_index] as RectangleTool;
                             bound = element_bounds;
