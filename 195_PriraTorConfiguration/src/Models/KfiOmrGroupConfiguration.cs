@@ -21,7 +21,7 @@ namespace PriraTor.Configuration.Models
         public KfiOmrGroupConfiguration DeepClone()
         {
             var result = ( KfiOmrGroupConfiguration ) MemberwiseClone();
-            result.Members = Members.ToList();
+            result.Members = Members?.ToList();
 
             result.ProcessActions = ProcessActions
                 .Select( pa => pa.DeepClone() )

@@ -596,9 +596,9 @@ namespace PriraTor.Desktop.Dialogs
                                 {
                                     var new_field = CreateDuplicateDataZone(index, true, 0, 0, copy_from, copy_to, source_kfi);
 
-                                    var field_position = Math.Max(index + index + number_of_fields - (source_kfi.Fields.Count - 1), source_kfi.Fields.Count - 1);
+                                    var field_position = Math.Min(Math.Max(index + _kfi.Fields.Count - number_of_fields, 0), _kfi.Fields.Count - 1);
 
-                                    source_kfi.MoveField(new_field.Index, field_position, this._logger);
+                                    _kfi.MoveField(new_field.Index, field_position, this._logger);
                                 }
                                 else
                                 {
@@ -860,7 +860,7 @@ namespace PriraTor.Desktop.Dialogs
                 // New member array
                 System.Collections.Generic.List<int> member_array = [];
 
-                foreach (int member_number in source_group.Members)
+                foreach (int member_number in source_group.Members ?? [])
                 {
                     // FALSE for Auto-Position - we already have the adjusted positions
                     KfiFieldConfiguration new_field = CreateDuplicateDataZone(member_number - 1, false, shift_down, shift_right, source_page_number, target_page_number, source_kfi);

@@ -805,13 +805,11 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                 if (include_unfixed_zones && !FieldZoneCoordinatesAreDefined(source_kfi.Fields[i]))
                 {
                   KfiFieldConfiguration new_field = CreateDuplicateDataZone(i, true, 0, 0, copy_from, copy_to, source_kfi);
-                  // The field being moved is the new copy, which sits at the end of source_kfi.
-                  // Its destination is at least the last index, e.g. i=1, count 5 and 6 fields
-                  // after copying gives max(1+1+5-5, 5) = 5.
-                  int destination_position = Math.Max(i + i + source_fields_count
-                                                      - (source_kfi.Fields.Count - 1),
-                      source_kfi.Fields.Count - 1);
-                  source_kfi.MoveField(new_field.Index, destination_position,
+                  // The new copy is moved in the template being edited: to its source index
+                  // shifted by the fields added so far, kept within the list.
+                  int destination_position = Math.Min(Math.Max(i + _kfi.Fields.Count - source_fields_count, 0),
+                      _kfi.Fields.Count - 1);
+                  _kfi.MoveField(new_field.Index, destination_position,
                       _logger);
                 }
                 else

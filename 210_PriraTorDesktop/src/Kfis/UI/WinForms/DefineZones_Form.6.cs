@@ -140,7 +140,7 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
         {
             // duplicate the members
             var new_members = new List<int>();
-            foreach (var member_number in source_group.Members)
+            foreach (var member_number in source_group.Members ?? new List<int>())
             {
                 // copy the field but this time don't auto position it
                 var new_member_field = CreateDuplicateDataZone(source_field_index: member_number - 1, auto_position: false,
