@@ -1049,14 +1049,14 @@ namespace PriraTor.Desktop.Dialogs
                     results.Add($"Fill Req = {current_field.HitFillMinimumPercentage:00.00}%");
 
                     // The lower bound is the minimum fill less the questionable band, for example
-                    // 50 - 10 = 40. A fill below 40 is a Miss, above 40 is a Hit, and only exactly
-                    // 40 falls through to Questionable, which still counts as a hit.
+                    // 50 - 10 = 40. A fill below 40 is a Miss, 50 or above is a Hit, and from 40 up
+                    // to 50 falls through to Questionable, which still counts as a hit.
                     if ((decimal)recog_result.FillPercentage < (current_field.HitFillMinimumPercentage - current_field.HitFillQuestionablePercentage))
                     {
                         results.Add($"Fill Found = {recog_result.FillPercentage:00.00}%");
                         results.Add("Miss");
                     }
-                    else if ((decimal)recog_result.FillPercentage > (current_field.HitFillMinimumPercentage - current_field.HitFillQuestionablePercentage))
+                    else if ((decimal)recog_result.FillPercentage >= current_field.HitFillMinimumPercentage)
                     {
                         results.Add($"Fill Found = {recog_result.FillPercentage:00.00}%");
                         results.Add("Hit");

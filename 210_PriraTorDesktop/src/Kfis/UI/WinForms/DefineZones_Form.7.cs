@@ -470,14 +470,14 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
             result.Add(result2.Text);
             result.Add($"Fill Req = {current_field.HitFillMinimumPercentage:00.00}%");
             // The cut-off is the minimum minus the questionable margin. For example, 50 - 10 gives
-            // 40: 39.9 is a Miss, 40.1 is a Hit, and exactly 40 is Questionable and still counts
-            // as a hit.
+            // 40: 39.9 is a Miss, 50 or above is a Hit, and from 40 up to 50 is Questionable and
+            // still counts as a hit.
             if ((decimal)result2.FillPercentage < current_field.HitFillMinimumPercentage - current_field.HitFillQuestionablePercentage)
             {
                 result.Add($"Fill Found = {result2.FillPercentage:00.00}%");
                 result.Add("Miss");
             }
-            else if ((decimal)result2.FillPercentage > current_field.HitFillMinimumPercentage - current_field.HitFillQuestionablePercentage)
+            else if ((decimal)result2.FillPercentage >= current_field.HitFillMinimumPercentage)
             {
                 result.Add($"Fill Found = {result2.FillPercentage:00.00}%");
                 result.Add("Hit");
