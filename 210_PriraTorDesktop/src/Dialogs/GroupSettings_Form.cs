@@ -676,19 +676,19 @@ namespace PriraTor.Desktop.Dialogs
                             current_member.MissValue = (member_index < misses.Length ? misses[member_index] : string.Empty);
                             current_member.NAValue = (member_index < nas.Length ? nas[member_index] : string.Empty);
                             // A single value in the cell applies to every member; a comma list is
-                            // read by position. If the list is shorter than the member count this
-                            // index runs past the end.
+                            // read by position. Members beyond the end of a shorter list keep
+                            // their value.
                             var temp_index = borders.Length > 1 ? member_index : 0;
                             // Border is parsed as an int, so a decimal border such as 12.5 shown
                             // in the grid fails to parse and the member keeps its old value.
-                            if (int.TryParse(borders[temp_index], out int new_border))
+                            if (temp_index < borders.Length && int.TryParse(borders[temp_index], out int new_border))
                             {
                                 current_member.ZoneOmrBorderPercentage = new_border;
                             }
                             temp_index = boxwidths.Length > 1 ? member_index : 0;
                             // Unparsable or negative widths are skipped silently and the member
                             // keeps its rectangle.
-                            if (int.TryParse(boxwidths[temp_index], out int new_width) && new_width >= 0)
+                            if (temp_index < boxwidths.Length && int.TryParse(boxwidths[temp_index], out int new_width) && new_width >= 0)
                             {
                                 // Width change keeps the box centred on its old horizontal centre.
                                 // Example: left 100, old width 20 gives centre 110; a new width of
@@ -719,7 +719,7 @@ namespace PriraTor.Desktop.Dialogs
                             // have replaced it, so the height change builds on the new width and
                             // left edge.
                             temp_index = boxheights.Length > 1 ? member_index : 0;
-                            if (int.TryParse(boxheights[temp_index], out int new_height) && new_height >= 0)
+                            if (temp_index < boxheights.Length && int.TryParse(boxheights[temp_index], out int new_height) && new_height >= 0)
                             {
                                 // Height follows the same centring rule as width, using the top
                                 // edge and the old height to find the vertical centre.
@@ -742,17 +742,17 @@ namespace PriraTor.Desktop.Dialogs
                                 }
                             }
                             temp_index = minfills.Length > 1 ? member_index : 0;
-                            if (decimal.TryParse(minfills[temp_index], out decimal new_minfill))
+                            if (temp_index < minfills.Length && decimal.TryParse(minfills[temp_index], out decimal new_minfill))
                             {
                                 current_member.HitFillMinimumPercentage = new_minfill;
                             }
                             temp_index = maxfills.Length > 1 ? member_index : 0;
-                            if (decimal.TryParse(maxfills[temp_index], out decimal new_maxfill))
+                            if (temp_index < maxfills.Length && decimal.TryParse(maxfills[temp_index], out decimal new_maxfill))
                             {
                                 current_member.HitFillMaximumPercentage = new_maxfill;
                             }
                             temp_index = questfills.Length > 1 ? member_index : 0;
-                            if (decimal.TryParse(questfills[temp_index], out decimal new_questfill))
+                            if (temp_index < questfills.Length && decimal.TryParse(questfills[temp_index], out decimal new_questfill))
                             {
                                 current_member.HitFillQuestionablePercentage = new_questfill;
                             }
@@ -833,14 +833,13 @@ namespace PriraTor.Desktop.Dialogs
                             }
                             for (var i = 0; i < members.Length; i++)
                             {
-                                // A leading comma is added for each value, then every comma is
-                                // removed. Three members give "123", not "1,2,3", so the saved
-                                // values are split by position only when each value is one
-                                // character.
+                                // A leading comma is added for each value, then the leading comma
+                                // is removed. Three members give "1,2,3", which the save splits
+                                // by position.
                                 current_row.Cells[3].Value = $"{current_row.Cells[3].Value?.ToString()},{hit_value}";
                                 hit_value++;
                             }
-                            current_row.Cells[3].Value = current_row.Cells[3].FormattedValue.ToString().Replace(",", string.Empty);
+                            current_row.Cells[3].Value = current_row.Cells[3].FormattedValue.ToString().TrimStart(',');
                         }
                         else if (HitValue_TextBox.Text == "ALPHABETS")
                         {
@@ -860,7 +859,7 @@ namespace PriraTor.Desktop.Dialogs
                                     hit_value = hit_alpha;
                                 }
                             }
-                            current_row.Cells[3].Value = current_row.Cells[3].FormattedValue.ToString().Replace(",", string.Empty);
+                            current_row.Cells[3].Value = current_row.Cells[3].FormattedValue.ToString().TrimStart(',');
                         }
                         else
                         {
@@ -890,7 +889,7 @@ namespace PriraTor.Desktop.Dialogs
                                 current_row.Cells[4].Value = $"{current_row.Cells[4].Value?.ToString()},{miss_base}";
                                 miss_base++;
                             }
-                            current_row.Cells[4].Value = current_row.Cells[4].FormattedValue.ToString().Replace(",", string.Empty);
+                            current_row.Cells[4].Value = current_row.Cells[4].FormattedValue.ToString().TrimStart(',');
                         }
                         else if (MissValue_TextBox.Text == "ALPHABETS")
                         {
@@ -908,7 +907,7 @@ namespace PriraTor.Desktop.Dialogs
                                     miss_base = hit_alpha;
                                 }
                             }
-                            current_row.Cells[4].Value = current_row.Cells[4].FormattedValue.ToString().Replace(",", string.Empty);
+                            current_row.Cells[4].Value = current_row.Cells[4].FormattedValue.ToString().TrimStart(',');
                         }
                         else
                         {

@@ -736,11 +736,12 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 
                             // A cell holding a single value, such as "20", applies that value to
                             // every member. A comma list such as "20,22,24" is matched to members
-                            // by position.
+                            // by position. Members beyond the end of a shorter list keep their
+                            // value.
                             int borderIndex = borderValues.Length > 1 ? i : 0; // if the grid says to fill the whole group, it won't care how many values you entered. 
                             // Values that do not parse are skipped, and the field keeps its
                             // current value.
-                            if (int.TryParse(borderValues[borderIndex], out int border_value))
+                            if (borderIndex < borderValues.Length && int.TryParse(borderValues[borderIndex], out int border_value))
                             {
                                 thisField.ZoneOmrBorderPercentage = border_value;
                             }
@@ -749,7 +750,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                             int widthIndex = widthValues.Length > 1 ? i : 0; // if the grid says to fill the whole group, it won't care how many values you entered. 
                             // Widths below zero, or text that is not an integer, leave the
                             // rectangle unchanged.
-                            if (int.TryParse(widthValues[widthIndex], out int field_width) && field_width >= 0)
+                            if (widthIndex < widthValues.Length && int.TryParse(widthValues[widthIndex], out int field_width) && field_width >= 0)
                             {
                                 var oldRect = thisField.Rectangle;
                                 // The centre is kept fixed while the width changes. With ZoneLeft
@@ -774,7 +775,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                             }
 
                             int heightIndex = heightValues.Length > 1 ? i : 0; // if the grid says to fill the whole group, it won't care how many values you entered. 
-                            if (int.TryParse(heightValues[heightIndex], out int field_height) && field_height >= 0)
+                            if (heightIndex < heightValues.Length && int.TryParse(heightValues[heightIndex], out int field_height) && field_height >= 0)
                             {
                                 // The rectangle is re-read here, so a width changed just above is
                                 // kept when the height is rebuilt.
@@ -802,19 +803,19 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                             }
 
                             int minIndex = minValues.Length > 1 ? i : 0;
-                            if (decimal.TryParse(minValues[minIndex], out decimal min_value))
+                            if (minIndex < minValues.Length && decimal.TryParse(minValues[minIndex], out decimal min_value))
                             {
                                 thisField.HitFillMinimumPercentage = min_value;
                             }
 
                             int maxIndex = maxValues.Length > 1 ? i : 0;
-                            if (decimal.TryParse(maxValues[maxIndex], out decimal max_value))
+                            if (maxIndex < maxValues.Length && decimal.TryParse(maxValues[maxIndex], out decimal max_value))
                             {
                                 thisField.HitFillMaximumPercentage = max_value;
                             }
 
                             int questionableIndex = questionableValues.Length > 1 ? i : 0;
-                            if (decimal.TryParse(questionableValues[questionableIndex], out decimal questionable_value))
+                            if (questionableIndex < questionableValues.Length && decimal.TryParse(questionableValues[questionableIndex], out decimal questionable_value))
                             {
                                 thisField.HitFillQuestionablePercentage = questionable_value;
                             }
