@@ -189,6 +189,7 @@ internal partial class ImportExport_Form : FenveTia
     private TreeView? _sourceTree;
 
     private bool _importFailed;
+    private Action<bool>? _fullRestoreCompleted;
 
     #endregion
 
@@ -697,10 +698,6 @@ internal partial class ImportExport_Form : FenveTia
                 transfer_succeeded &= TransferJobButtonLogos();
             }
 
-            if (selected.Lookups.Count > 0)
-            {
-                TransferSelectedLookups(selected.Lookups);
-            }
             if (ImportExportAnnotations_CheckBox.Checked)
             {
                 UpdateProgressBar($"{operationLower}ing Annotations", 75);
@@ -2482,7 +2479,7 @@ internal partial class ImportExport_Form : FenveTia
 
                     break;
                 case ROUTES_NODE_NAME:
-                    selected.Routes.Contains(node_text);
+                    selected.Routes.Add(node_text);
 
                     RouteConfiguration route = source.Routes[node_text];
 
@@ -2948,9 +2945,9 @@ internal partial class ImportExport_Form : FenveTia
         try
         {
             // A full restore replaces the live config file. A timestamped backup is made first,
-            // then a fixed-name copy used for rollback. Then the collections are cleared, the
-            // import file is copied over the live one, and a fresh configuration is loaded from
-            // it.
+            // then a fixed-name copy used for rollback. Then the import file is copied over the
+            // live one, and a fresh configuration is loaded from it. The old collections are
+            // cleared once the restore has succeeded.
             if (!_exportMode && IsFullBackupRestore)
             {
                 if (MessageBox.Show(this,
@@ -2967,15 +2964,6 @@ internal partial class ImportExport_Form : FenveTia
                     called_config_file = Path.Combine(Path.GetDirectoryName(_appContext.ConfigFile.FilePath),
                         CONFIG_BACKUP_FILE);
                     File.Copy(_appContext.ConfigFile.FilePath, called_config_file, true);
-
-                    // Reset all of the values in the current settings
-                    _appContext.AppConfig.ConnectionProfiles.Clear();
-                    _appContext.AppConfig.Jobs.Clear();
-                    _appContext.AppConfig.Kfis.Clear();
-                    _appContext.AppConfig.Uploads.Clear();
-                    _appContext.AppConfig.Routes.Clear();
-                    _appContext.AppConfig.Reports.Clear();
-                    _appContext.AppConfig.BarcodePrintTemplates.Clear();
 
                     // Overwrite the current config file with the import file
                     File.Copy(_filePath, _appContext.ConfigFile.FilePath, true);
@@ -3007,17 +2995,39 @@ internal partial class ImportExport_Form : FenveTia
                             // result come later through the worker events.
                             Export_BackgroundWorker.RunWorkerAsync();
 
-                            // Roll back to the original config file if the import has failed
-                            if (_importFailed)
+                            _fullRestoreCompleted = succeeded =>
                             {
-                                _logger.LogError("Import failed - restoring from backup");
+                                try
+                                {
+                                    // Roll back to the original config file if the import has failed
+                                    if (!succeeded)
+                                    {
+                                        _logger.LogError("Import failed - restoring from backup");
 
-                                File.Copy(called_config_file,config_file_location, true);
-                                _appContext.AppConfig = original_app_config;
-                                _appContext.ConfigFile = original_config_file;
-                            }
+                                        File.Copy(called_config_file, config_file_location, true);
+                                        _appContext.AppConfig = original_app_config;
+                                        _appContext.ConfigFile = original_config_file;
+                                    }
+                                    else
+                                    {
+                                        // Reset all of the values in the replaced settings
+                                        original_app_config.ConnectionProfiles.Clear();
+                                        original_app_config.Jobs.Clear();
+                                        original_app_config.Kfis.Clear();
+                                        original_app_config.Uploads.Clear();
+                                        original_app_config.Routes.Clear();
+                                        original_app_config.Reports.Clear();
+                                        original_app_config.BarcodePrintTemplates.Clear();
+                                    }
+
+                                    SettingsUtil.SerialiseAndSaveAppSettings(_appContext, _logger);
+                                }
+                                catch (Exception ex)
+                                {
+                                    _logger.LogError(ex, ex.ToString());
+                                }
+                            };
                             
-                            SettingsUtil.SerialiseAndSaveAppSettings(_appContext, _logger);
                         }
                         else
                         {
@@ -3283,6 +3293,13 @@ internal partial class ImportExport_Form : FenveTia
     /// </summary>
     private void Export_BackgroundWorker_RunWorkerCompleted(object? sender, RunWorkerCompletedEventArgs e)
     {
+        if (_fullRestoreCompleted != null)
+        {
+            var full_restore_completed = _fullRestoreCompleted;
+            _fullRestoreCompleted = null;
+            full_restore_completed(_transferSuccessful);
+        }
+
         CompleteProgressBar();
 
         if (_transferSuccessful)

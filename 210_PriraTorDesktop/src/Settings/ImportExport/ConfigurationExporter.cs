@@ -278,9 +278,6 @@ internal sealed class ConfigurationExporter
                 success &= TransferJobButtonLogos(base_directories, source, target);
             }
 
-            if (selected.Lookups.Count > 0)
-                TransferSelectedLookups(base_directories, selected.Lookups);
-
             if (export_options.TransferAnnotations)
             {
                 _progress.UpdateProgress("Exporting Annotations", 75);

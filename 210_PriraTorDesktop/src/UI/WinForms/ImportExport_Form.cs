@@ -1471,15 +1471,6 @@ namespace PriraTor.Desktop.UI.WinForms
             string backup_file = Path.Combine(Path.GetDirectoryName(_appContext.ConfigFile.FilePath), CONFIG_BACKUP_FILE);
 
             File.Copy(_appContext.ConfigFile.FilePath, backup_file, true);
-            // Clear the current settings
-            _appContext.AppConfig.ConnectionProfiles.Clear();
-            _appContext.AppConfig.Jobs.Clear();
-            _appContext.AppConfig.Kfis.Clear();
-            _appContext.AppConfig.Uploads.Clear();
-            _appContext.AppConfig.Routes.Clear();
-            _appContext.AppConfig.Reports.Clear();
-            _appContext.AppConfig.BarcodePrintTemplates.Clear();
-            // Leave Lookups and JobButtons because they are installed
             // Copy the source configuration file and load it
             File.Copy(_filePath, _appContext.ConfigFile.FilePath, true);
 
@@ -1508,6 +1499,18 @@ namespace PriraTor.Desktop.UI.WinForms
                         File.Copy(backup_file, old_file_path, true);
                         _appContext.AppConfig = oldSettings;
                         _appContext.ConfigFile = old_config;
+                    }
+                    else
+                    {
+                        // Clear the replaced settings once the restore has succeeded
+                        oldSettings.ConnectionProfiles.Clear();
+                        oldSettings.Jobs.Clear();
+                        oldSettings.Kfis.Clear();
+                        oldSettings.Uploads.Clear();
+                        oldSettings.Routes.Clear();
+                        oldSettings.Reports.Clear();
+                        oldSettings.BarcodePrintTemplates.Clear();
+                        // Leave Lookups and JobButtons because they are installed
                     }
                     // Settings are saved whether or not the import succeeded. After a rollback
                     // this writes the restored old settings back out.
