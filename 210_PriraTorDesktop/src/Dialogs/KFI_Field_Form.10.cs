@@ -21,9 +21,10 @@ namespace PriraTor.Desktop.Dialogs
     {
         private void SetMinAndMaxFieldLengthsForDate()
         {
-            // Lengths are only set for formats in the supported list, matched case-insensitively;
+            // Lengths are only set for formats in the supported list, matched case-insensitively,
+            // or for the variable date format;
             // any other text leaves the user's minimum and maximum lengths as they are.
-            if (FieldDateTimeFormatter.SUPPORTED_DATE_FORMATS.Any(v => string.Equals(v, DataFormat_ComboBox.Text, StringComparison.InvariantCultureIgnoreCase)) && DataFormat_ComboBox.Text != FieldDateTimeFormatter.VARIABLE_DATE_NAME)
+            if (FieldDateTimeFormatter.SUPPORTED_DATE_FORMATS.Any(v => string.Equals(v, DataFormat_ComboBox.Text, StringComparison.InvariantCultureIgnoreCase)) || DataFormat_ComboBox.Text == FieldDateTimeFormatter.VARIABLE_DATE_NAME)
             {
                 // The exact comparisons below are case-sensitive, unlike the list check above, so
                 // "dddd" passes the list check but falls through to the pattern-length branch and

@@ -14,9 +14,9 @@ internal partial class KfiField_Form : FenveTia
 	private void SetMinAndMaxFieldLengthsForDate()
 	{
 		// Lengths are filled in only when the format is one of the supported date formats
-		// (compared ignoring case) and is not a variable format; for any other text the user's own
-		// lengths are left untouched.
-		if (FieldDateTimeFormatter.SUPPORTED_DATE_FORMATS.Any(v => String.Equals(v, DataFormat_ComboBox.Text, StringComparison.InvariantCultureIgnoreCase)) && !FieldDateTimeFormatter.IsVariableFormat(DataFormat_ComboBox.Text))
+		// (compared ignoring case), the variable format among them; for any other text the user's
+		// own lengths are left untouched.
+		if (FieldDateTimeFormatter.SUPPORTED_DATE_FORMATS.Any(v => String.Equals(v, DataFormat_ComboBox.Text, StringComparison.InvariantCultureIgnoreCase)))
 		{
 			// This comparison and the one for "MMMM" are case-sensitive, unlike the
 			// supported-format test above, so "dddd" falls through to the pattern-length rule and
