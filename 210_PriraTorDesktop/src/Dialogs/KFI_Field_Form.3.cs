@@ -58,19 +58,18 @@ namespace PriraTor.Desktop.Dialogs {
                 CurrentField.EnablePositionIsRelativeTo = PositionRelativeToZone_CheckBox.Checked;
 
                 // Horizontal and vertical movement are OR-ed together as flags, so ticking both
-                // stores Horizontal | Vertical. ZoneMovementDirection is assigned only inside
-                // these branches. With both boxes unchecked, this method leaves it holding the
-                // value it had before.
+                // stores Horizontal | Vertical. ZoneMovementDirection is always assigned after
+                // these branches. With both boxes unchecked, this method stores 0, meaning no
+                // movement.
                 ZoneMovementDirections zoneDirection = 0;
 
                 if (MoveZoneHorizontally_CheckBox.Checked) {
                     zoneDirection = zoneDirection | ZoneMovementDirections.Horizontal;
-                    CurrentField.ZoneMovementDirection = zoneDirection;
                 }
                 if (MoveZoneVertically_CheckBox.Checked) {
                     zoneDirection = zoneDirection | ZoneMovementDirections.Vertical;
-                    CurrentField.ZoneMovementDirection = zoneDirection;
                 }
+                CurrentField.ZoneMovementDirection = zoneDirection;
                 
                 // Math.Max clamps any negative selected value to 0. If SelectedValue is null, the
                 // cast throws and the catch below makes the save return false.

@@ -125,7 +125,7 @@ internal partial class KfiField_Form : FenveTia
 			CurrentField.EnablePositionIsRelativeTo = PositionRelativeToZone_CheckBox.Checked;
 
 			// The flags are OR-ed together, so ticking both boxes stores AllowHorizontalMove |
-			// AllowVerticalMove.
+			// AllowVerticalMove, and ticking neither stores NoMove.
 			var directions = ZoneMovementDirections.NoMove;
 			if (MoveZoneHorizontally_CheckBox.Checked)
 			{
@@ -138,6 +138,7 @@ internal partial class KfiField_Form : FenveTia
 				directions |= ZoneMovementDirections.AllowVerticalMove;
 				CurrentField.ZoneMovementDirection = directions;
 			}
+			CurrentField.ZoneMovementDirection = directions;
 
 			// A negative selected value, such as -1, is clamped to 0.
 			CurrentField.PositionRelativeToZone =
