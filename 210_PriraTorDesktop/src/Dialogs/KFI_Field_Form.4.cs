@@ -539,10 +539,9 @@ namespace PriraTor.Desktop.Dialogs
             var isEnabled = false;
             if (Main_TabControl.TabPages.Contains(Plugin_TabPage) && Plugin_PropertyGrid.Contains(BROWSE_CATEGORY_ID))
             {
-                // Browsing counts as enabled when the plugin page is shown and its browse category
-                // exists but is not Enabled, so the result is the inverse of that entry's Enabled
-                // flag.
-                isEnabled = !Plugin_PropertyGrid[BROWSE_CATEGORY_ID].Enabled;
+                // Browsing counts as enabled when the plugin page is shown, its browse category
+                // exists and that entry's Enabled flag is set.
+                isEnabled = Plugin_PropertyGrid[BROWSE_CATEGORY_ID].Enabled;
             }
 
             return isEnabled;

@@ -572,7 +572,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 
         /// <summary>
         /// Integration browsing counts as enabled only when the plugin tab is present and the
-        /// browse category exists. The result is the inverse of that category's Enabled flag.
+        /// browse category exists. The result is that category's Enabled flag.
         /// </summary>
         private bool EDRMSBrowseIsEnabled()
         {
@@ -583,7 +583,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
             {
                 if (Plugin_PropertyGrid.Contains(BROWSE_CATEGORY_ID))
                 {
-                    result = !Plugin_PropertyGrid[BROWSE_CATEGORY_ID].Enabled;
+                    result = Plugin_PropertyGrid[BROWSE_CATEGORY_ID].Enabled;
                 }
             }
 
