@@ -657,9 +657,9 @@ namespace PriraTor.Desktop.Dialogs
                             case DialogResult.No:
                                 break;
                             case DialogResult.Yes:
-                                // Yes clears only the combo items, not _displayListArray, so the
-                                // backing list keeps the old entries.
+                                // Yes clears both the combo items and _displayListArray.
                                 DisplayList_ComboBox.Items.Clear();
+                                _displayListArray.Clear();
                                 break;
                             case DialogResult.Cancel:
                                 proceed = false;
@@ -686,10 +686,9 @@ namespace PriraTor.Desktop.Dialogs
                             // not counted.
                             int start = DisplayList_ComboBox.Items.Count;
 
-                            // Semicolons are stripped and the text is split on newline only, so a
-                            // trailing carriage return from Windows line endings stays on each
-                            // entry.
-                            string[] input_array = File.ReadAllText(browse_dialog.FileName)?.Replace("\"", "\"").Replace(";", String.Empty).Split('\n') ?? Array.Empty<string>() ;
+                            // Semicolons and carriage returns are stripped and the text is split
+                            // on newline.
+                            string[] input_array = File.ReadAllText(browse_dialog.FileName)?.Replace("\"", "\"").Replace(";", String.Empty).Replace("\r", String.Empty).Split('\n') ?? Array.Empty<string>() ;
 
                             for (int input_index = 0; input_index < input_array.Length; input_index++)
                             {
@@ -772,15 +771,16 @@ namespace PriraTor.Desktop.Dialogs
                     {
                         if (MessageBox.Show("Do you want to clear the current list before adding the results of the SQL Query?", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                         {
-                            // Clearing here touches only the combo box, and query results are
-                            // added without duplicate checks and without updating
-                            // _displayListArray.
+                            // Clearing here empties both the combo box and _displayListArray;
+                            // query results are added to both without duplicate checks.
                             DisplayList_ComboBox.Items.Clear();
+                            _displayListArray.Clear();
                         }
 
                         if (odbcQueryResults.fieldValues?.Any() == true)
                         {
                             DisplayList_ComboBox.Items.AddRange(odbcQueryResults.fieldValues.ToArray());
+                            _displayListArray.AddRange(odbcQueryResults.fieldValues.ToArray());
                             MessageBox.Show("List has been updated. Please verify that the list contents are okay.");
                         }
                         else

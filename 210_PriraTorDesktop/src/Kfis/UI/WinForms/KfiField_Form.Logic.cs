@@ -336,6 +336,7 @@ internal partial class KfiField_Form : FenveTia
                         break;
                     case DialogResult.Yes:
                         DisplayList_ComboBox.Items.Clear();
+                        _displayListArray.Clear();
                         break;
                     case DialogResult.Cancel:
                         carryOn = false;
@@ -445,6 +446,7 @@ internal partial class KfiField_Form : FenveTia
                             MessageBoxIcon.Question) == DialogResult.Yes)
                     {
                         DisplayList_ComboBox.Items.Clear();
+                        _displayListArray.Clear();
                     }
 
                     // Treats a null result and an empty result the same way: the list is reported
@@ -452,6 +454,7 @@ internal partial class KfiField_Form : FenveTia
                     if (lookupResults?.Any() == true)
                     {
                         DisplayList_ComboBox.Items.AddRange(lookupResults.ToArray());
+                        _displayListArray.AddRange(lookupResults);
                         MessageBox.Show(@"List has been updated. Please verify that the list contents are okay.");
                     }
                     else
