@@ -517,6 +517,7 @@ namespace PriraTor.Desktop.Dialogs
             // Every filter control is reset first so values from an earlier load never mix with
             // this field's.
             FilterCustom_TextBox.Text = string.Empty;
+            FilterAll_CheckBox.Checked = false;
             FilterAlphaLower_CheckBox.Checked = false;
             FilterAlphaUpper_CheckBox.Checked = false;
             FilterArithmetic_CheckBox.Checked = false;

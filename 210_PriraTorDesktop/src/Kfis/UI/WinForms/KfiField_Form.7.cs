@@ -48,6 +48,7 @@ internal partial class KfiField_Form : FenveTia
         // do not set. Without this reset, a previous field's ticks could survive a reload.
         FilterCustom_TextBox.Text = string.Empty;
 
+        FilterAll_CheckBox.Checked = false;
         FilterAlphaLower_CheckBox.Checked = false;
         FilterAlphaUpper_CheckBox.Checked = false;
         FilterArithmetic_CheckBox.Checked = false;
