@@ -304,8 +304,8 @@ namespace PriraTor.Desktop.Dialogs
         }
 
         /// <summary>
-        /// Returns true even when unnamed fields were reported. The warning is shown but the save
-        /// still goes ahead. It returns false only if an exception is thrown.
+        /// Returns false when unnamed fields are reported and warnings are not ignored, in which
+        /// case nothing is saved. It also returns false if an exception is thrown.
         /// </summary>
         private bool SaveAll(bool ignore_warnings, bool commit_changes)
         {
@@ -325,13 +325,17 @@ namespace PriraTor.Desktop.Dialogs
                 if (_kfiCopy.Fields.HasInvalidFieldName() && ignore_warnings == false)
                 {
                     LoggingNotification.LogWarningAndShowUser("All fields must be named before this KFI can be saved");
+                    return false;
                 }
                 else if (_kfiFieldPositionsAltered)
                 {
                     _kfiFieldPositionsAltered = false;
                     _warnAboutChangedMapping = true;
                 }
-                SaveKFI(commit_changes);
+                if (!SaveKFI(commit_changes))
+                {
+                    return false;
+                }
                 SaveCurrentTab();
                 return true;
             }
@@ -349,9 +353,9 @@ namespace PriraTor.Desktop.Dialogs
 
         /// <summary>
         /// Copies every control value into _kfiCopy and, when commit_changes is set, applies and
-        /// saves it. Exceptions are logged and swallowed, so callers cannot see a failure here.
+        /// saves it. Exceptions are logged, and false is returned.
         /// </summary>
-        private void SaveKFI(bool commit_changes)
+        private bool SaveKFI(bool commit_changes)
         {
             try
             {
@@ -471,10 +475,13 @@ namespace PriraTor.Desktop.Dialogs
                     ApplyAndSaveCurrentKfi();
                     _kfiSettingsChanged = false;
                 }
+
+                return true;
             }
             catch (Exception ex)
             {
                 _logger.LogError(ex, ex.ToString());
+                return false;
             }
         }
 

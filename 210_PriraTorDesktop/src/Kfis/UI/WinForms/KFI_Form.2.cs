@@ -337,11 +337,12 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 				DeleteBlankRows();
 				CopyFieldData();
 
-				// A missing field name only logs and shows a warning; the save below still runs
-				// either way, and ignore_warnings just suppresses the message.
+				// A missing field name shows a warning and stops the save, unless ignore_warnings
+				// is set.
 				if (_kfiCopy.Fields.HasInvalidFieldName() && (ignore_warnings == false))
 				{
 					LoggingNotification.LogWarningAndShowUser("All fields must be named before this KFI can be saved");
+					return false;
 				}
 				else if (_kfiFieldPositionsAltered)
 				{
@@ -349,9 +350,11 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 					_warnAboutChangedMapping = true;
 				}
 
-				// Always reached, even after the warning above; only an exception makes this
-				// method return false.
-				SaveKFI(commit_changes);
+				// A failed SaveKFI has logged its error; nothing more is saved.
+				if (!SaveKFI(commit_changes))
+				{
+					return false;
+				}
 				SaveCurrentTab();
 
 				return true;
@@ -368,7 +371,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 			}
 		}
 
-		private void SaveKFI(bool commit_changes)
+		private bool SaveKFI(bool commit_changes)
 		{
 			try
 			{
@@ -494,10 +497,13 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 					ApplyAndSaveCurrentKfi();
 					_kfiSettingsChanged = false;
 				}
+
+				return true;
 			}
 			catch (Exception ex)
 			{
 				_logger.LogError("{ex}", ex);
+				return false;
 			}
 		}
 
