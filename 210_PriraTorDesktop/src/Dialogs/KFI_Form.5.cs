@@ -131,7 +131,7 @@ namespace PriraTor.Desktop.Dialogs
                     // The factor is new DPI over the page's current DPI. For example, 200 to 300
                     // dpi gives 1.5, so a zone left of 400 becomes 600. The page's stored
                     // resolution must still be the old value here, which is why it is updated only
-                    // after all pages are processed.
+                    // after this page's image has been replaced.
                     double horizontal_factor = Convert.ToDouble(hr) / template_page.HorizontalResolution;
                     double vertical_factor = Convert.ToDouble(vr) / template_page.VerticalResolution;
 
@@ -273,6 +273,9 @@ namespace PriraTor.Desktop.Dialogs
                                 ImagXpress_Control,
                                 temp_filename,
                                 page_index + 1);
+
+                            template_page.HorizontalResolution = hrs[page_index - start_page];
+                            template_page.VerticalResolution = vrs[page_index - start_page];
                         }
                     }
                 }
@@ -319,6 +322,7 @@ namespace PriraTor.Desktop.Dialogs
             catch (Exception ex)
             {
                 ((ILogger)_logger).LogError(ex, ex.ToString(), (object[])Array.Empty<object>());
+                LoggingNotification.LogWarningAndShowUser("The Template Page(s) could not be fully resized. Pages resized before the error keep their new resolution.\n\nPlease check the zones on your template page(s) before resizing again.");
             }
             finally
             {

@@ -821,6 +821,9 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                             // count and positions unchanged.
                             ImageX.InsertPage(ImagXpress_Control, new_import_path, import_path, page_number);
                             ImageX.DeletePage(ImagXpress_Control, import_path, page_number + 1);
+
+                            current_page.HorizontalResolution = horizontal_resolutions[page_number - min];
+                            current_page.VerticalResolution = vertical_resolutions[page_number - min];
                         }
                     }
                 }
@@ -847,9 +850,8 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                 // Load the new page
                 Template_ImageXView.Image = ImageX.FromFile(ImagXpress_Control, import_path, current_page_number, load_options);
                 Template_ImageXView.Image.Resolution.Units = GraphicsUnit.Inch;
-                // Template resolutions are updated only after the image file has been rewritten,
-                // so a failure partway leaves the stored dpi at the old values. The zone
-                // coordinates, however, have already been scaled by then.
+                // Each page's resolution was updated as soon as its image was replaced, so a
+                // failure partway leaves the pages resized before it at their new dpi.
                 for (var i = min - 1; i < max; i++)
                 {
                     // Save the resolution change to the template page
@@ -866,6 +868,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
             catch (Exception ex)
             {
                 _logger.LogError("{ex}", ex);
+                LoggingNotification.LogWarningAndShowUser("The Template Page(s) could not be fully resized. Pages resized before the error keep their new resolution.\n\nPlease check the zones on your template page(s) before resizing again.", string.Empty);
             }
             finally
             {
