@@ -531,6 +531,11 @@ namespace PriraTor.Desktop.Dialogs
         {
             // Resetting replaces the field with default settings and keeps only its name and
             // index. The grid is not refreshed here.
+            if ((_currentField < 0) || (_currentField >= _kfiCopy.Fields.Count))
+            {
+                return;
+            }
+
             var new_field = new KfiFieldConfiguration();
             new_field.Index = _currentField;
             new_field.Name = _kfiCopy.Fields[_currentField].Name;

@@ -269,6 +269,11 @@ internal partial class Kfi_Form : FenveTia
     {
         // The field is replaced by a new configuration that keeps only its index and name, so
         // every other setting goes back to its initializer default.
+        if ((_currentField < 0) || (_currentField >= _kfiCopy.Fields.Count))
+        {
+            return;
+        }
+
         KfiFieldConfiguration field_config = new()
             {Index = _currentField, Name = _kfiCopy.Fields[_currentField].Name};
 
