@@ -390,6 +390,7 @@ namespace PriraTor.Desktop.Dialogs
                 csv_options.Footer.Enabled = index_file.CsvOutputFooter;
                 csv_options.Footer.Format = index_file.CsvFooterFormat;
                 csv_options.Header.ColumnsLinked = index_file.CsvLinkHeader;
+                csv_options.LineItems.ColumnsLinked = index_file.CsvLinkLineItems;
                 csv_options.Footer.ColumnsLinked = index_file.CsvLinkFooter;
                 csv_options.ColumnDelimiter = index_file.CsvSeparator;
                 csv_options.ShowColumns = index_file.CsvShowColumns;

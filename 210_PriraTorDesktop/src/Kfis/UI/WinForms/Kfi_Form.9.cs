@@ -199,6 +199,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 				customCsvSettings.Footer.Enabled = index_file.CsvOutputFooter;
 				customCsvSettings.Footer.Format = index_file.CsvFooterFormat;
 				customCsvSettings.Header.ColumnsLinked = index_file.CsvLinkHeader;
+				customCsvSettings.LineItems.ColumnsLinked = index_file.CsvLinkLineItems;
 				customCsvSettings.Footer.ColumnsLinked = index_file.CsvLinkFooter;
 				customCsvSettings.ColumnDelimiter = index_file.CsvSeparator;
 				customCsvSettings.ShowColumns = index_file.CsvShowColumns;
