@@ -522,6 +522,7 @@ internal partial class KFI_Form
 
                     for (int pageNumber = 1; pageNumber <= page_count; pageNumber++)
                     {
+                        importedImage.Page = pageNumber;
                         // The DPI is rounded before it is compared with the stored whole-number
                         // resolution. For example, 199.6 becomes 200, so it matches a stored 200.
                         tempHorizontal = (int)Math.Round(importedImage.Resolution.Dimensions.Width);

@@ -240,10 +240,10 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                             import.Resolution.Units = GraphicsUnit.Inch;
                             for (var i = 1; i <= page_count; i++)
                             {
-                                // The import's resolution is read once per pass, but import.Page
-                                // is never changed in this first loop, so every pass reads the
-                                // same page's dpi. Rounding turns a value such as 299.7 into 300
-                                // before it is compared with the whole-number template values.
+                                import.Page = i;
+                                // Each pass reads page i's dpi. Rounding turns a value such as
+                                // 299.7 into 300 before it is compared with the whole-number
+                                // template values.
                                 var horizontal_dpi = (Int32)Math.Round((Double)import.Resolution.Dimensions.Width);
                                 var vertical_dpi = (Int32)Math.Round((Double)import.Resolution.Dimensions.Height);
 
