@@ -162,7 +162,10 @@ namespace PriraTor.Desktop.Dialogs
             // saved with an empty statement.
             if (!string.IsNullOrEmpty(SQLStatement_TextBox.Text) || Disabled_RadioButton.Checked)
             {
-                SaveSettings();
+                if (!SaveSettings())
+                {
+                    return;
+                }
 
                 // A user search needs at least one searchable column, one result column and one
                 // output column. Anything less is stored as Disabled rather than as a search that

@@ -99,7 +99,8 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
         {
             if ((!String.IsNullOrEmpty(SQLStatement_TextBox.Text)) || Disabled_RadioButton.Checked)
             {
-                SaveSettings();
+                if (!SaveSettings())
+                    return;
 
                 // User search needs at least one searchable column, one column shown in results
                 // and one column included in output; if any count is zero the lookup is forced to
