@@ -33,6 +33,7 @@ namespace PriraTor.Desktop.Dialogs
         private List<string> _renamedMemberNames;
         private int _kfiGridRows;
         private bool _isLoading;
+        private bool _settingsSaved;
 
         public KFI_OMRGroup_Form(PriraTor.Core.Common.AppContext app_context, ILogger logger) : base(app_context, logger) => InitializeComponent();
 
@@ -45,6 +46,10 @@ namespace PriraTor.Desktop.Dialogs
         private void OK_Button_Click(object sender, System.EventArgs e)
         {
             SaveSettings();
+            if (!_settingsSaved)
+            {
+                return;
+            }
             DialogResult = DialogResult.OK;
             Close();
         }
@@ -144,6 +149,10 @@ namespace PriraTor.Desktop.Dialogs
                         // Members are 1-based field numbers and Fields is 0-based. For example,
                         // member 1 reads Fields[0].
                         var member = members[h] - 1;
+                        if (member < 0 || member >= _kfi.Fields.Count)
+                        {
+                            continue;
+                        }
                         var field = _kfi.Fields[member];
                         _logger.LogInformation($"Loading Hit Value for field {member}");
                         OMRBoxHitValues_TextBox.Text += "," + field.HitValue;
@@ -324,6 +333,7 @@ namespace PriraTor.Desktop.Dialogs
 
         private void SaveSettings()
         {
+            _settingsSaved = false;
             try
             {
                 // A blank valid-hits box is treated as "1" before parsing.
@@ -356,6 +366,7 @@ namespace PriraTor.Desktop.Dialogs
                     return;
                 }
                 
+                _settingsSaved = true;
                 _logger.LogInformation($"Group: {_groupIndex} OMRGroupCount: {_kfi.OmrGroups.Count}");
                 // A new group is appended before any OmrGroups[_groupIndex] access, which would
                 // otherwise be out of range.
@@ -414,21 +425,21 @@ namespace PriraTor.Desktop.Dialogs
                             _logger.LogWarning(
                                 string.Format($"Field #{field + 1} does not exist in the collection"));
                         }
-
-                        _kfi.OmrGroups[_groupIndex].ExpectedGroupAnswer = ExpectedAnswer_TextBox.Text;
-                        _kfi.OmrGroups[_groupIndex].ReplaceGroupOutputWithNAValues =
-                            ReplaceGroupOutputWithNAValues_Checkbox.Checked;
-                        _kfi.OmrGroups[_groupIndex].ValueValidation =
-                            (GroupValueValidations) ValueValidation_ComboBox.SelectedIndex;
-                        // Grid rows are collected according to whether the skip-if box is ticked.
-                        var should_skip_group_validation = IgnoreGroupValidationIf_CheckBox.Checked
-                            ? FieldActionTypes.SkipIf
-                            : FieldActionTypes.None;
-                        var group_action_rows = ProcessActions_GridView.GetRows(should_skip_group_validation);
-                        _kfi.OmrGroups[_groupIndex].ProcessActions = group_action_rows.ToList();
-                      
-                        SaveMembers();
                     }
+
+                _kfi.OmrGroups[_groupIndex].ExpectedGroupAnswer = ExpectedAnswer_TextBox.Text;
+                _kfi.OmrGroups[_groupIndex].ReplaceGroupOutputWithNAValues =
+                    ReplaceGroupOutputWithNAValues_Checkbox.Checked;
+                _kfi.OmrGroups[_groupIndex].ValueValidation =
+                    (GroupValueValidations) ValueValidation_ComboBox.SelectedIndex;
+                // Grid rows are collected according to whether the skip-if box is ticked.
+                var should_skip_group_validation = IgnoreGroupValidationIf_CheckBox.Checked
+                    ? FieldActionTypes.SkipIf
+                    : FieldActionTypes.None;
+                var group_action_rows = ProcessActions_GridView.GetRows(should_skip_group_validation);
+                _kfi.OmrGroups[_groupIndex].ProcessActions = group_action_rows.ToList();
+
+                SaveMembers();
                 }
             catch (System.Exception e)
             {

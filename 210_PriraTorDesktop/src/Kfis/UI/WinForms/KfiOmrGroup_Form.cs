@@ -25,6 +25,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 		private int _kfiGridRows;
 		private List<int> _renamedMembers = new List<int>();
 		private List<string> _renamedMemberNames = new List<string>();
+		private bool _settingsSaved;
 
 		public KfiOmrGroup_Form(AppContext app_context, ILogger logger) 
 			: base(app_context, logger)
@@ -42,6 +43,10 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
         private void OK_Button_Click(object sender, EventArgs e)
         {
             SaveSettings();
+            if (!_settingsSaved)
+            {
+                return;
+            }
             this.DialogResult = DialogResult.OK;
             this.Close();
         }
@@ -146,6 +151,10 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                     {
 	                   // Member numbers are 1-based, while Fields is 0-based.
 	                   var field_index = member_indexes[m] - 1;
+                        if (field_index < 0 || field_index >= _kfi.Fields.Count)
+                        {
+                            continue;
+                        }
                         var kfi_field = _kfi.Fields[field_index];
                         _logger.LogInformation($"Loading Hit Value for field {field_index}");
                         OMRBoxHitValues_TextBox.Text += ","+ kfi_field.HitValue;
@@ -326,6 +335,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
         }
         private void SaveSettings()
         {
+            _settingsSaved = false;
             try
             {
 				// A blank valid hits box is treated as "1".
@@ -343,6 +353,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                         var copied_hits = hits.Intersect(confirmHits);
                         if (!copied_hits.Any())
                         {
+	                        _settingsSaved = true;
 	                        _logger.LogInformation($"Group: {_groupIndex} OMRGroupCount: {_kfi.OmrGroups.Count}");
 	                        // This must be decided before AddGroup, because adding the group makes
 	                        // _groupIndex less than OmrGroups.Count.
