@@ -765,7 +765,7 @@ namespace PriraTor.Desktop.Dialogs
                                     var launchUrl = rowValues[0].ToString().Trim();
 
                                     _logger.LogInformation("Launching URL/UNC path = " + launchUrl);
-                                    Process.Start(launchUrl);
+                                    Process.Start(new ProcessStartInfo(launchUrl) { UseShellExecute = true });
                                 }
                             }
                             else

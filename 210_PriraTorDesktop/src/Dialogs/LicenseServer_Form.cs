@@ -256,7 +256,7 @@ class LicenseServer_Form : FenveTia
                     _logger.LogInformation("Opening Authority Server in default web browser. Url=" + url);
                     // Starts the discovered URL through the shell so it opens in the default
                     // browser.
-                    Process.Start(url);
+                    Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
                     return;
                 }
 
