@@ -204,6 +204,7 @@ namespace PriraTor.Desktop.Dialogs
 				else
 				{
 					MessageBox.Show(string.Format("An invalid list item was encountered at index {0}: {1}", i, ImportedItems_ListView.Items[i].Text.TrimEnd()));
+					order += "-1,";
 				}
 			}
 
@@ -235,12 +236,14 @@ namespace PriraTor.Desktop.Dialogs
 		{
 			// Keeps both lists scrolled to the same row, so the other list needs an item at that
 			// index.
-			BarcodeFields_ListView.TopItem = BarcodeFields_ListView.Items[ImportedItems_ListView.TopItem.Index];
+			if (ImportedItems_ListView.TopItem.Index < BarcodeFields_ListView.Items.Count)
+				BarcodeFields_ListView.TopItem = BarcodeFields_ListView.Items[ImportedItems_ListView.TopItem.Index];
 		}
 
 		private void BarcodeFields_ListView_ScrollEvent(object sender, EventArgs e)
 		{
-			ImportedItems_ListView.TopItem = ImportedItems_ListView.Items[BarcodeFields_ListView.TopItem.Index];
+			if (BarcodeFields_ListView.TopItem.Index < ImportedItems_ListView.Items.Count)
+				ImportedItems_ListView.TopItem = ImportedItems_ListView.Items[BarcodeFields_ListView.TopItem.Index];
 		}
 
 		private void BarcodeFields_ListView_Resize(object sender, EventArgs e)
