@@ -172,7 +172,16 @@ namespace PriraTor.Desktop.Dialogs
                         break;
                     }
                     // Shows only the first match, or an empty string when nothing matches.
-                    output = Regex.Match(input, FindRegex_TextBox.Text, System.Text.RegularExpressions.RegexOptions.IgnoreCase).Value;
+                    try
+                    {
+                        output = Regex.Match(input, FindRegex_TextBox.Text, System.Text.RegularExpressions.RegexOptions.IgnoreCase).Value;
+                    }
+                    catch (ArgumentException ex)
+                    {
+                        _logger.LogError(ex, ex.ToString());
+                        MessageBox.Show("Skip Regex, the regex expression is not valid: " + ex.Message);
+                        FindRegex_TextBox.Focus();
+                    }
                     break;
                 }
                 case RegexModes.OutputReplace:

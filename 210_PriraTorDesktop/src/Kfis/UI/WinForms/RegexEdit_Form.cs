@@ -179,7 +179,16 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                         else
                         {
                             // Perform the Skip Operation
-                            output = Regex.Match(userInput, FindRegex_TextBox.Text, RegexOptions.IgnoreCase).Value;
+                            try
+                            {
+                                output = Regex.Match(userInput, FindRegex_TextBox.Text, RegexOptions.IgnoreCase).Value;
+                            }
+                            catch (ArgumentException ex)
+                            {
+                                _logger.LogError("{ex}", ex);
+                                MessageBox.Show("Skip Regex, the regex expression is not valid: " + ex.Message);
+                                FindRegex_TextBox.Focus();
+                            }
                         }
                     }
                     break;
