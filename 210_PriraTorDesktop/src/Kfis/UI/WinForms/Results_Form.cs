@@ -376,6 +376,7 @@ internal class Results_Form : FenveTia
 
     private void Reload_Button_Click(object sender, EventArgs e)
     {
+        _summaryRowsRemoved = false;
         LoadResultsToGrid();
     }
     #endregion
