@@ -235,7 +235,7 @@ namespace PriraTor.Desktop.Dialogs
         {
             try
             {
-                SaveRuleSettings(CurrentRoute.CurrentRule());
+                if (!SaveRuleSettings(CurrentRoute.CurrentRule())) return false;
 
                 // Only Full mode strips the route down to the UNMATCHED and exception rules. The
                 // exception mappings are applied to a deep clone first, so the choice of rules to

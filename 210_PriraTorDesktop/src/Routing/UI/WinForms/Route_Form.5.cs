@@ -728,8 +728,8 @@ internal partial class Route_Form : FenveTia, IRouteEditorPresenter, IRouteFolde
         try
         {
             // The rule on screen is written back first, so the folder-mode pruning below sees its
-            // latest values.
-            SaveRuleSettings(CurrentRoute.CurrentRule());
+            // latest values; a rule that fails to save stops here.
+            if (!SaveRuleSettings(CurrentRoute.CurrentRule())) return false;
 
             if (SelectedRouteMode == RoutingModes.ByFolder)
             {
