@@ -44,7 +44,7 @@ namespace PriraTor.Desktop.Discovery.UI.WinForms
                 foreach (DataGridViewRow item in this.List_DataGridView.Rows)
                 {
                     // Each row holds one cell, the single column that SetupForm creates.
-                    list_items.Add((string)item.Cells[0].Value);
+                    list_items.Add(item.Cells[0].Value is DBNull ? string.Empty : (string)item.Cells[0].Value);
                 }
                 // Sanitising again here covers rows that were added or edited while the dialog was
                 // open. An added row starts as an empty string, so it survives unless blanks are
