@@ -12,10 +12,9 @@ namespace PriraTor.Desktop.IO
         private static readonly IMissingFolderAction _skipAction = IgnoreMissingFolderAction.Instance;
 
         /// <summary>
-        /// This flag is static, so it is shared by every instance for the life of the process and
-        /// is never reset here.
+        /// This flag belongs to this instance, so each new instance starts out prompting again.
         /// </summary>
-        private static bool _skipRequested;
+        private bool _skipRequested;
 
         private readonly IMissingFolderAction _action;
 
