@@ -178,12 +178,11 @@ namespace PriraTor.Desktop.IO.UI
 
             foreach(TreeNode child in node.Nodes)
             {
-                // Stops at the first non-empty child, so later siblings keep whatever colour they
-                // had; with empties hidden, this call is what sets each visible child's colour.
+                // Every child is visited; with empties hidden, this call is what sets each visible
+                // child's colour.
                 if(ShowNodeIfEmpty(child, show_empties))
                 {
                     node_not_empty = true;
-                    break;
                 }
             }
 
@@ -240,9 +239,11 @@ namespace PriraTor.Desktop.IO.UI
                     _logger.LogDebug("Finished filling folder tree");
                     FormUtil.SetDefaultCursor(View_Tabs);
 
-                    // Assumes the search found at least one subfolder; with none, Nodes is empty
-                    // and indexing it throws.
-                    Folder_Tree.Nodes[0].EnsureVisible();
+                    // The search may find no subfolder, in which case Nodes is empty.
+                    if(Folder_Tree.Nodes.Count > 0)
+                    {
+                        Folder_Tree.Nodes[0].EnsureVisible();
+                    }
                 }
             }
         }
@@ -408,10 +409,14 @@ namespace PriraTor.Desktop.IO.UI
                 Folder_ListView.AutoResizeColumn(FOLDER_COLUMN, ColumnHeaderAutoResizeStyle.HeaderSize);
                 Folder_ListView.AutoResizeColumn(COUNT_COLUMN, ColumnHeaderAutoResizeStyle.ColumnContent);
                 Folder_ListView.Focus();
+                _selectedNode = Folder_ListView.SelectedItems.Count > 0
+                                    ? Folder_ListView.SelectedItems[0].Tag as IFolderTreeNode
+                                    : null;
             }
             else
             {
                 Folder_Tree.Focus();
+                _selectedNode = Folder_Tree.SelectedNode?.Tag as IFolderTreeNode;
             }
 
             EnableOKButton();
