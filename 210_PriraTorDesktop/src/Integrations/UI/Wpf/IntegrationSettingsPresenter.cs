@@ -206,7 +206,7 @@ namespace PriraTor.Desktop.Integrations.UI.Wpf
                     // resets the view model to the setting's current values.
                     if (!args.Cancel)
                     {
-                        integration_setting.Value = args.CurrentValue;
+                        view_model.Value = args.CurrentValue;
                     }
                 }
                 finally
