@@ -202,10 +202,10 @@ namespace PriraTor.Desktop.JobButtons
                     Buttons = new(ButtonsPerColumn),
                 };
 
-                for (var i = 0; i < ButtonsPerColumn; i++)
+                for (var i = 0; i < ButtonsPerColumn && page_number < Pages.Count; i++)
                 {
-                    // This assumes ColumnsPerPage times ButtonsPerColumn pages exist; with a
-                    // rounded ButtonsPerColumn that product can exceed the page count.
+                    // Stops once every page has a button; with a rounded ButtonsPerColumn,
+                    // ColumnsPerPage times ButtonsPerColumn can exceed the page count.
                     var page = Pages[page_number];
                     var button = new JobButtonsMenuButton
                     {
