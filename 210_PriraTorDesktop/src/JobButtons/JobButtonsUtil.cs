@@ -104,7 +104,7 @@ internal static class JobButtonsUtil
     {
         // A null configuration, or one holding only Undefined buttons, counts as having no
         // buttons.
-        return job_buttons?.Buttons.Any(button => button.ButtonType != JobButtonTypes.Undefined) == true;
+        return job_buttons?.Buttons.Any(button => button != null && button.ButtonType != JobButtonTypes.Undefined) == true;
     }
 
     #endregion
