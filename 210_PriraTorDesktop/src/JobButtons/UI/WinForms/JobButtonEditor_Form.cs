@@ -248,7 +248,7 @@ namespace PriraTor.Desktop.JobButtons.UI.WinForms
                 case JobButtonTypes.Hotkey:
                     _jobButton.ButtonName = HotkeyName_Box.Text;
                     // If parsing fails, ButtonKeystrokes keeps its earlier value, and the dialog
-                    // still closes with OK after the warning.
+                    // stays open after the warning so the keystrokes can be corrected.
                     if (KeySequence.KeystrokeSettingFromText(Hotkey_Box.Text, out int[] keys))
                     {
                         _jobButton.ButtonKeystrokes = keys;
@@ -257,6 +257,7 @@ namespace PriraTor.Desktop.JobButtons.UI.WinForms
                     {
                         _logger.LogWarning($"Could not parse the keystrokes from this text: '{Hotkey_Box.Text}'");
                         MessageBox.Show("Could not read those hotkeys as valid key names. Please check and try again.", "Error reading hotkeys", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        return;
                     }
                     break;
 
