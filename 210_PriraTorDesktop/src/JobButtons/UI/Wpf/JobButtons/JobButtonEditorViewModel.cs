@@ -117,7 +117,7 @@ internal class JobButtonEditorViewModel : ObservableObject
     {
         get
         {
-            return JobButton.Keystrokes.ToArray();
+            return JobButton.Keystrokes?.ToArray() ?? Array.Empty<int>();
         }
         set
         {
