@@ -190,6 +190,9 @@ internal class JobButtonsPresenter : PresenterBaseDeprecated<JobButtonsViewModel
         var button_configuration = _pagePresenters[source_page_index].CutJobButton(source_button_number);
 
         var target_page_index = (target_button_number - 1) / _jobButtonsManager.ButtonsPerPage;
+        // Another page takes its snapshot before the paste, so that CancelChanges can restore it.
+        if (target_page_index != source_page_index && !_pagePresenters[target_page_index].IsInEditMode)
+            _pagePresenters[target_page_index].BeginEdit();
         _pagePresenters[target_page_index].PasteJobButton(button_configuration, target_button_number);
 
         // The source page is the current page and is saved by SaveChanges itself. Only a different
@@ -364,6 +367,10 @@ internal class JobButtonsPresenter : PresenterBaseDeprecated<JobButtonsViewModel
         ViewModel.SelectedHeaderImageName = string.Empty;
 
         _currentPagePresenter.CancelChanges();
+
+        foreach (var index in _otherPagesToSave.Distinct().ToArray())
+            _pagePresenters[index].CancelChanges();
+        _otherPagesToSave.Clear();
 
         if (_currentPagePresenter is JobButtonsPagePresenter && _menuPresenter.IsInEditMode)
             _menuPresenter.CancelChanges();
