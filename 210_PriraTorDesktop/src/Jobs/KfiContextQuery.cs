@@ -20,7 +20,7 @@ internal class KfiContextQuery
 		if (document.ExtendedProperties is DocumentExtendedProperties doc_props)
 		{
 			// obtain the active output state
-			var output_state = doc_props.OutputStates?.FirstOrDefault(d => !d.Completed) ?? doc_props.OutputStates?.Last();
+			var output_state = doc_props.OutputStates?.FirstOrDefault(d => !d.Completed) ?? doc_props.OutputStates?.LastOrDefault();
 			
 			// A missing output state or a manager of another type falls through to the null
 			// return.

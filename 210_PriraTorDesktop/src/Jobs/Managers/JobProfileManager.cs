@@ -812,10 +812,9 @@ namespace PriraTor.Desktop.Jobs.Managers
 
             if (extended_properties != null)
             {
-                // The first state's Guid is read below without a null check, so a null
-                // OutputStates, or one with no element to pick, fails there.
-                var document_output_state = extended_properties.OutputStates?.FirstOrDefault(d => !d.Completed) ?? extended_properties.OutputStates?.Last();
-                var output_manager = extended_properties.DocumentOutputManagers?.ValueOrDefault(document_output_state.Guid);
+                // A null or empty OutputStates gives no state, and so no KFI context.
+                var document_output_state = extended_properties.OutputStates?.FirstOrDefault(d => !d.Completed) ?? extended_properties.OutputStates?.LastOrDefault();
+                var output_manager = document_output_state == null ? null : extended_properties.DocumentOutputManagers?.ValueOrDefault(document_output_state.Guid);
 
                 if (output_manager is OutputToKfiManager output_to_kfi)
                 {
