@@ -305,7 +305,7 @@ internal static class ImportFileManager
         {
             // Patterns are upper-cased so the matches and switch cases below, which are all in
             // upper case, find them; duplicates are dropped.
-            var file_types = import_file_types.Select(t => t.ToUpper()).Distinct().ToList();
+            var file_types = import_file_types.Where(t => !string.IsNullOrWhiteSpace(t)).Select(t => t.ToUpper()).Distinct().ToList();
             // An empty list falls back to "All Files". The license filters run after this, but
             // they never remove "*.*".
             if (file_types.Count == 0)

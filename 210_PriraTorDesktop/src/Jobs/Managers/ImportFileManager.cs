@@ -241,7 +241,7 @@ namespace PriraTor.Desktop.Jobs.Managers
 			{
 				// Upper-cased before de-duplication so "*.tif" and "*.TIF" count once and match
 				// the case labels below.
-				var file_types = import_file_types.Select(t => t.ToUpper()).Distinct().ToList();
+				var file_types = import_file_types.Where(t => !string.IsNullOrWhiteSpace(t)).Select(t => t.ToUpper()).Distinct().ToList();
 
 				// No configured types means every file may be picked.
 				if (file_types.Count == 0)
