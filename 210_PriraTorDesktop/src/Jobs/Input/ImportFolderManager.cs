@@ -357,7 +357,7 @@ internal static class ImportFolderManager
                 // So check that the folder selection is still good,
                 if(!Directory.Exists(import_folder_context.SelectedFolder) ||
                     !Directory.EnumerateFiles(import_folder_context.SelectedFolder)
-                       .Any(file => filename_regex.IsMatch(file)))
+                       .Any(file => filename_regex.IsMatch(Path.GetFileName(file))))
                 {
                     // and try again if the files it got are not valid.
                     import_folder_context.SelectedFolder = null;
@@ -438,7 +438,7 @@ internal static class ImportFolderManager
             if(string.IsNullOrEmpty(import_folder_context.SelectedFolder) ||
                (import_folder_options.PromptForNextFile && !is_folder_empty &&
                 !Directory.EnumerateFiles(import_folder_context.SelectedFolder)
-                   .Any(file => filename_regex.IsMatch(file))))
+                   .Any(file => filename_regex.IsMatch(Path.GetFileName(file)))))
             {
                 return new ImportUserSelectedFolderResult
                 {

@@ -327,7 +327,7 @@ internal static class ImportFolderManager
             {
                 // We need to check to see if the folder contains any files to process and it still exists...
                 if( !Directory.Exists(ifc.SelectedFolder) || 
-                    !Directory.EnumerateFiles(ifc.SelectedFolder).Any(file => filename_regex.IsMatch(file)) )
+                    !Directory.EnumerateFiles(ifc.SelectedFolder).Any(file => filename_regex.IsMatch(Path.GetFileName(file))) )
                 {
                     ifc.SelectedFolder = null;
                     ifc.FileEnumerator = null;
@@ -403,7 +403,7 @@ internal static class ImportFolderManager
             // with an empty success.
             if( !string.IsNullOrEmpty(ifc.SelectedFolder) && 
                 (prompt_for_new_folder || !import_folder_options.PromptForNextFile || 
-                 Directory.EnumerateFiles(ifc.SelectedFolder).Any(file => filename_regex.IsMatch(file))) )
+                 Directory.EnumerateFiles(ifc.SelectedFolder).Any(file => filename_regex.IsMatch(Path.GetFileName(file)))) )
             {
                 import_result = import_folder_options.PromptForNextFile 
                         ? PromptUserForBatch(app_context, job_context, owner, logger)
