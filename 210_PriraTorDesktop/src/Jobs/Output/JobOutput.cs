@@ -444,6 +444,12 @@ namespace PriraTor.Desktop.Jobs.Output
 
                         // Put the final document path back onto the RenderResult
                         var final_file = final_output_files[file_index].Replace("{{MD5}}", temp_file_md5);
+                        if (include_name_md5)
+                        {
+                            // Move/copy modes place the temp file later, under the resolved name.
+                            final_output_files[file_index] = final_file;
+                            continue;
+                        }
                         // Any existing file at the final path is deleted first so that File.Move
                         // does not fail on an existing target.
                         file_deleter.Delete(final_file);
@@ -472,8 +478,8 @@ namespace PriraTor.Desktop.Jobs.Output
                     // Output (Move or Copy) the final result from the temp location
                     for (var final_file_index = 0; final_file_index < temp_output_files.Length; final_file_index++)
                     {
-                        // In move/copy modes with an MD5 token, the temp files are deleted and
-                        // final_output_files still holds the literal token.
+                        // In move/copy modes with an MD5 token, final_output_files already holds
+                        // the resolved token.
                         if (!DocumentOutputManager.OutputToTargetFile(file_type, temp_output_files[final_file_index], final_output_files[final_file_index], output_file_mode, true, job.MaintainCreatedDate, original_file, event_notifier, logger))
                         {
                             return new OutputDocumentResult { Success = false };
