@@ -242,6 +242,12 @@ internal partial class CopyJob_Dialog : FenveTia
             // shown and returned is the cleaned one.
             NewJobName_TextBox.Text = SettingsItemNameUtil.RemoveInvalidNameCharacters(NewJobName_TextBox.Text);
 
+            if (string.IsNullOrWhiteSpace(NewJobName_TextBox.Text))
+            {
+                LoggingNotification.LogWarningAndShowUser("Please enter a Job Name.", string.Empty);
+                return false;
+            }
+
             // Handle a clash of names with an existing Job
             if (_appContext.AppConfig.Jobs.ContainsName(NewJobName_TextBox.Text))
             {
