@@ -400,11 +400,11 @@ internal abstract class JobEditorImportProfilePresenter<TViewModel, TActionProvi
             _importProfile.ConnectionProfileReference = _connectionProfilesHelper.GetReferenceFromSelection(connection_profile_item, ViewModel.DynamicConnectionProfileName);
 
             // Save connection settings and import settings if needed
-            if (ConnectionSettingsPresenter.Settings is not null) {
-                // Shared profile settings are written into this job's container when one is
-                // selected, since Settings then holds the resolved profile's object.
+            if (_localConnectionSettings is not null) {
+                // Only this job's local settings are written into its container; a selected
+                // shared profile's settings are shown but never saved here.
                 var connection_settings_container = GetProfileConnectionSettingsContainer(_importProfile);
-                _integration.SaveConnectionSettings(integration_context, connection_settings_container, ConnectionSettingsPresenter.Settings);
+                _integration.SaveConnectionSettings(integration_context, connection_settings_container, _localConnectionSettings);
             }
             
             if (_importActionProvider is not null) {
