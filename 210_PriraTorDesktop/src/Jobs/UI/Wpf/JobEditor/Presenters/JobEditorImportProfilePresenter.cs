@@ -383,9 +383,9 @@ namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Presenters
                 {
                     var connection_settings_container = GetProfileConnectionSettingsContainer(_importProfile);
 
-                    // Settings from a shared profile are also written into the job's own
-                    // connection container. That profile's stored settings are not touched.
-                    _integration.SaveConnectionSettings(integration_context, connection_settings_container, ConnectionSettingsPresenter.Settings);
+                    // Only the job's own local settings are written into its connection container.
+                    // A shared profile's stored settings are not touched.
+                    _integration.SaveConnectionSettings(integration_context, connection_settings_container, _localConnectionSettings);
                 }
 
                 if (_importActionProvider != null)
