@@ -333,7 +333,7 @@ namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor
 
 		private void DeleteImportProfile()
 		{
-			if (ImportViewModel.SelectedImportFileProfile != null)
+			if (ImportViewModel.ImportFileProfileSelected && ImportViewModel.SelectedImportFileProfile != null)
 			{
 				ImportViewModel.ImportFileProfiles.Remove(ImportViewModel.SelectedImportFileProfile);
 			}
@@ -345,7 +345,7 @@ namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor
 
 		private void MoveImportProfileUp()
 		{
-			if (ImportViewModel.SelectedImportFileProfile != null)
+			if (ImportViewModel.ImportFileProfileSelected && ImportViewModel.SelectedImportFileProfile != null)
 			{
 				int index = ImportViewModel.ImportFileProfiles.IndexOf(ImportViewModel.SelectedImportFileProfile);
 				// This relies on CanMoveImportProfileUp to block the first item. For index 0 the
@@ -361,7 +361,7 @@ namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor
 
 		private void MoveImportProfileDown()
 		{
-			if (ImportViewModel.SelectedImportFileProfile != null)
+			if (ImportViewModel.ImportFileProfileSelected && ImportViewModel.SelectedImportFileProfile != null)
 			{
 				int index = ImportViewModel.ImportFileProfiles.IndexOf(ImportViewModel.SelectedImportFileProfile);
 				// This relies on CanMoveImportProfileDown to block the last item, because index +

@@ -410,9 +410,9 @@ namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Presenters
 
         private void DeleteImportProfile()
         {
-            // File profiles are checked first, so when both lists have a selection only the file
-            // profile is removed.
-            if (ImportViewModel.SelectedImportFileProfile != null)
+            // The file list is used only while a file profile is the active selection, so a
+            // selection left in the file list does not take the place of a folder profile.
+            if (ImportViewModel.ImportFileProfileSelected && ImportViewModel.SelectedImportFileProfile != null)
             {
                 ImportViewModel.ImportFileProfiles.Remove(ImportViewModel.SelectedImportFileProfile);
                 return;
@@ -426,7 +426,7 @@ namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Presenters
 
         private void MoveImportProfileUp()
         {
-            if (ImportViewModel.SelectedImportFileProfile != null)
+            if (ImportViewModel.ImportFileProfileSelected && ImportViewModel.SelectedImportFileProfile != null)
             {
                 var index = ImportViewModel.ImportFileProfiles.IndexOf(ImportViewModel.SelectedImportFileProfile);
                 // Relies on CanMoveImportProfileUp having blocked index 0; called at index 0 it
@@ -444,7 +444,7 @@ namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor.Presenters
 
         private void MoveImportProfileDown()
         {
-            if (ImportViewModel.SelectedImportFileProfile != null)
+            if (ImportViewModel.ImportFileProfileSelected && ImportViewModel.SelectedImportFileProfile != null)
             {
                 var index = ImportViewModel.ImportFileProfiles.IndexOf(ImportViewModel.SelectedImportFileProfile);
                 // Relies on CanMoveImportProfileDown having blocked the last row; otherwise index
