@@ -416,9 +416,9 @@ namespace PriraTor.Desktop.Jobs.UI.Wpf.JobEditor
             {
                 _logger.LogDebug("LoadScanProfile: Initialising scanner");
 
-                // Assumes SelectedColourOption already holds a value from an earlier load; it is
-                // read here before this profile's colour_option is assigned further down.
-                var current_mode = JobEditorScanViewModel.ALL_COLOUR_OPTIONS[ScanViewModel.SelectedColourOption].Name;
+                // The mode comes from this profile's colour_option, which is shown only further
+                // down.
+                var current_mode = JobEditorScanViewModel.ALL_COLOUR_OPTIONS[colour_option].Name;
                 var current_scanner_and_mode = ScannerAndMode(ScanViewModel.SelectedScanner,current_mode);
 
                 // The scanner is only re-initialised when the scanner name or colour mode changes,

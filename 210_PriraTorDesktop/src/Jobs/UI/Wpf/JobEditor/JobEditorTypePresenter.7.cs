@@ -427,16 +427,13 @@ internal partial class JobEditorTypePresenter : PresenterBaseDeprecated<JobTypeV
                     ))
                 {
                     ScanViewModel.SelectedScanner = scanner_name;
+                    _currentScannerDetails = scanner_details;
                     RequeryScanner();
                 }
                 else
                 {
                     _logger.LogDebug("SelectScanner: SelectScanner failed or scanner is NONE");
                 }
-
-                // The details are stored even when the dialog returns false, so a cancelled or
-                // NONE selection replaces the previous details.
-                _currentScannerDetails = scanner_details;
             }
         }
         catch (Exception ex)

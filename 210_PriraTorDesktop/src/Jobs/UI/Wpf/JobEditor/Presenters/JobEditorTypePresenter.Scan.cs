@@ -78,10 +78,9 @@ internal partial class JobEditorTypePresenter : IJobEditorTypePresenter
         if (ScanViewModel.EnableScanningUsingThisProfile && ScanViewModel.SelectedScanner != "NONE")
         {
             _logger.LogDebug("LoadScanProfile: Initialising scanner");
-            // The mode name comes from the colour option currently shown, which is still the one
-            // from the previous profile, because the new profile's colour is only applied further
-            // down.
-            string selectedModeName = JobEditorScanViewModel.ALL_COLOUR_OPTIONS[ScanViewModel.SelectedColourOption].Name;
+            // The mode name comes from the colour stored in the profile being loaded, because the
+            // colour option shown is only updated further down.
+            string selectedModeName = JobEditorScanViewModel.ALL_COLOUR_OPTIONS[colour].Name;
             string currentScannerAndMode = ScannerAndMode(ScanViewModel.SelectedScanner, selectedModeName);
             // Initialising a scanner is costly, so it only happens when the scanner or colour mode
             // differs from the last initialised pair; clearing the key elsewhere forces a fresh
@@ -597,6 +596,7 @@ internal partial class JobEditorTypePresenter : IJobEditorTypePresenter
             if (scanner_manager.ShowSelectScannerDialog(_job, _currentScanProfile, scanner_driver, includeNoneOption: true, _jobEditor.GetWindowHandle(), _appContext, replace_placeholders_delegate, out scanner_name, out scannerDetails))
             {
                 ScanViewModel.SelectedScanner = scanner_name;
+                _currentScannerDetails = scannerDetails;
                 // requery the scanner to update the available scanning options for this scanner
                 RequeryScanner();
             }
@@ -604,9 +604,6 @@ internal partial class JobEditorTypePresenter : IJobEditorTypePresenter
             {
                 _logger.LogDebug("SelectScanner: SelectScanner failed or scanner is NONE");
             }
-            // This runs even when the dialog is cancelled or returns NONE, so the current details
-            // are then replaced by whatever the dialog gave back.
-            _currentScannerDetails = scannerDetails;
         }
         catch (Exception ex)
         {
