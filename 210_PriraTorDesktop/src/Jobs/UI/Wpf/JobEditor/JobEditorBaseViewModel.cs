@@ -48,13 +48,16 @@ internal abstract class JobEditorBaseViewModel : ObservableObject, IDataErrorInf
     }
 
     /// <summary>
-    /// Removes only the stored entry; Error stays as it was and no change is raised.
+    /// Removes the stored entry, resets Error and raises change for that property so its binding
+    /// asks the indexer again and drops the message.
     /// </summary>
     public virtual void ErrorClear(string property_name, string error)
     {
         if (PropertyValidtionErrors.ContainsKey(property_name))
         {
             PropertyValidtionErrors.Remove(property_name);
+            Error = string.Empty;
+            NotifyPropertyChanged(property_name);
         }
     }
 

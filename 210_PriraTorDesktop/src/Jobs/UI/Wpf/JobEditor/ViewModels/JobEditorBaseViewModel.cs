@@ -62,6 +62,8 @@ internal abstract class JobEditorBaseViewModel : ObservableObject, IDataErrorInf
         if (PropertyValidtionErrors.ContainsKey(property_name))
         {
             PropertyValidtionErrors.Remove(property_name);
+            Error = null;
+            NotifyPropertyChanged(property_name);
         }
     }
 
