@@ -216,20 +216,20 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                         Search_DataGridView[_searchValueIndex, i].Style.ForeColor = Color.Gray;
                         Search_DataGridView.Rows[i].Visible = !_searchSettings.HideLockedSearchCriteria;
                     }
+                }
 
-                    // Outside edit mode this setting hides the criteria panel and moves the
-                    // results group up into its space, so the search runs without user input.
-                    if (!_editMode && _searchSettings!.HideSearchCriteriaAndRunSearch)
-                    {
-                        SearchCriteria_GroupBox.Visible = false;
-                        Search_Button.Visible = false;
-                        var height = SearchResults_GroupBox.Top + SearchResults_GroupBox.Height;
-                        SearchResults_GroupBox.Top = SearchCriteria_GroupBox.Top;
-                        SearchResults_GroupBox.Height = height - SearchResults_GroupBox.Top;
-                        Results_DataGridView.Top = SearchResults_GroupBox.Top + 23;
-                        Results_DataGridView.Height = SearchResults_GroupBox.Height - 70;
-                        RunSearch();
-                    }
+                // Outside edit mode this setting hides the criteria panel and moves the
+                // results group up into its space, so the search runs without user input.
+                if (!_editMode && _searchSettings!.HideSearchCriteriaAndRunSearch)
+                {
+                    SearchCriteria_GroupBox.Visible = false;
+                    Search_Button.Visible = false;
+                    var height = SearchResults_GroupBox.Top + SearchResults_GroupBox.Height;
+                    SearchResults_GroupBox.Top = SearchCriteria_GroupBox.Top;
+                    SearchResults_GroupBox.Height = height - SearchResults_GroupBox.Top;
+                    Results_DataGridView.Top = SearchResults_GroupBox.Top + 23;
+                    Results_DataGridView.Height = SearchResults_GroupBox.Height - 70;
+                    RunSearch();
                 }
                 return true;
             }
@@ -289,6 +289,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                 var (newDataTable, errorMsg) = PerformSearchCore();
                 if (newDataTable == null)
                 {
+                    Results_DataGridView.DataSource = previousSearchResults;
                     error_message = errorMsg ?? string.Empty;
                     return false;
                 }
@@ -361,7 +362,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                 RemoveUnselectedRows(previous_search_results);
             }
 
-            if (new_search_results == null || new_search_results.Rows.Count == 0)
+            if (new_search_results == null || (new_search_results.Rows.Count == 0 && previous_search_results != null))
             {
                 return previous_search_results;
             }
@@ -663,7 +664,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                 {
                     number = 0;
                     returnVal = String.IsNullOrEmpty(criteria_text) || Int32.TryParse(criteria_text, out number);
-                    returnVal = returnVal && number > 0;
+                    returnVal = String.IsNullOrEmpty(criteria_text) || (returnVal && number > 0);
                     fieldTypeValidation = "Integer";
                 }
                 else if (DbDataType.IsNumericDBType(field_type))
