@@ -556,7 +556,8 @@ internal partial class DefineZones_Form : IMoveZones
 				switch (user_selection)
 				{
 					case -1:
-						return; // Cancelled
+						SetAlignMode(); // Cancelled, so align mode is turned off again
+						return;
 					case 0:
 						_alignmentType = AlignmentType_Enum.Left_Alignment;
 						break;
