@@ -352,6 +352,7 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
             {
                 // For the field itself don't think it matters right now.
                 Rectangle last_field_area = new Rectangle(0, 0, 0, 0);
+                KfiFieldConfiguration last_field = null;
                 foreach (var omr_box in omr_boxes)
                 {
                     var box_result = omr_box;
@@ -361,7 +362,7 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
                     {
                         if (last_field_area.Width == 0 && last_field_area.Height == 0)
                         {
-                            CreateOmrFieldAtLocation(box_result.Area, 1, 1, 1);
+                            last_field = CreateOmrFieldAtLocation(box_result.Area, 1, 1, 1);
                             last_field_area = box_result.Area;
                         }
                         else // The first field on each new line is effectively also the first field on a column.
@@ -371,7 +372,7 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
                             // Check if the fields are within 2 pixels horizontally, and vertically within each other.
                             // If so then just increase the last field's area to include the next one.
                             // This is designed to catch dashed pixel lines which cause us to find double the number of fields.
-                            var current_field = _kfi.Fields[^1];
+                            var current_field = last_field;
 
                             // After each next field, just update the related previous/last field in the area for reliable detection moving forward.
                             var updated_field_area =
@@ -382,7 +383,7 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
                         }
                         else
                         {
-                            CreateOmrFieldAtLocation(box_result.Area, 1, 1, 1);
+                            last_field = CreateOmrFieldAtLocation(box_result.Area, 1, 1, 1);
                             last_field_area = box_result.Area;
                         }
                     }
