@@ -756,10 +756,10 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
           {
             var candidate = CurrentLayer.Elements[index].BoundingRectangle;
 
-            // The search only narrows when the cursor lies inside the current best rectangle and
-            // the candidate is fully inside it. So of overlapping selected zones, the innermost
-            // nested one wins.
-            if (!localBoundingRectangle.Contains(cursorPosition) ||
+            // The search only narrows when the cursor lies inside the candidate and the candidate
+            // is fully inside the current best rectangle. So of overlapping selected zones, the
+            // innermost nested one wins.
+            if (!candidate.Contains(cursorPosition) ||
               !localBoundingRectangle.Contains(candidate))
             {
               continue;
