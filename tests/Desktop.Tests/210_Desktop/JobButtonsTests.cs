@@ -42,6 +42,19 @@ public sealed class JobButtonsTests : IDisposable
     }
 
     [Fact]
+    public void Menu_has_one_button_a_page_when_the_columns_do_not_divide_the_buttons()
+    {
+        var context = Desktop.Context(_root);
+        // 15 buttons a page in 2 columns: 8 a column, so the menu's 16 places hold the 15 pages.
+        context.AppConfig.JobButtons = new JobButtonsConfiguration { ButtonsPerPage = 15, ColumnsPerPage = 2 };
+        var manager = new JobButtonsManager(context, Desktop.Log);
+        manager.Load();
+
+        Assert.Equal((15, 8), (manager.PageCount, manager.ButtonsPerColumn));
+        Assert.Equal(Enumerable.Range(1, 15), manager.GetMenuPage().Columns.SelectMany(c => c.Buttons).Select(b => b.ButtonNumber));
+    }
+
+    [Fact]
     public void Next_button_moves_only_onto_an_assigned_button_on_the_same_page()
     {
         var manager = new JobButtonsManager(Context(), Desktop.Log);
