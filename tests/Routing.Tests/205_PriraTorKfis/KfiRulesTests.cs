@@ -117,6 +117,13 @@ public class DbSearchRulesTests
         Assert.Equal("[Qty] = 'ten'", Condition("Qty", DbDataTypes.Integer, DbSearchOperators.OPERATOR_EQUAL, "ten"));
     }
 
+    [Fact]
+    public void Dates_are_quoted_when_no_date_delimiter_is_set()
+    {
+        Assert.Equal("[Due] = '2024-01-31'",
+            new DbSearchConditionBuilder().CreateCondition(new BracketQuoting(), "Due", DbDataTypes.DateTime, DbSearchOperators.OPERATOR_EQUAL, "2024-01-31", DbCaseTypes.NOCHANGE, ""));
+    }
+
     [Theory]
     [InlineData(DbDataTypes.Byte, true, true, false)]
     [InlineData(DbDataTypes.UpperLongInt, true, false, false)]
