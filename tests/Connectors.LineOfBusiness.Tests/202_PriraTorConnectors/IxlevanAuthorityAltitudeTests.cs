@@ -39,10 +39,10 @@ public sealed class IxlevanAuthorityAltitudeTests : IAsyncLifetime, IDisposable
     private ISettings Connection(IContext context, string client_secret) => Settings.Of(_connector.Instance.SettingDefinitions, context,
         ("ApiBaseUrl", _server.BaseUrl + "/"), ("ClientId", "prirator"), ("ClientSecret", client_secret), ("Username", "apclerk"), ("Password", "s3cret"));
 
-    private async Task<ActionResult> UploadAsync(ApplicationContext context, string client_secret, string document, DocumentReferences references)
+    private async Task<ActionResult> UploadAsync(ApplicationContext context, string client_secret, string document, DocumentReferences references, string creditor = "501")
     {
         var upload = _connector.Action<IAsyncUploadDocument>("PurchaseInvoice");
-        var fields = FieldSetMapper.Map(Contracts.FieldSet(("Invoice Type", "Held Invoice without PO"), ("Creditor", "501"), ("Category Code", "1"),
+        var fields = FieldSetMapper.Map(Contracts.FieldSet(("Invoice Type", "Held Invoice without PO"), ("Creditor", creditor), ("Category Code", "1"),
             ("Invoice Number", "ALT-9"), ("Invoice Date", "2026-12-01"), ("Invoice Value", "55.00"), ("GST Value", "5.00"), ("Invoice Description", "Street lights"),
             ("Attach Document", "Yes"), ("Attachment Description", "Scan"), ("Memo Type", ""), ("Memo Text", "")));
         return await upload.UploadDocumentAsync(context, Connection(context, client_secret), Settings.Of(upload.SettingDefinitions, context), fields, document, string.Empty,
@@ -91,5 +91,19 @@ public sealed class IxlevanAuthorityAltitudeTests : IAsyncLifetime, IDisposable
         Assert.StartsWith("UploadDocumentAsync Ex: The HTTP status code of the response was not expected (401).", Assert.Single(context.UserErrors));
         Assert.Empty(_server.HeldInvoices);
         Assert.Equal(2, _server.Requests.Count(request => request == "/idsrv/core/connect/token"));
+    }
+
+    [Fact]
+    public async Task A_held_invoice_the_service_refuses_is_reported_as_not_posted()
+    {
+        var context = new ApplicationContext(_connector.Services.CreateScope().ServiceProvider);
+        var document = Path.Combine(_folder, "invoice.pdf");
+        File.WriteAllText(document, "%PDF-1.4 altitude");
+
+        var result = await UploadAsync(context, "client-secret", document, new DocumentReferences(), creditor: "502");
+
+        Assert.Equal(ActionResult.Error, result);
+        Assert.Equal("Post invoice failed - Creditor 502 has no category 1", Assert.Single(context.UserErrors));
+        Assert.Empty(_server.HeldInvoices);
     }
 }
