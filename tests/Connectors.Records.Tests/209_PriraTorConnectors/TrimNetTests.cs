@@ -44,7 +44,8 @@ public sealed class TrimNetTests : IAsyncLifetime, IDisposable
         _connector.ConnectionSettings(("WorkgroupServerUrl", _server.Url), ("DatabaseId", database_id),
             ("AuthenticationMethod", "Explicit Windows Authentication"), ("Username", "clerk"), ("Password", password));
 
-    private async Task<PriraTor.Connectors.Sdk.Service.ActionResult> Upload(PriraTor.Connectors.Sdk.Service.ISettings connection, DocumentReferences references)
+    private async Task<PriraTor.Connectors.Sdk.Service.ActionResult> Upload(PriraTor.Connectors.Sdk.Service.ISettings connection, DocumentReferences references,
+        params (string Name, string Value)[] more_values)
     {
         var document = Path.Combine(_folder, "minutes-12.pdf");
         File.WriteAllText(document, "%PDF-1.4 minutes 12");
@@ -53,6 +54,7 @@ public sealed class TrimNetTests : IAsyncLifetime, IDisposable
         var definitions = DispatchProxy.Create<IFieldSetDefinition, FieldDefinitions>();
         await upload.GetBuiltinUploadFieldsAsync(_connector.Context, connection, new ClientAuthorisation(), _connector.ActionSettings(upload), definitions, CancellationToken.None);
         var values = new Dictionary<string, string> { ["Title"] = "Board minutes 12", ["Record Type"] = "Document" };
+        foreach (var (name, value) in more_values) values[name] = value;
         var fields = ServiceFieldSets.Of(((FieldDefinitions)(object)definitions).Fields.Select(field =>
             (field.Name, values.GetValueOrDefault(field.Name, ""), field.Definition)));
         return await upload.UploadDocumentAsync(_connector.Context, connection, new ClientAuthorisation(), _connector.ActionSettings(upload),
@@ -118,6 +120,15 @@ public sealed class TrimNetTests : IAsyncLifetime, IDisposable
         Assert.True(found.Status == StatusCodes.Success, string.Join(';', found.Errors ?? []));
         var node = Assert.Single(found.Nodes!);
         Assert.Equal((record.Values["Number"], "Board minutes 12"), (node.Id, node.Name));
+    }
+
+    [Fact]
+    public async Task A_chosen_record_number_that_is_not_in_use_is_given_to_the_new_record()
+    {
+        var result = await Upload(Connection(), new DocumentReferences(), ("Record Number Pattern", "BM/12"));
+
+        Assert.True(result.Status == StatusCodes.Success, string.Join(';', result.Errors ?? []));
+        Assert.Equal("BM/12", Assert.Single(_database.Of("Record")).Values["Number"]);
     }
 
     [Fact]
