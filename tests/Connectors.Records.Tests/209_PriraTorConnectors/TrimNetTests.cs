@@ -132,6 +132,15 @@ public sealed class TrimNetTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task A_related_record_without_fields_leaves_the_filed_upload_a_success()
+    {
+        var result = await Upload(Connection(), new DocumentReferences(), ("Create Related Records", "Annex||Document||||"));
+
+        Assert.True(result.Status == StatusCodes.Success, string.Join(';', result.Errors ?? []));
+        Assert.Equal("Board minutes 12", Assert.Single(_database.Of("Record")).Values["Title"]);
+    }
+
+    [Fact]
     public async Task Wrong_settings_get_the_connectors_connect_failed_status()
     {
         var unknown_database = await Upload(Connection(database_id: "99"), new DocumentReferences());
