@@ -43,4 +43,33 @@ public sealed class ArchiverTests : IDisposable
         Assert.Equal(ActionResult.Success, lookup);
         Assert.Equal(["Invoice", "Customer"], custom_fields.Select(field => field.Name));
     }
+
+    [Fact]
+    public async Task A_reopened_archive_adds_to_the_size_it_stored()
+    {
+        var archive = Path.Combine(_folder, "archive");
+        Assert.True(await Upload(_connector, archive, "first.pdf") == ActionResult.Success);
+        var first_size = StoredSize(archive);
+
+        using (var reopened = new ManifestConnector(typeof(PriraTor.Connectors.Archiver.Client.Connector), "PriraTor Archiver"))
+        {
+            Assert.True(await Upload(reopened, archive, "second.pdf") == ActionResult.Success);
+        }
+
+        Assert.True(StoredSize(archive) > first_size);
+    }
+
+    private async Task<ActionResult> Upload(ManifestConnector connector, string archive, string name)
+    {
+        var context = new ApplicationContext();
+        var upload = connector.Action<IAsyncUploadDocument>("UploadDocument");
+        var document = Path.Combine(_folder, name);
+        File.WriteAllText(document, "%PDF-1.4 " + name);
+        return await upload.UploadDocumentAsync(context, Settings.Of(connector.Instance.SettingDefinitions, context, ("ArchivePath", archive)),
+                                                Settings.Of(upload.SettingDefinitions, context), FieldSets.Of(true, ("Invoice", "17")),
+                                                document, string.Empty, new DocumentReferences(), NullDocumentInfo.Instance, CancellationToken.None);
+    }
+
+    private static ulong StoredSize(string archive) =>
+        ulong.Parse(System.Xml.Linq.XDocument.Load(Path.Combine(archive, "store.xml")).Descendants("BeltafenArchiveSizeInBytes").Single().Value);
 }
