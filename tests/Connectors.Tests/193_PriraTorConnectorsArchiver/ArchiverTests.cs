@@ -59,6 +59,18 @@ public sealed class ArchiverTests : IDisposable
         Assert.True(StoredSize(archive) > first_size);
     }
 
+    [Fact]
+    public async Task An_archive_folder_that_could_not_be_made_is_tried_again_on_the_next_upload()
+    {
+        var archive = Path.Combine(_folder, "archive");
+        File.WriteAllText(archive, "a file where the archive folder goes");
+        Assert.Equal(ActionResult.Error, await Upload(_connector, archive, "first.pdf"));
+
+        File.Delete(archive);
+
+        Assert.True(await Upload(_connector, archive, "second.pdf") == ActionResult.Success);
+    }
+
     private async Task<ActionResult> Upload(ManifestConnector connector, string archive, string name)
     {
         var context = new ApplicationContext();
