@@ -57,4 +57,17 @@ public class KfiFieldOrderTests
         Assert.Equal(new[] { "Number", "Date", "Reference" }, kfi.Fields.Select(f => f.Name));
         Assert.Equal("<<F1>>-<<F2>>", kfi.Fields[2].PrefixCharacters);
     }
+
+    [Fact]
+    public void Inserting_a_field_before_the_only_field_renumbers_the_references_to_it()
+    {
+        var kfi = new KfiConfiguration();
+        kfi.AddField(new KfiFieldConfiguration { Name = "Number" });
+        kfi.IndexFiles[0].XmlFormat.Add("<Number><<F1>></Number>");
+
+        var result = kfi.InsertField(new KfiFieldConfiguration { Name = "New" }, 0, NullLogger.Instance);
+
+        Assert.True(result.IsSuccess);
+        Assert.Equal("<Number><<F2>></Number>", kfi.IndexFiles[0].XmlFormat[0]);
+    }
 }
