@@ -85,4 +85,13 @@ public class ExifTagsTests
 
         Assert.False(new SoftwareTagValueUpdateValidator("ScanApp").NeedsUpdating("SCANAPP"));
     }
+
+    [Fact]
+    public void A_date_tag_in_the_exif_layout_with_seconds_keeps_its_time()
+    {
+        var validator = new DateTimeTagValueUpdateValidator(new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc));
+
+        Assert.True(validator.NeedsUpdating("2021:02:03 04:05:06"));
+        Assert.Equal(new DateTime(2021, 2, 3, 4, 5, 6).ToUniversalTime().ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'"), validator.NewValue);
+    }
 }
