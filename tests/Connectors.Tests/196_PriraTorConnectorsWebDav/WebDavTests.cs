@@ -5,6 +5,7 @@ using PriraTor.ConnectorHost.Shared.ConnectorHostServices.Contracts;
 using StatusCodes = PriraTor.Connectors.Sdk.Service.StatusCodes;
 using Stubs.WebDavServer;
 using IBrowse = PriraTor.Connectors.Sdk.Service.Actions.IBrowse;
+using IUpload = PriraTor.Connectors.Sdk.Service.Actions.IUpload;
 
 namespace Connectors.Tests.WebDav;
 
@@ -60,5 +61,24 @@ public sealed class WebDavTests : IAsyncLifetime
 
         Assert.True(children.Status == StatusCodes.Success, string.Join(';', children.Errors ?? []));
         Assert.Equal("Quarterly report", Assert.Single(children.Children!).Name);
+    }
+
+    [Fact]
+    public async Task A_service_upload_leaves_out_a_date_field_whose_value_is_not_a_date()
+    {
+        var document = Path.Combine(_folder, "scan-0043.pdf");
+        File.WriteAllText(document, "%PDF-1.4 scan");
+
+        using var service = new ServiceConnector(typeof(PriraTor.Connectors.WebDav.Client.Connector), "WebDav");
+        var upload = service.Action<IUpload>("UploadDocument");
+        var result = await upload.UploadDocumentAsync(service.Context,
+            service.ConnectionSettings(("Server", _server.BaseAddress), ("Username", "scanner"), ("Password", "s3cret")), null!,
+            service.ActionSettings(upload),
+            ServiceFieldSets.Of([("Collection Path", "reports"), ("Name", "received"), ("DAV:author", ""), ("DAV:description", ""),
+                ("DAV:displayname", "Received"), ("DAV:ishidden", "")], [("D:received", "not a date", "DateTime")]),
+            document, string.Empty, new PriraTor.ConnectorHost.Client.DocumentReferences(), CancellationToken.None);
+
+        Assert.True(result.Status == StatusCodes.Success, string.Join(';', result.Errors ?? []));
+        Assert.Equal("%PDF-1.4 scan", File.ReadAllText(Path.Combine(_folder, "server", "reports", "received.pdf")));
     }
 }
