@@ -186,4 +186,15 @@ public sealed class JobFlowTests : IDisposable
         Assert.Equal(["cover", "letter"], job.BatchContext!.Batch.Pages().Select(page =>
             Path.GetFileNameWithoutExtension(((SourceDetailsInsertedSeparator)page.SourceDocument!.SourceFile!.SourceDetails).SourceLocation)));
     }
+
+    /// <summary>The job editor saves a job with no import file types as an empty list; the import dialog then offers All Files.</summary>
+    [Fact]
+    public void A_job_with_no_import_file_types_offers_all_files()
+    {
+        var context = Desktop.Context(Path.Combine(_root, "data"));
+        var dialog = new PriraTor.Windows.Native.OIFileDialog();
+        Assert.True(PriraTor.Desktop.Jobs.Input.ImportFileManager.AddFileTypesToOpenFileDialog(dialog, "".Split('|'), context, Desktop.Log));
+        var types = (List<(string, string)>)typeof(PriraTor.Windows.Native.OIFileDialog).GetField("_fileTypes", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(dialog)!;
+        Assert.Equal([("All Files", "*.*")], types);
+    }
 }
