@@ -197,4 +197,12 @@ public sealed class JobFlowTests : IDisposable
         var types = (List<(string, string)>)typeof(PriraTor.Windows.Native.OIFileDialog).GetField("_fileTypes", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(dialog)!;
         Assert.Equal([("All Files", "*.*")], types);
     }
+
+    /// <summary>A document whose output state list is empty has no KFI context (the main viewer asks for each page it shows).</summary>
+    [Fact]
+    public void A_document_with_no_output_states_has_no_kfi_context()
+    {
+        var document = new BatchDocument { Guid = Guid.NewGuid(), ExtendedProperties = new DocumentExtendedProperties { OutputStates = [] } };
+        Assert.Null(KfiContextQuery.GetDocumentKfiContextOrNull(document));
+    }
 }
