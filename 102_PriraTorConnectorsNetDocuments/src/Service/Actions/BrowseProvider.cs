@@ -160,10 +160,11 @@ namespace PriraTor.Connectors.NetDocuments.Service.Actions
                             properties = GetCabinetProperties();
                         }
                         break;
-                    // Workspaces and folders share one container info call. MakeBrowseNode then
-                    // decides between the two kinds by extension.
+                    // Workspaces, folders and documents share one container info call.
+                    // MakeBrowseNode then decides between the kinds by extension.
                     case ItemTypes.Workspace:
                     case ItemTypes.Folder:
+                    case ItemTypes.Document:
                         {
                             var folder = await ndClient.ContainerGetInfoAsync(browse_object.Id, cancellationToken: cancellation_token).ConfigureAwait(false);
                             if (!folder.Success)
@@ -172,19 +173,7 @@ namespace PriraTor.Connectors.NetDocuments.Service.Actions
                             }
 
                             end_node = MakeBrowseNode(folder.Value!, settings);
-                            properties = GetFolderDisplayProperties();
-                        }
-                        break;
-                    case ItemTypes.Document:
-                        {
-                            var document = await ndClient.ContainerGetInfoAsync(browse_object.Id, cancellationToken: cancellation_token).ConfigureAwait(false);
-                            if (!document.Success)
-                            {
-                                return new GetNodeResult(document.ToStatusCode(), document.ErrorMessage);
-                            }
-
-                            end_node = MakeBrowseNode(document.Value!, settings);
-                            properties = GetDocumentDisplayProperties();
+                            properties = browse_object.Type == ItemTypes.Document ? GetDocumentDisplayProperties() : GetFolderDisplayProperties();
                         }
                         break;
                     default:
