@@ -91,10 +91,7 @@ using System.Collections.ObjectModel;
                 if (first_statement != null)
                 {
                     ((SearchWindowViewModel)ViewModel).SelectedSearchField = view_model.SearchFields?.FirstOrDefault(x => string.Equals(x.Name, first_statement.Field));
-                    ((SearchWindowViewModel)ViewModel).SelectedSearchOperator = view_model.SearchOperators?.FirstOrDefault(x => x.Type == first_statement.Comparison);
-                    // The operator set just above is chosen from SearchOperators as they stood
-                    // before UpdateSearchOperators runs below, so it is chosen again once the
-                    // operators for the field are rebuilt.
+                    // The operator is chosen once the operators for the field are rebuilt below.
                     ViewModel.SearchTerm = first_statement.Value;
                     preset_statement = first_statement;
                 }
