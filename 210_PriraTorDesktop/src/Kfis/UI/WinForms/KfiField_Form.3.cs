@@ -130,13 +130,11 @@ internal partial class KfiField_Form : FenveTia
 			if (MoveZoneHorizontally_CheckBox.Checked)
 			{
 				directions |= ZoneMovementDirections.AllowHorizontalMove;
-				CurrentField.ZoneMovementDirection = directions;
 			}
 
 			if (MoveZoneVertically_CheckBox.Checked)
 			{
 				directions |= ZoneMovementDirections.AllowVerticalMove;
-				CurrentField.ZoneMovementDirection = directions;
 			}
 			CurrentField.ZoneMovementDirection = directions;
 
