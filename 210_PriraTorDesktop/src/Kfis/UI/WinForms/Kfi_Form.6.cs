@@ -850,17 +850,6 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                 // Load the new page
                 Template_ImageXView.Image = ImageX.FromFile(ImagXpress_Control, import_path, current_page_number, load_options);
                 Template_ImageXView.Image.Resolution.Units = GraphicsUnit.Inch;
-                // Each page's resolution was updated as soon as its image was replaced, so a
-                // failure partway leaves the pages resized before it at their new dpi.
-                for (var i = min - 1; i < max; i++)
-                {
-                    // Save the resolution change to the template page
-                    var page = _kfiCopy.TemplatePages[i];
-                    // i is zero-based from min - 1, so i - min + 1 is the same offset into the
-                    // lists as page_number - min above.
-                    page.HorizontalResolution = horizontal_resolutions[i - min + 1];
-                    page.VerticalResolution = vertical_resolutions[i - min + 1];
-                }
 
                 ApplyAndSaveCurrentKfi();
                 LoggingNotification.LogInformationAndShowUser("The Template Page(s) have been resized.\n\nAll Data, group, omit and registration zones have been adjusted to match the new template page size. \nLine Removal, Comb Removal and Min/Max Character settings have also been adjusted. \n\nImage quality may be slightly degraded due to the resize (if you are concerned by this, then re-import the template from one scanned at that desired resolution). After resizing it is recommended that you retest your template page(s) to make sure they still run okay.", string.Empty);
