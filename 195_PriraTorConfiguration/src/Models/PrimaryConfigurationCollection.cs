@@ -316,15 +316,6 @@ namespace PriraTor.Configuration.Models
 
             T stored_by_name = null;
             T stored_by_uid = null;
-            if (!string.IsNullOrEmpty(item.Name))
-            {
-                _nameDictionary.TryGetValue(item.Name, out stored_by_name);
-            }
-            if (!string.IsNullOrEmpty(item.Meta.Uid))
-            {
-                _uidDictionary.TryGetValue(item.Meta.Uid, out stored_by_uid);
-            }
-
             bool removed_name = false;
             bool removed_uid = false;
             
@@ -332,12 +323,12 @@ namespace PriraTor.Configuration.Models
             {
                 if (!string.IsNullOrEmpty(item.Name))
                 {
-                    removed_name = _nameDictionary.Remove(item.Name);
+                    removed_name = _nameDictionary.Remove(item.Name, out stored_by_name);
                 }
 
                 if (!string.IsNullOrEmpty(item.Meta.Uid))
                 {
-                    removed_uid = _uidDictionary.Remove(item.Meta.Uid);
+                    removed_uid = _uidDictionary.Remove(item.Meta.Uid, out stored_by_uid);
                 }
 
                 // List removal uses reference equality unless T overrides Equals, so a clone fails
