@@ -226,9 +226,7 @@ namespace PriraTor.Connectors.WebDav.Library
                 var uri = GetRemoteUri(remote_folder_path, true);
                 var rmName = "MKCOL".ToString();
 
-                using (DoWebRequest(uri, rmName, null))
-                {
-                }
+                DoWebRequest(uri, rmName, null).Dispose();
 
                 return WebDavClientResult.Ok();
             }
@@ -318,9 +316,7 @@ namespace PriraTor.Connectors.WebDav.Library
 
                 var file_contents = File.ReadAllBytes(local_file_path);
 
-                using (DoWebRequest(remote_uri, "PUT", null, file_contents))
-                {
-                }
+                DoWebRequest(remote_uri, "PUT", null, file_contents).Dispose();
 
                 // If the properties fail to apply, this throws after the file has already been
                 // stored. The file stays on the server, but the call reports an error.
