@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace PriraTor.Connectors.ZalsaRen.Affinity.Models.Requests;
 
@@ -85,11 +84,11 @@ public class UpdateDocumentRequest : BaseRequest
         // and no zone. The text sent therefore does not change with the thread culture.
         if (DCreate.HasValue)
         {
-            dictionary.Add("D_CREATE", DCreate.Value.ToString(CultureInfo.InvariantCulture));
+            dictionary.Add("D_CREATE", FormattableString.Invariant($"{DCreate}"));
         }
         if (DMailed.HasValue)
         {
-            dictionary.Add("D_MAILED", DMailed.Value.ToString(CultureInfo.InvariantCulture));
+            dictionary.Add("D_MAILED", FormattableString.Invariant($"{DMailed}"));
         }
         if (!string.IsNullOrEmpty(Auth))
         {
