@@ -222,7 +222,7 @@ internal class DocumentAndFolderBrowse : IBrowse
             {
                 { "Id", node.Path },
                 { "Name", node.Name },
-                { "Size", ByteFormatter.FormatValue((long)node.Size, ByteFormats.Auto, "#,##0", "#,##0.0") },
+                { "Size", ByteFormatter.FormatValue(node.Size, ByteFormats.Auto, "#,##0", "#,##0.0") },
                 { "DateModified", node.DateModified.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'sszzz") },
                 { "Type", node.IsDirectory ? "Folder" : "Document" }
             }
