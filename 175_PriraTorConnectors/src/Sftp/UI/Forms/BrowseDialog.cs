@@ -131,7 +131,7 @@ public class BrowseDialog : Form
                 }
                 else
                 {
-                    item_size = ByteFormatter.FormatValue((long) item.Size, ByteFormats.Auto, "#,##0", "#,##0.0");
+                    item_size = ByteFormatter.FormatValue(item.Size, ByteFormats.Auto, "#,##0", "#,##0.0");
                     image_key = GetFileImageKey(item.Name, @"File");
                     item_group_key = @"Files_ListViewGroup";
                 }
