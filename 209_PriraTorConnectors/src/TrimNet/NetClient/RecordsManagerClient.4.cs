@@ -913,7 +913,6 @@ namespace PriraTor.Connectors.TrimNet.NetClient
                     catch (Exception ex)
                     {
                         Logger.LogDebug(ex, $"No field definition found for '{field_name}'");
-                        fieldDefinition = null;
                     }
 
                     // The FieldDefinition constructor throws for a name that is not a user field, so fall back to a record property
