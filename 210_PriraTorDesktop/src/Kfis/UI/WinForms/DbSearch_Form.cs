@@ -663,8 +663,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                 else if (DbDataType.IsPositiveIntegerDBType(field_type))
                 {
                     number = 0;
-                    returnVal = String.IsNullOrEmpty(criteria_text) || Int32.TryParse(criteria_text, out number);
-                    returnVal = String.IsNullOrEmpty(criteria_text) || (returnVal && number > 0);
+                    returnVal = String.IsNullOrEmpty(criteria_text) || (Int32.TryParse(criteria_text, out number) && number > 0);
                     fieldTypeValidation = "Integer";
                 }
                 else if (DbDataType.IsNumericDBType(field_type))
