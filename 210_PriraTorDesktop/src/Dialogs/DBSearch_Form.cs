@@ -782,8 +782,7 @@ namespace PriraTor.Desktop.Dialogs
                     // Positive-integer types reject "0" and "-3" as well as text that does not
                     // parse.
                     intCheck = 0;
-                    valid_values = string.IsNullOrEmpty(criteria_text) || Int32.TryParse(criteria_text, out intCheck);
-                    valid_values = valid_values && (string.IsNullOrEmpty(criteria_text) || intCheck > 0);
+                    valid_values = string.IsNullOrEmpty(criteria_text) || (Int32.TryParse(criteria_text, out intCheck) && intCheck > 0);
                     type = "Integer";
                 }
                 else if (DbDataType.IsNumericDBType(field_type))
