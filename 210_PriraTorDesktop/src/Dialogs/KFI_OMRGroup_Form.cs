@@ -438,8 +438,6 @@ namespace PriraTor.Desktop.Dialogs
                     : FieldActionTypes.None;
                 var group_action_rows = ProcessActions_GridView.GetRows(should_skip_group_validation);
                 _kfi.OmrGroups[_groupIndex].ProcessActions = group_action_rows.ToList();
-
-                SaveMembers();
                 }
             catch (System.Exception e)
             {
