@@ -167,8 +167,6 @@ public class UploadProcessor
         {
             // Exceptions are logged and turned into a failed result rather than rethrown.
             _logger.LogError("{ex}", ex);
-            if (upload_started)
-                _uploadIsRunning = false;
             return Result.Fail(new ExceptionalError(ex));
         }
         finally
