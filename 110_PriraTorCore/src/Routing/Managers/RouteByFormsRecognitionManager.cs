@@ -105,12 +105,6 @@ public class RouteByFormsRecognitionManager
 
             // When recognition fails, for example because no usable recognition routes are left,
             // nothing is routed and the method reports a failure.
-            if (!batch_result.Success)
-            {
-                return new RouteDocumentResult
-                    { Success = false, FailureReason = "Routing using Forms Recognition error - recognition failed" };
-            }
-
             if (batch_result.Success)
             {
                 _eventsHandler.OnStatusChanged("Processing Forms Recognition Matches");
@@ -256,6 +250,11 @@ public class RouteByFormsRecognitionManager
 
                     output_file_index++;
                 }
+            }
+            else
+            {
+                return new RouteDocumentResult
+                    { Success = false, FailureReason = "Routing using Forms Recognition error - recognition failed" };
             }
 
             _logger.LogInformation("Route using forms recognition completed");
