@@ -96,14 +96,5 @@ namespace PriraTor.Core.Server
         }
 
         protected abstract Task ExecuteCoreAsync(CancellationToken stopping_token);
-
-        /// <summary>
-        /// Delegates to the base BackgroundService.StopAsync, which cancels the stopping token and
-        /// waits for ExecuteAsync. A service that is not running, or has already failed, stops quietly.
-        /// </summary>
-        public override Task StopAsync(CancellationToken cancellation_token)
-        {
-            return base.StopAsync(cancellation_token);
-        }
     }
 }
