@@ -483,22 +483,7 @@ namespace PriraTor.Connectors.MyobAccountRight.Client.Actions
         // Construct a query form available items
         ODataQueryBuilder query_builder = new ODataQueryBuilder();
 
-        if (!string.IsNullOrEmpty(browse_options.AdditionSearchFilter))
-        {
-          string additional_filter = browse_options.AdditionSearchFilter;
-          // A trailing "&$orderby=" section is split off the filter and passed as ordering. For
-          // example, "IsActive eq true&$orderby=Name" becomes the filter "IsActive eq true"
-          // ordered by "Name". Anything after the marker, including further "&" options, is
-          // treated as the orderby text.
-          int orderby_index = additional_filter.IndexOf("&$orderby=", StringComparison.CurrentCultureIgnoreCase);
-          if (orderby_index > -1)
-          {
-            string orderby = additional_filter.Substring(orderby_index + "&$orderby=".Length);
-            query_builder.OrderBy(orderby);
-            additional_filter = additional_filter.Substring(0, orderby_index);
-          }
-          AppendFilterToQueryBuilder(context, query_builder, additional_filter);
-        }
+        AppendFilterToQueryBuilder(context, query_builder, browse_options.AdditionSearchFilter);
 
         context.Logger.LogInformation("Searching for available items");
         // No paging is requested here, so only the first page the client returns is offered,
@@ -623,14 +608,7 @@ namespace PriraTor.Connectors.MyobAccountRight.Client.Actions
             // The additional filter is ANDed into every search the form runs, so the user cannot
             // widen results beyond it. As in ShowAvailableItems, any "&$orderby=" text is split
             // off and passed as ordering.
-            string additional_filter = browse_options.AdditionSearchFilter;
-            int orderby_index = additional_filter?.IndexOf("&$orderby=", StringComparison.CurrentCultureIgnoreCase) ?? -1;
-            if (orderby_index > -1)
-            {
-              query_builder.OrderBy(additional_filter.Substring(orderby_index + "&$orderby=".Length));
-              additional_filter = additional_filter.Substring(0, orderby_index);
-            }
-            AppendFilterToQueryBuilder(context, query_builder, additional_filter);
+            AppendFilterToQueryBuilder(context, query_builder, browse_options.AdditionSearchFilter);
 
             return LookupItems(context, connection, browse_options, query_builder.Text, force_refresh, false);
           };
@@ -660,6 +638,16 @@ namespace PriraTor.Connectors.MyobAccountRight.Client.Actions
 
     private static void AppendFilterToQueryBuilder(IContext context, ODataQueryBuilder query_builder, string search_filter)
     {
+      // A trailing "&$orderby=" section is split off the filter and passed as ordering. For
+      // example, "IsActive eq true&$orderby=Name" becomes the filter "IsActive eq true"
+      // ordered by "Name". Anything after the marker, including further "&" options, is
+      // treated as the orderby text.
+      int orderby_index = search_filter?.IndexOf("&$orderby=", StringComparison.CurrentCultureIgnoreCase) ?? -1;
+      if (orderby_index > -1)
+      {
+        query_builder.OrderBy(search_filter.Substring(orderby_index + "&$orderby=".Length));
+        search_filter = search_filter.Substring(0, orderby_index);
+      }
       // A null or empty filter leaves the builder untouched, so callers can pass the setting
       // without checking it.
       if (!string.IsNullOrEmpty(search_filter))
