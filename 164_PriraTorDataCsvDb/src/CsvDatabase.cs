@@ -177,8 +177,6 @@ namespace PriraTor.Data.CsvDb
                 }
                 _unbackedTables.Remove(link);
             }
-            // Clearing after the loop stops a table from being loaded twice on the next refresh.
-            _unbackedTables.Clear();
         }
         
         public bool IsLoaded { get; private set; }
