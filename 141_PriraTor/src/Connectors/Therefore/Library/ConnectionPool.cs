@@ -182,10 +182,7 @@ namespace PriraTor.Connectors.Therefore.Library
                     return;
                 }
 
-                if (IsInUse)
-                {
-                    _pool.Release(this);
-                }
+                _pool.Release(this);
             }
         }
     }
