@@ -136,8 +136,7 @@ internal partial class Contact_Form : Form
     /// </summary>
     private async void OK_Button_Click(object sender, EventArgs e)
     {
-        var ok_button = sender as Control;
-        if (ok_button != null) ok_button.Enabled = false;
+        OK_Button.Enabled = false;
         try
         {
             var contact = new Contact
@@ -178,7 +177,7 @@ internal partial class Contact_Form : Form
         }
         finally
         {
-            if (ok_button != null) ok_button.Enabled = true;
+            OK_Button.Enabled = true;
         }
     }
 
