@@ -390,10 +390,7 @@ namespace CalneTix.Forms
                 {
                     // Put the map back as it was before the rebuild started
                     _fieldMap.Fields.Clear();
-                    foreach (Field field in saved_fields)
-                    {
-                        _fieldMap.Fields.Add(field);
-                    }
+                    _fieldMap.Fields.AddRange(saved_fields);
                     _fieldMap.Modules.Clear();
                     for (int i = 0; i < saved_modules.Count; i++)
                     {
@@ -406,10 +403,7 @@ namespace CalneTix.Forms
                         else
                         {
                             module.Fields.Clear();
-                            foreach (Field field in saved_module_fields[i])
-                            {
-                                module.Fields.Add(field);
-                            }
+                            module.Fields.AddRange(saved_module_fields[i]);
                         }
                         _fieldMap.Modules.Add(module);
                     }
