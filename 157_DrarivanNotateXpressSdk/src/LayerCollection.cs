@@ -697,16 +697,8 @@ namespace Drarivan.NotateXpressSdk
 			// Set the element toolbar properties.
 			layer.Toolbar.SetToolbar();
 
-			if (NErr != (int)(NotateXpressResult.Success))
-			{
-				ErrorHandler.HandleNotateError(NErr);
-				return false;
-			}
-			else
-			{
-				WorkerImports.WrkrSetIsRefuseEvents(NotateId, false);
-				return true;
-			}
+			WorkerImports.WrkrSetIsRefuseEvents(NotateId, false);
+			return true;
 		}
 
 		/// <summary>
