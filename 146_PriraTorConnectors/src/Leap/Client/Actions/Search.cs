@@ -164,14 +164,6 @@ internal class Search<TSettings> : IKfiBrowse where TSettings : SearchSettings, 
 
     private void OnSettingBrowsing(object? sender, SettingBrowsingEventArgs e)
     {
-        string ResolveInitialValue(TSettings options, string setting) => setting switch
-        {
-            DISPLAY_VALUE_FORMAT => options.DisplayValueFormat,
-            HIDDEN_VALUE_FORMAT => options.HiddenValueFormat,
-            SEARCH_EXPRESSION => options.SearchExpression,
-            _ => "",
-        };
-
         // The suffix closes the "{" opened in the browse form. For the search expression it also
         // adds a default "contains" clause.
         string ResolveSuffix(string setting) => setting switch
