@@ -112,13 +112,6 @@ namespace PriraTor.Connectors.Leap.Client.Actions
 
 		internal virtual void OnBrowseSetting(object sender, SettingBrowsingEventArgs e)
 		{
-			// Only the two format settings have a starting value for the picker; others start
-			// empty.
-			string ResolveInitialValue(BrowseFilesystemSettings options, string setting)
-			{
-				return setting == DISPLAY_VALUE_FORMAT ? options.DisplayValueFormat : setting == HIDDEN_VALUE_FORMAT ? options.HiddenValueFormat : "";
-			}
-
 			string ResolveSuffix(string setting)
 			{
 				// Format settings are edited as brace-wrapped placeholders, e.g. a property Name
