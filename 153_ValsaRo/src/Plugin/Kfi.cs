@@ -575,6 +575,7 @@ namespace ValsaRo.Plugin
                         }
 
                     case BrowseMode.ValidateInvoiceDate:
+                    case BrowseMode.ValidateInvoiceDateErrorMessage:
                         // A non-empty display format is treated as a script whose date result and
                         // ValidationError replace the built-in check.
                         if (!string.IsNullOrEmpty(display_format))
@@ -596,7 +597,7 @@ namespace ValsaRo.Plugin
                             if (date_script_obj.InvoiceDate > DateTime.Today || date_script_obj.InvoiceDate < _connection.Session.Config.CurrentPeriodStartDate)
                             {
                                 Connection.Settings.ValidationErrorMessage = Resources.DATE_InvalidFormat;
-                                values_out = new string[] { "ERROR" };
+                                values_out = new string[] { browse_mode == BrowseMode.ValidateInvoiceDateErrorMessage ? Resources.DATE_InvalidFormat : "ERROR" };
                             }
                             // This branch returns at once; only the script branch reaches the
                             // break and the return after the switch.
@@ -748,30 +749,6 @@ namespace ValsaRo.Plugin
                             }
                         }
                         return 1;
-
-                    case BrowseMode.ValidateInvoiceDateErrorMessage:
-                        if (!string.IsNullOrEmpty(display_format))
-                        {
-                            var date_script_obj = BcPluginFunctions.CreateScriptObjectFromQueryString(_connection.Session, query_string);
-                            var date_result = ScriptEngine.ExecuteScript<DateTime>(display_format, date_script_obj, typeof(ScriptObject), true);
-                            if (!string.IsNullOrEmpty(date_script_obj.ValidationError))
-                            {
-                                Connection.Settings.ValidationErrorMessage = date_script_obj.ValidationError;
-                            }
-                            values_out = new string[] { date_result.ToString("dd/MM/yyyy") };
-                            return 1;
-                        }
-                        else
-                        {
-                            var date_script_obj = BcPluginFunctions.CreateObjectFromQueryString<ScriptObject>(query_string);
-                            if (date_script_obj.InvoiceDate > DateTime.Today || date_script_obj.InvoiceDate < _connection.Session.Config.CurrentPeriodStartDate)
-                            {
-                                tmp = Resources.DATE_InvalidFormat;
-                                Connection.Settings.ValidationErrorMessage = tmp;
-                                values_out = new string[] { tmp };
-                            }
-                            return 1;
-                        }
 
                     default:
                         throw new Exception("BrowseField(): Invalid browse mode selected: " + browse_mode.ToString());
