@@ -177,23 +177,6 @@ internal class Search : IKfiBrowse, IActionProvider
         }
     }
 
-    private string ResolveInitialValue(KfiSearchSettings options, string setting)
-    {
-        switch (setting)
-        {
-            case DISPLAY_VALUE_FORMAT:
-                return options.DisplayValueFormat;
-            case HIDDEN_VALUE_FORMAT:
-                return options.HiddenValueFormat;
-            case SEARCH_EXPRESSION:
-                return options.SearchExpression;
-            default:
-            {
-                return string.Empty;
-            }
-        }
-    }
-
     private Type ResolveSearchType(string setting_id)
     {
         switch (setting_id)

@@ -91,21 +91,6 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.Client.Actions
 
         private void OnSettingBrowsing(object sender, SettingBrowsingEventArgs e)
         {
-            string ResolveInitialValue(SearchSettings options, string setting)
-            {
-                switch (setting)
-                {
-                    case DISPLAY_VALUE_FORMAT:
-                        return options.DisplayValueFormat;
-                    case HIDDEN_VALUE_FORMAT:
-                        return options.HiddenValueFormat;
-                    case SEARCH_EXPRESSION:
-                        return options.SearchExpression;
-                    default:
-                        return "";
-                }
-            }
-
             // The picker wraps a chosen property as "{Prop}" for formats, or "{Prop} contains
             // {<<F?>>}" for the expression, so it builds a contains clause.
             string ResolveSuffix(string setting)

@@ -80,21 +80,6 @@ namespace PriraTor.Connectors.IxmeVex.Client.Actions
 
         private void OnSettingBrowsing(object sender, SettingBrowsingEventArgs e)
         {
-            string ResolveInitialValue(SearchSettings options, string setting)
-            {
-                switch (setting)
-                {
-                    case DISPLAY_VALUE_FORMAT:
-                        return options.DisplayValueFormat;
-                    case HIDDEN_VALUE_FORMAT:
-                        return options.HiddenValueFormat;
-                    case SEARCH_EXPRESSION:
-                        return options.SearchExpression;
-                    default:
-                        return "";
-                }
-            }
-
             string ResolveSuffix(string setting)
             {
                 switch (setting)

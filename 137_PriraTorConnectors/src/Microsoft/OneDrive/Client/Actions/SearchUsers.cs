@@ -107,21 +107,6 @@ namespace PriraTor.Connectors.Microsoft.OneDrive.Client.Actions
 
         protected void OnSettingBrowsing(object sender, SettingBrowsingEventArgs e)
         {
-            string ResolveInitialValue(SearchUsersSettings options, string setting)
-            {
-                switch (setting)
-                {
-                    case DISPLAY_VALUE_FORMAT:
-                        return options.DisplayValueFormat;
-                    case HIDDEN_VALUE_FORMAT:
-                        return options.HiddenValueFormat;
-                    case SEARCH_EXPRESSION:
-                        return options.SearchExpression;
-                    default:
-                        return "";
-                }
-            }
-
             string ResolveSuffix(string setting)
             {
                 switch (setting)
