@@ -843,10 +843,12 @@ namespace PriraTor.Desktop.Dialogs
                 new_group.GroupZonePageNumber = target_page_number;
             }
 
+            // the source name is read before the insert, which can shift the source group's index
+            var source_group_name = source_kfi.GroupNameOrDefault(source_group_index);
             var new_group_index = InsertGroupOnPage(new_group);
 
             // Suggest a new name without clashing with the base KFI
-            _kfi.UpdateGroupName(new_group_index, CreateDuplicateName(source_kfi.GroupNameOrDefault(new_group_index), true, source_kfi));
+            _kfi.UpdateGroupName(new_group_index, CreateDuplicateName(source_group_name, true, source_kfi));
 
             // Work out the difference
             var shift_down = new_group.Rectangle.Top - old_group_position.Top;

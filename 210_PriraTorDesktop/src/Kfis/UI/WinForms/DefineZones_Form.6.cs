@@ -126,11 +126,14 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
             new_group.GroupZonePageNumber = target_page_number;
         }
 
+        // the source name is read before the insert, which can shift the source group's index
+        var source_group_name = source_kfi.GroupNameOrDefault(source_group_index);
+
         // insert the new group gets a new index
         var new_group_index = InsertGroupOnPage(new_group);
 
         // update the group name
-        _kfi.UpdateGroupName(new_group_index, CreateDuplicateName(source_kfi.GroupNameOrDefault(new_group_index), true, source_kfi));
+        _kfi.UpdateGroupName(new_group_index, CreateDuplicateName(source_group_name, true, source_kfi));
 
         // Member fields are moved by the same offset as the group so they stay inside it. For
         // example, a group moved from Top 100 to Top 160 shifts each member down by 60.
