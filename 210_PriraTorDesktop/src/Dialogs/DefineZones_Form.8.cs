@@ -607,6 +607,10 @@ namespace PriraTor.Desktop.Dialogs
 			catch (Exception ex)
 			{
 				_logger.LogError(ex, ex.ToString());
+				Test_ToolStripButton.Enabled = true;
+				Close_Button.Enabled = true;
+				Testing_Label.Text = string.Empty;
+				Testing_Label.Visible = false;
 				this.Cursor = Cursors.Default;
 			}
 		}
@@ -773,6 +777,10 @@ namespace PriraTor.Desktop.Dialogs
 			catch (Exception ex)
 			{
 				_logger.LogError(ex, ex.ToString());
+				Test_ToolStripButton.Enabled = true;
+				Close_Button.Enabled = true;
+				Testing_Label.Text = string.Empty;
+				Testing_Label.Visible = false;
 				this.Cursor = Cursors.Default;
 			}
 		}

@@ -494,9 +494,13 @@ namespace PriraTor.Desktop.Dialogs
                 PageNumber_TextBox.Text = @"1";
             }
 
-            // This parse assumes the box holds digits only, which the KeyPress filter enforces. An
-            // empty box has already been set to 1 above.
-            if (int.Parse(PageNumber_TextBox.Text) != _pageNumber)
+            // Text that is not a number resets the box to the current page. An empty box has
+            // already been set to 1 above.
+            if (!int.TryParse(PageNumber_TextBox.Text, out int requested_page))
+            {
+                PageNumber_TextBox.Text = _pageNumber.ToString();
+            }
+            else if (requested_page != _pageNumber)
             {
                 ChangePages();
             }

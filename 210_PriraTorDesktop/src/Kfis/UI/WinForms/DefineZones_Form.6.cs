@@ -962,6 +962,10 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
         catch (Exception ex)
         {
             _logger.LogError("{ex}", ex);
+            Test_ToolStripButton.Enabled = true;
+            Close_Button.Enabled = true;
+            Testing_Label.Text = string.Empty;
+            Testing_Label.Visible = false;
             Cursor = Cursors.Default;
         }
     }

@@ -175,9 +175,8 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
                 }
             }
 
-            // These controls are re-enabled only on the normal path. After an exception the test
-            // button, Close button and label stay disabled or visible, and only the cursor is
-            // reset.
+            // These controls are re-enabled here on the normal path, and in the catch below after
+            // an exception.
             Test_ToolStripButton.Enabled = true;
             Close_Button.Enabled = true;
             Testing_Label.Text = string.Empty;
@@ -187,6 +186,10 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
         catch (Exception ex)
         {
             _logger.LogError("{ex}", ex);
+            Test_ToolStripButton.Enabled = true;
+            Close_Button.Enabled = true;
+            Testing_Label.Text = string.Empty;
+            Testing_Label.Visible = false;
             Cursor = Cursors.Default;
         }
     }
@@ -920,14 +923,18 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
 
     private void PageNumber_TextBox_Leave(object sender, EventArgs e)
     {
-        // An empty box defaults to page 1. int.Parse still throws on text that is not a number,
-        // since only the Enter path uses TryParse.
+        // An empty box defaults to page 1. Text that is not a number resets the box to the
+        // current page.
         if (string.IsNullOrEmpty(PageNumber_TextBox.Text.Trim()))
         {
             PageNumber_TextBox.Text = "1";
         }
 
-        if (int.Parse(PageNumber_TextBox.Text) != _pageNumber)
+        if (!int.TryParse(PageNumber_TextBox.Text, out int requested_page))
+        {
+            PageNumber_TextBox.Text = _pageNumber.ToString();
+        }
+        else if (requested_page != _pageNumber)
         {
             ChangePages();
         }
