@@ -180,10 +180,9 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
             {
                 NotateXpress_Control.ClientWindow = Main_ImageXView.Handle;
 
-                using (var new_layer = new Layer())
-                {
-                    NotateXpress_Control.Layers.Add(new_layer);
-                }
+                // The Layers collection owns the layer after Add, so it is not disposed here.
+                var new_layer = new Layer();
+                NotateXpress_Control.Layers.Add(new_layer);
 
                 NotateXpress_Control.Layers[0].Select();
 
@@ -223,11 +222,9 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
                 // This mirrors CurrentLayer's lazy creation but does not set ClientWindow.
                 if (NotateXpress_Control.Layers.Count == 0)
                 {
-                    using (var new_layer = new Layer())
-                    {
-                        NotateXpress_Control.Layers.Add(new_layer);
-                        NotateXpress_Control.Layers[0].Select();
-                    }
+                    var new_layer = new Layer();
+                    NotateXpress_Control.Layers.Add(new_layer);
+                    NotateXpress_Control.Layers[0].Select();
                 }
 
                 if (NotateXpress_Control.Layers.Selected() is null)

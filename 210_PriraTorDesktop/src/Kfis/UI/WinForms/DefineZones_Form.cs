@@ -96,12 +96,10 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
                 // is added.
                 NotateXpress_Control.ClientWindow = Main_ImageXView.Handle;
 
-                // The layer is disposed after Add. Access afterwards goes only through the Layers
-                // collection, never through this local.
-                using (Layer defaultLayer = new())
-                {
-                    NotateXpress_Control.Layers.Add(defaultLayer);
-                }
+                // The layer is owned by the Layers collection after Add. Access afterwards goes only
+                // through the Layers collection, never through this local.
+                Layer defaultLayer = new();
+                NotateXpress_Control.Layers.Add(defaultLayer);
 
                 NotateXpress_Control.Layers[0].Select();
 
@@ -138,13 +136,11 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
             {
                 if (NotateXpress_Control.Layers.Count == 0)
                 {
-                    using (Layer defaultLayer = new())
-                    {
-                        NotateXpress_Control.Layers.Add(defaultLayer);
-                        // This select runs inside the using block, so the layer is still live when
-                        // it is selected.
-                        NotateXpress_Control.Layers[0].Select();
-                    }
+                    Layer defaultLayer = new();
+                    NotateXpress_Control.Layers.Add(defaultLayer);
+                    // The layer is owned by the Layers collection, so it is still live when it is
+                    // selected.
+                    NotateXpress_Control.Layers[0].Select();
                 }
 
                 if (NotateXpress_Control.Layers.Selected() == null)
