@@ -708,7 +708,9 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones {
                     // before page 3 uses index 2. Zones on the current page and the pages after it
                     // then shift forward by numPages.
                     _kfi.TemplatePages.InsertRange(_pageNumber - 1, pages);
-                    ShiftAllElementsToPage(_pageNumber, _pageNumber + numPages, true);
+                    for (int page_number = _kfi.TemplatePages.Count - numPages; page_number >= _pageNumber; page_number--) {
+                        ShiftAllElementsToPage(page_number, page_number + numPages, false);
+                    }
                 }
 
                 _templateImageModified = true;

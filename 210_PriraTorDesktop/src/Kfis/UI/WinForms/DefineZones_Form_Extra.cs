@@ -183,7 +183,10 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                 _kfi.TemplatePages.InsertRange(_pageNumber - 1, newPageCollection);
 
                 //shift all group and field page nums
-                ShiftAllElementsToPage(_pageNumber, _pageNumber + pageCount, true);
+                for (int page_number = _kfi.TemplatePages.Count - pageCount; page_number >= _pageNumber; page_number--)
+                {
+                    ShiftAllElementsToPage(page_number, page_number + pageCount, false);
+                }
             }
 
             // Only the image-modified flag is set here; the save prompt flag is cleared.
