@@ -47,7 +47,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                         font_style = FontStyle.Regular;
                         break;
                 }
-                fontDialog.Font = new Font(FontName_TextBox.Text, float.Parse(FontSize_TextBox.Text), font_style);
+                fontDialog.Font = new Font(FontName_TextBox.Text, float.TryParse(FontSize_TextBox.Text, out float font_size) ? font_size : 12, font_style);
                 DialogResult result = fontDialog.ShowDialog();
                 if (!result.Equals(DialogResult.Cancel))
                 {
@@ -118,11 +118,16 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                 LoggingNotification.LogWarningAndShowUser("The Markup Font settings are invalid. Please correct this problem.", "Invalid Font Settings");
                 validate_successful = false;
             }
+            if (!int.TryParse(Page_TextBox.Text, out int markup_page))
+            {
+                LoggingNotification.LogWarningAndShowUser("The Markup Page is invalid. Please correct this problem.", "Invalid Page");
+                validate_successful = false;
+            }
             if (validate_successful)
             {
                 _currentField.MarkupFontSettings = FontName_TextBox.Text + ";" + FontSize_TextBox.Text + ";" + FontStyle_TextBox.Text;
                 _currentField.MarkupColour = Colour_ComboBox.Text;
-                _currentField.MarkupPage = int.Parse(Page_TextBox.Text);
+                _currentField.MarkupPage = markup_page;
 
                 var j = HorizontalJustification_ComboBox.SelectedIndex | (VerticalJustification_ComboBox.SelectedIndex * 4);
                 _currentField.MarkupJustification = (JustificationPositions)j;
