@@ -113,10 +113,11 @@ internal partial class KfiDuplicateZones_Form : FenveTia
 
         // Each box reflects whether its flag is set in the stored combination, e.g. Fields |
         // OmitZones checks only those two boxes.
-        Fields_CheckBox.Checked = (_duplicateZoneTypes & DuplicationZoneTypes.Fields) == DuplicationZoneTypes.Fields;
-        OMRGroups_CheckBox.Checked = (_duplicateZoneTypes & DuplicationZoneTypes.OMRGroups) == DuplicationZoneTypes.OMRGroups;
-        RegistrationPoints_CheckBox.Checked = (_duplicateZoneTypes & DuplicationZoneTypes.RegistrationPoints) == DuplicationZoneTypes.RegistrationPoints;
-        OmitZones_CheckBox.Checked = (_duplicateZoneTypes & DuplicationZoneTypes.OmitZones) == DuplicationZoneTypes.OmitZones;
+        var stored_zone_types = _duplicateZoneTypes;
+        Fields_CheckBox.Checked = (stored_zone_types & DuplicationZoneTypes.Fields) == DuplicationZoneTypes.Fields;
+        OMRGroups_CheckBox.Checked = (stored_zone_types & DuplicationZoneTypes.OMRGroups) == DuplicationZoneTypes.OMRGroups;
+        RegistrationPoints_CheckBox.Checked = (stored_zone_types & DuplicationZoneTypes.RegistrationPoints) == DuplicationZoneTypes.RegistrationPoints;
+        OmitZones_CheckBox.Checked = (stored_zone_types & DuplicationZoneTypes.OmitZones) == DuplicationZoneTypes.OmitZones;
         break;
     }
   }
