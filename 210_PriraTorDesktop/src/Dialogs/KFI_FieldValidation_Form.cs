@@ -487,10 +487,10 @@ namespace PriraTor.Desktop.Dialogs
             // Zone_ComboBox holds the system placeholders first, then the numbered field names, so
             // an index below the placeholder count means a system placeholder. System entries
             // already carry their own parentheses from SetupComboBoxes, so "(Date)" becomes
-            // "<<((Date))>>".
+            // "<<(Date)>>".
             if (Zone_ComboBox.SelectedIndex < _systemNonOutputPlaceholders?.Length)
             {
-                place_holder = "<<(" + Zone_ComboBox.Text + ")>>";
+                place_holder = "<<" + Zone_ComboBox.Text + ">>";
             }
             else
             {

@@ -552,7 +552,7 @@ internal class KfiFieldValidation_Form : FenveTia
             // numbered field names.
             if (Zone_ComboBox.SelectedIndex < _systemNonOutputPlaceholders?.Length)
             {
-                tmp_zone = "<<(" + Zone_ComboBox.Text + ")>>";//system placeholder
+                tmp_zone = "<<" + Zone_ComboBox.Text + ">>";//system placeholder
             }
             else
             {
