@@ -751,9 +751,9 @@ namespace PriraTor.Desktop.Dialogs
                     // missing file raises a warning instead.
                     if (string.IsNullOrEmpty(img_path.Trim()) || File.Exists(img_path))
                     {
-                        // The image is reloaded only when none is loaded or the zone's page
-                        // differs. Staying on the same page keeps the current image.
-                        if (Template_ImageXView.Image == null || CurrentField.ZonePageNumber != Template_ImageXView.Image.Page)
+                        // The image is reloaded when none is loaded, the file differs from the
+                        // loaded file, or the zone's page differs.
+                        if (Template_ImageXView.Image == null || _templateImagePath != img_path || CurrentField.ZonePageNumber != Template_ImageXView.Image.Page)
                         {
                             // The page number is read before loading so it can be applied to the
                             // newly loaded image.

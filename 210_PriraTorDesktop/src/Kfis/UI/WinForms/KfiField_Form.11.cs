@@ -87,10 +87,9 @@ internal partial class KfiField_Form : FenveTia
                         }
                         else
                         {
-                            // The image is reloaded only when none is loaded or the zone's page
-                            // differs from the loaded page, so switching to another template file
-                            // with the same page number keeps showing the old image.
-                            if ((Template_ImageXView.Image == null) || (CurrentField.ZonePageNumber != Template_ImageXView.Image.Page))
+                            // The image is reloaded when none is loaded, the file differs from the
+                            // loaded file, or the zone's page differs from the loaded page.
+                            if ((Template_ImageXView.Image == null) || (_templateImagePath != templatePath) || (CurrentField.ZonePageNumber != Template_ImageXView.Image.Page))
                             {
                                 // Loading at eight times the viewer size, keeping aspect ratio,
                                 // gives enough pixels to zoom into a zone; for a 400x300 viewer
