@@ -60,7 +60,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 
         private void ZoneBorderOffset_TextBox_Leave(System.Object sender, System.EventArgs e)
         {
-            Border_TextBox.Text = FormatStringNumericValue(ZoneBorderOffset_TextBox.Text, 0);
+            ZoneBorderOffset_TextBox.Text = FormatStringNumericValue(ZoneBorderOffset_TextBox.Text, 0);
         }
 
         private void FieldImageFileName_ComboBox_SelectedIndexChanged(object sender, EventArgs e)
