@@ -340,7 +340,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
             ICROCRConfidence_TextBox.Anchor = AnchorStyles.Left;
             ICROCRConfidence_TextBox.Location = new Point(611, 5);
             ICROCRConfidence_TextBox.Name = "ICROCRConfidence_TextBox";
-            ICROCRConfidence_TextBox.Size = new Size(1, 21);
+            ICROCRConfidence_TextBox.Size = new Size(43, 21);
             ICROCRConfidence_TextBox.TabIndex = 4;
             Main_ToolTip.SetToolTip(ICROCRConfidence_TextBox, "Enter a percentage value for the ICR engine confidence threshold");
             ICROCRConfidence_TextBox.KeyPress += ICROCRConfidence_TextBox_KeyPress;
