@@ -670,10 +670,10 @@ namespace PriraTor.Desktop.Dialogs
         private bool DiscoveryEnabledCorrectly()
         {
             // A discovery field with no zone area (all four edges summing to zero) is accepted
-            // only when none of its profiles searches the full page or a band; a null profile list
-            // counts as empty and passes.
+            // only when one of its profiles searches the full page or a band; a null profile list
+            // counts as empty and fails.
             if (RecognitionType_ComboBox.SelectedItem.ToString() == DISCOVERY_TAB_NAME && ZoneAreaDefined() == false)
-                return (CurrentField.DiscoveryProfiles ?? new List<DiscoveryProfileConfiguration>()).Any(profile => profile.DiscoverySearchArea == DiscoveryAreas.FullPage || profile.DiscoverySearchArea == DiscoveryAreas.Band) == false;
+                return (CurrentField.DiscoveryProfiles ?? new List<DiscoveryProfileConfiguration>()).Any(profile => profile.DiscoverySearchArea == DiscoveryAreas.FullPage || profile.DiscoverySearchArea == DiscoveryAreas.Band);
 
             return true;
         }

@@ -153,7 +153,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
             return
                 RecognitionType_ComboBox.SelectedItem?.ToString() != DISCOVERY_TAB_NAME ||
                 ZoneAreaDefined() ||
-                !(CurrentField.DiscoveryProfiles ?? new List<DiscoveryProfileConfiguration>()).Any(profile =>
+                (CurrentField.DiscoveryProfiles ?? new List<DiscoveryProfileConfiguration>()).Any(profile =>
                     profile.DiscoverySearchArea == DiscoveryAreas.WholePage ||
                     profile.DiscoverySearchArea == DiscoveryAreas.HeaderFooter);
         }
