@@ -502,6 +502,9 @@ namespace PriraTor.Desktop.Dialogs
                         CurrentField.IsDate = false;
                         CurrentField.IsGrid = false;
 
+                        IncrementBy_Label.Enabled = true;
+                        IncrementBy_TextBox.Enabled = true;
+
                         EnableDisableGridSettingsControls(false);
                         ConfigureFieldNumericSettings();
                         break;

@@ -368,8 +368,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                         CurrentField.IsDate = false;
                         CurrentField.IsGrid = false;
 
-                        // The numeric case does not touch these increment controls, so they keep
-                        // their previous state.
+                        // Only the numeric case enables these increment controls.
                         IncrementBy_Label.Enabled = false;
                         IncrementBy_TextBox.Enabled = false;
 
@@ -381,6 +380,9 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                         CurrentField.IsNumeric = true;
                         CurrentField.IsDate = false;
                         CurrentField.IsGrid = false;
+
+                        IncrementBy_Label.Enabled = true;
+                        IncrementBy_TextBox.Enabled = true;
 
                         EnableDisableGridSettingsControls(false);
                         ConfigureFieldNumericSettings();
