@@ -118,6 +118,10 @@ internal partial class KfiRedirectToJob_Form : FenveTia
                 filteredJobs = _appContext.AppConfig.Jobs.RouteToNames()
                     .NaturalSort(StringComparison.CurrentCultureIgnoreCase);
                 Job_ListView.Fill(filteredJobs, true, false);
+                if (filteredJobs.Count() == 1)
+                {
+                    Job_ListView.Items[0].Selected = true;
+                }
             }
 
             // Setup exception reasons.
