@@ -518,8 +518,12 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 			} finally {
 				// Values found by a successful test are saved back to the point. After a failure
 				// the boxes are blank, so IsValidPoint is false and nothing is saved.
-				if (IsValidPoint()) {
-					RefreshPoint();
+				try {
+					if (IsValidPoint()) {
+						RefreshPoint();
+					}
+				} catch (Exception ex) {
+					_logger.LogError("{ex}", ex);
 				}
 
 				this.SetDefaultCursor();
