@@ -624,6 +624,9 @@ namespace PriraTor.Desktop.Dialogs
         private bool KFIHasChanges()
         {
             SaveTemplatePage();
+            // CopyFieldData runs before _kfiSettingsChanged is read, so grid edits it records
+            // count as changes, and _kfiCopy holds the grid values whichever path returns.
+            CopyFieldData();
 
             var result = _kfiSettingsChanged == false;
 
@@ -632,10 +635,6 @@ namespace PriraTor.Desktop.Dialogs
             // further checks.
             result = result && (_kfiCopy.Fields.Count == (Fields_DataGridView.RowCount - 1));
 
-            CopyFieldData();
-
-            // CopyFieldData runs before this early exit so _kfiCopy holds the grid values
-            // whichever path returns.
             if (result == false) return true;
 
             // A profile with no template path matches only an empty template box. Otherwise the

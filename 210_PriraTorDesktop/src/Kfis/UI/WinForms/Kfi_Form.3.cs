@@ -62,8 +62,11 @@ internal partial class Kfi_Form : FenveTia
     private bool KFIHasChanges()
     {
         // Pending template page edits are written into _kfiCopy first, because that call can set
-        // _kfiSettingsChanged, which is read on the next line.
+        // _kfiSettingsChanged, which is read below.
         SaveTemplatePage();
+        // Grid edits are written into _kfiCopy before _kfiSettingsChanged is read, so this call
+        // reports them.
+        CopyFieldData();
 
         // hasChanges is true while everything still matches the saved profile. It becomes false on
         // the first difference, and the method returns its negation.
@@ -71,10 +74,6 @@ internal partial class Kfi_Form : FenveTia
         // The grid's last row is not counted as a field. A profile with 3 fields matches a grid
         // showing 4 rows.
         hasChanges &= _kfiCopy.Fields.Count == Fields_DataGridView.RowCount - 1;
-        
-        // This runs after _kfiSettingsChanged was read above. Grid edits it records change this
-        // call's result only through the checks below, and are seen by later calls.
-        CopyFieldData();
         
         // A pending-settings flag or a field count mismatch reports a change without checking the
         // controls.
