@@ -23,6 +23,7 @@ internal class Lookup_Form : FenveTia
     private readonly CsvDatabase _lookupsCache;
     private readonly CsvDbTableEditor _lookupsEditor;
     private readonly ProcessingHold _refreshHold = new();
+    private bool _lastSaveFailed;
 
     public Lookup_Form(PriraTor.Core.Common.AppContext app_context, Microsoft.Extensions.Logging.ILogger logger) : base(app_context, logger)
     {
@@ -152,6 +153,7 @@ internal class Lookup_Form : FenveTia
     /// </summary>
     private void SaveAnyTableChanges()
     {
+        _lastSaveFailed = false;
         try
         {
             if ((_dataTable != null) && HasChanges(_dataTable))
@@ -162,6 +164,7 @@ internal class Lookup_Form : FenveTia
         }
         catch (Exception ex)
         {
+            _lastSaveFailed = true;
             _logger.LogError("{ex}", ex);
         }
     }
@@ -464,7 +467,7 @@ internal class Lookup_Form : FenveTia
         {
             if (InputBox_Dialog.InputBox(name_prompt, $"New {object_name}", ref new_name) == DialogResult.OK)
             {
-                filename_cleaner.RemoveFromFilename(new_name.Trim());
+                new_name = filename_cleaner.RemoveFromFilename(new_name.Trim());
 
                 if (allow_case_change && new_name.Equals(default_name, StringComparison.CurrentCultureIgnoreCase) && (new_name != default_name))
                 {
@@ -628,6 +631,11 @@ internal class Lookup_Form : FenveTia
     private void OK_Button_Click(object sender, EventArgs e)
     {
         SaveAnyTableChanges();
+        if (_lastSaveFailed)
+        {
+            MessageBox.Show("Failed to save the Lookup changes.", "PriraTor", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            return;
+        }
         Close();
     }
 
