@@ -513,7 +513,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
             // row is also excluded.
             if (current_row_index > -1 && !(data_grid_view.Rows[current_row_index].IsNewRow))
             {
-                data_grid_view.Rows.Insert(data_grid_view.CurrentCell.RowIndex, new DataGridViewRow());
+                data_grid_view.Rows.Insert(current_row_index, new DataGridViewRow());
             }
         }
 
