@@ -306,8 +306,9 @@ internal class Results_Form : FenveTia
             if (e.Y <= Results_DataGridView.ColumnHeadersHeight)
             {
                 _logger.LogTrace("Removing summary rows");
-                foreach (DataGridViewRow row in Results_DataGridView.Rows)
+                for (int i = Results_DataGridView.RowCount - 1; i >= 0; i--)
                 {
+                    DataGridViewRow row = Results_DataGridView.Rows[i];
                     if (row.Cells[0].Value != null)
                     {
                         if (!string.IsNullOrEmpty(row.Cells[0].FormattedValue?.ToString()))
