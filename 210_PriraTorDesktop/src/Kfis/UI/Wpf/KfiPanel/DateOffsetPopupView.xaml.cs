@@ -28,8 +28,8 @@ internal partial class DateOffsetPopupView : Window, IComponentConnector
 
         var _owner = Window.GetWindow(target_control);
         // Screen position of the control's top-left corner, used to place the window in screen
-        // coordinates.
-        var _targetControlBounds = target_control.PointToScreen(new Point(0, 0));
+        // coordinates, converted from physical pixels to device-independent units.
+        var _targetControlBounds = PresentationSource.FromVisual(target_control).CompositionTarget.TransformFromDevice.Transform(target_control.PointToScreen(new Point(0, 0)));
 
         view.Owner = _owner;
         // Manual is needed, or Left and Top would be ignored in favour of the startup placement.
