@@ -1120,6 +1120,7 @@ internal class KfiPanelPresenter :
         catch (Exception ex)
         {
             _logger.LogError("{ex}", ex);
+            ViewModel.IsProcessingLocked = false;
         }
     }
 
