@@ -214,7 +214,8 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
         {
             if (row_index == 0)
             {
-                return Rectangle.FromLTRB(_borderLine.BoundingRectangle.Left + 1, _borderLine.BoundingRectangle.Top + 1, _borderLine.BoundingRectangle.Right - 1, _rowLines[0].BoundingRectangle.Top + 1);
+                int bottom = _rowLines.Count == 0 ? _borderLine.BoundingRectangle.Bottom + 1 : _rowLines[0].BoundingRectangle.Top + 1;
+                return Rectangle.FromLTRB(_borderLine.BoundingRectangle.Left + 1, _borderLine.BoundingRectangle.Top + 1, _borderLine.BoundingRectangle.Right - 1, bottom);
             }
 
             if (row_index >= _rowLines.Count)
@@ -263,12 +264,12 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
 
             for (int i = 0; i < _rowLines.Count; i++)
             {
-                _rowLines[i].BoundingRectangle = GetRowBoundingRectangle(_rowLineRectangles[i].Y);
+                _rowLines[i].BoundingRectangle = GetRowBoundingRectangle(_rowLineRectangles[i + 1].Y);
             }
 
             for (int i = 0; i < _columnLines.Count; i++)
             {
-                _columnLines[i].BoundingRectangle = GetColumnBoundingRectangle(_columnLineRectangles[i].X);
+                _columnLines[i].BoundingRectangle = GetColumnBoundingRectangle(_columnLineRectangles[i + 1].X);
             }
         }
 
@@ -405,9 +406,13 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
             }
 
             _rowLines[delete_annotation_index].Selected = true;
+            if (_ignoredRows[Math.Max(0, row_line_index - 1)] != null)
+            {
+                _ignoredRows[Math.Max(0, row_line_index - 1)].Selected = true;
+            }
             _gridLayer.Elements.DeleteSelected();
             // Merges row k-1 with its neighbour by dropping one slot. If that slot held shading,
-            // only the list entry is removed here, not the element.
+            // the element is deleted together with the line.
             _ignoredRows.RemoveAt(Math.Max(0, row_line_index - 1));
             _rowLines.RemoveAt(delete_annotation_index);
             _rowLineRectangles.RemoveAt(row_line_index);
