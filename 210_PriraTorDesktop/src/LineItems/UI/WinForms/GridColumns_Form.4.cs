@@ -232,8 +232,8 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
             if (_inputDocuments.Count > 0)
             {
                 // The index is taken from the combo box items before the refresh, when they still
-                // include the deleted layout. It is clamped to the last item.
-                int next_selected_index = Math.Min(InputDocument_ComboBox.Items.Count - 1, InputDocument_ComboBox.SelectedIndex + 1);
+                // include the deleted layout. When the last item was deleted, the one before it is used.
+                int next_selected_index = InputDocument_ComboBox.SelectedIndex + 1 < InputDocument_ComboBox.Items.Count ? InputDocument_ComboBox.SelectedIndex + 1 : InputDocument_ComboBox.SelectedIndex - 1;
                 RefreshInputDocumentList(ObjectConverter.ToNonNullString(InputDocument_ComboBox.Items[next_selected_index]), false);
             }
             else
@@ -529,9 +529,10 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
             int output_count = 0;
             int input_count = InputColumns_DataGridView.RowCount;
             int existing_output = 0;
-            if (_currentOutputDocument != null)
+            GridOutputDocumentViewModel linked_output = CurrentOutputDocumentReference;
+            if (linked_output != null)
             {
-                output_count = _currentOutputDocument.Columns.Count;
+                output_count = linked_output.Columns.Count;
             }
 
             int max_before_repair = Math.Max(output_count - 1, existing_output);
