@@ -392,19 +392,29 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
             PageNumber_TextBox.Text = $"{_gridDocument.CurrentPage}";
         }
 
+        float _mappingRowHeight = -1;
+
         void SetMappingControlsVisible(bool mapping_visible)
         {
             var row_number = Grid_TableLayoutPanel.GetRow(InputDocument_Label);
 
             if (mapping_visible)
             {
-                // When shown, the mapping row uses the absolute height already on its style.
+                // When shown, the mapping row uses the absolute height it had before it was hidden.
                 Grid_TableLayoutPanel.RowStyles[row_number].SizeType = System.Windows.Forms.SizeType.Absolute;
+                if (_mappingRowHeight >= 0)
+                {
+                    Grid_TableLayoutPanel.RowStyles[row_number].Height = _mappingRowHeight;
+                }
             }
             else
             {
                 // When hidden, the row is set to 0 percent so it takes up no space, and the
                 // new-name controls are hidden as well.
+                if (Grid_TableLayoutPanel.RowStyles[row_number].SizeType == System.Windows.Forms.SizeType.Absolute)
+                {
+                    _mappingRowHeight = Grid_TableLayoutPanel.RowStyles[row_number].Height;
+                }
                 Grid_TableLayoutPanel.RowStyles[row_number].SizeType = System.Windows.Forms.SizeType.Percent;
                 Grid_TableLayoutPanel.RowStyles[row_number].Height = 0;
                 NewName_Label.Visible = false;
