@@ -299,6 +299,14 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
             }
 
             bool results_found = false;
+            if (Results_DataGridView.RowCount == 0 || Results_DataGridView.ColumnCount == 0)
+            {
+                if (suppress_message == false)
+                {
+                    LoggingNotification.LogInformationAndShowUser($"No instances of '{search_string}' found in results", ApplicationInstance.ApplicationInfo.ApplicationName);
+                }
+                return;
+            }
             // Copies of the current position; the cursor advances before the first test, so the
             // search never matches the cell it starts on.
             var current_column_index = _currentCell.ColumnIndex;
