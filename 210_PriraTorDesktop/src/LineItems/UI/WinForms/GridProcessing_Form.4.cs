@@ -350,14 +350,13 @@ internal partial class GridProcessing_Form
     {
         try
         {
-            // The grid cell is blanked before the table is updated, so every cell in the row or
-            // column shows empty whichever branch follows.
-            Results_DataGridView[column_index.Value, data_row.Value].Value = string.Empty;
+            // The grid cell is blanked together with the table value, so the display matches
+            // the stored value.
             var lines = _gridDocument.Current.ConvertDataGridToTablePosition(new DataGridCellPosition(column_index, data_row));
-            // Cells the operator has edited keep their stored value. Only the grid display is
-            // cleared for them.
+            // Cells the operator has edited keep their stored value and their displayed value.
             if (!_gridDocument.Current.Cell(lines).UserModified)
             {
+                Results_DataGridView[column_index.Value, data_row.Value].Value = string.Empty;
                 _gridDocument.Current.Cell(lines).OverrideExistingValue(string.Empty, CellValueSourceTypes.UserEdition);
                 RefreshCellStatus(lines);
             }
@@ -503,7 +502,7 @@ internal partial class GridProcessing_Form
     {
         for (var col = _gridDocument.Current.OcrColumnsCount; col < _gridDocument.Current.ColumnCount; col++)
         {
-            Results_DataGridView.Columns[col].HeaderText = _gridDocument.Current.Cell((new TableCellPosition(new TableColumnIndex(col), new TableRowIndex(0))))?.Text ?? string.Empty;
+            Results_DataGridView.Columns[_gridDocument.Current.ConvertTableToDataGridColumn(new TableColumnIndex(col)).Value].HeaderText = _gridDocument.Current.Cell((new TableCellPosition(new TableColumnIndex(col), new TableRowIndex(0))))?.Text ?? string.Empty;
         }
     }
 
