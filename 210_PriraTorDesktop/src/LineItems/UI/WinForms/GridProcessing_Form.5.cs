@@ -60,7 +60,7 @@ internal partial class GridProcessing_Form : FenveTia
     /// <summary>
     /// This is true only when an earlier entry exists before the first input document in the list
     /// (the first index is above 0), the first list entry is selected, and the grid is on its first
-    /// page. ValidateMapping treats it as the "create new" mode.
+    /// page. The input document selection handler treats it as the "create new" mode.
     /// </summary>
     private bool CreatingNewOutputMapping => _firstDocumentIndex > 0 && InputDocument_ComboBox.SelectedIndex == 0 && _gridDocument.OnFirstPage;
 
@@ -255,7 +255,7 @@ internal partial class GridProcessing_Form : FenveTia
             }
 
             // Secondary document
-            if (CreatingNewOutputMapping)
+            if (_firstDocumentIndex > 0 && InputDocument_ComboBox.SelectedIndex == 0)
             {
                 if (!_gridDocument.OnFirstPage)
                 {
