@@ -72,7 +72,7 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
 			{
 				// Headers can be edited only while creating a new output mapping or for sources
 				// that are not extraction layouts.
-				if (!CreatingNewOutputMapping && _gridDocument.SourceType != GridSourceTypes.ExtractionLayout)
+				if (!CreatingNewOutputMapping && _gridDocument.SourceType == GridSourceTypes.ExtractionLayout)
 				{
 					return;
 				}
