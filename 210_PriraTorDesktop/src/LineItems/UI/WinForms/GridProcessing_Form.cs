@@ -424,6 +424,8 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
 
         Results_DataGridView.Rows.RemoveAt(rowPosition.Value);
         RefreshRowLineNumbers(rowPosition);
+
+        UpdateAllDisplayedTotals();
       }
     }
 
