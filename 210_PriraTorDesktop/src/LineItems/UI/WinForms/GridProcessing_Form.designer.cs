@@ -615,6 +615,9 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
                     catch (Exception ex)
                     {
                         _logger.LogError("{ex}", ex);
+                        // Only the user is told: as on Next page, a profile store error does not block
+                        // submitting the grid.
+                        MessageBox.Show(this, "The input document changes could not be saved.", Core.Common.ApplicationInstance.ApplicationInfo.ApplicationName);
                     }
                 }
 
