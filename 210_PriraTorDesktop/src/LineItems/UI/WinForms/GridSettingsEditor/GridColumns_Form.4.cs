@@ -230,9 +230,10 @@ internal partial class GridColumns_Form : FenveTia, IGridColumnsEditorPresenter
 
         if (_inputDocuments.Count > 0)
         {
-            // Picks the item after the deleted one, clamped to the last item. The combo still
-            // lists the deleted entry at this point, so the value is an index into the old list.
-            int newIndex = Math.Min(InputDocument_ComboBox.Items.Count - 1, InputDocument_ComboBox.SelectedIndex + 1);
+            // Picks the item after the deleted one, or the one before it when the last item was
+            // deleted. The combo still lists the deleted entry at this point, so the value is an
+            // index into the old list.
+            int newIndex = InputDocument_ComboBox.SelectedIndex + 1 < InputDocument_ComboBox.Items.Count ? InputDocument_ComboBox.SelectedIndex + 1 : InputDocument_ComboBox.SelectedIndex - 1;
             RefreshInputDocumentList(InputDocument_ComboBox.Items[newIndex].ToNonNullString(), false);
         }
         else
@@ -579,7 +580,7 @@ internal partial class GridColumns_Form : FenveTia, IGridColumnsEditorPresenter
         int outputColumnCount = 0;
         int inputColumnCount = InputColumns_DataGridView.RowCount;
         int defaultColumnCount = 0;
-        if (_currentOutputDocument != null) outputColumnCount = _currentOutputDocument.Columns.Count;
+        if (_currentInputDocument?.OutputDocument != null) outputColumnCount = _currentInputDocument.OutputDocument.Columns.Count;
         int columnCount = Math.Max(outputColumnCount - 1, defaultColumnCount);
 
         for (int i = 0; i < inputColumnCount; i++)
