@@ -93,6 +93,7 @@ namespace PriraTor.Desktop.LineItems.UI.WinForms
 				dataGridViewTextBoxColumn.Name = "Description";
 				dataGridViewTextBoxColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
 				dataGridViewTextBoxColumn.ReadOnly = true;
+				dataGridViewTextBoxColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
 
 				Results_DataGridView.Columns.Add(dataGridViewTextBoxColumn);
 
