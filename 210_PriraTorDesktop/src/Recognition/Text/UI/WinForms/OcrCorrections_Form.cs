@@ -242,10 +242,11 @@ namespace PriraTor.Desktop.Recognition.Text.UI.WinForms
                 RecognitionWord ocr_word = _ocrWords[word_index];
 
                 // Move to the centre of the word
-                double xdplacement = ( ocr_word.Left - ocr_word.Width ) / 2.2;
-                // The results are truncated to int below. Both terms use integer division first,
-                // so odd sizes lose half a pixel: Top 301 and Height 21 give 150 - 10 = 140.
-                double ydplacement = ( ocr_word.Top / 2 ) - ( ocr_word.Height / 2 );
+                double xdplacement = ( ocr_word.Left - ocr_word.Width ) * _zoomFactor / 1.1;
+                // The results are truncated to int below. Both offsets are scaled by the current
+                // zoom factor, so they are in view pixels; at the starting zoom of 0.5 the x offset
+                // is ( Left - Width ) / 2.2, as before.
+                double ydplacement = ( ocr_word.Top - ocr_word.Height ) * _zoomFactor;
 
                 ImageXView_Control.SuspendLayout();
 
@@ -253,8 +254,7 @@ namespace PriraTor.Desktop.Recognition.Text.UI.WinForms
                 ImageXView_Control.AutoResize = AutoResizeType.DisableAll;
                 ImageXView_Control.ScrollBars = ScrollBars.Both;
                 ImageXView_Control.ZoomFactor = _zoomFactor;
-                // The scroll position is worked out from word coordinates alone and does not
-                // change with _zoomFactor.
+                // The scroll position is worked out from word coordinates scaled by _zoomFactor.
                 ImageXView_Control.ScrollPosition = new Point( (int)xdplacement, (int)ydplacement );
 
                 ImageXView_Control.ResumeLayout();
