@@ -58,6 +58,8 @@ internal static class RoutingUIUtil
             if (!ProcessingLock.Instance.IsLocked)
             {
                 ProcessingLock.Instance.IsLocked = true;
+                try
+                {
 
                 // Restricted mode skips the access prompt; if access is refused the form is not
                 // shown but the lock is still released.
@@ -91,10 +93,13 @@ internal static class RoutingUIUtil
                     }
                 }
 
-                // Reached after the form closes or after an exception inside the inner try, so the
-                // lock is released in both cases; an exception thrown by ApplyForAccess goes to
-                // the outer catch and leaves the lock set.
-                ProcessingLock.Instance.IsLocked = false;
+                }
+                finally
+                {
+                    // Reached after the form closes or after any exception, including one thrown by
+                    // ApplyForAccess, so the lock is released in every case.
+                    ProcessingLock.Instance.IsLocked = false;
+                }
             }
         }
         catch (Exception ex)
