@@ -510,28 +510,27 @@ namespace PriraTor.Desktop.Dialogs
 				{
 					_logger.LogInformation($"Saving Route '{RouteName_ComboBox.Text}', Uid={CurrentRoute.Meta.Uid}");
 
-					// Each Save step catches and logs its own errors and returns false, and those
-					// results are ignored, so one failing step does not stop the rest or the final
-					// write to disk.
-					SaveModeSettings();
-					SaveOcrSettings();
-					SaveImportSettings();
-					SaveProfilingSettings();
-					SaveEnhancementSettings();
-					SaveRulesSettings();
-					SaveLoggingSettings();
-					SaveCascadingSettings();
-					SaveScheduleSettings();
-					SaveIdentifiersSettings();
-					_logger.LogDebug($"Setting LastRouteTab={GetSelectedTab()}");
-					CurrentRoute.LastRouteTab = (int)GetSelectedTab();
+					// Each Save step catches and logs its own errors and returns false; the steps
+					// stop at the first that fails, and then nothing is written to disk.
+					if (!(SaveModeSettings() && SaveOcrSettings() && SaveImportSettings() && SaveProfilingSettings()
+						&& SaveEnhancementSettings() && SaveRulesSettings() && SaveLoggingSettings()
+						&& SaveCascadingSettings() && SaveScheduleSettings() && SaveIdentifiersSettings()))
+					{
+						LoggingNotification.LogWarningAndShowUser("The route settings could not be saved. Please check the values entered and the log for details", ApplicationInstance.ApplicationInfo.ApplicationName);
+						result = false;
+					}
+					else
+					{
+						_logger.LogDebug($"Setting LastRouteTab={GetSelectedTab()}");
+						CurrentRoute.LastRouteTab = (int)GetSelectedTab();
 
-					_logger.LogInformation("Saving route settings");
-					// Persists the whole application settings, not just this route, so any other
-					// pending changes in _appContext are written too.
-					SettingsUtil.SerialiseAndSaveAppSettings(_appContext, _logger);
+						_logger.LogInformation("Saving route settings");
+						// Persists the whole application settings, not just this route, so any other
+						// pending changes in _appContext are written too.
+						SettingsUtil.SerialiseAndSaveAppSettings(_appContext, _logger);
 
-					result = true;
+						result = true;
+					}
 				}
 				else
 				{

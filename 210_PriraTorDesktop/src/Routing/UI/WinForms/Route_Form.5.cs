@@ -374,32 +374,40 @@ internal partial class Route_Form : FenveTia, IRouteEditorPresenter, IRouteFolde
             {
                 _logger.LogInformation($"Saving Route '{RouteName_ComboBox.Text}', Uid={CurrentRoute.Meta.Uid}");
 
-                // The bool results of the Save steps are ignored. A step that fails part way still
-                // logs its error, and the remaining steps and the serialise call still run, so a
-                // partly updated route can be saved.
-                SaveModeSettings();
-
-                SaveOcrSettings();
-
-                SaveImportSettings();
-                SaveProfilingSettings();
-                SaveEnhancementSettings();
-
-                SaveRulesSettings();
-                SaveLoggingSettings();
-                SaveCascadingSettings();
-                SaveScheduleSettings();
-                SaveIdentifiersSettings();
+                // The Save steps run in order and stop at the first that fails. A failed step logs
+                // its error and nothing is serialised, though earlier steps have already changed
+                // the in-memory route.
+                bool saved = SaveModeSettings()
+                    && SaveOcrSettings()
+                    && SaveImportSettings()
+                    && SaveProfilingSettings()
+                    && SaveEnhancementSettings()
+                    && SaveRulesSettings()
+                    && SaveLoggingSettings()
+                    && SaveCascadingSettings()
+                    && SaveScheduleSettings()
+                    && SaveIdentifiersSettings();
                 
-                _logger.LogDebug("Setting LastRouteTab=" + GetSelectedTab());
-                CurrentRoute.LastRouteTab = (int) GetSelectedTab();
+                if (saved)
+                {
+                    _logger.LogDebug("Setting LastRouteTab=" + GetSelectedTab());
+                    CurrentRoute.LastRouteTab = (int) GetSelectedTab();
 
-                _logger.LogInformation("Saving route settings");
-                // Only this call persists the settings. Everything before it changes the in-memory
-                // configuration shared with the rest of the app.
-                SettingsUtil.SerialiseAndSaveAppSettings(_appContext, _logger);
+                    _logger.LogInformation("Saving route settings");
+                    // Only this call persists the settings. Everything before it changes the in-memory
+                    // configuration shared with the rest of the app.
+                    SettingsUtil.SerialiseAndSaveAppSettings(_appContext, _logger);
 
-                result = true;
+                    result = true;
+                }
+                else
+                {
+                    LoggingNotification.LogWarningAndShowUser(
+                        "The route settings could not be saved. Please check the values entered and the log for details",
+                        ApplicationInstance.ApplicationInfo.ApplicationName);
+
+                    result = false;
+                }
             }
             else
             {
