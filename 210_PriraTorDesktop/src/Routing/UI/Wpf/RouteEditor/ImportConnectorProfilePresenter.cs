@@ -334,9 +334,9 @@ namespace PriraTor.Desktop.Routing.UI.Wpf.RouteEditor {
 
                 _importProfile.ConnectionProfileReference = _connectionProfilesHelper.GetReferenceFromSelection(connection_profile, ViewModel.DynamicConnectionProfileName);
 
-                if (ConnectionSettingsPresenter.Settings != null) {
-                    // Whatever set is displayed, including a saved profile's settings, is written
-                    // into this import profile's own local container.
+                if (ConnectionSettingsPresenter.Settings != null && ConnectionSettingsPresenter.Settings != _connectionProfileSettings) {
+                    // Only this import profile's own local settings are written into its local
+                    // container; settings loaded from a shared profile are not.
                     var local_connection_settings = new ConnectionSettingsContainerBuilder().ForRouteImportFolderProfile(_importProfile);
                     _integration.SaveConnectionSettings(context, local_connection_settings, ConnectionSettingsPresenter.Settings);
                 }

@@ -364,12 +364,13 @@ internal class OutputConnectorProfilePresenter
                     connection_profile_item,
                     ViewModel.DynamicConnectionProfileName);
 
-            if (ConnectionSettingsPresenter.Settings is not null)
+            if (ConnectionSettingsPresenter.Settings is not null
+                && ConnectionSettingsPresenter.Settings != _connectionProfileSettings)
             {
                 var container = new ConnectionSettingsContainerBuilder().ForRouteOutputProfile(_outputProfile);
 
-                // Whatever settings object is on display is stored in the step's own container,
-                // including ones loaded from a shared profile.
+                // Only the step's own local settings are stored in its container; settings loaded
+                // from a shared profile are not.
                 _integration.SaveConnectionSettings(
                     integration_context,
                     container, ConnectionSettingsPresenter.Settings);
