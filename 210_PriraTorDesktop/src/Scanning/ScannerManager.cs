@@ -350,7 +350,16 @@ internal class ScannerManager
             // The UI thread drains the channel here while the scanner thread fills it; this await
             // only ends after the finally on the scanner thread completes the writer, so that
             // completion must happen on every path or the UI waits forever.
-            await consumer.ExecuteAsync(page_scanned_channel.Reader, System.Threading.CancellationToken.None);
+            try
+            {
+                await consumer.ExecuteAsync(page_scanned_channel.Reader, System.Threading.CancellationToken.None);
+            }
+            catch
+            {
+                // Let the scanner thread finish with the image engine and factory before they are disposed.
+                try { await tcs.Task; } catch (Exception ex) { _logger.LogError("{ex}", ex); }
+                throw;
+            }
 
             // By this point the scanner thread has set a result or an exception, because the
             // channel is only completed after one of them; a thread exception is rethrown here.
