@@ -73,7 +73,7 @@ internal sealed class ScannerNameResolver
                 return scanner_name.StartsWith("Velneto Scanner: S", StringComparison.CurrentCultureIgnoreCase)
                     || scanner_name.StartsWith("Alaris Scanner: S", StringComparison.CurrentCultureIgnoreCase);
             case ScannerDriverTypes.ISIS:
-                return RegexUtil.IsMatchNoThrow(scanner_name, @"^eki[0-9]{3,4}", RegexOptions.IgnoreCase, _logger);
+                return RegexUtil.IsMatchNoThrow(scanner_name, @"^eks[0-9]{3,4}", RegexOptions.IgnoreCase, _logger);
         }
         return false;
     }
