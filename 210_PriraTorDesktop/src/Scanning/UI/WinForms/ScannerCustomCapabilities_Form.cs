@@ -310,7 +310,7 @@ namespace PriraTor.Desktop.Scanning.UI.WinForms
                 var after_settings = CapabilityValues.FromIniSettings(GetSettingsFromIniFile(file_path));
 
                 _logger.LogInformation("Getting differences in INI settings");
-                var modified_capabilities = CapabilityValues.FindDifferences(after_settings, before_settings);
+                var modified_capabilities = CapabilityValues.FindDifferences(before_settings, after_settings);
                 if (modified_capabilities.Count > 0)
                 {
                     UpdateStatus("Displaying results", true);
@@ -1042,7 +1042,7 @@ namespace PriraTor.Desktop.Scanning.UI.WinForms
 
         private async void DetectIniChanges_Button_Click(object sender, EventArgs e)
         {
-            await GetScannerIniChangesAfterScan(IniPath_TextBox.Text);
+            await GetScannerIniChangesAfterScan(_placeholderReplacer.Replace(IniPath_TextBox.Text));
         }
 
         private void IniBrowse_Button_Click(object sender, EventArgs e)
