@@ -510,7 +510,7 @@ internal sealed class ConfigurationExporter
         }
     }
 
-    private bool TransferAllJobButtonLogos(BaseDirectories base_directories) => TransferFiles(base_directories, DataFolders.JobButtonPageLogos);
+    private bool TransferAllJobButtonLogos(BaseDirectories base_directories) => TransferFiles(base_directories, DataFolders.JobButtonPageLogos) & TransferFiles(base_directories, DataFolders.JobButtonColumnLogos);
 
     private bool TransferAllLookups(BaseDirectories base_directories) => TransferFiles(base_directories, DataFolders.Lookups);
 

@@ -741,7 +741,7 @@ sealed class ConfigurationImporter
 
     private bool TransferAllJobButtonLogos(BaseDirectories base_directories)
     {
-        return TransferFiles(base_directories, DataFolders.JobButtonPageLogos);
+        return TransferFiles(base_directories, DataFolders.JobButtonPageLogos) & TransferFiles(base_directories, DataFolders.JobButtonColumnLogos);
     }
 
     private bool TransferAllLookups(BaseDirectories base_directories, bool backup_existing)
