@@ -277,16 +277,16 @@ class ConfigurationPropertyExtractor
     {
         if (info is PropertyInfo property_info)
         {
-            // The default value is read only when the default object has exactly the member's
-            // declared type; otherwise the default is taken as null, which makes any set value
+            // The default value is read only when the default object is an instance of the type
+            // declaring the member; otherwise the default is taken as null, which makes any set value
             // count as changed.
-            var def_val = default_item != null && default_item.GetType() == property_info.PropertyType? property_info.GetValue(default_item, null) : null;
+            var def_val = default_item != null && property_info.DeclaringType != null && property_info.DeclaringType.IsInstanceOfType(default_item) ? property_info.GetValue(default_item, null) : null;
             return (info.Name, property_info.PropertyType, property_info.GetValue(item, null), def_val);
         }
 
         if (info is FieldInfo field_info)
         {
-            var def_val = default_item != null && default_item.GetType() == field_info.FieldType ? field_info.GetValue(default_item) : null;
+            var def_val = default_item != null && field_info.DeclaringType != null && field_info.DeclaringType.IsInstanceOfType(default_item) ? field_info.GetValue(default_item) : null;
             return (info.Name, field_info.FieldType, field_info.GetValue(item), def_val);
         }
 
