@@ -490,9 +490,9 @@ namespace PriraTor.Desktop.StartupAndExit
                }
 
                // Without dual routing, a service must hold the shared folder lock to run. In dual
-               // routing this is reached only if the lock was already released above, so that case
-               // also stops here.
-               if (!app_context.Startup.CommonDataLock.Locked)
+               // routing the lock was released above and the named service mutex is relied on
+               // instead, so that case skips this check.
+               if (!dual_route && !app_context.Startup.CommonDataLock.Locked)
                {
                   event_notifier.NotifyWarning(new NotificationEvent($"The common data folder '{app_context.CommonDataFolder}' is currently locked by '{app_context.Startup.CommonDataLock.FileContents}'.", "Unable to lock common data folder"));
                   return false;
