@@ -18,11 +18,12 @@ internal class ToolCommandArguments(ArgumentParser parser, ILogger logger)
     internal const string TOOLS_CATEGORY = "Tools";
 
     /// <summary>
-    /// Shares the key "mergepdfs" with MergePdfs, so -MergeOxis and -MergePdfs register under the
-    /// same key. Changing either key alters how the parser treats the pair.
+    /// Uses its own key "mergeoxis", separate from MergePdfs, so -MergeOxis and -MergePdfs register
+    /// under different keys. Parsing matches the switches; the key only names the argument for
+    /// lookups by id (ArgumentParser.Argument).
     /// </summary>
     public ArgumentDetails MergeOxis { get; private set; } = parser.AddComplex(
-        key: "mergepdfs",
+        key: "mergeoxis",
         switches: ArgumentSwitch.CreateList(null, "-MergeOxis,-MergeOxi"),
         description: "Merge the selected files",
         category: TOOLS_CATEGORY,
