@@ -89,6 +89,8 @@ internal class TestProcessor
             // Cases are replaced only when the read succeeds; a failed load keeps any earlier
             // cases.
             TestCases = ParseJSONConfig(_configText);
+            CaseIndex = 0;
+            Halted = false;
         }
 
         return config_result.IsSuccess;
