@@ -664,8 +664,9 @@ namespace PriraTor.Desktop.Testing
 
         /// <summary>
         /// On the first call the step is marked InProgress, and it is completed on the following
-        /// call. Any outcome that leaves the status at InProgress after the switch is turned into
-        /// Failed.
+        /// call, which a shown window makes while it is open (its ContentRendered resumes testing).
+        /// Any outcome that leaves the status at InProgress after the switch is turned into Failed,
+        /// and so is a missing name.
         /// </summary>
         public Task<TestStatuses> ContinueTest(TestStep test_step)
         {
@@ -730,6 +731,7 @@ namespace PriraTor.Desktop.Testing
                 {
                     test_step.Logger.LogWarning(
                         $"Test Step '{test_step.StepType}' is missing a '{"name"}' parameter");
+                    test_step.Status = TestStatuses.Failed;
                 }
             }
 
