@@ -2394,6 +2394,7 @@ internal partial class CustomCsvEditor : UserControl
         Placeholder_TreeView.Enabled = !_readOnly;
         Header_DataGridView.ReadOnly = _readOnly;
         Data_DataGridView.ReadOnly = _readOnly;
+        LineItems_DataGridView.ReadOnly = _readOnly;
         Footer_DataGridView.ReadOnly = _readOnly;
     }
 
