@@ -807,13 +807,13 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
         private bool ApplyIconToTreeNode(TreeNode tree_node, CustomXmlNode custom_xml_node)
         {
             // The icon index is a base per level plus an offset per action, matching the order in
-            // LoadActionIcons. File maps to 1, Document to 4 and Item to 7; Append adds 1 and
+            // LoadActionIcons. Batch maps to 1, Document to 4 and Item to 7; Append adds 1 and
             // Replace adds 2. For example, Document with Replace gives 4 + 2 = 6, which is
             // DocumentReplace.bmp.
             var icon_idx = 0; // default icon doesn't have an action
             switch (custom_xml_node.ProcessLevel)
             {
-                case XmlProcessLevel.File:
+                case XmlProcessLevel.Batch:
                     icon_idx = 1;
                     break;
                 case XmlProcessLevel.Document:
