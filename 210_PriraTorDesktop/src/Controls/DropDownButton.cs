@@ -250,8 +250,7 @@ namespace PriraTor.Desktop.Controls
         }
 
         /// <summary>
-        /// The return value is the last index, not insert_at; it matches the new item only when
-        /// inserting at the end.
+        /// The return value is insert_at, the index of the new item.
         /// </summary>
         public System.Int32 InsertItem(System.Int32 insert_at, System.Windows.Forms.ToolStripItem menu_item)
         {
@@ -277,7 +276,7 @@ namespace PriraTor.Desktop.Controls
                 _primaryButton++;
             }
             RepaintIfRequired();
-            return _dropDownMenu.Items.Count - 1;
+            return insert_at;
         }
 
         public System.Int32 AddItem(System.Windows.Forms.ToolStripItem menu_item)
@@ -443,7 +442,7 @@ namespace PriraTor.Desktop.Controls
                     }
                 }
                 var last_value = _isOverDownArrow;
-                _isOverDownArrow = _downArrowRectangle.Contains(mevent.Location);
+                _isOverDownArrow = _needsDownArrow && _downArrowRectangle.Contains(mevent.Location);
                 if (last_value != _isOverDownArrow)
                 {
                     // Only the arrow area is repainted, and only when the hover state flips.

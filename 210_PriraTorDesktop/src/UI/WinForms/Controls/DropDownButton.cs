@@ -243,7 +243,7 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
             }
 
             RepaintIfRequired();
-            return _dropDownMenu.Items.Count - 1;
+            return insert_at;
         }
 
         public int AddItem(ToolStripItem menu_item)
@@ -433,12 +433,14 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
                 // When the main part is clicked, the primary item is made visible first:
                 // ToolStripItem.PerformClick raises Click only when the item is enabled and
                 // available. When the arrow is clicked, it is hidden from the menu.
+                var overDownArrow = _isOverDownArrow && _needsDownArrow;
+
                 if (_extractedDefault)
                 {
-                    _dropDownMenu.Items[_primaryButton].Visible = !_isOverDownArrow;
+                    _dropDownMenu.Items[_primaryButton].Visible = !overDownArrow;
                 }
 
-                if (_isOverDownArrow)
+                if (overDownArrow)
                 {
                     DisplayMenu();
                 }
