@@ -14,9 +14,9 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
         protected override void OnControlAdded(System.Windows.Forms.ControlEventArgs e)
         {
             base.OnControlAdded(e);
-            // Matches the exact TabPage type, so pages of a class derived from TabPage are never
-            // recorded and cannot later be hidden and shown again by this control.
-            if ((e.Control?.GetType() == typeof(TabPage))
+            // Matches TabPage and any class derived from it, so every added page is recorded and
+            // can later be hidden and shown again by this control.
+            if ((e.Control is TabPage)
                 && !_ignoreAdding)
             {
                 _allTabPages.Add((TabPage)e.Control);
