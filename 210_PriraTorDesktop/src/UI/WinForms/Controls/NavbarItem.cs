@@ -143,9 +143,9 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
         // Helpers
         public bool Visible
         {
-            // True only while the node is attached under a parent that has a tree node; children
-            // of the root item always read false.
-            get => Parent?._treeNode != null && Parent._treeNode.Nodes.Contains(_treeNode);
+            // True only while the node is attached to its parent's nodes (the tree's own nodes for
+            // children of the root item).
+            get => Parent?._treeNodes != null && Parent._treeNodes.Contains(_treeNode);
             set
             {
                 if (value)
@@ -161,14 +161,14 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
 
         public void Show()
         {
-            if (Parent?._treeNode != null)
+            if (Parent?._treeNodes != null)
             {
                 // Re-adding appends at the end, so after Hide and Show the tree order can differ
                 // from the order in _children.
-                if (!(Parent._treeNode.Nodes.Contains(_treeNode)))
+                if (!(Parent._treeNodes.Contains(_treeNode)))
                 {
                     _logger.LogDebug($"Showing navbar item '{Id}'");
-                    Parent._treeNode.Nodes.Add(_treeNode);
+                    Parent._treeNodes.Add(_treeNode);
                 }
             }
             else
@@ -179,14 +179,14 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
 
         public void Hide()
         {
-            if (Parent?._treeNode != null)
+            if (Parent?._treeNodes != null)
             {
-                if (Parent._treeNode.Nodes.Contains(_treeNode))
+                if (Parent._treeNodes.Contains(_treeNode))
                 {
                     _logger.LogDebug($"Hiding navbar item '{Id}'");
                     // Only the tree node is detached; the item stays in the parent's _children and
                     // keeps its Index.
-                    Parent._treeNode.Nodes.Remove(_treeNode);
+                    Parent._treeNodes.Remove(_treeNode);
                 }
             }
             else
