@@ -1237,6 +1237,19 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
             }
             else
             {
+                if (row_index > -1)
+                {
+                    // The name cell is written under the redraw flag so it is not taken as a user edit.
+                    _redrawingProperty = true;
+                    try
+                    {
+                        Property_GridView[_nameColumnIndex, row_index].Value = property.DisplayName;
+                    }
+                    finally
+                    {
+                        _redrawingProperty = false;
+                    }
+                }
                 RedrawProperty(row_index);
             }
         }
