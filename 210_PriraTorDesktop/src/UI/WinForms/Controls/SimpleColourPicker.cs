@@ -59,12 +59,13 @@ namespace PriraTor.Desktop.UI.WinForms.Controls {
             get => ColorTranslator.FromHtml(_selectedColour);
             set
             {
-                // An empty colour maps to an empty string; SelectedItem only takes effect when the
-                // list holds a matching string.
+                // An empty colour maps to an empty string and clears the selection, so no colour is
+                // shown and no ColourPicked event is raised; other colours only take effect when
+                // the list holds a matching string.
                 if (value.IsEmpty)
                 {
                     _selectedColour = string.Empty;
-                    SelectedItem = _selectedColour;
+                    SelectedIndex = -1;
                 }
                 else
                 {
@@ -164,6 +165,7 @@ namespace PriraTor.Desktop.UI.WinForms.Controls {
             var colour = SelectedItem?.ToString();
             if(colour != null)
             {
+                _selectedColour = colour == NO_COLOUR_ITEM ? string.Empty : colour;
                 ColourPicked?.Invoke(this, new ColourPickerEventArgs(colour, ID));
             }
         }
