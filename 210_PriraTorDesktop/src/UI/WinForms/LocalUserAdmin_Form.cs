@@ -260,6 +260,14 @@ namespace PriraTor.Desktop.UI.WinForms
             FormUtil.IgnoreSemiColons(e, true);
         }
 
+        /// <summary>
+        /// The same ';' separator is used for the stored email addresses, so it is blocked here too.
+        /// </summary>
+        private void UserEmailAddress_TextBox_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            FormUtil.IgnoreSemiColons(e, true);
+        }
+
         private void CurrentUsers_ListView_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Reset first so a deselection leaves -1, which Modify and Remove treat as no
@@ -401,6 +409,7 @@ namespace PriraTor.Desktop.UI.WinForms
             UserEmailAddress_TextBox.Name = "UserEmailAddress_TextBox";
             UserEmailAddress_TextBox.Size = new System.Drawing.Size(162, 21);
             UserEmailAddress_TextBox.TabIndex = 8;
+            UserEmailAddress_TextBox.KeyPress += UserEmailAddress_TextBox_KeyPress;
             // 
             // Password_TextBox
             // 
