@@ -133,6 +133,8 @@ internal class Print_Dialog : FenveTia
                     break;
 
                 case PrintingPages.PageRange:
+                    FullPage_RadioButton.Enabled = true;
+                    AsZoomed_RadioButton.Enabled = true;
                     PageFrom_TextBox.Enabled = true;
                     PageTo_TextBox.Enabled = true;
                     break;
