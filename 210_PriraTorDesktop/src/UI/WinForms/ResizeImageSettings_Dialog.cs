@@ -146,9 +146,8 @@ namespace PriraTor.Desktop.UI.WinForms
                 ImageSize_CheckBox.Checked = true;
                 PaperSize_CheckBox.Checked = false;
 
-                // The lock flag is restored, but _dimensionsAspectRatio stays at 1.0 until the
-                // height is edited, so a width change under the lock first makes the height equal
-                // to the width.
+                // The lock flag is restored here, and _dimensionsAspectRatio is taken from the
+                // loaded width and height once they are set below.
                 _dimensionsLinked = _resizeSettings.ResizeLockRatio;
                 SetLinkImage(SizeLinked_PictureBox, _dimensionsLinked);
 
@@ -196,8 +195,8 @@ namespace PriraTor.Desktop.UI.WinForms
                         PaperSize_CheckBox.Checked = true;
 
                         // Set to something just to stop the form going wrong
-                        SetUpDownMode(Width_UpDown, ResizeUnits.Percentage);
-                        SetUpDownMode(Height_UpDown, ResizeUnits.Percentage);
+                        SetUpDownMode(Width_UpDown, ResizeUnits.Pixels);
+                        SetUpDownMode(Height_UpDown, ResizeUnits.Pixels);
 
                         ResizeMode_ComboBox.Text = RESIZE_SIZE_PERCENTAGE;
 
@@ -209,6 +208,8 @@ namespace PriraTor.Desktop.UI.WinForms
                 // rest of the setup.
                 Width_UpDown.Value = _resizeSettings.ResizeWidth;
                 Height_UpDown.Value = _resizeSettings.ResizeHeight;
+                if (Width_UpDown.Value != 0 && Height_UpDown.Value != 0)
+                    _dimensionsAspectRatio = Width_UpDown.Value / Height_UpDown.Value;
 
                 // Select the right paper size, which is just for the Paper Size mode, but we always need to fill it in,
                 if (_resizeSettings.PaperSize != PaperSizes.None)
