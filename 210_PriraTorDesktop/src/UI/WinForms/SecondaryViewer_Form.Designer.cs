@@ -329,7 +329,7 @@ namespace PriraTor.Desktop.UI.WinForms
 			// 
 			this.PageNumber_TextBox.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
 			this.PageNumber_TextBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.PageNumber_TextBox.Location = new System.Drawing.Point(67, -61);
+			this.PageNumber_TextBox.Location = new System.Drawing.Point(67, 0);
 			this.PageNumber_TextBox.Name = "PageNumber_TextBox";
 			this.PageNumber_TextBox.Size = new System.Drawing.Size(43, 35);
 			this.PageNumber_TextBox.TabIndex = 2;
