@@ -661,7 +661,9 @@ namespace PriraTor.Desktop.Dialogs
 
                 var page = _pages[_pageIndex];
 
+                var previous_image = Viewer_ImageXView.Image;
                 Viewer_ImageXView.Image = ImageX.FromFile(ImagXpress_Control, page.Path, page.PageNumber);
+                previous_image?.Dispose();
 
                 Viewer_ImageXView.Antialias = true;
 

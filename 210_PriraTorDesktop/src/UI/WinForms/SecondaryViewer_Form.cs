@@ -581,7 +581,9 @@ namespace PriraTor.Desktop.UI.WinForms
 
 				// Other pages load without the view rectangle, so only the first page shown is
 				// limited to it.
+				var previousImage = Viewer_ImageXView.Image;
 				Viewer_ImageXView.Image = ImageX.FromFile(ImagXpress_Control, file.Path, file.PageNumber);
+				previousImage?.Dispose();
 				Viewer_ImageXView.Antialias = true;
 
 				PreviousPage_Button.Enabled = (page_index > 0);
