@@ -35,9 +35,9 @@ internal static class StampTextPlaceholderReplacer
             // Matching ignores case. Single-digit day and month are not padded, for example
             // 5/3/2024, even though the long form shows dd/mm.
             input_text = input_text.Replace(DATE_PLACEHOLDER, current_date.ToString("d/M/yyyy"), StringComparison.CurrentCultureIgnoreCase);
-            // hh is the 12-hour clock with no AM/PM marker, so 14:05:09 on 5 March 2024 becomes
-            // 02:05:09 5/3/2024.
-            input_text = input_text.Replace(DATETIME_PLACEHOLDER, current_date.ToString("hh:mm:ss d/M/yyyy"), StringComparison.CurrentCultureIgnoreCase);
+            // HH is the 24-hour clock, so 14:05:09 on 5 March 2024 becomes
+            // 14:05:09 5/3/2024.
+            input_text = input_text.Replace(DATETIME_PLACEHOLDER, current_date.ToString("HH:mm:ss d/M/yyyy"), StringComparison.CurrentCultureIgnoreCase);
             // The date and time tokens are filled first, then the rest of the text goes to the
             // system placeholder replacer.
             return system_placeholder_replacer(input_text);
