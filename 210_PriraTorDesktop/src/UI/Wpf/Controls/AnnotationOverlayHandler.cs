@@ -39,10 +39,10 @@ internal class AnnotationOverlayHandler : ImageOverlayHandler, ILayersCode, IDis
 
 	/// <summary>
 	/// While true, annotation, selection and menu events from NotateXpress are not passed on. It
-	/// starts false, is set on detach and during layer collapse, and is cleared only at the end of
+	/// starts true, is set on detach and during layer collapse, and is cleared only at the end of
 	/// attach.
 	/// </summary>
-	private bool _ignoreAnnotationEvents;
+	private bool _ignoreAnnotationEvents = true;
 
 	private ImageXView _imageXView;
 
@@ -333,6 +333,10 @@ internal class AnnotationOverlayHandler : ImageOverlayHandler, ILayersCode, IDis
 			if (!layer.Visible)
 			{
 				AddNewLayer();
+			}
+			else
+			{
+				_layer = layer;
 			}
 		}
 	}
@@ -630,6 +634,7 @@ internal class AnnotationOverlayHandler : ImageOverlayHandler, ILayersCode, IDis
 	/// </summary>
 	public void PasteImage(ImageX image)
 	{
+		EnsureActiveLayer();
 		_layer.Toolbar.Selected = AnnotationTool.ImageTool;
 		_layer.Elements.Add(new ImageTool
 		{
