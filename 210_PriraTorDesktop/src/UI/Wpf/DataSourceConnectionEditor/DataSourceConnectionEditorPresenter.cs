@@ -328,12 +328,12 @@ internal class DataSourceConnectionEditorPresenter : PresenterBaseDeprecated<Dat
                 selected_profile_item,
                 ViewModel.DynamicConnectionProfileName);
 
-            // When a named profile is shown, the presenter holds the profile's settings. Those are
-            // then written into the local ConnectionSettings container.
-            if (ConnectionSettingsPresenter.Settings != null)
+            // When a named profile is shown, the presenter holds the profile's settings. The local
+            // settings, not those, are written back into the local ConnectionSettings container.
+            if (_localConnectionSettings != null)
             {
                 var container = new ConnectionSettingsContainerBuilder().ForDataSource(_settings.ConnectionSettings);
-                _integration.SaveConnectionSettings(integration_context, container, ConnectionSettingsPresenter.Settings);
+                _integration.SaveConnectionSettings(integration_context, container, _localConnectionSettings);
             }
 
             if (_actionProvider != null)
