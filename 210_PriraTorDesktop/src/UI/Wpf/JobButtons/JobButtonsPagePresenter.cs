@@ -246,10 +246,15 @@ namespace PriraTor.Desktop.UI.Wpf.JobButtons
         {
             ViewModel.EditMode = false;
 
+            JobButtonsPage page = _jobButtonsManager.GetPageByNumber(PageNumber);
+            int column_index = 0;
             foreach (JobButtonsColumnViewModel view_model in ViewModel.Columns)
             {
                 view_model.EditMode = false;
                 view_model.SelectedHeaderImageName = null;
+                view_model.Name = page.Columns[column_index].Name;
+                view_model.HeaderImagePath = page.Columns[column_index].ImagePath;
+                column_index++;
             }
 
             _jobButtonPresenters.ForEach( p => p.CancelChanges());

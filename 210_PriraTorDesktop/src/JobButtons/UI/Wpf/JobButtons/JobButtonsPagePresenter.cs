@@ -236,12 +236,18 @@ namespace PriraTor.Desktop.JobButtons.UI.Wpf.JobButtons
         {
             ViewModel.EditMode = false;
 
+            var page = _jobButtonsManager.GetPageByNumber(PageNumber);
+            var column_number = 0;
             foreach (var column_view_model in ViewModel.Columns)
             {
                 column_view_model.EditMode = false;
                 // The selection is cleared instead of being restored; BeginEdit sets it again from
                 // the stored path.
                 column_view_model.SelectedHeaderImageName = string.Empty;
+                // The name and header image go back to the stored page, undoing a clear or rename.
+                column_view_model.Name = page.Columns[column_number].Name;
+                column_view_model.HeaderImagePath = page.Columns[column_number].ImagePath;
+                column_number++;
             }
 
             _jobButtonPresenters.ForEach(p => p.CancelChanges());
