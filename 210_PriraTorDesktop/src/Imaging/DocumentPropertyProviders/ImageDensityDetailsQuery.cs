@@ -52,7 +52,9 @@ namespace PriraTor.Desktop.Imaging.DocumentPropertyProviders
                     : null;
 
             var separator_test = (job?.DocumentDetectionMethods ?? DocumentDetectionMethods.Recognise).HasFlag(DocumentDetectionMethods.Separator);
-            var separator_found_black = (job?.SeparatorPageWhitePercent ?? 1000) <= 650;
+            // SeparatorPageWhitePercent is stored scaled by 100 (6000 is 60%), as DocumentImportManager's limit.
+            var separator_white_percent = (job?.SeparatorPageWhitePercent ?? 1000) / 100.0;
+            var separator_found_black = separator_white_percent <= 65;
             var blank_page_white_percent = Convert.ToDouble(enhancement_profile.BlankPageWhitePercent);
             var analyser_options = new ThresholdAnalyserOptions { AnalyseEntireArea = true };
 
@@ -69,8 +71,8 @@ namespace PriraTor.Desktop.Imaging.DocumentPropertyProviders
                 var search_rectangle = new SearchAreaPercent(page_bounds.Size, new SizeD(job!.SeparatorPageSearchArea, job.SeparatorPageSearchArea))
                     .CalculateRectangle();
                 analyser_options.SeparatorPageOptions = separator_found_black
-                    ? ThresholdTesterOptions.CreateBlackPageTester(search_rectangle, job.SeparatorPageWhitePercent)
-                    : ThresholdTesterOptions.CreateWhitePageTester(search_rectangle, 100.0 - job.SeparatorPageWhitePercent);
+                    ? ThresholdTesterOptions.CreateBlackPageTester(search_rectangle, separator_white_percent)
+                    : ThresholdTesterOptions.CreateWhitePageTester(search_rectangle, 100.0 - separator_white_percent);
             }
 
             analyser_options.FullPageOptions = ThresholdTesterOptions.CreateWhitePageTester(page_bounds, 100.0);
@@ -87,7 +89,7 @@ namespace PriraTor.Desktop.Imaging.DocumentPropertyProviders
             if (separator_test)
             {
                 page_density_details.SeparatorPageTestResult = DocumentImportManager.CreateImageDensityResult(page_results.SeparatorPageResult,
-                    job!.SeparatorPageSearchArea, job.SeparatorPageSearchArea, job.SeparatorPageWhitePercent,
+                    job!.SeparatorPageSearchArea, job.SeparatorPageSearchArea, separator_white_percent,
                     !ThresholdTesterResult.ThresholdUnreachable(page_results.SeparatorPageResult));
             }
             page_density_details.FullPageTestResult = DocumentImportManager.CreateImageDensityResult(page_results.FullPageResult, 100.0M, 100.0M, 1000, true);

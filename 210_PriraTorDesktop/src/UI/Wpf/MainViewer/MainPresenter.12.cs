@@ -100,10 +100,11 @@ internal partial class MainPresenter : PresenterBaseDeprecated<MainViewModel, Us
                  DocumentDetectionMethods.Recognise)
                 .HasFlag(DocumentDetectionMethods.Separator);
 
-            // With no job the value 1000 is never at or below 650, so a white-page tester is
-            // chosen. For example, a SeparatorPageWhitePercent of 600 selects a black-page tester
-            // with a threshold of 600.
-            var separator_found_black = (job?.SeparatorPageWhitePercent ?? 1000) <= 650;
+            // SeparatorPageWhitePercent is stored scaled by 100, so it is scaled down to the limit
+            // that DocumentImportManager uses. For example, a stored 6000 gives 60, which is at or
+            // below 65 and selects a black-page tester with a threshold of 60.
+            var separator_white_percent = (job?.SeparatorPageWhitePercent ?? 1000) / 100.0;
+            var separator_found_black = separator_white_percent <= 65;
             var blank_page_white_percent = Convert.ToDouble(enhancement_profile.BlankPageWhitePercent);
             var analyser_options = new ThresholdAnalyserOptions { AnalyseEntireArea = true };
 
@@ -133,9 +134,9 @@ internal partial class MainPresenter : PresenterBaseDeprecated<MainViewModel, Us
 
                 analyser_options.SeparatorPageOptions = separator_found_black
                     ? ThresholdTesterOptions.CreateBlackPageTester(search_rectangle,
-                        job.SeparatorPageWhitePercent)
+                        separator_white_percent)
                     : ThresholdTesterOptions.CreateWhitePageTester(search_rectangle,
-                        100.0 - job.SeparatorPageWhitePercent);
+                        100.0 - separator_white_percent);
             }
 
             // The full-page tester always runs over the whole image with a threshold of 100, so a
@@ -167,7 +168,7 @@ internal partial class MainPresenter : PresenterBaseDeprecated<MainViewModel, Us
                     DocumentImportManager.CreateImageDensityResult(page_results.SeparatorPageResult,
                         job.SeparatorPageSearchArea,
                         job.SeparatorPageSearchArea,
-                        job.SeparatorPageWhitePercent,
+                        separator_white_percent,
                         is_separator_acceptable);
             }
 
