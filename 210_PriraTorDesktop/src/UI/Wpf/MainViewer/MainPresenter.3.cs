@@ -411,6 +411,7 @@ internal partial class MainPresenter :
         // target_index is applied to the list after removal, so it counts positions among the
         // remaining pages. Example: five pages, moving indexes 1 and 3 to target 0 leaves [0,2,4]
         // and then inserts to give [1,3,0,2,4].
+        target_index = Math.Min(target_index, page_mappings.Count);
         page_mappings.InsertRange(target_index, page_mappings_to_move);
 
         await UpdateJobBatchOrLocalBatch(page_mappings);
