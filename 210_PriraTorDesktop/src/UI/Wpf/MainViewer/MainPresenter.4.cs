@@ -422,7 +422,7 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
             }
 
             // When no batch is loaded and no job exists, _job is still null at this point.
-            if (JobBatchReloadQuery.CanReloadBatchWithJob(_documentBatch, _job.JobConfiguration, _logger))
+            if (_job != null && JobBatchReloadQuery.CanReloadBatchWithJob(_documentBatch, _job.JobConfiguration, _logger))
             {
                 await PerformJobAction(new JobActionOptions
                 {

@@ -439,7 +439,7 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
       }
 
       // Can we reload the document with the current job - KFI Batches with transactions cannot be. Ricoh and Smartsource batches can be due to 'RestructureKfiTransactions' that occurs when loading Straight-out documents
-      if (JobManager.CanReloadBatchWithJob(_documentBatch, _jobContext.Job, this._logger))
+      if (_jobContext != null && JobManager.CanReloadBatchWithJob(_documentBatch, _jobContext.Job, this._logger))
       {
         //If we re-process a ricoh or smart batch we create KFI transactions. No documents are scanned, or acquired, we just restart the KFI process anew
         await PerformJobAction(new JobActionOptions
