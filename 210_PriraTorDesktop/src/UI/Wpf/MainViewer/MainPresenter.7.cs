@@ -59,9 +59,10 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
 		/// <summary>
 		/// Deletes the given batch page indexes after optional confirmation; returns false only
 		/// when the user declines a prompt. Indexes are zero-based batch positions and must all be
-		/// valid, since they index the page mappings directly.
+		/// valid, since they index the page mappings directly. Each deleted page is recorded with
+		/// the given reason.
 		/// </summary>
-		private async Task<bool> DeletePages(IEnumerable<int> pages_indexes, bool confirm_merge_documents)
+		private async Task<bool> DeletePages(IEnumerable<int> pages_indexes, bool confirm_merge_documents, string reason = "User Deleted Page")
 		{
 			if (confirm_merge_documents && !ConfirmMergeOfDocumentsFromDeletingPages(pages_indexes))
 			{
@@ -108,7 +109,7 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
 					DocumentPageIndex = mapping.DocumentPageIndex,
 					DocumentGuid = mapping.Document.Guid,
 					DeletedDate = SystemClock.Instance.GetCurrentInstant(),
-					Reason = "User Deleted Page"
+					Reason = reason
 				});
 			}
 
@@ -403,9 +404,8 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
 					})
 					.ToList();
 
-				// These records are added here, and DeletePages adds its own record per page as
-				// well.
-				batch.DeletedPages.AddRange(pages);
+				// DeletePages adds the record per page, with the duplicate separator reason, and
+				// only once the pages are really deleted.
 
 				// Reversing makes the indexes descending before they are passed on; DeletePages
 				// sorts again regardless.
@@ -413,7 +413,7 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
 
 				// Merge confirmation is skipped because the pages removed here are separators
 				// only.
-				return DeletePages(pages.Select(p => p.BatchPageIndex), false);
+				return DeletePages(pages.Select(p => p.BatchPageIndex), false, "Duplicate Separator Page");
 			}
 
 			return Task.FromResult(true);

@@ -306,16 +306,15 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
                         Reason = "Duplicate Separator Page"
                     }).ToList();
 
-                // Pages are recorded in DeletedPages before the delete is carried out, so they are
-                // logged even if DeletePages later fails.
-                batch.DeletedPages.AddRange(deleted_pages);
+                // DeletePages records each page, with the duplicate separator reason, once it is
+                // really deleted.
 
                 // The list is in ascending batch order. Reversing it passes the indexes from last
                 // to first, so earlier indexes stay valid as pages are removed.
                 deleted_pages.Reverse();
 
                 return DeletePages(deleted_pages.Select(p => p.BatchPageIndex), 
-                    false);
+                    false, "Duplicate Separator Page");
             }
 
             return Task.FromResult(true);

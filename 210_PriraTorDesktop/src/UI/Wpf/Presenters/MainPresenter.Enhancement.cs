@@ -499,7 +499,7 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
             return Task.FromResult(true);
         }
 
-        private async Task<bool> DeletePages(IEnumerable<int> pages_indexes, bool confirm_merge_documents)
+        private async Task<bool> DeletePages(IEnumerable<int> pages_indexes, bool confirm_merge_documents, string reason = "User Deleted Page")
         {
             // Only deletes started from the thumbnail selection ask about merging documents.
             // Aborting here leaves the batch with no snapshot.
@@ -549,7 +549,7 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
                     DocumentPageIndex = page_mapping.DocumentPageIndex,
                     DocumentGuid = page_mapping.Document.Guid,
                     DeletedDate = NodaTime.SystemClock.Instance.GetCurrentInstant(), 
-                    Reason = "User Deleted Page"
+                    Reason = reason
                 });
             }
 
