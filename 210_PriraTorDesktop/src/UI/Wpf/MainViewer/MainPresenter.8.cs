@@ -150,8 +150,10 @@ internal partial class MainPresenter : PresenterBaseDeprecated<MainViewModel, Sy
         // stored against the page reference.
         if (page_density_details.FullPageTestResult is null)
         {
-            await Task.Run(() => batch_extended_properties?.ImageDensityDetails?.Store(page_reference,
-                ImageDensityDetailsQuery.CalculateForPageOrDefault(page_reference, job, enhancement_profile, _logger)));
+            var calculated_details = await Task.Run(() =>
+                ImageDensityDetailsQuery.CalculateForPageOrDefault(page_reference, job, enhancement_profile, _logger));
+            batch_extended_properties?.ImageDensityDetails?.Store(page_reference, calculated_details);
+            page_density_details = calculated_details ?? page_density_details;
         }
 
         return page_density_details;
