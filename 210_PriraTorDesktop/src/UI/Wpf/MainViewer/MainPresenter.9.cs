@@ -345,6 +345,7 @@ internal partial class MainPresenter : PresenterBaseDeprecated<MainViewModel, Sy
     {
         var startInfo = new System.Diagnostics.ProcessStartInfo
         {
+            UseShellExecute = true,
             Verb = "open",
             WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal,
             FileName = image_file_path
@@ -644,12 +645,12 @@ internal partial class MainPresenter : PresenterBaseDeprecated<MainViewModel, Sy
 
     string? IAnnotationViewer.ReplaceTextPlaceholders(string? stamp_text)
     {
-        // This total is computed but the placeholder handlers use ViewModel.PageCount instead.
+        // Page count of the first output document, used for the document page count placeholder.
         var page_count = _job!.BatchContext!.Batch.FirstOutputDocument().OutputPages().Count();
         int page_number = this.ViewModel.ViewedPageNumber;
 
         return JobUtil.JobPlaceholderReplacer(_job.JobConfiguration, _appContext, _logger)
-            .RegisterHandler(new DocumentPageCountPlaceholderHandler(this.ViewModel.PageCount))
+            .RegisterHandler(new DocumentPageCountPlaceholderHandler(page_count))
             .RegisterHandler(new DocumentProcessedDateTimePlaceholderHandler(DateTime.Now))
             .RegisterHandler(new PageNumberPlaceholderHandler(page_number))
             .Replace(stamp_text);

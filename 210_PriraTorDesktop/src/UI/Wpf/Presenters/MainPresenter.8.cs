@@ -378,7 +378,7 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
         {
             var process_startinfo = new ProcessStartInfo
             {
-                Verb = "open", WindowStyle = ProcessWindowStyle.Normal, FileName = image_file_path
+                UseShellExecute = true, Verb = "open", WindowStyle = ProcessWindowStyle.Normal, FileName = image_file_path
             };
 
             System.Diagnostics.Process.Start(process_startinfo);
