@@ -202,17 +202,13 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
 		public IEnumerable<ScanViewPageModel> Pages
 		{
 			get => (IEnumerable<ScanViewPageModel>)GetValue(PagesProperty);
-			// Setting through the CLR property swaps subscriptions here, and
-			// OnPagesPropertyChanged does the same; both go through the weak event manager.
+			// OnPagesPropertyChanged swaps subscriptions through the weak event manager.
 			set
 			{
 				var old_pages = Pages;
 				if (!ReferenceEquals(old_pages, value))
 				{
-					UnsubscribeFromCollection(old_pages as INotifyCollectionChanged);
 					SetValue(PagesProperty, value);
-					SubscribeToCollection(value as INotifyCollectionChanged);
-					Reset();
 				}
 			}
 		}
@@ -292,15 +288,17 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
 		}
 
 		/// <summary>
-		/// Moves the scroll bar to its end so the view follows the newest page, then queues the
-		/// render.
+		/// When following a new page, moves the scroll bar to the first row of the page's screen
+		/// so the view follows the page; a scroll to a row leaves the bar on that row. Then
+		/// queues the render.
 		/// </summary>
 		private async Task ScrollToPageAsync(int page_index, bool fill_remaining_slots)
 		{
-			if (VerticalScroll.Value != VerticalScroll.Maximum)
+			var row = page_index / Columns / Rows * Rows;
+			if (!fill_remaining_slots && VerticalScroll.Value != row)
 			{
 				_suspendScrollLayout += 1;
-				VerticalScroll.Value = VerticalScroll.Maximum;
+				VerticalScroll.Value = row;
 				_suspendScrollLayout -= 1;
 			}
 
@@ -325,13 +323,17 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
 		private async Task ProcessQueueAsync()
 		{
 			_isRendering = true;
-
-			while (_changeQueue.TryDequeue(out var operation))
+			try
 			{
-				await RenderAsync(operation);
+				while (_changeQueue.TryDequeue(out var operation))
+				{
+					await RenderAsync(operation);
+				}
 			}
-
-			_isRendering = false;
+			finally
+			{
+				_isRendering = false;
+			}
 		}
 
 		private async Task RenderAsync(RenderOperation operation)
@@ -450,11 +452,11 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
 
 		private Size GetImageRenderSizeLimit()
 		{
-			return new Size
+			return Dispatcher.Invoke(() => new Size
 			{
 				Width = Math.Clamp(ActualWidth, MIN_RENDER_SIZE, MAX_RENDER_SIZE),
 				Height = Math.Clamp(ActualHeight, MIN_RENDER_SIZE, MAX_RENDER_SIZE),
-			};
+			});
 		}
 
 		private record RenderOperation(int PageIndex, bool FillRemaining)
