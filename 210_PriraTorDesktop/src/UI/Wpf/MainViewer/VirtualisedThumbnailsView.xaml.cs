@@ -74,10 +74,19 @@ internal partial class VirtualisedThumbnailsView
     {
         // handledEventsToo is set so the button margin still follows scrolling when an inner
         // element has already marked ScrollChanged handled.
+        ThumbnailList.RemoveHandler(ScrollViewer.ScrollChangedEvent, new RoutedEventHandler(OnScrollChanged));
         ThumbnailList.AddHandler(ScrollViewer.ScrollChangedEvent, new RoutedEventHandler(OnScrollChanged), handledEventsToo: true);
 
         AdornerLayer adornerLayer = AdornerLayer.GetAdornerLayer(this);
-        adornerLayer.Add(MenuAdorner);
+        if (VisualTreeHelper.GetParent(MenuAdorner) is AdornerLayer currentLayer && currentLayer != adornerLayer)
+        {
+            currentLayer.Remove(MenuAdorner);
+        }
+
+        if (VisualTreeHelper.GetParent(MenuAdorner) == null)
+        {
+            adornerLayer.Add(MenuAdorner);
+        }
 
         UpdateAdornerMargin();
     }

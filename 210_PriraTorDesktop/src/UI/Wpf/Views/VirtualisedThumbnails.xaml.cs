@@ -81,12 +81,22 @@ namespace PriraTor.Desktop.UI.Wpf.Views
         {
             // Registered with handledEventsToo set to true so the margin still updates when an
             // inner control has already marked the scroll event handled.
+            ThumbnailList.RemoveHandler(ScrollViewer.ScrollChangedEvent, new RoutedEventHandler(OnScrollChanged));
             ThumbnailList.AddHandler(ScrollViewer.ScrollChangedEvent, new RoutedEventHandler(OnScrollChanged), true);
 
             // Runs on Loaded because the adorner layer is looked up through the visual tree, which
             // is not in place during construction.
+            // A second Loaded (the view unloaded and shown again) finds the adorner already added.
             var adornerLayer = AdornerLayer.GetAdornerLayer(this);
-            adornerLayer.Add(MenuAdorner);
+            if (VisualTreeHelper.GetParent(MenuAdorner) is AdornerLayer currentLayer && currentLayer != adornerLayer)
+            {
+                currentLayer.Remove(MenuAdorner);
+            }
+
+            if (VisualTreeHelper.GetParent(MenuAdorner) == null)
+            {
+                adornerLayer.Add(MenuAdorner);
+            }
 
             UpdateAdornerMargin();
         }
