@@ -687,20 +687,24 @@ internal class OptionsPresenter
   bool ValidateServerSettings() {
     if (_appContext.License.LicensedForRouting) {
       var valid = _routingWebPresenter.Validate();
-      if (!valid.IsValid)
+      if (!valid.IsValid) {
         MessageBox.Show(
           valid.FailReason,
           ApplicationInstance.ApplicationInfo.ApplicationName,
           MessageBoxButton.OK,
           MessageBoxImage.Exclamation);
+        return false;
+      }
 
       valid = _integrationServicesPresenter.Validate();
-      if (!valid.IsValid)
+      if (!valid.IsValid) {
         MessageBox.Show(
           valid.FailReason,
           ApplicationInstance.ApplicationInfo.ApplicationName,
           MessageBoxButton.OK,
           MessageBoxImage.Exclamation);
+        return false;
+      }
     }
 
     return true;
@@ -713,8 +717,6 @@ internal class OptionsPresenter
       ? Configuration.Models.AuditDatabaseType.Microsoft
       : Configuration.Models.AuditDatabaseType.Default;
 
-    config.AuditDatabaseType = config_database_type;
-
     // Only a Custom location stores a directory. Every other location stores an empty path, and
     // the directory is worked out from the location instead.
     var config_directory = ViewModel.AuditDatabaseSelectedLocation.Location == AuditDatabaseLocations.Custom
@@ -724,13 +726,15 @@ internal class OptionsPresenter
     // Changes are detected before the new values are assigned. The audit provider is rebuilt and
     // swapped only when something relevant changed.
     var audit_settings_changed
-      = config.AuditDatabaseLocation != ViewModel.AuditDatabaseSelectedLocation.Location
+      = config.AuditDatabaseType != config_database_type
+        || config.AuditDatabaseLocation != ViewModel.AuditDatabaseSelectedLocation.Location
         || config.AuditDirectory.Value != config_directory.Value
         || config.AuditOdbcDsn != ViewModel.AuditOdbcDsn
         || config.AuditOdbcUser != ViewModel.AuditOdbcUser
         || config.AuditOdbcPassword.Value != ViewModel.AuditOdbcPassword
         || config.AuditOdbcUsingAccessDatabase != ViewModel.AuditOdbcUsingAccessDatabase;
 
+    config.AuditDatabaseType = config_database_type;
     config.AuditDatabaseLocation = ViewModel.AuditDatabaseSelectedLocation.Location;
     config.AuditDirectory = config_directory;
     config.AuditOdbcDsn = ViewModel.AuditOdbcDsn;
