@@ -245,12 +245,12 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
             }
             finally
             {
-                // Every cancelled close resets CloseReason to Abort. The next close attempt is
+                // Every cancelled close resets CloseReason to Unknown. The next close attempt is
                 // then judged afresh and does not reuse the previous reason.
                 if (e.Cancel)
                 {
                     _logger.LogWarning($"Cancelled window close. CloseReason={CloseReason}");
-                    CloseReason = CloseReason.Abort;
+                    CloseReason = CloseReason.Unknown;
                 }
             }
         }
