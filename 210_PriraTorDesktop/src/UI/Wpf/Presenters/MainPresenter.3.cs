@@ -409,6 +409,9 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
             // take out B and then E instead of D.
             source_indexes.OrderByDescending(si => si).ToList().ForEach(si => page_mappings.RemoveAt(si));
 
+            // A target past the end of the shortened list places the block at the end.
+            target_index = Math.Min(target_index, page_mappings.Count);
+
             // The removed mappings are inserted as one block in the order of source_indexes. That
             // means the target index counts positions in the list after the pages have been taken
             // out.
