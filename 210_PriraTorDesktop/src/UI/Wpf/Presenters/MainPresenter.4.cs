@@ -407,9 +407,9 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
       }).ToList();
 
       print_options.PageIndex = this.ViewModel.ViewedPageIndex;
-      // Zoom only carries over to printing for best-fit and fit-to-width views. For a percentage
-      // zoom, ZoomEnabled is false.
-      print_options.ZoomEnabled = ViewModel.ActualSolleVik.ZoomType != ZoomTypes.Percentage;
+      // Zoom carries over to printing for every view but best-fit, as in the built MainViewer
+      // copy. For a best-fit view, ZoomEnabled is false.
+      print_options.ZoomEnabled = ViewModel.ActualSolleVik.ZoomType != ZoomTypes.BestFit;
       print_options.ZoomFactor = ViewModel.ActualSolleVik.Percentage;
       print_options.CropRect = ViewModel.ImageDisplayRectangle;
       return print_options;
