@@ -145,15 +145,15 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
                         switch (separator_to_delete.Page.SeparatorType)
                         {
                             case DocumentSeparators.Last:
-                                // check previous document for an end separator page
-                                // if its not found then document_index-1 was possibly merged together after separator page is deleted
-                                var end_doc = documents.Take(document_index)
+                                // check next document for a first separator page
+                                // if its not found then document_index+1 was possibly merged together after separator page is deleted
+                                var end_doc = documents.Skip(document_index + 1)
                                     .SelectMany(d => d.Pages)
                                     .ToArray();
                                 if (end_doc.Any())
                                 {
-                                    if (end_doc.Last().SeparatorType !=
-                                         DocumentSeparators.Last)
+                                    if (end_doc.First().SeparatorType !=
+                                         DocumentSeparators.First)
                                     {
                                         found_merge = true;
                                     }
@@ -161,16 +161,16 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
 
                                 break;
                             case DocumentSeparators.First:
-                                // check next document for a first separator page
-                                // if its not found then document_index+1 (hence we skip the document up till to current one) 
-                                // was possibly except for the very last document, which means cannot possibly unless the user deletes everything after document_index
-                                var start_doc = documents.Skip(document_index + 1)
+                                // check previous document for an end separator page
+                                // if its not found then document_index-1 (hence we take the documents before the current one) 
+                                // was possibly merged, except for the very first document, which has nothing before it
+                                var start_doc = documents.Take(document_index)
                                     .SelectMany(d => d.Pages)
                                     .ToArray();
                                 if (start_doc.Any())
                                 {
-                                    if (start_doc.First().SeparatorType !=
-                                         DocumentSeparators.First)
+                                    if (start_doc.Last().SeparatorType !=
+                                         DocumentSeparators.Last)
                                     {
                                         found_merge = true;
                                     }
@@ -323,13 +323,13 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
 
         /// <summary>
         /// With no job context this falls back to a new default profile. A job context whose
-        /// profile lookup returns null is not handled here.
+        /// profile lookup returns null also falls back to a new default profile.
         /// </summary>
         private EnhanceProfileConfiguration CurrentEnhanceProfileOrDefault()
         {
             return _jobContext == null
                 ? new EnhanceProfileConfiguration()
-                : JobUtil.GetSelectedEnhancementProfile(_jobContext.Job, _jobContext.BatchContext.Batch.InitialSource, _logger);
+                : JobUtil.GetSelectedEnhancementProfile(_jobContext.Job, _jobContext.BatchContext.Batch.InitialSource, _logger) ?? new EnhanceProfileConfiguration();
         }
 
         private Task<bool> EraseBordersOfPagesWithPrompts()
