@@ -271,7 +271,7 @@ internal partial class MainPresenter : PresenterBaseDeprecated<MainViewModel, Sy
             {
                 // The index is clamped to the new last page so the thumbnail lookup stays in range
                 // when redo removes pages.
-                viewed_page = Math.Min(viewed_page, document_pages.Count - 1);
+                viewed_page = Math.Max(0, Math.Min(viewed_page, document_pages.Count - 1));
                 ThumbnailsPresenter.ViewModel.ActiveThumbnail = ThumbnailsPresenter.ViewModel.Thumbnails[viewed_page];
             }
             else

@@ -120,11 +120,10 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
 			var page_density_details = batch_extended_properties?.ImageDensityDetails?.ValueOrDefault(page_reference)
 				?? new ImageDensityDetails();
 
-			if (page_density_details?.FullPageTestResult == null)
+			if (page_density_details?.FullPageTestResult == null && job != null && enhancement_profile != null)
 			{
 				// Density analysis runs off the UI thread. It reads job.ProcessingSettings and the
-				// enhancement profile without null checks, so both must be non-null when no cached
-				// result exists.
+				// enhancement profile, so it is skipped when either is missing.
 				await Task.Run(() =>
 				{
 					ImageDensityService.Instance.PopulateDetails(page_reference,
@@ -254,7 +253,7 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
 					// Redo can leave fewer pages than before, so the previously viewed index is
 					// clamped to the last page; e.g. viewing index 7 with 5 pages left selects
 					// index 4. Without the clamp the Thumbnails indexer would throw.
-					viewed_page_index = Math.Min(viewed_page_index, pages.Count - 1);
+					viewed_page_index = Math.Max(0, Math.Min(viewed_page_index, pages.Count - 1));
 					ThumbnailsPresenter.ViewModel.ActiveThumbnail =
 						ThumbnailsPresenter.ViewModel.Thumbnails[viewed_page_index];
 				}
