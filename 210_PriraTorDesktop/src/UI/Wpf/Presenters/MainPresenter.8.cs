@@ -732,7 +732,7 @@ namespace PriraTor.Desktop.UI.Wpf.Presenters
             var view_index = ViewModel.ViewedPageNumber;
 
             return JobUtil.JobPlaceholderReplacer(_jobContext.Job, _appContext, _logger)
-                .RegisterHandler(new DocumentPageCountPlaceholderHandler(ViewModel.PageCount))
+                .RegisterHandler(new DocumentPageCountPlaceholderHandler(doc_page_count))
                 .RegisterHandler(new DocumentProcessedDateTimePlaceholderHandler(DateTime.Now))
                 .RegisterHandler(new PageNumberPlaceholderHandler(view_index))
                 .Replace(stamp_text);
