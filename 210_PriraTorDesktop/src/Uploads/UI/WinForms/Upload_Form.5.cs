@@ -350,8 +350,14 @@ namespace PriraTor.Desktop.Uploads.UI.WinForms
                 var browse_task = _uploadActionProvider.BrowsingStaticFieldAsync(CreateIntegrationContext(), connection_settings, upload_settings, fields, root_field_set, parent_field_set, args, CancellationToken.None);
                 // The ref parameters rule out making this method async, so the browse task is
                 // waited on synchronously. Only after it completes can args carry the chosen value
-                // and cancel flag back to the caller.
-                Task.Run(() => browse_task).GetAwaiter().GetResult();
+                // and cancel flag back to the caller. The browse shows its windows on this UI
+                // thread, so the wait pumps messages: continuations posted back here can run.
+                while (!browse_task.IsCompleted)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                browse_task.GetAwaiter().GetResult();
 
                 // Copy the results back through the ref parameters only after the integration has
                 // run. It may have replaced NewValue or set Cancel.
