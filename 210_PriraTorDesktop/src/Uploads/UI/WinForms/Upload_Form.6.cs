@@ -162,11 +162,11 @@ internal partial class Upload_Form : FenveTia, IUploadEvents
 
             var current_upload = SettingsUtil.CurrentUpload(_appContext);
             // The entry just above the deleted one becomes selected. Deleting index 0 selects
-            // index 0 again, which refers to the item that moves up once the list is rebuilt.
-            var selectedIndex = Math.Max(Upload_ComboBox.SelectedIndex - 1, 0);
+            // the entry just below it instead.
+            var selectedIndex = Upload_ComboBox.SelectedIndex > 0 ? Upload_ComboBox.SelectedIndex - 1 : 1;
             // The name is read before Remove, while the combo box still holds the old list.
             // Otherwise the index could point past the end of the list.
-            var new_upload_name = Upload_ComboBox.Items[selectedIndex].ToString();
+            var new_upload_name = selectedIndex < Upload_ComboBox.Items.Count ? Upload_ComboBox.Items[selectedIndex].ToString() : null;
 
             _appContext.AppConfig.Uploads.Remove(current_upload);
             _appContext.AppConfig.CurrentUploadName = new_upload_name ?? string.Empty;
