@@ -319,7 +319,7 @@ namespace PriraTor.Desktop.Uploads.UI.WinForms
 
             // Short-format placeholder conversion needs the source column names.
             // _currentInputSource is therefore assumed to be set by LoadSettings before any save.
-            var sourceColumnNames = EnsureSourceFieldNames(_currentInputSource!.ColumnNamesFrom, _currentInputSource.FileNumber, _currentInputSource.CsvOverrideFieldCount);
+            var sourceColumnNames = EnsureSourceFieldNames(_currentInputSource!.ColumnNamesFrom, _currentInputSource.FileNumber - 1, _currentInputSource.CsvOverrideFieldCount);
             upload.OdbcCopyToPath = new PathSetting(UploadPlaceholderConverter.ToShortFormat(GetPropertyValue(COPY_TO_FOLDER_PROPERTY_ID, RUN_COMMAND_SECTION), sourceColumnNames));
             upload.PreUploadRunCommand = UploadPlaceholderConverter.ToShortFormat(GetPropertyValue("Run Pre Upload Application", RUN_COMMAND_SECTION), sourceColumnNames);
             upload.PostUploadRunCommand = UploadPlaceholderConverter.ToShortFormat(GetPropertyValue("Run Post Upload Application", RUN_COMMAND_SECTION), sourceColumnNames);

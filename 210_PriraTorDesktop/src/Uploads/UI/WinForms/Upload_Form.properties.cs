@@ -236,7 +236,7 @@ internal partial class Upload_Form
                 actionTypeOptions, "Name", "Value", upload_action_id, string.Empty, true,  "Action Type", required: true, withSubgroups: true);
             
             Upload_PropertyGrid.Properties[ACTION_TYPE_PROPERTY_ID].Visible = actionTypeOptions.Count > 1;
-            var sourceFields = EnsureSourceFieldNames(_currentInputSource!.ColumnNamesFrom, _currentInputSource.FileNumber, _currentInputSource.CsvOverrideFieldCount);
+            var sourceFields = EnsureSourceFieldNames(_currentInputSource!.ColumnNamesFrom, _currentInputSource.FileNumber - 1, _currentInputSource.CsvOverrideFieldCount);
             
             Upload_PropertyGrid.Properties.AddBrowsableProperty(id: COPY_TO_FOLDER_PROPERTY_ID, subGroup: RUN_COMMAND_SECTION,
                 description: "Enter the folder path to copy the upload file to, otherwise leave blank to not copy the file.",
