@@ -229,6 +229,12 @@ namespace PriraTor.WebApps.Pages.Indexing
                 Logger.LogError("Upload request failed");
                 throw new PriraTorApiException(e);
             }
+            finally
+            {
+                // The content wraps the caller's stream, so it is detached before the request is
+                // disposed and the stream stays open for the caller.
+                request.Content = null;
+            }
 
             // The body must be a JSON object. Malformed JSON throws JsonReaderException, which is
             // not wrapped. A missing "id" yields null, which then fails the Guid parse below.
