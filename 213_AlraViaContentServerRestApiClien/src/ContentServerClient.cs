@@ -13,8 +13,11 @@ namespace AlraVia.ContentServer.Rest.Api.Clients
         {
             var volumes_result = await GetVolumes2Async(cancellation_token: cancellation_token).ConfigureAwait(false);
             // The volume is matched by its exact type name, and First throws if no visible volume
-            // carries it. The volumes result is read without checking Success, so a failed call
-            // surfaces as an exception here rather than as a failed ClientResult.
+            // carries it. A failed volumes call is returned as a failed ClientResult.
+            if (!volumes_result.Success)
+            {
+                return volumes_result.AsType<NodesV2ResponseElement>();
+            }
             var volume = volumes_result.Value.Results.First(x => x.Data.Properties.TypeName == "Classification Volume");
             var id = volume.Data.Properties.Id;
             // Two requests are made, one to list the volumes and one to fetch the full node, so
@@ -28,8 +31,12 @@ namespace AlraVia.ContentServer.Rest.Api.Clients
         public async Task<ClientResult<NodesV2ResponseElement>> GetCategoriesVolume(CancellationToken cancellation_token = default)
         {
             // The same lookup pattern applies here. The name must match exactly, a missing volume
-            // makes First throw, and a failed volumes call is not turned into a result.
+            // makes First throw, and a failed volumes call is returned as a failed result.
             var volumes_result = await GetVolumes2Async(cancellation_token: cancellation_token).ConfigureAwait(false);
+            if (!volumes_result.Success)
+            {
+                return volumes_result.AsType<NodesV2ResponseElement>();
+            }
             var volume = volumes_result.Value.Results.First(x => x.Data.Properties.TypeName == "Categories Volume");
             var id = volume.Data.Properties.Id;
             return await GetNode2Async(id, cancellation_token: cancellation_token).ConfigureAwait(false);
@@ -43,6 +50,10 @@ namespace AlraVia.ContentServer.Rest.Api.Clients
             // The name "Enterprise Workspace" is matched exactly. If several volumes share a type
             // name, First picks whichever the server lists first.
             var volumes_result = await GetVolumes2Async(cancellation_token: cancellation_token).ConfigureAwait(false);
+            if (!volumes_result.Success)
+            {
+                return volumes_result.AsType<NodesV2ResponseElement>();
+            }
             var volume = volumes_result.Value.Results.First(x => x.Data.Properties.TypeName == "Enterprise Workspace");
             var id = volume.Data.Properties.Id;
             return await GetNode2Async(id, cancellation_token: cancellation_token).ConfigureAwait(false);
@@ -56,6 +67,10 @@ namespace AlraVia.ContentServer.Rest.Api.Clients
             // The personal workspace is found under the type name "My Workspace", not "Personal
             // Workspace". First throws when it is absent.
             var volumes_result = await GetVolumes2Async(cancellation_token: cancellation_token).ConfigureAwait(false);
+            if (!volumes_result.Success)
+            {
+                return volumes_result.AsType<NodesV2ResponseElement>();
+            }
             var volume = volumes_result.Value.Results.First(x => x.Data.Properties.TypeName == "My Workspace");
             var id = volume.Data.Properties.Id;
             return await GetNode2Async(id, cancellation_token: cancellation_token).ConfigureAwait(false);
