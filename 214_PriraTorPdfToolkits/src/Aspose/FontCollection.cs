@@ -23,8 +23,8 @@ internal class FontCollection
         {
             Name = text_state.Font.FontName,
             Size = text_state.FontSize,
-            Bold = text_state.FontStyle == global::Aspose.Pdf.Text.FontStyles.Bold,
-            Italic = text_state.FontStyle == global::Aspose.Pdf.Text.FontStyles.Italic
+            Bold = (text_state.FontStyle & global::Aspose.Pdf.Text.FontStyles.Bold) == global::Aspose.Pdf.Text.FontStyles.Bold,
+            Italic = (text_state.FontStyle & global::Aspose.Pdf.Text.FontStyles.Italic) == global::Aspose.Pdf.Text.FontStyles.Italic
         });
     }
 
