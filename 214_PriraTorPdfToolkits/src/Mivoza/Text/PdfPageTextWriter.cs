@@ -276,8 +276,8 @@ namespace PriraTor.Pdf.Toolkits.Mivoza.Text
                         }
 
                         // expected_width is a width, not a page position, so the next word's floor
-                        // position is not offset by word_x.
-                        x = expected_width + word_measurements.WidthOfSpace;
+                        // position is offset by word_x.
+                        x = word_x + expected_width + word_measurements.WidthOfSpace;
                     }
                 }
             }
