@@ -85,6 +85,11 @@ namespace PriraTor.Pdf.Toolkits.Mivoza
             {
                 var font = descendant_fonts[n] as PdfCosDictionary;
 
+                if ((font[PdfNames.FontDescriptor] as PdfCosDictionary)[PdfNames.FontFile2] is not PdfCosStream)
+                {
+                    continue;
+                }
+
                 info.Add(GetFontStreamInfoFromDescendantFont(font));
             }
 
