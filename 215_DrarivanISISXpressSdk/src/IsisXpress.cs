@@ -145,8 +145,8 @@ namespace Drarivan.ISISXpressSdk
 		/// <param name="disposing"></param>
 		protected override void Dispose(bool disposing)
 		{
-			// This can run from the finalizer, where HandleIsisError may throw on the finalizer
-			// thread.
+			// This can run from the finalizer, so scan destroy errors are only raised when
+			// disposing explicitly.
 			base.Dispose(disposing);
 
 			// Clearing ISISid makes a second Dispose skip the destroy calls, but UnloadWorkerDll
@@ -155,13 +155,19 @@ namespace Drarivan.ISISXpressSdk
 			{
 				// Call the DLL to cleanup resources
 				int errorNumber = WorkerImports.WrkrScanDestroy(ISISid);
-				if(errorNumber != 0)
-					ErrorHandler.HandleIsisError(errorNumber, ISISid);
-				ISISid = (IntPtr)0;
+				try
+				{
+					if(errorNumber != 0 && disposing)
+						ErrorHandler.HandleIsisError(errorNumber, ISISid);
+				}
+				finally
+				{
+					ISISid = (IntPtr)0;
 
-				// The workspace is destroyed only when a scan handle existed, and only after the
-				// scan instance is gone.
-				WorkerImports.WrkrWorkspaceDestroy(this.workSpaceId);
+					// The workspace is destroyed only when a scan handle existed, and only after the
+					// scan instance is gone.
+					WorkerImports.WrkrWorkspaceDestroy(this.workSpaceId);
+				}
 			}
 
 			//release any held resources
