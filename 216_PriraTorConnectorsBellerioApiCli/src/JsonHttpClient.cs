@@ -142,9 +142,8 @@ namespace PriraTor.Connectors.Bellerio.ApiClients.SingleUser
 
         public Task<TResponse> PutAsync<TRequest, TResponse>(string path, TRequest request, CancellationToken cancellation_token = default)
         {
-            // Unlike the POST and PATCH overloads, this serialises without the shared settings, so
-            // dates and enums may be written in another format.
-            var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+            // Like the POST and PATCH overloads, this serialises with the shared settings.
+            var content = new StringContent(SerialiseObject(request), Encoding.UTF8, "application/json");
 
             return PutAsync<TResponse>(path, content, cancellation_token);
         }
