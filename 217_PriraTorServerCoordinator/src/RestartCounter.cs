@@ -31,8 +31,7 @@ namespace PriraTor.Server.Coordinator
 
         public void Increment()
         {
-            // Pruning happens only on Increment, so the count read later may still include entries
-            // that have since aged out.
+            // Entries that have aged out are pruned here and again whenever the count is read.
             RemoveEntriesOutsidePeriod();
 
             _restarts.Add(DateTime.UtcNow);
@@ -46,7 +45,14 @@ namespace PriraTor.Server.Coordinator
             _restarts = _restarts.Where(d => d >= period_start).ToList();
         }
 
-        public int RestartsWithinLastPeriod => _restarts.Count;
+        public int RestartsWithinLastPeriod
+        {
+            get
+            {
+                RemoveEntriesOutsidePeriod();
+                return _restarts.Count;
+            }
+        }
 
         /// <summary>
         /// Counts every start ever made and is never reduced.
