@@ -137,6 +137,10 @@ static class BulkImporter
 				// The copy is flushed before the database update, so the record is marked
 				// processed only after its bytes are written.
 				targetStream.Flush();
+				// The index is written and flushed before the update as well, so a failed write
+				// leaves the row unprocessed; failure paths flag both files for deletion.
+				WriteRecordInfoToXml(logger, importStatus.SourceFile, record, indexStream);
+				indexStream.Flush();
 				//Files now copied, update the database
 				if (!string.IsNullOrEmpty(update_statement_format))
 				{
@@ -158,9 +162,6 @@ static class BulkImporter
 						return importStatus;
 					}
 				}
-				// The index is filled only after a successful update, so the failure paths leave
-				// it empty and flagged for deletion.
-				WriteRecordInfoToXml(logger, importStatus.SourceFile, record, indexStream);
 				importStatus.Success = true;
 				return importStatus;
 			}
