@@ -55,6 +55,8 @@ namespace PriraTor.Data
 			if (_dbTransaction != null) {
 				_logger.LogInformation("Committing transaction");
 				_dbTransaction.Commit();
+				_dbTransaction.Dispose();
+				_dbTransaction = null;
 			} else {
 				throw new InvalidOperationException("Transaction is not available");
 			}

@@ -63,6 +63,8 @@ namespace PriraTor.Connectors.Odbc.Data
             {
                 _logger.LogInformation("Committing transaction");
                 _dbTransaction.Commit();
+                _dbTransaction.Dispose();
+                _dbTransaction = null;
             }
             else
             {
