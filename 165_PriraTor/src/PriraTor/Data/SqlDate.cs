@@ -45,7 +45,7 @@ namespace PriraTor.Data
 							date_function = "SYSDATE";
 							if (!SupportsScalar(connection, date_function + " FROM DUAL", out error_message)) {
 								throw new SqlDateKeywordException(
-									"Could not determine the supported date function for the database connection '" + connection.ConnectionString +
+									"Could not determine the supported date function for the database connection '" + connection.DataSource +
 									"' - Last error " + error_message);
 							}
 						}

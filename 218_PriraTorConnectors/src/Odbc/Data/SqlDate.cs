@@ -57,7 +57,7 @@ namespace PriraTor.Connectors.Odbc.Data
                             // without that suffix.
                             if (!SupportsScalar(connection, date_function + " FROM DUAL", out error_message))
                             {
-                                throw new SqlDateKeywordException("Could not determine the supported date function for the database connection '" + connection.ConnectionString + "' - Last error " + error_message);
+                                throw new SqlDateKeywordException("Could not determine the supported date function for the database connection '" + connection.Database + "' - Last error " + error_message);
                             }
                         }
                     }
@@ -65,11 +65,11 @@ namespace PriraTor.Connectors.Odbc.Data
 
                 if (!string.IsNullOrEmpty(date_function))
                 {
-                    _logger.LogInformation($"Supported date function is '{date_function}' for the database connection '{connection.ConnectionString}'");
+                    _logger.LogInformation($"Supported date function is '{date_function}' for the database connection '{connection.Database}'");
                 }
                 else
                 {
-                    _logger.LogError("Supported date function was not determined for the database connection '" + connection.ConnectionString + "'");
+                    _logger.LogError("Supported date function was not determined for the database connection '" + connection.Database + "'");
                 }
 
                 // Add throws on a duplicate key, for example if two calls probe the same
