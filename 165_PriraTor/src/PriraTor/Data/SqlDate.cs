@@ -10,7 +10,7 @@ namespace PriraTor.Data
 	{
 		private readonly ILogger _logger;
 		/// <summary>
-		/// Shared across instances and threads without locking, keyed by the full connection
+		/// Shared across instances and threads under a lock, keyed by the full connection
 		/// string, so every probe result is kept for the life of the process.
 		/// </summary>
 		private static Dictionary<string, string> _dateConnectionCache = new Dictionary<string, string>(
@@ -33,8 +33,10 @@ namespace PriraTor.Data
 		public string CurrentDateKeywordForConnection( DbConnection connection )
 		{
 			try {
-				if (_dateConnectionCache.TryGetValue(connection.ConnectionString, out string date_function))
-					return date_function;
+				string date_function;
+				lock (_dateConnectionCache)
+					if (_dateConnectionCache.TryGetValue(connection.ConnectionString, out date_function))
+						return date_function;
 
 				date_function = "NOW()";
 				if (!SupportsScalar(connection, date_function, out var error_message)) {
@@ -60,9 +62,10 @@ namespace PriraTor.Data
 					_logger.LogError(
 						"Supported date function was not determined for the database connection '" + connection.DataSource + "'");
 	                            
-				// Add rather than an indexer assignment, so two threads probing the same new
-				// connection at once can throw on the second insert.
-				_dateConnectionCache.Add(connection.ConnectionString, date_function);
+				// Locked and set by key, so two threads probing the same new connection at once
+				// both keep the probed function.
+				lock (_dateConnectionCache)
+					_dateConnectionCache[connection.ConnectionString] = date_function;
 	                            
 				return date_function;
 			}

@@ -11,7 +11,7 @@ namespace PriraTor.Data
 	{
 		private readonly ILogger _logger;
 		/// <summary>
-		/// The dialect is cached per connection string, shared and unlocked like the date cache.
+		/// The dialect is cached per connection string, shared and locked like the date cache.
 		/// </summary>
 		private static readonly Dictionary<string, Func<string, string>> _nameFormatterPerConnection =
 			new Dictionary<string, Func<string, string>>(StringComparer.CurrentCultureIgnoreCase);
@@ -77,7 +77,11 @@ namespace PriraTor.Data
 			// The dialect is inferred from the date probe, so this call may run probe queries the
 			// first time a connection string is seen.
 			string connection_string = connection.ConnectionString;
-			if (!_nameFormatterPerConnection.TryGetValue(connection_string, out var remote_name_formatter)) {
+			Func<string, string> remote_name_formatter;
+			bool found;
+			lock (_nameFormatterPerConnection)
+				found = _nameFormatterPerConnection.TryGetValue(connection_string, out remote_name_formatter);
+			if (!found) {
 				string date_function = new SqlDate(_logger).CurrentDateKeywordForConnection(connection);
 
 				if (string.IsNullOrEmpty(date_function))
@@ -87,7 +91,8 @@ namespace PriraTor.Data
 				else
 					remote_name_formatter = FormatSqlServerObjectName;
 
-				_nameFormatterPerConnection.Add(connection_string, remote_name_formatter);
+				lock (_nameFormatterPerConnection)
+					_nameFormatterPerConnection[connection_string] = remote_name_formatter;
 			}
 			return remote_name_formatter(name);
 		}

@@ -29,9 +29,12 @@ namespace PriraTor.Connectors.Odbc.Data
                 string cached_date_function;
                 // Cache lookup ignores case, so connection strings that differ only in case share
                 // one entry.
-                if (_dateConnectionCache.TryGetValue(connection.ConnectionString, out cached_date_function))
+                lock (_dateConnectionCache)
                 {
-                    return cached_date_function;
+                    if (_dateConnectionCache.TryGetValue(connection.ConnectionString, out cached_date_function))
+                    {
+                        return cached_date_function;
+                    }
                 }
                 string date_function = "NOW()";
 
@@ -72,10 +75,12 @@ namespace PriraTor.Connectors.Odbc.Data
                     _logger.LogError("Supported date function was not determined for the database connection '" + connection.Database + "'");
                 }
 
-                // Add throws on a duplicate key, for example if two calls probe the same
-                // connection string at once; that exception is caught below and turns into the
-                // GETDATE() default.
-                _dateConnectionCache.Add(connection.ConnectionString, date_function);
+                // Locked and set by key, so two calls probing the same connection string at once
+                // both keep the probed function.
+                lock (_dateConnectionCache)
+                {
+                    _dateConnectionCache[connection.ConnectionString] = date_function;
+                }
 
                 return date_function;
             }

@@ -88,7 +88,12 @@ namespace PriraTor.Connectors.Odbc.Data
             string connection_string = connection.ConnectionString;
 
             Func<string, string> formatter;
-            if (!_nameFormatterPerConnection.TryGetValue(connection_string, out formatter))
+            bool found;
+            lock (_nameFormatterPerConnection)
+            {
+                found = _nameFormatterPerConnection.TryGetValue(connection_string, out formatter);
+            }
+            if (!found)
             {
                 string date_function = new SqlDate(_logger).CurrentDateKeywordForConnection(connection);
 
@@ -106,7 +111,10 @@ namespace PriraTor.Connectors.Odbc.Data
                 {
                     formatter = FormatSqlServerObjectName;
                 }
-                _nameFormatterPerConnection.Add(connection_string, formatter);
+                lock (_nameFormatterPerConnection)
+                {
+                    _nameFormatterPerConnection[connection_string] = formatter;
+                }
             }
 
             return formatter(name);
