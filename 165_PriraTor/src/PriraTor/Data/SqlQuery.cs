@@ -91,8 +91,8 @@ namespace PriraTor.Data
 		}
 
 		/// <summary>
-		/// Reads through DataTable.Load instead of an adapter. The reader is not explicitly
-		/// disposed; it is left to the command being disposed.
+		/// Reads through DataTable.Load instead of an adapter. The reader is disposed in the
+		/// finally block.
 		/// </summary>
 		public static DbQueryResult ExecuteWithoutAdapter(DbConnection database_connection, string query_text, int timeout_seconds = -1)
 		{
@@ -113,6 +113,8 @@ namespace PriraTor.Data
 					return new DbQueryResult(data_table);
 				} catch (Exception ) {
 					throw;
+				} finally {
+					data_reader.Dispose();
 				}
 			}
 		}

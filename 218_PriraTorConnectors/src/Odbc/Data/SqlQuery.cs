@@ -107,7 +107,7 @@ namespace PriraTor.Connectors.Odbc.Data
 
         /// <summary>
         /// Reads through a data reader instead of an adapter, so the FillError event is
-        /// unavailable. The reader is not wrapped in a using block here.
+        /// unavailable. The reader is disposed in the finally block.
         /// </summary>
         public static DbQueryResult ExecuteWithoutAdapter(DbConnection database_connection, string query_text, int timeout_seconds = -1)
         {
@@ -144,6 +144,10 @@ namespace PriraTor.Connectors.Odbc.Data
                 catch (Exception)
                 {
                     throw;
+                }
+                finally
+                {
+                    data_reader.Dispose();
                 }
             }
         }
