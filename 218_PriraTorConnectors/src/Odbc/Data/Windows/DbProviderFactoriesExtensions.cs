@@ -40,7 +40,7 @@ namespace PriraTor.Connectors.Odbc.Data.Windows
             }
 
 
-            _logger.LogWarning($"Failed to get factory for db connection '{connection?.ConnectionString}' of type '{connection.GetType().FullName}'");
+            _logger.LogWarning($"Failed to get factory for db connection of type '{connection.GetType().FullName}'");
 
             return null;
         }
