@@ -59,10 +59,10 @@ namespace PriraTor.Connectors.Odbc.UI.Presenters
                 var search_query = _context.ReplacePlaceholders(ViewModel.SearchQuery);
                 var record_file_path_format = ViewModel.RecordFilePath;
 
-                // ConfigureAwait(false) means the view model updates below may run off the UI
+                // ConfigureAwait(true) keeps the view model updates below on the UI
                 // thread.
                 var search_result = await BulkImporter.FindRecordsAsync(_context.Logger, _connection,
-                    search_query, _importSettings.CommandTimeout).ConfigureAwait(false);
+                    search_query, _importSettings.CommandTimeout).ConfigureAwait(true);
 
                 var field_names = new System.Collections.Generic.List<string>();
                 var search_results = new System.Collections.Generic.List<BulkImportSearchResult>();
