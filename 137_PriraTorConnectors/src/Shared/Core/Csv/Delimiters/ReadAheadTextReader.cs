@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
 {
@@ -11,6 +12,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
     {
         private TextReader _textReader;
         private Queue<int> _readAheadBuffer;
+        private int _readAheadPosition;
 
         public ReadAheadTextReader(TextReader text_reader)
         {
@@ -19,32 +21,38 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
         }
 
         /// <summary>
-        /// Drops the queued characters so they count as consumed, for example as part of a
-        /// delimiter that fully matched.
+        /// Drops the characters read ahead in the current match so they count as consumed, for
+        /// example as part of a delimiter that fully matched.
         /// </summary>
         public void CommitReadAheads()
         {
-            _readAheadBuffer.Clear();
+            for (; _readAheadPosition > 0 && _readAheadBuffer.Count > 0; _readAheadPosition--)
+                _readAheadBuffer.Dequeue();
+            _readAheadPosition = 0;
         }
 
         public int PeekAhead()
         {
-            // seeks ahead beyond the buffered queue
-            // without affecting the reader's buffer
-            return _textReader.Peek();
+            // the character after those already read ahead in the current match,
+            // taken from the queue while queued characters remain
+            return _readAheadPosition < _readAheadBuffer.Count ? _readAheadBuffer.ElementAt(_readAheadPosition) : _textReader.Peek();
         }
 
         public int ReadAhead()
         {
-            // adds a new char to the queue without
-            // affecting the reader's buffer
+            // takes the next queued char, or adds a new char to the
+            // queue without affecting the reader's buffer
+            if (_readAheadPosition < _readAheadBuffer.Count)
+                return _readAheadBuffer.ElementAt(_readAheadPosition++);
             int letter_code = _textReader.Read();
             _readAheadBuffer.Enqueue(letter_code);
+            _readAheadPosition++;
             return letter_code;
         }
 
         public override int Read()
         {
+            _readAheadPosition = 0;
             // pull a character from the read-ahead buffer if
             // present, otherwise proxy to the text reader
             if (_readAheadBuffer.Count > 0)
@@ -69,6 +77,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
         {
             // clear the read-ahead buffer and proxy the call to the text reader
             _readAheadBuffer.Clear();
+            _readAheadPosition = 0;
             _textReader.Close();
         }
     }

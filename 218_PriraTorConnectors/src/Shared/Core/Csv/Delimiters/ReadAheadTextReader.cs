@@ -2,6 +2,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters;
 
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 /// <summary>
 /// Characters taken by ReadAhead are buffered and returned again by Read and Peek until
@@ -11,6 +12,7 @@ internal class ReadAheadTextReader : TextReader
 {
 	private TextReader _textReader;
 	private Queue<int> _readAheadBuffer;
+	private int _readAheadPosition;
 
 	public ReadAheadTextReader(TextReader text_reader)
 	{
@@ -20,27 +22,33 @@ internal class ReadAheadTextReader : TextReader
 
 	public void CommitReadAheads()
 	{
-		_readAheadBuffer.Clear();
+		for (; _readAheadPosition > 0 && _readAheadBuffer.Count > 0; _readAheadPosition--)
+			_readAheadBuffer.Dequeue();
+		_readAheadPosition = 0;
 	}
 
 	/// <summary>
-	/// Peeks the underlying reader past the buffer, so matching sees the character after those
-	/// already read ahead.
+	/// Peeks the character after those already read ahead in the current match, taking it from
+	/// the buffer while queued characters remain.
 	/// </summary>
 	public int PeekAhead()
 	{
-		return _textReader.Peek();
+		return _readAheadPosition < _readAheadBuffer.Count ? _readAheadBuffer.ElementAt(_readAheadPosition) : _textReader.Peek();
 	}
 
 	public int ReadAhead()
 	{
+		if (_readAheadPosition < _readAheadBuffer.Count)
+			return _readAheadBuffer.ElementAt(_readAheadPosition++);
 		var c = _textReader.Read();
 		_readAheadBuffer.Enqueue(c);
+		_readAheadPosition++;
 		return c;
 	}
 
 	public override int Read()
 	{
+		_readAheadPosition = 0;
 		return _readAheadBuffer.Count > 0 ? _readAheadBuffer.Dequeue() : _textReader.Read();
 	}
 
@@ -52,6 +60,7 @@ internal class ReadAheadTextReader : TextReader
 	public override void Close()
 	{
 		_readAheadBuffer.Clear();
+		_readAheadPosition = 0;
 		_textReader.Close();
 	}
 }

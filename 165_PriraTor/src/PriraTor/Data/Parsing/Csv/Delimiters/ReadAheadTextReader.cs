@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Data.Parsing.Csv.Delimiters
 {
@@ -19,6 +20,7 @@ namespace PriraTor.Data.Parsing.Csv.Delimiters
         /// </summary>
         private TextReader _textReader;
         private Queue<int> _readAheadBuffer;
+        private int _readAheadPosition;
 
         public ReadAheadTextReader(TextReader text_reader)
         {
@@ -28,24 +30,30 @@ namespace PriraTor.Data.Parsing.Csv.Delimiters
 
         public void CommitReadAheads()
         {
-            _readAheadBuffer.Clear();
+            for (; _readAheadPosition > 0 && _readAheadBuffer.Count > 0; _readAheadPosition--)
+                _readAheadBuffer.Dequeue();
+            _readAheadPosition = 0;
         }
 
         /// <summary>
-        /// Peeks the underlying reader and skips the queue, so successive look-aheads see past
-        /// characters already read ahead.
+        /// Peeks the character after those already read ahead in the current match, taking it
+        /// from the queue while queued characters remain.
         /// </summary>
-        public int PeekAhead() => _textReader.Peek();
+        public int PeekAhead() => _readAheadPosition < _readAheadBuffer.Count ? _readAheadBuffer.ElementAt(_readAheadPosition) : _textReader.Peek();
 
         public int ReadAhead()
         {
+            if (_readAheadPosition < _readAheadBuffer.Count)
+                return _readAheadBuffer.ElementAt(_readAheadPosition++);
             var text = _textReader.Read();
             _readAheadBuffer.Enqueue(text);
+            _readAheadPosition++;
             return text;
         }
 
         public override int Read()
         {
+            _readAheadPosition = 0;
             if (_readAheadBuffer.Count > 0)
             {
                 return _readAheadBuffer.Dequeue();
@@ -70,6 +78,7 @@ namespace PriraTor.Data.Parsing.Csv.Delimiters
         public override void Close()
         {
             _readAheadBuffer.Clear();
+            _readAheadPosition = 0;
             _textReader.Close();
         }
     }
