@@ -457,7 +457,7 @@ namespace CyviRel.WebApi.Models
                 if (string.IsNullOrEmpty(ChangeTimeUtc))
                     return null;
 
-                return DateTime.ParseExact(ChangeTimeUtc, "yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal);
+                return DateTime.ParseExact(ChangeTimeUtc, "yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal);
             }
             set
             {
