@@ -55,7 +55,9 @@ public partial class Record
     public TrimStringProperty ClientNumber { get; set; }
     public RecordRef ClientRecord { get; set; }
     public TrimStringProperty Consignment { get; set; }
+    public TrimStringProperty ContainerTitle { get; set; }
     public TrimStringProperty Contents { get; set; }
+    public TrimStringProperty ContextUrl { get; set; }
     public TrimStringProperty ConversationId { get; set; }
     public LocationRef Creator { get; set; }
     public TrimStringProperty CurrentAction { get; set; }

@@ -432,9 +432,9 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.Client.Actions {
                 case "clientrecord": return GetRecordRefPropertyValue(record.ClientRecord, GetSubPropertySelectorsOrDefault(property_selectors));
                 case "consignment": return ValueFormatter(record.Consignment);
                 case "container": return GetRecordRefPropertyValue(record.Container, GetSubPropertySelectorsOrDefault(property_selectors));
-                case "containertitle": return ValueFormatter(record.Container.Title);
+                case "containertitle": return ValueFormatter(record.ContainerTitle);
                 case "contents": return ValueFormatter(record.Contents);
-                case "contexturl": return ValueFormatter(record.Uri);
+                case "contexturl": return ValueFormatter(record.ContextUrl);
                 case "conversationid": return ValueFormatter(record.ConversationId);
                 case "creator": return GetLocationRefPropertyValue(record.Creator, GetSubPropertySelectorsOrDefault(property_selectors));
                 case "currentaction": return ValueFormatter(record.CurrentAction);
