@@ -178,9 +178,9 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.Client.Actions.Uploads
                             data = null;
                             break;
                         }
-                        // This parse uses the current culture, so the decimal separator depends on
-                        // the machine's settings.
-                        if ( decimal.TryParse( custom_field.Value, out var dec ) )
+                        // This parse uses the invariant culture, so the decimal separator is a dot
+                        // whatever the machine's settings.
+                        if ( decimal.TryParse( custom_field.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out var dec ) )
                         {
                             data = new TrimProperty<decimal>{ Value = dec };
                             break;

@@ -166,9 +166,9 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.Service.Actions.Uploads
 							value = null; break;
 						}
 
-						// Decimal and integer parsing use the current culture, so the accepted
-						// decimal separator depends on the machine's settings.
-						if (decimal.TryParse(custom_field.Value, out decimal d))
+						// Decimal parsing uses the invariant culture, so the decimal separator is a
+						// dot whatever the machine's settings.
+						if (decimal.TryParse(custom_field.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal d))
 						{
 							value = new TrimProperty<decimal>() { Value = d };
 							break;
