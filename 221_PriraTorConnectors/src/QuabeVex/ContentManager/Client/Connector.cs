@@ -296,10 +296,9 @@ internal class Connector: IConnector, IAuthenticationFeature, IConnectionTestFea
   private static OAuth2AuthenticationOptions ParseOAuthAuthenticationOptions(ISettings connection_settings)
   {
     var grant_type = GrantTypeNames.ToEnum(connection_settings[GRANT_TYPE].Value);
-    // Authorization code and device code need an authorisation endpoint. Every grant except device
+    // Only authorization code needs an authorisation endpoint. Every grant except device
     // code needs a token endpoint, so client credentials needs only the token endpoint.
-    var require_authorization_endpoint = grant_type == OAuth2GrantTypes.AuthorizationCode ||
-                                         grant_type == OAuth2GrantTypes.DeviceCode;
+    var require_authorization_endpoint = grant_type == OAuth2GrantTypes.AuthorizationCode;
     var require_token_endpoint = grant_type != OAuth2GrantTypes.DeviceCode;
     var token_endpoint_uri = ParseUriSetting(connection_settings[TOKEN_ENDPOINT], require_token_endpoint);
     // Refresh tokens are reused only when the token endpoint is recognised by GoogleOAuth.
