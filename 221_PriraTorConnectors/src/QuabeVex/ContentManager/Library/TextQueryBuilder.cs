@@ -7,11 +7,16 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.Library
         private readonly StringBuilder _sb = new();
 
         /// <summary>
-        /// Clauses are appended with no separator between them, so each call adds directly after
-        /// the previous text.
+        /// Clauses are joined with " and " between them, so each call adds a further condition
+        /// after the previous text.
         /// </summary>
         public TextQueryBuilder AndPropertyEqualTo(string property, string value)
         {
+            if (_sb.Length > 0)
+            {
+                _ = _sb.Append(" and ");
+            }
+
             _ = _sb.Append(property);
             _ = _sb.Append('=');
             _ = _sb.Append(EscapeAndEncloseText(value));
