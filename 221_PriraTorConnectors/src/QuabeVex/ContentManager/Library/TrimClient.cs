@@ -310,7 +310,7 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.Library
             
             if (sort_by.HasValue)
             {
-                url_builder.AppendParameter("sortyBy", sort_by);
+                url_builder.AppendParameter("sortBy", sort_by);
             }
 
             if (start.HasValue)
@@ -582,7 +582,7 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.Library
             
             url_builder.AppendParameter("q", query);
             url_builder.AppendMultiValueParameter("properties", properties, ',', false);
-            url_builder.AppendParameter("sortyBy", sort_by);
+            url_builder.AppendParameter("sortBy", sort_by);
             url_builder.AppendParameter("start", start);
             url_builder.AppendParameter("pageSize", page_size);
 
