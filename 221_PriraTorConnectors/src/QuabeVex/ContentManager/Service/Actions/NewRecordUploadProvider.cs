@@ -53,9 +53,9 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.Service.Actions
         {
             upload_field_set.AddField(TITLE, string.Empty, isIgnored: false, UploadFieldTypes.STRING_FIELD_TYPES, "String", valueRequired: Sdk.Service.Actions.Upload.ValueRequiredTypes.RequireNotEmpty);
             upload_field_set.AddField(GENERATED_TITLE, string.Empty, isIgnored: false, UploadFieldTypes.STRING_FIELD_TYPES, "String", valueRequired: Sdk.Service.Actions.Upload.ValueRequiredTypes.None);
-            // Record Type starts ignored with the default "Document", so the upload loop skips it
-            // and leaves the record type unset until the field is enabled.
-            upload_field_set.AddField(RECORD_TYPE, "Document", isIgnored: true, UploadFieldTypes.STRING_FIELD_TYPES, "String", valueRequired: Sdk.Service.Actions.Upload.ValueRequiredTypes.RequireNotNull);
+            // Record Type starts enabled with the default "Document", so the upload loop sets the
+            // record type unless the field is ignored.
+            upload_field_set.AddField(RECORD_TYPE, "Document", isIgnored: false, UploadFieldTypes.STRING_FIELD_TYPES, "String", valueRequired: Sdk.Service.Actions.Upload.ValueRequiredTypes.RequireNotNull);
             upload_field_set.AddField(CONTAINER, string.Empty, isIgnored: false, UploadFieldTypes.RECORD_IDENTIFIER_TYPES, "Record Number", valueRequired: Sdk.Service.Actions.Upload.ValueRequiredTypes.None);
             upload_field_set.AddField(FINALISE, string.Empty, isIgnored: false, UploadFieldTypes.BOOLEAN_FIELD_TYPES, "Boolean");
             upload_field_set.AddField(ASSIGNEE_LOCATION, string.Empty, isIgnored: false, UploadFieldTypes.LOCATION_TYPES, "Location");
