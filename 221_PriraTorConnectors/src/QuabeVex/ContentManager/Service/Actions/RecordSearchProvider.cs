@@ -110,7 +110,7 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.Service.Actions
             var max_records = $"&num={max_results}";
 
             // Search TRIM
-            var query_string = string.Join(" & ", search_filters.Concat(new[] { search_record_types })) + search_fields + max_records;
+            var query_string = string.Join(" & ", search_filters.Concat(new[] { search_record_types }).Where(s => !string.IsNullOrEmpty(s))) + search_fields + max_records;
             context.Logger.LogInformation($"Search query string: [{query_string}]");
             // The leading "D" is prepended to the whole query string, so it sits directly before
             // the first filter term, or before the "&fields=" part when nothing else is present.
