@@ -235,7 +235,7 @@ internal class Connector : IConnector
 
             context.Logger.LogInformation("Checking client authentication");
 
-            var version = trim_client.GetVersionAsync().Result;
+            var version = trim_client.GetVersionAsync().GetAwaiter().GetResult();
             context.Logger.LogInformation("Service API Version = " + version.SoftwareVersion);
 
             return new ActionResult(StatusCodes.OK, null);
