@@ -141,8 +141,8 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.UI.Wpf.Presenters
 					ViewModel.SearchVariables.Clear();
 					// Both variables use the same NOW placeholder. The before-search modifiers
 					// offset them to form a one-hour window that ends thirty minutes ago.
-					ViewModel.SearchVariables.Add(new SearchVariableViewModel { Name = "StartDate", DataType = VariableDataTypes.DateTime, Value = "<<NOW(yyyy-MM-dd'T'hh:mm:00zzz)>>", BeforeSearchModifier = "-1H30M", AfterSearchModifier = "", SaveOnCompletion = false });
-					ViewModel.SearchVariables.Add(new SearchVariableViewModel { Name = "EndDate", DataType = VariableDataTypes.DateTime, Value = "<<NOW(yyyy-MM-dd'T'hh:mm:00zzz)>>", BeforeSearchModifier = "-0H30M", AfterSearchModifier = "", SaveOnCompletion = false });
+					ViewModel.SearchVariables.Add(new SearchVariableViewModel { Name = "StartDate", DataType = VariableDataTypes.DateTime, Value = "<<NOW(yyyy-MM-dd'T'HH:mm:00zzz)>>", BeforeSearchModifier = "-1H30M", AfterSearchModifier = "", SaveOnCompletion = false });
+					ViewModel.SearchVariables.Add(new SearchVariableViewModel { Name = "EndDate", DataType = VariableDataTypes.DateTime, Value = "<<NOW(yyyy-MM-dd'T'HH:mm:00zzz)>>", BeforeSearchModifier = "-0H30M", AfterSearchModifier = "", SaveOnCompletion = false });
 				}
 			}
 			catch (Exception ex)
@@ -209,12 +209,12 @@ namespace PriraTor.Connectors.QuabeVex.ContentManager.UI.Wpf.Presenters
 				// Paging reuses the query built at search time, with its modifiers already
 				// applied, instead of rebuilding it from the current editor text. Date
 				// placeholders therefore don't move between pages.
-				var records_response = await DocumentImporter.SearchForImportDocumentsAsync(_context, _client, ViewModel.CurrentSearchQuery, record_number, ViewModel.PageSize);
+				var records_response = await DocumentImporter.SearchForImportDocumentsAsync(_context, _client, ViewModel.CurrentSearchQuery, record_number, ViewModel.CurrentSearchPageSize);
 				ViewModel.CurrentSearchPageResponse = records_response;
 				ViewModel.CurrentSearchPage = page_number;
 				// The total page count is recomputed from each response, so it tracks changes in
 				// the match count between fetches.
-				ViewModel.CurrentSearchTotalPages = Convert.ToInt32(Math.Ceiling(Convert.ToDouble(records_response.Count) / Convert.ToDouble(ViewModel.PageSize)));
+				ViewModel.CurrentSearchTotalPages = Convert.ToInt32(Math.Ceiling(Convert.ToDouble(records_response.Count) / Convert.ToDouble(ViewModel.CurrentSearchPageSize)));
 				records_response.Results.ForEach(item => ViewModel.CurrentSearchPageItems.Add(item));
 			}
 			catch (Exception ex)
