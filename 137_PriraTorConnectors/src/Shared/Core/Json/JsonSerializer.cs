@@ -41,9 +41,9 @@ namespace PriraTor.Connectors.Shared.Core.Json
             {
                 Serialize<T>(obj, m);
                 m.Flush();
-                // Bytes are decoded with Encoding.Default, the same encoding Deserialize uses to
+                // Bytes are decoded with Encoding.UTF8, the same encoding Deserialize uses to
                 // encode a string, so the two calls round-trip.
-                json = Encoding.Default.GetString(m.ToArray());
+                json = Encoding.UTF8.GetString(m.ToArray());
             }
 
             return json;
@@ -58,7 +58,7 @@ namespace PriraTor.Connectors.Shared.Core.Json
             if (obj == null) return string.Empty;
             using var m = new MemoryStream();
             new DataContractJsonSerializer(obj.GetType()).WriteObject(m, obj);
-            return Encoding.Default.GetString(m.ToArray());
+            return Encoding.UTF8.GetString(m.ToArray());
         }
 
         /// <summary>
@@ -88,8 +88,8 @@ namespace PriraTor.Connectors.Shared.Core.Json
         /// <returns>Deserialized object of type T</returns>
         public static T Deserialize<T>(string json)
         {
-            // Encodes with Encoding.Default to mirror the string overload of Serialize.
-            using (var m = new MemoryStream(Encoding.Default.GetBytes(json)))
+            // Encodes with Encoding.UTF8 to mirror the string overload of Serialize.
+            using (var m = new MemoryStream(Encoding.UTF8.GetBytes(json)))
             {
                 return Deserialize<T>(m);
             }

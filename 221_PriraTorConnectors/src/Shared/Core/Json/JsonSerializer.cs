@@ -26,9 +26,9 @@ namespace PriraTor.Connectors.Shared.Core.Json
             {
                 Serialize<T>(obj, memory_stream);
                 memory_stream.Flush();
-                // Bytes are decoded with Encoding.Default, matching the encoding used by
+                // Bytes are decoded with Encoding.UTF8, matching the encoding used by
                 // Deserialize from a string.
-                return Encoding.Default.GetString(memory_stream.ToArray());
+                return Encoding.UTF8.GetString(memory_stream.ToArray());
             }
         }
 
@@ -45,8 +45,8 @@ namespace PriraTor.Connectors.Shared.Core.Json
 
         public static T Deserialize<T>(string json)
         {
-            // Encoding.Default here must match the one used by Serialize for a round trip.
-            using (var memory_stream = new MemoryStream(Encoding.Default.GetBytes(json)))
+            // Encoding.UTF8 here must match the one used by Serialize for a round trip.
+            using (var memory_stream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
             {
                 return Deserialize<T>(memory_stream);
             }
