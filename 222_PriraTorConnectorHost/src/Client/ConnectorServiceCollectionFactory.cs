@@ -27,6 +27,7 @@ internal sealed class ConnectorServiceCollectionFactory : IConnectorServiceColle
         var application_services = new ServiceCollection();
 
         application_services.AddSingleton(logger);
+        application_services.AddSingleton<ILoggerFactory>(new SingleLoggerFactory(logger));
         // Open generic mapping lets a connector ask for ILogger<T> for any T.
         application_services.AddSingleton(typeof(ILogger<>), typeof(Logger<>));
         application_services.AddScoped<ConnectorContextAccessor>();
@@ -38,5 +39,22 @@ internal sealed class ConnectorServiceCollectionFactory : IConnectorServiceColle
         application_services.AddScoped<ILocalSettingsStore>(_ => new LocalSettingStore(_localSettingService));
 
         return application_services;
+    }
+
+    private sealed class SingleLoggerFactory : ILoggerFactory
+    {
+        private readonly ILogger _logger;
+
+        public SingleLoggerFactory(ILogger logger) => _logger = logger;
+
+        public ILogger CreateLogger(string categoryName) => _logger;
+
+        public void AddProvider(ILoggerProvider provider)
+        {
+        }
+
+        public void Dispose()
+        {
+        }
     }
 }
