@@ -138,9 +138,9 @@ internal class IntegrationSettings : IIntegrationSettings
 
     public int IndexOf(string id)
     {
-        // Copies all keys per call and compares with the default string equality, so unlike
-        // Contains this lookup is case-sensitive; returns -1 when absent.
-        return _properties.Keys.ToList().IndexOf(id);
+        // Copies all keys per call and, like Contains, matches case-insensitively; returns -1
+        // when absent.
+        return _properties.Keys.ToList().FindIndex(key => _properties.Comparer.Equals(key, id));
     }
 
     public IEnumerable<IntegrationSetting> Items => _properties.Values;

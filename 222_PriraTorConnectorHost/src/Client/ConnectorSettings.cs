@@ -420,7 +420,7 @@ internal sealed class ConnectorSettings : ISettings
     /// </summary>
     /// <param name="id">The id of the setting to index</param>
     /// <returns>The 0 based index if found else -1</returns>
-    public int IndexOf(string id) => _connectorSettings.Keys.ToList().IndexOf(id);
+    public int IndexOf(string id) => _connectorSettings.Keys.ToList().FindIndex(key => _connectorSettings.Comparer.Equals(key, id));
 
     /// <summary>
     /// Returns the setting based on the specified zero-based index

@@ -145,7 +145,7 @@ public class ConnectorSettings : ISettings
     /// </summary>
     public int IndexOf(string id)
     {
-        return _connectorSettings.Keys.ToList().IndexOf(id);
+        return _connectorSettings.Keys.ToList().FindIndex(key => _connectorSettings.Comparer.Equals(key, id));
     }
 
     public int Count => _connectorSettings.Count;
