@@ -72,11 +72,11 @@ namespace PriraTor.ConnectorHost
                 action_provider.SettingDefinitions(connector_context, browse_settings);
                 _settingMapper.ApplyValues(request.BrowseSettings ?? Array.Empty<ConnectorSettingValue>(), browse_settings);
 
-                // Both lists start as copies of the caller's display values, or empty when none
+                // Each list starts as a copy of the caller's matching values, or empty when none
                 // were sent; the connector fills or changes them in place and they are returned as
                 // they stand after the call.
                 var display_values = request.DisplayValues?.ToList() ?? new List<string>();
-                var hidden_values = request.DisplayValues?.ToList() ?? new List<string>();
+                var hidden_values = request.HiddenValues?.ToList() ?? new List<string>();
                 // The cancellation token from the remote call is passed through, so a cancelled
                 // call can stop the connector's work.
                 var action_result = await action_provider.GetFieldValuesAsync(connector_context, connection_settings, browse_settings, display_values, hidden_values, cancellation_token);
@@ -132,7 +132,7 @@ namespace PriraTor.ConnectorHost
                 // Same copying as in GetFieldValuesAsync: the dialog edits these lists, and what
                 // it leaves in them goes back to the caller.
                 var display_values = request.DisplayValues?.ToList() ?? new List<string>();
-                var hidden_values = request.DisplayValues?.ToList() ?? new List<string>();
+                var hidden_values = request.HiddenValues?.ToList() ?? new List<string>();
                 var action_result = await action_provider.ShowBrowseDialogAsync(connector_context, connection_settings, browse_settings, display_values, hidden_values, cancellation_token);
                     
                
