@@ -49,7 +49,7 @@ namespace PriraTor.Uploads.InputData {
 						}
 						// Placeholders are replaced first. The literal text "\0x13" is then turned
 						// into CRLF.
-						return placeholder_replacer.Replace(static_value)?.Replace("\0x13", "\r\n") ?? String.Empty;
+						return placeholder_replacer.Replace(static_value)?.Replace(@"\0x13", "\r\n") ?? String.Empty;
 
 					case UploadFieldSources.Index:
 						return GetValue(csv_column_index);
