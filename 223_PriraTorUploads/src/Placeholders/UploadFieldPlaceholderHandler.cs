@@ -45,8 +45,8 @@ public class UploadFieldPlaceholderHandler : IPlaceholderHandler
         => placeholder_prefix.ToUpperInvariant() switch
         {
             "IXX" => UploadFieldSources.XPath,
-            "IXN" => UploadFieldSources.AttributeReference,
-            "IXR" => UploadFieldSources.NodeValue,
+            "IXN" => UploadFieldSources.NodeValue,
+            "IXR" => UploadFieldSources.AttributeReference,
             _ => throw new ArgumentException($"placeholder_prefix has an unsupported value of {placeholder_prefix}", nameof(placeholder_prefix)),
         };
 }
