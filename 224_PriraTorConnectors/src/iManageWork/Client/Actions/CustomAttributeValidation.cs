@@ -49,9 +49,8 @@ class CustomAttributeValidation : IValidation
         try
         {
             var settings = LoadSettings(validation_settings);
-            // The client is created with maxResults 1, so each search returns at most one row; a
-            // value passes only if that row's Id equals it.
-            if (_connector.CreateClient(context, connection_settings, out var restClient, maxResults: 1))
+            // A value passes only if one of the returned rows has an Id equal to it.
+            if (_connector.CreateClient(context, connection_settings, out var restClient))
             {
                 foreach (var value in values_to_validate)
                 {
@@ -80,6 +79,11 @@ class CustomAttributeValidation : IValidation
                         {
                             // The first value that is not found ends the loop; later values are
                             // not checked.
+                            if (customs is not null && customs.Any())
+                            {
+                                context.Logger?.LogWarning($"Custom attribute '{value}' was not found for Custom Number {settings.CustomNumber}");
+                                validation_errors.Add($"Custom attribute '{value}' was not found for Custom Number {settings.CustomNumber}");
+                            }
                             is_valid = false;
                             // The outcome is reported as Success with is_valid false, separating a
                             // failed validation from an Error.
