@@ -88,9 +88,10 @@ internal class DownloadProvider : IDownload
                 FileOptions.DeleteOnClose);
 
             var download_response = await client.DownloadDocumentAsync(document.Id, cancellation_token).ConfigureAwait(false);
-            // After the copy the stream position sits at the end, and Length gives the downloaded
+            // After the copy the stream is rewound to the start, and Length gives the downloaded
             // size.
             download_response.CopyTo(download_stream);
+            download_stream.Position = 0;
 
             return new GetContentStreamResult
             {
