@@ -116,7 +116,7 @@ internal class SearchFolders : ISearchHandler
                     var search_node = new SearchNode
                     {
                         Id          = new FolderItemMoniker(FolderItemTypes.Folder, folder.Id).Serialise(),
-                        IsContainer = false,
+                        IsContainer = true,
                         Name        = folder.Description,
                         HasChildren = false
                     };
