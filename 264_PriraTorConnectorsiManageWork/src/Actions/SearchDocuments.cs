@@ -118,9 +118,8 @@ namespace PriraTor.Connectors.iManageWork.Actions
                 return new ProfileSearchFilter(profile_field, search_value);
             }).ToList();
 
-            // ToDictionary throws if two filters map to the same profile field, so each field may
-            // appear at most once in a query.
-            Dictionary<ProfileSearchFields, string> search_kvp = search_filters.ToDictionary(f => f.Field, f => f.Value);
+            // When two filters map to the same profile field, the first one is used.
+            Dictionary<ProfileSearchFields, string> search_kvp = search_filters.GroupBy(f => f.Field).ToDictionary(g => g.Key, g => g.First().Value);
             string name, custom1, custom2;
 
             // Fields without a filter stay null, so the query parameters only carry the filters

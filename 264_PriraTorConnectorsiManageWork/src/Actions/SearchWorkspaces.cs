@@ -73,9 +73,8 @@ internal class SearchWorkspaces : ISearchHandler
 
         }).ToList();
 
-        // ToDictionary throws if two filters map to the same profile field, so each field may
-        // appear in the query at most once.
-        var search_kvp = search_filters.ToDictionary(f => f.Field, f => f.Value);
+        // When two filters map to the same profile field, the first one is used.
+        var search_kvp = search_filters.GroupBy(f => f.Field).ToDictionary(g => g.Key, g => g.First().Value);
 
         search_kvp.TryGetValue(ProfileSearchFields.Name, out string? name);
         search_kvp.TryGetValue(ProfileSearchFields.Description, out string? description);

@@ -71,9 +71,8 @@ internal class SearchDocuments : ISearchHandler
 
     public async Task<(IEnumerable<SearchNode>? search_nodes, SearchNodesResult? extended_result)> Search(IContext context, IRestClient client, ISettings? action_settings, int max_results, SearchQuery search_query, CancellationToken cancellation_token)
     {
-        // ToDictionary throws on a duplicate key, so two filters on the same field fail the whole
-        // search. The mapping done by GetProfileSearchField decides which filters count as
-        // duplicates.
+        // When two filters map to the same field, the first one is used. The mapping done by
+        // GetProfileSearchField decides which filters count as duplicates.
         var search_fields_dict = search_query.Filters
             .Select(
                 search_filter =>
@@ -87,7 +86,8 @@ internal class SearchDocuments : ISearchHandler
                     return document_filter;
                 })
             .ToList()
-            .ToDictionary(f => f.Field, f => f.Value);
+            .GroupBy(f => f.Field)
+            .ToDictionary(g => g.Key, g => g.First().Value);
 
         // A field with no filter leaves its value null, and that field goes unset in the query.
         _ = search_fields_dict.TryGetValue(ProfileSearchFields.Name, out var name_value);

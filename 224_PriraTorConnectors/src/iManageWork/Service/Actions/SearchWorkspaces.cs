@@ -74,7 +74,8 @@ internal partial class SearchWorkspaces : ISearchHandler
                 return new ProfileSearchFilter(field, combined);
             })
             .ToList()
-            .ToDictionary(f => f.Field, f => f.Value);
+            .GroupBy(f => f.Field)
+            .ToDictionary(g => g.Key, g => g.First().Value);
         
         // Fields with no filter leave their variable null, which leaves that query parameter
         // unset.
