@@ -558,7 +558,7 @@ public class iManageBrowseWindowMediator : IBrowseWindowBaseMediator, IBrowseWin
                         Name = context.SearchTerm + "*"
                       , Custom1 = client_id
                       , Custom2 = matter_id
-                      , ContainerId = workspace_id.NullIfEmpty()
+                      , ContainerId = folder_id.NullIfEmpty() ?? workspace_id.NullIfEmpty()
                     };
 
                     var response = await Client.SearchDocumentsAsync(qp, cancellation_token).ConfigureAwait(false);
