@@ -450,6 +450,10 @@ namespace PriraTor.AuthorityServer.Discovery
 
                         _logger.LogDebug("Writing changes to discovery profile '" + document.Name + "' Uid=" + document.Meta.Uid);
                         document_tracker.LocalEntity = document_profile.DeepClone();
+                        if (settings_dictionary.ContainsKey(uid))
+                        {
+                            _settingsRepository.Update(document_profile.DeepClone());
+                        }
                     }
                     else if (settings_dictionary.ContainsKey(uid))
                     {
