@@ -185,7 +185,7 @@ namespace PriraTor.Text
                                         builders.Add(new StringBuilder(result_value));
                                     }
                                     curr_is_numeric = false;
-                                    x += close_bracket_pos;
+                                    x = close_bracket_pos;
                                 }
                             }
                             if (string.IsNullOrEmpty(result_value))
