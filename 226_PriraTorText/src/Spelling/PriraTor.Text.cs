@@ -260,7 +260,7 @@ namespace PriraTor.Text.Spelling
 		    return escaped_word;
 	    }
 
-        private static readonly char[] _accentChars = {'\\', '`', '^', '"', '{', '}'};
+        private static readonly char[] _accentChars = {'\\', '`', '^', '"', ',', '{', '}'};
 
         /// <summary>
         /// The root is last only while no node has been added since the last re-index; AddNode
@@ -480,12 +480,15 @@ namespace PriraTor.Text.Spelling
             while (next_following_node != null)
             {
                 // A node reached through more than one link is shared; from here on every node on
-                // the path is copied before it changes. The count drops by one because this path
-                // will point to the copy.
+                // the path is copied before it changes. When the node is copied, its count drops
+                // by one because this path will point to the copy.
                 if (!duplication_required && next_following_node.ReferenceCount > 1)
                 {
                     duplication_required = true;
-                    next_following_node.ReferenceCount -= 1;
+                    if (next_following_node.Value <= value)
+                    {
+                        next_following_node.ReferenceCount -= 1;
+                    }
                 }
 
                 var insert_new_node = false;
