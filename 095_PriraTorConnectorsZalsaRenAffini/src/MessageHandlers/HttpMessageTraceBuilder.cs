@@ -132,7 +132,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.ApiClients.MessageHandlers
             }
             else
             {
-                WriteUnknownContent(content);
+                await WriteOtherContent(content).ConfigureAwait(false);
             }
         }
 
@@ -186,9 +186,19 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.ApiClients.MessageHandlers
             }
         }
 
-        private void WriteUnknownContent(HttpContent unknown_content)
+        private async Task WriteOtherContent(HttpContent other_content)
         {
-            _stringBuilder.AppendLine("<unknown-type>");
+            WriteHeaders(other_content.Headers);
+
+            if (_allowedMediaTypes.Contains(other_content.Headers?.ContentType?.MediaType, StringComparer.CurrentCultureIgnoreCase))
+            {
+                string content = await other_content.ReadAsStringAsync().ConfigureAwait(false);
+                _stringBuilder.AppendLine(content);
+            }
+            else
+            {
+                _stringBuilder.AppendLine("<ignored-media-type>");
+            }
         }
     }
 }

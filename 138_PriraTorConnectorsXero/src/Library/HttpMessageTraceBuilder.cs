@@ -98,7 +98,7 @@ internal class HttpMessageTraceBuilder {
 
     /// <summary>
     /// Chooses a writer by content type. Multipart is checked first, as its parts need their own
-    /// dispatch; types not matched here get only a placeholder.
+    /// dispatch; other types are written like stream content.
     /// </summary>
     private async Task WriteContent(System.Net.Http.HttpContent? content) {
         if (content == null) {
@@ -113,7 +113,7 @@ internal class HttpMessageTraceBuilder {
                     if (content is System.Net.Http.StreamContent stream_content) {
                         await WriteStreamContent(stream_content).ConfigureAwait(false);
                     } else {
-                        WriteUnknownContent(content);
+                        await WriteOtherContent(content).ConfigureAwait(false);
                     }
                 }
             }
@@ -159,10 +159,13 @@ internal class HttpMessageTraceBuilder {
         }
     }
 
-    /// <summary>
-    /// Content of other types is only marked, never read, so its body is not consumed.
-    /// </summary>
-    private void WriteUnknownContent(System.Net.Http.HttpContent unknown_content) {
-        _stringBuilder.AppendLine("<unknown-type>");
+    private async Task WriteOtherContent(System.Net.Http.HttpContent other_content) {
+        WriteHeaders(other_content.Headers);
+        if (_allowedMediaTypes.Contains(other_content.Headers?.ContentType?.MediaType ?? null, StringComparer.CurrentCultureIgnoreCase)) {
+            string body = await other_content.ReadAsStringAsync().ConfigureAwait(false);
+            _stringBuilder.AppendLine(body);
+        } else {
+            _stringBuilder.AppendLine("<ignored-media-type>");
+        }
     }
 }

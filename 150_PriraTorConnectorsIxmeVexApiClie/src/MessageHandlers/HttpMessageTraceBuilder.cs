@@ -131,8 +131,8 @@ namespace PriraTor.Connectors.IxmeVex.ApiClients.MessageHandlers {
 		}
 		
 		/// <summary>
-		/// Picks a writer by content type; multipart is checked first and other types get only a
-		/// marker.
+		/// Picks a writer by content type; multipart is checked first and other types are written
+		/// like stream content.
 		/// </summary>
 		private async System.Threading.Tasks.Task WriteContent(System.Net.Http.HttpContent content) {
 			if ((content == null)) {
@@ -151,7 +151,7 @@ namespace PriraTor.Connectors.IxmeVex.ApiClients.MessageHandlers {
 							await this.WriteStreamContent(stream_content).ConfigureAwait(false);
 						}
 						else {
-							this.WriteUnknownContent(content);
+							await this.WriteOtherContent(content).ConfigureAwait(false);
 						}
 					}
 				}
@@ -206,11 +206,15 @@ namespace PriraTor.Connectors.IxmeVex.ApiClients.MessageHandlers {
 			}
 		}
 		
-		/// <summary>
-		/// Unrecognized content is not read at all, so its body is never consumed.
-		/// </summary>
-		private void WriteUnknownContent(System.Net.Http.HttpContent unknown_content) {
-			this._stringBuilder.AppendLine("<unknown-type>");
+		private async System.Threading.Tasks.Task WriteOtherContent(System.Net.Http.HttpContent other_content) {
+			this.WriteHeaders(other_content.Headers);
+			if (System.Linq.Enumerable.Contains(this._allowedMediaTypes, other_content.Headers?.ContentType?.MediaType, System.StringComparer.CurrentCultureIgnoreCase)) {
+				string content = await other_content.ReadAsStringAsync().ConfigureAwait(false);
+				this._stringBuilder.AppendLine(content);
+			}
+			else {
+				this._stringBuilder.AppendLine("<ignored-media-type>");
+			}
 		}
 	}
 }

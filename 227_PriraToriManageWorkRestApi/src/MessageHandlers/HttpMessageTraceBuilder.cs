@@ -133,7 +133,8 @@ internal class HttpMessageTraceBuilder
                     .ConfigureAwait(false);
                 break;
             default:
-                WriteUnknownContent(content);
+                await WriteOtherContent(content)
+                    .ConfigureAwait(false);
                 break;
         }
     }
@@ -179,6 +180,21 @@ internal class HttpMessageTraceBuilder
         if (_allowedMediaTypes.Contains(stream_content.Headers?.ContentType?.MediaType, StringComparer.CurrentCultureIgnoreCase))
         {
             var text = await stream_content.ReadAsStringAsync()
+                .ConfigureAwait(false);
+            _stringBuilder.AppendLine(text);
+        }
+        else
+        {
+            _stringBuilder.AppendLine("<ignored-media-type>");
+        }
+    }
+
+    private async Task WriteOtherContent(HttpContent other_content)
+    {
+        WriteHeaders(other_content.Headers);
+        if (_allowedMediaTypes.Contains(other_content.Headers?.ContentType?.MediaType, StringComparer.CurrentCultureIgnoreCase))
+        {
+            var text = await other_content.ReadAsStringAsync()
                 .ConfigureAwait(false);
             _stringBuilder.AppendLine(text);
         }

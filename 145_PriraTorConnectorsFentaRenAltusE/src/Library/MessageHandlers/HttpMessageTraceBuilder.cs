@@ -158,8 +158,10 @@ internal class HttpMessageTraceBuilder
             return;
         }
 
-        // Other content types, such as ByteArrayContent, are noted but their bodies are not read.
-        WriteUnknownContent( content );
+        // Other content types, such as the content of a response received from the network, are
+        // written like stream content.
+        await WriteOtherContent( content )
+            .ConfigureAwait( false );
     }
 
     private async Task WriteMultiPartContent( MultipartContent multi_part_content )
@@ -225,9 +227,23 @@ internal class HttpMessageTraceBuilder
         }
     }
 
-    private void WriteUnknownContent( HttpContent unknown_content )
+    private async Task WriteOtherContent( HttpContent other_content )
     {
-        _stringBuilder.AppendLine( "<unknown-type>" );
+        WriteHeaders( other_content.Headers );
+
+        var media_type = other_content.Headers?.ContentType?.MediaType;
+
+        if( _allowedMediaTypes.Contains( media_type, StringComparer.CurrentCultureIgnoreCase ) )
+        {
+            var content = await other_content.ReadAsStringAsync()
+                                             .ConfigureAwait( false );
+
+            _stringBuilder.AppendLine( content );
+        }
+        else
+        {
+            _stringBuilder.AppendLine( "<ignored-media-type>" );
+        }
     }
 
     private readonly IReadOnlyList<string> _allowedMediaTypes;
