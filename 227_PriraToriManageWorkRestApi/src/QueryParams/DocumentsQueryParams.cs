@@ -169,8 +169,8 @@ public class DocumentsQueryParams : PaginationOptions
     public bool? GroupByConversation { get; set; } = false;
 
     /// <summary>
-    /// Unlike the other options classes, this one never calls base.AppendTo, so paging values set
-    /// here do not reach the query string.
+    /// Like the other options classes, this one calls base.AppendTo, so paging values set here
+    /// reach the query string.
     /// </summary>
     protected override void AppendTo(Dictionary<string, string> dictionary)
     {
@@ -388,5 +388,7 @@ public class DocumentsQueryParams : PaginationOptions
         {
             dictionary.Add("type", Type);
         }
+
+        base.AppendTo(dictionary);
     }
 }
