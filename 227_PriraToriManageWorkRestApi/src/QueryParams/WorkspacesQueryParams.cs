@@ -523,6 +523,11 @@ namespace PriraTor.iManageWork.RestApi.QueryParams
 				dictionary.Add("custom30", this.Custom30);
 			}
 
+			if (!String.IsNullOrEmpty(this.Description))
+			{
+				dictionary.Add("description", this.Description);
+			}
+
 			if (this.DocumentNumber != null)
 			{
 				dictionary.Add("document_number", $"{this.DocumentNumber}");
@@ -546,6 +551,11 @@ namespace PriraTor.iManageWork.RestApi.QueryParams
 			if (!String.IsNullOrEmpty(this.EditDateTo))
 			{
 				dictionary.Add("edit_date_to", this.EditDateTo);
+			}
+
+			if (!String.IsNullOrEmpty(this.Email))
+			{
+				dictionary.Add("email", this.Email);
 			}
 
 			if (this.EmailOnly != null)
