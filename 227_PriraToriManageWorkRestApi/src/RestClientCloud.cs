@@ -31,6 +31,7 @@ namespace PriraTor.iManageWork.RestApi
         public async override Task<ApiResponse<IList<Workspace>>> SearchWorkspacesAsync(WorkspacesQueryParams? search_params, CancellationToken cancellation_token = default)
         {
             // Required to read the workspace "name" field which is surprisingly something previously the API was magically aware of and handled
+            search_params ??= new WorkspacesQueryParams();
             search_params.AdditionalFields = new List<string>() { "id",
                         "custom1","custom2","custom3","custom4","custom5",
                         "custom6","custom7","custom8","custom9","custom10",
