@@ -84,6 +84,10 @@ namespace Drarivan.SmartZoneICRSdk
                 // The engine gets 0 in design mode and 1 at run time. See WorkerSetRunTime below.
                 int runtime = (DesignMode ? 0 : 1);
 
+                // Holding the delegate in a field keeps it reachable for as long as this instance
+                // lives.
+                designRunProc = new WorkerImports.DesignRunProc(OnDesignRun);
+
                 // Fills ocrPtr. Every later step depends on it, so any nonzero result stops
                 // initialization here.
                 result = WorkerImports.WorkerInitialize(out ocrPtr, StringTable.Text72(), 0, designRunProc, IntPtr.Zero);
@@ -106,10 +110,6 @@ namespace Drarivan.SmartZoneICRSdk
                 {
                     throw ErrorFactory.FromErrorCode(result);
                 }
-
-                // Holding the delegate in a field keeps it reachable for as long as this instance
-                // lives.
-                designRunProc = new WorkerImports.DesignRunProc(OnDesignRun);
 
                 result = WorkerImports.WorkerInitialize2(ocrPtr, out cachedCallbackPtr);
                 if (result != 0)
@@ -162,14 +162,14 @@ namespace Drarivan.SmartZoneICRSdk
                 // not try to destroy the same handle again.
                 smartZonePtr = IntPtr.Zero;
 
-                if (result != 0)
+                if (result != 0 && disposing)
                 {
                     throw ErrorFactory.FromErrorCode(result);
                 }
 
                 result = WorkerImports.WorkerDestroyWorkspace(ocrPtr);
 
-                if (result != 0)
+                if (result != 0 && disposing)
                 {
                     throw ErrorFactory.FromErrorCode(result);
                 }
