@@ -97,7 +97,7 @@ public class TextColumnFormatter
         var wrapped = will_wrap;
         // Halve the widest column, but not below what reaching the limit needs. With 10, 20, 5 and
         // limit 30: 20 becomes 10 (total 31), then the first 10 becomes 9 (total 30).
-        while (will_wrap)
+        while (will_wrap && wrapped_widths.Max() > 1)
         {
             var index = wrapped_widths.IndexOf(wrapped_widths.Max());
             var value = wrapped_widths[index];
