@@ -165,6 +165,10 @@ public class BitonalThresholdAnalyser
     /// </summary>
     private static Rectangle[] GetSurroundingZones(Rectangle search_area, Rectangle inner_area)
     {
+        if (inner_area.IsEmpty)
+        {
+            return new[] { search_area }.Where(zone => zone.Height > 0 && zone.Width > 0).ToArray();
+        }
         return new Rectangle[] {
             Rectangle.FromLTRB(search_area.Left, inner_area.Top, inner_area.Left, search_area.Bottom),
             Rectangle.FromLTRB(search_area.Left, search_area.Top, inner_area.Right, inner_area.Top),
