@@ -702,9 +702,9 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
             source_kfi = _appContext.AppConfig.Kfis[selected_kfi_name];
             if (source_kfi.TemplatePages.Count > 0)
             {
-              // This needs more source pages than the 1-based copy_from, e.g. copying page 2
-              // requires at least three source pages.
-              if (source_kfi.TemplatePages.Count > copy_from)
+              // This needs at least as many source pages as the 1-based copy_from, e.g. copying
+              // page 2 requires at least two source pages.
+              if (source_kfi.TemplatePages.Count >= copy_from)
               {
                 if (copy_to > _kfi.TemplatePages.Count)
                 {
