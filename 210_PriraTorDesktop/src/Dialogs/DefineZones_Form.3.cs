@@ -238,7 +238,9 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones {
                 NotateXpress_Control.Layers.Clear();
             }
 
-            using (var elementLayer = new Layer()) {
+            // The Layers collection owns the layer once it is added, so it is not disposed here.
+            {
+                var elementLayer = new Layer();
                 try {
                     // The layer is attached only when an image is loaded. NotateXpress draws on
                     // the viewer window through ClientWindow.

@@ -45,7 +45,7 @@ internal partial class DefineZones_Form
     private string _zoneLocations;
     private Rectangle _currentElementRectangle;
     private bool _reorderingFields;
-    private List<int> _reorderArray;
+    private List<int> _reorderArray = new();
     private int _dataFieldsOnPage;
     private int _groupsOnPage;
     private RectangleTool _resizeSourceElement;

@@ -381,10 +381,9 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
             try
             {
                 // Scroll position and zoom are captured first because reloading the image and
-                // rebuilding layers can reset the view; the zoom is truncated to an int, so a
-                // fractional zoom such as 0.2 comes back as 0.
+                // rebuilding layers can reset the view.
                 Point _current_position = Main_ImageXView.ScrollPosition;
-                int _current_zoom = (int)Main_ImageXView.ZoomFactor;
+                double _current_zoom = Main_ImageXView.ZoomFactor;
 
                 Zone_Label.Text = string.Empty;
 
@@ -404,8 +403,9 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                     NotateXpress_Control.Layers.Clear();
                 }
 
-                using (Layer layer = new Layer())
+                // The Layers collection owns the layer once it is added, so it is not disposed here.
                 {
+                    Layer layer = new Layer();
                     try
                     {
                         // The layer is only attached when an image exists; if it is not added,
