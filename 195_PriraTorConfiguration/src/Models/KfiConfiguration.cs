@@ -795,11 +795,12 @@ namespace PriraTor.Configuration.Models
 
         /// <summary>
         /// Group members are 1-based field numbers, so member 1 is Fields[0]. Only members whose
-        /// field uses OMR recognition are returned.
+        /// field uses OMR recognition are returned; a member with no field (one deleted since the
+        /// group was set up) is left out.
         /// </summary>
         public IReadOnlyList<int> OmrMembersFor(int group_index)
         {
-            return OmrGroups[group_index].Members.Where(member => Fields[member - 1].RecognitionType == RecognitionTypes.OmrRecognition).ToArray();
+            return OmrGroups[group_index].Members.Where(member => member >= 1 && member <= Fields.Count && Fields[member - 1].RecognitionType == RecognitionTypes.OmrRecognition).ToArray();
         }
     }
 }

@@ -435,9 +435,9 @@ namespace PriraTor.Desktop.Dialogs
                         {
                             current_row.Cells[2].Value = $"{current_row.Cells[2].FormattedValue.ToString()},{field_index}";
                             var member_index = field_index - 1;
-                            // Member numbers are 1-based; zero or negative numbers are listed but
-                            // add no values.
-                            if (member_index >= 0)
+                            // Member numbers are 1-based; zero, negative or past-the-end numbers
+                            // are listed but add no values.
+                            if (member_index >= 0 && member_index < _kfi.Fields.Count)
                             {
                                 current_row.Cells[3].Value = $"{current_row.Cells[3].FormattedValue.ToString()},{_kfi.Fields[member_index].HitValue}";
                                 current_row.Cells[4].Value = $"{current_row.Cells[4].FormattedValue.ToString()},{_kfi.Fields[member_index].MissValue}";
@@ -494,6 +494,7 @@ namespace PriraTor.Desktop.Dialogs
             var questfills = new List<decimal>();
             foreach (var field_index in current_group.Members ?? new List<int>())
             {
+                if (field_index < 1 || field_index > _kfi.Fields.Count) continue;
                 var member = _kfi.Fields[field_index - 1];
                 borders.Add(member.ZoneOmrBorderPercentage);
                 boxwidths.Add(member.Rectangle.Width);
@@ -561,6 +562,7 @@ namespace PriraTor.Desktop.Dialogs
             var show_field_found = false;
             foreach (var field_index in current_group.Members ?? new List<int>())
             {
+                if (field_index < 1 || field_index > _kfi.Fields.Count) continue;
                 var member = _kfi.Fields[field_index - 1];
                 if (member.HideZoneFromOperator)
                 {
@@ -1069,14 +1071,22 @@ namespace PriraTor.Desktop.Dialogs
                     }
                 }
             }
-            // The value and hit-rule boxes are cleared after applying, but the size, border and
-            // fill boxes and the show/hide boxes keep their text, so a second Apply repeats those.
+            // All bulk inputs are cleared after applying, so a second Apply (or OK) does not
+            // repeat them on another selection.
             HitValue_TextBox.Text = string.Empty;
             MissValue_TextBox.Text = string.Empty;
             NAValue_TextBox.Text = string.Empty;
             ExpectedValue_TextBox.Text = string.Empty;
             ValidHits_TextBox.Text = string.Empty;
             ConfirmHits_TextBox.Text = string.Empty;
+            BorderPercentage_TextBox.Text = string.Empty;
+            BoxWidth_TextBox.Text = string.Empty;
+            BoxHeight_TextBox.Text = string.Empty;
+            MinFillPercentage_TextBox.Text = string.Empty;
+            MaxFillPercentage_TextBox.Text = string.Empty;
+            QuestionableFillPercentage_TextBox.Text = string.Empty;
+            HideZoneRectangles_CheckBox.Checked = false;
+            ShowZoneRectangles_CheckBox.Checked = false;
             ResetGroupName_CheckBox.Checked = false;
         }
 

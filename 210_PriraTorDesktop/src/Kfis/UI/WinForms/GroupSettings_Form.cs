@@ -469,7 +469,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                             int field_index = member - 1;
 
                             // check there's a field at that number - one has been deleted since this group was set up
-                            if (field_index >= 0)
+                            if (field_index >= 0 && field_index < _kfi.Fields.Count)
                             {
                                 current_row.Cells[3].Value = $"{current_row.Cells[3].FormattedValue},{_kfi.Fields[field_index].HitValue}";
                                 current_row.Cells[4].Value = $"{current_row.Cells[4].FormattedValue},{_kfi.Fields[field_index].MissValue}";
@@ -535,6 +535,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
             foreach (int member in current_group.Members ?? new List<int>())
             {
                 // Member numbers are 1-based field positions.
+                if (member < 1 || member > _kfi.Fields.Count) continue;
                 KfiFieldConfiguration thisField = _kfi.Fields[member - 1];
 
                 Borders.Add(thisField.ZoneOmrBorderPercentage);
@@ -612,6 +613,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 
             foreach (int member in current_group.Members ?? new List<int>())
             {
+                if (member < 1 || member > _kfi.Fields.Count) continue;
                 KfiFieldConfiguration thisField = _kfi.Fields[member - 1];
 
                 if (thisField.HideZoneFromOperator)
@@ -1178,6 +1180,14 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
             ExpectedValue_TextBox.Text = string.Empty;
             ValidHits_TextBox.Text = string.Empty;
             ConfirmHits_TextBox.Text = string.Empty;
+            BorderPercentage_TextBox.Text = string.Empty;
+            BoxWidth_TextBox.Text = string.Empty;
+            BoxHeight_TextBox.Text = string.Empty;
+            MinFillPercentage_TextBox.Text = string.Empty;
+            MaxFillPercentage_TextBox.Text = string.Empty;
+            QuestionableFillPercentage_TextBox.Text = string.Empty;
+            HideZoneRectangles_CheckBox.Checked = false;
+            ShowZoneRectangles_CheckBox.Checked = false;
 
             ResetGroupName_CheckBox.Checked = false;
         }
