@@ -668,13 +668,13 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                             // Build the DataGridView columns from the returned values
                             string[] columns = lookupResult.TextResults.First().ToArray();
 
-                            // The column count only grows, and only when a table is already bound
-                            // from an earlier query test.
-                            if (Results_DataGridView.DataSource != null)
+                            // The column count only grows, and only on an unbound grid; a grid bound
+                            // to an earlier query test keeps its columns.
+                            if (Results_DataGridView.DataSource == null)
                                 Results_DataGridView.ColumnCount = Math.Max(columns.Length, Results_DataGridView.ColumnCount);
 
                             // Add the returned values in each column to our DataGridView
-                            for (int i = 0; i < Results_DataGridView.ColumnCount; i++)
+                            for (int i = 0; i < Math.Min(columns.Length, Results_DataGridView.ColumnCount); i++)
                             {
                                 Results_DataGridView.Columns[i].Name = columns[i];
                             }
