@@ -726,9 +726,9 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                     var current_page = _kfiCopy.TemplatePages[page_number - 1];
                     // Each page scales by its own old resolution. For example, 200 dpi to 300 dpi
                     // gives a ratio of 1.5, so a zone left of 100 becomes 150. A page with zero
-                    // stored resolution would give an infinite ratio.
-                    var x_ratio = Convert.ToDouble(hr) / current_page.HorizontalResolution;
-                    var y_ratio = Convert.ToDouble(vr) / current_page.VerticalResolution;
+                    // stored resolution has no known dpi, so its values are left unscaled.
+                    var x_ratio = current_page.HorizontalResolution != 0 ? Convert.ToDouble(hr) / current_page.HorizontalResolution : 1.0;
+                    var y_ratio = current_page.VerticalResolution != 0 ? Convert.ToDouble(vr) / current_page.VerticalResolution : 1.0;
 
                     for (int i = 0; i < _kfiCopy.Fields.Count; i++)
                     {
