@@ -137,4 +137,34 @@ public sealed class ConfigManagerTests : IDisposable
         // A second restore keeps the workstation's licence.
         Assert.Equal((true, false), importer.ImportFromFolder(options, Select("Invoice", "Clients"), items, items));
     }
+
+    [Fact]
+    public void Full_export_and_whole_system_restore_carry_the_job_button_column_logos()
+    {
+        const string columns = @"Job Buttons\Columns";
+        var source = Desktop.Context(Path.Combine(_root, "A"));
+        File.WriteAllText(source.ConfigFile.FilePath, "");
+        Directory.CreateDirectory(PriraTor.IO.PathUtil.Combine(source.CommonDataFolder, columns));
+        File.WriteAllText(PriraTor.IO.PathUtil.Combine(source.CommonDataFolder, columns, "logo.png"), "logo");
+        var export_folder = Path.Combine(_root, "Export");
+        Directory.CreateDirectory(export_folder);
+        var items = new SettingItems(source.AppConfig, source.ConfigFile);
+        Assert.True(new ConfigurationExporter(source, _progress, Desktop.Log).ExportToFolder(new ExportConfigurationOptions
+        {
+            TransferType = TransferType.AllSettings, TargetFolder = export_folder, TargetConfigFilePath = Path.Combine(export_folder, "PriraTor.ini"),
+            ClearExistingContents = false, TransferCustomSeparators = false, TransferJobButtons = true,
+            TransferKfiTemplates = false, TransferAnnotations = false, TransferDictionaries = false, TransferResources = false,
+        }, Select("Invoice", "Clients"), items, items));
+        Assert.Equal("logo", File.ReadAllText(PriraTor.IO.PathUtil.Combine(export_folder, columns, "logo.png")));
+
+        var target = Desktop.Context(Path.Combine(_root, "B"));
+        var target_items = new SettingItems(target.AppConfig, target.ConfigFile);
+        new ConfigurationImporter(target, _progress, Desktop.Log).ImportFromFolder(new ImportConfigurationOptions
+        {
+            TransferType = TransferType.WholeSystem, SourceFolder = export_folder, SourceConfigFilePath = Path.Combine(export_folder, "PriraTor.ini"),
+            TransferCustomSeparators = false, TransferJobButtons = true, TransferKfiTemplates = false,
+            TransferAnnotations = false, TransferDictionaries = false, TransferResources = false,
+        }, Select("Invoice", "Clients"), target_items, target_items);
+        Assert.Equal("logo", File.ReadAllText(PriraTor.IO.PathUtil.Combine(target.CommonDataFolder, columns, "logo.png")));
+    }
 }
