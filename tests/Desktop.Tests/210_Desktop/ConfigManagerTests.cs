@@ -167,4 +167,11 @@ public sealed class ConfigManagerTests : IDisposable
         }, Select("Invoice", "Clients"), target_items, target_items);
         Assert.Equal("logo", File.ReadAllText(PriraTor.IO.PathUtil.Combine(target.CommonDataFolder, columns, "logo.png")));
     }
+
+    [Fact]
+    public void Config_manager_lists_no_unchanged_setting_of_a_default_configuration()
+    {
+        var items = new PriraTor.Desktop.Settings.UI.ConfigManager.ConfigurationPropertyExtractor(new ApplicationConfiguration()).Extract();
+        Assert.Empty(items.OfType<PriraTor.Desktop.Settings.UI.ConfigManager.ConfigPropertyViewModel>());
+    }
 }
