@@ -277,7 +277,7 @@ namespace PriraTor.Core.Integrations.Connectors.CsvLookups
                 
                 if (odbc_statement.Contains("IF QRYROWS"))
                 {
-                    var match = Regex.Match(odbc_statement, @"IF QRYROWS(?<operator>[<>=]+)(?<rows>\d+) THEN ");
+                    var match = Regex.Match(odbc_statement, @"IF QRYROWS\s*(?<operator>[<>=]+)\s*(?<rows>\d+)\s+THEN ");
                     
                     if (match.Success)
                     {

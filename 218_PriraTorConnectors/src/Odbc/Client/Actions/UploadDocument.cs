@@ -304,7 +304,7 @@ internal class UploadDocument: IUploadDocument
 				// if the condition operator and value match, continue with the statement
 				// otherwise log this and continue with the next statement
 
-				var match = Regex.Match(odbc_statement, @"IF QRYROWS(?<operator>[<>=]+)(?<rows>\d+) THEN ");
+				var match = Regex.Match(odbc_statement, @"IF QRYROWS\s*(?<operator>[<>=]+)\s*(?<rows>\d+)\s+THEN ");
 				if (match.Success)
 				{
 					var condition_operator = match.Groups["operator"].Value;
