@@ -86,4 +86,26 @@ public sealed class OdbcTests : IDisposable
         count.CommandText = "select count(*) from documents";
         Assert.Equal(0L, Convert.ToInt64(count.ExecuteScalar()));
     }
+
+    [Fact]
+    public async Task A_statement_after_IF_QRYROWS_written_with_spaces_runs_when_the_condition_holds()
+    {
+        using var connector = new ManifestConnector(typeof(PriraTor.Connectors.Odbc.Client.Connector), "Odbc");
+        var context = new ApplicationContext(connector.Services);
+        var connection = Settings.Of(connector.Instance.SettingDefinitions, context, ("DataSourceName", "TestDocuments"), ("ConnectionTimeout", "10"));
+        var upload = connector.Action<IAsyncUploadDocument>("UploadDocument");
+        var document = Path.Combine(_folder, "letter.pdf");
+        File.WriteAllText(document, "%PDF-1.4 letter");
+
+        var uploaded = await upload.UploadDocumentAsync(context, connection,
+            Settings.Of(upload.SettingDefinitions, context, ("SqlStatement", "SELECT id FROM customers; IF QRYROWS = 1 THEN insert into documents (name, source) values ('letter', 'scanner')")),
+            FieldSets.Of(false), document, string.Empty, new DocumentReferences(), NullDocumentInfo.Instance, CancellationToken.None);
+
+        Assert.Equal(PriraTor.Connectors.Sdk.Client.ActionResult.Success, uploaded);
+        using var database = new OdbcConnection("DSN=TestDocuments;");
+        database.Open();
+        using var count = database.CreateCommand();
+        count.CommandText = "select count(*) from documents";
+        Assert.Equal(1L, Convert.ToInt64(count.ExecuteScalar()));
+    }
 }
