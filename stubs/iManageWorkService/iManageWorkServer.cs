@@ -9,6 +9,7 @@
 //   documents whose profile matches every text or number filter given ('*' matches any run of characters,
 //   case-insensitive; the flags such as exclude_emails are search options);
 // - GET documents/{id}: a stored document's profile;
+// - GET documents/{id}/download: a stored document's file;
 // - GET captions?alias=: the caption a test set for a database property (none otherwise);
 // - GET classes: the library's document classes;
 // - PUT api/v1/session/login ({user_id, password, persona}, no token needed): the access token, for the user and
@@ -94,6 +95,9 @@ public sealed class iManageWorkServer : IAsyncDisposable
         _app.MapGet(root + "documents/{id}", (string customer, string library, string id) =>
             InLibrary(customer, library, () => Documents.FirstOrDefault(d => d.Id == id) is { } document
                 ? Data(DocumentJson(document)) : Error(StatusCodes.Status404NotFound, $"Document '{id}' not found")));
+        _app.MapGet(root + "documents/{id}/download", (string customer, string library, string id) =>
+            InLibrary(customer, library, () => Documents.FirstOrDefault(d => d.Id == id) is { } document
+                ? Results.Bytes(document.Content, "application/octet-stream") : Error(StatusCodes.Status404NotFound, $"Document '{id}' not found")));
         _app.MapGet(root + "captions", (string customer, string library, string alias) =>
             InLibrary(customer, library, () => Data(Captions.TryGetValue(alias, out var label)
                 ? new JsonArray(new JsonObject { ["id"] = alias, ["label"] = label, ["locale"] = "1033", ["type"] = "custom", ["database"] = _library })

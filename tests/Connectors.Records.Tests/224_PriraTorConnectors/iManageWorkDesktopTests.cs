@@ -92,6 +92,19 @@ public sealed class iManageWorkDesktopTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task A_downloaded_document_is_read_from_its_start()
+    {
+        await Upload(_server.ServiceUrl, _server.AddFolder("Correspondence", "clerk").Id);
+        var download = _connector.Action<IDownload>("Document");
+
+        var result = await download.GetContentStreamAsync(_connector.Context, Connection(_server.ServiceUrl), User(),
+            _connector.ActionSettings(download), _server.Documents.Single().Id, CancellationToken.None);
+
+        using var content = new StreamReader(result.ContentStream!);
+        Assert.Equal("%PDF-1.4 letter 7", content.ReadToEnd());
+    }
+
+    [Fact]
     public async Task A_malformed_service_url_gets_the_connectors_error_and_nothing_is_filed()
     {
         var folder = _server.AddFolder("Correspondence", "clerk");
