@@ -45,6 +45,14 @@ public class NumericExpressionCalculatorTests
         Assert.Equal("2.50", result.Value);
     }
 
+    [Fact]
+    public void Calculate_goes_on_after_a_bracketed_part()
+    {
+        var result = Calculate("1+(2*3)+4");
+        Assert.True(result.Success);
+        Assert.Equal("11", result.Value);
+    }
+
     [Theory]
     [InlineData("")]
     [InlineData("1 2")]
