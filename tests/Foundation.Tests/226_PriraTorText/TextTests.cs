@@ -123,6 +123,22 @@ public class SpellingTests
     }
 
     [Fact]
+    public void Adding_words_after_compressing_adds_no_other_words()
+    {
+        var dictionary = new SpellingDictionary(NullLogger.Instance);
+        dictionary.AddWord("bot");
+        dictionary.AddWord("cot");
+        dictionary.AddWord("zz");
+        dictionary.RemoveWord("zz");
+
+        dictionary.AddWord("cat");
+        dictionary.AddWord("cox");
+
+        Assert.True(dictionary.Contains("cox"));
+        Assert.False(dictionary.Contains("box"));
+    }
+
+    [Fact]
     public void A_saved_dictionary_loads_back_with_the_same_words()
     {
         var path = Path.Combine(Path.GetTempPath(), $"spelling-{Guid.NewGuid():N}.dic");
