@@ -132,7 +132,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.ApiClients.MessageHandlers
             }
             else
             {
-                await WriteOtherContent(content).ConfigureAwait(false);
+                await WriteStreamContent(content).ConfigureAwait(false);
             }
         }
 
@@ -168,7 +168,7 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.ApiClients.MessageHandlers
             }
         }
 
-        private async Task WriteStreamContent(StreamContent stream_content)
+        private async Task WriteStreamContent(HttpContent stream_content)
         {
             if (stream_content.Headers != null)
             {
@@ -178,21 +178,6 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.ApiClients.MessageHandlers
             if (_allowedMediaTypes.Contains(stream_content.Headers?.ContentType?.MediaType, StringComparer.CurrentCultureIgnoreCase))
             {
                 string content = await stream_content.ReadAsStringAsync().ConfigureAwait(false);
-                _stringBuilder.AppendLine(content);
-            }
-            else
-            {
-                _stringBuilder.AppendLine("<ignored-media-type>");
-            }
-        }
-
-        private async Task WriteOtherContent(HttpContent other_content)
-        {
-            WriteHeaders(other_content.Headers);
-
-            if (_allowedMediaTypes.Contains(other_content.Headers?.ContentType?.MediaType, StringComparer.CurrentCultureIgnoreCase))
-            {
-                string content = await other_content.ReadAsStringAsync().ConfigureAwait(false);
                 _stringBuilder.AppendLine(content);
             }
             else

@@ -113,7 +113,7 @@ internal class HttpMessageTraceBuilder {
                     if (content is System.Net.Http.StreamContent stream_content) {
                         await WriteStreamContent(stream_content).ConfigureAwait(false);
                     } else {
-                        await WriteOtherContent(content).ConfigureAwait(false);
+                        await WriteStreamContent(content).ConfigureAwait(false);
                     }
                 }
             }
@@ -145,7 +145,7 @@ internal class HttpMessageTraceBuilder {
         }
     }
 
-    private async Task WriteStreamContent(System.Net.Http.StreamContent stream_content) {
+    private async Task WriteStreamContent(System.Net.Http.HttpContent stream_content) {
         if (stream_content.Headers != null) {
             WriteHeaders(stream_content.Headers);
         }
@@ -153,16 +153,6 @@ internal class HttpMessageTraceBuilder {
             // The stream has already been buffered by the caller, so reading it here leaves the
             // body available for the send or response handling.
             string body = await stream_content.ReadAsStringAsync().ConfigureAwait(false);
-            _stringBuilder.AppendLine(body);
-        } else {
-            _stringBuilder.AppendLine("<ignored-media-type>");
-        }
-    }
-
-    private async Task WriteOtherContent(System.Net.Http.HttpContent other_content) {
-        WriteHeaders(other_content.Headers);
-        if (_allowedMediaTypes.Contains(other_content.Headers?.ContentType?.MediaType ?? null, StringComparer.CurrentCultureIgnoreCase)) {
-            string body = await other_content.ReadAsStringAsync().ConfigureAwait(false);
             _stringBuilder.AppendLine(body);
         } else {
             _stringBuilder.AppendLine("<ignored-media-type>");

@@ -151,7 +151,7 @@ namespace PriraTor.Connectors.IxmeVex.ApiClients.MessageHandlers {
 							await this.WriteStreamContent(stream_content).ConfigureAwait(false);
 						}
 						else {
-							await this.WriteOtherContent(content).ConfigureAwait(false);
+							await this.WriteStreamContent(content).ConfigureAwait(false);
 						}
 					}
 				}
@@ -193,23 +193,12 @@ namespace PriraTor.Connectors.IxmeVex.ApiClients.MessageHandlers {
 		/// Reads the stream as text; without buffering first, this read could use up the body that
 		/// is sent.
 		/// </summary>
-		private async System.Threading.Tasks.Task WriteStreamContent(System.Net.Http.StreamContent stream_content) {
+		private async System.Threading.Tasks.Task WriteStreamContent(System.Net.Http.HttpContent stream_content) {
 			if ((stream_content.Headers != null)) {
 				this.WriteHeaders(stream_content.Headers);
 			}
 			if (System.Linq.Enumerable.Contains(this._allowedMediaTypes, stream_content.Headers?.ContentType?.MediaType, System.StringComparer.CurrentCultureIgnoreCase)) {
 				string content = await stream_content.ReadAsStringAsync().ConfigureAwait(false);
-				this._stringBuilder.AppendLine(content);
-			}
-			else {
-				this._stringBuilder.AppendLine("<ignored-media-type>");
-			}
-		}
-		
-		private async System.Threading.Tasks.Task WriteOtherContent(System.Net.Http.HttpContent other_content) {
-			this.WriteHeaders(other_content.Headers);
-			if (System.Linq.Enumerable.Contains(this._allowedMediaTypes, other_content.Headers?.ContentType?.MediaType, System.StringComparer.CurrentCultureIgnoreCase)) {
-				string content = await other_content.ReadAsStringAsync().ConfigureAwait(false);
 				this._stringBuilder.AppendLine(content);
 			}
 			else {

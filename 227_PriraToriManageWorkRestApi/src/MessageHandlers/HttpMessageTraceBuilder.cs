@@ -133,7 +133,7 @@ internal class HttpMessageTraceBuilder
                     .ConfigureAwait(false);
                 break;
             default:
-                await WriteOtherContent(content)
+                await WriteStreamContent(content)
                     .ConfigureAwait(false);
                 break;
         }
@@ -171,7 +171,7 @@ internal class HttpMessageTraceBuilder
         }
     }
 
-    private async Task WriteStreamContent(StreamContent stream_content)
+    private async Task WriteStreamContent(HttpContent stream_content)
     {
         if (stream_content.Headers != null)
         {
@@ -187,25 +187,5 @@ internal class HttpMessageTraceBuilder
         {
             _stringBuilder.AppendLine("<ignored-media-type>");
         }
-    }
-
-    private async Task WriteOtherContent(HttpContent other_content)
-    {
-        WriteHeaders(other_content.Headers);
-        if (_allowedMediaTypes.Contains(other_content.Headers?.ContentType?.MediaType, StringComparer.CurrentCultureIgnoreCase))
-        {
-            var text = await other_content.ReadAsStringAsync()
-                .ConfigureAwait(false);
-            _stringBuilder.AppendLine(text);
-        }
-        else
-        {
-            _stringBuilder.AppendLine("<ignored-media-type>");
-        }
-    }
-
-    private void WriteUnknownContent(HttpContent unknown_content)
-    {
-        _stringBuilder.AppendLine("<unknown-type>");
     }
 }

@@ -160,7 +160,7 @@ internal class HttpMessageTraceBuilder
 
         // Other content types, such as the content of a response received from the network, are
         // written like stream content.
-        await WriteOtherContent( content )
+        await WriteStreamContent( content )
             .ConfigureAwait( false );
     }
 
@@ -203,7 +203,7 @@ internal class HttpMessageTraceBuilder
         }
     }
 
-    private async Task WriteStreamContent( StreamContent stream_content )
+    private async Task WriteStreamContent( HttpContent stream_content )
     {
         if( stream_content.Headers != null )
         {
@@ -218,25 +218,6 @@ internal class HttpMessageTraceBuilder
             // is later sent or returned.
             var content = await stream_content.ReadAsStringAsync()
                                               .ConfigureAwait( false );
-
-            _stringBuilder.AppendLine( content );
-        }
-        else
-        {
-            _stringBuilder.AppendLine( "<ignored-media-type>" );
-        }
-    }
-
-    private async Task WriteOtherContent( HttpContent other_content )
-    {
-        WriteHeaders( other_content.Headers );
-
-        var media_type = other_content.Headers?.ContentType?.MediaType;
-
-        if( _allowedMediaTypes.Contains( media_type, StringComparer.CurrentCultureIgnoreCase ) )
-        {
-            var content = await other_content.ReadAsStringAsync()
-                                             .ConfigureAwait( false );
 
             _stringBuilder.AppendLine( content );
         }
