@@ -917,9 +917,8 @@ namespace PriraTor.Desktop.Dialogs
 				_logger.LogError(ex, ex.ToString());
 			}
 
-			// The controls are restored after both success and a logged exception. This differs
-			// from the group and registration point tests, where a failure leaves the buttons
-			// disabled.
+			// The controls are restored after both success and a logged exception, as in the group
+			// and registration point tests.
 			Test_ToolStripButton.Enabled = true;
 			Close_Button.Enabled = true;
 			Testing_Label.Text = string.Empty;
