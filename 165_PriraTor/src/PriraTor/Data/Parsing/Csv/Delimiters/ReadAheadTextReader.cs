@@ -30,9 +30,8 @@ namespace PriraTor.Data.Parsing.Csv.Delimiters
 
         public void CommitReadAheads()
         {
-            for (; _readAheadPosition > 0 && _readAheadBuffer.Count > 0; _readAheadPosition--)
+            for (; _readAheadPosition > 0; _readAheadPosition--)
                 _readAheadBuffer.Dequeue();
-            _readAheadPosition = 0;
         }
 
         /// <summary>
