@@ -26,9 +26,8 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
         /// </summary>
         public void CommitReadAheads()
         {
-            for (; _readAheadPosition > 0 && _readAheadBuffer.Count > 0; _readAheadPosition--)
+            for (; _readAheadPosition > 0; _readAheadPosition--)
                 _readAheadBuffer.Dequeue();
-            _readAheadPosition = 0;
         }
 
         public int PeekAhead()
