@@ -158,7 +158,7 @@ public class XmlIndexFileBuilder : IIndexFileBuilder
                         {
                             // This is a line item custom output definition, so we put a temporary line item processing node
                             // around each xml node for the duration of this method
-                            line_item_file_node = CustomXmlNode.Unpack(CustomXmlNode.Pack(file_node).ToList(), _logger) ?? file_node;
+                            line_item_file_node = CustomXmlNode.Unpack(CustomXmlNode.Pack(file_node), _logger);
                             AppendTemporaryCustomLineItemsNodes(line_item_file_node, grid_input_document_matched, _logger);
                         }
 
