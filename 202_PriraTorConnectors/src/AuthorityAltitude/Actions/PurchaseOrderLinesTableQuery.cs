@@ -57,14 +57,15 @@ namespace PriraTor.Connectors.AuthorityAltitude.Actions
                 if (result == ActionResult.Ok)
                 {
                     var existing = (e.NewValue ?? string.Empty).Split('|').Select(d => d.Split('=')[0]).ToList();
+                    var added = selected.Where(name => !existing.Contains(name)).ToList();
                     // required by expected delimiter for columns setting 
-                    if (!string.IsNullOrEmpty(e.NewValue) && !e.NewValue.EndsWith("|") && selected.Any(name => !existing.Contains(name)))
+                    if (!string.IsNullOrEmpty(e.NewValue) && !e.NewValue.EndsWith("|") && added.Count > 0)
                         e.NewValue += "|";
 
                     // Each chosen property becomes "Name={Name}", so picking OrderId and
                     // CreditorId yields "OrderId={OrderId}|CreditorId={CreditorId}", appended
                     // after any existing descriptors.
-                    var vals = selected.Where(name => !existing.Contains(name)).Select(name => $"{name}={{{name}}}");
+                    var vals = added.Select(name => $"{name}={{{name}}}");
                     e.NewValue += string.Join("|", vals);
                 }
                 else
