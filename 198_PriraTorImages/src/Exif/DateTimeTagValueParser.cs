@@ -19,7 +19,7 @@ namespace PriraTor.Images.Exif
 
             // The general parse is tried before the colon-separated date form, which it would not
             // read.
-            if (DateTime.TryParse(value, out result) || DateTime.TryParseExact(value, new[] { "yyyy':'MM':'dd HH':'mm':'ss", "yyyy':'MM':'dd HH':'mm" }, CultureInfo.CurrentCulture, DateTimeStyles.None, out result))
+            if (DateTime.TryParse(value, out result) || DateTime.TryParseExact(value, new[] { DateFormats.Exif, DateFormats.RightFax }, CultureInfo.CurrentCulture, DateTimeStyles.None, out result))
             {
                 return result;
             }
