@@ -50,7 +50,7 @@ namespace PriraTor.Images.Exif
             //if the time is still not parsable, give it the time of now so it will write a time back
             if (DateTime.TryParse(existing_value, out var parsed_result)
                 || DateTime.TryParseExact(existing_value, "yyyy':'MM':'dd HH':'mm", CultureInfo.CurrentCulture, DateTimeStyles.None, out parsed_result)
-                || DateTime.TryParseExact(existing_value, "yyyy':'MM':'dd HH':'mm':'ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed_result)
+                || DateTime.TryParseExact(existing_value, DateFormats.Exif, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed_result)
                 )
             {
                 // Keeps the existing time so that only the format is rewritten; when unparsable
