@@ -797,8 +797,7 @@ namespace PriraTor.Desktop.Dialogs
                             // file there, and then it replaces the original.
                             File.Delete(temp_image_file);
                             ImageX.CompactFile(ImagXpress_Control, _imageFilePath, temp_image_file);
-                            File.Copy(temp_image_file, _imageFilePath, true);
-                            File.Delete(temp_image_file);
+                            File.Move(temp_image_file, _imageFilePath, true);
 
                             _logger.LogInformation("Saving Page Zones");
                             SettingsUtil.SerialiseAndSaveAppSettings(_appContext, _logger);
@@ -807,8 +806,7 @@ namespace PriraTor.Desktop.Dialogs
                         {
                             CloseViewedImage(Main_ImageXView);
 
-                            File.Copy(_tempImageFilePath, _imageFilePath, true);
-                            File.Delete(_tempImageFilePath);
+                            File.Move(_tempImageFilePath, _imageFilePath, true);
                         }
                     }
 
