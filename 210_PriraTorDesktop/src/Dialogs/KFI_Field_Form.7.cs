@@ -780,7 +780,7 @@ namespace PriraTor.Desktop.Dialogs
                         if (odbcQueryResults.fieldValues?.Any() == true)
                         {
                             DisplayList_ComboBox.Items.AddRange(odbcQueryResults.fieldValues.ToArray());
-                            _displayListArray.AddRange(odbcQueryResults.fieldValues.ToArray());
+                            _displayListArray.AddRange(odbcQueryResults.fieldValues);
                             MessageBox.Show("List has been updated. Please verify that the list contents are okay.");
                         }
                         else
