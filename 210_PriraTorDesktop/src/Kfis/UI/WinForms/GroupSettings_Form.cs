@@ -469,7 +469,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                             int field_index = member - 1;
 
                             // check there's a field at that number - one has been deleted since this group was set up
-                            if (field_index >= 0 && field_index < _kfi.Fields.Count)
+                            if (field_index >= 0)
                             {
                                 current_row.Cells[3].Value = $"{current_row.Cells[3].FormattedValue},{_kfi.Fields[field_index].HitValue}";
                                 current_row.Cells[4].Value = $"{current_row.Cells[4].FormattedValue},{_kfi.Fields[field_index].MissValue}";
