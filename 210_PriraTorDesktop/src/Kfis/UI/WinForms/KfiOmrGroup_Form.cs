@@ -151,10 +151,6 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                     {
 	                   // Member numbers are 1-based, while Fields is 0-based.
 	                   var field_index = member_indexes[m] - 1;
-                        if (field_index < 0 || field_index >= _kfi.Fields.Count)
-                        {
-                            continue;
-                        }
                         var kfi_field = _kfi.Fields[field_index];
                         _logger.LogInformation($"Loading Hit Value for field {field_index}");
                         OMRBoxHitValues_TextBox.Text += ","+ kfi_field.HitValue;
