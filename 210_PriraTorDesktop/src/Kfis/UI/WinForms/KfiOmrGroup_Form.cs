@@ -25,7 +25,6 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 		private int _kfiGridRows;
 		private List<int> _renamedMembers = new List<int>();
 		private List<string> _renamedMemberNames = new List<string>();
-		private bool _settingsSaved;
 
 		public KfiOmrGroup_Form(AppContext app_context, ILogger logger) 
 			: base(app_context, logger)
@@ -42,8 +41,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
         }
         private void OK_Button_Click(object sender, EventArgs e)
         {
-            SaveSettings();
-            if (!_settingsSaved)
+            if (!SaveSettings())
             {
                 return;
             }
@@ -329,9 +327,9 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
 	            _logger.LogInformation($"Start At length: {temp_name.Length}");
             }
         }
-        private void SaveSettings()
+        private bool SaveSettings()
         {
-            _settingsSaved = false;
+            bool settings_saved = false;
             try
             {
 				// A blank valid hits box is treated as "1".
@@ -349,7 +347,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
                         var copied_hits = hits.Intersect(confirmHits);
                         if (!copied_hits.Any())
                         {
-	                        _settingsSaved = true;
+	                        settings_saved = true;
 	                        _logger.LogInformation($"Group: {_groupIndex} OMRGroupCount: {_kfi.OmrGroups.Count}");
 	                        // This must be decided before AddGroup, because adding the group makes
 	                        // _groupIndex less than OmrGroups.Count.
@@ -451,6 +449,7 @@ namespace PriraTor.Desktop.Kfis.UI.WinForms
             {
                 _logger.LogError("{ex}", ex);
             }
+            return settings_saved;
         }
 
         private bool CreatingNewGroup()
