@@ -23,7 +23,6 @@ internal class Lookup_Form : FenveTia
     private readonly CsvDatabase _lookupsCache;
     private readonly CsvDbTableEditor _lookupsEditor;
     private readonly ProcessingHold _refreshHold = new();
-    private bool _lastSaveFailed;
 
     public Lookup_Form(PriraTor.Core.Common.AppContext app_context, Microsoft.Extensions.Logging.ILogger logger) : base(app_context, logger)
     {
@@ -151,9 +150,8 @@ internal class Lookup_Form : FenveTia
     /// Pushes pending row edits to the editor, then saves the backing table. When no row has
     /// changed it does nothing, so it can be called before every structural operation.
     /// </summary>
-    private void SaveAnyTableChanges()
+    private bool SaveAnyTableChanges()
     {
-        _lastSaveFailed = false;
         try
         {
             if ((_dataTable != null) && HasChanges(_dataTable))
@@ -161,11 +159,12 @@ internal class Lookup_Form : FenveTia
                 _lookupsEditor.SaveTableChanges(_dataTable);
                 SaveBackingTable(_dataTable.TableName);
             }
+            return true;
         }
         catch (Exception ex)
         {
-            _lastSaveFailed = true;
             _logger.LogError("{ex}", ex);
+            return false;
         }
     }
 
@@ -630,8 +629,7 @@ internal class Lookup_Form : FenveTia
 
     private void OK_Button_Click(object sender, EventArgs e)
     {
-        SaveAnyTableChanges();
-        if (_lastSaveFailed)
+        if (!SaveAnyTableChanges())
         {
             MessageBox.Show("Failed to save the Lookup changes.", "PriraTor", MessageBoxButtons.OK, MessageBoxIcon.Error);
             return;
