@@ -85,24 +85,22 @@ namespace PriraTor.Pdf.Toolkits.Mivoza
             {
                 var font = descendant_fonts[n] as PdfCosDictionary;
 
-                if ((font[PdfNames.FontDescriptor] as PdfCosDictionary)[PdfNames.FontFile2] is not PdfCosStream)
+                if (GetFontStreamInfoFromDescendantFont(font) is { } font_stream_info)
                 {
-                    continue;
+                    info.Add(font_stream_info);
                 }
-
-                info.Add(GetFontStreamInfoFromDescendantFont(font));
             }
 
             return info;
         }
 
-        private static FontStreamInfo GetFontStreamInfoFromDescendantFont(PdfCosDictionary? descendant_font)
+        private static FontStreamInfo? GetFontStreamInfoFromDescendantFont(PdfCosDictionary? descendant_font)
         {
             PdfCosDictionary? font_descriptor = descendant_font[PdfNames.FontDescriptor] as PdfCosDictionary;
             // Only FontFile2 streams are read from the font descriptor.
             PdfCosStream? stream = font_descriptor[PdfNames.FontFile2] as PdfCosStream;
 
-            return FontStreamInfoFromCosStream(stream);
+            return stream is null ? null : FontStreamInfoFromCosStream(stream);
         }
 
         private static FontStreamInfo FontStreamInfoFromCosStream(PdfCosStream? cos_stream)
