@@ -64,13 +64,14 @@ namespace PriraTor.Connectors.IxlevanAuthority.Purchases.Client.Actions
                     // only when one is not already there. An empty value gets no leading '|',
                     // which the parser would reject. Columns already entered are not added again.
                     var existing = (e.NewValue ?? string.Empty).Split('|').Select(d => d.Split('=')[0]).ToList();
-                    if (!string.IsNullOrEmpty(e.NewValue) && !e.NewValue.EndsWith('|') && selected_properties.Any(name => !existing.Contains(name)))
+                    var new_properties = selected_properties.Where(name => !existing.Contains(name)).ToList();
+                    if (!string.IsNullOrEmpty(e.NewValue) && !e.NewValue.EndsWith('|') && new_properties.Any())
                         e.NewValue += "|";
 
                     // Each pick becomes "Name={Name}", a column named after the property whose
                     // value is the placeholder for that property. Example: OrderId gives
                     // "OrderId={OrderId}".
-                    var columns = selected_properties.Where(name => !existing.Contains(name)).Select(name => $"{name}={{{name}}}");         
+                    var columns = new_properties.Select(name => $"{name}={{{name}}}");         
                     e.NewValue += string.Join("|", columns);
                 }
                 else
