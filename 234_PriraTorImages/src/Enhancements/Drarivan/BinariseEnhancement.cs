@@ -69,7 +69,7 @@ public class BinariseEnhancement:
                 | binarise_auto_and_colour_page_uses_bitonal_colours)
             {
                 _logger.LogDebug("Reducing image colour depth to 8-bpp (grayscale)");
-                processor.ColorDepth(8, PaletteType.Optimized, DitherType.FloydSteinberg);
+                processor.ColorDepth(8, PaletteType.Gray, DitherType.FloydSteinberg);
                 if (BinariseOption == BinariseOption.Grayscale)
                 {
                     return new EnhancementResult(EnhancementOutcome.Applied, Name);
