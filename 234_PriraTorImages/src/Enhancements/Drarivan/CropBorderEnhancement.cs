@@ -312,8 +312,11 @@ public class CropBorderEnhancement:
             _logger.LogError("{ex}", ex);
             // After an error the original page is restored, so the processor is not left holding a
             // half-cropped image.
-            TransferImageToProcessor(image_work, processor);
-            image_work = null;
+            if (image_work != null)
+            {
+                TransferImageToProcessor(image_work, processor);
+                image_work = null;
+            }
             return false;
         }
         finally
