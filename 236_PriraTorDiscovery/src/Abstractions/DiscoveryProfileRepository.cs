@@ -92,8 +92,10 @@ public class DiscoveryProfileRepository : IDiscoveryProfileRepository
             throw new KeyNotFoundException($"Could not find discovery profile with uid '{profile.Uid}'");
         }
 
-        // Only the index receives the clone; the list and enumeration still hold the old object.
-        _profileUidMap[profile.Uid] = profile.DeepClone();
+        // The clone replaces the old object in both the list and the index.
+        var clone = profile.DeepClone();
+        _collection[_collection.IndexOf(_profileUidMap[profile.Uid])] = clone;
+        _profileUidMap[profile.Uid] = clone;
     }
 
     /// <summary>
