@@ -405,8 +405,12 @@ namespace PriraTor.Discovery
 			if (!string.IsNullOrEmpty(input_text))
 			{
 				// NumberStyles.Currency allows a currency symbol, thousands separators and
-				// parentheses, so "$1,200.50" parses as 1200.50.
-				if (decimal.TryParse(input_text, NumberStyles.Currency, CultureInfo.InvariantCulture, out decimal value))
+				// parentheses. The symbol is set to the dollar sign and an A or AUD prefix is
+				// removed, so "$1,200.50" and "AUD$1,200.50" parse as 1200.50.
+				var number_format = (NumberFormatInfo)CultureInfo.InvariantCulture.NumberFormat.Clone();
+				number_format.CurrencySymbol = "$";
+				var currency_text = Regex.Replace(input_text, @"^\s*(AUD|A)", string.Empty, RegexOptions.IgnoreCase);
+				if (decimal.TryParse(currency_text, NumberStyles.Currency, number_format, out decimal value))
 				{
 					return value;
 				}
