@@ -10,7 +10,7 @@ public class FindWordIndexOfMatch
         int wordCount = 0;
 
         // Look up to the begining of the match for beginning of words
-        for (int i = 0; i <= match.Index; i++)
+        for (int i = 0; i < match.Index; i++)
         {
             var c = search_text[i];
             if (c is '\n' or ' ')

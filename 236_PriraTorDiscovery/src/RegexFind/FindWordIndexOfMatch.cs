@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 namespace PriraTor.Discovery.RegexFind;
 
 /// <summary>
-/// Counts words in the text up to and including the match start, treating only space and newline as
+/// Counts words in the text before the match start, treating only space and newline as
 /// separators.
 /// </summary>
 public static class FindWordIndexOfMatch
@@ -14,9 +14,9 @@ public static class FindWordIndexOfMatch
         var previousWasSeparator = true;
         var charIndex = 0;
         var wordIndex = 0;
-        // The character at match.Index is included, so a match that begins on a separator is
-        // counted at the word before it.
-        while (charIndex <= match.Index)
+        // The character at match.Index is excluded, so a match that begins on a separator is
+        // not counted twice.
+        while (charIndex < match.Index)
         {
             var character = search_text[charIndex];
             var isSeparator = character == '\n' || character == ' ';
