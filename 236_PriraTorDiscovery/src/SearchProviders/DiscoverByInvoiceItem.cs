@@ -342,10 +342,9 @@ namespace PriraTor.Discovery.SearchProviders
           _logger.LogInformation("Validating gross total using TaxTotalAndNetTotalMatch: MinNetTotal={MinNetTotal} MaxNetTotal={MaxNetTotal}",
             CurrencyToString(min_net_total), CurrencyToString(max_net_total));
 
-          // Only the four lowest values are tried, from index 3 down to index 0, because the array
-          // is sorted low to high. Math.Min keeps the start index inside arrays of fewer than four
-          // values.
-          for (int i = Math.Min(3, search_results.Length - 1); i >= 0 && !is_with_tolerance_match; i--)
+          // Every value is tried, from the last index down to index 0, because the array is sorted
+          // low to high and the highest values are tried first.
+          for (int i = search_results.Length - 1; i >= 0 && !is_with_tolerance_match; i--)
           {
             net_total_match = search_results[i];
             calculated_net_total = net_total_match.Value;
@@ -618,8 +617,8 @@ namespace PriraTor.Discovery.SearchProviders
             _logger.LogInformation("Searching for net total between {MinNetTotal} and {MaxNetTotal}",
               CurrencyToString(max_net_total), CurrencyToString(temp_max_net_total));
 
-            // Only the four lowest amounts are considered, and the highest of them is tried first.
-            for (int i = Math.Min(3, search_results.Length - 1); i >= 0 && !is_match_found; i--)
+            // Every amount is considered, and the highest of them is tried first.
+            for (int i = search_results.Length - 1; i >= 0 && !is_match_found; i--)
             {
               net_total_match = search_results[i];
               calculated_net_total = net_total_match.Value;
