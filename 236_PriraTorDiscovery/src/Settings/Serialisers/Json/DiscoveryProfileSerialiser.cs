@@ -207,10 +207,10 @@ namespace PriraTor.Discovery.Settings.Serialisers.Json
         {
             // Before build 4028 the list was one comma-separated string under a different key.
             // Split does not trim, so "a, b" becomes "a" and " b". An empty stored string becomes
-            // a list holding one empty entry, not an empty list. The fallback to a new list only
+            // an empty list, because empty entries are dropped. The fallback to a new list only
             // applies when GetSetting returns null, because Split never returns null.
             if (build_version < 4028)
-                discovery_profile.SkipWordsContaining = config.GetSetting("SkipWordsContainingStrings", string.Empty)?.Split(',')?.ToList() ?? new List<string>();
+                discovery_profile.SkipWordsContaining = config.GetSetting("SkipWordsContainingStrings", string.Empty)?.Split(',')?.Where(s => !string.IsNullOrEmpty(s)).ToList() ?? new List<string>();
 
             // Builds from 3300 up to 4033 stored the lookup password unencrypted under this key.
             // Reading it as plain text and saving it back encrypted lets the build-4043 step below
