@@ -119,6 +119,13 @@ namespace PriraTor.Connectors.DocuShare.Flex.Client.Actions
             List<SearchParameter> search_parameters = profile_search_filters?.Select(x => GetSearchParameter(object_type, x)).ToList()
                 ?? new List<SearchParameter>();
 
+            if (search_parameters.Contains(null))
+            {
+                context.Logger.LogWarning($"Lookup query contains a filter that is not supported for object type '{object_type}'");
+                context.LogUserErrorMessage($"Lookup query contains a filter that is not supported for object type '{object_type}'");
+                return ActionResult.FailedRetry;
+            }
+
 
 
 
@@ -132,6 +139,13 @@ namespace PriraTor.Connectors.DocuShare.Flex.Client.Actions
                         // Only the first match is used, so one result is requested. The search is
                         // limited to the configured root folder after placeholder replacement.
                         FlexClientResult<List<Document>> result = await client.SearchDocumentsAsync(search_parameters, containing_folder: root_folder, max_results: 1, cancellation_token: cancellation_token);
+
+                        if (!result.Success)
+                        {
+                            context.Logger.LogWarning("Document search failed");
+                            context.LogUserErrorMessage("Document search failed");
+                            return ActionResult.FailedRetry;
+                        }
 
                         // With no match the document is null, and each placeholder then resolves
                         // to null.
@@ -154,6 +168,13 @@ namespace PriraTor.Connectors.DocuShare.Flex.Client.Actions
 
                         FlexClientResult<List<Folder>> result = await client.SearchFoldersAsync(search_parameters, containing_folder: root_folder, max_results: 1, cancellation_token: cancellation_token);
 
+                        if (!result.Success)
+                        {
+                            context.Logger.LogWarning("Folder search failed");
+                            context.LogUserErrorMessage("Folder search failed");
+                            return ActionResult.FailedRetry;
+                        }
+
                         Folder? folder = result.Value.FirstOrDefault();
 
                         string return_value = await RegexReplaceAsync(settings.ReturnFormat, @"\{(?<name>[^\}]+)\}", async match =>
@@ -172,6 +193,13 @@ namespace PriraTor.Connectors.DocuShare.Flex.Client.Actions
                         // User searches take no containing folder, so the root folder setting has
                         // no effect here.
                         FlexClientResult<List<User>> result = await client.SearchUsersAsync(search_parameters, max_results: 1, cancellation_token: cancellation_token);
+
+                        if (!result.Success)
+                        {
+                            context.Logger.LogWarning("User search failed");
+                            context.LogUserErrorMessage("User search failed");
+                            return ActionResult.FailedRetry;
+                        }
 
                         User? user = result.Value.FirstOrDefault();
 
