@@ -48,8 +48,10 @@ public abstract class AuthenticationHandler : IDisposable
             // response reaches the caller.
             response.Dispose();
 
-            // The same request message is sent again, so ProcessRequest must update it for the
-            // second attempt.
+            // A sent request message cannot be sent again, so a copy is sent and ProcessRequest
+            // must update it for the second attempt.
+            request = await CloneRequestAsync(request).ConfigureAwait(false);
+
             ProcessRequest(request, cancellation_token);
 
             cancellation_token.ThrowIfCancellationRequested();
@@ -62,6 +64,23 @@ public abstract class AuthenticationHandler : IDisposable
 
         // The caller owns and must dispose the returned response.
         return response;
+    }
+
+    private static async Task<HttpRequestMessage> CloneRequestAsync(HttpRequestMessage request)
+    {
+        var clone = new HttpRequestMessage(request.Method, request.RequestUri) { Version = request.Version };
+        foreach (var header in request.Headers)
+            clone.Headers.TryAddWithoutValidation(header.Key, header.Value);
+        // ProcessRequest sets the credentials again.
+        clone.Headers.Remove(AUTH_SYMBOL);
+        if (request.Content != null)
+        {
+            var bytes = await request.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+            clone.Content = new ByteArrayContent(bytes);
+            foreach (var header in request.Content.Headers)
+                clone.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+        }
+        return clone;
     }
 
     protected abstract void ProcessRequest(HttpRequestMessage request, CancellationToken cancellationToken);
