@@ -794,9 +794,8 @@ public class FlexClient : XmlHttpClient, IFlexClient
             // as a whole-name match.
             var downloadRegexMatchArray = download_matching_wildcards.Split(new string[] { "|", "||", " || " }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Replace(".", @"\.").Replace("*", ".*")).ToArray();
             // delete_matching_wildcards is not defaulted the way the download pattern is. A null
-            // value throws here, the catch below turns that into (null, null), and the caller then
-            // reports that it could not get filenames.
-            var deleteRegexMatchArray = delete_matching_wildcards.Split(new string[] { "|", "||", " || " }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Replace(".", @"\.").Replace("*", ".*")).ToArray();
+            // value contributes no delete fragments.
+            var deleteRegexMatchArray = (delete_matching_wildcards ?? string.Empty).Split(new string[] { "|", "||", " || " }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Replace(".", @"\.").Replace("*", ".*")).ToArray();
 
             var regexMatchAll = downloadRegexMatchArray.Concat(deleteRegexMatchArray);
 
@@ -805,7 +804,7 @@ public class FlexClient : XmlHttpClient, IFlexClient
             // below make the final decision.
             var file_regex_string = @"^(" + string.Join(@"|", regexMatchAll) + ")$";
 
-            var file_regex = new Regex(file_regex_string);
+            var file_regex = new Regex(file_regex_string, RegexOptions.IgnoreCase);
 
             var response = await GetFolderChildrenAsync(folder_id, true, cancellation_token).ConfigureAwait(false);
 
@@ -840,7 +839,7 @@ public class FlexClient : XmlHttpClient, IFlexClient
                         _logger?.LogDebug($"Adding DocuShare Flex file (name: {file.Displayable.Title}, id: {file.Handle}) to download filenames");
                         files_to_download.Add(file.Handle);
                     }
-                    else if (new Wildcard(delete_matching_wildcards).MatchesFilename(file_name, true))
+                    else if (delete_matching_wildcards != null && new Wildcard(delete_matching_wildcards).MatchesFilename(file_name, true))
                     {
                         _logger?.LogDebug($"Adding DocuShare Flex file (name: {file.Displayable.Title}, id: {file.Handle}) to delete filenames");
                         files_to_delete.Add(file.Handle);
@@ -905,11 +904,16 @@ public class FlexClient : XmlHttpClient, IFlexClient
 
             var mime_type = MimeTypeMapper.Instance.QueryMimeType(file_extension);
 
-            // file is dereferenced here, so the null default for file cannot be used. A null file
-            // throws and ClientCall returns an Error. Existing Displayable and ContentBearing
+            // A null file is replaced by a new document. Existing Displayable and ContentBearing
             // values on file are kept as they are and not overwritten.
+            file = file ?? new Document() { BaseClassType = new BaseClassType() { ClassType = "com.xerox.xcm.falcon.Document" } };
             file.Displayable = file.Displayable ?? new Displayable() { Title = file_name };
             file.ContentBearing = file.ContentBearing ?? new ContentBearing() { Filename = file_name };
+            if (!string.IsNullOrEmpty(upload_folder_id))
+            {
+                file.Containable = file.Containable ?? new Containable();
+                file.Containable.Parent = upload_folder_id;
+            }
 
             var objectCreateRequest = new ObjectCreateRequest<Document>()
             {
@@ -927,8 +931,8 @@ public class FlexClient : XmlHttpClient, IFlexClient
             using (var file_stream = new FileStream(file_path, FileMode.Open, FileAccess.Read))
             {
                 // The metadata XML and the file bytes go in one multipart post, and the new
-                // object's handle is returned. The upload folder id is not added to the request
-                // here, so placement comes from file's own Containable.
+                // object's handle is returned. Placement comes from file's Containable, whose
+                // parent is the upload folder id when one is given.
                 var response = await PostAsync<ObjectCreateResponse>($"falcon/object", xml_request, file_name, mime_type, file_stream, cancellation_token).ConfigureAwait(false);
 
                 return FlexClientResult<string>.Ok(response.Object.Handle);
