@@ -70,6 +70,7 @@ namespace PriraTor.Connectors.DocuShare.Flex.Library.Models
                }
             }
          }
+         reader.Read();
       }
 
       public void WriteXml(XmlWriter writer)
