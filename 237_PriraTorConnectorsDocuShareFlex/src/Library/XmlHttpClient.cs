@@ -239,6 +239,12 @@ namespace PriraTor.Connectors.DocuShare.Flex.Library
          var response = await SendAsync(request_msg, cancellation_token).ConfigureAwait(false);
          await ThrowErrorIfNotSuccessful(response, cancellation_token).ConfigureAwait(false);
 
+         if (response.StatusCode == HttpStatusCode.NoContent)
+         {
+            // Some requests return no content (204), no need to deserialise anything.
+            return default;
+         }
+
          return DeserialiseObject<TResponse>(
             await CancellationWrapper(
                response.Content.ReadAsStreamAsync(),
