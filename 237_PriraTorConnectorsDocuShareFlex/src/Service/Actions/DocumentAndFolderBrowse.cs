@@ -107,9 +107,8 @@ internal class DocumentAndFolderBrowse : IBrowse
             {
                 context.Logger.LogWarning($"Browse failed - {result.ErrorMessage}");
             }
-            // Returns the login status, which is Success at this point, so a failed browse after a
-            // good logon is reported with a success code and the browse errors.
-            return new GetNodeResult(status.Status, new[] { "Browse failed", result.ErrorMessage });
+            // Returns the status of the failed lookup together with the browse errors.
+            return new GetNodeResult(result.ToStatusCode(), new[] { "Browse failed", result.ErrorMessage });
         }
         catch (Exception ex)
         {
