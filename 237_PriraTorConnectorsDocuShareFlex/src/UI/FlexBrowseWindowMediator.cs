@@ -55,17 +55,21 @@ namespace PriraTor.Connectors.DocuShare.Flex.UI
                     ThrowIfFailedOrCancelled(root_info);
                     root_folder_id = root_info.Value!.Id!;
                 }
-                Folder? current_folder = (await Client.GetObjectInfoAsync<Folder>(root_folder_id, cancellation_token).ConfigureAwait(false)).Value;
+                FlexClientResult<Folder> folder_info = await Client.GetObjectInfoAsync<Folder>(root_folder_id, cancellation_token).ConfigureAwait(false);
+                ThrowIfFailedOrCancelled(folder_info);
+                Folder? current_folder = folder_info.Value;
 
                 // Walks up the parent chain until a folder with no parent is reached; each
                 // ancestor is inserted at index 0, so the list ends up ordered root first and the
-                // requested folder last. A failed lookup here yields a null Value, which ends the
-                // loop and hands null to the root item.
+                // requested folder last. A failed or cancelled lookup throws, so the path gathered
+                // so far is returned.
                 while (!string.IsNullOrEmpty(current_folder?.Containable?.Parent))
                 {
                     DocuShareFlexViewerItemFolder folder_item = new(current_folder);
                     viewer_items.Insert(0, folder_item);
-                    current_folder = (await Client.GetObjectInfoAsync<Folder>(current_folder?.Containable?.Parent!, cancellation_token).ConfigureAwait(false)).Value;
+                    folder_info = await Client.GetObjectInfoAsync<Folder>(current_folder?.Containable?.Parent!, cancellation_token).ConfigureAwait(false);
+                    ThrowIfFailedOrCancelled(folder_info);
+                    current_folder = folder_info.Value;
                 }
                 DocuShareFlexViewerItemRoot root_item = new(current_folder!);
                 viewer_items.Insert(0, root_item);
