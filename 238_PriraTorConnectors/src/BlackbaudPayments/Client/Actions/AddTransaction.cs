@@ -378,12 +378,12 @@ namespace PriraTor.Connectors.BlackbaudPayments.Client.Actions
         /// <summary>
         /// Returns null unless at least one card field has a value. Once any card field is filled,
         /// the expiry month and year become mandatory, and ReadIntegerFieldValue throws if either
-        /// is missing. The security code counts toward this check but is sent separately as Csc,
-        /// not inside this object.
+        /// is missing. The security code does not count toward this check and is sent separately
+        /// as Csc, not inside this object.
         /// </summary>
         private static CreditCardAdd ReadCreditCardInfoFromUploadFieldsOrNull(IFieldSet upload_field_set)
         {
-            if (upload_field_set.BuiltinFields.Any(f => CREDIT_CARD_FIELD_NAMES.Contains(f.Name) && !string.IsNullOrEmpty(f.Value)))
+            if (upload_field_set.BuiltinFields.Any(f => CREDIT_CARD_FIELD_NAMES.Contains(f.Name) && f.Name != CREDIT_CARD_SECURITY_CODE && !string.IsNullOrEmpty(f.Value)))
             {
                 return new CreditCardAdd()
                 {
