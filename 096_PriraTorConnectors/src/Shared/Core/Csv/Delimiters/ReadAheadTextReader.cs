@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters;
 
@@ -16,32 +17,38 @@ internal class ReadAheadTextReader : TextReader
     }
 
     /// <summary>
-    /// Clears the read-ahead cache.
+    /// Drops the characters read ahead in the current match.
     /// </summary>
     public void CommitReadAheads()
     {
-        // Drops every queued character, so this must be called only after a full match.
-        _readAheadBuffer.Clear();
+        // Drops the characters read ahead, so this must be called only after a full match.
+        for (; _readAheadCount > 0; _readAheadCount--)
+            _readAheadBuffer.Dequeue();
     }
 
     /// <summary>
-    /// Peeks at the next letter code in the underlying stream.
+    /// Peeks at the next letter code after those already read ahead, taking queued ones first.
     /// </summary>
     public int PeekAhead()
     {
-        // Skips the queue on purpose, so this always looks past characters already read ahead.
+        if (_readAheadCount < _readAheadBuffer.Count)
+            return _readAheadBuffer.ElementAt(_readAheadCount);
         return _textReader.Peek();
     }
 
     public int ReadAhead()
     {
+        if (_readAheadCount < _readAheadBuffer.Count)
+            return _readAheadBuffer.ElementAt(_readAheadCount++);
         var letterCode = _textReader.Read();
         _readAheadBuffer.Enqueue(letterCode);
+        _readAheadCount++;
         return letterCode;
     }
 
     public override int Read()
     {
+        _readAheadCount = 0;
         if (_readAheadBuffer.Count > 0)
         {
             // Replayed characters come first so the original order is kept.
@@ -64,10 +71,12 @@ internal class ReadAheadTextReader : TextReader
     public override void Close()
     {
         _readAheadBuffer.Clear();
+        _readAheadCount = 0;
         _textReader.Close();
     }
 
     private TextReader _textReader;
 
     private Queue<int> _readAheadBuffer;
+    private int _readAheadCount;
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters;
 
@@ -11,6 +12,7 @@ internal class ReadAheadTextReader : TextReader
 {
     private TextReader _textReader;
     private Queue<int> _readAheadBuffer;
+    private int _readAheadCount;
 
     public ReadAheadTextReader(TextReader text_reader)
     {
@@ -20,28 +22,34 @@ internal class ReadAheadTextReader : TextReader
 
     public void CommitReadAheads()
     {
-        _readAheadBuffer.Clear();
+        for (; _readAheadCount > 0; _readAheadCount--)
+            _readAheadBuffer.Dequeue();
     }
 
     /// <summary>
-    /// Peeks the underlying reader, past any queued characters, so consecutive read-aheads see the
-    /// next unread character.
+    /// Peeks the next character after those already read ahead, taking queued characters first.
     /// </summary>
     public int PeekAhead()
     {
+        if (_readAheadCount < _readAheadBuffer.Count)
+            return _readAheadBuffer.ElementAt(_readAheadCount);
         return _textReader.Peek();
     }
 
     public int ReadAhead()
     {
+        if (_readAheadCount < _readAheadBuffer.Count)
+            return _readAheadBuffer.ElementAt(_readAheadCount++);
         var c = _textReader.Read();
         _readAheadBuffer.Enqueue(c);
+        _readAheadCount++;
 
         return c;
     }
 
     public override int Read()
     {
+        _readAheadCount = 0;
         if (_readAheadBuffer.Count > 0)
         {
             return _readAheadBuffer.Dequeue();
@@ -63,6 +71,7 @@ internal class ReadAheadTextReader : TextReader
     public override void Close()
     {
         _readAheadBuffer.Clear();
+        _readAheadCount = 0;
         _textReader.Close();
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters;
 
@@ -15,6 +16,7 @@ internal class ReadAheadTextReader : TextReader
     private TextReader _textReader;
 
     private Queue<int> _readAheadBuffer;
+    private int _readAheadCount;
 
     /// <summary>
     /// Initialises a new instance of the <see cref="ReadAheadTextReader"/> class
@@ -27,21 +29,22 @@ internal class ReadAheadTextReader : TextReader
     }
 
     /// <summary>
-    /// Removes any currently buffered read-ahead characters
+    /// Removes the characters read ahead in the current match
     /// </summary>
     public void CommitReadAheads()
     {
-        _readAheadBuffer.Clear();
+        for (; _readAheadCount > 0; _readAheadCount--)
+            _readAheadBuffer.Dequeue();
     }
 
     /// <summary>
-    /// Returns the next available character in the source <see cref="TextReader"/> without removing it from the reader
+    /// Returns the next character after those already read ahead, from the buffer or the source <see cref="TextReader"/>, without removing it
     /// </summary>
     /// <returns>The next character code, or -1 if none available</returns>
     public int PeekAhead()
     {
-        // This looks at the source reader, not the buffer, so it checks the character after any
-        // already read ahead.
+        if (_readAheadCount < _readAheadBuffer.Count)
+            return _readAheadBuffer.ElementAt(_readAheadCount);
         return _textReader.Peek();
     }
 
@@ -52,14 +55,18 @@ internal class ReadAheadTextReader : TextReader
     public int ReadAhead()
     {
         // A -1 at end of input is queued too, and Read hands it back later as end of input.
+        if (_readAheadCount < _readAheadBuffer.Count)
+            return _readAheadBuffer.ElementAt(_readAheadCount++);
         var letter_code = _textReader.Read();
         _readAheadBuffer.Enqueue(letter_code);
+        _readAheadCount++;
         return letter_code;
     }
 
     /// <inheritdoc/>
     public override int Read()
     {
+        _readAheadCount = 0;
         // Buffered characters are returned before new ones from the source so the order of the
         // input is kept.
         if (_readAheadBuffer.Count > 0)
@@ -85,6 +92,7 @@ internal class ReadAheadTextReader : TextReader
     public override void Close()
     {
         _readAheadBuffer.Clear();
+        _readAheadCount = 0;
         _textReader.Close();
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
 {
@@ -19,24 +20,29 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
         {
             // Reading ahead has processed all bytes of the delimiter
             // Go ahead with processing the field if required
-            _readAheadBuffer.Clear();
+            for (; _readAheadCount > 0; _readAheadCount--)
+                _readAheadBuffer.Dequeue();
         }
 
         /// <summary>
-        /// Peeks the wrapped reader rather than the queue, so successive calls walk forward through
-        /// the delimiter.
+        /// Peeks the next character after those already read ahead, taking queued characters first.
         /// </summary>
         public int PeekAhead()
         {
+            if (_readAheadCount < _readAheadBuffer.Count)
+                return _readAheadBuffer.ElementAt(_readAheadCount);
             return _textReader.Peek();
         }
 
         public int ReadAhead()
         {
+            if (_readAheadCount < _readAheadBuffer.Count)
+                return _readAheadBuffer.ElementAt(_readAheadCount++);
             int letter_code = _textReader.Read();
 
             // read ahead has meen invoked, put value in ahead buffer to be read in the normal course of parsing
             _readAheadBuffer.Enqueue(letter_code);
+            _readAheadCount++;
 
             return letter_code;
         }
@@ -46,6 +52,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
         /// </summary>
         public override int Read()
         {
+            _readAheadCount = 0;
             if (_readAheadBuffer.Count > 0)
             {
                 return _readAheadBuffer.Dequeue();
@@ -67,10 +74,12 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
         public override void Close()
         {
             _readAheadBuffer.Clear();
+            _readAheadCount = 0;
             _textReader.Close();
         }
 
         private TextReader _textReader;
         private Queue<int> _readAheadBuffer;
+        private int _readAheadCount;
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
 {
@@ -11,6 +12,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
     {
         private TextReader _textReader;
         private Queue<int> _readAheadBuffer;
+        private int _readAheadCount;
 
 
         public ReadAheadTextReader(TextReader text_reader)
@@ -21,27 +23,33 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
 
         public void CommitReadAheads()
         {
-            _readAheadBuffer.Clear();
+            for (; _readAheadCount > 0; _readAheadCount--)
+                _readAheadBuffer.Dequeue();
         }
 
         /// <summary>
-        /// Peeks the source past any queued characters, which lets the matcher look beyond what it
-        /// has already consumed.
+        /// Peeks the next character after those already read ahead, taking queued characters first.
         /// </summary>
         public int PeekAhead()
         {
+            if (_readAheadCount < _readAheadBuffer.Count)
+                return _readAheadBuffer.ElementAt(_readAheadCount);
             return _textReader.Peek();
         }
 
         public int ReadAhead()
         {
+            if (_readAheadCount < _readAheadBuffer.Count)
+                return _readAheadBuffer.ElementAt(_readAheadCount++);
             int letter_code = _textReader.Read();
             _readAheadBuffer.Enqueue(letter_code);
+            _readAheadCount++;
             return letter_code;
         }
 
         public override int Read()
         {
+            _readAheadCount = 0;
             if (_readAheadBuffer.Count > 0)
                 return _readAheadBuffer.Dequeue();
 
@@ -59,6 +67,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
         public override void Close()
         {
             _readAheadBuffer.Clear();
+            _readAheadCount = 0;
             _textReader.Close();
         }
     }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters;
 
@@ -12,6 +13,7 @@ internal class ReadAheadTextReader : TextReader
     private TextReader _textReader;
 
     private Queue<int> _readAheadBuffer;
+    private int _readAheadCount;
 
     public ReadAheadTextReader(TextReader text_reader)
     {
@@ -21,27 +23,33 @@ internal class ReadAheadTextReader : TextReader
 
     public void CommitReadAheads()
     {
-        this._readAheadBuffer.Clear();
+        for (; this._readAheadCount > 0; this._readAheadCount--)
+            this._readAheadBuffer.Dequeue();
     }
 
     public int PeekAhead()
     {
-        // Peeks the underlying reader, past any queued characters, which is what a matcher needs
-        // while matching ahead.
+        // Peeks the next character after those already read ahead, taking queued characters first.
+        if (this._readAheadCount < this._readAheadBuffer.Count)
+            return this._readAheadBuffer.ElementAt(this._readAheadCount);
         return this._textReader.Peek();
     }
 
     public int ReadAhead()
     {
+        if (this._readAheadCount < this._readAheadBuffer.Count)
+            return this._readAheadBuffer.ElementAt(this._readAheadCount++);
         var letter_code = this._textReader.Read();
 
         this._readAheadBuffer.Enqueue(letter_code);
+        this._readAheadCount++;
 
         return letter_code;
     }
 
     public override int Read()
     {
+        this._readAheadCount = 0;
         if (this._readAheadBuffer.Count > 0)
         {
             return this._readAheadBuffer.Dequeue();
@@ -63,6 +71,7 @@ internal class ReadAheadTextReader : TextReader
     public override void Close()
     {
         this._readAheadBuffer.Clear();
+        this._readAheadCount = 0;
 
         this._textReader.Close();
     }

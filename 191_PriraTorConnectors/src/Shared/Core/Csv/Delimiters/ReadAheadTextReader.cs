@@ -7,25 +7,35 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
 	internal class ReadAheadTextReader(TextReader text_reader) : TextReader
 	{
 		public void CommitReadAheads()
-			=> _readAheadBuffer.Clear();
+		{
+			for (; _readAheadCount > 0; _readAheadCount--)
+				_readAheadBuffer.Dequeue();
+		}
 
 		/// <summary>
-		/// Looks at the underlying reader and skips the queue, so it reads past chars already read
-		/// ahead.
+		/// Peeks the next character after those already read ahead, taking queued characters first.
 		/// </summary>
 		public int PeekAhead()
-			=> _textReader.Peek();
+		{
+			if (_readAheadCount < _readAheadBuffer.Count)
+				return _readAheadBuffer.ElementAt(_readAheadCount);
+			return _textReader.Peek();
+		}
 
 		public int ReadAhead()
 		{
+			if (_readAheadCount < _readAheadBuffer.Count)
+				return _readAheadBuffer.ElementAt(_readAheadCount++);
 			var letter_code = _textReader.Read();
 			_readAheadBuffer.Enqueue(letter_code);
+			_readAheadCount++;
 
 			return letter_code;
 		}
 
 		public override int Read()
 		{
+			_readAheadCount = 0;
 			if (_readAheadBuffer.Count > 0)
 			{
 				return _readAheadBuffer.Dequeue();
@@ -47,10 +57,12 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
 		public override void Close()
 		{
 			_readAheadBuffer.Clear();
+			_readAheadCount = 0;
 			_textReader.Close();
 		}
 
 		private System.IO.TextReader _textReader = text_reader;
 		private Queue<int> _readAheadBuffer = new Queue<int>();
+		private int _readAheadCount;
 	}
 }

@@ -10,6 +10,7 @@ internal class ReadAheadTextReader : TextReader
 
     private TextReader _textReader;
     private Queue<int> _readAheadBuffer;
+    private int _readAheadCount;
 
     #endregion
 
@@ -21,25 +22,32 @@ internal class ReadAheadTextReader : TextReader
 
     public void CommitReadAheads()
     {
-        _readAheadBuffer.Clear();
+        for (; _readAheadCount > 0; _readAheadCount--)
+            _readAheadBuffer.Dequeue();
     }
 
     public int PeekAhead()
     {
-        // Skips the queue on purpose so that matching can keep going forward.
+        // Peeks the next character after those already read ahead, taking queued characters first.
+        if (_readAheadCount < _readAheadBuffer.Count)
+            return _readAheadBuffer.ElementAt(_readAheadCount);
         return _textReader.Peek();
     }
 
     public int ReadAhead()
     {
+        if (_readAheadCount < _readAheadBuffer.Count)
+            return _readAheadBuffer.ElementAt(_readAheadCount++);
         var value = _textReader.Read();
         _readAheadBuffer.Enqueue(value);
+        _readAheadCount++;
 
         return value;
     }
 
     public override int Read()
     {
+        _readAheadCount = 0;
         return _readAheadBuffer.Count > 0 ? _readAheadBuffer.Dequeue() : _textReader.Read();
     }
 
@@ -51,6 +59,7 @@ internal class ReadAheadTextReader : TextReader
     public override void Close()
     {
         _readAheadBuffer.Clear();
+        _readAheadCount = 0;
         _textReader.Close();
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
 {
@@ -11,6 +12,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
     {
         private TextReader _textReader;
         private Queue<int> _readAheadBuffer;
+        private int _readAheadCount;
 
         public ReadAheadTextReader(TextReader text_reader)
         {
@@ -20,24 +22,31 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
 
         public void CommitReadAheads()
         {
-            _readAheadBuffer.Clear();
+            for (; _readAheadCount > 0; _readAheadCount--)
+                _readAheadBuffer.Dequeue();
         }
 
         public int PeekAhead()
         {
-            // Looks past queued characters to the next unread one in the source.
+            // Peeks the next character after those already read ahead, taking queued characters first.
+            if (_readAheadCount < _readAheadBuffer.Count)
+                return _readAheadBuffer.ElementAt(_readAheadCount);
             return _textReader.Peek();
         }
 
         public int ReadAhead()
         {
+            if (_readAheadCount < _readAheadBuffer.Count)
+                return _readAheadBuffer.ElementAt(_readAheadCount++);
             var letter_code = _textReader.Read();
             _readAheadBuffer.Enqueue(letter_code);
+            _readAheadCount++;
             return letter_code;
         }
 
         public override int Read()
         {
+            _readAheadCount = 0;
             if (_readAheadBuffer.Count > 0)
             {
                 // Queued read-ahead characters are returned first, in their original order.
@@ -58,6 +67,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
         public override void Close()
         {
             _readAheadBuffer.Clear();
+            _readAheadCount = 0;
             _textReader.Close();
         }
     }

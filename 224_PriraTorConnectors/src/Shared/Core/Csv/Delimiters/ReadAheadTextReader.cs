@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters;
 
@@ -11,27 +12,35 @@ class ReadAheadTextReader(TextReader text_reader) : TextReader
 {
     TextReader _textReader = text_reader;
     Queue<int> _readAheadBuffer = [];
+    int _readAheadCount;
 
     public void CommitReadAheads()
     {
-        _readAheadBuffer.Clear();
+        for (; _readAheadCount > 0; _readAheadCount--)
+            _readAheadBuffer.Dequeue();
     }
 
     public int PeekAhead()
     {
-        // Bypasses the queue and looks at the underlying reader.
+        // Peeks the next character after those already read ahead, taking queued characters first.
+        if (_readAheadCount < _readAheadBuffer.Count)
+            return _readAheadBuffer.ElementAt(_readAheadCount);
         return _textReader.Peek();
     }
 
     public int ReadAhead()
     {
+        if (_readAheadCount < _readAheadBuffer.Count)
+            return _readAheadBuffer.ElementAt(_readAheadCount++);
         var code = _textReader.Read();
         _readAheadBuffer.Enqueue(code);
+        _readAheadCount++;
         return code;
     }
 
     public override int Read()
     {
+        _readAheadCount = 0;
         if (_readAheadBuffer.Count > 0)
         {
             return _readAheadBuffer.Dequeue();
@@ -45,6 +54,7 @@ class ReadAheadTextReader(TextReader text_reader) : TextReader
     public override void Close()
     {
         _readAheadBuffer.Clear();
+        _readAheadCount = 0;
         _textReader.Close();
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
 {
@@ -11,6 +12,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
     {
         private TextReader _textReader;
         private Queue<int> _readAheadBuffer;
+        private int _readAheadCount;
 
         public ReadAheadTextReader(
             TextReader text_reader)
@@ -21,25 +23,31 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
 
         public void CommitReadAheads()
         {
-            _readAheadBuffer.Clear();
+            for (; _readAheadCount > 0; _readAheadCount--)
+                _readAheadBuffer.Dequeue();
         }
 
         public int PeekAhead()
         {
-            // This peeks the underlying reader past any queued chars, so it sees the next unread
-            // char, not the next one to replay.
+            // This peeks the next char after those already read ahead, replaying queued chars first.
+            if (_readAheadCount < _readAheadBuffer.Count)
+                return _readAheadBuffer.ElementAt(_readAheadCount);
             return _textReader.Peek();
         }
 
         public int ReadAhead()
         {
+            if (_readAheadCount < _readAheadBuffer.Count)
+                return _readAheadBuffer.ElementAt(_readAheadCount++);
             var letterCode = _textReader.Read();
             _readAheadBuffer.Enqueue(letterCode);
+            _readAheadCount++;
             return letterCode;
         }
 
         public override int Read()
         {
+            _readAheadCount = 0;
             return _readAheadBuffer.Count > 0 ? _readAheadBuffer.Dequeue() : _textReader.Read();
         }
 
@@ -51,6 +59,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
         public override void Close()
         {
             _readAheadBuffer.Clear();
+            _readAheadCount = 0;
             _textReader.Close();
         }
     }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters;
 
@@ -11,6 +12,7 @@ internal class ReadAheadTextReader : TextReader
 {
     private TextReader _textReader;
     private Queue<int> _readAheadBuffer;
+    private int _readAheadCount;
 
     public ReadAheadTextReader(TextReader text_reader)
     {
@@ -20,27 +22,33 @@ internal class ReadAheadTextReader : TextReader
 
     public void CommitReadAheads()
     {
-        _readAheadBuffer.Clear();
+        for (; _readAheadCount > 0; _readAheadCount--)
+            _readAheadBuffer.Dequeue();
     }
 
     /// <summary>
-    /// This looks past the buffer at the underlying reader, so it sees the character after any that
-    /// were read ahead.
+    /// Peeks the next character after those already read ahead, taking queued characters first.
     /// </summary>
     public int PeekAhead()
     {
+        if (_readAheadCount < _readAheadBuffer.Count)
+            return _readAheadBuffer.ElementAt(_readAheadCount);
         return _textReader.Peek();
     }
 
     public int ReadAhead()
     {
+        if (_readAheadCount < _readAheadBuffer.Count)
+            return _readAheadBuffer.ElementAt(_readAheadCount++);
         var letter_code = _textReader.Read();
         _readAheadBuffer.Enqueue(letter_code);
+        _readAheadCount++;
         return letter_code;
     }
 
     public override int Read()
     {
+        _readAheadCount = 0;
         return _readAheadBuffer.Count > 0 ? _readAheadBuffer.Dequeue() : _textReader.Read();
     }
 
@@ -52,6 +60,7 @@ internal class ReadAheadTextReader : TextReader
     public override void Close()
     {
         _readAheadBuffer.Clear();
+        _readAheadCount = 0;
         _textReader.Close();
     }
 }

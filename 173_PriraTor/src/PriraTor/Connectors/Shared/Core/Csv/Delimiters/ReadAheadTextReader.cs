@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
 {
@@ -19,6 +20,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
         /// </summary>
         private TextReader _textReader;
         private Queue<int> _readAheadBuffer;
+        private int _readAheadCount;
 
         public ReadAheadTextReader(TextReader text_reader)
         {
@@ -28,24 +30,33 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
 
         public void CommitReadAheads()
         {
-            _readAheadBuffer.Clear();
+            for (; _readAheadCount > 0; _readAheadCount--)
+                _readAheadBuffer.Dequeue();
         }
 
         /// <summary>
-        /// Peeks the underlying reader and skips the queue, so successive look-aheads see past
-        /// characters already read ahead.
+        /// Peeks the next character after those already read ahead, taking queued characters first.
         /// </summary>
-        public int PeekAhead() => _textReader.Peek();
+        public int PeekAhead()
+        {
+            if (_readAheadCount < _readAheadBuffer.Count)
+                return _readAheadBuffer.ElementAt(_readAheadCount);
+            return _textReader.Peek();
+        }
 
         public int ReadAhead()
         {
+            if (_readAheadCount < _readAheadBuffer.Count)
+                return _readAheadBuffer.ElementAt(_readAheadCount++);
             var text = _textReader.Read();
             _readAheadBuffer.Enqueue(text);
+            _readAheadCount++;
             return text;
         }
 
         public override int Read()
         {
+            _readAheadCount = 0;
             if (_readAheadBuffer.Count > 0)
             {
                 return _readAheadBuffer.Dequeue();
@@ -70,6 +81,7 @@ namespace PriraTor.Connectors.Shared.Core.Csv.Delimiters
         public override void Close()
         {
             _readAheadBuffer.Clear();
+            _readAheadCount = 0;
             _textReader.Close();
         }
     }
