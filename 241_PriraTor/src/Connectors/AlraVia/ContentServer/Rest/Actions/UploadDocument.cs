@@ -367,6 +367,10 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest.Actions
                     }
                 }
 
+                // Levels that never received a name are dropped, so the path holds only named
+                // sub folders in index order.
+                upload_properties.SubFolders.RemoveAll(sub_folder => string.IsNullOrEmpty(sub_folder.DisplayName));
+
                 // Field sets are read after the flat fields. Only "Attribute Set" templates are
                 // accepted and any other template aborts the read.
                 foreach (IFieldSet custom_field_set in custom_field_sets)

@@ -1043,9 +1043,8 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Client.Actions
                                                 // order. For example, "[SubFolder3]Nickname" read
                                                 // first creates three empty containers, and the
                                                 // later "SubFolder1" and "SubFolder2" fields fill
-                                                // slots 0 and 1. Numbering gaps leave containers
-                                                // with a null DisplayName, and
-                                                // BuildSubFolderPathAsync still walks them.
+                                                // slots 0 and 1. Containers left with a null
+                                                // DisplayName are dropped after the fields are read.
                                                 var required_count = Math.Max(sub_folder_index + 1, upload_properties.SubFolders.Count);
                                                 while (upload_properties.SubFolders.Count < required_count)
                                                 {
@@ -1090,6 +1089,10 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Client.Actions
                         }
                     }
                 }
+
+                // Levels that never received a name are dropped, so the path holds only named
+                // sub folders in index order.
+                upload_properties.SubFolders.RemoveAll(sub_folder => string.IsNullOrEmpty(sub_folder.DisplayName));
 
                 //Process field sets
                 foreach(var field_set in custom_field_sets)
