@@ -6,11 +6,11 @@ internal static class NodesV2PropertiesExtensions
 {
     public static bool IsClassSelectable(this NodesV2Properties properties)
     {
-        // A missing dictionary or key means not selectable. A present value that isn't a bool
-        // throws InvalidCastException.
+        // A missing dictionary or key, or a present value that isn't a bool, means not
+        // selectable.
         if (properties.AdditionalProperties != null &&
             properties.AdditionalProperties.TryGetValue("class_selectable", out object? value))
-            return (bool)value;
+            return value is bool selectable && selectable;
 
         return false;
     }

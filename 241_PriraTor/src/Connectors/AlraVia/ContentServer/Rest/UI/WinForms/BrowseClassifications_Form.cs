@@ -336,7 +336,7 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest.UI.WinForms
             {
                 if (classification.AdditionalProperties?.TryGetValue("class_selectable", out var classification_selectable) == true)
                 {
-                    result = (bool)classification_selectable;
+                    result = classification_selectable is bool selectable && selectable;
                 }
             }
 
