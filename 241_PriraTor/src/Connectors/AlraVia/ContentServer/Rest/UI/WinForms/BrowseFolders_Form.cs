@@ -254,8 +254,8 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest.UI.WinForms
 				try
 				{
 					// The user ID is loaded before the tree is built, because every permission
-					// check in the tree passes _currentUserId; a failure throws here and only the
-					// finally block runs.
+					// check in the tree passes _currentUserId; a failure throws here, skips the tree
+					// and is reported by the catch block.
 					ClientResult<AuthUserInfo> response = await _client.GetCurrentUserInfoAsync();
 					if (!response.Success)
 					{
@@ -264,6 +264,11 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest.UI.WinForms
 					_currentUserId = response.Value.Data.Id;
 					
 					await PopulateTreeView();
+				}
+				catch (Exception excep)
+				{
+					_logger.LogWarning(excep, excep.ToString());
+					ShowClientError(excep.Message);
 				}
 				finally
 				{
