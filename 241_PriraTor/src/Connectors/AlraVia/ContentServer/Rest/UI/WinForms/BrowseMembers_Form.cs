@@ -96,13 +96,11 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest.UI.WinForms
         {
             var enable_ok = false;
 
-            if (Members_DataGridView.SelectedRows != null && Members_DataGridView.SelectedRows.Count > 0)
+            // Each row's Tag holds the member it was filled from, so the mapping survives sorting
+            // the grid. A row selected while the grid fills has no Tag yet.
+            if (Members_DataGridView.SelectedRows != null && Members_DataGridView.SelectedRows.Count > 0 &&
+                Members_DataGridView.SelectedRows[0].Tag is MembersV2PropertiesMembersSearch selected)
             {
-                var index = Members_DataGridView.SelectedRows[0].Index;
-                // This assumes the grid was filled from _memberSearchResults, so each row index is
-                // a valid index into it.
-                var selected = _memberSearchResults[index];
-
                 // A member whose GroupId is 0 counts as a group here and gets the group icon in
                 // the grid. Members with a non-zero GroupId can always be picked. A GroupId of 0
                 // is selectable only when the caller allowed groups.
@@ -135,6 +133,7 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest.UI.WinForms
 
                 for (int i = 0; i < members.Count; i++)
                 {
+                    Members_DataGridView.Rows[i].Tag = members[i];
                     Members_DataGridView.Rows[i].Cells["Type_Column"].Value = members[i].GroupId == 0 ? imageList1.Images["group"] : imageList1.Images["user"];
                     Members_DataGridView.Rows[i].Cells["Name_Column"].Value = members[i].Name;
                     Members_DataGridView.Rows[i].Cells["FirstName_Column"].Value = members[i].FirstName;
@@ -147,9 +146,10 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest.UI.WinForms
 
             if (Members_DataGridView.Rows.Count > 0)
             {
-                // Selecting the first row raises SelectionChanged, which refreshes the OK button
-                // state.
+                // The first row may already be selected from before its Tag was set, so the OK
+                // button state is refreshed here too.
                 Members_DataGridView.Rows[0].Selected = true;
+                UpdateOKButton();
             }
         }
 
@@ -209,8 +209,8 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest.UI.WinForms
                 // culture. For example, "sm" keeps "Smith" but not "Asmus".
                 var searched_nodes = string.IsNullOrEmpty(search_text) ? search_results : search_results.Where(x => MatchingMemberModel(x, search_column, search_text));
 
-                // The list order must match the grid row order. UpdateOKButton and SelectedUser
-                // map a selected row index straight back into this list.
+                // The grid is filled from this list. UpdateOKButton and SelectedUser read the
+                // member stored in each row's Tag.
                 _memberSearchResults = searched_nodes.ToList();
 
                 return _memberSearchResults;
@@ -329,9 +329,8 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest.UI.WinForms
 
                 if (Members_DataGridView.SelectedRows.Count > 0)
                 {
-                    var index = Members_DataGridView.SelectedRows[0].Index;
-                    // This relies on the same row-to-list index mapping as UpdateOKButton.
-                    user = _memberSearchResults[index];
+                    // This relies on the same row Tag mapping as UpdateOKButton.
+                    user = (MembersV2PropertiesMembersSearch)Members_DataGridView.SelectedRows[0].Tag;
                 }
 
                 return user;
