@@ -130,9 +130,9 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest.UI.WinForms
                 List<SupplementalMarking> supp_markings = [];
                 if (_lookupType == LookupType.SupplementalMarkings)
                 {
-                    // Only nodes currently in the tree are read, so checked markings hidden by the
-                    // search filter are not returned. Only top-level nodes are visited.
-                    foreach (TreeNode node in NodesList_TreeView.Nodes)
+                    // The cached node list is read, so checked markings hidden by the search
+                    // filter are still returned. Only top-level nodes are visited.
+                    foreach (TreeNode node in _nodes)
                     {
                         if (node.Checked)
                         {
