@@ -9,6 +9,7 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.UI.WinForms
         public CreateFolder_Form()
         {
             InitializeComponent();
+            UpdateOKButton();
         }
 
         /// <summary>

@@ -12,6 +12,7 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest.UI.WinForms
         public CreateFolder_Form()
         {
             InitializeComponent();
+            UpdateOKButton();
         }
 
         /// <summary>
