@@ -9,11 +9,14 @@ namespace PriraTor.Connectors.AlraVia.ContentServer.Rest.UI.WinForms
         public LogonPrompt_Form()
         {
             InitializeComponent();
+            // Text pasted with the mouse raises no key press, so text changes refresh OK too.
+            Username_Textbox.TextChanged += (sender, e) => UpdateOKButton();
+            UpdateOKButton();
         }
 
         /// <summary>
-        /// Only username keystrokes refresh the OK button; the password plays no part in enabling
-        /// it.
+        /// Username keystrokes and text changes refresh the OK button; the password plays no part
+        /// in enabling it.
         /// </summary>
         private void Username_Textbox_KeyPress(object sender, KeyPressEventArgs e)
         {
