@@ -98,6 +98,7 @@ internal class HtmlReader
 
                         // Remove the conditional node from the stack
                         tag_stack.Pop();
+                        containing_tag = tag_stack.Count > 0 ? tag_stack.Peek() : null;
                     }
                     else if (containing_tag != null || !tag.Value.StartsWith("!"))
                     {
@@ -194,7 +195,7 @@ internal class HtmlReader
             }
         }
         
-        while (text[char_index] != '>' && !char.IsWhiteSpace(text[char_index]))
+        while (text[char_index] != '>' && text[char_index] != '/' && !char.IsWhiteSpace(text[char_index]))
         {
             buffer.Append(text[char_index]);
             char_index += 1;
