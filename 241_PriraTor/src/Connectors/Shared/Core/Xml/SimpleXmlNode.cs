@@ -509,9 +509,8 @@ namespace PriraTor.Connectors.Shared.Core.Xml
         public void RemoveChild(Func<SimpleXmlNode, bool> predicate, bool recursive = true)
         {
             // ChildElements is rebuilt on every read, so the count and the indexing here always
-            // reflect the live XML. The InsertRange call only changes a throw-away list, so the
-            // removed child's children are not reattached. The index is moved past their count,
-            // which can skip remaining siblings.
+            // reflect the live XML. A removed child's element children are reattached in its
+            // place and the index is moved past them.
             int index = 0;
             while (index < ChildElements.Count)
             {
@@ -525,14 +524,13 @@ namespace PriraTor.Connectors.Shared.Core.Xml
 
                 if (predicate(child))
                 {
+                    var grand_children = child.ChildElements;
+                    foreach (var grand_child in grand_children)
+                        BaseNode.InsertBefore(grand_child.BaseNode, child.BaseNode);
                     RemoveChild(child);
-                    if (child.ChildElements.Any())
-                    {
-                        ChildElements.InsertRange(index, child.ChildElements);
-                        index += child.ChildElements.Count;
-                    }
-                    // Does not advance the index, because removing the child moved the next
-                    // sibling into this position.
+                    index += grand_children.Count;
+                    // Advances only past the reattached children, because removing the child
+                    // moved the next sibling into the position after them.
                     continue;
                 }
                 index ++;
