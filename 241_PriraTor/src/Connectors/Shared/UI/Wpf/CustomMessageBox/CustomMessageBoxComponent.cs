@@ -135,8 +135,8 @@ internal sealed class CustomMessageBoxPresenter : PresenterWindow<CustomMessageB
         _options = options;
         _logger = logger;
         // The starting value is the cancel index, so closing the window without a button reports
-        // cancel. A negative CancelButton is clamped to 0, for example -1 becomes 0.
-        ButtonClicked = Math.Max(0, _options.CancelButton);
+        // cancel. A negative CancelButton is kept as is, so no real button is reported.
+        ButtonClicked = _options.CancelButton;
     }
 
     /// <summary>
