@@ -29,10 +29,12 @@ public static class FocusBehaviour
     {
         var property = (UIElement)d;
 
-        // The old value of a registered bool is never null, so this branch does not run for
-        // changes made after the default value.
-        if (e.OldValue == null)
+        // Handlers from an earlier change are removed first, so each handler is attached once.
+        if (e.OldValue is bool)
         {
+            property.RemoveHandler(UIElement.GotFocusEvent, new RoutedEventHandler(FrameworkElement_GotFocus));
+            property.RemoveHandler(UIElement.LostFocusEvent, new RoutedEventHandler(FrameworkElement_LostFocus));
+
             // handledEventsToo is true, so focus events still arrive after another handler has
             // marked them handled.
             property.AddHandler(UIElement.GotFocusEvent, new RoutedEventHandler(FrameworkElement_GotFocus), true);
