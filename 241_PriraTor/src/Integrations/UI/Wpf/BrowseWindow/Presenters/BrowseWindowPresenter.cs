@@ -357,18 +357,19 @@ namespace PriraTor.Integrations.UI.Wpf.BrowseWindow.Presenters
 		/// </summary>
 		private async Task<T> RunAsyncOperation<T>(Func<CancellationToken, Task<T>> create_task)
 		{
+			var cts = new CancellationTokenSource();
 			try
 			{
-				using (_currentCts = new CancellationTokenSource())
-				using (Task<T> task = create_task(_currentCts.Token))
+				using (_currentCts = cts)
+				using (Task<T> task = create_task(cts.Token))
 				{
 					_currentTask = task;
 
 					try { return await task; }
-					finally { _currentTask = null; }
+					finally { if (_currentTask == task) _currentTask = null; }
 				}
 			}
-			finally { _currentCts = null; }
+			finally { if (_currentCts == cts) _currentCts = null; }
 		}
 
 		/// <summary>
@@ -391,9 +392,9 @@ namespace PriraTor.Integrations.UI.Wpf.BrowseWindow.Presenters
 						cts.Cancel();
 					}
 
-					// Because of ConfigureAwait(false), the caller can continue off the UI thread,
-					// and UI updates after this point rely on PresenterEvents to marshal them.
-					await task.ConfigureAwait(false);
+					// The caller continues on its own context, so the tracked fields are only
+					// touched from the UI thread.
+					await task;
 				}
 			}
 			catch
