@@ -69,7 +69,10 @@ namespace PriraTor.Integrations.UI.Wpf.BrowseWindow.Presenters
                     }
                     else
                     {
-                        VM.SubmitPermitted = false;
+                        // Only while the shown item is the current folder itself; a navigation
+                        // sets CurrentParent after this, and search results never offer it.
+                        VM.SubmitPermitted = VM.CurrentItem == VM.CurrentParent && (VM.CurrentParent?.CanSelect ?? false);
+                        if (VM.SubmitPermitted) VM.SubmitCaption = "Select Current Folder";
                     }
                     break;
 
@@ -167,6 +170,11 @@ namespace PriraTor.Integrations.UI.Wpf.BrowseWindow.Presenters
 
         public void NavigateRefreshHandler(object args)
         {
+            if (VM.CurrentItem?.ContainerType == ContainerTypes.SearchResults)
+            {
+                this.PresenterEvents.WindowSearchRequest.PublishAsync(VM.CurrentItem);
+                return;
+            }
             this.PresenterEvents.WindowDataRequest.PublishAsync(VM.CurrentItem);
         }
 
