@@ -98,23 +98,23 @@ public class SortableDataGrid: DataGrid {
 
   private void SortableColumnsCollectionChanged(object?                           sender,
                                                 NotifyCollectionChangedEventArgs e) {
-    // The sender here is the column collection, not the grid, so this cast yields null and the
-    // switch is skipped; only the sort refresh below runs.
-    var dg = sender as SortableDataGrid;
+    // The sender here is the column collection, not the grid, so the grid itself is used.
+    var dg = this;
     if (dg != null) {
       switch (e.Action) {
         case NotifyCollectionChangedAction.Reset:
           dg.Columns.Clear();
 
-          foreach (SortableDataGridColumnViewModel sortable_column_view_model in e.NewItems) {
+          foreach (SortableDataGridColumnViewModel sortable_column_view_model in SortableColumns) {
             dg.Columns.Add(ConvertColumn(sortable_column_view_model));
           }
 
           break;
 
         case NotifyCollectionChangedAction.Add:
+          var insert_index = e.NewStartingIndex;
           foreach (SortableDataGridColumnViewModel sortable_column_view_model in e.NewItems) {
-            dg.Columns.Add(ConvertColumn(sortable_column_view_model));
+            dg.Columns.Insert(insert_index++, ConvertColumn(sortable_column_view_model));
           }
 
           break;
@@ -125,9 +125,8 @@ public class SortableDataGrid: DataGrid {
 
         case NotifyCollectionChangedAction.Remove:
           foreach (SortableDataGridColumnViewModel sortable_column_view_model in e.OldItems) {
-            // ConvertColumn builds a new column object each time, so the instance passed to Remove
-            // is never the one held in Columns.
-            dg.Columns.Remove(ConvertColumn(sortable_column_view_model));
+            // ConvertColumn builds a new column object each time, so columns are removed by index.
+            dg.Columns.RemoveAt(e.OldStartingIndex);
           }
 
           break;
