@@ -90,7 +90,7 @@ public abstract class PresenterBaseDeprecated<TViewModel, TView> : IPresenterDep
     {
         if (_watchedProperties != null)
         {
-            if (_watchedProperties.TryGetValue(e?.PropertyName!, out List<IDelegateCommand>? value))
+            if (e?.PropertyName is string propertyName && _watchedProperties.TryGetValue(propertyName, out List<IDelegateCommand>? value))
                 value.ForEach(command => command.RaiseCanExecuteChanged());
         }
     }
