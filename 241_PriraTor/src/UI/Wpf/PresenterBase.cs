@@ -110,7 +110,7 @@ public abstract class PresenterBase<TViewModel, TView>
     protected virtual void OnViewModelPropertyChanged(object? sender, PropertyChangedEventArgs? e)
     {
         // Only commands registered under the exact changed property name are notified.
-        if (_watchedProperties?.TryGetValue(e?.PropertyName!, out List<IDelegateCommand>? value) == true)
+        if (e?.PropertyName is string name && _watchedProperties?.TryGetValue(name, out List<IDelegateCommand>? value) == true)
             value.ForEach(command => command.RaiseCanExecuteChanged());
     }
 }
