@@ -93,15 +93,14 @@ public sealed class PathAndQueryBuilder
     /// </summary>
     public string Build()
     {
-        // Indexing sb[^1] needs a non-empty string; an empty base path throws once the first
-        // segment is added.
+        // An empty base path gets no leading separator before the first segment.
         var sb = new StringBuilder(_basePath);
 
         foreach (var segment in _segments)
         {
             // A separator is only added when the text so far doesn't end in '/', so a base path
             // ending in a slash isn't doubled.
-            if (sb[^1] != '/') sb.Append('/');
+            if (sb.Length > 0 && sb[^1] != '/') sb.Append('/');
             segment.AppendTo(sb);
         }
 
