@@ -38,16 +38,16 @@ internal class ObjectQueryLookupProvider : IKfiBrowse
 		// Root Collection
 		string root_collection_setting = action_settings[ROOT_COLLECTION].Value;
 		// Without "||" the whole setting is taken as the handle and the name stays empty. The
-		// browse dialog stores "handle || title", so after the split the handle sits in part 0,
-		// which this method names RootCollectionName.
-		string[] root_collection_parts = ["", root_collection_setting];
+		// browse dialog stores "handle || title", so after the split the handle sits in part 0
+		// and the title in part 1.
+		string[] root_collection_parts = [root_collection_setting, ""];
 		if (!string.IsNullOrEmpty(root_collection_setting) && root_collection_setting.Contains("||"))
 			root_collection_parts = root_collection_setting.Split(["||"], System.StringSplitOptions.None);
 
 		return new ObjectQueryLookupProviderSettings
 		{
-			RootCollectionName = root_collection_parts?[0].Trim(),
-			RootCollectionHandle = root_collection_parts?[1].Trim(),
+			RootCollectionName = root_collection_parts?[1].Trim(),
+			RootCollectionHandle = root_collection_parts?[0].Trim(),
 			LookupQuery = action_settings[LOOKUP_QUERY].Value,
 			ReturnFormat = action_settings[RETURN_FORMAT].Value
 		};
