@@ -45,7 +45,7 @@ internal class DocumentAndCollectionSearchProvider(Connector connector) : ISearc
     }
 
     /// <summary>
-    /// The query's type id must match one of the list values offered in SettingDefinitions; any
+    /// The configured search type must match one of the list values offered in SettingDefinitions; any
     /// other text yields SearchTarget.None.
     /// </summary>
     private static SearchTarget SearchTypeFromName(string search_type)
@@ -168,7 +168,7 @@ internal class DocumentAndCollectionSearchProvider(Connector connector) : ISearc
             var query = search_query.Filters.Select(MakeSearchParameter).ToList();
 
             var response =
-                library.SearchForCollectionsOrFiles(query, SearchTypeFromName(search_query.TypeId),
+                library.SearchForCollectionsOrFiles(query, SearchTypeFromName(coll_settings.SearchType),
                     coll_settings.MaxResults);
 
             if (!response.Success)
