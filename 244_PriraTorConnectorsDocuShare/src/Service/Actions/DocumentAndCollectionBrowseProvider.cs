@@ -209,7 +209,7 @@ namespace PriraTor.Connectors.DocuShare.Service.Actions
 					clientResult = collectionResult;
 					if (collectionResult.Success)
 					{
-						// Every child is shown as a container regardless of its type. Its
+						// Only collection children are shown as containers. Their
 						// selectability depends on the type through BrowseItem.
 						list = collectionResult.Value.Select(x => MakeBrowseNode(x, BrowseItem(settings, x.Type))).ToList();
 						properties = GetDSItemDisplayProperties();
@@ -278,8 +278,8 @@ namespace PriraTor.Connectors.DocuShare.Service.Actions
 				Id = item.Handle,
 				Name = item.Title,
 				CanSelect = can_select,
-				IsContainer = true,
-				HasChildren = true,
+				IsContainer = item.Type == "Collection",
+				HasChildren = item.Type == "Collection",
 				Properties = new Dictionary<string, string>
 				{
 					{ "Id", item.Handle },
