@@ -140,8 +140,9 @@ namespace PriraTor.Connectors.DocuShare.Service
 			if (client_authorisation.Type == InteractiveAuthorisationTypes.UsernameAndPassword)
 			{
 				// Only a username-and-password check is performed, by opening a real connection.
-				// The acquired connection is not disposed here.
+				// The acquired connection is disposed once the check is done.
 				var result = CreateConnection(context, connection_settings, out var connection);
+				connection?.Dispose();
 				return new ActionResult(result);
 			}
 			// Any other authorisation type is reported as unsupported, which matches
