@@ -261,9 +261,10 @@ namespace PriraTor.Connectors.DocuShare.UI.Controls
                     if (Decimal.TryParse(value, out currency))
                     {
                         // Decimal.Round uses banker's rounding by default: 2.345 becomes 2.34 and
-                        // 2.355 becomes 2.36. Rounding adds no trailing zeros, so "12" stays "12".
+                        // 2.355 becomes 2.36. Formatting pads to two decimals, so "12" becomes
+                        // "12.00".
                         currency = Decimal.Round(currency, 2);
-                        Input_ComboBox.Text = currency.ToString();
+                        Input_ComboBox.Text = currency.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     break;
                 case PropertyTypes.Float:
@@ -435,7 +436,7 @@ namespace PriraTor.Connectors.DocuShare.UI.Controls
                     break;
             }
 
-            if (!valid)
+            if (!valid && !Char.IsControl(e.KeyChar))
             {
                 e.Handled = true;
             }
