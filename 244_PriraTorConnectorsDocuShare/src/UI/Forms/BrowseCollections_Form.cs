@@ -342,6 +342,12 @@ public partial class BrowseCollections_Form : Form
     {
         // The Server pseudo-node keeps whatever AfterSelect set. For other nodes, a locked
         // collection cannot get children from the menu.
+        if (SelectedItem == null)
+        {
+            e.Cancel = true;
+            return;
+        }
+
         if (SelectedItem.Handle != SERVER_HANDLE)
         {
             AddCollection_MenuItem.Enabled     = SelectedItem.IsCollection && ! SelectedItem.IsLocked;
@@ -434,7 +440,7 @@ public partial class BrowseCollections_Form : Form
     {
         if(e.KeyChar == '\r')
         {
-            if(SelectedItem != null)
+            if(SelectedItem != null && Select_Button.Enabled)
             {
                 // Marking the key handled stops the tree from processing the Enter press any
                 // further.
