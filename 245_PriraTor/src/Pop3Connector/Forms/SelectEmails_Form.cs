@@ -552,6 +552,11 @@ namespace Pop3Connector.Forms
 
         private void AvailableEmails_DataGridView_SelectionChanged(object sender, EventArgs e)
         {
+            if (AvailableEmails_DataGridView.CurrentCell == null)
+            {
+                UpdateEmailPreview(false, false, "");
+                return;
+            }
             bool use_html = Convert.ToBoolean(AvailableEmails_DataGridView.Rows[AvailableEmails_DataGridView.CurrentCell.RowIndex].Cells[_useHtmlColumnIndex].Value ?? false);
             string email_body = AvailableEmails_DataGridView.Rows[AvailableEmails_DataGridView.CurrentCell.RowIndex].Cells[_bodyTextColumnIndex].FormattedValue.ToString();
             UpdateEmailPreview(true, use_html, email_body);
