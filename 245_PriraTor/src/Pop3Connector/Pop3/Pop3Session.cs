@@ -212,6 +212,14 @@ namespace Pop3Connector.Pop3
                     var email_count = _mailConnection.CheckMail();
                     _logger.LogInformation("POP3 server message count = " + email_count);
 
+                    if (email_count < 0)
+                    {
+                        _logger.LogWarning($"POP3 Error = {_mailConnection.LastErrorText}");
+                        progress_item.Complete("Download emails failed");
+
+                        return DownloadResult.Error(_mailConnection.LastErrorText);
+                    }
+
                     if (email_count > 0)
                     {
                         using (var email_bundle = _mailConnection.CopyMail())
