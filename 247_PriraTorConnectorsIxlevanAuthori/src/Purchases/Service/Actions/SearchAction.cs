@@ -156,14 +156,14 @@ namespace PriraTor.Connectors.IxlevanAuthority.Purchases.Service.Actions
         /// </summary>
         public static OData.ODataQuery QueryConvert( SearchSettings settings, SearchQuery search_query, Dictionary<string, NodeProperty> node_properties)
         {
-            // The combinator is placed before every filter except index 0. It keys off the loop
-            // index, not off whether anything has been written yet.
+            // The combinator is placed before every filter except the first one written. It keys
+            // off whether anything has been written yet, not off the loop index.
             void PrependCombinator( int p, OData.FilterExpressionWriter filter_exp, OData.LogicalOperators combinator)
             {
-                // If the first filter is skipped, the next accepted filter still gets a leading
-                // operator. For example, with filters [unknown, "x"], "x" is written as " and ..."
+                // If the first filter is skipped, the next accepted filter gets no leading
+                // operator. For example, with filters [unknown, "x"], "x" is written first
                 // with nothing before it.
-                if ( p > 0 )
+                if ( !string.IsNullOrEmpty( filter_exp.Text ) )
                     filter_exp.WriteLogicalOperator( combinator );
             }
 
