@@ -84,7 +84,7 @@ internal class SearchInvoices : ISearchHandler
         var nodes = response.Result?.Select(invoice => new
             SearchNode()
             {
-                Id = $"{invoice.CreditorId}",
+                Id = $"{invoice.CreditorId}:{invoice.InvoiceReference}",
                 IsContainer = false,
                 Name = invoice.InvoiceReference,
                 HasChildren = false,
