@@ -176,6 +176,19 @@ public class MoveWithLocking
                     }
                     else
                     {
+                        move_rolled_back = true;
+
+                        for (int i = 0; i < target_file_streams.Count; ++i)
+                        {
+                            stream_helper.SetStreamToBeDeletedOnClose(target_file_streams[i]);
+
+                            target_file_streams[i].Dispose();
+
+                            file_deleter.Delete(file_mappings[i].Target);
+                        }
+
+                        target_file_streams.Clear();
+
                         return new()
                         {
                             FileSystemResult = result,
@@ -508,6 +521,10 @@ public class MoveWithLocking
                         throw;
                     }
                 }
+
+                // The source may already be gone once its handle is closed, so the target is
+                // kept from here on.
+                target_file_created = false;
 
                 // Timestamps are applied after both handles are closed, because the exclusive
                 // target handle would block this.
