@@ -101,9 +101,16 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Actions
 				.Select(group => group.First())
 				.ToList();
 
+			var maxResultsSetting = searchSettings.GetSettingValue(MaxResults);
+			int maxResults;
+			if (!int.TryParse(maxResultsSetting, out maxResults))
+			{
+				maxResults = 200;
+			}
+
 			var parameters = new SearchResultsParameter
 			{
-				MaxResults = 10
+				MaxResults = maxResults
 			};
 			// Only the first filter's term is used; with no filters the search text is empty.
 			var searchText = (searchQuery.Filters.FirstOrDefault()?.Term) ?? string.Empty;
