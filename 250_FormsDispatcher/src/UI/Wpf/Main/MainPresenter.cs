@@ -507,11 +507,14 @@ internal class MainPresenter : PresenterWindow<MainViewModel, MainView>
     {
         // The link URL is used only when a real link is selected. The empty id of "(none)" falls
         // through to the page URL.
-        if (!String.IsNullOrEmpty(ViewModel.TargetOptions.SelectedShareLinkId))
+        // A selected id that is not in the current link list also falls through to the page URL.
+        var shareLink = String.IsNullOrEmpty(ViewModel.TargetOptions.SelectedShareLinkId)
+            ? null
+            : ViewModel.TargetOptions.ShareLinks?.FirstOrDefault(l =>
+                l.Id == ViewModel.TargetOptions.SelectedShareLinkId);
+        if (shareLink != null)
         {
             // use link url
-            var shareLink = ViewModel.TargetOptions.ShareLinks.FirstOrDefault(l =>
-                l.Id == ViewModel.TargetOptions.SelectedShareLinkId);
             // The token is appended at dispatch time. A link URL of L therefore becomes
             // L?savedToken=<token>.
             ViewModel.TargetOptions.GeneratedUrl = shareLink.Url + "?savedToken=";
