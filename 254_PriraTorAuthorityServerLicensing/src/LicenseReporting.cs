@@ -143,6 +143,7 @@ namespace PriraTor.AuthorityServer.Licensing
                                                                              rl.DomainName == requestLog.DomainName &&
                                                                              rl.MachineName == requestLog.MachineName &&
                                                                              rl.Action == "CONNECT" &&
+                                                                             rl.Success &&
                                                                              rl.Created > requestLog.Created);
 
                         if (nextConnect != null)
@@ -273,13 +274,13 @@ namespace PriraTor.AuthorityServer.Licensing
                 var seat = log.SeatNumber == 0 ? 0 : log.SeatNumber;
                 // Default values are written as empty cells, so rows of different types keep the
                 // same 13 columns as the header.
-                var connected = log.Connected == default(DateTimeOffset) ? "" : log.Connected.LocalDateTime.AddHours(log.Connected.Offset.TotalHours).ToString();
-                var disconnected = log.Disconnected == default(DateTimeOffset) ? "" : log.Disconnected.LocalDateTime.AddHours(log.Disconnected.Offset.TotalHours).ToString();
+                var connected = log.Connected == default(DateTimeOffset) ? "" : log.Connected.DateTime.ToString();
+                var disconnected = log.Disconnected == default(DateTimeOffset) ? "" : log.Disconnected.DateTime.ToString();
                 var connectedLength = log.ConnectedTimeSpan == default(TimeSpan) ? "" : log.ConnectedTimeSpan.ToString();
                 // A count of 0 is only possible on connection lines, where attempts are not
                 // counted, so it is written as blank.
                 var attempts = log.ConnectionAttempts == 0 ? "" : log.ConnectionAttempts.ToString();
-                var onhold = log.OnHoldReleased == default(DateTimeOffset) ? "" : log.OnHoldReleased.LocalDateTime.AddHours(log.OnHoldReleased.Offset.TotalHours).ToString();
+                var onhold = log.OnHoldReleased == default(DateTimeOffset) ? "" : log.OnHoldReleased.DateTime.ToString();
                 content.AppendLine(String.Join(",", log.Type, log.LicensePoolName, log.LicenseFileName, log.LicenseCount, seat, log.MachineName, log.DomainName, log.UserName, connected, disconnected, connectedLength, attempts, onhold));
             }
             return content.ToString();
