@@ -103,7 +103,7 @@ internal static class IDCountersMapper
             IDCounterID = model.IDCounterID,
             OriginalValue = (int)model.OriginalValue,
             ResetCount = (int)model.ResetCount,
-            ResetDate = model.ResetDate.ToLocalTime(),
+            ResetDate = model.ResetDate.ToUniversalTime(),
             ResetPeriod = model.ResetPeriod
         };
     }
