@@ -183,11 +183,11 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Authority
             {
                 _logger.LogError(e, "Error incrementing ID counter");
                 transaction.Rollback();
+                throw;
             }
             
-            // Any failure other than ArgumentException is logged and rolled back without
-            // rethrowing. The caller then gets whatever counter held at that point, possibly null
-            // or a value that was never committed.
+            // Any failure other than ArgumentException is logged, rolled back and rethrown, so
+            // this is reached only after a successful commit.
             return counter;
         }
         
@@ -452,10 +452,10 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Authority
             {
                 _logger.LogError(e, "Error adding ID counter");
                 transaction.Rollback();
+                throw;
             }
             
-            // This is reached only after a logged failure, and it returns null even though the
-            // return type is not nullable.
+            // This is not reached, since every failure above is rethrown.
             return returnIDCounter;
         }
 
