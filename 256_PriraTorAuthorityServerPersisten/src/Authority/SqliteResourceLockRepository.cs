@@ -238,6 +238,7 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Authority
                                 // The parameters are added anew on each pass of the loop. The
                                 // SELECT and DELETE above bound none, because their values sit in
                                 // the SQL text.
+                                cmd.Parameters.Clear();
                                 cmd.Parameters.AddWithValue("@resource", claim.Resource);
                                 cmd.Parameters.AddWithValue("@resource_id", claim.ID);                                
                                 cmd.Parameters.AddWithValue("@user", claim.User);
