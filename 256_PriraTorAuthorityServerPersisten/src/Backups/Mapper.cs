@@ -41,8 +41,8 @@ internal static class Mapper
             LastRunSuccessful = model.LastRunSuccessful,
             Created = model.Created.UtcDateTime,
             ScheduleConfigurationJson = model.ScheduleConfigurationJSON,
-            NextRun = model.NextRun?.UtcDateTime ?? DateTime.MinValue,
-            LastCompleted = model.LastCompleted?.UtcDateTime ?? DateTime.MinValue,
+            NextRun = model.NextRun?.UtcDateTime,
+            LastCompleted = model.LastCompleted?.UtcDateTime,
             RunLimit = model.RunLimit
         };
 

@@ -80,7 +80,7 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Backups
                         NotificationEmailAddress = request.NotificationEmailAddress,
                         SendSuccessEmails = request.SendSuccessEmails,
                         RunLimit = request.RunLimit,
-                        NextRun = request.NextRun?.UtcDateTime ?? DateTime.MinValue
+                        NextRun = request.NextRun?.UtcDateTime
                     };
 
                     _dbContext.Backups.Add(dto);
@@ -123,9 +123,7 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Backups
                     existing_backup.NotificationEmailAddress = request.NotificationEmailAddress;
                     existing_backup.SendSuccessEmails = request.SendSuccessEmails;
                     existing_backup.RunLimit = request.RunLimit;
-                    // The same MinValue rule as CreateBackup applies when the request has no
-                    // NextRun.
-                    existing_backup.NextRun = request.NextRun?.UtcDateTime ?? DateTime.MinValue;
+                    existing_backup.NextRun = request.NextRun?.UtcDateTime;
 
                     // Update is needed because the context does not track queries, so the found
                     // entity is marked modified explicitly.

@@ -42,8 +42,7 @@ namespace PriraTor.AuthorityServer.Persistence.Sqlite.Backups.Models
 
         public string ScheduleConfigurationJson { get; set; }
         /// <summary>
-        /// Holds DateTime.MinValue rather than NULL when the repository saves a backup without a
-        /// next run.
+        /// Holds NULL when the repository saves a backup without a next run.
         /// </summary>
         public DateTime? NextRun { get; set; }
         public DateTime? LastCompleted { get; set; }
