@@ -23,7 +23,7 @@ public class SqlCreateTableBuilder
         // 1. create table  may optionally enclose in [Tbl]
         // 2. group TableName
         // 3. group Columns
-        new System.Text.RegularExpressions.Regex(@"^CREATE TABLE\s+[\[]?(?<tablename>[A-Z0-9_ ]+)[\]]?\s+\(\s*(?<columns>.+)\s*\)\s*$", 
+        new System.Text.RegularExpressions.Regex(@"^CREATE TABLE\s+[\[]?(?<tablename>[A-Z0-9_ ]+)[\]]?\s+\(\s*(?<columns>.+?)\s*\)\s*$", 
             RegexOptions.IgnoreCase);
 
     /// <summary>
@@ -80,6 +80,7 @@ public class SqlCreateTableBuilder
 
             // Only a "$$ID" INTEGER column with neither NOT NULL nor UNIQUE gets PRIMARY KEY.
             line += (line == "[$$ID] INTEGER" ) ? "  PRIMARY KEY" : "";
+            line += string.IsNullOrEmpty(col.DefaultValue) ? "" : " DEFAULT " + col.DefaultValue;
             items.Add(line);
         }
         var end_sql = " )";

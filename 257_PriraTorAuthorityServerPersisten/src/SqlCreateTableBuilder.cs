@@ -30,7 +30,7 @@ namespace PriraTor.AuthorityServer.Persistence.SqlServer
         /// Names may hold only letters, digits, underscores and spaces; any other statement fails
         /// to match and yields metadata with no name and no columns.
         /// </summary>
-        private Regex TableStructurePattern = new Regex(@"^CREATE TABLE\s+[\[]?(?<tablename>[A-Z0-9_ ]+)[\]]?\s+\(\s*(?<columns>.+)\s*\)\s*$", RegexOptions.IgnoreCase);
+        private Regex TableStructurePattern = new Regex(@"^CREATE TABLE\s+[\[]?(?<tablename>[A-Z0-9_ ]+)[\]]?\s+\(\s*(?<columns>.+?)\s*\)\s*$", RegexOptions.IgnoreCase);
         private Regex DefaultPattern = new Regex(@"DEFAULT\s+(?<default>\'[^\']*\'|[^\'\s,]+)", RegexOptions.IgnoreCase);
         /// <summary>
         /// Column names may also hold quotes and dollar signs, so "$$ID" matches; a type outside
