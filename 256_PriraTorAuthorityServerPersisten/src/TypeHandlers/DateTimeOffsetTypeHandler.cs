@@ -16,7 +16,7 @@ public class DateTimeOffsetTypeHandler : SqlMapper.TypeHandler<DateTimeOffset>
         }
 
         // Non-string values, such as numeric timestamps, become MinValue.
-        return DateTime.MinValue;
+        return DateTimeOffset.MinValue;
     }
 
     public override void SetValue(IDbDataParameter parameter, DateTimeOffset value)
