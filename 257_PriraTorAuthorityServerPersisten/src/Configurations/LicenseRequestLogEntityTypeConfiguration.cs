@@ -70,17 +70,17 @@ internal class LicenseRequestLogEntityTypeConfiguration
         entity.Property(e => e.ErrorModelType)
             .HasColumnType("NVARCHAR(MAX)");
 
-        // Both flags are held in INT columns through a long conversion and default to 0 when not
+        // Both flags are held in INT columns through an int conversion and default to 0 when not
         // supplied.
         entity.Property(e => e.Success)
             .HasColumnType("INT")
-            .HasConversion<long>()
+            .HasConversion<int>()
             .HasDefaultValueSql("0")
             .IsRequired();
 
         entity.Property(e => e.AlreadyConnected)
             .HasColumnType("INT")
-            .HasConversion<long>()
+            .HasConversion<int>()
             .HasDefaultValueSql("0")
             .IsRequired();
     }
