@@ -33,8 +33,8 @@ internal static class BackupsMapper
     }
 
     /// <summary>
-    /// Null next-run and last-completed times are written as DateTime.MinValue, not null, so
-    /// reading them back yields a minimum date instead of null.
+    /// Null next-run and last-completed times are written as null, so reading them back yields
+    /// null.
     /// </summary>
     public static BackupDto Map(Backup model)
     {
@@ -50,8 +50,8 @@ internal static class BackupsMapper
             LastRunSuccessful = model.LastRunSuccessful,
             Created = model.Created.UtcDateTime,
             ScheduleConfigurationJson = model.ScheduleConfigurationJSON,
-            NextRun = model.NextRun?.UtcDateTime ?? DateTime.MinValue,
-            LastCompleted = model.LastCompleted?.UtcDateTime ?? DateTime.MinValue,
+            NextRun = model.NextRun?.UtcDateTime,
+            LastCompleted = model.LastCompleted?.UtcDateTime,
             RunLimit = model.RunLimit,
         };
 

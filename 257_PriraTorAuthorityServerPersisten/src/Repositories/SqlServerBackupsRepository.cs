@@ -68,7 +68,7 @@ public class SqlServerBackupsRepository : IBackupsRepository
                     ConfigurationJson = request.ConfigurationJson,
                     ScheduleConfigurationJson = request.ScheduleConfigurationJson,
                     NotificationEmailAddress = request.NotificationEmailAddress, SendSuccessEmails = request.SendSuccessEmails,
-                    NextRun = request.NextRun?.ToUniversalTime() ?? DateTimeOffset.MinValue, RunLimit = request.RunLimit
+                    NextRun = request.NextRun?.ToUniversalTime(), RunLimit = request.RunLimit
                 };
 
                 var new_backup_db = _dbContext.Backups.Add(newBackup);
@@ -112,9 +112,8 @@ public class SqlServerBackupsRepository : IBackupsRepository
                 db_backup.ScheduleConfigurationJson = request.ScheduleConfigurationJson;
                 db_backup.NotificationEmailAddress = request.NotificationEmailAddress;
                 db_backup.SendSuccessEmails = request.SendSuccessEmails;
-                // An absent next run is stored as DateTimeOffset.MinValue rather than null, so the
-                // column always holds a value; a given time is converted to UTC first.
-                db_backup.NextRun = request.NextRun?.ToUniversalTime() ?? DateTimeOffset.MinValue;
+                // An absent next run is stored as null; a given time is converted to UTC first.
+                db_backup.NextRun = request.NextRun?.ToUniversalTime();
                 db_backup.RunLimit = request.RunLimit;
 
                 // The entity is already tracked from Find, so SaveChanges writes every mapped
