@@ -74,7 +74,7 @@ public class SqlServerCountersRepository : ICountersRepository
 
     private IDCounter? GetIDCounterByName(string counter_name)
     {
-        IDCounterDto? id_counter = _dbContext.IDCounters.FirstOrDefault(c => c.CounterName == counter_name);
+        IDCounterDto? id_counter = _dbContext.IDCounters.AsNoTracking().FirstOrDefault(c => c.CounterName == counter_name);
 
         return id_counter != null ? IDCountersMapper.Map(id_counter) : null;
     }
@@ -123,16 +123,15 @@ public class SqlServerCountersRepository : ICountersRepository
                 }
                 else
                 {
-                    // The new value is computed in memory from the value read inside this
-                    // transaction and then written back; the update and the history insert run as
-                    // one batch so both commit or neither does.
-                    counter.CurrentValue += counter.Step;
-                    _logger.LogInformation("Incrementing ID counter '{0}' by {1} to {2}", counter.CounterName, counter.Step, counter.CurrentValue);
-
-                    Connection.Execute(
+                    // The new value is computed and stored by the database in one statement, so
+                    // concurrent increments each get their own value; the update and the history
+                    // insert run as one batch so both commit or neither does.
+                    long new_value = Connection.QuerySingle<long>(
                         $"""
-                         UPDATE [IDCounters] SET [CurrentValue] = @CurrentValue WHERE [Id] = @CounterId;
-                         INSERT INTO [{archive_table_name}] ([User], [Machine], [RequestID], [CounterValue]) VALUES (@User, @Machine, @RequestId, @CurrentValue);
+                         DECLARE @NewValue BIGINT;
+                         UPDATE [IDCounters] SET @NewValue = [CurrentValue] = [CurrentValue] + @Step WHERE [Id] = @CounterId;
+                         INSERT INTO [{archive_table_name}] ([User], [Machine], [RequestID], [CounterValue]) VALUES (@User, @Machine, @RequestId, @NewValue);
+                         SELECT @NewValue;
                          """,
                         new
                         {
@@ -140,12 +139,14 @@ public class SqlServerCountersRepository : ICountersRepository
                             request.User,
                             request.Machine,
                             RequestId = request.RequestID.ToString(),
-                            counter.CurrentValue
+                            counter.Step
                         },
                         trans.GetDbTransaction()
                     );
 
-                    output_value = counter.CurrentValue;
+                    _logger.LogInformation("Incrementing ID counter '{0}' by {1} to {2}", counter.CounterName, counter.Step, new_value);
+
+                    output_value = new_value;
                 }
 
                 // The counter is read again so the returned object reflects what is stored, then
@@ -165,6 +166,7 @@ public class SqlServerCountersRepository : ICountersRepository
             {
                 _logger.LogError(ex, "Error incrementing ID counter");
                 trans.Rollback();
+                throw;
             }
         }
 
@@ -420,6 +422,7 @@ public class SqlServerCountersRepository : ICountersRepository
             {
                 _logger.LogError(ex, "Error adding ID counter");
                 trans.Rollback();
+                throw;
             }
         }
 
