@@ -62,7 +62,7 @@ public class SqlServerResourceLockRepository : IResourceLockRepository {
                     // pending transaction.
                     cmd.Transaction = (SqlTransaction)tr.GetDbTransaction();
 
-                    cmd.CommandText = "SELECT * FROM ResourceLocks WHERE Resource = @resource AND ResourceId = @resource_id";
+                    cmd.CommandText = "SELECT * FROM ResourceLocks WITH (UPDLOCK, HOLDLOCK) WHERE Resource = @resource AND ResourceId = @resource_id";
                     cmd.Parameters.AddWithValue("@resource", resource);
                     cmd.Parameters.AddWithValue("@resource_id", resource_id);
 
@@ -92,7 +92,7 @@ public class SqlServerResourceLockRepository : IResourceLockRepository {
                         cmd.ExecuteNonQuery();
             
                         // then insert
-                        cmd.CommandText = @"INSERT INTO ResourceLocks (Resource, ResourceId, User, Machine, Expires) 
+                        cmd.CommandText = @"INSERT INTO ResourceLocks (Resource, ResourceId, [User], Machine, Expires) 
                                                 VALUES (@resource, @resource_id, @user, @machine, @expires)";
                         // The @resource and @resource_id parameters added for the SELECT are still
                         // on the command and get reused here.
@@ -140,10 +140,10 @@ public class SqlServerResourceLockRepository : IResourceLockRepository {
                         return $"(Resource = @claim_resource{i} AND ResourceId = @claim_resource_id{i})";
                     }));
 
-                    // This compares against the database clock (CURRENT_TIMESTAMP), while
+                    // This compares against the database UTC clock (SYSUTCDATETIME()), while
                     // ClaimLock compares against DateTime.UtcNow on the server process. Expiry can
                     // therefore differ between the two methods.
-                    cmd.CommandText = "SELECT Id FROM ResourceLocks WHERE (Expires > CURRENT_TIMESTAMP) AND ( " + where_clause + " )";
+                    cmd.CommandText = "SELECT Id FROM ResourceLocks WHERE (Expires > SYSUTCDATETIME()) AND ( " + where_clause + " )";
                     _logger.LogDebug(cmd.CommandText);  
 
                     bool createLocks = false;
@@ -164,7 +164,7 @@ public class SqlServerResourceLockRepository : IResourceLockRepository {
                         // create new locks
                         foreach (var claim in claims) {
                             // then insert
-                            cmd.CommandText = @"INSERT INTO ResourceLocks (Resource, ResourceID, User, Machine, Expires) 
+                            cmd.CommandText = @"INSERT INTO ResourceLocks (Resource, ResourceID, [User], Machine, Expires) 
                                                 VALUES (@resource, @resource_id, @user, @machine, @expires)";
                             // Drops the batch parameters so each insert gets its own values. The
                             // numbered parameters are gone after this, so where_clause cannot be
@@ -207,7 +207,7 @@ public class SqlServerResourceLockRepository : IResourceLockRepository {
 
                     // Only the user and machine that hold the lock can remove it. A mismatch
                     // deletes nothing and returns false.
-                    cmd.CommandText = "DELETE FROM ResourceLocks WHERE Resource = @resource AND ResourceId = @resource_id AND User = @user AND Machine = @machine";
+                    cmd.CommandText = "DELETE FROM ResourceLocks WHERE Resource = @resource AND ResourceId = @resource_id AND [User] = @user AND Machine = @machine";
 
                     cmd.Parameters.AddWithValue("@resource", resource);
                     cmd.Parameters.AddWithValue("@resource_id", resource_id);
@@ -242,7 +242,7 @@ public class SqlServerResourceLockRepository : IResourceLockRepository {
 
                     // Uses the database clock, so a lock exactly at its expiry time stays in
                     // place. ClaimLock would already treat that lock as reclaimable.
-                    cmd.CommandText = "DELETE FROM ResourceLocks WHERE CURRENT_TIMESTAMP > Expires";
+                    cmd.CommandText = "DELETE FROM ResourceLocks WHERE SYSUTCDATETIME() > Expires";
 
                     rows = cmd.ExecuteNonQuery();
 
