@@ -213,6 +213,10 @@ public class SqlServerTablesRepository : ITablesRepository
         for (int i = 0; i < data_table.Columns.Count; i++)
         {
             var column = data_table.Columns[i];
+            if (GetTableMetadata(table_id)?.Columns.Any(c => string.Equals(c.ColumnName, column.ColumnName, StringComparison.OrdinalIgnoreCase)) == true)
+            {
+                continue;
+            }
             var column_type = ColumnTypeName(column.DataType, column.MaxLength);
             AddColumnToTable(table_id, column.ColumnName, column_type, false, false);
         }
@@ -488,7 +492,7 @@ END";
             if (upsert.IsInsertQuery)
             {
                 row.RowID = Connection.ExecuteScalar<int>(
-                    "SELECT CAST(SCOPE_IDENTITY() AS INT);", transaction: transaction.GetDbTransaction());
+                    "SELECT CAST(@@IDENTITY AS INT);", transaction: transaction.GetDbTransaction());
             }
             return row;
         }
