@@ -40,9 +40,14 @@ namespace PriraTor.AuthorityServer.Settings.Models
     public List<string> DefaultUserRoles { get; set; } = new List<string>(1) { "Standard" };
 
     /// <summary>
-    /// This clone is shallow, so the clone and the source share one DefaultUserRoles list, and
-    /// adding a role to one shows in the other.
+    /// This clone copies the DefaultUserRoles list, so the clone and the source do not share it, and
+    /// adding a role to one does not show in the other.
     /// </summary>
-    public IdentityManagementSettings DeepClone() => (IdentityManagementSettings)MemberwiseClone();
+    public IdentityManagementSettings DeepClone()
+    {
+      var clone = (IdentityManagementSettings)MemberwiseClone();
+      clone.DefaultUserRoles = DefaultUserRoles == null ? null : new List<string>(DefaultUserRoles);
+      return clone;
+    }
   }
 }
