@@ -23,8 +23,8 @@ public class FileAndFolderHelper
 
         try
         {
-            // The target directory's full path is passed as the destination file name.
-            file_info.CopyTo(target.FullName, true);
+            // The file keeps its name inside the target directory.
+            file_info.CopyTo(Path.Combine(target.FullName, file_info.Name), true);
         }
         catch (Exception exception)
         {
