@@ -130,19 +130,45 @@ public class UsersController : ControllerBase
             }
         }
 
+        // An unknown role makes AddToRolesAsync throw, so it is refused before the current roles go.
+        foreach (var role in request.Roles ?? Array.Empty<string>())
+        {
+            if (!await _roleManager.RoleExistsAsync(role))
+            {
+                return _resultBuilder.BadRequest(new ErrorInfo("RoleNotFound", "Could not find role"));
+            }
+        }
+
         // Roles are replaced outright: every current role is dropped first, then the requested set
         // is added.
         var roles = await _userManager.GetRolesAsync(user);
 
         if (roles != null && roles.Any())
         {
-            await _userManager.RemoveFromRolesAsync(user, roles);
+            var removeResult = await _userManager.RemoveFromRolesAsync(user, roles);
+
+            if (!removeResult.Succeeded)
+            {
+                var errors = removeResult.Errors.Select(x => new ErrorInfo(x.Code, x.Description)).ToArray();
+                return _resultBuilder.BadRequest(errors);
+            }
         }
 
         // A null or empty role list therefore leaves the user with no roles at all.
         if (request.Roles != null && request.Roles.Any())
         {
-            await _userManager.AddToRolesAsync(user, request.Roles);
+            var addResult = await _userManager.AddToRolesAsync(user, request.Roles);
+
+            if (!addResult.Succeeded)
+            {
+                if (roles != null && roles.Any())
+                {
+                    await _userManager.AddToRolesAsync(user, roles);
+                }
+
+                var errors = addResult.Errors.Select(x => new ErrorInfo(x.Code, x.Description)).ToArray();
+                return _resultBuilder.BadRequest(errors);
+            }
         }
 
         // A rename or password change that already succeeded is kept even if a later step fails,
