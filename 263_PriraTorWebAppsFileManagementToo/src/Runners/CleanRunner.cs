@@ -263,7 +263,7 @@ DELETE FROM Artefacts WHERE StoredFileDtoId NOT IN (SELECT Id FROM Files);
 DELETE FROM Attachments WHERE StoredFileDtoId NOT IN (SELECT Id FROM Files);
 DELETE FROM Metadata WHERE StoredFileDtoId IS NULL;
 DELETE FROM Artefacts WHERE StoredFileDtoId IS NULL;
-DELETE FROM Attachments WHERE Id NOT IN (SELECT SubjectId from Files);
+DELETE FROM Attachments WHERE StoredFileDtoId IS NULL AND Id NOT IN (SELECT SubjectId from Files);
 COMMIT;
 ");
                 _logger.Information("Vacuuming DB");
