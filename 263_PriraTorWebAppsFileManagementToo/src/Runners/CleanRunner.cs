@@ -301,16 +301,23 @@ COMMIT;
                 if (cleanOptions.Execute)
                 {
                     _logger.Information("Deleting orphan file {path}", info.FullName);
-                    info.Delete();
-
-                    if (!info.Directory.GetFiles("*").Any())
+                    try
                     {
-                        info.Directory.Delete();
+                        info.Delete();
 
-                        if (!info.Directory.Parent.EnumerateDirectories().Any())
+                        if (!info.Directory.GetFiles("*").Any())
                         {
-                            info.Directory.Parent.Delete();
+                            info.Directory.Delete();
+
+                            if (!info.Directory.Parent.EnumerateDirectories().Any())
+                            {
+                                info.Directory.Parent.Delete();
+                            }
                         }
+                    }
+                    catch (Exception e)
+                    {
+                        _logger.Error(e, "Failed to remove orphan file {path}. Continuing", info.FullName);
                     }
                 }
             }, new ExecutionDataflowBlockOptions {MaxDegreeOfParallelism = 1});

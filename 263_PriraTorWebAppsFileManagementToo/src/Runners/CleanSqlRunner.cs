@@ -337,7 +337,7 @@ DELETE FROM Attachments WHERE StoredFileDtoId IN (SELECT Id FROM Files WHERE Del
 DELETE FROM Metadata WHERE StoredFileDtoId IS NULL;
 DELETE FROM Artefacts WHERE StoredFileDtoId IS NULL;
 DELETE FROM Files WHERE Deleted = 1;
-DELETE FROM Attachments WHERE Id NOT IN (SELECT SubjectId from Files);
+DELETE FROM Attachments WHERE StoredFileDtoId IS NULL AND Id NOT IN (SELECT SubjectId from Files);
 COMMIT;
 ";
                     connection.Execute(sql);
@@ -402,16 +402,23 @@ COMMIT;
                 if (cleanOptions.Execute)
                 {
                     _logger.Information("Deleting orphan file {path}", info.FullName);
-                    info.Delete();
-
-                    if (!info.Directory.GetFiles("*").Any())
+                    try
                     {
-                        info.Directory.Delete();
+                        info.Delete();
 
-                        if (!info.Directory.Parent.EnumerateDirectories().Any())
+                        if (!info.Directory.GetFiles("*").Any())
                         {
-                            info.Directory.Parent.Delete();
+                            info.Directory.Delete();
+
+                            if (!info.Directory.Parent.EnumerateDirectories().Any())
+                            {
+                                info.Directory.Parent.Delete();
+                            }
                         }
+                    }
+                    catch (Exception ex)
+                    {
+                        _logger.Error(ex, "Failed to remove orphan file {path}. Continuing", info.FullName);
                     }
                 }
             }
