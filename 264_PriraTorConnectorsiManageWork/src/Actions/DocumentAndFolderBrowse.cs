@@ -326,8 +326,8 @@ namespace PriraTor.Connectors.iManageWork.Actions
                         // be selected. With only BrowseTabs ticked, no workspaces are listed.
                         if (settings.BrowseWorkspaces || settings.BrowseFolders || settings.BrowseDocuments)
                         {
-                            // Custom1 filters workspaces by client id. The Matter branch uses
-                            // Custom2 with the matter id instead.
+                            // Custom1 filters workspaces by client id. The Matter branch also
+                            // uses Custom2 with the matter id.
                             var search_params = new WorkspacesQueryParams
                             {
                                 Custom1 = browse_object.ObjectId
@@ -346,6 +346,7 @@ namespace PriraTor.Connectors.iManageWork.Actions
                         {
                             var search_params = new WorkspacesQueryParams
                             {
+                                Custom1 = browse_object.ClientId,
                                 Custom2 = browse_object.ObjectId
                             };
                             var workspaces_result = await client

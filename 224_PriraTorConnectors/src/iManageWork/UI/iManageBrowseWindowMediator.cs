@@ -188,14 +188,15 @@ public class iManageBrowseWindowMediator : IBrowseWindowBaseMediator, IBrowseWin
                 case iManageViewerItemCustom custom:
                 {
                     var qp = new WorkspacesQueryParams();
-                    // A client filters workspaces on Custom1 and a matter filters on Custom2. Any
-                    // other custom tag searches with no filter.
+                    // A client filters workspaces on Custom1 and a matter on Custom2 and its
+                    // client's Custom1. Any other custom tag searches with no filter.
                     if (custom.Tag == BrowseTypes.CLIENT)
                     {
                         qp.Custom1 = custom.Id;
                     }
                     else if (custom.Tag == BrowseTypes.MATTER)
                     {
+                        qp.Custom1 = ((Custom)custom.BaseObject).Parent?.Id;
                         qp.Custom2 = custom.Id;
                     }
 

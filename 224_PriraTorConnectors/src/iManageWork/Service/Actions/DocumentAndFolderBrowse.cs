@@ -343,6 +343,7 @@ namespace PriraTor.Connectors.iManageWork.Service.Actions
                         {
                             var @params = new WorkspacesQueryParams
                             {
+                                Custom1 = moniker.ClientId,
                                 Custom2 = moniker.ObjectId,
                             };
                             results = (await client.SearchWorkspacesAsync(@params, cancellation_token).ConfigureAwait(false))
