@@ -468,9 +468,9 @@ internal class DocumentUpload : IAsyncUploadDocument
             }
         }
 
-        // The parent folder is fetched only when at least one inherit flag is set, which saves a
-        // call for ordinary uploads.
-        if (UploadDocumentManager.IsInheritMetadataSet(inherit_metadata))
+        // The parent folder is fetched only when at least one inherit flag is set and a parent
+        // folder is known (none on the revise path), which saves a call for ordinary uploads.
+        if (UploadDocumentManager.IsInheritMetadataSet(inherit_metadata) && parent_folder_id != null)
         {
             Folder parent_folder = (await client.GetFolderAsync(parent_folder_id).ConfigureAwait(false)).Data;
 

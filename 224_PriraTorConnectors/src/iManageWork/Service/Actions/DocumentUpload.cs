@@ -283,10 +283,10 @@ namespace PriraTor.Connectors.iManageWork.Service.Actions
                     document_profile.Customs[custom_number] = source_metadata.Customs[custom_number];
             }
 
-            if (UploadDocumentManager.IsInheritMetadataSet(inherit_metadata))
+            if (UploadDocumentManager.IsInheritMetadataSet(inherit_metadata) && parent_folder_id != null)
             {
-                // parent_folder_id is null on the revise path. This request is made whenever any
-                // inherit flag is set, regardless of the path.
+                // parent_folder_id is null on the revise path. This request is made only when an
+                // inherit flag is set and a parent folder is known.
                 var source_metadata_result = await client.GetFolderAsync(parent_folder_id).ConfigureAwait(false);
                 var source_metadata = source_metadata_result.Data;
                 // If the folder has no profile, inherited Author, Class and SubClass become null
