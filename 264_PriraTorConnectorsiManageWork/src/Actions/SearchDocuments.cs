@@ -140,10 +140,14 @@ namespace PriraTor.Connectors.iManageWork.Actions
 
             search_kvp.TryGetValue(ProfileSearchFields.DocumentNumber, out doc_number);
 
-            // int.Parse throws on non-numeric or out-of-range input such as "12a" or
-            // "99999999999"; an empty or missing value just leaves DocumentNumber unset.
+            // Non-numeric or out-of-range input such as "12a" or "99999999999" matches no
+            // documents; an empty or missing value just leaves DocumentNumber unset.
             if (!string.IsNullOrEmpty(doc_number))
-                search_params.DocumentNumber = int.Parse(doc_number);
+            {
+                if (!int.TryParse(doc_number, out var parsed_doc_number))
+                    return (Enumerable.Empty<SearchNode>(), null);
+                search_params.DocumentNumber = parsed_doc_number;
+            }
 
             var search_documents_result = await client
                 .SearchDocumentsAsync(search_params, cancellation_token)

@@ -105,11 +105,13 @@ internal class SearchDocuments : ISearchHandler
             Custom2 = custom_2_value
         };
 
-        // int.Parse throws on a non-numeric document number, or on one beyond the int range. An
+        // A non-numeric document number, or one beyond the int range, matches no documents. An
         // empty or null value skips the number filter entirely.
         if (!string.IsNullOrEmpty(docnumber_value))
         {
-            query_params.DocumentNumber = int.Parse(docnumber_value!);
+            if (!int.TryParse(docnumber_value, out var docnumber))
+                return (Enumerable.Empty<SearchNode>(), null);
+            query_params.DocumentNumber = docnumber;
         }
 
         var iManageDocuments   = (await client.SearchDocumentsAsync(query_params, cancellation_token).ConfigureAwait(false)).Data;
