@@ -95,10 +95,11 @@ internal class SearchWorkspaces : ISearchHandler
         var search_workspaces_result = await client.SearchWorkspacesAsync(search_params, cancellation_token).ConfigureAwait(false);
         IList<Workspace> workspaces = search_workspaces_result.Data;
 
-        // Sorting is by description, not by name, so workspaces with the same name are ordered by
+        // Sorting is by name, and workspaces with the same name are ordered by
         // their descriptions.
         var search_nodes = workspaces
-            .OrderBy(workspace => workspace.Description)
+            .OrderBy(workspace => workspace.Name)
+            .ThenBy(workspace => workspace.Description)
             .Select(workspace => new SearchNode
             {
                 Id = new FolderItemMoniker(FolderItemTypes.Workspace, workspace.Id).Serialise(),
