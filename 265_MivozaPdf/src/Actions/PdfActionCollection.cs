@@ -21,8 +21,8 @@ public class PdfActionCollection : Collection<PdfAction>
     internal PdfActionCollection(PdfCosArray cosArray)
     {
         this.cosArray = cosArray;
-        // Non-dictionary entries are skipped, and later items are inserted at the array index, so
-        // a skipped entry earlier in the array can make that index exceed Count and throw.
+        // Non-dictionary entries are skipped, and later items are appended after the items
+        // already loaded.
         for (int i = 0; i < cosArray.Length; i++)
         {
             PdfCosDictionary cosAction = cosArray[i] as PdfCosDictionary;
@@ -30,7 +30,7 @@ public class PdfActionCollection : Collection<PdfAction>
             {
                 // An unrecognized action type yields null, which is kept as a null item.
                 PdfAction action = PdfAction.CreateAction(cosAction);
-                base.InsertItem(i, action);
+                base.InsertItem(Count, action);
             }
         } // for (int i = 0; i < cosArray.Length; i++)
     }
@@ -64,7 +64,14 @@ public class PdfActionCollection : Collection<PdfAction>
     /// <param name="action">The new value.</param>
     protected override void SetItem(int index, PdfAction action)
     {
+        PdfAction oldAction = this[index];
         base.SetItem(index, action);
+        int position = oldAction != null ? cosArray.IndexOf(oldAction.CosAction) : -1;
+        if (position != -1)
+        {
+            cosArray.Remove(oldAction.CosAction);
+            cosArray.Insert(position, action.CosAction);
+        }
     }
 
     /// <summary>
