@@ -80,10 +80,10 @@ namespace Mivoza.Pdf.Actions
                     this.CosAction[PdfNames.JS] = stream;
                 }
 
-                // This uses the same encoding and 64-byte threshold as the loading constructor, so
-                // either path produces the same stream layout.
+                // This uses the same encoding and 64-byte threshold as the loading constructor; a
+                // stream that already carries a filter stays compressed so the filter still matches.
                 byte[] bytes = Encoding.BigEndianUnicode.GetBytes("\uFEFF" + value);
-                if (bytes.Length > 64) {
+                if (bytes.Length > 64 || stream[PdfNames.Filter] != null) {
                     stream.InternalStream = Filter.DisconnectDomain(new MemoryStream(bytes));
                     stream[PdfNames.Filter] = PdfNames.FlateDecode;
                 }
