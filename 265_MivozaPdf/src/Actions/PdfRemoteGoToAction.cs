@@ -102,9 +102,13 @@ namespace Mivoza.Pdf.Actions
                 }
                 else
                 {
-                    // Without a file specification dictionary, only /UF on the action itself is
-                    // read; a bare /F string there is not.
-                    fileName = CosAction.GetKeyValueAsString(PdfNames.UF, "");
+                    // Without a file specification dictionary, the /F string on the action itself is
+                    // read, falling back to /UF.
+                    fileName = CosAction.GetKeyValueAsString(PdfNames.F, "");
+                    if (fileName == "")
+                    {
+                        fileName = CosAction.GetKeyValueAsString(PdfNames.UF, "");
+                    }
                 }
 
                 return fileName;
