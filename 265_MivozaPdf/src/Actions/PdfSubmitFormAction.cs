@@ -175,8 +175,13 @@ namespace Mivoza.Pdf.Actions
 
                 fields = value;
                 PdfCosArray fieldsArray = CosAction[PdfNames.Fields] as PdfCosArray;
-                // This writes only into an existing /Fields array; when none exists the list is
-                // kept in memory but nothing is stored in the dictionary.
+                // This writes into the /Fields array, which is created and stored in the
+                // dictionary when none exists.
+                if (fieldsArray == null)
+                {
+                    fieldsArray = new PdfCosArray();
+                    CosAction[PdfNames.Fields] = fieldsArray;
+                }
                 if (fieldsArray != null)
                 {
                     fieldsArray.Clear();
