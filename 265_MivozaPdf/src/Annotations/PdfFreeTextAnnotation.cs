@@ -627,7 +627,7 @@ namespace Mivoza.Pdf.Annotations
             string jsdDA = BuildDefaultAppearanceString(this.font, TextColor);
             FormatSolution[PdfNames.DA] = new PdfCosString(jsdDA);
 
-            String text = Contents;
+            String text = Contents ?? "";
 
             PdfFont appFont = this.appearanceFont;
             if (appFont == null)
@@ -682,8 +682,8 @@ namespace Mivoza.Pdf.Annotations
             // This is the line spacing as a multiple of the font size.
             double lineFeed = 1.2f;
             PdfStringLayoutOptions options = new PdfStringLayoutOptions();
-            options.Width = width;
-            // The text is wrapped to the full appearance width; the margins are not subtracted.
+            options.Width = width - Math.Max(margin[0] * 2, 2) - margin[2];
+            // The text is wrapped to the width between the left text inset and the right margin.
             lines = text.DeleteBuilder(appFont, options);
 
             // The first Td moves from the bottom of the box to one font size below the top. For
