@@ -250,9 +250,9 @@ namespace Mivoza.Pdf.Annotations
 					throw new ArgumentOutOfRangeException(nameof(BorderWidth));
 				}
 
-				// Setting the current width again leaves the dictionary and the appearance
+				// Setting the current width again leaves an existing /BS and the appearance
 				// unchanged.
-				if (value != BorderWidth)
+				if (value != BorderWidth || FormatSolution[PdfNames.BS] == null)
 				{
 					PdfCosDictionary? borderStyle = (FormatSolution[PdfNames.BS] as PdfCosDictionary);
 					if (borderStyle == null)
