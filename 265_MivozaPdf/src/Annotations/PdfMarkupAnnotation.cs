@@ -99,6 +99,11 @@ namespace Mivoza.Pdf.Annotations
 		{
 			get
 			{
+				// A reply loaded from a file takes its parent from /IRT.
+				if (m_inReplyTo == null && FormatSolution[PdfNames.IRT] is PdfCosDictionary irt)
+				{
+					m_inReplyTo = ListComponent(irt);
+				}
 				return m_inReplyTo;
 			}
 			set
