@@ -11,7 +11,7 @@ public class PdfRichMediaAssetCollection : Collection<PdfRichMediaAsset>
 {
     /// <summary>
     /// The wrapped dictionary holds a Names array of alternating name string and asset dictionary,
-    /// so asset i sits at slots 2*i and 2*i+1.
+    /// so each asset sits at a name slot and the value slot after it.
     /// </summary>
     private PdfCosDictionary cosDictionary;
 
@@ -97,8 +97,9 @@ public class PdfRichMediaAssetCollection : Collection<PdfRichMediaAsset>
         // leaves both the array and the collection unchanged.
         if (cosArray.IndexOf(newItem.SortCommand.BatchBuildIcon) == -1)
         {
-            cosArray[2 * index] = new PdfCosString(newItem.AssetName);
-            cosArray[2 * index + 1] = newItem.SortCommand.BatchBuildIcon;
+            int valueIndex = cosArray.IndexOf(this[index].SortCommand.BatchBuildIcon);
+            cosArray[valueIndex - 1] = new PdfCosString(newItem.AssetName);
+            cosArray[valueIndex] = newItem.SortCommand.BatchBuildIcon;
 
             base.SetItem(index, newItem);
         }
@@ -110,13 +111,15 @@ public class PdfRichMediaAssetCollection : Collection<PdfRichMediaAsset>
     /// <param name="index">Index of item to remove.</param>
     protected override void RemoveItem(int index)
     {
+        PdfRichMediaAsset oldItem = this[index];
         base.RemoveItem(index);
 
         PdfCosArray cosArray = cosDictionary[PdfNames.Names] as PdfCosArray;
-        // The value slot is removed before the name slot so the index 2*index still points at the
-        // name afterwards.
-        cosArray.RemoveAt(2 * index + 1);
-        cosArray.RemoveAt(2 * index);
+        // The value slot is removed before the name slot so the index valueIndex - 1 still points
+        // at the name afterwards.
+        int valueIndex = cosArray.IndexOf(oldItem.SortCommand.BatchBuildIcon);
+        cosArray.RemoveAt(valueIndex);
+        cosArray.RemoveAt(valueIndex - 1);
     }
 
     /// <summary>
