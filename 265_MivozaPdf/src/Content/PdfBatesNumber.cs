@@ -157,6 +157,7 @@ namespace Mivoza.Pdf.Content
 								}
 
 								contentArray.Insert(firstRemoveIndex, pdfCosStream);
+								i = firstRemoveIndex;
 								firstRemoveIndex = -1;
 								blockStream.SetLength(0);
 							}
@@ -182,6 +183,23 @@ namespace Mivoza.Pdf.Content
 					i++;
 				}
 				while (i < contentArray.Length);
+
+				if (blockStream.Position > 0)
+				{
+					blockStream.Position = 0;
+					contentParser.ExtractQueue = new PdfBlockStream();
+					contentParser.ParseContent(blockStream, true, true);
+					contentParser.ExtractQueue.Position = 0;
+					PdfCosStream mergedStream = new PdfCosStream();
+					mergedStream[PdfNames.Filter] = PdfNames.FlateDecode;
+					mergedStream.InternalStream = Filter.DisconnectDomain(contentParser.ExtractQueue);
+					for (; removeCount > 0; removeCount--)
+					{
+						contentArray.RemoveAt(firstRemoveIndex);
+					}
+
+					contentArray.Insert(firstRemoveIndex, mergedStream);
+				}
 			}
 		}
 
