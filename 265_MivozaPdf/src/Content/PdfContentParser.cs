@@ -943,7 +943,12 @@ namespace Mivoza.Pdf.Content
 					switch (bpc)
 					{
 						case 1:
-							scanlineSize = (w + 7) / 8;
+						case 2:
+						case 4:
+							scanlineSize = (w * colorComponentCount * bpc + 7) / 8;
+							break;
+						case 16:
+							scanlineSize = w * colorComponentCount * 2;
 							break;
 						case 8:
 							scanlineSize = w * colorComponentCount;
