@@ -616,9 +616,11 @@ namespace Mivoza.Pdf.Content
 			// copied to the new fragment, so it always uses forward corner order.
 			textFragment.PostScriptFontName = this._postScriptFontName;
 
-			// FontSize also sets the transformed size, so the copy carries the untransformed
-			// value.
+			// FontSize also sets the transformed size, so the transformed size is assigned
+			// after it.
 			textFragment.FontSize = this._fontSize;
+
+			textFragment.TransformedFontSize = this._transformedFontSize;
 
 			textFragment.Pen = this._pen;
 
