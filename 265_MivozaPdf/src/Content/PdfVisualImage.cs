@@ -443,7 +443,7 @@ namespace Mivoza.Pdf.Content
             encoder.BitsPerComponent = this.bitsPerComponent;
 
             // Color spaces without a direct TIFF representation are converted to RGB.
-            PdfColorSpaceType colorSpaceTypeToConvertTo = this.colorSpace.Type;
+            PdfColorSpaceType colorSpaceTypeToConvertTo = this.colorSpace != null ? this.colorSpace.Type : PdfColorSpaceType.Gray;
             switch (colorSpaceTypeToConvertTo)
             {
                 case PdfColorSpaceType.Rgb:
@@ -705,7 +705,7 @@ namespace Mivoza.Pdf.Content
             // 2 with 3 pixels, the mask is 0b00111000 inverted.
             int bitsRemoved = Math.Min(totalLines, 8 - bitPos);
             int mask = 0xFF >> bitPos;
-            mask <<= 8 - (bitPos + bitsRemoved);
+            mask &= 0xFF << (8 - (bitPos + bitsRemoved));
             mask = ~mask;
             pis.Strips[0][pos] = (byte)(value & mask);
             pos++;
