@@ -203,11 +203,12 @@ namespace Mivoza.Pdf.Core.Cos
 		}
 
 		/// <summary>
-		/// Does not set the modified flag, so clearing alone is not seen by an incremental save.
+		/// Sets the modified flag, so clearing alone is seen by an incremental save.
 		/// </summary>
 		public void Clear()
 		{
 			items.Clear();
+            _addRevisionChanged = true;
 		}
 
 		public void RemoveAt(int index)
