@@ -302,9 +302,14 @@ namespace Mivoza.Pdf.Core.Cos
 				return false;
 			}
 
-			// Only the lengths of the contents are compared, never the bytes. After that the
+			// The lengths and then the bytes of the contents are compared. After that the
 			// dictionaries decide the result.
 			if (tmp.InternalStream.Length != this.InternalStream.Length)
+			{
+				return false;
+			}
+
+			if (!tmp.InternalStream.ToArray().AsSpan().SequenceEqual(this.InternalStream.ToArray()))
 			{
 				return false;
 			}
