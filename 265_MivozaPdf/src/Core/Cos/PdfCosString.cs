@@ -2,6 +2,7 @@ namespace Mivoza.Pdf.Core.Cos
 {
 	using System;
 	using System.ComponentModel;
+	using System.Linq;
 	using Mivoza.Pdf.NETStandard;
 
 	/// <summary>
@@ -196,15 +197,16 @@ namespace Mivoza.Pdf.Core.Cos
 				return false;
 			}
 
-			// Only Value is compared. Two strings that hold only binary content both have a null
-			// Value and therefore match.
-			return tmp.Value == this.Value;
+			// Both Value and the binary content are compared.
+			return tmp.Value == this.Value
+				&& (tmp.binaryValue == this.binaryValue
+					|| (tmp.binaryValue != null && this.binaryValue != null && tmp.binaryValue.SequenceEqual(this.binaryValue)));
 		}
 
 		internal override PdfCosObject InsertCondition()
 		{
-			// The copy carries only the text form. Any binaryValue is not copied.
-			return new PdfCosString(this.stringValue);
+			// The copy carries both the text form and a copy of any binaryValue.
+			return new PdfCosString(this.stringValue) { binaryValue = this.binaryValue == null ? null : (byte[])this.binaryValue.Clone() };
 		}
 	}
 }
