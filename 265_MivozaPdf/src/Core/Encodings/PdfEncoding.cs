@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Core.Encodings
 					{
 						int code = 0;
 						// In Differences a number sets the next code and each following name takes
-						// that code.
+						// that code and advances it by one.
 						for (int i = 0; i < differences.Length; i++)
 						{
 							PdfCosNumber number = differences[i] as PdfCosNumber;
@@ -142,6 +142,10 @@ namespace Mivoza.Pdf.Core.Encodings
 							{
 								char chr = (char)PdfAdobeGlyphList.LookupGlyphCode(glyphName.Value.Substring(1));
 								bitmapManager.NavigateWindow(code, chr.ToString());
+							}
+							if (glyphName != null)
+							{
+								code++;
 							}
 						}
 					}
