@@ -125,9 +125,9 @@ namespace Mivoza.Pdf.Core
 		{
 			if( this.position == ( (long)this.data.Length * 4 ) )
 				return -1;
-			// Here position indexes the int array directly, so the returned value is a whole
-			// element and is not limited to 0..255.
-			return this.data[this.position++];
+			// Here position is a byte index into the int array, so the returned value is a single
+			// byte in 0..255.
+			return System.Buffer.GetByte( this.data, (int)this.position++ );
 		}
 
 		/// <summary>
@@ -202,12 +202,11 @@ namespace Mivoza.Pdf.Core
 		/// <returns>The next value or -1 if the end of the stream has been reached.</returns>
 		public override int Peek()
 		{
-			// This end test compares against the element count, not the byte length used by Read
-			// and ReadByte.
-			if( this.position == this.data.Length )
+			// This end test compares against the byte length, as used by Read and ReadByte.
+			if( this.position == ( (long)this.data.Length * 4 ) )
 				return -1;
 
-			return this.data[this.position];
+			return System.Buffer.GetByte( this.data, (int)this.position );
 		}
 
 		/// <summary>
