@@ -44,8 +44,8 @@ namespace Mivoza.Pdf.Core
 
 		internal PdfImageStream( PdfImageStream source )
 		{
-			// The copy shares the strip arrays and takes the full length as its strip size.
-			this.stripSize = (int)source.Length;
+			// The copy shares the strip arrays and takes the source's strip size.
+			this.stripSize = source.stripSize;
 			this.height = source.height;
 
 			this.strips = source.strips;
