@@ -373,7 +373,7 @@ namespace Mivoza.Pdf.Core.Security
                         destStream.Write(cipherText, 0, cipherText.Length);
                 }
 
-            } while (bytesRead >= dataBuffer.Length);
+            } while (bytesRead > 0);
 
             byte[] lastCipherText = algorithm.BatchBuildIcon();
 
@@ -419,7 +419,7 @@ namespace Mivoza.Pdf.Core.Security
                             encryptionStream.Write(cipherText, 0, cipherText.Length);
                     }
 
-                } while (bytesRead >= dataBuffer.Length);
+                } while (bytesRead > 0);
 
                 byte[] lastCipherText = algorithm.BatchBuildIcon();
 
