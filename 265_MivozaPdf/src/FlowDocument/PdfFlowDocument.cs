@@ -874,7 +874,7 @@ namespace Mivoza.Pdf.FlowDocument
 							// Example: going from level 3 to level 1 pops two.
 							if (_flowContentHeadings[i].Level < _flowContentHeadings[i - 1].Level)
 							{
-								for (int levelCount = _flowContentHeadings[i - 1].Level - _flowContentHeadings[i].Level; levelCount > 0; levelCount--)
+								for (int levelCount = _flowContentHeadings[i - 1].Level - _flowContentHeadings[i].Level; levelCount > 0 && tocStructureStack.Count > 1; levelCount--)
 								{
 									tocStructureStack.Pop();
 								}
@@ -1237,7 +1237,7 @@ namespace Mivoza.Pdf.FlowDocument
 		/// </summary>
 		public override void Save(Stream stream, PdfSecurityHandler securityHandler, bool enableObjectCompression)
 		{
-			if (!_currentPageClosedInternal)
+			if (!_currentPageClosedInternal && _currentPageInternal != null)
 				_ClosePage();
 
 			_underlyingDocument.Save(stream, securityHandler, enableObjectCompression);
