@@ -211,11 +211,11 @@ namespace Mivoza.Pdf.FlowDocument
             double contentPositionX = x + this.InnerMargins.Left + lBorderLeftWidth;
             //calculate content layout position y:
             double contentPositionY = y + this.InnerMargins.Top + tBorderTopWidth;
-            // Uses only this cell's own alignment, not the column fallback used by
+            // Uses this cell's alignment, with the column fallback from
             // GetCell_VerticalAlign. Centering works from the full measured height. For example, a
             // 100 height with a 60 content height gives a 20 offset, plus the top margin and
             // border.
-            PdfGraphicAlign vAligh = this.VerticalAlign;
+            PdfGraphicAlign vAligh = this.GetCell_VerticalAlign(columnIndex);
             switch (vAligh)
             {
                 case PdfGraphicAlign.Center:
