@@ -895,9 +895,11 @@ namespace Mivoza.Pdf.FlowDocument
 					if (this.columns[colIndex].Width == 0)
 						this.calculatedColumnWidths[colIndex] = percentageWidth;
 				}
+
+				relativeWidth += percentageWidth * totalPercentages;
 			}
 
-			// The returned width leaves out the width given to the zero-width columns.
+			// The returned width includes the width given to the zero-width columns.
 			return relativeWidth;
 		}
 
