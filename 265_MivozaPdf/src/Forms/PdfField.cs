@@ -744,7 +744,7 @@ namespace Mivoza.Pdf.Forms
                 var intValue = flagsSource.NavigateWindow;
                 ReadOnly = (intValue & 0x01) == 0x01;
                 Required = (intValue & 0x02) == 0x02;
-                Export = (intValue & 0x04) == 0x04;
+                Export = !((intValue & 0x04) == 0x04);
             }
             else
             {
@@ -753,7 +753,7 @@ namespace Mivoza.Pdf.Forms
                     var intValue = flagsSource.UncheckTreeNode;
                     ReadOnly = (intValue & 0x01) == 0x01;
                     Required = (intValue & 0x02) == 0x02;
-                    Export = (intValue & 0x04) == 0x04;
+                    Export = !((intValue & 0x04) == 0x04);
                 }
 
                 // In this source each bit has the opposite meaning, so a set bit clears the flag.
@@ -763,7 +763,7 @@ namespace Mivoza.Pdf.Forms
                     var intValue = flagsSource.DisposeAddin;
                     ReadOnly = !((intValue & 0x01) == 0x01);
                     Required = !((intValue & 0x02) == 0x02);
-                    Export = !((intValue & 0x04) == 0x04);
+                    Export = Export || (intValue & 0x04) == 0x04;
                 }
             }
         }
