@@ -127,12 +127,30 @@ namespace Mivoza.Pdf.Forms
 		/// <param name="newItem">The new field widgetbase.</param>
 		protected override void SetItem(int index, PdfFieldWidget newItem)
 		{
+			PdfFieldWidget oldItem = this.Items[index];
+
 			// clear widget from parent field
-			this.Items[index].Field = null;
+			oldItem.Field = null;
+
+			// remove the old widget from the parent field widgets array
+			this.parent.CreateKidArray();
+			PdfCosArray kidsArray = this.parent.dictionary[PdfNames.Kids] as PdfCosArray;
+			kidsArray.Remove(oldItem.dictionary);
+			oldItem.dictionary[PdfNames.Parent] = null;
 
 			// The new item is not checked against another field or its type here, unlike
 			// insertion.
 			base.SetItem(index, newItem);
+
+			// add the new widget to the parent field widgets array
+			if(newItem.dictionary != this.parent.dictionary)
+			{
+				if(kidsArray.IndexOf(newItem.dictionary) == -1)
+				{
+					kidsArray.Add(newItem.dictionary);
+				}
+				newItem.dictionary[PdfNames.Parent] = this.parent.dictionary;
+			}
 
 			newItem.Field = this.parent;
 		}
@@ -168,6 +186,11 @@ namespace Mivoza.Pdf.Forms
 		/// </summary>
 		protected override void ClearItems()
 		{
+			while(this.Count > 0)
+			{
+				this.RemoveItem(this.Count - 1);
+			}
+
 			base.ClearItems();
 		}
 
