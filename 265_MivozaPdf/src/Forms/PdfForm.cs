@@ -309,7 +309,7 @@ namespace Mivoza.Pdf.Forms
             PdfCosDictionary fieldDictionary;
             PdfCosArray fields = acroFormDictionary[PdfNames.Fields] as PdfCosArray;
 
-            for (int i = 0; i < fields.Length; i++)
+            for (int i = 0; fields != null && i < fields.Length; i++)
             {
                 fieldDictionary = fields[i] as PdfCosDictionary;
                 // A top-level field without /Parent gets the AcroForm dictionary as its parent.
@@ -402,7 +402,10 @@ namespace Mivoza.Pdf.Forms
             // One random marker is shared by every appearance dictionary in this pass and passed
             // to DisconnectPciture.
             var rnd = new Random();
-            UncheckTreeNode(fields, false, navigatedDictionaries, rnd.Next());
+            if (fields != null)
+            {
+                UncheckTreeNode(fields, false, navigatedDictionaries, rnd.Next());
+            }
         }
 
         /// <summary>
@@ -910,7 +913,7 @@ namespace Mivoza.Pdf.Forms
                 if (Char.IsDigit(TName[0]))
                 {
                     writer.WriteStartElement("field");
-                    writer.WriteAttributeString("xfdf:original", TName);
+                    writer.WriteAttributeString("xfdf", "original", "http://ns.adobe.com/xfdf/", TName);
                 }
                 else
                 {
