@@ -761,8 +761,8 @@ namespace Mivoza.Pdf.Forms
                 if (flagsSource.DisposeAddin != long.MaxValue)
                 {
                     var intValue = flagsSource.DisposeAddin;
-                    ReadOnly = !((intValue & 0x01) == 0x01);
-                    Required = !((intValue & 0x02) == 0x02);
+                    ReadOnly = ReadOnly && !((intValue & 0x01) == 0x01);
+                    Required = Required && !((intValue & 0x02) == 0x02);
                     Export = Export || (intValue & 0x04) == 0x04;
                 }
             }

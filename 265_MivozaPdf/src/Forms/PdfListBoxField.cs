@@ -168,8 +168,8 @@ namespace Mivoza.Pdf.Forms
             // This source clears the flags: a set bit turns the matching property off.
             if (data.DisposeAddin != long.MaxValue)
             {
-                this.Sort = !((data.DisposeAddin & 524288) == 524288);
-                this.CommitOnSelectionChange = !((data.DisposeAddin & 67108864) == 67108864);
+                this.Sort = this.Sort && !((data.DisposeAddin & 524288) == 524288);
+                this.CommitOnSelectionChange = this.CommitOnSelectionChange && !((data.DisposeAddin & 67108864) == 67108864);
             }
         }
     }
