@@ -54,7 +54,8 @@ namespace Mivoza.Pdf.Forms
                 height = tmp;
             }
 
-            this.NormalAppearance = new Annotations.PdfAnnotationAppearance(width, height);
+            Annotations.PdfAnnotationAppearance appearance = new Annotations.PdfAnnotationAppearance(width, height);
+            this.NormalAppearance = appearance;
             this.NormalAppearance.Graphics.ExtractProcess();
 
             PdfCosArray matrix = this.DisposeActivity();
