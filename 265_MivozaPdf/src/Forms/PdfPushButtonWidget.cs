@@ -483,10 +483,16 @@ namespace Mivoza.Pdf.Forms
 
 			string _caption = this.Caption;
 
-			// Without a font or a caption, only the clip is written and the stream is not finished
-			// here, so no icon is drawn either.
+			// Without a font or a caption, no text is written; the icon, if any, is centred and
+			// the stream is finished here.
 			if (this.Font == null || string.IsNullOrEmpty(_caption))
 			{
+				if (this._icon != null && this._iconSize != null && this._iconSize.Width > 0 && this._iconSize.Height > 0 && this.IconLayout != PdfPushButtonIconLayout.NoIcon)
+				{
+					_annotationApp.Graphics.DrawFormXObject(_icon, (_annotationApp.Width - _iconSize.Width) / 2, (_annotationApp.Height - _iconSize.Height) / 2, _iconSize.Width, _iconSize.Height);
+				}
+
+				_annotationApp.Graphics.CompressAndClose();
 				return;
 			}
 			
@@ -585,7 +591,7 @@ namespace Mivoza.Pdf.Forms
 
                                 _annotationApp.Graphics.DrawFormXObject(_icon, (_annotationApp.Width - _iconSize.Width) / 2, _descent, _iconSize.Width, _iconSize.Height);
 
-								_textDescent = _descent + _iconSize.Height + Font._LineHeight + 1;
+								_textDescent = _descent + _iconSize.Height + 1;
 
 								break;
 							case PdfPushButtonIconLayout.IconBottom:
@@ -678,7 +684,7 @@ namespace Mivoza.Pdf.Forms
 				}
             }
 
-			// IconOnly skips the text, but its BT operator was still written above.
+			// IconOnly skips the text; the BT operator written above is closed with ET either way.
 			if (this.IconLayout != PdfPushButtonIconLayout.IconOnly)
 			{
 				StreamExtensions.Print(_annotationApp.Graphics._ContentStream.InternalStream, _textX, _textDescent);
@@ -690,11 +696,11 @@ namespace Mivoza.Pdf.Forms
 				_annotationApp.Graphics._ContentStream.InternalStream.Write(_canvas, 0, _canvas.Length);
 
 				StreamExtensions.Print(_annotationApp.Graphics._ContentStream.InternalStream, " Tj\n");
-
-				StreamExtensions.Print(_annotationApp.Graphics._ContentStream.InternalStream, "ET\n");
 			}
 
-			// The stream is compressed and closed only on the path where text was set up.
+			StreamExtensions.Print(_annotationApp.Graphics._ContentStream.InternalStream, "ET\n");
+
+			// The stream is compressed and closed here on the path where text was set up.
 			_annotationApp.Graphics.CompressAndClose();
         }
 
