@@ -751,9 +751,9 @@ namespace Mivoza.Pdf.Forms
                 if (flagsSource.UncheckTreeNode != long.MaxValue)
                 {
                     var intValue = flagsSource.UncheckTreeNode;
-                    ReadOnly = (intValue & 0x01) == 0x01;
-                    Required = (intValue & 0x02) == 0x02;
-                    Export = !((intValue & 0x04) == 0x04);
+                    ReadOnly = ReadOnly || (intValue & 0x01) == 0x01;
+                    Required = Required || (intValue & 0x02) == 0x02;
+                    Export = Export && !((intValue & 0x04) == 0x04);
                 }
 
                 // In this source each bit has the opposite meaning, so a set bit clears the flag.

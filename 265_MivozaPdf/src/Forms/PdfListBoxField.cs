@@ -161,8 +161,8 @@ namespace Mivoza.Pdf.Forms
             }
             else if (data.UncheckTreeNode != long.MaxValue)
             {
-                this.Sort = ((data.UncheckTreeNode & 524288) == 524288);
-                this.CommitOnSelectionChange = ((data.UncheckTreeNode & 67108864) == 67108864);
+                this.Sort = this.Sort || ((data.UncheckTreeNode & 524288) == 524288);
+                this.CommitOnSelectionChange = this.CommitOnSelectionChange || ((data.UncheckTreeNode & 67108864) == 67108864);
             }
 
             // This source clears the flags: a set bit turns the matching property off.

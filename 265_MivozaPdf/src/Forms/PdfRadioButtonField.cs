@@ -327,12 +327,12 @@ namespace Mivoza.Pdf.Forms
 
             if (fieldData.SetFf != long.MaxValue)
             {
-                this.NoToggleToOff = (fieldData.SetFf & 16384) == 16384;
+                this.NoToggleToOff = this.NoToggleToOff || (fieldData.SetFf & 16384) == 16384;
             }
 
             if (fieldData.ClrFf != long.MaxValue)
             {
-                this.NoToggleToOff = (fieldData.ClrFf & 16384) != 16384;
+                this.NoToggleToOff = this.NoToggleToOff && (fieldData.ClrFf & 16384) != 16384;
             }
         }
 
