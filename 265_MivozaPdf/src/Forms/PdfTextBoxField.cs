@@ -338,8 +338,8 @@ namespace Mivoza.Pdf.Forms
 
             base.ConnectDatabase(persistenceUnit);
 
-            // long.MaxValue means the flags are not set; the first value that is set wins and ends
-            // the method with return.
+            // long.MaxValue means the flags are not set; a full value wins and ends the method with
+            // return. Otherwise the set flags and then the clear flags change only their own bits.
             if (persistenceUnit.NavigateWindow != long.MaxValue)
             {
                 this.Multiline = (persistenceUnit.NavigateWindow & 0x1000L) == 0x1000L;
@@ -352,22 +352,21 @@ namespace Mivoza.Pdf.Forms
 
             if (persistenceUnit.UncheckTreeNode != long.MaxValue)
             {
-                this.Multiline = (persistenceUnit.UncheckTreeNode & 0x1000L) == 0x1000L;
-                this.Password = (persistenceUnit.UncheckTreeNode & 0x2000L) == 0x2000L;
-                this.SpellCheck = (persistenceUnit.UncheckTreeNode & 0x400000L) != 0x400000L;
-                this.Scroll = (persistenceUnit.UncheckTreeNode & 0x800000L) != 0x800000L;
-                this.Comb = (persistenceUnit.UncheckTreeNode & 0x1000000L) == 0x1000000L;
-
+                this.Multiline = this.Multiline || (persistenceUnit.UncheckTreeNode & 0x1000L) == 0x1000L;
+                this.Password = this.Password || (persistenceUnit.UncheckTreeNode & 0x2000L) == 0x2000L;
+                this.SpellCheck = this.SpellCheck && (persistenceUnit.UncheckTreeNode & 0x400000L) != 0x400000L;
+                this.Scroll = this.Scroll && (persistenceUnit.UncheckTreeNode & 0x800000L) != 0x800000L;
+                this.Comb = this.Comb || (persistenceUnit.UncheckTreeNode & 0x1000000L) == 0x1000000L;
             }
 
-            // Here the flags are read from NavigateWindow and the test is inverted for each one.
+            // Here a set bit in DisposeAddin clears the matching flag.
             if (persistenceUnit.DisposeAddin != long.MaxValue)
             {
-                this.Multiline = (persistenceUnit.NavigateWindow & 0x1000L) != 0x1000L;
-                this.Password = (persistenceUnit.NavigateWindow & 0x2000L) != 0x2000L;
-                this.SpellCheck = (persistenceUnit.NavigateWindow & 0x400000L) == 0x400000L;
-                this.Scroll = (persistenceUnit.NavigateWindow & 0x800000L) == 0x800000L;
-                this.Comb = (persistenceUnit.NavigateWindow & 0x1000000L) != 0x1000000L;
+                this.Multiline = this.Multiline && (persistenceUnit.DisposeAddin & 0x1000L) != 0x1000L;
+                this.Password = this.Password && (persistenceUnit.DisposeAddin & 0x2000L) != 0x2000L;
+                this.SpellCheck = this.SpellCheck || (persistenceUnit.DisposeAddin & 0x400000L) == 0x400000L;
+                this.Scroll = this.Scroll || (persistenceUnit.DisposeAddin & 0x800000L) == 0x800000L;
+                this.Comb = this.Comb && (persistenceUnit.DisposeAddin & 0x1000000L) != 0x1000000L;
             }
 
         }
