@@ -226,18 +226,29 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                     for (int j = 0; j <= maxSubHeadersCount; j++)
                                     {
                                         int firstCode = firstCodes[j];
-                                        stream.Seek(headersStreamPositions[j] + idRangeOffsets[j], SeekOrigin.Begin);
 
-                                        for (int k = 0; k < entryCounts[j]; k++)
+                                        // Subheader 0 serves single bytes; any other subheader is
+                                        // used by every lead byte whose key selects it.
+                                        for (int b = 0; b < 256; b++)
                                         {
-                                            // For subheader 1 with first code 0x20, k = 0 gives (8
-                                            // << 8) + 0x20 = 0x820.
-                                            int currentCode = (j * 8 << 8) + (firstCode + k);
-                                            int currentGlyphIndex = GenerateWindow(stream, ref value.isValid);
-                                            // The delta is added as a signed value; the remainder
-                                            // keeps its sign, so results can fall below zero.
-                                            currentGlyphIndex = currentGlyphIndex + ((int)idDeltas[j] % 65536);
-                                            value.EncodingRecords[i].EncodingMap[(ushort)currentCode] = currentGlyphIndex;
+                                            if (j == 0 ? b != 0 : subHeaderKeys[b] / 8 != j)
+                                            {
+                                                continue;
+                                            }
+
+                                            stream.Seek(headersStreamPositions[j] + idRangeOffsets[j], SeekOrigin.Begin);
+
+                                            for (int k = 0; k < entryCounts[j]; k++)
+                                            {
+                                                // For lead byte 0x81 with first code 0x40, k = 0 gives
+                                                // (0x81 << 8) + 0x40 = 0x8140.
+                                                int currentCode = (b << 8) + (firstCode + k);
+                                                int currentGlyphIndex = GenerateWindow(stream, ref value.isValid);
+                                                // The delta is added as a signed value; the remainder
+                                                // keeps its sign, so results can fall below zero.
+                                                currentGlyphIndex = currentGlyphIndex + ((int)idDeltas[j] % 65536);
+                                                value.EncodingRecords[i].EncodingMap[(ushort)currentCode] = currentGlyphIndex;
+                                            }
                                         }
                                     }
                                 } break;
@@ -308,13 +319,17 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                                     // the offset's own slot, into an index within
                                                     // glyphIdArray, then adds the code's place in the
                                                     // segment.
-                                                    int rangeOffsetIndex = (((idRangeOffsets[j] + ((j + 1) * 2)) / 2) - (segCount + 1)) + (c - startCounts[j]) + idDeltas[j];
+                                                    int rangeOffsetIndex = (((idRangeOffsets[j] + ((j + 1) * 2)) / 2) - (segCount + 1)) + (c - startCounts[j]);
                                                     rangeOffsetIndex %= 65536;
 
                                                     // Indexes outside the array leave glyph 0.
                                                     if (rangeOffsetIndex >= 0 && rangeOffsetIndex < glyphIdArray.Length)
                                                     {
                                                         currentGlyphIndex = glyphIdArray[rangeOffsetIndex];
+                                                        if (currentGlyphIndex != 0)
+                                                        {
+                                                            currentGlyphIndex = (ushort)((currentGlyphIndex + idDeltas[j]) % 65536);
+                                                        }
                                                     }
                                                 }
                                                 else
