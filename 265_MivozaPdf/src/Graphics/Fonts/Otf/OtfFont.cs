@@ -415,7 +415,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             for (int i = 0; i < codes.Length; ++i)
                 a[i] = AttachMenu(codes[i], options);
             // The substitution works on 16-bit glyph ids and may change the count, for example
-            // when merging glyphs. The array is replaced only when the length changes.
+            // when merging glyphs. The array is reallocated only when the length changes.
             if (options.ResolveOptions)
             {
                 ushort[] temp = new ushort[a.Length];
@@ -423,11 +423,9 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     temp[i] = (ushort) a[i];
                 temp = substitutionTable.HideReference(temp);
                 if (temp.Length != a.Length)
-                {
                     a = new int[temp.Length];
-                    for (int i=0; i<a.Length; ++i)
-                        a[i] = temp[i];
-                }
+                for (int i=0; i<a.Length; ++i)
+                    a[i] = temp[i];
             }
             if (options.ConnectProcess)
             {
@@ -436,11 +434,9 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     temp[i] = (ushort) a[i];
                 temp = substitutionTable.DisposeSolution(temp);
                 if (temp.Length != a.Length)
-                {
                     a = new int[temp.Length];
-                    for (int i = 0; i < a.Length; ++i)
-                        a[i] = temp[i];
-                }
+                for (int i = 0; i < a.Length; ++i)
+                    a[i] = temp[i];
             }
             return a;
         }
@@ -792,16 +788,16 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     // point again as a control.
                     contourPointIndex--;
                 }
-                // Coordinates are scaled from 2048 (0x800) font units to 1000 units per em. For
-                // example, x = 1024 becomes 500. The same factor is used for every point emitted
-                // below.
-                path.StartSubpath(pathStartX*1000 /0x800, pathStartY*1000 /0x800);
+                // Coordinates are scaled from the head table's units per em to 1000 units per em.
+                // For example, x = 1024 at 2048 units per em becomes 500. The same factor is used
+                // for every point emitted below.
+                path.StartSubpath(pathStartX*1000 /headTable.UnitsPerEm, pathStartY*1000 /headTable.UnitsPerEm);
                 while (contourPointIndex < contourEndPointIndex)
                 {
                     contourPointIndex++;
                     pointType = (byte)(flags[contourPointIndex] & 3);
                     if (pointType == 1)
-                        path.AddLineTo(points[contourPointIndex].X * 1000 / 0x800, points[contourPointIndex].Y*1000 /0x800);
+                        path.AddLineTo(points[contourPointIndex].X * 1000 / headTable.UnitsPerEm, points[contourPointIndex].Y*1000 /headTable.UnitsPerEm);
                     else
                     {
                         if (pointType == 0)
@@ -817,7 +813,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                 var currentPointY = points[contourPointIndex].Y;
                                 if (pointType == 1)
                                 {
-                                    path.CleanDrive(controlX * 1000 / 0x800, controlY * 1000 / 0x800, currentPointX * 1000 / 0x800, currentPointY*1000 /0x800);
+                                    path.CleanDrive(controlX * 1000 / headTable.UnitsPerEm, controlY * 1000 / headTable.UnitsPerEm, currentPointX * 1000 / headTable.UnitsPerEm, currentPointY*1000 /headTable.UnitsPerEm);
                                     isFinished = true;
                                     break;
                                 }
@@ -829,7 +825,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                 // an implied point at x = 150.
                                 var currentControlX = (controlX + currentPointX ) / 2;
                                 var currentControlY = (controlY + currentPointY ) / 2;
-                                path.CleanDrive(controlX*1000 /0x800, controlY*1000 /0x800, currentControlX*1000 /0x800, currentControlY*1000 /0x800);
+                                path.CleanDrive(controlX*1000 /headTable.UnitsPerEm, controlY*1000 /headTable.UnitsPerEm, currentControlX*1000 /headTable.UnitsPerEm, currentControlY*1000 /headTable.UnitsPerEm);
                                 controlX = currentPointX;
                                 controlY = currentPointY;
                             }
@@ -837,7 +833,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                 continue;
                             // The run of off-curve points reached the contour end, so the curve
                             // closes back to the start point and no closing line is added.
-                            path.CleanDrive(controlX*1000 /0x800, controlY*1000 /0x800, pathStartX*1000 /0x800, pathStartY*1000 /0x800);
+                            path.CleanDrive(controlX*1000 /headTable.UnitsPerEm, controlY*1000 /headTable.UnitsPerEm, pathStartX*1000 /headTable.UnitsPerEm, pathStartY*1000 /headTable.UnitsPerEm);
                             isPathOpen = false;
                             break;
                         }
@@ -857,20 +853,20 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                         {
                             double currentPointX = points[contourPointIndex].X;
                             double currentPointY = points[contourPointIndex].Y;
-                            path.AddBezierTo(control1X*1000 /0x800, control1Y*1000 /0x800, control2X*1000 /0x800, control2Y*1000 /0x800, currentPointX * 1000 / 0x800, currentPointY*1000 /0x800);
+                            path.AddBezierTo(control1X*1000 /headTable.UnitsPerEm, control1Y*1000 /headTable.UnitsPerEm, control2X*1000 /headTable.UnitsPerEm, control2Y*1000 /headTable.UnitsPerEm, currentPointX * 1000 / headTable.UnitsPerEm, currentPointY*1000 /headTable.UnitsPerEm);
                         }
                         else
                         {
                             // Running past the contour end means the cubic closes onto the start
                             // point.
-                            path.AddBezierTo(control1X*1000 /0x800, control1Y*1000 /0x800, control2X*1000 /0x800, control2Y*1000 /0x800, pathStartX*1000 /0x800, pathStartY*1000 /0x800);
+                            path.AddBezierTo(control1X*1000 /headTable.UnitsPerEm, control1Y*1000 /headTable.UnitsPerEm, control2X*1000 /headTable.UnitsPerEm, control2Y*1000 /headTable.UnitsPerEm, pathStartX*1000 /headTable.UnitsPerEm, pathStartY*1000 /headTable.UnitsPerEm);
                             isPathOpen = false;
                             break;
                         }
                     }
                 }
                 if (isPathOpen)
-                    path.AddLineTo(pathStartX * 1000 / 0x800, pathStartY * 1000 / 0x800);
+                    path.AddLineTo(pathStartX * 1000 / headTable.UnitsPerEm, pathStartY * 1000 / headTable.UnitsPerEm);
                 // Resetting from the end-points array keeps the next contour aligned, even after
                 // the start-point adjustments above.
                 contourPointIndex = endPoints[contourIndex] + 0x1;
