@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
 			long available = Math.Max(0, addressPosition.Length - nodeOffset);
 			node.tableData = new byte[Math.Min(activeWrapper, available)];
-			int bytesRead = addressPosition.Read(node.tableData, 0, node.tableData.Length);
+			BatchBuildBookmark(addressPosition, node.tableData, ref node.isValid);
 
 			return node;
 		}
