@@ -165,10 +165,18 @@ public class PdfFormattedContent
             {
                 throw new InvalidOperationException("The ParagraphHeights property can be read after the Wrap method has been called with a specific width.");
             }
-            // This needs one slot per paragraph; the index moves forward on every new-paragraph
-            // line, so a line list holding more new-paragraph lines than there are paragraphs
-            // would overrun the array.
-            double[] paragraphHeights = new double[_paragraphs.Count];
+            // This needs one slot per paragraph, and at least one per line that moves the index
+            // forward (every new-paragraph line and line zero), since a split part holds lines
+            // but no paragraphs.
+            int slotCount = 0;
+            for (int i = 0; i < _linesMemo.Count; i++)
+            {
+                if (_linesMemo[i].IsNewParagraph || i == 0)
+                {
+                    slotCount++;
+                }
+            }
+            double[] paragraphHeights = new double[Math.Max(_paragraphs.Count, slotCount)];
             int paragraphIndex = -1;
             for (int i = 0; i < _linesMemo.Count; i++)
             {
