@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics
             // The start and stop symbols need entries here even though they are not allowed in
             // data.
             nextVersion['A'] = new RegistrySettings('A', 0, new byte[] { 1, 1, 2, 2, 1, 2, 1 });
-            nextVersion['B'] = new RegistrySettings('B', 0, new byte[] { 1, 1, 1, 2, 1, 2, 2 });
+            nextVersion['B'] = new RegistrySettings('B', 0, new byte[] { 1, 2, 1, 2, 1, 1, 2 });
         }
 
         #endregion API's methods
