@@ -79,10 +79,11 @@ namespace Mivoza.Pdf.Graphics
 			}
 			else
 			{
-				// A single content stream is shared with its stored data and its own Filter. This
-				// avoids decoding and re-encoding it.
+				// A single content stream is shared with its stored data, Filter and DecodeParms.
+				// This avoids decoding and re-encoding it.
 				formStream.InternalStream = (contentStreams[0] as PdfCosStream).InternalStream;
 				formStream[PdfNames.Filter] = (contentStreams[0] as PdfCosStream)[PdfNames.Filter];
+				formStream[PdfNames.DecodeParms] = (contentStreams[0] as PdfCosStream)[PdfNames.DecodeParms];
 			}
 			PdfCosDictionary resources = page[PdfNames.Resources] as PdfCosDictionary;
 			if (resources != null)
