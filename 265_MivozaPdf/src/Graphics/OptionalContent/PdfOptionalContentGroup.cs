@@ -158,7 +158,8 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                         }
                     }
 
-                    if (value == PdfOptionalContentGroupVisibilityState.NotSpecified)
+                    if (value == PdfOptionalContentGroupVisibilityState.NotSpecified ||
+                        value == PdfOptionalContentGroupVisibilityState.VisibleWhenOn)
                     {
                         if (cosUsageDictionary != null)
                         {
@@ -167,8 +168,8 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                     }
                     else
                     {
-                        // Setting VisibleWhenOn when no Usage entry exists leaves
-                        // cosUsageDictionary null here.
+                        // Only AlwaysVisible or NeverVisible reach here, so
+                        // cosUsageDictionary is set.
                         PdfCosDictionary cosViewDictionary = cosUsageDictionary[PdfNames.View] as PdfCosDictionary;
                         if (cosViewDictionary == null)
                         {
@@ -229,7 +230,8 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                         }
                     }
 
-                    if (value == PdfOptionalContentGroupPrintState.NotSpecified)
+                    if (value == PdfOptionalContentGroupPrintState.NotSpecified ||
+                        value == PdfOptionalContentGroupPrintState.PrintWhenVisible)
                     {
                         if (cosUsageDictionary != null)
                         {
@@ -297,7 +299,8 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                         }
                     }
 
-                    if (value == PdfOptionalContentGroupExportState.NotSpecified)
+                    if (value == PdfOptionalContentGroupExportState.NotSpecified ||
+                        value == PdfOptionalContentGroupExportState.ExportWhenVisible)
                     {
                         if (cosUsageDictionary != null)
                         {
