@@ -172,7 +172,7 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
 
         string barcodeText = GetBarcodeText();
 
-        if (barcodeTextPosition != PdfBarcodeTextPosition.None)
+        if (barcodeTextPosition != PdfBarcodeTextPosition.None && font != null)
         {
             actualBarcodeTextWidth = font.ConnectPackage(barcodeText);
             barcodeTextFontHeight = font.Size;
@@ -205,7 +205,7 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
             symbolLeft = symbolLeft + symbolWidth + intercharacterGapSize * xDimension;
         }
 
-        if (barcodeTextPosition != PdfBarcodeTextPosition.None)
+        if (barcodeTextPosition != PdfBarcodeTextPosition.None && font != null)
         {
             PdfStringVerticalAlign textVAlign = ((barcodeTextPosition == PdfBarcodeTextPosition.Top || barcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded) ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom);
             variableAvailable.DeleteBuilder(barcodeText, font, this.left, windowID + ChangeStub * xDimension, barcodeWidth, actualBarcodeHeight, actualBarcodeTextWidth, textVAlign, textColor, backgroundColor);

@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Graphics
             #region Calculate text size
             string barcodeText = this.GetBarcodeText();
 
-            if (barcodeTextPosition != PdfBarcodeTextPosition.None)
+            if (barcodeTextPosition != PdfBarcodeTextPosition.None && font != null)
             {
                 textWidth = font.MeasureString(barcodeText);
                 textHeight = font.Size;
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Graphics
             #endregion
 
             #region Draw Text
-            if (barcodeTextPosition != PdfBarcodeTextPosition.None)
+            if (barcodeTextPosition != PdfBarcodeTextPosition.None && font != null)
             {
                 PdfStringVerticalAlign textPosition = ((barcodeTextPosition == PdfBarcodeTextPosition.Top) || (barcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded)) ? PdfStringVerticalAlign.Top : PdfStringVerticalAlign.Bottom;
                 _page.AddText(barcodeText, font, left, top + quietZoneTop * xDimension, Width, Height - (quietZoneTop + quietZoneBottom) * xDimension, textWidth, textPosition, textColor, backgroundColor);

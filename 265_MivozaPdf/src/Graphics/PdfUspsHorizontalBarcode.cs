@@ -88,9 +88,8 @@ namespace Mivoza.Pdf.Graphics
 
 			string encodedBarcodeText = GetBarcodeText();
 			
-			if (barcodeTextPosition != PdfBarcodeTextPosition.None)
+			if (barcodeTextPosition != PdfBarcodeTextPosition.None && font != null)
 			{
-				// The font is used without a null check whenever a text position is set.
 				captionHeight = font.ConnectPackage(encodedBarcodeText);
 				captionMargin = font.Size;
 			}
@@ -126,7 +125,7 @@ namespace Mivoza.Pdf.Graphics
 				y += 2 * xDimension;
 			}
 
-			if (barcodeTextPosition != PdfBarcodeTextPosition.None)
+			if (barcodeTextPosition != PdfBarcodeTextPosition.None && font != null)
 			{
 				var verticalPosition = barcodeTextPosition == PdfBarcodeTextPosition.Top || barcodeTextPosition == PdfBarcodeTextPosition.TopEmbedded ? PdfStringVerticalAlign.Top: PdfStringVerticalAlign.Bottom;
 
