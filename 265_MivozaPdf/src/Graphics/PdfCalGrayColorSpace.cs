@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Graphics
 		public override void ConvertToRgb(double[] color, int colorOffset, byte[] rgb, int rgbOffset)
 		{
 			// Adding 0.5 rounds to the nearest entry, so gray 0.5 gives index 128.
-			int index = (int)(color[0] * 255 + 0.5);
+			int index = (int)(color[colorOffset] * 255 + 0.5);
             
 			// Inputs outside 0 to 1 are clamped so the table index stays in range.
 			if (index > 255)
@@ -173,7 +173,7 @@ namespace Mivoza.Pdf.Graphics
 
 		internal override void UncheckTreeNode(double[] color, int colorOffset, double[] gray, int grayOffset)
 		{
-			int index = (int)(color[0] * 255 + 0.5);
+			int index = (int)(color[colorOffset] * 255 + 0.5);
             
 			if (index > 255)
 			{
