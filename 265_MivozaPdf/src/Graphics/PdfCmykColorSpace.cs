@@ -55,9 +55,8 @@ namespace Mivoza.Pdf.Graphics
         /// <returns>A hash code for the current object.</returns>
         public override int GetHashCode()
         {
-            // Uses base identity hashing, which does not match Equals: two spaces that are equal
-            // can hash differently.
-            return base.GetHashCode();
+            // Every DeviceCMYK space is equal to every other, so all share one hash code.
+            return typeof(PdfCmykColorSpace).GetHashCode();
         }
 
         #endregion

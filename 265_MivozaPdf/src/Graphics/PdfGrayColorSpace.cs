@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Graphics
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return typeof(PdfGrayColorSpace).GetHashCode();
         }
 
         internal override string SortAspect
