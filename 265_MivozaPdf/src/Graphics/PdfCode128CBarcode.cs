@@ -168,30 +168,41 @@ namespace Mivoza.Pdf.Graphics
 
 				string dataForChecksum = GetDataForChecksum();
 
-				// A leading zero is added for odd lengths, the same padding GetDataToEncode
+				// A zero is added before the first digit for odd digit counts, the same padding GetDataToEncode
 				// applies, so the checksum covers exactly the pairs that are drawn. For example,
 				// "123" becomes "0123", giving the pairs 1 and 23.
-				if (dataForChecksum.Length % 2 == 1) 
+				if (CountDigits(dataForChecksum) % 2 == 1) 
 				{
-					dataForChecksum = "0" + dataForChecksum;
+					dataForChecksum = dataForChecksum.Insert(dataForChecksum.IndexOfAny("0123456789".ToCharArray()), "0");
 				}
 
 				int val;
+				int pos = 0;
 
 				for (int i = 0; i < dataForChecksum.Length; i += 2)
 				{
-					// Each pair of digits is read as one value from 0 to 99. A non-digit character
-					// here, such as 'ð', makes Int32.Parse throw.
-					val = Int32.Parse(dataForChecksum.Substring(i, 2));
+					pos++;
 
-					tpl = nextVersion[(char)val];
+					if (dataForChecksum[i] == 'ð')
+					{
+						// The 'ð' symbol is a single character with its own table entry.
+						tpl = nextVersion['ð'];
+						i--;
+					}
+					else
+					{
+						// Each pair of digits is read as one value from 0 to 99.
+						val = Int32.Parse(dataForChecksum.Substring(i, 2));
+
+						tpl = nextVersion[(char)val];
+					}
 
 					// A pair with no table entry is skipped, so it adds nothing to the sum.
 					if (tpl != null)
 					{
 						// The weight is the pair's position counted from one. For "0123" the sum
 						// is 105 + 1*1 + 23*2 = 152, and 152 % 103 = 49.
-						checkSumValue += tpl.DisconnectOutline * (i / 2 + 1);
+						checkSumValue += tpl.DisconnectOutline * pos;
 					}
 				}
 
@@ -224,15 +235,22 @@ namespace Mivoza.Pdf.Graphics
 
 			string barData = originalData;
 
-			// Odd-length data gets a leading zero because every symbol carries exactly two digits;
+			// Data with an odd digit count gets a zero before its first digit because every symbol carries exactly two digits;
 			// "5" is encoded as the pair "05".
-			if (originalData.Length % 2 == 1) 
+			if (CountDigits(originalData) % 2 == 1) 
 			{
-				barData = "0" + barData;
+				barData = barData.Insert(barData.IndexOfAny("0123456789".ToCharArray()), "0");
 			}
 
 			for (int i = 0; i < barData.Length; i += 2) 
 			{
+				if (barData[i] == 'ð')
+				{
+					buff.Append('ð');
+					i--;
+					continue;
+				}
+
                 // The resulting char is the pair's numeric value, not a digit glyph, so "42"
                 // becomes (char)42, which is the key of the table entry.
                 char charValue = (char)Int32.Parse(barData.Substring(i, 2));
@@ -241,6 +259,19 @@ namespace Mivoza.Pdf.Graphics
 			}
 
             return buff.ToString();
+		}
+
+		private static int CountDigits(string value)
+		{
+			int count = 0;
+			foreach (char c in value)
+			{
+				if (c != 'ð')
+				{
+					count++;
+				}
+			}
+			return count;
 		}
 	}
 }
