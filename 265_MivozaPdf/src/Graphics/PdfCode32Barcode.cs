@@ -139,16 +139,16 @@ public class PdfCode32Barcode : PdfCode39Barcode
         // length.
         int num = int.Parse(originalData);
         // Digits are produced from least to most significant, so each one is inserted at the
-        // front. For example, 40 is 1*32+8 and gives "18".
-        while (num != 0)
+        // front. For example, 40 is 1*32+8 and gives "000018".
+        for (int i = 0; i < 6; i++)
         {
             int n = num % 32;
             num /= 32;
             chars = chars.Insert(0, userDataList[n].ToString());
         }
-        // A single "0" is always placed in front. Input that is all zeros produces no loop digits,
-        // so the result is just "0".
-        return "0" + chars.ToString();
+        // Exactly six symbols are always produced, padded with "0" in front. Input that is all
+        // zeros gives "000000".
+        return chars.ToString();
     }
 
     /// <summary>
