@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Graphics
             nextVersion['1'] = new RegistrySettings('1', 1, new byte[] { 1, 1, 1, 2, 1, 3 });
             nextVersion['2'] = new RegistrySettings('2', 2, new byte[] { 1, 1, 1, 3, 1, 2 });
             nextVersion['3'] = new RegistrySettings('3', 3, new byte[] { 1, 1, 1, 4, 1, 1 });
-            nextVersion['4'] = new RegistrySettings('4', 4, new byte[] { 1, 2, 1, 1, 1, 2 });
+            nextVersion['4'] = new RegistrySettings('4', 4, new byte[] { 1, 2, 1, 1, 1, 3 });
             nextVersion['5'] = new RegistrySettings('5', 5, new byte[] { 1, 2, 1, 2, 1, 2 });
             nextVersion['6'] = new RegistrySettings('6', 6, new byte[] { 1, 2, 1, 3, 1, 1 });
             nextVersion['7'] = new RegistrySettings('7', 7, new byte[] { 1, 1, 1, 1, 1, 4 });
