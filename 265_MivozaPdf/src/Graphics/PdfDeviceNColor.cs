@@ -141,10 +141,9 @@ namespace Mivoza.Pdf.Graphics
         public override PdfColor Copy()
         {
             PdfDeviceNColor result = new PdfDeviceNColor(this.ColorSpace as PdfDeviceNColorSpace);
-            // The new array has the same length, so the setter check passes only if the length
-            // matches the colorant count.
-            result.ColorComponents = new double[m_colors.Length];
-            Array.Copy(m_colors, result.ColorComponents, m_colors.Length);
+            // The new array has the same length and is stored directly, whatever the colorant count.
+            result.m_colors = new double[m_colors.Length];
+            Array.Copy(m_colors, result.m_colors, m_colors.Length);
             return result;
         }
         #endregion
