@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Graphics
 					graphics.DrawImage(image, w, h, w, h, 180);
 					break;
 				case PdfImageOrientation.BottomLeft:
-					graphics.DrawImage(image, 0, 0, w, h, 0, PdfFlipDirection.HorizontalFlip);
+					graphics.DrawImage(image, w, h, w, h, 180, PdfFlipDirection.HorizontalFlip);
 					break;
 				case PdfImageOrientation.LeftTop:
 					graphics.DrawImage(image, w, 0, w, h, -90, PdfFlipDirection.HorizontalFlip);
