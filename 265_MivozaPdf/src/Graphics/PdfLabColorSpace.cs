@@ -157,9 +157,9 @@ namespace Mivoza.Pdf.Graphics
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override void ConvertToRgb(double[] color, int colorOffset, Byte[] rgb, int rgbOffset)
         {
-            double l = color[0];
-            double a = color[1];
-            double b = color[2];
+            double l = color[colorOffset];
+            double a = color[colorOffset + 1];
+            double b = color[colorOffset + 2];
             // L is offset and scaled to give the shared term; a adds to it for the first axis and
             // b subtracts from it for the third. Example: L=100, a=0, b=0 gives t=s=y=1 and
             // d=e=f=1.
@@ -213,9 +213,9 @@ namespace Mivoza.Pdf.Graphics
 
         internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues)
         {
-            double l = addressPosition[0];
-            double a = addressPosition[1];
-            double b = addressPosition[2];
+            double l = addressPosition[activeWrapper];
+            double a = addressPosition[activeWrapper + 1];
+            double b = addressPosition[activeWrapper + 2];
             // This is the same formula as ConvertToRgb, so any change must go into both. Results
             // stay in [0, 1] as doubles and are not scaled to 255.
             double t = (l + 16) / 116;
