@@ -78,9 +78,13 @@ namespace Mivoza.Pdf.Graphics
 				{
 					checkSumSymbols[0] = '0';
 				}
+				else if ((checkSum % 11) == 1)
+				{
+					// A check value of 11 - 1 = 10 is written as the two digits "10".
+					checkSumSymbols = new char[] { '1', '0' };
+				}
 				else
 				{
-					// Remainder 1 gives 11 - 1 = 10, so '0' + 10 yields ':', not a digit.
 					checkSumSymbols[0] = (char)('0' + (11 - (checkSum % 11)));
 				}
 				return checkSumSymbols;
