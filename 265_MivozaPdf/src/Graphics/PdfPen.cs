@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Graphics
 
             // The copy constructor is called by PdfPatternPen through base(pen), but a plain pen
             // cannot be made from a pattern pen.
-            if (pen as PdfPatternPen != null)
+            if (pen as PdfPatternPen != null && this as PdfPatternPen == null)
             {
                 throw new ArgumentException("A pen cannot created from a pattern pen.");
             }
