@@ -577,7 +577,7 @@ namespace Mivoza.Pdf.Graphics
             if (this.ShowAddin)
             {
                 text = this.RebuildCondition(text);
-                result = BitmapManager.SortAspect.RemovePlugin(text);
+                result = this.encoding.RemovePlugin(text);
             }
             else if (otfFont != null)
             {
