@@ -188,11 +188,11 @@ namespace Mivoza.Pdf.Graphics
 
 				var fontDescriptor=this.DetachMethod[PdfNames.FontDescriptor] as PdfCosDictionary;
 
-				capHeight=fontDescriptor.ToggleOptions("/CapHeight", -1);
+				capHeight=fontDescriptor!=null?fontDescriptor.ToggleOptions("/CapHeight", -1):-1;
 
 				if(capHeight<0)
 				{
-					capHeight=fontDescriptor.ToggleOptions("/Ascent", -1);
+					capHeight=fontDescriptor!=null?fontDescriptor.ToggleOptions("/Ascent", -1):-1;
 
 					if(capHeight<0)
 					{
@@ -233,7 +233,7 @@ namespace Mivoza.Pdf.Graphics
 			
 			double charWidth=0;
 
-			if (charCodeBytes[0] < this.charWidths.Length)
+			if (this.charWidths != null && charCodeBytes[0] < this.charWidths.Length)
 			{
 				charWidth = this.charWidths[charCodeBytes[0]];
 			}
