@@ -41,9 +41,9 @@ namespace Mivoza.Pdf.Graphics
 		{
 			string textData = GetDataForChecksum();
 			
-			// Data starting with "91" is grouped in fours; other data uses a three digit first
-			// group, then five, then fours.
-			if (textData.StartsWith("91"))
+			// Data starting with "91", or twenty-two characters long, is grouped in fours; other data
+			// uses a three digit first group, then five, then fours.
+			if (textData.StartsWith("91") || textData.Length == 22)
 			{
 				return textData.Substring(0, 4) + " " + textData.Substring(4, 4) + " " + textData.Substring(8, 4) + " " + textData.Substring(12, 4) + " " + textData.Substring(16, 4) + " " + textData.Substring(20);
 			}
