@@ -276,6 +276,7 @@ namespace Mivoza.Pdf.Graphics.Svg
                     this.Graphics.DrawFormXObject(form, 0, 0, form.Width, form.Height);
 
                     targetGraphics = form.Graphics;
+                    targetGraphics.TranslateTransform(-x1, -y1);
                     parentSize = new PdfSize(form.Width, form.Height);
                 }
 
@@ -1333,13 +1334,15 @@ namespace Mivoza.Pdf.Graphics.Svg
         {
             double width = SolutionSet.UncheckTreeNode(node, _nameCache.GetName("width"), 1);
             double height = SolutionSet.UncheckTreeNode(node, _nameCache.GetName("height"), 1);
+            double x = SolutionSet.UncheckTreeNode(node, _nameCache.GetName("x"), 0);
+            double y = SolutionSet.UncheckTreeNode(node, _nameCache.GetName("y"), 0);
 
             double targetWidth = width;
             double targetHeight = height;
 
             cs.SaveGraphicsState();
             PdfPath clipPath = new PdfPath();
-            clipPath.AddRectangle(0, 0, width, height);
+            clipPath.AddRectangle(x, y, width, height);
             cs.SetClip(clipPath);
 
             PdfImage image = SolutionSet.ExtractProcess(node, _nameCache.GetName("xlink:href"), _imageFileFolder);
@@ -1467,7 +1470,7 @@ namespace Mivoza.Pdf.Graphics.Svg
                     }
                 }
 
-                PdfSize imageSize = cs.DrawImage(image, 0, 0, targetWidth, targetHeight);
+                PdfSize imageSize = cs.DrawImage(image, x, y, targetWidth, targetHeight);
             }
             cs.RestoreGraphicsState();
         }
