@@ -106,6 +106,7 @@ namespace Mivoza.Pdf.Imaging.Gif
 							// Plain Text Extension
 							case 0x01:
 								transparencyIndex = -1;
+								SkipSubBlocks(input);
 								break;
 
 							// Comment Extension
@@ -115,6 +116,7 @@ namespace Mivoza.Pdf.Imaging.Gif
 							case 0xFF:
 
 							default:
+								SkipSubBlocks(input);
 								break;
 						}
 						break;
@@ -128,6 +130,23 @@ namespace Mivoza.Pdf.Imaging.Gif
 					case -1:
 						done = false;
 						break;
+				}
+			}
+		}
+
+		private void SkipSubBlocks(Stream input)
+		{
+			int size;
+			while ((size = input.ReadByte()) > 0)
+			{
+				while (size > 0)
+				{
+					int n = input.Read(buffer, 0, size);
+					if (n <= 0)
+					{
+						return;
+					}
+					size -= n;
 				}
 			}
 		}
