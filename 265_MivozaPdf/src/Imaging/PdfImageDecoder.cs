@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.Imaging
 							}
 						}
 
-						if (pdfColorSpace.Type == PdfColorSpaceType.DeviceN)
+						if (pdfColorSpace != null && pdfColorSpace.Type == PdfColorSpaceType.DeviceN)
 						{
 							PdfDeviceNColorSpace deviceNColorSpace = pdfColorSpace as PdfDeviceNColorSpace;
 							int colorChanelsCount = deviceNColorSpace.ColorComponentCount;
@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Imaging
 								pdfColorSpace = new PdfRgbColorSpace();
 							}
 						}
-						else if (pdfColorSpace.Type == PdfColorSpaceType.IccBased || pdfColorSpace.Type == PdfColorSpaceType.Rgb)
+						else if (pdfColorSpace != null && (pdfColorSpace.Type == PdfColorSpaceType.IccBased || pdfColorSpace.Type == PdfColorSpaceType.Rgb))
 						{
 							bool bIsRgb = true;
 							PdfIccColorSpace pdfIccColorSpace = pdfColorSpace as PdfIccColorSpace;
@@ -239,7 +239,7 @@ namespace Mivoza.Pdf.Imaging
 											{
 												for (int j = 0; j < strips[i].Length; j += 4)
 												{
-													strips[i][j] = 255;
+													strips[i][j + 3] = 255;
 												}
 											}
 										}
@@ -1218,6 +1218,7 @@ namespace Mivoza.Pdf.Imaging
 			}
 
 			srcStream.Strips[0] = decodedData;
+			visualImage.BitsPerComponent = 8;
 
 			if (bDecodeToBGRA)
 			{
