@@ -626,7 +626,7 @@ namespace Mivoza.Pdf.Imaging.Tiff
         if (this.imageDataProvider != null)
         {
           int sampleCount = GetSampleCount();
-          byte[] currentRow = new byte[width * sampleCount];
+          byte[] currentRow = new byte[(width * sampleCount * bitsPerComponent + 7) / 8];
 
           for (int rowCount = 0; rowCount < height; rowCount++)
           {
@@ -653,7 +653,7 @@ namespace Mivoza.Pdf.Imaging.Tiff
       {
         for (int rowCount = 0; rowCount < height; rowCount++)
         {
-          int processedBytes = this.input.Read(currentRow, 1, currentRow.Length - 1);
+          int processedBytes = this.input.Read(currentRow, 0, currentRow.Length);
           df.Write(currentRow, 0, currentRow.Length);
 
           // write to stream
