@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.LogicalStructure
         /// <summary>
         /// Gets or sets the initial placement for the element. This specifies where content is to be placed when it is first generated or imported from an external application.
         /// </summary>
-        public PdfStandardLayoutPlacement Placement { get { return PdfEnumHelper.ParseName<PdfStandardLayoutPlacement>(CosDictionary.GetKeyValueAsString(PdfNames.Placement, ""), PdfStandardLayoutPlacement.Block); } set { CosDictionary[PdfNames.Placement] = new PdfCosName("/" + value.ToString()); } }
+        public PdfStandardLayoutPlacement Placement { get { return PdfEnumHelper.ParseName<PdfStandardLayoutPlacement>(CosDictionary.GetKeyValueAsString(PdfNames.Placement, ""), PdfStandardLayoutPlacement.Inline); } set { CosDictionary[PdfNames.Placement] = new PdfCosName("/" + value.ToString()); } }
 
         /// <summary>
         /// Gets or sets the orientation of the inline progression direction within a line of text.
