@@ -32,10 +32,9 @@ namespace Mivoza.Pdf.LogicalStructure
 				if (content != null)
 				{
 					// This calls base.InsertItem rather than the override, so m_array is not
-					// touched again and the loaded entries are not duplicated. Because skipped
-					// entries leave gaps, the index i can run past Count; this holds only while
-					// every entry resolves.
-					base.InsertItem(i, content);
+					// touched again and the loaded entries are not duplicated. Items are appended
+					// at Count, so skipped entries leave no gaps in the managed list.
+					base.InsertItem(Count, content);
 				}
 			}
 		}
