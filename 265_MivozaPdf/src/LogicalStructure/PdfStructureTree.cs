@@ -60,8 +60,8 @@ namespace Mivoza.Pdf.LogicalStructure
 				}
 			}
 
-			// When the loaded root has no ParentTree dictionary, m_parentTree stays null, and
-			// ConnectDatabase would then fail on first use.
+			// When the loaded root has no ParentTree dictionary, m_parentTree stays null until
+			// ConnectDatabase creates one on first use.
 			var idTree = structureTreeRoot[PdfNames.ParentTree] as PdfCosDictionary;
 			if (idTree != null)
 			{
@@ -240,6 +240,11 @@ namespace Mivoza.Pdf.LogicalStructure
 		/// </summary>
 		internal void ConnectDatabase()
 		{
+			if (m_parentTree == null)
+			{
+				m_parentTree = new VectorResolver();
+				m_structTreeRoot[PdfNames.ParentTree] = m_parentTree.SortCommand;
+			}
 			
 			var key = RemovePlugin;
 			foreach (var item in m_objectReferences)
