@@ -22,10 +22,15 @@ namespace Mivoza.Pdf.LogicalStructure
 			this.CosDictionary[PdfNames.P] = m_properties.SortCommand;
 		}
 		/// <summary>
-		/// Properties stays null for an attribute that was loaded, because P is not read here.
+		/// Properties is bound to the array stored in P of an attribute that was loaded.
 		/// </summary>
 		internal PdfUserProperties(PdfCosDictionary attribute) : base(attribute)
 		{
+			PdfCosArray array = this.CosDictionary[PdfNames.P] as PdfCosArray;
+			if (array != null)
+			{
+				m_properties = new PdfUserPropertyCollection(array);
+			}
 		}
 
 		/// <summary>
@@ -143,6 +148,14 @@ namespace Mivoza.Pdf.LogicalStructure
 		internal PdfUserPropertyCollection(PdfCosArray array)
 		{
 			m_array = array;
+			for (int i = 0; i < array.Length; i++)
+			{
+				PdfCosDictionary property = array[i] as PdfCosDictionary;
+				if (property != null)
+				{
+					Items.Add(new PdfUserProperty(property));
+				}
+			}
 		}
 
 		internal PdfCosObject SortCommand
