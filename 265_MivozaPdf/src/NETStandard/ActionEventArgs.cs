@@ -118,6 +118,13 @@ namespace Mivoza.Pdf.NETStandard
                                 if (j == s.NavigateMenu.Length)
                                 {
                                     ushort[] substitutions = s.DisposeImage;
+                                    ushort[] sequence = new ushort[s.DeleteDrive.Length + 1];
+                                    sequence[0] = addressPosition[i];
+                                    for (int m = 0; m < s.DeleteDrive.Length; m++)
+                                    {
+                                        sequence[m + 1] = s.DeleteDrive[m];
+                                    }
+
                                     for (j = 0; j < substitutions.Length; j += 2)
                                     {
                                         ushort sequenceIndex = substitutions[j];
@@ -128,11 +135,13 @@ namespace Mivoza.Pdf.NETStandard
                                             continue;
                                         }
 
-                                        ushort glyph = sequenceIndex == 0 ? addressPosition[i] : s.DeleteDrive[sequenceIndex - 1];
+                                        ushort glyph = sequence[sequenceIndex];
                                         glyph = this.SubstituteGlyph(lookupIndex, glyph);
 
-                                        cadence.Add(glyph);
+                                        sequence[sequenceIndex] = glyph;
                                     }
+
+                                    cadence.AddRange(sequence);
 
                                     wrapObject = true;
                                     i += s.DeleteDrive.Length;

@@ -129,26 +129,25 @@ namespace Mivoza.Pdf.NetStandard {
                                     }
                                     if (matched == rule.ExtractEmulator.Length) {
                                         ushort[] records = rule.PublishOptions;
+                                        ushort[] sequence = captionHandle.Skip(i).Take(rule.GenerateImage.Length + 1).ToArray();
                                         // Records come in pairs of sequence index and lookup
                                         // index, so the array length is always even.
                                         for (matched = 0; matched < records.Length; matched += 2) {
                                             ushort sequenceIndex = records[matched];
                                             ushort lookupIndex = records[matched + 1];
-                                            // A record that points past the end of the input is
-                                            // skipped and emits nothing.
-                                            if (i + sequenceIndex >= captionHandle.Length)
+                                            // A record that points past the end of the input run
+                                            // is skipped.
+                                            if (sequenceIndex >= sequence.Length)
                                                 continue;
-                                            ushort glyph = captionHandle[i + sequenceIndex];
+                                            ushort glyph = sequence[sequenceIndex];
                                             // A lookup that is missing, or is not a
                                             // SelectionCollection, leaves the glyph unchanged.
                                             SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.FindAssembly.ElementAtOrDefault(lookupIndex) as SelectionCollection;
                                             if (substitution != null)
                                                 glyph = (ushort)substitution.QuotePlugin(glyph);
-                                            // Output holds one glyph per record, not one per
-                                            // matched input glyph. Input glyphs that no record
-                                            // names are dropped.
-                                            list.Add(glyph);
+                                            sequence[sequenceIndex] = glyph;
                                         }
+                                        list.AddRange(sequence);
                                         render = true;
                                         // Skips the consumed input glyphs. The loop's own
                                         // increment then steps past the first glyph.

@@ -83,6 +83,8 @@ namespace Mivoza.Pdf.NetStandard
                                 if (j == rule.ExtractEmulator.Length) {
                                     var seqLookupRecords = rule.PublishOptions;
                                     var length = seqLookupRecords.Length;
+                                    var sequence = new ushort [rule.GenerateImage.Length + 1];
+                                    System.Array.Copy (captionHandle, i, sequence, 0, sequence.Length);
                                     j = 0;
                                     while (j + 1 < length) {
                                         var sequenceIndex = seqLookupRecords [j++];
@@ -90,13 +92,14 @@ namespace Mivoza.Pdf.NetStandard
                                         if (sequenceIndex < 0 || sequenceIndex > rule.GenerateImage.Length) {
                                             continue;
                                         }
-                                        var id = sequenceIndex == 0 ? captionHandle [i] : rule.GenerateImage [sequenceIndex - 1];
+                                        var id = sequence [sequenceIndex];
                                         var lookup = System.Linq.Enumerable.ElementAtOrDefault (RebuildDisk.GenerateNetwork.FindAssembly, lookupIndex) as SelectionCollection;
                                         if (lookup != null) {
                                             id = (ushort)lookup.QuotePlugin (id);
                                         }
-                                        ids.Add (id);
+                                        sequence [sequenceIndex] = id;
                                     }
+                                    ids.AddRange (sequence);
                                     isMatch = true;
                                     i += rule.GenerateImage.Length;
                                     break;

@@ -104,21 +104,22 @@ namespace Mivoza.Pdf.NetStandard {
                             matched++;
                         }
                         if (matched == activeValues.Length) {
+                            ushort[] sequence = captionHandle.Skip(i).Take(lastFilter.Length).ToArray();
                             matched = 0;
                             while (matched < lockHeader.Length) {
                                 ushort sequenceIndex = lockHeader[matched];
                                 ushort lookupIndex = lockHeader[matched + 1];
-                                // Records that point past the end of the input are skipped and
-                                // emit nothing.
-                                if (i + sequenceIndex < captionHandle.Length) {
-                                    ushort glyph = captionHandle[i + sequenceIndex];
+                                // Records that point past the end of the input run are skipped.
+                                if (sequenceIndex < sequence.Length) {
+                                    ushort glyph = sequence[sequenceIndex];
                                     SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.FindAssembly.ElementAtOrDefault((int)lookupIndex) as SelectionCollection;
                                     if (substitution != null)
                                         glyph = (ushort)substitution.QuotePlugin(glyph);
-                                    list.Add(glyph);
+                                    sequence[sequenceIndex] = glyph;
                                 }
                                 matched += 2;
                             }
+                            list.AddRange(sequence);
                             render = true;
                             // Subtracting one offsets the loop increment, so the next i is the
                             // first glyph after the input run. When there are no input coverages,

@@ -114,6 +114,8 @@ namespace Mivoza.Pdf.NETStandard
 
                         if (m == this.parentId.Length)
                         {
+                            ushort[] sequence = new ushort[this.addressLength.Length];
+                            System.Array.Copy(addressPosition, i, sequence, 0, sequence.Length);
                             m = 0;
                             for (; m < this.previousQuery.Length; m += 2)
                             {
@@ -125,12 +127,13 @@ namespace Mivoza.Pdf.NETStandard
                                     continue;
                                 }
 
-                                ushort glyph = addressPosition[i + sequenceIndex];
+                                ushort glyph = sequence[sequenceIndex];
                                 glyph = this.SubstituteGlyph(lookupIndex, glyph);
 
-                                cadence.Add(glyph);
+                                sequence[sequenceIndex] = glyph;
                             }
 
+                            cadence.AddRange(sequence);
                             wrapObject = true;
                             i = i + this.addressLength.Length - 1;
                         }

@@ -144,6 +144,8 @@ namespace Mivoza.Pdf.NETStandard
                                     if (j == s.NavigateMenu.Length)
                                     {
                                         ushort[] substitutions = s.DisposeImage;
+                                        ushort[] sequence = new ushort[s.DeleteDrive.Length + 1];
+                                        System.Array.Copy(addressPosition, i, sequence, 0, sequence.Length);
                                         for (j = 0; j < substitutions.Length; j += 2)
                                         {
                                             ushort sequenceIndex = substitutions[j];
@@ -154,11 +156,13 @@ namespace Mivoza.Pdf.NETStandard
                                                 continue;
                                             }
 
-                                            ushort glyph = sequenceIndex == 0 ? addressPosition[i] : s.DeleteDrive[sequenceIndex - 1];
+                                            ushort glyph = sequence[sequenceIndex];
                                             glyph = this.SubstituteGlyph(lookupIndex, glyph);
 
-                                            cadence.Add(glyph);
+                                            sequence[sequenceIndex] = glyph;
                                         }
+
+                                        cadence.AddRange(sequence);
 
                                         wrapObject = true;
                                         i += s.DeleteDrive.Length;
