@@ -823,6 +823,7 @@ namespace Mivoza.Pdf.NETStandard
             activatorSerializer.ShowGroup.Position = 0L;
 
             formStream[PdfNames.Filter] = PdfNames.FlateDecode;
+            formStream[PdfNames.DecodeParms] = null;
 
             formStream.InternalStream = Filter.DisconnectDomain(activatorSerializer.ShowGroup);
         }
