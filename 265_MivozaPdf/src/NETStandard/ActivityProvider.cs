@@ -338,6 +338,7 @@ ActivityProvider formParser = new ActivityProvider(state, new PdfFormXObject(xOb
 // The child shares this list rather than getting its own, so the recursion check sees every
 // ancestor form.
 formParser.formStack = this.formStack;
+formParser.markedContentDepth = this.markedContentId != -1 ? 1 : 0;
 // The form's resources temporarily become the lookup dictionary, with a /Parent link to the
 // caller's resources. Both are restored after parsing, so later names resolve against the page
 // again.
@@ -774,7 +775,7 @@ private void AddFilledStrokedPath(PdfGraphicsState state, PdfContentStreamOperat
 List<PdfPathItem> items = this.TransformPathItems(state);
 PdfPathVisualObject path = new PdfPathVisualObject(this.contentStreamContainer);
 path.PathItems = new PdfPathItemCollection(items);
-path.FillMode = operatorType == PdfContentStreamOperatorType.FillEvenOddStroke? PdfFillMode.Alternate : PdfFillMode.Winding;
+path.FillMode = operatorType == PdfContentStreamOperatorType.FillEvenOddStroke || operatorType == PdfContentStreamOperatorType.CloseFillEvenOddStroke? PdfFillMode.Alternate : PdfFillMode.Winding;
 SetPen(state, path);
 if (state.FillColorSpace.Type == PdfColorSpaceType.Pattern)
 {

@@ -452,6 +452,7 @@ namespace Mivoza.Pdf.NetStandard
                         // Shares the in-progress list so the cycle check covers the whole chain of
                         // nested forms.
                         xParser.formsInProgress = this.formsInProgress;
+                        xParser.markedContentDepth = this.markedContentId != -1 ? 1 : 0;
 
                         // this is hierarchical (form xobject containing references to parent dictionary)
                         // needed to resolve resources defined in parent file
@@ -957,7 +958,7 @@ namespace Mivoza.Pdf.NetStandard
 
             PdfPathVisualObject pathVisualObject = new PdfPathVisualObject(this.contentContainer);
             pathVisualObject.PathItems = new PdfPathItemCollection(pathItems);
-            pathVisualObject.FillMode = (op == PdfContentStreamOperatorType.FillEvenOddStroke) ? PdfFillMode.EvenOdd : PdfFillMode.NonZero;
+            pathVisualObject.FillMode = (op == PdfContentStreamOperatorType.FillEvenOddStroke) || (op == PdfContentStreamOperatorType.CloseFillEvenOddStroke) ? PdfFillMode.EvenOdd : PdfFillMode.NonZero;
             SetPen(state, pathVisualObject);
             if (state.FillColorSpace.Type == PdfColorSpaceType.Pattern)
             {
