@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.NetStandard
 							image.Mask.DisplayWidth = image.DisplayWidth;
 							image.Mask.DisplayHeight = image.DisplayHeight;
 							// The mask shares the image's placement and display size.
-							image.ImageCorners = corners;
+							image.Mask.ImageCorners = corners;
 							if (image.Mask.DisplayWidth != 0)
 							{
 								image.Mask.DpiX = (image.Mask.Width) * 72 / (image.Mask.DisplayWidth);
