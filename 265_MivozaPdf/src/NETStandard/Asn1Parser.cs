@@ -258,7 +258,7 @@ namespace Mivoza.Pdf.NetStandard
         bool constructed = (tagValue & 0x20) != 0;
         // Masking drops the class bits, so a context-specific [16] also matches Sequence. For
         // example, 0xA0 gives 0, which falls to the default branch.
-        var tag = (Asn1Tag)(tagValue & 0x1f);
+        var tag = constructed || (tagValue & 0xc0) == 0 ? (Asn1Tag)(tagValue & 0x1f) : (Asn1Tag)tagValue;
 
         if (constructed)
         {
