@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.NetStandard
             transformedStreams.Push(new PdfBlockStream());
             outputOperators = new List<PdfContentStreamOperator>();
             Setup();
-            // Only a /Contents array is parsed. If /Contents is a single stream or is missing,
+            // A /Contents array or a single /Contents stream is parsed. If /Contents is missing,
             // nothing is collected for the page.
             var contents = (context as PdfContentStreamContainer).ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
             if (contents != null)
@@ -57,6 +57,17 @@ namespace Mivoza.Pdf.NetStandard
                 // Ending the parse once, after all the streams, flushes any pending state a single
                 // time for the whole page.
                 parser.HandleEndParsing();
+            }
+            else
+            {
+                var singleStream = (context as PdfContentStreamContainer).ContentStreamContainer[PdfNames.Contents] as PdfCosStream;
+                if (singleStream != null)
+                {
+                    Pciture parser = new Pciture(this);
+                    parser.Context = context;
+                    parser.ParseContent(singleStream.DecodedStream, false, false);
+                    parser.HandleEndParsing();
+                }
             }
             CleanUp();
         }
