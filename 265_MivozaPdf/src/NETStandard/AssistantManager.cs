@@ -46,12 +46,12 @@ namespace Mivoza.Pdf.NetStandard {
                 bool render = false;
                 int matched = 0;
                 // Every position from i onward has to fall within its own coverage. An empty
-                // coverage list always matches.
+                // coverage list never matches.
                 for (int j = i; j < captionHandle.Length && matched < lineInstance.Length; j++, matched++) {
                     if (lineInstance[matched].InsertToolbox(captionHandle[j]) == -1)
                         break;
                 }
-                if (matched == lineInstance.Length) {
+                if (lineInstance.Length > 0 && matched == lineInstance.Length) {
                     matched = 0;
                     while (matched < lockHeader.Length) {
                         ushort sequenceIndex = lockHeader[matched];
@@ -66,8 +66,7 @@ namespace Mivoza.Pdf.NetStandard {
                         matched += 2;
                     }
                     render = true;
-                    // Offsets the loop increment so that scanning resumes after the input run. An
-                    // empty coverage list makes i step back, and the same position is tried again.
+                    // Offsets the loop increment so that scanning resumes after the input run.
                     i = i + lineInstance.Length - 1;
                 }
                 if (!render) {

@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.NetStandard {
                     position++;
                     matched++;
                 }
-                if (matched == lastFilter.Length) {
+                if (lastFilter.Length > 0 && matched == lastFilter.Length) {
                     matched = 0;
                     // Backtrack coverages are ordered nearest first, walking left from i-1.
                     position = i - 1;
@@ -122,8 +122,7 @@ namespace Mivoza.Pdf.NetStandard {
                             list.AddRange(sequence);
                             render = true;
                             // Subtracting one offsets the loop increment, so the next i is the
-                            // first glyph after the input run. When there are no input coverages,
-                            // i steps back one, and the same position is tried again.
+                            // first glyph after the input run.
                             i = i + lastFilter.Length - 1;
                         }
                     }

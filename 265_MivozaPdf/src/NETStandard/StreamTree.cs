@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.NETStandard
                     }
                 }
 
-                if (m == this.addressLength.Length)
+                if (this.addressLength.Length > 0 && m == this.addressLength.Length)
                 {
                     m = 0;
                     j = i - 1;

@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.NETStandard
                     }
                 }
 
-                if (line == queryHandle.Length)
+                if (queryHandle.Length > 0 && line == queryHandle.Length)
                 {
                     //found a match
                     for (line = 0; line < previousQuery.Length; line += 2)
