@@ -103,7 +103,8 @@ namespace Mivoza.Pdf.NETStandard
 
             for (int i = 0; i < namePosition.Length; i++)
             {
-                result = namePosition[i].DisableReference(result);
+                if (namePosition[i] != null)
+                    result = namePosition[i].DisableReference(result);
             }
 
             return result;
@@ -120,7 +121,8 @@ namespace Mivoza.Pdf.NETStandard
 
             for (int i = 0; i < namePosition.Length; i++)
             {
-                result = namePosition[i].ConnectPane(result);
+                if (namePosition[i] != null)
+                    result = namePosition[i].ConnectPane(result);
             }
 
             return result;

@@ -79,7 +79,8 @@ namespace Mivoza.Pdf.NetStandard {
 		internal int QuotePlugin(int glyph) {
 			int point = glyph;
 			for (int i = 0; i < subtables.Length; i++) {
-				point = subtables[i].QuotePlugin(point);
+				if (subtables[i] != null)
+					point = subtables[i].QuotePlugin(point);
 			}
 			return point;
 		}
@@ -87,7 +88,8 @@ namespace Mivoza.Pdf.NetStandard {
 		internal ushort[] SearchConnection(ushort[] glyphs) {
 			ushort[] result = glyphs;
 			for (int i = 0; i < subtables.Length; i++) {
-				result = subtables[i].SearchConnection(result);
+				if (subtables[i] != null)
+					result = subtables[i].SearchConnection(result);
 			}
 			return result;
 		}
