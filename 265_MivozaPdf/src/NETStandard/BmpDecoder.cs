@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.NETStandard
 
             bitsPerPixel = reader.ReadInt16();
 
-            byte[] infoHeaderRest = reader.ReadBytes(24);
+            byte[] infoHeaderRest = reader.ReadBytes(Math.Max(headerSize - 16, 24));
 
             int colorCount, colorIndex;
 
@@ -328,9 +328,9 @@ namespace Mivoza.Pdf.NETStandard
         {
             byte[] header = new byte[8];
             int bytesRead = stream.Read(header, 0, 8);
-            if (header[0] == 137)
+            if (header[0] == 0x42)
             {
-                if (header[1] == 80 && header[2] == 78 && header[3] == 81 && header[4] == 13 && header[5] == 10 && header[6] == 26 && header[7] == 10)
+                if (header[1] == 0x4D)
                 {
                     return true;
                 }

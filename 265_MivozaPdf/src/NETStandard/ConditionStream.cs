@@ -47,8 +47,8 @@ namespace Mivoza.Pdf.NetStandard
 
             int pixelArrayOffset = binaryReader.ReadInt32();
 
-            // Skips the info header size; width and height follow directly.
-            binaryReader.ReadInt32();
+            // The info header size; width and height follow directly.
+            int headerSize = binaryReader.ReadInt32();
 
             this.witdh = binaryReader.ReadInt32();
 
@@ -106,9 +106,9 @@ namespace Mivoza.Pdf.NetStandard
 
             this.bitsPerPixel = binaryReader.ReadInt16();
 
-            // Skips the rest of the 40-byte info header, so the palette read below starts right
-            // after it.
-            byte[] colorData = binaryReader.ReadBytes(24);
+            // Skips the rest of the info header (at least 40 bytes), so the palette read below
+            // starts right after it.
+            byte[] colorData = binaryReader.ReadBytes(Math.Max(headerSize - 16, 24));
 
             // BMP rows are padded to a multiple of 4 bytes. For width 10 at 24 bpp: (240+31)/32*4
             // = 32 bytes.
@@ -448,7 +448,7 @@ namespace Mivoza.Pdf.NetStandard
         }
 		
 		/// <summary>
-		/// Returns true only when the first eight bytes match the PNG signature. The stream
+		/// Returns true only when the first two bytes match the bitmap signature "BM". The stream
 		/// advances by up to 8 bytes, and a short read is compared against zero bytes.
 		/// </summary>
 		internal static bool IncreaseQueue(Stream stream){
@@ -457,14 +457,11 @@ namespace Mivoza.Pdf.NetStandard
 
             int headerSize = stream.Read(pngHeader, 0, 8);
 
-            if (pngHeader[0] == 0x89)
+            if (pngHeader[0] == 0x42)
             {
-                if (pngHeader[1] == 0x50 && pngHeader[2] == 0x4E && pngHeader[3] == 0x47)
+                if (pngHeader[1] == 0x4D)
                 {
-                    if (pngHeader[4] == 0x0D && pngHeader[5] == 0x0A && pngHeader[6] == 0x1A && pngHeader[7] == 0x0A)
-                    {
-                        return true;
-                    }
+                    return true;
                 }
             }
 
