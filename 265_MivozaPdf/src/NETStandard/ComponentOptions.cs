@@ -29,12 +29,24 @@ namespace Mivoza.Pdf.NETStandard
             ushort secondClassCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
 
             instance.parentPath = new DockingPaneCollection[firstClassCount][];
-            for (int firstClassI = 0; firstClassI < firstClassCount; firstClassI++)
+            for (int firstClassI = 0; firstClassI < firstClassCount && instance.isValid; firstClassI++)
             {
+                if (secondClassCount > 0 && addressPosition.Position >= addressPosition.Length)
+                {
+                    instance.isValid = false;
+                    break;
+                }
+
                 instance.parentPath[firstClassI] = new DockingPaneCollection[secondClassCount];
 
                 for (int secondClassI = 0; secondClassI < secondClassCount; secondClassI++)
                 {
+                    if (addressPosition.Position > addressPosition.Length)
+                    {
+                        instance.isValid = false;
+                        break;
+                    }
+
                     instance.parentPath[firstClassI][secondClassI] = DockingPaneCollection.SelectNode(addressPosition, false, instance.addressToken, instance.firstSyncObject);
                 }
             }

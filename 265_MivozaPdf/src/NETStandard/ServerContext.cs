@@ -102,7 +102,11 @@ namespace Mivoza.Pdf.NetStandard
             var class1Count = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
             var class2Count = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
             handle.containerList = new global::Mivoza.Pdf.NetStandard.QueueResolver[class1Count][];
-            for (int i = 0; i < class1Count; i++) {
+            for (int i = 0; i < class1Count && handle.isValid; i++) {
+                if (class2Count > 0 && captionHandle.Position >= captionHandle.Length) {
+                    handle.isValid = false;
+                    break;
+                }
                 handle.containerList [i] = new global::Mivoza.Pdf.NetStandard.QueueResolver[class2Count];
                 for (int j = 0; j < class2Count; j++) {
                     handle.containerList [i] [j] = global::Mivoza.Pdf.NetStandard.QueueResolver.RegisterPage (captionHandle, false, handle.sessionCollection, handle.rootWrapper);
