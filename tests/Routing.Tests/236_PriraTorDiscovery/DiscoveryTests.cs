@@ -78,6 +78,16 @@ public class OcrRegexSearchTests
 
         Assert.Equal("100", Assert.Single(results).Text);
     }
+
+    [Fact]
+    public void A_match_that_begins_with_a_space_covers_the_word_after_it()
+    {
+        var found = new OcrRegexSearch(NullLogger.Instance).FindMatches(Page(), @" \d+", SearchDirections.Down, string.Empty, NullOutputTextFilter.Instance);
+        var found_lazily = new PriraTor.Discovery.RegexFind.OcrRegexSearch(NullLogger.Instance).FindMatches(Page(), @" \d+", SearchDirections.Down, string.Empty, NullOutputTextFilter.Instance);
+
+        foreach (var results in new[] { found, found_lazily.ToArray() })
+            Assert.Equal(new[] { ("100", 1), ("10", 3) }, results.Select(r => (r.MatchedWords.Text, r.FoundAtWord)));
+    }
 }
 
 public class DiscoveryTextRulesTests
