@@ -121,4 +121,15 @@ public class DiscoveryTextRulesTests
 
         Assert.Equal(valid, util.ValidateSearchResult(result, new ValidationOptions { DataType = type, CustomRegex = @"^[A-Z]{2}-\d+$" }));
     }
+
+    [Theory]
+    [InlineData("$1,200.50", true)]
+    [InlineData("AUD$1,500.00", true)]
+    public void Numeric_range_reads_currency_text_with_a_dollar_sign(string text, bool valid)
+    {
+        var util = new DiscoveryValidationUtil(NullLogger.Instance, new RegexUtil(NullLogger.Instance), null, null);
+        var result = new DiscoverResult(new[] { OcrLineListTests.Word(text, 0, 0) }, text, 0);
+
+        Assert.Equal(valid, util.ValidateSearchResult(result, new ValidationOptions { DataType = TargetWordDataTypes.Currency, NumericRangeMinimum = 1000m, NumericRangeMaximum = 2000m }));
+    }
 }
