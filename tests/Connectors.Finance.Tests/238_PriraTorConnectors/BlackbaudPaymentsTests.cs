@@ -42,7 +42,7 @@ public sealed class BlackbaudPaymentsTests : IAsyncLifetime, IDisposable
         Settings.Of(_connector.Instance.SettingDefinitions, context, ("ClientId", "app-1"), ("ClientSecret", "secret-1"), ("RedirectUri", "http://localhost:5000/"));
 
     /// <summary>The upload's built-in fields as the host maps them: all of them, a card charge filling some.</summary>
-    private IFieldSet Charge(IContext context, string configuration, string amount)
+    private IFieldSet Charge(IContext context, string configuration, string amount, IReadOnlyDictionary<string, string>? card = null)
     {
         var action = _connector.Action<IAsyncUploadDocument>("AddTransaction");
         var definitions = new PriraTor.ConnectorHost.Client.Upload.FieldSetDefinition("Transaction", false);
@@ -53,6 +53,7 @@ public sealed class BlackbaudPaymentsTests : IAsyncLifetime, IDisposable
             ["Credit Card Name"] = "Jo Citizen", ["Credit Card Number"] = "4111111111111111", ["Credit Card Expiry Month"] = "7",
             ["Credit Card Expiry Year"] = "2029", ["Credit Card Security Code"] = "123", ["Donor Email"] = "jo@example.com",
         };
+        if (card != null) values = new(values.Where(v => !v.Key.StartsWith("Credit Card")).Concat(card));
         return FieldSetMapper.Map(Contracts.FieldSet(((IEnumerable<PriraTor.ConnectorHost.Client.Upload.ICoreFieldDefinitionObject>)definitions).Select(f => (f.Name, values.GetValueOrDefault(f.Name, ""))).ToArray()));
     }
 
@@ -101,5 +102,18 @@ public sealed class BlackbaudPaymentsTests : IAsyncLifetime, IDisposable
         Assert.Equal(["Could not find payment configuration with name 'Winter Appeal'.", "Amount of '25.505' cannot be converted to whole cents due to too many decimal places."], context.UserErrors);
         Assert.Equal(["GET /payments/v1/paymentconfigurations", "GET /payments/v1/paymentconfigurations"], _server.Requests);
         Assert.Empty(_server.Transactions);
+    }
+
+    [Fact]
+    public async Task A_card_token_with_its_security_code_is_charged_without_card_details()
+    {
+        _server.AcceptPayments();
+        var context = new ApplicationContext(_connector.Services.CreateScope().ServiceProvider);
+        var fields = Charge(context, "Annual Appeal", "10.00", new Dictionary<string, string> { ["Card Token"] = "tok-1", ["Credit Card Security Code"] = "123" });
+
+        Assert.True(await Upload(context, fields, new DocumentReferences()) == ActionResult.Ok, string.Join("; ", context.UserErrors));
+
+        var transaction = Assert.Single(_server.Transactions);
+        Assert.Equal(("tok-1", "123", false), ((string?)transaction.Request["card_token"], (string?)transaction.Request["csc"], transaction.Request["credit_card"] is not null));
     }
 }
