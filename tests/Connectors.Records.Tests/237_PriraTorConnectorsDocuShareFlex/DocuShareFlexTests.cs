@@ -89,6 +89,25 @@ public sealed class DocuShareFlexTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task A_service_upload_stores_the_document_in_the_folder_it_names()
+    {
+        var document = Path.Combine(_folder, "scan-7.pdf");
+        File.WriteAllText(document, "%PDF-1.4 scan 7");
+
+        using var service = new ServiceConnector(typeof(PriraTor.Connectors.DocuShare.Flex.Client.Connector), "DocuShare.Flex");
+        var upload = service.Action<IUpload>("UploadDocument");
+        var result = await upload.UploadDocumentAsync(service.Context,
+            service.ConnectionSettings(("ServiceUrl", _server.ServiceUrl), ("Username", "clerk"), ("Password", "s3cret")), null!,
+            service.ActionSettings(upload), ServiceFieldSets.Of(("Folder", "Collection-7")),
+            document, string.Empty, new DocumentReferences(), CancellationToken.None);
+
+        Assert.True(result.Status == StatusCodes.Success, string.Join(';', result.Errors ?? []));
+        var stored = Assert.Single(_server.Documents);
+        Assert.Equal(("scan-7.pdf", "%PDF-1.4 scan 7", "Collection-7"),
+            (stored.FileName, System.Text.Encoding.UTF8.GetString(stored.Content), stored.Property("Containable", "parent")));
+    }
+
+    [Fact]
     public async Task Wrong_settings_get_the_connectors_own_errors()
     {
         var context = new ApplicationContext();
