@@ -88,6 +88,23 @@ public sealed class DocuShareTests : IAsyncLifetime, IDisposable
     }
 
     [Fact]
+    public async Task Object_query_lookup_searches_within_the_collection_picked_by_the_browse_dialog()
+    {
+        var context = new ApplicationContext();
+        var connection = Connection(context, _server.ServerUrl);
+        Assert.True(await Upload(context, connection) == ActionResult.Success, string.Join("; ", context.UserErrors));
+
+        // The browse dialog stores the picked collection as "handle || title".
+        var lookup = _connector.Action<IAsyncKfiBrowse>("ObjectQuery");
+        List<string> display_values = [], hidden_values = [];
+        var result = await lookup.ShowBrowseDialogAsync(context, connection, Settings.Of(lookup.SettingDefinitions, context,
+            ("RootCollection", "Collection-12 || Invoices"), ("LookupQuery", "Document/Name/Equals/Invoice 42"), ("ReturnFormat", "{Name}")),
+            display_values, hidden_values, CancellationToken.None);
+
+        Assert.Equal((ActionResult.Success, "Invoice 42"), (result, Assert.Single(display_values)));
+    }
+
+    [Fact]
     public async Task Wrong_settings_get_the_connectors_own_errors()
     {
         var context = new ApplicationContext();
