@@ -288,7 +288,7 @@ namespace PriraTor.Connectors.IxlevanAuthority.OData
         {
             // Only the date, hour and minute are written. Seconds, fractions and the DateTime Kind
             // are dropped.
-            _stringBuilder.Append($"datetime'{value.ToString("yyyy-MM-ddThh:mm")}'");
+            _stringBuilder.Append($"datetime'{value.ToString("yyyy-MM-ddTHH:mm")}'");
         }
 
         /// <summary>
