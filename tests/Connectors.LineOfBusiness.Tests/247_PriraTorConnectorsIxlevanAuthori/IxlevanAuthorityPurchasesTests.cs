@@ -85,6 +85,13 @@ public sealed class IxlevanAuthorityPurchasesTests : IAsyncLifetime, IDisposable
         Assert.Equal(["Harbour Plumbing", "Harbour Lights"], found.Nodes!.Select(node => ((SearchNode)node).Properties["CreditorName"]));
         Assert.Contains("/api/v1/accountspayable/ocr/creditorcategorysites?$filter=CreditorName ne null and contains(CreditorName, 'harbour') and CategoryCode eq 1&$top=10",
             _server.Requests.Select(Uri.UnescapeDataString));
+
+        // A first filter left empty is skipped, and the next one starts the filter with no leading "and".
+        query = new SearchQuery("Creditor", LogicalOperators.And, [new SearchFilter("CreditorName", FilterOperators.Contains, ""), new SearchFilter("CategoryCode", FilterOperators.Equals, "1")]);
+        found = await search.SearchNodesAsync(service.Context, service.ConnectionSettings(("ApiBaseUrl", _server.BaseUrl + "/"), ("AuthenticationType", "Login"), ("Username", "apclerk"), ("Password", "s3cret")),
+            null!, service.ActionSettings(search, ("MaxResults", "10")), query, string.Empty, CancellationToken.None);
+        Assert.True(found.Status == StatusCodes.Success, string.Join("; ", found.Errors ?? []));
+        Assert.Contains("/api/v1/accountspayable/ocr/creditorcategorysites?$filter=CategoryCode eq 1&$top=10", _server.Requests.Select(Uri.UnescapeDataString));
     }
 
     [Fact]
