@@ -84,6 +84,14 @@ public sealed class FinancialEdgeNxtWebAppTests : IAsyncLifetime
         Assert.Equal([("Harbour Timber Ltd - C-77", "501"), ("Hillside Stationery - C-78", "502")], found.Values!.Select(value => (value.Name, value.Value)).ToArray());
         Assert.Contains("GET /accountspayable/v1/vendors?offset=0&limit=10", _server.Requests);
 
+        // A vendor search with Max Results left at its default asks for up to 200 vendors.
+        var search = provider.SearchActions.CreateActionProvider("Vendor", User(ACCESS_TOKEN))!;
+        var hits = await search.ExecuteSearch(new Dictionary<string, string>(),
+            [new SearchConstraint { FieldId = "Name", Operator = PriraTor.IntegrationServices.Client.FilterOperators.CONTAINS, Value = "Harbour" }],
+            PriraTor.IntegrationServices.Client.LogicalOperators.AND, "Vendor", null!, CancellationToken.None);
+        Assert.True(hits.Errors.Count() == 0, string.Join("; ", hits.Errors));
+        Assert.Contains("GET /accountspayable/v1/vendors?offset=0&limit=200&search_text=Harbour", _server.Requests);
+
         // A token the service refuses: the lookup fails with the connector's own message.
         var refused = provider.LookupActions.CreateActionProvider("Vendor", User("expired-token"))!;
         var error = await Assert.ThrowsAnyAsync<Exception>(() => refused.ExecuteLookup(new Dictionary<string, string>(), CancellationToken.None));
