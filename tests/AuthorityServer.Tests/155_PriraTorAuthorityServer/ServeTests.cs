@@ -82,6 +82,20 @@ public class ServeTests
     }
 
     [Fact]
+    public async Task User_update_naming_an_unknown_role_is_refused_and_keeps_the_old_roles()
+    {
+        var admin = await _server.AdminClientAsync();
+        var name = Unique("user");
+        (await admin.PostAsync("api/v1/users", Json.Body(new { username = name, password = "User-1234", roles = new[] { "Standard" } }))).EnsureSuccessStatusCode();
+
+        var update = await admin.PutAsync($"api/v1/users/{name}", Json.Body(new { username = name, roles = new[] { Unique("NoRole") } }));
+
+        Assert.Equal(HttpStatusCode.BadRequest, update.StatusCode);
+        var user = await (await admin.GetAsync($"api/v1/users/{name}")).ReadAsync();
+        Assert.Equal(new[] { "Standard" }, user.GetProperty("roles").EnumerateArray().Select(r => r.GetString()));
+    }
+
+    [Fact]
     public async Task Weak_password_is_refused_with_the_identity_errors()
     {
         var admin = await _server.AdminClientAsync();
