@@ -162,6 +162,22 @@ namespace Tools.Tests.FileManagementTool
         }
 
         [Fact]
+        public void Clean_Execute_KeepsTheAttachmentsOfLiveFiles()
+        {
+            using (var context = NewContext())
+            {
+                context.Files.Include(f => f.Attachments).Single(f => f.Id == _liveFileId)
+                    .Attachments.Add(new StoredFileAttachmentDto { Name = "note.txt", Path = _liveSubject });
+                context.SaveChanges();
+            }
+
+            RunMain("clean", "--directory", _root, "-x");
+
+            using var check = NewContext();
+            Assert.Single(check.Files.Include(f => f.Attachments).Single(f => f.Id == _liveFileId).Attachments);
+        }
+
+        [Fact]
         public void Clean_Purge_RemovesOnlyBlobsOfDeletedFiles()
         {
             RunMain("clean", "--directory", _root, "-p", "-x");
