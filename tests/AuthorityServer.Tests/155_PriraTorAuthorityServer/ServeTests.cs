@@ -251,6 +251,19 @@ public class ServeTests
     }
 
     [Fact]
+    public async Task Resource_locks_are_taken_together()
+    {
+        var admin = await _server.AdminClientAsync();
+        var ids = new[] { Unique("doc"), Unique("doc") };
+
+        var claimed = await admin.PostAsync("api/v1/locks/lock-all", Json.Body(ids.Select(id => new { resource = "documents", id, user = "u1", machine = "m", length = 60 })));
+
+        Assert.Equal(HttpStatusCode.OK, claimed.StatusCode);
+        var locks = await (await admin.GetAsync("api/v1/locks")).ReadAsync();
+        Assert.All(ids, id => Assert.Contains(locks.EnumerateArray(), l => l.GetProperty("id").GetString() == id));
+    }
+
+    [Fact]
     public async Task Audit_query_returns_the_refused_licence_request()
     {
         var admin = await _server.AdminClientAsync();
