@@ -14,4 +14,11 @@ public class PdfBarcodeTests
         Assert.Equal(plain.Width + 11 * plain.XDimension, withFnc1.Width, 6);
     }
 
+    [Fact]
+    public void Code_32_always_encodes_six_symbols()
+    {
+        // 00000000 gives the value 0 and 99999999 a value above 32 to the fifth power; both
+        // are six base-32 symbols, so both barcodes have the same width.
+        Assert.Equal(new PdfCode32Barcode("00000000").Width, new PdfCode32Barcode("99999999").Width, 6);
+    }
 }
