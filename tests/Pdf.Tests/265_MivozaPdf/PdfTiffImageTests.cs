@@ -1,5 +1,6 @@
 using BitMiracle.LibTiff.Classic;
 using Mivoza.Pdf;
+using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Rendering.RenderingSurfaces;
 using Pdf.Tests.MivozaPdfRendering;
@@ -92,5 +93,25 @@ public class PdfTiffImageTests
         var surface = Rendered(image);
         Assert.Equal(new byte[] { 0, 0, 0 }, Pixel(surface, 150, 150));
         Assert.Equal(new byte[] { 255, 255, 255 }, Pixel(surface, 250, 150));
+    }
+
+    [Fact]
+    public void An_extracted_rgb_image_saved_as_a_zip_tiff_keeps_its_pixels()
+    {
+        // A 2x2 uncompressed RGB image XObject: red, blue / green, a dark grey.
+        var latin1 = System.Text.Encoding.Latin1;
+        var pixels = new byte[] { 255, 0, 0, 0, 0, 255, 0, 255, 0, 10, 20, 30 };
+        var document = PdfImageRenderingTests.HandWrittenPage(latin1.GetBytes("q 100 0 0 100 100 100 cm /Im0 Do Q"), "<< /XObject << /Im0 5 0 R >> >>",
+            "<< /Type /XObject /Subtype /Image /Width 2 /Height 2 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Length 12 >>\nstream\n" + latin1.GetString(pixels) + "\nendstream");
+        var saved = new MemoryStream();
+        new PdfContentExtractor(document.Pages[0]).ExtractImages(true)[0].Save(saved, PdfVisualImageSaveFormat.TiffZipCompressed);
+
+        saved.Position = 0;
+        using var tiff = Tiff.ClientOpen("test", "r", saved, new TiffStream());
+        var row = new byte[6];
+        tiff.ReadScanline(row, 0);
+        Assert.Equal(new byte[] { 255, 0, 0, 0, 0, 255 }, row);
+        tiff.ReadScanline(row, 1);
+        Assert.Equal(new byte[] { 0, 255, 0, 10, 20, 30 }, row);
     }
 }
