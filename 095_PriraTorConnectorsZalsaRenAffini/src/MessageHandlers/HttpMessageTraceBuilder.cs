@@ -126,10 +126,6 @@ namespace PriraTor.Connectors.ZalsaRen.Affinity.ApiClients.MessageHandlers
             {
                 await WriteStringContent(string_content).ConfigureAwait(false);
             }
-            else if (content is StreamContent stream_content)
-            {
-                await WriteStreamContent(stream_content).ConfigureAwait(false);
-            }
             else
             {
                 await WriteStreamContent(content).ConfigureAwait(false);

@@ -110,11 +110,7 @@ internal class HttpMessageTraceBuilder {
                 if (content is System.Net.Http.StringContent string_content) {
                     await WriteStringContent(string_content).ConfigureAwait(false);
                 } else {
-                    if (content is System.Net.Http.StreamContent stream_content) {
-                        await WriteStreamContent(stream_content).ConfigureAwait(false);
-                    } else {
-                        await WriteStreamContent(content).ConfigureAwait(false);
-                    }
+                    await WriteStreamContent(content).ConfigureAwait(false);
                 }
             }
         }

@@ -147,12 +147,7 @@ namespace PriraTor.Connectors.IxmeVex.ApiClients.MessageHandlers {
 						await this.WriteStringContent(string_content).ConfigureAwait(false);
 					}
 					else {
-						if ((content is System.Net.Http.StreamContent stream_content)) {
-							await this.WriteStreamContent(stream_content).ConfigureAwait(false);
-						}
-						else {
-							await this.WriteStreamContent(content).ConfigureAwait(false);
-						}
+						await this.WriteStreamContent(content).ConfigureAwait(false);
 					}
 				}
 			}

@@ -151,15 +151,8 @@ internal class HttpMessageTraceBuilder
             return;
         }
 
-        if( content is StreamContent stream_content )
-        {
-            await WriteStreamContent( stream_content )
-                .ConfigureAwait( false );
-            return;
-        }
-
-        // Other content types, such as the content of a response received from the network, are
-        // written like stream content.
+        // Any other content, such as stream content or the content of a response received from
+        // the network, is written through WriteStreamContent.
         await WriteStreamContent( content )
             .ConfigureAwait( false );
     }
