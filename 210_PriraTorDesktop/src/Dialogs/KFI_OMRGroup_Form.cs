@@ -149,10 +149,6 @@ namespace PriraTor.Desktop.Dialogs
                         // Members are 1-based field numbers and Fields is 0-based. For example,
                         // member 1 reads Fields[0].
                         var member = members[h] - 1;
-                        if (member < 0 || member >= _kfi.Fields.Count)
-                        {
-                            continue;
-                        }
                         var field = _kfi.Fields[member];
                         _logger.LogInformation($"Loading Hit Value for field {member}");
                         OMRBoxHitValues_TextBox.Text += "," + field.HitValue;
