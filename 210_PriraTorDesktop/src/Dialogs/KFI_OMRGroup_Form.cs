@@ -33,7 +33,6 @@ namespace PriraTor.Desktop.Dialogs
         private List<string> _renamedMemberNames;
         private int _kfiGridRows;
         private bool _isLoading;
-        private bool _settingsSaved;
 
         public KFI_OMRGroup_Form(PriraTor.Core.Common.AppContext app_context, ILogger logger) : base(app_context, logger) => InitializeComponent();
 
@@ -45,8 +44,7 @@ namespace PriraTor.Desktop.Dialogs
 
         private void OK_Button_Click(object sender, System.EventArgs e)
         {
-            SaveSettings();
-            if (!_settingsSaved)
+            if (!SaveSettings())
             {
                 return;
             }
@@ -327,9 +325,9 @@ namespace PriraTor.Desktop.Dialogs
             }
         }
 
-        private void SaveSettings()
+        private bool SaveSettings()
         {
-            _settingsSaved = false;
+            bool settings_saved = false;
             try
             {
                 // A blank valid-hits box is treated as "1" before parsing.
@@ -342,13 +340,13 @@ namespace PriraTor.Desktop.Dialogs
                 {
                     LoggingNotification.LogWarningAndShowUser($"'{ValidHits_TextBox.Text}' is not a valid range.\n(Example ranges include '0-2' or '0,1,3-4')", "Invalid range");
                     ValidHits_TextBox.Focus();
-                    return;
+                    return false;
                 }
                 if (int_confirm_range == null)
                 {
                     LoggingNotification.LogWarningAndShowUser($"'{ConfirmHits_TextBox.Text}' is not a valid range.\n(Example ranges include '0-2' or '0,1,3-4')", "Invalid range");
                     ConfirmHits_TextBox.Focus();
-                    return;
+                    return false;
                 }
                 // Valid and confirm hit counts must not overlap. For example, valid "1" and
                 // confirm "0-2" intersect at 1 and are rejected.
@@ -359,10 +357,10 @@ namespace PriraTor.Desktop.Dialogs
                         $@"Confirm Hits '{ConfirmHits_TextBox.Text}' cannot contain the following values which have also been set as Valid Hits: '{string.Join(",", intersection.Select(dh => dh.ToString()))}'",
                         "Invalid Confirm Hits Range");
                     ConfirmHits_TextBox.Focus();
-                    return;
+                    return false;
                 }
                 
-                _settingsSaved = true;
+                settings_saved = true;
                 _logger.LogInformation($"Group: {_groupIndex} OMRGroupCount: {_kfi.OmrGroups.Count}");
                 // A new group is appended before any OmrGroups[_groupIndex] access, which would
                 // otherwise be out of range.
@@ -439,6 +437,7 @@ namespace PriraTor.Desktop.Dialogs
             {
                 _logger.LogError(e, e.ToString());
             }        
+            return settings_saved;
         }
 
         /// <summary>
