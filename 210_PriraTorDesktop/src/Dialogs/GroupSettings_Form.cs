@@ -435,9 +435,9 @@ namespace PriraTor.Desktop.Dialogs
                         {
                             current_row.Cells[2].Value = $"{current_row.Cells[2].FormattedValue.ToString()},{field_index}";
                             var member_index = field_index - 1;
-                            // Member numbers are 1-based; zero, negative or past-the-end numbers
-                            // are listed but add no values.
-                            if (member_index >= 0 && member_index < _kfi.Fields.Count)
+                            // Member numbers are 1-based; OmrMembersFor leaves out numbers with
+                            // no field.
+                            if (member_index >= 0)
                             {
                                 current_row.Cells[3].Value = $"{current_row.Cells[3].FormattedValue.ToString()},{_kfi.Fields[member_index].HitValue}";
                                 current_row.Cells[4].Value = $"{current_row.Cells[4].FormattedValue.ToString()},{_kfi.Fields[member_index].MissValue}";
