@@ -120,9 +120,9 @@ namespace PriraTor.Desktop.Dialogs
                      page_index <= end_page;
                      page_index++)
                 {
-                    // One entry is added per page, so hrs[page_index - start_page] and, later,
-                    // hrs[page - start_page + 1] both map page start_page to element 0. Every page
-                    // gets the same hr/vr; the lists only keep that mapping consistent.
+                    // One entry is added per page, so hrs[page_index - start_page] maps page
+                    // start_page to element 0. Every page gets the same hr/vr; the lists only keep
+                    // that mapping consistent.
                     hrs.Add(hr);
                     vrs.Add(vr);
 
@@ -305,14 +305,6 @@ namespace PriraTor.Desktop.Dialogs
                 };
                 this.Template_ImageXView.Image = ImageX.FromFile(ImagXpress_Control, temp_filename, display_page, lo);
                 this.Template_ImageXView.Image.Resolution.Units = GraphicsUnit.Inch;
-
-                // Update Template Page_Configuration with new resolutions
-                for (int page = start_page - 1; page < end_page; page++)
-                {
-                    var temp_page = _kfiCopy.TemplatePages[page];
-                    temp_page.HorizontalResolution = hrs[page - start_page + 1];
-                    temp_page.VerticalResolution = vrs[page - start_page + 1];
-                }
 
                 // Zone and resolution changes exist only in _kfiCopy until this persists them.
                 ApplyAndSaveCurrentKfi();
