@@ -580,7 +580,7 @@ internal partial class GridColumns_Form : FenveTia, IGridColumnsEditorPresenter
         int outputColumnCount = 0;
         int inputColumnCount = InputColumns_DataGridView.RowCount;
         int defaultColumnCount = 0;
-        if (_currentInputDocument?.OutputDocument != null) outputColumnCount = _currentInputDocument.OutputDocument.Columns.Count;
+        if (CurrentOutputDocumentReference != null) outputColumnCount = CurrentOutputDocumentReference.Columns.Count;
         int columnCount = Math.Max(outputColumnCount - 1, defaultColumnCount);
 
         for (int i = 0; i < inputColumnCount; i++)
