@@ -683,8 +683,8 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
 
         private void RedrawProperty(int property_index)
         {
-            // The flag stops CellValueChanged from treating the icon and style updates made here
-            // as user edits.
+            // The flag stops CellValueChanged from treating the icon, name and style updates made
+            // here as user edits.
             _redrawingProperty = true;
             try
             {
@@ -720,6 +720,7 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
                 }
                 else
                 {
+                    Property_GridView[_nameColumnIndex, property_index].Value = prop.DisplayName;
                     Property_GridView[_valueColumnIndex, property_index].ReadOnly = !enabled;
                     if (enabled)
                     {
@@ -1237,19 +1238,6 @@ namespace PriraTor.Desktop.UI.WinForms.Controls
             }
             else
             {
-                if (row_index > -1)
-                {
-                    // The name cell is written under the redraw flag so it is not taken as a user edit.
-                    _redrawingProperty = true;
-                    try
-                    {
-                        Property_GridView[_nameColumnIndex, row_index].Value = property.DisplayName;
-                    }
-                    finally
-                    {
-                        _redrawingProperty = false;
-                    }
-                }
                 RedrawProperty(row_index);
             }
         }
