@@ -22,9 +22,8 @@ internal class ReadAheadTextReader : TextReader
 
 	public void CommitReadAheads()
 	{
-		for (; _readAheadPosition > 0 && _readAheadBuffer.Count > 0; _readAheadPosition--)
+		for (; _readAheadPosition > 0; _readAheadPosition--)
 			_readAheadBuffer.Dequeue();
-		_readAheadPosition = 0;
 	}
 
 	/// <summary>
