@@ -203,14 +203,7 @@ namespace PriraTor.Desktop.UI.Wpf.MainViewer
 		{
 			get => (IEnumerable<ScanViewPageModel>)GetValue(PagesProperty);
 			// OnPagesPropertyChanged swaps subscriptions through the weak event manager.
-			set
-			{
-				var old_pages = Pages;
-				if (!ReferenceEquals(old_pages, value))
-				{
-					SetValue(PagesProperty, value);
-				}
-			}
+			set => SetValue(PagesProperty, value);
 		}
 
 		/// <summary>
