@@ -107,7 +107,7 @@ namespace PriraTor.Connectors.Odbc.Data
 
         /// <summary>
         /// Reads through a data reader instead of an adapter, so the FillError event is
-        /// unavailable. The reader is disposed in the finally block.
+        /// unavailable. The reader is disposed by its using declaration.
         /// </summary>
         public static DbQueryResult ExecuteWithoutAdapter(DbConnection database_connection, string query_text, int timeout_seconds = -1)
         {
@@ -124,7 +124,7 @@ namespace PriraTor.Connectors.Odbc.Data
                 var data_set = new DataSet { EnforceConstraints = false };
                 data_set.Tables.Add(data_table);
 
-                var data_reader = command.ExecuteReader();
+                using var data_reader = command.ExecuteReader();
                 try
                 {
                     /*
@@ -144,10 +144,6 @@ namespace PriraTor.Connectors.Odbc.Data
                 catch (Exception)
                 {
                     throw;
-                }
-                finally
-                {
-                    data_reader.Dispose();
                 }
             }
         }
