@@ -210,7 +210,7 @@ namespace PriraTor.Discovery.Settings.Serialisers.Json
             // an empty list, because empty entries are dropped. The fallback to a new list only
             // applies when GetSetting returns null, because Split never returns null.
             if (build_version < 4028)
-                discovery_profile.SkipWordsContaining = config.GetSetting("SkipWordsContainingStrings", string.Empty)?.Split(',')?.Where(s => !string.IsNullOrEmpty(s)).ToList() ?? new List<string>();
+                discovery_profile.SkipWordsContaining = config.GetSetting("SkipWordsContainingStrings", string.Empty)?.Split(',', System.StringSplitOptions.RemoveEmptyEntries)?.ToList() ?? new List<string>();
 
             // Builds from 3300 up to 4033 stored the lookup password unencrypted under this key.
             // Reading it as plain text and saving it back encrypted lets the build-4043 step below
