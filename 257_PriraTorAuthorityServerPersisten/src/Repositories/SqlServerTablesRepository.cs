@@ -210,15 +210,16 @@ public class SqlServerTablesRepository : ITablesRepository
     public TableMetadata UploadTableData(int table_id, DataTable data_table)
     {
         // Create any columns needed
+        var existing = GetTableMetadata(table_id);
         for (int i = 0; i < data_table.Columns.Count; i++)
         {
             var column = data_table.Columns[i];
-            if (GetTableMetadata(table_id)?.Columns.Any(c => string.Equals(c.ColumnName, column.ColumnName, StringComparison.OrdinalIgnoreCase)) == true)
+            if (existing?.Columns.Any(c => string.Equals(c.ColumnName, column.ColumnName, StringComparison.OrdinalIgnoreCase)) == true)
             {
                 continue;
             }
             var column_type = ColumnTypeName(column.DataType, column.MaxLength);
-            AddColumnToTable(table_id, column.ColumnName, column_type, false, false);
+            existing = AddColumnToTable(table_id, column.ColumnName, column_type, false, false);
         }
             
         var table = GetTableMetadata(table_id);
