@@ -69,8 +69,7 @@ public class PdfActionCollection : Collection<PdfAction>
         int position = oldAction != null ? cosArray.IndexOf(oldAction.CosAction) : -1;
         if (position != -1)
         {
-            cosArray.Remove(oldAction.CosAction);
-            cosArray.Insert(position, action.CosAction);
+            cosArray[position] = action.CosAction;
         }
     }
 
