@@ -168,14 +168,7 @@ public class PdfFormattedContent
             // This needs one slot per paragraph, and at least one per line that moves the index
             // forward (every new-paragraph line and line zero), since a split part holds lines
             // but no paragraphs.
-            int slotCount = 0;
-            for (int i = 0; i < _linesMemo.Count; i++)
-            {
-                if (_linesMemo[i].IsNewParagraph || i == 0)
-                {
-                    slotCount++;
-                }
-            }
+            int slotCount = _linesMemo.Where((line, i) => line.IsNewParagraph || i == 0).Count();
             double[] paragraphHeights = new double[Math.Max(_paragraphs.Count, slotCount)];
             int paragraphIndex = -1;
             for (int i = 0; i < _linesMemo.Count; i++)
