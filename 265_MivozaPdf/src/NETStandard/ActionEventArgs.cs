@@ -119,11 +119,7 @@ namespace Mivoza.Pdf.NETStandard
                                 {
                                     ushort[] substitutions = s.DisposeImage;
                                     ushort[] sequence = new ushort[s.DeleteDrive.Length + 1];
-                                    sequence[0] = addressPosition[i];
-                                    for (int m = 0; m < s.DeleteDrive.Length; m++)
-                                    {
-                                        sequence[m + 1] = s.DeleteDrive[m];
-                                    }
+                                    System.Array.Copy(addressPosition, i, sequence, 0, sequence.Length);
 
                                     for (j = 0; j < substitutions.Length; j += 2)
                                     {
