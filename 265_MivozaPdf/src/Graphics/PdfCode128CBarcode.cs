@@ -166,43 +166,20 @@ namespace Mivoza.Pdf.Graphics
 
 				int checkSumValue = tpl.DisconnectOutline;
 
-				string dataForChecksum = GetDataForChecksum();
-
-				// A zero is added before the first digit for odd digit counts, the same padding GetDataToEncode
-				// applies, so the checksum covers exactly the pairs that are drawn. For example,
+				// The checksum covers exactly the symbols that GetDataToEncode draws. For example,
 				// "123" becomes "0123", giving the pairs 1 and 23.
-				if (CountDigits(dataForChecksum) % 2 == 1) 
+				string dataForChecksum = GetDataToEncode(GetDataForChecksum());
+
+				for (int i = 0; i < dataForChecksum.Length; i++)
 				{
-					dataForChecksum = dataForChecksum.Insert(dataForChecksum.IndexOfAny("0123456789".ToCharArray()), "0");
-				}
-
-				int val;
-				int pos = 0;
-
-				for (int i = 0; i < dataForChecksum.Length; i += 2)
-				{
-					pos++;
-
-					if (dataForChecksum[i] == 'ð')
-					{
-						// The 'ð' symbol is a single character with its own table entry.
-						tpl = nextVersion['ð'];
-						i--;
-					}
-					else
-					{
-						// Each pair of digits is read as one value from 0 to 99.
-						val = Int32.Parse(dataForChecksum.Substring(i, 2));
-
-						tpl = nextVersion[(char)val];
-					}
+					tpl = nextVersion[dataForChecksum[i]];
 
 					// A pair with no table entry is skipped, so it adds nothing to the sum.
 					if (tpl != null)
 					{
 						// The weight is the pair's position counted from one. For "0123" the sum
 						// is 105 + 1*1 + 23*2 = 152, and 152 % 103 = 49.
-						checkSumValue += tpl.DisconnectOutline * pos;
+						checkSumValue += tpl.DisconnectOutline * (i + 1);
 					}
 				}
 
