@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.Graphics
 
 			// Data with an odd digit count gets a zero before its first digit because every symbol carries exactly two digits;
 			// "5" is encoded as the pair "05".
-			if (CountDigits(originalData) % 2 == 1) 
+			if (originalData.Replace("ð", "").Length % 2 == 1) 
 			{
 				barData = barData.Insert(barData.IndexOfAny("0123456789".ToCharArray()), "0");
 			}
@@ -236,19 +236,6 @@ namespace Mivoza.Pdf.Graphics
 			}
 
             return buff.ToString();
-		}
-
-		private static int CountDigits(string value)
-		{
-			int count = 0;
-			foreach (char c in value)
-			{
-				if (c != 'ð')
-				{
-					count++;
-				}
-			}
-			return count;
 		}
 	}
 }
