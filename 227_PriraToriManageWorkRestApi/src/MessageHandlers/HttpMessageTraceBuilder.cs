@@ -128,10 +128,6 @@ internal class HttpMessageTraceBuilder
                 await WriteStringContent(string_content)
                     .ConfigureAwait(false);
                 break;
-            case StreamContent stream_content:
-                await WriteStreamContent(stream_content)
-                    .ConfigureAwait(false);
-                break;
             default:
                 await WriteStreamContent(content)
                     .ConfigureAwait(false);
