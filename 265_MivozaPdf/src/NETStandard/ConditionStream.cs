@@ -438,6 +438,8 @@ namespace Mivoza.Pdf.NetStandard
                 sModel[PdfNames.ColorSpace] = PdfNames.DeviceGray;
                 sModel[PdfNames.Filter] = PdfNames.FlateDecode;
 
+                this.descReader.Position = 0;
+
                 sModel.InternalStream = Filter.RemoveFunction(this.descReader);
 
                 stream[PdfNames.SMask] = sModel;
