@@ -716,7 +716,12 @@ namespace Mivoza.Pdf.NETStandard
             if (n != null && width > 0 && height > 0)
             {
                 PdfCosDictionary p = activeWrapper[PdfNames.P] as PdfCosDictionary;
-                // p is read without a null check, so this path needs the widget to carry /P.
+                // A widget without /P has no page resources to register the form in, so nothing is
+                // written for it.
+                if (p == null)
+                {
+                    return;
+                }
                 PdfCosDictionary nRes = p[PdfNames.Resources] as PdfCosDictionary;
                 // When the page has no /Resources of its own, the resources found up the /Parent
                 // chain are used as they are. Only when none exist anywhere is a new dictionary
