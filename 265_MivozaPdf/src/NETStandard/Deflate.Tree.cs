@@ -450,6 +450,12 @@ namespace Mivoza.Pdf.NETStandard
             {
                 this.WriteCode(this.currentPrefix);
                 this.currentPrefix = -1;
+                this.nextEncodeCode++;
+                if (this.nextEncodeCode > this.maxCode)
+                {
+                    this.codeLength++;
+                    this.maxCode = (short)GetCodeMask(this.codeLength);
+                }
             }
             this.WriteCode(EndCode);
 
