@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.NETStandard
 
                 if (result != 0 && result != 1)
                 {
-                    return 0;
+                    throw new IOException("Codec error while reading data: " + result);
                 }
 
                 if ((this.endOfInput || result == 1) && this.codec.nextColor == length)
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.NETStandard
 
                 if (result != 0 && result != 1)
                 {
-                    return 0;
+                    throw new IOException("Codec error while writing data: " + result);
                 }
 
                 this.baseStream.Write(this.ioBuffer, 0, this.ioBuffer.Length - this.codec.nextColor);
