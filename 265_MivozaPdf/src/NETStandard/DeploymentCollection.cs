@@ -808,7 +808,7 @@ namespace Mivoza.Pdf.NETStandard
                             }
                             if (e != 0)
                             {
-                                previousValues[w] += (1 << this.optionsList.optionsList);
+                                previousValues[w] += previousValues[w] < 0 ? -(1 << this.optionsList.optionsList) : (1 << this.optionsList.optionsList);
                             }
                         }
                     }
@@ -841,7 +841,7 @@ namespace Mivoza.Pdf.NETStandard
                                 }
                                 if (e != 0)
                                 {
-                                    previousValues[w] += (1 << this.optionsList.optionsList);
+                                    previousValues[w] += previousValues[w] < 0 ? -(1 << this.optionsList.optionsList) : (1 << this.optionsList.optionsList);
                                 }
                             }
                         }
@@ -872,7 +872,7 @@ namespace Mivoza.Pdf.NETStandard
                                 }
                                 if (e != 0)
                                 {
-                                    previousValues[w] += (1 << this.optionsList.optionsList);
+                                    previousValues[w] += previousValues[w] < 0 ? -(1 << this.optionsList.optionsList) : (1 << this.optionsList.optionsList);
                                 }
                             }
                         }
@@ -901,7 +901,7 @@ namespace Mivoza.Pdf.NETStandard
                                 }
                                 if (e != 0)
                                 {
-                                    previousValues[w] += (1 << this.optionsList.optionsList);
+                                    previousValues[w] += previousValues[w] < 0 ? -(1 << this.optionsList.optionsList) : (1 << this.optionsList.optionsList);
                                 }
                                 w = variableDisposed[(a++) % DeploymentCollection.variableDisposed.Length];
                             }
