@@ -32,12 +32,13 @@ namespace Mivoza.Pdf.NETStandard
 		}
 		internal override int DisconnectDomain(char character)
 		{
-			return this.nextColor.IndexOf(character);
+			int index = this.nextColor.IndexOf(character);
+			return (index < 0 ? -1 : this.optionsList[index]);
 		}
 		internal override char[] OpenMemory(int code)
 		{
 			int index = Array.IndexOf<byte>(this.optionsList, (byte)code);
-			return new char[] { this.nextColor[index] };
+			return new char[] { (index < 0 ? (char)code : this.nextColor[index]) };
 		}
 		internal override byte[] RemovePlugin(string text)
 		{
@@ -61,8 +62,8 @@ namespace Mivoza.Pdf.NETStandard
 			{
 				return 0;
 			}
-			// Length is capped by the buffer length, not by the room left after offset.
-			int count = Math.Min(text.Length, buffer.Length);
+			// Length is capped by the room left in the buffer after offset.
+			int count = Math.Min(text.Length, buffer.Length - offset);
 			for (int i = 0; i < count; i++)
 			{
 				int index = this.nextColor.IndexOf(text[i]);
@@ -79,7 +80,8 @@ namespace Mivoza.Pdf.NETStandard
 			char[] chars = new char[count];
 			for (int i = offset; i < offset + count; i++)
 			{
-				chars[i - offset] = this.nextColor[Array.IndexOf<byte>(this.optionsList, bytes[i])];
+				int index = Array.IndexOf<byte>(this.optionsList, bytes[i]);
+				chars[i - offset] = (index < 0 ? (char)bytes[i] : this.nextColor[index]);
 			}
 			return new string(chars);
 		}
