@@ -178,9 +178,9 @@ namespace Mivoza.Pdf.NETStandard
                 int tag = addressPosition[index].DisconnectOutline;
 
                 bool isPrimitive = ((tag & 0x20) == 0);
-                // Only the low five bits are kept, so the class bits are not part of the
+                // Only the constructed bit is cleared, so the class bits are part of the
                 // comparison in the switches below.
-                Asn1Tag asn1_tag = (Asn1Tag)(tag & 0x1f);
+                Asn1Tag asn1_tag = (Asn1Tag)(tag & ~0x20);
 
                 if (isPrimitive == false)
                 {
