@@ -124,7 +124,10 @@ namespace Mivoza.Pdf.NETStandard
             switch (rootLine)
             {
                 case 1:
-                    result = addressPosition + managerHandle;
+                    if (handlerSet != null && handlerSet.SaveControl(addressPosition) >= 0)
+                    {
+                        result = addressPosition + managerHandle;
+                    }
                     break;
                 case 2:
                     if (handlerSet != null)
