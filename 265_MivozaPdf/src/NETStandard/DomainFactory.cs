@@ -29,6 +29,7 @@ namespace Mivoza.Pdf.NetStandard
         private List<long> pageObjectNumbers;
         private int pageCount;
         private byte[] buffer = new byte[5242880];
+        private HashSet<long> visitedXrefOffsets = new HashSet<long>();
 
         internal DomainFactory(Stream stream)
         {
@@ -1298,8 +1299,12 @@ namespace Mivoza.Pdf.NetStandard
 
             PdfCosDictionary page = AllocateStream(pageIndex);
 
+            InheritResources(page);
+
             InheritBox(page, PdfNames.MediaBox);
             InheritBox(page, PdfNames.CropBox);
+
+            InheritRotate(page);
 
             PdfCosDictionary result = new PdfCosDictionary();
 
@@ -1516,6 +1521,8 @@ namespace Mivoza.Pdf.NetStandard
 
         internal bool OpenReference(byte[] data, long offset, int headerOffset)
         {
+            visitedXrefOffsets.Add(offset);
+
             if (ToggleDockingPane(data, offset, headerOffset))
             {
                 PdfCosStream trailer = trailers[trailers.Count - 1];
@@ -1531,6 +1538,9 @@ namespace Mivoza.Pdf.NetStandard
                 if (previousOffset > 0)
                 {
                     if (previousOffset == offset || previousOffset >= input.Length)
+                        return false;
+
+                    if (visitedXrefOffsets.Contains(previousOffset))
                         return false;
 
                     if (!OpenReference(data, previousOffset, headerOffset))
