@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -72,7 +73,7 @@ namespace Mivoza.Pdf.NetStandard
 
                         case "FontBBox":
                             {
-                                afmMDL.OpenDirectory = new double[] { double.Parse(parts[1]), double.Parse(parts[2]), double.Parse(parts[3]), double.Parse(parts[4]) };
+                                afmMDL.OpenDirectory = new double[] { double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture), double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture) };
                                 break;
                             }
 
@@ -84,55 +85,55 @@ namespace Mivoza.Pdf.NetStandard
 
                         case "CapHeight":
                             {
-                                afmMDL.FormatDrive = double.Parse(parts[1]);
+                                afmMDL.FormatDrive = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "XHeight":
                             {
-                                afmMDL.BuildView = double.Parse(parts[1]);
+                                afmMDL.BuildView = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "Ascender":
                             {
-                                afmMDL.AddSymbol = double.Parse(parts[1]);
+                                afmMDL.AddSymbol = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "Descender":
                             {
-                                afmMDL.ClearMenu = double.Parse(parts[1]);
+                                afmMDL.ClearMenu = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "StdHW":
                             {
-                                afmMDL.InsertMemory = double.Parse(parts[1]);
+                                afmMDL.InsertMemory = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "StdVW":
                             {
-                                afmMDL.CheckNetwork = double.Parse(parts[1]);
+                                afmMDL.CheckNetwork = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "UnderlinePosition":
                             {
-                                afmMDL.SearchFile = double.Parse(parts[1]);
+                                afmMDL.SearchFile = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "UnderlineThickness":
                             {
-                                afmMDL.UncheckStore = double.Parse(parts[1]);
+                                afmMDL.UncheckStore = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "ItalicAngle":
                             {
-                                afmMDL.SearchControl = double.Parse(parts[1]);
+                                afmMDL.SearchControl = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
@@ -194,7 +195,7 @@ namespace Mivoza.Pdf.NetStandard
 
                         case "WX":
                             {
-                                afmMDL.CloneDeployment[glyphCode] = double.Parse(parts[j + 1]);
+                                afmMDL.CloneDeployment[glyphCode] = double.Parse(parts[j + 1], CultureInfo.InvariantCulture);
                                 isBreakRequired = true;
                                 break;
                             }
