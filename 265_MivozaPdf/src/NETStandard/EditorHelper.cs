@@ -410,10 +410,9 @@ namespace Mivoza.Pdf.NetStandard
                                 v[u] = (v[u] < 0) ? 0 : ((v[u] > bits[u]) ? bits[u] : v[u]);
                                 if (finImg.ProcessDockingPane(u) != 8)
                                 {
-                                    // Divides by 2^depth, not 2^depth - 1. Example: 12-bit 4095
-                                    // gives round(254.94) = 255, and 1-bit 1 gives round(127.5) =
-                                    // 128, since Math.Round rounds halves to even.
-                                    v[u] = (int)Math.Round(v[u] / Math.Pow(2, finImg.ProcessDockingPane(u)) * 255);
+                                    // Divides by 2^depth - 1. Example: 12-bit 4095 gives 255, and
+                                    // 1-bit 1 gives 255.
+                                    v[u] = (int)Math.Round(v[u] / (Math.Pow(2, finImg.ProcessDockingPane(u)) - 1) * 255);
                                 }
                             }
 
