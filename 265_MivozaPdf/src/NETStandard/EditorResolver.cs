@@ -157,7 +157,7 @@ namespace Mivoza.Pdf.NETStandard
         {
             if (outputCache.ContainsKey(IconSettings.previousFont) && outputCache.ContainsKey(IconSettings.urlHandle))
             {
-                FunctionResolver value = outputCache[IconSettings.rootLine];
+                FunctionResolver value = outputCache[IconSettings.previousFont];
                 if (value.DisconnectDomain != 1 && !FitsInStream(handlerLength.DeployDatabase.Length, value.DeployDatabase, 2L * value.DisconnectDomain))
                 {
                     return;
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.NETStandard
                         }
                     }
                 }
-                FunctionResolver value2 = outputCache[IconSettings.containerInstance];
+                FunctionResolver value2 = outputCache[IconSettings.urlHandle];
                 if (value2.DisconnectDomain != 1 && !FitsInStream(handlerLength.DeployDatabase.Length, value2.DeployDatabase, 2L * value2.DisconnectDomain))
                 {
                     return;
@@ -873,7 +873,7 @@ namespace Mivoza.Pdf.NETStandard
                         int[] array5 = new int[4];
                         int num4 = 0;
                         int num5 = 0;
-                        int num6 = 0;
+                        int num6 = 1;
                         LineSet lineSet = this.activeSyncObject;
                         switch (lineSet)
                         {
@@ -1055,7 +1055,7 @@ namespace Mivoza.Pdf.NETStandard
             byte[] array = new byte[1048576];
             byte[] array2 = new byte[1048576];
             int num = 0;
-            byte[] array3 = new byte[90000];
+            byte[] array3 = new byte[5242880];
             MemoryStream memoryStream = new MemoryStream(array3);
             MenuSerializer menuSerializer = new MenuSerializer(memoryStream, ContextScope.addressPosition, PageToken.windowCache);
             int num2 = 0;
