@@ -237,7 +237,8 @@ namespace Mivoza.Pdf.NetStandard
                             switch (bitDepth)
                             {
                                 case 4:
-                                    for (int i = 0; i < width * height; i += 2)
+                                    for (int row = 0; row < height; row++)
+                                    for (int i = 0; i < width; i += 2)
                                     {
                                         int packed = imageData.ReadByte();
                                         int index = packed >> 4 & 15;
@@ -248,6 +249,10 @@ namespace Mivoza.Pdf.NetStandard
                                         else
                                         {
                                             alphaData.WriteByte(255);
+                                        }
+                                        if (i + 1 >= width)
+                                        {
+                                            continue;
                                         }
                                         index = (packed & 15);
                                         if (index >= 0 && index < alphaTable.Length)
@@ -352,7 +357,7 @@ namespace Mivoza.Pdf.NetStandard
                         {
                             byte highByte = sourceRow[j * (colorComponents + 1) * 16 / 8 + colorComponents * 16 / 8];
                             byte lowByte = sourceRow[j * (colorComponents + 1) * 16 / 8 + colorComponents * 16 / 8 + 1];
-                            alpha = (byte)((highByte + lowByte) / 2);
+                            alpha = highByte;
                         }
                         alphaStream.WriteByte(alpha);
                         if (alpha != byte.MaxValue)
