@@ -108,6 +108,7 @@ namespace Mivoza.Pdf.NETStandard
 			set
 			{
 				containerInstance = value;
+				namesLength = new ConditionInvoker(0, containerInstance, new XmlFile(), false);
 			}
 		}
 
