@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.NETStandard
             if (((0 <= syllableIndex) && (syllableIndex < syllableCount)) && (syllableIndex % TrailingCount == 0))
             {
                 int trailingIndex = second - TrailingBase;
-                if ((0 <= trailingIndex) && (trailingIndex <= TrailingCount))
+                if ((0 < trailingIndex) && (trailingIndex < TrailingCount))
                     return (first + trailingIndex);
             }
             return -1;
