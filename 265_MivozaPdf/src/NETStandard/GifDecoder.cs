@@ -231,9 +231,12 @@ namespace Mivoza.Pdf.NETStandard
                     }
 
                     pixelStack[stackTop++] = suffix[code];
-                    prefix[nextCode] = oldCode;
-                    suffix[nextCode] = firstChar;
-                    nextCode++;
+                    if (nextCode < 4096)
+                    {
+                        prefix[nextCode] = oldCode;
+                        suffix[nextCode] = firstChar;
+                        nextCode++;
+                    }
 
                     if (nextCode == codeMask + 1 && nextCode < 4096)
                     {
