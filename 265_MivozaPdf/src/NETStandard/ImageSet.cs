@@ -203,7 +203,8 @@ namespace Mivoza.Pdf.NETStandard
                         switch (bitDepth)
                         {
                             case 4:
-                                for (int y = 0; y < width * height; y += 2)
+                                for (int y = 0; y < height; y++)
+                                for (int x = 0; x < width; x += 2)
                                 {
                                     int d = imageData.ReadByte();
                                     int index = d >> 4 & 15;
@@ -217,6 +218,7 @@ namespace Mivoza.Pdf.NETStandard
                                         alphaChannel.WriteByte(255);
                                     }
 
+                                    if (x + 1 >= width) continue;
                                     index = d & 15;
 
                                     if (index >= 0 && index < alpha.Length)
@@ -318,7 +320,7 @@ namespace Mivoza.Pdf.NETStandard
                             case 16:
                                 byte msb = src[x * (samples + 1) * 16 / 8 + samples * 16 / 8];
                                 byte lsb = src[x * (samples + 1) * 16 / 8 + samples * 16 / 8 + 1];
-                                alpha = (byte)((msb + lsb) / 2);
+                                alpha = msb;
                                 break;
                         }
 
