@@ -63,9 +63,21 @@ namespace Mivoza.Pdf.NETStandard
             PcitureEditor decoder = ContextAttribute.AllocatePath(ControlTable.addressPosition, globalsDecoder);
 
             result = ContextAttribute.ExtractProcess(decoder, buffer);
+            if (result < 0)
+            {
+                throw new InvalidDataException("JBIG2 data could not be decoded.");
+            }
             result = BuilderTree.NavigateWindow(decoder);
+            if (result < 0)
+            {
+                throw new InvalidDataException("JBIG2 page could not be completed.");
+            }
 
             ActivatorToken image = BuilderTree.SortAspect(decoder);
+            if (image == null || image.previousValues == null)
+            {
+                throw new InvalidDataException("JBIG2 data contains no page image.");
+            }
 
             for (int i = 0; i < image.previousValues.Length; i++)
             {
