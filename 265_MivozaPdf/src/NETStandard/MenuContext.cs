@@ -188,12 +188,17 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// Wraps the key/value map from EnableBookmark. It passes on EnableBookmark's null result
-        /// as it is, without checking it first.
+        /// Wraps the key/value map from EnableBookmark. It returns null when EnableBookmark
+        /// returns null.
         /// </summary>
         internal PdfCosDictionary DeployDatabase(byte[] addressPosition, long activeWrapper, int activeSyncObject)
         {
-            return new PdfCosDictionary(EnableBookmark(addressPosition, activeWrapper, activeSyncObject));
+            Dictionary<PdfCosName, PdfCosObject> dictionary = EnableBookmark(addressPosition, activeWrapper, activeSyncObject);
+            if (dictionary == null)
+            {
+                return null;
+            }
+            return new PdfCosDictionary(dictionary);
         }
 
         /// <summary>

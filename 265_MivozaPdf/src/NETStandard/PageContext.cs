@@ -2691,7 +2691,7 @@ namespace Mivoza.Pdf.NETStandard
                 else if (resulttoken == ContextHelper.generatorCount)
                 {
                     // Get trailer as dictionary.
-                    PdfCosDictionary dict = this.objectParser.DeployDatabase(this.buffer, 0, 0);
+                    PdfCosDictionary dict = this.objectParser.DeployDatabase(this.buffer, 0, 0) ?? new PdfCosDictionary();
 
                     if (dict[PdfNames.Encrypt] != null)
                     {
