@@ -22,10 +22,16 @@ namespace Mivoza.Pdf.NETStandard
             instance.addressToken = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
             instance.firstSyncObject = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
             ushort markLigatureCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort[] pairSetOffsets = new ushort[markLigatureCount];
+            for (int markI = 0; markI < markLigatureCount; markI++)
+            {
+                pairSetOffsets[markI] = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            }
             
             instance.captionHeader = new DockingPaneCollection[markLigatureCount][];
             for (int markI = 0; markI < markLigatureCount; markI++)
             {
+                addressPosition.Seek(disposeSurface + pairSetOffsets[markI], SeekOrigin.Begin);
                 ushort recordCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
                 instance.captionHeader[markI] = new DockingPaneCollection[recordCount];
 
