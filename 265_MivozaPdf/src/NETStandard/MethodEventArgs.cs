@@ -43,15 +43,18 @@ namespace Mivoza.Pdf.NETStandard
 		{
 			// The Contents placeholder is sized from the signature's expected length so the real
 			// signature can later be written over it in place without shifting any byte offsets.
-			int contentsLength = this.signature.ExtractProcess();
+			int contentsLength = this.signature != null ? this.signature.ExtractProcess() : 0;
 
 			ConditionInvoker saveContext = saveContextObj as ConditionInvoker;
 			
-			string hex = BuilderAttribute.BatchBuildIcon(new byte[contentsLength]);
-			this[PdfNames.Contents] = new StubQueue(hex);
-			// Fixed-width blank ByteRange array; its recorded position lets the final byte ranges
-			// be written over these spaces once the offsets are known.
-			this[PdfNames.ByteRange] = new StubQueue("[                                ]");
+			if (this.signature != null)
+			{
+				string hex = BuilderAttribute.BatchBuildIcon(new byte[contentsLength]);
+				this[PdfNames.Contents] = new StubQueue(hex);
+				// Fixed-width blank ByteRange array; its recorded position lets the final byte ranges
+				// be written over these spaces once the offsets are known.
+				this[PdfNames.ByteRange] = new StubQueue("[                                ]");
+			}
 
 			// Records where this object begins in the output so the cross-reference table can
 			// point to it.
