@@ -115,9 +115,11 @@ namespace Mivoza.Pdf.NETStandard
 			node.containerToken = SearchQueue(addressPosition, ref node.isValid);
 			node.dataID = SearchQueue(addressPosition, ref node.isValid);
 			// The stored offset is relative to the table start given by the caller; the stream is
-			// left after the referenced data, not after this record.
+			// returned to the end of this record after the referenced data is read.
+			long recordEnd = addressPosition.Position;
 			long s = addressPosition.Seek(activeSyncObject + node.dataID, SeekOrigin.Begin);
 			node.containerCollection = ComponentConverter.SelectNode(addressPosition, 0);
+			addressPosition.Seek(recordEnd, SeekOrigin.Begin);
 
 			return node;
 		}
