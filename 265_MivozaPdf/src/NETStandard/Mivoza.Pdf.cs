@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.NETStandard
             this.addressPosition = new int[this.activeWrapper];
             for (index = 0; index < this.activeWrapper; index++)
             {
-                this.addressPosition[this.activeWrapper - 1 + index] = (NetworkInfo.EnableResource(data, offset + (index * 2)) & 0xffff);
+                this.addressPosition[index] = (NetworkInfo.EnableResource(data, offset + (index * 2)) & 0xffff);
             }
         }
 
@@ -186,6 +186,7 @@ namespace Mivoza.Pdf.NETStandard
             this.activeSyncObject = NetworkInfo.FormatTextFile(data, offset);
 
 
+            offset += 4;
             this.handlerLength = NetworkInfo.FormatTextFile(data, offset);
         }
     }
@@ -214,19 +215,19 @@ namespace Mivoza.Pdf.NETStandard
             this.activeSyncObject = NetworkInfo.FormatTextFile(data, offset + 4);
 
 
-            this.queryCollection = NetworkInfo.FormatTextFile(data, offset + 4);
+            this.queryCollection = NetworkInfo.FormatTextFile(data, offset + 8);
 
 
-            this.outputCache = NetworkInfo.CleanEmulator(data, offset + 4);
+            this.outputCache = NetworkInfo.CleanEmulator(data, offset + 12);
 
 
-            this.optionsList = NetworkInfo.FormatTextFile(data, offset + 12);
+            this.optionsList = NetworkInfo.FormatTextFile(data, offset + 24);
 
 
-            this.nextColor = NetworkInfo.FormatTextFile(data, offset + 4);
+            this.nextColor = NetworkInfo.FormatTextFile(data, offset + 28);
 
 
-            this.windowCache = NetworkInfo.FormatTextFile(data, offset + 4);
+            this.windowCache = NetworkInfo.FormatTextFile(data, offset + 32);
         }
     }
 
@@ -247,6 +248,7 @@ namespace Mivoza.Pdf.NETStandard
             this.activeSyncObject = NetworkInfo.FormatTextFile(data, offset);
 
 
+            offset += 4;
             this.previousLog = NetworkInfo.FormatTextFile(data, offset);
         }
     }
@@ -365,7 +367,7 @@ namespace Mivoza.Pdf.NETStandard
                     new System.IO.BinaryWriter(stream).Write(element.cancelInstance);
 
 
-                    entryPosition += 3 * DialogHelper.addressPosition;
+                    entryPosition += DialogHelper.addressPosition;
 
 
                     long u = stream.Seek((long)dataPosition, System.IO.SeekOrigin.Begin);
@@ -480,13 +482,13 @@ namespace Mivoza.Pdf.NETStandard
             this.activeSyncObject = NetworkInfo.FormatTextFile(data, offset + 4);
 
 
-            this.logHeader = NetworkInfo.CleanEmulator(data, offset + 4);
+            this.logHeader = NetworkInfo.CleanEmulator(data, offset + 8);
 
 
-            this.rootTimer = NetworkInfo.CleanEmulator(data, offset + 12);
+            this.rootTimer = NetworkInfo.CleanEmulator(data, offset + 20);
 
 
-            this.windowCache = NetworkInfo.FormatTextFile(data, offset + 12);
+            this.windowCache = NetworkInfo.FormatTextFile(data, offset + 32);
         }
     }
 
@@ -529,13 +531,13 @@ namespace Mivoza.Pdf.NETStandard
             byte[] third = NetworkInfo.EditActivator(this.nameSet);
 
 
-            stream.Write(first, 4, 0);
+            stream.Write(first, 0, 4);
 
 
-            stream.Write(second, 4, 0);
+            stream.Write(second, 0, 4);
 
 
-            stream.Write(third, 4, 0);
+            stream.Write(third, 0, 4);
         }
     }
 
@@ -599,7 +601,7 @@ namespace Mivoza.Pdf.NETStandard
 
         internal static Directory SortGroup(DomainManager curve, int size, int maxValue)
         {
-            if (curve.cancelInstance == 1)
+            if (curve.activeWrapper == 1)
                 return new PartitionTable(curve, size, maxValue);
             else
                 return new ContextSet(curve, size, maxValue);
@@ -631,7 +633,7 @@ namespace Mivoza.Pdf.NETStandard
     {
         internal ContextSet(DomainManager curve, int size, int maxValue) : base(curve, size, maxValue)
         {
-            double normSizeReferenceProfile = (float)(curve.cancelInstance - 1) / (size - 1);
+            double normSizeReferenceProfile = (float)(curve.activeWrapper - 1) / (size - 1);
 
 
             for (int i = 0; i < size; i++)
