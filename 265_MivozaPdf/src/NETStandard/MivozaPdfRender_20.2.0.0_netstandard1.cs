@@ -705,9 +705,13 @@ namespace Mivoza.Pdf.NetStandard
             PdfCosStream ap = ClearQueue(captionHandle, lastColor);
             if (ap != null && w > 0 && h > 0)
             {
-                // This dereferences /P without a check, so it relies on the widget having a page
-                // reference whenever it has an appearance and a non-empty Rect.
+                // A widget with no page reference in /P stamps nothing, since there are no page
+                // resources to register the appearance in.
                 PdfCosDictionary page = lastColor[Mivoza.Pdf.Core.PdfNames.P] as PdfCosDictionary;
+                if (page == null)
+                {
+                    return;
+                }
 
                 // Resources may be inherited from the page tree, so Parent links are walked. A new
                 // dictionary is attached to the page only when no ancestor has one.
