@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Content
 
         internal PdfCosArray GetArrayToken(byte[] buffer, long objectNumber, int generation) => serializer.DisconnectDeployment(buffer, objectNumber, generation);
 
-        internal PdfCosDictionary GetDictionaryToken(byte[] buffer, long objectNumber, int generation) => serializer.CloneAssistant(buffer, objectNumber, generation);
+        internal PdfCosDictionary GetDictionaryToken(byte[] buffer, long objectNumber, int generation) => serializer.CloneAssistant(buffer, objectNumber, generation) ?? new PdfCosDictionary();
     }
 
     internal class PdfLexerTokenizer

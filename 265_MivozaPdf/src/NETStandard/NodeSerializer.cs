@@ -221,7 +221,8 @@ namespace Mivoza.Pdf.NetStandard
         }
         internal PdfCosDictionary CloneAssistant(byte[] captionHandle, long lastColor, int filterSet)
         {
-            return new PdfCosDictionary(this.IncreaseQueue(captionHandle, lastColor, filterSet));
+            Dictionary<PdfCosName, PdfCosObject> dic = this.IncreaseQueue(captionHandle, lastColor, filterSet);
+            return dic == null ? null : new PdfCosDictionary(dic);
         }
         /// <summary>
         /// Reads key/value pairs until the dictionary close. A bare ID keyword also ends it, which
@@ -596,9 +597,10 @@ namespace Mivoza.Pdf.NetStandard
                         {
                             return (null);
                         }
-                        // An integer followed directly by the stream or end-object keyword is a
-                        // plain number body. That keyword is already consumed, so isKeyword skips
-                        // the extra read below.
+                        // An integer followed directly by the end-object keyword is a plain number
+                        // body; before the stream keyword it is refused below, since only a
+                        // dictionary carries a stream. The keyword is already consumed, so isKeyword
+                        // skips the extra read below.
                         if (tokenType == DirectoryService.windowSet || tokenType == DirectoryService.syncObjectMap)
                         {
                             obj = new PdfCosNumber((double)i);
@@ -655,6 +657,10 @@ namespace Mivoza.Pdf.NetStandard
             // non-space byte is always read and dropped.
             if (tokenType == DirectoryService.windowSet)
             {
+                if (!(obj is PdfCosDictionary))
+                {
+                    return (null);
+                }
                 // End of line of "stream" keyword
                 int chr = this.captionHandle.ReadByte();
                 while (chr == (byte)' ')
