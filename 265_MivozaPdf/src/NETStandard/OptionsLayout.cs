@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.NETStandard
                 bool stateMenu = false;
 
                 int index = handlerSet.SaveControl(addressPosition[startIndex]);
-                if (index != -1 && index < idHeader.Length)
+                if (index != -1 && index < idHeader.Length && idHeader[index] != null)
                 {
                     foreach (SolutionSite substeTableRecord in idHeader[index])
                     {
@@ -112,6 +112,13 @@ namespace Mivoza.Pdf.NETStandard
                         {
                             //found a match
                             var query = substeTableRecord.DisposeImage;
+                            ushort[] matched = new ushort[substeTableRecord.DeleteDrive.Length + 1];
+                            matched[0] = addressPosition[startIndex];
+                            for (int k = 0; k < substeTableRecord.DeleteDrive.Length; k++)
+                            {
+                                matched[k + 1] = substeTableRecord.DeleteDrive[k];
+                            }
+
                             for (i = 0; i < query.Length; i += 2)
                             {
                                 ushort deviceIndex = query[i];
@@ -122,10 +129,10 @@ namespace Mivoza.Pdf.NETStandard
                                     continue;
                                 }
 
-                                ushort compare = deviceIndex == 0 ? addressPosition[startIndex] : substeTableRecord.DeleteDrive[deviceIndex - 1];
-                                compare = ApplyLookup(flag, compare);
-                                displayThread.Add(compare);
+                                matched[deviceIndex] = ApplyLookup(flag, matched[deviceIndex]);
                             }
+
+                            displayThread.AddRange(matched);
 
                             stateMenu = true;
                             startIndex = startIndex + substeTableRecord.DeleteDrive.Length;

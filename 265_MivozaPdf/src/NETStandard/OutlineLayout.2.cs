@@ -50,8 +50,8 @@ namespace Mivoza.Pdf.NetStandard {
         }
 
         /// <summary>
-        /// Glyphs that no rule matched are copied unchanged. A match emits only the glyphs named by
-        /// its records.
+        /// Glyphs that no rule matched are copied unchanged. A match emits every matched glyph, each
+        /// substituted by the lookups its records name.
         /// </summary>
         internal override ushort[] SearchConnection(params ushort[] captionHandle) {
             List<ushort> list = new List<ushort>(captionHandle.Length);
@@ -71,6 +71,8 @@ namespace Mivoza.Pdf.NetStandard {
                         }
                         if (matched == rules[j].GenerateImage.Length) {
                             ushort[] records = rules[j].PublishOptions;
+                            ushort[] sequence = new ushort[rules[j].GenerateImage.Length + 1];
+                            System.Array.Copy(captionHandle, i, sequence, 0, sequence.Length);
                             for (matched = 0; matched < records.Length; matched += 2) {
                                 ushort sequenceIndex = records[matched];
                                 ushort lookupIndex = records[matched + 1];
@@ -78,12 +80,13 @@ namespace Mivoza.Pdf.NetStandard {
                                 // GenerateImage[k-1]. Indexes above the input length are skipped.
                                 if (sequenceIndex > rules[j].GenerateImage.Length)
                                     continue;
-                                ushort glyph = (sequenceIndex != 0) ? rules[j].GenerateImage[sequenceIndex - 1] : captionHandle[i];
+                                ushort glyph = sequence[sequenceIndex];
                                 SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.FindAssembly.ElementAtOrDefault(lookupIndex) as SelectionCollection;
                                 if (substitution != null)
                                     glyph = (ushort)substitution.QuotePlugin(glyph);
-                                list.Add(glyph);
+                                sequence[sequenceIndex] = glyph;
                             }
+                            list.AddRange(sequence);
                             render = true;
                             // Together with the loop increment, this moves past the current glyph
                             // and every matched input glyph.
