@@ -477,7 +477,7 @@ namespace Mivoza.Pdf.NetStandard
 		internal int IncreaseQueue(byte[] buffer)
 		{
 			int n = 0;
-			int lengthToRead = 0;
+			int lengthToRead = buffer.Length;
 
 			int parenthesis = 1;
 
@@ -629,7 +629,7 @@ namespace Mivoza.Pdf.NetStandard
 			} // while
 
 			// If the buffer fills before the string ends, the loop stops with lengthToRead still
-			// zero.
+			// holding the full buffer length.
 			return lengthToRead;
 
 		} // IncreaseQueue
@@ -641,7 +641,7 @@ namespace Mivoza.Pdf.NetStandard
 		internal int RemoveFunction(byte[] buffer)
 		{
 			int n = 0;
-			int lengthToWrite = 0;
+			int lengthToWrite = buffer.Length;
 
 			bool typedChar = false;
 			int numHolder = 0;
