@@ -583,6 +583,7 @@ namespace Mivoza.Pdf.NetStandard
 			size.ppemY = SortPciture(stream, ref size.isValid);
 			size.bitDepth = SortPciture(stream, ref size.isValid);
 			size.flags = SortPciture(stream, ref size.isValid);
+			long next = stream.Position;
 			stream.Seek(tableOffset + indexSubTableArrayOffset, System.IO.SeekOrigin.Begin);
 			size.indexSubTables = new CblcIndexSubTableArray[size.indexSubTableCount];
 			for (uint i = 0; i < size.indexSubTableCount; i++)
@@ -591,6 +592,7 @@ namespace Mivoza.Pdf.NetStandard
 				size.indexSubTables[i] = CblcIndexSubTableArray.Read(stream, 0, tableOffset + indexSubTableArrayOffset);
 			}
 
+			stream.Seek(next, System.IO.SeekOrigin.Begin);
 			return size;
 		}
 	}
