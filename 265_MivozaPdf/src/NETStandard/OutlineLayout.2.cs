@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.NetStandard {
                 int coverageIndex = managerCollection.InsertToolbox(captionHandle[i]);
                 // Rule sets are indexed by coverage index, and out-of-range indexes fall through
                 // unchanged.
-                if (coverageIndex != -1 && coverageIndex < namesLength.Length) {
+                if (coverageIndex != -1 && coverageIndex < namesLength.Length && namesLength[coverageIndex] != null) {
                     NetworkManager[] rules = namesLength[coverageIndex];
                     for (int j = 0; j < rules.Length; j++) {
                         int matched = 0;
