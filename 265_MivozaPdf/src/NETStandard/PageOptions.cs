@@ -184,12 +184,17 @@ namespace Mivoza.Pdf.NetStandard
             int cancelBitfield = 0;
 
             // Keys stay in ordinal order. The pair goes before the first key that compares
-            // greater, or at the end if there is none. An equal key does not stop the scan, so the
-            // new pair lands after any entry with the same name.
+            // greater, or at the end if there is none. An equal key keeps its place and only its
+            // value is replaced.
             for (cancelBitfield = 0; cancelBitfield < captionHandle.Length; cancelBitfield += 2)
             {
                 //find next value bigger than our searching value
                 int infoEvent = string.CompareOrdinal(((PdfCosString)captionHandle[cancelBitfield]).Value, lastColor);
+                if (infoEvent == 0)
+                {
+                    captionHandle[cancelBitfield + 1] = filterSet;
+                    return;
+                }
                 if (infoEvent > 0)
                 {
                     break;
@@ -329,7 +334,7 @@ namespace Mivoza.Pdf.NetStandard
                 if (string.CompareOrdinal(lastColor, valCaseMinimum) < 0)
                 {
                     //if name less than boundary min then change name to boundary value
-                    ((PdfCosString)cloneHandler[0]).Value = lastColor;
+                    cloneHandler[0] = new PdfCosString(lastColor);
                     // This is set only when a limit actually changes.
                     cloneHandler.FreeFunction = true;
                 }
@@ -337,7 +342,7 @@ namespace Mivoza.Pdf.NetStandard
                 //biggest bigger than max
                 if (string.CompareOrdinal(lastColor, valCaseMaximum) > 0)
                 {
-                    ((PdfCosString)cloneHandler[1]).Value = lastColor;
+                    cloneHandler[1] = new PdfCosString(lastColor);
                     cloneHandler.FreeFunction = true;
                 }
 
@@ -534,6 +539,10 @@ namespace Mivoza.Pdf.NetStandard
             // leaf has an empty Names array and no Limits, and it becomes the root.
             if (latFunction != null)
             {
+                if (cancelObject.Count > 0)
+                {
+                    latFunction[PdfNames.Limits] = new PdfCosArray(new PdfCosObject[] { cachedCamera[0], cachedCamera[cachedCamera.Length - 2] });
+                }
                 cancelObject.Add(latFunction);
             }
 
