@@ -284,9 +284,12 @@ namespace Mivoza.Pdf.NetStandard
                         break;
                     }
                     pixelStack[stackTop++] = suffix[code];
-                    prefix[nextCode] = oldCode;
-                    suffix[nextCode] = firstChar;
-                    nextCode++;
+                    if (nextCode < 4096)
+                    {
+                        prefix[nextCode] = oldCode;
+                        suffix[nextCode] = firstChar;
+                        nextCode++;
+                    }
                     if (nextCode == codeMask + 1 && nextCode < 4096)
                     {
                         codeSize++;
