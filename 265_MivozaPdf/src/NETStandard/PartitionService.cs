@@ -64,14 +64,14 @@ namespace Mivoza.Pdf.NetStandard
 			// Here xmlNode is null when the reference is missing or unresolved, so the copies
 			// below need a resolved node.
 			XmlName key2 = new XmlName("mask");
-			if (captionHandle.Attributes.ContainsKey(key2))
+			if (xmlNode != null && captionHandle.Attributes.ContainsKey(key2))
 			{
 				// This mutates the shared definition node, so every later user of this definition
 				// sees these attributes.
 				xmlNode.Attributes[key2] = captionHandle.Attributes[key2];
 			}
 			XmlName key3 = new XmlName("transform");
-			if (captionHandle.Attributes.ContainsKey(key3))
+			if (xmlNode != null && captionHandle.Attributes.ContainsKey(key3))
 			{
 				xmlNode.Attributes[key3] = captionHandle.Attributes[key3];
 			}
@@ -317,8 +317,8 @@ namespace Mivoza.Pdf.NetStandard
 		{
 			XmlNode xmlNode = null;
 			XmlName key = new XmlName("id");
-			string text;
-			if (captionHandle.Attributes.TryGetValue(lastColor, out text))
+			string text = PartitionService.ChangeBookmark(captionHandle, lastColor);
+			if (!string.IsNullOrEmpty(text))
 			{
 				if (text.StartsWith("url("))
 				{
@@ -436,14 +436,21 @@ namespace Mivoza.Pdf.NetStandard
 			return result;
 		}
 
+		private static double ReadGradientLength(XmlNode captionHandle, XmlName lastColor, double filterSet)
+		{
+			bool flag;
+			double num = PartitionService.CloneDevice(captionHandle, lastColor, filterSet, out flag);
+			return flag ? num / 100.0 : num;
+		}
+
 		private static PdfColor CloneAssistant(XmlNode captionHandle, PdfVisualRectangle lastColor)
 		{
-			// The defaults are 0,0 to 1,1, so an unspecified linear gradient runs diagonally
+			// The defaults are 0,0 to 1,0, so an unspecified linear gradient runs horizontally
 			// across the box.
-			double num = PartitionService.CloneDevice(captionHandle, new XmlName("x1"), 0.0);
-			double num2 = PartitionService.CloneDevice(captionHandle, new XmlName("y1"), 0.0);
-			double num3 = PartitionService.CloneDevice(captionHandle, new XmlName("x2"), 1.0);
-			double num4 = PartitionService.CloneDevice(captionHandle, new XmlName("y2"), 1.0);
+			double num = PartitionService.ReadGradientLength(captionHandle, new XmlName("x1"), 0.0);
+			double num2 = PartitionService.ReadGradientLength(captionHandle, new XmlName("y1"), 0.0);
+			double num3 = PartitionService.ReadGradientLength(captionHandle, new XmlName("x2"), 1.0);
+			double num4 = PartitionService.ReadGradientLength(captionHandle, new XmlName("y2"), 0.0);
 			string a;
 			if (!captionHandle.Attributes.TryGetValue(new XmlName("gradientUnits"), out a))
 			{
@@ -473,11 +480,11 @@ namespace Mivoza.Pdf.NetStandard
 
 		private static PdfColor IncreaseQueue(XmlNode captionHandle, PdfVisualRectangle lastColor)
 		{
-			double num = PartitionService.CloneDevice(captionHandle, new XmlName("cx"), 0.0);
-			double num2 = PartitionService.CloneDevice(captionHandle, new XmlName("cy"), 0.0);
-			double num3 = PartitionService.CloneDevice(captionHandle, new XmlName("r"), 0.5);
-			double num4 = PartitionService.CloneDevice(captionHandle, new XmlName("fx"), 1.0);
-			double num5 = PartitionService.CloneDevice(captionHandle, new XmlName("fy"), 1.0);
+			double num = PartitionService.ReadGradientLength(captionHandle, new XmlName("cx"), 0.5);
+			double num2 = PartitionService.ReadGradientLength(captionHandle, new XmlName("cy"), 0.5);
+			double num3 = PartitionService.ReadGradientLength(captionHandle, new XmlName("r"), 0.5);
+			double num4 = PartitionService.ReadGradientLength(captionHandle, new XmlName("fx"), num);
+			double num5 = PartitionService.ReadGradientLength(captionHandle, new XmlName("fy"), num2);
 			string a;
 			if (!captionHandle.Attributes.TryGetValue(new XmlName("gradientUnits"), out a))
 			{
@@ -487,10 +494,11 @@ namespace Mivoza.Pdf.NetStandard
 			{
 				num = lastColor.Left + lastColor.Width * num;
 				num2 = lastColor.Top + lastColor.Height * num2;
-				// The radius is mapped like an x coordinate, including Left. For example, r=0.5
-				// with Left=10 and Width=100 gives 60. The focus y is not mapped.
-				num3 = lastColor.Left + lastColor.Width * num3;
-				num4 = lastColor.Top + lastColor.Height * num4;
+				// The radius is scaled by the width only. For example, r=0.5 with Width=100
+				// gives 50.
+				num3 = lastColor.Width * num3;
+				num4 = lastColor.Left + lastColor.Width * num4;
+				num5 = lastColor.Top + lastColor.Height * num5;
 			}
 			PdfFunction function = PartitionService.RemoveFunction(captionHandle);
 			return new PdfPatternColor(new PdfPatternColorSpace(new PdfShadingPattern(new PdfRadialShading
@@ -641,11 +649,12 @@ namespace Mivoza.Pdf.NetStandard
 			if (text6.Length > 0)
 			{
 				List<double> list = new List<double>(8);
-				// Only comma-separated dashes are read; unparsable entries are dropped.
+				// Dashes may be separated by commas or spaces; unparsable entries are dropped.
 				string[] array = text6.Split(new char[]
 				{
-					','
-				});
+					',',
+					' '
+				}, StringSplitOptions.RemoveEmptyEntries);
 				double item = 0.0;
 				for (int i = 0; i < array.Length; i++)
 				{
@@ -1533,7 +1542,20 @@ namespace Mivoza.Pdf.NetStandard
 						}, StringSplitOptions.RemoveEmptyEntries);
 						double captionHandle5 = 0.0;
 						double.TryParse(array3[0].Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out captionHandle5);
-						pdfMatrix.Rotate(captionHandle5);
+						if (array3.Length > 2)
+						{
+							double num3 = 0.0;
+							double.TryParse(array3[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out num3);
+							double num4 = 0.0;
+							double.TryParse(array3[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out num4);
+							pdfMatrix.Translate(num3, num4);
+							pdfMatrix.Rotate(captionHandle5);
+							pdfMatrix.Translate(-num3, -num4);
+						}
+						else
+						{
+							pdfMatrix.Rotate(captionHandle5);
+						}
 					}
 					else if (text == "scale")
 					{
