@@ -81,8 +81,8 @@ namespace Mivoza.Pdf.NetStandard
             if (managerCollection != null) {
                 for (int i = 0; i < captionHandle.Length; i++) {
                     var index = managerCollection.InsertToolbox (captionHandle [i]);
-                    if (index >= 0 && index < categoryInitialized.Length) {
-                        ids.AddRange (categoryInitialized [index]);
+                    if (index >= 0 && index < categoryInitialized.Length && categoryInitialized [index].Length > 0) {
+                        ids.Add (categoryInitialized [index] [0]);
                     } else {
                         ids.Add (captionHandle [i]);
                     }

@@ -101,9 +101,9 @@ namespace Mivoza.Pdf.NETStandard
                 {
                     int index = this.handlerSet.SaveControl(addressPosition[i]);
 
-                    if (index >= 0 && index < this.nameInstance.Length)
+                    if (index >= 0 && index < this.nameInstance.Length && this.nameInstance[index].Length > 0)
                     {
-                        c.AddRange(this.nameInstance[index]);
+                        c.Add(this.nameInstance[index][0]);
                     }
                     else
                     {
