@@ -111,6 +111,10 @@ namespace Mivoza.Pdf.NetStandard
 					{
 						glyph.GenerateAction = data[j];
 					}
+					else
+					{
+						glyph.GenerateAction = data[j];
+					}
 					if (j + 1 < data.Length)
 					{
 						int code = data[j] * 256 + data[j + 1];
@@ -265,6 +269,10 @@ namespace Mivoza.Pdf.NetStandard
 				baseEncoding = PdfNames.WinAnsiEncoding;
 			}
 			SetPredefinedEncoding(baseEncoding, true);
+			if (encoding == null)
+			{
+				SetPredefinedEncoding(PdfNames.WinAnsiEncoding, true);
+			}
 			if (encodingDictionary[PdfNames.Differences] is PdfCosArray differences)
 			{
 				// Each number in the Differences array sets the next code; each following name
