@@ -291,9 +291,8 @@ namespace Mivoza.Pdf.Core
 					this.position += offset;
 					break;
 				case SeekOrigin.End:
-					// From End the offset is subtracted, so a positive offset moves back from the
-					// end.
-					this.position = this.streamLength - offset;
+					// From End the offset is added, so a negative offset moves back from the end.
+					this.position = this.streamLength + offset;
 					break;
 			}
 

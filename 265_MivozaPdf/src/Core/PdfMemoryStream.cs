@@ -185,9 +185,8 @@ namespace Mivoza.Pdf.Core
 					this.position += offset;
 					break;
 				case SeekOrigin.End:
-					// From End the offset is subtracted, so a positive offset moves back from the
-					// end.
-					this.position = this.data.Length - offset;
+					// From End the offset is added, so a negative offset moves back from the end.
+					this.position = this.data.Length + offset;
 					break;
 			}
 

@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.NETStandard
 					this.Position = this.Position + offset;
 					break;
 				case SeekOrigin.End:
-					this.Position = this.baseStream.Length - offset;
+					this.Position = this.baseStream.Length + offset;
 					break;
 			}
 
@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.NETStandard
 				{
 					c = this.Peek();
 
-					if( c == 10 )
+					if( c == 10 && offset < line.Length )
 					{
 						c = this.ReadByte();
 

@@ -177,7 +177,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         }
 
         /// <summary>
-        /// From End, a positive offset moves back from the end. The result is always clamped to the
+        /// From End, a negative offset moves back from the end. The result is always clamped to the
         /// range 0 to Length.
         /// </summary>
         public override long Seek(long offset, SeekOrigin origin)
@@ -191,7 +191,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                     filterSet += offset;
                     break;
                 case SeekOrigin.End:
-                    filterSet = childWindow - offset;
+                    filterSet = childWindow + offset;
                     break;
             }
 

@@ -106,9 +106,9 @@ namespace Mivoza.Pdf.Render.NETStandard
                     break;
 
                 case SeekOrigin.End:
-                    // SeekOrigin.End counts a positive offset backwards from the end, and the
-                    // result is clamped to the range 0 to Length.
-                    this.activeSyncObject = this.outputCache - offset;
+                    // SeekOrigin.End adds the offset to the end, so a negative offset moves back,
+                    // and the result is clamped to the range 0 to Length.
+                    this.activeSyncObject = this.outputCache + offset;
                     break;
             }
 
