@@ -374,7 +374,7 @@ namespace Mivoza.Pdf.NETStandard
 
 								if (output.DisconnectXmlFile(id) != 8)
 								{
-									val[id] = (int)Math.Round((float)val[id] / Math.Pow(2,output.DisconnectXmlFile(id)) * 255);
+									val[id] = (int)Math.Round((float)val[id] / (Math.Pow(2,output.DisconnectXmlFile(id)) - 1) * 255);
 								}
 							}
 
