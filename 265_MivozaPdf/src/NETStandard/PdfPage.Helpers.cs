@@ -191,7 +191,7 @@ namespace Mivoza.Pdf.NETStandard
              PdfPoint  topLeft = ToStandardPoint(new PdfPoint(rectangle.Left, rectangle.Top), page);
              PdfPoint  bottomRight = ToStandardPoint(new PdfPoint(rectangle.Left + rectangle.Width, rectangle.Top + rectangle.Height), page);
 
-            return new PdfStandardRectangle(topLeft.X, topLeft.Y, bottomRight.X, bottomRight.Y);
+            return new PdfStandardRectangle(Math.Min(topLeft.X, bottomRight.X), Math.Min(topLeft.Y, bottomRight.Y), Math.Max(topLeft.X, bottomRight.X), Math.Max(topLeft.Y, bottomRight.Y));
         }
 
         /// <summary>
