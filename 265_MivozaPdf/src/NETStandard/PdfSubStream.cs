@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.NETStandard
 					this.Position = this.Position + offset;
 					break;
 				case SeekOrigin.End:
-					this.Position = this.length - offset;
+					this.Position = this.length + offset;
 					break;
 			}
 
