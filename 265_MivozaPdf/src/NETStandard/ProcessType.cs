@@ -155,7 +155,9 @@ namespace Mivoza.Pdf.NetStandard {
 			int result = glyph;
 			switch (format) {
 				case FunctionInvoker.captionHandle:
-					result = glyph + deltaGlyphId;
+					if (coverage != null && coverage.InsertToolbox(glyph) >= 0) {
+						result = glyph + deltaGlyphId;
+					}
 					break;
 				case FunctionInvoker.lastColor:
 					if (coverage != null) {
