@@ -797,6 +797,7 @@ namespace Mivoza.Pdf.NetStandard
             redactor.DisconnectNetwork.Position = 0;
 
             xObject[PdfNames.Filter] = PdfNames.FlateDecode;
+            xObject[PdfNames.DecodeParms] = null;
 
             xObject.InternalStream = Filter.RemoveFunction(redactor.DisconnectNetwork);
         }
