@@ -126,7 +126,9 @@ namespace Mivoza.Pdf.NetStandard {
 					ClearQueue(fieldArray, "", fields);
 				}
 			}
-			targetFile = fdf.EnableReference("/F", "");
+			if (fdf != null) {
+				targetFile = fdf.EnableReference("/F", "");
+			}
 
 			if (this.fileName != "") {
 				stream.Dispose();
