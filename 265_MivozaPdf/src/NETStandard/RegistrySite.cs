@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.NetStandard
             PdfPoint ll = BuildDrive(new PdfPoint(rectangle.Left, rectangle.Top), page);
             PdfPoint ur = BuildDrive(new PdfPoint(rectangle.Left + rectangle.Width, rectangle.Top + rectangle.Height), page);
 
-            return new PdfStandardRectangle(ll.X, ll.Y, ur.X, ur.Y);
+            return new PdfStandardRectangle(Math.Min(ll.X, ur.X), Math.Min(ll.Y, ur.Y), Math.Max(ll.X, ur.X), Math.Max(ll.Y, ur.Y));
         }
 
         /// <summary>
@@ -218,19 +218,19 @@ namespace Mivoza.Pdf.NetStandard
 
                                 PdfCosDictionary fontDescriptor = font[PdfNames.FontDescriptor] as PdfCosDictionary;
 
-                                // Type0 fonts keep the descriptor on their first descendant. From
-                                // here on, font refers to that descendant dictionary.
+                                // Type0 fonts keep the descriptor on their first descendant. The
+                                // descriptor is read from that descendant dictionary.
                                 if (fontDescriptor == null)
                                 {
                                     PdfCosArray fonts2 = font[PdfNames.DescendantFonts] as PdfCosArray;
 
                                     if (fonts2 != null)
                                     {
-                                        font = fonts2[0] as PdfCosDictionary;
+                                        PdfCosDictionary descendant = fonts2[0] as PdfCosDictionary;
 
-                                        if (font != null)
+                                        if (descendant != null)
                                         {
-                                            fontDescriptor = font[PdfNames.FontDescriptor] as PdfCosDictionary;
+                                            fontDescriptor = descendant[PdfNames.FontDescriptor] as PdfCosDictionary;
                                         }
                                     }
                                 }
