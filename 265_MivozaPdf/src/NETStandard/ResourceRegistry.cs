@@ -267,11 +267,13 @@ namespace Mivoza.Pdf.NETStandard
 			}
 
 			node.categoryToken = new MenuItemInvoker[numRanges];
+			long recordsStart = addressPosition.Position;
 
 			for (int i = 0; i < numRanges; i++)
 			{
 				// Every entry gets the table start as its base, so offsets inside it resolve
 				// relative to this table and not to the entry.
+				addressPosition.Seek(recordsStart + (long)i * 48, SeekOrigin.Begin);
 				node.categoryToken[i] = MenuItemInvoker.SelectNode(addressPosition, 0,	(uint)nodeOffset);
 			}
 
