@@ -561,7 +561,7 @@ namespace Mivoza.Pdf.NetStandard
                     //set needed only for first and last chain members
                     for (int connectPreferences = 0; connectPreferences < cancelObject.Count; connectPreferences++)
                     {
-                        if ((connectPreferences != 0) && (connectPreferences % captionHandle == 0))
+                        if ((connectPreferences != 0) && (connectPreferences % System.Math.Max(captionHandle, 2) == 0))
                         {
                             // A parent's Limits take the lower limit of its first kid and the
                             // upper limit of its last kid. These are the same string objects, not

@@ -324,7 +324,7 @@ namespace Mivoza.Pdf.NETStandard
 				if (string.CompareOrdinal(key, min) < 0)
 				{
 					// Our key sorts before the current minimum limit of this node.
-					(limits[0] as PdfCosString).Value = key;
+					limits[0] = new PdfCosString(key);
 					limits.EditXmlFile = true;
 				}
 
@@ -332,7 +332,7 @@ namespace Mivoza.Pdf.NETStandard
 				if (string.CompareOrdinal(key, max) > 0)
 				{
 					// Our key was greater than the current max limit of this node.
-					(limits[1] as PdfCosString).Value = key; // Update the maximum limit.
+					limits[1] = new PdfCosString(key); // Update the maximum limit.
 					limits.EditXmlFile = true;
 				}
 			}
@@ -562,7 +562,7 @@ namespace Mivoza.Pdf.NETStandard
 				for (int i = 0; i < lowChildren.Count; i++)
 				{
 					// Check if the current branch node is full (reached maximum capacity).
-					if (i != 0 && (i % maxChildren) == 0)
+					if (i != 0 && (i % Math.Max(maxChildren, 2)) == 0)
 					{
 						// Finalize the current branch node by setting its 'Limits' based on its children's key ranges.
 						PdfCosString min = ((((PdfCosDictionary)kids[0])[PdfNames.Limits] as PdfCosArray))[0] as PdfCosString;
