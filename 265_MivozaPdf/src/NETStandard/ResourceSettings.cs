@@ -142,8 +142,8 @@ namespace Mivoza.Pdf.NetStandard
             else if (op == PdfContentStreamOperatorType.BeginText)
             {
                 nextUserData = true;
-                // BT starts the text matrix from the current transformation matrix.
-                gs.Tm = new PdfMatrix(gs.CTM);
+                // BT starts the text matrix from the identity matrix.
+                gs.Tm = new PdfMatrix();
             }
             else if (op == PdfContentStreamOperatorType.EndText)
             {
