@@ -60,11 +60,15 @@ namespace Mivoza.Pdf.NetStandard
             var requests = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
             handle.previousCategory = new global::Mivoza.Pdf.NetStandard.QueueResolver[requests][];
             for (int i = 0; i < requests; i++) {
+                var pairSetOffset = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
+                var nextOffsetPos = captionHandle.Position;
+                captionHandle.Seek (position + pairSetOffset, global::System.IO.SeekOrigin.Begin);
                 var class1Count = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
                 handle.previousCategory [i] = new global::Mivoza.Pdf.NetStandard.QueueResolver[class1Count];
                 for (int j = 0; j < class1Count; j++) {
                     handle.previousCategory [i] [j] = global::Mivoza.Pdf.NetStandard.QueueResolver.RegisterPage (captionHandle, true, handle.sessionCollection, handle.rootWrapper);
                 }
+                captionHandle.Seek (nextOffsetPos, global::System.IO.SeekOrigin.Begin);
             }
             if (primList > 0) {
                 var valueFormatOffset = captionHandle.Seek (position + primList, global::System.IO.SeekOrigin.Begin);
