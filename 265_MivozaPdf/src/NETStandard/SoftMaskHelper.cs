@@ -60,6 +60,10 @@ namespace Mivoza.Pdf.NETStandard
                     {
                         decodedMask.WriteByte(alpha);
                     }
+                    else
+                    {
+                        decodedMask.WriteByte(value);
+                    }
                 }
 
                 softMask.InternalStream = Filter.DisconnectDomain(decodedMask);
