@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.NETStandard
 
         internal int RowSize()
         {
-            return width;
+            return rowSize;
         }
         public string ToString()
         {
