@@ -61,9 +61,9 @@ namespace Mivoza.Pdf.NetStandard {
                 int coverageIndex = managerCollection.InsertToolbox(captionHandle[i]);
                 // Coverage only gates here. The rule set comes from the class of the current
                 // glyph.
-                if (coverageIndex != -1 && coverageIndex < namesLength.Length) {
+                if (coverageIndex != -1) {
                     int glyphClass = keywordsAvailable.BatchBuildEmulator(captionHandle[i]);
-                    if (glyphClass != -1 && glyphClass < namesLength.Length) {
+                    if (glyphClass != -1 && glyphClass < namesLength.Length && namesLength[glyphClass] != null) {
                         NetworkManager[] rules = namesLength[glyphClass];
                         for (int j = 0; j < rules.Length; j++) {
                             int matched = 0;
@@ -78,19 +78,19 @@ namespace Mivoza.Pdf.NetStandard {
                             }
                             if (matched == rules[j].GenerateImage.Length) {
                                 ushort[] records = rules[j].PublishOptions;
+                                ushort[] sequence = new ushort[rules[j].GenerateImage.Length + 1];
+                                System.Array.Copy(captionHandle, i, sequence, 0, sequence.Length);
                                 for (matched = 0; matched < records.Length; matched += 2) {
                                     ushort sequenceIndex = records[matched];
                                     ushort lookupIndex = records[matched + 1];
-                                    // Records past the end of the input are skipped. The output
-                                    // keeps only the glyphs named by records.
-                                    if (i + sequenceIndex >= captionHandle.Length)
+                                    // Records past the end of the matched input are skipped.
+                                    if (sequenceIndex >= sequence.Length)
                                         continue;
-                                    ushort glyph = captionHandle[i + sequenceIndex];
                                     SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.FindAssembly.ElementAtOrDefault(lookupIndex) as SelectionCollection;
                                     if (substitution != null)
-                                        glyph = (ushort)substitution.QuotePlugin(glyph);
-                                    list.Add(glyph);
+                                        sequence[sequenceIndex] = (ushort)substitution.QuotePlugin(sequence[sequenceIndex]);
                                 }
+                                list.AddRange(sequence);
                                 render = true;
                                 // Skips the matched input. The loop increment moves past the first
                                 // glyph.

@@ -101,11 +101,11 @@ namespace Mivoza.Pdf.NETStandard
                 bool stateMenu = false;
 
                 int index = handlerSet.SaveControl(addressPosition[startIndex]);
-                if(index != -1 && index < idHeader.Length)
+                if(index != -1)
                 {
                     int classIndex = logID.ResolveActivator(addressPosition[startIndex]);
 
-                    if (classIndex != -1 && classIndex < idHeader.Length)
+                    if (classIndex != -1 && classIndex < idHeader.Length && idHeader[classIndex] != null)
                     {
                         foreach (SolutionSite substeTableRecord in idHeader[classIndex])
                         {
@@ -128,6 +128,8 @@ namespace Mivoza.Pdf.NETStandard
                             {
                                 //found a match
                                 var query = substeTableRecord.DisposeImage;
+                                ushort[] sequence = new ushort[substeTableRecord.DeleteDrive.Length + 1];
+                                System.Array.Copy(addressPosition, startIndex, sequence, 0, sequence.Length);
                                 for (i = 0; i < query.Length; i += 2)
                                 {
                                     ushort deviceIndex = query[i];
@@ -138,11 +140,9 @@ namespace Mivoza.Pdf.NETStandard
                                         continue;
                                     }
 
-                                    ushort compare = deviceIndex == 0 ? addressPosition[startIndex] : substeTableRecord.DeleteDrive[deviceIndex - 1];
-                                    compare = ApplyLookup(flag, compare);
-                                    
-                                    displayThread.Add(compare);
+                                    sequence[deviceIndex] = ApplyLookup(flag, sequence[deviceIndex]);
                                 }
+                                displayThread.AddRange(sequence);
 
                                 stateMenu = true;
                                 startIndex = startIndex + substeTableRecord.DeleteDrive.Length;
