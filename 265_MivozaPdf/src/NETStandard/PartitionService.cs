@@ -535,7 +535,7 @@ namespace Mivoza.Pdf.NetStandard
 					num /= 100.0;
 				}
 				list.Add(num);
-				PdfColor item = PartitionService.QuoteOutline(captionHandle2, new XmlName("stop-color"), PdfRgbColor.Black);
+				PdfColor item = PartitionService.DisableEmulator(PartitionService.ChangeBookmark(captionHandle2, new XmlName("stop-color")), PdfRgbColor.Black);
 				list2.Add(item);
 			}
 			// A gradient with no children throws here. Padding with the first and last colours
@@ -1602,8 +1602,8 @@ namespace Mivoza.Pdf.NetStandard
 		}
 
 		/// <summary>
-		/// Resolves a property by walking up the ancestors. On each level the attribute wins over
-		/// inline style, then the class rule, then the element rule. The walk stops at the first
+		/// Resolves a property by walking up the ancestors. On each level the inline style wins
+		/// over the class rule, then the element rule, then the attribute. The walk stops at the first
 		/// level that supplies the property. It returns "" when nothing is found.
 		/// </summary>
 		internal static string ChangeBookmark(XmlNode captionHandle, XmlName lastColor)
@@ -1613,12 +1613,6 @@ namespace Mivoza.Pdf.NetStandard
 			XmlName key = new XmlName("class");
 			for (XmlNode xmlNode = captionHandle; xmlNode != null; xmlNode = xmlNode.ParentNode)
 			{
-				if (xmlNode.Attributes.TryGetValue(lastColor, out text))
-				{
-					// The attribute overwrites the entry, so a nearer node's attribute wins over
-					// values gathered from ancestors.
-					dictionary[lastColor.Value] = text;
-				}
 				Dictionary<string, string> style = xmlNode.Style;
 				if (style != null)
 				{
@@ -1665,6 +1659,10 @@ namespace Mivoza.Pdf.NetStandard
 							}
 						}
 					}
+				}
+				if (!dictionary.ContainsKey(lastColor.Value) && xmlNode.Attributes.TryGetValue(lastColor, out text))
+				{
+					dictionary[lastColor.Value] = text;
 				}
 				if (dictionary.TryGetValue(lastColor.Value, out text))
 				{
@@ -1735,10 +1733,10 @@ namespace Mivoza.Pdf.NetStandard
 			// Rotate the centre offset back by the axis angle and shift it to the chord midpoint.
 			double captionHandle2 = num22 + (num8 * num20 - num9 * num21);
 			double captionHandle3 = num23 + (num9 * num20 + num8 * num21);
-			double num24 = num10 - num20;
-			double num25 = num11 - num21;
-			double num26 = -num10 - num20;
-			double num27 = -num11 - num21;
+			double num24 = (num10 - num20) / filterSet;
+			double num25 = (num11 - num21) / userDataCollection;
+			double num26 = (-num10 - num20) / filterSet;
+			double num27 = (-num11 - num21) / userDataCollection;
 			double num28 = Math.Sqrt(num24 * num24 + num25 * num25);
 			double num29 = num24;
 			// Acos gives only 0..180 degrees, so the sign of the y component picks the half-plane.

@@ -517,10 +517,11 @@ namespace Mivoza.Pdf.NETStandard
 		// https://developer.mozilla.org/en-US/docs/Web/SVG/Attribute/gradientUnits
 		private static PdfColor DeployDatabase(XmlNode addressPosition, PdfVisualRectangle activeWrapper)
 		{
-			var x1 = UncheckTreeNode(addressPosition, new XmlName("x1"), 0);
-			var y1 = UncheckTreeNode(addressPosition, new XmlName("y1"), 0);
-			var x2 = UncheckTreeNode(addressPosition, new XmlName("x2"), 1);
-			var y2 = UncheckTreeNode(addressPosition, new XmlName("y2"), 1);
+			var percen = false;
+			var x1 = UncheckTreeNode(addressPosition, new XmlName("x1"), 0, out percen) / (percen ? 100 : 1);
+			var y1 = UncheckTreeNode(addressPosition, new XmlName("y1"), 0, out percen) / (percen ? 100 : 1);
+			var x2 = UncheckTreeNode(addressPosition, new XmlName("x2"), 1, out percen) / (percen ? 100 : 1);
+			var y2 = UncheckTreeNode(addressPosition, new XmlName("y2"), 0, out percen) / (percen ? 100 : 1);
 
 			var gradientUnits = "objectBoundingBox";
 			// When the attribute is missing, TryGetValue sets the out value to null, so the
@@ -556,11 +557,12 @@ namespace Mivoza.Pdf.NETStandard
 
 		private static PdfColor EnableBookmark(XmlNode addressPosition, PdfVisualRectangle activeWrapper)
 		{
-			var cx = UncheckTreeNode(addressPosition, new XmlName("cx"), 0);
-			var cy = UncheckTreeNode(addressPosition, new XmlName("cy"), 0);
-			var r = UncheckTreeNode(addressPosition, new XmlName("r"), .5);
-			var fx = UncheckTreeNode(addressPosition, new XmlName("fx"), 1);
-			var fy = UncheckTreeNode(addressPosition, new XmlName("fy"), 1);
+			var percen = false;
+			var cx = UncheckTreeNode(addressPosition, new XmlName("cx"), .5, out percen) / (percen ? 100 : 1);
+			var cy = UncheckTreeNode(addressPosition, new XmlName("cy"), .5, out percen) / (percen ? 100 : 1);
+			var r = UncheckTreeNode(addressPosition, new XmlName("r"), .5, out percen) / (percen ? 100 : 1);
+			var fx = UncheckTreeNode(addressPosition, new XmlName("fx"), cx, out percen) / (percen ? 100 : 1);
+			var fy = UncheckTreeNode(addressPosition, new XmlName("fy"), cy, out percen) / (percen ? 100 : 1);
 
 			var gradientUnits = "objectBoundingBox";
 			if (!addressPosition.Attributes.TryGetValue(new XmlName("gradientUnits"), out gradientUnits))
@@ -570,11 +572,12 @@ namespace Mivoza.Pdf.NETStandard
 
 			if (gradientUnits == "objectBoundingBox")
 			{
-				// Bounding-box mapping for the radial gradient. fy is left in its raw units.
-				cx = activeWrapper.Left + activeWrapper.Left * cx;
-				cy = activeWrapper.Top + activeWrapper.Top * cy;
-				r = activeWrapper.Left + activeWrapper.Width * r;
-				fx = activeWrapper.Top + activeWrapper.Height * fx;
+				// Bounding-box mapping for the radial gradient.
+				cx = activeWrapper.Left + activeWrapper.Width * cx;
+				cy = activeWrapper.Top + activeWrapper.Height * cy;
+				r = activeWrapper.Width * r;
+				fx = activeWrapper.Left + activeWrapper.Width * fx;
+				fy = activeWrapper.Top + activeWrapper.Height * fy;
 			}
 
 			var function = DisconnectDomain(addressPosition);
@@ -610,7 +613,7 @@ namespace Mivoza.Pdf.NETStandard
 				}
 
 				offsets.Add(offset);
-				var color = DisposeAddin(node, new XmlName("stop-color"), PdfRgbColor.Black);
+				var color = SortAspect(ConnectProcess(node, new XmlName("stop-color")), PdfRgbColor.Black);
 				colors.Add(color);
 			}
 
@@ -739,9 +742,8 @@ namespace Mivoza.Pdf.NETStandard
 			if (strokeDashArrayString.Length > 0)
 			{
 				var list = new List<double>(8);
-				// Only commas separate dash entries. Values separated by spaces fail to parse as
-				// one entry and are dropped.
-				var zParts = strokeDashArrayString.Split(',');
+				// Commas and spaces both separate dash entries.
+				var zParts = strokeDashArrayString.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
 				var zPart = 0d;
 				for (var i = 0; i < zParts.Length; i++)
 				{
@@ -1712,7 +1714,17 @@ namespace Mivoza.Pdf.NETStandard
 							var data = remains[i + 1].Trim().Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
 							var angle = 0d;
 							var t = double.TryParse(data[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out angle);
+							var rcx = 0d;
+							var rcy = 0d;
+							if (data.Length > 2)
+							{
+								double.TryParse(data[1], NumberStyles.Float, CultureInfo.InvariantCulture, out rcx);
+								double.TryParse(data[2], NumberStyles.Float, CultureInfo.InvariantCulture, out rcy);
+							}
+
+							output.Translate(rcx, rcy);
 							output.Rotate(angle);
+							output.Translate(-rcx, -rcy);
 						}
 							break;
 						case "scale":
@@ -1765,15 +1777,9 @@ namespace Mivoza.Pdf.NETStandard
 			var parent = addressPosition;
 			while (parent != null)
 			{
-				// The attribute read here is overwritten at every level going up. Inline style and
-				// CSS entries are added only when the key is not already present. Because of this,
-				// a nearer node's style wins over its ancestors, but a direct attribute on an
-				// ancestor can replace a value taken from a descendant's style.
-				if (parent.Attributes.TryGetValue(activeWrapper, out output))
-				{
-					source[activeWrapper.Value] = output;
-				}
-
+				// Inline style and CSS entries are added only when the key is not already present.
+				// Because of this, a nearer node's style wins over its ancestors. The attribute is
+				// read after them, so it is used only when they give no value at the same level.
 				var inline = parent.Style;
 				if (inline != null)
 				{
@@ -1815,6 +1821,11 @@ namespace Mivoza.Pdf.NETStandard
 							}
 						}
 					}
+				}
+
+				if (!source.ContainsKey(activeWrapper.Value) && parent.Attributes.TryGetValue(activeWrapper, out output))
+				{
+					source[activeWrapper.Value] = output;
 				}
 
 				// The walk stops at the first level where the property has been found. If nothing
@@ -1908,10 +1919,10 @@ namespace Mivoza.Pdf.NETStandard
 			var cX = centerX + (cosFA * cARX - sinFA * cARY);
 			var cY = centerY + (sinFA * cARX + cosFA * cARY);
 			//конечные точки осей эллипса.
-			var x1D = x1B - cARX;
-			var y1D = y1B - cARY;
-			var x2D = -x1B - cARX;
-			var y2D = -y1B - cARY;
+			var x1D = (x1B - cARX) / activeSyncObject;
+			var y1D = (y1B - cARY) / previousValues;
+			var x2D = (-x1B - cARX) / activeSyncObject;
+			var y2D = (-y1B - cARY) / previousValues;
 			//начальный угол.
 			var length1 = Sqrt(x1D * x1D + y1D * y1D);
 			// If the start point equals the centre-relative origin, length1 is zero and the cosine
