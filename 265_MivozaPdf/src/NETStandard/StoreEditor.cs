@@ -267,6 +267,10 @@ namespace Mivoza.Pdf.NETStandard
             // Passing true builds a new encoding instance instead of the shared SortAspect one, so
             // the Differences entries below are written into a mapping owned by this font.
             ApplyEncoding(baseEncodingName, true);
+            if (_mapping == null)
+            {
+                ApplyEncoding(PdfNames.WinAnsiEncoding, true);
+            }
 
             Core.Cos.PdfCosArray differences = encodingDictionary[PdfNames.Differences] as Core.Cos.PdfCosArray;
             if (differences != null)
@@ -734,9 +738,9 @@ namespace Mivoza.Pdf.NETStandard
 
             for (int i = from[0]; i <= last; i++)
             {
-                // Each code i maps to the character numbered by the parsed decimal value plus i
-                // itself.
-                char newStart = (char)(value + i);
+                // Each code i maps to the character numbered by the parsed decimal value plus the
+                // offset of i from the range start.
+                char newStart = (char)(value + (i - from[0]));
                 string toString = newStart.ToString();
                 _mapping.NavigateWindow(i, toString);
                 (_mapping as RegistryStream).OrderTemplate(i, counts[0]);
