@@ -131,8 +131,8 @@ namespace Mivoza.Pdf.NetStandard
 			{
 				if (_tiffDirectory.ContainsKey(PluginSerializer.lockPosition))
 				{
-					var stripOffsets = _tiffDirectory[PluginSerializer.previousLock];
-					var stripByteCounts = _tiffDirectory[PluginSerializer.captionInstance];
+					var stripOffsets = _tiffDirectory[PluginSerializer.previousOptions];
+					var stripByteCounts = _tiffDirectory[PluginSerializer.lockPosition];
 					if (!IsValidCount(stripOffsets.RemoveFunction) || !IsValidCount(stripByteCounts.RemoveFunction))
 						return;
 					uint[] offsets = new uint[stripOffsets.RemoveFunction];
@@ -962,7 +962,7 @@ namespace Mivoza.Pdf.NetStandard
 			byte[] data = new byte[1048576];
 			byte[] alpha = new byte[1048576];
 			int byteOffset = 0;
-			byte[] resultData = new byte[90000];
+			byte[] resultData = new byte[5242880];
 			MemoryStream resultStream = new MemoryStream(resultData);
 			OptionsDesigner resultEncoder = new OptionsDesigner(resultStream, ActionSet.captionHandle, XmlFileEventArgs.childFilter);
 			int read = 0;
