@@ -62,6 +62,10 @@ namespace Mivoza.Pdf.NetStandard
                     {
                         maskStream.WriteByte(maskByte);
                     }
+                    else
+                    {
+                        maskStream.WriteByte(0);
+                    }
                 }
 
                 // The rewritten samples are compressed again and Length is refreshed to match the
