@@ -54,16 +54,14 @@ namespace Mivoza.Pdf.NetStandard
                 PdfCosArray colorSpaceArray = (imageDictionary[PdfNames.ColorSpace] as PdfCosArray);
                 if (colorSpaceArray != null)
                 {
-                    if (colorSpaceArray.Length > 0)
+                    if (colorSpaceArray.Length > 1)
                     {
                         colorSpaceName = (colorSpaceArray[0] as PdfCosName);
                         if (colorSpaceName != null)
                         {
                             if (colorSpaceName.Value == "/ICCBased")
                             {
-                                // The second element is read after only checking the length is
-                                // above zero, so a one-element /ICCBased array relies on the
-                                // indexer's out-of-range behavior.
+                                // The length is checked above, so the second element is present.
                                 PdfCosStream iccStream = (colorSpaceArray[1] as PdfCosStream);
                                 if (iccStream != null)
                                 {

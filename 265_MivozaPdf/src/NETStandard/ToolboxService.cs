@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.NETStandard
 
                 if (cosArray != null)
                 {
-                    if (cosArray.Length > 0)
+                    if (cosArray.Length > 1)
                     {
                         var cosName = cosArray[0] as PdfCosName;
 
@@ -61,8 +61,8 @@ namespace Mivoza.Pdf.NETStandard
                         {
                             if (cosName.Value == "/ICCBased")
                             {
-                                // Only the array length is checked above, so a one-element
-                                // ICCBased array makes this index go past the end.
+                                // The array length is checked above, so the element at
+                                // index 1 is present.
                                 var stream = cosArray[1] as PdfCosStream;
 
                                 if (stream != null)
