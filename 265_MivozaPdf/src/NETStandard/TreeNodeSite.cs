@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.NETStandard
 			for (int i = 0; i < data.Length; i++)
 			{
 				PdfTextGlyph pdfTextGlyph = new PdfTextGlyph();
-				if (data[i] < 128)
+				if (data[i] < 128 || i + 1 >= data.Length)
 				{
 					pdfTextGlyph.DisconnectOutline = data[i];
 					pdfTextGlyph.Text = new string(OpenMemory(data[i]));

@@ -15,8 +15,8 @@ namespace Mivoza.Pdf.NETStandard
 		/// <summary>
 		/// Decodes single-byte and two-byte codes into glyphs. Bytes below 128 map straight to
 		/// their character, lead bytes in the ranges 129-132, 135-159 and 224-234 take the next
-		/// byte too, and 161-223 index activeSyncObject. Any other byte yields no glyph and is
-		/// dropped.
+		/// byte too, and 161-223 index activeSyncObject. Any other byte, and a lead byte with no
+		/// byte after it, yields no glyph and is dropped.
 		/// </summary>
 		internal override List<PdfTextGlyph> UncheckTreeNode(byte[] data)
 		{
@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.NETStandard
 						Text = ((char)data[i]).ToString()
 					};
 				}
-				else if (data[i] >= 129 && data[i] <= 132 || data[i] >= 135 && data[i] <= 159 || data[i] >= 224 && data[i] <= 234)
+				else if ((data[i] >= 129 && data[i] <= 132 || data[i] >= 135 && data[i] <= 159 || data[i] >= 224 && data[i] <= 234) && i + 1 < data.Length)
 				{
 					pdfTextGlyph = new PdfTextGlyph()
 					{
