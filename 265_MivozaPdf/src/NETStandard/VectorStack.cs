@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -69,7 +70,7 @@ namespace Mivoza.Pdf.NETStandard
 						}
 						case "FontBBox":
 						{
-							fontMetrics.AttachCommand= new double[] { double.Parse(tokens[1]), double.Parse(tokens[2]), double.Parse(tokens[3]), double.Parse(tokens[4])};
+							fontMetrics.AttachCommand= new double[] { double.Parse(tokens[1], CultureInfo.InvariantCulture), double.Parse(tokens[2], CultureInfo.InvariantCulture), double.Parse(tokens[3], CultureInfo.InvariantCulture), double.Parse(tokens[4], CultureInfo.InvariantCulture)};
 
 							break;
 						}
@@ -87,31 +88,31 @@ namespace Mivoza.Pdf.NETStandard
 						}
 						case "CapHeight":
 						{
-							fontMetrics.DetachMethod=double.Parse(tokens[1]);
+							fontMetrics.DetachMethod=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "XHeight":
 						{
-							fontMetrics.OrderSolution=double.Parse(tokens[1]);
+							fontMetrics.OrderSolution=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "Ascender":
 						{
-							fontMetrics.SortContext=double.Parse(tokens[1]);
+							fontMetrics.SortContext=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "Descender":
 						{
-							fontMetrics.ShowToolbox=double.Parse(tokens[1]);
+							fontMetrics.ShowToolbox=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "ItalicAngle":
 						{
-							fontMetrics.BuildStream=double.Parse(tokens[1]);
+							fontMetrics.BuildStream=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
@@ -123,25 +124,25 @@ namespace Mivoza.Pdf.NETStandard
 						}
 						case "UnderlinePosition":
 						{
-							fontMetrics.AddWindow=double.Parse(tokens[1]);
+							fontMetrics.AddWindow=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "UnderlineThickness":
 						{
-							fontMetrics.AttachMenu=double.Parse(tokens[1]);
+							fontMetrics.AttachMenu=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "StdHW":
 						{
-							fontMetrics.ExtractEmulator=double.Parse(tokens[1]);
+							fontMetrics.ExtractEmulator=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "StdVW":
 						{
-							fontMetrics.DetachPlugin=double.Parse(tokens[1]);
+							fontMetrics.DetachPlugin=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
@@ -208,7 +209,7 @@ namespace Mivoza.Pdf.NETStandard
 						}
 						case "WX":
 						{
-							fontMetrics.QuoteDeployment[glyphCode]=double.Parse(tokens[i+1]);
+							fontMetrics.QuoteDeployment[glyphCode]=double.Parse(tokens[i+1], CultureInfo.InvariantCulture);
 
 							exitFor=true;
 
