@@ -52,19 +52,22 @@ namespace Mivoza.Pdf.NetStandard {
                         break;
                 }
                 if (lineInstance.Length > 0 && matched == lineInstance.Length) {
+                    ushort[] glyphs = new ushort[lineInstance.Length];
+                    System.Array.Copy(captionHandle, i, glyphs, 0, glyphs.Length);
                     matched = 0;
                     while (matched < lockHeader.Length) {
                         ushort sequenceIndex = lockHeader[matched];
                         ushort lookupIndex = lockHeader[matched + 1];
-                        if (i + sequenceIndex < captionHandle.Length) {
-                            ushort glyph = captionHandle[i + sequenceIndex];
+                        if (sequenceIndex < glyphs.Length) {
+                            ushort glyph = glyphs[sequenceIndex];
                             SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.FindAssembly.ElementAtOrDefault((int)lookupIndex) as SelectionCollection;
                             if (substitution != null)
                                 glyph = (ushort)substitution.QuotePlugin(glyph);
-                            list.Add(glyph);
+                            glyphs[sequenceIndex] = glyph;
                         }
                         matched += 2;
                     }
+                    list.AddRange(glyphs);
                     render = true;
                     // Offsets the loop increment so that scanning resumes after the input run.
                     i = i + lineInstance.Length - 1;

@@ -88,21 +88,24 @@ namespace Mivoza.Pdf.NETStandard
                 if (queryHandle.Length > 0 && line == queryHandle.Length)
                 {
                     //found a match
+                    ushort[] matched = new ushort[queryHandle.Length];
+                    System.Array.Copy(addressPosition, startIndex, matched, 0, matched.Length);
                     for (line = 0; line < previousQuery.Length; line += 2)
                     {
                         ushort deviceIndex = previousQuery[line];
                         ushort flag = previousQuery[line + 1];
 
-                        if (startIndex + deviceIndex >= addressPosition.Length)
+                        if (deviceIndex >= matched.Length)
                         {
                             continue;
                         }
 
-                        ushort compare = addressPosition[startIndex + deviceIndex];
+                        ushort compare = matched[deviceIndex];
                         compare = ApplyLookup(flag, compare);
-                        displayThread.Add(compare);
+                        matched[deviceIndex] = compare;
                     }
 
+                    displayThread.AddRange(matched);
                     stateMenu = true;
                     startIndex = startIndex + queryHandle.Length - 1;
                 }
