@@ -1038,7 +1038,7 @@ namespace Mivoza.Pdf.NETStandard
         managerID = 28,
         sessionPosition = 29,
         categoryToken = 30,
-        lockSet = 21,
+        lockSet = 31,
     }
 
     internal enum MenuItemLayout
