@@ -2232,7 +2232,7 @@ namespace Mivoza.Pdf
             }
 
             // These loaders run regardless of the features. Loading optional content uses the page
-            // list, so it needs pages to have been loaded.
+            // list when pages have been loaded.
             this.LoadPageLabelingRanges();
             this.LoadActions();
             this.LoadOutputIntents();
@@ -2622,8 +2622,8 @@ namespace Mivoza.Pdf
             {
                 this.optionalContentProperties = new PdfOptionalContentProperties(ocPropertiesDict);
 
-                // Uses the page list, so it needs pages to have been loaded.
-                for (int i = 0; i < this.pages.Count; i++)
+                // Uses the page list, and skips this step when pages were not loaded.
+                for (int i = 0; this.pages != null && i < this.pages.Count; i++)
                 {
                     PdfCosDictionary resourcesDict = this.pages[i].CosDictionary[PdfNames.Resources] as PdfCosDictionary;
 
