@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
 		/// <summary>
 		/// Defaults to domain 0 to 1, four output components each clamped to 0 to 1, exponent 1 and
-		/// C0 all zero. C1 is left unset and reads as zeros in Calculate.
+		/// C0 all zero. C1 is left unset and reads as ones in Calculate.
 		/// </summary>
 		internal PdfExponentialFunction(bool isNew)
 			: this()
@@ -158,8 +158,8 @@ namespace Mivoza.Pdf.PdfFunctions
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override double[] Calculate(double[] input)
 		{
-			// Missing C0 or C1 are treated as zeros, and a missing Range as 0 to 1 for each
-			// output.
+			// A missing C0 is treated as zeros, a missing C1 as ones, and a missing Range as 0 to 1
+			// for each output.
 			int N = this.DeleteBuilder;
 
 			double[] c0 = this.C0;
@@ -172,6 +172,10 @@ namespace Mivoza.Pdf.PdfFunctions
 			if (c1 == null)
 			{
 				c1 = new double[N];
+				for (int i = 0; i < c1.Length; i++)
+				{
+					c1[i] = 1;
+				}
 			}
 
 			double[] range = this.Range;
