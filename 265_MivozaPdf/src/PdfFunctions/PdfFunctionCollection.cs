@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
 					// The base insert is called directly so that the override does not add the
 					// existing dictionary to the array a second time.
-					base.InsertItem(i, function);
+					base.InsertItem(this.Count, function);
 				}
 
 				i++;
