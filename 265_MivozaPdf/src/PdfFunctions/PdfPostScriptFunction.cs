@@ -144,6 +144,8 @@ namespace Mivoza.Pdf.PdfFunctions
 				{
 					PdfCosStream cosStream = SortGroup as PdfCosStream;
 					cosStream.Stream = value;
+					tokens = null;
+					ParseFunction();
 				}
 			}
 		}
@@ -496,7 +498,7 @@ namespace Mivoza.Pdf.PdfFunctions
 						stack.PushNumber(Math.Cos(dbl0 * Math.PI / 180));
 						break;
 					case "cvi":
-						stack.PushNumber(stack.PopNumber());
+						stack.PushNumber(Math.Truncate(stack.PopNumber()));
 						break;
 					case "cvr":
 						stack.PushNumber(stack.PopNumber());
