@@ -96,10 +96,11 @@ namespace Mivoza.Pdf
 			{
 				// The sign of /Count records whether the parent is open (positive) or closed
 				// (negative), so the magnitude grows away from zero and the sign is kept. For
-				// example, 3 becomes 4 and -3 becomes -4; 0 counts as closed and becomes -1.
+				// example, 3 becomes 4 and -3 becomes -4; 0 counts as closed and becomes -1,
+				// except under the /Outlines root, whose count is never negative.
 				int count = parentCosOutline.GetValueOrDefault("/Count", 0);
 
-				if (count > 0)
+				if (count > 0 || _parentOutline == null)
 				{
 					count++;
 				}
