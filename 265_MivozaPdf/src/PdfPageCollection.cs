@@ -43,7 +43,7 @@ namespace Mivoza.Pdf
                 count = document.File.PageTree.Pages.Count;
             }
 
-            for (int i = 0; i < count; i++)
+            for (int i = 0; document.File.PageTree != null && i < count; i++)
             {
                 PdfCosDictionaryContainer pageDictionary = document.File.PageTree.Pages[i] as PdfCosDictionaryContainer;
                 // When bypassCheck is set, level 3 is passed to the page, otherwise 0. IsModified
@@ -142,13 +142,15 @@ namespace Mivoza.Pdf
                 throw new InvalidOperationException("Page already belongs to a document.");
             }
 
+            PdfPage oldPage = this[index];
             base.SetItem(index, newItem);
 
-            PdfCosArray pageArray = this.pagesDictionary[PdfNames.Kids] as PdfCosArray;
+            PdfCosDictionary parent = oldPage.CosDictionary[PdfNames.Parent] as PdfCosDictionary;
+            PdfCosArray pageArray = parent[PdfNames.Kids] as PdfCosArray;
 
-            pageArray[index] = newItem.ContentStreamContainer;
-            newItem.ContentStreamContainer[PdfNames.Parent] = pagesDictionary;
-            pagesDictionary[PdfNames.Count] = new PdfCosNumber(pageArray.Length);
+            pageArray[pageArray.IndexOf(oldPage.CosDictionary)] = newItem.ContentStreamContainer;
+            newItem.ContentStreamContainer[PdfNames.Parent] = parent;
+            oldPage.Document = null;
             newItem.Document = document;
         }
 
