@@ -78,6 +78,17 @@ namespace Mivoza.Pdf
 				_catalog[PdfNames.PageLabels] = pageLabelsDictionary;
 			}
 
+			if (pageLabelsDictionary != null && pageLabelsDictionary[PdfNames.Kids] is PdfCosArray)
+			{
+				// A tree with /Kids is flattened into a single root /Nums, in the same order the
+				// collection was loaded, so collection indices match array positions.
+				PdfCosArray flattened = new PdfCosArray();
+				collectNumbers(pageLabelsDictionary, flattened);
+				pageLabelsDictionary = new PdfCosDictionaryContainer();
+				pageLabelsDictionary[PdfNames.Nums] = flattened;
+				_catalog[PdfNames.PageLabels] = pageLabelsDictionary;
+			}
+
 			if (pageLabelsDictionary != null)
 			{
 				numbers = pageLabelsDictionary[PdfNames.Nums] as PdfCosArray;
@@ -90,6 +101,35 @@ namespace Mivoza.Pdf
 			}
 
 			return numbers;
+		}
+
+		private static void collectNumbers(PdfCosDictionary node, PdfCosArray target)
+		{
+			PdfCosArray kids = node[PdfNames.Kids] as PdfCosArray;
+
+			if (kids != null)
+			{
+				for (int i = 0; i < kids.Length; ++i)
+				{
+					PdfCosDictionary kid = kids[i] as PdfCosDictionary;
+
+					if (kid != null)
+					{
+						collectNumbers(kid, target);
+					}
+				}
+			}
+
+			PdfCosArray numbers = node[PdfNames.Nums] as PdfCosArray;
+
+			if (numbers != null)
+			{
+				for (int i = 0; i < numbers.Length - 1; i += 2)
+				{
+					target.Insert(target.Length, numbers[i]);
+					target.Insert(target.Length, numbers[i + 1]);
+				}
+			}
 		}
 
 		/// <summary>
