@@ -336,12 +336,12 @@ namespace Mivoza.Pdf.Redaction
 
                                 parser.ShowGroup.Position = 0;
 
-                                contentStream = new PdfCosStream();
+                                PdfCosStream mergedContent = new PdfCosStream();
 
                                 // The merged replacement is always Flate-compressed, whatever
                                 // filters the original streams had.
-                                contentStream[Mivoza.Pdf.Core.PdfNames.Filter] = PdfNames.FlateDecode;
-                                contentStream.InternalStream = Filter.DisconnectDomain(parser.ShowGroup);
+                                mergedContent[Mivoza.Pdf.Core.PdfNames.Filter] = PdfNames.FlateDecode;
+                                mergedContent.InternalStream = Filter.DisconnectDomain(parser.ShowGroup);
 
                                 // Each RemoveAt at the same index shifts the next merged entry
                                 // into that slot. For example, entries 2, 3 and 4 take three
@@ -354,7 +354,10 @@ namespace Mivoza.Pdf.Redaction
                                     mergedCount--;
                                 }
 
-                                contentArray.Insert(firstMergedIndex, contentStream);
+                                contentArray.Insert(firstMergedIndex, mergedContent);
+
+                                // The current stream now sits right after the merged stream.
+                                i = firstMergedIndex + 1;
 
                                 // This resets the marker, so the next buffered run records its own
                                 // start index.
@@ -364,7 +367,7 @@ namespace Mivoza.Pdf.Redaction
                                 // check above relies on to find an empty buffer.
                                 mergedStream.SetLength(0);
                             }
-                            else
+
                             {
                                 parser.ShowGroup = new PdfBlockStream();
 
@@ -385,6 +388,32 @@ namespace Mivoza.Pdf.Redaction
                             }
                         }
                     }
+                }
+
+                // Streams still buffered at the end of the array are parsed and replaced as well.
+                if (mergedStream.Position > 0)
+                {
+                    mergedStream.Position = 0;
+
+                    parser.ShowGroup = new PdfBlockStream();
+
+                    parser.ParseContent(mergedStream, true, true);
+
+                    parser.ShowGroup.Position = 0;
+
+                    PdfCosStream tailContent = new PdfCosStream();
+
+                    tailContent[Mivoza.Pdf.Core.PdfNames.Filter] = PdfNames.FlateDecode;
+                    tailContent.InternalStream = Filter.DisconnectDomain(parser.ShowGroup);
+
+                    while (mergedCount > 0)
+                    {
+                        contentArray.RemoveAt(firstMergedIndex);
+
+                        mergedCount--;
+                    }
+
+                    contentArray.Insert(firstMergedIndex, tailContent);
                 }
             }
 
