@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Spatial
 					// The base method is called directly, so the array that is already populated
 					// is not written again; skipping non-dictionaries means list indexes can
 					// differ from array indexes.
-					base.InsertItem(i, viewport);
+					base.InsertItem(Count, viewport);
 				}			
 			}
 		}
@@ -80,9 +80,20 @@ namespace Mivoza.Pdf.Spatial
 		/// <param name="viewport"></param>
 		protected override void SetItem(int index, PdfViewport viewport)
 		{
-			// Only the list entry is replaced here; the backing array still holds the old
-			// dictionary.
+			// The old dictionary is located in the backing array by reference, because the two
+			// indexes can differ, and is replaced there as well.
+			PdfViewport oldViewport = this[index];
 			base.SetItem(index, viewport);
+			int cosIndex = m_cosArray.IndexOf(oldViewport.CosDictionary);
+			if (cosIndex == -1)
+			{
+				m_cosArray.Insert(m_cosArray.Length, viewport.CosDictionary);
+			}
+			else
+			{
+				m_cosArray.Remove(oldViewport.CosDictionary);
+				m_cosArray.Insert(cosIndex, viewport.CosDictionary);
+			}
 		}
 
 		/// <summary>
