@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Standards
         private List<PdfAException> errors;
         /// <summary>
         /// Set by CheckOutputIntents when a GTS_PDFA1 intent's DestOutputProfile has /N = 3. The
-        /// flag is never reset, so once set it stays true for the life of the formatter.
+        /// flag is reset at the start of each DeployDatabase run.
         /// </summary>
         private bool RGBProfile;
         /// <summary>
@@ -114,6 +114,8 @@ namespace Mivoza.Pdf.Standards
         internal override void DeployDatabase(PdfFixedDocument document, bool lockout)
         {
             this.errors.Clear();
+            this.RGBProfile = false;
+            this.CMYKProfile = false;
             this.CheckDocument(document.CosDictionary, lockout);
 
             if (this.errors.Count > 0)
@@ -311,20 +313,30 @@ namespace Mivoza.Pdf.Standards
             {
                 // pageIndex counts every entry in /Kids, including ones that are not dictionaries,
                 // so page numbers in messages stay aligned with positions in the array. Nested
-                // /Pages nodes are not descended into; they are checked as if they were pages.
+                // /Pages nodes are descended into and are not counted themselves.
                 int pageIndex = 0;
-                PdfCosArray kids = pages[PdfNames.Kids] as PdfCosArray;
-                if (kids != null)
+                this.CheckPageTree(pages, ref pageIndex, lockout, type, type2);
+            }
+        }
+
+        private void CheckPageTree(PdfCosDictionary node, ref int pageIndex, bool lockout, PdfAFormat type, string type2)
+        {
+            PdfCosArray kids = node[PdfNames.Kids] as PdfCosArray;
+            if (kids != null)
+            {
+                for (int i = 0; i < kids.Length; i++)
                 {
-                    for (int i = 0; i < kids.Length; i++)
+                    PdfCosDictionary page = kids[i] as PdfCosDictionary;
+                    if (page != null && page[PdfNames.Kids] is PdfCosArray)
                     {
-                        PdfCosDictionary page = kids[i] as PdfCosDictionary;
-                        if (page != null)
-                        {
-                            this.CheckPage(page, pageIndex, lockout, type, type2);
-                        }
-                        pageIndex++;
+                        this.CheckPageTree(page, ref pageIndex, lockout, type, type2);
+                        continue;
                     }
+                    if (page != null)
+                    {
+                        this.CheckPage(page, pageIndex, lockout, type, type2);
+                    }
+                    pageIndex++;
                 }
             }
         }
