@@ -122,9 +122,9 @@ namespace Mivoza.Pdf.Transforms
                 }
                 else
                 {
-                    // Device color space names are built directly from the name. Any other name
-                    // must be looked up in the container's ColorSpace resources.
-                    if (colorSpaceID.Value == "/DeviceRGB" || colorSpaceID.Value == "/DeviceCMYK" || colorSpaceID.Value == "/DeviceGray")
+                    // Device color space names and /Pattern are built directly from the name. Any
+                    // other name must be looked up in the container's ColorSpace resources.
+                    if (colorSpaceID.Value == "/DeviceRGB" || colorSpaceID.Value == "/DeviceCMYK" || colorSpaceID.Value == "/DeviceGray" || colorSpaceID.Value == "/Pattern")
                     {
                         colorSpace = PdfColorSpace.CreateFromCosColorSpace(colorSpaceID);
                     }
@@ -348,6 +348,8 @@ namespace Mivoza.Pdf.Transforms
 
                             PdfCosStream convertedImageStream = ConvertImageStreamToCmyk(imageStream, colorSpace, false);
                             beginImageDataOperator.ImageData = (convertedImageStream.DecodedStream as PdfBlockStream).ToArray();
+                            // The written bytes are unfiltered, so no filter entry may remain.
+                            beginImageDataOperator.ImageDictionary[PdfNames.Filter] = null;
                             // The inline image dictionary must name the new color space, or
                             // readers would interpret the CMYK bytes with the old one.
                             beginImageDataOperator.ImageDictionary[PdfNames.ColorSpace] = convertedImageStream[PdfNames.ColorSpace];
@@ -517,6 +519,39 @@ namespace Mivoza.Pdf.Transforms
                     blockStream.Write(buffer, 0, 4);
                 }
             }
+            else
+            {
+                // Samples of other depths are packed into bytes, with each row starting on a
+                // byte boundary.
+                double[] tempColors = new double[count];
+                double[] tempCmyk = new double[4];
+                byte[] cmykBytes = new byte[4];
+                int bpc = image.BitsPerComponent;
+                double maxValue = (1 << bpc) - 1;
+                byte[] row = new byte[(image.Width * count * bpc + 7) / 8];
+                for (int y = 0; y < image.Height; y++)
+                {
+                    if (image.ImageStream.Read(row, 0, row.Length) != row.Length)
+                    {
+                        break;
+                    }
+                    int bitPos = 0;
+                    for (int x = 0; x < image.Width; x++)
+                    {
+                        for (int i = 0; i < count; i++)
+                        {
+                            int value = 0;
+                            for (int b = 0; b < bpc; b++, bitPos++)
+                            {
+                                value = (value << 1) | ((row[bitPos >> 3] >> (7 - (bitPos & 7))) & 1);
+                            }
+                            tempColors[i] = value / maxValue;
+                        }
+                        ConvertComponentsToCmykBytes(image.ColorSpace, tempColors, tempCmyk, cmykBytes);
+                        blockStream.Write(cmykBytes, 0, 4);
+                    }
+                }
+            }
             // The stream is rewound so that the encoder, or a later reader, starts at the first
             // pixel.
             blockStream.Position = 0;
@@ -543,6 +578,31 @@ namespace Mivoza.Pdf.Transforms
             }
 
             return imageStream;
+        }
+
+        private void ConvertComponentsToCmykBytes(PdfColorSpace colorSpace, double[] tempColors, double[] tempCmyk, byte[] cmykBytes)
+        {
+            colorSpace.ConvertToDeviceColor(tempColors, 0, colors, 0);
+            if (colorSpace.DeviceType == PdfColorSpaceType.Rgb)
+            {
+                PdfColorUtility.RgbToCmyk(colors[0], colors[1], colors[2], out tempCmyk[0], out tempCmyk[1], out tempCmyk[2], out tempCmyk[3]);
+            }
+            else if (colorSpace.DeviceType == PdfColorSpaceType.Cmyk)
+            {
+                for (int i = 0; i < tempCmyk.Length; i++)
+                {
+                    tempCmyk[i] = colors[i];
+                }
+            }
+            else if (colorSpace.DeviceType == PdfColorSpaceType.Gray)
+            {
+                tempCmyk[0] = tempCmyk[1] = tempCmyk[2] = 0;
+                tempCmyk[3] = 1 - colors[0];
+            }
+            for (int i = 0; i < 4; i++)
+            {
+                cmykBytes[i] = (byte)(tempCmyk[i] * 255 + 0.5);
+            }
         }
 
         private PdfCosArray ConvertMatteArrayToCmyk(PdfCosArray matteArray, PdfColorSpace matteColorSpace)
