@@ -475,7 +475,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         internal int EnableBookmark(byte[] buffer)
         {
             int v = 0;
-            int result = 0;
+            int result = buffer.Length;
 
             int bracket = 1;
             int ocode = 0;
@@ -641,7 +641,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         internal int DisconnectDomain(byte[] buffer)
         {
             int v = 0;
-            int result = 0;
+            int result = buffer.Length;
 
 
             int s = 0;
