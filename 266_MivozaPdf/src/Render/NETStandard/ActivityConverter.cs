@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
 
             this.lineDisposed.BuildDrive(this.surface.Bitmap, ((y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1)) * 4,
-                count, this.colorBuffer, colorsOffset * 4, mask, maskOffset);
+                count, this.colorBuffer, 0, mask, maskOffset);
         }
 
         internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface source, int sourceX, int sourceY, int width, int height,
