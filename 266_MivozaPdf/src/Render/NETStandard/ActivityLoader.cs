@@ -61,8 +61,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 						m9 = ( byte ) ( m18 + m19 - ( ( m18 * m19 + 255 ) >> 8 ) ) ;
 						// Alpha combines as a union: 128 over 128 gives 192.
 						m6 = ( byte ) ( m12 + m6 - ( ( m12 * m6 + 255 ) >> 8 ) ) ;
-						// The stored colour stays premultiplied because it is not divided back by
-						// the new alpha.
+						// The stored colour is divided back by the new alpha so it is straight
+						// again.
+						m7 = ( byte ) System.Math.Min ( 255 , ( m7 * 255 + m6 / 2 ) / m6 ) ;
+						m8 = ( byte ) System.Math.Min ( 255 , ( m8 * 255 + m6 / 2 ) / m6 ) ;
+						m9 = ( byte ) System.Math.Min ( 255 , ( m9 * 255 + m6 / 2 ) / m6 ) ;
 						addressPosition [ activeWrapper + m5 ] = ( m6 << 24 ) + ( m7 << 16 ) + ( m8 << 8 ) + m9 ;
 					}
 				}
@@ -108,6 +111,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 						m8 = ( byte ) ( m17 + m11 - ( ( m17 * m11 + 255 ) >> 8 ) ) ;
 						m9 = ( byte ) ( m18 + m19 - ( ( m18 * m19 + 255 ) >> 8 ) ) ;
 						m6 = ( byte ) ( m12 + m6 - ( ( m12 * m6 + 255 ) >> 8 ) ) ;
+						m7 = ( byte ) System.Math.Min ( 255 , ( m7 * 255 + m6 / 2 ) / m6 ) ;
+						m8 = ( byte ) System.Math.Min ( 255 , ( m8 * 255 + m6 / 2 ) / m6 ) ;
+						m9 = ( byte ) System.Math.Min ( 255 , ( m9 * 255 + m6 / 2 ) / m6 ) ;
 						addressPosition [ activeWrapper + m5 ] = ( m6 << 24 ) + ( m7 << 16 ) + ( m8 << 8 ) + m9 ;
 					}
 				}
@@ -156,6 +162,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 						m9 = ( byte ) ( m17 + m12 - ( ( m17 * m12 + 255 ) >> 8 ) ) ;
 						m10 = ( byte ) ( m18 + m19 - ( ( m18 * m19 + 255 ) >> 8 ) ) ;
 						m6 = ( byte ) ( m15 + m6 - ( ( m15 * m6 + 255 ) >> 8 ) ) ;
+						m8 = ( byte ) System.Math.Min ( 255 , ( m8 * 255 + m6 / 2 ) / m6 ) ;
+						m9 = ( byte ) System.Math.Min ( 255 , ( m9 * 255 + m6 / 2 ) / m6 ) ;
+						m10 = ( byte ) System.Math.Min ( 255 , ( m10 * 255 + m6 / 2 ) / m6 ) ;
 						addressPosition [ activeWrapper + 4 * m5 ] = m8 ;
 						addressPosition [ activeWrapper + 4 * m5 + 1 ] = m9 ;
 						addressPosition [ activeWrapper + 4 * m5 + 2 ] = m10 ;
@@ -205,6 +214,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 						m9 = ( byte ) ( m17 + m7 - ( ( m17 * m7 + 255 ) >> 8 ) ) ;
 						m10 = ( byte ) ( m18 + m19 - ( ( m18 * m19 + 255 ) >> 8 ) ) ;
 						m6 = ( byte ) ( m12 + m6 - ( ( m12 * m6 + 255 ) >> 8 ) ) ;
+						m8 = ( byte ) System.Math.Min ( 255 , ( m8 * 255 + m6 / 2 ) / m6 ) ;
+						m9 = ( byte ) System.Math.Min ( 255 , ( m9 * 255 + m6 / 2 ) / m6 ) ;
+						m10 = ( byte ) System.Math.Min ( 255 , ( m10 * 255 + m6 / 2 ) / m6 ) ;
 						addressPosition [ activeWrapper + 4 * m5 ] = m8 ;
 						addressPosition [ activeWrapper + 4 * m5 + 1 ] = m9 ;
 						addressPosition [ activeWrapper + 4 * m5 + 2 ] = m10 ;

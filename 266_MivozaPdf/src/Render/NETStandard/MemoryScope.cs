@@ -61,6 +61,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                 // Alpha uses the same screen formula as the colors.
                 ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+                cr = (byte)System.Math.Min(255, (cr * 255 + ca / 2) / ca);
+                cg = (byte)System.Math.Min(255, (cg * 255 + ca / 2) / ca);
+                cb = (byte)System.Math.Min(255, (cb * 255 + ca / 2) / ca);
 
                 captionHandle[lastColor + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
             }
@@ -116,6 +119,9 @@ namespace Mivoza.Pdf.Render.NetStandard
                 cb = (byte)(tb + tcb - ((tb * tcb + 255) >> 8));
 
                 ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+                cr = (byte)System.Math.Min(255, (cr * 255 + ca / 2) / ca);
+                cg = (byte)System.Math.Min(255, (cg * 255 + ca / 2) / ca);
+                cb = (byte)System.Math.Min(255, (cb * 255 + ca / 2) / ca);
 
                 captionHandle[lastColor + (4 * i)] = cr;
                 captionHandle[lastColor + (4 * i) + 1] = cg;
