@@ -901,8 +901,8 @@ namespace Mivoza.Pdf.Render.NetStandard
             PdfCosArray fontMatrix = captionHandle[PdfNames.FontMatrix] as PdfCosArray;
             if (fontMatrix != null)
             {
-                // A FontMatrix or FontBBox that does not have exactly six entries is ignored, and
-                // the converter's existing values stay in place.
+                // A FontMatrix without exactly six entries, or a FontBBox without exactly four, is
+                // ignored, and the converter's existing values stay in place.
                 switch (fontMatrix.Length)
                 {
                     case 6:
@@ -918,7 +918,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 switch (fontBBox.Length)
                 {
-                    case 6:
+                    case 4:
                         converter.LoadSelection = BitmapLayout.BuildDrive(fontBBox);
                         break;
                 }
