@@ -401,7 +401,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		internal int GetCmapIndexValue(int charCode)
 		{
 			int num = LoadData(charCode);
-			if (num == 0)
+			if (num == 0 && 61440 + charCode <= 65535)
 			{
 				num = LoadData(61440 + charCode);
 			}

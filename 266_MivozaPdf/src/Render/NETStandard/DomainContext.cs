@@ -275,7 +275,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         internal int ClearStore(int addressPosition)
         {
             int glyphId = DeployResource(addressPosition);
-            if (glyphId == 0)
+            if (glyphId == 0 && 0xF000 + addressPosition <= 0xFFFF)
             {
                 // Retries in the 0xF000 range, so code 0x41 becomes 0xF041.
                 glyphId = DeployResource(0xF000 + addressPosition);
