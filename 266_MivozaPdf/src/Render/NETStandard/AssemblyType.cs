@@ -107,6 +107,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				y = childWindow >> 16;
 				if (x >= 0 && x < width && y >= 0 && y < height)
 				{
+					captionHandle.GetNthPixel(i4, baseGray, 0);
 					x0 = line & 0xffff;
 					y0 = childWindow & 0xffff;
 					ListStore(userDataCollection, width, height, 2, x, y, baseGray1);
@@ -168,8 +169,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 		private static void DisconnectDeployment(PdfRenderingSurface captionHandle, int lastColor, int filterSet, PdfRenderingSurface userDataCollection, int line, int childWindow, int lineDisposed, int syncObjectMap, int childFilter, int windowSet, bool firstFilter)
 		{
-			// The four-byte output buffer is never read from the destination, so each blend starts
-			// from the values left by the previous written pixel.
+			// The four-byte output buffer is read from the destination, so each blend starts
+			// from the existing pixel.
 			byte[] srcGray = new byte[2], baseGray = new byte[4];
 			int i4 = (filterSet - captionHandle.Y) * captionHandle.Width + (lastColor - captionHandle.X);
 			int iB, iColor, x, y;
@@ -181,6 +182,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				if (x >= 0 && x < width && y >= 0 && y < height)
 				{
 					int m = userDataCollection.GetNthPixel(y * width + x, srcGray, 0);
+					captionHandle.GetNthPixel(i4, baseGray, 0);
 					iB = 255 - DialogResolver.DisconnectDeployment(srcGray[1], windowSet);
 					iColor = DialogResolver.DisconnectDeployment(srcGray[0], windowSet);
 					baseGray[0] = (byte)(iColor + DialogResolver.DisconnectDeployment(baseGray[0], iB));
@@ -323,6 +325,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				if (x >= 0 && x < width && y >= 0 && y < height)
 				{
 					int m = userDataCollection.GetNthPixel(y * width + x, baseGray, 0);
+					captionHandle.GetNthPixel(i4, srcGray, 0);
 					iB = 255 - baseGray[1];
 					srcGray[0] = (byte)(baseGray[0] + DialogResolver.DisconnectDeployment(srcGray[0], iB));
 					srcGray[1] = (byte)(baseGray[0] + DialogResolver.DisconnectDeployment(srcGray[1], iB));
