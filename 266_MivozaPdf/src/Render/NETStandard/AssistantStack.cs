@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             }
             else if (this.image.BitsPerComponent == 2)
             {
-                int length = (activeSyncObject + 3) / 4;
+                int length = (activeSyncObject + addressPosition % 4 + 3) / 4;
                 byte[] buffer2 = new byte[length];
                 this.handlerLength = activeWrapper * this.previousValues + addressPosition / 4;
                 ((Stream)this.image.ImageStream).Position = (long)this.handlerLength;
@@ -118,19 +118,19 @@ namespace Mivoza.Pdf.Render.NETStandard
                     for (int index = 0; index < activeSyncObject; ++index)
                     {
                         // Multiplying by 85 spreads 0..3 evenly over 0..255, so 3*85 = 255.
-                        previousValues[handlerLength + 2 * index] = (byte)(((int)buffer2[index / 4] >> 2 * (3 - addressPosition % 4) & 3) * 85);
+                        previousValues[handlerLength + 2 * index] = (byte)(((int)buffer2[(addressPosition % 4 + index) / 4] >> 2 * (3 - (addressPosition + index) % 4) & 3) * 85);
                         previousValues[handlerLength + 2 * index + 1] = byte.MaxValue;
                     }
                 }
                 else
                 {
                     for (int index = 0; index < activeSyncObject; ++index)
-                        previousValues[handlerLength + index] = (byte)(((int)buffer2[index / 4] >> 2 * (3 - addressPosition % 4) & 3) * 85);
+                        previousValues[handlerLength + index] = (byte)(((int)buffer2[(addressPosition % 4 + index) / 4] >> 2 * (3 - (addressPosition + index) % 4) & 3) * 85);
                 }
             }
             else if (this.image.BitsPerComponent == 4)
             {
-                int length = (activeSyncObject + 1) / 2;
+                int length = (activeSyncObject + addressPosition % 2 + 1) / 2;
                 byte[] buffer3 = new byte[length];
                 this.handlerLength = activeWrapper * this.previousValues + addressPosition / 2;
                 ((Stream)this.image.ImageStream).Position = (long)this.handlerLength;
@@ -139,9 +139,9 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     for (int index = 0; index < activeSyncObject; ++index)
                     {
-                        // The even index takes the high nibble and the odd index takes the low
+                        // The even column takes the high nibble and the odd column takes the low
                         // nibble.
-                        previousValues[handlerLength + 2 * index] = (byte)((int)buffer3[index / 2] >> 4 * (1 - index % 2) & 15);
+                        previousValues[handlerLength + 2 * index] = (byte)((int)buffer3[(addressPosition % 2 + index) / 2] >> 4 * (1 - (addressPosition + index) % 2) & 15);
                         // Adding v<<4 to v gives v*17, which spreads 0..15 over 0..255. For
                         // example, 15 becomes 255.
                         previousValues[handlerLength + 2 * index] = (byte)((uint)previousValues[handlerLength + 2 * index] + ((uint)previousValues[handlerLength + 2 * index] << 4));
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     for (int index = 0; index < activeSyncObject; ++index)
                     {
-                        previousValues[handlerLength + index] = (byte)((int)buffer3[index / 2] >> 4 * (1 - index % 2) & 15);
+                        previousValues[handlerLength + index] = (byte)((int)buffer3[(addressPosition % 2 + index) / 2] >> 4 * (1 - (addressPosition + index) % 2) & 15);
                         previousValues[handlerLength + index] = (byte)((uint)previousValues[handlerLength + index] + ((uint)previousValues[handlerLength + index] << 4));
                     }
                 }
