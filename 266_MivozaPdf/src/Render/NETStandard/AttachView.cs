@@ -592,10 +592,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                         // dst*(255-srcA). Otherwise it adds srcA*(excess)/src to that. The
                         // division by g only happens when the test fails, and that needs g*a + b*f
                         // > f*a. Because g and b are bytes, this can in principle hold with g = 0,
-                        // if b*f > f*a. Callers must accept that case.
-                        b = (byte)((cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
-                        c = (byte)((cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
-                        e = (byte)((cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
+                        // if b*f > f*a. That case takes the first branch.
+                        b = (byte)((g == 0 || cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
+                        c = (byte)((h == 0 || cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
+                        e = (byte)((i == 0 || cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
                         // Alpha union as f + a - f*a/255 with shift rounding. With f = 128 and a =
                         // 128, this gives 256 - 64 = 192.
                         a = (byte)((f + a) - ((f * a + 255) >> 8));
@@ -648,9 +648,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         int cg6 = f * a;
 
-                        b = (byte)((cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
-                        c = (byte)((cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
-                        e = (byte)((cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
+                        b = (byte)((g == 0 || cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
+                        c = (byte)((h == 0 || cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
+                        e = (byte)((i == 0 || cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
                         a = (byte)((f + a) - ((f * a + 255) >> 8));
                         addressPosition[activeWrapper + p] = (a << 24) + (b << 16) + (c << 8) + e;
                     }
@@ -699,9 +699,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         int cg6 = f * a;
 
-                        b = (byte)((cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
-                        c = (byte)((cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
-                        e = (byte)((cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
+                        b = (byte)((g == 0 || cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
+                        c = (byte)((h == 0 || cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
+                        e = (byte)((i == 0 || cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
                         a = (byte)((f + a) - ((f * a + 255) >> 8));
                         addressPosition[activeWrapper + p * 4] = b;
                         addressPosition[activeWrapper + p * 4 + 1] = c;
@@ -752,9 +752,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         int cg6 = f * a;
 
-                        b = (byte)((cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
-                        c = (byte)((cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
-                        e = (byte)((cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
+                        b = (byte)((g == 0 || cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
+                        c = (byte)((h == 0 || cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
+                        e = (byte)((i == 0 || cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
                         a = (byte)((f + a) - ((f * a + 255) >> 8));
                         addressPosition[activeWrapper + p * 4] = b;
                         addressPosition[activeWrapper + p * 4 + 1] = c;
@@ -805,9 +805,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         int cg6 = f * a;
 
-                        b = (byte)((cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
-                        c = (byte)((cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
-                        e = (byte)((cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
+                        b = (byte)((g == 0 || cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
+                        c = (byte)((h == 0 || cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
+                        e = (byte)((i == 0 || cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
                         addressPosition[activeWrapper + p * 3] = b;
                         addressPosition[activeWrapper + p * 3 + 1] = c;
                         addressPosition[activeWrapper + p * 3 + 2] = e;
@@ -868,9 +868,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         int cg6 = f * a;
 
-                        b = (byte)((cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
-                        c = (byte)((cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
-                        e = (byte)((cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
+                        b = (byte)((g == 0 || cg3 + red <= cg6 ? (g * iA + b * iF) : (f * (cg3 + red - cg6)) / g + (g * iA + b * iF) + 255) >> 8);
+                        c = (byte)((h == 0 || cg5 + green <= cg6 ? (h * iA + c * iF) : (f * (cg5 + green - cg6)) / h + (h * iA + c * iF) + 255) >> 8);
+                        e = (byte)((i == 0 || cg7 + blue <= cg6 ? (i * iA + e * iF) : (f * (cg7 + blue - cg6)) / i + (i * iA + e * iF) + 255) >> 8);
                         addressPosition[activeWrapper + p * 3] = b;
                         addressPosition[activeWrapper + p * 3 + 1] = c;
                         addressPosition[activeWrapper + p * 3 + 2] = e;
@@ -910,7 +910,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         // The same two-branch dodge formula, on a single grey channel. e is the
                         // divisor, and it is only reached when e*255 + b*c > c*255.
-                        b = (byte)((cg3 + red <= cg6 ? (e * iA + b * iF) : (c * (cg3 + red - cg6)) / e + (e * iA + b * iF) + 255) >> 8);
+                        b = (byte)((e == 0 || cg3 + red <= cg6 ? (e * iA + b * iF) : (c * (cg3 + red - cg6)) / e + (e * iA + b * iF) + 255) >> 8);
                         addressPosition[activeWrapper + p] = b;
                     }
                 }
@@ -948,7 +948,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         int cg3 = e * a;
                         int cg6 = c * a;
 
-                        b = (byte)((cg3 + red <= cg6 ? (e * iA + b * iF) : (c * (cg3 + red - cg6)) / e + (e * iA + b * iF) + 255) >> 8);
+                        b = (byte)((e == 0 || cg3 + red <= cg6 ? (e * iA + b * iF) : (c * (cg3 + red - cg6)) / e + (e * iA + b * iF) + 255) >> 8);
                         addressPosition[activeWrapper + p] = b;
                     }
                 }
@@ -986,7 +986,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         int cg3 = e * a;
                         int cg6 = c * a;
 
-                        b = (byte)((cg3 + red <= cg6 ? (e * iA + b * iF) : (c * (cg3 + red - cg6)) / e + (e * iA + b * iF) + 255) >> 8);
+                        b = (byte)((e == 0 || cg3 + red <= cg6 ? (e * iA + b * iF) : (c * (cg3 + red - cg6)) / e + (e * iA + b * iF) + 255) >> 8);
                         a = (byte)((c + a) - ((c * a + 255) >> 8));
 
                         addressPosition[activeWrapper + p * 2] = b;
@@ -1033,7 +1033,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         int cg3 = e * a;
                         int cg6 = c * a;
 
-                        b = (byte)((cg3 + red <= cg6 ? (e * iA + b * iF) : (c * (cg3 + red - cg6)) / e + (e * iA + b * iF) + 255) >> 8);
+                        b = (byte)((e == 0 || cg3 + red <= cg6 ? (e * iA + b * iF) : (c * (cg3 + red - cg6)) / e + (e * iA + b * iF) + 255) >> 8);
                         a = (byte)((c + a) - ((c * a + 255) >> 8));
 
                         addressPosition[activeWrapper + p * 2] = b;

@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                         destinationBlue =
                             (byte)
-                            (((paintedBlue <= paintedAlpha)
+                            (((sourceBlue == 0 || paintedBlue <= paintedAlpha)
                             ? (sourceBlue * backdropAlpha) + (destinationBlue * sourceBackdropAlpha)
                             : ((sourceAlpha * ((sourceBlue * destinationAlpha) + shapeBlue - paintedAlpha)) / sourceBlue)
                             + (sourceBlue * backdropAlpha)
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                         destinationGreen =
                             (byte)
-                            (((paintedGreen <= paintedAlpha)
+                            (((sourceGreen == 0 || paintedGreen <= paintedAlpha)
                             ? (sourceGreen * backdropAlpha) + (destinationGreen * sourceBackdropAlpha)
                             : ((sourceAlpha * ((sourceGreen * destinationAlpha) + shapeGreen - paintedAlpha)) / sourceGreen)
                             + (sourceGreen * backdropAlpha)
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                         destinationRed =
                             (byte)
-                            (((paintedRed <= paintedAlpha)
+                            (((sourceRed == 0 || paintedRed <= paintedAlpha)
                             ? (sourceRed * backdropAlpha) + (destinationRed * sourceBackdropAlpha)
                             : ((sourceAlpha * ((sourceRed * destinationAlpha) + shapeRed - paintedAlpha)) / sourceRed)
                             + (sourceRed * backdropAlpha)
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                         destinationBlue =
                             (byte)
-                            (((paintedBlue <= paintedAlpha)
+                            (((sourceBlue == 0 || paintedBlue <= paintedAlpha)
                             ? (sourceBlue * backdropAlpha) + (destinationBlue * sourceBackdropAlpha)
                             : ((sourceAlpha * ((sourceBlue * destinationAlpha) + shapeBlue - paintedAlpha)) / sourceBlue)
                             + (sourceBlue * backdropAlpha)
@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                         destinationGreen =
                             (byte)
-                            (((paintedGreen <= paintedAlpha)
+                            (((sourceGreen == 0 || paintedGreen <= paintedAlpha)
                             ? (sourceGreen * backdropAlpha) + (destinationGreen * sourceBackdropAlpha)
                             : ((sourceAlpha * ((sourceGreen * destinationAlpha) + shapeGreen - paintedAlpha)) / sourceGreen)
                             + (sourceGreen * backdropAlpha)
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                         destinationRed =
                             (byte)
-                            (((paintedRed <= paintedAlpha)
+                            (((sourceRed == 0 || paintedRed <= paintedAlpha)
                             ? (sourceRed * backdropAlpha) + (destinationRed * sourceBackdropAlpha)
                             : ((sourceAlpha * ((sourceRed * destinationAlpha) + shapeRed - paintedAlpha)) / sourceRed)
                             + (sourceRed * backdropAlpha)
