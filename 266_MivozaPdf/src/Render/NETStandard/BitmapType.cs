@@ -156,8 +156,8 @@ namespace Mivoza.Pdf.Render.NETStandard
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override void Clear(byte r, byte g, byte b, byte a)
         {
-            // Clear packs colour as ARGB, not the BGRA order that GetPixel and SetPixel use.
-            int color = (a << 24) + (r << 16) + (g << 8) + b;
+            // Clear packs colour in the same BGRA order that GetPixel and SetPixel use.
+            int color = (b << 24) + (g << 16) + (r << 8) + a;
             for (int i = 0; i < bitmap.Length; i++)
             {
                 bitmap[i] = color;

@@ -169,9 +169,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override void Clear(byte r, byte g, byte b, byte a)
         {
-            // Clear packs colour as ARGB, not the layout GetPixel reads, where the low byte comes
-            // out first as red.
-            int color = (a << 24) + (r << 16) + (g << 8) + b;
+            // Clear packs colour in the layout GetPixel reads, where the low byte comes out first
+            // as red.
+            int color = (a << 24) + (b << 16) + (g << 8) + r;
             for (int i = 0; i < bitmap.Length; i++)
             {
                 bitmap[i] = color;
