@@ -44,9 +44,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 			// per colour component.
 			if (graphicShading.Functions.Length != 0)
 				m_compCount = 1;
-			// At 32 bits the shift would wrap, so -1 is stored instead; as a divisor it flips the
-			// sign of the mapped coordinate, so the 32-bit case follows a different rule from
-			// narrower widths.
+			// At 32 bits the shift would wrap, so -1 is stored instead; the coordinate mapping
+			// uses the full 32-bit maximum as its divisor in that case.
 			m_maxIndependentCoord = m_bitsPerCoordinate == 32 ? -1 : (1 << m_bitsPerCoordinate) - 1;
 			m_maxIndependent = (1 << m_bitsPerComponent) - 1;
 			Core.Cos.PdfCosArray decodeArray = cosStream[Core.PdfNames.Decode] as Core.Cos.PdfCosArray;
@@ -83,8 +82,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 		{
 			// Maps a raw code linearly onto the decode range; with 8 bits and a range of 0 to 100,
 			// code 255 gives 100 and code 51 gives 20.
-			x = m_decode0 + (double)m_bitStreamReader.ReadBits(m_bitsPerCoordinate) * (m_decode1 - m_decode0) / m_maxIndependentCoord;
-			y = m_decode2 + (double)m_bitStreamReader.ReadBits(m_bitsPerCoordinate) * (m_decode3 - m_decode2) / m_maxIndependentCoord;
+			double maxCoord = m_bitsPerCoordinate == 32 ? (double)uint.MaxValue : (double)m_maxIndependentCoord;
+			x = m_decode0 + (double)m_bitStreamReader.ReadBits(m_bitsPerCoordinate) * (m_decode1 - m_decode0) / maxCoord;
+			y = m_decode2 + (double)m_bitStreamReader.ReadBits(m_bitsPerCoordinate) * (m_decode3 - m_decode2) / maxCoord;
 		}
 
 		void ReadColorInfo(ref double r, ref double g, ref double b)

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		private int bitsPerComponent;
 		private int bitsPerFlag;
 		private int componentCount;
-		private int maxCoordinateValue;
+		private double maxCoordinateValue;
 		private int maxComponentValue;
 		private double xMin;
 		private double xMax;
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			// In C#, 1 << 32 shifts by 0 and yields 1, so a 32-bit coordinate width is handled
 			// apart from the shift.
-			maxCoordinateValue = ((bitsPerCoordinate == 32) ? (-1) : ((1 << bitsPerCoordinate) - 1));
+			maxCoordinateValue = ((bitsPerCoordinate == 32) ? (double)uint.MaxValue : ((1 << bitsPerCoordinate) - 1));
 			maxComponentValue = (1 << bitsPerComponent) - 1;
 			if (((PdfCosDictionary)cosStream)[PdfNames.Decode] is PdfCosArray pdfCosArray)
 			{
