@@ -61,10 +61,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                 this.colorBuffer[2 * i + 1] = alpha;
             }
 
-            // The colours are written from index 0 but read from colorsOffset * 2, so a nonzero
-            // offset reads past the converted data.
+            // The colours are written from index 0 and read from index 0, since colorsOffset was
+            // already applied while converting.
             this.lineDisposed.FindEditor(this.surface.Bitmap, ((y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1)) * 2,
-                count, this.colorBuffer, colorsOffset * 2, mask, maskOffset);
+                count, this.colorBuffer, 0, mask, maskOffset);
         }
 
         internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface source, int sourceX, int sourceY, int width, int height,
