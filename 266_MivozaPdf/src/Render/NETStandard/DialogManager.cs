@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			if (image.BitsPerComponent == 1)
 			{
-				int byteWidth = (width + 7) / 8;
+				int byteWidth = (x % 8 + width + 7) / 8;
 				byte[] buffer = new byte[byteWidth];
 				this.line = y * this.imageLineLength + x / 8;
 				image.ImageStream.Position = this.line;
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				{
 					// Values stay unscaled (0 or 1 here) so that they compare directly against the
 					// key range.
-					result[offset + px * 2] = (byte)((buffer[px / 8] >> (7 - (px % 8))) & 1);
+					result[offset + px * 2] = (byte)((buffer[(x % 8 + px) / 8] >> (7 - ((x + px) % 8))) & 1);
 
 					result[offset + (px * 2) + 1] = (byte)((result[offset + px * 2] >= keyMask[0] && result[offset + px * 2] <= keyMask[1]) ?
 												 0 : 255);
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 			else if(image.BitsPerComponent == 2)
 			{
-				int byteWidth = (width + 3) / 4;
+				int byteWidth = (x % 4 + width + 3) / 4;
 				byte[] buffer = new byte[byteWidth];
 				this.line = y * this.imageLineLength + x / 4;
 				image.ImageStream.Position = this.line;
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				
 				for (int px = 0; px < width; px++)
 				{
-					result[offset + px * 2] = (byte)(((buffer[px/4] >> (6 - (2 *((px + x)%4)))) & (int)3));
+					result[offset + px * 2] = (byte)(((buffer[(px + x % 4)/4] >> (6 - (2 *((px + x)%4)))) & (int)3));
 					result[offset + (px * 2) + 1] = (byte)((result[offset + px * 2] >= keyMask[0] && result[offset + px * 2] <= keyMask[1]) ?
 													 0 : 255);
 
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 			else if(image.BitsPerComponent == 4)
 			{
-				int byteWidth = (width+1)/2;
+				int byteWidth = (x % 2 + width + 1) / 2;
 				byte[] buffer = new byte[byteWidth];
 				this.line = y * this.imageLineLength + x / 2;
 				image.ImageStream.Position = this.line;
@@ -100,8 +100,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 				
 				for (int px = 0; px < width; px++)
 				{
-					// Nibbles are chosen by px % 2 relative to the span, not the absolute column.
-					result[offset + px * 2] = (byte)((buffer[px / 2] >> (4 * (1 - (px % 2)))) & (int)15);
+					// Nibbles are chosen by the absolute column, (px + x) % 2.
+					result[offset + px * 2] = (byte)((buffer[(px + x % 2) / 2] >> (4 * (1 - ((px + x) % 2)))) & (int)15);
 					result[offset + (px * 2) + 1] = (byte)((result[offset + px * 2] >= keyMask[0] && result[offset + px * 2] <= keyMask[1]) ?
 													 0 : 255);
 
