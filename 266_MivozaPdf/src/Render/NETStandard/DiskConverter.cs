@@ -262,6 +262,13 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 cellsChecked = fileList[g];
 
+                m0 = 1;
+                m1 = 0;
+                m2 = 0;
+                m3 = 1;
+                dx = 0;
+                dy = 0;
+
                 if ((cellsChecked.Flags & (1 << 1)) == (1 << 1))
                 {
                     dx = cellsChecked.Argument1;

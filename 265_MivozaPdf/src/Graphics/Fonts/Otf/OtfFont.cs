@@ -708,18 +708,17 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     compAttributes.YScale = PdfNumberReader.ReadF2Dot14(stream, readBuffer);
                 }
             } while ((flags & 0x20) != 0x0);
-            double xScale = 1.0;
-            double scale01 = 0.0;
-            double scale10 = 0.0;
-            double yScale = 1.0;
-            double argument1 = 0.0;
-            double argument2 = 0.0;
             for (int i = 0; i < compAttributesArr.Count; ++i)
             {
                 compAttributes = compAttributesArr[i];
+                double xScale = 1.0;
+                double scale01 = 0.0;
+                double scale10 = 0.0;
+                double yScale = 1.0;
+                double argument1 = 0.0;
+                double argument2 = 0.0;
                 // Arguments are used as offsets only when bit 0x2 is set. Offsets and scales not
-                // set by a component carry over from the previous component, since the variables
-                // live outside the loop.
+                // set by a component stay at the identity for that component.
                 if ((compAttributes.Flags & 0x2) == 0x2)
                 {
                     argument1 = compAttributes.Argument1;
