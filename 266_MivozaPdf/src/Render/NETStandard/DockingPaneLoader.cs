@@ -885,7 +885,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			PdfCosArray fontBBox = (addressPosition[PdfNames.FontBBox]) as PdfCosArray;
 			if (fontBBox != null)
 			{
-				if (fontBBox.Length == 6)
+				if (fontBBox.Length == 4)
 				{
 					type3Font.DisablePciture = AssistantToken.SortCommand(fontBBox);
 				}
