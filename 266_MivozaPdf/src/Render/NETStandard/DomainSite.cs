@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					rowBuffer[i * 2 + 1] = alpha;
 				}
 			}
-			this.nextColor.SortCommand(surface.Bitmap, (y - surface.Bounds.Y1) * surface.nextColor + (x - surface.Bounds.X1), length, rowBuffer, colorOffset * 2, covers, cover);
+			this.nextColor.SortCommand(surface.Bitmap, (y - surface.Bounds.Y1) * surface.nextColor + (x - surface.Bounds.X1), length, rowBuffer, 0, covers, cover);
 		}
 
 		internal override void OpenMemory(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// be swapped.
 			for (int y = 0; y < height; y++)
 			{
-				this.nextColor.SortCommand(surface.Bitmap, ((y + dstY - surface.Bounds.Y1) * surface.nextColor + (dstX - surface.Bounds.X1)), width, srcBuf, ((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 2, maskBuf, (y * maskOffset + srcOffset));
+				this.nextColor.SortCommand(surface.Bitmap, ((y + dstY - surface.Bounds.Y1) * surface.nextColor + (dstX - surface.Bounds.X1)), width, srcBuf, ((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 2, maskBuf, (maskOrigin + y * maskOffset + srcOffset));
 			}
 		}
 	}
