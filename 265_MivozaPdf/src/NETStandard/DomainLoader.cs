@@ -390,13 +390,13 @@ namespace Mivoza.Pdf.NETStandard
 
 		/// <summary>
 		/// Reads a literal string after the opening '(' up to the matching ')'. Nested parentheses
-		/// are counted and kept. The return value is set only by end of stream or by the closing
-		/// parenthesis. If the buffer fills first, the result stays 0.
+		/// are counted and kept. If the buffer fills first, the string is cut at the buffer's
+		/// length and the rest of it is skipped.
 		/// </summary>
 		internal int EnableBookmark(byte[] buffer)
 		{
 			int length = 0;
-			int result = 0;
+			int result = -1;
 			int depth = 1;
 			int octal = 0;
 			int current = 0;
@@ -511,18 +511,37 @@ namespace Mivoza.Pdf.NETStandard
 					continue;
 				}
 			}
+			if (result < 0)
+			{
+				result = length;
+				while (depth > 0 && (current = stream.ReadByte()) != -1)
+				{
+					if (current == '\\')
+					{
+						stream.ReadByte();
+					}
+					else if (current == '(')
+					{
+						depth++;
+					}
+					else if (current == ')')
+					{
+						depth--;
+					}
+				}
+			}
 			return result;
 		}
 
 		/// <summary>
 		/// Reads a hex string up to '&gt;'. Bytes that are not hex digits are skipped. An odd final
 		/// digit is dropped, since a byte is only written after its second digit. As with
-		/// EnableBookmark, if the buffer fills before '&gt;', the result stays 0.
+		/// EnableBookmark, if the buffer fills before '&gt;', the rest up to '&gt;' is skipped.
 		/// </summary>
 		internal int DisconnectDomain(byte[] buffer)
 		{
 			int length = 0;
-			int result = 0;
+			int result = -1;
 			bool highRead = false;
 			int high = 0;
 			while (length < buffer.Length)
@@ -580,6 +599,16 @@ namespace Mivoza.Pdf.NETStandard
 				case 32:
 					continue;
 				}
+			}
+			if (result < 0)
+			{
+				result = length;
+				int next;
+				do
+				{
+					next = stream.ReadByte();
+				}
+				while (next != '>' && next != -1);
 			}
 			return result;
 		}

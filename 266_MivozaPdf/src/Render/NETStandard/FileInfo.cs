@@ -354,7 +354,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         internal int IncreaseQueue(byte[] buffer)
         {
             int length = 0;
-            int result = 0;
+            int result = -1;
             int depth = 1;
             int octal = 0;
             int value = 0;
@@ -477,13 +477,33 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
             }
 
+            if (result < 0)
+            {
+                result = length;
+                while (depth > 0 && (value = this.stream.ReadByte()) != -1)
+                {
+                    if (value == 92)
+                    {
+                        this.stream.ReadByte();
+                    }
+                    else if (value == 40)
+                    {
+                        ++depth;
+                    }
+                    else if (value == 41)
+                    {
+                        --depth;
+                    }
+                }
+            }
+
             return result;
         }
 
         internal int RemoveFunction(byte[] buffer)
         {
             int length = 0;
-            int result = 0;
+            int result = -1;
             bool hasHigh = false;
             int high = 0;
             while (length < buffer.Length)
@@ -540,6 +560,17 @@ namespace Mivoza.Pdf.Render.NetStandard
                     default:
                         continue;
                 }
+            }
+
+            if (result < 0)
+            {
+                result = length;
+                int next;
+                do
+                {
+                    next = this.stream.ReadByte();
+                }
+                while (next != 62 && next != -1);
             }
 
             return result;
