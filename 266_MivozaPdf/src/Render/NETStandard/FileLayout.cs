@@ -691,11 +691,11 @@ namespace Mivoza.Pdf.Render.NETStandard
                         exitStatus = (byte)((originUpper * syncValue + 0xFF) >> 8);
                         allocateValue = addressPosition[activeWrapper + 2 * saveIndex];
                         viewContainerValue = addressPosition[activeWrapper + 2 * saveIndex + 1];
-                        // The destination grey is not premultiplied by its alpha before blending.
-                        // Only the source value is premultiplied. For a destination with alpha 0,
-                        // oppositeDest is 255 and the destination value still feeds the formula
-                        // through the Cb*(1-as) term.
-                        originUpper = allocateValue;
+                        // The destination grey is premultiplied by its alpha before blending, as
+                        // the source value is. For a destination with alpha 0, oppositeDest is 255
+                        // and the premultiplied destination value is 0, so the Cb*(1-as) term
+                        // drops out.
+                        originUpper = (byte)((allocateValue * viewContainerValue + 0xFF) >> 8);
                         byte opposite = (byte)(255 - syncValue);
                         byte oppositeDest = (byte)(255 - viewContainerValue);
                         allocateValue = (byte)(((exitStatus * originUpper) + exitStatus * oppositeDest + originUpper * opposite + 0xFF) >> 8);
@@ -746,7 +746,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         exitStatus = (byte)((viewUpper * syncValue + 0xFF) >> 8);
                         allocateValue = addressPosition[activeWrapper + 2 * saveIndex];
                         viewContainerValue = addressPosition[activeWrapper + 2 * saveIndex + 1];
-                        originUpper = allocateValue;
+                        originUpper = (byte)((allocateValue * viewContainerValue + 0xFF) >> 8);
                         byte opposite = (byte)(255 - syncValue);
                         byte oppositeDest = (byte)(255 - viewContainerValue);
                         allocateValue = (byte)(((exitStatus * originUpper) + exitStatus * oppositeDest + originUpper * opposite + 0xFF) >> 8);
