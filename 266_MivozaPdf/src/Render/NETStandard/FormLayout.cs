@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			while (i2 < handlerLength.Count)
 			{
 				// Entries of this kind are never merged; they are copied forward as they stand.
-				if (entry.DeployDatabase == ActivatorInfo.previousValues)
+				if (handlerLength[i2].DeployDatabase == ActivatorInfo.previousValues)
 				{
 					handlerLength[++i1] = handlerLength[i2];
 				}
@@ -210,9 +210,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 						{
 							if (handlerLength[i2].DeployDatabase == ActivatorInfo.addressPosition)
 							{
-								// The non-short-circuit | makes both calls run, so both glyph
-								// values are appended, even if the first add fails.
-								if (!(ConnectDatabase(handlerLength[i1].EnableBookmark) | ConnectDatabase(handlerLength[i2].EnableBookmark)))
+								// The non-short-circuit & makes both calls run, so the entries
+								// merge only when both glyph values are appended.
+								if (ConnectDatabase(handlerLength[i1].EnableBookmark) & ConnectDatabase(handlerLength[i2].EnableBookmark))
 								{
 									handlerLength[i1].DeployDatabase = ActivatorInfo.activeSyncObject;
 									handlerLength[i1].DisconnectOutline = (ushort)(handlerLength[i2].SortGroup - handlerLength[i1].DeleteBuilder);
@@ -234,7 +234,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 							{
 								if ((handlerLength[i2].SortGroup - handlerLength[i1].DeleteBuilder) <= 0x3FFF)
 								{
-									if (!ConnectDatabase(handlerLength[i2].EnableBookmark))
+									if (ConnectDatabase(handlerLength[i2].EnableBookmark))
 									{
 										handlerLength[i1].DisconnectOutline = (ushort)(handlerLength[i2].SortGroup - handlerLength[i1].DeleteBuilder);
 										goto next;
