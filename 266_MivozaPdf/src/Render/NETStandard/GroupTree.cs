@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 			else if(image.BitsPerComponent == 2)
 			{
-				int byteWidth = ((width + 3) / 4);
+				int byteWidth = ((x % 4 + width + 3) / 4);
 				byte[] buffer = new byte[byteWidth];
 				this.line = y * this.imageLineLength + x / 4;
 				image.ImageStream.Position = this.line;
@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 					for (int px = 0; px < width; px++)
 					{
 						// A 2-bit sample from 0 to 3 times 85 covers 0, 85, 170 and 255.
-						result[offset + px * 2] = (byte)(((buffer[px/4] >> (6-(2*((px + x)%4)))) & (int)3) * 85);
+						result[offset + px * 2] = (byte)(((buffer[(px + x % 4)/4] >> (6-(2*((px + x)%4)))) & (int)3) * 85);
 						result[offset + (px * 2) + 1] = 255;
 					}
 				}
@@ -113,13 +113,13 @@ namespace Mivoza.Pdf.Render.NetStandard
 				{
 					for (int px = 0; px < width; px++)
 					{
-						result[offset + px] = (byte)(((buffer[px / 4] >> (6-(2*((px + x)%4)))) & (int)3) * 85);
+						result[offset + px] = (byte)(((buffer[(px + x % 4) / 4] >> (6-(2*((px + x)%4)))) & (int)3) * 85);
 					}
 				}
 			}
 			else if(image.BitsPerComponent == 4)
 			{
-				int byteWidth = (width+1)/2;
+				int byteWidth = (x % 2 + width + 1)/2;
 				byte[] buffer = new byte[byteWidth];
 				this.line = y * this.imageLineLength + x / 2;
 				image.ImageStream.Position = this.line;
@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				{
 					for (int px = 0; px < width; px++)
 					{
-						result[offset + px * 2] = (byte)((buffer[px / 2] >> (4*(1-(px%2)))) & (int)15);
+						result[offset + px * 2] = (byte)((buffer[(px + x % 2) / 2] >> (4*(1-((px + x)%2)))) & (int)15);
 						// Copying the nibble into the high half scales 0..15 to 0..255, so 0xA
 						// becomes 0xAA.
 						result[offset + px * 2] = (byte)(result[offset + px * 2] + (result[offset + px * 2]<<4));
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				{
 					for (int px = 0; px < width; px++)
 					{
-						result[offset + px] = (byte)((buffer[px / 2] >> (4 * (1 - (px % 2)))) & (int)15);
+						result[offset + px] = (byte)((buffer[(px + x % 2) / 2] >> (4 * (1 - ((px + x) % 2)))) & (int)15);
 						result[offset + px] = (byte)(result[offset + px] + (result[offset + px]<<4));
 					}
 				}
