@@ -803,7 +803,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				vertices[i] = new PluginProvider();
 			}
 
-			if (!commandManager.ReduceEmulator(vertices, 0, vertices.Length, matrix))
+			if (!commandManager.ReduceEmulator(vertices, 0, verticesPerRow, matrix))
 			{
 				return;
 			}
@@ -858,7 +858,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				vertices[i] = new PluginProvider();
 			}
 
-			if (!commandManager.ReduceEmulator(vertices, 0, vertices.Length, matrix))
+			if (!commandManager.ReduceEmulator(vertices, 0, verticesPerRow, matrix))
 			{
 				return;
 			}
@@ -1599,7 +1599,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				vertices[i] = new PluginProvider();
 			}
 
-			if (!commandManager.ReduceEmulator(vertices, 0, vertices.Length, matrix))
+			if (!commandManager.ReduceEmulator(vertices, 0, verticesPerRow, matrix))
 			{
 				return;
 			}
