@@ -74,10 +74,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             byte[][] bitmap = this.surface.Bitmap;
 
-            // The colours are written from index 0, but the read starts at colorsOffset * 2, so
-            // they line up only when colorsOffset is 0.
+            // The colours are written from index 0, and the read also starts at index 0.
             this.lineDisposed.ListStore(bitmap[y - this.surface.Bounds.Y1],
-                x - this.surface.Bounds.X1, count, this.colorBuffer, colorsOffset * 2, mask, maskOffset);
+                x - this.surface.Bounds.X1, count, this.colorBuffer, 0, mask, maskOffset);
         }
 
         internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface source, int sourceX, int sourceY, int width, int height,
