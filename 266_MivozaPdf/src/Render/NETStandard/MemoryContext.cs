@@ -458,7 +458,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                     while (s-- > 0)
                     {
-                        Int32 lim = lastColor.GetNthPixel(userDataCollection - n, register, 0);
+                        Int32 lim = lastColor.GetNthPixel(n--, register, 0);
 
                         for (Int32 j = 0; j < div; ++j)
                         {
@@ -857,8 +857,8 @@ namespace Mivoza.Pdf.Render.NetStandard
             Byte[] buffer = new Byte[line];
             Int32 bufferPos = 0;
 
-            // Skip the record's start row, then read its tap count.
-            firstarray++;
+            // Start at the ring slot of the record's start row, then read its tap count.
+            methodCallIndex = (contribH[firstarray++] % userDataCollection.CloneAssistant) * line;
 
             n = contribH[firstarray++];
 
@@ -874,7 +874,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 while (count-- > 0)
                 {
                     erg += connect[src] * contrib[d++];
-                    src += line;
+                    src = (src + line) % connect.Length;
                 }
 
                 // Both passes add 8 fractional bits, so 16 are removed here: 0x7F8000 + 0x8000 =
