@@ -33,13 +33,21 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			//switch to RGB
 			Byte temp = 0;
-			// Swaps within each chunk counted from offset, so lastPosition and each read must stay
-			// on a three-byte pixel boundary or channels shift.
-			for (var i = offset; i < offset + cnt - 2; i += 3)
+			// Channels are placed by absolute position, so reads may start and end mid-pixel.
+			var source = (innerStream as PdfBgrRenderingSurface).Bitmap;
+			for (var i = 0; i < cnt; i++)
 			{
-				temp = buffer[i];
-				buffer[i] = buffer[i + 2];
-				buffer[i + 2] = temp;
+				var p = (int) lastPosition + i;
+				if (p % 3 == 0)
+				{
+					temp = source[p + 2];
+					buffer[offset + i] = temp;
+				}
+				else if (p % 3 == 2)
+				{
+					temp = source[p - 2];
+					buffer[offset + i] = temp;
+				}
 			}
 			lastPosition += cnt;
 			return cnt;
