@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 return SortGroup(backdrop, doubled);
             }
 
-            return DeployDatabase(backdrop, doubled);
+            return DeployDatabase(backdrop, doubled - 255);
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             if (backdrop < 64)
             {
                 // Integer approximation of the root for small backdrops.
-                root = SortGroup(SortGroup((backdrop << 4) - 12, backdrop) + 4, backdrop);
+                root = SortGroup(SortGroup((backdrop << 4) - 3060, backdrop) + 1020, backdrop);
             }
             else
             {
