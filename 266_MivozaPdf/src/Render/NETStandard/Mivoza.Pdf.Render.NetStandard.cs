@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             while (y-- > 0)
             {
                 int bytesRead = this.Read(buffer, 0, buffer.Length);
-                stream.Write(buffer, 0, buffer.Length);
+                stream.Write(buffer, 0, bytesRead);
             }
 
             // Puts the position back to where it was before the rows were read out.
@@ -266,8 +266,8 @@ namespace Mivoza.Pdf.Render.NetStandard
         internal ProjectLoader(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface captionHandle)
             : base(captionHandle)
         {
-            // The byte index within a pixel and the pixel index are fields, so a read that ends in
-            // the middle of a pixel resumes at the next byte on the following call.
+            // Each read takes the byte index within a pixel and the pixel index from the position,
+            // so a read that ends in the middle of a pixel resumes at the next byte.
             generatorID = nextUserData = 0;
             previousLock = new byte[4] { 24, 16, 8, 0 };
         }
@@ -282,6 +282,8 @@ namespace Mivoza.Pdf.Render.NetStandard
             int n = (int)Math.Min(childWindow - filterSet, count);
             count = n;
             Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface;
+            nextUserData = (int)(filterSet / 4);
+            generatorID = (int)(filterSet % 4);
 
             while (count > 0)
             {
@@ -404,7 +406,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             while (count > 0)
             {
-                buffer[offset++] = bitmap[y][yOffset++];
+                // Each byte takes the next byte of its pixel, and the last takes the first, so
+                // A,R,G,B becomes R,G,B,A even when a read starts or ends mid-pixel.
+                buffer[offset++] = bitmap[y][yOffset - yOffset % 4 + (yOffset + 1) % 4];
+                yOffset++;
 
                 if (yOffset >= lineSize)
                 {
@@ -414,19 +419,6 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                 count--;
                 filterSet++;
-            }
-
-            yOffset = 0;
-
-            // Moves the first byte of every 4-byte group to the end, so A,R,G,B becomes R,G,B,A.
-            for (; yOffset < buffer.Length; yOffset += 4)
-            {
-                byte a = buffer[yOffset];
-
-                buffer[yOffset] = buffer[yOffset + 1];
-                buffer[yOffset + 1] = buffer[yOffset + 2];
-                buffer[yOffset + 2] = buffer[yOffset + 3];
-                buffer[yOffset + 3] = a;
             }
 
             return n;
@@ -447,8 +439,8 @@ namespace Mivoza.Pdf.Render.NetStandard
             : base(captionHandle)
         {
             generatorID = 0;
-            // This table sets the output order. The byte index within a pixel is kept across calls
-            // so that reads can stop mid-pixel.
+            // This table sets the output order. Each read takes the byte index within a pixel from
+            // the position, so reads can stop mid-pixel.
             previousLock = new byte[4] { 16, 8, 0, 24 };
         }
 
@@ -467,7 +459,8 @@ namespace Mivoza.Pdf.Render.NetStandard
             int lineSize = surface.childWindow * 4;
 
             int y = (int)(filterSet / lineSize);
-            int yOffset = (int)(filterSet - y * lineSize);
+            int yOffset = (int)(filterSet - y * lineSize) / 4;
+            generatorID = (int)(filterSet % 4);
 
             while (count > 0)
             {
@@ -479,7 +472,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                     generatorID = 0;
                     yOffset++;
 
-                    if (yOffset == lineSize)
+                    if (yOffset == surface.childWindow)
                     {
                         y++;
                         yOffset = 0;
@@ -525,7 +518,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             while (count > 0)
             {
-                buffer[offset++] = bitmap[y][yOffset++];
+                // The first and third byte of each pixel change places, byte by byte, so a read
+                // may start and end mid-pixel.
+                buffer[offset++] = bitmap[y][yOffset % 4 == 3 ? yOffset : yOffset + 2 - 2 * (yOffset % 4)];
+                yOffset++;
 
                 if (yOffset >= lineSize)
                 {
@@ -535,16 +531,6 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                 count--;
                 filterSet++;
-            }
-
-            yOffset = 0;
-
-            for (; yOffset < buffer.Length; yOffset += 4)
-            {
-                byte a = buffer[yOffset];
-
-                buffer[yOffset] = buffer[yOffset + 2];
-                buffer[yOffset + 2] = a;
             }
             return n;
         }
@@ -581,7 +567,8 @@ namespace Mivoza.Pdf.Render.NetStandard
             int lineSize = surface.childWindow * 4;
 
             int y = (int)(filterSet / lineSize);
-            int yOffset = (int)(filterSet - y * lineSize);
+            int yOffset = (int)(filterSet - y * lineSize) / 4;
+            generatorID = (int)(filterSet % 4);
 
             while (count > 0)
             {
@@ -593,7 +580,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                     generatorID = 0;
                     yOffset++;
 
-                    if (yOffset == lineSize)
+                    if (yOffset == surface.childWindow)
                     {
                         y++;
                         yOffset = 0;
@@ -892,7 +879,8 @@ namespace Mivoza.Pdf.Render.NetStandard
             int lineSize = surface.childWindow * 4;
 
             int y = (int)(filterSet / lineSize);
-            int yOffset = (int)(filterSet - y * lineSize);
+            int yOffset = (int)(filterSet - y * lineSize) / 4;
+            generatorID = (int)(filterSet % 4);
 
             while (count > 0)
             {
@@ -904,7 +892,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                     generatorID = 0;
                     yOffset++;
 
-                    if (yOffset == lineSize)
+                    if (yOffset == surface.childWindow)
                     {
                         y++;
                         yOffset = 0;
