@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				MenuItemToken second = mappings[j];
 				for (; j < mappings.Count; j++)
 				{
-					if (second.CloneAssistant == ReferenceInfo.userDataCollection)
+					if (mappings[j].CloneAssistant == ReferenceInfo.userDataCollection)
 					{
 						mappings[++i] = mappings[j];
 						continue;
@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 						{
 							if (mappings[i].CloneAssistant == ReferenceInfo.captionHandle && mappings[j].CloneAssistant == ReferenceInfo.captionHandle)
 							{
-								if (!(AttachXmlFile(mappings[i].IncreaseQueue) | AttachXmlFile(mappings[j].IncreaseQueue)))
+								if (AttachXmlFile(mappings[i].IncreaseQueue) && AttachXmlFile(mappings[j].IncreaseQueue))
 								{
 									mappings[i].CloneAssistant = ReferenceInfo.filterSet;
 									mappings[i].GenerateAction = (ushort)(mappings[j].DisconnectDeployment - mappings[i].QuoteVector);
@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 								&& mappings[j].CloneAssistant == ReferenceInfo.captionHandle &&
 								(mappings[j].DisconnectDeployment - mappings[i].QuoteVector <= 16383))
 							{
-								if (!AttachXmlFile(mappings[j].IncreaseQueue))
+								if (AttachXmlFile(mappings[j].IncreaseQueue))
 								{
 									mappings[i].GenerateAction = (ushort)(mappings[j].DisconnectDeployment - mappings[i].QuoteVector);
 								}
