@@ -196,30 +196,36 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 				// Annotation and form appearances always draw text, images and graphics, whatever
 				// the settings ask for; the caller's three flags are put back once the loop ends.
-				// If an exception leaves the try block, they are not put back.
+				// They are also put back when the loop returns early or throws.
 				bool renderText = previousValues.RenderText;
 				bool renderImages = previousValues.RenderImages;
 				bool renderGraphics = previousValues.RenderGraphics;
 				previousValues.RenderText = true;
 				previousValues.RenderImages = true;
 				previousValues.RenderGraphics = true;
-				for (int i = 0; i < this.activeWrapper.Annotations.Count; i++)
+				try
 				{
-					if (this.parentUri)
+					for (int i = 0; i < this.activeWrapper.Annotations.Count; i++)
 					{
-						return addressPosition.AttachCommand;
-					}
-					// A widget is drawn unless its visibility is Hidden, and only when form fields
-					// are on. Any other annotation needs annotations on and must be neither Hidden
-					// nor Invisible.
-					if ((this.activeWrapper.Annotations[i].Type == PdfAnnotationType.Widget) ? (((PdfFieldWidget)(this.activeWrapper.Annotations[i] as PdfFieldWidget)).Visibility != PdfFieldWidgetVisibility.Hidden && previousValues.RenderFormFields) : (previousValues.RenderAnnotations && !this.activeWrapper.Annotations[i].Hidden && !this.activeWrapper.Annotations[i].Invisible))
-					{
-						this.DisposeAddin(this.activeWrapper.Annotations[i]);
+						if (this.parentUri)
+						{
+							return addressPosition.AttachCommand;
+						}
+						// A widget is drawn unless its visibility is Hidden, and only when form fields
+						// are on. Any other annotation needs annotations on and must be neither Hidden
+						// nor Invisible.
+						if ((this.activeWrapper.Annotations[i].Type == PdfAnnotationType.Widget) ? (((PdfFieldWidget)(this.activeWrapper.Annotations[i] as PdfFieldWidget)).Visibility != PdfFieldWidgetVisibility.Hidden && previousValues.RenderFormFields) : (previousValues.RenderAnnotations && !this.activeWrapper.Annotations[i].Hidden && !this.activeWrapper.Annotations[i].Invisible))
+						{
+							this.DisposeAddin(this.activeWrapper.Annotations[i]);
+						}
 					}
 				}
-				previousValues.RenderText = renderText;
-				previousValues.RenderImages = renderImages;
-				previousValues.RenderGraphics = renderGraphics;
+				finally
+				{
+					previousValues.RenderText = renderText;
+					previousValues.RenderImages = renderImages;
+					previousValues.RenderGraphics = renderGraphics;
+				}
 			}
 			catch (PdfInvalidPageContentException)
 			{
@@ -623,7 +629,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					PdfTransparencyGroup pdfTransparencyGroup = pdfFormXObject.TransparencyGroup as PdfTransparencyGroup;
 					if (pdfTransparencyGroup != null)
 					{
-						if (activeWrapper.BlendMode == PdfBlendMode.Normal && !this.addressPosition)
+						if (activeWrapper.BlendMode == PdfBlendMode.Normal && activeWrapper.EditXmlFile == null && !this.addressPosition)
 						{
 							ConnectionEventArgs.ExtractProcess(pdfMatrix, array);
 						}
