@@ -67,6 +67,9 @@ namespace Mivoza.Pdf.Render.NetStandard
                 cb = (byte)((Math.Max(tb * ca, tcb * sa) + tb * bca + tcb * bsa + 255) >> 8);
                 // Alpha union, the same as in the other blends.
                 ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+                cr = (byte)Math.Min(255, (cr * 255 + (ca >> 1)) / ca);
+                cg = (byte)Math.Min(255, (cg * 255 + (ca >> 1)) / ca);
+                cb = (byte)Math.Min(255, (cb * 255 + (ca >> 1)) / ca);
 
                 captionHandle[lastColor + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
             }
@@ -121,6 +124,9 @@ namespace Mivoza.Pdf.Render.NetStandard
                 cg = (byte)((Math.Max(tg * ca, tcg * sa) + tg * bca + tcg * bsa + 255) >> 8);
                 cb = (byte)((Math.Max(tb * ca, tcb * sa) + tb * bca + tcb * bsa + 255) >> 8);
                 ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+                cr = (byte)Math.Min(255, (cr * 255 + (ca >> 1)) / ca);
+                cg = (byte)Math.Min(255, (cg * 255 + (ca >> 1)) / ca);
+                cb = (byte)Math.Min(255, (cb * 255 + (ca >> 1)) / ca);
 
                 captionHandle[lastColor + (4 * i)] = cr;
                 captionHandle[lastColor + (4 * i) + 1] = cg;

@@ -65,6 +65,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                 // Alpha union a + b - ab.
                 ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+                cr = (byte)System.Math.Min(255, (cr * 255 + (ca >> 1)) / ca);
+                cg = (byte)System.Math.Min(255, (cg * 255 + (ca >> 1)) / ca);
+                cb = (byte)System.Math.Min(255, (cb * 255 + (ca >> 1)) / ca);
 
                 captionHandle[lastColor + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
             }
