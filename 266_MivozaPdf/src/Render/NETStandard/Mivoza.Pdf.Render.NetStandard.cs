@@ -28,17 +28,15 @@ namespace Mivoza.Pdf.Render.NetStandard
             var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGrayscaleByteRenderingSurface;
             // Four output bytes come from one gray pixel, so the source index is the stream
             // position divided by 4; position 40 reads gray pixel 10.
-            long pixelIndex = filterSet / 4;
+            long position = filterSet;
 
-            // Writes whole 4-byte groups, so the read is expected to start on a pixel boundary and
-            // ask for a multiple of 4 bytes.
+            // Each byte is placed by its own position, so a read may start and end mid-pixel.
             while (count > 0)
             {
-                buffer[offset] = buffer[offset + 1] = buffer[offset + 2] = surface.Bitmap[pixelIndex++];
-                buffer[offset + 3] = 0xFF;
-
-                count -= 4;
-                offset += 4;
+                buffer[offset] = (position % 4 == 3) ? (byte)0xFF : surface.Bitmap[position / 4];
+                position++;
+                count--;
+                offset++;
             }
 
             filterSet += n;
@@ -357,16 +355,17 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface;
 
-            while (count > 0)
+            // Each byte is placed by its own position, so a read may start and end mid-pixel.
+            for (long position = filterSet; count > 0; position++)
             {
-                buffer[offset] = surface.Bitmap[realOffset];
-                buffer[offset + 1] = surface.Bitmap[realOffset + 1];
-                buffer[offset + 2] = surface.Bitmap[realOffset + 2];
-                buffer[offset + 3] = 0xFF;
+                buffer[offset] = (position % 4 == 3) ? (byte)0xFF : surface.Bitmap[realOffset + position % 4];
 
-                realOffset += 3;
-                count -= 4;
-                offset += 4;
+                if (position % 4 == 3)
+                {
+                    realOffset += 3;
+                }
+                count--;
+                offset++;
             }
 
             filterSet += n;

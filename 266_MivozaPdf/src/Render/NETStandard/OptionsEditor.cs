@@ -28,11 +28,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			while (count > 0)
 			{
-				buffer[offset] = buffer[offset + 1] = buffer[offset + 2] = stream.Bitmap[lastPosition/4];
-				buffer[offset + 3] = 255;
-				lastPosition += 4;
-				count -= 4;
-				offset += 4;
+				buffer[offset] = (lastPosition % 4 == 3) ? (Byte) 255 : stream.Bitmap[lastPosition/4];
+				lastPosition += 1;
+				count -= 1;
+				offset += 1;
 			}
 
 			return cnt;
