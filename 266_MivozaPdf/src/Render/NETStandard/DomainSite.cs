@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// be swapped.
 			for (int y = 0; y < height; y++)
 			{
-				this.nextColor.SortCommand(surface.Bitmap, ((y + dstY - surface.Bounds.Y1) * surface.nextColor + (dstX - surface.Bounds.X1)), width, srcBuf, ((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 2, maskBuf, (maskOrigin + y * maskOffset + srcOffset));
+				this.nextColor.SortCommand(surface.Bitmap, ((y + dstY - surface.Bounds.Y1) * surface.nextColor + (dstX - surface.Bounds.X1)), width, srcBuf, ((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 2, maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
 			}
 		}
 	}

@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			this.nextColor.AllocatePath(surface.Bitmap,
 					((y - surface.Bounds.Y1) * surface.nextColor + (x - surface.Bounds.X1)) * 4,
-					length, rowBuffer, colorOffset * 4, covers, cover);
+					length, rowBuffer, 0, covers, cover);
 		}
 
 		internal override void OpenMemory(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				this.nextColor.AllocatePath(surface.Bitmap, 
 					((((y + dstY) - surface.Bounds.Y1) * surface.nextColor + (dstX - surface.Bounds.X1)) * 4),
-					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 4), maskBuf, (y * maskOffset + srcOffset));
+					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 4), maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
 			}
 		}
 	}

@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// be swapped.
 				this.nextColor.ExtractProcess(surface.Bitmap,
 					((((y + dstY) - surface.Bounds.Y1) * surface.nextColor + (dstX - surface.Bounds.X1)) * 3),
-					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 4), maskBuf, (y * maskOffset + srcOffset));
+					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 4), maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
 			}
 		}
 	}

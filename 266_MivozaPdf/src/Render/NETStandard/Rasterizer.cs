@@ -47,8 +47,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                 buffer[4 * i + 1] = (byte)(buf[bufSize + i] >> 8  & 0xff);
                 buffer[4 * i + 2] = (byte)(buf[bufSize + i] & 0xff);
             }
-            // The source offset is scaled by 4 because the scratch buffer holds 4 bytes per pixel.
-            this.nextColor.AllocatePath(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 4, count, buffer, bufSize * 4, shape, bufOffset);
+            // The scratch buffer holds 4 bytes per pixel and is read from index 0, where it was filled.
+            this.nextColor.AllocatePath(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 4, count, buffer, 0, shape, bufOffset);
         }
 
         internal override void OpenMemory(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
@@ -147,8 +147,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                 this.buffer[2 * i    ] = (byte)((r + g + b) / 3);
                 this.buffer[2 * i + 1] = a;
             }
-            // Offsets are doubled because the destination holds two bytes per pixel.
-            this.nextColor.BatchBuildIcon(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 2, count, this.buffer, bufSize * 2, shape, bufOffset);
+            // The destination offset is doubled because it holds two bytes per pixel.
+            this.nextColor.BatchBuildIcon(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 2, count, this.buffer, 0, shape, bufOffset);
         }
 
         internal override void OpenMemory(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
@@ -240,9 +240,9 @@ namespace Mivoza.Pdf.Render.NETStandard
                 this.buffer[2 * i + 1] = a;
             }
             var bitmap = this.surface.Bitmap;
-            // The destination offset is not scaled, one byte per pixel, while the source offset is
-            // doubled for gray-alpha pairs.
-            this.nextColor.SortCommand(bitmap[width - this.surface.Bounds.Y1], position - this.surface.Bounds.X1, count, this.buffer, bufSize * 2, shape, bufOffset);
+            // The destination offset is not scaled, one byte per pixel, while the gray-alpha pairs
+            // are read from index 0, where they were filled.
+            this.nextColor.SortCommand(bitmap[width - this.surface.Bounds.Y1], position - this.surface.Bounds.X1, count, this.buffer, 0, shape, bufOffset);
         }
 
         internal override void OpenMemory(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
@@ -375,9 +375,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                 this.buffer[4 * i + 3] = (byte)(buf[bufSize + i] >> 24 & 0xff);
             }
 
-            // Destination offset is scaled by 3 but the source by 4, matching RGB output from RGBA
-            // input.
-            this.nextColor.ExtractProcess(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 3, count, this.buffer, bufSize * 4, shape, bufOffset);
+            // Destination offset is scaled by 3 for RGB output; the RGBA input is read from index 0.
+            this.nextColor.ExtractProcess(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 3, count, this.buffer, 0, shape, bufOffset);
         }
 
         internal override void OpenMemory(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)

@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				this.nextColor.BatchBuildIcon(surface.Bitmap,
 					((((y + dstY) - surface.Bounds.Y1) * surface.nextColor + (dstX - surface.Bounds.X1)) * 2),
-					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 2), maskBuf, (y * maskOffset + srcOffset));
+					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 2), maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
 			}
 		}
 	}
