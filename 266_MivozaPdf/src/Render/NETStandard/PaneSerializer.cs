@@ -45,15 +45,15 @@ namespace Mivoza.Pdf.Render.NetStandard
 			switch (image.BitsPerComponent)
 			{
 				case 1:
-					buffer = new byte[(width + 7) / 8];
+					buffer = new byte[((x % 8) + width + 7) / 8];
 					int byteWidth = (image.Width + 7) / 8;
 					image.ImageStream.Position = y * byteWidth + x / 8;
 					image.ImageStream.Read(buffer, 0, buffer.Length);
 
 					for (int px = 0; px < width; px++)
 					{
-						// The bit index uses px % 8 from the span start, not the absolute column.
-						result[offset] = (byte)(((buffer[px / 8] >> (7 - (px % 8))) & 1) * 255);
+						// The bit index follows the absolute column x + px within the row.
+						result[offset] = (byte)(((buffer[((x % 8) + px) / 8] >> (7 - (((x % 8) + px) % 8))) & 1) * 255);
 						result[offset + 1] = 255;
 						offset += 2;
 					}
