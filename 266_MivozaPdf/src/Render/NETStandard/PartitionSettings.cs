@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
 
             this.lineDisposed.QuoteVector(this.surface.Bitmap[y - this.surface.Bounds.Y1],
-                (x - this.surface.Bounds.X1) * 3, count, this.colorBuffer, colorsOffset * 4, mask, maskOffset);
+                (x - this.surface.Bounds.X1) * 3, count, this.colorBuffer, 0, mask, maskOffset);
         }
 
         internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface source, int sourceX, int sourceY, int width, int height,
