@@ -24,6 +24,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 sr = (byte)((userDataCollection[line + i] >> 16) & 0xFF);
                 sg = (byte)((userDataCollection[line + i] >> 8) & 0xFF);
                 sb = (byte)(userDataCollection[line + i] & 0xFF);
+                byte unmaskedAlpha = sa;
 
                 // Partial coverage scales all four source channels before the premultiply below.
                 if (childWindow[lineDisposed + i] < 255)
@@ -39,10 +40,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                     continue;
                 }
 
-                // The masked source is premultiplied by its masked alpha.
-                byte tr = (byte)((sr * sa + 255) >> 8);
-                byte tg = (byte)((sg * sa + 255) >> 8);
-                byte tb = (byte)((sb * sa + 255) >> 8);
+                // The masked source is premultiplied by its unmasked alpha, so coverage applies once.
+                byte tr = (byte)((sr * unmaskedAlpha + 255) >> 8);
+                byte tg = (byte)((sg * unmaskedAlpha + 255) >> 8);
+                byte tb = (byte)((sb * unmaskedAlpha + 255) >> 8);
 
                 ca = (byte)((captionHandle[lastColor + i] >> 24) & 0xFF);
                 cr = (byte)((captionHandle[lastColor + i] >> 16) & 0xFF);
@@ -59,9 +60,9 @@ namespace Mivoza.Pdf.Render.NetStandard
                 // Below half the destination alpha the multiply-like term applies. Otherwise the
                 // screen-like term applies, written as tr(255+ca) + tcr(255+sa) - 2·tr·tcr -
                 // ca·sa.
-                cr = (byte)((2 * cr < ca ? 2 * tr * tcr + tr * bca + tcr * bsa : tr * (255 + ca) + tcr * (255 + sa) - 2 * tcr * tr - ca * sa + 255) >> 8);
-                cg = (byte)((2 * cg < ca ? 2 * tg * tcg + tg * bca + tcg * bsa : tg * (255 + ca) + tcg * (255 + sa) - 2 * tcg * tg - ca * sa + 255) >> 8);
-                cb = (byte)((2 * cb < ca ? 2 * tb * tcb + tb * bca + tcb * bsa : tb * (255 + ca) + tcb * (255 + sa) - 2 * tcb * tb - ca * sa + 255) >> 8);
+                cr = (byte)((2 * tcr < ca ? 2 * tr * tcr + tr * bca + tcr * bsa : tr * (255 + ca) + tcr * (255 + sa) - 2 * tcr * tr - ca * sa + 255) >> 8);
+                cg = (byte)((2 * tcg < ca ? 2 * tg * tcg + tg * bca + tcg * bsa : tg * (255 + ca) + tcg * (255 + sa) - 2 * tcg * tg - ca * sa + 255) >> 8);
+                cb = (byte)((2 * tcb < ca ? 2 * tb * tcb + tb * bca + tcb * bsa : tb * (255 + ca) + tcb * (255 + sa) - 2 * tcb * tb - ca * sa + 255) >> 8);
 
                 // Alpha union a + b - ab.
                 ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
