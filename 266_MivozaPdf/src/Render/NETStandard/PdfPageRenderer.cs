@@ -219,8 +219,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 
                 // Annotations and fields are always drawn in full, so the text, image and graphics
-                // flags are forced on and restored afterwards; an exception thrown inside the loop
-                // skips this restore.
+                // flags are forced on and restored afterwards, also when the loop returns early or
+                // throws.
                 bool renderText = settings.RenderText;
                 bool renderImages = settings.RenderImages;
                 bool renderGraphics = settings.RenderGraphics;
@@ -229,39 +229,45 @@ namespace Mivoza.Pdf.Render.NetStandard
                 settings.RenderImages = true;
                 settings.RenderGraphics = true;
 
-                for (int i = 0; i < _page.Annotations.Count; i++)
+                try
                 {
-                    if (_wasStopCalled == true)
+                    for (int i = 0; i < _page.Annotations.Count; i++)
                     {
-                        return renderer.RenderedPage;
-                    }
-
-
-                    // Widgets follow the form-field setting and their own visibility; other
-                    // annotations follow the annotation setting and their Hidden and Invisible
-                    // flags.
-                    if (_page.Annotations[i].Type == PdfAnnotationType.Widget)
-                    {
-                        PdfFieldWidget fieldWidget = (PdfFieldWidget)_page.Annotations[i];
-
-                        if (fieldWidget.Visibility == PdfFieldWidgetVisibility.Hidden || settings.RenderFormFields == false)
+                        if (_wasStopCalled == true)
                         {
-                            continue;
+                            return renderer.RenderedPage;
                         }
-                    }
-                    else
-                    {
-                        if (settings.RenderAnnotations == false || _page.Annotations[i].Hidden == true || _page.Annotations[i].Invisible == true)
-                        {
-                            continue;
-                        }
-                    }
 
-                    RenderAnnotation(_page.Annotations[i]);
+
+                        // Widgets follow the form-field setting and their own visibility; other
+                        // annotations follow the annotation setting and their Hidden and Invisible
+                        // flags.
+                        if (_page.Annotations[i].Type == PdfAnnotationType.Widget)
+                        {
+                            PdfFieldWidget fieldWidget = (PdfFieldWidget)_page.Annotations[i];
+
+                            if (fieldWidget.Visibility == PdfFieldWidgetVisibility.Hidden || settings.RenderFormFields == false)
+                            {
+                                continue;
+                            }
+                        }
+                        else
+                        {
+                            if (settings.RenderAnnotations == false || _page.Annotations[i].Hidden == true || _page.Annotations[i].Invisible == true)
+                            {
+                                continue;
+                            }
+                        }
+
+                        RenderAnnotation(_page.Annotations[i]);
+                    }
                 }
-                settings.RenderText = renderText;
-                settings.RenderImages = renderImages;
-                settings.RenderGraphics = renderGraphics;
+                finally
+                {
+                    settings.RenderText = renderText;
+                    settings.RenderImages = renderImages;
+                    settings.RenderGraphics = renderGraphics;
+                }
             }
             catch (PdfInvalidPageContentException)
             {
@@ -1218,7 +1224,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                     {
                         // This skips the transform when the blend branch above already changed
                         // bbox in place, so the box is never transformed twice.
-                        if (state.BlendMode == PdfBlendMode.Normal && _nextGenMode == false)
+                        if (state.BlendMode == PdfBlendMode.Normal && state.SoftMask == null && _nextGenMode == false)
                         {
                             PdfAnnotationRenderer.CalculateBoundBox(oldCTM, bbox);
                         }
