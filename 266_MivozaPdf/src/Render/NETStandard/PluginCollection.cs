@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			this.nextColor.ExtractProcess(surface.Bitmap,
 					((y - surface.Bounds.Y1) * surface.nextColor + (x - surface.Bounds.X1)) * 3,
-					length, rowBuffer, colorOffset * 4, covers, cover);
+					length, rowBuffer, 0, covers, cover);
 		}
 
 		internal override void OpenMemory(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
