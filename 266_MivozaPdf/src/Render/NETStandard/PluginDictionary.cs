@@ -168,6 +168,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 							List<byte[]> localSubrs = ReadIndex(stream);
 							mLocalSubrsList.Add(localSubrs);
 						}
+						else
+						{
+							mLocalSubrsList.Add(null);
+						}
+					}
+					else
+					{
+						mLocalSubrsList.Add(null);
 					}
 				}
 
@@ -202,7 +210,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					var posg = stream.Seek(mInfo.containerInstance, SeekOrigin.Begin);
 				}
 
-				bool ignoreArr = mInfo.activeOptions != 0xFFFF && isOpenType;
+				bool ignoreArr = mInfo.activeOptions != 0xFFFF;
 
 				ParseCharSetData(stream, (int)mInfo.containerInstance, ignoreArr);
 
@@ -265,7 +273,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					childOutput = encodingRecordTable;
 				}
 
-				if (mEncoding.activeSyncObject > 0)
+				if (mEncoding != null && mEncoding.activeSyncObject > 0)
 				{
 					encodingRecordTable = new OtfEncodingRecordTable();
 					encodingRecordTable.PlatformID = 7;
