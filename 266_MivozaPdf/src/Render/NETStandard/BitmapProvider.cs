@@ -25,18 +25,14 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			ContextTable stream = innerStream as ContextTable;
 
-			// Moves four bytes per step, so count and lastPosition are taken to be multiples of
-			// four; otherwise the loop writes past cnt.
 			while (count > 0)
 			{
-				buffer[offset + 0] = stream.Bitmap[lastPosition + 1];
-				buffer[offset + 1] = stream.Bitmap[lastPosition + 2];
-				buffer[offset + 2] = stream.Bitmap[lastPosition + 3];
-				buffer[offset + 3] = stream.Bitmap[lastPosition + 0];
+				var channel = (int) (lastPosition % 4);
+				buffer[offset] = stream.Bitmap[lastPosition + (channel == 3 ? -3 : 1)];
 
-				count -= 4;
-				offset += 4;
-				lastPosition += 4;
+				count -= 1;
+				offset += 1;
+				lastPosition += 1;
 			}
 
 			return cnt;

@@ -35,13 +35,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 			count = cnt;
 			while (count > 0)
 			{
-				buffer[offset + 0] = iForm.Bitmap[lastPosition + 2];
-				buffer[offset + 1] = iForm.Bitmap[lastPosition + 1];
-				buffer[offset + 2] = iForm.Bitmap[lastPosition + 0];
-				buffer[offset + 3] = iForm.Bitmap[lastPosition + 3];
-				count -= 4;
-				offset += 4;
-				lastPosition += 4;
+				var channel = (int) (lastPosition % 4);
+				buffer[offset] = iForm.Bitmap[lastPosition + (channel == 0 ? 2 : channel == 2 ? -2 : 0)];
+				count -= 1;
+				offset += 1;
+				lastPosition += 1;
 			}
 			return cnt;
 		}
