@@ -314,9 +314,9 @@ namespace Mivoza.Pdf.Render.NetStandard
             int index = 0;
             for (; index < width; ++index)
             {
-                // The alpha index is fixed at dsDisp + 1 while dsDisp advances by one, so each
-                // pixel is weighted by the byte after it.
-                color = DialogResolver.GenerateContext(255 - dsBuf[dsDisp + 1]);
+                // A one-byte pixel's only byte is also its alpha, so each
+                // pixel is weighted by its own value.
+                color = DialogResolver.GenerateContext(255 - dsBuf[dsDisp]);
                 srcCoverage[index] = (byte)(dsBuf[dsDisp++] + DialogResolver.BuildDrive(srcCoverage[index], color));
             }
 
