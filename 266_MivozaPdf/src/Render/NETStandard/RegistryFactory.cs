@@ -61,9 +61,9 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
 
             // The destination index is a plain pixel index, while the colour read starts at
-            // colorsOffset * 2.
+            // the start of the colour buffer.
             this.lineDisposed.ListStore(this.surface.Bitmap, (y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1),
-                count, this.colorBuffer, colorsOffset * 2, mask, maskOffset);
+                count, this.colorBuffer, 0, mask, maskOffset);
         }
 
         internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface source, int sourceX, int sourceY, int width, int height,
