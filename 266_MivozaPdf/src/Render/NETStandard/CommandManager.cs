@@ -96,8 +96,15 @@ namespace Mivoza.Pdf.Render.NetStandard
 				comps[i] = m_decodeComps0[i] + (double)m_bitStreamReader.ReadBits(m_bitsPerComponent) * (m_decodeComps1[i] - m_decodeComps0[i]) / m_maxIndependent;
 			}
 			byte[] rgb = new byte[3];
-			if (m_functions.Length != 0)
-				comps = m_functions[m_functions.Length - 1].Calculate(comps);
+			if (m_functions.Length == 1)
+				comps = m_functions[0].Calculate(comps);
+			else if (m_functions.Length != 0)
+			{
+				double[] input = comps;
+				comps = new double[8];
+				for (i = 0; i < m_functions.Length && i < comps.Length; i++)
+					comps[i] = m_functions[i].Calculate(input)[0];
+			}
 			m_colorSpace.ConvertToRgb(comps, 0, rgb, 0);
 			r = rgb[0] / 255.0;
 			g = rgb[1] / 255.0;

@@ -114,7 +114,19 @@ namespace Mivoza.Pdf.Render.NETStandard
 			byte[] rgb = new byte[3];
 			if (functions.Length != 0)
 			{
-				components = functions[functions.Length - 1].Calculate(components);
+				if (functions.Length == 1)
+				{
+					components = functions[0].Calculate(components);
+				}
+				else
+				{
+					double[] input = components;
+					components = new double[8];
+					for (int j = 0; j < functions.Length && j < components.Length; j++)
+					{
+						components[j] = functions[j].Calculate(input)[0];
+					}
+				}
 			}
 			colorSpace.ConvertToRgb(components, 0, rgb, 0);
 			// ConvertToRgb yields bytes 0 to 255, which are scaled to 0..1 here.
