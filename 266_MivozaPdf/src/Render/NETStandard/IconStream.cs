@@ -78,15 +78,16 @@ namespace Mivoza.Pdf.Render.NetStandard
 				return;
 			}
 
-			if (!(shading.CosShading[PdfNames.Domain] is PdfCosArray domain) || domain.Length < 4)
+			PdfCosArray domain = shading.CosShading[PdfNames.Domain] as PdfCosArray;
+			if (domain != null && domain.Length < 4)
 			{
 				return;
 			}
 
-			double xMin = domain.GetElementAsNumber(0);
-			double xMax = domain.GetElementAsNumber(1);
-			double yMin = domain.GetElementAsNumber(2);
-			double yMax = domain.GetElementAsNumber(3);
+			double xMin = domain != null ? domain.GetElementAsNumber(0) : 0;
+			double xMax = domain != null ? domain.GetElementAsNumber(1) : 1;
+			double yMin = domain != null ? domain.GetElementAsNumber(2) : 0;
+			double yMax = domain != null ? domain.GetElementAsNumber(3) : 1;
 
 			int width = surface.Width;
 			int height = surface.Height;
@@ -130,15 +131,16 @@ namespace Mivoza.Pdf.Render.NetStandard
 				return;
 			}
 
-			if (!(shading.CosShading[PdfNames.Domain] is PdfCosArray domain) || domain.Length < 4)
+			PdfCosArray domain = shading.CosShading[PdfNames.Domain] as PdfCosArray;
+			if (domain != null && domain.Length < 4)
 			{
 				return;
 			}
 
-			double xMin = domain.GetElementAsNumber(0);
-			double xMax = domain.GetElementAsNumber(1);
-			double yMin = domain.GetElementAsNumber(2);
-			double yMax = domain.GetElementAsNumber(3);
+			double xMin = domain != null ? domain.GetElementAsNumber(0) : 0;
+			double xMax = domain != null ? domain.GetElementAsNumber(1) : 1;
+			double yMin = domain != null ? domain.GetElementAsNumber(2) : 0;
+			double yMax = domain != null ? domain.GetElementAsNumber(3) : 1;
 
 			int width = surface.Width;
 			int height = surface.Height;
@@ -1155,15 +1157,16 @@ namespace Mivoza.Pdf.Render.NetStandard
 				return;
 			}
 
-			if (!(shading.CosShading[PdfNames.Domain] is PdfCosArray domain) || domain.Length < 4)
+			PdfCosArray domain = shading.CosShading[PdfNames.Domain] as PdfCosArray;
+			if (domain != null && domain.Length < 4)
 			{
 				return;
 			}
 
-			double xMin = domain.GetElementAsNumber(0);
-			double xMax = domain.GetElementAsNumber(1);
-			double yMin = domain.GetElementAsNumber(2);
-			double yMax = domain.GetElementAsNumber(3);
+			double xMin = domain != null ? domain.GetElementAsNumber(0) : 0;
+			double xMax = domain != null ? domain.GetElementAsNumber(1) : 1;
+			double yMin = domain != null ? domain.GetElementAsNumber(2) : 0;
+			double yMax = domain != null ? domain.GetElementAsNumber(3) : 1;
 
 			int width = surface.Width;
 			int height = surface.Height;

@@ -54,12 +54,12 @@ namespace Mivoza.Pdf.Render.NETStandard
             if (inverse == null)
                 return;
             PdfCosArray domain = shading.CosShading[PdfNames.Domain] as PdfCosArray;
-            if (domain == null || domain.Length < 4)
+            if (domain != null && domain.Length < 4)
                 return;
-            double xMin = domain.GetElementAsNumber(0);
-            double xMax = domain.GetElementAsNumber(1);
-            double yMin = domain.GetElementAsNumber(2);
-            double yMax = domain.GetElementAsNumber(3);
+            double xMin = domain != null ? domain.GetElementAsNumber(0) : 0;
+            double xMax = domain != null ? domain.GetElementAsNumber(1) : 1;
+            double yMin = domain != null ? domain.GetElementAsNumber(2) : 0;
+            double yMax = domain != null ? domain.GetElementAsNumber(3) : 1;
             int width = surface.Width;
             int height = surface.Height;
             double[] point = new double[2];
@@ -91,12 +91,12 @@ namespace Mivoza.Pdf.Render.NETStandard
             if (inverse == null)
                 return;
             PdfCosArray domain = shading.CosShading[PdfNames.Domain] as PdfCosArray;
-            if (domain == null || domain.Length < 4)
+            if (domain != null && domain.Length < 4)
                 return;
-            double xMin = domain.GetElementAsNumber(0);
-            double xMax = domain.GetElementAsNumber(1);
-            double yMin = domain.GetElementAsNumber(2);
-            double yMax = domain.GetElementAsNumber(3);
+            double xMin = domain != null ? domain.GetElementAsNumber(0) : 0;
+            double xMax = domain != null ? domain.GetElementAsNumber(1) : 1;
+            double yMin = domain != null ? domain.GetElementAsNumber(2) : 0;
+            double yMax = domain != null ? domain.GetElementAsNumber(3) : 1;
             int width = surface.Width;
             int height = surface.Height;
             double[] point = new double[2];
@@ -571,7 +571,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             ServerScope[] vertices = new ServerScope[verticesPerRow*2];
             for (int i = 0; i < vertices.Length; i++)
                 vertices[i] = new ServerScope();
-            if (!reader.ShowAddin(vertices, 0, vertices.Length, matrix))
+            if (!reader.ShowAddin(vertices, 0, verticesPerRow, matrix))
                 return;
             int curr = 0;
             while (true)
@@ -605,7 +605,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             var vertices = new ServerScope[verticesPerRow*2];
             for (int i = 0; i < vertices.Length; i++)
                 vertices[i] = new ServerScope();
-            if (!reader.ShowAddin(vertices, 0, vertices.Length, matrix))
+            if (!reader.ShowAddin(vertices, 0, verticesPerRow, matrix))
                 return;
             int curr = 0;
             while (true)
@@ -814,12 +814,12 @@ namespace Mivoza.Pdf.Render.NETStandard
             if (inverse == null)
                 return;
             PdfCosArray domain = shading.CosShading[PdfNames.Domain] as PdfCosArray;
-            if (domain == null || domain.Length < 4)
+            if (domain != null && domain.Length < 4)
                 return;
-            double xMin = domain.GetElementAsNumber(0);
-            double xMax = domain.GetElementAsNumber(1);
-            double yMin = domain.GetElementAsNumber(2);
-            double yMax = domain.GetElementAsNumber(3);
+            double xMin = domain != null ? domain.GetElementAsNumber(0) : 0;
+            double xMax = domain != null ? domain.GetElementAsNumber(1) : 1;
+            double yMin = domain != null ? domain.GetElementAsNumber(2) : 0;
+            double yMax = domain != null ? domain.GetElementAsNumber(3) : 1;
             int width = surface.Width;
             int height = surface.Height;
             double[] point = new double[2];
@@ -1140,7 +1140,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             ServerScope[] vertices = new ServerScope[verticesPerRow*2];
             for (int i = 0; i < vertices.Length; i++)
                 vertices[i] = new ServerScope();
-            if (!reader.ShowAddin(vertices, 0, vertices.Length, matrix))
+            if (!reader.ShowAddin(vertices, 0, verticesPerRow, matrix))
                 return;
             int curr = 0;
             while (true)
