@@ -124,11 +124,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			if (colorSpace.Type == PdfColorSpaceType.DeviceN)
 			{
-				// DeviceN components are passed through as raw 0-255 values rather than being
-				// scaled to 0-1 like the other spaces.
+				// DeviceN components are scaled to 0-1 like the other spaces.
 				for (int i = 0; i < count; i++)
 				{
-					destination[destinationOffset + i] = source[sourceOffset + i];
+					destination[destinationOffset + i] = source[sourceOffset + i] / 255.0;
 				}
 
 				return;
@@ -167,8 +166,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 		}
 
 		/// <summary>
-		/// Gray to CMYK: C, M and Y are zero and the gray byte is copied into the K channel as it
-		/// stands, followed by alpha.
+		/// Gray to CMYK: C, M and Y are zero and the inverted gray byte goes into the K channel,
+		/// followed by alpha.
 		/// </summary>
 		internal static PdfRenderingSurface QuoteVector(PdfRenderingSurface source, int width, int height)
 		{
@@ -184,7 +183,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				for (int x = 0; x < width; x++)
 				{
 					blob[5 * x] = blob[5 * x + 1] = blob[5 * x + 2] = 0x00;
-					blob[5 * x + 3] = line[2 * x];
+					blob[5 * x + 3] = (byte)(255 - line[2 * x]);
 					blob[5 * x + 4] = line[2 * x + 1];
 				}
 
