@@ -213,6 +213,8 @@ namespace Mivoza.Pdf.Render.NETStandard
             {
                 glyph = components[i];
 
+                a = 1; b = 0; c = 0; d = 1; x = 0; y = 0;
+
                 if ((glyph.Flags & 0x2) == 0x2)
                 {
                     x = glyph.Argument1; y = glyph.Argument2;
