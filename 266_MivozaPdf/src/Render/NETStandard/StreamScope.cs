@@ -355,7 +355,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			if (graphicShading.UseBackground)
 			{
 				graphicShading.ColorSpace.ConvertToRgb(graphicShading.Background, 0, this.srcBits, 0);
-				this.srcBits[graphicShading.ColorSpace.ColorComponentCount] = byte.MaxValue;
+				this.srcBits[3] = byte.MaxValue;
 				if (pdfRenderingSurface.Type == PdfRenderingSurfaceType.Gray8 || pdfRenderingSurface.NumberOfChannels == 2)
 				{
 					this.srcBits[0] = ColorUtils.RgbToGray(this.srcBits, 0);
@@ -371,7 +371,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				}
 			}
 
-			ShadingRenderer.Render(graphicShading, renderingMatrix, this.renderingSurface, boundingBox);
+			ShadingRenderer.Render(graphicShading, renderingMatrix, pdfRenderingSurface, boundingBox);
 			if (node.Alpha < 1.0)
 			{
 				Compositor.Composite(this.renderingSurface, pdfRenderingSurface, (int)(node.Alpha * 255.0), this.srcBits);
