@@ -28,15 +28,18 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			// Output byte position 40 is pixel 10, which starts at source byte 30.
 			Int32 nextElm = (int) (lastPosition/4)*3;
+			Int32 channel = (int) (lastPosition%4);
 			while (count > 0)
 			{
-				buffer[offset + 0] = stream.Bitmap[nextElm + 2];
-				buffer[offset + 1] = stream.Bitmap[nextElm + 1];
-				buffer[offset + 2] = stream.Bitmap[nextElm + 0];
-				buffer[offset + 3] = 255;
-				nextElm += 3;
-				count -= 4;
-				offset += 4;
+				buffer[offset] = channel == 3 ? (Byte) 255 : stream.Bitmap[nextElm + 2 - channel];
+				channel++;
+				if (channel == 4)
+				{
+					channel = 0;
+					nextElm += 3;
+				}
+				count -= 1;
+				offset += 1;
 			}
 
 			lastPosition += cnt;
