@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			this.nextColor.BatchBuildIcon(surface.Bitmap,
 					((y - surface.Bounds.Y1) * surface.nextColor + (x - surface.Bounds.X1)) * 2,
-					length, rowBuffer, colorOffset * 2, covers, cover);
+					length, rowBuffer, 0, covers, cover);
 		}
 
 		/// <summary>
