@@ -212,9 +212,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 			if (stroke != null) {
 				// Uses M12 as the stroke scale when M11 is near zero, as under a 90-degree
 				// rotation.
-				double scale = currentMatrix.M11;
+				double scale = System.Math.Abs(currentMatrix.M11);
 				if (scale < 0.0001) {
-					scale = currentMatrix.M12;
+					scale = System.Math.Abs(currentMatrix.M12);
 				}
 				rasterizer.SortContext(flattener, stroke, currentMatrix, scale, false, false);
 			} else {

@@ -285,10 +285,10 @@ using System;
 			{
 				// The stroke width scale comes from M11, falling back to M12 when the matrix is a
 				// near 90-degree rotation with M11 about zero.
-				double expansion = this.transform.M11;
+				double expansion = Math.Abs(this.transform.M11);
 				if (expansion < 0.0001)
 				{
-					expansion = this.transform.M12;
+					expansion = Math.Abs(this.transform.M12);
 				}
 				graphicsPathProxy.InsertMemory(bitmapDataProxy, stroke, this.transform, expansion, false, false);
 			}
