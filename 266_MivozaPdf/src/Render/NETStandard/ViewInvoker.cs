@@ -760,10 +760,34 @@ using System;
 					}
 				}
 			}
-			if (backLayerRenderingSurface != null)
+			if (opacity < 1.0)
 			{
-				// The clip mask is scaled by opacity before the single final copy; e.g. 0.5 gives
-				// 128.
+				// A separate mask covering the clip is made and scaled by opacity before the
+				// single final copy, so the clip of the state stays as it is; e.g. 0.5 gives 128.
+				backLayerRenderingSurface = this.surface.OpenDirectory(boundingBox.X1, boundingBox.Y1, boundingBox.Width, boundingBox.Height);
+				this.pathStorage.FindEditor();
+				GraphicPath maskPath = new GraphicPath();
+				maskPath.DisableEmulator(boundingBox.X1, boundingBox.Y1);
+				maskPath.TestContext(boundingBox.X2, boundingBox.Y1);
+				maskPath.TestContext(boundingBox.X2, boundingBox.Y2);
+				maskPath.TestContext(boundingBox.X1, boundingBox.Y2);
+				maskPath.IncreaseControl();
+				BuilderStream maskData = new BuilderStream(1.0);
+				maskData.ReduceEmulator(maskPath.Start, new PdfMatrix(), false);
+				QueueScope maskRaster = new QueueScope(this.pathStorage);
+				maskRaster.AttachContext(boundingBox.X1, boundingBox.Y1, boundingBox.X2, boundingBox.Y2);
+				maskRaster.OpenDirectory(maskData, 0);
+				if (graphicsProxy.lastColor.lastColor != null)
+				{
+					this.clipMask.CloneAssistant(graphicsProxy.lastColor.lastColor, boundingBox.X1, boundingBox.Y1, boundingBox.Width, boundingBox.Height);
+					this.renderOptions.lineDisposed = this.clipMask;
+				}
+				else
+				{
+					this.renderOptions.lineDisposed = null;
+				}
+				SymbolDesigner maskDesigner = new SymbolDesigner();
+				maskDesigner.BuildDrive(maskRaster, this.renderOptions, backLayerRenderingSurface.GetMaskRenderer() as PaneSite, false);
 				backLayerRenderingSurface.Adjust((byte)(255.0 * opacity + 0.5));
 			}
 			this.AddSymbol(tileSurface, 0, 0, tileSurface.childWindow, tileSurface.lineDisposed, boundingBox.X1, boundingBox.Y1, backLayerRenderingSurface, 0);
