@@ -64,6 +64,11 @@ namespace Mivoza.Pdf.Render.NetStandard
                 // Alpha union a + b - ab.
                 ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
 
+                // Back to straight colour by dividing by the new alpha, which is above zero here.
+                cr = (byte)System.Math.Min(255, (cr * 255 + (ca >> 1)) / ca);
+                cg = (byte)System.Math.Min(255, (cg * 255 + (ca >> 1)) / ca);
+                cb = (byte)System.Math.Min(255, (cb * 255 + (ca >> 1)) / ca);
+
                 captionHandle[lastColor + i] = (ca << 24) + (cr << 16) + (cg << 8) + cb;
             }
         }
@@ -118,6 +123,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                 cb = (byte)((tb * tcb + tb * bca + tcb * bsa + 255) >> 8);
 
                 ca = (byte)(sa + ca - ((sa * ca + 255) >> 8));
+
+                cr = (byte)System.Math.Min(255, (cr * 255 + (ca >> 1)) / ca);
+                cg = (byte)System.Math.Min(255, (cg * 255 + (ca >> 1)) / ca);
+                cb = (byte)System.Math.Min(255, (cb * 255 + (ca >> 1)) / ca);
 
                 captionHandle[lastColor + (4 * i)] = cr;
                 captionHandle[lastColor + (4 * i) + 1] = cg;
