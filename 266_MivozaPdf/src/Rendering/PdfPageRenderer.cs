@@ -429,10 +429,16 @@ namespace Mivoza.Pdf.Rendering
 				renderingSurface = renderingSurface.BaseSurface;
 				if (renderingSurface.Type == PdfRenderingSurfaceType.BlackWhite)
 				{
-					// Unlike ConvertPageToImage, this path always uses a full gray surface, even
-					// for a strip black-and-white surface. SaveAsTiff then passes a non-strip
-					// surface where a strip surface is expected.
-					renderingSurface = new PdfGray8RenderingSurface(bounds.X1, bounds.Y1, bounds.X2 - bounds.X1, bounds.Y2 - bounds.Y1);
+					// As in ConvertPageToImage, a strip black-and-white surface gets a strip gray
+					// surface and a full one gets a full gray surface.
+					if (renderingSurface is PdfBlackWhiteStripRenderingSurface)
+					{
+						renderingSurface = new PdfGray8StripRenderingSurface(bounds.X1, bounds.Y1, bounds.X2 - bounds.X1, bounds.Y2 - bounds.Y1);
+					}
+					else
+					{
+						renderingSurface = new PdfGray8RenderingSurface(bounds.X1, bounds.Y1, bounds.X2 - bounds.X1, bounds.Y2 - bounds.Y1);
+					}
 				}
 			}
 			else
