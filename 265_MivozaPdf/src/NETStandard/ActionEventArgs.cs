@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.NETStandard
                 bool wrapObject = false;
                 
                 int rulesetIndex = handlerSet.SaveControl(addressPosition[i]);
-                if (rulesetIndex != -1 && rulesetIndex < addressHandle.Length)
+                if (rulesetIndex != -1 && rulesetIndex < addressHandle.Length && addressHandle[rulesetIndex] != null)
                 {
                     foreach (ProcessTable s in addressHandle[rulesetIndex])
                     {

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.NetStandard
             for (int i = 0; i < captionHandle.Length; i++) {
                 var isMatch = false;
                 var index = managerCollection.InsertToolbox (captionHandle [i]);
-                if (index != -1 && index < uriEnabled.Length) {
+                if (index != -1 && index < uriEnabled.Length && uriEnabled [index] != null) {
                     foreach (var rule in uriEnabled[index]) {
                         int j = 0;
                         int next = i + 1;
