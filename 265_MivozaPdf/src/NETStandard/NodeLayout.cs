@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.NetStandard {
                 // but the rule set is chosen by the input class below.
                 if (coverageIndex != -1 && coverageIndex < optionsID.Length) {
                     int glyphClass = queryCollection.BatchBuildEmulator(captionHandle[i]);
-                    if (glyphClass != -1 && glyphClass < optionsID.Length) {
+                    if (glyphClass != -1 && glyphClass < optionsID.Length && optionsID[glyphClass] != null) {
                         // Rules are tried in stored order, and the first full match wins.
                         foreach (TextFileCollection rule in optionsID[glyphClass]) {
                             int matched = 0;

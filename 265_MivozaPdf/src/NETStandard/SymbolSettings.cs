@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.NETStandard
                 {
                     int index = this.propStoreDisposed.ResolveActivator(addressPosition[i]);
 
-                    if (index != -1 && index < this.timerMap.Length)
+                    if (index != -1 && index < this.timerMap.Length && this.timerMap[index] != null)
                     {
                         foreach (MemoryEventArgs s in this.timerMap[index])
                         {
