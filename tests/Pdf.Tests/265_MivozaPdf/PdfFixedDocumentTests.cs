@@ -1,6 +1,8 @@
 using Mivoza.Pdf;
 using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Graphics;
+using Mivoza.Pdf.Graphics.Svg;
+using Pdf.Tests.MivozaPdfRendering;
 using UglyToad.PdfPig.Writer;
 using Standard14Font = UglyToad.PdfPig.Fonts.Standard14Fonts.Standard14Font;
 
@@ -45,6 +47,20 @@ public class PdfFixedDocumentTests
         // An independent reader must accept the colour operators and the escaped string.
         using var reread = UglyToad.PdfPig.PdfDocument.Open(bytes);
         Assert.Equal("Hello (world)", reread.GetPage(1).Text);
+    }
+
+    [Fact]
+    public void An_svg_element_s_inline_style_wins_over_its_presentation_attribute()
+    {
+        const string svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100\" height=\"100\">"
+            + "<rect x=\"0\" y=\"0\" width=\"100\" height=\"100\" fill=\"#ff0000\" style=\"fill:#0000ff\"/></svg>";
+        var drawing = new PdfSvgDrawing(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(svg)));
+        drawing.RenderSvgDrawing();
+        var document = new PdfFixedDocument();
+        document.Pages.Add().Graphics.DrawFormXObject(drawing, 100, 100, 200, 200);
+
+        var surface = PdfImageRenderingTests.Render(new PdfFixedDocument(new MemoryStream(Save(document))));
+        Assert.Equal(new byte[] { 0, 0, 255 }, PdfImageRenderingTests.Pixel(surface, 200, 200));
     }
 
     [Fact]
