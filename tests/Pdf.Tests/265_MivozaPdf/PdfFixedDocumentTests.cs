@@ -64,6 +64,22 @@ public class PdfFixedDocumentTests
     }
 
     [Fact]
+    public void An_svg_rotation_with_a_centre_turns_the_element_about_that_centre()
+    {
+        // The left half, turned 180 degrees about the drawing's centre, lands on the right half.
+        const string svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100\" height=\"100\">"
+            + "<rect x=\"0\" y=\"0\" width=\"50\" height=\"100\" fill=\"#0000ff\" transform=\"rotate(180 50 50)\"/></svg>";
+        var drawing = new PdfSvgDrawing(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(svg)));
+        drawing.RenderSvgDrawing();
+        var document = new PdfFixedDocument();
+        document.Pages.Add().Graphics.DrawFormXObject(drawing, 100, 100, 200, 200);
+
+        var surface = PdfImageRenderingTests.Render(new PdfFixedDocument(new MemoryStream(Save(document))));
+        Assert.Equal(new byte[] { 0, 0, 255 }, PdfImageRenderingTests.Pixel(surface, 250, 200));
+        Assert.Equal(new byte[] { 255, 255, 255 }, PdfImageRenderingTests.Pixel(surface, 150, 200));
+    }
+
+    [Fact]
     public void A_damaged_file_is_refused()
     {
         Assert.Throws<Mivoza.Pdf.Core.Exceptions.PdfInvalidDataException>(() => new PdfFixedDocument(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("%PDF-1.7\nnot a pdf"))));
