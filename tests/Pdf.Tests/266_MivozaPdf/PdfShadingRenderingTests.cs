@@ -63,6 +63,21 @@ public class PdfShadingRenderingTests
     }
 
     [Fact]
+    public void An_exponential_function_without_C1_runs_from_C0_to_one()
+    {
+        // Black to white from x 100 to 300: C1 is left out and defaults to [1.0].
+        string shading = "<< /ShadingType 2 /ColorSpace /DeviceGray /Coords [100 0 300 0] " +
+                         "/Function << /FunctionType 2 /Domain [0 1] /C0 [0] /N 1 >> >>";
+        byte[] content = System.Text.Encoding.Latin1.GetBytes("q 100 392 200 100 re W n /Sh1 sh Q");
+
+        var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /Shading << /Sh1 5 0 R >> >>", shading));
+
+        AssertNear(0, 0, 0, PdfImageRenderingTests.Pixel(surface, 101, 350));
+        AssertNear(128, 128, 128, PdfImageRenderingTests.Pixel(surface, 200, 350));
+        AssertNear(255, 255, 255, PdfImageRenderingTests.Pixel(surface, 298, 350));
+    }
+
+    [Fact]
     public void A_tiling_pattern_repeats_its_cell_inside_the_path()
     {
         // A 10x10 red square every 20 units (pattern space = page space), filling x 100..300, y 300..400 from the top.
