@@ -78,6 +78,21 @@ public class PdfShadingRenderingTests
     }
 
     [Fact]
+    public void A_postscript_function_s_cvi_truncates_to_an_integer()
+    {
+        // Gray = cvi(2t) from x 100 to 300: black before the middle, white after it.
+        const string program = "{ 2 mul cvi }";
+        string shading = "<< /ShadingType 2 /ColorSpace /DeviceGray /Coords [100 0 300 0] /Function 6 0 R >>";
+        string function = $"<< /FunctionType 4 /Domain [0 1] /Range [0 1] /Length {program.Length} >>\nstream\n{program}\nendstream";
+        byte[] content = System.Text.Encoding.Latin1.GetBytes("q 100 392 200 100 re W n /Sh1 sh Q");
+
+        var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /Shading << /Sh1 5 0 R >> >>", shading, function));
+
+        AssertNear(0, 0, 0, PdfImageRenderingTests.Pixel(surface, 160, 350));
+        AssertNear(255, 255, 255, PdfImageRenderingTests.Pixel(surface, 260, 350));
+    }
+
+    [Fact]
     public void A_tiling_pattern_repeats_its_cell_inside_the_path()
     {
         // A 10x10 red square every 20 units (pattern space = page space), filling x 100..300, y 300..400 from the top.
