@@ -80,6 +80,39 @@ public class PdfFixedDocumentTests
     }
 
     [Fact]
+    public void A_page_replaced_in_a_nested_page_tree_takes_its_place_and_keeps_the_page_count()
+    {
+        // The root holds an intermediate /Pages node (pages 1 and 2) and then page 3; all pages are 200x200.
+        var objects = new[]
+        {
+            "<< /Type /Catalog /Pages 2 0 R >>",
+            "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 3 >>",
+            "<< /Type /Pages /Parent 2 0 R /Kids [5 0 R 6 0 R] /Count 2 >>",
+            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] >>",
+            "<< /Type /Page /Parent 3 0 R /MediaBox [0 0 200 200] >>",
+            "<< /Type /Page /Parent 3 0 R /MediaBox [0 0 200 200] >>",
+        };
+        var pdf = new System.Text.StringBuilder("%PDF-1.7\n");
+        var offsets = new List<int>();
+        for (int i = 0; i < objects.Length; i++)
+        {
+            offsets.Add(pdf.Length);
+            pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
+        }
+        int xref = pdf.Length;
+        pdf.Append($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n");
+        offsets.ForEach(offset => pdf.Append($"{offset:D10} 00000 n \n"));
+        pdf.Append($"trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
+        var document = new PdfFixedDocument(new MemoryStream(System.Text.Encoding.Latin1.GetBytes(pdf.ToString())));
+
+        document.Pages[1] = new PdfPage();  // US Letter, 612 wide
+
+        using var reread = UglyToad.PdfPig.PdfDocument.Open(Save(document));
+        Assert.Equal(3, reread.NumberOfPages);
+        Assert.Equal(new double[] { 200, 612, 200 }, Enumerable.Range(1, 3).Select(n => reread.GetPage(n).Width));
+    }
+
+    [Fact]
     public void A_damaged_file_is_refused()
     {
         Assert.Throws<Mivoza.Pdf.Core.Exceptions.PdfInvalidDataException>(() => new PdfFixedDocument(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("%PDF-1.7\nnot a pdf"))));
