@@ -48,4 +48,22 @@ public class PdfPageRendererTests
         surface.GetPixel(20, 20, rgba, 0);     // background
         Assert.Equal(new byte[] { 255, 255, 255 }, rgba.Take(3));
     }
+
+    [Fact]
+    public void The_background_colour_fills_an_rgba_int_surface_in_its_own_channel_order()
+    {
+        var document = new PdfFixedDocument();
+        var page = document.Pages.Add();
+        page.Graphics.DrawRectangle(new PdfBrush(new PdfRgbColor(0, 0, 255)), 100, 200, 200, 100);
+
+        var renderer = new PdfPageRenderer(page);
+        var surface = renderer.CreateRenderingSurface<Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface>(36, 36);
+        renderer.ConvertPageToImage(new PdfRendererSettings { DpiX = 36, DpiY = 36, RenderingSurface = surface, BackgroundColor = unchecked((int)0xFFFF0000) });
+
+        byte[] rgba = new byte[4];
+        surface.GetPixel(100, 125, rgba, 0);   // inside the blue rectangle
+        Assert.Equal(new byte[] { 0, 0, 255, 255 }, rgba);
+        surface.GetPixel(20, 20, rgba, 0);     // the red background
+        Assert.Equal(new byte[] { 255, 0, 0, 255 }, rgba);
+    }
 }
