@@ -118,4 +118,23 @@ public class PdfClipRenderingTests
         Assert.Equal(new byte[] { 0, 255, 0 }, Pixel(surface, 150, 143));   // top edge
         Assert.Equal(White, Pixel(surface, 150, 167));                      // no interior colour
     }
+
+    [Fact]
+    public void Settings_that_turn_text_off_keep_it_off_after_an_annotation_fails_to_draw()
+    {
+        // A 300 point "H" and a text field without appearance, which this build cannot make (a rendering error).
+        string font = "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>";
+        string field = "<< /Type /Annot /Subtype /Widget /FT /Tx /T (a) /V (x) /DA (/Helv 12 Tf 0 g) /Rect [100 600 200 650] >>";
+        var document = HandWrittenPage(System.Text.Encoding.Latin1.GetBytes("BT /F1 300 Tf 100 400 Td (H) Tj ET"),
+                                       "<< /Font << /F1 5 0 R >> >> /Annots [6 0 R]", font, field);
+
+        var renderer = new PdfPageRenderer(document.Pages[0]);
+        var surface = renderer.CreateRenderingSurface<PdfArgbIntRenderingSurface>(72, 72);
+        var settings = new PdfRendererSettings { DpiX = 72, DpiY = 72, RenderingSurface = surface, RenderText = false };
+        renderer.ConvertPageToImage(settings);
+        renderer.ConvertPageToImage(settings);   // the same settings again
+
+        Assert.False(settings.RenderText);
+        Assert.Equal(White, Pixel(surface, 150, 300));   // the stem of the "H" (page 150, 492) stays unpainted
+    }
 }
