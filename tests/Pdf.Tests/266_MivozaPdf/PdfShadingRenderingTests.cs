@@ -93,6 +93,38 @@ public class PdfShadingRenderingTests
     }
 
     [Fact]
+    public void A_function_shading_without_a_domain_covers_the_unit_square()
+    {
+        // Domain left out (default [0 1 0 1]); the shading matrix maps the unit square to x 100..300, y 300..400 from the top.
+        string shading = "<< /ShadingType 1 /ColorSpace /DeviceRGB /Matrix [200 0 0 100 100 392] " +
+                         "/Function << /FunctionType 2 /Domain [0 1] /C0 [1 0 0] /C1 [0 0 1] /N 1 >> >>";
+        byte[] content = System.Text.Encoding.Latin1.GetBytes("/Sh1 sh");
+
+        var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /Shading << /Sh1 5 0 R >> >>", shading));
+
+        AssertNear(255, 0, 0, PdfImageRenderingTests.Pixel(surface, 101, 350));
+        AssertNear(128, 0, 127, PdfImageRenderingTests.Pixel(surface, 200, 350));
+        Assert.Equal(new byte[] { 255, 255, 255 }, PdfImageRenderingTests.Pixel(surface, 50, 350));  // outside the domain
+    }
+
+    [Fact]
+    public void A_lattice_shading_draws_every_row_of_vertices()
+    {
+        // Two vertices a row, three rows: red at y 392, green at 442, blue at 492 (device rows 400, 350, 300), x 100..300.
+        const string data = "00640188FF0000 012C0188FF0000 006401BA00FF00 012C01BA00FF00 006401EC0000FF 012C01EC0000FF>";
+        string shading = "<< /ShadingType 5 /ColorSpace /DeviceRGB /BitsPerCoordinate 16 /BitsPerComponent 8 /VerticesPerRow 2 " +
+                         "/Decode [0 65535 0 65535 0 1 0 1 0 1] /Filter /ASCIIHexDecode " +
+                         $"/Length {data.Length} >>\nstream\n{data}\nendstream";
+        byte[] content = System.Text.Encoding.Latin1.GetBytes("/Sh1 sh");
+
+        var surface = PdfImageRenderingTests.Render(PdfImageRenderingTests.HandWrittenPage(content, "<< /Shading << /Sh1 5 0 R >> >>", shading));
+
+        AssertNear(128, 128, 0, PdfImageRenderingTests.Pixel(surface, 200, 375));
+        AssertNear(0, 255, 0, PdfImageRenderingTests.Pixel(surface, 200, 350));   // the middle row
+        AssertNear(0, 128, 127, PdfImageRenderingTests.Pixel(surface, 200, 325));
+    }
+
+    [Fact]
     public void A_tiling_pattern_repeats_its_cell_inside_the_path()
     {
         // A 10x10 red square every 20 units (pattern space = page space), filling x 100..300, y 300..400 from the top.
