@@ -66,4 +66,22 @@ public class PdfPageRendererTests
         surface.GetPixel(20, 20, rgba, 0);     // the red background
         Assert.Equal(new byte[] { 255, 0, 0, 255 }, rgba);
     }
+
+    [Fact]
+    public void A_render_list_is_saved_as_a_black_and_white_png_through_a_strip_surface()
+    {
+        var document = new PdfFixedDocument();
+        var page = document.Pages.Add();
+        page.Graphics.DrawRectangle(new PdfBrush(new PdfRgbColor(0, 0, 0)), 100, 200, 200, 100);
+
+        var renderer = new PdfPageRenderer(page);
+        var settings = new PdfRendererSettings { DpiX = 36, DpiY = 36, RenderingSurface = new Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBlackWhiteStripRenderingSurface(306, 396) };
+        var png = new MemoryStream();
+        PdfSize size = renderer.ConvertRenderListToImage(renderer.ConvertPageToRenderList(settings), png, PdfPageImageFormat.Png, settings);
+
+        Assert.Equal(306, size.Width);
+        byte[] bytes = png.ToArray();
+        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, bytes.Take(4));
+        Assert.Equal(1, bytes[24]);   // IHDR bit depth: one bit a pixel
+    }
 }
