@@ -107,14 +107,7 @@ namespace Mivoza.Pdf.NetStandard
 					PdfTextGlyph glyph = new PdfTextGlyph();
 					// A code is first tried as one byte; if the next byte forms a known two-byte
 					// code, that wins and both bytes are consumed.
-					if (queueEditor.AttachContext(data[j]))
-					{
-						glyph.GenerateAction = data[j];
-					}
-					else
-					{
-						glyph.GenerateAction = data[j];
-					}
+					glyph.GenerateAction = data[j];
 					if (j + 1 < data.Length)
 					{
 						int code = data[j] * 256 + data[j + 1];

@@ -51,8 +51,6 @@ namespace Mivoza.Pdf.NETStandard
             for (int i = offset; i < offset + count; i++) sb.Append(map.TryGetValue(bytes[i], out string s) ? s : ((char)bytes[i]).ToString());
             return sb.ToString();
         }
-
-        internal bool Has(int code) => map.ContainsKey(code);
     }
 
     /// <summary>WinAnsi / Standard encoding (code page 1252).</summary>
@@ -118,13 +116,6 @@ namespace Mivoza.Pdf.NETStandard
 
         /// <summary>Records the byte length of a mapped code.</summary>
         internal void ChangeBookmark(int code, int length) => codeLengths[code] = length;
-
-        /// <summary>Whether the byte is a known one-byte code.</summary>
-        internal bool AttachContext(byte code)
-        {
-            if (codeLengths.TryGetValue(code, out int l)) return l == 1;
-            return codeLengths.Count == 0 || map.ContainsKey(code) || (baseEncoding != null && baseEncoding.Has(code)) || true;
-        }
 
         /// <summary>Whether the value is a known two-byte code.</summary>
         internal bool TestContext(int code) => codeLengths.TryGetValue(code, out int l) && l == 2;
