@@ -113,11 +113,7 @@ namespace Mivoza.Pdf.NETStandard
                             //found a match
                             var query = substeTableRecord.DisposeImage;
                             ushort[] matched = new ushort[substeTableRecord.DeleteDrive.Length + 1];
-                            matched[0] = addressPosition[startIndex];
-                            for (int k = 0; k < substeTableRecord.DeleteDrive.Length; k++)
-                            {
-                                matched[k + 1] = substeTableRecord.DeleteDrive[k];
-                            }
+                            System.Array.Copy(addressPosition, startIndex, matched, 0, matched.Length);
 
                             for (i = 0; i < query.Length; i += 2)
                             {
