@@ -41,14 +41,13 @@ namespace Mivoza.Pdf.NETStandard
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void WriteNoCheck(object saveContextObj, long objectNumber)
 		{
-			// The Contents placeholder is sized from the signature's expected length so the real
-			// signature can later be written over it in place without shifting any byte offsets.
-			int contentsLength = this.signature != null ? this.signature.ExtractProcess() : 0;
-
 			ConditionInvoker saveContext = saveContextObj as ConditionInvoker;
 			
 			if (this.signature != null)
 			{
+				// The Contents placeholder is sized from the signature's expected length so the real
+				// signature can later be written over it in place without shifting any byte offsets.
+				int contentsLength = this.signature.ExtractProcess();
 				string hex = BuilderAttribute.BatchBuildIcon(new byte[contentsLength]);
 				this[PdfNames.Contents] = new StubQueue(hex);
 				// Fixed-width blank ByteRange array; its recorded position lets the final byte ranges
