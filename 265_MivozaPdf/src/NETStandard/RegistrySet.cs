@@ -125,8 +125,6 @@ namespace Mivoza.Pdf.NetStandard {
 				if (fieldArray != null) {
 					ClearQueue(fieldArray, "", fields);
 				}
-			}
-			if (fdf != null) {
 				targetFile = fdf.EnableReference("/F", "");
 			}
 
