@@ -459,12 +459,9 @@ namespace Mivoza.Pdf.NetStandard
 
             int headerSize = stream.Read(pngHeader, 0, 8);
 
-            if (pngHeader[0] == 0x42)
+            if (pngHeader[0] == 0x42 && pngHeader[1] == 0x4D)
             {
-                if (pngHeader[1] == 0x4D)
-                {
-                    return true;
-                }
+                return true;
             }
 
             return false;
