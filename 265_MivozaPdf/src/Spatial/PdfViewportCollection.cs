@@ -87,12 +87,11 @@ namespace Mivoza.Pdf.Spatial
 			int cosIndex = m_cosArray.IndexOf(oldViewport.CosDictionary);
 			if (cosIndex == -1)
 			{
-				m_cosArray.Insert(m_cosArray.Length, viewport.CosDictionary);
+				m_cosArray.Add(viewport.CosDictionary);
 			}
 			else
 			{
-				m_cosArray.Remove(oldViewport.CosDictionary);
-				m_cosArray.Insert(cosIndex, viewport.CosDictionary);
+				m_cosArray[cosIndex] = viewport.CosDictionary;
 			}
 		}
 
