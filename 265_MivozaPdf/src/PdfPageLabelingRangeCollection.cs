@@ -126,8 +126,8 @@ namespace Mivoza.Pdf
 			{
 				for (int i = 0; i < numbers.Length - 1; i += 2)
 				{
-					target.Insert(target.Length, numbers[i]);
-					target.Insert(target.Length, numbers[i + 1]);
+					target.Add(numbers[i]);
+					target.Add(numbers[i + 1]);
 				}
 			}
 		}
