@@ -32,7 +32,6 @@ namespace Mivoza.Pdf.Render.NetStandard
 			Array.Copy((innerStream as PdfBgrRenderingSurface).Bitmap, (int) lastPosition, buffer, offset, cnt);
 
 			//switch to RGB
-			Byte temp = 0;
 			// Channels are placed by absolute position, so reads may start and end mid-pixel.
 			var source = (innerStream as PdfBgrRenderingSurface).Bitmap;
 			for (var i = 0; i < cnt; i++)
@@ -40,13 +39,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 				var p = (int) lastPosition + i;
 				if (p % 3 == 0)
 				{
-					temp = source[p + 2];
-					buffer[offset + i] = temp;
+					buffer[offset + i] = source[p + 2];
 				}
 				else if (p % 3 == 2)
 				{
-					temp = source[p - 2];
-					buffer[offset + i] = temp;
+					buffer[offset + i] = source[p - 2];
 				}
 			}
 			lastPosition += cnt;
