@@ -358,11 +358,14 @@ namespace Mivoza.Pdf.Render.NetStandard
             // Each byte is placed by its own position, so a read may start and end mid-pixel.
             for (long position = filterSet; count > 0; position++)
             {
-                buffer[offset] = (position % 4 == 3) ? (byte)0xFF : surface.Bitmap[realOffset + position % 4];
-
                 if (position % 4 == 3)
                 {
+                    buffer[offset] = 0xFF;
                     realOffset += 3;
+                }
+                else
+                {
+                    buffer[offset] = surface.Bitmap[realOffset + position % 4];
                 }
                 count--;
                 offset++;
