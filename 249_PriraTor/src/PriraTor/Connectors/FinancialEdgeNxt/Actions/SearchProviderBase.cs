@@ -101,9 +101,7 @@ namespace PriraTor.Connectors.FinancialEdgeNxt.Actions
 				.Select(group => group.First())
 				.ToList();
 
-			var maxResultsSetting = searchSettings.GetSettingValue(MaxResults);
-			int maxResults;
-			if (!int.TryParse(maxResultsSetting, out maxResults))
+			if (!int.TryParse(searchSettings.GetSettingValue(MaxResults), out int maxResults))
 			{
 				maxResults = 200;
 			}
