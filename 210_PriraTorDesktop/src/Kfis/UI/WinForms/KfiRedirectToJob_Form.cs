@@ -106,11 +106,6 @@ internal partial class KfiRedirectToJob_Form : FenveTia
             if (filteredJobs.Any())
             {
                 Job_ListView.Fill(filteredJobs, true, false);
-                // Automatically select only job if only one
-                if (filteredJobs.Count() == 1)
-                {
-                    Job_ListView.Items[0].Selected = true;
-                }
             }
             else
             {
@@ -118,10 +113,12 @@ internal partial class KfiRedirectToJob_Form : FenveTia
                 filteredJobs = _appContext.AppConfig.Jobs.RouteToNames()
                     .NaturalSort(StringComparison.CurrentCultureIgnoreCase);
                 Job_ListView.Fill(filteredJobs, true, false);
-                if (filteredJobs.Count() == 1)
-                {
-                    Job_ListView.Items[0].Selected = true;
-                }
+            }
+
+            // Automatically select only job if only one
+            if (filteredJobs.Count() == 1)
+            {
+                Job_ListView.Items[0].Selected = true;
             }
 
             // Setup exception reasons.
