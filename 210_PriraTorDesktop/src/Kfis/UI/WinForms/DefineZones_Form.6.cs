@@ -948,26 +948,21 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
                     r.ShowResultsDialog(this);
                 }
             }
-
-            // Re-enabled controls
-            Test_ToolStripButton.Enabled = true;
-            Close_Button.Enabled = true;
-
-            // Removed "Testing" text from Testing Label
-            Testing_Label.Text = string.Empty;
-            Testing_Label.Visible = false;
-
-            Cursor = Cursors.Default;
         }
         catch (Exception ex)
         {
             _logger.LogError("{ex}", ex);
-            Test_ToolStripButton.Enabled = true;
-            Close_Button.Enabled = true;
-            Testing_Label.Text = string.Empty;
-            Testing_Label.Visible = false;
-            Cursor = Cursors.Default;
         }
+
+        // Re-enabled controls, after both success and a logged exception
+        Test_ToolStripButton.Enabled = true;
+        Close_Button.Enabled = true;
+
+        // Removed "Testing" text from Testing Label
+        Testing_Label.Text = string.Empty;
+        Testing_Label.Visible = false;
+
+        Cursor = Cursors.Default;
     }
 
     // Returns false if no rego point exists or rego point has no dimension values in the current .kfi configuration.
