@@ -174,24 +174,19 @@ internal partial class DefineZones_Form : FenveTia, IMoveZones
                     results_form.ShowResultsDialog(this);
                 }
             }
-
-            // These controls are re-enabled here on the normal path, and in the catch below after
-            // an exception.
-            Test_ToolStripButton.Enabled = true;
-            Close_Button.Enabled = true;
-            Testing_Label.Text = string.Empty;
-            Testing_Label.Visible = false;
-            Cursor = Cursors.Default;
         }
         catch (Exception ex)
         {
             _logger.LogError("{ex}", ex);
-            Test_ToolStripButton.Enabled = true;
-            Close_Button.Enabled = true;
-            Testing_Label.Text = string.Empty;
-            Testing_Label.Visible = false;
-            Cursor = Cursors.Default;
         }
+
+        // These controls are re-enabled after the try/catch, so both the normal path and an
+        // exception restore them.
+        Test_ToolStripButton.Enabled = true;
+        Close_Button.Enabled = true;
+        Testing_Label.Text = string.Empty;
+        Testing_Label.Visible = false;
+        Cursor = Cursors.Default;
     }
 
     private void TestDataZones()
