@@ -597,22 +597,18 @@ namespace PriraTor.Desktop.Dialogs
 					using (Results_Form form = new Results_Form(_appContext, _logger))
 						form.ShowResultsDialog(this, Results_Form.ResultsFormMode_Enum.RegistrationPoints_Mode, results);
 				}
-
-				Test_ToolStripButton.Enabled = true;
-				Close_Button.Enabled = true;
-				Testing_Label.Text = string.Empty;
-				Testing_Label.Visible = false;
-				this.Cursor = Cursors.Default;
 			}
 			catch (Exception ex)
 			{
 				_logger.LogError(ex, ex.ToString());
-				Test_ToolStripButton.Enabled = true;
-				Close_Button.Enabled = true;
-				Testing_Label.Text = string.Empty;
-				Testing_Label.Visible = false;
-				this.Cursor = Cursors.Default;
 			}
+
+			// The controls are restored after both success and a logged exception.
+			Test_ToolStripButton.Enabled = true;
+			Close_Button.Enabled = true;
+			Testing_Label.Text = string.Empty;
+			Testing_Label.Visible = false;
+			this.Cursor = Cursors.Default;
 		}
 
 		private bool IsValidRegoZone(int page_number, int rego_zone_index)
@@ -767,22 +763,18 @@ namespace PriraTor.Desktop.Dialogs
 					using (Results_Form form = new Results_Form(_appContext, _logger))
 						form.ShowResultsDialog(this, Results_Form.ResultsFormMode_Enum.GroupZone_Mode, results);
 				}
-
-				Test_ToolStripButton.Enabled = true;
-				Close_Button.Enabled = true;
-				Testing_Label.Text = string.Empty;
-				Testing_Label.Visible = false;
-				this.Cursor = Cursors.Default;
 			}
 			catch (Exception ex)
 			{
 				_logger.LogError(ex, ex.ToString());
-				Test_ToolStripButton.Enabled = true;
-				Close_Button.Enabled = true;
-				Testing_Label.Text = string.Empty;
-				Testing_Label.Visible = false;
-				this.Cursor = Cursors.Default;
 			}
+
+			// The controls are restored after both success and a logged exception.
+			Test_ToolStripButton.Enabled = true;
+			Close_Button.Enabled = true;
+			Testing_Label.Text = string.Empty;
+			Testing_Label.Visible = false;
+			this.Cursor = Cursors.Default;
 		}
 
 		private void TestDataZones()
