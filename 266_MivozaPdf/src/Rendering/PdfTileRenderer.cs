@@ -238,7 +238,15 @@ namespace Mivoza.Pdf.Rendering
 						// waited then finds the cached result. Writes also lock the cache because
 						// it may be shared.
 						Monitor.Enter(lockedNode, ref nodeLockTaken);
-						if (!renderingCache.TryGetValue(node, out image)) {
+						var cached = false;
+						lock (renderingCache) {
+							cached = renderingCache.TryGetValue(node, out image);
+							// Read from the cache so a hit gets the matrix produced when the image was
+							// scaled.
+							if (cached)
+								imageMatrix = (PdfMatrix)renderingCache[image];
+						}
+						if (!cached) {
 							imageMatrix = new PdfMatrix(matrix);
 							image = GraphicRenderer.ScaleImage(node, matrix, imageMatrix);
 							object cacheLock = renderingCache;
@@ -254,13 +262,10 @@ namespace Mivoza.Pdf.Rendering
 								}
 							}
 						}
-						// Read from the cache so a hit gets the matrix produced when the image was
-						// scaled.
-						imageMatrix = (PdfMatrix)renderingCache[image];
 						// With caching off, entries live only for this lookup and each image is
 						// scaled anew every time; clearing must come after the matrix is read.
 						if (!cacheEnabled)
-							renderingCache.Clear();
+							lock (renderingCache) renderingCache.Clear();
 						GraphicRenderer.PrepareImage((GraphicImage)image);
 					}
 					finally {
@@ -274,7 +279,13 @@ namespace Mivoza.Pdf.Rendering
 					nodeLockTaken = false;
 					try {
 						Monitor.Enter(lockedNode, ref nodeLockTaken);
-						if (!renderingCache.TryGetValue(node, out clipMask)) {
+						var cached = false;
+						lock (renderingCache) {
+							cached = renderingCache.TryGetValue(node, out clipMask);
+							if (cached)
+								imageMatrix = (PdfMatrix)renderingCache[clipMask];
+						}
+						if (!cached) {
 							imageMatrix = new PdfMatrix(matrix);
 							clipMask = GraphicRenderer.ScaleClipImageMask(node, matrix, imageMatrix);
 							object cacheLock = renderingCache;
@@ -290,9 +301,8 @@ namespace Mivoza.Pdf.Rendering
 								}
 							}
 						}
-						imageMatrix = (PdfMatrix)renderingCache[clipMask];
 						if (!cacheEnabled)
-							renderingCache.Clear();
+							lock (renderingCache) renderingCache.Clear();
 					}
 					finally {
 						if (nodeLockTaken) Monitor.Exit(lockedNode);
@@ -310,7 +320,17 @@ namespace Mivoza.Pdf.Rendering
 					nodeLockTaken = false;
 					try {
 						Monitor.Enter(lockedNode, ref nodeLockTaken);
-						if (!renderingCache.TryGetValue(node, out maskedImage)) {
+						var cached = false;
+						lock (renderingCache) {
+							cached = renderingCache.TryGetValue(node, out maskedImage);
+							if (cached) {
+								object[] cachedItems = (object[])renderingCache[maskedImage];
+								imageMatrix = (PdfMatrix)cachedItems[0];
+								maskMatrix = (PdfMatrix)cachedItems[1];
+								mask = cachedItems[2];
+							}
+						}
+						if (!cached) {
 							// DisplayItem holds the image at index 0 and the mask at 1; each gets
 							// a temporary node with a single-image command so the plain scaling
 							// paths are reused.
@@ -335,7 +355,7 @@ namespace Mivoza.Pdf.Rendering
 								Monitor.Enter(cacheLock, ref cacheLockTaken);
 								renderingCache[node] = maskedImage;
 								// The order image matrix, mask matrix, mask must match the reads
-								// below.
+								// above.
 								renderingCache[maskedImage] = new object[] {
 									imageMatrix,
 									maskMatrix,
@@ -348,12 +368,8 @@ namespace Mivoza.Pdf.Rendering
 								}
 							}
 						}
-						object[] cachedItems = (object[])renderingCache[maskedImage];
-						imageMatrix = (PdfMatrix)cachedItems[0];
-						maskMatrix = (PdfMatrix)cachedItems[1];
-						mask = cachedItems[2];
 						if (!cacheEnabled)
-							renderingCache.Clear();
+							lock (renderingCache) renderingCache.Clear();
 						GraphicRenderer.PrepareImage((GraphicImage)maskedImage);
 					}
 					finally {
@@ -371,7 +387,13 @@ namespace Mivoza.Pdf.Rendering
 					nodeLockTaken = false;
 					try {
 						Monitor.Enter(lockedNode, ref nodeLockTaken);
-						if (!renderingCache.TryGetValue(node, out imageMask)) {
+						var cached = false;
+						lock (renderingCache) {
+							cached = renderingCache.TryGetValue(node, out imageMask);
+							if (cached)
+								imageMatrix = (PdfMatrix)renderingCache[imageMask];
+						}
+						if (!cached) {
 							imageMatrix = new PdfMatrix(matrix);
 							imageMask = GraphicRenderer.ScaleImageMask(node, matrix, imageMatrix);
 							object cacheLock = renderingCache;
@@ -387,9 +409,8 @@ namespace Mivoza.Pdf.Rendering
 								}
 							}
 						}
-						imageMatrix = (PdfMatrix)renderingCache[imageMask];
 						if (!cacheEnabled)
-							renderingCache.Clear();
+							lock (renderingCache) renderingCache.Clear();
 					}
 					finally {
 						if (nodeLockTaken) Monitor.Exit(lockedNode);
@@ -400,7 +421,7 @@ namespace Mivoza.Pdf.Rendering
 					graphicRenderer.BeginPatternTile(node, matrix);
 					break;
 				case PdfRenderCommand.EndPatternTile:
-					graphicRenderer.EndPatternTile(node, renderingCache);
+					lock (renderingCache) graphicRenderer.EndPatternTile(node, renderingCache);
 					break;
 				case PdfRenderCommand.RenderPattern:
 					graphicRenderer.RenderPattern(node, matrix, renderingCache);
