@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			{
 				if (colorSpace.Type == PdfColorSpaceType.DeviceN)
 				{
-					return new NChannelRenderingSurface(x, y, width, height, 2);
+					return new NChannelRenderingSurface(x, y, width, height, channelCount);
 				}
 				else
 				{
