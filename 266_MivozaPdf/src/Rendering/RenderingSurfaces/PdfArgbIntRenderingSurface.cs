@@ -113,9 +113,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 					{
 						if (alpha == 0)
 						{
-							// Fully transparent pixels only get full alpha; their stored RGB is
-							// kept rather than set to white.
-							bitmap[i] = unchecked((int)0xff000000) + (bitmap[i] & 0x00ffffff);
+							// Fully transparent pixels become opaque white.
+							bitmap[i] = unchecked((int)0xffffffff);
 						}
 						else
 						{
