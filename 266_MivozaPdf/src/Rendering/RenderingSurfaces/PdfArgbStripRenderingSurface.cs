@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 						if (a < byte.MaxValue)
 						{
 							if (a == 0)
-								row[j] = -16777216 + (row[j] & 0xFFFFFF);
+								row[j] = -1;
 							else
 							{
 								r = (byte)(row[j] >> 16);
