@@ -186,9 +186,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			for (int idx = 0; idx < bitmap.Length; idx += 4)
 			{
-				bitmap[idx] = r;
+				bitmap[idx] = b;
 				bitmap[idx + 1] = g;
-				bitmap[idx + 2] = b;
+				bitmap[idx + 2] = r;
 				bitmap[idx + 3] = a;
 			}
 		}
