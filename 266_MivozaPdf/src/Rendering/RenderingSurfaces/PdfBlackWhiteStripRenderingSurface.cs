@@ -170,14 +170,14 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         }
 
         /// <summary>
-        /// The width test uses the packed byte count, not x. A surface of height 0 would fail on
+        /// The width test uses the packed byte count of x. A surface of height 0 would fail on
         /// bitmap[0].
         /// </summary>
         internal override bool ResolveOptions(int x, int y)
         {
             var bitmap = Bitmap;
 
-            var actualWidth = (renderWidth + 7) / 8;
+            var actualWidth = (x + 7) / 8;
 
             return (bitmap.Length >= y && bitmap[0].Length >= actualWidth);
         }
