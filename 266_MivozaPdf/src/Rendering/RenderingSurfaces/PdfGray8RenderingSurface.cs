@@ -72,9 +72,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 				{
 					for (int j = 0; j < width; j++)
 					{
-						// The source column is fixed at x - Bounds.X1 and never advances with j.
-						// Every pixel in a destination row therefore reads the same source byte.
-						targetBitmap[2 * (i * width + j)] = bitmap[(y - Bounds.Y1 + i) * nextColor + (x - Bounds.X1)];
+						// The source column starts at x - Bounds.X1 and advances with j.
+						// Each pixel in a destination row reads its matching source byte.
+						targetBitmap[2 * (i * width + j)] = bitmap[(y - Bounds.Y1 + i) * nextColor + (x - Bounds.X1 + j)];
 						targetBitmap[2 * (i * width + j) + 1] = 0xFF;
 					}
 				}
