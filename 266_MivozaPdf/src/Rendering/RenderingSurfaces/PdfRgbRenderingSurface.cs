@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			// The copy shares the same byte array rather than duplicating it; writes through
 			// either surface are seen by both.
-			return new PdfRgbRenderingSurface(0, 0) { m_bitmap = m_bitmap };
+			return new PdfRgbRenderingSurface(0, 0) { m_bitmap = m_bitmap, m_width = m_width, m_height = m_height };
 		}
 
 		internal override int OrderDockingPane()
