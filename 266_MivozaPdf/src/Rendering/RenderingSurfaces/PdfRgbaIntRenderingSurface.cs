@@ -112,12 +112,13 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
                         }
                         else
                         {
-                            // Blends onto white with weight a / 256; alpha itself is kept for
-                            // partly transparent pixels, unlike the BGRA surface.
+                            // Blends onto white with weight a / 256; the result is opaque,
+                            // like the BGRA surface.
                             int x = (256 - a) * 255;
                             r = (byte)((a * r + x) >> 8);
                             g = (byte)((a * g + x) >> 8);
                             b = (byte)((a * b + x) >> 8);
+                            a = 255;
                         }
                     }
 
