@@ -68,6 +68,19 @@ public class PdfPageRendererTests
     }
 
     [Fact]
+    public void The_background_colour_fills_a_bgra_byte_surface_in_its_own_channel_order()
+    {
+        var page = new PdfFixedDocument().Pages.Add();
+        var renderer = new PdfPageRenderer(page);
+        var surface = renderer.CreateRenderingSurface<Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraByteRenderingSurface>(36, 36);
+        renderer.ConvertPageToImage(new PdfRendererSettings { DpiX = 36, DpiY = 36, RenderingSurface = surface, BackgroundColor = unchecked((int)0xFFFF0000) });
+
+        byte[] rgba = new byte[4];
+        surface.GetPixel(20, 20, rgba, 0);     // the red background
+        Assert.Equal(new byte[] { 255, 0, 0, 255 }, rgba);
+    }
+
+    [Fact]
     public void A_render_list_is_saved_as_a_black_and_white_png_through_a_strip_surface()
     {
         var document = new PdfFixedDocument();
