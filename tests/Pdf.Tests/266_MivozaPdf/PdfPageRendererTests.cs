@@ -81,6 +81,19 @@ public class PdfPageRendererTests
     }
 
     [Fact]
+    public void Converting_from_bgra_after_a_render_flattens_a_transparent_background_onto_white()
+    {
+        var renderer = new PdfPageRenderer(new PdfFixedDocument().Pages.Add());
+        var surface = renderer.CreateRenderingSurface<Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbIntRenderingSurface>(36, 36);
+        renderer.ConvertPageToImage(new PdfRendererSettings { DpiX = 36, DpiY = 36, RenderingSurface = surface, BackgroundColor = 0 });
+        surface.ConvertFromBgra();
+
+        byte[] rgba = new byte[4];
+        surface.GetPixel(20, 20, rgba, 0);
+        Assert.Equal(new byte[] { 255, 255, 255, 255 }, rgba);
+    }
+
+    [Fact]
     public void A_render_list_is_saved_as_a_black_and_white_png_through_a_strip_surface()
     {
         var document = new PdfFixedDocument();
