@@ -38,4 +38,23 @@ public class PdfGray8RenderingSurfaceTests
 
         Assert.Equal(0x40, surface.Bitmap[150 * surface.Width + 150]);
     }
+
+    [Fact]
+    public void A_copy_of_part_of_a_gray8_page_keeps_each_pixel_in_its_column()
+    {
+        var document = new PdfFixedDocument();
+        var page = document.Pages.Add();
+        page.Width = 144;
+        page.Height = 72;
+        page.Graphics.DrawRectangle(new PdfBrush(new PdfRgbColor(0, 0, 0)), 0, 0, 72, 72);
+        var renderer = new PdfPageRenderer(page);
+        var surface = renderer.CreateRenderingSurface<PdfGray8RenderingSurface>(100, 100);
+        renderer.ConvertPageToImage(new PdfRendererSettings { DpiX = 100, DpiY = 100, RenderingSurface = surface });
+
+        // Row 50, columns 50..149: the square ends at column 100. The copy holds gray then alpha per pixel.
+        var copy = (PdfByteRenderingSurface)surface.CreateCompatibleSurface(50, 50, 100, 1, true);
+
+        Assert.Equal(0, copy.Bitmap[2 * 10]);
+        Assert.Equal(255, copy.Bitmap[2 * 90]);
+    }
 }
