@@ -906,7 +906,7 @@ public class FlexClient : XmlHttpClient, IFlexClient
 
             // A null file is replaced by a new document. Existing Displayable and ContentBearing
             // values on file are kept as they are and not overwritten.
-            file = file ?? new Document() { BaseClassType = new BaseClassType() { ClassType = "com.xerox.xcm.falcon.Document" } };
+            file = file ?? new Document() { BaseClassType = new BaseClassType() { ClassType = FlexConstants.FLEX_DOCUMENT_TYPE } };
             file.Displayable = file.Displayable ?? new Displayable() { Title = file_name };
             file.ContentBearing = file.ContentBearing ?? new ContentBearing() { Filename = file_name };
             if (!string.IsNullOrEmpty(upload_folder_id))
