@@ -41,6 +41,12 @@ namespace Mivoza.Pdf.NetStandard
             // A /Contents array or a single /Contents stream is parsed. If /Contents is missing,
             // nothing is collected for the page.
             var contents = (context as PdfContentStreamContainer).ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
+            var singleStream = (context as PdfContentStreamContainer).ContentStreamContainer[PdfNames.Contents] as PdfCosStream;
+            if (singleStream != null)
+            {
+                contents = new PdfCosArray();
+                contents.Add(singleStream);
+            }
             if (contents != null)
             {
                 Pciture parser = new Pciture(this);
@@ -57,17 +63,6 @@ namespace Mivoza.Pdf.NetStandard
                 // Ending the parse once, after all the streams, flushes any pending state a single
                 // time for the whole page.
                 parser.HandleEndParsing();
-            }
-            else
-            {
-                var singleStream = (context as PdfContentStreamContainer).ContentStreamContainer[PdfNames.Contents] as PdfCosStream;
-                if (singleStream != null)
-                {
-                    Pciture parser = new Pciture(this);
-                    parser.Context = context;
-                    parser.ParseContent(singleStream.DecodedStream, false, false);
-                    parser.HandleEndParsing();
-                }
             }
             CleanUp();
         }
