@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 // The inline image dictionary is parsed first, so its W, H, BPC and CS entries are
                 // known before any image bytes are read after ID.
-                PdfCosDictionary imageDictionary = pathToken.CloneAssistant(workBuffer, 0, 0) ?? new PdfCosDictionary();
+                PdfCosDictionary imageDictionary = pathToken.DeployDatabase(workBuffer, 0, 0);
 
                 if (generatorID > 0)
                 {
