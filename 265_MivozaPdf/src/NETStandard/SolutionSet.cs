@@ -514,14 +514,20 @@ namespace Mivoza.Pdf.NETStandard
 			return result;
 		}
 
+		private static double ReadGradientLength(XmlNode addressPosition, XmlName activeWrapper, double activeSyncObject)
+		{
+			var percen = false;
+			var value = UncheckTreeNode(addressPosition, activeWrapper, activeSyncObject, out percen);
+			return percen ? value / 100 : value;
+		}
+
 		// https://developer.mozilla.org/en-US/docs/Web/SVG/Attribute/gradientUnits
 		private static PdfColor DeployDatabase(XmlNode addressPosition, PdfVisualRectangle activeWrapper)
 		{
-			var percen = false;
-			var x1 = UncheckTreeNode(addressPosition, new XmlName("x1"), 0, out percen) / (percen ? 100 : 1);
-			var y1 = UncheckTreeNode(addressPosition, new XmlName("y1"), 0, out percen) / (percen ? 100 : 1);
-			var x2 = UncheckTreeNode(addressPosition, new XmlName("x2"), 1, out percen) / (percen ? 100 : 1);
-			var y2 = UncheckTreeNode(addressPosition, new XmlName("y2"), 0, out percen) / (percen ? 100 : 1);
+			var x1 = ReadGradientLength(addressPosition, new XmlName("x1"), 0);
+			var y1 = ReadGradientLength(addressPosition, new XmlName("y1"), 0);
+			var x2 = ReadGradientLength(addressPosition, new XmlName("x2"), 1);
+			var y2 = ReadGradientLength(addressPosition, new XmlName("y2"), 0);
 
 			var gradientUnits = "objectBoundingBox";
 			// When the attribute is missing, TryGetValue sets the out value to null, so the
@@ -557,12 +563,11 @@ namespace Mivoza.Pdf.NETStandard
 
 		private static PdfColor EnableBookmark(XmlNode addressPosition, PdfVisualRectangle activeWrapper)
 		{
-			var percen = false;
-			var cx = UncheckTreeNode(addressPosition, new XmlName("cx"), .5, out percen) / (percen ? 100 : 1);
-			var cy = UncheckTreeNode(addressPosition, new XmlName("cy"), .5, out percen) / (percen ? 100 : 1);
-			var r = UncheckTreeNode(addressPosition, new XmlName("r"), .5, out percen) / (percen ? 100 : 1);
-			var fx = UncheckTreeNode(addressPosition, new XmlName("fx"), cx, out percen) / (percen ? 100 : 1);
-			var fy = UncheckTreeNode(addressPosition, new XmlName("fy"), cy, out percen) / (percen ? 100 : 1);
+			var cx = ReadGradientLength(addressPosition, new XmlName("cx"), .5);
+			var cy = ReadGradientLength(addressPosition, new XmlName("cy"), .5);
+			var r = ReadGradientLength(addressPosition, new XmlName("r"), .5);
+			var fx = ReadGradientLength(addressPosition, new XmlName("fx"), cx);
+			var fy = ReadGradientLength(addressPosition, new XmlName("fy"), cy);
 
 			var gradientUnits = "objectBoundingBox";
 			if (!addressPosition.Attributes.TryGetValue(new XmlName("gradientUnits"), out gradientUnits))
