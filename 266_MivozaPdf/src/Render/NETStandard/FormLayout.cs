@@ -210,9 +210,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 						{
 							if (handlerLength[i2].DeployDatabase == ActivatorInfo.addressPosition)
 							{
-								// The non-short-circuit & makes both calls run, so the entries
-								// merge only when both glyph values are appended.
-								if (ConnectDatabase(handlerLength[i1].EnableBookmark) & ConnectDatabase(handlerLength[i2].EnableBookmark))
+								// The entries merge only when both glyph values are appended.
+								if (ConnectDatabase(handlerLength[i1].EnableBookmark) && ConnectDatabase(handlerLength[i2].EnableBookmark))
 								{
 									handlerLength[i1].DeployDatabase = ActivatorInfo.activeSyncObject;
 									handlerLength[i1].DisconnectOutline = (ushort)(handlerLength[i2].SortGroup - handlerLength[i1].DeleteBuilder);
