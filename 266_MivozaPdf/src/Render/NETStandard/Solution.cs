@@ -122,17 +122,6 @@ namespace Mivoza.Pdf.Render.NetStandard
 				throw new NotSupportedException();
 			}
 
-			if (colorSpace.Type == PdfColorSpaceType.DeviceN)
-			{
-				// DeviceN components are scaled to 0-1 like the other spaces.
-				for (int i = 0; i < count; i++)
-				{
-					destination[destinationOffset + i] = source[sourceOffset + i] / 255.0;
-				}
-
-				return;
-			}
-
 			for (int i = 0; i < count; i++)
 			{
 				destination[destinationOffset + i] = source[sourceOffset + i] / 255.0;
