@@ -3,6 +3,7 @@ using Mivoza.Pdf.Content;
 using Mivoza.Pdf.Graphics;
 using Mivoza.Pdf.Graphics.Svg;
 using Pdf.Tests.MivozaPdfRendering;
+using Pdf.Tests.PdfToolkits;
 using UglyToad.PdfPig.Writer;
 using Standard14Font = UglyToad.PdfPig.Fonts.Standard14Fonts.Standard14Font;
 
@@ -83,27 +84,13 @@ public class PdfFixedDocumentTests
     public void A_page_replaced_in_a_nested_page_tree_takes_its_place_and_keeps_the_page_count()
     {
         // The root holds an intermediate /Pages node (pages 1 and 2) and then page 3; all pages are 200x200.
-        var objects = new[]
-        {
+        var document = new PdfFixedDocument(new MemoryStream(MinimalPdf.Build(
             "<< /Type /Catalog /Pages 2 0 R >>",
             "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 3 >>",
             "<< /Type /Pages /Parent 2 0 R /Kids [5 0 R 6 0 R] /Count 2 >>",
             "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] >>",
             "<< /Type /Page /Parent 3 0 R /MediaBox [0 0 200 200] >>",
-            "<< /Type /Page /Parent 3 0 R /MediaBox [0 0 200 200] >>",
-        };
-        var pdf = new System.Text.StringBuilder("%PDF-1.7\n");
-        var offsets = new List<int>();
-        for (int i = 0; i < objects.Length; i++)
-        {
-            offsets.Add(pdf.Length);
-            pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
-        }
-        int xref = pdf.Length;
-        pdf.Append($"xref\n0 {objects.Length + 1}\n0000000000 65535 f \n");
-        offsets.ForEach(offset => pdf.Append($"{offset:D10} 00000 n \n"));
-        pdf.Append($"trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
-        var document = new PdfFixedDocument(new MemoryStream(System.Text.Encoding.Latin1.GetBytes(pdf.ToString())));
+            "<< /Type /Page /Parent 3 0 R /MediaBox [0 0 200 200] >>")));
 
         document.Pages[1] = new PdfPage();  // US Letter, 612 wide
 
