@@ -186,7 +186,7 @@ namespace Mivoza.Pdf.NetStandard
 					if (op == PdfContentStreamOperatorType.BeginImage)
 			{
 				// Inline images have no resource name, so ImageID stays null.
-				var dictionary = pathToken.CloneAssistant(workBuffer, 0, 0) ?? new PdfCosDictionary();
+				var dictionary = pathToken.DeployDatabase(workBuffer, 0, 0);
 				var image = new PdfVisualImage();
 				image.ImageID = null;
 
