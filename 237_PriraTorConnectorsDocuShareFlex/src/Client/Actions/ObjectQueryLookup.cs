@@ -633,8 +633,8 @@ namespace PriraTor.Connectors.DocuShare.Flex.Client.Actions
             }
 
             // Returns null for an empty term, for a field the object type does not allow, and for
-            // a field with no case below, such as ParentName. Those nulls go into the caller's
-            // search parameter list as they are.
+            // a field with no case below, such as ParentName. The caller refuses a lookup query
+            // with such a filter.
             if (!string.IsNullOrEmpty(search_term))
             {
                 switch (filter.Field)
