@@ -68,7 +68,7 @@ namespace PriraTor.AuthorityServer.Persistence.SqlServer
                 var column_def = $"[{column.ColumnName}] {column.ColumnType}";
                 column_def += column.Required ? " NOT NULL" : ""; // matches required
                 column_def += column.Unique ? " UNIQUE" : ""; // matches unique
-                column_def += !string.IsNullOrEmpty(column.DefaultValue?.ToString()) ? $" DEFAULT {column.DefaultValue}" : ""; // matches default
+                column_def += !string.IsNullOrEmpty(column.DefaultValue) ? $" DEFAULT {column.DefaultValue}" : ""; // matches default
                 // This rule depends on the name, not on parsed options, so any column named
                 // exactly "$$ID" becomes the identity key.
                 if (column.ColumnName == "$$ID") // we hardcode that all $$ID should a primary key
