@@ -1,7 +1,7 @@
 // Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
 #pragma warning disable
 using System.Linq;
-// The program of a standard-14 font (see DatabaseOptions.Inferred.cs): no font program ships
+// The program of a standard-14 font (see DatabaseOptions.cs): no font program ships
 // with the renderer, so a font file of this machine stands in for the outlines.
 internal partial class DatabaseOptions : global::Mivoza.Pdf.Render.NETStandard.QueueCollection
 {
