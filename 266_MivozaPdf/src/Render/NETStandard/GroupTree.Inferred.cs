@@ -1,8 +1,0 @@
-// Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
-#pragma warning disable
-namespace Mivoza.Pdf.Render.NetStandard
-{
-    partial class GroupTree
-    {
-    }
-}
