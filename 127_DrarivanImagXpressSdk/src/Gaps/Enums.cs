@@ -134,7 +134,7 @@ namespace Drarivan.ImagXpressSdk
 		JpegB = Jpeg,
 		Group4Fax = Group4,
 		CCITT3 = Ccitt_3,
-		// The desktop's enhanced-page save (MainPresenter.6): deeper images go to JPEG in the TIFF.
+		// The desktop's enhanced-page save (MainPresenter.EnhanceAndDeletePages): deeper images go to JPEG in the TIFF.
 		Auto = Jpeg,
 	}
 

@@ -4,7 +4,7 @@ using PriraTor.IO;
 namespace PriraTor.Desktop.UI.Wpf.MainViewer;
 
 /// <summary>
-/// The named forms the main viewer's command handlers (MainPresenter.11) call: the same methods under the names
+/// The named forms the main viewer's command handlers (MainPresenter.CommandHandlers) call: the same methods under the names
 /// another version gave their parameter. A nullable parameter keeps each signature apart from the method it hands
 /// on to (plain positional calls still reach that method).
 /// </summary>
