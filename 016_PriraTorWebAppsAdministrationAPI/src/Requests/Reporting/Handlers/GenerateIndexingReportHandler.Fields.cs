@@ -1,7 +1,8 @@
 // Written for the build: the constructor and services of the indexing report handler built from
-// GenerateIndexingReportHandler.2.cs to .5.cs. GenerateIndexingReportHandler.cs (left out) holds the same
-// constructor, the e-mail pattern and the action-date bounds beside an older Handle written for another
-// report model; these are its lines (and the per-item step under the name .4.cs calls it by).
+// GenerateIndexingReportHandler.LastActionFilter.cs, .Helpers.cs, .Handle.cs and .ProcessItem.cs.
+// GenerateIndexingReportHandler.cs (left out) holds the same constructor, the e-mail pattern and the
+// action-date bounds beside an older Handle written for another report model; these are its lines
+// (and the per-item step under the name .Handle.cs calls it by).
 using PriraTor.WebApps.Account.Profile;
 using PriraTor.WebApps.Administration.Infrastructure;
 using PriraTor.WebApps.Administration.API.Models.Reporting;
