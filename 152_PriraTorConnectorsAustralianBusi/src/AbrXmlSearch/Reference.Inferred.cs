@@ -1,5 +1,5 @@
 // The parts of the ABR XML search SOAP proxy that the connector calls and that the shipped generated files
-// (Reference.cs, Reference.2.cs, Requests.cs, ...) do not hold: the client and its contract for
+// (Reference.cs, Reference.NameSearchMessages.cs, Requests.cs, ...) do not hold: the client and its contract for
 // SearchByABNv201408, the response payload types the actions read, and the name-search request types the
 // shipped request classes name. Written from the callers; XML names follow the members' names.
 using System.ServiceModel;
