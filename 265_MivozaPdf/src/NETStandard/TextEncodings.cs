@@ -1,5 +1,5 @@
 // Missing from the shipped part: written for the build from its callers.
-// The text extractor (Pdf.Content.PdfTextExtractor.cs) chooses among these encodings by font:
+// The text extractor (ToolboxFactory.cs) chooses among these encodings by font:
 // single-byte tables (WinAnsi/Standard, PDFDoc, MacRoman), two-byte Identity CMaps,
 // Shift-JIS (90ms-RKSJ) and ToUnicode maps.
 using System;
