@@ -1,4 +1,4 @@
-// Written for the build: the web app's start (issue 16). It builds the host with Startup, whose ConfigureContainer
+// Written for the build: the web app's start. It builds the host with Startup, whose ConfigureContainer
 // takes Autofac's container builder, and runs it.
 using Autofac.Extensions.DependencyInjection;
 using Microsoft.AspNetCore.Hosting;

@@ -1,4 +1,4 @@
-// Written for the build (issue 11): the start and stop of the indexing app's processing scheduler (056), which nothing
+// Written for the build: the start and stop of the indexing app's processing scheduler (056), which nothing
 // called. Registered by IndexingStagesModule as a hosted service, it starts with the host after the app's start, and on
 // the host's stop shuts the scheduler down (its running stages cancelled, its waiting ones dropped), waiting no longer
 // than the stop allows. The scheduler is made at the start, not with the hosted services: it keeps the settings' pages

@@ -1,4 +1,4 @@
-// Written for the build (issue 11): a metadata collection on the bus. MassTransit's System.Text.Json serializer gives an
+// Written for the build: a metadata collection on the bus. MassTransit's System.Text.Json serializer gives an
 // interface-typed member a generated proxy type, which IMetadataCollection (it has an indexer) can't have, so the events
 // that carry one (an action's run, a note) could not be published. This converter writes and reads it in the keyed form
 // of 081's JsonMetadataTokeniser, as 081's MetadataConverter does for Newtonsoft.Json.

@@ -1,4 +1,4 @@
-// Written for the build (issue 16): the forms sign-in that Startup's cookie scheme names (LoginPath /Account/LoginForms,
+// Written for the build: the forms sign-in that Startup's cookie scheme names (LoginPath /Account/LoginForms,
 // LogoutPath /Account/Logout). The page posts a user name and password; the authentication service the settings choose
 // validates them, and a valid user is signed in with the cookie scheme (whose OnSignedIn records the login and the
 // profile); a refused sign-in and a sign-out are recorded in the user audit here. No view for it was shipped: the page

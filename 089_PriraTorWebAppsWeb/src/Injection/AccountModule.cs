@@ -1,4 +1,4 @@
-// Written for the build (issue 16): the request handlers of the account API (012) that its controllers send to.
+// Written for the build: the request handlers of the account API (012) that its controllers send to.
 using Autofac;
 
 namespace PriraTor.WebApps.Web.Injection;

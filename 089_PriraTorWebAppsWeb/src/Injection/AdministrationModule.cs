@@ -1,4 +1,4 @@
-// Written for the build (issue 16): the administration services (017) that the web app's start and its pages resolve
+// Written for the build: the administration services (017) that the web app's start and its pages resolve
 // and no other module registers, and the request handlers of the administration API (016) that its controllers send to.
 using Autofac;
 using PriraTor.WebApps.Administration.Infrastructure.Pages;

@@ -1,4 +1,4 @@
-// Written for the build (issue 16): the sign-in provider. The settings' authentication provider (LocalUsers,
+// Written for the build: the sign-in provider. The settings' authentication provider (LocalUsers,
 // ActiveDirectory, Azure) chooses which authentication service validates users and maps them; each is also registered as
 // itself (the administration API's provider test resolves the Active Directory one), with the directory facade it takes.
 using Autofac;

@@ -1,4 +1,4 @@
-// Written for the build (issue 16): the permission service that pages, caches and the profile service ask. Its
+// Written for the build: the permission service that pages, caches and the profile service ask. Its
 // executors (one per page kind and operation, with their per-check instances) and the legacy permission providers
 // behind the permission repository live in the authorization parts of the apps (017, 022, 025, 027) and in this
 // assembly; they are found there by their interfaces. The answers are cached briefly (CachedPermissionService).

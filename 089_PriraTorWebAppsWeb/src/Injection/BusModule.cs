@@ -1,4 +1,4 @@
-// Written for the build (issue 16): the bus. The app's units of work publish their domain events through TransitBus,
+// Written for the build: the bus. The app's units of work publish their domain events through TransitBus,
 // which hands them on to an in-memory MassTransit bus; its consumers are the listeners in Bus/Listeners that keep the
 // indexing and forms read models and process managers up to date, the queue counts, a new queue's permissions and counts,
 // and an enqueued item's thumbnail request. MassTransit's own hosted service starts the bus with

@@ -1,4 +1,4 @@
-// Written for the build (issue 16): the throughput pools of the indexing, forms and app-credit apps that the licence
+// Written for the build: the throughput pools of the indexing, forms and app-credit apps that the licence
 // pool manager updates at start (their quota facades, pool updaters, command handlers and the repositories over the
 // storage context, where the 3.8.0 storage migration moved the pools).
 using System.Reflection;

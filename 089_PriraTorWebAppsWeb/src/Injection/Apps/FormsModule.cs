@@ -1,4 +1,4 @@
-// Written for the build (issue 16): the forms app's stores as Bootstrap's path resolves them (its own event store and
+// Written for the build: the forms app's stores as Bootstrap's path resolves them (its own event store and
 // bootstrapper, the read projector and its context, the process managers, their replay and bootstrap) over SQLite in
 // App_Data/_internal/forms, named as the database-info handler reads them ("forms.db.*.connectionString"). The forms
 // app keeps its events apart from the indexing app's: its parts take the event store named "forms", and its command

@@ -1,4 +1,4 @@
-// Written for the build (issue 16): the indexing app as the web app's start and its bus resolve it: the event store and its
+// Written for the build: the indexing app as the web app's start and its bus resolve it: the event store and its
 // bootstrapper, a request's unit of work and repository (publishing through the bus), the read model and projector, the
 // projection streamer, the process managers with their replay and restart job, the app's command and query handlers and
 // the permission cache, over SQLite in App_Data/_internal/indexing, named as the database-info handler reads them

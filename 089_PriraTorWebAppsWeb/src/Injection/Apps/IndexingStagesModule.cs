@@ -1,4 +1,4 @@
-// Written for the build (issue 11): the indexing app's processing as the app's commands reach it. The process managers'
+// Written for the build: the indexing app's processing as the app's commands reach it. The process managers'
 // EnqueueNextStageCommand and NotifySchedulerOfWorkCommand hand a pre-processing stage to the local execution coordinator
 // and an action's stage to the processing scheduler (056); each is one instance for the app, running its stages on a
 // dataflow block, in a job scope of its own with the job's log, where the stage factories resolve the executor
