@@ -121,7 +121,7 @@ namespace PriraTor.Connectors.Sdk.Core
         IxlevanAuthority = DocumentId,
         // The Google Drive connector (109) adds the stored file's id as a link reference.
         Url = DocumentUri,
-        // Issue 14 (OneDrive 137): names the connector uses.
+        // The OneDrive connector (137).
         Primary = DocumentId,
         // The MYOB AccountRight connector (115).
         Identifier = DocumentId,
