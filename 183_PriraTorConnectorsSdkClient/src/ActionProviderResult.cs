@@ -42,7 +42,7 @@ namespace PriraTor.Connectors.Sdk.Client
         UNAUTHORISED = Unauthorised,
         // The Leap connector (146): a call that failed with an exception.
         Exception = Error,
-        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        // The Office 365 Outlook connector (107).
         OK = Accepted,
         CONFIGURED = Accepted,
         INVALID_SETTING = Error,

@@ -94,7 +94,7 @@ namespace PriraTor.Connectors.Sdk.Client
         DATACHANGED = UserAccepted,
         NODATACHANGE = UserCancelled,
         ERRORWARN = Error,
-        // Issue 14 (OneDrive 137): names the connector uses.
+        // The OneDrive connector (137).
         Canceled = UserCancelled,
         ConnectionFailed = Error,
         SelectedItems = UserAccepted,
@@ -104,7 +104,7 @@ namespace PriraTor.Connectors.Sdk.Client
         // The MYOB AccountRight connector (115).
         Skipped = UserCancelled,
         Noop = UserCancelled,
-        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        // The Office 365 Outlook connector (107).
         FATAL_ERROR = Error,
         SUCCEEDED = UserAccepted,
         Undefined = UserCancelled,

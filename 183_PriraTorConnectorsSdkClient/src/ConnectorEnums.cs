@@ -40,9 +40,9 @@ namespace PriraTor.Connectors.Sdk.Client
         Add = CustomBrowseButton,
         // The TalnoRel connector (142): the connector's own browse button.
         Default = CustomBrowseButton,
-        // Issue 14 (OneDrive 137): names the connector uses.
+        // The OneDrive connector (137).
         LookupAndBrowse = CustomBrowseButton,
-        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        // The Office 365 Outlook connector (107).
         PROVIDED = CustomBrowseButton,
         SelectFolder = CustomBrowseButton,
         // The Authority Altitude connector (202).
@@ -122,7 +122,7 @@ namespace PriraTor.Connectors.Sdk.Client
         // The Ixlevan Authority Purchases connector (247).
         SelectOnly = GuidedEntry,
         AllowUndefined = FreeFormEntry,
-        // Issue 14 (OneDrive 137): names the connector uses.
+        // The OneDrive connector (137).
         Edit = FreeFormEntry,
         AllowUserEdit = FreeFormEntry,
         ForceValueFromList = GuidedEntry,
@@ -131,7 +131,7 @@ namespace PriraTor.Connectors.Sdk.Client
         allow_edit = FreeFormEntry,
         Upload = GuidedEntry,
         MultipleSelect = GuidedEntry,
-        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        // The Office 365 Outlook connector (107).
         ALLOW_CUSTOM_VALUE = FreeFormEntry,
         Required = GuidedEntry,
         // The Authority Altitude connector (202): typing allowed in the list, or the value set by its browse only.
@@ -249,9 +249,9 @@ namespace PriraTor.Connectors.Sdk.Client
         Default = NoValidation,
         // The Leap connector (146): a whole number.
         Int32 = IntegerValidation,
-        // Issue 14 (OneDrive 137): names the connector uses.
+        // The OneDrive connector (137).
         NonNegativeInteger = PositiveIntegerValidation,
-        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        // The Office 365 Outlook connector (107).
         STRING = NoValidation,
         DigitsOnly = IntegerValidation,
         OnlyAcceptInteger = IntegerValidation,

@@ -65,7 +65,7 @@ namespace PriraTor.Connectors.Sdk.Client.Actions
         ListExisting = SimpleList,
         ListNew = BrowseDialog,
         ProvidedOnUpload = BrowseDialog,
-        // Issue 14 (OneDrive 137): names the connector uses.
+        // The OneDrive connector (137).
         SingleValueText = BrowseDialog,
         MultiValueList = SimpleListAndBrowseDialog,
         // The MYOB AccountRight connector (115).

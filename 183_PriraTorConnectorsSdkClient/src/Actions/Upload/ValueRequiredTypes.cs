@@ -47,13 +47,13 @@ namespace PriraTor.Connectors.Sdk.Client.Actions.Upload
         Value = UserMandatory,
         // The Ixlevan Authority Purchases connector (247).
         YesBrowsable = UserMandatory,
-        // Issue 14 (OneDrive 137): names the connector uses.
+        // The OneDrive connector (137).
         MetadataOnly = Optional,
         // The MYOB AccountRight connector (115).
         Recommended = Optional,
         Require = UserMandatory,
         RequireIfIncluded = Optional,
-        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        // The Office 365 Outlook connector (107).
         DEFAULT_VALUE_ONLY = Optional,
         // The Authority Altitude connector (202): required when uploading; Custom where the purchases connector (247) has Yes.
         Uploading = UserMandatory,
