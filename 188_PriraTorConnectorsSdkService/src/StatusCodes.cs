@@ -95,7 +95,7 @@ namespace PriraTor.Connectors.Sdk.Service
         ExecuteFailed = Error,
         InvalidAuthorisation = Unauthorised,
         UserAuthorisationFailed = Unauthorised,
-        // Issue 14 (OneDrive 137): names the connector uses.
+        // The OneDrive connector (137).
         AuthorizationFailed = Unauthorised,
         LoginFailed = Unauthorised,
         InvalidCredentials = Unauthorised,
@@ -104,7 +104,7 @@ namespace PriraTor.Connectors.Sdk.Service
         GeneralError = Error,
         DestinationError = Error,
         RejectDocument = Error,
-        // Issue 14 (Office 365 Outlook 107): names the connector uses.
+        // The Office 365 Outlook connector (107).
         SUCCEEDED = Success,
         // A failure that ends the whole job, told apart from FAILED (107's StatusCodeConverter maps the two apart).
         FATAL_ERROR = 9,

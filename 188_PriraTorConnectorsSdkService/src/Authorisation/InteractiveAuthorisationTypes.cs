@@ -19,7 +19,7 @@ namespace PriraTor.Connectors.Sdk.Service.Authorisation
         UsernameAndPassword = Username,
         // The TalnoRel connector (142) signs in by itself.
         NoAuthorisation = None,
-        // Issue 14 (OneDrive 137): names the connector uses.
+        // The OneDrive connector (137).
         NotAvailable = None,
         WebBrowser = OAuth2,
         // The MYOB AccountRight connector (115).
