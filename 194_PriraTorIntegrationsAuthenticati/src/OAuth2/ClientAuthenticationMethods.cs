@@ -30,7 +30,7 @@ public enum ClientAuthenticationMethods
     PostValues = ClientSecretPost,
     // The Google Drive connector (109): client id and secret in the request body.
     RequestBody = ClientSecretPost,
-    // Issue 14 (OneDrive 137): names the connector uses.
+    // The OneDrive connector (137).
     ClientSecret = ClientSecretPost,
     FormValues = ClientSecretPost,
     // The MYOB AccountRight connector (115).

@@ -24,7 +24,7 @@ public enum OAuth2GrantTypes
     // The Ixlevan Authority connectors (247, 202): the authorization code grant with PKCE, and the resource owner password grant.
     AuthorizationCodePkce = 5,
     ResourceOwnerPasswordCredentials = PasswordCredentials,
-    // Issue 14 (OneDrive 137): names the connector uses.
+    // The OneDrive connector (137).
     ClientCredential = ClientCredentials,
     // The Financial Edge NXT connector (174).
     Authorization_Code = AuthorizationCode,
