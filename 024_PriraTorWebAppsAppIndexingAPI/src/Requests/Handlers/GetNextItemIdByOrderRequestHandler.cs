@@ -66,7 +66,7 @@ public class GetNextItemIdByOrderRequestHandler : IRequestHandler<GetNextItemIdB
 
         // Start with the items query for the destination queue
         var itemsQuery = _context.ItemsView().AsNoTracking().Where(item => item.QueueId == destQueueId);
-        // Written for the build (a mend): the range filters below keep the items whose sort value equals the current
+        // Written for the build: the range filters below keep the items whose sort value equals the current
         // item's, the current item among them, which then came back as its own next or previous item.
         itemsQuery = itemsQuery.Where(item => item.Id != request.ItemId);
 
