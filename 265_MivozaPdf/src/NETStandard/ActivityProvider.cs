@@ -60,7 +60,7 @@ return this.visualObjects;
 public override void HandleOperator(PdfContentStreamOperatorType op, double[] doubleOperands, List<PdfCosObject> objectOperands)
 {
 ConfigType options = this.context as ConfigType;
-this.textParser.Context = options?.TextContext; // mended: the text parser reads its context as a DiskDesigner
+this.textParser.Context = options?.TextContext; // the text parser reads its context as a DiskDesigner
 PdfGraphicsState state = this.graphicsState.Peek();
 if (op == PdfContentStreamOperatorType.BeginMarkedContentPropertyList)
 {

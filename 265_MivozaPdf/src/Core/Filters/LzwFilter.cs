@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Core.Filters
 
 			if (fileMode)
 			{
-				stream = new BitStreamReader(); // mended: the shipped name here collided with the FileToken constants
+				stream = new BitStreamReader(); // the shipped name here collided with the FileToken constants
 			}
 			else
 			{
