@@ -122,7 +122,7 @@ namespace Mivoza.Pdf.Rendering
 			pageImageBounds.Y1 = 0;
 			surface.Bounds = pageImageBounds;
 			if (graphicRenderer == null) {
-				graphicRenderer = new Mivoza.Pdf.Rendering.Core.BasicGraphicRenderer(); // mended: IconInvoker's rasterizer back end (ToolbarLoader) is incomplete in the shipped sources
+				graphicRenderer = new Mivoza.Pdf.Rendering.Core.BasicGraphicRenderer(); // IconInvoker's rasterizer back end (ToolbarLoader) is incomplete in the shipped sources
 			}
 			PdfMatrix matrix = graphicRenderer.GetRenderingMatrix(pageBox.LLX, pageBox.LLY, pageBox.URX, pageBox.URY, rotation);
 			// Device scale per axis is userUnit times DPI over 72 points per inch; userUnit 1 at

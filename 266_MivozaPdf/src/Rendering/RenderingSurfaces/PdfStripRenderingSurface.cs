@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
     public abstract partial class PdfStripRenderingSurface<T> : PdfRenderingSurface where T : struct
     {
         protected int pixelSize;
-        protected dynamic bitmap; // mended: T[][] rows (the decompiled field type was object)
+        protected dynamic bitmap; // T[][] rows (the decompiled field type was object)
 
         public PdfStripRenderingSurface(int width, int height) : this(0,0,width,height)
         {
