@@ -142,13 +142,13 @@ public class PointRecognition : IDisposable
         PriraTor.Images.Enhancements.ImageResizeOptions result = default(PriraTor.Images.Enhancements.ImageResizeOptions);
         if (registration_point.ResizeHorizontally > 0)
         {
-            double num = (double)registration_point.ResizeHorizontally / 100.0;
-            result.ImageWidth = Convert.ToInt32(Math.Round((double)image_info.ImageWidth * num));
+            double horizontal_scale = (double)registration_point.ResizeHorizontally / 100.0;
+            result.ImageWidth = Convert.ToInt32(Math.Round((double)image_info.ImageWidth * horizontal_scale));
         }
         if (registration_point.ResizeVertically > 0)
         {
-            double num2 = (double)registration_point.ResizeVertically / 100.0;
-            result.ImageHeight = Convert.ToInt32(Math.Round((double)image_info.ImageHeight * num2));
+            double vertical_scale = (double)registration_point.ResizeVertically / 100.0;
+            result.ImageHeight = Convert.ToInt32(Math.Round((double)image_info.ImageHeight * vertical_scale));
         }
         return result;
     }
@@ -254,22 +254,22 @@ public class PointRecognition : IDisposable
             // clipped almost entirely by the page edge.
             if (registrationPointSearchArea.Value.Width < 2 || registrationPointSearchArea.Value.Height < 2)
             {
-                string text = $"Ignoring registration point {point_index + 1} calculated zone is too small or outside the page area";
-                _logger.LogWarning(text);
-                return FluentResults.Result.Fail(text);
+                string message = $"Ignoring registration point {point_index + 1} calculated zone is too small or outside the page area";
+                _logger.LogWarning(message);
+                return FluentResults.Result.Fail(message);
             }
             _logger.LogDebug("Cropping registration point search area from image");
             ImageProcessor.LoadImage(file_page.Path, file_page.PageNumber, registrationPointSearchArea.Value);
             // Re-read the image info from the cropped image, because the resize below needs the
             // crop size rather than the size of the full page.
             imageInfo = ImageProcessor.GetImageInfo();
-            bool flag = true;
+            bool step_succeeded = true;
             if (rotate_image_180)
             {
                 _logger.LogDebug("Rotating image 180");
-                flag = ImageProcessor.RotateImage(new PriraTor.Images.Enhancements.ImageRotateOptions(180.0));
-                _logger.LogDebug($"RotateImage={flag}");
-                if (!flag)
+                step_succeeded = ImageProcessor.RotateImage(new PriraTor.Images.Enhancements.ImageRotateOptions(180.0));
+                _logger.LogDebug($"RotateImage={step_succeeded}");
+                if (!step_succeeded)
                 {
                     return FluentResults.Result.Fail("Failed to rotate point image");
                 }
@@ -279,30 +279,30 @@ public class PointRecognition : IDisposable
             // fill grid counts black pixels.
             if (advancedBinariseOptions.ReplaceColourRanges.Any() || registration_point.RecognitionType == PriraTor.Configuration.Models.RecognitionTypes.Shape)
             {
-                flag = ImageProcessor.BinariseAdvanced(advancedBinariseOptions);
-                _logger.LogDebug($"BinariseImage={flag}");
+                step_succeeded = ImageProcessor.BinariseAdvanced(advancedBinariseOptions);
+                _logger.LogDebug($"BinariseImage={step_succeeded}");
             }
             // Bring the crop to the template DPI before any point-specific resizing, so the
             // configured percentages and line sizes apply in template units.
             if (imageInfo.ResolutionX != template_page.HorizontalResolution || imageInfo.ResolutionY != template_page.VerticalResolution)
             {
                 PriraTor.Images.Enhancements.ImageResizeOptions resizeOptions = default(PriraTor.Images.Enhancements.ImageResizeOptions);
-                double num = (double)template_page.HorizontalResolution / imageInfo.ResolutionX;
-                double num2 = (double)template_page.VerticalResolution / imageInfo.ResolutionY;
-                resizeOptions.ImageWidth = Convert.ToInt32(Math.Round((double)imageInfo.ImageWidth * num));
-                resizeOptions.ImageHeight = Convert.ToInt32(Math.Round((double)imageInfo.ImageHeight * num2));
+                double horizontal_resize = (double)template_page.HorizontalResolution / imageInfo.ResolutionX;
+                double vertical_resize = (double)template_page.VerticalResolution / imageInfo.ResolutionY;
+                resizeOptions.ImageWidth = Convert.ToInt32(Math.Round((double)imageInfo.ImageWidth * horizontal_resize));
+                resizeOptions.ImageHeight = Convert.ToInt32(Math.Round((double)imageInfo.ImageHeight * vertical_resize));
                 resizeOptions.UpdateResolution = true;
                 resizeOptions.ResolutionX = template_page.HorizontalResolution;
                 resizeOptions.ResolutionY = template_page.VerticalResolution;
                 _logger.LogDebug("Resizing image to match template resolution");
-                flag = ImageProcessor.ResizeImage(resizeOptions);
-                _logger.LogDebug($"ResizeImage={flag}");
+                step_succeeded = ImageProcessor.ResizeImage(resizeOptions);
+                _logger.LogDebug($"ResizeImage={step_succeeded}");
             }
             if (registration_point.Rotation != PriraTor.Configuration.Models.PointRotationTypes.None)
             {
                 PriraTor.Images.Enhancements.ImageRotateOptions rotateOptions = CreateRegistrationPointRotationOptions(registration_point);
-                flag = ImageProcessor.RotateImage(rotateOptions);
-                _logger.LogDebug($"RotateImage={flag}");
+                step_succeeded = ImageProcessor.RotateImage(rotateOptions);
+                _logger.LogDebug($"RotateImage={step_succeeded}");
             }
             if (registration_point.ResizeHorizontally > 0 || registration_point.ResizeVertically > 0)
             {
@@ -310,15 +310,15 @@ public class PointRecognition : IDisposable
                 // resize and the point rotation.
                 imageInfo = ImageProcessor.GetImageInfo();
                 PriraTor.Images.Enhancements.ImageResizeOptions resizeOptions2 = CreateRegistrationPointResizeOptions(registration_point, imageInfo);
-                flag = ImageProcessor.ResizeImage(resizeOptions2);
-                _logger.LogDebug($"ResizeImage={flag}");
+                step_succeeded = ImageProcessor.ResizeImage(resizeOptions2);
+                _logger.LogDebug($"ResizeImage={step_succeeded}");
             }
             // Smoothing, line removal and despeckle only run on 1-bit images. Colour or grey crops
             // that were not binarised skip these steps.
             if (registration_point.SmoothObjects && ImageProcessor.Image.BitsPerPixel == 1)
             {
-                flag = ImageProcessor.SmoothImage();
-                _logger.LogDebug($"SmoothImage={flag}");
+                step_succeeded = ImageProcessor.SmoothImage();
+                _logger.LogDebug($"SmoothImage={step_succeeded}");
             }
             if (registration_point.RemoveLines && ImageProcessor.Image.BitsPerPixel == 1)
             {
@@ -328,37 +328,37 @@ public class PointRecognition : IDisposable
                 double horizontal_resize = (double)template_page.HorizontalResolution / imageInfo.ResolutionX;
                 double vertical_resize = (double)template_page.VerticalResolution / imageInfo.ResolutionY;
                 PriraTor.Images.Enhancements.ImageLineRemovalOptions lineRemovalOptions = CreateRegistrationPointLineRemovalOptions(registration_point, horizontal_resize, vertical_resize);
-                flag = ImageProcessor.RemoveLinesFromImage(lineRemovalOptions);
-                _logger.LogDebug($"RemoveLinesFromImage={flag}");
+                step_succeeded = ImageProcessor.RemoveLinesFromImage(lineRemovalOptions);
+                _logger.LogDebug($"RemoveLinesFromImage={step_succeeded}");
             }
             if (registration_point.ThickenLines)
             {
                 PriraTor.Images.Enhancements.ImageDilateOptions dilateOptions = CreateRegistrationPointDilateOptions();
-                flag = ImageProcessor.DilateImage(dilateOptions);
-                _logger.LogDebug($"DilateImage={flag}");
+                step_succeeded = ImageProcessor.DilateImage(dilateOptions);
+                _logger.LogDebug($"DilateImage={step_succeeded}");
             }
             if (registration_point.ThinLines)
             {
                 PriraTor.Images.Enhancements.ImageErodeOptions erodeOptions = CreateRegistrationPointErodeOptions();
-                flag = ImageProcessor.ErodeImage(erodeOptions);
-                _logger.LogDebug($"ErodeImage={flag}");
+                step_succeeded = ImageProcessor.ErodeImage(erodeOptions);
+                _logger.LogDebug($"ErodeImage={step_succeeded}");
             }
             if (registration_point.Despeckle && ImageProcessor.Image.BitsPerPixel == 1)
             {
                 PriraTor.Images.Enhancements.ImageDespeckleOptions despeckleOptions = CreateRegistrationPointDespeckleOptions(registration_point);
-                flag = ImageProcessor.DespeckleImage(despeckleOptions);
-                _logger.LogDebug($"DespeckleImage={flag}");
+                step_succeeded = ImageProcessor.DespeckleImage(despeckleOptions);
+                _logger.LogDebug($"DespeckleImage={step_succeeded}");
             }
             if (registration_point.Deskew)
             {
                 PriraTor.Images.Enhancements.Drarivan.ImageDeskewOptions options = PriraTor.Images.Enhancements.Drarivan.ImageDeskewOptions.CreateDefault();
-                flag = ImageProcessor.DeskewImage(options, out var _, out var _);
-                _logger.LogDebug($"DeskewImage={flag}");
+                step_succeeded = ImageProcessor.DeskewImage(options, out var _, out var _);
+                _logger.LogDebug($"DeskewImage={step_succeeded}");
             }
             if (registration_point.Negate)
             {
-                flag = ImageProcessor.NegateImage();
-                _logger.LogDebug($"NegateImage={flag}");
+                step_succeeded = ImageProcessor.NegateImage();
+                _logger.LogDebug($"NegateImage={step_succeeded}");
             }
             // The processor hands the image over here. From this point enhanced_image holds it,
             // and the disposal paths free it.
@@ -377,21 +377,21 @@ public class PointRecognition : IDisposable
 
                         // An ODBC lookup can supply several candidate search texts. Without a
                         // lookup, the configured search text is the only candidate.
-                        string[] text;
+                        string[] search_texts;
                         if (registration_point.EnableOdbcLookup)
                         {
-                            if (!ExecuteOdbcLookup(_dataSourceLookupHandlerFactory, registration_point, out text, out string error_message))
+                            if (!ExecuteOdbcLookup(_dataSourceLookupHandlerFactory, registration_point, out search_texts, out string error_message))
                             {
-                                string text2 = "Registration Point ODBC lookup failed - " + error_message;
-                                _logger.LogWarning(text2);
-                                return FluentResults.Result.Fail(text2);
+                                string message = "Registration Point ODBC lookup failed - " + error_message;
+                                _logger.LogWarning(message);
+                                return FluentResults.Result.Fail(message);
                             }
                         }
                         else
                         {
-                            text = new string[1] { registration_point.SearchText };
+                            search_texts = new string[1] { registration_point.SearchText };
                         }
-                        FluentResults.Result<OcrRegoPointMatch> result = SearchRegistrationResults(text, registration_point.UseSearchTextAsRegex, registration_point.MatchPercentageRequired, found_words);
+                        FluentResults.Result<OcrRegoPointMatch> result = SearchRegistrationResults(search_texts, registration_point.UseSearchTextAsRegex, registration_point.MatchPercentageRequired, found_words);
                         if (result.IsSuccess)
                         {
                             PriraTor.Kfis.Models.RegoPointMatch regoPointMatch = new PriraTor.Kfis.Models.RegoPointMatch
@@ -530,8 +530,8 @@ public class PointRecognition : IDisposable
                 PriraTor.Images.ImageInfo imageInfo = PriraTor.Core.Images.ImageInfoQuery.GetImageInfo(image, _logger);
                 // Regroups the words into lines using the image DPI with a tolerance of 2.5, then
                 // flattens them back into a single word array.
-                PriraTor.Recognition.Text.OcrLineList list = new PriraTor.Recognition.Text.OcrLineList(found_words, Size.Round(imageInfo.ResolutionInches()), 2.5);
-                found_words = list.SelectMany((PriraTor.Recognition.Text.OcrWordList ocr_line) => ocr_line.ToArray()).ToArray();
+                PriraTor.Recognition.Text.OcrLineList ocr_lines = new PriraTor.Recognition.Text.OcrLineList(found_words, Size.Round(imageInfo.ResolutionInches()), 2.5);
+                found_words = ocr_lines.SelectMany((PriraTor.Recognition.Text.OcrWordList ocr_line) => ocr_line.ToArray()).ToArray();
             }
 
             _logger.LogDebug("OcrRegistrationPoint Finished");
@@ -548,9 +548,9 @@ public class PointRecognition : IDisposable
         {
             if (image == null)
             {
-                string text = "Image reference is null";
-                _logger.LogWarning(text);
-                return FluentResults.Result.Fail(text);
+                string message = "Image reference is null";
+                _logger.LogWarning(message);
+                return FluentResults.Result.Fail(message);
             }
             PriraTor.Core.Recognition.Barcode.BarcodeRecognitionOptions options = new PriraTor.Core.Recognition.Barcode.BarcodeRecognitionOptions
             {
@@ -563,37 +563,37 @@ public class PointRecognition : IDisposable
             if (BarcodeEngine.RecogniseBarcodesOnImageX(image, options, out var results))
             {
                 _logger.LogInformation("Found a barcode");
-                int num = results?.Length ?? 0;
-                List<string> list = new List<string>();
-                for (int i = 0; i < num; i++)
+                int result_count = results?.Length ?? 0;
+                List<string> mismatches = new List<string>();
+                for (int i = 0; i < result_count; i++)
                 {
                     PriraTor.Core.Recognition.Barcode.BarcodeResult barcodeResult = results[i];
-                    string text = barcodeResult.Value ?? string.Empty;
-                    _logger.LogInformation("Barcode Value: " + text);
+                    string barcode_text = barcodeResult.Value ?? string.Empty;
+                    _logger.LogInformation("Barcode Value: " + barcode_text);
                     _logger.LogInformation("Barcode Type: " + barcodeResult.BarcodeName);
                     _logger.LogDebug("Applying column mask to barcode text");
-                    text = PriraTor.Core.Recognition.Barcode.BarcodeRecognition.ApplyColumnMask(text, registration_point.BarcodeMaskStartingColumn, registration_point.BarcodeMaskEndingColumn);
-                    if (PriraTor.Core.Recognition.Barcode.BarcodeRecognition.FoundRequiredBarcode(text, registration_point.BarcodeStartsWith, registration_point.BarcodeMinimumLength, registration_point.BarcodeMaximumLength, _logger))
+                    barcode_text = PriraTor.Core.Recognition.Barcode.BarcodeRecognition.ApplyColumnMask(barcode_text, registration_point.BarcodeMaskStartingColumn, registration_point.BarcodeMaskEndingColumn);
+                    if (PriraTor.Core.Recognition.Barcode.BarcodeRecognition.FoundRequiredBarcode(barcode_text, registration_point.BarcodeStartsWith, registration_point.BarcodeMinimumLength, registration_point.BarcodeMaximumLength, _logger))
                     {
-                        _logger.LogInformation("Barcode part: " + text + " matches");
+                        _logger.LogInformation("Barcode part: " + barcode_text + " matches");
                         _logger.LogInformation($"Barcode skew angle = {barcodeResult.Skew}");
                         _logger.LogInformation($"Barcode confidence = {barcodeResult.Confidence}");
                         return new BarcodeRegoPointMatch
                         {
-                            Text = text,
+                            Text = barcode_text,
                             Area = barcodeResult.Area,
                             Confidence = barcodeResult.Confidence
                         };
                     }
-                    string text2 = "Barcode part: " + text + " does not match";
-                    _logger.LogInformation(text2);
-                    list.Add(text2);
+                    string mismatch_message = "Barcode part: " + barcode_text + " does not match";
+                    _logger.LogInformation(mismatch_message);
+                    mismatches.Add(mismatch_message);
                 }
-                return FluentResults.Result.Fail(string.Join(", ", list));
+                return FluentResults.Result.Fail(string.Join(", ", mismatches));
             }
-            string text3 = "Found no barcodes";
-            _logger.LogInformation(text3);
-            return FluentResults.Result.Fail(text3);
+            string no_barcodes_message = "Found no barcodes";
+            _logger.LogInformation(no_barcodes_message);
+            return FluentResults.Result.Fail(no_barcodes_message);
         }
         catch (Exception ex)
         {
@@ -612,14 +612,14 @@ public class PointRecognition : IDisposable
         {
             if (ocr_words == null || !ocr_words.Any())
             {
-                string text = "There are no words to search";
-                _logger.LogTrace(text);
-                return FluentResults.Result.Fail(text);
+                string message = "There are no words to search";
+                _logger.LogTrace(message);
+                return FluentResults.Result.Fail(message);
             }
             string input = string.Join("\n", GenericOcr.TextLinesFromOcrWords(ocr_words));
             _logger.LogInformation("OCR Text = " + input);
-            bool flag = (search_text_array = search_text_array?.Where((string s) => !string.IsNullOrEmpty(s)).ToArray()) == null || search_text_array.Length == 0;
-            if (flag)
+            bool no_search_text = (search_text_array = search_text_array?.Where((string s) => !string.IsNullOrEmpty(s)).ToArray()) == null || search_text_array.Length == 0;
+            if (no_search_text)
             {
                 RecognitionWord recognitionWord = ocr_words[0];
                 return new OcrRegoPointMatch
@@ -631,10 +631,10 @@ public class PointRecognition : IDisposable
                     Area = recognitionWord.Area
                 };
             }
-            int num = -1;
-            string text2 = string.Empty;
-            int num2 = 100;
-            for (int i = 0; i < search_text_array.Length && num == -1; i++)
+            int found_at = -1;
+            string matched_text = string.Empty;
+            int found_percentage = 100;
+            for (int i = 0; i < search_text_array.Length && found_at == -1; i++)
             {
                 string pattern = search_text_array[i];
                 if (use_search_text_as_regex)
@@ -642,8 +642,8 @@ public class PointRecognition : IDisposable
                     Match match2 = Regex.Match(input, pattern, RegexOptions.IgnoreCase);
                     if (match2.Success)
                     {
-                        num = match2.Index;
-                        text2 = match2.Value;
+                        found_at = match2.Index;
+                        matched_text = match2.Value;
                     }
                     continue;
                 }
@@ -653,48 +653,48 @@ public class PointRecognition : IDisposable
                 Match match3 = Regex.Match(input, "\\b" + Regex.Escape(pattern), RegexOptions.IgnoreCase);
                 if (match3.Success)
                 {
-                    num = match3.Index;
-                    text2 = match3.Value;
+                    found_at = match3.Index;
+                    matched_text = match3.Value;
                 }
                 // A partial match is only tried for non-regex text, when the full text was not
                 // found, and when the required percentage is below 100.
-                if (num >= 0 || match_percentage >= 100)
+                if (found_at >= 0 || match_percentage >= 100)
                 {
                     continue;
                 }
                 // Tries a leading prefix whose length is the rounded-up percentage of the pattern.
                 // For example, a 10-character pattern at 70 percent tries the first 7 characters
                 // and reports 70 percent.
-                int val = Math.Max(1, Convert.ToInt32(Math.Ceiling((double)pattern.Length / 100.0 * (double)match_percentage)));
-                string pattern2 = pattern.Substring(0, val);
-                match3 = Regex.Match(input, "\\b" + Regex.Escape(pattern2), RegexOptions.IgnoreCase);
+                int prefix_length = Math.Max(1, Convert.ToInt32(Math.Ceiling((double)pattern.Length / 100.0 * (double)match_percentage)));
+                string prefix_pattern = pattern.Substring(0, prefix_length);
+                match3 = Regex.Match(input, "\\b" + Regex.Escape(prefix_pattern), RegexOptions.IgnoreCase);
                 if (match3.Success)
                 {
-                    num = match3.Index;
-                    text2 = match3.Value;
-                    num2 = Convert.ToInt32(Math.Round((decimal)match3.Value.Length / (decimal)pattern.Length * 100m));
+                    found_at = match3.Index;
+                    matched_text = match3.Value;
+                    found_percentage = Convert.ToInt32(Math.Round((decimal)match3.Value.Length / (decimal)pattern.Length * 100m));
                 }
             }
-            if (num > -1)
+            if (found_at > -1)
             {
                 // Maps the character index of the match back to words. The index depends on the
                 // joined text using one separator per word.
-                List<PriraTor.Recognition.Text.RecognitionWord> list = WordsFromMatchedText(ocr_words, num, text2.Length).ToList();
-                if (list.Count > 0)
+                List<PriraTor.Recognition.Text.RecognitionWord> matched_words = WordsFromMatchedText(ocr_words, found_at, matched_text.Length).ToList();
+                if (matched_words.Count > 0)
                 {
                     return new OcrRegoPointMatch
                     {
-                        Text = text2,
-                        FoundAt = num,
-                        MatchPercentage = num2,
-                        Confidence = Convert.ToInt32(Math.Round(list.Where(delegate (PriraTor.Recognition.Text.RecognitionWord word)
+                        Text = matched_text,
+                        FoundAt = found_at,
+                        MatchPercentage = found_percentage,
+                        Confidence = Convert.ToInt32(Math.Round(matched_words.Where(delegate (PriraTor.Recognition.Text.RecognitionWord word)
                         {
                             return !string.IsNullOrEmpty(word.Text);
                         }).Average(delegate (PriraTor.Recognition.Text.RecognitionWord word)
                         {
                             return word.Confidence;
                         }))),
-                        Area = list.Select(delegate (PriraTor.Recognition.Text.RecognitionWord word)
+                        Area = matched_words.Select(delegate (PriraTor.Recognition.Text.RecognitionWord word)
                         {
                             return word.Area;
                         }).Aggregate(delegate (Rectangle area1, Rectangle area2)
@@ -704,9 +704,9 @@ public class PointRecognition : IDisposable
                     };
                 }
             }
-            string text3 = "Found no match";
-            _logger.LogTrace(text3);
-            return FluentResults.Result.Fail(text3);
+            string no_match_message = "Found no match";
+            _logger.LogTrace(no_match_message);
+            return FluentResults.Result.Fail(no_match_message);
         }
         catch (Exception ex)
         {
@@ -722,10 +722,10 @@ public class PointRecognition : IDisposable
     /// </summary>
     private static IEnumerable<PriraTor.Recognition.Text.RecognitionWord> WordsFromMatchedText(IList<PriraTor.Recognition.Text.RecognitionWord> ocr_words, int text_start_index, int text_length)
     {
-        int num = 0;
-        List<PriraTor.Recognition.Text.RecognitionWord> list = new List<PriraTor.Recognition.Text.RecognitionWord>();
-        int num2 = -1;
-        int num3 = 0;
+        int text_index = 0;
+        List<PriraTor.Recognition.Text.RecognitionWord> words = new List<PriraTor.Recognition.Text.RecognitionWord>();
+        int first_word_index = -1;
+        int first_word_offset = 0;
         for (int i = 0; i < ocr_words.Count; i++)
         {
             PriraTor.Recognition.Text.RecognitionWord recognitionWord = ocr_words[i];
@@ -733,54 +733,54 @@ public class PointRecognition : IDisposable
             {
                 // Only word starts are checked, so a match that starts inside a word selects the
                 // next word that starts at or after the match index.
-                if (num >= text_start_index)
+                if (text_index >= text_start_index)
                 {
-                    num2 = i;
-                    num3 = num - text_start_index;
+                    first_word_index = i;
+                    first_word_offset = text_index - text_start_index;
                     break;
                 }
-                num += recognitionWord.Text.Length + 1;
+                text_index += recognitionWord.Text.Length + 1;
             }
             else if (recognitionWord.Type != PriraTor.Recognition.Text.OcrWordTypes.NewLine)
             {
-                num++;
+                text_index++;
             }
         }
-        int num4 = text_start_index + text_length;
-        if (num2 > -1)
+        int text_end_index = text_start_index + text_length;
+        if (first_word_index > -1)
         {
-            for (int j = num2; j < ocr_words.Count; j++)
+            for (int j = first_word_index; j < ocr_words.Count; j++)
             {
                 PriraTor.Recognition.Text.RecognitionWord recognitionWord2 = ocr_words[j];
                 if (!string.IsNullOrEmpty(recognitionWord2.Text))
                 {
-                    if (num >= num4)
+                    if (text_index >= text_end_index)
                     {
-                        return list;
+                        return words;
                     }
-                    num += recognitionWord2.Text.Length + 1;
+                    text_index += recognitionWord2.Text.Length + 1;
                 }
                 else if (recognitionWord2.Type != PriraTor.Recognition.Text.OcrWordTypes.NewLine)
                 {
-                    num++;
+                    text_index++;
                 }
-                list.Add(recognitionWord2);
+                words.Add(recognitionWord2);
             }
         }
-        if (num3 > 0)
+        if (first_word_offset > 0)
         {
-            list[0] = list[0].Slice(num3, list[0].Letters.Count - num3);
+            words[0] = words[0].Slice(first_word_offset, words[0].Letters.Count - first_word_offset);
         }
-        int index = list.Count - 1;
-        int num5 = index;
+        int index = words.Count - 1;
+        int gap_count = index;
         // The overshoot equals the letters collected plus the gaps between words minus the match
         // length. That many letters are cut from the end of the last word.
-        int num6 = list.Sum((PriraTor.Recognition.Text.RecognitionWord w) => w.Letters.Count) + num5 - text_length;
-        if (num6 > 0)
+        int overshoot = words.Sum((PriraTor.Recognition.Text.RecognitionWord w) => w.Letters.Count) + gap_count - text_length;
+        if (overshoot > 0)
         {
-            list[index] = list[index].Slice(0, list[index].Letters.Count - num6);
+            words[index] = words[index].Slice(0, words[index].Letters.Count - overshoot);
         }
-        return list;
+        return words;
     }
 
     /// <summary>
@@ -794,30 +794,30 @@ public class PointRecognition : IDisposable
             Rectangle rect = new Rectangle(0, 0, image_info.ImageWidth, image_info.ImageHeight);
             if (!image_info.IsEmpty)
             {
-                double num = image_info.ResolutionX / (double)template_page.HorizontalResolution;
-                double num2 = image_info.ResolutionY / (double)template_page.VerticalResolution;
-                Rectangle empty = Rectangle.Empty;
+                double horizontal_scale = image_info.ResolutionX / (double)template_page.HorizontalResolution;
+                double vertical_scale = image_info.ResolutionY / (double)template_page.VerticalResolution;
+                Rectangle scaled_area = Rectangle.Empty;
                 // When defining a shape template, the exact shape area is used instead of the
                 // wider search area.
                 if (defining_template && registration_point.RecognitionType == PriraTor.Configuration.Models.RecognitionTypes.Shape)
                 {
                     Rectangle rectangle = registration_point.Area();
-                    empty.X = Convert.ToInt32(Math.Round((double)rectangle.Left * num));
-                    empty.Y = Convert.ToInt32(Math.Round((double)rectangle.Top * num2));
-                    empty.Width = Convert.ToInt32(Math.Round((double)rectangle.Width * num));
-                    empty.Height = Convert.ToInt32(Math.Round((double)rectangle.Height * num2));
+                    scaled_area.X = Convert.ToInt32(Math.Round((double)rectangle.Left * horizontal_scale));
+                    scaled_area.Y = Convert.ToInt32(Math.Round((double)rectangle.Top * vertical_scale));
+                    scaled_area.Width = Convert.ToInt32(Math.Round((double)rectangle.Width * horizontal_scale));
+                    scaled_area.Height = Convert.ToInt32(Math.Round((double)rectangle.Height * vertical_scale));
                 }
                 else
                 {
                     Rectangle rectangle2 = registration_point.SearchArea();
-                    empty.X = Convert.ToInt32(Math.Round((double)rectangle2.Left * num));
-                    empty.Y = Convert.ToInt32(Math.Round((double)rectangle2.Top * num2));
-                    empty.Width = Convert.ToInt32(Math.Round((double)rectangle2.Width * num));
-                    empty.Height = Convert.ToInt32(Math.Round((double)rectangle2.Height * num2));
+                    scaled_area.X = Convert.ToInt32(Math.Round((double)rectangle2.Left * horizontal_scale));
+                    scaled_area.Y = Convert.ToInt32(Math.Round((double)rectangle2.Top * vertical_scale));
+                    scaled_area.Width = Convert.ToInt32(Math.Round((double)rectangle2.Width * horizontal_scale));
+                    scaled_area.Height = Convert.ToInt32(Math.Round((double)rectangle2.Height * vertical_scale));
                 }
-                if (empty.IntersectsWith(rect))
+                if (scaled_area.IntersectsWith(rect))
                 {
-                    return Rectangle.Intersect(empty, rect);
+                    return Rectangle.Intersect(scaled_area, rect);
                 }
                 _logger.LogWarning("Search area is outside the bounds of the image");
                 return FluentResults.Result.Fail("Search area is outside the bounds of the image");
@@ -852,10 +852,10 @@ public class PointRecognition : IDisposable
                 if (imageInfo.ResolutionX != template_page.HorizontalResolution || imageInfo.ResolutionY != template_page.VerticalResolution)
                 {
                     PriraTor.Images.Enhancements.ImageResizeOptions resizeOptions = default(PriraTor.Images.Enhancements.ImageResizeOptions);
-                    double num = (double)template_page.HorizontalResolution / imageInfo.ResolutionX;
-                    double num2 = (double)template_page.VerticalResolution / imageInfo.ResolutionY;
-                    resizeOptions.ImageWidth = Convert.ToInt32(Math.Round((double)imageInfo.ImageWidth * num));
-                    resizeOptions.ImageHeight = Convert.ToInt32(Math.Round((double)imageInfo.ImageHeight * num2));
+                    double horizontal_resize = (double)template_page.HorizontalResolution / imageInfo.ResolutionX;
+                    double vertical_resize = (double)template_page.VerticalResolution / imageInfo.ResolutionY;
+                    resizeOptions.ImageWidth = Convert.ToInt32(Math.Round((double)imageInfo.ImageWidth * horizontal_resize));
+                    resizeOptions.ImageHeight = Convert.ToInt32(Math.Round((double)imageInfo.ImageHeight * vertical_resize));
                     resizeOptions.UpdateResolution = true;
                     resizeOptions.ResolutionX = template_page.HorizontalResolution;
                     resizeOptions.ResolutionY = template_page.VerticalResolution;
@@ -887,16 +887,16 @@ public class PointRecognition : IDisposable
         {
             return false;
         }
-        int num = 0;
+        int matching_cells = 0;
         for (int i = 0; i < template_shape_array.Length; i++)
         {
             // For example, 85 of 100 matching cells gives a confidence of 85.
             if (template_shape_array[i] == image_shape_array[i])
             {
-                num++;
+                matching_cells++;
             }
         }
-        found_confidence = Convert.ToInt32(Math.Round((double)num / (double)template_shape_array.Length * 100.0));
+        found_confidence = Convert.ToInt32(Math.Round((double)matching_cells / (double)template_shape_array.Length * 100.0));
         return found_confidence >= required_confidence;
     }
 
@@ -910,9 +910,9 @@ public class PointRecognition : IDisposable
         {
             if (image_hdib == IntPtr.Zero)
             {
-                string text = "Invalid image hDIB specified";
-                _logger.LogWarning(text);
-                return FluentResults.Result.Fail(text);
+                string message = "Invalid image hDIB specified";
+                _logger.LogWarning(message);
+                return FluentResults.Result.Fail(message);
             }
             PriraTor.Recognition.SmartZone.Text.SmartZoneIcrOptions options = new PriraTor.Recognition.SmartZone.Text.SmartZoneIcrOptions
             {
@@ -970,9 +970,9 @@ public class PointRecognition : IDisposable
                     }
                 }
             }
-            string text2 = "Shape detection found no match";
-            _logger.LogInformation(text2);
-            return FluentResults.Result.Fail(text2);
+            string no_match_message = "Shape detection found no match";
+            _logger.LogInformation(no_match_message);
+            return FluentResults.Result.Fail(no_match_message);
         }
         catch (Exception ex)
         {
@@ -995,7 +995,7 @@ public class PointRecognition : IDisposable
     /// </summary>
     private string[] GetShapeFillArray(IntPtr image_hdib, Rectangle shape_area)
     {
-        string[] array = new string[100];
+        string[] cells = new string[100];
         Drarivan.ImagXpressSdk.ImagXpress image_xpress = new PriraTor.Images.Drarivan.ImagXpressFactory(PriraTor.Core.Common.ExternalLicensingProxy.Instance).Create();
         try
         {
@@ -1009,35 +1009,35 @@ public class PointRecognition : IDisposable
                     // Integer division means the grid can leave a strip of remainder pixels on the
                     // right and bottom uncovered. For example, a width of 25 gives cells 2 pixels
                     // wide covering 20 pixels.
-                    int num = Math.Max(shape_area.Width / 10, 1);
-                    int num2 = Math.Max(shape_area.Height / 10, 1);
+                    int cell_width = Math.Max(shape_area.Width / 10, 1);
+                    int cell_height = Math.Max(shape_area.Height / 10, 1);
                     Rectangle rectangle = new Rectangle(0, 0, shape_area.Width, shape_area.Height);
-                    Size size = new Size(num, num2);
+                    Size size = new Size(cell_width, cell_height);
                     for (int i = 0; i < 10; i++)
                     {
                         for (int j = 0; j < 10; j++)
                         {
-                            Point point = new Point(j * num, i * num2);
+                            Point point = new Point(j * cell_width, i * cell_height);
                             Rectangle rectangle2 = new Rectangle(point, size);
                             rectangle2.Intersect(rectangle);
                             if (rectangle2.Width > 0 && rectangle2.Height > 0)
                             {
                                 using Drarivan.ImagXpressSdk.ImageX image2 = (processor.Image = image.Copy());
                                 new PriraTor.Images.Enhancements.Drarivan.CropImageX(processor, rectangle2).Execute();
-                                long num3 = processor.Image.ImageXData.Width * processor.Image.ImageXData.Height;
-                                double num4 = (double)processor.ColorCount(Color.Black) / (double)num3;
+                                long pixel_count = processor.Image.ImageXData.Width * processor.Image.ImageXData.Height;
+                                double black_ratio = (double)processor.ColorCount(Color.Black) / (double)pixel_count;
                                 int num5 = i * 10 + j;
-                                array[num5] = ((num4 > 0.5) ? "1" : "0");
+                                cells[num5] = ((black_ratio > 0.5) ? "1" : "0");
                             }
                             else
                             {
                                 int num6 = i * 10 + j;
-                                array[num6] = "0";
+                                cells[num6] = "0";
                             }
                         }
                     }
 
-                    return array;
+                    return cells;
                 }
                 finally
                 {
