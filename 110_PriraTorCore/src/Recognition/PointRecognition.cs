@@ -405,9 +405,7 @@ public class PointRecognition : IDisposable
                             // the crop origin to give page or template coordinates.
                             regoPointMatch.Area = ScaleFoundPointToTemplate(registration_point.ResizeHorizontally, registration_point.ResizeVertically, result.Value.Area, registrationPointSearchArea.Value.Location);
                             regoPointMatch.IsRotated180 = rotate_image_180;
-                            Microsoft.Extensions.Logging.ILogger logger = _logger;
-                            int num2 = point_index + 1;
-                            logger.LogInformation($"Found OCR registration point #{num2}: Text={regoPointMatch.Text}; Confidence={regoPointMatch.Confidence}; Left={regoPointMatch.Area.Location.X}; Top={regoPointMatch.Area.Location.Y}");
+                            _logger.LogInformation($"Found OCR registration point #{point_index + 1}: Text={regoPointMatch.Text}; Confidence={regoPointMatch.Confidence}; Left={regoPointMatch.Area.Location.X}; Top={regoPointMatch.Area.Location.Y}");
                             return regoPointMatch;
                         }
                         return result.ToResult();
@@ -429,9 +427,7 @@ public class PointRecognition : IDisposable
                                 };
                                 regoPointMatch3.Area = ScaleFoundPointToTemplate(registration_point.ResizeHorizontally, registration_point.ResizeVertically, result3.Value.Area, registrationPointSearchArea.Value.Location);
                                 regoPointMatch3.IsRotated180 = rotate_image_180;
-                                Microsoft.Extensions.Logging.ILogger logger3 = _logger;
-                                int num4 = point_index + 1;
-                                logger3.LogInformation($"Found BCR registration point #{num4}: Text={regoPointMatch3.Text}; Confidence={regoPointMatch3.Confidence}; Left={regoPointMatch3.Area.Location.X}; Top={regoPointMatch3.Area.Location.Y}");
+                                _logger.LogInformation($"Found BCR registration point #{point_index + 1}: Text={regoPointMatch3.Text}; Confidence={regoPointMatch3.Confidence}; Left={regoPointMatch3.Area.Location.X}; Top={regoPointMatch3.Area.Location.Y}");
                                 return regoPointMatch3;
                             }
                             return result3.ToResult();
@@ -455,9 +451,7 @@ public class PointRecognition : IDisposable
                             };
                             regoPointMatch2.Area = ScaleFoundPointToTemplate(registration_point.ResizeHorizontally, registration_point.ResizeVertically, result2.Value.Area, registrationPointSearchArea.Value.Location);
                             regoPointMatch2.IsRotated180 = rotate_image_180;
-                            Microsoft.Extensions.Logging.ILogger logger2 = _logger;
-                            int num3 = point_index + 1;
-                            logger2.LogInformation($"Found Shape registration point #{num3}: Text={regoPointMatch2.Text}; Confidence={regoPointMatch2.Confidence}; Left={regoPointMatch2.Area.Location.X}; Top={regoPointMatch2.Area.Location.Y}");
+                            _logger.LogInformation($"Found Shape registration point #{point_index + 1}: Text={regoPointMatch2.Text}; Confidence={regoPointMatch2.Confidence}; Left={regoPointMatch2.Area.Location.X}; Top={regoPointMatch2.Area.Location.Y}");
                             return regoPointMatch2;
                         }
                         return result2.ToResult();
@@ -1026,13 +1020,11 @@ public class PointRecognition : IDisposable
                                 new PriraTor.Images.Enhancements.Drarivan.CropImageX(processor, rectangle2).Execute();
                                 long pixel_count = processor.Image.ImageXData.Width * processor.Image.ImageXData.Height;
                                 double black_ratio = (double)processor.ColorCount(Color.Black) / (double)pixel_count;
-                                int num5 = i * 10 + j;
-                                cells[num5] = ((black_ratio > 0.5) ? "1" : "0");
+                                cells[i * 10 + j] = ((black_ratio > 0.5) ? "1" : "0");
                             }
                             else
                             {
-                                int num6 = i * 10 + j;
-                                cells[num6] = "0";
+                                cells[i * 10 + j] = "0";
                             }
                         }
                     }
