@@ -172,15 +172,15 @@ namespace PriraTor.Desktop.Jobs
         /// </summary>
         internal static IList<string> GetPossibleJobOutputPaths(string output_document_path, PriraTor.Configuration.Models.JobConfiguration job)
         {
-            var list = new List<string>();
-            list.Add(output_document_path);
-            list.Add(Path.ChangeExtension(output_document_path, "pdf"));
+            var paths = new List<string>();
+            paths.Add(output_document_path);
+            paths.Add(Path.ChangeExtension(output_document_path, "pdf"));
             if (!job.MultiPage)
             {
-                list.Add(GetPageName(output_document_path, 1, job.PageNumberFormat));
-                list.Add(GetPageName(Path.ChangeExtension(output_document_path, "pdf"), 1, job.PageNumberFormat));
+                paths.Add(GetPageName(output_document_path, 1, job.PageNumberFormat));
+                paths.Add(GetPageName(Path.ChangeExtension(output_document_path, "pdf"), 1, job.PageNumberFormat));
             }
-            return list;
+            return paths;
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace PriraTor.Desktop.Jobs
         /// </summary>
         internal static string GetOutputFileName(string output_file_path, bool auto_create_subversion, PriraTor.Configuration.Models.JobConfiguration job, IWin32Window owner, ILogger logger)
         {
-            string text = string.Empty;
+            string output_name = string.Empty;
             try
             {
                 // Invalid characters are stripped before any existence check, so the check and the
@@ -211,7 +211,7 @@ namespace PriraTor.Desktop.Jobs
                     switch (job.ExistingFileAction)
                     {
                         case PriraTor.Configuration.Models.NamingConflictActions.Overwrite:
-                            text = Path.GetFileName(output_file_path);
+                            output_name = Path.GetFileName(output_file_path);
                             break;
                         case PriraTor.Configuration.Models.NamingConflictActions.Append:
                             break;
@@ -228,36 +228,36 @@ namespace PriraTor.Desktop.Jobs
                             // FirstOrDefault can yield null when no versioned path is generated.
                             // Path.GetFileName(null) returns null, which then routes to the prompt
                             // below.
-                            text = Path.GetFileName(new UniqueFilePathGenerator(logger).GenerateVersionedFilePaths(versionedFilePaths).FirstOrDefault());
+                            output_name = Path.GetFileName(new UniqueFilePathGenerator(logger).GenerateVersionedFilePaths(versionedFilePaths).FirstOrDefault());
                         }
                         else
                         {
-                            text = Path.GetFileName(output_file_path);
+                            output_name = Path.GetFileName(output_file_path);
                         }
                     }
                     // An empty name means PromptForNew, or a failed subversion, so the user is
                     // asked. The prompt returns a full path, while the other branch only has a
                     // file name and must be re-rooted in the original directory.
-                    if (string.IsNullOrEmpty(text))
+                    if (string.IsNullOrEmpty(output_name))
                     {
                         string dialog_title = ApplicationInstance.ApplicationInfo.ApplicationInstanceName + " - " + (auto_create_subversion ? "Failed to create subversion, please choose a new filename" : "Filename already in use, please enter a new filename");
-                        text = PromptForOutputName(output_file_path, dialog_title, owner);
+                        output_name = PromptForOutputName(output_file_path, dialog_title, owner);
                     }
                     else
                     {
-                        text = PathUtil.Combine(Path.GetDirectoryName(output_file_path), text);
+                        output_name = PathUtil.Combine(Path.GetDirectoryName(output_file_path), output_name);
                     }
                 }
                 else
                 {
-                    text = output_file_path;
+                    output_name = output_file_path;
                 }
             }
             catch (Exception ex)
             {
                 logger.LogError("{ex}", ex);
             }
-            return text;
+            return output_name;
         }
 
         /// <summary>
@@ -368,26 +368,26 @@ namespace PriraTor.Desktop.Jobs
         /// </summary>
         internal static string AutoNameFile(PriraTor.Configuration.Models.JobConfiguration job, bool name_file_for_prompt, PlaceholderReplacer placeholder_replacer, string extension)
         {
-            string text = placeholder_replacer.Replace(job.ImageBaseFilename ?? string.Empty);
+            string base_name = placeholder_replacer.Replace(job.ImageBaseFilename ?? string.Empty);
             if (job.ImageBaseNumber > 0)
             {
                 // When the template contains a "<<S19(HEX" placeholder, the number is left out
                 // because the placeholder already puts it in the expanded text.
                 if ((job.ImageBaseFilename ?? string.Empty).Contains("<<S19(HEX", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    return text + "." + extension;
+                    return base_name + "." + extension;
                 }
                 // new string('0', n) throws when ImageBaseNumberFillZeros is negative;
                 // NameDocument clamps the same value with Math.Max. With 0 fill zeros the format
                 // string is empty and the number is written unpadded.
-                return text + job.ImageBaseNumber.ToString(new string('0', job.ImageBaseNumberFillZeros)) + "." + extension;
+                return base_name + job.ImageBaseNumber.ToString(new string('0', job.ImageBaseNumberFillZeros)) + "." + extension;
             }
             else
             {
                 // With no usable text the name is a fixed placeholder. "ez_no_name" is later
                 // recognised and stripped by GetOutputFileName and NameDocumentForKfi.
                 // "Enter_the_filename" is meant to sit pre-filled in a save dialog.
-                if (string.IsNullOrEmpty(text))
+                if (string.IsNullOrEmpty(base_name))
                 {
                     if (!name_file_for_prompt)
                     {
@@ -400,7 +400,7 @@ namespace PriraTor.Desktop.Jobs
                     // Doubled underscores, typically left by a placeholder that expanded to
                     // nothing, collapse to one, so "A__B" becomes "A_B". Longer runs are only
                     // partly reduced.
-                    return text.Replace("__", "_") + "." + extension;
+                    return base_name.Replace("__", "_") + "." + extension;
                 }
             }
         }
@@ -472,10 +472,10 @@ namespace PriraTor.Desktop.Jobs
             {
                 if (job.AppendToEdrmsBarcodeHeader)
                 {
-                    string text = job.EdrmsBarcodeAppendedHeader ?? string.Empty;
-                    text = placeholder_replacer.Replace(text);
-                    logger.LogInformation("Appending Header: " + text);
-                    return text;
+                    string header = job.EdrmsBarcodeAppendedHeader ?? string.Empty;
+                    header = placeholder_replacer.Replace(header);
+                    logger.LogInformation("Appending Header: " + header);
+                    return header;
                 }
             }
             catch (Exception ex)
@@ -618,38 +618,38 @@ namespace PriraTor.Desktop.Jobs
         /// </summary>
         internal static string FormatScanPageStats(PriraTor.Core.Documents.ProcessAcquiredPagesResult process_result, int fixed_page_count, bool is_new_batch)
         {
-            List<string> list = new List<string>();
-            list.Add(Int32Formatting.PluraliseWithNumber(process_result.PagesProcessed, "page", "", "s") + " scanned.");
+            List<string> lines = new List<string>();
+            lines.Add(Int32Formatting.PluraliseWithNumber(process_result.PagesProcessed, "page", "", "s") + " scanned.");
             if (process_result.TotalBlankPagesRemoved > 0)
             {
-                list.Add(Int32Formatting.PluraliseWithNumber(process_result.TotalBlankPagesRemoved, "blank page", "", "s") + " deleted.");
+                lines.Add(Int32Formatting.PluraliseWithNumber(process_result.TotalBlankPagesRemoved, "blank page", "", "s") + " deleted.");
             }
             if (process_result.TotalDuplicateColourSeparatorPagesRemoved > 0)
             {
-                list.Add(Int32Formatting.PluraliseWithNumber(process_result.TotalDuplicateColourSeparatorPagesRemoved, "duplicate/redundant separator page", "", "s") + " deleted.");
+                lines.Add(Int32Formatting.PluraliseWithNumber(process_result.TotalDuplicateColourSeparatorPagesRemoved, "duplicate/redundant separator page", "", "s") + " deleted.");
             }
             if (process_result.TotalPagesRemoved > 0)
             {
-                list.Add(string.Empty);
-                list.Add(Int32Formatting.PluraliseWithNumber(process_result.PagesProcessed - process_result.TotalPagesRemoved, "page", "", "s") + " retained.");
+                lines.Add(string.Empty);
+                lines.Add(Int32Formatting.PluraliseWithNumber(process_result.PagesProcessed - process_result.TotalPagesRemoved, "page", "", "s") + " retained.");
             }
             // The document count and incomplete-document warning apply only to a new batch with a
             // fixed page count. Any document whose page count differs from that number triggers
             // the warning.
             if (fixed_page_count > 0 && is_new_batch)
             {
-                list.Add(string.Empty);
-                list.Add($"{Int32Formatting.PluraliseWithNumber(process_result.NewDocuments.Count, "document", "", "s")} scanned (based on {fixed_page_count} pages per document).");
+                lines.Add(string.Empty);
+                lines.Add($"{Int32Formatting.PluraliseWithNumber(process_result.NewDocuments.Count, "document", "", "s")} scanned (based on {fixed_page_count} pages per document).");
                 if (process_result.NewDocuments.Any(delegate (PriraTor.Core.Documents.BatchDocument document)
                 {
                     return document.Pages.Count != fixed_page_count;
                 }))
                 {
-                    list.Add(string.Empty);
-                    list.Add("WARNING!  Incomplete document pages detected!");
+                    lines.Add(string.Empty);
+                    lines.Add("WARNING!  Incomplete document pages detected!");
                 }
             }
-            return string.Join(System.Environment.NewLine, list);
+            return string.Join(System.Environment.NewLine, lines);
         }
 
         /// <summary>
@@ -952,10 +952,10 @@ namespace PriraTor.Desktop.Jobs
                         }
                         else
                         {
-                            string text = Path.GetExtension(namingResult.FileName).ToLower();
+                            string current_extension = Path.GetExtension(namingResult.FileName).ToLower();
                             // .tif and .pdf names are re-extended to the job's profile file type
                             // so the dialog's filter matches.
-                            if (text == ".tif" || text == ".pdf")
+                            if (current_extension == ".tif" || current_extension == ".pdf")
                             {
                                 oIFileDialog.FilePath = PathUtil.Combine(new string[]
                                 {
@@ -1032,28 +1032,28 @@ namespace PriraTor.Desktop.Jobs
             {
                 child_folder_path = PathUtil.Combine(child_folder_path ?? string.Empty, naming_options.ChildFolderPath);
             }
-            string text = Path.GetFileNameWithoutExtension(filename);
+            string base_name = Path.GetFileNameWithoutExtension(filename);
             string extension = Path.GetExtension(filename);
             // Unlike GetOutputFileName, this drops any name that starts with "ez_no_name", not
             // only an exact match.
-            if (text.StartsWith("ez_no_name", StringComparison.CurrentCultureIgnoreCase))
+            if (base_name.StartsWith("ez_no_name", StringComparison.CurrentCultureIgnoreCase))
             {
-                text = string.Empty;
+                base_name = string.Empty;
             }
             if (!string.IsNullOrEmpty(naming_options.BaseFileNameSuffix))
             {
                 // The delimiter goes between the name and the suffix only when the name is not
                 // empty and does not already end with it. So "Doc", "-" and "A1" give "Doc-A1".
-                if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(naming_options.BaseFileNameDelimiter) && !text.EndsWith(naming_options.BaseFileNameDelimiter, StringComparison.CurrentCultureIgnoreCase))
+                if (!string.IsNullOrEmpty(base_name) && !string.IsNullOrEmpty(naming_options.BaseFileNameDelimiter) && !base_name.EndsWith(naming_options.BaseFileNameDelimiter, StringComparison.CurrentCultureIgnoreCase))
                 {
-                    text += naming_options.BaseFileNameDelimiter;
+                    base_name += naming_options.BaseFileNameDelimiter;
                 }
-                text += naming_options.BaseFileNameSuffix;
+                base_name += naming_options.BaseFileNameSuffix;
             }
-            string text2 = PathUtil.Combine(base_folder, child_folder_path);
-            string text3 = PathUtil.Combine(text2, text + extension);
-            text3 = JobUtil.GetOutputFileName(text3, job.UseAutoNaming && job.ExistingFileAction == PriraTor.Configuration.Models.NamingConflictActions.Version, job, owner, logger);
-            if (string.IsNullOrEmpty(text3))
+            string output_folder = PathUtil.Combine(base_folder, child_folder_path);
+            string output_path = PathUtil.Combine(output_folder, base_name + extension);
+            output_path = JobUtil.GetOutputFileName(output_path, job.UseAutoNaming && job.ExistingFileAction == PriraTor.Configuration.Models.NamingConflictActions.Version, job, owner, logger);
+            if (string.IsNullOrEmpty(output_path))
             {
                 return new PriraTor.Desktop.Jobs.Output.NameDocumentResult { Successful = false};
             }
@@ -1061,13 +1061,13 @@ namespace PriraTor.Desktop.Jobs
             {
                 Successful = true,
                 ChildFolderPath = child_folder_path,
-                FileName = Path.GetFileName(text3)
+                FileName = Path.GetFileName(output_path)
             };
             // When the conflict prompt put the file in another folder, the full path is kept so
             // the caller saves there and not in base plus child.
-            if (!PathUtil.AreEqual(text2, Path.GetDirectoryName(text3), StringComparison.CurrentCultureIgnoreCase))
+            if (!PathUtil.AreEqual(output_folder, Path.GetDirectoryName(output_path), StringComparison.CurrentCultureIgnoreCase))
             {
-                namingResult.UserSelectedFilePath = text3;
+                namingResult.UserSelectedFilePath = output_path;
             }
             return namingResult;
         }
@@ -1121,14 +1121,14 @@ namespace PriraTor.Desktop.Jobs
                     };
                     return extensions.Contains(Path.GetExtension(f).ToUpper());
                 }).ToArray();
-                int num = sourceFilePaths.Length;
+                int file_count = sourceFilePaths.Length;
                 // The progress range is one more than the file count, so the bar is not full
                 // before Complete is called.
-                int num2 = num + 1;
-                using (ItemProgress itemProgress = item_progress_factory.CreateItemProgress("Loading files", "Loading...", num2, 0))
+                int progress_range = file_count + 1;
+                using (ItemProgress itemProgress = item_progress_factory.CreateItemProgress("Loading files", "Loading...", progress_range, 0))
                 {
-                    int num3 = 0;
-                    for (int i = 0; i < num; i++)
+                    int error_count = 0;
+                    for (int i = 0; i < file_count; i++)
                     {
                         if (itemProgress.UserCancelled)
                         {
@@ -1155,22 +1155,22 @@ namespace PriraTor.Desktop.Jobs
                         }
                         else
                         {
-                            num3++;
+                            error_count++;
                         }
                     }
                     if (itemProgress.UserCancelled)
                     {
                         itemProgress.Complete("User cancelled");
                     }
-                    else if (num3 == 0)
+                    else if (error_count == 0)
                     {
                         // The message reports the number of files found, not the number copied,
                         // and for an error run it includes the failed ones.
-                        itemProgress.Complete(string.Format("Finished loading files... {0} file{1} copied", num, (num == 1) ? string.Empty : "s"));
+                        itemProgress.Complete(string.Format("Finished loading files... {0} file{1} copied", file_count, (file_count == 1) ? string.Empty : "s"));
                     }
                     else
                     {
-                        itemProgress.Complete(string.Format("Error loading files... {0} file{1} copied with {2} errors", num, (num == 1) ? string.Empty : "s", num3));
+                        itemProgress.Complete(string.Format("Error loading files... {0} file{1} copied with {2} errors", file_count, (file_count == 1) ? string.Empty : "s", error_count));
                     }
 
                 }
