@@ -107,32 +107,32 @@ public class AsVariableDateMethod : IFilterMethod
     private static List<string> SplitDate(string value)
     {
         var stringList = new List<string>();
-        var flag1 = false;
-        var flag2 = false;
+        var startNewPart = false;
+        var lastWasDigit = false;
         foreach (var ch in value)
         {
             bool isDigit = char.IsDigit(ch);
             bool isLetter = char.IsLetter(ch);
             if (isDigit || isLetter)
             {
-                if (stringList.Count == 0 || flag1)
+                if (stringList.Count == 0 || startNewPart)
                     stringList.Add(ch.ToString());
-                else if (isDigit != flag2)
+                else if (isDigit != lastWasDigit)
                     stringList.Add(ch.ToString());
                 else
                     stringList[stringList.Count - 1] = stringList.Last() + ch;
                 // After a numeric second part, the next character always starts a new part even if
                 // it is a digit.
-                if (flag2 && isDigit && stringList.Count == 2)
-                    flag1 = true;
+                if (lastWasDigit && isDigit && stringList.Count == 2)
+                    startNewPart = true;
                 else
-                    flag1 = false;
-                flag2 = isDigit;
+                    startNewPart = false;
+                lastWasDigit = isDigit;
             }
             else
             {
-                flag1 = true;
-                flag2 = false;
+                startNewPart = true;
+                lastWasDigit = false;
             }
         }
 
