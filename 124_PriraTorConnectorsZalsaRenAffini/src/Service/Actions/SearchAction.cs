@@ -57,10 +57,10 @@ internal class SearchAction : ISearch
         // fixes it for the whole query.
         if (search_query.Operator == LogicalOperators.And)
         {
-            TRequest val = new TRequest();
-            bool flag = false;
-            bool flag2 = false;
-            bool flag3 = false;
+            TRequest request = new TRequest();
+            bool method_chosen = false;
+            bool starts_with_chosen = false;
+            bool contains_chosen = false;
 
             // Property names are keyed in lower case so that field ids match without regard to
             // case, e.g. "clientname" finds ClientName.
@@ -72,31 +72,31 @@ internal class SearchAction : ISearch
             {
                 try
                 {
-                    if (!flag)
+                    if (!method_chosen)
                     {
                         switch (filter.Operator)
                         {
                             case FilterOperators.Contains:
-                                val.SearchMethod = "CONTAINS";
-                                flag3 = true;
-                                flag = true;
+                                request.SearchMethod = "CONTAINS";
+                                contains_chosen = true;
+                                method_chosen = true;
                                 break;
                             case FilterOperators.StartsWith:
-                                val.SearchMethod = "STARTSWITH";
-                                flag2 = true;
-                                flag = true;
+                                request.SearchMethod = "STARTSWITH";
+                                starts_with_chosen = true;
+                                method_chosen = true;
                                 break;
                         }
                     }
 
                     // Only filters whose operator matches the chosen method are applied; e.g. with
                     // Contains chosen first, a later StartsWith filter is dropped.
-                    if (filter.Operator == FilterOperators.Contains && flag3 || filter.Operator == FilterOperators.StartsWith && flag2)
+                    if (filter.Operator == FilterOperators.Contains && contains_chosen || filter.Operator == FilterOperators.StartsWith && starts_with_chosen)
                     {
                         // Field ids with no matching request property are ignored.
                         if (fields.TryGetValue(filter.FieldId.ToLowerInvariant(), out string key))
                         {
-                            CommonFunctions.SetQueryValue(val, key, filter.Value);
+                            CommonFunctions.SetQueryValue(request, key, filter.Value);
                         }
                     }
                 }
@@ -105,7 +105,7 @@ internal class SearchAction : ISearch
                 }
             }
 
-            return val;
+            return request;
         }
 
         return null;
