@@ -210,21 +210,21 @@ namespace PriraTor.Connectors.CyviRel.Text.Placeholders
             string value = match.Value;
             // Strips the surrounding braces: "{Title(upper)}" becomes "Title(upper)", which then
             // splits into placeholder "Title" and format "upper".
-            string text = value.Substring(1, value.Length - 2);
-            int num = text.IndexOf("(");
-            int num2 = text.LastIndexOf(")");
+            string inner_text = value.Substring(1, value.Length - 2);
+            int open_index = inner_text.IndexOf("(");
+            int close_index = inner_text.LastIndexOf(")");
             // The first "(" and the last ")" bound the format, so a format may itself contain
             // parentheses. Without a closing parenthesis after the opening one, the whole text is
             // the placeholder and the format is empty.
-            if (num > -1 && num2 > num)
+            if (open_index > -1 && close_index > open_index)
             {
-                string placeholder = text.Substring(0, num);
-                int length = num2 - num - 1;
-                string format = text.Substring(num + 1, length);
+                string placeholder = inner_text.Substring(0, open_index);
+                int length = close_index - open_index - 1;
+                string format = inner_text.Substring(open_index + 1, length);
                 return (placeholder: placeholder, format: format);
             }
 
-            return (placeholder: text, format: string.Empty);
+            return (placeholder: inner_text, format: string.Empty);
         }
     }
 
@@ -239,24 +239,24 @@ namespace PriraTor.Connectors.CyviRel.Text.Placeholders
         /// </summary>
         public string? FormatValue(string format, object value)
         {
-            if (value is decimal num)
+            if (value is decimal decimal_value)
             {
                 if (string.IsNullOrEmpty(format))
                 {
                     format = "0.00";
                 }
 
-                return num.ToString(format);
+                return decimal_value.ToString(format);
             }
 
-            if (value is double num2)
+            if (value is double double_value)
             {
                 if (string.IsNullOrEmpty(format))
                 {
                     format = "0.00";
                 }
 
-                return num2.ToString(format);
+                return double_value.ToString(format);
             }
 
             if (value is string result)
