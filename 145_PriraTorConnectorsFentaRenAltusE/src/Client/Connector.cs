@@ -168,15 +168,15 @@ public class Connector : IConnector, IAuthenticationFeature, IConnectionTestFeat
 				e.Cancel = true;
 				return;
 			}
-			List<User> obj = clientResult.Value;
+			List<User> users = clientResult.Value;
 			// Ids and full names are projected from the same list in the same order, so an index
 			// chosen from the names maps to the matching id.
-			List<string> list = obj.Select((User x) => x.UserId).ToList();
-			List<string> list2 = obj.Select((User x) => x.FullName).ToList();
+			List<string> userIds = users.Select((User x) => x.UserId).ToList();
+			List<string> userNames = users.Select((User x) => x.FullName).ToList();
 			IEnumerable<int> selectedIndices = null;
-			if (e.Context.GetService<Sdk.UI.IFormTools>().ShowChooseFromListForm("Choose a User", "", list2, null, allow_multiselect: false, out selectedIndices, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
+			if (e.Context.GetService<Sdk.UI.IFormTools>().ShowChooseFromListForm("Choose a User", "", userNames, null, allow_multiselect: false, out selectedIndices, null, e.Context.OwnerWindowHandle) == ActionResult.Success)
 			{
-				e.NewValue = list[selectedIndices.First()];
+				e.NewValue = userIds[selectedIndices.First()];
 			}
 		}
 	}
