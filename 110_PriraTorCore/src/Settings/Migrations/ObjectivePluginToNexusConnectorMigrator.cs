@@ -311,14 +311,14 @@ public class ObjectivePluginToNexusConnectorMigrator: IMigrationTool
         // Matching is case-insensitive. A missing, empty or unrecognised value gives
         // checked_by_default, and the result is always the string "true" or "false".
         var plugin_value = ConfigHelper.GetSettingValue(plugin_settings, key, string.Empty, logger: _logger)?.ToLowerInvariant() ?? string.Empty;
-        var flag = plugin_value switch
+        var is_checked = plugin_value switch
         {
             "yes" => true,
             "no" => false,
             _ => checked_by_default
         };
 
-        return flag ? "true" : "false";
+        return is_checked ? "true" : "false";
     }
     
     private string ConvertPluginCheckBoxValue(InvariantCaseInsensitiveDictionary<string> plugin_settings, string key, bool checked_by_default)
@@ -326,14 +326,14 @@ public class ObjectivePluginToNexusConnectorMigrator: IMigrationTool
         // Only "checkbox:checked" and "checkbox:unchecked" are recognised, in any case. Anything
         // else gives checked_by_default.
         var plugin_value = ConfigHelper.GetSettingValue(plugin_settings, key, string.Empty, logger: _logger)?.ToLowerInvariant() ?? string.Empty;
-        var flag = plugin_value switch
+        var is_checked = plugin_value switch
         {
             "checkbox:checked" => true,
             "checkbox:unchecked" => false,
             _ => checked_by_default
         };
 
-        return flag ? "true" : "false";
+        return is_checked ? "true" : "false";
     }
 
     /// <summary>
