@@ -36,8 +36,8 @@ namespace PriraTor.Desktop.Discovery.UI.Wpf.DiscoverySettings
         /// </summary>
         public void ApplyZoom()
         {
-            var num = Zoom;
-            var scaleTransform = new ScaleTransform(num, num);
+            var zoom = Zoom;
+            var scaleTransform = new ScaleTransform(zoom, zoom);
             var children = LogicalChildren;
             if (children == null)
             {
@@ -102,30 +102,30 @@ namespace PriraTor.Desktop.Discovery.UI.Wpf.DiscoverySettings
         /// </summary>
         private void ZoomUsingMouseWheel(MouseWheelEventArgs e)
         {
-            var num = Zoom;
+            var zoom = Zoom;
             if (e.Delta > 0)
             {
-                num += 0.1;
+                zoom += 0.1;
             }
             else
             {
                 if (e.Delta < 0)
                 {
-                    num -= 0.1;
+                    zoom -= 0.1;
                 }
             }
 
-            num = Math.Max(0.1, num);
-            num = Math.Min(8, num);
+            zoom = Math.Max(0.1, zoom);
+            zoom = Math.Min(8, zoom);
             // The event is handled either way so Ctrl plus the wheel never scrolls; Zoom is
             // assigned only when the value actually changes.
-            if (num == Zoom)
+            if (zoom == Zoom)
             {
                 e.Handled = true;
             }
             else
             {
-                Zoom = num;
+                Zoom = zoom;
                 e.Handled = true;
             }
         }
