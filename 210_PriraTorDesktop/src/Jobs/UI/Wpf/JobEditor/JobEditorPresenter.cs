@@ -529,11 +529,11 @@ internal class JobEditorPresenter : PresenterWindowBaseDeprecated<JobEditorViewM
                 // a case-only rename refers to the same folder on a case-insensitive file system.
                 if (!string.Equals(job_name, new_job_name, StringComparison.CurrentCultureIgnoreCase))
                 {
-                    string text = Path.Combine(Path.Combine(app_context.CommonDataFolder, "Separator_Pages"), job_name);
-                    if (Directory.Exists(text))
+                    string separatorPagesFolder = Path.Combine(Path.Combine(app_context.CommonDataFolder, "Separator_Pages"), job_name);
+                    if (Directory.Exists(separatorPagesFolder))
                     {
-                        _logger.LogDebug("Renaming custom separator directory " + text + ".");
-                        Directory.Move(text, Path.Combine(Path.Combine(app_context.CommonDataFolder, "Separator_Pages"), new_job_name));
+                        _logger.LogDebug("Renaming custom separator directory " + separatorPagesFolder + ".");
+                        Directory.Move(separatorPagesFolder, Path.Combine(Path.Combine(app_context.CommonDataFolder, "Separator_Pages"), new_job_name));
                     }
                 }
 
@@ -569,11 +569,11 @@ internal class JobEditorPresenter : PresenterWindowBaseDeprecated<JobEditorViewM
         ViewModel.IsBusy = true;
         // The old position is remembered so that the previous neighbour is selected after
         // deletion; Math.Max keeps index 0 when the first job is removed.
-        int num = ViewModel.Jobs.ToList().IndexOf(ViewModel.SelectedJob);
+        int oldIndex = ViewModel.Jobs.ToList().IndexOf(ViewModel.SelectedJob);
         if (JobDelete(_appContext, selectedJob.Name))
         {
             RefreshJobTypesList();
-            int index = Math.Max(0, num - 1);
+            int index = Math.Max(0, oldIndex - 1);
             SelectJobByName(ViewModel.Jobs[index].Name);
         }
 
@@ -588,13 +588,13 @@ internal class JobEditorPresenter : PresenterWindowBaseDeprecated<JobEditorViewM
             if (MessageBox.Show("Are you sure you want to delete the job named '" + job_name + "'?", "Really delete this job?", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
             {
                 _logger.LogDebug("Deleting job '" + job_name + "'.");
-                string text = Path.Combine(Path.Combine(app_context.CommonDataFolder, "Separator_Pages"), job_name);
-                if (Directory.Exists(text))
+                string separatorPagesFolder = Path.Combine(Path.Combine(app_context.CommonDataFolder, "Separator_Pages"), job_name);
+                if (Directory.Exists(separatorPagesFolder))
                 {
-                    _logger.LogDebug("Deleting custom separator pages from " + text + ".");
+                    _logger.LogDebug("Deleting custom separator pages from " + separatorPagesFolder + ".");
                     // Custom separator pages are removed together with the job, before the job
                     // leaves the configuration.
-                    Directory.Delete(text, recursive: true);
+                    Directory.Delete(separatorPagesFolder, recursive: true);
                 }
 
                 JobConfiguration job = app_context.AppConfig.Jobs[job_name];
