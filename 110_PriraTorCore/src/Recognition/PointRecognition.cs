@@ -142,13 +142,13 @@ public class PointRecognition : IDisposable
         PriraTor.Images.Enhancements.ImageResizeOptions result = default(PriraTor.Images.Enhancements.ImageResizeOptions);
         if (registration_point.ResizeHorizontally > 0)
         {
-            double horizontal_scale = (double)registration_point.ResizeHorizontally / 100.0;
-            result.ImageWidth = Convert.ToInt32(Math.Round((double)image_info.ImageWidth * horizontal_scale));
+            double horizontal_scale = registration_point.ResizeHorizontally / 100.0;
+            result.ImageWidth = Convert.ToInt32(Math.Round(image_info.ImageWidth * horizontal_scale));
         }
         if (registration_point.ResizeVertically > 0)
         {
-            double vertical_scale = (double)registration_point.ResizeVertically / 100.0;
-            result.ImageHeight = Convert.ToInt32(Math.Round((double)image_info.ImageHeight * vertical_scale));
+            double vertical_scale = registration_point.ResizeVertically / 100.0;
+            result.ImageHeight = Convert.ToInt32(Math.Round(image_info.ImageHeight * vertical_scale));
         }
         return result;
     }
@@ -162,9 +162,9 @@ public class PointRecognition : IDisposable
     {
         PriraTor.Images.Enhancements.ImageLineRemovalOptions result = default(PriraTor.Images.Enhancements.ImageLineRemovalOptions);
         result.MaximumGap = registration_point.ZoneRemoveLineMaxPixelGapWidth;
-        result.MaximumThickness = Convert.ToInt32(Math.Round((double)registration_point.RemoveLinesThinnerThan / horizontal_resize));
-        result.MinimumHorizontalLength = Convert.ToInt32(Math.Round((double)registration_point.RemoveLinesLongerThan / horizontal_resize));
-        result.MinimumVerticalLength = Convert.ToInt32(Math.Round((double)registration_point.RemoveLinesLongerThan / vertical_resize));
+        result.MaximumThickness = Convert.ToInt32(Math.Round(registration_point.RemoveLinesThinnerThan / horizontal_resize));
+        result.MinimumHorizontalLength = Convert.ToInt32(Math.Round(registration_point.RemoveLinesLongerThan / horizontal_resize));
+        result.MinimumVerticalLength = Convert.ToInt32(Math.Round(registration_point.RemoveLinesLongerThan / vertical_resize));
         result.MinimumAspectRatio = registration_point.RemoveLinesMinimumAspectRatio;
         // A repair size of -1 means it is derived from the minimum horizontal line length, clamped
         // to the range 0 to 100.
@@ -174,7 +174,7 @@ public class PointRecognition : IDisposable
         }
         else
         {
-            result.CharacterRepairSize = Convert.ToInt32(Math.Round((double)registration_point.RemoveLinesCharacterRepairSize / vertical_resize));
+            result.CharacterRepairSize = Convert.ToInt32(Math.Round(registration_point.RemoveLinesCharacterRepairSize / vertical_resize));
         }
         return result;
     }
@@ -287,10 +287,10 @@ public class PointRecognition : IDisposable
             if (imageInfo.ResolutionX != template_page.HorizontalResolution || imageInfo.ResolutionY != template_page.VerticalResolution)
             {
                 PriraTor.Images.Enhancements.ImageResizeOptions resizeOptions = default(PriraTor.Images.Enhancements.ImageResizeOptions);
-                double horizontal_resize = (double)template_page.HorizontalResolution / imageInfo.ResolutionX;
-                double vertical_resize = (double)template_page.VerticalResolution / imageInfo.ResolutionY;
-                resizeOptions.ImageWidth = Convert.ToInt32(Math.Round((double)imageInfo.ImageWidth * horizontal_resize));
-                resizeOptions.ImageHeight = Convert.ToInt32(Math.Round((double)imageInfo.ImageHeight * vertical_resize));
+                double horizontal_resize = template_page.HorizontalResolution / imageInfo.ResolutionX;
+                double vertical_resize = template_page.VerticalResolution / imageInfo.ResolutionY;
+                resizeOptions.ImageWidth = Convert.ToInt32(Math.Round(imageInfo.ImageWidth * horizontal_resize));
+                resizeOptions.ImageHeight = Convert.ToInt32(Math.Round(imageInfo.ImageHeight * vertical_resize));
                 resizeOptions.UpdateResolution = true;
                 resizeOptions.ResolutionX = template_page.HorizontalResolution;
                 resizeOptions.ResolutionY = template_page.VerticalResolution;
@@ -325,8 +325,8 @@ public class PointRecognition : IDisposable
                 // Refreshed because the resolution may have been changed by the
                 // template-resolution resize.
                 imageInfo = ImageProcessor.GetImageInfo();
-                double horizontal_resize = (double)template_page.HorizontalResolution / imageInfo.ResolutionX;
-                double vertical_resize = (double)template_page.VerticalResolution / imageInfo.ResolutionY;
+                double horizontal_resize = template_page.HorizontalResolution / imageInfo.ResolutionX;
+                double vertical_resize = template_page.VerticalResolution / imageInfo.ResolutionY;
                 PriraTor.Images.Enhancements.ImageLineRemovalOptions lineRemovalOptions = CreateRegistrationPointLineRemovalOptions(registration_point, horizontal_resize, vertical_resize);
                 step_succeeded = ImageProcessor.RemoveLinesFromImage(lineRemovalOptions);
                 _logger.LogDebug($"RemoveLinesFromImage={step_succeeded}");
@@ -477,17 +477,17 @@ public class PointRecognition : IDisposable
         SizeF size = new SizeF(1f, 1f);
         if (resize_horizontally > 0 && resize_horizontally != 100)
         {
-            size.Width = 100f / (float)resize_horizontally;
+            size.Width = 100f / resize_horizontally;
         }
         if (resize_vertically > 0 && resize_vertically != 100)
         {
-            size.Height = 100f / (float)resize_vertically;
+            size.Height = 100f / resize_vertically;
         }
         Rectangle area;
-        if ((double)size.Width != 1.0 || (double)size.Height != 1.0)
+        if (size.Width != 1.0 || size.Height != 1.0)
         {
-            Point p = new Point(Convert.ToInt32((float)found_point_area.Location.X * size.Width), Convert.ToInt32((float)found_point_area.Location.Y * size.Height));
-            Size size2 = new Size(Convert.ToInt32((float)found_point_area.Size.Width * size.Width), Convert.ToInt32((float)found_point_area.Size.Height * size.Height));
+            Point p = new Point(Convert.ToInt32(found_point_area.Location.X * size.Width), Convert.ToInt32(found_point_area.Location.Y * size.Height));
+            Size size2 = new Size(Convert.ToInt32(found_point_area.Size.Width * size.Width), Convert.ToInt32(found_point_area.Size.Height * size.Height));
             area = new Rectangle(p, size2);
         }
         else
@@ -659,7 +659,7 @@ public class PointRecognition : IDisposable
                 // Tries a leading prefix whose length is the rounded-up percentage of the pattern.
                 // For example, a 10-character pattern at 70 percent tries the first 7 characters
                 // and reports 70 percent.
-                int prefix_length = Math.Max(1, Convert.ToInt32(Math.Ceiling((double)pattern.Length / 100.0 * (double)match_percentage)));
+                int prefix_length = Math.Max(1, Convert.ToInt32(Math.Ceiling(pattern.Length / 100.0 * match_percentage)));
                 string prefix_pattern = pattern.Substring(0, prefix_length);
                 match3 = Regex.Match(input, "\\b" + Regex.Escape(prefix_pattern), RegexOptions.IgnoreCase);
                 if (match3.Success)
@@ -788,26 +788,26 @@ public class PointRecognition : IDisposable
             Rectangle rect = new Rectangle(0, 0, image_info.ImageWidth, image_info.ImageHeight);
             if (!image_info.IsEmpty)
             {
-                double horizontal_scale = image_info.ResolutionX / (double)template_page.HorizontalResolution;
-                double vertical_scale = image_info.ResolutionY / (double)template_page.VerticalResolution;
+                double horizontal_scale = image_info.ResolutionX / template_page.HorizontalResolution;
+                double vertical_scale = image_info.ResolutionY / template_page.VerticalResolution;
                 Rectangle scaled_area = Rectangle.Empty;
                 // When defining a shape template, the exact shape area is used instead of the
                 // wider search area.
                 if (defining_template && registration_point.RecognitionType == PriraTor.Configuration.Models.RecognitionTypes.Shape)
                 {
                     Rectangle rectangle = registration_point.Area();
-                    scaled_area.X = Convert.ToInt32(Math.Round((double)rectangle.Left * horizontal_scale));
-                    scaled_area.Y = Convert.ToInt32(Math.Round((double)rectangle.Top * vertical_scale));
-                    scaled_area.Width = Convert.ToInt32(Math.Round((double)rectangle.Width * horizontal_scale));
-                    scaled_area.Height = Convert.ToInt32(Math.Round((double)rectangle.Height * vertical_scale));
+                    scaled_area.X = Convert.ToInt32(Math.Round(rectangle.Left * horizontal_scale));
+                    scaled_area.Y = Convert.ToInt32(Math.Round(rectangle.Top * vertical_scale));
+                    scaled_area.Width = Convert.ToInt32(Math.Round(rectangle.Width * horizontal_scale));
+                    scaled_area.Height = Convert.ToInt32(Math.Round(rectangle.Height * vertical_scale));
                 }
                 else
                 {
                     Rectangle rectangle2 = registration_point.SearchArea();
-                    scaled_area.X = Convert.ToInt32(Math.Round((double)rectangle2.Left * horizontal_scale));
-                    scaled_area.Y = Convert.ToInt32(Math.Round((double)rectangle2.Top * vertical_scale));
-                    scaled_area.Width = Convert.ToInt32(Math.Round((double)rectangle2.Width * horizontal_scale));
-                    scaled_area.Height = Convert.ToInt32(Math.Round((double)rectangle2.Height * vertical_scale));
+                    scaled_area.X = Convert.ToInt32(Math.Round(rectangle2.Left * horizontal_scale));
+                    scaled_area.Y = Convert.ToInt32(Math.Round(rectangle2.Top * vertical_scale));
+                    scaled_area.Width = Convert.ToInt32(Math.Round(rectangle2.Width * horizontal_scale));
+                    scaled_area.Height = Convert.ToInt32(Math.Round(rectangle2.Height * vertical_scale));
                 }
                 if (scaled_area.IntersectsWith(rect))
                 {
@@ -846,10 +846,10 @@ public class PointRecognition : IDisposable
                 if (imageInfo.ResolutionX != template_page.HorizontalResolution || imageInfo.ResolutionY != template_page.VerticalResolution)
                 {
                     PriraTor.Images.Enhancements.ImageResizeOptions resizeOptions = default(PriraTor.Images.Enhancements.ImageResizeOptions);
-                    double horizontal_resize = (double)template_page.HorizontalResolution / imageInfo.ResolutionX;
-                    double vertical_resize = (double)template_page.VerticalResolution / imageInfo.ResolutionY;
-                    resizeOptions.ImageWidth = Convert.ToInt32(Math.Round((double)imageInfo.ImageWidth * horizontal_resize));
-                    resizeOptions.ImageHeight = Convert.ToInt32(Math.Round((double)imageInfo.ImageHeight * vertical_resize));
+                    double horizontal_resize = template_page.HorizontalResolution / imageInfo.ResolutionX;
+                    double vertical_resize = template_page.VerticalResolution / imageInfo.ResolutionY;
+                    resizeOptions.ImageWidth = Convert.ToInt32(Math.Round(imageInfo.ImageWidth * horizontal_resize));
+                    resizeOptions.ImageHeight = Convert.ToInt32(Math.Round(imageInfo.ImageHeight * vertical_resize));
                     resizeOptions.UpdateResolution = true;
                     resizeOptions.ResolutionX = template_page.HorizontalResolution;
                     resizeOptions.ResolutionY = template_page.VerticalResolution;
@@ -943,7 +943,7 @@ public class PointRecognition : IDisposable
                     _logger.LogInformation("Detecting Image Shapes");
                     // In matching mode, candidates must be between 60 and 125 percent of the
                     // registered size on each axis. For example, a width of 50 allows 30 to 62.5.
-                    if ((double)item.Area.Width < (double)current_point.RegisteredShapeWidth * 0.6 || (double)item.Area.Height < (double)current_point.RegisteredShapeHeight * 0.6 || (double)item.Area.Width > (double)current_point.RegisteredShapeWidth * 1.25 || (double)item.Area.Height > (double)current_point.RegisteredShapeHeight * 1.25)
+                    if (item.Area.Width < current_point.RegisteredShapeWidth * 0.6 || item.Area.Height < current_point.RegisteredShapeHeight * 0.6 || item.Area.Width > current_point.RegisteredShapeWidth * 1.25 || item.Area.Height > current_point.RegisteredShapeHeight * 1.25)
                     {
                         continue;
                     }
