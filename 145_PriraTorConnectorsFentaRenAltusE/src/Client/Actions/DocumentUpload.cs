@@ -426,7 +426,7 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.Client.Actions
         /// </summary>
         private static Upload.Record LoadRecord(DocumentUploadFields document_upload_fields)
         {
-            var obj = new Upload.Record
+            var record = new Upload.Record
             {
 
                 ContentType = document_upload_fields.ContentType,
@@ -440,25 +440,25 @@ namespace PriraTor.Connectors.FentaRen.AltusEcm.Client.Actions
             // the record keeps its own defaults for those properties.
             if (document_upload_fields.Folders?.Any() == true)
             {
-                obj.Folders = document_upload_fields.Folders?.Select(x =>
+                record.Folders = document_upload_fields.Folders?.Select(x =>
                 (new UploadFolderReference() { Value = x })
                 ).ToList();
             }
 
             if (document_upload_fields.Managers?.Any() == true)
             {
-                obj.Managers = document_upload_fields.Managers?.Select(x =>
+                record.Managers = document_upload_fields.Managers?.Select(x =>
                 (new Manager() { Value = x })
                 ).ToList();
             }
 
             if (document_upload_fields.Owners?.Any() == true)
             {
-                obj.Owners = document_upload_fields.Owners?.Select(x =>
+                record.Owners = document_upload_fields.Owners?.Select(x =>
                 (new Owner() { Value = x })
                 ).ToList();
             }
-            return obj;
+            return record;
         }
 
         private static DocumentUploadSettings LoadSettings(ISettings action_settings)
