@@ -249,8 +249,8 @@ namespace Mivoza.Pdf.Rendering
 
 			renderingSurface.Bounds = new BoundingBox(bounds);
 
-            renderingSurface.nextColor = bounds.X2 - bounds.X1;
-			renderingSurface.optionsList = bounds.Y2 - bounds.Y1;
+            renderingSurface.surfaceWidth = bounds.X2 - bounds.X1;
+			renderingSurface.surfaceHeight = bounds.Y2 - bounds.Y1;
 			
 			// When a gray surface stood in for the caller's surface, the caller's surface still
 			// gets the page bounds and size, so the later binarization and encoding see matching
@@ -260,8 +260,8 @@ namespace Mivoza.Pdf.Rendering
 				if (settings.RenderingSurface != renderingSurface)
 				{
 					settings.RenderingSurface.Bounds = new BoundingBox(bounds);
-					settings.RenderingSurface.nextColor = bounds.X2 - bounds.X1;
-					settings.RenderingSurface.optionsList = bounds.Y2 - bounds.Y1;
+					settings.RenderingSurface.surfaceWidth = bounds.X2 - bounds.X1;
+					settings.RenderingSurface.surfaceHeight = bounds.Y2 - bounds.Y1;
 				}
 			}
 
@@ -455,8 +455,8 @@ namespace Mivoza.Pdf.Rendering
 
 			renderingSurface.Bounds = new BoundingBox(bounds);
 
-			renderingSurface.nextColor = bounds.X2 - bounds.X1;
-			renderingSurface.optionsList = bounds.Y2 - bounds.Y1;
+			renderingSurface.surfaceWidth = bounds.X2 - bounds.X1;
+			renderingSurface.surfaceHeight = bounds.Y2 - bounds.Y1;
 
 			PdfTileRenderer pdfTileRenderer = new PdfTileRenderer();
 			pdfTileRenderer.GraphicRenderer = this.m_graphicRenderer;
@@ -511,7 +511,7 @@ namespace Mivoza.Pdf.Rendering
 					}
 				}
 			}
-			PngEncoder encoder = new PngEncoder(surface.nextColor, surface.optionsList, surface, surface.RebuildCondition);
+			PngEncoder encoder = new PngEncoder(surface.surfaceWidth, surface.surfaceHeight, surface, surface.RebuildCondition);
 			encoder.BitsPerComponent = bitsPerComponent;
 			encoder.Encode(stream);
 		}
@@ -542,35 +542,35 @@ namespace Mivoza.Pdf.Rendering
 						// If the caller's surface cannot hold the page size, a new surface
 						// replaces it, both here and in the settings, so the caller ends up with
 						// the surface that was actually written.
-						if (!b.ResolveOptions(surface.nextColor, surface.optionsList))
+						if (!b.ResolveOptions(surface.surfaceWidth, surface.surfaceHeight))
 						{
-							b = new PdfBlackWhiteStripRenderingSurface(surface.nextColor, surface.optionsList);
+							b = new PdfBlackWhiteStripRenderingSurface(surface.surfaceWidth, surface.surfaceHeight);
 							settings.RenderingSurface = b;
 						}
 
 						b.BinarizationFilter.DisconnectOutline(surface as PdfGray8StripRenderingSurface, b);
 						binarySurface = b.ShowAddin();
-						(binarySurface as PaneScope).OrderTemplate = (surface.nextColor + 7) >> 3;
+						(binarySurface as PaneScope).OrderTemplate = (surface.surfaceWidth + 7) >> 3;
 						surface = b;
 					}
 					else
 					{
 						var b = settings.RenderingSurface as PdfBlackWhiteRenderingSurface;
-						if (!b.ResolveOptions(surface.nextColor, surface.optionsList))
+						if (!b.ResolveOptions(surface.surfaceWidth, surface.surfaceHeight))
 						{
-							b = new PdfBlackWhiteRenderingSurface(surface.nextColor, surface.optionsList);
+							b = new PdfBlackWhiteRenderingSurface(surface.surfaceWidth, surface.surfaceHeight);
 							settings.RenderingSurface = b;
 						}
 
-						b.nextColor = surface.nextColor;
-						b.optionsList = surface.optionsList;
-						b.Bounds = new BoundingBox(0, 0, surface.nextColor, surface.optionsList);
+						b.surfaceWidth = surface.surfaceWidth;
+						b.surfaceHeight = surface.surfaceHeight;
+						b.Bounds = new BoundingBox(0, 0, surface.surfaceWidth, surface.surfaceHeight);
 						b.BinarizationFilter.DisconnectOutline(surface as PdfByteRenderingSurface, b);
 						binarySurface = b.ShowAddin();
 						surface = b;
 					}
 
-					encodedData = new CcittEncoder(surface.nextColor, surface.optionsList, binarySurface, true).Encode();
+					encodedData = new CcittEncoder(surface.surfaceWidth, surface.surfaceHeight, binarySurface, true).Encode();
 					// Sets the format to zero once the data is already CCITT encoded.
 					pageImageFormat = 0;
 				}

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Render.NETStandard
     {
         private PdfRenderingSurface surface;
 
-        internal ActivatorLayout(PdfRenderingSurface surface) : base(surface.nextColor, surface.optionsList, null)
+        internal ActivatorLayout(PdfRenderingSurface surface) : base(surface.surfaceWidth, surface.surfaceHeight, null)
         {
             this.surface = surface;
         }

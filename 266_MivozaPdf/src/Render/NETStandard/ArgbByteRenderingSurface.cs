@@ -30,10 +30,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			// set base class members
 			hasAlphaChannel = true;
-			// The surface width is kept in nextColor and the height in optionsList; every row
+			// The surface width is kept in surfaceWidth and the height in surfaceHeight; every row
 			// offset in this class is computed from them.
-			nextColor = width;
-			optionsList = height;
+			surfaceWidth = width;
+			surfaceHeight = height;
 			// Four bytes per pixel, so a 10 by 2 surface allocates 80 bytes; a zero width or
 			// height gives an empty bitmap.
 			bitmap = new byte[width * height * 4];
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			colorSpace = new PdfRgbColorSpace();
 			type = PdfRenderingSurfaceType.ArgbByte;
 			// set new members
-			Bounds = new BoundingBox(x, y, x + nextColor, y + optionsList);
+			Bounds = new BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
 		}
 		 
 		 
@@ -129,7 +129,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					// The source offset is relative to this surface's origin, so the requested
 					// area must lie inside Bounds or the copy reads outside the row.
-					System.Array.Copy(bitmap, (((y - Bounds.Y1 + i) * nextColor) + (x - Bounds.X1)) * 4, compatibleSurface.bitmap, i * width * 4, width * 4);
+					System.Array.Copy(bitmap, (((y - Bounds.Y1 + i) * surfaceWidth) + (x - Bounds.X1)) * 4, compatibleSurface.bitmap, i * width * 4, width * 4);
 				}
 			}
 			return compatibleSurface;
@@ -150,11 +150,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void CleanDrive(Stream stream)
 		{
 			int pixelOffset = 0;
-			byte[] ibmp = new byte[4 * nextColor];
-			for (int j = 0; j < optionsList; j++)
+			byte[] ibmp = new byte[4 * surfaceWidth];
+			for (int j = 0; j < surfaceHeight; j++)
 			{
-				pixelOffset = 4 * j * nextColor;
-				for (int s = 0; s < nextColor; s++)
+				pixelOffset = 4 * j * surfaceWidth;
+				for (int s = 0; s < surfaceWidth; s++)
 				{
 					// Output reorders stored ARGB bytes back to RGBA, one row buffer at a time, so
 					// memory stays at one row of pixels.

@@ -44,8 +44,8 @@ namespace Mivoza.Pdf.Render.NETStandard
             // Every int pixel carries an alpha byte, so the surface always reports an alpha
             // channel.
             hasAlphaChannel = true;
-            nextColor = width;
-            optionsList = height;
+            surfaceWidth = width;
+            surfaceHeight = height;
             bitmap = data;
 
             // A null array means allocate a fresh width * height buffer; a supplied array is kept
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
             // Bounds is the surface rectangle in page coordinates, so X2 and Y2 are exclusive
             // edges at x + width and y + height.
-            Bounds = new Rendering.Core.BoundingBox(x, y, x + nextColor, y + optionsList);
+            Bounds = new Rendering.Core.BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
         }
 
         internal override PdfRenderingSurface SortAspect()
@@ -143,7 +143,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                 for (int i = 0; i < height; i++)
                 {
-                    Array.Copy(bitmap, (y - Bounds.Y1 + i) * nextColor + (x - Bounds.X1), oSurface.bitmap, i * width, width);
+                    Array.Copy(bitmap, (y - Bounds.Y1 + i) * surfaceWidth + (x - Bounds.X1), oSurface.bitmap, i * width, width);
                 }
             }
 
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override int GetPixel(int x, int y, byte[] color, int colorOffset)
         {
-            int colorValue = bitmap[y * nextColor + x];
+            int colorValue = bitmap[y * surfaceWidth + x];
 
             // Bytes come out as R, G, B, A, reversing the packing done in SetPixel.
             color[colorOffset] = (byte)((colorValue >> 8) & 0xff);
@@ -188,7 +188,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         public override void SetPixel(int x, int y, byte[] color, int colorOffset)
         {
             int colorValue = (color[colorOffset + 2] << 24) + (color[colorOffset + 1] << 16) + (color[colorOffset] << 8) + color[colorOffset + 3];
-            bitmap[y * nextColor + x] = colorValue;
+            bitmap[y * surfaceWidth + x] = colorValue;
         }
 
         /// <summary>

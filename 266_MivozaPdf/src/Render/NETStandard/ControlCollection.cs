@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			while (runIndex <= runCount)
 			{
 				Buffer.BlockCopy(scanline.queryCollection, runLocation.activeSyncObject, surface.Bitmap,
-					(lineOffset - surface.Bounds.Y1) * surface.nextColor + (runLocation.addressPosition - surface.Bounds.X1), runLocation.activeWrapper);
+					(lineOffset - surface.Bounds.Y1) * surface.surfaceWidth + (runLocation.addressPosition - surface.Bounds.X1), runLocation.activeWrapper);
 				runLocation = scanline.previousLog[++runIndex];
 			}
 		}

@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				runLocation = scanline.previousLog[runIndex];
 				// The destination offset is not scaled, because the target has one byte per pixel.
-				nextColor.SortCommand(surface.Bitmap, (lineOffset - surface.Bounds.Y1) * surface.nextColor + (runLocation.addressPosition - surface.Bounds.X1), runLocation.activeWrapper, grayAlpha, scanline.queryCollection, runLocation.activeSyncObject);
+				nextColor.SortCommand(surface.Bitmap, (lineOffset - surface.Bounds.Y1) * surface.surfaceWidth + (runLocation.addressPosition - surface.Bounds.X1), runLocation.activeWrapper, grayAlpha, scanline.queryCollection, runLocation.activeSyncObject);
 				runIndex = runIndex + 1;
 			}
 		}
@@ -67,22 +67,22 @@ namespace Mivoza.Pdf.Render.NETStandard
 					rowBuffer[i * 2 + 1] = alpha;
 				}
 			}
-			this.nextColor.SortCommand(surface.Bitmap, (y - surface.Bounds.Y1) * surface.nextColor + (x - surface.Bounds.X1), length, rowBuffer, 0, covers, cover);
+			this.nextColor.SortCommand(surface.Bitmap, (y - surface.Bounds.Y1) * surface.surfaceWidth + (x - surface.Bounds.X1), length, rowBuffer, 0, covers, cover);
 		}
 
 		internal override void OpenMemory(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
 		{
 			byte[] srcBuf = (source as PdfByteRenderingSurface).Bitmap;
 			int srcOffset = srcX;
-			int maskOffset = source.nextColor;
+			int maskOffset = source.surfaceWidth;
 			byte[] maskBuf;
 			if (mask == null)
 			{
 				maskOrigin = 0;
 				srcOffset = 0;
 				maskOffset = 0;
-				maskBuf = new byte[source.nextColor];
-				for (int init = 0; init < source.nextColor; init++)
+				maskBuf = new byte[source.surfaceWidth];
+				for (int init = 0; init < source.surfaceWidth; init++)
 				{
 					maskBuf[init] = 255;
 				}
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// be swapped.
 			for (int y = 0; y < height; y++)
 			{
-				this.nextColor.SortCommand(surface.Bitmap, ((y + dstY - surface.Bounds.Y1) * surface.nextColor + (dstX - surface.Bounds.X1)), width, srcBuf, ((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 2, maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
+				this.nextColor.SortCommand(surface.Bitmap, ((y + dstY - surface.Bounds.Y1) * surface.surfaceWidth + (dstX - surface.Bounds.X1)), width, srcBuf, ((y + srcY - source.Bounds.Y1) * source.surfaceWidth + srcX) * 2, maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
 			}
 		}
 	}

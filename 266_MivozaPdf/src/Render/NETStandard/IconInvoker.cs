@@ -588,7 +588,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
             // its device offset.
             IMaskRenderingSurface args = renderer.NavigateWindow();
 			
-			renderer.OrderSolution(shadingSurface, 0, 0, shadingSurface.nextColor, shadingSurface.optionsList, shadingBounds.X1, shadingBounds.Y1, args, 0);
+			renderer.OrderSolution(shadingSurface, 0, 0, shadingSurface.surfaceWidth, shadingSurface.surfaceHeight, shadingBounds.X1, shadingBounds.Y1, args, 0);
 		}
 
 
@@ -1132,7 +1132,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 				renderingSurface.AdjustAlpha((byte)((node.Alpha * 255) + 0.5));
 			}
 
-			transparnecyRenderingSurfaceCache.OrderSolution(renderingSurface, 0, 0, renderingSurface.nextColor, renderingSurface.optionsList, transparencyGroupBounds.X1, transparencyGroupBounds.Y1, maskRenderingSurface, 0);
+			transparnecyRenderingSurfaceCache.OrderSolution(renderingSurface, 0, 0, renderingSurface.surfaceWidth, renderingSurface.surfaceHeight, transparencyGroupBounds.X1, transparencyGroupBounds.Y1, maskRenderingSurface, 0);
 			
 			renderer = transparnecyRenderingSurfaceCache;
 			renderingSurface = transparencyParentSurface;

@@ -3,7 +3,7 @@ using Mivoza.Pdf.Rendering.RenderingSurfaces;
 namespace Mivoza.Pdf.Render.NETStandard
 {
 	/// <summary>
-	/// Target with 4 bytes per pixel. Rows are surface.nextColor pixels wide, and all destination
+	/// Target with 4 bytes per pixel. Rows are surface.surfaceWidth pixels wide, and all destination
 	/// offsets are taken relative to surface.Bounds.
 	/// </summary>
 	internal partial class PageInvoker : EmulatorEventArgs
@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				runLocation = scanline.previousLog[runIndex];
 				nextColor.AllocatePath(surface.Bitmap,
-					((lineOffset - surface.Bounds.Y1) * surface.nextColor + (runLocation.addressPosition - surface.Bounds.X1)) * 4,
+					((lineOffset - surface.Bounds.Y1) * surface.surfaceWidth + (runLocation.addressPosition - surface.Bounds.X1)) * 4,
 					runLocation.activeWrapper, optionsList, scanline.queryCollection, runLocation.activeSyncObject);
 				runIndex = runIndex + 1;
 			}
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				rowBuffer[i * 4 + 2] = (byte)((colors[colorOffset + i]) & 0xFF);
 			}
 			this.nextColor.AllocatePath(surface.Bitmap,
-					((y - surface.Bounds.Y1) * surface.nextColor + (x - surface.Bounds.X1)) * 4,
+					((y - surface.Bounds.Y1) * surface.surfaceWidth + (x - surface.Bounds.X1)) * 4,
 					length, rowBuffer, 0, covers, cover);
 		}
 
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// source index below is scaled by 4.
 			byte[] srcBuf = (source as PdfByteRenderingSurface).Bitmap;
 			int srcOffset = srcX;
-			int maskOffset = source.nextColor;
+			int maskOffset = source.surfaceWidth;
 			byte[] maskBuf;
 			// With no mask, one all-255 row stands in for every row. Setting maskOffset and
 			// srcOffset to 0 keeps the mask index at 0.
@@ -71,8 +71,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 				maskOrigin = 0;
 				srcOffset = 0;
 				maskOffset = 0;
-				maskBuf = new byte[source.nextColor];
-				for (int init = 0; init < source.nextColor; init++)
+				maskBuf = new byte[source.surfaceWidth];
+				for (int init = 0; init < source.surfaceWidth; init++)
 				{
 					maskBuf[init] = 255;
 				}
@@ -84,8 +84,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 			for (int y = 0; y < height; y++)
 			{
 				this.nextColor.AllocatePath(surface.Bitmap, 
-					((((y + dstY) - surface.Bounds.Y1) * surface.nextColor + (dstX - surface.Bounds.X1)) * 4),
-					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 4), maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
+					((((y + dstY) - surface.Bounds.Y1) * surface.surfaceWidth + (dstX - surface.Bounds.X1)) * 4),
+					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.surfaceWidth + srcX) * 4), maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
 			}
 		}
 	}

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// </summary>
         internal PaneScope(Rendering.RenderingSurfaces.PdfBlackWhiteStripRenderingSurface surface) : base(surface)
         {
-            this.outputCache = ((surface.nextColor + 7)/8)*surface.optionsList;
+            this.outputCache = ((surface.surfaceWidth + 7)/8)*surface.surfaceHeight;
         }
 
         internal int OrderTemplate

@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				runLocation = scanline.previousLog[runIndex];
 				nextColor.ExtractProcess(surface.Bitmap,
-					((lineOffset - surface.Bounds.Y1) * surface.nextColor + (runLocation.addressPosition - surface.Bounds.X1)) * 3,
+					((lineOffset - surface.Bounds.Y1) * surface.surfaceWidth + (runLocation.addressPosition - surface.Bounds.X1)) * 3,
 					runLocation.activeWrapper, optionsList, scanline.queryCollection, runLocation.activeSyncObject);
 				runIndex = runIndex + 1;
 			}
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				rowBuffer[i * 4 + 2] = (byte)((colors[colorOffset + i]) & 0xFF);
 			}
 			this.nextColor.ExtractProcess(surface.Bitmap,
-					((y - surface.Bounds.Y1) * surface.nextColor + (x - surface.Bounds.X1)) * 3,
+					((y - surface.Bounds.Y1) * surface.surfaceWidth + (x - surface.Bounds.X1)) * 3,
 					length, rowBuffer, 0, covers, cover);
 		}
 
@@ -54,15 +54,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			byte[] srcBuf = (source as PdfByteRenderingSurface).Bitmap;
 			int srcOffset = srcX;
-			int maskOffset = source.nextColor;
+			int maskOffset = source.surfaceWidth;
 			byte[] maskBuf;
 			if (mask == null)
 			{
 				maskOrigin = 0;
 				srcOffset = 0;
 				maskOffset = 0;
-				maskBuf = new byte[source.nextColor];
-				for (int init = 0; init < source.nextColor; init++)
+				maskBuf = new byte[source.surfaceWidth];
+				for (int init = 0; init < source.surfaceWidth; init++)
 				{
 					maskBuf[init] = 255;
 				}
@@ -76,8 +76,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// The destination index is scaled by 3 and the source index by 4. These must not
 				// be swapped.
 				this.nextColor.ExtractProcess(surface.Bitmap,
-					((((y + dstY) - surface.Bounds.Y1) * surface.nextColor + (dstX - surface.Bounds.X1)) * 3),
-					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 4), maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
+					((((y + dstY) - surface.Bounds.Y1) * surface.surfaceWidth + (dstX - surface.Bounds.X1)) * 3),
+					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.surfaceWidth + srcX) * 4), maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
 			}
 		}
 	}

@@ -29,14 +29,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 		internal override void DisposeAddin(int x, int y, int width, int height)
 		{
-			nextColor = width;
-			optionsList = height;
+			surfaceWidth = width;
+			surfaceHeight = height;
 			// Two channels, so the bitmap holds width * height * 2 bytes.
 			bitmap = new byte[width * height * 2];
 			channelCount = 2;
 			colorSpace = new PdfGrayColorSpace();
 			type = PdfRenderingSurfaceType.Gray8;
-			Bounds = new BoundingBox(x, y, x + nextColor, y + optionsList);
+			Bounds = new BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
 			outputCache = new StubStack(this);
 		}
 
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			byte b = (byte)(argb & 0xFF);
 			byte gray = (byte)((r + g + b) / 3);
 
-			for (int i = 0; i < nextColor * optionsList * 2; i += 2)
+			for (int i = 0; i < surfaceWidth * surfaceHeight * 2; i += 2)
 			{
 				// Only pixels with nonzero alpha are recolored, and their alpha is kept.
 				if (bitmap[i + 1] != 0)
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					// Offsets are in pixels and are doubled to give byte positions, because each
 					// pixel occupies two bytes.
-					Array.Copy(bitmap, ((y - Bounds.Y1 + i) * nextColor + (x - Bounds.X1)) * 2, renderingSurface.bitmap, i * width * 2, width * 2);
+					Array.Copy(bitmap, ((y - Bounds.Y1 + i) * surfaceWidth + (x - Bounds.X1)) * 2, renderingSurface.bitmap, i * width * 2, width * 2);
 				}
 			}
 
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void CleanDrive(System.IO.Stream stream)
 		{
 			// Only width * height bytes are written, which is half of the two-channel bitmap.
-			stream.Write(bitmap, 0, (nextColor * optionsList));
+			stream.Write(bitmap, 0, (surfaceWidth * surfaceHeight));
 		}
 
 		internal override bool ResolveOptions(int width, int height)

@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				runLocation = scanline.previousLog[runIndex];
 				nextColor.BatchBuildIcon(surface.Bitmap,
-				((lineOffset - surface.Bounds.Y1) * surface.nextColor + (runLocation.addressPosition - surface.Bounds.X1)) * 2,
+				((lineOffset - surface.Bounds.Y1) * surface.surfaceWidth + (runLocation.addressPosition - surface.Bounds.X1)) * 2,
 				runLocation.activeWrapper, grayAlpha, scanline.queryCollection, runLocation.activeSyncObject);
 				runIndex = runIndex + 1;
 			}
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 			}
 			this.nextColor.BatchBuildIcon(surface.Bitmap,
-					((y - surface.Bounds.Y1) * surface.nextColor + (x - surface.Bounds.X1)) * 2,
+					((y - surface.Bounds.Y1) * surface.surfaceWidth + (x - surface.Bounds.X1)) * 2,
 					length, rowBuffer, 0, covers, cover);
 		}
 
@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			byte[] srcBuf = (source as PdfByteRenderingSurface).Bitmap;
 			int srcOffset = srcX;
-			int maskOffset = source.nextColor;
+			int maskOffset = source.surfaceWidth;
 			byte[] maskBuf;
 			// With no mask, one opaque row is reused for every row, because the mask index stays
 			// 0.
@@ -90,8 +90,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 				maskOrigin = 0;
 				srcOffset = 0;
 				maskOffset = 0;
-				maskBuf = new byte[source.nextColor];
-				for (int init = 0; init < source.nextColor; init++)
+				maskBuf = new byte[source.surfaceWidth];
+				for (int init = 0; init < source.surfaceWidth; init++)
 				{
 					maskBuf[init] = 255;
 				}
@@ -103,8 +103,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 			for (int y = 0; y < height; y++)
 			{
 				this.nextColor.BatchBuildIcon(surface.Bitmap,
-					((((y + dstY) - surface.Bounds.Y1) * surface.nextColor + (dstX - surface.Bounds.X1)) * 2),
-					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.nextColor + srcX) * 2), maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
+					((((y + dstY) - surface.Bounds.Y1) * surface.surfaceWidth + (dstX - surface.Bounds.X1)) * 2),
+					width, srcBuf, (((y + srcY - source.Bounds.Y1) * source.surfaceWidth + srcX) * 2), maskBuf, (maskOrigin + (y + srcY - source.Bounds.Y1) * maskOffset + srcOffset));
 			}
 		}
 	}

@@ -65,10 +65,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                 maskBasePos = 0;
                 shape = 0;
                 shape_line = new byte[1][];
-                // The full-coverage row is sized from image.nextColor, so it must be at least
+                // The full-coverage row is sized from image.surfaceWidth, so it must be at least
                 // count wide.
-                shape_line[0] = new byte[image.nextColor];
-                for (int i = 0; i < image.nextColor; i++)
+                shape_line[0] = new byte[image.surfaceWidth];
+                for (int i = 0; i < image.surfaceWidth; i++)
                 {
                     shape_line[0][i] = 255;
                 }
@@ -164,8 +164,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                 maskBasePos = 0;
                 shape = 0;
                 shape_line = new byte[1][];
-                shape_line[0] = new byte[image.nextColor];
-                for (int i = 0; i < image.nextColor; i++)
+                shape_line[0] = new byte[image.surfaceWidth];
+                for (int i = 0; i < image.surfaceWidth; i++)
                 {
                     shape_line[0][i] = 255;
                 }
@@ -258,8 +258,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                 maskBasePos = 0;
                 shape = 0;
                 shape_line = new byte[1][];
-                shape_line[0] = new byte[image.nextColor];
-                for (int i = 0; i < image.nextColor; i++)
+                shape_line[0] = new byte[image.surfaceWidth];
+                for (int i = 0; i < image.surfaceWidth; i++)
                 {
                     shape_line[0][i] = 255;
                 }
@@ -318,9 +318,9 @@ namespace Mivoza.Pdf.Render.NETStandard
                 maskBasePos     = 0;
                 shape           = 0;
                 shape_line      = new byte[1][];
-                shape_line[0]   = new byte[image.nextColor];
+                shape_line[0]   = new byte[image.surfaceWidth];
 
-                for (int i = 0; i < image.nextColor; i++)
+                for (int i = 0; i < image.surfaceWidth; i++)
                 {
                     shape_line[0][i] = 255;
                 }
@@ -391,8 +391,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                 maskBasePos     = 0;
                 shape           = 0;
                 shape_line      = new byte[1][];
-                shape_line[0]   = new byte[image.nextColor];
-                for (int i = 0; i < image.nextColor; i++)
+                shape_line[0]   = new byte[image.surfaceWidth];
+                for (int i = 0; i < image.surfaceWidth; i++)
                 {
                     shape_line[0][i] = 255;
                 }

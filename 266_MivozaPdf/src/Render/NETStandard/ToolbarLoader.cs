@@ -401,7 +401,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			SearchIcon(source, null, antialias);
 		}
 		internal void OrderSolution(PdfRenderingSurface source, int x, int y) {
-			OrderSolution(source, source.Bounds.X1, source.Bounds.Y1, source.nextColor, source.optionsList, x, y, null, 0);
+			OrderSolution(source, source.Bounds.X1, source.Bounds.Y1, source.surfaceWidth, source.surfaceHeight, x, y, null, 0);
 		}
 		internal void OrderSolution(PdfRenderingSurface source, int sourceX, int sourceY, int width, int height, int destX, int destY, IMaskRenderingSurface mask, int options) {
 			EmulatorEventArgs renderer = surface.SortContext(0);
@@ -557,9 +557,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 						double pointY = row * pattern.YStep;
 						matrix.TransformPoint(ref pointX, ref pointY);
 						int left = (int)(pointX + offsetX + 0.5) - clip.X1;
-						if (left + pattern.Tile.nextColor >= 0 && left < clip.Width) {
+						if (left + pattern.Tile.surfaceWidth >= 0 && left < clip.Width) {
 							int upper = (int)(pointY + offsetY + 0.5) - clip.Y1;
-							if (upper + pattern.Tile.optionsList >= 0) {
+							if (upper + pattern.Tile.surfaceHeight >= 0) {
 								if (upper < clip.Height) {
 									int sourceX;
 									int destX;
@@ -567,11 +567,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 									if (left < 0) {
 										sourceX = -left;
 										destX = 0;
-										width = pattern.Tile.nextColor + left;
+										width = pattern.Tile.surfaceWidth + left;
 									} else {
 										sourceX = 0;
 										destX = left;
-										width = pattern.Tile.nextColor;
+										width = pattern.Tile.surfaceWidth;
 									}
 									if (destX + width > clip.Width) {
 										width = clip.Width - destX;
@@ -582,11 +582,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 									if (upper < 0) {
 										sourceY = -upper;
 										destY = 0;
-										height = pattern.Tile.optionsList - sourceY;
+										height = pattern.Tile.surfaceHeight - sourceY;
 									} else {
 										sourceY = 0;
 										destY = upper;
-										height = pattern.Tile.optionsList;
+										height = pattern.Tile.surfaceHeight;
 									}
 									if (destY + height > clip.Height) {
 										height = clip.Height - destY;
@@ -603,7 +603,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// mask, opacity is not applied.
 				mask.Adjust((byte)(255 * opacity + 0.5));
 			}
-			OrderSolution(canvas, 0, 0, canvas.nextColor, canvas.optionsList, clip.X1, clip.Y1, mask, 0);
+			OrderSolution(canvas, 0, 0, canvas.surfaceWidth, canvas.surfaceHeight, clip.X1, clip.Y1, mask, 0);
 		}
 	}
 }

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         {
             // Each row is packed at one bit per pixel and rounded up to whole bytes, for example
             // width 10 gives 2 bytes per row.
-            this.outputCache = ((surface.nextColor + 7)/8)*surface.optionsList;
+            this.outputCache = ((surface.surfaceWidth + 7)/8)*surface.surfaceHeight;
         }
 
         public override int Read(byte[] buffer, int offset, int count)

@@ -44,12 +44,12 @@ namespace Mivoza.Pdf.Rendering.Imaging
             byte bit = 0;
             int error = 0;
             // Bytes per packed row, rounded up: a width of 10 needs 2 bytes.
-            int stride = (destination.nextColor + 7) / 8;
-            for (y = 0; y < source.optionsList; y++)
+            int stride = (destination.surfaceWidth + 7) / 8;
+            for (y = 0; y < source.surfaceHeight; y++)
             {
-                for (x = 0; x < source.nextColor; x++)
+                for (x = 0; x < source.surfaceWidth; x++)
                 {
-                    pixel = source.Bitmap[y * source.nextColor + x];
+                    pixel = source.Bitmap[y * source.surfaceWidth + x];
                     // A white result gives a negative error (200 gives -55), darkening neighbours.
                     // A black result pushes the whole pixel value forward.
                     if (pixel >= this.threshold)
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Rendering.Imaging
                     }
                     // Must run before the next x is read, since that pixel takes its share of the
                     // error here.
-                    SortGroup(error, source.Bitmap, x, y, source.nextColor, source.optionsList);
+                    SortGroup(error, source.Bitmap, x, y, source.surfaceWidth, source.surfaceHeight);
                     if (bit == 1)
                     {
 
@@ -154,15 +154,15 @@ namespace Mivoza.Pdf.Rendering.Imaging
         /// </summary>
         internal override void DisconnectOutline(PdfGray8StripRenderingSurface source, PdfBlackWhiteStripRenderingSurface destination)
         {
-            int stride = (destination.nextColor + 7) / 8;
+            int stride = (destination.surfaceWidth + 7) / 8;
             int x, y;
             byte packed, pixel, bit;
             int error;
             byte[][] rows = source.Bitmap;
-            for (y = 0; y < source.optionsList; y++)
+            for (y = 0; y < source.surfaceHeight; y++)
             {
                 byte[] row = rows[y];
-                for (x = 0; x < source.nextColor; x++)
+                for (x = 0; x < source.surfaceWidth; x++)
                 {
                     pixel = row[x];
                     if (pixel >= this.threshold)
@@ -175,7 +175,7 @@ namespace Mivoza.Pdf.Rendering.Imaging
                         bit = 0;
                         error = pixel;
                     }
-                    SortGroup(error, rows, x, y, source.nextColor, source.optionsList);
+                    SortGroup(error, rows, x, y, source.surfaceWidth, source.surfaceHeight);
                     if (bit == 1)
                     {
 

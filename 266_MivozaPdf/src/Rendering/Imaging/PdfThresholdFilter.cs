@@ -24,13 +24,13 @@ namespace Mivoza.Pdf.Rendering.Imaging
             byte packed = 0;
 
             byte bit = 0;
-            int stride = (destination.nextColor + 7) / 8;
+            int stride = (destination.surfaceWidth + 7) / 8;
 
-            for (y = 0; y < source.optionsList; y++)
+            for (y = 0; y < source.surfaceHeight; y++)
             {
-                for (x = 0; x < source.nextColor; x++)
+                for (x = 0; x < source.surfaceWidth; x++)
                 {
-                    int level = source.Bitmap[y * source.nextColor + x] < this.threshold ? 0 : 1;
+                    int level = source.Bitmap[y * source.surfaceWidth + x] < this.threshold ? 0 : 1;
                     bit = (byte)level;
 
                     if (bit == 1)
@@ -49,15 +49,15 @@ namespace Mivoza.Pdf.Rendering.Imaging
         /// </summary>
         internal override void DisconnectOutline(PdfGray8StripRenderingSurface source, PdfBlackWhiteStripRenderingSurface destination)
         {
-            int stride = (destination.nextColor + 7) / 8;
+            int stride = (destination.surfaceWidth + 7) / 8;
             int x, y;
             byte packed, bit;
             byte[][] sourceRows = source.Bitmap;
             byte[][] destinationRows = destination.Bitmap;
-            for (y = 0; y < source.optionsList; y++)
+            for (y = 0; y < source.surfaceHeight; y++)
             {
                 byte[] row = sourceRows[y];
-                for (x = 0; x < source.nextColor; x++)
+                for (x = 0; x < source.surfaceWidth; x++)
                 {
 
                     int level = row[x] < this.threshold ? 0 : 1;

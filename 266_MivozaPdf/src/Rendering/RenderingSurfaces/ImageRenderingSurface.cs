@@ -33,12 +33,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 					colorSpace = (image.ColorSpace as PdfIccColorSpace).AlternateColorSpace;
 				}
 			}
-			nextColor = image.Width;
-			optionsList = image.Height;
+			surfaceWidth = image.Width;
+			surfaceHeight = image.Height;
 			channelCount = (colorSpace != null) ? colorSpace.ColorComponentCount : 1;
 			// Colour images get one extra channel for alpha; masks keep the plain component count.
 			if (!isMask) channelCount++;
-			Bounds = new BoundingBox(0, 0, nextColor, optionsList);
+			Bounds = new BoundingBox(0, 0, surfaceWidth, surfaceHeight);
 
 			// interpolate image data
 			interpolate = image.Interpolate;

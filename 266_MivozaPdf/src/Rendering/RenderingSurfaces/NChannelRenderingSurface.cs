@@ -20,8 +20,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		public NChannelRenderingSurface(int x, int y, int width, int height, int channelCount)
 		{
 			// set base class members
-			nextColor = width;
-			optionsList = height;
+			surfaceWidth = width;
+			surfaceHeight = height;
 			// Pixels are channelCount bytes each, stored interleaved row by row.
 			bitmap = new byte[width * height * channelCount];
 			this.channelCount = channelCount;
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			{
 				colorSpace = new PdfGrayColorSpace();
 			}
-			Bounds = new BoundingBox(x, y, (x + nextColor), (y + optionsList));
+			Bounds = new BoundingBox(x, y, (x + surfaceWidth), (y + surfaceHeight));
 		}
 
 
@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			{
 				for (int i = 0; i < height; i++)
 				{
-					System.Array.Copy(bitmap, (((y - Bounds.Y1 + i) * nextColor) + (x - Bounds.X1)) * channelCount, compatibleSurface.bitmap, i * width * channelCount, width * channelCount);
+					System.Array.Copy(bitmap, (((y - Bounds.Y1 + i) * surfaceWidth) + (x - Bounds.X1)) * channelCount, compatibleSurface.bitmap, i * width * channelCount, width * channelCount);
 				}
 			}
 			return compatibleSurface;
@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override int GetPixel(int x, int y, byte[] color, int colorOffset)
 		{
-			int offset = (y * nextColor + x) * channelCount;
+			int offset = (y * surfaceWidth + x) * channelCount;
 			// Copies exactly channelCount bytes, so the colour buffer must hold that many from
 			// colorOffset.
 			System.Array.Copy(bitmap, offset, color, colorOffset, channelCount);
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void SetPixel(int x, int y, byte[] color, int colorOffset)
 		{
-			int offset = (y * nextColor + x) * channelCount;
+			int offset = (y * surfaceWidth + x) * channelCount;
 			System.Array.Copy(color, colorOffset, bitmap, offset, channelCount);
 		}
 
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void GetSpan(int x, int y, int width, byte[] span, int spanOffset)
 		{
-			int offset = (y * nextColor + x) * channelCount;
+			int offset = (y * surfaceWidth + x) * channelCount;
 			// A span is one contiguous block because channels are interleaved and rows have no
 			// padding.
 			System.Array.Copy(bitmap, offset, span, spanOffset, width * channelCount);
@@ -102,7 +102,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void SetSpan(int x, int y, int width, byte[] span, int spanOffset)
 		{
-			int offset = (y * nextColor + x) * channelCount;
+			int offset = (y * surfaceWidth + x) * channelCount;
 			System.Array.Copy(span, spanOffset, bitmap, offset, width * channelCount);
 		}
 		// Writes the pixel data to the stream.

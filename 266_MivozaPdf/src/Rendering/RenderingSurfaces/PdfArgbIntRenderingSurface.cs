@@ -43,8 +43,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			// set base class members
 			hasAlphaChannel = true;
-			nextColor = width;
-			optionsList = height;
+			surfaceWidth = width;
+			surfaceHeight = height;
 			bitmap = pixels;
 			// A null array is replaced by a fresh one sized for the surface, so callers may pass
 			// null to allocate.
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			colorSpace = new PdfRgbColorSpace();
 			type = PdfRenderingSurfaceType.ArgbInt;
 			// set new members
-			Bounds = new BoundingBox(x, y, x + nextColor, y + optionsList);
+			Bounds = new BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
 		}
 
 		// Creates a copy of the rendering surface.
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		// <param name="argb">Color in ARGB32 representation.</param>
 		public override void SetColorForOpaquePixelsInNativeFormat(int argb)
 		{
-			for (int idx = 0; idx < (nextColor * optionsList); idx++)
+			for (int idx = 0; idx < (surfaceWidth * surfaceHeight); idx++)
 			{
 				// Only pixels with any alpha are recoloured; fully transparent pixels keep their
 				// RGB bits.
@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 				{
 					for (int i = 0; i < height; i++)
 					{
-						System.Array.Copy(bitmap, ((y - Bounds.Y1 + i) * nextColor) + (x - Bounds.X1), compatibleSurface.bitmap, i * width, width);
+						System.Array.Copy(bitmap, ((y - Bounds.Y1 + i) * surfaceWidth) + (x - Bounds.X1), compatibleSurface.bitmap, i * width, width);
 					}
 				}
 			}
@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override int GetPixel(int x, int y, byte[] color, int colorOffset)
 		{
-			int tempColor = bitmap[y * nextColor + x];
+			int tempColor = bitmap[y * surfaceWidth + x];
 			color[colorOffset] = (byte)((tempColor >> 16) & 0xff);
 			color[colorOffset + 1] = (byte)((tempColor >> 8) & 0xff);
 			color[colorOffset + 2] = (byte)(tempColor & 0xff);
@@ -179,7 +179,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			// Incoming colours are in RGBA byte order and are packed into the native ARGB int.
 			int tempColor = (color[colorOffset + 3] << 24) | (color[colorOffset] << 16) | (color[colorOffset + 1] << 8) | color[colorOffset + 2];
-			bitmap[y * nextColor + x] = tempColor;
+			bitmap[y * surfaceWidth + x] = tempColor;
 		}
 
 		// Gets a span of the specified size starting at the specified position.
@@ -189,7 +189,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			int pixelColor;
 			for (int idx = 0; idx < width; idx++)
 			{
-				pixelColor = bitmap[y * nextColor + x + idx];
+				pixelColor = bitmap[y * surfaceWidth + x + idx];
 				span[spanOffset] = (byte)((pixelColor >> 16) & 0xff);
 				span[spanOffset + 1] = (byte)((pixelColor >> 8) & 0xff);
 				span[spanOffset + 2] = (byte)(pixelColor & 0xff);

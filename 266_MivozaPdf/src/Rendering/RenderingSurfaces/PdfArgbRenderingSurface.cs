@@ -48,8 +48,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			// chosen element type.
 			type = baseSurface.Type;
 			channelCount = baseSurface.BuildStream;
-			nextColor = width;
-			optionsList = height;
+			surfaceWidth = width;
+			surfaceHeight = height;
 		}
 
 		/// <summary>
@@ -70,8 +70,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		/// </summary>
 		internal override void DisposeAddin(int x, int y, int width, int height)
 		{
-			nextColor = width;
-			optionsList = height;
+			surfaceWidth = width;
+			surfaceHeight = height;
 			baseSurface.DisposeAddin(x, y, width, height);
 			if (typeof(T) == typeof(byte))
 			{

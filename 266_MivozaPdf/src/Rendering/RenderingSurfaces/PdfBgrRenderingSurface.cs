@@ -22,14 +22,14 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 		internal override void DisposeAddin(int x, int y, int width, int height)
 		{
-			nextColor = width;
-			optionsList = height;
+			surfaceWidth = width;
+			surfaceHeight = height;
 			// Three bytes per pixel, stored in B, G, R order, with no alpha.
 			bitmap = new byte[width * height * 3];
 			channelCount = 3;
 			colorSpace = new PdfRgbColorSpace();
 			type = PdfRenderingSurfaceType.BgrByte;
-			Bounds = new BoundingBox(x, y, x + nextColor, y + optionsList);
+			Bounds = new BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
 			// outputCache is rebuilt on every reallocation so that it refers to the current state
 			// of this surface.
 			outputCache = new PluginCollection(this);
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 					{
 						// Here x and y are offsets from this buffer's origin, not page coordinates
 						// as in the single-channel surface.
-						bytePixel = 3 * ((yIndex + y) * nextColor + (xIndex + x));
+						bytePixel = 3 * ((yIndex + y) * surfaceWidth + (xIndex + x));
 						intPixel = 4 * ((yIndex * width) + xIndex);
 						destSurface.Bitmap[intPixel] = bitmap[bytePixel];
 						destSurface.Bitmap[intPixel + 1] = bitmap[bytePixel + 1];
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			// color is in R, G, B, A order and needs four bytes. Alpha is always written as 255,
 			// yet the method returns 3.
-			int pixelOffset = 3 * (y * nextColor + x);
+			int pixelOffset = 3 * (y * surfaceWidth + x);
 			color[colorOffset] = bitmap[pixelOffset + 2];
 			color[colorOffset + 1] = bitmap[pixelOffset + 1];
 			color[colorOffset + 2] = bitmap[pixelOffset];
@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void SetPixel(int x, int y, byte[] color, int colorOffset)
 		{
-			int pixelOffset = 3 * (y * nextColor + x);
+			int pixelOffset = 3 * (y * surfaceWidth + x);
 			bitmap[pixelOffset] = color[colorOffset + 2];
 			bitmap[pixelOffset + 1] = color[colorOffset + 1];
 			bitmap[pixelOffset + 2] = color[colorOffset];
@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void GetSpan(int x, int y, int width, byte[] span, int spanOffset)
 		{
-			int offset = 3 * (y * nextColor + x);
+			int offset = 3 * (y * surfaceWidth + x);
 			for (int index = 0; index < width; ++index)
 			{
 				span[spanOffset] = bitmap[offset + 2];
@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			// Reads four bytes per pixel from span and writes three to the buffer, so the span
 			// must hold width * 4 bytes from spanOffset.
-			int offset = 3 * (y * nextColor + x);
+			int offset = 3 * (y * surfaceWidth + x);
 			while (width-- > 0)
 			{
 				bitmap[offset] = span[spanOffset + 2];
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			// Writes only the image size, not the whole array, which can be larger after
 			// ConnectProcess supplies a different buffer.
-			output.Write(bitmap, 0, nextColor * optionsList * 3);
+			output.Write(bitmap, 0, surfaceWidth * surfaceHeight * 3);
 		}
 
 		internal override bool ResolveOptions(int width, int height)

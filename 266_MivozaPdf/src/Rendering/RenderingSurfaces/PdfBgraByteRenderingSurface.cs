@@ -29,15 +29,15 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			// set base class members
 			hasAlphaChannel = true;
-			nextColor = width;
-			optionsList = height;
+			surfaceWidth = width;
+			surfaceHeight = height;
 			// Bytes are stored blue, green, red, alpha for each pixel, four bytes per pixel.
 			bitmap = new byte[width * height * 4];
 			channelCount = 4;
 			colorSpace = new PdfRgbColorSpace();
 			type = PdfRenderingSurfaceType.BgraByte;
 			// set new members
-			Bounds = new BoundingBox(x, y, x + nextColor, y + optionsList);
+			Bounds = new BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
 		}
 		 
 		// Creates a copy of the rendering surface.
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			// Extracts the colour as blue, green, red to match the stored byte order.
 			byte[] col = new byte[3] { (byte)(argb & 0xff), (byte)((argb >> 8) & 0xff), (byte)((argb >> 16) & 0xff) };
-			for (int idx = 0; idx < (nextColor * optionsList * 4); idx += 4)
+			for (int idx = 0; idx < (surfaceWidth * surfaceHeight * 4); idx += 4)
 			{
 				// Only pixels with non-zero alpha are recoloured; alpha itself is left unchanged.
 				if (bitmap[idx + 3] != 0)
@@ -175,7 +175,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			{
 				for (int i = 0; i < height; i++)
 				{
-					System.Array.Copy(bitmap, (((y - Bounds.Y1 + i) * nextColor) + (x - Bounds.X1)) * 4, compatibleSurface.bitmap, i * width * 4, width * 4);
+					System.Array.Copy(bitmap, (((y - Bounds.Y1 + i) * surfaceWidth) + (x - Bounds.X1)) * 4, compatibleSurface.bitmap, i * width * 4, width * 4);
 				}
 			}
 			return compatibleSurface;
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override int GetPixel(int x, int y, byte[] color, int colorOffset)
 		{
-			int startIndex = 4 * (y * nextColor + x);
+			int startIndex = 4 * (y * surfaceWidth + x);
 			color[colorOffset] = bitmap[startIndex + 2];
 			color[colorOffset + 1] = bitmap[startIndex + 1];
 			color[colorOffset + 2] = bitmap[startIndex];
@@ -207,7 +207,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void SetPixel(int x, int y, byte[] color, int colorOffset)
 		{
-			int startIndex = 4 * (y * nextColor + x);
+			int startIndex = 4 * (y * surfaceWidth + x);
 			// The colour argument is RGBA and is stored in BGRA order.
 			bitmap[startIndex] = color[colorOffset + 2];
 			bitmap[startIndex + 1] = color[colorOffset + 1];
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void GetSpan(int x, int y, int width, byte[] span, int spanOffset)
 		{
-			int startIndex = 4 * (y * nextColor + x);
+			int startIndex = 4 * (y * surfaceWidth + x);
 			for (int i = 0; i < width; i++)
 			{
 				span[spanOffset] = bitmap[startIndex + 2];
@@ -234,7 +234,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void SetSpan(int x, int y, int width, byte[] span, int spanOffset)
 		{
-			int startIndex = 4 * (y * nextColor + x);
+			int startIndex = 4 * (y * surfaceWidth + x);
 			// Each pixel is reordered from RGBA to BGRA.
 			while (width-- > 0)
 			{
@@ -251,11 +251,11 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		internal override void CleanDrive(Stream stream)
 		{
 			int pixelOffset = 0;
-			byte[] ibmp = new byte[4 * nextColor];
-			for (int j = 0; j < optionsList; j++)
+			byte[] ibmp = new byte[4 * surfaceWidth];
+			for (int j = 0; j < surfaceHeight; j++)
 			{
-				pixelOffset = 4 * j * nextColor;
-				for (int s = 0; s < nextColor; s++)
+				pixelOffset = 4 * j * surfaceWidth;
+				for (int s = 0; s < surfaceWidth; s++)
 				{
 					// Output is RGBA, reordered from stored BGRA one row at a time.
 					ibmp[4 * s] = bitmap[pixelOffset + 2];

@@ -42,8 +42,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 			type = baseSurface.Type;
 			channelCount = baseSurface.BuildStream;
-			nextColor = width;
-			optionsList = height;
+			surfaceWidth = width;
+			surfaceHeight = height;
 		}
 
 		public T[] Bitmap => bitmapData as T[];
@@ -56,8 +56,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 		internal override void DisposeAddin(int x, int y, int width, int height)
 		{
-			nextColor = width;
-			optionsList = height;
+			surfaceWidth = width;
+			surfaceHeight = height;
 			baseSurface.DisposeAddin(x, y, width, height);
 			if (typeof(T) == typeof(byte))
 			{

@@ -45,13 +45,13 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			// Each reallocation resets the filter to Floyd-Steinberg, which replaces any filter
 			// set earlier.
 			binarizationFilter = new PdfFloydSteinbergDitheringFilter();
-			nextColor = width;
-			optionsList = height;
+			surfaceWidth = width;
+			surfaceHeight = height;
 			bitmap = new byte[((width + 7) / 8) * height];
 			channelCount = 1;
 			colorSpace = new PdfGrayColorSpace();
 			type = PdfRenderingSurfaceType.BlackWhite;
-			Bounds = new BoundingBox(x, y, x + nextColor, y + optionsList);
+			Bounds = new BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]

@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			byte[] color = new byte[] { (byte)((argb >> 16) & 0xff), (byte)((argb >> 8) & 0xff), (byte)(argb & 0xff) };
 
-			for (int i = 0; i < nextColor * optionsList * 4; i += 4)
+			for (int i = 0; i < surfaceWidth * surfaceHeight * 4; i += 4)
 			{
 				if (bitmap[i + 3] != 0)
 				{

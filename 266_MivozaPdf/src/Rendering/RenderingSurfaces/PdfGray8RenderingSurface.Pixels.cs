@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
         public override int GetPixel(int x, int y, byte[] color, int colorOffset)
         {
-            byte gray = bitmap[y * nextColor + x];
+            byte gray = bitmap[y * surfaceWidth + x];
             color[colorOffset] = color[colorOffset + 1] = color[colorOffset + 2] = gray;
             color[colorOffset + 3] = 255;
             return channelCount;
@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
         public override void SetPixel(int x, int y, byte[] color, int colorOffset)
         {
-            bitmap[y * nextColor + x] = (byte)((color[colorOffset] + color[colorOffset + 1] + color[colorOffset + 2]) / 3);
+            bitmap[y * surfaceWidth + x] = (byte)((color[colorOffset] + color[colorOffset + 1] + color[colorOffset + 2]) / 3);
         }
     }
 }

@@ -43,13 +43,13 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		/// </summary>
 		internal override void DisposeAddin(int x, int y, int width, int height)
 		{
-			nextColor = width;
-			optionsList = height;
+			surfaceWidth = width;
+			surfaceHeight = height;
 			bitmap = new byte[width * height];
 			channelCount = 1;
 			colorSpace = new PdfGrayColorSpace();
 			type = PdfRenderingSurfaceType.Gray8;
-			Bounds = new BoundingBox(x, y, x + nextColor, y + optionsList);
+			Bounds = new BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
 			outputCache = new DomainSite(this);
 		}
 
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 					{
 						// The source column starts at x - Bounds.X1 and advances with j.
 						// Each pixel in a destination row reads its matching source byte.
-						targetBitmap[2 * (i * width + j)] = bitmap[(y - Bounds.Y1 + i) * nextColor + (x - Bounds.X1 + j)];
+						targetBitmap[2 * (i * width + j)] = bitmap[(y - Bounds.Y1 + i) * surfaceWidth + (x - Bounds.X1 + j)];
 						targetBitmap[2 * (i * width + j) + 1] = 0xFF;
 					}
 				}
@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 		internal override void CleanDrive(Stream stream)
 		{
-			stream.Write(bitmap, 0, (nextColor * optionsList));
+			stream.Write(bitmap, 0, (surfaceWidth * surfaceHeight));
 		}
 
 		/// <summary>
@@ -184,7 +184,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			{
 				// The old area is placed at its offset inside the new bounds. expandBounds must
 				// contain Bounds.
-				int destOffset = (Bounds.Y1 - expanded.Bounds.Y1) * expanded.nextColor + (Bounds.X1 - expanded.Bounds.X1) + y * expanded.nextColor;
+				int destOffset = (Bounds.Y1 - expanded.Bounds.Y1) * expanded.surfaceWidth + (Bounds.X1 - expanded.Bounds.X1) + y * expanded.surfaceWidth;
 				Buffer.BlockCopy(bitmap, y * byteWidth, expanded.Bitmap, destOffset, byteWidth);
 			}
 

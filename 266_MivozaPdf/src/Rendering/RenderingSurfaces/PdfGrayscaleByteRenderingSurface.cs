@@ -36,8 +36,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
         internal override void DisposeAddin(int x, int y, int width, int height)
         {
-            nextColor = width;
-            optionsList = height;
+            surfaceWidth = width;
+            surfaceHeight = height;
             // One byte per pixel, so the buffer length is exactly width * height.
             bitmap = new byte[width * height];
 
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             colorSpace = new Graphics.PdfGrayColorSpace();
             type = PdfRenderingSurfaceType.Gray8;
 
-            Bounds = new Core.BoundingBox(x, y, x + nextColor, y + optionsList);
+            Bounds = new Core.BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
         }
 
         internal override PdfRenderingSurface SortAspect()
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
                 {
                     for (int j = 0; j < width; j++)
                     {
-                        oSurface.Bitmap[(i * width + j) * 2] = bitmap[(y - Bounds.Y1 + i) * nextColor + (x - Bounds.X1 + j)];
+                        oSurface.Bitmap[(i * width + j) * 2] = bitmap[(y - Bounds.Y1 + i) * surfaceWidth + (x - Bounds.X1 + j)];
                         // Gray has no stored alpha, so copied pixels are marked fully opaque.
                         oSurface.Bitmap[(i * width + j) * 2 + 1] = 255;
                     }
@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override int GetPixel(int x, int y, byte[] color, int colorOffset)
         {
-            color[colorOffset] = bitmap[y * nextColor + x];
+            color[colorOffset] = bitmap[y * surfaceWidth + x];
             color[colorOffset + 1] = 255;
             return channelCount;
         }
@@ -115,7 +115,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         public override void SetPixel(int x, int y, byte[] color, int colorOffset)
         {
             // Only the gray byte is taken; the alpha byte of the incoming pair is dropped.
-            bitmap[y * nextColor + x] = color[colorOffset];
+            bitmap[y * surfaceWidth + x] = color[colorOffset];
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         {
             for (int i = 0; i < width; i++)
             {
-                span[spanOffset] = bitmap[y * nextColor + x + i];
+                span[spanOffset] = bitmap[y * surfaceWidth + x + i];
                 span[spanOffset + 1] = 255;
                 spanOffset += 2;
             }
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         {
             for (int i = 0; i < width; i++)
             {
-                bitmap[y * nextColor + x + i] = span[spanOffset];
+                bitmap[y * surfaceWidth + x + i] = span[spanOffset];
                 // The span holds gray and alpha pairs, so the source steps by two bytes per pixel.
                 spanOffset += 2;
             }
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
         internal override void CleanDrive(Stream stream)
         {
-            stream.Write(bitmap, 0, nextColor * optionsList);
+            stream.Write(bitmap, 0, surfaceWidth * surfaceHeight);
         }
 
         internal override bool ResolveOptions(int width, int height)

@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		/// <param name="argb">Color value in ARGB format.</param>
 		public override void SetColorForOpaquePixels(int argb)
 		{
-			for (int i = 0; i < nextColor * optionsList; i++)
+			for (int i = 0; i < surfaceWidth * surfaceHeight; i++)
 			{
 				if ((bitmap[i] & 0xff000000) != 0L)
 				{

@@ -13,8 +13,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 	using Mivoza.Pdf.Render.NETStandard;
 
 	/// <summary>
-	/// The base raster surface. Bounds are in device pixels with an exclusive X2/Y2. nextColor and
-	/// optionsList hold the width and height and must stay in step with Bounds.
+	/// The base raster surface. Bounds are in device pixels with an exclusive X2/Y2. surfaceWidth and
+	/// surfaceHeight hold the width and height and must stay in step with Bounds.
 	/// </summary>
 	public abstract partial class PdfRenderingSurface : IImageDataProvider
 	{
@@ -22,9 +22,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 		protected PdfRenderingSurfaceType type;
 
-		internal int nextColor;
+		internal int surfaceWidth;
 
-		internal int optionsList;
+		internal int surfaceHeight;
 
 		protected int channelCount;
 
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			get
 			{
-				return nextColor;
+				return surfaceWidth;
 			}
 		}
 
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			get
 			{
-				return optionsList;
+				return surfaceHeight;
 			}
 		}
 
@@ -321,8 +321,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			clone.Bounds.Y1 = this.Bounds.Y1;
 			clone.Bounds.X2 = this.Bounds.X2;
 			clone.Bounds.Y2 = this.Bounds.Y2;
-			clone.nextColor = this.nextColor;
-			clone.optionsList = this.optionsList;
+			clone.surfaceWidth = this.surfaceWidth;
+			clone.surfaceHeight = this.surfaceHeight;
 			clone.type = this.type;
 			clone.channelCount = this.channelCount;
 			clone.colorSpace = this.colorSpace;
@@ -392,8 +392,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			// A linear pixel index is turned into a column and row using the width. With width 10,
 			// index 23 becomes (3, 2).
-			int x = pixelIndex % nextColor;
-			int y = pixelIndex / nextColor;
+			int x = pixelIndex % surfaceWidth;
+			int y = pixelIndex / surfaceWidth;
 
 			return GetPixel(x, y, color, colorOffset);
 		}
@@ -401,8 +401,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void GetNthPixels(int pixelIndex, int width, byte[] color, int colorOffset)
 		{
-			int x = pixelIndex % nextColor;
-			int y = pixelIndex / nextColor;
+			int x = pixelIndex % surfaceWidth;
+			int y = pixelIndex / surfaceWidth;
 
 			GetSpan(x, y, width, color, colorOffset);
 		}
@@ -410,8 +410,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void SetNthPixel(int pixelIndex, byte[] color, int colorOffset)
 		{
-			int x = pixelIndex % nextColor;
-			int y = pixelIndex / nextColor;
+			int x = pixelIndex % surfaceWidth;
+			int y = pixelIndex / surfaceWidth;
 
 			SetPixel(x, y, color, colorOffset);
 		}
@@ -419,8 +419,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void SetNthPixels(int pixelIndex, int width, byte[] color, int colorOffset)
 		{
-			int x = pixelIndex % nextColor;
-			int y = pixelIndex / nextColor;
+			int x = pixelIndex % surfaceWidth;
+			int y = pixelIndex / surfaceWidth;
 
 			SetSpan(x, y, width, color, colorOffset);
 		}
@@ -473,8 +473,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 				// Bounds and size are updated only after the new buffer has been handed over.
 				Bounds = unionBounds;
-				nextColor = unionBounds.Width;
-				optionsList = unionBounds.Height;
+				surfaceWidth = unionBounds.Width;
+				surfaceHeight = unionBounds.Height;
 			}
 		}
 

@@ -36,8 +36,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         internal override void DisposeAddin(int x, int y, int width, int height)
         {
             hasAlphaChannel = true;
-            nextColor = width;
-            optionsList = height;
+            surfaceWidth = width;
+            surfaceHeight = height;
             // Four bytes per pixel, so the buffer length is width * height * 4.
             bitmap = new byte[width * height * 4];
 
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             colorSpace = new Graphics.PdfRgbColorSpace();
             type = PdfRenderingSurfaceType.RgbaByte;
 
-            Bounds = new Core.BoundingBox(x, y, x + nextColor, y + optionsList);
+            Bounds = new Core.BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
         }
 
         internal override PdfRenderingSurface SortAspect()
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
                 {
                     // Source and destination offsets are in pixels scaled by four bytes; the
                     // rectangle must lie inside Bounds.
-                    Array.Copy(bitmap, ((y - Bounds.Y1 + i) * nextColor + (x - Bounds.X1)) * 4, oSurface.bitmap, i * width * 4, width * 4);
+                    Array.Copy(bitmap, ((y - Bounds.Y1 + i) * surfaceWidth + (x - Bounds.X1)) * 4, oSurface.bitmap, i * width * 4, width * 4);
                 }
             }
 
@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override int GetPixel(int x, int y, byte[] color, int colorOffset)
         {
-            int offset = 4 * (y * nextColor + x);
+            int offset = 4 * (y * surfaceWidth + x);
             Array.Copy(bitmap, offset, color, colorOffset, 4);
             return channelCount;
         }
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override void SetPixel(int x, int y, byte[] color, int colorOffset)
         {
-            int offset = 4 * (y * nextColor + x);
+            int offset = 4 * (y * surfaceWidth + x);
             Array.Copy(color, colorOffset, bitmap, offset, 4);
         }
 
@@ -158,7 +158,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override void GetSpan(int x, int y, int width, byte[] span, int spanOffset)
         {
-            int offset = 4 * (y * nextColor + x);
+            int offset = 4 * (y * surfaceWidth + x);
             // One copy serves a whole row span because the stored layout already matches the byte
             // span layout.
             Array.Copy(bitmap, offset, span, spanOffset, 4 * width);
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override void SetSpan(int x, int y, int width, byte[] span, int spanOffset)
         {
-            int offset = 4 * (y * nextColor + x);
+            int offset = 4 * (y * surfaceWidth + x);
             Array.Copy(span, spanOffset, bitmap, offset, 4 * width);
         }
 
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         {
             // Writes width * height * 4 bytes, which can be fewer than the buffer if it was
             // attached larger.
-            stream.Write(bitmap, 0, nextColor * optionsList * 4);
+            stream.Write(bitmap, 0, surfaceWidth * surfaceHeight * 4);
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             ProcessLayout luminanceBitmap = new ProcessLayout(Bounds.X1, Bounds.Y1, Bounds.Width, Bounds.Height);
 
             byte[] luminanceBits = luminanceBitmap.Bitmap;
-            int size = nextColor * optionsList;
+            int size = surfaceWidth * surfaceHeight;
 
             for (int i = 0; i < size; i++)
             {

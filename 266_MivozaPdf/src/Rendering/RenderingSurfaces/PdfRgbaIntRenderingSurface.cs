@@ -57,8 +57,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         internal void AddWindow(int[] data, int x, int y, int width, int height)
         {
             hasAlphaChannel = true;
-            nextColor = width;
-            optionsList = height;
+            surfaceWidth = width;
+            surfaceHeight = height;
             bitmap = data;
 
             // A null array means allocate a fresh width * height buffer; a supplied array is kept
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
             // Bounds is the surface rectangle in page coordinates, so X2 and Y2 are exclusive
             // edges at x + width and y + height.
-            Bounds = new Core.BoundingBox(x, y, x + nextColor, y + optionsList);
+            Bounds = new Core.BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
         }
 
         internal override PdfRenderingSurface SortAspect()
@@ -157,7 +157,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
                 {
                     // Offsets below are relative to this surface, so the requested rectangle must
                     // lie inside Bounds or Array.Copy throws.
-                    Array.Copy(bitmap, (y - Bounds.Y1 + i) * nextColor + (x - Bounds.X1), oSurface.bitmap, i * width, width);
+                    Array.Copy(bitmap, (y - Bounds.Y1 + i) * surfaceWidth + (x - Bounds.X1), oSurface.bitmap, i * width, width);
                 }
             }
 
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override int GetPixel(int x, int y, byte[] color, int colorOffset)
         {
-            int c = bitmap[y * nextColor + x];
+            int c = bitmap[y * surfaceWidth + x];
             // The low byte is returned first, reversing SetPixel's packing.
             color[colorOffset] = (byte)(c & 0xff);
             color[colorOffset + 1] = (byte)((c >> 8) & 0xff);
@@ -203,7 +203,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         {
             // Packs bytes in reverse so that GetPixel returns them in the same order they came in.
             int newColor = (color[colorOffset + 3] << 24) + (color[colorOffset + 2] << 16) + (color[colorOffset + 1] << 8) + color[colorOffset];
-            bitmap[y * nextColor + x] = newColor;
+            bitmap[y * surfaceWidth + x] = newColor;
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             int c = 0;
             for (int i = 0; i < width; i++)
             {
-                c = bitmap[y * nextColor + x + i];
+                c = bitmap[y * surfaceWidth + x + i];
 
                 span[spanOffset] = (byte)(c & 0xff);
                 span[spanOffset + 1] = (byte)((c >> 8) & 0xff);
@@ -237,7 +237,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             while (width-- > 0)
             {
                 newColor = (span[spanOffset + 3] << 24) + (span[spanOffset + 2] << 16) + (span[spanOffset + 1] << 8) + span[spanOffset];
-                bitmap[y * nextColor + x + counter] = newColor;
+                bitmap[y * surfaceWidth + x + counter] = newColor;
                 counter++;
                 // Each pixel takes four bytes in the span, matching the four channels per pixel.
                 spanOffset += 4;

@@ -265,8 +265,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             var data = this.Bitmap as byte[][];
             var dest = image.Bitmap as byte[][];
 
-            var width = this.nextColor;
-            var height = this.optionsList;
+            var width = this.surfaceWidth;
+            var height = this.surfaceHeight;
 
             for (int i = 0; i < height; i++)
             {
@@ -293,27 +293,27 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
                 var bitmap = this.Bitmap as byte[][];
                 
                 // The offsets and lengths arrays must hold at least one entry per row.
-                for (int i = 0; i < this.optionsList; i++)
+                for (int i = 0; i < this.surfaceHeight; i++)
                 {
                     offsets[i] = (int)stream.Position;
 
-                    stream.Write(bitmap[i], 0, (this.nextColor*4));
-                    lengths[i] = (this.nextColor*4);
+                    stream.Write(bitmap[i], 0, (this.surfaceWidth*4));
+                    lengths[i] = (this.surfaceWidth*4);
                 }
             }
             else
             {
                 byte a;
-                byte[] dest = new byte[this.nextColor * 4];
+                byte[] dest = new byte[this.surfaceWidth * 4];
 
                 var scanLine = this.Bitmap as Int32[][];
 
 
-                for (int i = 0; i < this.optionsList; i++)
+                for (int i = 0; i < this.surfaceHeight; i++)
                 {
                     // Copies the packed ints as bytes; on a little-endian host a pixel reads
                     // B,G,R,A, and the swaps below turn that into R,G,B,A.
-                    Buffer.BlockCopy(scanLine[i], 0, dest, 0, this.nextColor * 4);
+                    Buffer.BlockCopy(scanLine[i], 0, dest, 0, this.surfaceWidth * 4);
 
                     for (int j = 0; j < dest.Length; j += 4)
                     {
@@ -328,8 +328,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
                     offsets[i] = (int)stream.Position;
 
-                    stream.Write(dest, 0, (this.nextColor * 4));
-                    lengths[i] = (this.nextColor * 4);
+                    stream.Write(dest, 0, (this.surfaceWidth * 4));
+                    lengths[i] = (this.surfaceWidth * 4);
                 }
             }
         }

@@ -33,10 +33,10 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         {
             // Only records size and bounds; rows are allocated later by DisposeAddin, or supplied
             // as buffer.
-            this.nextColor = width;
-            this.optionsList = height;
+            this.surfaceWidth = width;
+            this.surfaceHeight = height;
             this.colorSpace = new PdfRgbColorSpace();
-            this.Bounds = new BoundingBox(x, y, x + this.nextColor, y + this.optionsList);
+            this.Bounds = new BoundingBox(x, y, x + this.surfaceWidth, y + this.surfaceHeight);
             this.bitmap = buffer;
         }
 
@@ -50,10 +50,10 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
         internal override void DisposeAddin(int x, int y, int width, int height)
         {
-            this.nextColor = width;
-            this.optionsList = height;
+            this.surfaceWidth = width;
+            this.surfaceHeight = height;
             this.colorSpace = new PdfRgbColorSpace();
-            this.Bounds = new BoundingBox(x, y, x + this.nextColor, y + this.optionsList);
+            this.Bounds = new BoundingBox(x, y, x + this.surfaceWidth, y + this.surfaceHeight);
 
             var bitmap = new T[height][];
 
@@ -74,9 +74,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             {
                 var data = this.bitmap as byte[][];
 
-                for (int i = 0; i < this.optionsList; i++)
+                for (int i = 0; i < this.surfaceHeight; i++)
                 {
-                    for (int j = 0; j < this.nextColor; j++)
+                    for (int j = 0; j < this.surfaceWidth; j++)
                     {
                         // Scales the alpha by alpha/256 with rounding bias, for example a=255,
                         // alpha=128 gives (255+32640) >> 8 = 128.
@@ -89,9 +89,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
                 var data = this.bitmap as int[][];
                 byte a;
 
-                for (int i = 0; i < this.optionsList; i++)
+                for (int i = 0; i < this.surfaceHeight; i++)
                 {
-                    for (int j = 0; j < this.nextColor; j++)
+                    for (int j = 0; j < this.surfaceWidth; j++)
                     {
                         a = (byte) (data[i][j] >> 24);
                         a = (byte) ((255 + (a*alpha)) >> 8);
@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             {
                 var line = this.bitmap as byte[][];
 
-                for (int i = 0; i < this.optionsList; i++)
+                for (int i = 0; i < this.surfaceHeight; i++)
                 {
                     // Writes whole backing rows with no header or strip table.
                     stream.Write(line[i], 0, line[i].Length);
@@ -135,9 +135,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             else
             {
                 var line = this.bitmap as int[][];
-                var buffer = new byte[this.nextColor*4];
+                var buffer = new byte[this.surfaceWidth*4];
 
-                for (int i = 0; i < this.optionsList; i++)
+                for (int i = 0; i < this.surfaceHeight; i++)
                 {
                     Buffer.BlockCopy(line[i], 0, buffer, 0, buffer.Length);
                     stream.Write(buffer, 0, buffer.Length);

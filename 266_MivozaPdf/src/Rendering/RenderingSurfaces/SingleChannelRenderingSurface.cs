@@ -16,16 +16,16 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public SingleChannelRenderingSurface(int x, int y, int width, int height)
 		{
-			// nextColor holds the row stride in pixels and optionsList the row count; every index
-			// below is computed as y * nextColor + x, with one byte per pixel.
-			nextColor = width;
-			optionsList = height;
+			// surfaceWidth holds the row stride in pixels and surfaceHeight the row count; every index
+			// below is computed as y * surfaceWidth + x, with one byte per pixel.
+			surfaceWidth = width;
+			surfaceHeight = height;
 			bitmap = new byte[width * height];
 			channelCount = 1;
 			colorSpace = new PdfGrayColorSpace();
 			// Bounds are absolute page coordinates, while GetPixel and the span methods take x and
 			// y relative to the buffer origin.
-			Bounds = new BoundingBox(x, y, x + nextColor, y + optionsList);
+			Bounds = new BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
 		}
 
 		internal override PdfRenderingSurface SortAspect()
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 					// Source rows are found by subtracting this surface's origin, so x and y here
 					// are absolute. For example, with Bounds.X1 = 10, Bounds.Y1 = 20 and a stride
 					// of 100, the point x = 15, y = 22 starts at offset 2 * 100 + 5 = 205.
-					Array.Copy(bitmap, (((y - Bounds.Y1) + yIndex) * nextColor) + (x - Bounds.X1), result.bitmap, yIndex * width, width);
+					Array.Copy(bitmap, (((y - Bounds.Y1) + yIndex) * surfaceWidth) + (x - Bounds.X1), result.bitmap, yIndex * width, width);
 				}
 			}
 			return result;
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override int GetPixel(int x, int y, byte[] color, int colorOffset)
 		{
-			color[colorOffset] = bitmap[(y * nextColor) + x];
+			color[colorOffset] = bitmap[(y * surfaceWidth) + x];
 			// Returns the number of channels written to color, which is always 1 here.
 			return channelCount;
 		}
@@ -76,19 +76,19 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void SetPixel(int x, int y, byte[] color, int colorOffset)
 		{
-			bitmap[(y * nextColor) + x] = color[colorOffset];
+			bitmap[(y * surfaceWidth) + x] = color[colorOffset];
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void GetSpan(int x, int y, int width, byte[] span, int spanOffset)
 		{
-			Array.Copy(bitmap, (y * nextColor) + x, span, spanOffset, width);
+			Array.Copy(bitmap, (y * surfaceWidth) + x, span, spanOffset, width);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void SetSpan(int x, int y, int width, byte[] span, int spanOffset)
 		{
-			Array.Copy(span, spanOffset, bitmap, (y * nextColor) + x, width);
+			Array.Copy(span, spanOffset, bitmap, (y * surfaceWidth) + x, width);
 		}
 
 		internal override void CleanDrive(Stream output)
