@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Rendering
 
 			// A surface that is too small for the page bounds makes the call fail before any
 			// drawing happens.
-			if (!renderingSurface.ResolveOptions(bounds.X2 - bounds.X1, bounds.Y2 - bounds.Y1))
+			if (!renderingSurface.CanHold(bounds.X2 - bounds.X1, bounds.Y2 - bounds.Y1))
 			{
 				throw new ArgumentException("Rendering surface is too small for the page.");
 			}
@@ -448,7 +448,7 @@ namespace Mivoza.Pdf.Rendering
 				renderingSurface = new PdfRgbaByteRenderingSurface(bounds.X1, bounds.Y1, bounds.X2 - bounds.X1, bounds.Y2 - bounds.Y1);
 			}
 
-			if (!renderingSurface.ResolveOptions(bounds.X2 - bounds.X1, bounds.Y2 - bounds.Y1))
+			if (!renderingSurface.CanHold(bounds.X2 - bounds.X1, bounds.Y2 - bounds.Y1))
 			{
 				throw new ArgumentException("Rendering surface is too small for the page.");
 			}
@@ -542,7 +542,7 @@ namespace Mivoza.Pdf.Rendering
 						// If the caller's surface cannot hold the page size, a new surface
 						// replaces it, both here and in the settings, so the caller ends up with
 						// the surface that was actually written.
-						if (!b.ResolveOptions(surface.surfaceWidth, surface.surfaceHeight))
+						if (!b.CanHold(surface.surfaceWidth, surface.surfaceHeight))
 						{
 							b = new PdfBlackWhiteStripRenderingSurface(surface.surfaceWidth, surface.surfaceHeight);
 							settings.RenderingSurface = b;
@@ -556,7 +556,7 @@ namespace Mivoza.Pdf.Rendering
 					else
 					{
 						var b = settings.RenderingSurface as PdfBlackWhiteRenderingSurface;
-						if (!b.ResolveOptions(surface.surfaceWidth, surface.surfaceHeight))
+						if (!b.CanHold(surface.surfaceWidth, surface.surfaceHeight))
 						{
 							b = new PdfBlackWhiteRenderingSurface(surface.surfaceWidth, surface.surfaceHeight);
 							settings.RenderingSurface = b;

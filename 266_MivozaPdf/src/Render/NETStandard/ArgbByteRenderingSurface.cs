@@ -17,16 +17,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 		// Initializes a new instance of the ArgbByteRenderingSurface class.
 		internal ArgbByteRenderingSurface()
 		{
-			DisposeAddin(0, 0, 0, 0);
+			Allocate(0, 0, 0, 0);
 		}
 		// Initializes a new instance of the ArgbByteRenderingSurface class.
 		internal ArgbByteRenderingSurface(int x, int y, int width, int height)
 		{
-			DisposeAddin(x, y, width, height);
+			Allocate(x, y, width, height);
 		}
 	 
 		// Initializes the surface members for the specified position and size.
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
 			// set base class members
 			hasAlphaChannel = true;
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		 
 		 
 		// Creates a copy of the rendering surface.
-		internal override PdfRenderingSurface SortAspect()
+		internal override PdfRenderingSurface ShallowCloneCore()
 		{
 			// The copy shares the same bitmap array rather than duplicating it, so writes through
 			// either surface are seen by both.
@@ -168,13 +168,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 		// Checks whether the bitmap can hold a surface of the specified size.
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
 			// Only the pixel count is checked against the existing array, which may be larger than
 			// needed.
 			return width * height * 4 <= bitmap.Length;
 		}
-		internal override void ConnectProcess(object data)
+		internal override void SetBitmap(object data)
 		{
 			bitmap = (byte[])data;
 		}

@@ -17,12 +17,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         internal BitmapType()
         {
-            DisposeAddin(0, 0, 0, 0);
+            Allocate(0, 0, 0, 0);
         }
 
         internal BitmapType(int x, int y, int width, int height)
         {
-            DisposeAddin(x, y, width, height);
+            Allocate(x, y, width, height);
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             AddWindow(data, x, y, width, height);
         }
 
-        internal override void DisposeAddin(int x, int y, int width, int height)
+        internal override void Allocate(int x, int y, int width, int height)
         {
             AddWindow(null, x, y, width, height);
         }
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             Bounds = new Rendering.Core.BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
         }
 
-        internal override PdfRenderingSurface SortAspect()
+        internal override PdfRenderingSurface ShallowCloneCore()
         {
             // The copy shares the same pixel array; width, height and bounds stay those of the
             // empty constructor.
@@ -252,12 +252,12 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// True when the current buffer is large enough to hold a width by height image without
         /// reallocating.
         /// </summary>
-        internal override bool ResolveOptions(int width, int height)
+        internal override bool CanHold(int width, int height)
         {
             return (width * height <= bitmap.Length);
         }
 
-        internal override void ConnectProcess(object data)
+        internal override void SetBitmap(object data)
         {
             bitmap = (int[])data;
         }

@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
             if (bitmap == null)
             {
-                DisposeAddin(x, y, width, height);
+                Allocate(x, y, width, height);
             }
 
             hasAlphaChannel = true;
@@ -44,9 +44,9 @@ namespace Mivoza.Pdf.Render.NETStandard
             outputCache = new NodeInfo(this);
         }
 
-        internal override void DisposeAddin(int x, int y, int width, int height)
+        internal override void Allocate(int x, int y, int width, int height)
         {
-            base.DisposeAddin(x, y, width, height);
+            base.Allocate(x, y, width, height);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         {
         }
 
-        internal override bool ResolveOptions(int x, int y)
+        internal override bool CanHold(int x, int y)
         {
             var bitmap = Bitmap;
 

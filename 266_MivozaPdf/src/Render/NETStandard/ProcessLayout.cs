@@ -20,14 +20,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 		}
 		internal ProcessLayout()
 		{
-			DisposeAddin(0, 0, 0, 0);
+			Allocate(0, 0, 0, 0);
 		}
 		internal ProcessLayout(int x, int y, int width, int height)
 		{
-			DisposeAddin(x, y, width, height);
+			Allocate(x, y, width, height);
 		}
 
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
 			surfaceWidth = width;
 			surfaceHeight = height;
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		internal override PdfRenderingSurface SortAspect()
+		internal override PdfRenderingSurface ShallowCloneCore()
 		{
 			return new ProcessLayout(0, 0) { bitmap = this.bitmap };
 		}
@@ -102,7 +102,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			stream.Write(bitmap, 0, (surfaceWidth * surfaceHeight));
 		}
 
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
 			return width * height * 2 <= bitmap.Length;
 		}

@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 
 		// Creates a copy of the rendering surface.
-		internal override PdfRenderingSurface SortAspect()
+		internal override PdfRenderingSurface ShallowCloneCore()
 		{
 			// The copy is built from the same image, so its pixel provider is recreated rather
 			// than shared.

@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 
 		// Creates a copy of the rendering surface.
-		internal override PdfRenderingSurface SortAspect()
+		internal override PdfRenderingSurface ShallowCloneCore()
 		{
 			// The copy shares the same bitmap array with this surface.
 			return new NChannelRenderingSurface(0, 0, 1) { bitmap = bitmap };
@@ -112,13 +112,13 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			stream.Write(bitmap, 0, bitmap.Length);
 		}
 		// Checks whether the bitmap can hold a surface of the specified size.
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
 			// Compares the required byte count with the current array, which may be larger than
 			// needed.
 			return width * height * channelCount <= bitmap.Length;
 		}
-		internal override void ConnectProcess(object data)
+		internal override void SetBitmap(object data)
 		{
 			bitmap = (byte[])data;
 		}

@@ -19,12 +19,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		// Initializes a new instance of the PdfArgbIntRenderingSurface class.
 		public PdfArgbIntRenderingSurface()
 		{
-			DisposeAddin(0, 0, 0, 0);
+			Allocate(0, 0, 0, 0);
 		}
 		// Initializes a new instance of the PdfArgbIntRenderingSurface class.
 		internal PdfArgbIntRenderingSurface(int x, int y, int width, int height)
 		{
-			DisposeAddin(x, y, width, height);
+			Allocate(x, y, width, height);
 		}
 		// Initializes a new instance of the PdfArgbIntRenderingSurface class.
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			InitializeSurface(bitmap, x, y, width, height);
 		}
 		// Initializes the surface members for the specified position and size.
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
 			// One int per pixel, packed as alpha in the top byte followed by red, green and blue.
 			InitializeSurface(new int[width * height], x, y, width, height);
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		}
 
 		// Creates a copy of the rendering surface.
-		internal override PdfRenderingSurface SortAspect()
+		internal override PdfRenderingSurface ShallowCloneCore()
 		{
 			// The copy shares the same pixel array with this surface.
 			return new PdfArgbIntRenderingSurface(0, 0) { bitmap = bitmap };
@@ -244,11 +244,11 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 		// Checks whether the bitmap can hold a surface of the specified size.
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
 			return width * height <= bitmap.Length;
 		}
-		internal override void ConnectProcess(object data)
+		internal override void SetBitmap(object data)
 		{
 			bitmap = (int[])data;
 		}

@@ -68,11 +68,11 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		/// Reallocation can replace the wrapped surface's array, so bitmapData is fetched again
 		/// afterwards to keep Bitmap current.
 		/// </summary>
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
 			surfaceWidth = width;
 			surfaceHeight = height;
-			baseSurface.DisposeAddin(x, y, width, height);
+			baseSurface.Allocate(x, y, width, height);
 			if (typeof(T) == typeof(byte))
 			{
 				bitmapData = (baseSurface as PcitureList).Bitmap;
@@ -88,9 +88,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return baseSurface.ShowAddin();
 		}
 
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
-			return baseSurface.ResolveOptions(width, height);
+			return baseSurface.CanHold(width, height);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]

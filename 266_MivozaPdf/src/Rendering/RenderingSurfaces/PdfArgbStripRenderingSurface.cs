@@ -54,14 +54,14 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			// A caller-supplied strip array is used as given; only when none is passed is a new
 			// buffer allocated.
 			if (bitmap == null)
-				DisposeAddin(x, y, width, height);
+				Allocate(x, y, width, height);
 			m_hasAlphaChannel = true;
 			m_pixelSize = 4;
 		}
 
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
-			base.DisposeAddin(x, y, width, height);
+			base.Allocate(x, y, width, height);
 		}
 
 		#region Drawing operations
@@ -231,7 +231,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
 			T[][] scan0 = Bitmap;
 			// Only the first row's length is checked, so all rows are taken to share that length.

@@ -15,12 +15,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		public PdfBgrRenderingSurface(int width, int height) : this(0, 0, width, height)
 		 => hasAlphaChannel = false;
 
-		public PdfBgrRenderingSurface() => DisposeAddin(0, 0, 0, 0);
+		public PdfBgrRenderingSurface() => Allocate(0, 0, 0, 0);
 
 		internal PdfBgrRenderingSurface(int x, int y, int width, int height) =>
-			DisposeAddin(x, y, width, height);
+			Allocate(x, y, width, height);
 
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
 			surfaceWidth = width;
 			surfaceHeight = height;
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			outputCache = new PluginCollection(this);
 		}
 
-		internal override PdfRenderingSurface SortAspect()
+		internal override PdfRenderingSurface ShallowCloneCore()
 		{
 			// The new surface shares this byte array rather than copying it.
 			return new PdfBgrRenderingSurface(0, 0) { bitmap = bitmap };
@@ -152,16 +152,16 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		internal override void CleanDrive(Stream output)
 		{
 			// Writes only the image size, not the whole array, which can be larger after
-			// ConnectProcess supplies a different buffer.
+			// SetBitmap supplies a different buffer.
 			output.Write(bitmap, 0, surfaceWidth * surfaceHeight * 3);
 		}
 
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
 			return (width * height * 3) <= bitmap.Length;
 		}
 
-		internal override void ConnectProcess(object data)
+		internal override void SetBitmap(object data)
 		{
 			bitmap = (byte[])data;
 		}

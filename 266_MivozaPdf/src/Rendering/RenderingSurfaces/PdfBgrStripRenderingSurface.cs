@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
             if (bitmap == null)
             {
-                DisposeAddin(x, y, width, height);
+                Allocate(x, y, width, height);
             }
 
             this.hasAlphaChannel = false;
@@ -58,9 +58,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             this.outputCache = new EditorToken(this);
         }
 
-        internal override void DisposeAddin(int x, int y, int width, int height)
+        internal override void Allocate(int x, int y, int width, int height)
         {
-            base.DisposeAddin(x, y, width, height);
+            base.Allocate(x, y, width, height);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             }
         }
 
-        internal override bool ResolveOptions(int x, int y)
+        internal override bool CanHold(int x, int y)
         {
             var bitmap = Bitmap;
 

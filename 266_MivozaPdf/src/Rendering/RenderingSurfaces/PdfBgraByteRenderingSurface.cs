@@ -16,16 +16,16 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		// Initializes a new instance of the PdfBgraByteRenderingSurface class.
 		public PdfBgraByteRenderingSurface()
 		{
-			DisposeAddin(0, 0, 0, 0);
+			Allocate(0, 0, 0, 0);
 		}
 		// Initializes a new instance of the PdfBgraByteRenderingSurface class.
 		internal PdfBgraByteRenderingSurface(int x, int y, int width, int height)
 		{
-			DisposeAddin(x, y, width, height);
+			Allocate(x, y, width, height);
 		}
 		 
 		// Initializes the surface members for the specified position and size.
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
 			// set base class members
 			hasAlphaChannel = true;
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		}
 		 
 		// Creates a copy of the rendering surface.
-		internal override PdfRenderingSurface SortAspect()
+		internal override PdfRenderingSurface ShallowCloneCore()
 		{
 			// The copy shares the same bitmap array with this surface.
 			return new PdfBgraByteRenderingSurface(0, 0) { bitmap = bitmap };
@@ -295,11 +295,11 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return gray;
 		}
 		// Checks whether the bitmap can hold a surface of the specified size.
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
 			return width * height * 4 <= bitmap.Length;
 		}
-		internal override void ConnectProcess(object data)
+		internal override void SetBitmap(object data)
 		{
 			bitmap = (byte[])data;
 		}

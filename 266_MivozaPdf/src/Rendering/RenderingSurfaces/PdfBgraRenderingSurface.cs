@@ -54,11 +54,11 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			set => baseSurface.OrderTemplate = value;
 		}
 
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
 			surfaceWidth = width;
 			surfaceHeight = height;
-			baseSurface.DisposeAddin(x, y, width, height);
+			baseSurface.Allocate(x, y, width, height);
 			if (typeof(T) == typeof(byte))
 			{
 				bitmapData = (baseSurface as PdfBgraByteRenderingSurface).Bitmap;
@@ -74,9 +74,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return baseSurface.ShowAddin();
 		}
 
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
-			return baseSurface.ResolveOptions(width, height);
+			return baseSurface.CanHold(width, height);
 		}
 
 		internal override void SortDrive(Stream output, int[] stripOffsets, int[] stripByteCounts)

@@ -52,14 +52,14 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 
 			if (bitmap == null)
-				DisposeAddin(x, y, width, height);
+				Allocate(x, y, width, height);
 			m_hasAlphaChannel = true;
 			m_pixelSize = 4;
 		}
 
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
-			base.DisposeAddin(x, y, width, height);
+			base.Allocate(x, y, width, height);
 		}
 
 		#region Drawing operations
@@ -225,7 +225,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
 			T[][] scan0 = Bitmap;
 			// Only row 0 is measured; the other rows are taken to have the same length.

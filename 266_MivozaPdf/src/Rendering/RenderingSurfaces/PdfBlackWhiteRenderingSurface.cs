@@ -16,11 +16,11 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		public PdfBlackWhiteRenderingSurface(int width, int height) : this(0, 0, width, height)
 		{ }
 
-		public PdfBlackWhiteRenderingSurface() => DisposeAddin(0, 0, 0, 0);
+		public PdfBlackWhiteRenderingSurface() => Allocate(0, 0, 0, 0);
 
 		internal PdfBlackWhiteRenderingSurface(int x, int y, int width, int height)
 		{
-			DisposeAddin(x, y, width, height);
+			Allocate(x, y, width, height);
 		}
 
 		/// <summary>
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
 			hasAlphaChannel = false;
 			// Each reallocation resets the filter to Floyd-Steinberg, which replaces any filter
@@ -104,13 +104,13 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 		internal override PackageManager ShowAddin() => new ViewToken(this);
 
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
 			// True when the existing buffer can hold a packed width by height image.
 			return ((width + 7) / 8) * height <= bitmap.Length;
 		}
 
-		internal override void ConnectProcess(object data)
+		internal override void SetBitmap(object data)
 		{
 			bitmap = (byte[])data;
 		}

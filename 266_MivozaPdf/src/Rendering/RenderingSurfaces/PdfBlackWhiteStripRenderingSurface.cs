@@ -54,21 +54,21 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         }
 
         /// <summary>
-        /// Allocates storage through DisposeAddin only when no bitmap is given; a supplied bitmap
+        /// Allocates storage through Allocate only when no bitmap is given; a supplied bitmap
         /// is used as it is, so its rows must already be (width + 7) / 8 bytes long.
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
         internal PdfBlackWhiteStripRenderingSurface(byte[][] bitmap, int x, int y, int width, int height) 
             : base(bitmap, x, y, width, height) 
         {
-            // Type and pixel size are set before DisposeAddin runs, and Clear steps through rows
+            // Type and pixel size are set before Allocate runs, and Clear steps through rows
             // by pixelSize, so each byte in a row is visited once.
             this.type = PdfRenderingSurfaceType.BlackWhite;
             this.pixelSize = 1;
 
             if (bitmap == null)
             {
-                DisposeAddin(x, y, width, height);
+                Allocate(x, y, width, height);
             }
 
             this.hasAlphaChannel = false;
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// resets the binarization filter to a new dithering filter, so a filter set earlier is
         /// lost whenever storage is rebuilt.
         /// </summary>
-        internal override void DisposeAddin(int x, int y, int width, int height)
+        internal override void Allocate(int x, int y, int width, int height)
         {
             this.hasAlphaChannel = false;
 
@@ -173,7 +173,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// The width test uses the packed byte count of x. A surface of height 0 would fail on
         /// bitmap[0].
         /// </summary>
-        internal override bool ResolveOptions(int x, int y)
+        internal override bool CanHold(int x, int y)
         {
             var bitmap = Bitmap;
 

@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 	{
 		public PdfGray8RenderingSurface()
 		{
-			DisposeAddin(0, 0, 0, 0);
+			Allocate(0, 0, 0, 0);
 		}
 
 		public PdfGray8RenderingSurface(int width, int height)
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 		internal PdfGray8RenderingSurface(int x, int y, int width, int height)
 		{
-			DisposeAddin(x, y, width, height);
+			Allocate(x, y, width, height);
 		}
 
 		/// <summary>
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		/// width by height, so a 3x2 surface at (10, 5) gets bounds (10, 5, 13, 7) and a 6-byte
 		/// bitmap.
 		/// </summary>
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
 			surfaceWidth = width;
 			surfaceHeight = height;
@@ -97,13 +97,13 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
 			// Existing storage can be reused when it holds at least width * height bytes.
 			return bitmap.Length >= (width * height);
 		}
 
-		internal override PdfRenderingSurface SortAspect()
+		internal override PdfRenderingSurface ShallowCloneCore()
 		{
 			// The clone shares the same bitmap array, so writes through either surface are visible
 			// in both. ShallowClone copies the bounds and sizes afterwards.

@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
             if (bitmap == null)
             {
-                DisposeAddin(x, y, width, height);
+                Allocate(x, y, width, height);
             }
 
             this.hasAlphaChannel = false;
@@ -69,9 +69,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             this.outputCache = new EditorType(this);
         }
 
-        internal override void DisposeAddin(int x, int y, int width, int height)
+        internal override void Allocate(int x, int y, int width, int height)
         {
-            base.DisposeAddin(x, y, width, height);
+            base.Allocate(x, y, width, height);
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         {
         }
 
-        internal override bool ResolveOptions(int x, int y)
+        internal override bool CanHold(int x, int y)
         {
             var bitmap = Bitmap;
 

@@ -26,15 +26,15 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// </summary>
         public PdfGrayscaleByteRenderingSurface()
         {
-            DisposeAddin(0, 0, 0, 0);
+            Allocate(0, 0, 0, 0);
         }
 
         internal PdfGrayscaleByteRenderingSurface(int x, int y, int width, int height)
         {
-            DisposeAddin(x, y, width, height);
+            Allocate(x, y, width, height);
         }
 
-        internal override void DisposeAddin(int x, int y, int width, int height)
+        internal override void Allocate(int x, int y, int width, int height)
         {
             surfaceWidth = width;
             surfaceHeight = height;
@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             Bounds = new Core.BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
         }
 
-        internal override PdfRenderingSurface SortAspect()
+        internal override PdfRenderingSurface ShallowCloneCore()
         {
             // The copy shares the same pixel array rather than copying it.
             return new PdfGrayscaleByteRenderingSurface(0, 0) { bitmap = bitmap };
@@ -151,12 +151,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             stream.Write(bitmap, 0, surfaceWidth * surfaceHeight);
         }
 
-        internal override bool ResolveOptions(int width, int height)
+        internal override bool CanHold(int width, int height)
         {
             return (width * height <= bitmap.Length);
         }
 
-        internal override void ConnectProcess(object data)
+        internal override void SetBitmap(object data)
         {
             bitmap = (byte[])data;
         }

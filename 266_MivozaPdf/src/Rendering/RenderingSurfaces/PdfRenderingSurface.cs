@@ -253,7 +253,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			// Setting a size reallocates storage and moves the origin to (0, 0). Pixel data is not
 			// kept.
-			DisposeAddin(0, 0, width, height);
+			Allocate(0, 0, width, height);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -276,7 +276,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 		}
 
-		internal virtual void DisposeAddin(int x, int y, int width, int height)
+		internal virtual void Allocate(int x, int y, int width, int height)
 		{
 		}
 
@@ -314,9 +314,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public PdfRenderingSurface ShallowClone()
 		{
-			// SortAspect supplies a surface that shares the pixel array. Everything else is copied
+			// ShallowCloneCore supplies a surface that shares the pixel array. Everything else is copied
 			// here, while baseSurface is not.
-			PdfRenderingSurface clone = SortAspect();
+			PdfRenderingSurface clone = ShallowCloneCore();
 			clone.Bounds.X1 = this.Bounds.X1;
 			clone.Bounds.Y1 = this.Bounds.Y1;
 			clone.Bounds.X2 = this.Bounds.X2;
@@ -334,7 +334,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return clone;
 		}
 
-		internal virtual PdfRenderingSurface SortAspect()
+		internal virtual PdfRenderingSurface ShallowCloneCore()
 		{
 			throw new System.NotImplementedException();
 		}
@@ -434,16 +434,16 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return null;
 		}
 
-		internal virtual bool ResolveOptions(int width, int height)
+		internal virtual bool CanHold(int width, int height)
 		{
 			throw new System.NotImplementedException();
 		}
 
-		internal virtual void ConnectProcess(object bitmap)
+		internal virtual void SetBitmap(object bitmap)
 		{
 		}
 
-		internal void ShowToolbox(BoundingBox bounds)
+		internal void ExpandToInclude(BoundingBox bounds)
 		{
 			// The surface only ever grows to cover the requested bounds, and nothing happens when
 			// they are already covered.
@@ -459,7 +459,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 					// union. The area around them stays zero.
 					byte[] bitmap = new byte[unionBounds.Width * unionBounds.Height * channelCount];
 					CopyBitmap(bitmap, unionBounds, byteRenderingSurface.Bitmap, Bounds, channelCount);
-					ConnectProcess(bitmap);
+					SetBitmap(bitmap);
 				}
 				else
 				{
@@ -468,7 +468,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 					PdfIntRenderingSurface intRenderingSurface = this as PdfIntRenderingSurface;
 					int[] bitmap = new int[unionBounds.Width * unionBounds.Height];
 					CopyBitmap(bitmap, unionBounds, intRenderingSurface.Bitmap, Bounds);
-					ConnectProcess(bitmap);
+					SetBitmap(bitmap);
 				}
 
 				// Bounds and size are updated only after the new buffer has been handed over.

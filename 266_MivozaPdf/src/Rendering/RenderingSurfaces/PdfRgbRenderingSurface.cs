@@ -33,15 +33,15 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		/// </summary>
 		public PdfRgbRenderingSurface()
 		{
-			DisposeAddin(0, 0, 0, 0);
+			Allocate(0, 0, 0, 0);
 		}
 
 		internal PdfRgbRenderingSurface(int x, int y, int width, int height)
 		{
-			DisposeAddin(x, y, width, height);
+			Allocate(x, y, width, height);
 		}
 
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
 			m_width = width;
 			m_height = height;
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			m_plugins = new PluginCollection(this);
 		}
 
-		internal override PdfRenderingSurface SortAspect()
+		internal override PdfRenderingSurface ShallowCloneCore()
 		{
 			// The copy shares the same byte array rather than duplicating it; writes through
 			// either surface are seen by both.
@@ -171,14 +171,14 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			stream.Write(m_bitmap, 0, m_width * m_height * 3);
 		}
 
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
 			// True when the existing buffer is large enough to reuse for the requested size, so
 			// shrinking keeps the array.
 			return width * height * 3 <= m_bitmap.Length;
 		}
 
-		internal override void ConnectProcess(object obj)
+		internal override void SetBitmap(object obj)
 		{
 			m_bitmap = (byte[])obj;
 		}

@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
             if (buffer == null)
             {
-                this.DisposeAddin(x, y, width, height);
+                this.Allocate(x, y, width, height);
             }
 
             this.hasAlphaChannel = false;
@@ -41,9 +41,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             this.outputCache = new EditorToken(this);
         }
 
-        internal override void DisposeAddin(int x, int y, int width, int height)
+        internal override void Allocate(int x, int y, int width, int height)
         {
-            base.DisposeAddin(x, y, width, height);
+            base.Allocate(x, y, width, height);
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
         }
 
-        internal override bool ResolveOptions(int x, int y)
+        internal override bool CanHold(int x, int y)
         {
             byte[][] data = this.Bitmap;
 

@@ -25,15 +25,15 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// </summary>
         public PdfRgbaByteRenderingSurface()
         {
-            DisposeAddin(0, 0, 0, 0);
+            Allocate(0, 0, 0, 0);
         }
 
         internal PdfRgbaByteRenderingSurface(int x, int y, int width, int height)
         {
-            DisposeAddin(x, y, width, height);
+            Allocate(x, y, width, height);
         }
 
-        internal override void DisposeAddin(int x, int y, int width, int height)
+        internal override void Allocate(int x, int y, int width, int height)
         {
             hasAlphaChannel = true;
             surfaceWidth = width;
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             Bounds = new Core.BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
         }
 
-        internal override PdfRenderingSurface SortAspect()
+        internal override PdfRenderingSurface ShallowCloneCore()
         {
             // The copy shares the same pixel array rather than copying it.
             return new PdfRgbaByteRenderingSurface { bitmap = bitmap };
@@ -211,12 +211,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             }
         }
 
-        internal override bool ResolveOptions(int width, int height)
+        internal override bool CanHold(int width, int height)
         {
             return (width * height * 4 <= bitmap.Length);
         }
 
-        internal override void ConnectProcess(object data)
+        internal override void SetBitmap(object data)
         {
             bitmap = (byte[])data;
         }

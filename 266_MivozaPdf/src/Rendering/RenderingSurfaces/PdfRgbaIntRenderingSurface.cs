@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// </summary>
         public PdfRgbaIntRenderingSurface()
         {
-            DisposeAddin(0, 0, 0, 0);
+            Allocate(0, 0, 0, 0);
         }
 
         /// <summary>
@@ -44,10 +44,10 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
         internal PdfRgbaIntRenderingSurface(int x, int y, int width, int height)
         {
-            DisposeAddin(x, y, width, height);
+            Allocate(x, y, width, height);
         }
 
-        internal override void DisposeAddin(int x, int y, int width, int height)
+        internal override void Allocate(int x, int y, int width, int height)
         {
             // Always allocates a new zeroed buffer, so the null branch in AddWindow is not reached
             // from here.
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             Bounds = new Core.BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
         }
 
-        internal override PdfRenderingSurface SortAspect()
+        internal override PdfRenderingSurface ShallowCloneCore()
         {
             // The copy shares the same pixel array; width, height and bounds stay those of the
             // empty constructor.
@@ -276,12 +276,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// True when the current buffer is large enough to hold a width by height image without
         /// reallocating.
         /// </summary>
-        internal override bool ResolveOptions(int width, int height)
+        internal override bool CanHold(int width, int height)
         {
             return (width * height <= bitmap.Length);
         }
 
-        internal override void ConnectProcess(object data)
+        internal override void SetBitmap(object data)
         {
             bitmap = (int[])data;
         }

@@ -86,11 +86,11 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			set { m_baseSurface.OrderTemplate = value; }
 		}
 
-		internal override void DisposeAddin(int x, int y, int width, int height)
+		internal override void Allocate(int x, int y, int width, int height)
 		{
 			m_width = width;
 			m_height = height;
-			m_baseSurface.DisposeAddin(x, y, width, height);
+			m_baseSurface.Allocate(x, y, width, height);
 			if (typeof(T) == typeof(byte))
 			{
 				// The wrapped surface allocates a new array on resize, so the cached reference
@@ -108,9 +108,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return m_baseSurface.ShowAddin();
 		}
 
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
-			return m_baseSurface.ResolveOptions(width, height);
+			return m_baseSurface.CanHold(width, height);
 		}
 
 		internal override void SortDrive(Stream stream, int[] rowOffsets, int[] rowLengths)

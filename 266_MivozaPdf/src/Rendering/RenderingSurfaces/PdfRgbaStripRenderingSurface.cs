@@ -49,16 +49,16 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             // supplied buffer is used as given.
             if (buffer == null)
             {
-                this.DisposeAddin(x, y, width, height);
+                this.Allocate(x, y, width, height);
             }
 
             this.hasAlphaChannel = true;
             this.channelCount = 4;    
         }
 
-        internal override void DisposeAddin(int x, int y, int width, int height)
+        internal override void Allocate(int x, int y, int width, int height)
         {
-            base.DisposeAddin(x, y, width, height);
+            base.Allocate(x, y, width, height);
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             }            
         }
 
-        internal override bool ResolveOptions(int x, int y)
+        internal override bool CanHold(int x, int y)
         {
             var data = this.Bitmap as T[][];
 

@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         [EditorBrowsable(EditorBrowsableState.Never)]
         internal PdfStripRenderingSurface(T[][] buffer, int x, int y, int width, int height)
         {
-            // Only records size and bounds; rows are allocated later by DisposeAddin, or supplied
+            // Only records size and bounds; rows are allocated later by Allocate, or supplied
             // as buffer.
             this.surfaceWidth = width;
             this.surfaceHeight = height;
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             }
         } 
 
-        internal override void DisposeAddin(int x, int y, int width, int height)
+        internal override void Allocate(int x, int y, int width, int height)
         {
             this.surfaceWidth = width;
             this.surfaceHeight = height;

@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			Bounds = new BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
 		}
 
-		internal override PdfRenderingSurface SortAspect()
+		internal override PdfRenderingSurface ShallowCloneCore()
 		{
 			// The new surface shares this byte array rather than copying it, so writes through
 			// either one are seen by both.
@@ -96,14 +96,14 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			output.Write(bitmap, 0, bitmap.Length);
 		}
 
-		internal override bool ResolveOptions(int width, int height)
+		internal override bool CanHold(int width, int height)
 		{
 			// True when the existing buffer can hold a width by height image without being
 			// reallocated.
 			return width * height <= bitmap.Length;
 		}
 
-		internal override void ConnectProcess(object data)
+		internal override void SetBitmap(object data)
 		{
 			bitmap = (byte[])data;
 		}
