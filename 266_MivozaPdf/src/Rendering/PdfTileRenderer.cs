@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Rendering
 		{
 			visibleBoxCoordinates = new double[] { visibleBox.LLX, visibleBox.LLY, visibleBox.URX, visibleBox.URY };
 			surface.Clear (settings.BackgroundColor);
-			surface.OrderTemplate = !settings.ResolveOptions;
+			surface.BlendOntoWhite = !settings.ResolveOptions;
 			// Rebases the bounds at the origin keeping width and height, e.g. X1 10, X2 110
 			// becomes 0 and 100. X2 and Y2 must be reduced before X1 and Y1 are zeroed.
 			pageImageBounds.X2 = pageImageBounds.X2 - pageImageBounds.X1;

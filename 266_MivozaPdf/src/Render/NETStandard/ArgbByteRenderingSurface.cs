@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return new ArgbByteRenderingSurface(0, 0) { bitmap = bitmap };
 		}
 		// Moves the alpha component in front of the color components.
-		internal override void NavigateWindow()
+		internal override void PostRenderBitmap()
 		{
 			// First pass rotates each pixel from RGBA byte order to ARGB; the blending pass below
 			// relies on alpha already sitting at the first byte.
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 
 			// blend transparent pixels onto white
-			if (OrderTemplate)
+			if (BlendOntoWhite)
 			{
 				byte cg, cb, cr, alpha;
 				int alp;

@@ -75,11 +75,11 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Unpacks each pixel as ARGB (alpha in the top byte) and repacks it in the BGRA layout
         /// that GetPixel reads.
         /// </summary>
-        internal override void UncheckTreeNode()
+        internal override void PostRenderBitmap()
         {
             byte r, g, b, a;
 
-            if (OrderTemplate)
+            if (BlendOntoWhite)
             {
                 for (int i = 0; i < bitmap.Length; i++)
                 {

@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void Release() {
-			renderingSurface.ConnectDatabase();
+			renderingSurface.PostRender();
 		}
 
 

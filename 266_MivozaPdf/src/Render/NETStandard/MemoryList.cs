@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             }
         }
 
-        internal override void ConnectDatabase()
+        internal override void PostRender()
         {
         }
 

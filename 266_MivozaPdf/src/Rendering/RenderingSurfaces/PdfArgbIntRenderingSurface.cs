@@ -96,12 +96,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		// Preprocess image after decoding from bgra format.
 		public override void ConvertFromBgra()
 		{
-			UncheckTreeNode();
+			PostRenderBitmap();
 		}
 		// Post-render task.
-		internal override void UncheckTreeNode()
+		internal override void PostRenderBitmap()
 		{
-			if (OrderTemplate)
+			if (BlendOntoWhite)
 			{
 				byte cg, cr, cb, alpha;
 				int alp;

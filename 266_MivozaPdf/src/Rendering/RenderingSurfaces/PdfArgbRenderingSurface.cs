@@ -58,10 +58,10 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		/// </summary>
 		public T[] Bitmap => bitmapData as T[];
 
-		internal override bool OrderTemplate
+		internal override bool BlendOntoWhite
 		{
-			get => baseSurface.OrderTemplate;
-			set => baseSurface.OrderTemplate = value;
+			get => baseSurface.BlendOntoWhite;
+			set => baseSurface.BlendOntoWhite = value;
 		}
 
 		/// <summary>

@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		}
 
 
-		internal override void ConnectDatabase()
+		internal override void PostRender()
 		{
 			if (typeof(T) == typeof(byte))
 			{
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 					}
 				}
 
-				if (OrderTemplate)
+				if (BlendOntoWhite)
 				{
 					byte r, g, b, a;
 					int v;
@@ -198,7 +198,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 				}
 			}
-			else if (OrderTemplate)
+			else if (BlendOntoWhite)
 			{
 				byte r, g, b, a;
 				int v;

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		/// Swaps bytes 0 and 2 of each pixel in place over the whole buffer, so calling it twice
 		/// restores the original order.
 		/// </summary>
-		internal override void NavigateWindow()
+		internal override void PostRenderBitmap()
 		{
 			byte temp;
 			for (int index = 0; index < bitmap.Length; index += 3)

@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// <summary>
         /// Swaps bytes 0 and 2 of each pixel in place, switching it between BGR and RGB order.
         /// </summary>
-        internal override void ConnectDatabase()
+        internal override void PostRender()
         {
             byte blue;
 

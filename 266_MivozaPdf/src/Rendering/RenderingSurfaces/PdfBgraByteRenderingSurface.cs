@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		// Preprocess image after decoding from bgra format.
 		public override void ConvertFromBgra()
 		{
-			if (OrderTemplate)
+			if (BlendOntoWhite)
 			{
 				byte cg, cb, cr, alpha;
 				int alp;
@@ -103,9 +103,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 		// Rearranges red and blue color components.
-		internal override void NavigateWindow()
+		internal override void PostRenderBitmap()
 		{
-			if (OrderTemplate)
+			if (BlendOntoWhite)
 			{
 				byte cg, cb, cr, alpha;
 				int alp;

@@ -48,10 +48,10 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 		public T[] Bitmap => bitmapData as T[];
 
-		internal override bool OrderTemplate
+		internal override bool BlendOntoWhite
 		{
-			get => baseSurface.OrderTemplate;
-			set => baseSurface.OrderTemplate = value;
+			get => baseSurface.BlendOntoWhite;
+			set => baseSurface.BlendOntoWhite = value;
 		}
 
 		internal override void Allocate(int x, int y, int width, int height)

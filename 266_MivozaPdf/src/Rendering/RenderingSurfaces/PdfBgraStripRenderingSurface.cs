@@ -93,13 +93,13 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		}
 		#endregion
 
-		internal override void ConnectDatabase()
+		internal override void PostRender()
 		{
 			byte x;
 			if (typeof(T) == typeof(byte))
 			{
 				byte[][] bitmap = this.Bitmap as byte[][];
-				if (OrderTemplate == true)
+				if (BlendOntoWhite == true)
 				{
 					byte r, g, b, a;
 					int v;
@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
 				int[][] bitmap = Bitmap as int[][];
 
-				if (OrderTemplate == true)
+				if (BlendOntoWhite == true)
 				{
 					for (int i = 0; i < bitmap.Length; i++)
 					{

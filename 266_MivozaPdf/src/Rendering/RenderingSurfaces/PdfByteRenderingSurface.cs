@@ -58,13 +58,13 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		}
 
 		/// @private
-		internal override void ConnectDatabase() 
+		internal override void PostRender() 
 		{
-			NavigateWindow();
+			PostRenderBitmap();
 		}
 
 		/// @private
-		internal virtual void NavigateWindow()
+		internal virtual void PostRenderBitmap()
 		{
 
 		}

@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			outputCache = new DomainSite(this);
 		}
 
-		internal override void ConnectDatabase()
+		internal override void PostRender()
 		{
 		}
 

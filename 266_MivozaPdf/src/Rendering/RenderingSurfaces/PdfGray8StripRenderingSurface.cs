@@ -109,7 +109,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// <summary>
         /// Has nothing to do, because one grey channel has no channel order to swap.
         /// </summary>
-        internal override void ConnectDatabase()
+        internal override void PostRender()
         {
         }
 

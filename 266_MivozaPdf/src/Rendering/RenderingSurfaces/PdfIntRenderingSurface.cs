@@ -61,13 +61,13 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		}
 
 		/// @private
-		internal override void ConnectDatabase() 
+		internal override void PostRender() 
 		{
-			UncheckTreeNode();
+			PostRenderBitmap();
 		}
 
 		/// @private
-		internal virtual void UncheckTreeNode()
+		internal virtual void PostRenderBitmap()
 		{
 
 		}

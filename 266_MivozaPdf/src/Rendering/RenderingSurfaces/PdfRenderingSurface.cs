@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public BoundingBox Bounds;
 
-		private bool orderTemplate;
+		private bool blendOntoWhite;
 
 		protected PdfColorSpace colorSpace;
 
@@ -161,16 +161,16 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 
-		internal virtual bool OrderTemplate
+		internal virtual bool BlendOntoWhite
 		{
 			get
 			{
-				return orderTemplate;
+				return blendOntoWhite;
 			}
 
 			set
 			{
-				orderTemplate = value;
+				blendOntoWhite = value;
 			}
 		}
 
@@ -293,7 +293,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return outputCache;
 		}
 
-		internal virtual void ConnectDatabase()
+		internal virtual void PostRender()
 		{
 		}
 

@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// <summary>
         /// Nothing to do here, as this surface holds no alpha to flatten.
         /// </summary>
-        internal override void ConnectDatabase()
+        internal override void PostRender()
         {
 
         }

@@ -56,11 +56,11 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
         /// <summary>
         /// Flattens semi-transparent pixels onto white and makes them opaque; nothing changes
-        /// unless OrderTemplate is set.
+        /// unless BlendOntoWhite is set.
         /// </summary>
-        internal override void NavigateWindow()
+        internal override void PostRenderBitmap()
         {
-            if (OrderTemplate)
+            if (BlendOntoWhite)
             {
                 byte r, g, b, a;
                 int x;

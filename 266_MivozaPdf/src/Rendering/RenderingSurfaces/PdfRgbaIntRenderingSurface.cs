@@ -88,11 +88,11 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// Unpacks each pixel as ARGB and repacks it with red in the top byte and alpha in the low
         /// byte.
         /// </summary>
-        internal override void UncheckTreeNode()
+        internal override void PostRenderBitmap()
         {
             byte r, g, b, a;
 
-            if (OrderTemplate)
+            if (BlendOntoWhite)
             {
                 for (int i = 0; i < bitmap.Length; i++)
                 {

@@ -80,10 +80,10 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			get { return m_bitmap as T[]; }
 		}
 
-		internal override bool OrderTemplate
+		internal override bool BlendOntoWhite
 		{
-			get { return m_baseSurface.OrderTemplate; }
-			set { m_baseSurface.OrderTemplate = value; }
+			get { return m_baseSurface.BlendOntoWhite; }
+			set { m_baseSurface.BlendOntoWhite = value; }
 		}
 
 		internal override void Allocate(int x, int y, int width, int height)

@@ -92,13 +92,13 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             }
         }
 
-        internal override void ConnectDatabase()
+        internal override void PostRender()
         {
             if (typeof(T) == typeof(byte))
             {
-                // Flattens transparency onto a white background only when OrderTemplate is set;
+                // Flattens transparency onto a white background only when BlendOntoWhite is set;
                 // the byte layout is otherwise left untouched.
-                if (this.OrderTemplate)
+                if (this.BlendOntoWhite)
                 {
                     byte r, g, b, a;
                     int inverse;
@@ -151,7 +151,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
                 // In both branches the int pixels are rewritten from ARGB into RGBA order with the
                 // alpha in the low byte.
-                if (this.OrderTemplate)
+                if (this.BlendOntoWhite)
                 {
                     for (int y = 0; y < data.Length; y++)
                     {
