@@ -310,7 +310,7 @@ namespace Mivoza.Pdf.Rendering
 					// Any format not listed, Raw included, writes the surface's own raw pixel
 					// output.
 					default:
-						renderingSurface.CleanDrive(stream);
+						renderingSurface.WriteRawData(stream);
 						break;
 				}
 			}
@@ -476,7 +476,7 @@ namespace Mivoza.Pdf.Rendering
 						break;
 					case PdfPageImageFormat.Raw:
 					default:
-						renderingSurface.CleanDrive(stream);
+						renderingSurface.WriteRawData(stream);
 						break;
 				}
 			}
@@ -511,7 +511,7 @@ namespace Mivoza.Pdf.Rendering
 					}
 				}
 			}
-			PngEncoder encoder = new PngEncoder(surface.surfaceWidth, surface.surfaceHeight, surface, surface.RebuildCondition);
+			PngEncoder encoder = new PngEncoder(surface.surfaceWidth, surface.surfaceHeight, surface, surface.ImageDataLength);
 			encoder.BitsPerComponent = bitsPerComponent;
 			encoder.Encode(stream);
 		}
@@ -549,7 +549,7 @@ namespace Mivoza.Pdf.Rendering
 						}
 
 						b.BinarizationFilter.DisconnectOutline(surface as PdfGray8StripRenderingSurface, b);
-						binarySurface = b.ShowAddin();
+						binarySurface = b.CreateStream();
 						(binarySurface as PaneScope).OrderTemplate = (surface.surfaceWidth + 7) >> 3;
 						surface = b;
 					}
@@ -566,7 +566,7 @@ namespace Mivoza.Pdf.Rendering
 						b.surfaceHeight = surface.surfaceHeight;
 						b.Bounds = new BoundingBox(0, 0, surface.surfaceWidth, surface.surfaceHeight);
 						b.BinarizationFilter.DisconnectOutline(surface as PdfByteRenderingSurface, b);
-						binarySurface = b.ShowAddin();
+						binarySurface = b.CreateStream();
 						surface = b;
 					}
 
@@ -583,7 +583,7 @@ namespace Mivoza.Pdf.Rendering
 			}
 			else
 			{
-				encoder = new TiffEncoder(surface.Width, surface.Height, surface, surface.RebuildCondition);
+				encoder = new TiffEncoder(surface.Width, surface.Height, surface, surface.ImageDataLength);
 			}
 
 			// Uses the Info dpi values, which only label the file, so the stored resolution can

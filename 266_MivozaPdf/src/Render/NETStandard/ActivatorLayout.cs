@@ -20,22 +20,22 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         protected override int GetRowsPerStrip()
         {
-            return this.surface.AttachCommand();
+            return this.surface.GetRowsPerStrip();
         }
 
         protected override int GetStripByteCounts()
         {
-            return this.surface.OrderDockingPane();
+            return this.surface.GetStripByteCounts();
         }
 
         protected void WriteUncompressedStrips(Stream stream, int[] offsets, int[] lengths)
         {
-            this.surface.SortDrive(stream, offsets, lengths);
+            this.surface.WriteUncompressedStrips(stream, offsets, lengths);
         }
 
         protected void WriteCompressedStrips(Stream stream, TiffCompression compression, int[] offsets, int[] lengths)
         {
-            this.surface.OrderForm(stream, compression, offsets, lengths);
+            this.surface.WriteCompressedStrips(stream, compression, offsets, lengths);
         }
 
         protected override void WriteImageDataAndOffsets(BinaryWriter tw, TiffCompression tiffCompression, int stripOffsets, int offsetToStripByteCount, int offsetToNextIFD, int stripCount)

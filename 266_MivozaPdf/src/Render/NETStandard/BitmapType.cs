@@ -220,7 +220,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             }
         }
 
-        internal override void CleanDrive(Stream stream)
+        internal override void WriteRawData(Stream stream)
         {
             // Converts at most 8192 pixels per pass so the 32768-byte scratch array (8192 * 4) is
             // enough; an empty bitmap writes nothing.

@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return new ProcessLayout(0, 0) { bitmap = this.bitmap };
 		}
 
-		internal override void CleanDrive(System.IO.Stream stream)
+		internal override void WriteRawData(System.IO.Stream stream)
 		{
 			// Only width * height bytes are written, which is half of the two-channel bitmap.
 			stream.Write(bitmap, 0, (surfaceWidth * surfaceHeight));

@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			pixelProvider.SortGroup(x, y, width, span, spanOffset);
 		}
 		// Writes the image data to the stream.
-		internal override void CleanDrive(Stream stream)
+		internal override void WriteRawData(Stream stream)
 		{
 			// Writes the image's own stream as is, not decoded pixels.
 			pixelProvider.Image.ImageStream.WriteTo(stream);

@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			System.Array.Copy(span, spanOffset, bitmap, offset, width * channelCount);
 		}
 		// Writes the pixel data to the stream.
-		internal override void CleanDrive(Stream stream)
+		internal override void WriteRawData(Stream stream)
 		{
 			// Writes the raw interleaved channels with no reordering.
 			stream.Write(bitmap, 0, bitmap.Length);

@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 		// Writes the pixel data to the stream in RGBA order.
-		internal override void CleanDrive(Stream stream)
+		internal override void WriteRawData(Stream stream)
 		{
 			// Pixels are converted in chunks of at most 8192 so the byte buffer has a fixed size
 			// whatever the surface size.

@@ -83,9 +83,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 
-		internal override PackageManager ShowAddin()
+		internal override PackageManager CreateStream()
 		{
-			return baseSurface.ShowAddin();
+			return baseSurface.CreateStream();
 		}
 
 		internal override bool CanHold(int width, int height)
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return baseSurface.ConvertToSoftMask(luminosity);
 		}
 
-		internal override void SortDrive(Stream output, int[] stripOffsets, int[] stripByteCounts)
+		internal override void WriteUncompressedStrips(Stream output, int[] stripOffsets, int[] stripByteCounts)
 		{
 			int width = Bounds.Width;
 			int height = Bounds.Height;

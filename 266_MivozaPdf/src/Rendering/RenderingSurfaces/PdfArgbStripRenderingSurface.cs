@@ -271,7 +271,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return compatibleSurface;
 		}
 
-		internal override void SortDrive(System.IO.Stream stream, int[] rowOffsets, int[] rowLengths)
+		internal override void WriteUncompressedStrips(System.IO.Stream stream, int[] rowOffsets, int[] rowLengths)
 		{
 			int rowBytes = m_width * 4;
 			byte t;

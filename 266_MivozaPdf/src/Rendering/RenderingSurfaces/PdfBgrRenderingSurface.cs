@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 
-		internal override void CleanDrive(Stream output)
+		internal override void WriteRawData(Stream output)
 		{
 			// Writes only the image size, not the whole array, which can be larger after
 			// SetBitmap supplies a different buffer.
@@ -166,12 +166,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			bitmap = (byte[])data;
 		}
 
-		internal override int OrderDockingPane()
+		internal override int GetStripByteCounts()
 		{
 			return Bounds.Height * Bounds.Width * 3;
 		}
 
-		internal override void SortDrive(Stream output, int[] stripOffsets, int[] stripByteCounts)
+		internal override void WriteUncompressedStrips(Stream output, int[] stripOffsets, int[] stripByteCounts)
 		{
 			int height = Bounds.Height;
 			int count = Bounds.Width * 3;
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 
-		internal override void OrderForm(Stream output, TiffCompression compression, int[] stripOffsets, int[] stripByteCounts)
+		internal override void WriteCompressedStrips(Stream output, TiffCompression compression, int[] stripOffsets, int[] stripByteCounts)
 		{
 			// The buffer is converted to R, G, B in place before encoding and converted back
 			// afterwards. If encoding throws, the second swap is skipped and the buffer stays in

@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             return newSurface;
         }
 
-        internal override void SortDrive(Stream stream, int[] offsets, int[] byteCounts)
+        internal override void WriteUncompressedStrips(Stream stream, int[] offsets, int[] byteCounts)
         {
             var actualWidth = renderWidth * pixelSize;
 
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             }
         }
 
-        internal override void OrderForm(Stream stream, TiffCompression compression, int[] offsets, int[] byteCounts)
+        internal override void WriteCompressedStrips(Stream stream, TiffCompression compression, int[] offsets, int[] byteCounts)
         {
             var actualWidth = Bounds.Width * pixelSize;
 

@@ -248,7 +248,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		}
 
 		// Writes the pixel data to the stream in RGBA order.
-		internal override void CleanDrive(Stream stream)
+		internal override void WriteRawData(Stream stream)
 		{
 			int pixelOffset = 0;
 			byte[] ibmp = new byte[4 * surfaceWidth];

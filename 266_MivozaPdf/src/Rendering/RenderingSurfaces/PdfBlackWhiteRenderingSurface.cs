@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		/// One bit per pixel, with each row padded to a whole byte. For example, a width of 10
 		/// gives (10 + 7) / 8 = 2 bytes per row.
 		/// </summary>
-		internal override long RebuildCondition => ((Bounds.Width + 7) / 8) * Bounds.Height;
+		internal override long ImageDataLength => ((Bounds.Width + 7) / 8) * Bounds.Height;
 
 		public PdfBinarizationFilter BinarizationFilter
 		{
@@ -97,12 +97,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 		}
 
-		internal override void CleanDrive(Stream output)
+		internal override void WriteRawData(Stream output)
 		{
 			output.Write(bitmap, 0, bitmap.Length);
 		}
 
-		internal override PackageManager ShowAddin() => new ViewToken(this);
+		internal override PackageManager CreateStream() => new ViewToken(this);
 
 		internal override bool CanHold(int width, int height)
 		{
@@ -115,9 +115,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			bitmap = (byte[])data;
 		}
 
-		internal override int OrderDockingPane() => 0;
+		internal override int GetStripByteCounts() => 0;
 
-		internal override void SortDrive(Stream output, int[] stripOffsets, int[] stripByteCounts)
+		internal override void WriteUncompressedStrips(Stream output, int[] stripOffsets, int[] stripByteCounts)
 		{
 			var bitmapStream = new MemoryStream(Bitmap);
 			// The packed bitmap is encoded with CCITT at the surface's width and height.

@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// Counts packed bytes rather than pixels: a row of width 10 takes (10 + 7) / 8 = 2 bytes,
         /// so a 10 x 4 surface gives 8.
         /// </summary>
-        internal override long RebuildCondition
+        internal override long ImageDataLength
         {
             get
             {
@@ -186,7 +186,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// Writes the packed rows with no compression. Only the first (renderWidth + 7) / 8 bytes
         /// of each row are written, so extra row capacity never reaches the stream.
         /// </summary>
-        internal override void CleanDrive(Stream stream)
+        internal override void WriteRawData(Stream stream)
         {
             var topMask = Bitmap;
 
@@ -200,7 +200,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             }
         }
 
-        internal override PackageManager ShowAddin()
+        internal override PackageManager CreateStream()
         {
             return new PaneScope(this);
         }
@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// give the strip start and encoded length, so both arrays need at least renderHeight
         /// entries.
         /// </summary>
-        internal override void SortDrive(Stream stream, int[] offsets, int[] byteCounts)
+        internal override void WriteUncompressedStrips(Stream stream, int[] offsets, int[] byteCounts)
         {
             byte[][] _bitmap = Bitmap;
 

@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return new PdfGray8RenderingSurface(0, 0) { bitmap = this.bitmap };
 		}
 
-		internal override void CleanDrive(Stream stream)
+		internal override void WriteRawData(Stream stream)
 		{
 			stream.Write(bitmap, 0, (surfaceWidth * surfaceHeight));
 		}
@@ -370,12 +370,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return new ControlCollection(this);
 		}
 
-		internal override int OrderDockingPane()
+		internal override int GetStripByteCounts()
 		{
 			return Bounds.Height * Bounds.Width;
 		}
 
-		internal override void SortDrive(Stream stream, int[] stripOffsets, int[] stripByteCounts)
+		internal override void WriteUncompressedStrips(Stream stream, int[] stripOffsets, int[] stripByteCounts)
 		{
 			int width = Bounds.Width;
 			int height = Bounds.Height;
@@ -383,7 +383,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			stream.Write(bitmap, 0, (width * height));
 		}
 
-		internal override void OrderForm(Stream stream, TiffCompression compression, int[] stripOffsets, int[] stripByteCounts)
+		internal override void WriteCompressedStrips(Stream stream, TiffCompression compression, int[] stripOffsets, int[] stripByteCounts)
 		{
 			int width = Bounds.Width;
 			int height = Bounds.Height;

@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             return newSurface;
         }
 
-        internal override void CleanDrive(Stream stream)
+        internal override void WriteRawData(Stream stream)
         {
             var topMask = Bitmap;
 
@@ -523,7 +523,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// <summary>
         /// Rows are written raw, one strip per row, each exactly renderWidth bytes long.
         /// </summary>
-        internal override void SortDrive(Stream stream, int[] offsets, int[] byteCounts)
+        internal override void WriteUncompressedStrips(Stream stream, int[] offsets, int[] byteCounts)
         {
             var actualWidth = renderWidth;
 
@@ -541,7 +541,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             }
         }
 
-        internal override void OrderForm(Stream stream, TiffCompression compression, int[] offsets, int[] byteCounts)
+        internal override void WriteCompressedStrips(Stream stream, TiffCompression compression, int[] offsets, int[] byteCounts)
         {
             var width = Bounds.Width;
 

@@ -151,7 +151,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 
-		internal virtual long RebuildCondition
+		internal virtual long ImageDataLength
 		{
 			get
 			{
@@ -425,11 +425,11 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			SetSpan(x, y, width, color, colorOffset);
 		}
 
-		internal virtual void CleanDrive(Stream stream)
+		internal virtual void WriteRawData(Stream stream)
 		{
 		}
 
-		internal virtual PackageManager ShowAddin()
+		internal virtual PackageManager CreateStream()
 		{
 			return null;
 		}
@@ -516,22 +516,22 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			throw new System.NotImplementedException();
 		}
 
-		internal virtual int AttachCommand()
+		internal virtual int GetRowsPerStrip()
 		{
 			return Bounds.Height;
 		}
 
-		internal virtual int OrderDockingPane()
+		internal virtual int GetStripByteCounts()
 		{
 			// The default byte size assumes 4 bytes per pixel.
 			return Bounds.Height * Bounds.Width * 4;
 		}
 
-		internal virtual void SortDrive(Stream stream, int[] stripOffsets, int[] stripByteCounts)
+		internal virtual void WriteUncompressedStrips(Stream stream, int[] stripOffsets, int[] stripByteCounts)
 		{
 		}
 
-		internal virtual void OrderForm(Stream stream, TiffCompression compression, int[] stripOffsets, int[] stripByteCounts)
+		internal virtual void WriteCompressedStrips(Stream stream, TiffCompression compression, int[] stripOffsets, int[] stripByteCounts)
 		{
 		}
 
@@ -549,7 +549,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		public void Save(string name)
 		{
 			FileStream fs = File.OpenWrite(string.Format("{0}_W{1}_H{2}_CC{3}.raw", name, Width, Height, channelCount));
-			CleanDrive(fs);
+			WriteRawData(fs);
 			fs.Flush();
 			fs.Close();
 		}

@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return new PdfRgbRenderingSurface(0, 0) { m_bitmap = m_bitmap, m_width = m_width, m_height = m_height };
 		}
 
-		internal override int OrderDockingPane()
+		internal override int GetStripByteCounts()
 		{
 			return Bounds.Height * Bounds.Width * 3;
 		}
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		}
 		#endregion
 
-		internal override void CleanDrive(Stream stream)
+		internal override void WriteRawData(Stream stream)
 		{
 			//save bitmap
 			stream.Write(m_bitmap, 0, m_width * m_height * 3);
@@ -183,7 +183,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			m_bitmap = (byte[])obj;
 		}
 
-		internal override void SortDrive(Stream stream, int[] rowOffsets, int[] rowLengths)
+		internal override void WriteUncompressedStrips(Stream stream, int[] rowOffsets, int[] rowLengths)
 		{
 			int rowBytes = Bounds.Width * 3;
 			int height = Bounds.Height;
@@ -191,7 +191,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			stream.Write(byteBitmap, 0, rowBytes * height);
 		}
 
-		internal override void OrderForm(Stream stream, TiffCompression compression, int[] stripOffsets, int[] stripByteCounts)
+		internal override void WriteCompressedStrips(Stream stream, TiffCompression compression, int[] stripOffsets, int[] stripByteCounts)
 		{
 			int width = Bounds.Width;
 			int height = Bounds.Height;

@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             return surface;
         }
 
-        internal override void SortDrive(Stream stream, int[] offsets, int[] lengths)
+        internal override void WriteUncompressedStrips(Stream stream, int[] offsets, int[] lengths)
         {
             var width = this.Bounds.Width * 3;
             var height = this.Bounds.Height;
@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
         }
 
-        internal override void OrderForm(Stream stream, TiffCompression compression, int[] offsets, int[] lengths)
+        internal override void WriteCompressedStrips(Stream stream, TiffCompression compression, int[] offsets, int[] lengths)
         {
             var width = this.Bounds.Width;
             var height = this.Bounds.Height;

@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             Array.Copy(span, spanOffset, bitmap, offset, 4 * width);
         }
 
-        internal override void CleanDrive(Stream stream)
+        internal override void WriteRawData(Stream stream)
         {
             // Writes width * height * 4 bytes, which can be fewer than the buffer if it was
             // attached larger.

@@ -103,9 +103,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 
-		internal override PackageManager ShowAddin()
+		internal override PackageManager CreateStream()
 		{
-			return m_baseSurface.ShowAddin();
+			return m_baseSurface.CreateStream();
 		}
 
 		internal override bool CanHold(int width, int height)
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			return m_baseSurface.CanHold(width, height);
 		}
 
-		internal override void SortDrive(Stream stream, int[] rowOffsets, int[] rowLengths)
+		internal override void WriteUncompressedStrips(Stream stream, int[] rowOffsets, int[] rowLengths)
 		{
 			int width = Bounds.Width;
 			int height = Bounds.Height;

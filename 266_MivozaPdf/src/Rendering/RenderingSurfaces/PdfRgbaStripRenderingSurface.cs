@@ -286,7 +286,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// Writes one strip per row with no compression and records each strip's offset and length
         /// for the TIFF strip tables.
         /// </summary>
-        internal override void SortDrive(Stream stream, int[] offsets, int[] lengths)
+        internal override void WriteUncompressedStrips(Stream stream, int[] offsets, int[] lengths)
         {
             if (typeof (T) == typeof (byte))
             {
@@ -334,7 +334,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             }
         }
 
-        internal override void OrderForm(Stream stream, TiffCompression compression, int[] offsets, int[] lengths)
+        internal override void WriteCompressedStrips(Stream stream, TiffCompression compression, int[] offsets, int[] lengths)
         {
 
             var width = this.Bounds.Width*4;

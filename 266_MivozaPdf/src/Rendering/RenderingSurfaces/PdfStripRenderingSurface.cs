@@ -115,12 +115,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// <summary>
         /// Every strip holds one row.
         /// </summary>
-        internal override int AttachCommand()
+        internal override int GetRowsPerStrip()
         {
             return 1;
         }
 
-        internal override void CleanDrive(Stream stream)
+        internal override void WriteRawData(Stream stream)
         {
             if (typeof (T) == typeof (byte))
             {

@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			Array.Copy(span, spanOffset, bitmap, (y * surfaceWidth) + x, width);
 		}
 
-		internal override void CleanDrive(Stream output)
+		internal override void WriteRawData(Stream output)
 		{
 			output.Write(bitmap, 0, bitmap.Length);
 		}
