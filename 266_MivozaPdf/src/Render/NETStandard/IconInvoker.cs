@@ -886,7 +886,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 				renderingSurface = renderingSurface.CreateCompatibleSurface(0, 0, 0, 0);
 				renderer = new ToolbarLoader(renderingSurface);
 			} else { 
-				PdfRenderingSurface maskSurface = renderingSurface.SearchIcon(0, 0, maskBounds.Width, maskBounds.Height);
+				PdfRenderingSurface maskSurface = renderingSurface.CreateArgbSurface(0, 0, maskBounds.Width, maskBounds.Height);
 				renderingSurface = maskSurface;
 				renderer = new ToolbarLoader(renderingSurface);
 

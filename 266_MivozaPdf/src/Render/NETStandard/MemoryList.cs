@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
             hasAlphaChannel = true;
             channelCount = 1;
-            outputCache = new NodeInfo(this);
+            scanlineRenderer = new NodeInfo(this);
         }
 
         internal override void Allocate(int x, int y, int width, int height)

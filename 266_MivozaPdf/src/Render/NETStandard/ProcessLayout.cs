@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			colorSpace = new PdfGrayColorSpace();
 			type = PdfRenderingSurfaceType.Gray8;
 			Bounds = new BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
-			outputCache = new StubStack(this);
+			scanlineRenderer = new StubStack(this);
 		}
 
 		public override void SetColorForOpaquePixels(int argb)

@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			rasterizer.SortContext(flattener, stroke, currentMatrix, 1, false, antialias);
 			// Color is RGBA bytes packed as ARGB, e.g. {255,0,0,128} gives 0x80FF0000.
 			int argb = (color [3] << 24) + (color[0] << 16) + (color[1] << 8) + color[2];
-			EmulatorEventArgs renderer = surface.SortContext(argb);
+			EmulatorEventArgs renderer = surface.GetScanlineRenderer(argb);
 			renderer.nextColor = blendModes[(int)top.activeSyncObject];
 			if (top.activeWrapper.activeWrapper != null) {
 				maskContext.DeployDatabase(top.activeWrapper.activeWrapper, top.activeWrapper.addressPosition.X1, top.activeWrapper.addressPosition.Y1, top.activeWrapper.addressPosition.Width, top.activeWrapper.addressPosition.Height);
@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			rasterizer.ConnectPackage(flattener, 0);
 			rasterizer.SortAspect(fillMode);
 			int argb = (color [3] << 24) + (color[0] << 16) + (color[1] << 8) + color[2];
-			EmulatorEventArgs renderer = surface.SortContext(argb);
+			EmulatorEventArgs renderer = surface.GetScanlineRenderer(argb);
 			// Antialiasing is set only for this fill and reset afterwards so later calls start
 			// without it.
 			paintContext.optionsList = antialias;
@@ -235,7 +235,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			// An empty box yields a null mask, which is still handed to SortGroup.
 			if (clipBox.X2 > clipBox.X1 && clipBox.Y2 > clipBox.Y1) {
-				mask = surface.ConnectPackage(clipBox.X1, clipBox.Y1, clipBox.Width, clipBox.Height);
+				mask = surface.CreateMaskSurface(clipBox.X1, clipBox.Y1, clipBox.Width, clipBox.Height);
 				EmulatorEventArgs maskRenderer = mask.GetMaskRenderer() as EmulatorEventArgs;
 				if (top.activeWrapper.activeWrapper != null) {
 					if (!top.activeWrapper.outputCache || !combine) {
@@ -293,7 +293,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			BitmapConverter rasterizer = new BitmapConverter(edgeBuffer);
 			rasterizer.ResolveOptions(top.activeWrapper.addressPosition.X1, top.activeWrapper.addressPosition.Y1, top.activeWrapper.addressPosition.X2, top.activeWrapper.addressPosition.Y2);
 			rasterizer.ConnectPackage(flattener, 0);
-			EmulatorEventArgs renderer = surface.SortContext(0);
+			EmulatorEventArgs renderer = surface.GetScanlineRenderer(0);
 			renderer.nextColor = blendModes[(int)top.activeSyncObject];
 			if (top.activeWrapper.activeWrapper != null) {
 				maskContext.DeployDatabase(top.activeWrapper.activeWrapper, top.activeWrapper.addressPosition.X1, top.activeWrapper.addressPosition.Y1, top.activeWrapper.addressPosition.Width, top.activeWrapper.addressPosition.Height);
@@ -404,7 +404,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			OrderSolution(source, source.Bounds.X1, source.Bounds.Y1, source.surfaceWidth, source.surfaceHeight, x, y, null, 0);
 		}
 		internal void OrderSolution(PdfRenderingSurface source, int sourceX, int sourceY, int width, int height, int destX, int destY, IMaskRenderingSurface mask, int options) {
-			EmulatorEventArgs renderer = surface.SortContext(0);
+			EmulatorEventArgs renderer = surface.GetScanlineRenderer(0);
 			SymbolQueue top = stateStack.Peek();
 			renderer.nextColor = blendModes[(int)top.activeSyncObject];
 			renderer.OpenMemory(source, sourceX, sourceY, width, height, destX, destY, mask, options);

@@ -30,9 +30,9 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			colorSpace = new PdfRgbColorSpace();
 			type = PdfRenderingSurfaceType.BgrByte;
 			Bounds = new BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
-			// outputCache is rebuilt on every reallocation so that it refers to the current state
+			// scanlineRenderer is rebuilt on every reallocation so that it refers to the current state
 			// of this surface.
-			outputCache = new PluginCollection(this);
+			scanlineRenderer = new PluginCollection(this);
 		}
 
 		internal override PdfRenderingSurface ShallowCloneCore()

@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
             this.hasAlphaChannel = false;
             this.channelCount = 3;
-            this.outputCache = new EditorToken(this);
+            this.scanlineRenderer = new EditorToken(this);
         }
 
         internal override void Allocate(int x, int y, int width, int height)

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		/// @private
 		internal PdfByteRenderingSurface ()
 		{
-			outputCache = new Mivoza.Pdf.Render.NETStandard.PageInvoker (this);
+			scanlineRenderer = new Mivoza.Pdf.Render.NETStandard.PageInvoker (this);
 		}
 
 		/// <summary>

@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			colorSpace = new PdfGrayColorSpace();
 			type = PdfRenderingSurfaceType.Gray8;
 			Bounds = new BoundingBox(x, y, x + surfaceWidth, y + surfaceHeight);
-			outputCache = new DomainSite(this);
+			scanlineRenderer = new DomainSite(this);
 		}
 
 		internal override void PostRender()

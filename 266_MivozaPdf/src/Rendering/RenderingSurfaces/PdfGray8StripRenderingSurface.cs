@@ -65,8 +65,8 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
             this.hasAlphaChannel = false;
             this.channelCount = 1;
-            // outputCache is created last, after the bitmap and the format fields are in place.
-            this.outputCache = new EditorType(this);
+            // scanlineRenderer is created last, after the bitmap and the format fields are in place.
+            this.scanlineRenderer = new EditorType(this);
         }
 
         internal override void Allocate(int x, int y, int width, int height)

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		/// @private
 		internal PdfIntRenderingSurface ()
 		{
-			outputCache = new Mivoza.Pdf.Render.NETStandard.ClientLayout (this);
+			scanlineRenderer = new Mivoza.Pdf.Render.NETStandard.ClientLayout (this);
 		}
 
 		/// <summary>

@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 	/// </summary>
 	public abstract partial class PdfRenderingSurface : IImageDataProvider
 	{
-		internal EmulatorEventArgs outputCache;
+		internal EmulatorEventArgs scanlineRenderer;
 
 		protected PdfRenderingSurfaceType type;
 
@@ -285,12 +285,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 		}
 
-		internal EmulatorEventArgs SortContext(int value)
+		internal EmulatorEventArgs GetScanlineRenderer(int value)
 		{
 			// The shared cache object is updated in place, so every caller receives the same
 			// instance.
-			outputCache.RemovePlugin(value);
-			return outputCache;
+			scanlineRenderer.RemovePlugin(value);
+			return scanlineRenderer;
 		}
 
 		internal virtual void PostRender()
@@ -301,12 +301,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 		}
 
-		internal virtual IMaskRenderingSurface ConnectPackage(int x, int y, int width, int height)
+		internal virtual IMaskRenderingSurface CreateMaskSurface(int x, int y, int width, int height)
 		{
 			return new PdfGray8RenderingSurface(x, y, width, height);
 		}
 
-		internal virtual PdfRenderingSurface SearchIcon(int x, int y, int width, int height)
+		internal virtual PdfRenderingSurface CreateArgbSurface(int x, int y, int width, int height)
 		{
 			return new PdfArgbIntRenderingSurface(x, y, width, height);
 		}

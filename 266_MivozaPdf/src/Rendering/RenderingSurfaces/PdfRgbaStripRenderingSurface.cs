@@ -34,13 +34,13 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             // packed ARGB value per pixel, so pixelSize is 4 or 1.
             if (typeof (T) == typeof(byte))
             {
-                this.outputCache = new ActivatorEditor(this as PdfStripRenderingSurface<byte>);
+                this.scanlineRenderer = new ActivatorEditor(this as PdfStripRenderingSurface<byte>);
                 this.type = PdfRenderingSurfaceType.RgbaByte;
                 this.pixelSize = 4;
             }
             else
             {
-                this.outputCache = new StubConverter(this as PdfStripRenderingSurface<int>);
+                this.scanlineRenderer = new StubConverter(this as PdfStripRenderingSurface<int>);
                 this.type = PdfRenderingSurfaceType.RgbaInt;
                 this.pixelSize = 1;
             }

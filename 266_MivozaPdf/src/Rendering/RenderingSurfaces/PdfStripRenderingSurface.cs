@@ -102,12 +102,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
             }
         }
 
-        internal override IMaskRenderingSurface ConnectPackage(int x, int y, int width, int height)
+        internal override IMaskRenderingSurface CreateMaskSurface(int x, int y, int width, int height)
         {
             return new PdfGray8StripRenderingSurface(x, y, width, height);
         }
 
-        internal override PdfRenderingSurface SearchIcon(int x, int y, int width, int height)
+        internal override PdfRenderingSurface CreateArgbSurface(int x, int y, int width, int height)
         {
             return new PdfArgbStripRenderingSurface<int>(x, y, width, height);
         }
