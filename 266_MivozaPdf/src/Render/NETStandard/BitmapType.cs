@@ -31,15 +31,15 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// </summary>
         internal BitmapType(int[] data, int x, int y, int width, int height)
         {
-            AddWindow(data, x, y, width, height);
+            InitializeSurface(data, x, y, width, height);
         }
 
         internal override void Allocate(int x, int y, int width, int height)
         {
-            AddWindow(null, x, y, width, height);
+            InitializeSurface(null, x, y, width, height);
         }
 
-        internal void AddWindow(int[] data, int x, int y, int width, int height)
+        internal void InitializeSurface(int[] data, int x, int y, int width, int height)
         {
             // Every int pixel carries an alpha byte, so the surface always reports an alpha
             // channel.

@@ -577,9 +577,9 @@ namespace Mivoza.Pdf.Render.NETStandard {
             // It depends on gray being set only for the two RGBA types created above.
             if (gray) {
 				if (shadingSurface is PdfRgbaStripRenderingSurface<byte>) {
-					shadingSurface = (shadingSurface as PdfRgbaStripRenderingSurface<byte>).DetachMethod();
+					shadingSurface = (shadingSurface as PdfRgbaStripRenderingSurface<byte>).ToGrayAlphaSurface();
 				} else { 
-					shadingSurface = (shadingSurface as PdfRgbaByteRenderingSurface).DetachMethod();
+					shadingSurface = (shadingSurface as PdfRgbaByteRenderingSurface).ToGrayAlphaSurface();
 				}
 			}
 

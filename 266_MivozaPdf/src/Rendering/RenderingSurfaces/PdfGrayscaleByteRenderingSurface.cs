@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// <summary>
         /// Returns the pixels inside area; area must lie within Bounds.
         /// </summary>
-        internal PdfGrayscaleByteRenderingSurface AttachMenu(Core.BoundingBox area)
+        internal PdfGrayscaleByteRenderingSurface Crop(Core.BoundingBox area)
         {
             if ((area.X1 == Bounds.X1) && (area.Y1 == Bounds.Y1))
             {
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// Multiplies this mask with overlaySurface over their shared rectangle and returns a new
         /// mask of that size.
         /// </summary>
-        internal PdfGrayscaleByteRenderingSurface SplitDockingPane(PdfGrayscaleByteRenderingSurface overlaySurface, Core.BoundingBox intersection)
+        internal PdfGrayscaleByteRenderingSurface MultiplyMask(PdfGrayscaleByteRenderingSurface overlaySurface, Core.BoundingBox intersection)
         {
             int height = intersection.Height;
             int width = intersection.Width;

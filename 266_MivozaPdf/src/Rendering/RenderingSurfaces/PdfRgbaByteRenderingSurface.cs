@@ -225,7 +225,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// Builds a two-channel image of luminance and alpha; the weights 0.299, 0.587 and 0.114
         /// sum to one, so white stays 255.
         /// </summary>
-        internal ProcessLayout DetachMethod()
+        internal ProcessLayout ToGrayAlphaSurface()
         {
             ProcessLayout luminanceBitmap = new ProcessLayout(Bounds.X1, Bounds.Y1, Bounds.Width, Bounds.Height);
 

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         public PdfRgbaIntRenderingSurface(int[] bitmap, int x, int y, int width, int height)
         {
             // The caller's array is used directly as the pixel store, so both sides share writes.
-            AddWindow(bitmap, x, y, width, height);
+            InitializeSurface(bitmap, x, y, width, height);
         }
 
         internal PdfRgbaIntRenderingSurface(int x, int y, int width, int height)
@@ -49,12 +49,12 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 
         internal override void Allocate(int x, int y, int width, int height)
         {
-            // Always allocates a new zeroed buffer, so the null branch in AddWindow is not reached
+            // Always allocates a new zeroed buffer, so the null branch in InitializeSurface is not reached
             // from here.
-            AddWindow(new int[width * height], x, y, width, height);
+            InitializeSurface(new int[width * height], x, y, width, height);
         }
 
-        internal void AddWindow(int[] data, int x, int y, int width, int height)
+        internal void InitializeSurface(int[] data, int x, int y, int width, int height)
         {
             hasAlphaChannel = true;
             surfaceWidth = width;

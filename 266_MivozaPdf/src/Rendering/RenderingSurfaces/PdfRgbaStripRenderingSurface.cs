@@ -257,7 +257,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
         /// <summary>
         /// Builds a two-channel gray-plus-alpha image; only valid when T is byte.
         /// </summary>
-        internal MemoryList DetachMethod()
+        internal MemoryList ToGrayAlphaSurface()
         {
             var bounds = this.Bounds;
             var image = new MemoryList(bounds.X1, bounds.Y1, bounds.Width, bounds.Height);
