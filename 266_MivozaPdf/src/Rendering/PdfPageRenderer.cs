@@ -497,7 +497,7 @@ namespace Mivoza.Pdf.Rendering
 					var b = settings.RenderingSurface as PdfBlackWhiteRenderingSurface;
 					if (b != null)
 					{
-						b.BinarizationFilter.DisconnectOutline(surface as PdfByteRenderingSurface, b);
+						b.BinarizationFilter.Binarize(surface as PdfByteRenderingSurface, b);
 						surface = b;
 					}
 					else
@@ -505,7 +505,7 @@ namespace Mivoza.Pdf.Rendering
 						var b2 = settings.RenderingSurface as PdfBlackWhiteStripRenderingSurface;
 						if (b2 != null)
 						{
-							b2.BinarizationFilter.DisconnectOutline(surface as PdfGray8StripRenderingSurface, b2);
+							b2.BinarizationFilter.Binarize(surface as PdfGray8StripRenderingSurface, b2);
 							surface = b2;
 						}
 					}
@@ -548,7 +548,7 @@ namespace Mivoza.Pdf.Rendering
 							settings.RenderingSurface = b;
 						}
 
-						b.BinarizationFilter.DisconnectOutline(surface as PdfGray8StripRenderingSurface, b);
+						b.BinarizationFilter.Binarize(surface as PdfGray8StripRenderingSurface, b);
 						binarySurface = b.CreateStream();
 						(binarySurface as PaneScope).OrderTemplate = (surface.surfaceWidth + 7) >> 3;
 						surface = b;
@@ -565,7 +565,7 @@ namespace Mivoza.Pdf.Rendering
 						b.surfaceWidth = surface.surfaceWidth;
 						b.surfaceHeight = surface.surfaceHeight;
 						b.Bounds = new BoundingBox(0, 0, surface.surfaceWidth, surface.surfaceHeight);
-						b.BinarizationFilter.DisconnectOutline(surface as PdfByteRenderingSurface, b);
+						b.BinarizationFilter.Binarize(surface as PdfByteRenderingSurface, b);
 						binarySurface = b.CreateStream();
 						surface = b;
 					}

@@ -10,12 +10,12 @@ namespace Mivoza.Pdf.Rendering.Imaging
     {
         protected PdfBinarizationFilter() {}
 
-        internal virtual void DisconnectOutline(PdfByteRenderingSurface surface, PdfBlackWhiteRenderingSurface blackWhiteSurface)
+        internal virtual void Binarize(PdfByteRenderingSurface surface, PdfBlackWhiteRenderingSurface blackWhiteSurface)
         {
             
         }
 
-        internal virtual void DisconnectOutline(PdfGray8StripRenderingSurface surface,
+        internal virtual void Binarize(PdfGray8StripRenderingSurface surface,
             PdfBlackWhiteStripRenderingSurface blackWhiteStripSurface)
         {
         }

@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Rendering.Imaging
         /// Modifies the source in place, because diffused error is written back into pixels still
         /// to be read. Only 1 bits are ORed in, so the destination must start all zero.
         /// </summary>
-        internal override void DisconnectOutline(PdfByteRenderingSurface source, PdfBlackWhiteRenderingSurface destination)
+        internal override void Binarize(PdfByteRenderingSurface source, PdfBlackWhiteRenderingSurface destination)
         {
             int x, y;
             byte packed = 0;
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Rendering.Imaging
                     }
                     // Must run before the next x is read, since that pixel takes its share of the
                     // error here.
-                    SortGroup(error, source.Bitmap, x, y, source.surfaceWidth, source.surfaceHeight);
+                    DiffuseError(error, source.Bitmap, x, y, source.surfaceWidth, source.surfaceHeight);
                     if (bit == 1)
                     {
 
@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.Rendering.Imaging
         /// Adds error * weight / sum to each neighbour, clamped to 0..255. Integer division
         /// truncates toward zero: error 100 with weight 7 of 16 adds 43.
         /// </summary>
-        internal void SortGroup(int error, byte[] pixels, int x, int y, int width, int height)
+        internal void DiffuseError(int error, byte[] pixels, int x, int y, int width, int height)
         {
             int value;
 
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Rendering.Imaging
         /// Same algorithm for a surface stored as one array per row. The source rows are changed in
         /// place, and the destination rows must start zeroed.
         /// </summary>
-        internal override void DisconnectOutline(PdfGray8StripRenderingSurface source, PdfBlackWhiteStripRenderingSurface destination)
+        internal override void Binarize(PdfGray8StripRenderingSurface source, PdfBlackWhiteStripRenderingSurface destination)
         {
             int stride = (destination.surfaceWidth + 7) / 8;
             int x, y;
@@ -175,7 +175,7 @@ namespace Mivoza.Pdf.Rendering.Imaging
                         bit = 0;
                         error = pixel;
                     }
-                    SortGroup(error, rows, x, y, source.surfaceWidth, source.surfaceHeight);
+                    DiffuseError(error, rows, x, y, source.surfaceWidth, source.surfaceHeight);
                     if (bit == 1)
                     {
 
@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Rendering.Imaging
         /// <summary>
         /// Jagged-array twin of the flat overload. Keep the two in step.
         /// </summary>
-        internal void SortGroup(int error, byte[][] pixels, int x, int y, int width, int height)
+        internal void DiffuseError(int error, byte[][] pixels, int x, int y, int width, int height)
         {
 
 

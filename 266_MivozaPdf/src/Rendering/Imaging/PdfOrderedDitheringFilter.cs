@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Rendering.Imaging
         /// Only 1 bits are written, so the destination must start zeroed. Bits are packed most
         /// significant first.
         /// </summary>
-        internal override void DisconnectOutline(PdfByteRenderingSurface source, PdfBlackWhiteRenderingSurface destination)
+        internal override void Binarize(PdfByteRenderingSurface source, PdfBlackWhiteRenderingSurface destination)
         {
 
             int x, y;
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Rendering.Imaging
         /// <summary>
         /// Row-array variant. The destination rows must start zeroed.
         /// </summary>
-        internal override void DisconnectOutline(PdfGray8StripRenderingSurface source, PdfBlackWhiteStripRenderingSurface destination)
+        internal override void Binarize(PdfGray8StripRenderingSurface source, PdfBlackWhiteStripRenderingSurface destination)
         {
             int stride = (destination.surfaceWidth + 7) / 8;
             int x, y;

@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Rendering.Imaging
         /// Only 1 bits are ORed in, so the destination must start zeroed. Row stride is width
         /// rounded up to whole bytes.
         /// </summary>
-        internal override void DisconnectOutline(PdfByteRenderingSurface source, PdfBlackWhiteRenderingSurface destination)
+        internal override void Binarize(PdfByteRenderingSurface source, PdfBlackWhiteRenderingSurface destination)
         {
 
             int x, y;
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Rendering.Imaging
         /// <summary>
         /// Row-array variant with the same zeroed-destination rule.
         /// </summary>
-        internal override void DisconnectOutline(PdfGray8StripRenderingSurface source, PdfBlackWhiteStripRenderingSurface destination)
+        internal override void Binarize(PdfGray8StripRenderingSurface source, PdfBlackWhiteStripRenderingSurface destination)
         {
             int stride = (destination.surfaceWidth + 7) / 8;
             int x, y;
