@@ -267,7 +267,7 @@ namespace Mivoza.Pdf.Rendering
 
 			PdfTileRenderer pdfTileRenderer = new PdfTileRenderer(settings.EnableRenderingCache);
 			pdfTileRenderer.GraphicRenderer = this.m_graphicRenderer;
-			pdfTileRenderer.SortGroup(renderingSurface, bounds, rotationBasedRectangle, rotationBasedRectangle, settings, m_page.Rotation, userUnit);
+			pdfTileRenderer.BeginRendering(renderingSurface, bounds, rotationBasedRectangle, rotationBasedRectangle, settings, m_page.Rotation, userUnit);
 
 			List<PdfRenderingError> renderingErrors = new List<PdfRenderingError>();
 			// Stays -1 when the page has no document. Errors reported from the converter carry
@@ -292,7 +292,7 @@ namespace Mivoza.Pdf.Rendering
 
 			// Runs after the converter has filled the tile renderer and before any output is
 			// encoded, so the surface holds the finished page when it is written.
-			pdfTileRenderer.DeployDatabase();
+			pdfTileRenderer.EndRendering();
 
 			if (stream != null)
 			{

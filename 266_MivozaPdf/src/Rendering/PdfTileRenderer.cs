@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Rendering
 		private Dictionary<object, object> renderingCache;
 		private bool cacheEnabled;
 		/// <summary>
-		/// Volatile because CancelRendering may run on another thread while EnableBookmark reads
+		/// Volatile because CancelRendering may run on another thread while RenderNodes reads
 		/// this flag once per node.
 		/// </summary>
 		private volatile bool renderingCancelled;
@@ -64,14 +64,14 @@ namespace Mivoza.Pdf.Rendering
 		}
 
 		/// <summary>
-		/// Order matters: SortGroup clears the surface and initialises the renderer, the node list
+		/// Order matters: BeginRendering clears the surface and initialises the renderer, the node list
 		/// is drawn, then the renderer is released.
 		/// </summary>
 		[EditorBrowsable(EditorBrowsableState.Never)]		public void RenderSurface(PdfRenderingSurface rs, BoundingBox pageImageBounds, PdfStandardRectangle pageBox, PdfStandardRectangle visibleBox, PdfRendererSettings settings, PdfRenderList renderList, int rotation, double userUnit)
 		{
-			SortGroup(rs, pageImageBounds, pageBox, visibleBox, settings, rotation, userUnit);
-			EnableBookmark(renderList.BatchBuildIcon, settings);
-			DeployDatabase();
+			BeginRendering(rs, pageImageBounds, pageBox, visibleBox, settings, rotation, userUnit);
+			RenderNodes(renderList.BatchBuildIcon, settings);
+			EndRendering();
 		}
 
 		[EditorBrowsable (EditorBrowsableState.Never)]		public void RenderTile (int tileID, int[] tileSurface, BoundingBox pageImageBounds, PdfStandardRectangle pageBox, int pageRotation, PdfStandardRectangle visibleBox, int x, int y, int width, int height, double scale, PdfRenderList renderList, Dictionary<object, object> threadLocalStorage)
@@ -95,9 +95,9 @@ namespace Mivoza.Pdf.Rendering
 			surface.Clear (-1);
 			PdfMatrix matrix = graphicRenderer.GetRenderingMatrix(pageBox.LLX, pageBox.LLY, pageBox.URX, pageBox.URY, pageRotation);
 			graphicRenderer.Init(surface, matrix, pageImageBounds, pageBox, renderList.ExtractProcess, scale, scale, true);
-			// A DPI of scale times 72 makes EnableBookmark's DpiX / 72 yield scale again, e.g.
+			// A DPI of scale times 72 makes RenderNodes's DpiX / 72 yield scale again, e.g.
 			// scale 2 gives 144 DPI and factor 2.
-			EnableBookmark(renderList.BatchBuildIcon, new PdfRendererSettings(scale * 72.0, scale * 72.0));
+			RenderNodes(renderList.BatchBuildIcon, new PdfRendererSettings(scale * 72.0, scale * 72.0));
 			graphicRenderer.Release ();
 		}
 
@@ -109,7 +109,7 @@ namespace Mivoza.Pdf.Rendering
 			renderingCancelled = true;
 		}
 
-		internal void SortGroup(PdfRenderingSurface surface, BoundingBox pageImageBounds, PdfStandardRectangle pageBox, PdfStandardRectangle visibleBox, PdfRendererSettings settings, int rotation, double userUnit)
+		internal void BeginRendering(PdfRenderingSurface surface, BoundingBox pageImageBounds, PdfStandardRectangle pageBox, PdfStandardRectangle visibleBox, PdfRendererSettings settings, int rotation, double userUnit)
 		{
 			visibleBoxCoordinates = new double[] { visibleBox.LLX, visibleBox.LLY, visibleBox.URX, visibleBox.URY };
 			surface.Clear (settings.BackgroundColor);
@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Rendering
 			graphicRenderer.Init(surface, matrix, pageImageBounds, pageBox, rotation, userUnit * settings.DpiX / 72.0, userUnit * settings.DpiY / 72.0, settings.SnapRectanglesToGrid);
 		}
 
-		internal void DeployDatabase ()
+		internal void EndRendering ()
 		{
 			graphicRenderer.Release();
 		}
@@ -139,7 +139,7 @@ namespace Mivoza.Pdf.Rendering
 		/// Walks the render list through Next and hands each node to the graphic renderer; commands
 		/// not listed in the switch are passed over.
 		/// </summary>
-		internal void EnableBookmark(PdfRenderNode node, PdfRendererSettings settings)
+		internal void RenderNodes(PdfRenderNode node, PdfRendererSettings settings)
 		{
 			PdfMatrix matrix;
 			var imageMatrix = (PdfMatrix)null;

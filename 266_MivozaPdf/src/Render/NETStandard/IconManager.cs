@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// The flush must follow the base call, since the base call may change
 			// activeSyncObject, and the value handed over is the one recorded before this
 			// operation.
-			this.tileRenderer.EnableBookmark(this.previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
 			// Recording after the flush means the next operation hands over this operation's
 			// value.
 			this.previousValues = activeSyncObject;
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void SortGroup(PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
 			base.SortGroup(gstate, ctm);
-			this.tileRenderer.EnableBookmark(this.previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
 			this.previousValues = activeSyncObject;
 		}
 
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void DeployDatabase(PdfRenderingGraphicsState gstate)
 		{
 			base.DeployDatabase(gstate);
-			tileRenderer.EnableBookmark(previousValues, rendererSettings);
+			tileRenderer.RenderNodes(previousValues, rendererSettings);
 			previousValues = activeSyncObject;
 		}
 
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void EnableBookmark(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm, bool close)
 		{
 			base.EnableBookmark(path, gstate, ctm, close);
-			this.tileRenderer.EnableBookmark(this.previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
 			this.previousValues = this.activeSyncObject;
 		}
 
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void DisconnectDomain(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm, PdfFillMode fillMode, bool stroke)
 		{     
 			base.DisconnectDomain(path, gstate, ctm, fillMode, stroke);
-			this.tileRenderer.EnableBookmark(this.previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
 			this.previousValues = this.activeSyncObject;
 		}
 
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void OpenMemory(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm, PdfFillMode fillMode, bool stroke)
 		{
 			base.OpenMemory(path, gstate, ctm, fillMode, stroke);
-			this.tileRenderer.EnableBookmark(this.previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
 			this.previousValues = this.activeSyncObject;
 		}
 
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void RemovePlugin(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
 			base.RemovePlugin(path, gstate, ctm);
-			this.tileRenderer.EnableBookmark(previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
 			previousValues = this.activeSyncObject;
 		}
 
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void ConnectDatabase()
 		{
 			base.ConnectDatabase();
-			tileRenderer.EnableBookmark(previousValues, rendererSettings);
+			tileRenderer.RenderNodes(previousValues, rendererSettings);
 			previousValues = activeSyncObject;
 		}
 
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void NavigateWindow(GraphicShading shading, PdfRenderingGraphicsState gstate, PdfMatrix ctm, bool clipPath, bool softMask)
 		{
 			base.NavigateWindow(shading, gstate, ctm, clipPath, softMask);
-			this.tileRenderer.EnableBookmark(this.previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
 			this.previousValues = this.activeSyncObject;
 		}
 
@@ -109,7 +109,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void UncheckTreeNode(GraphicImage image, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
 			base.UncheckTreeNode(image, gstate, ctm);
-			this.tileRenderer.EnableBookmark(previousValues, rendererSettings);
+			this.tileRenderer.RenderNodes(previousValues, rendererSettings);
 			previousValues = this.activeSyncObject;
 		}
 
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Render.NETStandard
     internal override void DisposeAddin(GraphicImage image, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
 			base.DisposeAddin(image, gstate, ctm);
-      this.tileRenderer.EnableBookmark(previousValues, this.rendererSettings);
+      this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
       previousValues = this.activeSyncObject;
 		}
 
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void SortAspect(GraphicImage image, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
 			base.SortAspect(image, gstate, ctm);
-			this.tileRenderer.EnableBookmark(previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
 			previousValues = this.activeSyncObject;
 		}
 
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void CleanDrive(GraphicImage image, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
 			 base.CleanDrive(image, gstate, ctm);
-			this.tileRenderer.EnableBookmark(previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
 			previousValues = this.activeSyncObject;
 		}
 
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void ResolveOptions(GraphicPattern pattern, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
 			base.ResolveOptions(pattern, gstate, ctm);
-			this.tileRenderer.EnableBookmark(previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
 			previousValues = this.activeSyncObject;
 		}
 
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void ConnectProcess(GraphicPattern pattern)
 		{
 			base.ConnectProcess(pattern);
-			tileRenderer.EnableBookmark(previousValues, this.rendererSettings);
+			tileRenderer.RenderNodes(previousValues, this.rendererSettings);
 			previousValues = activeSyncObject;
 		}
 
@@ -157,7 +157,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void OrderTemplate(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm, bool stroke)
 		{
 			base.OrderTemplate(path, gstate, ctm, stroke);
-			this.tileRenderer.EnableBookmark(this.previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
 			this.previousValues = this.activeSyncObject;
 		}
 
@@ -169,7 +169,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			if (gstate.EditXmlFile != null)
 			{
 				base.ShowAddin(color, gstate);
-				this.tileRenderer.EnableBookmark(previousValues, this.rendererSettings);
+				this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
 				previousValues = activeSyncObject;
 			}        
 		}
@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			if (gstate.EditXmlFile != null)
 			{
 				base.SortDrive(gstate);
-				tileRenderer.EnableBookmark(previousValues, rendererSettings);
+				tileRenderer.RenderNodes(previousValues, rendererSettings);
 				previousValues = activeSyncObject;
 			}
 		}
@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void OrderDockingPane(PdfRenderingGraphicsState gstate)
 		{
 			base.OrderDockingPane(gstate);
-			tileRenderer.EnableBookmark(previousValues, rendererSettings);
+			tileRenderer.RenderNodes(previousValues, rendererSettings);
 			previousValues = activeSyncObject;
 		}
 
@@ -203,7 +203,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// over again.
 			if ((object)previousValues != (object)activeSyncObject)
 			{
-				this.tileRenderer.EnableBookmark(previousValues, this.rendererSettings);
+				this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
 				previousValues = activeSyncObject;
 			}              
 		}
@@ -215,7 +215,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// Same reference check as OrderForm: only a changed value is flushed.
 			if ((object)previousValues != (object)activeSyncObject)
 			{
-				tileRenderer.EnableBookmark(previousValues, rendererSettings);
+				tileRenderer.RenderNodes(previousValues, rendererSettings);
 				previousValues = activeSyncObject;
 			}
 		}
@@ -226,7 +226,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// Unlike OrderForm and RebuildCondition, this always flushes, even when
 			// activeSyncObject did not change.
 			base.BuildStream(color1, color2, gstate, gstateCtm, softMaskGroup);
-			this.tileRenderer.EnableBookmark(this.previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
 			this.previousValues = this.activeSyncObject;
 		}
 
@@ -234,7 +234,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override void ConnectPackage(PdfRenderingGraphicsState gstate, PdfTransparencyGroup transparencyGroup)
 		{
 			base.ConnectPackage(gstate, transparencyGroup);
-			this.tileRenderer.EnableBookmark(previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
 			previousValues = activeSyncObject;
 		}
 	}
