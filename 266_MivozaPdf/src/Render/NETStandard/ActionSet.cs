@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 				path.OrderDockingPane(matrix);
 
-				glyph.SortCommand.Add(path);
+				glyph.Paths.Add(path);
 			}
 
 			return glyph;

@@ -898,9 +898,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 				pdfMatrix.TY = addressPosition.UncheckDockingPane[i].Y;
 				if (addressPosition.UncheckDockingPane[i].VectorGlyph != null)
 				{
-					for (int j = 0; j < addressPosition.UncheckDockingPane[i].VectorGlyph.SortCommand.Count; j++)
+					for (int j = 0; j < addressPosition.UncheckDockingPane[i].VectorGlyph.Paths.Count; j++)
 					{
-						Mivoza.Pdf.Rendering.Core.GraphicPath graphicPath2 = new Mivoza.Pdf.Rendering.Core.GraphicPath(addressPosition.UncheckDockingPane[i].VectorGlyph.SortCommand[j]);
+						Mivoza.Pdf.Rendering.Core.GraphicPath graphicPath2 = new Mivoza.Pdf.Rendering.Core.GraphicPath(addressPosition.UncheckDockingPane[i].VectorGlyph.Paths[j]);
 						graphicPath2.OrderDockingPane(pdfMatrix);
 						graphicPath2.ConnectDatabase(pdfMatrix.TX, pdfMatrix.TY);
 						graphicPath2.NavigateWindow();

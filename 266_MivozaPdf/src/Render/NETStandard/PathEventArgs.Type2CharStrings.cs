@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             path.RemoveFirst();
             PdfMatrix matrix = top?.sessionLength ?? new PdfMatrix(0.001, 0, 0, 0.001, 0, 0);
             path.Transform(matrix);
-            glyph.SortCommand.Add(path);
+            glyph.Paths.Add(path);
             return glyph;
         }
 

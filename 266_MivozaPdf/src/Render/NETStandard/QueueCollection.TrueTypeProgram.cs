@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             // undoes that for the font's own units per em.
             AppendContentPath(path, outline.EnableBookmark.ToArray(), 2.048 / CheckRegistry);
             path.RemoveFirst();
-            glyph.SortCommand.Add(path);
+            glyph.Paths.Add(path);
             return glyph;
         }
 

@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             try
             {
                 GraphicPath currntPath = DisconnectOutline(endPoints, outlinePoints, flags);
-                previousValues.SortCommand.Add(currntPath);
+                previousValues.Paths.Add(currntPath);
             }
             catch
             {

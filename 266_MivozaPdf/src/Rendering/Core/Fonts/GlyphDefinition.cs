@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Rendering.Core.Fonts
         /// Returns the live list, not a copy, so callers inside the assembly build the outline by
         /// adding paths to it directly.
         /// </summary>
-        internal List<GraphicPath> SortCommand
+        internal List<GraphicPath> Paths
         {
             get { return paths; }
         }
