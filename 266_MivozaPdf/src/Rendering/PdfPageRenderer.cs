@@ -550,7 +550,7 @@ namespace Mivoza.Pdf.Rendering
 
 						b.BinarizationFilter.Binarize(surface as PdfGray8StripRenderingSurface, b);
 						binarySurface = b.CreateStream();
-						(binarySurface as PaneScope).OrderTemplate = (surface.surfaceWidth + 7) >> 3;
+						(binarySurface as PaneScope).LineLength = (surface.surfaceWidth + 7) >> 3;
 						surface = b;
 					}
 					else

@@ -5,41 +5,41 @@ using Mivoza.Pdf.Rendering.RenderingSurfaces;
 namespace Mivoza.Pdf.Render.NETStandard
 {
     /// <summary>
-    /// Read-only stream view over a surface. outputCache holds the length and activeSyncObject the
+    /// Read-only stream view over a surface. streamLength holds the length and streamPosition the
     /// position.
     /// </summary>
     internal abstract class PackageManager : PdfStream
     {
-        protected PdfRenderingSurface rootLine;
-        protected long outputCache;
-        protected long activeSyncObject;
+        protected PdfRenderingSurface surface;
+        protected long streamLength;
+        protected long streamPosition;
 
         internal PackageManager(PdfRenderingSurface surface)
         {
-            this.rootLine = surface;
-            this.activeSyncObject = 0;
+            this.surface = surface;
+            this.streamPosition = 0;
         }
         
-        internal PdfRenderingSurface ShowAddin
+        internal PdfRenderingSurface Surface
         {
-            get { return this.rootLine; }
+            get { return this.surface; }
         }
 
         public override long Length
         {
-            get { return this.outputCache; }
+            get { return this.streamLength; }
         }
 
         public override long Position
         {
-            get { return this.activeSyncObject; }
+            get { return this.streamPosition; }
             set
             {
                 // Setting Position has no effect until a length is known; values above it are
                 // clamped.
-                if (this.outputCache > 0)
+                if (this.streamLength > 0)
                 {
-                    this.activeSyncObject = (value > this.outputCache) ? this.outputCache : value;
+                    this.streamPosition = (value > this.streamLength) ? this.streamLength : value;
                 }
             }
         }
@@ -98,31 +98,31 @@ namespace Mivoza.Pdf.Render.NETStandard
             switch (origin)
             {
                 case SeekOrigin.Begin:
-                    this.activeSyncObject = offset;
+                    this.streamPosition = offset;
                     break;
 
                 case SeekOrigin.Current:
-                    this.activeSyncObject += offset;
+                    this.streamPosition += offset;
                     break;
 
                 case SeekOrigin.End:
                     // SeekOrigin.End adds the offset to the end, so a negative offset moves back,
                     // and the result is clamped to the range 0 to Length.
-                    this.activeSyncObject = this.outputCache + offset;
+                    this.streamPosition = this.streamLength + offset;
                     break;
             }
 
-            if (this.activeSyncObject < 0)
+            if (this.streamPosition < 0)
             {
-                this.activeSyncObject = 0;
+                this.streamPosition = 0;
             }
 
-            if (this.activeSyncObject > this.outputCache)
+            if (this.streamPosition > this.streamLength)
             {
-                this.activeSyncObject = this.outputCache;
+                this.streamPosition = this.streamLength;
             }
 
-            return this.activeSyncObject;
+            return this.streamPosition;
         }
 
         public override int Peek()

@@ -7,15 +7,15 @@ namespace Mivoza.Pdf.Render.NETStandard
         private int lineLength;
 
         /// <summary>
-        /// lineLength defaults to 0 and must be set through OrderTemplate before Read is called, or
+        /// lineLength defaults to 0 and must be set through LineLength before Read is called, or
         /// the divide below throws.
         /// </summary>
         internal PaneScope(Rendering.RenderingSurfaces.PdfBlackWhiteStripRenderingSurface surface) : base(surface)
         {
-            this.outputCache = ((surface.surfaceWidth + 7)/8)*surface.surfaceHeight;
+            this.streamLength = ((surface.surfaceWidth + 7)/8)*surface.surfaceHeight;
         }
 
-        internal int OrderTemplate
+        internal int LineLength
         {
             get { return this.lineLength; }
             set
@@ -26,18 +26,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (this.outputCache == 0 || this.activeSyncObject == this.outputCache)
+            if (this.streamLength == 0 || this.streamPosition == this.streamLength)
                 return 0;
 
-            int length = (int)Math.Min(this.outputCache - this.activeSyncObject, count);
-            var bitmap = (this.rootLine as Rendering.RenderingSurfaces.PdfBlackWhiteStripRenderingSurface).Bitmap;
+            int length = (int)Math.Min(this.streamLength - this.streamPosition, count);
+            var bitmap = (this.surface as Rendering.RenderingSurfaces.PdfBlackWhiteStripRenderingSurface).Bitmap;
             // Turns the linear position into a row and an offset within that row, for example
             // position 25 with lineLength 10 gives row 2, offset 5.
-            var line = (int)(this.activeSyncObject / this.lineLength);
-            var position = (int)(this.activeSyncObject % this.lineLength);
+            var line = (int)(this.streamPosition / this.lineLength);
+            var position = (int)(this.streamPosition % this.lineLength);
 
             // Position moves ahead by the full amount before the rows are copied.
-            this.activeSyncObject += length;
+            this.streamPosition += length;
 
             int target, length1 = length;
 
