@@ -15,12 +15,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 			this.surface = surface;
 		}
 
-		internal override IMaskRenderingSurface ConnectDatabase()
+		internal override IMaskRenderingSurface GetMaskSurface()
 		{
 			return surface;
 		}
 
-		internal override void EnableBookmark(PageDesigner scanline)
+		internal override void RenderScanline(PageDesigner scanline)
 		{
 			int lineOffset = scanline.SortAspect;
 			int runCount = scanline.CleanDrive();

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// <summary>
 		/// Same packing as the grey-alpha writer: alpha in bits 8-15, mean grey in bits 0-7.
 		/// </summary>
-		internal override void RemovePlugin(int color)
+		internal override void SetColor(int color)
 		{
 			optionsList = color;
 			byte alpha = (byte)((color >> 24) & 0xff);
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			grayAlpha = (alpha << 8) | lum;
 		}
 
-		internal override void EnableBookmark(PageDesigner scanline)
+		internal override void RenderScanline(PageDesigner scanline)
 		{
 			ProcessSite runLocation;
 			int lineOffset = scanline.SortAspect;
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// <summary>
 		/// Builds grey/alpha pairs in rowBuffer. length must not exceed 16384.
 		/// </summary>
-		internal override void DisconnectDomain(int x, int y, int length, int[] colors, int colorOffset, byte[] covers, int cover)
+		internal override void BlendSpan(int x, int y, int length, int[] colors, int colorOffset, byte[] covers, int cover)
 		{
 			{
 				byte red, green, blue, alpha, lum;
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			this.nextColor.SortCommand(surface.Bitmap, (y - surface.Bounds.Y1) * surface.surfaceWidth + (x - surface.Bounds.X1), length, rowBuffer, 0, covers, cover);
 		}
 
-		internal override void OpenMemory(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
+		internal override void BlendSurface(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
 		{
 			byte[] srcBuf = (source as PdfByteRenderingSurface).Bitmap;
 			int srcOffset = srcX;

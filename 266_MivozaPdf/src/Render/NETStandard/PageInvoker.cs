@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Fills each coverage run of one scanline with the solid colour in optionsList. Runs are
 		/// read from index 1 up to and including the count that CleanDrive returns.
 		/// </summary>
-		internal override void EnableBookmark(PageDesigner scanline)
+		internal override void RenderScanline(PageDesigner scanline)
 		{
 			ProcessSite runLocation;
 			int lineOffset = scanline.SortAspect;
@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Unpacks each ARGB int into the byte order R, G, B, A. length must not exceed
 		/// BufferPixels (32768).
 		/// </summary>
-		internal override void DisconnectDomain(int x, int y, int length, int[] colors, int colorOffset, byte[] covers, int cover)
+		internal override void BlendSpan(int x, int y, int length, int[] colors, int colorOffset, byte[] covers, int cover)
 		{
 			for (int i = 0; i < length; i++)
 			{
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					length, rowBuffer, 0, covers, cover);
 		}
 
-		internal override void OpenMemory(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
+		internal override void BlendSurface(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
 		{
 			// The source must be a PdfByteRenderingSurface with 4 bytes per pixel, because the
 			// source index below is scaled by 4.

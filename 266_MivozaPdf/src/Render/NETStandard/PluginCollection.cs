@@ -15,12 +15,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal PluginCollection(PdfByteRenderingSurface surface)
 		{
 			this.surface = surface;
-			// Room for 16384 pixels of 4 bytes each. length in DisconnectDomain must stay within
+			// Room for 16384 pixels of 4 bytes each. length in BlendSpan must stay within
 			// that.
 			rowBuffer = new byte[16384 * 4];
 		}
 
-		internal override void EnableBookmark(PageDesigner scanline)
+		internal override void RenderScanline(PageDesigner scanline)
 		{
 			ProcessSite runLocation;
 			int lineOffset = scanline.SortAspect;
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		internal override void DisconnectDomain(int x, int y, int length, int[] colors, int colorOffset, byte[] covers, int cover)
+		internal override void BlendSpan(int x, int y, int length, int[] colors, int colorOffset, byte[] covers, int cover)
 		{
 			for (int i = 0; i < length; i++)
 			{
@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					length, rowBuffer, 0, covers, cover);
 		}
 
-		internal override void OpenMemory(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
+		internal override void BlendSurface(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
 		{
 			byte[] srcBuf = (source as PdfByteRenderingSurface).Bitmap;
 			int srcOffset = srcX;

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// 0x80FF0000 gives alpha 128 and grey 255 / 3 = 85, so grayAlpha is 0x8055. The sum is at
 		/// most 765, so the mean always fits in a byte.
 		/// </summary>
-		internal override void RemovePlugin(int color)
+		internal override void SetColor(int color)
 		{
 			optionsList = color;
 			byte alpha = (byte)((color >> 24) & 0xff);
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			grayAlpha = (alpha << 8) | lum;
 		}
 
-		internal override void EnableBookmark(PageDesigner scanline)
+		internal override void RenderScanline(PageDesigner scanline)
 		{
 			ProcessSite runLocation;
 			int lineOffset = scanline.SortAspect;
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// <summary>
 		/// rowBuffer holds 16384 pixels of 2 bytes each, so length must stay within BufferPixels.
 		/// </summary>
-		internal override void DisconnectDomain(int x, int y, int length, int[] colors, int colorOffset, byte[] covers, int cover)
+		internal override void BlendSpan(int x, int y, int length, int[] colors, int colorOffset, byte[] covers, int cover)
 		{
 			{
 				byte red, green, blue, alpha, lum;
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Source offsets also step 2 bytes per pixel, so the source must be grey with alpha as
 		/// well.
 		/// </summary>
-		internal override void OpenMemory(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
+		internal override void BlendSurface(PdfRenderingSurface source, int srcX, int srcY, int width, int height, int dstX, int dstY, IMaskRenderingSurface mask, int maskOrigin)
 		{
 			byte[] srcBuf = (source as PdfByteRenderingSurface).Bitmap;
 			int srcOffset = srcX;

@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.buffer = new byte[4 * MaxSpanLength];
         }
 
-        internal override void EnableBookmark(PageDesigner span)
+        internal override void RenderScanline(PageDesigner span)
         {
             int y = span.SortAspect;
 
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// <summary>
         /// Here width is used as the destination row, not as a span width.
         /// </summary>
-        internal override void DisconnectDomain(int position, int width, int count, int[] buf, int bufSize, byte[] shape, int bufOffset)
+        internal override void BlendSpan(int position, int width, int count, int[] buf, int bufSize, byte[] shape, int bufOffset)
         {
             for (int i = 0; i < count; i++)
             {
@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.nextColor.AllocatePath(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 4, count, buffer, 0, shape, bufOffset);
         }
 
-        internal override void OpenMemory(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
+        internal override void BlendSurface(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
         {
             var image_data = (image as PdfStripRenderingSurface<byte>).Bitmap;
             var shape = srcX;
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// The top byte is kept as one value and the other three bytes are averaged into k; e.g.
         /// 0x80306090 gives k = 0x60 and grayAlpha = 0x8060.
         /// </summary>
-        internal override void RemovePlugin(int color)
+        internal override void SetColor(int color)
         {
             optionsList = color;
             byte r = (byte)(color >> 24 & 0xff);
@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             grayAlpha = r << 8 | k;
         }
 
-        internal override void EnableBookmark(PageDesigner span)
+        internal override void RenderScanline(PageDesigner span)
         {
             int y = span.SortAspect;
             int n = span.CleanDrive();
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             }
         }
 
-        internal override void DisconnectDomain(int position, int width, int count, int[] buf, int bufSize, byte[] shape, int bufOffset)
+        internal override void BlendSpan(int position, int width, int count, int[] buf, int bufSize, byte[] shape, int bufOffset)
         {
             byte r, g, b, a;
             for (int i = 0; i < count; i++)
@@ -151,7 +151,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.nextColor.BatchBuildIcon(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 2, count, this.buffer, 0, shape, bufOffset);
         }
 
-        internal override void OpenMemory(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
+        internal override void BlendSurface(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
         {
             var image_data = (image as MemoryList).Bitmap;
 
@@ -200,7 +200,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.buffer = new byte[2 * MaxSpanLength];
         }
 
-        internal override void RemovePlugin(int color)
+        internal override void SetColor(int color)
         {
             optionsList = color;
             byte r = (byte)(color >> 24 & 0xff);
@@ -211,7 +211,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             grayAlpha = r << 8 | k;
         }
 
-        internal override void EnableBookmark(PageDesigner span)
+        internal override void RenderScanline(PageDesigner span)
         {
             int y = span.SortAspect;
             int n = span.CleanDrive();
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             }
         }
 
-        internal override void DisconnectDomain(int position, int width, int count, int[] buf, int bufSize, byte[] shape, int bufOffset)
+        internal override void BlendSpan(int position, int width, int count, int[] buf, int bufSize, byte[] shape, int bufOffset)
         {
             byte r, g, b, a;
             for (int i = 0; i < count; i++)
@@ -245,7 +245,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.nextColor.SortCommand(bitmap[width - this.surface.Bounds.Y1], position - this.surface.Bounds.X1, count, this.buffer, 0, shape, bufOffset);
         }
 
-        internal override void OpenMemory(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
+        internal override void BlendSurface(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
         {
             var image_data = (image as MemoryList).Bitmap;
 
@@ -291,7 +291,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.surface = image;
         }
 
-        internal override void EnableBookmark(PageDesigner span)
+        internal override void RenderScanline(PageDesigner span)
         {
             int y = span.SortAspect;
 
@@ -302,12 +302,12 @@ namespace Mivoza.Pdf.Render.NETStandard
             }
         }
 
-        internal override void DisconnectDomain(int position, int width, int count, int[] buf, int bufSize, byte[] shape, int bufOffset)
+        internal override void BlendSpan(int position, int width, int count, int[] buf, int bufSize, byte[] shape, int bufOffset)
         {
             this.nextColor.AllocatePath(surface.Bitmap[width - surface.Bounds.Y1], position - surface.Bounds.X1, count, buf, bufSize, shape, bufOffset);
         }
 
-        internal override void OpenMemory(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
+        internal override void BlendSurface(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
         {
             var image_data = (image as PdfStripRenderingSurface<int>).Bitmap;
             var shape      = srcX;
@@ -350,7 +350,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.buffer = new byte[4 * MaxSpanLength];
         }
 
-        internal override void EnableBookmark(PageDesigner span)
+        internal override void RenderScanline(PageDesigner span)
         {
             int y = span.SortAspect;
             int n = span.CleanDrive();
@@ -364,7 +364,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             }
         }
 
-        internal override void DisconnectDomain(int position, int width, int count, int[] buf, int bufSize, byte[] shape, int bufOffset)
+        internal override void BlendSpan(int position, int width, int count, int[] buf, int bufSize, byte[] shape, int bufOffset)
         {
             for (var i = 0; i < count; i++)
             {
@@ -379,7 +379,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.nextColor.ExtractProcess(this.surface.Bitmap[width - this.surface.Bounds.Y1], (position - this.surface.Bounds.X1) * 3, count, this.buffer, 0, shape, bufOffset);
         }
 
-        internal override void OpenMemory(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
+        internal override void BlendSurface(PdfRenderingSurface image, int srcX, int srcY, int count, int rows, int dstX, int dstY, IMaskRenderingSurface mask, int maskBasePos)
         {
             var image_data = (image as PdfStripRenderingSurface<byte>).Bitmap;
             var shape      = srcX;
@@ -424,12 +424,12 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Returns the surface written to, so callers can read this blender's target back as a
         /// mask.
         /// </summary>
-        internal override IMaskRenderingSurface ConnectDatabase()
+        internal override IMaskRenderingSurface GetMaskSurface()
         {
             return mask;
         }
 
-        internal override void EnableBookmark(PageDesigner span)
+        internal override void RenderScanline(PageDesigner span)
         {
             int y = span.SortAspect;
             int n = span.CleanDrive();

@@ -407,7 +407,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			EmulatorEventArgs renderer = surface.GetScanlineRenderer(0);
 			SymbolQueue top = stateStack.Peek();
 			renderer.nextColor = blendModes[(int)top.activeSyncObject];
-			renderer.OpenMemory(source, sourceX, sourceY, width, height, destX, destY, mask, options);
+			renderer.BlendSurface(source, sourceX, sourceY, width, height, destX, destY, mask, options);
 		}
 		internal void SortContext(GraphicPattern pattern, double opacity) {
 			SymbolQueue top = stateStack.Peek();

@@ -289,7 +289,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		{
 			// The shared cache object is updated in place, so every caller receives the same
 			// instance.
-			scanlineRenderer.RemovePlugin(value);
+			scanlineRenderer.SetColor(value);
 			return scanlineRenderer;
 		}
 
