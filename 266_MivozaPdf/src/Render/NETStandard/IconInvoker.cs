@@ -105,15 +105,15 @@ namespace Mivoza.Pdf.Render.NETStandard {
 
 			renderer = new ToolbarLoader(renderingSurface);
 
-			renderer.BuildStream(renderingSurface.Bounds.X1, renderingSurface.Bounds.Y1, renderingSurface.Bounds.Width, renderingSurface.Bounds.Height);
+			renderer.ClipRectangle(renderingSurface.Bounds.X1, renderingSurface.Bounds.Y1, renderingSurface.Bounds.Width, renderingSurface.Bounds.Height);
 
 			envMatrix = new PdfMatrix(renderingMatrix);
 			envMatrix.Multiply(PdfMatrix.ScaledMatrix(sx, sy), true);
 
 			pageTransformMatrix = new PdfMatrix(envMatrix);
 
-			renderer.DisposeAddin(envMatrix);
-			renderer.SortAspect(pageTransformMatrix);
+			renderer.SetBaseMatrix(envMatrix);
+			renderer.SetPatternMatrix(pageTransformMatrix);
 
 			this.snapRectanglesToGrid = snapRectanglesToGrid;
 
@@ -134,19 +134,19 @@ namespace Mivoza.Pdf.Render.NETStandard {
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void SaveGraphicsState(PdfRenderNode node, PdfMatrix renderingMatrix) {
-			renderer.ConnectProcess(node.DisplayItem as string);
+			renderer.SaveState(node.DisplayItem as string);
 		}
 
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void RestoreGraphicsState(PdfRenderNode node, PdfMatrix renderingMatrix) {
-			renderer.SortDrive(node.DisplayItem as string);
+			renderer.RestoreState(node.DisplayItem as string);
 		}
 
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void SetBlendMode(PdfRenderNode node) {
-			renderer.OrderTemplate(node.BlendMode);
+			renderer.SetBlendMode(node.BlendMode);
 		}
 
 
@@ -161,15 +161,15 @@ namespace Mivoza.Pdf.Render.NETStandard {
 			node.ColorSpace.ConvertToRgb(node.Color, 0, staticBuffer, 0);
 			staticBuffer[3] = (byte)(node.Alpha * 255);
 
-			renderer.UncheckTreeNode(node.CTM);
-			renderer.OrderDockingPane(node.DisplayItem as GraphicPath, node.StrokeCtx, (node.Flags & 1) == 1, staticBuffer);
+			renderer.SetMatrix(node.CTM);
+			renderer.StrokePath(node.DisplayItem as GraphicPath, node.StrokeCtx, (node.Flags & 1) == 1, staticBuffer);
 		}
 
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ClipStrokePath(PdfRenderNode node, PdfMatrix renderingMatrix) {
-			renderer.UncheckTreeNode(node.CTM);
-			renderer.RebuildCondition(node.DisplayItem as GraphicPath, node.StrokeCtx, PdfFillMode.NonZeroWinding, false);
+			renderer.SetMatrix(node.CTM);
+			renderer.ClipPath(node.DisplayItem as GraphicPath, node.StrokeCtx, PdfFillMode.NonZeroWinding, false);
 		}
 		/// <summary>
 		/// Returns true only for a single closed axis-aligned rectangle: a move-to, exactly three
@@ -305,7 +305,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public void FillPath(PdfRenderNode node, PdfMatrix renderingMatrix) {
-			renderer.UncheckTreeNode(node.CTM);
+			renderer.SetMatrix(node.CTM);
 
 			node.ColorSpace.ConvertToRgb(node.Color, 0, staticBuffer, 0);
 			staticBuffer[3] = (byte)(node.Alpha * 255);
@@ -340,7 +340,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 
             // Bit 2 of Flags selects even-odd filling, and the aa result is passed to the renderer
             // as its grid-snap switch.
-            renderer.OrderForm(node.DisplayItem as GraphicPath, (node.Flags & 2) == 2 ? PdfFillMode.EvenOdd : PdfFillMode.NonZeroWinding, aa, staticBuffer);
+            renderer.FillPath(node.DisplayItem as GraphicPath, (node.Flags & 2) == 2 ? PdfFillMode.EvenOdd : PdfFillMode.NonZeroWinding, aa, staticBuffer);
 		}
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -394,10 +394,10 @@ namespace Mivoza.Pdf.Render.NETStandard {
 				// A rectangular clip becomes a plain integer clip box and bypasses the path
 				// rasterizer. The origin is rounded to the nearest pixel, for example 10.6 becomes
 				// 11.
-				renderer.BuildStream((int)(minX + 0.5), (int)(minY + 0.5), w, h);
+				renderer.ClipRectangle((int)(minX + 0.5), (int)(minY + 0.5), w, h);
             } else {
-				renderer.UncheckTreeNode(node.CTM);
-				renderer.RebuildCondition(node.DisplayItem as GraphicPath, null, ((node.Flags & 2) == 2) ? PdfFillMode.EvenOdd : PdfFillMode.NonZeroWinding, evenOdd);
+				renderer.SetMatrix(node.CTM);
+				renderer.ClipPath(node.DisplayItem as GraphicPath, null, ((node.Flags & 2) == 2) ? PdfFillMode.EvenOdd : PdfFillMode.NonZeroWinding, evenOdd);
             }
         }
 
@@ -420,7 +420,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 			matrix.Multiply(shading.CTM);
 
 			int cx = 0, cy = 0, cw = 0, ch = 0;
-			renderer.CleanDrive(ref cx, ref cy, ref cw, ref ch);
+			renderer.GetClipBounds(ref cx, ref cy, ref cw, ref ch);
 
 			// An empty current clip means nothing can be visible, so the shading is skipped before
 			// any surface is allocated.
@@ -456,7 +456,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 
 			// The shading is drawn on its own surface whose origin is the top-left of
 			// shadingBounds. For example, bounds starting at (120, 40) map to (0, 0) on that
-			// surface, and OrderSolution later puts it back at (120, 40).
+			// surface, and DrawSurface later puts it back at (120, 40).
 			PdfMatrix surfaceMatrix = PdfMatrix.TranslatedMatrix(-shadingBounds.X1, -shadingBounds.Y1);
 			double[] surfaceBounds = surfaceMatrix.TransformRectangle(shadingBounds.X1, shadingBounds.Y1, shadingBounds.X2, shadingBounds.Y2);
 
@@ -586,9 +586,9 @@ namespace Mivoza.Pdf.Render.NETStandard {
 
             // The current soft mask, if any, is applied when the shading surface is composited at
             // its device offset.
-            IMaskRenderingSurface args = renderer.NavigateWindow();
+            IMaskRenderingSurface args = renderer.GetClipMask();
 			
-			renderer.OrderSolution(shadingSurface, 0, 0, shadingSurface.surfaceWidth, shadingSurface.surfaceHeight, shadingBounds.X1, shadingBounds.Y1, args, 0);
+			renderer.DrawSurface(shadingSurface, 0, 0, shadingSurface.surfaceWidth, shadingSurface.surfaceHeight, shadingBounds.X1, shadingBounds.Y1, args, 0);
 		}
 
 
@@ -605,30 +605,30 @@ namespace Mivoza.Pdf.Render.NETStandard {
 			var imageSurface = img.Image as ImageRenderingSurface;
 			var imageStream = imageSurface.PixelProvider.Image.ImageStream as PdfImageStream;
 
-			renderer.UncheckTreeNode(node.CTM);
+			renderer.SetMatrix(node.CTM);
 
 			// A first strip holding exactly 4 bytes per pixel is treated as ready-made 32-bit
 			// pixels. After that come non-palette images, then 8-bit palette images, then 1, 2 and
 			// 4-bit palette images; other bit depths with a palette draw nothing.
 			if (imageStream.Strips[0].Length == (imageSurface.Width * imageSurface.Height * 4)) { 
-				renderer.AttachMenu(imageSurface.PixelProvider.Image, node.Alpha, ctmLine);
+				renderer.DrawMaskedImage(imageSurface.PixelProvider.Image, node.Alpha, ctmLine);
 				return;
 			}
 
 			if (imageSurface.PixelProvider.Image.Palette == null) {
-				renderer.AddWindow(imageSurface.PixelProvider.Image, node.Alpha, ctmLine);
+				renderer.DrawImage(imageSurface.PixelProvider.Image, node.Alpha, ctmLine);
                 return;
             }
 
 			if (imageSurface.PixelProvider.Image.BitsPerComponent == 8) {
-				renderer.SplitDockingPane(imageSurface.PixelProvider.Image, node.Alpha, ctmLine);
+				renderer.Draw8BitPaletteImage(imageSurface.PixelProvider.Image, node.Alpha, ctmLine);
                 return;
             }
 
 
             int bpc = imageSurface.PixelProvider.Image.BitsPerComponent;
             if (bpc == 1 || bpc == 2 || bpc == 4) {
- 				renderer.DetachMethod(imageSurface.PixelProvider.Image, imageSurface.PixelProvider.Image.Palette, node.Alpha, false);
+ 				renderer.DrawPaletteImage(imageSurface.PixelProvider.Image, imageSurface.PixelProvider.Image.Palette, node.Alpha, false);
 			}
 		}
 
@@ -672,10 +672,10 @@ namespace Mivoza.Pdf.Render.NETStandard {
 			palleete[6] = staticBuffer[2]; 
 			palleete[7] = 255;
 
-			renderer.UncheckTreeNode(node.CTM);
+			renderer.SetMatrix(node.CTM);
 
 			ImageRenderingSurface imageSurface = img.Image as ImageRenderingSurface;
-			renderer.DetachMethod(imageSurface.PixelProvider.Image, palleete, node.Alpha, false);
+			renderer.DrawPaletteImage(imageSurface.PixelProvider.Image, palleete, node.Alpha, false);
 		}
 
 
@@ -741,13 +741,13 @@ namespace Mivoza.Pdf.Render.NETStandard {
 			renderingSurface = renderingSurface.CreateCompatibleSurface(0, 0, w, h);
 			renderer = new ToolbarLoader(renderingSurface);
 
-			renderer.BuildStream(0, 0, w, h);
-			renderer.SortAspect(pageTransformMatrix);
+			renderer.ClipRectangle(0, 0, w, h);
+			renderer.SetPatternMatrix(pageTransformMatrix);
 			
-			renderer.DisposeAddin(tMatrix);
+			renderer.SetBaseMatrix(tMatrix);
 			// The tile starts fully transparent, so areas the pattern does not paint show the page
 			// through.
-			renderer.ResolveOptions(255, 255, 255, 0);
+			renderer.Clear(255, 255, 255, 0);
 
 			envMatrix = tMatrix;
 		}
@@ -800,7 +800,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 
 			// The outer transform is restored from the popped renderer, not from a saved copy of
 			// envMatrix.
-			envMatrix = renderer.RemovePlugin;
+			envMatrix = renderer.BaseMatrix;
 		}
 
 
@@ -818,7 +818,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 				return;
 			}
 
-			renderer.SortContext(pattern, node.Alpha);
+			renderer.DrawPattern(pattern, node.Alpha);
 		}
 
 
@@ -866,9 +866,9 @@ namespace Mivoza.Pdf.Render.NETStandard {
 			BoundingBox maskBounds = new BoundingBox(minX, minY, maxX, maxY);
 			BoundingBox clipRect = new BoundingBox(); 
 
-			renderer.CleanDrive(ref clipRect.X1, ref clipRect.Y1, ref clipRect.X2, ref clipRect.Y2);
+			renderer.GetClipBounds(ref clipRect.X1, ref clipRect.Y1, ref clipRect.X2, ref clipRect.Y2);
 
-			// CleanDrive returns x, y, width and height, so X2 and Y2 become right and bottom
+			// GetClipBounds returns x, y, width and height, so X2 and Y2 become right and bottom
 			// edges here. For example, x = 10 and width = 50 gives X2 = 60.
 			clipRect.X2 = clipRect.X1 + clipRect.X2;
 			clipRect.Y2 = clipRect.Y1 + clipRect.Y2;
@@ -895,9 +895,9 @@ namespace Mivoza.Pdf.Render.NETStandard {
 				envMatrix.TX -= maskBounds.X1;
 				envMatrix.TY -= maskBounds.Y1;
 
-				renderer.DisposeAddin(envMatrix);
-				renderer.SortAspect(envMatrix);
-				renderer.BuildStream(0, 0, maskBounds.Width, maskBounds.Height);
+				renderer.SetBaseMatrix(envMatrix);
+				renderer.SetPatternMatrix(envMatrix);
+				renderer.ClipRectangle(0, 0, maskBounds.Width, maskBounds.Height);
 			
 				softMask.SoftMaskSurface = maskSurface;
 				softMask.SoftMaskBounds = maskBounds;
@@ -921,7 +921,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 
 				cs.ConvertToRgb(softMask.BackdropColor, 0, backgroundColor, 0);
 
-				renderer.ResolveOptions(backgroundColor[0], backgroundColor[1], backgroundColor[2], (byte)255);
+				renderer.Clear(backgroundColor[0], backgroundColor[1], backgroundColor[2], (byte)255);
 			}
 		}
 
@@ -962,7 +962,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 					// The mask is widened to the parent renderer's clip box (x, y, width, height
 					// turned into edges) before the transfer function runs, so areas outside the
 					// drawn bounds also get the function's output for zero.
-					maskRenderingSurfaceCache.CleanDrive(ref transferBounds.X1, ref transferBounds.Y1, ref transferBounds.X2, ref transferBounds.Y2);
+					maskRenderingSurfaceCache.GetClipBounds(ref transferBounds.X1, ref transferBounds.Y1, ref transferBounds.X2, ref transferBounds.Y2);
 
 					transferBounds.X2 = transferBounds.X1 + transferBounds.X2;
 					transferBounds.Y2 = transferBounds.Y1 + transferBounds.Y2;
@@ -983,7 +983,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 			renderer = maskRenderingSurfaceCache;
 			renderingSurface = maskParentSurface;
 
-			envMatrix = renderer.RemovePlugin;
+			envMatrix = renderer.BaseMatrix;
 		}
 
 
@@ -1005,7 +1005,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 			}
 
 			// A null mask is passed through too; this clears any active soft mask.
-			renderer.ConnectPackage(maskRenderingSurface);
+			renderer.SetSoftMask(maskRenderingSurface);
 		}
 
 
@@ -1074,7 +1074,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 
 			BoundingBox clipRect = new BoundingBox();
 
-			renderer.CleanDrive(ref clipRect.X1, ref clipRect.Y1, ref clipRect.X2, ref clipRect.Y2);
+			renderer.GetClipBounds(ref clipRect.X1, ref clipRect.Y1, ref clipRect.X2, ref clipRect.Y2);
 
 			clipRect.X2 = clipRect.X1 + clipRect.X2;
 			clipRect.Y2 = clipRect.Y1 + clipRect.Y2;
@@ -1089,7 +1089,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 			} else {
 				// The last argument appears to be passed as true for a non-isolated group drawn
 				// with Normal blending, going by the arguments passed; it is false otherwise.
-				renderingSurface = renderingSurface.CreateCompatibleSurface(transparencyGroupBounds.X1, transparencyGroupBounds.Y1, transparencyGroupBounds.Width, transparencyGroupBounds.Height, !group.Isolated && (renderer.ShowAddin() == PdfBlendMode.Normal));
+				renderingSurface = renderingSurface.CreateCompatibleSurface(transparencyGroupBounds.X1, transparencyGroupBounds.Y1, transparencyGroupBounds.Width, transparencyGroupBounds.Height, !group.Isolated && (renderer.GetBlendMode() == PdfBlendMode.Normal));
 				renderingSurface.SetLocation(0, 0);
 
 				renderer = new ToolbarLoader(renderingSurface);
@@ -1097,28 +1097,28 @@ namespace Mivoza.Pdf.Render.NETStandard {
 				envMatrix.TX -= transparencyGroupBounds.X1;
 				envMatrix.TY -= transparencyGroupBounds.Y1;
 
-				renderer.DisposeAddin(envMatrix);
-				renderer.SortAspect(pageTransformMatrix);
-				renderer.BuildStream(0, 0, transparencyGroupBounds.Width, transparencyGroupBounds.Height);
+				renderer.SetBaseMatrix(envMatrix);
+				renderer.SetPatternMatrix(pageTransformMatrix);
+				renderer.ClipRectangle(0, 0, transparencyGroupBounds.Width, transparencyGroupBounds.Height);
 			}
 
 			// The group bounds are kept on the group's renderer so that EndTransparencyGroup can
 			// composite the surface back at the same device offset.
-			renderer.OpenMemory = transparencyGroupBounds; 
+			renderer.State = transparencyGroupBounds; 
 		}
 
 
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void EndTransparencyGroup(PdfRenderNode node) {
-			BoundingBox transparencyGroupBounds = renderer.OpenMemory as BoundingBox;
+			BoundingBox transparencyGroupBounds = renderer.State as BoundingBox;
 
 			ToolbarLoader transparnecyRenderingSurfaceCache = renderingCache.Pop();
 			PdfRenderingSurface transparencyParentSurface = renderingSurfaceCache.Pop();
 
 			IMaskRenderingSurface maskRenderingSurface = null;
 
-			IMaskRenderingSurface parentRenderingSurface = transparnecyRenderingSurfaceCache.NavigateWindow();
+			IMaskRenderingSurface parentRenderingSurface = transparnecyRenderingSurfaceCache.GetClipMask();
 
 			if (parentRenderingSurface != null) {
 				// Only the part of the parent's soft mask that covers the group is extracted, so
@@ -1132,12 +1132,12 @@ namespace Mivoza.Pdf.Render.NETStandard {
 				renderingSurface.AdjustAlpha((byte)((node.Alpha * 255) + 0.5));
 			}
 
-			transparnecyRenderingSurfaceCache.OrderSolution(renderingSurface, 0, 0, renderingSurface.surfaceWidth, renderingSurface.surfaceHeight, transparencyGroupBounds.X1, transparencyGroupBounds.Y1, maskRenderingSurface, 0);
+			transparnecyRenderingSurfaceCache.DrawSurface(renderingSurface, 0, 0, renderingSurface.surfaceWidth, renderingSurface.surfaceHeight, transparencyGroupBounds.X1, transparencyGroupBounds.Y1, maskRenderingSurface, 0);
 			
 			renderer = transparnecyRenderingSurfaceCache;
 			renderingSurface = transparencyParentSurface;
 
-			envMatrix = renderer.RemovePlugin;
+			envMatrix = renderer.BaseMatrix;
 		}
 
 

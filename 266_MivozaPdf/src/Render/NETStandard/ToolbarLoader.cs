@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			edgeBuffer = new DeviceStack();
 			maskContext = new ContextDesigner();
 			stateStack = new Stack<SymbolQueue>();
-			// The bottom state clips to the whole surface; SortDrive never pops it.
+			// The bottom state clips to the whole surface; RestoreState never pops it.
 			ConditionSite clip = new ConditionSite();
 			clip.previousValues = new BoundingBox(surface.Bounds);
 			clip.addressPosition = new BoundingBox(surface.Bounds);
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			blendModes[14] = new ConnectionInfo();
 			blendModes[15] = new ConnectionInfo();
 		}
-		internal object OpenMemory {
+		internal object State {
 			get {
 				return state;
 			}
@@ -69,59 +69,59 @@ namespace Mivoza.Pdf.Render.NETStandard
 				state = value;
 			}
 		}
-		internal PdfMatrix RemovePlugin {
+		internal PdfMatrix BaseMatrix {
 			get {
 				return baseMatrix;
 			}
 		}
-		internal PdfRenderingSurface ConnectDatabase {
+		internal PdfRenderingSurface Surface {
 			get {
 				return surface;
 			}
 		}
-		internal IMaskRenderingSurface NavigateWindow() {
+		internal IMaskRenderingSurface GetClipMask() {
 			return stateStack.Peek().activeWrapper.activeWrapper;
 		}
-		internal void UncheckTreeNode(PdfMatrix matrix) {
+		internal void SetMatrix(PdfMatrix matrix) {
 			// The current transform is always rebuilt from the base, so repeated calls do not
 			// accumulate.
 			currentMatrix = new PdfMatrix(baseMatrix);
 			currentMatrix.Multiply(matrix);
 		}
-		internal void DisposeAddin(PdfMatrix matrix) {
+		internal void SetBaseMatrix(PdfMatrix matrix) {
 			baseMatrix = new PdfMatrix(matrix);
 		}
-		internal void SortAspect(PdfMatrix matrix) {
+		internal void SetPatternMatrix(PdfMatrix matrix) {
 			patternMatrix = new PdfMatrix(matrix);
 		}
-		internal void CleanDrive(ref int x, ref int y, ref int width, ref int height) {
+		internal void GetClipBounds(ref int x, ref int y, ref int width, ref int height) {
 			SymbolQueue top = stateStack.Peek();
 			x = top.activeWrapper.addressPosition.X1;
 			y = top.activeWrapper.addressPosition.Y1;
 			width = top.activeWrapper.addressPosition.Width;
 			height = top.activeWrapper.addressPosition.Height;
 		}
-		internal void ResolveOptions(byte red, byte green, byte blue, byte alpha) {
+		internal void Clear(byte red, byte green, byte blue, byte alpha) {
 			surface.Clear(red, green, blue, alpha);
 		}
-		internal void ConnectProcess(string name) {
+		internal void SaveState(string name) {
 			// The new state copies the clip and blend mode of the top, tagged with the name so
-			// SortDrive can pop back to it.
+			// RestoreState can pop back to it.
 			SymbolQueue newState = new SymbolQueue(stateStack.Peek());
 			newState.addressPosition = name;
 			stateStack.Push(newState);
 		}
-		internal void OrderTemplate(PdfBlendMode blendMode) {
+		internal void SetBlendMode(PdfBlendMode blendMode) {
 			stateStack.Peek().activeSyncObject = blendMode;
 		}
-		internal PdfBlendMode ShowAddin() {
+		internal PdfBlendMode GetBlendMode() {
 			return stateStack.Peek().activeSyncObject;
 		}
 		/// <summary>
 		/// A null name pops one state. A named pop discards states until one tagged with that name
 		/// is removed, stopping early when only the bottom state is left.
 		/// </summary>
-		internal void SortDrive(string name) {
+		internal void RestoreState(string name) {
 			if (stateStack.Count > 1) {
 				if (name != null) {
 					SymbolQueue popped = stateStack.Pop();
@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 			}
 		}
-		internal void OrderDockingPane(GraphicPath path, StrokeContext stroke, bool antialias, byte[] color) {
+		internal void StrokePath(GraphicPath path, StrokeContext stroke, bool antialias, byte[] color) {
 			edgeBuffer.ExtractProcess();
 			// Stroke flattening tolerance follows the transform's expansion but is never below 1.
 			double expansion = currentMatrix.Expansion;
@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			PluginOptions filler = new PluginOptions();
 			filler.SortCommand(rasterizer, paintContext, renderer, false);
 		}
-		internal void OrderForm(GraphicPath path, PdfFillMode fillMode, bool antialias, byte[] color) {
+		internal void FillPath(GraphicPath path, PdfFillMode fillMode, bool antialias, byte[] color) {
 			edgeBuffer.ExtractProcess();
 			DeviceHelper flattener = new DeviceHelper(1);
 			flattener.ShowAddin(path.Start, currentMatrix, true);
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Adds a path, or its stroke outline, to the current clip; combine with an intersecting
 		/// clip lets the mask be rasterized without bounding it to the current clip box.
 		/// </summary>
-		internal void RebuildCondition(GraphicPath path, StrokeContext stroke, PdfFillMode fillMode, bool combine) {
+		internal void ClipPath(GraphicPath path, StrokeContext stroke, PdfFillMode fillMode, bool combine) {
 			edgeBuffer.ExtractProcess();
 			DeviceHelper flattener = new DeviceHelper(1);
 			if (stroke != null) {
@@ -252,7 +252,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			top.activeWrapper.SortGroup(mask, clipBox, combine);
 		}
-		internal void BuildStream(int x, int y, int width, int height) {
+		internal void ClipRectangle(int x, int y, int width, int height) {
 			SymbolQueue top = stateStack.Peek();
 			// The rectangle is cut to the current clip before an existing mask is cropped to it.
 			BoundingBox box = new BoundingBox(x, y, x + width, y + height);
@@ -263,10 +263,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			top.activeWrapper.SortGroup(mask, box, false);
 		}
-		internal void ConnectPackage(IMaskRenderingSurface mask) {
+		internal void SetSoftMask(IMaskRenderingSurface mask) {
 			stateStack.Peek().activeWrapper.DeployDatabase(mask);
 		}
-		internal void SearchIcon(ConnectionContext image, ConnectionContext mask, bool antialias) {
+		internal void DrawImageSource(ConnectionContext image, ConnectionContext mask, bool antialias) {
 			PdfMatrix imageMatrix = new PdfMatrix(currentMatrix);
 			// Images are drawn on the unit square; scaling by the reciprocal size and inverting
 			// maps device pixels back to image pixels.
@@ -310,16 +310,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Device size in pixels of the unit square's edges under currentMatrix, rounded to
 		/// nearest.
 		/// </summary>
-		private void AttachCommand(out int width, out int height) {
+		private void GetImageDeviceSize(out int width, out int height) {
 			PdfPoint origin = currentMatrix.TransformPoint(0, 0);
 			PdfPoint right = currentMatrix.TransformPoint(1, 0);
 			PdfPoint corner = currentMatrix.TransformPoint(1, 1);
 			width = (int)(System.Math.Sqrt((right.X - origin.X) * (right.X - origin.X) + (right.Y - origin.Y) * (right.Y - origin.Y)) + 0.5);
 			height = (int)(System.Math.Sqrt((corner.X - right.X) * (corner.X - right.X) + (corner.Y - right.Y) * (corner.Y - right.Y)) + 0.5);
 		}
-		internal void AddWindow(PdfVisualImage image, double opacity, bool antialias) {
+		internal void DrawImage(PdfVisualImage image, double opacity, bool antialias) {
 			int width, height;
-			AttachCommand(out width, out height);
+			GetImageDeviceSize(out width, out height);
 			ConnectionContext source;
 			// Uses one source type when the image is not being enlarged or asks for interpolation,
 			// and the other otherwise.
@@ -328,11 +328,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			} else {
 				source = new ViewType(image, null, (byte)(opacity * 255 + 0.5));
 			}
-			SearchIcon(source, null, antialias);
+			DrawImageSource(source, null, antialias);
 		}
-		internal void AttachMenu(PdfVisualImage image, double opacity, bool antialias) {
+		internal void DrawMaskedImage(PdfVisualImage image, double opacity, bool antialias) {
 			int width, height;
-			AttachCommand(out width, out height);
+			GetImageDeviceSize(out width, out height);
 			ConnectionContext source;
 			ConnectionContext maskSource = null;
 			if (image.Mask != null) {
@@ -372,11 +372,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 			}
 			source = new XmlFileService(image, null, (byte)(opacity * 255 + 0.5), maskSource);
-			SearchIcon(source, maskSource, antialias);
+			DrawImageSource(source, maskSource, antialias);
 		}
-		internal void SplitDockingPane(PdfVisualImage image, double opacity, bool antialias) 		{
+		internal void Draw8BitPaletteImage(PdfVisualImage image, double opacity, bool antialias) 		{
 			int width, height;
-			AttachCommand(out width, out height);
+			GetImageDeviceSize(out width, out height);
 			ConnectionContext source;
 			if (width <= image.Width && height <= image.Height || image.Interpolate) {
 				ControlService filter = new ControlService();
@@ -385,11 +385,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			} else {
 				source = new GroupQueue(image, null, (byte)(opacity * 255 + 0.5));
 			}
-			SearchIcon(source, null, antialias);
+			DrawImageSource(source, null, antialias);
 		}
-		internal void DetachMethod(PdfVisualImage image, byte[] colors, double opacity, bool antialias) {
+		internal void DrawPaletteImage(PdfVisualImage image, byte[] colors, double opacity, bool antialias) {
 			int width, height;
-			AttachCommand(out width, out height);
+			GetImageDeviceSize(out width, out height);
 			ConnectionContext source;
 			if (width <= image.Width && height <= image.Height || image.Interpolate) {
 				ControlService filter = new ControlService();
@@ -398,18 +398,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 			} else {
 				source = new PathScope(image, null, colors, (byte)(opacity * 255 + 0.5));
 			}
-			SearchIcon(source, null, antialias);
+			DrawImageSource(source, null, antialias);
 		}
-		internal void OrderSolution(PdfRenderingSurface source, int x, int y) {
-			OrderSolution(source, source.Bounds.X1, source.Bounds.Y1, source.surfaceWidth, source.surfaceHeight, x, y, null, 0);
+		internal void DrawSurface(PdfRenderingSurface source, int x, int y) {
+			DrawSurface(source, source.Bounds.X1, source.Bounds.Y1, source.surfaceWidth, source.surfaceHeight, x, y, null, 0);
 		}
-		internal void OrderSolution(PdfRenderingSurface source, int sourceX, int sourceY, int width, int height, int destX, int destY, IMaskRenderingSurface mask, int options) {
+		internal void DrawSurface(PdfRenderingSurface source, int sourceX, int sourceY, int width, int height, int destX, int destY, IMaskRenderingSurface mask, int options) {
 			EmulatorEventArgs renderer = surface.GetScanlineRenderer(0);
 			SymbolQueue top = stateStack.Peek();
 			renderer.nextColor = blendModes[(int)top.activeSyncObject];
 			renderer.BlendSurface(source, sourceX, sourceY, width, height, destX, destY, mask, options);
 		}
-		internal void SortContext(GraphicPattern pattern, double opacity) {
+		internal void DrawPattern(GraphicPattern pattern, double opacity) {
 			SymbolQueue top = stateStack.Peek();
 			// Nothing is drawn when the clip is empty.
 			if (top.activeWrapper.addressPosition.Width == 0 || top.activeWrapper.addressPosition.Height == 0) {
@@ -543,7 +543,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 										if (destY + height > clip.Height) {
 											height = clip.Height - destY;
 										}
-										canvasLoader.OrderSolution(tile, sourceX, sourceY, width, height, destX, destY, null, 0);
+										canvasLoader.DrawSurface(tile, sourceX, sourceY, width, height, destX, destY, null, 0);
 									}
 								}
 							}
@@ -591,7 +591,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 									if (destY + height > clip.Height) {
 										height = clip.Height - destY;
 									}
-									canvasLoader.OrderSolution(tile, sourceX, sourceY, width, height, destX, destY, null, 0);
+									canvasLoader.DrawSurface(tile, sourceX, sourceY, width, height, destX, destY, null, 0);
 								}
 							}
 						}
@@ -603,7 +603,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// mask, opacity is not applied.
 				mask.Adjust((byte)(255 * opacity + 0.5));
 			}
-			OrderSolution(canvas, 0, 0, canvas.surfaceWidth, canvas.surfaceHeight, clip.X1, clip.Y1, mask, 0);
+			DrawSurface(canvas, 0, 0, canvas.surfaceWidth, canvas.surfaceHeight, clip.X1, clip.Y1, mask, 0);
 		}
 	}
 }
