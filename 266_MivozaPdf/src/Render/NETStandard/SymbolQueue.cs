@@ -7,16 +7,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 	/// </summary>
 	internal class SymbolQueue
 	{
-		internal string addressPosition;
-		internal ConditionSite activeWrapper;
-		internal PdfBlendMode activeSyncObject;
+		internal string name;
+		internal ConditionSite clip;
+		internal PdfBlendMode blendMode;
 		internal SymbolQueue() {
-			activeSyncObject = PdfBlendMode.Normal;
+			blendMode = PdfBlendMode.Normal;
 		}
 		internal SymbolQueue(SymbolQueue source) {
 			// The clip is copied so changes in a pushed state leave the outer state untouched.
-			activeWrapper = new ConditionSite(source.activeWrapper);
-			activeSyncObject = source.activeSyncObject;
+			clip = new ConditionSite(source.clip);
+			blendMode = source.blendMode;
 		}
 	}
 }

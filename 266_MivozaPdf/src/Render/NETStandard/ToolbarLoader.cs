@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			clip.previousValues = new BoundingBox(surface.Bounds);
 			clip.addressPosition = new BoundingBox(surface.Bounds);
 			SymbolQueue initialState = new SymbolQueue();
-			initialState.activeWrapper = clip;
+			initialState.clip = clip;
 			stateStack.Push(initialState);
 			// Indexed by the PdfBlendMode value; entries 12 to 15 reuse the same type as entry 0.
 			blendModes = new ConfigSerializer[16];
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 		internal IMaskRenderingSurface GetClipMask() {
-			return stateStack.Peek().activeWrapper.activeWrapper;
+			return stateStack.Peek().clip.activeWrapper;
 		}
 		internal void SetMatrix(PdfMatrix matrix) {
 			// The current transform is always rebuilt from the base, so repeated calls do not
@@ -96,10 +96,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		}
 		internal void GetClipBounds(ref int x, ref int y, ref int width, ref int height) {
 			SymbolQueue top = stateStack.Peek();
-			x = top.activeWrapper.addressPosition.X1;
-			y = top.activeWrapper.addressPosition.Y1;
-			width = top.activeWrapper.addressPosition.Width;
-			height = top.activeWrapper.addressPosition.Height;
+			x = top.clip.addressPosition.X1;
+			y = top.clip.addressPosition.Y1;
+			width = top.clip.addressPosition.Width;
+			height = top.clip.addressPosition.Height;
 		}
 		internal void Clear(byte red, byte green, byte blue, byte alpha) {
 			surface.Clear(red, green, blue, alpha);
@@ -108,14 +108,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// The new state copies the clip and blend mode of the top, tagged with the name so
 			// RestoreState can pop back to it.
 			SymbolQueue newState = new SymbolQueue(stateStack.Peek());
-			newState.addressPosition = name;
+			newState.name = name;
 			stateStack.Push(newState);
 		}
 		internal void SetBlendMode(PdfBlendMode blendMode) {
-			stateStack.Peek().activeSyncObject = blendMode;
+			stateStack.Peek().blendMode = blendMode;
 		}
 		internal PdfBlendMode GetBlendMode() {
-			return stateStack.Peek().activeSyncObject;
+			return stateStack.Peek().blendMode;
 		}
 		/// <summary>
 		/// A null name pops one state. A named pop discards states until one tagged with that name
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			if (stateStack.Count > 1) {
 				if (name != null) {
 					SymbolQueue popped = stateStack.Pop();
-					while (popped.addressPosition != name) {
+					while (popped.name != name) {
 						if (stateStack.Count <= 1) {
 							return;
 						}
@@ -149,14 +149,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 			flattener.ShowAddin(path.Start, new PdfMatrix(), false);
 			SymbolQueue top = stateStack.Peek();
 			BitmapConverter rasterizer = new BitmapConverter(edgeBuffer);
-			rasterizer.ResolveOptions(top.activeWrapper.addressPosition.X1, top.activeWrapper.addressPosition.Y1, top.activeWrapper.addressPosition.X2, top.activeWrapper.addressPosition.Y2);
+			rasterizer.ResolveOptions(top.clip.addressPosition.X1, top.clip.addressPosition.Y1, top.clip.addressPosition.X2, top.clip.addressPosition.Y2);
 			rasterizer.SortContext(flattener, stroke, currentMatrix, 1, false, antialias);
 			// Color is RGBA bytes packed as ARGB, e.g. {255,0,0,128} gives 0x80FF0000.
 			int argb = (color [3] << 24) + (color[0] << 16) + (color[1] << 8) + color[2];
 			EmulatorEventArgs renderer = surface.GetScanlineRenderer(argb);
-			renderer.nextColor = blendModes[(int)top.activeSyncObject];
-			if (top.activeWrapper.activeWrapper != null) {
-				maskContext.DeployDatabase(top.activeWrapper.activeWrapper, top.activeWrapper.addressPosition.X1, top.activeWrapper.addressPosition.Y1, top.activeWrapper.addressPosition.Width, top.activeWrapper.addressPosition.Height);
+			renderer.nextColor = blendModes[(int)top.blendMode];
+			if (top.clip.activeWrapper != null) {
+				maskContext.DeployDatabase(top.clip.activeWrapper, top.clip.addressPosition.X1, top.clip.addressPosition.Y1, top.clip.addressPosition.Width, top.clip.addressPosition.Height);
 				paintContext.windowCache = maskContext;
 			} else {
 				paintContext.windowCache = null;
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			flattener.ShowAddin(path.Start, currentMatrix, true);
 			SymbolQueue top = stateStack.Peek();
 			BitmapConverter rasterizer = new BitmapConverter(edgeBuffer);
-			rasterizer.ResolveOptions(top.activeWrapper.addressPosition.X1, top.activeWrapper.addressPosition.Y1, top.activeWrapper.addressPosition.X2, top.activeWrapper.addressPosition.Y2);
+			rasterizer.ResolveOptions(top.clip.addressPosition.X1, top.clip.addressPosition.Y1, top.clip.addressPosition.X2, top.clip.addressPosition.Y2);
 			rasterizer.ConnectPackage(flattener, 0);
 			rasterizer.SortAspect(fillMode);
 			int argb = (color [3] << 24) + (color[0] << 16) + (color[1] << 8) + color[2];
@@ -178,9 +178,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// Antialiasing is set only for this fill and reset afterwards so later calls start
 			// without it.
 			paintContext.optionsList = antialias;
-			renderer.nextColor = blendModes[(int)top.activeSyncObject];
-			if (top.activeWrapper.activeWrapper != null) {
-				maskContext.DeployDatabase(top.activeWrapper.activeWrapper, top.activeWrapper.addressPosition.X1, top.activeWrapper.addressPosition.Y1, top.activeWrapper.addressPosition.Width, top.activeWrapper.addressPosition.Height);
+			renderer.nextColor = blendModes[(int)top.blendMode];
+			if (top.clip.activeWrapper != null) {
+				maskContext.DeployDatabase(top.clip.activeWrapper, top.clip.addressPosition.X1, top.clip.addressPosition.Y1, top.clip.addressPosition.Width, top.clip.addressPosition.Height);
 				paintContext.windowCache = maskContext;
 			} else {
 				paintContext.windowCache = null;
@@ -203,11 +203,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			SymbolQueue top = stateStack.Peek();
 			BitmapConverter rasterizer = new BitmapConverter(edgeBuffer);
-			if (top.activeWrapper.outputCache & combine) {
+			if (top.clip.outputCache & combine) {
 				// Effectively unbounded limits so the new mask is not cut to the present clip.
 				rasterizer.ResolveOptions(-999999, -999999, 999999, 999999);
 			} else {
-				rasterizer.ResolveOptions(top.activeWrapper.addressPosition.X1, top.activeWrapper.addressPosition.Y1, top.activeWrapper.addressPosition.X2, top.activeWrapper.addressPosition.Y2);
+				rasterizer.ResolveOptions(top.clip.addressPosition.X1, top.clip.addressPosition.Y1, top.clip.addressPosition.X2, top.clip.addressPosition.Y2);
 			}
 			if (stroke != null) {
 				// Uses M12 as the stroke scale when M11 is near zero, as under a 90-degree
@@ -225,21 +225,21 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// Uses the rasterizer's extent plus one on the far edges when it has any coverage;
 			// otherwise an empty box.
 			BoundingBox clipBox = rasterizer.rootLine.NavigateWindow ? new BoundingBox(rasterizer.rootLine.handlerLength, rasterizer.rootLine.outputCache, rasterizer.rootLine.nextColor + 1, rasterizer.rootLine.optionsList + 1) : new BoundingBox();
-			if (!(top.activeWrapper.outputCache & combine)) {
-				if (clipBox.X2 > top.activeWrapper.addressPosition.X2) {
-					clipBox.X2 = top.activeWrapper.addressPosition.X2;
+			if (!(top.clip.outputCache & combine)) {
+				if (clipBox.X2 > top.clip.addressPosition.X2) {
+					clipBox.X2 = top.clip.addressPosition.X2;
 				}
-				if (clipBox.Y2 > top.activeWrapper.addressPosition.Y2) {
-					clipBox.Y2 = top.activeWrapper.addressPosition.Y2;
+				if (clipBox.Y2 > top.clip.addressPosition.Y2) {
+					clipBox.Y2 = top.clip.addressPosition.Y2;
 				}
 			}
 			// An empty box yields a null mask, which is still handed to SortGroup.
 			if (clipBox.X2 > clipBox.X1 && clipBox.Y2 > clipBox.Y1) {
 				mask = surface.CreateMaskSurface(clipBox.X1, clipBox.Y1, clipBox.Width, clipBox.Height);
 				EmulatorEventArgs maskRenderer = mask.GetMaskRenderer() as EmulatorEventArgs;
-				if (top.activeWrapper.activeWrapper != null) {
-					if (!top.activeWrapper.outputCache || !combine) {
-						maskContext.DeployDatabase(top.activeWrapper.activeWrapper, top.activeWrapper.addressPosition.X1, top.activeWrapper.addressPosition.Y1, top.activeWrapper.addressPosition.Width, top.activeWrapper.addressPosition.Height);
+				if (top.clip.activeWrapper != null) {
+					if (!top.clip.outputCache || !combine) {
+						maskContext.DeployDatabase(top.clip.activeWrapper, top.clip.addressPosition.X1, top.clip.addressPosition.Y1, top.clip.addressPosition.Width, top.clip.addressPosition.Height);
 						paintContext.windowCache = maskContext;
 					} else {
 						paintContext.windowCache = null;
@@ -250,21 +250,21 @@ namespace Mivoza.Pdf.Render.NETStandard
 				PluginOptions filler = new PluginOptions();
 				filler.SortCommand(rasterizer, paintContext, maskRenderer, false);
 			}
-			top.activeWrapper.SortGroup(mask, clipBox, combine);
+			top.clip.SortGroup(mask, clipBox, combine);
 		}
 		internal void ClipRectangle(int x, int y, int width, int height) {
 			SymbolQueue top = stateStack.Peek();
 			// The rectangle is cut to the current clip before an existing mask is cropped to it.
 			BoundingBox box = new BoundingBox(x, y, x + width, y + height);
-			box = BoundingBox.Intersect(box, top.activeWrapper.addressPosition);
+			box = BoundingBox.Intersect(box, top.clip.addressPosition);
 			IMaskRenderingSurface mask = null;
-			if (top.activeWrapper.activeSyncObject != null) {
-				mask = top.activeWrapper.activeSyncObject.Extract(box);
+			if (top.clip.activeSyncObject != null) {
+				mask = top.clip.activeSyncObject.Extract(box);
 			}
-			top.activeWrapper.SortGroup(mask, box, false);
+			top.clip.SortGroup(mask, box, false);
 		}
 		internal void SetSoftMask(IMaskRenderingSurface mask) {
-			stateStack.Peek().activeWrapper.DeployDatabase(mask);
+			stateStack.Peek().clip.DeployDatabase(mask);
 		}
 		internal void DrawImageSource(ConnectionContext image, ConnectionContext mask, bool antialias) {
 			PdfMatrix imageMatrix = new PdfMatrix(currentMatrix);
@@ -291,12 +291,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 			flattener.ShowAddin(unitSquare.Start, currentMatrix, false);
 			SymbolQueue top = stateStack.Peek();
 			BitmapConverter rasterizer = new BitmapConverter(edgeBuffer);
-			rasterizer.ResolveOptions(top.activeWrapper.addressPosition.X1, top.activeWrapper.addressPosition.Y1, top.activeWrapper.addressPosition.X2, top.activeWrapper.addressPosition.Y2);
+			rasterizer.ResolveOptions(top.clip.addressPosition.X1, top.clip.addressPosition.Y1, top.clip.addressPosition.X2, top.clip.addressPosition.Y2);
 			rasterizer.ConnectPackage(flattener, 0);
 			EmulatorEventArgs renderer = surface.GetScanlineRenderer(0);
-			renderer.nextColor = blendModes[(int)top.activeSyncObject];
-			if (top.activeWrapper.activeWrapper != null) {
-				maskContext.DeployDatabase(top.activeWrapper.activeWrapper, top.activeWrapper.addressPosition.X1, top.activeWrapper.addressPosition.Y1, top.activeWrapper.addressPosition.Width, top.activeWrapper.addressPosition.Height);
+			renderer.nextColor = blendModes[(int)top.blendMode];
+			if (top.clip.activeWrapper != null) {
+				maskContext.DeployDatabase(top.clip.activeWrapper, top.clip.addressPosition.X1, top.clip.addressPosition.Y1, top.clip.addressPosition.Width, top.clip.addressPosition.Height);
 				paintContext.windowCache = maskContext;
 			} else {
 				paintContext.windowCache = null;
@@ -406,16 +406,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal void DrawSurface(PdfRenderingSurface source, int sourceX, int sourceY, int width, int height, int destX, int destY, IMaskRenderingSurface mask, int options) {
 			EmulatorEventArgs renderer = surface.GetScanlineRenderer(0);
 			SymbolQueue top = stateStack.Peek();
-			renderer.nextColor = blendModes[(int)top.activeSyncObject];
+			renderer.nextColor = blendModes[(int)top.blendMode];
 			renderer.BlendSurface(source, sourceX, sourceY, width, height, destX, destY, mask, options);
 		}
 		internal void DrawPattern(GraphicPattern pattern, double opacity) {
 			SymbolQueue top = stateStack.Peek();
 			// Nothing is drawn when the clip is empty.
-			if (top.activeWrapper.addressPosition.Width == 0 || top.activeWrapper.addressPosition.Height == 0) {
+			if (top.clip.addressPosition.Width == 0 || top.clip.addressPosition.Height == 0) {
 				return;
 			}
-			BoundingBox clip = top.activeWrapper.addressPosition;
+			BoundingBox clip = top.clip.addressPosition;
 			PdfRenderingSurface tile = pattern.Tile;
 			PdfMatrix matrix = new PdfMatrix(patternMatrix);
 			matrix.Multiply(pattern.Matrix);
@@ -501,7 +501,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			if (tileY > 0) {
 				firstRow--;
 			}
-			IMaskRenderingSurface mask = top.activeWrapper.activeWrapper;
+			IMaskRenderingSurface mask = top.clip.activeWrapper;
 			if (aligned) {
 				for (int column = firstColumn; column <= lastColumn; column++) {
 					tileX = (int)(matrix.TX + column * tileWidth - clip.X1 + 0.5);
