@@ -586,7 +586,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 
             // The current soft mask, if any, is applied when the shading surface is composited at
             // its device offset.
-            IMaskRenderingSurface args = renderer.GetClipMask();
+            IMaskRenderingSurface args = renderer.GetMask();
 			
 			renderer.DrawSurface(shadingSurface, 0, 0, shadingSurface.surfaceWidth, shadingSurface.surfaceHeight, shadingBounds.X1, shadingBounds.Y1, args, 0);
 		}
@@ -1118,7 +1118,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
 
 			IMaskRenderingSurface maskRenderingSurface = null;
 
-			IMaskRenderingSurface parentRenderingSurface = transparnecyRenderingSurfaceCache.GetClipMask();
+			IMaskRenderingSurface parentRenderingSurface = transparnecyRenderingSurfaceCache.GetMask();
 
 			if (parentRenderingSurface != null) {
 				// Only the part of the parent's soft mask that covers the group is extracted, so

@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				return surface;
 			}
 		}
-		internal IMaskRenderingSurface GetClipMask() {
+		internal IMaskRenderingSurface GetMask() {
 			return stateStack.Peek().clip.activeWrapper;
 		}
 		internal void SetMatrix(PdfMatrix matrix) {
