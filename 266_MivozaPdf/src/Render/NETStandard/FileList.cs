@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
 	/// <summary>
 	/// Collects coverage cells from a path given in 24.8 fixed point (256 units per pixel).
-	/// handlerLength, outputCache, nextColor and optionsList hold the min x, min y, max x and max y
+	/// minX, minY, maxX and maxY hold the min x, min y, max x and max y
 	/// of the cell coordinates.
 	/// </summary>
 	internal class FileList
@@ -13,10 +13,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		private DeviceStack cellPool;
 		private int lastX;
 		private int lastY;
-		internal int handlerLength;
-		internal int outputCache;
-		internal int nextColor;
-		internal int optionsList;
+		internal int minX;
+		internal int minY;
+		internal int maxX;
+		internal int maxY;
 		private bool sorted;
 		private BitmapLoader lastCell;
 		private BitmapLoader headCell;
@@ -32,10 +32,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 			currentCell = pool.BatchBuildIcon(32767, 32767, 0, 0);
 			lastX = 0;
 			lastY = 0;
-			handlerLength = System.Int32.MaxValue;
-			outputCache = System.Int32.MaxValue;
-			nextColor = System.Int32.MinValue;
-			optionsList = System.Int32.MinValue;
+			minX = System.Int32.MaxValue;
+			minY = System.Int32.MaxValue;
+			maxX = System.Int32.MinValue;
+			maxY = System.Int32.MinValue;
 			sorted = false;
 		}
 
@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 		}
 
-		internal bool ConnectDatabase
+		internal bool IsSorted
 		{
 			get
 			{
@@ -51,15 +51,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		internal bool NavigateWindow
+		internal bool HasCells
 		{
 			get
 			{
-				return (handlerLength != System.Int32.MaxValue);
+				return (minX != System.Int32.MaxValue);
 			}
 		}
 
-		internal BitmapLoader UncheckTreeNode
+		internal BitmapLoader FirstCell
 		{
 			get
 			{
@@ -74,21 +74,21 @@ namespace Mivoza.Pdf.Render.NETStandard
 				AddCurrentCell();
 				currentCell = cellPool.BatchBuildIcon(x, y, 0, 0);
 				// Bounds grow only when a new cell is begun.
-				if (x < handlerLength)
+				if (x < minX)
 				{
-					handlerLength = x;
+					minX = x;
 				}
-				if (x > nextColor)
+				if (x > maxX)
 				{
-					nextColor = x;
+					maxX = x;
 				}
-				if (y < outputCache)
+				if (y < minY)
 				{
-					outputCache = y;
+					minY = y;
 				}
-				if (y > optionsList)
+				if (y > maxY)
 				{
-					optionsList = y;
+					maxY = y;
 				}
 			}
 		}
@@ -297,7 +297,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// <summary>
 		/// Resets for a new path. Cells already taken from the pool are not returned.
 		/// </summary>
-		internal void ConnectProcess()
+		internal void Reset()
 		{
 			headCell.nextColor = null;
 			lastCell = headCell;
@@ -305,23 +305,23 @@ namespace Mivoza.Pdf.Render.NETStandard
 			currentCell = cellPool.BatchBuildIcon(32767, 32767, 0, 0);
 			lastX = 0;
 			lastY = 0;
-			handlerLength = System.Int32.MaxValue;
-			outputCache = System.Int32.MaxValue;
-			nextColor = -System.Int32.MaxValue;
-			optionsList = -System.Int32.MaxValue;
+			minX = System.Int32.MaxValue;
+			minY = System.Int32.MaxValue;
+			maxX = -System.Int32.MaxValue;
+			maxY = -System.Int32.MaxValue;
 			sorted = false;
 		}
 
-		internal void OrderTemplate(int x, int y)
+		internal void MoveTo(int x, int y)
 		{
 			// A move after sorting starts a new path and discards the earlier cells.
-			if (sorted) ConnectProcess();
+			if (sorted) Reset();
 			SetCurrentCell(x >> 8, y >> 8);
 			lastX = x;
 			lastY = y;
 		}
 
-		internal void ShowAddin(int x, int y)
+		internal void LineTo(int x, int y)
 		{
 			RenderLine(lastX, lastY, x, y);
 			lastX = x;
@@ -329,34 +329,34 @@ namespace Mivoza.Pdf.Render.NETStandard
 			sorted = false;
 		}
 
-		internal void SortDrive()
+		internal void SortCells()
 		{
 			if (sorted) return;
 			AddCurrentCell();
 			if (headCell.nextColor == null) return;
 			// When min y is negative and max y is positive, this returns without sorting and
 			// sorted stays false.
-			if (optionsList > 0 && outputCache < 0)
+			if (maxY > 0 && minY < 0)
 			{
 				return;
 			}
 			// Rows are bucketed by y minus min y. Each bucket is a list through handlerLength in
 			// ascending x, and a new cell goes before existing cells of equal x.
-			int size = optionsList - outputCache + 1;
+			int size = maxY - minY + 1;
 			sortedRows = new BitmapLoader[size];
 			{
 				BitmapLoader rec, prev;
 				BitmapLoader rp = headCell.nextColor;
 				while (rp != null)
 				{
-					if (sortedRows[rp.activeWrapper - outputCache] == null)
+					if (sortedRows[rp.activeWrapper - minY] == null)
 					{
-						sortedRows[rp.activeWrapper - outputCache] = rp;
+						sortedRows[rp.activeWrapper - minY] = rp;
 					}
 					else
 					{
 						prev = null;
-						rec = sortedRows[rp.activeWrapper - outputCache];
+						rec = sortedRows[rp.activeWrapper - minY];
 						while (rec != null && rec.addressPosition < rp.addressPosition)
 						{
 							prev = rec;
@@ -365,7 +365,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 						if (prev == null)
 						{
 							rp.handlerLength = rec;
-							sortedRows[rp.activeWrapper - outputCache] = rp;
+							sortedRows[rp.activeWrapper - minY] = rp;
 						}
 						else
 						{
@@ -379,19 +379,19 @@ namespace Mivoza.Pdf.Render.NETStandard
 			sorted = true;
 		}
 
-		internal int OrderDockingPane(uint row)
+		internal int RowCellCount(uint row)
 		{
 			return 0;
 		}
 
 		/// <summary>
-		/// Valid only after SortDrive has built sortedRows. The uint subtraction still yields row
+		/// Valid only after SortCells has built sortedRows. The uint subtraction still yields row
 		/// minus min y when min y is negative; for example, row 5 with min 3 gives index 2. Rows
 		/// without cells give null.
 		/// </summary>
-		internal BitmapLoader OrderForm(uint row)
+		internal BitmapLoader GetRow(uint row)
 		{
-			return sortedRows[(int)(row - (uint)outputCache)];
+			return sortedRows[(int)(row - (uint)minY)];
 		}
 	}
 }

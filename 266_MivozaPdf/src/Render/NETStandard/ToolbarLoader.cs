@@ -224,7 +224,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			IMaskRenderingSurface mask = null;
 			// Uses the rasterizer's extent plus one on the far edges when it has any coverage;
 			// otherwise an empty box.
-			BoundingBox clipBox = rasterizer.rootLine.NavigateWindow ? new BoundingBox(rasterizer.rootLine.handlerLength, rasterizer.rootLine.outputCache, rasterizer.rootLine.nextColor + 1, rasterizer.rootLine.optionsList + 1) : new BoundingBox();
+			BoundingBox clipBox = rasterizer.rootLine.HasCells ? new BoundingBox(rasterizer.rootLine.minX, rasterizer.rootLine.minY, rasterizer.rootLine.maxX + 1, rasterizer.rootLine.maxY + 1) : new BoundingBox();
 			if (!(top.clip.outputCache & combine)) {
 				if (clipBox.X2 > top.clip.addressPosition.X2) {
 					clipBox.X2 = top.clip.addressPosition.X2;
