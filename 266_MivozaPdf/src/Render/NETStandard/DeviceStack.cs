@@ -1,8 +1,8 @@
 namespace Mivoza.Pdf.Render.NETStandard
 {
 	/// <summary>
-	/// Pool of cells chained through outputCache behind a first entry. Rewinding with
-	/// ExtractProcess hands the same objects out again, so cells returned earlier get overwritten.
+	/// Pool of cells chained through nextInPool behind a first entry. Rewinding with
+	/// Rewind hands the same objects out again, so cells returned earlier get overwritten.
 	/// </summary>
 	internal class DeviceStack
 	{
@@ -10,93 +10,93 @@ namespace Mivoza.Pdf.Render.NETStandard
 		private BitmapLoader current;
 		internal DeviceStack()
 		{
-			DeleteBuilder();
+			Reset();
 		}
 
-		internal BitmapLoader BatchBuildIcon(int x, int y, int cover, int area)
+		internal BitmapLoader NextCell(int x, int y, int cover, int area)
 		{
 			// Reuses the next cell in the chain if there is one, otherwise appends a new cell.
-			// outputCache is left alone, so the chain survives reuse.
-			BitmapLoader rec = current.outputCache;
+			// nextInPool is left alone, so the chain survives reuse.
+			BitmapLoader rec = current.nextInPool;
 			if (rec == null)
 			{
 				rec = new BitmapLoader(x, y, cover, area);
-				current.outputCache = rec;
+				current.nextInPool = rec;
 			}
 			else
 			{
-				rec.addressPosition = x;
-				rec.activeWrapper = y;
-				rec.activeSyncObject = cover;
-				rec.previousValues = area;
+				rec.x = x;
+				rec.y = y;
+				rec.cover = cover;
+				rec.area = area;
 				// Clears the row and list links so that a reused cell carries no stale neighbours.
-				rec.handlerLength = null;
-				rec.nextColor = null;
+				rec.nextInRow = null;
+				rec.next = null;
 			}
-			current = current.outputCache;
+			current = current.nextInPool;
 			return rec;
 		}
 
-		internal void ExtractProcess()
+		internal void Rewind()
 		{
 			current = first;
 		}
 
-		internal void DeleteBuilder()
+		internal void Reset()
 		{
 			first = current = new BitmapLoader(32767, 32767, 0, 0);
 		}
 	}
 
 	/// <summary>
-	/// One pixel cell: x, y, cover and area. handlerLength links to the next cell of its row,
-	/// outputCache to the next pool entry, and nextColor to the next cell in emission order.
+	/// One pixel cell: x, y, cover and area. nextInRow links to the next cell of its row,
+	/// nextInPool to the next pool entry, and next to the next cell in emission order.
 	/// </summary>
 	internal class BitmapLoader
 	{
-		internal int addressPosition;
-		internal int activeWrapper;
-		internal int activeSyncObject;
-		internal int previousValues;
-		internal BitmapLoader handlerLength;
-		internal BitmapLoader outputCache;
-		internal BitmapLoader nextColor;
+		internal int x;
+		internal int y;
+		internal int cover;
+		internal int area;
+		internal BitmapLoader nextInRow;
+		internal BitmapLoader nextInPool;
+		internal BitmapLoader next;
 
 		internal BitmapLoader(int x, int y, int cover, int area)
 		{
-			this.addressPosition = x;
-			this.activeWrapper = y;
-			this.previousValues = area;
-			this.activeSyncObject = cover;
+			this.x = x;
+			this.y = y;
+			this.area = area;
+			this.cover = cover;
 		}
 
-		internal void DeployDatabase(int x, int y, int cover, int area)
+		internal void Set(int x, int y, int cover, int area)
 		{
-			this.addressPosition = x;
-			this.activeWrapper = y;
-			this.previousValues = area;
-			this.activeSyncObject = cover;
+			this.x = x;
+			this.y = y;
+			this.area = area;
+			this.cover = cover;
 		}
 
-		internal void EnableBookmark(int x, int y)
+		internal void SetPosition(int x, int y)
 		{
-			this.addressPosition = x;
-			this.activeWrapper = y;
+			this.x = x;
+			this.y = y;
 		}
 
-		internal void DisconnectDomain(int cover, int area)
+		internal void SetCoverage(int cover, int area)
 		{
-			previousValues = area;
-			activeSyncObject = cover;
+			this.area = area;
+			this.cover = cover;
 		}
 
 		/// <summary>
-		/// Accumulates, whereas DisconnectDomain overwrites.
+		/// Accumulates, whereas SetCoverage overwrites.
 		/// </summary>
-		internal void OpenMemory(int cover, int area)
+		internal void AddCoverage(int cover, int area)
 		{
-			previousValues += area;
-			activeSyncObject += cover;
+			this.area += area;
+			this.cover += cover;
 		}
 	}
 }

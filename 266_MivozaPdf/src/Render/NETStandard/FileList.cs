@@ -23,13 +23,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 		private BitmapLoader[] sortedRows;
 		internal FileList(DeviceStack pool)
 		{
-			// headCell heads the emission-order list linked through nextColor, and lastCell is its
+			// headCell heads the emission-order list linked through next, and lastCell is its
 			// tail.
 			headCell = new BitmapLoader(32767, 32767, 0, 0);
 			lastCell = headCell;
 			sortedRows = null;
 			cellPool = pool;
-			currentCell = pool.BatchBuildIcon(32767, 32767, 0, 0);
+			currentCell = pool.NextCell(32767, 32767, 0, 0);
 			lastX = 0;
 			lastY = 0;
 			minX = System.Int32.MaxValue;
@@ -63,16 +63,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			get
 			{
-				return (headCell.nextColor);
+				return (headCell.next);
 			}
 		}
 
 		private void SetCurrentCell(int x, int y)
 		{
-			if (currentCell.addressPosition != x || currentCell.activeWrapper != y)
+			if (currentCell.x != x || currentCell.y != y)
 			{
 				AddCurrentCell();
-				currentCell = cellPool.BatchBuildIcon(x, y, 0, 0);
+				currentCell = cellPool.NextCell(x, y, 0, 0);
 				// Bounds grow only when a new cell is begun.
 				if (x < minX)
 				{
@@ -97,9 +97,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			// Cells with zero cover and zero area are dropped, though their pool entries stay
 			// used. A cell visited again later in the path is committed again as a separate entry.
-			if (currentCell.previousValues != 0 || currentCell.activeSyncObject != 0)
+			if (currentCell.area != 0 || currentCell.cover != 0)
 			{
-				lastCell.nextColor = currentCell;
+				lastCell.next = currentCell;
 				lastCell = currentCell;
 			}
 		}
@@ -122,7 +122,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			if (ex1 == ex2)
 			{
 				delta = y2 - y1;
-				currentCell.OpenMemory(delta, (fx1 + fx2) * delta);
+				currentCell.AddCoverage(delta, (fx1 + fx2) * delta);
 				return;
 			}
 			// p / dx is the height gained before reaching the first cell edge. C# division
@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				--delta;
 				mod += dx;
 			}
-			currentCell.OpenMemory(delta, (fx1 + first) * delta);
+			currentCell.AddCoverage(delta, (fx1 + first) * delta);
 			ex1 += step;
 			SetCurrentCell(ex1, ey);
 			y1 += delta;
@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					}
 					// A full cell is crossed from edge to edge, so the entry and exit fx values
 					// sum to 256.
-					currentCell.OpenMemory(delta, 256 * delta);
+					currentCell.AddCoverage(delta, 256 * delta);
 					y1 += delta;
 					ex1 += step;
 					SetCurrentCell(ex1, ey);
@@ -183,7 +183,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			delta = y2 - y1;
 			// The last cell is entered at fx 0 when moving right (first 256) or at 256 when moving
 			// left (first 0).
-			currentCell.OpenMemory(delta, (fx2 + 256 - first) * delta);
+			currentCell.AddCoverage(delta, (fx2 + 256 - first) * delta);
 		}
 
 		private void RenderLine(int x1, int y1, int x2, int y2)
@@ -224,7 +224,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					step = -1;
 				}
 				int delta = firstY - fy1;
-				currentCell.OpenMemory(delta, twoFx * delta);
+				currentCell.AddCoverage(delta, twoFx * delta);
 				ey1 += step;
 				SetCurrentCell(ex, ey1);
 				// This is 256 going down and -256 going up. Each full row gets a fresh cell, so
@@ -233,12 +233,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 				int area = twoFx * delta;
 				while (ey1 != ey2)
 				{
-					currentCell.DisconnectDomain(delta, area);
+					currentCell.SetCoverage(delta, area);
 					ey1 += step;
 					SetCurrentCell(ex, ey1);
 				}
 				delta = fy2 - 256 + firstY;
-				currentCell.OpenMemory(delta, twoFx * delta);
+				currentCell.AddCoverage(delta, twoFx * delta);
 				return;
 			}
 			// p / dy is the x distance to the first row edge, floored the same way.
@@ -299,10 +299,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		internal void Reset()
 		{
-			headCell.nextColor = null;
+			headCell.next = null;
 			lastCell = headCell;
 			sortedRows = null;
-			currentCell = cellPool.BatchBuildIcon(32767, 32767, 0, 0);
+			currentCell = cellPool.NextCell(32767, 32767, 0, 0);
 			lastX = 0;
 			lastY = 0;
 			minX = System.Int32.MaxValue;
@@ -333,47 +333,47 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			if (sorted) return;
 			AddCurrentCell();
-			if (headCell.nextColor == null) return;
+			if (headCell.next == null) return;
 			// When min y is negative and max y is positive, this returns without sorting and
 			// sorted stays false.
 			if (maxY > 0 && minY < 0)
 			{
 				return;
 			}
-			// Rows are bucketed by y minus min y. Each bucket is a list through handlerLength in
+			// Rows are bucketed by y minus min y. Each bucket is a list through nextInRow in
 			// ascending x, and a new cell goes before existing cells of equal x.
 			int size = maxY - minY + 1;
 			sortedRows = new BitmapLoader[size];
 			{
 				BitmapLoader rec, prev;
-				BitmapLoader rp = headCell.nextColor;
+				BitmapLoader rp = headCell.next;
 				while (rp != null)
 				{
-					if (sortedRows[rp.activeWrapper - minY] == null)
+					if (sortedRows[rp.y - minY] == null)
 					{
-						sortedRows[rp.activeWrapper - minY] = rp;
+						sortedRows[rp.y - minY] = rp;
 					}
 					else
 					{
 						prev = null;
-						rec = sortedRows[rp.activeWrapper - minY];
-						while (rec != null && rec.addressPosition < rp.addressPosition)
+						rec = sortedRows[rp.y - minY];
+						while (rec != null && rec.x < rp.x)
 						{
 							prev = rec;
-							rec = rec.handlerLength;
+							rec = rec.nextInRow;
 						}
 						if (prev == null)
 						{
-							rp.handlerLength = rec;
-							sortedRows[rp.activeWrapper - minY] = rp;
+							rp.nextInRow = rec;
+							sortedRows[rp.y - minY] = rp;
 						}
 						else
 						{
-							prev.handlerLength = rp;
-							rp.handlerLength = rec;
+							prev.nextInRow = rp;
+							rp.nextInRow = rec;
 						}
 					}
-					rp = rp.nextColor;
+					rp = rp.next;
 				}
 			}
 			sorted = true;

@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 		internal void StrokePath(GraphicPath path, StrokeContext stroke, bool antialias, byte[] color) {
-			edgeBuffer.ExtractProcess();
+			edgeBuffer.Rewind();
 			// Stroke flattening tolerance follows the transform's expansion but is never below 1.
 			double expansion = currentMatrix.Expansion;
 			if (expansion < 1) {
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			filler.SortCommand(rasterizer, paintContext, renderer, false);
 		}
 		internal void FillPath(GraphicPath path, PdfFillMode fillMode, bool antialias, byte[] color) {
-			edgeBuffer.ExtractProcess();
+			edgeBuffer.Rewind();
 			DeviceHelper flattener = new DeviceHelper(1);
 			flattener.ShowAddin(path.Start, currentMatrix, true);
 			SymbolQueue top = stateStack.Peek();
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// clip lets the mask be rasterized without bounding it to the current clip box.
 		/// </summary>
 		internal void ClipPath(GraphicPath path, StrokeContext stroke, PdfFillMode fillMode, bool combine) {
-			edgeBuffer.ExtractProcess();
+			edgeBuffer.Rewind();
 			DeviceHelper flattener = new DeviceHelper(1);
 			if (stroke != null) {
 				flattener.ShowAddin(path.Start, new PdfMatrix(), false);
@@ -280,7 +280,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				mask.AttachMenu = new AddinOptions(maskMatrix);
 				mask.AttachCommand();
 			}
-			edgeBuffer.ExtractProcess();
+			edgeBuffer.Rewind();
 			GraphicPath unitSquare = new GraphicPath();
 			unitSquare.SortAspect(0, 0);
 			unitSquare.ResolveOptions(1, 0);
