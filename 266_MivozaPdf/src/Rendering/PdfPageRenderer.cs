@@ -288,7 +288,7 @@ namespace Mivoza.Pdf.Rendering
 				capabilities["Quadrifoglio"] = "true";
 			}
 
-            PdfRenderNode renderNode = m_pageToImageConverter.ConnectDatabase(pdfTileRenderer, userUnit * settings.DpiX / 72, userUnit * settings.DpiY / 72, settings, capabilities);
+            PdfRenderNode renderNode = m_pageToImageConverter.RenderPage(pdfTileRenderer, userUnit * settings.DpiX / 72, userUnit * settings.DpiY / 72, settings, capabilities);
 
 			// Runs after the converter has filled the tile renderer and before any output is
 			// encoded, so the surface holds the finished page when it is written.
@@ -356,7 +356,7 @@ namespace Mivoza.Pdf.Rendering
 
 			m_pageToImageConverter = new NetworkLayout(m_page, pageNumber, renderingErrors);
 			// Checked only once, after the converter is built and before any content is processed.
-			// A stop that comes later goes through NavigateWindow instead.
+			// A stop that comes later goes through StopRendering instead.
 			if (this.m_isRenderingJobCancelled)
 			{
 				return null;
@@ -375,7 +375,7 @@ namespace Mivoza.Pdf.Rendering
 
 			// Zero scales and no tile renderer: the list does not depend on resolution.
 			// ConvertRenderListToImage applies the dpi when it draws.
-			PdfRenderList renderList = new PdfRenderList(m_pageToImageConverter.ConnectDatabase(null, 0, 0, settings, capabilities));
+			PdfRenderList renderList = new PdfRenderList(m_pageToImageConverter.RenderPage(null, 0, 0, settings, capabilities));
 			// The rotation is stored with the list, but ConvertRenderListToImage takes its
 			// rotation from the page instead.
 			renderList.Rotation = m_page.Rotation;
@@ -397,7 +397,7 @@ namespace Mivoza.Pdf.Rendering
 			this.m_isRenderingJobCancelled = true;
 			if (this.m_pageToImageConverter != null)
 			{
-				this.m_pageToImageConverter.NavigateWindow();
+				this.m_pageToImageConverter.StopRendering();
 			}
 		}
 

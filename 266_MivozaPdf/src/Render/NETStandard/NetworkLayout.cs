@@ -16,8 +16,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
 	/// <summary>
 	/// This class drives the rendering of one page. It holds a stack of active content parsers in
-	/// optionsList, the page-to-device matrix in outputCache, and the surface that receives the
-	/// drawing in nextColor.
+	/// parsingContainers, the page-to-device matrix in renderingMatrix, and the surface that receives the
+	/// drawing in renderer.
 	/// </summary>
 	internal class NetworkLayout
 	{
@@ -27,12 +27,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		internal NetworkLayout(PdfPage addressPosition, int activeWrapper, List<PdfRenderingError> activeSyncObject)
 		{
-			this.activeWrapper = addressPosition;
-			this.optionsList = new List<ViewAttribute>();
-			this.parentUri = false;
-			this.addressPosition = false;
-			this.activeSyncObject = activeWrapper;
-			this.previousValues = activeSyncObject;
+			this.page = addressPosition;
+			this.parsingContainers = new List<ViewAttribute>();
+			this.wasStopCalled = false;
+			this.nextGenMode = false;
+			this.pageNumber = activeWrapper;
+			this.renderingErrors = activeSyncObject;
 		}
 
 		/// <summary>
@@ -40,59 +40,59 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// returns null. The option keys are read only for whether they are present; their values
 		/// are never read.
 		/// </summary>
-		internal Mivoza.Pdf.Rendering.Core.PdfRenderNode ConnectDatabase(PdfTileRenderer addressPosition, double activeWrapper, double activeSyncObject, PdfRendererSettings previousValues, Dictionary<string, string> handlerLength)
+		internal Mivoza.Pdf.Rendering.Core.PdfRenderNode RenderPage(PdfTileRenderer addressPosition, double activeWrapper, double activeSyncObject, PdfRendererSettings previousValues, Dictionary<string, string> handlerLength)
 		{
 			// The CropBox is used first and the MediaBox as a fallback. If both are null, the next
 			// line throws.
-			PdfStandardRectangle pdfStandardRectangle = this.activeWrapper.CropBox;
+			PdfStandardRectangle pdfStandardRectangle = this.page.CropBox;
 			if (pdfStandardRectangle == null)
 			{
-				pdfStandardRectangle = this.activeWrapper.MediaBox;
+				pdfStandardRectangle = this.page.MediaBox;
 			}
 			Mivoza.Pdf.Rendering.Core.BoundingBox boundingBox = new Mivoza.Pdf.Rendering.Core.BoundingBox(pdfStandardRectangle.LLX, pdfStandardRectangle.LLY, pdfStandardRectangle.URX, pdfStandardRectangle.URY);
 			pdfStandardRectangle = new PdfStandardRectangle((double)boundingBox.X1, (double)boundingBox.Y1, (double)boundingBox.X2, (double)boundingBox.Y2);
-			this.outputCache = new PdfMatrix();
+			this.renderingMatrix = new PdfMatrix();
 			double num = 1.0;
 			double num2 = 1.0;
 			// The top-left corner of the box becomes the origin and y is flipped to point down.
 			// For example, a box of 0,0,612,792 maps the PDF point (0,792) to (0,0) and (0,0) to
 			// (0,792). Page rotation is applied last.
-			this.outputCache.Translate(-pdfStandardRectangle.LLX, -pdfStandardRectangle.URY);
-			this.outputCache.Multiply(PdfMatrix.ScaledMatrix(num, -num2), true);
-			this.outputCache.Multiply(PdfMatrix.RotatedMatrix((double)this.activeWrapper.Rotation), true);
+			this.renderingMatrix.Translate(-pdfStandardRectangle.LLX, -pdfStandardRectangle.URY);
+			this.renderingMatrix.Multiply(PdfMatrix.ScaledMatrix(num, -num2), true);
+			this.renderingMatrix.Multiply(PdfMatrix.RotatedMatrix((double)this.page.Rotation), true);
 			// With these keys set, the tile renderer's own matrix takes the place of the one built
 			// above, and the surface bounds are moved to start at 0,0.
 			if (handlerLength.ContainsKey("Quadrifoglio") || handlerLength.ContainsKey("Experimental"))
 			{
-				this.addressPosition = true;
+				this.nextGenMode = true;
 				if (previousValues.RenderingSurface != null)
 				{
 					previousValues.RenderingSurface.BaseSurface.Bounds = new Mivoza.Pdf.Rendering.Core.BoundingBox(0, 0, previousValues.RenderingSurface.BaseSurface.Bounds.Width, previousValues.RenderingSurface.BaseSurface.Bounds.Height);
 				}
 				if (addressPosition != null)
 				{
-					this.outputCache = addressPosition.GraphicRenderer.GetRenderingMatrix(pdfStandardRectangle.LLX, pdfStandardRectangle.LLY, pdfStandardRectangle.URX, pdfStandardRectangle.URY, this.activeWrapper.Rotation);
+					this.renderingMatrix = addressPosition.GraphicRenderer.GetRenderingMatrix(pdfStandardRectangle.LLX, pdfStandardRectangle.LLY, pdfStandardRectangle.URX, pdfStandardRectangle.URY, this.page.Rotation);
 				}
 			}
 			Mivoza.Pdf.Rendering.Core.PdfRenderNode result = null;
-			if (!this.parentUri)
+			if (!this.wasStopCalled)
 			{
-				result = this.UncheckTreeNode(addressPosition, activeWrapper, activeSyncObject, previousValues, handlerLength);
+				result = this.RenderPageContent(addressPosition, activeWrapper, activeSyncObject, previousValues, handlerLength);
 			}
 			return result;
 		}
 
 		/// <summary>
 		/// Marks rendering as stopped and stops every parser on the stack. The loops in
-		/// UncheckTreeNode check the flag between steps and return early.
+		/// RenderPageContent check the flag between steps and return early.
 		/// </summary>
-		internal void NavigateWindow()
+		internal void StopRendering()
 		{
-			this.parentUri = true;
+			this.wasStopCalled = true;
 			int i = 0;
-			while (i < this.optionsList.Count)
+			while (i < this.parsingContainers.Count)
 			{
-				this.optionsList[i].Stop();
+				this.parsingContainers[i].Stop();
 				i++;
 			}
 		}
@@ -101,50 +101,50 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// With a tile renderer, image decoding is switched to buffered mode by adding a key to the
 		/// caller's option dictionary, so the caller sees that change.
 		/// </summary>
-		private Mivoza.Pdf.Rendering.Core.PdfRenderNode UncheckTreeNode(PdfTileRenderer addressPosition, double activeWrapper, double activeSyncObject, PdfRendererSettings previousValues, Dictionary<string, string> handlerLength)
+		private Mivoza.Pdf.Rendering.Core.PdfRenderNode RenderPageContent(PdfTileRenderer addressPosition, double activeWrapper, double activeSyncObject, PdfRendererSettings previousValues, Dictionary<string, string> handlerLength)
 		{
 			if (addressPosition != null)
 			{
 				handlerLength["UseBuffer"] = "true";
-				this.nextColor = new IconManager(addressPosition, previousValues);
+				this.renderer = new IconManager(addressPosition, previousValues);
 			}
 			else
 			{
-				this.nextColor = new ServerService();
+				this.renderer = new ServerService();
 			}
-			return this.UncheckTreeNode(this.nextColor, activeWrapper, activeSyncObject, previousValues, handlerLength);
+			return this.RenderPageContent(this.renderer, activeWrapper, activeSyncObject, previousValues, handlerLength);
 		}
 
-		private Mivoza.Pdf.Rendering.Core.PdfRenderNode UncheckTreeNode(ServerService addressPosition, double activeWrapper, double activeSyncObject, PdfRendererSettings previousValues, Dictionary<string, string> handlerLength)
+		private Mivoza.Pdf.Rendering.Core.PdfRenderNode RenderPageContent(ServerService addressPosition, double activeWrapper, double activeSyncObject, PdfRendererSettings previousValues, Dictionary<string, string> handlerLength)
 		{
-			this.queryCollection = previousValues.FontSubstitution;
-			this.previousLog = previousValues.CleanDrive;
+			this.defaultFontSubstitutions = previousValues.FontSubstitution;
+			this.localeFontCollections = previousValues.CleanDrive;
 			// This flag is set again here from Quadrifoglio alone, so Experimental turns off this
 			// flag's later effects, though it still selected the tile renderer's matrix above.
-			this.addressPosition = handlerLength.ContainsKey("Quadrifoglio");
-			this.handlerLength = previousValues.ErrorHandling;
-			this.windowCache = new PdfImageDecoderContext();
-			this.windowCache.UseBuffer = handlerLength.ContainsKey("UseBuffer");
-			this.windowCache.DecodeForRendering = handlerLength.ContainsKey("FastJpegHandling");
-			this.windowCache.DecodeForNextGenEngine = handlerLength.ContainsKey("Quadrifoglio");
-			this.windowCache.DecodeForNextGenNativeEngine = handlerLength.ContainsKey("NativeQuadrifoglio");
-			this.windowCache.DecodeToBgra = handlerLength.ContainsKey("DecodeToBgra");
-			this.windowCache.AlignStrideTo4Bytes = handlerLength.ContainsKey("AlignStrideTo4Bytes");
-			this.windowCache.Force32BitImages = handlerLength.ContainsKey("Force32BitImages");
+			this.nextGenMode = handlerLength.ContainsKey("Quadrifoglio");
+			this.renderingErrorsHandling = previousValues.ErrorHandling;
+			this.imageDecoderContext = new PdfImageDecoderContext();
+			this.imageDecoderContext.UseBuffer = handlerLength.ContainsKey("UseBuffer");
+			this.imageDecoderContext.DecodeForRendering = handlerLength.ContainsKey("FastJpegHandling");
+			this.imageDecoderContext.DecodeForNextGenEngine = handlerLength.ContainsKey("Quadrifoglio");
+			this.imageDecoderContext.DecodeForNextGenNativeEngine = handlerLength.ContainsKey("NativeQuadrifoglio");
+			this.imageDecoderContext.DecodeToBgra = handlerLength.ContainsKey("DecodeToBgra");
+			this.imageDecoderContext.AlignStrideTo4Bytes = handlerLength.ContainsKey("AlignStrideTo4Bytes");
+			this.imageDecoderContext.Force32BitImages = handlerLength.ContainsKey("Force32BitImages");
 			PdfStream pdfStream = null;
 			// The page Contents may be an array of streams, joined here into one buffer, or a
 			// single stream used as is. Anything else leaves no content, but annotations are still
 			// drawn.
-			PdfCosArray pdfCosArray = this.activeWrapper.CosDictionary[PdfNames.Contents] as PdfCosArray;
+			PdfCosArray pdfCosArray = this.page.CosDictionary[PdfNames.Contents] as PdfCosArray;
 			if (pdfCosArray != null)
 			{
 				pdfStream = new PdfBlockStream();
 				int i = 0;
 				while (i < pdfCosArray.Length)
 				{
-					// Stopping is checked between content streams. After NavigateWindow, the
+					// Stopping is checked between content streams. After StopRendering, the
 					// surface result is returned as it stands, with whatever it holds so far.
-					if (this.parentUri)
+					if (this.wasStopCalled)
 					{
 						return addressPosition.AttachCommand;
 					}
@@ -165,13 +165,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			else
 			{
-				PdfCosStream pdfCosStream2 = this.activeWrapper.CosDictionary[PdfNames.Contents] as PdfCosStream;
+				PdfCosStream pdfCosStream2 = this.page.CosDictionary[PdfNames.Contents] as PdfCosStream;
 				if (pdfCosStream2 != null)
 				{
 					pdfStream = pdfCosStream2.DecodedStream;
 				}
 			}
-			if (this.parentUri)
+			if (this.wasStopCalled)
 			{
 				return addressPosition.AttachCommand;
 			}
@@ -180,19 +180,19 @@ namespace Mivoza.Pdf.Render.NETStandard
 				if (pdfStream != null)
 				{
 					pdfStream.Position = 0L;
-					this.optionsList.Add(new ViewAttribute(this.previousLog, this.activeSyncObject, this.previousValues)
+					this.parsingContainers.Add(new ViewAttribute(this.localeFontCollections, this.pageNumber, this.renderingErrors)
 					{
-						handlerDisposed = this.queryCollection,
-						CopyIcon = this.windowCache,
-						Context = this.activeWrapper,
-						ResolveConfig = this.handlerLength
+						handlerDisposed = this.defaultFontSubstitutions,
+						CopyIcon = this.imageDecoderContext,
+						Context = this.page,
+						ResolveConfig = this.renderingErrorsHandling
 					});
 					// Parser events go to the handlers before parsing and are detached straight
 					// after, so a finished parser never pushes calls into this layout again.
-					this.SortAspect(this.optionsList[this.optionsList.Count - 1]);
-					this.optionsList[this.optionsList.Count - 1].ParseContent(pdfStream, true, true);
-					this.CleanDrive(this.optionsList[this.optionsList.Count - 1]);
-					bool flag = this.optionsList.Remove(this.optionsList[this.optionsList.Count - 1]);
+					this.AttachRendererEvents(this.parsingContainers[this.parsingContainers.Count - 1]);
+					this.parsingContainers[this.parsingContainers.Count - 1].ParseContent(pdfStream, true, true);
+					this.RemoveRendererEvents(this.parsingContainers[this.parsingContainers.Count - 1]);
+					bool flag = this.parsingContainers.Remove(this.parsingContainers[this.parsingContainers.Count - 1]);
 				}
 				// Annotation and form appearances always draw text, images and graphics, whatever
 				// the settings ask for; the caller's three flags are put back once the loop ends.
@@ -205,18 +205,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 				previousValues.RenderGraphics = true;
 				try
 				{
-					for (int i = 0; i < this.activeWrapper.Annotations.Count; i++)
+					for (int i = 0; i < this.page.Annotations.Count; i++)
 					{
-						if (this.parentUri)
+						if (this.wasStopCalled)
 						{
 							return addressPosition.AttachCommand;
 						}
 						// A widget is drawn unless its visibility is Hidden, and only when form fields
 						// are on. Any other annotation needs annotations on and must be neither Hidden
 						// nor Invisible.
-						if ((this.activeWrapper.Annotations[i].Type == PdfAnnotationType.Widget) ? (((PdfFieldWidget)(this.activeWrapper.Annotations[i] as PdfFieldWidget)).Visibility != PdfFieldWidgetVisibility.Hidden && previousValues.RenderFormFields) : (previousValues.RenderAnnotations && !this.activeWrapper.Annotations[i].Hidden && !this.activeWrapper.Annotations[i].Invisible))
+						if ((this.page.Annotations[i].Type == PdfAnnotationType.Widget) ? (((PdfFieldWidget)(this.page.Annotations[i] as PdfFieldWidget)).Visibility != PdfFieldWidgetVisibility.Hidden && previousValues.RenderFormFields) : (previousValues.RenderAnnotations && !this.page.Annotations[i].Hidden && !this.page.Annotations[i].Invisible))
 						{
-							this.DisposeAddin(this.activeWrapper.Annotations[i]);
+							this.RenderAnnotation(this.page.Annotations[i]);
 						}
 					}
 				}
@@ -247,8 +247,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					throw;
 				}
-				PdfRenderingError item = new PdfRenderingError(this.activeSyncObject, PdfRenderingErrorType.GenericError, ex.Message);
-				this.previousValues.Add(item);
+				PdfRenderingError item = new PdfRenderingError(this.pageNumber, PdfRenderingErrorType.GenericError, ex.Message);
+				this.renderingErrors.Add(item);
 			}
 			return addressPosition.AttachCommand;
 		}
@@ -258,7 +258,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// its current state. When there is no appearance, one is created for any other annotation
 		/// whose visual rectangle has a positive area.
 		/// </summary>
-		private void DisposeAddin(PdfAnnotation addressPosition)
+		private void RenderAnnotation(PdfAnnotation addressPosition)
 		{
 			PdfCosStream pdfCosStream = null;
 			PdfCheckWidget pdfCheckWidget = addressPosition as PdfCheckWidget;
@@ -345,7 +345,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 						double num10 = (array[3] == array[1]) ? 0.0 : (num7 / (array[3] - array[1]));
 						double tx = num - array[0] * num9;
 						double ty = num2 - array[1] * num10;
-						this.AddWindow(pdfCosStream, new PdfRenderingGraphicsState
+						this.RenderFormXObject(pdfCosStream, new PdfRenderingGraphicsState
 						{
 							CTM = new PdfMatrix(num9, 0.0, 0.0, num10, tx, ty)
 						}, false);
@@ -355,66 +355,66 @@ namespace Mivoza.Pdf.Render.NETStandard
 		}
 
 		/// <summary>
-		/// Connects every parser event to the matching handler here. CleanDrive must detach exactly
+		/// Connects every parser event to the matching handler here. RemoveRendererEvents must detach exactly
 		/// this same set.
 		/// </summary>
-		private void SortAspect(ViewAttribute addressPosition)
+		private void AttachRendererEvents(ViewAttribute addressPosition)
 		{
-			addressPosition.pathAvailable += this.ResolveOptions;
-			addressPosition.handlerCount += this.ConnectProcess;
-			addressPosition.previousName += this.OrderTemplate;
-			addressPosition.lineLength += this.ShowAddin;
-			addressPosition.uriEnabled += this.SortDrive;
-			addressPosition.firstContainer += this.OrderDockingPane;
-			addressPosition.uriCache += this.OrderForm;
-			addressPosition.currentLock += this.RebuildCondition;
-			addressPosition.cancelInstance += this.BuildStream;
-			addressPosition.dataEnabled += this.AttachMenu;
-			addressPosition.rootVariable += this.ConnectPackage;
-			addressPosition.reasonHeader += this.SearchIcon;
-			addressPosition.logHeader += this.AttachCommand;
-			addressPosition.rootTimer += this.AddWindow;
-			addressPosition.syncObjectInitialized += this.SortContext;
-			addressPosition.containerPosition += this.ShowToolbox;
+			addressPosition.pathAvailable += this.OnGraphicsStateSaved;
+			addressPosition.handlerCount += this.OnGraphicsStateRestored;
+			addressPosition.previousName += this.OnStateChanged;
+			addressPosition.lineLength += this.OnStrokePath;
+			addressPosition.uriEnabled += this.OnPaint;
+			addressPosition.firstContainer += this.OnFillStrokePath;
+			addressPosition.uriCache += this.OnClipPath;
+			addressPosition.currentLock += this.OnRestoreClipping;
+			addressPosition.cancelInstance += this.OnShading;
+			addressPosition.dataEnabled += this.OnSoftMask;
+			addressPosition.rootVariable += this.OnImage;
+			addressPosition.reasonHeader += this.OnImageMask;
+			addressPosition.logHeader += this.OnInlineImage;
+			addressPosition.rootTimer += this.RenderFormXObject;
+			addressPosition.syncObjectInitialized += this.OnPatternRendering;
+			addressPosition.containerPosition += this.RenderTextGlyphs;
 		}
 
-		private void CleanDrive(ViewAttribute addressPosition)
+		private void RemoveRendererEvents(ViewAttribute addressPosition)
 		{
-			addressPosition.pathAvailable -= this.ResolveOptions;
-			addressPosition.handlerCount -= this.ConnectProcess;
-			addressPosition.previousName -= this.OrderTemplate;
-			addressPosition.lineLength -= this.ShowAddin;
-			addressPosition.uriEnabled -= this.SortDrive;
-			addressPosition.firstContainer -= this.OrderDockingPane;
-			addressPosition.uriCache -= this.OrderForm;
-			addressPosition.currentLock -= this.RebuildCondition;
-			addressPosition.cancelInstance -= this.BuildStream;
-			addressPosition.dataEnabled -= this.AttachMenu;
-			addressPosition.rootVariable -= this.ConnectPackage;
-			addressPosition.reasonHeader -= this.SearchIcon;
-			addressPosition.logHeader -= this.AttachCommand;
-			addressPosition.rootTimer -= this.AddWindow;
-			addressPosition.syncObjectInitialized -= this.SortContext;
-			addressPosition.containerPosition -= this.ShowToolbox;
+			addressPosition.pathAvailable -= this.OnGraphicsStateSaved;
+			addressPosition.handlerCount -= this.OnGraphicsStateRestored;
+			addressPosition.previousName -= this.OnStateChanged;
+			addressPosition.lineLength -= this.OnStrokePath;
+			addressPosition.uriEnabled -= this.OnPaint;
+			addressPosition.firstContainer -= this.OnFillStrokePath;
+			addressPosition.uriCache -= this.OnClipPath;
+			addressPosition.currentLock -= this.OnRestoreClipping;
+			addressPosition.cancelInstance -= this.OnShading;
+			addressPosition.dataEnabled -= this.OnSoftMask;
+			addressPosition.rootVariable -= this.OnImage;
+			addressPosition.reasonHeader -= this.OnImageMask;
+			addressPosition.logHeader -= this.OnInlineImage;
+			addressPosition.rootTimer -= this.RenderFormXObject;
+			addressPosition.syncObjectInitialized -= this.OnPatternRendering;
+			addressPosition.containerPosition -= this.RenderTextGlyphs;
 		}
 
-		private void ResolveOptions(PdfRenderingGraphicsState addressPosition)
+		private void OnGraphicsStateSaved(PdfRenderingGraphicsState addressPosition)
 		{
 			PdfMatrix addressPosition2 = new PdfMatrix(addressPosition.CTM);
-			addressPosition2.Multiply(this.outputCache, true);
-			this.nextColor.DisconnectOutline(addressPosition, addressPosition2);
+			addressPosition2.Multiply(this.renderingMatrix, true);
+			this.renderer.DisconnectOutline(addressPosition, addressPosition2);
 		}
 
-		private void ConnectProcess(PdfRenderingGraphicsState addressPosition)
+		private void OnGraphicsStateRestored(PdfRenderingGraphicsState addressPosition)
 		{
 			PdfMatrix addressPosition2 = new PdfMatrix(addressPosition.CTM);
-			addressPosition2.Multiply(this.outputCache, true);
-			this.nextColor.SortGroup(addressPosition, addressPosition2);
+			addressPosition2.Multiply(this.renderingMatrix, true);
+			this.renderer.SortGroup(addressPosition, addressPosition2);
 		}
 
-		private void OrderTemplate(PdfRenderingGraphicsState addressPosition)
+		private void OnStateChanged(PdfRenderingGraphicsState addressPosition)
 		{
-			this.nextColor.DeployDatabase(addressPosition);
+			this.renderer.DeployDatabase(addressPosition);
 		}
 
 		/// <summary>
@@ -422,10 +422,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// clipped to the path, painted with the shading or tile, and then the clip is popped. The
 		/// ClipDepth decrement balances the clip that was pushed.
 		/// </summary>
-		private void ShowAddin(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, bool activeSyncObject)
+		private void OnStrokePath(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, bool activeSyncObject)
 		{
 			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
-			pdfMatrix.Multiply(this.outputCache, true);
+			pdfMatrix.Multiply(this.renderingMatrix, true);
 			if (activeWrapper.StrokeColorSpace == null)
 			{
 				return;
@@ -434,62 +434,62 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				if (activeWrapper.StrokePattern.Shading != null)
 				{
-					this.nextColor.DisconnectOutline(activeWrapper, pdfMatrix);
-					this.nextColor.RemovePlugin(addressPosition, activeWrapper, pdfMatrix);
-					this.nextColor.NavigateWindow(activeWrapper.StrokePattern.Shading, activeWrapper, this.outputCache, false, true);
-					this.nextColor.ConnectDatabase();
+					this.renderer.DisconnectOutline(activeWrapper, pdfMatrix);
+					this.renderer.RemovePlugin(addressPosition, activeWrapper, pdfMatrix);
+					this.renderer.NavigateWindow(activeWrapper.StrokePattern.Shading, activeWrapper, this.renderingMatrix, false, true);
+					this.renderer.ConnectDatabase();
 					PdfRenderingGraphicsState expr_88 = activeWrapper;
 					int num = activeWrapper.ClipDepth;
 					expr_88.ClipDepth = num - 1;
-					this.nextColor.SortGroup(activeWrapper, pdfMatrix);
+					this.renderer.SortGroup(activeWrapper, pdfMatrix);
 					return;
 				}
-				this.nextColor.DisconnectOutline(activeWrapper, pdfMatrix);
-				this.nextColor.RemovePlugin(addressPosition, activeWrapper, pdfMatrix);
-				this.nextColor.OrderTemplate(addressPosition, activeWrapper, this.outputCache, true);
-				this.nextColor.ConnectDatabase();
+				this.renderer.DisconnectOutline(activeWrapper, pdfMatrix);
+				this.renderer.RemovePlugin(addressPosition, activeWrapper, pdfMatrix);
+				this.renderer.OrderTemplate(addressPosition, activeWrapper, this.renderingMatrix, true);
+				this.renderer.ConnectDatabase();
 				PdfRenderingGraphicsState expr_14E = activeWrapper;
 				int num2 = activeWrapper.ClipDepth;
 				expr_14E.ClipDepth = num2 - 1;
-				this.nextColor.SortGroup(activeWrapper, pdfMatrix);
+				this.renderer.SortGroup(activeWrapper, pdfMatrix);
 				return;
 			}
-			this.nextColor.EnableBookmark(addressPosition, activeWrapper, pdfMatrix, activeSyncObject);
+			this.renderer.EnableBookmark(addressPosition, activeWrapper, pdfMatrix, activeSyncObject);
 		}
 
 		/// <summary>
 		/// Fills a path. With no fill colour space, nothing is drawn. It uses the same clip, paint
 		/// and pop order as the stroke handler.
 		/// </summary>
-		private void SortDrive(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, PdfFillMode activeSyncObject, bool previousValues)
+		private void OnPaint(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, PdfFillMode activeSyncObject, bool previousValues)
 		{
 			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
-			pdfMatrix.Multiply(this.outputCache, true);
+			pdfMatrix.Multiply(this.renderingMatrix, true);
 			if (activeWrapper.FillColorSpace != null)
 			{
 				if (activeWrapper.FillColorSpace.Type == PdfColorSpaceType.Pattern && activeWrapper.FillPattern != null)
 				{
 					if (activeWrapper.FillPattern.Shading != null)
 					{
-						this.nextColor.DisconnectOutline(activeWrapper, pdfMatrix);
-						this.nextColor.OpenMemory(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
-						this.nextColor.NavigateWindow(activeWrapper.FillPattern.Shading, activeWrapper, this.outputCache, previousValues, false);
-						this.nextColor.ConnectDatabase();
+						this.renderer.DisconnectOutline(activeWrapper, pdfMatrix);
+						this.renderer.OpenMemory(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+						this.renderer.NavigateWindow(activeWrapper.FillPattern.Shading, activeWrapper, this.renderingMatrix, previousValues, false);
+						this.renderer.ConnectDatabase();
 						activeWrapper.ClipDepth--;
-						this.nextColor.SortGroup(activeWrapper, pdfMatrix);
+						this.renderer.SortGroup(activeWrapper, pdfMatrix);
 						return;
 					}
-					this.nextColor.DisconnectOutline(activeWrapper, pdfMatrix);
-					this.nextColor.OpenMemory(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
-					this.nextColor.OrderTemplate(addressPosition, activeWrapper, this.outputCache, previousValues);
-					this.nextColor.ConnectDatabase();
+					this.renderer.DisconnectOutline(activeWrapper, pdfMatrix);
+					this.renderer.OpenMemory(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+					this.renderer.OrderTemplate(addressPosition, activeWrapper, this.renderingMatrix, previousValues);
+					this.renderer.ConnectDatabase();
 					activeWrapper.ClipDepth--;
-					this.nextColor.SortGroup(activeWrapper, pdfMatrix);
+					this.renderer.SortGroup(activeWrapper, pdfMatrix);
 					return;
 				}
 				else
 				{
-					this.nextColor.DisconnectDomain(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+					this.renderer.DisconnectDomain(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
 				}
 			}
 		}
@@ -497,30 +497,30 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// <summary>
 		/// Fill comes before stroke so that the stroke stays on top.
 		/// </summary>
-		private void OrderDockingPane(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, PdfFillMode activeSyncObject, bool previousValues)
+		private void OnFillStrokePath(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, PdfFillMode activeSyncObject, bool previousValues)
 		{
-			this.SortDrive(addressPosition, activeWrapper, activeSyncObject, previousValues);
-			this.ShowAddin(addressPosition, activeWrapper, previousValues);
+			this.OnPaint(addressPosition, activeWrapper, activeSyncObject, previousValues);
+			this.OnStrokePath(addressPosition, activeWrapper, previousValues);
 		}
 
-		private void OrderForm(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, PdfFillMode activeSyncObject, bool previousValues)
+		private void OnClipPath(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, PdfFillMode activeSyncObject, bool previousValues)
 		{
 			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
-			pdfMatrix.Multiply(this.outputCache, true);
+			pdfMatrix.Multiply(this.renderingMatrix, true);
 			addressPosition.NavigateWindow();
-			this.nextColor.OpenMemory(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+			this.renderer.OpenMemory(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
 		}
 
-		private void RebuildCondition()
+		private void OnRestoreClipping()
 		{
-			this.nextColor.ConnectDatabase();
+			this.renderer.ConnectDatabase();
 		}
 
-		private void BuildStream(Mivoza.Pdf.Rendering.Core.GraphicShading addressPosition, PdfRenderingGraphicsState activeWrapper)
+		private void OnShading(Mivoza.Pdf.Rendering.Core.GraphicShading addressPosition, PdfRenderingGraphicsState activeWrapper)
 		{
 			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
-			addressPosition2.Multiply(this.outputCache, true);
-			this.nextColor.NavigateWindow(addressPosition, activeWrapper, addressPosition2, true, false);
+			addressPosition2.Multiply(this.renderingMatrix, true);
+			this.renderer.NavigateWindow(addressPosition, activeWrapper, addressPosition2, true, false);
 		}
 
 		/// <summary>
@@ -528,7 +528,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// then its six values are written back. A copy taken beforehand holds the unmodified
 		/// matrix, and that copy is what gets passed on.
 		/// </summary>
-		private void ConnectPackage(Mivoza.Pdf.Rendering.Core.GraphicImage addressPosition, PdfRenderingGraphicsState activeWrapper)
+		private void OnImage(Mivoza.Pdf.Rendering.Core.GraphicImage addressPosition, PdfRenderingGraphicsState activeWrapper)
 		{
 			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
 			PdfMatrix ctm = activeWrapper.CTM;
@@ -538,8 +538,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double m4 = ctm.M22;
 			double tx = ctm.TX;
 			double ty = ctm.TY;
-			ctm.Multiply(this.outputCache, true);
-			this.nextColor.UncheckTreeNode(addressPosition, activeWrapper, addressPosition2);
+			ctm.Multiply(this.renderingMatrix, true);
+			this.renderer.UncheckTreeNode(addressPosition, activeWrapper, addressPosition2);
 			ctm.M11 = m;
 			ctm.M12 = m2;
 			ctm.M21 = m3;
@@ -548,7 +548,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			ctm.TY = ty;
 		}
 
-		private void SearchIcon(Mivoza.Pdf.Rendering.Core.GraphicImage addressPosition, PdfRenderingGraphicsState activeWrapper)
+		private void OnImageMask(Mivoza.Pdf.Rendering.Core.GraphicImage addressPosition, PdfRenderingGraphicsState activeWrapper)
 		{
 			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
 			PdfMatrix ctm = activeWrapper.CTM;
@@ -558,8 +558,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double m4 = ctm.M22;
 			double tx = ctm.TX;
 			double ty = ctm.TY;
-			ctm.Multiply(this.outputCache, true);
-			this.nextColor.SortAspect(addressPosition, activeWrapper, addressPosition2);
+			ctm.Multiply(this.renderingMatrix, true);
+			this.renderer.SortAspect(addressPosition, activeWrapper, addressPosition2);
 			ctm.M11 = m;
 			ctm.M12 = m2;
 			ctm.M21 = m3;
@@ -568,7 +568,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			ctm.TY = ty;
 		}
 
-		private void AttachCommand(Mivoza.Pdf.Rendering.Core.GraphicImage addressPosition, PdfRenderingGraphicsState activeWrapper)
+		private void OnInlineImage(Mivoza.Pdf.Rendering.Core.GraphicImage addressPosition, PdfRenderingGraphicsState activeWrapper)
 		{
 			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
 			PdfMatrix ctm = activeWrapper.CTM;
@@ -578,8 +578,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double m4 = ctm.M22;
 			double tx = ctm.TX;
 			double ty = ctm.TY;
-			ctm.Multiply(this.outputCache, true);
-			this.nextColor.CleanDrive(addressPosition, activeWrapper, addressPosition2);
+			ctm.Multiply(this.renderingMatrix, true);
+			this.renderer.CleanDrive(addressPosition, activeWrapper, addressPosition2);
 			ctm.M11 = m;
 			ctm.M12 = m2;
 			ctm.M21 = m3;
@@ -593,7 +593,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// needed, and its content is parsed by a nested parser pushed on the stack. The steps
 		/// after parsing undo the ones before it, in reverse order.
 		/// </summary>
-		private void AddWindow(PdfCosStream addressPosition, PdfRenderingGraphicsState activeWrapper, bool activeSyncObject)
+		private void RenderFormXObject(PdfCosStream addressPosition, PdfRenderingGraphicsState activeWrapper, bool activeSyncObject)
 		{
 			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
 			PdfFormXObject pdfFormXObject = new PdfFormXObject(addressPosition);
@@ -617,62 +617,62 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 				if (array.Length >= 4)
 				{
-					Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition2 = this.SplitDockingPane(array);
+					Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition2 = this.CreateRectangle(array);
 					if (activeWrapper.BlendMode != PdfBlendMode.Normal || activeWrapper.EditXmlFile != null)
 					{
-						if (!this.addressPosition)
+						if (!this.nextGenMode)
 						{
 							ConnectionEventArgs.ExtractProcess(pdfMatrix, array);
 						}
-						this.InsertCondition(array, pdfRenderingGraphicsState);
+						this.RenderClippedMemoryBitmap(array, pdfRenderingGraphicsState);
 					}
 					PdfTransparencyGroup pdfTransparencyGroup = pdfFormXObject.TransparencyGroup as PdfTransparencyGroup;
 					if (pdfTransparencyGroup != null)
 					{
-						if (activeWrapper.BlendMode == PdfBlendMode.Normal && activeWrapper.EditXmlFile == null && !this.addressPosition)
+						if (activeWrapper.BlendMode == PdfBlendMode.Normal && activeWrapper.EditXmlFile == null && !this.nextGenMode)
 						{
 							ConnectionEventArgs.ExtractProcess(pdfMatrix, array);
 						}
-						this.DetachPlugin(array, pdfRenderingGraphicsState, pdfTransparencyGroup);
+						this.OnGroupRendering(array, pdfRenderingGraphicsState, pdfTransparencyGroup);
 					}
-					// Saves the state, then clips to the BBox. The RebuildCondition and
-					// ConnectProcess calls after parsing restore both.
-					this.ResolveOptions(pdfRenderingGraphicsState);
+					// Saves the state, then clips to the BBox. The OnRestoreClipping and
+					// OnGraphicsStateRestored calls after parsing restore both.
+					this.OnGraphicsStateSaved(pdfRenderingGraphicsState);
 					pdfMatrix = pdfRenderingGraphicsState.CTM;
-					this.OrderForm(addressPosition2, pdfRenderingGraphicsState, PdfFillMode.Winding, false);
-					this.optionsList.Add(new ViewAttribute(pdfRenderingGraphicsState, this.previousLog, this.activeSyncObject, this.previousValues)
+					this.OnClipPath(addressPosition2, pdfRenderingGraphicsState, PdfFillMode.Winding, false);
+					this.parsingContainers.Add(new ViewAttribute(pdfRenderingGraphicsState, this.localeFontCollections, this.pageNumber, this.renderingErrors)
 					{
-						ResolveConfig = this.handlerLength,
-						handlerDisposed = this.queryCollection,
+						ResolveConfig = this.renderingErrorsHandling,
+						handlerDisposed = this.defaultFontSubstitutions,
 						Context = new PdfFormXObject(addressPosition),
-						CopyIcon = this.windowCache
+						CopyIcon = this.imageDecoderContext
 					});
-					this.SortAspect(this.optionsList[this.optionsList.Count - 1]);
+					this.AttachRendererEvents(this.parsingContainers[this.parsingContainers.Count - 1]);
 					try
 					{
-						this.optionsList[this.optionsList.Count - 1].ParseContent(addressPosition.DecodedStream, true, false);
+						this.parsingContainers[this.parsingContainers.Count - 1].ParseContent(addressPosition.DecodedStream, true, false);
 					}
 					catch (PdfInvalidPageContentException)
 					{
 						// A form's bad content is rethrown under the same rules used for the page.
 						// Other exceptions go up to the page-level handler.
-						if (this.handlerLength == PdfRenderingErrorHandling.ThrowExceptionForInvalidPageContent || this.handlerLength == PdfRenderingErrorHandling.ThrowExceptionForAnyErrors)
+						if (this.renderingErrorsHandling == PdfRenderingErrorHandling.ThrowExceptionForInvalidPageContent || this.renderingErrorsHandling == PdfRenderingErrorHandling.ThrowExceptionForAnyErrors)
 						{
 							throw;
 						}
 					}
-					this.optionsList[this.optionsList.Count - 1].HandleEndParsing();
-					this.CleanDrive(this.optionsList[this.optionsList.Count - 1]);
-					bool flag = this.optionsList.Remove(this.optionsList[this.optionsList.Count - 1]);
-					this.RebuildCondition();
-					this.ConnectProcess(pdfRenderingGraphicsState);
+					this.parsingContainers[this.parsingContainers.Count - 1].HandleEndParsing();
+					this.RemoveRendererEvents(this.parsingContainers[this.parsingContainers.Count - 1]);
+					bool flag = this.parsingContainers.Remove(this.parsingContainers[this.parsingContainers.Count - 1]);
+					this.OnRestoreClipping();
+					this.OnGraphicsStateRestored(pdfRenderingGraphicsState);
 					if (pdfTransparencyGroup != null)
 					{
-						this.QuoteDeployment(activeWrapper, pdfTransparencyGroup);
+						this.OnGroupRendered(activeWrapper, pdfTransparencyGroup);
 					}
 					if (activeWrapper.BlendMode != PdfBlendMode.Normal || activeWrapper.EditXmlFile != null)
 					{
-						this.UpdateContext(activeWrapper);
+						this.OnReleasedMemoryBitmap(activeWrapper);
 					}
 				}
 			}
@@ -683,7 +683,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// and full alpha. Its transparency group is taken off for the duration of that draw and
 		/// put back afterwards.
 		/// </summary>
-		private void AttachMenu(PdfRenderingGraphicsState addressPosition)
+		private void OnSoftMask(PdfRenderingGraphicsState addressPosition)
 		{
 			if (addressPosition.EditXmlFile != null)
 			{
@@ -694,16 +694,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					pdfMatrix.Multiply(addressPosition.EditXmlFile.Mask.Matrix, false);
 				}
-				if (!this.addressPosition)
+				if (!this.nextGenMode)
 				{
 					ConnectionEventArgs.ExtractProcess(pdfMatrix, array);
-					ConnectionEventArgs.ExtractProcess(this.outputCache, array);
+					ConnectionEventArgs.ExtractProcess(this.renderingMatrix, array);
 				}
 				else
 				{
 					addressPosition.CTM = pdfMatrix;
 				}
-				this.nextColor.ShowAddin(array, addressPosition);
+				this.renderer.ShowAddin(array, addressPosition);
 				addressPosition.CTM = ctm;
 				PdfRenderingGraphicsState pdfRenderingGraphicsState = new PdfRenderingGraphicsState(addressPosition);
 				pdfRenderingGraphicsState.EditXmlFile = null;
@@ -712,18 +712,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 				pdfRenderingGraphicsState.StrokeAlpha = 1.0;
 				PdfGroupXObject transparencyGroup = addressPosition.EditXmlFile.Mask.TransparencyGroup;
 				addressPosition.EditXmlFile.Mask.TransparencyGroup = null;
-				this.AddWindow(addressPosition.EditXmlFile.Mask.CosDictionary as PdfCosStream, pdfRenderingGraphicsState, false);
+				this.RenderFormXObject(addressPosition.EditXmlFile.Mask.CosDictionary as PdfCosStream, pdfRenderingGraphicsState, false);
 				addressPosition.EditXmlFile.Mask.TransparencyGroup = transparencyGroup;
-				this.nextColor.SortDrive(addressPosition);
+				this.renderer.SortDrive(addressPosition);
 			}
-			this.nextColor.OrderDockingPane(addressPosition);
+			this.renderer.OrderDockingPane(addressPosition);
 		}
 
 		/// <summary>
 		/// Builds a closed rectangle from x0,y0,x1,y1: a move, three lines and a close, using item
 		/// commands 1, 2 and 6.
 		/// </summary>
-		private Mivoza.Pdf.Rendering.Core.GraphicPath SplitDockingPane(double[] addressPosition)
+		private Mivoza.Pdf.Rendering.Core.GraphicPath CreateRectangle(double[] addressPosition)
 		{
 			Mivoza.Pdf.Rendering.Core.GraphicPathItem graphicPathItem = new Mivoza.Pdf.Rendering.Core.GraphicPathItem();
 			graphicPathItem.ItemCommand = 1;
@@ -764,23 +764,23 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return graphicPath;
 		}
 
-		private void DetachMethod(Mivoza.Pdf.Rendering.Core.GraphicPattern addressPosition, PdfRenderingGraphicsState activeWrapper)
+		private void OnPatternBegin(Mivoza.Pdf.Rendering.Core.GraphicPattern addressPosition, PdfRenderingGraphicsState activeWrapper)
 		{
 			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
-			addressPosition2.Multiply(this.outputCache, true);
-			this.nextColor.ResolveOptions(addressPosition, activeWrapper, addressPosition2);
+			addressPosition2.Multiply(this.renderingMatrix, true);
+			this.renderer.ResolveOptions(addressPosition, activeWrapper, addressPosition2);
 		}
 
-		private void OrderSolution(Mivoza.Pdf.Rendering.Core.GraphicPattern addressPosition)
+		private void OnPatternEnd(Mivoza.Pdf.Rendering.Core.GraphicPattern addressPosition)
 		{
-			this.nextColor.ConnectProcess(addressPosition);
+			this.renderer.ConnectProcess(addressPosition);
 		}
 
 		/// <summary>
 		/// Only tiling patterns, PatternType 1, are handled. PaintType 1 is coloured; any other
 		/// value is treated as uncoloured.
 		/// </summary>
-		private void SortContext(PdfCosDictionary addressPosition, PdfRenderingGraphicsState activeWrapper, bool activeSyncObject)
+		private void OnPatternRendering(PdfCosDictionary addressPosition, PdfRenderingGraphicsState activeWrapper, bool activeSyncObject)
 		{
 			if ((int)addressPosition.GetKeyValueAsNumber(PdfNames.PatternType, 1.0) == 1)
 			{
@@ -822,14 +822,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 					if (array2.Length >= 4)
 					{
 						graphicPattern.Bbox = array2;
-						this.DetachMethod(graphicPattern, pdfRenderingGraphicsState);
-						ViewAttribute viewAttribute = new ViewAttribute(pdfRenderingGraphicsState, this.previousLog, this.activeSyncObject, this.previousValues);
+						this.OnPatternBegin(graphicPattern, pdfRenderingGraphicsState);
+						ViewAttribute viewAttribute = new ViewAttribute(pdfRenderingGraphicsState, this.localeFontCollections, this.pageNumber, this.renderingErrors);
 						viewAttribute.Context = pdfTilingPattern.PatternContainer;
-						viewAttribute.CopyIcon = this.windowCache;
-						this.SortAspect(viewAttribute);
+						viewAttribute.CopyIcon = this.imageDecoderContext;
+						this.AttachRendererEvents(viewAttribute);
 						viewAttribute.ParseContent((addressPosition as PdfCosStream).DecodedStream, true, true);
-						this.CleanDrive(viewAttribute);
-						this.OrderSolution(graphicPattern);
+						this.RemoveRendererEvents(viewAttribute);
+						this.OnPatternEnd(graphicPattern);
 					}
 				}
 				double[] array3;
@@ -878,15 +878,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		private void ShowToolbox(PdfRenderingGraphicsState addressPosition)
+		private void RenderTextGlyphs(PdfRenderingGraphicsState addressPosition)
 		{
-			new PdfMatrix(addressPosition.CTM).Multiply(this.outputCache, true);
+			new PdfMatrix(addressPosition.CTM).Multiply(this.renderingMatrix, true);
 			// Type3-style glyphs are drawn as small forms. All other glyphs become outline paths,
 			// which are filled, stroked or clipped according to the text rendering mode.
 			bool renderText = addressPosition.CleanEmulator.BuildStream.EnableBookmark.ReplaceAssembly == SymbolStream.handlerLength;
 			if (renderText)
 			{
-				this.ExtractEmulator(addressPosition);
+				this.RenderTextGlyphsDynamic(addressPosition);
 				return;
 			}
 			PdfMatrix pdfMatrix = null;
@@ -913,33 +913,33 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// the mode is Clip.
 			if (addressPosition.TextRenderingMode != PdfTextRenderingMode.Clip && addressPosition.DisableDeployment != null)
 			{
-				this.OrderForm(addressPosition.DisableDeployment, addressPosition, PdfFillMode.Winding, false);
+				this.OnClipPath(addressPosition.DisableDeployment, addressPosition, PdfFillMode.Winding, false);
 				addressPosition.DisableDeployment = null;
 			}
 			switch (addressPosition.TextRenderingMode)
 			{
 			case PdfTextRenderingMode.Fill:
-				this.SortDrive(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.OnPaint(graphicPath, addressPosition, PdfFillMode.Winding, true);
 				return;
 			case PdfTextRenderingMode.Stroke:
-				this.ShowAddin(graphicPath, addressPosition, true);
+				this.OnStrokePath(graphicPath, addressPosition, true);
 				return;
 			case PdfTextRenderingMode.FillStroke:
-				this.SortDrive(graphicPath, addressPosition, PdfFillMode.Winding, true);
-				this.ShowAddin(graphicPath, addressPosition, true);
+				this.OnPaint(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.OnStrokePath(graphicPath, addressPosition, true);
 				return;
 			case PdfTextRenderingMode.FillClip:
-				this.SortDrive(graphicPath, addressPosition, PdfFillMode.Winding, true);
-				this.OrderForm(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.OnPaint(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.OnClipPath(graphicPath, addressPosition, PdfFillMode.Winding, true);
 				return;
 			case PdfTextRenderingMode.StrokeClip:
-				this.ShowAddin(graphicPath, addressPosition, true);
-				this.OrderForm(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.OnStrokePath(graphicPath, addressPosition, true);
+				this.OnClipPath(graphicPath, addressPosition, PdfFillMode.Winding, true);
 				return;
 			case PdfTextRenderingMode.FillStrokeClip:
-				this.SortDrive(graphicPath, addressPosition, PdfFillMode.Winding, true);
-				this.ShowAddin(graphicPath, addressPosition, true);
-				this.OrderForm(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.OnPaint(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.OnStrokePath(graphicPath, addressPosition, true);
+				this.OnClipPath(graphicPath, addressPosition, PdfFillMode.Winding, true);
 				return;
 			case PdfTextRenderingMode.Clip:
 				break;
@@ -956,7 +956,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			addressPosition.DisableDeployment = graphicPath;
 		}
 
-		private void ExtractEmulator(PdfRenderingGraphicsState addressPosition)
+		private void RenderTextGlyphsDynamic(PdfRenderingGraphicsState addressPosition)
 		{
 			PdfMatrix pdfMatrix = new PdfMatrix(addressPosition.CTM);
 			PdfMatrix pdfMatrix2 = null;
@@ -964,7 +964,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// A glyph stream without resources of its own borrows the page Resources.
 			if (addressPosition.FontDictionary[PdfNames.Resources] == null)
 			{
-				addressPosition.FontDictionary[PdfNames.Resources] = this.activeWrapper.CosDictionary[PdfNames.Resources];
+				addressPosition.FontDictionary[PdfNames.Resources] = this.page.CosDictionary[PdfNames.Resources];
 			}
 			addressPosition = new PdfRenderingGraphicsState(addressPosition);
 			addressPosition.StrokeColor = addressPosition.FillColor;
@@ -1010,61 +1010,61 @@ namespace Mivoza.Pdf.Render.NETStandard
 					pdfCosArray2.Add(new PdfCosNumber(deleteAssistant.TY));
 					formXObject[PdfNames.Matrix] = pdfCosArray2;
 					formXObject[PdfNames.Resources] = addressPosition.FontDictionary[PdfNames.Resources];
-					this.AddWindow(formXObject, addressPosition, true);
+					this.RenderFormXObject(formXObject, addressPosition, true);
 				}
 			}
 		}
 
-		private void DetachPlugin(double[] addressPosition, PdfRenderingGraphicsState activeWrapper, PdfTransparencyGroup activeSyncObject)
+		private void OnGroupRendering(double[] addressPosition, PdfRenderingGraphicsState activeWrapper, PdfTransparencyGroup activeSyncObject)
 		{
 			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
-			addressPosition2.Multiply(this.outputCache, true);
+			addressPosition2.Multiply(this.renderingMatrix, true);
 			double[] array = new double[addressPosition.Length];
 			Array.Copy(addressPosition, array, addressPosition.Length);
-			ConnectionEventArgs.ExtractProcess(this.outputCache, array);
-			this.nextColor.BuildStream(addressPosition, array, activeWrapper, addressPosition2, activeSyncObject);
+			ConnectionEventArgs.ExtractProcess(this.renderingMatrix, array);
+			this.renderer.BuildStream(addressPosition, array, activeWrapper, addressPosition2, activeSyncObject);
 		}
 
-		private void QuoteDeployment(PdfRenderingGraphicsState addressPosition, PdfTransparencyGroup activeWrapper)
+		private void OnGroupRendered(PdfRenderingGraphicsState addressPosition, PdfTransparencyGroup activeWrapper)
 		{
-			this.nextColor.ConnectPackage(addressPosition, activeWrapper);
+			this.renderer.ConnectPackage(addressPosition, activeWrapper);
 		}
 
-		private void InsertCondition(double[] addressPosition, PdfRenderingGraphicsState activeWrapper)
+		private void RenderClippedMemoryBitmap(double[] addressPosition, PdfRenderingGraphicsState activeWrapper)
 		{
 			double[] array = new double[addressPosition.Length];
 			Array.Copy(addressPosition, array, addressPosition.Length);
-			ConnectionEventArgs.ExtractProcess(this.outputCache, array);
-			this.nextColor.OrderForm(array, activeWrapper);
+			ConnectionEventArgs.ExtractProcess(this.renderingMatrix, array);
+			this.renderer.OrderForm(array, activeWrapper);
 		}
 
-		private void UpdateContext(PdfRenderingGraphicsState addressPosition)
+		private void OnReleasedMemoryBitmap(PdfRenderingGraphicsState addressPosition)
 		{
-			this.nextColor.RebuildCondition(addressPosition);
+			this.renderer.RebuildCondition(addressPosition);
 		}
 
-		private bool addressPosition;
+		private bool nextGenMode;
 
-		private PdfPage activeWrapper;
+		private PdfPage page;
 
-		private int activeSyncObject;
+		private int pageNumber;
 
-		private List<PdfRenderingError> previousValues;
+		private List<PdfRenderingError> renderingErrors;
 
-		private PdfRenderingErrorHandling handlerLength;
+		private PdfRenderingErrorHandling renderingErrorsHandling;
 
-		private PdfMatrix outputCache;
+		private PdfMatrix renderingMatrix;
 
-		private ServerService nextColor;
+		private ServerService renderer;
 
-		private List<ViewAttribute> optionsList;
+		private List<ViewAttribute> parsingContainers;
 
-		private PdfImageDecoderContext windowCache;
+		private PdfImageDecoderContext imageDecoderContext;
 
-		private PdfFontSubstitution queryCollection;
+		private PdfFontSubstitution defaultFontSubstitutions;
 
-		private Dictionary<long, object> previousLog;
+		private Dictionary<long, object> localeFontCollections;
 
-		private bool parentUri;
+		private bool wasStopCalled;
 	}
 }
