@@ -8,8 +8,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
 	/// <summary>
 	/// Forwards every drawing operation to the base device, then flushes the pending value to the
-	/// tile renderer and records the current one, so each call leaves previousValues equal to
-	/// activeSyncObject.
+	/// tile renderer and records the current one, so each call leaves lastNode equal to
+	/// firstNode.
 	/// </summary>
 	internal class IconManager : ServerService
 	{
@@ -29,213 +29,213 @@ namespace Mivoza.Pdf.Render.NETStandard
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void DisconnectOutline(PdfRenderingGraphicsState gstate, PdfMatrix ctm)
+		internal override void AddSaveGraphicsState(PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
-			base.DisconnectOutline(gstate, ctm);
+			base.AddSaveGraphicsState(gstate, ctm);
 			// The flush must follow the base call, since the base call may change
-			// activeSyncObject, and the value handed over is the one recorded before this
+			// firstNode, and the value handed over is the one recorded before this
 			// operation.
-			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
+			this.tileRenderer.RenderNodes(this.lastNode, this.rendererSettings);
 			// Recording after the flush means the next operation hands over this operation's
 			// value.
-			this.previousValues = activeSyncObject;
+			this.lastNode = firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void SortGroup(PdfRenderingGraphicsState gstate, PdfMatrix ctm)
+		internal override void AddRestoreGraphicsState(PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
-			base.SortGroup(gstate, ctm);
-			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
-			this.previousValues = activeSyncObject;
+			base.AddRestoreGraphicsState(gstate, ctm);
+			this.tileRenderer.RenderNodes(this.lastNode, this.rendererSettings);
+			this.lastNode = firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void DeployDatabase(PdfRenderingGraphicsState gstate)
+		internal override void AddSetBlendMode(PdfRenderingGraphicsState gstate)
 		{
-			base.DeployDatabase(gstate);
-			tileRenderer.RenderNodes(previousValues, rendererSettings);
-			previousValues = activeSyncObject;
+			base.AddSetBlendMode(gstate);
+			tileRenderer.RenderNodes(lastNode, rendererSettings);
+			lastNode = firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void EnableBookmark(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm, bool close)
+		internal override void AddStrokePath(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm, bool close)
 		{
-			base.EnableBookmark(path, gstate, ctm, close);
-			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
-			this.previousValues = this.activeSyncObject;
+			base.AddStrokePath(path, gstate, ctm, close);
+			this.tileRenderer.RenderNodes(this.lastNode, this.rendererSettings);
+			this.lastNode = this.firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void DisconnectDomain(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm, PdfFillMode fillMode, bool stroke)
+		internal override void AddFillPath(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm, PdfFillMode fillMode, bool stroke)
 		{     
-			base.DisconnectDomain(path, gstate, ctm, fillMode, stroke);
-			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
-			this.previousValues = this.activeSyncObject;
+			base.AddFillPath(path, gstate, ctm, fillMode, stroke);
+			this.tileRenderer.RenderNodes(this.lastNode, this.rendererSettings);
+			this.lastNode = this.firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void OpenMemory(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm, PdfFillMode fillMode, bool stroke)
+		internal override void AddClipPath(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm, PdfFillMode fillMode, bool stroke)
 		{
-			base.OpenMemory(path, gstate, ctm, fillMode, stroke);
-			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
-			this.previousValues = this.activeSyncObject;
+			base.AddClipPath(path, gstate, ctm, fillMode, stroke);
+			this.tileRenderer.RenderNodes(this.lastNode, this.rendererSettings);
+			this.lastNode = this.firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void RemovePlugin(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
+		internal override void AddClipStrokePath(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
-			base.RemovePlugin(path, gstate, ctm);
-			this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
-			previousValues = this.activeSyncObject;
+			base.AddClipStrokePath(path, gstate, ctm);
+			this.tileRenderer.RenderNodes(lastNode, this.rendererSettings);
+			lastNode = this.firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void ConnectDatabase()
+		internal override void AddEndClip()
 		{
-			base.ConnectDatabase();
-			tileRenderer.RenderNodes(previousValues, rendererSettings);
-			previousValues = activeSyncObject;
+			base.AddEndClip();
+			tileRenderer.RenderNodes(lastNode, rendererSettings);
+			lastNode = firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void NavigateWindow(GraphicShading shading, PdfRenderingGraphicsState gstate, PdfMatrix ctm, bool clipPath, bool softMask)
+		internal override void AddFillShading(GraphicShading shading, PdfRenderingGraphicsState gstate, PdfMatrix ctm, bool clipPath, bool softMask)
 		{
-			base.NavigateWindow(shading, gstate, ctm, clipPath, softMask);
-			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
-			this.previousValues = this.activeSyncObject;
+			base.AddFillShading(shading, gstate, ctm, clipPath, softMask);
+			this.tileRenderer.RenderNodes(this.lastNode, this.rendererSettings);
+			this.lastNode = this.firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void UncheckTreeNode(GraphicImage image, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
+		internal override void AddFillImage(GraphicImage image, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
-			base.UncheckTreeNode(image, gstate, ctm);
-			this.tileRenderer.RenderNodes(previousValues, rendererSettings);
-			previousValues = this.activeSyncObject;
+			base.AddFillImage(image, gstate, ctm);
+			this.tileRenderer.RenderNodes(lastNode, rendererSettings);
+			lastNode = this.firstNode;
 		}
 
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal override void DisposeAddin(GraphicImage image, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
+    internal override void AddClipImageMask(GraphicImage image, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
-			base.DisposeAddin(image, gstate, ctm);
-      this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
-      previousValues = this.activeSyncObject;
+			base.AddClipImageMask(image, gstate, ctm);
+      this.tileRenderer.RenderNodes(lastNode, this.rendererSettings);
+      lastNode = this.firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void SortAspect(GraphicImage image, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
+		internal override void AddFillImageWithMask(GraphicImage image, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
-			base.SortAspect(image, gstate, ctm);
-			this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
-			previousValues = this.activeSyncObject;
+			base.AddFillImageWithMask(image, gstate, ctm);
+			this.tileRenderer.RenderNodes(lastNode, this.rendererSettings);
+			lastNode = this.firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void CleanDrive(GraphicImage image, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
+		internal override void AddFillImageMask(GraphicImage image, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
-			 base.CleanDrive(image, gstate, ctm);
-			this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
-			previousValues = this.activeSyncObject;
+			 base.AddFillImageMask(image, gstate, ctm);
+			this.tileRenderer.RenderNodes(lastNode, this.rendererSettings);
+			lastNode = this.firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void ResolveOptions(GraphicPattern pattern, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
+		internal override void AddBeginPatternTile(GraphicPattern pattern, PdfRenderingGraphicsState gstate, PdfMatrix ctm)
 		{
-			base.ResolveOptions(pattern, gstate, ctm);
-			this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
-			previousValues = this.activeSyncObject;
+			base.AddBeginPatternTile(pattern, gstate, ctm);
+			this.tileRenderer.RenderNodes(lastNode, this.rendererSettings);
+			lastNode = this.firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void ConnectProcess(GraphicPattern pattern)
+		internal override void AddEndPatternTile(GraphicPattern pattern)
 		{
-			base.ConnectProcess(pattern);
-			tileRenderer.RenderNodes(previousValues, this.rendererSettings);
-			previousValues = activeSyncObject;
+			base.AddEndPatternTile(pattern);
+			tileRenderer.RenderNodes(lastNode, this.rendererSettings);
+			lastNode = firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void OrderTemplate(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm, bool stroke)
+		internal override void AddRenderPattern(GraphicPath path, PdfRenderingGraphicsState gstate, PdfMatrix ctm, bool stroke)
 		{
-			base.OrderTemplate(path, gstate, ctm, stroke);
-			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
-			this.previousValues = this.activeSyncObject;
+			base.AddRenderPattern(path, gstate, ctm, stroke);
+			this.tileRenderer.RenderNodes(this.lastNode, this.rendererSettings);
+			this.lastNode = this.firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void ShowAddin(double[] color, PdfRenderingGraphicsState gstate)
+		internal override void AddBeginSoftMask(double[] color, PdfRenderingGraphicsState gstate)
 		{     
 			// Colour changes are only forwarded when EditXmlFile is set; otherwise neither the
-			// base call nor the flush happens and previousValues keeps its old value.
+			// base call nor the flush happens and lastNode keeps its old value.
 			if (gstate.EditXmlFile != null)
 			{
-				base.ShowAddin(color, gstate);
-				this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
-				previousValues = activeSyncObject;
+				base.AddBeginSoftMask(color, gstate);
+				this.tileRenderer.RenderNodes(lastNode, this.rendererSettings);
+				lastNode = firstNode;
 			}        
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void SortDrive(PdfRenderingGraphicsState gstate)
+		internal override void AddEndSoftMask(PdfRenderingGraphicsState gstate)
 		{
-			// Same guard as ShowAddin: without EditXmlFile the call is dropped entirely.
+			// Same guard as AddBeginSoftMask: without EditXmlFile the call is dropped entirely.
 			if (gstate.EditXmlFile != null)
 			{
-				base.SortDrive(gstate);
-				tileRenderer.RenderNodes(previousValues, rendererSettings);
-				previousValues = activeSyncObject;
+				base.AddEndSoftMask(gstate);
+				tileRenderer.RenderNodes(lastNode, rendererSettings);
+				lastNode = firstNode;
 			}
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void OrderDockingPane(PdfRenderingGraphicsState gstate)
+		internal override void AddSetSoftMask(PdfRenderingGraphicsState gstate)
 		{
-			base.OrderDockingPane(gstate);
-			tileRenderer.RenderNodes(previousValues, rendererSettings);
-			previousValues = activeSyncObject;
+			base.AddSetSoftMask(gstate);
+			tileRenderer.RenderNodes(lastNode, rendererSettings);
+			lastNode = firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void OrderForm(double[] color, PdfRenderingGraphicsState gstate)
+		internal override void AddBeginGroup(double[] color, PdfRenderingGraphicsState gstate)
 		{     
-			base.OrderForm(color, gstate);
+			base.AddBeginGroup(color, gstate);
 			// Reference comparison through object skips the flush when the base call left
-			// activeSyncObject unchanged, so repeated colour settings do not hand the same value
+			// firstNode unchanged, so repeated colour settings do not hand the same value
 			// over again.
-			if ((object)previousValues != (object)activeSyncObject)
+			if ((object)lastNode != (object)firstNode)
 			{
-				this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
-				previousValues = activeSyncObject;
+				this.tileRenderer.RenderNodes(lastNode, this.rendererSettings);
+				lastNode = firstNode;
 			}              
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void RebuildCondition(PdfRenderingGraphicsState gstate)
+		internal override void AddEndGroup(PdfRenderingGraphicsState gstate)
 		{
-			base.RebuildCondition(gstate);
-			// Same reference check as OrderForm: only a changed value is flushed.
-			if ((object)previousValues != (object)activeSyncObject)
+			base.AddEndGroup(gstate);
+			// Same reference check as AddBeginGroup: only a changed value is flushed.
+			if ((object)lastNode != (object)firstNode)
 			{
-				tileRenderer.RenderNodes(previousValues, rendererSettings);
-				previousValues = activeSyncObject;
+				tileRenderer.RenderNodes(lastNode, rendererSettings);
+				lastNode = firstNode;
 			}
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void BuildStream(double[] color1, double[] color2, PdfRenderingGraphicsState gstate, PdfMatrix gstateCtm, PdfTransparencyGroup softMaskGroup)
+		internal override void AddBeginTransparencyGroup(double[] color1, double[] color2, PdfRenderingGraphicsState gstate, PdfMatrix gstateCtm, PdfTransparencyGroup softMaskGroup)
 		{
-			// Unlike OrderForm and RebuildCondition, this always flushes, even when
-			// activeSyncObject did not change.
-			base.BuildStream(color1, color2, gstate, gstateCtm, softMaskGroup);
-			this.tileRenderer.RenderNodes(this.previousValues, this.rendererSettings);
-			this.previousValues = this.activeSyncObject;
+			// Unlike AddBeginGroup and AddEndGroup, this always flushes, even when
+			// firstNode did not change.
+			base.AddBeginTransparencyGroup(color1, color2, gstate, gstateCtm, softMaskGroup);
+			this.tileRenderer.RenderNodes(this.lastNode, this.rendererSettings);
+			this.lastNode = this.firstNode;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void ConnectPackage(PdfRenderingGraphicsState gstate, PdfTransparencyGroup transparencyGroup)
+		internal override void AddEndTransparencyGroup(PdfRenderingGraphicsState gstate, PdfTransparencyGroup transparencyGroup)
 		{
-			base.ConnectPackage(gstate, transparencyGroup);
-			this.tileRenderer.RenderNodes(previousValues, this.rendererSettings);
-			previousValues = activeSyncObject;
+			base.AddEndTransparencyGroup(gstate, transparencyGroup);
+			this.tileRenderer.RenderNodes(lastNode, this.rendererSettings);
+			lastNode = firstNode;
 		}
 	}
 }

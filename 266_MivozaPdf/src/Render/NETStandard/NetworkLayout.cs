@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					// surface result is returned as it stands, with whatever it holds so far.
 					if (this.wasStopCalled)
 					{
-						return addressPosition.AttachCommand;
+						return addressPosition.FirstNode;
 					}
 					PdfCosStream pdfCosStream = pdfCosArray[i] as PdfCosStream;
 					if (pdfCosStream != null)
@@ -173,7 +173,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			if (this.wasStopCalled)
 			{
-				return addressPosition.AttachCommand;
+				return addressPosition.FirstNode;
 			}
 			try
 			{
@@ -209,7 +209,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					{
 						if (this.wasStopCalled)
 						{
-							return addressPosition.AttachCommand;
+							return addressPosition.FirstNode;
 						}
 						// A widget is drawn unless its visibility is Hidden, and only when form fields
 						// are on. Any other annotation needs annotations on and must be neither Hidden
@@ -250,7 +250,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				PdfRenderingError item = new PdfRenderingError(this.pageNumber, PdfRenderingErrorType.GenericError, ex.Message);
 				this.renderingErrors.Add(item);
 			}
-			return addressPosition.AttachCommand;
+			return addressPosition.FirstNode;
 		}
 
 		/// <summary>
@@ -402,19 +402,19 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			PdfMatrix addressPosition2 = new PdfMatrix(addressPosition.CTM);
 			addressPosition2.Multiply(this.renderingMatrix, true);
-			this.renderer.DisconnectOutline(addressPosition, addressPosition2);
+			this.renderer.AddSaveGraphicsState(addressPosition, addressPosition2);
 		}
 
 		private void OnGraphicsStateRestored(PdfRenderingGraphicsState addressPosition)
 		{
 			PdfMatrix addressPosition2 = new PdfMatrix(addressPosition.CTM);
 			addressPosition2.Multiply(this.renderingMatrix, true);
-			this.renderer.SortGroup(addressPosition, addressPosition2);
+			this.renderer.AddRestoreGraphicsState(addressPosition, addressPosition2);
 		}
 
 		private void OnStateChanged(PdfRenderingGraphicsState addressPosition)
 		{
-			this.renderer.DeployDatabase(addressPosition);
+			this.renderer.AddSetBlendMode(addressPosition);
 		}
 
 		/// <summary>
@@ -434,27 +434,27 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				if (activeWrapper.StrokePattern.Shading != null)
 				{
-					this.renderer.DisconnectOutline(activeWrapper, pdfMatrix);
-					this.renderer.RemovePlugin(addressPosition, activeWrapper, pdfMatrix);
-					this.renderer.NavigateWindow(activeWrapper.StrokePattern.Shading, activeWrapper, this.renderingMatrix, false, true);
-					this.renderer.ConnectDatabase();
+					this.renderer.AddSaveGraphicsState(activeWrapper, pdfMatrix);
+					this.renderer.AddClipStrokePath(addressPosition, activeWrapper, pdfMatrix);
+					this.renderer.AddFillShading(activeWrapper.StrokePattern.Shading, activeWrapper, this.renderingMatrix, false, true);
+					this.renderer.AddEndClip();
 					PdfRenderingGraphicsState expr_88 = activeWrapper;
 					int num = activeWrapper.ClipDepth;
 					expr_88.ClipDepth = num - 1;
-					this.renderer.SortGroup(activeWrapper, pdfMatrix);
+					this.renderer.AddRestoreGraphicsState(activeWrapper, pdfMatrix);
 					return;
 				}
-				this.renderer.DisconnectOutline(activeWrapper, pdfMatrix);
-				this.renderer.RemovePlugin(addressPosition, activeWrapper, pdfMatrix);
-				this.renderer.OrderTemplate(addressPosition, activeWrapper, this.renderingMatrix, true);
-				this.renderer.ConnectDatabase();
+				this.renderer.AddSaveGraphicsState(activeWrapper, pdfMatrix);
+				this.renderer.AddClipStrokePath(addressPosition, activeWrapper, pdfMatrix);
+				this.renderer.AddRenderPattern(addressPosition, activeWrapper, this.renderingMatrix, true);
+				this.renderer.AddEndClip();
 				PdfRenderingGraphicsState expr_14E = activeWrapper;
 				int num2 = activeWrapper.ClipDepth;
 				expr_14E.ClipDepth = num2 - 1;
-				this.renderer.SortGroup(activeWrapper, pdfMatrix);
+				this.renderer.AddRestoreGraphicsState(activeWrapper, pdfMatrix);
 				return;
 			}
-			this.renderer.EnableBookmark(addressPosition, activeWrapper, pdfMatrix, activeSyncObject);
+			this.renderer.AddStrokePath(addressPosition, activeWrapper, pdfMatrix, activeSyncObject);
 		}
 
 		/// <summary>
@@ -471,25 +471,25 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					if (activeWrapper.FillPattern.Shading != null)
 					{
-						this.renderer.DisconnectOutline(activeWrapper, pdfMatrix);
-						this.renderer.OpenMemory(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
-						this.renderer.NavigateWindow(activeWrapper.FillPattern.Shading, activeWrapper, this.renderingMatrix, previousValues, false);
-						this.renderer.ConnectDatabase();
+						this.renderer.AddSaveGraphicsState(activeWrapper, pdfMatrix);
+						this.renderer.AddClipPath(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+						this.renderer.AddFillShading(activeWrapper.FillPattern.Shading, activeWrapper, this.renderingMatrix, previousValues, false);
+						this.renderer.AddEndClip();
 						activeWrapper.ClipDepth--;
-						this.renderer.SortGroup(activeWrapper, pdfMatrix);
+						this.renderer.AddRestoreGraphicsState(activeWrapper, pdfMatrix);
 						return;
 					}
-					this.renderer.DisconnectOutline(activeWrapper, pdfMatrix);
-					this.renderer.OpenMemory(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
-					this.renderer.OrderTemplate(addressPosition, activeWrapper, this.renderingMatrix, previousValues);
-					this.renderer.ConnectDatabase();
+					this.renderer.AddSaveGraphicsState(activeWrapper, pdfMatrix);
+					this.renderer.AddClipPath(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+					this.renderer.AddRenderPattern(addressPosition, activeWrapper, this.renderingMatrix, previousValues);
+					this.renderer.AddEndClip();
 					activeWrapper.ClipDepth--;
-					this.renderer.SortGroup(activeWrapper, pdfMatrix);
+					this.renderer.AddRestoreGraphicsState(activeWrapper, pdfMatrix);
 					return;
 				}
 				else
 				{
-					this.renderer.DisconnectDomain(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+					this.renderer.AddFillPath(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
 				}
 			}
 		}
@@ -508,19 +508,19 @@ namespace Mivoza.Pdf.Render.NETStandard
 			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
 			pdfMatrix.Multiply(this.renderingMatrix, true);
 			addressPosition.NavigateWindow();
-			this.renderer.OpenMemory(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+			this.renderer.AddClipPath(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
 		}
 
 		private void OnRestoreClipping()
 		{
-			this.renderer.ConnectDatabase();
+			this.renderer.AddEndClip();
 		}
 
 		private void OnShading(Mivoza.Pdf.Rendering.Core.GraphicShading addressPosition, PdfRenderingGraphicsState activeWrapper)
 		{
 			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
 			addressPosition2.Multiply(this.renderingMatrix, true);
-			this.renderer.NavigateWindow(addressPosition, activeWrapper, addressPosition2, true, false);
+			this.renderer.AddFillShading(addressPosition, activeWrapper, addressPosition2, true, false);
 		}
 
 		/// <summary>
@@ -539,7 +539,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double tx = ctm.TX;
 			double ty = ctm.TY;
 			ctm.Multiply(this.renderingMatrix, true);
-			this.renderer.UncheckTreeNode(addressPosition, activeWrapper, addressPosition2);
+			this.renderer.AddFillImage(addressPosition, activeWrapper, addressPosition2);
 			ctm.M11 = m;
 			ctm.M12 = m2;
 			ctm.M21 = m3;
@@ -559,7 +559,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double tx = ctm.TX;
 			double ty = ctm.TY;
 			ctm.Multiply(this.renderingMatrix, true);
-			this.renderer.SortAspect(addressPosition, activeWrapper, addressPosition2);
+			this.renderer.AddFillImageWithMask(addressPosition, activeWrapper, addressPosition2);
 			ctm.M11 = m;
 			ctm.M12 = m2;
 			ctm.M21 = m3;
@@ -579,7 +579,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double tx = ctm.TX;
 			double ty = ctm.TY;
 			ctm.Multiply(this.renderingMatrix, true);
-			this.renderer.CleanDrive(addressPosition, activeWrapper, addressPosition2);
+			this.renderer.AddFillImageMask(addressPosition, activeWrapper, addressPosition2);
 			ctm.M11 = m;
 			ctm.M12 = m2;
 			ctm.M21 = m3;
@@ -703,7 +703,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					addressPosition.CTM = pdfMatrix;
 				}
-				this.renderer.ShowAddin(array, addressPosition);
+				this.renderer.AddBeginSoftMask(array, addressPosition);
 				addressPosition.CTM = ctm;
 				PdfRenderingGraphicsState pdfRenderingGraphicsState = new PdfRenderingGraphicsState(addressPosition);
 				pdfRenderingGraphicsState.EditXmlFile = null;
@@ -714,9 +714,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 				addressPosition.EditXmlFile.Mask.TransparencyGroup = null;
 				this.RenderFormXObject(addressPosition.EditXmlFile.Mask.CosDictionary as PdfCosStream, pdfRenderingGraphicsState, false);
 				addressPosition.EditXmlFile.Mask.TransparencyGroup = transparencyGroup;
-				this.renderer.SortDrive(addressPosition);
+				this.renderer.AddEndSoftMask(addressPosition);
 			}
-			this.renderer.OrderDockingPane(addressPosition);
+			this.renderer.AddSetSoftMask(addressPosition);
 		}
 
 		/// <summary>
@@ -768,12 +768,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
 			addressPosition2.Multiply(this.renderingMatrix, true);
-			this.renderer.ResolveOptions(addressPosition, activeWrapper, addressPosition2);
+			this.renderer.AddBeginPatternTile(addressPosition, activeWrapper, addressPosition2);
 		}
 
 		private void OnPatternEnd(Mivoza.Pdf.Rendering.Core.GraphicPattern addressPosition)
 		{
-			this.renderer.ConnectProcess(addressPosition);
+			this.renderer.AddEndPatternTile(addressPosition);
 		}
 
 		/// <summary>
@@ -1022,12 +1022,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double[] array = new double[addressPosition.Length];
 			Array.Copy(addressPosition, array, addressPosition.Length);
 			ConnectionEventArgs.ExtractProcess(this.renderingMatrix, array);
-			this.renderer.BuildStream(addressPosition, array, activeWrapper, addressPosition2, activeSyncObject);
+			this.renderer.AddBeginTransparencyGroup(addressPosition, array, activeWrapper, addressPosition2, activeSyncObject);
 		}
 
 		private void OnGroupRendered(PdfRenderingGraphicsState addressPosition, PdfTransparencyGroup activeWrapper)
 		{
-			this.renderer.ConnectPackage(addressPosition, activeWrapper);
+			this.renderer.AddEndTransparencyGroup(addressPosition, activeWrapper);
 		}
 
 		private void RenderClippedMemoryBitmap(double[] addressPosition, PdfRenderingGraphicsState activeWrapper)
@@ -1035,12 +1035,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double[] array = new double[addressPosition.Length];
 			Array.Copy(addressPosition, array, addressPosition.Length);
 			ConnectionEventArgs.ExtractProcess(this.renderingMatrix, array);
-			this.renderer.OrderForm(array, activeWrapper);
+			this.renderer.AddBeginGroup(array, activeWrapper);
 		}
 
 		private void OnReleasedMemoryBitmap(PdfRenderingGraphicsState addressPosition)
 		{
-			this.renderer.RebuildCondition(addressPosition);
+			this.renderer.AddEndGroup(addressPosition);
 		}
 
 		private bool nextGenMode;

@@ -14,28 +14,28 @@ namespace Mivoza.Pdf.Render.NETStandard
 	/// </summary>
 	internal class ServerService
 	{
-		protected PdfRenderNode activeSyncObject;
+		protected PdfRenderNode firstNode;
 
-		protected PdfRenderNode previousValues;
+		protected PdfRenderNode lastNode;
 
 		protected bool handlerLength;
 
 		internal ServerService()
 		{
 			// The list starts with a node of command None, so the tail is never null and appends
-			// need no empty-list case. The head is exposed through AttachCommand.
-			activeSyncObject = new PdfRenderNode(PdfRenderCommand.None);
-			activeSyncObject.RenderingMatrix = new PdfMatrix();
+			// need no empty-list case. The head is exposed through FirstNode.
+			firstNode = new PdfRenderNode(PdfRenderCommand.None);
+			firstNode.RenderingMatrix = new PdfMatrix();
 			// Head and tail are the same node until the first append.
-			previousValues = activeSyncObject;
+			lastNode = firstNode;
 			handlerLength = false;
 		}
 
-		internal PdfRenderNode AttachCommand => activeSyncObject;
-		internal PdfRenderNode AddWindow => previousValues;
+		internal PdfRenderNode FirstNode => firstNode;
+		internal PdfRenderNode LastNode => lastNode;
 		internal bool AttachMenu => handlerLength;
 
-		internal virtual void DisconnectOutline(PdfRenderingGraphicsState state, PdfMatrix renderingMatrix)
+		internal virtual void AddSaveGraphicsState(PdfRenderingGraphicsState state, PdfMatrix renderingMatrix)
 		{
 			// Records the current stroke colour, alpha, pattern, blend mode and soft mask with the
 			// save, so the node carries the state that was in force when the save happened.
@@ -51,11 +51,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			pdfRenderNode.Pattern = state.StrokePattern;
 			pdfRenderNode.BlendMode = state.BlendMode;
 			pdfRenderNode.SoftMask = state.EditXmlFile;
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 
-		internal virtual void SortGroup(PdfRenderingGraphicsState state, PdfMatrix renderingMatrix)
+		internal virtual void AddRestoreGraphicsState(PdfRenderingGraphicsState state, PdfMatrix renderingMatrix)
 		{
 			// Restore takes its values from the state at the time this is called, not from the
 			// matching save node.
@@ -69,20 +69,20 @@ namespace Mivoza.Pdf.Render.NETStandard
 			pdfRenderNode.Pattern = state.StrokePattern;
 			pdfRenderNode.BlendMode = state.BlendMode;
 			pdfRenderNode.SoftMask = state.EditXmlFile;
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 
-		internal virtual void DeployDatabase(PdfRenderingGraphicsState state)
+		internal virtual void AddSetBlendMode(PdfRenderingGraphicsState state)
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.SetBlendMode);
 			pdfRenderNode.CTM = new PdfMatrix(state.CTM);
 			pdfRenderNode.BlendMode = state.BlendMode;
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 
-		internal virtual void EnableBookmark(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, bool strokeFlag)
+		internal virtual void AddStrokePath(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, bool strokeFlag)
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.StrokePath);
 			// Loads the path's untransformed bounds into the node's bounds fields.
@@ -133,11 +133,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			pdfRenderNode.StrokeCtx.Phase = 0.0;
 			pdfRenderNode.BlendMode = state.BlendMode;
 			pdfRenderNode.SoftMask = state.EditXmlFile;
-			this.previousValues.Next = pdfRenderNode;
-			this.previousValues = pdfRenderNode;
+			this.lastNode.Next = pdfRenderNode;
+			this.lastNode = pdfRenderNode;
 		}
 
-		internal virtual void DisconnectDomain(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, PdfFillMode fillMode, bool fillFlag)
+		internal virtual void AddFillPath(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, PdfFillMode fillMode, bool fillFlag)
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.FillPath);
 			path.DeployDatabase(ref pdfRenderNode.LLX, ref pdfRenderNode.LLY, ref pdfRenderNode.URX, ref pdfRenderNode.URY);
@@ -169,18 +169,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				pdfRenderNode.Flags += 2u;
 			}
-			this.previousValues.Next = pdfRenderNode;
-			this.previousValues = pdfRenderNode;
+			this.lastNode.Next = pdfRenderNode;
+			this.lastNode = pdfRenderNode;
 		}
 
 		internal virtual void SearchIcon(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, PdfFillMode fillMode, bool fillFlag)
 		{
 		}
 
-		internal virtual void OpenMemory(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, PdfFillMode fillMode, bool useToggle)
+		internal virtual void AddClipPath(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, PdfFillMode fillMode, bool useToggle)
 		{
 			// Each clip raises ClipDepth by one. Nothing in this class lowers it again;
-			// ConnectDatabase only appends an EndClip node.
+			// AddEndClip only appends an EndClip node.
 			state.ClipDepth++;
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.ClipPath);
 			pdfRenderNode.DisplayItem = path;
@@ -206,11 +206,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 				uint num = (uint)(state.ToggleFunction & 0xFF);
 				pdfRenderNode.Flags += num << 24;
 			}
-			this.previousValues.Next = pdfRenderNode;
-			this.previousValues = pdfRenderNode;
+			this.lastNode.Next = pdfRenderNode;
+			this.lastNode = pdfRenderNode;
 		}
 
-		internal virtual void RemovePlugin(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix)
+		internal virtual void AddClipStrokePath(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix)
 		{
 			// A stroke clip counts toward ClipDepth the same way a path clip does.
 			state.ClipDepth++;
@@ -237,20 +237,20 @@ namespace Mivoza.Pdf.Render.NETStandard
 			pdfRenderNode.StrokeCtx.Phase = 0.0;
 			pdfRenderNode.BlendMode = state.BlendMode;
 			pdfRenderNode.SoftMask = state.EditXmlFile;
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 
-		internal virtual void ConnectDatabase()
+		internal virtual void AddEndClip()
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.EndClip);
 			// EndClip carries an identity rendering matrix and no state.
 			pdfRenderNode.RenderingMatrix = new PdfMatrix();
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 
-		internal virtual void NavigateWindow(GraphicShading shading, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, bool shadingFlag, bool useStrokeAlpha)
+		internal virtual void AddFillShading(GraphicShading shading, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, bool shadingFlag, bool useStrokeAlpha)
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.FillShading);
 			pdfRenderNode.DisplayItem = shading;
@@ -266,11 +266,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// default.
 				pdfRenderNode.Flags += 4u;
 			}
-			this.previousValues.Next = pdfRenderNode;
-			this.previousValues = pdfRenderNode;
+			this.lastNode.Next = pdfRenderNode;
+			this.lastNode = pdfRenderNode;
 		}
 
-		internal virtual void UncheckTreeNode(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix imageMatrix)
+		internal virtual void AddFillImage(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix imageMatrix)
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.FillImage);
 			pdfRenderNode.DisplayItem = image;
@@ -301,11 +301,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			pdfRenderNode.SoftMask = state.EditXmlFile;
 			// Bit 4 marks an image whose bounds were computed.
 			pdfRenderNode.Flags |= 16u;
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 
-		internal virtual void DisposeAddin(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix imageMatrix)
+		internal virtual void AddClipImageMask(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix imageMatrix)
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.ClipImageMask);
 			pdfRenderNode.DisplayItem = image;
@@ -314,11 +314,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			pdfRenderNode.Alpha = state.FillAlpha;
 			pdfRenderNode.BlendMode = state.BlendMode;
 			pdfRenderNode.SoftMask = state.EditXmlFile;
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 
-		internal virtual void SortAspect(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix imageMatrix)
+		internal virtual void AddFillImageWithMask(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix imageMatrix)
 		{
 			// Builds a second image from the source image's mask. This assumes image.Image is an
 			// ImageRenderingSurface; any other type makes the cast yield null and the access
@@ -336,11 +336,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			pdfRenderNode.Alpha = state.FillAlpha;
 			pdfRenderNode.BlendMode = state.BlendMode;
 			pdfRenderNode.SoftMask = state.EditXmlFile;
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 
-		internal virtual void CleanDrive(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix imageMatrix)
+		internal virtual void AddFillImageMask(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix imageMatrix)
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.FillImageMask);
 			pdfRenderNode.DisplayItem = image;
@@ -352,32 +352,32 @@ namespace Mivoza.Pdf.Render.NETStandard
 			pdfRenderNode.Pattern = state.FillPattern;
 			pdfRenderNode.BlendMode = state.BlendMode;
 			pdfRenderNode.SoftMask = state.EditXmlFile;
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 
-		internal virtual void ResolveOptions(GraphicPattern pattern, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix)
+		internal virtual void AddBeginPatternTile(GraphicPattern pattern, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix)
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.BeginPatternTile);
 			pdfRenderNode.DisplayItem = pattern;
 			pdfRenderNode.CTM = new PdfMatrix(state.CTM);
 			pdfRenderNode.RenderingMatrix = renderingMatrix;
 			pdfRenderNode.SoftMask = state.EditXmlFile;
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 
-		internal virtual void ConnectProcess(GraphicPattern pattern)
+		internal virtual void AddEndPatternTile(GraphicPattern pattern)
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.EndPatternTile);
 			pdfRenderNode.RenderingMatrix = new PdfMatrix();
 			pdfRenderNode.DisplayItem = pattern;
 			pdfRenderNode.CTM = new PdfMatrix();
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 
-		internal virtual void OrderTemplate(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, bool stroke)
+		internal virtual void AddRenderPattern(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, bool stroke)
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.RenderPattern);
 			// The display item holds the pair {path, pattern}, where the pattern is the stroke
@@ -397,13 +397,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 			pdfRenderNode.StrokeCtx.MiterLimit = state.MiterLimit;
 			pdfRenderNode.Alpha = (stroke ? state.StrokeAlpha : state.FillAlpha);
 			pdfRenderNode.SoftMask = state.EditXmlFile;
-			this.previousValues.Next = pdfRenderNode;
-			this.previousValues = pdfRenderNode;
+			this.lastNode.Next = pdfRenderNode;
+			this.lastNode = pdfRenderNode;
 		}
 
-		internal virtual void ShowAddin(double[] bounds, PdfRenderingGraphicsState state)
+		internal virtual void AddBeginSoftMask(double[] bounds, PdfRenderingGraphicsState state)
 		{
-			// Without a soft mask in the state, no node is emitted. SortDrive follows the same
+			// Without a soft mask in the state, no node is emitted. AddEndSoftMask follows the same
 			// rule, so begin and end stay paired as long as the mask does not change between the
 			// two calls.
 			if (state.EditXmlFile != null)
@@ -418,12 +418,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 				};
 				pdfRenderNode.SoftMask = state.EditXmlFile;
 				pdfRenderNode.CTM = new PdfMatrix(state.CTM);
-				previousValues.Next = pdfRenderNode;
-				previousValues = pdfRenderNode;
+				lastNode.Next = pdfRenderNode;
+				lastNode = pdfRenderNode;
 			}
 		}
 
-		internal virtual void SortDrive(PdfRenderingGraphicsState state)
+		internal virtual void AddEndSoftMask(PdfRenderingGraphicsState state)
 		{
 			if (state.EditXmlFile != null)
 			{
@@ -432,12 +432,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 				pdfRenderNode.DisplayItem = state.EditXmlFile;
 				pdfRenderNode.SoftMask = state.EditXmlFile;
 				pdfRenderNode.CTM = new PdfMatrix(state.CTM);
-				previousValues.Next = pdfRenderNode;
-				previousValues = pdfRenderNode;
+				lastNode.Next = pdfRenderNode;
+				lastNode = pdfRenderNode;
 			}
 		}
 
-		internal virtual void OrderDockingPane(PdfRenderingGraphicsState state)
+		internal virtual void AddSetSoftMask(PdfRenderingGraphicsState state)
 		{
 			// Unlike begin and end, this node is emitted even when the soft mask is null.
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.SetSoftMask);
@@ -445,11 +445,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			pdfRenderNode.DisplayItem = state.EditXmlFile;
 			pdfRenderNode.SoftMask = state.EditXmlFile;
 			pdfRenderNode.CTM = new PdfMatrix(state.CTM);
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 
-		internal virtual void OrderForm(double[] bounds, PdfRenderingGraphicsState state)
+		internal virtual void AddBeginGroup(double[] bounds, PdfRenderingGraphicsState state)
 		{
 			// A group node is emitted only when there is a soft mask or a blend mode other than
 			// Normal or Undefined. Otherwise the node is built and then discarded.
@@ -471,15 +471,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			if (flag)
 			{
-				previousValues.Next = pdfRenderNode;
-				previousValues = pdfRenderNode;
+				lastNode.Next = pdfRenderNode;
+				lastNode = pdfRenderNode;
 			}
 		}
 
-		internal virtual void RebuildCondition(PdfRenderingGraphicsState state)
+		internal virtual void AddEndGroup(PdfRenderingGraphicsState state)
 		{
 			bool flag = false;
-			// Uses the same condition as OrderForm. The end is emitted only if the state at this
+			// Uses the same condition as AddBeginGroup. The end is emitted only if the state at this
 			// point still meets it, so a state change between the two calls can leave the pair
 			// unbalanced.
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.EndGroup);
@@ -498,12 +498,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			if (flag)
 			{
-				previousValues.Next = pdfRenderNode;
-				previousValues = pdfRenderNode;
+				lastNode.Next = pdfRenderNode;
+				lastNode = pdfRenderNode;
 			}
 		}
 
-		internal virtual void BuildStream(double[] bounds, double[] values, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, PdfTransparencyGroup group)
+		internal virtual void AddBeginTransparencyGroup(double[] bounds, double[] values, PdfRenderingGraphicsState state, PdfMatrix renderingMatrix, PdfTransparencyGroup group)
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.BeginTransparencyGroup);
 			// The display item holds {group, values, bounds}, in that order.
@@ -518,8 +518,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 			pdfRenderNode.Alpha = state.FillAlpha;
 			pdfRenderNode.BlendMode = state.BlendMode;
 			pdfRenderNode.SoftMask = state.EditXmlFile;
-			this.previousValues.Next = pdfRenderNode;
-			this.previousValues = pdfRenderNode;
+			this.lastNode.Next = pdfRenderNode;
+			this.lastNode = pdfRenderNode;
 			// The group's own alpha, blend mode and soft mask are recorded on the node first and
 			// then reset in the state. Content inside the group is then drawn opaque, with Normal
 			// blending and no mask, and the group's settings are applied once when it is
@@ -530,7 +530,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			state.EditXmlFile = null;
 		}
 
-		internal virtual void ConnectPackage(PdfRenderingGraphicsState state, PdfTransparencyGroup group)
+		internal virtual void AddEndTransparencyGroup(PdfRenderingGraphicsState state, PdfTransparencyGroup group)
 		{
 			PdfRenderNode pdfRenderNode = new PdfRenderNode(PdfRenderCommand.EndTransparencyGroup);
 			pdfRenderNode.DisplayItem = group;
@@ -541,8 +541,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 			pdfRenderNode.Alpha = state.FillAlpha;
 			pdfRenderNode.BlendMode = state.BlendMode;
 			pdfRenderNode.SoftMask = state.EditXmlFile;
-			previousValues.Next = pdfRenderNode;
-			previousValues = pdfRenderNode;
+			lastNode.Next = pdfRenderNode;
+			lastNode = pdfRenderNode;
 		}
 	}
 }
