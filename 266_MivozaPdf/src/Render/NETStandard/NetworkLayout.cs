@@ -182,10 +182,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 					pdfStream.Position = 0L;
 					this.parsingContainers.Add(new ViewAttribute(this.localeFontCollections, this.pageNumber, this.renderingErrors)
 					{
-						handlerDisposed = this.defaultFontSubstitutions,
-						CopyIcon = this.imageDecoderContext,
+						fontSubstitution = this.defaultFontSubstitutions,
+						ImageContext = this.imageDecoderContext,
 						Context = this.page,
-						ResolveConfig = this.renderingErrorsHandling
+						RenderingErrorHandling = this.renderingErrorsHandling
 					});
 					// Parser events go to the handlers before parsing and are detached straight
 					// after, so a finished parser never pushes calls into this layout again.
@@ -360,42 +360,42 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void AttachRendererEvents(ViewAttribute addressPosition)
 		{
-			addressPosition.pathAvailable += this.OnGraphicsStateSaved;
-			addressPosition.handlerCount += this.OnGraphicsStateRestored;
-			addressPosition.previousName += this.OnStateChanged;
-			addressPosition.lineLength += this.OnStrokePath;
-			addressPosition.uriEnabled += this.OnPaint;
-			addressPosition.firstContainer += this.OnFillStrokePath;
-			addressPosition.uriCache += this.OnClipPath;
-			addressPosition.currentLock += this.OnRestoreClipping;
-			addressPosition.cancelInstance += this.OnShading;
-			addressPosition.dataEnabled += this.OnSoftMask;
-			addressPosition.rootVariable += this.OnImage;
-			addressPosition.reasonHeader += this.OnImageMask;
-			addressPosition.logHeader += this.OnInlineImage;
-			addressPosition.rootTimer += this.RenderFormXObject;
-			addressPosition.syncObjectInitialized += this.OnPatternRendering;
-			addressPosition.containerPosition += this.RenderTextGlyphs;
+			addressPosition.onGraphicsStateSaved += this.OnGraphicsStateSaved;
+			addressPosition.onGraphicsStateRestored += this.OnGraphicsStateRestored;
+			addressPosition.onStateChanged += this.OnStateChanged;
+			addressPosition.onStrokePath += this.OnStrokePath;
+			addressPosition.onPaint += this.OnPaint;
+			addressPosition.onFillStrokePath += this.OnFillStrokePath;
+			addressPosition.onClipPath += this.OnClipPath;
+			addressPosition.onClipRestored += this.OnRestoreClipping;
+			addressPosition.onShading += this.OnShading;
+			addressPosition.onSoftMask += this.OnSoftMask;
+			addressPosition.onImage += this.OnImage;
+			addressPosition.onImageMask += this.OnImageMask;
+			addressPosition.onInlineImage += this.OnInlineImage;
+			addressPosition.onFormXObject += this.RenderFormXObject;
+			addressPosition.onPattern += this.OnPatternRendering;
+			addressPosition.onText += this.RenderTextGlyphs;
 		}
 
 		private void RemoveRendererEvents(ViewAttribute addressPosition)
 		{
-			addressPosition.pathAvailable -= this.OnGraphicsStateSaved;
-			addressPosition.handlerCount -= this.OnGraphicsStateRestored;
-			addressPosition.previousName -= this.OnStateChanged;
-			addressPosition.lineLength -= this.OnStrokePath;
-			addressPosition.uriEnabled -= this.OnPaint;
-			addressPosition.firstContainer -= this.OnFillStrokePath;
-			addressPosition.uriCache -= this.OnClipPath;
-			addressPosition.currentLock -= this.OnRestoreClipping;
-			addressPosition.cancelInstance -= this.OnShading;
-			addressPosition.dataEnabled -= this.OnSoftMask;
-			addressPosition.rootVariable -= this.OnImage;
-			addressPosition.reasonHeader -= this.OnImageMask;
-			addressPosition.logHeader -= this.OnInlineImage;
-			addressPosition.rootTimer -= this.RenderFormXObject;
-			addressPosition.syncObjectInitialized -= this.OnPatternRendering;
-			addressPosition.containerPosition -= this.RenderTextGlyphs;
+			addressPosition.onGraphicsStateSaved -= this.OnGraphicsStateSaved;
+			addressPosition.onGraphicsStateRestored -= this.OnGraphicsStateRestored;
+			addressPosition.onStateChanged -= this.OnStateChanged;
+			addressPosition.onStrokePath -= this.OnStrokePath;
+			addressPosition.onPaint -= this.OnPaint;
+			addressPosition.onFillStrokePath -= this.OnFillStrokePath;
+			addressPosition.onClipPath -= this.OnClipPath;
+			addressPosition.onClipRestored -= this.OnRestoreClipping;
+			addressPosition.onShading -= this.OnShading;
+			addressPosition.onSoftMask -= this.OnSoftMask;
+			addressPosition.onImage -= this.OnImage;
+			addressPosition.onImageMask -= this.OnImageMask;
+			addressPosition.onInlineImage -= this.OnInlineImage;
+			addressPosition.onFormXObject -= this.RenderFormXObject;
+			addressPosition.onPattern -= this.OnPatternRendering;
+			addressPosition.onText -= this.RenderTextGlyphs;
 		}
 
 		private void OnGraphicsStateSaved(PdfRenderingGraphicsState addressPosition)
@@ -642,10 +642,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 					this.OnClipPath(addressPosition2, pdfRenderingGraphicsState, PdfFillMode.Winding, false);
 					this.parsingContainers.Add(new ViewAttribute(pdfRenderingGraphicsState, this.localeFontCollections, this.pageNumber, this.renderingErrors)
 					{
-						ResolveConfig = this.renderingErrorsHandling,
-						handlerDisposed = this.defaultFontSubstitutions,
+						RenderingErrorHandling = this.renderingErrorsHandling,
+						fontSubstitution = this.defaultFontSubstitutions,
 						Context = new PdfFormXObject(addressPosition),
-						CopyIcon = this.imageDecoderContext
+						ImageContext = this.imageDecoderContext
 					});
 					this.AttachRendererEvents(this.parsingContainers[this.parsingContainers.Count - 1]);
 					try
@@ -825,7 +825,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 						this.OnPatternBegin(graphicPattern, pdfRenderingGraphicsState);
 						ViewAttribute viewAttribute = new ViewAttribute(pdfRenderingGraphicsState, this.localeFontCollections, this.pageNumber, this.renderingErrors);
 						viewAttribute.Context = pdfTilingPattern.PatternContainer;
-						viewAttribute.CopyIcon = this.imageDecoderContext;
+						viewAttribute.ImageContext = this.imageDecoderContext;
 						this.AttachRendererEvents(viewAttribute);
 						viewAttribute.ParseContent((addressPosition as PdfCosStream).DecodedStream, true, true);
 						this.RemoveRendererEvents(viewAttribute);

@@ -63,43 +63,43 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private int textObjectCount;
 
-		protected PdfImageDecoderContext previousFont;
+		protected PdfImageDecoderContext imageContext;
 
 		private PdfRenderingErrorHandling errorHandling;
 
-		internal PdfFontSubstitution handlerDisposed;
+		internal PdfFontSubstitution fontSubstitution;
 
-		internal DatabaseDesigner lineLength;
+		internal DatabaseDesigner onStrokePath;
 
-		internal DomainLayout uriEnabled;
+		internal DomainLayout onPaint;
 
-		internal NetworkStream firstContainer;
+		internal NetworkStream onFillStrokePath;
 
-		internal AssistantAttribute uriCache;
+		internal AssistantAttribute onClipPath;
 
-		internal IconOptions currentLock;
+		internal IconOptions onClipRestored;
 
-		internal RegistryService pathAvailable;
+		internal RegistryService onGraphicsStateSaved;
 
-		internal OutlineInvoker handlerCount;
+		internal OutlineInvoker onGraphicsStateRestored;
 
-		internal NetworkFactory cancelInstance;
+		internal NetworkFactory onShading;
 
-		internal AssistantLayout dataEnabled;
+		internal AssistantLayout onSoftMask;
 
-		internal ViewDictionary previousName;
+		internal ViewDictionary onStateChanged;
 
-		internal PathEditor rootVariable;
+		internal PathEditor onImage;
 
-		internal PathEditor reasonHeader;
+		internal PathEditor onImageMask;
 
-		internal PathEditor logHeader;
+		internal PathEditor onInlineImage;
 
-		internal DatabaseStack rootTimer;
+		internal DatabaseStack onFormXObject;
 
-		internal ConditionSerializer syncObjectInitialized;
+		internal ConditionSerializer onPattern;
 
-		internal ConnectionSerializer containerPosition;
+		internal ConnectionSerializer onText;
 
 		/// <summary>
 		/// Keyed by the resource name ("F:/F1"), so it is valid only for this parser's resources.
@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			this.renderingErrors = renderingErrors;
 		}
 
-		internal int BatchBuildWindow
+		internal int InitialClipDepth
 		{
 			get
 			{
@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		internal int DisposePath
+		internal int TextObjectCount
 		{
 			get
 			{
@@ -178,19 +178,19 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		internal PdfImageDecoderContext CopyIcon
+		internal PdfImageDecoderContext ImageContext
 		{
 			get
 			{
-				return previousFont;
+				return imageContext;
 			}
 			set
 			{
-				previousFont = value;
+				imageContext = value;
 			}
 		}
 
-		internal PdfRenderingErrorHandling ResolveConfig
+		internal PdfRenderingErrorHandling RenderingErrorHandling
 		{
 			get
 			{
@@ -247,7 +247,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				PdfGraphicsState current = graphicsState.Peek();
 				graphicsState.Push(new PdfRenderingGraphicsState(current as PdfRenderingGraphicsState));
 				// Checked against the state that was just pushed.
-				pathAvailable.Invoke(graphicsState.Peek() as PdfRenderingGraphicsState);
+				onGraphicsStateSaved.Invoke(graphicsState.Peek() as PdfRenderingGraphicsState);
 				break;
 			}
 			case PdfContentStreamOperatorType.Q:
@@ -265,11 +265,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 					// one. For example, depth 5 restored to 3 releases two clips.
 					while (clipDepth > state.ClipDepth)
 					{
-						currentLock.Invoke();
+						onClipRestored.Invoke();
 						clipDepth--;
 					}
 					// Tells the output about the restored state so it can resync.
-					handlerCount.Invoke(state as PdfRenderingGraphicsState);
+					onGraphicsStateRestored.Invoke(state as PdfRenderingGraphicsState);
 				}
 				else
 				{
@@ -341,7 +341,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 									Array.Copy(doubleOperands, 1, color, 0, color.Length);
 									state.StrokeColor = color;
 								}
-								syncObjectInitialized.Invoke(pattern, state as PdfRenderingGraphicsState, true);
+								onPattern.Invoke(pattern, state as PdfRenderingGraphicsState, true);
 							}
 							else if (patternType == 2)
 							{
@@ -389,7 +389,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 									Array.Copy(doubleOperands, 1, color, 0, color.Length);
 									state.FillColor = color;
 								}
-								syncObjectInitialized.Invoke(pattern, state as PdfRenderingGraphicsState, false);
+								onPattern.Invoke(pattern, state as PdfRenderingGraphicsState, false);
 							}
 							else if (patternType == 2)
 							{
@@ -577,7 +577,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				if (pendingClipPath != null)
 				{
-					uriCache.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
+					onClipPath.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
 					pendingClipPath = null;
 				}
 				ResetPath();
@@ -603,10 +603,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				// Each painting operator paints, then applies any pending clip with the same path,
 				// then clears the path, in that order.
-				lineLength.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), false);
+				onStrokePath.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), false);
 				if (pendingClipPath != null)
 				{
-					uriCache.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
+					onClipPath.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
 					pendingClipPath = null;
 				}
 				ResetPath();
@@ -620,10 +620,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 				item.ItemCommand = 6;
 				item.Points = new double[0];
 				currentPath.OpenMemory(item);
-				lineLength.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), false);
+				onStrokePath.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), false);
 				if (pendingClipPath != null)
 				{
-					uriCache.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
+					onClipPath.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
 					pendingClipPath = null;
 				}
 				ResetPath();
@@ -633,10 +633,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// F is handled as f.
 			case PdfContentStreamOperatorType.F:
 			{
-				uriEnabled.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), PdfFillMode.Winding, false);
+				onPaint.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), PdfFillMode.Winding, false);
 				if (pendingClipPath != null)
 				{
-					uriCache.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
+					onClipPath.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
 					pendingClipPath = null;
 				}
 				ResetPath();
@@ -644,10 +644,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			case PdfContentStreamOperatorType.fStar:
 			{
-				uriEnabled.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), PdfFillMode.Alternate, false);
+				onPaint.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), PdfFillMode.Alternate, false);
 				if (pendingClipPath != null)
 				{
-					uriCache.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
+					onClipPath.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
 					pendingClipPath = null;
 				}
 				ResetPath();
@@ -659,10 +659,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 				item.ItemCommand = 6;
 				item.Points = new double[0];
 				currentPath.OpenMemory(item);
-				firstContainer.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), PdfFillMode.Winding, false);
+				onFillStrokePath.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), PdfFillMode.Winding, false);
 				if (pendingClipPath != null)
 				{
-					uriCache.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
+					onClipPath.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
 					pendingClipPath = null;
 				}
 				ResetPath();
@@ -674,10 +674,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 				item.ItemCommand = 6;
 				item.Points = new double[0];
 				currentPath.OpenMemory(item);
-				firstContainer.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), PdfFillMode.Alternate, false);
+				onFillStrokePath.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), PdfFillMode.Alternate, false);
 				if (pendingClipPath != null)
 				{
-					uriCache.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
+					onClipPath.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
 					pendingClipPath = null;
 				}
 				ResetPath();
@@ -685,10 +685,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			case PdfContentStreamOperatorType.B:
 			{
-				firstContainer.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), PdfFillMode.Winding, false);
+				onFillStrokePath.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), PdfFillMode.Winding, false);
 				if (pendingClipPath != null)
 				{
-					uriCache.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
+					onClipPath.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
 					pendingClipPath = null;
 				}
 				ResetPath();
@@ -696,10 +696,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			case PdfContentStreamOperatorType.BStar:
 			{
-				firstContainer.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), PdfFillMode.Alternate, false);
+				onFillStrokePath.Invoke(currentPath, (PdfRenderingGraphicsState)graphicsState.Peek(), PdfFillMode.Alternate, false);
 				if (pendingClipPath != null)
 				{
-					uriCache.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
+					onClipPath.Invoke(pendingClipPath, (PdfRenderingGraphicsState)graphicsState.Peek(), pendingClipFillMode, false);
 					pendingClipPath = null;
 				}
 				ResetPath();
@@ -733,7 +733,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				PdfCosName name = objectOperands[0] as PdfCosName;
 				GraphicShading shading = LoadShading(graphicsState.Peek(), name);
-				cancelInstance.Invoke(shading, (PdfRenderingGraphicsState)graphicsState.Peek());
+				onShading.Invoke(shading, (PdfRenderingGraphicsState)graphicsState.Peek());
 				break;
 			}
 			case PdfContentStreamOperatorType.Do:
@@ -825,20 +825,20 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					// Decodes with the current decoder context. It may return null or a null image
 					// stream.
-					PdfVisualImage image = PdfImageDecoder.Decode(xObjectStream, true, true, false, previousFont);
+					PdfVisualImage image = PdfImageDecoder.Decode(xObjectStream, true, true, false, imageContext);
 					if (image != null && image.ImageStream != null)
 					{
 						if (image.IsImageMask)
 						{
-							logHeader.Invoke(new GraphicImage(new ImageRenderingSurface(image, true)), (PdfRenderingGraphicsState)graphicsState.Peek());
+							onInlineImage.Invoke(new GraphicImage(new ImageRenderingSurface(image, true)), (PdfRenderingGraphicsState)graphicsState.Peek());
 						}
-						else if (image.Mask == null || previousFont.DecodeForNextGenEngine)
+						else if (image.Mask == null || imageContext.DecodeForNextGenEngine)
 						{
-							rootVariable.Invoke(new GraphicImage(new ImageRenderingSurface(image, false)), (PdfRenderingGraphicsState)graphicsState.Peek());
+							onImage.Invoke(new GraphicImage(new ImageRenderingSurface(image, false)), (PdfRenderingGraphicsState)graphicsState.Peek());
 						}
 						else if (image.Mask.ImageStream != null)
 						{
-							reasonHeader.Invoke(new GraphicImage(new ImageRenderingSurface(image, false)), (PdfRenderingGraphicsState)graphicsState.Peek());
+							onImageMask.Invoke(new GraphicImage(new ImageRenderingSurface(image, false)), (PdfRenderingGraphicsState)graphicsState.Peek());
 						}
 						return;
 					}
@@ -867,27 +867,27 @@ namespace Mivoza.Pdf.Render.NETStandard
 				if (subtype.Value == "/Form")
 				{
 					((PdfCosDictionary)xObjectStream)[PdfNames.Parent] = (PdfCosObject)(context as PdfContentStreamContainer).ContentStreamContainer;
-					rootTimer.Invoke(xObjectStream, graphicsState.Peek() as PdfRenderingGraphicsState, false);
+					onFormXObject.Invoke(xObjectStream, graphicsState.Peek() as PdfRenderingGraphicsState, false);
 					((PdfCosDictionary)xObjectStream)[PdfNames.Parent] = null;
 				}
 				break;
 			}
 			case PdfContentStreamOperatorType.BI:
 			{
-				PdfVisualImage image = base.HandleInlineImage(context as PdfContentStreamContainer, (PdfCosDictionary)null, true, previousFont);
+				PdfVisualImage image = base.HandleInlineImage(context as PdfContentStreamContainer, (PdfCosDictionary)null, true, imageContext);
 				if (image != null && image.ImageStream != null)
 				{
 					if (image.IsImageMask)
 					{
-						logHeader.Invoke(new GraphicImage(new ImageRenderingSurface(image, true)), (PdfRenderingGraphicsState)graphicsState.Peek());
+						onInlineImage.Invoke(new GraphicImage(new ImageRenderingSurface(image, true)), (PdfRenderingGraphicsState)graphicsState.Peek());
 					}
 					else if (image.Mask == null)
 					{
-						rootVariable.Invoke(new GraphicImage(new ImageRenderingSurface(image, false)), (PdfRenderingGraphicsState)graphicsState.Peek());
+						onImage.Invoke(new GraphicImage(new ImageRenderingSurface(image, false)), (PdfRenderingGraphicsState)graphicsState.Peek());
 					}
 					else
 					{
-						reasonHeader.Invoke(new GraphicImage(new ImageRenderingSurface(image, false)), (PdfRenderingGraphicsState)graphicsState.Peek());
+						onImageMask.Invoke(new GraphicImage(new ImageRenderingSurface(image, false)), (PdfRenderingGraphicsState)graphicsState.Peek());
 					}
 					return;
 				}
@@ -934,7 +934,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// text object ends.
 				if (state.DisableDeployment != null)
 				{
-					uriCache.Invoke(state.DisableDeployment, state, PdfFillMode.Winding, true);
+					onClipPath.Invoke(state.DisableDeployment, state, PdfFillMode.Winding, true);
 				}
 				break;
 			}
@@ -1073,7 +1073,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			for (int clipDepth = graphicsState.Peek().ClipDepth; clipDepth > initialClipDepth; clipDepth--)
 			{
-				currentLock.Invoke();
+				onClipRestored.Invoke();
 			}
 		}
 
@@ -1106,7 +1106,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					(state as PdfRenderingGraphicsState).EditXmlFile = null;
 				}
 			}
-			dataEnabled.Invoke(state as PdfRenderingGraphicsState);
+			onSoftMask.Invoke(state as PdfRenderingGraphicsState);
 			try
 			{
 				string blendMode = extGState.GetKeyValueAsString(PdfNames.BM, "/Normal");
@@ -1119,7 +1119,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// which is swallowed, so the previous blend mode and the notification below are
 				// skipped.
 				state.BlendMode = (PdfBlendMode)Enum.Parse(typeof(PdfBlendMode), blendMode.Substring(1), true);
-				previousName.Invoke(state as PdfRenderingGraphicsState);
+				onStateChanged.Invoke(state as PdfRenderingGraphicsState);
 			}
 			catch
 			{
@@ -1245,19 +1245,19 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					if (subtype.Value == "/Type0")
 					{
-						font = DockingPaneLoader.SortCommand(value, handlerDisposed);
+						font = DockingPaneLoader.SortCommand(value, fontSubstitution);
 					}
 					else if (subtype.Value == "/Type1")
 					{
-						font = DockingPaneLoader.AllocatePath(value, handlerDisposed);
+						font = DockingPaneLoader.AllocatePath(value, fontSubstitution);
 					}
 					else if (subtype.Value == "/MMType1")
 					{
-						font = DockingPaneLoader.AllocatePath(value, handlerDisposed);
+						font = DockingPaneLoader.AllocatePath(value, fontSubstitution);
 					}
 					else if (subtype.Value == "/TrueType")
 					{
-						font = DockingPaneLoader.AllocatePath(value, handlerDisposed);
+						font = DockingPaneLoader.AllocatePath(value, fontSubstitution);
 					}
 					else if (subtype.Value == "/Type3")
 					{
@@ -1265,7 +1265,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					}
 					else
 					{
-						font = DockingPaneLoader.AllocatePath(value, handlerDisposed);
+						font = DockingPaneLoader.AllocatePath(value, fontSubstitution);
 					}
 				}
 				else if (charProcs != null)
@@ -1274,11 +1274,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 				else if (descendantFonts != null)
 				{
-					font = DockingPaneLoader.SortCommand(value, handlerDisposed);
+					font = DockingPaneLoader.SortCommand(value, fontSubstitution);
 				}
 				else
 				{
-					font = DockingPaneLoader.AllocatePath(value, handlerDisposed);
+					font = DockingPaneLoader.AllocatePath(value, fontSubstitution);
 				}
 				if (font != null)
 				{
@@ -1327,7 +1327,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				PdfCosString str = text as PdfCosString;
 				ShowString(gs, str);
 			}
-			containerPosition.Invoke(gs);
+			onText.Invoke(gs);
 		}
 
 		/// <summary>
