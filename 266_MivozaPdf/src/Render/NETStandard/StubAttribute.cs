@@ -12,33 +12,33 @@ namespace Mivoza.Pdf.Render.NetStandard
 	/// </summary>
 	internal class StubAttribute : TiffEncoder
 	{
-		private PdfRenderingSurface stub;
+		private PdfRenderingSurface surface;
 
 		internal StubAttribute(PdfRenderingSurface surface)
 			: base(surface.w, surface.h, (PdfStream) null)
 		{
-			stub = surface;
+			this.surface = surface;
 		}
 
 		protected override int GetRowsPerStrip()
 		{
-			return stub.UncheckStore();
+			return surface.UncheckStore();
 		}
 
 		protected override int GetStripByteCounts()
 		{
-			return stub.SearchControl();
+			return surface.SearchControl();
 		}
 
-		protected void AttachXmlFile(System.IO.Stream stream, int[] stripOffsets, int[] stripByteCounts)
+		protected void WriteUncompressedStrips(System.IO.Stream stream, int[] stripOffsets, int[] stripByteCounts)
 		{
-			stub.InsertDevice(stream, stripOffsets, stripByteCounts);
+			surface.InsertDevice(stream, stripOffsets, stripByteCounts);
 		}
 
-		protected void IncreaseControl(System.IO.Stream stream, TiffCompression tiffCompression, int[] stripOffsets,
+		protected void WriteCompressedStrips(System.IO.Stream stream, TiffCompression tiffCompression, int[] stripOffsets,
 			int[] stripByteCounts)
 		{
-			stub.OpenRegistry(stream, tiffCompression, stripOffsets, stripByteCounts);
+			surface.OpenRegistry(stream, tiffCompression, stripOffsets, stripByteCounts);
 		}
 
 		protected override void WriteImageDataAndOffsets(BinaryWriter tw, TiffCompression tiffCompression,
@@ -54,11 +54,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 			var pos = tw.BaseStream.Position;
 			if (tiffCompression != TiffCompression.NoCompression)
 			{
-				IncreaseControl(tw.BaseStream, tiffCompression, tableAttributes, bitData);
+				WriteCompressedStrips(tw.BaseStream, tiffCompression, tableAttributes, bitData);
 			}
 			else
 			{
-				AttachXmlFile(tw.BaseStream, tableAttributes, bitData);
+				WriteUncompressedStrips(tw.BaseStream, tableAttributes, bitData);
 			}
 			var nByte = tw.BaseStream.Position - pos;
 			pos = tw.BaseStream.Position;
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				System.Buffer.BlockCopy(bitData, 0, tableDiagram, stripCount*4, stripCount*4);
 				tw.Write(tableDiagram);
 			}
-			else if ((stub is PdfBlackWhiteRenderingSurface) || (tiffCompression != TiffCompression.NoCompression))
+			else if ((surface is PdfBlackWhiteRenderingSurface) || (tiffCompression != TiffCompression.NoCompression))
 			{
 				var curpos2 = tw.Seek(offsetToStripByteCount, SeekOrigin.Begin);
 				// With one strip, tag 279 is StripByteCounts; its entry is rewritten with the real
