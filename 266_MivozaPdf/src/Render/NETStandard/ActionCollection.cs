@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// outputCache[nextColor + i], and the destination at addressPosition[activeWrapper + i].
         /// Alpha is in bits 24-31.
         /// </summary>
-        internal override void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             int i;
             for (i = 0; i < activeSyncObject; i++)
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// One packed colour, previousValues, is used for every pixel, with coverage read at
         /// handlerLength[outputCache + i].
         /// </summary>
-        internal override void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             int i;
             for (i = 0; i < activeSyncObject; i++)
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Byte-buffer form with 4 bytes per pixel, colour1, colour2, colour3 then alpha, for both
         /// source and destination. Coverage is one byte per pixel.
         /// </summary>
-        internal override void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             int i;
             for (i = 0; i < activeSyncObject; i++)
@@ -162,7 +162,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Solid packed colour, with alpha in bits 24-31, onto 4-byte pixels whose alpha is the
         /// last byte.
         /// </summary>
-        internal override void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             int i;
             for (i = 0; i < activeSyncObject; i++)
@@ -211,7 +211,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// 255, so invDstAlpha is 0, the s*(255 - ab) term drops out and alphaProduct equals
         /// 255*as. No result alpha is computed because the destination stays opaque.
         /// </summary>
-        internal override void ExtractProcess(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             int i;
             byte dstAlpha = 255; // opaque backdrop
@@ -254,7 +254,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Solid packed colour onto the same opaque 3-byte destination. Source alpha comes from
         /// bits 24-31, and the destination alpha is taken as 255 throughout.
         /// </summary>
-        internal override void ExtractProcess(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             int i;
             byte dstAlpha = 255; // opaque backdrop
@@ -298,7 +298,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// one grey byte per pixel with an assumed alpha of 255, so it stays opaque and no alpha is
         /// written.
         /// </summary>
-        internal override void SortCommand(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             int i;
             byte dstAlpha = 255; // opaque backdrop
@@ -338,7 +338,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Solid grey colour. Unlike the three-channel packed overloads, alpha is taken from bits
         /// 8-15 and grey from bits 0-7, and any higher bits are ignored.
         /// </summary>
-        internal override void SortCommand(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             int i;
             byte dstAlpha = 255; // opaque backdrop

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Blends a row of ARGB ints from a source row into a destination row, one mask byte per
 		/// pixel; activeSyncObject is the pixel count.
 		/// </summary>
-		internal override void AllocatePath ( int [ ] addressPosition , int activeWrapper , int activeSyncObject , int [ ] previousValues , int handlerLength , byte [ ] outputCache , int nextColor )
+		internal override void Blend32BitRow ( int [ ] addressPosition , int activeWrapper , int activeSyncObject , int [ ] previousValues , int handlerLength , byte [ ] outputCache , int nextColor )
 		{
 			byte m6 , m7 , m8 , m9 , m10 , m11 , m12 , m13 , m14 , m15 , m16 , m17 , m18 , m19 ;
 
@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// <summary>
 		/// Same blend with one packed ARGB colour for every pixel, under a mask row.
 		/// </summary>
-		internal override void AllocatePath ( int [ ] addressPosition , int activeWrapper , int activeSyncObject , int previousValues , byte [ ] handlerLength , int outputCache )
+		internal override void Blend32BitRow ( int [ ] addressPosition , int activeWrapper , int activeSyncObject , int previousValues , byte [ ] handlerLength , int outputCache )
 		{
 			byte m6 , m7 , m8 , m9 , m10 , m11 , m12 , m13 , m14 , m15 , m16 , m17 , m18 , m19 ;
 
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Byte buffer variant with four bytes per pixel, alpha in the fourth byte of both source
 		/// and destination.
 		/// </summary>
-		internal override void AllocatePath ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , byte [ ] previousValues , int handlerLength , byte [ ] outputCache , int nextColor )
+		internal override void Blend32BitRow ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , byte [ ] previousValues , int handlerLength , byte [ ] outputCache , int nextColor )
 		{
 			byte m6 , m7 , m8 , m9 , m10 , m11 , m12 , m13 , m14 , m15 , m16 , m17 , m18 , m19 ;
 
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Takes a packed ARGB int colour but writes into four-byte pixels whose alpha is the
 		/// fourth byte, so the source channels are read from the int by shift.
 		/// </summary>
-		internal override void AllocatePath ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , int previousValues , byte [ ] handlerLength , int outputCache )
+		internal override void Blend32BitRow ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , int previousValues , byte [ ] handlerLength , int outputCache )
 		{
 			byte m6 , m7 , m8 , m9 , m10 , m11 , m12 , m13 , m14 , m15 , m16 , m17 , m18 , m19 ;
 
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Composites four-byte source pixels into a three-byte destination with no alpha; the
 		/// destination is treated as opaque.
 		/// </summary>
-		internal override void ExtractProcess ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , byte [ ] previousValues , int handlerLength , byte [ ] outputCache , int nextColor )
+		internal override void BlendRgb24Row ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , byte [ ] previousValues , int handlerLength , byte [ ] outputCache , int nextColor )
 		{
 			// Opaque destination alpha; multiplying by 255 through the rounding formula leaves
 			// each channel as it is, so 200 stays 200.
@@ -278,7 +278,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// <summary>
 		/// Same as the previous routine with one packed ARGB colour; alpha is the top byte.
 		/// </summary>
-		internal override void ExtractProcess ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , int previousValues , byte [ ] handlerLength , int outputCache )
+		internal override void BlendRgb24Row ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , int previousValues , byte [ ] handlerLength , int outputCache )
 		{
 			byte m5 = 0xFF ;
 			byte m6 , m7 , m8 , m9 , m10 , m11 , m12 , m13 , m14 , m15 , m16 , m17 , m18 ;
@@ -324,7 +324,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Blends two-byte grey and alpha source pixels into a one-byte grey destination treated as
 		/// opaque.
 		/// </summary>
-		internal override void SortCommand ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , byte [ ] previousValues , int handlerLength , byte [ ] outputCache , int nextColor )
+		internal override void BlendGray8Row ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , byte [ ] previousValues , int handlerLength , byte [ ] outputCache , int nextColor )
 		{
 			byte m5 = 0xFF ;
 			byte m6 , m7 , m8 , m9 , m10 ;
@@ -356,7 +356,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Single colour variant for grey: bits 8..15 are alpha and the low byte is grey; the upper
 		/// bytes are ignored.
 		/// </summary>
-		internal override void SortCommand ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , int previousValues , byte [ ] handlerLength , int outputCache )
+		internal override void BlendGray8Row ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , int previousValues , byte [ ] handlerLength , int outputCache )
 		{
 			byte m5 = 0xFF ;
 			byte m6 , m7 , m8 , m9 , m10 ;

@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// count entries from their offsets. Pixels where the mask or the source alpha is 0 are
         /// left untouched.
         /// </summary>
-        internal override void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             byte a, b, c, e, f, g, h, i;
             double t, k, l;
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// mask varies per pixel. The arguments are (dest, destOffset, count, colour, mask,
         /// maskOffset).
         /// </summary>
-        internal override void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             byte a, b, c, e, f;
               byte g = (byte)((previousValues >> 16) & 0xFF);
@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// rounding. A fully covered opaque source therefore still passes through the blend, with t
         /// = 1.
         /// </summary>
-        internal override void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             byte a, b, c, e, f, g, h, i;
             double t, k, l;
@@ -207,10 +207,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         /// <summary>
         /// Single colour onto four-channel bytes. The packed colour is unpacked in the same byte
-        /// order that AllocatePath(byte[]...) stores it: the &gt;&gt;16 byte at offset 0 and alpha
+        /// order that Blend32BitRow(byte[]...) stores it: the &gt;&gt;16 byte at offset 0 and alpha
         /// at offset 3.
         /// </summary>
-        internal override void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             byte a, b, c, e, f;
              byte g = (byte)((previousValues >> 16) & 0xFF);
@@ -272,7 +272,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                     /// The destination has no alpha, so it is treated as opaque and only the simple
                     /// lerp is used. The source pixel stride is 2, with alpha at +1.
                     /// </summary>
-                    internal override void SortCommand(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+                    internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             byte a, b, c;
             double e, f;
@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// level. Alpha is tested inside the loop, but it is loop-invariant, so a zero alpha leaves
         /// the whole row unchanged.
         /// </summary>
-        internal override void SortCommand(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             byte a;
              byte b = (byte)((previousValues >> 8) & 0xFF);
@@ -324,7 +324,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Grey-with-alpha source onto a grey-with-alpha destination, two bytes per pixel. The
         /// alpha accumulation and renormalisation are the same as in the packed-colour path.
         /// </summary>
-        internal override void BatchBuildIcon(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             byte a, b, c, e;
             double f, g, h;
@@ -367,7 +367,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single grey-plus-alpha colour onto grey-with-alpha: the &gt;&gt;8 byte is alpha and the
         /// low byte is grey.
         /// </summary>
-        internal override void BatchBuildIcon(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             byte a, b;
              byte c = (byte)((previousValues >> 8) & 0xFF);
@@ -405,7 +405,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// treated as opaque, and the source alpha at +3 only weights the lerp. The source stride
         /// is 4 and the destination stride is 3.
         /// </summary>
-        internal override void ExtractProcess(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             byte a, b, c, e, f, g, h;
             double i, j;
@@ -443,7 +443,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Packed colour onto a three-channel destination. Bytes from &gt;&gt;16 down to the low
         /// byte go to destination offsets 0, 1 and 2, and the top byte is the alpha.
         /// </summary>
-        internal override void ExtractProcess(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             byte a, b, c;
             byte e = (byte)((previousValues >> 24) & 0xFF);
@@ -476,7 +476,7 @@ namespace Mivoza.Pdf.Render.NETStandard
     /// <summary>
     /// Base for the blend modes. Each entry throws NotSupportedException unless a subclass
     /// overrides it, so calling a format a mode does not implement fails loudly. The single-colour
-    /// ExtractProcess is the one exception: it does nothing.
+    /// BlendRgb24Row is the one exception: it does nothing.
     /// </summary>
     internal class ConfigSerializer
     {
@@ -484,47 +484,47 @@ namespace Mivoza.Pdf.Render.NETStandard
         {
         }
 
-        internal virtual void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal virtual void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal virtual void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal virtual void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal virtual void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void SortCommand(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal virtual void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void SortCommand(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal virtual void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void BatchBuildIcon(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal virtual void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void BatchBuildIcon(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal virtual void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             throw new NotSupportedException();
         }
 
-        internal virtual void ExtractProcess(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal virtual void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             throw new NotSupportedException();
         }
@@ -533,7 +533,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// This overload has an empty body, so a mode that does not override it silently leaves the
         /// destination unchanged.
         /// </summary>
-        internal virtual void ExtractProcess(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal virtual void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
         }
 
@@ -548,7 +548,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         {
         }
 
-        internal override void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             byte a, b, c, e, f, g, h, i;
 
@@ -609,7 +609,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single packed colour variant. The colour channels are hoisted, but alpha is re-read each
         /// pixel because the coverage scaling overwrites f.
         /// </summary>
-        internal override void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             byte a, b, c, e, f, g, h, i;
 
@@ -662,7 +662,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Four-channel byte variant of the dodge blend: destination alpha is at +3, and the result
         /// is written back in the same order.
         /// </summary>
-        internal override void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
 
             byte a, b, c, e, f, g, h, i;
@@ -712,7 +712,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             }
         }
 
-        internal override void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             byte a, b, c, e, f, g, h, i;
 
@@ -769,7 +769,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Four-channel source onto a three-channel destination. Destination alpha is fixed at 255,
         /// so iA is 0 and the no-excess branch reduces to dst*(255-srcA).
         /// </summary>
-        internal override void ExtractProcess(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             byte b, c, e, f, g, h, i;
             byte a = 255;
@@ -820,7 +820,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single packed colour onto a three-channel destination, with destination alpha fixed
         /// opaque.
         /// </summary>
-        internal override void ExtractProcess(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             byte b, c, e, f;
             byte a = 255;
@@ -883,7 +883,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Grey-with-alpha source onto plain grey, with the destination treated as opaque (a =
         /// 255).
         /// </summary>
-        internal override void SortCommand(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             byte a = 255;
             byte b, c, e;
@@ -917,7 +917,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             }
         }
 
-        internal override void SortCommand(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             byte a = 255;
             byte b;
@@ -959,7 +959,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Grey-with-alpha source onto grey-with-alpha destination. Alpha is accumulated as a
         /// union, the same as in the four-channel path.
         /// </summary>
-        internal override void BatchBuildIcon(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             byte a, b, c, e;
 
@@ -1000,7 +1000,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single grey-plus-alpha colour onto grey-with-alpha. The initial a = 255 is always
         /// replaced by the destination alpha before use.
         /// </summary>
-        internal override void BatchBuildIcon(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             byte a = 255;
             byte b;

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Dodge blend of a per-pixel packed ARGB source row onto a packed ARGB destination row of item
     /// pixels, starting at skipCount, amount and settingName in the destination, source and mask.
     /// </summary>
-    internal override void AllocatePath(int[] fieldString, int skipCount, int item, int[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void Blend32BitRow(int[] fieldString, int skipCount, int item, int[] entryList, int amount, byte[] printNode, int settingName) {
       byte a, b, c, e, f, g, h, i;
       for (int j = 0; j < item; j++) {
         // Zero mask bytes skip the pixel entirely; the destination is written only where coverage
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Same dodge blend with one packed ARGB colour applied across the whole run, weighted per
     /// pixel by the mask.
     /// </summary>
-    internal override void AllocatePath(int[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void Blend32BitRow(int[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
       byte a, b, c, e, f, g, h, i;
       for (int j = 0; j < item; j++) { 
         if (amount[printNode + j] != 0) { 
@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Dodge blend for 4-byte pixels stored as colour bytes followed by alpha at offset 3, both
     /// source and destination.
     /// </summary>
-    internal override void AllocatePath(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void Blend32BitRow(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
       byte a, b, c, e, f, g, h, i;
       for (int j = 0; j < item; j++) { 
         if (printNode[settingName + j] != 0) { 
@@ -157,7 +157,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Dodge blend of a single packed ARGB colour onto 4-byte destination pixels with alpha last.
     /// </summary>
-    internal override void AllocatePath(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void Blend32BitRow(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
       byte a, b, c, e, f, g, h, i;
       for (int j = 0; j < item; j++) { 
         if (amount[printNode + j] != 0) { 
@@ -204,7 +204,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Dodge blend onto 3-byte destination pixels that have no alpha channel; the destination is
     /// treated as fully opaque.
     /// </summary>
-    internal override void ExtractProcess(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void BlendRgb24Row(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
       // With destination alpha fixed at 255, e1 is always 0, so the backdrop-only term drops out
       // and no alpha is written back.
       byte fa = 0xff; 
@@ -250,7 +250,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Dodge blend of one packed ARGB colour onto 3-byte opaque destination pixels.
     /// </summary>
-    internal override void ExtractProcess(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void BlendRgb24Row(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
       byte fa = 0xff; 
       byte b, c, e, f, g, h, i;
       for (int j = 0; j < item; j++) { 
@@ -295,7 +295,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Dodge blend for 2-byte grey-plus-alpha source onto a 1-byte opaque grey destination; the
     /// source grey is at offset 0 and its alpha at offset 1.
     /// </summary>
-    internal override void SortCommand(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void BlendGray8Row(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
       byte fa = 0xff; 
       byte b, c, e;
       for (int f = 0; f < item; f++) { 
@@ -328,7 +328,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Grey dodge with a single source value: bits 8-15 are alpha and bits 0-7 are grey, and the
     /// upper bits are ignored.
     /// </summary>
-    internal override void SortCommand(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void BlendGray8Row(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
       byte fa = 0xff; 
       byte b, c, e;
       for (int f = 0; f < item; f++) { 
@@ -365,7 +365,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     public SymbolSet() {
     }
 
-    internal override void AllocatePath(int[] fieldString, int skipCount, int item, int[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void Blend32BitRow(int[] fieldString, int skipCount, int item, int[] entryList, int amount, byte[] printNode, int settingName) {
       byte a, b, c, e, f, g, h, i;
       for (int j = 0; j < item; j++) {
         if (printNode[settingName + j] != 0) { 
@@ -409,7 +409,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Darken with one packed ARGB colour across the run, weighted per pixel by the mask.
     /// </summary>
-    internal override void AllocatePath(int[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void Blend32BitRow(int[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
       byte a, b, c, e, f, g, h, i;
       for (int j = 0; j < item; j++) { 
         if (amount[printNode + j] != 0) { 
@@ -447,7 +447,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Darken for 4-byte pixels with alpha at offset 3 in both source and destination.
     /// </summary>
-    internal override void AllocatePath(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void Blend32BitRow(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
       byte a, b, c, e, f, g, h, i;
       for (int j = 0; j < item; j++) { 
         if (printNode[settingName + j] != 0) { 
@@ -488,7 +488,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Darken of a single packed ARGB colour onto 4-byte destination pixels with alpha last.
     /// </summary>
-    internal override void AllocatePath(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void Blend32BitRow(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
       byte a, b, c, e, f, g, h, i;
       for (int j = 0; j < item; j++) { 
         if (amount[printNode + j] != 0) { 
@@ -530,7 +530,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Darken onto 3-byte opaque destination pixels; alpha is fixed at 255 so ca is 0 and only the
     /// overlap and source-free backdrop terms remain.
     /// </summary>
-    internal override void ExtractProcess(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void BlendRgb24Row(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
       byte a, b, c, e, f, g, h, i;
       for (int j = 0; j < item; j++) { 
         if (printNode[settingName + j] != 0) { 
@@ -569,7 +569,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Darken of one packed ARGB colour onto 3-byte opaque destination pixels.
     /// </summary>
-    internal override void ExtractProcess(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void BlendRgb24Row(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
       byte a, b, c, e, f, g, h, i;
       for (int j = 0; j < item; j++) { 
         if (amount[printNode + j] != 0) { 
@@ -609,7 +609,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// Grey darken from a 2-byte grey-plus-alpha source onto a 1-byte opaque grey destination;
     /// coverage scales only the alpha byte here.
     /// </summary>
-    internal override void SortCommand(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
+    internal override void BlendGray8Row(byte[] fieldString, int skipCount, int item, byte[] entryList, int amount, byte[] printNode, int settingName) {
       byte fa = 0xff; 
       byte b, c, e;
       for (int f = 0; f < item; f++) { 
@@ -636,7 +636,7 @@ namespace Mivoza.Pdf.Render.NETStandard {
     /// <summary>
     /// Grey darken with a single source value whose bits 8-15 are alpha and bits 0-7 are grey.
     /// </summary>
-    internal override void SortCommand(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
+    internal override void BlendGray8Row(byte[] fieldString, int skipCount, int item, int entryList, byte[] amount, int printNode) {
       byte fa = 0xff; 
       byte b, c, e;
       for (int f = 0; f < item; f++) { 

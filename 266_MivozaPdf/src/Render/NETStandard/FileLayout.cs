@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// 16-23, 8-15 and 0-7. Only pixels saveIndex 0 to activeSyncObject-1 are touched, starting
         /// at the given offsets into the destination, source and coverage arrays.
         /// </summary>
-        internal override void AllocatePath(
+        internal override void Blend32BitRow(
             int[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -129,7 +129,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// an int, so its channels are unpacked once before the loop. Only the alpha is rescaled
         /// per pixel by coverage.
         /// </summary>
-        internal override void AllocatePath(
+        internal override void Blend32BitRow(
             int[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -218,7 +218,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Byte-array variant. Pixels are 4 bytes each, with channels at +0, +1, +2 and alpha at
         /// +3, in both the destination and the source row. Coverage stays one byte per pixel.
         /// </summary>
-        internal override void AllocatePath(
+        internal override void Blend32BitRow(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -316,7 +316,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// source alpha in its top byte and the channels for bytes +0, +1 and +2 from bits 16-23,
         /// 8-15 and 0-7 respectively.
         /// </summary>
-        internal override void AllocatePath(
+        internal override void Blend32BitRow(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -399,7 +399,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Multiply onto a 3-byte-per-pixel destination with no alpha channel. The destination is
         /// treated as opaque (alpha fixed at 255), so the result alpha is not computed or stored.
         /// </summary>
-        internal override void ExtractProcess(
+        internal override void BlendRgb24Row(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -481,7 +481,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single packed colour drawn with multiply onto a 3-byte opaque destination. Only the
         /// alpha from bits 24-31 is scaled by each pixel's coverage.
         /// </summary>
-        internal override void ExtractProcess(
+        internal override void BlendRgb24Row(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -552,7 +552,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Multiply for a 1-byte grey destination that has no alpha, taking grey values from a
         /// 2-byte source whose value is at +0 and alpha at +1.
         /// </summary>
-        internal override void SortCommand(
+        internal override void BlendGray8Row(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -607,7 +607,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single-colour grey source on a 1-byte destination. The packed int carries grey in bits
         /// 0-7 and alpha in bits 8-15.
         /// </summary>
-        internal override void SortCommand(
+        internal override void BlendGray8Row(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -658,7 +658,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Multiply for a 2-byte grey-with-alpha destination (value at +0, alpha at +1) from a
         /// 2-byte grey-with-alpha source.
         /// </summary>
-        internal override void BatchBuildIcon(
+        internal override void BlendGrayAlphaRow(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -713,7 +713,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single packed grey colour (value in bits 0-7, alpha in bits 8-15) drawn with multiply
         /// onto a 2-byte grey-with-alpha destination.
         /// </summary>
-        internal override void BatchBuildIcon(
+        internal override void BlendGrayAlphaRow(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,

@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         {
         }
 
-        internal override void AllocatePath(
+        internal override void Blend32BitRow(
             int[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single packed colour drawn with overlay onto packed-int destination pixels. The source
         /// channels are unpacked once and the source alpha is rescaled by each pixel's coverage.
         /// </summary>
-        internal override void AllocatePath(
+        internal override void Blend32BitRow(
             int[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Overlay on a 4-byte-per-pixel destination (channels at +0, +1, +2, alpha at +3) from a
         /// 4-byte source row.
         /// </summary>
-        internal override void AllocatePath(
+        internal override void Blend32BitRow(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -266,7 +266,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// <summary>
         /// Overlay of a single packed colour onto a 4-byte-per-pixel destination.
         /// </summary>
-        internal override void AllocatePath(
+        internal override void Blend32BitRow(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -348,7 +348,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// not just alpha, so the source channels are taken as already premultiplied and are not
         /// multiplied by alpha again.
         /// </summary>
-        internal override void ExtractProcess(
+        internal override void BlendRgb24Row(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -426,7 +426,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Overlay of a single packed colour onto a 3-byte opaque destination. All four unpacked
         /// source values are scaled by coverage, as in the row overload.
         /// </summary>
-        internal override void ExtractProcess(
+        internal override void BlendRgb24Row(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -498,7 +498,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Overlay for a 1-byte grey destination from a 2-byte grey-with-alpha source. Coverage
         /// scales both the grey value and the alpha.
         /// </summary>
-        internal override void SortCommand(
+        internal override void BlendGray8Row(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,
@@ -550,7 +550,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Single packed grey colour (value in bits 0-7, alpha in bits 8-15) drawn with overlay
         /// onto a 1-byte grey destination.
         /// </summary>
-        internal override void SortCommand(
+        internal override void BlendGray8Row(
             byte[] addressPosition,
             int activeWrapper,
             int activeSyncObject,

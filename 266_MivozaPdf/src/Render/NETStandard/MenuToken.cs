@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 	/// </summary>
 	internal class MenuToken : ConfigSerializer
 	{
-		internal override void AllocatePath ( int [ ] addressPosition , int activeWrapper , int activeSyncObject , int [ ] previousValues , int handlerLength , byte [ ] outputCache , int nextColor )
+		internal override void Blend32BitRow ( int [ ] addressPosition , int activeWrapper , int activeSyncObject , int [ ] previousValues , int handlerLength , byte [ ] outputCache , int nextColor )
 		{
 			byte m6 , m7 , m8 , m9 , m10 , m11 , m12 ;
 
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Single colour soft-light over ARGB ints; the colour is unpacked once before the loop
 		/// because it does not change per pixel.
 		/// </summary>
-		internal override void AllocatePath ( int [ ] addressPosition , int activeWrapper , int activeSyncObject , int previousValues , byte [ ] handlerLength , int outputCache )
+		internal override void Blend32BitRow ( int [ ] addressPosition , int activeWrapper , int activeSyncObject , int previousValues , byte [ ] handlerLength , int outputCache )
 		{
 			byte m6 , m7 , m8 , m9 ;
 			byte m10 = ( byte ) ( previousValues >> 24 & 0xff ) ;
@@ -192,7 +192,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// <summary>
 		/// Four-byte source variant; the channels are read as bytes 0..2 colour, byte 3 alpha.
 		/// </summary>
-		internal override void AllocatePath ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , byte [ ] previousValues , int handlerLength , byte [ ] outputCache , int nextColor )
+		internal override void Blend32BitRow ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , byte [ ] previousValues , int handlerLength , byte [ ] outputCache , int nextColor )
 		{
 			byte m6 , m7 , m8 , m9 , m10 , m11 , m12 ;
 
@@ -280,7 +280,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// <summary>
 		/// Single packed colour variant writing four-byte pixels with alpha last.
 		/// </summary>
-		internal override void AllocatePath ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , int previousValues , byte [ ] handlerLength , int outputCache )
+		internal override void Blend32BitRow ( byte [ ] addressPosition , int activeWrapper , int activeSyncObject , int previousValues , byte [ ] handlerLength , int outputCache )
 		{
 			byte m6 , m7 , m8 , m9 ;
 			byte m10 = ( byte ) ( previousValues >> 24 & 0xff ) ;

@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// per-pixel from previousValues at offset handlerLength, the mask is outputCache at offset
 		/// nextColor, and the destination is addressPosition at offset activeWrapper.
 		/// </summary>
-		internal override void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+		internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
 		{
 			byte dstAlpha, dstRed, dstGreen, dstBlue, dstPremulRed, dstPremulGreen, dstPremulBlue;
 			byte srcAlpha, srcRed, srcGreen, srcBlue, srcPremulRed, srcPremulGreen, srcPremulBlue;
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// handlerLength is the mask and outputCache is the mask offset. Red, green and blue are
 		/// unpacked once outside the loop because they never change.
 		/// </summary>
-		internal override void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+		internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
 		{
 			byte dstAlpha, dstRed, dstGreen, dstBlue, dstPremulRed, dstPremulGreen, dstPremulBlue;
 			byte srcAlpha, srcPremulRed, srcPremulGreen, srcPremulBlue;
@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Byte layout with four bytes per pixel in the order red, green, blue, alpha for both
 		/// source and destination, so each offset advances by 4*i.
 		/// </summary>
-		internal override void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+		internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
 		{
 			byte dstAlpha, dstRed, dstGreen, dstBlue, dstPremulRed, dstPremulGreen, dstPremulBlue;
 			byte srcAlpha, srcRed, srcGreen, srcBlue, srcPremulRed, srcPremulGreen, srcPremulBlue;
@@ -208,7 +208,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// with alpha in the top byte, as in the int overloads, even though the destination stores
 		/// alpha last.
 		/// </summary>
-		internal override void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+		internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
 		{
 			byte dstAlpha, dstRed, dstGreen, dstBlue, dstPremulRed, dstPremulGreen, dstPremulBlue;
 			byte srcAlpha, srcPremulRed, srcPremulGreen, srcPremulBlue;
@@ -267,7 +267,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Three-byte colour destination with no alpha channel. The destination is treated as fully
 		/// opaque, and only red, green and blue are written.
 		/// </summary>
-		internal override void ExtractProcess(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+		internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
 		{
 			// With dstAlpha fixed at 255, dstInverse is 0 and the destination premultiply is
 			// nearly the identity, so the result reduces to max(src*255, dst*srcA) + dst*(255 -
@@ -328,7 +328,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Solid colour over an opaque three-byte destination; the packed alpha is still taken from
 		/// the top byte.
 		/// </summary>
-		internal override void ExtractProcess(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+		internal override void BlendRgb24Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
 		{
 			byte dstAlpha = (byte)0xFF;
 			byte dstRed, dstGreen, dstBlue, dstPremulRed, dstPremulGreen, dstPremulBlue, srcAlpha;
@@ -385,7 +385,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// grey destination with one byte per pixel. The destination steps by i while the source
 		/// steps by 2*i.
 		/// </summary>
-		internal override void SortCommand(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+		internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
 		{
 			byte dstAlpha = (byte)0xFF;
 			byte dstGray, dstPremulGray, srcAlpha, srcGray, srcPremulGray;
@@ -428,7 +428,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Solid grey source packed with grey in the low byte and alpha in the next byte. This
 		/// layout differs from the colour overloads, where alpha sits in bits 24-31.
 		/// </summary>
-		internal override void SortCommand(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+		internal override void BlendGray8Row(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
 		{
 			byte dstAlpha = (byte)0xFF;
 			byte dstGray, dstPremulGray, srcAlpha, srcPremulGray;
@@ -468,7 +468,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Grey with alpha for both source and destination, two bytes per pixel, so the destination
 		/// alpha is read and the combined alpha is written back.
 		/// </summary>
-		internal override void BatchBuildIcon(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+		internal override void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
 		{
 			byte dstAlpha;
 			byte dstGray, dstPremulGray, srcAlpha, srcGray, srcPremulGray;
@@ -521,7 +521,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Solid grey colour over a grey-with-alpha destination, using the same packing as the
 		/// other solid grey overload: grey in the low byte, alpha in the next.
 		/// </summary>
-		internal override void BatchBuildIcon(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+		internal override void BlendGrayAlphaRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
 		{
 			byte dstAlpha, dstGray, dstPremulGray, srcAlpha, srcPremulGray;
 			byte srcGray = (byte)((previousValues) & 0xFF);

@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// 24-31, then colour1, colour2 and colour3 down to bits 0-7. A count of 0 or less writes
         /// nothing.
         /// </summary>
-        internal override void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             int i;
             for (i = 0; i < activeSyncObject; i++)
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Same blend with one packed colour, previousValues, for every pixel, so only coverage
         /// varies along the row. Coverage is read at handlerLength[outputCache + i].
         /// </summary>
-        internal override void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             int i;
             for (i = 0; i < activeSyncObject; i++)
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Source starts at handlerLength and destination at activeWrapper. Coverage is one byte
         /// per pixel.
         /// </summary>
-        internal override void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             int i;
             for (i = 0; i < activeSyncObject; i++)
@@ -177,7 +177,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Solid-colour form over a 4-byte buffer. The packed colour carries alpha in bits 24-31,
         /// while the destination keeps alpha in the fourth byte of each pixel.
         /// </summary>
-        internal override void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             int i;
             for (i = 0; i < activeSyncObject; i++)

@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// outputCache[nextColor + i], and the destination at addressPosition[activeWrapper + i].
         /// Alpha is in bits 24-31 and colour3 in bits 0-7.
         /// </summary>
-        internal override void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             int i;
             byte dstAlpha, dstColor1, dstColor2, dstColor3;
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// One packed colour, previousValues, is used for every pixel; only the coverage byte at
         /// handlerLength[outputCache + i] varies.
         /// </summary>
-        internal override void AllocatePath(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(int[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             int i;
             byte dstAlpha, dstColor1, dstColor2, dstColor3;
@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Byte-buffer form with 4 bytes per pixel, colour1, colour2, colour3 then alpha, for both
         /// source and destination. Coverage is one byte per pixel.
         /// </summary>
-        internal override void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
+        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, byte[] previousValues, int handlerLength, byte[] outputCache, int nextColor)
         {
             int i;
             byte dstAlpha, dstColor1, dstColor2, dstColor3;
@@ -172,7 +172,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Solid packed colour onto a 4-byte destination. The source has alpha in bits 24-31, and
         /// the destination has it in the last byte of each pixel.
         /// </summary>
-        internal override void AllocatePath(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
+        internal override void Blend32BitRow(byte[] addressPosition, int activeWrapper, int activeSyncObject, int previousValues, byte[] handlerLength, int outputCache)
         {
             int i;
             byte dstAlpha, dstColor1, dstColor2, dstColor3;
