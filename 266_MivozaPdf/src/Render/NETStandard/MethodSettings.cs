@@ -11,35 +11,35 @@ using Mivoza.Pdf.Rendering.RenderingSurfaces;
 namespace Mivoza.Pdf.Render.NetStandard
 {
     /// <summary>
-    /// Records drawing steps as a singly linked chain. captionHandle is a fixed empty head node,
-    /// and lastColor is the tail. Every recorder appends by linking from the tail and then moving
+    /// Records drawing steps as a singly linked chain. firstNode is a fixed empty head node,
+    /// and lastNode is the tail. Every recorder appends by linking from the tail and then moving
     /// the tail, so steps keep the order in which they were called.
     /// </summary>
     internal class MethodSettings
     {
-        protected PdfRenderNode captionHandle;
-        protected PdfRenderNode lastColor;
+        protected PdfRenderNode firstNode;
+        protected PdfRenderNode lastNode;
         protected bool filterSet;
 
         internal MethodSettings()
         {
             // The head has the None command and an identity matrix. The chain is therefore never
             // empty, and appending never needs a null check.
-            captionHandle = new PdfRenderNode(PdfRenderCommand.None);
-            captionHandle.RenderingMatrix = new PdfMatrix();
-            lastColor = captionHandle;
+            firstNode = new PdfRenderNode(PdfRenderCommand.None);
+            firstNode.RenderingMatrix = new PdfMatrix();
+            lastNode = firstNode;
             filterSet = false;
         }
 
         /// <summary>
         /// This is the head of the chain. The recorded steps start at its Next.
         /// </summary>
-        internal PdfRenderNode BuildView => captionHandle;
+        internal PdfRenderNode FirstNode => firstNode;
 
         /// <summary>
         /// This is the most recently appended step, or the head if nothing has been recorded.
         /// </summary>
-        internal PdfRenderNode AddSymbol => lastColor;
+        internal PdfRenderNode LastNode => lastNode;
 
         internal bool ClearMenu => filterSet;
 
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void GenerateAction(PdfRenderingGraphicsState state, PdfMatrix matrix)
+        internal virtual void AddSaveGraphicsState(PdfRenderingGraphicsState state, PdfMatrix matrix)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.SaveGraphicsState);
             // The save step captures stroke-side color, alpha and pattern, plus the blend mode and
@@ -113,12 +113,12 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.Pattern = state.StrokePattern;
             node.BlendMode = state.BlendMode;
             node.SoftMask = state.CopyDevice;
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void DisconnectDeployment(PdfRenderingGraphicsState state, PdfMatrix matrix)
+        internal virtual void AddRestoreGraphicsState(PdfRenderingGraphicsState state, PdfMatrix matrix)
         {
             // The restore step records the same fields as the save step. Values taken here are
             // those current at the moment the restore is issued.
@@ -132,24 +132,24 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.Pattern = state.StrokePattern;
             node.BlendMode = state.BlendMode;
             node.SoftMask = state.CopyDevice;
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void CloneAssistant(PdfRenderingGraphicsState state)
+        internal virtual void AddSetBlendMode(PdfRenderingGraphicsState state)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.SetBlendMode);
             // Only the CTM and blend mode are set. The rest of the step keeps its defaults.
             node.CTM = new PdfMatrix(state.CTM);
             node.BlendMode = state.BlendMode;
 
-            lastColor.Next = node;
-            lastColor = node;
+            lastNode.Next = node;
+            lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void IncreaseQueue(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix matrix, bool flagged)
+        internal virtual void AddStrokePath(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix matrix, bool flagged)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.StrokePath);
 
@@ -214,12 +214,12 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.BlendMode = state.BlendMode;
             node.SoftMask = state.CopyDevice;
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void RemoveFunction(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix matrix, PdfFillMode fillMode, bool flagged)
+        internal virtual void AddFillPath(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix matrix, PdfFillMode fillMode, bool flagged)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.FillPath);
 
@@ -257,8 +257,8 @@ namespace Mivoza.Pdf.Render.NetStandard
                 node.Flags += 2;
             }
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -267,7 +267,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void ConnectGroup(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix matrix, PdfFillMode fillMode, bool flagged)
+        internal virtual void AddClipPath(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix matrix, PdfFillMode fillMode, bool flagged)
         {
             // Every clip step raises ClipDepth by one. The depth is how many clips are open, and
             // each one is closed by an EndClip step.
@@ -305,12 +305,12 @@ namespace Mivoza.Pdf.Render.NetStandard
                 node.Flags += (domain << 24);
             }
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void AttachXmlFile(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix matrix)
+        internal virtual void AddClipStrokePath(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix matrix)
         {
             // Stroke clips count toward ClipDepth the same way as fill clips.
             ++state.ClipDepth;
@@ -344,24 +344,24 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.BlendMode = state.BlendMode;
             node.SoftMask = state.CopyDevice;
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void IncreaseControl()
+        internal virtual void AddEndClip()
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.EndClip);
             // EndClip carries an identity matrix because it only closes the most recent clip and
             // draws nothing.
             node.RenderingMatrix = new PdfMatrix();
 
-            lastColor.Next = node;
-            lastColor = node;
+            lastNode.Next = node;
+            lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void CloneDevice(GraphicShading shading, PdfRenderingGraphicsState state, PdfMatrix matrix, bool flagged, bool useStrokeAlpha)
+        internal virtual void AddFillShading(GraphicShading shading, PdfRenderingGraphicsState state, PdfMatrix matrix, bool flagged, bool useStrokeAlpha)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.FillShading);
             node.DisplayItem = shading;
@@ -379,12 +379,12 @@ namespace Mivoza.Pdf.Render.NetStandard
                 node.Flags += 4;
             }
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void QuoteOutline(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix matrix)
+        internal virtual void AddFillImage(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix matrix)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.FillImage);
             node.DisplayItem = image;
@@ -412,12 +412,12 @@ namespace Mivoza.Pdf.Render.NetStandard
             // are kept.
             node.Flags |= 0x10u;
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void DisableEmulator(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix matrix)
+        internal virtual void AddClipImageMask(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix matrix)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.ClipImageMask);
             node.DisplayItem = image;
@@ -427,12 +427,12 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.BlendMode = state.BlendMode;
             node.SoftMask = state.CopyDevice;
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void AttachContext(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix matrix)
+        internal virtual void AddFillImageWithMask(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix matrix)
         {
             // This reads the image's mask through ImageRenderingSurface. It requires image.Image
             // to be an ImageRenderingSurface whose pixel provider has a mask. Any other image type
@@ -450,12 +450,12 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.BlendMode = state.BlendMode;
             node.SoftMask = state.CopyDevice;
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void TestContext(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix matrix)
+        internal virtual void AddFillImageMask(GraphicImage image, PdfRenderingGraphicsState state, PdfMatrix matrix)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.FillImageMask);
             node.DisplayItem = image;
@@ -468,12 +468,12 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.BlendMode = state.BlendMode;
             node.SoftMask = state.CopyDevice;
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void ChangeBookmark(GraphicPattern pattern, PdfRenderingGraphicsState state, PdfMatrix matrix)
+        internal virtual void AddBeginPatternTile(GraphicPattern pattern, PdfRenderingGraphicsState state, PdfMatrix matrix)
         {
             // A begin-tile step must be matched by an end-tile step for the same pattern.
             // Everything recorded between them is the tile content.
@@ -482,12 +482,12 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.CTM = new PdfMatrix(state.CTM);
             node.RenderingMatrix = matrix;
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void ReduceEmulator(GraphicPattern pattern)
+        internal virtual void AddEndPatternTile(GraphicPattern pattern)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.EndPatternTile);
             // The end-tile step uses identity matrices, so only the pattern reference carries
@@ -496,12 +496,12 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.DisplayItem = pattern;
             node.CTM = new PdfMatrix();
 
-            lastColor.Next = node;
-            lastColor = node;
+            lastNode.Next = node;
+            lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void ConnectConfig(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix matrix, bool stroke)
+        internal virtual void AddRenderPattern(GraphicPath path, PdfRenderingGraphicsState state, PdfMatrix matrix, bool stroke)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.RenderPattern);
             // The pattern is taken from the stroke or fill side to match the stroke argument, and
@@ -521,12 +521,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             node.Alpha = (stroke ? state.StrokeAlpha : state.FillAlpha);
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void DisconnectAction(double[] bounds, PdfRenderingGraphicsState state)
+        internal virtual void AddBeginSoftMask(double[] bounds, PdfRenderingGraphicsState state)
         {
             // Without a soft mask in the state, no step is recorded, and the matching end call
             // also records nothing.
@@ -537,13 +537,13 @@ namespace Mivoza.Pdf.Render.NetStandard
                 node.DisplayItem = new object[] { state.CopyDevice, bounds };
                 node.CTM = new PdfMatrix(state.CTM);
 
-                this.lastColor.Next = node;
-                this.lastColor = node;
+                this.lastNode.Next = node;
+                this.lastNode = node;
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void InsertDevice(PdfRenderingGraphicsState state)
+        internal virtual void AddEndSoftMask(PdfRenderingGraphicsState state)
         {
             // The same null test as the begin call keeps begin and end soft-mask steps paired.
             if (state.CopyDevice != null)
@@ -553,13 +553,13 @@ namespace Mivoza.Pdf.Render.NetStandard
                 node.DisplayItem = state.CopyDevice;
                 node.CTM = new PdfMatrix(state.CTM);
 
-                lastColor.Next = node;
-                lastColor = node;
+                lastNode.Next = node;
+                lastNode = node;
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void SearchControl(PdfRenderingGraphicsState state)
+        internal virtual void AddSetSoftMask(PdfRenderingGraphicsState state)
         {
             // This records the current soft mask even when it is null. The begin and end soft-mask
             // methods, by contrast, record nothing when there is no mask.
@@ -568,12 +568,12 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.DisplayItem = state.CopyDevice;
             node.CTM = new PdfMatrix(state.CTM);
 
-            lastColor.Next = node;
-            lastColor = node;
+            lastNode.Next = node;
+            lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void OpenRegistry(double[] bounds, PdfRenderingGraphicsState state)
+        internal virtual void AddBeginGroup(double[] bounds, PdfRenderingGraphicsState state)
         {
             bool needed = false;
 
@@ -598,13 +598,13 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             if (needed)
             {
-                this.lastColor.Next = node;
-                this.lastColor = node;
+                this.lastNode.Next = node;
+                this.lastNode = node;
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void IncreaseConnection(PdfRenderingGraphicsState state)
+        internal virtual void AddEndGroup(PdfRenderingGraphicsState state)
         {
             bool needed = false;
 
@@ -629,13 +629,13 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             if (needed)
             {
-                lastColor.Next = node;
-                lastColor = node;
+                lastNode.Next = node;
+                lastNode = node;
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void OpenDirectory(double[] firstValues, double[] secondValues, PdfRenderingGraphicsState state, PdfMatrix matrix, PdfTransparencyGroup group)
+        internal virtual void AddBeginTransparencyGroup(double[] firstValues, double[] secondValues, PdfRenderingGraphicsState state, PdfMatrix matrix, PdfTransparencyGroup group)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.BeginTransparencyGroup);
             // The values are stored in the order group, secondValues, firstValues, and readers
@@ -647,8 +647,8 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.Alpha = state.FillAlpha;
             node.BlendMode = state.BlendMode;
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
 
             // After the group step is recorded, the state is reset to opaque, the default blend
             // mode and no soft mask. Content inside the group is drawn plainly, and the group's
@@ -661,7 +661,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void SearchFile(PdfRenderingGraphicsState state, PdfTransparencyGroup group)
+        internal virtual void AddEndTransparencyGroup(PdfRenderingGraphicsState state, PdfTransparencyGroup group)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.EndTransparencyGroup);
             node.DisplayItem = group;
@@ -673,11 +673,11 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.Alpha = state.FillAlpha;
             node.BlendMode = state.BlendMode;
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
-        internal virtual void UncheckStore(PdfRenderingGraphicsState state, PdfMatrix matrix)
+        internal virtual void AddRenderType3Text(PdfRenderingGraphicsState state, PdfMatrix matrix)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.RenderType3Text);
             node.RenderingMatrix = matrix;
@@ -689,12 +689,12 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.Color = state.FillColor;
             node.Alpha = state.FillAlpha;
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual int SortControl(PdfStream glyphStream, PdfRenderingGraphicsState state, PdfMatrix matrix, PdfMatrix glyphMatrix)
+        internal virtual int AddBeginType3Glyph(PdfStream glyphStream, PdfRenderingGraphicsState state, PdfMatrix matrix, PdfMatrix glyphMatrix)
         {
             PdfRenderNode node = new PdfRenderNode(Mivoza.Pdf.Rendering.Core.PdfRenderCommand.BeginType3Glyph);
             node.RenderingMatrix = matrix;
@@ -706,15 +706,15 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.Color = state.FillColor;
             node.Alpha = state.FillAlpha;
 
-            this.lastColor.Next = node;
-            this.lastColor = node;
+            this.lastNode.Next = node;
+            this.lastNode = node;
 
             // The return value is always 0.
             return 0;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal virtual void FormatDrive(GlyphDisplayContext context)
+        internal virtual void AddEndType3Glyph(GlyphDisplayContext context)
         {
             // This closes the most recent begin-glyph step and carries the glyph's display
             // context.
@@ -723,8 +723,8 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.CTM = new PdfMatrix();
             node.DisplayItem = context;
 
-            lastColor.Next = node;
-            lastColor = node;
+            lastNode.Next = node;
+            lastNode = node;
         }
     }
 }
