@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	      this.boundingBox = new BoundingBox();
 	    }
 
-	    internal BoundingBox ListStore
+	    internal BoundingBox Bounds
 	    {
 	      get
 	      {
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	      }
 	    }
 
-	    internal void FindEditor(GraphicPath path, PdfGraphicsState state, bool flag)
+	    internal void OnStrokePath(GraphicPath path, PdfGraphicsState state, bool flag)
 	    {
 	      PdfMatrix ctm = new PdfMatrix(state.CTM);
 	      // The CTM is copied before multiplying, so the graphics state's own matrix is left
@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	      this.boundingBox = BoundingBox.Union(this.boundingBox, b);
 	    }
 
-	    internal void QuoteVector(GraphicPath path, PdfGraphicsState state, PdfFillMode fillMode, bool flag)
+	    internal void OnPaint(GraphicPath path, PdfGraphicsState state, PdfFillMode fillMode, bool flag)
 	    {
 	      PdfMatrix ctm = new PdfMatrix(state.CTM);
 	      ctm.Multiply(this.transform, true);
@@ -61,27 +61,27 @@ namespace Mivoza.Pdf.Render.NetStandard
 	      this.boundingBox = BoundingBox.Union(this.boundingBox, b);
 	    }
 
-	    internal void GenerateAction(GraphicPath path, PdfGraphicsState state, PdfFillMode fillMode, bool flag)
+	    internal void OnFillStrokePath(GraphicPath path, PdfGraphicsState state, PdfFillMode fillMode, bool flag)
 	    {
 	      // Fill-and-stroke unions both extents; the result does not depend on which of the two
 	      // runs first.
-	      QuoteVector(path, state, fillMode, flag);
-	      FindEditor(path, state, flag);
+	      OnPaint(path, state, fillMode, flag);
+	      OnStrokePath(path, state, flag);
 	    }
 
-	    internal void DisconnectDeployment(GraphicPath path, PdfGraphicsState state, PdfFillMode fillMode, bool flag)
+	    internal void OnClipPath(GraphicPath path, PdfGraphicsState state, PdfFillMode fillMode, bool flag)
 	    {
 	    }
 
-	    internal void CloneAssistant()
+	    internal void OnRestoreClipping()
 	    {
 	    }
 
-	    internal void IncreaseQueue(GraphicShading shading, PdfGraphicsState state)
+	    internal void OnShading(GraphicShading shading, PdfGraphicsState state)
 	    {
 	    }
 
-	    internal void RemoveFunction(GraphicImage image, PdfGraphicsState state)
+	    internal void OnImage(GraphicImage image, PdfGraphicsState state)
 	    {
 	      PdfMatrix m = new PdfMatrix(state.CTM);
 	      m.Multiply(this.transform, true);
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	      this.boundingBox = BoundingBox.Union(this.boundingBox, b);
 	    }
 
-	    internal void ClearQueue(GraphicImage image, PdfGraphicsState state)
+	    internal void OnImageMask(GraphicImage image, PdfGraphicsState state)
 	    {
 	      PdfMatrix m = new PdfMatrix(state.CTM);
 	      m.Multiply(this.transform, true);
@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 	      this.boundingBox = BoundingBox.Union(this.boundingBox, b);
 	    }
 
-	    internal void ConnectGroup(GraphicImage image, PdfGraphicsState state)
+	    internal void OnInlineImage(GraphicImage image, PdfGraphicsState state)
 	    {
 	      PdfMatrix m = new PdfMatrix(state.CTM);
 	      m.Multiply(this.transform, true);
@@ -117,11 +117,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 	      this.boundingBox = BoundingBox.Union(this.boundingBox, b);
 	    }
 
-	    internal void AttachXmlFile(PdfCosStream stream, PdfGraphicsState state, bool flag)
+	    internal void OnFormXObject(PdfCosStream stream, PdfGraphicsState state, bool flag)
 	    {
 	    }
 
-	    internal void IncreaseControl(PdfCosDictionary dictionary, PdfRenderingGraphicsState state, bool flag)
+	    internal void OnPattern(PdfCosDictionary dictionary, PdfRenderingGraphicsState state, bool flag)
 	    {
 	    }
 
