@@ -9,17 +9,17 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     class ToolboxDesigner
     {
-        private Stack<Activator> captionHandle;
+        private Stack<Activator> states;
 
-        internal ToolboxDesigner() { captionHandle = new Stack<Activator>(); }
-        internal int BuildDrive { get { return captionHandle.Count; } }
+        internal ToolboxDesigner() { states = new Stack<Activator>(); }
+        internal int Count { get { return states.Count; } }
 
         /// <summary>
         /// Pushes the reference, so changes made to that Activator afterwards also show in the
         /// saved state.
         /// </summary>
-        internal void ListStore(Activator captionHandle) { this.captionHandle.Push(captionHandle); }
-        internal Activator FindEditor() { return captionHandle.Pop(); }
-        internal Activator QuoteVector() { return captionHandle.Peek(); }
+        internal void Push(Activator captionHandle) { this.states.Push(captionHandle); }
+        internal Activator Pop() { return states.Pop(); }
+        internal Activator Peek() { return states.Peek(); }
     }
 }
