@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             this.flag = flag;
         }
 
-        internal int QuoteVector
+        internal int Count
         {
             get
             {
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal void GenerateAction(double value)
+        internal void Push(double value)
         {
             // Grows by 128 slots at a time, copying existing entries, so earlier indices stay
             // valid.
@@ -50,17 +50,17 @@ namespace Mivoza.Pdf.Render.NetStandard
             items[top] = value;
         }
 
-        internal double DisconnectDeployment()
+        internal double Peek()
         {
-            if (QuoteVector == 0)
+            if (Count == 0)
 				return 0.0;
 			else
 				return items[top];
         }
 
-        internal double CloneAssistant()
+        internal double Pop()
         {
-            if (QuoteVector == 0)
+            if (Count == 0)
 				return 0.0;
 
 			double a = items[top];
@@ -68,28 +68,28 @@ namespace Mivoza.Pdf.Render.NetStandard
             top--;
 
             // Resetting once empty lets later pushes reuse slots freed from the bottom.
-            if (QuoteVector == 0)
-				RemoveFunction();
+            if (Count == 0)
+				Clear();
 
             return a;
         }
 
-        internal double IncreaseQueue()
+        internal double PopBottom()
         {
-            if (QuoteVector == 0)
+            if (Count == 0)
 				return 0.0;
 
 			double b = items[bottom];
 
             bottom++;
 
-            if (QuoteVector == 0)
-				RemoveFunction();
+            if (Count == 0)
+				Clear();
 
             return b;
         }
 
-        internal void RemoveFunction()
+        internal void Clear()
         {
             top = -1;
             bottom = 0;
@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Rotates the topmost count entries; with top entries a,b,c, shift 1 gives c,a,b and shift
         /// -1 gives b,c,a.
         /// </summary>
-        internal void ConnectGroup(int count, int shift)
+        internal void Roll(int count, int shift)
         {
             if (count == 0 || shift == 0 || shift % count == 0)
 				return;

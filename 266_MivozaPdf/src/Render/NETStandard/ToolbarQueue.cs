@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				if (ch >= 32 && ch <= 246)
 				{
 					number1 = ch - 139;
-					stack.GenerateAction(number1);
+					stack.Push(number1);
 					continue;
 				}
 				else if (ch >= 247 && ch <= 250)
@@ -106,12 +106,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 						// Positive two-byte operand from 108 to 1131; e.g. 248 followed by 10
 						// gives 256 + 10 + 108 = 374.
 						number1 = ((ch - 247) * 256) + nextByte + 108;
-						stack.GenerateAction(number1);
+						stack.Push(number1);
 						i++;
 					}
 					else
 					{
-						stack.RemoveFunction();
+						stack.Clear();
 						break;
 					}
 					continue;
@@ -124,12 +124,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 						// Negative two-byte operand from -108 to -1131; e.g. 252 followed by 10
 						// gives -(256 + 10 + 108) = -374.
 						number1 = -(((ch) - 251) * 256) - nextByte - 108;
-						stack.GenerateAction(number1);
+						stack.Push(number1);
 						i++;
 					}
 					else
 					{
-						stack.RemoveFunction();
+						stack.Clear();
 						break;
 					}
 					continue;
@@ -173,11 +173,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 						{
 							// This break leaves only the switch, so the loop goes on with the next
 							// byte after the stack is cleared.
-							stack.RemoveFunction();
+							stack.Clear();
 							break;
 						}
 
-						stack.GenerateAction(number1);
+						stack.Push(number1);
 						i = i + 4;
 						continue;
 					case 28:
@@ -185,12 +185,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 						{
 							// Two bytes read as a signed 16-bit value, e.g. 0xFF 0xFE gives -2.
 							number1 = unchecked((short)((charString[i + 1] << 8) + charString[i + 2]));
-							stack.GenerateAction(number1);
+							stack.Push(number1);
 							i = i + 2;
 						}
 						else
 						{
-							stack.RemoveFunction();
+							stack.Clear();
 						}
 						continue;
 					case 1: //hstem
@@ -259,7 +259,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 						}
 						else
 						{
-							stack.RemoveFunction();
+							stack.Clear();
 						}
 						break;
 					case 13: //hsbw
@@ -293,45 +293,45 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// </summary>
 		private void HorizontalStem(MemoryFactory stack)
 		{
-			stack.CloneAssistant();
-			double number1 = stack.CloneAssistant();
-			stack.RemoveFunction();
+			stack.Pop();
+			double number1 = stack.Pop();
+			stack.Clear();
 		}
 
 		private void HorizontalStem3(MemoryFactory stack)
 		{
-			double number1 = stack.CloneAssistant();
-			double number2 = stack.CloneAssistant();
-			double number3 = stack.CloneAssistant();
-			stack.CloneAssistant();
-			double number5 = stack.CloneAssistant();
-			double number6 = stack.CloneAssistant();
-			stack.RemoveFunction();
+			double number1 = stack.Pop();
+			double number2 = stack.Pop();
+			double number3 = stack.Pop();
+			stack.Pop();
+			double number5 = stack.Pop();
+			double number6 = stack.Pop();
+			stack.Clear();
 		}
 
 		private void VerticalStem(MemoryFactory stack)
 		{
-			stack.CloneAssistant();
-			double number1 = stack.CloneAssistant();
-			stack.RemoveFunction();
+			stack.Pop();
+			double number1 = stack.Pop();
+			stack.Clear();
 		}
 
 		private void VerticalStem3(MemoryFactory stack)
 		{
-			double number1 = stack.CloneAssistant();
-			double number2 = stack.CloneAssistant();
-			double number3 = stack.CloneAssistant();
-			stack.CloneAssistant();
-			double number5 = stack.CloneAssistant();
-			double number6 = stack.CloneAssistant();
-			stack.RemoveFunction();
+			double number1 = stack.Pop();
+			double number2 = stack.Pop();
+			double number3 = stack.Pop();
+			stack.Pop();
+			double number5 = stack.Pop();
+			double number6 = stack.Pop();
+			stack.Clear();
 		}
 
 		private int CountHintMaskBytes(MemoryFactory stack, ref int hintCount, ref bool hasWidth)
 		{
 			int subrCount = 0;
 
-			if (stack.QuoteVector > 0)
+			if (stack.Count > 0)
 			{
 				VerticalStem(stack);
 			}
@@ -342,7 +342,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				subrCount = ((hintCount - 1) / 8) + 1;
 			}
 
-			stack.RemoveFunction();
+			stack.Clear();
 			return subrCount;
 		}
 
@@ -350,7 +350,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		{
 			int gsubrCount = 0;
 
-			if (stack.QuoteVector > 0)
+			if (stack.Count > 0)
 			{
 				VerticalStem(stack);
 			}
@@ -360,15 +360,15 @@ namespace Mivoza.Pdf.Render.NetStandard
 				gsubrCount = ((hintCount - 1) / 8 + 1);
 			}
 
-			stack.RemoveFunction();
+			stack.Clear();
 			return gsubrCount;
 		}
 
 		private void SetCurrentPoint(MemoryFactory stack, GraphicPath path)
 		{
-			stack.CloneAssistant();
-			double number1 = stack.CloneAssistant();
-			stack.RemoveFunction();
+			stack.Pop();
+			double number1 = stack.Pop();
+			stack.Clear();
 		}
 
 		/// <summary>
@@ -376,21 +376,21 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// </summary>
 		private void HorizontalSideBearingWidth(MemoryFactory stack, GraphicPath path)
 		{
-			stack.CloneAssistant();
-			double number1 = stack.CloneAssistant();
+			stack.Pop();
+			double number1 = stack.Pop();
 			path.QuoteOutline(number1, 0);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void SideBearingWidth(MemoryFactory stack, GraphicPath path)
 		{
-			double number1 = stack.CloneAssistant();
-			double number2 = stack.CloneAssistant();
-			double number3 = stack.CloneAssistant();
-			double number4 = stack.CloneAssistant();
+			double number1 = stack.Pop();
+			double number2 = stack.Pop();
+			double number3 = stack.Pop();
+			double number4 = stack.Pop();
 			// The last two values popped are the x and y side bearing.
 			path.QuoteOutline(number4, number3);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		/// <summary>
@@ -399,8 +399,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// </summary>
 		private void RelativeMoveTo(MemoryFactory stack, GraphicPath path, ref bool firstMove)
 		{
-			double number1 = stack.CloneAssistant();
-			double number2 = stack.CloneAssistant();
+			double number1 = stack.Pop();
+			double number2 = stack.Pop();
 
 			// Moves are recorded only for slots 0 to 6; further points during flex are dropped.
 			if (this.flexActive && this.flexPointIndex >= 0 && this.flexPointIndex < 7)
@@ -414,12 +414,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 				path.AttachContext(number2, number1);
 			}
 
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void HorizontalMoveTo(MemoryFactory stack, GraphicPath path, ref bool firstMove)
 		{
-			double number1 = stack.CloneAssistant();
+			double number1 = stack.Pop();
 
 			if (this.flexActive && this.flexPointIndex >= 0 && this.flexPointIndex < 7)
 			{
@@ -432,12 +432,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 				path.AttachContext(number1, 0);
 			}
 
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void VerticalMoveTo(MemoryFactory stack, GraphicPath path, ref bool firstMove)
 		{
-			double number1 = stack.CloneAssistant();
+			double number1 = stack.Pop();
 
 			if (this.flexActive && this.flexPointIndex >= 0 && this.flexPointIndex < 7)
 			{
@@ -450,22 +450,22 @@ namespace Mivoza.Pdf.Render.NetStandard
 				path.AttachContext(0, number1);
 			}
 
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void RelativeLineTo(MemoryFactory stack, GraphicPath path)
 		{
-			double number1 = stack.CloneAssistant();
-			double number2 = stack.CloneAssistant();
+			double number1 = stack.Pop();
+			double number2 = stack.Pop();
 			path.ChangeBookmark(number2, number1);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void HorizontalLineTo(MemoryFactory stack, GraphicPath path)
 		{
-			double number1 = stack.CloneAssistant();
+			double number1 = stack.Pop();
 			path.ChangeBookmark(number1, 0);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		/// <summary>
@@ -473,20 +473,20 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// </summary>
 		private void VerticalLineTo(MemoryFactory stack, GraphicPath path)
 		{
-			double number1 = stack.CloneAssistant();
+			double number1 = stack.Pop();
 			path.ChangeBookmark(0, number1);
 		}
 
 		private void RelativeCurveTo(MemoryFactory stack, GraphicPath path)
 		{
-			double number1 = stack.CloneAssistant();
-			double number2 = stack.CloneAssistant();
-			double number3 = stack.CloneAssistant();
-			double number4 = stack.CloneAssistant();
-			double number5 = stack.CloneAssistant();
-			double number6 = stack.CloneAssistant();
+			double number1 = stack.Pop();
+			double number2 = stack.Pop();
+			double number3 = stack.Pop();
+			double number4 = stack.Pop();
+			double number5 = stack.Pop();
+			double number6 = stack.Pop();
 			path.ConnectConfig(number6, number5, number4, number3, number2, number1);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void RelativeCurveLine(MemoryFactory stack, GraphicPath path)
@@ -496,21 +496,21 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			// Takes values from the front of the stack: curves while at least 8 values remain,
 			// then one final line.
-			while (stack.QuoteVector >= 8)
+			while (stack.Count >= 8)
 			{
-				number1 = stack.IncreaseQueue();
-				number2 = stack.IncreaseQueue();
-				double number3 = stack.IncreaseQueue();
-				double number4 = stack.IncreaseQueue();
-				double number5 = stack.IncreaseQueue();
-				double number6 = stack.IncreaseQueue();
+				number1 = stack.PopBottom();
+				number2 = stack.PopBottom();
+				double number3 = stack.PopBottom();
+				double number4 = stack.PopBottom();
+				double number5 = stack.PopBottom();
+				double number6 = stack.PopBottom();
 				path.ConnectConfig(number1, number2, number3, number4, number5, number6);
 			}
 
-			number1 = stack.IncreaseQueue();
-			number2 = stack.IncreaseQueue();
+			number1 = stack.PopBottom();
+			number2 = stack.PopBottom();
 			path.ChangeBookmark(number1, number2);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void RelativeLineCurve(MemoryFactory stack, GraphicPath path)
@@ -522,21 +522,21 @@ namespace Mivoza.Pdf.Render.NetStandard
 			double number5;
 			double number6;
 
-			while (stack.QuoteVector >= 8)
+			while (stack.Count >= 8)
 			{
-				number1 = stack.IncreaseQueue();
-				number2 = stack.IncreaseQueue();
+				number1 = stack.PopBottom();
+				number2 = stack.PopBottom();
 				path.ChangeBookmark(number1, number2);
 			}
 
-			number1 = stack.IncreaseQueue();
-			number2 = stack.IncreaseQueue();
-			number3 = stack.IncreaseQueue();
-			number4 = stack.IncreaseQueue();
-			number5 = stack.IncreaseQueue();
-			number6 = stack.IncreaseQueue();
+			number1 = stack.PopBottom();
+			number2 = stack.PopBottom();
+			number3 = stack.PopBottom();
+			number4 = stack.PopBottom();
+			number5 = stack.PopBottom();
+			number6 = stack.PopBottom();
 			path.ConnectConfig(number1, number2, number3, number4, number5, number6);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void VerticalVerticalCurveTo(MemoryFactory stack, GraphicPath path)
@@ -544,115 +544,115 @@ namespace Mivoza.Pdf.Render.NetStandard
 			double odd = 0.0;
 			// An odd count means the first value is an extra offset that applies only to the first
 			// curve.
-			if (stack.QuoteVector % 2 == 1)
+			if (stack.Count % 2 == 1)
 			{
-				odd = stack.IncreaseQueue();
+				odd = stack.PopBottom();
 			}
 
-			while (stack.QuoteVector >= 4)
+			while (stack.Count >= 4)
 			{
-				double number2 = stack.IncreaseQueue();
-				double number3 = stack.IncreaseQueue();
-				double number4 = stack.IncreaseQueue();
-				double number5 = stack.IncreaseQueue();
+				double number2 = stack.PopBottom();
+				double number3 = stack.PopBottom();
+				double number4 = stack.PopBottom();
+				double number5 = stack.PopBottom();
 				path.ConnectConfig(odd, number2, number3, number4, 0, number5);
 				odd = 0;
 			}
 
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void HorizontalHorizontalCurveTo(MemoryFactory stack, GraphicPath path)
 		{
 			double odd = 0.0;
-			if (stack.QuoteVector % 2 == 1)
+			if (stack.Count % 2 == 1)
 			{
-				odd = stack.IncreaseQueue();
+				odd = stack.PopBottom();
 			}
 
-			while (stack.QuoteVector >= 4)
+			while (stack.Count >= 4)
 			{
-				double number2 = stack.IncreaseQueue();
-				double number3 = stack.IncreaseQueue();
-				double number4 = stack.IncreaseQueue();
-				double number5 = stack.IncreaseQueue();
+				double number2 = stack.PopBottom();
+				double number3 = stack.PopBottom();
+				double number4 = stack.PopBottom();
+				double number5 = stack.PopBottom();
 				path.ConnectConfig(number2, odd, number3, number4, number5, 0);
 				odd = 0;
 			}
 
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void VerticalHorizontalCurveTo(MemoryFactory stack, GraphicPath path)
 		{
-			double number1 = stack.CloneAssistant();
-			double number2 = stack.CloneAssistant();
-			double number3 = stack.CloneAssistant();
-			double number4 = stack.CloneAssistant();
+			double number1 = stack.Pop();
+			double number2 = stack.Pop();
+			double number3 = stack.Pop();
+			double number4 = stack.Pop();
 			path.ConnectConfig(0, number4, number3, number2, number1, 0);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void HorizontalVerticalCurveTo(MemoryFactory stack, GraphicPath path)
 		{
-			double number1 = stack.CloneAssistant();
-			double number2 = stack.CloneAssistant();
-			double number3 = stack.CloneAssistant();
-			double number4 = stack.CloneAssistant();
+			double number1 = stack.Pop();
+			double number2 = stack.Pop();
+			double number3 = stack.Pop();
+			double number4 = stack.Pop();
 			path.ConnectConfig(number4, 0, number3, number2, 0, number1);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void Flex(MemoryFactory stack, GraphicPath path)
 		{
-			double number1 = stack.IncreaseQueue();
-			double number2 = stack.IncreaseQueue();
-			double number3 = stack.IncreaseQueue();
-			double number4 = stack.IncreaseQueue();
-			double number5 = stack.IncreaseQueue();
-			double number6 = stack.IncreaseQueue();
+			double number1 = stack.PopBottom();
+			double number2 = stack.PopBottom();
+			double number3 = stack.PopBottom();
+			double number4 = stack.PopBottom();
+			double number5 = stack.PopBottom();
+			double number6 = stack.PopBottom();
 			path.ConnectConfig(number1, number2, number3, number4, number5, number6);
-			number1 = stack.IncreaseQueue();
-			number2 = stack.IncreaseQueue();
-			number3 = stack.IncreaseQueue();
-			number4 = stack.IncreaseQueue();
-			number5 = stack.IncreaseQueue();
-			number6 = stack.IncreaseQueue();
+			number1 = stack.PopBottom();
+			number2 = stack.PopBottom();
+			number3 = stack.PopBottom();
+			number4 = stack.PopBottom();
+			number5 = stack.PopBottom();
+			number6 = stack.PopBottom();
 			path.ConnectConfig(number1, number2, number3, number4, number5, number6);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void HorizontalFlex(MemoryFactory stack, GraphicPath path)
 		{
-			double number1 = stack.IncreaseQueue();
-			double number2 = stack.IncreaseQueue();
-			double number3 = stack.IncreaseQueue();
-			double number4 = stack.IncreaseQueue();
-			double number5 = stack.IncreaseQueue();
-			double number6 = stack.IncreaseQueue();
-			double number7 = stack.IncreaseQueue();
+			double number1 = stack.PopBottom();
+			double number2 = stack.PopBottom();
+			double number3 = stack.PopBottom();
+			double number4 = stack.PopBottom();
+			double number5 = stack.PopBottom();
+			double number6 = stack.PopBottom();
+			double number7 = stack.PopBottom();
 			path.ConnectConfig(number1, 0, number2, number3, number4, 0);
 			path.ConnectConfig(number5, 0, number6, 0, number7, 0);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void Flex1(MemoryFactory stack, GraphicPath path)
 		{
-			double number1 = stack.IncreaseQueue();
-			double number2 = stack.IncreaseQueue();
-			double number3 = stack.IncreaseQueue();
-			double number4 = stack.IncreaseQueue();
-			double number5 = stack.IncreaseQueue();
-			double number6 = stack.IncreaseQueue();
-			double number7 = stack.IncreaseQueue();
-			double number8 = stack.IncreaseQueue();
-			double number9 = stack.IncreaseQueue();
-			double number10 = stack.IncreaseQueue();
+			double number1 = stack.PopBottom();
+			double number2 = stack.PopBottom();
+			double number3 = stack.PopBottom();
+			double number4 = stack.PopBottom();
+			double number5 = stack.PopBottom();
+			double number6 = stack.PopBottom();
+			double number7 = stack.PopBottom();
+			double number8 = stack.PopBottom();
+			double number9 = stack.PopBottom();
+			double number10 = stack.PopBottom();
 			// The final point goes along whichever axis the summed offsets moved most; the other
 			// coordinate stays unchanged.
 			double length = number1 + number3 + number5 + number7 + number9;
 			double height = number2 + number4 + number6 + number8 + number10;
-			double flex = stack.IncreaseQueue();
+			double flex = stack.PopBottom();
 			double dx6 = 0;
 			double dy6 = 0;
 
@@ -667,24 +667,24 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			path.ConnectConfig(number1, number2, number3, number4, number5, number6);
 			path.ConnectConfig(number7, number8, number9, number10, dx6, dy6);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void HorizontalFlex1(MemoryFactory stack, GraphicPath path)
 		{
-			double number1 = stack.IncreaseQueue();
-			double number2 = stack.IncreaseQueue();
-			double number3 = stack.IncreaseQueue();
-			double number4 = stack.IncreaseQueue();
-			double number5 = stack.IncreaseQueue();
-			double number6 = stack.IncreaseQueue();
-			double number7 = stack.IncreaseQueue();
-			double number8 = stack.IncreaseQueue();
-			double number9 = stack.IncreaseQueue();
+			double number1 = stack.PopBottom();
+			double number2 = stack.PopBottom();
+			double number3 = stack.PopBottom();
+			double number4 = stack.PopBottom();
+			double number5 = stack.PopBottom();
+			double number6 = stack.PopBottom();
+			double number7 = stack.PopBottom();
+			double number8 = stack.PopBottom();
+			double number9 = stack.PopBottom();
 
 			path.ConnectConfig(number1, number2, number3, number4, number5, 0);
 			path.ConnectConfig(number6, 0, number7, number8, number9, 0);
-			stack.RemoveFunction();
+			stack.Clear();
 		}
 
 		private void ClosePath(MemoryFactory stack, GraphicPath path)
@@ -733,18 +733,18 @@ namespace Mivoza.Pdf.Render.NetStandard
 			resultSecondFlex = resultFlex = 0;
 			charString1 = charString2 = null;
 
-			if (stack.QuoteVector >= 4)
+			if (stack.Count >= 4)
 			{
 				// Only the last four values are used; any extra operands below them are discarded.
-				while (stack.QuoteVector >= 5)
+				while (stack.Count >= 5)
 				{
-					stack.IncreaseQueue();
+					stack.PopBottom();
 				}
 
-				resultSecondFlex = stack.IncreaseQueue();
-				resultFlex = stack.IncreaseQueue();
-				index2 = (int)stack.IncreaseQueue();
-				index1 = (int)stack.IncreaseQueue();
+				resultSecondFlex = stack.PopBottom();
+				resultFlex = stack.PopBottom();
+				index2 = (int)stack.PopBottom();
+				index1 = (int)stack.PopBottom();
 				charString2 = font.CleanBuilder(index2);
 				charString1 = font.CleanBuilder(index1);
 			}
@@ -761,7 +761,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// </summary>
 		private void CallSubroutine(int depth, MemoryFactory stack, MemoryFactory otherSubrStack, GraphicPath path, Dictionary<int, int> activeSubroutines)
 		{
-			int index = (int)stack.CloneAssistant();
+			int index = (int)stack.Pop();
 
 			if (activeSubroutines.ContainsKey(index))
 			{
@@ -784,15 +784,15 @@ namespace Mivoza.Pdf.Render.NetStandard
 		private void CallOtherSubroutine(MemoryFactory stack, MemoryFactory otherSubrStack, GraphicPath path)
 		{
 			// The operand order is other-subroutine number, then argument count.
-			int cmd = (int)stack.CloneAssistant();
-			double odd = stack.CloneAssistant();
+			int cmd = (int)stack.Pop();
+			double odd = stack.Pop();
 
 			switch (cmd)
 			{
 				case 0: //End of flex: draw the collected points as two curves.
-					int index1 = (int)stack.CloneAssistant();
-					int index2 = (int)stack.CloneAssistant();
-					double value = stack.CloneAssistant();
+					int index1 = (int)stack.Pop();
+					int index2 = (int)stack.Pop();
+					double value = stack.Pop();
 
 					// Curves are drawn only when exactly seven flex points were recorded. The
 					// first point is a reference point and is added into the first control point.
@@ -828,8 +828,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 					this.flexPointIndex = 0;
 					// Both values pushed here are returned to the charstring by the pop operators
 					// that follow.
-					otherSubrStack.GenerateAction(index1);
-					otherSubrStack.GenerateAction(index2);
+					otherSubrStack.Push(index1);
+					otherSubrStack.Push(index2);
 					break;
 				case 1: //Start of flex.                                        
 					this.flexActive = true;
@@ -839,7 +839,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 					this.flexPointIndex++;
 					break;
 				case 3: //Hint replacement.
-					otherSubrStack.GenerateAction(3);
+					otherSubrStack.Push(3);
 					break;
 			}
 		}
@@ -849,97 +849,97 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// </summary>
 		private void Pop(MemoryFactory stack, MemoryFactory otherSubrStack)
 		{
-			if (otherSubrStack.QuoteVector > 0)
+			if (otherSubrStack.Count > 0)
 			{
-				double epsilon = otherSubrStack.CloneAssistant();
-				stack.GenerateAction(epsilon);
+				double epsilon = otherSubrStack.Pop();
+				stack.Push(epsilon);
 			}
 			else
 			{
-				stack.GenerateAction(0);
+				stack.Push(0);
 			}
 		}
 
 		private void And(MemoryFactory stack)
 		{
-			double operand1 = stack.CloneAssistant();
-			double operand2 = stack.CloneAssistant();
+			double operand1 = stack.Pop();
+			double operand2 = stack.Pop();
 
 			if (operand2 != 0 && operand1 != 0)
 			{
-				stack.GenerateAction(1);
+				stack.Push(1);
 			}
 			else
 			{
-				stack.GenerateAction(0);
+				stack.Push(0);
 			}
 		}
 
 		private void Or(MemoryFactory stack)
 		{
-			double operand1 = stack.CloneAssistant();
-			double operand2 = stack.CloneAssistant();
+			double operand1 = stack.Pop();
+			double operand2 = stack.Pop();
 
 			if (operand2 != 0 || operand1 != 0)
 			{
-				stack.GenerateAction(1);
+				stack.Push(1);
 			}
 			else
 			{
-				stack.GenerateAction(0);
+				stack.Push(0);
 			}
 		}
 
 		private void Not(MemoryFactory stack)
 		{
-			double operand = stack.CloneAssistant();
+			double operand = stack.Pop();
 
 			if (operand != 0)
 			{
-				stack.GenerateAction(0);
+				stack.Push(0);
 			}
 			else
 			{
-				stack.GenerateAction(1);
+				stack.Push(1);
 			}
 		}
 
 		private void Equal(MemoryFactory stack)
 		{
-			double operand = stack.CloneAssistant();
-			double epsilon = stack.CloneAssistant();
+			double operand = stack.Pop();
+			double epsilon = stack.Pop();
 
 			if (epsilon == operand)
 			{
-				stack.GenerateAction(1);
+				stack.Push(1);
 			}
 			else
 			{
-				stack.GenerateAction(0);
+				stack.Push(0);
 			}
 		}
 
 		private void IfElse(MemoryFactory stack)
 		{
-			double v2 = stack.CloneAssistant();
-			double operand = stack.CloneAssistant();
-			double v1 = stack.CloneAssistant();
-			double epsilon = stack.CloneAssistant();
+			double v2 = stack.Pop();
+			double operand = stack.Pop();
+			double v1 = stack.Pop();
+			double epsilon = stack.Pop();
 
 			if (operand <= v2)
 			{
-				stack.GenerateAction(epsilon);
+				stack.Push(epsilon);
 			}
 			else
 			{
-				stack.GenerateAction(v1);
+				stack.Push(v1);
 			}
 		}
 
 		private void Put(MemoryFactory stack)
 		{
-			int idx = (int)stack.CloneAssistant();
-			double operand = stack.CloneAssistant();
+			int idx = (int)stack.Pop();
+			double operand = stack.Pop();
 
 			if (idx >= 0 && idx < this.transientArray.Length)
 			{
@@ -949,54 +949,54 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 		private void Get(MemoryFactory stack)
 		{
-			int index = (int)stack.CloneAssistant();
+			int index = (int)stack.Pop();
 
 			if (index >= 0 && index < this.transientArray.Length)
 			{
-				stack.GenerateAction(this.transientArray[index]);
+				stack.Push(this.transientArray[index]);
 			}
 		}
 
 		private void Abs(MemoryFactory stack)
 		{
-			double operand = stack.CloneAssistant();
-			stack.GenerateAction(Math.Abs(operand));
+			double operand = stack.Pop();
+			stack.Push(Math.Abs(operand));
 		}
 
 		private void Add(MemoryFactory stack)
 		{
-			double operand1 = stack.CloneAssistant();
-			double operand0 = stack.CloneAssistant();
-			stack.GenerateAction(operand0 + operand1);
+			double operand1 = stack.Pop();
+			double operand0 = stack.Pop();
+			stack.Push(operand0 + operand1);
 		}
 
 		private void Subtract(MemoryFactory stack)
 		{
-			double operand1 = stack.CloneAssistant();
-			double operand0 = stack.CloneAssistant();
-			stack.GenerateAction(operand0 - operand1);
+			double operand1 = stack.Pop();
+			double operand0 = stack.Pop();
+			stack.Push(operand0 - operand1);
 		}
 
 		private void Divide(MemoryFactory stack)
 		{
-			double operand1 = stack.CloneAssistant();
-			double operand0 = stack.CloneAssistant();
+			double operand1 = stack.Pop();
+			double operand0 = stack.Pop();
 
 			// Division by zero gives 0 instead of infinity so the path coordinates stay finite.
 			if (operand1 == 0)
 			{
-				stack.GenerateAction(0);
+				stack.Push(0);
 			}
 			else
 			{
-				stack.GenerateAction(operand0 / operand1);
+				stack.Push(operand0 / operand1);
 			}
 		}
 
 		private void Negate(MemoryFactory stack)
 		{
-			double operand = stack.CloneAssistant();
-			stack.GenerateAction(-operand);
+			double operand = stack.Pop();
+			stack.Push(-operand);
 		}
 
 		private void PushRandom(MemoryFactory stack)
@@ -1010,68 +1010,68 @@ namespace Mivoza.Pdf.Render.NetStandard
 				vip = 1;
 			}
 
-			stack.GenerateAction(vip);
+			stack.Push(vip);
 		}
 
 		private void Multiply(MemoryFactory stack)
 		{
-			double operand1 = stack.CloneAssistant();
-			double v0 = stack.CloneAssistant();
-			stack.GenerateAction(v0 * operand1);
+			double operand1 = stack.Pop();
+			double v0 = stack.Pop();
+			stack.Push(v0 * operand1);
 		}
 
 		private void Sqrt(MemoryFactory stack)
 		{
-			double operand = stack.CloneAssistant();
+			double operand = stack.Pop();
 
 			if (operand < 0)
 			{
 				operand = 0;
 			}
 
-			stack.GenerateAction((float)Math.Sqrt(operand));
+			stack.Push((float)Math.Sqrt(operand));
 		}
 
 		private void Drop(MemoryFactory stack)
 		{
-			stack.CloneAssistant();
+			stack.Pop();
 		}
 
 		private void Exchange(MemoryFactory stack)
 		{
-			double operand = stack.CloneAssistant();
-			double v0 = stack.CloneAssistant();
-			stack.GenerateAction(operand);
-			stack.GenerateAction(v0);
+			double operand = stack.Pop();
+			double v0 = stack.Pop();
+			stack.Push(operand);
+			stack.Push(v0);
 		}
 
 		private void Index(MemoryFactory stack)
 		{
-			int index = (int)stack.CloneAssistant();
+			int index = (int)stack.Pop();
 
 			// An out-of-range index falls back to 0, which copies the top value.
-			if (index < 0 || index >= stack.QuoteVector)
+			if (index < 0 || index >= stack.Count)
 			{
 				index = 0;
 			}
 
-			stack.GenerateAction(stack[stack.QuoteVector - index - 1]);
+			stack.Push(stack[stack.Count - index - 1]);
 		}
 
 		private void Roll(MemoryFactory stack)
 		{
-			int v1 = (int)stack.CloneAssistant();
-			int v0 = (int)stack.CloneAssistant();
+			int v1 = (int)stack.Pop();
+			int v0 = (int)stack.Pop();
 
 			if (v0 > 0)
 			{
-				stack.ConnectGroup(v0, v1);
+				stack.Roll(v0, v1);
 			}
 		}
 
 		private void Duplicate(MemoryFactory stack)
 		{
-			stack.GenerateAction(stack.DisconnectDeployment());
+			stack.Push(stack.Peek());
 		}
 	}
 }
