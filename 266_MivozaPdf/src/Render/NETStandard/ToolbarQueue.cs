@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// Codes of 256 or more, and codes with no glyph program, yield an empty definition with no
 		/// path.
 		/// </summary>
-		internal GlyphDefinition IncreaseQueue(int charCode)
+		internal GlyphDefinition GetGlyph(int charCode)
 		{
 			var glyphDefinition = new GlyphDefinition();
 
