@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Returns an empty glyph for an index of 256 or more, or when the font has no charstring
 		/// for the index.
 		/// </summary>
-		internal GlyphDefinition EnableBookmark(int glyphIndex)
+		internal GlyphDefinition GetGlyph(int glyphIndex)
 		{
 			GlyphDefinition glyph = new GlyphDefinition();
 
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					// gives 107.
 					c2 = v - 139;
 
-					stack.DisconnectOutline(c2);
+					stack.Push(c2);
 				}
 				else if (v >= 247 && v <= 250)
 				{
@@ -98,13 +98,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 						// by 255 gives 1131.
 						c2 = (v - 247) * 256 + w + 108;
 
-						stack.DisconnectOutline(c2);
+						stack.Push(c2);
 
 						i++;
 					}
 					else
 					{
-						stack.DisconnectDomain();
+						stack.Clear();
 
 						break;
 					}
@@ -118,13 +118,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 						// followed by 255 gives -1131.
 						c2 = -(v - 251) * 256 - w - 108;
 
-						stack.DisconnectOutline(c2);
+						stack.Push(c2);
 
 						i++;
 					}
 					else
 					{
-						stack.DisconnectDomain();
+						stack.Clear();
 
 						break;
 					}
@@ -183,12 +183,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 							{
 								// This break only leaves the switch, but the loop then finds no
 								// further bytes because fewer than four remain.
-								stack.DisconnectDomain();
+								stack.Clear();
 
 								break;
 							}
 
-							stack.DisconnectOutline(c2);
+							stack.Push(c2);
 
 							i += 4;
 							break;
@@ -200,13 +200,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 								// becomes -2.
 								c2 = (short)((charString[i + 1] << 8) + charString[i + 2]);
 
-								stack.DisconnectOutline(c2);
+								stack.Push(c2);
 
 								i += 2;
 							}
 							else
 							{
-								stack.DisconnectDomain();
+								stack.Clear();
 							}
 							break;
 
@@ -294,7 +294,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 							}
 							else
 							{
-								stack.DisconnectDomain();
+								stack.Clear();
 							}
 							break;
 
@@ -336,10 +336,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void HStem(StoreScope stack)
 		{
-			var p = stack.DeployDatabase();
-			var v = stack.DeployDatabase();
+			var p = stack.Pop();
+			var v = stack.Pop();
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -348,14 +348,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void HStem3(StoreScope stack)
 		{
-			var x1 = stack.DeployDatabase();
-			var y1 = stack.DeployDatabase();
-			var x2 = stack.DeployDatabase();
-			var y2 = stack.DeployDatabase();
-			var x3 = stack.DeployDatabase();
-			var y3 = stack.DeployDatabase();
+			var x1 = stack.Pop();
+			var y1 = stack.Pop();
+			var x2 = stack.Pop();
+			var y2 = stack.Pop();
+			var x3 = stack.Pop();
+			var y3 = stack.Pop();
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -364,10 +364,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void VStem(StoreScope stack)
 		{
-			double x = stack.DeployDatabase();
-			double y = stack.DeployDatabase();
+			double x = stack.Pop();
+			double y = stack.Pop();
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -376,14 +376,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void VStem3(StoreScope stack)
 		{
-			var x1 = stack.DeployDatabase();
-			var y1 = stack.DeployDatabase();
-			var x2 = stack.DeployDatabase();
-			var y2 = stack.DeployDatabase();
-			var x3 = stack.DeployDatabase();
-			var y3 = stack.DeployDatabase();
+			var x1 = stack.Pop();
+			var y1 = stack.Pop();
+			var x2 = stack.Pop();
+			var y2 = stack.Pop();
+			var x3 = stack.Pop();
+			var y3 = stack.Pop();
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -394,7 +394,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			int n = 0;
 
-			if (stack.DeleteBuilder > 0)
+			if (stack.Count > 0)
 			{
 				VStem(stack);
 			}
@@ -404,7 +404,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				n = ((hintCount - 1) / 8) + 1;
 			}
 
-			stack.DisconnectDomain();
+			stack.Clear();
 
 			return n;
 		}
@@ -417,7 +417,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			int number = 0;
 
-			if (stack.DeleteBuilder > 0)
+			if (stack.Count > 0)
 			{
 				VStem(stack);
 			}
@@ -427,7 +427,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				number = ((hintCount - 1) / 8) + 1;
 			}
 
-			stack.DisconnectDomain();
+			stack.Clear();
 
 			return number;
 		}
@@ -438,10 +438,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void SetCurrentPoint(StoreScope stack, GraphicPath path)
 		{
-			var y = stack.DeployDatabase();
-			stack.DeployDatabase();
+			var y = stack.Pop();
+			stack.Pop();
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -451,14 +451,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 		private void Hsbw(StoreScope stack, GraphicPath path)
 		{
 			// Operands are popped in reverse order, so the last one pushed (wx) comes off first.
-			double wx = stack.DeployDatabase();
-			double sbx = stack.DeployDatabase();
+			double wx = stack.Pop();
+			double sbx = stack.Pop();
 
 			// Only the side bearing is used as the starting point, and the advance width is
 			// discarded.
 			path.DisposeAddin(sbx, 0);
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -467,14 +467,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Sbw(StoreScope stack, GraphicPath path)
 		{
-			var wy = stack.DeployDatabase();
-			var wx = stack.DeployDatabase();
-			var sby = stack.DeployDatabase();
-			var sbx = stack.DeployDatabase();
+			var wy = stack.Pop();
+			var wx = stack.Pop();
+			var sby = stack.Pop();
+			var sbx = stack.Pop();
 
 			path.DisposeAddin(sbx, sby);
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -483,8 +483,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void RMoveTo(StoreScope stack, GraphicPath path, ref bool doFill)
 		{
-			var y = stack.DeployDatabase();
-			var x = stack.DeployDatabase();
+			var y = stack.Pop();
+			var x = stack.Pop();
 
 			// While a flex sequence is active, moves are stored as flex points instead of being
 			// drawn. The index check keeps writes inside the seven slots.
@@ -499,7 +499,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				path.CleanDrive(x, y);
 			}
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -508,7 +508,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void HMoveTo(StoreScope stack, GraphicPath path, ref bool doFill)
 		{
-			var x = stack.DeployDatabase();
+			var x = stack.Pop();
 
 			if (flexActive == true && flexIndex >= 0 && flexIndex < flexPoints.Length)
 			{
@@ -522,7 +522,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				path.CleanDrive(x, 0);
 			}
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -531,7 +531,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void VMoveTo(StoreScope stack, GraphicPath path, ref bool doFill)
 		{
-			var y = stack.DeployDatabase();
+			var y = stack.Pop();
 
 			if (flexActive == true && flexIndex >= 0 && flexIndex < flexPoints.Length)
 			{
@@ -544,7 +544,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				path.CleanDrive(0, y);
 			}
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -553,12 +553,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void RLineTo(StoreScope stack, GraphicPath path)
 		{
-			var dy = stack.DeployDatabase();
-			var dx = stack.DeployDatabase();
+			var dy = stack.Pop();
+			var dx = stack.Pop();
 
 			path.ConnectProcess(dx, dy);
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 		/// <summary>
@@ -566,11 +566,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void HLineTo(StoreScope stack, GraphicPath path)
 		{
-			double dx = stack.DeployDatabase();
+			double dx = stack.Pop();
 
 			path.ConnectProcess(dx, 0);
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -580,7 +580,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		private void VLineTo(StoreScope stack, GraphicPath path)
 		{
 			// Unlike the other line operators, this one does not clear the stack afterwards.
-			var dy = stack.DeployDatabase();
+			var dy = stack.Pop();
 
 			path.ConnectProcess(0, dy);
 		}
@@ -591,16 +591,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void RRCurveTo(StoreScope stack, GraphicPath path)
 		{
-			var dy3 = stack.DeployDatabase();
-			var dx3 = stack.DeployDatabase();
-			var dy2 = stack.DeployDatabase();
-			var dx2 = stack.DeployDatabase();
-			var dy1 = stack.DeployDatabase();
-			var dx1 = stack.DeployDatabase();
+			var dy3 = stack.Pop();
+			var dx3 = stack.Pop();
+			var dy2 = stack.Pop();
+			var dx2 = stack.Pop();
+			var dy1 = stack.Pop();
+			var dx1 = stack.Pop();
 
 			path.ShowAddin(dx1, dy1, dx2, dy2, dx3, dy3);
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -613,24 +613,24 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			// Curves are read from the bottom of the stack while at least eight values remain, so
 			// the last two values always form the closing line.
-			while (stack.DeleteBuilder >= 8)
+			while (stack.Count >= 8)
 			{
-				dxa = stack.EnableBookmark();
-				dya = stack.EnableBookmark();
-				dxb = stack.EnableBookmark();
-				dyb = stack.EnableBookmark();
-				dxc = stack.EnableBookmark();
-				dyc = stack.EnableBookmark();
+				dxa = stack.PopBottom();
+				dya = stack.PopBottom();
+				dxb = stack.PopBottom();
+				dyb = stack.PopBottom();
+				dxc = stack.PopBottom();
+				dyc = stack.PopBottom();
 
 				path.ShowAddin(dxa, dya, dxb, dyb, dxc, dyc);
 			}
 
-			dxa = stack.EnableBookmark();
-			dya = stack.EnableBookmark();
+			dxa = stack.PopBottom();
+			dya = stack.PopBottom();
 
 			path.ConnectProcess(dxa, dya);
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -643,24 +643,24 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			// Lines are consumed while eight or more values remain, so the last six always form
 			// the closing curve.
-			while (stack.DeleteBuilder >= 8)
+			while (stack.Count >= 8)
 			{
-				dxa = stack.EnableBookmark();
-				dyb = stack.EnableBookmark();
+				dxa = stack.PopBottom();
+				dyb = stack.PopBottom();
 
 				path.ConnectProcess(dxa, dyb);
 			}
 
-			dxa = stack.EnableBookmark();
-			dyb = stack.EnableBookmark();
-			dxc = stack.EnableBookmark();
-			dyd = stack.EnableBookmark();
-			dxe = stack.EnableBookmark();
-			dye = stack.EnableBookmark();
+			dxa = stack.PopBottom();
+			dyb = stack.PopBottom();
+			dxc = stack.PopBottom();
+			dyd = stack.PopBottom();
+			dxe = stack.PopBottom();
+			dye = stack.PopBottom();
 
 			path.ShowAddin(dxa, dyb, dxc, dyd, dxe, dye);
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -673,26 +673,26 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			// An odd count means a leading extra operand, which applies only to the first curve
 			// and is reset to zero after it.
-			if (stack.DeleteBuilder % 2 == 1)
+			if (stack.Count % 2 == 1)
 			{
-				dxa = stack.EnableBookmark();
+				dxa = stack.PopBottom();
 			}
 
 			double dya, dxb, dyb, dyc;
 
-			while (stack.DeleteBuilder >= 4)
+			while (stack.Count >= 4)
 			{
-				dya = stack.EnableBookmark();
-				dxb = stack.EnableBookmark();
-				dyb = stack.EnableBookmark();
-				dyc = stack.EnableBookmark();
+				dya = stack.PopBottom();
+				dxb = stack.PopBottom();
+				dyb = stack.PopBottom();
+				dyc = stack.PopBottom();
 
 				path.ShowAddin(dxa, dya, dxb, dyb, 0, dyc);
 
 				dxa = 0;
 			}
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -703,26 +703,26 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			double dya = 0;
 
-			if (stack.DeleteBuilder % 2 == 1)
+			if (stack.Count % 2 == 1)
 			{
-				dya = stack.EnableBookmark();
+				dya = stack.PopBottom();
 			}
 
 			double dxa, dyb, dxb, dxc;
 
-			while (stack.DeleteBuilder >= 4)
+			while (stack.Count >= 4)
 			{
-				dxa = stack.EnableBookmark();
-				dyb = stack.EnableBookmark();
-				dxb = stack.EnableBookmark();
-				dxc = stack.EnableBookmark();
+				dxa = stack.PopBottom();
+				dyb = stack.PopBottom();
+				dxb = stack.PopBottom();
+				dxc = stack.PopBottom();
 
 				path.ShowAddin(dxa, dya, dyb, dxb, dxc, 0);
 
 				dya = 0;
 			}
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -731,14 +731,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void VHCurveTo(StoreScope stack, GraphicPath path)
 		{
-			var dx3 = stack.DeployDatabase();
-			var dy2 = stack.DeployDatabase();
-			var dx2 = stack.DeployDatabase();
-			var dy1 = stack.DeployDatabase();
+			var dx3 = stack.Pop();
+			var dy2 = stack.Pop();
+			var dx2 = stack.Pop();
+			var dy1 = stack.Pop();
 
 			path.ShowAddin(0, dy1, dx2, dy2, dx3, 0);
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -747,14 +747,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void HVCurveTo(StoreScope stack, GraphicPath path)
 		{
-			var dy3 = stack.DeployDatabase();
-			var dy2 = stack.DeployDatabase();
-			var dx2 = stack.DeployDatabase();
-			var dx1 = stack.DeployDatabase();
+			var dy3 = stack.Pop();
+			var dy2 = stack.Pop();
+			var dx2 = stack.Pop();
+			var dx1 = stack.Pop();
 
 			path.ShowAddin(dx1, 0, dx2, dy2, 0, dy3);
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -765,27 +765,27 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			double dxa, dya, dxb, dyb, dxc, dyc, dxd, dyd, dxe, dye, dxf, dyf;
 
-			dxa = stack.EnableBookmark();
-			dya = stack.EnableBookmark();
+			dxa = stack.PopBottom();
+			dya = stack.PopBottom();
 
-			dxb = stack.EnableBookmark();
-			dyb = stack.EnableBookmark();
+			dxb = stack.PopBottom();
+			dyb = stack.PopBottom();
 
-			dxc = stack.EnableBookmark();
-			dyc = stack.EnableBookmark();
+			dxc = stack.PopBottom();
+			dyc = stack.PopBottom();
 
-			dxd = stack.EnableBookmark();
-			dyd = stack.EnableBookmark();
+			dxd = stack.PopBottom();
+			dyd = stack.PopBottom();
 
-			dxe = stack.EnableBookmark();
-			dye = stack.EnableBookmark();
+			dxe = stack.PopBottom();
+			dye = stack.PopBottom();
 
-			dxf = stack.EnableBookmark();
-			dyf = stack.EnableBookmark();
+			dxf = stack.PopBottom();
+			dyf = stack.PopBottom();
 
 			path.ShowAddin(dxa, dya, dxb, dyb, dxc, dyc);
 			path.ShowAddin(dxd, dyd, dxe, dye, dxf, dyf);
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -796,18 +796,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			double dx1, dx2, dy2, dx3, dx4, dx5, dx6;
 
-			dx1 = stack.EnableBookmark();
-			dx2 = stack.EnableBookmark();
-			dy2 = stack.EnableBookmark();
-			dx3 = stack.EnableBookmark();
-			dx4 = stack.EnableBookmark();
-			dx5 = stack.EnableBookmark();
-			dx6 = stack.EnableBookmark();
+			dx1 = stack.PopBottom();
+			dx2 = stack.PopBottom();
+			dy2 = stack.PopBottom();
+			dx3 = stack.PopBottom();
+			dx4 = stack.PopBottom();
+			dx5 = stack.PopBottom();
+			dx6 = stack.PopBottom();
 
 			path.ShowAddin(dx1, 0, dx2, dy2, dx3, 0);
 			path.ShowAddin(dx4, 0, dx5, 0, dx6, 0);
 
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -819,27 +819,27 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double dx1, dx2, dx3, dx4, dx5;
 			double dy1, dy2, dy3, dy4, dy5;
 
-			dx1 = stack.EnableBookmark();
-			dy1 = stack.EnableBookmark();
+			dx1 = stack.PopBottom();
+			dy1 = stack.PopBottom();
 
-			dx2 = stack.EnableBookmark();
-			dy2 = stack.EnableBookmark();
+			dx2 = stack.PopBottom();
+			dy2 = stack.PopBottom();
 
-			dx3 = stack.EnableBookmark();
-			dy3 = stack.EnableBookmark();
+			dx3 = stack.PopBottom();
+			dy3 = stack.PopBottom();
 
-			dx4 = stack.EnableBookmark();
-			dy4 = stack.EnableBookmark();
+			dx4 = stack.PopBottom();
+			dy4 = stack.PopBottom();
 
-			dx5 = stack.EnableBookmark();
-			dy5 = stack.EnableBookmark();
+			dx5 = stack.PopBottom();
+			dy5 = stack.PopBottom();
 
 			// The sum of the five deltas decides the axis for the last point: d6 goes along
 			// whichever axis moved further, and the other coordinate stays zero.
 			double f2dx = dx1 + dx2 + dx3 + dx4 + dx5;
 			double f2dy = dy1 + dy2 + dy3 + dy4 + dy5;
 
-			double d6 = stack.EnableBookmark();
+			double d6 = stack.PopBottom();
 
 			double xnumber = 0, ynumber = 0;
 
@@ -855,7 +855,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			path.ShowAddin(dx1, dy1, dx2, dy2, dx3, dy3);
 			path.ShowAddin(dx4, dy4, dx5, dy5, xnumber, ynumber);
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -867,24 +867,24 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double dx1, dx2, dx3, dx4, dx5, dx6;
 			double dy1, dy2, dy5;
 
-			dx1 = stack.EnableBookmark();
-			dy1 = stack.EnableBookmark();
+			dx1 = stack.PopBottom();
+			dy1 = stack.PopBottom();
 
-			dx2 = stack.EnableBookmark();
-			dy2 = stack.EnableBookmark();
+			dx2 = stack.PopBottom();
+			dy2 = stack.PopBottom();
 
-			dx3 = stack.EnableBookmark();
+			dx3 = stack.PopBottom();
 
-			dx4 = stack.EnableBookmark();
+			dx4 = stack.PopBottom();
 
-			dx5 = stack.EnableBookmark();
-			dy5 = stack.EnableBookmark();
+			dx5 = stack.PopBottom();
+			dy5 = stack.PopBottom();
 
-			dx6 = stack.EnableBookmark();
+			dx6 = stack.PopBottom();
 
 			path.ShowAddin(dx1, dy1, dx2, dy2, dx3, 0);
 			path.ShowAddin(dx4, 0, dx5, dy5, dx6, 0);
-			stack.DisconnectDomain();
+			stack.Clear();
 		}
 
 
@@ -949,17 +949,17 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			// Fewer than four operands leaves both charstrings null, and nothing is drawn. Extra
 			// bottom values are dropped, leaving exactly four.
-			if (stack.DeleteBuilder >= 4)
+			if (stack.Count >= 4)
 			{
-				while (stack.DeleteBuilder >= 5)
+				while (stack.Count >= 5)
 				{
-					stack.EnableBookmark();
+					stack.PopBottom();
 				}
 
-				accentX = stack.EnableBookmark();
-				accentY = stack.EnableBookmark();
-				baseChar = (int)stack.EnableBookmark();
-				accentChar = (int)stack.EnableBookmark();
+				accentX = stack.PopBottom();
+				accentY = stack.PopBottom();
+				baseChar = (int)stack.PopBottom();
+				accentChar = (int)stack.PopBottom();
 				baseData = font.RemovePciture(baseChar);
 				accentData = font.RemovePciture(accentChar);
 			}
@@ -979,7 +979,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void CallSubr(int depth, StoreScope stack, StoreScope results, GraphicPath path, Dictionary<int, int> subrCalls)
 		{
-			int subrNumber = (int)stack.DeployDatabase();
+			int subrNumber = (int)stack.Pop();
 
 			// A subroutine that is already running is skipped. This stops direct or mutual
 			// recursion that would otherwise overflow the call stack.
@@ -1006,15 +1006,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void CallOtherSubr(StoreScope stack, StoreScope results, GraphicPath path)
 		{
-			var cmd = (int)stack.DeployDatabase();
-			var count = stack.DeployDatabase();
+			var cmd = (int)stack.Pop();
+			var count = stack.Pop();
 
 			switch (cmd)
 			{
 				case 0:
-					var y = (int)stack.DeployDatabase();
-					var x = (int)stack.DeployDatabase();
-					var flexHeight = stack.DeployDatabase();
+					var y = (int)stack.Pop();
+					var x = (int)stack.Pop();
+					var flexHeight = stack.Pop();
 
 					// The two flex curves are drawn only when exactly seven points were collected.
 					// The first two points are summed to form the first control point.
@@ -1052,9 +1052,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 					flexIndex = 0;
 
 					// y is pushed first and then x, so the pops that follow take x first.
-					results.DisconnectOutline(y);
+					results.Push(y);
 
-					results.DisconnectOutline(x);
+					results.Push(x);
 					break;
 
 				case 1:
@@ -1069,7 +1069,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				case 3:
 					// Pushes the value 3 onto the results, so a later pop yields 3 and subroutine
 					// 3 is selected for the hint replacement.
-					results.DisconnectOutline(3);
+					results.Push(3);
 					break;
 			}
 		}
@@ -1080,17 +1080,17 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Pop(StoreScope stack, StoreScope results)
 		{
-			if (results.DeleteBuilder > 0)
+			if (results.Count > 0)
 			{
-				double x = results.DeployDatabase();
+				double x = results.Pop();
 
-				stack.DisconnectOutline(x);
+				stack.Push(x);
 			}
 			else
 			{
 				// An empty results stack yields 0 instead of failing, which keeps operand counts
 				// balanced.
-				stack.DisconnectOutline(0);
+				stack.Push(0);
 			}
 		}
 
@@ -1101,18 +1101,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void And(StoreScope stack)
 		{
-			double b = stack.DeployDatabase();
-			double a = stack.DeployDatabase();
+			double b = stack.Pop();
+			double a = stack.Pop();
 
 			if (a != 0.0 && b != 0.0)
 			{
-				stack.DisconnectOutline(1);
+				stack.Push(1);
 
 				return;
 			}
 			else
 			{
-				stack.DisconnectOutline(0);
+				stack.Push(0);
 			}
 		}
 
@@ -1122,16 +1122,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Or(StoreScope stack)
 		{
-			double a = stack.DeployDatabase();
-			double b = stack.DeployDatabase();
+			double a = stack.Pop();
+			double b = stack.Pop();
 
 			if (b != 0.0 || a != 0.0)
 			{
-				stack.DisconnectOutline(1);
+				stack.Push(1);
 			}
 			else
 			{
-				stack.DisconnectOutline(0);
+				stack.Push(0);
 			}
 		}
 
@@ -1141,15 +1141,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Not(StoreScope stack)
 		{
-			double a = stack.DeployDatabase();
+			double a = stack.Pop();
 
 			if (a != 0)
 			{
-				stack.DisconnectOutline(0);
+				stack.Push(0);
 			}
 			else
 			{
-				stack.DisconnectOutline(1);
+				stack.Push(1);
 			}
 		}
 
@@ -1158,16 +1158,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Eq(StoreScope stack)
 		{
-			double a = stack.DeployDatabase();
-			double b = stack.DeployDatabase();
+			double a = stack.Pop();
+			double b = stack.Pop();
 
 			if (b == a)
 			{
-				stack.DisconnectOutline(1);
+				stack.Push(1);
 			}
 			else
 			{
-				stack.DisconnectOutline(0);
+				stack.Push(0);
 			}
 		}
 
@@ -1179,19 +1179,19 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			double v2, v1, s2, s1;
 
-			v2 = stack.DeployDatabase();
-			v1 = stack.DeployDatabase();
-			s2 = stack.DeployDatabase();
-			s1 = stack.DeployDatabase();
+			v2 = stack.Pop();
+			v1 = stack.Pop();
+			s2 = stack.Pop();
+			s1 = stack.Pop();
 
 
 			if (v1 <= v2)
 			{
-				stack.DisconnectOutline(s1);
+				stack.Push(s1);
 			}
 			else
 			{
-				stack.DisconnectOutline(s2);
+				stack.Push(s2);
 			}
 		}
 
@@ -1201,8 +1201,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Put(StoreScope stack)
 		{
-			var i = (int)stack.DeployDatabase();
-			var a = stack.DeployDatabase();
+			var i = (int)stack.Pop();
+			var a = stack.Pop();
 
 			// An index outside 0..63 is ignored, and the value is lost.
 			if (i >= 0 && i < transientArray.Length)
@@ -1217,12 +1217,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Get(StoreScope stack)
 		{
-			var i = (int)stack.DeployDatabase();
+			var i = (int)stack.Pop();
 
 			// An index outside the array pushes nothing, which leaves the stack one value shorter.
 			if (i >= 0 && i < transientArray.Length)
 			{
-				stack.DisconnectOutline(transientArray[i]);
+				stack.Push(transientArray[i]);
 			}
 		}
 
@@ -1233,9 +1233,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Abs(StoreScope stack)
 		{
-			double num = stack.DeployDatabase();
+			double num = stack.Pop();
 
-			stack.DisconnectOutline(Math.Abs(num));
+			stack.Push(Math.Abs(num));
 		}
 
 
@@ -1244,10 +1244,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Add(StoreScope stack)
 		{
-			double dx1 = stack.DeployDatabase();
-			double dx2 = stack.DeployDatabase();
+			double dx1 = stack.Pop();
+			double dx2 = stack.Pop();
 
-			stack.DisconnectOutline(dx2 + dx1);
+			stack.Push(dx2 + dx1);
 		}
 
 
@@ -1256,10 +1256,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Sub(StoreScope stack)
 		{
-			double dxB = stack.DeployDatabase();
-			double dxA = stack.DeployDatabase();
+			double dxB = stack.Pop();
+			double dxA = stack.Pop();
 
-			stack.DisconnectOutline(dxA - dxB);
+			stack.Push(dxA - dxB);
 		}
 
 
@@ -1268,18 +1268,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Div(StoreScope stack)
 		{
-			double num1 = stack.DeployDatabase();
-			double num2 = stack.DeployDatabase();
+			double num1 = stack.Pop();
+			double num2 = stack.Pop();
 
 			// Division by zero pushes 0 instead of infinity. num1 is the divisor because it was
 			// pushed last, so 10 2 div gives 5.
 			if (num1 == 0)
 			{
-				stack.DisconnectOutline(0);
+				stack.Push(0);
 			}
 			else
 			{
-				stack.DisconnectOutline(num2 / num1);
+				stack.Push(num2 / num1);
 			}
 		}
 
@@ -1289,9 +1289,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Neg(StoreScope stack)
 		{
-			double dxB = stack.DeployDatabase();
+			double dxB = stack.Pop();
 
-			stack.DisconnectOutline(-dxB);
+			stack.Push(-dxB);
 		}
 
 
@@ -1308,7 +1308,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				random = 1;
 			}
 
-			stack.DisconnectOutline(random);
+			stack.Push(random);
 		}
 
 		/// <summary>
@@ -1316,10 +1316,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Mul(StoreScope stack)
 		{
-			double num2 = stack.DeployDatabase();
-			double num1 = stack.DeployDatabase();
+			double num2 = stack.Pop();
+			double num1 = stack.Pop();
 
-			stack.DisconnectOutline(num1 * num2);
+			stack.Push(num1 * num2);
 		}
 
 
@@ -1328,14 +1328,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Sqrt(StoreScope stack)
 		{
-			double num = stack.DeployDatabase();
+			double num = stack.Pop();
 			// Negative inputs are clamped to zero, so the root is never NaN.
 			if (num < 0)
 			{
 				num = 0;
 			}
 
-			stack.DisconnectOutline((float)Math.Sqrt(num));
+			stack.Push((float)Math.Sqrt(num));
 		}
 
 
@@ -1344,7 +1344,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Drop(StoreScope stack)
 		{
-			stack.DeployDatabase();
+			stack.Pop();
 		}
 
 
@@ -1353,12 +1353,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Exch(StoreScope stack)
 		{
-			double dxB = stack.DeployDatabase();
-			double dxA = stack.DeployDatabase();
+			double dxB = stack.Pop();
+			double dxA = stack.Pop();
 
 
-			stack.DisconnectOutline(dxB);
-			stack.DisconnectOutline(dxA);
+			stack.Push(dxB);
+			stack.Push(dxA);
 		}
 
 
@@ -1367,18 +1367,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Index(StoreScope stack)
 		{
-			int index = (int)stack.DeployDatabase();
+			int index = (int)stack.Pop();
 
 			// An index that is negative or beyond the stack depth falls back to 0, which
 			// duplicates the top value.
-			if (index < 0 || index >= stack.DeleteBuilder)
+			if (index < 0 || index >= stack.Count)
 			{
 				index = 0;
 			}
 
 			// Position 0 is the top of the stack; with three values and index 1, element 1 from
 			// the bottom is copied.
-			stack.DisconnectOutline(stack[(stack.DeleteBuilder - index) - 1]);
+			stack.Push(stack[(stack.Count - index) - 1]);
 		}
 
 
@@ -1388,13 +1388,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Roll(StoreScope stack)
 		{
-			int shift = (int)stack.DeployDatabase();
-			int count = (int)stack.DeployDatabase();
+			int shift = (int)stack.Pop();
+			int count = (int)stack.Pop();
 
 			// A count of zero or less leaves the stack unchanged.
 			if (count > 0)
 			{
-				stack.RemovePlugin(count, shift);
+				stack.Roll(count, shift);
 			}
 		}
 
@@ -1404,7 +1404,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void Dup(StoreScope stack)
 		{
-			stack.DisconnectOutline(stack.SortGroup());
+			stack.Push(stack.Peek());
 		}
 
 

@@ -384,7 +384,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		protected override GlyphDefinition FreeDialog(int characterID)
 		{
 			ActionSet action = new ActionSet(this);
-			return action.EnableBookmark(characterID);
+			return action.GetGlyph(characterID);
 		}
 
 		internal override int AttachSymbol(string symbolName)

@@ -2,13 +2,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
 	internal class StoreScope
 	{
-        private bool addressPosition;
+        private bool flag;
 
-        private double[] activeWrapper;
+        private double[] items;
 
-        private int activeSyncObject;
+        private int top;
 
-        private int previousValues;
+        private int bottom;
 
         internal StoreScope()
 			: this(128)
@@ -22,80 +22,80 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 		internal StoreScope(int addressPosition, bool activeWrapper)
 		{
-			this.activeWrapper = new double[addressPosition];
-			activeSyncObject = -1;
-			previousValues = 0;
-			this.addressPosition = activeWrapper;
+			this.items = new double[addressPosition];
+			top = -1;
+			bottom = 0;
+			this.flag = activeWrapper;
 		}
 
-		internal int DeleteBuilder
+		internal int Count
 		{
 			get
 			{
 				// The count is top minus bottom plus one, so top -1 with bottom 0 means empty.
-				return activeSyncObject - previousValues + 1;
+				return top - bottom + 1;
 			}
 		}
 
-		internal void DisconnectOutline(double addressPosition)
+		internal void Push(double addressPosition)
 		{
 			// When the array is full, it grows by 128 slots and keeps its contents.
-			if (activeSyncObject + 1 >= activeWrapper.Length)
+			if (top + 1 >= items.Length)
 			{
-				double[] destinationArray = new double[activeWrapper.Length + 128];
-				System.Array.Copy(activeWrapper, 0, destinationArray, 0, activeWrapper.Length);
-				activeWrapper = destinationArray;
+				double[] destinationArray = new double[items.Length + 128];
+				System.Array.Copy(items, 0, destinationArray, 0, items.Length);
+				items = destinationArray;
 			}
-			activeSyncObject++;
-			activeWrapper[activeSyncObject] = addressPosition;
+			top++;
+			items[top] = addressPosition;
 		}
 
-		internal double SortGroup()
+		internal double Peek()
 		{
-			if (DeleteBuilder == 0)
+			if (Count == 0)
 			{
 				// An empty stack yields 0.0 rather than throwing.
 				return 0.0;
 			}
-			return activeWrapper[activeSyncObject];
+			return items[top];
 		}
 
-		internal double DeployDatabase()
+		internal double Pop()
 		{
-			if (DeleteBuilder == 0)
+			if (Count == 0)
 			{
 				return 0.0;
 			}
-			double num = activeWrapper[activeSyncObject];
-			activeSyncObject--;
+			double num = items[top];
+			top--;
 			// When the stack is emptied, both indexes reset so the slots consumed from the bottom
 			// get reused.
-			if (DeleteBuilder == 0)
+			if (Count == 0)
 			{
-				DisconnectDomain();
+				Clear();
 			}
 			return num;
 		}
 
-		internal double EnableBookmark()
+		internal double PopBottom()
 		{
-			if (DeleteBuilder == 0)
+			if (Count == 0)
 			{
 				return 0.0;
 			}
-			double num = activeWrapper[previousValues];
-			previousValues++;
-			if (DeleteBuilder == 0)
+			double num = items[bottom];
+			bottom++;
+			if (Count == 0)
 			{
-				DisconnectDomain();
+				Clear();
 			}
 			return num;
 		}
 
-		internal void DisconnectDomain()
+		internal void Clear()
 		{
-			activeSyncObject = -1;
-			previousValues = 0;
+			top = -1;
+			bottom = 0;
 		}
 
 		[System.Runtime.CompilerServices.IndexerName("OpenMemory")]
@@ -104,11 +104,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			get
 			{
 				// The index counts from the bottom element, not from the start of the array.
-				return activeWrapper[addressPosition + previousValues];
+				return items[addressPosition + bottom];
 			}
 		}
 
-		internal void RemovePlugin(int addressPosition, int activeWrapper)
+		internal void Roll(int addressPosition, int activeWrapper)
 		{
 			// A count of zero, a shift of zero, or a shift that is a multiple of the count leaves
 			// the stack unchanged.
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				int num = activeWrapper;
 				for (int i = 0; i < addressPosition; i++)
 				{
-					array[num] = this.activeWrapper[activeSyncObject - addressPosition + 1 + i];
+					array[num] = this.items[top - addressPosition + 1 + i];
 					num++;
 					if (num >= array.Length)
 					{
@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				int num2 = array.Length + activeWrapper - 1;
 				for (int num3 = addressPosition - 1; num3 >= 0; num3--)
 				{
-					array[num2] = this.activeWrapper[activeSyncObject - (addressPosition - 1 - num3)];
+					array[num2] = this.items[top - (addressPosition - 1 - num3)];
 					num2--;
 					if (num2 < 0)
 					{
@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					}
 				}
 			}
-			System.Array.Copy(array, 0, this.activeWrapper, activeSyncObject - array.Length + 1, array.Length);
+			System.Array.Copy(array, 0, this.items, top - array.Length + 1, array.Length);
 		}
 	}
 }
