@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		{
 			get
 			{
-				return this.headCell.lineDisposed;
+				return this.headCell.next;
 			}
 		}
 		internal CellRasterizer(DeploymentProvider cellPool)
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			this.tailCell = this.headCell;
 			this.rows = null;
 			this.cellPool = cellPool;
-			this.currentCell = cellPool.ListStore(32767, 32767, 0, 0);
+			this.currentCell = cellPool.NextCell(32767, 32767, 0, 0);
 			this.lastX = 0;
 			this.lastY = 0;
 			this.minX = 2147483647;
@@ -55,10 +55,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 		}
 		private void SetCell(int cellX, int cellY)
 		{
-			if (this.currentCell.captionHandle != cellX || this.currentCell.lastColor != cellY)
+			if (this.currentCell.x != cellX || this.currentCell.y != cellY)
 			{
 				this.RecordCell();
-				this.currentCell = this.cellPool.ListStore(cellX, cellY, 0, 0);
+				this.currentCell = this.cellPool.NextCell(cellX, cellY, 0, 0);
 				if (cellX < this.minX)
 				{
 					this.minX = cellX;
@@ -79,9 +79,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 		}
 		private void RecordCell()
 		{
-			if (this.currentCell.userDataCollection != 0 || this.currentCell.filterSet != 0)
+			if (this.currentCell.area != 0 || this.currentCell.cover != 0)
 			{
-				this.tailCell.lineDisposed = this.currentCell;
+				this.tailCell.next = this.currentCell;
 				this.tailCell = this.currentCell;
 			}
 		}
@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			if (ex1 == ex2)
 			{
 				delta = y2 - y1;
-				this.currentCell.ClearQueue(delta, (fx1 + fx2) * delta);
+				this.currentCell.AddCoverage(delta, (fx1 + fx2) * delta);
 				return;
 			}
 			// Crossing columns: split the vertical change at each column edge in proportion to the
@@ -132,7 +132,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				delta--;
 				remainder += dx;
 			}
-			this.currentCell.ClearQueue(delta, (fx1 + first) * delta);
+			this.currentCell.AddCoverage(delta, (fx1 + first) * delta);
 			ex1 += increment;
 			this.SetCell(ex1, ey);
 			y1 += delta;
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 						remainder -= dx;
 						delta++;
 					}
-					this.currentCell.ClearQueue(delta, 256 * delta);
+					this.currentCell.AddCoverage(delta, 256 * delta);
 					y1 += delta;
 					ex1 += increment;
 					this.SetCell(ex1, ey);
@@ -169,7 +169,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			// The last column takes whatever vertical change is left, so the cover totals always
 			// add up to y2 - y1.
 			delta = y2 - y1;
-			this.currentCell.ClearQueue(delta, (fx2 + 256 - first) * delta);
+			this.currentCell.AddCoverage(delta, (fx2 + 256 - first) * delta);
 		}
 		private void RenderLine(int x1, int y1, int x2, int y2)
 		{
@@ -209,7 +209,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 					increment = -1;
 				}
 				int step = edge - fy1;
-				this.currentCell.ClearQueue(step, doubleFraction * step);
+				this.currentCell.AddCoverage(step, doubleFraction * step);
 				ey1 += increment;
 				this.SetCell(cellX, ey1);
 				// step is +256 going down and -256 going up.
@@ -217,12 +217,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 				int stepArea = doubleFraction * step;
 				while (ey1 != ey2)
 				{
-					this.currentCell.RemoveFunction(step, stepArea);
+					this.currentCell.SetCoverage(step, stepArea);
 					ey1 += increment;
 					this.SetCell(cellX, ey1);
 				}
 				step = fy2 - 256 + edge;
-				this.currentCell.ClearQueue(step, doubleFraction * step);
+				this.currentCell.AddCoverage(step, doubleFraction * step);
 				return;
 			}
 			// A sloped line is cut at each row boundary and every row piece goes through
@@ -281,10 +281,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// </summary>
 		internal void Reset()
 		{
-			this.headCell.lineDisposed = null;
+			this.headCell.next = null;
 			this.tailCell = this.headCell;
 			this.rows = null;
-			this.currentCell = this.cellPool.ListStore(32767, 32767, 0, 0);
+			this.currentCell = this.cellPool.NextCell(32767, 32767, 0, 0);
 			this.lastX = 0;
 			this.lastY = 0;
 			this.minX = 2147483647;
@@ -324,7 +324,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				return;
 			}
 			this.RecordCell();
-			if (this.headCell.lineDisposed == null)
+			if (this.headCell.next == null)
 			{
 				return;
 			}
@@ -336,34 +336,34 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 			int rowCount = this.maxY - this.minY + 1;
 			this.rows = new ProjectAttribute[rowCount];
-			ProjectAttribute cell = this.headCell.lineDisposed;
+			ProjectAttribute cell = this.headCell.next;
 			while (cell != null)
 			{
-				if (this.rows[cell.lastColor - this.minY] == null)
+				if (this.rows[cell.y - this.minY] == null)
 				{
-					this.rows[cell.lastColor - this.minY] = cell;
+					this.rows[cell.y - this.minY] = cell;
 				}
 				else
 				{
 					ProjectAttribute previous = null;
-					ProjectAttribute current = this.rows[cell.lastColor - this.minY];
-					while (current != null && current.captionHandle < cell.captionHandle)
+					ProjectAttribute current = this.rows[cell.y - this.minY];
+					while (current != null && current.x < cell.x)
 					{
 						previous = current;
-						current = current.line;
+						current = current.nextInRow;
 					}
 					if (previous == null)
 					{
-						cell.line = current;
-						this.rows[cell.lastColor - this.minY] = cell;
+						cell.nextInRow = current;
+						this.rows[cell.y - this.minY] = cell;
 					}
 					else
 					{
-						previous.line = cell;
-						cell.line = current;
+						previous.nextInRow = cell;
+						cell.nextInRow = current;
 					}
 				}
-				cell = cell.lineDisposed;
+				cell = cell.next;
 			}
 			this.isSorted = true;
 		}

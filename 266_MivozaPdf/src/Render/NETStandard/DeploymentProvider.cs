@@ -1,7 +1,7 @@
 namespace Mivoza.Pdf.Render.NetStandard
 {
     /// <summary>
-    /// A reusable chain of ProjectAttribute records linked through childWindow. Resetting it keeps
+    /// A reusable chain of ProjectAttribute records linked through nextInPool. Resetting it keeps
     /// the records for the next pass instead of allocating new ones.
     /// </summary>
     internal class DeploymentProvider
@@ -12,45 +12,45 @@ namespace Mivoza.Pdf.Render.NetStandard
         internal DeploymentProvider()
         {
             // Starts the chain with a sentinel head, so current is never null.
-            this.QuoteVector();
+            this.Reset();
         }
 
-        internal ProjectAttribute ListStore(int x, int y, int width, int height)
+        internal ProjectAttribute NextCell(int x, int y, int width, int height)
         {
             // The record after current is reused if one exists. Otherwise a new one is allocated
             // and linked in, so the chain only grows.
-            ProjectAttribute item = this.current.childWindow;
+            ProjectAttribute item = this.current.nextInPool;
 
             if (item == null)
             {
                 item = new ProjectAttribute(x, y, width, height);
 
-                this.current.childWindow = item;
+                this.current.nextInPool = item;
             }
             else
             {
-                item.captionHandle = x;
-                item.lastColor = y;
-                item.filterSet = width;
-                item.userDataCollection = height;
+                item.x = x;
+                item.y = y;
+                item.cover = width;
+                item.area = height;
                 // The link fields are cleared, so a reused record carries no links from an earlier
-                // pass. childWindow is kept so the chain stays intact.
-                item.line = null;
-                item.lineDisposed = null;
+                // pass. nextInPool is kept so the chain stays intact.
+                item.nextInRow = null;
+                item.next = null;
             }
 
-            this.current = this.current.childWindow;
+            this.current = this.current.nextInPool;
 
             return item;
         }
 
-        internal void FindEditor()
+        internal void Rewind()
         {
-            // Rewinds to the sentinel so the next ListStore calls reuse the records in order.
+            // Rewinds to the sentinel so the next NextCell calls reuse the records in order.
             this.current = this.first;
         }
 
-        internal void QuoteVector()
+        internal void Reset()
         {
             // Drops the whole chain and makes a new sentinel at 0x7FFF, 0x7FFF with zero size.
             this.first = this.current = new ProjectAttribute(0x7FFF, 0x7FFF, 0, 0);
@@ -62,54 +62,54 @@ namespace Mivoza.Pdf.Render.NetStandard
     /// </summary>
     internal class ProjectAttribute
     {
-        internal int captionHandle;
-        internal int lastColor;
-        internal int filterSet;
-        internal int userDataCollection;
-        internal ProjectAttribute line = null;
-        internal ProjectAttribute childWindow = null;
-        internal ProjectAttribute lineDisposed = null;
+        internal int x;
+        internal int y;
+        internal int cover;
+        internal int area;
+        internal ProjectAttribute nextInRow = null;
+        internal ProjectAttribute nextInPool = null;
+        internal ProjectAttribute next = null;
 
         /// <summary>
-        /// The fields take the constructor arguments in this order: x goes to captionHandle, y to
-        /// lastColor, width to filterSet and height to userDataCollection.
+        /// The fields take the constructor arguments in this order: x goes to x, y to
+        /// y, width to cover and height to area.
         /// </summary>
         internal ProjectAttribute(int x, int y, int width, int height)
         {
-            this.captionHandle = x;
-            this.lastColor = y;
-            this.userDataCollection = height;
-            this.filterSet = width;
+            this.x = x;
+            this.y = y;
+            this.area = height;
+            this.cover = width;
         }
 
-        internal void CloneAssistant(int x, int y, int width, int height)
+        internal void Set(int x, int y, int width, int height)
         {
-            this.captionHandle = x;
-            this.lastColor = y;
-            this.userDataCollection = height;
-            this.filterSet = width;
+            this.x = x;
+            this.y = y;
+            this.area = height;
+            this.cover = width;
         }
 
-        internal void IncreaseQueue(int x, int y)
+        internal void SetPosition(int x, int y)
         {
-            this.captionHandle = x;
-            this.lastColor = y;
+            this.x = x;
+            this.y = y;
         }
 
-        internal void RemoveFunction(int width, int height)
+        internal void SetCoverage(int width, int height)
         {
-            this.userDataCollection = height;
-            this.filterSet = width;
+            this.area = height;
+            this.cover = width;
         }
 
         /// <summary>
         /// Adds the deltas to the current size. Negative deltas shrink it, and nothing stops the
         /// size going below zero.
         /// </summary>
-        internal void ClearQueue(int deltaWidth, int deltaHeight)
+        internal void AddCoverage(int deltaWidth, int deltaHeight)
         {
-            this.userDataCollection += deltaHeight;
-            this.filterSet += deltaWidth;
+            this.area += deltaHeight;
+            this.cover += deltaWidth;
         }
     }
 }

@@ -209,15 +209,15 @@ namespace Mivoza.Pdf.Render.NetStandard
 					int cover = 0;
 					while (cell != null)
 					{
-						int x = cell.captionHandle;
-						int area = cell.userDataCollection;
+						int x = cell.x;
+						int area = cell.area;
 						// cover builds up from left to right along the row, so the order of cells
 						// matters.
-						cover += cell.filterSet;
-						while ((cell = cell.line) != null && cell.captionHandle == x)
+						cover += cell.cover;
+						while ((cell = cell.nextInRow) != null && cell.x == x)
 						{
-							area += cell.userDataCollection;
-							cover += cell.filterSet;
+							area += cell.area;
+							cover += cell.cover;
 						}
 						// A cell with area is partly covered: its alpha comes from the accumulated
 						// cover less this cell's own area.
@@ -232,12 +232,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 						}
 						// The gap up to the next cell is covered evenly by the accumulated cover
 						// alone, so it becomes one span.
-						if (cell != null && cell.captionHandle > x)
+						if (cell != null && cell.x > x)
 						{
 							int alpha = this.CalculateAlpha(cover << 9, aliased);
 							if (alpha != 0)
 							{
-								scanline.AddSpan(x, cell.captionHandle - x, alpha);
+								scanline.AddSpan(x, cell.x - x, alpha);
 							}
 						}
 					}

@@ -186,7 +186,7 @@ using System;
 		                               bool renderFlag, 
 		                               byte[] color)
 		{
-			this.pathStorage.FindEditor();
+			this.pathStorage.Rewind();
 			// Expansion below 1 is raised to 1 so path flattening never gets coarser than device
 			// pixels on shrinking transforms.
 			double expansion = this.transform.Expansion;
@@ -227,7 +227,7 @@ using System;
 		                            bool renderFlag, 
 		                            byte[] color)
 		{
-			this.pathStorage.FindEditor();
+			this.pathStorage.Rewind();
 			BuilderStream bitmapDataProxy = new BuilderStream(1.0);
 			bitmapDataProxy.ReduceEmulator(path.Start, this.transform, true);
 			ActionOptions graphicsProxy = this.stateStack.Peek();
@@ -258,7 +258,7 @@ using System;
 		internal void SearchControl(GraphicPath path, StrokeContext stroke, 
 		                               PdfFillMode fillMode, bool combine)
 		{
-			this.pathStorage.FindEditor();
+			this.pathStorage.Rewind();
 			BuilderStream bitmapDataProxy = new BuilderStream(1.0);
 			if (stroke != null)
 			{
@@ -370,7 +370,7 @@ using System;
 				mask.UncheckStore = new BookmarkSet(maskMatrix);
 				mask.OpenDirectory();
 			}
-			this.pathStorage.FindEditor();
+			this.pathStorage.Rewind();
 			// A unit square path, transformed like the image, is the area the image fills.
 			GraphicPath graphicsPathProxy = new GraphicPath();
 			graphicsPathProxy.DisableEmulator(0.0, 0.0);
@@ -765,7 +765,7 @@ using System;
 				// A separate mask covering the clip is made and scaled by opacity before the
 				// single final copy, so the clip of the state stays as it is; e.g. 0.5 gives 128.
 				backLayerRenderingSurface = this.surface.OpenDirectory(boundingBox.X1, boundingBox.Y1, boundingBox.Width, boundingBox.Height);
-				this.pathStorage.FindEditor();
+				this.pathStorage.Rewind();
 				GraphicPath maskPath = new GraphicPath();
 				maskPath.DisableEmulator(boundingBox.X1, boundingBox.Y1);
 				maskPath.TestContext(boundingBox.X2, boundingBox.Y1);
