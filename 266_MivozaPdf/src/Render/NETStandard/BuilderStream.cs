@@ -14,99 +14,99 @@ namespace Mivoza.Pdf.Render.NetStandard
     internal class BuilderStream: PcitureHelper 
     {
         /// <summary>
-        /// Read cursor into childFilter; advanced by ClearQueue and set directly by RemoveFunction.
+        /// Read cursor into vertices; advanced by Vertex and set directly by Rewind.
         /// </summary>
-        private int windowSet;
-        internal List<EmulatorCollection> childFilter;
+        private int cursor;
+        internal List<EmulatorCollection> vertices;
         /// <summary>
-        /// Curve precision handed to every GroupFactory built in ReduceEmulator.
+        /// Curve precision handed to every GroupFactory built in AddPath.
         /// </summary>
-        private double syncObjectMap;
+        private double curvePrecision;
 
 
         internal BuilderStream(double captionHandle)
         {
-            childFilter = new List<EmulatorCollection>();
-            syncObjectMap = captionHandle;
+            vertices = new List<EmulatorCollection>();
+            curvePrecision = captionHandle;
         }
 
         /// <summary>
         /// Copies the x and y of entry captionHandle into the refs and returns its flags; the index
         /// is not range checked here.
         /// </summary>
-        private int ClearQueue(int captionHandle, ref double lastColor, ref double filterSet)
+        private int GetVertex(int captionHandle, ref double lastColor, ref double filterSet)
         {
-            lastColor = childFilter[captionHandle].lastColor;
-            filterSet = childFilter[captionHandle].filterSet;
-            return childFilter[captionHandle].captionHandle;
+            lastColor = vertices[captionHandle].lastColor;
+            filterSet = vertices[captionHandle].filterSet;
+            return vertices[captionHandle].captionHandle;
         }
 
-        private int ConnectGroup(int captionHandle)
+        private int GetFlags(int captionHandle)
         {
-            return childFilter[captionHandle].captionHandle;
+            return vertices[captionHandle].captionHandle;
         }
 
         private int AttachXmlFile(int captionHandle)
         {
             // Returns only bit 0x80 of the flags, so the result is either 0 or 0x80.
-            return childFilter[captionHandle].captionHandle & 0x80;
+            return vertices[captionHandle].captionHandle & 0x80;
         }
 
         /// <summary>
         /// Returns 0 once the cursor passes the last entry, so callers stop on 0; each successful
         /// call moves the cursor one entry forward.
         /// </summary>
-        internal override int ClearQueue(ref double captionHandle, ref double lastColor)
+        internal override int Vertex(ref double captionHandle, ref double lastColor)
         {
-            return ((windowSet < childFilter.Count) ? ClearQueue(windowSet++, ref captionHandle, ref lastColor) : 0);
+            return ((cursor < vertices.Count) ? GetVertex(cursor++, ref captionHandle, ref lastColor) : 0);
         }
 
         /// <summary>
         /// Reads the entry before the last one; with fewer than two entries returns 0 and leaves
         /// the refs untouched.
         /// </summary>
-        internal int IncreaseControl(ref double captionHandle, ref double lastColor)
+        internal int GetSecondToLastVertex(ref double captionHandle, ref double lastColor)
         {
-            return ((childFilter.Count > 1) ? ClearQueue(childFilter.Count - 2, ref captionHandle, ref lastColor) : 0);
+            return ((vertices.Count > 1) ? GetVertex(vertices.Count - 2, ref captionHandle, ref lastColor) : 0);
         }
 
-        internal int CloneDevice(ref double captionHandle, ref double lastColor)
+        internal int GetLastVertex(ref double captionHandle, ref double lastColor)
         {
             // Reads the last entry; an empty list returns 0 and leaves the refs untouched.
-            return (childFilter.Count > 0) ? ClearQueue(childFilter.Count - 1, ref captionHandle, ref lastColor) : 0;
+            return (vertices.Count > 0) ? GetVertex(vertices.Count - 1, ref captionHandle, ref lastColor) : 0;
         }
 
-        internal void QuoteOutline(double captionHandle, double lastColor, int filterSet)
+        internal void AddVertex(double captionHandle, double lastColor, int filterSet)
         {
-            childFilter.Add(new EmulatorCollection(captionHandle, lastColor, filterSet));
+            vertices.Add(new EmulatorCollection(captionHandle, lastColor, filterSet));
         }
 
         /// <summary>
         /// Adds a point flagged 1.
         /// </summary>
-        internal void DisableEmulator(double captionHandle, double lastColor)
+        internal void MoveTo(double captionHandle, double lastColor)
         {
-            QuoteOutline(captionHandle, lastColor, 1);
+            AddVertex(captionHandle, lastColor, 1);
         }
 
         /// <summary>
         /// Adds a point flagged 2.
         /// </summary>
-        internal void AttachContext(double captionHandle, double lastColor)
+        internal void LineTo(double captionHandle, double lastColor)
         {
-            QuoteOutline(captionHandle, lastColor, 2);
+            AddVertex(captionHandle, lastColor, 2);
         }
 
-        internal override void RemoveFunction(int captionHandle)
+        internal override void Rewind(int captionHandle)
         {
-            windowSet = captionHandle;
+            cursor = captionHandle;
         }
 
         /// <summary>
         /// Copies the pieces produced by the curve splitter into the list, adding fill_mode to
         /// every flag; lastColor is not read.
         /// </summary>
-        private void TestContext(GroupFactory captionHandle, int lastColor = 0, bool filterSet = true)
+        private void AddCurve(GroupFactory captionHandle, int lastColor = 0, bool filterSet = true)
         {
             double outPtX = 0;
             double outPtY = 0;
@@ -121,10 +121,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                 // When filterSet is on and points already exist, a segment that QuoteOutline
                 // reports on is stored as flag 2, so a curve continues the current path instead of
                 // adding another flag-1 entry.
-                if (DriveResolver.QuoteOutline(segmentType) & filterSet && childFilter.Count > 0)
+                if (DriveResolver.QuoteOutline(segmentType) & filterSet && vertices.Count > 0)
                     segmentType = 2 | fill_mode;
 
-                QuoteOutline(outPtX, outPtY, segmentType | fill_mode);
+                AddVertex(outPtX, outPtY, segmentType | fill_mode);
             }
         }
 
@@ -133,18 +133,18 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Adds an entry at (0,0) with flags 1|2|4|0x40|0x8 = 0x4F, but only when the list has
         /// entries and the last entry's flags pass DriveResolver.AttachXmlFile.
         /// </summary>
-        internal void ChangeBookmark()
+        internal void ClosePolygon()
         {
-            if (childFilter.Count > 0 && DriveResolver.AttachXmlFile(ConnectGroup(childFilter.Count - 1)))
-                QuoteOutline(0, 0, (1 | 2 | 4 | 0x40 | 0x8));
+            if (vertices.Count > 0 && DriveResolver.AttachXmlFile(GetFlags(vertices.Count - 1)))
+                AddVertex(0, 0, (1 | 2 | 4 | 0x40 | 0x8));
         }
 
 
         /// <summary>
         /// Walks the linked path items, transforms each point with lastColor and adds the result;
-        /// when filterSet is true ChangeBookmark runs once more after the loop.
+        /// when filterSet is true ClosePolygon runs once more after the loop.
         /// </summary>
-        internal void ReduceEmulator(GraphicPathItem captionHandle, PdfMatrix lastColor, bool filterSet)
+        internal void AddPath(GraphicPathItem captionHandle, PdfMatrix lastColor, bool filterSet)
         {
             // x and y keep the last transformed end point, used as the start of the next curve, so
             // they must be updated after every segment that moves the pen.
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                         lastColor.TransformPoint(ref x, ref y);
 
-                        DisableEmulator(x, y);
+                        MoveTo(x, y);
 
                         break;
                     case SVGFilter.RendererCore:
@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                         lastColor.TransformPoint(ref x, ref y);
 
-                        AttachContext(x, y);
+                        LineTo(x, y);
 
                         break;
 
@@ -198,9 +198,9 @@ namespace Mivoza.Pdf.Render.NetStandard
                         lastColor.TransformPoint(ref v2x, ref v2y);
                         lastColor.TransformPoint(ref v3x, ref v3y);
 
-                        vertexRenderer = new GroupFactory(x, y, v1x, v1y, v2x, v2y, v3x, v3y, syncObjectMap);
+                        vertexRenderer = new GroupFactory(x, y, v1x, v1y, v2x, v2y, v3x, v3y, curvePrecision);
 
-                        TestContext(vertexRenderer, 0, true);
+                        AddCurve(vertexRenderer, 0, true);
 
                         x = v3x;
                         y = v3y;
@@ -218,9 +218,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                         // The first control point equals the current point, so this curve is built
                         // from the current point plus two given points.
-                        vertexRenderer = new GroupFactory(x, y, x, y, v2x, v2y, v3x, v3y, syncObjectMap);
+                        vertexRenderer = new GroupFactory(x, y, x, y, v2x, v2y, v3x, v3y, curvePrecision);
 
-                        TestContext(vertexRenderer, 0, true);
+                        AddCurve(vertexRenderer, 0, true);
 
                         x = v3x;
                         y = v3y;
@@ -238,9 +238,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                         // The second control point repeats the end point, so this curve is built
                         // from one given control point plus the end point.
-                        vertexRenderer = new GroupFactory(x, y, v1x, v1y, v3x, v3y, v3x, v3y, syncObjectMap);
+                        vertexRenderer = new GroupFactory(x, y, v1x, v1y, v3x, v3y, v3x, v3y, curvePrecision);
 
-                        TestContext(vertexRenderer, 0, true);
+                        AddCurve(vertexRenderer, 0, true);
 
                         x = v3x;
                         y = v3y;
@@ -249,7 +249,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                     case SVGFilter.BackupCore:
 
-                        ChangeBookmark();
+                        ClosePolygon();
 
                         break;
 
@@ -257,7 +257,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
 
             if (filterSet)
-                ChangeBookmark();
+                ClosePolygon();
         }
     }
 }

@@ -270,9 +270,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 		{
 			double x = 0.0;
 			double y = 0.0;
-			path.RemoveFunction(pathIndex);
+			path.Rewind(pathIndex);
 			int command;
-			while (!DriveResolver.CloneDevice(command = path.ClearQueue(ref x, ref y)))
+			while (!DriveResolver.CloneDevice(command = path.Vertex(ref x, ref y)))
 			{
 				this.ProcessCommand(x, y, command);
 			}

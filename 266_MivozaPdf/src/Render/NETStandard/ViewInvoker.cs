@@ -197,7 +197,7 @@ using System;
 			BuilderStream bitmapDataProxy = new BuilderStream(expansion);
 			// Stroke outlines are flattened in user space with an identity matrix; the stroker
 			// applies the transform itself.
-			bitmapDataProxy.ReduceEmulator(path.Start, new PdfMatrix(), false);
+			bitmapDataProxy.AddPath(path.Start, new PdfMatrix(), false);
 			ActionOptions graphicsProxy = this.stateStack.Peek();
 			QueueScope graphicsPathProxy = new QueueScope(this.pathStorage);
 			graphicsPathProxy.AttachContext(graphicsProxy.lastColor.captionHandle.X1, graphicsProxy.lastColor.captionHandle.Y1, graphicsProxy.lastColor.captionHandle.X2, graphicsProxy.lastColor.captionHandle.Y2);
@@ -229,7 +229,7 @@ using System;
 		{
 			this.pathStorage.Rewind();
 			BuilderStream bitmapDataProxy = new BuilderStream(1.0);
-			bitmapDataProxy.ReduceEmulator(path.Start, this.transform, true);
+			bitmapDataProxy.AddPath(path.Start, this.transform, true);
 			ActionOptions graphicsProxy = this.stateStack.Peek();
 			QueueScope graphicsPathProxy = new QueueScope(this.pathStorage);
 			graphicsPathProxy.AttachContext(graphicsProxy.lastColor.captionHandle.X1, graphicsProxy.lastColor.captionHandle.Y1, graphicsProxy.lastColor.captionHandle.X2, graphicsProxy.lastColor.captionHandle.Y2);
@@ -262,11 +262,11 @@ using System;
 			BuilderStream bitmapDataProxy = new BuilderStream(1.0);
 			if (stroke != null)
 			{
-				bitmapDataProxy.ReduceEmulator(path.Start, new PdfMatrix(), false);
+				bitmapDataProxy.AddPath(path.Start, new PdfMatrix(), false);
 			}
 			else
 			{
-				bitmapDataProxy.ReduceEmulator(path.Start, this.transform, true);
+				bitmapDataProxy.AddPath(path.Start, this.transform, true);
 			}
 			ActionOptions graphicsProxy = this.stateStack.Peek();
 			QueueScope graphicsPathProxy = new QueueScope(this.pathStorage);
@@ -379,7 +379,7 @@ using System;
 			graphicsPathProxy.TestContext(0.0, 1.0);
 			graphicsPathProxy.IncreaseControl();
 			BuilderStream bitmapDataProxy = new BuilderStream(1.0);
-			bitmapDataProxy.ReduceEmulator(graphicsPathProxy.Start, this.transform, false);
+			bitmapDataProxy.AddPath(graphicsPathProxy.Start, this.transform, false);
 			ActionOptions graphicsProxy = this.stateStack.Peek();
 			QueueScope rasterPath = new QueueScope(this.pathStorage);
 			rasterPath.AttachContext(graphicsProxy.lastColor.captionHandle.X1, graphicsProxy.lastColor.captionHandle.Y1, graphicsProxy.lastColor.captionHandle.X2, graphicsProxy.lastColor.captionHandle.Y2);
@@ -773,7 +773,7 @@ using System;
 				maskPath.TestContext(boundingBox.X1, boundingBox.Y2);
 				maskPath.IncreaseControl();
 				BuilderStream maskData = new BuilderStream(1.0);
-				maskData.ReduceEmulator(maskPath.Start, new PdfMatrix(), false);
+				maskData.AddPath(maskPath.Start, new PdfMatrix(), false);
 				QueueScope maskRaster = new QueueScope(this.pathStorage);
 				maskRaster.AttachContext(boundingBox.X1, boundingBox.Y1, boundingBox.X2, boundingBox.Y2);
 				maskRaster.OpenDirectory(maskData, 0);
