@@ -5,22 +5,22 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 	internal class ActionOptions
 	{
-		internal string captionHandle;
+		internal string name;
 		
-		internal SelectionScope lastColor;
+		internal SelectionScope clip;
 		
-		internal PdfBlendMode filterSet;
+		internal PdfBlendMode blendMode;
 
 		internal ActionOptions()
 		{
-			filterSet = PdfBlendMode.Normal;
+			blendMode = PdfBlendMode.Normal;
 		}
 
 		internal ActionOptions(ActionOptions source)
 		{
 			// The clip is copied so changes in the pushed state do not reach the source state.
-			lastColor = new SelectionScope(source.lastColor);
-			filterSet = source.filterSet;
+			clip = new SelectionScope(source.clip);
+			blendMode = source.blendMode;
 		}
 	}
 }

@@ -48,7 +48,7 @@ using System;
 			selectionScope.userDataCollection = new BoundingBox(surface.Bounds);
 			selectionScope.captionHandle = new BoundingBox(surface.Bounds);
 			ActionOptions graphicsProxy = new ActionOptions();
-			graphicsProxy.lastColor = selectionScope;
+			graphicsProxy.clip = selectionScope;
 			this.stateStack.Push(graphicsProxy);
 			// Entries 12 to 15 share the same blender kind as entry 0.
 			this.blenders = new ConfigManager[16];
@@ -70,7 +70,7 @@ using System;
 			this.blenders[15] = new DeploymentHelper();
 		}
 
-		internal object RemoveFunction
+		internal object State
 		{
 			get
 			{
@@ -82,7 +82,7 @@ using System;
 			}
 		}
 
-		internal PdfMatrix ClearQueue
+		internal PdfMatrix BaseMatrix
 		{
 			get
 			{
@@ -90,7 +90,7 @@ using System;
 			}
 		}
 
-		internal PdfRenderingSurface ConnectGroup
+		internal PdfRenderingSurface Surface
 		{
 			get
 			{
@@ -98,64 +98,64 @@ using System;
 			}
 		}
 
-		internal IMaskRenderingSurface AttachXmlFile()
+		internal IMaskRenderingSurface GetMask()
 		{
-			return this.stateStack.Peek().lastColor.lastColor;
+			return this.stateStack.Peek().clip.lastColor;
 		}
 
-		internal void IncreaseControl(PdfMatrix matrix)
+		internal void SetMatrix(PdfMatrix matrix)
 		{
 			this.transform = new PdfMatrix(this.baseTransform);
 			this.transform.Multiply(matrix);
 		}
 
-		internal void CloneDevice(PdfMatrix matrix)
+		internal void SetBaseMatrix(PdfMatrix matrix)
 		{
 			this.baseTransform = new PdfMatrix(matrix);
 		}
 
-		internal void QuoteOutline(PdfMatrix matrix)
+		internal void SetPatternMatrix(PdfMatrix matrix)
 		{
 			this.patternTransform = new PdfMatrix(matrix);
 		}
 
-		internal void DisableEmulator(ref int x, ref int y, 
+		internal void GetClipBounds(ref int x, ref int y, 
 		                              ref int width, 
 		                              ref int height)
 		{
 			ActionOptions graphicsProxy = this.stateStack.Peek();
-			x = graphicsProxy.lastColor.captionHandle.X1;
-			y = graphicsProxy.lastColor.captionHandle.Y1;
-			width = graphicsProxy.lastColor.captionHandle.Width;
-			height = graphicsProxy.lastColor.captionHandle.Height;
+			x = graphicsProxy.clip.captionHandle.X1;
+			y = graphicsProxy.clip.captionHandle.Y1;
+			width = graphicsProxy.clip.captionHandle.Width;
+			height = graphicsProxy.clip.captionHandle.Height;
 		}
 
-		internal void AttachContext(byte red, byte green, byte blue, 
+		internal void Clear(byte red, byte green, byte blue, 
 		                             byte alpha)
 		{
 			this.surface.Clear(red, green, blue, alpha);
 		}
 
-		internal void TestContext(string name)
+		internal void SaveState(string name)
 		{
 			// A pushed state copies the clip of the one below, so clip changes inside it are
 			// undone by popping.
 			ActionOptions graphicsProxy = new ActionOptions(this.stateStack.Peek());
-			graphicsProxy.captionHandle = name;
+			graphicsProxy.name = name;
 			this.stateStack.Push(graphicsProxy);
 		}
 
-		internal void ChangeBookmark(PdfBlendMode blendMode)
+		internal void SetBlendMode(PdfBlendMode blendMode)
 		{
-			this.stateStack.Peek().filterSet = blendMode;
+			this.stateStack.Peek().blendMode = blendMode;
 		}
 
-		internal PdfBlendMode ReduceEmulator()
+		internal PdfBlendMode GetBlendMode()
 		{
-			return this.stateStack.Peek().filterSet;
+			return this.stateStack.Peek().blendMode;
 		}
 
-		internal void ConnectConfig(string name)
+		internal void RestoreState(string name)
 		{
 			// The bottom state is never popped, so a stack holding only the initial state is left
 			// as is.
@@ -166,7 +166,7 @@ using System;
 					ActionOptions graphicsProxy = this.stateStack.Pop();
 					// A named pop removes states until one with that name is gone, but stops at
 					// the bottom state if the name is not found.
-					while (graphicsProxy.captionHandle != name)
+					while (graphicsProxy.name != name)
 					{
 						if (this.stateStack.Count <= 1)
 						{
@@ -182,7 +182,7 @@ using System;
 			}
 		}
 
-		internal void DisconnectAction(GraphicPath path, StrokeContext stroke, 
+		internal void StrokePath(GraphicPath path, StrokeContext stroke, 
 		                               bool renderFlag, 
 		                               byte[] color)
 		{
@@ -200,7 +200,7 @@ using System;
 			bitmapDataProxy.AddPath(path.Start, new PdfMatrix(), false);
 			ActionOptions graphicsProxy = this.stateStack.Peek();
 			QueueScope graphicsPathProxy = new QueueScope(this.pathStorage);
-			graphicsPathProxy.AttachContext(graphicsProxy.lastColor.captionHandle.X1, graphicsProxy.lastColor.captionHandle.Y1, graphicsProxy.lastColor.captionHandle.X2, graphicsProxy.lastColor.captionHandle.Y2);
+			graphicsPathProxy.AttachContext(graphicsProxy.clip.captionHandle.X1, graphicsProxy.clip.captionHandle.Y1, graphicsProxy.clip.captionHandle.X2, graphicsProxy.clip.captionHandle.Y2);
 			graphicsPathProxy.InsertMemory(bitmapDataProxy, stroke, this.transform, 1.0, false, false);
 			DeploymentHelper rasterizerProxy = this.blenders[0] as DeploymentHelper;
 			// The rasterizer flag is set only for fully opaque colour and reset after drawing,
@@ -208,10 +208,10 @@ using System;
 			rasterizerProxy.captionHandle = color[3] == 255;
 			PaneSite clipperProxy = this.surface.RemoveFunction(color);
 			// The blend mode value indexes the 16-entry blender table, so it must stay below 16.
-			clipperProxy.lineDisposed = this.blenders[(int)graphicsProxy.filterSet];
-			if (graphicsProxy.lastColor.lastColor != null)
+			clipperProxy.lineDisposed = this.blenders[(int)graphicsProxy.blendMode];
+			if (graphicsProxy.clip.lastColor != null)
 			{
-				this.clipMask.CloneAssistant(graphicsProxy.lastColor.lastColor, graphicsProxy.lastColor.captionHandle.X1, graphicsProxy.lastColor.captionHandle.Y1, graphicsProxy.lastColor.captionHandle.Width, graphicsProxy.lastColor.captionHandle.Height);
+				this.clipMask.CloneAssistant(graphicsProxy.clip.lastColor, graphicsProxy.clip.captionHandle.X1, graphicsProxy.clip.captionHandle.Y1, graphicsProxy.clip.captionHandle.Width, graphicsProxy.clip.captionHandle.Height);
 				this.renderOptions.lineDisposed = this.clipMask;
 			}
 			else
@@ -223,7 +223,7 @@ using System;
 			rasterizerProxy.captionHandle = false;
 		}
 
-		internal void InsertDevice(GraphicPath path, PdfFillMode fillMode, 
+		internal void FillPath(GraphicPath path, PdfFillMode fillMode, 
 		                            bool renderFlag, 
 		                            byte[] color)
 		{
@@ -232,17 +232,17 @@ using System;
 			bitmapDataProxy.AddPath(path.Start, this.transform, true);
 			ActionOptions graphicsProxy = this.stateStack.Peek();
 			QueueScope graphicsPathProxy = new QueueScope(this.pathStorage);
-			graphicsPathProxy.AttachContext(graphicsProxy.lastColor.captionHandle.X1, graphicsProxy.lastColor.captionHandle.Y1, graphicsProxy.lastColor.captionHandle.X2, graphicsProxy.lastColor.captionHandle.Y2);
+			graphicsPathProxy.AttachContext(graphicsProxy.clip.captionHandle.X1, graphicsProxy.clip.captionHandle.Y1, graphicsProxy.clip.captionHandle.X2, graphicsProxy.clip.captionHandle.Y2);
 			graphicsPathProxy.OpenDirectory(bitmapDataProxy, 0);
 			graphicsPathProxy.QuoteOutline(fillMode);
 			DeploymentHelper rasterizerProxy = this.blenders[0] as DeploymentHelper;
 			rasterizerProxy.captionHandle = color[3] == 255;
 			PaneSite clipperProxy = this.surface.RemoveFunction(color);
 			this.renderOptions.childWindow = renderFlag;
-			clipperProxy.lineDisposed = this.blenders[(int)graphicsProxy.filterSet];
-			if (graphicsProxy.lastColor.lastColor != null)
+			clipperProxy.lineDisposed = this.blenders[(int)graphicsProxy.blendMode];
+			if (graphicsProxy.clip.lastColor != null)
 			{
-				this.clipMask.CloneAssistant(graphicsProxy.lastColor.lastColor, graphicsProxy.lastColor.captionHandle.X1, graphicsProxy.lastColor.captionHandle.Y1, graphicsProxy.lastColor.captionHandle.Width, graphicsProxy.lastColor.captionHandle.Height);
+				this.clipMask.CloneAssistant(graphicsProxy.clip.lastColor, graphicsProxy.clip.captionHandle.X1, graphicsProxy.clip.captionHandle.Y1, graphicsProxy.clip.captionHandle.Width, graphicsProxy.clip.captionHandle.Height);
 				this.renderOptions.lineDisposed = this.clipMask;
 			}
 			else
@@ -255,7 +255,7 @@ using System;
 			rasterizerProxy.captionHandle = false;
 		}
 
-		internal void SearchControl(GraphicPath path, StrokeContext stroke, 
+		internal void ClipPath(GraphicPath path, StrokeContext stroke, 
 		                               PdfFillMode fillMode, bool combine)
 		{
 			this.pathStorage.Rewind();
@@ -273,13 +273,13 @@ using System;
 			// When combining with a clip that has the flag set, the path is rasterized with no
 			// clip limit, since the new mask is merged with the existing one rather than cut by
 			// its box.
-			if (graphicsProxy.lastColor.childWindow && combine)
+			if (graphicsProxy.clip.childWindow && combine)
 			{
 				graphicsPathProxy.AttachContext(-999999.0, -999999.0, 999999.0, 999999.0);
 			}
 			else
 			{
-				graphicsPathProxy.AttachContext(graphicsProxy.lastColor.captionHandle.X1, graphicsProxy.lastColor.captionHandle.Y1, graphicsProxy.lastColor.captionHandle.X2, graphicsProxy.lastColor.captionHandle.Y2);
+				graphicsPathProxy.AttachContext(graphicsProxy.clip.captionHandle.X1, graphicsProxy.clip.captionHandle.Y1, graphicsProxy.clip.captionHandle.X2, graphicsProxy.clip.captionHandle.Y2);
 			}
 			if (stroke != null)
 			{
@@ -301,15 +301,15 @@ using System;
 			// The rasterized extent is inclusive, so one is added to get an exclusive box; an
 			// empty path gives an empty box and no mask surface.
 			BoundingBox boundingBox = graphicsPathProxy.previousLock.AttachXmlFile ? new BoundingBox(graphicsPathProxy.previousLock.line, graphicsPathProxy.previousLock.childWindow, graphicsPathProxy.previousLock.lineDisposed + 1, graphicsPathProxy.previousLock.syncObjectMap + 1) : new BoundingBox();
-			if (!(graphicsProxy.lastColor.childWindow && combine))
+			if (!(graphicsProxy.clip.childWindow && combine))
 			{
-				if (boundingBox.X2 > graphicsProxy.lastColor.captionHandle.X2)
+				if (boundingBox.X2 > graphicsProxy.clip.captionHandle.X2)
 				{
-					boundingBox.X2 = graphicsProxy.lastColor.captionHandle.X2;
+					boundingBox.X2 = graphicsProxy.clip.captionHandle.X2;
 				}
-				if (boundingBox.Y2 > graphicsProxy.lastColor.captionHandle.Y2)
+				if (boundingBox.Y2 > graphicsProxy.clip.captionHandle.Y2)
 				{
-					boundingBox.Y2 = graphicsProxy.lastColor.captionHandle.Y2;
+					boundingBox.Y2 = graphicsProxy.clip.captionHandle.Y2;
 				}
 			}
 			// A mask surface is only made for a non-empty box; null with an empty box is still
@@ -318,9 +318,9 @@ using System;
 			{
 				backLayerRenderingSurface = this.surface.OpenDirectory(boundingBox.X1, boundingBox.Y1, boundingBox.Width, boundingBox.Height);
 				PaneSite clipperProxy = backLayerRenderingSurface.GetMaskRenderer() as PaneSite;
-				if (graphicsProxy.lastColor.lastColor != null && !(graphicsProxy.lastColor.childWindow && combine))
+				if (graphicsProxy.clip.lastColor != null && !(graphicsProxy.clip.childWindow && combine))
 				{
-					this.clipMask.CloneAssistant(graphicsProxy.lastColor.lastColor, graphicsProxy.lastColor.captionHandle.X1, graphicsProxy.lastColor.captionHandle.Y1, graphicsProxy.lastColor.captionHandle.Width, graphicsProxy.lastColor.captionHandle.Height);
+					this.clipMask.CloneAssistant(graphicsProxy.clip.lastColor, graphicsProxy.clip.captionHandle.X1, graphicsProxy.clip.captionHandle.Y1, graphicsProxy.clip.captionHandle.Width, graphicsProxy.clip.captionHandle.Height);
 					this.renderOptions.lineDisposed = this.clipMask;
 				}
 				else
@@ -330,30 +330,30 @@ using System;
 				SymbolDesigner symbolDesignerProxy = new SymbolDesigner();
 				symbolDesignerProxy.BuildDrive(graphicsPathProxy, this.renderOptions, clipperProxy, false);
 			}
-			graphicsProxy.lastColor.DisconnectDeployment(backLayerRenderingSurface, boundingBox, combine);
+			graphicsProxy.clip.DisconnectDeployment(backLayerRenderingSurface, boundingBox, combine);
 		}
 
-		internal void OpenRegistry(int x, int y, 
+		internal void ClipRectangle(int x, int y, 
 		                               int width, 
 		                               int height)
 		{
 			ActionOptions graphicsProxy = this.stateStack.Peek();
 			BoundingBox boundingBox = new BoundingBox(x, y, x + width, y + height);
-			boundingBox = BoundingBox.Intersect(boundingBox, graphicsProxy.lastColor.captionHandle);
+			boundingBox = BoundingBox.Intersect(boundingBox, graphicsProxy.clip.captionHandle);
 			IMaskRenderingSurface backLayerRenderingSurface = null;
-			if (graphicsProxy.lastColor.filterSet != null)
+			if (graphicsProxy.clip.filterSet != null)
 			{
-				backLayerRenderingSurface = graphicsProxy.lastColor.filterSet.Extract(boundingBox);
+				backLayerRenderingSurface = graphicsProxy.clip.filterSet.Extract(boundingBox);
 			}
-			graphicsProxy.lastColor.DisconnectDeployment(backLayerRenderingSurface, boundingBox, false);
+			graphicsProxy.clip.DisconnectDeployment(backLayerRenderingSurface, boundingBox, false);
 		}
 
-		internal void IncreaseConnection(IMaskRenderingSurface mask)
+		internal void SetSoftMask(IMaskRenderingSurface mask)
 		{
-			this.stateStack.Peek().lastColor.CloneAssistant(mask);
+			this.stateStack.Peek().clip.CloneAssistant(mask);
 		}
 
-		internal void OpenDirectory(BitmapManager image, BitmapManager mask, 
+		internal void DrawImageSource(BitmapManager image, BitmapManager mask, 
 		                               bool renderFlag)
 		{
 			// The image is mapped through the unit square, so the inverse of transform times
@@ -382,13 +382,13 @@ using System;
 			bitmapDataProxy.AddPath(graphicsPathProxy.Start, this.transform, false);
 			ActionOptions graphicsProxy = this.stateStack.Peek();
 			QueueScope rasterPath = new QueueScope(this.pathStorage);
-			rasterPath.AttachContext(graphicsProxy.lastColor.captionHandle.X1, graphicsProxy.lastColor.captionHandle.Y1, graphicsProxy.lastColor.captionHandle.X2, graphicsProxy.lastColor.captionHandle.Y2);
+			rasterPath.AttachContext(graphicsProxy.clip.captionHandle.X1, graphicsProxy.clip.captionHandle.Y1, graphicsProxy.clip.captionHandle.X2, graphicsProxy.clip.captionHandle.Y2);
 			rasterPath.OpenDirectory(bitmapDataProxy, 0);
 			PaneSite clipperProxy = this.surface.RemoveFunction(null);
-			clipperProxy.lineDisposed = this.blenders[(int)graphicsProxy.filterSet];
-			if (graphicsProxy.lastColor.lastColor != null)
+			clipperProxy.lineDisposed = this.blenders[(int)graphicsProxy.blendMode];
+			if (graphicsProxy.clip.lastColor != null)
 			{
-				this.clipMask.CloneAssistant(graphicsProxy.lastColor.lastColor, graphicsProxy.lastColor.captionHandle.X1, graphicsProxy.lastColor.captionHandle.Y1, graphicsProxy.lastColor.captionHandle.Width, graphicsProxy.lastColor.captionHandle.Height);
+				this.clipMask.CloneAssistant(graphicsProxy.clip.lastColor, graphicsProxy.clip.captionHandle.X1, graphicsProxy.clip.captionHandle.Y1, graphicsProxy.clip.captionHandle.Width, graphicsProxy.clip.captionHandle.Height);
 				this.renderOptions.lineDisposed = this.clipMask;
 			}
 			else
@@ -401,7 +401,7 @@ using System;
 			this.renderOptions.childWindow = false;
 		}
 
-		private void SearchFile(out int width, out int height)
+		private void GetImageDeviceSize(out int width, out int height)
 		{
 			PdfPoint origin = this.transform.TransformPoint(0.0, 0.0);
 			PdfPoint right = this.transform.TransformPoint(1.0, 0.0);
@@ -412,9 +412,9 @@ using System;
 			height = (int)(Math.Sqrt((corner.X - right.X) * (corner.X - right.X) + (corner.Y - right.Y) * (corner.Y - right.Y)) + 0.5);
 		}
 
-		internal void UncheckStore(PdfVisualImage image, double opacity, bool renderFlag)
+		internal void DrawImage(PdfVisualImage image, double opacity, bool renderFlag)
 		{
-			this.SearchFile(out int targetWidth, out int targetHeight);
+			this.GetImageDeviceSize(out int targetWidth, out int targetHeight);
 			BitmapManager bitmapHelpersProxy;
 			// When shown no larger than its pixels, or interpolation is asked for, one sampler is
 			// used; otherwise the other.
@@ -426,12 +426,12 @@ using System;
 			{
 				bitmapHelpersProxy = new NetworkLoader(image, null, (byte)(opacity * 255.0 + 0.5));
 			}
-			this.OpenDirectory(bitmapHelpersProxy, null, renderFlag);
+			this.DrawImageSource(bitmapHelpersProxy, null, renderFlag);
 		}
 
-		internal void SortControl(PdfVisualImage image, double opacity, bool renderFlag)
+		internal void DrawMaskedImage(PdfVisualImage image, double opacity, bool renderFlag)
 		{
-			this.SearchFile(out int targetWidth, out int targetHeight);
+			this.GetImageDeviceSize(out int targetWidth, out int targetHeight);
 			BitmapManager bitmapHelpersProxy = null;
 			if (image.Mask != null)
 			{
@@ -470,12 +470,12 @@ using System;
 			// When the mask bit depth is not 1 or 8 no mask is made and the image is drawn without
 			// one.
 			BitmapManager imageBitmap = new GroupToken(image, null, (byte)(opacity * 255.0 + 0.5), bitmapHelpersProxy);
-			this.OpenDirectory(imageBitmap, bitmapHelpersProxy, renderFlag);
+			this.DrawImageSource(imageBitmap, bitmapHelpersProxy, renderFlag);
 		}
 
-		internal void FormatDrive(PdfVisualImage image, double opacity, bool renderFlag)
+		internal void Draw8BitPaletteImage(PdfVisualImage image, double opacity, bool renderFlag)
 		{
-			this.SearchFile(out int targetWidth, out int targetHeight);
+			this.GetImageDeviceSize(out int targetWidth, out int targetHeight);
 			BitmapManager bitmapHelpersProxy;
 			if (targetWidth <= image.Width && targetHeight <= image.Height || image.Interpolate)
 			{
@@ -487,12 +487,12 @@ using System;
 			{
 				bitmapHelpersProxy = new ConditionInfo(image, null, (byte)(opacity * 255.0 + 0.5));
 			}
-			this.OpenDirectory(bitmapHelpersProxy, null, renderFlag);
+			this.DrawImageSource(bitmapHelpersProxy, null, renderFlag);
 		}
 
-		internal void BuildView(PdfVisualImage image, byte[] decode, double opacity, bool renderFlag)
+		internal void DrawPaletteImage(PdfVisualImage image, byte[] decode, double opacity, bool renderFlag)
 		{
-			this.SearchFile(out int targetWidth, out int targetHeight);
+			this.GetImageDeviceSize(out int targetWidth, out int targetHeight);
 			BitmapManager bitmapHelpersProxy;
 			if (targetWidth <= image.Width && targetHeight <= image.Height || image.Interpolate)
 			{
@@ -504,34 +504,34 @@ using System;
 			{
 				bitmapHelpersProxy = new PartitionEditor(image, null, decode, (byte)(opacity * 255.0 + 0.5));
 			}
-			this.OpenDirectory(bitmapHelpersProxy, null, renderFlag);
+			this.DrawImageSource(bitmapHelpersProxy, null, renderFlag);
 		}
 
-		internal void AddSymbol(PdfRenderingSurface source, int x, int y)
+		internal void DrawSurface(PdfRenderingSurface source, int x, int y)
 		{
-			this.AddSymbol(source, source.Bounds.X1, source.Bounds.Y1, source.childWindow, source.lineDisposed, x, y, null, 0);
+			this.DrawSurface(source, source.Bounds.X1, source.Bounds.Y1, source.childWindow, source.lineDisposed, x, y, null, 0);
 		}
 
-		internal void AddSymbol(PdfRenderingSurface source, int sourceX, 
+		internal void DrawSurface(PdfRenderingSurface source, int sourceX, 
 		                               int sourceY, int width, 
 		                               int height, int targetX, int targetY, 
 		                               IMaskRenderingSurface mask, int maskFlags)
 		{
 			PaneSite clipperProxy = this.surface.RemoveFunction(null);
 			ActionOptions graphicsProxy = this.stateStack.Peek();
-			clipperProxy.lineDisposed = this.blenders[(int)graphicsProxy.filterSet];
+			clipperProxy.lineDisposed = this.blenders[(int)graphicsProxy.blendMode];
 			clipperProxy.ClearQueue(source, sourceX, sourceY, width, height, targetX, targetY, mask, maskFlags);
 		}
 
-		internal void ClearMenu(GraphicPattern pattern, double opacity)
+		internal void DrawPattern(GraphicPattern pattern, double opacity)
 		{
 			ActionOptions graphicsProxy = this.stateStack.Peek();
 			// An empty clip has nothing to draw, and a zero-sized tile surface is never made.
-			if (graphicsProxy.lastColor.captionHandle.Width == 0 || graphicsProxy.lastColor.captionHandle.Height == 0)
+			if (graphicsProxy.clip.captionHandle.Width == 0 || graphicsProxy.clip.captionHandle.Height == 0)
 			{
 				return;
 			}
-			BoundingBox boundingBox = graphicsProxy.lastColor.captionHandle;
+			BoundingBox boundingBox = graphicsProxy.clip.captionHandle;
 			PdfRenderingSurface tile = pattern.Tile;
 			PdfMatrix pdfMatrix = new PdfMatrix(this.patternTransform);
 			pdfMatrix.Multiply(pattern.Matrix);
@@ -641,7 +641,7 @@ using System;
 			{
 				firstRow--;
 			}
-			IMaskRenderingSurface backLayerRenderingSurface = graphicsProxy.lastColor.lastColor;
+			IMaskRenderingSurface backLayerRenderingSurface = graphicsProxy.clip.lastColor;
 			int sourceX;
 			int sourceY;
 			int targetX;
@@ -698,7 +698,7 @@ using System;
 						{
 							height = boundingBox.Height - targetY;
 						}
-						tileInvoker.AddSymbol(tile, sourceX, sourceY, width, height, targetX, targetY, null, 0);
+						tileInvoker.DrawSurface(tile, sourceX, sourceY, width, height, targetX, targetY, null, 0);
 					}
 				}
 			}
@@ -754,7 +754,7 @@ using System;
 								{
 									height = boundingBox.Height - targetY;
 								}
-								tileInvoker.AddSymbol(tile, sourceX, sourceY, width, height, targetX, targetY, null, 0);
+								tileInvoker.DrawSurface(tile, sourceX, sourceY, width, height, targetX, targetY, null, 0);
 							}
 						}
 					}
@@ -777,9 +777,9 @@ using System;
 				QueueScope maskRaster = new QueueScope(this.pathStorage);
 				maskRaster.AttachContext(boundingBox.X1, boundingBox.Y1, boundingBox.X2, boundingBox.Y2);
 				maskRaster.OpenDirectory(maskData, 0);
-				if (graphicsProxy.lastColor.lastColor != null)
+				if (graphicsProxy.clip.lastColor != null)
 				{
-					this.clipMask.CloneAssistant(graphicsProxy.lastColor.lastColor, boundingBox.X1, boundingBox.Y1, boundingBox.Width, boundingBox.Height);
+					this.clipMask.CloneAssistant(graphicsProxy.clip.lastColor, boundingBox.X1, boundingBox.Y1, boundingBox.Width, boundingBox.Height);
 					this.renderOptions.lineDisposed = this.clipMask;
 				}
 				else
@@ -790,7 +790,7 @@ using System;
 				maskDesigner.BuildDrive(maskRaster, this.renderOptions, backLayerRenderingSurface.GetMaskRenderer() as PaneSite, false);
 				backLayerRenderingSurface.Adjust((byte)(255.0 * opacity + 0.5));
 			}
-			this.AddSymbol(tileSurface, 0, 0, tileSurface.childWindow, tileSurface.lineDisposed, boundingBox.X1, boundingBox.Y1, backLayerRenderingSurface, 0);
+			this.DrawSurface(tileSurface, 0, 0, tileSurface.childWindow, tileSurface.lineDisposed, boundingBox.X1, boundingBox.Y1, backLayerRenderingSurface, 0);
 		}
 	}
 }
