@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 		#region Methods
 
-		private static PdfMatrix BuildDrive(GraphicShading shading, PdfMatrix matrix)
+		private static PdfMatrix GetInverseShadingMatrix(GraphicShading shading, PdfMatrix matrix)
 		{
 			var combinedMatrix = new PdfMatrix();
 
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return inverseMatrix;
 		}
 
-		private static bool ListStore(int currentScanLine, double vertexX1, double vertexY1, double vertexX2, double vertexY2, ref double currentX)
+		private static bool IntersectEdge(int currentScanLine, double vertexX1, double vertexY1, double vertexX2, double vertexY2, ref double currentX)
 		{
 			if (vertexY2 == vertexY1)
 			{
@@ -70,9 +70,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return true;
 		}
 
-		internal static void FindEditor(GraphicShading shading, PdfStripRenderingSurface<int> surface, PdfMatrix matrix, int alpha)
+		internal static void RenderFunctionShading(GraphicShading shading, PdfStripRenderingSurface<int> surface, PdfMatrix matrix, int alpha)
 		{
-			PdfMatrix inverseMatrix = BuildDrive(shading, matrix);
+			PdfMatrix inverseMatrix = GetInverseShadingMatrix(shading, matrix);
 			if (inverseMatrix == null)
 			{
 				return;
@@ -123,9 +123,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		internal static void FindEditor(GraphicShading shading, PdfStripRenderingSurface<byte> surface, PdfMatrix matrix, int alpha)
+		internal static void RenderFunctionShading(GraphicShading shading, PdfStripRenderingSurface<byte> surface, PdfMatrix matrix, int alpha)
 		{
-			PdfMatrix inverseMatrix = BuildDrive(shading, matrix);
+			PdfMatrix inverseMatrix = GetInverseShadingMatrix(shading, matrix);
 			if (inverseMatrix == null)
 			{
 				return;
@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		internal static void QuoteVector(GraphicShading shading, PdfStripRenderingSurface<int> surface, PdfMatrix matrix, int alpha)
+		internal static void RenderAxialShading(GraphicShading shading, PdfStripRenderingSurface<int> surface, PdfMatrix matrix, int alpha)
 		{
 			if (!(shading.CosShading[PdfNames.Coords] is PdfCosArray coords) || coords.Length < 4)
 			{
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		internal static void QuoteVector(GraphicShading shading, PdfStripRenderingSurface<byte> surface, PdfMatrix matrix, int alpha)
+		internal static void RenderAxialShading(GraphicShading shading, PdfStripRenderingSurface<byte> surface, PdfMatrix matrix, int alpha)
 		{
 			if (!(shading.CosShading[PdfNames.Coords] is PdfCosArray coords) || coords.Length < 4)
 			{
@@ -364,7 +364,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		internal static void GenerateAction(GraphicShading shading, PdfStripRenderingSurface<int> surface, PdfMatrix matrix, int alpha)
+		internal static void RenderRadialShading(GraphicShading shading, PdfStripRenderingSurface<int> surface, PdfMatrix matrix, int alpha)
 		{
 			if (!(shading.CosShading[PdfNames.Coords] is PdfCosArray coords) || coords.Length < 6)
 			{
@@ -534,7 +534,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		internal static void GenerateAction(GraphicShading shading, PdfStripRenderingSurface<byte> surface, PdfMatrix matrix, int alpha)
+		internal static void RenderRadialShading(GraphicShading shading, PdfStripRenderingSurface<byte> surface, PdfMatrix matrix, int alpha)
 		{
 			if (!(shading.CosShading[PdfNames.Coords] is PdfCosArray coords) || coords.Length < 6)
 			{
@@ -705,7 +705,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		}
 
 
-		internal static void DisconnectDeployment(GraphicShading shading, PdfStripRenderingSurface<int> surface, PdfMatrix matrix, int alpha)
+		internal static void RenderFreeFormShading(GraphicShading shading, PdfStripRenderingSurface<int> surface, PdfMatrix matrix, int alpha)
 		{
 			var commandManager = new CommandManager();
 
@@ -740,11 +740,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 					vertex[2] = newVertex;
 				}
 
-				IncreaseQueue(surface, alpha, vertex);
+				FillTriangle(surface, alpha, vertex);
 			}
 		}
 
-		internal static void DisconnectDeployment(GraphicShading shading, PdfStripRenderingSurface<byte> surface, PdfMatrix matrix, int alpha)
+		internal static void RenderFreeFormShading(GraphicShading shading, PdfStripRenderingSurface<byte> surface, PdfMatrix matrix, int alpha)
 		{
 			var commandManager = new CommandManager();
 
@@ -779,11 +779,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 					vertex[2] = newVertex;
 				}
 
-				IncreaseQueue(surface, alpha, vertex);
+				FillTriangle(surface, alpha, vertex);
 			}
 		}
 
-		internal static void CloneAssistant(GraphicShading shading, PdfStripRenderingSurface<int> surface, PdfMatrix matrix, int alpha)
+		internal static void RenderLatticeShading(GraphicShading shading, PdfStripRenderingSurface<int> surface, PdfMatrix matrix, int alpha)
 		{
 			var verticesPerRow = (int)shading.CosShading.GetKeyValueAsNumber(PdfNames.VerticesPerRow, 0);
 			if (verticesPerRow < 2 || verticesPerRow > int.MaxValue / 2)
@@ -828,17 +828,17 @@ namespace Mivoza.Pdf.Render.NetStandard
 					triangleVertices[0] = vertices[curBase + k];
 					triangleVertices[1] = vertices[prevBase + k - 1];
 					triangleVertices[2] = vertices[curBase + k - 1];
-					IncreaseQueue(surface, alpha, triangleVertices);
+					FillTriangle(surface, alpha, triangleVertices);
 
 					triangleVertices[2] = vertices[prevBase + k];
-					IncreaseQueue(surface, alpha, triangleVertices);
+					FillTriangle(surface, alpha, triangleVertices);
 				}
 
 				flag = 1 - flag;
 			}
 		}
 
-		internal static void CloneAssistant(GraphicShading shading, PdfStripRenderingSurface<byte> surface, PdfMatrix matrix, int alpha)
+		internal static void RenderLatticeShading(GraphicShading shading, PdfStripRenderingSurface<byte> surface, PdfMatrix matrix, int alpha)
 		{
 			var verticesPerRow = (int)shading.CosShading.GetKeyValueAsNumber(PdfNames.VerticesPerRow, 0);
 			if (verticesPerRow < 2 || verticesPerRow > int.MaxValue / 2)
@@ -883,17 +883,17 @@ namespace Mivoza.Pdf.Render.NetStandard
 					triangleVertices[0] = vertices[curBase + k];
 					triangleVertices[1] = vertices[prevBase + k - 1];
 					triangleVertices[2] = vertices[curBase + k - 1];
-					IncreaseQueue(surface, alpha, triangleVertices);
+					FillTriangle(surface, alpha, triangleVertices);
 
 					triangleVertices[2] = vertices[prevBase + k];
-					IncreaseQueue(surface, alpha, triangleVertices);
+					FillTriangle(surface, alpha, triangleVertices);
 				}
 
 				flag = 1 - flag;
 			}
 		}
 
-		private static void IncreaseQueue(PdfStripRenderingSurface<int> surface, int alpha, PluginProvider[] vertices)
+		private static void FillTriangle(PdfStripRenderingSurface<int> surface, int alpha, PluginProvider[] vertices)
 		{
 			double minY = vertices[0].lastColor;
 			double maxY = vertices[0].lastColor;
@@ -954,7 +954,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 					PluginProvider vertex1 = vertices[j];
 					PluginProvider vertex2 = vertices[(j + 1) % 3];
 
-					if (ListStore(scanline, vertex1.captionHandle, vertex1.lastColor, vertex2.captionHandle, vertex2.lastColor, ref crossing[crossingCount]))
+					if (IntersectEdge(scanline, vertex1.captionHandle, vertex1.lastColor, vertex2.captionHandle, vertex2.lastColor, ref crossing[crossingCount]))
 					{
 						crossR[crossingCount] = vertex1.filterSet + ((vertex2.filterSet - vertex1.filterSet) * (scanline - vertex1.lastColor) / (vertex2.lastColor - vertex1.lastColor));
 						crossG[crossingCount] = vertex1.userDataCollection + ((vertex2.userDataCollection - vertex1.userDataCollection) * (scanline - vertex1.lastColor) / (vertex2.lastColor - vertex1.lastColor));
@@ -1022,7 +1022,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		private static void IncreaseQueue(PdfStripRenderingSurface<byte> surface, int alpha, PluginProvider[] vertexList)
+		private static void FillTriangle(PdfStripRenderingSurface<byte> surface, int alpha, PluginProvider[] vertexList)
 		{
 			double minY = vertexList[0].lastColor;
 			double maxY = vertexList[0].lastColor;
@@ -1081,7 +1081,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				{
 					PluginProvider vertex1 = vertexList[j];
 					PluginProvider vertex2 = vertexList[(j + 1) % 3];
-					if (ListStore(scanline, vertex1.captionHandle, vertex1.lastColor, vertex2.captionHandle, vertex2.lastColor, ref crossing[crossingCount]))
+					if (IntersectEdge(scanline, vertex1.captionHandle, vertex1.lastColor, vertex2.captionHandle, vertex2.lastColor, ref crossing[crossingCount]))
 					{
 						crossR[crossingCount] = vertex1.filterSet + ((vertex2.filterSet - vertex1.filterSet) * (scanline - vertex1.lastColor) / (vertex2.lastColor - vertex1.lastColor));
 						crossG[crossingCount] = vertex1.userDataCollection + ((vertex2.userDataCollection - vertex1.userDataCollection) * (scanline - vertex1.lastColor) / (vertex2.lastColor - vertex1.lastColor));
@@ -1149,9 +1149,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		internal static void FindEditor(GraphicShading shading, PdfRenderingSurface surface, PdfMatrix matrix, int alpha)
+		internal static void RenderFunctionShading(GraphicShading shading, PdfRenderingSurface surface, PdfMatrix matrix, int alpha)
 		{
-			PdfMatrix inverseMatrix = BuildDrive(shading, matrix);
+			PdfMatrix inverseMatrix = GetInverseShadingMatrix(shading, matrix);
 			if (inverseMatrix == null)
 			{
 				return;
@@ -1235,7 +1235,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		internal static void QuoteVector(GraphicShading shading, PdfRenderingSurface surface, PdfMatrix matrix, int alpha)
+		internal static void RenderAxialShading(GraphicShading shading, PdfRenderingSurface surface, PdfMatrix matrix, int alpha)
 		{
 			if (!(shading.CosShading[PdfNames.Coords] is PdfCosArray coords) || coords.Length < 4)
 			{
@@ -1350,7 +1350,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		internal static void GenerateAction(GraphicShading shading, PdfRenderingSurface surface, PdfMatrix matrix, int alpha)
+		internal static void RenderRadialShading(GraphicShading shading, PdfRenderingSurface surface, PdfMatrix matrix, int alpha)
 		{
 			if (!(shading.CosShading[PdfNames.Coords] is PdfCosArray coords) || coords.Length < 6)
 			{
@@ -1541,7 +1541,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		internal static void DisconnectDeployment(GraphicShading shading, PdfRenderingSurface surface, PdfMatrix matrix, int alpha)
+		internal static void RenderFreeFormShading(GraphicShading shading, PdfRenderingSurface surface, PdfMatrix matrix, int alpha)
 		{
 			var commandManager = new CommandManager();
 
@@ -1576,11 +1576,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 					vertex[2] = newVertex;
 				}
 
-				IncreaseQueue(surface, alpha, vertex);
+				FillTriangle(surface, alpha, vertex);
 			}
 		}
 
-		internal static void CloneAssistant(GraphicShading shading, PdfRenderingSurface surface, PdfMatrix matrix, int alpha)
+		internal static void RenderLatticeShading(GraphicShading shading, PdfRenderingSurface surface, PdfMatrix matrix, int alpha)
 		{
 			var verticesPerRow = (int)shading.CosShading.GetKeyValueAsNumber(PdfNames.VerticesPerRow, 0);
 			if (verticesPerRow < 2 || verticesPerRow > int.MaxValue / 2)
@@ -1625,17 +1625,17 @@ namespace Mivoza.Pdf.Render.NetStandard
 					triangleVertices[0] = vertices[curBase + k];
 					triangleVertices[1] = vertices[prevBase + k - 1];
 					triangleVertices[2] = vertices[curBase + k - 1];
-					IncreaseQueue(surface, alpha, triangleVertices);
+					FillTriangle(surface, alpha, triangleVertices);
 
 					triangleVertices[2] = vertices[prevBase + k];
-					IncreaseQueue(surface, alpha, triangleVertices);
+					FillTriangle(surface, alpha, triangleVertices);
 				}
 
 				flag = 1 - flag;
 			}
 		}
 
-		private static void IncreaseQueue(PdfRenderingSurface surface, int alpha, PluginProvider[] vertices)
+		private static void FillTriangle(PdfRenderingSurface surface, int alpha, PluginProvider[] vertices)
 		{
 			double minY = vertices[0].lastColor;
 			double maxY = vertices[0].lastColor;
@@ -1714,7 +1714,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 					PluginProvider vertex1 = vertices[j];
 					PluginProvider vertex2 = vertices[(j + 1) % 3];
 
-					if (ListStore(scanline, vertex1.captionHandle, vertex1.lastColor, vertex2.captionHandle, vertex2.lastColor, ref crossing[crossingCount]))
+					if (IntersectEdge(scanline, vertex1.captionHandle, vertex1.lastColor, vertex2.captionHandle, vertex2.lastColor, ref crossing[crossingCount]))
 					{
 						crossR[crossingCount] = vertex1.filterSet + ((vertex2.filterSet - vertex1.filterSet) * (scanline - vertex1.lastColor) / (vertex2.lastColor - vertex1.lastColor));
 						crossG[crossingCount] = vertex1.userDataCollection + ((vertex2.userDataCollection - vertex1.userDataCollection) * (scanline - vertex1.lastColor) / (vertex2.lastColor - vertex1.lastColor));
