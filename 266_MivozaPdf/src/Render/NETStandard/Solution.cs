@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// Picks a direct routine for gray, RGB and CMYK pairs. Any other pair, including a
 		/// same-space request, goes through ARGB. Separation sources take the gray routines.
 		/// </summary>
-		internal static PdfRenderingSurface GenerateContext(PdfRenderingSurface source, int width, int height, PdfColorSpace targetColorSpace)
+		internal static PdfRenderingSurface ConvertColorSpace(PdfRenderingSurface source, int width, int height, PdfColorSpace targetColorSpace)
 		{
 			PdfRenderingSurface returnValue = null;
 
@@ -22,11 +22,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 			{
 				if (targetColorSpace.Type == PdfColorSpaceType.DeviceRGB)
 				{
-					returnValue = FindEditor(source, width, height);
+					returnValue = GrayToRgb(source, width, height);
 				}
 				else if (targetColorSpace.Type == PdfColorSpaceType.DeviceCMYK)
 				{
-					returnValue = QuoteVector(source, width, height);
+					returnValue = GrayToCmyk(source, width, height);
 				}
 				else
 				{
@@ -37,11 +37,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 			{
 				if (targetColorSpace.Type == PdfColorSpaceType.DeviceGray)
 				{
-					returnValue = GenerateAction(source, width, height);
+					returnValue = RgbToGray(source, width, height);
 				}
 				else if (targetColorSpace.Type == PdfColorSpaceType.DeviceCMYK)
 				{
-					returnValue = DisconnectDeployment(source, width, height);
+					returnValue = RgbToCmyk(source, width, height);
 				}
 				else
 				{
@@ -52,11 +52,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 			{
 				if (targetColorSpace.Type == PdfColorSpaceType.DeviceGray)
 				{
-					returnValue = CloneAssistant(source, width, height);
+					returnValue = CmykToGray(source, width, height);
 				}
 				else if (targetColorSpace.Type == PdfColorSpaceType.DeviceRGB)
 				{
-					returnValue = IncreaseQueue(source, width, height);
+					returnValue = CmykToRgb(source, width, height);
 				}
 				else
 				{
@@ -104,11 +104,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			if (targetColorSpace.Type == PdfColorSpaceType.DeviceGray)
 			{
-				returnValue = Solution.GenerateAction(surf, width, height);
+				returnValue = Solution.RgbToGray(surf, width, height);
 			}
 			else if (targetColorSpace.Type == PdfColorSpaceType.DeviceCMYK)
 			{
-				returnValue = Solution.DisconnectDeployment(surf, width, height);
+				returnValue = Solution.RgbToCmyk(surf, width, height);
 			}
 
 			return returnValue;
@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// <summary>
 		/// Gray+alpha to ARGB: the gray value is copied into all three colour bytes.
 		/// </summary>
-		internal static PdfRenderingSurface FindEditor(PdfRenderingSurface source, int width, int height)
+		internal static PdfRenderingSurface GrayToRgb(PdfRenderingSurface source, int width, int height)
 		{
 			PdfArgbIntRenderingSurface surf = new PdfArgbIntRenderingSurface(width, height);
 
@@ -158,7 +158,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// Gray to CMYK: C, M and Y are zero and the inverted gray byte goes into the K channel,
 		/// followed by alpha.
 		/// </summary>
-		internal static PdfRenderingSurface QuoteVector(PdfRenderingSurface source, int width, int height)
+		internal static PdfRenderingSurface GrayToCmyk(PdfRenderingSurface source, int width, int height)
 		{
 			NChannelRenderingSurface surf = new NChannelRenderingSurface(width, height, 5);
 
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return surf;
 		}
 
-		internal static PdfRenderingSurface GenerateAction(PdfRenderingSurface source, int width, int height)
+		internal static PdfRenderingSurface RgbToGray(PdfRenderingSurface source, int width, int height)
 		{
 			PdfGrayscaleByteRenderingSurface surf = new PdfGrayscaleByteRenderingSurface(width, height);
 
@@ -195,7 +195,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 				for (int x = 0; x < width; x++)
 				{
-					line[2 * x] = Solution.ClearQueue(blob, 4 * x);
+					line[2 * x] = Solution.Luma(blob, 4 * x);
 					line[2 * x + 1] = blob[4 * x + 3];
 				}
 
@@ -205,7 +205,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return surf;
 		}
 
-		internal static PdfRenderingSurface DisconnectDeployment(PdfRenderingSurface source, int width, int height)
+		internal static PdfRenderingSurface RgbToCmyk(PdfRenderingSurface source, int width, int height)
 		{
 			NChannelRenderingSurface surf = new NChannelRenderingSurface(width, height, 5);
 
@@ -244,7 +244,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// CMYK to gray: the weighted C, M and Y are added to K. The sum is capped at 255 and
 		/// inverted, so the result never goes below 0.
 		/// </summary>
-		internal static PdfRenderingSurface CloneAssistant(PdfRenderingSurface source, int width, int height)
+		internal static PdfRenderingSurface CmykToGray(PdfRenderingSurface source, int width, int height)
 		{
 			PdfGrayscaleByteRenderingSurface surf = new PdfGrayscaleByteRenderingSurface(width, height);
 
@@ -273,7 +273,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return surf;
 		}
 
-		internal static PdfRenderingSurface IncreaseQueue(PdfRenderingSurface source, int width, int height)
+		internal static PdfRenderingSurface CmykToRgb(PdfRenderingSurface source, int width, int height)
 		{
 			PdfArgbIntRenderingSurface surf = new PdfArgbIntRenderingSurface(width, height);
 
@@ -318,7 +318,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// Converts a single colour given as doubles. For RGB to RGB the values are copied as they
 		/// are; every other source goes through 8-bit RGB, so precision is cut to 1/255.
 		/// </summary>
-		internal static void RemoveFunction(PdfColorSpace sourceColorSpace, double[] source, int sourceOffset, PdfColorSpace targetColorSpace, double[] destination, int destinationOffset)
+		internal static void ConvertColor(PdfColorSpace sourceColorSpace, double[] source, int sourceOffset, PdfColorSpace targetColorSpace, double[] destination, int destinationOffset)
 		{
 			if (targetColorSpace.Type == PdfColorSpaceType.DeviceRGB)
 			{
@@ -340,7 +340,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				byte[] rgb = new byte[3];
 				sourceColorSpace.ConvertToRgb(source, sourceOffset, rgb, 0);
 
-				byte gray = Solution.ClearQueue(rgb, 0);
+				byte gray = Solution.Luma(rgb, 0);
 				destination[destinationOffset] = gray / 255.0;
 			}
 			else
@@ -353,7 +353,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// Integer luma with weights 77/150/28 out of 256. Adding 1 to each channel lets white
 		/// reach 255: 256*255&gt;&gt;8=255. Black gives 255&gt;&gt;8=0.
 		/// </summary>
-		internal static byte ClearQueue(byte[] rgb, int offset)
+		internal static byte Luma(byte[] rgb, int offset)
 		{
 			return (byte)((((((rgb[offset] + 1) * 77) + ((rgb[offset + 1] + 1) * 150)) + ((rgb[offset + 2] + 1) * 28)) >> 8));
 		}
