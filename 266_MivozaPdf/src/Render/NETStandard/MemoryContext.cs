@@ -21,9 +21,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         /// <summary>
         /// Returns null when the matrix has neither of the two recognised shapes and no positive
-        /// fallback size is given, or when BuildDrive fails.
+        /// fallback size is given, or when ResampleToRectangle fails.
         /// </summary>
-        static internal PdfRenderingSurface GenerateContext(PdfRenderingSurface captionHandle, PdfMatrix lastColor, int filterSet, int userDataCollection, int line, int childWindow, bool lineDisposed)
+        static internal PdfRenderingSurface ResampleByMatrix(PdfRenderingSurface captionHandle, PdfMatrix lastColor, int filterSet, int userDataCollection, int line, int childWindow, bool lineDisposed)
         {
             PdfRenderingSurface realBlt = null;
 
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             // target width and height at TX, TY, and a negative value means a flip.
             if (!mev && zes && rar && !sec)
             {
-                realBlt = BuildDrive(captionHandle, lastColor.TX, lastColor.TY, lastColor.M11, lastColor.M22, lineDisposed);
+                realBlt = ResampleToRectangle(captionHandle, lastColor.TX, lastColor.TY, lastColor.M11, lastColor.M22, lineDisposed);
 
                 if (realBlt == null)
                 {
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             // X and Y exchanged and are written back the same way.
             if (mev && !zes && !rar && sec)
             {
-                realBlt = BuildDrive(captionHandle, lastColor.TY, lastColor.TX, lastColor.M12, lastColor.M21, lineDisposed);
+                realBlt = ResampleToRectangle(captionHandle, lastColor.TY, lastColor.TX, lastColor.M12, lastColor.M21, lineDisposed);
 
                 if (realBlt == null)
                 {
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             // Any other matrix is resampled to the given size at the origin, with no flip.
             if (line > 0 && childWindow > 0)
             {
-                realBlt = BuildDrive(captionHandle, 0.0, 0.0, line, childWindow, lineDisposed);
+                realBlt = ResampleToRectangle(captionHandle, 0.0, 0.0, line, childWindow, lineDisposed);
                 return realBlt;
             }
 
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Resamples to a target whose origin and size are in doubles; a negative size flips that
         /// axis. Returns null only when a weight table cannot be built.
         /// </summary>
-        static internal PdfRenderingSurface BuildDrive(PdfRenderingSurface captionHandle, double lastColor, double filterSet, double userDataCollection, double line, bool childWindow)
+        static internal PdfRenderingSurface ResampleToRectangle(PdfRenderingSurface captionHandle, double lastColor, double filterSet, double userDataCollection, double line, bool childWindow)
         {
             StreamAttribute filter = StreamAttribute.AttachXmlFile;
 
@@ -193,12 +193,12 @@ namespace Mivoza.Pdf.Render.NetStandard
                 if (contribH == null)
                 {
                     // Not even filtering
-                    ListStore(realBlt, captionHandle, FileDistribution, SourceDistribution);
+                    ResampleSinglePixel(realBlt, captionHandle, FileDistribution, SourceDistribution);
                 }
                 else
                 {
                     // Horizontal pass
-                    FindEditor(realBlt, captionHandle, contribH, captionHandle.Width, SourceDistribution);
+                    ResampleSingleRow(realBlt, captionHandle, contribH, captionHandle.Width, SourceDistribution);
                 }
             }
             else
@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 // Vertical pass only
                 if (contribH == null)
                 {
-                    QuoteVector(realBlt, captionHandle, contribV, captionHandle.Height, FileDistribution, flipV);
+                    ResampleSingleColumn(realBlt, captionHandle, contribV, captionHandle.Height, FileDistribution, flipV);
                 }
                 else
                 {
@@ -230,17 +230,17 @@ namespace Mivoza.Pdf.Render.NetStandard
                         switch (captionHandle.IncreaseConnection)
                         {
                             case 1:
-                                process = DisconnectDeployment;
+                                process = FilterRow1Channel;
                                 break;
                             case 2:
-                                process = CloneAssistant;
+                                process = FilterRow2Channels;
                                 break;
                             case 4:
-                                process = IncreaseQueue;
+                                process = FilterRow4Channels;
                                 break;
                             // Channel counts other than 1, 2 and 4 take the generic loop.
                             default:
-                                process = GenerateAction;
+                                process = FilterRow;
                                 break;
                         }
 
@@ -263,7 +263,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                                 process(contrib, extent * (firstarray % input), captionHandle, (flipV ? captionHandle.Height - 1 - firstarray : firstarray) * captionHandle.Width, contribH);
                             }
 
-                            RemoveFunction(realBlt, i * realBlt.Width, contrib, contribV, extent, i, childWindow);
+                            FilterColumn(realBlt, i * realBlt.Width, contrib, contribV, extent, i, childWindow);
                         }
                     }
                 }
@@ -277,7 +277,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// <summary>
         /// A 1x1 source: every destination pixel becomes its only pixel.
         /// </summary>
-        static void ListStore(PdfRenderingSurface captionHandle, PdfRenderingSurface lastColor, int filterSet, int userDataCollection)
+        static void ResampleSinglePixel(PdfRenderingSurface captionHandle, PdfRenderingSurface lastColor, int filterSet, int userDataCollection)
         {
             byte[] limit = new byte[lastColor.IncreaseConnection];
             int d = lastColor.GetPixel(0, 0, limit, 0);
@@ -295,7 +295,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// A source one row high: filter that row into destination row 0, then copy it to the other
         /// rows.
         /// </summary>
-        static void FindEditor(PdfRenderingSurface captionHandle, PdfRenderingSurface lastColor, MenuAttribute filterSet, int userDataCollection, int line)
+        static void ResampleSingleRow(PdfRenderingSurface captionHandle, PdfRenderingSurface lastColor, MenuAttribute filterSet, int userDataCollection, int line)
         {
             Int32[] contribH = filterSet.ConnectGroup;
             Int32 firstarray = filterSet.ConnectGroup[0];
@@ -423,7 +423,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// A source one pixel wide: filter one pixel per destination row and repeat it across the
         /// row.
         /// </summary>
-        static void QuoteVector(PdfRenderingSurface captionHandle, PdfRenderingSurface lastColor, MenuAttribute filterSet, int userDataCollection, int line, bool childWindow)
+        static void ResampleSingleColumn(PdfRenderingSurface captionHandle, PdfRenderingSurface lastColor, MenuAttribute filterSet, int userDataCollection, int line, bool childWindow)
         {
             Int32[] contribV = filterSet.ConnectGroup;
             Int32 firstarray = filterSet.ConnectGroup[0];
@@ -556,9 +556,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         /// <summary>
         /// Generic row filter for any channel count. It writes unrounded sums, 8 fractional bits,
-        /// into the int array at lastColor; RemoveFunction removes the scaling later.
+        /// into the int array at lastColor; FilterColumn removes the scaling later.
         /// </summary>
-        static void GenerateAction(int[] captionHandle, Int32 lastColor, PdfRenderingSurface filterSet, Int32 userDataCollection, MenuAttribute line)
+        static void FilterRow(int[] captionHandle, Int32 lastColor, PdfRenderingSurface filterSet, Int32 userDataCollection, MenuAttribute line)
         {
             Int32[] contribH = line.ConnectGroup;
             Int32 firstarray = line.ConnectGroup[0];
@@ -632,7 +632,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// One-channel row filter. It reads source row userDataCollection and writes one unrounded
         /// sum per output pixel.
         /// </summary>
-        static void DisconnectDeployment(int[] captionHandle, Int32 lastColor, PdfRenderingSurface filterSet, Int32 userDataCollection, MenuAttribute line)
+        static void FilterRow1Channel(int[] captionHandle, Int32 lastColor, PdfRenderingSurface filterSet, Int32 userDataCollection, MenuAttribute line)
         {
             Int32[] contribH = line.ConnectGroup;
             Int32 firstarray = line.ConnectGroup[0];
@@ -693,7 +693,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// <summary>
         /// Two-channel row filter, with the same layout as the one-channel version.
         /// </summary>
-        static void CloneAssistant(int[] captionHandle, Int32 lastColor, PdfRenderingSurface filterSet, Int32 userDataCollection, MenuAttribute line)
+        static void FilterRow2Channels(int[] captionHandle, Int32 lastColor, PdfRenderingSurface filterSet, Int32 userDataCollection, MenuAttribute line)
         {
             Int32[] contribH = line.ConnectGroup;
             Int32 firstarray = line.ConnectGroup[0];
@@ -763,7 +763,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Four-channel row filter. The reg[j * div + c] indexing assumes div is 4, which the
         /// switch ensures.
         /// </summary>
-        static void IncreaseQueue(int[] captionHandle, Int32 lastColor, PdfRenderingSurface filterSet, Int32 userDataCollection, MenuAttribute line)
+        static void FilterRow4Channels(int[] captionHandle, Int32 lastColor, PdfRenderingSurface filterSet, Int32 userDataCollection, MenuAttribute line)
         {
 
             Int32[] contribH = line.ConnectGroup;
@@ -847,7 +847,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Column pass for output row childWindow. It weights rows of the temporary int array, one
         /// stride of line apart, and writes one destination row starting at pixel lastColor.
         /// </summary>
-        static void RemoveFunction(PdfRenderingSurface captionHandle, Int32 lastColor, Int32[] filterSet, MenuAttribute userDataCollection, Int32 line, Int32 childWindow, bool lineDisposed)
+        static void FilterColumn(PdfRenderingSurface captionHandle, Int32 lastColor, Int32[] filterSet, MenuAttribute userDataCollection, Int32 line, Int32 childWindow, bool lineDisposed)
         {
             Int32[] contribH = userDataCollection.ConnectGroup;
             Int32 firstarray = userDataCollection.ConnectGroup[childWindow];
