@@ -135,7 +135,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 value = stream.ReadByte();
             }
-            while (RegistryDictionary.FindEditor(value));
+            while (RegistryDictionary.IsWhiteSpace(value));
             if (value != -1)
             {
                 stream.Seek(-1L, SeekOrigin.Current);
@@ -281,7 +281,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 {
                     finished = true;
                 }
-                else if (RegistryDictionary.FindEditor(value) || RegistryDictionary.QuoteVector(value) || value == 37)
+                else if (RegistryDictionary.IsWhiteSpace(value) || RegistryDictionary.IsDelimiter(value) || value == 37)
                 {
                     this.stream.Seek(-1L, SeekOrigin.Current);
                     finished = true;

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         private static string alphabet = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
 
-        internal static int BuildDrive(byte[] data, int start, byte[] pattern)
+        internal static int IndexOf(byte[] data, int start, byte[] pattern)
         {
             int position = 0;
             byte[] skipTable = new byte[256];
@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return -1;
         }
 
-        internal static bool ListStore(byte[] first, int firstOffset, byte[] second, int secondOffset, int count)
+        internal static bool BytesEqual(byte[] first, int firstOffset, byte[] second, int secondOffset, int count)
         {
             bool equal = true;
             for (int index = 0; index < count; ++index)
@@ -57,27 +57,27 @@ namespace Mivoza.Pdf.Render.NetStandard
             return equal;
         }
 
-        internal static bool FindEditor(int value)
+        internal static bool IsWhiteSpace(int value)
         {
             return value == 0 || (value == 9 || value == 10 || (value == 12 || value == 13)) || value == 32;
         }
 
-        internal static bool QuoteVector(int value)
+        internal static bool IsDelimiter(int value)
         {
             return value == 40 || value == 41 || (value == 60 || value == 62 || value == 91) || (value == 93 || value == 123 || value == 125) || value == 47;
         }
 
-        internal static string GenerateAction(string name)
+        internal static string EscapeName(string name)
         {
-            return RegistryDictionary.GenerateAction(name, false);
+            return RegistryDictionary.EscapeName(name, false);
         }
 
-        internal static string GenerateAction(string name, bool keepLeadingSlash)
+        internal static string EscapeName(string name, bool keepLeadingSlash)
         {
             StringBuilder stringBuilder = new StringBuilder(keepLeadingSlash ? "/" : "");
             for (int index = keepLeadingSlash ? 1 : 0; index < name.Length; ++index)
             {
-                if (RegistryDictionary.QuoteVector(name[index]) || RegistryDictionary.FindEditor(name[index]) || (name[index] > 127 || name[index] == '#') || name[index] == '%')
+                if (RegistryDictionary.IsDelimiter(name[index]) || RegistryDictionary.IsWhiteSpace(name[index]) || (name[index] > 127 || name[index] == '#') || name[index] == '%')
                 {
                     stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "#{0:X2}", (byte)name[index]);
                 }
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return stringBuilder.ToString();
         }
 
-        internal static string DisconnectDeployment(string name)
+        internal static string UnescapeName(string name)
         {
             if (name == null)
             {
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return stringBuilder.ToString();
         }
 
-        internal static void CloneAssistant(byte[] buffer, byte value)
+        internal static void Fill(byte[] buffer, byte value)
         {
             int blockSize = 32;
             int position = 0;
@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal static byte[] IncreaseQueue(int count)
+        internal static byte[] RandomBytes(int count)
         {
             byte[] array = new byte[count];
             using (RandomNumberGenerator generator = RandomNumberGenerator.Create())
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return array;
         }
 
-        internal static string RemoveFunction(int length)
+        internal static string RandomString(int length)
         {
             Random random = new Random(unchecked((int)((long)GC.GetTotalMemory(false) + DateTime.Now.Ticks + (long)Environment.TickCount)));
             StringBuilder stringBuilder = new StringBuilder();
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return stringBuilder.ToString();
         }
 
-        internal static T ClearQueue<T>(string name, T defaultValue)
+        internal static T ParseEnum<T>(string name, T defaultValue)
         {
             T result = defaultValue;
             if (name.Length > 1)
