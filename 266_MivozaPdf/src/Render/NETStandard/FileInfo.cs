@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal static bool BuildDrive(int value)
+        internal static bool IsHexDigit(int value)
         {
             if (value >= 48 && value <= 57)
             {
@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             else return value >= 97 && value <= 102;
         }
 
-        internal static int ListStore(int value)
+        internal static int HexDigitValue(int value)
         {
             if (value >= 48 && value <= 57)
             {
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return value >= 97 && value <= 102 ? value - 97 + 10 : 0;
         }
 
-        internal static MenuStream FindEditor(byte[] buffer, int length)
+        internal static MenuStream ClassifyKeyword(byte[] buffer, int length)
         {
             if (length > 0)
             {
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return MenuStream.firstManager;
         }
 
-        internal void QuoteVector()
+        internal void SkipWhiteSpace()
         {
             int value;
             do
@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal void GenerateAction()
+        internal void SkipLine()
         {
             int value;
             do
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             while (value != 10 && value != 13 && value != -1);
         }
 
-        internal int DisconnectDeployment(byte[] buffer, out MenuStream tokenType)
+        internal int ReadNumber(byte[] buffer, out MenuStream tokenType)
         {
             int length = 0;
             tokenType = MenuStream.captionHandle;
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return length;
         }
 
-        internal int CloneAssistant(byte[] buffer)
+        internal int ReadRegularCharacters(byte[] buffer)
         {
             int length = 0;
             bool finished = false;
@@ -292,9 +292,9 @@ namespace Mivoza.Pdf.Render.NetStandard
                     int high = -1;
                     int low = -1;
                     int first = this.stream.ReadByte();
-                    if (BuildDrive(first))
+                    if (IsHexDigit(first))
                     {
-                        high = ListStore(first) << 4;
+                        high = HexDigitValue(first) << 4;
                     }
                     else
                     {
@@ -313,9 +313,9 @@ namespace Mivoza.Pdf.Render.NetStandard
                     if (!finished && readLow)
                     {
                         int second = this.stream.ReadByte();
-                        if (BuildDrive(second))
+                        if (IsHexDigit(second))
                         {
-                            low = ListStore(second);
+                            low = HexDigitValue(second);
                         }
                         else
                         {
@@ -351,7 +351,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return length;
         }
 
-        internal int IncreaseQueue(byte[] buffer)
+        internal int ReadLiteralString(byte[] buffer)
         {
             int length = 0;
             int result = -1;
@@ -500,7 +500,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return result;
         }
 
-        internal int RemoveFunction(byte[] buffer)
+        internal int ReadHexString(byte[] buffer)
         {
             int length = 0;
             int result = -1;
@@ -542,12 +542,12 @@ namespace Mivoza.Pdf.Render.NetStandard
                     case 102:
                         if (hasHigh)
                         {
-                            buffer[length] = (byte)(high * 16 + ListStore(value));
+                            buffer[length] = (byte)(high * 16 + HexDigitValue(value));
                             ++length;
                         }
                         else
                         {
-                            high = ListStore(value);
+                            high = HexDigitValue(value);
                         }
 
                         hasHigh = !hasHigh;
@@ -576,7 +576,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return result;
         }
 
-        internal int ClearQueue(byte[] buffer, out MenuStream tokenType)
+        internal int ReadToken(byte[] buffer, out MenuStream tokenType)
         {
             int length = 0;
             int value = 0;
@@ -595,13 +595,13 @@ namespace Mivoza.Pdf.Render.NetStandard
                     case 12:
                     case 13:
                     case 32:
-                        this.QuoteVector();
+                        this.SkipWhiteSpace();
                         continue;
                     case 37:
-                        this.GenerateAction();
+                        this.SkipLine();
                         continue;
                     case 40:
-                        length = this.IncreaseQueue(buffer);
+                        length = this.ReadLiteralString(buffer);
                         tokenType = MenuStream.childCancel;
                         return length;
                     case 41:
@@ -622,10 +622,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                     case 56:
                     case 57:
                         this.stream.Seek(-1L, SeekOrigin.Current);
-                        length = this.DisconnectDeployment(buffer, out tokenType);
+                        length = this.ReadNumber(buffer, out tokenType);
                         return length;
                     case 47:
-                        length = this.CloneAssistant(buffer);
+                        length = this.ReadRegularCharacters(buffer);
                         tokenType = MenuStream.pathAvailable;
                         return length;
                     case 60:
@@ -637,7 +637,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                         else
                         {
                             this.stream.Seek(-1L, SeekOrigin.Current);
-                            length = this.RemoveFunction(buffer);
+                            length = this.ReadHexString(buffer);
                             tokenType = MenuStream.childCancel;
                         }
 
@@ -667,8 +667,8 @@ namespace Mivoza.Pdf.Render.NetStandard
                         return length;
                     default:
                         this.stream.Seek(-1L, SeekOrigin.Current);
-                        length = this.CloneAssistant(buffer);
-                        tokenType = FindEditor(buffer, length);
+                        length = this.ReadRegularCharacters(buffer);
+                        tokenType = ClassifyKeyword(buffer, length);
                         return length;
                 }
             }

@@ -349,7 +349,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			while (!fDone)
 			{
-				count = pr.ClearQueue(buf, out skip);
+				count = pr.ReadToken(buf, out skip);
 
 				if (count < 0 || skip == MenuStream.idList)
 				{
