@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Returns true only for the ASCII hex digits '0'-'9', 'A'-'F' and 'a'-'f'; both cases are
         /// accepted.
         /// </summary>
-        internal static bool SortCommand(int value)
+        internal static bool IsHexDigit(int value)
         {
             if (value >= 48 && value <= 57 || value >= 65 && value <= 70)
             {
@@ -32,9 +32,9 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// <summary>
         /// Gives the value of one ASCII hex digit. For example, 'B' (66) gives 66 - 65 + 10 = 11
         /// and 'f' (102) gives 15. Any byte that is not a hex digit gives 0, so callers check it
-        /// with SortCommand first.
+        /// with IsHexDigit first.
         /// </summary>
-        internal static int BatchBuildIcon(int value)
+        internal static int HexDigitValue(int value)
         {
             if (value >= 48 && value <= 57)
             {
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// match exactly, so "trueX" or "tru" is not a keyword. Anything else, including a length
         /// of 0, gives keywordsMap.
         /// </summary>
-        internal static StreamOptions ExtractProcess(byte[] buffer, int length)
+        internal static StreamOptions ClassifyKeyword(byte[] buffer, int length)
         {
             if (length > 0)
             {
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Skips bytes that AssistantSite.ExtractProcess accepts. The loop always reads one byte
         /// too many, so a single step back leaves that byte for the next read.
         /// </summary>
-        internal void DeleteBuilder()
+        internal void SkipWhiteSpace()
         {
             int input;
             bool isWhitespace;
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Skips a comment up to the end of its line. Reading stops after '\n' or '\r'. After
         /// "\r\n" the '\n' is left in the stream and is skipped later as whitespace.
         /// </summary>
-        internal void DisconnectOutline()
+        internal void SkipLine()
         {
             int intput;
             do
@@ -199,7 +199,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// " stores "-12.5", returns 5, and leaves the stream at the space. If the first byte
         /// cannot start a number, it is put back and 0 is returned.
         /// </summary>
-        internal int SortGroup(byte[] buffer, out StreamOptions tokenType)
+        internal int ReadNumber(byte[] buffer, out StreamOptions tokenType)
         {
             int v = 0;
             tokenType = StreamOptions.addressPosition;
@@ -338,7 +338,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// That byte is put back, so the caller still sees it. Reading also stops when the buffer
         /// is full.
         /// </summary>
-        internal int DeployDatabase(byte[] buffer)
+        internal int ReadRegularCharacters(byte[] buffer)
         {
             int v = 0;
             bool finished = false;
@@ -371,9 +371,9 @@ namespace Mivoza.Pdf.Render.NETStandard
                             if (input != -1)
                             {
 
-                                if (SortCommand(input))
+                                if (IsHexDigit(input))
                                 {
-                                    code1 = (BatchBuildIcon(input) << 4);
+                                    code1 = (HexDigitValue(input) << 4);
                                 }
                                 else
                                 {
@@ -401,9 +401,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                                 if (second != -1)
                                 {
-                                    if (SortCommand(second))
+                                    if (IsHexDigit(second))
                                     {
-                                        code2 = (BatchBuildIcon(second));
+                                        code2 = (HexDigitValue(second));
                                     }
                                     else
                                     {
@@ -472,7 +472,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// and is not stored. Setting v to buffer.Length leaves the loop, while result holds the
         /// count.
         /// </summary>
-        internal int EnableBookmark(byte[] buffer)
+        internal int ReadLiteralString(byte[] buffer)
         {
             int v = 0;
             int result = buffer.Length;
@@ -638,7 +638,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// byte: "&lt;48 65&gt;" gives 0x48, 0x65. Non-hex bytes such as whitespace are skipped.
         /// The closing '&gt;' is consumed and not stored.
         /// </summary>
-        internal int DisconnectDomain(byte[] buffer)
+        internal int ReadHexString(byte[] buffer)
         {
             int v = 0;
             int result = buffer.Length;
@@ -688,12 +688,12 @@ namespace Mivoza.Pdf.Render.NETStandard
                         // never stored.
                         if (finished)
                         {
-                            buffer[v] = (byte)((s << 4) + BatchBuildIcon(input));
+                            buffer[v] = (byte)((s << 4) + HexDigitValue(input));
                             v++;
                         }
                         else
                         {
-                            s = BatchBuildIcon(input);
+                            s = HexDigitValue(input);
 
                         }
 
@@ -725,7 +725,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// count is 0 for tokens with no content, such as brackets. End of stream gives
         /// childHandler with the count so far.
         /// </summary>
-        internal int OpenMemory(byte[] buffer, out StreamOptions tokenType)
+        internal int ReadToken(byte[] buffer, out StreamOptions tokenType)
         {
 
             int length = 0;
@@ -755,24 +755,24 @@ namespace Mivoza.Pdf.Render.NETStandard
                     case (byte)'\r':
                     case (byte)' ':
 
-                        DeleteBuilder();
+                        SkipWhiteSpace();
 
                         break;
                     case (byte)'%':
 
-                        DisconnectOutline();
+                        SkipLine();
 
                         break;
 
 
                     case (byte)'/':
-                        length = DeployDatabase(buffer);
+                        length = ReadRegularCharacters(buffer);
                         tokenType = StreamOptions.parentFont;
                         return length;
 
                     case (byte)'(':
 
-                        length = EnableBookmark(buffer);
+                        length = ReadLiteralString(buffer);
 
                         tokenType = StreamOptions.cancelPosition;
                         return length;
@@ -797,7 +797,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                             else
                             {
                                 stream.Seek(-1, SeekOrigin.Current);
-                                length = DisconnectDomain(buffer);
+                                length = ReadHexString(buffer);
 
 
                                 tokenType = StreamOptions.cancelPosition;
@@ -845,7 +845,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         return length;
 
-                    // The first byte is put back so that SortGroup sees the sign, digit or '.'
+                    // The first byte is put back so that ReadNumber sees the sign, digit or '.'
                     // itself.
                     case (byte)'-':
                     case (byte)'+':
@@ -863,7 +863,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         // number mode
                         stream.Seek(-1, SeekOrigin.Current); //rewind
-                        length = SortGroup(buffer, out tokenType);
+                        length = ReadNumber(buffer, out tokenType);
 
                         return length;
 
@@ -875,9 +875,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                         stream.Seek(-1, SeekOrigin.Current); //rewind
 
-                        length = DeployDatabase(buffer);
+                        length = ReadRegularCharacters(buffer);
 
-                        tokenType = ExtractProcess(buffer, length);
+                        tokenType = ClassifyKeyword(buffer, length);
                         return length;
                  
 

@@ -448,7 +448,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			while (endOfStream == false)
 			{
-				length = reader.OpenMemory(buffer, out bufferType);
+				length = reader.ReadToken(buffer, out bufferType);
 
 				if ((length < 0) || (bufferType == StreamOptions.childHandler))
 				{
