@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Composites ds onto source with a constant opacity. source is both read and written; ds
         /// is only read.
         /// </summary>
-        internal static void GenerateContext(PdfRenderingSurface source, PdfRenderingSurface ds, int globalAlpha, byte[] srcCoverage)
+        internal static void Composite(PdfRenderingSurface source, PdfRenderingSurface ds, int globalAlpha, byte[] srcCoverage)
         {
             int intersectionX, intersectionY, intersectionW, intersectionH;
             BoundingBox bbox = BoundingBox.Intersect(source.Bounds, ds.Bounds);
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 // Span reads take coordinates relative to the surface origin, so the absolute
                 // intersection position is shifted by the surface's X and Y.
                 ds.GetSpan(intersectionX - ds.X, intersectionY - ds.Y, intersectionW, dsBuf, 0);
-                DisconnectDeployment(source, intersectionX, intersectionY, dsBuf, 0,
+                CompositeRow(source, intersectionX, intersectionY, dsBuf, 0,
                     source.IncreaseConnection, intersectionW, globalAlpha, srcCoverage);
 
                 ++intersectionY;
@@ -86,19 +86,19 @@ namespace Mivoza.Pdf.Render.NetStandard
                 // When a color space is present, ds supplies one coverage byte per pixel, and
                 // srcCoverage holds the fill color with its alpha in the last byte.
                 if (source.ColorSpace != null)
-                    FindEditor(source, intersectionX, intersectionY, dsBuf, 0, source.IncreaseConnection, intersectionW, srcCoverage);
+                    FillThroughCoverage(source, intersectionX, intersectionY, dsBuf, 0, source.IncreaseConnection, intersectionW, srcCoverage);
                 else
-                    DisconnectDeployment(source, intersectionX, intersectionY, dsBuf, 0, source.IncreaseConnection, intersectionW, 255, srcCoverage);
+                    CompositeRow(source, intersectionX, intersectionY, dsBuf, 0, source.IncreaseConnection, intersectionW, 255, srcCoverage);
 
                 intersectionY++;
             }
         }
 
         /// <summary>
-        /// Same as GenerateContext, but the work is also clipped to a caller-supplied box. That box
+        /// Same as Composite, but the work is also clipped to a caller-supplied box. That box
         /// is narrowed in place against both surfaces.
         /// </summary>
-        internal static void ListStore(PdfRenderingSurface source, PdfRenderingSurface ds, int globalAlpha, BoundingBox bbox, byte[] srcCoverage)
+        internal static void CompositeClipped(PdfRenderingSurface source, PdfRenderingSurface ds, int globalAlpha, BoundingBox bbox, byte[] srcCoverage)
         {
             BoundingBox.Intersect(bbox, source.Bounds, ref bbox);
             BoundingBox.Intersect(bbox, ds.Bounds, ref bbox);
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             while (intersectionH-- > 0)
             {
                 ds.GetSpan(intersectionX - ds.X, intersectionY - ds.Y, intersectionW, dsBuf, 0);
-                DisconnectDeployment(source, intersectionX, intersectionY, dsBuf, 0,
+                CompositeRow(source, intersectionX, intersectionY, dsBuf, 0,
                     source.IncreaseConnection, intersectionW, globalAlpha, srcCoverage);
 
                 ++intersectionY;
@@ -127,19 +127,19 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Fills source with a solid color through a coverage mask. Only 4-byte and 2-byte pixels
         /// are handled; any other size throws.
         /// </summary>
-        internal static void FindEditor(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void FillThroughCoverage(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int sourceIncrement, int width, byte[] srcCoverage)
         {
             switch (sourceIncrement)
             {
                 case 4:
                     {
-                        GenerateAction(source, sourceX, sourceY, dsBuf, dsDisp, width, srcCoverage);
+                        Fill4BytePixelsThroughCoverage(source, sourceX, sourceY, dsBuf, dsDisp, width, srcCoverage);
                         break;
                     }
                 case 2:
                     {
-                        QuoteVector(source, sourceX, sourceY, dsBuf, dsDisp, width, srcCoverage);
+                        FillGrayAlphaThroughCoverage(source, sourceX, sourceY, dsBuf, dsDisp, width, srcCoverage);
                         break;
                     }
                 default:
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Gray plus alpha fill. srcCoverage[0] is the gray value and srcCoverage[1] the color's
         /// alpha; dsBuf holds one coverage byte per pixel.
         /// </summary>
-        internal static void QuoteVector(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void FillGrayAlphaThroughCoverage(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int width, byte[] srcCoverage)
         {
             // Adding the top bit maps 0..255 onto 0..256, so a later multiply followed by >>8
@@ -200,9 +200,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         /// <summary>
         /// Four-byte fill. srcCoverage holds three color bytes followed by the color's alpha; the
-        /// math is the same as in QuoteVector.
+        /// math is the same as in FillGrayAlphaThroughCoverage.
         /// </summary>
-        internal static void GenerateAction(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void Fill4BytePixelsThroughCoverage(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int width, byte[] srcCoverage)
         {
             int color = srcCoverage[3] + (srcCoverage[3] >> 7);
@@ -246,7 +246,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Dispatches on opacity and pixel size. Opacity 255 takes the plain paths, 1..254 the
         /// scaled paths, and 0 (or a negative value) does nothing at all.
         /// </summary>
-        internal static void DisconnectDeployment(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void CompositeRow(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int sourceIncrement, int width, int globalAlpha, byte[] srcCoverage)
         {
             if (globalAlpha == 255)
@@ -255,24 +255,24 @@ namespace Mivoza.Pdf.Render.NetStandard
                 {
                     case 1:
                         {
-                            CloneAssistant(source, sourceX, sourceY, dsBuf, dsDisp, width, srcCoverage);
+                            Composite1BytePixels(source, sourceX, sourceY, dsBuf, dsDisp, width, srcCoverage);
                             return;
                         }
                     case 2:
                         {
-                            IncreaseQueue(source, sourceX, sourceY, dsBuf, dsDisp, width, srcCoverage);
+                            Composite2BytePixels(source, sourceX, sourceY, dsBuf, dsDisp, width, srcCoverage);
                             return;
                         }
                     case 4:
                         {
-                            RemoveFunction(source, sourceX, sourceY, dsBuf, dsDisp, width, srcCoverage);
+                            Composite4BytePixels(source, sourceX, sourceY, dsBuf, dsDisp, width, srcCoverage);
                             return;
                         }
                     default:
                         {
                             // Generic path for pixel sizes other than 1, 2 or 4; it works one
                             // pixel at a time.
-                            ClearQueue(source, sourceX, sourceY, dsBuf, dsDisp, sourceIncrement, width, srcCoverage);
+                            CompositePixels(source, sourceX, sourceY, dsBuf, dsDisp, sourceIncrement, width, srcCoverage);
                             return;
                         }
                 }
@@ -283,17 +283,17 @@ namespace Mivoza.Pdf.Render.NetStandard
                 {
                     case 2:
                         {
-                            ConnectGroup(source, sourceX, sourceY, dsBuf, dsDisp, width, globalAlpha, srcCoverage);
+                            Composite2BytePixelsWithOpacity(source, sourceX, sourceY, dsBuf, dsDisp, width, globalAlpha, srcCoverage);
                             return;
                         }
                     case 4:
                         {
-                            AttachXmlFile(source, sourceX, sourceY, dsBuf, dsDisp, width, globalAlpha, srcCoverage);
+                            Composite4BytePixelsWithOpacity(source, sourceX, sourceY, dsBuf, dsDisp, width, globalAlpha, srcCoverage);
                             return;
                         }
                     default:
                         {
-                            IncreaseControl(source, sourceX, sourceY, dsBuf, dsDisp, sourceIncrement, width, globalAlpha, srcCoverage);
+                            CompositePixelsWithOpacity(source, sourceX, sourceY, dsBuf, dsDisp, sourceIncrement, width, globalAlpha, srcCoverage);
                             return;
                         }
                 }
@@ -304,7 +304,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// One-byte pixels. srcCoverage serves as the row buffer for source, so it must hold at
         /// least width bytes, and its original contents are overwritten.
         /// </summary>
-        internal static void CloneAssistant(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void Composite1BytePixels(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int width, byte[] srcCoverage)
         {
             int color = 0;
@@ -328,7 +328,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// of ds alpha, the form used for premultiplied data. srcCoverage must hold 2 * width
         /// bytes.
         /// </summary>
-        internal static void IncreaseQueue(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void Composite2BytePixels(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int width, byte[] srcCoverage)
         {
             int color = 0;
@@ -351,7 +351,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// <summary>
         /// Four-byte pixels, with alpha in the fourth byte; srcCoverage must hold 4 * width bytes.
         /// </summary>
-        internal static void RemoveFunction(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void Composite4BytePixels(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int width, byte[] srcCoverage)
         {
             int color = 0;
@@ -375,7 +375,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// result is built at offset 0, so srcCoverage needs at least 128 + sourceIncrement bytes
         /// and sourceIncrement must not exceed 128.
         /// </summary>
-        internal static void ClearQueue(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void CompositePixels(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int sourceIncrement, int width, byte[] srcCoverage)
         {
             int color = 0;
@@ -405,7 +405,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Two-byte pixels at partial opacity. The ds alpha is scaled by the global opacity once
         /// per pixel, and that weight is applied to both bytes.
         /// </summary>
-        internal static void ConnectGroup(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void Composite2BytePixelsWithOpacity(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int width, int globalAlpha, byte[] srcCoverage)
         {
             // Converted once, outside the loop, because it is constant for the whole row.
@@ -430,7 +430,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Four-byte pixels at partial opacity. srcCoverage holds a single pixel at a time, so it
         /// needs only 4 bytes here.
         /// </summary>
-        internal static void AttachXmlFile(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void Composite4BytePixelsWithOpacity(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int width, int globalAlpha, byte[] srcCoverage)
         {
             globalAlpha = DialogResolver.GenerateContext(globalAlpha);
@@ -454,9 +454,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         /// <summary>
         /// Generic pixel size at partial opacity, using the same offset-128 scratch layout as
-        /// ClearQueue.
+        /// CompositePixels.
         /// </summary>
-        internal static void IncreaseControl(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void CompositePixelsWithOpacity(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int sourceIncrement, int width, int globalAlpha, byte[] srcCoverage)
         {
             int index = 0;
@@ -487,7 +487,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Composites source onto dest through ts, a one-byte-per-pixel soft mask. Only the area
         /// common to all three surfaces is touched.
         /// </summary>
-        internal static void CloneDevice(PdfRenderingSurface dest, PdfRenderingSurface source, PdfRenderingSurface ts)
+        internal static void CompositeThroughSoftMask(PdfRenderingSurface dest, PdfRenderingSurface source, PdfRenderingSurface ts)
         {
             BoundingBox bbox = BoundingBox.Intersect(dest.Bounds, source.Bounds);
 
@@ -506,25 +506,25 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             while (intersectionH-- > 0)
             {
-                QuoteOutline(dest, source, ts, intersectionX, intersectionY, sourceIncrement, intersectionW);
+                CompositeRowThroughSoftMask(dest, source, ts, intersectionX, intersectionY, sourceIncrement, intersectionW);
                 ++intersectionY;
             }
         }
 
-        internal static void QuoteOutline(PdfRenderingSurface dest, PdfRenderingSurface source, PdfRenderingSurface ts, int sourceX,
+        internal static void CompositeRowThroughSoftMask(PdfRenderingSurface dest, PdfRenderingSurface source, PdfRenderingSurface ts, int sourceX,
             int sourceY, int sourceIncrement, int width)
         {
             if (sourceIncrement == 2)
             {
-                DisableEmulator(dest, source, ts, sourceX, sourceY, width);
+                Composite2BytePixelsThroughSoftMask(dest, source, ts, sourceX, sourceY, width);
             }
             else if (sourceIncrement == 4)
             {
-                AttachContext(dest, source, ts, sourceX, sourceY, width);
+                Composite4BytePixelsThroughSoftMask(dest, source, ts, sourceX, sourceY, width);
             }
             else
             {
-                TestContext(dest, source, ts, sourceX, sourceY, sourceIncrement, width);
+                CompositePixelsThroughSoftMask(dest, source, ts, sourceX, sourceY, sourceIncrement, width);
             }
         }
 
@@ -532,7 +532,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Two-byte pixels through the soft mask. Mask bytes pass through the same scaling as
         /// opacities, and each source byte is weighted by that mask value.
         /// </summary>
-        internal static void DisableEmulator(PdfRenderingSurface dest, PdfRenderingSurface source, PdfRenderingSurface ts, int sourceX,
+        internal static void Composite2BytePixelsThroughSoftMask(PdfRenderingSurface dest, PdfRenderingSurface source, PdfRenderingSurface ts, int sourceX,
             int sourceY, int width)
         {
             byte[] srcBuf = new byte[2];
@@ -571,7 +571,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Four-byte pixels through the soft mask. The whole row is read into buffers and written
         /// back with a single span call, so pixels the mask skips keep their dest values.
         /// </summary>
-        internal static void AttachContext(PdfRenderingSurface dest, PdfRenderingSurface source, PdfRenderingSurface ts, int sourceX,
+        internal static void Composite4BytePixelsThroughSoftMask(PdfRenderingSurface dest, PdfRenderingSurface source, PdfRenderingSurface ts, int sourceX,
             int sourceY, int width)
         {
             int softAlpha, aca;
@@ -644,7 +644,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Generic pixel size through the soft mask. The parameter named height is the number of
         /// pixels in the row.
         /// </summary>
-        internal static void TestContext(PdfRenderingSurface dest, PdfRenderingSurface source, PdfRenderingSurface ts,
+        internal static void CompositePixelsThroughSoftMask(PdfRenderingSurface dest, PdfRenderingSurface source, PdfRenderingSurface ts,
             int sourceX, int sourceY, int sourceIncrement, int height)
         {
             int softAlpha, aca;
@@ -687,7 +687,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// <summary>
         /// Composites ds onto source using a PDF blend mode. globalAlpha is not used on this path.
         /// </summary>
-        internal static void ChangeBookmark(PdfRenderingSurface source, PdfRenderingSurface ds, int globalAlpha, byte[] srcCoverage,
+        internal static void CompositeWithBlendMode(PdfRenderingSurface source, PdfRenderingSurface ds, int globalAlpha, byte[] srcCoverage,
             PdfBlendMode dsmodes)
         {
             int intersectionX, intersectionY, intersectionW, intersectionH;
@@ -709,7 +709,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 while (intersectionH-- > 0)
                 {
                     ds.GetSpan(intersectionX - ds.X, intersectionY - ds.Y, intersectionW, dsBuf, 0);
-                    ConnectConfig(source, intersectionX, intersectionY, dsBuf, 0,
+                    BlendNonSeparable(source, intersectionX, intersectionY, dsBuf, 0,
                         intersectionW, dsmodes, srcCoverage);
 
                     ++intersectionY;
@@ -720,7 +720,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 while (intersectionH-- > 0)
                 {
                     ds.GetSpan(intersectionX - ds.X, intersectionY - ds.Y, intersectionW, dsBuf, 0);
-                    ReduceEmulator(source, intersectionX, intersectionY, dsBuf, 0,
+                    BlendSeparable(source, intersectionX, intersectionY, dsBuf, 0,
                         intersectionW, dsmodes, srcCoverage);
 
                     ++intersectionY;
@@ -733,7 +733,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// pixel size comes from source. Colors are unpremultiplied, blended, then recombined using
         /// the union-of-alphas formula.
         /// </summary>
-        internal static void ReduceEmulator(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void BlendSeparable(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int sourceIncrement, PdfBlendMode dsmodes, byte[] srcCoverage)
         {
             int color = source.IncreaseConnection;
@@ -842,7 +842,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Non-separable blend for 4-byte pixels. Bytes 2, 1 and 0 are read as red, green and blue,
         /// in that order.
         /// </summary>
-        internal static void ConnectConfig(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
+        internal static void BlendNonSeparable(PdfRenderingSurface source, int sourceX, int sourceY, byte[] dsBuf, int dsDisp,
             int sourceIncrement, PdfBlendMode dsmodes, byte[] srcCoverage)
         {
             source.GetSpan(sourceX - source.X, sourceY - source.Y, sourceIncrement, srcCoverage, 0);
