@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			}
 		}
 
-		internal Mivoza.Pdf.Render.NETStandard.EditorAttribute OrderSolution
+		internal Mivoza.Pdf.Render.NETStandard.EditorAttribute PixelLayout
 		{
 			get
 			{
