@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		internal override int SearchIcon(int x, int y)
 		{
-			return ((PdfImageStream)this.filterHeader.ImageStream).Strips[0][y * this.filterHeader.Width + x];   
+			return ((PdfImageStream)this.image.ImageStream).Strips[0][y * this.image.Width + x];   
 		}
 	}
 }

@@ -8,8 +8,8 @@ namespace Mivoza.Pdf.Render.NETStandard
     /// </summary>
     internal class ConnectionContext
     {
-        protected AddinOptions containerInstance;
-        protected PdfVisualImage filterHeader;
+        protected AddinOptions scanner;
+        protected PdfVisualImage image;
 
         protected const int generatorCount = 1 << 8;
         protected const int currentTimer = 8;
@@ -22,14 +22,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         protected int messageAvailable;
 
-        protected byte activeOptions;
+        protected byte alpha;
 
 
         internal ConnectionContext(PdfVisualImage image, AddinOptions scanner, byte alpha)
         {
-            filterHeader = image;
-            this.containerInstance = scanner;
-            this.activeOptions = alpha;
+            this.image = image;
+            this.scanner = scanner;
+            this.alpha = alpha;
             // Sampling at pixel centres: the span start is offset by half a pixel in both axes.
             cancelPosition = childName = 0.5;
             // Subtracting 128 before splitting cell and fraction centres bilinear weights on
@@ -37,37 +37,37 @@ namespace Mivoza.Pdf.Render.NETStandard
             rootCancel = parentFont = generatorCount >> 1;
         }
 
-        internal AddinOptions AttachMenu
+        internal AddinOptions Scanner
         {
             get
             {
-                return containerInstance;
+                return scanner;
             }
             set
             {
-                containerInstance = value;
+                scanner = value;
             }
         }
 
-        internal PdfVisualImage SplitDockingPane
+        internal PdfVisualImage Image
         {
             get
             {
-                return filterHeader;
+                return image;
             }
         }
 
         /// <summary>
         /// Default samplers need no setup.
         /// </summary>
-        internal virtual void AttachCommand()
+        internal virtual void Prepare()
         {
         }
 
         /// <summary>
         /// Writes count ARGB values into pixels starting at offset for the device row y from x.
         /// </summary>
-        internal virtual void AddWindow(int[] pixels, int offset, int x, int y, int count)
+        internal virtual void GenerateSpan(int[] pixels, int offset, int x, int y, int count)
         {
         }
     }

@@ -14,18 +14,18 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.messageAvailable = 4;
         }
 
-        internal override void AddWindow(int[] pixels, int offset, int x, int y, int count)
+        internal override void GenerateSpan(int[] pixels, int offset, int x, int y, int count)
         {
-            containerInstance.SortGroup(x + this.cancelPosition, y + this.childName, count);
-            byte[] data = ((PdfImageStream)this.filterHeader.ImageStream).Strips[0];
-            int width = filterHeader.Width;
-            int height = filterHeader.Height;
+            scanner.SortGroup(x + this.cancelPosition, y + this.childName, count);
+            byte[] data = ((PdfImageStream)this.image.ImageStream).Strips[0];
+            int width = image.Width;
+            int height = image.Height;
             do
             {
                 int index;
                 int fx = 0;
                 int fy = 0;
-                containerInstance.DisconnectDomain(ref fx, ref fy);
+                scanner.DisconnectDomain(ref fx, ref fy);
                 int sx = fx >> 8;
                 int sy = fy >> 8;
                 if (sx < 0)
@@ -45,11 +45,11 @@ namespace Mivoza.Pdf.Render.NETStandard
                     sy = height - 1;
                 }
                 // The row is flipped from bottom-up to the stored top-down order.
-                index = ((filterHeader.Height - sy - 1) * width + sx) * this.messageAvailable;
+                index = ((image.Height - sy - 1) * width + sx) * this.messageAvailable;
                 // Alpha comes from the data; the constant alpha is not applied.
                 pixels[offset] = (data[index + 3] << 24) + (data[index] << 16) + (data[index + 1] << 8) + data[index + 2];
                 offset++;
-                containerInstance = AddinOptions.EnableBookmark(containerInstance);
+                scanner = AddinOptions.EnableBookmark(scanner);
                 count--;
             }
             while (count > 0);

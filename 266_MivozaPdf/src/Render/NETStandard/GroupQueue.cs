@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override int SearchIcon(int x, int y)
 		{
 			// Rows are exactly Width bytes long, with no padding.
-			return ((PdfImageStream)this.filterHeader.ImageStream).Strips[0][y * this.filterHeader.Width + x];   
+			return ((PdfImageStream)this.image.ImageStream).Strips[0][y * this.image.Width + x];   
 		}
     }
 }

@@ -27,18 +27,18 @@ namespace Mivoza.Pdf.Render.NETStandard
             return 0;
         }
 
-        internal override void AddWindow(int[] pixels, int offset, int x, int y, int count)
+        internal override void GenerateSpan(int[] pixels, int offset, int x, int y, int count)
         {
             // Sets up the stepper for this span once, then advances one device pixel per loop.
-            containerInstance.SortGroup(x + this.cancelPosition, y + this.childName, count);
-            int width = filterHeader.Width;
-            int height = filterHeader.Height;
+            scanner.SortGroup(x + this.cancelPosition, y + this.childName, count);
+            int width = image.Width;
+            int height = image.Height;
             int[] sums = new int[4];
             do
             {
                 int fx = 0;
                 int fy = 0;
-                containerInstance.DisconnectDomain(ref fx, ref fy);
+                scanner.DisconnectDomain(ref fx, ref fy);
                 // The result is the position relative to the pixel centre, so fraction 0 means
                 // exactly on cellX.
                 fx -= this.rootCancel;
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 }
                 // Image rows are stored top-down while sy counts up from the bottom, hence the
                 // flip.
-                index = SearchIcon(sx, filterHeader.Height - sy - 1);
+                index = SearchIcon(sx, image.Height - sy - 1);
                 // The four weights always add up to 65536. Example: fx=64, fy=128 gives 192*128,
                 // 64*128, 192*128, 64*128.
                 weight = (generatorCount - fx) * (generatorCount - fy);
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     sx = width - 1;
                 }
-                index = SearchIcon(sx, filterHeader.Height - sy - 1);
+                index = SearchIcon(sx, image.Height - sy - 1);
                 weight = fx * (generatorCount - fy);
                 sums[0] += weight * (childHandler[4 * index]);
                 sums[1] += weight * (childHandler[4 * index + 1]);
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     sy = height - 1;
                 }
-                index = SearchIcon(sx, filterHeader.Height - sy - 1);
+                index = SearchIcon(sx, image.Height - sy - 1);
                 weight = (generatorCount - fx) * fy;
                 sums[0] += weight * (childHandler[4 * index]);
                 sums[1] += weight * (childHandler[4 * index + 1]);
@@ -132,7 +132,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     sx = width - 1;
                 }
-                index = SearchIcon(sx, filterHeader.Height - sy - 1);
+                index = SearchIcon(sx, image.Height - sy - 1);
                 weight = fx * fy;
                 sums[0] += weight * (childHandler[4 * index]);
                 sums[1] += weight * (childHandler[4 * index + 1]);
@@ -140,10 +140,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                 sums[3] += weight * (childHandler[4 * index + 3]);
                 // Alpha is scaled by the constant alpha, with +255 then >>8 approximating /255:
                 // source 255 with alpha 255 gives 254.
-                pixels[offset] = ((255 + ((sums[3] >> 16) * activeOptions) >> 8) << 24) + ((sums[0] >> 16) << 16) + ((sums[1] >> 16) << 8) + (sums[2] >> 16);
+                pixels[offset] = ((255 + ((sums[3] >> 16) * alpha) >> 8) << 24) + ((sums[0] >> 16) << 16) + ((sums[1] >> 16) << 8) + (sums[2] >> 16);
                 offset++; 
                 // Moves both steppers to the next device pixel.
-                containerInstance = AddinOptions.EnableBookmark(containerInstance);   
+                scanner = AddinOptions.EnableBookmark(scanner);   
                 count--;
             }
             while (count > 0);

@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         internal override int SearchIcon(int x, int y)
         {
-            PdfImageStream pdfImageStream = (PdfImageStream)this.filterHeader.ImageStream;
+            PdfImageStream pdfImageStream = (PdfImageStream)this.image.ImageStream;
             byte[] data = pdfImageStream.Strips[0];
             int byteIndex = y * this.rowStride + x / this.pixelsPerByte;
             int pixelInByte = x % this.pixelsPerByte;

@@ -21,17 +21,17 @@ namespace Mivoza.Pdf.Render.NETStandard
             return 0;
         }
 
-        internal override void AddWindow(int[] pixels, int offset, int x, int y, int count)
+        internal override void GenerateSpan(int[] pixels, int offset, int x, int y, int count)
         {
-            containerInstance.SortGroup(x + this.cancelPosition, y + this.childName, count);
-            int width = filterHeader.Width;
-            int height = filterHeader.Height;
+            scanner.SortGroup(x + this.cancelPosition, y + this.childName, count);
+            int width = image.Width;
+            int height = image.Height;
             do
             {
                 int index;
                 int fx = 0;
                 int fy = 0;
-                containerInstance.DisconnectDomain(ref fx, ref fy);
+                scanner.DisconnectDomain(ref fx, ref fy);
                 // Without the half-pixel bias this floors to the pixel that contains the sample
                 // point.
                 int sx = fx >> 8;
@@ -53,11 +53,11 @@ namespace Mivoza.Pdf.Render.NETStandard
                     sy = height - 1;
                 }
                 // Rows are flipped because the data is stored top-down.
-                index = SearchIcon(sx, filterHeader.Height - sy - 1);
+                index = SearchIcon(sx, image.Height - sy - 1);
                 // Uses the palette's alpha as is; the constant alpha is not applied.
                 pixels[offset] = (childHandler[4 * index + 3] << 24) + (childHandler[4 * index] << 16) + (childHandler[4 * index + 1] << 8) + childHandler[4 * index + 2];
                 offset++;
-                containerInstance = AddinOptions.EnableBookmark(containerInstance);
+                scanner = AddinOptions.EnableBookmark(scanner);
                 count--;
             }
             while (count > 0);

@@ -270,15 +270,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 			PdfMatrix imageMatrix = new PdfMatrix(currentMatrix);
 			// Images are drawn on the unit square; scaling by the reciprocal size and inverting
 			// maps device pixels back to image pixels.
-			imageMatrix.Multiply(PdfMatrix.ScaledMatrix(1.0 / image.SplitDockingPane.Width, 1.0 / image.SplitDockingPane.Height));
+			imageMatrix.Multiply(PdfMatrix.ScaledMatrix(1.0 / image.Image.Width, 1.0 / image.Image.Height));
 			imageMatrix.Invert();
-			image.AttachMenu = new AddinOptions(imageMatrix);
+			image.Scanner = new AddinOptions(imageMatrix);
 			if (mask != null) {
 				PdfMatrix maskMatrix = new PdfMatrix(currentMatrix);
-				maskMatrix.Multiply(PdfMatrix.ScaledMatrix(1.0 / mask.SplitDockingPane.Width, 1.0 / mask.SplitDockingPane.Height));
+				maskMatrix.Multiply(PdfMatrix.ScaledMatrix(1.0 / mask.Image.Width, 1.0 / mask.Image.Height));
 				maskMatrix.Invert();
-				mask.AttachMenu = new AddinOptions(maskMatrix);
-				mask.AttachCommand();
+				mask.Scanner = new AddinOptions(maskMatrix);
+				mask.Prepare();
 			}
 			edgeBuffer.Rewind();
 			GraphicPath unitSquare = new GraphicPath();

@@ -14,19 +14,19 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.messageAvailable = 3;
         }
 
-        internal override void AddWindow(int[] pixels, int offset, int x, int y, int count)
+        internal override void GenerateSpan(int[] pixels, int offset, int x, int y, int count)
         {
-            containerInstance.SortGroup(x + this.cancelPosition, y + this.childName, count);
-            byte[] data = ((PdfImageStream)this.filterHeader.ImageStream).Strips[0];
-            int width = filterHeader.Width;
-            int height = filterHeader.Height;
+            scanner.SortGroup(x + this.cancelPosition, y + this.childName, count);
+            byte[] data = ((PdfImageStream)this.image.ImageStream).Strips[0];
+            int width = image.Width;
+            int height = image.Height;
             int[] sums = new int[3];
             do
             {
                 int index;
                 int fx = 0;
                 int fy = 0;
-                containerInstance.DisconnectDomain(ref fx, ref fy);
+                scanner.DisconnectDomain(ref fx, ref fy);
                 fx -= this.rootCancel;
                 fy -= this.parentFont;
                 int cellX = fx >> 8;
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                     sy = height - 1;
                 }
                 // Stored rows are top-down, so the row index is flipped; three bytes per pixel.
-                index = ((filterHeader.Height - sy - 1) * width + sx) * this.messageAvailable;
+                index = ((image.Height - sy - 1) * width + sx) * this.messageAvailable;
                 weight = (generatorCount - fx) * (generatorCount - fy);
                 sums[0] += weight * (data[index++]);
                 sums[1] += weight * (data[index++]);
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     sx = width - 1;
                 }
-                index = ((filterHeader.Height - sy - 1) * width + sx) * this.messageAvailable;
+                index = ((image.Height - sy - 1) * width + sx) * this.messageAvailable;
                 weight = fx * (generatorCount - fy);
                 sums[0] += weight * (data[index++]);
                 sums[1] += weight * (data[index++]);
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     sy = height - 1;
                 }
-                index = ((filterHeader.Height - sy - 1) * width + sx) * this.messageAvailable;
+                index = ((image.Height - sy - 1) * width + sx) * this.messageAvailable;
                 // Bottom-left weight; the four weights always total 65536, for example 256*256
                 // when fx and fy are both 0.
                 weight = (generatorCount - fx) * fy;
@@ -108,15 +108,15 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     sx = width - 1;
                 }
-                index = ((filterHeader.Height - sy - 1) * width + sx) * this.messageAvailable;
+                index = ((image.Height - sy - 1) * width + sx) * this.messageAvailable;
                 weight = fx * fy;
                 sums[0] += weight * (data[index++]);
                 sums[1] += weight * (data[index++]);
                 sums[2] += weight * (data[index]);
                 // Alpha is the constant alpha, unscaled; there is no alpha channel in the data.
-                pixels[offset] = (this.activeOptions << 24) + ((sums[0] >> 16) << 16) + ((sums[1] >> 16) << 8) + (sums[2] >> 16);
+                pixels[offset] = (this.alpha << 24) + ((sums[0] >> 16) << 16) + ((sums[1] >> 16) << 8) + (sums[2] >> 16);
                 offset++;
-                containerInstance = AddinOptions.EnableBookmark(containerInstance);
+                scanner = AddinOptions.EnableBookmark(scanner);
                 count--;
             }
             while (count > 0);

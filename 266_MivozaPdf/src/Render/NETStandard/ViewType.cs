@@ -14,18 +14,18 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.messageAvailable = 3;
         }
 
-        internal override void AddWindow(int[] pixels, int offset, int x, int y, int count)
+        internal override void GenerateSpan(int[] pixels, int offset, int x, int y, int count)
         {
-            containerInstance.SortGroup(x + this.cancelPosition, y + this.childName, count);
-            byte[] data = ((PdfImageStream)this.filterHeader.ImageStream).Strips[0];
-            int width = filterHeader.Width;
-            int height = filterHeader.Height;
+            scanner.SortGroup(x + this.cancelPosition, y + this.childName, count);
+            byte[] data = ((PdfImageStream)this.image.ImageStream).Strips[0];
+            int width = image.Width;
+            int height = image.Height;
             do
             {
                 int index;
                 int fx = 0;
                 int fy = 0;
-                containerInstance.DisconnectDomain(ref fx, ref fy);
+                scanner.DisconnectDomain(ref fx, ref fy);
                 int sx = fx >> 8;
                 int sy = fy >> 8;
                 if (sx < 0)
@@ -45,10 +45,10 @@ namespace Mivoza.Pdf.Render.NETStandard
                     sy = height - 1;
                 }
                 // The row is flipped to match the top-down storage.
-                index = ((filterHeader.Height - sy - 1) * width + sx) * this.messageAvailable;
-                pixels[offset] = (this.activeOptions << 24) + (data[index] << 16) + (data[index + 1] << 8) + data[index + 2];
+                index = ((image.Height - sy - 1) * width + sx) * this.messageAvailable;
+                pixels[offset] = (this.alpha << 24) + (data[index] << 16) + (data[index + 1] << 8) + data[index + 2];
                 offset++;
-                containerInstance = AddinOptions.EnableBookmark(containerInstance);
+                scanner = AddinOptions.EnableBookmark(scanner);
                 count--;
             }
             while (count > 0);

@@ -17,13 +17,13 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.childOutput = mask;
         }
 
-        internal override void AddWindow(int[] pixels, int offset, int x, int y, int count)
+        internal override void GenerateSpan(int[] pixels, int offset, int x, int y, int count)
         {
-            containerInstance.SortGroup(x + this.cancelPosition, y + this.childName, count);
+            scanner.SortGroup(x + this.cancelPosition, y + this.childName, count);
             // Only the first strip is read, so all pixel data must sit there.
-            byte[] data = ((PdfImageStream)this.filterHeader.ImageStream).Strips[0];
-            int width = filterHeader.Width;
-            int height = filterHeader.Height;
+            byte[] data = ((PdfImageStream)this.image.ImageStream).Strips[0];
+            int width = image.Width;
+            int height = image.Height;
             int[] sums = new int[4];
             // Holds the mask span; it is allocated even when there is no mask.
             int[] maskPixels = new int[count];
@@ -33,13 +33,13 @@ namespace Mivoza.Pdf.Render.NETStandard
             {
                 // The mask is sampled over the same span first, because its values replace the
                 // alpha afterwards.
-                this.childOutput.AddWindow(maskPixels, 0, x, y, count);
+                this.childOutput.GenerateSpan(maskPixels, 0, x, y, count);
             }
             do
             {
                 int fx = 0;
                 int fy = 0;
-                containerInstance.DisconnectDomain(ref fx, ref fy);
+                scanner.DisconnectDomain(ref fx, ref fy);
                 fx -= this.rootCancel;
                 fy -= this.parentFont;
                 int cellX = fx >> 8;
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 }
                 // Byte offset of the pixel: the row flipped from the bottom, times four bytes per
                 // pixel.
-                index = ((filterHeader.Height - sy - 1) * width + sx) * this.messageAvailable;
+                index = ((image.Height - sy - 1) * width + sx) * this.messageAvailable;
                 // The four corner weights always sum to 65536, and >>16 then brings each sum back
                 // to 0..255.
                 weight = (generatorCount - fx) * (generatorCount - fy);
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     sx = width - 1;
                 }
-                index = ((filterHeader.Height - sy - 1) * width + sx) * this.messageAvailable;
+                index = ((image.Height - sy - 1) * width + sx) * this.messageAvailable;
                 weight = fx * (generatorCount - fy);
                 sums[0] += weight * (data[index++]);
                 sums[1] += weight * (data[index++]);
@@ -109,7 +109,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     sy = height - 1;
                 }
-                index = ((filterHeader.Height - sy - 1) * width + sx) * this.messageAvailable;
+                index = ((image.Height - sy - 1) * width + sx) * this.messageAvailable;
                 weight = (generatorCount - fx) * fy;
                 sums[0] += weight * (data[index++]);
                 sums[1] += weight * (data[index++]);
@@ -124,16 +124,16 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     sx = width - 1;
                 }
-                index = ((filterHeader.Height - sy - 1) * width + sx) * this.messageAvailable;
+                index = ((image.Height - sy - 1) * width + sx) * this.messageAvailable;
                 weight = fx * fy;
                 sums[0] += weight * (data[index++]);
                 sums[1] += weight * (data[index++]);
                 sums[2] += weight * (data[index++]);
                 sums[3] += weight * (data[index]);
                 // Alpha here is scaled with an exact /255, unlike the mask path below.
-                pixels[offset] = (((sums[3] >> 16) * activeOptions / 255) << 24) + ((sums[0] >> 16) << 16) + ((sums[1] >> 16) << 8) + (sums[2] >> 16);
+                pixels[offset] = (((sums[3] >> 16) * alpha / 255) << 24) + ((sums[0] >> 16) << 16) + ((sums[1] >> 16) << 8) + (sums[2] >> 16);
                 offset++;
-                containerInstance = AddinOptions.EnableBookmark(containerInstance);
+                scanner = AddinOptions.EnableBookmark(scanner);
                 count--;
             }
             while (count > 0);
@@ -143,7 +143,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     // Keeps the RGB bits, and replaces alpha with the mask's low byte scaled by
                     // the constant alpha.
-                    pixels[start + i] = (pixels[start + i] & 16777215) + ((((maskPixels[i] & 255) * activeOptions + 255) >> 8) << 24);
+                    pixels[start + i] = (pixels[start + i] & 16777215) + ((((maskPixels[i] & 255) * alpha + 255) >> 8) << 24);
                 }
             }
         }
