@@ -23,10 +23,10 @@ namespace Mivoza.Pdf.Render.NETStandard
         private AddinOptions(PdfMatrix matrix, double x, double y, int count)
             : this(matrix)
         {
-            SortGroup(x, y, count);
+            Begin(x, y, count);
         }
 
-        internal PdfMatrix DisconnectOutline
+        internal PdfMatrix Matrix
         {
             get
             {
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             }
         }
 
-        internal void SortGroup(double x, double y, int count)
+        internal void Begin(double x, double y, int count)
         {
             double tx = x;
             double ty = y;
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// <summary>
         /// Restarts stepping from the current position towards a new end point.
         /// </summary>
-        internal void DeployDatabase(double x, double y, int count)
+        internal void Resynchronize(double x, double y, int count)
         {
             this.matrix.TransformPoint(ref x, ref y);
             stepperX = new ToolboxType(stepperX.EnableBookmark, (int)((x * fixedScale) + 0.5), count);
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Advances both steppers in place and returns the same instance.
         /// </summary>
         [SpecialName]
-        public static AddinOptions EnableBookmark(AddinOptions options)
+        public static AddinOptions Next(AddinOptions options)
         {
             options.stepperX = ToolboxType.DisconnectDomain(options.stepperX);
             options.stepperY = ToolboxType.DisconnectDomain(options.stepperY);
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// <summary>
         /// Reports the current source position in 1/256 pixel units.
         /// </summary>
-        internal void DisconnectDomain(ref int x, ref int y)
+        internal void GetCoordinates(ref int x, ref int y)
         {
             x = stepperX.EnableBookmark;
             y = stepperY.EnableBookmark;

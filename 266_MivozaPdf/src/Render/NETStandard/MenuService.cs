@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         internal override void GenerateSpan(int[] pixels, int offset, int x, int y, int count)
         {
             // Sets up the stepper for this span once, then advances one device pixel per loop.
-            scanner.SortGroup(x + this.cancelPosition, y + this.childName, count);
+            scanner.Begin(x + this.cancelPosition, y + this.childName, count);
             int width = image.Width;
             int height = image.Height;
             int[] sums = new int[4];
@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             {
                 int fx = 0;
                 int fy = 0;
-                scanner.DisconnectDomain(ref fx, ref fy);
+                scanner.GetCoordinates(ref fx, ref fy);
                 // The result is the position relative to the pixel centre, so fraction 0 means
                 // exactly on cellX.
                 fx -= this.rootCancel;
@@ -143,7 +143,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 pixels[offset] = ((255 + ((sums[3] >> 16) * alpha) >> 8) << 24) + ((sums[0] >> 16) << 16) + ((sums[1] >> 16) << 8) + (sums[2] >> 16);
                 offset++; 
                 // Moves both steppers to the next device pixel.
-                scanner = AddinOptions.EnableBookmark(scanner);   
+                scanner = AddinOptions.Next(scanner);   
                 count--;
             }
             while (count > 0);

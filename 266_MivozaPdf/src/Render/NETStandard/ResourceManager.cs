@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         internal override void GenerateSpan(int[] pixels, int offset, int x, int y, int count)
         {
-            scanner.SortGroup(x + this.cancelPosition, y + this.childName, count);
+            scanner.Begin(x + this.cancelPosition, y + this.childName, count);
             int width = image.Width;
             int height = image.Height;
             do
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 int index;
                 int fx = 0;
                 int fy = 0;
-                scanner.DisconnectDomain(ref fx, ref fy);
+                scanner.GetCoordinates(ref fx, ref fy);
                 // Without the half-pixel bias this floors to the pixel that contains the sample
                 // point.
                 int sx = fx >> 8;
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 // Uses the palette's alpha as is; the constant alpha is not applied.
                 pixels[offset] = (childHandler[4 * index + 3] << 24) + (childHandler[4 * index] << 16) + (childHandler[4 * index + 1] << 8) + childHandler[4 * index + 2];
                 offset++;
-                scanner = AddinOptions.EnableBookmark(scanner);
+                scanner = AddinOptions.Next(scanner);
                 count--;
             }
             while (count > 0);

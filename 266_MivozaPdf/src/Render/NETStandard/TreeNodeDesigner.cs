@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         internal override void GenerateSpan(int[] pixels, int offset, int x, int y, int count)
         {
-            scanner.SortGroup(x + this.cancelPosition, y + this.childName, count);
+            scanner.Begin(x + this.cancelPosition, y + this.childName, count);
             byte[] data = ((PdfImageStream)this.image.ImageStream).Strips[0];
             int width = image.Width;
             int height = image.Height;
@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 int index;
                 int fx = 0;
                 int fy = 0;
-                scanner.DisconnectDomain(ref fx, ref fy);
+                scanner.GetCoordinates(ref fx, ref fy);
                 fx -= this.rootCancel;
                 fy -= this.parentFont;
                 int cellX = fx >> 8;
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 // Alpha is the constant alpha, unscaled; there is no alpha channel in the data.
                 pixels[offset] = (this.alpha << 24) + ((sums[0] >> 16) << 16) + ((sums[1] >> 16) << 8) + (sums[2] >> 16);
                 offset++;
-                scanner = AddinOptions.EnableBookmark(scanner);
+                scanner = AddinOptions.Next(scanner);
                 count--;
             }
             while (count > 0);

@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         internal override void GenerateSpan(int[] pixels, int offset, int x, int y, int count)
         {
-            scanner.SortGroup(x + this.cancelPosition, y + this.childName, count);
+            scanner.Begin(x + this.cancelPosition, y + this.childName, count);
             byte[] data = ((PdfImageStream)this.image.ImageStream).Strips[0];
             int width = image.Width;
             int height = image.Height;
@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 int index;
                 int fx = 0;
                 int fy = 0;
-                scanner.DisconnectDomain(ref fx, ref fy);
+                scanner.GetCoordinates(ref fx, ref fy);
                 int sx = fx >> 8;
                 int sy = fy >> 8;
                 if (sx < 0)
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 index = ((image.Height - sy - 1) * width + sx) * this.messageAvailable;
                 pixels[offset] = (this.alpha << 24) + (data[index] << 16) + (data[index + 1] << 8) + data[index + 2];
                 offset++;
-                scanner = AddinOptions.EnableBookmark(scanner);
+                scanner = AddinOptions.Next(scanner);
                 count--;
             }
             while (count > 0);

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         internal override void GenerateSpan(int[] pixels, int offset, int x, int y, int count)
         {
-            scanner.SortGroup(x + this.cancelPosition, y + this.childName, count);
+            scanner.Begin(x + this.cancelPosition, y + this.childName, count);
             // Only the first strip is read, so all pixel data must sit there.
             byte[] data = ((PdfImageStream)this.image.ImageStream).Strips[0];
             int width = image.Width;
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             {
                 int fx = 0;
                 int fy = 0;
-                scanner.DisconnectDomain(ref fx, ref fy);
+                scanner.GetCoordinates(ref fx, ref fy);
                 fx -= this.rootCancel;
                 fy -= this.parentFont;
                 int cellX = fx >> 8;
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 // Alpha here is scaled with an exact /255, unlike the mask path below.
                 pixels[offset] = (((sums[3] >> 16) * alpha / 255) << 24) + ((sums[0] >> 16) << 16) + ((sums[1] >> 16) << 8) + (sums[2] >> 16);
                 offset++;
-                scanner = AddinOptions.EnableBookmark(scanner);
+                scanner = AddinOptions.Next(scanner);
                 count--;
             }
             while (count > 0);
