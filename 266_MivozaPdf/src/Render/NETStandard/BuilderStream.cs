@@ -114,9 +114,9 @@ namespace Mivoza.Pdf.Render.NetStandard
             int segmentType;
             int fill_mode = 0;
 
-            captionHandle.CloneAssistant();
+            captionHandle.Rewind();
 
-            while (!DriveResolver.CloneDevice((segmentType = captionHandle.RemoveFunction(ref outPtX, ref outPtY, ref fill_mode))))
+            while (!DriveResolver.CloneDevice((segmentType = captionHandle.Vertex(ref outPtX, ref outPtY, ref fill_mode))))
             {
                 // When filterSet is on and points already exist, a segment that QuoteOutline
                 // reports on is stored as flag 2, so a curve continues the current path instead of
