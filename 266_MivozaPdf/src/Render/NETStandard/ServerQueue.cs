@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		private PdfFunction[] functions;
 		private BitStreamReader reader;
 
-		internal bool DisposeAddin
+		internal bool EndOfData
 		{
 			get
 			{
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		internal bool SortAspect(GraphicShading shading)
+		internal bool Initialize(GraphicShading shading)
 		{
 			if (!(shading.CosShading is PdfCosStream cosStream))
 			{
@@ -138,18 +138,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// <summary>
 		/// Reads one vertex in stream order (flag, coordinates, color) and returns its edge flag.
 		/// </summary>
-		internal int OrderTemplate(ServerScope vertex, PdfMatrix matrix)
+		internal int ReadVertex(ServerScope vertex, PdfMatrix matrix)
 		{
 			int result = ReadFlag();
-			ReadCoordinates(ref vertex.addressPosition, ref vertex.activeWrapper);
-			matrix.TransformPoint(ref vertex.addressPosition, ref vertex.activeWrapper);
-			ReadColor(ref vertex.activeSyncObject, ref vertex.previousValues, ref vertex.handlerLength);
+			ReadCoordinates(ref vertex.x, ref vertex.y);
+			matrix.TransformPoint(ref vertex.x, ref vertex.y);
+			ReadColor(ref vertex.red, ref vertex.green, ref vertex.blue);
 			// Each vertex starts on a byte boundary, so leftover bits are skipped.
 			reader.ByteAlign();
 			return result;
 		}
 
-		internal bool ShowAddin(ServerScope[] vertices, int start, int count, PdfMatrix matrix)
+		internal bool ReadVertices(ServerScope[] vertices, int start, int count, PdfMatrix matrix)
 		{
 			for (int i = start; i < start + count; i++)
 			{
@@ -158,9 +158,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					return false;
 				}
-				ReadCoordinates(ref vertices[i].addressPosition, ref vertices[i].activeWrapper);
-				matrix.TransformPoint(ref vertices[i].addressPosition, ref vertices[i].activeWrapper);
-				ReadColor(ref vertices[i].activeSyncObject, ref vertices[i].previousValues, ref vertices[i].handlerLength);
+				ReadCoordinates(ref vertices[i].x, ref vertices[i].y);
+				matrix.TransformPoint(ref vertices[i].x, ref vertices[i].y);
+				ReadColor(ref vertices[i].red, ref vertices[i].green, ref vertices[i].blue);
 				reader.ByteAlign();
 			}
 			return true;

@@ -7,10 +7,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 	/// </summary>
 	internal class ServerScope
 	{
-		internal double addressPosition ;
-		internal double activeWrapper ;
-		internal double activeSyncObject ;
-		internal double previousValues ;
-        internal double handlerLength ;
+		internal double x ;
+		internal double y ;
+		internal double red ;
+		internal double green ;
+        internal double blue ;
     }
 }

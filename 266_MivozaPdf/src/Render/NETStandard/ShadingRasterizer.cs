@@ -509,18 +509,18 @@ namespace Mivoza.Pdf.Render.NETStandard
         internal static void RenderFreeFormShading(GraphicShading shading, PdfStripRenderingSurface<int> surface, PdfMatrix matrix, int alpha)
         {
             ServerQueue reader = new ServerQueue();
-            if (!reader.SortAspect(shading))
+            if (!reader.Initialize(shading))
                 return;
             var triangle = new[] {new ServerScope(), new ServerScope(), new ServerScope()};
-            while (!reader.DisposeAddin)
+            while (!reader.EndOfData)
             {
                 ServerScope vertex = new ServerScope();
-                var edgeFlag = reader.OrderTemplate(vertex, matrix);
+                var edgeFlag = reader.ReadVertex(vertex, matrix);
                 if (edgeFlag == 0)
                 {
                     triangle[0] = vertex;
                     for (int i = 1; i < 3; i++)
-                        reader.OrderTemplate(triangle[i], matrix);
+                        reader.ReadVertex(triangle[i], matrix);
                 }
                 else
                 {
@@ -536,18 +536,18 @@ namespace Mivoza.Pdf.Render.NETStandard
         internal static void RenderFreeFormShading(GraphicShading shading, PdfStripRenderingSurface<byte> surface, PdfMatrix matrix, int alpha)
         {
             ServerQueue reader = new ServerQueue();
-            if (!reader.SortAspect(shading))
+            if (!reader.Initialize(shading))
                 return;
             var triangle = new[] {new ServerScope(), new ServerScope(), new ServerScope()};
-            while (!reader.DisposeAddin)
+            while (!reader.EndOfData)
             {
                 ServerScope vertex = new ServerScope();
-                var edgeFlag = reader.OrderTemplate(vertex, matrix);
+                var edgeFlag = reader.ReadVertex(vertex, matrix);
                 if (edgeFlag == 0)
                 {
                     triangle[0] = vertex;
                     for (int i = 1; i < 3; i++)
-                        reader.OrderTemplate(triangle[i], matrix);
+                        reader.ReadVertex(triangle[i], matrix);
                 }
                 else
                 {
@@ -566,19 +566,19 @@ namespace Mivoza.Pdf.Render.NETStandard
             if (verticesPerRow < 2 || verticesPerRow > int.MaxValue/2)
                 return;
             ServerQueue reader = new ServerQueue();
-            if (!reader.SortAspect(shading))
+            if (!reader.Initialize(shading))
                 return;
             ServerScope[] vertices = new ServerScope[verticesPerRow*2];
             for (int i = 0; i < vertices.Length; i++)
                 vertices[i] = new ServerScope();
-            if (!reader.ShowAddin(vertices, 0, verticesPerRow, matrix))
+            if (!reader.ReadVertices(vertices, 0, verticesPerRow, matrix))
                 return;
             int curr = 0;
             while (true)
             {
                 int index1 = curr*verticesPerRow;
                 int index2 = (1 - curr)*verticesPerRow;
-                if (!reader.ShowAddin(vertices, index2, verticesPerRow, matrix))
+                if (!reader.ReadVertices(vertices, index2, verticesPerRow, matrix))
                     return;
                 ServerScope[] tmp = new ServerScope[3];
                 for (int i = 1; i < verticesPerRow; i++)
@@ -600,19 +600,19 @@ namespace Mivoza.Pdf.Render.NETStandard
             if (verticesPerRow < 2 || verticesPerRow > int.MaxValue/2)
                 return;
             ServerQueue reader = new ServerQueue();
-            if (!reader.SortAspect(shading))
+            if (!reader.Initialize(shading))
                 return;
             var vertices = new ServerScope[verticesPerRow*2];
             for (int i = 0; i < vertices.Length; i++)
                 vertices[i] = new ServerScope();
-            if (!reader.ShowAddin(vertices, 0, verticesPerRow, matrix))
+            if (!reader.ReadVertices(vertices, 0, verticesPerRow, matrix))
                 return;
             int curr = 0;
             while (true)
             {
                 int index1 = curr*verticesPerRow;
                 int index2 = (1 - curr)*verticesPerRow;
-                if (!reader.ShowAddin(vertices, index2, verticesPerRow, matrix))
+                if (!reader.ReadVertices(vertices, index2, verticesPerRow, matrix))
                     return;
                 var tmp = new ServerScope[3];
                 for (int i = 1; i < verticesPerRow; i++)
@@ -630,14 +630,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         private static void FillTriangle(PdfStripRenderingSurface<int> surface, int alpha, ServerScope[] vertices)
         {
-            double yMin = vertices[0].activeWrapper;
-            double yMax = vertices[0].activeWrapper;
+            double yMin = vertices[0].y;
+            double yMax = vertices[0].y;
             for (int i = 1; i < 3; i++)
             {
-                if (yMin > vertices[i].activeWrapper)
-                    yMin = vertices[i].activeWrapper;
-                if (yMax < vertices[i].activeWrapper)
-                    yMax = vertices[i].activeWrapper;
+                if (yMin > vertices[i].y)
+                    yMin = vertices[i].y;
+                if (yMax < vertices[i].y)
+                    yMax = vertices[i].y;
             }
             if (yMin == yMax)
                 return;
@@ -667,12 +667,12 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     var from = vertices[i];
                     var to = vertices[(i + 1)%3];
-                    if (IntersectEdge(y, from.addressPosition, from.activeWrapper, to.addressPosition, to.activeWrapper, ref xbuf[count]))
+                    if (IntersectEdge(y, from.x, from.y, to.x, to.y, ref xbuf[count]))
                     {
-                        tbuf[count] = from.activeSyncObject + (to.activeSyncObject - from.activeSyncObject)*(y - from.activeWrapper)/(to.activeWrapper - from.activeWrapper);
-                        sbuf[count] = from.previousValues +
-                                      (to.previousValues - from.previousValues)*(y - from.activeWrapper)/(to.activeWrapper - from.activeWrapper);
-                        vbuf[count] = from.handlerLength + (to.handlerLength - from.handlerLength)*(y - from.activeWrapper)/(to.activeWrapper - from.activeWrapper);
+                        tbuf[count] = from.red + (to.red - from.red)*(y - from.y)/(to.y - from.y);
+                        sbuf[count] = from.green +
+                                      (to.green - from.green)*(y - from.y)/(to.y - from.y);
+                        vbuf[count] = from.blue + (to.blue - from.blue)*(y - from.y)/(to.y - from.y);
                         count++;
                     }
                 }
@@ -720,14 +720,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         private static void FillTriangle(PdfStripRenderingSurface<byte> surface, int alpha, ServerScope[] vertices)
         {
-            double yMin = vertices[0].activeWrapper;
-            double yMax = vertices[0].activeWrapper;
+            double yMin = vertices[0].y;
+            double yMax = vertices[0].y;
             for (int i = 1; i < 3; i++)
             {
-                if (yMin > vertices[i].activeWrapper)
-                    yMin = vertices[i].activeWrapper;
-                if (yMax < vertices[i].activeWrapper)
-                    yMax = vertices[i].activeWrapper;
+                if (yMin > vertices[i].y)
+                    yMin = vertices[i].y;
+                if (yMax < vertices[i].y)
+                    yMax = vertices[i].y;
             }
             if (yMin == yMax)
                 return;
@@ -757,12 +757,12 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     var from = vertices[i];
                     var to = vertices[(i + 1)%3];
-                    if (IntersectEdge(y, from.addressPosition, from.activeWrapper, to.addressPosition, to.activeWrapper, ref xbuf[count]))
+                    if (IntersectEdge(y, from.x, from.y, to.x, to.y, ref xbuf[count]))
                     {
-                        tbuf[count] = from.activeSyncObject + (to.activeSyncObject - from.activeSyncObject)*(y - from.activeWrapper)/(to.activeWrapper - from.activeWrapper);
-                        sbuf[count] = from.previousValues +
-                                      (to.previousValues - from.previousValues)*(y - from.activeWrapper)/(to.activeWrapper - from.activeWrapper);
-                        vbuf[count] = from.handlerLength + (to.handlerLength - from.handlerLength)*(y - from.activeWrapper)/(to.activeWrapper - from.activeWrapper);
+                        tbuf[count] = from.red + (to.red - from.red)*(y - from.y)/(to.y - from.y);
+                        sbuf[count] = from.green +
+                                      (to.green - from.green)*(y - from.y)/(to.y - from.y);
+                        vbuf[count] = from.blue + (to.blue - from.blue)*(y - from.y)/(to.y - from.y);
                         count++;
                     }
                 }
@@ -1105,18 +1105,18 @@ namespace Mivoza.Pdf.Render.NETStandard
         internal static void RenderFreeFormShading(GraphicShading shading, PdfRenderingSurface surface, PdfMatrix matrix, int alpha)
         {
             ServerQueue reader = new ServerQueue();
-            if (!reader.SortAspect(shading))
+            if (!reader.Initialize(shading))
                 return;
             var triangle = new[] {new ServerScope(), new ServerScope(), new ServerScope()};
-            while (!reader.DisposeAddin)
+            while (!reader.EndOfData)
             {
                 ServerScope vertex = new ServerScope();
-                var edgeFlag = reader.OrderTemplate(vertex, matrix);
+                var edgeFlag = reader.ReadVertex(vertex, matrix);
                 if (edgeFlag == 0)
                 {
                     triangle[0] = vertex;
                     for (int i = 1; i < 3; i++)
-                        reader.OrderTemplate(triangle[i], matrix);
+                        reader.ReadVertex(triangle[i], matrix);
                 }
                 else
                 {
@@ -1135,19 +1135,19 @@ namespace Mivoza.Pdf.Render.NETStandard
             if (verticesPerRow < 2 || verticesPerRow > int.MaxValue/2)
                 return;
             ServerQueue reader = new ServerQueue();
-            if (!reader.SortAspect(shading))
+            if (!reader.Initialize(shading))
                 return;
             ServerScope[] vertices = new ServerScope[verticesPerRow*2];
             for (int i = 0; i < vertices.Length; i++)
                 vertices[i] = new ServerScope();
-            if (!reader.ShowAddin(vertices, 0, verticesPerRow, matrix))
+            if (!reader.ReadVertices(vertices, 0, verticesPerRow, matrix))
                 return;
             int curr = 0;
             while (true)
             {
                 int index1 = curr*verticesPerRow;
                 int index2 = (1 - curr)*verticesPerRow;
-                if (!reader.ShowAddin(vertices, index2, verticesPerRow, matrix))
+                if (!reader.ReadVertices(vertices, index2, verticesPerRow, matrix))
                     return;
                 ServerScope[] tmp = new ServerScope[3];
                 for (int i = 1; i < verticesPerRow; i++)
@@ -1165,14 +1165,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         private static void FillTriangle(PdfRenderingSurface surface, int alpha, ServerScope[] vertices)
         {
-            double yMin = vertices[0].activeWrapper;
-            double yMax = vertices[0].activeWrapper;
+            double yMin = vertices[0].y;
+            double yMax = vertices[0].y;
             for (int i = 1; i < 3; i++)
             {
-                if (yMin > vertices[i].activeWrapper)
-                    yMin = vertices[i].activeWrapper;
-                if (yMax < vertices[i].activeWrapper)
-                    yMax = vertices[i].activeWrapper;
+                if (yMin > vertices[i].y)
+                    yMin = vertices[i].y;
+                if (yMax < vertices[i].y)
+                    yMax = vertices[i].y;
             }
             if (yMin == yMax)
                 return;
@@ -1223,12 +1223,12 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     var from = vertices[i];
                     var to = vertices[(i + 1)%3];
-                    if (IntersectEdge(y, from.addressPosition, from.activeWrapper, to.addressPosition, to.activeWrapper, ref xbuf[count]))
+                    if (IntersectEdge(y, from.x, from.y, to.x, to.y, ref xbuf[count]))
                     {
-                        tbuf[count] = from.activeSyncObject + (to.activeSyncObject - from.activeSyncObject)*(y - from.activeWrapper)/(to.activeWrapper - from.activeWrapper);
-                        sbuf[count] = from.previousValues +
-                                      (to.previousValues - from.previousValues)*(y - from.activeWrapper)/(to.activeWrapper - from.activeWrapper);
-                        vbuf[count] = from.handlerLength + (to.handlerLength - from.handlerLength)*(y - from.activeWrapper)/(to.activeWrapper - from.activeWrapper);
+                        tbuf[count] = from.red + (to.red - from.red)*(y - from.y)/(to.y - from.y);
+                        sbuf[count] = from.green +
+                                      (to.green - from.green)*(y - from.y)/(to.y - from.y);
+                        vbuf[count] = from.blue + (to.blue - from.blue)*(y - from.y)/(to.y - from.y);
                         count++;
                     }
                 }
