@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
 	class DockingPaneLoader
 	{
-		internal static SolutionContext AllocatePath(PdfCosDictionary addressPosition, PdfFontSubstitution activeWrapper)
+		internal static SolutionContext LoadSimpleFont(PdfCosDictionary addressPosition, PdfFontSubstitution activeWrapper)
 		{
 			// font name
 			string fontName = addressPosition.GetKeyValueAsString(PdfNames.BaseFont,
@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return menuInfo;
 		}
 
-		internal static SolutionContext SortCommand(PdfCosDictionary addressPosition, PdfFontSubstitution activeWrapper)
+		internal static SolutionContext LoadType0Font(PdfCosDictionary addressPosition, PdfFontSubstitution activeWrapper)
 		{
 			//Type0 Font Dictionary 
 			PdfCosArray descendantFonts = (addressPosition[PdfNames.DescendantFonts]) as PdfCosArray;
@@ -857,7 +857,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		}
 
 
-		internal static SolutionContext DisconnectDomain(PdfCosDictionary addressPosition)
+		internal static SolutionContext LoadType3Font(PdfCosDictionary addressPosition)
 		{
 			// try to get BaseFont name
 			string baseFont = addressPosition.GetKeyValueAsString(PdfNames.BaseFont, "");

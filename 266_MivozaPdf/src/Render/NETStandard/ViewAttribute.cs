@@ -1245,40 +1245,40 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					if (subtype.Value == "/Type0")
 					{
-						font = DockingPaneLoader.SortCommand(value, fontSubstitution);
+						font = DockingPaneLoader.LoadType0Font(value, fontSubstitution);
 					}
 					else if (subtype.Value == "/Type1")
 					{
-						font = DockingPaneLoader.AllocatePath(value, fontSubstitution);
+						font = DockingPaneLoader.LoadSimpleFont(value, fontSubstitution);
 					}
 					else if (subtype.Value == "/MMType1")
 					{
-						font = DockingPaneLoader.AllocatePath(value, fontSubstitution);
+						font = DockingPaneLoader.LoadSimpleFont(value, fontSubstitution);
 					}
 					else if (subtype.Value == "/TrueType")
 					{
-						font = DockingPaneLoader.AllocatePath(value, fontSubstitution);
+						font = DockingPaneLoader.LoadSimpleFont(value, fontSubstitution);
 					}
 					else if (subtype.Value == "/Type3")
 					{
-						font = DockingPaneLoader.DisconnectDomain(value);
+						font = DockingPaneLoader.LoadType3Font(value);
 					}
 					else
 					{
-						font = DockingPaneLoader.AllocatePath(value, fontSubstitution);
+						font = DockingPaneLoader.LoadSimpleFont(value, fontSubstitution);
 					}
 				}
 				else if (charProcs != null)
 				{
-					font = DockingPaneLoader.DisconnectDomain(value);
+					font = DockingPaneLoader.LoadType3Font(value);
 				}
 				else if (descendantFonts != null)
 				{
-					font = DockingPaneLoader.SortCommand(value, fontSubstitution);
+					font = DockingPaneLoader.LoadType0Font(value, fontSubstitution);
 				}
 				else
 				{
-					font = DockingPaneLoader.AllocatePath(value, fontSubstitution);
+					font = DockingPaneLoader.LoadSimpleFont(value, fontSubstitution);
 				}
 				if (font != null)
 				{
