@@ -198,7 +198,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         MemoryStream memoryStream = new MemoryStream(decodedBuffer);
 
                         PluginDictionary fontParser = new PluginDictionary();
-                        fontParser.LoadCondition(memoryStream, true);
+                        fontParser.Load(memoryStream, true);
                         domainParser = fontParser;
                     }
                 }
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         addressPosition.Position = position;
 
                         PluginDictionary fileParser = new PluginDictionary();
-                        fileParser.LoadCondition(addressPosition, true);
+                        fileParser.Load(addressPosition, true);
                         domainParser = fileParser;
                     }
                     else if (activeWrapper == "/CIDFontType0")

@@ -38,10 +38,10 @@ namespace Mivoza.Pdf.Render.NETStandard
             bool cidKeyed = top != null && top.activeOptions != 0xFFFF;
             if (cidKeyed && font.CopyDockingPane?.activeSyncObject != null)
                 gid = font.CopyDockingPane.DeleteBuilder((ushort)p0);
-            byte[] charString = font.RebuildDevice(gid);
+            byte[] charString = font.GetCharString(gid);
             if (charString == null)
                 return glyph;
-            fdIndex = cidKeyed ? font.ListGroup(gid) : -1;
+            fdIndex = cidKeyed ? font.GetFDSelectIndex(gid) : -1;
             path = new GraphicPath();
             Run(charString, 0);
             if (open)
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                             break;
                         int number = (int)stack[stack.Count - 1];
                         stack.RemoveAt(stack.Count - 1);
-                        byte[] subr = b0 == 10 ? font.CheckSymbol(fdIndex, number, true) : font.ListDeployment(number, true);
+                        byte[] subr = b0 == 10 ? font.GetLocalSubr(fdIndex, number, true) : font.GetGlobalSubr(number, true);
                         if (subr != null)
                             Run(subr, depth + 1);
                         break;

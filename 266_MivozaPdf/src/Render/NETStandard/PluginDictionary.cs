@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		internal void LoadCondition(Stream stream, bool isOpenType)
+		internal void Load(Stream stream, bool isOpenType)
 		{
 			int major = stream.ReadByte();
 			int minor = stream.ReadByte();
@@ -1024,7 +1024,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return o.ExtractProcess(glyphIndex);
 		}
 
-		internal int ListGroup(int cid)
+		internal int GetFDSelectIndex(int cid)
 		{
 			int sc = -1;
 
@@ -1039,7 +1039,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return sc;
 		}
 
-		internal byte[] RebuildDevice(int glyphIndex)
+		internal byte[] GetCharString(int glyphIndex)
 		{
 			byte[] rv = null;
 			if (glyphIndex >= 0)
@@ -1052,7 +1052,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return rv;
 		}
 
-		internal byte[] ListDeployment(int bias, bool bCalcBias)
+		internal byte[] GetGlobalSubr(int bias, bool bCalcBias)
 		{
 			byte[] rv = null;
 			if (mGlobalSubrs != null)
@@ -1084,7 +1084,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return rv;
 		}
 
-		public byte[] CheckSymbol(int nFDSelectIndex, int bias, bool bCalcBias)
+		public byte[] GetLocalSubr(int nFDSelectIndex, int bias, bool bCalcBias)
 		{
 			byte[] rv = null;
 			if (nFDSelectIndex >= 0)
@@ -1147,7 +1147,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return rv;
 		}
 
-		internal string DisconnectAddin(ushort glyphID)
+		internal string GetGlyphName(ushort glyphID)
 		{
 			string sRV = null;
 
@@ -1183,7 +1183,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			for (int j = 0; j < SearchNode; j++)
 			{
-				if (DisconnectAddin((ushort)j) == glyphName)
+				if (GetGlyphName((ushort)j) == glyphName)
 				{
 					return j;
 				}
@@ -1192,7 +1192,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return 0;
 		}
 
-		internal int EditDrive(int charCode)
+		internal int GetGlyphIndexForStandardCode(int charCode)
 		{
 			if (mCharset.activeWrapper != null)
 			{
