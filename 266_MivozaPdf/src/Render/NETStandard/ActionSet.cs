@@ -960,8 +960,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 				accentY = stack.PopBottom();
 				baseChar = (int)stack.PopBottom();
 				accentChar = (int)stack.PopBottom();
-				baseData = font.RemovePciture(baseChar);
-				accentData = font.RemovePciture(accentChar);
+				baseData = font.GetCharString(baseChar);
+				accentData = font.GetCharString(accentChar);
 			}
 		}
 
@@ -988,7 +988,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			subrCalls[subrNumber] = subrNumber;
 
-			byte[] subrData = font.QuoteTextFile(subrNumber);
+			byte[] subrData = font.GetSubr(subrNumber);
 
 			if (subrData != null)
 			{

@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		internal override OtfEncodingRecordTable[] ChangeStub => _encodingRecords;
 
 		// Determines whether specified stream could contains font program of postscript type 1 font program.
-		internal static bool FindDevice(Stream the41Device)
+		internal static bool IsType1FontProgram(Stream the41Device)
 		{
 			byte[] start = new byte[24];
 			the41Device.Read(start, 0, start.Length);
@@ -417,7 +417,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return programBytes;
 		}
 
-		internal byte[] RemovePciture(int characterCode)
+		internal byte[] GetCharString(int characterCode)
 		{
 			byte[] programBytes = null;
 
@@ -433,13 +433,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return programBytes;
 		}
 
-		internal byte[] QuoteTextFile(int subrIndex)
+		internal byte[] GetSubr(int subrIndex)
 		{
 			_subrsDictionary.TryGetValue(subrIndex, out var value);
 			return value;
 		}
 
-		internal void LoadCondition(Stream toLoadFrom)
+		internal void Load(Stream toLoadFrom)
 		{
 			byte[] buffer = new byte[16384];//buffer for font program cleartext.
 			int bytesBeforeStartOfEncryp = FindOffsetBeforeEncryp(toLoadFrom, buffer);

@@ -206,12 +206,12 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     addressPosition.Position = position;
 
-                    if (BookmarkInfo.FindDevice(addressPosition) == true)
+                    if (BookmarkInfo.IsType1FontProgram(addressPosition) == true)
                     {
                         addressPosition.Position = position;
 
                         BookmarkInfo cffParser = new BookmarkInfo();
-                        cffParser.LoadCondition(addressPosition);
+                        cffParser.Load(addressPosition);
                         domainParser = cffParser;
                     }
                     else if (activeWrapper == "/CIDFontType0C" || activeWrapper == "/Type1C" || activeWrapper == "/OpenType")
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                         addressPosition.Position = position;
 
                         BookmarkInfo cidParser = new BookmarkInfo();
-                        cidParser.LoadCondition(addressPosition);
+                        cidParser.Load(addressPosition);
                         domainParser = cidParser;
                     }
                     else
