@@ -6,12 +6,12 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Stretches 0..255 to 0..256, so 255 becomes 256 and a later &gt;&gt; 8 keeps full
         /// strength. 128 becomes 129.
         /// </summary>
-        internal static int AllocatePath(int value)
+        internal static int Stretch255To256(int value)
         {
             return value + (value >> 7);
         }
 
-        internal static int SortCommand(int value, int factor)
+        internal static int Scale(int value, int factor)
         {
             // Weight 256 returns the value unchanged, and 128 halves it.
             return (value * factor) >> 8;
@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// <summary>
         /// Each term truncates separately, so weights summing to 256 can come out one short.
         /// </summary>
-        internal static int BatchBuildIcon(int value1, int weight1, int value2, int weight2)
+        internal static int WeightedSum(int value1, int weight1, int value2, int weight2)
         {
             return ((value1 * weight1) >> 8) + ((value2 *
             weight2) >> 8);
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Moves from baseValue toward value by alpha/256. With value 200, base 100 and alpha 128
         /// the result is 150.
         /// </summary>
-        internal static int DisconnectOutline(int value, int baseValue, int alpha)
+        internal static int Lerp(int value, int baseValue, int alpha)
         {
             return (((((value - baseValue) * alpha) + (baseValue << 8)) >> 8));
         }
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Rounded value1 * value2 / 255 without division. 255 and 255 give 255, and 128 and 128
         /// give 64.
         /// </summary>
-        internal static int SortGroup(int value1, int value2)
+        internal static int Multiply(int value1, int value2)
         {
             int product = (value1 * value2) + 128;
             return ((product + (product >> 8)) >> 8);
@@ -73,31 +73,31 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// <summary>
         /// a + b - a*b/255, which never goes darker than either input.
         /// </summary>
-        internal static int DeployDatabase(int backdrop, int source)
+        internal static int Screen(int backdrop, int source)
         {
-            return backdrop + source - SortGroup(backdrop, source);
+            return backdrop + source - Multiply(backdrop, source);
         }
 
         /// <summary>
         /// Source 127 or below uses the product with the doubled source, and higher values use the
         /// other formula.
         /// </summary>
-        internal static int EnableBookmark(int backdrop, int source)
+        internal static int HardLight(int backdrop, int source)
         {
             int doubled = source << 1;
             if (source <= 127)
             {
-                return SortGroup(backdrop, doubled);
+                return Multiply(backdrop, doubled);
             }
 
-            return DeployDatabase(backdrop, doubled - 255);
+            return Screen(backdrop, doubled - 255);
         }
 
         /// <summary>
         /// Returns 0 for a black backdrop. Returns 255 once the backdrop reaches the inverted
         /// source, which also avoids a zero divisor when the source is 255.
         /// </summary>
-        internal static int DisconnectDomain(int backdrop, int source)
+        internal static int ColorDodge(int backdrop, int source)
         {
             source = 255 - source;
             if (backdrop == 0)
@@ -116,9 +116,9 @@ namespace Mivoza.Pdf.Render.NETStandard
         }
 
         /// <summary>
-        /// Mirror of DisconnectDomain on the inverted backdrop. A white backdrop gives 255.
+        /// Mirror of ColorDodge on the inverted backdrop. A white backdrop gives 255.
         /// </summary>
-        internal static int OpenMemory(int backdrop, int source)
+        internal static int ColorBurn(int backdrop, int source)
         {
             backdrop = 255 - backdrop;
             if (backdrop == 0)
@@ -137,25 +137,25 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Below 128 the backdrop is darkened. Otherwise it moves toward an approximate sqrt(255 *
         /// backdrop).
         /// </summary>
-        internal static int RemovePlugin(int backdrop, int source)
+        internal static int SoftLight(int backdrop, int source)
         {
             if (source < 128)
             {
-                return backdrop - SortGroup(SortGroup(255 - (source << 1), backdrop), 255 - backdrop);
+                return backdrop - Multiply(Multiply(255 - (source << 1), backdrop), 255 - backdrop);
             }
 
             int root;
             if (backdrop < 64)
             {
                 // Integer approximation of the root for small backdrops.
-                root = SortGroup(SortGroup((backdrop << 4) - 3060, backdrop) + 1020, backdrop);
+                root = Multiply(Multiply((backdrop << 4) - 3060, backdrop) + 1020, backdrop);
             }
             else
             {
                 root = (int)System.Math.Sqrt(((double)(255 * backdrop)));
             }
 
-            return backdrop + SortGroup((source << 1) - 255, root - backdrop);
+            return backdrop + Multiply((source << 1) - 255, root - backdrop);
         }
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// </summary>
         internal static void ConnectDatabase(int red1, int green1, int blue1, int red2, int green2, int blue2, out int resultRed, out int resultGreen, out int resultBlue)
         {
-            UncheckTreeNode(red2, green2, blue2, red1, green1, blue1, out resultRed, out resultGreen, out resultBlue);
+            SetLum(red2, green2, blue2, red1, green1, blue1, out resultRed, out resultGreen, out resultBlue);
 
         }
 
@@ -173,11 +173,11 @@ namespace Mivoza.Pdf.Render.NETStandard
         internal static void NavigateWindow(int red1, int green1, int blue1, int red2, int green2, int blue2, out int resultRed, out int resultGreen, out int resultBlue)
         {
             int tempRed, tempGreen, tempBlue;
-            UncheckTreeNode(red2, green2, blue2, red1, green1, blue1, out tempRed, out tempGreen, out tempBlue);
-            DisposeAddin(tempRed, tempGreen, tempBlue, red1, green1, blue1, out resultRed, out resultGreen, out resultBlue);
+            SetLum(red2, green2, blue2, red1, green1, blue1, out tempRed, out tempGreen, out tempBlue);
+            SetSat(tempRed, tempGreen, tempBlue, red1, green1, blue1, out resultRed, out resultGreen, out resultBlue);
         }
 
-        internal static void UncheckTreeNode(int red, int green, int blue, int lumRed, int lumGreen, int lumBlue, out int resultRed, out int resultGreen, out int resultBlue)
+        internal static void SetLum(int red, int green, int blue, int lumRed, int lumGreen, int lumBlue, out int resultRed, out int resultGreen, out int resultBlue)
         {
             // Luma weights 77, 151 and 28 total 256, and +128 rounds. Adding the same delta to
             // each channel shifts luminosity without changing hue.
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Gives the input colour the max-min spread of the sat colour. A grey input, where every
         /// channel is equal, returns that grey.
         /// </summary>
-        internal static void DisposeAddin(int red, int green, int blue, int satRed, int satGreen, int satBlue, out int resultRed, out int resultGreen, out int resultBlue)
+        internal static void SetSat(int red, int green, int blue, int satRed, int satGreen, int satBlue, out int resultRed, out int resultGreen, out int resultBlue)
         {
             int minValue = System.Math.Min(red, System.Math.Min(green, blue));
             int maxValue = System.Math.Max(red, System.Math.Max(green, blue));
