@@ -557,7 +557,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             captionHandle.FormatDrive = glyphOrder;
             // Simple fonts read one byte per code; the encoding name is kept on the CMap when one
             // was given.
-            captionHandle.SearchFile = NetworkAttribute.ChangeBookmark(true, 1);
+            captionHandle.SearchFile = NetworkAttribute.CreateIdentity(true, 1);
             if (encoding != null)
             {
                 captionHandle.SearchFile.DisconnectDeployment = encoding.Value;
@@ -647,15 +647,15 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 if (encodingName.Value == "/Identity-H")
                 {
-                    ret.SearchFile = NetworkAttribute.ChangeBookmark(true, 2);
+                    ret.SearchFile = NetworkAttribute.CreateIdentity(true, 2);
                 }
                 else if (encodingName.Value == "/Identity-V")
                 {
-                    ret.SearchFile = NetworkAttribute.ChangeBookmark(false, 2);
+                    ret.SearchFile = NetworkAttribute.CreateIdentity(false, 2);
                 }
                 else
                 {
-                    ret.SearchFile = NetworkAttribute.SearchControl(encodingName.Value);
+                    ret.SearchFile = NetworkAttribute.GetPredefined(encodingName.Value);
                 }
             }
             else if (lastColor is PdfCosStream)
@@ -668,17 +668,17 @@ namespace Mivoza.Pdf.Render.NetStandard
                     // two-byte identity map.
                     if (cmapNameObj.Value == "/GB-EUC-H")
                     {
-                        ret.SearchFile = NetworkAttribute.SearchControl("/GBK-EUC-H");
+                        ret.SearchFile = NetworkAttribute.GetPredefined("/GBK-EUC-H");
                     }
                     else if (cmapNameObj.Value == "/DLIdent-H")
                     {
-                        ret.SearchFile = NetworkAttribute.ChangeBookmark(true, 2);
+                        ret.SearchFile = NetworkAttribute.CreateIdentity(true, 2);
                     }
                 }
                 // Any other embedded CMap stream is parsed directly.
                 if (ret.SearchFile == null)
                 {
-                    ret.SearchFile = NetworkAttribute.ReduceEmulator(lastColor as PdfCosStream);
+                    ret.SearchFile = NetworkAttribute.Parse(lastColor as PdfCosStream);
                 }
             }
             var subtype = captionHandle.GetKeyValueAsString(PdfNames.Subtype, "");
@@ -713,19 +713,19 @@ namespace Mivoza.Pdf.Render.NetStandard
                 switch (fontcollectionRef)
                 {
                     case "Adobe-CNS1":
-                        ret.SortControl = NetworkAttribute.SearchControl("/Adobe-CNS1-UCS2");
+                        ret.SortControl = NetworkAttribute.GetPredefined("/Adobe-CNS1-UCS2");
                         break;
                     case "Adobe-GB1":
-                        ret.SortControl = NetworkAttribute.SearchControl("/Adobe-GB1-UCS2");
+                        ret.SortControl = NetworkAttribute.GetPredefined("/Adobe-GB1-UCS2");
                         break;
                     case "Adobe-Japan1":
-                        ret.SortControl = NetworkAttribute.SearchControl("/Adobe-Japan1-UCS2");
+                        ret.SortControl = NetworkAttribute.GetPredefined("/Adobe-Japan1-UCS2");
                         break;
                     case "Adobe-Japan2":
-                        ret.SortControl = NetworkAttribute.SearchControl("/Adobe-Japan2-UCS2");
+                        ret.SortControl = NetworkAttribute.GetPredefined("/Adobe-Japan2-UCS2");
                         break;
                     case "Adobe-Korea1":
-                        ret.SortControl = NetworkAttribute.SearchControl("/Adobe-Korea1-UCS2");
+                        ret.SortControl = NetworkAttribute.GetPredefined("/Adobe-Korea1-UCS2");
                         break;
                 }
             }

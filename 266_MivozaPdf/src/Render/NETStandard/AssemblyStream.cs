@@ -1290,8 +1290,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 			{
 				// Codes can span several bytes, and codeLength sets how far b moves. A negative
 				// glyph lookup skips drawing, but the bytes are still consumed.
-				code = state.UpdateAssembly.SearchFile.DisableEmulator(byteValue, b, out codeLength);
-				ii = state.UpdateAssembly.SearchFile.AttachContext(code);
+				code = state.UpdateAssembly.SearchFile.ReadCode(byteValue, b, out codeLength);
+				ii = state.UpdateAssembly.SearchFile.Lookup(code);
 				if (ii >= 0)
 				{
 					ShowGlyph(state, ii);

@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 		internal List<ushort> MapOutputBlock { get { return mapOutputBlock; } }
 
-		private bool AttachXmlFile(ushort value)
+		private bool AddOutputValue(ushort value)
 		{
 			if (mapOutputBlock.Count >= 65536)
 			{
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		internal void IncreaseControl(ushort startCode, ushort endCode, ReferenceInfo mappingType, ushort startOutput)
+		internal void AddMapping(ushort startCode, ushort endCode, ReferenceInfo mappingType, ushort startOutput)
 		{
 			if (startCode > endCode)
 				return;
@@ -66,8 +66,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			if (endCode - startCode > maxInRange)
 			{
-				IncreaseControl(startCode, (ushort)(startCode + maxInRange), mappingType, startOutput);
-				IncreaseControl((ushort)(startCode + maxInRange), endCode, mappingType, (ushort)(startOutput + maxInRange));
+				AddMapping(startCode, (ushort)(startCode + maxInRange), mappingType, startOutput);
+				AddMapping((ushort)(startCode + maxInRange), endCode, mappingType, (ushort)(startOutput + maxInRange));
 				return;
 			}
 
@@ -84,12 +84,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 		#region Internal Methods
 
-		internal void CloneDevice(ushort startCode, ushort endCode, ushort startOutput)
+		internal void AddRange(ushort startCode, ushort endCode, ushort startOutput)
 		{
-			IncreaseControl(startCode, endCode, endCode - startCode == 0 ? ReferenceInfo.captionHandle : ReferenceInfo.lastColor, startOutput);
+			AddMapping(startCode, endCode, endCode - startCode == 0 ? ReferenceInfo.captionHandle : ReferenceInfo.lastColor, startOutput);
 		}
 
-		internal void QuoteOutline()
+		internal void MergeMappings()
 		{
 			//merge adjoining mappings
 			if (mappings.Count > 1)
@@ -122,7 +122,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 								mappings[j].CloneAssistant == ReferenceInfo.captionHandle &&
 								mappings[j].DisconnectDeployment - mappings[i].QuoteVector <= 16383)
 							{
-								if (AttachXmlFile(mappings[j].IncreaseQueue))
+								if (AddOutputValue(mappings[j].IncreaseQueue))
 								{
 									mappings[i].GenerateAction = (ushort)(mappings[j].DisconnectDeployment - mappings[i].QuoteVector);
 								}
@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 						{
 							if (mappings[i].CloneAssistant == ReferenceInfo.captionHandle && mappings[j].CloneAssistant == ReferenceInfo.captionHandle)
 							{
-								if (AttachXmlFile(mappings[i].IncreaseQueue) && AttachXmlFile(mappings[j].IncreaseQueue))
+								if (AddOutputValue(mappings[i].IncreaseQueue) && AddOutputValue(mappings[j].IncreaseQueue))
 								{
 									mappings[i].CloneAssistant = ReferenceInfo.filterSet;
 									mappings[i].GenerateAction = (ushort)(mappings[j].DisconnectDeployment - mappings[i].QuoteVector);
@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 								&& mappings[j].CloneAssistant == ReferenceInfo.captionHandle &&
 								(mappings[j].DisconnectDeployment - mappings[i].QuoteVector <= 16383))
 							{
-								if (AttachXmlFile(mappings[j].IncreaseQueue))
+								if (AddOutputValue(mappings[j].IncreaseQueue))
 								{
 									mappings[i].GenerateAction = (ushort)(mappings[j].DisconnectDeployment - mappings[i].QuoteVector);
 								}
@@ -184,7 +184,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				}
 			}
 		}
-		internal int DisableEmulator(byte[] src, int srcOffset, out int cByteLength)
+		internal int ReadCode(byte[] src, int srcOffset, out int cByteLength)
 		{
 			int code = 0;
 			int b = 0;
@@ -212,7 +212,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return 0;
 		}
 
-		internal int AttachContext(int code)
+		internal int Lookup(int code)
 		{
 			int left = 0;
 			int right = mappings.Count - 1;
@@ -251,12 +251,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 			//perform lookahead using the useCMap
 			if (useCMap != null)
 			{
-				return useCMap.AttachContext(code);
+				return useCMap.Lookup(code);
 			}
 
 			return -1;
 		}
-		internal int TestContext(int code, int[] table)
+		internal int LookupAll(int code, int[] table)
 		{
 			int left = 0;
 			int right = mappings.Count - 1;
@@ -307,7 +307,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			//perform lookahead using the useCMap
 			if (useCMap != null)
 			{
-				return useCMap.TestContext(code, table);
+				return useCMap.LookupAll(code, table);
 			}
 
 			return 0;
@@ -318,20 +318,20 @@ namespace Mivoza.Pdf.Render.NetStandard
 		#region Internal Static Methods
 
 		//identity h/v based cmaps
-		internal static NetworkAttribute ChangeBookmark(bool horizontal, int byteCount)
+		internal static NetworkAttribute CreateIdentity(bool horizontal, int byteCount)
 		{
 			NetworkAttribute cmap = new NetworkAttribute();
 			cmap.Name = "Identity-" + (horizontal ? "H" : "V");
 			cmap.Horizontal = horizontal;
 
 			cmap.MapRanges.Add(new VectorAttribute((ushort)byteCount, 0, 0xFFFF));
-			cmap.CloneDevice(0, 0xFFFF, 0);
-			cmap.QuoteOutline();
+			cmap.AddRange(0, 0xFFFF, 0);
+			cmap.MergeMappings();
 
 			return cmap;
 		}
 
-		internal static NetworkAttribute ReduceEmulator(PdfCosStream cMapStream)
+		internal static NetworkAttribute Parse(PdfCosStream cMapStream)
 		{
 			NetworkAttribute cmap = new NetworkAttribute();
 
@@ -388,7 +388,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				}
 				else if (fUseCMapOp)
 				{
-					tokens[tnum++] = Action(buf, count);
+					tokens[tnum++] = BytesToCode(buf, count);
 					tokens[tnum++] = (ushort)count;
 
 					if (tnum == 4)
@@ -401,11 +401,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 				{
 					if (skip == MenuStream.childCancel)
 					{
-						tokens[tnum++] = Action(buf, count);
+						tokens[tnum++] = BytesToCode(buf, count);
 					}
 					else
 					{
-						tokens[tnum++] = (ushort)InsertDevice(buf, count);
+						tokens[tnum++] = (ushort)ParseDecimal(buf, count);
 					}
 
 					tokens[tnum++] = (ushort)count;
@@ -414,7 +414,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 					{
 						if (fVariableBytes1)
 						{
-							cmap.IncreaseControl(tokens[0], tokens[0], ReferenceInfo.captionHandle, tokens[2]);
+							cmap.AddMapping(tokens[0], tokens[0], ReferenceInfo.captionHandle, tokens[2]);
 
 							tnum = 0;
 						}
@@ -428,7 +428,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 					{
 						if (fVariableBytes2)
 						{
-							cmap.IncreaseControl(tokens[0], tokens[2], ReferenceInfo.lastColor, tokens[4]);
+							cmap.AddMapping(tokens[0], tokens[2], ReferenceInfo.lastColor, tokens[4]);
 						}
 
 						tnum = 0;
@@ -436,12 +436,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 				}
 			}
 
-			cmap.QuoteOutline();
+			cmap.MergeMappings();
 
 			return cmap;
 		}
 
-		private static int ConnectConfig(Stream stream, byte[] buf)
+		private static int ReadWord(Stream stream, byte[] buf)
 		{
 			int count = 0;
 			int b = 0;
@@ -468,7 +468,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			return count;
 		}
-		private static ushort Action(byte[] tokenText, int tokenLen)
+		private static ushort BytesToCode(byte[] tokenText, int tokenLen)
 		{
 			ushort value = 0;
 
@@ -484,7 +484,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return value;
 		}
 
-		private static int InsertDevice(byte[] tokenText, int tokenLen)
+		private static int ParseDecimal(byte[] tokenText, int tokenLen)
 		{
 			int value = 0;
 			int mul = 1;
@@ -498,7 +498,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return value;
 		}
 
-		internal static NetworkAttribute SearchControl(string value)
+		internal static NetworkAttribute GetPredefined(string value)
 		{
 			NetworkAttribute cmap = null;
 
