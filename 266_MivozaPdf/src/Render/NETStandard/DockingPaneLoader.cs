@@ -523,9 +523,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			addressPosition.SplitDockingPane = cmap_codes;
 
-			addressPosition.AttachCommand = FormLayout.ConnectProcess(true, 1);
+			addressPosition.AttachCommand = FormLayout.CreateIdentity(true, 1);
 			if (cosEncoding != null)
-				addressPosition.AttachCommand.SortGroup = cosEncoding.Value;
+				addressPosition.AttachCommand.Name = cosEncoding.Value;
 		}
 
 		static void DeployDatabase(SolutionContext addressPosition, PdfCosDictionary activeWrapper)
@@ -604,15 +604,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				if (cmapName.Value == "/Identity-H")
 				{
-					menuInfo.AttachCommand = FormLayout.ConnectProcess(true, 2);
+					menuInfo.AttachCommand = FormLayout.CreateIdentity(true, 2);
 				}
 				else if (cmapName.Value == "/Identity-V")
 				{
-					menuInfo.AttachCommand = FormLayout.ConnectProcess(false, 2);
+					menuInfo.AttachCommand = FormLayout.CreateIdentity(false, 2);
 				}
 				else
 				{
-					menuInfo.AttachCommand = FormLayout.OrderForm(cmapName.Value);
+					menuInfo.AttachCommand = FormLayout.GetPredefined(cmapName.Value);
 				}
 			}
 			else if (activeWrapper is PdfCosStream)
@@ -623,11 +623,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 					// GB-EUC-H is loaded as GBK-EUC-H.
 					if (enc.Value == "/GB-EUC-H")
 					{
-						menuInfo.AttachCommand = FormLayout.OrderForm("/GBK-EUC-H");
+						menuInfo.AttachCommand = FormLayout.GetPredefined("/GBK-EUC-H");
 					}
 					else if (enc.Value == "/DLIdent-H")
 					{
-						menuInfo.AttachCommand = FormLayout.ConnectProcess(true, 2);
+						menuInfo.AttachCommand = FormLayout.CreateIdentity(true, 2);
 					}
 				}
 
@@ -635,7 +635,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// from the stream itself.
 				if (menuInfo.AttachCommand == null)
 				{
-					menuInfo.AttachCommand = FormLayout.OrderTemplate(activeWrapper as PdfCosStream);
+					menuInfo.AttachCommand = FormLayout.Parse(activeWrapper as PdfCosStream);
 				}
 			}
 
@@ -674,25 +674,25 @@ namespace Mivoza.Pdf.Render.NETStandard
 				switch (registry)
 				{
 					case "Adobe-CNS1":
-						menuInfo.AttachMenu = FormLayout.OrderForm("/Adobe-CNS1-UCS2");
+						menuInfo.AttachMenu = FormLayout.GetPredefined("/Adobe-CNS1-UCS2");
 						break;
 					case "Adobe-GB1":
-						menuInfo.AttachMenu = FormLayout.OrderForm("/Adobe-GB1-UCS2");
+						menuInfo.AttachMenu = FormLayout.GetPredefined("/Adobe-GB1-UCS2");
 						break;
 					case "Adobe-Japan1":
-						menuInfo.AttachMenu = FormLayout.OrderForm("/Adobe-Japan1-UCS2");
+						menuInfo.AttachMenu = FormLayout.GetPredefined("/Adobe-Japan1-UCS2");
 						break;
 					case "Adobe-Japan2":
-						menuInfo.AttachMenu = FormLayout.OrderForm("/Adobe-Japan2-UCS2");
+						menuInfo.AttachMenu = FormLayout.GetPredefined("/Adobe-Japan2-UCS2");
 						break;
 					case "Adobe-Korea1":
-						menuInfo.AttachMenu = FormLayout.OrderForm("/Adobe-Korea1-UCS2");
+						menuInfo.AttachMenu = FormLayout.GetPredefined("/Adobe-Korea1-UCS2");
 						break;
 				}
 			}
 			// This dereferences AttachCommand, which is set only when Encoding is a name or a
 			// stream.
-			menuInfo.SearchIcon = menuInfo.AttachCommand.EnableBookmark;
+			menuInfo.SearchIcon = menuInfo.AttachCommand.Horizontal;
 
 			//9. For CIDFontType2 fonts, the CIDToGIDMap entry in the CIDFont dictionary shall be 
 			//examined

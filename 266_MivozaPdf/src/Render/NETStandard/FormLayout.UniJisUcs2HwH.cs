@@ -5,9 +5,9 @@ namespace Mivoza.Pdf.Render.NETStandard
         private static FormLayout InsertCondition()
         {
             FormLayout layout = new FormLayout();
-            layout.SortGroup = "UniJIS-UCS2-HW-H";
-            layout.EnableBookmark = true;
-            layout.DisconnectDomain.Add(new PluginContext(0, 0, 0));
+            layout.Name = "UniJIS-UCS2-HW-H";
+            layout.Horizontal = true;
+            layout.MapRanges.Add(new PluginContext(0, 0, 0));
 
             // Each row packs three values: start code, then a count shifted left two bits with a
             // two-bit ActivatorInfo kind in the low bits, then a target value. For example,
@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             for(int i = 0; i < Word.GetLength(0); i++)
             {
                 // Unpacking reverses the packing: >>2 recovers the count and &0x3 the kind.
-                layout.OpenMemory.Add(
+                layout.Mappings.Add(
                     new DeviceSet(
                         Word[i, 0],
                         (ushort)(Word[i, 1] >> 2 & 0xFFFF),
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                     )
                 );
             }
-            layout.RemovePlugin.AddRange(new ushort[]{ 0x0000 });
+            layout.MapOutputBlock.AddRange(new ushort[]{ 0x0000 });
             return layout;
         }
     }

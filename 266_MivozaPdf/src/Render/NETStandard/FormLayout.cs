@@ -10,92 +10,92 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
 	internal partial class FormLayout
 	{
-		private string addressPosition;
-		private FormLayout activeWrapper;
-		private bool activeSyncObject;
-		private List<PluginContext> previousValues;
-		private List<DeviceSet> handlerLength;
-		private List<ushort> outputCache;
+		private string name;
+		private FormLayout useCMap;
+		private bool horizontal;
+		private List<PluginContext> mapRanges;
+		private List<DeviceSet> mappings;
+		private List<ushort> mapOutputBlock;
 
 		internal FormLayout()
 		{
-			previousValues = new List<PluginContext>();
-			handlerLength = new List<DeviceSet>();
-			outputCache = new List<ushort>();
+			mapRanges = new List<PluginContext>();
+			mappings = new List<DeviceSet>();
+			mapOutputBlock = new List<ushort>();
 		}
 
-		internal string SortGroup
+		internal string Name
 		{
 			get
 			{
-				return addressPosition;
+				return name;
 			}
 			set
 			{
-				addressPosition = value;
+				name = value;
 			}
 		}
 
-		internal FormLayout DeployDatabase
+		internal FormLayout UseCMap
 		{
 			get
 			{
-				return activeWrapper;
+				return useCMap;
 			}
 			set
 			{
-				activeWrapper = value;
+				useCMap = value;
 			}
 		}
-		internal bool EnableBookmark
+		internal bool Horizontal
 		{
 			get
 			{
-				return activeSyncObject;
+				return horizontal;
 			}
 			set
 			{
-				activeSyncObject = value;
+				horizontal = value;
 			}
 		}
 
-		internal List<PluginContext> DisconnectDomain
+		internal List<PluginContext> MapRanges
 		{
 			get
 			{
-				return previousValues;
+				return mapRanges;
 			}
 		}
 
-		internal List<DeviceSet> OpenMemory
+		internal List<DeviceSet> Mappings
 		{
 			get
 			{
-				return handlerLength;
+				return mappings;
 			}
 		}
 
-		internal List<ushort> RemovePlugin
+		internal List<ushort> MapOutputBlock
 		{
 			get
 			{
-				return outputCache;
+				return mapOutputBlock;
 			}
 		}
 
-		private bool ConnectDatabase(ushort addressPosition)
+		private bool AddOutputValue(ushort addressPosition)
 		{
 			// The cache is indexed by ushort starts, so it is capped at 0x10000 entries.
-			if (outputCache.Count >= 0x10000)
+			if (mapOutputBlock.Count >= 0x10000)
 			{
 				return false;
 			}
 
-			outputCache.Add(addressPosition);
+			mapOutputBlock.Add(addressPosition);
 			return true;
 		}
 
-		internal void NavigateWindow(ushort addressPosition, ushort activeWrapper, ActivatorInfo activeSyncObject, ushort previousValues)
+		internal void AddMapping(ushort addressPosition, ushort activeWrapper, ActivatorInfo activeSyncObject, ushort previousValues)
 		{
 			if (addressPosition > activeWrapper)
 			{
@@ -107,8 +107,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// amount, because the merge step only widens an entry while its span stays within
 				// 0x3FFF. For example, 0x0000..0x8000 becomes 0x0000..0x3FFF and 0x3FFF..0x8000;
 				// the shared endpoint appears in both halves.
-				NavigateWindow(addressPosition, (ushort)(addressPosition + 0x3FFF), activeSyncObject, previousValues);
-				NavigateWindow((ushort)(addressPosition + 0x3FFF), activeWrapper, activeSyncObject, (ushort)(previousValues + 0x3FFF));
+				AddMapping(addressPosition, (ushort)(addressPosition + 0x3FFF), activeSyncObject, previousValues);
+				AddMapping((ushort)(addressPosition + 0x3FFF), activeWrapper, activeSyncObject, (ushort)(previousValues + 0x3FFF));
 				return;
 			}
 
@@ -117,24 +117,24 @@ namespace Mivoza.Pdf.Render.NETStandard
 			entry.DisconnectOutline = (ushort)(activeWrapper - addressPosition);
 			entry.DeployDatabase = activeSyncObject;
 			entry.EnableBookmark = previousValues;
-			handlerLength.Add(entry);
+			mappings.Add(entry);
 		}
 
-		internal void UncheckTreeNode(ushort addressPosition, ushort activeWrapper, ushort activeSyncObject)
+		internal void AddRange(ushort addressPosition, ushort activeWrapper, ushort activeSyncObject)
 		{
-			NavigateWindow(addressPosition, activeWrapper, ((activeWrapper - addressPosition) == 0 ? ActivatorInfo.addressPosition : ActivatorInfo.activeWrapper), activeSyncObject);
+			AddMapping(addressPosition, activeWrapper, ((activeWrapper - addressPosition) == 0 ? ActivatorInfo.addressPosition : ActivatorInfo.activeWrapper), activeSyncObject);
 		}
 
-		internal void DisposeAddin()
+		internal void MergeMappings()
 		{
-			if (handlerLength.Count <= 1)
+			if (mappings.Count <= 1)
 			{
 				return;
 			}
 
 			// Entries are sorted before merging, and only adjacent pairs are compared, so a merge
 			// can only join ranges that touch in code order.
-			handlerLength.Sort(DeviceSet.DisconnectDomain);
+			mappings.Sort(DeviceSet.DisconnectDomain);
 
 			int i1 = 0;
 
@@ -142,117 +142,117 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// The loop compacts the list in place: i1 marks the last kept entry and i2 the one
 			// being examined. The list is never truncated, so slots after i1 keep stale entries
 			// once merges occur.
-			DeviceSet entry = handlerLength[i2];
+			DeviceSet entry = mappings[i2];
 
-			while (i2 < handlerLength.Count)
+			while (i2 < mappings.Count)
 			{
 				// Entries of this kind are never merged; they are copied forward as they stand.
-				if (handlerLength[i2].DeployDatabase == ActivatorInfo.previousValues)
+				if (mappings[i2].DeployDatabase == ActivatorInfo.previousValues)
 				{
-					handlerLength[++i1] = handlerLength[i2];
+					mappings[++i1] = mappings[i2];
 				}
 				// Combine entries if the upper range of one is equal to the lower range of next one
-				else if ((handlerLength[i1].SortGroup + 1) == (handlerLength[i2].DeleteBuilder))
+				else if ((mappings[i1].SortGroup + 1) == (mappings[i2].DeleteBuilder))
 				{
 					// Target output cache index is sequential
-					if ((((handlerLength[i1].SortGroup - handlerLength[i1].DeleteBuilder) + handlerLength[i1].EnableBookmark) + 1) == handlerLength[i2].EnableBookmark)
+					if ((((mappings[i1].SortGroup - mappings[i1].DeleteBuilder) + mappings[i1].EnableBookmark) + 1) == mappings[i2].EnableBookmark)
 					{
-						if ((handlerLength[i1].DeployDatabase == ActivatorInfo.addressPosition) || (handlerLength[i1].DeployDatabase == ActivatorInfo.activeWrapper))
+						if ((mappings[i1].DeployDatabase == ActivatorInfo.addressPosition) || (mappings[i1].DeployDatabase == ActivatorInfo.activeWrapper))
 						{
 							// Two sequential ranges collapse into one entry only while the
 							// combined span stays within 0x3FFF, matching the cap used when
 							// splitting.
-							if ((handlerLength[i2].SortGroup - handlerLength[i1].DeleteBuilder) <= 0x3FFF)
+							if ((mappings[i2].SortGroup - mappings[i1].DeleteBuilder) <= 0x3FFF)
 							{
-								handlerLength[i1].DeployDatabase = ActivatorInfo.activeWrapper;
-								handlerLength[i1].DisconnectOutline = (ushort)(handlerLength[i2].SortGroup - handlerLength[i1].DeleteBuilder);
+								mappings[i1].DeployDatabase = ActivatorInfo.activeWrapper;
+								mappings[i1].DisconnectOutline = (ushort)(mappings[i2].SortGroup - mappings[i1].DeleteBuilder);
 								goto next;
 							}
 						}
-						if (handlerLength[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
+						if (mappings[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
 						{
-							if (handlerLength[i2].DeployDatabase == ActivatorInfo.addressPosition)
+							if (mappings[i2].DeployDatabase == ActivatorInfo.addressPosition)
 							{
-								if ((handlerLength[i2].SortGroup - handlerLength[i1].DeleteBuilder) <= 0x3FFF)
+								if ((mappings[i2].SortGroup - mappings[i1].DeleteBuilder) <= 0x3FFF)
 								{
-									// ConnectDatabase returns false once the cache holds 0x10000
+									// AddOutputValue returns false once the cache holds 0x10000
 									// values, so a full cache keeps the entries separate instead
 									// of extending the lookup run.
-									if (ConnectDatabase(handlerLength[i2].EnableBookmark))
+									if (AddOutputValue(mappings[i2].EnableBookmark))
 									{
-										handlerLength[i1].DisconnectOutline = (ushort)(handlerLength[i2].SortGroup - handlerLength[i1].DeleteBuilder);
+										mappings[i1].DisconnectOutline = (ushort)(mappings[i2].SortGroup - mappings[i1].DeleteBuilder);
 										goto next;
 									}
 									else
 									{
-										handlerLength[++i1] = handlerLength[i2];
+										mappings[++i1] = mappings[i2];
 										goto next;
 									}
 								}
 							}
 						}
-						if (handlerLength[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
+						if (mappings[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
 						{
-							if (handlerLength[i2].DeployDatabase == ActivatorInfo.activeWrapper)
+							if (mappings[i2].DeployDatabase == ActivatorInfo.activeWrapper)
 							{
-								handlerLength[++i1] = handlerLength[i2];
+								mappings[++i1] = mappings[i2];
 								goto next;
 							}
 						}
 
-						handlerLength[++i1] = handlerLength[i2];
+						mappings[++i1] = mappings[i2];
 					}
 					// Target output cache index is not sequential
 					else
 					{
 
-						if (handlerLength[i1].DeployDatabase == ActivatorInfo.addressPosition)
+						if (mappings[i1].DeployDatabase == ActivatorInfo.addressPosition)
 						{
-							if (handlerLength[i2].DeployDatabase == ActivatorInfo.addressPosition)
+							if (mappings[i2].DeployDatabase == ActivatorInfo.addressPosition)
 							{
 								// The entries merge only when both glyph values are appended.
-								if (ConnectDatabase(handlerLength[i1].EnableBookmark) && ConnectDatabase(handlerLength[i2].EnableBookmark))
+								if (AddOutputValue(mappings[i1].EnableBookmark) && AddOutputValue(mappings[i2].EnableBookmark))
 								{
-									handlerLength[i1].DeployDatabase = ActivatorInfo.activeSyncObject;
-									handlerLength[i1].DisconnectOutline = (ushort)(handlerLength[i2].SortGroup - handlerLength[i1].DeleteBuilder);
+									mappings[i1].DeployDatabase = ActivatorInfo.activeSyncObject;
+									mappings[i1].DisconnectOutline = (ushort)(mappings[i2].SortGroup - mappings[i1].DeleteBuilder);
 									// The new entry points at the two values just appended: with a
 									// cache of 10 items after the adds, its start index is 8.
-									handlerLength[i1].EnableBookmark = (ushort)(outputCache.Count - 2);
+									mappings[i1].EnableBookmark = (ushort)(mapOutputBlock.Count - 2);
 									goto next;
 								}
 								else
 								{
-									handlerLength[++i1] = handlerLength[i2];
+									mappings[++i1] = mappings[i2];
 									goto next;
 								}
 							}
 						}
-						if (handlerLength[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
+						if (mappings[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
 						{
-							if (handlerLength[i2].DeployDatabase == ActivatorInfo.addressPosition)
+							if (mappings[i2].DeployDatabase == ActivatorInfo.addressPosition)
 							{
-								if ((handlerLength[i2].SortGroup - handlerLength[i1].DeleteBuilder) <= 0x3FFF)
+								if ((mappings[i2].SortGroup - mappings[i1].DeleteBuilder) <= 0x3FFF)
 								{
-									if (ConnectDatabase(handlerLength[i2].EnableBookmark))
+									if (AddOutputValue(mappings[i2].EnableBookmark))
 									{
-										handlerLength[i1].DisconnectOutline = (ushort)(handlerLength[i2].SortGroup - handlerLength[i1].DeleteBuilder);
+										mappings[i1].DisconnectOutline = (ushort)(mappings[i2].SortGroup - mappings[i1].DeleteBuilder);
 										goto next;
 									}
 									else
 									{
-										handlerLength[++i1] = handlerLength[i2];
+										mappings[++i1] = mappings[i2];
 										goto next;
 									}
 								}
 							}
 						}
 
-						handlerLength[++i1] = handlerLength[i2];
+						mappings[++i1] = mappings[i2];
 					}
 				}
 				else
 				{
-					handlerLength[++i1] = handlerLength[i2];
+					mappings[++i1] = mappings[i2];
 				}
 
 			next:
@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		internal int SortAspect(byte[] addressPosition, int activeWrapper, out int activeSyncObject)
+		internal int ReadCode(byte[] addressPosition, int activeWrapper, out int activeSyncObject)
 		{
 			int code = 0;
 
@@ -272,13 +272,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				code = (code << 8) | addressPosition[activeWrapper + i2];
 
-				for (int i1 = 0; i1 < previousValues.Count; ++i1)
+				for (int i1 = 0; i1 < mapRanges.Count; ++i1)
 				{
-					if (previousValues[i1].ExtractProcess == (i2 + 1))
+					if (mapRanges[i1].ExtractProcess == (i2 + 1))
 					{
-						if (code >= previousValues[i1].DeleteBuilder)
+						if (code >= mapRanges[i1].DeleteBuilder)
 						{
-							if (code <= previousValues[i1].DisconnectOutline)
+							if (code <= mapRanges[i1].DisconnectOutline)
 							{
 								activeSyncObject = i2 + 1;
 								return code;
@@ -294,20 +294,20 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return 0;
 		}
 
-		internal int CleanDrive(int addressPosition)
+		internal int Lookup(int addressPosition)
 		{
 			int i0 = 0;
-			int i2 = (handlerLength.Count - 1);
+			int i2 = (mappings.Count - 1);
 
 			while (i0 <= i2)
 			{
 				int i1 = (i0 + i2) >> 1;
 
-				if (addressPosition < handlerLength[i1].DeleteBuilder)
+				if (addressPosition < mappings[i1].DeleteBuilder)
 				{
 					i2 = i1 - 1;
 				}
-				else if (addressPosition > handlerLength[i1].SortGroup)
+				else if (addressPosition > mappings[i1].SortGroup)
 				{
 					i0 = i1 + 1;
 				}
@@ -315,18 +315,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					// In a direct range the glyph is the offset into the range plus the start
 					// value. In a lookup range, that same sum indexes the cache.
-					int index = (addressPosition - handlerLength[i1].DeleteBuilder) + handlerLength[i1].EnableBookmark;
+					int index = (addressPosition - mappings[i1].DeleteBuilder) + mappings[i1].EnableBookmark;
 
-					if (handlerLength[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
+					if (mappings[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
 					{
-						if ((index < 0) || (index >= outputCache.Count))
+						if ((index < 0) || (index >= mapOutputBlock.Count))
 						{
 							return -1;
 						}
 
-						return outputCache[index];
+						return mapOutputBlock[index];
 					}
-					else if (handlerLength[i1].DeployDatabase == ActivatorInfo.previousValues)
+					else if (mappings[i1].DeployDatabase == ActivatorInfo.previousValues)
 					{
 						return -1;
 					}
@@ -338,64 +338,64 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 
 			// Codes not found in this table fall back to the parent table, if one is set.
-			if (activeWrapper != null)
+			if (useCMap != null)
 			{
-				return activeWrapper.CleanDrive(addressPosition);
+				return useCMap.Lookup(addressPosition);
 			}
 
 			return -1;
 		}
 
-		internal int ResolveOptions(int addressPosition, int[] activeWrapper)
+		internal int LookupAll(int addressPosition, int[] activeWrapper)
 		{
 			int i0 = 0;
-			int i2 = (handlerLength.Count - 1);
+			int i2 = (mappings.Count - 1);
 			int i3, index, i4;
 
 			while (i0 <= i2)
 			{
 				int i1 = (i0 + i2) >> 1;
 
-				if (addressPosition < handlerLength[i1].DeleteBuilder)
+				if (addressPosition < mappings[i1].DeleteBuilder)
 				{
 					i2 = i1 - 1;
 				}
-				else if (addressPosition > handlerLength[i1].SortGroup)
+				else if (addressPosition > mappings[i1].SortGroup)
 				{
 					i0 = i1 + 1;
 				}
 				else
 				{
-					index = (addressPosition - handlerLength[i1].DeleteBuilder) + handlerLength[i1].EnableBookmark;
+					index = (addressPosition - mappings[i1].DeleteBuilder) + mappings[i1].EnableBookmark;
 
-					if (handlerLength[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
+					if (mappings[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
 					{
-						if ((index < 0) || (index >= outputCache.Count))
+						if ((index < 0) || (index >= mapOutputBlock.Count))
 						{
 							return 0;
 						}
 
-						activeWrapper[0] = outputCache[index];
+						activeWrapper[0] = mapOutputBlock[index];
 						return 1;
 					}
-					else if (handlerLength[i1].DeployDatabase == ActivatorInfo.previousValues)
+					else if (mappings[i1].DeployDatabase == ActivatorInfo.previousValues)
 					{
 						// For this entry kind the cache holds a count followed by that many
 						// glyphs. The count is returned, and nothing is written if the output
 						// array is too small.
-						i4 = (handlerLength[i1].EnableBookmark);
+						i4 = (mappings[i1].EnableBookmark);
 
-						if ((i4 >= outputCache.Count) || ((i4 + outputCache[i4]) >= outputCache.Count) || (outputCache[i4] > activeWrapper.Length))
+						if ((i4 >= mapOutputBlock.Count) || ((i4 + mapOutputBlock[i4]) >= mapOutputBlock.Count) || (mapOutputBlock[i4] > activeWrapper.Length))
 						{
 							return 0;
 						}
 
-						for (i3 = 0; i3 < outputCache[i4]; ++i3)
+						for (i3 = 0; i3 < mapOutputBlock[i4]; ++i3)
 						{
-							activeWrapper[i3] = outputCache[i4 + i3 + 1];
+							activeWrapper[i3] = mapOutputBlock[i4 + i3 + 1];
 						}
 
-						return outputCache[i4];
+						return mapOutputBlock[i4];
 					}
 					else
 					{
@@ -405,33 +405,33 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 			}
 
-			if (this.activeWrapper != null)
+			if (this.useCMap != null)
 			{
-				return this.activeWrapper.ResolveOptions(addressPosition, activeWrapper);
+				return this.useCMap.LookupAll(addressPosition, activeWrapper);
 			}
 
 			return 0;
 		}
 
-		internal static FormLayout ConnectProcess(bool addressPosition, int activeWrapper)
+		internal static FormLayout CreateIdentity(bool addressPosition, int activeWrapper)
 		{
 			FormLayout cmap = new FormLayout();
 			// false gives "Identity-V" and true gives "Identity-H".
-			cmap.SortGroup = "Identity-" + ((addressPosition == false) ? "V" : "H");
-			cmap.EnableBookmark = addressPosition;
+			cmap.Name = "Identity-" + ((addressPosition == false) ? "V" : "H");
+			cmap.Horizontal = addressPosition;
 			// One codespace range covers all of 0x0000..0xFFFF using the given byte length.
-			// UncheckTreeNode then maps each code to the same glyph number, with splitting into
+			// AddRange then maps each code to the same glyph number, with splitting into
 			// 0x3FFF-wide pieces.
-			cmap.DisconnectDomain.Add(new PluginContext((ushort)activeWrapper, 0x0000, 0xFFFF));
-			cmap.UncheckTreeNode(0x0000, 0xFFFF, 0x0000);
-			cmap.DisposeAddin();
+			cmap.MapRanges.Add(new PluginContext((ushort)activeWrapper, 0x0000, 0xFFFF));
+			cmap.AddRange(0x0000, 0xFFFF, 0x0000);
+			cmap.MergeMappings();
 			return cmap;
 		}
 
-		internal static FormLayout OrderTemplate(PdfCosStream addressPosition)
+		internal static FormLayout Parse(PdfCosStream addressPosition)
 		{
 			FormLayout cmap = new FormLayout();
-			cmap.EnableBookmark = true;
+			cmap.Horizontal = true;
 
 			byte[] buffer = new byte[0x4000];
 			bool isInBFChar = false;
@@ -506,7 +506,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 					if (index == 4)
 					{
-						cmap.DisconnectDomain.Add(new PluginContext(inputs[1], inputs[0], inputs[2]));
+						cmap.MapRanges.Add(new PluginContext(inputs[1], inputs[0], inputs[2]));
 						index = 0;
 						continue;
 					}
@@ -521,7 +521,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					}
 					else
 					{
-						inputs[index++] = (ushort)OrderDockingPane(buffer, length);
+						inputs[index++] = (ushort)ParseDecimal(buffer, length);
 					}
 
 					inputs[index++] = (ushort)length; // size of
@@ -530,7 +530,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					{
 						if (isInBFChar)
 						{
-							cmap.NavigateWindow(inputs[0], inputs[0], ActivatorInfo.addressPosition, inputs[2]);
+							cmap.AddMapping(inputs[0], inputs[0], ActivatorInfo.addressPosition, inputs[2]);
 							index = 0;
 							continue;
 						}
@@ -547,7 +547,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					{
 						if (isInBFRange)
 						{
-							cmap.NavigateWindow(inputs[0], inputs[2], ActivatorInfo.activeWrapper, inputs[4]);
+							cmap.AddMapping(inputs[0], inputs[2], ActivatorInfo.activeWrapper, inputs[4]);
 						}
 
 						index = 0;
@@ -556,11 +556,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 			}
 
-			cmap.DisposeAddin();
+			cmap.MergeMappings();
 			return cmap;
 		}
 
-		private static int ShowAddin(Stream addressPosition, byte[] activeWrapper)
+		private static int ReadWord(Stream addressPosition, byte[] activeWrapper)
 		{
 			int index = 0;
 			int value = 0;
@@ -614,7 +614,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return result;
 		}
 
-		private static int OrderDockingPane(byte[] addressPosition, int activeWrapper)
+		private static int ParseDecimal(byte[] addressPosition, int activeWrapper)
 		{
 			int int32 = 0;
 
@@ -628,7 +628,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return int32;
 		}
 
-		internal static FormLayout OrderForm(string addressPosition)
+		internal static FormLayout GetPredefined(string addressPosition)
 		{
 
 			FormLayout cmap = null;

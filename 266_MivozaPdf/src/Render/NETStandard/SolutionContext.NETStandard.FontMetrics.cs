@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             if (!ConnectPackage && AttachMenu != null && program != null)
             {
                 // A CID font drawn with a font of this machine: CID -> Unicode -> glyph.
-                int unicode = AttachMenu.CleanDrive(p0);
+                int unicode = AttachMenu.Lookup(p0);
                 return unicode > 0 ? program.ClearStore(unicode) : 0;
             }
             return p0;

@@ -1343,8 +1343,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 			int charCode = -1;
 			for (; i < binaryValue.Length; i += bytesRead)
 			{
-				code = view.CleanEmulator.AttachCommand.SortAspect(binaryValue, i, out bytesRead);
-				charCode = view.CleanEmulator.AttachCommand.CleanDrive(code);
+				code = view.CleanEmulator.AttachCommand.ReadCode(binaryValue, i, out bytesRead);
+				charCode = view.CleanEmulator.AttachCommand.Lookup(code);
 				// Codes that map to a negative value are not drawn but still take part in the word
 				// spacing check.
 				if (charCode >= 0)
@@ -1413,7 +1413,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			gs.UncheckDockingPane.Add(glyphDisplayContext);
 			// No outline is built for fonts of that kind, or for a WinAnsi space that maps to
 			// glyph 0.
-			if (gs.CleanEmulator.BuildStream.EnableBookmark.ReplaceAssembly != SymbolStream.handlerLength && (charCode != 32 || glyphIndex != 0 || !(gs.CleanEmulator.AttachCommand.SortGroup == "/WinAnsiEncoding")))
+			if (gs.CleanEmulator.BuildStream.EnableBookmark.ReplaceAssembly != SymbolStream.handlerLength && (charCode != 32 || glyphIndex != 0 || !(gs.CleanEmulator.AttachCommand.Name == "/WinAnsiEncoding")))
 			{
 				glyphDisplayContext.VectorGlyph = gs.CleanEmulator.BuildStream.EnableBookmark.CloneView(glyphIndex, gs.CleanEmulator);
 			}
