@@ -172,7 +172,7 @@ internal static partial class ImageRenderer
 {
 }
 
-// The handle of a loaded font program: CleanDrive picks the reader (DomainContext.DeployContext)
+// The handle of a loaded font program: CleanDrive picks the reader (DomainContext.CreateFontReader)
 // for the embedded stream (p0), the PDF subtype (p1) and the base font name (p2); the program is
 // EnableBookmark. p4 allows the standard-14 stand-in, p5 marks a CID font; p6 (the font's
 // built-in encoding) is read by no caller, so it is not kept.
@@ -184,7 +184,7 @@ internal partial class DiskToken
         {
             return new DiskToken
             {
-                EnableBookmark = global::Mivoza.Pdf.Render.NETStandard.DomainContext.DeployContext(p0, p1, p2, p3, p5, p4)
+                EnableBookmark = global::Mivoza.Pdf.Render.NETStandard.DomainContext.CreateFontReader(p0, p1, p2, p3, p5, p4)
             };
         }
 }

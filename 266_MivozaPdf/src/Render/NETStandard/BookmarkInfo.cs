@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 		internal override string[] BuildBitmap => _standardEncodingTable;
 
-		internal override OtfEncodingRecordTable[] ChangeStub => _encodingRecords;
+		internal override OtfEncodingRecordTable[] EncodingRecords => _encodingRecords;
 
 		// Determines whether specified stream could contains font program of postscript type 1 font program.
 		internal static bool IsType1FontProgram(Stream the41Device)
@@ -376,18 +376,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 			_fontEncodingTable[251] = "germandbls";
 		}
 
-		internal override int DeployResource(int characterCode)
+		internal override int GetGlyphIndex(int characterCode)
 		{
 			return characterCode;
 		}
 
-		protected override GlyphDefinition FreeDialog(int characterID)
+		protected override GlyphDefinition BuildGlyph(int characterID)
 		{
 			ActionSet action = new ActionSet(this);
 			return action.GetGlyph(characterID);
 		}
 
-		internal override int AttachSymbol(string symbolName)
+		internal override int GetGlyphIndexByName(string symbolName)
 		{
 			int index = 0;
 			for (int i = 0; i < managerID.Length; i++)

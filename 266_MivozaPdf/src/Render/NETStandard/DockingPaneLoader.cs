@@ -256,20 +256,20 @@ namespace Mivoza.Pdf.Render.NETStandard
 			bool symbolic = (addressPosition.ConnectProcess & 4) == 4;
 
 			OtfEncodingRecordTable cmap = null;
-			if (dockingFont.ChangeStub != null)
+			if (dockingFont.EncodingRecords != null)
 			{
-				if (dockingFont.ChangeStub.Length != 0)
+				if (dockingFont.EncodingRecords.Length != 0)
 				{
-					cmap = dockingFont.ChangeStub[0];
+					cmap = dockingFont.EncodingRecords[0];
 				}
 			}
 
 			SymbolStream activeValue = dockingFont.ReplaceAssembly;
-			if (dockingFont.ChangeStub != null)
+			if (dockingFont.EncodingRecords != null)
 			{
-				for (i = 0; i < dockingFont.ChangeStub.Length; i++)
+				for (i = 0; i < dockingFont.EncodingRecords.Length; i++)
 				{
-					OtfEncodingRecordTable map = dockingFont.ChangeStub[i];
+					OtfEncodingRecordTable map = dockingFont.EncodingRecords[i];
 					// The later matching subtables override earlier ones, so the last match in
 					// table order wins. The first subtable is used when none match.
 					if (activeValue == SymbolStream.activeWrapper)
@@ -400,7 +400,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			dockingFont.BuildBitmap = glyph_names;
 			for (i = 0; i < 256; i++)
 			{
-				cmap_codes[i] = (ushort)dockingFont.ClearStore(i);
+				cmap_codes[i] = (ushort)dockingFont.GetGlyphIndexWithFallbacks(i);
 			}
 			string subtype = activeWrapper.GetKeyValueAsString(PdfNames.Subtype, "");
 			switch (subtype)
@@ -439,7 +439,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					if (glyph_names[i] != null)
 					{
-						cmap_codes[i] = (ushort)dockingFont.AttachSymbol(glyph_names[i]);
+						cmap_codes[i] = (ushort)dockingFont.GetGlyphIndexByName(glyph_names[i]);
 					}
 				}
 			}
@@ -456,7 +456,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 							if (0 == cp)
 								cmap_codes[i] = 0;
 							else
-								cmap_codes[i] = (ushort)dockingFont.ClearStore(cp);
+								cmap_codes[i] = (ushort)dockingFont.GetGlyphIndexWithFallbacks(cp);
 						}
 					}
 				}
@@ -471,11 +471,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 							// to lookup by glyph name.
 							if (gl > 0)
 							{
-								cmap_codes[i] = (ushort)dockingFont.ClearStore(gl);
+								cmap_codes[i] = (ushort)dockingFont.GetGlyphIndexWithFallbacks(gl);
 							}
 							else
 							{
-								cmap_codes[i] = (ushort)dockingFont.AttachSymbol(glyph_names[i]);
+								cmap_codes[i] = (ushort)dockingFont.GetGlyphIndexByName(glyph_names[i]);
 							}
 						}
 					}
@@ -487,11 +487,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 					{
 						if (glyph_names[i] != null)
 						{
-							cmap_codes[i] = (ushort)dockingFont.AttachSymbol(glyph_names[i]);
+							cmap_codes[i] = (ushort)dockingFont.GetGlyphIndexByName(glyph_names[i]);
 							// When a name does not resolve to a glyph, the code itself is used as
 							// the lookup key.
 							if (cmap_codes[i] == 0)
-								cmap_codes[i] = (ushort)dockingFont.ClearStore(i);
+								cmap_codes[i] = (ushort)dockingFont.GetGlyphIndexWithFallbacks(i);
 						}
 					}
 
@@ -667,7 +667,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				// if we are here then it is not integral OpenType font
 
-				font.ResolveToolbox();
+				font.SelectEncodingTable();
 
 				// This maps a predefined character collection to its UCS2 CMap. Other registries
 				// are left without one.

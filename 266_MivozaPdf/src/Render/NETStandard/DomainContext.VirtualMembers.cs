@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
     partial class DomainContext
     {
-        protected virtual global::Mivoza.Pdf.Rendering.Core.Fonts.GlyphDefinition FreeDialog(int p0) { throw new global::System.NotSupportedException("DomainContext.FreeDialog is not available in this build."); }
-        internal virtual global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfEncodingRecordTable[] ChangeStub { get { throw new global::System.NotSupportedException(); } }
+        protected virtual global::Mivoza.Pdf.Rendering.Core.Fonts.GlyphDefinition BuildGlyph(int p0) { throw new global::System.NotSupportedException("DomainContext.BuildGlyph is not available in this build."); }
+        internal virtual global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfEncodingRecordTable[] EncodingRecords { get { throw new global::System.NotSupportedException(); } }
     }
 }

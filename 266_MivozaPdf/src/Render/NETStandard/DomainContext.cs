@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// returns null when the stream passes the first probe but yields neither decoded data nor
         /// a valid table.
         /// </summary>
-        internal static DomainContext DeployContext(Stream addressPosition, string activeWrapper, string activeSyncObject, int previousValues, bool handlerLength, bool outputCache)
+        internal static DomainContext CreateFontReader(Stream addressPosition, string activeWrapper, string activeSyncObject, int previousValues, bool handlerLength, bool outputCache)
         {
             DomainContext domainParser = null;
 
@@ -263,7 +263,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// <summary>
         /// Base version has no name-to-glyph lookup and always returns 0, meaning glyph not found.
         /// </summary>
-        internal virtual int AttachSymbol(string addressPosition)
+        internal virtual int GetGlyphIndexByName(string addressPosition)
         {
             return 0;
         }
@@ -272,19 +272,19 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Glyph id 0 means not found, so each lookup below runs only after the previous one
         /// failed.
         /// </summary>
-        internal int ClearStore(int addressPosition)
+        internal int GetGlyphIndexWithFallbacks(int addressPosition)
         {
-            int glyphId = DeployResource(addressPosition);
+            int glyphId = GetGlyphIndex(addressPosition);
             if (glyphId == 0 && 0xF000 + addressPosition <= 0xFFFF)
             {
                 // Retries in the 0xF000 range, so code 0x41 becomes 0xF041.
-                glyphId = DeployResource(0xF000 + addressPosition);
+                glyphId = GetGlyphIndex(0xF000 + addressPosition);
             }
 
             // Code 0x22EF has one more fallback, 0x2026, for fonts that lack the first glyph.
             if (glyphId == 0 && addressPosition == 0x22EF)
             {
-                glyphId = DeployResource(0x2026);
+                glyphId = GetGlyphIndex(0x2026);
             }
             return glyphId;
         }
@@ -293,7 +293,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// The code is cast to ushort, so values above 0xFFFF wrap; 0x1F600 is looked up as 0xF600.
         /// Returns 0 when no encoding table is selected or the code has no entry.
         /// </summary>
-        internal virtual int DeployResource(int addressPosition)
+        internal virtual int GetGlyphIndex(int addressPosition)
         {
             if (childOutput != null)
             {
@@ -306,10 +306,10 @@ namespace Mivoza.Pdf.Render.NETStandard
         }
 
         /// <summary>
-        /// Outlines are cached per character code for the life of this object. Whatever FreeDialog
+        /// Outlines are cached per character code for the life of this object. Whatever BuildGlyph
         /// returns, null included, is stored and returned on later calls without a rebuild.
         /// </summary>
-        internal GlyphDefinition CloneView(int addressPosition, SolutionContext activeWrapper)
+        internal GlyphDefinition GetGlyph(int addressPosition, SolutionContext activeWrapper)
         {
             // The context is stored before the cache check, so it is updated even on a cache hit.
             currentTimer = activeWrapper;
@@ -319,45 +319,45 @@ namespace Mivoza.Pdf.Render.NETStandard
                 return managerPosition[addressPosition];
             }
 
-            GlyphDefinition glyphDefinition = FreeDialog(addressPosition);
+            GlyphDefinition glyphDefinition = BuildGlyph(addressPosition);
             managerPosition[addressPosition] = glyphDefinition;
             return glyphDefinition;
         }
 
         /// <summary>
-        /// Selects the encoding table used by DeployResource and leaves the current one unchanged
+        /// Selects the encoding table used by GetGlyphIndex and leaves the current one unchanged
         /// if no table qualifies.
         /// </summary>
-        internal void ResolveToolbox()
+        internal void SelectEncodingTable()
         {
-            if (ChangeStub != null)
+            if (EncodingRecords != null)
             {
                 // Tables are scanned from last to first, so a later matching table wins over an
                 // earlier one.
-                for (int i = ChangeStub.Length - 1; i >= 0; --i)
+                for (int i = EncodingRecords.Length - 1; i >= 0; --i)
                 {
-                    if (ChangeStub[i] != null)
+                    if (EncodingRecords[i] != null)
                     {
-                        if (ChangeStub[i].Encoding == PdfFontEncoding.MicrosoftUnicode)
+                        if (EncodingRecords[i].Encoding == PdfFontEncoding.MicrosoftUnicode)
                         {
                             // The first pass accepts only MicrosoftUnicode tables with platform 3
                             // / encoding 10 or platform 0 / encoding 4; tables with no entries are
                             // skipped.
-                            if (ChangeStub[i].PlatformID != 3 || ChangeStub[i].EncodingID != 10)
+                            if (EncodingRecords[i].PlatformID != 3 || EncodingRecords[i].EncodingID != 10)
                             {
-                                if (ChangeStub[i].PlatformID != 0)
+                                if (EncodingRecords[i].PlatformID != 0)
                                 {
                                     continue;
                                 }
-                                else if (ChangeStub[i].EncodingID != 4)
+                                else if (EncodingRecords[i].EncodingID != 4)
                                 {
                                     continue;
                                 }
                             }
 
-                            if (ChangeStub[i].EncodingMap.Count > 0)
+                            if (EncodingRecords[i].EncodingMap.Count > 0)
                             {
-                               childOutput = ChangeStub[i];
+                               childOutput = EncodingRecords[i];
                                return;
                             }
                         }
@@ -366,15 +366,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                 // Second pass: any non-empty MicrosoftUnicode table, whatever its platform and
                 // encoding ids.
-                for (int i = ChangeStub.Length - 1; i >= 0; --i)
+                for (int i = EncodingRecords.Length - 1; i >= 0; --i)
                 {
-                    if (ChangeStub[i] != null)
+                    if (EncodingRecords[i] != null)
                     {
-                        if (ChangeStub[i].Encoding == PdfFontEncoding.MicrosoftUnicode)
+                        if (EncodingRecords[i].Encoding == PdfFontEncoding.MicrosoftUnicode)
                         {
-                            if (ChangeStub[i].EncodingMap.Count > 0)
+                            if (EncodingRecords[i].EncodingMap.Count > 0)
                             {
-                                childOutput = ChangeStub[i];
+                                childOutput = EncodingRecords[i];
                                 return;
                             }
                         }

@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				fontBox = value;
 			}
 		}
-		internal override OtfEncodingRecordTable[] ChangeStub {
+		internal override OtfEncodingRecordTable[] EncodingRecords {
 			get {
 				return encodingTables;
 			}
@@ -61,17 +61,17 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			return stream;
 		}
-		internal override int DeployResource(int code) {
+		internal override int GetGlyphIndex(int code) {
 			// Code 61440 (0xF000) is folded onto code 0.
 			if (code == 61440) {
 				code = 0;
 			}
 			return code;
 		}
-		protected override GlyphDefinition FreeDialog(int code) {
+		protected override GlyphDefinition BuildGlyph(int code) {
 			return null;
 		}
-		internal override int AttachSymbol(string glyphName) {
+		internal override int GetGlyphIndexByName(string glyphName) {
 			return -1;
 		}
 		/// <summary>

@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		internal override OtfEncodingRecordTable[] ChangeStub
+		internal override OtfEncodingRecordTable[] EncodingRecords
 		{
 			get
 			{
@@ -297,7 +297,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					mEncodingRecords[1] = encodingRecordTable;
 				}
 
-				ResolveToolbox();
+				SelectEncodingTable();
 			}
 		}
 
@@ -1018,7 +1018,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		protected override GlyphDefinition FreeDialog(int glyphIndex)
+		protected override GlyphDefinition BuildGlyph(int glyphIndex)
 		{
 			PathEventArgs o = new PathEventArgs(this);
 			return o.ExtractProcess(glyphIndex);
@@ -1168,7 +1168,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return sRV;
 		}
 
-		internal override int DeployResource(int cid)
+		internal override int GetGlyphIndex(int cid)
 		{
 			int gsid = 0;
 			if (cid < 256)
@@ -1179,7 +1179,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return gsid;
 		}
 
-		internal override int AttachSymbol(string glyphName)
+		internal override int GetGlyphIndexByName(string glyphName)
 		{
 			for (int j = 0; j < SearchNode; j++)
 			{

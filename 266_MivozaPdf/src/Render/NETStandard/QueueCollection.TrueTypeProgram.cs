@@ -62,17 +62,17 @@ namespace Mivoza.Pdf.Render.NETStandard
             CheckRegistry = EnableIcon.HeadTable != null && EnableIcon.HeadTable.UnitsPerEm != 0 ? EnableIcon.HeadTable.UnitsPerEm : (ushort)1000;
         }
 
-        internal override OtfEncodingRecordTable[] ChangeStub => EnableIcon?.CmapTable?.EncodingRecords;
+        internal override OtfEncodingRecordTable[] EncodingRecords => EnableIcon?.CmapTable?.EncodingRecords;
 
         /// <summary>Glyph names resolve through their Unicode value and the font's Unicode cmap.</summary>
-        internal override int AttachSymbol(string addressPosition)
+        internal override int GetGlyphIndexByName(string addressPosition)
         {
-            if (string.IsNullOrEmpty(addressPosition) || ChangeStub == null)
+            if (string.IsNullOrEmpty(addressPosition) || EncodingRecords == null)
                 return 0;
             int unicode = PdfAdobeGlyphList.LookupGlyphCode(addressPosition);
             if (unicode == 0)
                 return 0;
-            foreach (OtfEncodingRecordTable table in ChangeStub)
+            foreach (OtfEncodingRecordTable table in EncodingRecords)
             {
                 if (table != null && table.Encoding == PdfFontEncoding.MicrosoftUnicode && table.EncodingMap.TryGetValue(unicode, out int glyph) && glyph != 0)
                     return glyph;
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             return 0;
         }
 
-        protected override GlyphDefinition FreeDialog(int p0)
+        protected override GlyphDefinition BuildGlyph(int p0)
         {
             GlyphDefinition glyph = new GlyphDefinition();
             Mivoza.Pdf.Graphics.PdfPath outline = EnableIcon?.SortContext(p0);

@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             {
                 // A CID font drawn with a font of this machine: CID -> Unicode -> glyph.
                 int unicode = AttachMenu.Lookup(p0);
-                return unicode > 0 ? program.ClearStore(unicode) : 0;
+                return unicode > 0 ? program.GetGlyphIndexWithFallbacks(unicode) : 0;
             }
             return p0;
         }

@@ -1415,7 +1415,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// glyph 0.
 			if (gs.CleanEmulator.BuildStream.EnableBookmark.ReplaceAssembly != SymbolStream.handlerLength && (charCode != 32 || glyphIndex != 0 || !(gs.CleanEmulator.AttachCommand.Name == "/WinAnsiEncoding")))
 			{
-				glyphDisplayContext.VectorGlyph = gs.CleanEmulator.BuildStream.EnableBookmark.CloneView(glyphIndex, gs.CleanEmulator);
+				glyphDisplayContext.VectorGlyph = gs.CleanEmulator.BuildStream.EnableBookmark.GetGlyph(glyphIndex, gs.CleanEmulator);
 			}
 			if (gs.CleanEmulator.SearchIcon)
 			{
