@@ -877,7 +877,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				if (fontMatrix.Length == 6)
 				{
 					double[] mx = AssistantToken.SortCommand(fontMatrix);
-					type3Font.DeleteAssistant = new PdfMatrix(mx[0], mx[1], mx[2], mx[3], mx[4], mx[5]);
+					type3Font.FontMatrix = new PdfMatrix(mx[0], mx[1], mx[2], mx[3], mx[4], mx[5]);
 				}
 			}
 
@@ -887,26 +887,26 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				if (fontBBox.Length == 4)
 				{
-					type3Font.DisablePciture = AssistantToken.SortCommand(fontBBox);
+					type3Font.FontBBox = AssistantToken.SortCommand(fontBBox);
 				}
 			}
 
 			// transform font bounding box with font matrix to get it in the text space
-			type3Font.DisablePciture = type3Font.DeleteAssistant.TransformRectangle(type3Font.DisablePciture[0], type3Font.DisablePciture[1],
-				type3Font.DisablePciture[2], type3Font.DisablePciture[3]);
+			type3Font.FontBBox = type3Font.FontMatrix.TransformRectangle(type3Font.FontBBox[0], type3Font.FontBBox[1],
+				type3Font.FontBBox[2], type3Font.FontBBox[3]);
 
 			// create symbol to glyph code mapping
 			SortGroup(menuInfo, addressPosition);
 			// Type 3 widths are given in glyph space, so they are scaled by the matrix's
 			// horizontal factor times 1000. For example, a matrix entry of 0.001 gives a factor of
 			// 1, and 0.01 turns a width of 50 into 500.
-			DeployDatabase(menuInfo, addressPosition, type3Font.DeleteAssistant.M11 * 1000);
+			DeployDatabase(menuInfo, addressPosition, type3Font.FontMatrix.M11 * 1000);
 
 			PdfCosDictionary charProcs =
 				(addressPosition[PdfNames.CharProcs]) as PdfCosDictionary;
 			if (charProcs != null)
 			{
-				type3Font.ShowRegistry(charProcs);
+				type3Font.LoadGlyphStreams(charProcs);
 			}
 
 			return menuInfo;

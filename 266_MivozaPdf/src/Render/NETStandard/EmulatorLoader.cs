@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			glyphStreams = new System.Collections.Generic.Dictionary<int, PdfStream>();
 			encodingTables = new OtfEncodingRecordTable[1];
 		}
-		internal PdfMatrix DeleteAssistant {
+		internal PdfMatrix FontMatrix {
 			get {
 				return fontMatrix;
 			}
@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				fontMatrix = value;
 			}
 		}
-		internal double[] DisablePciture {
+		internal double[] FontBBox {
 			get {
 				return fontBox;
 			}
@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// <summary>
 		/// Returns null for a code with no procedure rather than throwing.
 		/// </summary>
-		internal PdfStream ListEditor(int code) {
+		internal PdfStream GetGlyphStream(int code) {
 			PdfStream stream = null;
 			if (glyphStreams.ContainsKey(code)) {
 				stream = glyphStreams[code];
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Only codes with a name in managerID and a stream entry under "/name" in the procedures
 		/// dictionary get a glyph; other entries are skipped.
 		/// </summary>
-		internal void ShowRegistry(PdfCosDictionary procedures) {
+		internal void LoadGlyphStreams(PdfCosDictionary procedures) {
 			for (int code = 0; code < managerID.Length; code++) {
 				if (managerID[code] != null) {
 					PdfCosStream procedure = procedures["/" + managerID[code]] as PdfCosStream;

@@ -977,8 +977,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 				pdfMatrix2.TY = addressPosition.UncheckDockingPane[i].Y;
 				addressPosition.CTM = new PdfMatrix(pdfMatrix);
 				addressPosition.CTM.Multiply(pdfMatrix2);
-				PdfMatrix deleteAssistant = emulatorLoader.DeleteAssistant;
-				PdfStream pdfStream = emulatorLoader.ListEditor(addressPosition.UncheckDockingPane[i].GlyphIndex);
+				PdfMatrix deleteAssistant = emulatorLoader.FontMatrix;
+				PdfStream pdfStream = emulatorLoader.GetGlyphStream(addressPosition.UncheckDockingPane[i].GlyphIndex);
 				if (pdfStream != null)
 				{
 					addressPosition.CleanEmulator.DetachPlugin(addressPosition.UncheckDockingPane[i].GlyphIndex, array);
