@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         protected override GlyphDefinition OpenStub(int captionHandle)
         {
             AssemblyStack builder = new AssemblyStack(nextNode);
-            return builder.BuildDrive(captionHandle);
+            return builder.GetGlyph(captionHandle);
         }
     }
 }

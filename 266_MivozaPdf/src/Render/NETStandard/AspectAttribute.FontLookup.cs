@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		{
 			// A new AssemblyStack bound to this font is built on every call.
 			AssemblyStack state = new AssemblyStack(this);
-			return state.BuildDrive(captionHandle);
+			return state.GetGlyph(captionHandle);
 		}
 
 		internal byte[] InsertStream(int captionHandle)

@@ -6,14 +6,14 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     class AssemblyStack
     {
-        private readonly AspectAttribute captionHandle;
+        private readonly AspectAttribute font;
 
         internal AssemblyStack(AspectAttribute captionHandle)
         {
-            this.captionHandle = captionHandle;
+            this.font = captionHandle;
         }
 
-        internal GlyphDefinition BuildDrive(int captionHandle)
+        internal GlyphDefinition GetGlyph(int captionHandle)
         {
             GlyphDefinition glyph = new GlyphDefinition();
             if (captionHandle >= 256)
@@ -21,16 +21,16 @@ namespace Mivoza.Pdf.Render.NetStandard
                 return glyph;
             }
 
-            byte[] outline = this.captionHandle.InsertStream(captionHandle);
+            byte[] outline = this.font.InsertStream(captionHandle);
             if (outline != null && outline.Length != 0)
             {
                 GraphicPathItem startItem = new GraphicPathItem();
                 startItem.ItemCommand = 1;
                 startItem.Points = new double[2];
                 GraphicPath path = new GraphicPath(startItem);
-                ListStore(outline, path);
+                DecodeOutline(outline, path);
                 path.ConnectGroup();
-                PdfMatrix matrix = new PdfMatrix(1.0 / this.captionHandle.ReduceRegistry, 0.0, 0.0, 1.0 / this.captionHandle.ReduceRegistry, 0.0, 0.0);
+                PdfMatrix matrix = new PdfMatrix(1.0 / this.font.ReduceRegistry, 0.0, 0.0, 1.0 / this.font.ReduceRegistry, 0.0, 0.0);
                 path.InsertDevice(matrix);
                 glyph.BuildDrive.Add(path);
             }
@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return glyph;
         }
 
-        private void ListStore(byte[] captionHandle, GraphicPath lastColor)
+        private void DecodeOutline(byte[] captionHandle, GraphicPath lastColor)
         {
             int position = 0;
             while (position < captionHandle.Length)

@@ -7,72 +7,72 @@ namespace Mivoza.Pdf.Render.NETStandard
     /// </summary>
     internal class MemoryDesigner
     {
-        internal List<PathTree> addressPosition;
+        internal List<PathTree> points;
 
         internal MemoryDesigner()
         {
-            this.addressPosition = new List<PathTree>();
+            this.points = new List<PathTree>();
         }
 
         /// <summary>
         /// Before appending, the previous last point is removed if it coincides with the one before
         /// it.
         /// </summary>
-        internal void SortCommand(PathTree point)
+        internal void Add(PathTree point)
         {
-            int count = this.addressPosition.Count;
+            int count = this.points.Count;
             if (count > 1)
             {
-                if (!this.addressPosition[count - 2].DisconnectOutline(this.addressPosition[count - 1]))
+                if (!this.points[count - 2].DisconnectOutline(this.points[count - 1]))
                 {
-                    this.addressPosition.RemoveAt(count - 1);
+                    this.points.RemoveAt(count - 1);
                 }
             }
-            this.addressPosition.Add(point);
+            this.points.Add(point);
         }
 
         /// <summary>
         /// Replaces the last point, or adds it when the list is empty.
         /// </summary>
-        internal void BatchBuildIcon(PathTree point)
+        internal void ReplaceLast(PathTree point)
         {
-            if (this.addressPosition.Count > 0) 
+            if (this.points.Count > 0) 
             {
-                this.addressPosition[this.addressPosition.Count - 1] = point;
+                this.points[this.points.Count - 1] = point;
             }
             else
             {
-                this.addressPosition.Add(point);   
+                this.points.Add(point);   
             }
         }
 
         /// <summary>
         /// Merges trailing duplicates and keeps the final point, so the end position is preserved.
         /// </summary>
-        internal void ExtractProcess(bool closed)
+        internal void Finish(bool closed)
         {
-            int count = this.addressPosition.Count;
+            int count = this.points.Count;
             while (count > 1)
             {
-                if (this.addressPosition[count - 2].DisconnectOutline(this.addressPosition[count - 1]))
+                if (this.points[count - 2].DisconnectOutline(this.points[count - 1]))
                 {
                     break;
                 }
-                PathTree last = this.addressPosition[count - 1];
-                this.addressPosition.RemoveAt(count - 1);
-                count = this.addressPosition.Count;
-                this.addressPosition[count - 1] = last;
+                PathTree last = this.points[count - 1];
+                this.points.RemoveAt(count - 1);
+                count = this.points.Count;
+                this.points[count - 1] = last;
             }
             // For a closed outline, trailing points equal to the first point are removed.
             if (closed)
             {
-                for (; count > 1; count = this.addressPosition.Count)
+                for (; count > 1; count = this.points.Count)
                 {
-                    if (this.addressPosition[count - 1].DisconnectOutline(this.addressPosition[0]))
+                    if (this.points[count - 1].DisconnectOutline(this.points[0]))
                     {
                         break;
                     }
-                    this.addressPosition.RemoveAt(count - 1);
+                    this.points.RemoveAt(count - 1);
                 }
             }
         }

@@ -9,12 +9,12 @@ namespace Mivoza.Pdf.Render.NETStandard
         {
         }
 
-        internal virtual int RemovePlugin(ref double x, ref double y)
+        internal virtual int Vertex(ref double x, ref double y)
         {
             return 0;
         }
 
-        internal virtual void OpenMemory(int value)
+        internal virtual void Rewind(int value)
         {
         }
     }
