@@ -1,5 +1,5 @@
 // Joined from 222_PriraTorConnectorHost/src/Client/Upload/CustomFields.cs (the connector host's copy, which matches the
-// SDK's ICustomFields and the FieldSet class beside it); Core's older CustomFields.cs is left out of the build.
+// SDK's ICustomFields and the FieldSet class beside it); Core's older CustomFields.Older.cs is left out of the build.
 using PriraTor.Connectors.Sdk.Client.Actions.Upload;
 using System;
 using System.Collections;

@@ -1,5 +1,5 @@
 // Joined from 222_PriraTorConnectorHost/src/Client/Upload/TargetFieldDefinition.cs (the connector host's copy, which matches
-// the read-only definitions beside it); Core's older TargetFieldDefinition.cs is left out of the build.
+// the read-only definitions beside it); Core's older TargetFieldDefinition.Older.cs is left out of the build.
 using System.Diagnostics.CodeAnalysis;
 
 using PriraTor.Connectors.Sdk.Client.Actions.Upload;
