@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.Forms
                         }
                     }
 
-                    if (itemContainsUnicode || !ttf.SplitDockingPane.DisposeAddin(itemValue))
+                    if (itemContainsUnicode || !ttf.SplitDockingPane.CanEncode(itemValue))
                     {
                         // The derived font replaces the field font only for this appearance, while
                         // /DA keeps the original field font, so the stream may name a different

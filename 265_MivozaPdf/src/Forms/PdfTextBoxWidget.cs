@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Forms
 
                     // The same switch happens when the current encoding cannot represent the text.
                     // The derived font gets the used characters registered through BuildStream.
-                    if (hasLargerCharacters || !trueTypeFont.SplitDockingPane.DisposeAddin(textToAdd))
+                    if (hasLargerCharacters || !trueTypeFont.SplitDockingPane.CanEncode(textToAdd))
                     {
                         annotationFont = trueTypeFont.FreeSolution();
                         annotationFont.BuildStream(textToAdd);

@@ -143,7 +143,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 for (int code = 0; code < 256; code++)
                 {
-                    char[] chars = encoding?.OpenMemory(code);
+                    char[] chars = encoding?.GetChars(code);
                     string name = chars != null && chars.Length > 0 ? GlyphName(chars[0], afm.CharacterMetrics) : null;
                     if (name != null && afm.CharacterMetrics.TryGetValue(name, out var cm))
                         metrics.widths[code] = cm.Width.X;

@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Graphics
             }
             // A missing encoding is passed as an empty string to the encoding lookup.
             string encodingStr = (encodingName != null) ? encodingName.Value : "";
-            this.encoding = PdfEncoding.ShowAddin(encodingStr);
+            this.encoding = PdfEncoding.FromName(encodingStr);
 
             this.enableTextCopy = true;
 
@@ -577,7 +577,7 @@ namespace Mivoza.Pdf.Graphics
             if (this.ShowAddin)
             {
                 text = this.RebuildCondition(text);
-                result = this.encoding.RemovePlugin(text);
+                result = this.encoding.Encode(text);
             }
             else if (otfFont != null)
             {
@@ -599,7 +599,7 @@ namespace Mivoza.Pdf.Graphics
             }
             else
             {
-                result = this.encoding.RemovePlugin(text);
+                result = this.encoding.Encode(text);
             }
             return result;
         }
@@ -613,7 +613,7 @@ namespace Mivoza.Pdf.Graphics
                 // The parentheses are added before encoding so they pass through the same byte
                 // conversion as the text.
                 text = "(" + this.RebuildCondition(text) + ")";
-                result = this.encoding.RemovePlugin(text);
+                result = this.encoding.Encode(text);
             }
             else
             {
@@ -682,7 +682,7 @@ namespace Mivoza.Pdf.Graphics
                 else
                 {
                     // write standard bytes
-                    result = this.encoding.RemovePlugin(text);
+                    result = this.encoding.Encode(text);
                     for (int i = 0; i < result.Length; i++)
                     {
                         builder.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0:X02}", result[i]);
@@ -690,7 +690,7 @@ namespace Mivoza.Pdf.Graphics
                 }
 
                 builder.Append(">");
-                result = BitmapManager.SortAspect.RemovePlugin(builder.ToString());
+                result = BitmapManager.SortAspect.Encode(builder.ToString());
             }
 
             return result;
@@ -776,7 +776,7 @@ namespace Mivoza.Pdf.Graphics
 
                 builder.Append(">");
 
-                result = BitmapManager.SortAspect.RemovePlugin(builder.ToString());
+                result = BitmapManager.SortAspect.Encode(builder.ToString());
             }
 
             return result;

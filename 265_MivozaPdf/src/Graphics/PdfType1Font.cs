@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Graphics
 				}
 			}
 
-			this.encoding=PdfEncoding.SortDrive(dictionary[PdfNames.Encoding]);
+			this.encoding=PdfEncoding.FromCosObject(dictionary[PdfNames.Encoding]);
 
 			this.LoadFontMetrics();
 		}
@@ -224,12 +224,12 @@ namespace Mivoza.Pdf.Graphics
 		{
 			text="("+RebuildCondition(text)+")";
 
-			return this.encoding.RemovePlugin(text);
+			return this.encoding.Encode(text);
 		}
 
 		public override double GetCharWidth(char charCode)
 		{
-			byte[] charCodeBytes=BitmapManager.SortAspect.RemovePlugin(charCode.ToString());
+			byte[] charCodeBytes=BitmapManager.SortAspect.Encode(charCode.ToString());
 			
 			double charWidth=0;
 

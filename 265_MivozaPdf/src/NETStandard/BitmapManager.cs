@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>The shared WinAnsiEncoding.</summary>
         internal static BitmapManager SortAspect => defaultEncoding ??= new BitmapManager();
 
-        internal override void NavigateWindow(int code, string text)
+        internal override void AddMapping(int code, string text)
         {
             if (code < 0 || code > 255 || string.IsNullOrEmpty(text))
                 return;
@@ -43,37 +43,37 @@ namespace Mivoza.Pdf.NETStandard
             charToCode[text[0]] = code;
         }
 
-        internal override int DisconnectDomain(char character)
+        internal override int GetCode(char character)
         {
             return charToCode.TryGetValue(character, out int code) ? code : -1;
         }
 
-        internal override char[] OpenMemory(int code)
+        internal override char[] GetChars(int code)
         {
             return code >= 0 && code < 256 ? new[] { codeToChar[code] } : null;
         }
 
         /// <summary>Encodes the text; a character without a code becomes '?'.</summary>
-        internal override byte[] RemovePlugin(string text)
+        internal override byte[] Encode(string text)
         {
             if (text == null)
                 return null;
             var result = new byte[text.Length];
-            RemovePlugin(text, result, 0);
+            Encode(text, result, 0);
             return result;
         }
 
-        internal override int RemovePlugin(string text, byte[] buffer, int offset)
+        internal override int Encode(string text, byte[] buffer, int offset)
         {
             for (int i = 0; i < text.Length; i++)
             {
-                int code = DisconnectDomain(text[i]);
+                int code = GetCode(text[i]);
                 buffer[offset + i] = (byte)(code < 0 ? '?' : code);
             }
             return text.Length;
         }
 
-        internal override string ConnectDatabase(byte[] bytes, int offset, int count)
+        internal override string Decode(byte[] bytes, int offset, int count)
         {
             var chars = new char[count];
             for (int i = 0; i < count; i++)

@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.NETStandard
 		{
 			this.optionsList = new byte[256];
 		}
-		internal override void NavigateWindow(int code, string text)
+		internal override void AddMapping(int code, string text)
 		{
 			// Replaces the character at the first position holding this byte. A code that is
 			// absent leaves the table unchanged. Only the low 8 bits of the code are compared.
@@ -30,17 +30,17 @@ namespace Mivoza.Pdf.NETStandard
 				this.nextColor = string.Concat(before, text, after);
 			}
 		}
-		internal override int DisconnectDomain(char character)
+		internal override int GetCode(char character)
 		{
 			int index = this.nextColor.IndexOf(character);
 			return (index < 0 ? -1 : this.optionsList[index]);
 		}
-		internal override char[] OpenMemory(int code)
+		internal override char[] GetChars(int code)
 		{
 			int index = Array.IndexOf<byte>(this.optionsList, (byte)code);
 			return new char[] { (index < 0 ? (char)code : this.nextColor[index]) };
 		}
-		internal override byte[] RemovePlugin(string text)
+		internal override byte[] Encode(string text)
 		{
 			if (text == null)
 			{
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 			return bytes;
 		}
-		internal override int RemovePlugin(string text, byte[] buffer, int offset)
+		internal override int Encode(string text, byte[] buffer, int offset)
 		{
 			if (string.IsNullOrEmpty(text))
 			{
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 			return count;
 		}
-		internal override string ConnectDatabase(byte[] bytes, int offset, int count)
+		internal override string Decode(byte[] bytes, int offset, int count)
 		{
 			if (bytes == null)
 			{
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 			return new string(chars);
 		}
-		internal override bool DisposeAddin(string text)
+		internal override bool CanEncode(string text)
 		{
 			if (text != null)
 			{

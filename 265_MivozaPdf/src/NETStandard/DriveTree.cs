@@ -18,23 +18,23 @@ namespace Mivoza.Pdf.NETStandard
 		/// Single-character text goes to the base table. Longer text, such as a ligature, is kept
 		/// per code in multiCharMappings.
 		/// </summary>
-		internal override void NavigateWindow(int code, string text)
+		internal override void AddMapping(int code, string text)
 		{
 			if (text.Length == 1)
 			{
-				base.NavigateWindow(code, text);
+				base.AddMapping(code, text);
 				return;
 			}
 			this.multiCharMappings[code] = text.ToCharArray();
 		}
-		internal override char[] OpenMemory(int code)
+		internal override char[] GetChars(int code)
 		{
 			// Multi-character mappings take precedence over the base table.
 			if (this.multiCharMappings.ContainsKey(code))
 			{
 				return this.multiCharMappings[code];
 			}
-			return base.OpenMemory(code);
+			return base.GetChars(code);
 		}
 	}
 }

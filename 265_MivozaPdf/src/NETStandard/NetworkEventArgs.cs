@@ -16,26 +16,26 @@ namespace Mivoza.Pdf.NETStandard
 		public NetworkEventArgs()
 		{
 		}
-		internal override void NavigateWindow(int code, string text)
+		internal override void AddMapping(int code, string text)
 		{
 		}
-		internal override int DisconnectDomain(char character)
+		internal override int GetCode(char character)
 		{
 			return -1;
 		}
-		internal override char[] OpenMemory(int code)
+		internal override char[] GetChars(int code)
 		{
 			return null;
 		}
-		internal override byte[] RemovePlugin(string text)
+		internal override byte[] Encode(string text)
 		{
 			return null;
 		}
-		internal override int RemovePlugin(string text, byte[] buffer, int offset)
+		internal override int Encode(string text, byte[] buffer, int offset)
 		{
 			return 0;
 		}
-		internal override string ConnectDatabase(byte[] bytes, int offset, int count)
+		internal override string Decode(byte[] bytes, int offset, int count)
 		{
 			return null;
 		}

@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NETStandard
 
 		internal static OutlineLayout SortAspect => instance;
 
-		internal override int DisconnectDomain(char character)
+		internal override int GetCode(char character)
 		{
 			return -1;
 		}
@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// <summary>
 		/// The code becomes one UTF-16 char; the cast keeps only its low 16 bits.
 		/// </summary>
-		internal override char[] OpenMemory(int code)
+		internal override char[] GetChars(int code)
 		{
 			return new char[1]
 			{
@@ -22,19 +22,19 @@ namespace Mivoza.Pdf.NETStandard
 			};
 		}
 
-		internal override byte[] RemovePlugin(string text)
+		internal override byte[] Encode(string text)
 		{
 			byte[] array = null;
 			if (text != null)
 			{
 				array = new byte[text.Length * 2];
-				RemovePlugin(text, array, 0);
+				Encode(text, array, 0);
 			}
 
 			return array;
 		}
 
-		internal override int RemovePlugin(string text, byte[] buffer, int offset)
+		internal override int Encode(string text, byte[] buffer, int offset)
 		{
 			int result = 0;
 			if (text != null)
@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.NETStandard
 			return result;
 		}
 
-		internal override string ConnectDatabase(byte[] data, int offset, int count)
+		internal override string Decode(byte[] data, int offset, int count)
 		{
 			return null;
 		}

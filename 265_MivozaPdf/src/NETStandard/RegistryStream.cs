@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.NETStandard
 				char[] array = null;
 				for (int i = 0; i < 256; i++)
 				{
-					array = baseEncoding.OpenMemory(i);
+					array = baseEncoding.GetChars(i);
 					codeTexts[i] = new string(array);
 					codeKinds[i] = 1;
 				}
@@ -79,17 +79,17 @@ namespace Mivoza.Pdf.NETStandard
 			codeKinds[code] = kind;
 		}
 
-		internal override void NavigateWindow(int code, string text)
+		internal override void AddMapping(int code, string text)
 		{
 			codeTexts[code] = text;
 		}
 
-		internal override int DisconnectDomain(char character)
+		internal override int GetCode(char character)
 		{
 			return -1;
 		}
 
-		internal override char[] OpenMemory(int code)
+		internal override char[] GetChars(int code)
 		{
 			string text = "";
 			if (codeTexts.ContainsKey(code))
@@ -107,17 +107,17 @@ namespace Mivoza.Pdf.NETStandard
 			return text.ToCharArray();
 		}
 
-		internal override byte[] RemovePlugin(string text)
+		internal override byte[] Encode(string text)
 		{
 			return null;
 		}
 
-		internal override int RemovePlugin(string text, byte[] buffer, int offset)
+		internal override int Encode(string text, byte[] buffer, int offset)
 		{
 			return 0;
 		}
 
-		internal override string ConnectDatabase(byte[] data, int offset, int count)
+		internal override string Decode(byte[] data, int offset, int count)
 		{
 			return null;
 		}

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.NETStandard
                 {
                     var glyph = new Content.PdfTextGlyph();
                     glyph.DisconnectOutline = input[i];
-                    glyph.Text = new string(_mapping.OpenMemory(input[i]));
+                    glyph.Text = new string(_mapping.GetChars(input[i]));
                     result.Add(glyph);
                 }
             }
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.NETStandard
                     }
                     // A code the map does not know gets no text; the glyph is still added so the
                     // glyph count stays aligned.
-                    char[] values = _mapping.OpenMemory(glyph.DisconnectOutline);
+                    char[] values = _mapping.GetChars(glyph.DisconnectOutline);
                     if (values != null)
                     {
                         glyph.Text = new string(values);
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.NETStandard
                     var glyph = new Content.PdfTextGlyph();
                     glyph.SortGroup = 2;
                     glyph.DisconnectOutline = input[2 * i] * 256 + input[2 * i + 1];
-                    glyph.Text = new string(_mapping.OpenMemory(glyph.DisconnectOutline));
+                    glyph.Text = new string(_mapping.GetChars(glyph.DisconnectOutline));
                     result.Add(glyph);
                 }
             }
@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.NETStandard
                         {
                             for (int i = 0; i < wrapper.Count; i++)
                             {
-                                if (encodingName.Value == wrapper[i].OrderDockingPane)
+                                if (encodingName.Value == wrapper[i].EncodingName)
                                 {
                                     _mapping = wrapper[i];
                                     break;
@@ -291,7 +291,7 @@ namespace Mivoza.Pdf.NETStandard
 
                         if (Core.Encodings.PdfAdobeGlyphList.SortCommand.TryGetValue(uniname, out char diffValue))
                         {
-                            _mapping.NavigateWindow(curCode, diffValue.ToString());
+                            _mapping.AddMapping(curCode, diffValue.ToString());
                         }
                         else
                         {
@@ -305,7 +305,7 @@ namespace Mivoza.Pdf.NETStandard
                                 {
                                     if (int.TryParse(uniname, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out int uniNumberValue))
                                     {
-                                        _mapping.NavigateWindow(curCode, ((char)uniNumberValue).ToString());
+                                        _mapping.AddMapping(curCode, ((char)uniNumberValue).ToString());
                                     }
                                 }
                             }
@@ -323,12 +323,12 @@ namespace Mivoza.Pdf.NETStandard
                                         {
                                             if ((uniNumberValue < 0xd800) || (uniNumberValue > 0xdfff))
                                             {
-                                                _mapping.NavigateWindow(curCode, ((char)uniNumberValue).ToString());
+                                                _mapping.AddMapping(curCode, ((char)uniNumberValue).ToString());
                                             }
                                         }
                                         else if (uniNumberValue <= 0x10ffff)
                                         {
-                                            _mapping.NavigateWindow(curCode, char.ConvertFromUtf32(uniNumberValue));
+                                            _mapping.AddMapping(curCode, char.ConvertFromUtf32(uniNumberValue));
                                         }
                                     }
                                 }
@@ -382,7 +382,7 @@ namespace Mivoza.Pdf.NETStandard
                 {
                     case ContextHelper.keywordsMap:
                         {
-                            string command = BitmapManager.SortAspect.ConnectDatabase(buffer, 0, bytesRead);
+                            string command = BitmapManager.SortAspect.Decode(buffer, 0, bytesRead);
                             if (command == "beginbfchar")
                             {
                                 hasBfChar = true;
@@ -647,7 +647,7 @@ namespace Mivoza.Pdf.NETStandard
                     for (int i = from[0]; i <= last; i++)
                     {
                         string toString = new string(lastTo.ToArray());
-                        _mapping.NavigateWindow(i, toString);
+                        _mapping.AddMapping(i, toString);
                         (_mapping as RegistryStream).OrderTemplate(i, counts[0]);
                         lastChar++;
                         lastTo[lastTo.Count - 1] = (char)lastChar;
@@ -661,7 +661,7 @@ namespace Mivoza.Pdf.NETStandard
                 for (int i = from[0]; i <= last && i - from[0] < tos.Count; i++)
                 {
                     string toString = new string(tos[i - from[0]].ToArray());
-                    _mapping.NavigateWindow(i, toString);
+                    _mapping.AddMapping(i, toString);
                     (_mapping as RegistryStream).OrderTemplate(i, counts[0]);
                 }
             }
@@ -742,7 +742,7 @@ namespace Mivoza.Pdf.NETStandard
                 // offset of i from the range start.
                 char newStart = (char)(value + (i - from[0]));
                 string toString = newStart.ToString();
-                _mapping.NavigateWindow(i, toString);
+                _mapping.AddMapping(i, toString);
                 (_mapping as RegistryStream).OrderTemplate(i, counts[0]);
 
             }
@@ -803,7 +803,7 @@ namespace Mivoza.Pdf.NETStandard
             if (tos.Count == 1)
             {
                 string toString = new string(tos[0].ToArray());
-                _mapping.NavigateWindow(from[0], toString);
+                _mapping.AddMapping(from[0], toString);
                 (_mapping as RegistryStream).OrderTemplate(from[0], counts[0]);
             }
         }

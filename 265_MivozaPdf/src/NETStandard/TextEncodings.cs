@@ -35,17 +35,17 @@ namespace Mivoza.Pdf.NETStandard
             }
         }
 
-        internal override void NavigateWindow(int code, string text) => map[code] = text;
+        internal override void AddMapping(int code, string text) => map[code] = text;
 
-        internal override char[] OpenMemory(int code) => map.TryGetValue(code, out string s) ? s.ToCharArray() : null;
+        internal override char[] GetChars(int code) => map.TryGetValue(code, out string s) ? s.ToCharArray() : null;
 
-        internal override int DisconnectDomain(char character)
+        internal override int GetCode(char character)
         {
             foreach (var kv in map) if (kv.Value.Length == 1 && kv.Value[0] == character) return kv.Key;
             return -1;
         }
 
-        internal override string ConnectDatabase(byte[] bytes, int offset, int count)
+        internal override string Decode(byte[] bytes, int offset, int count)
         {
             StringBuilder sb = new StringBuilder(count);
             for (int i = offset; i < offset + count; i++) sb.Append(map.TryGetValue(bytes[i], out string s) ? s : ((char)bytes[i]).ToString());
@@ -83,9 +83,9 @@ namespace Mivoza.Pdf.NETStandard
     /// <summary>Two-byte codes taken as Unicode values (Identity and the Uni*-UCS2/UTF16 CMaps).</summary>
     public class VectorCollection : PdfEncoding
     {
-        internal override char[] OpenMemory(int code) => code >= 0 && code <= 0xFFFF ? new[] { (char)code } : null;
-        internal override int DisconnectDomain(char character) => character;
-        internal override string ConnectDatabase(byte[] bytes, int offset, int count)
+        internal override char[] GetChars(int code) => code >= 0 && code <= 0xFFFF ? new[] { (char)code } : null;
+        internal override int GetCode(char character) => character;
+        internal override string Decode(byte[] bytes, int offset, int count)
         {
             StringBuilder sb = new StringBuilder(count / 2);
             for (int i = offset; i + 1 < offset + count; i += 2) sb.Append((char)(bytes[i] << 8 | bytes[i + 1]));
@@ -97,9 +97,9 @@ namespace Mivoza.Pdf.NETStandard
     public class ToolboxSettings : PackageDictionary
     {
         private static readonly Encoding sjis = CodePage(932);
-        internal override char[] OpenMemory(int code)
+        internal override char[] GetChars(int code)
         {
-            char[] c = base.OpenMemory(code);
+            char[] c = base.GetChars(code);
             if (c != null) return c;
             byte[] b = code > 0xFF ? new[] { (byte)(code >> 8), (byte)code } : new[] { (byte)code };
             return sjis.GetChars(b);
@@ -120,10 +120,10 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>Whether the value is a known two-byte code.</summary>
         internal bool TestContext(int code) => codeLengths.TryGetValue(code, out int l) && l == 2;
 
-        internal override char[] OpenMemory(int code)
+        internal override char[] GetChars(int code)
         {
-            char[] c = base.OpenMemory(code);
-            if (c == null && baseEncoding != null) c = baseEncoding.OpenMemory(code);
+            char[] c = base.GetChars(code);
+            if (c == null && baseEncoding != null) c = baseEncoding.GetChars(code);
             return c;
         }
     }

@@ -12,17 +12,17 @@ namespace Mivoza.Pdf.NETStandard
 			codeTexts = new Dictionary<int, string>();
 		}
 
-		internal override void NavigateWindow(int code, string text)
+		internal override void AddMapping(int code, string text)
 		{
 			codeTexts[code] = text;
 		}
 
-		internal override int DisconnectDomain(char character)
+		internal override int GetCode(char character)
 		{
 			return -1;
 		}
 
-		internal override char[] OpenMemory(int code)
+		internal override char[] GetChars(int code)
 		{
 			string value = "";
 			// Unmapped codes give an empty array, never null.
@@ -34,17 +34,17 @@ namespace Mivoza.Pdf.NETStandard
 			return value.ToCharArray();
 		}
 
-		internal override byte[] RemovePlugin(string text)
+		internal override byte[] Encode(string text)
 		{
 			return null;
 		}
 
-		internal override int RemovePlugin(string text, byte[] buffer, int offset)
+		internal override int Encode(string text, byte[] buffer, int offset)
 		{
 			return 0;
 		}
 
-		internal override string ConnectDatabase(byte[] data, int offset, int count)
+		internal override string Decode(byte[] data, int offset, int count)
 		{
 			return null;
 		}
@@ -62,13 +62,13 @@ namespace Mivoza.Pdf.NETStandard
 				if (data[i] < 128 || i + 1 >= data.Length)
 				{
 					pdfTextGlyph.DisconnectOutline = data[i];
-					pdfTextGlyph.Text = new string(OpenMemory(data[i]));
+					pdfTextGlyph.Text = new string(GetChars(data[i]));
 				}
 				else
 				{
 					pdfTextGlyph.DisconnectOutline = data[i] * 256 + data[i + 1];
 					pdfTextGlyph.SortGroup = 2;
-					pdfTextGlyph.Text = new string(OpenMemory(pdfTextGlyph.DisconnectOutline));
+					pdfTextGlyph.Text = new string(GetChars(pdfTextGlyph.DisconnectOutline));
 					// Skips the second byte already read.
 					i++;
 				}

@@ -4,10 +4,10 @@ namespace Mivoza.Pdf.Core.Encodings
 {
     partial class PdfEncoding
     {
-        internal char[] RemoveFunction(int code) => OpenMemory(code);
+        internal char[] RemoveFunction(int code) => GetChars(code);
         internal string DisconnectAction { get; set; }
         /// <summary>Maps a character code to its text (the Differences / ToUnicode entries).</summary>
-        internal void AttachXmlFile(int code, string text) => NavigateWindow(code, text);
+        internal void AttachXmlFile(int code, string text) => AddMapping(code, text);
     }
 }
 namespace Mivoza.Pdf.Core.Encodings

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Core.Encodings
 	public partial class PdfEncoding
 	{
 		private string encodingName;
-		internal string OrderDockingPane
+		internal string EncodingName
 		{
 			get
 			{
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Core.Encodings
 			}
 			// Passes length - 1 to drop the last byte before the newline, clamped to 0 for an
 			// empty header.
-			treeNodeSite.OrderDockingPane = BitmapManager.SortAspect.ConnectDatabase(header, 0, Math.Max(length - 1, 0));
+			treeNodeSite.EncodingName = BitmapManager.SortAspect.Decode(header, 0, Math.Max(length - 1, 0));
 			int code = 0;
 			int unicode = 0;
 			// A trailing record shorter than 4 bytes ends the loop and is ignored.
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Core.Encodings
 				code = buffer[0] * 256 + buffer[1];
 				// Bytes 0x30 0x42 give the Unicode value 0x30 * 256 + 0x42 = 0x3042.
 				unicode = buffer[2] * 256 + buffer[3];
-				treeNodeSite.NavigateWindow(code, ((char)unicode).ToString());
+				treeNodeSite.AddMapping(code, ((char)unicode).ToString());
 			}
 			return treeNodeSite;
 		}
@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Core.Encodings
 		/// Maps an encoding name to an encoding. Unknown names and "/WinAnsiEncoding" both fall
 		/// back to BitmapManager.
 		/// </summary>
-		internal static PdfEncoding ShowAddin(string encodingName)
+		internal static PdfEncoding FromName(string encodingName)
 		{
 			PdfEncoding bitmapManager = new BitmapManager();
 			switch (encodingName)
@@ -103,14 +103,14 @@ namespace Mivoza.Pdf.Core.Encodings
 		/// Builds an encoding from a name or an encoding dictionary. The base encoding is applied
 		/// first and the Differences entries are applied over it.
 		/// </summary>
-		internal static PdfEncoding SortDrive(PdfCosObject encodingObject)
+		internal static PdfEncoding FromCosObject(PdfCosObject encodingObject)
 		{
 			PdfEncoding pdfEncoding;
 			PdfEncoding bitmapManager = new BitmapManager();
 			PdfCosName pdfCosName = encodingObject as PdfCosName;
 			if (pdfCosName != null)
 			{
-				bitmapManager = PdfEncoding.ShowAddin(pdfCosName.Value);
+				bitmapManager = PdfEncoding.FromName(pdfCosName.Value);
 			}
 			else
 			{
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Core.Encodings
 					PdfCosName baseEncoding = dictionary[PdfNames.BaseEncoding] as PdfCosName;
 					if (baseEncoding != null)
 					{
-						bitmapManager = PdfEncoding.ShowAddin(baseEncoding.Value);
+						bitmapManager = PdfEncoding.FromName(baseEncoding.Value);
 					}
 					PdfCosArray differences = dictionary[PdfNames.Differences] as PdfCosArray;
 					if (differences != null)
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Core.Encodings
 							if (glyphName != null && glyphName.Value.Length > 1)
 							{
 								char chr = (char)PdfAdobeGlyphList.LookupGlyphCode(glyphName.Value.Substring(1));
-								bitmapManager.NavigateWindow(code, chr.ToString());
+								bitmapManager.AddMapping(code, chr.ToString());
 							}
 							if (glyphName != null)
 							{
@@ -154,38 +154,38 @@ namespace Mivoza.Pdf.Core.Encodings
 			pdfEncoding = bitmapManager;
 			return pdfEncoding;
 		}
-		internal virtual void NavigateWindow(int code, string text)
+		internal virtual void AddMapping(int code, string text)
 		{
 		}
-		internal virtual int DisconnectDomain(char character)
+		internal virtual int GetCode(char character)
 		{
 			return -1;
 		}
-		internal virtual char[] OpenMemory(int code)
+		internal virtual char[] GetChars(int code)
 		{
 			return null;
 		}
-		internal virtual byte[] RemovePlugin(string text)
+		internal virtual byte[] Encode(string text)
 		{
 			return null;
 		}
-		internal virtual int RemovePlugin(string text, byte[] buffer, int offset)
+		internal virtual int Encode(string text, byte[] buffer, int offset)
 		{
 			return 0;
 		}
-		internal string ConnectDatabase(byte[] bytes)
+		internal string Decode(byte[] bytes)
 		{
 			if (bytes == null)
 			{
 				return null;
 			}
-			return this.ConnectDatabase(bytes, 0, bytes.Length);
+			return this.Decode(bytes, 0, bytes.Length);
 		}
-		internal virtual string ConnectDatabase(byte[] bytes, int offset, int count)
+		internal virtual string Decode(byte[] bytes, int offset, int count)
 		{
 			return null;
 		}
-		internal virtual bool DisposeAddin(string text)
+		internal virtual bool CanEncode(string text)
 		{
 			return true;
 		}
@@ -201,7 +201,7 @@ namespace Mivoza.Pdf.Core.Encodings
 			BitmapManager bitmapManager = new BitmapManager();
 			for (int i = 0; i < text.Length; i++)
 			{
-				if (bitmapManager.DisconnectDomain(text[i]) == -1)
+				if (bitmapManager.GetCode(text[i]) == -1)
 				{
 					return true;
 				}
