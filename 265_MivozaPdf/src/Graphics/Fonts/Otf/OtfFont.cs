@@ -1007,11 +1007,11 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             fFontDescriptor[PdfNames.FontName] = new PdfCosName(prefix + fontName);
             // Metrics are scaled to 1000 units per em in long arithmetic and then truncated. For
             // example, 1434 units at 2048 units per em give 700.
-            fFontDescriptor[PdfNames.CapHeight] = new PdfCosNumber((int) (os2Table.TestMenu*1000L/headTable.UnitsPerEm));
+            fFontDescriptor[PdfNames.CapHeight] = new PdfCosNumber((int) (os2Table.SCapHeight*1000L/headTable.UnitsPerEm));
             int fAscent = (int) (os2Table.STypoAscender*1000L/headTable.UnitsPerEm);
             // A zero typo ascender falls back to the value used for CapHeight.
             if (fAscent == 0)
-                fAscent = (int) (os2Table.TestMenu*1000L/headTable.UnitsPerEm);
+                fAscent = (int) (os2Table.SCapHeight*1000L/headTable.UnitsPerEm);
             fFontDescriptor[PdfNames.Ascent] = new PdfCosNumber(fAscent);
             fFontDescriptor[PdfNames.Descent] = new PdfCosNumber((int) (os2Table.STypoDescender*1000L/headTable.UnitsPerEm));
             fFontDescriptor[PdfNames.Leading] = new PdfCosNumber((int) (os2Table.TypoLeading*1000L/headTable.UnitsPerEm));
@@ -1051,10 +1051,10 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             var fFontDescriptor = new PdfCosDictionaryContainer();
             fFontDescriptor[PdfNames.Type] = PdfNames.FontDescriptor;
             fFontDescriptor[PdfNames.FontName] = new PdfCosName(prefix + fontName);
-            fFontDescriptor[PdfNames.CapHeight] = new PdfCosNumber((int) (os2Table.TestMenu*1000L/headTable.UnitsPerEm));
+            fFontDescriptor[PdfNames.CapHeight] = new PdfCosNumber((int) (os2Table.SCapHeight*1000L/headTable.UnitsPerEm));
             int fAscent = (int) (os2Table.STypoAscender*1000L/headTable.UnitsPerEm);
             if (fAscent == 0)
-                fAscent = (int) (os2Table.TestMenu*1000L/headTable.UnitsPerEm);
+                fAscent = (int) (os2Table.SCapHeight*1000L/headTable.UnitsPerEm);
             fFontDescriptor[PdfNames.Ascent] = new PdfCosNumber(fAscent);
             fFontDescriptor[PdfNames.Descent] = new PdfCosNumber((int) (os2Table.STypoDescender*1000L/headTable.UnitsPerEm));
             fFontDescriptor[PdfNames.Leading] = new PdfCosNumber((int) (os2Table.TypoLeading*1000L/headTable.UnitsPerEm));

@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			tag = unchecked((int)1330851634u);
 		}
 
-		internal ushort CloseMenu
+		internal ushort Version
 		{
 			get
 			{
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short UnregisterClient
+		internal short XAvgCharWidth
 		{
 			get
 			{
@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal ushort SortEmulator
+		internal ushort UsWeightClass
 		{
 			get
 			{
@@ -122,7 +122,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal ushort ShowDeployment
+		internal ushort UsWidthClass
 		{
 			get
 			{
@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal ushort UpdateMenuItem
+		internal ushort FsType
 		{
 			get
 			{
@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short UpdateComponent
+		internal short YSubscriptXSize
 		{
 			get
 			{
@@ -158,7 +158,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short AllocateOptions
+		internal short YSubscriptYSize
 		{
 			get
 			{
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short CopyPackage
+		internal short YSubscriptXOffset
 		{
 			get
 			{
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short CleanCommand
+		internal short YSubscriptYOffset
 		{
 			get
 			{
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short SortMenuItem
+		internal short YSuperscriptXSize
 		{
 			get
 			{
@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short NavigateOutline
+		internal short YSuperscriptYSize
 		{
 			get
 			{
@@ -218,7 +218,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short InsertActivity
+		internal short YSuperscriptXOffset
 		{
 			get
 			{
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short ReduceImage
+		internal short YSuperscriptYOffset
 		{
 			get
 			{
@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short BatchBuildPartition
+		internal short YStrikeoutSize
 		{
 			get
 			{
@@ -254,7 +254,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short GeneratePackage
+		internal short YStrikeoutPosition
 		{
 			get
 			{
@@ -266,7 +266,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short EnablePage
+		internal short SFamilyClass
 		{
 			get
 			{
@@ -278,7 +278,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal byte[] RebuildControl
+		internal byte[] Panose
 		{
 			get
 			{
@@ -290,7 +290,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal uint IncreaseClient
+		internal uint UlUnicodeRange1
 		{
 			get
 			{
@@ -302,7 +302,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal uint UpdateBookmark
+		internal uint UlUnicodeRange2
 		{
 			get
 			{
@@ -314,7 +314,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal uint OrderConnection
+		internal uint UlUnicodeRange3
 		{
 			get
 			{
@@ -326,7 +326,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal uint DeployProject
+		internal uint UlUnicodeRange4
 		{
 			get
 			{
@@ -338,7 +338,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal uint ReduceRegistry
+		internal uint AchVendId
 		{
 			get
 			{
@@ -350,7 +350,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal ushort NavigateVector
+		internal ushort FsSelection
 		{
 			get
 			{
@@ -362,7 +362,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal ushort HideToolbox
+		internal ushort UsFirstCharIndex
 		{
 			get
 			{
@@ -374,7 +374,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal ushort PrintWindow
+		internal ushort UsLastCharIndex
 		{
 			get
 			{
@@ -464,7 +464,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal int UpdateAspect
+		internal int UlCodePageRange1
 		{
 			get
 			{
@@ -476,7 +476,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal int ConnectLine
+		internal int UlCodePageRange2
 		{
 			get
 			{
@@ -488,7 +488,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short ExtractAssistant
+		internal short SxHeight
 		{
 			get
 			{
@@ -500,7 +500,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal short TestMenu
+		internal short SCapHeight
 		{
 			get
 			{
