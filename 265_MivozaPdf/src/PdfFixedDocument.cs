@@ -2086,7 +2086,7 @@ namespace Mivoza.Pdf
                                 strByteRange = strByteRange.PadRight(34, ' ');
 
                             long ret = stream.Seek(signContentsStartPosition, System.IO.SeekOrigin.Begin);
-                            byte[] data = BitmapManager.SortAspect.Encode(strByteRange);
+                            byte[] data = BitmapManager.Instance.Encode(strByteRange);
                             stream.Write(data, 0, data.Length);
                         }
 
@@ -2115,7 +2115,7 @@ namespace Mivoza.Pdf
                                 string strSignContents = BuilderAttribute.BatchBuildIcon(signContentsData);
                                 long ret = stream.Seek(byteRangeStartPosition, System.IO.SeekOrigin.Begin);
 
-                                byte[] data = BitmapManager.SortAspect.Encode(strSignContents);
+                                byte[] data = BitmapManager.Instance.Encode(strSignContents);
                                 stream.Write(data, 0, data.Length);
                             }
                         }

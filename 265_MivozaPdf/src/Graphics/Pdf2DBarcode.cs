@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Graphics
 
             if (data != null)
             {
-                return BitmapManager.SortAspect.Encode(data);
+                return BitmapManager.Instance.Encode(data);
             }
 
             return null;

@@ -106,12 +106,12 @@ namespace Mivoza.Pdf.Graphics
         internal virtual double TestContext(char character) => GetCharWidth(character);
 
         /// <summary>The text as the font's codes.</summary>
-        public virtual byte[] EncodeString(string text) => (encoding ?? BitmapManager.SortAspect).Encode(text);
+        public virtual byte[] EncodeString(string text) => (encoding ?? BitmapManager.Instance).Encode(text);
 
         /// <summary>The text as a string operand ready for Tj: "(codes)" with escapes.</summary>
         internal virtual byte[] SortDrive(string text, bool descendant)
         {
-            return (encoding ?? BitmapManager.SortAspect).Encode("(" + RebuildCondition(text) + ")");
+            return (encoding ?? BitmapManager.Instance).Encode("(" + RebuildCondition(text) + ")");
         }
 
         internal byte[] _EncodeText(string text, bool descendant) => SortDrive(text, descendant);

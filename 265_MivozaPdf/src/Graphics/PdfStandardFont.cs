@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Graphics
             if (!symbolic)
                 font[PdfNames.Encoding] = PdfNames.WinAnsiEncoding;
             DetachMethod = font;
-            encoding = BitmapManager.SortAspect;
+            encoding = BitmapManager.Instance;
             if (afm != null)
             {
                 var box = afm.BoundingBox;

@@ -312,7 +312,7 @@ namespace Mivoza.Pdf.Graphics
         {
             this.subsetEnabled = true;
             this.enableTextCopy = true;
-            this.encoding = Mivoza.Pdf.NETStandard.BitmapManager.SortAspect;
+            this.encoding = Mivoza.Pdf.NETStandard.BitmapManager.Instance;
 
             this.baseFontName = otfFont.RebuildCondition;
             // Building the font dictionary must come before LoadFontMetrics, which reads widths
@@ -690,7 +690,7 @@ namespace Mivoza.Pdf.Graphics
                 }
 
                 builder.Append(">");
-                result = BitmapManager.SortAspect.Encode(builder.ToString());
+                result = BitmapManager.Instance.Encode(builder.ToString());
             }
 
             return result;
@@ -776,7 +776,7 @@ namespace Mivoza.Pdf.Graphics
 
                 builder.Append(">");
 
-                result = BitmapManager.SortAspect.Encode(builder.ToString());
+                result = BitmapManager.Instance.Encode(builder.ToString());
             }
 
             return result;

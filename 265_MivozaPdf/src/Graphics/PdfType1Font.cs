@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 
 			this.DetachMethod=this.CreateFontDictionary(fontMetrics, embed?fontStream:null);
-			this.encoding=BitmapManager.SortAspect;
+			this.encoding=BitmapManager.Instance;
 
 			this.LoadFontMetrics();
 		}
@@ -229,7 +229,7 @@ namespace Mivoza.Pdf.Graphics
 
 		public override double GetCharWidth(char charCode)
 		{
-			byte[] charCodeBytes=BitmapManager.SortAspect.Encode(charCode.ToString());
+			byte[] charCodeBytes=BitmapManager.Instance.Encode(charCode.ToString());
 			
 			double charWidth=0;
 

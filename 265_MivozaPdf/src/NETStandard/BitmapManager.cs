@@ -1,6 +1,6 @@
 // Missing from the shipped part: written for the build from its callers. A single-byte font
 // encoding, by default WinAnsiEncoding (Windows-1252); /Differences entries change single codes.
-// SortAspect is the shared default instance, which is not changed.
+// Instance is the shared default instance, which is not changed.
 using System.Collections.Generic;
 using System.Text;
 using Mivoza.Pdf.Core.Encodings;
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>The shared WinAnsiEncoding.</summary>
-        internal static BitmapManager SortAspect => defaultEncoding ??= new BitmapManager();
+        internal static BitmapManager Instance => defaultEncoding ??= new BitmapManager();
 
         internal override void AddMapping(int code, string text)
         {

@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.NETStandard
                     case ContextHelper.parentFont:
                         // The token text has no leading slash, so one is added before the name
                         // lookup.
-                        result.Add(PdfNames.GetMatchingName("/" + BitmapManager.SortAspect.Decode(addressPosition, 0, length)));
+                        result.Add(PdfNames.GetMatchingName("/" + BitmapManager.Instance.Decode(addressPosition, 0, length)));
                         break;
                     case ContextHelper.activeWrapper:
                         result.Add(new PdfCosNumber(BuilderAttribute.ExtractProcess(addressPosition, 0, length)));
@@ -241,7 +241,7 @@ namespace Mivoza.Pdf.NETStandard
                     {
                         return null;
                     }
-                    keyName = BitmapManager.SortAspect.Decode(addressPosition, 0, length);
+                    keyName = BitmapManager.Instance.Decode(addressPosition, 0, length);
                     length = this.activeWrapper.OpenMemory(addressPosition, out token);
                     if (length < 0)
                     {
@@ -265,7 +265,7 @@ namespace Mivoza.Pdf.NETStandard
                             }
                             break;
                         case ContextHelper.parentFont:
-                            pdfCosObject = PdfNames.GetMatchingName("/" + BitmapManager.SortAspect.Decode(addressPosition, 0, length));
+                            pdfCosObject = PdfNames.GetMatchingName("/" + BitmapManager.Instance.Decode(addressPosition, 0, length));
                             break;
                         case ContextHelper.activeWrapper:
                             pdfCosObject = new PdfCosNumber(BuilderAttribute.ExtractProcess(addressPosition, 0, length));
@@ -392,7 +392,7 @@ namespace Mivoza.Pdf.NETStandard
                         break;
                     }
                 case ContextHelper.parentFont:
-                    result = PdfNames.GetMatchingName("/" + BitmapManager.SortAspect.Decode(addressPosition, 0, length));
+                    result = PdfNames.GetMatchingName("/" + BitmapManager.Instance.Decode(addressPosition, 0, length));
                     break;
                 case ContextHelper.addressPosition:
                 // A bare integer token here is a plain number. No look-ahead for a reference is
@@ -490,7 +490,7 @@ namespace Mivoza.Pdf.NETStandard
                     }
                     break;
                 case ContextHelper.parentFont:
-                    pdfCosObject = PdfNames.GetMatchingName("/" + BitmapManager.SortAspect.Decode(addressPosition, 0, length));
+                    pdfCosObject = PdfNames.GetMatchingName("/" + BitmapManager.Instance.Decode(addressPosition, 0, length));
                     break;
                 case ContextHelper.activeWrapper:
                     pdfCosObject = new PdfCosNumber(BuilderAttribute.ExtractProcess(addressPosition, 0, length));

@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.NETStandard
 	{
 		private static OutlineLayout instance = new OutlineLayout();
 
-		internal static OutlineLayout SortAspect => instance;
+		internal static OutlineLayout Instance => instance;
 
 		internal override int GetCode(char character)
 		{

@@ -1756,7 +1756,7 @@ namespace Mivoza.Pdf.NETStandard
             int startIndex = EditorInfo.SortCommand(this.buffer, 0, strPDFPattern);
             if (startIndex >= 0)
             {
-                this.pdfVersion = BitmapManager.SortAspect.Decode(this.buffer, startIndex + 5, 3);
+                this.pdfVersion = BitmapManager.Instance.Decode(this.buffer, startIndex + 5, 3);
             }
 
             return startIndex;

@@ -132,7 +132,7 @@ namespace Mivoza.Pdf.NETStandard
 				stream.Read(data, 0, stringLength);
 				// Platforms 0 and 3 hold UTF-16 big-endian text, but an odd byte count cannot be
 				// UTF-16, so it goes through the other decoder like every other platform.
-				string name = ((platformId == 0 || platformId == 3) ? ((stringLength % 2 == 0) ? Encoding.BigEndianUnicode.GetString(data, 0, data.Length) : BitmapManager.SortAspect.Decode(data, 0, data.Length)) : BitmapManager.SortAspect.Decode(data, 0, data.Length));
+				string name = ((platformId == 0 || platformId == 3) ? ((stringLength % 2 == 0) ? Encoding.BigEndianUnicode.GetString(data, 0, data.Length) : BitmapManager.Instance.Decode(data, 0, data.Length)) : BitmapManager.Instance.Decode(data, 0, data.Length));
 				// The "Unknown" check keeps the first matching record, so later records with the
 				// same ID never replace it.
 				if (nameId == 1 && partitionSerializer.familyName == "Unknown")

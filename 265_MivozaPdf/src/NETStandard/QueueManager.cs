@@ -11,6 +11,6 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>The shared MacRomanEncoding.</summary>
-        internal static new QueueManager SortAspect => defaultEncoding ??= new QueueManager();
+        internal static new QueueManager Instance => defaultEncoding ??= new QueueManager();
     }
 }

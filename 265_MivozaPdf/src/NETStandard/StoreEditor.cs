@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.NETStandard
                 case "/AdobeStandardEncoding":
                 case "/WinAnsiEncoding":
                     {
-                        _mapping = shouldDoCoding ? (Core.Encodings.PdfEncoding)new DriveTree() : BitmapManager.SortAspect;
+                        _mapping = shouldDoCoding ? (Core.Encodings.PdfEncoding)new DriveTree() : BitmapManager.Instance;
                     }
                     break;
                 case "/PDFDocEncoding":
@@ -216,7 +216,7 @@ namespace Mivoza.Pdf.NETStandard
                     break;
                 case "/MacRomanEncoding":
                     {
-                        _mapping = shouldDoCoding ? (Core.Encodings.PdfEncoding)new QueueManager() : QueueManager.SortAspect;
+                        _mapping = shouldDoCoding ? (Core.Encodings.PdfEncoding)new QueueManager() : QueueManager.Instance;
                     }
                     break;
                 // Encoding are doing nothing for 2-byte encodings
@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.NETStandard
                 case "/Identity-H":
                 case "/Identity-V":
                     {
-                        _mapping = OutlineLayout.SortAspect;
+                        _mapping = OutlineLayout.Instance;
                     }
                     break;
                 // This encoding always gets a new instance, whatever the flag says.
@@ -264,7 +264,7 @@ namespace Mivoza.Pdf.NETStandard
                 baseEncodingName = PdfNames.WinAnsiEncoding;
             }
 
-            // Passing true builds a new encoding instance instead of the shared SortAspect one, so
+            // Passing true builds a new encoding instance instead of the shared Instance one, so
             // the Differences entries below are written into a mapping owned by this font.
             ApplyEncoding(baseEncodingName, true);
             if (_mapping == null)
@@ -382,7 +382,7 @@ namespace Mivoza.Pdf.NETStandard
                 {
                     case ContextHelper.keywordsMap:
                         {
-                            string command = BitmapManager.SortAspect.Decode(buffer, 0, bytesRead);
+                            string command = BitmapManager.Instance.Decode(buffer, 0, bytesRead);
                             if (command == "beginbfchar")
                             {
                                 hasBfChar = true;

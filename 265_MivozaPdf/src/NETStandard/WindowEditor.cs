@@ -173,7 +173,7 @@ namespace Mivoza.Pdf.NETStandard
             // closing parentheses. The encoder writes starting at offset 1, between them.
             byte[] bytesOut = new byte[this.RebuildCondition(text).Length * 2 + 2];
             
-            int chars = OutlineLayout.SortAspect.Encode(text, bytesOut, 1);
+            int chars = OutlineLayout.Instance.Encode(text, bytesOut, 1);
             
             bytesOut[0] = (byte)'(';
             bytesOut[bytesOut.Length - 1] = (byte)')';

@@ -249,7 +249,7 @@ namespace Mivoza.Pdf.PdfFunctions
 						tokenList.Add(c1);
 						return true;
 					case ContextHelper.keywordsMap:
-						string s = BitmapManager.SortAspect.Decode(buffer, 0, tokenLength);
+						string s = BitmapManager.Instance.Decode(buffer, 0, tokenLength);
 						int index = Array.IndexOf(Operators, s);
 						if(index < 0)
 						{
@@ -338,7 +338,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
 								if(activeToken == ContextHelper.keywordsMap)
 								{
-									string s = BitmapManager.SortAspect.Decode(buffer, 0, tokenLength);
+									string s = BitmapManager.Instance.Decode(buffer, 0, tokenLength);
 									if(s == "if")
 									{
 										if(offsetIfFalse >= 0)
@@ -390,7 +390,7 @@ namespace Mivoza.Pdf.PdfFunctions
 						return true;
 					case ContextHelper.keywordsMap:
 						{
-							string keywords = BitmapManager.SortAspect.Decode(buffer, 0, tokenLength);
+							string keywords = BitmapManager.Instance.Decode(buffer, 0, tokenLength);
 							int index = Array.IndexOf(Operators, keywords);
 							if(index < 0)
 							{

@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Core.Encodings
 			}
 			// Passes length - 1 to drop the last byte before the newline, clamped to 0 for an
 			// empty header.
-			treeNodeSite.EncodingName = BitmapManager.SortAspect.Decode(header, 0, Math.Max(length - 1, 0));
+			treeNodeSite.EncodingName = BitmapManager.Instance.Decode(header, 0, Math.Max(length - 1, 0));
 			int code = 0;
 			int unicode = 0;
 			// A trailing record shorter than 4 bytes ends the loop and is ignored.

@@ -109,7 +109,7 @@ namespace Mivoza.Pdf.Imaging.Png
             output.WriteByte((byte)(length >> 8 & 255));
             output.WriteByte((byte)(length & 255));
 
-            byte[] chunkType = BitmapManager.SortAspect.Encode(type);
+            byte[] chunkType = BitmapManager.Instance.Encode(type);
             output.Write(chunkType, 0, chunkType.Length);
 
             if (data != null)

@@ -329,7 +329,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     // char that GetChars returns for the code.
                     if (code < 0x100)
                     {
-                        char[] utfChars = BitmapManager.SortAspect.GetChars(code);
+                        char[] utfChars = BitmapManager.Instance.GetChars(code);
                         if (encodingTable.EncodingMap.ContainsKey(utfChars[0]))
                             a = encodingTable.EncodingMap[utfChars[0]];
                     }
@@ -464,7 +464,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     // Chars 0x80 to 0x9F are replaced by the first char that GetChars returns
                     // before being stored as the glyph's Unicode value.
                     if ((utfChar[0] >= 0x80) && (utfChar[0] < 0xA0))
-                        utfChar = BitmapManager.SortAspect.GetChars(utfChar[0]);
+                        utfChar = BitmapManager.Instance.GetChars(utfChar[0]);
                     // A glyph reached by several chars keeps the last one seen.
                     usedGlyphs[fGlyph] = utfChar[0];
                 }
@@ -882,11 +882,11 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
             // add start sequence
             string fString = "/CIDInit /ProcSet findresource begin\n12 dict begin\nbegincmap\n/CIDSystemInfo << /Registry (Adobe)/Ordering (UCS)/Supplement 0>> def\n/CMapName /Adobe-Identity-UCS def\n/CMapType 2 def\n";
-            int fByteCount = BitmapManager.SortAspect.Encode(fString, fBuffer, 0);
+            int fByteCount = BitmapManager.Instance.Encode(fString, fBuffer, 0);
             fStream.Write(fBuffer, 0, fByteCount);
 
             fString = "1 begincodespacerange\n<0000><FFFF>\nendcodespacerange\n";
-            fByteCount = BitmapManager.SortAspect.Encode(fString, fBuffer, 0);
+            fByteCount = BitmapManager.Instance.Encode(fString, fBuffer, 0);
             fStream.Write(fBuffer, 0, fByteCount);
             int fCount = usedGlyphs.Count;
             int fMax;
@@ -900,7 +900,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 int fLastSet = fMax;
 
                 fString = fMax.ToString() + " beginbfchar" + '\n';
-                fByteCount = BitmapManager.SortAspect.Encode(fString, fBuffer, 0);
+                fByteCount = BitmapManager.Instance.Encode(fString, fBuffer, 0);
                 fStream.Write(fBuffer, 0, fByteCount);
 
                 foreach (KeyValuePair<int, char> pair in usedGlyphs)
@@ -908,12 +908,12 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     // Keys are glyph ids. With the Identity CID-to-GID map, these are also the
                     // CIDs written in content.
                     fString = String.Format("<{0:X04}> <{1:X04}>\n", pair.Key, (int) pair.Value);
-                    fByteCount = BitmapManager.SortAspect.Encode(fString, fBuffer, 0);
+                    fByteCount = BitmapManager.Instance.Encode(fString, fBuffer, 0);
                     fStream.Write(fBuffer, 0, fByteCount);
                     fLastSet = fLastSet - 1;
                     if (fLastSet == 0)
                     {
-                        fByteCount = BitmapManager.SortAspect.Encode("endbfchar\n", fBuffer, 0);
+                        fByteCount = BitmapManager.Instance.Encode("endbfchar\n", fBuffer, 0);
                         fStream.Write(fBuffer, 0, fByteCount);
                         fCount = fCount - fMax;
                         if (fCount > 0)
@@ -921,7 +921,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                             fMax = Math.Min(fCount, 100);
                             fLastSet = fMax;
                             fString = fMax.ToString() + " beginbfchar" + '\n';
-                            fByteCount = BitmapManager.SortAspect.Encode(fString, fBuffer, 0);
+                            fByteCount = BitmapManager.Instance.Encode(fString, fBuffer, 0);
                             fStream.Write(fBuffer, 0, fByteCount);
                         }
                     }
@@ -930,7 +930,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
             // add end sequence
             fString = "endcmap\nCMapName currentdict /CMap defineresource pop\nend end\n";
-            fByteCount = BitmapManager.SortAspect.Encode(fString, fBuffer, 0);
+            fByteCount = BitmapManager.Instance.Encode(fString, fBuffer, 0);
             fStream.Write(fBuffer, 0, fByteCount);
 
             PdfCosStream fCosStream = new PdfCosStream();
