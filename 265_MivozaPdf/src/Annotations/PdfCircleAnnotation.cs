@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Annotations
                             // stored.
                             throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
                         }
-                        double[] valueToDouble = value.ResolveOptions;
+                        double[] valueToDouble = value.ComponentValues;
                         this.FormatSolution[PdfNames.IC] = new PdfCosArray(valueToDouble);
                     }
                     else
@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Annotations
                     {
                         throw new ArgumentOutOfRangeException("BorderColor", "BorderColor must be Gray, RGB or CMYK.");
                     }
-                    double[] valueToDouble = value.ResolveOptions;
+                    double[] valueToDouble = value.ComponentValues;
                     this.FormatSolution[PdfNames.C] = new PdfCosArray(valueToDouble);
                 }
                 else
@@ -262,7 +262,7 @@ namespace Mivoza.Pdf.Annotations
             int pdfCommandsIndex = 0;
             if (this.BorderColor != null && borderWidth > 0)
             {
-                workingSafeEntry = this.BorderColor.CleanDrive(doubleBuffer, 0);
+                workingSafeEntry = this.BorderColor.WriteComponents(doubleBuffer, 0);
                 // The last argument picks stroke color (true) or fill color (false) for the color
                 // operator that is written.
                 Mivoza.Pdf.NETStandard.BookmarkHelper.AllocatePath(appearance.InternalStream, doubleBuffer, 0, workingSafeEntry, true);
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Annotations
             }
             if (this.InteriorColor != null)
             {
-                workingSafeEntry = this.InteriorColor.CleanDrive(doubleBuffer, 0);
+                workingSafeEntry = this.InteriorColor.WriteComponents(doubleBuffer, 0);
                 Mivoza.Pdf.NETStandard.BookmarkHelper.AllocatePath(appearance.InternalStream, doubleBuffer, 0, workingSafeEntry, false);
                 pdfCommandsIndex++;
             }

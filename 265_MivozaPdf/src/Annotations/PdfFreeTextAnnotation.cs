@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.Annotations
                         }
                     }
 
-                    double[] colorArgs = value.ResolveOptions;
+                    double[] colorArgs = value.ComponentValues;
 
                     base.FormatSolution[PdfNames.C] = new PdfCosArray(colorArgs);
                 }
@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.Annotations
                         }
                     }
 
-                    double[] colorArgs = value.ResolveOptions;
+                    double[] colorArgs = value.ComponentValues;
 
                     borderStyle[PdfNames.BC] = new PdfCosArray(colorArgs);
                 }
@@ -498,7 +498,7 @@ namespace Mivoza.Pdf.Annotations
             string colorString = "";
             if (textColor != null)
             {
-                double[] colorArgs = textColor.ResolveOptions;
+                double[] colorArgs = textColor.ComponentValues;
 
                 switch (colorArgs.Length)
                 {
@@ -748,7 +748,7 @@ namespace Mivoza.Pdf.Annotations
 
                 //stroke color
                 targetAppearance.Graphics.SortGroup.InternalStream.BuildStream(borderColor.ColorSpace.SortAspect);
-                int start = borderColor.CleanDrive(doubleBuffer, 0);
+                int start = borderColor.WriteComponents(doubleBuffer, 0);
                 targetAppearance.Graphics.SortGroup.InternalStream.SearchIcon(borderColor.ColorSpace, doubleBuffer, 0, start);
 
                 //line width
@@ -775,7 +775,7 @@ namespace Mivoza.Pdf.Annotations
             targetAppearance.Graphics.SortGroup.InternalStream.UpdateContext(0, height);
             targetAppearance.Graphics.SortGroup.InternalStream.QuoteDeployment();
             targetAppearance.Graphics.SortGroup.InternalStream.ConnectPackage(fillColor.ColorSpace.SortAspect);
-            int start = fillColor.CleanDrive(doubleBuffer, 0);
+            int start = fillColor.WriteComponents(doubleBuffer, 0);
             targetAppearance.Graphics.SortGroup.InternalStream.AddWindow(fillColor.ColorSpace, doubleBuffer, 0, start);
             targetAppearance.Graphics.SortGroup.InternalStream.DetachMethod();
         }

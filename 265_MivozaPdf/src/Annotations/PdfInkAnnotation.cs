@@ -348,7 +348,7 @@ namespace Mivoza.Pdf.Annotations
 
 
 
-                    double[] components = value.ResolveOptions;
+                    double[] components = value.ComponentValues;
 
                     this.FormatSolution[PdfNames.C] = new PdfCosArray(components);
                 }
@@ -731,7 +731,7 @@ namespace Mivoza.Pdf.Annotations
             // setup, so the annotation draws nothing.
             if (this.InkColor != null && inkWidth > 0)
             {
-                int colorComponentCount = this.InkColor.CleanDrive(doubleBuffer, 0);
+                int colorComponentCount = this.InkColor.WriteComponents(doubleBuffer, 0);
                 BookmarkHelper.AllocatePath(appearanceStream.InternalStream, doubleBuffer, 0, colorComponentCount, true);
 
 

@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Annotations {
                         if (value.ColorSpace.Type != PdfColorSpaceType.Gray && value.ColorSpace.Type != PdfColorSpaceType.Rgb && value.ColorSpace.Type != PdfColorSpaceType.Cmyk)
                             throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
 
-                        double[] colorValues = value.ResolveOptions;
+                        double[] colorValues = value.ComponentValues;
                         FormatSolution[PdfCos.PdfNames.IC] = new PdfCosArray(colorValues);
                     }
                     else {
@@ -151,7 +151,7 @@ namespace Mivoza.Pdf.Annotations {
                     if (value.ColorSpace.Type != PdfColorSpaceType.Gray && value.ColorSpace.Type != PdfColorSpaceType.Rgb && value.ColorSpace.Type != PdfColorSpaceType.Cmyk)
                         throw new ArgumentOutOfRangeException("LineColor", "LineColor must be Gray, RGB or CMYK.");
 
-                    double[] colorValues = value.ResolveOptions;
+                    double[] colorValues = value.ComponentValues;
                     FormatSolution[PdfCos.PdfNames.C] = new PdfCosArray(colorValues);
                 }
                 else {
@@ -514,13 +514,13 @@ namespace Mivoza.Pdf.Annotations {
             // Stroking is set up only when there is a color and a positive width, so a zero width
             // never gives a stroke operator.
             if (LineColor != null && lineWidth > 0) {
-                int n = LineColor.CleanDrive(doubleBuffer, 0);
+                int n = LineColor.WriteComponents(doubleBuffer, 0);
                 BookmarkHelper.AllocatePath(stream.InternalStream, doubleBuffer, 0, n, true);
                 opIndex = 2;
             }
 
             if (InteriorColor != null) {
-                int n = InteriorColor.CleanDrive(doubleBuffer, 0);
+                int n = InteriorColor.WriteComponents(doubleBuffer, 0);
                 BookmarkHelper.AllocatePath(stream.InternalStream, doubleBuffer, 0, n, false);
                 // This increment relies on the stroke branch having run first. Together they reach
                 // 3 only when both colors are present.

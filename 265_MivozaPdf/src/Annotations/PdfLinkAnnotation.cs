@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.Annotations
 						throw new ArgumentOutOfRangeException(nameof(BorderColor), "BorderColor must be Gray, RGB or CMYK.");
 					}
 
-					double[] colorComponents = value.ResolveOptions;
+					double[] colorComponents = value.ComponentValues;
 
 					FormatSolution[PdfNames.C] = new PdfCosArray(colorComponents);
 				}
@@ -345,7 +345,7 @@ namespace Mivoza.Pdf.Annotations
 
 			if (BorderColor != null && borderWidth > 0)
 			{
-				int pointer = BorderColor.CleanDrive(doubleBuffer, 0);
+				int pointer = BorderColor.WriteComponents(doubleBuffer, 0);
 				BookmarkHelper.AllocatePath(appearanceStream.InternalStream, doubleBuffer, 0, pointer, true);
 				BookmarkHelper.ExtractProcess(appearanceStream.InternalStream, new double[] { borderWidth });
 				BookmarkHelper.SortCommand(appearanceStream.InternalStream, "w\n");

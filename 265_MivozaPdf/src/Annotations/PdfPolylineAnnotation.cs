@@ -191,7 +191,7 @@ namespace Mivoza.Pdf.Annotations
 							throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
 						}
 
-						double[] values = value.ResolveOptions;
+						double[] values = value.ComponentValues;
 						this.FormatSolution[PdfNames.IC] = new PdfCosArray(values);
 					}
 					else
@@ -243,7 +243,7 @@ namespace Mivoza.Pdf.Annotations
 						throw new ArgumentOutOfRangeException("LineColor", "LineColor must be Gray, RGB or CMYK.");
 					}
 
-					double[] values = value.ResolveOptions;
+					double[] values = value.ComponentValues;
 					this.FormatSolution[PdfNames.C] = new PdfCosArray(values);
 				}
 				else
@@ -362,7 +362,7 @@ namespace Mivoza.Pdf.Annotations
 				{
 					// The stroke colour is set only when a stroke will be drawn. A zero width
 					// leaves opType at 0, so the shape is filled only or not painted.
-					int count = this.LineColor.CleanDrive(this.doubleBuffer, 0);
+					int count = this.LineColor.WriteComponents(this.doubleBuffer, 0);
 					BookmarkHelper.AllocatePath(stream.InternalStream, this.doubleBuffer, 0, count, true);
 
 					opType = 2;
@@ -371,7 +371,7 @@ namespace Mivoza.Pdf.Annotations
 
 			if (this.InteriorColor != null)
 			{
-				int count = this.InteriorColor.CleanDrive(this.doubleBuffer, 0);
+				int count = this.InteriorColor.WriteComponents(this.doubleBuffer, 0);
 				BookmarkHelper.AllocatePath(stream.InternalStream, this.doubleBuffer, 0, count, false);
 				opType++;
 			}

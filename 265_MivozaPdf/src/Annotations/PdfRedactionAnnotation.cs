@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Annotations {
 				// which makes the rollover fill draw with no fill operator.
 				if (OverlayInteriorColor != value) {
 					if (value != null) {
-						double[] interiorColors = value.ResolveOptions;
+						double[] interiorColors = value.ComponentValues;
 						FormatSolution[PdfNames.IC] = new PdfCosArray(interiorColors);
 					}
 					else {
@@ -122,7 +122,7 @@ namespace Mivoza.Pdf.Annotations {
 					if ((value.ColorSpace.Type != PdfColorSpaceType.Gray) && (value.ColorSpace.Type != PdfColorSpaceType.Rgb) && (value.ColorSpace.Type != PdfColorSpaceType.Cmyk)) {
 						throw new ArgumentOutOfRangeException("BorderColor", "BorderColor must be Gray, RGB or CMYK.");
 					}
-					double[] color = value.ResolveOptions;
+					double[] color = value.ComponentValues;
 					FormatSolution[PdfNames.C] = new PdfCosArray(color);
 				}
 				else {
@@ -255,7 +255,7 @@ namespace Mivoza.Pdf.Annotations {
 			if ((BorderColor != null) && (borderWidth > 0)) {
 				// Writes the colour operands into the shared buffer; the returned length tells
 				// AllocatePath how many of them to emit, and true selects the stroke colour.
-				int cleanDriveLogicalLength = BorderColor.CleanDrive(doubleBuffer, 0);
+				int cleanDriveLogicalLength = BorderColor.WriteComponents(doubleBuffer, 0);
 				BookmarkHelper.AllocatePath(normalAppearanceStream.InternalStream, doubleBuffer, 0, cleanDriveLogicalLength, true);
 				renderingTagIndex = 2;
 			}
@@ -340,7 +340,7 @@ namespace Mivoza.Pdf.Annotations {
 				string[] renderingTags = new string[] { "", "f", "S", "B" };
 				int renderingTagIndex = 0;
 				if (OverlayInteriorColor != null) {
-					int cleanDriveLogicalLength = OverlayInteriorColor.CleanDrive(doubleBuffer, 0);
+					int cleanDriveLogicalLength = OverlayInteriorColor.WriteComponents(doubleBuffer, 0);
 					// false selects the non-stroking colour, paired with the fill operator chosen
 					// below.
 					BookmarkHelper.AllocatePath(applicationAppearanceStream.InternalStream, doubleBuffer, 0, cleanDriveLogicalLength, false);

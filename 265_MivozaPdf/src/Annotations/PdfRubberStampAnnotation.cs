@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.Annotations
                         throw new ArgumentOutOfRangeException("Color", "Color must be Gray, RGB or CMYK.");
                     }
 
-                    double[] colorComponents = value.ResolveOptions;
+                    double[] colorComponents = value.ComponentValues;
                     this.FormatSolution[PdfNames.C] = new PdfCosArray(colorComponents);
                 }
                 else
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Annotations
             // without a Filter entry.
             if (this.Color != null)
             {
-                int indexCache = this.Color.CleanDrive(doubleBuffer, 0);
+                int indexCache = this.Color.WriteComponents(doubleBuffer, 0);
                 DialogStream.BuildStream(cosStrem.InternalStream, this.Color.ColorSpace.SortAspect);
                 DialogStream.SearchIcon(cosStrem.InternalStream, this.Color.ColorSpace, doubleBuffer, 0, indexCache);
                 DialogStream.ConnectPackage(cosStrem.InternalStream, this.Color.ColorSpace.SortAspect);

@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Annotations
                             }
                         }
                     }
-                    double[] components = value.ResolveOptions;
+                    double[] components = value.ComponentValues;
                     FormatSolution[PdfNames.C] = new PdfCosArray(components);
                 }
                 else
@@ -199,7 +199,7 @@ namespace Mivoza.Pdf.Annotations
                         throw new ArgumentOutOfRangeException("OutlineColor", "OutlineColor must be Gray, RGB or CMYK.");
                     }
                 }
-                double[] components = value.ResolveOptions;
+                double[] components = value.ComponentValues;
                 FormatSolution["/XFPDF:OC"] = new PdfCosArray(components);
                 AllocateReference();
             }

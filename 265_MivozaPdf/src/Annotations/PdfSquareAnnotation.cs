@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Annotations
                                 }
                             }
                         }
-                        double[] components = value.ResolveOptions;
+                        double[] components = value.ComponentValues;
                         FormatSolution[PdfNames.IC] = new PdfCosArray(components);
                     }
                     else
@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Annotations
                             }
                         }
                     }
-                    double[] components = value.ResolveOptions;
+                    double[] components = value.ComponentValues;
                     FormatSolution[PdfNames.C] = new PdfCosArray(components);
                 }
                 else
@@ -265,14 +265,14 @@ namespace Mivoza.Pdf.Annotations
             // A border is drawn only when it has both a color and a width above zero.
             if (BorderColor != null && borderWidth > 0.0)
             {
-                int borderComponentCount = BorderColor.CleanDrive(doubleBuffer, 0);
+                int borderComponentCount = BorderColor.WriteComponents(doubleBuffer, 0);
                 // The final true sets the stroke color, while the false below sets the fill color.
                 BookmarkHelper.AllocatePath(appearanceStream.InternalStream, doubleBuffer, 0, borderComponentCount, true);
                 operatorIndex = 2;
             }
             if (InteriorColor != null)
             {
-                int interiorComponentCount = InteriorColor.CleanDrive(doubleBuffer, 0);
+                int interiorComponentCount = InteriorColor.WriteComponents(doubleBuffer, 0);
                 BookmarkHelper.AllocatePath(appearanceStream.InternalStream, doubleBuffer, 0, interiorComponentCount, false);
                 operatorIndex++;
             }

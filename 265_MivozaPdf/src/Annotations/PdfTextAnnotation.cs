@@ -255,7 +255,7 @@ namespace Mivoza.Pdf.Annotations
                     }
                     // Setting null removes /C, and the rebuilt appearance then emits no fill
                     // colour.
-                    FormatSolution[PdfNames.C] = new PdfCosArray(value.ResolveOptions);
+                    FormatSolution[PdfNames.C] = new PdfCosArray(value.ComponentValues);
                 }
                 else
                 {
@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.Annotations
                 }
                 // The outline colour is kept under a private key rather than a standard annotation
                 // entry.
-                FormatSolution["/XFPDF:OC"] = new PdfCosArray(value.ResolveOptions);
+                FormatSolution["/XFPDF:OC"] = new PdfCosArray(value.ComponentValues);
                 AllocateReference();
             }
         }
@@ -466,13 +466,13 @@ namespace Mivoza.Pdf.Annotations
             // The outline colour is written as the stroking colour (last argument true) before any
             // icon path, so the icon's S and B operators use it; OutlineColor never returns null,
             // so this step always runs.
-            int dataSourceSize = OutlineColor.CleanDrive(doubleBuffer, 0);
+            int dataSourceSize = OutlineColor.WriteComponents(doubleBuffer, 0);
             BookmarkHelper.AllocatePath(normalAppearanceStream.InternalStream, doubleBuffer, 0, dataSourceSize, true);
             // The fill colour is only emitted when a C entry exists; without it the icon's f and B
             // operators fall back to the default fill colour of the graphics state.
             if (InteriorColor != null)
             {
-                dataSourceSize = InteriorColor.CleanDrive(doubleBuffer, 0);
+                dataSourceSize = InteriorColor.WriteComponents(doubleBuffer, 0);
                 BookmarkHelper.AllocatePath(normalAppearanceStream.InternalStream, doubleBuffer, 0, dataSourceSize, false);
             }
             // Icon names that match none of these branches get an appearance that sets colours and

@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Graphics
 			return new PdfCalGrayColor(this.ColorSpace as PdfCalGrayColorSpace) { Gray = Gray };
 		}
         
-		internal override int CleanDrive(double[] values, int offset)
+		internal override int WriteComponents(double[] values, int offset)
 		{
 			values[offset] = gray;
             

@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Graphics
 			return new PdfCalRgbColor(this.ColorSpace as PdfCalRgbColorSpace) { Red = Red, Green = Green, Blue = Blue };
 		}
 
-		internal override int CleanDrive(double[] values, int offset)
+		internal override int WriteComponents(double[] values, int offset)
 		{
 			values[offset] = this.red;
 			values[offset + 1] = this.green;

@@ -183,7 +183,7 @@ namespace Mivoza.Pdf.Graphics
         /// Writes four components at the offset and returns how many were written. The caller's
         /// array needs offset+4 room.
         /// </summary>
-        internal override int CleanDrive(double[] addressPosition, int activeWrapper)
+        internal override int WriteComponents(double[] addressPosition, int activeWrapper)
         {
             addressPosition[activeWrapper] = m_c;
             addressPosition[activeWrapper + 1] = m_m;

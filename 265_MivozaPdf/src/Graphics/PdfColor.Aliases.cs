@@ -37,6 +37,6 @@ namespace Mivoza.Pdf.Graphics
 {
     public abstract partial class PdfColor
     {
-        internal int GetComponents(double[] components, int offset) => CleanDrive(components, offset);
+        internal int GetComponents(double[] components, int offset) => WriteComponents(components, offset);
     }
 }

@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Gets the color component values in double array.
         /// </summary>
-        internal double[] ResolveOptions
+        internal double[] ComponentValues
         {
             get
             {
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Graphics
                 // index 0. If the subclass writes more, for example a DeviceN color with more
                 // values than the space count, this throws.
                 double[] colorComponents = new double[m_colorSpace.ColorComponentCount];
-                var result = CleanDrive(colorComponents, 0);
+                var result = WriteComponents(colorComponents, 0);
                 return colorComponents;
             }
         }
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Graphics
         /// Subclasses write their components at the offset and return the count. The base writes
         /// nothing.
         /// </summary>
-        internal virtual int CleanDrive(double[] addressPosition, int activeWrapper)
+        internal virtual int WriteComponents(double[] addressPosition, int activeWrapper)
         {
             return 0;
         }
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // Goes through the space's shared work buffer, so it is not safe for concurrent use on
             // one space.
-            return m_colorSpace.CleanDrive(ResolveOptions);
+            return m_colorSpace.CleanDrive(ComponentValues);
         }
 
         /// <summary>

@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Graphics
             return sum.GetHashCode();
         }
 
-        internal override int CleanDrive(double[] addressPosition, int activeWrapper)
+        internal override int WriteComponents(double[] addressPosition, int activeWrapper)
         {
             var elementCount = m_colors.Length;
             // Copies every stored component, so the target needs offset plus length room.

@@ -459,7 +459,7 @@ namespace Mivoza.Pdf.Graphics
 						if (p.UncoloredPatternPaintColor == null)
 							throw new ArgumentException("The pattern pen uses an uncolored pattern but it does not specify a color for painting the pattern.");
 
-						uncoloredPatternPatternColor = p.UncoloredPatternPaintColor.ResolveOptions;
+						uncoloredPatternPatternColor = p.UncoloredPatternPaintColor.ComponentValues;
 
 						// The paint colour's space is registered first so its name can be stored
 						// as the base space in element 1 of the pattern colour space before that
@@ -494,7 +494,7 @@ namespace Mivoza.Pdf.Graphics
 					}
 
 					// The pen's value array is kept as is, so the state holds a reference to it.
-					strokeColor = pen.Color.ResolveOptions;
+					strokeColor = pen.Color.ComponentValues;
 					strokeColorSpace = pen.Color.ColorSpace;
 
 					if (patternName == null)
@@ -569,7 +569,7 @@ namespace Mivoza.Pdf.Graphics
 					if (b.UncoloredPatternPaintColor == null)
 						throw new System.ArgumentException("The pattern brush uses an uncolored pattern but it does not specify a color for painting the pattern.");
 
-					uncoloredPatternPatternColor = b.UncoloredPatternPaintColor.ResolveOptions;
+					uncoloredPatternPatternColor = b.UncoloredPatternPaintColor.ComponentValues;
 					System.String uncoloredPatternColorSpaceName = errorContainer.OpenStore(b.UncoloredPatternPaintColor.ColorSpace);
 					fillColorSpaceName = errorContainer.OpenStore(brush.Color.ColorSpace);
 
@@ -594,7 +594,7 @@ namespace Mivoza.Pdf.Graphics
 					DialogStream.ConnectPackage(stream, fillColorSpaceName);
 				}
 
-				fillColor = brush.Color.ResolveOptions;
+				fillColor = brush.Color.ComponentValues;
 				fillColorSpace = brush.Color.ColorSpace;
 
 				if (patternName == null)

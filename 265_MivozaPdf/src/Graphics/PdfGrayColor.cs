@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Graphics
             return new PdfGrayColor(m_g);
         }
 
-        internal override int CleanDrive(double[] addressPosition, int activeWrapper)
+        internal override int WriteComponents(double[] addressPosition, int activeWrapper)
         {
             addressPosition[activeWrapper] = m_g;
             return 1;

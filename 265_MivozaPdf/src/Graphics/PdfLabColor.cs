@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.Graphics
 
         public override PdfColor Copy() => new PdfLabColor((PdfLabColorSpace)ColorSpace) { L = L, A = A, B = B };
 
-        internal override int CleanDrive(double[] addressPosition, int activeWrapper)
+        internal override int WriteComponents(double[] addressPosition, int activeWrapper)
         {
             addressPosition[activeWrapper] = L;
             addressPosition[activeWrapper + 1] = A;

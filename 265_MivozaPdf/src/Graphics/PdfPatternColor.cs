@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Graphics
         /// A pattern color writes no component values into the buffer and reports 0 components
         /// written. The offset and the array are left untouched.
         /// </summary>
-        internal override int CleanDrive(double[] values, int offset)
+        internal override int WriteComponents(double[] values, int offset)
         {
             // Returning 0 tells the caller that no slots of values were consumed.
             return 0;

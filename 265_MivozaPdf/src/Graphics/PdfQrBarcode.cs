@@ -158,7 +158,7 @@ namespace Mivoza.Pdf.Graphics
 			{
 				PdfContentStream cs = new PdfContentStream(variableAvailable.SortCommand);
 				cs.SetFillColorSpace(barColor.ColorSpace);
-				cs.SetFillColor(barColor.ResolveOptions);
+				cs.SetFillColor(barColor.ComponentValues);
 
 				// i selects the row and offsets from windowID, j selects the column and offsets
 				// from left, each by xDimension.

@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Graphics
             return new PdfRgbColor(m_r, m_g, m_b);
         }
 
-        internal override int CleanDrive(double[] addressPosition, int activeWrapper)
+        internal override int WriteComponents(double[] addressPosition, int activeWrapper)
         {
             addressPosition[activeWrapper] = m_r / 255.0;
             addressPosition[activeWrapper + 1] = m_g / 255.0;

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.Graphics
 
         public override PdfColor Copy() => new PdfSeparationColor((PdfSeparationColorSpace)ColorSpace) { Tint = Tint };
 
-        internal override int CleanDrive(double[] addressPosition, int activeWrapper)
+        internal override int WriteComponents(double[] addressPosition, int activeWrapper)
         {
             addressPosition[activeWrapper] = Tint;
             return 1;

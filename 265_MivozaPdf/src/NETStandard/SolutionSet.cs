@@ -643,8 +643,8 @@ namespace Mivoza.Pdf.NETStandard
 				var exponential = new PdfExponentialFunction();
 				exponential.Exponent = 1;
 				exponential.Domain = new double[] { 0, 1 };
-				exponential.C0 = colors[0].ResolveOptions;
-				exponential.C1 = colors[1].ResolveOptions;
+				exponential.C0 = colors[0].ComponentValues;
+				exponential.C1 = colors[1].ComponentValues;
 				output = exponential;
 			}
 			else
@@ -658,8 +658,8 @@ namespace Mivoza.Pdf.NETStandard
 					var exponential = new PdfExponentialFunction();
 					exponential.Exponent = 1;
 					exponential.Domain = new double[] { 0, 1 };
-					exponential.C0 = colors[j].ResolveOptions;
-					exponential.C1 = colors[j + 1].ResolveOptions;
+					exponential.C0 = colors[j].ComponentValues;
+					exponential.C1 = colors[j + 1].ComponentValues;
 					stitching.Functions.Add(exponential);
 
 					gradEncode.Add(0);
