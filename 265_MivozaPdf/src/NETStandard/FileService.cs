@@ -605,7 +605,7 @@ namespace Mivoza.Pdf.NETStandard
 					BookmarkHelper.ExtractProcess(containerInstance, doubleOperands, 1, (int)doubleOperands[0]);
 				}
 			}
-			string text2 = Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperator.ShowGroup(op);
+			string text2 = Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperator.GetOpCode(op);
 			BookmarkHelper.SortCommand(containerInstance, text2 + "\n");
 		}
 

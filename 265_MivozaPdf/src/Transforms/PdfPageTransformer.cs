@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Transforms
             var output = new PdfBlockStream();
             foreach (var op in transform.outputOperators)
             {
-                op.ResolveDialog(output);
+                op.Write(output);
                 output.WriteByte(10);
             }
             output.Position = 0;

@@ -85,7 +85,7 @@ public class PdfBeginImageDataOperator : PdfContentStreamOperator
     }
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     // A null dictionary makes this write nothing at all, not even the operator.
     if (this.addressPosition != null)

@@ -39,7 +39,7 @@ public class PdfBeginMarkedContentOperator : PdfContentStreamOperator
     }
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     // A null tag is skipped, so only "BMC" is written, with no operand before it.
     if (handlerLength != null)
@@ -47,6 +47,6 @@ public class PdfBeginMarkedContentOperator : PdfContentStreamOperator
       addressPosition.SortCommand(handlerLength.Value);
       addressPosition.WriteByte(32);
     }
-    base.ResolveDialog(addressPosition);
+    base.Write(addressPosition);
   }
 }

@@ -67,7 +67,7 @@ public class PdfBeginMarkedContentPropertyListOperator : PdfContentStreamOperato
     }
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     // Both operands go through the COS writer, so the tag is emitted in name syntax. The plain-tag
     // operators write Tag.Value directly instead.
@@ -82,6 +82,6 @@ public class PdfBeginMarkedContentPropertyListOperator : PdfContentStreamOperato
       outputCache.DetachPlugin(cosWriter, 0L);
       addressPosition.WriteByte(32);
     }
-    base.ResolveDialog(addressPosition);
+    base.Write(addressPosition);
   }
 }

@@ -109,11 +109,11 @@ public class PdfCCurveToOperator : PdfContentStreamOperator
     }
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     // The operands must be written before the opcode because the syntax is postfix. Their order
     // must match the six fields.
     addressPosition.ExtractProcess(nextColor, optionsList, windowCache, queryCollection, previousLog, parentUri);
-    base.ResolveDialog(addressPosition);
+    base.Write(addressPosition);
   }
 }

@@ -109,10 +109,10 @@ public class PdfConcatenateMatrixOperator : PdfContentStreamOperator
     }
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     // Fields are written in matrix order, followed by "cm" from the base class.
     addressPosition.ExtractProcess(sessionLength, keywordsMap, childHandler, rootLine, generatorCount, currentTimer);
-    base.ResolveDialog(addressPosition);
+    base.Write(addressPosition);
   }
 }

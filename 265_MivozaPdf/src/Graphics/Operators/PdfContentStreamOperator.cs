@@ -10,21 +10,21 @@ namespace Mivoza.Pdf.Graphics.Operators;
 /// </summary>
 public partial class PdfContentStreamOperator
 {
-  private static Dictionary<PdfContentStreamOperatorType, string> namesLength;
+  private static Dictionary<PdfContentStreamOperatorType, string> opCodes;
 
-  private PdfContentStreamContainer containerInstance;
+  private PdfContentStreamContainer context;
 
-  private PdfContentStreamOperatorType filterHeader;
+  private PdfContentStreamOperatorType type;
 
   public PdfContentStreamContainer Context
   {
     get
     {
-      return containerInstance;
+      return context;
     }
     internal set
     {
-      containerInstance = value;
+      context = value;
     }
   }
 
@@ -32,11 +32,11 @@ public partial class PdfContentStreamOperator
   {
     get
     {
-      return filterHeader;
+      return type;
     }
     set
     {
-      filterHeader = value;
+      type = value;
     }
   }
 
@@ -45,18 +45,18 @@ public partial class PdfContentStreamOperator
     get
     {
       // The lookup throws KeyNotFoundException if Type has no entry in the table below.
-      return namesLength[filterHeader];
+      return opCodes[type];
     }
   }
 
   public PdfContentStreamOperator(PdfContentStreamOperatorType type)
   {
-    filterHeader = type;
+    this.type = type;
   }
 
-  internal virtual void ResolveDialog(Stream addressPosition)
+  internal virtual void Write(Stream addressPosition)
   {
-    addressPosition.SortCommand(namesLength[filterHeader]);
+    addressPosition.SortCommand(opCodes[type]);
   }
 
   /// <summary>
@@ -64,7 +64,7 @@ public partial class PdfContentStreamOperator
   /// example, "cm" gives 0x63*256 + 0x6D = 0x636D. The enum values must be built the same way for
   /// the cast to match. Names longer than four characters overflow int.
   /// </summary>
-  internal static PdfContentStreamOperatorType DisablePartition(string addressPosition)
+  internal static PdfContentStreamOperatorType TypeFromName(string addressPosition)
   {
     int code = 0;
     int factor = 1;
@@ -82,92 +82,92 @@ public partial class PdfContentStreamOperator
   {
     // The table must hold every type that gets written, because a missing entry throws during
     // output.
-    namesLength = new Dictionary<PdfContentStreamOperatorType, string>();
-    namesLength[PdfContentStreamOperatorType.CloseFillNonZeroStroke] = "b";
-    namesLength[PdfContentStreamOperatorType.FillNonZeroStroke] = "B";
-    namesLength[PdfContentStreamOperatorType.CloseFillEvenOddStroke] = "b*";
-    namesLength[PdfContentStreamOperatorType.FillEvenOddStroke] = "B*";
-    namesLength[PdfContentStreamOperatorType.BeginMarkedContentPropertyList] = "BDC";
-    namesLength[PdfContentStreamOperatorType.BeginImage] = "BI";
-    namesLength[PdfContentStreamOperatorType.BeginMarkedContent] = "BMC";
-    namesLength[PdfContentStreamOperatorType.BeginText] = "BT";
-    namesLength[PdfContentStreamOperatorType.BeginCompatibilitySection] = "BX";
-    namesLength[PdfContentStreamOperatorType.CCurveTo] = "c";
-    namesLength[PdfContentStreamOperatorType.ConcatenateMatrix] = "cm";
-    namesLength[PdfContentStreamOperatorType.SetFillColorSpace] = "cs";
-    namesLength[PdfContentStreamOperatorType.SetStrokeColorSpace] = "CS";
-    namesLength[PdfContentStreamOperatorType.SetLineDashPattern] = "d";
-    namesLength[PdfContentStreamOperatorType.SetType3GlyphWidth] = "d0";
-    namesLength[PdfContentStreamOperatorType.SetType3GlyphWidthAndBoundingBox] = "d1";
-    namesLength[PdfContentStreamOperatorType.DisplayXObject] = "Do";
-    namesLength[PdfContentStreamOperatorType.DefineMarkedContentPropertyList] = "DP";
-    namesLength[PdfContentStreamOperatorType.EndImage] = "EI";
-    namesLength[PdfContentStreamOperatorType.EndMarkedContent] = "EMC";
-    namesLength[PdfContentStreamOperatorType.EndText] = "ET";
-    namesLength[PdfContentStreamOperatorType.EndCompatibilitySection] = "EX";
-    namesLength[PdfContentStreamOperatorType.FillNonZero] = "f";
-    namesLength[PdfContentStreamOperatorType.FillNonZero2] = "F";
-    namesLength[PdfContentStreamOperatorType.FillOddEven] = "f*";
-    namesLength[PdfContentStreamOperatorType.SetGrayFill] = "g";
-    namesLength[PdfContentStreamOperatorType.SetGrayStroke] = "G";
-    namesLength[PdfContentStreamOperatorType.SetGraphicsState] = "gs";
-    namesLength[PdfContentStreamOperatorType.CloseSubpath] = "h";
-    namesLength[PdfContentStreamOperatorType.SetFlatnessTolerance] = "i";
-    namesLength[PdfContentStreamOperatorType.BeginImageData] = "ID";
-    namesLength[PdfContentStreamOperatorType.SetLineJoin] = "j";
-    namesLength[PdfContentStreamOperatorType.SetLineCap] = "J";
-    namesLength[PdfContentStreamOperatorType.SetCmykFill] = "k";
-    namesLength[PdfContentStreamOperatorType.SetCmykStroke] = "K";
-    namesLength[PdfContentStreamOperatorType.LineTo] = "l";
-    namesLength[PdfContentStreamOperatorType.MoveTo] = "m";
-    namesLength[PdfContentStreamOperatorType.SetMiterLimit] = "M";
-    namesLength[PdfContentStreamOperatorType.DefineMarkedContent] = "MP";
-    namesLength[PdfContentStreamOperatorType.EndPath] = "n";
-    namesLength[PdfContentStreamOperatorType.SaveGraphicsState] = "q";
-    namesLength[PdfContentStreamOperatorType.RestoreGraphicsState] = "Q";
-    namesLength[PdfContentStreamOperatorType.Rectangle] = "re";
-    namesLength[PdfContentStreamOperatorType.SetRgbFill] = "rg";
-    namesLength[PdfContentStreamOperatorType.SetRgbStroke] = "RG";
-    namesLength[PdfContentStreamOperatorType.SetRenderingIntent] = "ri";
-    namesLength[PdfContentStreamOperatorType.CloseStroke] = "s";
-    namesLength[PdfContentStreamOperatorType.Stroke] = "S";
-    namesLength[PdfContentStreamOperatorType.SetFillColor] = "sc";
-    namesLength[PdfContentStreamOperatorType.SetStrokeColor] = "SC";
-    namesLength[PdfContentStreamOperatorType.SetFillColorN] = "scn";
-    namesLength[PdfContentStreamOperatorType.SetStrokeColorN] = "SCN";
-    namesLength[PdfContentStreamOperatorType.SetShading] = "sh";
-    namesLength[PdfContentStreamOperatorType.MoveStartNextTextLine] = "T*";
-    namesLength[PdfContentStreamOperatorType.SetCharacterSpacing] = "Tc";
-    namesLength[PdfContentStreamOperatorType.MoveTextPosition] = "Td";
-    namesLength[PdfContentStreamOperatorType.MoveTextPositionSetLeading] = "TD";
-    namesLength[PdfContentStreamOperatorType.SetTextFontAndSize] = "Tf";
-    namesLength[PdfContentStreamOperatorType.ShowText] = "Tj";
-    namesLength[PdfContentStreamOperatorType.ShowText2] = "TJ";
-    namesLength[PdfContentStreamOperatorType.SetTextLeading] = "TL";
-    namesLength[PdfContentStreamOperatorType.SetTextMatrix] = "Tm";
-    namesLength[PdfContentStreamOperatorType.SetTextRendering] = "Tr";
-    namesLength[PdfContentStreamOperatorType.SetTextRise] = "Ts";
-    namesLength[PdfContentStreamOperatorType.SetWordSpacing] = "Tw";
-    namesLength[PdfContentStreamOperatorType.SetTextHorizontalScaling] = "Tz";
-    namesLength[PdfContentStreamOperatorType.VCurveTo] = "v";
-    namesLength[PdfContentStreamOperatorType.SetLineWidth] = "w";
-    namesLength[PdfContentStreamOperatorType.SetClipNonZero] = "W";
-    namesLength[PdfContentStreamOperatorType.SetClipEvenOdd] = "W*";
-    namesLength[PdfContentStreamOperatorType.YCurveTo] = "y";
-    namesLength[PdfContentStreamOperatorType.ShowText3] = "'";
-    namesLength[PdfContentStreamOperatorType.ShowText4] = "\"";
+    opCodes = new Dictionary<PdfContentStreamOperatorType, string>();
+    opCodes[PdfContentStreamOperatorType.CloseFillNonZeroStroke] = "b";
+    opCodes[PdfContentStreamOperatorType.FillNonZeroStroke] = "B";
+    opCodes[PdfContentStreamOperatorType.CloseFillEvenOddStroke] = "b*";
+    opCodes[PdfContentStreamOperatorType.FillEvenOddStroke] = "B*";
+    opCodes[PdfContentStreamOperatorType.BeginMarkedContentPropertyList] = "BDC";
+    opCodes[PdfContentStreamOperatorType.BeginImage] = "BI";
+    opCodes[PdfContentStreamOperatorType.BeginMarkedContent] = "BMC";
+    opCodes[PdfContentStreamOperatorType.BeginText] = "BT";
+    opCodes[PdfContentStreamOperatorType.BeginCompatibilitySection] = "BX";
+    opCodes[PdfContentStreamOperatorType.CCurveTo] = "c";
+    opCodes[PdfContentStreamOperatorType.ConcatenateMatrix] = "cm";
+    opCodes[PdfContentStreamOperatorType.SetFillColorSpace] = "cs";
+    opCodes[PdfContentStreamOperatorType.SetStrokeColorSpace] = "CS";
+    opCodes[PdfContentStreamOperatorType.SetLineDashPattern] = "d";
+    opCodes[PdfContentStreamOperatorType.SetType3GlyphWidth] = "d0";
+    opCodes[PdfContentStreamOperatorType.SetType3GlyphWidthAndBoundingBox] = "d1";
+    opCodes[PdfContentStreamOperatorType.DisplayXObject] = "Do";
+    opCodes[PdfContentStreamOperatorType.DefineMarkedContentPropertyList] = "DP";
+    opCodes[PdfContentStreamOperatorType.EndImage] = "EI";
+    opCodes[PdfContentStreamOperatorType.EndMarkedContent] = "EMC";
+    opCodes[PdfContentStreamOperatorType.EndText] = "ET";
+    opCodes[PdfContentStreamOperatorType.EndCompatibilitySection] = "EX";
+    opCodes[PdfContentStreamOperatorType.FillNonZero] = "f";
+    opCodes[PdfContentStreamOperatorType.FillNonZero2] = "F";
+    opCodes[PdfContentStreamOperatorType.FillOddEven] = "f*";
+    opCodes[PdfContentStreamOperatorType.SetGrayFill] = "g";
+    opCodes[PdfContentStreamOperatorType.SetGrayStroke] = "G";
+    opCodes[PdfContentStreamOperatorType.SetGraphicsState] = "gs";
+    opCodes[PdfContentStreamOperatorType.CloseSubpath] = "h";
+    opCodes[PdfContentStreamOperatorType.SetFlatnessTolerance] = "i";
+    opCodes[PdfContentStreamOperatorType.BeginImageData] = "ID";
+    opCodes[PdfContentStreamOperatorType.SetLineJoin] = "j";
+    opCodes[PdfContentStreamOperatorType.SetLineCap] = "J";
+    opCodes[PdfContentStreamOperatorType.SetCmykFill] = "k";
+    opCodes[PdfContentStreamOperatorType.SetCmykStroke] = "K";
+    opCodes[PdfContentStreamOperatorType.LineTo] = "l";
+    opCodes[PdfContentStreamOperatorType.MoveTo] = "m";
+    opCodes[PdfContentStreamOperatorType.SetMiterLimit] = "M";
+    opCodes[PdfContentStreamOperatorType.DefineMarkedContent] = "MP";
+    opCodes[PdfContentStreamOperatorType.EndPath] = "n";
+    opCodes[PdfContentStreamOperatorType.SaveGraphicsState] = "q";
+    opCodes[PdfContentStreamOperatorType.RestoreGraphicsState] = "Q";
+    opCodes[PdfContentStreamOperatorType.Rectangle] = "re";
+    opCodes[PdfContentStreamOperatorType.SetRgbFill] = "rg";
+    opCodes[PdfContentStreamOperatorType.SetRgbStroke] = "RG";
+    opCodes[PdfContentStreamOperatorType.SetRenderingIntent] = "ri";
+    opCodes[PdfContentStreamOperatorType.CloseStroke] = "s";
+    opCodes[PdfContentStreamOperatorType.Stroke] = "S";
+    opCodes[PdfContentStreamOperatorType.SetFillColor] = "sc";
+    opCodes[PdfContentStreamOperatorType.SetStrokeColor] = "SC";
+    opCodes[PdfContentStreamOperatorType.SetFillColorN] = "scn";
+    opCodes[PdfContentStreamOperatorType.SetStrokeColorN] = "SCN";
+    opCodes[PdfContentStreamOperatorType.SetShading] = "sh";
+    opCodes[PdfContentStreamOperatorType.MoveStartNextTextLine] = "T*";
+    opCodes[PdfContentStreamOperatorType.SetCharacterSpacing] = "Tc";
+    opCodes[PdfContentStreamOperatorType.MoveTextPosition] = "Td";
+    opCodes[PdfContentStreamOperatorType.MoveTextPositionSetLeading] = "TD";
+    opCodes[PdfContentStreamOperatorType.SetTextFontAndSize] = "Tf";
+    opCodes[PdfContentStreamOperatorType.ShowText] = "Tj";
+    opCodes[PdfContentStreamOperatorType.ShowText2] = "TJ";
+    opCodes[PdfContentStreamOperatorType.SetTextLeading] = "TL";
+    opCodes[PdfContentStreamOperatorType.SetTextMatrix] = "Tm";
+    opCodes[PdfContentStreamOperatorType.SetTextRendering] = "Tr";
+    opCodes[PdfContentStreamOperatorType.SetTextRise] = "Ts";
+    opCodes[PdfContentStreamOperatorType.SetWordSpacing] = "Tw";
+    opCodes[PdfContentStreamOperatorType.SetTextHorizontalScaling] = "Tz";
+    opCodes[PdfContentStreamOperatorType.VCurveTo] = "v";
+    opCodes[PdfContentStreamOperatorType.SetLineWidth] = "w";
+    opCodes[PdfContentStreamOperatorType.SetClipNonZero] = "W";
+    opCodes[PdfContentStreamOperatorType.SetClipEvenOdd] = "W*";
+    opCodes[PdfContentStreamOperatorType.YCurveTo] = "y";
+    opCodes[PdfContentStreamOperatorType.ShowText3] = "'";
+    opCodes[PdfContentStreamOperatorType.ShowText4] = "\"";
   }
 
-  internal static string ShowGroup(PdfContentStreamOperatorType addressPosition)
+  internal static string GetOpCode(PdfContentStreamOperatorType addressPosition)
   {
-    return namesLength[addressPosition];
+    return opCodes[addressPosition];
   }
 
   /// <summary>
-  /// Same packing as DisablePartition, but over the first activeWrapper bytes of a buffer. It
+  /// Same packing as TypeFromName, but over the first activeWrapper bytes of a buffer. It
   /// relies on the two matching, so "ID" read from bytes and "ID" from a string give the same type.
   /// </summary>
-  internal static PdfContentStreamOperatorType OpenFunction(byte[] addressPosition, int activeWrapper)
+  internal static PdfContentStreamOperatorType TypeFromBytes(byte[] addressPosition, int activeWrapper)
   {
     int code = 0;
     int factor = 1;

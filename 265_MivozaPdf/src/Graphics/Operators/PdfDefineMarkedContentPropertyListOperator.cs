@@ -66,7 +66,7 @@ public class PdfDefineMarkedContentPropertyListOperator : PdfContentStreamOperat
     }
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     if (handlerLength != null)
     {
@@ -81,6 +81,6 @@ public class PdfDefineMarkedContentPropertyListOperator : PdfContentStreamOperat
       outputCache.DetachPlugin(cosWriter, 0L);
       addressPosition.WriteByte(32);
     }
-    base.ResolveDialog(addressPosition);
+    base.Write(addressPosition);
   }
 }

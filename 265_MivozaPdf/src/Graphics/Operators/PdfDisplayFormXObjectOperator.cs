@@ -102,14 +102,14 @@ public class PdfDisplayFormXObjectOperator : PdfContentStreamOperator
     rootCancel = formXObjectID;
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     // With a null name nothing is written, including the "Do" opcode.
     if (rootCancel != null)
     {
       addressPosition.SortCommand(rootCancel.Value);
       addressPosition.WriteByte(32);
-      base.ResolveDialog(addressPosition);
+      base.Write(addressPosition);
     }
   }
 }

@@ -70,14 +70,14 @@ public class PdfDisplayImageXObjectOperator : PdfContentStreamOperator
     cancelPosition = activeWrapper;
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     // A null ImageID means nothing is written.
     if (childName != null)
     {
       addressPosition.SortCommand(childName.Value);
       addressPosition.WriteByte(32);
-      base.ResolveDialog(addressPosition);
+      base.Write(addressPosition);
     }
   }
 }

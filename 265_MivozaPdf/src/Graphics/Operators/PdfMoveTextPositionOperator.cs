@@ -49,9 +49,9 @@ public class PdfMoveTextPositionOperator : PdfContentStreamOperator
     }
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     addressPosition.ExtractProcess(managerID, sessionPosition);
-    base.ResolveDialog(addressPosition);
+    base.Write(addressPosition);
   }
 }

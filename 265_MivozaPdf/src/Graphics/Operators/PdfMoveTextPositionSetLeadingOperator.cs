@@ -48,9 +48,9 @@ public class PdfMoveTextPositionSetLeadingOperator : PdfContentStreamOperator
     }
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     addressPosition.ExtractProcess(managerID, sessionPosition);
-    base.ResolveDialog(addressPosition);
+    base.Write(addressPosition);
   }
 }

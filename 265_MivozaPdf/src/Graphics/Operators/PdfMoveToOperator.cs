@@ -48,9 +48,9 @@ public class PdfMoveToOperator : PdfContentStreamOperator
     }
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     addressPosition.ExtractProcess(activeOptions, childOutput);
-    base.ResolveDialog(addressPosition);
+    base.Write(addressPosition);
   }
 }

@@ -79,9 +79,9 @@ public class PdfRectangleOperator : PdfContentStreamOperator
     }
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     addressPosition.ExtractProcess(activeOptions, childOutput, categoryToken, lockSet);
-    base.ResolveDialog(addressPosition);
+    base.Write(addressPosition);
   }
 }

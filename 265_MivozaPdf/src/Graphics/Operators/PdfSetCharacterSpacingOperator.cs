@@ -34,9 +34,9 @@ public class PdfSetCharacterSpacingOperator : PdfContentStreamOperator
     }
   }
 
-  internal override void ResolveDialog(Stream addressPosition)
+  internal override void Write(Stream addressPosition)
   {
     addressPosition.ExtractProcess(urlMap);
-    base.ResolveDialog(addressPosition);
+    base.Write(addressPosition);
   }
 }

@@ -77,10 +77,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 		Double mY;
 		Double mK;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			BookmarkHelper.ExtractProcess(os, new Double[] { mC, mM, mY, mK });
-			base.ResolveDialog(os);
+			base.Write(os);
 		}
 	}
 }

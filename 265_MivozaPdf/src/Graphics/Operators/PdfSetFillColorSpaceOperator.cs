@@ -60,13 +60,13 @@ namespace Mivoza.Pdf.Graphics.Operators
 		PdfColorSpace cs;
 		bool isDirty;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			if (colorSpaceID != null)
 			{
 				BookmarkHelper.SortCommand(os, colorSpaceID.Value);
 				os.WriteByte((byte)' ');
-				base.ResolveDialog(os);
+				base.Write(os);
 
 				if (isDirty && cs != null)
 				{

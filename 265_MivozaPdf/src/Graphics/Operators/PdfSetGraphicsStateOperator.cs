@@ -39,13 +39,13 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		PdfCosName graphicsStateID;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			if (graphicsStateID != null)
 			{
 				BookmarkHelper.SortCommand(os, graphicsStateID.Value);
 				os.WriteByte((byte)' ');
-				base.ResolveDialog(os);
+				base.Write(os);
 			}
 		}
 	}

@@ -34,10 +34,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		Double mG;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			BookmarkHelper.ExtractProcess(os, new Double[] { mG });
-			base.ResolveDialog(os);
+			base.Write(os);
 		}
 	}
 }

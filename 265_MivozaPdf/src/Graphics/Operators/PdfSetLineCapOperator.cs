@@ -34,10 +34,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		PdfLineCap lineCap;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			BookmarkHelper.DeleteBuilder(os, new long[] { (int)lineCap });
-			base.ResolveDialog(os);
+			base.Write(os);
 		}
 	}
 }

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		Double[] dashArray;
 		Double dashPhase;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			os.WriteByte((byte)'[');
 			if (dashArray != null)
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			os.WriteByte((byte)' ');
 
 			BookmarkHelper.ExtractProcess(os, new Double[] { dashPhase });
-			base.ResolveDialog(os);
+			base.Write(os);
 		}
 	}
 }

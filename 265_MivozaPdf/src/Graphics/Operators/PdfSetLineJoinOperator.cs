@@ -34,12 +34,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		PdfLineJoin lineJoin;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			
 			BookmarkHelper.DeleteBuilder(os, new long[] { (int)lineJoin });
 			
-			base.ResolveDialog(os);
+			base.Write(os);
 		}
 	}
 }

@@ -35,10 +35,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		Double w;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			BookmarkHelper.ExtractProcess(os, new Double[] { w });
-			base.ResolveDialog(os);
+			base.Write(os);
 		}
 	}
 }

@@ -35,10 +35,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		Double m;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			BookmarkHelper.ExtractProcess(os, new Double[] { m });
-			base.ResolveDialog(os);
+			base.Write(os);
 		}
 	}
 }

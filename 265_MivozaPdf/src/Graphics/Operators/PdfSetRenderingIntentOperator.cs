@@ -39,13 +39,13 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		PdfCosName intent;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			if (intent != null)
 			{
 				BookmarkHelper.SortCommand(os, intent.Value);
 				os.WriteByte((byte)' ');
-				base.ResolveDialog(os);
+				base.Write(os);
 			}
 		}
 	}

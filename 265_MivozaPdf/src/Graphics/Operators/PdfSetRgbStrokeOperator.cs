@@ -64,10 +64,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 		Double mG;
 		Double mB;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			BookmarkHelper.ExtractProcess(os, new Double[] { mR, mG, mB });
-			base.ResolveDialog(os);
+			base.Write(os);
 		}
 	}
 }

@@ -60,13 +60,13 @@ namespace Mivoza.Pdf.Graphics.Operators
 		PdfCosDictionaryContainer dictionaryContainer;
 		PdfShading shading;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			if (shadingID != null)
 			{
 				BookmarkHelper.SortCommand(os, shadingID.Value);
 				os.WriteByte((byte)' ');
-				base.ResolveDialog(os);
+				base.Write(os);
 			}
 		}
 	}

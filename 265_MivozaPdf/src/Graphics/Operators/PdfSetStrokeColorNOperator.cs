@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		Double[] components;
 		PdfCosName patternID;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			if (components != null)
 			{
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 				os.WriteByte((byte)' ');
 			}
 			
-			base.ResolveDialog(os);
+			base.Write(os);
 		}
 	}
 }

@@ -39,10 +39,10 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		Double[] components;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			BookmarkHelper.ExtractProcess(os, components);
-			base.ResolveDialog(os);
+			base.Write(os);
 		}
 	}
 }

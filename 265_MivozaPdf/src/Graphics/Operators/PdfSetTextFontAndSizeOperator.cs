@@ -72,14 +72,14 @@ namespace Mivoza.Pdf.Graphics.Operators
 		PdfFont fo;
 		bool isDirty;
 
-		internal override void ResolveDialog(Stream os)
+		internal override void Write(Stream os)
 		{
 			if (font != null)
 			{
 				BookmarkHelper.SortCommand(os, font.Value);
 				os.WriteByte((byte)' ');
 				BookmarkHelper.ExtractProcess(os, new Double[] { fontSize });
-				base.ResolveDialog(os);
+				base.Write(os);
 
 				if (isDirty && fo != null)
 				{

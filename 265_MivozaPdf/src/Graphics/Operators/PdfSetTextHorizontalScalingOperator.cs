@@ -32,14 +32,14 @@ namespace Mivoza.Pdf.Graphics.Operators
         }
 
         /// <summary>
-        /// Operands are written before base.ResolveDialog is called, because PDF content syntax
+        /// Operands are written before base.Write is called, because PDF content syntax
         /// puts operands ahead of the operator. The scaling is written exactly as stored, with no
         /// range check.
         /// </summary>
-        internal override void ResolveDialog(Stream stream)
+        internal override void Write(Stream stream)
         {
             NETStandard.BookmarkHelper.ExtractProcess(stream, horizontalScaling);
-            base.ResolveDialog(stream);
+            base.Write(stream);
         }
     }
 }

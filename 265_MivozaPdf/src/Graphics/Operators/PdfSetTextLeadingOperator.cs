@@ -32,13 +32,13 @@ namespace Mivoza.Pdf.Graphics.Operators
         }
 
         /// <summary>
-        /// Operands are written before base.ResolveDialog is called, because PDF content syntax
+        /// Operands are written before base.Write is called, because PDF content syntax
         /// puts operands ahead of the operator. The leading value is written as stored.
         /// </summary>
-        internal override void ResolveDialog(Stream stream)
+        internal override void Write(Stream stream)
         {
             NETStandard.BookmarkHelper.ExtractProcess(stream, textLeading);
-            base.ResolveDialog(stream);
+            base.Write(stream);
         }
     }
 }

@@ -110,10 +110,10 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// The argument order has to stay m11, m12, m21, m22, dx, dy. A reader takes the operands
         /// by position, so swapping any pair changes the matrix.
         /// </summary>
-        internal override void ResolveDialog(Stream stream)
+        internal override void Write(Stream stream)
         {
             NETStandard.BookmarkHelper.ExtractProcess(stream, m11, m12, m21, m22, dx, dy);
-            base.ResolveDialog(stream);
+            base.Write(stream);
         }
     }
 }

@@ -37,10 +37,10 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// This uses DeleteBuilder rather than ExtractProcess because the mode is an int and not a
         /// double.
         /// </summary>
-        internal override void ResolveDialog(Stream stream)
+        internal override void Write(Stream stream)
         {
             NETStandard.BookmarkHelper.DeleteBuilder(stream, textRendering);
-            base.ResolveDialog(stream);
+            base.Write(stream);
         }
     }
 }

@@ -36,12 +36,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 		/// <summary>
-		/// The single rise operand is written first, and then base.ResolveDialog is called.
+		/// The single rise operand is written first, and then base.Write is called.
 		/// </summary>
-		internal override void ResolveDialog(Stream stream)
+		internal override void Write(Stream stream)
 		{
 			NETStandard.BookmarkHelper.ExtractProcess(stream, this.textRise);
-			base.ResolveDialog(stream);
+			base.Write(stream);
 		}
 	}
 }

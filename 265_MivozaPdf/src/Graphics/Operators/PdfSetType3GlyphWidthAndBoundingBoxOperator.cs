@@ -111,10 +111,10 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// by position, so reordering here would turn the width into box corners or swap the
         /// corners.
         /// </summary>
-        internal override void ResolveDialog(Stream stream)
+        internal override void Write(Stream stream)
         {
             NETStandard.BookmarkHelper.ExtractProcess(stream, wx, wy, llx, lly, urx, ury);
-            base.ResolveDialog(stream);
+            base.Write(stream);
         }
     }
 }

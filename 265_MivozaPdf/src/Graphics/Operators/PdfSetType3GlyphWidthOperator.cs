@@ -46,11 +46,11 @@ namespace Mivoza.Pdf.Graphics.Operators
             }
         }
 
-        internal override void ResolveDialog(Stream stream)
+        internal override void Write(Stream stream)
         {
             // wx must come before wy, because the operands are read by position.
             NETStandard.BookmarkHelper.ExtractProcess(stream, wx, wy);
-            base.ResolveDialog(stream);
+            base.Write(stream);
         }
     }
 }

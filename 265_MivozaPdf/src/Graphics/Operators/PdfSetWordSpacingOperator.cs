@@ -33,12 +33,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		}
 
 		/// <summary>
-		/// The single word-spacing operand is written before base.ResolveDialog is called.
+		/// The single word-spacing operand is written before base.Write is called.
 		/// </summary>
-		internal override void ResolveDialog(Stream stream)
+		internal override void Write(Stream stream)
 		{
 			NETStandard.BookmarkHelper.ExtractProcess(stream, this.wordSpacing);
-			base.ResolveDialog(stream);
+			base.Write(stream);
 		}
 	}
 }

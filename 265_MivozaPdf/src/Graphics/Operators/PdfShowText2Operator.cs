@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// <summary>
 		/// When the array is null, nothing is written at all, not even the operator.
 		/// </summary>
-		internal override void ResolveDialog(Stream stream)
+		internal override void Write(Stream stream)
 		{
 			if (tArr != null)
 			{
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 				}
 
 				stream.WriteByte((byte)']');
-                base.ResolveDialog(stream);
+                base.Write(stream);
 			}
 		}
 	}

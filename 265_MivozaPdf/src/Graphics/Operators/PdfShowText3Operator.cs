@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			}
 		}
 
-		internal override void ResolveDialog(Stream stream)
+		internal override void Write(Stream stream)
 		{
 			// When the text is null, nothing is written, including the operator.
 			if (tCos != null)
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 				tCos.DisposeActivity(stream, data);
 
-				base.ResolveDialog(stream);
+				base.Write(stream);
 			}
 		}
 	}

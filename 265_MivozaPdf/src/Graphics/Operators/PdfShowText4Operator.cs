@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			}
 		}
 
-		internal override void ResolveDialog(Stream stream)
+		internal override void Write(Stream stream)
 		{
 			if (tCos != null)
 			{
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 				tCos.DisposeActivity(stream, data);
 
-				base.ResolveDialog(stream);
+				base.Write(stream);
 			}
 		}
 	}

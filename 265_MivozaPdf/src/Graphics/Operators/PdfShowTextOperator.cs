@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			}
 		}
 
-		internal override void ResolveDialog(Stream stream)
+		internal override void Write(Stream stream)
 		{
 			// When the content is null, this method writes nothing, including the operator.
 			if (encodedContent != null)
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 				encodedContent.DisposeActivity(stream, data);
 
-				base.ResolveDialog(stream);
+				base.Write(stream);
 			}
 		}
 	}

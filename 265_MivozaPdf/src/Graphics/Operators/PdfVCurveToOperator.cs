@@ -74,12 +74,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 			}
 		}
 
-		internal override void ResolveDialog(Stream stream)
+		internal override void Write(Stream stream)
 		{
 			// The operands are written in the order x2, y2, x3, y3, and a reader takes them by
 			// position.
 			NETStandard.BookmarkHelper.ExtractProcess(stream, x2, y2, x3, y3);
-			base.ResolveDialog(stream);
+			base.Write(stream);
 		}
 	}
 }
