@@ -19,9 +19,9 @@ namespace Mivoza.Pdf.NETStandard
             long addressQuery = addressPosition.Position;
 
             ActionEventArgs instance = new ActionEventArgs();
-            instance.rootLine = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort coverageOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort width = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.rootLine = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort coverageOffset = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort width = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             ushort[] rulesetOffsets = new ushort[width];
             OtfTable.ReplaceAssistant(addressPosition, rulesetOffsets, ref instance.isValid);
 
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.NETStandard
                 #endregion
 
                 long addressLength = addressPosition.Seek(addressQuery + rulesetOffsets[i], SeekOrigin.Begin);
-                ushort ruleCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+                ushort ruleCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
                 ushort[] ruleOffsets = new ushort[ruleCount];
                 OtfTable.ReplaceAssistant(addressPosition, ruleOffsets, ref instance.isValid);
 

@@ -52,8 +52,8 @@ namespace Mivoza.Pdf.NETStandard
             {
                 result.IsValid = offsetBeforeRead + activeWrapper <= addressPosition.Length;
             }
-            result.queryCollection = GenerateWindow(addressPosition, ref result.isValid);
-            ushort lookupCount = GenerateWindow(addressPosition, ref result.isValid);
+            result.queryCollection = ReadUInt16(addressPosition, ref result.isValid);
+            ushort lookupCount = ReadUInt16(addressPosition, ref result.isValid);
             result.namePosition = new FileSerializer[lookupCount];
             for (int i = 0; i < lookupCount; i++)
             {

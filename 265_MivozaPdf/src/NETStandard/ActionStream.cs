@@ -59,15 +59,15 @@ namespace Mivoza.Pdf.NETStandard
             long handlerTimer = 0;
             // The fields are read as format, coverage offset, then count, and the count is
             // followed by two offsets per entry.
-            timerLength.rootLine = OtfTable.GenerateWindow(addressPosition, ref timerLength.isValid);
+            timerLength.rootLine = OtfTable.ReadUInt16(addressPosition, ref timerLength.isValid);
             /// <summary>
             /// Defines the timerLine
             /// </summary>
-            ushort timerLine = OtfTable.GenerateWindow(addressPosition, ref timerLength.isValid);
+            ushort timerLine = OtfTable.ReadUInt16(addressPosition, ref timerLength.isValid);
             /// <summary>
             /// Defines the mask
             /// </summary>
-            ushort mask = OtfTable.GenerateWindow(addressPosition, ref timerLength.isValid);
+            ushort mask = OtfTable.ReadUInt16(addressPosition, ref timerLength.isValid);
             // Entry and exit slots are interleaved, so index 2n is the entry and 2n+1 is the exit.
             // A count of 5 gives 10 slots.
             timerLength.query = new MemoryEditor[mask * 2];

@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.NetStandard
                 var markToBasesOffset = captionHandle.Seek (position + markToBasePage, offsetsPosition);
                 var markToBaseTableCount = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
                 var markToBaseOffsets = new global::System.UInt16[markToBaseTableCount * markClassCount];
-                global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection (captionHandle, markToBaseOffsets, ref handle.isValid);
+                global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array (captionHandle, markToBaseOffsets, ref handle.isValid);
                 handle.childLock = new global::Mivoza.Pdf.NetStandard.StoreStack[markToBaseTableCount][];
                 for (int i = 0; i < markToBaseTableCount; i++) {
                     handle.childLock [i] = new global::Mivoza.Pdf.NetStandard.StoreStack[markClassCount];

@@ -57,11 +57,11 @@ namespace Mivoza.Pdf.NETStandard
             long handlerTimer = 0;
             // The three offset arrays each follow their own count, so they must be read in this
             // order: backtrack, then input, then lookahead, then the records.
-            handleList.rootLine = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            handleList.rootLine = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the nodeCode
             /// </summary>
-            ushort nodeCode = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort nodeCode = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             // Array of offsets to backtrack coverage tables
             /// <summary>
             /// Defines the handleToken
@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.NETStandard
             /// <summary>
             /// Defines the stateId
             /// </summary>
-            ushort stateId = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort stateId = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the frequencyInModel
             /// </summary>
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.NETStandard
             /// <summary>
             /// Defines the dataCount
             /// </summary>
-            ushort dataCount = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort dataCount = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the flagSet
             /// </summary>
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.NETStandard
             /// <summary>
             /// Defines the arraySet
             /// </summary>
-            ushort arraySet = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort arraySet = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             // Each record is two ushorts, so the array length is twice the count. For example, 3
             // records read 6 values.
             handleList.previousQuery = new ushort[arraySet * 2];

@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.NetStandard {
             lookup.propStoreToken = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
             ushort ligatureSetCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
             ushort[] ligatureSetOffsets = new ushort[(int)ligatureSetCount];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, ligatureSetOffsets, ref lookup.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, ligatureSetOffsets, ref lookup.isValid);
             if (lookup.propStoreToken > 0) {
                 captionHandle.Seek(lockVocab + (long)lookup.propStoreToken, SeekOrigin.Begin);
                 lookup.managerCollection = EmulatorStack.RegisterPage(captionHandle);
@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.NetStandard {
                 captionHandle.Seek(lockVocab + (long)ligatureSetOffsets[setIndex], SeekOrigin.Begin);
                 ushort ligatureCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
                 ushort[] scope = new ushort[(int)ligatureCount];
-                Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, scope, ref lookup.isValid);
+                Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, scope, ref lookup.isValid);
                 lookup.addressEnabled[setIndex] = new TextFileInvoker[(int)ligatureCount];
                 for (int ligatureIndex = 0; (ushort)ligatureIndex < ligatureCount; ligatureIndex++) {
                     captionHandle.Seek(lockVocab + (long)ligatureSetOffsets[setIndex] + (long)scope[ligatureIndex], SeekOrigin.Begin);

@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.NETStandard
             /// <summary>
             /// Defines the mask
             /// </summary>
-            ushort mask = OtfTable.GenerateWindow(addressPosition, ref isValid);
+            ushort mask = OtfTable.ReadUInt16(addressPosition, ref isValid);
             // A failed format read returns null.
             if (isValid)
             {

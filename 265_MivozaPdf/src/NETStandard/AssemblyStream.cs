@@ -54,9 +54,9 @@ namespace Mivoza.Pdf.NETStandard
         {
             AssemblyStream node = new AssemblyStream();
 
-            node.childCaption = GenerateWindow(addressPosition, ref node.isValid);
+            node.childCaption = ReadUInt16(addressPosition, ref node.isValid);
 
-            ushort messageLength = GenerateWindow(addressPosition, ref node.isValid);
+            ushort messageLength = ReadUInt16(addressPosition, ref node.isValid);
             node.activeColor = new ushort[messageLength > 0 ? messageLength - 1 : 0];
             ReplaceAssistant(addressPosition, node.activeColor, ref node.isValid);
 

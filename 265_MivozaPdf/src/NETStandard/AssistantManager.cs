@@ -26,11 +26,11 @@ namespace Mivoza.Pdf.NetStandard {
             ushort glyphCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
             ushort recordCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
             ushort[] coverageOffsets = new ushort[(int)glyphCount];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, coverageOffsets, ref lookup.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, coverageOffsets, ref lookup.isValid);
             lookup.lineInstance = new EmulatorStack[(int)glyphCount];
             // Each record is two ushorts, sequence index then lookup index.
             lookup.lockHeader = new ushort[(int)(recordCount * (ushort)2)];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, lookup.lockHeader, ref lookup.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, lookup.lockHeader, ref lookup.isValid);
             for (int coverageIndex = 0; coverageIndex < coverageOffsets.Length; coverageIndex++) {
                 if (coverageOffsets[coverageIndex] > 0) {
                     captionHandle.Seek(lockVocab + (long)coverageOffsets[coverageIndex], SeekOrigin.Begin);

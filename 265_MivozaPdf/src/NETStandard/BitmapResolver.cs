@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.NetStandard {
 			lookup.syncObjectCount = (QueueAttribute)AttachDeployment(stream, ref lookup.isValid);
 			lookup.currentName = AttachDeployment(stream, ref lookup.isValid);
 			lookup.managerPosition = new ushort[lookup.currentName];
-			ViewSelection(stream, lookup.managerPosition, ref lookup.isValid);
+			ReadUInt16Array(stream, lookup.managerPosition, ref lookup.isValid);
 
 			if ((lookup.ConnectRegistry & QueueAttribute.line) == QueueAttribute.line) {
 				lookup.handlerCount = AttachDeployment(stream, ref lookup.isValid);

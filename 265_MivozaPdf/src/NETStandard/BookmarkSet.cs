@@ -52,19 +52,19 @@ namespace Mivoza.Pdf.NETStandard
             long handlerTimer = 0;
             // Unlike format 1, a class definition offset sits between the coverage offset and the
             // set count, so this read order must be kept.
-            handleList.rootLine = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            handleList.rootLine = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the nodeCode
             /// </summary>
-            ushort nodeCode = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort nodeCode = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the settingField
             /// </summary>
-            ushort settingField = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort settingField = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the mask
             /// </summary>
-            ushort mask = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort mask = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the handleToken
             /// </summary>
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.NETStandard
                     /// <summary>
                     /// Defines the eventToken
                     /// </summary>
-                    ushort eventToken = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+                    ushort eventToken = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
                     /// <summary>
                     /// Defines the eventValue
                     /// </summary>

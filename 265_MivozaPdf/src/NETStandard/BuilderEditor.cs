@@ -47,15 +47,15 @@ namespace Mivoza.Pdf.NETStandard
             long handlerTimer = 0;
             // Here the count before the offsets is the coverage count, and the second count gives
             // the records, which follow the offsets directly.
-            handleList.rootLine = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            handleList.rootLine = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the nodeCode
             /// </summary>
-            ushort nodeCode = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort nodeCode = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the mask
             /// </summary>
-            ushort mask = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort mask = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the handleToken
             /// </summary>

@@ -106,12 +106,12 @@ namespace Mivoza.Pdf.NETStandard
 			{
 				builderOptions.IsValid = position + recordLength <= stream.Length;
 			}
-			builderOptions.platformId = Graphics.Fonts.Otf.OtfTable.GenerateWindow(stream, ref builderOptions.isValid);
-			builderOptions.encodingId = Graphics.Fonts.Otf.OtfTable.GenerateWindow(stream, ref builderOptions.isValid);
-			builderOptions.languageId = Graphics.Fonts.Otf.OtfTable.GenerateWindow(stream, ref builderOptions.isValid);
-			builderOptions.nameId = Graphics.Fonts.Otf.OtfTable.GenerateWindow(stream, ref builderOptions.isValid);
-			builderOptions.stringLength = Graphics.Fonts.Otf.OtfTable.GenerateWindow(stream, ref builderOptions.isValid);
-			builderOptions.stringOffset = Graphics.Fonts.Otf.OtfTable.GenerateWindow(stream, ref builderOptions.isValid);
+			builderOptions.platformId = Graphics.Fonts.Otf.OtfTable.ReadUInt16(stream, ref builderOptions.isValid);
+			builderOptions.encodingId = Graphics.Fonts.Otf.OtfTable.ReadUInt16(stream, ref builderOptions.isValid);
+			builderOptions.languageId = Graphics.Fonts.Otf.OtfTable.ReadUInt16(stream, ref builderOptions.isValid);
+			builderOptions.nameId = Graphics.Fonts.Otf.OtfTable.ReadUInt16(stream, ref builderOptions.isValid);
+			builderOptions.stringLength = Graphics.Fonts.Otf.OtfTable.ReadUInt16(stream, ref builderOptions.isValid);
+			builderOptions.stringOffset = Graphics.Fonts.Otf.OtfTable.ReadUInt16(stream, ref builderOptions.isValid);
 			return builderOptions;
 		}
 	}

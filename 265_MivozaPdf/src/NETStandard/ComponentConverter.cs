@@ -81,9 +81,9 @@ namespace Mivoza.Pdf.NETStandard
             {
                 result.IsValid = (addressPosition.Position + activeWrapper) <= addressPosition.Length;
             }
-            result.lineList = GenerateWindow(addressPosition, ref result.isValid);
-            result.parentUrl = GenerateWindow(addressPosition, ref result.isValid);
-            result.rootId = SearchQueue(addressPosition, ref result.isValid);
+            result.lineList = ReadUInt16(addressPosition, ref result.isValid);
+            result.parentUrl = ReadUInt16(addressPosition, ref result.isValid);
+            result.rootId = ReadUInt32(addressPosition, ref result.isValid);
             // A position already past the end would give a negative remainder, so it is clamped to
             // 0 before sizing the buffer.
             long remaining = addressPosition.Length - addressPosition.Position;

@@ -19,14 +19,14 @@ namespace Mivoza.Pdf.NETStandard
             long disposeSurface = addressPosition.Position;
 
             ComponentOptions instance = new ComponentOptions();
-            instance.rootLine = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort coverageOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            instance.addressToken = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            instance.firstSyncObject = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort firstClassDefOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort secondClassDefOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort firstClassCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort secondClassCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.rootLine = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort coverageOffset = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            instance.addressToken = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            instance.firstSyncObject = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort firstClassDefOffset = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort secondClassDefOffset = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort firstClassCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort secondClassCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
 
             instance.parentPath = new DockingPaneCollection[firstClassCount][];
             for (int firstClassI = 0; firstClassI < firstClassCount && instance.isValid; firstClassI++)

@@ -180,11 +180,11 @@ namespace Mivoza.Pdf.NETStandard
             }
             // The order of these five reads is the on-disk header order. Reordering them would
             // shift every field.
-            result.addressPosition = GenerateWindow(addressPosition, ref result.isValid);
-            result.activeWrapper = GenerateWindow(addressPosition, ref result.isValid);
-            result.containerEnabled = GenerateWindow(addressPosition, ref result.isValid);
-            result.queryEnabled = GenerateWindow(addressPosition, ref result.isValid);
-            result.colorCollection = GenerateWindow(addressPosition, ref result.isValid);
+            result.addressPosition = ReadUInt16(addressPosition, ref result.isValid);
+            result.activeWrapper = ReadUInt16(addressPosition, ref result.isValid);
+            result.containerEnabled = ReadUInt16(addressPosition, ref result.isValid);
+            result.queryEnabled = ReadUInt16(addressPosition, ref result.isValid);
+            result.colorCollection = ReadUInt16(addressPosition, ref result.isValid);
             // Example: a table starting at 1000 with a stored offset of 10 puts the list at
             // absolute position 1010.
             long scriptListOffset = offsetBeforeRead + result.containerEnabled;

@@ -19,14 +19,14 @@ namespace Mivoza.Pdf.NETStandard
         {
             ConfigList instance = new ConfigList();
             
-            instance.rootLog = OtfTable.SaveDomain(addressPosition, ref instance.isValid);
-            instance.filterSet = OtfTable.SaveDomain(addressPosition, ref instance.isValid);
-            instance.currentGenerator = OtfTable.SaveDomain(addressPosition, ref instance.isValid);
-            instance.filterPosition = OtfTable.SaveDomain(addressPosition, ref instance.isValid);
-            OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort i3 = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.rootLog = OtfTable.ReadInt16(addressPosition, ref instance.isValid);
+            instance.filterSet = OtfTable.ReadInt16(addressPosition, ref instance.isValid);
+            instance.currentGenerator = OtfTable.ReadInt16(addressPosition, ref instance.isValid);
+            instance.filterPosition = OtfTable.ReadInt16(addressPosition, ref instance.isValid);
+            OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort i3 = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             return instance;
         }
     }

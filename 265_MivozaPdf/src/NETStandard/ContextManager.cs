@@ -69,11 +69,11 @@ namespace Mivoza.Pdf.NETStandard
             {
                 value.IsValid = ((catalog + tableLength) <= stream.Length);
             }
-            value.version = GenerateWindow(stream, ref value.isValid);
-            ushort count = GenerateWindow(stream, ref value.isValid);
-            uint axisArrayOffset = SearchQueue(stream, ref value.isValid);
-            uint fontVariationEntriesOffset = SearchQueue(stream, ref value.isValid);
-            ushort countSizePairs = GenerateWindow(stream, ref value.isValid);
+            value.version = ReadUInt16(stream, ref value.isValid);
+            ushort count = ReadUInt16(stream, ref value.isValid);
+            uint axisArrayOffset = ReadUInt32(stream, ref value.isValid);
+            uint fontVariationEntriesOffset = ReadUInt32(stream, ref value.isValid);
+            ushort countSizePairs = ReadUInt16(stream, ref value.isValid);
             // Base records are read at their offset, not at the current position after the header.
             stream.Seek(catalog + axisArrayOffset, SeekOrigin.Begin);
 

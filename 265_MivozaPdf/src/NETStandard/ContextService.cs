@@ -63,27 +63,27 @@ namespace Mivoza.Pdf.NETStandard
             long handlerTimer = 0;
             // Each format-specific parse starts with the stream at the start of its subtable, and
             // Current holds that position because every offset read below is relative to it.
-            handleList.rootLine = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            handleList.rootLine = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the optionsHeader
             /// </summary>
-            ushort optionsHeader = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort optionsHeader = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the rootSet
             /// </summary>
-            ushort rootSet = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort rootSet = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the nodeCode
             /// </summary>
-            ushort nodeCode = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort nodeCode = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the logData
             /// </summary>
-            ushort logData = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort logData = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the disposeHeader
             /// </summary>
-            ushort disposeHeader = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort disposeHeader = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             // Array of offsets to sequence rule set tables
             /// <summary>
             /// Defines the handleToken
@@ -132,7 +132,7 @@ namespace Mivoza.Pdf.NETStandard
                     /// <summary>
                     /// Defines the eventToken
                     /// </summary>
-                    ushort eventToken = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+                    ushort eventToken = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
                     /// <summary>
                     /// Defines the frequencyInModel
                     /// </summary>

@@ -135,10 +135,10 @@ namespace Mivoza.Pdf.NETStandard
             {
                 value.IsValid = ((stream.Position + tableLength) <= stream.Length);
             }
-            value.majorVersion = GenerateWindow(stream, ref value.isValid);
-            value.minorVersion = GenerateWindow(stream, ref value.isValid);
-            value.reserved = GenerateWindow(stream, ref value.isValid);
-            value.axisCount = GenerateWindow(stream, ref value.isValid);
+            value.majorVersion = ReadUInt16(stream, ref value.isValid);
+            value.minorVersion = ReadUInt16(stream, ref value.isValid);
+            value.reserved = ReadUInt16(stream, ref value.isValid);
+            value.axisCount = ReadUInt16(stream, ref value.isValid);
             // The axis count from the font sizes the array; segment maps are read back to back
             // from the current position, so the stream must sit just after the header.
             value.segmentMaps = new ServerDesigner[value.axisCount];

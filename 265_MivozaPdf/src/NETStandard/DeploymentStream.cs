@@ -35,13 +35,13 @@ namespace Mivoza.Pdf.NETStandard
             long startPos = addressPosition.Position;
 
             bool useTemp = true;
-            GenerateWindow(addressPosition, ref useTemp);
+            ReadUInt16(addressPosition, ref useTemp);
 
             //Read the lookup type.
-            activeSyncObject = GenerateWindow(addressPosition, ref useTemp);
+            activeSyncObject = ReadUInt16(addressPosition, ref useTemp);
 
             //Load offset to the function lookup table, from beginning of SubTable.  
-            uint lookupTableOffset = SearchQueue(addressPosition, ref useTemp);
+            uint lookupTableOffset = ReadUInt32(addressPosition, ref useTemp);
 
             //return to the beginning of the lookup offset and read the table.
             long newPos = addressPosition.Seek(startPos + lookupTableOffset, SeekOrigin.Begin);

@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.NETStandard
 
             bool formatValid = true;
 
-            ushort format = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref formatValid);
+            ushort format = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16(addressPosition, ref formatValid);
             if (formatValid == true)
             {
                 addressPosition.Seek(-2, SeekOrigin.Current);

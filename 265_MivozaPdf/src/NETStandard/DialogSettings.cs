@@ -84,17 +84,17 @@ namespace Mivoza.Pdf.NETStandard
             long startPos = addressPosition.Position;
             DialogSettings node = new DialogSettings();
          
-            node.rootLine = GenerateWindow(addressPosition, ref node.isValid);
-            node.timerPosition = GenerateWindow(addressPosition, ref node.isValid);
+            node.rootLine = ReadUInt16(addressPosition, ref node.isValid);
+            node.timerPosition = ReadUInt16(addressPosition, ref node.isValid);
 
             switch (node.rootLine)
             {
                 case 1:
-                    node.managerHandle = SaveDomain(addressPosition, ref node.isValid);
+                    node.managerHandle = ReadInt16(addressPosition, ref node.isValid);
                     break;
                 
                 case 2:
-                    node.messageLength = GenerateWindow(addressPosition, ref node.isValid);
+                    node.messageLength = ReadUInt16(addressPosition, ref node.isValid);
                     node.cancelCache = new ushort[node.messageLength];
                     ReplaceAssistant(addressPosition, node.cancelCache, ref node.isValid);
                     break;

@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.NetStandard
             handle.propStoreToken = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
             var count = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
             var setOffsets = new global::System.UInt16[count];
-            global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection (captionHandle, setOffsets, ref handle.isValid);
+            global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array (captionHandle, setOffsets, ref handle.isValid);
 
             if (handle.propStoreToken > 0) {
                 captionHandle.Seek (position + handle.propStoreToken, global::System.IO.SeekOrigin.Begin);
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.NetStandard
                 var setOffset = captionHandle.Seek (position + setOffsets [i], global::System.IO.SeekOrigin.Begin);
                 var glyphCount = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
                 handle.categoryInitialized [i] = new global::System.UInt16[glyphCount];
-                global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection (captionHandle, handle.categoryInitialized [i], ref handle.isValid);
+                global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array (captionHandle, handle.categoryInitialized [i], ref handle.isValid);
             }
             return handle;
         }

@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.NETStandard
 
             if (activeWrapper == true)
             {
-                instance.firstName = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+                instance.firstName = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             }
             
             if (activeSyncObject != 0)

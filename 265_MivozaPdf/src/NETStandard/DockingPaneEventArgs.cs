@@ -68,10 +68,10 @@ namespace Mivoza.Pdf.NETStandard
             long startPos = addressPosition.Position;
             DockingPaneEventArgs node = new DockingPaneEventArgs();
 
-            node.rootLine = GenerateWindow(addressPosition, ref node.isValid);
+            node.rootLine = ReadUInt16(addressPosition, ref node.isValid);
 
-            node.timerPosition = GenerateWindow(addressPosition, ref node.isValid);
-            ushort subRuleController = GenerateWindow(addressPosition, ref node.isValid);
+            node.timerPosition = ReadUInt16(addressPosition, ref node.isValid);
+            ushort subRuleController = ReadUInt16(addressPosition, ref node.isValid);
             ushort[] offsetStore = new ushort[subRuleController];
             ReplaceAssistant(addressPosition, offsetStore, ref node.isValid);
 
@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.NETStandard
             {
                 long newPos = addressPosition.Seek(startPos + offsetStore[i], SeekOrigin.Begin);
 
-                ushort subRuleCount = GenerateWindow(addressPosition, ref node.isValid);
+                ushort subRuleCount = ReadUInt16(addressPosition, ref node.isValid);
                 ushort[] preRuleOffsetStore = new ushort[subRuleCount];
                 ReplaceAssistant(addressPosition, preRuleOffsetStore, ref node.isValid);
 

@@ -16,10 +16,10 @@ namespace Mivoza.Pdf.NETStandard
         {
             long disposeSurface = addressPosition.Position;
             DomainDictionary instance = new DomainDictionary();
-            instance.rootLine = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort coverageOffset = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            instance.logInitialized = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort usage = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.rootLine = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort coverageOffset = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            instance.logInitialized = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort usage = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             instance.windowDisposed = new ConfigList[usage];
             for (int i = 0; i < usage; i++)
             {

@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.NETStandard
             /// <summary>
             /// Defines the mask
             /// </summary>
-            ushort mask = OtfTable.GenerateWindow(addressPosition, ref isValid);
+            ushort mask = OtfTable.ReadUInt16(addressPosition, ref isValid);
             // The format value is only peeked, so a failed read leaves handleList null and this
             // method returns null.
             if (isValid)

@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.NetStandard
                 var mark2ArrayOffset = captionHandle.Seek (position + markToBasePage, global::System.IO.SeekOrigin.Begin);
                 var mark2Count = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
                 var mark2Offsets = new global::System.UInt16[mark2Count * markClassCount];
-                global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection (captionHandle, mark2Offsets, ref handle.isValid);
+                global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array (captionHandle, mark2Offsets, ref handle.isValid);
                 handle.categoryCollection = new StoreStack[mark2Count][];
                 for (int i = 0; i < mark2Count; i++) {
                     handle.categoryCollection [i] = new global::Mivoza.Pdf.NetStandard.StoreStack[markClassCount];

@@ -18,9 +18,9 @@ namespace Mivoza.Pdf.NETStandard
             long disposeSurface = addressPosition.Position;
 
             FileResolver instance = new FileResolver();
-            instance.rootLine = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort coverageOffset = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            instance.logInitialized = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.rootLine = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort coverageOffset = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            instance.logInitialized = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             instance.lockMap = ConfigList.SelectNode(addressPosition);
 
             if (coverageOffset > 0)

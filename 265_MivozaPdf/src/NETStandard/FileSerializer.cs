@@ -55,9 +55,9 @@ namespace Mivoza.Pdf.NETStandard
 				// it started with.
 				fileSerializer.IsValid = position + tableLength <= stream.Length;
 			}
-			fileSerializer.version = GenerateWindow(stream, ref fileSerializer.isValid);
-			fileSerializer.subtableLength = GenerateWindow(stream, ref fileSerializer.isValid);
-			ushort coverage = GenerateWindow(stream, ref fileSerializer.isValid);
+			fileSerializer.version = ReadUInt16(stream, ref fileSerializer.isValid);
+			fileSerializer.subtableLength = ReadUInt16(stream, ref fileSerializer.isValid);
+			ushort coverage = ReadUInt16(stream, ref fileSerializer.isValid);
 			// The low four coverage bits are independent flags, while the high byte of the same
 			// word holds the subtable format.
 			fileSerializer.horizontal = (coverage & 1) == 1;
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.NETStandard
 				// subtable header, 8 bytes of search fields, 6 bytes per pair. A length of 26
 				// allows (26 - 14) / 6 = 2 pairs.
 				ushort maxPairCount = (ushort)((fileSerializer.subtableLength - 6 - 8) / 6);
-				ushort pairCount = GenerateWindow(stream, ref fileSerializer.isValid);
+				ushort pairCount = ReadUInt16(stream, ref fileSerializer.isValid);
 				if (pairCount > maxPairCount)
 				{
 					pairCount = maxPairCount;
@@ -81,9 +81,9 @@ namespace Mivoza.Pdf.NETStandard
 				stream.Seek(6L, SeekOrigin.Current);
 				for (int i = 0; i < pairCount; i++)
 				{
-					ushort left = GenerateWindow(stream, ref fileSerializer.isValid);
-					ushort right = GenerateWindow(stream, ref fileSerializer.isValid);
-					short value = SaveDomain(stream, ref fileSerializer.isValid);
+					ushort left = ReadUInt16(stream, ref fileSerializer.isValid);
+					ushort right = ReadUInt16(stream, ref fileSerializer.isValid);
+					short value = ReadInt16(stream, ref fileSerializer.isValid);
 					// Scales the kerning value to a 1000-unit grid and rounds by adding 0.5 before
 					// truncation; with unitsPerEm 2048, -100 becomes -48.83 + 0.5, which truncates
 					// toward zero to -48.

@@ -70,9 +70,9 @@ namespace Mivoza.Pdf.NETStandard
             long startPos = addressPosition.Position;
             FormSet node = new FormSet();
      
-            node.rootLine = GenerateWindow(addressPosition, ref node.isValid);
-            node.timerPosition = GenerateWindow(addressPosition, ref node.isValid);
-            ushort subRuleController = GenerateWindow(addressPosition, ref node.isValid);
+            node.rootLine = ReadUInt16(addressPosition, ref node.isValid);
+            node.timerPosition = ReadUInt16(addressPosition, ref node.isValid);
+            ushort subRuleController = ReadUInt16(addressPosition, ref node.isValid);
             ushort[] offsetStore = new ushort[subRuleController];
             ReplaceAssistant(addressPosition, offsetStore, ref node.isValid);
             
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.NETStandard
             {
                 long seek = addressPosition.Seek(startPos + offsetStore[i], SeekOrigin.Begin);
 
-                ushort allocationValue = GenerateWindow(addressPosition, ref node.isValid);
+                ushort allocationValue = ReadUInt16(addressPosition, ref node.isValid);
                 node.lineAvailable[i] = new ushort[allocationValue];
                 ReplaceAssistant(addressPosition, node.lineAvailable[i], ref node.isValid);
             }

@@ -82,9 +82,9 @@ namespace Mivoza.Pdf.NETStandard
 		/// </summary>
 		internal static void TestSymbol(FunctionTable addressPosition, Stream activeWrapper)
 		{
-			addressPosition.nodeList = GenerateWindow(activeWrapper, ref addressPosition.isValid);
-			addressPosition.firstData = (GroupSite)GenerateWindow(activeWrapper, ref addressPosition.isValid);
-			addressPosition.fontList = GenerateWindow(activeWrapper, ref addressPosition.isValid);
+			addressPosition.nodeList = ReadUInt16(activeWrapper, ref addressPosition.isValid);
+			addressPosition.firstData = (GroupSite)ReadUInt16(activeWrapper, ref addressPosition.isValid);
+			addressPosition.fontList = ReadUInt16(activeWrapper, ref addressPosition.isValid);
 			addressPosition.address = new ushort[addressPosition.fontList];
 
 			ReplaceAssistant(activeWrapper, addressPosition.address, ref addressPosition.isValid);
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.NETStandard
 			// it otherwise would consume the next table's bytes.
 			if ((addressPosition.DeleteDockingPane & GroupSite.handlerLength) == GroupSite.handlerLength)
 			{
-				addressPosition.nodeEnabled = GenerateWindow(activeWrapper, ref addressPosition.isValid);
+				addressPosition.nodeEnabled = ReadUInt16(activeWrapper, ref addressPosition.isValid);
 			}
 		}
 	}

@@ -66,20 +66,20 @@ namespace Mivoza.Pdf.NETStandard
         {
             MemoryEventArgs node = new MemoryEventArgs();
 
-            ushort specialNode = GenerateWindow(addressPosition, ref node.isValid);
+            ushort specialNode = ReadUInt16(addressPosition, ref node.isValid);
             node.propStoreInitialized = new ushort[specialNode];
             ReplaceAssistant(addressPosition, node.propStoreInitialized, ref node.isValid);
 
-            node.messageLength = GenerateWindow(addressPosition, ref node.isValid);
+            node.messageLength = ReadUInt16(addressPosition, ref node.isValid);
             node.currentData = new ushort[node.messageLength > 0 ? node.messageLength - 1 : 0];
 
             ReplaceAssistant(addressPosition, node.currentData, ref node.isValid);
 
-            ushort routerPacketLine = GenerateWindow(addressPosition, ref node.isValid);
+            ushort routerPacketLine = ReadUInt16(addressPosition, ref node.isValid);
             node.rootKeywords = new ushort[routerPacketLine];
             ReplaceAssistant(addressPosition, node.rootKeywords, ref node.isValid);
 
-            ushort packetFields = GenerateWindow(addressPosition, ref node.isValid);
+            ushort packetFields = ReadUInt16(addressPosition, ref node.isValid);
             node.previousQuery = new ushort[packetFields * 2];
             ReplaceAssistant(addressPosition, node.previousQuery, ref node.isValid);
 

@@ -36,11 +36,11 @@ namespace Mivoza.Pdf.NETStandard
         internal static MemoryProvider SelectNode(Stream addressPosition, uint activeWrapper)
         {
             MemoryProvider lineFlag = new MemoryProvider();
-            lineFlag.versionToken = OtfTable.GenerateWindow(addressPosition, ref lineFlag.isValid);
+            lineFlag.versionToken = OtfTable.ReadUInt16(addressPosition, ref lineFlag.isValid);
             /// <summary>
             /// Defines the eventToken
             /// </summary>
-            ushort eventToken = OtfTable.GenerateWindow(addressPosition, ref lineFlag.isValid);
+            ushort eventToken = OtfTable.ReadUInt16(addressPosition, ref lineFlag.isValid);
 
             // A zero offset means no anchor, and the stream is then already past the record.
             if (eventToken != 0)

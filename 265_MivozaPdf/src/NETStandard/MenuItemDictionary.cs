@@ -17,22 +17,22 @@ namespace Mivoza.Pdf.NETStandard
             long disposeSurface = addressPosition.Position;
 
             MenuItemDictionary instance = new MenuItemDictionary();
-            instance.rootLine = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort coverageOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            instance.addressToken = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            instance.firstSyncObject = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort markLigatureCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.rootLine = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort coverageOffset = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            instance.addressToken = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            instance.firstSyncObject = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort markLigatureCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             ushort[] pairSetOffsets = new ushort[markLigatureCount];
             for (int markI = 0; markI < markLigatureCount; markI++)
             {
-                pairSetOffsets[markI] = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+                pairSetOffsets[markI] = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             }
             
             instance.captionHeader = new DockingPaneCollection[markLigatureCount][];
             for (int markI = 0; markI < markLigatureCount; markI++)
             {
                 addressPosition.Seek(disposeSurface + pairSetOffsets[markI], SeekOrigin.Begin);
-                ushort recordCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+                ushort recordCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
                 instance.captionHeader[markI] = new DockingPaneCollection[recordCount];
 
                 for (int curLigState = 0; curLigState < recordCount; curLigState++)

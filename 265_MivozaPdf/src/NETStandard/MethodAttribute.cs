@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.NetStandard {
 			}
 			list.lookupCount = AttachDeployment(stream, ref list.isValid);
 			list.lookupOffsets = new ushort[list.lookupCount];
-			ViewSelection(stream, list.lookupOffsets, ref list.isValid);
+			ReadUInt16Array(stream, list.lookupOffsets, ref list.isValid);
 			list.lookups = new BitmapResolver[list.lookupCount];
 
 			if (substitutionData != null) {

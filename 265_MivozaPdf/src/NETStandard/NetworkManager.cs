@@ -37,9 +37,9 @@ namespace Mivoza.Pdf.NetStandard {
             // The first input glyph is implied by the rule set, so the stored count minus one
             // values are read. A count of zero gives an empty array.
             rule.currentUserData = new ushort[(int)(rule.firstContainer > 0 ? rule.firstContainer - 1 : 0)];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, rule.currentUserData, ref rule.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, rule.currentUserData, ref rule.isValid);
             rule.lockHeader = new ushort[(int)(recordCount * (ushort)2)];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, rule.lockHeader, ref rule.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, rule.lockHeader, ref rule.isValid);
             return rule;
         }
     }

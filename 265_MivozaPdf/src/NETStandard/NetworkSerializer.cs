@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.NETStandard
 				result.IsValid = (offset + activeWrapper) <= addressPosition.Length;
 			}
 
-			result.category = GenerateWindow(addressPosition, ref result.isValid);
+			result.category = ReadUInt16(addressPosition, ref result.isValid);
 			result.lastLog = new List<ConditionEventArgs>();
 
 			for (int i = 0; i < result.category; i++)
@@ -134,8 +134,8 @@ namespace Mivoza.Pdf.NETStandard
 				result.IsValid = (offset + activeWrapper) <= addressPosition.Length;
 			}
 
-			result.addressCount = (PageEditor)SearchQueue(addressPosition, ref result.isValid);
-			result.uriID = GenerateWindow(addressPosition, ref result.isValid);
+			result.addressCount = (PageEditor)ReadUInt32(addressPosition, ref result.isValid);
+			result.uriID = ReadUInt16(addressPosition, ref result.isValid);
 
 			// With an unknown tag or a disabled flag, none of these terms hold, and the record is
 			// dropped.
@@ -233,8 +233,8 @@ namespace Mivoza.Pdf.NETStandard
 				result.IsValid = (offset + activeWrapper) <= addressPosition.Length;
 			}
 
-			result.nextValues = GenerateWindow(addressPosition, ref result.isValid);
-			result.versionSet = GenerateWindow(addressPosition, ref result.isValid);
+			result.nextValues = ReadUInt16(addressPosition, ref result.isValid);
+			result.versionSet = ReadUInt16(addressPosition, ref result.isValid);
 			result.handlerHeader = new ushort[result.versionSet];
 
 			ReplaceAssistant(addressPosition, result.handlerHeader, ref result.isValid);

@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.NetStandard {
             ushort ruleSetCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
             // Offsets to rule sets, indexed by input class. A zero offset leaves that set null.
             ushort[] theme = new ushort[ruleSetCount];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, theme, ref lookup.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, theme, ref lookup.isValid);
             // A zero offset skips the table and leaves the field null, and matching later
             // dereferences these fields without a check.
             if (coverageOffset > 0) {
@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.NetStandard {
                     captionHandle.Seek(lockVocab + (long)theme[setIndex], SeekOrigin.Begin);
                     ushort ruleCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
                     ushort[] scope = new ushort[(int)ruleCount];
-                    Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, scope, ref lookup.isValid);
+                    Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, scope, ref lookup.isValid);
                     lookup.optionsID[setIndex] = new TextFileCollection[(int)ruleCount];
                     for (int ruleIndex = 0; (ushort)ruleIndex < ruleCount; ruleIndex++) {
                         // Rule offsets are relative to their rule set, not to the subtable, so

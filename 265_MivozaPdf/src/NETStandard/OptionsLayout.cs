@@ -39,11 +39,11 @@ namespace Mivoza.Pdf.NETStandard
             long startPos = addressPosition.Position;
             OptionsLayout node = new OptionsLayout();
 
-            node.rootLine = GenerateWindow(addressPosition, ref node.isValid);
+            node.rootLine = ReadUInt16(addressPosition, ref node.isValid);
 
-            ushort coverageMenu = GenerateWindow(addressPosition, ref node.isValid);
+            ushort coverageMenu = ReadUInt16(addressPosition, ref node.isValid);
 
-            ushort subRuleController = GenerateWindow(addressPosition, ref node.isValid);
+            ushort subRuleController = ReadUInt16(addressPosition, ref node.isValid);
             ushort[] offsetStore = new ushort[subRuleController];
             ReplaceAssistant(addressPosition, offsetStore, ref node.isValid);
 
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.NETStandard
                 {
                     long newPos = addressPosition.Seek(startPos + offsetStore[i], SeekOrigin.Begin);
 
-                    ushort compensateCount = GenerateWindow(addressPosition, ref node.isValid);
+                    ushort compensateCount = ReadUInt16(addressPosition, ref node.isValid);
                     ushort[] temp = new ushort[compensateCount];
                     ReplaceAssistant(addressPosition, temp, ref node.isValid);
 

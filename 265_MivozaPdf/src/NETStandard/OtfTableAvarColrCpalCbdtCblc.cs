@@ -368,9 +368,9 @@ namespace Mivoza.Pdf.NetStandard
 			ushort colorRecordCount = AttachDeployment(stream, ref table.isValid);
 			table.colorRecords = new uint[colorRecordCount];
 			uint colorRecordsOffset = PrintDirectory(stream, ref table.isValid);
-			ViewSelection(stream, table.colorRecordIndices, ref table.isValid);
+			ReadUInt16Array(stream, table.colorRecordIndices, ref table.isValid);
 			stream.Seek(start + colorRecordsOffset, System.IO.SeekOrigin.Begin);
-			InsertDrive(stream, table.colorRecords, ref table.isValid);
+			ReadUInt32Array(stream, table.colorRecords, ref table.isValid);
 			return table;
 		}
 
@@ -579,10 +579,10 @@ namespace Mivoza.Pdf.NetStandard
 			size.verticalMetrics = CblcLineMetrics.Read(stream, 0);
 			size.startGlyphIndex = AttachDeployment(stream, ref size.isValid);
 			size.endGlyphIndex = AttachDeployment(stream, ref size.isValid);
-			size.ppemX = SortPciture(stream, ref size.isValid);
-			size.ppemY = SortPciture(stream, ref size.isValid);
-			size.bitDepth = SortPciture(stream, ref size.isValid);
-			size.flags = SortPciture(stream, ref size.isValid);
+			size.ppemX = ReadUInt8(stream, ref size.isValid);
+			size.ppemY = ReadUInt8(stream, ref size.isValid);
+			size.bitDepth = ReadUInt8(stream, ref size.isValid);
+			size.flags = ReadUInt8(stream, ref size.isValid);
 			long next = stream.Position;
 			stream.Seek(tableOffset + indexSubTableArrayOffset, System.IO.SeekOrigin.Begin);
 			size.indexSubTables = new CblcIndexSubTableArray[size.indexSubTableCount];
@@ -633,18 +633,18 @@ namespace Mivoza.Pdf.NetStandard
 				metrics.IsValid = start + length <= stream.Length;
 			}
 
-			metrics.ascender = (sbyte)SortPciture(stream, ref metrics.isValid);
-			metrics.descender = (sbyte)SortPciture(stream, ref metrics.isValid);
-			metrics.widthMax = SortPciture(stream, ref metrics.isValid);
-			metrics.caretSlopeNumerator = (sbyte)SortPciture(stream, ref metrics.isValid);
-			metrics.caretSlopeDenominator = (sbyte)SortPciture(stream, ref metrics.isValid);
-			metrics.caretOffset = (sbyte)SortPciture(stream, ref metrics.isValid);
-			metrics.minOriginSideBearing = (sbyte)SortPciture(stream, ref metrics.isValid);
-			metrics.minAdvanceSideBearing = (sbyte)SortPciture(stream, ref metrics.isValid);
-			metrics.maxBeforeBaseline = (sbyte)SortPciture(stream, ref metrics.isValid);
-			metrics.minAfterBaseline = (sbyte)SortPciture(stream, ref metrics.isValid);
-			SortPciture(stream, ref metrics.isValid);
-			SortPciture(stream, ref metrics.isValid);
+			metrics.ascender = (sbyte)ReadUInt8(stream, ref metrics.isValid);
+			metrics.descender = (sbyte)ReadUInt8(stream, ref metrics.isValid);
+			metrics.widthMax = ReadUInt8(stream, ref metrics.isValid);
+			metrics.caretSlopeNumerator = (sbyte)ReadUInt8(stream, ref metrics.isValid);
+			metrics.caretSlopeDenominator = (sbyte)ReadUInt8(stream, ref metrics.isValid);
+			metrics.caretOffset = (sbyte)ReadUInt8(stream, ref metrics.isValid);
+			metrics.minOriginSideBearing = (sbyte)ReadUInt8(stream, ref metrics.isValid);
+			metrics.minAdvanceSideBearing = (sbyte)ReadUInt8(stream, ref metrics.isValid);
+			metrics.maxBeforeBaseline = (sbyte)ReadUInt8(stream, ref metrics.isValid);
+			metrics.minAfterBaseline = (sbyte)ReadUInt8(stream, ref metrics.isValid);
+			ReadUInt8(stream, ref metrics.isValid);
+			ReadUInt8(stream, ref metrics.isValid);
 			return metrics;
 		}
 	}

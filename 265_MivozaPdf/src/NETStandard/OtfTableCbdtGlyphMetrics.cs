@@ -91,14 +91,14 @@ namespace Mivoza.Pdf.NetStandard
             {
                 table.IsValid = start + lastColor <= captionHandle.Length;
             }
-            table.wrapperMap = OtfTable.SortPciture(captionHandle, ref table.isValid);
-            table.previousCancel = OtfTable.SortPciture(captionHandle, ref table.isValid);
-            table.variableCache = (sbyte)OtfTable.SortPciture(captionHandle, ref table.isValid);
-            table.propStoreEnabled = (sbyte)OtfTable.SortPciture(captionHandle, ref table.isValid);
-            table.rootOutput = OtfTable.SortPciture(captionHandle, ref table.isValid);
-            table.parentTimer = (sbyte)OtfTable.SortPciture(captionHandle, ref table.isValid);
-            table.lockList = (sbyte)OtfTable.SortPciture(captionHandle, ref table.isValid);
-            table.windowPosition = OtfTable.SortPciture(captionHandle, ref table.isValid);
+            table.wrapperMap = OtfTable.ReadUInt8(captionHandle, ref table.isValid);
+            table.previousCancel = OtfTable.ReadUInt8(captionHandle, ref table.isValid);
+            table.variableCache = (sbyte)OtfTable.ReadUInt8(captionHandle, ref table.isValid);
+            table.propStoreEnabled = (sbyte)OtfTable.ReadUInt8(captionHandle, ref table.isValid);
+            table.rootOutput = OtfTable.ReadUInt8(captionHandle, ref table.isValid);
+            table.parentTimer = (sbyte)OtfTable.ReadUInt8(captionHandle, ref table.isValid);
+            table.lockList = (sbyte)OtfTable.ReadUInt8(captionHandle, ref table.isValid);
+            table.windowPosition = OtfTable.ReadUInt8(captionHandle, ref table.isValid);
             return table;
         }
     }
@@ -163,11 +163,11 @@ namespace Mivoza.Pdf.NetStandard
             {
                 table.IsValid = start + lastColor <= captionHandle.Length;
             }
-            table.wrapperMap = OtfTable.SortPciture(captionHandle, ref table.isValid);
-            table.previousCancel = OtfTable.SortPciture(captionHandle, ref table.isValid);
-            table.nodeCollection = (sbyte)OtfTable.SortPciture(captionHandle, ref table.isValid);
-            table.namesID = (sbyte)OtfTable.SortPciture(captionHandle, ref table.isValid);
-            table.filterHandle = OtfTable.SortPciture(captionHandle, ref table.isValid);
+            table.wrapperMap = OtfTable.ReadUInt8(captionHandle, ref table.isValid);
+            table.previousCancel = OtfTable.ReadUInt8(captionHandle, ref table.isValid);
+            table.nodeCollection = (sbyte)OtfTable.ReadUInt8(captionHandle, ref table.isValid);
+            table.namesID = (sbyte)OtfTable.ReadUInt8(captionHandle, ref table.isValid);
+            table.filterHandle = OtfTable.ReadUInt8(captionHandle, ref table.isValid);
             return table;
         }
     }

@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             TemplateStack table = new TemplateStack();
             table.wrapperID = new uint[(int)lastColor];
-            OtfTable.InsertDrive(captionHandle, table.wrapperID, ref table.isValid);
+            OtfTable.ReadUInt32Array(captionHandle, table.wrapperID, ref table.isValid);
             return table;
         }
 
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             StubStream table = new StubStream();
             table.wrapperID = new ushort[(int)lastColor];
-            OtfTable.ViewSelection(captionHandle, table.wrapperID, ref table.isValid);
+            OtfTable.ReadUInt16Array(captionHandle, table.wrapperID, ref table.isValid);
             return table;
         }
 
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.NetStandard
             else
             {
                 pairs = new ushort[((int)count + 1) * 2];
-                OtfTable.ViewSelection(captionHandle, pairs, ref table.isValid);
+                OtfTable.ReadUInt16Array(captionHandle, pairs, ref table.isValid);
             }
             table.variableCount = new Dictionary<ushort, ushort>();
             for (int i = 0; i < pairs.Length; i += 2)
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.NetStandard
             }
 
             table.sessionHandle = new ushort[count];
-            OtfTable.ViewSelection(captionHandle, table.sessionHandle, ref table.isValid);
+            OtfTable.ReadUInt16Array(captionHandle, table.sessionHandle, ref table.isValid);
             return table;
         }
 

@@ -39,9 +39,9 @@ namespace Mivoza.Pdf.NETStandard
 				node.IsValid = (addressPosition.Position + activeWrapper) <= addressPosition.Length;
 			}
 
-			node.rootCancel = GenerateWindow(addressPosition, ref node.isValid);
-			node.parentFont = GenerateWindow(addressPosition, ref node.isValid);
-			node.cancelPosition = GenerateWindow(addressPosition, ref node.isValid);
+			node.rootCancel = ReadUInt16(addressPosition, ref node.isValid);
+			node.parentFont = ReadUInt16(addressPosition, ref node.isValid);
+			node.cancelPosition = ReadUInt16(addressPosition, ref node.isValid);
 
 			return node;
 		}
@@ -73,8 +73,8 @@ namespace Mivoza.Pdf.NETStandard
 				node.IsValid = (addressPosition.Position + activeWrapper) <= addressPosition.Length;
 			}
 
-			node.rootCancel = GenerateWindow(addressPosition, ref node.isValid);
-			node.childName = GenerateWindow(addressPosition, ref node.isValid);
+			node.rootCancel = ReadUInt16(addressPosition, ref node.isValid);
+			node.childName = ReadUInt16(addressPosition, ref node.isValid);
 
 			return node;
 		}
@@ -104,16 +104,16 @@ namespace Mivoza.Pdf.NETStandard
 				node.IsValid = ((nodeOffset + activeWrapper) <= addressPosition.Length);
 			}
 
-			node.queryCollection = GenerateWindow(addressPosition, ref node.isValid);
-			node.messageAvailable = GenerateWindow(addressPosition, ref node.isValid);
+			node.queryCollection = ReadUInt16(addressPosition, ref node.isValid);
+			node.messageAvailable = ReadUInt16(addressPosition, ref node.isValid);
 
-			ushort threadEntries = GenerateWindow(addressPosition, ref node.isValid);
+			ushort threadEntries = ReadUInt16(addressPosition, ref node.isValid);
 			node.childOutput = new ushort[threadEntries];
 
-			ushort glyphMappingEntries = GenerateWindow(addressPosition, ref node.isValid);
+			ushort glyphMappingEntries = ReadUInt16(addressPosition, ref node.isValid);
 			node.activeOptions = new uint[glyphMappingEntries];
 
-			uint glyphMappingsOffset = SearchQueue(addressPosition, ref node.isValid);
+			uint glyphMappingsOffset = ReadUInt32(addressPosition, ref node.isValid);
 
 			ReplaceAssistant(addressPosition, node.childOutput, ref node.isValid);
 
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// </summary>
 		private byte[] CreateImageBuffer(ref bool isValid)
 		{
-			uint dataLength = SearchQueue(sessionPosition, ref isValid);
+			uint dataLength = ReadUInt32(sessionPosition, ref isValid);
 			long available = Math.Max(0, sessionPosition.Length - sessionPosition.Position);
 			return new byte[Math.Min(dataLength, available)];
 		}
@@ -251,9 +251,9 @@ namespace Mivoza.Pdf.NETStandard
 				node.IsValid = ((nodeOffset + activeWrapper) <= addressPosition.Length);
 			}
 
-			node.addressPosition = GenerateWindow(addressPosition, ref node.isValid);
-			node.activeWrapper = GenerateWindow(addressPosition, ref node.isValid);
-			uint numRanges = SearchQueue(addressPosition, ref node.isValid);
+			node.addressPosition = ReadUInt16(addressPosition, ref node.isValid);
+			node.activeWrapper = ReadUInt16(addressPosition, ref node.isValid);
+			uint numRanges = ReadUInt32(addressPosition, ref node.isValid);
 
 			// Each entry read below takes at least 48 bytes, so the count is capped by what
 			// remains; a larger declared count marks the table invalid instead of allocating a
@@ -351,17 +351,17 @@ namespace Mivoza.Pdf.NETStandard
 				node.IsValid = ((nodeOffset + activeWrapper) <= addressPosition.Length);
 			}
 
-			uint nTables = SearchQueue(addressPosition, ref node.isValid);
-			node.lockSet = SearchQueue(addressPosition, ref node.isValid);
-			node.urlMap = SearchQueue(addressPosition, ref node.isValid);
+			uint nTables = ReadUInt32(addressPosition, ref node.isValid);
+			node.lockSet = ReadUInt32(addressPosition, ref node.isValid);
+			node.urlMap = ReadUInt32(addressPosition, ref node.isValid);
 
-			uint stableChunkCount = SearchQueue(addressPosition, ref node.isValid);
+			uint stableChunkCount = ReadUInt32(addressPosition, ref node.isValid);
 
 			node.parentMessage = DeploymentSettings.SelectNode(addressPosition, 0);
 			node.outputInitialized = DeploymentSettings.SelectNode(addressPosition, 0);
 
-			node.userDataLength = GenerateWindow(addressPosition, ref node.isValid);
-			node.variableAvailable = GenerateWindow(addressPosition, ref node.isValid);
+			node.userDataLength = ReadUInt16(addressPosition, ref node.isValid);
+			node.variableAvailable = ReadUInt16(addressPosition, ref node.isValid);
 
 			node.windowID = ShowStub(addressPosition, ref node.isValid);
 			node.managerPosition = ShowStub(addressPosition, ref node.isValid);
@@ -475,9 +475,9 @@ namespace Mivoza.Pdf.NETStandard
 				node.IsValid = ((nodeOffset + activeWrapper) <= addressPosition.Length);
 			}
 
-			node.uriEnabled = GenerateWindow(addressPosition, ref node.isValid);
-			node.firstContainer = GenerateWindow(addressPosition, ref node.isValid);
-			uint offset = SearchQueue(addressPosition, ref node.isValid);
+			node.uriEnabled = ReadUInt16(addressPosition, ref node.isValid);
+			node.firstContainer = ReadUInt16(addressPosition, ref node.isValid);
+			uint offset = ReadUInt32(addressPosition, ref node.isValid);
 
 			// Seeks to the sub-data now, so DirectoryStack.SelectNode below reads from there.
 			long j = addressPosition.Seek(activeSyncObject + offset, SeekOrigin.Begin);
@@ -534,9 +534,9 @@ namespace Mivoza.Pdf.NETStandard
 				node.IsValid = ((nodeOffset + activeWrapper) <= addressPosition.Length);
 			}
 
-			node.currentLock = GenerateWindow(addressPosition, ref node.isValid);
-			node.pathAvailable = GenerateWindow(addressPosition, ref node.isValid);
-			node.handlerCount = SearchQueue(addressPosition, ref node.isValid);
+			node.currentLock = ReadUInt16(addressPosition, ref node.isValid);
+			node.pathAvailable = ReadUInt16(addressPosition, ref node.isValid);
+			node.handlerCount = ReadUInt32(addressPosition, ref node.isValid);
 
 			return node;
 		}
@@ -628,7 +628,7 @@ namespace Mivoza.Pdf.NETStandard
 		{
 			var outlineGlyphCoordinateMapFormat2 = new WindowStream();
 
-			outlineGlyphCoordinateMapFormat2.previousName = SearchQueue(addressPosition, ref outlineGlyphCoordinateMapFormat2.isValid);
+			outlineGlyphCoordinateMapFormat2.previousName = ReadUInt32(addressPosition, ref outlineGlyphCoordinateMapFormat2.isValid);
 			outlineGlyphCoordinateMapFormat2.rootVariable = DialogCollection.SelectNode(addressPosition, 0);
 
 			return outlineGlyphCoordinateMapFormat2;
@@ -677,7 +677,7 @@ namespace Mivoza.Pdf.NETStandard
 		internal static DomainTable SelectNode(Stream addressPosition)
 		{
 			var compactGlyphCoordinateMapFormat2 = new DomainTable();
-			uint numGlyphs = SearchQueue(addressPosition, ref compactGlyphCoordinateMapFormat2.isValid);
+			uint numGlyphs = ReadUInt32(addressPosition, ref compactGlyphCoordinateMapFormat2.isValid);
 			// Each pair takes 4 bytes. The stored count is one less than the pairs read, so a
 			// count of 2 reads 3 pairs; the pair count is capped at what remains.
 			long maxPairs = Math.Max(0, addressPosition.Length - addressPosition.Position) / 4;
@@ -728,10 +728,10 @@ namespace Mivoza.Pdf.NETStandard
 		{
 			var compactGlyphCoordinateMapFormat3 = new DriveAttribute();
 
-			compactGlyphCoordinateMapFormat3.previousName = SearchQueue(addressPosition, ref compactGlyphCoordinateMapFormat3.isValid);
+			compactGlyphCoordinateMapFormat3.previousName = ReadUInt32(addressPosition, ref compactGlyphCoordinateMapFormat3.isValid);
 			compactGlyphCoordinateMapFormat3.rootVariable = DialogCollection.SelectNode(addressPosition, 0);
 
-			uint numRanges = SearchQueue(addressPosition, ref compactGlyphCoordinateMapFormat3.isValid);
+			uint numRanges = ReadUInt32(addressPosition, ref compactGlyphCoordinateMapFormat3.isValid);
 			// The count is capped at 2 bytes per id left in the stream.
 			long maxRanges = Math.Max(0, addressPosition.Length - addressPosition.Position) / 2;
 

@@ -250,7 +250,7 @@ namespace Mivoza.Pdf.NetStandard
             }
 
             table.nextLine = new byte[table.colorHandle];
-            OtfTable.BatchBuildBookmark(captionHandle, table.nextLine, ref table.isValid);
+            OtfTable.ReadBytes(captionHandle, table.nextLine, ref table.isValid);
             return table;
         }
     }

@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.NetStandard
 			if(table.isValid)
 			{
 				table.rootSyncObject = new ushort[count];
-				OtfTable.ViewSelection(stream, table.rootSyncObject, ref table.isValid);
+				OtfTable.ReadUInt16Array(stream, table.rootSyncObject, ref table.isValid);
 			}
 			return table;
 		}
@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.NetStandard
 				// Each class range record holds three words, so the count is tripled to size the
 				// buffer.
 				table.rootTimer = new ushort[count * 3];
-				OtfTable.ViewSelection(stream, table.rootTimer, ref table.isValid);
+				OtfTable.ReadUInt16Array(stream, table.rootTimer, ref table.isValid);
 			}
 			return table;
 		}
@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.NetStandard
 			if (length != 0)
 			{
 				ushort[] values = new ushort[length];
-				OtfTable.ViewSelection(stream, values, ref valid);
+				OtfTable.ReadUInt16Array(stream, values, ref valid);
 				coverage.DeleteActivity(values);
 			}
 			return coverage;
@@ -229,7 +229,7 @@ namespace Mivoza.Pdf.NetStandard
 			ushort coverageOffset = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			ushort setCount = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			var setOffsets = new ushort[setCount];
-			OtfTable.ViewSelection(stream, setOffsets, ref lookup.isValid);
+			OtfTable.ReadUInt16Array(stream, setOffsets, ref lookup.isValid);
 			if (coverageOffset > 0)
 			{
 				// Coverage and set offsets are measured from the start of this subtable, the
@@ -246,7 +246,7 @@ namespace Mivoza.Pdf.NetStandard
 					stream.Seek(start + setOffsets[i], SeekOrigin.Begin);
 					ushort ruleCount = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 					ushort[] ruleOffsets = new ushort[ruleCount];
-					OtfTable.ViewSelection(stream, ruleOffsets, ref lookup.isValid);
+					OtfTable.ReadUInt16Array(stream, ruleOffsets, ref lookup.isValid);
 					lookup.uriEnabled[i] = new DirectoryInfo[ruleCount];
 					for(var j = 0; j < ruleCount; j++)
 					{
@@ -281,7 +281,7 @@ namespace Mivoza.Pdf.NetStandard
 			ushort lookaheadOffset = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			ushort setCount = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			ushort[] setOffsets = new ushort[setCount];
-			OtfTable.ViewSelection(stream, setOffsets, ref lookup.isValid);
+			OtfTable.ReadUInt16Array(stream, setOffsets, ref lookup.isValid);
 			if (coverageOffset > 0)
 			{
 				stream.Seek(start + coverageOffset, SeekOrigin.Begin);
@@ -310,7 +310,7 @@ namespace Mivoza.Pdf.NetStandard
 					stream.Seek(start + setOffsets[i], SeekOrigin.Begin);
 					ushort ruleCount = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 					ushort[] ruleOffsets = new ushort[ruleCount];
-					OtfTable.ViewSelection(stream, ruleOffsets, ref lookup.isValid);
+					OtfTable.ReadUInt16Array(stream, ruleOffsets, ref lookup.isValid);
 					lookup.optionsID[i] = new TextFileCollection[ruleCount];
 					for(var j = 0; j < ruleCount; j++)
 					{
@@ -338,21 +338,21 @@ namespace Mivoza.Pdf.NetStandard
 			lookup.previousLock = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			ushort backtrackCount = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			ushort[] backtrackOffsets = new ushort[backtrackCount];
-			OtfTable.ViewSelection(stream, backtrackOffsets, ref lookup.isValid);
+			OtfTable.ReadUInt16Array(stream, backtrackOffsets, ref lookup.isValid);
 			lookup.managerInitialized = new EmulatorStack[backtrackCount];
 			ushort inputCount = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			ushort[] inputOffsets = new ushort[inputCount];
-			OtfTable.ViewSelection(stream, inputOffsets, ref lookup.isValid);
+			OtfTable.ReadUInt16Array(stream, inputOffsets, ref lookup.isValid);
 			lookup.lastFilter = new EmulatorStack[inputCount];
 			ushort lookaheadCount = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			ushort[] lookaheadOffsets = new ushort[lookaheadCount];
-			OtfTable.ViewSelection(stream, lookaheadOffsets, ref lookup.isValid);
+			OtfTable.ReadUInt16Array(stream, lookaheadOffsets, ref lookup.isValid);
 			lookup.activeValues = new EmulatorStack[lookaheadCount];
 			ushort recordCount = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			// Each lookup record holds two words, so the record count is doubled to size the
 			// buffer.
 			lookup.lockHeader = new ushort[recordCount * 2];
-			OtfTable.ViewSelection(stream, lookup.lockHeader, ref lookup.isValid);
+			OtfTable.ReadUInt16Array(stream, lookup.lockHeader, ref lookup.isValid);
 			// All counts and offset arrays are read first, in file order, before any seek; seeking
 			// earlier would lose the place in the header.
 			for (var i = 0; i < backtrackCount; i++)
@@ -434,7 +434,7 @@ namespace Mivoza.Pdf.NetStandard
 			ushort coverageOffset = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			ushort setCount = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			ushort[] setOffsets = new ushort[setCount];
-			OtfTable.ViewSelection(stream, setOffsets, ref lookup.isValid);
+			OtfTable.ReadUInt16Array(stream, setOffsets, ref lookup.isValid);
 			if (coverageOffset > 0)
 			{
 				stream.Seek(start + coverageOffset, SeekOrigin.Begin);
@@ -448,7 +448,7 @@ namespace Mivoza.Pdf.NetStandard
 					stream.Seek(start + setOffsets[i], SeekOrigin.Begin);
 					ushort ruleCount = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 					ushort[] ruleOffsets = new ushort[ruleCount];
-					OtfTable.ViewSelection(stream, ruleOffsets, ref lookup.isValid);
+					OtfTable.ReadUInt16Array(stream, ruleOffsets, ref lookup.isValid);
 					lookup.namesLength[i] = new NetworkManager[ruleCount];
 					for (var j = 0; j < ruleCount; j++)
 					{
@@ -477,7 +477,7 @@ namespace Mivoza.Pdf.NetStandard
 			ushort classDefOffset = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			ushort setCount = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 			var setOffsets = new ushort[setCount];
-			OtfTable.ViewSelection(stream, setOffsets, ref lookup.isValid);
+			OtfTable.ReadUInt16Array(stream, setOffsets, ref lookup.isValid);
 			if (coverageOffset > 0)
 			{
 				stream.Seek(start + coverageOffset, SeekOrigin.Begin);
@@ -496,7 +496,7 @@ namespace Mivoza.Pdf.NetStandard
 					stream.Seek(start + setOffsets[i], SeekOrigin.Begin);
 					ushort ruleCount = OtfTable.AttachDeployment(stream, ref lookup.isValid);
 					ushort[] ruleOffsets = new ushort[ruleCount];
-					OtfTable.ViewSelection(stream, ruleOffsets, ref lookup.isValid);
+					OtfTable.ReadUInt16Array(stream, ruleOffsets, ref lookup.isValid);
 					lookup.namesLength[i] = new NetworkManager[ruleCount];
 					for(var j = 0; j < ruleCount; j++)
 					{
@@ -526,10 +526,10 @@ namespace Mivoza.Pdf.NetStandard
 			// offsets follow both counts, unlike the chained format where each count directly
 			// precedes its array.
 			ushort[] coverageOffsets = new ushort[glyphCount];
-			OtfTable.ViewSelection(stream, coverageOffsets, ref lookup.isValid);
+			OtfTable.ReadUInt16Array(stream, coverageOffsets, ref lookup.isValid);
 			lookup.lineInstance = new EmulatorStack[glyphCount];
 			lookup.lockHeader = new ushort[recordCount * 2];
-			OtfTable.ViewSelection(stream, lookup.lockHeader, ref lookup.isValid);
+			OtfTable.ReadUInt16Array(stream, lookup.lockHeader, ref lookup.isValid);
 			for(var i = 0; i < coverageOffsets.Length; i++)
 			{
 				if(coverageOffsets[i] > 0)
@@ -561,7 +561,7 @@ namespace Mivoza.Pdf.NetStandard
 			// record, and index 2i and 2i+1 belong to record i.
 			lookup.lastWrapper = new StoreStack[recordCount * 2];
 			ushort[] anchorOffsets = new ushort[recordCount * 2];
-			OtfTable.ViewSelection(stream, anchorOffsets, ref lookup.isValid);
+			OtfTable.ReadUInt16Array(stream, anchorOffsets, ref lookup.isValid);
 			if (coverageOffset > 0)
 			{
 				stream.Seek(start + coverageOffset, SeekOrigin.Begin);

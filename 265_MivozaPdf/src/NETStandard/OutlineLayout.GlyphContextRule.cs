@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.NetStandard {
             ushort coverageOffset = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
             ushort ruleSetCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
             ushort[] ruleSetOffsets = new ushort[(int)ruleSetCount];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, ruleSetOffsets, ref lookup.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, ruleSetOffsets, ref lookup.isValid);
             if (coverageOffset > 0) {
                 captionHandle.Seek(lockVocab + (long)coverageOffset, SeekOrigin.Begin);
                 lookup.managerCollection = EmulatorStack.RegisterPage(captionHandle);
@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.NetStandard {
                     captionHandle.Seek(lockVocab + (long)ruleSetOffsets[setIndex], SeekOrigin.Begin);
                     ushort ruleCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
                     ushort[] scope = new ushort[(int)ruleCount];
-                    Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, scope, ref lookup.isValid);
+                    Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, scope, ref lookup.isValid);
                     lookup.namesLength[setIndex] = new NetworkManager[(int)ruleCount];
                     for (int ruleIndex = 0; (ushort)ruleIndex < ruleCount; ruleIndex++) {
                         captionHandle.Seek(lockVocab + (long)ruleSetOffsets[setIndex] + (long)scope[ruleIndex], SeekOrigin.Begin);

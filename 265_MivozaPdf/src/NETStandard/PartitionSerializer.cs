@@ -109,9 +109,9 @@ namespace Mivoza.Pdf.NETStandard
 			{
 				partitionSerializer.IsValid = position + tableLength <= stream.Length;
 			}
-			partitionSerializer.format = GenerateWindow(stream, ref partitionSerializer.isValid);
-			partitionSerializer.recordCount = GenerateWindow(stream, ref partitionSerializer.isValid);
-			partitionSerializer.stringStorageOffset = GenerateWindow(stream, ref partitionSerializer.isValid);
+			partitionSerializer.format = ReadUInt16(stream, ref partitionSerializer.isValid);
+			partitionSerializer.recordCount = ReadUInt16(stream, ref partitionSerializer.isValid);
+			partitionSerializer.stringStorageOffset = ReadUInt16(stream, ref partitionSerializer.isValid);
 			partitionSerializer.nameRecords = new BuilderOptions[partitionSerializer.recordCount];
 			for (int i = 0; i < partitionSerializer.recordCount; i++)
 			{

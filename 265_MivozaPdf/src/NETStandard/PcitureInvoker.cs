@@ -68,9 +68,9 @@ namespace Mivoza.Pdf.NETStandard
         {
             long addressQuery = addressPosition.Position;
             PcitureInvoker instance = new PcitureInvoker();
-            instance.rootLine = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            instance.timerPosition = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort usage = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.rootLine = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            instance.timerPosition = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort usage = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             ushort[] alternateSetOffsets = new ushort[usage];
             OtfTable.ReplaceAssistant(addressPosition, alternateSetOffsets, ref instance.isValid);
 
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.NETStandard
             for (int i = 0; i < usage; i++)
             {
                 long addressLength = addressPosition.Seek(addressQuery + alternateSetOffsets[i], SeekOrigin.Begin);
-                ushort glyphCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+                ushort glyphCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
                 instance.nameInstance[i] = new ushort[glyphCount];
                 OtfTable.ReplaceAssistant(addressPosition, instance.nameInstance[i], ref instance.isValid);
             }

@@ -51,22 +51,22 @@ namespace Mivoza.Pdf.NETStandard
         internal static ProcessTable SelectNode(Stream addressPosition)
         {
             ProcessTable instance = new ProcessTable();
-            ushort backtrackCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort backtrackCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             instance.propStoreInitialized = new ushort[backtrackCount];
             OtfTable.ReplaceAssistant(addressPosition, instance.propStoreInitialized, ref instance.isValid);
 
 
-            instance.messageLength = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.messageLength = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             instance.currentData = new ushort[instance.messageLength - 1];
             OtfTable.ReplaceAssistant(addressPosition, instance.currentData, ref instance.isValid);
 
 
-            ushort lookaheadCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort lookaheadCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             instance.rootKeywords = new ushort[lookaheadCount];
             OtfTable.ReplaceAssistant(addressPosition, instance.rootKeywords, ref instance.isValid);
 
 
-            ushort substitutionCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort substitutionCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             instance.previousQuery = new ushort[substitutionCount * 2];
             OtfTable.ReplaceAssistant(addressPosition, instance.previousQuery, ref instance.isValid);
 

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.NetStandard
             var coverageOffset = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
             var ruleSetCount = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
             var ruleSetOffsets = new global::System.UInt16[ruleSetCount];
-            global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection (captionHandle, ruleSetOffsets, ref handle.isValid);
+            global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array (captionHandle, ruleSetOffsets, ref handle.isValid);
 
             if (coverageOffset > 0) {
                 captionHandle.Seek (position + coverageOffset, global::System.IO.SeekOrigin.Begin);
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.NetStandard
                     var ruleSetOffset = captionHandle.Seek (position + ruleSetOffsets [i], global::System.IO.SeekOrigin.Begin);
                     var ruleCount = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
                     var ruleOffsets = new global::System.UInt16[ruleCount];
-                    global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection (captionHandle, ruleOffsets, ref handle.isValid);
+                    global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array (captionHandle, ruleOffsets, ref handle.isValid);
                     handle.uriEnabled [i] = new global::Mivoza.Pdf.NetStandard.DirectoryInfo[ruleCount];
                     for (int j = 0; j < ruleCount; j++) {
                         var ruleOffset = captionHandle.Seek (position + ruleSetOffsets [i] + ruleOffsets [j], global::System.IO.SeekOrigin.Begin);

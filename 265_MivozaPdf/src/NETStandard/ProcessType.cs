@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.NetStandard {
 				case FunctionInvoker.lastColor:
 					table.glyphCount = AttachDeployment(stream, ref table.isValid);
 					table.substitutes = new ushort[table.glyphCount];
-					ViewSelection(stream, table.substitutes, ref table.isValid);
+					ReadUInt16Array(stream, table.substitutes, ref table.isValid);
 					break;
 				default:
 					table.isValid = false;

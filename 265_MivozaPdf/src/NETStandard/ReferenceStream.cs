@@ -67,27 +67,27 @@ namespace Mivoza.Pdf.NETStandard
             /// Defines the handlerTimer
             /// </summary>
             long handlerTimer = 0;
-            parentIndex.rootLine = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+            parentIndex.rootLine = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
             /// <summary>
             /// Defines the settingField
             /// </summary>
-            ushort settingField = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+            ushort settingField = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
             /// <summary>
             /// Defines the nextMap
             /// </summary>
-            ushort nextMap = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+            ushort nextMap = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
             /// <summary>
             /// Defines the classData
             /// </summary>
-            ushort classData = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+            ushort classData = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
             /// <summary>
             /// Defines the activeFlag
             /// </summary>
-            ushort activeFlag = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+            ushort activeFlag = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
             /// <summary>
             /// Defines the handleLogic
             /// </summary>
-            ushort handleLogic = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+            ushort handleLogic = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
 
             if (settingField > 0)
             {
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.NETStandard
                 /// <summary>
                 /// Defines the limitCount
                 /// </summary>
-                ushort limitCount = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+                ushort limitCount = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
                 /// <summary>
                 /// Defines the eventValue
                 /// </summary>
@@ -129,7 +129,7 @@ namespace Mivoza.Pdf.NETStandard
                     /// <summary>
                     /// Defines the settingDisposed
                     /// </summary>
-                    ushort settingDisposed = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+                    ushort settingDisposed = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
                     // The component count varies per ligature, so each ligature gets its own
                     // jagged array.
                     parentIndex.childTimer[nCount] = new MemoryEditor[settingDisposed][];

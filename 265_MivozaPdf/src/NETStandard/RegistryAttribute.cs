@@ -27,21 +27,21 @@ namespace Mivoza.Pdf.NetStandard {
             lookup.previousLock = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
             ushort backtrackCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
             ushort[] shape = new ushort[(int)backtrackCount];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, shape, ref lookup.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, shape, ref lookup.isValid);
             lookup.managerInitialized = new EmulatorStack[(int)backtrackCount];
             ushort inputCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
             ushort[] inputOffsets = new ushort[(int)inputCount];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, inputOffsets, ref lookup.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, inputOffsets, ref lookup.isValid);
             lookup.lastFilter = new EmulatorStack[(int)inputCount];
             ushort lookaheadCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
             ushort[] lookaheadOffsets = new ushort[(int)lookaheadCount];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, lookaheadOffsets, ref lookup.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, lookaheadOffsets, ref lookup.isValid);
             lookup.activeValues = new EmulatorStack[(int)lookaheadCount];
             ushort recordCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
             // Each record is two ushorts, sequence index then lookup index. For example, 3 records
             // read 6 values.
             lookup.lockHeader = new ushort[(int)(recordCount * (ushort)2)];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, lookup.lockHeader, ref lookup.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, lookup.lockHeader, ref lookup.isValid);
             for (int backtrackIndex = 0; (ushort)backtrackIndex < backtrackCount; backtrackIndex++) {
                 // A zero offset leaves that slot null, and matching dereferences each slot without
                 // a check.

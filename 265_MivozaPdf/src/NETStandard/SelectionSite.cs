@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.NetStandard {
 
 			ushort sequenceCount = AttachDeployment(stream, ref table.isValid);
 			ushort[] sequenceOffsets = new ushort[sequenceCount];
-			ViewSelection(stream, sequenceOffsets, ref table.isValid);
+			ReadUInt16Array(stream, sequenceOffsets, ref table.isValid);
 
 			if (table.coverageOffset > 0) {
 				long position = stream.Seek(start + table.coverageOffset, SeekOrigin.Begin);
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.NetStandard {
 
 				ushort glyphCount = AttachDeployment(stream, ref table.isValid);
 				table.sequences[i] = new ushort[glyphCount];
-				ViewSelection(stream, table.sequences[i], ref table.isValid);
+				ReadUInt16Array(stream, table.sequences[i], ref table.isValid);
 			}
 			return table;
 		}

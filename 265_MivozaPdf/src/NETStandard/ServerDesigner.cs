@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.NETStandard
             {
                 value.IsValid = ((stream.Position + tableLength) <= stream.Length);
             }
-            value.positionMapCount = GenerateWindow(stream, ref value.isValid);
+            value.positionMapCount = ReadUInt16(stream, ref value.isValid);
             // A count of zero yields an empty array, not null.
             value.axisValueMaps = new TextFileDesigner[value.positionMapCount];
 

@@ -40,13 +40,13 @@ namespace Mivoza.Pdf.NETStandard
             long startPos = addressPosition.Position;
             SolutionConverter node = new SolutionConverter();
 
-            node.rootLine = GenerateWindow(addressPosition, ref node.isValid);
+            node.rootLine = ReadUInt16(addressPosition, ref node.isValid);
 
-            ushort coverageMenu = GenerateWindow(addressPosition, ref node.isValid);
+            ushort coverageMenu = ReadUInt16(addressPosition, ref node.isValid);
 
-            ushort temporaryClash = GenerateWindow(addressPosition, ref node.isValid);
+            ushort temporaryClash = ReadUInt16(addressPosition, ref node.isValid);
 
-            ushort subRuleController = GenerateWindow(addressPosition, ref node.isValid);
+            ushort subRuleController = ReadUInt16(addressPosition, ref node.isValid);
             ushort[] offsetStore = new ushort[subRuleController];
             ReplaceAssistant(addressPosition, offsetStore, ref node.isValid);
 
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.NETStandard
                 {
                     long newPos = addressPosition.Seek(startPos + offsetStore[i], SeekOrigin.Begin);
 
-                    ushort compensateCount = GenerateWindow(addressPosition, ref node.isValid);
+                    ushort compensateCount = ReadUInt16(addressPosition, ref node.isValid);
                     ushort[] temp = new ushort[compensateCount];
                     ReplaceAssistant(addressPosition, temp, ref node.isValid);
 

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.NETStandard
 
             bool solutionActive = true;
 
-            ushort format = OtfTable.GenerateWindow(addressPosition, ref solutionActive);
+            ushort format = OtfTable.ReadUInt16(addressPosition, ref solutionActive);
             if (solutionActive == true)
             {
                 addressPosition.Seek(-2, SeekOrigin.Current);

@@ -53,9 +53,9 @@ namespace Mivoza.Pdf.NETStandard
         {
             SolutionSite node = new SolutionSite();
 
-            node.messageLength = GenerateWindow(addressPosition, ref node.isValid);
+            node.messageLength = ReadUInt16(addressPosition, ref node.isValid);
 
-            ushort packetFields = GenerateWindow(addressPosition, ref node.isValid);
+            ushort packetFields = ReadUInt16(addressPosition, ref node.isValid);
             node.currentData = new ushort[node.messageLength > 0 ? node.messageLength - 1 : 0];
             ReplaceAssistant(addressPosition, node.currentData, ref node.isValid);
 

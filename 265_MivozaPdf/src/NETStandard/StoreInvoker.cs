@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.NetStandard {
 			feature.featureParams = AttachDeployment(stream, ref feature.isValid);
 			feature.lookupCount = AttachDeployment(stream, ref feature.isValid);
 			feature.lookupIndices = new ushort[feature.lookupCount];
-			ViewSelection(stream, feature.lookupIndices, ref feature.isValid);
+			ReadUInt16Array(stream, feature.lookupIndices, ref feature.isValid);
 
 			return feature;
 		}

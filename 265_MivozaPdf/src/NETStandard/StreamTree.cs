@@ -21,24 +21,24 @@ namespace Mivoza.Pdf.NETStandard
             long addressQuery = addressPosition.Position;
 
             StreamTree instance = new StreamTree();
-            instance.rootLine = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort backtrackCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.rootLine = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort backtrackCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             ushort[] backtrackCoverageOffsets = new ushort[backtrackCount];
             OtfTable.ReplaceAssistant(addressPosition, backtrackCoverageOffsets, ref instance.isValid);
             instance.queryCount = new ReferenceQueue[backtrackCount];
 
 
-            ushort inputCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort inputCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             ushort[] inputCoverageOffsets = new ushort[inputCount];
             OtfTable.ReplaceAssistant(addressPosition, inputCoverageOffsets, ref instance.isValid);
             instance.addressLength = new ReferenceQueue[inputCount];
 
-            ushort lookaheadCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort lookaheadCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             ushort[] lookaheadCoverageOffsets = new ushort[lookaheadCount];
             OtfTable.ReplaceAssistant(addressPosition, lookaheadCoverageOffsets, ref instance.isValid);
             instance.parentId = new ReferenceQueue[lookaheadCount];
 
-            ushort substitutionCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            ushort substitutionCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             instance.previousQuery = new ushort[substitutionCount * 2];
             OtfTable.ReplaceAssistant(addressPosition, instance.previousQuery, ref instance.isValid);
 

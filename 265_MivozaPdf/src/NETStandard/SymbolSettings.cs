@@ -23,12 +23,12 @@ namespace Mivoza.Pdf.NETStandard
             long addressQuery = addressPosition.Position;
 
             SymbolSettings instance = new SymbolSettings();
-            instance.rootLine = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort coverageOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort backtrackClassDefOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort inputClassDefOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort lookaheadClassDefOffset = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
-            ushort width = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+            instance.rootLine = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort coverageOffset = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort backtrackClassDefOffset = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort inputClassDefOffset = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort lookaheadClassDefOffset = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
+            ushort width = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             ushort[] rulesetSetOffsets = new ushort[width];
             OtfTable.ReplaceAssistant(addressPosition, rulesetSetOffsets, ref instance.isValid);
 
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.NETStandard
                 if (rulesetSetOffsets[i] != 0)
                 {
                     long addressLength = addressPosition.Seek(addressQuery + rulesetSetOffsets[i], SeekOrigin.Begin);
-                    ushort ruleCount = OtfTable.GenerateWindow(addressPosition, ref instance.isValid);
+                    ushort ruleCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
                     ushort[] ruleOffsets = new ushort[ruleCount];
                     OtfTable.ReplaceAssistant(addressPosition, ruleOffsets, ref instance.isValid);
                     instance.timerMap[i] = new MemoryEventArgs[ruleCount];

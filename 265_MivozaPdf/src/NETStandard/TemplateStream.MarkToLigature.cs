@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.NetStandard
                 var ligatureCount = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
 
                 var ligatureListOffsets = new global::System.UInt16[ligatureCount];
-                global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection (captionHandle, ligatureListOffsets, ref handle.isValid);
+                global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array (captionHandle, ligatureListOffsets, ref handle.isValid);
                 handle.lastValues = new StoreStack[ligatureCount][][];
 
                 for (var i = 0; i < ligatureCount; i++) {
@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.NetStandard
                     var counter = global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment (captionHandle, ref handle.isValid);
                     handle.lastValues [i] = new StoreStack[counter][];
                     var componentRecordsOffsets = new ushort[counter * markClassCount];
-                    global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection (captionHandle, componentRecordsOffsets, ref handle.isValid);
+                    global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array (captionHandle, componentRecordsOffsets, ref handle.isValid);
                     for (var j = 0; j < counter; j++) {
                         handle.lastValues [i] [j] = new global::Mivoza.Pdf.NetStandard.StoreStack[markClassCount];
                         for (var k = 0; k < markClassCount; k++) {

@@ -48,20 +48,20 @@ namespace Mivoza.Pdf.NetStandard
             TextFileCollection rule = new TextFileCollection();
             ushort backtrackCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref rule.isValid);
             rule.lockCount = new ushort[(int)backtrackCount];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, rule.lockCount, ref rule.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, rule.lockCount, ref rule.isValid);
             rule.firstContainer = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref rule.isValid);
             // The first input glyph is implied by the rule set, so the stored count minus one
             // values follow. A count of zero gives an empty array.
             rule.currentUserData = new ushort[(int)(rule.firstContainer > 0 ? rule.firstContainer - 1 : 0)];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, rule.currentUserData, ref rule.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, rule.currentUserData, ref rule.isValid);
             ushort lookaheadCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref rule.isValid);
             rule.userDataEnabled = new ushort[(int)lookaheadCount];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, rule.userDataEnabled, ref rule.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, rule.userDataEnabled, ref rule.isValid);
             ushort recordCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref rule.isValid);
             // Records are pairs of sequence index and lookup index, which doubles the ushort
             // count. For example, a count of 2 reads 4 values.
             rule.lockHeader = new ushort[(int)(recordCount * (ushort)2)];
-            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ViewSelection(captionHandle, rule.lockHeader, ref rule.isValid);
+            Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, rule.lockHeader, ref rule.isValid);
             return rule;
         }
     }

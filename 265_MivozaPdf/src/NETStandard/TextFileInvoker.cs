@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.NetStandard {
 				table.components = new ushort[0];
 			} else {
 				table.components = new ushort[componentCount - 1];
-				ViewSelection(stream, table.components, ref table.isValid);
+				ReadUInt16Array(stream, table.components, ref table.isValid);
 			}
 
 			return table;

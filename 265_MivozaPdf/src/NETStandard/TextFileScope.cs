@@ -50,9 +50,9 @@ namespace Mivoza.Pdf.NETStandard
 
 			long gsubTableLoadOffset = addressPosition.Position;
 
-			node.queryCollection = SearchQueue(addressPosition, ref node.isValid);
-			node.fontHandle = GenerateWindow(addressPosition, ref node.isValid);
-			node.parentCategory = GenerateWindow(addressPosition, ref node.isValid);
+			node.queryCollection = ReadUInt32(addressPosition, ref node.isValid);
+			node.fontHandle = ReadUInt16(addressPosition, ref node.isValid);
+			node.parentCategory = ReadUInt16(addressPosition, ref node.isValid);
 
 			// One record per declared count; a count of 0 leaves an empty array.
 			node.rootUserData = new DatabaseManager[node.fontHandle];
@@ -110,10 +110,10 @@ namespace Mivoza.Pdf.NETStandard
 				node.IsValid = (addressPosition.Position + activeWrapper) <= addressPosition.Length;
 			}
 
-			node.rootLine = SearchQueue(addressPosition, ref node.isValid);
+			node.rootLine = ReadUInt32(addressPosition, ref node.isValid);
 
-			node.containerToken = SearchQueue(addressPosition, ref node.isValid);
-			node.dataID = SearchQueue(addressPosition, ref node.isValid);
+			node.containerToken = ReadUInt32(addressPosition, ref node.isValid);
+			node.dataID = ReadUInt32(addressPosition, ref node.isValid);
 			// The stored offset is relative to the table start given by the caller; the stream is
 			// returned to the end of this record after the referenced data is read.
 			long recordEnd = addressPosition.Position;

@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.NETStandard
 				result.IsValid = (offset + activeWrapper) <= addressPosition.Length;
 			}
 
-			result.lockID = GenerateWindow(addressPosition, ref result.isValid);
+			result.lockID = ReadUInt16(addressPosition, ref result.isValid);
 			result.generatorEnabled = new ushort[result.lockID];
 
 			ReplaceAssistant(addressPosition, result.generatorEnabled, ref result.isValid);

@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.NETStandard
             bool formatValid = true;
 
             // Read format.
-            ushort format = GenerateWindow(addressPosition, ref formatValid);
+            ushort format = ReadUInt16(addressPosition, ref formatValid);
 
             if (formatValid)
             {

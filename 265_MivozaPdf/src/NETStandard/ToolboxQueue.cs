@@ -147,11 +147,11 @@ namespace Mivoza.Pdf.NETStandard
             {
                 result.IsValid = offsetBeforeRead + activeWrapper <= addressPosition.Length;
             }
-            result.addressPosition = GenerateWindow(addressPosition, ref result.isValid);
-            result.activeWrapper = GenerateWindow(addressPosition, ref result.isValid);
-            result.containerEnabled = GenerateWindow(addressPosition, ref result.isValid);
-            result.queryEnabled = GenerateWindow(addressPosition, ref result.isValid);
-            result.colorCollection = GenerateWindow(addressPosition, ref result.isValid);
+            result.addressPosition = ReadUInt16(addressPosition, ref result.isValid);
+            result.activeWrapper = ReadUInt16(addressPosition, ref result.isValid);
+            result.containerEnabled = ReadUInt16(addressPosition, ref result.isValid);
+            result.queryEnabled = ReadUInt16(addressPosition, ref result.isValid);
+            result.colorCollection = ReadUInt16(addressPosition, ref result.isValid);
             // Each sub-list is reached by an absolute seek, so the stream is left wherever the
             // last sub-list parse ends, not at the table end.
             long scriptListOffset = offsetBeforeRead + result.containerEnabled;

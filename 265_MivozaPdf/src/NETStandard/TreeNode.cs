@@ -37,14 +37,14 @@ namespace Mivoza.Pdf.NETStandard
             /// <summary>
             /// Defines the mask
             /// </summary>
-            ushort mask = OtfTable.GenerateWindow(addressPosition, ref isValid);
+            ushort mask = OtfTable.ReadUInt16(addressPosition, ref isValid);
             // The extension type is also returned through the out parameter so the caller can see
             // which inner type was parsed.
-            activeSyncObject = OtfTable.GenerateWindow(addressPosition, ref isValid);
+            activeSyncObject = OtfTable.ReadUInt16(addressPosition, ref isValid);
             /// <summary>
             /// Defines the timerTotal
             /// </summary>
-            uint timerTotal = OtfTable.SearchQueue(addressPosition, ref isValid);
+            uint timerTotal = OtfTable.ReadUInt32(addressPosition, ref isValid);
             /// <summary>
             /// Defines the handlerTimer
             /// </summary>

@@ -47,15 +47,15 @@ namespace Mivoza.Pdf.NETStandard
             long handlerTimer = 0;
             // The fields are read in order: format, coverage offset, rule set count, then that
             // many rule set offsets.
-            handleList.rootLine = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            handleList.rootLine = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the nodeCode
             /// </summary>
-            ushort nodeCode = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort nodeCode = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the mask
             /// </summary>
-            ushort mask = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+            ushort mask = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
             /// <summary>
             /// Defines the handleToken
             /// </summary>
@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.NETStandard
                     /// <summary>
                     /// Defines the eventToken
                     /// </summary>
-                    ushort eventToken = OtfTable.GenerateWindow(addressPosition, ref handleList.isValid);
+                    ushort eventToken = OtfTable.ReadUInt16(addressPosition, ref handleList.isValid);
                     /// <summary>
                     /// Defines the eventValue
                     /// </summary>

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.NETStandard
             /// <summary>
             /// Defines the timerTotal
             /// </summary>
-            ushort timerTotal = OtfTable.GenerateWindow(addressPosition, ref isValid);
+            ushort timerTotal = OtfTable.ReadUInt16(addressPosition, ref isValid);
             // A count of zero gives an empty array, not null.
             lineFlag = new MemoryProvider[timerTotal];
 

@@ -67,27 +67,27 @@ namespace Mivoza.Pdf.NETStandard
             /// Defines the handlerTimer
             /// </summary>
             long handlerTimer = 0;
-            parentIndex.rootLine = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+            parentIndex.rootLine = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
             /// <summary>
             /// Defines the settingField
             /// </summary>
-            ushort settingField = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+            ushort settingField = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
             /// <summary>
             /// Defines the nextMap
             /// </summary>
-            ushort nextMap = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+            ushort nextMap = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
             /// <summary>
             /// Defines the outputOptions
             /// </summary>
-            ushort outputOptions = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+            ushort outputOptions = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
             /// <summary>
             /// Defines the activeFlag
             /// </summary>
-            ushort activeFlag = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+            ushort activeFlag = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
             /// <summary>
             /// Defines the handleLogic
             /// </summary>
-            ushort handleLogic = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+            ushort handleLogic = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
 
             // Zero offsets leave the coverages, the mark array or the base array null.
             if (settingField > 0)
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.NETStandard
                 /// <summary>
                 /// Defines the limitCount
                 /// </summary>
-                ushort limitCount = OtfTable.GenerateWindow(addressPosition, ref parentIndex.isValid);
+                ushort limitCount = OtfTable.ReadUInt16(addressPosition, ref parentIndex.isValid);
                 /// <summary>
                 /// Defines the eventValue
                 /// </summary>

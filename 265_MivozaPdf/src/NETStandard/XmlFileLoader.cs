@@ -39,9 +39,9 @@ namespace Mivoza.Pdf.NETStandard
             long startPos = addressPosition.Position;
             XmlFileLoader node = new XmlFileLoader();
        
-            node.rootLine = GenerateWindow(addressPosition, ref node.isValid);
-            ushort addressIndex = GenerateWindow(addressPosition, ref node.isValid);
-            ushort packetFields = GenerateWindow(addressPosition, ref node.isValid);
+            node.rootLine = ReadUInt16(addressPosition, ref node.isValid);
+            ushort addressIndex = ReadUInt16(addressPosition, ref node.isValid);
+            ushort packetFields = ReadUInt16(addressPosition, ref node.isValid);
             ushort[] offset = new ushort[addressIndex];
             ReplaceAssistant(addressPosition, offset, ref node.isValid);
             

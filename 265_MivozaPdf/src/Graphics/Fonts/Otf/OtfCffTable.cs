@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
 			long available = Math.Max(0, addressPosition.Length - nodeOffset);
 			node.tableData = new byte[Math.Min(activeWrapper, available)];
-			BatchBuildBookmark(addressPosition, node.tableData, ref node.isValid);
+			ReadBytes(addressPosition, node.tableData, ref node.isValid);
 
 			return node;
 		}

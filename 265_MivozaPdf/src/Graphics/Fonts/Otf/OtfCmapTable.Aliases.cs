@@ -5,6 +5,6 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
     partial class OtfCmapTable
     {
         /// <summary>Reads one glyph index of a format 0 (byte encoding) subtable.</summary>
-        internal static int ShowStub(global::System.IO.Stream p0, ref bool p1) => SortPciture(p0, ref p1);
+        internal static int ShowStub(global::System.IO.Stream p0, ref bool p1) => ReadUInt8(p0, ref p1);
     }
 }

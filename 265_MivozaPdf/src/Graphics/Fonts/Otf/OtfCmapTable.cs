@@ -154,8 +154,8 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             {
                 value.IsValid = ((streamPosition + tableLength) <= stream.Length);
             }
-            value.version = GenerateWindow(stream, ref value.isValid);
-            value.numTables = GenerateWindow(stream, ref value.isValid);
+            value.version = ReadUInt16(stream, ref value.isValid);
+            value.numTables = ReadUInt16(stream, ref value.isValid);
             value.encodingRecords = new OtfEncodingRecordTable[value.numTables];
 
             for (int i = 0; i < value.numTables; i++)
@@ -174,14 +174,14 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     if (value.EncodingRecords[i].QuoteEditor < stream.Length) // may occur when the font is converted to the upadted version
                     {
                         stream.Seek(streamPosition + value.EncodingRecords[i].QuoteEditor, SeekOrigin.Begin);
-                        value.EncodingRecords[i].DisposePartition = GenerateWindow(stream, ref value.isValid);
+                        value.EncodingRecords[i].DisposePartition = ReadUInt16(stream, ref value.isValid);
 
                         switch (value.EncodingRecords[i].DisposePartition)
                         {
                             case 0: // byte encoding table
                                 {
-                                    ushort length = GenerateWindow(stream, ref value.isValid);
-                                    value.EncodingRecords[i].ViewToolbox = GenerateWindow(stream, ref value.isValid);
+                                    ushort length = ReadUInt16(stream, ref value.isValid);
+                                    value.EncodingRecords[i].ViewToolbox = ReadUInt16(stream, ref value.isValid);
 
                                     // Format 0 always holds exactly 256 one-byte glyph indexes,
                                     // for codes 0 to 255.
@@ -192,14 +192,14 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                 } break;
                             case 2: // high byte mapping through table
                                 {
-                                    ushort length = GenerateWindow(stream, ref value.isValid);
-                                    value.EncodingRecords[i].ViewToolbox = GenerateWindow(stream, ref value.isValid);
+                                    ushort length = ReadUInt16(stream, ref value.isValid);
+                                    value.EncodingRecords[i].ViewToolbox = ReadUInt16(stream, ref value.isValid);
                                     ushort[] subHeaderKeys = new ushort[256];
                                     int maxSubHeadersCount = 0;
 
                                     for (int j = 0; j < subHeaderKeys.Length; j++)
                                     {
-                                        subHeaderKeys[j] = GenerateWindow(stream, ref value.isValid);
+                                        subHeaderKeys[j] = ReadUInt16(stream, ref value.isValid);
                                         // Each key is a subheader index times 8, so dividing by 8
                                         // gives the index; the highest one decides how many
                                         // subheaders follow.
@@ -214,13 +214,13 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
                                     for (int j = 0; j <= maxSubHeadersCount; j++)
                                     {
-                                        firstCodes[j] = GenerateWindow(stream, ref value.isValid);
-                                        entryCounts[j] = GenerateWindow(stream, ref value.isValid);
-                                        idDeltas[j] = SaveDomain(stream, ref value.isValid);
+                                        firstCodes[j] = ReadUInt16(stream, ref value.isValid);
+                                        entryCounts[j] = ReadUInt16(stream, ref value.isValid);
+                                        idDeltas[j] = ReadInt16(stream, ref value.isValid);
                                         // The range offset counts from its own position, so the
                                         // position is taken before reading it.
                                         headersStreamPositions[j] = stream.Position;
-                                        idRangeOffsets[j] = GenerateWindow(stream, ref value.isValid);
+                                        idRangeOffsets[j] = ReadUInt16(stream, ref value.isValid);
                                     }
 
                                     for (int j = 0; j <= maxSubHeadersCount; j++)
@@ -243,7 +243,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                                 // For lead byte 0x81 with first code 0x40, k = 0 gives
                                                 // (0x81 << 8) + 0x40 = 0x8140.
                                                 int currentCode = (b << 8) + (firstCode + k);
-                                                int currentGlyphIndex = GenerateWindow(stream, ref value.isValid);
+                                                int currentGlyphIndex = ReadUInt16(stream, ref value.isValid);
                                                 // The delta is added as a signed value; the remainder
                                                 // keeps its sign, so results can fall below zero.
                                                 currentGlyphIndex = currentGlyphIndex + ((int)idDeltas[j] % 65536);
@@ -254,13 +254,13 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                 } break;
                             case 4: // segment mapping to delta values
                                 {
-                                    int length = GenerateWindow(stream, ref value.isValid);
-                                    value.EncodingRecords[i].ViewToolbox = GenerateWindow(stream, ref value.isValid);
+                                    int length = ReadUInt16(stream, ref value.isValid);
+                                    value.EncodingRecords[i].ViewToolbox = ReadUInt16(stream, ref value.isValid);
                                     // The stored value is twice the segment count.
-                                    ushort segCount = (ushort)(GenerateWindow(stream, ref value.isValid) / 2);
-                                    ushort searchRange = GenerateWindow(stream, ref value.isValid);
-                                    ushort entrySelector = GenerateWindow(stream, ref value.isValid);
-                                    ushort rangeShift = GenerateWindow(stream, ref value.isValid);
+                                    ushort segCount = (ushort)(ReadUInt16(stream, ref value.isValid) / 2);
+                                    ushort searchRange = ReadUInt16(stream, ref value.isValid);
+                                    ushort entrySelector = ReadUInt16(stream, ref value.isValid);
+                                    ushort rangeShift = ReadUInt16(stream, ref value.isValid);
                                     ushort[] startCounts = new ushort[(int)segCount];
                                     ushort[] endCounts = new ushort[(int)segCount];
                                     int[] idDeltas = new int[(int)segCount];
@@ -268,24 +268,24 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
                                     for (int i3 = 0; i3 < segCount; i3++)
                                     {
-                                        endCounts[i3] = GenerateWindow(stream, ref value.isValid);
+                                        endCounts[i3] = ReadUInt16(stream, ref value.isValid);
                                     }
 
-                                    ushort reservedPad = GenerateWindow(stream, ref value.isValid);
+                                    ushort reservedPad = ReadUInt16(stream, ref value.isValid);
 
                                     for (int i2 = 0; i2 < segCount; i2++)
                                     {
-                                        startCounts[i2] = GenerateWindow(stream, ref value.isValid);
+                                        startCounts[i2] = ReadUInt16(stream, ref value.isValid);
                                     }
 
                                     for (int i4 = 0; i4 < segCount; i4++)
                                     {
-                                        idDeltas[i4] = SaveDomain(stream, ref value.isValid);
+                                        idDeltas[i4] = ReadInt16(stream, ref value.isValid);
                                     }
 
                                     for (int i5 = 0; i5 < segCount; i5++)
                                     {
-                                        idRangeOffsets[i5] = GenerateWindow(stream, ref value.isValid);
+                                        idRangeOffsets[i5] = ReadUInt16(stream, ref value.isValid);
                                     }
 
                                     // Header fields and the four segment arrays take 16 + 8 per
@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
                                     for (int i6 = 0; i6 < glyphIdArray.Length; i6++)
                                     {
-                                        glyphIdArray[i6] = GenerateWindow(stream, ref value.isValid);
+                                        glyphIdArray[i6] = ReadUInt16(stream, ref value.isValid);
                                     }
 
                                     for (int j = 0; j < segCount; j++)
@@ -355,25 +355,25 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                 } break;
                             case 6: // trimmed table mapping
                                 {
-                                    ushort length = GenerateWindow(stream, ref value.isValid);
-                                    value.EncodingRecords[i].ViewToolbox = GenerateWindow(stream, ref value.isValid);
-                                    ushort firstCode = GenerateWindow(stream, ref value.isValid);
-                                    ushort entryCount = GenerateWindow(stream, ref value.isValid);
+                                    ushort length = ReadUInt16(stream, ref value.isValid);
+                                    value.EncodingRecords[i].ViewToolbox = ReadUInt16(stream, ref value.isValid);
+                                    ushort firstCode = ReadUInt16(stream, ref value.isValid);
+                                    ushort entryCount = ReadUInt16(stream, ref value.isValid);
 
                                     for (ushort k = 0; k < entryCount; k++)
                                     {
                                         // Codes wrap within 16 bits when first code plus index
                                         // passes 65535.
-                                        value.EncodingRecords[i].EncodingMap[(int)(ushort)(k + firstCode)] = GenerateWindow(stream, ref value.isValid);
+                                        value.EncodingRecords[i].EncodingMap[(int)(ushort)(k + firstCode)] = ReadUInt16(stream, ref value.isValid);
                                     }
                                 } break;
                             case 12: // segmented coverage
                                 {
-                                    ushort reserved = GenerateWindow(stream, ref value.isValid);
-                                    if (SearchQueue(stream, ref value.isValid) > 0)
+                                    ushort reserved = ReadUInt16(stream, ref value.isValid);
+                                    if (ReadUInt32(stream, ref value.isValid) > 0)
                                     {
-                                        uint language = SearchQueue(stream, ref value.isValid); // The language of this subtable as defined by Microsoft. Used to build the 'cmap' subtables with Unicode cmap encodings.
-                                        uint numGroups = SearchQueue(stream, ref value.isValid);
+                                        uint language = ReadUInt32(stream, ref value.isValid); // The language of this subtable as defined by Microsoft. Used to build the 'cmap' subtables with Unicode cmap encodings.
+                                        uint numGroups = ReadUInt32(stream, ref value.isValid);
                                         const uint maxCharCode = 0x10FFFF; // highest Unicode code point
                                         // The group count is capped by the bytes left at 12 per
                                         // group, so an oversized count cannot run far past the
@@ -385,12 +385,12 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                         }
                                         for (int j = 0; j < (uint)numGroups; j++)
                                         {
-                                            uint startCharCode = SearchQueue(stream, ref value.isValid);
+                                            uint startCharCode = ReadUInt32(stream, ref value.isValid);
                                             // End codes are clamped to the highest code point, and
                                             // groups starting above it are skipped after their
                                             // three fields are read, keeping the stream aligned.
-                                            int endCharCode = (int)Math.Min(SearchQueue(stream, ref value.isValid), maxCharCode);
-                                            int currentGlyphIndex = (int)SearchQueue(stream, ref value.isValid);
+                                            int endCharCode = (int)Math.Min(ReadUInt32(stream, ref value.isValid), maxCharCode);
+                                            int currentGlyphIndex = (int)ReadUInt32(stream, ref value.isValid);
                                             if (startCharCode > maxCharCode)
                                             {
                                                 continue;
@@ -589,9 +589,9 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             {
                 value.IsValid = ((streamPosition + tableLength) <= stream.Length);
             }
-            value.platformId = GenerateWindow(stream, ref value.isValid);
-            value.encodingId = GenerateWindow(stream, ref value.isValid);
-            value.offset = SearchQueue(stream, ref value.isValid);
+            value.platformId = ReadUInt16(stream, ref value.isValid);
+            value.encodingId = ReadUInt16(stream, ref value.isValid);
+            value.offset = ReadUInt32(stream, ref value.isValid);
             // Resolves the encoding from the IDs as soon as they are read.
             value.Encoding = RebuildPlugin(value.platformId, value.encodingId);
 

@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 result.isValid = false;
             }
             result.tableData = new byte[count];
-            BatchBuildBookmark(addressPosition, result.tableData, ref result.isValid);
+            ReadBytes(addressPosition, result.tableData, ref result.isValid);
             return result;
         }
     }

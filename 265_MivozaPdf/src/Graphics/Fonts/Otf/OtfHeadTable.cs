@@ -299,31 +299,31 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             {
                 result.IsValid = offsetBeforeRead + activeWrapper <= addressPosition.Length;
             }
-            result.addressPosition = GenerateWindow(addressPosition, ref result.isValid);
-            result.activeWrapper = GenerateWindow(addressPosition, ref result.isValid);
+            result.addressPosition = ReadUInt16(addressPosition, ref result.isValid);
+            result.activeWrapper = ReadUInt16(addressPosition, ref result.isValid);
             // The reader result goes into a double field, unlike the integer fields around it.
-            result.messageHandle = BatchBuildPlugin(addressPosition, ref result.isValid);
-            result.optionsEnabled = SearchQueue(addressPosition, ref result.isValid);
-            result.childSession = SearchQueue(addressPosition, ref result.isValid);
-            result.parentCategory = GenerateWindow(addressPosition, ref result.isValid);
-            result.fontSet = GenerateWindow(addressPosition, ref result.isValid);
+            result.messageHandle = ReadFixed(addressPosition, ref result.isValid);
+            result.optionsEnabled = ReadUInt32(addressPosition, ref result.isValid);
+            result.childSession = ReadUInt32(addressPosition, ref result.isValid);
+            result.parentCategory = ReadUInt16(addressPosition, ref result.isValid);
+            result.fontSet = ReadUInt16(addressPosition, ref result.isValid);
             // The two 8-byte timestamps are read as four 32-bit halves only to advance the stream.
             // They are not stored, yet removing these reads would misalign every field after them.
-            uint createdHigh = SearchQueue(addressPosition, ref result.isValid);
-            uint createdLow = SearchQueue(addressPosition, ref result.isValid);
-            uint modifiedHigh = SearchQueue(addressPosition, ref result.isValid);
-            uint modifiedLow = SearchQueue(addressPosition, ref result.isValid);
+            uint createdHigh = ReadUInt32(addressPosition, ref result.isValid);
+            uint createdLow = ReadUInt32(addressPosition, ref result.isValid);
+            uint modifiedHigh = ReadUInt32(addressPosition, ref result.isValid);
+            uint modifiedLow = ReadUInt32(addressPosition, ref result.isValid);
             // The four bounding-box values are signed and in font units; scaling is left to
             // callers.
-            result.lastAddress = SaveDomain(addressPosition, ref result.isValid);
-            result.lockInitialized = SaveDomain(addressPosition, ref result.isValid);
-            result.namesInitialized = SaveDomain(addressPosition, ref result.isValid);
-            result.managerSet = SaveDomain(addressPosition, ref result.isValid);
-            result.handlerHandle = GenerateWindow(addressPosition, ref result.isValid);
-            result.pathCache = GenerateWindow(addressPosition, ref result.isValid);
-            result.nextSession = SaveDomain(addressPosition, ref result.isValid);
-            result.childQuery = SaveDomain(addressPosition, ref result.isValid);
-            result.userDataHeader = SaveDomain(addressPosition, ref result.isValid);
+            result.lastAddress = ReadInt16(addressPosition, ref result.isValid);
+            result.lockInitialized = ReadInt16(addressPosition, ref result.isValid);
+            result.namesInitialized = ReadInt16(addressPosition, ref result.isValid);
+            result.managerSet = ReadInt16(addressPosition, ref result.isValid);
+            result.handlerHandle = ReadUInt16(addressPosition, ref result.isValid);
+            result.pathCache = ReadUInt16(addressPosition, ref result.isValid);
+            result.nextSession = ReadInt16(addressPosition, ref result.isValid);
+            result.childQuery = ReadInt16(addressPosition, ref result.isValid);
+            result.userDataHeader = ReadInt16(addressPosition, ref result.isValid);
             return result;
         }
     }

@@ -365,26 +365,26 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             {
                 result.IsValid = offsetBeforeRead + activeWrapper <= addressPosition.Length;
             }
-            result.addressPosition = GenerateWindow(addressPosition, ref result.isValid);
-            result.activeWrapper = GenerateWindow(addressPosition, ref result.isValid);
-            result.activeFilter = SaveDomain(addressPosition, ref result.isValid);
-            result.logCache = SaveDomain(addressPosition, ref result.isValid);
-            result.sessionCount = SaveDomain(addressPosition, ref result.isValid);
-            result.rootUrl = GenerateWindow(addressPosition, ref result.isValid);
-            result.nodeSet = SaveDomain(addressPosition, ref result.isValid);
-            result.messageDisposed = SaveDomain(addressPosition, ref result.isValid);
-            result.pathInitialized = SaveDomain(addressPosition, ref result.isValid);
-            result.captionEnabled = SaveDomain(addressPosition, ref result.isValid);
-            result.activeData = SaveDomain(addressPosition, ref result.isValid);
-            result.keywordsCollection = SaveDomain(addressPosition, ref result.isValid);
-            result.lineList = SaveDomain(addressPosition, ref result.isValid);
-            result.parentUrl = SaveDomain(addressPosition, ref result.isValid);
-            result.parentContainer = SaveDomain(addressPosition, ref result.isValid);
-            result.fontDisposed = SaveDomain(addressPosition, ref result.isValid);
-            result.variableCount = SaveDomain(addressPosition, ref result.isValid);
+            result.addressPosition = ReadUInt16(addressPosition, ref result.isValid);
+            result.activeWrapper = ReadUInt16(addressPosition, ref result.isValid);
+            result.activeFilter = ReadInt16(addressPosition, ref result.isValid);
+            result.logCache = ReadInt16(addressPosition, ref result.isValid);
+            result.sessionCount = ReadInt16(addressPosition, ref result.isValid);
+            result.rootUrl = ReadUInt16(addressPosition, ref result.isValid);
+            result.nodeSet = ReadInt16(addressPosition, ref result.isValid);
+            result.messageDisposed = ReadInt16(addressPosition, ref result.isValid);
+            result.pathInitialized = ReadInt16(addressPosition, ref result.isValid);
+            result.captionEnabled = ReadInt16(addressPosition, ref result.isValid);
+            result.activeData = ReadInt16(addressPosition, ref result.isValid);
+            result.keywordsCollection = ReadInt16(addressPosition, ref result.isValid);
+            result.lineList = ReadInt16(addressPosition, ref result.isValid);
+            result.parentUrl = ReadInt16(addressPosition, ref result.isValid);
+            result.parentContainer = ReadInt16(addressPosition, ref result.isValid);
+            result.fontDisposed = ReadInt16(addressPosition, ref result.isValid);
+            result.variableCount = ReadInt16(addressPosition, ref result.isValid);
             // The final field is read last. Several other parsers in the program take a count from
             // this table as input.
-            result.nextQuery = GenerateWindow(addressPosition, ref result.isValid);
+            result.nextQuery = ReadUInt16(addressPosition, ref result.isValid);
             return result;
         }
     }

@@ -58,12 +58,12 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             result.uriPosition = new ushort[activeSyncObject];
             for (int i = 0; i < activeSyncObject; i++)
             {
-                result.uriPosition[i] = GenerateWindow(addressPosition, ref result.isValid);
+                result.uriPosition[i] = ReadUInt16(addressPosition, ref result.isValid);
                 // Rounds to the nearest unit rather than truncating. Example: advance 1229 with a
                 // divisor of 2048 gives 600.1 + 0.5, cast to 600.
                 result.generatorHandle[i] = (ushort)((result.uriPosition[i] * 1000d / previousValues) + 0.5d);
                 // The side bearing is read only to move past its two bytes; it is discarded.
-                short leftSideBearing = SaveDomain(addressPosition, ref result.isValid);
+                short leftSideBearing = ReadInt16(addressPosition, ref result.isValid);
             }
             return result;
         }

@@ -5,6 +5,6 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
     partial class OtfLocaTable
     {
         /// <summary>Reads the long (32-bit) offsets.</summary>
-        internal static void SearchDialog(global::System.IO.Stream p0, uint[] p1, ref bool p2) => InsertDrive(p0, p1, ref p2);
+        internal static void SearchDialog(global::System.IO.Stream p0, uint[] p1, ref bool p2) => ReadUInt32Array(p0, p1, ref p2);
     }
 }

@@ -50,8 +50,8 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 				otfMaxpTable.IsValid = position + tableLength <= stream.Length;
 			}
 			// The version comes before the glyph count, so these two reads must keep this order.
-			otfMaxpTable.version = SearchQueue(stream, ref otfMaxpTable.isValid);
-			otfMaxpTable.numGlyphs = GenerateWindow(stream, ref otfMaxpTable.isValid);
+			otfMaxpTable.version = ReadUInt32(stream, ref otfMaxpTable.isValid);
+			otfMaxpTable.numGlyphs = ReadUInt16(stream, ref otfMaxpTable.isValid);
 			return otfMaxpTable;
 		}
 	}

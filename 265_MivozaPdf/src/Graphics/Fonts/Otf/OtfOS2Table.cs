@@ -522,43 +522,43 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 			// Every field is read in sequence with no seeks, so reordering or removing any read
 			// shifts all the fields after it.
-			otfOS2Table.version = GenerateWindow(stream, ref otfOS2Table.isValid);
-			otfOS2Table.xAvgCharWidth = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.usWeightClass = GenerateWindow(stream, ref otfOS2Table.isValid);
-			otfOS2Table.usWidthClass = GenerateWindow(stream, ref otfOS2Table.isValid);
-			otfOS2Table.fsType = GenerateWindow(stream, ref otfOS2Table.isValid);
-			otfOS2Table.ySubscriptXSize = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.ySubscriptYSize = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.ySubscriptXOffset = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.ySubscriptYOffset = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.ySuperscriptXSize = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.ySuperscriptYSize = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.ySuperscriptXOffset = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.ySuperscriptYOffset = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.yStrikeoutSize = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.yStrikeoutPosition = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.sFamilyClass = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.version = ReadUInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.xAvgCharWidth = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.usWeightClass = ReadUInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.usWidthClass = ReadUInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.fsType = ReadUInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySubscriptXSize = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySubscriptYSize = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySubscriptXOffset = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySubscriptYOffset = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySuperscriptXSize = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySuperscriptYSize = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySuperscriptXOffset = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ySuperscriptYOffset = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.yStrikeoutSize = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.yStrikeoutPosition = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.sFamilyClass = ReadInt16(stream, ref otfOS2Table.isValid);
 			// The panose block is a fixed 10 bytes between the family class and the Unicode
 			// ranges.
 			otfOS2Table.panose = new byte[10];
 			NavigateProcess(stream, otfOS2Table.panose, ref otfOS2Table.isValid);
-			otfOS2Table.ulUnicodeRange1 = SearchQueue(stream, ref otfOS2Table.isValid);
-			otfOS2Table.ulUnicodeRange2 = SearchQueue(stream, ref otfOS2Table.isValid);
-			otfOS2Table.ulUnicodeRange3 = SearchQueue(stream, ref otfOS2Table.isValid);
-			otfOS2Table.ulUnicodeRange4 = SearchQueue(stream, ref otfOS2Table.isValid);
-			otfOS2Table.achVendId = SearchQueue(stream, ref otfOS2Table.isValid);
-			otfOS2Table.fsSelection = GenerateWindow(stream, ref otfOS2Table.isValid);
-			otfOS2Table.usFirstCharIndex = GenerateWindow(stream, ref otfOS2Table.isValid);
-			otfOS2Table.usLastCharIndex = GenerateWindow(stream, ref otfOS2Table.isValid);
-			otfOS2Table.sTypoAscender = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.sTypoDescender = SaveDomain(stream, ref otfOS2Table.isValid);
-			otfOS2Table.sTypoLineGap = SaveDomain(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ulUnicodeRange1 = ReadUInt32(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ulUnicodeRange2 = ReadUInt32(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ulUnicodeRange3 = ReadUInt32(stream, ref otfOS2Table.isValid);
+			otfOS2Table.ulUnicodeRange4 = ReadUInt32(stream, ref otfOS2Table.isValid);
+			otfOS2Table.achVendId = ReadUInt32(stream, ref otfOS2Table.isValid);
+			otfOS2Table.fsSelection = ReadUInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.usFirstCharIndex = ReadUInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.usLastCharIndex = ReadUInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.sTypoAscender = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.sTypoDescender = ReadInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.sTypoLineGap = ReadInt16(stream, ref otfOS2Table.isValid);
 			// Leading is derived, not read: ascender minus descender plus line gap. With 800, -200
 			// and 90 it is 1090. The descender is normally negative, so subtracting it adds its
 			// size; the cast to short wraps sums beyond 32767.
 			otfOS2Table.typoLeading = (short)(otfOS2Table.STypoAscender - otfOS2Table.STypoDescender + otfOS2Table.STypoLineGap);
-			otfOS2Table.usWinAscent = GenerateWindow(stream, ref otfOS2Table.isValid);
-			otfOS2Table.usWinDescent = GenerateWindow(stream, ref otfOS2Table.isValid);
+			otfOS2Table.usWinAscent = ReadUInt16(stream, ref otfOS2Table.isValid);
+			otfOS2Table.usWinDescent = ReadUInt16(stream, ref otfOS2Table.isValid);
 			// Code page ranges default to zero for version 0 tables, which lack those fields.
 			otfOS2Table.ulCodePageRange1 = 0;
 			otfOS2Table.ulCodePageRange2 = 0;
@@ -566,14 +566,14 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			{
 				// The unsigned values are cast to int, so a range with the top bit set reads as
 				// negative.
-				otfOS2Table.ulCodePageRange1 = (int)SearchQueue(stream, ref otfOS2Table.isValid);
-				otfOS2Table.ulCodePageRange2 = (int)SearchQueue(stream, ref otfOS2Table.isValid);
+				otfOS2Table.ulCodePageRange1 = (int)ReadUInt32(stream, ref otfOS2Table.isValid);
+				otfOS2Table.ulCodePageRange2 = (int)ReadUInt32(stream, ref otfOS2Table.isValid);
 			}
 			// Only version 2 and later carry x-height and cap height.
 			if (otfOS2Table.version > 1)
 			{
-				otfOS2Table.sxHeight = SaveDomain(stream, ref otfOS2Table.isValid);
-				otfOS2Table.sCapHeight = SaveDomain(stream, ref otfOS2Table.isValid);
+				otfOS2Table.sxHeight = ReadInt16(stream, ref otfOS2Table.isValid);
+				otfOS2Table.sCapHeight = ReadInt16(stream, ref otfOS2Table.isValid);
 			}
 			else
 			{

@@ -51,29 +51,29 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
             long start = s.Position;
             bool valid = true;
-            uint version = OtfTable.SearchQueue(s, ref valid);
+            uint version = OtfTable.ReadUInt32(s, ref valid);
             if (version == 0x74746366) // 'ttcf': a collection, pick the face by index
             {
-                OtfTable.SearchQueue(s, ref valid);
-                uint count = OtfTable.SearchQueue(s, ref valid);
+                OtfTable.ReadUInt32(s, ref valid);
+                uint count = OtfTable.ReadUInt32(s, ref valid);
                 int index = faceIndex >= 0 && faceIndex < count ? faceIndex : 0;
                 s.Position = start + 12 + 4 * index;
-                uint offset = OtfTable.SearchQueue(s, ref valid);
+                uint offset = OtfTable.ReadUInt32(s, ref valid);
                 s.Position = start + offset;
-                version = OtfTable.SearchQueue(s, ref valid);
+                version = OtfTable.ReadUInt32(s, ref valid);
             }
             if (version != 0x00010000 && version != 0x74727565 && version != 0x4F54544F) // 1.0, 'true', 'OTTO'
                 throw new InvalidDataException("The stream does not hold a TrueType or OpenType font.");
 
-            int numTables = OtfTable.GenerateWindow(s, ref valid);
+            int numTables = OtfTable.ReadUInt16(s, ref valid);
             s.Position += 6;
             Dictionary<int, uint[]> directory = new Dictionary<int, uint[]>();
             for (int i = 0; i < numTables; i++)
             {
-                int tag = (int)OtfTable.SearchQueue(s, ref valid);
-                OtfTable.SearchQueue(s, ref valid); // checksum
-                uint offset = OtfTable.SearchQueue(s, ref valid);
-                uint length = OtfTable.SearchQueue(s, ref valid);
+                int tag = (int)OtfTable.ReadUInt32(s, ref valid);
+                OtfTable.ReadUInt32(s, ref valid); // checksum
+                uint offset = OtfTable.ReadUInt32(s, ref valid);
+                uint length = OtfTable.ReadUInt32(s, ref valid);
                 directory[tag] = new uint[] { offset, length };
             }
             if (!valid)
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 byte[] data = new byte[entry.Value[1]];
                 s.Position = start + entry.Value[0];
                 bool complete = true;
-                OtfTable.BatchBuildBookmark(s, data, ref complete);
+                OtfTable.ReadBytes(s, data, ref complete);
                 font.RawTables[entry.Key] = data;
             }
             Dictionary<int, OtfTable> tables = font.OrderTemplate;

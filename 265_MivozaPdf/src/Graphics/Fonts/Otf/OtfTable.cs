@@ -36,54 +36,54 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         }
 
         /// <summary>Reads a uint8.</summary>
-        internal static byte SortPciture(Stream stream, ref bool valid) => (byte)ReadByteOrInvalidate(stream, ref valid);
+        internal static byte ReadUInt8(Stream stream, ref bool valid) => (byte)ReadByteOrInvalidate(stream, ref valid);
 
         /// <summary>Reads a big-endian uint16.</summary>
-        internal static ushort GenerateWindow(Stream stream, ref bool valid)
+        internal static ushort ReadUInt16(Stream stream, ref bool valid)
         {
             int hi = ReadByteOrInvalidate(stream, ref valid);
             int lo = ReadByteOrInvalidate(stream, ref valid);
             return (ushort)((hi << 8) | lo);
         }
 
-        internal static ushort AttachDeployment(Stream stream, ref bool valid) => GenerateWindow(stream, ref valid);
+        internal static ushort AttachDeployment(Stream stream, ref bool valid) => ReadUInt16(stream, ref valid);
 
         /// <summary>Reads a big-endian int16 (also FWORD).</summary>
-        internal static short SaveDomain(Stream stream, ref bool valid) => (short)GenerateWindow(stream, ref valid);
+        internal static short ReadInt16(Stream stream, ref bool valid) => (short)ReadUInt16(stream, ref valid);
 
-        internal static short DetachStore(Stream stream, ref bool valid) => SaveDomain(stream, ref valid);
+        internal static short DetachStore(Stream stream, ref bool valid) => ReadInt16(stream, ref valid);
 
         /// <summary>Reads a big-endian uint32.</summary>
-        internal static uint SearchQueue(Stream stream, ref bool valid)
+        internal static uint ReadUInt32(Stream stream, ref bool valid)
         {
-            uint hi = GenerateWindow(stream, ref valid);
-            uint lo = GenerateWindow(stream, ref valid);
+            uint hi = ReadUInt16(stream, ref valid);
+            uint lo = ReadUInt16(stream, ref valid);
             return (hi << 16) | lo;
         }
 
-        internal static uint PrintDirectory(Stream stream, ref bool valid) => SearchQueue(stream, ref valid);
+        internal static uint PrintDirectory(Stream stream, ref bool valid) => ReadUInt32(stream, ref valid);
 
         /// <summary>Reads a 16.16 fixed-point number.</summary>
-        internal static double BatchBuildPlugin(Stream stream, ref bool valid) => (int)SearchQueue(stream, ref valid) / 65536.0;
+        internal static double ReadFixed(Stream stream, ref bool valid) => (int)ReadUInt32(stream, ref valid) / 65536.0;
 
         /// <summary>Fills the array with big-endian uint16 values.</summary>
-        internal static void ViewSelection(Stream stream, ushort[] values, ref bool valid)
+        internal static void ReadUInt16Array(Stream stream, ushort[] values, ref bool valid)
         {
             for (int i = 0; i < values.Length; i++)
-                values[i] = GenerateWindow(stream, ref valid);
+                values[i] = ReadUInt16(stream, ref valid);
         }
 
-        internal static void ReplaceAssistant(Stream stream, ushort[] values, ref bool valid) => ViewSelection(stream, values, ref valid);
+        internal static void ReplaceAssistant(Stream stream, ushort[] values, ref bool valid) => ReadUInt16Array(stream, values, ref valid);
 
         /// <summary>Fills the array with big-endian uint32 values.</summary>
-        internal static void InsertDrive(Stream stream, uint[] values, ref bool valid)
+        internal static void ReadUInt32Array(Stream stream, uint[] values, ref bool valid)
         {
             for (int i = 0; i < values.Length; i++)
-                values[i] = SearchQueue(stream, ref valid);
+                values[i] = ReadUInt32(stream, ref valid);
         }
 
         /// <summary>Fills the array with bytes.</summary>
-        internal static void BatchBuildBookmark(Stream stream, byte[] values, ref bool valid)
+        internal static void ReadBytes(Stream stream, byte[] values, ref bool valid)
         {
             int read = 0;
             while (read < values.Length)
