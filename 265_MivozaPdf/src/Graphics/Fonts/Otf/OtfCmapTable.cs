@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// <summary>
         /// Gets or sets the table version.
         /// </summary>
-        internal ushort CloseMenu
+        internal ushort Version
         {
             get
             {

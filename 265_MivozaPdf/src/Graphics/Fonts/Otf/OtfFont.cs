@@ -272,14 +272,14 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             if (glyphIndex == -0x1)
                 return 750;
 
-            if (glyphIndex >= hmtxTable.CloseToolbox.Length)
+            if (glyphIndex >= hmtxTable.ScaledAdvanceWidths.Length)
             {
-                if (hmtxTable.CloseToolbox.Length != 0)
-                    return hmtxTable.CloseToolbox[hmtxTable.CloseToolbox.Length - 1];
+                if (hmtxTable.ScaledAdvanceWidths.Length != 0)
+                    return hmtxTable.ScaledAdvanceWidths[hmtxTable.ScaledAdvanceWidths.Length - 1];
                 else
                     return 750;
             }
-            return hmtxTable.CloseToolbox[glyphIndex];
+            return hmtxTable.ScaledAdvanceWidths[glyphIndex];
         }
 
         /// <summary>
@@ -290,14 +290,14 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             if (glyphIndex == -0x1)
                 return 1536;
 
-            if (glyphIndex >= hmtxTable.InsertToolbar.Length)
+            if (glyphIndex >= hmtxTable.AdvanceWidths.Length)
             {
-                if (hmtxTable.InsertToolbar.Length != 0)
-                    return hmtxTable.InsertToolbar[hmtxTable.InsertToolbar.Length - 1];
+                if (hmtxTable.AdvanceWidths.Length != 0)
+                    return hmtxTable.AdvanceWidths[hmtxTable.AdvanceWidths.Length - 1];
                 else
                     return 1536;
             }
-            return hmtxTable.InsertToolbar[glyphIndex];
+            return hmtxTable.AdvanceWidths[glyphIndex];
         }
 
         internal int AddWindow(char c, ViewLoader options)
@@ -1118,11 +1118,11 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 // Exactly one of the nonsymbolic (0x4) and symbolic (0x20) flags is set, based on
                 // whether a (3,0) cmap subtable exists.
                 fFlags |= feUnicode ? 0x4 : 0x20; // only one of non-symbolic or symbolic flags
-                if ((headTable.SaveGroup & 0x2) != 0x0)
+                if ((headTable.MacStyle & 0x2) != 0x0)
                     fFlags |= 0x40; // italic
                 // The 0x1 bit of the head value sets the force-bold flag (0x40000). The 0x2 bit
                 // sets the italic flag (0x40).
-                if ((headTable.SaveGroup & 0x1) != 0x0)
+                if ((headTable.MacStyle & 0x1) != 0x0)
                     fFlags |= 0x40000; // forceBold
                 return fFlags;
             }

@@ -7,122 +7,122 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
     public class OtfHeadTable : OtfTable
     {
-        private ushort addressPosition;
+        private ushort majorVersion;
 
-        private ushort activeWrapper;
+        private ushort minorVersion;
 
-        private double messageHandle;
+        private double fontRevision;
 
-        private uint optionsEnabled;
+        private uint checksumAdjustment;
 
-        private uint childSession;
+        private uint magicNumber;
 
-        private ushort parentCategory;
+        private ushort flags;
 
-        private ushort fontSet;
+        private ushort unitsPerEm;
 
-        private double lastContainer;
+        private double created;
 
-        private double currentNode;
+        private double modified;
 
-        private short lastAddress;
+        private short xMin;
 
-        private short lockInitialized;
+        private short yMin;
 
-        private short namesInitialized;
+        private short xMax;
 
-        private short managerSet;
+        private short yMax;
 
-        private ushort handlerHandle;
+        private ushort macStyle;
 
-        private ushort pathCache;
+        private ushort lowestRecPPEM;
 
-        private short nextSession;
+        private short fontDirectionHint;
 
-        private short childQuery;
+        private short indexToLocFormat;
 
-        private short userDataHeader;
+        private short glyphDataFormat;
 
         internal OtfHeadTable()
         {
             tag = 0x68656164;
         }
 
-        internal ushort CopyMenu
+        internal ushort MajorVersion
         {
             get
             {
-                return addressPosition;
+                return majorVersion;
             }
 
             set
             {
-                addressPosition = value;
+                majorVersion = value;
             }
         }
 
-        internal ushort ExtractToolbar
+        internal ushort MinorVersion
         {
             get
             {
-                return activeWrapper;
+                return minorVersion;
             }
 
             set
             {
-                activeWrapper = value;
+                minorVersion = value;
             }
         }
 
-        internal double BatchBuildMemory
+        internal double FontRevision
         {
             get
             {
-                return messageHandle;
+                return fontRevision;
             }
 
             set
             {
-                messageHandle = value;
+                fontRevision = value;
             }
         }
 
-        internal uint LoadAssembly
+        internal uint ChecksumAdjustment
         {
             get
             {
-                return optionsEnabled;
+                return checksumAdjustment;
             }
 
             set
             {
-                optionsEnabled = value;
+                checksumAdjustment = value;
             }
         }
 
-        internal uint ClonePartition
+        internal uint MagicNumber
         {
             get
             {
-                return childSession;
+                return magicNumber;
             }
 
             set
             {
-                childSession = value;
+                magicNumber = value;
             }
         }
 
-        internal ushort ProcessMethod
+        internal ushort Flags
         {
             get
             {
-                return parentCategory;
+                return flags;
             }
 
             set
             {
-                parentCategory = value;
+                flags = value;
             }
         }
 
@@ -131,38 +131,38 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         {
             get
             {
-                return fontSet;
+                return unitsPerEm;
             }
 
             set
             {
-                fontSet = value;
+                unitsPerEm = value;
             }
         }
 
-        internal double DisposeDomain
+        internal double Created
         {
             get
             {
-                return lastContainer;
+                return created;
             }
 
             set
             {
-                lastContainer = value;
+                created = value;
             }
         }
 
-        internal double SelectToolbar
+        internal double Modified
         {
             get
             {
-                return currentNode;
+                return modified;
             }
 
             set
             {
-                currentNode = value;
+                modified = value;
             }
         }
 
@@ -171,12 +171,12 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         {
             get
             {
-                return lastAddress;
+                return xMin;
             }
 
             set
             {
-                lastAddress = value;
+                xMin = value;
             }
         }
 
@@ -185,12 +185,12 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         {
             get
             {
-                return lockInitialized;
+                return yMin;
             }
 
             set
             {
-                lockInitialized = value;
+                yMin = value;
             }
         }
 
@@ -199,12 +199,12 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         {
             get
             {
-                return namesInitialized;
+                return xMax;
             }
 
             set
             {
-                namesInitialized = value;
+                xMax = value;
             }
         }
 
@@ -213,77 +213,77 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         {
             get
             {
-                return managerSet;
+                return yMax;
             }
 
             set
             {
-                managerSet = value;
+                yMax = value;
             }
         }
 
-        internal ushort SaveGroup
+        internal ushort MacStyle
         {
             get
             {
-                return handlerHandle;
+                return macStyle;
             }
 
             set
             {
-                handlerHandle = value;
+                macStyle = value;
             }
         }
 
-        internal ushort HideBitmap
+        internal ushort LowestRecPPEM
         {
             get
             {
-                return pathCache;
+                return lowestRecPPEM;
             }
 
             set
             {
-                pathCache = value;
+                lowestRecPPEM = value;
             }
         }
 
-        internal short CloneDatabase
+        internal short FontDirectionHint
         {
             get
             {
-                return nextSession;
+                return fontDirectionHint;
             }
 
             set
             {
-                nextSession = value;
+                fontDirectionHint = value;
             }
         }
 
-        internal short ReduceIcon
+        internal short IndexToLocFormat
         {
             get
             {
-                return childQuery;
+                return indexToLocFormat;
             }
 
             set
             {
-                childQuery = value;
+                indexToLocFormat = value;
             }
         }
 
-        internal short ExitNode
+        internal short GlyphDataFormat
         {
             get
             {
-                return userDataHeader;
+                return glyphDataFormat;
             }
 
             set
             {
-                userDataHeader = value;
+                glyphDataFormat = value;
             }
         }
 
@@ -299,14 +299,14 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             {
                 result.IsValid = offsetBeforeRead + activeWrapper <= addressPosition.Length;
             }
-            result.addressPosition = ReadUInt16(addressPosition, ref result.isValid);
-            result.activeWrapper = ReadUInt16(addressPosition, ref result.isValid);
+            result.majorVersion = ReadUInt16(addressPosition, ref result.isValid);
+            result.minorVersion = ReadUInt16(addressPosition, ref result.isValid);
             // The reader result goes into a double field, unlike the integer fields around it.
-            result.messageHandle = ReadFixed(addressPosition, ref result.isValid);
-            result.optionsEnabled = ReadUInt32(addressPosition, ref result.isValid);
-            result.childSession = ReadUInt32(addressPosition, ref result.isValid);
-            result.parentCategory = ReadUInt16(addressPosition, ref result.isValid);
-            result.fontSet = ReadUInt16(addressPosition, ref result.isValid);
+            result.fontRevision = ReadFixed(addressPosition, ref result.isValid);
+            result.checksumAdjustment = ReadUInt32(addressPosition, ref result.isValid);
+            result.magicNumber = ReadUInt32(addressPosition, ref result.isValid);
+            result.flags = ReadUInt16(addressPosition, ref result.isValid);
+            result.unitsPerEm = ReadUInt16(addressPosition, ref result.isValid);
             // The two 8-byte timestamps are read as four 32-bit halves only to advance the stream.
             // They are not stored, yet removing these reads would misalign every field after them.
             uint createdHigh = ReadUInt32(addressPosition, ref result.isValid);
@@ -315,15 +315,15 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             uint modifiedLow = ReadUInt32(addressPosition, ref result.isValid);
             // The four bounding-box values are signed and in font units; scaling is left to
             // callers.
-            result.lastAddress = ReadInt16(addressPosition, ref result.isValid);
-            result.lockInitialized = ReadInt16(addressPosition, ref result.isValid);
-            result.namesInitialized = ReadInt16(addressPosition, ref result.isValid);
-            result.managerSet = ReadInt16(addressPosition, ref result.isValid);
-            result.handlerHandle = ReadUInt16(addressPosition, ref result.isValid);
-            result.pathCache = ReadUInt16(addressPosition, ref result.isValid);
-            result.nextSession = ReadInt16(addressPosition, ref result.isValid);
-            result.childQuery = ReadInt16(addressPosition, ref result.isValid);
-            result.userDataHeader = ReadInt16(addressPosition, ref result.isValid);
+            result.xMin = ReadInt16(addressPosition, ref result.isValid);
+            result.yMin = ReadInt16(addressPosition, ref result.isValid);
+            result.xMax = ReadInt16(addressPosition, ref result.isValid);
+            result.yMax = ReadInt16(addressPosition, ref result.isValid);
+            result.macStyle = ReadUInt16(addressPosition, ref result.isValid);
+            result.lowestRecPPEM = ReadUInt16(addressPosition, ref result.isValid);
+            result.fontDirectionHint = ReadInt16(addressPosition, ref result.isValid);
+            result.indexToLocFormat = ReadInt16(addressPosition, ref result.isValid);
+            result.glyphDataFormat = ReadInt16(addressPosition, ref result.isValid);
             return result;
         }
     }

@@ -7,43 +7,43 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
     public class OtfHheaTable : OtfTable
     {
-        private int fontSet;
+        private int unitsPerEm;
 
-        private ushort addressPosition;
+        private ushort majorVersion;
 
-        private ushort activeWrapper;
+        private ushort minorVersion;
 
-        private short activeFilter;
+        private short ascender;
 
-        private short logCache;
+        private short descender;
 
-        private short sessionCount;
+        private short lineGap;
 
-        private ushort rootUrl;
+        private ushort advanceWidthMax;
 
-        private short nodeSet;
+        private short minLeftSideBearing;
 
-        private short messageDisposed;
+        private short minRightSideBearing;
 
-        private short pathInitialized;
+        private short xMaxExtent;
 
-        private short captionEnabled;
+        private short caretSlopeRise;
 
-        private short activeData;
+        private short caretSlopeRun;
 
-        private short keywordsCollection;
+        private short caretOffset;
 
-        private short lineList;
+        private short reserved1;
 
-        private short parentUrl;
+        private short reserved2;
 
-        private short parentContainer;
+        private short reserved3;
 
-        private short fontDisposed;
+        private short reserved4;
 
-        private short variableCount;
+        private short metricDataFormat;
 
-        private ushort nextQuery;
+        private ushort numberOfHMetrics;
 
         /// <summary>
         /// The argument is the divisor for every 1000-unit conversion property below. A value of 0
@@ -52,32 +52,32 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         internal OtfHheaTable(int addressPosition)
         {
             tag = 0x68686561;
-            fontSet = addressPosition;
+            unitsPerEm = addressPosition;
         }
 
-        internal ushort CopyMenu
+        internal ushort MajorVersion
         {
             get
             {
-                return addressPosition;
+                return majorVersion;
             }
 
             set
             {
-                addressPosition = value;
+                majorVersion = value;
             }
         }
 
-        internal ushort ExtractToolbar
+        internal ushort MinorVersion
         {
             get
             {
-                return activeWrapper;
+                return minorVersion;
             }
 
             set
             {
-                activeWrapper = value;
+                minorVersion = value;
             }
         }
 
@@ -86,12 +86,12 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         {
             get
             {
-                return activeFilter;
+                return ascender;
             }
 
             set
             {
-                activeFilter = value;
+                ascender = value;
             }
         }
 
@@ -99,11 +99,11 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// Integer division truncates toward zero. Example: 1854 * 1000 / 2048 = 905 (905.27
         /// truncated); a negative descender such as -434 gives -211.
         /// </summary>
-        internal int JoinFile
+        internal int ScaledAscender
         {
             get
             {
-                return activeFilter * 1000 / fontSet;
+                return ascender * 1000 / unitsPerEm;
             }
         }
 
@@ -112,20 +112,20 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         {
             get
             {
-                return logCache;
+                return descender;
             }
 
             set
             {
-                logCache = value;
+                descender = value;
             }
         }
 
-        internal int CloneClient
+        internal int ScaledDescender
         {
             get
             {
-                return logCache * 1000 / fontSet;
+                return descender * 1000 / unitsPerEm;
             }
         }
 
@@ -134,20 +134,20 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         {
             get
             {
-                return sessionCount;
+                return lineGap;
             }
 
             set
             {
-                sessionCount = value;
+                lineGap = value;
             }
         }
 
-        internal int EnableMenu
+        internal int ScaledLineGap
         {
             get
             {
-                return sessionCount * 1000 / fontSet;
+                return lineGap * 1000 / unitsPerEm;
             }
         }
 
@@ -156,200 +156,200 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         {
             get
             {
-                return rootUrl;
+                return advanceWidthMax;
             }
 
             set
             {
-                rootUrl = value;
+                advanceWidthMax = value;
             }
         }
 
-        internal int RegisterActivity
+        internal int ScaledAdvanceWidthMax
         {
             get
             {
-                return rootUrl * 1000 / fontSet;
+                return advanceWidthMax * 1000 / unitsPerEm;
             }
         }
 
-        internal short FormatIcon
+        internal short MinLeftSideBearing
         {
             get
             {
-                return nodeSet;
+                return minLeftSideBearing;
             }
 
             set
             {
-                nodeSet = value;
+                minLeftSideBearing = value;
             }
         }
 
-        internal int EditStub
+        internal int ScaledMinLeftSideBearing
         {
             get
             {
-                return nodeSet * 1000 / fontSet;
+                return minLeftSideBearing * 1000 / unitsPerEm;
             }
         }
 
-        internal short RemoveOptions
+        internal short MinRightSideBearing
         {
             get
             {
-                return messageDisposed;
+                return minRightSideBearing;
             }
 
             set
             {
-                messageDisposed = value;
+                minRightSideBearing = value;
             }
         }
 
-        internal int IncreaseReference
+        internal int ScaledMinRightSideBearing
         {
             get
             {
-                return messageDisposed * 1000 / fontSet;
+                return minRightSideBearing * 1000 / unitsPerEm;
             }
         }
 
-        internal short UpdatePciture
+        internal short XMaxExtent
         {
             get
             {
-                return pathInitialized;
+                return xMaxExtent;
             }
 
             set
             {
-                pathInitialized = value;
+                xMaxExtent = value;
             }
         }
 
-        internal int ConnectServer
+        internal int ScaledXMaxExtent
         {
             get
             {
-                return pathInitialized * 1000 / fontSet;
+                return xMaxExtent * 1000 / unitsPerEm;
             }
         }
 
-        internal short SplitPane
+        internal short CaretSlopeRise
         {
             get
             {
-                return captionEnabled;
+                return caretSlopeRise;
             }
 
             set
             {
-                captionEnabled = value;
+                caretSlopeRise = value;
             }
         }
 
-        internal short FindPackage
+        internal short CaretSlopeRun
         {
             get
             {
-                return activeData;
+                return caretSlopeRun;
             }
 
             set
             {
-                activeData = value;
+                caretSlopeRun = value;
             }
         }
 
-        internal short RebuildAction
+        internal short CaretOffset
         {
             get
             {
-                return keywordsCollection;
+                return caretOffset;
             }
 
             set
             {
-                keywordsCollection = value;
+                caretOffset = value;
             }
         }
 
-        internal short EnableBuilder
+        internal short Reserved1
         {
             get
             {
-                return lineList;
+                return reserved1;
             }
 
             set
             {
-                lineList = value;
+                reserved1 = value;
             }
         }
 
-        internal short OpenDialog
+        internal short Reserved2
         {
             get
             {
-                return parentUrl;
+                return reserved2;
             }
 
             set
             {
-                parentUrl = value;
+                reserved2 = value;
             }
         }
 
-        internal short ResolveFile
+        internal short Reserved3
         {
             get
             {
-                return parentContainer;
+                return reserved3;
             }
 
             set
             {
-                parentContainer = value;
+                reserved3 = value;
             }
         }
 
-        internal short ViewStream
+        internal short Reserved4
         {
             get
             {
-                return fontDisposed;
+                return reserved4;
             }
 
             set
             {
-                fontDisposed = value;
+                reserved4 = value;
             }
         }
 
-        internal short SplitPackage
+        internal short MetricDataFormat
         {
             get
             {
-                return variableCount;
+                return metricDataFormat;
             }
 
             set
             {
-                variableCount = value;
+                metricDataFormat = value;
             }
         }
 
-        internal ushort SplitOutline
+        internal ushort NumberOfHMetrics
         {
             get
             {
-                return nextQuery;
+                return numberOfHMetrics;
             }
 
             set
             {
-                nextQuery = value;
+                numberOfHMetrics = value;
             }
         }
 
@@ -365,26 +365,26 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             {
                 result.IsValid = offsetBeforeRead + activeWrapper <= addressPosition.Length;
             }
-            result.addressPosition = ReadUInt16(addressPosition, ref result.isValid);
-            result.activeWrapper = ReadUInt16(addressPosition, ref result.isValid);
-            result.activeFilter = ReadInt16(addressPosition, ref result.isValid);
-            result.logCache = ReadInt16(addressPosition, ref result.isValid);
-            result.sessionCount = ReadInt16(addressPosition, ref result.isValid);
-            result.rootUrl = ReadUInt16(addressPosition, ref result.isValid);
-            result.nodeSet = ReadInt16(addressPosition, ref result.isValid);
-            result.messageDisposed = ReadInt16(addressPosition, ref result.isValid);
-            result.pathInitialized = ReadInt16(addressPosition, ref result.isValid);
-            result.captionEnabled = ReadInt16(addressPosition, ref result.isValid);
-            result.activeData = ReadInt16(addressPosition, ref result.isValid);
-            result.keywordsCollection = ReadInt16(addressPosition, ref result.isValid);
-            result.lineList = ReadInt16(addressPosition, ref result.isValid);
-            result.parentUrl = ReadInt16(addressPosition, ref result.isValid);
-            result.parentContainer = ReadInt16(addressPosition, ref result.isValid);
-            result.fontDisposed = ReadInt16(addressPosition, ref result.isValid);
-            result.variableCount = ReadInt16(addressPosition, ref result.isValid);
+            result.majorVersion = ReadUInt16(addressPosition, ref result.isValid);
+            result.minorVersion = ReadUInt16(addressPosition, ref result.isValid);
+            result.ascender = ReadInt16(addressPosition, ref result.isValid);
+            result.descender = ReadInt16(addressPosition, ref result.isValid);
+            result.lineGap = ReadInt16(addressPosition, ref result.isValid);
+            result.advanceWidthMax = ReadUInt16(addressPosition, ref result.isValid);
+            result.minLeftSideBearing = ReadInt16(addressPosition, ref result.isValid);
+            result.minRightSideBearing = ReadInt16(addressPosition, ref result.isValid);
+            result.xMaxExtent = ReadInt16(addressPosition, ref result.isValid);
+            result.caretSlopeRise = ReadInt16(addressPosition, ref result.isValid);
+            result.caretSlopeRun = ReadInt16(addressPosition, ref result.isValid);
+            result.caretOffset = ReadInt16(addressPosition, ref result.isValid);
+            result.reserved1 = ReadInt16(addressPosition, ref result.isValid);
+            result.reserved2 = ReadInt16(addressPosition, ref result.isValid);
+            result.reserved3 = ReadInt16(addressPosition, ref result.isValid);
+            result.reserved4 = ReadInt16(addressPosition, ref result.isValid);
+            result.metricDataFormat = ReadInt16(addressPosition, ref result.isValid);
             // The final field is read last. Several other parsers in the program take a count from
             // this table as input.
-            result.nextQuery = ReadUInt16(addressPosition, ref result.isValid);
+            result.numberOfHMetrics = ReadUInt16(addressPosition, ref result.isValid);
             return result;
         }
     }

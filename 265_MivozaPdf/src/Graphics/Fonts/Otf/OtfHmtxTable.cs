@@ -7,38 +7,38 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
     public class OtfHmtxTable : OtfTable
     {
-        private ushort[] generatorHandle;
+        private ushort[] scaledAdvanceWidths;
 
-        private ushort[] uriPosition;
+        private ushort[] advanceWidths;
 
         internal OtfHmtxTable()
         {
             tag = 0x686D7478;
         }
 
-        internal ushort[] CloseToolbox
+        internal ushort[] ScaledAdvanceWidths
         {
             get
             {
-                return generatorHandle;
+                return scaledAdvanceWidths;
             }
 
             set
             {
-                generatorHandle = value;
+                scaledAdvanceWidths = value;
             }
         }
 
-        internal ushort[] InsertToolbar
+        internal ushort[] AdvanceWidths
         {
             get
             {
-                return uriPosition;
+                return advanceWidths;
             }
 
             set
             {
-                uriPosition = value;
+                advanceWidths = value;
             }
         }
 
@@ -54,14 +54,14 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             {
                 result.IsValid = offsetBeforeRead + activeWrapper <= addressPosition.Length;
             }
-            result.generatorHandle = new ushort[activeSyncObject];
-            result.uriPosition = new ushort[activeSyncObject];
+            result.scaledAdvanceWidths = new ushort[activeSyncObject];
+            result.advanceWidths = new ushort[activeSyncObject];
             for (int i = 0; i < activeSyncObject; i++)
             {
-                result.uriPosition[i] = ReadUInt16(addressPosition, ref result.isValid);
+                result.advanceWidths[i] = ReadUInt16(addressPosition, ref result.isValid);
                 // Rounds to the nearest unit rather than truncating. Example: advance 1229 with a
                 // divisor of 2048 gives 600.1 + 0.5, cast to 600.
-                result.generatorHandle[i] = (ushort)((result.uriPosition[i] * 1000d / previousValues) + 0.5d);
+                result.scaledAdvanceWidths[i] = (ushort)((result.advanceWidths[i] * 1000d / previousValues) + 0.5d);
                 // The side bearing is read only to move past its two bytes; it is discarded.
                 short leftSideBearing = ReadInt16(addressPosition, ref result.isValid);
             }

@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			tag = unchecked((int)1835104368u);
 		}
 
-		internal uint CloseMenu
+		internal uint Version
 		{
 			get
 			{

@@ -102,10 +102,10 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             int glyphCount = maxp != null ? maxp.NumGlyphs : 0;
             OtfHmtxTable hmtx = null;
             if (hhea != null)
-                hmtx = Read(s, start, directory, 0x686D7478, (st, len) => OtfHmtxTable.SelectNode(st, len, hhea.SplitOutline, unitsPerEm), tables);
+                hmtx = Read(s, start, directory, 0x686D7478, (st, len) => OtfHmtxTable.SelectNode(st, len, hhea.NumberOfHMetrics, unitsPerEm), tables);
             OtfCmapTable cmap = Read(s, start, directory, 0x636D6170, (st, len) => OtfCmapTable.SelectNode(st, len), tables);
             if (head != null)
-                Read(s, start, directory, 0x6C6F6361, (st, len) => OtfLocaTable.SelectNode(st, len, head.ReduceIcon, glyphCount), tables);
+                Read(s, start, directory, 0x6C6F6361, (st, len) => OtfLocaTable.SelectNode(st, len, head.IndexToLocFormat, glyphCount), tables);
             Read(s, start, directory, 0x676C7966, (st, len) => OtfGlyfTable.SelectNode(st, len), tables);
             Read(s, start, directory, 0x43464620, (st, len) => OtfCffTable.SelectNode(st, len), tables);
             Read(s, start, directory, 0x6E616D65, (st, len) => PartitionSerializer.SelectNode(st, len), tables);
