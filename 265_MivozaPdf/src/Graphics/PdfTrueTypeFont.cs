@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.Graphics
                     // 0x6b65726e, the ASCII tag "kern", was loaded.
                     if (this.context.RemovePlugin && this.otfFont != null)
                     {
-                        return this.otfFont.OrderTemplate.ContainsKey(0x6b65726e);
+                        return this.otfFont.FontTables.ContainsKey(0x6b65726e);
                     }
                 }
 
@@ -301,7 +301,7 @@ namespace Mivoza.Pdf.Graphics
 
             OtfStreamParser parser = new OtfStreamParser(stream, index, features2);
 
-            // The same context is given to the parser and later to AddWindow calls, so glyph
+            // The same context is given to the parser and later to GetGlyphIndex calls, so glyph
             // lookups and usage tracking share one state.
             this.otfFont = parser.DeleteBuilder(this.context, embedSubset);
 
@@ -317,7 +317,7 @@ namespace Mivoza.Pdf.Graphics
             this.baseFontName = otfFont.RebuildCondition;
             // Building the font dictionary must come before LoadFontMetrics, which reads widths
             // and the descriptor from it.
-            this.DetachMethod = this.otfFont.InsertCondition(embed, embedSubset);
+            this.DetachMethod = this.otfFont.CreateFontDictionary(embed, embedSubset);
 
             LoadFontMetrics();
         }
@@ -503,7 +503,7 @@ namespace Mivoza.Pdf.Graphics
                 font = new PdfTrueTypeFont(this.DetachMethod, false);
                 font.otfFont = this.otfFont;
                 
-                font.DetachMethod = this.otfFont.InsertCondition(true, true);
+                font.DetachMethod = this.otfFont.CreateFontDictionary(true, true);
                 font.Size = this.Size;
                 font.LoadFontMetrics();
             }
@@ -527,16 +527,16 @@ namespace Mivoza.Pdf.Graphics
                     else
                     {
                         // use only for advanced fonts
-                        int geni = this.otfFont.AddWindow(text[0], context);
-                        cumulative = this.otfFont.SearchIcon(geni);
+                        int geni = this.otfFont.GetGlyphIndex(text[0], context);
+                        cumulative = this.otfFont.GetScaledAdvanceWidth(geni);
 
                         for (int i = 1; i < text.Length; i++)
                         {
-                            int geni3 = this.otfFont.AddWindow(text[i], context);
-                            int glyphAdv = this.otfFont.SearchIcon(geni3);
+                            int geni3 = this.otfFont.GetGlyphIndex(text[i], context);
+                            int glyphAdv = this.otfFont.GetScaledAdvanceWidth(geni3);
                             cumulative += glyphAdv;
 
-                            short kern = this.otfFont.ConnectPackage(geni, geni3);
+                            short kern = this.otfFont.GetKerning(geni, geni3);
                             cumulative += kern;
 
                             geni = geni3;
@@ -587,7 +587,7 @@ namespace Mivoza.Pdf.Graphics
                 // get GIDs
                 for (int i = 0; i < text.Length; i++)
                 {
-                    int cid = this.otfFont.AddWindow(text[i], context);
+                    int cid = this.otfFont.GetGlyphIndex(text[i], context);
 
                     if (cid >= 0)
                     {
@@ -626,7 +626,7 @@ namespace Mivoza.Pdf.Graphics
                     int[] gids = this.SaveSolution(text);
 
                     // get GIDs...
-                    int[] geniArr = otfFont.SplitDockingPane(gids, context);
+                    int[] geniArr = otfFont.GetGlyphIndices(gids, context);
 
                     if (descendant)
                     {
@@ -640,7 +640,7 @@ namespace Mivoza.Pdf.Graphics
                             for (int i = 1; i < geniArr.Length; i++)
                             {
                                 int gid = geniArr[i];
-                                short kern = otfFont.ConnectPackage(preGid, gid);
+                                short kern = otfFont.GetKerning(preGid, gid);
 
                                 if (kern != 0)
                                 {
@@ -729,13 +729,13 @@ namespace Mivoza.Pdf.Graphics
 
                 if (interval && text.Length > 1)
                 {
-                    int geni = otfFont.AddWindow(text[0], context);
+                    int geni = otfFont.GetGlyphIndex(text[0], context);
                     builder.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "{0:X02}{1:X02}", ((geni >> 8) & 0xFF), (geni & 0xFF));
 
                     for (int i = 1; i < text.Length; i++)
                     {
-                        int geni2 = otfFont.AddWindow(text[i], context);
-                        short kern = this.otfFont.ConnectPackage(geni, geni2);
+                        int geni2 = otfFont.GetGlyphIndex(text[i], context);
+                        short kern = this.otfFont.GetKerning(geni, geni2);
 
                         if (kern != 0)
                         {
@@ -762,7 +762,7 @@ namespace Mivoza.Pdf.Graphics
                             builder.Append(valStr);
                         }
 
-                        int geni = otfFont.AddWindow(text[i], context);
+                        int geni = otfFont.GetGlyphIndex(text[i], context);
                         // An unmapped character is written as glyph 0 so the hex string keeps four
                         // digits per character.
                         if (geni == -1)
@@ -786,7 +786,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // The glyphs are first marked as used in the font program, and then any missing W
             // entries are added for simple-width lookups.
-            otfFont.DetachMethod(chars);
+            otfFont.AddUsedGlyphs(chars);
 
             if (!ShowAddin)
             { 
@@ -849,7 +849,7 @@ namespace Mivoza.Pdf.Graphics
                         if (!wEntryFound)
                         {
                             // widths array is not found, write it...
-                            double width = otfFont.SearchIcon(ch);
+                            double width = otfFont.GetScaledAdvanceWidth(ch);
                             PdfCosArray newWidths = new PdfCosArray(new double[] { width });
                             wArray.Add(new PdfCosNumber(ch));
                             wArray.Add(newWidths);
@@ -867,7 +867,7 @@ namespace Mivoza.Pdf.Graphics
                 int[] genes = this.SaveSolution(text);
 
                 // get GIDs...
-                int[] geniMatrix = otfFont.SplitDockingPane(genes, context);
+                int[] geniMatrix = otfFont.GetGlyphIndices(genes, context);
 
                 this.DisableMenuItem(geniMatrix);
 
@@ -875,7 +875,7 @@ namespace Mivoza.Pdf.Graphics
                 // extracted text can map back to Unicode.
                 if (this.enableTextCopy) 
                 {
-                    otfFont.DetachMethod(text, context);
+                    otfFont.AddUsedGlyphs(text, context);
                 }
             }
         }
@@ -885,7 +885,7 @@ namespace Mivoza.Pdf.Graphics
             ushort globGid = 0;
             if (otfFont != null)
             {
-                globGid = (ushort)otfFont.SearchIcon(geni);
+                globGid = (ushort)otfFont.GetScaledAdvanceWidth(geni);
             }
 
             return globGid;
@@ -907,7 +907,7 @@ namespace Mivoza.Pdf.Graphics
             int emWidth = 0;
             if (otfFont != null)
             {
-                emWidth = otfFont.AttachCommand(glyph);
+                emWidth = otfFont.GetAdvanceWidth(glyph);
             }
 
             return emWidth;
@@ -930,8 +930,8 @@ namespace Mivoza.Pdf.Graphics
             double charWidth = 0;
             if (otfFont != null)
             {
-                int c = this.otfFont.AddWindow(charCode, context);
-                charWidth = this.otfFont.SearchIcon(c);
+                int c = this.otfFont.GetGlyphIndex(charCode, context);
+                charWidth = this.otfFont.GetScaledAdvanceWidth(c);
             }
             else
             {

@@ -241,14 +241,14 @@ namespace Mivoza.Pdf.NETStandard
                             {
                                 // Identity-H maps codes to glyph ids directly, so text extraction
                                 // needs a ToUnicode CMap.
-                                font["/ToUnicode"] = otfFont.QuoteDeployment();
+                                font["/ToUnicode"] = otfFont.CreateToUnicodeCMap();
                             }
 
-                            if (otfFont.ResolveOptions)
+                            if (otfFont.IsSubset)
                             {
                                 PdfBlockStream cidSet = new PdfBlockStream();
 
-                                PdfBlockStream fontData = otfFont.OrderSolution(cidSet);
+                                PdfBlockStream fontData = otfFont.BuildFontFile(cidSet);
 
                                 bool isSubset = otfFont.BuildStream;
 

@@ -1,7 +1,7 @@
 // Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
 // The TrueType / OpenType font program of a PDF font (FontFile2, an OpenType FontFile3, or a font
 // file of this machine). The sfnt tables are read by 265's OtfStreamParser, the glyph outlines by
-// OtfFont.SortContext; this class turns them into the renderer's glyph paths (one em = 1.0).
+// OtfFont.GetGlyphPath; this class turns them into the renderer's glyph paths (one em = 1.0).
 #pragma warning disable
 using System.Globalization;
 using System.IO;
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         protected override GlyphDefinition BuildGlyph(int p0)
         {
             GlyphDefinition glyph = new GlyphDefinition();
-            Mivoza.Pdf.Graphics.PdfPath outline = EnableIcon?.SortContext(p0);
+            Mivoza.Pdf.Graphics.PdfPath outline = EnableIcon?.GetGlyphPath(p0);
             if (outline == null)
                 return glyph;
             GraphicPath path = new GraphicPath();

@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             usedGlyphs[0] = '\0';
         }
 
-        internal bool ResolveOptions
+        internal bool IsSubset
         {
             get
             {
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
         }
 
-        internal ViewLoader ConnectProcess
+        internal ViewLoader TextOptions
         {
             get
             {
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
         }
 
-        internal Dictionary<int, OtfTable> OrderTemplate
+        internal Dictionary<int, OtfTable> FontTables
         {
             get
             {
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
         }
 
-        internal Mivoza.Pdf.NETStandard.TreeNodeTree ShowAddin
+        internal Mivoza.Pdf.NETStandard.TreeNodeTree NodeTree
         {
             set
             {
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
         }
 
-        internal ConditionOptions SortDrive
+        internal ConditionOptions SubstitutionTable
         {
             get
             {
@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
         }
 
-        internal ActionLoader OrderForm
+        internal ActionLoader KerningTable
         {
             get
             {
@@ -245,7 +245,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             return result;
         }
 
-        internal short ConnectPackage(int left, int right)
+        internal short GetKerning(int left, int right)
         {
             short glyphIndex = 0;
             // The pair is packed into one key, with the left glyph in the high 16 bits and the
@@ -267,7 +267,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// -1, meaning no glyph, gets a default width of 750. Indexes past the metrics table take
         /// its last entry. An empty table also yields 750.
         /// </summary>
-        internal int SearchIcon(int glyphIndex)
+        internal int GetScaledAdvanceWidth(int glyphIndex)
         {
             if (glyphIndex == -0x1)
                 return 750;
@@ -283,9 +283,9 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         }
 
         /// <summary>
-        /// Same fallback rules as SearchIcon, with a default of 1536.
+        /// Same fallback rules as GetScaledAdvanceWidth, with a default of 1536.
         /// </summary>
-        internal ushort AttachCommand(int glyphIndex)
+        internal ushort GetAdvanceWidth(int glyphIndex)
         {
             if (glyphIndex == -0x1)
                 return 1536;
@@ -300,16 +300,16 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             return hmtxTable.AdvanceWidths[glyphIndex];
         }
 
-        internal int AddWindow(char c, ViewLoader options)
+        internal int GetGlyphIndex(char c, ViewLoader options)
         {
-            return AttachMenu((int) c, options);
+            return GetGlyphIndex((int) c, options);
         }
 
         /// <summary>
         /// Returns the glyph index, or -1 if there is no cmap or no subtable maps the code.
         /// Subtables are tried in this fixed order, and the first hit wins.
         /// </summary>
-        internal int AttachMenu(int code, ViewLoader options)
+        internal int GetGlyphIndex(int code, ViewLoader options)
         {
             int a = -0x1;
 
@@ -409,11 +409,11 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             return a;
         }
 
-        internal int[] SplitDockingPane(int[] codes, ViewLoader options)
+        internal int[] GetGlyphIndices(int[] codes, ViewLoader options)
         {
             int[] a = new int[codes.Length];
             for (int i = 0; i < codes.Length; ++i)
-                a[i] = AttachMenu(codes[i], options);
+                a[i] = GetGlyphIndex(codes[i], options);
             // The substitution works on 16-bit glyph ids and may change the count, for example
             // when merging glyphs. The array is reallocated only when the length changes.
             if (options.ResolveOptions)
@@ -445,19 +445,19 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// Glyphs added this way get '*' as their Unicode value. An entry already set from text is
         /// overwritten.
         /// </summary>
-        internal void DetachMethod(int[] glyphs)
+        internal void AddUsedGlyphs(int[] glyphs)
         {
             for (int i = 0; i < glyphs.Length; ++i)
                 usedGlyphs[glyphs[i]] = '*';
         }
 
-        internal void DetachMethod(string text, ViewLoader options)
+        internal void AddUsedGlyphs(string text, ViewLoader options)
         {
             char[] utfChar = new char[1];
             int i = 0;
             while (i < text.Length)
             {
-                int fGlyph = AddWindow(text[i], options);
+                int fGlyph = GetGlyphIndex(text[i], options);
                 if (fGlyph >= 0)
                 {
                     utfChar[0] = text[i];
@@ -472,7 +472,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
         }
 
-        internal PdfBlockStream OrderSolution(PdfBlockStream output)
+        internal PdfBlockStream BuildFontFile(PdfBlockStream output)
         {
             ViewList list = new ViewList(this, usedGlyphs);
             // The flag is handed to the builder and read back afterwards, so a change made by the
@@ -487,7 +487,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             return b1Stream;
         }
 
-        internal PdfPath SortContext(int glyphIndex)
+        internal PdfPath GetGlyphPath(int glyphIndex)
         {
             PdfPath glyphPath = null;
             var odfGlyphStreamTableEntry = GetFontTable(1735162214) as OtfGlyfTable;
@@ -875,7 +875,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             return path;
         }
 
-        internal PdfCosStream QuoteDeployment()
+        internal PdfCosStream CreateToUnicodeCMap()
         {
             byte[] fBuffer = new byte[1024];
             PdfBlockStream fStream = new PdfBlockStream();
@@ -939,7 +939,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             return fCosStream;
         }
 
-        internal PdfCosDictionaryContainer InsertCondition(bool subset, bool composite)
+        internal PdfCosDictionaryContainer CreateFontDictionary(bool subset, bool composite)
         {
             Guid fGuid = Guid.NewGuid();
             byte[] fGuidArray = fGuid.ToByteArray();
@@ -988,15 +988,15 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             charWidths = new double[256];
             for (int i = 0; i < 256; ++i)
             {
-                int fGlyph = AddWindow((char) i, control);
+                int fGlyph = GetGlyphIndex((char) i, control);
                 if (fGlyph != -0x1)
                 {
-                    charWidths[i] = SearchIcon(fGlyph);
+                    charWidths[i] = GetScaledAdvanceWidth(fGlyph);
                     continue;
                 }
 
-                fGlyph = AddWindow(' ', control);
-                charWidths[i] = (fGlyph != -0x1) ? SearchIcon(fGlyph) : 0;
+                fGlyph = GetGlyphIndex(' ', control);
+                charWidths[i] = (fGlyph != -0x1) ? GetScaledAdvanceWidth(fGlyph) : 0;
             }
         }
 
@@ -1027,7 +1027,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             fFontBBox[2] = headTable.XMax*1000.0/headTable.UnitsPerEm;
             fFontBBox[3] = headTable.YMax*1000.0/headTable.UnitsPerEm;
             fFontDescriptor[PdfNames.FontBBox] = new PdfCosArray(fFontBBox);
-            fFontDescriptor[PdfNames.Flags] = new PdfCosNumber(HidePackage);
+            fFontDescriptor[PdfNames.Flags] = new PdfCosNumber(FontDescriptorFlags);
             fFontDescriptor[ServerHelper.activeSyncObject] = PdfCosNull.EditDeployment;
 
             var fFont = new PdfCosDictionaryContainer();
@@ -1069,7 +1069,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             fFontBBox[2] = headTable.XMax*1000.0/headTable.UnitsPerEm;
             fFontBBox[3] = headTable.YMax*1000.0/headTable.UnitsPerEm;
             fFontDescriptor[PdfNames.FontBBox] = new PdfCosArray(fFontBBox);
-            fFontDescriptor[PdfNames.Flags] = new PdfCosNumber(HidePackage);
+            fFontDescriptor[PdfNames.Flags] = new PdfCosNumber(FontDescriptorFlags);
             fFontDescriptor[ServerHelper.activeSyncObject] = PdfCosNull.EditDeployment;
 
             // Descendant font ROS
@@ -1103,7 +1103,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             return fFont;
         }
 
-        internal int HidePackage
+        internal int FontDescriptorFlags
         {
             get
             {

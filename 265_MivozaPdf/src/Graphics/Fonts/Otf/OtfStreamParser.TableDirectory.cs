@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 throw new InvalidDataException("The font table directory is truncated.");
 
             OtfFont font = new OtfFont();
-            font.ConnectProcess = options;
+            font.TextOptions = options;
             foreach (KeyValuePair<int, uint[]> entry in directory)
             {
                 if (start + entry.Value[0] + entry.Value[1] > s.Length)
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 OtfTable.ReadBytes(s, data, ref complete);
                 font.RawTables[entry.Key] = data;
             }
-            Dictionary<int, OtfTable> tables = font.OrderTemplate;
+            Dictionary<int, OtfTable> tables = font.FontTables;
 
             // Tables whose readers need values of other tables are read after those: head gives
             // units per em and the loca format, maxp the glyph count, hhea the metric count.
