@@ -1098,12 +1098,12 @@ namespace Mivoza.Pdf
 			PdfCosStream qCommand = new PdfCosStream();
 			qCommand["/MIVOZA.Pdf:Type"] = new PdfCosName("/PageEnvelope");
 			qCommand.InternalStream = new PdfBlockStream();
-			NETStandard.BookmarkHelper.SortCommand(qCommand.InternalStream, " q\n");
+			NETStandard.BookmarkHelper.WriteText(qCommand.InternalStream, " q\n");
 			Wrapper.Insert(0, qCommand);
 
 			PdfCosStream QCommand = new PdfCosStream();
 			QCommand.InternalStream = new PdfBlockStream();
-			NETStandard.BookmarkHelper.SortCommand(QCommand.InternalStream, " Q\n");
+			NETStandard.BookmarkHelper.WriteText(QCommand.InternalStream, " Q\n");
 			Wrapper.Add(QCommand);
 
 			// The underlay streams are inserted at positions 0 to 2 after the q stream was

@@ -254,7 +254,7 @@ namespace Mivoza.Pdf.Annotations
             double[] matrix = Mivoza.Pdf.NETStandard.DialogStream.BatchBuildIcon(bBox, rotate);
             appearance[PdfNames.Matrix] = new PdfCosArray(matrix);
             appearance.InternalStream = new PdfBlockStream();
-            Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(appearance.InternalStream, opacityCommand);
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(appearance.InternalStream, opacityCommand);
             double borderWidth = this.BorderWidth;
             // The index picks the paint operator. Border adds 2, fill adds 1: 0 means no painting,
             // 1 means fill (f), 2 means stroke (S), and 3 means fill and stroke (B).
@@ -265,19 +265,19 @@ namespace Mivoza.Pdf.Annotations
                 workingSafeEntry = this.BorderColor.WriteComponents(doubleBuffer, 0);
                 // The last argument picks stroke color (true) or fill color (false) for the color
                 // operator that is written.
-                Mivoza.Pdf.NETStandard.BookmarkHelper.AllocatePath(appearance.InternalStream, doubleBuffer, 0, workingSafeEntry, true);
+                Mivoza.Pdf.NETStandard.BookmarkHelper.WriteDeviceColor(appearance.InternalStream, doubleBuffer, 0, workingSafeEntry, true);
                 pdfCommandsIndex = 2;
             }
             if (this.InteriorColor != null)
             {
                 workingSafeEntry = this.InteriorColor.WriteComponents(doubleBuffer, 0);
-                Mivoza.Pdf.NETStandard.BookmarkHelper.AllocatePath(appearance.InternalStream, doubleBuffer, 0, workingSafeEntry, false);
+                Mivoza.Pdf.NETStandard.BookmarkHelper.WriteDeviceColor(appearance.InternalStream, doubleBuffer, 0, workingSafeEntry, false);
                 pdfCommandsIndex++;
             }
             if (borderWidth > 0)
             {
-                Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(appearance.InternalStream, new double[] { borderWidth });
-                Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(appearance.InternalStream, "w\n");
+                Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(appearance.InternalStream, new double[] { borderWidth });
+                Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(appearance.InternalStream, "w\n");
             }
             // This is the Bezier factor for a quarter ellipse, roughly 4*(sqrt(2)-1)/3.
             double k = 0.5522999763488770d;
@@ -289,17 +289,17 @@ namespace Mivoza.Pdf.Annotations
             double b = (h - borderWidth) / 2 - 1;
             // The path starts at the rightmost point and runs counter-clockwise through four cubic
             // quarter arcs.
-            Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(appearance.InternalStream, new double[] { centerX + a, centerY });    //m
-            Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(appearance.InternalStream, "m\n");
-            Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(appearance.InternalStream, new double[] { centerX + a, centerY + b * k, centerX + a * k, centerY + b, centerX, centerY + b });    //c     
-            Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(appearance.InternalStream, "c\n");
-            Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(appearance.InternalStream, new double[] { centerX - a * k, centerY + b, centerX - a, centerY + b * k, centerX - a, centerY });   //c     
-            Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(appearance.InternalStream, "c\n");
-            Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(appearance.InternalStream, new double[] { centerX - a, centerY - b * k, centerX - a * k, centerY - b, centerX, centerY - b });  //c     
-            Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(appearance.InternalStream, "c\n");
-            Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(appearance.InternalStream, new double[] { centerX + a * k, centerY - b, centerX + a, centerY - b * k, centerX + a, centerY });    //c     
-            Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(appearance.InternalStream, "c\n");
-            Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(appearance.InternalStream, pdfCommands[pdfCommandsIndex] + "\n");
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(appearance.InternalStream, new double[] { centerX + a, centerY });    //m
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(appearance.InternalStream, "m\n");
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(appearance.InternalStream, new double[] { centerX + a, centerY + b * k, centerX + a * k, centerY + b, centerX, centerY + b });    //c     
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(appearance.InternalStream, "c\n");
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(appearance.InternalStream, new double[] { centerX - a * k, centerY + b, centerX - a, centerY + b * k, centerX - a, centerY });   //c     
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(appearance.InternalStream, "c\n");
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(appearance.InternalStream, new double[] { centerX - a, centerY - b * k, centerX - a * k, centerY - b, centerX, centerY - b });  //c     
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(appearance.InternalStream, "c\n");
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(appearance.InternalStream, new double[] { centerX + a * k, centerY - b, centerX + a, centerY - b * k, centerX + a, centerY });    //c     
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(appearance.InternalStream, "c\n");
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(appearance.InternalStream, pdfCommands[pdfCommandsIndex] + "\n");
             // The content is compressed, and /Filter is set to match, so readers decode it with
             // Flate.
             appearance.InternalStream = Filter.DisconnectDomain(appearance.InternalStream);

@@ -584,7 +584,7 @@ namespace Mivoza.Pdf.Annotations
                 grs["/Opacity"] = gsDict;
                 dr[PdfNames.ExtGState] = grs;
 
-                appearance.Graphics.SortGroup.InternalStream.SortCommand("/Opacity gs\r\n");
+                appearance.Graphics.SortGroup.InternalStream.WriteText("/Opacity gs\r\n");
             }
 
             // The returned margins are all equal to the border width, or 0 when no border is
@@ -672,10 +672,10 @@ namespace Mivoza.Pdf.Annotations
             }
             fontDictionaryAppRes[appFont.OrderSolution] = appFont.DetachMethod;
 
-            appearance.Graphics.SortGroup.InternalStream.SortCommand("/Tx BMC\nBT\n");
+            appearance.Graphics.SortGroup.InternalStream.WriteText("/Tx BMC\nBT\n");
             string fontString = BuildDefaultAppearanceString(appFont, TextColor);
-            appearance.Graphics.SortGroup.InternalStream.SortCommand(fontString);
-            appearance.Graphics.SortGroup.InternalStream.SortCommand("\n");
+            appearance.Graphics.SortGroup.InternalStream.WriteText(fontString);
+            appearance.Graphics.SortGroup.InternalStream.WriteText("\n");
 
             List<string> lines = null;
             double part = 0;
@@ -707,13 +707,13 @@ namespace Mivoza.Pdf.Annotations
                 // Td is relative to the previous line's start. Subtracting ty0 moves x only on the
                 // first line; every later line keeps the same x and moves down by the line
                 // spacing.
-                appearance.Graphics.SortGroup.InternalStream.ExtractProcess(new double[] { tx0 - ty0, spaceAfter });
-                appearance.Graphics.SortGroup.InternalStream.SortCommand("Td\n");
+                appearance.Graphics.SortGroup.InternalStream.WriteNumbers(new double[] { tx0 - ty0, spaceAfter });
+                appearance.Graphics.SortGroup.InternalStream.WriteText("Td\n");
 
                 byte[] buffer = appFont.SortDrive(lines[i].TrimEnd(new char[] { '\r', '\n' }), false);
                 appearance.Graphics.SortGroup.InternalStream.Write(buffer, 0, buffer.Length);
 
-                appearance.Graphics.SortGroup.InternalStream.SortCommand(" Tj\n");
+                appearance.Graphics.SortGroup.InternalStream.WriteText(" Tj\n");
 
                 ty0 = tx0;
 
@@ -722,7 +722,7 @@ namespace Mivoza.Pdf.Annotations
                 spaceAfter = -appFont.Size * lineFeed;
             }
 
-            appearance.Graphics.SortGroup.InternalStream.SortCommand("ET\nEMC\n");
+            appearance.Graphics.SortGroup.InternalStream.WriteText("ET\nEMC\n");
 
             appearance.Graphics.CompressAndClose();
         }

@@ -668,7 +668,7 @@ namespace Mivoza.Pdf.Annotations
 
 
 
-            BookmarkHelper.SortCommand(appearanceStream.InternalStream, opacityCommand);
+            BookmarkHelper.WriteText(appearanceStream.InternalStream, opacityCommand);
 
 
 
@@ -698,9 +698,9 @@ namespace Mivoza.Pdf.Annotations
                 double scaleX = rect.Width / width;
                 double scaleY = rect.Height / height;
                 
-                BookmarkHelper.ExtractProcess(appearanceStream.InternalStream, new double[] { scaleY, 0, 0, scaleX });
+                BookmarkHelper.WriteNumbers(appearanceStream.InternalStream, new double[] { scaleY, 0, 0, scaleX });
 
-                BookmarkHelper.SortCommand(appearanceStream.InternalStream, "0 0 cm\n");
+                BookmarkHelper.WriteText(appearanceStream.InternalStream, "0 0 cm\n");
             }
 
 
@@ -732,20 +732,20 @@ namespace Mivoza.Pdf.Annotations
             if (this.InkColor != null && inkWidth > 0)
             {
                 int colorComponentCount = this.InkColor.WriteComponents(doubleBuffer, 0);
-                BookmarkHelper.AllocatePath(appearanceStream.InternalStream, doubleBuffer, 0, colorComponentCount, true);
+                BookmarkHelper.WriteDeviceColor(appearanceStream.InternalStream, doubleBuffer, 0, colorComponentCount, true);
 
 
 
 
 
-                BookmarkHelper.ExtractProcess(appearanceStream.InternalStream, new double[] { inkWidth });
-                BookmarkHelper.SortCommand(appearanceStream.InternalStream, "w\n");
+                BookmarkHelper.WriteNumbers(appearanceStream.InternalStream, new double[] { inkWidth });
+                BookmarkHelper.WriteText(appearanceStream.InternalStream, "w\n");
 
 
 
                 // Round joins and caps make freehand strokes look smooth and let a short stroke
                 // show with rounded ends.
-                BookmarkHelper.SortCommand(appearanceStream.InternalStream, "1 j 1 J\n");
+                BookmarkHelper.WriteText(appearanceStream.InternalStream, "1 j 1 J\n");
 
 
 
@@ -772,8 +772,8 @@ namespace Mivoza.Pdf.Annotations
                                     double startX = coordinates[0] - rect.LLX;
                                     double startY = coordinates[1] - rect.LLY;
 
-                                    BookmarkHelper.ExtractProcess(appearanceStream.InternalStream, new double[] { startX, startY });
-                                    BookmarkHelper.SortCommand(appearanceStream.InternalStream, "m\n");
+                                    BookmarkHelper.WriteNumbers(appearanceStream.InternalStream, new double[] { startX, startY });
+                                    BookmarkHelper.WriteText(appearanceStream.InternalStream, "m\n");
 
                                 }
 
@@ -785,15 +785,15 @@ namespace Mivoza.Pdf.Annotations
                                     double x = coordinates[k] - rect.LLX;
                                     double y = coordinates[k + 1] - rect.LLY;
 
-                                    BookmarkHelper.ExtractProcess(appearanceStream.InternalStream, new double[] { x, y });
-                                    BookmarkHelper.SortCommand(appearanceStream.InternalStream, "l\n");
+                                    BookmarkHelper.WriteNumbers(appearanceStream.InternalStream, new double[] { x, y });
+                                    BookmarkHelper.WriteText(appearanceStream.InternalStream, "l\n");
                                 }
 
                                 // A stroke is painted only if it has at least two points. A single
                                 // point sets a start position but draws nothing.
                                 if (coordinates.Length > 3)
                                 {
-                                    BookmarkHelper.SortCommand(appearanceStream.InternalStream, "S\n");
+                                    BookmarkHelper.WriteText(appearanceStream.InternalStream, "S\n");
                                 }
                             }
                         }

@@ -477,7 +477,7 @@ namespace Mivoza.Pdf.Annotations {
             stream[PdfCos.PdfNames.Resources] = resources;
 
             stream.InternalStream = new PdfCos.PdfBlockStream();
-            BookmarkHelper.SortCommand(stream.InternalStream, opacityPart);
+            BookmarkHelper.WriteText(stream.InternalStream, opacityPart);
 
             PdfStandardRectangle cropBox = DisableComponent;
             double width = cropBox.Width;
@@ -493,8 +493,8 @@ namespace Mivoza.Pdf.Annotations {
                 double denormalization = (cropBox.Width / width);
                 double normalization = (cropBox.Height / height);
 
-                BookmarkHelper.ExtractProcess(stream.InternalStream, new double[] { normalization, 0, 0, denormalization });
-                BookmarkHelper.SortCommand(stream.InternalStream, "0 0 cm\n");
+                BookmarkHelper.WriteNumbers(stream.InternalStream, new double[] { normalization, 0, 0, denormalization });
+                BookmarkHelper.WriteText(stream.InternalStream, "0 0 cm\n");
             }
 
             // The BBox starts at the origin. For this reason the line points below are shifted by
@@ -515,21 +515,21 @@ namespace Mivoza.Pdf.Annotations {
             // never gives a stroke operator.
             if (LineColor != null && lineWidth > 0) {
                 int n = LineColor.WriteComponents(doubleBuffer, 0);
-                BookmarkHelper.AllocatePath(stream.InternalStream, doubleBuffer, 0, n, true);
+                BookmarkHelper.WriteDeviceColor(stream.InternalStream, doubleBuffer, 0, n, true);
                 opIndex = 2;
             }
 
             if (InteriorColor != null) {
                 int n = InteriorColor.WriteComponents(doubleBuffer, 0);
-                BookmarkHelper.AllocatePath(stream.InternalStream, doubleBuffer, 0, n, false);
+                BookmarkHelper.WriteDeviceColor(stream.InternalStream, doubleBuffer, 0, n, false);
                 // This increment relies on the stroke branch having run first. Together they reach
                 // 3 only when both colors are present.
                 opIndex++;
             }
 
             if (lineWidth > 0) {
-                BookmarkHelper.ExtractProcess(stream.InternalStream, new double[] { lineWidth });
-                BookmarkHelper.SortCommand(stream.InternalStream, "w\n");
+                BookmarkHelper.WriteNumbers(stream.InternalStream, new double[] { lineWidth });
+                BookmarkHelper.WriteText(stream.InternalStream, "w\n");
             }
 
             PdfCosArray arrayRect = FormatSolution[PdfCos.PdfNames.L] as PdfCosArray;
@@ -547,10 +547,10 @@ namespace Mivoza.Pdf.Annotations {
                     PdfPoint endPoint = this.CreateEndSymbol(stream.InternalStream, point0, point1);
 
                     // Create path
-                    BookmarkHelper.ExtractProcess(stream.InternalStream, new double[] { startPoint.X, startPoint.Y });
-                    BookmarkHelper.SortCommand(stream.InternalStream, "m\n");
-                    BookmarkHelper.ExtractProcess(stream.InternalStream, new double[] { endPoint.X, endPoint.Y });
-                    BookmarkHelper.SortCommand(stream.InternalStream, "l " + opStrings[opIndex] + "\n");
+                    BookmarkHelper.WriteNumbers(stream.InternalStream, new double[] { startPoint.X, startPoint.Y });
+                    BookmarkHelper.WriteText(stream.InternalStream, "m\n");
+                    BookmarkHelper.WriteNumbers(stream.InternalStream, new double[] { endPoint.X, endPoint.Y });
+                    BookmarkHelper.WriteText(stream.InternalStream, "l " + opStrings[opIndex] + "\n");
                 }
             }
 
@@ -633,14 +633,14 @@ namespace Mivoza.Pdf.Annotations {
             double x1 = X + (v / 2) * Math.Sin(theta);
             double y1 = Y + (v / 2) * Math.Cos(theta);
 
-            BookmarkHelper.ExtractProcess(stream, new double[] { x0, y0 });
-            BookmarkHelper.SortCommand(stream, "m ");
-            BookmarkHelper.ExtractProcess(stream, new double[] { point.X, point.Y });
-            BookmarkHelper.SortCommand(stream, "l ");
-            BookmarkHelper.ExtractProcess(stream, new double[] { x1, y1 });
-            BookmarkHelper.SortCommand(stream, "l ");
+            BookmarkHelper.WriteNumbers(stream, new double[] { x0, y0 });
+            BookmarkHelper.WriteText(stream, "m ");
+            BookmarkHelper.WriteNumbers(stream, new double[] { point.X, point.Y });
+            BookmarkHelper.WriteText(stream, "l ");
+            BookmarkHelper.WriteNumbers(stream, new double[] { x1, y1 });
+            BookmarkHelper.WriteText(stream, "l ");
             if (!openArrow)
-                BookmarkHelper.SortCommand(stream, "h ");
+                BookmarkHelper.WriteText(stream, "h ");
 
             // A closed arrow returns its base point, so the line stops at the base of the
             // triangle. An open arrow returns the tip, so the line runs all the way to the
@@ -665,16 +665,16 @@ namespace Mivoza.Pdf.Annotations {
             double k = 0.552299976348877;
 
             // center: point
-            BookmarkHelper.ExtractProcess(stream, new double[] { point.X + v, point.Y });
-            BookmarkHelper.SortCommand(stream, "m\n");
-            BookmarkHelper.ExtractProcess(stream, new double[] { point.X + v, point.Y + v * k, point.X + v * k, point.Y + v, point.X, point.Y + v });
-            BookmarkHelper.SortCommand(stream, "c\n");
-            BookmarkHelper.ExtractProcess(stream, new double[] { point.X - v * k, point.Y + v, point.X - v, point.Y + v * k, point.X - v, point.Y });
-            BookmarkHelper.SortCommand(stream, "c\n");
-            BookmarkHelper.ExtractProcess(stream, new double[] { point.X - v, point.Y - v * k, point.X - v * k, point.Y - v, point.X, point.Y - v });
-            BookmarkHelper.SortCommand(stream, "c\n");
-            BookmarkHelper.ExtractProcess(stream, new double[] { point.X + v * k, point.Y - v, point.X + v, point.Y - v * k, point.X + v, point.Y });
-            BookmarkHelper.SortCommand(stream, "c\n");
+            BookmarkHelper.WriteNumbers(stream, new double[] { point.X + v, point.Y });
+            BookmarkHelper.WriteText(stream, "m\n");
+            BookmarkHelper.WriteNumbers(stream, new double[] { point.X + v, point.Y + v * k, point.X + v * k, point.Y + v, point.X, point.Y + v });
+            BookmarkHelper.WriteText(stream, "c\n");
+            BookmarkHelper.WriteNumbers(stream, new double[] { point.X - v * k, point.Y + v, point.X - v, point.Y + v * k, point.X - v, point.Y });
+            BookmarkHelper.WriteText(stream, "c\n");
+            BookmarkHelper.WriteNumbers(stream, new double[] { point.X - v, point.Y - v * k, point.X - v * k, point.Y - v, point.X, point.Y - v });
+            BookmarkHelper.WriteText(stream, "c\n");
+            BookmarkHelper.WriteNumbers(stream, new double[] { point.X + v * k, point.Y - v, point.X + v, point.Y - v * k, point.X + v, point.Y });
+            BookmarkHelper.WriteText(stream, "c\n");
 
             // The returned point lies on the circle's edge toward the other point, so the
             // connecting line does not cross the circle.

@@ -346,13 +346,13 @@ namespace Mivoza.Pdf.Annotations
 			if (BorderColor != null && borderWidth > 0)
 			{
 				int pointer = BorderColor.WriteComponents(doubleBuffer, 0);
-				BookmarkHelper.AllocatePath(appearanceStream.InternalStream, doubleBuffer, 0, pointer, true);
-				BookmarkHelper.ExtractProcess(appearanceStream.InternalStream, new double[] { borderWidth });
-				BookmarkHelper.SortCommand(appearanceStream.InternalStream, "w\n");
+				BookmarkHelper.WriteDeviceColor(appearanceStream.InternalStream, doubleBuffer, 0, pointer, true);
+				BookmarkHelper.WriteNumbers(appearanceStream.InternalStream, new double[] { borderWidth });
+				BookmarkHelper.WriteText(appearanceStream.InternalStream, "w\n");
 				// The stroke rectangle is inset by half the line width so the whole stroke stays
 				// inside the box; for a 10x4 box with width 2 it is 1 1 8 2.
-				BookmarkHelper.ExtractProcess(appearanceStream.InternalStream, new double[] { borderWidth / 2, borderWidth / 2, width - borderWidth, height - borderWidth });
-				BookmarkHelper.SortCommand(appearanceStream.InternalStream, "re S\n");
+				BookmarkHelper.WriteNumbers(appearanceStream.InternalStream, new double[] { borderWidth / 2, borderWidth / 2, width - borderWidth, height - borderWidth });
+				BookmarkHelper.WriteText(appearanceStream.InternalStream, "re S\n");
 			}
 
 			appearanceStream.InternalStream = Filter.DisconnectDomain(appearanceStream.InternalStream);

@@ -326,7 +326,7 @@ namespace Mivoza.Pdf.Annotations
 
 			stream[PdfNames.Resources] = dict;
 			stream.InternalStream = new PdfBlockStream();
-			BookmarkHelper.SortCommand(stream.InternalStream, flag);
+			BookmarkHelper.WriteText(stream.InternalStream, flag);
 
 			PdfStandardRectangle srect = this.DisableComponent;
 			double bboxWidth = srect.Width;
@@ -340,8 +340,8 @@ namespace Mivoza.Pdf.Annotations
 				bboxHeight = srect.Width;
 				double ratioW = srect.Width / bboxWidth;
 				double ratioH = srect.Height / bboxHeight;
-				BookmarkHelper.ExtractProcess(stream.InternalStream, new double[] { ratioH, 0, 0, ratioW });
-				BookmarkHelper.SortCommand(stream.InternalStream, "0 0 cm\n");
+				BookmarkHelper.WriteNumbers(stream.InternalStream, new double[] { ratioH, 0, 0, ratioW });
+				BookmarkHelper.WriteText(stream.InternalStream, "0 0 cm\n");
 			}
 
 			double[] bbox = new double[] { 0, 0, bboxWidth, bboxHeight };
@@ -363,7 +363,7 @@ namespace Mivoza.Pdf.Annotations
 					// The stroke colour is set only when a stroke will be drawn. A zero width
 					// leaves opType at 0, so the shape is filled only or not painted.
 					int count = this.LineColor.WriteComponents(this.doubleBuffer, 0);
-					BookmarkHelper.AllocatePath(stream.InternalStream, this.doubleBuffer, 0, count, true);
+					BookmarkHelper.WriteDeviceColor(stream.InternalStream, this.doubleBuffer, 0, count, true);
 
 					opType = 2;
 				}
@@ -372,14 +372,14 @@ namespace Mivoza.Pdf.Annotations
 			if (this.InteriorColor != null)
 			{
 				int count = this.InteriorColor.WriteComponents(this.doubleBuffer, 0);
-				BookmarkHelper.AllocatePath(stream.InternalStream, this.doubleBuffer, 0, count, false);
+				BookmarkHelper.WriteDeviceColor(stream.InternalStream, this.doubleBuffer, 0, count, false);
 				opType++;
 			}
 
 			if (lineWidth > 0)
 			{
-				BookmarkHelper.ExtractProcess(stream.InternalStream, new double[] { lineWidth });
-				BookmarkHelper.SortCommand(stream.InternalStream, "w\n");
+				BookmarkHelper.WriteNumbers(stream.InternalStream, new double[] { lineWidth });
+				BookmarkHelper.WriteText(stream.InternalStream, "w\n");
 			}
 
 			PdfCosArray points = this.FormatSolution[PdfNames.Vertices] as PdfCosArray;
@@ -394,8 +394,8 @@ namespace Mivoza.Pdf.Annotations
 						// lower-left corner becomes the stream origin.
 						double dx = arr[0] - srect.LLX;
 						double dy = arr[1] - srect.LLY;
-						BookmarkHelper.ExtractProcess(stream.InternalStream, new double[] { dx, dy });
-						BookmarkHelper.SortCommand(stream.InternalStream, "m\n");
+						BookmarkHelper.WriteNumbers(stream.InternalStream, new double[] { dx, dy });
+						BookmarkHelper.WriteText(stream.InternalStream, "m\n");
 					}
 
 					// Each pair after the first becomes a line segment. This assumes the array
@@ -404,8 +404,8 @@ namespace Mivoza.Pdf.Annotations
 					{
 						double dx = arr[i] - srect.LLX;
 						double dy = arr[i + 1] - srect.LLY;
-						BookmarkHelper.ExtractProcess(stream.InternalStream, new double[] { dx, dy });
-						BookmarkHelper.SortCommand(stream.InternalStream, "l\n");
+						BookmarkHelper.WriteNumbers(stream.InternalStream, new double[] { dx, dy });
+						BookmarkHelper.WriteText(stream.InternalStream, "l\n");
 					}
 
 					// The path is closed and painted only with at least two vertices. A single
@@ -416,10 +416,10 @@ namespace Mivoza.Pdf.Annotations
 						{
 							// Only polygons are closed back to their first vertex. Polylines stay
 							// open.
-							BookmarkHelper.SortCommand(stream.InternalStream, "h ");
+							BookmarkHelper.WriteText(stream.InternalStream, "h ");
 						}
 
-						BookmarkHelper.SortCommand(stream.InternalStream, strOp[opType] + "\n");
+						BookmarkHelper.WriteText(stream.InternalStream, strOp[opType] + "\n");
 					}
 				}
 			}

@@ -245,7 +245,7 @@ namespace Mivoza.Pdf.Annotations {
 			double[] matrix = DialogStream.BatchBuildIcon(bbox, angle);
 			normalAppearanceStream[PdfNames.Matrix] = new PdfCosArray(matrix);
 			normalAppearanceStream.InternalStream = new PdfBlockStream();
-			BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, extGSDictionaryOperator);
+			BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, extGSDictionaryOperator);
 
 			double borderWidth = BorderWidth;
 
@@ -254,24 +254,24 @@ namespace Mivoza.Pdf.Annotations {
 			int renderingTagIndex = 0;
 			if ((BorderColor != null) && (borderWidth > 0)) {
 				// Writes the colour operands into the shared buffer; the returned length tells
-				// AllocatePath how many of them to emit, and true selects the stroke colour.
+				// WriteDeviceColor how many of them to emit, and true selects the stroke colour.
 				int cleanDriveLogicalLength = BorderColor.WriteComponents(doubleBuffer, 0);
-				BookmarkHelper.AllocatePath(normalAppearanceStream.InternalStream, doubleBuffer, 0, cleanDriveLogicalLength, true);
+				BookmarkHelper.WriteDeviceColor(normalAppearanceStream.InternalStream, doubleBuffer, 0, cleanDriveLogicalLength, true);
 				renderingTagIndex = 2;
 			}
 
 			// The width operator is written only when it is positive, so a zero-width border emits
 			// no width operator and no stroke.
 			if (borderWidth > 0) {
-				BookmarkHelper.ExtractProcess(normalAppearanceStream.InternalStream, new double[] { borderWidth });
-				BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, "w\n");
+				BookmarkHelper.WriteNumbers(normalAppearanceStream.InternalStream, new double[] { borderWidth });
+				BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, "w\n");
 			}
 
 			// The rectangle is inset by half the stroke so the border stays inside the BBox; with
 			// width 2 on 100x40 it is 1 1 98 38 re.
-			BookmarkHelper.ExtractProcess(normalAppearanceStream.InternalStream, new double[] { (borderWidth / 2), (borderWidth / 2), (branchWidth - borderWidth), (branchHeight - borderWidth) });
-			BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, "re\n");
-			BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, renderingTags[renderingTagIndex] + "\n");
+			BookmarkHelper.WriteNumbers(normalAppearanceStream.InternalStream, new double[] { (borderWidth / 2), (borderWidth / 2), (branchWidth - borderWidth), (branchHeight - borderWidth) });
+			BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, "re\n");
+			BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, renderingTags[renderingTagIndex] + "\n");
 
 			// The content is compressed, so the Filter entry must be set to match.
 			normalAppearanceStream.InternalStream = Filter.DisconnectDomain(normalAppearanceStream.InternalStream);
@@ -327,10 +327,10 @@ namespace Mivoza.Pdf.Annotations {
 				// Scales the overlay so its size maps onto the box; a 20x10 overlay in a 100x50
 				// box gives 5 0 0 5 0 0. An overlay with zero width or height gives an infinite
 				// scale.
-				BookmarkHelper.ExtractProcess(applicationAppearanceStream.InternalStream, new double[] { (branchWidth / overlayAppearance.Width), 0, 0, (branchHeight / overlayAppearance.Height), 0, 0 });
+				BookmarkHelper.WriteNumbers(applicationAppearanceStream.InternalStream, new double[] { (branchWidth / overlayAppearance.Width), 0, 0, (branchHeight / overlayAppearance.Height), 0, 0 });
 				// The XObject name used by Do must match the key registered in the resources
 				// above.
-				BookmarkHelper.SortCommand(applicationAppearanceStream.InternalStream, " cm\n/OverlayAppearance Do");
+				BookmarkHelper.WriteText(applicationAppearanceStream.InternalStream, " cm\n/OverlayAppearance Do");
 			}
 			else {
 				// No border is drawn here, so the rectangle covers the whole box from 0 0.
@@ -343,13 +343,13 @@ namespace Mivoza.Pdf.Annotations {
 					int cleanDriveLogicalLength = OverlayInteriorColor.WriteComponents(doubleBuffer, 0);
 					// false selects the non-stroking colour, paired with the fill operator chosen
 					// below.
-					BookmarkHelper.AllocatePath(applicationAppearanceStream.InternalStream, doubleBuffer, 0, cleanDriveLogicalLength, false);
+					BookmarkHelper.WriteDeviceColor(applicationAppearanceStream.InternalStream, doubleBuffer, 0, cleanDriveLogicalLength, false);
 					renderingTagIndex++;
 				}
 
-				BookmarkHelper.ExtractProcess(applicationAppearanceStream.InternalStream, new double[] { (borderWidth / 2), (borderWidth / 2), (branchWidth - borderWidth), (branchHeight - borderWidth) });
-				BookmarkHelper.SortCommand(applicationAppearanceStream.InternalStream, "re\n");
-				BookmarkHelper.SortCommand(applicationAppearanceStream.InternalStream, renderingTags[renderingTagIndex] + "\n");
+				BookmarkHelper.WriteNumbers(applicationAppearanceStream.InternalStream, new double[] { (borderWidth / 2), (borderWidth / 2), (branchWidth - borderWidth), (branchHeight - borderWidth) });
+				BookmarkHelper.WriteText(applicationAppearanceStream.InternalStream, "re\n");
+				BookmarkHelper.WriteText(applicationAppearanceStream.InternalStream, renderingTags[renderingTagIndex] + "\n");
 			}
 			applicationAppearanceStream.InternalStream = Filter.DisconnectDomain(applicationAppearanceStream.InternalStream);
 			applicationAppearanceStream[PdfNames.Filter] = PdfNames.FlateDecode;

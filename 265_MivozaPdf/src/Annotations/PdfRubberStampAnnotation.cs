@@ -245,7 +245,7 @@ namespace Mivoza.Pdf.Annotations
             cosStrem[PdfNames.Resources] = resources;
 
             cosStrem.InternalStream = new PdfBlockStream();
-            BookmarkHelper.SortCommand(cosStrem.InternalStream, prefix);
+            BookmarkHelper.WriteText(cosStrem.InternalStream, prefix);
 
             double[] componentsCache = this.DisableComponent.BatchBuildIcon();
             // Width and height come from the rectangle corners, Abs allowing either corner order.

@@ -250,7 +250,7 @@ namespace Mivoza.Pdf.Annotations
             double[] matrix = DialogStream.BatchBuildIcon(boundingBox, rotation);
             appearanceStream[PdfNames.Matrix] = new PdfCosArray(matrix);
             appearanceStream.InternalStream = new PdfBlockStream();
-            BookmarkHelper.SortCommand(appearanceStream.InternalStream, text);
+            BookmarkHelper.WriteText(appearanceStream.InternalStream, text);
             double borderWidth = BorderWidth;
             // Index into this table: 0 draws nothing, 1 fills, 2 strokes, 3 fills and strokes. A
             // border adds 2 and an interior adds 1.
@@ -267,34 +267,34 @@ namespace Mivoza.Pdf.Annotations
             {
                 int borderComponentCount = BorderColor.WriteComponents(doubleBuffer, 0);
                 // The final true sets the stroke color, while the false below sets the fill color.
-                BookmarkHelper.AllocatePath(appearanceStream.InternalStream, doubleBuffer, 0, borderComponentCount, true);
+                BookmarkHelper.WriteDeviceColor(appearanceStream.InternalStream, doubleBuffer, 0, borderComponentCount, true);
                 operatorIndex = 2;
             }
             if (InteriorColor != null)
             {
                 int interiorComponentCount = InteriorColor.WriteComponents(doubleBuffer, 0);
-                BookmarkHelper.AllocatePath(appearanceStream.InternalStream, doubleBuffer, 0, interiorComponentCount, false);
+                BookmarkHelper.WriteDeviceColor(appearanceStream.InternalStream, doubleBuffer, 0, interiorComponentCount, false);
                 operatorIndex++;
             }
             if (borderWidth > 0.0)
             {
-                BookmarkHelper.ExtractProcess(appearanceStream.InternalStream, new double[]
+                BookmarkHelper.WriteNumbers(appearanceStream.InternalStream, new double[]
                 {
                     borderWidth
                 });
-                BookmarkHelper.SortCommand(appearanceStream.InternalStream, "w\n");
+                BookmarkHelper.WriteText(appearanceStream.InternalStream, "w\n");
             }
             // The rectangle is moved in by half the border width so the stroke fits inside the
             // box; with width 2 on 100 by 40, it is drawn at 1,1 with size 98 by 38.
-            BookmarkHelper.ExtractProcess(appearanceStream.InternalStream, new double[]
+            BookmarkHelper.WriteNumbers(appearanceStream.InternalStream, new double[]
             {
                 borderWidth / 2.0,
                 borderWidth / 2.0,
                 width - borderWidth,
                 height - borderWidth
             });
-            BookmarkHelper.SortCommand(appearanceStream.InternalStream, "re\n");
-            BookmarkHelper.SortCommand(appearanceStream.InternalStream, array[operatorIndex] + "\n");
+            BookmarkHelper.WriteText(appearanceStream.InternalStream, "re\n");
+            BookmarkHelper.WriteText(appearanceStream.InternalStream, array[operatorIndex] + "\n");
             // The content is compressed only after everything has been written, and /Filter is set
             // to match.
             appearanceStream.InternalStream = Filter.DisconnectDomain(appearanceStream.InternalStream);

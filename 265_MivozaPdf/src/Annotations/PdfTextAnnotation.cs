@@ -462,81 +462,81 @@ namespace Mivoza.Pdf.Annotations
             double[] arguments = new double[] { 0, 0, 20, 20 };
             normalAppearanceStream[PdfNames.BBox] = new PdfCosArray(arguments);
             normalAppearanceStream.InternalStream = new PdfBlockStream();
-            BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, constraint);
+            BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, constraint);
             // The outline colour is written as the stroking colour (last argument true) before any
             // icon path, so the icon's S and B operators use it; OutlineColor never returns null,
             // so this step always runs.
             int dataSourceSize = OutlineColor.WriteComponents(doubleBuffer, 0);
-            BookmarkHelper.AllocatePath(normalAppearanceStream.InternalStream, doubleBuffer, 0, dataSourceSize, true);
+            BookmarkHelper.WriteDeviceColor(normalAppearanceStream.InternalStream, doubleBuffer, 0, dataSourceSize, true);
             // The fill colour is only emitted when a C entry exists; without it the icon's f and B
             // operators fall back to the default fill colour of the graphics state.
             if (InteriorColor != null)
             {
                 dataSourceSize = InteriorColor.WriteComponents(doubleBuffer, 0);
-                BookmarkHelper.AllocatePath(normalAppearanceStream.InternalStream, doubleBuffer, 0, dataSourceSize, false);
+                BookmarkHelper.WriteDeviceColor(normalAppearanceStream.InternalStream, doubleBuffer, 0, dataSourceSize, false);
             }
             // Icon names that match none of these branches get an appearance that sets colours and
             // opacity but draws nothing.
             string iconName = IconName;
             if (iconName == "Check")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, checkIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, checkIcon);
             }
             else if (iconName == "Circle")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, circleIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, circleIcon);
             }
             else if (iconName == "Comment" || iconName == "Comments")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, commentIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, commentIcon);
             }
             else if (iconName == "Cross")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, crossIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, crossIcon);
             }
             else if (iconName == "Help")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, helpIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, helpIcon);
             }
             else if (iconName == "Insert")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, insertIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, insertIcon);
             }
             else if (iconName == "Key")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, keyIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, keyIcon);
             }
             else if (iconName == "NewParagraph")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, newParagraphIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, newParagraphIcon);
             }
             else if (iconName == "Note")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, noteIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, noteIcon);
             }
             else if (iconName == "Paragraph")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, paragraphIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, paragraphIcon);
             }
             else if (iconName == "RightArrow")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, rightArrowIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, rightArrowIcon);
             }
             else if (iconName == "RightPointer")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, rightPointerIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, rightPointerIcon);
             }
             else if (iconName == "Star")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, starIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, starIcon);
             }
             else if (iconName == "UpArrow")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, upArrowIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, upArrowIcon);
             }
             else if (iconName == "UpLeftArrow")
             {
-                BookmarkHelper.SortCommand(normalAppearanceStream.InternalStream, upLeftArrowIcon);
+                BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, upLeftArrowIcon);
             }
             // The content stream is compressed and the Filter entry set to match; the two lines
             // must stay together, or readers will decode the stream wrongly.

@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.Core
 
         private static void WriteHeader(PdfWriteContext context)
         {
-            BookmarkHelper.SortCommand(context.DisconnectDomain, "%PDF-1.7\n");
+            BookmarkHelper.WriteText(context.DisconnectDomain, "%PDF-1.7\n");
             // A comment with bytes above 127 marks the file as binary.
             context.DisconnectDomain.Write(new byte[] { (byte)'%', 0xE2, 0xE3, 0xCF, 0xD3, (byte)'\n' }, 0, 6);
         }
@@ -260,7 +260,7 @@ namespace Mivoza.Pdf.Core
                 else
                     sb.Append("0000000000 65535 f \n");
             }
-            BookmarkHelper.SortCommand(output, sb.ToString());
+            BookmarkHelper.WriteText(output, sb.ToString());
 
             var trailer = new PdfCosDictionary();
             trailer[PdfNames.Size] = new PdfCosNumber(size);
@@ -271,11 +271,11 @@ namespace Mivoza.Pdf.Core
                 trailer[PdfNames.Encrypt] = encrypt;
             if (id != null)
                 trailer[PdfNames.ID] = new PdfCosArray(new PdfCosString(id), new PdfCosString(id));
-            BookmarkHelper.SortCommand(output, "trailer\n");
+            BookmarkHelper.WriteText(output, "trailer\n");
             // Strings in the trailer are never encrypted.
             var clear = new ConditionInvoker(PdfVersion.Version17, output, new XmlFile(), false);
             trailer.Write(clear, 0);
-            BookmarkHelper.SortCommand(output, "\nstartxref\n" + xrefOffset + "\n%%EOF\n");
+            BookmarkHelper.WriteText(output, "\nstartxref\n" + xrefOffset + "\n%%EOF\n");
         }
 
         /// <summary>

@@ -43,15 +43,15 @@ namespace Mivoza.Pdf.Core
         }
             // Content stream operators, written to this stream by the appearance builders.
 
-        internal void SortCommand(string text) => Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(this, text);
+        internal void WriteText(string text) => Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(this, text);
 
-        internal void ExtractProcess(double[] values) => Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(this, values);
+        internal void WriteNumbers(double[] values) => Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(this, values);
 
         private void Op(string op, params double[] operands)
         {
             if (operands.Length > 0)
-                ExtractProcess(operands);
-            SortCommand(op + "\n");
+                WriteNumbers(operands);
+            WriteText(op + "\n");
         }
 
         /// <summary>m</summary>
@@ -79,23 +79,23 @@ namespace Mivoza.Pdf.Core
         internal void DetachMethod() => Op("f");
 
         /// <summary>CS</summary>
-        internal void BuildStream(string colorSpaceName) => SortCommand(colorSpaceName + " CS\n");
+        internal void BuildStream(string colorSpaceName) => WriteText(colorSpaceName + " CS\n");
 
         /// <summary>cs</summary>
-        internal void ConnectPackage(string colorSpaceName) => SortCommand(colorSpaceName + " cs\n");
+        internal void ConnectPackage(string colorSpaceName) => WriteText(colorSpaceName + " cs\n");
 
         /// <summary>SC: stroke color components.</summary>
         internal void SearchIcon(Mivoza.Pdf.Graphics.PdfColorSpace colorSpace, double[] components, int offset, int count)
         {
-            Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(this, components, offset, count);
-            SortCommand(colorSpace.OrderTemplate + "\n");
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(this, components, offset, count);
+            WriteText(colorSpace.OrderTemplate + "\n");
         }
 
         /// <summary>sc: fill color components.</summary>
         internal void AddWindow(Mivoza.Pdf.Graphics.PdfColorSpace colorSpace, double[] components, int offset, int count)
         {
-            Mivoza.Pdf.NETStandard.BookmarkHelper.ExtractProcess(this, components, offset, count);
-            SortCommand(colorSpace.ShowAddin + "\n");
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(this, components, offset, count);
+            WriteText(colorSpace.ShowAddin + "\n");
         }
     }
 }

@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Forms
 
             // The text is wrapped in /Tx BMC ... EMC, the marked-content block that viewers
             // regenerate for variable text.
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "/Tx BMC\nBT\n");
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "/Tx BMC\nBT\n");
 
             string appearanceFontData = ResolveDeployment(font, TextColor);
 
@@ -163,8 +163,8 @@ namespace Mivoza.Pdf.Forms
                 font.Size = 0;
             }
 
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, appearanceFontData);
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "\n");
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, appearanceFontData);
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "\n");
 
             // Half of the height left after subtracting the font metric centers the text
             // vertically. For example, a height of 20 and a metric of 12 give 4; a negative result
@@ -180,14 +180,14 @@ namespace Mivoza.Pdf.Forms
             // keeps text off the edge.
             double textBottom = Math.Max(offset[0] * 2.0, 2);
 
-            BookmarkHelper.ExtractProcess(appearance.Graphics.SortGroup.InternalStream, new double[] { textBottom, textLeft });
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "Td\n");
+            BookmarkHelper.WriteNumbers(appearance.Graphics.SortGroup.InternalStream, new double[] { textBottom, textLeft });
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "Td\n");
 
             byte[] textData = font.SortDrive(itemValue, false);
             appearance.Graphics.SortGroup.InternalStream.Write(textData, 0, textData.Length);
 
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, " Tj\n");
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "ET\nEMC\n");
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, " Tj\n");
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "ET\nEMC\n");
             // Nothing may be written to the stream after this call.
             appearance.Graphics.CompressAndClose();
         }

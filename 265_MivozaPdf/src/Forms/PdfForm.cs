@@ -710,7 +710,7 @@ namespace Mivoza.Pdf.Forms
             ConditionInvoker dbOut = new ConditionInvoker(PdfVersion.LatestPdfVersion, stream, new XmlFile(), false);
             dbOut.RemovePlugin = new long[2];
 
-            Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(stream, "%FDF-1.2\n");
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(stream, "%FDF-1.2\n");
 
             PdfCosDictionaryContainer outputStreamDictionary = new PdfCosDictionaryContainer();
             long outputStreamDictionaryInd = outputStreamDictionary.FreeSolution(dbOut, 1);
@@ -740,7 +740,7 @@ namespace Mivoza.Pdf.Forms
             outputStreamDictionary[PdfNames.FDF] = fdfDictionary;
             outputStreamDictionary.DetachPlugin(dbOut, 1);
 
-            Mivoza.Pdf.NETStandard.BookmarkHelper.SortCommand(stream, "trailer\n<</Root 1 0 R>>\n");
+            Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(stream, "trailer\n<</Root 1 0 R>>\n");
             stream.Flush();
         }
 

@@ -162,7 +162,7 @@ namespace Mivoza.Pdf.Forms
             }
 
             // Begin MC.
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "/Tx BMC\n");
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "/Tx BMC\n");
 
             // Draw selected items background.
             int[] selected = this.ShowGroup.SelectedIndexes;
@@ -188,13 +188,13 @@ namespace Mivoza.Pdf.Forms
             }
 
             // Begin text.
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "BT\n");
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "BT\n");
 
             // Set text color.
             string foreColorOperator = this.ResolveDeployment(Font, this.TextColor);
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, foreColorOperator);
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, foreColorOperator);
 
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "\n");
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "\n");
 
             // Write text.
             double fontVerOffset = startedLine;
@@ -204,18 +204,18 @@ namespace Mivoza.Pdf.Forms
 
             for (int i = startItemIndex; i <= endItemIndex; i++)
             {
-                BookmarkHelper.ExtractProcess(appearance.Graphics.SortGroup.InternalStream, new double[] { fontHorOffset, fontVerOffset });
-                BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "Td\n");
+                BookmarkHelper.WriteNumbers(appearance.Graphics.SortGroup.InternalStream, new double[] { fontHorOffset, fontVerOffset });
+                BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "Td\n");
                 // Write string command.
                 byte[] line = this.Font.SortDrive(ShowGroup.Items[i].Name, false);
                 appearance.Graphics.SortGroup.InternalStream.Write(line, 0, line.Length);
-                BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, " Tj\n");
+                BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, " Tj\n");
                 fontHorOffset = 0;
                 fontVerOffset = -Font.Size * lineHeight;
             }
 
             // End text and MC.
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "ET\nEMC\n");
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "ET\nEMC\n");
 
             // The stream is finished here; nothing may be written to this appearance after this
             // call.

@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.Forms
 
             // The text is wrapped in a marked-content Tx section, with text rendering mode 0 and
             // character spacing 0.
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "/Tx BMC\nBT\n0 Tr\n0 Tc\n");
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "/Tx BMC\nBT\n0 Tr\n0 Tc\n");
 
             textOperators = ResolveDeployment(annotationFont, TextColor);
 
@@ -256,8 +256,8 @@ namespace Mivoza.Pdf.Forms
                 textOperators = ResolveDeployment(annotationFont, TextColor);
             }
 
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, textOperators);
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "\n");
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, textOperators);
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "\n");
 
             bool hasXfa = Field.Form != null ? Field.Form.CosDictionary[PdfNames.XFA] != null : false;
 
@@ -348,8 +348,8 @@ namespace Mivoza.Pdf.Forms
                     {
                         annotationFont.Size = (annotationFont.Size * height) / spaceX;
                         textOperators = ResolveDeployment(annotationFont, TextColor);
-                        BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, textOperators);
-                        BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "\n");
+                        BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, textOperators);
+                        BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "\n");
 
                         if (Field.Form == null || Field.Form.FormFillOptions.PaddingForMultilineTextBoxFields && !fontSizeNotSet)
                         {
@@ -382,12 +382,12 @@ namespace Mivoza.Pdf.Forms
                             break;
                     }
 
-                    BookmarkHelper.ExtractProcess(appearance.Graphics.SortGroup.InternalStream, new double[] { x1 - deltaX, deltaY });
-                    BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "Td\n");
+                    BookmarkHelper.WriteNumbers(appearance.Graphics.SortGroup.InternalStream, new double[] { x1 - deltaX, deltaY });
+                    BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "Td\n");
                     // Trailing CR/LF left by wrapping are dropped so they are not drawn as glyphs.
                     byte[] rawData = annotationFont.SortDrive(textLines[i].TrimEnd(new char[] { '\r', '\n' }), false);
                     appearance.Graphics.SortGroup.InternalStream.Write(rawData, 0, rawData.Length);
-                    BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, " Tj\n");
+                    BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, " Tj\n");
 
                     deltaX = x1;
                     deltaY = -annotationFont.Size * lineHeight;
@@ -423,11 +423,11 @@ namespace Mivoza.Pdf.Forms
                     double currentPosition = (startOffsetIndex + index) * comboBoxCharacterWidth + (comboBoxCharacterWidth - textWidth) / 2;
                     double positionOffset = currentPosition - prevPosition;
 
-                    BookmarkHelper.ExtractProcess(appearance.Graphics.SortGroup.InternalStream, new double[] { positionOffset, deltaY });
-                    BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "Td\n");
+                    BookmarkHelper.WriteNumbers(appearance.Graphics.SortGroup.InternalStream, new double[] { positionOffset, deltaY });
+                    BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "Td\n");
                     byte[] rawData = annotationFont.SortDrive(textToAdd.Substring(index, 1), false);
                     appearance.Graphics.SortGroup.InternalStream.Write(rawData, 0, rawData.Length);
-                    BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, " Tj\n");
+                    BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, " Tj\n");
 
                     prevPosition = currentPosition;
                     deltaY = 0;
@@ -444,7 +444,7 @@ namespace Mivoza.Pdf.Forms
                 }
             }
 
-            BookmarkHelper.SortCommand(appearance.Graphics.SortGroup.InternalStream, "ET\nEMC\n");
+            BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "ET\nEMC\n");
             appearance.Graphics.CompressAndClose();
         }
     }

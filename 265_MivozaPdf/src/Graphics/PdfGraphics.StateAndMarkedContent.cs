@@ -47,18 +47,18 @@ namespace Mivoza.Pdf.Graphics
             Stream output = SortGroup.InternalStream ?? (SortGroup.InternalStream = new PdfBlockStream());
             if (properties == null)
             {
-                BookmarkHelper.SortCommand(output, tag + " BMC\n");
+                BookmarkHelper.WriteText(output, tag + " BMC\n");
             }
             else
             {
-                BookmarkHelper.SortCommand(output, tag + " ");
+                BookmarkHelper.WriteText(output, tag + " ");
                 MemoryStream ms = new MemoryStream();
                 PdfWriteContext ctx = new PdfWriteContext(PdfVersion.V1R7, ms, null, false);
                 properties.DetachPlugin(ctx, 0);
                 ctx.OutputStream.Flush();
                 byte[] b = ms.ToArray();
                 output.Write(b, 0, b.Length);
-                BookmarkHelper.SortCommand(output, " BDC\n");
+                BookmarkHelper.WriteText(output, " BDC\n");
             }
             MarkedContentOpened();
         }

@@ -56,8 +56,8 @@ namespace Mivoza.Pdf.Graphics
         private void Op(string op, params double[] operands)
         {
             if (operands.Length > 0)
-                BookmarkHelper.ExtractProcess(Output, operands);
-            BookmarkHelper.SortCommand(Output, op + "\n");
+                BookmarkHelper.WriteNumbers(Output, operands);
+            BookmarkHelper.WriteText(Output, op + "\n");
         }
 
         /// <summary>Resets the drawing (the page graphics starts a new content stream).</summary>
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Graphics
         public void SetExtendedGraphicState(PdfExtendedGraphicState extendedGraphicState)
         {
             string name = graphicsContainer.AddGraphicsStateResource(extendedGraphicState);
-            BookmarkHelper.SortCommand(Output, name + " gs\n");
+            BookmarkHelper.WriteText(Output, name + " gs\n");
         }
 
         /// <summary>Intersects the clipping area with the rectangle.</summary>
@@ -262,7 +262,7 @@ namespace Mivoza.Pdf.Graphics
             }
             // The image space is the unit square with y up; in this y-down space it is flipped.
             Op("cm", sx, 0, 0, sy, tx, ty);
-            BookmarkHelper.SortCommand(Output, name + " Do\n");
+            BookmarkHelper.WriteText(Output, name + " Do\n");
             RestoreGraphicsState();
             return new PdfSize(width, height);
         }
@@ -277,7 +277,7 @@ namespace Mivoza.Pdf.Graphics
             SaveGraphicsState();
             // The form's content is y-up with its origin at the bottom left.
             Op("cm", sx, 0, 0, -sy, x, y + height);
-            BookmarkHelper.SortCommand(Output, name + " Do\n");
+            BookmarkHelper.WriteText(Output, name + " Do\n");
             RestoreGraphicsState();
         }
 
@@ -349,7 +349,7 @@ namespace Mivoza.Pdf.Graphics
             SetPen(appearance.Pen);
             SetBrush(appearance.Brush);
             Op("BT");
-            BookmarkHelper.SortCommand(Output, fontName + " ");
+            BookmarkHelper.WriteText(Output, fontName + " ");
             Op("Tf", font.Size);
             // A brush without a colour paints nothing: with no pen the text is invisible (a hidden text layer).
             int mode = font.TextRenderingMode != PdfTextRenderingMode.Default ? (int)font.TextRenderingMode
@@ -371,7 +371,7 @@ namespace Mivoza.Pdf.Graphics
                 Op("Tm", 1, 0, 0, -1, x, baseline);
                 byte[] operand = font.SortDrive(line, false);
                 Output.Write(operand, 0, operand.Length);
-                BookmarkHelper.SortCommand(Output, " Tj\n");
+                BookmarkHelper.WriteText(Output, " Tj\n");
             }
             Op("ET");
             RestoreGraphicsState();
@@ -389,7 +389,7 @@ namespace Mivoza.Pdf.Graphics
         public void BeginArtifactMarkedContent()
         {
             markedContentDepth++;
-            BookmarkHelper.SortCommand(Output, "/Artifact BMC\n");
+            BookmarkHelper.WriteText(Output, "/Artifact BMC\n");
         }
 
         public void EndMarkedContent()
@@ -408,7 +408,7 @@ namespace Mivoza.Pdf.Graphics
             int mcid = nextMarkedContentId++;
             graphicsContainer.MapMarkedContentIdentifierToStructureElement(mcid, structureElement);
             markedContentDepth++;
-            BookmarkHelper.SortCommand(Output, structureElement.Type + " <</MCID " + mcid + ">> BDC\n");
+            BookmarkHelper.WriteText(Output, structureElement.Type + " <</MCID " + mcid + ">> BDC\n");
         }
 
         public void EndStructureElement() => EndMarkedContent();

@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Graphics {
             _restoreStateStreamObject.InternalStream = new PdfBlockStream();
             _restoreStateStreamObject.AddPlugin = true;
 
-            BookmarkHelper.SortCommand(_restoreStateStreamObject.InternalStream, " Q\n");
+            BookmarkHelper.WriteText(_restoreStateStreamObject.InternalStream, " Q\n");
         }
 
         internal PdfCosStream SaveStateStream {
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Graphics {
             // add clip area object to page content objects
             _currentStreamObject.InternalStream.Position = 0;
             _currentStreamObject.InternalStream.SetLength(0);
-            BookmarkHelper.SortCommand(_currentStreamObject.InternalStream, " q\n");
+            BookmarkHelper.WriteText(_currentStreamObject.InternalStream, " q\n");
 
             // The page rotation is passed along with the rectangle so the clip is written to match
             // the rotated page.
@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.Graphics {
             _restoreStateStreamObject.InternalStream = new PdfBlockStream();
             _restoreStateStreamObject.AddPlugin = true;
 
-            BookmarkHelper.SortCommand(_restoreStateStreamObject.InternalStream, " Q\n");
+            BookmarkHelper.WriteText(_restoreStateStreamObject.InternalStream, " Q\n");
 
             // The order must stay save state and clip, then drawing, then restore, so the q and Q
             // operators bracket the drawing.

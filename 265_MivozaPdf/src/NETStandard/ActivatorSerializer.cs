@@ -93,13 +93,13 @@ namespace Mivoza.Pdf.NETStandard
 
                         // The Do operator is written again after the XObject stream has been
                         // edited in place, so the page keeps referencing the same name.
-                        BookmarkHelper.SortCommand(outputStream, xObjectName.Value + " Do\n"); 
+                        BookmarkHelper.WriteText(outputStream, xObjectName.Value + " Do\n"); 
                     }
                     else if(subtype == "/Form")
                     {
                         RedactForm(graphicsState.Peek(), context as FileType, xObject);
 
-                        BookmarkHelper.SortCommand(outputStream, xObjectName.Value + " Do\n");
+                        BookmarkHelper.WriteText(outputStream, xObjectName.Value + " Do\n");
                     }
                 }
 
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.NETStandard
 
                 pdfCosArray.DetachPlugin(writer, 0);
 
-                BookmarkHelper.SortCommand(outputStream, "TJ\n");
+                BookmarkHelper.WriteText(outputStream, "TJ\n");
             }
             else
             {
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.NETStandard
         {
              // The leading newline keeps the rebuilt array from running into the preceding
              // operator's bytes.
-             BookmarkHelper.SortCommand(outputStream, "\n");
+             BookmarkHelper.WriteText(outputStream, "\n");
 
              PdfCosArray newArray = new PdfCosArray();
 
@@ -241,7 +241,7 @@ namespace Mivoza.Pdf.NETStandard
 
             newArray.DetachPlugin(writer, 0);
 
-            BookmarkHelper.SortCommand(outputStream, "TJ\n");
+            BookmarkHelper.WriteText(outputStream, "TJ\n");
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.NETStandard
     internal static class BookmarkHelper
     {
         /// <summary>Writes the text as single bytes (PDF content is 8-bit).</summary>
-        internal static void SortCommand(Stream stream, string text)
+        internal static void WriteText(Stream stream, string text)
         {
             if (string.IsNullOrEmpty(text))
                 return;
@@ -27,27 +27,27 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>Writes each number followed by a space.</summary>
-        internal static void ExtractProcess(Stream stream, params double[] values)
+        internal static void WriteNumbers(Stream stream, params double[] values)
         {
-            ExtractProcess(stream, values, 0, values.Length);
+            WriteNumbers(stream, values, 0, values.Length);
         }
 
-        internal static void ExtractProcess(Stream stream, double value)
+        internal static void WriteNumbers(Stream stream, double value)
         {
-            SortCommand(stream, FormatNumber(value) + " ");
+            WriteText(stream, FormatNumber(value) + " ");
         }
 
-        internal static void ExtractProcess(Stream stream, double[] values, int count)
+        internal static void WriteNumbers(Stream stream, double[] values, int count)
         {
-            ExtractProcess(stream, values, 0, count);
+            WriteNumbers(stream, values, 0, count);
         }
 
-        internal static void ExtractProcess(Stream stream, double[] values, int offset, int count)
+        internal static void WriteNumbers(Stream stream, double[] values, int offset, int count)
         {
             var sb = new StringBuilder();
             for (int i = offset; i < offset + count; i++)
                 sb.Append(FormatNumber(values[i])).Append(' ');
-            SortCommand(stream, sb.ToString());
+            WriteText(stream, sb.ToString());
         }
 
         /// <summary>Writes each integer followed by a space.</summary>
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.NETStandard
             var sb = new StringBuilder();
             foreach (long v in values)
                 sb.Append(v.ToString(CultureInfo.InvariantCulture)).Append(' ');
-            SortCommand(stream, sb.ToString());
+            WriteText(stream, sb.ToString());
         }
 
         internal static void DeleteBuilder(Stream stream, int value)
@@ -68,9 +68,9 @@ namespace Mivoza.Pdf.NETStandard
         /// Writes color components and the device color operator that fits their count: G, RG or K
         /// for stroking, g, rg or k for filling.
         /// </summary>
-        internal static void AllocatePath(Stream stream, double[] values, int offset, int count, bool stroke)
+        internal static void WriteDeviceColor(Stream stream, double[] values, int offset, int count, bool stroke)
         {
-            ExtractProcess(stream, values, offset, count);
+            WriteNumbers(stream, values, offset, count);
             string op;
             switch (count)
             {
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.NETStandard
                 case 4: op = "k"; break;
                 default: op = "sc"; break;
             }
-            SortCommand(stream, (stroke ? op.ToUpperInvariant() : op) + "\n");
+            WriteText(stream, (stroke ? op.ToUpperInvariant() : op) + "\n");
         }
     }
 }

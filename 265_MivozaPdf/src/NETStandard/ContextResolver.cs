@@ -805,9 +805,9 @@ namespace Mivoza.Pdf.NETStandard
 
                 // The q/Q pair around the cm and Do keeps the added transform from leaking into
                 // content drawn later on the page.
-                BookmarkHelper.SortCommand(activeSyncObject, "q ");
-                BookmarkHelper.ExtractProcess(activeSyncObject, new[] { mx0, 0, 0, my0, mx, my });
-                BookmarkHelper.SortCommand(activeSyncObject, " cm ");
+                BookmarkHelper.WriteText(activeSyncObject, "q ");
+                BookmarkHelper.WriteNumbers(activeSyncObject, new[] { mx0, 0, 0, my0, mx, my });
+                BookmarkHelper.WriteText(activeSyncObject, " cm ");
 
                 // The loop picks the first free /AnN name in the XObject resources, so an existing
                 // entry is never replaced. The stream is registered under that name only after the
@@ -820,7 +820,7 @@ namespace Mivoza.Pdf.NETStandard
                     nm = "/An" + nmID.ToString();
                 }
 
-                BookmarkHelper.SortCommand(activeSyncObject, nm + " Do Q\n");
+                BookmarkHelper.WriteText(activeSyncObject, nm + " Do Q\n");
                 nXObj[nm] = n;
             }
         }

@@ -332,56 +332,56 @@ namespace Mivoza.Pdf.NETStandard {
         /// </summary>
         internal static void UncheckTreeNode(Stream addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength, int outputCache) {
             if (outputCache == 0) {
-                BookmarkHelper.SortCommand(addressPosition, "1 0 0 1 ");
-                BookmarkHelper.ExtractProcess(addressPosition, new[] { activeWrapper, handlerLength });
-                BookmarkHelper.SortCommand(addressPosition, "cm\n");
-                BookmarkHelper.SortCommand(addressPosition, "1 0 0 -1 0 0 cm\n");
+                BookmarkHelper.WriteText(addressPosition, "1 0 0 1 ");
+                BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper, handlerLength });
+                BookmarkHelper.WriteText(addressPosition, "cm\n");
+                BookmarkHelper.WriteText(addressPosition, "1 0 0 -1 0 0 cm\n");
             }
 
             if (outputCache == 90) {
-                BookmarkHelper.SortCommand(addressPosition, "1 0 0 1 ");
-                BookmarkHelper.ExtractProcess(addressPosition, new[] { activeWrapper, activeSyncObject });
-                BookmarkHelper.SortCommand(addressPosition, "cm\n");
-                BookmarkHelper.SortCommand(addressPosition, "0 1 -1 0 0 0 cm\n");
-                BookmarkHelper.SortCommand(addressPosition, "1 0 0 -1 0 0 cm\n");
+                BookmarkHelper.WriteText(addressPosition, "1 0 0 1 ");
+                BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper, activeSyncObject });
+                BookmarkHelper.WriteText(addressPosition, "cm\n");
+                BookmarkHelper.WriteText(addressPosition, "0 1 -1 0 0 0 cm\n");
+                BookmarkHelper.WriteText(addressPosition, "1 0 0 -1 0 0 cm\n");
             }
 
             if (outputCache == 180) {
-                BookmarkHelper.SortCommand(addressPosition, "1 0 0 1 ");
-                BookmarkHelper.ExtractProcess(addressPosition, new[] { previousValues, activeSyncObject });
-                BookmarkHelper.SortCommand(addressPosition, "cm\n");
+                BookmarkHelper.WriteText(addressPosition, "1 0 0 1 ");
+                BookmarkHelper.WriteNumbers(addressPosition, new[] { previousValues, activeSyncObject });
+                BookmarkHelper.WriteText(addressPosition, "cm\n");
                 // At 180 the X axis is mirrored and no separate Y flip is written. Together with
                 // the chosen origin, this gives the same y-down orientation as the other cases.
-                BookmarkHelper.SortCommand(addressPosition, "-1 0 0 1 0 0 cm\n");
+                BookmarkHelper.WriteText(addressPosition, "-1 0 0 1 0 0 cm\n");
             }
 
             if (outputCache == 270 || outputCache == -90) {
-                BookmarkHelper.SortCommand(addressPosition, "1 0 0 1 ");
-                BookmarkHelper.ExtractProcess(addressPosition, new[] { previousValues, handlerLength });
-                BookmarkHelper.SortCommand(addressPosition, "cm\n");
-                BookmarkHelper.SortCommand(addressPosition, "0 -1 1 0 0 0 cm\n");
-                BookmarkHelper.SortCommand(addressPosition, "1 0 0 -1 0 0 cm\n");
+                BookmarkHelper.WriteText(addressPosition, "1 0 0 1 ");
+                BookmarkHelper.WriteNumbers(addressPosition, new[] { previousValues, handlerLength });
+                BookmarkHelper.WriteText(addressPosition, "cm\n");
+                BookmarkHelper.WriteText(addressPosition, "0 -1 1 0 0 0 cm\n");
+                BookmarkHelper.WriteText(addressPosition, "1 0 0 -1 0 0 cm\n");
             }
         }
 
         internal static void DisposeAddin(Stream addressPosition, double activeWrapper) {
-            BookmarkHelper.ExtractProcess(addressPosition, new[] { activeWrapper });
-            BookmarkHelper.SortCommand(addressPosition, "w\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper });
+            BookmarkHelper.WriteText(addressPosition, "w\n");
         }
 
         internal static void SortAspect(Stream addressPosition, double activeWrapper) {
-            BookmarkHelper.ExtractProcess(addressPosition, new[] { activeWrapper });
-            BookmarkHelper.SortCommand(addressPosition, "M\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper });
+            BookmarkHelper.WriteText(addressPosition, "M\n");
         }
 
         internal static void CleanDrive(Stream addressPosition, int activeWrapper) {
-            BookmarkHelper.ExtractProcess(addressPosition, new double[] { activeWrapper });
-            BookmarkHelper.SortCommand(addressPosition, "J\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper });
+            BookmarkHelper.WriteText(addressPosition, "J\n");
         }
 
         internal static void ResolveOptions(Stream addressPosition, int activeWrapper) {
-            BookmarkHelper.ExtractProcess(addressPosition, new double[] { activeWrapper });
-            BookmarkHelper.SortCommand(addressPosition, "j\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper });
+            BookmarkHelper.WriteText(addressPosition, "j\n");
         }
 
         /// <summary>
@@ -390,38 +390,38 @@ namespace Mivoza.Pdf.NETStandard {
         /// </summary>
         internal static void ConnectProcess(Stream addressPosition, double[] activeWrapper, double activeSyncObject) {
             if (activeWrapper == null) {
-                BookmarkHelper.SortCommand(addressPosition, "[] 0 d\n");
+                BookmarkHelper.WriteText(addressPosition, "[] 0 d\n");
                 return;
             }
 
-            BookmarkHelper.SortCommand(addressPosition, "[");
-            BookmarkHelper.ExtractProcess(addressPosition, activeWrapper);
-            BookmarkHelper.SortCommand(addressPosition, "] ");
-            BookmarkHelper.ExtractProcess(addressPosition, new[] { activeSyncObject });
-            BookmarkHelper.SortCommand(addressPosition, "d\n");
+            BookmarkHelper.WriteText(addressPosition, "[");
+            BookmarkHelper.WriteNumbers(addressPosition, activeWrapper);
+            BookmarkHelper.WriteText(addressPosition, "] ");
+            BookmarkHelper.WriteNumbers(addressPosition, new[] { activeSyncObject });
+            BookmarkHelper.WriteText(addressPosition, "d\n");
         }
 
         internal static void OrderTemplate(Stream addressPosition,
                                   double activeWrapper, double activeSyncObject, double previousValues,
                                   double handlerLength, double outputCache, double nextColor) {
-            BookmarkHelper.ExtractProcess(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength, outputCache, nextColor });
-            BookmarkHelper.SortCommand(addressPosition, "cm\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength, outputCache, nextColor });
+            BookmarkHelper.WriteText(addressPosition, "cm\n");
         }
 
         internal static void ShowAddin(Stream addressPosition, string activeWrapper) {
-            BookmarkHelper.SortCommand(addressPosition, activeWrapper);
-            BookmarkHelper.SortCommand(addressPosition, " gs\n");
+            BookmarkHelper.WriteText(addressPosition, activeWrapper);
+            BookmarkHelper.WriteText(addressPosition, " gs\n");
         }
 
         /// <summary>
         /// Each q must be balanced by a later Q (OrderDockingPane) in the same stream.
         /// </summary>
         internal static void SortDrive(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "q\n");
+            BookmarkHelper.WriteText(addressPosition, "q\n");
         }
 
         internal static void OrderDockingPane(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "Q\n");
+            BookmarkHelper.WriteText(addressPosition, "Q\n");
         }
 
         /// <summary>
@@ -429,29 +429,29 @@ namespace Mivoza.Pdf.NETStandard {
         /// n. The clip takes effect only once the path is painted or ended.
         /// </summary>
         internal static void OrderForm(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "W\nn\n");
+            BookmarkHelper.WriteText(addressPosition, "W\nn\n");
         }
 
         /// <summary>
         /// Even-odd counterpart of OrderForm.
         /// </summary>
         internal static void RebuildCondition(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "W*\nn\n");
+            BookmarkHelper.WriteText(addressPosition, "W*\nn\n");
         }
 
         internal static void BuildStream(Stream addressPosition, string activeWrapper) {
-            BookmarkHelper.SortCommand(addressPosition, activeWrapper);
-            BookmarkHelper.SortCommand(addressPosition, " CS\n");
+            BookmarkHelper.WriteText(addressPosition, activeWrapper);
+            BookmarkHelper.WriteText(addressPosition, " CS\n");
         }
 
         internal static void ConnectPackage(Stream addressPosition, string activeWrapper) {
-            BookmarkHelper.SortCommand(addressPosition, activeWrapper);
-            BookmarkHelper.SortCommand(addressPosition, " cs\n");
+            BookmarkHelper.WriteText(addressPosition, activeWrapper);
+            BookmarkHelper.WriteText(addressPosition, " cs\n");
         }
 
         internal static void SearchIcon(Stream addressPosition, PdfColorSpace activeWrapper, double[] activeSyncObject, int previousValues, int handlerLength) {
-            BookmarkHelper.ExtractProcess(addressPosition, activeSyncObject, previousValues, handlerLength);
-            BookmarkHelper.SortCommand(addressPosition, activeWrapper.OrderTemplate + "\n");
+            BookmarkHelper.WriteNumbers(addressPosition, activeSyncObject, previousValues, handlerLength);
+            BookmarkHelper.WriteText(addressPosition, activeWrapper.OrderTemplate + "\n");
         }
 
         /// <summary>
@@ -460,15 +460,15 @@ namespace Mivoza.Pdf.NETStandard {
         /// </summary>
         internal static void AttachCommand(Stream addressPosition, PdfColorSpace activeWrapper, string activeSyncObject, double[] previousValues, int handlerLength, int outputCache) {
             if (previousValues != null)
-                BookmarkHelper.ExtractProcess(addressPosition, previousValues, handlerLength, outputCache);
+                BookmarkHelper.WriteNumbers(addressPosition, previousValues, handlerLength, outputCache);
             if (activeSyncObject != null)
-                BookmarkHelper.SortCommand(addressPosition, activeSyncObject + " ");
-            BookmarkHelper.SortCommand(addressPosition, "SCN\n");
+                BookmarkHelper.WriteText(addressPosition, activeSyncObject + " ");
+            BookmarkHelper.WriteText(addressPosition, "SCN\n");
         }
 
         internal static void AddWindow(Stream addressPosition, PdfColorSpace activeWrapper, double[] activeSyncObject, int previousValues, int handlerLength) {
-            BookmarkHelper.ExtractProcess(addressPosition, activeSyncObject, previousValues, handlerLength);
-            BookmarkHelper.SortCommand(addressPosition, activeWrapper.ShowAddin + "\n");
+            BookmarkHelper.WriteNumbers(addressPosition, activeSyncObject, previousValues, handlerLength);
+            BookmarkHelper.WriteText(addressPosition, activeWrapper.ShowAddin + "\n");
         }
 
         /// <summary>
@@ -477,71 +477,71 @@ namespace Mivoza.Pdf.NETStandard {
         /// </summary>
         internal static void AttachMenu(Stream addressPosition, PdfColorSpace activeWrapper, string activeSyncObject, double[] previousValues, int handlerLength, int outputCache) {
             if (previousValues != null)
-                BookmarkHelper.ExtractProcess(addressPosition, previousValues, handlerLength, outputCache);
+                BookmarkHelper.WriteNumbers(addressPosition, previousValues, handlerLength, outputCache);
             if (activeSyncObject != null)
-                BookmarkHelper.SortCommand(addressPosition, activeSyncObject + " ");
-            BookmarkHelper.SortCommand(addressPosition, "scn\n");
+                BookmarkHelper.WriteText(addressPosition, activeSyncObject + " ");
+            BookmarkHelper.WriteText(addressPosition, "scn\n");
         }
 
         internal static void SplitDockingPane(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "S\n");
+            BookmarkHelper.WriteText(addressPosition, "S\n");
         }
 
         internal static void DetachMethod(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "f\n");
+            BookmarkHelper.WriteText(addressPosition, "f\n");
         }
 
         internal static void OrderSolution(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "f*\n");
+            BookmarkHelper.WriteText(addressPosition, "f*\n");
         }
 
         internal static void SortContext(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "B\n");
+            BookmarkHelper.WriteText(addressPosition, "B\n");
         }
 
         internal static void ShowToolbox(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "B*\n");
+            BookmarkHelper.WriteText(addressPosition, "B*\n");
         }
 
         internal static void ExtractEmulator(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "n\n");
+            BookmarkHelper.WriteText(addressPosition, "n\n");
         }
 
         internal static void DetachPlugin(Stream addressPosition, string activeWrapper) {
-            BookmarkHelper.SortCommand(addressPosition, activeWrapper);
-            BookmarkHelper.SortCommand(addressPosition, " sh\n");
+            BookmarkHelper.WriteText(addressPosition, activeWrapper);
+            BookmarkHelper.WriteText(addressPosition, " sh\n");
         }
 
         internal static void QuoteDeployment(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "h\n");
+            BookmarkHelper.WriteText(addressPosition, "h\n");
         }
 
         internal static void InsertCondition(Stream addressPosition, double activeWrapper, double activeSyncObject) {
-            BookmarkHelper.ExtractProcess(addressPosition, new double[] { activeWrapper, activeSyncObject });
-            BookmarkHelper.SortCommand(addressPosition, "m\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject });
+            BookmarkHelper.WriteText(addressPosition, "m\n");
         }
 
         internal static void UpdateContext(Stream addressPosition, double activeWrapper, double activeSyncObject) {
-            BookmarkHelper.ExtractProcess(addressPosition, new double[] { activeWrapper, activeSyncObject });
-            BookmarkHelper.SortCommand(addressPosition, "l\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject });
+            BookmarkHelper.WriteText(addressPosition, "l\n");
         }
 
         internal static void FreeSolution(Stream addressPosition,
                                     double activeWrapper, double activeSyncObject, double previousValues,
                                     double handlerLength, double outputCache, double nextColor) {
-            BookmarkHelper.ExtractProcess(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength, outputCache, nextColor });
-            BookmarkHelper.SortCommand(addressPosition, "c\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength, outputCache, nextColor });
+            BookmarkHelper.WriteText(addressPosition, "c\n");
         }
 
         internal static void DisableMenuItem(Stream addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength) {
-            BookmarkHelper.ExtractProcess(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength });
-            BookmarkHelper.SortCommand(addressPosition, "v\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength });
+            BookmarkHelper.WriteText(addressPosition, "v\n");
         }
 
         internal static void HidePackage(Stream addressPosition,
                                    double activeWrapper, double activeSyncObject, double previousValues, double handlerLength) {
-            BookmarkHelper.ExtractProcess(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength });
-            BookmarkHelper.SortCommand(addressPosition, "y\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength });
+            BookmarkHelper.WriteText(addressPosition, "y\n");
         }
 
         internal static void OpenStore(Stream addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength) {
@@ -879,7 +879,7 @@ namespace Mivoza.Pdf.NETStandard {
                 AllocatePath(activeSyncObject, previousValues, activeSyncObject + handlerLength, previousValues + outputCache, -nextColor, out pointX, out pointY);
             }
 
-            BookmarkHelper.SortCommand(addressPosition, "q\n");
+            BookmarkHelper.WriteText(addressPosition, "q\n");
             // Sets both the stroke and fill colour to gray 0 inside the saved state, so the colour
             // applies only to this XObject.
             if (parentUri) {
@@ -889,13 +889,13 @@ namespace Mivoza.Pdf.NETStandard {
                 SearchIcon(addressPosition, new PdfGrayColorSpace(), new double[] { 0.0 }, 0, 1);
             }
 
-            BookmarkHelper.ExtractProcess(addressPosition, new[] { angleCos, angleSin, -angleSin, angleCos, pointX, pointY });
-            BookmarkHelper.SortCommand(addressPosition, "cm\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new[] { angleCos, angleSin, -angleSin, angleCos, pointX, pointY });
+            BookmarkHelper.WriteText(addressPosition, "cm\n");
             // The second matrix scales by width and height. Y is negated again to undo the page's
             // y-down flip, and the mirror signs are applied.
-            BookmarkHelper.ExtractProcess(addressPosition, new[] { optionsList * previousLog, 0, 0, -windowCache * queryCollection, 0, 0 });
-            BookmarkHelper.SortCommand(addressPosition, "cm\n");
-            BookmarkHelper.SortCommand(addressPosition, activeWrapper + " Do\nQ\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new[] { optionsList * previousLog, 0, 0, -windowCache * queryCollection, 0, 0 });
+            BookmarkHelper.WriteText(addressPosition, "cm\n");
+            BookmarkHelper.WriteText(addressPosition, activeWrapper + " Do\nQ\n");
         }
 
         /// <summary>
@@ -925,13 +925,13 @@ namespace Mivoza.Pdf.NETStandard {
             outputCache = -outputCache;
             double angleSin = System.Math.Sin(3.141592653589793 * outputCache / 180);
             double angleCos = System.Math.Cos(3.141592653589793 * outputCache / 180);
-            BookmarkHelper.SortCommand(addressPosition, "BT\n");
+            BookmarkHelper.WriteText(addressPosition, "BT\n");
             // The matrix (cos, sin, sin, -cos) combines the rotation with a vertical flip, so
             // glyphs come out upright in the y-down space set up by UncheckTreeNode. At angle 0 it
             // becomes 1 0 0 -1 x y.
-            BookmarkHelper.ExtractProcess(addressPosition, new[] { angleCos, angleSin, angleSin, -angleCos, previousValues, handlerLength });
-            BookmarkHelper.SortCommand(addressPosition, "Tm\n");
-            BookmarkHelper.SortCommand(addressPosition, activeWrapper.ToString() + " Tr\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new[] { angleCos, angleSin, angleSin, -angleCos, previousValues, handlerLength });
+            BookmarkHelper.WriteText(addressPosition, "Tm\n");
+            BookmarkHelper.WriteText(addressPosition, activeWrapper.ToString() + " Tr\n");
             DeployRegistry(addressPosition, activeSyncObject);
         }
 
@@ -941,43 +941,43 @@ namespace Mivoza.Pdf.NETStandard {
         /// </summary>
         internal static void ConnectTemplate(Stream addressPosition, int activeWrapper) {
             BookmarkHelper.DeleteBuilder(addressPosition, new long[] { activeWrapper });
-            BookmarkHelper.SortCommand(addressPosition, "Tr\n");
+            BookmarkHelper.WriteText(addressPosition, "Tr\n");
         }
 
         internal static void AddToolbar(Stream addressPosition, byte[] activeWrapper) {
             addressPosition.WriteByte((byte)'[');
             addressPosition.Write(activeWrapper, 0, activeWrapper.Length);
-            BookmarkHelper.SortCommand(addressPosition, "] TJ\n");
+            BookmarkHelper.WriteText(addressPosition, "] TJ\n");
         }
 
         internal static void AllocateReference(Stream addressPosition, double activeWrapper) {
-            BookmarkHelper.ExtractProcess(addressPosition, new[] { activeWrapper });
-            BookmarkHelper.SortCommand(addressPosition, "Tw\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper });
+            BookmarkHelper.WriteText(addressPosition, "Tw\n");
         }
 
         internal static void ResolveDeployment(Stream addressPosition, double activeWrapper, double activeSyncObject) {
-            BookmarkHelper.ExtractProcess(addressPosition, new[] { activeWrapper, activeSyncObject });
-            BookmarkHelper.SortCommand(addressPosition, "Td\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper, activeSyncObject });
+            BookmarkHelper.WriteText(addressPosition, "Td\n");
         }
 
         internal static void ToggleOptions(Stream addressPosition, string activeWrapper, double activeSyncObject) {
-            BookmarkHelper.SortCommand(addressPosition, activeWrapper + " ");
-            BookmarkHelper.ExtractProcess(addressPosition, new[] { activeSyncObject });
-            BookmarkHelper.SortCommand(addressPosition, "Tf\n");
+            BookmarkHelper.WriteText(addressPosition, activeWrapper + " ");
+            BookmarkHelper.WriteNumbers(addressPosition, new[] { activeSyncObject });
+            BookmarkHelper.WriteText(addressPosition, "Tf\n");
         }
 
         internal static void PublishAction(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "ET\n");
+            BookmarkHelper.WriteText(addressPosition, "ET\n");
         }
 
         internal static void DeployRegistry(Stream addressPosition, double activeWrapper) {
-            BookmarkHelper.ExtractProcess(addressPosition, new[] { activeWrapper });
-            BookmarkHelper.SortCommand(addressPosition, "Tc\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper });
+            BookmarkHelper.WriteText(addressPosition, "Tc\n");
         }
 
         internal static void DisableComponent(Stream addressPosition, double activeWrapper) {
-            BookmarkHelper.ExtractProcess(addressPosition, new double[] { activeWrapper });
-            BookmarkHelper.SortCommand(addressPosition, "Tz\n");
+            BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper });
+            BookmarkHelper.WriteText(addressPosition, "Tz\n");
         }
 
         /// <summary>
@@ -986,7 +986,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// </summary>
         internal static void DisposeDirectory(Stream addressPosition, string activeWrapper) {
             string name = EditorInfo.DisconnectOutline(activeWrapper, activeWrapper.StartsWith("/"));
-            BookmarkHelper.SortCommand(addressPosition, name + " BMC\n");
+            BookmarkHelper.WriteText(addressPosition, name + " BMC\n");
         }
 
         /// <summary>
@@ -995,10 +995,10 @@ namespace Mivoza.Pdf.NETStandard {
         /// </summary>
         internal static void DisposeDirectory(Stream addressPosition, string activeWrapper, PdfCosDictionary activeSyncObject) {
             string name = EditorInfo.DisconnectOutline(activeWrapper, activeWrapper.StartsWith("/"));
-            BookmarkHelper.SortCommand(addressPosition, name + " ");
+            BookmarkHelper.WriteText(addressPosition, name + " ");
             ConditionInvoker writer = new ConditionInvoker(0, addressPosition, new XmlFile(), false);
             activeSyncObject.DetachPlugin(writer, 0L);
-            BookmarkHelper.SortCommand(addressPosition, " BDC\n");
+            BookmarkHelper.WriteText(addressPosition, " BDC\n");
         }
 
         /// <summary>
@@ -1006,11 +1006,11 @@ namespace Mivoza.Pdf.NETStandard {
         /// resource name, including its leading slash.
         /// </summary>
         internal static void FormatWindow(Stream addressPosition, string activeWrapper) {
-            BookmarkHelper.SortCommand(addressPosition, "/OC " + activeWrapper + " BDC\n");
+            BookmarkHelper.WriteText(addressPosition, "/OC " + activeWrapper + " BDC\n");
         }
 
         internal static void CopyPlugin(Stream addressPosition) {
-            BookmarkHelper.SortCommand(addressPosition, "EMC\n");
+            BookmarkHelper.WriteText(addressPosition, "EMC\n");
         }
     }
 }

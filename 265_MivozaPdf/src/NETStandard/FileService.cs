@@ -267,9 +267,9 @@ namespace Mivoza.Pdf.NETStandard
 				Mivoza.Pdf.Core.Cos.PdfCosDictionary pdfCosDictionary3 = managerID.DeployDatabase(workBuffer, 0L, 0);
 				if (generatorCount > 0)
 				{
-					BookmarkHelper.SortCommand(containerInstance, "\nBI\n");
+					BookmarkHelper.WriteText(containerInstance, "\nBI\n");
 					pdfCosDictionary3.FormatTextFile(namesLength, 0L);
-					BookmarkHelper.SortCommand(containerInstance, "\nID");
+					BookmarkHelper.WriteText(containerInstance, "\nID");
 				}
 				int num = managerID.ExtractProcess.ReadByte();
 				if (generatorCount > 0)
@@ -466,7 +466,7 @@ namespace Mivoza.Pdf.NETStandard
 					// already inside it writes nothing extra.
 					if (generatorCount == 0)
 					{
-						BookmarkHelper.SortCommand(containerInstance, "\n");
+						BookmarkHelper.WriteText(containerInstance, "\n");
 						// The count is taken before the loop below empties the stack. It sets how
 						// many saved states are replayed here and how many Q are written when the
 						// layer closes.
@@ -485,7 +485,7 @@ namespace Mivoza.Pdf.NETStandard
 						for (int i = 0; i < count - 1; i++)
 						{
 							SearchMemory(containerInstance, pdfGraphicsStateList[i]);
-							BookmarkHelper.SortCommand(containerInstance, "q\n");
+							BookmarkHelper.WriteText(containerInstance, "q\n");
 						}
 						// The states go back in bottom-first order, so the stack ends as it was
 						// and Peek still returns the current state.
@@ -498,22 +498,22 @@ namespace Mivoza.Pdf.NETStandard
 						// rendering mode and text matrix, because the source BT was not copied.
 						if (currentTimer)
 						{
-							BookmarkHelper.SortCommand(containerInstance, "BT\n");
+							BookmarkHelper.WriteText(containerInstance, "BT\n");
 							if (!string.IsNullOrEmpty(pdfGraphicsState.FontDictionaryID))
 							{
-								BookmarkHelper.SortCommand(containerInstance, pdfGraphicsState.FontDictionaryID + " ");
-								BookmarkHelper.ExtractProcess(containerInstance, new double[1]
+								BookmarkHelper.WriteText(containerInstance, pdfGraphicsState.FontDictionaryID + " ");
+								BookmarkHelper.WriteNumbers(containerInstance, new double[1]
 								{
 									pdfGraphicsState.FontSize
 								});
-								BookmarkHelper.SortCommand(containerInstance, "Tf\n");
+								BookmarkHelper.WriteText(containerInstance, "Tf\n");
 							}
 							BookmarkHelper.DeleteBuilder(containerInstance, new long[1]
 							{
 								(int)pdfGraphicsState.TextRenderingMode
 							});
-							BookmarkHelper.SortCommand(containerInstance, "Tr\n");
-							BookmarkHelper.ExtractProcess(containerInstance, new double[6]
+							BookmarkHelper.WriteText(containerInstance, "Tr\n");
+							BookmarkHelper.WriteNumbers(containerInstance, new double[6]
 							{
 								pdfGraphicsState.Tm.M11,
 								pdfGraphicsState.Tm.M12,
@@ -522,7 +522,7 @@ namespace Mivoza.Pdf.NETStandard
 								pdfGraphicsState.Tm.TX,
 								pdfGraphicsState.Tm.TY
 							});
-							BookmarkHelper.SortCommand(containerInstance, "Tm\n");
+							BookmarkHelper.WriteText(containerInstance, "Tm\n");
 						}
 					}
 				}
@@ -555,14 +555,14 @@ namespace Mivoza.Pdf.NETStandard
 				{
 					if (currentTimer)
 					{
-						BookmarkHelper.SortCommand(containerInstance, "ET\n");
+						BookmarkHelper.WriteText(containerInstance, "ET\n");
 					}
-					BookmarkHelper.SortCommand(containerInstance, "\nEMC\n");
+					BookmarkHelper.WriteText(containerInstance, "\nEMC\n");
 					// Writes one Q for each saved state below the current one, balancing the q
 					// written at layer entry when the stack depth is the same as it was then.
 					for (int k = 0; k < graphicsState.Count - 1; k++)
 					{
-						BookmarkHelper.SortCommand(containerInstance, "Q\n");
+						BookmarkHelper.WriteText(containerInstance, "Q\n");
 					}
 				}
 				if (generatorCount > 0)
@@ -585,7 +585,7 @@ namespace Mivoza.Pdf.NETStandard
 					// doubleOperands[0] holds the count of numeric operands, and the values start
 					// at index 1. So "1 0 0 rg" arrives as {3, 1, 0, 0}, and Tf's size is
 					// doubleOperands[1].
-					BookmarkHelper.ExtractProcess(containerInstance, doubleOperands, 1, (int)doubleOperands[0]);
+					BookmarkHelper.WriteNumbers(containerInstance, doubleOperands, 1, (int)doubleOperands[0]);
 				}
 				for (int l = 0; l < objectOperands.Count; l++)
 				{
@@ -602,11 +602,11 @@ namespace Mivoza.Pdf.NETStandard
 				}
 				if (doubleOperands[0] > 0.0)
 				{
-					BookmarkHelper.ExtractProcess(containerInstance, doubleOperands, 1, (int)doubleOperands[0]);
+					BookmarkHelper.WriteNumbers(containerInstance, doubleOperands, 1, (int)doubleOperands[0]);
 				}
 			}
 			string text2 = Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperator.GetOpCode(op);
-			BookmarkHelper.SortCommand(containerInstance, text2 + "\n");
+			BookmarkHelper.WriteText(containerInstance, text2 + "\n");
 		}
 
 		/// <summary>
@@ -642,22 +642,22 @@ namespace Mivoza.Pdf.NETStandard
 			DialogStream.ConnectProcess(addressPosition, activeWrapper.DashPattern, activeWrapper.DashPhase);
 			// Tf and Tr are allowed only inside a text object. They are wrapped in BT and ET so
 			// the font and rendering mode carry on after it.
-			BookmarkHelper.SortCommand(addressPosition, "BT\n");
+			BookmarkHelper.WriteText(addressPosition, "BT\n");
 			if (!string.IsNullOrEmpty(activeWrapper.FontDictionaryID))
 			{
-				BookmarkHelper.SortCommand(addressPosition, activeWrapper.FontDictionaryID + " ");
-				BookmarkHelper.ExtractProcess(addressPosition, new double[1]
+				BookmarkHelper.WriteText(addressPosition, activeWrapper.FontDictionaryID + " ");
+				BookmarkHelper.WriteNumbers(addressPosition, new double[1]
 				{
 					activeWrapper.FontSize
 				});
-				BookmarkHelper.SortCommand(addressPosition, "Tf\n");
+				BookmarkHelper.WriteText(addressPosition, "Tf\n");
 			}
 			BookmarkHelper.DeleteBuilder(addressPosition, new long[1]
 			{
 				(int)activeWrapper.TextRenderingMode
 			});
-			BookmarkHelper.SortCommand(addressPosition, "Tr\n");
-			BookmarkHelper.ExtractProcess(addressPosition, new double[6]
+			BookmarkHelper.WriteText(addressPosition, "Tr\n");
+			BookmarkHelper.WriteNumbers(addressPosition, new double[6]
 			{
 				activeWrapper.Tm.M11,
 				activeWrapper.Tm.M12,
@@ -666,8 +666,8 @@ namespace Mivoza.Pdf.NETStandard
 				activeWrapper.Tm.TX,
 				activeWrapper.Tm.TY
 			});
-			BookmarkHelper.SortCommand(addressPosition, "Tm\n");
-			BookmarkHelper.SortCommand(addressPosition, "ET\n");
+			BookmarkHelper.WriteText(addressPosition, "Tm\n");
+			BookmarkHelper.WriteText(addressPosition, "ET\n");
 		}
 	}
 }

@@ -7,9 +7,9 @@ namespace Mivoza.Pdf.NETStandard
     internal static class StreamWriteExtensions
     {
         internal static System.Collections.Generic.List<string> DeleteBuilder(this string text, Mivoza.Pdf.Graphics.PdfFont font, Mivoza.Pdf.Graphics.PdfStringLayoutOptions options) => PackageStream.DeleteBuilder(text, font, options);
-        internal static void SortCommand(this Stream stream, string text) => BookmarkHelper.SortCommand(stream, text);
-        internal static void ExtractProcess(this Stream stream, params double[] values) => BookmarkHelper.ExtractProcess(stream, values);
-        internal static void ExtractProcess(this Stream stream, double[] values, int count) => BookmarkHelper.ExtractProcess(stream, values, count);
+        internal static void WriteText(this Stream stream, string text) => BookmarkHelper.WriteText(stream, text);
+        internal static void WriteNumbers(this Stream stream, params double[] values) => BookmarkHelper.WriteNumbers(stream, values);
+        internal static void WriteNumbers(this Stream stream, double[] values, int count) => BookmarkHelper.WriteNumbers(stream, values, count);
         internal static void DeleteBuilder(this Stream stream, long[] values) => BookmarkHelper.DeleteBuilder(stream, values);
         internal static void DeleteBuilder(this Stream stream, int value) => BookmarkHelper.DeleteBuilder(stream, value);
         internal static void DeleteBuilder(this Stream stream, long value) => BookmarkHelper.DeleteBuilder(stream, new long[] { value });

@@ -8,9 +8,9 @@ namespace Mivoza.Pdf.Core.Cos
 {
     internal static class PdfWriteHelper
     {
-        internal static void WriteAToken(Stream stream, string token) => BookmarkHelper.SortCommand(stream, token);
+        internal static void WriteAToken(Stream stream, string token) => BookmarkHelper.WriteText(stream, token);
 
         /// <summary>Writes the number followed by a space.</summary>
-        internal static void WriteUInt(Stream stream, long value) => BookmarkHelper.SortCommand(stream, value.ToString(CultureInfo.InvariantCulture) + " ");
+        internal static void WriteUInt(Stream stream, long value) => BookmarkHelper.WriteText(stream, value.ToString(CultureInfo.InvariantCulture) + " ");
     }
 }

@@ -100,11 +100,11 @@ public class PdfBeginImageDataOperator : PdfContentStreamOperator
       }
       // Output order is BI, then one key-value pair per line, then ID, the raw bytes, a newline
       // and EI. Readers find the image data by these markers, so the order must not change.
-      addressPosition.SortCommand("BI\n");
+      addressPosition.WriteText("BI\n");
       ConditionInvoker cosWriter = new ConditionInvoker(0, addressPosition, new XmlFile(), false);
       foreach (KeyValuePair<PdfCosName, PdfCosObject> item in this.addressPosition.RemoveActivator)
       {
-        addressPosition.SortCommand(item.Key.Value);
+        addressPosition.WriteText(item.Key.Value);
         addressPosition.WriteByte(32);
         if (item.Value is PdfCosDictionaryContainer container)
         {
@@ -112,7 +112,7 @@ public class PdfBeginImageDataOperator : PdfContentStreamOperator
           // generation number always written as 0. All other values are serialized inline through
           // the writer.
           addressPosition.DeleteBuilder(container.HidePackage);
-          addressPosition.SortCommand("0 R");
+          addressPosition.WriteText("0 R");
         }
         else
         {
@@ -120,12 +120,12 @@ public class PdfBeginImageDataOperator : PdfContentStreamOperator
         }
         addressPosition.WriteByte(10);
       }
-      addressPosition.SortCommand("ID\n");
+      addressPosition.WriteText("ID\n");
       // ImageData must be non-null whenever ImageDictionary is set, or this line throws. The bytes
       // are written unchanged, with no length prefix.
       addressPosition.Write(previousValues, 0, previousValues.Length);
       addressPosition.WriteByte(10);
-      addressPosition.SortCommand("EI\n");
+      addressPosition.WriteText("EI\n");
     }
   }
 }

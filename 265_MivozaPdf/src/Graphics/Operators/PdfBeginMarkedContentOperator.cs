@@ -44,7 +44,7 @@ public class PdfBeginMarkedContentOperator : PdfContentStreamOperator
     // A null tag is skipped, so only "BMC" is written, with no operand before it.
     if (handlerLength != null)
     {
-      addressPosition.SortCommand(handlerLength.Value);
+      addressPosition.WriteText(handlerLength.Value);
       addressPosition.WriteByte(32);
     }
     base.Write(addressPosition);

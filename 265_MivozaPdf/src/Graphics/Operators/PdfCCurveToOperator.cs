@@ -113,7 +113,7 @@ public class PdfCCurveToOperator : PdfContentStreamOperator
   {
     // The operands must be written before the opcode because the syntax is postfix. Their order
     // must match the six fields.
-    addressPosition.ExtractProcess(nextColor, optionsList, windowCache, queryCollection, previousLog, parentUri);
+    addressPosition.WriteNumbers(nextColor, optionsList, windowCache, queryCollection, previousLog, parentUri);
     base.Write(addressPosition);
   }
 }

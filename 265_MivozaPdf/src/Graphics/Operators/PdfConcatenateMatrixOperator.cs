@@ -112,7 +112,7 @@ public class PdfConcatenateMatrixOperator : PdfContentStreamOperator
   internal override void Write(Stream addressPosition)
   {
     // Fields are written in matrix order, followed by "cm" from the base class.
-    addressPosition.ExtractProcess(sessionLength, keywordsMap, childHandler, rootLine, generatorCount, currentTimer);
+    addressPosition.WriteNumbers(sessionLength, keywordsMap, childHandler, rootLine, generatorCount, currentTimer);
     base.Write(addressPosition);
   }
 }

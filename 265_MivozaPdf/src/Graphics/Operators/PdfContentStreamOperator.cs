@@ -56,7 +56,7 @@ public partial class PdfContentStreamOperator
 
   internal virtual void Write(Stream addressPosition)
   {
-    addressPosition.SortCommand(opCodes[type]);
+    addressPosition.WriteText(opCodes[type]);
   }
 
   /// <summary>

@@ -44,7 +44,7 @@ public class PdfDefineMarkedContentOperator : PdfContentStreamOperator
     // A null tag is skipped, so only "MP" is written.
     if (handlerLength != null)
     {
-      addressPosition.SortCommand(handlerLength.Value);
+      addressPosition.WriteText(handlerLength.Value);
       addressPosition.WriteByte(32);
     }
     base.Write(addressPosition);

@@ -72,7 +72,7 @@ public class PdfDefineMarkedContentPropertyListOperator : PdfContentStreamOperat
     {
       // The tag is written from its raw Value, while the properties go through the COS writer. BDC
       // writes both operands through the writer.
-      addressPosition.SortCommand(handlerLength.Value);
+      addressPosition.WriteText(handlerLength.Value);
       addressPosition.WriteByte(32);
     }
     if (outputCache != null)

@@ -107,7 +107,7 @@ public class PdfDisplayFormXObjectOperator : PdfContentStreamOperator
     // With a null name nothing is written, including the "Do" opcode.
     if (rootCancel != null)
     {
-      addressPosition.SortCommand(rootCancel.Value);
+      addressPosition.WriteText(rootCancel.Value);
       addressPosition.WriteByte(32);
       base.Write(addressPosition);
     }

@@ -75,7 +75,7 @@ public class PdfDisplayImageXObjectOperator : PdfContentStreamOperator
     // A null ImageID means nothing is written.
     if (childName != null)
     {
-      addressPosition.SortCommand(childName.Value);
+      addressPosition.WriteText(childName.Value);
       addressPosition.WriteByte(32);
       base.Write(addressPosition);
     }

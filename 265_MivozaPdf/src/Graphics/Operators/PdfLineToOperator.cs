@@ -50,7 +50,7 @@ public class PdfLineToOperator : PdfContentStreamOperator
 
   internal override void Write(Stream addressPosition)
   {
-    addressPosition.ExtractProcess(activeOptions, childOutput);
+    addressPosition.WriteNumbers(activeOptions, childOutput);
     base.Write(addressPosition);
   }
 }

@@ -51,7 +51,7 @@ public class PdfMoveTextPositionOperator : PdfContentStreamOperator
 
   internal override void Write(Stream addressPosition)
   {
-    addressPosition.ExtractProcess(managerID, sessionPosition);
+    addressPosition.WriteNumbers(managerID, sessionPosition);
     base.Write(addressPosition);
   }
 }

@@ -50,7 +50,7 @@ public class PdfMoveTextPositionSetLeadingOperator : PdfContentStreamOperator
 
   internal override void Write(Stream addressPosition)
   {
-    addressPosition.ExtractProcess(managerID, sessionPosition);
+    addressPosition.WriteNumbers(managerID, sessionPosition);
     base.Write(addressPosition);
   }
 }

@@ -81,7 +81,7 @@ public class PdfRectangleOperator : PdfContentStreamOperator
 
   internal override void Write(Stream addressPosition)
   {
-    addressPosition.ExtractProcess(activeOptions, childOutput, categoryToken, lockSet);
+    addressPosition.WriteNumbers(activeOptions, childOutput, categoryToken, lockSet);
     base.Write(addressPosition);
   }
 }

@@ -36,7 +36,7 @@ public class PdfSetCharacterSpacingOperator : PdfContentStreamOperator
 
   internal override void Write(Stream addressPosition)
   {
-    addressPosition.ExtractProcess(urlMap);
+    addressPosition.WriteNumbers(urlMap);
     base.Write(addressPosition);
   }
 }

@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		internal override void Write(Stream os)
 		{
-			BookmarkHelper.ExtractProcess(os, new Double[] { mC, mM, mY, mK });
+			BookmarkHelper.WriteNumbers(os, new Double[] { mC, mM, mY, mK });
 			base.Write(os);
 		}
 	}

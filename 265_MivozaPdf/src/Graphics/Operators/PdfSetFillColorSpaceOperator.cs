@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (colorSpaceID != null)
 			{
-				BookmarkHelper.SortCommand(os, colorSpaceID.Value);
+				BookmarkHelper.WriteText(os, colorSpaceID.Value);
 				os.WriteByte((byte)' ');
 				base.Write(os);
 

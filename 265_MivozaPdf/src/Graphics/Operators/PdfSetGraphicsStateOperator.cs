@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (graphicsStateID != null)
 			{
-				BookmarkHelper.SortCommand(os, graphicsStateID.Value);
+				BookmarkHelper.WriteText(os, graphicsStateID.Value);
 				os.WriteByte((byte)' ');
 				base.Write(os);
 			}

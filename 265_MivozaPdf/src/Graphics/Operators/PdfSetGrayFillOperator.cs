@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		internal override void Write(Stream os)
 		{
-			BookmarkHelper.ExtractProcess(os, new Double[] { mG });
+			BookmarkHelper.WriteNumbers(os, new Double[] { mG });
 
 			base.Write(os);
 		}

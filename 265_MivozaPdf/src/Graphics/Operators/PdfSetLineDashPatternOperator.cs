@@ -54,13 +54,13 @@ namespace Mivoza.Pdf.Graphics.Operators
 			os.WriteByte((byte)'[');
 			if (dashArray != null)
 			{
-				BookmarkHelper.ExtractProcess(os, dashArray);
+				BookmarkHelper.WriteNumbers(os, dashArray);
 			}
 			
 			os.WriteByte((byte)']');
 			os.WriteByte((byte)' ');
 
-			BookmarkHelper.ExtractProcess(os, new Double[] { dashPhase });
+			BookmarkHelper.WriteNumbers(os, new Double[] { dashPhase });
 			base.Write(os);
 		}
 	}

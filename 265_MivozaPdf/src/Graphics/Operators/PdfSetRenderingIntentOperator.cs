@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (intent != null)
 			{
-				BookmarkHelper.SortCommand(os, intent.Value);
+				BookmarkHelper.WriteText(os, intent.Value);
 				os.WriteByte((byte)' ');
 				base.Write(os);
 			}

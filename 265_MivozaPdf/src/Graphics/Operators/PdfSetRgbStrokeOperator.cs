@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		internal override void Write(Stream os)
 		{
-			BookmarkHelper.ExtractProcess(os, new Double[] { mR, mG, mB });
+			BookmarkHelper.WriteNumbers(os, new Double[] { mR, mG, mB });
 			base.Write(os);
 		}
 	}

@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (shadingID != null)
 			{
-				BookmarkHelper.SortCommand(os, shadingID.Value);
+				BookmarkHelper.WriteText(os, shadingID.Value);
 				os.WriteByte((byte)' ');
 				base.Write(os);
 			}

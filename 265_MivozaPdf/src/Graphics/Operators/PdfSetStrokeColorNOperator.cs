@@ -52,12 +52,12 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (components != null)
 			{
-				BookmarkHelper.ExtractProcess(os, components);
+				BookmarkHelper.WriteNumbers(os, components);
 			}
 
 			if (patternID != null)
 			{
-				BookmarkHelper.SortCommand(os, patternID.Value);
+				BookmarkHelper.WriteText(os, patternID.Value);
 				os.WriteByte((byte)' ');
 			}
 			

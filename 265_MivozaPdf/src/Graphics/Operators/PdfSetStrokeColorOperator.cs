@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		internal override void Write(Stream os)
 		{
-			BookmarkHelper.ExtractProcess(os, components);
+			BookmarkHelper.WriteNumbers(os, components);
 			base.Write(os);
 		}
 	}

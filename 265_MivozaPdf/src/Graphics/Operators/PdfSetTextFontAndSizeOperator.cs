@@ -76,9 +76,9 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			if (font != null)
 			{
-				BookmarkHelper.SortCommand(os, font.Value);
+				BookmarkHelper.WriteText(os, font.Value);
 				os.WriteByte((byte)' ');
-				BookmarkHelper.ExtractProcess(os, new Double[] { fontSize });
+				BookmarkHelper.WriteNumbers(os, new Double[] { fontSize });
 				base.Write(os);
 
 				if (isDirty && fo != null)

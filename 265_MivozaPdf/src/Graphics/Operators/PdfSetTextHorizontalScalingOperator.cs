@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// </summary>
         internal override void Write(Stream stream)
         {
-            NETStandard.BookmarkHelper.ExtractProcess(stream, horizontalScaling);
+            NETStandard.BookmarkHelper.WriteNumbers(stream, horizontalScaling);
             base.Write(stream);
         }
     }

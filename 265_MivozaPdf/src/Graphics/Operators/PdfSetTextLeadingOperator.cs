@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// </summary>
         internal override void Write(Stream stream)
         {
-            NETStandard.BookmarkHelper.ExtractProcess(stream, textLeading);
+            NETStandard.BookmarkHelper.WriteNumbers(stream, textLeading);
             base.Write(stream);
         }
     }

@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// </summary>
         internal override void Write(Stream stream)
         {
-            NETStandard.BookmarkHelper.ExtractProcess(stream, m11, m12, m21, m22, dx, dy);
+            NETStandard.BookmarkHelper.WriteNumbers(stream, m11, m12, m21, m22, dx, dy);
             base.Write(stream);
         }
     }

@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// </summary>
 		internal override void Write(Stream stream)
 		{
-			NETStandard.BookmarkHelper.ExtractProcess(stream, this.textRise);
+			NETStandard.BookmarkHelper.WriteNumbers(stream, this.textRise);
 			base.Write(stream);
 		}
 	}

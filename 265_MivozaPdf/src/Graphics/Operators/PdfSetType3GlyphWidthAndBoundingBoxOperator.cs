@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// </summary>
         internal override void Write(Stream stream)
         {
-            NETStandard.BookmarkHelper.ExtractProcess(stream, wx, wy, llx, lly, urx, ury);
+            NETStandard.BookmarkHelper.WriteNumbers(stream, wx, wy, llx, lly, urx, ury);
             base.Write(stream);
         }
     }

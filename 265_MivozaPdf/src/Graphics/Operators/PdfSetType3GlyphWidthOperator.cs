@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         internal override void Write(Stream stream)
         {
             // wx must come before wy, because the operands are read by position.
-            NETStandard.BookmarkHelper.ExtractProcess(stream, wx, wy);
+            NETStandard.BookmarkHelper.WriteNumbers(stream, wx, wy);
             base.Write(stream);
         }
     }

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		/// </summary>
 		internal override void Write(Stream stream)
 		{
-			NETStandard.BookmarkHelper.ExtractProcess(stream, this.wordSpacing);
+			NETStandard.BookmarkHelper.WriteNumbers(stream, this.wordSpacing);
 			base.Write(stream);
 		}
 	}

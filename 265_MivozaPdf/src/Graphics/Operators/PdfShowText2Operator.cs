@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 				{
 					if (tArr[i].Type == PdfCosObjectType.Number)
 					{
-						NETStandard.BookmarkHelper.ExtractProcess(stream, (tArr[i] as PdfCosNumber).Value);
+						NETStandard.BookmarkHelper.WriteNumbers(stream, (tArr[i] as PdfCosNumber).Value);
 					}
 					else if (tArr[i].Type == PdfCosObjectType.String)
 					{

@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			{
 				// Word spacing goes before character spacing, and both precede the string, because
 				// the operands are read by position.
-				NETStandard.BookmarkHelper.ExtractProcess(stream, wordSpacing, characterSpacing);
+				NETStandard.BookmarkHelper.WriteNumbers(stream, wordSpacing, characterSpacing);
 
 				// BinaryValue takes priority, and Value is converted only when BinaryValue is
 				// null.

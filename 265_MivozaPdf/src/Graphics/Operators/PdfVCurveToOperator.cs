@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// The operands are written in the order x2, y2, x3, y3, and a reader takes them by
 			// position.
-			NETStandard.BookmarkHelper.ExtractProcess(stream, x2, y2, x3, y3);
+			NETStandard.BookmarkHelper.WriteNumbers(stream, x2, y2, x3, y3);
 			base.Write(stream);
 		}
 	}

@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		{
 			// The operands are written in the order x1, y1, x3, y3, and a reader takes them by
 			// position.
-			NETStandard.BookmarkHelper.ExtractProcess(stream, x1, y1, x3, y3);
+			NETStandard.BookmarkHelper.WriteNumbers(stream, x1, y1, x3, y3);
 			base.Write(stream);
 		}
 	}
