@@ -595,8 +595,8 @@ namespace Mivoza.Pdf.Annotations
 
             // Clipping to the area inside the border keeps the fill and text from painting over
             // the stroke.
-            appearance.Graphics.SortGroup.InternalStream.SaveSolution(margin[0], margin[1], width - margin[0] - margin[2], height - margin[1] - margin[3], 0);
-            appearance.Graphics.SortGroup.InternalStream.OrderForm();
+            appearance.Graphics.SortGroup.InternalStream.Rectangle(margin[0], margin[1], width - margin[0] - margin[2], height - margin[1] - margin[3], 0);
+            appearance.Graphics.SortGroup.InternalStream.ClipNoPaint();
 
             //draw interior color
             PdfColor interiorColor = InteriorColor;
@@ -740,22 +740,22 @@ namespace Mivoza.Pdf.Annotations
                 double height = targetAppearance.Height;
 
                 //draw border, offset by half
-                targetAppearance.Graphics.SortGroup.InternalStream.InsertCondition(borderWidth / 2, borderWidth / 2);
-                targetAppearance.Graphics.SortGroup.InternalStream.UpdateContext(width - borderWidth / 2, borderWidth / 2);
-                targetAppearance.Graphics.SortGroup.InternalStream.UpdateContext(width - borderWidth / 2, height - borderWidth / 2);
-                targetAppearance.Graphics.SortGroup.InternalStream.UpdateContext(borderWidth / 2, height - borderWidth / 2);
-                targetAppearance.Graphics.SortGroup.InternalStream.QuoteDeployment();
+                targetAppearance.Graphics.SortGroup.InternalStream.MoveTo(borderWidth / 2, borderWidth / 2);
+                targetAppearance.Graphics.SortGroup.InternalStream.LineTo(width - borderWidth / 2, borderWidth / 2);
+                targetAppearance.Graphics.SortGroup.InternalStream.LineTo(width - borderWidth / 2, height - borderWidth / 2);
+                targetAppearance.Graphics.SortGroup.InternalStream.LineTo(borderWidth / 2, height - borderWidth / 2);
+                targetAppearance.Graphics.SortGroup.InternalStream.ClosePath();
 
                 //stroke color
-                targetAppearance.Graphics.SortGroup.InternalStream.BuildStream(borderColor.ColorSpace.SortAspect);
+                targetAppearance.Graphics.SortGroup.InternalStream.SetStrokeColorSpace(borderColor.ColorSpace.SortAspect);
                 int start = borderColor.WriteComponents(doubleBuffer, 0);
-                targetAppearance.Graphics.SortGroup.InternalStream.SearchIcon(borderColor.ColorSpace, doubleBuffer, 0, start);
+                targetAppearance.Graphics.SortGroup.InternalStream.SetStrokeColor(borderColor.ColorSpace, doubleBuffer, 0, start);
 
                 //line width
-                targetAppearance.Graphics.SortGroup.InternalStream.DisposeAddin(borderWidth);
+                targetAppearance.Graphics.SortGroup.InternalStream.SetLineWidth(borderWidth);
 
                 //stroke
-                targetAppearance.Graphics.SortGroup.InternalStream.SplitDockingPane();
+                targetAppearance.Graphics.SortGroup.InternalStream.Stroke();
 
                 var rcWidth = (borderWidth);
                 ury = rcWidth; urx = rcWidth; lly = rcWidth; llx = rcWidth;
@@ -769,15 +769,15 @@ namespace Mivoza.Pdf.Annotations
             double width = targetAppearance.Width;
             double height = targetAppearance.Height;
 
-            targetAppearance.Graphics.SortGroup.InternalStream.InsertCondition(0, 0);
-            targetAppearance.Graphics.SortGroup.InternalStream.UpdateContext(width, 0);
-            targetAppearance.Graphics.SortGroup.InternalStream.UpdateContext(width, height);
-            targetAppearance.Graphics.SortGroup.InternalStream.UpdateContext(0, height);
-            targetAppearance.Graphics.SortGroup.InternalStream.QuoteDeployment();
-            targetAppearance.Graphics.SortGroup.InternalStream.ConnectPackage(fillColor.ColorSpace.SortAspect);
+            targetAppearance.Graphics.SortGroup.InternalStream.MoveTo(0, 0);
+            targetAppearance.Graphics.SortGroup.InternalStream.LineTo(width, 0);
+            targetAppearance.Graphics.SortGroup.InternalStream.LineTo(width, height);
+            targetAppearance.Graphics.SortGroup.InternalStream.LineTo(0, height);
+            targetAppearance.Graphics.SortGroup.InternalStream.ClosePath();
+            targetAppearance.Graphics.SortGroup.InternalStream.SetFillColorSpace(fillColor.ColorSpace.SortAspect);
             int start = fillColor.WriteComponents(doubleBuffer, 0);
-            targetAppearance.Graphics.SortGroup.InternalStream.AddWindow(fillColor.ColorSpace, doubleBuffer, 0, start);
-            targetAppearance.Graphics.SortGroup.InternalStream.DetachMethod();
+            targetAppearance.Graphics.SortGroup.InternalStream.SetFillColor(fillColor.ColorSpace, doubleBuffer, 0, start);
+            targetAppearance.Graphics.SortGroup.InternalStream.Fill();
         }
     }
 }

@@ -55,44 +55,44 @@ namespace Mivoza.Pdf.Core
         }
 
         /// <summary>m</summary>
-        internal void InsertCondition(double x, double y) => Op("m", x, y);
+        internal void MoveTo(double x, double y) => Op("m", x, y);
 
         /// <summary>l</summary>
-        internal void UpdateContext(double x, double y) => Op("l", x, y);
+        internal void LineTo(double x, double y) => Op("l", x, y);
 
         /// <summary>h</summary>
-        internal void QuoteDeployment() => Op("h");
+        internal void ClosePath() => Op("h");
 
         /// <summary>re (the last argument is the rectangle's rotation, 0 here)</summary>
-        internal void SaveSolution(double x, double y, double width, double height, double rotation) => Op("re", x, y, width, height);
+        internal void Rectangle(double x, double y, double width, double height, double rotation) => Op("re", x, y, width, height);
 
         /// <summary>W n</summary>
-        internal void OrderForm() => Op("W n");
+        internal void ClipNoPaint() => Op("W n");
 
         /// <summary>w</summary>
-        internal void DisposeAddin(double width) => Op("w", width);
+        internal void SetLineWidth(double width) => Op("w", width);
 
         /// <summary>S</summary>
-        internal void SplitDockingPane() => Op("S");
+        internal void Stroke() => Op("S");
 
         /// <summary>f</summary>
-        internal void DetachMethod() => Op("f");
+        internal void Fill() => Op("f");
 
         /// <summary>CS</summary>
-        internal void BuildStream(string colorSpaceName) => WriteText(colorSpaceName + " CS\n");
+        internal void SetStrokeColorSpace(string colorSpaceName) => WriteText(colorSpaceName + " CS\n");
 
         /// <summary>cs</summary>
-        internal void ConnectPackage(string colorSpaceName) => WriteText(colorSpaceName + " cs\n");
+        internal void SetFillColorSpace(string colorSpaceName) => WriteText(colorSpaceName + " cs\n");
 
         /// <summary>SC: stroke color components.</summary>
-        internal void SearchIcon(Mivoza.Pdf.Graphics.PdfColorSpace colorSpace, double[] components, int offset, int count)
+        internal void SetStrokeColor(Mivoza.Pdf.Graphics.PdfColorSpace colorSpace, double[] components, int offset, int count)
         {
             Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(this, components, offset, count);
             WriteText(colorSpace.OrderTemplate + "\n");
         }
 
         /// <summary>sc: fill color components.</summary>
-        internal void AddWindow(Mivoza.Pdf.Graphics.PdfColorSpace colorSpace, double[] components, int offset, int count)
+        internal void SetFillColor(Mivoza.Pdf.Graphics.PdfColorSpace colorSpace, double[] components, int offset, int count)
         {
             Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(this, components, offset, count);
             WriteText(colorSpace.ShowAddin + "\n");
