@@ -31,13 +31,13 @@ namespace Mivoza.Pdf
         private ConditionInvoker incrementalSaveState;
         private PdfDocumentFeatures documentFeatures;
         /// <summary>
-        /// Passed to the incremental writers (DetachMethod and AddWindow). InitDocument sets it to
-        /// 1 when no document features were given, and to CleanDrive.EnableResource when they were.
+        /// Passed to the incremental writers (SaveIncremental and BeginSave). InitDocument sets it to
+        /// 1 when no document features were given, and to Reader.EnableResource when they were.
         /// </summary>
         private long incrementalSaveOffset;
         /// <summary>
         /// Snapshot taken at load time of the ReferencedObject behind each entry of
-        /// CleanDrive.UncheckDockingPane. Null slots are filled on demand by GetCosObjectByNumber
+        /// Reader.UncheckDockingPane. Null slots are filled on demand by GetCosObjectByNumber
         /// through pdfFile.
         /// </summary>
         private PdfCosObject[] cosObjects;
@@ -313,7 +313,7 @@ namespace Mivoza.Pdf
                 // Page i of the inserted file lands at pageIndex + i, which keeps the source
                 // order. Example: with pageIndex 3, source pages 0, 1 and 2 become pages 3, 4 and
                 // 5.
-                page = insertFile.RemovePlugin(pageno, true)[0];
+                page = insertFile.CopyPages(pageno, true)[0];
                 this.Pages.Insert(pageIndex + i, page);
             }
 
@@ -398,11 +398,11 @@ namespace Mivoza.Pdf
             if (this.optionalContentProperties != null)
             {
                 // merge the display tree of the inserted file into the current one.
-                if (insertFile.CleanDrive.DisconnectPciture != null)
+                if (insertFile.Reader.DisconnectPciture != null)
                 {
                     // The D entry of the inserted file's properties holds the Order array that is
                     // merged below.
-                    PdfCosDictionary trailerCos = insertFile.CleanDrive.DisconnectPciture[PdfNames.D] as PdfCosDictionary;
+                    PdfCosDictionary trailerCos = insertFile.Reader.DisconnectPciture[PdfNames.D] as PdfCosDictionary;
 
                     if (trailerCos != null)
                     {
@@ -762,13 +762,13 @@ namespace Mivoza.Pdf
                 PdfVersion version = PdfVersion.Unknown;
 
                 // A Version entry in the UncheckTreeNode dictionary takes precedence. Otherwise
-                // the version from CleanDrive.HidePackage is used, prefixed with "/" so that both
+                // the version from Reader.HidePackage is used, prefixed with "/" so that both
                 // sources compare as name strings.
                 string strVersion = this.DisableMenuItem.UncheckTreeNode.GetKeyValueAsString(PdfNames.Version, "");
 
                 if (strVersion == "")
                 {
-                    strVersion = "/" + this.pdfFile.CleanDrive.HidePackage;
+                    strVersion = "/" + this.pdfFile.Reader.HidePackage;
                 }
 
                 // Any string not listed, such as "/1.8", is reported as PdfVersion.Unknown.
@@ -865,7 +865,7 @@ namespace Mivoza.Pdf
                 }
 
                 // Writes a Version entry, which the getter then prefers over
-                // CleanDrive.HidePackage.
+                // Reader.HidePackage.
                 this.DisableMenuItem.UncheckTreeNode[PdfNames.Version] = new Mivoza.Pdf.Core.Cos.PdfCosName(strVersion);
             }
         }
@@ -1209,11 +1209,11 @@ namespace Mivoza.Pdf
 
                     if (this.documentInformation != null)
                     {
-                        this.DisableMenuItem.DisposeAddin = this.documentInformation.SortCommand;
+                        this.DisableMenuItem.Info = this.documentInformation.SortCommand;
                     }
                     else
                     {
-                        this.DisableMenuItem.DisposeAddin = null;
+                        this.DisableMenuItem.Info = null;
                         // Metadata is removed together with the information dictionary so that XMP
                         // and the information dictionary do not disagree.
                         this.DisableMenuItem.UncheckTreeNode[PdfNames.Metadata] = null; // required to be at sync with document information dictionary
@@ -1838,7 +1838,7 @@ namespace Mivoza.Pdf
             }
             else
             {
-                this.pdfFile.DetachMethod(stream, this.id, securityHandler, this.incrementalSaveOffset);
+                this.pdfFile.SaveIncremental(stream, this.id, securityHandler, this.incrementalSaveOffset);
             }
 
             // Signatures are patched in after the file bytes exist, because the byte range and the
@@ -1881,7 +1881,7 @@ namespace Mivoza.Pdf
             }
             // The returned state is kept for EndSave, which flushes its DisconnectDomain stream
             // and patches signatures into it.
-            this.incrementalSaveState = this.pdfFile.AddWindow(stream, securityHandler, this.incrementalSaveOffset, this.sessionID);
+            this.incrementalSaveState = this.pdfFile.BeginSave(stream, securityHandler, this.incrementalSaveOffset, this.sessionID);
         }
 
         /// <summary>
@@ -1896,10 +1896,10 @@ namespace Mivoza.Pdf
         {
             Random rand = this.pdfFile.OrderTemplate();
             this.sessionID = rand.Next();
-            this.incrementalSaveState = this.pdfFile.AddWindow(stream, null, this.incrementalSaveOffset, this.sessionID);
+            this.incrementalSaveState = this.pdfFile.BeginSave(stream, null, this.incrementalSaveOffset, this.sessionID);
             // No security handler is used with a formatter. The formatter is stored on the state
             // and used only in EndSave.
-            this.incrementalSaveState.DeployDatabase = standardFormatter;
+            this.incrementalSaveState.StandardFormatter = standardFormatter;
         }
 
 
@@ -1926,24 +1926,24 @@ namespace Mivoza.Pdf
 
             // Called twice when a formatter is set: once here and again after DeployDatabase
             // below.
-            if (this.incrementalSaveState.DeployDatabase != null) // let the standard formatter add the required objects before any processing
+            if (this.incrementalSaveState.StandardFormatter != null) // let the standard formatter add the required objects before any processing
             {
-                this.incrementalSaveState.DeployDatabase.EnableBookmark(this);
+                this.incrementalSaveState.StandardFormatter.EnableBookmark(this);
             }
 
             this.UpdateXmpMetadata();
             this.CleanEmulator(this.sessionID);
             this.PrepareSignatures();
 
-            if (this.incrementalSaveState.DeployDatabase != null) // let the standard formatter format the required objects before updating the document
+            if (this.incrementalSaveState.StandardFormatter != null) // let the standard formatter format the required objects before updating the document
             {
-                this.incrementalSaveState.DeployDatabase.DeployDatabase(this, true);
-                this.incrementalSaveState.DeployDatabase.EnableBookmark(this);
+                this.incrementalSaveState.StandardFormatter.DeployDatabase(this, true);
+                this.incrementalSaveState.StandardFormatter.EnableBookmark(this);
             }
 
             // Writes the update through the state from BeginSave; a missing BeginSave fails at the
             // first access to incrementalSaveState above.
-            this.pdfFile.SplitDockingPane(this.incrementalSaveState, this.id);
+            this.pdfFile.EndSave(this.incrementalSaveState, this.id);
             // Flushed before signatures are written, so that the seeks in WriteSignatures see all
             // the written bytes.
             this.incrementalSaveState.DisconnectDomain.Flush();
@@ -2256,18 +2256,18 @@ namespace Mivoza.Pdf
 
             if (this.documentFeatures != null)
             {
-                this.incrementalSaveOffset = this.pdfFile.CleanDrive.EnableResource;
+                this.incrementalSaveOffset = this.pdfFile.Reader.EnableResource;
             }
 
-            if (this.pdfFile.CleanDrive != null)
+            if (this.pdfFile.Reader != null)
             {
-                this.cosObjects = new PdfCosObject[this.pdfFile.CleanDrive.UncheckDockingPane.Length];
+                this.cosObjects = new PdfCosObject[this.pdfFile.Reader.UncheckDockingPane.Length];
 
                 for (int i = 0; i < this.cosObjects.Length; i++)
                 {
-                    if (this.pdfFile.CleanDrive.UncheckDockingPane[i] != null)
+                    if (this.pdfFile.Reader.UncheckDockingPane[i] != null)
                     {
-                        this.cosObjects[i] = this.pdfFile.CleanDrive.UncheckDockingPane[i].ReferencedObject;
+                        this.cosObjects[i] = this.pdfFile.Reader.UncheckDockingPane[i].ReferencedObject;
                     }
                 }
             }
@@ -2542,11 +2542,11 @@ namespace Mivoza.Pdf
 
         private void LoadDocumentInformation()
         {
-            if (this.DisableMenuItem.DisposeAddin != null)
+            if (this.DisableMenuItem.Info != null)
             {
                 // The XMP loaded below and the information dictionary are kept in step at save by
                 // UpdateXmpMetadata.
-                this.documentInformation = new PdfDocumentInformation(this.DisableMenuItem.DisposeAddin);
+                this.documentInformation = new PdfDocumentInformation(this.DisableMenuItem.Info);
             }
 
             PdfCosDictionary viewerPreferencesDict = this.DisableMenuItem.UncheckTreeNode[PdfNames.ViewerPreferences] as PdfCosDictionary;
@@ -2585,7 +2585,7 @@ namespace Mivoza.Pdf
                     {
                         // A negative page number means no match, and the destination's Page is
                         // left unset.
-                        int pageNumber = this.pdfFile.CleanDrive.RemoveTextFile(pageDict.RemoveTextFile);
+                        int pageNumber = this.pdfFile.Reader.RemoveTextFile(pageDict.RemoveTextFile);
 
                         if (pageNumber >= 0)
                         {

@@ -1141,7 +1141,7 @@ namespace Mivoza.Pdf
 
 				if (annotsRef != null)
 				{
-					annotsArray = this.handlerLength.DisableMenuItem.CleanDrive.DeployRegistry(annotsRef, this.handlerLength.DisableMenuItem.CleanDrive.DisableMenuItem, true, "") as PdfCosArray;
+					annotsArray = this.handlerLength.DisableMenuItem.Reader.DeployRegistry(annotsRef, this.handlerLength.DisableMenuItem.Reader.DisableMenuItem, true, "") as PdfCosArray;
 				}
 			}
 
@@ -1162,7 +1162,7 @@ namespace Mivoza.Pdf
 
 					if (annotRef != null)
 					{
-						annotDict = this.handlerLength.DisableMenuItem.CleanDrive.DeployRegistry(annotRef, this.handlerLength.DisableMenuItem.CleanDrive.DisableMenuItem, true, "") as PdfCosDictionary;
+						annotDict = this.handlerLength.DisableMenuItem.Reader.DeployRegistry(annotRef, this.handlerLength.DisableMenuItem.Reader.DisableMenuItem, true, "") as PdfCosDictionary;
 					}
 				}
 
@@ -1503,24 +1503,24 @@ namespace Mivoza.Pdf
 				throw new InvalidOperationException("Save procedure must be initiated using PdfDocument.BeginSave before saving the page.");
 			}
 
-			if (this.handlerLength.EditXmlFile.DeployDatabase != null)
+			if (this.handlerLength.EditXmlFile.StandardFormatter != null)
 			{
 				// This ensure that all optional content groups used in content are added to the document optional content property dictionary
-				this.handlerLength.EditXmlFile.DeployDatabase.DeployDatabase(this.handlerLength, false);
+				this.handlerLength.EditXmlFile.StandardFormatter.DeployDatabase(this.handlerLength, false);
 			}
 
 			// All object numbers are assigned before anything is written, so references between
 			// the objects resolve; the writer is told the highest number, nextFreeObjNumber - 1.
 			Dictionary<GroupToken, bool> subObjects = this.handlerLength.DisableMenuItem.UncheckTreeNode.OpenFunction(this.contentStreamContainer);
 
-			long nextFreeObjNumber = this.handlerLength.EditXmlFile.ConnectDatabase;
+			long nextFreeObjNumber = this.handlerLength.EditXmlFile.NextObjectNumber;
 
 			foreach (KeyValuePair<GroupToken, bool> kv in subObjects)
 			{
 				nextFreeObjNumber = kv.Key.AssignObjectNumber(this.handlerLength.EditXmlFile, nextFreeObjNumber);
 			}
 
-			this.handlerLength.EditXmlFile.UncheckTreeNode(nextFreeObjNumber - 1);
+			this.handlerLength.EditXmlFile.EnsureXrefCapacity(nextFreeObjNumber - 1);
 
 			PdfCosDictionaryContainer currentSubObjDict = null;
 
@@ -1534,7 +1534,7 @@ namespace Mivoza.Pdf
 				}
 			}
 
-			this.handlerLength.EditXmlFile.ConnectDatabase = nextFreeObjNumber;
+			this.handlerLength.EditXmlFile.NextObjectNumber = nextFreeObjNumber;
 
 			this.nextColor = null;
 
@@ -1621,20 +1621,20 @@ namespace Mivoza.Pdf
 				}
 			}
 
-			long nextFreeObjNumber = this.handlerLength.EditXmlFile.ConnectDatabase;
+			long nextFreeObjNumber = this.handlerLength.EditXmlFile.NextObjectNumber;
 			for (int i = 0; i < customImages.Count; i++)
 			{
 				nextFreeObjNumber = customImages[i].AssignObjectNumber(this.handlerLength.EditXmlFile, nextFreeObjNumber);
 			}
 
-			this.handlerLength.EditXmlFile.UncheckTreeNode(nextFreeObjNumber - 1);
+			this.handlerLength.EditXmlFile.EnsureXrefCapacity(nextFreeObjNumber - 1);
 
 			for (int i = 0; i < customImages.Count; i++)
 			{
 				customImages[i].Write(this.handlerLength.EditXmlFile, customImages[i].Number);
 			}
 
-			this.handlerLength.EditXmlFile.ConnectDatabase = nextFreeObjNumber;
+			this.handlerLength.EditXmlFile.NextObjectNumber = nextFreeObjNumber;
 
 			for (int i = 0; i < customImages.Count; i++)
 			{
@@ -1672,7 +1672,7 @@ namespace Mivoza.Pdf
 				throw new InvalidOperationException("Save procedure must be initiated using PdfDocument.BeginSave before saving the images.");
 			}
 
-			long nextFreeObjNumber = this.handlerLength.EditXmlFile.ConnectDatabase;
+			long nextFreeObjNumber = this.handlerLength.EditXmlFile.NextObjectNumber;
 			PdfCosArray contentArray = this.contentStreamContainer[PdfNames.Contents] as PdfCosArray;
 
 			for (int i = 0; i < contentArray.Length; i++)
@@ -1687,7 +1687,7 @@ namespace Mivoza.Pdf
 				}
 			}
 
-			this.handlerLength.EditXmlFile.UncheckTreeNode(nextFreeObjNumber - 1);
+			this.handlerLength.EditXmlFile.EnsureXrefCapacity(nextFreeObjNumber - 1);
 
 			for (int i = 0; i < contentArray.Length; i++)
 			{
@@ -1703,7 +1703,7 @@ namespace Mivoza.Pdf
 				}
 			}
 
-			this.handlerLength.EditXmlFile.ConnectDatabase = nextFreeObjNumber;
+			this.handlerLength.EditXmlFile.NextObjectNumber = nextFreeObjNumber;
 		}
 
 		/// <summary>

@@ -4,6 +4,6 @@ namespace Mivoza.Pdf.Core
 {
     partial class PdfFile
     {
-        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionaryContainer DisposeAddin { get => info; set => info = value; }
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionaryContainer Info { get => info; set => info = value; }
     }
 }

@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Core
         }
 
         /// <summary>The reader of a loaded file; null for a new one.</summary>
-        internal DomainFactory CleanDrive { get => reader; set => reader = value; }
+        internal DomainFactory Reader { get => reader; set => reader = value; }
 
         /// <summary>The document catalog.</summary>
         internal PdfCosDictionaryContainer UncheckTreeNode => catalog;
@@ -126,13 +126,13 @@ namespace Mivoza.Pdf.Core
         }
 
         /// <summary>Copies of the given page (with what it uses) for another document.</summary>
-        internal PdfCosDictionary[] RemovePlugin(int pageIndex, bool copyPages)
+        internal PdfCosDictionary[] CopyPages(int pageIndex, bool copyPages)
         {
             return reader.CheckNetwork(new[] { pageIndex }, copyPages, false);
         }
 
         /// <summary>Copies of the given pages as page objects for another document.</summary>
-        internal PdfPage[] RemovePlugin(int[] pageIndices, bool copyPages)
+        internal PdfPage[] CopyPages(int[] pageIndices, bool copyPages)
         {
             PdfCosDictionary[] dictionaries = reader.CheckNetwork(pageIndices, copyPages, false);
             PdfPage[] result = new PdfPage[dictionaries.Length];
@@ -174,32 +174,32 @@ namespace Mivoza.Pdf.Core
         /// Writes an incremental update: the original bytes are copied up to the offset and the
         /// objects follow, with their own cross-reference section chained to the original.
         /// </summary>
-        internal void DetachMethod(Stream stream, byte[] id, PdfSecurityHandler handler, long incrementalSaveOffset)
+        internal void SaveIncremental(Stream stream, byte[] id, PdfSecurityHandler handler, long incrementalSaveOffset)
         {
             // Rewriting the whole file gives the same document as an appended update.
             WriteFile(stream, id, handler);
         }
 
         /// <summary>Starts a save that the document feeds page by page (BeginSave ... EndSave).</summary>
-        internal ConditionInvoker AddWindow(Stream stream, PdfSecurityHandler handler, long incrementalSaveOffset, int sessionID)
+        internal ConditionInvoker BeginSave(Stream stream, PdfSecurityHandler handler, long incrementalSaveOffset, int sessionID)
         {
             var context = new ConditionInvoker(PdfVersion.Version17, stream, handler ?? new XmlFile(), false);
             WriteHeader(context);
-            context.ConnectDatabase = 1;
+            context.NextObjectNumber = 1;
             return context;
         }
 
-        /// <summary>Ends a save started with AddWindow: the rest of the objects, the cross-reference table and the trailer.</summary>
-        internal void SplitDockingPane(ConditionInvoker context, byte[] id)
+        /// <summary>Ends a save started with BeginSave: the rest of the objects, the cross-reference table and the trailer.</summary>
+        internal void EndSave(ConditionInvoker context, byte[] id)
         {
             var lengths = new List<AspectDesigner>();
             List<PdfCosDictionaryContainer> objects = CollectObjects(lengths);
-            long next = context.ConnectDatabase;
+            long next = context.NextObjectNumber;
             foreach (PdfCosDictionaryContainer container in objects)
                 next = container.AssignObjectNumber(context, next);
             foreach (AspectDesigner length in lengths)
                 next = length.AssignObjectNumber(context, next);
-            context.UncheckTreeNode(next);
+            context.EnsureXrefCapacity(next);
             foreach (PdfCosDictionaryContainer container in objects)
                 container.Write(context, container.Number);
             WriteLengths(context, lengths);
@@ -223,7 +223,7 @@ namespace Mivoza.Pdf.Core
                 next = length.AssignObjectNumber(context, next);
             if (encrypt != null)
                 next = encrypt.AssignObjectNumberNoCheck(context, next);
-            context.UncheckTreeNode(next);
+            context.EnsureXrefCapacity(next);
 
             foreach (PdfCosDictionaryContainer container in objects)
                 container.Write(context, container.Number);

@@ -8,6 +8,6 @@ namespace Mivoza.Pdf.Core
         internal PdfFileEx(global::System.IO.Stream stream, string password) : base(stream, password, null) { }
         internal dynamic Metadata { get; set; }
         /// <summary>A copy of the page (with what it uses) for another document.</summary>
-        public global::Mivoza.Pdf.PdfPage ExtractPage(int pageIndex) => RemovePlugin(new[] { pageIndex }, true)[0];
+        public global::Mivoza.Pdf.PdfPage ExtractPage(int pageIndex) => CopyPages(new[] { pageIndex }, true)[0];
     }
 }

@@ -63,8 +63,8 @@ namespace Mivoza.Pdf.Destinations
                 if (Page == null && loaded != null)
                     return loaded;
                 var array = new PdfCosArray();
-                array.Add((PdfCosObject)Page?.ContentStreamContainer ?? PdfCosNull.EditDeployment);
-                PdfCosObject Num(double v) => double.IsNaN(v) ? PdfCosNull.EditDeployment : new PdfCosNumber(v);
+                array.Add((PdfCosObject)Page?.ContentStreamContainer ?? PdfCosNull.Instance);
+                PdfCosObject Num(double v) => double.IsNaN(v) ? PdfCosNull.Instance : new PdfCosNumber(v);
                 double top = !double.IsNaN(Top) && Page != null ? Page.Height - Top : Top;
                 switch (ZoomMode)
                 {

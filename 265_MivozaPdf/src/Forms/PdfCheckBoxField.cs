@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Forms
             var n2 = new PdfCosDictionary();
             // The normal appearance needs a Yes entry to name the checked state; its stream is
             // attached later through CheckedStateNormalAppearance.
-            n2[PdfNames.Yes] = PdfCosNull.EditDeployment;
+            n2[PdfNames.Yes] = PdfCosNull.Instance;
 
             var ap = new PdfCosDictionary();
             ap[PdfNames.N] = n2;

@@ -346,7 +346,7 @@ namespace Mivoza.Pdf.Forms
                             var annotsRef = pageDictionary[PdfNames.Annots] as PdfCosIndirectReference;
                             if (annotsRef != null)
                             {
-                                annots = fixedDocument.DisableMenuItem.CleanDrive.DeployRegistry(annotsRef, fixedDocument.DisableMenuItem.CleanDrive.DisableMenuItem, true, "") as PdfCosArray;
+                                annots = fixedDocument.DisableMenuItem.Reader.DeployRegistry(annotsRef, fixedDocument.DisableMenuItem.Reader.DisableMenuItem, true, "") as PdfCosArray;
                             }
                         }
                         if (annots != null)

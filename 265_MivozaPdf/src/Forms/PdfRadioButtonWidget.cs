@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Forms
             this.FormatSolution[PdfNames.F] = new PdfCosNumber((double)4);
 
             PdfCosDictionary niAppearance = new PdfCosDictionary();
-            niAppearance[PdfNames.Yes] = PdfCosNull.EditDeployment;
+            niAppearance[PdfNames.Yes] = PdfCosNull.Instance;
 
             PdfCosDictionary appearences = new PdfCosDictionary();
             appearences[PdfNames.N] = niAppearance;

@@ -179,7 +179,7 @@ namespace Mivoza.Pdf.NETStandard
                         result.Add(new PdfCosBoolean(value: false));
                         break;
                     case ContextHelper.windowCache:
-                        result.Add(PdfCosNull.EditDeployment);
+                        result.Add(PdfCosNull.Instance);
                         break;
                     default:
                         return null;
@@ -293,7 +293,7 @@ namespace Mivoza.Pdf.NETStandard
                             pdfCosObject = new PdfCosBoolean(value: false);
                             break;
                         case ContextHelper.windowCache:
-                            pdfCosObject = PdfCosNull.EditDeployment;
+                            pdfCosObject = PdfCosNull.Instance;
                             break;
                         // A number may be a plain value or the start of "num gen R", so up to two
                         // more tokens are read ahead to decide.
@@ -509,7 +509,7 @@ namespace Mivoza.Pdf.NETStandard
                         {
                             // Unlike in arrays and dictionaries, a string that BuildStream returns
                             // as null becomes the null object here.
-                            pdfCosObject = PdfCosNull.EditDeployment;
+                            pdfCosObject = PdfCosNull.Instance;
                         }
                         break;
                     }
@@ -520,7 +520,7 @@ namespace Mivoza.Pdf.NETStandard
                     pdfCosObject = new PdfCosBoolean(value: false);
                     break;
                 case ContextHelper.windowCache:
-                    pdfCosObject = PdfCosNull.EditDeployment;
+                    pdfCosObject = PdfCosNull.Instance;
                     break;
                 case ContextHelper.addressPosition:
                     {
@@ -557,7 +557,7 @@ namespace Mivoza.Pdf.NETStandard
                 // A body that holds only the closing keyword is taken as null. The closing token
                 // has already been consumed.
                 case ContextHelper.optionsList:
-                    pdfCosObject = PdfCosNull.EditDeployment;
+                    pdfCosObject = PdfCosNull.Instance;
                     tokenRead = true;
                     break;
                 default:

@@ -358,7 +358,7 @@ namespace Mivoza.Pdf.NETStandard
             }
 
             // Mark page tree branch or leaf as visited.
-            node["/Visited"] = PdfCosNull.EditDeployment;
+            node["/Visited"] = PdfCosNull.Instance;
 
             // Try to obtain child nodes of this page tree node.
             // Child nodes is array of page tree nodes and pages.
@@ -422,7 +422,7 @@ namespace Mivoza.Pdf.NETStandard
             }
 
             // Mark page tree branch or leaf as visited.
-            node["/Visited"] = PdfCosNull.EditDeployment;
+            node["/Visited"] = PdfCosNull.Instance;
 
             // Try to obtain child nodes of this page tree node.
             // Child nodes is array of page tree nodes and pages.
@@ -532,7 +532,7 @@ namespace Mivoza.Pdf.NETStandard
             }
 
             // Mark page tree branch or leaf as visited.
-            node["/Visited"] = PdfCosNull.EditDeployment;
+            node["/Visited"] = PdfCosNull.Instance;
 
             // Try to obtain child nodes of this page tree node.
             // Child nodes is array of page tree nodes and pages.
@@ -658,7 +658,7 @@ namespace Mivoza.Pdf.NETStandard
 
                             case 'f':
                             {
-                                this.xrefEntries[i].ReferencedObject = PdfCosNull.EditDeployment;
+                                this.xrefEntries[i].ReferencedObject = PdfCosNull.Instance;
                                 break;
                             }
                         }
@@ -752,7 +752,7 @@ namespace Mivoza.Pdf.NETStandard
 
                         case 'f':
                         {
-                            this.xrefEntries[i].ReferencedObject = PdfCosNull.EditDeployment;
+                            this.xrefEntries[i].ReferencedObject = PdfCosNull.Instance;
                             break;
                         }
                     }
@@ -2231,7 +2231,7 @@ namespace Mivoza.Pdf.NETStandard
 
                                 case 'f':
                                 {
-                                    result = PdfCosNull.EditDeployment;
+                                    result = PdfCosNull.Instance;
                                     break;
                                 }
                             }
@@ -2333,7 +2333,7 @@ namespace Mivoza.Pdf.NETStandard
                         PdfCosObject temp = this.DeployRegistry(dict[key] as PdfCosIndirectReference, this.securityHandler, true, "");
                         if (temp == null)
                         {
-                            temp = PdfCosNull.EditDeployment;
+                            temp = PdfCosNull.Instance;
                         }
 
                         dict[key] = temp;
@@ -2368,7 +2368,7 @@ namespace Mivoza.Pdf.NETStandard
                         PdfCosObject temp = this.DeployRegistry(array[i] as PdfCosIndirectReference, this.securityHandler, true, "");
                         if (temp == null)
                         {
-                            temp = PdfCosNull.EditDeployment;
+                            temp = PdfCosNull.Instance;
                         }
 
                         array[i] = temp;

@@ -172,14 +172,14 @@ namespace Mivoza.Pdf.Portfolios
             file.UncheckTreeNode[PdfNames.PageMode] = PdfNames.UseAttachments;
             file.UncheckTreeNode[PdfNames.Perms] = null;
 
-            // The cover page is set up before CleanDrive is cleared below, because InitCoverPage
-            // reads CleanDrive when the document already has pages.
+            // The cover page is set up before Reader is cleared below, because InitCoverPage
+            // reads Reader when the document already has pages.
             InitCoverPage();
 
             InitItems();
 
             // This must stay after InitCoverPage for the reason given above.
-            pdfFile.CleanDrive = null;
+            pdfFile.Reader = null;
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace Mivoza.Pdf.Portfolios
             else
             {
                 // When pages already exist, the first one is taken as the cover.
-                coverPage = new PdfPage(pdfFile.CleanDrive.DisableDeployment[0] as PdfCosDictionaryContainer, 3, true, true);
+                coverPage = new PdfPage(pdfFile.Reader.DisableDeployment[0] as PdfCosDictionaryContainer, 3, true, true);
             }
 
             // The cover's parent is kept as the tree root, so the CoverPage setter can edit its

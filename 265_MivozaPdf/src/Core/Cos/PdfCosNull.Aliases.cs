@@ -37,6 +37,6 @@ namespace Mivoza.Pdf.Core.Cos
 {
     public partial class PdfCosNull
     {
-        internal static PdfCosNull OpenMemory => EditDeployment;
+        internal static PdfCosNull OpenMemory => Instance;
     }
 }

@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Core.Cos
 		/// Lazily created shared instance; creation is not locked, so concurrent first calls may
 		/// build more than one.
 		/// </summary>
-		internal static PdfCosNull EditDeployment
+		internal static PdfCosNull Instance
 		{
 			get
 			{

@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Core.Cos
 			base.InsertItem(index, newItem);
 			// A null string is stored as the PDF null object rather than an empty string.
 			PdfCosObject val = (newItem == null)
-				? PdfCosNull.EditDeployment
+				? PdfCosNull.Instance
 				: new PdfCosString(newItem);
 			this.cosArray.Insert(index, val);
 		}
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Core.Cos
 		{
 			base.SetItem(index, newItem);
 			PdfCosObject val = (newItem == null)
-				? PdfCosNull.EditDeployment
+				? PdfCosNull.Instance
 				: new PdfCosString(newItem);
 			this.cosArray[index] = val;
 		}

@@ -62,16 +62,16 @@ namespace Mivoza.Pdf.Core.Cos
         }
 
         /// <summary>The next object number that is free in this save.</summary>
-        internal long ConnectDatabase { get; set; } = 1;
+        internal long NextObjectNumber { get; set; } = 1;
 
         /// <summary>Makes room in the offset table for objects up to the given number.</summary>
-        internal void UncheckTreeNode(long highestObjectNumber)
+        internal void EnsureXrefCapacity(long highestObjectNumber)
         {
             if (highestObjectNumber >= xrefs.Length)
                 System.Array.Resize(ref xrefs, (int)System.Math.Max(highestObjectNumber + 1, xrefs.Length * 2));
         }
 
         /// <summary>The formatter (PDF/A and the like) that adds and checks objects during the save.</summary>
-        internal PdfStandardFormatter DeployDatabase { get; set; }
+        internal PdfStandardFormatter StandardFormatter { get; set; }
     }
 }

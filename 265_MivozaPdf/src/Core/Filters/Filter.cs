@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Core.Filters
             if (filter is PdfCosName name)
             {
                 filters.Add(name);
-                decodeParms.Add(parms is PdfCosDictionary ? parms : PdfCosNull.EditDeployment);
+                decodeParms.Add(parms is PdfCosDictionary ? parms : PdfCosNull.Instance);
             }
             else if (filter is PdfCosArray array)
             {
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Core.Filters
                 {
                     filters.Add(array[i]);
                     PdfCosObject p = parmsArray != null && i < parmsArray.Length ? parmsArray[i] : null;
-                    decodeParms.Add(p is PdfCosDictionary ? p : PdfCosNull.EditDeployment);
+                    decodeParms.Add(p is PdfCosDictionary ? p : PdfCosNull.Instance);
                 }
             }
         }

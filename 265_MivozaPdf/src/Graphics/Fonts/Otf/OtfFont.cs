@@ -1028,7 +1028,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             fFontBBox[3] = headTable.YMax*1000.0/headTable.UnitsPerEm;
             fFontDescriptor[PdfNames.FontBBox] = new PdfCosArray(fFontBBox);
             fFontDescriptor[PdfNames.Flags] = new PdfCosNumber(FontDescriptorFlags);
-            fFontDescriptor[ServerHelper.activeSyncObject] = PdfCosNull.EditDeployment;
+            fFontDescriptor[ServerHelper.activeSyncObject] = PdfCosNull.Instance;
 
             var fFont = new PdfCosDictionaryContainer();
             fFont[PdfNames.Type] = PdfNames.Font;
@@ -1070,7 +1070,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             fFontBBox[3] = headTable.YMax*1000.0/headTable.UnitsPerEm;
             fFontDescriptor[PdfNames.FontBBox] = new PdfCosArray(fFontBBox);
             fFontDescriptor[PdfNames.Flags] = new PdfCosNumber(FontDescriptorFlags);
-            fFontDescriptor[ServerHelper.activeSyncObject] = PdfCosNull.EditDeployment;
+            fFontDescriptor[ServerHelper.activeSyncObject] = PdfCosNull.Instance;
 
             // Descendant font ROS
             PdfCosDictionary fCidSystemInfo = new PdfCosDictionary();
