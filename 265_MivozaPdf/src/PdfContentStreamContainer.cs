@@ -163,7 +163,7 @@ namespace Mivoza.Pdf
                 colorSpace.Type == PdfColorSpaceType.Cmyk ||
                 colorSpace.Type == PdfColorSpaceType.Gray)
             {
-                return colorSpace.SortAspect;
+                return colorSpace.Name;
             }
 
             PdfCosDictionary resources = this.GetResources();
@@ -184,7 +184,7 @@ namespace Mivoza.Pdf
             // stored on registration.
             foreach (KeyValuePair<PdfCosName, PdfCosObject> entry in colorSpaces.RemoveActivator)
             {
-                if (entry.Value == colorSpace.SortDrive)
+                if (entry.Value == colorSpace.CosColorSpace)
                 {
                     resourceId = entry.Key.Value;
                     break;
@@ -200,7 +200,7 @@ namespace Mivoza.Pdf
                     counter++;
                     resourceId = String.Format("/CS{0}", counter);
                 }
-                colorSpaces[resourceId] = colorSpace.SortDrive;
+                colorSpaces[resourceId] = colorSpace.CosColorSpace;
             }
             return resourceId;
         }

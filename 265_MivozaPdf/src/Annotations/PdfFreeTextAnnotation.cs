@@ -747,7 +747,7 @@ namespace Mivoza.Pdf.Annotations
                 targetAppearance.Graphics.SortGroup.InternalStream.ClosePath();
 
                 //stroke color
-                targetAppearance.Graphics.SortGroup.InternalStream.SetStrokeColorSpace(borderColor.ColorSpace.SortAspect);
+                targetAppearance.Graphics.SortGroup.InternalStream.SetStrokeColorSpace(borderColor.ColorSpace.Name);
                 int start = borderColor.WriteComponents(doubleBuffer, 0);
                 targetAppearance.Graphics.SortGroup.InternalStream.SetStrokeColor(borderColor.ColorSpace, doubleBuffer, 0, start);
 
@@ -774,7 +774,7 @@ namespace Mivoza.Pdf.Annotations
             targetAppearance.Graphics.SortGroup.InternalStream.LineTo(width, height);
             targetAppearance.Graphics.SortGroup.InternalStream.LineTo(0, height);
             targetAppearance.Graphics.SortGroup.InternalStream.ClosePath();
-            targetAppearance.Graphics.SortGroup.InternalStream.SetFillColorSpace(fillColor.ColorSpace.SortAspect);
+            targetAppearance.Graphics.SortGroup.InternalStream.SetFillColorSpace(fillColor.ColorSpace.Name);
             int start = fillColor.WriteComponents(doubleBuffer, 0);
             targetAppearance.Graphics.SortGroup.InternalStream.SetFillColor(fillColor.ColorSpace, doubleBuffer, 0, start);
             targetAppearance.Graphics.SortGroup.InternalStream.Fill();

@@ -271,9 +271,9 @@ namespace Mivoza.Pdf.Annotations
             if (this.Color != null)
             {
                 int indexCache = this.Color.WriteComponents(doubleBuffer, 0);
-                DialogStream.BuildStream(cosStrem.InternalStream, this.Color.ColorSpace.SortAspect);
+                DialogStream.BuildStream(cosStrem.InternalStream, this.Color.ColorSpace.Name);
                 DialogStream.SearchIcon(cosStrem.InternalStream, this.Color.ColorSpace, doubleBuffer, 0, indexCache);
-                DialogStream.ConnectPackage(cosStrem.InternalStream, this.Color.ColorSpace.SortAspect);
+                DialogStream.ConnectPackage(cosStrem.InternalStream, this.Color.ColorSpace.Name);
                 DialogStream.AddWindow(cosStrem.InternalStream, this.Color.ColorSpace, doubleBuffer, 0, indexCache);
                 DialogStream.DisposeAddin(cosStrem.InternalStream, 1);
                 // Frame inset 1 unit on each side with corner radius 5, so a 1-unit line stays

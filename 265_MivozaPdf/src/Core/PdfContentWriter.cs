@@ -27,13 +27,13 @@ namespace Mivoza.Pdf.Core
         internal static void SetFillColor(Stream stream, PdfColorSpace colorSpace, double[] components, int offset, int count)
         {
             BookmarkHelper.WriteNumbers(stream, components, offset, count);
-            BookmarkHelper.WriteText(stream, colorSpace.ShowAddin + "\n");
+            BookmarkHelper.WriteText(stream, colorSpace.FillOperator + "\n");
         }
 
         internal static void SetStrokeColor(Stream stream, PdfColorSpace colorSpace, double[] components, int offset, int count)
         {
             BookmarkHelper.WriteNumbers(stream, components, offset, count);
-            BookmarkHelper.WriteText(stream, colorSpace.OrderTemplate + "\n");
+            BookmarkHelper.WriteText(stream, colorSpace.StrokeOperator + "\n");
         }
 
         private static void Op(Stream stream, string op, params double[] operands)

@@ -88,14 +88,14 @@ namespace Mivoza.Pdf.Core
         internal void SetStrokeColor(Mivoza.Pdf.Graphics.PdfColorSpace colorSpace, double[] components, int offset, int count)
         {
             Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(this, components, offset, count);
-            WriteText(colorSpace.OrderTemplate + "\n");
+            WriteText(colorSpace.StrokeOperator + "\n");
         }
 
         /// <summary>sc: fill color components.</summary>
         internal void SetFillColor(Mivoza.Pdf.Graphics.PdfColorSpace colorSpace, double[] components, int offset, int count)
         {
             Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(this, components, offset, count);
-            WriteText(colorSpace.ShowAddin + "\n");
+            WriteText(colorSpace.FillOperator + "\n");
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return SortDrive as PdfCosArray;
+				return CosColorSpace as PdfCosArray;
 			}
 		}
 

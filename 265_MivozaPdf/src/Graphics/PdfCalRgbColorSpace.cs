@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Graphics
         {
             get
             {
-                return this.SortDrive as PdfCosArray;
+                return this.CosColorSpace as PdfCosArray;
             }
         }
 

@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Graphics
         /// The fixed resource name replaces the random per-instance name that the base class
         /// generates.
         /// </summary>
-        internal override string SortAspect
+        internal override string Name
         {
             get
             {

@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.Graphics
         {
             // Goes through the space's shared work buffer, so it is not safe for concurrent use on
             // one space.
-            return m_colorSpace.CleanDrive(ComponentValues);
+            return m_colorSpace.ConvertToRgbColor(ComponentValues);
         }
 
         /// <summary>

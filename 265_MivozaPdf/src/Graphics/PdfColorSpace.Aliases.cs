@@ -38,13 +38,13 @@ namespace Mivoza.Pdf.Graphics
     public partial class PdfColorSpace
     {
         /// <summary>The name the space is written under ("/DeviceRGB", or a resource name).</summary>
-        internal string CosName => SortAspect;
+        internal string CosName => Name;
             internal PdfColorSpaceType DeviceType => NavigateWindow;
         internal PdfColor CloneDevice(double[] components) => DisposeAddin(components);
         internal void ConvertToDeviceColor(double[] components, int offset, double[] deviceComponents, int deviceOffset) => UncheckTreeNode(components, offset, deviceComponents, deviceOffset);
-        internal string ResourceName { get => SortAspect; set => SortAspect = value; }
-        internal string QuoteOutline { get => SortAspect; set => SortAspect = value; }
-        internal string ChangeBookmark => OrderTemplate;
-        internal string ReduceEmulator => ShowAddin;
+        internal string ResourceName { get => Name; set => Name = value; }
+        internal string QuoteOutline { get => Name; set => Name = value; }
+        internal string ChangeBookmark => StrokeOperator;
+        internal string ReduceEmulator => FillOperator;
 }
 }

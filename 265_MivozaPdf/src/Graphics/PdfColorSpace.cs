@@ -52,20 +52,20 @@ namespace Mivoza.Pdf.Graphics
         {
             this.m_cosColorSpace = cosColorSpace;
             type = PdfColorSpaceType.Unknown;
-            // A unique random resource name per instance. Device spaces override SortAspect with
+            // A unique random resource name per instance. Device spaces override Name with
             // fixed names.
             this.name = "/CS_" + Guid.NewGuid().ToString("N").ToUpper();
             // Default operators for setting a color in a general color space, stroke first and
             // fill second.
             this.strokeOperator = "SC";
             this.fillOperator = "sc";
-            // Eight bytes is more than the three RGB bytes that CleanDrive reads.
+            // Eight bytes is more than the three RGB bytes that ConvertToRgbColor reads.
             this.workBuffer = new byte[8];
         }
 
         #endregion
         #region Properties
-        internal string OrderTemplate
+        internal string StrokeOperator
         {
             get
             {
@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal string ShowAddin
+        internal string FillOperator
         {
             get
             {
@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal PdfCosObject SortDrive
+        internal PdfCosObject CosColorSpace
         {
             get
             {
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal virtual string SortAspect
+        internal virtual string Name
         {
             get
             {
@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Converts from index 0, then reads the first three bytes of the shared work buffer.
         /// </summary>
-        internal virtual PdfRgbColor CleanDrive(double[] addressPosition)
+        internal virtual PdfRgbColor ConvertToRgbColor(double[] addressPosition)
         {
             ConvertToRgb(addressPosition, 0, workBuffer, 0);
             return new PdfRgbColor(workBuffer[0], workBuffer[1], workBuffer[2]);

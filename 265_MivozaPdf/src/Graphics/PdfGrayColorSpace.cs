@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Graphics
             return typeof(PdfGrayColorSpace).GetHashCode();
         }
 
-        internal override string SortAspect
+        internal override string Name
         {
             get
             {

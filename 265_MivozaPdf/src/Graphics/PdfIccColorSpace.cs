@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Graphics
             alternate = alt != null ? CreateFromCosColorSpace(alt) : n == 1 ? new PdfGrayColorSpace() : n == 4 ? new PdfCmykColorSpace() : new PdfRgbColorSpace();
         }
 
-        internal PdfCosArray CosArray => SortDrive as PdfCosArray;
+        internal PdfCosArray CosArray => CosColorSpace as PdfCosArray;
 
         /// <summary>A new [/ICCBased stream] space; its profile is set through IccProfile.</summary>
         public PdfIccColorSpace()

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        private PdfCosArray Array => SortDrive as PdfCosArray;
+        private PdfCosArray Array => CosColorSpace as PdfCosArray;
 
         public PdfColorSpace BaseColorSpace
         {
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Graphics
             PdfCosArray array = Array;
             array.Clear();
             array.Add(PdfNames.Indexed);
-            array.Add(baseColorSpace.SortDrive ?? new PdfCosName(baseColorSpace.SortAspect));
+            array.Add(baseColorSpace.CosColorSpace ?? new PdfCosName(baseColorSpace.Name));
             array.Add(new PdfCosNumber(Math.Max(colorCount - 1, 0)));
             array.Add(new PdfCosString(colorTable));
         }

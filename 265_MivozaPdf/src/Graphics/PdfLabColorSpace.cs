@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Graphics
 
         internal PdfCosArray ConnectPackage
         {
-            get { return this.SortDrive as PdfCosArray; }
+            get { return this.CosColorSpace as PdfCosArray; }
         }
 
         public double[] WhitePoint

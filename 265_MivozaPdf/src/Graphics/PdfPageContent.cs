@@ -539,7 +539,7 @@ namespace Mivoza.Pdf.Graphics
 				colorSpace = value;
 				if (colorSpace != null)
 				{
-					cosGroup[PdfNames.CS] = colorSpace.SortDrive;
+					cosGroup[PdfNames.CS] = colorSpace.CosColorSpace;
 				}
 				else
 				{

@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Graphics
         /// This property is null if the underlying object is not a PdfCosArray, and the public
         /// constructor would then fail on Add.
         /// </summary>
-        internal PdfCosArray SearchIcon => this.SortDrive as PdfCosArray;
+        internal PdfCosArray SearchIcon => this.CosColorSpace as PdfCosArray;
 
         /// <summary>
         /// Pattern associated with this PdfPatternColorSpace.

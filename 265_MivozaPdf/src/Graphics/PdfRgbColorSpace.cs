@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Graphics
             return typeof(PdfRgbColorSpace).GetHashCode();
         }
 
-        internal override string SortAspect
+        internal override string Name
         {
             get
             {

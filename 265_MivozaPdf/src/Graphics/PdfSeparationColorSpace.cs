@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Graphics
                 tintTransform = PdfFunction.CreateFromCosFunction(function);
         }
 
-        private PdfCosArray Array => SortDrive as PdfCosArray;
+        private PdfCosArray Array => CosColorSpace as PdfCosArray;
 
         public string Colorant
         {
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Graphics
             array.Clear();
             array.Add(PdfNames.Separation);
             array.Add(new PdfCosName("/" + Mivoza.Pdf.NETStandard.FormInvoker.GenerateAction(colorant ?? "All", false).Substring(1)));
-            array.Add(alternate.SortDrive ?? new PdfCosName(alternate.SortAspect));
+            array.Add(alternate.CosColorSpace ?? new PdfCosName(alternate.Name));
             if (tintTransform != null)
                 array.Add(tintTransform.SortGroup);
         }

@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Graphics
                 colorSpace = value;
                 // Keeps the dictionary entry in step with the field, so a later read of the
                 // dictionary sees the new colour space.
-                shadingDictionary["/ColorSpace"] = colorSpace.SortDrive;
+                shadingDictionary["/ColorSpace"] = colorSpace.CosColorSpace;
             }
         }
 

@@ -498,7 +498,7 @@ if (state.StrokeColorSpace.Type == PdfColorSpaceType.Pattern)
 PdfCosName patternName = objectOperands[0] as PdfCosName;
 state.StrokePatternColorID = patternName.Value;
 state.StrokeColorSpace = new PdfPatternColorSpace((PdfPattern)null);
-state.StrokeColorSpace.SortAspect = patternName.Value;
+state.StrokeColorSpace.Name = patternName.Value;
 return;
 }
 }
@@ -518,7 +518,7 @@ if (state.FillColorSpace.Type == PdfColorSpaceType.Pattern)
 PdfCosName patternName = objectOperands[0] as PdfCosName;
 state.FillPatternColorID = patternName.Value;
 state.FillColorSpace = new PdfPatternColorSpace((PdfPattern)null);
-state.FillColorSpace.SortAspect = patternName.Value;
+state.FillColorSpace.Name = patternName.Value;
 return;
 }
 }

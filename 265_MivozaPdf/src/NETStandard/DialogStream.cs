@@ -451,7 +451,7 @@ namespace Mivoza.Pdf.NETStandard {
 
         internal static void SearchIcon(Stream addressPosition, PdfColorSpace activeWrapper, double[] activeSyncObject, int previousValues, int handlerLength) {
             BookmarkHelper.WriteNumbers(addressPosition, activeSyncObject, previousValues, handlerLength);
-            BookmarkHelper.WriteText(addressPosition, activeWrapper.OrderTemplate + "\n");
+            BookmarkHelper.WriteText(addressPosition, activeWrapper.StrokeOperator + "\n");
         }
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace Mivoza.Pdf.NETStandard {
 
         internal static void AddWindow(Stream addressPosition, PdfColorSpace activeWrapper, double[] activeSyncObject, int previousValues, int handlerLength) {
             BookmarkHelper.WriteNumbers(addressPosition, activeSyncObject, previousValues, handlerLength);
-            BookmarkHelper.WriteText(addressPosition, activeWrapper.ShowAddin + "\n");
+            BookmarkHelper.WriteText(addressPosition, activeWrapper.FillOperator + "\n");
         }
 
         /// <summary>

@@ -184,7 +184,7 @@ namespace Mivoza.Pdf.Transforms
             return new PdfCosStream(image.CosStream.RemoveActivator)
             {
                 [PdfNames.Filter] = PdfNames.FlateDecode,
-                [PdfNames.ColorSpace] = colorSpace.SortDrive,
+                [PdfNames.ColorSpace] = colorSpace.CosColorSpace,
                 InternalStream = Filter.DisconnectDomain(image.ImageStream)
             };
         }

@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 							pageResources[PdfNames.ColorSpace] = colorSpacesDictionary;
 						}
 
-						colorSpacesDictionary[colorSpaceID] = cs.SortDrive;
+						colorSpacesDictionary[colorSpaceID] = cs.CosColorSpace;
 					}
 				}
 			}
