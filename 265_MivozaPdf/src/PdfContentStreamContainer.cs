@@ -230,7 +230,7 @@ namespace Mivoza.Pdf
             {
                 // The font is matched and stored through its COS object, so one font object maps
                 // to one name within this dictionary.
-                if (entry.Value == font.DetachMethod)
+                if (entry.Value == font.FontDictionary)
                 {
                     resourceId = entry.Key.Value;
                     break;
@@ -246,7 +246,7 @@ namespace Mivoza.Pdf
                     counter++;
                     resourceId = String.Format("/F{0}", counter);
                 }
-                fonts[resourceId] = font.DetachMethod;
+                fonts[resourceId] = font.FontDictionary;
             }
             return resourceId;
         }

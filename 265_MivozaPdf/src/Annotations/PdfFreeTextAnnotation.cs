@@ -479,7 +479,7 @@ namespace Mivoza.Pdf.Annotations
                 }
 
                 PdfCosDictionary fontDictionary = new PdfCosDictionary();
-                fontDictionary[textFont.OrderSolution] = textFont.DetachMethod;
+                fontDictionary[textFont.OrderSolution] = textFont.FontDictionary;
                 dr[PdfNames.Font] = fontDictionary;
             }
         }
@@ -621,7 +621,7 @@ namespace Mivoza.Pdf.Annotations
 
             PdfCosDictionary fontDictionaryForDr = new PdfCosDictionary();
             drs[PdfNames.Font] = fontDictionaryForDr;
-            fontDictionaryForDr[this.font.OrderSolution] = this.font.DetachMethod;
+            fontDictionaryForDr[this.font.OrderSolution] = this.font.FontDictionary;
 
             //set /DA to our font
             string jsdDA = BuildDefaultAppearanceString(this.font, TextColor);
@@ -654,12 +654,12 @@ namespace Mivoza.Pdf.Annotations
                         appFont = TrueTypeFont.FreeSolution();
                     }
 
-                    appFont.BuildStream(text);
+                    appFont.AddUsedCharacters(text);
                 }
             }
             else
             {
-                appFont.BuildStream(text);
+                appFont.AddUsedCharacters(text);
             }
 
             // The font actually used for drawing may differ from the /DA font, so it is registered
@@ -670,7 +670,7 @@ namespace Mivoza.Pdf.Annotations
                 fontDictionaryAppRes = new PdfCosDictionary();
                 dr[PdfNames.Font] = fontDictionaryAppRes;
             }
-            fontDictionaryAppRes[appFont.OrderSolution] = appFont.DetachMethod;
+            fontDictionaryAppRes[appFont.OrderSolution] = appFont.FontDictionary;
 
             appearance.Graphics.SortGroup.InternalStream.WriteText("/Tx BMC\nBT\n");
             string fontString = BuildDefaultAppearanceString(appFont, TextColor);
@@ -710,7 +710,7 @@ namespace Mivoza.Pdf.Annotations
                 appearance.Graphics.SortGroup.InternalStream.WriteNumbers(new double[] { tx0 - ty0, spaceAfter });
                 appearance.Graphics.SortGroup.InternalStream.WriteText("Td\n");
 
-                byte[] buffer = appFont.SortDrive(lines[i].TrimEnd(new char[] { '\r', '\n' }), false);
+                byte[] buffer = appFont.EncodeStringOperand(lines[i].TrimEnd(new char[] { '\r', '\n' }), false);
                 appearance.Graphics.SortGroup.InternalStream.Write(buffer, 0, buffer.Length);
 
                 appearance.Graphics.SortGroup.InternalStream.WriteText(" Tj\n");

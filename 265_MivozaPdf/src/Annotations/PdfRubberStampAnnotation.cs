@@ -189,7 +189,7 @@ namespace Mivoza.Pdf.Annotations
 
             // The text form is sized to the measured string at 10 pt, so the later scale factors
             // depend on this width and height.
-            PdfFormXObject form = new PdfFormXObject(font.ConnectPackage(upperCaseStampText), font.Size);
+            PdfFormXObject form = new PdfFormXObject(font.GetTextWidth(upperCaseStampText), font.Size);
 
             PdfStringAppearanceOptions tappearanceOpt = new PdfStringAppearanceOptions();
             tappearanceOpt.Font = font;

@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.Forms
             // entries already there are dropped.
             PdfCosDictionary fontDictionary = new PdfCosDictionary();
             drDictionary[PdfNames.Font] = fontDictionary;
-            fontDictionary[Font.OrderSolution] = Font.DetachMethod;
+            fontDictionary[Font.OrderSolution] = Font.FontDictionary;
 
             string fontData = ResolveDeployment(Font, TextColor);
             FormatSolution[PdfNames.DA] = new PdfCosString(fontData);
@@ -113,13 +113,13 @@ namespace Mivoza.Pdf.Forms
                         // /DA keeps the original field font, so the stream may name a different
                         // font resource than /DA.
                         font = ttf.FreeSolution();
-                        font.BuildStream(itemValue);
+                        font.AddUsedCharacters(itemValue);
                     }
                 }
             }
             else
             {
-                font.BuildStream(itemValue);
+                font.AddUsedCharacters(itemValue);
             }
 
             PdfCosDictionary resourceDictionary = appearance.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Forms
                 resourceDictionary[PdfNames.Font] = resourceFontDictionary;
             }
 
-            resourceFontDictionary[font.OrderSolution] = font.DetachMethod;
+            resourceFontDictionary[font.OrderSolution] = font.FontDictionary;
 
             PdfCosArray procSetArray = new PdfCosArray();
             procSetArray.Add(PdfNames.PDF);
@@ -169,7 +169,7 @@ namespace Mivoza.Pdf.Forms
             // Half of the height left after subtracting the font metric centers the text
             // vertically. For example, a height of 20 and a metric of 12 give 4; a negative result
             // is clamped to 1.
-            double textLeft = (height - font.ConnectProcess) / 2.0;
+            double textLeft = (height - font.CapHeight) / 2.0;
 
             if (textLeft < 0)
             {
@@ -183,7 +183,7 @@ namespace Mivoza.Pdf.Forms
             BookmarkHelper.WriteNumbers(appearance.Graphics.SortGroup.InternalStream, new double[] { textBottom, textLeft });
             BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "Td\n");
 
-            byte[] textData = font.SortDrive(itemValue, false);
+            byte[] textData = font.EncodeStringOperand(itemValue, false);
             appearance.Graphics.SortGroup.InternalStream.Write(textData, 0, textData.Length);
 
             BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, " Tj\n");

@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Forms
             // font.
             PdfCosDictionary fontDictionary = new PdfCosDictionary();
             dictionary[PdfNames.Font] = fontDictionary;
-            fontDictionary[Font.OrderSolution] = Font.DetachMethod;
+            fontDictionary[Font.OrderSolution] = Font.FontDictionary;
 
             // The default appearance string is rebuilt from the current font and color each time,
             // so it stays in step with the drawn text.
@@ -109,7 +109,7 @@ namespace Mivoza.Pdf.Forms
                 appereanceDictionary = new PdfCosDictionary();
                 resources[PdfNames.Font] = appereanceDictionary;
             }
-            appereanceDictionary[Font.OrderSolution] = Font.DetachMethod;
+            appereanceDictionary[Font.OrderSolution] = Font.FontDictionary;
 
             PdfCosArray procSet = new PdfCosArray();
             procSet.Add(PdfNames.PDF);
@@ -207,7 +207,7 @@ namespace Mivoza.Pdf.Forms
                 BookmarkHelper.WriteNumbers(appearance.Graphics.SortGroup.InternalStream, new double[] { fontHorOffset, fontVerOffset });
                 BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "Td\n");
                 // Write string command.
-                byte[] line = this.Font.SortDrive(ShowGroup.Items[i].Name, false);
+                byte[] line = this.Font.EncodeStringOperand(ShowGroup.Items[i].Name, false);
                 appearance.Graphics.SortGroup.InternalStream.Write(line, 0, line.Length);
                 BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, " Tj\n");
                 fontHorOffset = 0;

@@ -93,10 +93,10 @@ namespace Mivoza.Pdf.Forms
                 labelDate = string.Format(CultureInfo.InvariantCulture, "{0}", BuilderAttribute.SortGroup(signingTime.Value));
             }
 
-            double titleFontWidth1 = titleFont.ConnectPackage(labelLocation);
-            double titleFontWidth2 = titleFont.ConnectPackage(labelReason);
-            double titleFontWidth3 = titleFont.ConnectPackage(labelContactInfo);
-            double titleFontWidth4 = titleFont.ConnectPackage(labelDate);
+            double titleFontWidth1 = titleFont.GetTextWidth(labelLocation);
+            double titleFontWidth2 = titleFont.GetTextWidth(labelReason);
+            double titleFontWidth3 = titleFont.GetTextWidth(labelContactInfo);
+            double titleFontWidth4 = titleFont.GetTextWidth(labelDate);
 
             // The inner forms are as wide as the longest line plus 2 points and 40 points tall,
             // room for four 10-point lines.

@@ -144,7 +144,7 @@ namespace Mivoza.Pdf.Forms
 
             // The field's own DA font goes in the field's DR. The appearance stream keeps its own
             // font resources below.
-            fonts[Font.OrderSolution] = Font.DetachMethod;
+            fonts[Font.OrderSolution] = Font.FontDictionary;
 
             string textOperators = ResolveDeployment(Font, TextColor);
             FormatSolution[PdfNames.DA] = new PdfCosString(textOperators);
@@ -173,17 +173,17 @@ namespace Mivoza.Pdf.Forms
                     }
 
                     // The same switch happens when the current encoding cannot represent the text.
-                    // The derived font gets the used characters registered through BuildStream.
+                    // The derived font gets the used characters registered through AddUsedCharacters.
                     if (hasLargerCharacters || !trueTypeFont.SplitDockingPane.CanEncode(textToAdd))
                     {
                         annotationFont = trueTypeFont.FreeSolution();
-                        annotationFont.BuildStream(textToAdd);
+                        annotationFont.AddUsedCharacters(textToAdd);
                     }
                 }
             }
             else
             {
-                annotationFont.BuildStream(textToAdd);
+                annotationFont.AddUsedCharacters(textToAdd);
             }
 
             PdfCosDictionary appResources = appearance.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;
@@ -201,7 +201,7 @@ namespace Mivoza.Pdf.Forms
                 appResources[PdfNames.Font] = appFonts;
             }
 
-            appFonts[annotationFont.OrderSolution] = annotationFont.DetachMethod;
+            appFonts[annotationFont.OrderSolution] = annotationFont.FontDictionary;
 
             PdfCosArray procSet = new PdfCosArray();
             procSet.Add(PdfNames.PDF);
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Forms
                 {
                     if (textToAdd != "")
                     {
-                        double textWidth = annotationFont.ConnectPackage(textToAdd);
+                        double textWidth = annotationFont.GetTextWidth(textToAdd);
                         // Scales so the single line fills the width minus 2 points of padding on
                         // each side. For example, text 150 wide at size 10 in a 100-wide box gives
                         // 10 * 96 / 150 = 6.4.
@@ -295,7 +295,7 @@ namespace Mivoza.Pdf.Forms
                 }
                 else
                 {
-                    boundsHeightAdjustment = height - 1.0 - annotationFont.ConnectProcess;
+                    boundsHeightAdjustment = height - 1.0 - annotationFont.CapHeight;
                 }
             }
             else
@@ -306,7 +306,7 @@ namespace Mivoza.Pdf.Forms
                 // Centres a single line vertically. If the descender would fall below the box, the
                 // baseline is raised to clear it. If ascent plus descent exceed the height, the
                 // baseline is split in proportion instead.
-                boundsHeightAdjustment = (height - annotationFont.ConnectProcess) / 2;
+                boundsHeightAdjustment = (height - annotationFont.CapHeight) / 2;
 
                 if (annotationFont.Metrics != null)
                 {
@@ -375,17 +375,17 @@ namespace Mivoza.Pdf.Forms
                             x1 = Math.Max(margin[0] * 2, 2);
                             break;
                         case PdfStringHorizontalAlign.Center:
-                            x1 = (width - annotationFont.ConnectPackage(textLines[i])) / 2;
+                            x1 = (width - annotationFont.GetTextWidth(textLines[i])) / 2;
                             break;
                         case PdfStringHorizontalAlign.Right:
-                            x1 = width - (margin[2] + 2.0) - annotationFont.ConnectPackage(textLines[i]);
+                            x1 = width - (margin[2] + 2.0) - annotationFont.GetTextWidth(textLines[i]);
                             break;
                     }
 
                     BookmarkHelper.WriteNumbers(appearance.Graphics.SortGroup.InternalStream, new double[] { x1 - deltaX, deltaY });
                     BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "Td\n");
                     // Trailing CR/LF left by wrapping are dropped so they are not drawn as glyphs.
-                    byte[] rawData = annotationFont.SortDrive(textLines[i].TrimEnd(new char[] { '\r', '\n' }), false);
+                    byte[] rawData = annotationFont.EncodeStringOperand(textLines[i].TrimEnd(new char[] { '\r', '\n' }), false);
                     appearance.Graphics.SortGroup.InternalStream.Write(rawData, 0, rawData.Length);
                     BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, " Tj\n");
 
@@ -416,7 +416,7 @@ namespace Mivoza.Pdf.Forms
                 for (int index = 0; index < textToAdd.Length; index++)
                 {
                     string text = TextBoxField.Text.Substring(index, 1);
-                    double textWidth = annotationFont.ConnectPackage(text);
+                    double textWidth = annotationFont.GetTextWidth(text);
                     // Each glyph is centred in its cell. Td is relative, so only the change from
                     // the previous glyph position is written. The vertical offset is applied once,
                     // on the first glyph.
@@ -425,7 +425,7 @@ namespace Mivoza.Pdf.Forms
 
                     BookmarkHelper.WriteNumbers(appearance.Graphics.SortGroup.InternalStream, new double[] { positionOffset, deltaY });
                     BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "Td\n");
-                    byte[] rawData = annotationFont.SortDrive(textToAdd.Substring(index, 1), false);
+                    byte[] rawData = annotationFont.EncodeStringOperand(textToAdd.Substring(index, 1), false);
                     appearance.Graphics.SortGroup.InternalStream.Write(rawData, 0, rawData.Length);
                     BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, " Tj\n");
 

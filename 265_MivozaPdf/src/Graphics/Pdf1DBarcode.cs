@@ -174,7 +174,7 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
 
         if (barcodeTextPosition != PdfBarcodeTextPosition.None && font != null)
         {
-            actualBarcodeTextWidth = font.ConnectPackage(barcodeText);
+            actualBarcodeTextWidth = font.GetTextWidth(barcodeText);
             barcodeTextFontHeight = font.Size;
         }
 

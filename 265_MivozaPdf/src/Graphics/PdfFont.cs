@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Graphics
         public PdfFontMetrics Metrics => fontMetrics;
 
         /// <summary>The font dictionary written to the resources.</summary>
-        internal PdfCosDictionary DetachMethod
+        internal PdfCosDictionary FontDictionary
         {
             get => fontDictionary;
             set => fontDictionary = value;
@@ -57,34 +57,34 @@ namespace Mivoza.Pdf.Graphics
         internal string Label => OrderSolution;
 
         /// <summary>The encoding object (the decoder of the font's codes).</summary>
-        internal PdfEncoding BuildView => encoding;
+        internal PdfEncoding FontEncoding => encoding;
 
         internal PdfEncoding SplitDockingPane => encoding;
 
         internal PdfCosDictionary AddSymbol { get => fontDictionary; set => fontDictionary = value; }
 
         /// <summary>Whether kerning pairs apply when measuring.</summary>
-        internal virtual bool OrderForm => false;
+        internal virtual bool UseKerning => false;
 
         /// <summary>The height of capital letters at the current size.</summary>
-        internal virtual double ConnectProcess => Size * ((fontMetrics?.CapHeight ?? 0) > 0 ? fontMetrics.CapHeight : 700) / 1000;
+        internal virtual double CapHeight => Size * ((fontMetrics?.CapHeight ?? 0) > 0 ? fontMetrics.CapHeight : 700) / 1000;
 
         /// <summary>The line height at the current size.</summary>
-        internal virtual double OrderTemplate => Size;
+        internal virtual double LineHeight => Size;
 
         /// <summary>True for a simple font (one byte per character).</summary>
-        internal virtual bool ShowAddin => true;
+        internal virtual bool IsSimple => true;
 
-        internal virtual double ChangeBookmark => Size * ((fontMetrics?.Ascent ?? 0) > 0 ? fontMetrics.Ascent : 750) / 1000;
+        internal virtual double Ascent => Size * ((fontMetrics?.Ascent ?? 0) > 0 ? fontMetrics.Ascent : 750) / 1000;
 
-        internal virtual double ReduceEmulator => Size * ((fontMetrics?.Descent ?? 0) < 0 ? fontMetrics.Descent : -250) / 1000;
+        internal virtual double Descent => Size * ((fontMetrics?.Descent ?? 0) < 0 ? fontMetrics.Descent : -250) / 1000;
 
         internal virtual bool ConnectConfig => false;
 
-        internal double _LineHeight => OrderTemplate;
+        internal double _LineHeight => LineHeight;
 
         /// <summary>The width of the text at the current size.</summary>
-        internal virtual double ConnectPackage(string text)
+        internal virtual double GetTextWidth(string text)
         {
             if (string.IsNullOrEmpty(text))
                 return 0;
@@ -94,11 +94,11 @@ namespace Mivoza.Pdf.Graphics
             return total * Size / 1000;
         }
 
-        public double MeasureString(string text) => ConnectPackage(text);
+        public double MeasureString(string text) => GetTextWidth(text);
 
-        internal double InternalMeasureText(string text) => ConnectPackage(text);
+        internal double InternalMeasureText(string text) => GetTextWidth(text);
 
-        internal double OpenDirectory(string text) => ConnectPackage(text);
+        internal double OpenDirectory(string text) => GetTextWidth(text);
 
         /// <summary>The width of a character in thousandths of the font size.</summary>
         public virtual double GetCharWidth(char charCode) => 0;
@@ -109,26 +109,26 @@ namespace Mivoza.Pdf.Graphics
         public virtual byte[] EncodeString(string text) => (encoding ?? BitmapManager.Instance).Encode(text);
 
         /// <summary>The text as a string operand ready for Tj: "(codes)" with escapes.</summary>
-        internal virtual byte[] SortDrive(string text, bool descendant)
+        internal virtual byte[] EncodeStringOperand(string text, bool descendant)
         {
-            return (encoding ?? BitmapManager.Instance).Encode("(" + RebuildCondition(text) + ")");
+            return (encoding ?? BitmapManager.Instance).Encode("(" + EscapeString(text) + ")");
         }
 
-        internal byte[] _EncodeText(string text, bool descendant) => SortDrive(text, descendant);
+        internal byte[] _EncodeText(string text, bool descendant) => EncodeStringOperand(text, descendant);
 
-        internal virtual byte[] OrderDockingPane(string text, double width, bool interval) => SortDrive(text, false);
+        internal virtual byte[] OrderDockingPane(string text, double width, bool interval) => EncodeStringOperand(text, false);
 
-        internal virtual byte[] DisconnectAction(string text, bool hinting) => SortDrive(text, hinting);
+        internal virtual byte[] DisconnectAction(string text, bool hinting) => EncodeStringOperand(text, hinting);
 
         /// <summary>Records the characters used, for fonts that embed a subset.</summary>
-        internal virtual void BuildStream(string text)
+        internal virtual void AddUsedCharacters(string text)
         {
         }
 
-        internal void _AddUsedCharacters(string text) => BuildStream(text);
+        internal void _AddUsedCharacters(string text) => AddUsedCharacters(text);
 
         /// <summary>Escapes the backslash and both parentheses for a literal string.</summary>
-        internal string RebuildCondition(string text)
+        internal string EscapeString(string text)
         {
             if (text == null)
                 return string.Empty;

@@ -319,8 +319,8 @@ namespace Mivoza.Pdf.Graphics
                 lines.AddRange(text.Replace("\r\n", "\n").Split('\n'));
             }
 
-            double lineHeight = font.OrderTemplate + layout.LineSpacingAdjustment;
-            double ascent = font.ChangeBookmark;
+            double lineHeight = font.LineHeight + layout.LineSpacingAdjustment;
+            double ascent = font.Ascent;
             double blockHeight = lines.Count * lineHeight;
             double top = layout.Y;
             if (layout.Height > 0)
@@ -338,7 +338,7 @@ namespace Mivoza.Pdf.Graphics
             double firstBaseline = layout.VerticalAlign == PdfStringVerticalAlign.Baseline ? layout.Y : top + ascent;
 
             string fontName = graphicsContainer.AddFontResource(font);
-            font.BuildStream(text);
+            font.AddUsedCharacters(text);
             SaveGraphicsState();
             if (layout.Rotation != 0)
             {
@@ -359,7 +359,7 @@ namespace Mivoza.Pdf.Graphics
             for (int i = 0; i < lines.Count; i++)
             {
                 string line = lines[i];
-                double lineWidth = font.ConnectPackage(line);
+                double lineWidth = font.GetTextWidth(line);
                 double x = layout.X;
                 double boxWidth = layout.Width;
                 if (layout.HorizontalAlign == PdfStringHorizontalAlign.Center)
@@ -369,7 +369,7 @@ namespace Mivoza.Pdf.Graphics
                 double baseline = firstBaseline + i * lineHeight;
                 // The text space is y-up, so the text matrix flips it back in this y-down space.
                 Op("Tm", 1, 0, 0, -1, x, baseline);
-                byte[] operand = font.SortDrive(line, false);
+                byte[] operand = font.EncodeStringOperand(line, false);
                 Output.Write(operand, 0, operand.Length);
                 BookmarkHelper.WriteText(Output, " Tj\n");
             }

@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Graphics
             font[PdfNames.BaseFont] = new PdfCosName("/" + baseFont);
             if (!symbolic)
                 font[PdfNames.Encoding] = PdfNames.WinAnsiEncoding;
-            DetachMethod = font;
+            FontDictionary = font;
             encoding = BitmapManager.Instance;
             if (afm != null)
             {
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override double OrderTemplate => Size * ((afm?.Ascender ?? 750) - (afm?.Descender ?? -250)) / 1000;
+        internal override double LineHeight => Size * ((afm?.Ascender ?? 750) - (afm?.Descender ?? -250)) / 1000;
 
         public override double GetCharWidth(char charCode)
         {

@@ -48,9 +48,9 @@ namespace Mivoza.Pdf.Graphics
         internal PdfTrueTypeFont( PdfCosDictionary font, bool embed )
         {
             this.context = new NETStandard.ViewLoader();
-            this.DetachMethod = font;
+            this.FontDictionary = font;
 
-            Mivoza.Pdf.Core.Cos.PdfCosDictionary descriptor = this.DetachMethod[PdfNames.FontDescriptor] as PdfCosDictionary;
+            Mivoza.Pdf.Core.Cos.PdfCosDictionary descriptor = this.FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
 
             if (descriptor != null)
             {
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Graphics
             // The parsed font and the font dictionary are shared with the source object, not
             // duplicated. Subsetting one instance therefore affects the other.
             this.otfFont = font.ExtractEmulator;
-            this.DetachMethod = font.DetachMethod;
+            this.FontDictionary = font.FontDictionary;
 
             this.fontMetrics = font.fontMetrics;
 
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override bool OrderForm
+        internal override bool UseKerning
         {
             get
             {
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Graphics
                     if (!subsetEnabled)
                     {
                         // remove subset prefix if exists...
-                        String realName = DetachMethod.DeployRegistry("/BaseFont", "");
+                        String realName = FontDictionary.DeployRegistry("/BaseFont", "");
                         // Turning off subsetting removes the "+" tag from BaseFont and Name. The
                         // name object keeps its leading "/" because the substring is prefixed with
                         // one again.
@@ -195,14 +195,14 @@ namespace Mivoza.Pdf.Graphics
                             realName = "/" + realName.Substring(ind + 1);
                         }
 
-                        DetachMethod[PdfNames.BaseFont] = new PdfCosName(realName);
-                        DetachMethod[PdfNames.Name] = new PdfCosName(realName);
+                        FontDictionary[PdfNames.BaseFont] = new PdfCosName(realName);
+                        FontDictionary[PdfNames.Name] = new PdfCosName(realName);
                     }
                 }
             }
         }
 
-        internal override double ConnectProcess
+        internal override double CapHeight
         {
             get
             {
@@ -211,13 +211,13 @@ namespace Mivoza.Pdf.Graphics
                 Mivoza.Pdf.Core.Cos.PdfCosDictionary descriptor = null;
                 // A simple TrueType font holds the descriptor directly. A composite font holds it
                 // on its first descendant.
-                if (this.ShowAddin)
+                if (this.IsSimple)
                 {
-                    descriptor = this.DetachMethod[PdfNames.FontDescriptor] as PdfCosDictionary;
+                    descriptor = this.FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
                 }
                 else
                 { 
-                    descriptor = ((this.DetachMethod[PdfNames.DescendantFonts] as PdfCosArray)[0] as PdfCosDictionary)
+                    descriptor = ((this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray)[0] as PdfCosDictionary)
                         [PdfNames.FontDescriptor] as PdfCosDictionary;
                 }
                 
@@ -237,7 +237,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override double OrderTemplate
+        internal override double LineHeight
         {
             get
             {
@@ -256,11 +256,11 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override bool ShowAddin
+        internal override bool IsSimple
         {
             get
             {
-                return this.DetachMethod.DeployRegistry("/Subtype", "") == "/TrueType";
+                return this.FontDictionary.DeployRegistry("/Subtype", "") == "/TrueType";
             }
         }
 
@@ -317,7 +317,7 @@ namespace Mivoza.Pdf.Graphics
             this.baseFontName = otfFont.RebuildCondition;
             // Building the font dictionary must come before LoadFontMetrics, which reads widths
             // and the descriptor from it.
-            this.DetachMethod = this.otfFont.CreateFontDictionary(embed, embedSubset);
+            this.FontDictionary = this.otfFont.CreateFontDictionary(embed, embedSubset);
 
             LoadFontMetrics();
         }
@@ -329,11 +329,11 @@ namespace Mivoza.Pdf.Graphics
             LoadWidths();
 
             // get font metrics from descriptor
-            Mivoza.Pdf.Core.Cos.PdfCosDictionary descriptor = this.DetachMethod[PdfNames.FontDescriptor] as PdfCosDictionary;
+            Mivoza.Pdf.Core.Cos.PdfCosDictionary descriptor = this.FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
             if (descriptor == null)
             {
                 // check if composite font
-                Mivoza.Pdf.Core.Cos.PdfCosArray descFonts = this.DetachMethod[PdfNames.DescendantFonts] as PdfCosArray;
+                Mivoza.Pdf.Core.Cos.PdfCosArray descFonts = this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray;
                 if (descFonts != null)
                 {
                     PdfCosDictionary fontObject = descFonts[0] as PdfCosDictionary;
@@ -378,11 +378,11 @@ namespace Mivoza.Pdf.Graphics
 
             // load widths from PdfFont
             // check if this is a simple font or not
-            Mivoza.Pdf.Core.Cos.PdfCosArray widthsArray = (this.DetachMethod[PdfNames.Widths] as PdfCosArray);
+            Mivoza.Pdf.Core.Cos.PdfCosArray widthsArray = (this.FontDictionary[PdfNames.Widths] as PdfCosArray);
             if (widthsArray == null)
             {
                 // look for DescendantFonts (if Composite font)
-                Mivoza.Pdf.Core.Cos.PdfCosArray descendants = (this.DetachMethod[PdfNames.DescendantFonts] as PdfCosArray);
+                Mivoza.Pdf.Core.Cos.PdfCosArray descendants = (this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray);
                 if (descendants != null)
                 {
                     PdfCosDictionary fontObject = (descendants[0] as PdfCosDictionary);
@@ -398,7 +398,7 @@ namespace Mivoza.Pdf.Graphics
             // convert widths to ranges
             if (widthsArray != null)
             {
-                int chindex = this.DetachMethod.PublishAction("/FirstChar", 0);
+                int chindex = this.FontDictionary.PublishAction("/FirstChar", 0);
                 for (int i = 0; i < widthsArray.Length; i++)
                 {
                     double width = widthsArray.GetElementAsNumber(i);
@@ -472,7 +472,7 @@ namespace Mivoza.Pdf.Graphics
             // system font found by name.
             if (otfFont == null)
             {
-                PdfCosDictionary descriptor = this.DetachMethod[PdfNames.FontDescriptor] as PdfCosDictionary;
+                PdfCosDictionary descriptor = this.FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
                 if (descriptor != null)
                 {
                     // load font streams
@@ -500,10 +500,10 @@ namespace Mivoza.Pdf.Graphics
             {
                 // A new object with a freshly built subset-enabled dictionary is returned. If no
                 // font data can be found, this same instance comes back.
-                font = new PdfTrueTypeFont(this.DetachMethod, false);
+                font = new PdfTrueTypeFont(this.FontDictionary, false);
                 font.otfFont = this.otfFont;
                 
-                font.DetachMethod = this.otfFont.CreateFontDictionary(true, true);
+                font.FontDictionary = this.otfFont.CreateFontDictionary(true, true);
                 font.Size = this.Size;
                 font.LoadFontMetrics();
             }
@@ -511,9 +511,9 @@ namespace Mivoza.Pdf.Graphics
             return font;
         }
 
-        internal override double ConnectPackage(string text)
+        internal override double GetTextWidth(string text)
         {
-            if (this.OrderForm)
+            if (this.UseKerning)
             {
                 double cumulative = 0;
 
@@ -561,7 +561,7 @@ namespace Mivoza.Pdf.Graphics
             }
             else
             {
-                return base.ConnectPackage(text);
+                return base.GetTextWidth(text);
             }
         }
 
@@ -574,9 +574,9 @@ namespace Mivoza.Pdf.Graphics
 
             byte[] result = null;
 
-            if (this.ShowAddin)
+            if (this.IsSimple)
             {
-                text = this.RebuildCondition(text);
+                text = this.EscapeString(text);
                 result = this.encoding.Encode(text);
             }
             else if (otfFont != null)
@@ -604,15 +604,15 @@ namespace Mivoza.Pdf.Graphics
             return result;
         }
 
-        internal override byte[] SortDrive(string text, bool descendant)
+        internal override byte[] EncodeStringOperand(string text, bool descendant)
         {
             byte[] result = null;
 
-            if (this.ShowAddin)
+            if (this.IsSimple)
             {
                 // The parentheses are added before encoding so they pass through the same byte
                 // conversion as the text.
-                text = "(" + this.RebuildCondition(text) + ")";
+                text = "(" + this.EscapeString(text) + ")";
                 result = this.encoding.Encode(text);
             }
             else
@@ -699,7 +699,7 @@ namespace Mivoza.Pdf.Graphics
         internal override byte[] OrderDockingPane(string text, double width, bool interval)
         {
             byte[] result = null;
-            if (ShowAddin)
+            if (IsSimple)
             {
                 result = base.OrderDockingPane(text, width, false);
             }
@@ -720,7 +720,7 @@ namespace Mivoza.Pdf.Graphics
                     // Spare width is shared among the spaces in text-space thousandths. Example:
                     // width 110, text width 100, 2 spaces, size 10 gives 1000 × 10 / 2 / 10 = 500,
                     // written as >-500< before each space.
-                    double val = 1000 * (width - ConnectPackage(text)) / blankChars / Size;
+                    double val = 1000 * (width - GetTextWidth(text)) / blankChars / Size;
                     valStr = string.Format(System.Globalization.CultureInfo.InvariantCulture, ">-{0:0.######}<", val);
                 }
 
@@ -788,10 +788,10 @@ namespace Mivoza.Pdf.Graphics
             // entries are added for simple-width lookups.
             otfFont.AddUsedGlyphs(chars);
 
-            if (!ShowAddin)
+            if (!IsSimple)
             { 
                 // fix subset widths
-                PdfCosArray wArray = (((this.DetachMethod[PdfNames.DescendantFonts] as PdfCosArray)[0] as PdfCosDictionary)[PdfNames.W] as PdfCosArray);
+                PdfCosArray wArray = (((this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray)[0] as PdfCosDictionary)[PdfNames.W] as PdfCosArray);
 
                 for (int i = 0; i < chars.Length; i++)
                 {
@@ -859,7 +859,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override void BuildStream(string text)
+        internal override void AddUsedCharacters(string text)
         {
             if (otfFont != null)
             {
@@ -917,7 +917,7 @@ namespace Mivoza.Pdf.Graphics
         {
             string text = new string(chars);
 
-            this.BuildStream(text);
+            this.AddUsedCharacters(text);
         }
 
         public void UpdateGlyphsSubset(int[] glyphs)

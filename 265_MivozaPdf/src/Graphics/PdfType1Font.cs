@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Graphics
 				fontMetrics=metricsReader.SortCommand(metricsStream);
 			}
 
-			this.DetachMethod=this.CreateFontDictionary(fontMetrics, embed?fontStream:null);
+			this.FontDictionary=this.CreateFontDictionary(fontMetrics, embed?fontStream:null);
 			this.encoding=BitmapManager.Instance;
 
 			this.LoadFontMetrics();
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Graphics
 
 		internal PdfType1Font(PdfCosDictionary dictionary)
 		{
-			this.DetachMethod=dictionary;
+			this.FontDictionary=dictionary;
 
 			var widthsArray=dictionary[PdfNames.Widths] as PdfCosArray;
 
@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.Graphics
 
 		private void LoadFontMetrics()
 		{
-			var fontDescriptor=this.DetachMethod[PdfNames.FontDescriptor] as PdfCosDictionary;
+			var fontDescriptor=this.FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
 
 			if(fontDescriptor!=null)
 			{
@@ -180,13 +180,13 @@ namespace Mivoza.Pdf.Graphics
 			}
 		}
 
-		internal override double ConnectProcess
+		internal override double CapHeight
 		{
 			get
 			{
 				double capHeight=750;
 
-				var fontDescriptor=this.DetachMethod[PdfNames.FontDescriptor] as PdfCosDictionary;
+				var fontDescriptor=this.FontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
 
 				capHeight=fontDescriptor!=null?fontDescriptor.ToggleOptions("/CapHeight", -1):-1;
 
@@ -204,7 +204,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 		}
 
-		internal override double OrderTemplate
+		internal override double LineHeight
 		{
 			get
 			{
@@ -212,7 +212,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 		}
 
-		internal override bool ShowAddin
+		internal override bool IsSimple
 		{
 			get
 			{
@@ -220,9 +220,9 @@ namespace Mivoza.Pdf.Graphics
 			}
 		}
 
-		internal override byte[] SortDrive(string text, bool handleMode)
+		internal override byte[] EncodeStringOperand(string text, bool handleMode)
 		{
-			text="("+RebuildCondition(text)+")";
+			text="("+EscapeString(text)+")";
 
 			return this.encoding.Encode(text);
 		}

@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Graphics
 			
 			if (barcodeTextPosition != PdfBarcodeTextPosition.None && font != null)
 			{
-				captionHeight = font.ConnectPackage(encodedBarcodeText);
+				captionHeight = font.GetTextWidth(encodedBarcodeText);
 				captionMargin = font.Size;
 			}
 

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.NETStandard
         {
             if (SortCommand == null || font == null || string.IsNullOrEmpty(text))
                 return;
-            double textHeight = font.OrderTemplate;
+            double textHeight = font.LineHeight;
             double top = verticalAlign == PdfStringVerticalAlign.Top ? y - textHeight : y + height;
             if (backgroundColor != null)
                 SortCommand.DrawRectangle(new PdfBrush(backgroundColor), x + (width - textWidth) / 2, top, textWidth, textHeight);

@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.NetStandard
 
         /// <summary>
         /// Shifts the anchor so the text lands at the requested alignment. Example: Center with
-        /// width 100 moves x left by 50. Top moves y by the full ChangeBookmark and Middle by half
+        /// width 100 moves x left by 50. Top moves y by the full Ascent and Middle by half
         /// of it.
         /// </summary>
         internal static void ListStore(double textWidth, PdfFont font, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, ref double x, ref double y, double rotation)
@@ -97,12 +97,12 @@ namespace Mivoza.Pdf.NetStandard
 
             if (verticalAlign == PdfStringVerticalAlign.Top)
             {
-                tempY = font.ChangeBookmark;
+                tempY = font.Ascent;
             }
 
             if (verticalAlign == PdfStringVerticalAlign.Middle)
             {
-                tempY = font.ChangeBookmark / 2;
+                tempY = font.Ascent / 2;
             }
 
             if (verticalAlign == PdfStringVerticalAlign.Bottom)
@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             firstLineOffset = double.NaN;
 
-            double lineHeight = appearance.Font.ReduceEmulator;
+            double lineHeight = appearance.Font.Descent;
 
             bool adjust = layout.Height <= 0;
 
@@ -198,7 +198,7 @@ namespace Mivoza.Pdf.NetStandard
 
             if (layout.VerticalAlign == PdfStringVerticalAlign.Top)
             {
-                firstLineOffset = appearance.Font.ChangeBookmark;
+                firstLineOffset = appearance.Font.Ascent;
 
                 double consumed_height = 0;
 
@@ -226,15 +226,15 @@ namespace Mivoza.Pdf.NetStandard
                     // taken.
                     if (i > 0)
                     {
-                        lineHeight = appearance.Font.ReduceEmulator + layout.LineSpacingAdjustment;
+                        lineHeight = appearance.Font.Descent + layout.LineSpacingAdjustment;
                     }
                 }
             }
             else if (layout.VerticalAlign == PdfStringVerticalAlign.Middle)
             {
-                // Example: ChangeBookmark 10, ReduceEmulator 12, no adjustment, 3 lines and height
+                // Example: Ascent 10, Descent 12, no adjustment, 3 lines and height
                 // 50 give textHeight 34, space 8 and a first offset of 18.
-                double textHeight = appearance.Font.ChangeBookmark + (lines.Count - 1) * (lineHeight + layout.LineSpacingAdjustment);
+                double textHeight = appearance.Font.Ascent + (lines.Count - 1) * (lineHeight + layout.LineSpacingAdjustment);
 
                 double space = (layout.Height - textHeight) / 2;
 
@@ -244,7 +244,7 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     if (i == 0)
                     {
-                        lineHeight2 = appearance.Font.ChangeBookmark;
+                        lineHeight2 = appearance.Font.Ascent;
                     }
                     else
                     {
@@ -255,7 +255,7 @@ namespace Mivoza.Pdf.NetStandard
                     {
                         if (double.IsNaN(firstLineOffset))
                         {
-                            firstLineOffset = space + appearance.Font.ChangeBookmark;
+                            firstLineOffset = space + appearance.Font.Ascent;
                         }
 
                         resultLines.Add(lines[i]);
@@ -264,11 +264,11 @@ namespace Mivoza.Pdf.NetStandard
 
                     // Lines whose top would still sit above the box are skipped until the running
                     // offset brings them inside.
-                    if (space + lineHeight > appearance.Font.ChangeBookmark)
+                    if (space + lineHeight > appearance.Font.Ascent)
                     {
                         if (double.IsNaN(firstLineOffset))
                         {
-                            firstLineOffset = space + appearance.Font.ChangeBookmark;
+                            firstLineOffset = space + appearance.Font.Ascent;
                         }
 
                         if ((space + lineHeight2) > layout.Height)
@@ -284,7 +284,7 @@ namespace Mivoza.Pdf.NetStandard
 
                     if (i > 0)
                     {
-                        lineHeight = appearance.Font.ReduceEmulator + layout.LineSpacingAdjustment;
+                        lineHeight = appearance.Font.Descent + layout.LineSpacingAdjustment;
                     }
                 }
             }
@@ -309,9 +309,9 @@ namespace Mivoza.Pdf.NetStandard
                         continue;
                     }
 
-                    // A line is kept only while more than ChangeBookmark of height remains above
+                    // A line is kept only while more than Ascent of height remains above
                     // it.
-                    if (space - appearance.Font.ChangeBookmark > 0)
+                    if (space - appearance.Font.Ascent > 0)
                     {
                         resultLines.Insert(0, lines[i]);
                         space -= lineHeight;
@@ -330,7 +330,7 @@ namespace Mivoza.Pdf.NetStandard
 
                     if (i > 0)
                     {
-                        lineHeight = appearance.Font.ReduceEmulator + layout.LineSpacingAdjustment;
+                        lineHeight = appearance.Font.Descent + layout.LineSpacingAdjustment;
                     }
                 }
             }

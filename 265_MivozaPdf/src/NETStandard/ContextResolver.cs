@@ -526,7 +526,7 @@ namespace Mivoza.Pdf.NETStandard
                         {
                             PdfTrueTypeFont openTypeFont = addressPosition as PdfTrueTypeFont;
                             if (openTypeFont == null) break;
-                            if (openTypeFont.ShowAddin == false) break;
+                            if (openTypeFont.IsSimple == false) break;
 
                             if (activeSyncObject.ContainsKey("Font:" + openTypeFont.OrderSolution))
                             {

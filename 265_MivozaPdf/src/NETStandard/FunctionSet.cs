@@ -517,11 +517,11 @@ namespace Mivoza.Pdf.NetStandard
                         }
                     case FontType.SinoTypeSongLight:
                         {
-                            if (captionHandle.BuildView != null)
+                            if (captionHandle.FontEncoding != null)
                             {
-                                // A font whose BuildView is already a ConditionToken is kept as
+                                // A font whose FontEncoding is already a ConditionToken is kept as
                                 // is, and no substitute is made.
-                                if (captionHandle.BuildView is ConditionToken)
+                                if (captionHandle.FontEncoding is ConditionToken)
                                 {
                                     setColor = captionHandle;
                                     break;
@@ -540,9 +540,9 @@ namespace Mivoza.Pdf.NetStandard
                         }
                     case FontType.KozMinProVIRegular:
                         {
-                            if (captionHandle.BuildView != null)
+                            if (captionHandle.FontEncoding != null)
                             {
-                                if (captionHandle.BuildView is ConditionToken)
+                                if (captionHandle.FontEncoding is ConditionToken)
                                 {
                                     setColor = captionHandle;
                                     break;
@@ -561,9 +561,9 @@ namespace Mivoza.Pdf.NetStandard
                         }
                     case FontType.HanyangSystemsGothicMedium:
                         {
-                            if (captionHandle.BuildView != null)
+                            if (captionHandle.FontEncoding != null)
                             {
-                                if (captionHandle.BuildView is ConditionToken)
+                                if (captionHandle.FontEncoding is ConditionToken)
                                 {
                                     setColor = captionHandle;
                                     break;

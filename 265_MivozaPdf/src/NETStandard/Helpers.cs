@@ -189,14 +189,14 @@ namespace Mivoza.Pdf.NETStandard
                     while (j < para.Length && (para[j] == ' ' || para[j] == '\t')) j++;
                     string word = para.Substring(i, j - i);
                     string trial = line.ToString() + word;
-                    if (font.ConnectPackage(trial.TrimEnd()) <= width || line.Length == 0)
+                    if (font.GetTextWidth(trial.TrimEnd()) <= width || line.Length == 0)
                     {
-                        if (line.Length == 0 && font.ConnectPackage(word.TrimEnd()) > width && layout.ForceLongWordsWrap)
+                        if (line.Length == 0 && font.GetTextWidth(word.TrimEnd()) > width && layout.ForceLongWordsWrap)
                         {
                             // Split a long word character by character.
                             foreach (char c in word)
                             {
-                                if (line.Length > 0 && font.ConnectPackage(line.ToString() + c) > width) { lines.Add(line.ToString()); line.Clear(); }
+                                if (line.Length > 0 && font.GetTextWidth(line.ToString() + c) > width) { lines.Add(line.ToString()); line.Clear(); }
                                 line.Append(c);
                             }
                         }

@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// Gets size of cap height.
         /// </summary>
-        internal override double ChangeBookmark
+        internal override double Ascent
         {
             get
             {
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// Gets font size.
         /// </summary>
-        internal override double ReduceEmulator
+        internal override double Descent
         {
             get
             {

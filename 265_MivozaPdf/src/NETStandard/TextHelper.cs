@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.NETStandard
 
         internal static void AlignText(string text, PdfFont font, PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, ref double x, ref double y, double angle)
         {
-            AlignText(font.ConnectPackage(text), font, horizontalAlign, verticalAlign, ref x, ref y, angle);
+            AlignText(font.GetTextWidth(text), font, horizontalAlign, verticalAlign, ref x, ref y, angle);
         }
 
         /// <summary>
@@ -91,12 +91,12 @@ namespace Mivoza.Pdf.NETStandard
 
             if (verticalAlign == PdfStringVerticalAlign.Top)
             {
-                offsetY = font.ConnectProcess;
+                offsetY = font.CapHeight;
             }
 
             if (verticalAlign == PdfStringVerticalAlign.Middle)
             {
-                offsetY = font.ConnectProcess / 2;
+                offsetY = font.CapHeight / 2;
             }
 
             if (verticalAlign == PdfStringVerticalAlign.Bottom)
@@ -190,14 +190,14 @@ namespace Mivoza.Pdf.NETStandard
         internal static System.Collections.Generic.List<string> FitLines(System.Collections.Generic.List<string> lines, PdfStringAppearanceOptions appearance, PdfStringLayoutOptions layout, out double firstBaseline)
         {
             firstBaseline = double.NaN;
-            double lineHeight = appearance.Font.OrderTemplate;
+            double lineHeight = appearance.Font.LineHeight;
             bool unlimitedHeight = layout.Height <= 0;
 
             List<string> fittedLines = new List<string>();
 
             if (layout.VerticalAlign == PdfStringVerticalAlign.Top)
             {
-                firstBaseline = appearance.Font.ConnectProcess;
+                firstBaseline = appearance.Font.CapHeight;
 
                 double usedHeight = 0;
 
@@ -222,7 +222,7 @@ namespace Mivoza.Pdf.NETStandard
 
                     if (i > 0)
                     {
-                        lineHeight = appearance.Font.OrderTemplate + layout.LineSpacingAdjustment;
+                        lineHeight = appearance.Font.LineHeight + layout.LineSpacingAdjustment;
                     }
                 }
             }
@@ -232,7 +232,7 @@ namespace Mivoza.Pdf.NETStandard
                 // Text block height for centering. With font height 10, line height 12, spacing 2
                 // and 3 lines, it is 10 + 2 * 14 = 38. In a 50-high box it starts at (50 - 38) / 2
                 // = 6.
-                double textHeight = appearance.Font.ConnectProcess + (lines.Count - 1) * (lineHeight + layout.LineSpacingAdjustment);
+                double textHeight = appearance.Font.CapHeight + (lines.Count - 1) * (lineHeight + layout.LineSpacingAdjustment);
 
                 double position = (layout.Height - textHeight) / 2;
 
@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.NETStandard
                 {
                     if (i == 0)
                     {
-                        currentLineHeight = appearance.Font.ConnectProcess;
+                        currentLineHeight = appearance.Font.CapHeight;
                     }
                     else
                     {
@@ -253,7 +253,7 @@ namespace Mivoza.Pdf.NETStandard
                     {
                         if (double.IsNaN(firstBaseline))
                         {
-                            firstBaseline = position + appearance.Font.ConnectProcess;
+                            firstBaseline = position + appearance.Font.CapHeight;
                         }
 
                         fittedLines.Add(lines[i]);
@@ -262,11 +262,11 @@ namespace Mivoza.Pdf.NETStandard
 
                     // Lines that would start above the box, which is possible when the text is
                     // taller than the box, are skipped but still advance the position.
-                    if (position + lineHeight > appearance.Font.ConnectProcess)
+                    if (position + lineHeight > appearance.Font.CapHeight)
                     {
                         if (double.IsNaN(firstBaseline))
                         {
-                            firstBaseline = position + appearance.Font.ConnectProcess;
+                            firstBaseline = position + appearance.Font.CapHeight;
                         }
 
                         if (position + currentLineHeight > layout.Height)
@@ -283,7 +283,7 @@ namespace Mivoza.Pdf.NETStandard
 
                     if (i > 0)
                     {
-                        lineHeight = appearance.Font.OrderTemplate + layout.LineSpacingAdjustment;
+                        lineHeight = appearance.Font.LineHeight + layout.LineSpacingAdjustment;
                     }
                 }
             }
@@ -308,7 +308,7 @@ namespace Mivoza.Pdf.NETStandard
                         continue;
                     }
 
-                    if (position - appearance.Font.ConnectProcess > 0)
+                    if (position - appearance.Font.CapHeight > 0)
                     {
                         fittedLines.Insert(0, lines[i]);
                         position -= lineHeight;
@@ -326,7 +326,7 @@ namespace Mivoza.Pdf.NETStandard
 
                     if (i > 0)
                     {
-                        lineHeight = appearance.Font.OrderTemplate + layout.LineSpacingAdjustment;
+                        lineHeight = appearance.Font.LineHeight + layout.LineSpacingAdjustment;
                     }
 
                 }

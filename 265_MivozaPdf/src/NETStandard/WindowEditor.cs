@@ -18,13 +18,13 @@ namespace Mivoza.Pdf.NETStandard
         
         internal WindowEditor(Mivoza.Pdf.Core.Cos.PdfCosDictionary font)
         {
-            this.DetachMethod = font;
+            this.FontDictionary = font;
             this.charWidths = new System.Collections.Generic.Dictionary<int, int>();
             this.defaultWidth = 1000;
             LoadFontMetrics();
         }
         
-        internal override double ConnectProcess
+        internal override double CapHeight
         {
             get
             { 
@@ -33,10 +33,10 @@ namespace Mivoza.Pdf.NETStandard
                 Mivoza.Pdf.Core.Cos.PdfCosDictionary descriptor = null;
                 // This assumes DescendantFonts and its first entry exist. If either is missing,
                 // the cast yields null and indexing it throws.
-                descriptor = ((DetachMethod[PdfNames.DescendantFonts] as PdfCosArray)[0] as PdfCosDictionary)
+                descriptor = ((FontDictionary[PdfNames.DescendantFonts] as PdfCosArray)[0] as PdfCosDictionary)
                     [PdfNames.FontDescriptor] as PdfCosDictionary;
                 // The fallback order here is CapHeight, then Ascent, then 750.
-                // PdfTrueTypeFont.ConnectProcess tries Ascent first. Example: CapHeight 700 at
+                // PdfTrueTypeFont.CapHeight tries Ascent first. Example: CapHeight 700 at
                 // size 12 gives 12 * 700 / 1000 = 8.4.
                 emScale = descriptor.ToggleOptions("/CapHeight", -1);
                 if (emScale < 0)
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.NETStandard
             }
         }
         
-        internal override double OrderTemplate
+        internal override double LineHeight
         {
             get
             { 
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.NETStandard
             }
         }
         
-        internal override bool ShowAddin
+        internal override bool IsSimple
         {
             get
             {
@@ -73,7 +73,7 @@ namespace Mivoza.Pdf.NETStandard
         private void LoadFontMetrics()
         {
             Mivoza.Pdf.Core.Cos.PdfCosDictionary descriptor = null;
-            Mivoza.Pdf.Core.Cos.PdfCosArray descendants = (this.DetachMethod[PdfNames.DescendantFonts] as PdfCosArray);
+            Mivoza.Pdf.Core.Cos.PdfCosArray descendants = (this.FontDictionary[PdfNames.DescendantFonts] as PdfCosArray);
             if (descendants != null)
             {
                 PdfCosDictionary fontObject = (descendants[0] as PdfCosDictionary);
@@ -167,11 +167,11 @@ namespace Mivoza.Pdf.NETStandard
             }
         }
         
-        internal override byte[] SortDrive(string text, bool descendant)
+        internal override byte[] EncodeStringOperand(string text, bool descendant)
         {
             // The buffer holds two bytes per character of the converted text plus the opening and
             // closing parentheses. The encoder writes starting at offset 1, between them.
-            byte[] bytesOut = new byte[this.RebuildCondition(text).Length * 2 + 2];
+            byte[] bytesOut = new byte[this.EscapeString(text).Length * 2 + 2];
             
             int chars = OutlineLayout.Instance.Encode(text, bytesOut, 1);
             

@@ -129,7 +129,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                     return 0;
                 }
 
-                return this.font.OrderTemplate;
+                return this.font.LineHeight;
             }
         }
 
@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                     return 0;
                 }
 
-                return this.font.ConnectProcess;
+                return this.font.CapHeight;
             }
         }
 
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                         // Width is the font's measure of the text plus the wider of the two script
                         // runs, not their sum, since superscripts and subscripts sit over each
                         // other after the text.
-                        width = this.font.ConnectPackage(this.text);
+                        width = this.font.GetTextWidth(this.text);
                     }
                 }
 

@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 						}
 
 
-						fontsDictionary[font] = fo.DetachMethod;
+						fontsDictionary[font] = fo.FontDictionary;
 					}
 				}
 			}

@@ -1614,7 +1614,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 
                 PdfPen pen = null;
                 PdfBrush brush = null;
-                SolutionSet.OpenMemory(node, _nameCache.GetName("stroke"), _nameCache.GetName("fill"), new PdfVisualRectangle(x, y, font.ConnectPackage(node.Content), fontSize), out pen, out brush);
+                SolutionSet.OpenMemory(node, _nameCache.GetName("stroke"), _nameCache.GetName("fill"), new PdfVisualRectangle(x, y, font.GetTextWidth(node.Content), fontSize), out pen, out brush);
 
                 PdfStringLayoutOptions lo = new PdfStringLayoutOptions();
                 lo.X = x;
@@ -1629,7 +1629,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 
                 cs.DrawString(node.Content + " ", fo, lo);
 
-                double width = font.ConnectPackage(node.Content + " ");
+                double width = font.GetTextWidth(node.Content + " ");
 
                 size.Width = dx + width;
                 size.Height = dy;

@@ -31,8 +31,8 @@ namespace Mivoza.Pdf.Graphics.Text
 
             return new PdfSize()
             {
-                Width = font.ConnectPackage(s),
-                Height = font.OrderTemplate
+                Width = font.GetTextWidth(s),
+                Height = font.LineHeight
             };
         }
 
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Graphics.Text
                 string str = strUntrimmed.TrimEnd(' ', '\r', '\n', '\t');
                 // Every line rectangle starts at the origin with the font's line height; callers
                 // place the lines themselves.
-                PdfTextLine line = new PdfTextLine(str, new PdfVisualRectangle(0, 0, font.ConnectPackage(str), font.OrderTemplate));
+                PdfTextLine line = new PdfTextLine(str, new PdfVisualRectangle(0, 0, font.GetTextWidth(str), font.LineHeight));
                 lines.Add(line);
             }
 
@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Graphics.Text
             PdfTextLineCollection lines = WrapString(s, font, slo.Width, slo.ForceLongWordsWrap);
             // Spacing is added only between lines: 3 lines of height 12 with adjustment 2 give
             // 3*12 + 2*2 = 40. With no lines the result is -LineSpacingAdjustment.
-            return lines.Count * font.OrderTemplate + (lines.Count - 1) * slo.LineSpacingAdjustment;
+            return lines.Count * font.LineHeight + (lines.Count - 1) * slo.LineSpacingAdjustment;
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Graphics.Text
             int numParsed = 0;
             List<string> words = PackageStream.DeleteBuilder(s, font, slo);
             // The whole text is kept when all lines, with spacing between them, fit the height.
-            if (words.Count * font.OrderTemplate + (words.Count - 1) * slo.LineSpacingAdjustment <= slo.Height)
+            if (words.Count * font.LineHeight + (words.Count - 1) * slo.LineSpacingAdjustment <= slo.Height)
             {
                 numParsed = words.Count;
             }
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Graphics.Text
                 // Otherwise each line is counted with one spacing step, so the last line's spacing
                 // is also charged: height 40, line 12, spacing 2 gives 40/14 = 2 lines, even
                 // though 3 lines need 40 and would fit exactly.
-                numParsed = Math.Min((int)(slo.Height / (font.OrderTemplate + slo.LineSpacingAdjustment)), words.Count);
+                numParsed = Math.Min((int)(slo.Height / (font.LineHeight + slo.LineSpacingAdjustment)), words.Count);
             }
             StringBuilder strBuilder = new StringBuilder();
             for (int i = 0; i < numParsed; i++)
