@@ -1464,13 +1464,13 @@ namespace Mivoza.Pdf
         /// Passes the save session ID to every page. Pages that were not loaded are skipped, which
         /// is why the field is checked rather than the property.
         /// </summary>
-        internal void CleanEmulator(int sessionID)
+        internal void PreparePagesForSave(int sessionID)
         {
             if (this.pages != null)
             {
                 for (int i = 0; i < this.Pages.Count; i++)
                 {
-                    this.Pages[i].ToggleOptions(sessionID);
+                    this.Pages[i].PrepareForSave(sessionID);
                 }
             }
         }
@@ -1821,7 +1821,7 @@ namespace Mivoza.Pdf
             this.UpdateFileAttachments();
             this.UpdateOptionalContent();
             this.UpdateXmpMetadata();
-            this.CleanEmulator(this.sessionID);
+            this.PreparePagesForSave(this.sessionID);
             this.PrepareSignatures();
 
             if (securityHandler != null)
@@ -1932,7 +1932,7 @@ namespace Mivoza.Pdf
             }
 
             this.UpdateXmpMetadata();
-            this.CleanEmulator(this.sessionID);
+            this.PreparePagesForSave(this.sessionID);
             this.PrepareSignatures();
 
             if (this.incrementalSaveState.StandardFormatter != null) // let the standard formatter format the required objects before updating the document
@@ -2297,7 +2297,7 @@ namespace Mivoza.Pdf
         {
             for (int i = 0; i < this.pages.Count; i++)
             {
-                this.pages[i].EditActivator();
+                this.pages[i].LoadAnnotations();
                 PdfAnnotationCollection annotations = this.pages[i].Annotations;
 
                 for (int j = 0; j < annotations.Count; j++)

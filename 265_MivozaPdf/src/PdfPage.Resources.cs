@@ -4,6 +4,6 @@ namespace Mivoza.Pdf
 {
     partial class PdfPage
     {
-        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary CleanEmulator() => this.ContentStreamContainer[global::Mivoza.Pdf.Core.PdfNames.Resources] as global::Mivoza.Pdf.Core.Cos.PdfCosDictionary;
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary GetOwnResources() => this.ContentStreamContainer[global::Mivoza.Pdf.Core.PdfNames.Resources] as global::Mivoza.Pdf.Core.Cos.PdfCosDictionary;
     }
 }

@@ -587,7 +587,7 @@ namespace Mivoza.Pdf
 
 				// The action is stored under /AA, and a null value removes the key, dropping /AA
 				// when it becomes empty.
-				this.AddToolbar("/O", this.namesLength);
+				this.SetAdditionalAction("/O", this.namesLength);
 
 			}
 		}
@@ -603,7 +603,7 @@ namespace Mivoza.Pdf
 			{
 				this.containerInstance = value;
 
-				this.AddToolbar("/C", this.containerInstance);
+				this.SetAdditionalAction("/C", this.containerInstance);
 			}
 		}
 
@@ -612,7 +612,7 @@ namespace Mivoza.Pdf
 		/// so tokens at the boundaries do not run together. It assumes every array item is a direct
 		/// stream.
 		/// </summary>
-		internal void DeployRegistry()
+		internal void MergeContentStreams()
 		{
 			PdfCosArray contentsArray = this.CosDictionary[PdfNames.Contents] as PdfCosArray;
 
@@ -652,17 +652,17 @@ namespace Mivoza.Pdf
 
 		/// <summary>
 		/// The flag value gives the graphics layers to add, using the bit meanings of
-		/// RemoveActivator; 0 adds none.
+		/// AddGraphicsLayers; 0 adds none.
 		/// </summary>
 		internal PdfPage(PdfCosDictionaryContainer addressPosition, int activeWrapper, bool activeSyncObject, bool previousValues) : base(addressPosition)
 		{
 			this.UnregisterDirectory(this.ContentStreamContainer);
 
-			this.FormatTextFile();
+			this.LoadAdditionalActions();
 
 			if (activeWrapper > 0)
 			{
-				this.RemoveActivator(activeWrapper);
+				this.AddGraphicsLayers(activeWrapper);
 			}
 
 			if (activeSyncObject)
@@ -765,11 +765,11 @@ namespace Mivoza.Pdf
 
 			this.UnregisterDirectory(this.ContentStreamContainer);
 
-			this.FormatTextFile();
+			this.LoadAdditionalActions();
 
 			// A value of 3 gives the copy both an underlay and an overlay graphics layer around
 			// the cloned content.
-			this.RemoveActivator(3);
+			this.AddGraphicsLayers(3);
 
 			this.nextColor = new PdfAnnotationCollection(this);
 
@@ -790,13 +790,13 @@ namespace Mivoza.Pdf
 
 			this.currentTimer = new PdfOptionalContentGroupCollection();
 
-			// Annotations must be loaded before AllocateReference, which converts the widgets
+			// Annotations must be loaded before LoadFields, which converts the widgets
 			// among them into fields.
-			this.EditActivator();
+			this.LoadAnnotations();
 
-			this.AllocateReference(src.Document != null ? src.Document.Form.CosDictionary : new PdfCosDictionary());
+			this.LoadFields(src.Document != null ? src.Document.Form.CosDictionary : new PdfCosDictionary());
 
-			this.EnableResource(src.Document != null && src.Document.OptionalContentProperties != null ? src.Document.OptionalContentProperties.SortGroup : new PdfCosDictionary());
+			this.LoadOptionalContentGroups(src.Document != null && src.Document.OptionalContentProperties != null ? src.Document.OptionalContentProperties.SortGroup : new PdfCosDictionary());
 		}
 
 		/// <summary>
@@ -931,7 +931,7 @@ namespace Mivoza.Pdf
 		/// /Properties. Default states come from the /D configuration of the given document
 		/// properties, matched by original object number.
 		/// </summary>
-		internal void EnableResource(PdfCosDictionary addressPosition)
+		internal void LoadOptionalContentGroups(PdfCosDictionary addressPosition)
 		{
 			PdfCosArray oNDictArray = null;
 			PdfCosArray oFFDictArray = null;
@@ -1033,7 +1033,7 @@ namespace Mivoza.Pdf
 		/// adds one drawn before it; 3 adds both. Contents is always normalized to an array first,
 		/// wrapping a single stream or indirect reference.
 		/// </summary>
-		internal void RemoveActivator(int addressPosition)
+		internal void AddGraphicsLayers(int addressPosition)
 		{
 			PdfCosArray Wrapper = null;
 
@@ -1131,7 +1131,7 @@ namespace Mivoza.Pdf
 		/// Builds annotation objects from /Annots and resolves references through the document, so
 		/// the page must already belong to a document when /Annots is indirect.
 		/// </summary>
-		internal void EditActivator()
+		internal void LoadAnnotations()
 		{
 			PdfCosArray annotsArray = this.ContentStreamContainer[PdfNames.Annots] as PdfCosArray;
 
@@ -1254,17 +1254,17 @@ namespace Mivoza.Pdf
 			}
 		}
 
-		internal void FormatTextFile()
+		internal void LoadAdditionalActions()
 		{
 			PdfCosDictionary aaDict = this.contentStreamContainer[PdfNames.AA] as PdfCosDictionary;
 			if (aaDict != null)
 			{
-				this.ConnectTemplate(aaDict, "/O", ref this.namesLength);
-				this.ConnectTemplate(aaDict, "/C", ref this.containerInstance);
+				this.ReadAdditionalAction(aaDict, "/O", ref this.namesLength);
+				this.ReadAdditionalAction(aaDict, "/C", ref this.containerInstance);
 			}
 		}
 
-		private void ConnectTemplate(PdfCosDictionary addressPosition, string activeWrapper, ref PdfAction activeSyncObject)
+		private void ReadAdditionalAction(PdfCosDictionary addressPosition, string activeWrapper, ref PdfAction activeSyncObject)
 		{
 			PdfCosDictionary actionDict = addressPosition[activeWrapper] as PdfCosDictionary;
 			if (actionDict != null)
@@ -1273,7 +1273,7 @@ namespace Mivoza.Pdf
 			}
 		}
 
-		internal void AddToolbar(string addressPosition, PdfAction activeWrapper)
+		internal void SetAdditionalAction(string addressPosition, PdfAction activeWrapper)
 		{
 			if (activeWrapper != null)
 			{
@@ -1304,7 +1304,7 @@ namespace Mivoza.Pdf
 		/// Rebuilds form fields from widget annotations, binding them to the given AcroForm
 		/// dictionary and replacing each widget with the widget of its rebuilt field.
 		/// </summary>
-		internal void AllocateReference(PdfCosDictionary addressPosition)
+		internal void LoadFields(PdfCosDictionary addressPosition)
 		{
 			// The field collection is in bulk mode while fields are added and leaves it at the
 			// end.
@@ -1397,9 +1397,9 @@ namespace Mivoza.Pdf
 				}
 			}
 		}
-		internal void ToggleOptions(int addressPosition)
+		internal void PrepareForSave(int addressPosition)
 		{
-			PdfCosDictionary resources = this.CleanEmulator(); // Resources of this page
+			PdfCosDictionary resources = this.GetOwnResources(); // Resources of this page
 
 			if (resources != null)
 			{
@@ -1448,7 +1448,7 @@ namespace Mivoza.Pdf
 		/// visited set stops XObjects that are shared or that refer to each other from being
 		/// processed twice.
 		/// </summary>
-		private void PublishAction(PdfCosDictionary addressPosition, Dictionary<PdfCosStream, bool> activeWrapper)
+		private void RemoveImageXObjects(PdfCosDictionary addressPosition, Dictionary<PdfCosStream, bool> activeWrapper)
 		{
 			PdfCosDictionary xObjectDict = addressPosition[PdfNames.XObject] as PdfCosDictionary;
 
@@ -1471,7 +1471,7 @@ namespace Mivoza.Pdf
 							PdfCosDictionary xObjResources = xObject[PdfNames.Resources] as PdfCosDictionary;
 							if (xObjResources != null)
 							{
-								this.PublishAction(xObjResources, activeWrapper);
+								this.RemoveImageXObjects(xObjResources, activeWrapper);
 							}
 						}
 					}
@@ -1564,7 +1564,7 @@ namespace Mivoza.Pdf
 			{
 				Dictionary<PdfCosStream, bool> processStreamDictionary = new Dictionary<PdfCosStream, bool>();
 
-				this.PublishAction(resourcesDict, processStreamDictionary);
+				this.RemoveImageXObjects(resourcesDict, processStreamDictionary);
 
 				processStreamDictionary.Clear();
 			}

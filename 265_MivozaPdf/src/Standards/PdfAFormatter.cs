@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Standards
 
             PdfAFormatter formatter = new PdfAFormatter(format);
 
-            document.CleanEmulator(maxIdForUpdate);
+            document.PreparePagesForSave(maxIdForUpdate);
 
             // Save always checks with lockout = true, so a TrueType font without an embedded
             // FontFile2 is always reported here.
