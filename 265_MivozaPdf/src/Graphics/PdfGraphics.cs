@@ -201,7 +201,7 @@ namespace Mivoza.Pdf.Graphics
 
         private void WritePath(PdfPath path)
         {
-            PdfBlockStream operators = path.EnableBookmark;
+            PdfBlockStream operators = path.PathStream;
             operators.Position = 0;
             operators.CopyTo(Output);
         }

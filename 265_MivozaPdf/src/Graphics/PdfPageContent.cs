@@ -234,12 +234,12 @@ namespace Mivoza.Pdf.Graphics
 			subpathStart = new PdfPoint();
 			reflectedControlPoint = null;
 			// The bounds start inverted, so the first point sets both the minimum and the maximum.
-			// Until a point is added, the rectangle from OpenMemory has no meaningful size.
+			// Until a point is added, the rectangle from Bounds has no meaningful size.
 			minX = (minY = double.MaxValue);
 			maxX = (maxY = double.MinValue);
 		}
 
-		internal PdfBlockStream EnableBookmark
+		internal PdfBlockStream PathStream
 		{
 			get
 			{
@@ -247,7 +247,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 		}
 
-		internal PdfPoint DisconnectDomain
+		internal PdfPoint CurrentPoint
 		{
 			get
 			{
@@ -255,7 +255,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 		}
 
-		internal PdfVisualRectangle OpenMemory
+		internal PdfVisualRectangle Bounds
 		{
 			get
 			{
@@ -287,7 +287,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			// Only the path data is appended. This path's bounds and current point are left
 			// unchanged.
-			path.EnableBookmark.WriteTo(pathStream);
+			path.PathStream.WriteTo(pathStream);
 		}
 
 		public void StartSubpath(double x, double y)
@@ -303,7 +303,7 @@ namespace Mivoza.Pdf.Graphics
 			UpdateBounds(x, y);
 		}
 
-		internal void ConnectDatabase(double dx, double dy)
+		internal void StartSubpathRelative(double dx, double dy)
 		{
 			currentPoint.X += dx;
 			currentPoint.Y += dy;
@@ -323,7 +323,7 @@ namespace Mivoza.Pdf.Graphics
 			UpdateBounds(currentPoint.X, currentPoint.Y);
 		}
 
-		internal void NavigateWindow(double dx, double dy)
+		internal void AddLineToRelative(double dx, double dy)
 		{
 			currentPoint.X += dx;
 			currentPoint.Y += dy;
@@ -403,12 +403,12 @@ namespace Mivoza.Pdf.Graphics
 			UpdateBounds(x3, y3);
 		}
 
-		internal void UncheckTreeNode(double dx1, double dy1, double dx2, double dy2, double dx3, double dy3)
+		internal void AddBezierToRelative(double dx1, double dy1, double dx2, double dy2, double dx3, double dy3)
 		{
 			AddBezierTo(currentPoint.X + dx1, currentPoint.Y + dy1, currentPoint.X + dx2, currentPoint.Y + dy2, currentPoint.X + dx3, currentPoint.Y + dy3);
 		}
 
-		internal void DisposeAddin(double x2, double y2, double x3, double y3)
+		internal void AddSmoothBezierTo(double x2, double y2, double x3, double y3)
 		{
 			// With no previous curve, the first control point is the current point, so the curve
 			// starts without a tangent bend.
@@ -429,12 +429,12 @@ namespace Mivoza.Pdf.Graphics
 			reflectedControlPoint = new PdfPoint(x3 + (x3 - x2), y3 + (y3 - y2));
 		}
 
-		internal void SortAspect(double dx2, double dy2, double dx3, double dy3)
+		internal void AddSmoothBezierToRelative(double dx2, double dy2, double dx3, double dy3)
 		{
-			DisposeAddin(currentPoint.X + dx2, currentPoint.Y + dy2, currentPoint.X + dx3, currentPoint.Y + dy3);
+			AddSmoothBezierTo(currentPoint.X + dx2, currentPoint.Y + dy2, currentPoint.X + dx3, currentPoint.Y + dy3);
 		}
 
-		internal void CleanDrive(double controlX, double controlY, double x, double y)
+		internal void AddQuadraticBezierTo(double controlX, double controlY, double x, double y)
 		{
 			// A quadratic curve is raised to a cubic one with control points at two thirds of the
 			// way from each end toward the quadratic control. For example, start (0, 0), control
@@ -450,30 +450,30 @@ namespace Mivoza.Pdf.Graphics
 			UpdateBounds(control2X, control2Y);
 			UpdateBounds(x, y);
 			// For quadratic curves the mirrored point is the quadratic control itself, not a cubic
-			// control. This is what ConnectProcess expects.
+			// control. This is what AddSmoothQuadraticBezierTo expects.
 			reflectedControlPoint = new PdfPoint(x + (x - controlX), y + (y - controlY));
 		}
 
-		internal void ResolveOptions(double dControlX, double dControlY, double dx, double dy)
+		internal void AddQuadraticBezierToRelative(double dControlX, double dControlY, double dx, double dy)
 		{
-			CleanDrive(currentPoint.X + dControlX, currentPoint.Y + dControlY, currentPoint.X + dx, currentPoint.Y + dy);
+			AddQuadraticBezierTo(currentPoint.X + dControlX, currentPoint.Y + dControlY, currentPoint.X + dx, currentPoint.Y + dy);
 		}
 
-		internal void ConnectProcess(double x, double y)
+		internal void AddSmoothQuadraticBezierTo(double x, double y)
 		{
 			if (reflectedControlPoint != null)
 			{
-				CleanDrive(reflectedControlPoint.X, reflectedControlPoint.Y, x, y);
+				AddQuadraticBezierTo(reflectedControlPoint.X, reflectedControlPoint.Y, x, y);
 			}
 			else
 			{
-				CleanDrive(currentPoint.X, currentPoint.Y, x, y);
+				AddQuadraticBezierTo(currentPoint.X, currentPoint.Y, x, y);
 			}
 		}
 
-		internal void OrderTemplate(double dx, double dy)
+		internal void AddSmoothQuadraticBezierToRelative(double dx, double dy)
 		{
-			ConnectProcess(currentPoint.X + dx, currentPoint.Y + dy);
+			AddSmoothQuadraticBezierTo(currentPoint.X + dx, currentPoint.Y + dy);
 		}
 
 		public void AddPolyBezierTo(PdfPoint[] points)

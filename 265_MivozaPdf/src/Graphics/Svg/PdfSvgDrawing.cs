@@ -879,7 +879,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 
             PdfPen pen = null;
             PdfBrush brush = null;
-            SolutionSet.OpenMemory(node, _nameCache.GetName("stroke"), _nameCache.GetName("fill"), path.OpenMemory, out pen, out brush);
+            SolutionSet.OpenMemory(node, _nameCache.GetName("stroke"), _nameCache.GetName("fill"), path.Bounds, out pen, out brush);
 
             contentStream.DrawPath(pen, brush, path);
         }
@@ -949,7 +949,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 
             PdfPen pen = null;
             PdfBrush brush = null;
-            SolutionSet.OpenMemory(node, _nameCache.GetName("stroke"), _nameCache.GetName("fill"), path.OpenMemory, out pen, out brush);
+            SolutionSet.OpenMemory(node, _nameCache.GetName("stroke"), _nameCache.GetName("fill"), path.Bounds, out pen, out brush);
 
             if (egs != null)
             {
@@ -1160,11 +1160,11 @@ namespace Mivoza.Pdf.Graphics.Svg
                 case 'm':
                     for (int i = 0; i < valuesCount - 1; i += valuesCount)
                     {
-                        path.ConnectDatabase(values[i], values[i + 1]);
+                        path.StartSubpathRelative(values[i], values[i + 1]);
                     }
                     for (int i = 2; i < valuesCount - 1; i += 2)
                     {
-                        path.NavigateWindow(values[i], values[i + 1]);
+                        path.AddLineToRelative(values[i], values[i + 1]);
                     }
                     break;
                 case 'L':
@@ -1176,31 +1176,31 @@ namespace Mivoza.Pdf.Graphics.Svg
                 case 'l':
                     for (int i = 0; i < valuesCount - 1; i += 2)
                     {
-                        path.NavigateWindow(values[i], values[i + 1]);
+                        path.AddLineToRelative(values[i], values[i + 1]);
                     }
                     break;
                 case 'H':
                     for (int i = 0; i < valuesCount; i++)
                     {
-                        path.AddLineTo(values[i], path.DisconnectDomain.Y);
+                        path.AddLineTo(values[i], path.CurrentPoint.Y);
                     }
                     break;
                 case 'h':
                     for (int i = 0; i < valuesCount; i++)
                     {
-                        path.NavigateWindow(values[i], 0);
+                        path.AddLineToRelative(values[i], 0);
                     }
                     break;
                 case 'V':
                     for (int i = 0; i < valuesCount; i++)
                     {
-                        path.AddLineTo(path.DisconnectDomain.X, values[i]);
+                        path.AddLineTo(path.CurrentPoint.X, values[i]);
                     }
                     break;
                 case 'v':
                     for (int i = 0; i < valuesCount; i++)
                     {
-                        path.NavigateWindow(0, values[i]);
+                        path.AddLineToRelative(0, values[i]);
                     }
                     break;
                 case 'C':
@@ -1212,43 +1212,43 @@ namespace Mivoza.Pdf.Graphics.Svg
                 case 'c':
                     for (int i = 0; i < valuesCount - 5; i += 6)
                     {
-                        path.UncheckTreeNode(values[i], values[i + 1], values[i + 2], values[i + 3], values[i + 4], values[i + 5]);
+                        path.AddBezierToRelative(values[i], values[i + 1], values[i + 2], values[i + 3], values[i + 4], values[i + 5]);
                     }
                     break;
                 case 'S':
                     for (int i = 0; i < valuesCount - 3; i += 4)
                     {
-                        path.DisposeAddin(values[i], values[i + 1], values[i + 2], values[i + 3]);
+                        path.AddSmoothBezierTo(values[i], values[i + 1], values[i + 2], values[i + 3]);
                     }
                     break;
                 case 's':
                     for (int i = 0; i < valuesCount - 3; i += 4)
                     {
-                        path.SortAspect(values[i], values[i + 1], values[i + 2], values[i + 3]);
+                        path.AddSmoothBezierToRelative(values[i], values[i + 1], values[i + 2], values[i + 3]);
                     }
                     break;
                 case 'Q':
                     for (int i = 0; i < valuesCount - 3; i += 4)
                     {
-                        path.CleanDrive(values[i], values[i + 1], values[i + 2], values[i + 3]);
+                        path.AddQuadraticBezierTo(values[i], values[i + 1], values[i + 2], values[i + 3]);
                     }
                     break;
                 case 'q':
                     for (int i = 0; i < valuesCount - 3; i += 4)
                     {
-                        path.ResolveOptions(values[i], values[i + 1], values[i + 2], values[i + 3]);
+                        path.AddQuadraticBezierToRelative(values[i], values[i + 1], values[i + 2], values[i + 3]);
                     }
                     break;
                 case 'T':
                     for (int i = 0; i < valuesCount - 1; i += 2)
                     {
-                        path.ConnectProcess(values[i], values[i + 1]);
+                        path.AddSmoothQuadraticBezierTo(values[i], values[i + 1]);
                     }
                     break;
                 case 't':
                     for (int i = 0; i < valuesCount - 1; i += 2)
                     {
-                        path.OrderTemplate(values[i], values[i + 1]);
+                        path.AddSmoothQuadraticBezierToRelative(values[i], values[i + 1]);
                     }
                     break;
                 case 'a':
@@ -1280,11 +1280,11 @@ namespace Mivoza.Pdf.Graphics.Svg
 
                         if (lastCommand == 'a')
                         {
-                            targetPoint.X = path.DisconnectDomain.X + targetPoint.X;
-                            targetPoint.Y = path.DisconnectDomain.Y + targetPoint.Y;
+                            targetPoint.X = path.CurrentPoint.X + targetPoint.X;
+                            targetPoint.Y = path.CurrentPoint.Y + targetPoint.Y;
                         }
 
-                        p = SolutionSet.OrderTemplate(path.DisconnectDomain, targetPoint, radiusXradian, radiusYradian, rotateDegree, isLargeArc, isSweepPath);
+                        p = SolutionSet.OrderTemplate(path.CurrentPoint, targetPoint, radiusXradian, radiusYradian, rotateDegree, isLargeArc, isSweepPath);
 
                         pointX = p[2] - p[0];
                         pointY = p[3] - p[1];

@@ -812,7 +812,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                 var currentPointY = points[contourPointIndex].Y;
                                 if (pointType == 1)
                                 {
-                                    path.CleanDrive(controlX * 1000 / headTable.UnitsPerEm, controlY * 1000 / headTable.UnitsPerEm, currentPointX * 1000 / headTable.UnitsPerEm, currentPointY*1000 /headTable.UnitsPerEm);
+                                    path.AddQuadraticBezierTo(controlX * 1000 / headTable.UnitsPerEm, controlY * 1000 / headTable.UnitsPerEm, currentPointX * 1000 / headTable.UnitsPerEm, currentPointY*1000 /headTable.UnitsPerEm);
                                     isFinished = true;
                                     break;
                                 }
@@ -824,7 +824,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                 // an implied point at x = 150.
                                 var currentControlX = (controlX + currentPointX ) / 2;
                                 var currentControlY = (controlY + currentPointY ) / 2;
-                                path.CleanDrive(controlX*1000 /headTable.UnitsPerEm, controlY*1000 /headTable.UnitsPerEm, currentControlX*1000 /headTable.UnitsPerEm, currentControlY*1000 /headTable.UnitsPerEm);
+                                path.AddQuadraticBezierTo(controlX*1000 /headTable.UnitsPerEm, controlY*1000 /headTable.UnitsPerEm, currentControlX*1000 /headTable.UnitsPerEm, currentControlY*1000 /headTable.UnitsPerEm);
                                 controlX = currentPointX;
                                 controlY = currentPointY;
                             }
@@ -832,7 +832,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                                 continue;
                             // The run of off-curve points reached the contour end, so the curve
                             // closes back to the start point and no closing line is added.
-                            path.CleanDrive(controlX*1000 /headTable.UnitsPerEm, controlY*1000 /headTable.UnitsPerEm, pathStartX*1000 /headTable.UnitsPerEm, pathStartY*1000 /headTable.UnitsPerEm);
+                            path.AddQuadraticBezierTo(controlX*1000 /headTable.UnitsPerEm, controlY*1000 /headTable.UnitsPerEm, pathStartX*1000 /headTable.UnitsPerEm, pathStartY*1000 /headTable.UnitsPerEm);
                             isPathOpen = false;
                             break;
                         }
