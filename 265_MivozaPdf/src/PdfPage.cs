@@ -1421,7 +1421,7 @@ namespace Mivoza.Pdf
 
 		internal override void PrepareContentStream()
 		{
-			DialogStream.OrderDockingPane(windowCache.SortGroup.InternalStream);
+			DialogStream.RestoreGraphicsState(windowCache.SortGroup.InternalStream);
 		}
 
 		/// <summary>
@@ -1430,11 +1430,11 @@ namespace Mivoza.Pdf
 		/// </summary>
 		internal override void FinalizeContentStream()
 		{
-			DialogStream.SortDrive(windowCache.SortGroup.InternalStream);
+			DialogStream.SaveGraphicsState(windowCache.SortGroup.InternalStream);
 
 			var tempCropBox = this.sessionLength != null ? this.sessionLength : this.parentUri;
 
-			DialogStream.UncheckTreeNode(windowCache.SortGroup.InternalStream, tempCropBox.LLX, tempCropBox.LLY, tempCropBox.URX, tempCropBox.URY, this.Rotation);
+			DialogStream.SetYDownCoordinateSystem(windowCache.SortGroup.InternalStream, tempCropBox.LLX, tempCropBox.LLY, tempCropBox.URX, tempCropBox.URY, this.Rotation);
 
 		}
 

@@ -251,7 +251,7 @@ namespace Mivoza.Pdf.Annotations
             }
             double[] bBox = new double[] { 0, 0, w, h };
             appearance[PdfNames.BBox] = new PdfCosArray(bBox);
-            double[] matrix = Mivoza.Pdf.NETStandard.DialogStream.BatchBuildIcon(bBox, rotate);
+            double[] matrix = Mivoza.Pdf.NETStandard.DialogStream.GetPageRotationMatrix(bBox, rotate);
             appearance[PdfNames.Matrix] = new PdfCosArray(matrix);
             appearance.InternalStream = new PdfBlockStream();
             Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(appearance.InternalStream, opacityCommand);

@@ -718,7 +718,7 @@ namespace Mivoza.Pdf.Annotations
 
             // The form matrix is derived from the box and the rotation, so the box must be final
             // before this call and the rotation must match the swap above.
-            double[] matrix = DialogStream.BatchBuildIcon(bbox, rotation);
+            double[] matrix = DialogStream.GetPageRotationMatrix(bbox, rotation);
             appearanceStream[PdfNames.Matrix] = new PdfCosArray(matrix);
 
 

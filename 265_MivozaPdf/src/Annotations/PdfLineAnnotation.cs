@@ -501,7 +501,7 @@ namespace Mivoza.Pdf.Annotations {
             // the crop box's lower-left corner.
             double[] bbox = new double[] { 0, 0, width, height };
             stream[PdfCos.PdfNames.BBox] = new PdfCosArray(bbox);
-            double[] matrix = DialogStream.BatchBuildIcon(bbox, rotation);
+            double[] matrix = DialogStream.GetPageRotationMatrix(bbox, rotation);
             stream[PdfCos.PdfNames.Matrix] = new PdfCosArray(matrix);
 
             // Create appearance

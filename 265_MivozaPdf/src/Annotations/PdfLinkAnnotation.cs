@@ -320,7 +320,7 @@ namespace Mivoza.Pdf.Annotations
 			double[] bbox = { 0, 0, width, height };
 			appearanceStream[PdfNames.BBox] = new PdfCosArray(bbox);
 
-			double[] matrix = DialogStream.BatchBuildIcon(bbox, angle);
+			double[] matrix = DialogStream.GetPageRotationMatrix(bbox, angle);
 			appearanceStream[PdfNames.Matrix] = new PdfCosArray(matrix);
 			appearanceStream.InternalStream = new PdfBlockStream();
 

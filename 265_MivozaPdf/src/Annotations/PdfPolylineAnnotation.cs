@@ -347,7 +347,7 @@ namespace Mivoza.Pdf.Annotations
 			double[] bbox = new double[] { 0, 0, bboxWidth, bboxHeight };
 			stream[PdfNames.BBox] = new PdfCosArray(bbox);
 
-			double[] matrix = DialogStream.BatchBuildIcon(bbox, rotation);
+			double[] matrix = DialogStream.GetPageRotationMatrix(bbox, rotation);
 			stream[PdfNames.Matrix] = new PdfCosArray(matrix);
 
 			double lineWidth = this.LineWidth;

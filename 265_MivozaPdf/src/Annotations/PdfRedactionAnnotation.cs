@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Annotations {
 			normalAppearanceStream[PdfNames.BBox] = new PdfCosArray(bbox);
 
 			// build transformation matrix from the rotation angle
-			double[] matrix = DialogStream.BatchBuildIcon(bbox, angle);
+			double[] matrix = DialogStream.GetPageRotationMatrix(bbox, angle);
 			normalAppearanceStream[PdfNames.Matrix] = new PdfCosArray(matrix);
 			normalAppearanceStream.InternalStream = new PdfBlockStream();
 			BookmarkHelper.WriteText(normalAppearanceStream.InternalStream, extGSDictionaryOperator);
@@ -316,7 +316,7 @@ namespace Mivoza.Pdf.Annotations {
 			applicationAppearanceStream[PdfNames.BBox] = new PdfCosArray(bbox);
 
 			// build transformation matrix from the rotation angle
-			double[] matrix = DialogStream.BatchBuildIcon(bbox, angle);
+			double[] matrix = DialogStream.GetPageRotationMatrix(bbox, angle);
 			applicationAppearanceStream[PdfNames.Matrix] = new PdfCosArray(matrix);
 			applicationAppearanceStream.InternalStream = new PdfBlockStream();
 

@@ -262,7 +262,7 @@ namespace Mivoza.Pdf.Annotations
 
             cosStrem[PdfNames.BBox] = new PdfCosArray(bbox);
 
-            double[] componentEncoder = DialogStream.BatchBuildIcon(bbox, this.Rotation);
+            double[] componentEncoder = DialogStream.GetPageRotationMatrix(bbox, this.Rotation);
 
             cosStrem[PdfNames.Matrix] = new PdfCosArray(componentEncoder);
 
@@ -271,19 +271,19 @@ namespace Mivoza.Pdf.Annotations
             if (this.Color != null)
             {
                 int indexCache = this.Color.WriteComponents(doubleBuffer, 0);
-                DialogStream.BuildStream(cosStrem.InternalStream, this.Color.ColorSpace.Name);
-                DialogStream.SearchIcon(cosStrem.InternalStream, this.Color.ColorSpace, doubleBuffer, 0, indexCache);
-                DialogStream.ConnectPackage(cosStrem.InternalStream, this.Color.ColorSpace.Name);
-                DialogStream.AddWindow(cosStrem.InternalStream, this.Color.ColorSpace, doubleBuffer, 0, indexCache);
-                DialogStream.DisposeAddin(cosStrem.InternalStream, 1);
+                DialogStream.SetStrokeColorSpace(cosStrem.InternalStream, this.Color.ColorSpace.Name);
+                DialogStream.SetStrokeColor(cosStrem.InternalStream, this.Color.ColorSpace, doubleBuffer, 0, indexCache);
+                DialogStream.SetFillColorSpace(cosStrem.InternalStream, this.Color.ColorSpace.Name);
+                DialogStream.SetFillColor(cosStrem.InternalStream, this.Color.ColorSpace, doubleBuffer, 0, indexCache);
+                DialogStream.SetLineWidth(cosStrem.InternalStream, 1);
                 // Frame inset 1 unit on each side with corner radius 5, so a 1-unit line stays
                 // inside the box.
                 DialogStream.EditXmlFile(cosStrem.InternalStream, 1, 1, bbox[2] - 2, bbox[3] - 2, 5, 5, 0);
-                DialogStream.SplitDockingPane(cosStrem.InternalStream);
-                DialogStream.OrderTemplate(cosStrem.InternalStream, 1, 0, 0, -1, 0, 10);
+                DialogStream.Stroke(cosStrem.InternalStream);
+                DialogStream.ConcatMatrix(cosStrem.InternalStream, 1, 0, 0, -1, 0, 10);
                 // Text is placed 4 units in and scaled to the box width minus 8, e.g. a 108-wide
                 // box and 50-wide text give scale 2.
-                DialogStream.RemoveActivator(cosStrem.InternalStream, "/StampText", 4.0, 0.0, form.Width, form.Height, 0.0, (bbox[2] - 8) / form.Width, bbox[3] / form.Height, 1, 1, false);
+                DialogStream.DrawXObject(cosStrem.InternalStream, "/StampText", 4.0, 0.0, form.Width, form.Height, 0.0, (bbox[2] - 8) / form.Width, bbox[3] / form.Height, 1, 1, false);
 
                 // Compression follows all writes; the Filter entry must match the now-encoded
                 // data.

@@ -247,7 +247,7 @@ namespace Mivoza.Pdf.Annotations
                 height
             };
             appearanceStream[PdfNames.BBox] = new PdfCosArray(boundingBox);
-            double[] matrix = DialogStream.BatchBuildIcon(boundingBox, rotation);
+            double[] matrix = DialogStream.GetPageRotationMatrix(boundingBox, rotation);
             appearanceStream[PdfNames.Matrix] = new PdfCosArray(matrix);
             appearanceStream.InternalStream = new PdfBlockStream();
             BookmarkHelper.WriteText(appearanceStream.InternalStream, text);

@@ -61,8 +61,8 @@ namespace Mivoza.Pdf.Forms
 
             double[] offset = DeployRegistry(appearance, false);
 
-            Mivoza.Pdf.NETStandard.DialogStream.SaveSolution(appearance.Graphics.SortGroup.InternalStream, offset[0], offset[1], width - offset[0] - offset[2], height - offset[1] - offset[3], 0);
-            DialogStream.OrderForm(appearance.Graphics.SortGroup.InternalStream);
+            Mivoza.Pdf.NETStandard.DialogStream.Rectangle(appearance.Graphics.SortGroup.InternalStream, offset[0], offset[1], width - offset[0] - offset[2], height - offset[1] - offset[3], 0);
+            DialogStream.ClipNonZero(appearance.Graphics.SortGroup.InternalStream);
 
             // Without a font or a selected entry, only the background and border are drawn and no
             // text is emitted.

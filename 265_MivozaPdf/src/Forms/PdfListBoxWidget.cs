@@ -66,9 +66,9 @@ namespace Mivoza.Pdf.Forms
             double[] bounds = this.DeployRegistry(appearance, false);
             // Clips to the inner area: the left and bottom insets are bounds[0] and bounds[1], and
             // the width and height shrink by both side insets.
-            DialogStream.SaveSolution(appearance.Graphics.SortGroup.InternalStream, bounds[0], bounds[1], width - bounds[0] - bounds[2], height - bounds[1] - bounds[3], 0);
+            DialogStream.Rectangle(appearance.Graphics.SortGroup.InternalStream, bounds[0], bounds[1], width - bounds[0] - bounds[2], height - bounds[1] - bounds[3], 0);
 
-            DialogStream.OrderForm(appearance.Graphics.SortGroup.InternalStream);
+            DialogStream.ClipNonZero(appearance.Graphics.SortGroup.InternalStream);
 
             // Without a font only the background and border are drawn.
             if (this.Font == null)

@@ -103,8 +103,8 @@ namespace Mivoza.Pdf.Forms
 
             // Margins are left, bottom, right, top: the content area is the box minus these on
             // each side.
-            DialogStream.SaveSolution(appearance.Graphics.SortGroup.InternalStream, margin[0], margin[1], width - margin[0] - margin[2], height - margin[1] - margin[3], 0);
-            DialogStream.OrderForm(appearance.Graphics.SortGroup.InternalStream);
+            DialogStream.Rectangle(appearance.Graphics.SortGroup.InternalStream, margin[0], margin[1], width - margin[0] - margin[2], height - margin[1] - margin[3], 0);
+            DialogStream.ClipNonZero(appearance.Graphics.SortGroup.InternalStream);
 
             double comboBoxCharacterWidth = 0.0;
             if (TextBoxField.Comb)

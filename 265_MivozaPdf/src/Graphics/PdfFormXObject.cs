@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics
             graphics.SortGroup = (contentStreamContainer as PdfCosStream);
             graphics.SortGroup.InternalStream = new PdfBlockStream();
             // Sets up the initial content over the whole 0,0,width,height box.
-            DialogStream.UncheckTreeNode(graphics.SortGroup.InternalStream, 0, 0, width, height, 0);
+            DialogStream.SetYDownCoordinateSystem(graphics.SortGroup.InternalStream, 0, 0, width, height, 0);
 		}
 
 		/// <summary>
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Graphics
 			graphics = new PdfGraphics(this);
 			graphics.SortGroup = (contentStreamContainer as PdfCosStream);
 			graphics.SortGroup.InternalStream = new PdfBlockStream();
-			DialogStream.UncheckTreeNode(graphics.SortGroup.InternalStream, 0, 0, w, h, 0);
+			DialogStream.SetYDownCoordinateSystem(graphics.SortGroup.InternalStream, 0, 0, w, h, 0);
 			var orientation = image.Orientation;
 			// Orientation is reset to TopLeft while drawing, so that DrawImage does not apply it a
 			// second time; the original value is restored afterwards.
@@ -141,8 +141,8 @@ namespace Mivoza.Pdf.Graphics
 		{
             // Two matrices are applied in order: the first translates by the form's height, and
             // the second flips the y axis.
-            DialogStream.OrderTemplate(graphics.SortGroup.InternalStream, 1, 0, 0, 1, 0, Height);
-            DialogStream.OrderTemplate(graphics.SortGroup.InternalStream, 1, 0, 0, -1, 0, 0);
+            DialogStream.ConcatMatrix(graphics.SortGroup.InternalStream, 1, 0, 0, 1, 0, Height);
+            DialogStream.ConcatMatrix(graphics.SortGroup.InternalStream, 1, 0, 0, -1, 0, 0);
 		}
 
 		internal override void FinalizeContentStream()
@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.Graphics
 			var h1 = bbox.GetElementAsNumber(1);
 			var w2 = bbox.GetElementAsNumber(2);
 			var h2 = bbox.GetElementAsNumber(3);
-            DialogStream.UncheckTreeNode(graphics.SortGroup.InternalStream, w1, h1, w2, h2,0);
+            DialogStream.SetYDownCoordinateSystem(graphics.SortGroup.InternalStream, w1, h1, w2, h2,0);
 		}
 
 		/// <summary>

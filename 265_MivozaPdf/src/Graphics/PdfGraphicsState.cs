@@ -490,7 +490,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					if (!pen.Color.ColorSpace.Equals(strokeColorSpace))
 					{
-						DialogStream.BuildStream(stream, strokeColorSpaceName);
+						DialogStream.SetStrokeColorSpace(stream, strokeColorSpaceName);
 					}
 
 					// The pen's value array is kept as is, so the state holds a reference to it.
@@ -499,17 +499,17 @@ namespace Mivoza.Pdf.Graphics
 
 					if (patternName == null)
 					{
-						DialogStream.SearchIcon(stream, strokeColorSpace, strokeColor, 0, strokeColor.Length);
+						DialogStream.SetStrokeColor(stream, strokeColorSpace, strokeColor, 0, strokeColor.Length);
 					}
 					else
 					{
 						if (uncoloredPatternPatternColor == null)
 						{
-							DialogStream.AttachCommand(stream, strokeColorSpace, patternName, null, 0, 0);
+							DialogStream.SetStrokeColorN(stream, strokeColorSpace, patternName, null, 0, 0);
 						}
 						else
 						{
-							DialogStream.AttachCommand(stream, strokeColorSpace, patternName, uncoloredPatternPatternColor, 0, uncoloredPatternPatternColor.Length);
+							DialogStream.SetStrokeColorN(stream, strokeColorSpace, patternName, uncoloredPatternPatternColor, 0, uncoloredPatternPatternColor.Length);
 						}
 					}
 				}
@@ -518,19 +518,19 @@ namespace Mivoza.Pdf.Graphics
 			if (pen.Width != lineWidth)
 			{
 				lineWidth = pen.Width;
-				DialogStream.DisposeAddin(stream, lineWidth);
+				DialogStream.SetLineWidth(stream, lineWidth);
 			}
 
 			if (pen.LineCap != lineCap)
 			{
 				lineCap = pen.LineCap;
-				DialogStream.CleanDrive(stream, (int)lineCap);
+				DialogStream.SetLineCap(stream, (int)lineCap);
 			}
 
 			if (pen.LineJoin != lineJoin)
 			{
 				lineJoin = pen.LineJoin;
-				DialogStream.ResolveOptions(stream, (int)lineJoin);
+				DialogStream.SetLineJoin(stream, (int)lineJoin);
 			}
 
 			// Dash arrays are compared by reference, so an equal but separate array still writes
@@ -540,7 +540,7 @@ namespace Mivoza.Pdf.Graphics
 			{
 				dashPhase = pen.DashOffset;
 				dashPattern = pen.DashPattern != null ? (double[])pen.DashPattern.Clone() : null;
-				DialogStream.ConnectProcess(stream, dashPattern, dashPhase);
+				DialogStream.SetDashPattern(stream, dashPattern, dashPhase);
 			}
 		}
 
@@ -591,7 +591,7 @@ namespace Mivoza.Pdf.Graphics
 			{
 				if (!brush.Color.ColorSpace.Equals(fillColorSpace))
 				{
-					DialogStream.ConnectPackage(stream, fillColorSpaceName);
+					DialogStream.SetFillColorSpace(stream, fillColorSpaceName);
 				}
 
 				fillColor = brush.Color.ComponentValues;
@@ -599,14 +599,14 @@ namespace Mivoza.Pdf.Graphics
 
 				if (patternName == null)
 				{
-					DialogStream.AddWindow(stream, fillColorSpace, fillColor, 0, fillColor.Length);
+					DialogStream.SetFillColor(stream, fillColorSpace, fillColor, 0, fillColor.Length);
 				}
 				else
 				{
 					if (uncoloredPatternPatternColor == null)
-						DialogStream.AttachMenu(stream, fillColorSpace, patternName, null, 0, 0);
+						DialogStream.SetFillColorN(stream, fillColorSpace, patternName, null, 0, 0);
 					else
-						DialogStream.AttachMenu(stream, fillColorSpace, patternName, uncoloredPatternPatternColor, 0, uncoloredPatternPatternColor.Length);
+						DialogStream.SetFillColorN(stream, fillColorSpace, patternName, uncoloredPatternPatternColor, 0, uncoloredPatternPatternColor.Length);
 				}
 			}
 		}

@@ -296,7 +296,7 @@ namespace Mivoza.Pdf.Graphics
 			currentPoint.Y = y;
 			subpathStart.X = x;
 			subpathStart.Y = y;
-			DialogStream.InsertCondition(pathStream, x, y);
+			DialogStream.MoveTo(pathStream, x, y);
 			// A new subpath or a straight segment clears the reflected control point, so a smooth
 			// curve after it starts at the current point.
 			reflectedControlPoint = null;
@@ -309,7 +309,7 @@ namespace Mivoza.Pdf.Graphics
 			currentPoint.Y += dy;
 			subpathStart.X = currentPoint.X;
 			subpathStart.Y = currentPoint.Y;
-			DialogStream.InsertCondition(pathStream, currentPoint.X, currentPoint.Y);
+			DialogStream.MoveTo(pathStream, currentPoint.X, currentPoint.Y);
 			reflectedControlPoint = null;
 			UpdateBounds(currentPoint.X, currentPoint.Y);
 		}
@@ -318,7 +318,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			currentPoint.X = x;
 			currentPoint.Y = y;
-			DialogStream.UpdateContext(pathStream, x, y);
+			DialogStream.LineTo(pathStream, x, y);
 			reflectedControlPoint = null;
 			UpdateBounds(currentPoint.X, currentPoint.Y);
 		}
@@ -327,7 +327,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			currentPoint.X += dx;
 			currentPoint.Y += dy;
-			DialogStream.UpdateContext(pathStream, currentPoint.X, currentPoint.Y);
+			DialogStream.LineTo(pathStream, currentPoint.X, currentPoint.Y);
 			reflectedControlPoint = null;
 			UpdateBounds(currentPoint.X, currentPoint.Y);
 		}
@@ -340,7 +340,7 @@ namespace Mivoza.Pdf.Graphics
 			}
 			for (int index = 0; index < points.Length; index++)
 			{
-				DialogStream.UpdateContext(pathStream, points[index].X, points[index].Y);
+				DialogStream.LineTo(pathStream, points[index].X, points[index].Y);
 				UpdateBounds(points[index].X, points[index].Y);
 			}
 			currentPoint.X = points[points.Length - 1].X;
@@ -354,14 +354,14 @@ namespace Mivoza.Pdf.Graphics
 			{
 				throw new ArgumentNullException("points", "points cannot be null or empty.");
 			}
-			DialogStream.InsertCondition(pathStream, points[0].X, points[0].Y);
+			DialogStream.MoveTo(pathStream, points[0].X, points[0].Y);
 			UpdateBounds(points[0].X, points[0].Y);
 			for (int index = 1; index < points.Length; index++)
 			{
-				DialogStream.UpdateContext(pathStream, points[index].X, points[index].Y);
+				DialogStream.LineTo(pathStream, points[index].X, points[index].Y);
 				UpdateBounds(points[index].X, points[index].Y);
 			}
-			DialogStream.QuoteDeployment(pathStream);
+			DialogStream.ClosePath(pathStream);
 			currentPoint.X = points[points.Length - 1].X;
 			currentPoint.Y = points[points.Length - 1].Y;
 			reflectedControlPoint = null;
@@ -369,7 +369,7 @@ namespace Mivoza.Pdf.Graphics
 
 		public void AddArc(double left, double top, double width, double height, double startAngle, double sweepAngle)
 		{
-			DialogStream.DisableDeployment(pathStream, left, top, width, height, startAngle, sweepAngle, 0.0, 0, false);
+			DialogStream.Arc(pathStream, left, top, width, height, startAngle, sweepAngle, 0.0, 0, false);
 			// Bounds use the arc's enclosing rectangle, not the extent of the swept part.
 			UpdateBounds(left, top);
 			UpdateBounds(left + width, top + height);
@@ -377,7 +377,7 @@ namespace Mivoza.Pdf.Graphics
 
 		public void AddRectangle(double left, double top, double width, double height)
 		{
-			DialogStream.SaveSolution(pathStream, left, top, width, height, 0.0);
+			DialogStream.Rectangle(pathStream, left, top, width, height, 0.0);
 			UpdateBounds(left, top);
 			UpdateBounds(left + width, top + height);
 		}
@@ -391,7 +391,7 @@ namespace Mivoza.Pdf.Graphics
 
 		public void AddBezierTo(double x1, double y1, double x2, double y2, double x3, double y3)
 		{
-			DialogStream.FreeSolution(pathStream, x1, y1, x2, y2, x3, y3);
+			DialogStream.CurveTo(pathStream, x1, y1, x2, y2, x3, y3);
 			currentPoint.X = x3;
 			currentPoint.Y = y3;
 			// The second control point is mirrored through the end point, so a following smooth
@@ -414,12 +414,12 @@ namespace Mivoza.Pdf.Graphics
 			// starts without a tangent bend.
 			if (reflectedControlPoint != null)
 			{
-				DialogStream.FreeSolution(pathStream, reflectedControlPoint.X, reflectedControlPoint.Y, x2, y2, x3, y3);
+				DialogStream.CurveTo(pathStream, reflectedControlPoint.X, reflectedControlPoint.Y, x2, y2, x3, y3);
 				UpdateBounds(reflectedControlPoint.X, reflectedControlPoint.Y);
 			}
 			else
 			{
-				DialogStream.FreeSolution(pathStream, currentPoint.X, currentPoint.Y, x2, y2, x3, y3);
+				DialogStream.CurveTo(pathStream, currentPoint.X, currentPoint.Y, x2, y2, x3, y3);
 				UpdateBounds(currentPoint.X, currentPoint.Y);
 			}
 			UpdateBounds(x2, y2);
@@ -443,7 +443,7 @@ namespace Mivoza.Pdf.Graphics
 			double control1Y = (controlY * 2.0 + currentPoint.Y) / 3.0;
 			double control2X = (controlX * 2.0 + x) / 3.0;
 			double control2Y = (controlY * 2.0 + y) / 3.0;
-			DialogStream.FreeSolution(pathStream, control1X, control1Y, control2X, control2Y, x, y);
+			DialogStream.CurveTo(pathStream, control1X, control1Y, control2X, control2Y, x, y);
 			currentPoint.X = x;
 			currentPoint.Y = y;
 			UpdateBounds(control1X, control1Y);
@@ -495,7 +495,7 @@ namespace Mivoza.Pdf.Graphics
 
 		public void AddEllipse(double left, double top, double width, double height)
 		{
-			DialogStream.UncheckDockingPane(pathStream, left, top, width, height, 0.0);
+			DialogStream.Ellipse(pathStream, left, top, width, height, 0.0);
 			UpdateBounds(left, top);
 			UpdateBounds(left + width, top + height);
 		}
@@ -506,7 +506,7 @@ namespace Mivoza.Pdf.Graphics
 			// operator does.
 			currentPoint.X = subpathStart.X;
 			currentPoint.Y = subpathStart.Y;
-			DialogStream.QuoteDeployment(pathStream);
+			DialogStream.ClosePath(pathStream);
 		}
 	}
 	public class PdfTransparencyGroup : PdfGroupXObject

@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Graphics {
             // the rotated page.
             var pageRotation = (graphicsContainer as PdfPage).Rotation;
 
-            DialogStream.UncheckTreeNode(_currentStreamObject.InternalStream, pageRectangle.LLX, pageRectangle.LLY, pageRectangle.URX, pageRectangle.URY, pageRotation);
+            DialogStream.SetYDownCoordinateSystem(_currentStreamObject.InternalStream, pageRectangle.LLX, pageRectangle.LLY, pageRectangle.URX, pageRectangle.URY, pageRotation);
         }
 
         internal override void ExtractProcess() {
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Graphics {
                 page.OptionalContentGroups.BatchBuildIcon = false;
             }
 
-            DialogStream.FormatWindow(SortGroup.InternalStream, ocg.DisconnectOutline);
+            DialogStream.BeginOptionalContent(SortGroup.InternalStream, ocg.DisconnectOutline);
         }
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.Graphics {
         public void EndOptionalContentGroup() {
             // Every Begin call needs exactly one matching End call; unmatched calls leave the
             // content stream unbalanced.
-            DialogStream.CopyPlugin(SortGroup.InternalStream);
+            DialogStream.EndMarkedContent(SortGroup.InternalStream);
         }
     }
 }

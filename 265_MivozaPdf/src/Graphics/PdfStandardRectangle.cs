@@ -314,7 +314,7 @@ namespace Mivoza.Pdf.Graphics
 
         internal PdfPoint[] ConvertToPdfPoints(PdfPoint[] vs)
         {
-            return DialogStream.DisconnectOutline(new PdfPoint[] { new PdfPoint(LLX, LLY), new PdfPoint(URX, URY) }, vs);
+            return DialogStream.ClipPolygon(new PdfPoint[] { new PdfPoint(LLX, LLY), new PdfPoint(URX, URY) }, vs);
         }
     }
 }

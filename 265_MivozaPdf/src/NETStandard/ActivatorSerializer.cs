@@ -317,7 +317,7 @@ namespace Mivoza.Pdf.NETStandard
                                     // With the partial flag set, any overlap with the area counts;
                                     // otherwise a different containment test from DialogStream is
                                     // used.
-                                    if((fileType.ConnectDatabase[l] && DialogStream.DeleteBuilder(fileType.OpenMemory[l], list[k].GlyphCorners)) || (!fileType.ConnectDatabase[l] && DialogStream.ExtractProcess(fileType.OpenMemory[l], list[k].GlyphCorners)))
+                                    if((fileType.ConnectDatabase[l] && DialogStream.DeleteBuilder(fileType.OpenMemory[l], list[k].GlyphCorners)) || (!fileType.ConnectDatabase[l] && DialogStream.ContainsAllPoints(fileType.OpenMemory[l], list[k].GlyphCorners)))
                                     {
                                         if(values.Count == 0)
                                         {

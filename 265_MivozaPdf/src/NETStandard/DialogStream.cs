@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// point (10,0), 90 gives (0,-10). A point equal to the pivot comes back unchanged because
         /// its distance is 0.
         /// </summary>
-        internal static void AllocatePath(double addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength, out double outputCache, out double nextColor) {
+        internal static void RotatePoint(double addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength, out double outputCache, out double nextColor) {
             outputCache = activeSyncObject;
             nextColor = previousValues;
             double clusterSize = System.Math.Sqrt((activeSyncObject - addressPosition) * (activeSyncObject - addressPosition) + (previousValues - activeWrapper) * (previousValues - activeWrapper));
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// Builds a matrix that moves a page box to the origin for page rotation 0, 90, 180 or 270.
         /// The box is read as indices 0 to 3. Any other rotation value returns null.
         /// </summary>
-        internal static double[] BatchBuildIcon(double[] addressPosition, int activeWrapper) {
+        internal static double[] GetPageRotationMatrix(double[] addressPosition, int activeWrapper) {
             double[] matrix = null;
             switch (activeWrapper) {
                 case 0:
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// Returns true only when every point lies inside the rectangle. An empty point array
         /// returns true.
         /// </summary>
-        internal static bool ExtractProcess(PdfStandardRectangle addressPosition, PdfPoint[] activeWrapper) {
+        internal static bool ContainsAllPoints(PdfStandardRectangle addressPosition, PdfPoint[] activeWrapper) {
             bool hasIntersection = true;
             for (int i = 0; i < activeWrapper.Length; i++) {
                 hasIntersection = hasIntersection && addressPosition.IsPointInRectangle(activeWrapper[i]);
@@ -85,11 +85,11 @@ namespace Mivoza.Pdf.NETStandard {
         /// input. It is empty when the polygon lies wholly outside, and also when the input is
         /// empty.
         /// </summary>
-        internal static PdfPoint[] DisconnectOutline(PdfPoint[] addressPosition, PdfPoint[] activeWrapper) {
-            var vertices = SortGroup(addressPosition[1].Y, new List<PdfPoint>(activeWrapper));
-            vertices = DeployDatabase(addressPosition[1].X, vertices);
-            vertices = EnableBookmark(addressPosition[0].Y, vertices);
-            vertices = DisconnectDomain(addressPosition[0].X, vertices);
+        internal static PdfPoint[] ClipPolygon(PdfPoint[] addressPosition, PdfPoint[] activeWrapper) {
+            var vertices = ClipToMaxY(addressPosition[1].Y, new List<PdfPoint>(activeWrapper));
+            vertices = ClipToMaxX(addressPosition[1].X, vertices);
+            vertices = ClipToMinY(addressPosition[0].Y, vertices);
+            vertices = ClipToMinX(addressPosition[0].X, vertices);
             return vertices.ToArray();
         }
 
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// the limit are kept, and an intersection is added only when an edge strictly crosses the
         /// limit. The last vertex pairs with the first so the polygon stays closed.
         /// </summary>
-        private static List<PdfPoint> SortGroup(double addressPosition, List<PdfPoint> activeWrapper) {
+        private static List<PdfPoint> ClipToMaxY(double addressPosition, List<PdfPoint> activeWrapper) {
             List<PdfPoint> clippedPath = new List<PdfPoint>();
             int index = 0;
 
@@ -113,12 +113,12 @@ namespace Mivoza.Pdf.NETStandard {
                 if ((pathVertex.Y < addressPosition && neighbourNode.Y > addressPosition) ||
                     (pathVertex.Y > addressPosition && neighbourNode.Y < addressPosition)) {
                     // A vertical edge has no finite slope, so the crossing is built directly. This
-                    // also avoids the division by zero in ConnectDatabase.
+                    // also avoids the division by zero in GetLineEquation.
                     if (pathVertex.X == neighbourNode.X) {
                         clippedPath.Add(new PdfPoint(pathVertex.X, addressPosition));
                     }
                     else {
-                        var intersectionPoint = RemovePlugin(addressPosition, pathVertex, neighbourNode);
+                        var intersectionPoint = IntersectAtY(addressPosition, pathVertex, neighbourNode);
                         clippedPath.Add(intersectionPoint);
                     }
                 }
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// Keeps the part with X at or below the limit. The skip test below is the negation of a
         /// strict crossing, the same rule the other three passes use.
         /// </summary>
-        private static List<PdfPoint> DeployDatabase(double addressPosition, List<PdfPoint> activeWrapper) {
+        private static List<PdfPoint> ClipToMaxX(double addressPosition, List<PdfPoint> activeWrapper) {
             List<PdfPoint> clippedPath = new List<PdfPoint>();
             for (int index = 0; index < activeWrapper.Count; index++) {
                 PdfPoint pathVertex = activeWrapper[index];
@@ -148,12 +148,12 @@ namespace Mivoza.Pdf.NETStandard {
                 }
 
                 // A horizontal edge that crosses in X meets the limit at its own Y. Handling it
-                // here avoids dividing by a zero slope in ConnectDatabase.
+                // here avoids dividing by a zero slope in GetLineEquation.
                 if (pathVertex.Y == neighbourNode.Y) {
                     clippedPath.Add(new PdfPoint(addressPosition, pathVertex.Y));
                 }
                 else {
-                    var intersectionPoint = OpenMemory(addressPosition, pathVertex, neighbourNode);
+                    var intersectionPoint = IntersectAtX(addressPosition, pathVertex, neighbourNode);
                     clippedPath.Add(intersectionPoint);
                 }
             }
@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// <summary>
         /// Keeps the part with Y at or above the limit, the lower bound taken from element 0.
         /// </summary>
-        private static List<PdfPoint> EnableBookmark(double addressPosition, List<PdfPoint> activeWrapper) {
+        private static List<PdfPoint> ClipToMinY(double addressPosition, List<PdfPoint> activeWrapper) {
             List<PdfPoint> clippedPath = new List<PdfPoint>();
             int index = 0;
 
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.NETStandard {
                         clippedPath.Add(new PdfPoint(pathVertex.X, addressPosition));
                     }
                     else {
-                        var intersectionPoint = RemovePlugin(addressPosition, pathVertex, neighbourNode);
+                        var intersectionPoint = IntersectAtY(addressPosition, pathVertex, neighbourNode);
                         clippedPath.Add(intersectionPoint);
                     }
                 }
@@ -196,7 +196,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// <summary>
         /// Keeps the part with X at or above the limit.
         /// </summary>
-        private static List<PdfPoint> DisconnectDomain(double addressPosition, List<PdfPoint> activeWrapper) {
+        private static List<PdfPoint> ClipToMinX(double addressPosition, List<PdfPoint> activeWrapper) {
             List<PdfPoint> clippedPath = new List<PdfPoint>();
             int index = 0;
 
@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.NETStandard {
                         clippedPath.Add(new PdfPoint(addressPosition, pathVertex.Y));
                     }
                     else {
-                        var intersectionPoint = OpenMemory(addressPosition, pathVertex, neighbourNode);
+                        var intersectionPoint = IntersectAtX(addressPosition, pathVertex, neighbourNode);
                         clippedPath.Add(intersectionPoint);
                     }
                 }
@@ -225,10 +225,10 @@ namespace Mivoza.Pdf.NETStandard {
             return clippedPath;
         }
 
-        private static PdfPoint OpenMemory(double addressPosition, PdfPoint activeWrapper, PdfPoint activeSyncObject) {
+        private static PdfPoint IntersectAtX(double addressPosition, PdfPoint activeWrapper, PdfPoint activeSyncObject) {
             double clusterSize;
             double angle;
-            ConnectDatabase(activeWrapper, activeSyncObject, out clusterSize, out angle);
+            GetLineEquation(activeWrapper, activeSyncObject, out clusterSize, out angle);
             return new PdfPoint() {
                 X = addressPosition,
                 Y = clusterSize * addressPosition + angle,
@@ -239,10 +239,10 @@ namespace Mivoza.Pdf.NETStandard {
         /// Solves x = (y - intercept)/slope. The slope cannot be zero here because callers only
         /// reach this for edges whose Y values strictly straddle the limit.
         /// </summary>
-        private static PdfPoint RemovePlugin(double addressPosition, PdfPoint activeWrapper, PdfPoint activeSyncObject) {
+        private static PdfPoint IntersectAtY(double addressPosition, PdfPoint activeWrapper, PdfPoint activeSyncObject) {
             double clusterSize;
             double angle;
-            ConnectDatabase(activeWrapper, activeSyncObject, out clusterSize, out angle);
+            GetLineEquation(activeWrapper, activeSyncObject, out clusterSize, out angle);
             return new PdfPoint() {
                 X = (addressPosition - angle) / clusterSize,
                 Y = addressPosition,
@@ -253,7 +253,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// Computes the line through two points as y = slope*x + intercept. Callers guarantee the X
         /// values differ. For example, (0,1) and (2,5) give slope 2 and intercept 1.
         /// </summary>
-        private static void ConnectDatabase(PdfPoint addressPosition, PdfPoint activeWrapper, out double activeSyncObject, out double previousValues) {
+        private static void GetLineEquation(PdfPoint addressPosition, PdfPoint activeWrapper, out double activeSyncObject, out double previousValues) {
             activeSyncObject = (activeWrapper.Y - addressPosition.Y) / (activeWrapper.X - addressPosition.X);
             previousValues = ((addressPosition.Y * activeWrapper.X) - (activeWrapper.Y * addressPosition.X)) / (activeWrapper.X - addressPosition.X);
         }
@@ -264,7 +264,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// (addressPosition, activeWrapper) with size activeSyncObject by previousValues. Each
         /// segment takes 8 values: the start point, two control points and the end point.
         /// </summary>
-        internal static double[] NavigateWindow(double addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength, double outputCache) {
+        internal static double[] SplitArc(double addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength, double outputCache) {
             double arcAngle;
             int componentCount;
             if (System.Math.Abs(outputCache) <= 90) {
@@ -330,7 +330,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// corner chosen by the rotation, turns by the rotation, and then flips Y. Rotation values
         /// other than 0, 90, 180, 270 and -90 write nothing.
         /// </summary>
-        internal static void UncheckTreeNode(Stream addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength, int outputCache) {
+        internal static void SetYDownCoordinateSystem(Stream addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength, int outputCache) {
             if (outputCache == 0) {
                 BookmarkHelper.WriteText(addressPosition, "1 0 0 1 ");
                 BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper, handlerLength });
@@ -364,22 +364,22 @@ namespace Mivoza.Pdf.NETStandard {
             }
         }
 
-        internal static void DisposeAddin(Stream addressPosition, double activeWrapper) {
+        internal static void SetLineWidth(Stream addressPosition, double activeWrapper) {
             BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper });
             BookmarkHelper.WriteText(addressPosition, "w\n");
         }
 
-        internal static void SortAspect(Stream addressPosition, double activeWrapper) {
+        internal static void SetMiterLimit(Stream addressPosition, double activeWrapper) {
             BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper });
             BookmarkHelper.WriteText(addressPosition, "M\n");
         }
 
-        internal static void CleanDrive(Stream addressPosition, int activeWrapper) {
+        internal static void SetLineCap(Stream addressPosition, int activeWrapper) {
             BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper });
             BookmarkHelper.WriteText(addressPosition, "J\n");
         }
 
-        internal static void ResolveOptions(Stream addressPosition, int activeWrapper) {
+        internal static void SetLineJoin(Stream addressPosition, int activeWrapper) {
             BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper });
             BookmarkHelper.WriteText(addressPosition, "j\n");
         }
@@ -388,7 +388,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// A null dash array writes "[] 0 d", which resets to a solid line. Otherwise the array and
         /// the phase are written as given.
         /// </summary>
-        internal static void ConnectProcess(Stream addressPosition, double[] activeWrapper, double activeSyncObject) {
+        internal static void SetDashPattern(Stream addressPosition, double[] activeWrapper, double activeSyncObject) {
             if (activeWrapper == null) {
                 BookmarkHelper.WriteText(addressPosition, "[] 0 d\n");
                 return;
@@ -401,26 +401,26 @@ namespace Mivoza.Pdf.NETStandard {
             BookmarkHelper.WriteText(addressPosition, "d\n");
         }
 
-        internal static void OrderTemplate(Stream addressPosition,
+        internal static void ConcatMatrix(Stream addressPosition,
                                   double activeWrapper, double activeSyncObject, double previousValues,
                                   double handlerLength, double outputCache, double nextColor) {
             BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength, outputCache, nextColor });
             BookmarkHelper.WriteText(addressPosition, "cm\n");
         }
 
-        internal static void ShowAddin(Stream addressPosition, string activeWrapper) {
+        internal static void SetExtGState(Stream addressPosition, string activeWrapper) {
             BookmarkHelper.WriteText(addressPosition, activeWrapper);
             BookmarkHelper.WriteText(addressPosition, " gs\n");
         }
 
         /// <summary>
-        /// Each q must be balanced by a later Q (OrderDockingPane) in the same stream.
+        /// Each q must be balanced by a later Q (RestoreGraphicsState) in the same stream.
         /// </summary>
-        internal static void SortDrive(Stream addressPosition) {
+        internal static void SaveGraphicsState(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "q\n");
         }
 
-        internal static void OrderDockingPane(Stream addressPosition) {
+        internal static void RestoreGraphicsState(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "Q\n");
         }
 
@@ -428,28 +428,28 @@ namespace Mivoza.Pdf.NETStandard {
         /// Marks the current path as a clipping path using the nonzero rule and then ends it with
         /// n. The clip takes effect only once the path is painted or ended.
         /// </summary>
-        internal static void OrderForm(Stream addressPosition) {
+        internal static void ClipNonZero(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "W\nn\n");
         }
 
         /// <summary>
-        /// Even-odd counterpart of OrderForm.
+        /// Even-odd counterpart of ClipNonZero.
         /// </summary>
-        internal static void RebuildCondition(Stream addressPosition) {
+        internal static void ClipEvenOdd(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "W*\nn\n");
         }
 
-        internal static void BuildStream(Stream addressPosition, string activeWrapper) {
+        internal static void SetStrokeColorSpace(Stream addressPosition, string activeWrapper) {
             BookmarkHelper.WriteText(addressPosition, activeWrapper);
             BookmarkHelper.WriteText(addressPosition, " CS\n");
         }
 
-        internal static void ConnectPackage(Stream addressPosition, string activeWrapper) {
+        internal static void SetFillColorSpace(Stream addressPosition, string activeWrapper) {
             BookmarkHelper.WriteText(addressPosition, activeWrapper);
             BookmarkHelper.WriteText(addressPosition, " cs\n");
         }
 
-        internal static void SearchIcon(Stream addressPosition, PdfColorSpace activeWrapper, double[] activeSyncObject, int previousValues, int handlerLength) {
+        internal static void SetStrokeColor(Stream addressPosition, PdfColorSpace activeWrapper, double[] activeSyncObject, int previousValues, int handlerLength) {
             BookmarkHelper.WriteNumbers(addressPosition, activeSyncObject, previousValues, handlerLength);
             BookmarkHelper.WriteText(addressPosition, activeWrapper.StrokeOperator + "\n");
         }
@@ -458,7 +458,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// Both the operands and the pattern name are optional. SCN is always written, so the
         /// caller must pass at least what the current stroke colour space requires.
         /// </summary>
-        internal static void AttachCommand(Stream addressPosition, PdfColorSpace activeWrapper, string activeSyncObject, double[] previousValues, int handlerLength, int outputCache) {
+        internal static void SetStrokeColorN(Stream addressPosition, PdfColorSpace activeWrapper, string activeSyncObject, double[] previousValues, int handlerLength, int outputCache) {
             if (previousValues != null)
                 BookmarkHelper.WriteNumbers(addressPosition, previousValues, handlerLength, outputCache);
             if (activeSyncObject != null)
@@ -466,16 +466,16 @@ namespace Mivoza.Pdf.NETStandard {
             BookmarkHelper.WriteText(addressPosition, "SCN\n");
         }
 
-        internal static void AddWindow(Stream addressPosition, PdfColorSpace activeWrapper, double[] activeSyncObject, int previousValues, int handlerLength) {
+        internal static void SetFillColor(Stream addressPosition, PdfColorSpace activeWrapper, double[] activeSyncObject, int previousValues, int handlerLength) {
             BookmarkHelper.WriteNumbers(addressPosition, activeSyncObject, previousValues, handlerLength);
             BookmarkHelper.WriteText(addressPosition, activeWrapper.FillOperator + "\n");
         }
 
         /// <summary>
-        /// Fill version of AttachCommand: optional components, then an optional pattern name, then
+        /// Fill version of SetStrokeColorN: optional components, then an optional pattern name, then
         /// scn.
         /// </summary>
-        internal static void AttachMenu(Stream addressPosition, PdfColorSpace activeWrapper, string activeSyncObject, double[] previousValues, int handlerLength, int outputCache) {
+        internal static void SetFillColorN(Stream addressPosition, PdfColorSpace activeWrapper, string activeSyncObject, double[] previousValues, int handlerLength, int outputCache) {
             if (previousValues != null)
                 BookmarkHelper.WriteNumbers(addressPosition, previousValues, handlerLength, outputCache);
             if (activeSyncObject != null)
@@ -483,50 +483,50 @@ namespace Mivoza.Pdf.NETStandard {
             BookmarkHelper.WriteText(addressPosition, "scn\n");
         }
 
-        internal static void SplitDockingPane(Stream addressPosition) {
+        internal static void Stroke(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "S\n");
         }
 
-        internal static void DetachMethod(Stream addressPosition) {
+        internal static void FillNonZero(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "f\n");
         }
 
-        internal static void OrderSolution(Stream addressPosition) {
+        internal static void FillEvenOdd(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "f*\n");
         }
 
-        internal static void SortContext(Stream addressPosition) {
+        internal static void FillStrokeNonZero(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "B\n");
         }
 
-        internal static void ShowToolbox(Stream addressPosition) {
+        internal static void FillStrokeEvenOdd(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "B*\n");
         }
 
-        internal static void ExtractEmulator(Stream addressPosition) {
+        internal static void EndPath(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "n\n");
         }
 
-        internal static void DetachPlugin(Stream addressPosition, string activeWrapper) {
+        internal static void PaintShading(Stream addressPosition, string activeWrapper) {
             BookmarkHelper.WriteText(addressPosition, activeWrapper);
             BookmarkHelper.WriteText(addressPosition, " sh\n");
         }
 
-        internal static void QuoteDeployment(Stream addressPosition) {
+        internal static void ClosePath(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "h\n");
         }
 
-        internal static void InsertCondition(Stream addressPosition, double activeWrapper, double activeSyncObject) {
+        internal static void MoveTo(Stream addressPosition, double activeWrapper, double activeSyncObject) {
             BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject });
             BookmarkHelper.WriteText(addressPosition, "m\n");
         }
 
-        internal static void UpdateContext(Stream addressPosition, double activeWrapper, double activeSyncObject) {
+        internal static void LineTo(Stream addressPosition, double activeWrapper, double activeSyncObject) {
             BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject });
             BookmarkHelper.WriteText(addressPosition, "l\n");
         }
 
-        internal static void FreeSolution(Stream addressPosition,
+        internal static void CurveTo(Stream addressPosition,
                                     double activeWrapper, double activeSyncObject, double previousValues,
                                     double handlerLength, double outputCache, double nextColor) {
             BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength, outputCache, nextColor });
@@ -544,9 +544,9 @@ namespace Mivoza.Pdf.NETStandard {
             BookmarkHelper.WriteText(addressPosition, "y\n");
         }
 
-        internal static void OpenStore(Stream addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength) {
-            InsertCondition(addressPosition, activeWrapper, activeSyncObject);
-            UpdateContext(addressPosition, previousValues, handlerLength);
+        internal static void Line(Stream addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength) {
+            MoveTo(addressPosition, activeWrapper, activeSyncObject);
+            LineTo(addressPosition, previousValues, handlerLength);
         }
 
         /// <summary>
@@ -554,19 +554,19 @@ namespace Mivoza.Pdf.NETStandard {
         /// previousValues by handlerLength. The rectangle is rotated by outputCache degrees about
         /// that corner, and the corner itself is the fixed starting point.
         /// </summary>
-        internal static void SaveSolution(Stream addressPosition,
+        internal static void Rectangle(Stream addressPosition,
                                    double activeWrapper, double activeSyncObject, double previousValues, double handlerLength, double outputCache) {
             double pointX, pointY;
-            AllocatePath(activeWrapper, activeSyncObject, activeWrapper + previousValues, activeSyncObject, outputCache, out pointX, out pointY);
+            RotatePoint(activeWrapper, activeSyncObject, activeWrapper + previousValues, activeSyncObject, outputCache, out pointX, out pointY);
             double point1X, point1Y;
-            AllocatePath(activeWrapper, activeSyncObject, activeWrapper + previousValues, activeSyncObject + handlerLength, outputCache, out point1X, out point1Y);
+            RotatePoint(activeWrapper, activeSyncObject, activeWrapper + previousValues, activeSyncObject + handlerLength, outputCache, out point1X, out point1Y);
             double point2X, point2Y;
-            AllocatePath(activeWrapper, activeSyncObject, activeWrapper, activeSyncObject + handlerLength, outputCache, out point2X, out point2Y);
-            InsertCondition(addressPosition, activeWrapper, activeSyncObject);
-            UpdateContext(addressPosition, pointX, pointY);
-            UpdateContext(addressPosition, point1X, point1Y);
-            UpdateContext(addressPosition, point2X, point2Y);
-            QuoteDeployment(addressPosition);
+            RotatePoint(activeWrapper, activeSyncObject, activeWrapper, activeSyncObject + handlerLength, outputCache, out point2X, out point2Y);
+            MoveTo(addressPosition, activeWrapper, activeSyncObject);
+            LineTo(addressPosition, pointX, pointY);
+            LineTo(addressPosition, point1X, point1Y);
+            LineTo(addressPosition, point2X, point2Y);
+            ClosePath(addressPosition);
         }
 
         /// <summary>
@@ -588,25 +588,25 @@ namespace Mivoza.Pdf.NETStandard {
             double point11X = point4X, point11Y = point4Y - nextColor / 2;
             double point12X = point1X, point12Y = point1Y + nextColor / 2;
             // Point 1 is the pivot, so rotating it would leave it unchanged, and it is skipped.
-            AllocatePath(activeWrapper, activeSyncObject, point2X, point2Y, optionsList, out point2X, out point2Y);
-            AllocatePath(activeWrapper, activeSyncObject, point3X, point3Y, optionsList, out point3X, out point3Y);
-            AllocatePath(activeWrapper, activeSyncObject, point4X, point4Y, optionsList, out point4X, out point4Y);
-            AllocatePath(activeWrapper, activeSyncObject, point5X, point5Y, optionsList, out point5X, out point5Y);
-            AllocatePath(activeWrapper, activeSyncObject, point6X, point6Y, optionsList, out point6X, out point6Y);
-            AllocatePath(activeWrapper, activeSyncObject, point7X, point7Y, optionsList, out point7X, out point7Y);
-            AllocatePath(activeWrapper, activeSyncObject, point8X, point8Y, optionsList, out point8X, out point8Y);
-            AllocatePath(activeWrapper, activeSyncObject, point9X, point9Y, optionsList, out point9X, out point9Y);
-            AllocatePath(activeWrapper, activeSyncObject, point10X, point10Y, optionsList, out point10X, out point10Y);
-            AllocatePath(activeWrapper, activeSyncObject, point11X, point11Y, optionsList, out point11X, out point11Y);
-            AllocatePath(activeWrapper, activeSyncObject, point12X, point12Y, optionsList, out point12X, out point12Y);
-            InsertCondition(addressPosition, point5X, point5Y);
-            UpdateContext(addressPosition, point6X, point6Y);
+            RotatePoint(activeWrapper, activeSyncObject, point2X, point2Y, optionsList, out point2X, out point2Y);
+            RotatePoint(activeWrapper, activeSyncObject, point3X, point3Y, optionsList, out point3X, out point3Y);
+            RotatePoint(activeWrapper, activeSyncObject, point4X, point4Y, optionsList, out point4X, out point4Y);
+            RotatePoint(activeWrapper, activeSyncObject, point5X, point5Y, optionsList, out point5X, out point5Y);
+            RotatePoint(activeWrapper, activeSyncObject, point6X, point6Y, optionsList, out point6X, out point6Y);
+            RotatePoint(activeWrapper, activeSyncObject, point7X, point7Y, optionsList, out point7X, out point7Y);
+            RotatePoint(activeWrapper, activeSyncObject, point8X, point8Y, optionsList, out point8X, out point8Y);
+            RotatePoint(activeWrapper, activeSyncObject, point9X, point9Y, optionsList, out point9X, out point9Y);
+            RotatePoint(activeWrapper, activeSyncObject, point10X, point10Y, optionsList, out point10X, out point10Y);
+            RotatePoint(activeWrapper, activeSyncObject, point11X, point11Y, optionsList, out point11X, out point11Y);
+            RotatePoint(activeWrapper, activeSyncObject, point12X, point12Y, optionsList, out point12X, out point12Y);
+            MoveTo(addressPosition, point5X, point5Y);
+            LineTo(addressPosition, point6X, point6Y);
             HidePackage(addressPosition, point2X, point2Y, point7X, point7Y);
-            UpdateContext(addressPosition, point8X, point8Y);
+            LineTo(addressPosition, point8X, point8Y);
             HidePackage(addressPosition, point3X, point3Y, point9X, point9Y);
-            UpdateContext(addressPosition, point10X, point10Y);
+            LineTo(addressPosition, point10X, point10Y);
             HidePackage(addressPosition, point4X, point4Y, point11X, point11Y);
-            UpdateContext(addressPosition, point12X, point12Y);
+            LineTo(addressPosition, point12X, point12Y);
             HidePackage(addressPosition, point1X, point1Y, point5X, point5Y);
         }
 
@@ -640,50 +640,50 @@ namespace Mivoza.Pdf.NETStandard {
             // The path ends on point 17, a copy of point 1, so the last corner lands exactly where
             // the path started. No h is written, so closing is left to the caller.
             double point17X = point1X, point17Y = point1Y;
-            AllocatePath(activeWrapper, activeSyncObject, point1X, point1Y, optionsList, out point1X, out point1Y);
-            AllocatePath(activeWrapper, activeSyncObject, point2X, point2Y, optionsList, out point2X, out point2Y);
-            AllocatePath(activeWrapper, activeSyncObject, point3X, point3Y, optionsList, out point3X, out point3Y);
-            AllocatePath(activeWrapper, activeSyncObject, point4X, point4Y, optionsList, out point4X, out point4Y);
-            AllocatePath(activeWrapper, activeSyncObject, point5X, point5Y, optionsList, out point5X, out point5Y);
-            AllocatePath(activeWrapper, activeSyncObject, point6X, point6Y, optionsList, out point6X, out point6Y);
-            AllocatePath(activeWrapper, activeSyncObject, point7X, point7Y, optionsList, out point7X, out point7Y);
-            AllocatePath(activeWrapper, activeSyncObject, point8X, point8Y, optionsList, out point8X, out point8Y);
-            AllocatePath(activeWrapper, activeSyncObject, point9X, point9Y, optionsList, out point9X, out point9Y);
-            AllocatePath(activeWrapper, activeSyncObject, point10X, point10Y, optionsList, out point10X, out point10Y);
-            AllocatePath(activeWrapper, activeSyncObject, point11X, point11Y, optionsList, out point11X, out point11Y);
-            AllocatePath(activeWrapper, activeSyncObject, point12X, point12Y, optionsList, out point12X, out point12Y);
-            AllocatePath(activeWrapper, activeSyncObject, point13X, point13Y, optionsList, out point13X, out point13Y);
-            AllocatePath(activeWrapper, activeSyncObject, point14X, point14Y, optionsList, out point14X, out point14Y);
-            AllocatePath(activeWrapper, activeSyncObject, point15X, point15Y, optionsList, out point15X, out point15Y);
-            AllocatePath(activeWrapper, activeSyncObject, point16X, point16Y, optionsList, out point16X, out point16Y);
-            AllocatePath(activeWrapper, activeSyncObject, point17X, point17Y, optionsList, out point17X, out point17Y);
-            InsertCondition(addressPosition, point1X, point1Y);
-            UpdateContext(addressPosition, point2X, point2Y);
-            FreeSolution(addressPosition, point3X, point3Y, point4X, point4Y, point5X, point5Y);
-            UpdateContext(addressPosition, point6X, point6Y);
-            FreeSolution(addressPosition, point7X, point7Y, point8X, point8Y, point9X, point9Y);
-            UpdateContext(addressPosition, point10X, point10Y);
-            FreeSolution(addressPosition, point11X, point11Y, point12X, point12Y, point13X, point13Y);
-            UpdateContext(addressPosition, point14X, point14Y);
-            FreeSolution(addressPosition, point15X, point15Y, point16X, point16Y, point17X, point17Y);
+            RotatePoint(activeWrapper, activeSyncObject, point1X, point1Y, optionsList, out point1X, out point1Y);
+            RotatePoint(activeWrapper, activeSyncObject, point2X, point2Y, optionsList, out point2X, out point2Y);
+            RotatePoint(activeWrapper, activeSyncObject, point3X, point3Y, optionsList, out point3X, out point3Y);
+            RotatePoint(activeWrapper, activeSyncObject, point4X, point4Y, optionsList, out point4X, out point4Y);
+            RotatePoint(activeWrapper, activeSyncObject, point5X, point5Y, optionsList, out point5X, out point5Y);
+            RotatePoint(activeWrapper, activeSyncObject, point6X, point6Y, optionsList, out point6X, out point6Y);
+            RotatePoint(activeWrapper, activeSyncObject, point7X, point7Y, optionsList, out point7X, out point7Y);
+            RotatePoint(activeWrapper, activeSyncObject, point8X, point8Y, optionsList, out point8X, out point8Y);
+            RotatePoint(activeWrapper, activeSyncObject, point9X, point9Y, optionsList, out point9X, out point9Y);
+            RotatePoint(activeWrapper, activeSyncObject, point10X, point10Y, optionsList, out point10X, out point10Y);
+            RotatePoint(activeWrapper, activeSyncObject, point11X, point11Y, optionsList, out point11X, out point11Y);
+            RotatePoint(activeWrapper, activeSyncObject, point12X, point12Y, optionsList, out point12X, out point12Y);
+            RotatePoint(activeWrapper, activeSyncObject, point13X, point13Y, optionsList, out point13X, out point13Y);
+            RotatePoint(activeWrapper, activeSyncObject, point14X, point14Y, optionsList, out point14X, out point14Y);
+            RotatePoint(activeWrapper, activeSyncObject, point15X, point15Y, optionsList, out point15X, out point15Y);
+            RotatePoint(activeWrapper, activeSyncObject, point16X, point16Y, optionsList, out point16X, out point16Y);
+            RotatePoint(activeWrapper, activeSyncObject, point17X, point17Y, optionsList, out point17X, out point17Y);
+            MoveTo(addressPosition, point1X, point1Y);
+            LineTo(addressPosition, point2X, point2Y);
+            CurveTo(addressPosition, point3X, point3Y, point4X, point4Y, point5X, point5Y);
+            LineTo(addressPosition, point6X, point6Y);
+            CurveTo(addressPosition, point7X, point7Y, point8X, point8Y, point9X, point9Y);
+            LineTo(addressPosition, point10X, point10Y);
+            CurveTo(addressPosition, point11X, point11Y, point12X, point12Y, point13X, point13Y);
+            LineTo(addressPosition, point14X, point14Y);
+            CurveTo(addressPosition, point15X, point15Y, point16X, point16Y, point17X, point17Y);
         }
 
         /// <summary>
         /// Writes a closed polyline from interleaved x,y values. The array needs an even length of
         /// at least 2, otherwise indexing past the end throws.
         /// </summary>
-        internal static void ToggleFunction(Stream addressPosition, double[] activeWrapper) {
-            InsertCondition(addressPosition, activeWrapper[0], activeWrapper[1]);
+        internal static void Polygon(Stream addressPosition, double[] activeWrapper) {
+            MoveTo(addressPosition, activeWrapper[0], activeWrapper[1]);
             for (int i = 2; i < activeWrapper.Length; i += 2) {
-                UpdateContext(addressPosition, activeWrapper[i], activeWrapper[i + 1]);
+                LineTo(addressPosition, activeWrapper[i], activeWrapper[i + 1]);
             }
 
-            QuoteDeployment(addressPosition);
+            ClosePath(addressPosition);
         }
 
-        internal static void CleanEmulator(Stream addressPosition, double[][] activeWrapper) {
+        internal static void Polygons(Stream addressPosition, double[][] activeWrapper) {
             for (int i = 0; i < activeWrapper.Length; i++) {
-                ToggleFunction(addressPosition, activeWrapper[i]);
+                Polygon(addressPosition, activeWrapper[i]);
             }
         }
 
@@ -692,7 +692,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// middle, with handles at 0.55 of each radius. It is rotated about the box corner by
         /// outputCache degrees. The last point equals the first, and no h is written.
         /// </summary>
-        internal static void UncheckDockingPane(Stream addressPosition,
+        internal static void Ellipse(Stream addressPosition,
                                   double activeWrapper, double activeSyncObject, double previousValues, double handlerLength,
                                   double outputCache) {
             double shp = 0.55;
@@ -711,35 +711,35 @@ namespace Mivoza.Pdf.NETStandard {
             double point11X = activeWrapper + hx + shp * hx, point11Y = activeSyncObject;
             double point12X = activeWrapper + previousValues, point12Y = activeSyncObject + hy - shp * hy;
             double point13X = activeWrapper + previousValues, point13Y = activeSyncObject + hy;
-            AllocatePath(activeWrapper, activeSyncObject, point1X, point1Y, outputCache, out point1X, out point1Y);
-            AllocatePath(activeWrapper, activeSyncObject, point2X, point2Y, outputCache, out point2X, out point2Y);
-            AllocatePath(activeWrapper, activeSyncObject, point3X, point3Y, outputCache, out point3X, out point3Y);
-            AllocatePath(activeWrapper, activeSyncObject, point4X, point4Y, outputCache, out point4X, out point4Y);
-            AllocatePath(activeWrapper, activeSyncObject, point5X, point5Y, outputCache, out point5X, out point5Y);
-            AllocatePath(activeWrapper, activeSyncObject, point6X, point6Y, outputCache, out point6X, out point6Y);
-            AllocatePath(activeWrapper, activeSyncObject, point7X, point7Y, outputCache, out point7X, out point7Y);
-            AllocatePath(activeWrapper, activeSyncObject, point8X, point8Y, outputCache, out point8X, out point8Y);
-            AllocatePath(activeWrapper, activeSyncObject, point9X, point9Y, outputCache, out point9X, out point9Y);
-            AllocatePath(activeWrapper, activeSyncObject, point10X, point10Y, outputCache, out point10X, out point10Y);
-            AllocatePath(activeWrapper, activeSyncObject, point11X, point11Y, outputCache, out point11X, out point11Y);
-            AllocatePath(activeWrapper, activeSyncObject, point12X, point12Y, outputCache, out point12X, out point12Y);
-            AllocatePath(activeWrapper, activeSyncObject, point13X, point13Y, outputCache, out point13X, out point13Y);
-            InsertCondition(addressPosition, point1X, point1Y);
-            FreeSolution(addressPosition, point2X, point2Y, point3X, point3Y, point4X, point4Y);
-            FreeSolution(addressPosition, point5X, point5Y, point6X, point6Y, point7X, point7Y);
-            FreeSolution(addressPosition, point8X, point8Y, point9X, point9Y, point10X, point10Y);
-            FreeSolution(addressPosition, point11X, point11Y, point12X, point12Y, point13X, point13Y);
+            RotatePoint(activeWrapper, activeSyncObject, point1X, point1Y, outputCache, out point1X, out point1Y);
+            RotatePoint(activeWrapper, activeSyncObject, point2X, point2Y, outputCache, out point2X, out point2Y);
+            RotatePoint(activeWrapper, activeSyncObject, point3X, point3Y, outputCache, out point3X, out point3Y);
+            RotatePoint(activeWrapper, activeSyncObject, point4X, point4Y, outputCache, out point4X, out point4Y);
+            RotatePoint(activeWrapper, activeSyncObject, point5X, point5Y, outputCache, out point5X, out point5Y);
+            RotatePoint(activeWrapper, activeSyncObject, point6X, point6Y, outputCache, out point6X, out point6Y);
+            RotatePoint(activeWrapper, activeSyncObject, point7X, point7Y, outputCache, out point7X, out point7Y);
+            RotatePoint(activeWrapper, activeSyncObject, point8X, point8Y, outputCache, out point8X, out point8Y);
+            RotatePoint(activeWrapper, activeSyncObject, point9X, point9Y, outputCache, out point9X, out point9Y);
+            RotatePoint(activeWrapper, activeSyncObject, point10X, point10Y, outputCache, out point10X, out point10Y);
+            RotatePoint(activeWrapper, activeSyncObject, point11X, point11Y, outputCache, out point11X, out point11Y);
+            RotatePoint(activeWrapper, activeSyncObject, point12X, point12Y, outputCache, out point12X, out point12Y);
+            RotatePoint(activeWrapper, activeSyncObject, point13X, point13Y, outputCache, out point13X, out point13Y);
+            MoveTo(addressPosition, point1X, point1Y);
+            CurveTo(addressPosition, point2X, point2Y, point3X, point3Y, point4X, point4Y);
+            CurveTo(addressPosition, point5X, point5Y, point6X, point6Y, point7X, point7Y);
+            CurveTo(addressPosition, point8X, point8Y, point9X, point9Y, point10X, point10Y);
+            CurveTo(addressPosition, point11X, point11Y, point12X, point12Y, point13X, point13Y);
         }
 
         /// <summary>
-        /// Writes an elliptical arc as cubic segments, using the same splitting as NavigateWindow,
+        /// Writes an elliptical arc as cubic segments, using the same splitting as SplitArc,
         /// and then rotates every point by optionsList degrees about (activeWrapper,
         /// activeSyncObject). windowCache selects how the path starts and ends. With 0 the path is
         /// left open. With 1 it starts at the centre, which gives a pie shape. With 2 it is closed
         /// as a chord. With 3 it is closed when queryCollection is true and also joins the current
         /// path with a line instead of a move.
         /// </summary>
-        internal static void DisableDeployment(Stream addressPosition,
+        internal static void Arc(Stream addressPosition,
                                    double activeWrapper, double activeSyncObject, double previousValues, double handlerLength,
                                    double outputCache, double nextColor, double optionsList,
                                    int windowCache, bool queryCollection) {
@@ -783,11 +783,11 @@ namespace Mivoza.Pdf.NETStandard {
                 }
 
                 // The centre is rotated as well, because case 1 below starts the path there.
-                AllocatePath(activeWrapper, activeSyncObject, centerX, centerY, optionsList, out centerX, out centerY);
-                AllocatePath(activeWrapper, activeSyncObject, components[0], components[1], optionsList, out components[0], out components[1]);
-                AllocatePath(activeWrapper, activeSyncObject, components[2], components[3], optionsList, out components[2], out components[3]);
-                AllocatePath(activeWrapper, activeSyncObject, components[4], components[5], optionsList, out components[4], out components[5]);
-                AllocatePath(activeWrapper, activeSyncObject, components[6], components[7], optionsList, out components[6], out components[7]);
+                RotatePoint(activeWrapper, activeSyncObject, centerX, centerY, optionsList, out centerX, out centerY);
+                RotatePoint(activeWrapper, activeSyncObject, components[0], components[1], optionsList, out components[0], out components[1]);
+                RotatePoint(activeWrapper, activeSyncObject, components[2], components[3], optionsList, out components[2], out components[3]);
+                RotatePoint(activeWrapper, activeSyncObject, components[4], components[5], optionsList, out components[4], out components[5]);
+                RotatePoint(activeWrapper, activeSyncObject, components[6], components[7], optionsList, out components[6], out components[7]);
 
                 // Only the first segment sets where the path starts. Later segments continue from
                 // the end point of the previous curve, so they write only c operators.
@@ -800,20 +800,20 @@ namespace Mivoza.Pdf.NETStandard {
                             // than ||, so the test on windowCache 3 is evaluated as a unit in both
                             // places.
                             if (windowCache == 3 & queryCollection)
-                                UpdateContext(addressPosition, components[0], components[1]);
+                                LineTo(addressPosition, components[0], components[1]);
                             else
-                                InsertCondition(addressPosition, components[0], components[1]);
+                                MoveTo(addressPosition, components[0], components[1]);
                             break;
                         case 1:
-                            InsertCondition(addressPosition, centerX, centerY);
-                            UpdateContext(addressPosition, components[0], components[1]);
+                            MoveTo(addressPosition, centerX, centerY);
+                            LineTo(addressPosition, components[0], components[1]);
                             break;
                     }
 
                     isFirstArc = false;
                 }
 
-                FreeSolution(addressPosition, components[2], components[3], components[4], components[5], components[6],
+                CurveTo(addressPosition, components[2], components[3], components[4], components[5], components[6],
                                   components[7]);
             }
 
@@ -821,7 +821,7 @@ namespace Mivoza.Pdf.NETStandard {
             // to the arc start. An open arc (0) is left unclosed so the caller can continue the
             // path.
             if (windowCache == 1 || windowCache == 2 || windowCache == 3 & queryCollection) {
-                QuoteDeployment(addressPosition);
+                ClosePath(addressPosition);
             }
         }
 
@@ -829,8 +829,8 @@ namespace Mivoza.Pdf.NETStandard {
                             double activeWrapper, double activeSyncObject, double previousValues,
                             double handlerLength, double outputCache, double nextColor,
                             double optionsList, double windowCache) {
-            InsertCondition(addressPosition, activeWrapper, activeSyncObject);
-            FreeSolution(addressPosition, previousValues, handlerLength, outputCache,
+            MoveTo(addressPosition, activeWrapper, activeSyncObject);
+            CurveTo(addressPosition, previousValues, handlerLength, outputCache,
                               nextColor, optionsList, windowCache);
         }
 
@@ -839,14 +839,14 @@ namespace Mivoza.Pdf.NETStandard {
         /// length must be 2 + 6k, and the path is closed at the end.
         /// </summary>
         internal static void EnableResource(Stream addressPosition, double[] activeWrapper) {
-            InsertCondition(addressPosition, activeWrapper[0], activeWrapper[1]);
+            MoveTo(addressPosition, activeWrapper[0], activeWrapper[1]);
             for (int i = 2; i < activeWrapper.Length; i += 6) {
-                FreeSolution(addressPosition, activeWrapper[i], activeWrapper[i + 1],
+                CurveTo(addressPosition, activeWrapper[i], activeWrapper[i + 1],
                                   activeWrapper[i + 2], activeWrapper[i + 3], activeWrapper[i + 4],
                                   activeWrapper[i + 5]);
             }
 
-            QuoteDeployment(addressPosition);
+            ClosePath(addressPosition);
         }
 
         /// <summary>
@@ -854,12 +854,12 @@ namespace Mivoza.Pdf.NETStandard {
         /// later content. queryCollection and previousLog are +1 or -1 and choose a vertical or
         /// horizontal mirror. Each mirror moves the origin so the image stays in its box.
         /// </summary>
-        internal static void RemoveActivator(Stream addressPosition, string activeWrapper,
+        internal static void DrawXObject(Stream addressPosition, string activeWrapper,
                                  double activeSyncObject, double previousValues, double handlerLength,
                                  double outputCache, double nextColor, double optionsList,
                                  double windowCache, int queryCollection, int previousLog, bool parentUri) {
             // The angle is negated so the cm rotation below matches the y-down sense of
-            // AllocatePath. It is negated again when passed to AllocatePath.
+            // RotatePoint. It is negated again when passed to RotatePoint.
             nextColor = -nextColor;
             double angleSin = System.Math.Sin(3.141592653589793 * nextColor / 180);
             double angleCos = System.Math.Cos(3.141592653589793 * nextColor / 180);
@@ -869,24 +869,24 @@ namespace Mivoza.Pdf.NETStandard {
             // edge. When only Y is mirrored, it stays at the anchor. When only X is mirrored, it
             // moves to the rotated opposite corner.
             if (queryCollection == -1 && previousLog == -1) {
-                AllocatePath(activeSyncObject, previousValues, activeSyncObject + handlerLength, previousValues, -nextColor, out pointX, out pointY);
+                RotatePoint(activeSyncObject, previousValues, activeSyncObject + handlerLength, previousValues, -nextColor, out pointX, out pointY);
             }
             else if (queryCollection == -1) {
                 pointX = activeSyncObject;
                 pointY = previousValues;
             }
             else if (previousLog == -1) {
-                AllocatePath(activeSyncObject, previousValues, activeSyncObject + handlerLength, previousValues + outputCache, -nextColor, out pointX, out pointY);
+                RotatePoint(activeSyncObject, previousValues, activeSyncObject + handlerLength, previousValues + outputCache, -nextColor, out pointX, out pointY);
             }
 
             BookmarkHelper.WriteText(addressPosition, "q\n");
             // Sets both the stroke and fill colour to gray 0 inside the saved state, so the colour
             // applies only to this XObject.
             if (parentUri) {
-                ConnectPackage(addressPosition, "/DeviceGray");
-                AddWindow(addressPosition, new PdfGrayColorSpace(), new double[] { 0.0 }, 0, 1);
-                BuildStream(addressPosition, "/DeviceGray");
-                SearchIcon(addressPosition, new PdfGrayColorSpace(), new double[] { 0.0 }, 0, 1);
+                SetFillColorSpace(addressPosition, "/DeviceGray");
+                SetFillColor(addressPosition, new PdfGrayColorSpace(), new double[] { 0.0 }, 0, 1);
+                SetStrokeColorSpace(addressPosition, "/DeviceGray");
+                SetStrokeColor(addressPosition, new PdfGrayColorSpace(), new double[] { 0.0 }, 0, 1);
             }
 
             BookmarkHelper.WriteNumbers(addressPosition, new[] { angleCos, angleSin, -angleSin, angleCos, pointX, pointY });
@@ -903,79 +903,79 @@ namespace Mivoza.Pdf.NETStandard {
         /// character spacing, then sets the font and size, writes the glyph array and closes with
         /// ET.
         /// </summary>
-        internal static void EditActivator(Stream addressPosition, byte[] activeWrapper, string activeSyncObject,
+        internal static void WriteTextRun(Stream addressPosition, byte[] activeWrapper, string activeSyncObject,
                                  double previousValues, int handlerLength,
                                  double outputCache, double nextColor, double optionsList,
                                  double windowCache) {
-            FormatTextFile(addressPosition, handlerLength, outputCache,
+            BeginText(addressPosition, handlerLength, outputCache,
                            nextColor, optionsList, windowCache);
-            ToggleOptions(addressPosition, activeSyncObject, previousValues);
-            AddToolbar(addressPosition, activeWrapper);
-            PublishAction(addressPosition);
+            SetFont(addressPosition, activeSyncObject, previousValues);
+            ShowTextArray(addressPosition, activeWrapper);
+            EndText(addressPosition);
         }
 
         /// <summary>
         /// Opens a text object with BT but never closes it; the caller must finish the run and
-        /// write ET, as EditActivator does through PublishAction.
+        /// write ET, as WriteTextRun does through EndText.
         /// </summary>
-        internal static void FormatTextFile(Stream addressPosition,
+        internal static void BeginText(Stream addressPosition,
                                   int activeWrapper, double activeSyncObject, double previousValues, double handlerLength, double outputCache) {
             // The angle is negated before use, so a positive angle rotates the text the same way
-            // AllocatePath turns points in y-down coordinates.
+            // RotatePoint turns points in y-down coordinates.
             outputCache = -outputCache;
             double angleSin = System.Math.Sin(3.141592653589793 * outputCache / 180);
             double angleCos = System.Math.Cos(3.141592653589793 * outputCache / 180);
             BookmarkHelper.WriteText(addressPosition, "BT\n");
             // The matrix (cos, sin, sin, -cos) combines the rotation with a vertical flip, so
-            // glyphs come out upright in the y-down space set up by UncheckTreeNode. At angle 0 it
+            // glyphs come out upright in the y-down space set up by SetYDownCoordinateSystem. At angle 0 it
             // becomes 1 0 0 -1 x y.
             BookmarkHelper.WriteNumbers(addressPosition, new[] { angleCos, angleSin, angleSin, -angleCos, previousValues, handlerLength });
             BookmarkHelper.WriteText(addressPosition, "Tm\n");
             BookmarkHelper.WriteText(addressPosition, activeWrapper.ToString() + " Tr\n");
-            DeployRegistry(addressPosition, activeSyncObject);
+            SetCharacterSpacing(addressPosition, activeSyncObject);
         }
 
         /// <summary>
-        /// The render mode is written through the integer writer, unlike FormatTextFile, which
+        /// The render mode is written through the integer writer, unlike BeginText, which
         /// formats it with ToString.
         /// </summary>
-        internal static void ConnectTemplate(Stream addressPosition, int activeWrapper) {
+        internal static void SetTextRenderingMode(Stream addressPosition, int activeWrapper) {
             BookmarkHelper.DeleteBuilder(addressPosition, new long[] { activeWrapper });
             BookmarkHelper.WriteText(addressPosition, "Tr\n");
         }
 
-        internal static void AddToolbar(Stream addressPosition, byte[] activeWrapper) {
+        internal static void ShowTextArray(Stream addressPosition, byte[] activeWrapper) {
             addressPosition.WriteByte((byte)'[');
             addressPosition.Write(activeWrapper, 0, activeWrapper.Length);
             BookmarkHelper.WriteText(addressPosition, "] TJ\n");
         }
 
-        internal static void AllocateReference(Stream addressPosition, double activeWrapper) {
+        internal static void SetWordSpacing(Stream addressPosition, double activeWrapper) {
             BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper });
             BookmarkHelper.WriteText(addressPosition, "Tw\n");
         }
 
-        internal static void ResolveDeployment(Stream addressPosition, double activeWrapper, double activeSyncObject) {
+        internal static void MoveTextPosition(Stream addressPosition, double activeWrapper, double activeSyncObject) {
             BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper, activeSyncObject });
             BookmarkHelper.WriteText(addressPosition, "Td\n");
         }
 
-        internal static void ToggleOptions(Stream addressPosition, string activeWrapper, double activeSyncObject) {
+        internal static void SetFont(Stream addressPosition, string activeWrapper, double activeSyncObject) {
             BookmarkHelper.WriteText(addressPosition, activeWrapper + " ");
             BookmarkHelper.WriteNumbers(addressPosition, new[] { activeSyncObject });
             BookmarkHelper.WriteText(addressPosition, "Tf\n");
         }
 
-        internal static void PublishAction(Stream addressPosition) {
+        internal static void EndText(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "ET\n");
         }
 
-        internal static void DeployRegistry(Stream addressPosition, double activeWrapper) {
+        internal static void SetCharacterSpacing(Stream addressPosition, double activeWrapper) {
             BookmarkHelper.WriteNumbers(addressPosition, new[] { activeWrapper });
             BookmarkHelper.WriteText(addressPosition, "Tc\n");
         }
 
-        internal static void DisableComponent(Stream addressPosition, double activeWrapper) {
+        internal static void SetHorizontalScaling(Stream addressPosition, double activeWrapper) {
             BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper });
             BookmarkHelper.WriteText(addressPosition, "Tz\n");
         }
@@ -984,16 +984,16 @@ namespace Mivoza.Pdf.NETStandard {
         /// The flag tells EditorInfo whether the tag already starts with "/", so the name is not
         /// prefixed twice.
         /// </summary>
-        internal static void DisposeDirectory(Stream addressPosition, string activeWrapper) {
+        internal static void BeginMarkedContent(Stream addressPosition, string activeWrapper) {
             string name = EditorInfo.DisconnectOutline(activeWrapper, activeWrapper.StartsWith("/"));
             BookmarkHelper.WriteText(addressPosition, name + " BMC\n");
         }
 
         /// <summary>
         /// The property dictionary is serialized straight into the content stream between the tag
-        /// and BDC. Every BDC or BMC must be matched by a later CopyPlugin, which writes EMC.
+        /// and BDC. Every BDC or BMC must be matched by a later EndMarkedContent, which writes EMC.
         /// </summary>
-        internal static void DisposeDirectory(Stream addressPosition, string activeWrapper, PdfCosDictionary activeSyncObject) {
+        internal static void BeginMarkedContent(Stream addressPosition, string activeWrapper, PdfCosDictionary activeSyncObject) {
             string name = EditorInfo.DisconnectOutline(activeWrapper, activeWrapper.StartsWith("/"));
             BookmarkHelper.WriteText(addressPosition, name + " ");
             ConditionInvoker writer = new ConditionInvoker(0, addressPosition, new XmlFile(), false);
@@ -1005,11 +1005,11 @@ namespace Mivoza.Pdf.NETStandard {
         /// Marks content as belonging to an optional content group. activeWrapper must already be a
         /// resource name, including its leading slash.
         /// </summary>
-        internal static void FormatWindow(Stream addressPosition, string activeWrapper) {
+        internal static void BeginOptionalContent(Stream addressPosition, string activeWrapper) {
             BookmarkHelper.WriteText(addressPosition, "/OC " + activeWrapper + " BDC\n");
         }
 
-        internal static void CopyPlugin(Stream addressPosition) {
+        internal static void EndMarkedContent(Stream addressPosition) {
             BookmarkHelper.WriteText(addressPosition, "EMC\n");
         }
     }

@@ -615,31 +615,31 @@ namespace Mivoza.Pdf.NETStandard
 		/// </summary>
 		private void SearchMemory(Stream addressPosition, Mivoza.Pdf.Graphics.PdfGraphicsState activeWrapper)
 		{
-			DialogStream.OrderTemplate(addressPosition, activeWrapper.CTM.M11, activeWrapper.CTM.M12, activeWrapper.CTM.M21, activeWrapper.CTM.M22, activeWrapper.CTM.TX, activeWrapper.CTM.TY);
-			DialogStream.CleanDrive(addressPosition, (int)activeWrapper.LineCap);
-			DialogStream.ResolveOptions(addressPosition, (int)activeWrapper.LineJoin);
-			DialogStream.DisposeAddin(addressPosition, activeWrapper.LineWidth);
-			DialogStream.SortAspect(addressPosition, activeWrapper.MiterLimit);
-			DialogStream.BuildStream(addressPosition, activeWrapper.StrokeColorSpaceID);
+			DialogStream.ConcatMatrix(addressPosition, activeWrapper.CTM.M11, activeWrapper.CTM.M12, activeWrapper.CTM.M21, activeWrapper.CTM.M22, activeWrapper.CTM.TX, activeWrapper.CTM.TY);
+			DialogStream.SetLineCap(addressPosition, (int)activeWrapper.LineCap);
+			DialogStream.SetLineJoin(addressPosition, (int)activeWrapper.LineJoin);
+			DialogStream.SetLineWidth(addressPosition, activeWrapper.LineWidth);
+			DialogStream.SetMiterLimit(addressPosition, activeWrapper.MiterLimit);
+			DialogStream.SetStrokeColorSpace(addressPosition, activeWrapper.StrokeColorSpaceID);
 			// A pattern colour needs the pattern name as well as its components.
 			if (activeWrapper.StrokeColorSpaceID == "/Pattern" || (activeWrapper.StrokeColorSpace != null && activeWrapper.StrokeColorSpace.Type == Mivoza.Pdf.Graphics.PdfColorSpaceType.Pattern))
 			{
-				DialogStream.AttachCommand(addressPosition, activeWrapper.StrokeColorSpace, activeWrapper.StrokePatternColorID, activeWrapper.StrokeColor, 0, activeWrapper.StrokeColor.Length);
+				DialogStream.SetStrokeColorN(addressPosition, activeWrapper.StrokeColorSpace, activeWrapper.StrokePatternColorID, activeWrapper.StrokeColor, 0, activeWrapper.StrokeColor.Length);
 			}
 			else
 			{
-				DialogStream.SearchIcon(addressPosition, activeWrapper.StrokeColorSpace, activeWrapper.StrokeColor, 0, activeWrapper.StrokeColor.Length);
+				DialogStream.SetStrokeColor(addressPosition, activeWrapper.StrokeColorSpace, activeWrapper.StrokeColor, 0, activeWrapper.StrokeColor.Length);
 			}
-			DialogStream.ConnectPackage(addressPosition, activeWrapper.FillColorSpaceID);
+			DialogStream.SetFillColorSpace(addressPosition, activeWrapper.FillColorSpaceID);
 			if (activeWrapper.FillColorSpaceID == "/Pattern" || (activeWrapper.FillColorSpace != null && activeWrapper.FillColorSpace.Type == Mivoza.Pdf.Graphics.PdfColorSpaceType.Pattern))
 			{
-				DialogStream.AttachMenu(addressPosition, activeWrapper.FillColorSpace, activeWrapper.FillPatternColorID, activeWrapper.FillColor, 0, activeWrapper.FillColor.Length);
+				DialogStream.SetFillColorN(addressPosition, activeWrapper.FillColorSpace, activeWrapper.FillPatternColorID, activeWrapper.FillColor, 0, activeWrapper.FillColor.Length);
 			}
 			else
 			{
-				DialogStream.AddWindow(addressPosition, activeWrapper.FillColorSpace, activeWrapper.FillColor, 0, activeWrapper.FillColor.Length);
+				DialogStream.SetFillColor(addressPosition, activeWrapper.FillColorSpace, activeWrapper.FillColor, 0, activeWrapper.FillColor.Length);
 			}
-			DialogStream.ConnectProcess(addressPosition, activeWrapper.DashPattern, activeWrapper.DashPhase);
+			DialogStream.SetDashPattern(addressPosition, activeWrapper.DashPattern, activeWrapper.DashPhase);
 			// Tf and Tr are allowed only inside a text object. They are wrapped in BT and ET so
 			// the font and rendering mode carry on after it.
 			BookmarkHelper.WriteText(addressPosition, "BT\n");

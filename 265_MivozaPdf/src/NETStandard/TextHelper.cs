@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.NETStandard
 
             // Rotates the offset point around the original x, y, so alignment follows rotated
             // text.
-            DialogStream.AllocatePath(x, y, newX, newY, angle, out x, out y);
+            DialogStream.RotatePoint(x, y, newX, newY, angle, out x, out y);
         }
 
 

@@ -256,7 +256,7 @@ namespace Mivoza.Pdf.Graphics.Svg
 
                     //define client area clip path
                     this.Graphics.SortGroup.InternalStream = new PdfBlockStream();
-                    DialogStream.UncheckTreeNode(this.Graphics.SortGroup.InternalStream, 0, 0, width, height, 0);
+                    DialogStream.SetYDownCoordinateSystem(this.Graphics.SortGroup.InternalStream, 0, 0, width, height, 0);
                 }
 
                 //get target graphics
@@ -1293,7 +1293,7 @@ namespace Mivoza.Pdf.Graphics.Svg
                         double height = p[1] * 2;
                         double dx = -p[4];
                         double dy = -p[5];
-                        relPoints = DialogStream.NavigateWindow(pointX, pointY, width, height, dx, dy);
+                        relPoints = DialogStream.SplitArc(pointX, pointY, width, height, dx, dy);
 
                         PdfMatrix matrix = new PdfMatrix();
                         matrix.Translate(-p[2], -p[3]);
