@@ -1079,8 +1079,8 @@ namespace Mivoza.Pdf
 			if ((addressPosition & 2) == 2)
 			{
 				this.queryCollection = new PdfPageGraphics(this);
-				this.queryCollection.DeployDatabase.StrokeColorSpace = null;
-				this.queryCollection.DeployDatabase.FillColorSpace = null;
+				this.queryCollection.DrawingState.StrokeColorSpace = null;
+				this.queryCollection.DrawingState.FillColorSpace = null;
 
 				this.windowCache = this.queryCollection;
 			}
@@ -1088,8 +1088,8 @@ namespace Mivoza.Pdf
 			if ((addressPosition & 1) == 1)
 			{
 				this.previousLog = new PdfPageGraphics(this);
-				this.previousLog.DeployDatabase.StrokeColorSpace = null;
-				this.previousLog.DeployDatabase.FillColorSpace = null;
+				this.previousLog.DrawingState.StrokeColorSpace = null;
+				this.previousLog.DrawingState.FillColorSpace = null;
 
 				this.windowCache = this.previousLog;
 			}

@@ -549,7 +549,7 @@ namespace Mivoza.Pdf.Annotations
             // A new appearance replaces the previous one each time, so every property setter that
             // calls this method rebuilds the whole drawing.
             this.NormalAppearance = new PdfAnnotationAppearance(width, height);
-            this.NormalAppearance.Graphics.ExtractProcess();
+            this.NormalAppearance.Graphics.ResetContent();
 
             PdfCosArray jsdAppMatrix = DisposeActivity();
             this.appearance.ContentStreamContainer[PdfNames.Matrix] = jsdAppMatrix;

@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Forms
             }
 
             NormalAppearance = new PdfAnnotationAppearance(width, height);
-            NormalAppearance.Graphics.ExtractProcess();
+            NormalAppearance.Graphics.ResetContent();
 
             PdfCosArray matrix = DisposeActivity();
             appearance.ContentStreamContainer[PdfNames.Matrix] = matrix;

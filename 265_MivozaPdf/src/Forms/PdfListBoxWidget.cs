@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Forms
 
             Annotations.PdfAnnotationAppearance appearance = new Annotations.PdfAnnotationAppearance(width, height);
             this.NormalAppearance = appearance;
-            this.NormalAppearance.Graphics.ExtractProcess();
+            this.NormalAppearance.Graphics.ResetContent();
 
             PdfCosArray matrix = this.DisposeActivity();
             appearance.ContentStreamContainer[PdfNames.Matrix] = matrix;

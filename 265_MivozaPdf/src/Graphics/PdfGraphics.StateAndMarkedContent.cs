@@ -37,9 +37,9 @@ namespace Mivoza.Pdf.Graphics
 {
     public partial class PdfGraphics
     {
-        private PdfGraphicsState deployDatabase = new PdfGraphicsState();
+        private PdfGraphicsState drawingState = new PdfGraphicsState();
         /// <summary>The state the drawing operators are written against.</summary>
-        internal PdfGraphicsState DeployDatabase => deployDatabase;
+        internal PdfGraphicsState DrawingState => drawingState;
         /// <summary>Opens a marked-content sequence with the tag and, when given, its property list.</summary>
         public void BeginMarkedContent(string tag, PdfCosDictionary properties)
         {

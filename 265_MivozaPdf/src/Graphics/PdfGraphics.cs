@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Graphics
         }
 
         /// <summary>Resets the drawing (the page graphics starts a new content stream).</summary>
-        internal virtual void ExtractProcess()
+        internal virtual void ResetContent()
         {
         }
 
@@ -219,13 +219,13 @@ namespace Mivoza.Pdf.Graphics
         private void SetPen(PdfPen pen)
         {
             if (pen != null)
-                state.HidePackage(Output, pen, graphicsContainer);
+                state.WriteChangedSettings(Output, pen, graphicsContainer);
         }
 
         private void SetBrush(PdfBrush brush)
         {
             if (brush != null)
-                state.HidePackage(Output, brush, graphicsContainer);
+                state.WriteChangedSettings(Output, brush, graphicsContainer);
         }
 
         public PdfSize DrawImage(PdfImage image, double x, double y, double width, double height) => DrawImage(image, x, y, width, height, 0, PdfFlipDirection.NoFlip);
@@ -241,7 +241,7 @@ namespace Mivoza.Pdf.Graphics
                 width = image.LogicalWidth;
             if (height <= 0)
                 height = image.LogicalHeight;
-            string name = graphicsContainer.AddXObjectResource(image.RemovePlugin);
+            string name = graphicsContainer.AddXObjectResource(image.ImageStream);
             SaveGraphicsState();
             Op("cm", 1, 0, 0, 1, x, y);
             if (rotation != 0)

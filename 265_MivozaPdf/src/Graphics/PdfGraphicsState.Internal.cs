@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Graphics
 {
     partial class PdfGraphicsState
     {
-        internal string FreeFunction() => OpenStore();
+        internal string FreeFunction() => GetFontBaseName();
         internal string UnregisterXmlFile { get; set; }
         internal global::Mivoza.Pdf.Content.PdfPathVisualObject PublishView { get; set; }
     }

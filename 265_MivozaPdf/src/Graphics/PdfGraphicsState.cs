@@ -159,14 +159,14 @@ namespace Mivoza.Pdf.Graphics
 
 			blendMode = source.BlendMode;
 
-			activeFontName = source.DisableMenuItem;
+			activeFontName = source.ActiveFontName;
 
 			clipRenderingPath = source.clipRenderingPath;
 		}
 
-		internal PdfPathVisualObject FreeSolution { get { return clipRenderingPath; } set { clipRenderingPath = value; } }
+		internal PdfPathVisualObject ClipRenderingPath { get { return clipRenderingPath; } set { clipRenderingPath = value; } }
 
-		internal string DisableMenuItem { get { return activeFontName; } set { activeFontName = value; } }
+		internal string ActiveFontName { get { return activeFontName; } set { activeFontName = value; } }
 
 		/// <summary>
 		/// Gets or sets the color used for drawing operations that use outlines.
@@ -433,7 +433,7 @@ namespace Mivoza.Pdf.Graphics
 		/// Writes only the stroke settings that differ from this state and then records the new
 		/// values, so a second call with an equal pen writes nothing. A null pen writes nothing.
 		/// </summary>
-		internal void HidePackage(System.IO.Stream stream, PdfPen pen, PdfContentStreamContainer errorContainer)
+		internal void WriteChangedSettings(System.IO.Stream stream, PdfPen pen, PdfContentStreamContainer errorContainer)
 		{
 			if (pen == null)
 				return;
@@ -548,7 +548,7 @@ namespace Mivoza.Pdf.Graphics
 		/// Fill counterpart of the pen overload: same order of resource registration, space change
 		/// and colour write. A null brush or brush colour writes nothing.
 		/// </summary>
-		internal void HidePackage(System.IO.Stream stream, PdfBrush brush, PdfContentStreamContainer errorContainer)
+		internal void WriteChangedSettings(System.IO.Stream stream, PdfBrush brush, PdfContentStreamContainer errorContainer)
 		{
 			if (brush == null || brush.Color == null)
 				return;
@@ -616,7 +616,7 @@ namespace Mivoza.Pdf.Graphics
 		/// or else a leading '/' removed. For example, "/ABCDEF+Helvetica" gives "Helvetica" and
 		/// "/Courier" gives "Courier". With no font dictionary the result is "".
 		/// </summary>
-		internal string OpenStore()
+		internal string GetFontBaseName()
 		{
 			string fontName = "";
 

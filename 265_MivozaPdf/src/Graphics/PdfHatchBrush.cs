@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Graphics
 			// Existing cell content is cleared before redrawing so old hatch lines do not build
 			// up.
 			PdfGraphics graphics = ((color.ColorSpace as PdfPatternColorSpace).Pattern as PdfColoredTilingPattern).Graphics;
-			graphics.ExtractProcess();
+			graphics.ResetContent();
 			graphics.DisconnectOutline.DetachPlugin();
 
 			// The background is painted first so the hatch is drawn on top of it.

@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Graphics
         }
 
         /// <summary>The image XObject stream.</summary>
-        internal PdfCosStream RemovePlugin
+        internal PdfCosStream ImageStream
         {
             get => imageStream;
             set => imageStream = value;

@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Graphics
             byte[] bytes = data.ToArray();
             if (!ReadImageSize(bytes, out int width, out int height))
                 throw new ArgumentException("The stream does not hold a JPEG 2000 image.");
-            var image = RemovePlugin;
+            var image = ImageStream;
             image[PdfNames.Width] = new PdfCosNumber(width);
             image[PdfNames.Height] = new PdfCosNumber(height);
             image[PdfNames.Filter] = PdfNames.JPXDecode;

@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Graphics
             byte[] bytes = data.ToArray();
             if (!ReadFrameHeader(bytes, out int width, out int height, out int components, out int bits))
                 throw new ArgumentException("The stream does not hold a JPEG image.");
-            var image = RemovePlugin;
+            var image = ImageStream;
             image[PdfNames.Width] = new PdfCosNumber(width);
             image[PdfNames.Height] = new PdfCosNumber(height);
             image[PdfNames.BitsPerComponent] = new PdfCosNumber(bits);
@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>Adds a filter in front of the JPEG data (the data is then encoded again with it).</summary>
         public override void ApplyFilter(PdfFilterType pdfFilter)
         {
-            var image = RemovePlugin;
+            var image = ImageStream;
             PdfStream data = image.InternalStream;
             data.Position = 0;
             var encoded = new PdfCosStream();

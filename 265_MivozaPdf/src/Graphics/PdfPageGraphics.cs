@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics {
             DialogStream.SetYDownCoordinateSystem(_currentStreamObject.InternalStream, pageRectangle.LLX, pageRectangle.LLY, pageRectangle.URX, pageRectangle.URY, pageRotation);
         }
 
-        internal override void ExtractProcess() {
+        internal override void ResetContent() {
             // page content stream reset for override content
             var page = graphicsContainer as PdfPage;
             // Drawing is switched to go under the existing content, and Graphics is reset so the

@@ -35,8 +35,8 @@ namespace Mivoza.Pdf.Graphics
 		{
             ImageSet image = new ImageSet();
 			image.DeployDatabase(stream);
-			RemovePlugin = image.EnableBookmark();
-			colorSpace = PdfColorSpace.CreateFromCosColorSpace(RemovePlugin[PdfNames.ColorSpace]);
+			ImageStream = image.EnableBookmark();
+			colorSpace = PdfColorSpace.CreateFromCosColorSpace(ImageStream[PdfNames.ColorSpace]);
 		}
 
 #region Public Properties
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return RemovePlugin.PublishAction(PdfNames.Width, 0);
+				return ImageStream.PublishAction(PdfNames.Width, 0);
 			}
 			set
 			{
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					throw new ArgumentOutOfRangeException("Width", "Width cannot be less than or equal to zero.");
 				}
-				RemovePlugin[PdfNames.Width] = new PdfCosNumber(value);
+				ImageStream[PdfNames.Width] = new PdfCosNumber(value);
 			}
 		}
 
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return RemovePlugin.PublishAction(PdfNames.Height, 0);
+				return ImageStream.PublishAction(PdfNames.Height, 0);
 			}
 			set
 			{
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					throw new ArgumentOutOfRangeException("Height", "Height cannot be less than or equal to zero.");
 				}
-				RemovePlugin[PdfNames.Height] = new PdfCosNumber(value);
+				ImageStream[PdfNames.Height] = new PdfCosNumber(value);
 			}
 		}
 #endregion

@@ -46,13 +46,13 @@ namespace Mivoza.Pdf.Graphics
 			if (compress == true)
 			{
 				blockStream = Filter.DisconnectDomain(stream) as PdfBlockStream;
-				RemovePlugin[PdfNames.Filter] = PdfNames.FlateDecode;
+				ImageStream[PdfNames.Filter] = PdfNames.FlateDecode;
 			}
 			else
 			{
 				blockStream = new PdfBlockStream(stream);
 			}
-			RemovePlugin.InternalStream = blockStream;
+			ImageStream.InternalStream = blockStream;
 		}
 
 #region Public Properties
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return RemovePlugin.PublishAction(PdfNames.Width, 0);
+				return ImageStream.PublishAction(PdfNames.Width, 0);
 			}
 			set
 			{
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					throw new ArgumentOutOfRangeException("Width", "Width cannot be less than or equal to zero.");
 				}
-				RemovePlugin[PdfNames.Width] = new PdfCosNumber(value);
+				ImageStream[PdfNames.Width] = new PdfCosNumber(value);
 			}
 		}
 
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return RemovePlugin.PublishAction(PdfNames.Height, 0);
+				return ImageStream.PublishAction(PdfNames.Height, 0);
 			}
 			set
 			{
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					throw new ArgumentOutOfRangeException("Height", "Height cannot be less than or equal to zero.");
 				}
-				RemovePlugin[PdfNames.Height] = new PdfCosNumber(value);
+				ImageStream[PdfNames.Height] = new PdfCosNumber(value);
 			}
 		}
 #endregion

@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Graphics
                 throw new ArgumentNullException(nameof(maskImage));
             if (maskImage.ColorSpace != null && maskImage.ColorSpace.ColorComponentCount != 1)
                 throw new ArgumentException("A soft mask image must be grayscale.", nameof(maskImage));
-            RemovePlugin = maskImage.RemovePlugin;
+            RemovePlugin = maskImage.ImageStream;
             RemovePlugin[PdfNames.ColorSpace] = PdfNames.DeviceGray;
         }
 

@@ -106,8 +106,8 @@ namespace Mivoza.Pdf.Graphics
 					}
 					// The stream is never disposed here; the file constructor disposes its own
 					// FileStream.
-					RemovePlugin = frame.SplitDockingPane(false);
-					colorSpace = PdfColorSpace.CreateFromCosColorSpace(RemovePlugin[PdfNames.ColorSpace]);
+					ImageStream = frame.SplitDockingPane(false);
+					colorSpace = PdfColorSpace.CreateFromCosColorSpace(ImageStream[PdfNames.ColorSpace]);
 				}
 
 			}
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return RemovePlugin.PublishAction(PdfNames.Width, 0);
+				return ImageStream.PublishAction(PdfNames.Width, 0);
 			}
 			set
 			{
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					throw new ArgumentOutOfRangeException("Width", "Width cannot be less than or equal to zero.");
 				}
-				RemovePlugin[PdfNames.Width] = new PdfCosNumber(value);
+				ImageStream[PdfNames.Width] = new PdfCosNumber(value);
 			}
 		}
 
@@ -133,7 +133,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return RemovePlugin.PublishAction(PdfNames.Height, 0);
+				return ImageStream.PublishAction(PdfNames.Height, 0);
 			}
 			set
 			{
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					throw new ArgumentOutOfRangeException("Height", "Height cannot be less than or equal to zero.");
 				}
-				RemovePlugin[PdfNames.Height] = new PdfCosNumber(value);
+				ImageStream[PdfNames.Height] = new PdfCosNumber(value);
 			}
 		}
 

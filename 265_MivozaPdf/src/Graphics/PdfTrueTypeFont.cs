@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Graphics
         protected bool enableTextCopy = false;
 
         /// <summary>
-        /// This starts false and is set true only in InitializeFont. The DetachPlugin setter
+        /// This starts false and is set true only in InitializeFont. The SubsetEnabled setter
         /// changes it only while it is true, so once cleared it cannot be turned back on.
         /// </summary>
         private bool subsetEnabled = false;
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.Graphics
             this.Size = font.Size;
             // The parsed font and the font dictionary are shared with the source object, not
             // duplicated. Subsetting one instance therefore affects the other.
-            this.otfFont = font.ExtractEmulator;
+            this.otfFont = font.OpenTypeFont;
             this.FontDictionary = font.FontDictionary;
 
             this.fontMetrics = font.fontMetrics;
@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.Graphics
 
         }
 
-        internal OtfFont ExtractEmulator
+        internal OtfFont OpenTypeFont
         {
             get
             { 
@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
         
-        internal bool DetachPlugin
+        internal bool SubsetEnabled
         {
             get
             {
@@ -623,7 +623,7 @@ namespace Mivoza.Pdf.Graphics
                 if (otfFont != null)
                 {
                     // build Unicode to GID table...
-                    int[] gids = this.SaveSolution(text);
+                    int[] gids = this.ToCodePoints(text);
 
                     // get GIDs...
                     int[] geniArr = otfFont.GetGlyphIndices(gids, context);
@@ -782,7 +782,7 @@ namespace Mivoza.Pdf.Graphics
             return result;
         }
 
-        internal void DisableMenuItem(int[] chars)
+        internal void AddUsedGlyphs(int[] chars)
         {
             // The glyphs are first marked as used in the font program, and then any missing W
             // entries are added for simple-width lookups.
@@ -864,12 +864,12 @@ namespace Mivoza.Pdf.Graphics
             if (otfFont != null)
             {
                 // build Unicode to GID table...
-                int[] genes = this.SaveSolution(text);
+                int[] genes = this.ToCodePoints(text);
 
                 // get GIDs...
                 int[] geniMatrix = otfFont.GetGlyphIndices(genes, context);
 
-                this.DisableMenuItem(geniMatrix);
+                this.AddUsedGlyphs(geniMatrix);
 
                 // The character-to-glyph mapping is recorded only when text copy is enabled, so
                 // extracted text can map back to Unicode.
@@ -880,7 +880,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal ushort HidePackage(int geni)
+        internal ushort GetScaledAdvanceWidth(int geni)
         {
             ushort globGid = 0;
             if (otfFont != null)
@@ -891,13 +891,13 @@ namespace Mivoza.Pdf.Graphics
             return globGid;
         }
 
-        internal int OpenStore(int[] genes)
+        internal int GetTotalScaledAdvanceWidth(int[] genes)
         {
             int sub = 0;
             for (int i = 0; i < genes.Length; i++)
             {
                 // Each advance is cast to ushort before summing, so negative values wrap.
-                sub += HidePackage(genes[i]);
+                sub += GetScaledAdvanceWidth(genes[i]);
             }
             return sub;
         }
@@ -922,7 +922,7 @@ namespace Mivoza.Pdf.Graphics
 
         public void UpdateGlyphsSubset(int[] glyphs)
         {
-            this.DisableMenuItem(glyphs);
+            this.AddUsedGlyphs(glyphs);
         }
 
         public override double GetCharWidth(char charCode)
@@ -958,7 +958,7 @@ namespace Mivoza.Pdf.Graphics
             return charWidth;
         }
 
-        internal int[] SaveSolution(string text)
+        internal int[] ToCodePoints(string text)
         {
             byte[] str = Encoding.UTF32.GetBytes(text);
             // UTF-32 uses four bytes per code point, so the byte length divided by 4 is the number

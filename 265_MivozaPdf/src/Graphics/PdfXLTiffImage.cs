@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return RemovePlugin.PublishAction(PdfNames.Width, 0);
+				return ImageStream.PublishAction(PdfNames.Width, 0);
 			}
 			set
 			{
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					throw new ArgumentOutOfRangeException("Width", "Width cannot be less than or equal to zero.");
 				}
-				RemovePlugin[PdfNames.Width] = new PdfCosNumber(value);
+				ImageStream[PdfNames.Width] = new PdfCosNumber(value);
 			}
 		}
 
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return RemovePlugin.PublishAction(PdfNames.Height, 0);
+				return ImageStream.PublishAction(PdfNames.Height, 0);
 			}
 			set
 			{
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Graphics
 				{
 					throw new ArgumentOutOfRangeException("Height", "Height cannot be less than or equal to zero.");
 				}
-				RemovePlugin[PdfNames.Height] = new PdfCosNumber(value);
+				ImageStream[PdfNames.Height] = new PdfCosNumber(value);
 			}
 		}
 
@@ -146,8 +146,8 @@ namespace Mivoza.Pdf.Graphics
 			}
 			// The colour space is derived from the image dictionary, so it must be built after
 			// that dictionary is replaced.
-			RemovePlugin = frame.SplitDockingPane(disposeStream);
-			colorSpace = PdfColorSpace.CreateFromCosColorSpace(RemovePlugin[PdfNames.ColorSpace]);
+			ImageStream = frame.SplitDockingPane(disposeStream);
+			colorSpace = PdfColorSpace.CreateFromCosColorSpace(ImageStream[PdfNames.ColorSpace]);
 		}
 
         /// <summary>

@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.NETStandard
 					PdfTextFragment pdfTextFragment = new PdfTextFragment(base.contentStreamContainer);
 					pdfTextFragment.FontSize = pdfGraphicsState.FontSize;
 					pdfTextFragment.TransformedFontSize = pdfGraphicsState.FontSize * scaleFactor.Y;
-					pdfTextFragment.PostScriptFontName = pdfGraphicsState.OpenStore();
+					pdfTextFragment.PostScriptFontName = pdfGraphicsState.GetFontBaseName();
 					pdfTextFragment.DisposeAddin = pdfGraphicsState.FontDictionary;
 					pdfTextFragment.Glyphs = new PdfTextGlyphCollection(list);
 					pdfTextFragment.MarkedContentIdentifier = this.markedContentId;
@@ -342,7 +342,7 @@ namespace Mivoza.Pdf.NETStandard
 				PdfTextFragment pdfTextFragment = new PdfTextFragment(base.contentStreamContainer);
 				pdfTextFragment.FontSize = state.FontSize;
 				pdfTextFragment.TransformedFontSize = state.FontSize * scaleFactor.Y;
-				pdfTextFragment.PostScriptFontName = state.OpenStore();
+				pdfTextFragment.PostScriptFontName = state.GetFontBaseName();
 				pdfTextFragment.DisposeAddin = state.FontDictionary;
 				pdfTextFragment.Glyphs = new PdfTextGlyphCollection(list);
 				pdfTextFragment.MarkedContentIdentifier = contentId;

@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Transforms
                                     // The new image is stored under NewImageID in the same XObject
                                     // dictionary; if that ID equals the old one, the old entry is
                                     // overwritten.
-                                    xObjectDictionary[args.NewImageID] = args.NewImage.RemovePlugin;
+                                    xObjectDictionary[args.NewImageID] = args.NewImage.ImageStream;
                                     input = new PdfDisplayImageXObjectOperator(args.NewImageID);
                                 }
                                 else
