@@ -19,31 +19,31 @@ namespace Mivoza.Pdf.Forms
         {
             // Registers the name with the base field before the dictionary entries below are
             // written.
-            this.ShowAddin(name);
+            this.ValidateName(name);
 
             Type = PdfFieldType.CheckBox;
 
             // Check boxes share the button field type; the Type, Subtype and H entries make this
             // one dictionary serve as both field and widget annotation.
-            this.DisposeAddin[PdfNames.FT] = PdfNames.Btn; // CheckBox
-            this.DisposeAddin[PdfNames.Type] = PdfNames.Annot;
-            this.DisposeAddin[PdfNames.Subtype] = PdfNames.Widget;
-            this.DisposeAddin[PdfNames.H] = PdfNames.I;
+            this.FieldDictionary[PdfNames.FT] = PdfNames.Btn; // CheckBox
+            this.FieldDictionary[PdfNames.Type] = PdfNames.Annot;
+            this.FieldDictionary[PdfNames.Subtype] = PdfNames.Widget;
+            this.FieldDictionary[PdfNames.H] = PdfNames.I;
             // Appearance state and value both start as Off, so a new box is unchecked.
-            this.DisposeAddin[PdfNames.AS] = PdfNames.Off;
-            this.DisposeAddin[PdfNames.V] = PdfNames.Off;
+            this.FieldDictionary[PdfNames.AS] = PdfNames.Off;
+            this.FieldDictionary[PdfNames.V] = PdfNames.Off;
 
             // A 1x1 placeholder rectangle, matching the 1x1 appearances made below.
-            this.DisposeAddin[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            this.FieldDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
             // Flags value 4 marks the annotation as printable.
-            this.DisposeAddin[PdfNames.F] = new PdfCosNumber(4);
+            this.FieldDictionary[PdfNames.F] = new PdfCosNumber(4);
 
-            this.DisposeAddin[PdfNames.T] = new PdfCosString(name);
+            this.FieldDictionary[PdfNames.T] = new PdfCosString(name);
             var bs1 = new PdfCosDictionary();
             // Solid border, one unit wide.
             bs1[PdfNames.S] = PdfNames.S;
             bs1[PdfNames.W] = new PdfCosNumber(1);
-            this.DisposeAddin[PdfNames.BS] = bs1;
+            this.FieldDictionary[PdfNames.BS] = bs1;
 
             var n2 = new PdfCosDictionary();
             // The normal appearance needs a Yes entry to name the checked state; its stream is
@@ -53,13 +53,13 @@ namespace Mivoza.Pdf.Forms
             var ap = new PdfCosDictionary();
             ap[PdfNames.N] = n2;
 
-            this.DisposeAddin[PdfNames.AP] = ap;
+            this.FieldDictionary[PdfNames.AP] = ap;
 
-            // Must run after the dictionary is complete, since it is built from DisposeAddin.
-            this.SortAspect = ContextResolver.SortGroup(this.DisposeAddin);
+            // Must run after the dictionary is complete, since it is built from FieldDictionary.
+            this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
 
             // Builds the Widgets list that the lines below index; index 0 must exist by then.
-            SortDrive();
+            LoadWidgets();
 
             this.Widgets[0].Font = new PdfStandardFont(PdfStandardFontFace.Helvetica, 10);
             this.Widgets[0].TextColor = new PdfRgbColor(0, 0, 0);
@@ -75,14 +75,14 @@ namespace Mivoza.Pdf.Forms
 
             // Wraps the existing dictionary as it stands, with no defaults added, so a loaded
             // field keeps its stored state.
-            this.DisposeAddin = fieldDictionary;
+            this.FieldDictionary = fieldDictionary;
             if (assignName)
             {
                 name = fieldName;
-                this.SortAspect = ContextResolver.SortGroup(this.DisposeAddin);
+                this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
             }
 
-            SortDrive();
+            LoadWidgets();
         }
 
         #region Properties
@@ -176,11 +176,11 @@ namespace Mivoza.Pdf.Forms
             if (value != this.Value)
             {
                 string val = value != null ? value.ToString() : "";
-                this.DisposeAddin[PdfNames.DV] = new PdfCosName(val);
+                this.FieldDictionary[PdfNames.DV] = new PdfCosName(val);
             }
         }
 
-        internal override void ConnectDatabase(CommandHelper source)
+        internal override void ImportFdfData(CommandHelper source)
         {
             bool read = ReadOnly;
             // ReadOnly is lifted only while the imported value is applied, then restored.
@@ -195,10 +195,10 @@ namespace Mivoza.Pdf.Forms
 
             ReadOnly = read;
 
-            base.ConnectDatabase(source);
+            base.ImportFdfData(source);
         }
 
-        internal override void NavigateWindow(MemoryScope source)
+        internal override void ImportXfdfData(MemoryScope source)
         {
             bool read = ReadOnly;
             ReadOnly = false;

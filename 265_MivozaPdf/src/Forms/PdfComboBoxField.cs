@@ -22,15 +22,15 @@ namespace Mivoza.Pdf.Forms
                 fieldDictionary[PdfNames.Opt] = new PdfCosArray();
             }
 
-            this.DisposeAddin = fieldDictionary;
+            this.FieldDictionary = fieldDictionary;
 
             if (assignName)
             {
                 this.name = fieldName;
-                this.SortAspect = ContextResolver.SortGroup(this.DisposeAddin);
+                this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
             }
 
-            base.SortDrive();
+            base.LoadWidgets();
             this.PopulateField();
         }
     }

@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Forms
             fieldDictionary = new PdfCosDictionaryContainer();
         }
 
-        internal PdfCosDictionary DisposeAddin
+        internal PdfCosDictionary FieldDictionary
         {
             get
             {
@@ -96,11 +96,11 @@ namespace Mivoza.Pdf.Forms
                 name = fieldDictionaryName;
                 // Script actions are reloaded from the new dictionary's /AA entries; an action
                 // whose key is absent keeps its earlier object.
-                OrderForm();
+                LoadAdditionalActions();
             }
         }
 
-        internal PdfCosDictionary SortAspect
+        internal PdfCosDictionary ResolvedDictionary
         {
             get
             {
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Forms
         /// down to this field's dictionary, with this field last. The ancestor that owns /Fields is
         /// not included.
         /// </summary>
-        internal List<PdfCosDictionary> CleanDrive
+        internal List<PdfCosDictionary> HierarchyChain
         {
             get
             {
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal int ResolveOptions
+        internal int Flags
         {
             get
             {
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Specifies whether the field is updating its value based on other fields values.
         /// </summary>
-        internal bool ConnectProcess
+        internal bool UpdateInProgress
         {
             get
             {
@@ -245,7 +245,7 @@ namespace Mivoza.Pdf.Forms
             {
                 // The name is validated first, so an invalid name throws before the form or the
                 // dictionary is touched.
-                ShowAddin(value);
+                ValidateName(value);
 
                 if (Form != null)
                 {
@@ -369,11 +369,11 @@ namespace Mivoza.Pdf.Forms
             {
                 // Bit 1 of /Ff is read-only and bit 2 is required. Bit 3 is stored inverted by
                 // Export, because a set bit means the field is not exported.
-                return (ResolveOptions & 1) == 1;
+                return (Flags & 1) == 1;
             }
             set
             {
-                int flags = ResolveOptions;
+                int flags = Flags;
 
                 if (value)
                 {
@@ -384,7 +384,7 @@ namespace Mivoza.Pdf.Forms
                     flags &= ~1;
                 }
 
-                ResolveOptions = flags;
+                Flags = flags;
             }
         }
 
@@ -395,11 +395,11 @@ namespace Mivoza.Pdf.Forms
         {
             get
             {
-                return (ResolveOptions & 2) == 2;
+                return (Flags & 2) == 2;
             }
             set
             {
-                int flags = ResolveOptions;
+                int flags = Flags;
 
                 if (value)
                 {
@@ -410,7 +410,7 @@ namespace Mivoza.Pdf.Forms
                     flags &= ~2;
                 }
 
-                ResolveOptions = flags;
+                Flags = flags;
             }
         }
 
@@ -421,11 +421,11 @@ namespace Mivoza.Pdf.Forms
         {
             get
             {
-                return !((ResolveOptions & 4) == 4);
+                return !((Flags & 4) == 4);
             }
             set
             {
-                int flags = ResolveOptions;
+                int flags = Flags;
 
                 if (value)
                 {
@@ -436,7 +436,7 @@ namespace Mivoza.Pdf.Forms
                     flags |= 4;
                 }
 
-                ResolveOptions = flags;
+                Flags = flags;
             }
         }
 
@@ -454,7 +454,7 @@ namespace Mivoza.Pdf.Forms
                 keyPressAction = value;
                 // Assigning null removes the /AA entry for this key, and removes /AA itself once
                 // it is empty.
-                RebuildCondition("/K", keyPressAction);
+                SetAdditionalAction("/K", keyPressAction);
             }
         }
 
@@ -470,7 +470,7 @@ namespace Mivoza.Pdf.Forms
             set
             {
                 formatAction = value;
-                RebuildCondition("/F", formatAction);
+                SetAdditionalAction("/F", formatAction);
             }
         }
 
@@ -486,7 +486,7 @@ namespace Mivoza.Pdf.Forms
             set
             {
                 validateAction = value;
-                RebuildCondition("/V", validateAction);
+                SetAdditionalAction("/V", validateAction);
             }
         }
 
@@ -502,7 +502,7 @@ namespace Mivoza.Pdf.Forms
             set
             {
                 calculateAction = value;
-                RebuildCondition("/C", calculateAction);
+                SetAdditionalAction("/C", calculateAction);
             }
         }
 
@@ -557,7 +557,7 @@ namespace Mivoza.Pdf.Forms
         /// </summary>
         protected internal virtual void CreateAppearance() { }
 
-        internal void OrderTemplate()
+        internal void SplitWidgetDictionary()
         {
             // A field merged with its single widget is split so the widget gets its own
             // dictionary. If that widget was in the page's /Annots, the new dictionary takes its
@@ -588,7 +588,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal void ShowAddin(string name)
+        internal void ValidateName(string name)
         {
             // Null, empty, and names with a blank segment such as "a..b" or "a. .b" are rejected.
             if (string.IsNullOrEmpty(name))
@@ -607,13 +607,13 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal void SortDrive()
+        internal void LoadWidgets()
         {
             // A dictionary with /Subtype /Widget is itself the only widget. Otherwise each
             // dictionary in /Kids becomes one widget, and non-dictionary entries are skipped.
             if (fieldDictionary.DeployRegistry("/Subtype", "") == "/Widget")
             {
-                PdfFieldWidget widget = OrderDockingPane(fieldDictionary);
+                PdfFieldWidget widget = CreateWidget(fieldDictionary);
                 widgets.Add(widget);
             }
             else
@@ -627,7 +627,7 @@ namespace Mivoza.Pdf.Forms
                         PdfCosDictionary kidDictionary = kidsArray[i] as PdfCosDictionary;
                         if (kidDictionary != null)
                         {
-                            PdfFieldWidget widget = OrderDockingPane(kidDictionary);
+                            PdfFieldWidget widget = CreateWidget(kidDictionary);
                             widgets.Add(widget);
                         }
                     }
@@ -635,7 +635,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        private PdfFieldWidget OrderDockingPane(PdfCosDictionary widgetDictionary)
+        private PdfFieldWidget CreateWidget(PdfCosDictionary widgetDictionary)
         {
             PdfFieldWidget widget = null;
 
@@ -672,9 +672,9 @@ namespace Mivoza.Pdf.Forms
             return widget;
         }
 
-        private void OrderForm()
+        private void LoadAdditionalActions()
         {
-            PdfCosDictionary aaDictionary = DisposeAddin[PdfNames.AA] as PdfCosDictionary;
+            PdfCosDictionary aaDictionary = FieldDictionary[PdfNames.AA] as PdfCosDictionary;
 
             if (aaDictionary != null)
             {
@@ -704,38 +704,38 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        private void RebuildCondition(string key, PdfAction action)
+        private void SetAdditionalAction(string key, PdfAction action)
         {
             PdfCosDictionary aaDictionary;
 
             if (action != null)
             {
-                aaDictionary = DisposeAddin[PdfNames.AA] as PdfCosDictionary;
+                aaDictionary = FieldDictionary[PdfNames.AA] as PdfCosDictionary;
 
                 if (aaDictionary == null)
                 {
                     aaDictionary = new PdfCosDictionary();
-                    DisposeAddin[PdfNames.AA] = aaDictionary;
+                    FieldDictionary[PdfNames.AA] = aaDictionary;
                 }
 
                 aaDictionary[key] = action.CosAction;
             }
             else
             {
-                aaDictionary = DisposeAddin[PdfNames.AA] as PdfCosDictionary;
+                aaDictionary = FieldDictionary[PdfNames.AA] as PdfCosDictionary;
                 if (aaDictionary != null)
                 {
                     aaDictionary[key] = null;
 
                     if (aaDictionary.Count == 0)
                     {
-                        DisposeAddin[PdfNames.AA] = null;
+                        FieldDictionary[PdfNames.AA] = null;
                     }
                 }
             }
         }
 
-        internal virtual void ConnectDatabase(CommandHelper flagsSource)
+        internal virtual void ImportFdfData(CommandHelper flagsSource)
         {
             // long.MaxValue marks an absent source. When the first source is present, the other
             // two are ignored.
@@ -768,12 +768,12 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal virtual void NavigateWindow(MemoryScope argsList)
+        internal virtual void ImportXfdfData(MemoryScope argsList)
         {
             Value = argsList.DisconnectOutline;
         }
 
-        internal virtual void UncheckTreeNode(string[] fieldDescriptorArg)
+        internal virtual void ImportXmlValues(string[] fieldDescriptorArg)
         {
             // Only the first element is used, so an empty array throws.
             Value = fieldDescriptorArg[0];

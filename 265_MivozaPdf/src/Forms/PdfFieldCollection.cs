@@ -94,8 +94,8 @@ namespace Mivoza.Pdf.Forms
             // itself is then never stored, here or in the document form.
             if (this[newItem.Name] != null)
             {
-                newItem.OrderTemplate();
-                this[newItem.Name].OrderTemplate();
+                newItem.SplitWidgetDictionary();
+                this[newItem.Name].SplitWidgetDictionary();
                 for (int i = 0; i < newItem.Widgets.Count; i++)
                 {
                     // The widget is detached from the incoming field before joining the existing
@@ -114,8 +114,8 @@ namespace Mivoza.Pdf.Forms
                 PdfField newField = page.Document.Form.Fields[newItem.Name];
                 if (newField != null)
                 {
-                    newItem.OrderTemplate();
-                    newField.OrderTemplate();
+                    newItem.SplitWidgetDictionary();
+                    newField.SplitWidgetDictionary();
                     for (int k = 0; k < newItem.Widgets.Count; k++)
                     {
                         newItem.Widgets[k].Field = null;

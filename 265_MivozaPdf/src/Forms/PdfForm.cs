@@ -169,8 +169,8 @@ namespace Mivoza.Pdf.Forms
             if (formFields[fieldName] != null)
             {
                 field = formFields[fieldName];
-                field.OrderTemplate();
-                newField.OrderTemplate();
+                field.SplitWidgetDictionary();
+                newField.SplitWidgetDictionary();
 
                 for (i = 0; i < newField.Widgets.Count; i++)
                 {
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Forms
 
             PdfCosDictionary currentNode = null;
             PdfCosArray arrayTraverse = acroFormDictionary[PdfNames.Fields] as PdfCosArray;
-            var nodesStack = newField.CleanDrive;
+            var nodesStack = newField.HierarchyChain;
             // If the top node of the chain is already in /Fields, the field is treated as attached
             // and nothing is done.
             if (arrayTraverse.IndexOf(nodesStack[0]) == -1)
@@ -261,7 +261,7 @@ namespace Mivoza.Pdf.Forms
         /// </summary>
         internal void RemovePlugin(PdfField field)
         {
-            PdfCosDictionary currentNode = field.DisposeAddin;
+            PdfCosDictionary currentNode = field.FieldDictionary;
             PdfCosDictionary parentNode = currentNode[PdfNames.Parent] as PdfCosDictionary;
             while (parentNode != null)
             {
@@ -496,13 +496,13 @@ namespace Mivoza.Pdf.Forms
             if (dataFormat == PdfFormDataFormat.FDF)
             {
                 var fdf = AssistantDesigner.DeployDatabase(stream);
-                DisposeAddin(fdf);
+                ImportFields(fdf);
             }
 
             if (dataFormat == PdfFormDataFormat.XFDF)
             {
                 var xfdf = PaneInvoker.EnableBookmark(stream);
-                DisposeAddin(xfdf);
+                ImportFields(xfdf);
             }
 
             if (dataFormat == PdfFormDataFormat.XML)
@@ -516,7 +516,7 @@ namespace Mivoza.Pdf.Forms
         /// are skipped, and an exception from one field is swallowed so the remaining fields are
         /// still filled.
         /// </summary>
-        internal void DisposeAddin(AssistantDesigner fdfDocument)
+        internal void ImportFields(AssistantDesigner fdfDocument)
         {
             for (int i = 0; i < fdfDocument.DeleteBuilder.Count; i++)
             {
@@ -526,7 +526,7 @@ namespace Mivoza.Pdf.Forms
                 {
                     try
                     {
-                        field.ConnectDatabase(descriptor);
+                        field.ImportFdfData(descriptor);
                     }
                     catch
                     {
@@ -540,7 +540,7 @@ namespace Mivoza.Pdf.Forms
         /// Same rules as the FDF import: unknown names are skipped and per-field exceptions are
         /// swallowed.
         /// </summary>
-        internal void DisposeAddin(PaneInvoker xfdfDocument)
+        internal void ImportFields(PaneInvoker xfdfDocument)
         {
             var fieldCollection = xfdfDocument.SortGroup;
             if (fieldCollection != null)
@@ -552,7 +552,7 @@ namespace Mivoza.Pdf.Forms
                     {
                         try
                         {
-                            field.NavigateWindow(fieldCollection[i]);
+                            field.ImportXfdfData(fieldCollection[i]);
                         }
                         catch
                         {
@@ -638,7 +638,7 @@ namespace Mivoza.Pdf.Forms
                 {
                     try
                     {
-                        field.UncheckTreeNode(fieldValues);
+                        field.ImportXmlValues(fieldValues);
                     }
                     catch
                     {

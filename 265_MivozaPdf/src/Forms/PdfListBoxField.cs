@@ -20,29 +20,29 @@ namespace Mivoza.Pdf.Forms
         {
             // Registers the name before the field dictionary is filled, so the entries below land
             // in the dictionary tied to this field.
-            ShowAddin(name);
+            ValidateName(name);
             this.Type = PdfFieldType.ListBox;
 
-            this.DisposeAddin[PdfNames.FT] = PdfNames.Ch;
-            this.DisposeAddin[PdfNames.Type] = PdfNames.Annot;
-            this.DisposeAddin[PdfNames.Subtype] = PdfNames.Widget;
-            this.DisposeAddin[PdfNames.Rect] = new PdfCosArray(new double[] { 0.0, 0.0, 1.0, 1.0 });
-            this.DisposeAddin[PdfNames.F] = new PdfCosNumber(4);
-            this.DisposeAddin[PdfNames.T] = new PdfCosString(name);
+            this.FieldDictionary[PdfNames.FT] = PdfNames.Ch;
+            this.FieldDictionary[PdfNames.Type] = PdfNames.Annot;
+            this.FieldDictionary[PdfNames.Subtype] = PdfNames.Widget;
+            this.FieldDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0.0, 0.0, 1.0, 1.0 });
+            this.FieldDictionary[PdfNames.F] = new PdfCosNumber(4);
+            this.FieldDictionary[PdfNames.T] = new PdfCosString(name);
             // Starts with an empty option array so the item collection always finds an Opt array
             // to mirror inserts, sets and removals into.
-            this.DisposeAddin[PdfNames.Opt] = new PdfCosArray();
+            this.FieldDictionary[PdfNames.Opt] = new PdfCosArray();
 
             PdfCosDictionary bsDictionary = new PdfCosDictionary();
             bsDictionary[PdfNames.S] = PdfNames.S;
             bsDictionary[PdfNames.W] = new PdfCosNumber(1.0);
-            this.DisposeAddin[PdfNames.BS] = bsDictionary;
+            this.FieldDictionary[PdfNames.BS] = bsDictionary;
 
-            this.SortAspect = ContextResolver.SortGroup(this.DisposeAddin);
+            this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
             
             // Widgets are built here, after the dictionary and its grouping exist; Widgets[0] is
             // read just below and depends on this call running first.
-            base.SortDrive();
+            base.LoadWidgets();
 
             // Default font of Helvetica 10 gives the widget something to draw with; without a font
             // the appearance is left with only its border.
@@ -64,17 +64,17 @@ namespace Mivoza.Pdf.Forms
                 fieldDictionary[PdfNames.Opt] = optArray;
             }
 
-            this.DisposeAddin = fieldDictionary;
+            this.FieldDictionary = fieldDictionary;
 
             // The name and grouping are assigned only on request; otherwise the name given to the
             // base constructor stands.
             if (assignName == true )
             {
                 this.name = fieldName;
-                this.SortAspect = ContextResolver.SortGroup(this.DisposeAddin);
+                this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
             }
             
-            base.SortDrive();
+            base.LoadWidgets();
 
             // Items and selection are read from the dictionary only after it is assigned and the
             // widgets exist.
@@ -90,12 +90,12 @@ namespace Mivoza.Pdf.Forms
             {
                 // Bit 0x200000 of the field flags marks multiple selection; the setter changes
                 // only this bit.
-                return (this.ResolveOptions & 0x200000) == 0x200000;
+                return (this.Flags & 0x200000) == 0x200000;
             }
 
             set
             {
-                int flags = this.ResolveOptions;
+                int flags = this.Flags;
 
                 if (value)
                 {
@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Forms
                     flags &= ~0x200000;
                 }
 
-                this.ResolveOptions = flags;
+                this.Flags = flags;
             }
         }
 
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.Forms
         /// Applies imported form data. ReadOnly is lifted for the duration because the value setter
         /// ignores writes on read-only fields, then restored.
         /// </summary>
-        internal override void ConnectDatabase(CommandHelper data)
+        internal override void ImportFdfData(CommandHelper data)
         {
             bool readOnly = this.ReadOnly;
             this.ReadOnly = false;
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Forms
 
             this.ReadOnly = readOnly;
 
-            base.ConnectDatabase(data);
+            base.ImportFdfData(data);
 
             // The first flag source that is not long.MaxValue wins and returns early;
             // long.MaxValue means "not supplied". Bit 524288 is Sort and 67108864 is

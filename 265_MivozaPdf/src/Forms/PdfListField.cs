@@ -72,12 +72,12 @@ namespace Mivoza.Pdf.Forms
             {
                 // Field flag bit 0x80000 is Sort; the setter changes only that bit and leaves the
                 // others as they are.
-                return (this.ResolveOptions & 0x00080000) == 0x00080000;
+                return (this.Flags & 0x00080000) == 0x00080000;
             }
 
             set
             {
-                int flags = this.ResolveOptions;
+                int flags = this.Flags;
 
                 if (value)
                 {
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Forms
                     flags &= ~0x00080000;
                 }
 
-                this.ResolveOptions = flags;
+                this.Flags = flags;
             }
         }
 
@@ -100,12 +100,12 @@ namespace Mivoza.Pdf.Forms
             get
             {
                 // Field flag bit 0x4000000 is CommitOnSelectionChange.
-                return (this.ResolveOptions & 0x04000000) == 0x04000000;
+                return (this.Flags & 0x04000000) == 0x04000000;
             }
 
             set
             {
-                int flags = this.ResolveOptions;
+                int flags = this.Flags;
 
                 if (value)
                 {
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Forms
                     flags &= ~0x04000000;
                 }
 
-                this.ResolveOptions = flags;
+                this.Flags = flags;
             }
         }
 
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.Forms
                     indexObject = new PdfCosArray(new double[] { this.selectedIndex });
                 }
 
-                this.DisposeAddin[PdfNames.I] = indexObject;
+                this.FieldDictionary[PdfNames.I] = indexObject;
             }
         }
 
@@ -246,8 +246,8 @@ namespace Mivoza.Pdf.Forms
                     this.selectedIndexes = null;
                 }
 
-                this.DisposeAddin[PdfNames.I] = indexArray;
-                this.DisposeAddin[PdfNames.V] = optArray;
+                this.FieldDictionary[PdfNames.I] = indexArray;
+                this.FieldDictionary[PdfNames.V] = optArray;
 
                 // Unlike the single-index path, the widgets are redrawn even when the selection is
                 // unchanged.
@@ -369,7 +369,7 @@ namespace Mivoza.Pdf.Forms
             List<int> selectedIndexes = new List<int>();
 
             // Value.
-            PdfCosString valueString = this.DisposeAddin[PdfNames.V] as PdfCosString;
+            PdfCosString valueString = this.FieldDictionary[PdfNames.V] as PdfCosString;
             if (valueString != null)
             {
                 selectedValue = valueString.Value;
@@ -377,7 +377,7 @@ namespace Mivoza.Pdf.Forms
             }
 
             // Value array.
-            PdfCosArray valueArray = this.DisposeAddin[PdfNames.V] as PdfCosArray;
+            PdfCosArray valueArray = this.FieldDictionary[PdfNames.V] as PdfCosArray;
             if (valueArray != null)
             {
                 firstIndexNotSet = false;
@@ -392,7 +392,7 @@ namespace Mivoza.Pdf.Forms
             }
 
             // index array.
-            PdfCosArray indexArray = this.DisposeAddin[PdfNames.I] as PdfCosArray;
+            PdfCosArray indexArray = this.FieldDictionary[PdfNames.I] as PdfCosArray;
             if (indexArray != null)
             {
                 firstIndexNotSet = false;
@@ -407,12 +407,12 @@ namespace Mivoza.Pdf.Forms
             }
 
             // Update field.
-            this.edit = ((this.ResolveOptions & 0x40000) == 0x40000);
+            this.edit = ((this.Flags & 0x40000) == 0x40000);
             // Suppresses mirroring into Opt while the collection is filled from that same array.
             this.queryCollection.BatchBuildIcon = true;
 
             // Populate list.
-            PdfCosArray optArray = this.DisposeAddin[PdfNames.Opt] as PdfCosArray;
+            PdfCosArray optArray = this.FieldDictionary[PdfNames.Opt] as PdfCosArray;
             if (optArray != null)
             {
                 for (int i = 0; i < optArray.Length; i++)
@@ -540,7 +540,7 @@ namespace Mivoza.Pdf.Forms
         /// Imports data: a missing list means a single value. Values that match no item are
         /// skipped, and if none match, the current selection stays.
         /// </summary>
-        internal override void NavigateWindow(MemoryScope data)
+        internal override void ImportXfdfData(MemoryScope data)
         {
             bool readOnly = this.ReadOnly;
             this.ReadOnly = false;
@@ -576,7 +576,7 @@ namespace Mivoza.Pdf.Forms
         /// Selects the items whose values match, ignoring unknown values; ReadOnly is lifted during
         /// the call and restored afterwards.
         /// </summary>
-        internal override void UncheckTreeNode(string[] values)
+        internal override void ImportXmlValues(string[] values)
         {
             bool readOnly = this.ReadOnly;
             this.ReadOnly = false;

@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Forms
             {
                 // This assumes the owner dictionary always has an Opt array, which both list box
                 // constructors guarantee.
-                PdfCosArray optArray = this.ownerField.DisposeAddin[PdfNames.Opt] as PdfCosArray;
+                PdfCosArray optArray = this.ownerField.FieldDictionary[PdfNames.Opt] as PdfCosArray;
                 PdfCosArray itemValueArray = new PdfCosArray();
                 itemValueArray.Add(new PdfCosString(newItem.Value));
                 itemValueArray.Add(new PdfCosString(newItem.Name));
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Forms
         {
             if (this.isPopulating == false)
             {
-                PdfCosArray optArray = this.ownerField.DisposeAddin[PdfNames.Opt] as PdfCosArray;
+                PdfCosArray optArray = this.ownerField.FieldDictionary[PdfNames.Opt] as PdfCosArray;
                 PdfCosArray itemValueArray = new PdfCosArray();
                 itemValueArray.Add(new PdfCosString(newItem.Value));
                 itemValueArray.Add(new PdfCosString(newItem.Name));
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Forms
         {
             if (this.isPopulating == false)
             {
-                PdfCosArray optArray = this.ownerField.DisposeAddin[PdfNames.Opt] as PdfCosArray;
+                PdfCosArray optArray = this.ownerField.FieldDictionary[PdfNames.Opt] as PdfCosArray;
                 optArray.RemoveAt(index);
             }
 
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.Forms
         /// </summary>
         protected override void ClearItems()
         {
-            PdfCosArray optArray = this.ownerField.DisposeAddin[PdfNames.Opt] as PdfCosArray;
+            PdfCosArray optArray = this.ownerField.FieldDictionary[PdfNames.Opt] as PdfCosArray;
             optArray.Clear();
             base.ClearItems();
         }

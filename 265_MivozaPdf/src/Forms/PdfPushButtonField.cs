@@ -19,29 +19,29 @@ namespace Mivoza.Pdf.Forms
         public PdfPushButtonField(string name)
             : base(name)
         {
-            ShowAddin(name);
+            ValidateName(name);
             this.Type = PdfFieldType.PushButton;
 
             // Set attributes.
-            this.DisposeAddin[PdfNames.FT] = PdfNames.Btn;
+            this.FieldDictionary[PdfNames.FT] = PdfNames.Btn;
             // Bit 1<<16 of the field flags marks a Btn field as a push button and not a check box
             // or radio button.
-            this.DisposeAddin[PdfNames.Ff] = new PdfCosNumber(1 << 16);
-            this.DisposeAddin[PdfNames.Type] = PdfNames.Annot;
-            this.DisposeAddin[PdfNames.Subtype] = PdfNames.Widget;
-            this.DisposeAddin[PdfNames.H] = PdfNames.I;
-            this.DisposeAddin[PdfNames.Rect] = new PdfCosArray(new double[] { 0.0, 0.0, 1.0, 1.0 });
-            this.DisposeAddin[PdfNames.F] = new PdfCosNumber(4);
-            this.DisposeAddin[PdfNames.T] = new PdfCosString(name);
+            this.FieldDictionary[PdfNames.Ff] = new PdfCosNumber(1 << 16);
+            this.FieldDictionary[PdfNames.Type] = PdfNames.Annot;
+            this.FieldDictionary[PdfNames.Subtype] = PdfNames.Widget;
+            this.FieldDictionary[PdfNames.H] = PdfNames.I;
+            this.FieldDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0.0, 0.0, 1.0, 1.0 });
+            this.FieldDictionary[PdfNames.F] = new PdfCosNumber(4);
+            this.FieldDictionary[PdfNames.T] = new PdfCosString(name);
 
             PdfCosDictionary bsDictionary = new PdfCosDictionary();
             bsDictionary[PdfNames.S] = PdfNames.S;
             bsDictionary[PdfNames.W] = new PdfCosNumber(1.0);
-            this.DisposeAddin[PdfNames.BS] = bsDictionary;
+            this.FieldDictionary[PdfNames.BS] = bsDictionary;
 
-            this.SortAspect = ContextResolver.SortGroup(this.DisposeAddin);
+            this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
 
-            base.SortDrive();
+            base.LoadWidgets();
 
             this.Widgets[0].Font = new PdfStandardFont(PdfStandardFontFace.Helvetica, 10.0);
             this.Widgets[0].TextColor = new PdfRgbColor(0, 0, 0);
@@ -53,14 +53,14 @@ namespace Mivoza.Pdf.Forms
             this.Type = PdfFieldType.PushButton;
 
             // A loaded dictionary is used as is; unlike the list box, nothing is added to it.
-            this.DisposeAddin = fieldDictionary;
+            this.FieldDictionary = fieldDictionary;
             if (assignName == true)
             {
                 this.name = fieldName;
-                this.SortAspect = ContextResolver.SortGroup(this.DisposeAddin);
+                this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
             }
 
-            base.SortDrive();
+            base.LoadWidgets();
         }
 
         /// <summary>

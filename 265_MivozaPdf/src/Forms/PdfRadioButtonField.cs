@@ -296,7 +296,7 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Imports the value and flags of the field from FDF field data.
         /// </summary>
-        internal override void ConnectDatabase(CommandHelper fieldData)
+        internal override void ImportFdfData(CommandHelper fieldData)
         {
             bool _readOnly = this.ReadOnly;
 
@@ -313,7 +313,7 @@ namespace Mivoza.Pdf.Forms
 
             this.ReadOnly = _readOnly;
 
-            base.ConnectDatabase(fieldData);
+            base.ImportFdfData(fieldData);
 
             // A full Ff value takes precedence and ends the import. Otherwise SetFf and then ClrFf
             // are applied, so ClrFf wins when both are present. The long.MaxValue value means
@@ -339,7 +339,7 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Imports the value of the field from XFDF field data.
         /// </summary>
-        internal override void NavigateWindow(MemoryScope fieldData)
+        internal override void ImportXfdfData(MemoryScope fieldData)
         {
             bool _readOnly = this.ReadOnly;
             this.ReadOnly = false;

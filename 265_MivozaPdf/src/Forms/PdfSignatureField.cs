@@ -23,28 +23,28 @@ namespace Mivoza.Pdf.Forms
         {
             // The new field and its only widget share one dictionary, so field and annotation keys
             // are set side by side.
-            this.ShowAddin(name);
+            this.ValidateName(name);
 
             this.Type = PdfFieldType.Signature;
 
-            this.DisposeAddin[PdfNames.FT] = PdfNames.Sig;
-            this.DisposeAddin[PdfNames.T] = new PdfCosString(name);
-            this.DisposeAddin[PdfNames.Type] = PdfNames.Annot;
-            this.DisposeAddin[PdfNames.Subtype] = PdfNames.Widget;
-            this.DisposeAddin[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            this.FieldDictionary[PdfNames.FT] = PdfNames.Sig;
+            this.FieldDictionary[PdfNames.T] = new PdfCosString(name);
+            this.FieldDictionary[PdfNames.Type] = PdfNames.Annot;
+            this.FieldDictionary[PdfNames.Subtype] = PdfNames.Widget;
+            this.FieldDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
             // Flag 4 is the Print bit.
-            this.DisposeAddin[PdfNames.F] = new PdfCosNumber((double)4);
+            this.FieldDictionary[PdfNames.F] = new PdfCosNumber((double)4);
 
             PdfCosDictionary borderStyle = new PdfCosDictionary();
             // Solid border style, 1 point wide.
             borderStyle[PdfNames.S] = PdfNames.S;
             borderStyle[PdfNames.W] = new PdfCosNumber(1);
-            this.DisposeAddin[PdfNames.BS] = borderStyle;
+            this.FieldDictionary[PdfNames.BS] = borderStyle;
 
-            // The widget is built from the same dictionary, so it must exist before SortDrive
+            // The widget is built from the same dictionary, so it must exist before LoadWidgets
             // runs.
-            this.SortAspect = ContextResolver.SortGroup(this.DisposeAddin);
-            this.SortDrive();
+            this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+            this.LoadWidgets();
         }
 
         /// <summary>
@@ -54,10 +54,10 @@ namespace Mivoza.Pdf.Forms
         internal PdfSignatureField(string name, PdfCosDictionary dictionary, bool isExisting) : base(name)
         {
             this.Type = PdfFieldType.Signature;
-            this.DisposeAddin = dictionary;
+            this.FieldDictionary = dictionary;
 
             // A /Lock entry that is not a dictionary is ignored and leaves no lock action.
-            PdfCosDictionary lockDictionary = this.DisposeAddin[PdfNames.Lock] as PdfCosDictionary;
+            PdfCosDictionary lockDictionary = this.FieldDictionary[PdfNames.Lock] as PdfCosDictionary;
 
             if (lockDictionary != null)
             {
@@ -66,12 +66,12 @@ namespace Mivoza.Pdf.Forms
 
             if (isExisting)
             {
-                this.SortAspect = ContextResolver.SortGroup(this.DisposeAddin);
+                this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
             }
 
             // Only these three subfilters give a parsed signature; any other /V value leaves
             // Signature null but stays in the dictionary.
-            PdfCosDictionary sigVDictionary = this.DisposeAddin[PdfNames.V] as PdfCosDictionary;
+            PdfCosDictionary sigVDictionary = this.FieldDictionary[PdfNames.V] as PdfCosDictionary;
 
             if (sigVDictionary != null)
             {
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Forms
                 }
             }
 
-            this.SortDrive();
+            this.LoadWidgets();
         }
 
         /// <summary>
@@ -103,11 +103,11 @@ namespace Mivoza.Pdf.Forms
 
                 if (this.signature == null)
                 {
-                    this.DisposeAddin[PdfNames.V] = null;
+                    this.FieldDictionary[PdfNames.V] = null;
                 }
                 else
                 {
-                    this.DisposeAddin[PdfNames.V] = this.signature.SortGroup;
+                    this.FieldDictionary[PdfNames.V] = this.signature.SortGroup;
                 }
 
                 this.CreateAppearance();
@@ -129,11 +129,11 @@ namespace Mivoza.Pdf.Forms
 
                 if (this.lockFieldAction == null)
                 {
-                    this.DisposeAddin[PdfNames.Lock] = null;
+                    this.FieldDictionary[PdfNames.Lock] = null;
                 }
                 else
                 {
-                    this.DisposeAddin[PdfNames.Lock] = this.lockFieldAction.LockDictionary;
+                    this.FieldDictionary[PdfNames.Lock] = this.lockFieldAction.LockDictionary;
                 }
             }
         }

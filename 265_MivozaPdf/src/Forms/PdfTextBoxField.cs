@@ -18,30 +18,30 @@ namespace Mivoza.Pdf.Forms
         public PdfTextBoxField(string name) : base(name)
         {
             // Field and widget share one dictionary, as with the other field types.
-            this.ShowAddin(name);
+            this.ValidateName(name);
 
             this.Type = PdfFieldType.TextBox;
 
-            this.DisposeAddin[PdfNames.FT] = PdfNames.Tx;
-            this.DisposeAddin[PdfNames.Type] = PdfNames.Annot;
-            this.DisposeAddin[PdfNames.Subtype] = PdfNames.Widget;
-            this.DisposeAddin[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
-            this.DisposeAddin[PdfNames.F] = new PdfCosNumber((double)4);
-            this.DisposeAddin[PdfNames.T] = new PdfCosString(name);
+            this.FieldDictionary[PdfNames.FT] = PdfNames.Tx;
+            this.FieldDictionary[PdfNames.Type] = PdfNames.Annot;
+            this.FieldDictionary[PdfNames.Subtype] = PdfNames.Widget;
+            this.FieldDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            this.FieldDictionary[PdfNames.F] = new PdfCosNumber((double)4);
+            this.FieldDictionary[PdfNames.T] = new PdfCosString(name);
 
             PdfCosDictionary bsDictionary = new PdfCosDictionary();
             bsDictionary[PdfNames.S] = PdfNames.S;
             bsDictionary[PdfNames.W] = new PdfCosNumber(1);
-            this.DisposeAddin[PdfNames.BS] = bsDictionary;
+            this.FieldDictionary[PdfNames.BS] = bsDictionary;
 
             // New text boxes can scroll and are editable.
             this.Scroll = true;
             this.ReadOnly = false;
 
-            this.SortAspect = ContextResolver.SortGroup(this.DisposeAddin);
-            this.SortDrive();
+            this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+            this.LoadWidgets();
 
-            // Widgets exist only after SortDrive, so the default font and colour are set last.
+            // Widgets exist only after LoadWidgets, so the default font and colour are set last.
             this.Widgets[0].Font = new PdfStandardFont(PdfStandardFontFace.Helvetica, 10);
             this.Widgets[0].TextColor = new PdfRgbColor(0, 0, 0);
         }
@@ -49,18 +49,18 @@ namespace Mivoza.Pdf.Forms
         internal PdfTextBoxField(string name, PdfCosDictionary dictionary, bool isExisting) : base(name)
         {
             this.Type = PdfFieldType.TextBox;
-            this.DisposeAddin = dictionary;
+            this.FieldDictionary = dictionary;
 
             if (isExisting)
             {
                 this.name = name;
 
-                this.SortAspect = ContextResolver.SortGroup(this.DisposeAddin);
+                this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
                 // For a field loaded from a file, /Parent is taken from the /AcroForm entry.
-                this.SortAspect[PdfNames.Parent] = dictionary[PdfNames.AcroForm];
+                this.ResolvedDictionary[PdfNames.Parent] = dictionary[PdfNames.AcroForm];
             }
 
-            this.SortDrive();
+            this.LoadWidgets();
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Forms
         public string Text
         {
             // Returns null when the field has no /V.
-            get { return this.DisposeAddin.DeployRegistry("/V", null); }
+            get { return this.FieldDictionary.DeployRegistry("/V", null); }
             set { this.SetFieldValue(value); }
         }
 
@@ -79,11 +79,11 @@ namespace Mivoza.Pdf.Forms
         public bool Multiline
         {
             // Bit 13 (0x1000) is the Multiline flag in /Ff.
-            get { return (this.ResolveOptions & 0x1000) == 0x1000; }
+            get { return (this.Flags & 0x1000) == 0x1000; }
 
             set
             {
-                int valueOptions = this.ResolveOptions;
+                int valueOptions = this.Flags;
 
                 if (value)
                 {
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Forms
                     valueOptions &= ~0x1000;
                 }
 
-                this.ResolveOptions = valueOptions;
+                this.Flags = valueOptions;
 
                 // Multiline, Password and Comb exclude one another; setting one on clears the
                 // others.
@@ -112,11 +112,11 @@ namespace Mivoza.Pdf.Forms
         public bool Scroll
         {
             // Bit 24 (0x800000) is DoNotScroll, so the property is its negation.
-            get { return !((this.ResolveOptions & 0x800000) == 0x800000); }
+            get { return !((this.Flags & 0x800000) == 0x800000); }
 
             set
             {
-                int valueOptions = this.ResolveOptions;
+                int valueOptions = this.Flags;
 
                 if (value)
                 {
@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Forms
                     valueOptions |= 0x800000;
                 }
 
-                this.ResolveOptions = valueOptions;
+                this.Flags = valueOptions;
             }
         }
 
@@ -137,11 +137,11 @@ namespace Mivoza.Pdf.Forms
         public bool SpellCheck
         {
             // Bit 23 (0x400000) is DoNotSpellCheck, so the property is its negation.
-            get { return !((this.ResolveOptions & 0x400000) == 0x400000); }
+            get { return !((this.Flags & 0x400000) == 0x400000); }
 
             set
             {
-                int valueOptions = this.ResolveOptions;
+                int valueOptions = this.Flags;
 
                 if (value)
                 {
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Forms
                     valueOptions |= 0x400000;
                 }
 
-                this.ResolveOptions = valueOptions;
+                this.Flags = valueOptions;
             }
         }
 
@@ -162,11 +162,11 @@ namespace Mivoza.Pdf.Forms
         public bool Password
         {
             // Bit 14 (0x2000) is the Password flag.
-            get { return (this.ResolveOptions & 0x2000) == 0x2000; }
+            get { return (this.Flags & 0x2000) == 0x2000; }
 
             set
             {
-                int valueOptions = this.ResolveOptions;
+                int valueOptions = this.Flags;
 
                 if (value)
                 {
@@ -177,7 +177,7 @@ namespace Mivoza.Pdf.Forms
                     valueOptions &= ~0x2000;
                 }
 
-                this.ResolveOptions = valueOptions;
+                this.Flags = valueOptions;
 
                 if (this.Password)
                 {
@@ -193,11 +193,11 @@ namespace Mivoza.Pdf.Forms
         public bool Comb
         {
             // Bit 25 (0x1000000) is the Comb flag.
-            get { return (this.ResolveOptions & 0x1000000) == 0x1000000; }
+            get { return (this.Flags & 0x1000000) == 0x1000000; }
 
             set
             {
-                int valueOptions = this.ResolveOptions;
+                int valueOptions = this.Flags;
 
                 if (value)
                 {
@@ -208,7 +208,7 @@ namespace Mivoza.Pdf.Forms
                     valueOptions &= ~0x1000000;
                 }
 
-                this.ResolveOptions = valueOptions;
+                this.Flags = valueOptions;
 
                 // Clearing the other flags here calls their setters, which clear Comb again only
                 // when those flags turn on, so there is no loop.
@@ -227,11 +227,11 @@ namespace Mivoza.Pdf.Forms
         {
             // Bit 21 (0x100000) is FileSelect. Turning it on forces scrolling, no spell check, and
             // no password or multiline.
-            get { return (this.ResolveOptions & 0x100000) == 0x100000; }
+            get { return (this.Flags & 0x100000) == 0x100000; }
 
             set
             {
-                int valueOptions = this.ResolveOptions;
+                int valueOptions = this.Flags;
 
                 if (value)
                 {
@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Forms
                     valueOptions &= ~0x100000;
                 }
 
-                this.ResolveOptions = valueOptions;
+                this.Flags = valueOptions;
 
                 if (this.FileSelect)
                 {
@@ -257,11 +257,11 @@ namespace Mivoza.Pdf.Forms
         internal bool SearchIcon
         {
             // Bit 26 (0x2000000) in /Ff.
-            get { return (this.ResolveOptions & 0x2000000) == 0x2000000; }
+            get { return (this.Flags & 0x2000000) == 0x2000000; }
 
             set
             {
-                int valueOptions = this.ResolveOptions;
+                int valueOptions = this.Flags;
 
                 if (value)
                 {
@@ -272,7 +272,7 @@ namespace Mivoza.Pdf.Forms
                     valueOptions &= ~0x2000000;
                 }
 
-                this.ResolveOptions = valueOptions;
+                this.Flags = valueOptions;
             }
         }
 
@@ -284,7 +284,7 @@ namespace Mivoza.Pdf.Forms
             get
             {
                 // A missing /MaxLen reads as 0.
-                int maximumLength = this.DisposeAddin.PublishAction("/MaxLen", 0);
+                int maximumLength = this.FieldDictionary.PublishAction("/MaxLen", 0);
                 return maximumLength;
 
             }
@@ -295,7 +295,7 @@ namespace Mivoza.Pdf.Forms
                 // /MaxLen entry.
                 if (this.MaxLength != value)
                 {
-                    this.DisposeAddin[PdfNames.MaxLen] = new PdfCosNumber(value);
+                    this.FieldDictionary[PdfNames.MaxLen] = new PdfCosNumber(value);
                 }
             }
         }
@@ -312,11 +312,11 @@ namespace Mivoza.Pdf.Forms
             {
                 if (value != null)
                 {
-                    this.DisposeAddin[PdfNames.V] = new PdfCosString(value.ToString());
+                    this.FieldDictionary[PdfNames.V] = new PdfCosString(value.ToString());
                 }
                 else
                 {
-                    this.DisposeAddin[PdfNames.V] = null;
+                    this.FieldDictionary[PdfNames.V] = null;
                 }
 
                 // Each widget redraws its appearance so the new value shows up.
@@ -327,7 +327,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal override void ConnectDatabase(CommandHelper persistenceUnit)
+        internal override void ImportFdfData(CommandHelper persistenceUnit)
         {
             // ReadOnly is lifted while the value is written and then put back as it was.
             bool readOnlyValue = this.ReadOnly;
@@ -336,7 +336,7 @@ namespace Mivoza.Pdf.Forms
             this.Text = persistenceUnit.RemovePlugin;
             this.ReadOnly = readOnlyValue;
 
-            base.ConnectDatabase(persistenceUnit);
+            base.ImportFdfData(persistenceUnit);
 
             // long.MaxValue means the flags are not set; a full value wins and ends the method with
             // return. Otherwise the set flags and then the clear flags change only their own bits.
@@ -371,7 +371,7 @@ namespace Mivoza.Pdf.Forms
 
         }
 
-        internal override void NavigateWindow(MemoryScope operationLog)
+        internal override void ImportXfdfData(MemoryScope operationLog)
         {
             // Writes the imported value with ReadOnly lifted, then puts ReadOnly back.
             bool readOnlyValue = this.ReadOnly;

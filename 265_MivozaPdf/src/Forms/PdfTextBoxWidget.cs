@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.Forms
                 // MaxLength 5 gives 20 per cell. A MaxLength of zero gives an infinite cell width.
                 comboBoxCharacterWidth = width / (double)TextBoxField.MaxLength;
 
-                if (TextBoxField.DisposeAddin["/XFld"] != null && margin[0] > 0)
+                if (TextBoxField.FieldDictionary["/XFld"] != null && margin[0] > 0)
                 {
                     PdfPen pen = new PdfPen(BorderColor, 1.0);
 
