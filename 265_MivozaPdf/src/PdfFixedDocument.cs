@@ -2489,7 +2489,7 @@ namespace Mivoza.Pdf
         {
             // Called only when pages are enabled, because the form is built from the page fields.
             this.form = new PdfForm(this, catalogDict);
-            this.form.ConnectDatabase();
+            this.form.LoadFields();
         }
 
         private void LoadActions()

@@ -673,7 +673,7 @@ namespace Mivoza.Pdf
 			if (previousValues)
 			{
 				this.optionsList = new PdfFieldCollection(null);
-				this.optionsList.DeleteBuilder = this;
+				this.optionsList.Page = this;
 			}
 
 			PdfCosStream metadataStream = addressPosition[PdfNames.Metadata] as PdfCosStream;
@@ -720,7 +720,7 @@ namespace Mivoza.Pdf
 			this.nextColor = new PdfAnnotationCollection(this);
 
 			this.optionsList = new PdfFieldCollection(null);
-			this.optionsList.DeleteBuilder = this;
+			this.optionsList.Page = this;
 
 			this.currentTimer = new PdfOptionalContentGroupCollection();
 		}
@@ -774,7 +774,7 @@ namespace Mivoza.Pdf
 			this.nextColor = new PdfAnnotationCollection(this);
 
 			this.optionsList = new PdfFieldCollection(null);
-			this.optionsList.DeleteBuilder = this;
+			this.optionsList.Page = this;
 
 			PdfCosStream metadataStream = this.contentStreamContainer[PdfNames.Metadata] as PdfCosStream;
 			if (metadataStream != null)
@@ -1208,7 +1208,7 @@ namespace Mivoza.Pdf
 					if (subtype == "/Widget" && this.optionsList != null)
 					{
 						//Check if widget has a parent field, which has been be processed before
-						annot = this.optionsList.DisconnectDomain(annotDict);
+						annot = this.optionsList.FindWidget(annotDict);
 						if (annot == null)
 						{
 							PdfField field = ContextResolver.DeployDatabase(annotDict, false);
@@ -1308,7 +1308,7 @@ namespace Mivoza.Pdf
 		{
 			// The field collection is in bulk mode while fields are added and leaves it at the
 			// end.
-			this.optionsList.ExtractProcess = true;
+			this.optionsList.IgnorePageRotation = true;
 
 			for (int annotsCounter = 0; annotsCounter < this.nextColor.Count; annotsCounter++)
 			{
@@ -1325,7 +1325,7 @@ namespace Mivoza.Pdf
 				}
 			}
 
-			this.optionsList.ExtractProcess = false;
+			this.optionsList.IgnorePageRotation = false;
 		}
 
 		/// <summary>

@@ -254,15 +254,15 @@ namespace Mivoza.Pdf.Forms
                     // re-registered.
                     if (Form.Fields[value] != null)
                     {
-                        Form.Fields.SortGroup(this);
+                        Form.Fields.RemoveEntry(this);
 
-                        for (int i = 0; i < Form.DisconnectDomain.Pages.Count; ++i)
+                        for (int i = 0; i < Form.Document.Pages.Count; ++i)
                         {
-                            Form.DisconnectDomain.Pages[i].Fields.SortGroup(this);
+                            Form.Document.Pages[i].Fields.RemoveEntry(this);
                         }
                     }
 
-                    Form.RemovePlugin(this);
+                    Form.RemoveFromHierarchy(this);
                 }
 
                 fieldDictionary[PdfNames.T] = new PdfCosString(value);
@@ -271,7 +271,7 @@ namespace Mivoza.Pdf.Forms
 
                 if (Form != null)
                 {
-                    Form.OpenMemory(this, value);
+                    Form.AddOrMergeField(this, value);
                 }
 
                 name = value;

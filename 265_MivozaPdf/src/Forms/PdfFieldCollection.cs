@@ -31,19 +31,19 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal bool ExtractProcess
+        internal bool IgnorePageRotation
         {
             get { return ignorePageRotation; }
             set { ignorePageRotation = value; }
         }
 
-        internal PdfPage DeleteBuilder
+        internal PdfPage Page
         {
             get { return page; }
             set { page = value; }
         }
 
-        internal void DisconnectOutline(PdfField field)
+        internal void AddDocumentField(PdfField field)
         {
             // Only the document-level collection has no page; page collections must go through
             // InsertItem.
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Forms
             }
 
             field.Form = this.form;
-            this.form.OpenMemory(field, field.Name);
+            this.form.AddOrMergeField(field, field.Name);
 
             // A field whose name is already listed is registered with the form but not added
             // again.
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Forms
             // into an existing field, so the page always shows every widget it was given.
             for (int i = 0; i < newItem.Widgets.Count; i++)
             {
-                // A widget with rotation 0 takes the page rotation, unless ExtractProcess is set;
+                // A widget with rotation 0 takes the page rotation, unless IgnorePageRotation is set;
                 // a widget with its own nonzero rotation keeps it.
                 if (newItem.Widgets[i].Rotation == 0)
                 {
@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Forms
                 {
                     // A new name is registered with the document form, so page and document lists
                     // stay in step.
-                    page.Document.Form.Fields.DisconnectOutline(newItem);
+                    page.Document.Form.Fields.AddDocumentField(newItem);
                 }
             }
 
@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.Forms
                     }
                 }
 
-                form.RemovePlugin(item);
+                form.RemoveFromHierarchy(item);
             }
 
             base.RemoveItem(index);
@@ -198,11 +198,11 @@ namespace Mivoza.Pdf.Forms
             {
                 // Clearing the document list first clears each page list, which removes widgets
                 // and, through RemoveItem, the document entries too.
-                for (int i = 0; i < form.DisconnectDomain.Pages.Count; i++)
+                for (int i = 0; i < form.Document.Pages.Count; i++)
                 {
-                    if (form.DisconnectDomain.Pages[i].Fields != null)
+                    if (form.Document.Pages[i].Fields != null)
                     {
-                        form.DisconnectDomain.Pages[i].Fields.Clear();
+                        form.Document.Pages[i].Fields.Clear();
                     }
                 }
             }
@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Forms
             base.ClearItems();
         }
 
-        internal void SortGroup(PdfField field)
+        internal void RemoveEntry(PdfField field)
         {
             int position = IndexOf(field);
 
@@ -222,7 +222,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal void DeployDatabase(PdfField field)
+        internal void AddUnique(PdfField field)
         {
             if (IndexOf(field) == -1)
             {
@@ -234,7 +234,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal void EnableBookmark(int index, PdfField field)
+        internal void InsertUnique(int index, PdfField field)
         {
             if (IndexOf(field) == -1)
             {
@@ -246,7 +246,7 @@ namespace Mivoza.Pdf.Forms
         /// Returns the first widget across all fields whose FormatSolution equals the dictionary,
         /// or null when none does.
         /// </summary>
-        internal PdfFieldWidget DisconnectDomain(PdfCosDictionary dictionary)
+        internal PdfFieldWidget FindWidget(PdfCosDictionary dictionary)
         {
             for (int i = 0; i < Count; i++)
             {

@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Forms
             formFillOptions = new PdfFormFillOptions();
         }
 
-        internal bool DeployDatabase
+        internal bool StateFlag
         {
             get
             {
@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal Dictionary<string, object> EnableBookmark
+        internal Dictionary<string, object> StateData
         {
             get
             {
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal PdfFixedDocument DisconnectDomain
+        internal PdfFixedDocument Document
         {
             get
             {
@@ -162,7 +162,7 @@ namespace Mivoza.Pdf.Forms
         /// field's widgets are moved into it and the tree is not touched. Otherwise the new field's
         /// node chain is walked against /Fields level by level, matching on /T.
         /// </summary>
-        internal void OpenMemory(PdfField newField, string fieldName)
+        internal void AddOrMergeField(PdfField newField, string fieldName)
         {
             PdfField field;
             int i;
@@ -259,7 +259,7 @@ namespace Mivoza.Pdf.Forms
         /// Detaches the field's node, then walks up and removes each ancestor whose /Kids becomes
         /// empty. The walk stops at the first ancestor that still has other kids.
         /// </summary>
-        internal void RemovePlugin(PdfField field)
+        internal void RemoveFromHierarchy(PdfField field)
         {
             PdfCosDictionary currentNode = field.FieldDictionary;
             PdfCosDictionary parentNode = currentNode[PdfNames.Parent] as PdfCosDictionary;
@@ -297,7 +297,7 @@ namespace Mivoza.Pdf.Forms
         /// Rebuilds the field collection from /Fields and links each widget to the page whose
         /// /Annots holds it.
         /// </summary>
-        internal void ConnectDatabase()
+        internal void LoadFields()
         {
             if (acroFormDictionary == null)
             {
@@ -389,7 +389,7 @@ namespace Mivoza.Pdf.Forms
                     // collection.
                     if (pageIdx >= 0)
                     {
-                        fixedDocument.Pages[pageIdx].Fields.DeployDatabase(field);
+                        fixedDocument.Pages[pageIdx].Fields.AddUnique(field);
                         field.Widgets[j].Page = fixedDocument.Pages[pageIdx];
                     }
                 }
@@ -412,7 +412,7 @@ namespace Mivoza.Pdf.Forms
         /// Drops all fields and installs a fresh AcroForm with an empty /Fields array in the
         /// catalog.
         /// </summary>
-        internal void NavigateWindow()
+        internal void CreateEmptyAcroForm()
         {
             formFields.Clear();
 
@@ -966,7 +966,7 @@ namespace Mivoza.Pdf.Forms
             {
                 fixedDocument.Pages[i].ResolveDeployment(dictionary);
             }
-            NavigateWindow();
+            CreateEmptyAcroForm();
         }
 
         /// <summary>

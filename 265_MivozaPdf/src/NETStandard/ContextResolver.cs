@@ -325,7 +325,7 @@ namespace Mivoza.Pdf.NETStandard
                 else
                 {
                     var ff = DeployDatabase(element, false);
-                    activeWrapper.DeployDatabase(ff);
+                    activeWrapper.AddUnique(ff);
                 }
             }
         }
