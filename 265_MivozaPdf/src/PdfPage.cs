@@ -1222,7 +1222,7 @@ namespace Mivoza.Pdf
 
 					if (annot == null)
 					{
-						annot = PdfAnnotation.ListComponent(annotDict);
+						annot = PdfAnnotation.CreateFromDictionary(annotDict);
 					}
 
 					this.nextColor.Add(annot);
@@ -1239,11 +1239,11 @@ namespace Mivoza.Pdf
 				if (this.nextColor[annotsCounter].Type == PdfAnnotationType.Popup)
 				{
 					PdfPopupAnnotation popupAnnot = this.nextColor[annotsCounter] as PdfPopupAnnotation;
-					if (popupAnnot.FormatSolution[PdfNames.Parent] != null)
+					if (popupAnnot.AnnotationDictionary[PdfNames.Parent] != null)
 					{
 						for (int cc = 0; cc < this.nextColor.Count; cc++)
 						{
-							if (popupAnnot.FormatSolution[PdfNames.Parent] == this.nextColor[cc].FormatSolution)
+							if (popupAnnot.AnnotationDictionary[PdfNames.Parent] == this.nextColor[cc].AnnotationDictionary)
 							{
 								popupAnnot.Parent = this.nextColor[cc];
 								break;
@@ -1312,9 +1312,9 @@ namespace Mivoza.Pdf
 
 			for (int annotsCounter = 0; annotsCounter < this.nextColor.Count; annotsCounter++)
 			{
-				if (this.nextColor[annotsCounter].FormatSolution.DeployRegistry("/Subtype", "") == "/Widget")
+				if (this.nextColor[annotsCounter].AnnotationDictionary.DeployRegistry("/Subtype", "") == "/Widget")
 				{
-					PdfCosDictionary widgetDict = ContextResolver.DeleteBuilder(this.nextColor[annotsCounter].FormatSolution);
+					PdfCosDictionary widgetDict = ContextResolver.DeleteBuilder(this.nextColor[annotsCounter].AnnotationDictionary);
 					if (widgetDict != null)
 					{
 						widgetDict[PdfNames.AcroForm] = addressPosition;
@@ -1414,7 +1414,7 @@ namespace Mivoza.Pdf
 				// Create appearances for widgets
 				for (int annotsCounter = 0; annotsCounter < this.nextColor.Count; annotsCounter++)
 				{
-					this.nextColor[annotsCounter].ViewOutline(addressPosition);
+					this.nextColor[annotsCounter].PrepareForSave(addressPosition);
 				}
 			}
 		}

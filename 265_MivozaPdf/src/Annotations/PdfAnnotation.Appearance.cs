@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.Annotations
     {
         /// <summary>
         /// Builds the normal appearance from the annotation's properties through the derived class's
-        /// generator (AllocateReference); the page renderers call it for an annotation that has none.
+        /// generator (UpdateAppearance); the page renderers call it for an annotation that has none.
         /// An annotation type without a generator is left without one, and then is not drawn. With
         /// keepExisting, an appearance already there is kept.
         /// </summary>
@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Annotations
         {
             if (keepExisting && appearance != null)
                 return;
-            AllocateReference();
+            UpdateAppearance();
         }
     }
 }

@@ -1,8 +1,8 @@
 // Missing from the shipped part: written for the build from its callers. The base of the
 // annotations and form widgets: the annotation dictionary (under the names the derived classes
-// use: FormatSolution, Dictionary, CosDictionary), the page it is on, its rectangle in standard
+// use: AnnotationDictionary, Dictionary, CosDictionary), the page it is on, its rectangle in standard
 // and visual coordinates, flags, contents, the normal appearance, and the hooks the derived
-// classes override to load themselves and to rebuild their appearance. ListComponent makes the
+// classes override to load themselves and to rebuild their appearance. CreateFromDictionary makes the
 // right annotation object for a dictionary read from a file.
 using System;
 using Mivoza.Pdf.Core;
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Annotations
         }
 
         /// <summary>The annotation dictionary.</summary>
-        internal PdfCosDictionary FormatSolution { get => dictionary; set => dictionary = value; }
+        internal PdfCosDictionary AnnotationDictionary { get => dictionary; set => dictionary = value; }
 
         internal PdfCosDictionary Dictionary => dictionary;
 
@@ -165,28 +165,28 @@ namespace Mivoza.Pdf.Annotations
         }
 
         /// <summary>Loads what the derived annotation keeps outside its dictionary.</summary>
-        internal virtual void AddToolbar()
+        internal virtual void LoadFromDictionary()
         {
         }
 
         /// <summary>Rebuilds the appearance from the annotation's properties.</summary>
-        internal virtual void AllocateReference()
+        internal virtual void UpdateAppearance()
         {
         }
 
-        internal void _UpdateAppearance() => AllocateReference();
+        internal void _UpdateAppearance() => UpdateAppearance();
 
-        internal void _LoadFromDictionary() => AddToolbar();
+        internal void _LoadFromDictionary() => LoadFromDictionary();
 
-        internal void QuoteMemory() => AllocateReference();
+        internal void QuoteMemory() => UpdateAppearance();
 
         /// <summary>Called before a save; annotations without generated appearances do nothing.</summary>
-        internal virtual void ViewOutline(int sessionId)
+        internal virtual void PrepareForSave(int sessionId)
         {
         }
 
         /// <summary>The annotation object for a dictionary read from a file.</summary>
-        internal static PdfAnnotation ListComponent(PdfCosDictionary annotation)
+        internal static PdfAnnotation CreateFromDictionary(PdfCosDictionary annotation)
         {
             string subtype = annotation.GetKeyValueAsString(PdfNames.Subtype, "");
             switch (subtype)

@@ -38,11 +38,11 @@ namespace Mivoza.Pdf.Annotations
 				newItem.Page = this.addressPosition;
 				// The dictionary is inserted only if /Annots does not already hold it. If it is
 				// already there, the two lists can drift out of index step.
-				if (annots.IndexOf(newItem.FormatSolution) == -1)
+				if (annots.IndexOf(newItem.AnnotationDictionary) == -1)
 				{
-					annots.Insert(index, newItem.FormatSolution);
+					annots.Insert(index, newItem.AnnotationDictionary);
 					// The /P entry points the annotation back at the page dictionary that owns it.
-					newItem.FormatSolution[PdfNames.P] = this.addressPosition.ContentStreamContainer;
+					newItem.AnnotationDictionary[PdfNames.P] = this.addressPosition.ContentStreamContainer;
 				}
 			}
 		}
@@ -63,8 +63,8 @@ namespace Mivoza.Pdf.Annotations
 			{
 				annots = (PdfCosArray)(this.addressPosition.ContentStreamContainer[PdfNames.Annots]);
 			}
-			annots[index] = newItem.FormatSolution;
-			newItem.FormatSolution[PdfNames.P] = this.addressPosition.ContentStreamContainer;
+			annots[index] = newItem.AnnotationDictionary;
+			newItem.AnnotationDictionary[PdfNames.P] = this.addressPosition.ContentStreamContainer;
 		}
 
 		protected override void RemoveItem(int index)
@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.Annotations
 			// Clears the /P back-reference on every annotation before the list is emptied.
 			for (int i = this.Count - 1; i >= 0; i--)
 			{
-				this[i].FormatSolution[PdfNames.P] = null;
+				this[i].AnnotationDictionary[PdfNames.P] = null;
 			}
 			// Removes /Annots from the page altogether instead of leaving an empty array.
 			this.addressPosition.ContentStreamContainer[PdfNames.Annots] = null;

@@ -20,11 +20,11 @@ namespace Mivoza.Pdf.Annotations
         {
             // A new annotation starts with a 1x1 rectangle and a red border color, then builds its
             // appearance right away.
-            this.FormatSolution[PdfNames.Subtype] = PdfNames.Circle;
-            this.FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
-            this.FormatSolution[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
+            this.AnnotationDictionary[PdfNames.Subtype] = PdfNames.Circle;
+            this.AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            this.AnnotationDictionary[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
             annotationType = PdfAnnotationType.Circle;
-            AllocateReference();
+            UpdateAppearance();
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 PdfColor result = null;
-                PdfCosArray arr = this.FormatSolution[PdfNames.IC] as PdfCosArray;
+                PdfCosArray arr = this.AnnotationDictionary[PdfNames.IC] as PdfCosArray;
                 if (arr != null)
                 {
                     // The array length picks the color space: 1 for gray, 3 for RGB, 4 for CMYK.
@@ -86,14 +86,14 @@ namespace Mivoza.Pdf.Annotations
                             throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
                         }
                         double[] valueToDouble = value.ComponentValues;
-                        this.FormatSolution[PdfNames.IC] = new PdfCosArray(valueToDouble);
+                        this.AnnotationDictionary[PdfNames.IC] = new PdfCosArray(valueToDouble);
                     }
                     else
                     {
                         // Removing /IC makes the ellipse unfilled.
-                        FormatSolution[PdfNames.IC] = null;
+                        AnnotationDictionary[PdfNames.IC] = null;
                     }
-                    AllocateReference();
+                    UpdateAppearance();
                 }
             }
         }
@@ -109,7 +109,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 PdfColor result = null;
-                PdfCosArray arr = this.FormatSolution[PdfNames.C] as PdfCosArray;
+                PdfCosArray arr = this.AnnotationDictionary[PdfNames.C] as PdfCosArray;
                 if (arr != null)
                 {
                     double[] arrByteToDouble = arr.UnregisterDirectory();
@@ -139,16 +139,16 @@ namespace Mivoza.Pdf.Annotations
                         throw new ArgumentOutOfRangeException("BorderColor", "BorderColor must be Gray, RGB or CMYK.");
                     }
                     double[] valueToDouble = value.ComponentValues;
-                    this.FormatSolution[PdfNames.C] = new PdfCosArray(valueToDouble);
+                    this.AnnotationDictionary[PdfNames.C] = new PdfCosArray(valueToDouble);
                 }
                 else
                 {
                     // Removing /C leaves the ellipse without a stroke.
-                    FormatSolution[PdfNames.C] = null;
+                    AnnotationDictionary[PdfNames.C] = null;
                 }
                 // Unlike InteriorColor, this rebuilds the appearance on every set, even when the
                 // value is unchanged.
-                AllocateReference();
+                UpdateAppearance();
             }
         }
 
@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // A missing /BS dictionary or /W entry means a width of 1.
                 double w = 1;
-                PdfCosDictionary bs = FormatSolution[PdfNames.BS] as PdfCosDictionary;
+                PdfCosDictionary bs = AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
                 if (bs != null)
                 {
                     w = bs.ToggleOptions("/W", 1);
@@ -177,17 +177,17 @@ namespace Mivoza.Pdf.Annotations
                 }
                 if (value != BorderWidth)
                 {
-                    PdfCosDictionary bs = FormatSolution[PdfNames.BS] as PdfCosDictionary;
+                    PdfCosDictionary bs = AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
                     if (bs == null)
                     {
                         bs = new PdfCosDictionary();
-                        FormatSolution[PdfNames.BS] = bs;
+                        AnnotationDictionary[PdfNames.BS] = bs;
                         // A new /BS dictionary gets /S set to the name /S, which is the solid
                         // border style.
                         bs[PdfNames.S] = PdfNames.S;
                     }
                     bs[PdfNames.W] = new PdfCosNumber(value);
-                    AllocateReference();
+                    UpdateAppearance();
                 }
             }
         }
@@ -204,7 +204,7 @@ namespace Mivoza.Pdf.Annotations
             set
             {
                 base.DisableComponent = value;
-                AllocateReference();
+                UpdateAppearance();
             }
         }
         
@@ -212,7 +212,7 @@ namespace Mivoza.Pdf.Annotations
         /// Rebuilds the /AP /N form XObject from the current rectangle, rotation, colors, width and
         /// opacity. It must run after any of these change.
         /// </summary>
-        internal override void AllocateReference()
+        internal override void UpdateAppearance()
         {
             int workingSafeEntry;
             PdfCosStream appearance = new PdfCosStream();
@@ -306,7 +306,7 @@ namespace Mivoza.Pdf.Annotations
             appearance[PdfNames.Filter] = PdfNames.FlateDecode;
             PdfCosDictionary appearanceHolder = new PdfCosDictionary();
             appearanceHolder[PdfNames.N] = appearance;
-            this.FormatSolution[PdfNames.AP] = appearanceHolder;
+            this.AnnotationDictionary[PdfNames.AP] = appearanceHolder;
             this.appearance = new PdfAnnotationAppearance(appearance);   
         }
     }

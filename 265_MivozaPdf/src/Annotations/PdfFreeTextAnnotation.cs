@@ -23,10 +23,10 @@ namespace Mivoza.Pdf.Annotations
         /// </summary>
         public PdfFreeTextAnnotation()
         {
-            base.FormatSolution[PdfNames.Subtype] = PdfNames.FreeText;
+            base.AnnotationDictionary[PdfNames.Subtype] = PdfNames.FreeText;
             // This DA is seeded first so that the TextColor getter, which the Font setter calls,
             // finds black text rather than null.
-            base.FormatSolution[PdfNames.DA] = new PdfCosString("/Courier 12 Tf 0 0 0 rg");
+            base.AnnotationDictionary[PdfNames.DA] = new PdfCosString("/Courier 12 Tf 0 0 0 rg");
             this.BorderColor = new PdfRgbColor(0, 0, 0);
             this.BorderWidth = 1;
             this.Font = new PdfStandardFont(PdfStandardFontFace.Courier, 12);
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Annotations
 
             // The font is recovered from the existing DA and resource dictionaries; the
             // constructor's defaults do not apply to annotations read from a file.
-            AddToolbar();
+            LoadFromDictionary();
         }
 
         /// <summary>
@@ -58,14 +58,14 @@ namespace Mivoza.Pdf.Annotations
                 {
                     if (value != null)
                     {
-                        base.FormatSolution[PdfNames.Contents] = new PdfCosString(value);
+                        base.AnnotationDictionary[PdfNames.Contents] = new PdfCosString(value);
                     }
                     else
                     {
-                        base.FormatSolution[PdfNames.Contents] = null;
+                        base.AnnotationDictionary[PdfNames.Contents] = null;
                     }
 
-                    AllocateReference();
+                    UpdateAppearance();
                 }
             }
         }
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 PdfColor interiorColor = null;
 
-                PdfCosArray colorArray = base.FormatSolution[PdfNames.C] as PdfCosArray;
+                PdfCosArray colorArray = base.AnnotationDictionary[PdfNames.C] as PdfCosArray;
                 if (colorArray != null)
                 {
                     double[] jsdParams = colorArray.UnregisterDirectory();
@@ -133,14 +133,14 @@ namespace Mivoza.Pdf.Annotations
 
                     double[] colorArgs = value.ComponentValues;
 
-                    base.FormatSolution[PdfNames.C] = new PdfCosArray(colorArgs);
+                    base.AnnotationDictionary[PdfNames.C] = new PdfCosArray(colorArgs);
                 }
                 else
                 {
-                    base.FormatSolution[PdfNames.C] = null;
+                    base.AnnotationDictionary[PdfNames.C] = null;
                 }
 
-                AllocateReference();
+                UpdateAppearance();
             }
         }
 
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 PdfColor borderColor = null;
 
-                PdfCosDictionary borderStyle = base.FormatSolution[PdfNames.BS] as PdfCosDictionary;
+                PdfCosDictionary borderStyle = base.AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
                 if (borderStyle != null)
                 {
                     PdfCosArray colorArray = borderStyle[PdfNames.BC] as PdfCosArray;
@@ -180,11 +180,11 @@ namespace Mivoza.Pdf.Annotations
 
             set
             {
-                PdfCosDictionary borderStyle = base.FormatSolution[PdfNames.BS] as PdfCosDictionary;
+                PdfCosDictionary borderStyle = base.AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
                 if (borderStyle == null)
                 {
                     borderStyle = new PdfCosDictionary();
-                    base.FormatSolution[PdfNames.BS] = borderStyle;
+                    base.AnnotationDictionary[PdfNames.BS] = borderStyle;
                     // A newly created border style gets style /S (solid).
                     borderStyle[PdfNames.S] = PdfNames.S;
                 }
@@ -211,7 +211,7 @@ namespace Mivoza.Pdf.Annotations
                     borderStyle[PdfNames.BC] = null;
                 }
 
-                AllocateReference();
+                UpdateAppearance();
             }
         }
 
@@ -224,7 +224,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 double borderWidth = 1;
 
-                PdfCosDictionary borderStyle = base.FormatSolution[PdfNames.BS] as PdfCosDictionary;
+                PdfCosDictionary borderStyle = base.AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
                 if (borderStyle != null)
                 {
                     // The width defaults to 1 both when there is no /BS dictionary and when /BS
@@ -247,17 +247,17 @@ namespace Mivoza.Pdf.Annotations
                 // Rebuilding the appearance is skipped when the width is unchanged.
                 if (value != BorderWidth)
                 {
-                    PdfCosDictionary borderStyle = base.FormatSolution[PdfNames.BS] as PdfCosDictionary;
+                    PdfCosDictionary borderStyle = base.AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
                     if (borderStyle == null)
                     {
                         borderStyle = new PdfCosDictionary();
-                        base.FormatSolution[PdfNames.BS] = borderStyle;
+                        base.AnnotationDictionary[PdfNames.BS] = borderStyle;
                         borderStyle[PdfNames.S] = PdfNames.S;
                     }
 
                     borderStyle[PdfNames.W] = new PdfCosNumber(value);
 
-                    AllocateReference();
+                    UpdateAppearance();
                 }
             }
         }
@@ -276,7 +276,7 @@ namespace Mivoza.Pdf.Annotations
                 // font change. In the constructor this is why DA is seeded before Font is set.
                 UpdateDefaultAppearance(font, TextColor);
 
-                AllocateReference();
+                UpdateAppearance();
             }
         }
 
@@ -289,7 +289,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 PdfColor textColor = null;
 
-                string daString = base.FormatSolution.BatchBuildIcon();
+                string daString = base.AnnotationDictionary.BatchBuildIcon();
                 if (daString != "")
                 {
                     String[] daStringComponenets = daString.Split(new char[] { ' ', '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
@@ -399,7 +399,7 @@ namespace Mivoza.Pdf.Annotations
 
                 UpdateDefaultAppearance(font, value);
 
-                AllocateReference();
+                UpdateAppearance();
             }
         }
 
@@ -417,18 +417,18 @@ namespace Mivoza.Pdf.Annotations
             {
                 base.DisableComponent = value;
 
-                AllocateReference();
+                UpdateAppearance();
             }
         }
 
-        internal override void AddToolbar()
+        internal override void LoadFromDictionary()
         {
-            base.AddToolbar();
+            base.LoadFromDictionary();
 
             string fontName = "";
             double fontSize = 0;
 
-            string daString = FormatSolution.BatchBuildIcon();
+            string daString = AnnotationDictionary.BatchBuildIcon();
             if (daString != "")
             {
                 // Splitting on '/' as well as space turns "/Courier 12 Tf" into "Courier", "12",
@@ -449,7 +449,7 @@ namespace Mivoza.Pdf.Annotations
 
             if (fontName != "")
             {
-                PdfCosDictionary fontDictionary = FormatSolution.ExtractProcess(fontName);
+                PdfCosDictionary fontDictionary = AnnotationDictionary.ExtractProcess(fontName);
                 if (fontDictionary != null)
                 {
                     this.font = PdfFont.ShowToolbox(fontDictionary);
@@ -467,15 +467,15 @@ namespace Mivoza.Pdf.Annotations
         {
             string daString = BuildDefaultAppearanceString(textFont, textColor);
 
-            FormatSolution[PdfNames.DA] = new PdfCosString(daString);
+            AnnotationDictionary[PdfNames.DA] = new PdfCosString(daString);
 
             if (textFont != null)
             {
-                PdfCosDictionary dr = FormatSolution[PdfNames.DR] as PdfCosDictionary;
+                PdfCosDictionary dr = AnnotationDictionary[PdfNames.DR] as PdfCosDictionary;
                 if (dr == null)
                 {
                     dr = new PdfCosDictionary();
-                    FormatSolution[PdfNames.DR] = dr;
+                    AnnotationDictionary[PdfNames.DR] = dr;
                 }
 
                 PdfCosDictionary fontDictionary = new PdfCosDictionary();
@@ -517,7 +517,7 @@ namespace Mivoza.Pdf.Annotations
             return fontString + colorString;
         }
 
-        internal override void AllocateReference()
+        internal override void UpdateAppearance()
         {
             // When this flag on the rectangle is set, no appearance is generated.
             if (base.DisableComponent.ExtractProcess)
@@ -612,11 +612,11 @@ namespace Mivoza.Pdf.Annotations
             }
 
             //appearance font resource
-            PdfCosDictionary drs = FormatSolution[PdfNames.DR] as PdfCosDictionary;
+            PdfCosDictionary drs = AnnotationDictionary[PdfNames.DR] as PdfCosDictionary;
             if (drs == null)
             {
                 drs = new PdfCosDictionary();
-                FormatSolution[PdfNames.DR] = drs;
+                AnnotationDictionary[PdfNames.DR] = drs;
             }
 
             PdfCosDictionary fontDictionaryForDr = new PdfCosDictionary();
@@ -625,7 +625,7 @@ namespace Mivoza.Pdf.Annotations
 
             //set /DA to our font
             string jsdDA = BuildDefaultAppearanceString(this.font, TextColor);
-            FormatSolution[PdfNames.DA] = new PdfCosString(jsdDA);
+            AnnotationDictionary[PdfNames.DA] = new PdfCosString(jsdDA);
 
             String text = Contents ?? "";
 

@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Annotations
         {
             
             
-            this.FormatSolution[PdfNames.Subtype] = PdfNames.Ink;
+            this.AnnotationDictionary[PdfNames.Subtype] = PdfNames.Ink;
             
             
             
@@ -39,11 +39,11 @@ namespace Mivoza.Pdf.Annotations
            
            
             
-            this.FormatSolution[PdfNames.InkList] = new PdfCosArray();
+            this.AnnotationDictionary[PdfNames.InkList] = new PdfCosArray();
             // The placeholder Rect and red color stay in place until Points or InkColor are set.
             // The Points setter replaces this Rect.
-            this.FormatSolution[PdfNames.Rect]    = new PdfCosArray(new double[] { 0, 0, 1, 1 });
-            this.FormatSolution[PdfNames.C]       = new PdfCosArray(new double[] { 1, 0, 0 });
+            this.AnnotationDictionary[PdfNames.Rect]    = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            this.AnnotationDictionary[PdfNames.C]       = new PdfCosArray(new double[] { 1, 0, 0 });
             
             
             
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Annotations
 
 
 
-                PdfCosArray inkList = this.FormatSolution[PdfNames.InkList] as PdfCosArray;
+                PdfCosArray inkList = this.AnnotationDictionary[PdfNames.InkList] as PdfCosArray;
 
                 if (inkList != null)
                 {
@@ -156,7 +156,7 @@ namespace Mivoza.Pdf.Annotations
                 if (value == null)
                 {
                     // Setting Points to null removes the ink list but leaves Rect unchanged.
-                    this.FormatSolution[PdfNames.InkList] = null;
+                    this.AnnotationDictionary[PdfNames.InkList] = null;
 
                     return;
                 }
@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Annotations
 
 
                 PdfCosArray inkList = new PdfCosArray();
-                this.FormatSolution[PdfNames.InkList] = inkList;
+                this.AnnotationDictionary[PdfNames.InkList] = inkList;
 
 
                 for (int i = 0; i < value.Length; i++)
@@ -257,10 +257,10 @@ namespace Mivoza.Pdf.Annotations
                     // The 25-unit margin on each side keeps strokes of any reasonable width inside
                     // the rectangle. For example, points spanning 100..300 by 200..250 give a Rect
                     // of 75,175,325,275.
-                    this.FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { minX - 25, minY - 25, maxX + 25, maxY + 25 });
+                    this.AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { minX - 25, minY - 25, maxX + 25, maxY + 25 });
                 }
 
-                this.AllocateReference();
+                this.UpdateAppearance();
 
             }
 
@@ -279,7 +279,7 @@ namespace Mivoza.Pdf.Annotations
             {
 
                 PdfColor color = null;
-                PdfCosArray colorArray = this.FormatSolution[PdfNames.C] as PdfCosArray;
+                PdfCosArray colorArray = this.AnnotationDictionary[PdfNames.C] as PdfCosArray;
 
                 if (colorArray != null)
                 {
@@ -350,16 +350,16 @@ namespace Mivoza.Pdf.Annotations
 
                     double[] components = value.ComponentValues;
 
-                    this.FormatSolution[PdfNames.C] = new PdfCosArray(components);
+                    this.AnnotationDictionary[PdfNames.C] = new PdfCosArray(components);
                 }
                 else
                 {
-                    this.FormatSolution[PdfNames.C] = null;
+                    this.AnnotationDictionary[PdfNames.C] = null;
                 }
 
 
 
-                this.AllocateReference();
+                this.UpdateAppearance();
 
             }
 
@@ -381,7 +381,7 @@ namespace Mivoza.Pdf.Annotations
 
 
 
-                PdfCosDictionary borderStyle = this.FormatSolution[PdfNames.BS] as PdfCosDictionary;
+                PdfCosDictionary borderStyle = this.AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
                 if (borderStyle != null)
                 {
 
@@ -419,13 +419,13 @@ namespace Mivoza.Pdf.Annotations
 
 
 
-                PdfCosDictionary borderStyle = this.FormatSolution[PdfNames.BS] as PdfCosDictionary;
+                PdfCosDictionary borderStyle = this.AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
                 if (borderStyle == null)
                 {
 
                     borderStyle = new PdfCosDictionary();
 
-                    this.FormatSolution[PdfNames.BS] = borderStyle;
+                    this.AnnotationDictionary[PdfNames.BS] = borderStyle;
 
                     // A new border style gets the S entry, giving a solid border.
                     borderStyle[PdfNames.S] = PdfNames.S;
@@ -437,7 +437,7 @@ namespace Mivoza.Pdf.Annotations
 
               
               
-                this.AllocateReference();
+                this.UpdateAppearance();
 
 
             }
@@ -483,7 +483,7 @@ namespace Mivoza.Pdf.Annotations
 
 
 
-            PdfCosArray inkList = this.FormatSolution[PdfNames.InkList] as PdfCosArray;
+            PdfCosArray inkList = this.AnnotationDictionary[PdfNames.InkList] as PdfCosArray;
 
             if (inkList != null)
             {
@@ -579,7 +579,7 @@ namespace Mivoza.Pdf.Annotations
             // replaced with the padded stroke bounds.
             if (hasPoints == true && ((rect.IsPointInRectangle(minX, minY) == false) || (rect.IsPointInRectangle(maxX, maxY) == false)))
             {
-                this.FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { minX - 25, minY - 25, maxX + 25, maxY + 25 });
+                this.AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { minX - 25, minY - 25, maxX + 25, maxY + 25 });
             }
 
 
@@ -599,7 +599,7 @@ namespace Mivoza.Pdf.Annotations
 
 
 
-        internal override void AllocateReference()
+        internal override void UpdateAppearance()
         {
 
             PdfCosStream appearanceStream = new PdfCosStream();
@@ -751,7 +751,7 @@ namespace Mivoza.Pdf.Annotations
 
 
 
-                PdfCosArray inkList = this.FormatSolution[PdfNames.InkList] as PdfCosArray;
+                PdfCosArray inkList = this.AnnotationDictionary[PdfNames.InkList] as PdfCosArray;
                 if (inkList != null)
                 {
                     for (int i = 0; i < inkList.Length; i++)
@@ -821,7 +821,7 @@ namespace Mivoza.Pdf.Annotations
 
             // Each rebuild replaces the whole appearance dictionary, so a hand-set appearance is
             // lost on the next change to points, color or width.
-            this.FormatSolution[PdfNames.AP] = appearanceDictionary;
+            this.AnnotationDictionary[PdfNames.AP] = appearanceDictionary;
 
             this.appearance = new PdfAnnotationAppearance(appearanceStream);
 

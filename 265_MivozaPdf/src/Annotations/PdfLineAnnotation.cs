@@ -39,13 +39,13 @@ namespace Mivoza.Pdf.Annotations {
         public PdfLineAnnotation() {
             // A new annotation starts as a red line from (0,0) to (1,1), with matching Rect and L
             // entries.
-            FormatSolution[PdfCos.PdfNames.Subtype] = PdfCos.PdfNames.Line;
-            FormatSolution[PdfCos.PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
-            FormatSolution[PdfCos.PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
-            FormatSolution[PdfCos.PdfNames.L] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            AnnotationDictionary[PdfCos.PdfNames.Subtype] = PdfCos.PdfNames.Line;
+            AnnotationDictionary[PdfCos.PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
+            AnnotationDictionary[PdfCos.PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            AnnotationDictionary[PdfCos.PdfNames.L] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
             annotationType = PdfAnnotationType.Line;
             // The appearance is built right away, so even a new annotation has an AP entry.
-            this.AllocateReference();
+            this.UpdateAppearance();
         }
 
         internal PdfLineAnnotation(PdfCosDictionary dictionary)
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.Annotations {
         public PdfColor InteriorColor {
             get {
                 PdfColor color = null;
-                PdfCosArray interiorArray = FormatSolution[PdfCos.PdfNames.IC] as PdfCosArray;
+                PdfCosArray interiorArray = AnnotationDictionary[PdfCos.PdfNames.IC] as PdfCosArray;
                 if (interiorArray != null) {
                     // The number of components decides the color space: 1 means gray, 3 means RGB
                     // and 4 means CMYK. Any other count returns null.
@@ -99,15 +99,15 @@ namespace Mivoza.Pdf.Annotations {
                             throw new ArgumentOutOfRangeException("InteriorColor", "InteriorColor must be Gray, RGB or CMYK.");
 
                         double[] colorValues = value.ComponentValues;
-                        FormatSolution[PdfCos.PdfNames.IC] = new PdfCosArray(colorValues);
+                        AnnotationDictionary[PdfCos.PdfNames.IC] = new PdfCosArray(colorValues);
                     }
                     else {
                         // Setting IC to null removes the interior color, and the appearance is
                         // then built without a fill.
-                        FormatSolution[PdfCos.PdfNames.IC] = null;
+                        AnnotationDictionary[PdfCos.PdfNames.IC] = null;
                     }
 
-                    AllocateReference();
+                    UpdateAppearance();
                 }
             }
         }
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.Annotations {
         public PdfColor LineColor {
             get {
                 PdfColor color = null;
-                PdfCosArray colorArray = FormatSolution[PdfCos.PdfNames.C] as PdfCosArray;
+                PdfCosArray colorArray = AnnotationDictionary[PdfCos.PdfNames.C] as PdfCosArray;
                 if (colorArray != null) {
                     // This uses the same component-count mapping as InteriorColor: 1 means gray, 3
                     // means RGB and 4 means CMYK, and any other count returns null.
@@ -152,13 +152,13 @@ namespace Mivoza.Pdf.Annotations {
                         throw new ArgumentOutOfRangeException("LineColor", "LineColor must be Gray, RGB or CMYK.");
 
                     double[] colorValues = value.ComponentValues;
-                    FormatSolution[PdfCos.PdfNames.C] = new PdfCosArray(colorValues);
+                    AnnotationDictionary[PdfCos.PdfNames.C] = new PdfCosArray(colorValues);
                 }
                 else {
-                    FormatSolution[PdfCos.PdfNames.C] = null;
+                    AnnotationDictionary[PdfCos.PdfNames.C] = null;
                 }
 
-                AllocateReference();
+                UpdateAppearance();
             }
         }
 
@@ -168,7 +168,7 @@ namespace Mivoza.Pdf.Annotations {
         public double LineWidth {
             get {
                 double borderWidth = 1.0;
-                PdfCosDictionary borderStyle = FormatSolution[PdfCos.PdfNames.BS] as PdfCosDictionary;
+                PdfCosDictionary borderStyle = AnnotationDictionary[PdfCos.PdfNames.BS] as PdfCosDictionary;
                 if (borderStyle != null) {
                     // When there is no BS dictionary or no /W entry, the width defaults to 1.0.
                     borderWidth = borderStyle.ToggleOptions("/W", 1.0);
@@ -182,10 +182,10 @@ namespace Mivoza.Pdf.Annotations {
 
                 // The rebuild and the Rect update run only when the width actually changes.
                 if (value != LineWidth) {
-                    PdfCosDictionary borderStyle = FormatSolution[PdfCos.PdfNames.BS] as PdfCosDictionary;
+                    PdfCosDictionary borderStyle = AnnotationDictionary[PdfCos.PdfNames.BS] as PdfCosDictionary;
                     if (borderStyle == null) {
                         borderStyle = new PdfCosDictionary();
-                        FormatSolution[PdfCos.PdfNames.BS] = borderStyle;
+                        AnnotationDictionary[PdfCos.PdfNames.BS] = borderStyle;
                         // A newly created BS dictionary receives a style entry as well as the
                         // width.
                         borderStyle[PdfCos.PdfNames.S] = PdfCos.PdfNames.S;
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.Annotations {
                     borderStyle[PdfCos.PdfNames.W] = new PdfCosNumber(value);
 
                     // Update rect
-                    PdfCosArray arrayRect = FormatSolution[PdfCos.PdfNames.L] as PdfCosArray;
+                    PdfCosArray arrayRect = AnnotationDictionary[PdfCos.PdfNames.L] as PdfCosArray;
                     if (arrayRect != null) {
                         if (arrayRect.Length == 4) {
                             double X0 = arrayRect.GetElementAsNumber(0);
@@ -206,11 +206,11 @@ namespace Mivoza.Pdf.Annotations {
                             // Rect is the bounding box of the endpoints, padded by five line
                             // widths on every side to leave room for the end symbols. For example,
                             // L = [10, 20, 110, 60] with width 2 gives Rect [0, 10, 120, 70].
-                            FormatSolution[PdfCos.PdfNames.Rect] = new PdfCosArray(new double[] { Math.Min(X0, X1) - 5.0 * lineWidth, Math.Min(Y0, Y1) - 5.0 * lineWidth, Math.Max(X0, X1) + 5.0 * lineWidth, Math.Max(Y0, Y1) + 5.0 * lineWidth });
+                            AnnotationDictionary[PdfCos.PdfNames.Rect] = new PdfCosArray(new double[] { Math.Min(X0, X1) - 5.0 * lineWidth, Math.Min(Y0, Y1) - 5.0 * lineWidth, Math.Max(X0, X1) + 5.0 * lineWidth, Math.Max(Y0, Y1) + 5.0 * lineWidth });
                         }
                     }
 
-                    this.AllocateReference();
+                    this.UpdateAppearance();
                 }
             }
         }
@@ -223,7 +223,7 @@ namespace Mivoza.Pdf.Annotations {
                 PdfLineEndSymbol symbol = PdfLineEndSymbol.None;
                 // A missing LE entry means both ends are None. A name that matches none of the
                 // four known values also reads as None.
-                PdfCosArray symbols = FormatSolution.AllocateReference("/LE", null);
+                PdfCosArray symbols = AnnotationDictionary.AllocateReference("/LE", null);
                 if (symbols != null) {
                     string symbolName = (symbols[0] as PdfCosName).Value;
                     if (symbolName == "/None") {
@@ -244,21 +244,21 @@ namespace Mivoza.Pdf.Annotations {
             }
             set {
                 if (value != StartLineSymbol) {
-                    PdfCosArray le = FormatSolution[PdfCos.PdfNames.LE] as PdfCosArray;
+                    PdfCosArray le = AnnotationDictionary[PdfCos.PdfNames.LE] as PdfCosArray;
                     if (le == null) {
                         // A new LE array is filled with two /None entries, so setting one end
                         // leaves the other end at None.
                         le = new PdfCosArray();
                         le.Add(new PdfCosName("/None"));
                         le.Add(new PdfCosName("/None"));
-                        FormatSolution[PdfCos.PdfNames.LE] = le;
+                        AnnotationDictionary[PdfCos.PdfNames.LE] = le;
                     }
 
                     // The stored name is "/" followed by the enum member name. The getter
                     // recognises only the four names it compares against, so the enum names must
                     // match them.
                     le[0] = new PdfCosName("/" + value.ToString());
-                    this.AllocateReference();
+                    this.UpdateAppearance();
                 }
             }
         }
@@ -269,7 +269,7 @@ namespace Mivoza.Pdf.Annotations {
         public PdfLineEndSymbol EndLineSymbol {
             get {
                 PdfLineEndSymbol symbol = PdfLineEndSymbol.None;
-                PdfCosArray symbols = FormatSolution.AllocateReference("/LE", null);
+                PdfCosArray symbols = AnnotationDictionary.AllocateReference("/LE", null);
                 if (symbols != null) {
                     string symbolName = (symbols[1] as PdfCosName).Value;
                     if (symbolName == "/None") {
@@ -290,17 +290,17 @@ namespace Mivoza.Pdf.Annotations {
             }
             set {
                 if (value != EndLineSymbol) {
-                    PdfCosArray le = FormatSolution[PdfCos.PdfNames.LE] as PdfCosArray;
+                    PdfCosArray le = AnnotationDictionary[PdfCos.PdfNames.LE] as PdfCosArray;
                     if (le == null) {
                         le = new PdfCosArray();
                         le.Add(new PdfCosName("/None"));
                         le.Add(new PdfCosName("/None"));
-                        FormatSolution[PdfCos.PdfNames.LE] = le;
+                        AnnotationDictionary[PdfCos.PdfNames.LE] = le;
                     }
 
                     // Index 1 of LE holds the end symbol, and index 0 holds the start symbol.
                     le[1] = new PdfCosName("/" + value.ToString());
-                    this.AllocateReference();
+                    this.UpdateAppearance();
                 }
             }
         }
@@ -330,7 +330,7 @@ namespace Mivoza.Pdf.Annotations {
         public PdfPoint StartPoint {
             get {
                 PdfPoint point = null;
-                PdfCosArray arrayRect = FormatSolution[PdfCos.PdfNames.L] as PdfCosArray;
+                PdfCosArray arrayRect = AnnotationDictionary[PdfCos.PdfNames.L] as PdfCosArray;
                 if (arrayRect != null) {
                     if (arrayRect.Length == 4) {
                         point = new PdfPoint();
@@ -353,7 +353,7 @@ namespace Mivoza.Pdf.Annotations {
                 if (value == null)
                     throw new ArgumentNullException("StartPoint");
 
-                PdfCosArray arrayRect = FormatSolution[PdfCos.PdfNames.L] as PdfCosArray;
+                PdfCosArray arrayRect = AnnotationDictionary[PdfCos.PdfNames.L] as PdfCosArray;
                 if (arrayRect == null || arrayRect.Length != 4) {
                     arrayRect = new PdfCosArray();
                     arrayRect.Add(new PdfCosNumber(0));
@@ -377,9 +377,9 @@ namespace Mivoza.Pdf.Annotations {
 
                 // Rect is recomputed with the same five-line-width padding used by the LineWidth
                 // setter, so all three setters keep Rect consistent with L.
-                FormatSolution[PdfCos.PdfNames.Rect] = new PdfCosArray(new double[] { Math.Min(value.X, X1) - 5.0 * lineWidth, Math.Min(value.Y, Y1) - 5.0 * lineWidth, Math.Max(value.X, X1) + 5.0 * lineWidth, Math.Max(value.Y, Y1) + 5.0 * lineWidth });
+                AnnotationDictionary[PdfCos.PdfNames.Rect] = new PdfCosArray(new double[] { Math.Min(value.X, X1) - 5.0 * lineWidth, Math.Min(value.Y, Y1) - 5.0 * lineWidth, Math.Max(value.X, X1) + 5.0 * lineWidth, Math.Max(value.Y, Y1) + 5.0 * lineWidth });
 
-                this.AllocateReference();
+                this.UpdateAppearance();
             }
         }
 
@@ -391,7 +391,7 @@ namespace Mivoza.Pdf.Annotations {
         public PdfPoint EndPoint {
             get {
                 PdfPoint point = null;
-                PdfCosArray arrayRect = FormatSolution[PdfCos.PdfNames.L] as PdfCosArray;
+                PdfCosArray arrayRect = AnnotationDictionary[PdfCos.PdfNames.L] as PdfCosArray;
                 if (arrayRect != null) {
                     if (arrayRect.Length == 4) {
                         point = new PdfPoint();
@@ -412,7 +412,7 @@ namespace Mivoza.Pdf.Annotations {
                 if (value == null)
                     throw new ArgumentNullException("EndPoint");
 
-                PdfCosArray arrayRect = FormatSolution[PdfCos.PdfNames.L] as PdfCosArray;
+                PdfCosArray arrayRect = AnnotationDictionary[PdfCos.PdfNames.L] as PdfCosArray;
                 if (arrayRect == null || arrayRect.Length != 4) {
                     arrayRect = new PdfCosArray();
                     arrayRect.Add(new PdfCosNumber(0));
@@ -435,9 +435,9 @@ namespace Mivoza.Pdf.Annotations {
 
                 // This uses the same padding rule as the StartPoint setter, with the new end point
                 // and the stored start point.
-                FormatSolution[PdfCos.PdfNames.Rect] = new PdfCosArray(new double[] { Math.Min(value.X, X0) - 5.0 * lineWidth, Math.Min(value.Y, Y0) - 5.0 * lineWidth, Math.Max(value.X, X0) + 5.0 * lineWidth, Math.Max(value.Y, Y0) + 5.0 * lineWidth });
+                AnnotationDictionary[PdfCos.PdfNames.Rect] = new PdfCosArray(new double[] { Math.Min(value.X, X0) - 5.0 * lineWidth, Math.Min(value.Y, Y0) - 5.0 * lineWidth, Math.Max(value.X, X0) + 5.0 * lineWidth, Math.Max(value.Y, Y0) + 5.0 * lineWidth });
 
-                this.AllocateReference();
+                this.UpdateAppearance();
             }
         }
 
@@ -446,7 +446,7 @@ namespace Mivoza.Pdf.Annotations {
         /// calls this after changing a value, so the stored appearance always matches the latest
         /// color, width, end symbols and points.
         /// </summary>
-        internal override void AllocateReference() {
+        internal override void UpdateAppearance() {
             // Creates appearance stream
             PdfCosStream stream = new PdfCosStream();
 
@@ -532,7 +532,7 @@ namespace Mivoza.Pdf.Annotations {
                 BookmarkHelper.WriteText(stream.InternalStream, "w\n");
             }
 
-            PdfCosArray arrayRect = FormatSolution[PdfCos.PdfNames.L] as PdfCosArray;
+            PdfCosArray arrayRect = AnnotationDictionary[PdfCos.PdfNames.L] as PdfCosArray;
             if (arrayRect != null) {
                 if (arrayRect.Length == 4) {
                     // The L entry holds the two endpoints as [x0, y0, x1, y1]. They are made
@@ -561,7 +561,7 @@ namespace Mivoza.Pdf.Annotations {
             // Create ap
             PdfCosDictionary ap = new PdfCosDictionary();
             ap[PdfCos.PdfNames.N] = stream;
-            FormatSolution[PdfCos.PdfNames.AP] = ap;
+            AnnotationDictionary[PdfCos.PdfNames.AP] = ap;
 
             // Clear cached reference
             this.appearance = new PdfAnnotationAppearance(stream);

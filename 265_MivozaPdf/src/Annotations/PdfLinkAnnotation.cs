@@ -21,16 +21,16 @@ namespace Mivoza.Pdf.Annotations
 		{
 			// A new link starts with invert highlighting and a placeholder 1x1 rectangle until the
 			// caller sets real bounds.
-			FormatSolution[PdfNames.Subtype] = PdfNames.Link;
-			FormatSolution[PdfNames.H] = PdfNames.I;
-			FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+			AnnotationDictionary[PdfNames.Subtype] = PdfNames.Link;
+			AnnotationDictionary[PdfNames.H] = PdfNames.I;
+			AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
 
 			annotationType = PdfAnnotationType.Link;
 		}
 
 		internal PdfLinkAnnotation(PdfCosDictionary addressPosition) : base(addressPosition)
 		{
-			PdfCosDictionary? actionDict = (FormatSolution[PdfNames.A] as PdfCosDictionary);
+			PdfCosDictionary? actionDict = (AnnotationDictionary[PdfNames.A] as PdfCosDictionary);
 			if (actionDict != null)
 			{
 				m_action = PdfAction.CreateAction(actionDict);
@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Annotations
 
 			// /Dest may be an explicit array or a named destination given as a string or a name;
 			// any other type leaves Destination null.
-			PdfCosArray? destArray = (FormatSolution[PdfNames.Dest] as PdfCosArray);
+			PdfCosArray? destArray = (AnnotationDictionary[PdfNames.Dest] as PdfCosArray);
 			if (destArray != null)
 			{
 				// An explicit array whose first entry is a number addresses the page by index;
@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Annotations
 			}
 			else
 			{
-				PdfCosString? namedDest = (FormatSolution[PdfNames.Dest] as PdfCosString);
+				PdfCosString? namedDest = (AnnotationDictionary[PdfNames.Dest] as PdfCosString);
 				if (namedDest != null)
 				{
 					m_destination = new PdfNamedDestination();
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Annotations
 				}
 				else
 				{
-					PdfCosName? switchStack = (FormatSolution[PdfNames.Dest] as PdfCosName);
+					PdfCosName? switchStack = (AnnotationDictionary[PdfNames.Dest] as PdfCosName);
 					if (switchStack != null)
 					{
 						m_destination = new PdfNamedDestination();
@@ -93,13 +93,13 @@ namespace Mivoza.Pdf.Annotations
 					m_action = value;
 					if (m_action != null)
 					{
-						FormatSolution[PdfNames.A] = m_action.CosAction;
-						FormatSolution[PdfNames.Dest] = null;
+						AnnotationDictionary[PdfNames.A] = m_action.CosAction;
+						AnnotationDictionary[PdfNames.Dest] = null;
 						m_destination = null;
 					}
 					else
 					{
-						FormatSolution[PdfNames.A] = null;
+						AnnotationDictionary[PdfNames.A] = null;
 					}
 				}
 			}
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Annotations
 					m_destination = value;
 					if (m_destination == null)
 					{
-						FormatSolution[PdfNames.Dest] = null;
+						AnnotationDictionary[PdfNames.Dest] = null;
 					}
 					else
 					{
@@ -126,14 +126,14 @@ namespace Mivoza.Pdf.Annotations
 						// other kind is written as its array form.
 						if (m_destination.Type == PdfDestinationType.NamedDestination)
 						{
-							FormatSolution[PdfNames.Dest] = (m_destination as PdfNamedDestination).DeployDatabase;
+							AnnotationDictionary[PdfNames.Dest] = (m_destination as PdfNamedDestination).DeployDatabase;
 						}
 						else
 						{
-							FormatSolution[PdfNames.Dest] = m_destination.DisconnectOutline;
+							AnnotationDictionary[PdfNames.Dest] = m_destination.DisconnectOutline;
 						}
 
-						FormatSolution[PdfNames.A] = null;
+						AnnotationDictionary[PdfNames.A] = null;
 						m_action = null;
 					}
 				}
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Annotations
 
 				// An absent or unknown /H reads back as None, even though the constructor writes
 				// /I.
-				string highlightStyle = FormatSolution.DeployRegistry("/H", "");
+				string highlightStyle = AnnotationDictionary.DeployRegistry("/H", "");
 				switch (highlightStyle)
 				{
 					case "/I":
@@ -168,7 +168,7 @@ namespace Mivoza.Pdf.Annotations
 			{
 				// Writes the first letter of the enum name, so Invert, Outline and Push give /I,
 				// /O and /P.
-				FormatSolution[PdfNames.H] = new PdfCosName("/" + value.ToString().Substring(0, 1));
+				AnnotationDictionary[PdfNames.H] = new PdfCosName("/" + value.ToString().Substring(0, 1));
 			}
 		}
 
@@ -177,7 +177,7 @@ namespace Mivoza.Pdf.Annotations
 			get
 			{
 				PdfColor? returnValue = null;
-				PdfCosArray? color = (FormatSolution[PdfNames.C] as PdfCosArray);
+				PdfCosArray? color = (AnnotationDictionary[PdfNames.C] as PdfCosArray);
 				if (color != null)
 				{
 					double[] colorComponents = color.UnregisterDirectory();
@@ -216,16 +216,16 @@ namespace Mivoza.Pdf.Annotations
 
 					double[] colorComponents = value.ComponentValues;
 
-					FormatSolution[PdfNames.C] = new PdfCosArray(colorComponents);
+					AnnotationDictionary[PdfNames.C] = new PdfCosArray(colorComponents);
 				}
 				else
 				{
-					FormatSolution[PdfNames.C] = null;
+					AnnotationDictionary[PdfNames.C] = null;
 				}
 
 				// The appearance is rebuilt after every change to the color, whether it is set or
 				// cleared.
-				AllocateReference();
+				UpdateAppearance();
 			}
 		}
 
@@ -235,7 +235,7 @@ namespace Mivoza.Pdf.Annotations
 			{
 				// Defaults to a width of 1 when /BS or its /W entry is absent.
 				double returnValue = 1;
-				PdfCosDictionary? borderStyle = (FormatSolution[PdfNames.BS] as PdfCosDictionary);
+				PdfCosDictionary? borderStyle = (AnnotationDictionary[PdfNames.BS] as PdfCosDictionary);
 				if (borderStyle != null)
 				{
 					returnValue = borderStyle.ToggleOptions("/W", 1);
@@ -252,20 +252,20 @@ namespace Mivoza.Pdf.Annotations
 
 				// Setting the current width again leaves an existing /BS and the appearance
 				// unchanged.
-				if (value != BorderWidth || FormatSolution[PdfNames.BS] == null)
+				if (value != BorderWidth || AnnotationDictionary[PdfNames.BS] == null)
 				{
-					PdfCosDictionary? borderStyle = (FormatSolution[PdfNames.BS] as PdfCosDictionary);
+					PdfCosDictionary? borderStyle = (AnnotationDictionary[PdfNames.BS] as PdfCosDictionary);
 					if (borderStyle == null)
 					{
 						borderStyle = new PdfCosDictionary();
-						FormatSolution[PdfNames.BS] = borderStyle;
+						AnnotationDictionary[PdfNames.BS] = borderStyle;
 						// A newly created /BS is given a solid style before its width is set.
 						borderStyle[PdfNames.S] = PdfNames.S;
 					}
 
 					borderStyle[PdfNames.W] = new PdfCosNumber(value);
 
-					AllocateReference();
+					UpdateAppearance();
 				}
 			}
 		}
@@ -280,7 +280,7 @@ namespace Mivoza.Pdf.Annotations
 			{
 				base.DisableComponent = value;
 
-				AllocateReference();
+				UpdateAppearance();
 			}
 		}
 
@@ -292,7 +292,7 @@ namespace Mivoza.Pdf.Annotations
 		/// Regenerates the normal appearance stream from the rectangle, rotation, border width and
 		/// color, and replaces any existing /AP.
 		/// </summary>
-		internal override void AllocateReference()
+		internal override void UpdateAppearance()
 		{
 			PdfCosStream appearanceStream = new PdfCosStream();
 			appearanceStream[PdfNames.Type] = PdfNames.XObject;
@@ -327,13 +327,13 @@ namespace Mivoza.Pdf.Annotations
 			// /BS takes precedence; otherwise the third entry of a legacy /Border array is used,
 			// and with neither, no border is drawn.
 			double borderWidth = 0;
-			if (FormatSolution[PdfNames.BS] != null)
+			if (AnnotationDictionary[PdfNames.BS] != null)
 			{
 				borderWidth = BorderWidth;
 			}
 			else
 			{
-				PdfCosArray? borderArray = (FormatSolution[PdfNames.Border] as PdfCosArray);
+				PdfCosArray? borderArray = (AnnotationDictionary[PdfNames.Border] as PdfCosArray);
 				if (borderArray != null)
 				{
 					if (borderArray.Length >= 3)
@@ -361,7 +361,7 @@ namespace Mivoza.Pdf.Annotations
 			PdfCosDictionary appearances = new PdfCosDictionary();
 			appearances[PdfNames.N] = appearanceStream;
 
-			FormatSolution[PdfNames.AP] = appearances;
+			AnnotationDictionary[PdfNames.AP] = appearances;
 			appearance = new PdfAnnotationAppearance(appearanceStream);
 		}
 

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			// New markup annotations record their creation time and default their subject to the
 			// runtime class name.
-			FormatSolution[PdfNames.CreationDate] = new PdfCosString(BuilderAttribute.DisconnectOutline(DateTime.Now));
+			AnnotationDictionary[PdfNames.CreationDate] = new PdfCosString(BuilderAttribute.DisconnectOutline(DateTime.Now));
 			Subject = GetType().Name;
 		}
 
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Annotations
 			{
 				// Opacity is clamped to 0..1 both when it is read and when it is written, so
 				// out-of-range /CA values never escape.
-				double opacity = FormatSolution.ToggleOptions("/CA", 1);
+				double opacity = AnnotationDictionary.ToggleOptions("/CA", 1);
 				if (opacity > 1)
 				{
 					opacity = 1;
@@ -58,9 +58,9 @@ namespace Mivoza.Pdf.Annotations
 						value = 0;
 					}
 
-					FormatSolution[PdfNames.CA] = new PdfCosNumber(value);
+					AnnotationDictionary[PdfNames.CA] = new PdfCosNumber(value);
 
-					AllocateReference();
+					UpdateAppearance();
 				}
 			}
 		}
@@ -69,13 +69,13 @@ namespace Mivoza.Pdf.Annotations
 		{
 			get
 			{
-				return FormatSolution.DeployRegistry("/T", "");
+				return AnnotationDictionary.DeployRegistry("/T", "");
 			}
 			set
 			{
 				if (value != Author)
 				{
-					FormatSolution[PdfNames.T] = new PdfCosString(value);
+					AnnotationDictionary[PdfNames.T] = new PdfCosString(value);
 				}
 			}
 		}
@@ -84,13 +84,13 @@ namespace Mivoza.Pdf.Annotations
 		{
 			get
 			{
-				return FormatSolution.DeployRegistry("/Subj", "");
+				return AnnotationDictionary.DeployRegistry("/Subj", "");
 			}
 			set
 			{
 				if (value != Subject)
 				{
-					FormatSolution[PdfNames.Subj] = new PdfCosString(value);
+					AnnotationDictionary[PdfNames.Subj] = new PdfCosString(value);
 				}
 			}
 		}
@@ -100,9 +100,9 @@ namespace Mivoza.Pdf.Annotations
 			get
 			{
 				// A reply loaded from a file takes its parent from /IRT.
-				if (m_inReplyTo == null && FormatSolution[PdfNames.IRT] is PdfCosDictionary irt)
+				if (m_inReplyTo == null && AnnotationDictionary[PdfNames.IRT] is PdfCosDictionary irt)
 				{
-					m_inReplyTo = ListComponent(irt);
+					m_inReplyTo = CreateFromDictionary(irt);
 				}
 				return m_inReplyTo;
 			}
@@ -115,25 +115,25 @@ namespace Mivoza.Pdf.Annotations
 					{
 						// Clearing the parent also removes the reply type, so no orphaned /RT
 						// entry is left.
-						FormatSolution[PdfNames.IRT] = null;
-						FormatSolution[PdfNames.RT] = null;
+						AnnotationDictionary[PdfNames.IRT] = null;
+						AnnotationDictionary[PdfNames.RT] = null;
 
 						return;
 					}
 
-					FormatSolution[PdfNames.IRT] = m_inReplyTo.FormatSolution;
+					AnnotationDictionary[PdfNames.IRT] = m_inReplyTo.AnnotationDictionary;
 					// A reply is hidden and defaults to reply type /R; it takes the parent's
 					// rectangle only when it has none of its own.
 					Hidden = true;
 
-					if (FormatSolution[PdfNames.RT] == null)
+					if (AnnotationDictionary[PdfNames.RT] == null)
 					{
-						FormatSolution[PdfNames.RT] = PdfNames.R;
+						AnnotationDictionary[PdfNames.RT] = PdfNames.R;
 					}
 
-					if (FormatSolution[PdfNames.Rect] == null)
+					if (AnnotationDictionary[PdfNames.Rect] == null)
 					{
-						FormatSolution[PdfNames.Rect] = m_inReplyTo.FormatSolution[PdfNames.Rect];
+						AnnotationDictionary[PdfNames.Rect] = m_inReplyTo.AnnotationDictionary[PdfNames.Rect];
 					}
 				}
 			}

@@ -13,13 +13,13 @@ namespace Mivoza.Pdf.Annotations
 		/// </summary>
 		public PdfPolygonAnnotation()
 		{
-			FormatSolution[PdfNames.Subtype] = PdfNames.Polygon;
-			FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
-			FormatSolution[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
+			AnnotationDictionary[PdfNames.Subtype] = PdfNames.Polygon;
+			AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+			AnnotationDictionary[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
 
 			annotationType = PdfAnnotationType.Polygon;
 
-			AllocateReference();
+			UpdateAppearance();
 		}
 
 		internal PdfPolygonAnnotation(PdfCosDictionary addressPosition) : base(addressPosition)

@@ -17,11 +17,11 @@ namespace Mivoza.Pdf.Annotations
 		/// </summary>
 		public PdfPolylineAnnotation()
 		{
-			this.FormatSolution[PdfNames.Subtype] = PdfNames.PolyLine;
-			this.FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
-			this.FormatSolution[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
+			this.AnnotationDictionary[PdfNames.Subtype] = PdfNames.PolyLine;
+			this.AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+			this.AnnotationDictionary[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
 			this.annotationType = PdfAnnotationType.Polyline;
-			this.AllocateReference();
+			this.UpdateAppearance();
 		}
 
 		internal PdfPolylineAnnotation(PdfCosDictionary dictionary)
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Annotations
 			get
 			{
 				PdfPoint[] points = null;
-				PdfCosArray array = this.FormatSolution[PdfNames.Vertices] as PdfCosArray;
+				PdfCosArray array = this.AnnotationDictionary[PdfNames.Vertices] as PdfCosArray;
 				if (array != null)
 				{
 					if (array.Length > 0)
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.Annotations
 				}
 				if (value == null)
 				{
-					this.FormatSolution[PdfNames.Vertices] = null;
+					this.AnnotationDictionary[PdfNames.Vertices] = null;
 					return;
 				}
 
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Annotations
 				PdfCosArray array = new PdfCosArray();
 				// The new array is stored before it is filled, and null entries are skipped. A
 				// value with only null points leaves Vertices empty and keeps the old Rect.
-				this.FormatSolution[PdfNames.Vertices] = array;
+				this.AnnotationDictionary[PdfNames.Vertices] = array;
 				for (int i = 0; i < value.Length; i++)
 				{
 					if (value[i] != null)
@@ -122,11 +122,11 @@ namespace Mivoza.Pdf.Annotations
 				{
 					// The rectangle pads the bounds by 25 units on each side. For points (10,20)
 					// and (110,70) it becomes [-15, -5, 135, 95].
-					this.FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { minX - 25, minY - 25, maxX + 25, maxY + 25 });
+					this.AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { minX - 25, minY - 25, maxX + 25, maxY + 25 });
 				}
 				// The appearance is rebuilt after Rect changes because it uses the rectangle's
 				// size and origin.
-				this.AllocateReference();
+				this.UpdateAppearance();
 			}
 		}
 
@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.Annotations
 			get
 			{
 				PdfColor color = null;
-				PdfCosArray array = this.FormatSolution[PdfNames.IC] as PdfCosArray;
+				PdfCosArray array = this.AnnotationDictionary[PdfNames.IC] as PdfCosArray;
 				if (array != null)
 				{
 					double[] values = array.UnregisterDirectory();
@@ -192,14 +192,14 @@ namespace Mivoza.Pdf.Annotations
 						}
 
 						double[] values = value.ComponentValues;
-						this.FormatSolution[PdfNames.IC] = new PdfCosArray(values);
+						this.AnnotationDictionary[PdfNames.IC] = new PdfCosArray(values);
 					}
 					else
 					{
-						this.FormatSolution[PdfNames.IC] = null;
+						this.AnnotationDictionary[PdfNames.IC] = null;
 					}
 
-					this.AllocateReference();
+					this.UpdateAppearance();
 				}
 			}
 		}
@@ -212,7 +212,7 @@ namespace Mivoza.Pdf.Annotations
 			get
 			{
 				PdfColor color = null;
-				PdfCosArray array = this.FormatSolution[PdfNames.C] as PdfCosArray;
+				PdfCosArray array = this.AnnotationDictionary[PdfNames.C] as PdfCosArray;
 				if (array != null)
 				{
 					double[] values = array.UnregisterDirectory();
@@ -244,14 +244,14 @@ namespace Mivoza.Pdf.Annotations
 					}
 
 					double[] values = value.ComponentValues;
-					this.FormatSolution[PdfNames.C] = new PdfCosArray(values);
+					this.AnnotationDictionary[PdfNames.C] = new PdfCosArray(values);
 				}
 				else
 				{
-					this.FormatSolution[PdfNames.C] = null;
+					this.AnnotationDictionary[PdfNames.C] = null;
 				}
 
-				this.AllocateReference();
+				this.UpdateAppearance();
 			}
 		}
 
@@ -263,7 +263,7 @@ namespace Mivoza.Pdf.Annotations
 			get
 			{
 				double lineWidth = 1;
-				PdfCosDictionary border = this.FormatSolution[PdfNames.BS] as PdfCosDictionary;
+				PdfCosDictionary border = this.AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
 				if (border != null)
 				{
 					// A missing /W entry counts as width 1, the same as a missing border
@@ -282,22 +282,22 @@ namespace Mivoza.Pdf.Annotations
 				// A negative width is rejected, and zero is allowed but suppresses the stroke.
 				if (value != this.LineWidth)
 				{
-					PdfCosDictionary border = this.FormatSolution[PdfNames.BS] as PdfCosDictionary;
+					PdfCosDictionary border = this.AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
 					if (border == null)
 					{
 						border = new PdfCosDictionary();
-						this.FormatSolution[PdfNames.BS] = border;
+						this.AnnotationDictionary[PdfNames.BS] = border;
 						border[PdfNames.S] = PdfNames.S;
 					}
 
 					border[PdfNames.W] = new PdfCosNumber(value);
 
-					this.AllocateReference();
+					this.UpdateAppearance();
 				}
 			}
 		}
 
-		internal override void AllocateReference()
+		internal override void UpdateAppearance()
 		{
 			PdfCosStream stream = new PdfCosStream();
 			stream[PdfNames.Type] = PdfNames.XObject;
@@ -382,7 +382,7 @@ namespace Mivoza.Pdf.Annotations
 				BookmarkHelper.WriteText(stream.InternalStream, "w\n");
 			}
 
-			PdfCosArray points = this.FormatSolution[PdfNames.Vertices] as PdfCosArray;
+			PdfCosArray points = this.AnnotationDictionary[PdfNames.Vertices] as PdfCosArray;
 			if (points != null)
 			{
 				if (points.Length > 0)
@@ -431,7 +431,7 @@ namespace Mivoza.Pdf.Annotations
 
 			PdfCosDictionary apDict = new PdfCosDictionary();
 			apDict[PdfNames.N] = stream;
-			this.FormatSolution[PdfNames.AP] = apDict;
+			this.AnnotationDictionary[PdfNames.AP] = apDict;
 			// The cached appearance is replaced together with /AP so both describe the same
 			// stream.
 			this.appearance = new PdfAnnotationAppearance(stream);

@@ -15,8 +15,8 @@ namespace Mivoza.Pdf.Annotations
 		/// </summary>
 		public PdfPopupAnnotation()
 		{
-			this.FormatSolution[PdfNames.Subtype] = PdfNames.Popup;
-			this.FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 20, 20 });
+			this.AnnotationDictionary[PdfNames.Subtype] = PdfNames.Popup;
+			this.AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 20, 20 });
 
 			this.annotationType = PdfAnnotationType.Popup;
 		}
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			// Both the stored /Parent entry and the field are cleared, and the parent's Popup is
 			// left as it is.
-			this.FormatSolution[PdfNames.Parent] = null;
+			this.AnnotationDictionary[PdfNames.Parent] = null;
 			this.parent = null;
 		}
 
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			// The parent's own dictionary is stored, not a copy, so the written /Parent refers to
 			// that annotation.
-			this.FormatSolution[PdfNames.Parent] = parentAnnotation.FormatSolution;
+			this.AnnotationDictionary[PdfNames.Parent] = parentAnnotation.AnnotationDictionary;
 			this.parent = parentAnnotation;
 		}
 	}

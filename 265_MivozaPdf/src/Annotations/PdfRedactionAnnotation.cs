@@ -25,14 +25,14 @@ namespace Mivoza.Pdf.Annotations {
 		public PdfRedactionAnnotation() {
 			// Defaults give a 1x1 rectangle with black border and interior, so the appearance can
 			// be built at once even before the caller sets anything.
-			FormatSolution[PdfNames.Subtype] = PdfNames.Redact;
-			FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { 0.0, 0.0, 1.0, 1.0 });
-			FormatSolution[PdfNames.C] = new PdfCosArray(new double[] { 0.0, 0.0, 0.0 });
-			FormatSolution[PdfNames.IC] = new PdfCosArray(new double[] { 0.0, 0.0, 0.0 });
+			AnnotationDictionary[PdfNames.Subtype] = PdfNames.Redact;
+			AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0.0, 0.0, 1.0, 1.0 });
+			AnnotationDictionary[PdfNames.C] = new PdfCosArray(new double[] { 0.0, 0.0, 0.0 });
+			AnnotationDictionary[PdfNames.IC] = new PdfCosArray(new double[] { 0.0, 0.0, 0.0 });
 			annotationType = PdfAnnotationType.Redaction;
 			// Builds the appearance immediately so a new annotation always carries an AP
 			// dictionary.
-			AllocateReference();
+			UpdateAppearance();
 		}
 
 		/// <summary>
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Annotations {
 		public PdfRgbColor OverlayInteriorColor {
 			get {
 				PdfRgbColor interiorColor = null;
-				PdfCosArray interiorColorArray = FormatSolution[PdfNames.IC] as PdfCosArray;
+				PdfCosArray interiorColorArray = AnnotationDictionary[PdfNames.IC] as PdfCosArray;
 				if (interiorColorArray != null) {
 					double[] interiorColors = interiorColorArray.UnregisterDirectory();
 					int length = interiorColors.Length;
@@ -79,13 +79,13 @@ namespace Mivoza.Pdf.Annotations {
 				if (OverlayInteriorColor != value) {
 					if (value != null) {
 						double[] interiorColors = value.ComponentValues;
-						FormatSolution[PdfNames.IC] = new PdfCosArray(interiorColors);
+						AnnotationDictionary[PdfNames.IC] = new PdfCosArray(interiorColors);
 					}
 					else {
-						FormatSolution[PdfNames.IC] = null;
+						AnnotationDictionary[PdfNames.IC] = null;
 					}
 					// The rollover and down appearances depend on IC, so they are regenerated.
-					AllocateReference();
+					UpdateAppearance();
 				}
 			}
 		}
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Annotations {
 		public PdfColor BorderColor {
 			get {
 				PdfColor borderColor = null;
-				PdfCosArray color = FormatSolution[PdfNames.C] as PdfCosArray;
+				PdfCosArray color = AnnotationDictionary[PdfNames.C] as PdfCosArray;
 				if (color != null) {
 					double[] borderColors = color.UnregisterDirectory();
 					// Component count selects the colour space: 1 gray, 3 RGB, 4 CMYK; any other
@@ -123,12 +123,12 @@ namespace Mivoza.Pdf.Annotations {
 						throw new ArgumentOutOfRangeException("BorderColor", "BorderColor must be Gray, RGB or CMYK.");
 					}
 					double[] color = value.ComponentValues;
-					FormatSolution[PdfNames.C] = new PdfCosArray(color);
+					AnnotationDictionary[PdfNames.C] = new PdfCosArray(color);
 				}
 				else {
-					FormatSolution[PdfNames.C] = null;
+					AnnotationDictionary[PdfNames.C] = null;
 				}
-				AllocateReference();
+				UpdateAppearance();
 			}
 		}
 
@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Annotations {
 			get {
 				// An absent BS dictionary or W entry reads as width 1.
 				double borderWidth = 1.0;
-				PdfCosDictionary borderStyle = FormatSolution[PdfNames.BS] as PdfCosDictionary;
+				PdfCosDictionary borderStyle = AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
 				if (borderStyle != null) {
 					borderWidth = borderStyle.ToggleOptions("/W", 1.0);
 				}
@@ -152,15 +152,15 @@ namespace Mivoza.Pdf.Annotations {
 					throw new ArgumentOutOfRangeException("BorderWidth");
 				}
 				if (value != BorderWidth) {
-					PdfCosDictionary borderStyle = FormatSolution[PdfNames.BS] as PdfCosDictionary;
+					PdfCosDictionary borderStyle = AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
 					if (borderStyle == null) {
 						borderStyle = new PdfCosDictionary();
-						FormatSolution[PdfNames.BS] = borderStyle;
+						AnnotationDictionary[PdfNames.BS] = borderStyle;
 						// A fresh BS dictionary gets its S entry before the width is stored.
 						borderStyle[PdfNames.S] = PdfNames.S;
 					}
 					borderStyle[PdfNames.W] = new PdfCosNumber(value);
-					AllocateReference();
+					UpdateAppearance();
 				}
 			}
 		}
@@ -176,10 +176,10 @@ namespace Mivoza.Pdf.Annotations {
 				// RO holds the form's stream, so null removes the entry. The appearance is not
 				// regenerated here; it picks up the change on the next rebuild.
 				if (overlayAppearance != null) {
-					FormatSolution[PdfNames.RO] = overlayAppearance.ContentStreamContainer;
+					AnnotationDictionary[PdfNames.RO] = overlayAppearance.ContentStreamContainer;
 				}
 				else {
-					FormatSolution[PdfNames.RO] = null;
+					AnnotationDictionary[PdfNames.RO] = null;
 				}
 			}
 		}
@@ -192,7 +192,7 @@ namespace Mivoza.Pdf.Annotations {
 			// the new size.
 			set {
 				base.DisableComponent = value;
-				AllocateReference();
+				UpdateAppearance();
 			}
 		}
 
@@ -200,7 +200,7 @@ namespace Mivoza.Pdf.Annotations {
 		/// Rebuilds the normal, rollover and down appearances from the current properties; it runs
 		/// on every setter, so it must not depend on the previous AP.
 		/// </summary>
-		internal override void AllocateReference() {
+		internal override void UpdateAppearance() {
 			PdfCosStream normalAppearanceStream = new PdfCosStream();
 			normalAppearanceStream[PdfNames.Type] = PdfNames.XObject;
 			normalAppearanceStream[PdfNames.Subtype] = PdfNames.Form;
@@ -282,7 +282,7 @@ namespace Mivoza.Pdf.Annotations {
 			applicationDictionary[PdfNames.R] = rolloverAppearanceStream;
 			// One stream is shared for rollover and down, so they always look the same.
 			applicationDictionary[PdfNames.D] = rolloverAppearanceStream;
-			FormatSolution[PdfNames.AP] = applicationDictionary;
+			AnnotationDictionary[PdfNames.AP] = applicationDictionary;
 
 			appearance = new PdfAnnotationAppearance(normalAppearanceStream);
 		}

@@ -30,14 +30,14 @@ namespace Mivoza.Pdf.Annotations {
 		/// FlashPayload and FlashFile.
 		///</summary>
 		public PdfRichMediaAnnotation() {
-			FormatSolution[PdfNames.Subtype] = PdfNames.RichMedia;
+			AnnotationDictionary[PdfNames.Subtype] = PdfNames.RichMedia;
 			annotationType = PdfAnnotationType.RichMedia;
 			richMediaContent = new PdfRichMediaContent();
 			// The content and settings dictionaries are stored directly in the annotation, so
 			// later changes to these objects show up in it.
-			FormatSolution[PdfNames.RichMediaContent] = richMediaContent.ExtractProcess;
+			AnnotationDictionary[PdfNames.RichMediaContent] = richMediaContent.CosDictionary;
 			settings = new PdfRichMediaSettings();
-			FormatSolution[PdfNames.RichMediaSettings] = settings.ExtractProcess;
+			AnnotationDictionary[PdfNames.RichMediaSettings] = settings.CosDictionary;
 		}
 
 		/// <summary>
@@ -49,23 +49,23 @@ namespace Mivoza.Pdf.Annotations {
 			annotationType = PdfAnnotationType.RichMedia;
 
 			// read out RichMediaSettings from annotation dictionary
-			PdfCosDictionary richMediaSettings = FormatSolution[PdfNames.RichMediaSettings] as PdfCosDictionary;
+			PdfCosDictionary richMediaSettings = AnnotationDictionary[PdfNames.RichMediaSettings] as PdfCosDictionary;
 			if (richMediaSettings != null) {
 				settings = new PdfRichMediaSettings(richMediaSettings);
 			}
 			else {
 				settings = new PdfRichMediaSettings();
-				FormatSolution[PdfNames.RichMediaSettings] = settings.ExtractProcess;
+				AnnotationDictionary[PdfNames.RichMediaSettings] = settings.CosDictionary;
 			}
 
 			// read out RichMediaContent from annotation dictionary
-			PdfCosDictionary richMediaContainer = FormatSolution[PdfNames.RichMediaContent] as PdfCosDictionary;
+			PdfCosDictionary richMediaContainer = AnnotationDictionary[PdfNames.RichMediaContent] as PdfCosDictionary;
 			if (richMediaContainer != null) {
 				richMediaContent = new PdfRichMediaContent(richMediaContainer);
 			}
 
 			// read out MK dictionary from annotation dictionary
-			PdfCosDictionary mk = FormatSolution[PdfNames.MK] as PdfCosDictionary;
+			PdfCosDictionary mk = AnnotationDictionary[PdfNames.MK] as PdfCosDictionary;
 			if (mk != null) {
 				PdfCosStream placeholderElement = mk[PdfNames.I] as PdfCosStream;
 				if (placeholderElement != null) {
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Annotations {
 			// Assigning null also removes the RichMediaSettings entry.
 			internal set {
 				settings = value;
-				FormatSolution[PdfNames.RichMediaSettings] = settings != null ? settings.ExtractProcess : null;
+				AnnotationDictionary[PdfNames.RichMediaSettings] = settings != null ? settings.CosDictionary : null;
 			}
 		}
 
@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Annotations {
 
 				if (richMediaContent == null) {
 					richMediaContent = new PdfRichMediaContent();
-					FormatSolution[PdfNames.RichMediaContent] = richMediaContent.ExtractProcess;
+					AnnotationDictionary[PdfNames.RichMediaContent] = richMediaContent.CosDictionary;
 				}
 
 				// Always writes the first asset under the fixed name FlashData; any other assets
@@ -209,7 +209,7 @@ namespace Mivoza.Pdf.Annotations {
 			set {
 				if (settings == null) {
 					settings = new PdfRichMediaSettings();
-					FormatSolution[PdfNames.RichMediaSettings] = settings.ExtractProcess;
+					AnnotationDictionary[PdfNames.RichMediaSettings] = settings.CosDictionary;
 				}
 				settings.MediaActivation.ActivationCondition = value;
 			}
@@ -230,7 +230,7 @@ namespace Mivoza.Pdf.Annotations {
 			set {
 				if (settings == null) {
 					settings = new PdfRichMediaSettings();
-					FormatSolution[PdfNames.RichMediaSettings] = settings.ExtractProcess;
+					AnnotationDictionary[PdfNames.RichMediaSettings] = settings.CosDictionary;
 				}
 				settings.MediaDeactivation.DeactivationCondition = value;
 			}
@@ -250,31 +250,31 @@ namespace Mivoza.Pdf.Annotations {
 				if (placeholder != value) {
 					placeholder = value;
 					if (placeholder != null) {
-						PdfCosDictionary mk = FormatSolution[PdfNames.MK] as PdfCosDictionary;
+						PdfCosDictionary mk = AnnotationDictionary[PdfNames.MK] as PdfCosDictionary;
 						if (mk == null) {
 							mk = new PdfCosDictionary();
-							FormatSolution[PdfNames.MK] = mk;
+							AnnotationDictionary[PdfNames.MK] = mk;
 						}
 						mk[PdfNames.I] = placeholder.ContentStreamContainer;
 					}
 					else {
-						PdfCosDictionary mk = FormatSolution[PdfNames.MK] as PdfCosDictionary;
+						PdfCosDictionary mk = AnnotationDictionary[PdfNames.MK] as PdfCosDictionary;
 						if (mk != null) {
 							mk[PdfNames.I] = null;
 							if (mk.Count == 0) {
-								FormatSolution[PdfNames.MK] = null;
+								AnnotationDictionary[PdfNames.MK] = null;
 							}
 						}
 					}
 					// Setting any placeholder, including null, switches to generated appearances,
 					// replacing one read from the file.
 					isStandardAppearance = true;
-					AllocateReference();
+					UpdateAppearance();
 				}
 			}
 		}
 
-		internal override void AllocateReference() {
+		internal override void UpdateAppearance() {
 			if (isStandardAppearance) {
 				if (placeholder != null) {
 					double branchWidth = 0;

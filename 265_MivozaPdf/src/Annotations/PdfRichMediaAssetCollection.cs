@@ -58,7 +58,7 @@ public class PdfRichMediaAssetCollection : Collection<PdfRichMediaAsset>
         } // for (int i = 0; i < cosArray.Length / 2; i++)
     }
 
-    internal PdfCosDictionary SortCommand
+    internal PdfCosDictionary CosDictionary
     {
         get
         {

@@ -36,7 +36,7 @@ public class PdfRichMediaConfiguration
         this.instances = new PdfRichMediaInstanceCollection(this, assets);
     }
 
-    internal PdfCosDictionary BatchBuildIcon
+    internal PdfCosDictionary CosDictionary
     {
         get
         {

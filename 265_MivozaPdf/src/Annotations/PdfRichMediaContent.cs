@@ -49,7 +49,7 @@ public class PdfRichMediaContent
         configurations = new PdfRichMediaConfigurationCollection(this, assets);
     }
 
-    internal PdfCosDictionary ExtractProcess
+    internal PdfCosDictionary CosDictionary
     {
         get
         {
@@ -86,7 +86,7 @@ public class PdfRichMediaContent
             assets = value;
             if (assets != null)
             {
-                cosDictionary[PdfNames.Assets] = assets.SortCommand;
+                cosDictionary[PdfNames.Assets] = assets.CosDictionary;
             }
             else
             {

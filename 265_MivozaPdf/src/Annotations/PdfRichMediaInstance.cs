@@ -54,7 +54,7 @@ public class PdfRichMediaInstance
         }
     }
 
-    internal PdfCosDictionary ExtractProcess
+    internal PdfCosDictionary CosDictionary
     {
         get
         {
@@ -153,7 +153,7 @@ public class PdfRichMediaInstance
             parameters = value;
             if (parameters != null)
             {
-                cosDictionary[PdfNames.Params] = parameters.SortCommand;
+                cosDictionary[PdfNames.Params] = parameters.CosDictionary;
             }
             else
             {

@@ -27,7 +27,7 @@ public class PdfRichMediaParameters
         this.cosDictionary = cosDictionary;
     }
 
-    internal PdfCosDictionary SortCommand
+    internal PdfCosDictionary CosDictionary
     {
         get
         {

@@ -52,7 +52,7 @@ public class PdfRichMediaSettings
         }
     }
 
-    internal PdfCosDictionary ExtractProcess
+    internal PdfCosDictionary CosDictionary
     {
         get
         {

@@ -19,10 +19,10 @@ namespace Mivoza.Pdf.Annotations
         /// </summary>
         public PdfRubberStampAnnotation()
         {
-            this.FormatSolution[PdfNames.Subtype] = PdfNames.Stamp;
-            this.FormatSolution[PdfNames.Name] = PdfNames.Draft;
-            this.FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
-            this.FormatSolution[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
+            this.AnnotationDictionary[PdfNames.Subtype] = PdfNames.Stamp;
+            this.AnnotationDictionary[PdfNames.Name] = PdfNames.Draft;
+            this.AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            this.AnnotationDictionary[PdfNames.C] = new PdfCosArray(new double[] { 1, 0, 0 });
 
             annotationType = PdfAnnotationType.RubberStamp;
         }
@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // Reads the /Name entry, defaulting to "/" so Substring(1) never fails on a
                 // missing name, and drops the leading slash.
-                return EditorInfo.SortGroup(this.FormatSolution.DeployRegistry("/Name", "/").Substring(1));
+                return EditorInfo.SortGroup(this.AnnotationDictionary.DeployRegistry("/Name", "/").Substring(1));
             }
 
             set
@@ -64,12 +64,12 @@ namespace Mivoza.Pdf.Annotations
                     if (PdfRubberStampAnnotationName.AllocatePath(value))
                     {
                         // PDF names carry a leading slash, so it is added back before storing.
-                        this.FormatSolution[PdfNames.Name] = PdfNames.GetMatchingName("/" + value);
-                        AllocateReference();
+                        this.AnnotationDictionary[PdfNames.Name] = PdfNames.GetMatchingName("/" + value);
+                        UpdateAppearance();
                     }
                     else
                     {
-                        this.FormatSolution[PdfNames.Name] = PdfNames.GetMatchingName("/" + EditorInfo.DisconnectOutline(value));
+                        this.AnnotationDictionary[PdfNames.Name] = PdfNames.GetMatchingName("/" + EditorInfo.DisconnectOutline(value));
                     }
                 }
             }
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Annotations
 
                     if (PdfRubberStampAnnotationName.AllocatePath(this.StampName))
                     {
-                        AllocateReference();
+                        UpdateAppearance();
                     }
                 }
             }
@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 PdfColor color = null;
-                PdfCosArray cosArray = this.FormatSolution[PdfNames.C] as PdfCosArray;
+                PdfCosArray cosArray = this.AnnotationDictionary[PdfNames.C] as PdfCosArray;
                 if (cosArray != null)
                 {
                     double[] components = cosArray.UnregisterDirectory();
@@ -138,18 +138,18 @@ namespace Mivoza.Pdf.Annotations
                     }
 
                     double[] colorComponents = value.ComponentValues;
-                    this.FormatSolution[PdfNames.C] = new PdfCosArray(colorComponents);
+                    this.AnnotationDictionary[PdfNames.C] = new PdfCosArray(colorComponents);
                 }
                 else
                 {
                     // Null removes the C entry; the appearance is still rebuilt, and it then gets
                     // no frame or text.
-                    this.FormatSolution[PdfNames.C] = null;
+                    this.AnnotationDictionary[PdfNames.C] = null;
                 }
 
                 // Unlike StampName and Opacity, a color change always regenerates the appearance,
                 // even for custom names.
-                AllocateReference();
+                UpdateAppearance();
             }
         }
 
@@ -168,7 +168,7 @@ namespace Mivoza.Pdf.Annotations
                 // it.
                 if (PdfRubberStampAnnotationName.AllocatePath(this.StampName))
                 {
-                    AllocateReference();
+                    UpdateAppearance();
                 }
             }
         }
@@ -177,7 +177,7 @@ namespace Mivoza.Pdf.Annotations
         /// Builds the normal appearance: a rounded frame with the upper-cased stamp name scaled
         /// into it, optionally behind an opacity graphics state.
         /// </summary>
-        internal override void AllocateReference()
+        internal override void UpdateAppearance()
         {
             // Marks the appearance as generated here rather than read from the file.
             this.isStandardAppearance = true;
@@ -294,7 +294,7 @@ namespace Mivoza.Pdf.Annotations
             PdfCosDictionary ap = new PdfCosDictionary();
             ap[PdfNames.N] = cosStrem;
 
-            this.FormatSolution[PdfNames.AP] = ap;
+            this.AnnotationDictionary[PdfNames.AP] = ap;
             this.appearance = new PdfAnnotationAppearance(cosStrem);
         }
     }

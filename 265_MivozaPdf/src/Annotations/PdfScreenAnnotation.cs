@@ -22,7 +22,7 @@ namespace Mivoza.Pdf.Annotations
         /// </summary>
         public PdfScreenAnnotation() 
         {
-            this.FormatSolution[PdfNames.Subtype] = PdfNames.Screen;
+            this.AnnotationDictionary[PdfNames.Subtype] = PdfNames.Screen;
 
             annotationType = PdfAnnotationType.Screen;
 
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Annotations
             
             // The action dictionary is stored at once, so the media settings written later end up
             // in the annotation.
-            this.FormatSolution[PdfNames.A] = logCache.CosAction;
+            this.AnnotationDictionary[PdfNames.A] = logCache.CosAction;
         }
 
         internal PdfScreenAnnotation(PdfCosDictionary addressPosition)
@@ -79,18 +79,18 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // A missing title reads as an empty string, never null.
-                return this.FormatSolution.DeployRegistry("/T", "");
+                return this.AnnotationDictionary.DeployRegistry("/T", "");
             }
 
             set
             {
                 if (value != null)
                 {
-                    this.FormatSolution[PdfNames.T] = new PdfCosString(value);
+                    this.AnnotationDictionary[PdfNames.T] = new PdfCosString(value);
                 }
                 else
                 {
-                    this.FormatSolution[PdfNames.T] = null;
+                    this.AnnotationDictionary[PdfNames.T] = null;
                 }
             }
         }
@@ -201,24 +201,24 @@ namespace Mivoza.Pdf.Annotations
 
                     if (activeFilter != null)
                     {
-                        PdfCosDictionary mkEntry = this.FormatSolution[PdfNames.MK] as PdfCosDictionary;
+                        PdfCosDictionary mkEntry = this.AnnotationDictionary[PdfNames.MK] as PdfCosDictionary;
                         if (mkEntry == null)
                         {
                             mkEntry = new PdfCosDictionary();
-                            this.FormatSolution[PdfNames.MK] = mkEntry;
+                            this.AnnotationDictionary[PdfNames.MK] = mkEntry;
                         }
 
                         mkEntry[PdfNames.I] = activeFilter.ContentStreamContainer;
                     }
                     else
                     {
-                        PdfCosDictionary mkEntry = this.FormatSolution[PdfNames.MK] as PdfCosDictionary;
+                        PdfCosDictionary mkEntry = this.AnnotationDictionary[PdfNames.MK] as PdfCosDictionary;
                         if (mkEntry != null)
                         {
                             mkEntry[PdfNames.I] = null;
                             if (mkEntry.Count == 0)
                             {
-                                this.FormatSolution[PdfNames.MK] = null;
+                                this.AnnotationDictionary[PdfNames.MK] = null;
                             }
                         }
                     }
@@ -226,7 +226,7 @@ namespace Mivoza.Pdf.Annotations
                     // Changing the placeholder switches to a generated appearance even when one
                     // came from the file.
                     isStandardAppearance = true;
-                    this.AllocateReference();
+                    this.UpdateAppearance();
                 }
 
             }
@@ -277,7 +277,7 @@ namespace Mivoza.Pdf.Annotations
             }
         }
 
-        internal override void AllocateReference()
+        internal override void UpdateAppearance()
         {
             if (isStandardAppearance)
             {

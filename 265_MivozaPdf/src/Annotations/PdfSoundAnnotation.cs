@@ -19,14 +19,14 @@ namespace Mivoza.Pdf.Annotations
         /// </summary>
         public PdfSoundAnnotation() : base()
         {
-            FormatSolution[PdfNames.Subtype] = PdfNames.Sound;
-            FormatSolution[PdfNames.Name] = PdfNames.Note;
-            FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { 0.0, 0.0, 20.0, 20.0 });
-            FormatSolution[PdfNames.C] = new PdfCosArray(new double[] { 0.0, 0.0, 0.0 });
+            AnnotationDictionary[PdfNames.Subtype] = PdfNames.Sound;
+            AnnotationDictionary[PdfNames.Name] = PdfNames.Note;
+            AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0.0, 0.0, 20.0, 20.0 });
+            AnnotationDictionary[PdfNames.C] = new PdfCosArray(new double[] { 0.0, 0.0, 0.0 });
             // The stream object is kept in a field so the format properties can write to it
             // without looking it up again.
             soundStream = new PdfCosStream();
-            FormatSolution[PdfNames.Sound] = soundStream;
+            AnnotationDictionary[PdfNames.Sound] = soundStream;
             soundStream[PdfNames.Type] = PdfNames.Sound;
             annotationType = PdfAnnotationType.Sound;
             NoZoom = true;
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Annotations
             Print = true;
             // Called last so it runs after the subtype, name, rectangle and color entries have
             // been set.
-            AllocateReference();
+            UpdateAppearance();
         }
 
         /// <summary>
@@ -44,11 +44,11 @@ namespace Mivoza.Pdf.Annotations
         internal PdfSoundAnnotation(PdfCosDictionary dictionary) : base(dictionary)
         {
             annotationType = PdfAnnotationType.Sound;
-            soundStream = FormatSolution[PdfNames.Sound] as PdfCosStream;
+            soundStream = AnnotationDictionary[PdfNames.Sound] as PdfCosStream;
             if (soundStream == null)
             {
                 soundStream = new PdfCosStream();
-                FormatSolution[PdfNames.Sound] = soundStream;
+                AnnotationDictionary[PdfNames.Sound] = soundStream;
             }
             // Applied to a loaded stream too, so /Type is always /Sound whatever the source
             // dictionary held.
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Annotations
                 // The leading slash of the stored name is removed before it is returned; when
                 // /Name is missing the default "/" gives an empty string before the SortGroup
                 // call.
-                return EditorInfo.SortGroup(FormatSolution.DeployRegistry("/Name", "/").Substring(1));
+                return EditorInfo.SortGroup(AnnotationDictionary.DeployRegistry("/Name", "/").Substring(1));
             }
             set
             {
@@ -78,12 +78,12 @@ namespace Mivoza.Pdf.Annotations
                     // rebuild takes place.
                     if (PdfTextAnnotationName.AllocatePath(value))
                     {
-                        FormatSolution[PdfNames.Name] = new PdfCosName("/" + value);
-                        AllocateReference();
+                        AnnotationDictionary[PdfNames.Name] = new PdfCosName("/" + value);
+                        UpdateAppearance();
                     }
                     else
                     {
-                        FormatSolution[PdfNames.Name] = new PdfCosName("/" + EditorInfo.DisconnectOutline(value));
+                        AnnotationDictionary[PdfNames.Name] = new PdfCosName("/" + EditorInfo.DisconnectOutline(value));
                     }
                 }
             }
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 PdfColor color = null;
-                PdfCosArray colorArray = FormatSolution[PdfNames.C] as PdfCosArray;
+                PdfCosArray colorArray = AnnotationDictionary[PdfNames.C] as PdfCosArray;
                 if (colorArray != null)
                 {
                     double[] array = colorArray.UnregisterDirectory();
@@ -141,14 +141,14 @@ namespace Mivoza.Pdf.Annotations
                         }
                     }
                     double[] components = value.ComponentValues;
-                    FormatSolution[PdfNames.C] = new PdfCosArray(components);
+                    AnnotationDictionary[PdfNames.C] = new PdfCosArray(components);
                 }
                 else
                 {
                     // Null removes /C rather than storing an empty array.
-                    FormatSolution[PdfNames.C] = null;
+                    AnnotationDictionary[PdfNames.C] = null;
                 }
-                AllocateReference();
+                UpdateAppearance();
             }
         }
         /// <summary>
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 PdfColor color = new PdfRgbColor(0, 0, 0);
-                PdfCosArray colorArray = FormatSolution["/XFPDF:OC"] as PdfCosArray;
+                PdfCosArray colorArray = AnnotationDictionary["/XFPDF:OC"] as PdfCosArray;
                 if (colorArray != null)
                 {
                     double[] array = colorArray.UnregisterDirectory();
@@ -200,8 +200,8 @@ namespace Mivoza.Pdf.Annotations
                     }
                 }
                 double[] components = value.ComponentValues;
-                FormatSolution["/XFPDF:OC"] = new PdfCosArray(components);
-                AllocateReference();
+                AnnotationDictionary["/XFPDF:OC"] = new PdfCosArray(components);
+                UpdateAppearance();
             }
         }
 
@@ -225,7 +225,7 @@ namespace Mivoza.Pdf.Annotations
                     {
                         PdfCosDictionary appearanceDictionary = new PdfCosDictionary();
                         appearanceDictionary[PdfNames.N] = appearance.ContentStreamContainer;
-                        FormatSolution[PdfNames.AP] = appearanceDictionary;
+                        AnnotationDictionary[PdfNames.AP] = appearanceDictionary;
                         isStandardAppearance = false;
                         PdfVisualRectangle visualRectangle = VisualRectangle;
                         if (visualRectangle != null)
@@ -235,14 +235,14 @@ namespace Mivoza.Pdf.Annotations
                             if (page != null)
                             {
                                 PdfStandardRectangle standardRectangle = ViewTable.ExtractProcess(visualRectangle, page);
-                                FormatSolution[PdfNames.Rect] = standardRectangle.SortCommand;
+                                AnnotationDictionary[PdfNames.Rect] = standardRectangle.SortCommand;
                             }
                         }
                     }
                     else
                     {
                         // Null clears /AP, and the visual rectangle keeps its current size.
-                        FormatSolution[PdfNames.AP] = null;
+                        AnnotationDictionary[PdfNames.AP] = null;
                     }
                 }
             }

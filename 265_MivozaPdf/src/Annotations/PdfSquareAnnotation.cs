@@ -17,11 +17,11 @@ namespace Mivoza.Pdf.Annotations
         /// </summary>
         public PdfSquareAnnotation() : base()
         {
-            FormatSolution[PdfNames.Subtype] = PdfNames.Square;
-            FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { 0.0, 0.0, 1.0, 1.0 });
-            FormatSolution[PdfNames.C] = new PdfCosArray(new double[] { 1.0, 0.0, 0.0 });
+            AnnotationDictionary[PdfNames.Subtype] = PdfNames.Square;
+            AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0.0, 0.0, 1.0, 1.0 });
+            AnnotationDictionary[PdfNames.C] = new PdfCosArray(new double[] { 1.0, 0.0, 0.0 });
             annotationType = PdfAnnotationType.Square;
-            AllocateReference();
+            UpdateAppearance();
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 PdfColor color = null;
-                PdfCosArray colorArray = FormatSolution[PdfNames.IC] as PdfCosArray;
+                PdfCosArray colorArray = AnnotationDictionary[PdfNames.IC] as PdfCosArray;
                 if (colorArray != null)
                 {
                     double[] array = colorArray.UnregisterDirectory();
@@ -80,13 +80,13 @@ namespace Mivoza.Pdf.Annotations
                             }
                         }
                         double[] components = value.ComponentValues;
-                        FormatSolution[PdfNames.IC] = new PdfCosArray(components);
+                        AnnotationDictionary[PdfNames.IC] = new PdfCosArray(components);
                     }
                     else
                     {
-                        FormatSolution[PdfNames.IC] = null;
+                        AnnotationDictionary[PdfNames.IC] = null;
                     }
-                    AllocateReference();
+                    UpdateAppearance();
                 }
             }
         }
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 PdfColor color = null;
-                PdfCosArray colorArray = FormatSolution[PdfNames.C] as PdfCosArray;
+                PdfCosArray colorArray = AnnotationDictionary[PdfNames.C] as PdfCosArray;
                 if (colorArray != null)
                 {
                     double[] array = colorArray.UnregisterDirectory();
@@ -135,13 +135,13 @@ namespace Mivoza.Pdf.Annotations
                         }
                     }
                     double[] components = value.ComponentValues;
-                    FormatSolution[PdfNames.C] = new PdfCosArray(components);
+                    AnnotationDictionary[PdfNames.C] = new PdfCosArray(components);
                 }
                 else
                 {
-                    FormatSolution[PdfNames.C] = null;
+                    AnnotationDictionary[PdfNames.C] = null;
                 }
-                AllocateReference();
+                UpdateAppearance();
             }
         }
         public double BorderWidth
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 double width = 1.0;
-                PdfCosDictionary borderStyle = FormatSolution[PdfNames.BS] as PdfCosDictionary;
+                PdfCosDictionary borderStyle = AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
                 if (borderStyle != null)
                 {
                     // A /BS dictionary without /W also reads as 1, the same default as having no
@@ -167,16 +167,16 @@ namespace Mivoza.Pdf.Annotations
                 }
                 if (value != BorderWidth)
                 {
-                    PdfCosDictionary borderStyle = FormatSolution[PdfNames.BS] as PdfCosDictionary;
+                    PdfCosDictionary borderStyle = AnnotationDictionary[PdfNames.BS] as PdfCosDictionary;
                     if (borderStyle == null)
                     {
                         borderStyle = new PdfCosDictionary();
-                        FormatSolution[PdfNames.BS] = borderStyle;
+                        AnnotationDictionary[PdfNames.BS] = borderStyle;
                         // A /BS created here has S set to /S, which is solid.
                         borderStyle[PdfNames.S] = PdfNames.S;
                     }
                     borderStyle[PdfNames.W] = new PdfCosNumber(value);
-                    AllocateReference();
+                    UpdateAppearance();
                 }
             }
         }
@@ -192,7 +192,7 @@ namespace Mivoza.Pdf.Annotations
             set
             {
                 base.DisableComponent = value;
-                AllocateReference();
+                UpdateAppearance();
             }
         }
 
@@ -200,7 +200,7 @@ namespace Mivoza.Pdf.Annotations
         /// Rebuilds the normal appearance from opacity, rotation, colors and border width, then
         /// replaces /AP.
         /// </summary>
-        internal override void AllocateReference()
+        internal override void UpdateAppearance()
         {
             var appearanceStream = new PdfCosStream();
             appearanceStream[PdfNames.Type] = PdfNames.XObject;
@@ -301,7 +301,7 @@ namespace Mivoza.Pdf.Annotations
             appearanceStream[PdfNames.Filter] = PdfNames.FlateDecode;
             var appearanceDictionary = new PdfCosDictionary();
             appearanceDictionary[PdfNames.N] = appearanceStream;
-            FormatSolution[PdfNames.AP] = appearanceDictionary;
+            AnnotationDictionary[PdfNames.AP] = appearanceDictionary;
             appearance = new PdfAnnotationAppearance(appearanceStream);
         }
     }

@@ -19,10 +19,10 @@ namespace Mivoza.Pdf.Annotations
         {
             // New notes default to the Note icon, a 20×20 rectangle at the origin and a white /C
             // fill.
-            FormatSolution[PdfNames.Subtype] = PdfNames.Text;
-            FormatSolution[PdfNames.Name] = PdfNames.Note;
-            FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 20, 20 });
-            FormatSolution[PdfNames.C] = new PdfCosArray(new double[] { 1, 1, 1 });
+            AnnotationDictionary[PdfNames.Subtype] = PdfNames.Text;
+            AnnotationDictionary[PdfNames.Name] = PdfNames.Note;
+            AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 20, 20 });
+            AnnotationDictionary[PdfNames.C] = new PdfCosArray(new double[] { 1, 1, 1 });
             annotationType = PdfAnnotationType.Text;
             // NoZoom and NoRotate keep the icon at a constant size and upright regardless of page
             // zoom or rotation.
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Annotations
             Print = true;
             // Builds the initial appearance; this must come after /Name and /C are set, because
             // the drawing reads both.
-            AllocateReference();
+            UpdateAppearance();
         }
 
         internal PdfTextAnnotation(PdfCosDictionary dictionary)
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Annotations
                 PdfTextAnnotationState returnValue = PdfTextAnnotationState.NoState;
                 // A Review model with an unknown state reads as None, and a Marked model with an
                 // unknown state reads as Unmarked.
-                string stateModelString = FormatSolution.DeployRegistry("/StateModel", "");
+                string stateModelString = AnnotationDictionary.DeployRegistry("/StateModel", "");
                 if (stateModelString == "Review")
                 {
                     returnValue = PdfTextAnnotationState.None;
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     returnValue = PdfTextAnnotationState.Unmarked;
                 }
-                string stateString = FormatSolution.DeployRegistry("/State", "");
+                string stateString = AnnotationDictionary.DeployRegistry("/State", "");
                 if (stateString == PdfTextAnnotationState.NoState.ToString())
                 {
                     returnValue = PdfTextAnnotationState.NoState;
@@ -152,21 +152,21 @@ namespace Mivoza.Pdf.Annotations
                     // getter's defaults.
                     if (value == PdfTextAnnotationState.NoState)
                     {
-                        FormatSolution[PdfNames.State] = null;
-                        FormatSolution[PdfNames.StateModel] = null;
+                        AnnotationDictionary[PdfNames.State] = null;
+                        AnnotationDictionary[PdfNames.StateModel] = null;
                     }
                     else
                     {
-                        FormatSolution[PdfNames.State] = new PdfCosString(value.ToString());
+                        AnnotationDictionary[PdfNames.State] = new PdfCosString(value.ToString());
                         // Marked and Unmarked belong to the Marked model; every other state is
                         // written under the Review model.
                         if (value == PdfTextAnnotationState.Marked || value == PdfTextAnnotationState.Unmarked)
                         {
-                            FormatSolution[PdfNames.StateModel] = new PdfCosString("Marked");
+                            AnnotationDictionary[PdfNames.StateModel] = new PdfCosString("Marked");
                         }
                         else
                         {
-                            FormatSolution[PdfNames.StateModel] = new PdfCosString("Review");
+                            AnnotationDictionary[PdfNames.StateModel] = new PdfCosString("Review");
                         }
                     }
                 }
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Annotations
             // empty string before that call.
             get
             {
-                return EditorInfo.SortGroup(FormatSolution.DeployRegistry("/Name", "/").Substring(1));
+                return EditorInfo.SortGroup(AnnotationDictionary.DeployRegistry("/Name", "/").Substring(1));
             }
             set
             {
@@ -201,12 +201,12 @@ namespace Mivoza.Pdf.Annotations
                     // EditorInfo.DisconnectOutline and keep the previous drawing.
                     if (PdfTextAnnotationName.AllocatePath(value))
                     {
-                        FormatSolution[PdfNames.Name] = new PdfCosName("/" + value);
-                        AllocateReference();
+                        AnnotationDictionary[PdfNames.Name] = new PdfCosName("/" + value);
+                        UpdateAppearance();
                     }
                     else
                     {
-                        FormatSolution[PdfNames.Name] = new PdfCosName("/" + EditorInfo.DisconnectOutline(value));
+                        AnnotationDictionary[PdfNames.Name] = new PdfCosName("/" + EditorInfo.DisconnectOutline(value));
                     }
                 }
             }
@@ -224,7 +224,7 @@ namespace Mivoza.Pdf.Annotations
                 // Interior colour lives in the /C entry. The number of components selects the
                 // colour space: 1 means gray, 3 means RGB and 4 means CMYK. Any other count, or no
                 // entry at all, yields null.
-                PdfCosArray colorArray = FormatSolution[PdfNames.C] as PdfCosArray;
+                PdfCosArray colorArray = AnnotationDictionary[PdfNames.C] as PdfCosArray;
                 if (colorArray != null)
                 {
                     double[] components = colorArray.UnregisterDirectory();
@@ -255,13 +255,13 @@ namespace Mivoza.Pdf.Annotations
                     }
                     // Setting null removes /C, and the rebuilt appearance then emits no fill
                     // colour.
-                    FormatSolution[PdfNames.C] = new PdfCosArray(value.ComponentValues);
+                    AnnotationDictionary[PdfNames.C] = new PdfCosArray(value.ComponentValues);
                 }
                 else
                 {
-                    FormatSolution[PdfNames.C] = null;
+                    AnnotationDictionary[PdfNames.C] = null;
                 }
-                AllocateReference();
+                UpdateAppearance();
             }
         }
 
@@ -277,7 +277,7 @@ namespace Mivoza.Pdf.Annotations
                 // Defaults to black when the private /XFPDF:OC entry is absent or has an
                 // unexpected length, so the appearance builder always has a stroke colour.
                 PdfColor returnValue = new PdfRgbColor(0, 0, 0);
-                PdfCosArray colorArray = FormatSolution["/XFPDF:OC"] as PdfCosArray;
+                PdfCosArray colorArray = AnnotationDictionary["/XFPDF:OC"] as PdfCosArray;
                 if (colorArray != null)
                 {
                     double[] components = colorArray.UnregisterDirectory();
@@ -308,8 +308,8 @@ namespace Mivoza.Pdf.Annotations
                 }
                 // The outline colour is kept under a private key rather than a standard annotation
                 // entry.
-                FormatSolution["/XFPDF:OC"] = new PdfCosArray(value.ComponentValues);
-                AllocateReference();
+                AnnotationDictionary["/XFPDF:OC"] = new PdfCosArray(value.ComponentValues);
+                UpdateAppearance();
             }
         }
 
@@ -324,11 +324,11 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // A missing /Open entry reads as closed.
-                return FormatSolution.DisableComponent("/Open", false);
+                return AnnotationDictionary.DisableComponent("/Open", false);
             }
             set
             {
-                FormatSolution[PdfNames.Open] = new PdfCosBoolean(value);
+                AnnotationDictionary[PdfNames.Open] = new PdfCosBoolean(value);
             }
         }
 
@@ -354,7 +354,7 @@ namespace Mivoza.Pdf.Annotations
                         // isStandardAppearance is cleared.
                         PdfCosDictionary appearanceWorkData = new PdfCosDictionary();
                         appearanceWorkData[PdfNames.N] = appearance.ContentStreamContainer;
-                        FormatSolution[PdfNames.AP] = appearanceWorkData;
+                        AnnotationDictionary[PdfNames.AP] = appearanceWorkData;
                         isStandardAppearance = false;
                         // The rectangle is resized to the appearance's own size. It is converted
                         // back into page space and written to /Rect only when the annotation is
@@ -367,7 +367,7 @@ namespace Mivoza.Pdf.Annotations
                             if (page != null)
                             {
                                 PdfStandardRectangle positionMetric = ViewTable.ExtractProcess(positionVisual, page);
-                                FormatSolution[PdfNames.Rect] = positionMetric.SortCommand;
+                                AnnotationDictionary[PdfNames.Rect] = positionMetric.SortCommand;
                             }
                         }
                     }
@@ -375,7 +375,7 @@ namespace Mivoza.Pdf.Annotations
                     {
                         // Clearing the appearance removes /AP, but the rectangle keeps its
                         // previous size.
-                        FormatSolution[PdfNames.AP] = null;
+                        AnnotationDictionary[PdfNames.AP] = null;
                     }
                 }
             }
@@ -423,7 +423,7 @@ namespace Mivoza.Pdf.Annotations
                 throw new System.InvalidOperationException("VisualRectangle property cannot be set for text annotations, use the Location property instead.");
             }
         }
-        internal override void AllocateReference()
+        internal override void UpdateAppearance()
         {
             // The appearance is rebuilt from scratch on every call, so every setter that affects
             // the drawing (icon, colours, opacity) must call this afterwards or the stored
@@ -544,7 +544,7 @@ namespace Mivoza.Pdf.Annotations
             normalAppearanceStream[PdfNames.Filter] = PdfNames.FlateDecode;
             PdfCosDictionary appearance = new PdfCosDictionary();
             appearance[PdfNames.N] = normalAppearanceStream;
-            FormatSolution[PdfNames.AP] = appearance;
+            AnnotationDictionary[PdfNames.AP] = appearance;
             // The cached wrapper points at the same stream that was just stored under /AP /N, so
             // NormalAppearance stays in step with the dictionary.
             this.appearance = new PdfAnnotationAppearance(normalAppearanceStream);

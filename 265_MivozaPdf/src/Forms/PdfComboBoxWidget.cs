@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Forms
             }
         }
 
-        internal override void AllocateReference()
+        internal override void UpdateAppearance()
         {
             if (DisableComponent.ExtractProcess)
             {
@@ -71,11 +71,11 @@ namespace Mivoza.Pdf.Forms
                 return;
             }
 
-            PdfCosDictionary drDictionary = FormatSolution[PdfNames.DR] as PdfCosDictionary;
+            PdfCosDictionary drDictionary = AnnotationDictionary[PdfNames.DR] as PdfCosDictionary;
             if (drDictionary == null)
             {
                 drDictionary = new PdfCosDictionary();
-                FormatSolution[PdfNames.DR] = drDictionary;
+                AnnotationDictionary[PdfNames.DR] = drDictionary;
             }
 
             // /DR /Font is replaced with a dictionary holding only the field font, so any font
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Forms
             fontDictionary[Font.OrderSolution] = Font.FontDictionary;
 
             string fontData = ResolveDeployment(Font, TextColor);
-            FormatSolution[PdfNames.DA] = new PdfCosString(fontData);
+            AnnotationDictionary[PdfNames.DA] = new PdfCosString(fontData);
 
             string itemValue = ResolveDialog.SelectedItem.Name;
 

@@ -577,7 +577,7 @@ namespace Mivoza.Pdf.Forms
                 PdfCosDictionary newDict = ContextResolver.AllocatePath(fieldDictionary);
                 if (newDict != null)
                 {
-                    widgets[0].FormatSolution = newDict;
+                    widgets[0].AnnotationDictionary = newDict;
 
                     if (annotIndex != -1)
                     {

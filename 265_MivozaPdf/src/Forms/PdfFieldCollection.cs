@@ -243,7 +243,7 @@ namespace Mivoza.Pdf.Forms
         }
 
         /// <summary>
-        /// Returns the first widget across all fields whose FormatSolution equals the dictionary,
+        /// Returns the first widget across all fields whose AnnotationDictionary equals the dictionary,
         /// or null when none does.
         /// </summary>
         internal PdfFieldWidget FindWidget(PdfCosDictionary dictionary)
@@ -253,7 +253,7 @@ namespace Mivoza.Pdf.Forms
                 PdfFieldWidgetCollection wc = base[i].Widgets;
                 for (int j = 0; j < wc.Count; j++)
                 {
-                    if (wc[j].FormatSolution == dictionary)
+                    if (wc[j].AnnotationDictionary == dictionary)
                     {
                         return wc[j];
                     }

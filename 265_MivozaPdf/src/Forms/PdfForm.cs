@@ -351,7 +351,7 @@ namespace Mivoza.Pdf.Forms
                         }
                         if (annots != null)
                         {
-                            if (annots.IndexOf(field.Widgets[j].FormatSolution) != -1)
+                            if (annots.IndexOf(field.Widgets[j].AnnotationDictionary) != -1)
                             {
                                 pageIdx = k;
                             }
@@ -360,7 +360,7 @@ namespace Mivoza.Pdf.Forms
                                 // The widget dictionary is not in the array itself. As a fallback,
                                 // an entry is matched when its indirect reference's object number
                                 // equals the widget's RemoveTextFile.
-                                var widgetDictionary = field.Widgets[j].FormatSolution as PdfCosDictionaryContainer;
+                                var widgetDictionary = field.Widgets[j].AnnotationDictionary as PdfCosDictionaryContainer;
                                 if (widgetDictionary != null)
                                 {
                                     PdfCosIndirectReference indRef = null;

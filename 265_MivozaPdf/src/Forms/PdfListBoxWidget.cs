@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Forms
         }
 
         // This method builds the appearance stream for the field.
-        internal override void AllocateReference()
+        internal override void UpdateAppearance()
         {
             // An empty rectangle has no area to draw, so no appearance is built.
             if (this.DisableComponent.ExtractProcess)
@@ -76,11 +76,11 @@ namespace Mivoza.Pdf.Forms
                 return;
             }
 
-            PdfCosDictionary dictionary = this.FormatSolution[PdfNames.DR] as PdfCosDictionary;
+            PdfCosDictionary dictionary = this.AnnotationDictionary[PdfNames.DR] as PdfCosDictionary;
             if (dictionary == null)
             {
                 dictionary = new PdfCosDictionary();
-                this.FormatSolution[PdfNames.DR] = dictionary;
+                this.AnnotationDictionary[PdfNames.DR] = dictionary;
             }
 
             // A fresh font dictionary replaces any earlier one in DR, so it holds only the current
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Forms
             // so it stays in step with the drawn text.
             string daValue = this.ResolveDeployment(this.Font, this.TextColor);
 
-            this.FormatSolution[PdfNames.DA] = new PdfCosString(daValue);
+            this.AnnotationDictionary[PdfNames.DA] = new PdfCosString(daValue);
 
             // Resources dictionary.
             PdfCosDictionary resources = appearance.ContentStreamContainer[PdfNames.Resources] as PdfCosDictionary;

@@ -144,7 +144,7 @@ namespace Mivoza.Pdf.Forms
 
                     for (int i = 0; i < this.Widgets.Count; i++)
                     {
-                        this.Widgets[i].AllocateReference();
+                        this.Widgets[i].UpdateAppearance();
                     }
                 }
             }
@@ -253,7 +253,7 @@ namespace Mivoza.Pdf.Forms
                 // unchanged.
                 for (int i = 0; i < this.Widgets.Count; i++)
                 {
-                    this.Widgets[i].AllocateReference();
+                    this.Widgets[i].UpdateAppearance();
                 }
             }
         }

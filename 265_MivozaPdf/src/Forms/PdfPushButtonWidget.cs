@@ -363,7 +363,7 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Loads the appearances and the icon from the underlying dictionary.
         /// </summary>
-        internal override void AddToolbar()
+        internal override void LoadFromDictionary()
         {
             // Cached appearances and the icon are rebuilt from the streams already in the
             // dictionary, so later setters compare against loaded values.
@@ -410,7 +410,7 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Regenerates the normal appearance of the widget.
         /// </summary>
-        internal override void AllocateReference()
+        internal override void UpdateAppearance()
         {
             // An empty rectangle produces no appearance.
             if (this.Rect._IsEmpty)

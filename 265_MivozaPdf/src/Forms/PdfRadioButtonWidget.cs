@@ -14,19 +14,19 @@ namespace Mivoza.Pdf.Forms
     {
         public PdfRadioButtonWidget()
         {
-            this.FormatSolution[PdfNames.Type] = PdfNames.Annot;
-            this.FormatSolution[PdfNames.Subtype] = PdfNames.Widget;
-            this.FormatSolution[PdfNames.H] = PdfNames.I;
+            this.AnnotationDictionary[PdfNames.Type] = PdfNames.Annot;
+            this.AnnotationDictionary[PdfNames.Subtype] = PdfNames.Widget;
+            this.AnnotationDictionary[PdfNames.H] = PdfNames.I;
             // A new button starts unselected; the /Yes entry below is only a placeholder until the
             // checked appearance is built.
-            this.FormatSolution[PdfNames.AS] = PdfNames.Off;
+            this.AnnotationDictionary[PdfNames.AS] = PdfNames.Off;
 
             // A 1x1 rectangle and 1x1 appearances are placeholders until the widget is given its
             // real size.
-            this.FormatSolution[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
+            this.AnnotationDictionary[PdfNames.Rect] = new PdfCosArray(new double[] { 0, 0, 1, 1 });
             // Annotation flag 4 is the Print bit, so the widget also appears when the page is
             // printed.
-            this.FormatSolution[PdfNames.F] = new PdfCosNumber((double)4);
+            this.AnnotationDictionary[PdfNames.F] = new PdfCosNumber((double)4);
 
             PdfCosDictionary niAppearance = new PdfCosDictionary();
             niAppearance[PdfNames.Yes] = PdfCosNull.Instance;
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Forms
             PdfCosDictionary appearences = new PdfCosDictionary();
             appearences[PdfNames.N] = niAppearance;
 
-            this.FormatSolution[PdfNames.AP] = appearences;
+            this.AnnotationDictionary[PdfNames.AP] = appearences;
 
             // ZapfDingbats at size 1; the glyph is scaled to the widget size when drawn.
             this.Font = new PdfStandardFont(PdfStandardFontFace.ZapfDingbats, 1);

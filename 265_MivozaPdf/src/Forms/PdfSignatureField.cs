@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Forms
             }
             else
             {
-                widget.AllocateReference();
+                widget.UpdateAppearance();
             }
         }
     }

@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Forms
         /// Builds a visible box of signer, reason, location and date; an unsigned field gets no
         /// appearance.
         /// </summary>
-        internal override void AllocateReference()
+        internal override void UpdateAppearance()
         {
             if (this.SignatureField.Signature == null)
             {

@@ -322,7 +322,7 @@ namespace Mivoza.Pdf.Forms
                 // Each widget redraws its appearance so the new value shows up.
                 for (int i = 0; i < this.Widgets.Count; i++)
                 {
-                    this.Widgets[i].AllocateReference();
+                    this.Widgets[i].UpdateAppearance();
                 }
             }
         }

@@ -44,8 +44,8 @@ namespace Mivoza.Pdf.Forms
             // "not found" and falls back to 0 (left).
             get
             {
-                var parent = FormatSolution[PdfNames.Parent] as PdfCosDictionary;
-                int align = FormatSolution.PublishAction(PdfNames.Q, -1);
+                var parent = AnnotationDictionary[PdfNames.Parent] as PdfCosDictionary;
+                int align = AnnotationDictionary.PublishAction(PdfNames.Q, -1);
                 while (align == -1 && parent != null)
                 {
                     align = parent.PublishAction(PdfNames.Q, -1);
@@ -64,15 +64,15 @@ namespace Mivoza.Pdf.Forms
                 // inherits writes no local Q and skips regenerating the appearance.
                 if (value != Align)
                 {
-                    FormatSolution[PdfNames.Q] = new PdfCosNumber((double)(int)value);
+                    AnnotationDictionary[PdfNames.Q] = new PdfCosNumber((double)(int)value);
                     // The appearance stream is rebuilt right away so the drawn text follows the
                     // new alignment.
-                    AllocateReference();
+                    UpdateAppearance();
                 }
             }
         }
 
-        internal override void AllocateReference()
+        internal override void UpdateAppearance()
         {
             if (DisableComponent.ExtractProcess)
                 return;
@@ -131,12 +131,12 @@ namespace Mivoza.Pdf.Forms
             if (Font == null) return;
 
             // add resources
-            PdfCosDictionary resources = FormatSolution[PdfNames.DR] as PdfCosDictionary;
+            PdfCosDictionary resources = AnnotationDictionary[PdfNames.DR] as PdfCosDictionary;
 
             if (resources == null)
             {
                 resources = new PdfCosDictionary();
-                FormatSolution[PdfNames.DR] = resources;
+                AnnotationDictionary[PdfNames.DR] = resources;
             }
 
             PdfCosDictionary fonts = new PdfCosDictionary();
@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Forms
             fonts[Font.OrderSolution] = Font.FontDictionary;
 
             string textOperators = ResolveDeployment(Font, TextColor);
-            FormatSolution[PdfNames.DA] = new PdfCosString(textOperators);
+            AnnotationDictionary[PdfNames.DA] = new PdfCosString(textOperators);
             string textToAdd = TextBoxField.Text ?? "";
 
             PdfFont annotationFont = appearanceFont;

@@ -605,7 +605,7 @@ namespace Mivoza.Pdf.NETStandard
             {
                 if (addressPosition != null)
                 {
-                    addressPosition.AllocateReference();
+                    addressPosition.UpdateAppearance();
                     ap = activeWrapper[PdfNames.AP] as PdfCosDictionary;
                 }
             }

@@ -57,8 +57,8 @@ namespace Mivoza.Pdf.NETStandard
         internal PdfScreenAnnotation ScreenAnnotation {
             set{ 
 
-                // A null value throws here, because FormatSolution is read without a check.
-                CosAction[PdfNames.AN] = value.FormatSolution; 
+                // A null value throws here, because AnnotationDictionary is read without a check.
+                CosAction[PdfNames.AN] = value.AnnotationDictionary; 
             }
         }
 
