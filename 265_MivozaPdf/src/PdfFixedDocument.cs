@@ -1511,7 +1511,7 @@ namespace Mivoza.Pdf
                                 {
                                     // Resources are accumulated field by field. The result
                                     // replaces the form's DR even when no field had resources.
-                                    drDict = ViewTable.DisconnectOutline(drDict, fieldresdict);
+                                    drDict = ViewTable.MergeResources(drDict, fieldresdict);
                                 }
                             }
                         }

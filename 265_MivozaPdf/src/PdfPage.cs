@@ -398,7 +398,7 @@ namespace Mivoza.Pdf
 			get
 			{
 				
-				PdfCosNumber rotateNumber = NETStandard.ViewTable.SortGroup(contentStreamContainer,PdfNames.Rotate) as PdfCosNumber;
+				PdfCosNumber rotateNumber = NETStandard.ViewTable.GetInheritedValue(contentStreamContainer,PdfNames.Rotate) as PdfCosNumber;
 					
 				// A missing /Rotate counts as 0, and the value is normalized into 0-359, for
 				// example -90 reads as 270 and 450 reads as 90.
@@ -449,7 +449,7 @@ namespace Mivoza.Pdf
 		{
 			get
 			{
-				PdfCosNumber userUnitNumber = NETStandard.ViewTable.SortGroup(this.contentStreamContainer,(PdfNames.UserUnit)) as PdfCosNumber;
+				PdfCosNumber userUnitNumber = NETStandard.ViewTable.GetInheritedValue(this.contentStreamContainer,(PdfNames.UserUnit)) as PdfCosNumber;
 
 				// A missing /UserUnit counts as 1, and a negative value also reads as 1.
 				double wrapper = userUnitNumber != null ? userUnitNumber.Value : 1;
@@ -813,7 +813,7 @@ namespace Mivoza.Pdf
 
 			// A missing MediaBox falls back to US Letter, 612 x 792 points; the setter also writes
 			// it back into the dictionary.
-			var mediaBox = NETStandard.ViewTable.SortGroup(addressPosition, PdfNames.MediaBox) as PdfCosArray;
+			var mediaBox = NETStandard.ViewTable.GetInheritedValue(addressPosition, PdfNames.MediaBox) as PdfCosArray;
 			if (mediaBox != null)
 			{
 				if (mediaBox.Length == 4)
@@ -831,7 +831,7 @@ namespace Mivoza.Pdf
 			}
 
 
-			var cropBox = NETStandard.ViewTable.SortGroup(addressPosition, PdfNames.CropBox) as PdfCosArray;
+			var cropBox = NETStandard.ViewTable.GetInheritedValue(addressPosition, PdfNames.CropBox) as PdfCosArray;
 			if (cropBox != null)
 			{
 				if (cropBox.Length == 4)
@@ -865,7 +865,7 @@ namespace Mivoza.Pdf
 			}
 
 
-			var artBox = NETStandard.ViewTable.SortGroup(addressPosition, PdfNames.ArtBox) as PdfCosArray;
+			var artBox = NETStandard.ViewTable.GetInheritedValue(addressPosition, PdfNames.ArtBox) as PdfCosArray;
 			if (artBox != null)
 			{
 				if (artBox.Length == 4)
@@ -875,7 +875,7 @@ namespace Mivoza.Pdf
 			}
 
 
-			var trimBox = NETStandard.ViewTable.SortGroup(addressPosition, PdfNames.TrimBox) as PdfCosArray;
+			var trimBox = NETStandard.ViewTable.GetInheritedValue(addressPosition, PdfNames.TrimBox) as PdfCosArray;
 			if (trimBox != null)
 			{
 				if (trimBox.Length == 4)
@@ -885,7 +885,7 @@ namespace Mivoza.Pdf
 			}
 
 
-			var bleedBox = NETStandard.ViewTable.SortGroup(addressPosition, PdfNames.BleedBox) as PdfCosArray;
+			var bleedBox = NETStandard.ViewTable.GetInheritedValue(addressPosition, PdfNames.BleedBox) as PdfCosArray;
 			if (bleedBox != null)
 			{
 				if (bleedBox.Length == 4)
@@ -893,7 +893,7 @@ namespace Mivoza.Pdf
 					this.rootLine = new PdfStandardRectangle(bleedBox);
 				}
 			}
-			var rotate = NETStandard.ViewTable.SortGroup(addressPosition, PdfNames.Rotate) as PdfCosNumber;
+			var rotate = NETStandard.ViewTable.GetInheritedValue(addressPosition, PdfNames.Rotate) as PdfCosNumber;
 			if (rotate != null)
 			{
 				int wrapper = (int)rotate.Value;
@@ -1406,7 +1406,7 @@ namespace Mivoza.Pdf
 				Dictionary<PdfCosDictionary, PdfCosDictionary> fontsCache = new Dictionary<PdfCosDictionary, PdfCosDictionary>();
 
 				// Flatten resources and fonts
-				NETStandard.ViewTable.DeleteBuilder(resources, fontsCache, addressPosition);
+				NETStandard.ViewTable.EmbedFonts(resources, fontsCache, addressPosition);
 			}
 
 			if (this.nextColor != null)
@@ -1713,7 +1713,7 @@ namespace Mivoza.Pdf
 		/// <returns>Standard point.</returns>
 		public PdfPoint ConvertVisualPointToStandardPoint(PdfPoint point)
 		{
-			return ViewTable.SortCommand(point, this);
+			return ViewTable.ToStandardPoint(point, this);
 		}
 
 		/// <summary>
@@ -1723,7 +1723,7 @@ namespace Mivoza.Pdf
 		/// <returns>Visual point.</returns>
 		public PdfPoint ConvertStandardPointToVisualPoint(PdfPoint point)
 		{
-			return ViewTable.AllocatePath(point, this);
+			return ViewTable.ToVisualPoint(point, this);
 		}
 
 		/// <summary>

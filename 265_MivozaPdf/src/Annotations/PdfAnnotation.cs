@@ -88,8 +88,8 @@ namespace Mivoza.Pdf.Annotations
         /// <summary>The rectangle in the page's visual coordinates (origin top left).</summary>
         public virtual PdfVisualRectangle VisualRectangle
         {
-            get => ViewTable.BatchBuildIcon(DisableComponent, page);
-            set => DisableComponent = ViewTable.ExtractProcess(value, page);
+            get => ViewTable.ToVisualRectangle(DisableComponent, page);
+            set => DisableComponent = ViewTable.ToStandardRectangle(value, page);
         }
 
         public virtual string Contents
@@ -213,8 +213,8 @@ namespace Mivoza.Pdf.Annotations
 
         private static PdfAnnotation CreateWidget(PdfCosDictionary widget)
         {
-            string fieldType = ViewTable.SortGroup(widget, PdfNames.FT)?.ToString() ?? "";
-            int flags = (ViewTable.SortGroup(widget, PdfNames.Ff) as PdfCosNumber) is PdfCosNumber ff ? (int)ff.Value : 0;
+            string fieldType = ViewTable.GetInheritedValue(widget, PdfNames.FT)?.ToString() ?? "";
+            int flags = (ViewTable.GetInheritedValue(widget, PdfNames.Ff) as PdfCosNumber) is PdfCosNumber ff ? (int)ff.Value : 0;
             switch (fieldType)
             {
                 case "/Btn":

@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.Annotations
                                     if (this.Page != null)
                                     {
 
-                                        points[i][j] = ViewTable.AllocatePath(new PdfPoint(retrieveXValue, retrieveYValue), this.Page);
+                                        points[i][j] = ViewTable.ToVisualPoint(new PdfPoint(retrieveXValue, retrieveYValue), this.Page);
 
                                     }
                                     else
@@ -201,7 +201,7 @@ namespace Mivoza.Pdf.Annotations
                                     // Points are converted from the viewer's coordinates to page
                                     // space before they are stored. The getter reverses this step
                                     // when a page is set.
-                                    PdfPoint point = ViewTable.SortCommand(value[i][j], this.Page);
+                                    PdfPoint point = ViewTable.ToStandardPoint(value[i][j], this.Page);
 
 
                                     path.Add(new PdfCosNumber(point.X));

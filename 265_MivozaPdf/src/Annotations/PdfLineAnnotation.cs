@@ -337,7 +337,7 @@ namespace Mivoza.Pdf.Annotations {
                         point.X = arrayRect.GetElementAsNumber(0);
                         point.Y = arrayRect.GetElementAsNumber(1);
                         if (Page != null) {
-                            point = ViewTable.AllocatePath(point, Page);
+                            point = ViewTable.ToVisualPoint(point, Page);
                         }
                     }
                 }
@@ -365,7 +365,7 @@ namespace Mivoza.Pdf.Annotations {
                 // The incoming point is converted through the page before it is stored. This is
                 // why a page is required, and why the getter applies the reverse conversion only
                 // when Page is set.
-                value = ViewTable.SortCommand(value, Page);
+                value = ViewTable.ToStandardPoint(value, Page);
 
                 arrayRect[0] = new PdfCosNumber(value.X);
                 arrayRect[1] = new PdfCosNumber(value.Y);
@@ -398,7 +398,7 @@ namespace Mivoza.Pdf.Annotations {
                         point.X = arrayRect.GetElementAsNumber(2);
                         point.Y = arrayRect.GetElementAsNumber(3);
                         if (Page != null) {
-                            point = ViewTable.AllocatePath(point, Page);
+                            point = ViewTable.ToVisualPoint(point, Page);
                         }
                     }
                 }
@@ -423,7 +423,7 @@ namespace Mivoza.Pdf.Annotations {
 
                 // This is the same page conversion as in StartPoint. The value reassigned here is
                 // what gets written into L.
-                value = ViewTable.SortCommand(value, Page);
+                value = ViewTable.ToStandardPoint(value, Page);
 
                 arrayRect[2] = new PdfCosNumber(value.X);
                 arrayRect[3] = new PdfCosNumber(value.Y);

@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Annotations
 							double y = array.GetElementAsNumber((2 * i) + 1);
 							if (this.Page != null)
 							{
-								points[i] = ViewTable.AllocatePath(new PdfPoint(x, y), this.Page);
+								points[i] = ViewTable.ToVisualPoint(new PdfPoint(x, y), this.Page);
 							}
 							else
 							{
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Annotations
 					{
 						// Each point is converted against the page before it is stored. The getter
 						// maps stored values back through the page the same way.
-						var s = ViewTable.SortCommand(value[i], this.Page);
+						var s = ViewTable.ToStandardPoint(value[i], this.Page);
 						array.Add(new PdfCosNumber(s.X));
 						array.Add(new PdfCosNumber(s.Y));
 						if (s.X < minX)

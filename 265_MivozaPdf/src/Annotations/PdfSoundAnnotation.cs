@@ -234,7 +234,7 @@ namespace Mivoza.Pdf.Annotations
                             visualRectangle.Height = appearance.Height;
                             if (page != null)
                             {
-                                PdfStandardRectangle standardRectangle = ViewTable.ExtractProcess(visualRectangle, page);
+                                PdfStandardRectangle standardRectangle = ViewTable.ToStandardRectangle(visualRectangle, page);
                                 AnnotationDictionary[PdfNames.Rect] = standardRectangle.SortCommand;
                             }
                         }

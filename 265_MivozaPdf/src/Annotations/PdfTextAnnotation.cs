@@ -366,7 +366,7 @@ namespace Mivoza.Pdf.Annotations
                             positionVisual.Height = appearance.Height;
                             if (page != null)
                             {
-                                PdfStandardRectangle positionMetric = ViewTable.ExtractProcess(positionVisual, page);
+                                PdfStandardRectangle positionMetric = ViewTable.ToStandardRectangle(positionVisual, page);
                                 AnnotationDictionary[PdfNames.Rect] = positionMetric.SortCommand;
                             }
                         }

@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.Content
                     PdfImageVisualObject imgContainer = items[i] as PdfImageVisualObject;
                     for (int j = 0; j < imgContainer.Image.ImageCorners.Length; j++)
                     {
-                        imgContainer.Image.ImageCorners[j] = ViewTable.AllocatePath(imgContainer.Image.ImageCorners[j], this.extent);
+                        imgContainer.Image.ImageCorners[j] = ViewTable.ToVisualPoint(imgContainer.Image.ImageCorners[j], this.extent);
                     }
                 }
                 else if (items[i].Type == PdfVisualObjectType.FormXObject)
@@ -175,7 +175,7 @@ namespace Mivoza.Pdf.Content
                     PdfFormXObjectVisualObject container = items[i] as PdfFormXObjectVisualObject;
                     for (int j = 0; j < container.FormXObjectCorners.Length; j++)
                     {
-                        container.FormXObjectCorners[j] = ViewTable.AllocatePath(container.FormXObjectCorners[j], this.extent);
+                        container.FormXObjectCorners[j] = ViewTable.ToVisualPoint(container.FormXObjectCorners[j], this.extent);
                     }
                     // Form XObjects hold nested visual objects that need the same page mapping.
                     TransformVisualObjects(container.VisualObjects);
@@ -188,7 +188,7 @@ namespace Mivoza.Pdf.Content
                         PdfTextGlyph glyph = txtFragment.Glyphs[j];
                         for (int k = 0; k < glyph.GlyphCorners.Length; k++)
                         {
-                            glyph.GlyphCorners[k] = ViewTable.AllocatePath(glyph.GlyphCorners[k], this.extent);
+                            glyph.GlyphCorners[k] = ViewTable.ToVisualPoint(glyph.GlyphCorners[k], this.extent);
                         }
                     }
 
@@ -212,7 +212,7 @@ namespace Mivoza.Pdf.Content
                         {
                             for (int k = 0; k < path.PathItems[j].Points.Length; k++)
                             {
-                                path.PathItems[j].Points[k] = ViewTable.AllocatePath(path.PathItems[j].Points[k], this.extent);
+                                path.PathItems[j].Points[k] = ViewTable.ToVisualPoint(path.PathItems[j].Points[k], this.extent);
                             }
                         }
                         // After mapping, a rotation can flip the two rectangle points, so they are
@@ -262,7 +262,7 @@ namespace Mivoza.Pdf.Content
                 {
                     for (int j = 0; j < blockSize.TestContext[i].ImageCorners.Length; j++)
                     {
-                        blockSize.TestContext[i].ImageCorners[j] = ViewTable.AllocatePath(blockSize.TestContext[i].ImageCorners[j], extent);
+                        blockSize.TestContext[i].ImageCorners[j] = ViewTable.ToVisualPoint(blockSize.TestContext[i].ImageCorners[j], extent);
                     }
                 }
 
@@ -356,7 +356,7 @@ namespace Mivoza.Pdf.Content
                 {
                     if (context.BatchBuildIcon.CleanDrive.VisualExtractionBounds != null)
                     {
-                        context.BatchBuildIcon.CleanDrive.ExtractProcess = ViewTable.ExtractProcess(context.BatchBuildIcon.CleanDrive.VisualExtractionBounds, this.extent);
+                        context.BatchBuildIcon.CleanDrive.ExtractProcess = ViewTable.ToStandardRectangle(context.BatchBuildIcon.CleanDrive.VisualExtractionBounds, this.extent);
                     }
                 }
 
@@ -432,8 +432,8 @@ namespace Mivoza.Pdf.Content
                         for (int k = 0; k < glyph.GlyphCorners.Length; k++)
                         {
                             // Corners are changed in place; the returned value is not used here.
-                            ViewTable.AllocatePath(glyph.GlyphCorners[k], minX, minY, maxX, maxY, rotation);
-                            ViewTable.AllocatePath(glyph.TypographicGlyphCorners[k], minX, minY, maxX, maxY, rotation);
+                            ViewTable.ToVisualPoint(glyph.GlyphCorners[k], minX, minY, maxX, maxY, rotation);
+                            ViewTable.ToVisualPoint(glyph.TypographicGlyphCorners[k], minX, minY, maxX, maxY, rotation);
                         }
                     }
 

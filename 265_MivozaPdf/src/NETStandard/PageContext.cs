@@ -1542,7 +1542,7 @@ namespace Mivoza.Pdf.NETStandard
                 if (pageRes != parentRes)
                 {
                     // Parent dictionary modify page resources dictionary.
-                    pageRes = ViewTable.DisconnectOutline(pageRes, parentRes);
+                    pageRes = ViewTable.MergeResources(pageRes, parentRes);
                 }
             }
             else

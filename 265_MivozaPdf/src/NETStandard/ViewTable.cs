@@ -9,20 +9,20 @@ namespace Mivoza.Pdf.NETStandard
 {
     internal sealed class ViewTable
     {
-        internal static PdfCosObject SortGroup(PdfCosDictionary node, PdfCosName key) => PageHelper.GetInheritedValue(node, key);
+        internal static PdfCosObject GetInheritedValue(PdfCosDictionary node, PdfCosName key) => PageHelper.GetInheritedValue(node, key);
 
-        internal static PdfPoint AllocatePath(PdfPoint point, PdfPage page) => PageHelper.ToVisualPoint(point, page);
+        internal static PdfPoint ToVisualPoint(PdfPoint point, PdfPage page) => PageHelper.ToVisualPoint(point, page);
 
-        internal static void AllocatePath(PdfPoint point, double llx, double lly, double urx, double ury, int rotation) => PageHelper.ToVisualPoint(point, llx, lly, urx, ury, rotation);
+        internal static void ToVisualPoint(PdfPoint point, double llx, double lly, double urx, double ury, int rotation) => PageHelper.ToVisualPoint(point, llx, lly, urx, ury, rotation);
 
-        internal static PdfPoint SortCommand(PdfPoint point, PdfPage page) => PageHelper.ToStandardPoint(point, page);
+        internal static PdfPoint ToStandardPoint(PdfPoint point, PdfPage page) => PageHelper.ToStandardPoint(point, page);
 
-        internal static PdfStandardRectangle ExtractProcess(PdfVisualRectangle rectangle, PdfPage page) => PageHelper.ToStandardRectangle(rectangle, page);
+        internal static PdfStandardRectangle ToStandardRectangle(PdfVisualRectangle rectangle, PdfPage page) => PageHelper.ToStandardRectangle(rectangle, page);
 
-        internal static PdfVisualRectangle BatchBuildIcon(PdfStandardRectangle rectangle, PdfPage page) => PageHelper.ToVisualRectangle(rectangle, page);
+        internal static PdfVisualRectangle ToVisualRectangle(PdfStandardRectangle rectangle, PdfPage page) => PageHelper.ToVisualRectangle(rectangle, page);
 
-        internal static PdfCosDictionary DisconnectOutline(PdfCosDictionary first, PdfCosDictionary second) => PageHelper.MergeResources(first, second);
+        internal static PdfCosDictionary MergeResources(PdfCosDictionary first, PdfCosDictionary second) => PageHelper.MergeResources(first, second);
 
-        internal static void DeleteBuilder(PdfCosDictionary resources, Dictionary<PdfCosDictionary, PdfCosDictionary> processed, int embedVersion) => PageHelper.EmbedFonts(resources, processed, embedVersion);
+        internal static void EmbedFonts(PdfCosDictionary resources, Dictionary<PdfCosDictionary, PdfCosDictionary> processed, int embedVersion) => PageHelper.EmbedFonts(resources, processed, embedVersion);
     }
 }

@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.Redaction
 
             // The area is converted to a standard rectangle for this page before it is stored, so
             // the stored areas are only meaningful for this page.
-            PdfStandardRectangle standardRect = Mivoza.Pdf.NETStandard.ViewTable.ExtractProcess(redactionArea, page);
+            PdfStandardRectangle standardRect = Mivoza.Pdf.NETStandard.ViewTable.ToStandardRectangle(redactionArea, page);
 
             // These four adds must stay together so that the indices of the parallel lists keep
             // lining up.
@@ -435,7 +435,7 @@ namespace Mivoza.Pdf.Redaction
                 {
                     // The stored standard rectangle is converted back to page drawing coordinates
                     // for the fill.
-                    PdfVisualRectangle redactionArea = Mivoza.Pdf.NETStandard.ViewTable.BatchBuildIcon(redactAreas[i], page);
+                    PdfVisualRectangle redactionArea = Mivoza.Pdf.NETStandard.ViewTable.ToVisualRectangle(redactAreas[i], page);
 
                     brush.Color = redactColors[i];
 
