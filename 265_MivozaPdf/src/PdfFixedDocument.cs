@@ -731,7 +731,7 @@ namespace Mivoza.Pdf
         /// <summary>
         /// Exposes the state created by BeginSave; it is null before the first BeginSave.
         /// </summary>
-        internal ConditionInvoker EditXmlFile
+        internal ConditionInvoker IncrementalSaveState
         {
             get
             {
@@ -740,7 +740,7 @@ namespace Mivoza.Pdf
 
         }
 
-        internal Dictionary<PdfCosDictionary, PdfStructureElement> DisconnectPciture
+        internal Dictionary<PdfCosDictionary, PdfStructureElement> StructureElements
         {
             get
             {

@@ -1498,29 +1498,29 @@ namespace Mivoza.Pdf
 				throw new InvalidOperationException("The page must be included in a document before it can be saved.");
 			}
 
-			if (this.handlerLength.EditXmlFile == null)
+			if (this.handlerLength.IncrementalSaveState == null)
 			{
 				throw new InvalidOperationException("Save procedure must be initiated using PdfDocument.BeginSave before saving the page.");
 			}
 
-			if (this.handlerLength.EditXmlFile.StandardFormatter != null)
+			if (this.handlerLength.IncrementalSaveState.StandardFormatter != null)
 			{
 				// This ensure that all optional content groups used in content are added to the document optional content property dictionary
-				this.handlerLength.EditXmlFile.StandardFormatter.DeployDatabase(this.handlerLength, false);
+				this.handlerLength.IncrementalSaveState.StandardFormatter.DeployDatabase(this.handlerLength, false);
 			}
 
 			// All object numbers are assigned before anything is written, so references between
 			// the objects resolve; the writer is told the highest number, nextFreeObjNumber - 1.
 			Dictionary<GroupToken, bool> subObjects = this.handlerLength.DisableMenuItem.UncheckTreeNode.OpenFunction(this.contentStreamContainer);
 
-			long nextFreeObjNumber = this.handlerLength.EditXmlFile.NextObjectNumber;
+			long nextFreeObjNumber = this.handlerLength.IncrementalSaveState.NextObjectNumber;
 
 			foreach (KeyValuePair<GroupToken, bool> kv in subObjects)
 			{
-				nextFreeObjNumber = kv.Key.AssignObjectNumber(this.handlerLength.EditXmlFile, nextFreeObjNumber);
+				nextFreeObjNumber = kv.Key.AssignObjectNumber(this.handlerLength.IncrementalSaveState, nextFreeObjNumber);
 			}
 
-			this.handlerLength.EditXmlFile.EnsureXrefCapacity(nextFreeObjNumber - 1);
+			this.handlerLength.IncrementalSaveState.EnsureXrefCapacity(nextFreeObjNumber - 1);
 
 			PdfCosDictionaryContainer currentSubObjDict = null;
 
@@ -1530,11 +1530,11 @@ namespace Mivoza.Pdf
 				// Dictionaries carrying this marker key are numbered but are not written here.
 				if (currentSubObjDict == null || currentSubObjDict[NETStandard.ServerHelper.activeSyncObject] == null)
 				{
-					kv.Key.Write(this.handlerLength.EditXmlFile, kv.Key.Number);
+					kv.Key.Write(this.handlerLength.IncrementalSaveState, kv.Key.Number);
 				}
 			}
 
-			this.handlerLength.EditXmlFile.NextObjectNumber = nextFreeObjNumber;
+			this.handlerLength.IncrementalSaveState.NextObjectNumber = nextFreeObjNumber;
 
 			this.nextColor = null;
 
@@ -1589,7 +1589,7 @@ namespace Mivoza.Pdf
 				throw new InvalidOperationException("The page must be included in a document before images can be saved.");
 			}
 
-			if (this.handlerLength.EditXmlFile == null)
+			if (this.handlerLength.IncrementalSaveState == null)
 			{
 				throw new InvalidOperationException("Save procedure must be initiated using PdfDocument.BeginSave before saving the images.");
 			}
@@ -1621,20 +1621,20 @@ namespace Mivoza.Pdf
 				}
 			}
 
-			long nextFreeObjNumber = this.handlerLength.EditXmlFile.NextObjectNumber;
+			long nextFreeObjNumber = this.handlerLength.IncrementalSaveState.NextObjectNumber;
 			for (int i = 0; i < customImages.Count; i++)
 			{
-				nextFreeObjNumber = customImages[i].AssignObjectNumber(this.handlerLength.EditXmlFile, nextFreeObjNumber);
+				nextFreeObjNumber = customImages[i].AssignObjectNumber(this.handlerLength.IncrementalSaveState, nextFreeObjNumber);
 			}
 
-			this.handlerLength.EditXmlFile.EnsureXrefCapacity(nextFreeObjNumber - 1);
+			this.handlerLength.IncrementalSaveState.EnsureXrefCapacity(nextFreeObjNumber - 1);
 
 			for (int i = 0; i < customImages.Count; i++)
 			{
-				customImages[i].Write(this.handlerLength.EditXmlFile, customImages[i].Number);
+				customImages[i].Write(this.handlerLength.IncrementalSaveState, customImages[i].Number);
 			}
 
-			this.handlerLength.EditXmlFile.NextObjectNumber = nextFreeObjNumber;
+			this.handlerLength.IncrementalSaveState.NextObjectNumber = nextFreeObjNumber;
 
 			for (int i = 0; i < customImages.Count; i++)
 			{
@@ -1667,12 +1667,12 @@ namespace Mivoza.Pdf
 				throw new InvalidOperationException("The page must be included in a document before images can be saved.");
 			}
 
-			if (this.handlerLength.EditXmlFile == null)
+			if (this.handlerLength.IncrementalSaveState == null)
 			{
 				throw new InvalidOperationException("Save procedure must be initiated using PdfDocument.BeginSave before saving the images.");
 			}
 
-			long nextFreeObjNumber = this.handlerLength.EditXmlFile.NextObjectNumber;
+			long nextFreeObjNumber = this.handlerLength.IncrementalSaveState.NextObjectNumber;
 			PdfCosArray contentArray = this.contentStreamContainer[PdfNames.Contents] as PdfCosArray;
 
 			for (int i = 0; i < contentArray.Length; i++)
@@ -1682,12 +1682,12 @@ namespace Mivoza.Pdf
 				{
 					if (tempStream[PdfNames.Filter] != null)
 					{
-						nextFreeObjNumber = tempStream.FreeSolution(this.handlerLength.EditXmlFile, nextFreeObjNumber);
+						nextFreeObjNumber = tempStream.FreeSolution(this.handlerLength.IncrementalSaveState, nextFreeObjNumber);
 					}
 				}
 			}
 
-			this.handlerLength.EditXmlFile.EnsureXrefCapacity(nextFreeObjNumber - 1);
+			this.handlerLength.IncrementalSaveState.EnsureXrefCapacity(nextFreeObjNumber - 1);
 
 			for (int i = 0; i < contentArray.Length; i++)
 			{
@@ -1697,13 +1697,13 @@ namespace Mivoza.Pdf
 				{
 					if (tempStream[PdfNames.Filter] != null)
 					{
-						tempStream.DetachPlugin(this.handlerLength.EditXmlFile, tempStream.HidePackage);
+						tempStream.DetachPlugin(this.handlerLength.IncrementalSaveState, tempStream.HidePackage);
 						tempStream.InternalStream = null;
 					}
 				}
 			}
 
-			this.handlerLength.EditXmlFile.NextObjectNumber = nextFreeObjNumber;
+			this.handlerLength.IncrementalSaveState.NextObjectNumber = nextFreeObjNumber;
 		}
 
 		/// <summary>
