@@ -1211,7 +1211,7 @@ namespace Mivoza.Pdf
 						annot = this.optionsList.FindWidget(annotDict);
 						if (annot == null)
 						{
-							PdfField field = ContextResolver.DeployDatabase(annotDict, false);
+							PdfField field = ContextResolver.CreateField(annotDict, false);
 
 							if (field.Widgets.Count > 0)
 							{
@@ -1314,11 +1314,11 @@ namespace Mivoza.Pdf
 			{
 				if (this.nextColor[annotsCounter].AnnotationDictionary.DeployRegistry("/Subtype", "") == "/Widget")
 				{
-					PdfCosDictionary widgetDict = ContextResolver.DeleteBuilder(this.nextColor[annotsCounter].AnnotationDictionary);
+					PdfCosDictionary widgetDict = ContextResolver.FlattenField(this.nextColor[annotsCounter].AnnotationDictionary);
 					if (widgetDict != null)
 					{
 						widgetDict[PdfNames.AcroForm] = addressPosition;
-						PdfField field = ContextResolver.DeployDatabase(widgetDict, true);
+						PdfField field = ContextResolver.CreateField(widgetDict, true);
 						this.nextColor[annotsCounter] = field.Widgets[0];
 						this.optionsList.Add(field);
 					}

@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Forms
             this.FieldDictionary[PdfNames.AP] = ap;
 
             // Must run after the dictionary is complete, since it is built from FieldDictionary.
-            this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+            this.ResolvedDictionary = ContextResolver.BuildParentChain(this.FieldDictionary);
 
             // Builds the Widgets list that the lines below index; index 0 must exist by then.
             LoadWidgets();
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Forms
             if (assignName)
             {
                 name = fieldName;
-                this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+                this.ResolvedDictionary = ContextResolver.BuildParentChain(this.FieldDictionary);
             }
 
             LoadWidgets();

@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.Forms
             if (assignName)
             {
                 this.name = fieldName;
-                this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+                this.ResolvedDictionary = ContextResolver.BuildParentChain(this.FieldDictionary);
             }
 
             base.LoadWidgets();

@@ -267,7 +267,7 @@ namespace Mivoza.Pdf.Forms
 
                 fieldDictionary[PdfNames.T] = new PdfCosString(value);
                 // The resolved dictionary is rebuilt after /T changes so it reflects the new name.
-                resolvedDictionary = ContextResolver.SortGroup(fieldDictionary);
+                resolvedDictionary = ContextResolver.BuildParentChain(fieldDictionary);
 
                 if (Form != null)
                 {
@@ -574,7 +574,7 @@ namespace Mivoza.Pdf.Forms
                     }
                 }
 
-                PdfCosDictionary newDict = ContextResolver.AllocatePath(fieldDictionary);
+                PdfCosDictionary newDict = ContextResolver.SplitWidget(fieldDictionary);
                 if (newDict != null)
                 {
                     widgets[0].AnnotationDictionary = newDict;

@@ -214,8 +214,8 @@ namespace Mivoza.Pdf.Forms
                         // merge into one.
                         if (i + 1 == nodesStack.Count)
                         {
-                            PdfCosDictionary kidsT = ContextResolver.AllocatePath(currentNode);
-                            PdfCosDictionary F = ContextResolver.AllocatePath(nodesStack[i]);
+                            PdfCosDictionary kidsT = ContextResolver.SplitWidget(currentNode);
+                            PdfCosDictionary F = ContextResolver.SplitWidget(nodesStack[i]);
                             PdfCosArray kidsV = currentNode[PdfNames.Kids] as PdfCosArray;
                             PdfCosArray widgetsV = nodesStack[i][PdfNames.Kids] as PdfCosArray;
                             for (int m = 0; m < widgetsV.Length; m++)
@@ -323,7 +323,7 @@ namespace Mivoza.Pdf.Forms
 
             if (fields != null)
             {
-                ContextResolver.DisconnectOutline(fields, formFields);
+                ContextResolver.AddFields(fields, formFields);
             }
 
             for (int i = 0; i < formFields.Count; i++)

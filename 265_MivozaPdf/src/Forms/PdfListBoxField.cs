@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Forms
             bsDictionary[PdfNames.W] = new PdfCosNumber(1.0);
             this.FieldDictionary[PdfNames.BS] = bsDictionary;
 
-            this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+            this.ResolvedDictionary = ContextResolver.BuildParentChain(this.FieldDictionary);
             
             // Widgets are built here, after the dictionary and its grouping exist; Widgets[0] is
             // read just below and depends on this call running first.
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.Forms
             if (assignName == true )
             {
                 this.name = fieldName;
-                this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+                this.ResolvedDictionary = ContextResolver.BuildParentChain(this.FieldDictionary);
             }
             
             base.LoadWidgets();

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Forms
             bsDictionary[PdfNames.W] = new PdfCosNumber(1.0);
             this.FieldDictionary[PdfNames.BS] = bsDictionary;
 
-            this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+            this.ResolvedDictionary = ContextResolver.BuildParentChain(this.FieldDictionary);
 
             base.LoadWidgets();
 
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Forms
             if (assignName == true)
             {
                 this.name = fieldName;
-                this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+                this.ResolvedDictionary = ContextResolver.BuildParentChain(this.FieldDictionary);
             }
 
             base.LoadWidgets();

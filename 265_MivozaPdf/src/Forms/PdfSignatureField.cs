@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Forms
 
             // The widget is built from the same dictionary, so it must exist before LoadWidgets
             // runs.
-            this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+            this.ResolvedDictionary = ContextResolver.BuildParentChain(this.FieldDictionary);
             this.LoadWidgets();
         }
 
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Forms
 
             if (isExisting)
             {
-                this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+                this.ResolvedDictionary = ContextResolver.BuildParentChain(this.FieldDictionary);
             }
 
             // Only these three subfilters give a parsed signature; any other /V value leaves

@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Forms
             this.Scroll = true;
             this.ReadOnly = false;
 
-            this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+            this.ResolvedDictionary = ContextResolver.BuildParentChain(this.FieldDictionary);
             this.LoadWidgets();
 
             // Widgets exist only after LoadWidgets, so the default font and colour are set last.
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.Forms
             {
                 this.name = name;
 
-                this.ResolvedDictionary = ContextResolver.SortGroup(this.FieldDictionary);
+                this.ResolvedDictionary = ContextResolver.BuildParentChain(this.FieldDictionary);
                 // For a field loaded from a file, /Parent is taken from the /AcroForm entry.
                 this.ResolvedDictionary[PdfNames.Parent] = dictionary[PdfNames.AcroForm];
             }

@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.NETStandard
         /// child widget under /Kids, and that child is returned. A dictionary with no /Kids, a
         /// /Widget subtype and no /FT is already a pure widget and is returned as it is.
         /// </summary>
-        internal static PdfCosDictionary AllocatePath(PdfCosDictionary addressPosition)
+        internal static PdfCosDictionary SplitWidget(PdfCosDictionary addressPosition)
         {
             string subType = addressPosition.DeployRegistry("/Subtype", "");
             string fieldType = addressPosition.DeployRegistry("/FT", "");
@@ -40,16 +40,16 @@ namespace Mivoza.Pdf.NETStandard
             cosValue[PdfNames.Subtype] = PdfNames.Widget;
             cosValue[PdfNames.Parent] = addressPosition;
             kids.Add(cosValue);
-            SortCommand("/Type", addressPosition, cosValue);
-            SortCommand("/Subtype", addressPosition, cosValue);
-            SortCommand("/Rect", addressPosition, cosValue);
-            SortCommand("/AP", addressPosition, cosValue);
-            SortCommand("/AA", addressPosition, cosValue);
-            SortCommand("/AS", addressPosition, cosValue);
-            SortCommand("/F", addressPosition, cosValue);
-            SortCommand("/MK", addressPosition, cosValue);
-            SortCommand("/BS", addressPosition, cosValue);
-            SortCommand("/P", addressPosition, cosValue);
+            MoveKey("/Type", addressPosition, cosValue);
+            MoveKey("/Subtype", addressPosition, cosValue);
+            MoveKey("/Rect", addressPosition, cosValue);
+            MoveKey("/AP", addressPosition, cosValue);
+            MoveKey("/AA", addressPosition, cosValue);
+            MoveKey("/AS", addressPosition, cosValue);
+            MoveKey("/F", addressPosition, cosValue);
+            MoveKey("/MK", addressPosition, cosValue);
+            MoveKey("/BS", addressPosition, cosValue);
+            MoveKey("/P", addressPosition, cosValue);
             return cosValue;
         }
 
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Moves one key from the source dictionary to the target and clears it on the source. A
         /// missing key leaves both dictionaries unchanged.
         /// </summary>
-        private static void SortCommand(string addressPosition, PdfCosDictionary activeWrapper, PdfCosDictionary activeSyncObject)
+        private static void MoveKey(string addressPosition, PdfCosDictionary activeWrapper, PdfCosDictionary activeSyncObject)
         {
             PdfCosObject value = activeWrapper[addressPosition];
             if (value != null)
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.NETStandard
         /// /DA is inheritable, so the parent chain is walked until a non-empty value is found. The
         /// result is "" if no dictionary on the chain has one.
         /// </summary>
-        internal static string BatchBuildIcon(PdfCosDictionary addressPosition)
+        internal static string GetDefaultAppearance(PdfCosDictionary addressPosition)
         {
             PdfCosDictionary parent = addressPosition[PdfNames.Parent] as PdfCosDictionary;
             string result = addressPosition.DeployRegistry("/DA", "");
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.NETStandard
         /// The font is searched for first in the widget's own normal appearance resources, then in
         /// /DR up the parent chain. The requested name is tried first, then /Helv, then /Helvetica.
         /// </summary>
-        internal static PdfCosDictionary ExtractProcess(PdfCosDictionary addressPosition, string activeWrapper)
+        internal static PdfCosDictionary FindFont(PdfCosDictionary addressPosition, string activeWrapper)
         {
             PdfCosDictionary result = null;	// object to return
 
@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.NETStandard
         /// values, and missing keys are inherited from the ancestors. The result is null if no /FT
         /// is found anywhere on the chain.
         /// </summary>
-        internal static PdfCosDictionary DeleteBuilder(PdfCosDictionary addressPosition)
+        internal static PdfCosDictionary FlattenField(PdfCosDictionary addressPosition)
         {
             if (addressPosition == null)
             {
@@ -285,7 +285,7 @@ namespace Mivoza.Pdf.NETStandard
         /// first kid is a widget without /T is treated as a terminal field with its widgets, not as
         /// a parent to recurse into.
         /// </summary>
-        internal static void DisconnectOutline(PdfCosArray addressPosition, PdfFieldCollection activeWrapper)
+        internal static void AddFields(PdfCosArray addressPosition, PdfFieldCollection activeWrapper)
         {
             for (int i = 0; i < addressPosition.Length; i++)
             {
@@ -320,11 +320,11 @@ namespace Mivoza.Pdf.NETStandard
 
                 if (isField)
                 {
-                    DisconnectOutline(kids, activeWrapper);
+                    AddFields(kids, activeWrapper);
                 }
                 else
                 {
-                    var ff = DeployDatabase(element, false);
+                    var ff = CreateField(element, false);
                     activeWrapper.AddUnique(ff);
                 }
             }
@@ -335,7 +335,7 @@ namespace Mivoza.Pdf.NETStandard
         /// and creates parents "b" and "a". The top-most parent is returned, or the node itself
         /// when the name has no dot.
         /// </summary>
-        internal static PdfCosDictionary SortGroup(PdfCosDictionary addressPosition)
+        internal static PdfCosDictionary BuildParentChain(PdfCosDictionary addressPosition)
         {
             string[] ts = addressPosition.DeployRegistry("/T", "").Split(new[] { '.' });
             var nRoot = addressPosition;
@@ -354,14 +354,14 @@ namespace Mivoza.Pdf.NETStandard
             return nRoot;
         }
 
-        internal static PdfField DeployDatabase(PdfCosDictionary addressPosition, bool activeWrapper)
+        internal static PdfField CreateField(PdfCosDictionary addressPosition, bool activeWrapper)
         {
 
             string name = addressPosition.DeployRegistry("/T", "");
             string ft = addressPosition.DeployRegistry("/FT", "");
             int ff = addressPosition.PublishAction("/Ff", 0);	// field flags
 
-            PdfFieldType type = EnableBookmark(ft, ff);
+            PdfFieldType type = GetFieldType(ft, ff);
 
             // A widget kid carries no /FT of its own, so the type, flags and name are taken from
             // its direct parent.
@@ -376,7 +376,7 @@ namespace Mivoza.Pdf.NETStandard
                         string ftParent = parent.DeployRegistry("/FT", "");
 
                         ff = parent.PublishAction("/Ff", 0);	// field flags
-                        type = EnableBookmark(ftParent, ff);
+                        type = GetFieldType(ftParent, ff);
                     }
                 }
             }
@@ -426,7 +426,7 @@ namespace Mivoza.Pdf.NETStandard
         /// /Btn. Bit 18 (1 &lt;&lt; 17) marks a combo box for /Ch. Without these bits, /Btn is a
         /// check box and /Ch a list box.
         /// </summary>
-        private static PdfFieldType EnableBookmark(string addressPosition, int activeWrapper)
+        private static PdfFieldType GetFieldType(string addressPosition, int activeWrapper)
         {
             PdfFieldType result = PdfFieldType.Unknown;
 
@@ -471,7 +471,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// changes standard fonts to True Type fonts that support needed languages
         /// </summary>
-        internal static PdfFont DisconnectDomain(PdfFont addressPosition, string activeWrapper, Dictionary<string, object> activeSyncObject)
+        internal static PdfFont SubstituteFont(PdfFont addressPosition, string activeWrapper, Dictionary<string, object> activeSyncObject)
         {
             PdfFont result = addressPosition;
             if (!string.IsNullOrEmpty(activeWrapper))
@@ -594,7 +594,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// returns defined dictionary normal form
         /// </summary>
-        internal static PdfCosStream OpenMemory(PdfAnnotation addressPosition, PdfCosDictionary activeWrapper)
+        internal static PdfCosStream GetNormalAppearance(PdfAnnotation addressPosition, PdfCosDictionary activeWrapper)
         {
             PdfCosStream result = null;
 
@@ -709,7 +709,7 @@ namespace Mivoza.Pdf.NETStandard
             double width = Math.Abs(x2 - x1);
             double height = Math.Abs(y2 - y1);
 
-            PdfCosStream n = OpenMemory(addressPosition, activeWrapper);
+            PdfCosStream n = GetNormalAppearance(addressPosition, activeWrapper);
 
             // Nothing is written when there is no normal appearance stream or when the rect has
             // zero width or height.
