@@ -24,7 +24,7 @@ namespace Mivoza.Pdf
             this.contentStreamContainer = contentStreamContainer;
             // The prefix is set once per instance and never changes afterwards, so every graphics
             // state ID from this container carries the same prefix.
-            resourcePrefix = NETStandard.EditorInfo.DisconnectDomain(5);
+            resourcePrefix = NETStandard.EditorInfo.RandomPrefix(5);
             graphicsStateCounter = 0;
         }
 

@@ -2112,7 +2112,7 @@ namespace Mivoza.Pdf
                                     signContentsData = signContentsDataTemp;
                                 }
 
-                                string strSignContents = BuilderAttribute.BatchBuildIcon(signContentsData);
+                                string strSignContents = BuilderAttribute.ToHexString(signContentsData);
                                 long ret = stream.Seek(byteRangeStartPosition, System.IO.SeekOrigin.Begin);
 
                                 byte[] data = BitmapManager.Instance.Encode(strSignContents);

@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.Actions
                 PdfCosStream stream = this.CosAction[PdfNames.JS] as PdfCosStream;
                 PdfBlockStream target = stream.DecodedStream as PdfBlockStream;
                 byte[] bytes = target.ToArray();
-                return BuilderAttribute.SortCommand(bytes, 0, bytes.Length);
+                return BuilderAttribute.DecodeTextString(bytes, 0, bytes.Length);
             }
 
             set

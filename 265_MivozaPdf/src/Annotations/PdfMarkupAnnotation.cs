@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Annotations
 		{
 			// New markup annotations record their creation time and default their subject to the
 			// runtime class name.
-			AnnotationDictionary[PdfNames.CreationDate] = new PdfCosString(BuilderAttribute.DisconnectOutline(DateTime.Now));
+			AnnotationDictionary[PdfNames.CreationDate] = new PdfCosString(BuilderAttribute.FormatDate(DateTime.Now));
 			Subject = GetType().Name;
 		}
 

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Annotations
             {
                 // Reads the /Name entry, defaulting to "/" so Substring(1) never fails on a
                 // missing name, and drops the leading slash.
-                return EditorInfo.SortGroup(this.AnnotationDictionary.DeployRegistry("/Name", "/").Substring(1));
+                return EditorInfo.UnescapeName(this.AnnotationDictionary.DeployRegistry("/Name", "/").Substring(1));
             }
 
             set
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Annotations
                 if (value != this.StampName)
                 {
                     // Only predefined names get a generated appearance; custom names are stored
-                    // after passing through DisconnectOutline and leave the appearance untouched.
+                    // after passing through EscapeName and leave the appearance untouched.
                     if (PdfRubberStampAnnotationName.AllocatePath(value))
                     {
                         // PDF names carry a leading slash, so it is added back before storing.
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Annotations
                     }
                     else
                     {
-                        this.AnnotationDictionary[PdfNames.Name] = PdfNames.GetMatchingName("/" + EditorInfo.DisconnectOutline(value));
+                        this.AnnotationDictionary[PdfNames.Name] = PdfNames.GetMatchingName("/" + EditorInfo.EscapeName(value));
                     }
                 }
             }

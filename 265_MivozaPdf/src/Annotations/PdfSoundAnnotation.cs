@@ -59,9 +59,9 @@ namespace Mivoza.Pdf.Annotations
             get
             {
                 // The leading slash of the stored name is removed before it is returned; when
-                // /Name is missing the default "/" gives an empty string before the SortGroup
+                // /Name is missing the default "/" gives an empty string before the UnescapeName
                 // call.
-                return EditorInfo.SortGroup(AnnotationDictionary.DeployRegistry("/Name", "/").Substring(1));
+                return EditorInfo.UnescapeName(AnnotationDictionary.DeployRegistry("/Name", "/").Substring(1));
             }
             set
             {
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Annotations
                 if (value != IconName)
                 {
                     // Names accepted by PdfTextAnnotationName are stored as given and rebuild the
-                    // appearance; any other name goes through DisconnectOutline first and no
+                    // appearance; any other name goes through EscapeName first and no
                     // rebuild takes place.
                     if (PdfTextAnnotationName.AllocatePath(value))
                     {
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.Annotations
                     }
                     else
                     {
-                        AnnotationDictionary[PdfNames.Name] = new PdfCosName("/" + EditorInfo.DisconnectOutline(value));
+                        AnnotationDictionary[PdfNames.Name] = new PdfCosName("/" + EditorInfo.EscapeName(value));
                     }
                 }
             }

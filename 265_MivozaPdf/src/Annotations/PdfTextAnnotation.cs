@@ -181,11 +181,11 @@ namespace Mivoza.Pdf.Annotations
         public string IconName
         {
             // The stored /Name includes a leading slash, which is stripped before the value is
-            // passed to EditorInfo.SortGroup; a missing entry defaults to "/", which yields an
+            // passed to EditorInfo.UnescapeName; a missing entry defaults to "/", which yields an
             // empty string before that call.
             get
             {
-                return EditorInfo.SortGroup(AnnotationDictionary.DeployRegistry("/Name", "/").Substring(1));
+                return EditorInfo.UnescapeName(AnnotationDictionary.DeployRegistry("/Name", "/").Substring(1));
             }
             set
             {
@@ -198,7 +198,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     // Only names accepted by PdfTextAnnotationName.AllocatePath trigger an
                     // appearance rebuild; other names are stored after passing through
-                    // EditorInfo.DisconnectOutline and keep the previous drawing.
+                    // EditorInfo.EscapeName and keep the previous drawing.
                     if (PdfTextAnnotationName.AllocatePath(value))
                     {
                         AnnotationDictionary[PdfNames.Name] = new PdfCosName("/" + value);
@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.Annotations
                     }
                     else
                     {
-                        AnnotationDictionary[PdfNames.Name] = new PdfCosName("/" + EditorInfo.DisconnectOutline(value));
+                        AnnotationDictionary[PdfNames.Name] = new PdfCosName("/" + EditorInfo.EscapeName(value));
                     }
                 }
             }

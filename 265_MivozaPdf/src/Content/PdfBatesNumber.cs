@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Content
 				// Replaces any previous entry with this key, so stamping again overwrites the
 				// record.
 				pageInfo["/MIVOZA.PDF:BatesNumber"] = batesNumberInfo;
-				batesNumberInfo["/LastModified"] = new PdfCosString(BuilderAttribute.DisconnectOutline(DateTime.Now));
+				batesNumberInfo["/LastModified"] = new PdfCosString(BuilderAttribute.FormatDate(DateTime.Now));
 				// Removal finds entries by this Private value, not by the key name.
 				batesNumberInfo["/Private"] = new PdfCosName("/BatesN");
 				batesNumberInfo["/DocSettings"] = new PdfCosString(docSettings);

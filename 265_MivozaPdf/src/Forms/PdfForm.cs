@@ -720,7 +720,7 @@ namespace Mivoza.Pdf.Forms
 
             PdfCosArray idArray = new PdfCosArray();
             // The document ID is written twice, as both entries of /ID.
-            StubQueue pdfIdString = new StubQueue(BuilderAttribute.BatchBuildIcon(fixedDocument.ID));
+            StubQueue pdfIdString = new StubQueue(BuilderAttribute.ToHexString(fixedDocument.ID));
             idArray.Add(pdfIdString);
             idArray.Add(pdfIdString);
             fdfDictionary[PdfNames.ID] = idArray;
@@ -793,7 +793,7 @@ namespace Mivoza.Pdf.Forms
             xfdfXmlWriter.WriteEndElement();
 
             xfdfXmlWriter.WriteStartElement("ids");
-            string ID = BuilderAttribute.BatchBuildIcon(fixedDocument.ID);
+            string ID = BuilderAttribute.ToHexString(fixedDocument.ID);
             // The first and last characters are stripped from the encoded ID before it is written
             // as the original and modified attributes.
             ID = ID.Substring(1, ID.Length - 2);
@@ -857,11 +857,11 @@ namespace Mivoza.Pdf.Forms
                 {
                     writer.WriteStartElement("value");
                     // A value starting with "/" is a name. The slash is dropped and the rest is
-                    // passed through EditorInfo.SortGroup before it is written.
+                    // passed through EditorInfo.UnescapeName before it is written.
                     if (V.StartsWith("/"))
                     {
                         V = V.Substring(1);
-                        V = EditorInfo.SortGroup(V);
+                        V = EditorInfo.UnescapeName(V);
                     }
                     writer.WriteString(V);
                     writer.WriteEndElement();
@@ -943,7 +943,7 @@ namespace Mivoza.Pdf.Forms
                     if (V.StartsWith("/"))
                     {
                         V = V.Substring(1);
-                        V = EditorInfo.SortGroup(V);
+                        V = EditorInfo.UnescapeName(V);
                     }
                     // A single value is written as the element's text, with no "value" wrapper.
                     // Import treats that text as the field's value.

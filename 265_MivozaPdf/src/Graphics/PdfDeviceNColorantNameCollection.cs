@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Graphics
                 var cosname = cosObject.ToggleFunction(i) as PdfCosName;
                 if (cosname != null)
                 {
-                    var colorantName = EditorInfo.SortGroup(cosname.Value.Substring(1));
+                    var colorantName = EditorInfo.UnescapeName(cosname.Value.Substring(1));
                     // Calls base.InsertItem directly so entries read from the array are not
                     // written back into it a second time.
                     base.InsertItem(j, colorantName);
@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.Graphics
             base.InsertItem(index, newItem);
             // The collection and the array must stay aligned by index. Each edit is mirrored into
             // the array as a name with a leading slash.
-            m_cosObject.Insert(index, new PdfCosName("/" + EditorInfo.DisconnectOutline(newItem)));
+            m_cosObject.Insert(index, new PdfCosName("/" + EditorInfo.EscapeName(newItem)));
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics
         protected override void SetItem(int index, string newItem)
         {
             base.SetItem(index, newItem);
-            m_cosObject[index] = new PdfCosName("/" + EditorInfo.DisconnectOutline(newItem));
+            m_cosObject[index] = new PdfCosName("/" + EditorInfo.EscapeName(newItem));
         }
 
         /// <summary>

@@ -346,7 +346,7 @@ namespace Mivoza.Pdf.Graphics
 
             if (descriptor != null)
             {
-                string fontName = EditorInfo.SortGroup(descriptor.DeployRegistry("/FontName", "/").Substring(1));
+                string fontName = EditorInfo.UnescapeName(descriptor.DeployRegistry("/FontName", "/").Substring(1));
                 Mivoza.Pdf.Core.Cos.PdfCosArray bbox = (descriptor[PdfNames.FontBBox] as PdfCosArray);
                 if (bbox == null)
                 {

@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.Graphics
 			var fontDescriptor= new PdfCosDictionaryContainer();
 
 			fontDescriptor[PdfNames.Type]=PdfNames.FontDescriptor;
-			fontDescriptor[PdfNames.FontName]=new PdfCosName("/"+EditorInfo.DisconnectOutline(fontMetrics.SortDrive));
+			fontDescriptor[PdfNames.FontName]=new PdfCosName("/"+EditorInfo.EscapeName(fontMetrics.SortDrive));
 			fontDescriptor[PdfNames.CapHeight]=new PdfCosNumber(fontMetrics.DetachMethod);
 			fontDescriptor[PdfNames.Ascent]=new PdfCosNumber(fontMetrics.SortContext);
 			fontDescriptor[PdfNames.Descent]=new PdfCosNumber(fontMetrics.ShowToolbox);
@@ -139,8 +139,8 @@ namespace Mivoza.Pdf.Graphics
 
 			font[PdfNames.Type]=PdfNames.Font;
 			font[PdfNames.Subtype]=PdfNames.Type1;
-			font[PdfNames.BaseFont]=new PdfCosName("/"+EditorInfo.DisconnectOutline(fontMetrics.SortDrive));
-			font[PdfNames.Name]=new PdfCosName("/"+EditorInfo.DisconnectOutline(fontMetrics.SortDrive));
+			font[PdfNames.BaseFont]=new PdfCosName("/"+EditorInfo.EscapeName(fontMetrics.SortDrive));
+			font[PdfNames.Name]=new PdfCosName("/"+EditorInfo.EscapeName(fontMetrics.SortDrive));
 			font[PdfNames.Encoding]=PdfNames.WinAnsiEncoding;
 			font[PdfNames.FirstChar]=new PdfCosNumber(0);
 			font[PdfNames.LastChar]=new PdfCosNumber(255);
@@ -158,7 +158,7 @@ namespace Mivoza.Pdf.Graphics
 
 			if(fontDescriptor!=null)
 			{
-				string fontName=EditorInfo.SortGroup(fontDescriptor.DeployRegistry("/FontName", "/").Substring(1));
+				string fontName=EditorInfo.UnescapeName(fontDescriptor.DeployRegistry("/FontName", "/").Substring(1));
 				var bBox=fontDescriptor[PdfNames.FontBBox] as PdfCosArray;
 
 				if(bBox==null)

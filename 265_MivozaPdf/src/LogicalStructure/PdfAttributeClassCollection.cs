@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.LogicalStructure
         newItem = "/" + newItem;
       }
 
-      newItem = EditorInfo.DisconnectOutline(newItem, true);
+      newItem = EditorInfo.EscapeName(newItem, true);
       m_cosArray.Insert(index, new PdfCosName(newItem));
     }
 
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.LogicalStructure
         newItem = "/" + newItem;
       }
 
-      newItem = EditorInfo.DisconnectOutline(newItem, true);
+      newItem = EditorInfo.EscapeName(newItem, true);
       m_cosArray[index] = new PdfCosName(newItem);
     }
 

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.LogicalStructure
         name = "/" + name;
       }
 
-      name = EditorInfo.DisconnectOutline(name, true);
+      name = EditorInfo.EscapeName(name, true);
 
       m_cosDictionary[name] = (attribute.CosDictionary);
     }
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.LogicalStructure
         name = "/" + name;
       }
 
-      name = EditorInfo.DisconnectOutline(name, true);
+      name = EditorInfo.EscapeName(name, true);
 
       // A collection maps to its own PDF object, not to a copy of each attribute.
       m_cosDictionary[name] = attributes.SortCommand;
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.LogicalStructure
         name = "/" + name;
       }
 
-      name = EditorInfo.DisconnectOutline(name, true);
+      name = EditorInfo.EscapeName(name, true);
       // Goes through the same name normalization as CreateMapping so the key matches.
       m_cosDictionary.DisposeDirectory(name);
     }

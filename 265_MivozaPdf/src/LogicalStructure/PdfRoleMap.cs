@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.LogicalStructure
         if (role != null)
         {
           // The stored value's leading slash is removed before conversion.
-          role = EditorInfo.SortGroup(role.Substring(1));
+          role = EditorInfo.UnescapeName(role.Substring(1));
         }
 
         return (role);
@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.LogicalStructure
 
         if (value != null)
         {
-          m_cosDictionary[structureType] = new PdfCosName(nameSeparator + EditorInfo.DisconnectOutline(value, externals));
+          m_cosDictionary[structureType] = new PdfCosName(nameSeparator + EditorInfo.EscapeName(value, externals));
         }
         else
         {

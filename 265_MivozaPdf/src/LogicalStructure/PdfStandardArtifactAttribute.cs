@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.LogicalStructure
       {
         var type = CosDictionary.GetKeyValueAsString(PdfNames.Type, "");
         // A missing or unknown Type gives Layout; a missing Subtype gives Unknown.
-        return (EditorInfo.OpenMemory(type, PdfStandardArtifactType.Layout));
+        return (EditorInfo.ParseEnum(type, PdfStandardArtifactType.Layout));
       }
       set
       {
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.LogicalStructure
       get
       {
         var subtype = CosDictionary.GetKeyValueAsString(PdfNames.Subtype, "");
-        return (EditorInfo.OpenMemory(subtype, PdfStandardArtifactSubtype.Unknown));
+        return (EditorInfo.ParseEnum(subtype, PdfStandardArtifactSubtype.Unknown));
       }
       set
       {

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.NETStandard
     internal static class BuilderAttribute
     {
         /// <summary>The bytes of a text string.</summary>
-        internal static byte[] AllocatePath(string text)
+        internal static byte[] EncodeTextString(string text)
         {
             if (text == null)
                 return null;
@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>The text of a text string's bytes.</summary>
-        internal static string SortCommand(byte[] bytes, int offset, int count)
+        internal static string DecodeTextString(byte[] bytes, int offset, int count)
         {
             if (bytes == null)
                 return null;
@@ -42,10 +42,10 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>A number written in the bytes.</summary>
-        internal static double ExtractProcess(byte[] bytes, int offset, int count) => DomainDictionary.FindEditor(bytes, offset, count);
+        internal static double ParseNumber(byte[] bytes, int offset, int count) => DomainDictionary.FindEditor(bytes, offset, count);
 
         /// <summary>A PDF date.</summary>
-        internal static string DisconnectOutline(DateTime value)
+        internal static string FormatDate(DateTime value)
         {
             TimeSpan offset = value.Kind == DateTimeKind.Utc ? TimeSpan.Zero : TimeZoneInfo.Local.GetUtcOffset(value);
             string sign = offset < TimeSpan.Zero ? "-" : "+";
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.NETStandard
         internal static string SortGroup(DateTime value) => value.ToString("yyyy.MM.dd HH:mm:ss zzz", CultureInfo.InvariantCulture);
 
         /// <summary>A byte string in hexadecimal.</summary>
-        internal static string BatchBuildIcon(byte[] bytes)
+        internal static string ToHexString(byte[] bytes)
         {
             if (bytes == null)
                 return string.Empty;

@@ -985,7 +985,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// prefixed twice.
         /// </summary>
         internal static void BeginMarkedContent(Stream addressPosition, string activeWrapper) {
-            string name = EditorInfo.DisconnectOutline(activeWrapper, activeWrapper.StartsWith("/"));
+            string name = EditorInfo.EscapeName(activeWrapper, activeWrapper.StartsWith("/"));
             BookmarkHelper.WriteText(addressPosition, name + " BMC\n");
         }
 
@@ -994,7 +994,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// and BDC. Every BDC or BMC must be matched by a later EndMarkedContent, which writes EMC.
         /// </summary>
         internal static void BeginMarkedContent(Stream addressPosition, string activeWrapper, PdfCosDictionary activeSyncObject) {
-            string name = EditorInfo.DisconnectOutline(activeWrapper, activeWrapper.StartsWith("/"));
+            string name = EditorInfo.EscapeName(activeWrapper, activeWrapper.StartsWith("/"));
             BookmarkHelper.WriteText(addressPosition, name + " ");
             ConditionInvoker writer = new ConditionInvoker(0, addressPosition, new XmlFile(), false);
             activeSyncObject.DetachPlugin(writer, 0L);

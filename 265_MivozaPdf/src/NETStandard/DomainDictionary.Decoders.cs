@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.NETStandard
                         break;
                 }
             }
-            return BuilderAttribute.SortCommand(result.ToArray(), 0, result.Count);
+            return BuilderAttribute.DecodeTextString(result.ToArray(), 0, result.Count);
         }
     }
 }

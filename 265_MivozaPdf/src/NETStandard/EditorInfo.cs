@@ -9,24 +9,24 @@ namespace Mivoza.Pdf.NETStandard
         private static readonly Random random = new Random();
 
         /// <summary>The name body with #xx escapes (no leading slash).</summary>
-        internal static string DisconnectOutline(string name) => FormInvoker.GenerateAction(name ?? string.Empty, false).Substring(1);
+        internal static string EscapeName(string name) => FormInvoker.GenerateAction(name ?? string.Empty, false).Substring(1);
 
         /// <summary>The name as written, with its slash.</summary>
-        internal static string DisconnectOutline(string name, bool hasSlash) => FormInvoker.GenerateAction(name, hasSlash);
+        internal static string EscapeName(string name, bool hasSlash) => FormInvoker.GenerateAction(name, hasSlash);
 
         /// <summary>The name body with its escapes decoded.</summary>
-        internal static string SortGroup(string name) => FormInvoker.DisconnectDeployment(name);
+        internal static string UnescapeName(string name) => FormInvoker.DisconnectDeployment(name);
 
         internal static string ResolveNameUse(string name) => FormInvoker.DisconnectDeployment(name);
 
         internal static bool ExtractProcess(int c) => FormInvoker.FindEditor(c);
 
-        internal static bool BatchBuildIcon(byte[] a, int aStart, byte[] b, int bStart, int count) => FormInvoker.ListStore(a, aStart, b, bStart, count);
+        internal static bool BytesEqual(byte[] a, int aStart, byte[] b, int bStart, int count) => FormInvoker.ListStore(a, aStart, b, bStart, count);
 
-        internal static int SortCommand(byte[] data, int start, byte[] pattern) => FormInvoker.BuildDrive(data, start, pattern);
+        internal static int IndexOf(byte[] data, int start, byte[] pattern) => FormInvoker.BuildDrive(data, start, pattern);
 
         /// <summary>The enumeration value named by a PDF name, or the default.</summary>
-        internal static T OpenMemory<T>(string name, T defaultValue) where T : struct
+        internal static T ParseEnum<T>(string name, T defaultValue) where T : struct
         {
             if (string.IsNullOrEmpty(name))
                 return defaultValue;
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>A random prefix of upper-case letters for resource names.</summary>
-        internal static string DisconnectDomain(int length)
+        internal static string RandomPrefix(int length)
         {
             var chars = new char[length];
             lock (random)

@@ -100,12 +100,12 @@ namespace Mivoza.Pdf.NETStandard
                         {
                             // The token text is in the shared buffer at 0..length and is
                             // overwritten by the next read, so it is converted at once.
-                            firstNumber = (int)BuilderAttribute.ExtractProcess(addressPosition, 0, length);
+                            firstNumber = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
                         }
 
                         if (pendingNumbers == 1)
                         {
-                            secondNumber = (int)BuilderAttribute.ExtractProcess(addressPosition, 0, length);
+                            secondNumber = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
                         }
 
                         pendingNumbers++;
@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.NETStandard
                         result.Add(PdfNames.GetMatchingName("/" + BitmapManager.Instance.Decode(addressPosition, 0, length)));
                         break;
                     case ContextHelper.activeWrapper:
-                        result.Add(new PdfCosNumber(BuilderAttribute.ExtractProcess(addressPosition, 0, length)));
+                        result.Add(new PdfCosNumber(BuilderAttribute.ParseNumber(addressPosition, 0, length)));
                         break;
 
                     case ContextHelper.cancelPosition:
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.NETStandard
                                 bytes = new byte[0];
                             }
 
-                            var pdfCosString = new PdfCosString(BuilderAttribute.SortCommand(bytes, 0, bytes.Length))
+                            var pdfCosString = new PdfCosString(BuilderAttribute.DecodeTextString(bytes, 0, bytes.Length))
                             {
                                 BinaryValue = bytes
                             };
@@ -268,7 +268,7 @@ namespace Mivoza.Pdf.NETStandard
                             pdfCosObject = PdfNames.GetMatchingName("/" + BitmapManager.Instance.Decode(addressPosition, 0, length));
                             break;
                         case ContextHelper.activeWrapper:
-                            pdfCosObject = new PdfCosNumber(BuilderAttribute.ExtractProcess(addressPosition, 0, length));
+                            pdfCosObject = new PdfCosNumber(BuilderAttribute.ParseNumber(addressPosition, 0, length));
                             break;
                         case ContextHelper.cancelPosition:
                             {
@@ -277,7 +277,7 @@ namespace Mivoza.Pdf.NETStandard
                                 bytes = this.activeSyncObject.BuildStream(bytes, (int)activeWrapper, activeSyncObject);
                                 if (bytes != null)
                                 {
-                                    pdfCosObject = new PdfCosString(BuilderAttribute.SortCommand(bytes, 0, bytes.Length));
+                                    pdfCosObject = new PdfCosString(BuilderAttribute.DecodeTextString(bytes, 0, bytes.Length));
                                     (pdfCosObject as PdfCosString).BinaryValue = bytes;
                                 }
                                 else
@@ -299,7 +299,7 @@ namespace Mivoza.Pdf.NETStandard
                         // more tokens are read ahead to decide.
                         case ContextHelper.addressPosition:
                             {
-                                long objectNumber = (long)BuilderAttribute.ExtractProcess(addressPosition, 0, length);
+                                long objectNumber = (long)BuilderAttribute.ParseNumber(addressPosition, 0, length);
                                 length = this.activeWrapper.OpenMemory(addressPosition, out token);
                                 if (length < 0)
                                 {
@@ -321,7 +321,7 @@ namespace Mivoza.Pdf.NETStandard
 
                                 if (token == ContextHelper.addressPosition)
                                 {
-                                    long generationNumber = (long)BuilderAttribute.ExtractProcess(addressPosition, 0, length);
+                                    long generationNumber = (long)BuilderAttribute.ParseNumber(addressPosition, 0, length);
                                     length = this.activeWrapper.OpenMemory(addressPosition, out token);
                                     if (length < 0)
                                     {
@@ -398,10 +398,10 @@ namespace Mivoza.Pdf.NETStandard
                 // A bare integer token here is a plain number. No look-ahead for a reference is
                 // made.
                 case ContextHelper.activeWrapper:
-                    result = new PdfCosNumber(BuilderAttribute.ExtractProcess(addressPosition, 0, length));
+                    result = new PdfCosNumber(BuilderAttribute.ParseNumber(addressPosition, 0, length));
                     break;
                 case ContextHelper.cancelPosition:
-                    result = new PdfCosString(BuilderAttribute.SortCommand(addressPosition, 0, length));
+                    result = new PdfCosString(BuilderAttribute.DecodeTextString(addressPosition, 0, length));
                     break;
                 case ContextHelper.previousValues:
                     result = new PdfCosBoolean(value: true);
@@ -440,7 +440,7 @@ namespace Mivoza.Pdf.NETStandard
             {
                 return null;
             }
-            objectNumber = (int)BuilderAttribute.ExtractProcess(addressPosition, 0, length);
+            objectNumber = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
             length = this.activeWrapper.OpenMemory(addressPosition, out token);
             if (length < 0)
             {
@@ -450,7 +450,7 @@ namespace Mivoza.Pdf.NETStandard
             {
                 return null;
             }
-            generationNumber = (int)BuilderAttribute.ExtractProcess(addressPosition, 0, length);
+            generationNumber = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
             length = this.activeWrapper.OpenMemory(addressPosition, out token);
             if (length < 0)
             {
@@ -493,7 +493,7 @@ namespace Mivoza.Pdf.NETStandard
                     pdfCosObject = PdfNames.GetMatchingName("/" + BitmapManager.Instance.Decode(addressPosition, 0, length));
                     break;
                 case ContextHelper.activeWrapper:
-                    pdfCosObject = new PdfCosNumber(BuilderAttribute.ExtractProcess(addressPosition, 0, length));
+                    pdfCosObject = new PdfCosNumber(BuilderAttribute.ParseNumber(addressPosition, 0, length));
                     break;
                 case ContextHelper.cancelPosition:
                     {
@@ -502,7 +502,7 @@ namespace Mivoza.Pdf.NETStandard
                         bytes = this.activeSyncObject.BuildStream(bytes, (int)objectNumber, generationNumber);
                         if (bytes != null)
                         {
-                            pdfCosObject = new PdfCosString(BuilderAttribute.SortCommand(bytes, 0, bytes.Length));
+                            pdfCosObject = new PdfCosString(BuilderAttribute.DecodeTextString(bytes, 0, bytes.Length));
                             (pdfCosObject as PdfCosString).BinaryValue = bytes;
                         }
                         else
@@ -524,7 +524,7 @@ namespace Mivoza.Pdf.NETStandard
                     break;
                 case ContextHelper.addressPosition:
                     {
-                        int value = (int)BuilderAttribute.ExtractProcess(addressPosition, 0, length);
+                        int value = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
                         length = this.activeWrapper.OpenMemory(addressPosition, out token);
                         if (length < 0)
                         {
@@ -540,7 +540,7 @@ namespace Mivoza.Pdf.NETStandard
                         }
                         if (token == ContextHelper.addressPosition)
                         {
-                            int generation = (int)BuilderAttribute.ExtractProcess(addressPosition, 0, length);
+                            int generation = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
                             length = this.activeWrapper.OpenMemory(addressPosition, out token);
                             if (length < 0)
                             {

@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.NETStandard
 
 			if (contents != null)
 			{
-				string hex = BuilderAttribute.BatchBuildIcon(contents.BinaryValue);
+				string hex = BuilderAttribute.ToHexString(contents.BinaryValue);
 				this[PdfNames.Contents] = new StubQueue(hex);
 			}			
 		}
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.NETStandard
 				// The Contents placeholder is sized from the signature's expected length so the real
 				// signature can later be written over it in place without shifting any byte offsets.
 				int contentsLength = this.signature.ExtractProcess();
-				string hex = BuilderAttribute.BatchBuildIcon(new byte[contentsLength]);
+				string hex = BuilderAttribute.ToHexString(new byte[contentsLength]);
 				this[PdfNames.Contents] = new StubQueue(hex);
 				// Fixed-width blank ByteRange array; its recorded position lets the final byte ranges
 				// be written over these spaces once the offsets are known.

@@ -839,7 +839,7 @@ namespace Mivoza.Pdf.NETStandard
                                     streamObj.InternalStream.Position = ix;
                                     streamObj.InternalStream.Read(eos2, 0, eos2.Length);
 
-                                    if (EditorInfo.BatchBuildIcon(eos1, 0, eos2, 0, eos1.Length))
+                                    if (EditorInfo.BytesEqual(eos1, 0, eos2, 0, eos1.Length))
                                     {
                                         break;
                                     }
@@ -1753,7 +1753,7 @@ namespace Mivoza.Pdf.NETStandard
             this.fileReader.Read(this.buffer, 0, 1024);
 
             byte[] strPDFPattern = new byte[] { (byte)'%', (byte)'P', (byte)'D', (byte)'F', (byte)'-' };
-            int startIndex = EditorInfo.SortCommand(this.buffer, 0, strPDFPattern);
+            int startIndex = EditorInfo.IndexOf(this.buffer, 0, strPDFPattern);
             if (startIndex >= 0)
             {
                 this.pdfVersion = BitmapManager.Instance.Decode(this.buffer, startIndex + 5, 3);
@@ -1780,7 +1780,7 @@ namespace Mivoza.Pdf.NETStandard
                 // Search for "startxref" from the end to define xref location
                 for (int i = bytesRcv - strStartXrefPattern.Length; i >= 0; i--)
                 {
-                    if (EditorInfo.BatchBuildIcon(buffer, i, strStartXrefPattern, 0, strStartXrefPattern.Length))
+                    if (EditorInfo.BytesEqual(buffer, i, strStartXrefPattern, 0, strStartXrefPattern.Length))
                     {
                         // Got startxref position.
                         i += (int)strStartXrefPattern.Length;
@@ -1793,7 +1793,7 @@ namespace Mivoza.Pdf.NETStandard
                         int    numStart    = i;
                         for (; (buffer[i] >= 48 && buffer[i] <= 57) && (i < bytesRcv); i++) ;
 
-                        xrefOffset = (long)BuilderAttribute.ExtractProcess(buffer, numStart, i - numStart);
+                        xrefOffset = (long)BuilderAttribute.ParseNumber(buffer, numStart, i - numStart);
                         break;
                     }
                 }
@@ -1914,7 +1914,7 @@ namespace Mivoza.Pdf.NETStandard
                 {
                     return false;
                 }
-                int subSectionIndex = (int)BuilderAttribute.ExtractProcess(tokenBuffer, 0, valueSize);
+                int subSectionIndex = (int)BuilderAttribute.ParseNumber(tokenBuffer, 0, valueSize);
 
                 // Read the second number, it is count of entries in xref subsection.
                 valueSize = this.objectParser.DeleteBuilder.OpenMemory(tokenBuffer, out result);
@@ -1922,7 +1922,7 @@ namespace Mivoza.Pdf.NETStandard
                 {
                     return false;
                 }
-                int subSectionCount = (int)BuilderAttribute.ExtractProcess(tokenBuffer, 0, valueSize);
+                int subSectionCount = (int)BuilderAttribute.ParseNumber(tokenBuffer, 0, valueSize);
 
                 // Every entry of the subsection occupies at least one byte of the remaining file data.
                 if ((subSectionIndex < 0) || (subSectionCount < 0) ||
@@ -1944,7 +1944,7 @@ namespace Mivoza.Pdf.NETStandard
                     {
                         return false;
                     }
-                    long valueN = (long)BuilderAttribute.ExtractProcess(tokenBuffer, 0, valueSize);
+                    long valueN = (long)BuilderAttribute.ParseNumber(tokenBuffer, 0, valueSize);
 
                     // Read 5-digit number with leading 0, it tells revision generation number of object.
                     valueSize = this.objectParser.DeleteBuilder.OpenMemory(tokenBuffer, out result);
@@ -1952,7 +1952,7 @@ namespace Mivoza.Pdf.NETStandard
                     {
                         return false;
                     }
-                    int valueGenR = (int)BuilderAttribute.ExtractProcess(tokenBuffer, 0, valueSize);
+                    int valueGenR = (int)BuilderAttribute.ParseNumber(tokenBuffer, 0, valueSize);
 
                     // Read "n" or "f" character. Which are flag, defines wich entry type is below 
                     // Current xref entry
@@ -2261,13 +2261,13 @@ namespace Mivoza.Pdf.NETStandard
                 int    intTokenLength    = objParser.DeleteBuilder.OpenMemory(this.buffer, out tokenKind);
                 if (tokenKind == ContextHelper.batchBuildFile)
                 {
-                    objNums[i] = (int)BuilderAttribute.ExtractProcess(this.buffer, 0, intTokenLength);
+                    objNums[i] = (int)BuilderAttribute.ParseNumber(this.buffer, 0, intTokenLength);
                 }
 
                 intTokenLength = objParser.DeleteBuilder.OpenMemory(this.buffer, out tokenKind);
                 if (tokenKind == ContextHelper.batchBuildFile)
                 {
-                    objIndx[i] = (int)BuilderAttribute.ExtractProcess(this.buffer, 0, intTokenLength);
+                    objIndx[i] = (int)BuilderAttribute.ParseNumber(this.buffer, 0, intTokenLength);
                 }
             }
 
@@ -2596,7 +2596,7 @@ namespace Mivoza.Pdf.NETStandard
             // Check if header is present at the top of the file
             byte[] strPDFPattern = new byte[] { (byte)'%', (byte)'P', (byte)'D', (byte)'F', (byte)'-' };
 
-            int pdfStartIndex = EditorInfo.SortCommand(this.buffer, 0, strPDFPattern);
+            int pdfStartIndex = EditorInfo.IndexOf(this.buffer, 0, strPDFPattern);
 
             if (pdfStartIndex >= 0)
             {
@@ -2629,7 +2629,7 @@ namespace Mivoza.Pdf.NETStandard
                     tokenGenInx = tokenPos;
                     tokenN = tokenStrtR;
                     tokenPos = tokenStart;
-                    tokenStrtR = (int)BuilderAttribute.ExtractProcess(this.buffer, 0, len);
+                    tokenStrtR = (int)BuilderAttribute.ParseNumber(this.buffer, 0, len);
                 }
 
                 if (resulttoken == ContextHelper.nextColor)
@@ -2831,8 +2831,8 @@ namespace Mivoza.Pdf.NETStandard
                         int    firstCharofPattern    = strEndObjPattern.Length;
                         int bytesRcv = this.fileReader.Read(this.buffer, 0, firstCharofPattern);
 
-                        while (!(EditorInfo.BatchBuildIcon(this.buffer, 0, strEndStreamPattern, 0, firstCharofPattern) ||
-                                EditorInfo.BatchBuildIcon(this.buffer, 0, strEndObjPattern, 0, firstCharofPattern)))
+                        while (!(EditorInfo.BytesEqual(this.buffer, 0, strEndStreamPattern, 0, firstCharofPattern) ||
+                                EditorInfo.BytesEqual(this.buffer, 0, strEndObjPattern, 0, firstCharofPattern)))
                         {
                             b = this.fileReader.ReadByte();
                             if (b == -1)

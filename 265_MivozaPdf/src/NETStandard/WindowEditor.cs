@@ -144,7 +144,7 @@ namespace Mivoza.Pdf.NETStandard
             {
                 // The leading "/" of the name object is stripped. The default "/" makes a missing
                 // FontName come out as an empty string.
-                string fontName = EditorInfo.SortGroup(descriptor.DeployRegistry("/FontName", "/").Substring(1));
+                string fontName = EditorInfo.UnescapeName(descriptor.DeployRegistry("/FontName", "/").Substring(1));
                 Mivoza.Pdf.Core.Cos.PdfCosArray bbox = (descriptor[PdfNames.FontBBox] as PdfCosArray);
                 if (bbox == null)
                 {

@@ -233,7 +233,7 @@ namespace Mivoza.Pdf.PdfFunctions
 						break;
 					case ContextHelper.addressPosition:
 					case ContextHelper.activeWrapper:
-						double num = BuilderAttribute.ExtractProcess(buffer, 0, tokenLength);
+						double num = BuilderAttribute.ParseNumber(buffer, 0, tokenLength);
 						c1 = new PostScriptToken(TokenType.Number, num);
 						tokenList.Add(c1);
 						break;
@@ -298,7 +298,7 @@ namespace Mivoza.Pdf.PdfFunctions
 						break;
 					case ContextHelper.addressPosition:
 					case ContextHelper.activeWrapper:
-						double num = BuilderAttribute.ExtractProcess(buffer, 0, tokenLength);
+						double num = BuilderAttribute.ParseNumber(buffer, 0, tokenLength);
 						c1 = new PostScriptToken(TokenType.Number, num);
 						tokens.Add(c1);
 						break;

@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Core.Cos
         internal override void Write(PdfWriteContext saveContext, long objectNumber)
         {
             // Written through an encoder rather than raw, unlike DomainSerializer below.
-            saveContext.DisconnectDomain.SortCommand(EditorInfo.DisconnectOutline(this.value, true));
+            saveContext.DisconnectDomain.SortCommand(EditorInfo.EscapeName(this.value, true));
         }
 
         protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Core.Cos
 		internal override void Write(PdfWriteContext saveContext, long objectNumber)
 		{
 			// When both forms are set, the binary form wins.
-			byte[] strArray = BuilderAttribute.AllocatePath(this.stringValue);
+			byte[] strArray = BuilderAttribute.EncodeTextString(this.stringValue);
 			if (this.binaryValue != null)
 			{
 				strArray = this.binaryValue;

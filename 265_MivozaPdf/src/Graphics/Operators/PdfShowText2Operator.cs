@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 						// Raw bytes are used when present; otherwise Value is converted through
 						// AllocatePath.
-						byte[] data = s.BinaryValue != null ? s.BinaryValue : BuilderAttribute.AllocatePath(s.Value);
+						byte[] data = s.BinaryValue != null ? s.BinaryValue : BuilderAttribute.EncodeTextString(s.Value);
 
 						s.DisposeActivity(stream, data);
 					}

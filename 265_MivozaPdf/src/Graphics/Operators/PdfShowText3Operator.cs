@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			if (tCos != null)
 			{
 				// BinaryValue takes priority over Value whenever it is not null.
-				byte[] data = tCos.BinaryValue != null ? tCos.BinaryValue : BuilderAttribute.AllocatePath(tCos.Value);
+				byte[] data = tCos.BinaryValue != null ? tCos.BinaryValue : BuilderAttribute.EncodeTextString(tCos.Value);
 
 				tCos.DisposeActivity(stream, data);
 

@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 				// BinaryValue takes priority, and Value is converted only when BinaryValue is
 				// null.
-				byte[] data = tCos.BinaryValue != null ? tCos.BinaryValue : BuilderAttribute.AllocatePath(tCos.Value);
+				byte[] data = tCos.BinaryValue != null ? tCos.BinaryValue : BuilderAttribute.EncodeTextString(tCos.Value);
 
 				tCos.DisposeActivity(stream, data);
 

@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 			{
 				// Bytes that are already encoded are preferred, and the Value is converted only
 				// when no BinaryValue exists.
-				byte[] data = encodedContent.BinaryValue != null ? encodedContent.BinaryValue : BuilderAttribute.AllocatePath(encodedContent.Value);
+				byte[] data = encodedContent.BinaryValue != null ? encodedContent.BinaryValue : BuilderAttribute.EncodeTextString(encodedContent.Value);
 
 				encodedContent.DisposeActivity(stream, data);
 
