@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     // Only predefined names get a generated appearance; custom names are stored
                     // after passing through EscapeName and leave the appearance untouched.
-                    if (PdfRubberStampAnnotationName.AllocatePath(value))
+                    if (PdfRubberStampAnnotationName.IsPredefined(value))
                     {
                         // PDF names carry a leading slash, so it is added back before storing.
                         this.AnnotationDictionary[PdfNames.Name] = PdfNames.GetMatchingName("/" + value);
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Annotations
                 {
                     base.Opacity = value;
 
-                    if (PdfRubberStampAnnotationName.AllocatePath(this.StampName))
+                    if (PdfRubberStampAnnotationName.IsPredefined(this.StampName))
                     {
                         UpdateAppearance();
                     }
@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Annotations
 
                 // A new rectangle changes the frame size, so predefined stamps are redrawn to fit
                 // it.
-                if (PdfRubberStampAnnotationName.AllocatePath(this.StampName))
+                if (PdfRubberStampAnnotationName.IsPredefined(this.StampName))
                 {
                     UpdateAppearance();
                 }

@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Annotations
         /// Case-sensitive exact match against the predefined names; null and any other string
         /// return false.
         /// </summary>
-        internal static bool AllocatePath(string addressPosition)
+        internal static bool IsPredefined(string addressPosition)
         {
             return addressPosition == Approved
                    || addressPosition == AsIs

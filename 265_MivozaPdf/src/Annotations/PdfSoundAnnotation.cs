@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Annotations
                     // Names accepted by PdfTextAnnotationName are stored as given and rebuild the
                     // appearance; any other name goes through EscapeName first and no
                     // rebuild takes place.
-                    if (PdfTextAnnotationName.AllocatePath(value))
+                    if (PdfTextAnnotationName.IsPredefined(value))
                     {
                         AnnotationDictionary[PdfNames.Name] = new PdfCosName("/" + value);
                         UpdateAppearance();

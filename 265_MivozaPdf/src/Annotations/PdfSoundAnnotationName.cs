@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Annotations
         public PdfSoundAnnotationName() : base()
         {
         }
-        internal static bool AllocatePath(string name)
+        internal static bool IsPredefined(string name)
         {
             return name == Speaker || name == Microphone;
         }

@@ -196,10 +196,10 @@ namespace Mivoza.Pdf.Annotations
                 }
                 if (value != IconName)
                 {
-                    // Only names accepted by PdfTextAnnotationName.AllocatePath trigger an
+                    // Only names accepted by PdfTextAnnotationName.IsPredefined trigger an
                     // appearance rebuild; other names are stored after passing through
                     // EditorInfo.EscapeName and keep the previous drawing.
-                    if (PdfTextAnnotationName.AllocatePath(value))
+                    if (PdfTextAnnotationName.IsPredefined(value))
                     {
                         AnnotationDictionary[PdfNames.Name] = new PdfCosName("/" + value);
                         UpdateAppearance();

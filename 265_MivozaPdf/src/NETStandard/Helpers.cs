@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.NETStandard
     internal static class PdfTextAnnotationName
     {
         private static readonly HashSet<string> names = new HashSet<string> { "Comment", "Key", "Note", "Help", "NewParagraph", "Paragraph", "Insert", "Check", "Circle", "Cross", "RightArrow", "RightPointer", "Star", "UpArrow", "UpLeftArrow", "CrossHairs", "Speaker", "Mic", "Graph", "PushPin", "Paperclip", "Tag" };
-        internal static bool AllocatePath(string name) => name != null && names.Contains(name.TrimStart('/'));
+        internal static bool IsPredefined(string name) => name != null && names.Contains(name.TrimStart('/'));
     }
 
     internal static class PackageStream
