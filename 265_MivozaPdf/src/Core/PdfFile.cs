@@ -63,9 +63,9 @@ namespace Mivoza.Pdf.Core
             // objects see one connected graph.
             reader.SearchFile();
             reader.QuoteComponent();
-            catalog = reader.ResolveCommand;
+            catalog = reader.Catalog;
             info = reader.DocumentInfo;
-            pages = reader.CheckProcess;
+            pages = reader.Pages;
             securityHandler = reader.SecurityHandler;
             // The reader marks dictionaries while it walks the tree; loading is not a change.
             catalog.SetHasChangesRecursive(false, 0);

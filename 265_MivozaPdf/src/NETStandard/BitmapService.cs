@@ -22,17 +22,17 @@ namespace Mivoza.Pdf.NetStandard
 
             Dictionary<string, PdfCosDictionary> fontDictionary = new Dictionary<string, PdfCosDictionary>();
 
-            PdfCosDictionary pagesDictionary = fixedDocumentBase.ResolveCommand[PdfNames.Pages] as PdfCosDictionary;
+            PdfCosDictionary pagesDictionary = fixedDocumentBase.Catalog[PdfNames.Pages] as PdfCosDictionary;
 
             // The list is filled by OpenRegistry, so it has to be cleared first or pages from an
             // earlier walk would be processed again.
-            fixedDocumentBase.CheckProcess.Clear();
+            fixedDocumentBase.Pages.Clear();
 
             fixedDocumentBase.OpenRegistry(pagesDictionary);
 
-            for (int i = 0; i < fixedDocumentBase.CheckProcess.Count; i++)
+            for (int i = 0; i < fixedDocumentBase.Pages.Count; i++)
             {
-                PdfCosDictionary resourses = (fixedDocumentBase.CheckProcess[i] as PdfCosDictionary)[PdfNames.Resources] as PdfCosDictionary;
+                PdfCosDictionary resourses = (fixedDocumentBase.Pages[i] as PdfCosDictionary)[PdfNames.Resources] as PdfCosDictionary;
 
                 if (resourses != null)
                 {

@@ -18,16 +18,16 @@ namespace Mivoza.Pdf.NetStandard
 			// First copy of each distinct graphics state, shared across all pages and forms.
 			Dictionary<string, PdfCosObject> lastColor = new Dictionary<string, PdfCosObject>();	
 
-			PdfCosDictionary pages = captionHandle.ResolveCommand[PdfNames.Pages] as PdfCosDictionary;
+			PdfCosDictionary pages = captionHandle.Catalog[PdfNames.Pages] as PdfCosDictionary;
 
 			// Clearing CheckProcess before OpenRegistry keeps pages from a previous run out of
 			// this pass.
-			captionHandle.CheckProcess.Clear();
+			captionHandle.Pages.Clear();
 			captionHandle.OpenRegistry(pages);
 	
-			for (int i = 0; i < captionHandle.CheckProcess.Count; i++)
+			for (int i = 0; i < captionHandle.Pages.Count; i++)
 			{
-				PdfCosDictionary resources = (captionHandle.CheckProcess[i] as PdfCosDictionary)[PdfNames.Resources] as PdfCosDictionary;
+				PdfCosDictionary resources = (captionHandle.Pages[i] as PdfCosDictionary)[PdfNames.Resources] as PdfCosDictionary;
 				if (resources != null)
 					BuildDrive(resources, lastColor);
 			}

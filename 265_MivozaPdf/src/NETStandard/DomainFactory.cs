@@ -1336,7 +1336,7 @@ namespace Mivoza.Pdf.NetStandard
             return result;
         }
 
-        internal NodeSerializer DeployMenu
+        internal NodeSerializer Parser
         {
             get
             {
@@ -1350,42 +1350,42 @@ namespace Mivoza.Pdf.NetStandard
                 return securityHandler;
             }
         }
-        internal string UnregisterXmlFile
+        internal string Version
         {
             get
             {
                 return version;
             }
         }
-        internal long DisposeIcon
+        internal long StartXref
         {
             get
             {
                 return startXref;
             }
         }
-        internal bool FreeFunction
+        internal bool IsXrefStream
         {
             get
             {
                 return isXrefStream;
             }
         }
-        internal XmlFileLoader ResolveCommand
+        internal XmlFileLoader Catalog
         {
             get
             {
                 return catalog;
             }
         }
-        internal PdfCosDictionary CopyDevice
+        internal PdfCosDictionary OCProperties
         {
             get
             {
                 return ocProperties;
             }
         }
-        internal PdfCosDictionary SplitBitmap
+        internal PdfCosDictionary AcroForm
         {
             get
             {
@@ -1399,14 +1399,14 @@ namespace Mivoza.Pdf.NetStandard
                 return documentInfo;
             }
         }
-        internal PdfXrefEntry[] UpdateAssembly
+        internal PdfXrefEntry[] XrefTable
         {
             get
             {
                 return xrefTable;
             }
         }
-        internal List<PdfCosObject> CheckProcess
+        internal List<PdfCosObject> Pages
         {
             get
             {
@@ -1424,7 +1424,7 @@ namespace Mivoza.Pdf.NetStandard
                 pageCount = value;
             }
         }
-        internal long RegisterView
+        internal long XrefTableLength
         {
             get
             {

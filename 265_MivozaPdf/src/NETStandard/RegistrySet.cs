@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.NetStandard {
 			parser.QuoteComponent();
 			parser.DisconnectNetwork();
 
-			PdfCosDictionary fdf = parser.ResolveCommand[PdfNames.FDF] as PdfCosDictionary;
+			PdfCosDictionary fdf = parser.Catalog[PdfNames.FDF] as PdfCosDictionary;
 			if (fdf != null) {
 				PdfCosArray fieldArray = fdf[PdfNames.Fields] as PdfCosArray;
 				if (fieldArray != null) {

@@ -81,15 +81,15 @@ namespace Mivoza.Pdf.NetStandard
 
             Dictionary<string, PdfCosStream> xObjectList = new Dictionary<string, PdfCosStream>();
 
-            PdfCosDictionary pagesDictionary = fixedDocumentBase.ResolveCommand[PdfNames.Pages] as PdfCosDictionary;
+            PdfCosDictionary pagesDictionary = fixedDocumentBase.Catalog[PdfNames.Pages] as PdfCosDictionary;
 
-            fixedDocumentBase.CheckProcess.Clear();
+            fixedDocumentBase.Pages.Clear();
 
             fixedDocumentBase.OpenRegistry(pagesDictionary);
 
-            for (int i = 0; i < fixedDocumentBase.CheckProcess.Count; i++)
+            for (int i = 0; i < fixedDocumentBase.Pages.Count; i++)
             {
-                PdfCosDictionary resourses = (fixedDocumentBase.CheckProcess[i] as PdfCosDictionary)[PdfNames.Resources] as PdfCosDictionary;
+                PdfCosDictionary resourses = (fixedDocumentBase.Pages[i] as PdfCosDictionary)[PdfNames.Resources] as PdfCosDictionary;
 
                 if (resourses != null)
                 {

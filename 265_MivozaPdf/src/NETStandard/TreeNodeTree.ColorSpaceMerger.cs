@@ -19,16 +19,16 @@ namespace Mivoza.Pdf.NetStandard
 			// duplicates across pages also merge.
 			Dictionary<string, PdfCosObject> lastColor = new Dictionary<string, PdfCosObject>();
 
-			PdfCosDictionary pages = captionHandle.ResolveCommand[PdfNames.Pages] as PdfCosDictionary;
+			PdfCosDictionary pages = captionHandle.Catalog[PdfNames.Pages] as PdfCosDictionary;
 
 			// CheckProcess is cleared before OpenRegistry fills it from the page tree, so pages
 			// from an earlier run are not visited twice.
-			captionHandle.CheckProcess.Clear();
+			captionHandle.Pages.Clear();
 			captionHandle.OpenRegistry(pages);
 
-			for (int i = 0; i < captionHandle.CheckProcess.Count; i++)
+			for (int i = 0; i < captionHandle.Pages.Count; i++)
 			{
-				PdfCosDictionary resources = (captionHandle.CheckProcess[i] as PdfCosDictionary)[PdfNames.Resources] as PdfCosDictionary;
+				PdfCosDictionary resources = (captionHandle.Pages[i] as PdfCosDictionary)[PdfNames.Resources] as PdfCosDictionary;
 				if (resources != null)
 					BuildDrive(resources, lastColor);
 			}
