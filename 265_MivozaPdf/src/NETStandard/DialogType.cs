@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets all the formattel text blocks length.
         /// </summary>
-        internal override double ConnectDatabase
+        internal override double Width
         {
             get
             {
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.NETStandard
 
                 for (int i = 0; i < this.textBlocks.Count; i++)
                 {
-                    width += this.textBlocks[i].ConnectDatabase;
+                    width += this.textBlocks[i].Width;
                 }
 
                 return width;

@@ -275,7 +275,7 @@ namespace Mivoza.Pdf.NetStandard
 			}
 		}
 
-		internal override double ConnectDatabase
+		internal override double Width
 		{
 			get
 			{

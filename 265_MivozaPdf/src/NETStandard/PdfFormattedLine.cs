@@ -47,7 +47,7 @@ internal class PdfFormattedLine
             double height = 0;
             for (int i = 0; i < _blocks.Count; i++)
             {
-                height = Math.Max(height, _blocks[i].OpenMemory);
+                height = Math.Max(height, _blocks[i].LineSpacing);
             }
             return height;
         }
@@ -61,7 +61,7 @@ internal class PdfFormattedLine
             int i = 0;
             while (i < _blocks.Count)
             {
-                ascent = Math.Max(ascent, _blocks[i].RemovePlugin);
+                ascent = Math.Max(ascent, _blocks[i].Height);
                 i++;
             }
             return ascent;
@@ -76,7 +76,7 @@ internal class PdfFormattedLine
             int i = 0;
             while (i < _blocks.Count)
             {
-                width += _blocks[i].ConnectDatabase;
+                width += _blocks[i].Width;
                 i++;
             }
             return width;
@@ -170,7 +170,7 @@ internal class PdfFormattedLine
         }
         else
         {
-            left = paragraphLine.Parent.Bullet.ConnectDatabase;
+            left = paragraphLine.Parent.Bullet.Width;
         }
         // The width here is the full box width, and the indents are taken out again so the
         // alignment is measured inside them.
@@ -217,9 +217,9 @@ internal class PdfFormattedLine
             {
                 break;
             }
-            if (_blocks[i].DisposeAddin(_blocks[j]))
+            if (_blocks[i].CanMerge(_blocks[j]))
             {
-                _blocks[i].SortAspect(_blocks[j]);
+                _blocks[i].Merge(_blocks[j]);
                 _blocks.RemoveAt(j);
             }
             else

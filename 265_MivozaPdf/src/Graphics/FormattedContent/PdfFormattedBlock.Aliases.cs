@@ -37,6 +37,6 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 {
     public abstract partial class PdfFormattedBlock
     {
-        internal double ConnectGroup => ConnectDatabase;
+        internal double ConnectGroup => Width;
     }
 }

@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 			}
 		}
 
-		internal virtual double OpenMemory
+		internal virtual double LineSpacing
 		{
 			get
 			{
@@ -50,18 +50,18 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 		}
 
 		/// <summary>
-		/// By default this value follows OpenMemory, so an override of OpenMemory alone also
+		/// By default this value follows LineSpacing, so an override of LineSpacing alone also
 		/// changes this value.
 		/// </summary>
-		internal virtual double RemovePlugin
+		internal virtual double Height
 		{
 			get
 			{
-				return OpenMemory;
+				return LineSpacing;
 			}
 		}
 
-		internal virtual double ConnectDatabase
+		internal virtual double Width
 		{
 			get
 			{
@@ -70,14 +70,14 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 		}
 
 		/// <summary>
-		/// The getter falls back to ConnectDatabase, and the default setter throws away the
+		/// The getter falls back to Width, and the default setter throws away the
 		/// assigned value.
 		/// </summary>
-		internal virtual double NavigateWindow
+		internal virtual double CurrentX
 		{
 			get
 			{
-				return ConnectDatabase;
+				return Width;
 			}
 			set
 			{
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 			}
 		}
 
-		internal virtual bool UncheckTreeNode
+		internal virtual bool ContainsSpaces
 		{
 			get
 			{
@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 		/// <summary>
 		/// The base version always returns false. Subclasses decide whether another block applies.
 		/// </summary>
-		internal virtual bool DisposeAddin(PdfFormattedBlock other)
+		internal virtual bool CanMerge(PdfFormattedBlock other)
 		{
 			return false;
 		}
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 		/// <summary>
 		/// The base version does nothing.
 		/// </summary>
-		internal virtual void SortAspect(PdfFormattedBlock other)
+		internal virtual void Merge(PdfFormattedBlock other)
 		{
 		}
 	}

@@ -406,7 +406,7 @@ public class PdfFormattedContent
         {
             // The bullet's width moves into the left indent, so the remaining lines keep lining up
             // under the bulleted text.
-            newParagraph.LeftIndentation += oldParagraph.Bullet.NavigateWindow;
+            newParagraph.LeftIndentation += oldParagraph.Bullet.CurrentX;
         }
         if (_paragraphs.Count > 0)
         {
@@ -457,7 +457,7 @@ public class PdfFormattedContent
             spaceLeftOnLine = width - _paragraphs[paragraphIndex].LeftIndentation - _paragraphs[paragraphIndex].RightIndentation;
             if (_paragraphs[paragraphIndex].Bullet != null)
             {
-                spaceLeftOnLine -= _paragraphs[paragraphIndex].Bullet.ConnectDatabase;
+                spaceLeftOnLine -= _paragraphs[paragraphIndex].Bullet.Width;
                 lines[lines.Count - 1].Blocks.Add(_paragraphs[paragraphIndex].Bullet);
             }
             firstLineIndent = spaceLeftOnLine;
@@ -486,7 +486,7 @@ public class PdfFormattedContent
                     // A new line starts when a piece would not fit in the space left, but never
                     // for the first piece, so a piece wider than the box still lands on a line. A
                     // new line also starts after a piece that ends in a line break.
-                    if ((partialLine.ConnectDatabase > firstLineIndent && lineIndex > 0) || newParagraph)
+                    if ((partialLine.Width > firstLineIndent && lineIndex > 0) || newParagraph)
                     {
                         lines.Add(new PdfFormattedLine());
                         lines[lines.Count - 1].Parent = _paragraphs[paragraphIndex];
@@ -512,7 +512,7 @@ public class PdfFormattedContent
                         // spaces inside the paragraph stay.
                         newline.Text = newline.Text.TrimStart(new char[] { '\r', '\n', ' ', '\t' });
                     }
-                    firstLineIndent -= partialLine.ConnectDatabase;
+                    firstLineIndent -= partialLine.Width;
                     prependParagraph = false;
                     PdfFormattedLine paragraphLine = lines[lines.Count - 1];
                     paragraphLine.Parent = _paragraphs[paragraphIndex];
@@ -540,7 +540,7 @@ public class PdfFormattedContent
             textBlock = (PdfFormattedTextBlock)prevLineBlocks[prevLineBlocks.Count - 1];
             textBlock.Text = textBlock.Text.TrimEnd(new char[] { '\r', '\n', ' ', '\t' });
 
-            // Blocks that have UncheckTreeNode set share the space left on the line, each in
+            // Blocks that have ContainsSpaces set share the space left on the line, each in
             // proportion to its own width; for example, 30 points left with tab widths of 10 and
             // 20 gives them 10 and 20.
             bool[] tabBlocks = new bool[prevLineBlocks.Count];
@@ -553,30 +553,30 @@ public class PdfFormattedContent
                     // The bullet on a first line is skipped here, since its width was already
                     // taken out of the space left.
                     startTabsAt = 1;
-                    lines[lineIndex].Blocks[0].NavigateWindow = lines[lineIndex].Blocks[0].ConnectDatabase;
+                    lines[lineIndex].Blocks[0].CurrentX = lines[lineIndex].Blocks[0].Width;
                 }
             }
             for (int blockIndex = startTabsAt; blockIndex < prevLineBlocks.Count; blockIndex++)
             {
-                tabBlocks[blockIndex] = prevLineBlocks[blockIndex].UncheckTreeNode;
+                tabBlocks[blockIndex] = prevLineBlocks[blockIndex].ContainsSpaces;
                 if (!tabBlocks[blockIndex])
                 {
-                    firstLineIndent -= prevLineBlocks[blockIndex].ConnectDatabase;
+                    firstLineIndent -= prevLineBlocks[blockIndex].Width;
                 }
                 else
                 {
-                    sumTabs += prevLineBlocks[blockIndex].ConnectDatabase;
+                    sumTabs += prevLineBlocks[blockIndex].Width;
                 }
             }
             for (int blockIndex = startTabsAt; blockIndex < prevLineBlocks.Count; blockIndex++)
             {
                 if (tabBlocks[blockIndex])
                 {
-                    prevLineBlocks[blockIndex].NavigateWindow = firstLineIndent * (prevLineBlocks[blockIndex].ConnectDatabase / sumTabs);
+                    prevLineBlocks[blockIndex].CurrentX = firstLineIndent * (prevLineBlocks[blockIndex].Width / sumTabs);
                 }
                 else
                 {
-                    prevLineBlocks[blockIndex].NavigateWindow = prevLineBlocks[blockIndex].ConnectDatabase;
+                    prevLineBlocks[blockIndex].CurrentX = prevLineBlocks[blockIndex].Width;
                 }
             }
         }

@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// <summary>
         /// Gets line spacing of the block.
         /// </summary>
-        internal override double OpenMemory
+        internal override double LineSpacing
         {
             get
             {
@@ -136,7 +136,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// <summary>
         /// Gets height of the block.
         /// </summary>
-        internal override double RemovePlugin
+        internal override double Height
         {
             get
             {
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// <summary>
         /// Gets the width of the block.
         /// </summary>
-        internal override double ConnectDatabase
+        internal override double Width
         {
             get
             {
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 
                 // For example, text 40 wide with superscripts totalling 6 and subscripts totalling
                 // 9 gives 49.
-                width += Math.Max(this.ShowAddin, this.OrderDockingPane);
+                width += Math.Max(this.SuperscriptWidth, this.SubscriptWidth);
 
                 return width;
             }
@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// <summary>
         /// Gets the width of the Super Script string.
         /// </summary>
-        internal double ShowAddin
+        internal double SuperscriptWidth
         {
             get
             {
@@ -188,7 +188,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 
                 for (int i = 0; i < this.superscriptBlocks.Count; i++)
                 {
-                    width += this.superscriptBlocks[i].ConnectDatabase;
+                    width += this.superscriptBlocks[i].Width;
                 }
 
                 return width;
@@ -206,20 +206,20 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 
                 for (int i = 0; i < this.superscriptBlocks.Count; i++)
                 {
-                    height = Math.Max(this.superscriptBlocks[i].RemovePlugin, height);
+                    height = Math.Max(this.superscriptBlocks[i].Height, height);
                 }
 
                 // Result is this block's height minus 0.65 of the tallest superscript; for a
                 // height of 10 and a superscript of 6 that is 10 - 3.9 = 6.1. With no superscripts
                 // it equals the block height.
-                return this.RemovePlugin - 0.65 * height;
+                return this.Height - 0.65 * height;
             }
         }
 
         /// <summary>
         /// Gets the width of the Sub Script string.
         /// </summary>
-        internal double OrderDockingPane
+        internal double SubscriptWidth
         {
             get
             {
@@ -227,7 +227,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 
                 for (int i = 0; i < this.subscriptBlocks.Count; i++)
                 {
-                    width += this.subscriptBlocks[i].ConnectDatabase;
+                    width += this.subscriptBlocks[i].Width;
                 }
 
                 return width;
@@ -245,7 +245,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 
                 for (int i = 0; i < this.subscriptBlocks.Count; i++)
                 {
-                    height = Math.Max(this.subscriptBlocks[i].RemovePlugin, height);
+                    height = Math.Max(this.subscriptBlocks[i].Height, height);
                 }
 
                 // Negative offset of 0.30 of the tallest subscript; a subscript of 6 gives -1.8,
@@ -257,7 +257,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// <summary>
         /// Gets or sets current x position.
         /// </summary>
-        internal override double NavigateWindow
+        internal override double CurrentX
         {
             get
             {
@@ -272,7 +272,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// <summary>
         /// Gets whether block contains spaces.
         /// </summary>
-        internal override bool UncheckTreeNode
+        internal override bool ContainsSpaces
         {
             get
             {
@@ -507,7 +507,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// </summary>
         /// <param name="block">The block.</param>
         /// <returns>True if block can be linked.</returns>
-        internal override bool DisposeAddin(PdfFormattedBlock block)
+        internal override bool CanMerge(PdfFormattedBlock block)
         {
             bool result = false;
 
@@ -533,7 +533,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// Links provided block.
         /// </summary>
         /// <param name="block">The block.</param>
-        internal override void SortAspect(PdfFormattedBlock block)
+        internal override void Merge(PdfFormattedBlock block)
         {
             PdfFormattedTextBlock textBlock = block as PdfFormattedTextBlock;
             if (textBlock != null)
