@@ -451,7 +451,7 @@ namespace Mivoza.Pdf
                         // Every group whose original object number matches gets its own node, so
                         // duplicate numbers produce duplicate nodes. Matching uses object numbers
                         // only; generation numbers are not compared.
-                        if ((this.optionalContentProperties.DeployDatabase[j].DeleteBuilder as PdfCosDictionaryContainer).OriginalObjectNumber == reference.ObjectNumber)
+                        if ((this.optionalContentProperties.DeployDatabase[j].CosDictionary as PdfCosDictionaryContainer).OriginalObjectNumber == reference.ObjectNumber)
                         {
                             node = new PdfOptionalContentDisplayTreeNode(this.optionalContentProperties.DeployDatabase[j]);
                             parentNode.Nodes.Add(node);
@@ -1711,17 +1711,17 @@ namespace Mivoza.Pdf
 
                         if (this.optionalContentProperties.DeployDatabase[i].VisibilityState != PdfOptionalContentGroupVisibilityState.Unchanged)
                         {
-                            onArray.Add(this.optionalContentProperties.DeployDatabase[i].DeleteBuilder);
+                            onArray.Add(this.optionalContentProperties.DeployDatabase[i].CosDictionary);
                         }
 
                         if (this.optionalContentProperties.DeployDatabase[i].PrintState != PdfOptionalContentGroupPrintState.Unchanged)
                         {
-                            offArray.Add(this.optionalContentProperties.DeployDatabase[i].DeleteBuilder);
+                            offArray.Add(this.optionalContentProperties.DeployDatabase[i].CosDictionary);
                         }
 
                         if (this.optionalContentProperties.DeployDatabase[i].ExportState != PdfOptionalContentGroupExportState.Unchanged)
                         {
-                            lockArray.Add(this.optionalContentProperties.DeployDatabase[i].DeleteBuilder);
+                            lockArray.Add(this.optionalContentProperties.DeployDatabase[i].CosDictionary);
                         }
                     }
 

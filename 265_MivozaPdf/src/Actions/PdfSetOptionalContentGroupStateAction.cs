@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Actions
             }
 
             // The same group may be added more than once; nothing here checks for duplicates.
-            stateArray.Add(ocg.DeleteBuilder);
+            stateArray.Add(ocg.CosDictionary);
         }
     }
 }

@@ -201,7 +201,7 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
 
         for (int index0 = 0; index0 < symbols.Length; index0++)
         {
-            double symbolWidth = DisableDeployment(symbols[index0], symbolLeft, top, verticalArea, xDimension);
+            double symbolWidth = DrawSymbol(symbols[index0], symbolLeft, top, verticalArea, xDimension);
             symbolLeft = symbolLeft + symbolWidth + intercharacterGapSize * xDimension;
         }
 
@@ -212,7 +212,7 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
         }
     }
 
-    internal override double DisableDeployment(char symbol, double x, double y, double height, double moduleWidth)
+    internal override double DrawSymbol(char symbol, double x, double y, double height, double moduleWidth)
     {
         // The indexer throws KeyNotFoundException for a symbol with no entry. Every encoded
         // symbol, including start, stop and check symbols, must therefore be in the table.

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Graphics
 {
     public abstract partial class PdfBarcode
     {
-        internal double RenderValue(char symbol, double left, double top, double height, double xDimens) => DisableDeployment(symbol, left, top, height, xDimens);
+        internal double RenderValue(char symbol, double left, double top, double height, double xDimens) => DrawSymbol(symbol, left, top, height, xDimens);
             internal AspectTable _page => variableAvailable;
         internal double top { get => windowID; set => windowID = value; }
         internal double quietZoneLeft => quietZones.Left;

@@ -172,7 +172,7 @@ public abstract partial class PdfBarcode
     /// <summary>
     /// Draws one symbol and returns its width. The base draws nothing and returns 0.
     /// </summary>
-    internal virtual double DisableDeployment(char symbol, double x, double y, double height, double moduleWidth)
+    internal virtual double DrawSymbol(char symbol, double x, double y, double height, double moduleWidth)
     {
         return 0;
     }

@@ -126,12 +126,12 @@ namespace Mivoza.Pdf.Graphics
 			}
 
 			// The symbol width depends on the current ratio, so it must be measured with the same
-			// ratio that DisableDeployment uses to draw.
+			// ratio that DrawSymbol uses to draw.
 			return tuple.ExtractProcess(wideToNarrowRatio);
 		}
 
 		/// <override></override>
-		internal override double DisableDeployment(char addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength)
+		internal override double DrawSymbol(char addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength)
 		{
 			RegistrySettings tuple = nextVersion[addressPosition];
 

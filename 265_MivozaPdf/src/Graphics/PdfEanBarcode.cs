@@ -1057,7 +1057,7 @@ namespace Mivoza.Pdf.Graphics
             this.RenderSupplement(barcodeTextY, textHeight);
         }
 
-        internal override double DisableDeployment(char symbol, double left, double top, double height, double xDimens)
+        internal override double DrawSymbol(char symbol, double left, double top, double height, double xDimens)
         {
             // Sign of the width correction. Flipping it at each non-zero gap widens one element
             // and narrows the next by the same amount, so the symbol keeps its total width.

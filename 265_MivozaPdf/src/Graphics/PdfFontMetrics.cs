@@ -48,19 +48,19 @@ namespace Mivoza.Pdf.Graphics
         public PdfStandardRectangle BoundingBox { get; }
 
         /// <summary>True for vertical CID fonts, whose glyphs are laid out top to bottom.</summary>
-        internal bool DisableEmulator { get; private set; }
+        internal bool IsVertical { get; private set; }
 
-        internal bool CleanDrive => DisableEmulator;
+        internal bool CleanDrive => IsVertical;
 
         /// <summary>The advance width of a character code in thousandths of the font size.</summary>
-        internal double AttachContext(int code) => widths.TryGetValue(code, out double w) ? w : defaultWidth;
+        internal double GetCodeWidth(int code) => widths.TryGetValue(code, out double w) ? w : defaultWidth;
 
-        internal double ResolveOptions(int code) => AttachContext(code);
+        internal double ResolveOptions(int code) => GetCodeWidth(code);
 
         /// <summary>Vertical metrics of a code: w1y, then the position vector vx, vy.</summary>
         internal double[] TestContext(int code)
         {
-            double w0 = AttachContext(code);
+            double w0 = GetCodeWidth(code);
             if (verticalMetrics.TryGetValue(code, out double[] v))
                 return new[] { v[0], v[1], v[2] };
             return new[] { defaultVertical[1], w0 / 2, defaultVertical[0] };
@@ -68,10 +68,10 @@ namespace Mivoza.Pdf.Graphics
 
         internal double[] ConnectProcess(int code) => TestContext(code);
 
-        internal static PdfFontMetrics OrderTemplate(PdfCosDictionary font, PdfEncoding encoding) => ChangeBookmark(font, encoding);
+        internal static PdfFontMetrics OrderTemplate(PdfCosDictionary font, PdfEncoding encoding) => FromFontDictionary(font, encoding);
 
         /// <summary>Reads the metrics of a font dictionary; the encoding maps codes of simple fonts to characters.</summary>
-        internal static PdfFontMetrics ChangeBookmark(PdfCosDictionary font, PdfEncoding encoding)
+        internal static PdfFontMetrics FromFontDictionary(PdfCosDictionary font, PdfEncoding encoding)
         {
             if (font == null)
                 return null;
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Graphics
                 string encodingName = font.GetKeyValueAsString(PdfNames.Encoding, "");
                 if (encodingName.EndsWith("-V"))
                 {
-                    metrics.DisableEmulator = true;
+                    metrics.IsVertical = true;
                     var dw2 = cidFont[PdfNames.DW2] as PdfCosArray;
                     if (dw2 != null && dw2.Length == 2)
                         metrics.defaultVertical = dw2.UnregisterDirectory();

@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Graphics
             set
             {
                 mask = value;
-                imageStream[PdfNames.SMask] = value?.RemovePlugin;
+                imageStream[PdfNames.SMask] = value?.MaskStream;
             }
         }
 

@@ -624,7 +624,7 @@ namespace Mivoza.Pdf.Graphics
 				PdfCosDictionary shading = patternDictionary[PdfNames.Shading] as PdfCosDictionary;
 				if (shading != null)
 				{
-					pattern = new PdfShadingPattern(PdfShading.DeployDatabase(shading));
+					pattern = new PdfShadingPattern(PdfShading.FromDictionary(shading));
 				}
 			}
 			// This is null for a pattern type or paint type other than those handled, or for a

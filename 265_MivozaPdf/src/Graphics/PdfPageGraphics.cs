@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.Graphics {
 
             // The resource name is mapped to the group so the marked content operator written
             // below can refer to it.
-            properties[ocg.DisconnectOutline] = ocg.DeleteBuilder;
+            properties[ocg.DisconnectOutline] = ocg.CosDictionary;
 
             var doc = page.Document;
             doc.OptionalContentProperties.DeployDatabase.Add(ocg);

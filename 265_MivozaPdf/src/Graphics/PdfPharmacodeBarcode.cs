@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Graphics
 		/// <param name="barHeight">Bar height.</param>
 		/// <param name="narrowBarWidth">Narrow bar width.</param>
 		/// <returns>Returns barcode symbol width.</returns>
-		internal override double DisableDeployment(char symbol, double x, double y, double barHeight, double narrowBarWidth)
+		internal override double DrawSymbol(char symbol, double x, double y, double barHeight, double narrowBarWidth)
 		{
 			RegistrySettings pattern = nextVersion[symbol];
 			double initialLeft = x;

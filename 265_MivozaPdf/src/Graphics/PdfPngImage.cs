@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Graphics
         /// Probes whether the stream holds a supported PNG and restores its position afterwards, so
         /// the same stream can go on to a real decoder.
         /// </summary>
-        internal static bool ConnectProcess(Stream stream)
+        internal static bool IsPng(Stream stream)
 		{
 			var position = stream.Position;
 			var supported = ImageSet.OpenMemory(stream);

@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Graphics
         }
 
 
-        internal override double DisableDeployment(char symbol, double left, double top, double height, double xDimens)
+        internal override double DrawSymbol(char symbol, double left, double top, double height, double xDimens)
         {
             PostalGapData gapInfo = (PostalGapData)symbolTable[symbol];
 

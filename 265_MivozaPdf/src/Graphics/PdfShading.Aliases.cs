@@ -4,6 +4,6 @@ namespace Mivoza.Pdf.Graphics
 {
     partial class PdfShading
     {
-        internal static global::Mivoza.Pdf.Graphics.PdfShading CloneAssistant(global::Mivoza.Pdf.Core.Cos.PdfCosDictionaryContainer p0) => DeployDatabase(p0);
+        internal static global::Mivoza.Pdf.Graphics.PdfShading CloneAssistant(global::Mivoza.Pdf.Core.Cos.PdfCosDictionaryContainer p0) => FromDictionary(p0);
     }
 }

@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.Graphics
         /// Picks the subclass from /ShadingType: 1, 2 and 3 get their own classes, any other value
         /// or a missing key (read as 0) falls back to a plain PdfShading.
         /// </summary>
-        internal static PdfShading DeployDatabase(PdfCosDictionary cosDictionary)
+        internal static PdfShading FromDictionary(PdfCosDictionary cosDictionary)
         {
             PdfShading result = null;
             // The number is truncated to int, so a type of 2.9 is handled as 2.

@@ -14,11 +14,11 @@ namespace Mivoza.Pdf.Graphics
                 throw new ArgumentNullException(nameof(maskImage));
             if (maskImage.ColorSpace != null && maskImage.ColorSpace.ColorComponentCount != 1)
                 throw new ArgumentException("A soft mask image must be grayscale.", nameof(maskImage));
-            RemovePlugin = maskImage.ImageStream;
-            RemovePlugin[PdfNames.ColorSpace] = PdfNames.DeviceGray;
+            MaskStream = maskImage.ImageStream;
+            MaskStream[PdfNames.ColorSpace] = PdfNames.DeviceGray;
         }
 
         /// <summary>The mask image stream.</summary>
-        internal PdfCosStream RemovePlugin { get; }
+        internal PdfCosStream MaskStream { get; }
     }
 }

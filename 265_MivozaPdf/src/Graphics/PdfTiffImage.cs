@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.Graphics
 		/// Checks for a TIFF header, which is a byte-order mark II or MM followed by 42 in either
 		/// byte order, and then seeks back by the number of bytes actually read.
 		/// </summary>
-		internal static bool OrderTemplate(Stream stream)
+		internal static bool IsTiff(Stream stream)
 		{
 			byte[] header = new byte[4];
 			int bytesRead = stream.Read(header, 0, 4);

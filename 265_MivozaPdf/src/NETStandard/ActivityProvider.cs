@@ -561,7 +561,7 @@ PdfCosName shadingName = objectOperands[0] as PdfCosName;
 PdfCosDictionaryContainer shadingContainer = PdfContentStreamContainer.UncheckDockingPane(options.NavigateWindow, PdfNames.Shading, shadingName) as PdfCosDictionaryContainer;
 if (shadingContainer != null)
 {
-PdfShading shading = PdfShading.DeployDatabase(shadingContainer);
+PdfShading shading = PdfShading.FromDictionary(shadingContainer);
 PdfShadingVisualObject shadingObject = new PdfShadingVisualObject(this.contentStreamContainer);
 shadingObject.Shading = shading;
 shadingObject.ShadingID = shadingName.Value;

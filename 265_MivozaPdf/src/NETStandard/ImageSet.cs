@@ -157,7 +157,7 @@ namespace Mivoza.Pdf.NETStandard
             else
             {
                 int bytes = (bitDepth * (int)Columns.Value + 7) / 8;
-                PdfBlockStream ii = Filter.NavigateWindow(decInput, width, height, bytes, imageData);
+                PdfBlockStream ii = Filter.DecodeInterlacedPng(decInput, width, height, bytes, imageData);
             }
         }
 

@@ -625,7 +625,7 @@ namespace Mivoza.Pdf.NetStandard
                     }
                 }
 
-                string name = PdfContentStreamOperator.ChangeDomain(op);
+                string name = PdfContentStreamOperator.GetKeyword(op);
                 FunctionScope.BuildDrive(captionInstance, name + "\n");
             }
         }

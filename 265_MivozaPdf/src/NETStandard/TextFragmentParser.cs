@@ -205,7 +205,7 @@ namespace Mivoza.Pdf.NetStandard
 
 					if (!factory.CloneDevice.ContainsKey(graphicsState.FontDictionary))
 					{
-						var fontMetrics = PdfFontMetrics.ChangeBookmark(graphicsState.FontDictionary, factory.IncreaseControl[graphicsState.FontDictionary].BuildDrive);
+						var fontMetrics = PdfFontMetrics.FromFontDictionary(graphicsState.FontDictionary, factory.IncreaseControl[graphicsState.FontDictionary].BuildDrive);
 
 						// When no metrics can be built, nothing is cached, and fragments in this
 						// font keep the positions the decoder gave them.
@@ -411,7 +411,7 @@ namespace Mivoza.Pdf.NetStandard
 			matrix.Translate(0, graphicsState.TextRise);
 
 			//Emulated metrics
-			var disableEmulator = fontMetrics.DisableEmulator;
+			var disableEmulator = fontMetrics.IsVertical;
 			fragment.AttachXmlFile = disableEmulator;
 
 			for (int i = 0; i < glyphs.Count; i++)
@@ -423,7 +423,7 @@ namespace Mivoza.Pdf.NetStandard
 				if (!disableEmulator)
 				{
 					//Metrics not emulated
-					charWidth = fontMetrics.AttachContext(glyphs[i].GenerateAction);
+					charWidth = fontMetrics.GetCodeWidth(glyphs[i].GenerateAction);
 
 					// Word spacing applies only to a single-byte code 32 whose text is a space,
 					// and is converted into thousandths of the font size.

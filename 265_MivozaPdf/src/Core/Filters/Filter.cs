@@ -265,7 +265,7 @@ namespace Mivoza.Pdf.Core.Filters
         internal static void OpenMemory(Stream input, PdfCosDictionary parms, Stream output) => ClearQueue(input, parms, output);
 
         /// <summary>Interlaced (Adam7) PNG data; the pixel rows are rebuilt in order.</summary>
-        internal static PdfBlockStream NavigateWindow(Stream input, int width, int height, int bytesPerPixel, Stream output)
+        internal static PdfBlockStream DecodeInterlacedPng(Stream input, int width, int height, int bytesPerPixel, Stream output)
         {
             IncreaseControl(input, width, height, bytesPerPixel, output);
             return output as PdfBlockStream;

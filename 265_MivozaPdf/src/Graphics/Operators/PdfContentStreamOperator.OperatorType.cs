@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.Graphics.Operators
             return (PdfContentStreamOperatorType)value;
         }
         /// <summary>The keyword of an operator type.</summary>
-        internal static string ChangeDomain(global::Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperatorType type)
+        internal static string GetKeyword(global::Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperatorType type)
         {
             int v = (int)type;
             var sb = new global::System.Text.StringBuilder();

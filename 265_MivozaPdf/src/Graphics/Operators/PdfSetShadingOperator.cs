@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 				{
 					if (dictionaryContainer != null)
 					{
-						shading = PdfShading.DeployDatabase(dictionaryContainer);
+						shading = PdfShading.FromDictionary(dictionaryContainer);
 					}
 				}
 				return shading;

@@ -177,14 +177,14 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         /// <summary>
         /// Builds the cos array entries for this node.
         /// </summary>
-        internal PdfCosArray ExtractProcess()
+        internal PdfCosArray BuildCosArray()
         {
             PdfCosArray retVal = new PdfCosArray();
             // A group node writes its dictionary, followed by a child array only when it has
             // children. For example, group G with children A and B yields G, [A B].
             if (_group != null)
             {
-                retVal.Add(_group.DeleteBuilder);
+                retVal.Add(_group.CosDictionary);
 
                 if (_nodes.Count > 0)
                 {
@@ -323,7 +323,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             PdfCosArray retVal = new PdfCosArray();
             for (int i = 0; i < Count; i++)
             {
-                PdfCosArray cmd = base[i].ExtractProcess();
+                PdfCosArray cmd = base[i].BuildCosArray();
                 for (int x = 0; x < cmd.Length; x++)
                 {
                     retVal.Add(cmd[x]);

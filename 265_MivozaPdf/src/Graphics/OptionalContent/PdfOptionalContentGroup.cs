@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         /// <summary>
         /// Gets internal cos dictionary object.
         /// </summary>
-        internal PdfCosDictionary DeleteBuilder
+        internal PdfCosDictionary CosDictionary
         {
             get { return _cosOCGDictionary; }
             set { _cosOCGDictionary = value; }
@@ -516,17 +516,17 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                 base.InsertItem(index, newItem);
             }
 
-            if (_cosOCGArray.IndexOf(newItem.DeleteBuilder) == -1)
+            if (_cosOCGArray.IndexOf(newItem.CosDictionary) == -1)
             {
                 // An index past the end of the cos array appends instead of inserting, so Insert
                 // is never given an index out of range.
                 if (index > _cosOCGArray.Length)
                 {
-                    _cosOCGArray.Add(newItem.DeleteBuilder);
+                    _cosOCGArray.Add(newItem.CosDictionary);
                 }
                 else
                 {
-                    _cosOCGArray.Insert(index, newItem.DeleteBuilder);
+                    _cosOCGArray.Insert(index, newItem.CosDictionary);
                 }
             }
         }
@@ -536,7 +536,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         protected override void SetItem(int index, PdfOptionalContentGroup newItem)
         {
             base.SetItem(index, newItem);
-            _cosOCGArray[index] = newItem.DeleteBuilder;
+            _cosOCGArray[index] = newItem.CosDictionary;
         }
         /// <summary>
         /// Removes item at given index.

@@ -112,19 +112,19 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             {
                 // The ON test runs before the OFF test, so a group listed in both arrays ends up
                 // with DefaultState Off while still being kept in both lists.
-                if ((cosDefaultOnArray.IndexOf(_ocgs[i].DeleteBuilder) != -1) || allowOverride)
+                if ((cosDefaultOnArray.IndexOf(_ocgs[i].CosDictionary) != -1) || allowOverride)
                 {
                     _ocgs[i].DefaultState = PdfOptionalContentGroupDefaultState.On;
                     _defaultOn.Add(_ocgs[i]);
                 }
 
-                if (cosDefaultOffArray.IndexOf(_ocgs[i].DeleteBuilder) != -1)
+                if (cosDefaultOffArray.IndexOf(_ocgs[i].CosDictionary) != -1)
                 {
                     _ocgs[i].DefaultState = PdfOptionalContentGroupDefaultState.Off;
                     _defaultOff.Add(_ocgs[i]);
                 }
 
-                if (cosLockedArray.IndexOf(_ocgs[i].DeleteBuilder) != -1)
+                if (cosLockedArray.IndexOf(_ocgs[i].CosDictionary) != -1)
                 {
                     _ocgs[i].Locked = true;
                     _locked.Add(_ocgs[i]);

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Imaging.Gif
 		{
 			reader = new ConnectionLayout(input);
 
-			if (!EnableBookmark(input))
+			if (!IsGif(input))
 			{
 				throw new GifDecodeException("Invalif GIF signature");
 			}
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.Imaging.Gif
 		/// determines whether stream include GIF
 		/// </summary>
 		/// <param name="input">stream that contains image</param>
-		internal static bool EnableBookmark(Stream input)
+		internal static bool IsGif(Stream input)
 		{
 			byte[] header = new byte[6];
 
