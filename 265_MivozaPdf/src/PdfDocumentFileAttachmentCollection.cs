@@ -11,15 +11,15 @@ namespace Mivoza.Pdf
     /// <summary>A file embedded at document level (an /EmbeddedFiles name-tree entry).</summary>
     public class PdfDocumentFileAttachment
     {
-        public PdfDocumentFileAttachment() { ExtractProcess = new PdfCosString(""); }
+        public PdfDocumentFileAttachment() { EntryName = new PdfCosString(""); }
         internal PdfDocumentFileAttachment(string name, PdfCosDictionary fileSpecification)
         {
-            ExtractProcess = new PdfCosString(name ?? "");
+            EntryName = new PdfCosString(name ?? "");
             FileSpecification = fileSpecification;
         }
         /// <summary>The entry name.</summary>
-        internal PdfCosString ExtractProcess { get; set; }
-        public string Name { get => ExtractProcess.Value; set => ExtractProcess = new PdfCosString(value ?? ""); }
+        internal PdfCosString EntryName { get; set; }
+        public string Name { get => EntryName.Value; set => EntryName = new PdfCosString(value ?? ""); }
         internal PdfCosDictionary FileSpecification { get; set; }
     }
 
@@ -38,7 +38,7 @@ namespace Mivoza.Pdf
 
         public PdfDocumentFileAttachment this[string name]
         {
-            get { foreach (PdfDocumentFileAttachment a in this) if (a.ExtractProcess?.Value == name) return a; return null; }
+            get { foreach (PdfDocumentFileAttachment a in this) if (a.EntryName?.Value == name) return a; return null; }
         }
 
         internal void DisconnectOutline()
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf
             names = new PdfCosArray();
             foreach (PdfDocumentFileAttachment a in this)
             {
-                names.Add(new PdfCosString(a.ExtractProcess?.Value ?? ""));
+                names.Add(new PdfCosString(a.EntryName?.Value ?? ""));
                 names.Add((PdfCosObject)a.FileSpecification ?? new PdfCosNull());
             }
         }

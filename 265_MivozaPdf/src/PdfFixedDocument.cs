@@ -379,14 +379,14 @@ namespace Mivoza.Pdf
             {
                 count = 0;
 
-                if (this.FileAttachments[insertFiles[i].ExtractProcess.Value] != null)
+                if (this.FileAttachments[insertFiles[i].EntryName.Value] != null)
                 {
-                    insertFiles[i].ExtractProcess.Value = insertFiles[i].ExtractProcess.Value + "_" + count.ToString();
+                    insertFiles[i].EntryName.Value = insertFiles[i].EntryName.Value + "_" + count.ToString();
 
-                    while (this.FileAttachments[insertFiles[i].ExtractProcess.Value] != null)
+                    while (this.FileAttachments[insertFiles[i].EntryName.Value] != null)
                     {
                         count = count + 1;
-                        insertFiles[i].ExtractProcess.Value = insertFiles[i].ExtractProcess.Value + "_" + count.ToString();
+                        insertFiles[i].EntryName.Value = insertFiles[i].EntryName.Value + "_" + count.ToString();
                     }
                 }
 
@@ -526,9 +526,9 @@ namespace Mivoza.Pdf
                                 // destination.
                                 PdfCosArray destArray = new PdfCosArray();
 
-                                for (int k = 0; k < pnd.DisconnectOutline.Length; k++)
+                                for (int k = 0; k < pnd.DestinationArray.Length; k++)
                                 {
-                                    destArray.Add(pnd.DisconnectOutline[k]);
+                                    destArray.Add(pnd.DestinationArray[k]);
                                 }
 
                                 PdfPageDirectDestination dest = null;
@@ -571,9 +571,9 @@ namespace Mivoza.Pdf
 
                                         PdfCosArray destArray = new PdfCosArray();
 
-                                        for (int k = 0; k < pnd.DisconnectOutline.Length; k++)
+                                        for (int k = 0; k < pnd.DestinationArray.Length; k++)
                                         {
-                                            destArray.Add(pnd.DisconnectOutline[k]);
+                                            destArray.Add(pnd.DestinationArray[k]);
                                         }
 
                                         PdfPageDirectDestination dest = null;
@@ -626,9 +626,9 @@ namespace Mivoza.Pdf
 
                         PdfCosArray destArray = new PdfCosArray();
 
-                        for (int k = 0; k < pnd.DisconnectOutline.Length; k++)
+                        for (int k = 0; k < pnd.DestinationArray.Length; k++)
                         {
-                            destArray.Add(pnd.DisconnectOutline[k]);
+                            destArray.Add(pnd.DestinationArray[k]);
                         }
 
                         PdfPageDirectDestination dest = new PdfPageDirectDestination(destArray);
@@ -663,9 +663,9 @@ namespace Mivoza.Pdf
 
                                 PdfCosArray destArray = new PdfCosArray();
 
-                                for (int k = 0; k < pnd.DisconnectOutline.Length; k++)
+                                for (int k = 0; k < pnd.DestinationArray.Length; k++)
                                 {
-                                    destArray.Add(pnd.DisconnectOutline[k]);
+                                    destArray.Add(pnd.DestinationArray[k]);
                                 }
 
                                 PdfPageDirectDestination dest = new PdfPageDirectDestination(destArray);
@@ -1078,7 +1078,7 @@ namespace Mivoza.Pdf
 
                 if (this.xmpMetadata != null)
                 {
-                    this.pdfFile.UncheckTreeNode[PdfNames.Metadata] = this.xmpMetadata.OpenMemory;
+                    this.pdfFile.UncheckTreeNode[PdfNames.Metadata] = this.xmpMetadata.MetadataStream;
                 }
                 else
                 {
@@ -1581,7 +1581,7 @@ namespace Mivoza.Pdf
                         names[PdfNames.Dests] = destsDic;
                     }
 
-                    this.namedDestinations.DisconnectOutline();
+                    this.namedDestinations.RebuildNamesArray();
                     destsDic[PdfNames.Names] = this.namedDestinations.BatchBuildIcon;
                     // Kids is cleared because the flat Names array now holds every entry.
                     destsDic[PdfNames.Kids] = null;
@@ -1664,7 +1664,7 @@ namespace Mivoza.Pdf
                 // XMP is synchronised from the information dictionary only when both exist.
                 if (this.documentInformation != null)
                 {
-                    this.xmpMetadata.ResolveOptions(this.documentInformation);
+                    this.xmpMetadata.WriteDocumentInformation(this.documentInformation);
                 }
             }
         }
@@ -2310,7 +2310,7 @@ namespace Mivoza.Pdf
 
                         if ((gtAction != null) && (gtAction.Destination != null) && (gtAction.Destination.Type != PdfDestinationType.NamedDestination))
                         {
-                            PdfCosDictionary pageDict = gtAction.Destination.DisconnectOutline[0] as PdfCosDictionary;
+                            PdfCosDictionary pageDict = gtAction.Destination.DestinationArray[0] as PdfCosDictionary;
 
                             if (pageDict != null)
                             {
@@ -2333,7 +2333,7 @@ namespace Mivoza.Pdf
 
                         if (directDest != null)
                         {
-                            PdfCosDictionary pageDict = directDest.DisconnectOutline[0] as PdfCosDictionary;
+                            PdfCosDictionary pageDict = directDest.DestinationArray[0] as PdfCosDictionary;
 
                             if (pageDict != null)
                             {
@@ -2421,7 +2421,7 @@ namespace Mivoza.Pdf
 
                 if (dest != null)
                 {
-                    PdfCosDictionary pageDict = dest.DisconnectOutline[0] as PdfCosDictionary;
+                    PdfCosDictionary pageDict = dest.DestinationArray[0] as PdfCosDictionary;
 
                     if (pageDict != null)
                     {
@@ -2448,7 +2448,7 @@ namespace Mivoza.Pdf
 
                         if (dest != null)
                         {
-                            PdfCosDictionary pageDict = dest.DisconnectOutline[0] as PdfCosDictionary;
+                            PdfCosDictionary pageDict = dest.DestinationArray[0] as PdfCosDictionary;
 
                             if (pageDict != null)
                             {
@@ -2579,7 +2579,7 @@ namespace Mivoza.Pdf
 
                 if (dest != null)
                 {
-                    PdfCosDictionaryContainer pageDict = dest.DisconnectOutline[0] as PdfCosDictionaryContainer;
+                    PdfCosDictionaryContainer pageDict = dest.DestinationArray[0] as PdfCosDictionaryContainer;
 
                     if (pageDict != null)
                     {

@@ -53,7 +53,7 @@ namespace Mivoza.Pdf
                 if (value is PdfNamedDestination named)
                     CosOutline[PdfNames.Dest] = named.DeployDatabase;
                 else
-                    CosOutline[PdfNames.Dest] = value?.DisconnectOutline;
+                    CosOutline[PdfNames.Dest] = value?.DestinationArray;
             }
         }
 

@@ -75,7 +75,7 @@ namespace Mivoza.Pdf
 
 				if (this.outputCache != null)
 				{
-					this.contentStreamContainer[PdfNames.Metadata] = this.outputCache.OpenMemory;
+					this.contentStreamContainer[PdfNames.Metadata] = this.outputCache.MetadataStream;
 				}
 				else
 				{
@@ -1333,7 +1333,7 @@ namespace Mivoza.Pdf
 		/// removes every widget from the annotation list; the index only advances past non-widget
 		/// entries because Remove shifts the following items down.
 		/// </summary>
-		internal void ResolveDeployment(bool addressPosition)
+		internal void FlattenWidgets(bool addressPosition)
 		{
 			PdfCosStream streamToEdit = null;
 			bool assignResourcesInStreamFlag = true;

@@ -10,7 +10,7 @@ namespace Mivoza.Pdf
 {
     /// <summary>
     /// The XMP metadata stream of a document or page. At save the document brings it in step with
-    /// the information dictionary (ResolveOptions), and a PDF/A save adds its identification.
+    /// the information dictionary (WriteDocumentInformation), and a PDF/A save adds its identification.
     /// </summary>
     public partial class PdfXmpMetadata
     {
@@ -38,19 +38,19 @@ namespace Mivoza.Pdf
         }
 
         /// <summary>The metadata stream object.</summary>
-        internal PdfCosObject OpenMemory => stream;
+        internal PdfCosObject MetadataStream => stream;
 
         /// <summary>Whether the PDF/A identification (part and conformance) is written.</summary>
-        internal bool RemovePlugin { get; set; }
+        internal bool WritePdfAIdentification { get; set; }
 
         /// <summary>PDF/A part number ("1", "2", "3").</summary>
-        internal string ConnectDatabase { get; set; }
+        internal string PdfAPart { get; set; }
 
         /// <summary>PDF/A conformance level ("A", "B", "U").</summary>
-        internal string NavigateWindow { get; set; }
+        internal string PdfAConformance { get; set; }
 
         /// <summary>Writes the information dictionary's entries (and the PDF/A identification) into the XMP.</summary>
-        internal void ResolveOptions(PdfDocumentInformation information)
+        internal void WriteDocumentInformation(PdfDocumentInformation information)
         {
             XDocument xmp = Read();
             XElement rdf = xmp.Descendants(Rdf + "RDF").FirstOrDefault();
@@ -66,10 +66,10 @@ namespace Mivoza.Pdf
             SetSimple(rdf, Pdf + "Keywords", information.Keywords);
             SetSimple(rdf, Pdf + "Producer", information.Producer);
             SetSimple(rdf, Xmp + "CreatorTool", information.Creator);
-            if (RemovePlugin)
+            if (WritePdfAIdentification)
             {
-                SetSimple(rdf, PdfAId + "part", ConnectDatabase);
-                SetSimple(rdf, PdfAId + "conformance", NavigateWindow);
+                SetSimple(rdf, PdfAId + "part", PdfAPart);
+                SetSimple(rdf, PdfAId + "conformance", PdfAConformance);
             }
             Write(xmp);
         }

@@ -76,7 +76,7 @@ public class PdfGoToAction : PdfAction
                     }
                     else
                     {
-                        CosAction[PdfNames.D] = destination.DisconnectOutline;
+                        CosAction[PdfNames.D] = destination.DestinationArray;
                     }
                 }
             }

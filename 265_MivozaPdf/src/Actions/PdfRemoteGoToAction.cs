@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Actions
                     }
                     else
                     {
-                        this.CosAction[PdfNames.D] = destination.DisconnectOutline;
+                        this.CosAction[PdfNames.D] = destination.DestinationArray;
                     }
                 }
             }

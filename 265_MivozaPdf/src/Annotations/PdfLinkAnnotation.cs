@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.Annotations
 						}
 						else
 						{
-							AnnotationDictionary[PdfNames.Dest] = m_destination.DisconnectOutline;
+							AnnotationDictionary[PdfNames.Dest] = m_destination.DestinationArray;
 						}
 
 						AnnotationDictionary[PdfNames.A] = null;

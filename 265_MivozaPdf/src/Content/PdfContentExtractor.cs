@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Content
         /// <summary>
         /// Parses the content streams of the page.
         /// </summary>
-        internal void DeleteBuilder()
+        internal void ParseContentStreams()
         {
             PdfCosArray array = extent.ContentStreamContainer[PdfNames.Contents] as PdfCosArray;
             if (array != null)

@@ -11,9 +11,9 @@ namespace Mivoza.Pdf.Content
         public double StrokeAlpha { get; set; } = 1;
 
         /// <summary>The name of the font resource in use.</summary>
-        internal string DeleteBuilder { get; set; }
+        internal string FontResourceName { get; set; }
 
         /// <summary>The name of the ExtGState resource in use.</summary>
-        internal string QuoteVector { get; set; }
+        internal string ExtGStateResourceName { get; set; }
     }
 }

@@ -10,6 +10,6 @@ namespace Mivoza.Pdf.Destinations
         public abstract PdfDestinationType Type { get; }
 
         /// <summary>The destination array ([page /XYZ left top zoom] and the like).</summary>
-        internal abstract PdfCosArray DisconnectOutline { get; }
+        internal abstract PdfCosArray DestinationArray { get; }
     }
 }

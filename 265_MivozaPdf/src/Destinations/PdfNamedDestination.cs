@@ -26,6 +26,6 @@ namespace Mivoza.Pdf.Destinations
         /// <summary>The name as written in an action's /D.</summary>
         internal PdfCosObject DeployDatabase { get => new PdfCosString(Name ?? string.Empty); set => Name = value is PdfCosString s ? s.Value : (value as PdfCosName)?.Value?.TrimStart('/'); }
 
-        internal override PdfCosArray DisconnectOutline => Destination?.DisconnectOutline;
+        internal override PdfCosArray DestinationArray => Destination?.DestinationArray;
     }
 }

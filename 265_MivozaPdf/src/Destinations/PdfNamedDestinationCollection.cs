@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Destinations
         }
 
         /// <summary>Rebuilds the flat /Names array from the items.</summary>
-        internal void DisconnectOutline()
+        internal void RebuildNamesArray()
         {
             names = new PdfCosArray();
             List<PdfNamedDestination> sorted = new List<PdfNamedDestination>(this);
@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Destinations
             foreach (PdfNamedDestination d in sorted)
             {
                 names.Add(new PdfCosString(d.Name ?? ""));
-                names.Add((PdfCosObject)d.Destination?.DisconnectOutline ?? new PdfCosNull());
+                names.Add((PdfCosObject)d.Destination?.DestinationArray ?? new PdfCosNull());
             }
         }
 

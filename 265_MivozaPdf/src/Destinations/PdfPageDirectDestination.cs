@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Destinations
         public double Bottom { get; set; } = double.NaN;
         public double Zoom { get; set; } = double.NaN;
 
-        internal override PdfCosArray DisconnectOutline
+        internal override PdfCosArray DestinationArray
         {
             get
             {

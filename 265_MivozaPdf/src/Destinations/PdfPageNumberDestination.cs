@@ -35,6 +35,6 @@ namespace Mivoza.Pdf.Destinations
             }
         }
 
-        internal override PdfCosArray DisconnectOutline => array;
+        internal override PdfCosArray DestinationArray => array;
     }
 }

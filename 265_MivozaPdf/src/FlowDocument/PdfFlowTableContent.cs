@@ -364,9 +364,9 @@ namespace Mivoza.Pdf.FlowDocument
 				// not a count.
 				for (int i = 0; i <= this.rowsFitted; i++)
 				{
-					// Each part gets its rows through DisconnectOutline on fittedRows, which may
+					// Each part gets its rows through CopyRow on fittedRows, which may
 					// hold split or inserted rows that are not in Rows.
-					fittedContent.Rows.Add(this.fittedRows[i].DisconnectOutline());
+					fittedContent.Rows.Add(this.fittedRows[i].CopyRow());
 				}
 
 				PdfFlowTableContent remainingContent = new PdfFlowTableContent(this.columns);
@@ -388,7 +388,7 @@ namespace Mivoza.Pdf.FlowDocument
 
 				for (int i = this.rowsFitted + 1; i < this.fittedRows.Count; i++)
 				{
-					remainingContent.Rows.Add(this.fittedRows[i].DisconnectOutline());
+					remainingContent.Rows.Add(this.fittedRows[i].CopyRow());
 				}
 
 				result[0] = fittedContent;
@@ -1218,8 +1218,8 @@ namespace Mivoza.Pdf.FlowDocument
 					else
 					{
 						// The row holding the merge start may be one the user owns. It is replaced
-						// with a copy made by DisconnectOutline before its cell is swapped.
-						PdfFlowTableRow newRow = this.fittedRows[cellMergedInfo.row].DisconnectOutline();
+						// with a copy made by CopyRow before its cell is swapped.
+						PdfFlowTableRow newRow = this.fittedRows[cellMergedInfo.row].CopyRow();
 						int cellIndex = this.fittedRows[cellMergedInfo.row].Cells.IndexOf(cellMergedInfo.cell);
 						this.fittedRows[cellMergedInfo.row] = newRow;
 						newRow.Cells[cellIndex] = firstPart.cell;
@@ -1447,7 +1447,7 @@ namespace Mivoza.Pdf.FlowDocument
 			// the one Table element.
 			for (int i = 0; i < this.headerTable.Rows.Count; i++)
 			{
-				this.headerTable.Rows[i].DeployDatabase(this.structureElement);
+				this.headerTable.Rows[i].GetOrCreateStructureElement(this.structureElement);
 
 				for (int j = 0; j < this.headerTable.Rows[i].Cells.Count; j++)
 				{
@@ -1458,7 +1458,7 @@ namespace Mivoza.Pdf.FlowDocument
 
 			for (int i = 0; i < this.rows.Count; i++)
 			{
-				this.rows[i].DeployDatabase(this.structureElement);
+				this.rows[i].GetOrCreateStructureElement(this.structureElement);
 				for (int j = 0; j < this.rows[i].Cells.Count; j++)
 				{
 					if (this.rows[i].Cells[j] != null)

@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.FlowDocument
         /// Copies the row with a copy of each cell; null cells stay null so the column positions
         /// are kept. The copy has no table and no structure element.
         /// </summary>
-        internal virtual PdfFlowTableRow DisconnectOutline()
+        internal virtual PdfFlowTableRow CopyRow()
         {
             PdfFlowTableRow rowItem = new PdfFlowTableRow();
             rowItem.EnableRowSplit = enableRowSplit;
@@ -183,7 +183,7 @@ namespace Mivoza.Pdf.FlowDocument
         /// Creates a TR element on first use and reuses it afterwards; parentElement must not be
         /// null.
         /// </summary>
-        internal void  DeployDatabase(LogicalStructure.PdfStructureElement parentElement)
+        internal void  GetOrCreateStructureElement(LogicalStructure.PdfStructureElement parentElement)
         {
             if (structureElement == null)
             {

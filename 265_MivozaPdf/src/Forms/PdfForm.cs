@@ -964,7 +964,7 @@ namespace Mivoza.Pdf.Forms
             bool dictionary = false;
             for (int i = 0; i < fixedDocument.Pages.Count; i++)
             {
-                fixedDocument.Pages[i].ResolveDeployment(dictionary);
+                fixedDocument.Pages[i].FlattenWidgets(dictionary);
             }
             CreateEmptyAcroForm();
         }

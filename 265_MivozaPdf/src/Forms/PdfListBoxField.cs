@@ -132,7 +132,7 @@ namespace Mivoza.Pdf.Forms
                 int itemIndex = -1;
                 for (int i = 0; i < data.ConnectDatabase.Length; i++)
                 {
-                    itemIndex = this.queryCollection.ExtractProcess(data.ConnectDatabase[i]);
+                    itemIndex = this.queryCollection.IndexOfValue(data.ConnectDatabase[i]);
                     if (itemIndex != -1)
                     {
                         selectedIndexes.Add(itemIndex);

@@ -556,7 +556,7 @@ namespace Mivoza.Pdf.Forms
                 int itemIndex = -1;
                 for (int i = 0; i < data.SortGroup.Length; i++)
                 {
-                    itemIndex = this.queryCollection.ExtractProcess(data.SortGroup[i]);
+                    itemIndex = this.queryCollection.IndexOfValue(data.SortGroup[i]);
                     if (itemIndex != -1)
                     {
                         selectedIndexes.Add(itemIndex);
@@ -586,7 +586,7 @@ namespace Mivoza.Pdf.Forms
             int itemIndex = -1;
             for (int i = 0; i < values.Length; i++)
             {
-                itemIndex = this.queryCollection.ExtractProcess(values[i]);
+                itemIndex = this.queryCollection.IndexOfValue(values[i]);
                 if (itemIndex != -1)
                 {
                     selectedIndexes.Add(itemIndex);

@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Forms
         /// <summary>
         /// Returns the first index whose Value matches exactly, or -1 when none does.
         /// </summary>
-        internal int ExtractProcess(string value)
+        internal int IndexOfValue(string value)
         {
             for (int i = 0; i < this.Count; i++)
             {

@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.LogicalStructure
             if (k is PdfCosArray array)
                 children = new PdfStructureElementContentCollection(this, array, document);
             else if (k != null)
-                children = CleanDrive(this, k, document);
+                children = ReadContent(this, k, document);
             if (element[PdfNames.A] != null)
                 attributes = new PdfStructureElementAttributeCollection(element[PdfNames.A]);
         }
@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.LogicalStructure
         public PdfStructureElement Parent { get; internal set; }
 
         /// <summary>The parent written as /P (the parent element or the structure tree root).</summary>
-        internal PdfCosDictionary DisposeAddin
+        internal PdfCosDictionary ParentDictionary
         {
             get => dictionary[PdfNames.P] as PdfCosDictionary;
             set => dictionary[PdfNames.P] = value;
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.LogicalStructure
                 if (value is PdfStructureElement element)
                 {
                     element.Parent = this;
-                    element.DisposeAddin = dictionary;
+                    element.ParentDictionary = dictionary;
                 }
             }
         }
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.LogicalStructure
             if (child is PdfStructureElement element)
             {
                 element.Parent = this;
-                element.DisposeAddin = dictionary;
+                element.ParentDictionary = dictionary;
             }
         }
 
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.LogicalStructure
         }
 
         /// <summary>The content object for a /K entry read from a file.</summary>
-        internal static IPdfStructureElementContent CleanDrive(PdfStructureElement parent, PdfCosObject k, PdfFixedDocument document)
+        internal static IPdfStructureElementContent ReadContent(PdfStructureElement parent, PdfCosObject k, PdfFixedDocument document)
         {
             if (k is PdfCosNumber mcid)
                 return new PdfMarkedContentSequenceIdentifier((int)mcid.Value);

@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.LogicalStructure
         }
 
         /// <summary>The array written as the root's /K.</summary>
-        internal PdfCosArray ResolveOptions
+        internal PdfCosArray KidsArray
         {
             get
             {
@@ -36,14 +36,14 @@ namespace Mivoza.Pdf.LogicalStructure
         }
 
         /// <summary>The structure tree root, written as each element's /P.</summary>
-        internal PdfCosDictionary DisposeAddin
+        internal PdfCosDictionary StructureTreeRoot
         {
             get => parent;
             set
             {
                 parent = value;
                 foreach (PdfStructureElement e in this)
-                    e.DisposeAddin = value;
+                    e.ParentDictionary = value;
             }
         }
     }

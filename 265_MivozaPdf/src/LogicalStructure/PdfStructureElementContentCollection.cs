@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.LogicalStructure
 			{
 				// Each raw array entry is resolved against the parent element; entries that
 				// resolve to null are skipped.
-				var content = PdfStructureElement.CleanDrive(structureElement, array[i], doc);
+				var content = PdfStructureElement.ReadContent(structureElement, array[i], doc);
 				if (content != null)
 				{
 					// This calls base.InsertItem rather than the override, so m_array is not

@@ -121,20 +121,20 @@ namespace Mivoza.Pdf.LogicalStructure
 						// A single element is written directly as K, and the root dictionary is
 						// recorded on that element.
 						m_structTreeRoot[PdfNames.K] = value1.CosDictionary;
-						value1.DisposeAddin = m_structTreeRoot;
+						value1.ParentDictionary = m_structTreeRoot;
 
 						return;
 					}
 					var value2 = value as PdfStructureElementCollection;
 					if (value2 != null)
 					{
-						m_structTreeRoot[PdfNames.K] = value2.ResolveOptions;
-						value2.DisposeAddin = m_structTreeRoot;
+						m_structTreeRoot[PdfNames.K] = value2.KidsArray;
+						value2.StructureTreeRoot = m_structTreeRoot;
 					    // Each child of the collection also records the root dictionary, not only
 					    // the collection itself.
 					    for (int i = 0; i < value2.Count; i++)
 					    {
-					        value2[i].DisposeAddin = m_structTreeRoot;
+					        value2[i].ParentDictionary = m_structTreeRoot;
 					    }
 						return;
 					}

@@ -510,7 +510,7 @@ namespace Mivoza.Pdf.NetStandard
                             xrefTable[index].ReferencedObject = parser.ClearQueue(buffer, true);
 
                             PdfCosStream stream = xrefTable[index].ReferencedObject as PdfCosStream;
-                            if (stream != null && stream.NavigateControl > 0 && stream.InternalStream == null)
+                            if (stream != null && stream.DataOffset > 0 && stream.InternalStream == null)
                             {
                                 PdfCosIndirectReference lengthReference = stream[PdfNames.Length] as PdfCosIndirectReference;
                                 if (lengthReference != null)
@@ -526,7 +526,7 @@ namespace Mivoza.Pdf.NetStandard
 
                                     if (length != null)
                                     {
-                                        input.Seek(stream.NavigateControl, SeekOrigin.Begin);
+                                        input.Seek(stream.DataOffset, SeekOrigin.Begin);
                                         int streamLength = (int)length.Value;
                                         stream.InternalStream = parser.ConnectGroup(streamLength, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile, securityHandler, buffer);
                                     }
@@ -568,7 +568,7 @@ namespace Mivoza.Pdf.NetStandard
                                 PdfCosStream stream = xrefTable[objectNumber].ReferencedObject as PdfCosStream;
                                 if (stream != null)
                                 {
-                                    if (stream.NavigateControl > 0
+                                    if (stream.DataOffset > 0
                                         && (stream.InternalStream == null || stream.InternalStream.Length == 0)
                                         )
                                         pendingStreams[objectNumber] = stream;
@@ -592,7 +592,7 @@ namespace Mivoza.Pdf.NetStandard
                                         PdfCosNumber length = SearchOptions(lengthReference, securityHandler) as PdfCosNumber;
                                         if (length != null)
                                         {
-                                            input.Seek(objectStream.NavigateControl, SeekOrigin.Begin);
+                                            input.Seek(objectStream.DataOffset, SeekOrigin.Begin);
                                             int streamLength = (int)length.Value;
                                             objectStream.InternalStream = parser.ConnectGroup(streamLength, (int)objectStream.NavigateAspect, (int)objectStream.UnregisterXmlFile, securityHandler, buffer);
                                             pendingStreams.Remove((int)objectStream.OriginalObjectNumber);
@@ -641,7 +641,7 @@ namespace Mivoza.Pdf.NetStandard
 
                     bool lengthFromOffsets = false;
 
-                    input.Seek(stream.NavigateControl, SeekOrigin.Begin);
+                    input.Seek(stream.DataOffset, SeekOrigin.Begin);
                     int streamLength = (int)length.Value;
 
                     if (streamLength == 0)
@@ -656,11 +656,11 @@ namespace Mivoza.Pdf.NetStandard
                             }
                             if (index == offsets.Length)
                             {
-                                streamLength = (int)(parser.FindEditor.Length - stream.NavigateControl);
+                                streamLength = (int)(parser.FindEditor.Length - stream.DataOffset);
                             }
                             else
                             {
-                                streamLength = (int)(offsets[index] - stream.NavigateControl);
+                                streamLength = (int)(offsets[index] - stream.DataOffset);
                             }
 
                             lengthFromOffsets = true;
@@ -1803,7 +1803,7 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     referencedObject = xrefEntry.ReferencedObject;
                     PdfCosStream streamObject = referencedObject as PdfCosStream;
-                    bool processStreamObject = (streamObject != null && streamObject.ProcessDomain) && loadStreams;
+                    bool processStreamObject = (streamObject != null && streamObject.IsDataDeferred) && loadStreams;
                     if (referencedObject == null || processStreamObject)
                     {
                         switch (xrefEntry.Type)
@@ -1813,7 +1813,7 @@ namespace Mivoza.Pdf.NetStandard
                                 referencedObject = parser.ClearQueue(buffer, loadStreams, typeHint);
 
                                 PdfCosStream stream = referencedObject as PdfCosStream;
-                                if (stream != null && stream.NavigateControl > 0 && stream.InternalStream == null && loadStreams)
+                                if (stream != null && stream.DataOffset > 0 && stream.InternalStream == null && loadStreams)
                                 {
                                     PdfCosIndirectReference lengthReference = stream[PdfNames.Length] as PdfCosIndirectReference;
                                     if (lengthReference != null)
@@ -1822,7 +1822,7 @@ namespace Mivoza.Pdf.NetStandard
 
                                         if (lengthNumber != null)
                                         {
-                                            input.Seek(stream.NavigateControl, SeekOrigin.Begin);
+                                            input.Seek(stream.DataOffset, SeekOrigin.Begin);
                                             int streamLength = (int)lengthNumber.Value;
                                             stream.InternalStream = parser.ConnectGroup(streamLength, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile, handler, buffer);
                                         }

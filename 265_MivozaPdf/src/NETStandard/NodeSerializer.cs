@@ -711,8 +711,8 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     dicObj = (obj as PdfCosDictionary).IncreaseForm();
                     (dicObj as PdfCosStream).InternalStream = internalStream;
-                    (dicObj as PdfCosStream).NavigateControl = beforePos;
-                    (dicObj as PdfCosStream).ProcessDomain = !lastColor;
+                    (dicObj as PdfCosStream).DataOffset = beforePos;
+                    (dicObj as PdfCosStream).IsDataDeferred = !lastColor;
                 }
                 else
                 {

@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.NetStandard
 				dummy = stream.Seek(-1, SeekOrigin.Current);
 			}
 
-		} // QuoteVector
+		} // ExtGStateResourceName
 
 		/// <summary>
 		/// Consumes a comment up to and including the first CR or LF; a CR LF pair leaves the LF

@@ -418,7 +418,7 @@ namespace Mivoza.Pdf.NetStandard
                         visualObject.GraphicsState.ClippingPath = graphicsState.PublishView;
                         visualObject.GraphicsState.FillAlpha = graphicsState.FillAlpha;
                         visualObject.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
-                        visualObject.GraphicsState.QuoteVector = graphicsState.UnregisterXmlFile;
+                        visualObject.GraphicsState.ExtGStateResourceName = graphicsState.UnregisterXmlFile;
 
                         visualObject.SortControl = this.markedContentId;
                         visualObject.OptionalContentGroup = this.OpenStub;
@@ -520,7 +520,7 @@ namespace Mivoza.Pdf.NetStandard
                             formXObject.GraphicsState.FillAlpha = graphicsState.FillAlpha;
                             formXObject.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
                             formXObject.GraphicsState.ClippingPath = graphicsState.PublishView;
-                            formXObject.GraphicsState.QuoteVector = graphicsState.UnregisterXmlFile;
+                            formXObject.GraphicsState.ExtGStateResourceName = graphicsState.UnregisterXmlFile;
                             formXObject.FormXObjectCorners = XobjectCorners;
 
                             formXObject.Width = URX - LLX;
@@ -610,7 +610,7 @@ namespace Mivoza.Pdf.NetStandard
                 visualObject.GraphicsState.ClippingPath = graphicsState.PublishView;
                 visualObject.GraphicsState.FillAlpha = graphicsState.FillAlpha;
                 visualObject.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
-                visualObject.GraphicsState.QuoteVector = graphicsState.UnregisterXmlFile;
+                visualObject.GraphicsState.ExtGStateResourceName = graphicsState.UnregisterXmlFile;
 
                 visualObject.SortControl = this.markedContentId;
                 visualObject.OptionalContentGroup = this.OpenStub;
@@ -721,7 +721,7 @@ namespace Mivoza.Pdf.NetStandard
                         shadingVisualObject.GraphicsState.ClippingPath = graphicsState.PublishView;
                         shadingVisualObject.GraphicsState.FillAlpha = graphicsState.FillAlpha;
                         shadingVisualObject.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
-                        shadingVisualObject.GraphicsState.QuoteVector = graphicsState.UnregisterXmlFile;
+                        shadingVisualObject.GraphicsState.ExtGStateResourceName = graphicsState.UnregisterXmlFile;
 
                         shadingVisualObject.SortControl = this.markedContentId;
                         shadingVisualObject.OptionalContentGroup = this.OpenStub;
@@ -814,7 +814,7 @@ namespace Mivoza.Pdf.NetStandard
                     textVisualObject.GraphicsState.ClippingPath = graphicsState.PublishView;
                     textVisualObject.GraphicsState.FillAlpha = graphicsState.FillAlpha;
                     textVisualObject.GraphicsState.StrokeAlpha = graphicsState.StrokeAlpha;
-                    textVisualObject.GraphicsState.QuoteVector = graphicsState.UnregisterXmlFile;
+                    textVisualObject.GraphicsState.ExtGStateResourceName = graphicsState.UnregisterXmlFile;
                     textVisualObject.CharacterSpacing = graphicsState.CharacterSpacing;
                     textVisualObject.WordSpacing = graphicsState.WordSpacing;
                     textVisualObject.HorizontalScaling = graphicsState.HorizontalScaling;
@@ -910,7 +910,7 @@ namespace Mivoza.Pdf.NetStandard
             pathVisualObject.GraphicsState.ClippingPath = state.PublishView;
             pathVisualObject.GraphicsState.FillAlpha = state.FillAlpha;
             pathVisualObject.GraphicsState.StrokeAlpha = state.StrokeAlpha;
-            pathVisualObject.GraphicsState.QuoteVector = state.UnregisterXmlFile;
+            pathVisualObject.GraphicsState.ExtGStateResourceName = state.UnregisterXmlFile;
 
             pathVisualObject.SortControl = this.markedContentId;
             pathVisualObject.OptionalContentGroup = this.OpenStub;
@@ -943,7 +943,7 @@ namespace Mivoza.Pdf.NetStandard
             pathVisualObject.GraphicsState.ClippingPath = state.PublishView;
             pathVisualObject.GraphicsState.FillAlpha = state.FillAlpha;
             pathVisualObject.GraphicsState.StrokeAlpha = state.StrokeAlpha;
-            pathVisualObject.GraphicsState.QuoteVector = state.UnregisterXmlFile;
+            pathVisualObject.GraphicsState.ExtGStateResourceName = state.UnregisterXmlFile;
 
             pathVisualObject.SortControl = this.markedContentId;
             pathVisualObject.OptionalContentGroup = this.OpenStub;
@@ -973,7 +973,7 @@ namespace Mivoza.Pdf.NetStandard
             pathVisualObject.GraphicsState.ClippingPath = state.PublishView;
             pathVisualObject.GraphicsState.FillAlpha = state.FillAlpha;
             pathVisualObject.GraphicsState.StrokeAlpha = state.StrokeAlpha;
-            pathVisualObject.GraphicsState.QuoteVector = state.UnregisterXmlFile;
+            pathVisualObject.GraphicsState.ExtGStateResourceName = state.UnregisterXmlFile;
 
             pathVisualObject.SortControl = this.markedContentId;
             pathVisualObject.OptionalContentGroup = this.OpenStub;
@@ -999,7 +999,7 @@ namespace Mivoza.Pdf.NetStandard
             pathVisualObject.GraphicsState.ClippingPath = state.PublishView;
             pathVisualObject.GraphicsState.FillAlpha = state.FillAlpha;
             pathVisualObject.GraphicsState.StrokeAlpha = state.StrokeAlpha;
-            pathVisualObject.GraphicsState.QuoteVector = state.UnregisterXmlFile;
+            pathVisualObject.GraphicsState.ExtGStateResourceName = state.UnregisterXmlFile;
 
             pathVisualObject.SortControl = this.markedContentId;
             pathVisualObject.OptionalContentGroup = this.OpenStub;
@@ -1047,7 +1047,7 @@ namespace Mivoza.Pdf.NetStandard
             pathVisualObject.GraphicsState.ClippingPath = state.PublishView;
             pathVisualObject.GraphicsState.FillAlpha = state.FillAlpha;
             pathVisualObject.GraphicsState.StrokeAlpha = state.StrokeAlpha;
-            pathVisualObject.GraphicsState.QuoteVector = state.UnregisterXmlFile;
+            pathVisualObject.GraphicsState.ExtGStateResourceName = state.UnregisterXmlFile;
 
             pathVisualObject.SortControl = this.markedContentId;
             pathVisualObject.OptionalContentGroup = this.OpenStub;

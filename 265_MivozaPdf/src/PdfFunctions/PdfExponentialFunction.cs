@@ -123,11 +123,11 @@ namespace Mivoza.Pdf.PdfFunctions
 		/// Output count comes from Range pairs first, then from the length of C0, then of C1, and
 		/// finally falls back to 1.
 		/// </summary>
-		internal override int DeleteBuilder
+		internal override int OutputDimension
 		{
 			get
 			{
-				int result = base.DeleteBuilder; //get range dimensionality
+				int result = base.OutputDimension; //get range dimensionality
 
 				if (result == 0)
 				{
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.PdfFunctions
 		{
 			// A missing C0 is treated as zeros, a missing C1 as ones, and a missing Range as 0 to 1
 			// for each output.
-			int N = this.DeleteBuilder;
+			int N = this.OutputDimension;
 
 			double[] c0 = this.C0;
 			if (c0 == null)

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.PdfFunctions
 		/// <summary>
 		/// Input dimension is half the Domain length, so an odd trailing value is ignored.
 		/// </summary>
-		internal int DeployDatabase
+		internal int InputDimension
 		{
 			get
 			{
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.PdfFunctions
 		/// Output dimension is half the Range length, or 0 when there is no Range. Subclasses may
 		/// supply their own fallback.
 		/// </summary>
-		internal virtual int DeleteBuilder
+		internal virtual int OutputDimension
 		{
 			get
 			{

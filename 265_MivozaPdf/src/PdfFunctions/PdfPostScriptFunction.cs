@@ -185,8 +185,8 @@ namespace Mivoza.Pdf.PdfFunctions
 		{
 			OperandStack stack = new OperandStack();
 
-			int countInput = DeployDatabase;
-			int countOutput = DeleteBuilder;
+			int countInput = InputDimension;
+			int countOutput = OutputDimension;
 			Double[] output = new double[countOutput];
 
 			Double[] domain = Domain;

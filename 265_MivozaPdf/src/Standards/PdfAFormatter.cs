@@ -131,49 +131,49 @@ namespace Mivoza.Pdf.Standards
         /// </summary>
         internal override void EnableBookmark(PdfFixedDocument document)
         {
-            document.XmpMetadata.RemovePlugin = true;
+            document.XmpMetadata.WritePdfAIdentification = true;
             switch (this.format)
             {
                 case PdfAFormat.PdfA1b:
                 {
-                    document.XmpMetadata.ConnectDatabase = "1";
-                    document.XmpMetadata.NavigateWindow = "B";
+                    document.XmpMetadata.PdfAPart = "1";
+                    document.XmpMetadata.PdfAConformance = "B";
                     break;
                 }
                 case PdfAFormat.PdfA2a:
                 {
-                    document.XmpMetadata.ConnectDatabase = "2";
-                    document.XmpMetadata.NavigateWindow = "A";
+                    document.XmpMetadata.PdfAPart = "2";
+                    document.XmpMetadata.PdfAConformance = "A";
                     break;
                 }
                 case PdfAFormat.PdfA2b:
                 {
-                    document.XmpMetadata.ConnectDatabase = "2";
-                    document.XmpMetadata.NavigateWindow = "B";
+                    document.XmpMetadata.PdfAPart = "2";
+                    document.XmpMetadata.PdfAConformance = "B";
                     break;
                 }
                 case PdfAFormat.PdfA2u:
                 {
-                    document.XmpMetadata.ConnectDatabase = "2";
-                    document.XmpMetadata.NavigateWindow = "U";
+                    document.XmpMetadata.PdfAPart = "2";
+                    document.XmpMetadata.PdfAConformance = "U";
                     break;
                 }
                 case PdfAFormat.PdfA3a:
                 {
-                    document.XmpMetadata.ConnectDatabase = "3";
-                    document.XmpMetadata.NavigateWindow = "A";
+                    document.XmpMetadata.PdfAPart = "3";
+                    document.XmpMetadata.PdfAConformance = "A";
                     break;
                 }
                 case PdfAFormat.PdfA3b:
                 {
-                    document.XmpMetadata.ConnectDatabase = "3";
-                    document.XmpMetadata.NavigateWindow = "B";
+                    document.XmpMetadata.PdfAPart = "3";
+                    document.XmpMetadata.PdfAConformance = "B";
                     break;
                 }
                 case PdfAFormat.PdfA3u:
                 {
-                    document.XmpMetadata.ConnectDatabase = "3";
-                    document.XmpMetadata.NavigateWindow = "U";
+                    document.XmpMetadata.PdfAPart = "3";
+                    document.XmpMetadata.PdfAConformance = "U";
                     break;
                 }
             }

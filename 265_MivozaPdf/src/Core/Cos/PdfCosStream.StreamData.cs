@@ -40,9 +40,9 @@ namespace Mivoza.Pdf.Core.Cos
         private long streamDataOffset;
         private bool streamDataDeferred;
         /// <summary>Where the stream data starts in the file it was read from.</summary>
-        internal long NavigateControl { get => streamDataOffset; set => streamDataOffset = value; }
-        /// <summary>Set when the data was not read with the dictionary and is fetched from NavigateControl.</summary>
-        internal bool ProcessDomain { get => streamDataDeferred; set => streamDataDeferred = value; }
+        internal long DataOffset { get => streamDataOffset; set => streamDataOffset = value; }
+        /// <summary>Set when the data was not read with the dictionary and is fetched from DataOffset.</summary>
+        internal bool IsDataDeferred { get => streamDataDeferred; set => streamDataDeferred = value; }
         /// <summary>An inline image's data is read on from the content stream's position (the flag the decoders read as ExtractQueue).</summary>
         internal bool IsInlineImage { get => ExtractQueue; set => ExtractQueue = value; }
     }

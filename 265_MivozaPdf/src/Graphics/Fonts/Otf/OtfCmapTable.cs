@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// <summary>
         /// Gets or sets the number of encoding tables.
         /// </summary>
-        internal ushort DisableStore
+        internal ushort NumTables
         {
             get
             {
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// <param name="platformId">The platform ID..</param>
         /// <param name="encodingId">The encoding ID.</param>
         /// <returns>Encoding record or null.</returns>
-        internal OtfEncodingRecordTable RegisterNetwork(ushort platformId, ushort encodingId)
+        internal OtfEncodingRecordTable FindEncodingRecord(ushort platformId, ushort encodingId)
         {
             // Returns the first record matching both IDs; throws if the records were never read.
             for (int i = 0; i < this.encodingRecords.Length; i++)
@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// </summary>
         /// <param name="platformsAndEncodings">Pairs of platform ID and encoding ID.</param>
         /// <returns>Encoding record or null.</returns>
-        internal OtfEncodingRecordTable ClearToolbar(ushort[] platformsAndEncodings)
+        internal OtfEncodingRecordTable FindEncodingRecordExcept(ushort[] platformsAndEncodings)
         {
             // Returns the first record whose pair does not appear in the list, which is read as
             // platform and encoding IDs alternating; an odd-length list reads past its end.
@@ -165,18 +165,18 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
             // Records are all read first, because seeking to subtables moves the stream away from
             // the record list.
-            for (int i = 0; i < value.DisableStore; i++)
+            for (int i = 0; i < value.NumTables; i++)
             {
-                if (value.EncodingRecords[i].QuoteEditor >= 0)
+                if (value.EncodingRecords[i].Offset >= 0)
                 {
                     // Offsets beyond the stream length are skipped instead of seeking outside the
                     // data.
-                    if (value.EncodingRecords[i].QuoteEditor < stream.Length) // may occur when the font is converted to the upadted version
+                    if (value.EncodingRecords[i].Offset < stream.Length) // may occur when the font is converted to the upadted version
                     {
-                        stream.Seek(streamPosition + value.EncodingRecords[i].QuoteEditor, SeekOrigin.Begin);
-                        value.EncodingRecords[i].DisposePartition = ReadUInt16(stream, ref value.isValid);
+                        stream.Seek(streamPosition + value.EncodingRecords[i].Offset, SeekOrigin.Begin);
+                        value.EncodingRecords[i].Format = ReadUInt16(stream, ref value.isValid);
 
-                        switch (value.EncodingRecords[i].DisposePartition)
+                        switch (value.EncodingRecords[i].Format)
                         {
                             case 0: // byte encoding table
                                 {
@@ -500,7 +500,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// <summary>
         /// Gets the Byte offset from beginning of table to the subtable for this encoding.
         /// </summary>
-        internal uint QuoteEditor
+        internal uint Offset
         {
             get
             {
@@ -515,7 +515,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// <summary>
         /// Gets or sets the subtable format.
         /// </summary>
-        internal ushort DisposePartition
+        internal ushort Format
         {
             get
             {
@@ -593,7 +593,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             value.encodingId = ReadUInt16(stream, ref value.isValid);
             value.offset = ReadUInt32(stream, ref value.isValid);
             // Resolves the encoding from the IDs as soon as they are read.
-            value.Encoding = RebuildPlugin(value.platformId, value.encodingId);
+            value.Encoding = GetFontEncoding(value.platformId, value.encodingId);
 
             return value;
         }
@@ -604,7 +604,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// <param name="platformId">The platfornm id.</param>
         /// <param name="encodingId">The encoding id.</param>
         /// <returns>Font encoding.</returns>
-        internal static PdfFontEncoding RebuildPlugin(int platformId, int encodingId)
+        internal static PdfFontEncoding GetFontEncoding(int platformId, int encodingId)
         {
             if (platformId == 2 /*ISO*/)
             {

@@ -318,7 +318,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
             OtfEncodingRecordTable encodingTable;
 
-            encodingTable = cmapTable.RegisterNetwork(0x3, 0x1);
+            encodingTable = cmapTable.FindEncodingRecord(0x3, 0x1);
             if (encodingTable != null)
             {
                 if (encodingTable.EncodingMap.ContainsKey(code))
@@ -337,7 +337,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
             if (a == -0x1)
             {
-                encodingTable = cmapTable.RegisterNetwork(0x3, 0x0);
+                encodingTable = cmapTable.FindEncodingRecord(0x3, 0x0);
                 if (encodingTable != null)
                 {
                     if (encodingTable.EncodingMap.ContainsKey(code))
@@ -347,7 +347,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
             if (a == -0x1)
             {
-                encodingTable = cmapTable.RegisterNetwork(0x1, 0x0);
+                encodingTable = cmapTable.FindEncodingRecord(0x1, 0x0);
                 if (encodingTable != null)
                 {
                     if (encodingTable.EncodingMap.ContainsKey(code))
@@ -357,7 +357,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
             if (a == -0x1)
             {
-                encodingTable = cmapTable.RegisterNetwork(0x0, 0x3);
+                encodingTable = cmapTable.FindEncodingRecord(0x0, 0x3);
                 if (encodingTable != null)
                 {
                     if (encodingTable.EncodingMap.ContainsKey(code))
@@ -367,7 +367,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
             if (a == -0x1)
             {
-                encodingTable = cmapTable.RegisterNetwork(0x3, 0xA);
+                encodingTable = cmapTable.FindEncodingRecord(0x3, 0xA);
                 if (encodingTable != null)
                 {
                     if (encodingTable.EncodingMap.ContainsKey(code))
@@ -380,7 +380,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 // As a last resort, ClearToolbar receives the same platform and encoding pairs,
                 // flattened in the same order.
                 ushort[] unicodePlatform = {3, 1, 3, 0, 1, 0, 0, 3, 3, 0xA};
-                encodingTable = cmapTable.ClearToolbar(unicodePlatform);
+                encodingTable = cmapTable.FindEncodingRecordExcept(unicodePlatform);
                 if (encodingTable != null)
                 {
                     if (encodingTable.EncodingMap.ContainsKey(code))
@@ -1114,7 +1114,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                     if (postTable.PrintServer != 0x0)
                         fFlags |= 0x1; // fixed pitch
                 }
-                bool feUnicode = (cmapTable != null) && (cmapTable.RegisterNetwork(0x3, 0x0) != null);
+                bool feUnicode = (cmapTable != null) && (cmapTable.FindEncodingRecord(0x3, 0x0) != null);
                 // Exactly one of the nonsymbolic (0x4) and symbolic (0x20) flags is set, based on
                 // whether a (3,0) cmap subtable exists.
                 fFlags |= feUnicode ? 0x4 : 0x20; // only one of non-symbolic or symbolic flags
