@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the major version.
         /// </summary>
-        internal ushort CopyMenu
+        internal ushort MajorVersion
         {
             get
             {
@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the minor version.
         /// </summary>
-        internal ushort ExtractToolbar
+        internal ushort MinorVersion
         {
             get
             {
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the reserved value.
         /// </summary>
-        internal ushort ChangePackage
+        internal ushort Reserved
         {
             get
             {
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the number of axes.
         /// </summary>
-        internal ushort ShowXmlFile
+        internal ushort AxisCount
         {
             get
             {

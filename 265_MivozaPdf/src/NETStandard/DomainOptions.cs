@@ -1,7 +1,7 @@
 // Missing from the shipped part: written for the build from its callers. The zlib codec state
 // behind the library's Deflate stream: input buffer/index/count (captionHandle, lastColor,
-// filterSet) and output buffer/index/space (line, childWindow, lineDisposed); ConnectConfig
-// deflates and DisableEmulator inflates, returning 0 (progress), 1 (stream end) or -5 (no
+// filterSet) and output buffer/index/space (line, childWindow, lineDisposed); Deflate
+// deflates and Inflate inflates, returning 0 (progress), 1 (stream end) or -5 (no
 // progress possible), like zlib. The compression itself is System.IO.Compression's.
 using System;
 using System.IO;
@@ -30,15 +30,15 @@ namespace Mivoza.Pdf.NetStandard
         internal int idList;
 
         /// <summary>Starts inflating.</summary>
-        internal int QuoteOutline(bool expectHeader)
+        internal int InitInflate(bool expectHeader)
         {
             finished = false;
             return 0;
         }
 
         /// <summary>Starts deflating at the level (0..9).</summary>
-        internal int ChangeBookmark(System.Enum level, bool writeHeader) => ChangeBookmark(System.Convert.ToInt32(level), writeHeader);
-        internal int ChangeBookmark(int level, bool writeHeader)
+        internal int InitDeflate(System.Enum level, bool writeHeader) => InitDeflate(System.Convert.ToInt32(level), writeHeader);
+        internal int InitDeflate(int level, bool writeHeader)
         {
             this.level = level;
             compressor = new ZLibStream(pending, level <= 0 ? CompressionLevel.NoCompression : level <= 3 ? CompressionLevel.Fastest : level >= 9 ? CompressionLevel.SmallestSize : CompressionLevel.Optimal, true);
@@ -47,10 +47,10 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         /// <summary>Deflates the input; with the finish flush the stream is ended.</summary>
-        internal int ConnectConfig(QueueLayout flush)
+        internal int Deflate(QueueLayout flush)
         {
             if (compressor == null && !finished)
-                ChangeBookmark(level, true);
+                InitDeflate(level, true);
             if (filterSet > 0 && compressor != null)
             {
                 compressor.Write(captionHandle, lastColor, filterSet);
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         /// <summary>Inflates what has arrived so far.</summary>
-        internal int DisableEmulator(QueueLayout flush)
+        internal int Inflate(QueueLayout flush)
         {
             if (filterSet > 0)
             {
@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         /// <summary>Ends deflating.</summary>
-        internal int DisconnectAction()
+        internal int EndDeflate()
         {
             compressor?.Dispose();
             compressor = null;
@@ -129,7 +129,7 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         /// <summary>Ends inflating.</summary>
-        internal int AttachContext()
+        internal int EndInflate()
         {
             inflateInput.SetLength(0);
             return 0;

@@ -11,23 +11,23 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// Gets or sets the name by which the Font Metrics package refers to the font.
         /// </summary>
-        internal string ReduceEmulator { get; set; }
+        internal string FontName { get; set; }
 
         /// <summary>
         /// Gets or sets the the full, human-readable name for the font, including any
         /// modifiers, such as “Bold”, “Oblique” or “Italic”.
         /// </summary>
-        internal string ConnectConfig { get; set; }
+        internal string FullName { get; set; }
 
         /// <summary>
         /// Gets or sets the family name for the font, used to group it with related fonts.
         /// </summary>
-        internal string DisconnectAction { get; set; }
+        internal string FamilyName { get; set; }
 
         /// <summary>
         /// Gets or sets the font weight.
         /// </summary>
-        internal string InsertDevice { get; set; }
+        internal string Weight { get; set; }
 
         /// <summary>
         ///  Gets or sets the italic angle which specifies the angle a glyph rotates when
@@ -36,72 +36,72 @@ namespace Mivoza.Pdf.NetStandard
         /// font that slopes to the right would have a negative italic angle. This is
         /// assumed to be constant across the font.
         /// </summary>
-        internal double SearchControl { get; set; }
+        internal double ItalicAngle { get; set; }
 
         /// <summary>
         /// Gets or sets value indicating whether font is mono spaced.
         /// </summary>
-        internal bool OpenRegistry { get; set; }
+        internal bool IsFixedPitch { get; set; }
 
         /// <summary>
         /// Gets or sets the character set.
         /// </summary>
-        internal string IncreaseConnection { get; set; }
+        internal string CharacterSet { get; set; }
 
         /// <summary>
         /// Gets or sets the font bound x_min, y_min, x_max, and y_max box.
         /// </summary>
-        internal double[] OpenDirectory { get; set; }
+        internal double[] FontBBox { get; set; }
 
         /// <summary>
         /// Gets or sets the position for underline. Specifies recommended height for underlining.
         /// </summary>
-        internal double SearchFile { get; set; }
+        internal double UnderlinePosition { get; set; }
 
         /// <summary>
         /// Gets or sets the thickness for underline.
         /// </summary>
-        internal double UncheckStore { get; set; }
+        internal double UnderlineThickness { get; set; }
 
         /// <summary>
         /// Gets or sets the encoding scheme.
         /// </summary>
-        internal string SortControl { get; set; }
+        internal string EncodingScheme { get; set; }
 
         /// <summary>
         /// Gets or sets the height of capital letters for the font.
         /// </summary>
-        internal double FormatDrive { get; set; }
+        internal double CapHeight { get; set; }
 
         /// <summary>
         /// Gets or sets the height of small letter x for the font.
         /// </summary>
-        internal double BuildView { get; set; }
+        internal double XHeight { get; set; }
 
         /// <summary>
         /// Gets or sets the ascender of the font.
         /// </summary>
-        internal double AddSymbol { get; set; }
+        internal double Ascender { get; set; }
 
         /// <summary>
         /// Gets or sets the descender of the font. The value is negative.
         /// </summary>
-        internal double ClearMenu { get; set; }
+        internal double Descender { get; set; }
 
         /// <summary>
         ///  Gets or sets the dominant width of horizontal stems.
         /// </summary>
-        internal double InsertMemory { get; set; }
+        internal double StdHW { get; set; }
 
         /// <summary>
         ///  Gets or sets the dominant width of vertical stems.
         /// </summary>
-        internal double CheckNetwork { get; set; }
+        internal double StdVW { get; set; }
 
         /// <summary>
         ///  Gets or sets the dictionary which contains width for each character.
         /// </summary>
-        internal System.Collections.Generic.Dictionary<int, double> CloneDeployment
+        internal System.Collections.Generic.Dictionary<int, double> CharWidths
         {
             get
             {
@@ -112,17 +112,17 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// Gets font descriptor flag bits computed from the font metrics.
         /// </summary>
-        internal int ViewBookmark
+        internal int FontDescriptorFlags
         {
             get
             {
                 int flagBits = 0;
-                if (this.OpenRegistry)
+                if (this.IsFixedPitch)
                 {
                     flagBits |= 1;
                 }
 
-                if ((this.SortControl == "AdobeStandardEncoding") || (this.SortControl == "StandardEncoding"))
+                if ((this.EncodingScheme == "AdobeStandardEncoding") || (this.EncodingScheme == "StandardEncoding"))
                 {
                     flagBits |= 1 << 5;
                 }
@@ -131,17 +131,17 @@ namespace Mivoza.Pdf.NetStandard
                     flagBits |= 1 << 2;
                 }
 
-                if (this.SearchControl < 0)
+                if (this.ItalicAngle < 0)
                 {
                     flagBits |= 1 << 6;
                 }
 
-                if ((this.ReduceEmulator.IndexOf("Caps") >= 0) || this.ReduceEmulator.EndsWith("SC"))
+                if ((this.FontName.IndexOf("Caps") >= 0) || this.FontName.EndsWith("SC"))
                 {
                     flagBits |= 1 << 17;
                 }
 
-                if (this.InsertDevice == "Bold")
+                if (this.Weight == "Bold")
                 {
                     flagBits |= 1 << 18;
                 }
@@ -153,22 +153,22 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// Gets or sets width of the space character.
         /// </summary>
-        internal double QuoteDialog { get; set; }
+        internal double SpaceWidth { get; set; }
 
         /// <summary>
         /// Gets or sets maximum width.
         /// </summary>
-        internal double UnregisterOutline { get; set; }
+        internal double MaxWidth { get; set; }
 
         /// <summary>
         ///  Gets or sets the minimum glyph code.
         /// </summary>
-        internal int DeployMenu { get; set; }
+        internal int MinCode { get; set; }
 
         /// <summary>
         ///  Gets or sets the maximum glyph code.
         /// </summary>
-        internal int PublishView { get; set; }
+        internal int MaxCode { get; set; }
         #endregion
 
         #region Non-public Constructors
@@ -178,23 +178,23 @@ namespace Mivoza.Pdf.NetStandard
         /// </summary>
         internal DriveHelper()
         {
-            this.ReduceEmulator = string.Empty;
-            this.ConnectConfig = string.Empty;
-            this.DisconnectAction = string.Empty;
-            this.InsertDevice = string.Empty;
-            this.SearchControl = 0;
-            this.OpenRegistry = false;
-            this.IncreaseConnection = string.Empty;
-            this.OpenDirectory = new double[] { -50, -200, 1000, 900 };
-            this.SearchFile = -100;
-            this.UncheckStore = 50;
-            this.SortControl = "FontSpecific";
-            this.FormatDrive = 700;
-            this.BuildView = 480;
-            this.AddSymbol = 800;
-            this.ClearMenu = -200;
-            this.InsertMemory = 0;
-            this.CheckNetwork = 80;
+            this.FontName = string.Empty;
+            this.FullName = string.Empty;
+            this.FamilyName = string.Empty;
+            this.Weight = string.Empty;
+            this.ItalicAngle = 0;
+            this.IsFixedPitch = false;
+            this.CharacterSet = string.Empty;
+            this.FontBBox = new double[] { -50, -200, 1000, 900 };
+            this.UnderlinePosition = -100;
+            this.UnderlineThickness = 50;
+            this.EncodingScheme = "FontSpecific";
+            this.CapHeight = 700;
+            this.XHeight = 480;
+            this.Ascender = 800;
+            this.Descender = -200;
+            this.StdHW = 0;
+            this.StdVW = 80;
             this.characterWidths = new System.Collections.Generic.Dictionary<int, double>();
         }
         #endregion

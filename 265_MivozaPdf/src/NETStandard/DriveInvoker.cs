@@ -43,103 +43,103 @@ namespace Mivoza.Pdf.NetStandard
                     {
                         case "FontName":
                             {
-                                afmMDL.ReduceEmulator = parts[1];
+                                afmMDL.FontName = parts[1];
                                 break;
                             }
 
                         case "FullName":
                             {
-                                afmMDL.ConnectConfig = parts[1];
+                                afmMDL.FullName = parts[1];
                                 break;
                             }
 
                         case "EncodingScheme":
                             {
-                                afmMDL.SortControl = parts[1];
+                                afmMDL.EncodingScheme = parts[1];
                                 break;
                             }
 
                         case "FamilyName":
                             {
-                                afmMDL.DisconnectAction = parts[1];
+                                afmMDL.FamilyName = parts[1];
                                 break;
                             }
 
                         case "Weight":
                             {
-                                afmMDL.InsertDevice = parts[1];
+                                afmMDL.Weight = parts[1];
                                 break;
                             }
 
                         case "FontBBox":
                             {
-                                afmMDL.OpenDirectory = new double[] { double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture), double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture) };
+                                afmMDL.FontBBox = new double[] { double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture), double.Parse(parts[3], CultureInfo.InvariantCulture), double.Parse(parts[4], CultureInfo.InvariantCulture) };
                                 break;
                             }
 
                         case "CharacterSet":
                             {
-                                afmMDL.IncreaseConnection = parts[1];
+                                afmMDL.CharacterSet = parts[1];
                                 break;
                             }
 
                         case "CapHeight":
                             {
-                                afmMDL.FormatDrive = double.Parse(parts[1], CultureInfo.InvariantCulture);
+                                afmMDL.CapHeight = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "XHeight":
                             {
-                                afmMDL.BuildView = double.Parse(parts[1], CultureInfo.InvariantCulture);
+                                afmMDL.XHeight = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "Ascender":
                             {
-                                afmMDL.AddSymbol = double.Parse(parts[1], CultureInfo.InvariantCulture);
+                                afmMDL.Ascender = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "Descender":
                             {
-                                afmMDL.ClearMenu = double.Parse(parts[1], CultureInfo.InvariantCulture);
+                                afmMDL.Descender = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "StdHW":
                             {
-                                afmMDL.InsertMemory = double.Parse(parts[1], CultureInfo.InvariantCulture);
+                                afmMDL.StdHW = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "StdVW":
                             {
-                                afmMDL.CheckNetwork = double.Parse(parts[1], CultureInfo.InvariantCulture);
+                                afmMDL.StdVW = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "UnderlinePosition":
                             {
-                                afmMDL.SearchFile = double.Parse(parts[1], CultureInfo.InvariantCulture);
+                                afmMDL.UnderlinePosition = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "UnderlineThickness":
                             {
-                                afmMDL.UncheckStore = double.Parse(parts[1], CultureInfo.InvariantCulture);
+                                afmMDL.UnderlineThickness = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "ItalicAngle":
                             {
-                                afmMDL.SearchControl = double.Parse(parts[1], CultureInfo.InvariantCulture);
+                                afmMDL.ItalicAngle = double.Parse(parts[1], CultureInfo.InvariantCulture);
                                 break;
                             }
 
                         case "IsFixedPitch":
                             {
-                                afmMDL.OpenRegistry = parts[1] == "true";
+                                afmMDL.IsFixedPitch = parts[1] == "true";
                                 break;
                             }
 
@@ -195,7 +195,7 @@ namespace Mivoza.Pdf.NetStandard
 
                         case "WX":
                             {
-                                afmMDL.CloneDeployment[glyphCode] = double.Parse(parts[j + 1], CultureInfo.InvariantCulture);
+                                afmMDL.CharWidths[glyphCode] = double.Parse(parts[j + 1], CultureInfo.InvariantCulture);
                                 isBreakRequired = true;
                                 break;
                             }
@@ -211,7 +211,7 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     if (glyphCode == 32)
                     {
-                        spaceWidth = afmMDL.CloneDeployment[glyphCode];
+                        spaceWidth = afmMDL.CharWidths[glyphCode];
                     }
 
                     if (glyphCode < minGlyphCode)
@@ -224,19 +224,19 @@ namespace Mivoza.Pdf.NetStandard
                         maxGlyphCode = glyphCode;
                     }
 
-                    if (afmMDL.CloneDeployment[glyphCode] > maxWidth)
+                    if (afmMDL.CharWidths[glyphCode] > maxWidth)
                     {
-                        maxWidth = afmMDL.CloneDeployment[glyphCode];
+                        maxWidth = afmMDL.CharWidths[glyphCode];
                     }
                 }
 
                 glyphCode = -1;
             }
 
-            afmMDL.QuoteDialog = spaceWidth;
-            afmMDL.DeployMenu = minGlyphCode;
-            afmMDL.PublishView = maxGlyphCode;
-            afmMDL.UnregisterOutline = maxWidth;
+            afmMDL.SpaceWidth = spaceWidth;
+            afmMDL.MinCode = minGlyphCode;
+            afmMDL.MaxCode = maxGlyphCode;
+            afmMDL.MaxWidth = maxWidth;
 
             if (!isEndCharMetricsFound)
             {

@@ -30,12 +30,12 @@ namespace Mivoza.Pdf.NetStandard
 					codec = new DomainOptions();
 					if (mode == ActionSet.lastColor)
 					{
-						codec.QuoteOutline(true);
+						codec.InitInflate(true);
 					}
 					else
 					{
 						codec.idList = (int)strategy;
-						int status = codec.ChangeBookmark(level, true);
+						int status = codec.InitDeflate(level, true);
 					}
 				}
 				return codec;
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.NetStandard
 						endOfInput = true;
 					}
 				}
-				result = (int)mode == 0 ? codec.ConnectConfig(flushMode) : codec.DisableEmulator(flushMode);
+				result = (int)mode == 0 ? codec.Deflate(flushMode) : codec.Inflate(flushMode);
 				if (endOfInput && result == -5)
 				{
 					return 0;
@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.NetStandard
 			{
 				if (endOfInput && (int)mode == 0)
 				{
-					result = codec.ConnectConfig(QueueLayout.line);
+					result = codec.Deflate(QueueLayout.line);
 					if (result != 0 && result != 1)
 					{
 						return 0;
@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.NetStandard
 				codec.line = WorkBuffer;
 				codec.childWindow = 0;
 				codec.lineDisposed = workBuffer.Length;
-				int status = (int)mode == 0 ? codec.ConnectConfig(flushMode) : codec.DisableEmulator(flushMode);
+				int status = (int)mode == 0 ? codec.Deflate(flushMode) : codec.Inflate(flushMode);
 				if (status != 0 && status != 1)
 				{
 					return 0;
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.NetStandard
 				codec.line = WorkBuffer;
 				codec.childWindow = 0;
 				codec.lineDisposed = workBuffer.Length;
-				int status = (int)mode == 0 ? codec.ConnectConfig(QueueLayout.line) : codec.DisableEmulator(QueueLayout.line);
+				int status = (int)mode == 0 ? codec.Deflate(QueueLayout.line) : codec.Inflate(QueueLayout.line);
 				if (status != 1 && status != 0)
 				{
 					return;
@@ -179,11 +179,11 @@ namespace Mivoza.Pdf.NetStandard
 			{
 				if ((int)mode == 0)
 				{
-					int status = codec.DisconnectAction();
+					int status = codec.EndDeflate();
 				}
 				else
 				{
-					codec.AttachContext();
+					codec.EndInflate();
 				}
 				codec = null;
 			}

@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.NetStandard
 
 			} while (input != '\r' && input != -1);
 
-		} // GenerateAction
+		} // Merge
 
 		/// <summary>
 		/// Reads a number into the buffer. After a leading sign or digit, signs and digits are
@@ -715,7 +715,7 @@ namespace Mivoza.Pdf.NetStandard
 			} // while
 
 			return lengthToWrite;
-		} // RemoveFunction
+		} // Name
 
 		/// <summary>
 		/// Returns the next token's length and sets its type; whitespace and comments are skipped
@@ -864,6 +864,6 @@ namespace Mivoza.Pdf.NetStandard
 			tokenType = DirectoryService.previousLock;
 			return -1;
 
-		} // ClearQueue
+		} // Value
 	} // OptionsQueue
 }

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// Gets root of instance.
         /// </summary>
-        internal PdfCosDictionary BuildDrive
+        internal PdfCosDictionary Root
         {
             get
             {
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Deletes certain name-value pair from name tree.
         /// </summary>
         /// <param name="captionHandle">Name what pair to delete.</param>
-        internal void FindEditor(string captionHandle)
+        internal void Remove(string captionHandle)
         {
             if (this.captionHandle[PdfNames.Names] != null)
             {
@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.NetStandard
         /// </summary>
         /// <param name="captionHandle">Name.</param>
         /// <returns>Value or Null.</returns>
-        internal PdfCosObject QuoteVector(string captionHandle)
+        internal PdfCosObject Lookup(string captionHandle)
         {
             PdfCosObject checkRoute = null;
 
@@ -155,13 +155,13 @@ namespace Mivoza.Pdf.NetStandard
         /// Merges name tree into current instance.
         /// </summary>
         /// <param name="captionHandle">Other name tree.</param>
-        internal void GenerateAction(PageOptions captionHandle)
+        internal void Merge(PageOptions captionHandle)
         {
             // Only the other root's own Names array is merged, and its Kids are not read. The
-            // pairs are appended without re-sorting, so QuoteOutline is needed before the index is
+            // pairs are appended without re-sorting, so SortNames is needed before the index is
             // relied on again.
             PdfCosArray filterHandler = (PdfCosArray)this.captionHandle[PdfNames.Names];
-            PdfCosArray cancelFunction = (PdfCosArray)captionHandle.BuildDrive[PdfNames.Names];
+            PdfCosArray cancelFunction = (PdfCosArray)captionHandle.Root[PdfNames.Names];
 
             if (cancelFunction != null)
             {
@@ -454,7 +454,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Check if tree has any entries in it.
         /// </summary>
         /// <returns>True if has names - else false.</returns>
-        internal bool CloneDevice()
+        internal bool HasEntries()
         {
             //check if search tree has names in it
             PdfCosArray namesArray = (PdfCosArray)captionHandle[PdfNames.Names];
@@ -468,7 +468,7 @@ namespace Mivoza.Pdf.NetStandard
         /// keys and swaps whole pairs, and passes repeat until one makes no swap. For keys b, a the
         /// pass swaps them together with their values, and the next pass finds no swap.
         /// </summary>
-        internal void QuoteOutline()
+        internal void SortNames()
         {
             PdfCosArray namesArray = (PdfCosArray)captionHandle[PdfNames.Names];
 

@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Field name.
 		/// </summary>
-		internal string RemoveFunction {
+		internal string Name {
 			get {
 				return name;
 			}
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Field value.
 		/// </summary>
-		internal string ClearQueue {
+		internal string Value {
 			get {
 				return this.value;
 			}
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Field values, for fields with multiple selected values.
 		/// </summary>
-		internal string[] ConnectGroup {
+		internal string[] Values {
 			get {
 				return values;
 			}
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Field flags.
 		/// </summary>
-		internal long AttachXmlFile {
+		internal long FieldFlags {
 			get {
 				return fieldFlags;
 			}
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Set field flags.
 		/// </summary>
-		internal long IncreaseControl {
+		internal long SetFieldFlags {
 			get {
 				return setFieldFlags;
 			}
@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Clear field flags.
 		/// </summary>
-		internal long CloneDevice {
+		internal long ClearFieldFlags {
 			get {
 				return clearFieldFlags;
 			}
@@ -131,7 +131,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Annotation flags.
 		/// </summary>
-		internal long QuoteOutline {
+		internal long AnnotationFlags {
 			get {
 				return annotationFlags;
 			}
@@ -143,7 +143,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Set annotation flags.
 		/// </summary>
-		internal long DisableEmulator {
+		internal long SetAnnotationFlags {
 			get {
 				return setAnnotationFlags;
 			}
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Clear annotation flags.
 		/// </summary>
-		internal long AttachContext {
+		internal long ClearAnnotationFlags {
 			get {
 				return clearAnnotationFlags;
 			}

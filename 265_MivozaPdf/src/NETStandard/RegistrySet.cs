@@ -153,25 +153,25 @@ namespace Mivoza.Pdf.NetStandard {
 				} else {
 					// Now create field entry.
 					ProjectSerializer field = new ProjectSerializer();
-					field.RemoveFunction = fullName;
+					field.Name = fullName;
 					// Store value. Must be a string or bytes.
 					PdfCosArray values = fieldDict[PdfNames.V] as PdfCosArray;
 					// In mutliple select field /FF /Ch value in array.
 					if (values != null) {
-						field.ConnectGroup = new string[values.Length];
+						field.Values = new string[values.Length];
 						for (int j = 0; j < values.Length; j++) {
-							field.ConnectGroup[j] = values[j].ToString();
+							field.Values[j] = values[j].ToString();
 						}
 					} else {
-						field.ClearQueue = fieldDict.GetKeyValueAsString(PdfNames.V, "");
+						field.Value = fieldDict.GetKeyValueAsString(PdfNames.V, "");
 					}
 
-					field.AttachXmlFile = (long)fieldDict.QuoteMemory("/Ff", long.MaxValue);
-					field.IncreaseControl = (long)fieldDict.QuoteMemory("/SetFf", long.MaxValue);
-					field.CloneDevice = (long)fieldDict.QuoteMemory("/ClrFf", long.MaxValue);
-					field.QuoteOutline = (long)fieldDict.QuoteMemory("/F", long.MaxValue);
-					field.DisableEmulator = (long)fieldDict.QuoteMemory("/SetF", long.MaxValue);
-					field.AttachContext = (long)fieldDict.QuoteMemory("/ClrF", long.MaxValue);
+					field.FieldFlags = (long)fieldDict.QuoteMemory("/Ff", long.MaxValue);
+					field.SetFieldFlags = (long)fieldDict.QuoteMemory("/SetFf", long.MaxValue);
+					field.ClearFieldFlags = (long)fieldDict.QuoteMemory("/ClrFf", long.MaxValue);
+					field.AnnotationFlags = (long)fieldDict.QuoteMemory("/F", long.MaxValue);
+					field.SetAnnotationFlags = (long)fieldDict.QuoteMemory("/SetF", long.MaxValue);
+					field.ClearAnnotationFlags = (long)fieldDict.QuoteMemory("/ClrF", long.MaxValue);
 
 					result.Add(field);
 				}

@@ -42,28 +42,28 @@ namespace Mivoza.Pdf.NetStandard
             int[] postTableWidths = this.GenerateAction(reader, (long)header.lineToken, header.addressList, header.nodeMap);
 
             DriveHelper mdl = new DriveHelper();
-            mdl.ReduceEmulator = fontName;
-            mdl.OpenRegistry = (header.nextUserData & 0x1) != 0x1 && header.childCaption != header.captionInstance ? false : true;
-            mdl.AddSymbol = header.syncObjectMap;
-            mdl.FormatDrive = os2Table.filterSet;
-            mdl.ClearMenu = os2Table.childWindow;
-            mdl.OpenDirectory = new double[] { (mdl.OpenRegistry ? -20 : -100), -(os2Table.childWindow + 5), header.captionInstance + 10, header.syncObjectMap + 5 };
-            mdl.SearchControl = (float)os2Table.lineDisposed / 10;
-            mdl.CheckNetwork = 80;
-            mdl.BuildView = os2Table.userDataCollection;
-            mdl.DeployMenu = header.addressList;
-            mdl.PublishView = header.nodeMap;
+            mdl.FontName = fontName;
+            mdl.IsFixedPitch = (header.nextUserData & 0x1) != 0x1 && header.childCaption != header.captionInstance ? false : true;
+            mdl.Ascender = header.syncObjectMap;
+            mdl.CapHeight = os2Table.filterSet;
+            mdl.Descender = os2Table.childWindow;
+            mdl.FontBBox = new double[] { (mdl.IsFixedPitch ? -20 : -100), -(os2Table.childWindow + 5), header.captionInstance + 10, header.syncObjectMap + 5 };
+            mdl.ItalicAngle = (float)os2Table.lineDisposed / 10;
+            mdl.StdVW = 80;
+            mdl.XHeight = os2Table.userDataCollection;
+            mdl.MinCode = header.addressList;
+            mdl.MaxCode = header.nodeMap;
             double spaceWidth = 0;
             for (int i = header.addressList; i <= header.nodeMap; i++)
             {
-                mdl.CloneDeployment[i] = postTableWidths[i - header.addressList];
+                mdl.CharWidths[i] = postTableWidths[i - header.addressList];
                 if (i == 32)
                 {
                     spaceWidth = postTableWidths[i - header.addressList];
                 }
             }
 
-            mdl.QuoteDialog = spaceWidth;
+            mdl.SpaceWidth = spaceWidth;
 
             return mdl;
         }
