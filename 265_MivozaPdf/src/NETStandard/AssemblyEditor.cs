@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.NetStandard
 
 			return builder.ToString();
 
-		} // GenerateContext
+		} // ToVisualPoint
 
 		private static bool ContainsAny
 		(

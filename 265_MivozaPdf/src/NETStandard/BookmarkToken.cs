@@ -136,12 +136,12 @@ namespace Mivoza.Pdf.NetStandard
 							nextByte = pathToken.FindEditor.ReadByte();
 							if (nextByte == 'I')
 							{
-								if (FormInvoker.FindEditor(pathToken.FindEditor.Peek()))
+								if (FormInvoker.IsWhiteSpace(pathToken.FindEditor.Peek()))
 								{
 									// EI ends the data only when whitespace follows and
 									// whitespace, '>' or '~' precedes, to avoid matching those
 									// bytes inside image data.
-									if (FormInvoker.FindEditor(lastByte) || lastByte == '>' || lastByte == '~')
+									if (FormInvoker.IsWhiteSpace(lastByte) || lastByte == '>' || lastByte == '~')
 									{
 										break;
 									}

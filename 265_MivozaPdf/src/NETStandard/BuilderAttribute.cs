@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>A number written in the bytes.</summary>
-        internal static double ParseNumber(byte[] bytes, int offset, int count) => DomainDictionary.FindEditor(bytes, offset, count);
+        internal static double ParseNumber(byte[] bytes, int offset, int count) => DomainDictionary.ParseNumber(bytes, offset, count);
 
         /// <summary>A PDF date.</summary>
         internal static string FormatDate(DateTime value)

@@ -39,14 +39,14 @@ namespace Mivoza.Pdf.NETStandard
     {
         // The reader's number and literal-string decoders: the name is shared with this font table.
         /// <summary>Parses a PDF number (integer or real) from count bytes at start.</summary>
-        internal static double FindEditor(byte[] data, int start, int count)
+        internal static double ParseNumber(byte[] data, int start, int count)
         {
             string s = System.Text.Encoding.ASCII.GetString(data, start, count);
             return double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double value) ? value : 0;
         }
         /// <summary>Decodes the body of a literal string (the bytes between the parentheses) to its text
         /// (the reader hands it to the PdfCosString text constructor, as the other readers do).</summary>
-        internal static string BuildDrive(byte[] data, int start, int count)
+        internal static string DecodeLiteralString(byte[] data, int start, int count)
         {
             var result = new System.Collections.Generic.List<byte>(count);
             int end = start + count;

@@ -685,7 +685,7 @@ namespace Mivoza.Pdf.NetStandard
                                     stream.InternalStream.Position = position;
                                     stream.InternalStream.Read(tail, 0, tail.Length);
 
-                                    if (FormInvoker.ListStore(endstreamSignature, 0, tail, 0, endstreamSignature.Length))
+                                    if (FormInvoker.BytesEqual(endstreamSignature, 0, tail, 0, endstreamSignature.Length))
                                         break;
                                 }
                                 if (position > 0)
@@ -1480,7 +1480,7 @@ namespace Mivoza.Pdf.NetStandard
             input.Seek(0, SeekOrigin.Begin);
             int read = input.Read(buffer, 0, 1024);
             byte[] fileHeaderSignature = new byte[] { 0x25, 0x50, 0x44, 0x46, 0x2D }; //%PDF-
-            int fileHeaderPosition = FormInvoker.BuildDrive(buffer, 0, fileHeaderSignature);
+            int fileHeaderPosition = FormInvoker.IndexOf(buffer, 0, fileHeaderSignature);
             if (fileHeaderPosition >= 0)
                 version = PageTree.QuoteOutline.ConnectGroup(buffer, fileHeaderPosition + 5, 3);
 
@@ -1500,17 +1500,17 @@ namespace Mivoza.Pdf.NetStandard
                 byte[] startxrefSignature = new byte[] { 0x73, 0x74, 0x61, 0x72, 0x74, 0x78, 0x72, 0x65, 0x66 }; //startxref
                 for (int i = bytesRead - startxrefSignature.Length; i >= 0; i--)
                 {
-                    if (FormInvoker.ListStore(data, i, startxrefSignature, 0, startxrefSignature.Length))
+                    if (FormInvoker.BytesEqual(data, i, startxrefSignature, 0, startxrefSignature.Length))
                     {
                         i += 9;
-                        while (FormInvoker.FindEditor(data[i]) && i < bytesRead)
+                        while (FormInvoker.IsWhiteSpace(data[i]) && i < bytesRead)
                             i++;
 
                         int numberStart = i;
 
                         for (; data[i] >= '0' && data[i] <= '9' && i < bytesRead; i++) ;
 
-                        xrefOffset = (long)DomainDictionary.FindEditor(data, numberStart, i - numberStart);
+                        xrefOffset = (long)DomainDictionary.ParseNumber(data, numberStart, i - numberStart);
                         break;
                     }
                 }
@@ -1562,7 +1562,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 input.Seek(offset, SeekOrigin.Begin);
                 int tokenCode = input.ReadByte();
-                while (FormInvoker.FindEditor(tokenCode))
+                while (FormInvoker.IsWhiteSpace(tokenCode))
                     tokenCode = input.ReadByte();
 
                 input.Seek(-1, SeekOrigin.Current);
@@ -1618,7 +1618,7 @@ namespace Mivoza.Pdf.NetStandard
                     return false; // syntax error 
                 }
 
-                int firstObject = (int)DomainDictionary.FindEditor(data, 0, length);
+                int firstObject = (int)DomainDictionary.ParseNumber(data, 0, length);
 
                 length = parser.QuoteVector.ClearQueue(data, out tokenNumber);
                 if (tokenNumber != 0)
@@ -1626,7 +1626,7 @@ namespace Mivoza.Pdf.NetStandard
                     return false; // syntax error 
                 }
 
-                int objectCount = (int)DomainDictionary.FindEditor(data, 0, length);
+                int objectCount = (int)DomainDictionary.ParseNumber(data, 0, length);
 
                 if (firstObject < 0 || objectCount < 0
                     || objectCount > input.Length - input.Position
@@ -1645,7 +1645,7 @@ namespace Mivoza.Pdf.NetStandard
                         return false; // syntax error 
                     }
 
-                    long fldOffset = (long)DomainDictionary.FindEditor(data, 0, length);
+                    long fldOffset = (long)DomainDictionary.ParseNumber(data, 0, length);
 
                     length = parser.QuoteVector.ClearQueue(data, out tokenNumber);
                     if (tokenNumber != 0)
@@ -1653,7 +1653,7 @@ namespace Mivoza.Pdf.NetStandard
                         return false; // syntax error 
                     }
 
-                    int fldRev = (int)DomainDictionary.FindEditor(data, 0, length);
+                    int fldRev = (int)DomainDictionary.ParseNumber(data, 0, length);
 
                     length = parser.QuoteVector.ClearQueue(data, out tokenNumber);
 
@@ -1886,11 +1886,11 @@ namespace Mivoza.Pdf.NetStandard
             {
                 int length = tokenizer.QuoteVector.ClearQueue(buffer, out tokenNumber);
                 if ((int)tokenNumber == 0)
-                    objectNumbers[i] = (int)DomainDictionary.FindEditor(buffer, 0, length);
+                    objectNumbers[i] = (int)DomainDictionary.ParseNumber(buffer, 0, length);
 
                 length = tokenizer.QuoteVector.ClearQueue(buffer, out tokenNumber);
                 if ((int)tokenNumber == 0)
-                    objectOffsets[i] = (int)DomainDictionary.FindEditor(buffer, 0, length);
+                    objectOffsets[i] = (int)DomainDictionary.ParseNumber(buffer, 0, length);
             }
 
             for (int i = 0; i < numberOfObjects; i++)
@@ -2155,7 +2155,7 @@ namespace Mivoza.Pdf.NetStandard
 
             input.Position = saveOffset;
             byte[] fileHeaderSignature = new byte[] { 0x25, 0x50, 0x44, 0x46, 0x2D }; //%PDF-
-            int fileHeaderPosition = FormInvoker.BuildDrive(buffer, 0, fileHeaderSignature);
+            int fileHeaderPosition = FormInvoker.IndexOf(buffer, 0, fileHeaderSignature);
             if (fileHeaderPosition >= 0)
             {
                 input.Position = saveOffset + fileHeaderPosition + 8;
@@ -2176,7 +2176,7 @@ namespace Mivoza.Pdf.NetStandard
                     objectOffset = lastNumberOffset;
                     objectNumber = lastNumber;
                     lastNumberOffset = tokenOffset;
-                    lastNumber = (int)DomainDictionary.FindEditor(buffer, 0, operandValue);
+                    lastNumber = (int)DomainDictionary.ParseNumber(buffer, 0, operandValue);
                 }
 
                 if (operandNumber == DirectoryService.lineDisposed)
@@ -2332,7 +2332,7 @@ namespace Mivoza.Pdf.NetStandard
 
                         int read = input.Read(buffer, 0, signatureLength);
 
-                        while (!FormInvoker.ListStore(buffer, 0, endstream, 0, signatureLength) && !FormInvoker.ListStore(buffer, 0, endobj, 0, signatureLength))
+                        while (!FormInvoker.BytesEqual(buffer, 0, endstream, 0, signatureLength) && !FormInvoker.BytesEqual(buffer, 0, endobj, 0, signatureLength))
                         {
                             ch = input.ReadByte();
                             if (ch == -1)

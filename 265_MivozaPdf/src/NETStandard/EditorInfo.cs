@@ -15,15 +15,15 @@ namespace Mivoza.Pdf.NETStandard
         internal static string EscapeName(string name, bool hasSlash) => FormInvoker.GenerateAction(name, hasSlash);
 
         /// <summary>The name body with its escapes decoded.</summary>
-        internal static string UnescapeName(string name) => FormInvoker.DisconnectDeployment(name);
+        internal static string UnescapeName(string name) => FormInvoker.UnescapeName(name);
 
-        internal static string ResolveNameUse(string name) => FormInvoker.DisconnectDeployment(name);
+        internal static string ResolveNameUse(string name) => FormInvoker.UnescapeName(name);
 
-        internal static bool ExtractProcess(int c) => FormInvoker.FindEditor(c);
+        internal static bool ExtractProcess(int c) => FormInvoker.IsWhiteSpace(c);
 
-        internal static bool BytesEqual(byte[] a, int aStart, byte[] b, int bStart, int count) => FormInvoker.ListStore(a, aStart, b, bStart, count);
+        internal static bool BytesEqual(byte[] a, int aStart, byte[] b, int bStart, int count) => FormInvoker.BytesEqual(a, aStart, b, bStart, count);
 
-        internal static int IndexOf(byte[] data, int start, byte[] pattern) => FormInvoker.BuildDrive(data, start, pattern);
+        internal static int IndexOf(byte[] data, int start, byte[] pattern) => FormInvoker.IndexOf(data, start, pattern);
 
         /// <summary>The enumeration value named by a PDF name, or the default.</summary>
         internal static T ParseEnum<T>(string name, T defaultValue) where T : struct

@@ -9,10 +9,10 @@ namespace Mivoza.Pdf.NETStandard
     internal static class FormInvoker
     {
         /// <summary>PDF white space: NUL, TAB, LF, FF, CR and SPACE.</summary>
-        internal static bool FindEditor(int c) => c == 0 || c == 9 || c == 10 || c == 12 || c == 13 || c == 32;
+        internal static bool IsWhiteSpace(int c) => c == 0 || c == 9 || c == 10 || c == 12 || c == 13 || c == 32;
 
         /// <summary>Compares count bytes of a at aStart with b at bStart.</summary>
-        internal static bool ListStore(byte[] a, int aStart, byte[] b, int bStart, int count)
+        internal static bool BytesEqual(byte[] a, int aStart, byte[] b, int bStart, int count)
         {
             if (aStart < 0 || bStart < 0 || aStart + count > a.Length || bStart + count > b.Length)
                 return false;
@@ -25,18 +25,18 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>The index of the first occurrence of pattern in data at or after start, or -1.</summary>
-        internal static int BuildDrive(byte[] data, int start, byte[] pattern)
+        internal static int IndexOf(byte[] data, int start, byte[] pattern)
         {
             for (int i = start; i + pattern.Length <= data.Length; i++)
             {
-                if (ListStore(data, i, pattern, 0, pattern.Length))
+                if (BytesEqual(data, i, pattern, 0, pattern.Length))
                     return i;
             }
             return -1;
         }
 
         /// <summary>Decodes the #xx escapes of a name (without its slash).</summary>
-        internal static string DisconnectDeployment(string name)
+        internal static string UnescapeName(string name)
         {
             if (name == null || name.IndexOf('#') < 0)
                 return name;

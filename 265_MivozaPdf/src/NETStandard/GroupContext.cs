@@ -9,20 +9,20 @@ namespace Mivoza.Pdf.NetStandard
     {
         internal GroupContext(Stream stream)
         {
-            CloneAssistant = stream;
+            BaseStream = stream;
         }
 
         /// <summary>The underlying stream.</summary>
-        internal Stream CloneAssistant { get; }
+        internal Stream BaseStream { get; }
 
         /// <summary>Reads count bytes; fewer at the end of the stream.</summary>
-        internal byte[] IncreaseQueue(int count)
+        internal byte[] ReadBytes(int count)
         {
             byte[] buffer = new byte[count];
             int read = 0;
             while (read < count)
             {
-                int n = CloneAssistant.Read(buffer, read, count - read);
+                int n = BaseStream.Read(buffer, read, count - read);
                 if (n <= 0)
                     break;
                 read += n;
@@ -34,17 +34,17 @@ namespace Mivoza.Pdf.NetStandard
 
         private int NextByte()
         {
-            int b = CloneAssistant.ReadByte();
+            int b = BaseStream.ReadByte();
             if (b < 0)
                 throw new EndOfStreamException();
             return b;
         }
 
         /// <summary>Reads a BYTE.</summary>
-        internal int DisconnectDeployment() => NextByte();
+        internal int ReadByte() => NextByte();
 
         /// <summary>Reads a little-endian WORD.</summary>
-        internal ushort FindEditor()
+        internal ushort ReadUInt16()
         {
             int lo = NextByte();
             int hi = NextByte();
@@ -52,13 +52,13 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         /// <summary>Reads a little-endian signed 16-bit value.</summary>
-        internal short ListStore() => (short)FindEditor();
+        internal short ReadInt16() => (short)ReadUInt16();
 
         /// <summary>Reads a little-endian DWORD.</summary>
-        internal uint GenerateAction()
+        internal uint ReadUInt32()
         {
-            uint lo = FindEditor();
-            uint hi = FindEditor();
+            uint lo = ReadUInt16();
+            uint hi = ReadUInt16();
             return lo | (hi << 16);
         }
     }

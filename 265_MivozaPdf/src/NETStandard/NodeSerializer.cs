@@ -130,11 +130,11 @@ namespace Mivoza.Pdf.NetStandard
                         {
                             if (eCount == 0)
                             {
-                                i1 = (int)DomainDictionary.FindEditor(captionHandle, 0, tagLength);
+                                i1 = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
                             }
                             else if (eCount == 1)
                             {
-                                i2 = (int)DomainDictionary.FindEditor(captionHandle, 0, tagLength);
+                                i2 = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
                             }
                             eCount = eCount + 1;
                             continue;
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.NetStandard
                         }
                     case (DirectoryService.lastColor):
                         {
-                            result.Add(new PdfCosNumber(DomainDictionary.FindEditor(captionHandle, 0, tagLength)));
+                            result.Add(new PdfCosNumber(DomainDictionary.ParseNumber(captionHandle, 0, tagLength)));
                             continue;
                         }
                     case (DirectoryService.childCancel):
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.NetStandard
                             {
                                 tmpBuf = new byte[0];
                             }
-                            result.Add(new PdfCosString(DomainDictionary.BuildDrive(tmpBuf, 0, tmpBuf.Length)) { BinaryValue = tmpBuf });
+                            result.Add(new PdfCosString(DomainDictionary.DecodeLiteralString(tmpBuf, 0, tmpBuf.Length)) { BinaryValue = tmpBuf });
                             continue;
                         }
                     case (DirectoryService.userDataCollection):
@@ -299,7 +299,7 @@ namespace Mivoza.Pdf.NetStandard
                             }
                         case (DirectoryService.lastColor):
                             {
-                                cosObj = new PdfCosNumber(DomainDictionary.FindEditor(captionHandle, 0, tagLength));
+                                cosObj = new PdfCosNumber(DomainDictionary.ParseNumber(captionHandle, 0, tagLength));
                                 break;
                             }
                         case (DirectoryService.childCancel):
@@ -311,7 +311,7 @@ namespace Mivoza.Pdf.NetStandard
                                 // object path turns the same case into null instead.
                                 if (tmpBuf != null)
                                 {
-                                    cosObj = new PdfCosString(DomainDictionary.BuildDrive(tmpBuf, 0, tmpBuf.Length));
+                                    cosObj = new PdfCosString(DomainDictionary.DecodeLiteralString(tmpBuf, 0, tmpBuf.Length));
                                     (cosObj as PdfCosString).BinaryValue = tmpBuf;
                                 }
                                 else
@@ -337,7 +337,7 @@ namespace Mivoza.Pdf.NetStandard
                             }
                         case (DirectoryService.captionHandle):
                             {
-                                long i1 = (long)DomainDictionary.FindEditor(captionHandle, 0, tagLength);
+                                long i1 = (long)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
                                 tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType);
                                 if (tagLength < 0)
                                 {
@@ -355,7 +355,7 @@ namespace Mivoza.Pdf.NetStandard
                                 }
                                 if (tokenType == DirectoryService.captionHandle)
                                 {
-                                    long i2 = (long)DomainDictionary.FindEditor(captionHandle, 0, tagLength);
+                                    long i2 = (long)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
                                     tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType);
                                     if (tagLength < 0)
                                     {
@@ -431,13 +431,13 @@ namespace Mivoza.Pdf.NetStandard
                 case (DirectoryService.captionHandle):
                 case (DirectoryService.lastColor):
                     {
-                        obj = new PdfCosNumber(DomainDictionary.FindEditor(captionHandle, 0, tagLength));
+                        obj = new PdfCosNumber(DomainDictionary.ParseNumber(captionHandle, 0, tagLength));
                         break;
                     }
                 case (DirectoryService.childCancel):
                     {
                         // No decryption and no BinaryValue here, unlike the other parsers.
-                        obj = new PdfCosString(DomainDictionary.BuildDrive(captionHandle, 0, tagLength));
+                        obj = new PdfCosString(DomainDictionary.DecodeLiteralString(captionHandle, 0, tagLength));
 
                         break;
                     }
@@ -490,7 +490,7 @@ namespace Mivoza.Pdf.NetStandard
                 return (null);
             }
             // The object number is truncated to int before it is widened back into a long.
-            objNumber0 = (int)DomainDictionary.FindEditor(captionHandle, 0, tagLength);
+            objNumber0 = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
             // generation number
             if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
             {
@@ -500,7 +500,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 return (null);
             }
-            generation0 = (int)DomainDictionary.FindEditor(captionHandle, 0, tagLength);
+            generation0 = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
             // obj keyword
             if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
             {
@@ -552,7 +552,7 @@ namespace Mivoza.Pdf.NetStandard
                     }
                 case (DirectoryService.lastColor):
                     {
-                        obj = new PdfCosNumber(DomainDictionary.FindEditor(captionHandle, 0, tagLength));
+                        obj = new PdfCosNumber(DomainDictionary.ParseNumber(captionHandle, 0, tagLength));
                         break;
                     }
                 case (DirectoryService.childCancel):
@@ -562,7 +562,7 @@ namespace Mivoza.Pdf.NetStandard
                         tmpBuf = this.filterSet.SearchControl(tmpBuf, (int)objNumber0, generation0);
                         if (tmpBuf != null)
                         {
-                            obj = new PdfCosString(DomainDictionary.BuildDrive(tmpBuf, 0, tmpBuf.Length));
+                            obj = new PdfCosString(DomainDictionary.DecodeLiteralString(tmpBuf, 0, tmpBuf.Length));
                             (obj as PdfCosString).BinaryValue = tmpBuf;
                         }
                         else
@@ -592,7 +592,7 @@ namespace Mivoza.Pdf.NetStandard
                     }
                 case (DirectoryService.captionHandle):
                     {
-                        int i = (int)DomainDictionary.FindEditor(captionHandle, 0, tagLength);
+                        int i = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
                         if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
                         {
                             return (null);
@@ -608,7 +608,7 @@ namespace Mivoza.Pdf.NetStandard
                         }
                         else if (tokenType == DirectoryService.captionHandle)
                         {
-                            int j = (int)DomainDictionary.FindEditor(captionHandle, 0, tagLength);
+                            int j = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
                             if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
                             {
                                 return (null);

@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.NetStandard
 			{
 				input = stream.ReadByte();
 
-			} while (FormInvoker.FindEditor(input));
+			} while (FormInvoker.IsWhiteSpace(input));
 
 			if (input != -1)
 			{
@@ -310,7 +310,7 @@ namespace Mivoza.Pdf.NetStandard
 
 			return n;
 
-		} // DisconnectDeployment
+		} // ReadByte
 
 		/// <summary>
 		/// Reads a name up to a delimiter or whitespace, which is pushed back. "#41" decodes to the
@@ -468,7 +468,7 @@ namespace Mivoza.Pdf.NetStandard
 
 			return n;
 
-		} // CloneAssistant
+		} // BaseStream
 
 		/// <summary>
 		/// Reads a literal string after its opening '('. Nesting is counted, so only the ')' that
@@ -632,7 +632,7 @@ namespace Mivoza.Pdf.NetStandard
 			// holding the full buffer length.
 			return lengthToRead;
 
-		} // IncreaseQueue
+		} // ReadBytes
 
 		/// <summary>
 		/// Reads a hex string until '&gt;' or end of stream. Whitespace and other non-hex bytes are

@@ -102,7 +102,7 @@ namespace Mivoza.Pdf.NetStandard
                 // Subtype gives an empty string.
                 if (fileType.Length > 0)
                 {
-                    fileType = FormInvoker.DisconnectDeployment(fileType.Substring(1));
+                    fileType = FormInvoker.UnescapeName(fileType.Substring(1));
                 }
 
                 return fileType;

@@ -129,11 +129,11 @@ namespace Mivoza.Pdf.NetStandard
         internal bool ConnectGroup(Stream stream)
         {
             TreeNodeInfo reader = new TreeNodeInfo(stream);
-            left = reader.FindEditor();
-            top = reader.FindEditor();
-            width = reader.FindEditor();
-            height = reader.FindEditor();
-            byte packedFields = (byte)reader.DisconnectDeployment();
+            left = reader.ReadUInt16();
+            top = reader.ReadUInt16();
+            width = reader.ReadUInt16();
+            height = reader.ReadUInt16();
+            byte packedFields = (byte)reader.ReadByte();
             bool hasLocalColorTable = (packedFields & 128) == 128;
             int colorTableSize = 1 << (int)((packedFields & 7) + 1);
             if (hasLocalColorTable)

@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.NetStandard
         /// CropBox wins and MediaBox is the fallback. A new point is converted, so the caller's
         /// point is not changed.
         /// </summary>
-        internal static PdfPoint GenerateContext(PdfPoint point, PdfPage page)
+        internal static PdfPoint ToVisualPoint(PdfPoint point, PdfPage page)
         {
             PdfStandardRectangle rect = page.CropBox;
 
@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.NetStandard
 
             PdfPoint panelHandle = new PdfPoint(point.captionHandle, point.lastColor);
 
-            GenerateContext(panelHandle, rect.LLX, rect.LLY, rect.URX, rect.URY, page.Rotation);
+            ToVisualPoint(panelHandle, rect.LLX, rect.LLY, rect.URX, rect.URY, page.Rotation);
 
             return panelHandle;
         }
@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.NetStandard
         /// left. Example: box 0,0,612,792 at rotation 0 maps (100,700) to (100,92). Any rotation
         /// other than 0, ±90, ±180 or ±270 sends the point to (0,0).
         /// </summary>
-        internal static void GenerateContext(PdfPoint point, double left, double bottom, double right, double top, int rotation)
+        internal static void ToVisualPoint(PdfPoint point, double left, double bottom, double right, double top, int rotation)
         {
             double temp_a = 0;
             double temp_b = 0;
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Inverse of the page-to-visual mapping above, using the same CropBox-then-MediaBox
         /// choice.
         /// </summary>
-        internal static PdfPoint BuildDrive(PdfPoint point, PdfPage page)
+        internal static PdfPoint ToStandardPoint(PdfPoint point, PdfPage page)
         {
             PdfStandardRectangle rect = page.CropBox;
 
@@ -92,14 +92,14 @@ namespace Mivoza.Pdf.NetStandard
             double maxY = rect.URY;
             int rotate = page.Rotation;
 
-            return BuildDrive(point, minX, minY, maxX, maxY, rotate);
+            return ToStandardPoint(point, minX, minY, maxX, maxY, rotate);
         }
 
         /// <summary>
-        /// Exact inverse of the void GenerateContext for each rotation. At rotation 0, (100,92) in
+        /// Exact inverse of the void ToVisualPoint for each rotation. At rotation 0, (100,92) in
         /// box 0,0,612,792 maps back to (100,700). Unlisted rotations return (0,0).
         /// </summary>
-        internal static PdfPoint BuildDrive(PdfPoint point, double left, double bottom, double right, double top, int rotation)
+        internal static PdfPoint ToStandardPoint(PdfPoint point, double left, double bottom, double right, double top, int rotation)
         {
             double dx = 0;
             double dy = 0;
@@ -133,10 +133,10 @@ namespace Mivoza.Pdf.NetStandard
             return new PdfPoint(dx, dy);
         }
 
-        internal static PdfVisualRectangle ListStore(PdfStandardRectangle rectangle, PdfPage page)
+        internal static PdfVisualRectangle ToVisualRectangle(PdfStandardRectangle rectangle, PdfPage page)
         {
-            PdfPoint ll = GenerateContext(rectangle.LL, page);
-            PdfPoint ur = GenerateContext(rectangle.UR, page);
+            PdfPoint ll = ToVisualPoint(rectangle.LL, page);
+            PdfPoint ur = ToVisualPoint(rectangle.UR, page);
 
             // Rotation can swap which corner is smaller, so Min and Abs normalise the rectangle.
             double x = Math.Min(ll.X, ur.X);
@@ -148,10 +148,10 @@ namespace Mivoza.Pdf.NetStandard
             return new PdfVisualRectangle(x, y, width, height);
         }
 
-        internal static PdfStandardRectangle FindEditor(PdfVisualRectangle rectangle, PdfPage page)
+        internal static PdfStandardRectangle ToStandardRectangle(PdfVisualRectangle rectangle, PdfPage page)
         {
-            PdfPoint ll = BuildDrive(new PdfPoint(rectangle.Left, rectangle.Top), page);
-            PdfPoint ur = BuildDrive(new PdfPoint(rectangle.Left + rectangle.Width, rectangle.Top + rectangle.Height), page);
+            PdfPoint ll = ToStandardPoint(new PdfPoint(rectangle.Left, rectangle.Top), page);
+            PdfPoint ur = ToStandardPoint(new PdfPoint(rectangle.Left + rectangle.Width, rectangle.Top + rectangle.Height), page);
 
             return new PdfStandardRectangle(Math.Min(ll.X, ur.X), Math.Min(ll.Y, ur.Y), Math.Max(ll.X, ur.X), Math.Max(ll.Y, ur.Y));
         }
@@ -371,7 +371,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Resolves an inheritable page attribute by climbing the Parent chain. Returns null when
         /// no ancestor has the key.
         /// </summary>
-        internal static PdfCosObject DisconnectDeployment(PdfCosDictionary node, PdfCosName key)
+        internal static PdfCosObject GetInheritedValue(PdfCosDictionary node, PdfCosName key)
         {
             PdfCosDictionary dict = null;
             PdfCosObject obj = node[key];
@@ -411,13 +411,13 @@ namespace Mivoza.Pdf.NetStandard
         /// The visible box is the inherited CropBox, else the inherited MediaBox. The result is
         /// null when neither exists.
         /// </summary>
-        internal static PdfCosArray CloneAssistant(PdfCosDictionary page)
+        internal static PdfCosArray GetVisibleBox(PdfCosDictionary page)
         {
-            PdfCosArray visibleBoxCosArray = DisconnectDeployment(page, PdfNames.CropBox) as PdfCosArray;
+            PdfCosArray visibleBoxCosArray = GetInheritedValue(page, PdfNames.CropBox) as PdfCosArray;
 
             if (visibleBoxCosArray == null)
             {
-                visibleBoxCosArray = DisconnectDeployment(page, PdfNames.MediaBox) as PdfCosArray;
+                visibleBoxCosArray = GetInheritedValue(page, PdfNames.MediaBox) as PdfCosArray;
             }
 
             return visibleBoxCosArray;

@@ -374,9 +374,9 @@ namespace Mivoza.Pdf.NetStandard
 
                         if (value == 'I')
                         {
-                            if (FormInvoker.FindEditor(pathToken.FindEditor.Peek()))
+                            if (FormInvoker.IsWhiteSpace(pathToken.FindEditor.Peek()))
                             {
-                                if (FormInvoker.FindEditor(previousValue) || previousValue == '>' || previousValue == '~')
+                                if (FormInvoker.IsWhiteSpace(previousValue) || previousValue == '>' || previousValue == '~')
                                 {
                                     if (generatorID > 0)
                                     {

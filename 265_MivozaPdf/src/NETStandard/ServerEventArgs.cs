@@ -79,42 +79,42 @@ namespace Mivoza.Pdf.NetStandard
         {
             PcitureLayout header = new PcitureLayout
             {
-                captionHandle = reader.FindEditor(),
-                lastColor = reader.GenerateAction(),
-                filterSet = reader.IncreaseQueue(60),
-                userDataCollection = reader.FindEditor(),
-                line = reader.FindEditor(),
-                childWindow = reader.FindEditor(),
-                lineDisposed = reader.FindEditor(),
-                syncObjectMap = reader.FindEditor(),
-                childFilter = reader.FindEditor(),
-                windowSet = reader.FindEditor(),
-                firstFilter = (byte)reader.DisconnectDeployment(),
-                currentCategory = (byte)reader.DisconnectDeployment(),
-                filterLength = (byte)reader.DisconnectDeployment(),
-                firstManager = reader.FindEditor(),
-                idList = (byte)reader.DisconnectDeployment(),
-                previousLock = reader.FindEditor(),
-                generatorID = reader.FindEditor(),
-                nextUserData = (byte)reader.DisconnectDeployment(),
-                childCaption = reader.FindEditor(),
-                captionInstance = reader.FindEditor(),
-                addressList = (byte)reader.DisconnectDeployment(),
-                nodeMap = (byte)reader.DisconnectDeployment(),
-                pathAvailable = (byte)reader.DisconnectDeployment(),
-                childCancel = (byte)reader.DisconnectDeployment(),
-                uriToken = reader.FindEditor(),
-                messageLength = reader.GenerateAction(),
-                queryPosition = reader.GenerateAction(),
-                syncObjectToken = reader.GenerateAction(),
-                pathToken = reader.GenerateAction(),
-                logMap = reader.FindEditor(),
-                currentUrl = reader.GenerateAction(),
-                lineToken = reader.GenerateAction(),
-                parentOutput = reader.GenerateAction(),
-                currentNode = reader.GenerateAction(),
-                valuesPosition = reader.GenerateAction(),
-                nextMessage = reader.GenerateAction(),
+                captionHandle = reader.ReadUInt16(),
+                lastColor = reader.ReadUInt32(),
+                filterSet = reader.ReadBytes(60),
+                userDataCollection = reader.ReadUInt16(),
+                line = reader.ReadUInt16(),
+                childWindow = reader.ReadUInt16(),
+                lineDisposed = reader.ReadUInt16(),
+                syncObjectMap = reader.ReadUInt16(),
+                childFilter = reader.ReadUInt16(),
+                windowSet = reader.ReadUInt16(),
+                firstFilter = (byte)reader.ReadByte(),
+                currentCategory = (byte)reader.ReadByte(),
+                filterLength = (byte)reader.ReadByte(),
+                firstManager = reader.ReadUInt16(),
+                idList = (byte)reader.ReadByte(),
+                previousLock = reader.ReadUInt16(),
+                generatorID = reader.ReadUInt16(),
+                nextUserData = (byte)reader.ReadByte(),
+                childCaption = reader.ReadUInt16(),
+                captionInstance = reader.ReadUInt16(),
+                addressList = (byte)reader.ReadByte(),
+                nodeMap = (byte)reader.ReadByte(),
+                pathAvailable = (byte)reader.ReadByte(),
+                childCancel = (byte)reader.ReadByte(),
+                uriToken = reader.ReadUInt16(),
+                messageLength = reader.ReadUInt32(),
+                queryPosition = reader.ReadUInt32(),
+                syncObjectToken = reader.ReadUInt32(),
+                pathToken = reader.ReadUInt32(),
+                logMap = reader.ReadUInt16(),
+                currentUrl = reader.ReadUInt32(),
+                lineToken = reader.ReadUInt32(),
+                parentOutput = reader.ReadUInt32(),
+                currentNode = reader.ReadUInt32(),
+                valuesPosition = reader.ReadUInt32(),
+                nextMessage = reader.ReadUInt32(),
             };
 
             return header;
@@ -127,23 +127,23 @@ namespace Mivoza.Pdf.NetStandard
         /// <param name="position">Position of the extended metrics.</param>
         private StubLayout FindEditor(GroupContext reader, long position)
         {
-            long a = reader.CloneAssistant.Seek(position, SeekOrigin.Begin);
+            long a = reader.BaseStream.Seek(position, SeekOrigin.Begin);
 
             StubLayout os2Table = new StubLayout
             {
-                captionHandle = reader.FindEditor(),
-                lastColor = reader.IncreaseQueue(12),
-                filterSet = reader.FindEditor(),
-                userDataCollection = reader.FindEditor(),
-                line = reader.FindEditor(),
-                childWindow = reader.FindEditor(),
-                lineDisposed = reader.ListStore(),
-                syncObjectMap = reader.ListStore(),
-                childFilter = reader.ListStore(),
-                windowSet = reader.ListStore(),
-                firstFilter = reader.ListStore(),
-                currentCategory = reader.ListStore(),
-                filterLength = reader.ListStore(),
+                captionHandle = reader.ReadUInt16(),
+                lastColor = reader.ReadBytes(12),
+                filterSet = reader.ReadUInt16(),
+                userDataCollection = reader.ReadUInt16(),
+                line = reader.ReadUInt16(),
+                childWindow = reader.ReadUInt16(),
+                lineDisposed = reader.ReadInt16(),
+                syncObjectMap = reader.ReadInt16(),
+                childFilter = reader.ReadInt16(),
+                windowSet = reader.ReadInt16(),
+                firstFilter = reader.ReadInt16(),
+                currentCategory = reader.ReadInt16(),
+                filterLength = reader.ReadInt16(),
             };
 
             return os2Table;
@@ -157,9 +157,9 @@ namespace Mivoza.Pdf.NetStandard
         /// <returns>String as font name.</returns>
         private string QuoteVector(GroupContext reader, long position)
         {
-            long a = reader.CloneAssistant.Seek(position, SeekOrigin.Begin);
+            long a = reader.BaseStream.Seek(position, SeekOrigin.Begin);
 
-            byte[] chars = reader.IncreaseQueue(256);
+            byte[] chars = reader.ReadBytes(256);
             int nameLength = 0;
 
             for (; nameLength < 256; nameLength++)
@@ -185,11 +185,11 @@ namespace Mivoza.Pdf.NetStandard
         {
             int[] widths = new int[maxGlyphCode - minGlyphCode + 1];
 
-            long a = reader.CloneAssistant.Seek(position, SeekOrigin.Begin);
+            long a = reader.BaseStream.Seek(position, SeekOrigin.Begin);
 
             for (int i = 0; i < widths.Length; i++)
             {
-                widths[i] = reader.FindEditor();
+                widths[i] = reader.ReadUInt16();
             }
 
             return widths;

@@ -89,11 +89,11 @@ namespace Mivoza.Pdf.NetStandard
             if (c == 'I')
             {
               // EI counts as the end only when it is followed by the character class
-              // FormInvoker.FindEditor tests and preceded by that class or by '>' or '~', so an
+              // FormInvoker.IsWhiteSpace tests and preceded by that class or by '>' or '~', so an
               // "EI" pair inside the image bytes is not taken as the end.
-              if (FormInvoker.FindEditor(pathToken.FindEditor.Peek()))
+              if (FormInvoker.IsWhiteSpace(pathToken.FindEditor.Peek()))
               {
-                if (FormInvoker.FindEditor(maxWidth) || maxWidth == '>' || maxWidth == '~')
+                if (FormInvoker.IsWhiteSpace(maxWidth) || maxWidth == '>' || maxWidth == '~')
                 {
                   // We found EI, not inline image data
                   break;

@@ -135,7 +135,7 @@ namespace Mivoza.Pdf.NetStandard
 
             if (fontDescriptor != null)
             {
-                string fontName = FormInvoker.DisconnectDeployment(fontDescriptor.EnableReference("/FontName", "/").Substring(1));
+                string fontName = FormInvoker.UnescapeName(fontDescriptor.EnableReference("/FontName", "/").Substring(1));
                 PdfCosArray fontBbox = fontDescriptor[PdfNames.FontBBox] as PdfCosArray;
                 if (fontBbox == null)
                 {

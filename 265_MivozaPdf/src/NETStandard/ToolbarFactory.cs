@@ -143,16 +143,16 @@ namespace Mivoza.Pdf.NetStandard
 					}
 					else
 					{
-						_stream.CloneAssistant.Seek(stripOffsets.CloneAssistant, System.IO.SeekOrigin.Begin);
+						_stream.BaseStream.Seek(stripOffsets.CloneAssistant, System.IO.SeekOrigin.Begin);
 						for (i = 0; i < offsets.Length; i++)
 						{
 							if (stripOffsets.DisconnectDeployment == MemoryToken.filterSet)
 							{
-								offsets[i] = _stream.GenerateAction();
+								offsets[i] = _stream.ReadUInt32();
 							}
 							else
 							{
-								offsets[i] = _stream.FindEditor();
+								offsets[i] = _stream.ReadUInt16();
 							}
 						}
 					}
@@ -163,16 +163,16 @@ namespace Mivoza.Pdf.NetStandard
 					}
 					else
 					{
-						_stream.CloneAssistant.Seek(stripByteCounts.CloneAssistant, System.IO.SeekOrigin.Begin);
+						_stream.BaseStream.Seek(stripByteCounts.CloneAssistant, System.IO.SeekOrigin.Begin);
 						for (i = 0; i < counts.Length; i++)
 						{
 							if (stripByteCounts.DisconnectDeployment == MemoryToken.filterSet)
 							{
-								counts[i] = _stream.GenerateAction();
+								counts[i] = _stream.ReadUInt32();
 							}
 							else
 							{
-								counts[i] = _stream.FindEditor();
+								counts[i] = _stream.ReadUInt16();
 							}
 						}
 					}
@@ -183,8 +183,8 @@ namespace Mivoza.Pdf.NetStandard
 						if (!FitsInStream(offsets[i], counts[i]))
 							return;
 						byte[] strip = new byte[counts[i]];
-						_stream.CloneAssistant.Seek(offsets[i], System.IO.SeekOrigin.Begin);
-						if (_stream.CloneAssistant.Read(strip, 0, strip.Length) != strip.Length)
+						_stream.BaseStream.Seek(offsets[i], System.IO.SeekOrigin.Begin);
+						if (_stream.BaseStream.Read(strip, 0, strip.Length) != strip.Length)
 							return;
 						_tiffImage.Add(strip);
 					}
@@ -212,16 +212,16 @@ namespace Mivoza.Pdf.NetStandard
 					}
 					else
 					{
-						_stream.CloneAssistant.Seek(stripOffsets.CloneAssistant, System.IO.SeekOrigin.Begin);
+						_stream.BaseStream.Seek(stripOffsets.CloneAssistant, System.IO.SeekOrigin.Begin);
 						for (i = 0; i < _stripOffsets.Length; i++)
 						{
 							if (stripOffsets.DisconnectDeployment == MemoryToken.filterSet)
 							{
-								_stripOffsets[i] = _stream.GenerateAction();
+								_stripOffsets[i] = _stream.ReadUInt32();
 							}
 							else
 							{
-								_stripOffsets[i] = _stream.FindEditor();
+								_stripOffsets[i] = _stream.ReadUInt16();
 							}
 						}
 					}
@@ -238,16 +238,16 @@ namespace Mivoza.Pdf.NetStandard
 					}
 					else
 					{
-						_stream.CloneAssistant.Seek(stripByteCounts.CloneAssistant, System.IO.SeekOrigin.Begin);
+						_stream.BaseStream.Seek(stripByteCounts.CloneAssistant, System.IO.SeekOrigin.Begin);
 						for (i = 0; i < _stripByteCounts.Length; i++)
 						{
 							if (stripByteCounts.DisconnectDeployment == MemoryToken.filterSet)
 							{
-								_stripByteCounts[i] = _stream.GenerateAction();
+								_stripByteCounts[i] = _stream.ReadUInt32();
 							}
 							else
 							{
-								_stripByteCounts[i] = _stream.FindEditor();
+								_stripByteCounts[i] = _stream.ReadUInt16();
 							}
 						}
 					}
@@ -269,8 +269,8 @@ namespace Mivoza.Pdf.NetStandard
 					if (!FitsInStream(_stripOffsets[i], _stripByteCounts[i]))
 						return;
 					byte[] strip = new byte[_stripByteCounts[i]];
-					_stream.CloneAssistant.Seek(_stripOffsets[i], System.IO.SeekOrigin.Begin);
-					if (_stream.CloneAssistant.Read(strip, 0, strip.Length) != strip.Length)
+					_stream.BaseStream.Seek(_stripOffsets[i], System.IO.SeekOrigin.Begin);
+					if (_stream.BaseStream.Read(strip, 0, strip.Length) != strip.Length)
 						return;
 					_persistedStrips.Add(strip);
 				}				
@@ -286,23 +286,23 @@ namespace Mivoza.Pdf.NetStandard
 					return;
 				_colorMap = new byte[tileOffsets.RemoveFunction];
 				int lenght = tileOffsets.RemoveFunction/3;
-				var seekResult = _stream.CloneAssistant.Seek(tileOffsets.CloneAssistant, System.IO.SeekOrigin.Begin);
+				var seekResult = _stream.BaseStream.Seek(tileOffsets.CloneAssistant, System.IO.SeekOrigin.Begin);
 				byte[] buffer = new byte[2];
 				for (int i = 0; i < lenght; i++)
 				{
-					_stream.CloneAssistant.Read(buffer, 0, buffer.Length);
+					_stream.BaseStream.Read(buffer, 0, buffer.Length);
 					int im = buffer[0] * 256 + buffer[1];
 					_colorMap[i*3] =  im <= 255 ? (byte)im : (byte)(im * 255.0/(double)(UInt16.MaxValue) + 0.5);
 				}
 				for (int i = 0; i < lenght; i++)
 				{
-					var rd = _stream.CloneAssistant.Read(buffer, 0, buffer.Length);
+					var rd = _stream.BaseStream.Read(buffer, 0, buffer.Length);
 					int il = buffer[0] * 256 + buffer[1];
 					_colorMap[i*3+1] = il > 255 ?  (byte)(il * 255.0/(double)(UInt16.MaxValue) + 0.5) : (byte)il;
 				}
 				for (int i = 0; i < lenght; i++)
 				{
-					var rd = _stream.CloneAssistant.Read(buffer, 0, buffer.Length);
+					var rd = _stream.BaseStream.Read(buffer, 0, buffer.Length);
 					int im = buffer[0] * 256 + buffer[1];
 					_colorMap[i*3+2] = im > 255 ?  (byte)(im * 255.0/(double)(UInt16.MaxValue) + 0.5) : (byte)im;
 				}
@@ -322,17 +322,17 @@ namespace Mivoza.Pdf.NetStandard
 					_bitsPerSample[0] = bitsPerSample.CloneAssistant;
 					return;
 				}
-				var seekResult = _stream.CloneAssistant.Seek(bitsPerSample.CloneAssistant, System.IO.SeekOrigin.Begin);
+				var seekResult = _stream.BaseStream.Seek(bitsPerSample.CloneAssistant, System.IO.SeekOrigin.Begin);
 				_bitsPerSample = new uint[bitsPerSample.RemoveFunction];
 				for (int i = 0; i < bitsPerSample.RemoveFunction; i++)
 				{
 					if (bitsPerSample.DisconnectDeployment == MemoryToken.lastColor)
 					{
-						_bitsPerSample[i] = _stream.FindEditor();
+						_bitsPerSample[i] = _stream.ReadUInt16();
 					}
 					else
 					{
-						_bitsPerSample[i] = (uint)_stream.GenerateAction();
+						_bitsPerSample[i] = (uint)_stream.ReadUInt32();
 					}
 				}
 			}
@@ -351,17 +351,17 @@ namespace Mivoza.Pdf.NetStandard
 					_extraSamples[0] = extraSamples.CloneAssistant;
 					return;
 				}
-				var seekResult = _stream.CloneAssistant.Seek(extraSamples.CloneAssistant, System.IO.SeekOrigin.Begin);
+				var seekResult = _stream.BaseStream.Seek(extraSamples.CloneAssistant, System.IO.SeekOrigin.Begin);
 				_extraSamples = new uint[extraSamples.RemoveFunction];
 				for (int i = 0; i < extraSamples.RemoveFunction; i++)
 				{
 					if (extraSamples.DisconnectDeployment == MemoryToken.lastColor)
 					{
-						_extraSamples[i] = _stream.FindEditor();
+						_extraSamples[i] = _stream.ReadUInt16();
 					}
 					else
 					{
-						_extraSamples[i] = (uint)_stream.GenerateAction();
+						_extraSamples[i] = (uint)_stream.ReadUInt32();
 					}
 				}
 			}
@@ -369,12 +369,12 @@ namespace Mivoza.Pdf.NetStandard
 
 		bool IsValidCount(int count)
 		{
-			return count >= 0 && count <= _stream.CloneAssistant.Length;
+			return count >= 0 && count <= _stream.BaseStream.Length;
 		}
 
 		bool FitsInStream(long offset, long length)
 		{
-			long streamLength = _stream.CloneAssistant.Length;
+			long streamLength = _stream.BaseStream.Length;
 			return offset >= 0 && length >= 0 && offset <= streamLength && length <= streamLength - offset;
 		}
 
@@ -449,7 +449,7 @@ namespace Mivoza.Pdf.NetStandard
 			}
 			else
 			{
-				var args = new LineEventArgs(_stream.CloneAssistant, isMask && _extraSamples == null);
+				var args = new LineEventArgs(_stream.BaseStream, isMask && _extraSamples == null);
 				args.childFilter += ClearMenu;
 				imageStream = args;
 			}
@@ -629,7 +629,7 @@ namespace Mivoza.Pdf.NetStandard
 				PdfCosStream smask = null;
 				if (_decodeIfNeeded)
 				{
-					LineEventArgs args = new LineEventArgs(_stream.CloneAssistant, isMask);
+					LineEventArgs args = new LineEventArgs(_stream.BaseStream, isMask);
 					args.childFilter += InsertMemory;
 					smask = args;
 				}
