@@ -135,7 +135,7 @@ namespace Mivoza.Pdf.NetStandard
 
             // ConditionProvider receives both the original and the shifted point, so rotation is
             // applied about the original anchor.
-            ConditionProvider.GenerateContext(x, y, lhsValue, line2, rotation, out x, out y);
+            ConditionProvider.RotatePoint(x, y, lhsValue, line2, rotation, out x, out y);
         }
 
         internal static List<string> QuoteVector(string text, PdfFont font, PdfStringLayoutOptions options)

@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.NetStandard
         /// counter-clockwise. Example: centre (0,0), point (1,0), line 90 gives (0,-1), up the
         /// page.
         /// </summary>
-        internal static void GenerateContext(double captionHandle, 
+        internal static void RotatePoint(double captionHandle, 
             double lastColor, 
             double filterSet, 
             double userDataCollection, 
@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Returns a matrix that moves the box's origin to zero for rotation 0, or rotates it for
         /// 90, 180 or 270, using [x0, y0, x1, y1] from the box. Any other angle returns null.
         /// </summary>
-        internal static double[] ListStore(double[] captionHandle,
+        internal static double[] GetPageRotationMatrix(double[] captionHandle,
             int lastColor)
         {
             double[] matrix = null;
@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// All points must lie inside the rectangle. An empty array gives true.
         /// </summary>
-        internal static bool FindEditor(PdfStandardRectangle captionHandle, 
+        internal static bool ContainsAllPoints(PdfStandardRectangle captionHandle, 
             PdfPoint[] lastColor)
         {
             var isVisible = true;
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.NetStandard
         /// [1] the maximum. The clipping is done one edge at a time in the order max Y, max X, min
         /// Y, min X, with each pass feeding the next. An empty input gives an empty result.
         /// </summary>
-        internal static PdfPoint[] GenerateAction(PdfPoint[] captionHandle, 
+        internal static PdfPoint[] ClipPolygon(PdfPoint[] captionHandle, 
             PdfPoint[] lastColor)
         {
             // The list is copied so the caller's array is never changed by the passes.
@@ -386,7 +386,7 @@ namespace Mivoza.Pdf.NetStandard
         /// moves to the box corner that becomes the origin, rotates, and then flips y with 1 0 0
         /// -1. The 180 case mirrors x instead of flipping y. Other angles write nothing.
         /// </summary>
-        internal static void CloneDevice(Stream captionHandle, 
+        internal static void SetYDownCoordinateSystem(Stream captionHandle, 
             double lastColor, 
             double filterSet, 
             double userDataCollection, 
@@ -428,28 +428,28 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal static void QuoteOutline(Stream captionHandle, 
+        internal static void SetLineWidth(Stream captionHandle, 
             double lastColor)
         {
             FunctionScope.FindEditor(captionHandle, new[] { lastColor });
             FunctionScope.BuildDrive(captionHandle, "w\n");
         }
 
-        internal static void DisableEmulator(Stream captionHandle, 
+        internal static void SetMiterLimit(Stream captionHandle, 
             double lastColor)
         {
             FunctionScope.FindEditor(captionHandle, new[] { lastColor });
             FunctionScope.BuildDrive(captionHandle, "M\n");
         }
 
-        internal static void AttachContext(Stream captionHandle, 
+        internal static void SetLineCap(Stream captionHandle, 
             int lastColor)
         {
             FunctionScope.FindEditor(captionHandle, new double[] { lastColor });
             FunctionScope.BuildDrive(captionHandle, "J\n");
         }
 
-        internal static void TestContext(Stream captionHandle, 
+        internal static void SetLineJoin(Stream captionHandle, 
             int lastColor)
         {
             FunctionScope.FindEditor(captionHandle, new double[] { lastColor });
@@ -459,7 +459,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// A null pattern resets to a solid line.
         /// </summary>
-        internal static void ChangeBookmark(Stream captionHandle, 
+        internal static void SetDashPattern(Stream captionHandle, 
             double[] lastColor, 
             double filterSet)
         {
@@ -477,7 +477,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal static void ReduceEmulator(Stream captionHandle, 
+        internal static void ConcatMatrix(Stream captionHandle, 
             double lastColor, 
             double filterSet, 
             double userDataCollection, 
@@ -489,48 +489,48 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, "cm\n");
         }
 
-        internal static void ConnectConfig(Stream captionHandle,
+        internal static void SetExtGState(Stream captionHandle,
             string lastColor)
         {        
             FunctionScope.BuildDrive(captionHandle, lastColor);
             FunctionScope.BuildDrive(captionHandle, " gs\n");
         }
         
-        internal static void DisconnectAction(Stream captionHandle)
+        internal static void SaveGraphicsState(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "q\n");
         }
         
-        internal static void InsertDevice(Stream captionHandle)
+        internal static void RestoreGraphicsState(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "Q\n");
         }
         
-        internal static void SearchControl(Stream captionHandle)
+        internal static void ClipNonZero(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "W\nn\n");
         }
         
-        internal static void OpenRegistry(Stream captionHandle)
+        internal static void ClipEvenOdd(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "W*\nn\n");
         }
         
-        internal static void IncreaseConnection(Stream captionHandle,
+        internal static void SetStrokeColorSpace(Stream captionHandle,
             string lastColor)
         {        
             FunctionScope.BuildDrive(captionHandle, lastColor);
             FunctionScope.BuildDrive(captionHandle, " CS\n");
         }
        
-        internal static void OpenDirectory(Stream captionHandle,
+        internal static void SetFillColorSpace(Stream captionHandle,
             string lastColor)
         {        
             FunctionScope.BuildDrive(captionHandle, lastColor);
             FunctionScope.BuildDrive(captionHandle, " cs\n");
         }
        
-        internal static void SearchFile(Stream captionHandle,
+        internal static void SetStrokeColor(Stream captionHandle,
             PdfColorSpace lastColor,
             double[] filterSet,
             int userDataCollection,
@@ -540,7 +540,7 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, lastColor.ChangeBookmark + "\n");
         }
 
-        internal static void UncheckStore(Stream captionHandle,
+        internal static void SetStrokeColorN(Stream captionHandle,
             PdfColorSpace lastColor,
             string filterSet,
             double[] userDataCollection,
@@ -561,7 +561,7 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, "SCN\n");
         }
 
-        internal static void SortControl(Stream captionHandle,
+        internal static void SetFillColor(Stream captionHandle,
             PdfColorSpace lastColor,
             double[] filterSet,
             int userDataCollection,
@@ -571,7 +571,7 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, lastColor.ReduceEmulator + "\n");
         }
 
-        internal static void FormatDrive(Stream captionHandle, 
+        internal static void SetFillColorN(Stream captionHandle, 
             PdfColorSpace lastColor, 
             string filterSet, 
             double[] userDataCollection, 
@@ -591,49 +591,49 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, "scn\n");
         }
         
-        internal static void BuildView(Stream captionHandle)
+        internal static void Stroke(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "S\n");
         }
         
-        internal static void AddSymbol(Stream captionHandle)
+        internal static void FillNonZero(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "f\n");
         }
         
-        internal static void ClearMenu(Stream captionHandle)
+        internal static void FillEvenOdd(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "f*\n");
         }
         
-        internal static void InsertMemory(Stream captionHandle)
+        internal static void FillStrokeNonZero(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "B\n");
         }
 
-        internal static void CheckNetwork(Stream captionHandle)
+        internal static void FillStrokeEvenOdd(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "B*\n");
         }
         
-        internal static void CloneDeployment(Stream captionHandle)
+        internal static void EndPath(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "n\n");
         }
         
-        internal static void ViewBookmark(Stream captionHandle,
+        internal static void PaintShading(Stream captionHandle,
             string lastColor)
         {
             FunctionScope.BuildDrive(captionHandle, lastColor);
             FunctionScope.BuildDrive(captionHandle, " sh\n");
         }
 
-        internal static void QuoteDialog(Stream captionHandle)
+        internal static void ClosePath(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "h\n");
         }
 
-        internal static void UnregisterOutline(Stream captionHandle,
+        internal static void MoveTo(Stream captionHandle,
             double lastColor,
             double filterSet)
         {
@@ -641,7 +641,7 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, "m\n");
         }
 
-        internal static void DeployMenu(Stream captionHandle,
+        internal static void LineTo(Stream captionHandle,
             double lastColor,
             double filterSet)
         {
@@ -649,7 +649,7 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, "l\n");
         }
 
-        internal static void PublishView(Stream captionHandle,
+        internal static void CurveTo(Stream captionHandle,
             double lastColor,
             double filterSet,
             double userDataCollection,
@@ -681,21 +681,21 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, "y\n");
         }
 
-        internal static void FreeFunction(Stream captionHandle,
+        internal static void Line(Stream captionHandle,
             double lastColor,
             double filterSet,
             double userDataCollection,
             double line)
         {
-            UnregisterOutline(captionHandle, lastColor, filterSet);
-            DeployMenu(captionHandle, userDataCollection, line);
+            MoveTo(captionHandle, lastColor, filterSet);
+            LineTo(captionHandle, userDataCollection, line);
         }
 
         /// <summary>
         /// Draws a rotated rectangle at (x, y) with the given width and height, rotated about its
         /// top-left corner, and closes it with h.
         /// </summary>
-        internal static void ResolveCommand(Stream captionHandle,
+        internal static void Rectangle(Stream captionHandle,
             double lastColor,
             double filterSet,
             double userDataCollection,
@@ -704,21 +704,21 @@ namespace Mivoza.Pdf.NetStandard
         {
             double ellipseRightPointX;
             double ellipseRightPointY;
-            ConditionProvider.GenerateContext(lastColor, filterSet, lastColor + userDataCollection, filterSet, childWindow, out ellipseRightPointX, out ellipseRightPointY);
+            ConditionProvider.RotatePoint(lastColor, filterSet, lastColor + userDataCollection, filterSet, childWindow, out ellipseRightPointX, out ellipseRightPointY);
 
             double ellipseTopPointX;
             double ellipseTopPointY;
-            ConditionProvider.GenerateContext(lastColor, filterSet, lastColor + userDataCollection, filterSet + line, childWindow, out ellipseTopPointX, out ellipseTopPointY);
+            ConditionProvider.RotatePoint(lastColor, filterSet, lastColor + userDataCollection, filterSet + line, childWindow, out ellipseTopPointX, out ellipseTopPointY);
 
             double ellipseLeftPointX;
             double ellipseLeftPointY;
-            ConditionProvider.GenerateContext(lastColor, filterSet, lastColor, filterSet + line, childWindow, out ellipseLeftPointX, out ellipseLeftPointY);
+            ConditionProvider.RotatePoint(lastColor, filterSet, lastColor, filterSet + line, childWindow, out ellipseLeftPointX, out ellipseLeftPointY);
 
-            UnregisterOutline(captionHandle, lastColor, filterSet);
-            DeployMenu(captionHandle, ellipseRightPointX, ellipseRightPointY);
-            DeployMenu(captionHandle, ellipseTopPointX, ellipseTopPointY);
-            DeployMenu(captionHandle, ellipseLeftPointX, ellipseLeftPointY);
-            QuoteDialog(captionHandle);
+            MoveTo(captionHandle, lastColor, filterSet);
+            LineTo(captionHandle, ellipseRightPointX, ellipseRightPointY);
+            LineTo(captionHandle, ellipseTopPointX, ellipseTopPointY);
+            LineTo(captionHandle, ellipseLeftPointX, ellipseLeftPointY);
+            ClosePath(captionHandle);
         }
 
         /// <summary>
@@ -773,33 +773,33 @@ namespace Mivoza.Pdf.NetStandard
             var postLeftHandlerY = ellipseLeftPointY + lineDisposed / 2f;
 
 
-            GenerateContext(lastColor, filterSet, ellipseTopPointX, ellipseTopPointY, syncObjectMap, out ellipseTopPointX, out ellipseTopPointY);
-            GenerateContext(lastColor, filterSet, ellipseRightPointX, ellipseRightPointY, syncObjectMap, out ellipseRightPointX, out ellipseRightPointY);
-            GenerateContext(lastColor, filterSet, ellipseBottomPointX, ellipseBottomPointY, syncObjectMap, out ellipseBottomPointX, out ellipseBottomPointY);
+            RotatePoint(lastColor, filterSet, ellipseTopPointX, ellipseTopPointY, syncObjectMap, out ellipseTopPointX, out ellipseTopPointY);
+            RotatePoint(lastColor, filterSet, ellipseRightPointX, ellipseRightPointY, syncObjectMap, out ellipseRightPointX, out ellipseRightPointY);
+            RotatePoint(lastColor, filterSet, ellipseBottomPointX, ellipseBottomPointY, syncObjectMap, out ellipseBottomPointX, out ellipseBottomPointY);
 
-            GenerateContext(lastColor, filterSet, leftHandlerX, leftHandlerY, syncObjectMap, out leftHandlerX, out leftHandlerY);
-            GenerateContext(lastColor, filterSet, preTopHandlerX, preTopHandlerY, syncObjectMap, out preTopHandlerX, out preTopHandlerY);
+            RotatePoint(lastColor, filterSet, leftHandlerX, leftHandlerY, syncObjectMap, out leftHandlerX, out leftHandlerY);
+            RotatePoint(lastColor, filterSet, preTopHandlerX, preTopHandlerY, syncObjectMap, out preTopHandlerX, out preTopHandlerY);
 
-            GenerateContext(lastColor, filterSet, topHandlerX, topHandlerY, syncObjectMap, out topHandlerX, out topHandlerY);
-            GenerateContext(lastColor, filterSet, preRightHandlerX, preRightHandlerY, syncObjectMap, out preRightHandlerX, out preRightHandlerY);
+            RotatePoint(lastColor, filterSet, topHandlerX, topHandlerY, syncObjectMap, out topHandlerX, out topHandlerY);
+            RotatePoint(lastColor, filterSet, preRightHandlerX, preRightHandlerY, syncObjectMap, out preRightHandlerX, out preRightHandlerY);
 
-            GenerateContext(lastColor, filterSet, rightHandlerX, rightHandlerY, syncObjectMap, out rightHandlerX, out rightHandlerY);
-            GenerateContext(lastColor, filterSet, preBottomHandlerX, preBottomHandlerY, syncObjectMap, out preBottomHandlerX, out preBottomHandlerY);
+            RotatePoint(lastColor, filterSet, rightHandlerX, rightHandlerY, syncObjectMap, out rightHandlerX, out rightHandlerY);
+            RotatePoint(lastColor, filterSet, preBottomHandlerX, preBottomHandlerY, syncObjectMap, out preBottomHandlerX, out preBottomHandlerY);
 
-            GenerateContext(lastColor, filterSet, bottomHandlerX, bottomHandlerY, syncObjectMap, out bottomHandlerX, out bottomHandlerY);
-            GenerateContext(lastColor, filterSet, postLeftHandlerX, postLeftHandlerY, syncObjectMap, out postLeftHandlerX, out postLeftHandlerY);
+            RotatePoint(lastColor, filterSet, bottomHandlerX, bottomHandlerY, syncObjectMap, out bottomHandlerX, out bottomHandlerY);
+            RotatePoint(lastColor, filterSet, postLeftHandlerX, postLeftHandlerY, syncObjectMap, out postLeftHandlerX, out postLeftHandlerY);
 
-            UnregisterOutline(captionHandle, leftHandlerX, leftHandlerY);
-            DeployMenu(captionHandle, preTopHandlerX, preTopHandlerY);
+            MoveTo(captionHandle, leftHandlerX, leftHandlerY);
+            LineTo(captionHandle, preTopHandlerX, preTopHandlerY);
             DisposeIcon(captionHandle, ellipseTopPointX, ellipseTopPointY, topHandlerX, topHandlerY);
 
-            DeployMenu(captionHandle, preRightHandlerX, preRightHandlerY);
+            LineTo(captionHandle, preRightHandlerX, preRightHandlerY);
             DisposeIcon(captionHandle, ellipseRightPointX, ellipseRightPointY, rightHandlerX, rightHandlerY);
 
-            DeployMenu(captionHandle, preBottomHandlerX, preBottomHandlerY);
+            LineTo(captionHandle, preBottomHandlerX, preBottomHandlerY);
             DisposeIcon(captionHandle, ellipseBottomPointX, ellipseBottomPointY, bottomHandlerX, bottomHandlerY);
 
-            DeployMenu(captionHandle, postLeftHandlerX, postLeftHandlerY);
+            LineTo(captionHandle, postLeftHandlerX, postLeftHandlerY);
             DisposeIcon(captionHandle, ellipseLeftPointX, ellipseLeftPointY, leftHandlerX, leftHandlerY);
         }
         
@@ -870,57 +870,57 @@ namespace Mivoza.Pdf.NetStandard
             var firstPointY = ellipseRightPointY;
 
 
-            GenerateContext(lastColor, filterSet, ellipseRightPointX, ellipseRightPointY, syncObjectMap, out ellipseRightPointX, out ellipseRightPointY);
-            GenerateContext(lastColor, filterSet, ellipseTopPointX, ellipseTopPointY, syncObjectMap, out ellipseTopPointX, out ellipseTopPointY);
-            GenerateContext(lastColor, filterSet, ellipseLeftPointX, ellipseLeftPointY, syncObjectMap, out ellipseLeftPointX, out ellipseLeftPointY);
-            GenerateContext(lastColor, filterSet, ellipseTopRightCornerX, ellipseTopRightCornerY, syncObjectMap, out ellipseTopRightCornerX, out ellipseTopRightCornerY);
-            GenerateContext(lastColor, filterSet, ellipseRightPointCornerX, ellipseRightPointCornerY, syncObjectMap, out ellipseRightPointCornerX, out ellipseRightPointCornerY);
-            GenerateContext(lastColor, filterSet, pathEllipseRightPointX, pathEllipseRightPointY, syncObjectMap, out pathEllipseRightPointX, out pathEllipseRightPointY);
-            GenerateContext(lastColor, filterSet, ellipseBottomRightCornerX, ellipseBottomRightCornerY, syncObjectMap, out ellipseBottomRightCornerX, out ellipseBottomRightCornerY);
-            GenerateContext(lastColor, filterSet, ellipseBottomPointX, ellipseBottomPointY, syncObjectMap, out ellipseBottomPointX, out ellipseBottomPointY);
-            GenerateContext(lastColor, filterSet, pathEllipseBottomPointX, pathEllipseBottomPointY, syncObjectMap, out pathEllipseBottomPointX, out pathEllipseBottomPointY);
-            GenerateContext(lastColor, filterSet, pathLeftHandlerX, pathLeftHandlerY, syncObjectMap, out pathLeftHandlerX, out pathLeftHandlerY);
-            GenerateContext(lastColor, filterSet, ellipseLeftBottomCornerX, ellipseLeftBottomCornerY, syncObjectMap, out ellipseLeftBottomCornerX, out ellipseLeftBottomCornerY);
-            GenerateContext(lastColor, filterSet, pathLeftHandleX, pathLeftHandleY, syncObjectMap, out pathLeftHandleX, out pathLeftHandleY);
-            GenerateContext(lastColor, filterSet, ellipseLeftHandlerX, ellipseLeftHandlerY, syncObjectMap, out ellipseLeftHandlerX, out ellipseLeftHandlerY);
-            GenerateContext(lastColor, filterSet, pathFirstPointX, pathFirstPointY, syncObjectMap, out pathFirstPointX, out pathFirstPointY);
-            GenerateContext(lastColor, filterSet, ellipseLeftTopCornerX, ellipseLeftTopCornerY, syncObjectMap, out ellipseLeftTopCornerX, out ellipseLeftTopCornerY);
-            GenerateContext(lastColor, filterSet, pathSecondPointX, pathSecondPointY, syncObjectMap, out pathSecondPointX, out pathSecondPointY);
-            GenerateContext(lastColor, filterSet, firstPointX, firstPointY, syncObjectMap, out firstPointX, out firstPointY);
+            RotatePoint(lastColor, filterSet, ellipseRightPointX, ellipseRightPointY, syncObjectMap, out ellipseRightPointX, out ellipseRightPointY);
+            RotatePoint(lastColor, filterSet, ellipseTopPointX, ellipseTopPointY, syncObjectMap, out ellipseTopPointX, out ellipseTopPointY);
+            RotatePoint(lastColor, filterSet, ellipseLeftPointX, ellipseLeftPointY, syncObjectMap, out ellipseLeftPointX, out ellipseLeftPointY);
+            RotatePoint(lastColor, filterSet, ellipseTopRightCornerX, ellipseTopRightCornerY, syncObjectMap, out ellipseTopRightCornerX, out ellipseTopRightCornerY);
+            RotatePoint(lastColor, filterSet, ellipseRightPointCornerX, ellipseRightPointCornerY, syncObjectMap, out ellipseRightPointCornerX, out ellipseRightPointCornerY);
+            RotatePoint(lastColor, filterSet, pathEllipseRightPointX, pathEllipseRightPointY, syncObjectMap, out pathEllipseRightPointX, out pathEllipseRightPointY);
+            RotatePoint(lastColor, filterSet, ellipseBottomRightCornerX, ellipseBottomRightCornerY, syncObjectMap, out ellipseBottomRightCornerX, out ellipseBottomRightCornerY);
+            RotatePoint(lastColor, filterSet, ellipseBottomPointX, ellipseBottomPointY, syncObjectMap, out ellipseBottomPointX, out ellipseBottomPointY);
+            RotatePoint(lastColor, filterSet, pathEllipseBottomPointX, pathEllipseBottomPointY, syncObjectMap, out pathEllipseBottomPointX, out pathEllipseBottomPointY);
+            RotatePoint(lastColor, filterSet, pathLeftHandlerX, pathLeftHandlerY, syncObjectMap, out pathLeftHandlerX, out pathLeftHandlerY);
+            RotatePoint(lastColor, filterSet, ellipseLeftBottomCornerX, ellipseLeftBottomCornerY, syncObjectMap, out ellipseLeftBottomCornerX, out ellipseLeftBottomCornerY);
+            RotatePoint(lastColor, filterSet, pathLeftHandleX, pathLeftHandleY, syncObjectMap, out pathLeftHandleX, out pathLeftHandleY);
+            RotatePoint(lastColor, filterSet, ellipseLeftHandlerX, ellipseLeftHandlerY, syncObjectMap, out ellipseLeftHandlerX, out ellipseLeftHandlerY);
+            RotatePoint(lastColor, filterSet, pathFirstPointX, pathFirstPointY, syncObjectMap, out pathFirstPointX, out pathFirstPointY);
+            RotatePoint(lastColor, filterSet, ellipseLeftTopCornerX, ellipseLeftTopCornerY, syncObjectMap, out ellipseLeftTopCornerX, out ellipseLeftTopCornerY);
+            RotatePoint(lastColor, filterSet, pathSecondPointX, pathSecondPointY, syncObjectMap, out pathSecondPointX, out pathSecondPointY);
+            RotatePoint(lastColor, filterSet, firstPointX, firstPointY, syncObjectMap, out firstPointX, out firstPointY);
 
-            UnregisterOutline(captionHandle, ellipseRightPointX, ellipseRightPointY);
-            DeployMenu(captionHandle, ellipseTopPointX, ellipseTopPointY);
-            PublishView(captionHandle, ellipseLeftPointX, ellipseLeftPointY, ellipseTopRightCornerX, ellipseTopRightCornerY, ellipseRightPointCornerX, ellipseRightPointCornerY);
-            DeployMenu(captionHandle, pathEllipseRightPointX, pathEllipseRightPointY);
-            PublishView(captionHandle, ellipseBottomRightCornerX, ellipseBottomRightCornerY, ellipseBottomPointX, ellipseBottomPointY, pathEllipseBottomPointX, pathEllipseBottomPointY);
-            DeployMenu(captionHandle, pathLeftHandlerX, pathLeftHandlerY);
-            PublishView(captionHandle, ellipseLeftBottomCornerX, ellipseLeftBottomCornerY, pathLeftHandleX, pathLeftHandleY, ellipseLeftHandlerX, ellipseLeftHandlerY);
-            DeployMenu(captionHandle, pathFirstPointX, pathFirstPointY);
-            PublishView(captionHandle, ellipseLeftTopCornerX, ellipseLeftTopCornerY, pathSecondPointX, pathSecondPointY, firstPointX, firstPointY);
+            MoveTo(captionHandle, ellipseRightPointX, ellipseRightPointY);
+            LineTo(captionHandle, ellipseTopPointX, ellipseTopPointY);
+            CurveTo(captionHandle, ellipseLeftPointX, ellipseLeftPointY, ellipseTopRightCornerX, ellipseTopRightCornerY, ellipseRightPointCornerX, ellipseRightPointCornerY);
+            LineTo(captionHandle, pathEllipseRightPointX, pathEllipseRightPointY);
+            CurveTo(captionHandle, ellipseBottomRightCornerX, ellipseBottomRightCornerY, ellipseBottomPointX, ellipseBottomPointY, pathEllipseBottomPointX, pathEllipseBottomPointY);
+            LineTo(captionHandle, pathLeftHandlerX, pathLeftHandlerY);
+            CurveTo(captionHandle, ellipseLeftBottomCornerX, ellipseLeftBottomCornerY, pathLeftHandleX, pathLeftHandleY, ellipseLeftHandlerX, ellipseLeftHandlerY);
+            LineTo(captionHandle, pathFirstPointX, pathFirstPointY);
+            CurveTo(captionHandle, ellipseLeftTopCornerX, ellipseLeftTopCornerY, pathSecondPointX, pathSecondPointY, firstPointX, firstPointY);
         }
        
         /// <summary>
         /// Flat array x0,y0,x1,y1,... written as one closed subpath. It needs at least 2 values and
         /// an even length, or the loop reads past the end.
         /// </summary>
-        internal static void ExtractDomain(Stream captionHandle,
+        internal static void Polygon(Stream captionHandle,
             double[] lastColor)
         {
-            UnregisterOutline(captionHandle, lastColor[0], lastColor[1]);
+            MoveTo(captionHandle, lastColor[0], lastColor[1]);
 
             for (var i = 2; i < lastColor.Length; i = i + 2)
             {
-                DeployMenu(captionHandle, lastColor[i], lastColor[i + 1]);
+                LineTo(captionHandle, lastColor[i], lastColor[i + 1]);
             }
-            QuoteDialog(captionHandle);
+            ClosePath(captionHandle);
         }
         
-        internal static void UpdateAssembly(Stream captionHandle,
+        internal static void Polygons(Stream captionHandle,
             double[][] lastColor)
         {
             for (var i = 0; i < lastColor.Length; i++)
             {
-                ExtractDomain(captionHandle, lastColor[i]);
+                Polygon(captionHandle, lastColor[i]);
             }
         }
 
@@ -929,7 +929,7 @@ namespace Mivoza.Pdf.NetStandard
         /// side and going through the bottom, left, and top. All points are rotated about the box's
         /// top-left corner by childWindow degrees.
         /// </summary>
-        internal static void CheckProcess(Stream captionHandle,
+        internal static void Ellipse(Stream captionHandle,
             double lastColor,
             double filterSet,
             double userDataCollection,
@@ -978,25 +978,25 @@ namespace Mivoza.Pdf.NetStandard
            double ellipseRightBottomCornerX = lastColor + userDataCollection;
            double ellipseRightBottomCornerY = filterSet + vRadius;
 
-            GenerateContext(lastColor, filterSet, ellipseTopPointX, ellipseTopPointY, childWindow, out ellipseTopPointX, out ellipseTopPointY);
-            GenerateContext(lastColor, filterSet, ellipseBottomRightCornerX, ellipseBottomRightCornerY, childWindow, out ellipseBottomRightCornerX, out ellipseBottomRightCornerY);
-            GenerateContext(lastColor, filterSet, ellipseBottomRightPointX, ellipseBottomRightPointY, childWindow, out ellipseBottomRightPointX, out ellipseBottomRightPointY);
-            GenerateContext(lastColor, filterSet, ellipseBottomPointX, ellipseBottomPointY, childWindow, out ellipseBottomPointX, out ellipseBottomPointY);
-            GenerateContext(lastColor, filterSet, ellipseBottomLeftPointX, ellipseBottomLeftPointY, childWindow, out ellipseBottomLeftPointX, out ellipseBottomLeftPointY);
-            GenerateContext(lastColor, filterSet, preEllipseLeftPointX, preEllipseLeftPointY, childWindow, out preEllipseLeftPointX, out preEllipseLeftPointY);
-            GenerateContext(lastColor, filterSet, ellipseLeftPointX, ellipseLeftPointY, childWindow, out ellipseLeftPointX, out ellipseLeftPointY);
-            GenerateContext(lastColor, filterSet, ellipseLeftTopCornerX, ellipseLeftTopCornerY, childWindow, out ellipseLeftTopCornerX, out ellipseLeftTopCornerY);
-            GenerateContext(lastColor, filterSet, ellipseTopLeftPointX, ellipseTopLeftPointY, childWindow, out ellipseTopLeftPointX, out ellipseTopLeftPointY);
-            GenerateContext(lastColor, filterSet, ellipseTopPoint2X, ellipseTopPoint2Y, childWindow, out ellipseTopPoint2X, out ellipseTopPoint2Y);
-            GenerateContext(lastColor, filterSet, ellipseTopRightPointX, ellipseTopRightPointY, childWindow, out ellipseTopRightPointX, out ellipseTopRightPointY);
-            GenerateContext(lastColor, filterSet, ellipseRightPointX, ellipseRightPointY, childWindow, out ellipseRightPointX, out ellipseRightPointY);
-            GenerateContext(lastColor, filterSet, ellipseRightBottomCornerX, ellipseRightBottomCornerY, childWindow, out ellipseRightBottomCornerX, out ellipseRightBottomCornerY);
+            RotatePoint(lastColor, filterSet, ellipseTopPointX, ellipseTopPointY, childWindow, out ellipseTopPointX, out ellipseTopPointY);
+            RotatePoint(lastColor, filterSet, ellipseBottomRightCornerX, ellipseBottomRightCornerY, childWindow, out ellipseBottomRightCornerX, out ellipseBottomRightCornerY);
+            RotatePoint(lastColor, filterSet, ellipseBottomRightPointX, ellipseBottomRightPointY, childWindow, out ellipseBottomRightPointX, out ellipseBottomRightPointY);
+            RotatePoint(lastColor, filterSet, ellipseBottomPointX, ellipseBottomPointY, childWindow, out ellipseBottomPointX, out ellipseBottomPointY);
+            RotatePoint(lastColor, filterSet, ellipseBottomLeftPointX, ellipseBottomLeftPointY, childWindow, out ellipseBottomLeftPointX, out ellipseBottomLeftPointY);
+            RotatePoint(lastColor, filterSet, preEllipseLeftPointX, preEllipseLeftPointY, childWindow, out preEllipseLeftPointX, out preEllipseLeftPointY);
+            RotatePoint(lastColor, filterSet, ellipseLeftPointX, ellipseLeftPointY, childWindow, out ellipseLeftPointX, out ellipseLeftPointY);
+            RotatePoint(lastColor, filterSet, ellipseLeftTopCornerX, ellipseLeftTopCornerY, childWindow, out ellipseLeftTopCornerX, out ellipseLeftTopCornerY);
+            RotatePoint(lastColor, filterSet, ellipseTopLeftPointX, ellipseTopLeftPointY, childWindow, out ellipseTopLeftPointX, out ellipseTopLeftPointY);
+            RotatePoint(lastColor, filterSet, ellipseTopPoint2X, ellipseTopPoint2Y, childWindow, out ellipseTopPoint2X, out ellipseTopPoint2Y);
+            RotatePoint(lastColor, filterSet, ellipseTopRightPointX, ellipseTopRightPointY, childWindow, out ellipseTopRightPointX, out ellipseTopRightPointY);
+            RotatePoint(lastColor, filterSet, ellipseRightPointX, ellipseRightPointY, childWindow, out ellipseRightPointX, out ellipseRightPointY);
+            RotatePoint(lastColor, filterSet, ellipseRightBottomCornerX, ellipseRightBottomCornerY, childWindow, out ellipseRightBottomCornerX, out ellipseRightBottomCornerY);
 
-            UnregisterOutline(captionHandle, ellipseTopPointX, ellipseTopPointY);
-            PublishView(captionHandle, ellipseBottomRightCornerX, ellipseBottomRightCornerY, ellipseBottomRightPointX, ellipseBottomRightPointY, ellipseBottomPointX, ellipseBottomPointY);
-            PublishView(captionHandle, ellipseBottomLeftPointX, ellipseBottomLeftPointY, preEllipseLeftPointX, preEllipseLeftPointY, ellipseLeftPointX, ellipseLeftPointY);
-            PublishView(captionHandle, ellipseLeftTopCornerX, ellipseLeftTopCornerY, ellipseTopLeftPointX, ellipseTopLeftPointY, ellipseTopPoint2X, ellipseTopPoint2Y);
-            PublishView(captionHandle, ellipseTopRightPointX, ellipseTopRightPointY, ellipseRightPointX, ellipseRightPointY, ellipseRightBottomCornerX, ellipseRightBottomCornerY);
+            MoveTo(captionHandle, ellipseTopPointX, ellipseTopPointY);
+            CurveTo(captionHandle, ellipseBottomRightCornerX, ellipseBottomRightCornerY, ellipseBottomRightPointX, ellipseBottomRightPointY, ellipseBottomPointX, ellipseBottomPointY);
+            CurveTo(captionHandle, ellipseBottomLeftPointX, ellipseBottomLeftPointY, preEllipseLeftPointX, preEllipseLeftPointY, ellipseLeftPointX, ellipseLeftPointY);
+            CurveTo(captionHandle, ellipseLeftTopCornerX, ellipseLeftTopCornerY, ellipseTopLeftPointX, ellipseTopLeftPointY, ellipseTopPoint2X, ellipseTopPoint2Y);
+            CurveTo(captionHandle, ellipseTopRightPointX, ellipseTopRightPointY, ellipseRightPointX, ellipseRightPointY, ellipseRightBottomCornerX, ellipseRightBottomCornerY);
         }
         
         internal static void FindDisk(Stream captionHandle,
@@ -1088,11 +1088,11 @@ namespace Mivoza.Pdf.NetStandard
 
                 // The centre is rotated too, but it is only used as the start point for style 1;
                 // the other styles ignore it after this call.
-                GenerateContext(lastColor, filterSet, cx, cy, syncObjectMap, out cx, out cy);
-                GenerateContext(lastColor, filterSet, segmentPoints[0], segmentPoints[1], syncObjectMap, out segmentPoints[0], out segmentPoints[1]);
-                GenerateContext(lastColor, filterSet, segmentPoints[2], segmentPoints[3], syncObjectMap, out segmentPoints[2], out segmentPoints[3]);
-                GenerateContext(lastColor, filterSet, segmentPoints[4], segmentPoints[5], syncObjectMap, out segmentPoints[4], out segmentPoints[5]);
-                GenerateContext(lastColor, filterSet, segmentPoints[6], segmentPoints[7], syncObjectMap, out segmentPoints[6], out segmentPoints[7]);
+                RotatePoint(lastColor, filterSet, cx, cy, syncObjectMap, out cx, out cy);
+                RotatePoint(lastColor, filterSet, segmentPoints[0], segmentPoints[1], syncObjectMap, out segmentPoints[0], out segmentPoints[1]);
+                RotatePoint(lastColor, filterSet, segmentPoints[2], segmentPoints[3], syncObjectMap, out segmentPoints[2], out segmentPoints[3]);
+                RotatePoint(lastColor, filterSet, segmentPoints[4], segmentPoints[5], syncObjectMap, out segmentPoints[4], out segmentPoints[5]);
+                RotatePoint(lastColor, filterSet, segmentPoints[6], segmentPoints[7], syncObjectMap, out segmentPoints[6], out segmentPoints[7]);
 
                 // Only the first segment opens the path; later segments continue from the end
                 // point of the previous curve, so their start points are never written.
@@ -1109,23 +1109,23 @@ namespace Mivoza.Pdf.NetStandard
                         case 3:
                             if (childFilter == 3 && windowSet)
                             {
-                                DeployMenu(captionHandle, segmentPoints[0], segmentPoints[1]);
+                                LineTo(captionHandle, segmentPoints[0], segmentPoints[1]);
                             }
                             else
                             {
-                                UnregisterOutline(captionHandle, segmentPoints[0], segmentPoints[1]);
+                                MoveTo(captionHandle, segmentPoints[0], segmentPoints[1]);
                             }
                             break;
                         case 1:
-                            UnregisterOutline(captionHandle, cx, cy);
-                            DeployMenu(captionHandle, segmentPoints[0], segmentPoints[1]);
+                            MoveTo(captionHandle, cx, cy);
+                            LineTo(captionHandle, segmentPoints[0], segmentPoints[1]);
                             break;
                     }
 
                     firstCalc = false;
                 }
 
-                PublishView(captionHandle, 
+                CurveTo(captionHandle, 
                     segmentPoints[2],
                     segmentPoints[3],
                     segmentPoints[4],
@@ -1138,7 +1138,7 @@ namespace Mivoza.Pdf.NetStandard
             // flag stay open. Any other style value writes the curves with no moveto.
             if (childFilter == 1 || childFilter == 2 || (childFilter == 3 && windowSet))
             {
-                QuoteDialog(captionHandle);
+                ClosePath(captionHandle);
             } 
         }
     
@@ -1152,8 +1152,8 @@ namespace Mivoza.Pdf.NetStandard
             double syncObjectMap, 
             double childFilter)
         {
-            UnregisterOutline(captionHandle, lastColor, filterSet);
-            PublishView(captionHandle, userDataCollection, line, childWindow, lineDisposed, syncObjectMap, childFilter);
+            MoveTo(captionHandle, lastColor, filterSet);
+            CurveTo(captionHandle, userDataCollection, line, childWindow, lineDisposed, syncObjectMap, childFilter);
         }
 
         /// <summary>
@@ -1163,11 +1163,11 @@ namespace Mivoza.Pdf.NetStandard
         internal static void CloseAssistant(Stream captionHandle,
             double[] lastColor)
         {
-            UnregisterOutline(captionHandle, lastColor[0], lastColor[1]);
+            MoveTo(captionHandle, lastColor[0], lastColor[1]);
 
             for (var i = 2; i < lastColor.Length; i = i + 6)
             {
-                 PublishView(captionHandle, 
+                 CurveTo(captionHandle, 
                     lastColor[i], 
                     lastColor[i + 1], 
                     lastColor[i + 2], 
@@ -1176,7 +1176,7 @@ namespace Mivoza.Pdf.NetStandard
                     lastColor[i + 5]);
             }
 
-            QuoteDialog(captionHandle);
+            ClosePath(captionHandle);
         }
        
         internal static void GenerateToolbox(Stream captionHandle, string lastColor,
@@ -1192,7 +1192,7 @@ namespace Mivoza.Pdf.NetStandard
            bool currentCategory)
         {
             // The angle is negated so that a positive input rotates visually counter-clockwise on
-            // the y-down page, matching GenerateContext.
+            // the y-down page, matching RotatePoint.
             lineDisposed = -lineDisposed;
             var sinA = Math.Sin(Math.PI * lineDisposed / 180);
             var cosA = Math.Cos(Math.PI * lineDisposed / 180);
@@ -1205,7 +1205,7 @@ namespace Mivoza.Pdf.NetStandard
             // the origin becomes the top-left corner.
             if (windowSet == -1 && firstFilter == -1)
             {
-                ConditionProvider.GenerateContext(filterSet, userDataCollection, filterSet + line, userDataCollection, -lineDisposed, out ellipseBottomPointX, out ellipseBottomPointY);
+                ConditionProvider.RotatePoint(filterSet, userDataCollection, filterSet + line, userDataCollection, -lineDisposed, out ellipseBottomPointX, out ellipseBottomPointY);
             }
             else if (windowSet == -1)
             {
@@ -1214,7 +1214,7 @@ namespace Mivoza.Pdf.NetStandard
             }
             else if (firstFilter == -1)
             {
-                ConditionProvider.GenerateContext(filterSet, userDataCollection, filterSet + line, userDataCollection + childWindow, -lineDisposed, out ellipseBottomPointX, out ellipseBottomPointY);
+                ConditionProvider.RotatePoint(filterSet, userDataCollection, filterSet + line, userDataCollection + childWindow, -lineDisposed, out ellipseBottomPointX, out ellipseBottomPointY);
             }
 
             FunctionScope.BuildDrive(captionHandle, "q\n");
@@ -1223,10 +1223,10 @@ namespace Mivoza.Pdf.NetStandard
             // gives stencil masks a black colour.
             if (currentCategory)
             {
-                OpenDirectory(captionHandle, "/DeviceGray");
-                SortControl(captionHandle, new PdfGrayColorSpace(), new [] { 0d }, 0, 1);
-                IncreaseConnection(captionHandle, "/DeviceGray");
-                SearchFile(captionHandle, new PdfGrayColorSpace(), new double[] { 0 }, 0, 1);
+                SetFillColorSpace(captionHandle, "/DeviceGray");
+                SetFillColor(captionHandle, new PdfGrayColorSpace(), new [] { 0d }, 0, 1);
+                SetStrokeColorSpace(captionHandle, "/DeviceGray");
+                SetStrokeColor(captionHandle, new PdfGrayColorSpace(), new double[] { 0 }, 0, 1);
             }
 
             FunctionScope.FindEditor(captionHandle, new[] { cosA, sinA, -sinA, cosA, ellipseBottomPointX, ellipseBottomPointY }); 
@@ -1241,7 +1241,7 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, byteArray);
         }
 
-        internal static void PrintTextFile(Stream captionHandle,
+        internal static void WriteTextRun(Stream captionHandle,
             byte[] lastColor, 
             string filterSet,
             double userDataCollection,
@@ -1252,14 +1252,14 @@ namespace Mivoza.Pdf.NetStandard
             double childFilter)
         {
             // The order BT, font, TJ, ET must be kept. Tf and TJ are only valid inside the text
-            // object that AllocateServer opens.
-            AllocateServer(captionHandle, line, childWindow, lineDisposed, syncObjectMap, childFilter);
-            EnableReference(captionHandle, filterSet, userDataCollection);
-            ToggleDockingPane(captionHandle, lastColor);
-            SearchOptions(captionHandle);
+            // object that BeginText opens.
+            BeginText(captionHandle, line, childWindow, lineDisposed, syncObjectMap, childFilter);
+            SetFont(captionHandle, filterSet, userDataCollection);
+            ShowTextArray(captionHandle, lastColor);
+            EndText(captionHandle);
         }
 
-        internal static void AllocateServer(Stream captionHandle,
+        internal static void BeginText(Stream captionHandle,
             int lastColor,
             double filterSet,
             double userDataCollection,
@@ -1277,10 +1277,10 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.FindEditor(captionHandle, new[] { cosA, sinA, sinA, -cosA, userDataCollection, line }); 
             FunctionScope.BuildDrive(captionHandle, "Tm\n");
             FunctionScope.BuildDrive(captionHandle, lastColor + " Tr\n");
-            JoinDockingPane(captionHandle, filterSet);
+            SetCharacterSpacing(captionHandle, filterSet);
         }
 
-        internal static void OpenReference(Stream captionHandle,
+        internal static void SetTextRenderingMode(Stream captionHandle,
             int lastColor)
         {
             FunctionScope.QuoteVector(captionHandle, new long[] { lastColor });
@@ -1290,7 +1290,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// The bytes are written raw, so they must already be an encoded TJ array body.
         /// </summary>
-        internal static void ToggleDockingPane(Stream captionHandle, 
+        internal static void ShowTextArray(Stream captionHandle, 
             byte[] lastColor)
         {
             captionHandle.WriteByte((byte)'[');
@@ -1298,14 +1298,14 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, "] TJ\n");
         }
         
-        internal static void QuoteMemory(Stream captionHandle, 
+        internal static void SetWordSpacing(Stream captionHandle, 
             double lastColor)
         {
             FunctionScope.FindEditor(captionHandle, new[] { lastColor });
             FunctionScope.BuildDrive(captionHandle, "Tw\n");
         }
 
-        internal static void AddQueue(Stream captionHandle, 
+        internal static void MoveTextPosition(Stream captionHandle, 
             double lastColor, 
             double filterSet)
         {
@@ -1313,7 +1313,7 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, "Td\n");
         }
 
-        internal static void EnableReference(Stream captionHandle, 
+        internal static void SetFont(Stream captionHandle, 
             string lastColor, 
             double filterSet)
         {
@@ -1322,26 +1322,26 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, "Tf\n");
         }
 
-        internal static void SearchOptions(Stream captionHandle)
+        internal static void EndText(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "ET\n");
         }
 
-        internal static void JoinDockingPane(Stream captionHandle,
+        internal static void SetCharacterSpacing(Stream captionHandle,
           double lastColor)
         {
             FunctionScope.FindEditor(captionHandle, new[] { lastColor });
             FunctionScope.BuildDrive(captionHandle, "Tc\n");
         }
 
-        internal static void QuoteComponent(Stream captionHandle,
+        internal static void SetHorizontalScaling(Stream captionHandle,
           double lastColor)
         {
             FunctionScope.FindEditor(captionHandle, new[] { lastColor });
             FunctionScope.BuildDrive(captionHandle, "Tz\n");
         }
 
-        internal static void IncreaseForm(Stream captionHandle,
+        internal static void BeginMarkedContent(Stream captionHandle,
            string lastColor)
         {
             string tagName = FormInvoker.GenerateAction(lastColor, lastColor.StartsWith("/"));
@@ -1353,7 +1353,7 @@ namespace Mivoza.Pdf.NetStandard
         /// The dictionary is written inline between the tag and BDC through a serializer on the
         /// same stream.
         /// </summary>
-        internal static void IncreaseForm(Stream captionHandle,
+        internal static void BeginMarkedContent(Stream captionHandle,
             string lastColor,
            PdfCosDictionary filterSet)
         {
@@ -1364,7 +1364,7 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.BuildDrive(captionHandle, " BDC\n");
         }
 
-        internal static void NavigateAspect(Stream captionHandle,
+        internal static void BeginOptionalContent(Stream captionHandle,
             string lastColor)
         {
             FunctionScope.BuildDrive(captionHandle, "/OC " + lastColor + " BDC\n");
@@ -1373,7 +1373,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// Each BMC or BDC must be matched by exactly one EMC.
         /// </summary>
-        internal static void BuildVector(Stream captionHandle)
+        internal static void EndMarkedContent(Stream captionHandle)
         {
             FunctionScope.BuildDrive(captionHandle, "EMC\n");
         }

@@ -287,7 +287,7 @@ namespace Mivoza.Pdf.NetStandard
                                 {
                                     // A precise region needs the glyph to intersect it; otherwise
                                     // the other containment test on its corners is used.
-                                    if ((copyContext.ConnectGroup[j] && ConditionProvider.QuoteVector(copyContext.RemoveFunction[j], glyphs[i].GlyphCorners)) || (!copyContext.ConnectGroup[j] && ConditionProvider.FindEditor(copyContext.RemoveFunction[j], glyphs[i].GlyphCorners)))
+                                    if ((copyContext.ConnectGroup[j] && ConditionProvider.QuoteVector(copyContext.RemoveFunction[j], glyphs[i].GlyphCorners)) || (!copyContext.ConnectGroup[j] && ConditionProvider.ContainsAllPoints(copyContext.RemoveFunction[j], glyphs[i].GlyphCorners)))
                                     {
                                         if (deleteRanges.Count == 0)
                                         {

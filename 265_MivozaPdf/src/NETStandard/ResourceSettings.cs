@@ -643,36 +643,36 @@ namespace Mivoza.Pdf.NetStandard
         {
             // Writes the state in a fixed order: CTM, line cap, join, width, miter limit, stroke
             // colour space and colour, fill colour space and colour, then dash.
-            ConditionProvider.ReduceEmulator(captionHandle, lastColor.CTM.M11, lastColor.CTM.M12, lastColor.CTM.M21, lastColor.CTM.M22, lastColor.CTM.TX, lastColor.CTM.TY);
-            ConditionProvider.AttachContext(captionHandle, (int)lastColor.LineCap);
-            ConditionProvider.TestContext(captionHandle, (int)lastColor.LineJoin);
-            ConditionProvider.QuoteOutline(captionHandle, lastColor.LineWidth);
-            ConditionProvider.DisableEmulator(captionHandle, lastColor.MiterLimit);
-            ConditionProvider.IncreaseConnection(captionHandle, lastColor.StrokeColorSpaceID);
+            ConditionProvider.ConcatMatrix(captionHandle, lastColor.CTM.M11, lastColor.CTM.M12, lastColor.CTM.M21, lastColor.CTM.M22, lastColor.CTM.TX, lastColor.CTM.TY);
+            ConditionProvider.SetLineCap(captionHandle, (int)lastColor.LineCap);
+            ConditionProvider.SetLineJoin(captionHandle, (int)lastColor.LineJoin);
+            ConditionProvider.SetLineWidth(captionHandle, lastColor.LineWidth);
+            ConditionProvider.SetMiterLimit(captionHandle, lastColor.MiterLimit);
+            ConditionProvider.SetStrokeColorSpace(captionHandle, lastColor.StrokeColorSpaceID);
 
             // A pattern colour needs the pattern resource name as well as any components, so it
             // goes through the pattern writer.
             if (lastColor.StrokeColorSpaceID == "/Pattern" || (lastColor.StrokeColorSpace != null && lastColor.StrokeColorSpace.Type == PdfColorSpaceType.Pattern))
             {
-                ConditionProvider.UncheckStore(captionHandle, lastColor.StrokeColorSpace, lastColor.StrokePatternColorID, lastColor.StrokeColor, 0, lastColor.StrokeColor.Length);
+                ConditionProvider.SetStrokeColorN(captionHandle, lastColor.StrokeColorSpace, lastColor.StrokePatternColorID, lastColor.StrokeColor, 0, lastColor.StrokeColor.Length);
             }
             else
             {
-                ConditionProvider.SearchFile(captionHandle, lastColor.StrokeColorSpace, lastColor.StrokeColor, 0, lastColor.StrokeColor.Length);
+                ConditionProvider.SetStrokeColor(captionHandle, lastColor.StrokeColorSpace, lastColor.StrokeColor, 0, lastColor.StrokeColor.Length);
             }
 
-            ConditionProvider.OpenDirectory(captionHandle, lastColor.FillColorSpaceID);
+            ConditionProvider.SetFillColorSpace(captionHandle, lastColor.FillColorSpaceID);
 
             if (lastColor.FillColorSpaceID == "/Pattern" || (lastColor.FillColorSpace != null && lastColor.FillColorSpace.Type == PdfColorSpaceType.Pattern))
             {
-                ConditionProvider.FormatDrive(captionHandle, lastColor.FillColorSpace, lastColor.FillPatternColorID, lastColor.FillColor, 0, lastColor.FillColor.Length);
+                ConditionProvider.SetFillColorN(captionHandle, lastColor.FillColorSpace, lastColor.FillPatternColorID, lastColor.FillColor, 0, lastColor.FillColor.Length);
             }
             else
             {
-                ConditionProvider.SortControl(captionHandle, lastColor.FillColorSpace, lastColor.FillColor, 0, lastColor.FillColor.Length);
+                ConditionProvider.SetFillColor(captionHandle, lastColor.FillColorSpace, lastColor.FillColor, 0, lastColor.FillColor.Length);
             }
 
-            ConditionProvider.ChangeBookmark(captionHandle, lastColor.DashPattern, lastColor.DashPhase);
+            ConditionProvider.SetDashPattern(captionHandle, lastColor.DashPattern, lastColor.DashPhase);
 
             // restore text matrix
             FunctionScope.BuildDrive(captionHandle, "BT\n");
