@@ -395,65 +395,65 @@ namespace Mivoza.Pdf.NetStandard
         {
             if (childWindow == 0)
             {
-                FunctionScope.BuildDrive(captionHandle, "1 0 0 1 ");
-                FunctionScope.FindEditor(captionHandle, new[] { lastColor, line });
-                FunctionScope.BuildDrive(captionHandle, "cm\n");
-                FunctionScope.BuildDrive(captionHandle, "1 0 0 -1 0 0 cm\n");
+                FunctionScope.WriteText(captionHandle, "1 0 0 1 ");
+                FunctionScope.WriteNumbers(captionHandle, new[] { lastColor, line });
+                FunctionScope.WriteText(captionHandle, "cm\n");
+                FunctionScope.WriteText(captionHandle, "1 0 0 -1 0 0 cm\n");
             }
 
             if (childWindow == 90)
             {
-                FunctionScope.BuildDrive(captionHandle, "1 0 0 1 ");
-                FunctionScope.FindEditor(captionHandle, new[] { lastColor, filterSet });
-                FunctionScope.BuildDrive(captionHandle, "cm\n");
-                FunctionScope.BuildDrive(captionHandle, "0 1 -1 0 0 0 cm\n");
-                FunctionScope.BuildDrive(captionHandle, "1 0 0 -1 0 0 cm\n");
+                FunctionScope.WriteText(captionHandle, "1 0 0 1 ");
+                FunctionScope.WriteNumbers(captionHandle, new[] { lastColor, filterSet });
+                FunctionScope.WriteText(captionHandle, "cm\n");
+                FunctionScope.WriteText(captionHandle, "0 1 -1 0 0 0 cm\n");
+                FunctionScope.WriteText(captionHandle, "1 0 0 -1 0 0 cm\n");
             }
 
             if (childWindow == 180)
             {
-                FunctionScope.BuildDrive(captionHandle, "1 0 0 1 ");
-                FunctionScope.FindEditor(captionHandle, new[] { userDataCollection, filterSet });
-                FunctionScope.BuildDrive(captionHandle, "cm\n");
-                FunctionScope.BuildDrive(captionHandle, "-1 0 0 1 0 0 cm\n");
+                FunctionScope.WriteText(captionHandle, "1 0 0 1 ");
+                FunctionScope.WriteNumbers(captionHandle, new[] { userDataCollection, filterSet });
+                FunctionScope.WriteText(captionHandle, "cm\n");
+                FunctionScope.WriteText(captionHandle, "-1 0 0 1 0 0 cm\n");
             }
 
             if (childWindow == 270 || childWindow == -90)
             {
-                FunctionScope.BuildDrive(captionHandle, "1 0 0 1 ");
-                FunctionScope.FindEditor(captionHandle, new[] { userDataCollection, line });
-                FunctionScope.BuildDrive(captionHandle, "cm\n");
-                FunctionScope.BuildDrive(captionHandle, "0 -1 1 0 0 0 cm\n");
-                FunctionScope.BuildDrive(captionHandle, "1 0 0 -1 0 0 cm\n");
+                FunctionScope.WriteText(captionHandle, "1 0 0 1 ");
+                FunctionScope.WriteNumbers(captionHandle, new[] { userDataCollection, line });
+                FunctionScope.WriteText(captionHandle, "cm\n");
+                FunctionScope.WriteText(captionHandle, "0 -1 1 0 0 0 cm\n");
+                FunctionScope.WriteText(captionHandle, "1 0 0 -1 0 0 cm\n");
             }
         }
 
         internal static void SetLineWidth(Stream captionHandle, 
             double lastColor)
         {
-            FunctionScope.FindEditor(captionHandle, new[] { lastColor });
-            FunctionScope.BuildDrive(captionHandle, "w\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor });
+            FunctionScope.WriteText(captionHandle, "w\n");
         }
 
         internal static void SetMiterLimit(Stream captionHandle, 
             double lastColor)
         {
-            FunctionScope.FindEditor(captionHandle, new[] { lastColor });
-            FunctionScope.BuildDrive(captionHandle, "M\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor });
+            FunctionScope.WriteText(captionHandle, "M\n");
         }
 
         internal static void SetLineCap(Stream captionHandle, 
             int lastColor)
         {
-            FunctionScope.FindEditor(captionHandle, new double[] { lastColor });
-            FunctionScope.BuildDrive(captionHandle, "J\n");
+            FunctionScope.WriteNumbers(captionHandle, new double[] { lastColor });
+            FunctionScope.WriteText(captionHandle, "J\n");
         }
 
         internal static void SetLineJoin(Stream captionHandle, 
             int lastColor)
         {
-            FunctionScope.FindEditor(captionHandle, new double[] { lastColor });
-            FunctionScope.BuildDrive(captionHandle, "j\n");
+            FunctionScope.WriteNumbers(captionHandle, new double[] { lastColor });
+            FunctionScope.WriteText(captionHandle, "j\n");
         }
 
         /// <summary>
@@ -465,15 +465,15 @@ namespace Mivoza.Pdf.NetStandard
         {
             if (lastColor == null)
             {
-                FunctionScope.BuildDrive(captionHandle, "[] 0 d\n");
+                FunctionScope.WriteText(captionHandle, "[] 0 d\n");
             }
             else
             { 
-                FunctionScope.BuildDrive(captionHandle, "[");
-                FunctionScope.FindEditor(captionHandle, lastColor);
-                FunctionScope.BuildDrive(captionHandle, "] ");
-                FunctionScope.FindEditor(captionHandle, new[] { filterSet });
-                FunctionScope.BuildDrive(captionHandle, "d\n");
+                FunctionScope.WriteText(captionHandle, "[");
+                FunctionScope.WriteNumbers(captionHandle, lastColor);
+                FunctionScope.WriteText(captionHandle, "] ");
+                FunctionScope.WriteNumbers(captionHandle, new[] { filterSet });
+                FunctionScope.WriteText(captionHandle, "d\n");
             }
         }
 
@@ -485,49 +485,49 @@ namespace Mivoza.Pdf.NetStandard
             double childWindow, 
             double lineDisposed)
         {
-            FunctionScope.FindEditor(captionHandle, new[] { lastColor, filterSet, userDataCollection, line, childWindow, lineDisposed });
-            FunctionScope.BuildDrive(captionHandle, "cm\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor, filterSet, userDataCollection, line, childWindow, lineDisposed });
+            FunctionScope.WriteText(captionHandle, "cm\n");
         }
 
         internal static void SetExtGState(Stream captionHandle,
             string lastColor)
         {        
-            FunctionScope.BuildDrive(captionHandle, lastColor);
-            FunctionScope.BuildDrive(captionHandle, " gs\n");
+            FunctionScope.WriteText(captionHandle, lastColor);
+            FunctionScope.WriteText(captionHandle, " gs\n");
         }
         
         internal static void SaveGraphicsState(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "q\n");
+            FunctionScope.WriteText(captionHandle, "q\n");
         }
         
         internal static void RestoreGraphicsState(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "Q\n");
+            FunctionScope.WriteText(captionHandle, "Q\n");
         }
         
         internal static void ClipNonZero(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "W\nn\n");
+            FunctionScope.WriteText(captionHandle, "W\nn\n");
         }
         
         internal static void ClipEvenOdd(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "W*\nn\n");
+            FunctionScope.WriteText(captionHandle, "W*\nn\n");
         }
         
         internal static void SetStrokeColorSpace(Stream captionHandle,
             string lastColor)
         {        
-            FunctionScope.BuildDrive(captionHandle, lastColor);
-            FunctionScope.BuildDrive(captionHandle, " CS\n");
+            FunctionScope.WriteText(captionHandle, lastColor);
+            FunctionScope.WriteText(captionHandle, " CS\n");
         }
        
         internal static void SetFillColorSpace(Stream captionHandle,
             string lastColor)
         {        
-            FunctionScope.BuildDrive(captionHandle, lastColor);
-            FunctionScope.BuildDrive(captionHandle, " cs\n");
+            FunctionScope.WriteText(captionHandle, lastColor);
+            FunctionScope.WriteText(captionHandle, " cs\n");
         }
        
         internal static void SetStrokeColor(Stream captionHandle,
@@ -536,8 +536,8 @@ namespace Mivoza.Pdf.NetStandard
             int userDataCollection,
             int line)
         {        
-            FunctionScope.FindEditor(captionHandle, filterSet, userDataCollection, line);
-            FunctionScope.BuildDrive(captionHandle, lastColor.ChangeBookmark + "\n");
+            FunctionScope.WriteNumbers(captionHandle, filterSet, userDataCollection, line);
+            FunctionScope.WriteText(captionHandle, lastColor.ChangeBookmark + "\n");
         }
 
         internal static void SetStrokeColorN(Stream captionHandle,
@@ -550,15 +550,15 @@ namespace Mivoza.Pdf.NetStandard
 
             if (userDataCollection != null)
             {
-                FunctionScope.FindEditor(captionHandle, userDataCollection, line, childWindow);
+                FunctionScope.WriteNumbers(captionHandle, userDataCollection, line, childWindow);
             }
 
             if (filterSet != null)
             {
-                FunctionScope.BuildDrive(captionHandle, filterSet + " ");
+                FunctionScope.WriteText(captionHandle, filterSet + " ");
             }
             
-            FunctionScope.BuildDrive(captionHandle, "SCN\n");
+            FunctionScope.WriteText(captionHandle, "SCN\n");
         }
 
         internal static void SetFillColor(Stream captionHandle,
@@ -567,8 +567,8 @@ namespace Mivoza.Pdf.NetStandard
             int userDataCollection,
             int line)
         {        
-            FunctionScope.FindEditor(captionHandle, filterSet, userDataCollection, line);
-            FunctionScope.BuildDrive(captionHandle, lastColor.ReduceEmulator + "\n");
+            FunctionScope.WriteNumbers(captionHandle, filterSet, userDataCollection, line);
+            FunctionScope.WriteText(captionHandle, lastColor.ReduceEmulator + "\n");
         }
 
         internal static void SetFillColorN(Stream captionHandle, 
@@ -580,73 +580,73 @@ namespace Mivoza.Pdf.NetStandard
         {
             if (userDataCollection != null)
             {
-                FunctionScope.FindEditor(captionHandle, userDataCollection, line, childWindow);
+                FunctionScope.WriteNumbers(captionHandle, userDataCollection, line, childWindow);
             }
 
             if (filterSet != null)
             {
-                FunctionScope.BuildDrive(captionHandle, filterSet + " ");
+                FunctionScope.WriteText(captionHandle, filterSet + " ");
             }
                                        
-            FunctionScope.BuildDrive(captionHandle, "scn\n");
+            FunctionScope.WriteText(captionHandle, "scn\n");
         }
         
         internal static void Stroke(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "S\n");
+            FunctionScope.WriteText(captionHandle, "S\n");
         }
         
         internal static void FillNonZero(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "f\n");
+            FunctionScope.WriteText(captionHandle, "f\n");
         }
         
         internal static void FillEvenOdd(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "f*\n");
+            FunctionScope.WriteText(captionHandle, "f*\n");
         }
         
         internal static void FillStrokeNonZero(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "B\n");
+            FunctionScope.WriteText(captionHandle, "B\n");
         }
 
         internal static void FillStrokeEvenOdd(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "B*\n");
+            FunctionScope.WriteText(captionHandle, "B*\n");
         }
         
         internal static void EndPath(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "n\n");
+            FunctionScope.WriteText(captionHandle, "n\n");
         }
         
         internal static void PaintShading(Stream captionHandle,
             string lastColor)
         {
-            FunctionScope.BuildDrive(captionHandle, lastColor);
-            FunctionScope.BuildDrive(captionHandle, " sh\n");
+            FunctionScope.WriteText(captionHandle, lastColor);
+            FunctionScope.WriteText(captionHandle, " sh\n");
         }
 
         internal static void ClosePath(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "h\n");
+            FunctionScope.WriteText(captionHandle, "h\n");
         }
 
         internal static void MoveTo(Stream captionHandle,
             double lastColor,
             double filterSet)
         {
-            FunctionScope.FindEditor(captionHandle, new[] { lastColor, filterSet });
-            FunctionScope.BuildDrive(captionHandle, "m\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor, filterSet });
+            FunctionScope.WriteText(captionHandle, "m\n");
         }
 
         internal static void LineTo(Stream captionHandle,
             double lastColor,
             double filterSet)
         {
-            FunctionScope.FindEditor(captionHandle, new[] { lastColor, filterSet });
-            FunctionScope.BuildDrive(captionHandle, "l\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor, filterSet });
+            FunctionScope.WriteText(captionHandle, "l\n");
         }
 
         internal static void CurveTo(Stream captionHandle,
@@ -657,8 +657,8 @@ namespace Mivoza.Pdf.NetStandard
             double childWindow,
             double lineDisposed)
         {
-            FunctionScope.FindEditor(captionHandle, new[] { lastColor, filterSet, userDataCollection, line, childWindow, lineDisposed });
-            FunctionScope.BuildDrive(captionHandle, "c\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor, filterSet, userDataCollection, line, childWindow, lineDisposed });
+            FunctionScope.WriteText(captionHandle, "c\n");
         }
 
         internal static void UnregisterXmlFile(Stream captionHandle,
@@ -667,8 +667,8 @@ namespace Mivoza.Pdf.NetStandard
             double userDataCollection,
             double line)
         {
-            FunctionScope.FindEditor(captionHandle, new[] { lastColor, filterSet, userDataCollection, line });
-            FunctionScope.BuildDrive(captionHandle, "v\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor, filterSet, userDataCollection, line });
+            FunctionScope.WriteText(captionHandle, "v\n");
         }
         
         internal static void DisposeIcon(Stream captionHandle,
@@ -677,8 +677,8 @@ namespace Mivoza.Pdf.NetStandard
             double userDataCollection,
             double line)
         {
-            FunctionScope.FindEditor(captionHandle, new[] { lastColor, filterSet, userDataCollection, line });
-            FunctionScope.BuildDrive(captionHandle, "y\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor, filterSet, userDataCollection, line });
+            FunctionScope.WriteText(captionHandle, "y\n");
         }
 
         internal static void Line(Stream captionHandle,
@@ -1217,7 +1217,7 @@ namespace Mivoza.Pdf.NetStandard
                 ConditionProvider.RotatePoint(filterSet, userDataCollection, filterSet + line, userDataCollection + childWindow, -lineDisposed, out ellipseBottomPointX, out ellipseBottomPointY);
             }
 
-            FunctionScope.BuildDrive(captionHandle, "q\n");
+            FunctionScope.WriteText(captionHandle, "q\n");
 
             // Gray 0 is set as both stroke and fill inside this q/Q, so it does not leak out. It
             // gives stencil masks a black colour.
@@ -1229,16 +1229,16 @@ namespace Mivoza.Pdf.NetStandard
                 SetStrokeColor(captionHandle, new PdfGrayColorSpace(), new double[] { 0 }, 0, 1);
             }
 
-            FunctionScope.FindEditor(captionHandle, new[] { cosA, sinA, -sinA, cosA, ellipseBottomPointX, ellipseBottomPointY }); 
-            FunctionScope.BuildDrive(captionHandle, "cm\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { cosA, sinA, -sinA, cosA, ellipseBottomPointX, ellipseBottomPointY }); 
+            FunctionScope.WriteText(captionHandle, "cm\n");
             // The y scale is negated because image space has y pointing up while this page space
             // has y pointing down.
-            FunctionScope.FindEditor(captionHandle, new[] { syncObjectMap*firstFilter, 0, 0, -childFilter*windowSet, 0, 0 });
-            FunctionScope.BuildDrive(captionHandle, "cm\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { syncObjectMap*firstFilter, 0, 0, -childFilter*windowSet, 0, 0 });
+            FunctionScope.WriteText(captionHandle, "cm\n");
 
             // Q closes the q written above. Changing this string unbalances the graphics state.
             var byteArray = lastColor + " Do\nQ\n";
-            FunctionScope.BuildDrive(captionHandle, byteArray);
+            FunctionScope.WriteText(captionHandle, byteArray);
         }
 
         internal static void WriteTextRun(Stream captionHandle,
@@ -1271,12 +1271,12 @@ namespace Mivoza.Pdf.NetStandard
             var sinA = Math.Sin(Math.PI * childWindow / 180);
             var cosA = Math.Cos(Math.PI * childWindow / 180);
 
-            FunctionScope.BuildDrive(captionHandle, "BT\n");
+            FunctionScope.WriteText(captionHandle, "BT\n");
             // The d entry is -cos, which flips text y back to upright in the y-down page space.
             // That is why b and c are both sinA.
-            FunctionScope.FindEditor(captionHandle, new[] { cosA, sinA, sinA, -cosA, userDataCollection, line }); 
-            FunctionScope.BuildDrive(captionHandle, "Tm\n");
-            FunctionScope.BuildDrive(captionHandle, lastColor + " Tr\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { cosA, sinA, sinA, -cosA, userDataCollection, line }); 
+            FunctionScope.WriteText(captionHandle, "Tm\n");
+            FunctionScope.WriteText(captionHandle, lastColor + " Tr\n");
             SetCharacterSpacing(captionHandle, filterSet);
         }
 
@@ -1284,7 +1284,7 @@ namespace Mivoza.Pdf.NetStandard
             int lastColor)
         {
             FunctionScope.QuoteVector(captionHandle, new long[] { lastColor });
-            FunctionScope.BuildDrive(captionHandle, "Tr\n");
+            FunctionScope.WriteText(captionHandle, "Tr\n");
         }
         
         /// <summary>
@@ -1295,50 +1295,50 @@ namespace Mivoza.Pdf.NetStandard
         {
             captionHandle.WriteByte((byte)'[');
             captionHandle.Write(lastColor, 0, lastColor.Length);
-            FunctionScope.BuildDrive(captionHandle, "] TJ\n");
+            FunctionScope.WriteText(captionHandle, "] TJ\n");
         }
         
         internal static void SetWordSpacing(Stream captionHandle, 
             double lastColor)
         {
-            FunctionScope.FindEditor(captionHandle, new[] { lastColor });
-            FunctionScope.BuildDrive(captionHandle, "Tw\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor });
+            FunctionScope.WriteText(captionHandle, "Tw\n");
         }
 
         internal static void MoveTextPosition(Stream captionHandle, 
             double lastColor, 
             double filterSet)
         {
-            FunctionScope.FindEditor(captionHandle, new[] { lastColor, filterSet });
-            FunctionScope.BuildDrive(captionHandle, "Td\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor, filterSet });
+            FunctionScope.WriteText(captionHandle, "Td\n");
         }
 
         internal static void SetFont(Stream captionHandle, 
             string lastColor, 
             double filterSet)
         {
-            FunctionScope.BuildDrive(captionHandle, lastColor + " ");
-            FunctionScope.FindEditor(captionHandle, new[] { filterSet });
-            FunctionScope.BuildDrive(captionHandle, "Tf\n");
+            FunctionScope.WriteText(captionHandle, lastColor + " ");
+            FunctionScope.WriteNumbers(captionHandle, new[] { filterSet });
+            FunctionScope.WriteText(captionHandle, "Tf\n");
         }
 
         internal static void EndText(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "ET\n");
+            FunctionScope.WriteText(captionHandle, "ET\n");
         }
 
         internal static void SetCharacterSpacing(Stream captionHandle,
           double lastColor)
         {
-            FunctionScope.FindEditor(captionHandle, new[] { lastColor });
-            FunctionScope.BuildDrive(captionHandle, "Tc\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor });
+            FunctionScope.WriteText(captionHandle, "Tc\n");
         }
 
         internal static void SetHorizontalScaling(Stream captionHandle,
           double lastColor)
         {
-            FunctionScope.FindEditor(captionHandle, new[] { lastColor });
-            FunctionScope.BuildDrive(captionHandle, "Tz\n");
+            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor });
+            FunctionScope.WriteText(captionHandle, "Tz\n");
         }
 
         internal static void BeginMarkedContent(Stream captionHandle,
@@ -1346,7 +1346,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             string tagName = FormInvoker.GenerateAction(lastColor, lastColor.StartsWith("/"));
 
-            FunctionScope.BuildDrive(captionHandle, tagName + " BMC\n");
+            FunctionScope.WriteText(captionHandle, tagName + " BMC\n");
         }
 
         /// <summary>
@@ -1358,16 +1358,16 @@ namespace Mivoza.Pdf.NetStandard
            PdfCosDictionary filterSet)
         {
             string tagName = FormInvoker.GenerateAction(lastColor, lastColor.StartsWith("/"));
-            FunctionScope.BuildDrive(captionHandle, tagName + " ");
+            FunctionScope.WriteText(captionHandle, tagName + " ");
             var writer = new StubTable(0, captionHandle, new XmlFile(), false);
             filterSet.Save(writer, 0);
-            FunctionScope.BuildDrive(captionHandle, " BDC\n");
+            FunctionScope.WriteText(captionHandle, " BDC\n");
         }
 
         internal static void BeginOptionalContent(Stream captionHandle,
             string lastColor)
         {
-            FunctionScope.BuildDrive(captionHandle, "/OC " + lastColor + " BDC\n");
+            FunctionScope.WriteText(captionHandle, "/OC " + lastColor + " BDC\n");
         }
 
         /// <summary>
@@ -1375,7 +1375,7 @@ namespace Mivoza.Pdf.NetStandard
         /// </summary>
         internal static void EndMarkedContent(Stream captionHandle)
         {
-            FunctionScope.BuildDrive(captionHandle, "EMC\n");
+            FunctionScope.WriteText(captionHandle, "EMC\n");
         }
     }
 }

@@ -6,11 +6,11 @@ namespace Mivoza.Pdf.NetStandard
 {
     internal static class FunctionScope
     {
-        internal static void BuildDrive(Stream stream, string text) => Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(stream, text);
+        internal static void WriteText(Stream stream, string text) => Mivoza.Pdf.NETStandard.BookmarkHelper.WriteText(stream, text);
 
-        internal static void FindEditor(Stream stream, params double[] values) => Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(stream, values);
+        internal static void WriteNumbers(Stream stream, params double[] values) => Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(stream, values);
 
-        internal static void FindEditor(Stream stream, double[] values, int offset, int count) => Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(stream, values, offset, count);
+        internal static void WriteNumbers(Stream stream, double[] values, int offset, int count) => Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(stream, values, offset, count);
 
         internal static void QuoteVector(Stream stream, long[] values) => Mivoza.Pdf.NETStandard.BookmarkHelper.DeleteBuilder(stream, values);
     }

@@ -790,9 +790,9 @@ namespace Mivoza.Pdf.NetStandard
                 // The content stream is always appended at its end, inside q/Q, so the cm
                 // transform cannot leak into content drawn after it.
                 long pos = filterSet.Seek(0, SeekOrigin.End);
-                FunctionScope.BuildDrive(filterSet, "q ");
-                FunctionScope.FindEditor(filterSet, new double[] { scalex, 0, 0, scaley, offsetx, offsety });
-                FunctionScope.BuildDrive(filterSet, " cm ");
+                FunctionScope.WriteText(filterSet, "q ");
+                FunctionScope.WriteNumbers(filterSet, new double[] { scalex, 0, 0, scaley, offsetx, offsety });
+                FunctionScope.WriteText(filterSet, " cm ");
 
                 // The first free /AnN name is taken, starting at /An1, so an XObject already in
                 // the page resources is never overwritten. Every stamped widget gets its own name.
@@ -807,7 +807,7 @@ namespace Mivoza.Pdf.NetStandard
 
                 // The Do operator is written before the XObject is registered. Both steps must run
                 // together, or the content stream will name a resource that does not exist.
-                FunctionScope.BuildDrive(filterSet, keyInCollection + " Do Q\n");
+                FunctionScope.WriteText(filterSet, keyInCollection + " Do Q\n");
                 xObject[keyInCollection] = ap;
             }
         }

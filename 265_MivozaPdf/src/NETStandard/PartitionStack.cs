@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.NetStandard {
         internal override void Write(PdfWriteContext saveContext, long objectNumber) {
             // The name's text is written exactly as stored, so it must already be in the form the
             // file needs.
-            FunctionScope.BuildDrive(saveContext.RemoveFunction, value);
+            FunctionScope.WriteText(saveContext.RemoveFunction, value);
         }
     }
 }

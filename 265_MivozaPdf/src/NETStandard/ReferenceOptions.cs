@@ -93,13 +93,13 @@ namespace Mivoza.Pdf.NetStandard
                         // The Do operator is re-emitted by name only; an XObject whose subtype is
                         // neither image nor form, or a name that does not resolve, produces no
                         // output at all.
-                        FunctionScope.BuildDrive(_output, nameOperand.Value + " Do\n");
+                        FunctionScope.WriteText(_output, nameOperand.Value + " Do\n");
                     }
                     else if (subtype == "/Form")
                     {
                         NavigateControl(graphicsState.Peek(), context as ResourceProvider, xObject);
 
-                        FunctionScope.BuildDrive(_output, nameOperand.Value + " Do\n");
+                        FunctionScope.WriteText(_output, nameOperand.Value + " Do\n");
                     }
                 }
             }
@@ -141,7 +141,7 @@ namespace Mivoza.Pdf.NetStandard
 
                 contentOperandArray.Save(csWriter, 0);
 
-                FunctionScope.BuildDrive(_output, "TJ\n");
+                FunctionScope.WriteText(_output, "TJ\n");
 
                 return;
             }
@@ -171,7 +171,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             // Leading newline keeps the rewritten array apart from whatever operand bytes were
             // written before it.
-            FunctionScope.BuildDrive(_output, "\n");
+            FunctionScope.WriteText(_output, "\n");
 
             PdfCosArray contentOperandArray = new PdfCosArray();
 
@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.NetStandard
 
             contentOperandArray.Save(cs, 0);
 
-            FunctionScope.BuildDrive(_output, "TJ\n");
+            FunctionScope.WriteText(_output, "TJ\n");
         }
 
         /// <summary>

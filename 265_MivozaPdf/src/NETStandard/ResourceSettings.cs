@@ -244,9 +244,9 @@ namespace Mivoza.Pdf.NetStandard
 
                 if (generatorID > 0)
                 {
-                    FunctionScope.BuildDrive(captionInstance, "\nBI\n");
+                    FunctionScope.WriteText(captionInstance, "\nBI\n");
                     imageDictionary.GenerateToolbox(childCaption, 0);
-                    FunctionScope.BuildDrive(captionInstance, "\nID");
+                    FunctionScope.WriteText(captionInstance, "\nID");
                 }
 
                 // This is the single separator byte after ID. Inside the layer it is copied with
@@ -486,7 +486,7 @@ namespace Mivoza.Pdf.NetStandard
                         // layer can be drawn on its own.
                         if (generatorID == 0)
                         {
-                            FunctionScope.BuildDrive(captionInstance, "\n");
+                            FunctionScope.WriteText(captionInstance, "\n");
 
                             // clear stack
                             int gsStackCnt = graphicsState.Count;
@@ -503,7 +503,7 @@ namespace Mivoza.Pdf.NetStandard
                             {
                                 // restore state
                                 UpdateConnection(captionInstance, gsStackTemp[iGs]);
-                                FunctionScope.BuildDrive(captionInstance, "q\n");
+                                FunctionScope.WriteText(captionInstance, "q\n");
                             }
                             // The popped states are pushed back in their original order, so the
                             // parser's own stack is unchanged by the prelude.
@@ -520,20 +520,20 @@ namespace Mivoza.Pdf.NetStandard
                             if (nextUserData)
                             {
                                 // for text the text part is always restored
-                                FunctionScope.BuildDrive(captionInstance, "BT\n");
+                                FunctionScope.WriteText(captionInstance, "BT\n");
 
                                 if (!string.IsNullOrEmpty(gs.FontDictionaryID))
                                 {
-                                    FunctionScope.BuildDrive(captionInstance, gs.FontDictionaryID + " ");
-                                    FunctionScope.FindEditor((Stream)captionInstance, new double[] { gs.FontSize });
-                                    FunctionScope.BuildDrive(captionInstance, "Tf\n");
+                                    FunctionScope.WriteText(captionInstance, gs.FontDictionaryID + " ");
+                                    FunctionScope.WriteNumbers((Stream)captionInstance, new double[] { gs.FontSize });
+                                    FunctionScope.WriteText(captionInstance, "Tf\n");
                                 }
 
                                 FunctionScope.QuoteVector(captionInstance, new long[] { (long)gs.TextRenderingMode });
-                                FunctionScope.BuildDrive(captionInstance, "Tr\n");
+                                FunctionScope.WriteText(captionInstance, "Tr\n");
 
-                                FunctionScope.FindEditor((Stream)captionInstance, new double[] { gs.Tm.M11, gs.Tm.M12, gs.Tm.M21, gs.Tm.M22, gs.Tm.TX, gs.Tm.TY });
-                                FunctionScope.BuildDrive(captionInstance, "Tm\n");
+                                FunctionScope.WriteNumbers((Stream)captionInstance, new double[] { gs.Tm.M11, gs.Tm.M12, gs.Tm.M21, gs.Tm.M22, gs.Tm.TX, gs.Tm.TY });
+                                FunctionScope.WriteText(captionInstance, "Tm\n");
                             }
                         }
                     }
@@ -574,15 +574,15 @@ namespace Mivoza.Pdf.NetStandard
                     // for text the text part is always restored
                     if (nextUserData)
                     {
-                        FunctionScope.BuildDrive(captionInstance, "ET\n");
+                        FunctionScope.WriteText(captionInstance, "ET\n");
                     }
 
-                    FunctionScope.BuildDrive(captionInstance, "\nEMC\n");
+                    FunctionScope.WriteText(captionInstance, "\nEMC\n");
 
                     // restore state
                     for (int iGs = 0; iGs < graphicsState.Count - 1; iGs++)
                     {
-                        FunctionScope.BuildDrive(captionInstance, "Q\n");
+                        FunctionScope.WriteText(captionInstance, "Q\n");
                     }
                 }
                 if (generatorID > 0)
@@ -602,7 +602,7 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     if (doubleOperands[0] > 0)
                     {
-                        FunctionScope.FindEditor((Stream)captionInstance, doubleOperands, 1, (int)(doubleOperands[0]));
+                        FunctionScope.WriteNumbers((Stream)captionInstance, doubleOperands, 1, (int)(doubleOperands[0]));
                     }
 
                     for (int i = 0; i < objectOperands.Count; i++)
@@ -621,12 +621,12 @@ namespace Mivoza.Pdf.NetStandard
 
                     if (doubleOperands[0] > 0)
                     {
-                        FunctionScope.FindEditor((Stream)captionInstance, doubleOperands, 1, (int)(doubleOperands[0]));
+                        FunctionScope.WriteNumbers((Stream)captionInstance, doubleOperands, 1, (int)(doubleOperands[0]));
                     }
                 }
 
                 string name = PdfContentStreamOperator.GetKeyword(op);
-                FunctionScope.BuildDrive(captionInstance, name + "\n");
+                FunctionScope.WriteText(captionInstance, name + "\n");
             }
         }
 
@@ -675,22 +675,22 @@ namespace Mivoza.Pdf.NetStandard
             ConditionProvider.SetDashPattern(captionHandle, lastColor.DashPattern, lastColor.DashPhase);
 
             // restore text matrix
-            FunctionScope.BuildDrive(captionHandle, "BT\n");
+            FunctionScope.WriteText(captionHandle, "BT\n");
 
             if (!string.IsNullOrEmpty(lastColor.FontDictionaryID))
             {
-                FunctionScope.BuildDrive(captionHandle, lastColor.FontDictionaryID + " ");
-                FunctionScope.FindEditor(captionHandle, new double[] { lastColor.FontSize });
-                FunctionScope.BuildDrive(captionHandle, "Tf\n");
+                FunctionScope.WriteText(captionHandle, lastColor.FontDictionaryID + " ");
+                FunctionScope.WriteNumbers(captionHandle, new double[] { lastColor.FontSize });
+                FunctionScope.WriteText(captionHandle, "Tf\n");
             }
 
             FunctionScope.QuoteVector(captionHandle, new long[] { (long)lastColor.TextRenderingMode });
-            FunctionScope.BuildDrive(captionHandle, "Tr\n");
+            FunctionScope.WriteText(captionHandle, "Tr\n");
 
-            FunctionScope.FindEditor(captionHandle, new double[] { lastColor.Tm.M11, lastColor.Tm.M12, lastColor.Tm.M21, lastColor.Tm.M22, lastColor.Tm.TX, lastColor.Tm.TY });
-            FunctionScope.BuildDrive(captionHandle, "Tm\n");
+            FunctionScope.WriteNumbers(captionHandle, new double[] { lastColor.Tm.M11, lastColor.Tm.M12, lastColor.Tm.M21, lastColor.Tm.M22, lastColor.Tm.TX, lastColor.Tm.TY });
+            FunctionScope.WriteText(captionHandle, "Tm\n");
 
-            FunctionScope.BuildDrive(captionHandle, "ET\n");
+            FunctionScope.WriteText(captionHandle, "ET\n");
         }
         #endregion Privates
 

@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Core.Cos {
         }
         internal override void Write(PdfWriteContext saveContext, long objectNumber) {
             // The text is written exactly as stored, so it must already be valid file syntax.
-            NetStandard.FunctionScope.BuildDrive(saveContext.RemoveFunction, ToString());
+            NetStandard.FunctionScope.WriteText(saveContext.RemoveFunction, ToString());
         }
         protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch) {
             PdfCosRawString other = objectToMatch as PdfCosRawString;
