@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.NetStandard
         /// the widget. Otherwise a new kid widget is created, and widget-only keys are moved onto
         /// it. Any existing /Kids array is replaced by one that holds only the new widget.
         /// </summary>
-        internal static PdfCosDictionary GenerateContext(PdfCosDictionary captionHandle)
+        internal static PdfCosDictionary SplitWidget(PdfCosDictionary captionHandle)
         {
             string subType = captionHandle.EnableReference("/Subtype", ""), ft = captionHandle.EnableReference("/FT", "");
             PdfCosDictionaryContainer pdfCosDictionaryContainer = null;
@@ -37,16 +37,16 @@ namespace Mivoza.Pdf.NetStandard
                 pdfCosDictionaryContainer[Mivoza.Pdf.Core.PdfNames.Parent] = captionHandle;
                 kids.Add(pdfCosDictionaryContainer);
 
-                BuildDrive("/Type", captionHandle, pdfCosDictionaryContainer);
-                BuildDrive("/Subtype", captionHandle, pdfCosDictionaryContainer);
-                BuildDrive("/Rect", captionHandle, pdfCosDictionaryContainer);
-                BuildDrive("/AP", captionHandle, pdfCosDictionaryContainer);
-                BuildDrive("/AA", captionHandle, pdfCosDictionaryContainer);
-                BuildDrive("/AS", captionHandle, pdfCosDictionaryContainer);
-                BuildDrive("/F", captionHandle, pdfCosDictionaryContainer);
-                BuildDrive("/MK", captionHandle, pdfCosDictionaryContainer);
-                BuildDrive("/BS", captionHandle, pdfCosDictionaryContainer);
-                BuildDrive("/P", captionHandle, pdfCosDictionaryContainer);
+                MoveKey("/Type", captionHandle, pdfCosDictionaryContainer);
+                MoveKey("/Subtype", captionHandle, pdfCosDictionaryContainer);
+                MoveKey("/Rect", captionHandle, pdfCosDictionaryContainer);
+                MoveKey("/AP", captionHandle, pdfCosDictionaryContainer);
+                MoveKey("/AA", captionHandle, pdfCosDictionaryContainer);
+                MoveKey("/AS", captionHandle, pdfCosDictionaryContainer);
+                MoveKey("/F", captionHandle, pdfCosDictionaryContainer);
+                MoveKey("/MK", captionHandle, pdfCosDictionaryContainer);
+                MoveKey("/BS", captionHandle, pdfCosDictionaryContainer);
+                MoveKey("/P", captionHandle, pdfCosDictionaryContainer);
             }
 
             return pdfCosDictionaryContainer;
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Moves one key from the source to the target. The key is removed from the source so it
         /// does not appear on both the field and the widget. Absent keys are ignored.
         /// </summary>
-        private static void BuildDrive(string captionHandle, PdfCosDictionary lastColor, PdfCosDictionary filterSet)
+        private static void MoveKey(string captionHandle, PdfCosDictionary lastColor, PdfCosDictionary filterSet)
         {
             PdfCosObject cosObject = lastColor[captionHandle];
             if (cosObject != null)
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.NetStandard
         /// /DA is inheritable. The nearest non-empty value up the Parent chain wins, and "" is
         /// returned when none is found.
         /// </summary>
-        internal static string ListStore(PdfCosDictionary captionHandle)
+        internal static string GetDefaultAppearance(PdfCosDictionary captionHandle)
         {
             PdfCosDictionary lastColor = captionHandle[Mivoza.Pdf.Core.PdfNames.Parent] as PdfCosDictionary;
             string da = captionHandle.EnableReference("/DA", "");
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.NetStandard
         /// /DR up the Parent chain for the requested name, then /Helv, then /Helvetica. The first
         /// match stops the search at once.
         /// </summary>
-        internal static PdfCosDictionary FindEditor(PdfCosDictionary captionHandle, string lastColor)
+        internal static PdfCosDictionary FindFont(PdfCosDictionary captionHandle, string lastColor)
         {
             PdfCosDictionary font = null;
 
@@ -173,7 +173,7 @@ namespace Mivoza.Pdf.NetStandard
         /// dotted name. Example: parent "a", child "b" gives "a.b". It returns null when no /FT is
         /// found on the chain, meaning the dictionary is not a field.
         /// </summary>
-        internal static PdfCosDictionary QuoteVector(PdfCosDictionary captionHandle)
+        internal static PdfCosDictionary FlattenField(PdfCosDictionary captionHandle)
         {
             if (captionHandle == null)
             {
@@ -259,7 +259,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Walks the field tree. A node is a terminal field when it has no kids or its first kid is
         /// an unnamed widget. Only the first kid decides this.
         /// </summary>
-        internal static void GenerateAction(PdfCosArray captionHandle, PdfFieldCollection lastColor)
+        internal static void AddFields(PdfCosArray captionHandle, PdfFieldCollection lastColor)
         {
             for (int i = 0; i < captionHandle.Length; i++)
             {
@@ -287,11 +287,11 @@ namespace Mivoza.Pdf.NetStandard
 
                     if (isWidget)
                     {
-                        GenerateAction(subKids, lastColor);
+                        AddFields(subKids, lastColor);
                     }
                     else
                     {
-                        PdfField pdfField = CloneAssistant(field, false);
+                        PdfField pdfField = CreateField(field, false);
                         lastColor.CloneAssistant(pdfField);
                     }
                 }
@@ -303,7 +303,7 @@ namespace Mivoza.Pdf.NetStandard
         /// "a.b.c" leaves /T "c" on the input under "b", under "a". A name without dots returns the
         /// input unchanged.
         /// </summary>
-        internal static PdfCosDictionary DisconnectDeployment(PdfCosDictionary captionHandle)
+        internal static PdfCosDictionary BuildParentChain(PdfCosDictionary captionHandle)
         {
             string[] parts = captionHandle.EnableReference("/T", "").Split('.');
 
@@ -331,11 +331,11 @@ namespace Mivoza.Pdf.NetStandard
         /// /Ff, which covers widget kids. When no name is found, a random GUID is used, so names
         /// are unique but change between runs.
         /// </summary>
-        internal static PdfField CloneAssistant(PdfCosDictionary captionHandle, bool lastColor)
+        internal static PdfField CreateField(PdfCosDictionary captionHandle, bool lastColor)
         {
             string name = captionHandle.EnableReference("/T", ""), ft = captionHandle.EnableReference("/FT", "");
             int ff = captionHandle.AddQueue("/Ff", 0);
-            PdfFieldType type = IncreaseQueue(ft, ff);
+            PdfFieldType type = GetFieldType(ft, ff);
 
             if (type == PdfFieldType.Unknown)
             {
@@ -346,7 +346,7 @@ namespace Mivoza.Pdf.NetStandard
                     {
                         name = parent.EnableReference("/T", "");
                         string parentFt = parent.EnableReference("/FT", ""); int ffParent = parent.AddQueue("/Ff", 0);
-                        type = IncreaseQueue(parentFt, ffParent);
+                        type = GetFieldType(parentFt, ffParent);
                     }
                 }
             }
@@ -410,7 +410,7 @@ namespace Mivoza.Pdf.NetStandard
         /// a radio button, and bit 18 (1&lt;&lt;17) marks a combo box. Tests run in order, but the
         /// conditions never overlap.
         /// </summary>
-        private static PdfFieldType IncreaseQueue(string captionHandle, int lastColor)
+        private static PdfFieldType GetFieldType(string captionHandle, int lastColor)
         {
             PdfFieldType type = PdfFieldType.Unknown;
             if (captionHandle == "/Tx")
@@ -450,7 +450,7 @@ namespace Mivoza.Pdf.NetStandard
         /// font is returned unchanged when the text is empty, the type is not handled, or no system
         /// font stream is found.
         /// </summary>
-        internal static PdfFont RemoveFunction(PdfFont captionHandle, string lastColor, Dictionary<string, object> filterSet)
+        internal static PdfFont SubstituteFont(PdfFont captionHandle, string lastColor, Dictionary<string, object> filterSet)
         {
             PdfFont setColor = captionHandle;
 
@@ -592,7 +592,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Returns the normal appearance stream. When /AS is set, it picks that state's stream from
         /// the /N sub-dictionary. When /AP is missing, the annotation is asked to build one first.
         /// </summary>
-        internal static PdfCosStream ClearQueue(PdfAnnotation captionHandle, PdfCosDictionary lastColor)
+        internal static PdfCosStream GetNormalAppearance(PdfAnnotation captionHandle, PdfCosDictionary lastColor)
         {
             PdfCosStream pdfCosStream = null;
             PdfCosDictionary ap = lastColor[Mivoza.Pdf.Core.PdfNames.AP] as PdfCosDictionary;
@@ -702,7 +702,7 @@ namespace Mivoza.Pdf.NetStandard
             double w = Math.Abs(rectX2 - rectX1);
             double h = Math.Abs(rectY2 - rectY1);
 
-            PdfCosStream ap = ClearQueue(captionHandle, lastColor);
+            PdfCosStream ap = GetNormalAppearance(captionHandle, lastColor);
             if (ap != null && w > 0 && h > 0)
             {
                 // A widget with no page reference in /P stamps nothing, since there are no page
