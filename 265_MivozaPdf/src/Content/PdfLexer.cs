@@ -43,9 +43,9 @@ namespace Mivoza.Pdf.Content
         /// <summary>The object reader under the tokenizer (content parsers read inline image dictionaries and data through it).</summary>
         internal NodeSerializer Serializer => serializer;
 
-        internal PdfCosArray GetArrayToken(byte[] buffer, long objectNumber, int generation) => serializer.DisconnectDeployment(buffer, objectNumber, generation);
+        internal PdfCosArray GetArrayToken(byte[] buffer, long objectNumber, int generation) => serializer.ParseArray(buffer, objectNumber, generation);
 
-        internal PdfCosDictionary GetDictionaryToken(byte[] buffer, long objectNumber, int generation) => serializer.CloneAssistant(buffer, objectNumber, generation) ?? new PdfCosDictionary();
+        internal PdfCosDictionary GetDictionaryToken(byte[] buffer, long objectNumber, int generation) => serializer.ParseDictionary(buffer, objectNumber, generation) ?? new PdfCosDictionary();
     }
 
     internal class PdfLexerTokenizer
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Content
         internal int ReadToken(byte[] buffer, out LexerToken token)
         {
             DirectoryService type;
-            int n = queue.ClearQueue(buffer, out type);
+            int n = queue.NextToken(buffer, out type);
             switch (type)
             {
                 case DirectoryService.idList: token = LexerToken.EosToken; break;

@@ -507,7 +507,7 @@ namespace Mivoza.Pdf.NetStandard
                     {
                         case 'n':
                             input.Seek(xrefTable[index].Offset, SeekOrigin.Begin);
-                            xrefTable[index].ReferencedObject = parser.ClearQueue(buffer, true);
+                            xrefTable[index].ReferencedObject = parser.ParseIndirectObject(buffer, true);
 
                             PdfCosStream stream = xrefTable[index].ReferencedObject as PdfCosStream;
                             if (stream != null && stream.DataOffset > 0 && stream.InternalStream == null)
@@ -528,7 +528,7 @@ namespace Mivoza.Pdf.NetStandard
                                     {
                                         input.Seek(stream.DataOffset, SeekOrigin.Begin);
                                         int streamLength = (int)length.Value;
-                                        stream.InternalStream = parser.ConnectGroup(streamLength, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile, securityHandler, buffer);
+                                        stream.InternalStream = parser.ReadStreamData(streamLength, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile, securityHandler, buffer);
                                     }
                                 }
                             }
@@ -563,7 +563,7 @@ namespace Mivoza.Pdf.NetStandard
                         case 'n':
                             {
                                 input.Seek(xrefTable[objectNumber].Offset, SeekOrigin.Begin);
-                                xrefTable[objectNumber].ReferencedObject = parser.ClearQueue(buffer, true);
+                                xrefTable[objectNumber].ReferencedObject = parser.ParseIndirectObject(buffer, true);
 
                                 PdfCosStream stream = xrefTable[objectNumber].ReferencedObject as PdfCosStream;
                                 if (stream != null)
@@ -594,7 +594,7 @@ namespace Mivoza.Pdf.NetStandard
                                         {
                                             input.Seek(objectStream.DataOffset, SeekOrigin.Begin);
                                             int streamLength = (int)length.Value;
-                                            objectStream.InternalStream = parser.ConnectGroup(streamLength, (int)objectStream.NavigateAspect, (int)objectStream.UnregisterXmlFile, securityHandler, buffer);
+                                            objectStream.InternalStream = parser.ReadStreamData(streamLength, (int)objectStream.NavigateAspect, (int)objectStream.UnregisterXmlFile, securityHandler, buffer);
                                             pendingStreams.Remove((int)objectStream.OriginalObjectNumber);
                                         }
                                     }
@@ -672,7 +672,7 @@ namespace Mivoza.Pdf.NetStandard
                         if (subtype != "/Image" && lengthFromOffsets == true)
                         {
 
-                            stream.InternalStream = parser.ConnectGroup(streamLength, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile, new XmlFile(), buffer);
+                            stream.InternalStream = parser.ReadStreamData(streamLength, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile, new XmlFile(), buffer);
 
                             byte[] endstreamSignature = new byte[] { (byte)'e', (byte)'n', (byte)'d', (byte)'s', (byte)'t', (byte)'r', (byte)'e', (byte)'a', (byte)'m' };
                             byte[] tail = new byte[endstreamSignature.Length];
@@ -710,7 +710,7 @@ namespace Mivoza.Pdf.NetStandard
                         }
                         else
                         {
-                            stream.InternalStream = parser.ConnectGroup(streamLength, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile, securityHandler, buffer);
+                            stream.InternalStream = parser.ReadStreamData(streamLength, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile, securityHandler, buffer);
                         }
                     }
                     else
@@ -1601,7 +1601,7 @@ namespace Mivoza.Pdf.NetStandard
         private bool ReadXrefTable(byte[] data, int offsetBias)
         {
             DirectoryService tokenNumber;
-            int length = parser.QuoteVector.ClearQueue(data, out tokenNumber);
+            int length = parser.QuoteVector.NextToken(data, out tokenNumber);
             if (tokenNumber != DirectoryService.filterLength)
                 return false; // syntax error;
 
@@ -1612,7 +1612,7 @@ namespace Mivoza.Pdf.NetStandard
                 if (next < '0' || next > '9')
                     break;
 
-                length = parser.QuoteVector.ClearQueue(data, out tokenNumber);
+                length = parser.QuoteVector.NextToken(data, out tokenNumber);
                 if (tokenNumber != 0)
                 {
                     return false; // syntax error 
@@ -1620,7 +1620,7 @@ namespace Mivoza.Pdf.NetStandard
 
                 int firstObject = (int)DomainDictionary.ParseNumber(data, 0, length);
 
-                length = parser.QuoteVector.ClearQueue(data, out tokenNumber);
+                length = parser.QuoteVector.NextToken(data, out tokenNumber);
                 if (tokenNumber != 0)
                 {
                     return false; // syntax error 
@@ -1639,7 +1639,7 @@ namespace Mivoza.Pdf.NetStandard
 
                 for (int i = firstObject; i < firstObject + objectCount; i++)
                 {
-                    length = parser.QuoteVector.ClearQueue(data, out tokenNumber);
+                    length = parser.QuoteVector.NextToken(data, out tokenNumber);
                     if (tokenNumber != 0)
                     {
                         return false; // syntax error 
@@ -1647,7 +1647,7 @@ namespace Mivoza.Pdf.NetStandard
 
                     long fldOffset = (long)DomainDictionary.ParseNumber(data, 0, length);
 
-                    length = parser.QuoteVector.ClearQueue(data, out tokenNumber);
+                    length = parser.QuoteVector.NextToken(data, out tokenNumber);
                     if (tokenNumber != 0)
                     {
                         return false; // syntax error 
@@ -1655,7 +1655,7 @@ namespace Mivoza.Pdf.NetStandard
 
                     int fldRev = (int)DomainDictionary.ParseNumber(data, 0, length);
 
-                    length = parser.QuoteVector.ClearQueue(data, out tokenNumber);
+                    length = parser.QuoteVector.NextToken(data, out tokenNumber);
 
                     char fldType = (char)data[0];
 
@@ -1669,15 +1669,15 @@ namespace Mivoza.Pdf.NetStandard
                 }
             }
 
-            length = parser.QuoteVector.ClearQueue(data, out tokenNumber);
+            length = parser.QuoteVector.NextToken(data, out tokenNumber);
             if (tokenNumber != DirectoryService.childWindow)
                 return false; // syntax error 
 
-            length = parser.QuoteVector.ClearQueue(data, out tokenNumber);
+            length = parser.QuoteVector.NextToken(data, out tokenNumber);
             if (tokenNumber != DirectoryService.generatorID)
                 return false; // syntax error 
 
-            PdfCosDictionary dictionary = parser.CloneAssistant(data, 0, 0);
+            PdfCosDictionary dictionary = parser.ParseDictionary(data, 0, 0);
 
             if (dictionary == null)
                 return false;
@@ -1693,7 +1693,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             bool IsPdfFile = false;
 
-            PdfCosStream stream = parser.ClearQueue(data, true) as PdfCosStream;
+            PdfCosStream stream = parser.ParseIndirectObject(data, true) as PdfCosStream;
             if (stream != null)
             {
                 trailers.Add(stream);
@@ -1810,7 +1810,7 @@ namespace Mivoza.Pdf.NetStandard
                         {
                             case 'n':
                                 input.Seek(xrefEntry.Offset, SeekOrigin.Begin);
-                                referencedObject = parser.ClearQueue(buffer, loadStreams, typeHint);
+                                referencedObject = parser.ParseIndirectObject(buffer, loadStreams, typeHint);
 
                                 PdfCosStream stream = referencedObject as PdfCosStream;
                                 if (stream != null && stream.DataOffset > 0 && stream.InternalStream == null && loadStreams)
@@ -1824,7 +1824,7 @@ namespace Mivoza.Pdf.NetStandard
                                         {
                                             input.Seek(stream.DataOffset, SeekOrigin.Begin);
                                             int streamLength = (int)lengthNumber.Value;
-                                            stream.InternalStream = parser.ConnectGroup(streamLength, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile, handler, buffer);
+                                            stream.InternalStream = parser.ReadStreamData(streamLength, (int)stream.NavigateAspect, (int)stream.UnregisterXmlFile, handler, buffer);
                                         }
                                     }
                                 }
@@ -1884,11 +1884,11 @@ namespace Mivoza.Pdf.NetStandard
             DirectoryService tokenNumber = DirectoryService.childFilter;
             for (int i = 0; i < numberOfObjects; i++)
             {
-                int length = tokenizer.QuoteVector.ClearQueue(buffer, out tokenNumber);
+                int length = tokenizer.QuoteVector.NextToken(buffer, out tokenNumber);
                 if ((int)tokenNumber == 0)
                     objectNumbers[i] = (int)DomainDictionary.ParseNumber(buffer, 0, length);
 
-                length = tokenizer.QuoteVector.ClearQueue(buffer, out tokenNumber);
+                length = tokenizer.QuoteVector.NextToken(buffer, out tokenNumber);
                 if ((int)tokenNumber == 0)
                     objectOffsets[i] = (int)DomainDictionary.ParseNumber(buffer, 0, length);
             }
@@ -2170,7 +2170,7 @@ namespace Mivoza.Pdf.NetStandard
             do
             {
                 tokenOffset = input.Position;
-                int operandValue = parser.QuoteVector.ClearQueue(buffer, out operandNumber);
+                int operandValue = parser.QuoteVector.NextToken(buffer, out operandNumber);
                 if (operandNumber == 0)
                 {
                     objectOffset = lastNumberOffset;
@@ -2221,7 +2221,7 @@ namespace Mivoza.Pdf.NetStandard
 
                 if (operandNumber == DirectoryService.generatorID)
                 {
-                    PdfCosDictionary trailer = parser.CloneAssistant(buffer, 0, 0);
+                    PdfCosDictionary trailer = parser.ParseDictionary(buffer, 0, 0);
 
                     if (trailer[PdfNames.Encrypt] != null)
                         encrypt = trailer[PdfNames.Encrypt];
@@ -2276,10 +2276,10 @@ namespace Mivoza.Pdf.NetStandard
             PdfCosDictionary dictionary = null;
             DirectoryService tokenNumber;
 
-            parser.QuoteVector.ClearQueue(buffer, out tokenNumber);
+            parser.QuoteVector.NextToken(buffer, out tokenNumber);
             if (tokenNumber == DirectoryService.generatorID)
             {
-                dictionary = parser.CloneAssistant(buffer, 0, 0);
+                dictionary = parser.ParseDictionary(buffer, 0, 0);
 
                 if (dictionary == null)
                     throw new PdfInvalidDataException("Cannot parse dictionary.");
@@ -2303,7 +2303,7 @@ namespace Mivoza.Pdf.NetStandard
 
             while (tokenNumber != DirectoryService.windowSet && tokenNumber != DirectoryService.syncObjectMap && tokenNumber != DirectoryService.previousLock && tokenNumber != DirectoryService.idList)
             {
-                parser.QuoteVector.ClearQueue(buffer, out tokenNumber);
+                parser.QuoteVector.NextToken(buffer, out tokenNumber);
             }
 
             if (tokenNumber == DirectoryService.windowSet)
@@ -2321,7 +2321,7 @@ namespace Mivoza.Pdf.NetStandard
                 if (streamLength > 0)
                 {
                     input.Position = streamOffset + streamLength;
-                    parser.QuoteVector.ClearQueue(buffer, out tokenNumber);
+                    parser.QuoteVector.NextToken(buffer, out tokenNumber);
                     if (tokenNumber != DirectoryService.firstFilter)
                     {
                         input.Position = streamOffset;

@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// Matches the first length bytes exactly against the known keywords. An empty token or any
 		/// unmatched token returns keywordsMap.
 		/// </summary>
-		internal static ContextHelper ExtractProcess(byte[] buffer, int length)
+		internal static ContextHelper MatchKeyword(byte[] buffer, int length)
 		{
 			if (length > 0)
 			{
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// <summary>
 		/// Skips a comment up to the first CR or LF. The end-of-line byte is consumed.
 		/// </summary>
-		internal void DisconnectOutline()
+		internal void SkipComment()
 		{
 			int current;
 			do
@@ -283,7 +283,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// byte, so "#41" gives 65. A '#' that is not followed by two hex digits is kept as literal
 		/// bytes instead.
 		/// </summary>
-		internal int DeployDatabase(byte[] buffer)
+		internal int ReadName(byte[] buffer)
 		{
 			int length = 0;
 			bool done = false;
@@ -393,7 +393,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// are counted and kept. If the buffer fills first, the string is cut at the buffer's
 		/// length and the rest of it is skipped.
 		/// </summary>
-		internal int EnableBookmark(byte[] buffer)
+		internal int ReadLiteralString(byte[] buffer)
 		{
 			int length = 0;
 			int result = -1;
@@ -536,9 +536,9 @@ namespace Mivoza.Pdf.NETStandard
 		/// <summary>
 		/// Reads a hex string up to '&gt;'. Bytes that are not hex digits are skipped. An odd final
 		/// digit is dropped, since a byte is only written after its second digit. As with
-		/// EnableBookmark, if the buffer fills before '&gt;', the rest up to '&gt;' is skipped.
+		/// ReadLiteralString, if the buffer fills before '&gt;', the rest up to '&gt;' is skipped.
 		/// </summary>
-		internal int DisconnectDomain(byte[] buffer)
+		internal int ReadHexString(byte[] buffer)
 		{
 			int length = 0;
 			int result = -1;
@@ -636,14 +636,14 @@ namespace Mivoza.Pdf.NETStandard
 					DeleteBuilder();
 					continue;
 				case '%':
-					DisconnectOutline();
+					SkipComment();
 					continue;
 				case '/':
-					result = DeployDatabase(buffer);
+					result = ReadName(buffer);
 					tokenType = ContextHelper.parentFont;
 					return result;
 				case '(':
-					result = EnableBookmark(buffer);
+					result = ReadLiteralString(buffer);
 					tokenType = ContextHelper.cancelPosition;
 					return result;
 				case ')':
@@ -661,7 +661,7 @@ namespace Mivoza.Pdf.NETStandard
 					else
 					{
 						stream.Seek(-1L, SeekOrigin.Current);
-						result = DisconnectDomain(buffer);
+						result = ReadHexString(buffer);
 						tokenType = ContextHelper.cancelPosition;
 					}
 					return result;
@@ -715,8 +715,8 @@ namespace Mivoza.Pdf.NETStandard
 				default:
 				{
 					stream.Seek(-1L, SeekOrigin.Current);
-					result = DeployDatabase(buffer);
-					tokenType = ExtractProcess(buffer, result);
+					result = ReadName(buffer);
+					tokenType = MatchKeyword(buffer, result);
 					return result;
 				}
 				}

@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.NETStandard
                         }
                     case ContextHelper.generatorCount:
                         {
-                            PdfCosDictionary pdfCosDictionary = DeployDatabase(addressPosition, activeWrapper, activeSyncObject);
+                            PdfCosDictionary pdfCosDictionary = ParseDictionary(addressPosition, activeWrapper, activeSyncObject);
                             if (pdfCosDictionary == null)
                             {
                                 return null;
@@ -188,12 +188,12 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// Wraps the key/value map from EnableBookmark. It returns null when EnableBookmark
+        /// Wraps the key/value map from ParseDictionaryEntries. It returns null when ParseDictionaryEntries
         /// returns null.
         /// </summary>
-        internal PdfCosDictionary DeployDatabase(byte[] addressPosition, long activeWrapper, int activeSyncObject)
+        internal PdfCosDictionary ParseDictionary(byte[] addressPosition, long activeWrapper, int activeSyncObject)
         {
-            Dictionary<PdfCosName, PdfCosObject> dictionary = EnableBookmark(addressPosition, activeWrapper, activeSyncObject);
+            Dictionary<PdfCosName, PdfCosObject> dictionary = ParseDictionaryEntries(addressPosition, activeWrapper, activeSyncObject);
             if (dictionary == null)
             {
                 return null;
@@ -205,7 +205,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Reads key/value pairs up to the closing token. Each key must be a name token, and any
         /// other token ends the parse with null. A repeated key overwrites the earlier value.
         /// </summary>
-        internal Dictionary<PdfCosName, PdfCosObject> EnableBookmark(byte[] addressPosition, long activeWrapper, int activeSyncObject)
+        internal Dictionary<PdfCosName, PdfCosObject> ParseDictionaryEntries(byte[] addressPosition, long activeWrapper, int activeSyncObject)
         {
             string keyName = null;
             bool reparse = true;
@@ -258,7 +258,7 @@ namespace Mivoza.Pdf.NETStandard
                             }
                             break;
                         case ContextHelper.generatorCount:
-                            pdfCosObject = DeployDatabase(addressPosition, activeWrapper, activeSyncObject);
+                            pdfCosObject = ParseDictionary(addressPosition, activeWrapper, activeSyncObject);
                             if (pdfCosObject == null)
                             {
                                 return null;
@@ -358,7 +358,7 @@ namespace Mivoza.Pdf.NETStandard
         /// compressed object stream. Object and generation 0 go to the nested parsers. Strings skip
         /// BuildStream here, so their bytes are kept as read.
         /// </summary>
-        internal PdfCosObject DisconnectDomain(byte[] addressPosition, int activeWrapper)
+        internal PdfCosObject ParseDirectValue(byte[] addressPosition, int activeWrapper)
         {
             PdfCosObject result = null;
             int length = this.activeWrapper.OpenMemory(addressPosition, out ContextHelper token);
@@ -377,7 +377,7 @@ namespace Mivoza.Pdf.NETStandard
                     break;
                 case ContextHelper.generatorCount:
                     {
-                        Dictionary<PdfCosName, PdfCosObject> dictionary = EnableBookmark(addressPosition, 0L, 0);
+                        Dictionary<PdfCosName, PdfCosObject> dictionary = ParseDictionaryEntries(addressPosition, 0L, 0);
                         if (dictionary == null)
                         {
                             return null;
@@ -483,7 +483,7 @@ namespace Mivoza.Pdf.NETStandard
                     }
                     break;
                 case ContextHelper.generatorCount:
-                    pdfCosObject = DeployDatabase(addressPosition, objectNumber, generationNumber);
+                    pdfCosObject = ParseDictionary(addressPosition, objectNumber, generationNumber);
                     if (pdfCosObject == null)
                     {
                         return null;

@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.NetStandard
         /// buffer, and lastColor and filterSet are the owning object's number and generation, used
         /// to decrypt strings. Returns null on any malformed or truncated input.
         /// </summary>
-        internal PdfCosArray DisconnectDeployment(byte[] captionHandle, long lastColor, int filterSet)
+        internal PdfCosArray ParseArray(byte[] captionHandle, long lastColor, int filterSet)
         {
             PdfCosArray result = new PdfCosArray();
             int i1 = 0;
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 int tagLength;
                 DirectoryService tokenType;
-                if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
+                if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
                 {
                     return (null);
                 }
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.NetStandard
                         }
                     case (DirectoryService.childCaption):
                         {
-                            PdfCosArray arObj = this.DisconnectDeployment(captionHandle, lastColor, filterSet);
+                            PdfCosArray arObj = this.ParseArray(captionHandle, lastColor, filterSet);
                             if (arObj == null)
                             {
                                 return (null);
@@ -163,7 +163,7 @@ namespace Mivoza.Pdf.NetStandard
                         }
                     case (DirectoryService.generatorID):
                         {
-                            PdfCosDictionary dicObj = this.CloneAssistant(captionHandle, lastColor, filterSet);
+                            PdfCosDictionary dicObj = this.ParseDictionary(captionHandle, lastColor, filterSet);
                             if (dicObj == null)
                             {
                                 return (null);
@@ -219,9 +219,9 @@ namespace Mivoza.Pdf.NetStandard
             }
             return null;
         }
-        internal PdfCosDictionary CloneAssistant(byte[] captionHandle, long lastColor, int filterSet)
+        internal PdfCosDictionary ParseDictionary(byte[] captionHandle, long lastColor, int filterSet)
         {
-            Dictionary<PdfCosName, PdfCosObject> dic = this.IncreaseQueue(captionHandle, lastColor, filterSet);
+            Dictionary<PdfCosName, PdfCosObject> dic = this.ParseDictionaryEntries(captionHandle, lastColor, filterSet);
             return dic == null ? null : new PdfCosDictionary(dic);
         }
         /// <summary>
@@ -229,7 +229,7 @@ namespace Mivoza.Pdf.NetStandard
         /// lets an inline image parameter dictionary be read with the same code. Returns null if a
         /// key is not a name or a value cannot be parsed.
         /// </summary>
-        internal Dictionary<PdfCosName, PdfCosObject> IncreaseQueue(byte[] captionHandle, long lastColor, int filterSet)
+        internal Dictionary<PdfCosName, PdfCosObject> ParseDictionaryEntries(byte[] captionHandle, long lastColor, int filterSet)
         {
             string cosName = null;
             bool gotName = true;
@@ -239,7 +239,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 int tagLength;
                 DirectoryService tokenType;
-                if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
+                if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
                 {
                     return (null);
                 }
@@ -266,7 +266,7 @@ namespace Mivoza.Pdf.NetStandard
                         return (null);
                     }
                     cosName = PageTree.QuoteOutline.ConnectGroup(captionHandle, 0, tagLength);
-                    tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType);
+                    tagLength = this.lastColor.NextToken(captionHandle, out tokenType);
                     if (tagLength < 0)
                     {
                         return (null);
@@ -276,7 +276,7 @@ namespace Mivoza.Pdf.NetStandard
                     {
                         case (DirectoryService.childCaption):
                             {
-                                cosObj = this.DisconnectDeployment(captionHandle, lastColor, filterSet);
+                                cosObj = this.ParseArray(captionHandle, lastColor, filterSet);
                                 if (cosObj == null)
                                 {
                                     return (null);
@@ -285,7 +285,7 @@ namespace Mivoza.Pdf.NetStandard
                             }
                         case (DirectoryService.generatorID):
                             {
-                                cosObj = this.CloneAssistant(captionHandle, lastColor, filterSet);
+                                cosObj = this.ParseDictionary(captionHandle, lastColor, filterSet);
                                 if (cosObj == null)
                                 {
                                     return (null);
@@ -338,7 +338,7 @@ namespace Mivoza.Pdf.NetStandard
                         case (DirectoryService.captionHandle):
                             {
                                 long i1 = (long)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
-                                tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType);
+                                tagLength = this.lastColor.NextToken(captionHandle, out tokenType);
                                 if (tagLength < 0)
                                 {
                                     return (null);
@@ -356,7 +356,7 @@ namespace Mivoza.Pdf.NetStandard
                                 if (tokenType == DirectoryService.captionHandle)
                                 {
                                     long i2 = (long)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
-                                    tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType);
+                                    tagLength = this.lastColor.NextToken(captionHandle, out tokenType);
                                     if (tagLength < 0)
                                     {
                                         return (null);
@@ -396,7 +396,7 @@ namespace Mivoza.Pdf.NetStandard
             PdfCosObject obj = null;
             DirectoryService tokenType;
             int tagLength;
-            if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
+            if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
             {
                 return (null);
             }
@@ -404,7 +404,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 case (DirectoryService.childCaption):
                     {
-                        obj = this.DisconnectDeployment(captionHandle, 0, 0);
+                        obj = this.ParseArray(captionHandle, 0, 0);
                         if (obj == null)
                         {
                             return (null);
@@ -413,7 +413,7 @@ namespace Mivoza.Pdf.NetStandard
                     }
                 case (DirectoryService.generatorID):
                     {
-                        Dictionary<PdfCosName, PdfCosObject> dicObj = this.IncreaseQueue(captionHandle, 0, 0);
+                        Dictionary<PdfCosName, PdfCosObject> dicObj = this.ParseDictionaryEntries(captionHandle, 0, 0);
                         if (dicObj == null)
                         {
                             return (null);
@@ -470,7 +470,7 @@ namespace Mivoza.Pdf.NetStandard
         /// read and decrypted immediately. A filterSet of "number" restricts the body to a numeric
         /// value. Returns null when any header token is missing or of the wrong kind.
         /// </summary>
-        internal PdfCosObject ClearQueue(byte[] captionHandle, bool lastColor = true, string filterSet = "")
+        internal PdfCosObject ParseIndirectObject(byte[] captionHandle, bool lastColor = true, string filterSet = "")
         {
             PdfCosObject obj = null;
             Int64 objNumber0 = 0;
@@ -481,7 +481,7 @@ namespace Mivoza.Pdf.NetStandard
             PdfBlockStream internalStream = null;
 
             // object number
-            if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
+            if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
             {
                 return (null);
             }
@@ -492,7 +492,7 @@ namespace Mivoza.Pdf.NetStandard
             // The object number is truncated to int before it is widened back into a long.
             objNumber0 = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
             // generation number
-            if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
+            if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
             {
                 return (null);
             }
@@ -502,7 +502,7 @@ namespace Mivoza.Pdf.NetStandard
             }
             generation0 = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
             // obj keyword
-            if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
+            if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
             {
                 return (null);
             }
@@ -511,7 +511,7 @@ namespace Mivoza.Pdf.NetStandard
                 return (null);
             }
 
-            if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
+            if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
             {
                 return (null);
             }
@@ -529,7 +529,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 case (DirectoryService.childCaption):
                     {
-                        obj = this.DisconnectDeployment(captionHandle, objNumber0, generation0);
+                        obj = this.ParseArray(captionHandle, objNumber0, generation0);
                         if (obj == null)
                         {
                             return (null);
@@ -538,7 +538,7 @@ namespace Mivoza.Pdf.NetStandard
                     }
                 case (DirectoryService.generatorID):
                     {
-                        obj = this.CloneAssistant(captionHandle, objNumber0, generation0);
+                        obj = this.ParseDictionary(captionHandle, objNumber0, generation0);
                         if (obj == null)
                         {
                             return (null);
@@ -593,7 +593,7 @@ namespace Mivoza.Pdf.NetStandard
                 case (DirectoryService.captionHandle):
                     {
                         int i = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
-                        if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
+                        if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
                         {
                             return (null);
                         }
@@ -609,7 +609,7 @@ namespace Mivoza.Pdf.NetStandard
                         else if (tokenType == DirectoryService.captionHandle)
                         {
                             int j = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
-                            if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
+                            if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
                             {
                                 return (null);
                             }
@@ -645,7 +645,7 @@ namespace Mivoza.Pdf.NetStandard
             }
             if (isKeyword == false)
             {
-                if ((tagLength = this.lastColor.ClearQueue(captionHandle, out tokenType)) < 0)
+                if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
                 {
                     return (null);
                 }
@@ -688,7 +688,7 @@ namespace Mivoza.Pdf.NetStandard
                 if (lengthNo >= 0 && lastColor)
                 {
                     internalStream =
-                        ConnectGroup(lengthNo, (int)objNumber0, generation0, this.filterSet, captionHandle);
+                        ReadStreamData(lengthNo, (int)objNumber0, generation0, this.filterSet, captionHandle);
                 }
             }
             else if (tokenType == DirectoryService.syncObjectMap)
@@ -734,7 +734,7 @@ namespace Mivoza.Pdf.NetStandard
         /// them with the object's number and generation. A short read stops the loop early, so
         /// truncated files yield what was available instead of blocking.
         /// </summary>
-        internal PdfBlockStream ConnectGroup(int captionHandle, int lastColor, int filterSet, PdfSecurityHandler userDataCollection, byte[] line)
+        internal PdfBlockStream ReadStreamData(int captionHandle, int lastColor, int filterSet, PdfSecurityHandler userDataCollection, byte[] line)
         {
             // Get the start position
             int tmpLen = 0;

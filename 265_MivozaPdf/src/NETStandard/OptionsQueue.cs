@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Maps a bare keyword to its token type by exact length and bytes; anything not listed,
 		/// including an empty buffer, yields the default type.
 		/// </summary>
-		internal static DirectoryService FindEditor(byte[] buffer, int length)
+		internal static DirectoryService GetKeywordType(byte[] buffer, int length)
 		{
 			if (length > 0)
 			{
@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Consumes a comment up to and including the first CR or LF; a CR LF pair leaves the LF
 		/// for the next read.
 		/// </summary>
-		internal void GenerateAction()
+		internal void SkipComment()
 		{
 			int input;
 
@@ -186,7 +186,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Reads a number into the buffer. After a leading sign or digit, signs and digits are
 		/// taken until a '.', which switches to reading only the fractional digits.
 		/// </summary>
-		internal int DisconnectDeployment(byte[] buffer, out DirectoryService tokenType)
+		internal int ReadNumber(byte[] buffer, out DirectoryService tokenType)
 		{
 			int n = 0;
 			tokenType = DirectoryService.captionHandle;
@@ -316,7 +316,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Reads a name up to a delimiter or whitespace, which is pushed back. "#41" decodes to the
 		/// byte 0x41; a '#' without two hex digits is kept as literal bytes.
 		/// </summary>
-		internal int CloneAssistant(byte[] buffer)
+		internal int ReadName(byte[] buffer)
 		{
 			int n = 0;
 			bool exitLoop = false;
@@ -474,7 +474,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Reads a literal string after its opening '('. Nesting is counted, so only the ')' that
 		/// brings the count back to zero ends the string and is not stored.
 		/// </summary>
-		internal int IncreaseQueue(byte[] buffer)
+		internal int ReadLiteralString(byte[] buffer)
 		{
 			int n = 0;
 			int lengthToRead = buffer.Length;
@@ -721,7 +721,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Returns the next token's length and sets its type; whitespace and comments are skipped
 		/// in a loop until a token starts.
 		/// </summary>
-		internal int ClearQueue(byte[] buffer, out DirectoryService tokenType)
+		internal int NextToken(byte[] buffer, out DirectoryService tokenType)
 		{
 			int n = 0;
 			int i = 0;
@@ -748,17 +748,17 @@ namespace Mivoza.Pdf.NetStandard
 					} break;
 					case '%':
 					{
-						GenerateAction();
+						SkipComment();
 					} break;
 					case '/':
 					{
-						n = CloneAssistant(buffer);
+						n = ReadName(buffer);
 						tokenType = DirectoryService.pathAvailable;
 						return n;
 					}
 					case '(':
 					{
-						n = IncreaseQueue(buffer);
+						n = ReadLiteralString(buffer);
 						tokenType = DirectoryService.childCancel;
 						return n;
 					}
@@ -838,7 +838,7 @@ namespace Mivoza.Pdf.NetStandard
 						// The first byte is pushed back so the number reader sees the sign, digit
 						// or '.'.
 						long dummy = this.stream.Seek(-1, System.IO.SeekOrigin.Current);
-						n = DisconnectDeployment(buffer, out tokenType);
+						n = ReadNumber(buffer, out tokenType);
 						return n;
 					}
 					case '\n':
@@ -851,9 +851,9 @@ namespace Mivoza.Pdf.NetStandard
 						// Any other byte starts a bare keyword, read with the name reader and then
 						// classified.
 						this.stream.Seek(-1, System.IO.SeekOrigin.Current);
-						n = CloneAssistant(buffer);
+						n = ReadName(buffer);
 
-						tokenType = FindEditor(buffer, n);
+						tokenType = GetKeywordType(buffer, n);
 						return n;
 					}
 				} // switch

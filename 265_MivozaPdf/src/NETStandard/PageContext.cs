@@ -1985,7 +1985,7 @@ namespace Mivoza.Pdf.NETStandard
                 return false;
             }
 
-            PdfCosDictionary trailer = this.objectParser.DeployDatabase(tokenBuffer, 0, 0);
+            PdfCosDictionary trailer = this.objectParser.ParseDictionary(tokenBuffer, 0, 0);
             if (trailer == null)
             {
                 return false;
@@ -2280,7 +2280,7 @@ namespace Mivoza.Pdf.NETStandard
                 }
 
                 long    saveObjPos    = objSteam.Seek(firstIX + objIndx[i], SeekOrigin.Begin);
-                PdfCosObject    compObj       = objParser.DisconnectDomain(this.buffer, objNums[i]);
+                PdfCosObject    compObj       = objParser.ParseDirectValue(this.buffer, objNums[i]);
                 if ((this.xrefEntries[objNums[i]].Type == 'o'))
                 {
                     if ((this.xrefEntries[objNums[i]].Offset == objectStream.RemoveTextFile))
@@ -2691,7 +2691,7 @@ namespace Mivoza.Pdf.NETStandard
                 else if (resulttoken == ContextHelper.generatorCount)
                 {
                     // Get trailer as dictionary.
-                    PdfCosDictionary dict = this.objectParser.DeployDatabase(this.buffer, 0, 0) ?? new PdfCosDictionary();
+                    PdfCosDictionary dict = this.objectParser.ParseDictionary(this.buffer, 0, 0) ?? new PdfCosDictionary();
 
                     if (dict[PdfNames.Encrypt] != null)
                     {
@@ -2763,7 +2763,7 @@ namespace Mivoza.Pdf.NETStandard
             // Found dictionary.
             if (result == ContextHelper.generatorCount)
             {
-                trailer = this.objectParser.DeployDatabase(this.buffer, 0, 0);
+                trailer = this.objectParser.ParseDictionary(this.buffer, 0, 0);
 
                 if (trailer == null)
                 {

@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.NetStandard
       {
         // Inline image bytes are raw data, so they are read past by hand; parsing them as
         // operators would produce bogus tokens.
-        PdfCosDictionary imageParameters = pathToken.CloneAssistant(workBuffer, 0L, 0);
+        PdfCosDictionary imageParameters = pathToken.ParseDictionary(workBuffer, 0L, 0);
         //skip content
         int c = pathToken.FindEditor.ReadByte();
 

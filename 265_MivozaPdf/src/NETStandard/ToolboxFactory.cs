@@ -356,7 +356,7 @@ namespace Mivoza.Pdf.NetStandard
 			while (!done)
 			{
 				DirectoryService tokenType = DirectoryService.firstFilter;
-				tokenLength = reader.QuoteVector.ClearQueue(buffer, out tokenType);
+				tokenLength = reader.QuoteVector.NextToken(buffer, out tokenType);
 				if (tokenLength < 0)
 				{
 					return;
@@ -436,7 +436,7 @@ namespace Mivoza.Pdf.NetStandard
 							}
 							cmapData[length++] = 62;
 						}
-						tokenLength = reader.QuoteVector.ClearQueue(buffer, out tokenType);
+						tokenLength = reader.QuoteVector.NextToken(buffer, out tokenType);
 						// Ending the stream inside an array stops parsing; the partial range is
 						// never applied.
 						if (tokenType == DirectoryService.captionInstance || tokenType == DirectoryService.firstFilter || tokenType == DirectoryService.idList)
