@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.NETStandard
             return result;
         }
 
-        public virtual string DeleteControl()
+        public virtual string GetLookupDescription()
         {
             string typeName = "Unknown lookup type";
             switch (nodeList)

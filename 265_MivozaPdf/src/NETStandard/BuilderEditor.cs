@@ -83,10 +83,10 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The DeleteControl
+        /// The GetLookupDescription
         /// </summary>
         /// <returns>The <see cref="string"/></returns>
-        public override string DeleteControl()
+        public override string GetLookupDescription()
         {
             return "Context lookup - format 3";
         }

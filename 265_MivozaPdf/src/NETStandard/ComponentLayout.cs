@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.NETStandard
 {
     internal abstract partial class ComponentLayout : Mivoza.Pdf.NetStandard.CblcIndexSubTable
     {
-        public virtual string DeleteControl() { throw new NotImplementedException(); }
+        public virtual string GetLookupDescription() { throw new NotImplementedException(); }
         internal virtual uint FreeImage(ushort captionHandle, ushort lastColor) { throw new NotImplementedException(); }
     }
 }

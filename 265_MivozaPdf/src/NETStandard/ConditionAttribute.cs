@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.NETStandard
             return namesHeader;
         }
 
-        public virtual string DeleteControl()
+        public virtual string GetLookupDescription()
         {
             return "Unknown lookup type";
         }

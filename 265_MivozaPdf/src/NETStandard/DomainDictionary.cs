@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.NETStandard
             return instance;
         }
 
-        public virtual string DeleteControl()
+        public virtual string GetLookupDescription()
         {
             return "Single adjustment lookup - format 2";
         }

@@ -142,10 +142,10 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The DeleteControl
+        /// The GetLookupDescription
         /// </summary>
         /// <returns>The <see cref="string"/></returns>
-        public virtual string DeleteControl()
+        public virtual string GetLookupDescription()
         {
             return "Mark-to-Mark attachment lookup - format 1";
         }

@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.NETStandard
             return instance;
         }
 
-        public virtual string DeleteControl()
+        public virtual string GetLookupDescription()
         {
             return "Pair adjustment lookup - format 1";
         }

@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.NETStandard
             return addressPosition;
         }
 
-        public virtual string DeleteControl()
+        public virtual string GetLookupDescription()
         {
             return "Alternate lookup";
         }

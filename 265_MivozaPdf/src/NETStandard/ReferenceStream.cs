@@ -160,10 +160,10 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The DeleteControl
+        /// The GetLookupDescription
         /// </summary>
         /// <returns>The <see cref="string"/></returns>
-        public virtual string DeleteControl()
+        public virtual string GetLookupDescription()
         {
             return "Mark-to-Ligature attachment lookup - format 1";
         }

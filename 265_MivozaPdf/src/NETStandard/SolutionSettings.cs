@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.NETStandard
             return null;
         }
         
-        public virtual string DeleteControl()
+        public virtual string GetLookupDescription()
         {
             return "Chaining context lookup";
         }

@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.NETStandard
             return lookup != null ? (ushort)lookup.DisableReference(glyph) : glyph;
         }
 
-        public override string DeleteControl()
+        public override string GetLookupDescription()
         {
             return "Chaining context lookup - format 3";
         }

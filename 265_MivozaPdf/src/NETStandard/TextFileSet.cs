@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Returns string identifying the type of this lookup.
         /// </summary>
         /// <returns>A string that identifies the type of this lookup.</returns>
-        public virtual string DeleteControl()
+        public virtual string GetLookupDescription()
         {
             return "Context lookup";
         }

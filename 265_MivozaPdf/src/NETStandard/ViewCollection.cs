@@ -143,10 +143,10 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The DeleteControl
+        /// The GetLookupDescription
         /// </summary>
         /// <returns>The <see cref="string"/></returns>
-        public virtual string DeleteControl()
+        public virtual string GetLookupDescription()
         {
             return "Mark-to-Base attachment lookup - format 1";
         }

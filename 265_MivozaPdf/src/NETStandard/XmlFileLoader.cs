@@ -135,7 +135,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Returns string identifying the type of this lookup.
         /// </summary>
         /// <returns>A string that identifies the type of this lookup.</returns>
-        public override string DeleteControl()
+        public override string GetLookupDescription()
         {
             return "Context lookup - format 3";
         }
