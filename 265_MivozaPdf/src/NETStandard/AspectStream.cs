@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// FeatureTag Four-byte identifier that "describes the features functionality."
 		/// </summary>
-		internal BookmarkSite RegisterDatabase {
+		internal BookmarkSite FeatureTag {
 			get {
 				return tag;
 			}
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Offset to a Feature Table, from the beginning of the FeatureList table.
 		/// </summary>
-		internal ushort RegisterIcon {
+		internal ushort FeatureOffset {
 			get {
 				return featureOffset;
 			}
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Feature table.
 		/// </summary>
-		internal StoreInvoker DisconnectCommand {
+		internal StoreInvoker Feature {
 			get {
 				return feature;
 			}

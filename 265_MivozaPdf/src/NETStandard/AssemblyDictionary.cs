@@ -100,13 +100,13 @@ namespace Mivoza.Pdf.NetStandard {
                         while (j < ligatures.Length) {
                             int matched = 0;
                             int position = i + 1;
-                            while (position < captionHandle.Length && matched < ligatures[j].DisposeProcess.Length) {
-                                if (captionHandle[position] != ligatures[j].DisposeProcess[matched])
+                            while (position < captionHandle.Length && matched < ligatures[j].ComponentGlyphIDs.Length) {
+                                if (captionHandle[position] != ligatures[j].ComponentGlyphIDs[matched])
                                     break;
                                 position++;
                                 matched++;
                             }
-                            if (matched == ligatures[j].DisposeProcess.Length) {
+                            if (matched == ligatures[j].ComponentGlyphIDs.Length) {
                                 render = true;
                                 // All matched glyphs are replaced by a single ligature glyph. For
                                 // example, three input glyphs produce one output glyph.

@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.NetStandard {
                         ushort lookupIndex = lockHeader[matched + 1];
                         if (sequenceIndex < glyphs.Length) {
                             ushort glyph = glyphs[sequenceIndex];
-                            SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.FindAssembly.ElementAtOrDefault((int)lookupIndex) as SelectionCollection;
+                            SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.Lookups.ElementAtOrDefault((int)lookupIndex) as SelectionCollection;
                             if (substitution != null)
                                 glyph = (ushort)substitution.QuotePlugin(glyph);
                             glyphs[sequenceIndex] = glyph;

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// LookupType Different enumerations for GSUB.
 		/// </summary>
-		internal ushort DetachDatabase {
+		internal ushort LookupType {
 			get {
 				return pathList;
 			}
@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// LookupFlag Lookup qualifiers.
 		/// </summary>
-		internal QueueAttribute ConnectRegistry {
+		internal QueueAttribute LookupFlag {
 			get {
 				return syncObjectCount;
 			}
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// SubTableCount Number of subtables for this lookup.
 		/// </summary>
-		internal ushort EditXmlFile {
+		internal ushort SubTableCount {
 			get {
 				return currentName;
 			}
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// SubTable[] Array of offsets to SubTables-from beginning of Lookup table.
 		/// </summary>
-		internal ushort[] JoinXmlFile {
+		internal ushort[] SubTableOffsets {
 			get {
 				return managerPosition;
 			}
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// MarkFilteringSet. Index (base 0) into GDEF mark glyph sets structure.  This field is only  present if 0x0010 bit is set in LookupFlag.
 		/// </summary>
-		internal ushort IncreaseActivator {
+		internal ushort MarkFilteringSet {
 			get {
 				return handlerCount;
 			}
@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.NetStandard {
 			lookup.managerPosition = new ushort[lookup.currentName];
 			ReadUInt16Array(stream, lookup.managerPosition, ref lookup.isValid);
 
-			if ((lookup.ConnectRegistry & QueueAttribute.line) == QueueAttribute.line) {
+			if ((lookup.LookupFlag & QueueAttribute.line) == QueueAttribute.line) {
 				lookup.handlerCount = AttachDeployment(stream, ref lookup.isValid);
 			}
 		}

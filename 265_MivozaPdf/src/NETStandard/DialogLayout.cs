@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// FeatureCount Number of FeatureRecords in this table.
 		/// </summary>
-		internal ushort JoinConfig {
+		internal ushort FeatureCount {
 			get {
 				return featureCount;
 			}

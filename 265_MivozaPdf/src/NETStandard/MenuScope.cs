@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.NetStandard {
                                     // Records past the end of the matched input are skipped.
                                     if (sequenceIndex >= sequence.Length)
                                         continue;
-                                    SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.FindAssembly.ElementAtOrDefault(lookupIndex) as SelectionCollection;
+                                    SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.Lookups.ElementAtOrDefault(lookupIndex) as SelectionCollection;
                                     if (substitution != null)
                                         sequence[sequenceIndex] = (ushort)substitution.QuotePlugin(sequence[sequenceIndex]);
                                 }

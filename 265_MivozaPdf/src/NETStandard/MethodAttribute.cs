@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// LookupCount Number of lookups in the list.
 		/// </summary>
-		internal ushort CopyServer {
+		internal ushort LookupCount {
 			get {
 				return lookupCount;
 			}
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Offsets to the lookup tables.
 		/// </summary>
-		internal ushort[] FindReference {
+		internal ushort[] LookupOffsets {
 			get {
 				return lookupOffsets;
 			}
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Multiple lookups.
 		/// </summary>
-		internal BitmapResolver[] FindAssembly {
+		internal BitmapResolver[] Lookups {
 			get {
 				return lookups;
 			}

@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.NetStandard {
                                             ushort glyph = sequence[sequenceIndex];
                                             // A lookup that is missing, or is not a
                                             // SelectionCollection, leaves the glyph unchanged.
-                                            SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.FindAssembly.ElementAtOrDefault(lookupIndex) as SelectionCollection;
+                                            SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.Lookups.ElementAtOrDefault(lookupIndex) as SelectionCollection;
                                             if (substitution != null)
                                                 glyph = (ushort)substitution.QuotePlugin(glyph);
                                             sequence[sequenceIndex] = glyph;

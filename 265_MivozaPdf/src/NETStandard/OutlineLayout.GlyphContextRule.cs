@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.NetStandard {
                                 if (sequenceIndex > rules[j].GenerateImage.Length)
                                     continue;
                                 ushort glyph = sequence[sequenceIndex];
-                                SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.FindAssembly.ElementAtOrDefault(lookupIndex) as SelectionCollection;
+                                SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.Lookups.ElementAtOrDefault(lookupIndex) as SelectionCollection;
                                 if (substitution != null)
                                     glyph = (ushort)substitution.QuotePlugin(glyph);
                                 sequence[sequenceIndex] = glyph;

@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.NetStandard
                                             continue;
                                         }
                                         var id = sequence [sequenceIndex];
-                                        var lookup = System.Linq.Enumerable.ElementAtOrDefault (RebuildDisk.GenerateNetwork.FindAssembly, lookupIndex) as SelectionCollection;
+                                        var lookup = System.Linq.Enumerable.ElementAtOrDefault (RebuildDisk.GenerateNetwork.Lookups, lookupIndex) as SelectionCollection;
                                         if (lookup != null) {
                                             id = (ushort)lookup.QuotePlugin (id);
                                         }

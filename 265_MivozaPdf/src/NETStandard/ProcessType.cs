@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// SubstFormat is 1 or 2.
 		/// </summary>
-		internal ushort GenerateActivator {
+		internal ushort SubstFormat {
 			get {
 				return format;
 			}
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Offset to coverage table, from beginning of substitution subtable.
 		/// </summary>
-		internal ushort JoinLine {
+		internal ushort CoverageOffset {
 			get {
 				return coverageOffset;
 			}
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Coverage table, may be null.
 		/// </summary>
-		internal EmulatorStack ProcessMenu {
+		internal EmulatorStack Coverage {
 			get {
 				return coverage;
 			}
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// deltaGlyphID Add to original GlyphID to get substitute GlyphID.
 		/// </summary>
-		internal short QuoteToolbox {
+		internal short DeltaGlyphID {
 			get {
 				return deltaGlyphId;
 			}
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Number of GlyphIDs in the Substitute array.
 		/// </summary>
-		internal ushort ExtractResource {
+		internal ushort GlyphCount {
 			get {
 				return glyphCount;
 			}
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Array of substitute GlyphIDs--ordered by Coverage Index.
 		/// </summary>
-		internal ushort[] DetachView {
+		internal ushort[] SubstituteGlyphIDs {
 			get {
 				return substitutes;
 			}

@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.NetStandard {
                                 // Records that point past the end of the input run are skipped.
                                 if (sequenceIndex < sequence.Length) {
                                     ushort glyph = sequence[sequenceIndex];
-                                    SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.FindAssembly.ElementAtOrDefault((int)lookupIndex) as SelectionCollection;
+                                    SelectionCollection substitution = (object)RebuildDisk.GenerateNetwork.Lookups.ElementAtOrDefault((int)lookupIndex) as SelectionCollection;
                                     if (substitution != null)
                                         glyph = (ushort)substitution.QuotePlugin(glyph);
                                     sequence[sequenceIndex] = glyph;

@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Substitution subtables.
 		/// </summary>
-		internal ComponentSite[] PublishWindow {
+		internal ComponentSite[] SubTables {
 			get {
 				return subtables;
 			}

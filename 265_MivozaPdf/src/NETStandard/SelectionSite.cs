@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// SubstFormat is 1.
 		/// </summary>
-		internal ushort GenerateActivator {
+		internal ushort SubstFormat {
 			get {
 				return format;
 			}
@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Offset to coverage table, from beginning of substitution subtable.
 		/// </summary>
-		internal ushort JoinLine {
+		internal ushort CoverageOffset {
 			get {
 				return coverageOffset;
 			}
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Coverage table, may be null.
 		/// </summary>
-		internal EmulatorStack ProcessMenu {
+		internal EmulatorStack Coverage {
 			get {
 				return coverage;
 			}

@@ -208,7 +208,7 @@ namespace Mivoza.Pdf.NetStandard
         {
             for (int i = 0; i < this.reasonDisposed.ToggleTextFile.Count; i++)
             {
-                if (this.reasonDisposed.ToggleTextFile[i].RegisterDatabase == lastColor)
+                if (this.reasonDisposed.ToggleTextFile[i].FeatureTag == lastColor)
                 {
                     captionHandle.Add(this.reasonDisposed.ToggleTextFile[i]);
                 }
@@ -220,11 +220,11 @@ namespace Mivoza.Pdf.NetStandard
             HashSet<int> indices = new HashSet<int>();
             for (int i = 0; i < this.reasonDisposed.ToggleTextFile.Count; i++)
             {
-                if (this.reasonDisposed.ToggleTextFile[i].RegisterDatabase == lastColor)
+                if (this.reasonDisposed.ToggleTextFile[i].FeatureTag == lastColor)
                 {
-                    for (int j = 0; j < this.reasonDisposed.ToggleTextFile[i].DisconnectCommand.ClearWindow.Length; j++)
+                    for (int j = 0; j < this.reasonDisposed.ToggleTextFile[i].Feature.LookupListIndices.Length; j++)
                     {
-                        indices.Add(this.reasonDisposed.ToggleTextFile[i].DisconnectCommand.ClearWindow[j]);
+                        indices.Add(this.reasonDisposed.ToggleTextFile[i].Feature.LookupListIndices[j]);
                     }
                 }
             }
@@ -244,12 +244,12 @@ namespace Mivoza.Pdf.NetStandard
                     continue;
                 }
 
-                if (index >= this.managerEnabled.FindAssembly.Length)
+                if (index >= this.managerEnabled.Lookups.Length)
                 {
                     continue;
                 }
 
-                result = (this.managerEnabled.FindAssembly[index] as SelectionCollection).QuotePlugin(result);
+                result = (this.managerEnabled.Lookups[index] as SelectionCollection).QuotePlugin(result);
             }
 
             return result;
@@ -266,12 +266,12 @@ namespace Mivoza.Pdf.NetStandard
                     continue;
                 }
 
-                if (index >= this.managerEnabled.FindAssembly.Length)
+                if (index >= this.managerEnabled.Lookups.Length)
                 {
                     continue;
                 }
 
-                result = (this.managerEnabled.FindAssembly[index] as SelectionCollection).QuotePlugin(result);
+                result = (this.managerEnabled.Lookups[index] as SelectionCollection).QuotePlugin(result);
             }
 
             return result;
@@ -288,12 +288,12 @@ namespace Mivoza.Pdf.NetStandard
                     continue;
                 }
 
-                if (index >= this.managerEnabled.FindAssembly.Length)
+                if (index >= this.managerEnabled.Lookups.Length)
                 {
                     continue;
                 }
 
-                result = (this.managerEnabled.FindAssembly[index] as SelectionCollection).QuotePlugin(result);
+                result = (this.managerEnabled.Lookups[index] as SelectionCollection).QuotePlugin(result);
             }
 
             return result;
@@ -310,12 +310,12 @@ namespace Mivoza.Pdf.NetStandard
                     continue;
                 }
 
-                if (index >= this.managerEnabled.FindAssembly.Length)
+                if (index >= this.managerEnabled.Lookups.Length)
                 {
                     continue;
                 }
 
-                result = (this.managerEnabled.FindAssembly[index] as SelectionCollection).QuotePlugin(result);
+                result = (this.managerEnabled.Lookups[index] as SelectionCollection).QuotePlugin(result);
             }
 
             return result;
@@ -332,12 +332,12 @@ namespace Mivoza.Pdf.NetStandard
                     continue;
                 }
 
-                if (index >= this.managerEnabled.FindAssembly.Length)
+                if (index >= this.managerEnabled.Lookups.Length)
                 {
                     continue;
                 }
 
-                result = (this.managerEnabled.FindAssembly[index] as SelectionCollection).QuotePlugin(result);
+                result = (this.managerEnabled.Lookups[index] as SelectionCollection).QuotePlugin(result);
             }
 
             return result;
@@ -354,12 +354,12 @@ namespace Mivoza.Pdf.NetStandard
                     continue;
                 }
 
-                if (index >= this.managerEnabled.FindAssembly.Length)
+                if (index >= this.managerEnabled.Lookups.Length)
                 {
                     continue;
                 }
 
-                result = (this.managerEnabled.FindAssembly[index] as SelectionCollection).QuotePlugin(result);
+                result = (this.managerEnabled.Lookups[index] as SelectionCollection).QuotePlugin(result);
             }
 
             return result;
@@ -376,12 +376,12 @@ namespace Mivoza.Pdf.NetStandard
                     continue;
                 }
 
-                if (index >= this.managerEnabled.FindAssembly.Length)
+                if (index >= this.managerEnabled.Lookups.Length)
                 {
                     continue;
                 }
 
-                result = (this.managerEnabled.FindAssembly[index] as SelectionCollection).SearchConnection(result);
+                result = (this.managerEnabled.Lookups[index] as SelectionCollection).SearchConnection(result);
             }
 
             return result;
@@ -398,12 +398,12 @@ namespace Mivoza.Pdf.NetStandard
                     continue;
                 }
 
-                if (index >= this.managerEnabled.FindAssembly.Length)
+                if (index >= this.managerEnabled.Lookups.Length)
                 {
                     continue;
                 }
 
-                result = (this.managerEnabled.FindAssembly[index] as SelectionCollection).SearchConnection(result);
+                result = (this.managerEnabled.Lookups[index] as SelectionCollection).SearchConnection(result);
             }
 
             return result;

@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// FeatureParams Offset from beginning of Feature table to FeatureParams, which is used by some Tag features.  Null if not defined. Not used.
 		/// </summary>
-		internal ushort ReplaceBookmark {
+		internal ushort FeatureParams {
 			get {
 				return featureParams;
 			}
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// LookupListIndex Array of indices into the LookupList-zero-based. 
 		/// </summary>
-		internal ushort[] ClearWindow {
+		internal ushort[] LookupListIndices {
 			get {
 				return lookupIndices;
 			}

@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Component glyph IDs, starting with the second component.
 		/// </summary>
-		internal ushort[] DisposeProcess {
+		internal ushort[] ComponentGlyphIDs {
 			get {
 				return components;
 			}
