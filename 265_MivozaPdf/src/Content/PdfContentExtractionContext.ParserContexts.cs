@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Content
             get
             {
                 if (textContext == null) textContext = new DiskDesigner(null);
-                textContext.CleanDrive = TextExtractionOptions;
+                textContext.TextExtractionOptions = TextExtractionOptions;
                 return textContext;
             }
         }

@@ -126,9 +126,9 @@ namespace Mivoza.Pdf.Content
                 // extractions.
                 ActivityProvider hash = new ActivityProvider(extent as PdfContentStreamContainer, -1);
 
-                context.ExtractProcess.NavigateWindow = extent.ContentStreamContainer;
+                context.ExtractProcess.Resources = extent.ContentStreamContainer;
                 context.ExtractProcess.SortAspect = activeEncodings;
-                context.ExtractProcess.ResolveOptions = includeImageData;
+                context.ExtractProcess.KeepImageData = includeImageData;
                 context.ExtractProcess.ConnectProcess = keepGraphicContainers;
 
                 hash.Context = context.ExtractProcess;
@@ -352,18 +352,18 @@ namespace Mivoza.Pdf.Content
             {
                 // Visible-area bounds are mapped into content-space coordinates before parsing, so
                 // the parser can filter glyphs in the same space it works in.
-                if (context.BatchBuildIcon.CleanDrive != null)
+                if (context.BatchBuildIcon.TextExtractionOptions != null)
                 {
-                    if (context.BatchBuildIcon.CleanDrive.VisualExtractionBounds != null)
+                    if (context.BatchBuildIcon.TextExtractionOptions.VisualExtractionBounds != null)
                     {
-                        context.BatchBuildIcon.CleanDrive.ExtractProcess = ViewTable.ToStandardRectangle(context.BatchBuildIcon.CleanDrive.VisualExtractionBounds, this.extent);
+                        context.BatchBuildIcon.TextExtractionOptions.ExtractProcess = ViewTable.ToStandardRectangle(context.BatchBuildIcon.TextExtractionOptions.VisualExtractionBounds, this.extent);
                     }
                 }
 
                 T executor = new T();
                 ((FormQueue)(object)executor).SearchTextFile(this.extent);
 
-                context.BatchBuildIcon.NavigateWindow = extent.ContentStreamContainer;
+                context.BatchBuildIcon.Resources = extent.ContentStreamContainer;
                 context.BatchBuildIcon.SortAspect = activeEncodings;
 
                 ((PdfContentParser)(object)executor).Context = context.BatchBuildIcon;
@@ -390,9 +390,9 @@ namespace Mivoza.Pdf.Content
 
                 ((PdfContentParser)(object)executor).ParseContent(blockStream, true, true);
 
-                if (context.BatchBuildIcon.CleanDrive != null)
+                if (context.BatchBuildIcon.TextExtractionOptions != null)
                 {
-                    if (context.BatchBuildIcon.CleanDrive.VisualExtractionBounds != null)
+                    if (context.BatchBuildIcon.TextExtractionOptions.VisualExtractionBounds != null)
                     {
                         // Fragments left with no glyphs after bounds filtering are dropped,
                         // walking backwards so removal keeps the indexes valid.

@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.NETStandard
             {
                 // Assumes the context is a DiskDesigner; a null resources dictionary is passed
                 // straight to the lookup.
-                PdfCosDictionary resources = (context as DiskDesigner).NavigateWindow;
+                PdfCosDictionary resources = (context as DiskDesigner).Resources;
                 PdfCosName xObjectName = objectOperands[0] as PdfCosName;
 
                 PdfCosStream xObject = PdfContentStreamContainer.UncheckDockingPane(resources, PdfNames.XObject, xObjectName) as PdfCosStream;
@@ -283,9 +283,9 @@ namespace Mivoza.Pdf.NETStandard
 
                     pdfTextFragment.Glyphs = new PdfTextGlyphCollection(list);
                     
-                    if(resources.DisposeAddin.ContainsKey(state.FontDictionary))
+                    if(resources.FontMetricsCache.ContainsKey(state.FontDictionary))
                     {
-                        PdfFontMetrics fontMetrics = resources.DisposeAddin[state.FontDictionary];
+                        PdfFontMetrics fontMetrics = resources.FontMetricsCache[state.FontDictionary];
 
                         ChangeStub(pdfTextFragment, state, fontMetrics, null);
 

@@ -152,7 +152,7 @@ else if (op == PdfContentStreamOperatorType.SetGraphicsState)
 {
 PdfCosName stateName = objectOperands[0] as PdfCosName;
 state.ActiveFontName = stateName.Value;
-PdfCosDictionary extGState = PdfContentStreamContainer.UncheckDockingPane((this.context as ConfigType).NavigateWindow, PdfNames.ExtGState, stateName) as PdfCosDictionary;
+PdfCosDictionary extGState = PdfContentStreamContainer.UncheckDockingPane((this.context as ConfigType).Resources, PdfNames.ExtGState, stateName) as PdfCosDictionary;
 if (extGState != null)
 {
 state.FillAlpha = extGState.GetKeyValueAsNumber(PdfNames.ca, state.FillAlpha);
@@ -272,7 +272,7 @@ return;
 else if (op == PdfContentStreamOperatorType.DisplayXObject)
 {
 PdfCosName xObjectName = objectOperands[0] as PdfCosName;
-PdfCosStream xObject = PdfContentStreamContainer.UncheckDockingPane(options.NavigateWindow, PdfNames.XObject, xObjectName) as PdfCosStream;
+PdfCosStream xObject = PdfContentStreamContainer.UncheckDockingPane(options.Resources, PdfNames.XObject, xObjectName) as PdfCosStream;
 if (xObject != null)
 {
 string subtype = xObject.DeployRegistry("/Subtype","");
@@ -280,7 +280,7 @@ if (subtype == "/Image")
 {
 // When ResolveOptions is off, the image data is not decoded. Only the placement and dictionary
 // values below are filled in.
-PdfVisualImage image = options.ResolveOptions? Mivoza.Pdf.Imaging.PdfImageDecoder.Decode(xObject, false, true, false, null) : new PdfVisualImage();
+PdfVisualImage image = options.KeepImageData? Mivoza.Pdf.Imaging.PdfImageDecoder.Decode(xObject, false, true, false, null) : new PdfVisualImage();
 image.ImageID = xObjectName.Value;
 // The image occupies the unit square in user space, so transforming these four corners by the CTM
 // gives its placement on the page.
@@ -342,9 +342,9 @@ formParser.markedContentDepth = this.markedContentId != -1 ? 1 : 0;
 // The form's resources temporarily become the lookup dictionary, with a /Parent link to the
 // caller's resources. Both are restored after parsing, so later names resolve against the page
 // again.
-xObject[PdfNames.Parent] = options.NavigateWindow;
-PdfCosDictionary previousResources = options.NavigateWindow;
-options.NavigateWindow = xObject;
+xObject[PdfNames.Parent] = options.Resources;
+PdfCosDictionary previousResources = options.Resources;
+options.Resources = xObject;
 formParser.Context = options;
 this.formStack.Add(xObject);
 try
@@ -358,7 +358,7 @@ finally
 this.formStack.RemoveAt(this.formStack.Count - 1);
 }
 xObject[PdfNames.Parent] = null;
-options.NavigateWindow = previousResources;
+options.Resources = previousResources;
 // With ConnectProcess set, the form's children are wrapped in one form object. Otherwise they are
 // added flat to this list and keep the transforms and states they received inside the form.
 if (options.ConnectProcess)
@@ -452,7 +452,7 @@ if (image.DisplayHeight != 0)
 {
 image.DpiY = image.Height * 72 / image.DisplayHeight;
 }
-PdfVisualImage decodedImage = this.HandleInlineImage(new PdfContentStreamContainer(options.NavigateWindow as PdfCosDictionaryContainer), imageDictionary, options.ResolveOptions, null);
+PdfVisualImage decodedImage = this.HandleInlineImage(new PdfContentStreamContainer(options.Resources as PdfCosDictionaryContainer), imageDictionary, options.KeepImageData, null);
 if (decodedImage != null)
 {
 image.ImageStream = decodedImage.ImageStream;
@@ -473,12 +473,12 @@ return;
 }
 else if (op == PdfContentStreamOperatorType.SetStrokeColorSpace)
 {
-this.HandleSetStrokeColorSpace(state, options.NavigateWindow, objectOperands[0] as PdfCosName);
+this.HandleSetStrokeColorSpace(state, options.Resources, objectOperands[0] as PdfCosName);
 return;
 }
 else if (op == PdfContentStreamOperatorType.SetFillColorSpace)
 {
-this.HandleSetFillColorSpace(state, options.NavigateWindow, objectOperands[0] as PdfCosName);
+this.HandleSetFillColorSpace(state, options.Resources, objectOperands[0] as PdfCosName);
 return;
 }
 else if (op == PdfContentStreamOperatorType.SetStrokeColor)
@@ -558,7 +558,7 @@ else if (op == PdfContentStreamOperatorType.SetShading)
 if (objectOperands.Count > 0)
 {
 PdfCosName shadingName = objectOperands[0] as PdfCosName;
-PdfCosDictionaryContainer shadingContainer = PdfContentStreamContainer.UncheckDockingPane(options.NavigateWindow, PdfNames.Shading, shadingName) as PdfCosDictionaryContainer;
+PdfCosDictionaryContainer shadingContainer = PdfContentStreamContainer.UncheckDockingPane(options.Resources, PdfNames.Shading, shadingName) as PdfCosDictionaryContainer;
 if (shadingContainer != null)
 {
 PdfShading shading = PdfShading.FromDictionary(shadingContainer);

@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Walks every page of the page tree and points duplicate fonts at the first equal one
         /// found.
         /// </summary>
-        internal static void GenerateContext(DomainFactory fixedDocumentBase)
+        internal static void MergeDuplicateFonts(DomainFactory fixedDocumentBase)
         {
 
             Dictionary<string, PdfCosDictionary> fontDictionary = new Dictionary<string, PdfCosDictionary>();
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal static void GenerateContext(PdfFixedDocument fixedDocument)
+        internal static void MergeDuplicateFonts(PdfFixedDocument fixedDocument)
         {
 
             Dictionary<string, PdfCosDictionary> fontDictionary = new Dictionary<string, PdfCosDictionary>();

@@ -341,7 +341,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// Counts occurrences of character. Null text gives 0.
         /// </summary>
-        internal static int DisconnectDeployment(string text, char character)
+        internal static int CountChar(string text, char character)
         {
             int result = 0;
 

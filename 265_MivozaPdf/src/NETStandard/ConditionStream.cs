@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Parses the BMP header and fills blockStream with unpadded rows ordered top to bottom.
 		/// The stream must be seekable because rows are read by absolute offset.
 		/// </summary>
-		internal void DisconnectDeployment(Stream stream){
+		internal void ReadBmp(Stream stream){
 			
 			BinaryReader binaryReader = new BinaryReader(stream);
             
@@ -294,7 +294,7 @@ namespace Mivoza.Pdf.NetStandard
                     break;
                 case 32:
                     {
-                        // Created only for 32 bpp; CloneAssistant adds an SMask only when this is
+                        // Created only for 32 bpp; BuildImageXObject adds an SMask only when this is
                         // non-null.
                         this.descReader = new PdfBlockStream();
 
@@ -339,10 +339,10 @@ namespace Mivoza.Pdf.NetStandard
 		}
 		
 		/// <summary>
-		/// Builds the PDF image XObject from the data read by DisconnectDeployment, so it must be
+		/// Builds the PDF image XObject from the data read by ReadBmp, so it must be
 		/// called after that method. Other bpp values get no ColorSpace entry.
 		/// </summary>
-		internal PdfCosStream CloneAssistant(){
+		internal PdfCosStream BuildImageXObject(){
 			
 			PdfCosStream stream = new PdfCosStream();
 
@@ -453,7 +453,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Returns true only when the first two bytes match the bitmap signature "BM". The stream
 		/// advances by up to 8 bytes, and a short read is compared against zero bytes.
 		/// </summary>
-		internal static bool IncreaseQueue(Stream stream){
+		internal static bool IsBmp(Stream stream){
 
             byte[] pngHeader = new byte[8];
 

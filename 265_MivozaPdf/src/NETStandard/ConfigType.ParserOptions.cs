@@ -7,11 +7,11 @@ namespace Mivoza.Pdf.NetStandard
     partial class ConfigType
     {
         /// <summary>The resources the names are resolved in.</summary>
-        internal PdfCosDictionary NavigateWindow { get => AttachXmlFile; set => AttachXmlFile = value; }
+        internal PdfCosDictionary Resources { get => AttachXmlFile; set => AttachXmlFile = value; }
         /// <summary>Extra encodings supplied by the caller.</summary>
         internal PdfEncodingCollection SortAspect { get => QuoteOutline; set => QuoteOutline = value; }
         /// <summary>Whether image data is kept on image objects.</summary>
-        internal bool ResolveOptions { get => AttachContext; set => AttachContext = value; }
+        internal bool KeepImageData { get => AttachContext; set => AttachContext = value; }
         /// <summary>Whether objects inside graphic containers are kept.</summary>
         internal bool ConnectProcess { get => TestContext; set => TestContext = value; }
 
@@ -22,10 +22,10 @@ namespace Mivoza.Pdf.NetStandard
         {
             get
             {
-                if (textContext == null) textContext = new Mivoza.Pdf.NETStandard.DiskDesigner(NavigateWindow);
-                textContext.NavigateWindow = NavigateWindow;
+                if (textContext == null) textContext = new Mivoza.Pdf.NETStandard.DiskDesigner(Resources);
+                textContext.Resources = Resources;
                 textContext.SortAspect = SortAspect;
-                textContext.CleanDrive = DisableEmulator;
+                textContext.TextExtractionOptions = DisableEmulator;
                 return textContext;
             }
         }

@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets the base glyph records.
         /// </summary>
-        internal Dictionary<ushort, RegistryDictionary> AllocateEmulator
+        internal Dictionary<ushort, RegistryDictionary> BaseGlyphRecords
         {
             get
             {
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets the layer records.
         /// </summary>
-        internal Disk[] ResolveIcon
+        internal Disk[] LayerRecords
         {
             get
             {

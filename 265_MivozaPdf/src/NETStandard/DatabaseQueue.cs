@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Identifies and merges duplicate graphics state (gs) resources.
 		/// </summary>
-		internal static void GenerateContext(DomainFactory captionHandle)
+		internal static void MergeDuplicateExtGStates(DomainFactory captionHandle)
 		{	
 			// First copy of each distinct graphics state, shared across all pages and forms.
 			Dictionary<string, PdfCosObject> lastColor = new Dictionary<string, PdfCosObject>();	
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Identifies and merges duplicate graphics state (gs) resources.
 		/// </summary>
-		internal static void GenerateContext(PdfFixedDocument captionHandle)
+		internal static void MergeDuplicateExtGStates(PdfFixedDocument captionHandle)
 		{
 			Dictionary<string, PdfCosObject> lastColor = new Dictionary<string, PdfCosObject>();
 

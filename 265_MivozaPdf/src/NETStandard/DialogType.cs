@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets list of formated text blocks.
         /// </summary>
-        internal List<PdfFormattedTextBlock> BuildStream
+        internal List<PdfFormattedTextBlock> TextBlocks
         {
             get
             {

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// <param name="resources">PDF resources collection.</param>
 		internal DiskDesigner(PdfCosDictionary resources)
 		{
-			// The resources may be swapped through NavigateWindow while processing, and colour
+			// The resources may be swapped through Resources while processing, and colour
 			// space names are then looked up in the new set.
 			previousValues = resources;
 			// Keys are the font dictionaries themselves, so a font is loaded once per context and
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// <summary>
 		/// Gets or sets the resources collection.
 		/// </summary>
-		internal PdfCosDictionary NavigateWindow
+		internal PdfCosDictionary Resources
 		{
 			get
 			{
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// <summary>
 		/// Gets the font cache map that represents the cache of loaded font metrics.
 		/// </summary>
-		internal Dictionary<PdfCosDictionary, PdfFontMetrics> DisposeAddin
+		internal Dictionary<PdfCosDictionary, PdfFontMetrics> FontMetricsCache
 		{
 			get
 			{
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// <summary>
 		/// Gets of sets the text extracting options.
 		/// </summary>
-		internal PdfTextExtractionOptions CleanDrive
+		internal PdfTextExtractionOptions TextExtractionOptions
 		{
 			get
 			{

@@ -1034,7 +1034,7 @@ namespace Mivoza.Pdf.NetStandard
                 if (copyPages)
                 {
                     long originalObjectNumber = (page as PdfCosDictionaryContainer).OriginalObjectNumber;
-                    page = MethodScope.GenerateContext(page);
+                    page = MethodScope.CopyPageForEditing(page);
                     (page as PdfCosDictionaryContainer).OriginalObjectNumber = originalObjectNumber;
 
                     ResolveReferences(page, true, true);

@@ -160,12 +160,12 @@ namespace Mivoza.Pdf.NETStandard
 		}
 		else if (op == PdfContentStreamOperatorType.BeginImage)
 		{
-			PdfVisualImage pdfVisualImage = this.HandleInlineImage(new PdfContentStreamContainer(diskDesigner.NavigateWindow as PdfCosDictionaryContainer), null, false, null);
+			PdfVisualImage pdfVisualImage = this.HandleInlineImage(new PdfContentStreamContainer(diskDesigner.Resources as PdfCosDictionaryContainer), null, false, null);
 		}
 		else if (op == PdfContentStreamOperatorType.DisplayXObject)
 		{
 			diskDesigner = (base.context as DiskDesigner);
-			PdfCosDictionary navigateWindow = diskDesigner.NavigateWindow;
+			PdfCosDictionary navigateWindow = diskDesigner.Resources;
 			PdfCosName pdfCosName = objectOperands[0] as PdfCosName;
 			PdfCosObject pdfCosObject = PdfContentStreamContainer.UncheckDockingPane(navigateWindow, PdfNames.XObject, pdfCosName);
 			PdfCosStream pdfCosStream = pdfCosObject as PdfCosStream;
@@ -192,11 +192,11 @@ namespace Mivoza.Pdf.NETStandard
 					// detected. Both are restored afterwards; an exception in ParseContent would
 					// leave them changed.
 					pdfCosStream[PdfNames.Parent] = navigateWindow;
-					diskDesigner.NavigateWindow = pdfCosStream;
+					diskDesigner.Resources = pdfCosStream;
 					templateService.Context = diskDesigner;
 					templateService.ParseContent(pdfCosStream.DecodedStream, true, true);
 					pdfCosStream[PdfNames.Parent] = null;
-					diskDesigner.NavigateWindow = navigateWindow;
+					diskDesigner.Resources = navigateWindow;
 					for (int i = 0; i < templateService.ToggleCommand.Count; i++)
 					{
 						this.urlMap.Add(templateService.ToggleCommand[i]);
@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.NETStandard
 			pdfGraphicsState.FontSize = doubleOperands[1];
 			PdfCosName pdfCosName2 = objectOperands[0] as PdfCosName;
 			pdfGraphicsState.FontDictionaryID = ((pdfCosName2 != null) ? pdfCosName2.Value : "");
-			pdfGraphicsState.FontDictionary = (PdfContentStreamContainer.UncheckDockingPane(diskDesigner.NavigateWindow, PdfNames.Font, pdfCosName2) as PdfCosDictionary);
+			pdfGraphicsState.FontDictionary = (PdfContentStreamContainer.UncheckDockingPane(diskDesigner.Resources, PdfNames.Font, pdfCosName2) as PdfCosDictionary);
 			if (pdfGraphicsState.FontDictionary == null)
 			{
 				pdfGraphicsState.FontDictionary = new PdfCosDictionaryContainer();
@@ -225,12 +225,12 @@ namespace Mivoza.Pdf.NETStandard
 			{
 				diskDesigner.UncheckTreeNode[pdfGraphicsState.FontDictionary] = new StoreEditor(pdfGraphicsState.FontDictionary, diskDesigner.SortAspect);
 			}
-			if (!diskDesigner.DisposeAddin.ContainsKey(pdfGraphicsState.FontDictionary))
+			if (!diskDesigner.FontMetricsCache.ContainsKey(pdfGraphicsState.FontDictionary))
 			{
 				PdfFontMetrics pdfFontMetrics = PdfFontMetrics.OrderTemplate(pdfGraphicsState.FontDictionary, diskDesigner.UncheckTreeNode[pdfGraphicsState.FontDictionary].SortCommand);
 				if (pdfFontMetrics != null)
 				{
-					diskDesigner.DisposeAddin[pdfGraphicsState.FontDictionary] = pdfFontMetrics;
+					diskDesigner.FontMetricsCache[pdfGraphicsState.FontDictionary] = pdfFontMetrics;
 				}
 			}
 		}
@@ -306,10 +306,10 @@ namespace Mivoza.Pdf.NETStandard
 					pdfTextFragment.MarkedContentIdentifier = this.markedContentId;
 					this.urlMap.Add(pdfTextFragment);
 					this.ExtractIcon(pdfTextFragment, pdfGraphicsState);
-					if (diskDesigner.DisposeAddin.ContainsKey(pdfGraphicsState.FontDictionary))
+					if (diskDesigner.FontMetricsCache.ContainsKey(pdfGraphicsState.FontDictionary))
 					{
-						PdfFontMetrics pdfFontMetrics2 = diskDesigner.DisposeAddin[pdfGraphicsState.FontDictionary];
-						this.ChangeStub(pdfTextFragment, pdfGraphicsState, pdfFontMetrics2, diskDesigner.CleanDrive);
+						PdfFontMetrics pdfFontMetrics2 = diskDesigner.FontMetricsCache[pdfGraphicsState.FontDictionary];
+						this.ChangeStub(pdfTextFragment, pdfGraphicsState, pdfFontMetrics2, diskDesigner.TextExtractionOptions);
 					}
 					// Only the adjustment after the last string is applied here as a move; earlier
 					// adjustments are already baked into each glyph's position. Example: a
@@ -348,10 +348,10 @@ namespace Mivoza.Pdf.NETStandard
 				pdfTextFragment.MarkedContentIdentifier = contentId;
 				this.urlMap.Add(pdfTextFragment);
 				this.ExtractIcon(pdfTextFragment, state);
-				if (designer.DisposeAddin.ContainsKey(state.FontDictionary))
+				if (designer.FontMetricsCache.ContainsKey(state.FontDictionary))
 				{
-					PdfFontMetrics pdfFontMetrics = designer.DisposeAddin[state.FontDictionary];
-					this.ChangeStub(pdfTextFragment, state, pdfFontMetrics, designer.CleanDrive);
+					PdfFontMetrics pdfFontMetrics = designer.FontMetricsCache[state.FontDictionary];
+					this.ChangeStub(pdfTextFragment, state, pdfFontMetrics, designer.TextExtractionOptions);
 				}
 			}
 		}

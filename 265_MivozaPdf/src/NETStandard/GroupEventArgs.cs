@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.NetStandard
             if (this.imageDictionary != null)
             {
                 this.imageDictionary.EnableReference("/ColorSpace", "");
-                isCmyk = GenerateAction(this.imageDictionary);
+                isCmyk = IsCmyk(this.imageDictionary);
                 // A missing Height yields -1, which is passed on unchanged to the decoder.
                 height = this.imageDictionary.AddQueue(PdfNames.Height, -1);
             }
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.NetStandard
         /// CMYK means the name /DeviceCMYK or /CMYK, or an /ICCBased array whose profile stream has
         /// N equal to 4; anything else counts as not CMYK.
         /// </summary>
-        private bool GenerateAction(PdfCosDictionary imageDictionary)
+        private bool IsCmyk(PdfCosDictionary imageDictionary)
         {
             bool cmyk = false;
             PdfCosName colorSpaceName = (imageDictionary[PdfNames.ColorSpace] as PdfCosName);

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.NetStandard
     /// Returns a copy of the page whose Annots and Contents arrays are new, so editing them leaves
     /// the original dictionary untouched.
     /// </summary>
-    internal static PdfCosDictionary GenerateContext(PdfCosDictionary captionHandle)
+    internal static PdfCosDictionary CopyPageForEditing(PdfCosDictionary captionHandle)
     {
       captionHandle = BuildDrive(captionHandle);
       ListStore(captionHandle);

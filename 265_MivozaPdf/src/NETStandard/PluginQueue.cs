@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Decodes as UTF-8; invalid byte sequences become replacement characters instead of
         /// throwing.
         /// </summary>
-        internal static char[] BuildDrive(byte[] data)
+        internal static char[] DecodeUtf8(byte[] data)
         {
             return Encoding.UTF8.GetChars(data);
         }
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Shifts right but fills with zeros for negative values, like an unsigned shift, as long
         /// as shift is from 1 to 31.
         /// </summary>
-        internal static int ListStore(int value, int shift)
+        internal static int UnsignedShiftRight(int value, int shift)
         {
             if (value >= 0)
             {
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.NetStandard
             return (value >> shift) + (2 << ~shift);
         }
 
-        internal static long ListStore(long value, int shift)
+        internal static long UnsignedShiftRight(long value, int shift)
         {
             if (value >= 0L)
             {

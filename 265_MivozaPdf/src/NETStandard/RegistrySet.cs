@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Document file name or file system path.
 		/// </summary>
-		internal string FindEditor {
+		internal string FileName {
 			get {
 				return fileName;
 			}
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Form fields collection.
 		/// </summary>
-		public Resource QuoteVector {
+		public Resource Fields {
 			get {
 				return fields;
 			}
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Gets document target url.
 		/// </summary>
-		internal string GenerateAction {
+		internal string TargetUrl {
 			get {
 				return targetFile;
 			}
@@ -67,9 +67,9 @@ namespace Mivoza.Pdf.NetStandard {
 		/// </summary>
 		/// <param name="fileName">FDF file name or file system path.</param>
 		/// <returns>Instance of the FDF document.</returns>
-		public static RegistrySet DisconnectDeployment(string fileName) {
+		public static RegistrySet Open(string fileName) {
 			FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-			return CloneAssistant(fileName, fileStream);
+			return Open(fileName, fileStream);
 		}
 
 		/// <summary>
@@ -77,8 +77,8 @@ namespace Mivoza.Pdf.NetStandard {
 		/// </summary>
 		/// <param name="stream">FDF document stream.</param>
 		/// <returns>Instance of the FDF document.</returns>
-		internal static RegistrySet CloneAssistant(Stream stream) {
-			return CloneAssistant("", stream);
+		internal static RegistrySet Open(Stream stream) {
+			return Open("", stream);
 		}
 
 		/// <summary>
@@ -87,9 +87,9 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <param name="fileName">FDF file name or file system path.</param>
 		/// <param name="stream">FDF document stream.</param>
 		/// <returns>Instance of the FDF document.</returns>
-		internal static RegistrySet CloneAssistant(string fileName, Stream stream) {
+		internal static RegistrySet Open(string fileName, Stream stream) {
 			RegistrySet document = new RegistrySet();
-			document.FindEditor = fileName;
+			document.FileName = fileName;
 			try {
 				document.Load(stream);
 			} catch {
@@ -123,7 +123,7 @@ namespace Mivoza.Pdf.NetStandard {
 			if (fdf != null) {
 				PdfCosArray fieldArray = fdf[PdfNames.Fields] as PdfCosArray;
 				if (fieldArray != null) {
-					ClearQueue(fieldArray, "", fields);
+					CollectFields(fieldArray, "", fields);
 				}
 				targetFile = fdf.EnableReference("/F", "");
 			}
@@ -139,7 +139,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <param name="fieldArray">Array of field dictionaries.</param>
 		/// <param name="parentName">Full name of the parent field.</param>
 		/// <param name="result">Collection that receives the fields.</param>
-		internal void ClearQueue(PdfCosArray fieldArray, string parentName, Resource result) {
+		internal void CollectFields(PdfCosArray fieldArray, string parentName, Resource result) {
 			for (int i = 0; i < fieldArray.Length; i++) {
 				PdfCosDictionary fieldDict = fieldArray[i] as PdfCosDictionary;
 				string fullName = fieldDict.EnableReference("/T", "");
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.NetStandard {
 				PdfCosArray kids = fieldDict[PdfNames.Kids] as PdfCosArray;
 				// Process kids first.
 				if (kids != null && kids.Length != 0) {
-					ClearQueue(kids, fullName, result);
+					CollectFields(kids, fullName, result);
 				} else {
 					// Now create field entry.
 					ProjectSerializer field = new ProjectSerializer();

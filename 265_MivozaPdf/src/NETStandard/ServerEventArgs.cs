@@ -21,11 +21,11 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>Returns initialized instance of  TrueTypeMDL.</summary>
         /// <param name="stream">Font stream to parse.</param>
         /// <returns>TrueTypeMDL.</returns>
-        internal DriveHelper BuildDrive(Stream stream)
+        internal DriveHelper LoadMetrics(Stream stream)
         {
             TreeNodeInfo reader = new TreeNodeInfo(stream);
             PcitureLayout header = this.ListStore(reader);
-            StubLayout os2Table = this.FindEditor(reader, (long)header.currentUrl);
+            StubLayout os2Table = this.ReadExtendedMetrics(reader, (long)header.currentUrl);
             string fontName = this.QuoteVector(reader, (long)header.nextMessage);
 
             if (fontName == string.Empty)
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.NetStandard
                 fontName = this.captionHandle.Substring(startIdx, dotIdx - startIdx);
             }
 
-            int[] postTableWidths = this.GenerateAction(reader, (long)header.lineToken, header.addressList, header.nodeMap);
+            int[] postTableWidths = this.ReadCharWidths(reader, (long)header.lineToken, header.addressList, header.nodeMap);
 
             DriveHelper mdl = new DriveHelper();
             mdl.FontName = fontName;
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.NetStandard
         /// </summary>
         /// <param name="reader">Reader to use.</param>
         /// <param name="position">Position of the extended metrics.</param>
-        private StubLayout FindEditor(GroupContext reader, long position)
+        private StubLayout ReadExtendedMetrics(GroupContext reader, long position)
         {
             long a = reader.BaseStream.Seek(position, SeekOrigin.Begin);
 
@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <param name="minGlyphCode">First character code.</param>
         /// <param name="maxGlyphCode">Last character code.</param>
         /// <returns>Character widths.</returns>
-        private int[] GenerateAction(GroupContext reader, long position, int minGlyphCode, int maxGlyphCode)
+        private int[] ReadCharWidths(GroupContext reader, long position, int minGlyphCode, int maxGlyphCode)
         {
             int[] widths = new int[maxGlyphCode - minGlyphCode + 1];
 

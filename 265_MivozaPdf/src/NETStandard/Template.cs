@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// Current optional-content group, or null when the stack is empty.
         /// </summary>
-        internal PdfOptionalContentGroup OpenStub
+        internal PdfOptionalContentGroup CurrentOptionalContentGroup
         {
             get
             {
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.NetStandard
                 bool result = false;
 
                 // By default the new level inherits the enclosing group.
-                PdfOptionalContentGroup ocGroup = this.OpenStub;
+                PdfOptionalContentGroup ocGroup = this.CurrentOptionalContentGroup;
 
                 if (objectOperands.Count > 0)
                 {
@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.NetStandard
 
                 // Pushes the current group again, to keep the stack balanced with the end
                 // operator.
-                this.optionalContentGroups.Push(this.OpenStub);
+                this.optionalContentGroups.Push(this.CurrentOptionalContentGroup);
                 return;
             }
             else if (op == PdfContentStreamOperatorType.EndMarkedContent)
@@ -421,7 +421,7 @@ namespace Mivoza.Pdf.NetStandard
                         visualObject.GraphicsState.ExtGStateResourceName = graphicsState.UnregisterXmlFile;
 
                         visualObject.SortControl = this.markedContentId;
-                        visualObject.OptionalContentGroup = this.OpenStub;
+                        visualObject.OptionalContentGroup = this.CurrentOptionalContentGroup;
 
                         this.visualObjects.Add(visualObject);
                         return;
@@ -448,7 +448,7 @@ namespace Mivoza.Pdf.NetStandard
                             graphicsState.CTM.Multiply(m);
                         }
 
-                        Template xParser = new Template(graphicsState, new PdfFormXObject(xImage), this.markedContentId, this.OpenStub);
+                        Template xParser = new Template(graphicsState, new PdfFormXObject(xImage), this.markedContentId, this.CurrentOptionalContentGroup);
                         // Shares the in-progress list so the cycle check covers the whole chain of
                         // nested forms.
                         xParser.formsInProgress = this.formsInProgress;
@@ -535,7 +535,7 @@ namespace Mivoza.Pdf.NetStandard
                             }
 
                             formXObject.SortControl = this.markedContentId;
-                            formXObject.OptionalContentGroup = this.OpenStub;
+                            formXObject.OptionalContentGroup = this.CurrentOptionalContentGroup;
 
                             this.visualObjects.Add(formXObject);
                             return;
@@ -613,7 +613,7 @@ namespace Mivoza.Pdf.NetStandard
                 visualObject.GraphicsState.ExtGStateResourceName = graphicsState.UnregisterXmlFile;
 
                 visualObject.SortControl = this.markedContentId;
-                visualObject.OptionalContentGroup = this.OpenStub;
+                visualObject.OptionalContentGroup = this.CurrentOptionalContentGroup;
 
                 this.visualObjects.Add(visualObject);
                 return;
@@ -724,7 +724,7 @@ namespace Mivoza.Pdf.NetStandard
                         shadingVisualObject.GraphicsState.ExtGStateResourceName = graphicsState.UnregisterXmlFile;
 
                         shadingVisualObject.SortControl = this.markedContentId;
-                        shadingVisualObject.OptionalContentGroup = this.OpenStub;
+                        shadingVisualObject.OptionalContentGroup = this.CurrentOptionalContentGroup;
 
                         this.visualObjects.Add(shadingVisualObject);
                         return;
@@ -824,7 +824,7 @@ namespace Mivoza.Pdf.NetStandard
                     textVisualObject.SearchFile = graphicsState.FontDictionaryID;
 
                     textVisualObject.SortControl = this.markedContentId;
-                    textVisualObject.OptionalContentGroup = this.OpenStub;
+                    textVisualObject.OptionalContentGroup = this.CurrentOptionalContentGroup;
 
                     this.visualObjects.Add(textVisualObject);
                 }
@@ -913,7 +913,7 @@ namespace Mivoza.Pdf.NetStandard
             pathVisualObject.GraphicsState.ExtGStateResourceName = state.UnregisterXmlFile;
 
             pathVisualObject.SortControl = this.markedContentId;
-            pathVisualObject.OptionalContentGroup = this.OpenStub;
+            pathVisualObject.OptionalContentGroup = this.CurrentOptionalContentGroup;
 
             this.visualObjects.Add(pathVisualObject);
             // Painting consumes the path. A new list is assigned instead of clearing, because
@@ -946,7 +946,7 @@ namespace Mivoza.Pdf.NetStandard
             pathVisualObject.GraphicsState.ExtGStateResourceName = state.UnregisterXmlFile;
 
             pathVisualObject.SortControl = this.markedContentId;
-            pathVisualObject.OptionalContentGroup = this.OpenStub;
+            pathVisualObject.OptionalContentGroup = this.CurrentOptionalContentGroup;
 
             this.visualObjects.Add(pathVisualObject);
             this.currentPath = new List<PdfPathItem>();
@@ -976,7 +976,7 @@ namespace Mivoza.Pdf.NetStandard
             pathVisualObject.GraphicsState.ExtGStateResourceName = state.UnregisterXmlFile;
 
             pathVisualObject.SortControl = this.markedContentId;
-            pathVisualObject.OptionalContentGroup = this.OpenStub;
+            pathVisualObject.OptionalContentGroup = this.CurrentOptionalContentGroup;
 
             this.visualObjects.Add(pathVisualObject);
             this.currentPath = new List<PdfPathItem>();
@@ -1002,7 +1002,7 @@ namespace Mivoza.Pdf.NetStandard
             pathVisualObject.GraphicsState.ExtGStateResourceName = state.UnregisterXmlFile;
 
             pathVisualObject.SortControl = this.markedContentId;
-            pathVisualObject.OptionalContentGroup = this.OpenStub;
+            pathVisualObject.OptionalContentGroup = this.CurrentOptionalContentGroup;
 
             this.visualObjects.Add(pathVisualObject);
             // The clip becomes the clipping path for objects drawn later under this state. A
@@ -1050,7 +1050,7 @@ namespace Mivoza.Pdf.NetStandard
             pathVisualObject.GraphicsState.ExtGStateResourceName = state.UnregisterXmlFile;
 
             pathVisualObject.SortControl = this.markedContentId;
-            pathVisualObject.OptionalContentGroup = this.OpenStub;
+            pathVisualObject.OptionalContentGroup = this.CurrentOptionalContentGroup;
 
             this.visualObjects.Add(pathVisualObject);
             this.currentPath = new List<PdfPathItem>();

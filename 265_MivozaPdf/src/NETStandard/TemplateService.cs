@@ -59,14 +59,14 @@ namespace Mivoza.Pdf.NETStandard
 				// The colour space name is resolved against the current resources, so the handling
 				// context must be a DiskDesigner whose resources are set before any page operator
 				// arrives; a null name passes through unchanged.
-				HandleSetStrokeColorSpace(currentState, handlingContext.NavigateWindow, objectOperands[0] as PdfCosName);
+				HandleSetStrokeColorSpace(currentState, handlingContext.Resources, objectOperands[0] as PdfCosName);
 			}
 
 
 			// SetFillColorSpace operator requires special way to handle the color space for proper automatic interpretation of the fill color space.
 			else if (op == PdfContentStreamOperatorType.SetFillColorSpace)
 			{
-				HandleSetFillColorSpace(currentState, handlingContext.NavigateWindow, objectOperands[0] as PdfCosName);
+				HandleSetFillColorSpace(currentState, handlingContext.Resources, objectOperands[0] as PdfCosName);
 			}
 
 

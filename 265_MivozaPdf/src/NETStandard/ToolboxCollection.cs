@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <param name="stream">Input stream to parse.</param>
         /// <param name="segmentSize">Segment sizes not to count Pfb headers.</param>
         /// <returns>Stream which contains the segment data.</returns>
-        internal static Mivoza.Pdf.Core.PdfBlockStream GenerateContext(Stream stream, out int[] segmentSize)
+        internal static Mivoza.Pdf.Core.PdfBlockStream ReadPfbSegments(Stream stream, out int[] segmentSize)
         {
             int size = (int)stream.Length;
             int segmentLength = 0;

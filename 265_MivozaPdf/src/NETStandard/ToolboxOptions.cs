@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// Applies the given opacity to the soft mask of an image stream.
         /// </summary>
-        internal static void GenerateContext(PdfCosStream image, double opacity)
+        internal static void ApplyOpacity(PdfCosStream image, double opacity)
         {
             // Missing /Width or /Height reads as 0, so a new mask for such an image gets no
             // samples.

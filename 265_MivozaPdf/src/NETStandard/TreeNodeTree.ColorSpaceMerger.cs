@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Identifies and merges duplicate color spaces in document resources.
 		/// </summary>
-		internal static void GenerateContext(DomainFactory captionHandle)
+		internal static void MergeDuplicateColorSpaces(DomainFactory captionHandle)
 		{
 			// Holds the first copy of each distinct colour space seen; shared by every page so
 			// duplicates across pages also merge.
@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Identifies and merges duplicate color spaces in document resources.
 		/// </summary>
-		internal static void GenerateContext(PdfFixedDocument captionHandle)
+		internal static void MergeDuplicateColorSpaces(PdfFixedDocument captionHandle)
 		{
 			Dictionary<string, PdfCosObject> lastColor = new Dictionary<string, PdfCosObject>();
 
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.NetStandard
 					bool matched = false;
 					foreach (var colorSpaceReference in lastColor)
 					{
-						if (ListStore(colorSpaceReference.Value, iccBasedColorSpace))
+						if (ColorSpacesMatch(colorSpaceReference.Value, iccBasedColorSpace))
 						{
 							// Replacing a value under an existing key does not change the key set,
 							// so the enumeration over Keys continues.
@@ -102,7 +102,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Determines if two color spaces matched.
 		/// </summary>
-		private static bool ListStore(PdfCosObject captionHandle, PdfCosObject lastColor)
+		private static bool ColorSpacesMatch(PdfCosObject captionHandle, PdfCosObject lastColor)
 		{
 				return captionHandle.IsLogicalMatch(lastColor);
 		}

@@ -1,7 +1,7 @@
 // Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
 // The font program writer for an embedded TrueType font (FontFile2): it writes the font's tables
 // back as one sfnt file. The whole font is embedded (no glyph subsetting is done), so SortAspect,
-// the "is a subset" flag, is cleared and no CIDSet (CleanDrive) is produced.
+// the "is a subset" flag, is cleared and no CIDSet (CIDSet) is produced.
 #pragma warning disable
 using System.Collections.Generic;
 using System.Linq;
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         /// <summary>The CIDSet of a subset; none for a whole font.</summary>
-        internal PdfBlockStream CleanDrive { get; set; }
+        internal PdfBlockStream CIDSet { get; set; }
 
         private static void Put16(List<byte> file, int value)
         {

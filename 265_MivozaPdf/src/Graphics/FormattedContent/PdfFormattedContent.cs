@@ -497,8 +497,8 @@ public class PdfFormattedContent
                         }
                         lines[lines.Count - 1].MaxWidth = firstLineIndent;
                     }
-                    newline = partialLine.BuildStream[0];
-                    textBlock = partialLine.BuildStream[partialLine.BuildStream.Count - 1];
+                    newline = partialLine.TextBlocks[0];
+                    textBlock = partialLine.TextBlocks[partialLine.TextBlocks.Count - 1];
                     // This is read before the trailing trim below, which would remove the newline
                     // it depends on.
                     newParagraph = textBlock.Text.EndsWith("\n");
@@ -516,9 +516,9 @@ public class PdfFormattedContent
                     prependParagraph = false;
                     PdfFormattedLine paragraphLine = lines[lines.Count - 1];
                     paragraphLine.Parent = _paragraphs[paragraphIndex];
-                    for (int blockIndex = 0; blockIndex < partialLine.BuildStream.Count; blockIndex++)
+                    for (int blockIndex = 0; blockIndex < partialLine.TextBlocks.Count; blockIndex++)
                     {
-                        paragraphLine.Blocks.Add(partialLine.BuildStream[blockIndex]);
+                        paragraphLine.Blocks.Add(partialLine.TextBlocks[blockIndex]);
                     }
                     paragraphLine.EndsWithLineBreak = newParagraph;
                 }

@@ -390,13 +390,13 @@ public class PdfFormattedParagraph
                         int blockIndex = 0;
                         if (lines.Count > 0)
                         {
-                            string previousText = lines[lines.Count - 1].BuildStream[lines[lines.Count - 1].BuildStream.Count - 1].Text;
+                            string previousText = lines[lines.Count - 1].TextBlocks[lines[lines.Count - 1].TextBlocks.Count - 1].Text;
                             bool endsWithBlank = previousText.EndsWith(" ") || previousText.EndsWith("\n");
                             string currentText = processedBlocks[0].Text;
                             bool startsWithBlank = currentText.StartsWith(" ") || currentText.StartsWith("\n") || currentText.StartsWith("\r");
                             if (!endsWithBlank && !startsWithBlank)
                             {
-                                lines[lines.Count - 1].BuildStream.Add(processedBlocks[0]);
+                                lines[lines.Count - 1].TextBlocks.Add(processedBlocks[0]);
                                 blockIndex++;
                             }
                         }
@@ -404,7 +404,7 @@ public class PdfFormattedParagraph
                         {
                             DialogType paragraphLine = new DialogType();
                             lines.Add(paragraphLine);
-                            paragraphLine.BuildStream.Add(processedBlocks[blockIndex]);
+                            paragraphLine.TextBlocks.Add(processedBlocks[blockIndex]);
                             blockIndex++;
                         }
                     }

@@ -480,8 +480,8 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             list.SortAspect = buildStream;
             PdfBlockStream b1Stream = list.AttachCommand();
 
-            if (list.CleanDrive != null)
-                list.CleanDrive.WriteTo(output);
+            if (list.CIDSet != null)
+                list.CIDSet.WriteTo(output);
 
             buildStream = list.SortAspect;
             return b1Stream;
