@@ -258,15 +258,15 @@ namespace Mivoza.Pdf.Content
 
                 blockSize.HandleEndParsing();
 
-                for (int i = 0; i < blockSize.TestContext.Count; i++)
+                for (int i = 0; i < blockSize.Images.Count; i++)
                 {
-                    for (int j = 0; j < blockSize.TestContext[i].ImageCorners.Length; j++)
+                    for (int j = 0; j < blockSize.Images[i].ImageCorners.Length; j++)
                     {
-                        blockSize.TestContext[i].ImageCorners[j] = ViewTable.ToVisualPoint(blockSize.TestContext[i].ImageCorners[j], extent);
+                        blockSize.Images[i].ImageCorners[j] = ViewTable.ToVisualPoint(blockSize.Images[i].ImageCorners[j], extent);
                     }
                 }
 
-                collection = new PdfVisualImageCollection(blockSize.TestContext);
+                collection = new PdfVisualImageCollection(blockSize.Images);
             }
 
             return collection;

@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Graphics
 			DriveConverter decoder = new DriveConverter();
 			tiffDecoder = decoder;
 			decoder.BatchBuildIcon(stream);
-			frameCount = decoder.SortCommand.Count;
+			frameCount = decoder.Frames.Count;
 			activeFrameIndex = -1;
 			ActiveFrame = frameIndex;
 		}
@@ -80,15 +80,15 @@ namespace Mivoza.Pdf.Graphics
 					activeFrameIndex = value;
 					// Clamped to the range of valid frames; with five frames, 9 becomes 4 and -2
 					// becomes 0.
-					if (activeFrameIndex > tiffDecoder.SortCommand.Count - 1)
+					if (activeFrameIndex > tiffDecoder.Frames.Count - 1)
 					{
-						activeFrameIndex = tiffDecoder.SortCommand.Count - 1;
+						activeFrameIndex = tiffDecoder.Frames.Count - 1;
 					}
 					if (activeFrameIndex < 0)
 					{
 						activeFrameIndex = 0;
 					}
-					var frame = tiffDecoder.SortCommand[activeFrameIndex];
+					var frame = tiffDecoder.Frames[activeFrameIndex];
 					TiffCompression compression;
 					if (frame.NavigateWindow.ContainsKey(IconSettings.outputCache))
 					{
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return tiffDecoder.SortCommand[activeFrameIndex].ShowAddin;
+				return tiffDecoder.Frames[activeFrameIndex].ShowAddin;
 			}
 		}
 
@@ -157,7 +157,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return tiffDecoder.SortCommand[activeFrameIndex].SortDrive;
+				return tiffDecoder.Frames[activeFrameIndex].SortDrive;
 			}
 		}
 

@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			tiffDecoder = new Mivoza.Pdf.NETStandard.DriveConverter();
 			tiffDecoder.BatchBuildIcon(stream, 0, false, true);
-			frameCount = tiffDecoder.SortCommand.Count;
+			frameCount = tiffDecoder.Frames.Count;
 			LoadFrame(frameIndex, disposeStream);
 		}
 
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return tiffDecoder.SortCommand[activeFrameIndex].ShowAddin;
+				return tiffDecoder.Frames[activeFrameIndex].ShowAddin;
 			}
 		}
 
@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 			get
 			{
-				return tiffDecoder.SortCommand[activeFrameIndex].SortDrive;
+				return tiffDecoder.Frames[activeFrameIndex].SortDrive;
 			}
 		}
 
@@ -116,16 +116,16 @@ namespace Mivoza.Pdf.Graphics
 		/// </summary>
 		void LoadFrame(int frameIndex, bool disposeStream)
 		{
-			if (frameIndex > tiffDecoder.SortCommand.Count - 1)
+			if (frameIndex > tiffDecoder.Frames.Count - 1)
 			{
-				frameIndex = tiffDecoder.SortCommand.Count - 1;
+				frameIndex = tiffDecoder.Frames.Count - 1;
 			}
 			if (frameIndex < 0)
 			{
 				frameIndex = 0;
 			}
 			activeFrameIndex = frameIndex;
-			var frame = tiffDecoder.SortCommand[frameIndex];
+			var frame = tiffDecoder.Frames[frameIndex];
 			TiffCompression compression;
 			// Frames with no compression tag skip this check; only the JPEG, JPEG2 and PackBits
 			// modes are refused.

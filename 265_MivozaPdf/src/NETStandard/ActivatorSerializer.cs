@@ -256,9 +256,9 @@ namespace Mivoza.Pdf.NETStandard
             
             if(state.FontDictionary != null)
             {
-                if(resources.UncheckTreeNode.ContainsKey(state.FontDictionary))
+                if(resources.ProcessedFonts.ContainsKey(state.FontDictionary))
                 {
-                    List<PdfTextGlyph> list = resources.UncheckTreeNode[state.FontDictionary].BatchBuildIcon(binaryValue);
+                    List<PdfTextGlyph> list = resources.ProcessedFonts[state.FontDictionary].BatchBuildIcon(binaryValue);
 
                     for(int i = 0; i < list.Count; i++)
                     {

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Images found so far, in the order they are drawn.
         /// </summary>
-        internal List<PdfVisualImage> TestContext
+        internal List<PdfVisualImage> Images
         {
             get
             {
@@ -192,9 +192,9 @@ namespace Mivoza.Pdf.NETStandard
                             pdfCosStream[PdfNames.Parent] = null;
                             // Images from the form are added after everything this parser
                             // collected earlier, so the list stays in drawing order.
-                            for (int i = 0; i < contextInfo.TestContext.Count; i++)
+                            for (int i = 0; i < contextInfo.Images.Count; i++)
                             {
-                                this.images.Add(contextInfo.TestContext[i]);
+                                this.images.Add(contextInfo.Images[i]);
                             }
                             return;
                         }

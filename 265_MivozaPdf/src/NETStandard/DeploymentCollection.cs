@@ -1676,7 +1676,7 @@ namespace Mivoza.Pdf.NETStandard
             DriveConverter g = new DriveConverter();
             g.BatchBuildIcon(e, f, false, false);
             FunctionResolver i = null;
-            if (g.SortCommand[0].NavigateWindow.TryGetValue(IconSettings.generatorCount, out i))
+            if (g.Frames[0].NavigateWindow.TryGetValue(IconSettings.generatorCount, out i))
             {
                 this.handlerDisposed = (int)i.DeployDatabase;
             }

@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// <summary>
 		/// Gets processed fonts map that represents references between PDF font objects and loaded font objects.
 		/// </summary>
-		internal Dictionary<PdfCosDictionary, StoreEditor> UncheckTreeNode
+		internal Dictionary<PdfCosDictionary, StoreEditor> ProcessedFonts
 		{
 			get
 			{

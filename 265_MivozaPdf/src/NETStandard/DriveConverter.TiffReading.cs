@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.NETStandard
     partial class DriveConverter
     {
         /// <summary>The frames (image file directories) in file order.</summary>
-        internal List<EditorResolver> SortCommand { get; } = new List<EditorResolver>();
+        internal List<EditorResolver> Frames { get; } = new List<EditorResolver>();
 
         internal void BatchBuildIcon(Stream p0) => BatchBuildIcon(p0, 0, false, false);
 
@@ -27,7 +27,7 @@ namespace Mivoza.Pdf.NETStandard
         {
             Stream stream = (Stream)p0;
             long origin = (long)p1;
-            SortCommand.Clear();
+            Frames.Clear();
             stream.Position = origin;
             int b0 = stream.ReadByte(), b1 = stream.ReadByte();
             bool bigEndian;
@@ -84,9 +84,9 @@ namespace Mivoza.Pdf.NETStandard
                 frame.AddWindow();
                 frame.AttachMenu();
                 frame.AttachCommand();
-                SortCommand.Add(frame);
+                Frames.Add(frame);
             }
-            if (SortCommand.Count == 0)
+            if (Frames.Count == 0)
                 throw new TiffDecodeException("The TIFF file holds no image.");
         }
     }

@@ -221,13 +221,13 @@ namespace Mivoza.Pdf.NETStandard
 			}
 			// Decoders and metrics are cached per font dictionary across the shared designer.
 			// Metrics may be missing, in which case fragments are added without positions or text.
-			if (!diskDesigner.UncheckTreeNode.ContainsKey(pdfGraphicsState.FontDictionary))
+			if (!diskDesigner.ProcessedFonts.ContainsKey(pdfGraphicsState.FontDictionary))
 			{
-				diskDesigner.UncheckTreeNode[pdfGraphicsState.FontDictionary] = new StoreEditor(pdfGraphicsState.FontDictionary, diskDesigner.SortAspect);
+				diskDesigner.ProcessedFonts[pdfGraphicsState.FontDictionary] = new StoreEditor(pdfGraphicsState.FontDictionary, diskDesigner.SortAspect);
 			}
 			if (!diskDesigner.FontMetricsCache.ContainsKey(pdfGraphicsState.FontDictionary))
 			{
-				PdfFontMetrics pdfFontMetrics = PdfFontMetrics.OrderTemplate(pdfGraphicsState.FontDictionary, diskDesigner.UncheckTreeNode[pdfGraphicsState.FontDictionary].SortCommand);
+				PdfFontMetrics pdfFontMetrics = PdfFontMetrics.OrderTemplate(pdfGraphicsState.FontDictionary, diskDesigner.ProcessedFonts[pdfGraphicsState.FontDictionary].SortCommand);
 				if (pdfFontMetrics != null)
 				{
 					diskDesigner.FontMetricsCache[pdfGraphicsState.FontDictionary] = pdfFontMetrics;
@@ -261,10 +261,10 @@ namespace Mivoza.Pdf.NETStandard
 			diskDesigner = (base.context as DiskDesigner);
 			if (pdfGraphicsState.FontDictionary != null)
 			{
-				if (diskDesigner.UncheckTreeNode.ContainsKey(pdfGraphicsState.FontDictionary))
+				if (diskDesigner.ProcessedFonts.ContainsKey(pdfGraphicsState.FontDictionary))
 				{
 					List<PdfTextGlyph> list = new List<PdfTextGlyph>();
-					StoreEditor storeEditor = diskDesigner.UncheckTreeNode[pdfGraphicsState.FontDictionary];
+					StoreEditor storeEditor = diskDesigner.ProcessedFonts[pdfGraphicsState.FontDictionary];
 					double num2 = 0.0;
 					double num3 = 0.0;
 					for (int j = 0; j < pdfCosArray2.Length; j++)
@@ -333,9 +333,9 @@ namespace Mivoza.Pdf.NETStandard
 		byte[] binaryValue = textString.BinaryValue;
 		if (state.FontDictionary != null)
 		{
-			if (designer.UncheckTreeNode.ContainsKey(state.FontDictionary))
+			if (designer.ProcessedFonts.ContainsKey(state.FontDictionary))
 			{
-				List<PdfTextGlyph> list = designer.UncheckTreeNode[state.FontDictionary].BatchBuildIcon(binaryValue);
+				List<PdfTextGlyph> list = designer.ProcessedFonts[state.FontDictionary].BatchBuildIcon(binaryValue);
 				PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
 				pdfMatrix.Multiply(state.Tm);
 				PdfPoint scaleFactor = pdfMatrix.GetScaleFactor();

@@ -39,11 +39,11 @@ namespace Mivoza.Pdf.NETStandard
         /// </summary>
         /// <param name="encodedStream">JBIG2 encoded stream.</param>
         /// <returns>decodec stream.</returns>
-        internal PdfBlockStream SortCommand(System.IO.Stream encodedStream)
+        internal PdfBlockStream Decode(System.IO.Stream encodedStream)
         {
             PdfBlockStream decodedStream = new PdfBlockStream();
 
-            SortCommand(encodedStream, decodedStream);
+            Decode(encodedStream, decodedStream);
 
             return decodedStream;
         }
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.NETStandard
         /// </summary>
         /// <param name="encodedStream">JBIG2 encoded stream.</param>
         /// <param name="decodedStream">JBIG2 decoded stream.</param>
-        internal void SortCommand(System.IO.Stream encodedStream, PdfStream decodedStream)
+        internal void Decode(System.IO.Stream encodedStream, PdfStream decodedStream)
         {
             byte[] buffer = new byte[encodedStream.Length];
             int result;

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Returns 0 for null. An empty string returns the offset basis 2166136261.
 		/// </summary>
-		internal static uint UpdateFile(string text)
+		internal static uint FnvHash(string text)
 		{
 			uint result = 0U;
 			if (text != null)

@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.NETStandard
         internal void ChangeBookmark(int code, int length) => codeLengths[code] = length;
 
         /// <summary>Whether the value is a known two-byte code.</summary>
-        internal bool TestContext(int code) => codeLengths.TryGetValue(code, out int l) && l == 2;
+        internal bool IsTwoByteCode(int code) => codeLengths.TryGetValue(code, out int l) && l == 2;
 
         internal override char[] GetChars(int code)
         {

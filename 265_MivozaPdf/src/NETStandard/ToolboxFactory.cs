@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.NetStandard
 					if (j + 1 < data.Length)
 					{
 						int code = data[j] * 256 + data[j + 1];
-						if (queueEditor.TestContext(code))
+						if (queueEditor.IsTwoByteCode(code))
 						{
 							j++;
 							glyph.GenerateAction = code;

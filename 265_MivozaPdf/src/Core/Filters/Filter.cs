@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Core.Filters
                 else if (name == "/CCITTFaxDecode" || name == "/CCF")
                     current = CcittEncoder.Decode(current, parms, height);
                 else if (name == "/JBIG2Decode")
-                    current = new Mivoza.Pdf.NETStandard.AspectInvoker(parms).SortCommand(current);
+                    current = new Mivoza.Pdf.NETStandard.AspectInvoker(parms).Decode(current);
                 else
                     current = Decode(current, name, parms);
             }
