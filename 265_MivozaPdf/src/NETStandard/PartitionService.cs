@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// found on the nearest ancestor level. It copies the referencing node's mask and transform
 		/// onto the resolved node.
 		/// </summary>
-		internal static XmlNode GenerateContext(XmlNode captionHandle, XmlName lastColor)
+		internal static XmlNode ResolveReference(XmlNode captionHandle, XmlName lastColor)
 		{
 			XmlNode xmlNode = null;
 			XmlName key = new XmlName("id");
@@ -84,11 +84,11 @@ namespace Mivoza.Pdf.NetStandard
 		/// accepts either a direct sibling with the element name filterSet or one inside "defs". It
 		/// returns null when the attribute is empty or unmatched.
 		/// </summary>
-		internal static XmlNode BuildDrive(XmlNode captionHandle, XmlName lastColor, string filterSet)
+		internal static XmlNode ResolveInheritedReference(XmlNode captionHandle, XmlName lastColor, string filterSet)
 		{
 			XmlNode xmlNode = null;
 			XmlName key = new XmlName("id");
-			string text = PartitionService.ChangeBookmark(captionHandle, lastColor);
+			string text = PartitionService.ResolveProperty(captionHandle, lastColor);
 			if (!string.IsNullOrEmpty(text))
 			{
 				if (text.StartsWith("url("))
@@ -143,7 +143,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Resolves a clipPath reference the same way. Only the attribute on this node is read, not
 		/// inherited style.
 		/// </summary>
-		internal static XmlNode ListStore(XmlNode captionHandle, XmlName lastColor)
+		internal static XmlNode ResolveClipPath(XmlNode captionHandle, XmlName lastColor)
 		{
 			XmlNode xmlNode = null;
 			XmlName key = new XmlName("id");
@@ -200,7 +200,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Loads a PNG or JPEG image from a base64 data URI or a local file. Values starting with
 		/// "http" are never fetched. Any other type is ignored and null is returned.
 		/// </summary>
-		internal static PdfImage FindEditor(XmlNode captionHandle, XmlName lastColor, string filterSet)
+		internal static PdfImage LoadImage(XmlNode captionHandle, XmlName lastColor, string filterSet)
 		{
 			PdfImage pdfImage = null;
 			string text;
@@ -260,11 +260,11 @@ namespace Mivoza.Pdf.NetStandard
 			// 8-bit single-component data; other masks are ignored.
 			if (pdfImage != null)
 			{
-				XmlNode xmlNode = PartitionService.BuildDrive(captionHandle, new XmlName("mask"), "mask");
+				XmlNode xmlNode = PartitionService.ResolveInheritedReference(captionHandle, new XmlName("mask"), "mask");
 				if (xmlNode != null && xmlNode.ChildNodes.Count > 0 && xmlNode.ChildNodes[0].Name.Value == "image")
 				{
 					// Recursion uses the same attribute name and base path for the mask image.
-					PdfImage pdfImage2 = PartitionService.FindEditor(xmlNode.ChildNodes[0], lastColor, filterSet);
+					PdfImage pdfImage2 = PartitionService.LoadImage(xmlNode.ChildNodes[0], lastColor, filterSet);
 					if (pdfImage2 != null && pdfImage2.BitsPerComponent == 8 && pdfImage2.ColorSpace.ColorComponentCount == 1)
 					{
 						pdfImage.Mask = new PdfSoftMask(pdfImage2);
@@ -313,11 +313,11 @@ namespace Mivoza.Pdf.NetStandard
 		/// referencing gradient's geometry attributes are copied onto the target, and the target is
 		/// returned.
 		/// </summary>
-		internal static XmlNode QuoteVector(XmlNode captionHandle, XmlName lastColor)
+		internal static XmlNode ResolveGradient(XmlNode captionHandle, XmlName lastColor)
 		{
 			XmlNode xmlNode = null;
 			XmlName key = new XmlName("id");
-			string text = PartitionService.ChangeBookmark(captionHandle, lastColor);
+			string text = PartitionService.ResolveProperty(captionHandle, lastColor);
 			if (!string.IsNullOrEmpty(text))
 			{
 				if (text.StartsWith("url("))
@@ -373,10 +373,10 @@ namespace Mivoza.Pdf.NetStandard
 				{
 					// The recursion has no cycle guard; gradients that reference each other never
 					// end.
-					XmlNode xmlNode4 = PartitionService.QuoteVector(xmlNode, xmlName);
+					XmlNode xmlNode4 = PartitionService.ResolveGradient(xmlNode, xmlName);
 					if (xmlNode4 != null)
 					{
-						PartitionService.GenerateAction(xmlNode, xmlNode4, new string[]
+						PartitionService.CopyAttributes(xmlNode, xmlNode4, new string[]
 						{
 							"gradientUnits",
 							"x1",
@@ -402,7 +402,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Copies each listed attribute present on captionHandle onto lastColor, overwriting its
 		/// values.
 		/// </summary>
-		private static void GenerateAction(XmlNode captionHandle, XmlNode lastColor, string[] filterSet)
+		private static void CopyAttributes(XmlNode captionHandle, XmlNode lastColor, string[] filterSet)
 		{
 			for (int i = 0; i < filterSet.Length; i++)
 			{
@@ -418,10 +418,10 @@ namespace Mivoza.Pdf.NetStandard
 		/// Returns a gradient pattern colour for the reference, or the given fallback when it is
 		/// not a resolvable gradient.
 		/// </summary>
-		internal static PdfColor DisconnectDeployment(XmlNode captionHandle, XmlName lastColor, PdfVisualRectangle filterSet, PdfColor userDataCollection)
+		internal static PdfColor GetGradientColor(XmlNode captionHandle, XmlName lastColor, PdfVisualRectangle filterSet, PdfColor userDataCollection)
 		{
 			PdfColor result = userDataCollection;
-			XmlNode xmlNode = PartitionService.QuoteVector(captionHandle, lastColor);
+			XmlNode xmlNode = PartitionService.ResolveGradient(captionHandle, lastColor);
 			if (xmlNode != null)
 			{
 				if (xmlNode.Name.Value == "linearGradient")
@@ -439,7 +439,7 @@ namespace Mivoza.Pdf.NetStandard
 		private static double ReadGradientLength(XmlNode captionHandle, XmlName lastColor, double filterSet)
 		{
 			bool flag;
-			double num = PartitionService.CloneDevice(captionHandle, lastColor, filterSet, out flag);
+			double num = PartitionService.ReadLength(captionHandle, lastColor, filterSet, out flag);
 			return flag ? num / 100.0 : num;
 		}
 
@@ -465,7 +465,7 @@ namespace Mivoza.Pdf.NetStandard
 				num3 = lastColor.Left + lastColor.Width * num3;
 				num4 = lastColor.Top + lastColor.Height * num4;
 			}
-			PdfFunction function = PartitionService.RemoveFunction(captionHandle);
+			PdfFunction function = PartitionService.BuildGradientFunction(captionHandle);
 			// Both ends are extended, so the area past each end keeps the end colour.
 			return new PdfPatternColor(new PdfPatternColorSpace(new PdfShadingPattern(new PdfAxialShading
 			{
@@ -500,7 +500,7 @@ namespace Mivoza.Pdf.NetStandard
 				num4 = lastColor.Left + lastColor.Width * num4;
 				num5 = lastColor.Top + lastColor.Height * num5;
 			}
-			PdfFunction function = PartitionService.RemoveFunction(captionHandle);
+			PdfFunction function = PartitionService.BuildGradientFunction(captionHandle);
 			return new PdfPatternColor(new PdfPatternColorSpace(new PdfShadingPattern(new PdfRadialShading
 			{
 				ExtendStart = true,
@@ -518,7 +518,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Builds an RGB shading function from the gradient's stop children. Two stops give one
 		/// linear interpolation; more give a stitching function of linear pieces.
 		/// </summary>
-		private static PdfFunction RemoveFunction(XmlNode captionHandle)
+		private static PdfFunction BuildGradientFunction(XmlNode captionHandle)
 		{
 			PdfFunction pdfFunction = null;
 			List<double> list = new List<double>();
@@ -528,14 +528,14 @@ namespace Mivoza.Pdf.NetStandard
 			for (int i = 0; i < captionHandle.ChildNodes.Count; i++)
 			{
 				XmlNode captionHandle2 = captionHandle.ChildNodes[i];
-				double num = PartitionService.CloneDevice(captionHandle2, new XmlName("offset"), 0.0, out flag);
+				double num = PartitionService.ReadLength(captionHandle2, new XmlName("offset"), 0.0, out flag);
 				// Percentage offsets become fractions, so 50% becomes 0.5.
 				if (flag)
 				{
 					num /= 100.0;
 				}
 				list.Add(num);
-				PdfColor item = PartitionService.DisableEmulator(PartitionService.ChangeBookmark(captionHandle2, new XmlName("stop-color")), PdfRgbColor.Black);
+				PdfColor item = PartitionService.ParseColor(PartitionService.ResolveProperty(captionHandle2, new XmlName("stop-color")), PdfRgbColor.Black);
 				list2.Add(item);
 			}
 			// A gradient with no children throws here. Padding with the first and last colours
@@ -606,45 +606,45 @@ namespace Mivoza.Pdf.NetStandard
 		/// Builds the stroke pen from lastColor and the stroke settings, and the fill brush from
 		/// filterSet. A null pen or brush means that part is not painted.
 		/// </summary>
-		internal static void ClearQueue(XmlNode captionHandle, XmlName lastColor, XmlName filterSet, PdfVisualRectangle userDataCollection, out PdfPen line, out PdfBrush childWindow)
+		internal static void ReadPenAndBrush(XmlNode captionHandle, XmlName lastColor, XmlName filterSet, PdfVisualRectangle userDataCollection, out PdfPen line, out PdfBrush childWindow)
 		{
 			PdfColor pdfColor = null;
-			string text = PartitionService.ChangeBookmark(captionHandle, lastColor);
+			string text = PartitionService.ResolveProperty(captionHandle, lastColor);
 			if (text.StartsWith("url"))
 			{
-				pdfColor = PartitionService.DisconnectDeployment(captionHandle, lastColor, userDataCollection, null);
+				pdfColor = PartitionService.GetGradientColor(captionHandle, lastColor, userDataCollection, null);
 			}
 			else
 			{
 				// Passing null makes an empty or unknown stroke colour mean no stroke.
-				pdfColor = PartitionService.DisableEmulator(text, null);
+				pdfColor = PartitionService.ParseColor(text, null);
 			}
-			string text2 = PartitionService.ChangeBookmark(captionHandle, new XmlName("stroke-width"));
+			string text2 = PartitionService.ResolveProperty(captionHandle, new XmlName("stroke-width"));
 			double num = 1.0;
 			if (text2.Length > 0)
 			{
 				// An unparsable width gives 0, which suppresses the pen below.
-				num = PartitionService.IncreaseControl(text2, num);
+				num = PartitionService.ParseLength(text2, num);
 			}
-			string text3 = PartitionService.ChangeBookmark(captionHandle, new XmlName("stroke-linecap"));
+			string text3 = PartitionService.ResolveProperty(captionHandle, new XmlName("stroke-linecap"));
 			PdfLineCap lineCap = PdfLineCap.Flat;
 			if (text3.Length > 0)
 			{
-				lineCap = PartitionService.ConnectGroup(text3, lineCap);
+				lineCap = PartitionService.ParseLineCap(text3, lineCap);
 			}
-			string text4 = PartitionService.ChangeBookmark(captionHandle, new XmlName("stroke-linejoin"));
+			string text4 = PartitionService.ResolveProperty(captionHandle, new XmlName("stroke-linejoin"));
 			PdfLineJoin lineJoin = PdfLineJoin.Miter;
 			if (text4.Length > 0)
 			{
-				lineJoin = PartitionService.AttachXmlFile(text4, lineJoin);
+				lineJoin = PartitionService.ParseLineJoin(text4, lineJoin);
 			}
-			string text5 = PartitionService.ChangeBookmark(captionHandle, new XmlName("stroke-dashoffset"));
+			string text5 = PartitionService.ResolveProperty(captionHandle, new XmlName("stroke-dashoffset"));
 			double dashOffset = 0.0;
 			if (text5.Length > 0)
 			{
 				double.TryParse(text5, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dashOffset);
 			}
-			string text6 = PartitionService.ChangeBookmark(captionHandle, new XmlName("stroke-dasharray"));
+			string text6 = PartitionService.ResolveProperty(captionHandle, new XmlName("stroke-dasharray"));
 			double[] dashPattern = null;
 			if (text6.Length > 0)
 			{
@@ -666,16 +666,16 @@ namespace Mivoza.Pdf.NetStandard
 				dashPattern = list.ToArray();
 			}
 			PdfColor pdfColor2 = PdfRgbColor.Black;
-			string text7 = PartitionService.ChangeBookmark(captionHandle, filterSet);
+			string text7 = PartitionService.ResolveProperty(captionHandle, filterSet);
 			if (text7.StartsWith("url"))
 			{
-				pdfColor2 = PartitionService.DisconnectDeployment(captionHandle, filterSet, userDataCollection, null);
+				pdfColor2 = PartitionService.GetGradientColor(captionHandle, filterSet, userDataCollection, null);
 			}
 			else
 			{
-				pdfColor2 = PartitionService.DisableEmulator(text7, PdfRgbColor.Black);
+				pdfColor2 = PartitionService.ParseColor(text7, PdfRgbColor.Black);
 			}
-			string text8 = PartitionService.ChangeBookmark(captionHandle, new XmlName("fill-opacity"));
+			string text8 = PartitionService.ResolveProperty(captionHandle, new XmlName("fill-opacity"));
 			double num2 = 1.0;
 			if (text8.Length > 0 && !double.TryParse(text8, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out num2))
 			{
@@ -706,7 +706,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Maps a line cap keyword. Both "butt" and unknown keywords keep the passed default.
 		/// </summary>
-		internal static PdfLineCap ConnectGroup(string captionHandle, PdfLineCap lastColor)
+		internal static PdfLineCap ParseLineCap(string captionHandle, PdfLineCap lastColor)
 		{
 			if (captionHandle == "butt")
 			{
@@ -725,7 +725,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Maps a line join keyword. Both "miter" and unknown keywords keep the passed default.
 		/// </summary>
-		internal static PdfLineJoin AttachXmlFile(string captionHandle, PdfLineJoin lastColor)
+		internal static PdfLineJoin ParseLineJoin(string captionHandle, PdfLineJoin lastColor)
 		{
 			if (captionHandle == "miter")
 			{
@@ -744,10 +744,10 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Ignores lastColor and uses 0 as the fallback.
 		/// </summary>
-		internal static double IncreaseControl(string captionHandle, double lastColor)
+		internal static double ParseLength(string captionHandle, double lastColor)
 		{
 			bool flag;
-			return PartitionService.IncreaseControl(captionHandle, 0.0, out flag);
+			return PartitionService.ParseLength(captionHandle, 0.0, out flag);
 		}
 
 		/// <summary>
@@ -755,7 +755,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// number is then returned unscaled. Unparsable text gives 0, not lastColor, because
 		/// TryParse overwrites the value.
 		/// </summary>
-		internal static double IncreaseControl(string captionHandle, double lastColor, out bool filterSet)
+		internal static double ParseLength(string captionHandle, double lastColor, out bool filterSet)
 		{
 			filterSet = false;
 			double num = lastColor;
@@ -790,24 +790,24 @@ namespace Mivoza.Pdf.NetStandard
 			return num * num2;
 		}
 
-		internal static double CloneDevice(XmlNode captionHandle, XmlName lastColor, double filterSet)
+		internal static double ReadLength(XmlNode captionHandle, XmlName lastColor, double filterSet)
 		{
 			bool flag;
-			return PartitionService.CloneDevice(captionHandle, lastColor, filterSet, out flag);
+			return PartitionService.ReadLength(captionHandle, lastColor, filterSet, out flag);
 		}
 
 		/// <summary>
 		/// Reads a length attribute. A missing attribute returns the default; userDataCollection
 		/// reports a percentage.
 		/// </summary>
-		internal static double CloneDevice(XmlNode captionHandle, XmlName lastColor, double filterSet, out bool userDataCollection)
+		internal static double ReadLength(XmlNode captionHandle, XmlName lastColor, double filterSet, out bool userDataCollection)
 		{
 			userDataCollection = false;
 			double result = filterSet;
 			string text;
 			if (captionHandle.Attributes.TryGetValue(lastColor, out text))
 			{
-				result = PartitionService.IncreaseControl(text, filterSet, out userDataCollection);
+				result = PartitionService.ParseLength(text, filterSet, out userDataCollection);
 			}
 			return result;
 		}
@@ -818,7 +818,7 @@ namespace Mivoza.Pdf.NetStandard
 			string captionHandle2;
 			if (captionHandle.Attributes.TryGetValue(lastColor, out captionHandle2))
 			{
-				result = PartitionService.DisableEmulator(captionHandle2, filterSet);
+				result = PartitionService.ParseColor(captionHandle2, filterSet);
 			}
 			return result;
 		}
@@ -827,7 +827,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Parses "none", hex (#rgb or #rrggbb), rgb(r,g,b) or a lowercase named colour. "none"
 		/// returns null, and unknown text returns lastColor.
 		/// </summary>
-		internal static PdfColor DisableEmulator(string captionHandle, PdfColor lastColor)
+		internal static PdfColor ParseColor(string captionHandle, PdfColor lastColor)
 		{
 			PdfColor result = lastColor;
 			captionHandle = captionHandle.Trim();
@@ -1473,7 +1473,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Parses "a:b;c:d" inline style into a dictionary; later duplicates win. A segment without
 		/// a colon throws.
 		/// </summary>
-		internal static Dictionary<string, string> AttachContext(string captionHandle)
+		internal static Dictionary<string, string> ParseStyle(string captionHandle)
 		{
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
 			string[] array = captionHandle.Split(new char[]
@@ -1500,7 +1500,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Builds a matrix from translate, rotate, scale and matrix terms, applied in textual
 		/// order. It returns null when the attribute is absent.
 		/// </summary>
-		internal static PdfMatrix TestContext(XmlNode captionHandle, XmlName lastColor)
+		internal static PdfMatrix ParseTransform(XmlNode captionHandle, XmlName lastColor)
 		{
 			PdfMatrix pdfMatrix = null;
 			string captionHandle2 = null;
@@ -1606,7 +1606,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// over the class rule, then the element rule, then the attribute. The walk stops at the first
 		/// level that supplies the property. It returns "" when nothing is found.
 		/// </summary>
-		internal static string ChangeBookmark(XmlNode captionHandle, XmlName lastColor)
+		internal static string ResolveProperty(XmlNode captionHandle, XmlName lastColor)
 		{
 			string text = "";
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
@@ -1681,7 +1681,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// into centre form. Returns [rx, ry, cx, cy, startAngle, sweepAngle], with radii possibly
 		/// enlarged and angles in degrees.
 		/// </summary>
-		internal static double[] ReduceEmulator(PdfPoint captionHandle, PdfPoint lastColor, double filterSet, double userDataCollection, double line, bool childWindow, bool lineDisposed)
+		internal static double[] ArcToBeziers(PdfPoint captionHandle, PdfPoint lastColor, double filterSet, double userDataCollection, double line, bool childWindow, bool lineDisposed)
 		{
 			double[] ok = new double[6];
 			double num = captionHandle.X;
