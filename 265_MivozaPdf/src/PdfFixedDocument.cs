@@ -2651,7 +2651,7 @@ namespace Mivoza.Pdf
 
                                         if (ocg != null)
                                         {
-                                            this.pages[i].OptionalContentGroups.DeleteBuilder(key, ocg);
+                                            this.pages[i].OptionalContentGroups.AddIndexed(key, ocg);
                                         }
                                     }
                                 }

@@ -965,7 +965,7 @@ namespace Mivoza.Pdf
 							if (Wrapper.GetKeyValueAsString(PdfNames.Type, "") == "/OCG")
 							{
 								var optContentGroup = new PdfOptionalContentGroup(Wrapper);
-								this.currentTimer.DeleteBuilder(key, optContentGroup);
+								this.currentTimer.AddIndexed(key, optContentGroup);
 
 								// Check for on
 								if (oNDictArray != null)

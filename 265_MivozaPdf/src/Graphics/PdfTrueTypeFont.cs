@@ -303,7 +303,7 @@ namespace Mivoza.Pdf.Graphics
 
             // The same context is given to the parser and later to GetGlyphIndex calls, so glyph
             // lookups and usage tracking share one state.
-            this.otfFont = parser.DeleteBuilder(this.context, embedSubset);
+            this.otfFont = parser.LoadFontForEmbedding(this.context, embedSubset);
 
             this.InitializeFont(embed, embedSubset);
         }

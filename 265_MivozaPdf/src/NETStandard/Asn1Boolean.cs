@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.NetStandard
       get { return this.value; }
     }
 
-    internal override int FindEditor()
+    internal override int GetDerLength()
     {
       // The encoded size is fixed at 3, matching the array built in the constructors.
       return 3; // Tag + length + contents.

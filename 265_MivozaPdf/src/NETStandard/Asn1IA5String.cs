@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.NetStandard
       this.isObjectEncoded = true;
     }
 
-    internal override int FindEditor()
+    internal override int GetDerLength()
     {
       // This returns the full DER size, which DerEncode fills in during construction.
       return this.derEncoded.Length;

@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.NETStandard
 				attributeSet.RemovePlugin.Add(signedAttributes.RemovePlugin[index]);
 			}
 
-			byte[] encodedAttributes = attributeSet.OpenMemory();
+			byte[] encodedAttributes = attributeSet.GetDerEncoding();
 
 			if (signature.OnComputeSignature == null)
 			{
@@ -229,7 +229,7 @@ namespace Mivoza.Pdf.NETStandard
 			signedData.RemovePlugin.Add(signerInfos);
 			signerInfos.RemovePlugin.Add(CreateSignerInfo());
 
-			return contentInfo.OpenMemory();
+			return contentInfo.GetDerEncoding();
 		}
 
 		private Asn1Set CreateDigestAlgorithmSet()
@@ -576,7 +576,7 @@ namespace Mivoza.Pdf.NETStandard
 			request.RemovePlugin.Add(new Asn1Integer(BitConverter.ToInt32(nonceBytes, 0) & 0x7FFFFFFF));
 			request.RemovePlugin.Add(new CommandInfo(true));
 
-			return new Mivoza.Pdf.DigitalSignatures.PdfTimeStampEventData(imprintHash, request.OpenMemory());
+			return new Mivoza.Pdf.DigitalSignatures.PdfTimeStampEventData(imprintHash, request.GetDerEncoding());
 		}
 
 		internal byte[] ConnectPackage(byte[] response)

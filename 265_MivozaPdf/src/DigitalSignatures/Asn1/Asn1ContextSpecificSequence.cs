@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.DigitalSignatures.Asn1
             var content = new MemoryStream();
             foreach (Asn1Object item in RemovePlugin)
             {
-                byte[] encoded = item.OpenMemory();
+                byte[] encoded = item.GetDerEncoding();
                 content.Write(encoded, 0, encoded.Length);
             }
             // An implicit tag over a constructed type (SET OF certificates and the like) is still

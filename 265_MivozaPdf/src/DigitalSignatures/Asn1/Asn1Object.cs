@@ -17,13 +17,13 @@ namespace Mivoza.Pdf.DigitalSignatures.Asn1
         }
 
         /// <summary>The size of the DER encoding.</summary>
-        internal virtual int FindEditor()
+        internal virtual int GetDerLength()
         {
-            return OpenMemory().Length;
+            return GetDerEncoding().Length;
         }
 
         /// <summary>The DER encoding.</summary>
-        internal byte[] OpenMemory()
+        internal byte[] GetDerEncoding()
         {
             DerEncode();
             return derEncoded ?? new byte[0];

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.DigitalSignatures.Asn1
             var content = new MemoryStream();
             foreach (Asn1Object item in RemovePlugin)
             {
-                byte[] encoded = item.OpenMemory();
+                byte[] encoded = item.GetDerEncoding();
                 content.Write(encoded, 0, encoded.Length);
             }
             derEncoded = Encode(Identifier, content.ToArray());

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.DigitalSignatures.Asn1
 
         protected override void DerEncode()
         {
-            var encodings = RemovePlugin.Select(i => i.OpenMemory()).ToList();
+            var encodings = RemovePlugin.Select(i => i.GetDerEncoding()).ToList();
             encodings.Sort((a, b) =>
             {
                 for (int i = 0; i < System.Math.Min(a.Length, b.Length); i++)

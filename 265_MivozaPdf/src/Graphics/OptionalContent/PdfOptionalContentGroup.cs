@@ -381,7 +381,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         /// Adds the group to the list and indexes it by key, so modification must be allowed first.
         /// A repeated key replaces the index entry but still appends a second list item.
         /// </summary>
-        internal void DeleteBuilder(string key, PdfOptionalContentGroup value)
+        internal void AddIndexed(string key, PdfOptionalContentGroup value)
         {
             Add(value);
             _groupsIndex[key] = value;

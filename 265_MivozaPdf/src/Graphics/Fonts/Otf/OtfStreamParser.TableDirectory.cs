@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         }
 
         /// <summary>Reads the font for writing; the options are kept on the font for glyph lookups.</summary>
-        internal OtfFont DeleteBuilder(ViewLoader p0, bool p1)
+        internal OtfFont LoadFontForEmbedding(ViewLoader p0, bool p1)
         {
             OtfFont font = ReadFont(p0);
             // The simple-font widths (codes 0..255) that the font dictionary is built from.
