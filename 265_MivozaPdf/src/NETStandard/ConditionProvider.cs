@@ -111,10 +111,10 @@ namespace Mivoza.Pdf.NetStandard
             PdfPoint[] lastColor)
         {
             // The list is copied so the caller's array is never changed by the passes.
-            var clippedPoints = DisconnectDeployment(captionHandle[1].Y, new List<PdfPoint>(lastColor));
-            clippedPoints = CloneAssistant(captionHandle[1].X, clippedPoints);
-            clippedPoints = IncreaseQueue(captionHandle[0].Y, clippedPoints);
-            clippedPoints = RemoveFunction(captionHandle[0].X, clippedPoints);
+            var clippedPoints = ClipToMaxY(captionHandle[1].Y, new List<PdfPoint>(lastColor));
+            clippedPoints = ClipToMaxX(captionHandle[1].X, clippedPoints);
+            clippedPoints = ClipToMinY(captionHandle[0].Y, clippedPoints);
+            clippedPoints = ClipToMinX(captionHandle[0].X, clippedPoints);
 
             return clippedPoints.ToArray();
         }
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.NetStandard
         /// last vertex back to the first. A crossing adds the intersection after the kept vertex. A
         /// vertex lying exactly on the limit is kept, but it does not count as a crossing.
         /// </summary>
-        private static List<PdfPoint> DisconnectDeployment(double captionHandle,
+        private static List<PdfPoint> ClipToMaxY(double captionHandle,
             List<PdfPoint> lastColor)
         {
             var clippedPoints = new List<PdfPoint>();
@@ -150,7 +150,7 @@ namespace Mivoza.Pdf.NetStandard
                     }
                     else
                     {
-                        PdfPoint intersection = ConnectGroup(captionHandle, point, nextPoint);
+                        PdfPoint intersection = IntersectAtY(captionHandle, point, nextPoint);
                         clippedPoints.Add(intersection);
                     }
                 }
@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.NetStandard
             return clippedPoints;
         }
 
-        private static List<PdfPoint> CloneAssistant(double captionHandle,
+        private static List<PdfPoint> ClipToMaxX(double captionHandle,
             List<PdfPoint> lastColor)
         {
             var clippedPoints = new List<PdfPoint>();
@@ -177,7 +177,7 @@ namespace Mivoza.Pdf.NetStandard
                 if ((point.X < captionHandle && nextPoint.X > captionHandle) ||
                     (point.X > captionHandle && nextPoint.X < captionHandle))
                 {
-                    // A horizontal edge has a slope of 0, so ConnectGroup would divide by zero.
+                    // A horizontal edge has a slope of 0, so IntersectAtY would divide by zero.
                     // Here the crossing y is just the edge's own y.
                     if (point.Y == nextPoint.Y)
                     {
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.NetStandard
                     }
                     else
                     {
-                        PdfPoint intersection = ClearQueue(captionHandle, point, nextPoint);
+                        PdfPoint intersection = IntersectAtX(captionHandle, point, nextPoint);
                         clippedPoints.Add(intersection);
                     }
                 }
@@ -195,9 +195,9 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         /// <summary>
-        /// This pass mirrors DisconnectDeployment but keeps the side y &gt;= limit.
+        /// This pass mirrors ClipToMaxY but keeps the side y &gt;= limit.
         /// </summary>
-        private static List<PdfPoint> IncreaseQueue(double captionHandle,
+        private static List<PdfPoint> ClipToMinY(double captionHandle,
             List<PdfPoint> lastColor)
         {
             var clippedPoints = new List<PdfPoint>();
@@ -221,7 +221,7 @@ namespace Mivoza.Pdf.NetStandard
                     }
                     else
                     {
-                        PdfPoint intersection = ConnectGroup(captionHandle, point, nextPoint);
+                        PdfPoint intersection = IntersectAtY(captionHandle, point, nextPoint);
                         clippedPoints.Add(intersection);
                     }
                 }
@@ -232,9 +232,9 @@ namespace Mivoza.Pdf.NetStandard
 
         /// <summary>
         /// This pass keeps the side x &gt;= limit. The vertical-edge case can never reach
-        /// ClearQueue, because a crossing in x implies that point.X and nextPoint.X differ.
+        /// IntersectAtX, because a crossing in x implies that point.X and nextPoint.X differ.
         /// </summary>
-        private static List<PdfPoint> RemoveFunction(double captionHandle,
+        private static List<PdfPoint> ClipToMinX(double captionHandle,
             List<PdfPoint> lastColor)
         {
             var clippedPoints = new List<PdfPoint>();
@@ -258,7 +258,7 @@ namespace Mivoza.Pdf.NetStandard
                     }
                     else
                     {
-                        PdfPoint intersection = ClearQueue(captionHandle, point, nextPoint);
+                        PdfPoint intersection = IntersectAtX(captionHandle, point, nextPoint);
                         clippedPoints.Add(intersection);
                     }
                 }
@@ -267,24 +267,24 @@ namespace Mivoza.Pdf.NetStandard
             return clippedPoints;
         }
 
-        private static PdfPoint ClearQueue(double captionHandle, 
+        private static PdfPoint IntersectAtX(double captionHandle, 
             PdfPoint lastColor,
             PdfPoint filterSet)
         {
             double lineSlope;
             double yIntercept;
-            AttachXmlFile(lastColor, filterSet, out lineSlope, out yIntercept);
+            GetLineEquation(lastColor, filterSet, out lineSlope, out yIntercept);
 
             return new PdfPoint { X = captionHandle, Y = lineSlope * captionHandle + yIntercept };
         }
 
-        private static PdfPoint ConnectGroup(double captionHandle, 
+        private static PdfPoint IntersectAtY(double captionHandle, 
             PdfPoint lastColor, 
             PdfPoint filterSet)
         {
             double lineSlope;
             double yIntercept;
-            AttachXmlFile(lastColor, filterSet, out lineSlope, out yIntercept);
+            GetLineEquation(lastColor, filterSet, out lineSlope, out yIntercept);
 
             return new PdfPoint { X = (captionHandle - yIntercept) / lineSlope, Y = captionHandle };
         }
@@ -294,7 +294,7 @@ namespace Mivoza.Pdf.NetStandard
         /// and (2,5) give slope 2 and intercept (1*2-5*0)/2 = 1. Points with equal X divide by
         /// zero, so callers handle vertical edges first.
         /// </summary>
-        private static void AttachXmlFile(PdfPoint captionHandle, 
+        private static void GetLineEquation(PdfPoint captionHandle, 
             PdfPoint lastColor,
             out double filterSet,
             out double userDataCollection)
