@@ -303,7 +303,7 @@ namespace Mivoza.Pdf.NetStandard
             userDataCollection = (captionHandle.Y * lastColor.X - lastColor.Y * captionHandle.X) / (lastColor.X - captionHandle.X);
         }
 
-        internal static double[] IncreaseControl(double captionHandle, 
+        internal static double[] SplitArc(double captionHandle, 
             double lastColor, 
             double filterSet, 
             double userDataCollection, 
