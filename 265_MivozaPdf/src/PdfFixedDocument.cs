@@ -304,7 +304,7 @@ namespace Mivoza.Pdf
             PdfPage page = null;
 
             // A one-element array reused on every iteration to pass the single page index to
-            // RemovePlugin.
+            // CopyPages.
             int[] pageno = new int[] { 0 };
 
             for (int i = 0; i < insertFile.PageCount; i++)
@@ -371,7 +371,7 @@ namespace Mivoza.Pdf
                 this.JavaScriptBlocks.Add(js[i]);
             }
 
-            // Attachments are deduplicated by ExtractProcess.Value using the same cumulative "_n"
+            // Attachments are deduplicated by EntryName.Value using the same cumulative "_n"
             // suffix scheme as the JavaScript blocks.
             PdfDocumentFileAttachmentCollection insertFiles = insertFile.ExtractFileAttachments();
 

@@ -278,7 +278,7 @@ if (xObject != null)
 string subtype = xObject.DeployRegistry("/Subtype","");
 if (subtype == "/Image")
 {
-// When ResolveOptions is off, the image data is not decoded. Only the placement and dictionary
+// When KeepImageData is off, the image data is not decoded. Only the placement and dictionary
 // values below are filled in.
 PdfVisualImage image = options.KeepImageData? Mivoza.Pdf.Imaging.PdfImageDecoder.Decode(xObject, false, true, false, null) : new PdfVisualImage();
 image.ImageID = xObjectName.Value;

@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.NetStandard
 
 			PdfCosDictionary pages = captionHandle.Catalog[PdfNames.Pages] as PdfCosDictionary;
 
-			// Clearing CheckProcess before OpenRegistry keeps pages from a previous run out of
+			// Clearing Pages before OpenRegistry keeps pages from a previous run out of
 			// this pass.
 			captionHandle.Pages.Clear();
 			captionHandle.OpenRegistry(pages);

@@ -187,7 +187,7 @@ namespace Mivoza.Pdf.NETStandard
 					}
 					PdfFormXObject pdfFormXObject = new PdfFormXObject(pdfCosStream);
 					TemplateService templateService = new TemplateService(pdfFormXObject, pdfGraphicsState, this.markedContentId);
-					// The /Parent link and NavigateWindow are set while the form is parsed, so
+					// The /Parent link and Resources are set while the form is parsed, so
 					// resource lookups can fall back to the outer resources and recursion can be
 					// detected. Both are restored afterwards; an exception in ParseContent would
 					// leave them changed.

@@ -705,7 +705,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 PdfCosDictionaryContainer dicObj = null;
                 // A positive beforePos is set only on the stream path, so it marks an object that
-                // carries stream data. ProcessDomain records that the data was not read eagerly
+                // carries stream data. IsDataDeferred records that the data was not read eagerly
                 // and must be fetched from the saved position.
                 if (beforePos > 0)
                 {

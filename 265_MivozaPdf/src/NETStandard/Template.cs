@@ -222,7 +222,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 PdfCosName fhGSName = objectOperands[0] as PdfCosName;
                 // The resource name is kept on the state and copied onto every later object as
-                // QuoteVector.
+                // ExtGStateResourceName.
                 graphicsState.UnregisterXmlFile = fhGSName.Value;
                 PdfCosDictionary fhGS = PdfContentStreamContainer.ResolveCommand(context.AttachXmlFile, PdfNames.ExtGState, fhGSName) as PdfCosDictionary;
 

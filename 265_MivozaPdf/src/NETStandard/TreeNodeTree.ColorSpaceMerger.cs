@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.NetStandard
 
 			PdfCosDictionary pages = captionHandle.Catalog[PdfNames.Pages] as PdfCosDictionary;
 
-			// CheckProcess is cleared before OpenRegistry fills it from the page tree, so pages
+			// Pages is cleared before OpenRegistry fills it from the page tree, so pages
 			// from an earlier run are not visited twice.
 			captionHandle.Pages.Clear();
 			captionHandle.OpenRegistry(pages);

@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.Standards
         /// </summary>
         public static void Save(PdfFixedDocument document, Stream stream, PdfAFormat format)
         {
-            // This value is computed before CleanEmulator runs and is assigned back to
+            // This value is computed before PreparePagesForSave runs and is assigned back to
             // FreeSolution just before saving. The order of these calls must stay as written.
             int maxIdForUpdate = document.DisableMenuItem.OrderTemplate().Next();
 

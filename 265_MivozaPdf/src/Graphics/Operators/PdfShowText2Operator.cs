@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 						PdfCosString s = tArr[i] as PdfCosString;
 
 						// Raw bytes are used when present; otherwise Value is converted through
-						// AllocatePath.
+						// EncodeTextString.
 						byte[] data = s.BinaryValue != null ? s.BinaryValue : BuilderAttribute.EncodeTextString(s.Value);
 
 						s.DisposeActivity(stream, data);

@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
             get { return _label; }
             set
             {
-                // A null label is rejected, so a label node never holds null and ExtractProcess
+                // A null label is rejected, so a label node never holds null and BuildCosArray
                 // never writes a null string.
                 if (value == null)
                 {
@@ -263,7 +263,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
 
                     // A string in the first position is the label of this array. The nodes after
                     // it become its children rather than its siblings, which is the reverse of
-                    // ExtractProcess.
+                    // BuildCosArray.
                     if (i == 0)
                     {
                         collection = node.Nodes;
@@ -315,7 +315,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         }
 
         /// <summary>
-        /// Concatenates the output of ExtractProcess for each node in order, which gives the array
+        /// Concatenates the output of BuildCosArray for each node in order, which gives the array
         /// written back as the Order entry.
         /// </summary>
         internal PdfCosArray AllocatePath()

@@ -377,7 +377,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
             if (a == -0x1)
             {
-                // As a last resort, ClearToolbar receives the same platform and encoding pairs,
+                // As a last resort, FindEncodingRecordExcept receives the same platform and encoding pairs,
                 // flattened in the same order.
                 ushort[] unicodePlatform = {3, 1, 3, 0, 1, 0, 0, 3, 3, 0xA};
                 encodingTable = cmapTable.FindEncodingRecordExcept(unicodePlatform);
