@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             if (outline == null)
                 return glyph;
             GraphicPath path = new GraphicPath();
-            // SortContext scales font units as if the em held 2048 of them (to 1000 per em); this
+            // GetGlyphPath scales font units as if the em held 2048 of them (to 1000 per em); this
             // undoes that for the font's own units per em.
             AppendContentPath(path, outline.PathStream.ToArray(), 2.048 / CheckRegistry);
             path.RemoveFirst();
