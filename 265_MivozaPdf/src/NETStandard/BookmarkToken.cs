@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.NetStandard
 			else
 				if (op == PdfContentStreamOperatorType.BeginImage)
 				{
-					var dictionary = pathToken.CloneAssistant(workBuffer, 0L, 0);
+					var dictionary = pathToken.ParseDictionary(workBuffer, 0L, 0);
 					int nextByte = pathToken.FindEditor.ReadByte();
 					// A CR LF after the image dictionary counts as one separator.
 					if (nextByte == '\r')

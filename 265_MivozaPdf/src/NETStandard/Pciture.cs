@@ -410,7 +410,7 @@ namespace Mivoza.Pdf.NetStandard
                 case PdfContentStreamOperatorType.BeginImage:
                     // Inline image parameters are read from the parser's current token state. This
                     // must happen before HandleInlineImage consumes the image data.
-                    var imageDictionary = pathToken.CloneAssistant(workBuffer, 0L, 0);
+                    var imageDictionary = pathToken.ParseDictionary(workBuffer, 0L, 0);
                     PdfCosName colorSpaceName = (imageDictionary[PdfNames.CS] as PdfCosName);
                     var visualImageObject = HandleInlineImage(context as PdfContentStreamContainer, imageDictionary, true, null);
 

@@ -557,7 +557,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 // Inline image parameters are read directly from the content stream. The image has
                 // no resource name, so ImageID stays null.
-                PdfCosDictionary props = pathToken.CloneAssistant(workBuffer, 0L, 0);
+                PdfCosDictionary props = pathToken.ParseDictionary(workBuffer, 0L, 0);
 
                 PdfVisualImage image = new PdfVisualImage();
                 image.ImageID = null;
