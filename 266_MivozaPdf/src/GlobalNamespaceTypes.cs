@@ -10,10 +10,10 @@ internal partial class DatabaseOptions : global::Mivoza.Pdf.Render.NETStandard.Q
 // Path command tests (AGG conventions: stop 0, move_to 1, line_to 2, end_poly 0x0F, close flag 0x40).
 internal static partial class DriveResolver
 {
-    internal static bool CloneDevice(int command) => command == 0;
-    internal static bool QuoteOutline(int command) => command == 1;
-    internal static bool AttachXmlFile(int command) => command >= 1 && command < 0x0F;
-    internal static bool ConnectConfig(int command) => (command & ~0x30) == (0x0F | 0x40);
+    internal static bool IsStop(int command) => command == 0;
+    internal static bool IsMoveTo(int command) => command == 1;
+    internal static bool IsVertex(int command) => command >= 1 && command < 0x0F;
+    internal static bool IsClose(int command) => (command & ~0x30) == (0x0F | 0x40);
 }
 
 internal static partial class ChangeStub
@@ -232,11 +232,11 @@ internal static partial class AddinDesigner
 // lattice meshes) under the names the default renderer calls them by (written for the build).
 internal static partial class OutlineEventArgs
 {
-        internal static void ExtractProcess(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderFunctionShading(p0, p1, p2, p3);
-        internal static void DeleteBuilder(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderAxialShading(p0, p1, p2, p3);
-        internal static void DisconnectOutline(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderRadialShading(p0, p1, p2, p3);
-        internal static void SortGroup(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderFreeFormShading(p0, p1, p2, p3);
-        internal static void DeployDatabase(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderLatticeShading(p0, p1, p2, p3);
+        internal static void RenderFunctionShading(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderFunctionShading(p0, p1, p2, p3);
+        internal static void RenderAxialShading(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderAxialShading(p0, p1, p2, p3);
+        internal static void RenderRadialShading(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderRadialShading(p0, p1, p2, p3);
+        internal static void RenderFreeFormShading(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderFreeFormShading(p0, p1, p2, p3);
+        internal static void RenderLatticeShading(global::Mivoza.Pdf.Rendering.Core.GraphicShading p0, dynamic p1, global::Mivoza.Pdf.Graphics.PdfMatrix p2, int p3) => global::Mivoza.Pdf.Render.NETStandard.ShadingRasterizer.RenderLatticeShading(p0, p1, p2, p3);
 }
 
 // The native-library binder DialogAttribute uses for memset: the only function it binds is

@@ -116,12 +116,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             captionHandle.Rewind();
 
-            while (!DriveResolver.CloneDevice((segmentType = captionHandle.Vertex(ref outPtX, ref outPtY, ref fill_mode))))
+            while (!DriveResolver.IsStop((segmentType = captionHandle.Vertex(ref outPtX, ref outPtY, ref fill_mode))))
             {
                 // When filterSet is on and points already exist, a segment that QuoteOutline
                 // reports on is stored as flag 2, so a curve continues the current path instead of
                 // adding another flag-1 entry.
-                if (DriveResolver.QuoteOutline(segmentType) & filterSet && vertices.Count > 0)
+                if (DriveResolver.IsMoveTo(segmentType) & filterSet && vertices.Count > 0)
                     segmentType = 2 | fill_mode;
 
                 AddVertex(outPtX, outPtY, segmentType | fill_mode);
@@ -131,11 +131,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         /// <summary>
         /// Adds an entry at (0,0) with flags 1|2|4|0x40|0x8 = 0x4F, but only when the list has
-        /// entries and the last entry's flags pass DriveResolver.AttachXmlFile.
+        /// entries and the last entry's flags pass DriveResolver.IsVertex.
         /// </summary>
         internal void ClosePolygon()
         {
-            if (vertices.Count > 0 && DriveResolver.AttachXmlFile(GetFlags(vertices.Count - 1)))
+            if (vertices.Count > 0 && DriveResolver.IsVertex(GetFlags(vertices.Count - 1)))
                 AddVertex(0, 0, (1 | 2 | 4 | 0x40 | 0x8));
         }
 

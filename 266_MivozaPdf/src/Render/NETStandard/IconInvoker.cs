@@ -502,41 +502,41 @@ namespace Mivoza.Pdf.Render.NETStandard {
                         if (shadingSurface is PdfStripRenderingSurface<int>) {
                             // Alpha is scaled to 0..255 and rounded to nearest; for example 0.5
                             // becomes 128.
-                            OutlineEventArgs.ExtractProcess(shading, (shadingSurface as PdfStripRenderingSurface<int>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
+                            OutlineEventArgs.RenderFunctionShading(shading, (shadingSurface as PdfStripRenderingSurface<int>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
                         } else {
-                            OutlineEventArgs.ExtractProcess(shading, (shadingSurface as PdfStripRenderingSurface<byte>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
+                            OutlineEventArgs.RenderFunctionShading(shading, (shadingSurface as PdfStripRenderingSurface<byte>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
                         }
                         break;
 
                     case 2:
                         if (shadingSurface is PdfStripRenderingSurface<int>) {
-                            OutlineEventArgs.DeleteBuilder(shading, (shadingSurface as PdfStripRenderingSurface<int>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
+                            OutlineEventArgs.RenderAxialShading(shading, (shadingSurface as PdfStripRenderingSurface<int>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
                         } else {
-                            OutlineEventArgs.DeleteBuilder(shading, (shadingSurface as PdfStripRenderingSurface<byte>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
+                            OutlineEventArgs.RenderAxialShading(shading, (shadingSurface as PdfStripRenderingSurface<byte>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
                         }
                         break;
 
                     case 3:
                         if (shadingSurface is PdfStripRenderingSurface<int>) {
-                            OutlineEventArgs.DisconnectOutline(shading, (shadingSurface as PdfStripRenderingSurface<int>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
+                            OutlineEventArgs.RenderRadialShading(shading, (shadingSurface as PdfStripRenderingSurface<int>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
                         } else {
-                            OutlineEventArgs.DisconnectOutline(shading, (shadingSurface as PdfStripRenderingSurface<byte>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
+                            OutlineEventArgs.RenderRadialShading(shading, (shadingSurface as PdfStripRenderingSurface<byte>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
                         }
                         break;
 
                     case 4:
                         if (shadingSurface is PdfStripRenderingSurface<int>) {
-                            OutlineEventArgs.SortGroup(shading, (shadingSurface as PdfStripRenderingSurface<int>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
+                            OutlineEventArgs.RenderFreeFormShading(shading, (shadingSurface as PdfStripRenderingSurface<int>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
                         } else {
-                            OutlineEventArgs.SortGroup(shading, (shadingSurface as PdfStripRenderingSurface<byte>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
+                            OutlineEventArgs.RenderFreeFormShading(shading, (shadingSurface as PdfStripRenderingSurface<byte>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
                         }
                         break;
 
                     case 5:
                         if (shadingSurface is PdfStripRenderingSurface<int>) {
-                            OutlineEventArgs.DeployDatabase(shading, (shadingSurface as PdfStripRenderingSurface<int>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
+                            OutlineEventArgs.RenderLatticeShading(shading, (shadingSurface as PdfStripRenderingSurface<int>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
                         } else {
-                            OutlineEventArgs.DeployDatabase(shading, (shadingSurface as PdfStripRenderingSurface<byte>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
+                            OutlineEventArgs.RenderLatticeShading(shading, (shadingSurface as PdfStripRenderingSurface<byte>), surfaceMatrix, (int)(node.Alpha * 255 + 0.5));
                         }
                         break;
 
@@ -547,23 +547,23 @@ namespace Mivoza.Pdf.Render.NETStandard {
             } else { 
                 switch (sht) {
                     case 1:
-                        OutlineEventArgs.ExtractProcess(shading, shadingSurface, surfaceMatrix, (int)(node.Alpha * 255 + 0.5)); 
+                        OutlineEventArgs.RenderFunctionShading(shading, shadingSurface, surfaceMatrix, (int)(node.Alpha * 255 + 0.5)); 
                         break;
 
                     case 2:
-                        OutlineEventArgs.DeleteBuilder(shading, shadingSurface, surfaceMatrix, (int)(node.Alpha * 255 + 0.5)); 
+                        OutlineEventArgs.RenderAxialShading(shading, shadingSurface, surfaceMatrix, (int)(node.Alpha * 255 + 0.5)); 
                         break;
 
                     case 3:
-                        OutlineEventArgs.DisconnectOutline(shading, shadingSurface, surfaceMatrix, (int)(node.Alpha * 255 + 0.5)); 
+                        OutlineEventArgs.RenderRadialShading(shading, shadingSurface, surfaceMatrix, (int)(node.Alpha * 255 + 0.5)); 
                         break;
 
                     case 4:
-                        OutlineEventArgs.SortGroup(shading, shadingSurface, surfaceMatrix, (int)(node.Alpha * 255 + 0.5)); 
+                        OutlineEventArgs.RenderFreeFormShading(shading, shadingSurface, surfaceMatrix, (int)(node.Alpha * 255 + 0.5)); 
                         break;
 
                     case 5:
-                        OutlineEventArgs.DeployDatabase(shading, shadingSurface, surfaceMatrix, (int)(node.Alpha * 255 + 0.5)); 
+                        OutlineEventArgs.RenderLatticeShading(shading, shadingSurface, surfaceMatrix, (int)(node.Alpha * 255 + 0.5)); 
                         break;
 
                     case 6:

@@ -66,17 +66,17 @@ namespace Mivoza.Pdf.Render.NetStandard
 		}
 		internal void ProcessCommand(double x, double y, int command)
 		{
-			if (DriveResolver.ConnectConfig(command))
+			if (DriveResolver.IsClose(command))
 			{
 				this.ClosePolygon();
 				return;
 			}
-			if (DriveResolver.QuoteOutline(command))
+			if (DriveResolver.IsMoveTo(command))
 			{
 				this.MoveTo((int)(x * 256.0), (int)(y * 256.0));
 				return;
 			}
-			if (DriveResolver.AttachXmlFile(command))
+			if (DriveResolver.IsVertex(command))
 			{
 				this.LineTo((int)(x * 256.0), (int)(y * 256.0));
 			}
@@ -261,7 +261,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			double y = 0.0;
 			path.RemoveFunction(pathIndex);
 			int command;
-			while (!DriveResolver.CloneDevice(command = path.ClearQueue(ref x, ref y)))
+			while (!DriveResolver.IsStop(command = path.ClearQueue(ref x, ref y)))
 			{
 				this.ProcessCommand(x, y, command);
 			}
@@ -272,7 +272,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			double y = 0.0;
 			path.Rewind(pathIndex);
 			int command;
-			while (!DriveResolver.CloneDevice(command = path.Vertex(ref x, ref y)))
+			while (!DriveResolver.IsStop(command = path.Vertex(ref x, ref y)))
 			{
 				this.ProcessCommand(x, y, command);
 			}
@@ -283,7 +283,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			double y = 0.0;
 			path.RemoveFunction(pathIndex);
 			int command;
-			while (!DriveResolver.CloneDevice(command = path.ClearQueue(ref x, ref y)))
+			while (!DriveResolver.IsStop(command = path.ClearQueue(ref x, ref y)))
 			{
 				matrix.TransformPoint(ref x, ref y);
 				this.ProcessCommand(x, y, command);

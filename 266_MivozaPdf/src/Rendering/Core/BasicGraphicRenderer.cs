@@ -392,11 +392,11 @@ namespace Mivoza.Pdf.Rendering.Core
             surfaceMatrix.Multiply(matrix);
             switch ((int)shading.CosShading.GetKeyValueAsNumber(PdfNames.ShadingType, 0))
             {
-                case 1: OutlineEventArgs.ExtractProcess(shading, shadingSurface, surfaceMatrix, 255); break;
-                case 2: OutlineEventArgs.DeleteBuilder(shading, shadingSurface, surfaceMatrix, 255); break;
-                case 3: OutlineEventArgs.DisconnectOutline(shading, shadingSurface, surfaceMatrix, 255); break;
-                case 4: OutlineEventArgs.SortGroup(shading, shadingSurface, surfaceMatrix, 255); break;
-                case 5: OutlineEventArgs.DeployDatabase(shading, shadingSurface, surfaceMatrix, 255); break;
+                case 1: OutlineEventArgs.RenderFunctionShading(shading, shadingSurface, surfaceMatrix, 255); break;
+                case 2: OutlineEventArgs.RenderAxialShading(shading, shadingSurface, surfaceMatrix, 255); break;
+                case 3: OutlineEventArgs.RenderRadialShading(shading, shadingSurface, surfaceMatrix, 255); break;
+                case 4: OutlineEventArgs.RenderFreeFormShading(shading, shadingSurface, surfaceMatrix, 255); break;
+                case 5: OutlineEventArgs.RenderLatticeShading(shading, shadingSurface, surfaceMatrix, 255); break;
             }
             var shaded = new byte[4];
             for (int y = 0; y < bounds.Height; y++)
