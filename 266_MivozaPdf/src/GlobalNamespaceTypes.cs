@@ -71,8 +71,8 @@ internal static partial class TemplateAttribute
 // a box transformed in place to the bounds of its image, and a matrix read from a six-number array.
 internal static partial class ConnectionEventArgs
 {
-        internal static void ExtractProcess(global::Mivoza.Pdf.Graphics.PdfMatrix p0, double[] p1) => global::Mivoza.Pdf.Render.NetStandard.SolutionContext.FindEditor(p0, p1);
-        internal static global::Mivoza.Pdf.Graphics.PdfMatrix BatchBuildIcon(global::Mivoza.Pdf.Core.Cos.PdfCosArray p0) => global::Mivoza.Pdf.Render.NetStandard.SolutionContext.ListStore(p0);
+        internal static void CalculateBoundBox(global::Mivoza.Pdf.Graphics.PdfMatrix p0, double[] p1) => global::Mivoza.Pdf.Render.NetStandard.SolutionContext.CalculateBoundBox(p0, p1);
+        internal static global::Mivoza.Pdf.Graphics.PdfMatrix CreateMatrix(global::Mivoza.Pdf.Core.Cos.PdfCosArray p0) => global::Mivoza.Pdf.Render.NetStandard.SolutionContext.CreateMatrix(p0);
 }
 
 internal static partial class BitmapLayout

@@ -480,7 +480,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			// When the check passes, scale terms are rounded away from zero and the offset floored
 			// so the picture covers whole device pixels; for example M11 = 99.3 becomes 100 and
 			// M11 = -99.3 becomes -100.
-			if (SolutionContext.BuildDrive(matrix))
+			if (SolutionContext.IsAxisAligned(matrix))
 			{
 				matrix.M11 = matrix.M11 < 0.0 ? Math.Floor(matrix.M11) : Math.Ceiling(matrix.M11);
 				matrix.M12 = matrix.M12 < 0.0 ? Math.Floor(matrix.M12) : Math.Ceiling(matrix.M12);
@@ -493,7 +493,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			// zero.
 			bool isAxisAligned = matrix.M11 != 0.0 ? ((matrix.M12 != 0.0 || matrix.M21 != 0.0) ? false : (matrix.M22 == 0.0 ? false : true)) : false;
 			bool smooth = false;
-			if (!SolutionContext.BuildDrive(matrix))
+			if (!SolutionContext.IsAxisAligned(matrix))
 			{
 				smooth = true;
 			}

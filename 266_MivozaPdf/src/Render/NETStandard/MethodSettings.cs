@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         [EditorBrowsable(EditorBrowsableState.Never)]
         internal double[] InsertMemory(GraphicPath path, PdfGraphicsState state, PdfMatrix matrix, bool stroke)
         {
-            double scale = SolutionContext.GenerateContext(matrix);
+            double scale = SolutionContext.ScaleFactor(matrix);
             // The tolerance is 0.3 device units expressed in user units. For example, a scale of 2
             // gives a tolerance of 0.15.
             double tolerance = 0.3 / scale;

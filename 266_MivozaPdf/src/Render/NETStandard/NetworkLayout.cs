@@ -340,7 +340,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 						// the Rect. For example, a Rect of 100,100,200,150 with a BBox of
 						// 0,0,50,25 gives a scale of 2 and 2 and a translation of 100,100. A BBox
 						// side of zero gives a scale of 0 on that axis.
-						ConnectionEventArgs.ExtractProcess((pdfCosArray3 != null) ? ConnectionEventArgs.BatchBuildIcon(pdfCosArray3) : new PdfMatrix(), array);
+						ConnectionEventArgs.CalculateBoundBox((pdfCosArray3 != null) ? ConnectionEventArgs.CreateMatrix(pdfCosArray3) : new PdfMatrix(), array);
 						double num9 = (array[2] == array[0]) ? 0.0 : (num6 / (array[2] - array[0]));
 						double num10 = (array[3] == array[1]) ? 0.0 : (num7 / (array[3] - array[1]));
 						double tx = num - array[0] * num9;
@@ -622,7 +622,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					{
 						if (!this.nextGenMode)
 						{
-							ConnectionEventArgs.ExtractProcess(pdfMatrix, array);
+							ConnectionEventArgs.CalculateBoundBox(pdfMatrix, array);
 						}
 						this.RenderClippedMemoryBitmap(array, pdfRenderingGraphicsState);
 					}
@@ -631,7 +631,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					{
 						if (activeWrapper.BlendMode == PdfBlendMode.Normal && activeWrapper.EditXmlFile == null && !this.nextGenMode)
 						{
-							ConnectionEventArgs.ExtractProcess(pdfMatrix, array);
+							ConnectionEventArgs.CalculateBoundBox(pdfMatrix, array);
 						}
 						this.OnGroupRendering(array, pdfRenderingGraphicsState, pdfTransparencyGroup);
 					}
@@ -696,8 +696,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 				if (!this.nextGenMode)
 				{
-					ConnectionEventArgs.ExtractProcess(pdfMatrix, array);
-					ConnectionEventArgs.ExtractProcess(this.renderingMatrix, array);
+					ConnectionEventArgs.CalculateBoundBox(pdfMatrix, array);
+					ConnectionEventArgs.CalculateBoundBox(this.renderingMatrix, array);
 				}
 				else
 				{
@@ -1021,7 +1021,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			addressPosition2.Multiply(this.renderingMatrix, true);
 			double[] array = new double[addressPosition.Length];
 			Array.Copy(addressPosition, array, addressPosition.Length);
-			ConnectionEventArgs.ExtractProcess(this.renderingMatrix, array);
+			ConnectionEventArgs.CalculateBoundBox(this.renderingMatrix, array);
 			this.renderer.AddBeginTransparencyGroup(addressPosition, array, activeWrapper, addressPosition2, activeSyncObject);
 		}
 
@@ -1034,7 +1034,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			double[] array = new double[addressPosition.Length];
 			Array.Copy(addressPosition, array, addressPosition.Length);
-			ConnectionEventArgs.ExtractProcess(this.renderingMatrix, array);
+			ConnectionEventArgs.CalculateBoundBox(this.renderingMatrix, array);
 			this.renderer.AddBeginGroup(array, activeWrapper);
 		}
 

@@ -509,7 +509,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		}
 		internal void AddStroke(BuilderStream path, StrokeContext stroke, PdfMatrix matrix, double dashScale = 1.0, bool firstOption = false, bool secondOption = false)
 		{
-			double scale = SolutionContext.GenerateContext(matrix);
+			double scale = SolutionContext.ScaleFactor(matrix);
 			double lineWidth = stroke.LineWidth;
 			// Lines thinner than 0.3 device units are widened to one device unit so they still
 			// show.

@@ -10,17 +10,17 @@ namespace Mivoza.Pdf.Render.NetStandard
         {
         }
 
-        internal static double GenerateContext(PdfMatrix matrix)
+        internal static double ScaleFactor(PdfMatrix matrix)
         {
             return Math.Sqrt(Math.Abs(matrix.M11 * matrix.M22 - matrix.M12 * matrix.M21));
         }
 
-        internal static bool BuildDrive(PdfMatrix matrix)
+        internal static bool IsAxisAligned(PdfMatrix matrix)
         {
             return (Math.Abs(matrix.M12) < 2.2204460492503131E-16 && Math.Abs(matrix.M21) < 2.2204460492503131E-16) || (Math.Abs(matrix.M11) < 2.2204460492503131E-16 && Math.Abs(matrix.M22) < 2.2204460492503131E-16);
         }
 
-        internal static PdfMatrix ListStore(PdfCosArray array)
+        internal static PdfMatrix CreateMatrix(PdfCosArray array)
         {
             double m11 = array.GetElementAsNumber(0);
             double m12 = array.GetElementAsNumber(1);
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return new PdfMatrix(m11, m12, m21, m22, offsetX, offsetY);
         }
 
-        internal static void FindEditor(PdfMatrix matrix, double[] bounds)
+        internal static void CalculateBoundBox(PdfMatrix matrix, double[] bounds)
         {
             if (Math.Abs(matrix.M12) < 2.2204460492503131E-16 && Math.Abs(matrix.M21) < 2.2204460492503131E-16)
             {
