@@ -243,8 +243,8 @@ internal static partial class OutlineEventArgs
 // provided managed.
 internal static partial class GroupSerializer
 {
-    internal static global::System.IntPtr SortCommand<T>(string libraryName) => global::System.IntPtr.Zero;
-    internal static TDelegate BatchBuildIcon<TDelegate>(global::System.IntPtr library, string name) where TDelegate : global::System.Delegate
+    internal static global::System.IntPtr LoadLibrary<T>(string libraryName) => global::System.IntPtr.Zero;
+    internal static TDelegate GetFunction<TDelegate>(global::System.IntPtr library, string name) where TDelegate : global::System.Delegate
     {
         if (name == "memset")
         {

@@ -7,14 +7,14 @@ namespace Mivoza.Pdf.Render.NETStandard
     internal class DialogAttribute
     {
         private static readonly Lazy<IntPtr> libraryHandle;
-        internal static PathConverter.OptionsStack activeWrapper;
+        internal static PathConverter.OptionsStack memset;
 
         static DialogAttribute()
         {
             // The static constructor reads Value through GetFunction at once, so loading happens
             // when the type is first used.
-            libraryHandle = new Lazy<IntPtr>(() => GroupSerializer.SortCommand<DialogAttribute>(LibraryName));
-            activeWrapper = GetFunction<PathConverter.OptionsStack>("memset");
+            libraryHandle = new Lazy<IntPtr>(() => GroupSerializer.LoadLibrary<DialogAttribute>(LibraryName));
+            memset = GetFunction<PathConverter.OptionsStack>("memset");
         }
 
         public DialogAttribute()
@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
         static TDelegate GetFunction<TDelegate>(string functionName) where TDelegate: Delegate
         {
-            return GroupSerializer.BatchBuildIcon<TDelegate>(libraryHandle.Value, functionName);
+            return GroupSerializer.GetFunction<TDelegate>(libraryHandle.Value, functionName);
         }
 
         static string LibraryName
@@ -35,9 +35,9 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Forwards to the function bound as memset: fills byteCount bytes at dest with the low
         /// byte of value and returns dest.
         /// </summary>
-        internal static IntPtr DeleteBuilder(IntPtr dest, int value, int byteCount)
+        internal static IntPtr Memset(IntPtr dest, int value, int byteCount)
         {
-            return activeWrapper(dest, value, byteCount);
+            return memset(dest, value, byteCount);
         }
 
         #region Nested types
