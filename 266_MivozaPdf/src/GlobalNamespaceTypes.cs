@@ -195,12 +195,12 @@ internal static partial class PathBoundCalc
 }
 
 // The named simple-font encodings as 256 glyph names each (the tables PdfPig ships):
-// DeployDatabase gives a fresh copy that the caller may change (Differences); activeSyncObject is
-// the Mac Roman order that a (1,0) cmap is indexed by; handlerLength names the codes that an
+// GetGlyphNames gives a fresh copy that the caller may change (Differences); MacRomanGlyphNames is
+// the Mac Roman order that a (1,0) cmap is indexed by; WinAnsiGlyphNames names the codes that an
 // encoding leaves unnamed.
 internal static partial class AddinDesigner
 {
-        internal static string[] DeployDatabase(string p0)
+        internal static string[] GetGlyphNames(string p0)
         {
             UglyToad.PdfPig.Fonts.Encodings.Encoding encoding;
             string name = p0 != null && p0.StartsWith("/") ? p0.Substring(1) : p0;
@@ -224,8 +224,8 @@ internal static partial class AddinDesigner
             return names;
         }
 
-        internal static string[] activeSyncObject { get; } = Names(UglyToad.PdfPig.Fonts.Encodings.MacRomanEncoding.Instance);
-        internal static string[] handlerLength { get; } = Names(UglyToad.PdfPig.Fonts.Encodings.WinAnsiEncoding.Instance);
+        internal static string[] MacRomanGlyphNames { get; } = Names(UglyToad.PdfPig.Fonts.Encodings.MacRomanEncoding.Instance);
+        internal static string[] WinAnsiGlyphNames { get; } = Names(UglyToad.PdfPig.Fonts.Encodings.WinAnsiEncoding.Instance);
 }
 
 // The shading rasterizer entry points by shading type (1 function, 2 axial, 3 radial, 4/5 free-form and

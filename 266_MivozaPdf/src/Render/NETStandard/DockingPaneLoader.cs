@@ -330,7 +330,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			PdfCosName cosEncoding = (activeWrapper[PdfNames.Encoding]) as PdfCosName;
 			if (cosEncoding != null)
 			{
-				glyph_names = AddinDesigner.DeployDatabase(cosEncoding.Value);
+				glyph_names = AddinDesigner.GetGlyphNames(cosEncoding.Value);
 			}
 			else
 			{
@@ -340,11 +340,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 					PdfCosName baseEncoding = encoding[PdfNames.BaseEncoding] as PdfCosName;
 					if (baseEncoding != null)
 					{
-						glyph_names = AddinDesigner.DeployDatabase(baseEncoding.Value);
+						glyph_names = AddinDesigner.GetGlyphNames(baseEncoding.Value);
 					}
 					else if (!addressPosition.ConnectPackage && !symbolic)
 					{
-						glyph_names = AddinDesigner.DeployDatabase("/StandardEncoding");
+						glyph_names = AddinDesigner.GetGlyphNames("/StandardEncoding");
 					}
 					PdfCosArray differences = encoding[PdfNames.Differences] as PdfCosArray;
 					if (differences != null)
@@ -383,16 +383,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 					}
 					else if (!addressPosition.ConnectPackage && !symbolic)
 					{
-						glyph_names = AddinDesigner.DeployDatabase("/StandardEncoding");
+						glyph_names = AddinDesigner.GetGlyphNames("/StandardEncoding");
 					}
 					else if (addressPosition.BuildStream.EnableBookmark.DeploySelection == "Symbol")
 					{
-						glyph_names = AddinDesigner.DeployDatabase("/Symbol");
+						glyph_names = AddinDesigner.GetGlyphNames("/Symbol");
 					}
 					else if (addressPosition.BuildStream.EnableBookmark.DeploySelection ==
 							"ZapfDingbats")
 					{
-						glyph_names = AddinDesigner.DeployDatabase("/ZapfDingbats");
+						glyph_names = AddinDesigner.GetGlyphNames("/ZapfDingbats");
 					}
 				}
 			}
@@ -466,7 +466,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					{
 						if (glyph_names[i] != null)
 						{
-							int gl = Array.IndexOf(AddinDesigner.activeSyncObject, glyph_names[i]);
+							int gl = Array.IndexOf(AddinDesigner.MacRomanGlyphNames, glyph_names[i]);
 							// An index of 0 is treated as not found, along with -1, and falls back
 							// to lookup by glyph name.
 							if (gl > 0)
@@ -515,7 +515,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 								continue;
 							}
 						}
-						glyph_names[i] = AddinDesigner.handlerLength[i];
+						glyph_names[i] = AddinDesigner.WinAnsiGlyphNames[i];
 					}
 				}
 			}
