@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			// When no font program could be obtained, the method returns null and widths and
 			// encoding are not built.
-			if (menuInfo.BuildStream.EnableBookmark == null)
+			if (menuInfo.FontProgram.EnableBookmark == null)
 				return null;
 
 			SortGroup(menuInfo, addressPosition);
@@ -100,16 +100,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 				fileName = activeWrapper.GetKeyValueAsString(PdfNames.FontName, "");
 
 
-			addressPosition.ConnectProcess = (int)activeWrapper.GetKeyValueAsNumber(PdfNames.Flags, 0);
-			addressPosition.OrderTemplate = activeWrapper.GetKeyValueAsNumber(PdfNames.ItalicAngle,
+			addressPosition.Flags = (int)activeWrapper.GetKeyValueAsNumber(PdfNames.Flags, 0);
+			addressPosition.ItalicAngle = activeWrapper.GetKeyValueAsNumber(PdfNames.ItalicAngle,
 				0);
-			addressPosition.ShowAddin = activeWrapper.GetKeyValueAsNumber(PdfNames.Ascent, 0);
-			addressPosition.SortDrive = activeWrapper.GetKeyValueAsNumber(PdfNames.Descent,
+			addressPosition.Ascent = activeWrapper.GetKeyValueAsNumber(PdfNames.Ascent, 0);
+			addressPosition.Descent = activeWrapper.GetKeyValueAsNumber(PdfNames.Descent,
 				0);
-			addressPosition.OrderDockingPane = activeWrapper.GetKeyValueAsNumber(PdfNames.CapHeight, 0);
-			addressPosition.OrderForm = activeWrapper.GetKeyValueAsNumber(PdfNames.XHeight,
+			addressPosition.CapHeight = activeWrapper.GetKeyValueAsNumber(PdfNames.CapHeight, 0);
+			addressPosition.XHeight = activeWrapper.GetKeyValueAsNumber(PdfNames.XHeight,
 				0);
-			addressPosition.RebuildCondition = activeWrapper.GetKeyValueAsNumber(PdfNames.MissingWidth,
+			addressPosition.MissingWidth = activeWrapper.GetKeyValueAsNumber(PdfNames.MissingWidth,
 				0);
 
 
@@ -120,7 +120,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// The first present stream wins, in the order FontFile, FontFile2, FontFile3.
 			PdfCosStream activeValue = fontFile != null ? fontFile : (fontFile2 != null ? fontFile2 : fontFile3);
 
-            addressPosition.ConnectPackage = activeValue != null;
+            addressPosition.IsEmbedded = activeValue != null;
 
             if (outputCache != null)
             {
@@ -135,8 +135,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                         outputCache.BatchBuildIcon["/Default;forcesubstitution"] = addressPosition;
                     }
 
-                    addressPosition.BuildStream = outputCache.BatchBuildIcon["/Default;forcesubstitution"].BuildStream;
-                    addressPosition.ConnectPackage = false;
+                    addressPosition.FontProgram = outputCache.BatchBuildIcon["/Default;forcesubstitution"].FontProgram;
+                    addressPosition.IsEmbedded = false;
                 }
                 else if (outputCache.Mappings.ContainsKey(activeSyncObject + ";forcesubstitution"))
                 {
@@ -146,8 +146,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                         outputCache.BatchBuildIcon[activeSyncObject + ";forcesubstitution"] = addressPosition;
                     }
 
-                    addressPosition.BuildStream = outputCache.BatchBuildIcon[activeSyncObject + ";forcesubstitution"].BuildStream;
-                    addressPosition.ConnectPackage = false;
+                    addressPosition.FontProgram = outputCache.BatchBuildIcon[activeSyncObject + ";forcesubstitution"].FontProgram;
+                    addressPosition.IsEmbedded = false;
                 }
                 else if (activeValue != null)
                 {
@@ -161,8 +161,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                         outputCache.BatchBuildIcon[activeSyncObject] = addressPosition;
                     }
 
-                    addressPosition.BuildStream = outputCache.BatchBuildIcon[activeSyncObject].BuildStream;
-                    addressPosition.ConnectPackage = false;
+                    addressPosition.FontProgram = outputCache.BatchBuildIcon[activeSyncObject].FontProgram;
+                    addressPosition.IsEmbedded = false;
                 }
                 else if (outputCache.Mappings.ContainsKey("/Default"))
                 {
@@ -172,8 +172,8 @@ namespace Mivoza.Pdf.Render.NETStandard
                         outputCache.BatchBuildIcon["/Default"] = addressPosition;
                     }
 
-                    addressPosition.BuildStream = outputCache.BatchBuildIcon["/Default"].BuildStream;
-                    addressPosition.ConnectPackage = false;
+                    addressPosition.FontProgram = outputCache.BatchBuildIcon["/Default"].FontProgram;
+                    addressPosition.IsEmbedded = false;
                 }
                 else
                 {
@@ -199,7 +199,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			// A simple font with no usable program falls back to Courier New. CID fonts are left
 			// without a font, and the caller returns null.
-			if (addressPosition.BuildStream == null || addressPosition.BuildStream.EnableBookmark == null)
+			if (addressPosition.FontProgram == null || addressPosition.FontProgram.EnableBookmark == null)
 			{
 				if (!handlerLength)
 					ExtractProcess(addressPosition, "/CourierNew", false, false);
@@ -208,18 +208,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 		static void ExtractProcess(SolutionContext addressPosition, string activeWrapper, bool activeSyncObject, bool previousValues)
 		{
-			addressPosition.ConnectPackage = false;
-			addressPosition.BuildStream = DiskToken.CleanDrive(null, "", activeWrapper, 0, true,
+			addressPosition.IsEmbedded = false;
+			addressPosition.FontProgram = DiskToken.CleanDrive(null, "", activeWrapper, 0, true,
 				false, previousValues);
 
-			if (addressPosition.BuildStream.EnableBookmark != null)
-				addressPosition.ConnectProcess = addressPosition.BuildStream.EnableBookmark.BatchBuildServer;
+			if (addressPosition.FontProgram.EnableBookmark != null)
+				addressPosition.Flags = addressPosition.FontProgram.EnableBookmark.BatchBuildServer;
 		}
 
 		static void DeleteBuilder(SolutionContext addressPosition, string activeWrapper, string activeSyncObject, bool previousValues, bool handlerLength)
 		{
-			addressPosition.ConnectPackage = false;
-			addressPosition.BuildStream = DiskToken.CleanDrive(null,
+			addressPosition.IsEmbedded = false;
+			addressPosition.FontProgram = DiskToken.CleanDrive(null,
 				activeSyncObject, activeWrapper, 0, true, handlerLength, false);
 		}
 
@@ -239,21 +239,21 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// The stream position is restored after loading, so the same decoded stream can be
 			// read again.
 			long position = previousValues.Position;
-			addressPosition.ConnectPackage = handlerLength;
-			addressPosition.BuildStream = DiskToken.CleanDrive(previousValues, activeSyncObject,
+			addressPosition.IsEmbedded = handlerLength;
+			addressPosition.FontProgram = DiskToken.CleanDrive(previousValues, activeSyncObject,
 				activeWrapper, 0, true, outputCache, false);
 			previousValues.Position = position;
-			return addressPosition.BuildStream != null;
+			return addressPosition.FontProgram != null;
 		}
 
 		static void SortGroup(SolutionContext addressPosition, PdfCosDictionary activeWrapper)
 		{
-			DomainContext dockingFont = addressPosition.BuildStream.EnableBookmark;
+			DomainContext dockingFont = addressPosition.FontProgram.EnableBookmark;
 
 			int i;
 
 			// Bit 3 of the font descriptor Flags, value 4, marks the font as symbolic.
-			bool symbolic = (addressPosition.ConnectProcess & 4) == 4;
+			bool symbolic = (addressPosition.Flags & 4) == 4;
 
 			OtfEncodingRecordTable cmap = null;
 			if (dockingFont.EncodingRecords != null)
@@ -342,7 +342,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					{
 						glyph_names = AddinDesigner.GetGlyphNames(baseEncoding.Value);
 					}
-					else if (!addressPosition.ConnectPackage && !symbolic)
+					else if (!addressPosition.IsEmbedded && !symbolic)
 					{
 						glyph_names = AddinDesigner.GetGlyphNames("/StandardEncoding");
 					}
@@ -376,20 +376,20 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 				else
 				{
-					if (addressPosition.ConnectPackage &&
-						addressPosition.BuildStream.EnableBookmark.ReplaceAssembly == SymbolStream.activeWrapper)
+					if (addressPosition.IsEmbedded &&
+						addressPosition.FontProgram.EnableBookmark.ReplaceAssembly == SymbolStream.activeWrapper)
 					{
-						glyph_names = (addressPosition.BuildStream.EnableBookmark as BookmarkInfo).BuildBitmap;
+						glyph_names = (addressPosition.FontProgram.EnableBookmark as BookmarkInfo).BuildBitmap;
 					}
-					else if (!addressPosition.ConnectPackage && !symbolic)
+					else if (!addressPosition.IsEmbedded && !symbolic)
 					{
 						glyph_names = AddinDesigner.GetGlyphNames("/StandardEncoding");
 					}
-					else if (addressPosition.BuildStream.EnableBookmark.DeploySelection == "Symbol")
+					else if (addressPosition.FontProgram.EnableBookmark.DeploySelection == "Symbol")
 					{
 						glyph_names = AddinDesigner.GetGlyphNames("/Symbol");
 					}
-					else if (addressPosition.BuildStream.EnableBookmark.DeploySelection ==
+					else if (addressPosition.FontProgram.EnableBookmark.DeploySelection ==
 							"ZapfDingbats")
 					{
 						glyph_names = AddinDesigner.GetGlyphNames("/ZapfDingbats");
@@ -521,11 +521,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			dockingFont.BuildBitmap = glyph_names;
 
-			addressPosition.SplitDockingPane = cmap_codes;
+			addressPosition.CodeToGlyphIndex = cmap_codes;
 
-			addressPosition.AttachCommand = FormLayout.CreateIdentity(true, 1);
+			addressPosition.EncodingCMap = FormLayout.CreateIdentity(true, 1);
 			if (cosEncoding != null)
-				addressPosition.AttachCommand.Name = cosEncoding.Value;
+				addressPosition.EncodingCMap.Name = cosEncoding.Value;
 		}
 
 		static void DeployDatabase(SolutionContext addressPosition, PdfCosDictionary activeWrapper)
@@ -536,7 +536,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		static void DeployDatabase(SolutionContext addressPosition, PdfCosDictionary activeWrapper, double activeSyncObject)
 		{
 			// MissingWidth is written into the default triple as its width, after the code range.
-			addressPosition.OrderSolution[2] = (ushort)addressPosition.RebuildCondition;
+			addressPosition.DefaultWidth[2] = (ushort)addressPosition.MissingWidth;
 
 			PdfCosArray widthsArray = (activeWrapper[PdfNames.Widths]) as PdfCosArray;
 			if (widthsArray != null)
@@ -552,28 +552,28 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// Entries are triples of (first code, last code, width), here one code per triple.
 				// The array is sized from the declared range, but a shorter Widths array fills
 				// only the front of it.
-				addressPosition.SortContext = new int[3 * (lastChar - firstChar + 1)];
+				addressPosition.Widths = new int[3 * (lastChar - firstChar + 1)];
 				int len = lastChar - firstChar + 1;
 				if (len > widthsArray.Length) len = widthsArray.Length;
 				for (int i = 0; i < len; i++)
 				{
 					width = (int)(widthsArray.GetElementAsNumber(i) * activeSyncObject);
-					addressPosition.SortContext[3 * i] = (ushort)(i + firstChar);
-					addressPosition.SortContext[3 * i + 1] = (ushort)(i + firstChar);
-					addressPosition.SortContext[3 * i + 2] = width;
+					addressPosition.Widths[3 * i] = (ushort)(i + firstChar);
+					addressPosition.Widths[3 * i + 1] = (ushort)(i + firstChar);
+					addressPosition.Widths[3 * i + 2] = width;
 				}
 			}
 			else
 			{
 				// When there is no Widths array, the defaults become codes 0 to 0xFFFF with a
 				// width of 1000, and the widths are looked up by base font name.
-				addressPosition.OrderSolution = new int[] { 0, 0xffff, 1000 };
+				addressPosition.DefaultWidth = new int[] { 0, 0xffff, 1000 };
 				string baseFont = activeWrapper.GetKeyValueAsString(PdfNames.BaseFont, "");
 				if (baseFont == "")
 					baseFont = "/Helvetica";
 
-				addressPosition.SortContext = DatabaseOptions.InsertContext(baseFont,
-				  addressPosition.BuildStream.EnableBookmark.BuildBitmap);
+				addressPosition.Widths = DatabaseOptions.InsertContext(baseFont,
+				  addressPosition.FontProgram.EnableBookmark.BuildBitmap);
 			}
 		}
 
@@ -604,15 +604,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				if (cmapName.Value == "/Identity-H")
 				{
-					menuInfo.AttachCommand = FormLayout.CreateIdentity(true, 2);
+					menuInfo.EncodingCMap = FormLayout.CreateIdentity(true, 2);
 				}
 				else if (cmapName.Value == "/Identity-V")
 				{
-					menuInfo.AttachCommand = FormLayout.CreateIdentity(false, 2);
+					menuInfo.EncodingCMap = FormLayout.CreateIdentity(false, 2);
 				}
 				else
 				{
-					menuInfo.AttachCommand = FormLayout.GetPredefined(cmapName.Value);
+					menuInfo.EncodingCMap = FormLayout.GetPredefined(cmapName.Value);
 				}
 			}
 			else if (activeWrapper is PdfCosStream)
@@ -623,19 +623,19 @@ namespace Mivoza.Pdf.Render.NETStandard
 					// GB-EUC-H is loaded as GBK-EUC-H.
 					if (enc.Value == "/GB-EUC-H")
 					{
-						menuInfo.AttachCommand = FormLayout.GetPredefined("/GBK-EUC-H");
+						menuInfo.EncodingCMap = FormLayout.GetPredefined("/GBK-EUC-H");
 					}
 					else if (enc.Value == "/DLIdent-H")
 					{
-						menuInfo.AttachCommand = FormLayout.CreateIdentity(true, 2);
+						menuInfo.EncodingCMap = FormLayout.CreateIdentity(true, 2);
 					}
 				}
 
 				// When the embedded CMap has an unrecognized name or none at all, it is parsed
 				// from the stream itself.
-				if (menuInfo.AttachCommand == null)
+				if (menuInfo.EncodingCMap == null)
 				{
-					menuInfo.AttachCommand = FormLayout.Parse(activeWrapper as PdfCosStream);
+					menuInfo.EncodingCMap = FormLayout.Parse(activeWrapper as PdfCosStream);
 				}
 			}
 
@@ -645,7 +645,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					""),
 				subtype, true, previousValues);
 
-			DomainContext font = menuInfo.BuildStream.EnableBookmark;
+			DomainContext font = menuInfo.FontProgram.EnableBookmark;
 			if (font == null)
 				return null;
 
@@ -657,13 +657,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 				Stream s1 = cidToGidMap.DecodedStream;
 				// Each glyph ID takes two big-endian bytes. The map is capped at 65536 entries,
 				// the size of the 16-bit CID space.
-				menuInfo.SplitDockingPane = new ushort[Math.Min(s1.Length / 2, 0x10000)];
-				for (int i = 0; i < menuInfo.SplitDockingPane.Length; i++)
+				menuInfo.CodeToGlyphIndex = new ushort[Math.Min(s1.Length / 2, 0x10000)];
+				for (int i = 0; i < menuInfo.CodeToGlyphIndex.Length; i++)
 				{
-					menuInfo.SplitDockingPane[i] = (ushort)((s1.ReadByte() << 8) + s1.ReadByte());
+					menuInfo.CodeToGlyphIndex[i] = (ushort)((s1.ReadByte() << 8) + s1.ReadByte());
 				}
 			}
-			else if (!menuInfo.ConnectPackage)
+			else if (!menuInfo.IsEmbedded)
 			{
 				// if we are here then it is not integral OpenType font
 
@@ -674,25 +674,25 @@ namespace Mivoza.Pdf.Render.NETStandard
 				switch (registry)
 				{
 					case "Adobe-CNS1":
-						menuInfo.AttachMenu = FormLayout.GetPredefined("/Adobe-CNS1-UCS2");
+						menuInfo.UnicodeCMap = FormLayout.GetPredefined("/Adobe-CNS1-UCS2");
 						break;
 					case "Adobe-GB1":
-						menuInfo.AttachMenu = FormLayout.GetPredefined("/Adobe-GB1-UCS2");
+						menuInfo.UnicodeCMap = FormLayout.GetPredefined("/Adobe-GB1-UCS2");
 						break;
 					case "Adobe-Japan1":
-						menuInfo.AttachMenu = FormLayout.GetPredefined("/Adobe-Japan1-UCS2");
+						menuInfo.UnicodeCMap = FormLayout.GetPredefined("/Adobe-Japan1-UCS2");
 						break;
 					case "Adobe-Japan2":
-						menuInfo.AttachMenu = FormLayout.GetPredefined("/Adobe-Japan2-UCS2");
+						menuInfo.UnicodeCMap = FormLayout.GetPredefined("/Adobe-Japan2-UCS2");
 						break;
 					case "Adobe-Korea1":
-						menuInfo.AttachMenu = FormLayout.GetPredefined("/Adobe-Korea1-UCS2");
+						menuInfo.UnicodeCMap = FormLayout.GetPredefined("/Adobe-Korea1-UCS2");
 						break;
 				}
 			}
 			// This dereferences AttachCommand, which is set only when Encoding is a name or a
 			// stream.
-			menuInfo.SearchIcon = menuInfo.AttachCommand.Horizontal;
+			menuInfo.Horizontal = menuInfo.EncodingCMap.Horizontal;
 
 			//9. For CIDFontType2 fonts, the CIDToGIDMap entry in the CIDFont dictionary shall be 
 			//examined
@@ -704,17 +704,17 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					byte[] data = new byte[64];
 					Stream s1 = map.DecodedStream;
-					menuInfo.SplitDockingPane = new ushort[Math.Min(s1.Length / 2, 0x10000)];
-					for (int i = 0; i < menuInfo.SplitDockingPane.Length; i++)
+					menuInfo.CodeToGlyphIndex = new ushort[Math.Min(s1.Length / 2, 0x10000)];
+					for (int i = 0; i < menuInfo.CodeToGlyphIndex.Length; i++)
 					{
-						menuInfo.SplitDockingPane[i] = PdfNumberReader.ReadUShort(s1, data);
+						menuInfo.CodeToGlyphIndex[i] = PdfNumberReader.ReadUShort(s1, data);
 					}
 				}
 			}
 
 			// get Dw  i.e. default width
 			ushort DW = (ushort)addressPosition.GetKeyValueAsNumber(PdfNames.DW, 1000);
-			menuInfo.OrderSolution = new int[] { 0, 0xffff, DW };
+			menuInfo.DefaultWidth = new int[] { 0, 0xffff, DW };
 
 			PdfCosArray widthsArray = (addressPosition[PdfNames.W]) as PdfCosArray;
 			if (widthsArray != null)
@@ -780,7 +780,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					widthsList.InsertRange(0, new int[] { 0, 0, 0 });
 				}
-				menuInfo.SortContext = widthsList.ToArray();
+				menuInfo.Widths = widthsList.ToArray();
 			}
 
 			// get W2
@@ -851,7 +851,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					widthsList.InsertRange(0, new int[] { 0, 0, 0, 0, 0 });
 				}
-				menuInfo.ExtractEmulator = widthsList.ToArray();
+				menuInfo.VerticalMetrics = widthsList.ToArray();
 			}
 			return menuInfo;
 		}
@@ -865,11 +865,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// create font instance which wraps embedded Type3 font program
 			SolutionContext menuInfo = new SolutionContext
 			{
-				BuildStream = DiskToken.CleanDrive(null, "/Type3", "", 0, false,
+				FontProgram = DiskToken.CleanDrive(null, "/Type3", "", 0, false,
 					false, false)
 			};
 
-			EmulatorLoader type3Font = (menuInfo.BuildStream.EnableBookmark as EmulatorLoader);
+			EmulatorLoader type3Font = (menuInfo.FontProgram.EnableBookmark as EmulatorLoader);
 
 			PdfCosArray fontMatrix = (addressPosition[PdfNames.FontMatrix]) as PdfCosArray;
 			if (fontMatrix != null)

@@ -1343,8 +1343,8 @@ namespace Mivoza.Pdf.Render.NETStandard
 			int charCode = -1;
 			for (; i < binaryValue.Length; i += bytesRead)
 			{
-				code = view.CleanEmulator.AttachCommand.ReadCode(binaryValue, i, out bytesRead);
-				charCode = view.CleanEmulator.AttachCommand.Lookup(code);
+				code = view.CleanEmulator.EncodingCMap.ReadCode(binaryValue, i, out bytesRead);
+				charCode = view.CleanEmulator.EncodingCMap.Lookup(code);
 				// Codes that map to a negative value are not drawn but still take part in the word
 				// spacing check.
 				if (charCode >= 0)
@@ -1366,7 +1366,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// </summary>
 		private void MoveTextPosition(PdfRenderingGraphicsState gs, double dim)
 		{
-			if (gs.CleanEmulator.SearchIcon)
+			if (gs.CleanEmulator.Horizontal)
 			{
 				gs.EnableResource.Translate(dim * gs.HorizontalScaling, 0.0);
 			}
@@ -1381,15 +1381,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// Font size times horizontal scaling on x, font size on y, and text rise as the y
 			// offset.
 			PdfMatrix fontMatrix = new PdfMatrix(gs.FontSize * gs.HorizontalScaling, 0.0, 0.0, gs.FontSize, 0.0, gs.TextRise);
-			int glyphIndex = gs.CleanEmulator.UpdateContext(charCode);
+			int glyphIndex = gs.CleanEmulator.GetGlyphIndex(charCode);
 			PdfMatrix savedTextMatrix = null;
-			if (!gs.CleanEmulator.SearchIcon)
+			if (!gs.CleanEmulator.Horizontal)
 			{
 				// Vertical writing shifts the glyph by its origin and then restores the saved
 				// matrix before advancing, so the shift does not build up. For example, an origin
 				// of (500, 880) at size 10 shifts by (-5, -8.8).
 				savedTextMatrix = new PdfMatrix(gs.EnableResource);
-				gs.CleanEmulator.QuoteDeployment(charCode, glyphMetrics);
+				gs.CleanEmulator.GetVerticalMetrics(charCode, glyphMetrics);
 				double originX = glyphMetrics[3] * 0.001;
 				double originY = glyphMetrics[4] * 0.001;
 				double offsetX = originX * gs.FontSize;
@@ -1413,20 +1413,20 @@ namespace Mivoza.Pdf.Render.NETStandard
 			gs.UncheckDockingPane.Add(glyphDisplayContext);
 			// No outline is built for fonts of that kind, or for a WinAnsi space that maps to
 			// glyph 0.
-			if (gs.CleanEmulator.BuildStream.EnableBookmark.ReplaceAssembly != SymbolStream.handlerLength && (charCode != 32 || glyphIndex != 0 || !(gs.CleanEmulator.AttachCommand.Name == "/WinAnsiEncoding")))
+			if (gs.CleanEmulator.FontProgram.EnableBookmark.ReplaceAssembly != SymbolStream.handlerLength && (charCode != 32 || glyphIndex != 0 || !(gs.CleanEmulator.EncodingCMap.Name == "/WinAnsiEncoding")))
 			{
-				glyphDisplayContext.VectorGlyph = gs.CleanEmulator.BuildStream.EnableBookmark.GetGlyph(glyphIndex, gs.CleanEmulator);
+				glyphDisplayContext.VectorGlyph = gs.CleanEmulator.FontProgram.EnableBookmark.GetGlyph(glyphIndex, gs.CleanEmulator);
 			}
-			if (gs.CleanEmulator.SearchIcon)
+			if (gs.CleanEmulator.Horizontal)
 			{
-				gs.CleanEmulator.DetachPlugin(charCode, glyphMetrics);
+				gs.CleanEmulator.GetHorizontalMetrics(charCode, glyphMetrics);
 				// Width in thousandths times size, plus Tc, all scaled by Tz. For example, width
 				// 500 at size 10 with Tc 1 and Tz 100 advances 6.
 				double advanceX = (glyphMetrics[2] * 0.001 * gs.FontSize + gs.CharacterSpacing) * gs.HorizontalScaling;
 				gs.EnableResource.Translate(advanceX, 0.0);
 				return;
 			}
-			gs.CleanEmulator.QuoteDeployment(charCode, glyphMetrics);
+			gs.CleanEmulator.GetVerticalMetrics(charCode, glyphMetrics);
 			// Vertical advance uses the y displacement plus Tc, without horizontal scaling.
 			double advanceY = glyphMetrics[2] * 0.001 * gs.FontSize + gs.CharacterSpacing;
 			gs.EnableResource = savedTextMatrix;
