@@ -172,19 +172,19 @@ internal static partial class ImageRenderer
 {
 }
 
-// The handle of a loaded font program: CleanDrive picks the reader (DomainContext.CreateFontReader)
+// The handle of a loaded font program: Load picks the reader (DomainContext.CreateFontReader)
 // for the embedded stream (p0), the PDF subtype (p1) and the base font name (p2); the program is
-// EnableBookmark. p4 allows the standard-14 stand-in, p5 marks a CID font; p6 (the font's
+// FontReader. p4 allows the standard-14 stand-in, p5 marks a CID font; p6 (the font's
 // built-in encoding) is read by no caller, so it is not kept.
 internal partial class DiskToken
 {
-        internal global::Mivoza.Pdf.Render.NETStandard.DomainContext EnableBookmark { get; private set; }
+        internal global::Mivoza.Pdf.Render.NETStandard.DomainContext FontReader { get; private set; }
 
-        internal static DiskToken CleanDrive(global::System.IO.Stream p0, string p1, string p2, int p3, bool p4, bool p5, bool p6)
+        internal static DiskToken Load(global::System.IO.Stream p0, string p1, string p2, int p3, bool p4, bool p5, bool p6)
         {
             return new DiskToken
             {
-                EnableBookmark = global::Mivoza.Pdf.Render.NETStandard.DomainContext.CreateFontReader(p0, p1, p2, p3, p5, p4)
+                FontReader = global::Mivoza.Pdf.Render.NETStandard.DomainContext.CreateFontReader(p0, p1, p2, p3, p5, p4)
             };
         }
 }

@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			// When no font program could be obtained, the method returns null and widths and
 			// encoding are not built.
-			if (menuInfo.FontProgram.EnableBookmark == null)
+			if (menuInfo.FontProgram.FontReader == null)
 				return null;
 
 			SortGroup(menuInfo, addressPosition);
@@ -199,7 +199,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			// A simple font with no usable program falls back to Courier New. CID fonts are left
 			// without a font, and the caller returns null.
-			if (addressPosition.FontProgram == null || addressPosition.FontProgram.EnableBookmark == null)
+			if (addressPosition.FontProgram == null || addressPosition.FontProgram.FontReader == null)
 			{
 				if (!handlerLength)
 					ExtractProcess(addressPosition, "/CourierNew", false, false);
@@ -209,17 +209,17 @@ namespace Mivoza.Pdf.Render.NETStandard
 		static void ExtractProcess(SolutionContext addressPosition, string activeWrapper, bool activeSyncObject, bool previousValues)
 		{
 			addressPosition.IsEmbedded = false;
-			addressPosition.FontProgram = DiskToken.CleanDrive(null, "", activeWrapper, 0, true,
+			addressPosition.FontProgram = DiskToken.Load(null, "", activeWrapper, 0, true,
 				false, previousValues);
 
-			if (addressPosition.FontProgram.EnableBookmark != null)
-				addressPosition.Flags = addressPosition.FontProgram.EnableBookmark.BatchBuildServer;
+			if (addressPosition.FontProgram.FontReader != null)
+				addressPosition.Flags = addressPosition.FontProgram.FontReader.BatchBuildServer;
 		}
 
 		static void DeleteBuilder(SolutionContext addressPosition, string activeWrapper, string activeSyncObject, bool previousValues, bool handlerLength)
 		{
 			addressPosition.IsEmbedded = false;
-			addressPosition.FontProgram = DiskToken.CleanDrive(null,
+			addressPosition.FontProgram = DiskToken.Load(null,
 				activeSyncObject, activeWrapper, 0, true, handlerLength, false);
 		}
 
@@ -240,7 +240,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// read again.
 			long position = previousValues.Position;
 			addressPosition.IsEmbedded = handlerLength;
-			addressPosition.FontProgram = DiskToken.CleanDrive(previousValues, activeSyncObject,
+			addressPosition.FontProgram = DiskToken.Load(previousValues, activeSyncObject,
 				activeWrapper, 0, true, outputCache, false);
 			previousValues.Position = position;
 			return addressPosition.FontProgram != null;
@@ -248,7 +248,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 		static void SortGroup(SolutionContext addressPosition, PdfCosDictionary activeWrapper)
 		{
-			DomainContext dockingFont = addressPosition.FontProgram.EnableBookmark;
+			DomainContext dockingFont = addressPosition.FontProgram.FontReader;
 
 			int i;
 
@@ -377,19 +377,19 @@ namespace Mivoza.Pdf.Render.NETStandard
 				else
 				{
 					if (addressPosition.IsEmbedded &&
-						addressPosition.FontProgram.EnableBookmark.ReplaceAssembly == SymbolStream.activeWrapper)
+						addressPosition.FontProgram.FontReader.ReplaceAssembly == SymbolStream.activeWrapper)
 					{
-						glyph_names = (addressPosition.FontProgram.EnableBookmark as BookmarkInfo).BuildBitmap;
+						glyph_names = (addressPosition.FontProgram.FontReader as BookmarkInfo).BuildBitmap;
 					}
 					else if (!addressPosition.IsEmbedded && !symbolic)
 					{
 						glyph_names = AddinDesigner.GetGlyphNames("/StandardEncoding");
 					}
-					else if (addressPosition.FontProgram.EnableBookmark.DeploySelection == "Symbol")
+					else if (addressPosition.FontProgram.FontReader.DeploySelection == "Symbol")
 					{
 						glyph_names = AddinDesigner.GetGlyphNames("/Symbol");
 					}
-					else if (addressPosition.FontProgram.EnableBookmark.DeploySelection ==
+					else if (addressPosition.FontProgram.FontReader.DeploySelection ==
 							"ZapfDingbats")
 					{
 						glyph_names = AddinDesigner.GetGlyphNames("/ZapfDingbats");
@@ -573,7 +573,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					baseFont = "/Helvetica";
 
 				addressPosition.Widths = DatabaseOptions.InsertContext(baseFont,
-				  addressPosition.FontProgram.EnableBookmark.BuildBitmap);
+				  addressPosition.FontProgram.FontReader.BuildBitmap);
 			}
 		}
 
@@ -645,7 +645,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					""),
 				subtype, true, previousValues);
 
-			DomainContext font = menuInfo.FontProgram.EnableBookmark;
+			DomainContext font = menuInfo.FontProgram.FontReader;
 			if (font == null)
 				return null;
 
@@ -865,11 +865,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			// create font instance which wraps embedded Type3 font program
 			SolutionContext menuInfo = new SolutionContext
 			{
-				FontProgram = DiskToken.CleanDrive(null, "/Type3", "", 0, false,
+				FontProgram = DiskToken.Load(null, "/Type3", "", 0, false,
 					false, false)
 			};
 
-			EmulatorLoader type3Font = (menuInfo.FontProgram.EnableBookmark as EmulatorLoader);
+			EmulatorLoader type3Font = (menuInfo.FontProgram.FontReader as EmulatorLoader);
 
 			PdfCosArray fontMatrix = (addressPosition[PdfNames.FontMatrix]) as PdfCosArray;
 			if (fontMatrix != null)

@@ -883,7 +883,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			new PdfMatrix(addressPosition.CTM).Multiply(this.renderingMatrix, true);
 			// Type3-style glyphs are drawn as small forms. All other glyphs become outline paths,
 			// which are filled, stroked or clipped according to the text rendering mode.
-			bool renderText = addressPosition.CleanEmulator.FontProgram.EnableBookmark.ReplaceAssembly == SymbolStream.handlerLength;
+			bool renderText = addressPosition.CleanEmulator.FontProgram.FontReader.ReplaceAssembly == SymbolStream.handlerLength;
 			if (renderText)
 			{
 				this.RenderTextGlyphsDynamic(addressPosition);
@@ -960,7 +960,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		{
 			PdfMatrix pdfMatrix = new PdfMatrix(addressPosition.CTM);
 			PdfMatrix pdfMatrix2 = null;
-			EmulatorLoader emulatorLoader = addressPosition.CleanEmulator.FontProgram.EnableBookmark as EmulatorLoader;
+			EmulatorLoader emulatorLoader = addressPosition.CleanEmulator.FontProgram.FontReader as EmulatorLoader;
 			// A glyph stream without resources of its own borrows the page Resources.
 			if (addressPosition.FontDictionary[PdfNames.Resources] == null)
 			{

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         {
             if (CodeToGlyphIndex != null)
                 return p0 >= 0 && p0 < CodeToGlyphIndex.Length ? CodeToGlyphIndex[p0] : 0;
-            DomainContext program = FontProgram?.EnableBookmark;
+            DomainContext program = FontProgram?.FontReader;
             if (!IsEmbedded && UnicodeCMap != null && program != null)
             {
                 // A CID font drawn with a font of this machine: CID -> Unicode -> glyph.

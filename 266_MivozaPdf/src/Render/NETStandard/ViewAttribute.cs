@@ -1413,9 +1413,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 			gs.UncheckDockingPane.Add(glyphDisplayContext);
 			// No outline is built for fonts of that kind, or for a WinAnsi space that maps to
 			// glyph 0.
-			if (gs.CleanEmulator.FontProgram.EnableBookmark.ReplaceAssembly != SymbolStream.handlerLength && (charCode != 32 || glyphIndex != 0 || !(gs.CleanEmulator.EncodingCMap.Name == "/WinAnsiEncoding")))
+			if (gs.CleanEmulator.FontProgram.FontReader.ReplaceAssembly != SymbolStream.handlerLength && (charCode != 32 || glyphIndex != 0 || !(gs.CleanEmulator.EncodingCMap.Name == "/WinAnsiEncoding")))
 			{
-				glyphDisplayContext.VectorGlyph = gs.CleanEmulator.FontProgram.EnableBookmark.GetGlyph(glyphIndex, gs.CleanEmulator);
+				glyphDisplayContext.VectorGlyph = gs.CleanEmulator.FontProgram.FontReader.GetGlyph(glyphIndex, gs.CleanEmulator);
 			}
 			if (gs.CleanEmulator.Horizontal)
 			{
