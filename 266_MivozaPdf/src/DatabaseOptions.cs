@@ -13,7 +13,7 @@ internal partial class DatabaseOptions
         private static string Strip(string name) => name != null && name.StartsWith("/") ? name.Substring(1) : name ?? "";
 
         /// <summary>True for a standard-14 font name or alias.</summary>
-        internal static bool ConnectMenu(string p0)
+        internal static bool IsStandard14Font(string p0)
         {
             string name = Strip(p0);
             return name.Length > 0 && Standard14.GetAdobeFontMetrics(name) != null;
@@ -23,7 +23,7 @@ internal partial class DatabaseOptions
         /// The widths of codes 0..255 as (first, last, width) triples, in thousandths of an em,
         /// looked up by the glyph names of the font's encoding.
         /// </summary>
-        internal static int[] InsertContext(string p0, string[] p1)
+        internal static int[] GetStandard14Widths(string p0, string[] p1)
         {
             var afm = Standard14.GetAdobeFontMetrics(Strip(p0)) ?? Standard14.GetAdobeFontMetrics("Helvetica");
             List<int> triples = new List<int>();

@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			if (fontDescriptor != null)
 			{
 				// get font from font descriptor
-				BatchBuildIcon(menuInfo, fontDescriptor, fontName, subtype, false, activeWrapper);
+				LoadFromDescriptor(menuInfo, fontDescriptor, fontName, subtype, false, activeWrapper);
 			}
 		    else 
 		    {
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     embeddedEncoding = true;
                 } 
-				ExtractProcess(menuInfo, fontName, false, embeddedEncoding);
+				LoadStandardFont(menuInfo, fontName, false, embeddedEncoding);
 			}
 
 			// When no font program could be obtained, the method returns null and widths and
@@ -47,9 +47,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 			if (menuInfo.FontProgram.FontReader == null)
 				return null;
 
-			SortGroup(menuInfo, addressPosition);
+			BuildEncoding(menuInfo, addressPosition);
 
-			DeployDatabase(menuInfo, addressPosition);
+			LoadWidths(menuInfo, addressPosition);
 
 			return menuInfo;
 		}
@@ -90,163 +90,163 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 
 			// finally try to resolve embedded font
-			return EnableBookmark(cidFont, cmap, toUnicode, activeWrapper);
+			return LoadCidFont(cidFont, cmap, toUnicode, activeWrapper);
 		}
 
-		static void BatchBuildIcon(SolutionContext addressPosition, PdfCosDictionary activeWrapper, string activeSyncObject, string previousValues, bool handlerLength, PdfFontSubstitution outputCache)
+		static void LoadFromDescriptor(SolutionContext font, PdfCosDictionary fontDescriptor, string fontName, string subtype, bool isCidFont, PdfFontSubstitution substitution)
 		{
-			string fileName = activeSyncObject;
+			string fileName = fontName;
 			if (fileName == "")
-				fileName = activeWrapper.GetKeyValueAsString(PdfNames.FontName, "");
+				fileName = fontDescriptor.GetKeyValueAsString(PdfNames.FontName, "");
 
 
-			addressPosition.Flags = (int)activeWrapper.GetKeyValueAsNumber(PdfNames.Flags, 0);
-			addressPosition.ItalicAngle = activeWrapper.GetKeyValueAsNumber(PdfNames.ItalicAngle,
+			font.Flags = (int)fontDescriptor.GetKeyValueAsNumber(PdfNames.Flags, 0);
+			font.ItalicAngle = fontDescriptor.GetKeyValueAsNumber(PdfNames.ItalicAngle,
 				0);
-			addressPosition.Ascent = activeWrapper.GetKeyValueAsNumber(PdfNames.Ascent, 0);
-			addressPosition.Descent = activeWrapper.GetKeyValueAsNumber(PdfNames.Descent,
+			font.Ascent = fontDescriptor.GetKeyValueAsNumber(PdfNames.Ascent, 0);
+			font.Descent = fontDescriptor.GetKeyValueAsNumber(PdfNames.Descent,
 				0);
-			addressPosition.CapHeight = activeWrapper.GetKeyValueAsNumber(PdfNames.CapHeight, 0);
-			addressPosition.XHeight = activeWrapper.GetKeyValueAsNumber(PdfNames.XHeight,
+			font.CapHeight = fontDescriptor.GetKeyValueAsNumber(PdfNames.CapHeight, 0);
+			font.XHeight = fontDescriptor.GetKeyValueAsNumber(PdfNames.XHeight,
 				0);
-			addressPosition.MissingWidth = activeWrapper.GetKeyValueAsNumber(PdfNames.MissingWidth,
+			font.MissingWidth = fontDescriptor.GetKeyValueAsNumber(PdfNames.MissingWidth,
 				0);
 
 
-			PdfCosStream fontFile = (activeWrapper[PdfNames.FontFile]) as PdfCosStream;
-			PdfCosStream fontFile2 = (activeWrapper[PdfNames.FontFile2]) as PdfCosStream;
-			PdfCosStream fontFile3 = (activeWrapper[PdfNames.FontFile3]) as PdfCosStream;
+			PdfCosStream fontFile = (fontDescriptor[PdfNames.FontFile]) as PdfCosStream;
+			PdfCosStream fontFile2 = (fontDescriptor[PdfNames.FontFile2]) as PdfCosStream;
+			PdfCosStream fontFile3 = (fontDescriptor[PdfNames.FontFile3]) as PdfCosStream;
 
 			// The first present stream wins, in the order FontFile, FontFile2, FontFile3.
 			PdfCosStream activeValue = fontFile != null ? fontFile : (fontFile2 != null ? fontFile2 : fontFile3);
 
-            addressPosition.IsEmbedded = activeValue != null;
+            font.IsEmbedded = activeValue != null;
 
-            if (outputCache != null)
+            if (substitution != null)
             {
                 // A substitution forced for every font wins over the embedded program. Each
                 // substitution key caches the first context built for it, and later fonts reuse
                 // its font stream.
-                if (outputCache.Mappings.ContainsKey("/Default;forcesubstitution"))
+                if (substitution.Mappings.ContainsKey("/Default;forcesubstitution"))
                 {
-                    if (!outputCache.BatchBuildIcon.ContainsKey("/Default;forcesubstitution"))
+                    if (!substitution.BatchBuildIcon.ContainsKey("/Default;forcesubstitution"))
                     {
-                        bool done = DisconnectOutline(addressPosition, fileName, previousValues, outputCache.Mappings["/Default;forcesubstitution"], false, handlerLength);
-                        outputCache.BatchBuildIcon["/Default;forcesubstitution"] = addressPosition;
+                        bool done = LoadEmbeddedFont(font, fileName, subtype, substitution.Mappings["/Default;forcesubstitution"], false, isCidFont);
+                        substitution.BatchBuildIcon["/Default;forcesubstitution"] = font;
                     }
 
-                    addressPosition.FontProgram = outputCache.BatchBuildIcon["/Default;forcesubstitution"].FontProgram;
-                    addressPosition.IsEmbedded = false;
+                    font.FontProgram = substitution.BatchBuildIcon["/Default;forcesubstitution"].FontProgram;
+                    font.IsEmbedded = false;
                 }
-                else if (outputCache.Mappings.ContainsKey(activeSyncObject + ";forcesubstitution"))
+                else if (substitution.Mappings.ContainsKey(fontName + ";forcesubstitution"))
                 {
-                    if (!outputCache.BatchBuildIcon.ContainsKey(activeSyncObject + ";forcesubstitution"))
+                    if (!substitution.BatchBuildIcon.ContainsKey(fontName + ";forcesubstitution"))
                     {
-                        bool done = DisconnectOutline(addressPosition, fileName, previousValues, outputCache.Mappings[activeSyncObject + ";forcesubstitution"], false, handlerLength);
-                        outputCache.BatchBuildIcon[activeSyncObject + ";forcesubstitution"] = addressPosition;
+                        bool done = LoadEmbeddedFont(font, fileName, subtype, substitution.Mappings[fontName + ";forcesubstitution"], false, isCidFont);
+                        substitution.BatchBuildIcon[fontName + ";forcesubstitution"] = font;
                     }
 
-                    addressPosition.FontProgram = outputCache.BatchBuildIcon[activeSyncObject + ";forcesubstitution"].FontProgram;
-                    addressPosition.IsEmbedded = false;
+                    font.FontProgram = substitution.BatchBuildIcon[fontName + ";forcesubstitution"].FontProgram;
+                    font.IsEmbedded = false;
                 }
                 else if (activeValue != null)
                 {
-                    DisconnectOutline(addressPosition, fileName, previousValues, activeValue, handlerLength);
+                    LoadEmbeddedFont(font, fileName, subtype, activeValue, isCidFont);
                 }
-                else if (outputCache.Mappings.ContainsKey(activeSyncObject))
+                else if (substitution.Mappings.ContainsKey(fontName))
                 {
-                    if (!outputCache.BatchBuildIcon.ContainsKey(activeSyncObject))
+                    if (!substitution.BatchBuildIcon.ContainsKey(fontName))
                     {
-                        DisconnectOutline(addressPosition, fileName, previousValues, outputCache.Mappings[activeSyncObject], false, handlerLength);
-                        outputCache.BatchBuildIcon[activeSyncObject] = addressPosition;
+                        LoadEmbeddedFont(font, fileName, subtype, substitution.Mappings[fontName], false, isCidFont);
+                        substitution.BatchBuildIcon[fontName] = font;
                     }
 
-                    addressPosition.FontProgram = outputCache.BatchBuildIcon[activeSyncObject].FontProgram;
-                    addressPosition.IsEmbedded = false;
+                    font.FontProgram = substitution.BatchBuildIcon[fontName].FontProgram;
+                    font.IsEmbedded = false;
                 }
-                else if (outputCache.Mappings.ContainsKey("/Default"))
+                else if (substitution.Mappings.ContainsKey("/Default"))
                 {
-                    if (!outputCache.BatchBuildIcon.ContainsKey("/Default"))
+                    if (!substitution.BatchBuildIcon.ContainsKey("/Default"))
                     {
-                        DisconnectOutline(addressPosition, fileName, previousValues, outputCache.Mappings["/Default"], false, handlerLength);
-                        outputCache.BatchBuildIcon["/Default"] = addressPosition;
+                        LoadEmbeddedFont(font, fileName, subtype, substitution.Mappings["/Default"], false, isCidFont);
+                        substitution.BatchBuildIcon["/Default"] = font;
                     }
 
-                    addressPosition.FontProgram = outputCache.BatchBuildIcon["/Default"].FontProgram;
-                    addressPosition.IsEmbedded = false;
+                    font.FontProgram = substitution.BatchBuildIcon["/Default"].FontProgram;
+                    font.IsEmbedded = false;
                 }
                 else
                 {
                     // Fonts whose name is recognized here, unless they are TrueType, are loaded
-                    // through ExtractProcess. This path does not run for CID fonts.
-                    if (!handlerLength && DatabaseOptions.ConnectMenu(fileName) && previousValues != "/TrueType")
-                        ExtractProcess(addressPosition, activeSyncObject, true, false);
+                    // through LoadStandardFont. This path does not run for CID fonts.
+                    if (!isCidFont && DatabaseOptions.IsStandard14Font(fileName) && subtype != "/TrueType")
+                        LoadStandardFont(font, fontName, true, false);
                     else
-                        DeleteBuilder(addressPosition, activeSyncObject, previousValues, true, handlerLength);
+                        LoadSubstituteFont(font, fontName, subtype, true, isCidFont);
                 }
             }
             else if (activeValue != null)
             {
-                DisconnectOutline(addressPosition, fileName, previousValues, activeValue, handlerLength);
+                LoadEmbeddedFont(font, fileName, subtype, activeValue, isCidFont);
             }
             else
             {
-                if (!handlerLength && DatabaseOptions.ConnectMenu(fileName) && previousValues != "/TrueType")
-                    ExtractProcess(addressPosition, activeSyncObject, true, false);
+                if (!isCidFont && DatabaseOptions.IsStandard14Font(fileName) && subtype != "/TrueType")
+                    LoadStandardFont(font, fontName, true, false);
                 else
-                    DeleteBuilder(addressPosition, activeSyncObject, previousValues, true, handlerLength);
+                    LoadSubstituteFont(font, fontName, subtype, true, isCidFont);
             }
 
 			// A simple font with no usable program falls back to Courier New. CID fonts are left
 			// without a font, and the caller returns null.
-			if (addressPosition.FontProgram == null || addressPosition.FontProgram.FontReader == null)
+			if (font.FontProgram == null || font.FontProgram.FontReader == null)
 			{
-				if (!handlerLength)
-					ExtractProcess(addressPosition, "/CourierNew", false, false);
+				if (!isCidFont)
+					LoadStandardFont(font, "/CourierNew", false, false);
 			}
 		}
 
-		static void ExtractProcess(SolutionContext addressPosition, string activeWrapper, bool activeSyncObject, bool previousValues)
+		static void LoadStandardFont(SolutionContext font, string fontName, bool activeSyncObject, bool useBuiltInEncoding)
 		{
-			addressPosition.IsEmbedded = false;
-			addressPosition.FontProgram = DiskToken.Load(null, "", activeWrapper, 0, true,
-				false, previousValues);
+			font.IsEmbedded = false;
+			font.FontProgram = DiskToken.Load(null, "", fontName, 0, true,
+				false, useBuiltInEncoding);
 
-			if (addressPosition.FontProgram.FontReader != null)
-				addressPosition.Flags = addressPosition.FontProgram.FontReader.BatchBuildServer;
+			if (font.FontProgram.FontReader != null)
+				font.Flags = font.FontProgram.FontReader.BatchBuildServer;
 		}
 
-		static void DeleteBuilder(SolutionContext addressPosition, string activeWrapper, string activeSyncObject, bool previousValues, bool handlerLength)
+		static void LoadSubstituteFont(SolutionContext font, string fontName, string subtype, bool previousValues, bool isCidFont)
 		{
-			addressPosition.IsEmbedded = false;
-			addressPosition.FontProgram = DiskToken.Load(null,
-				activeSyncObject, activeWrapper, 0, true, handlerLength, false);
+			font.IsEmbedded = false;
+			font.FontProgram = DiskToken.Load(null,
+				subtype, fontName, 0, true, isCidFont, false);
 		}
 
-		static bool DisconnectOutline(SolutionContext addressPosition, string activeWrapper, string activeSyncObject,
-			PdfCosStream previousValues, bool handlerLength)
+		static bool LoadEmbeddedFont(SolutionContext font, string fontName, string subtype,
+			PdfCosStream stream, bool handlerLength)
 		{
 			// The Subtype of a FontFile3 stream overrides the font's own subtype for loading.
-			activeSyncObject = previousValues.GetKeyValueAsString(PdfNames.Subtype, activeSyncObject);
+			subtype = stream.GetKeyValueAsString(PdfNames.Subtype, subtype);
 
-			Stream ro = previousValues.DecodedStream;
-			return DisconnectOutline(addressPosition, activeWrapper, activeSyncObject, ro, true, handlerLength);
+			Stream ro = stream.DecodedStream;
+			return LoadEmbeddedFont(font, fontName, subtype, ro, true, handlerLength);
 		}
 
-		static bool DisconnectOutline(SolutionContext addressPosition, string activeWrapper, string activeSyncObject, Stream previousValues,
+		static bool LoadEmbeddedFont(SolutionContext font, string fontName, string subtype, Stream stream,
 			bool handlerLength, bool outputCache)
 		{
 			// The stream position is restored after loading, so the same decoded stream can be
 			// read again.
-			long position = previousValues.Position;
-			addressPosition.IsEmbedded = handlerLength;
-			addressPosition.FontProgram = DiskToken.Load(previousValues, activeSyncObject,
-				activeWrapper, 0, true, outputCache, false);
-			previousValues.Position = position;
-			return addressPosition.FontProgram != null;
+			long position = stream.Position;
+			font.IsEmbedded = handlerLength;
+			font.FontProgram = DiskToken.Load(stream, subtype,
+				fontName, 0, true, outputCache, false);
+			stream.Position = position;
+			return font.FontProgram != null;
 		}
 
-		static void SortGroup(SolutionContext addressPosition, PdfCosDictionary activeWrapper)
+		static void BuildEncoding(SolutionContext addressPosition, PdfCosDictionary activeWrapper)
 		{
 			DomainContext dockingFont = addressPosition.FontProgram.FontReader;
 
@@ -528,21 +528,21 @@ namespace Mivoza.Pdf.Render.NETStandard
 				addressPosition.EncodingCMap.Name = cosEncoding.Value;
 		}
 
-		static void DeployDatabase(SolutionContext addressPosition, PdfCosDictionary activeWrapper)
+		static void LoadWidths(SolutionContext font, PdfCosDictionary fontDictionary)
 		{
-			DeployDatabase(addressPosition, activeWrapper, 1.0);
+			LoadWidths(font, fontDictionary, 1.0);
 		}
 
-		static void DeployDatabase(SolutionContext addressPosition, PdfCosDictionary activeWrapper, double activeSyncObject)
+		static void LoadWidths(SolutionContext font, PdfCosDictionary fontDictionary, double widthScale)
 		{
 			// MissingWidth is written into the default triple as its width, after the code range.
-			addressPosition.DefaultWidth[2] = (ushort)addressPosition.MissingWidth;
+			font.DefaultWidth[2] = (ushort)font.MissingWidth;
 
-			PdfCosArray widthsArray = (activeWrapper[PdfNames.Widths]) as PdfCosArray;
+			PdfCosArray widthsArray = (fontDictionary[PdfNames.Widths]) as PdfCosArray;
 			if (widthsArray != null)
 			{
-				int firstChar = (int)activeWrapper.GetKeyValueAsNumber(PdfNames.FirstChar, 0);
-				int lastChar = (int)activeWrapper.GetKeyValueAsNumber(PdfNames.LastChar, 0);
+				int firstChar = (int)fontDictionary.GetKeyValueAsNumber(PdfNames.FirstChar, 0);
+				int lastChar = (int)fontDictionary.GetKeyValueAsNumber(PdfNames.LastChar, 0);
 				// A range that goes out of bounds or is inverted collapses to the single code 0,
 				// so at most one width is read.
 				if (firstChar < 0 || lastChar > 255 || firstChar > lastChar)
@@ -552,43 +552,43 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// Entries are triples of (first code, last code, width), here one code per triple.
 				// The array is sized from the declared range, but a shorter Widths array fills
 				// only the front of it.
-				addressPosition.Widths = new int[3 * (lastChar - firstChar + 1)];
+				font.Widths = new int[3 * (lastChar - firstChar + 1)];
 				int len = lastChar - firstChar + 1;
 				if (len > widthsArray.Length) len = widthsArray.Length;
 				for (int i = 0; i < len; i++)
 				{
-					width = (int)(widthsArray.GetElementAsNumber(i) * activeSyncObject);
-					addressPosition.Widths[3 * i] = (ushort)(i + firstChar);
-					addressPosition.Widths[3 * i + 1] = (ushort)(i + firstChar);
-					addressPosition.Widths[3 * i + 2] = width;
+					width = (int)(widthsArray.GetElementAsNumber(i) * widthScale);
+					font.Widths[3 * i] = (ushort)(i + firstChar);
+					font.Widths[3 * i + 1] = (ushort)(i + firstChar);
+					font.Widths[3 * i + 2] = width;
 				}
 			}
 			else
 			{
 				// When there is no Widths array, the defaults become codes 0 to 0xFFFF with a
 				// width of 1000, and the widths are looked up by base font name.
-				addressPosition.DefaultWidth = new int[] { 0, 0xffff, 1000 };
-				string baseFont = activeWrapper.GetKeyValueAsString(PdfNames.BaseFont, "");
+				font.DefaultWidth = new int[] { 0, 0xffff, 1000 };
+				string baseFont = fontDictionary.GetKeyValueAsString(PdfNames.BaseFont, "");
 				if (baseFont == "")
 					baseFont = "/Helvetica";
 
-				addressPosition.Widths = DatabaseOptions.InsertContext(baseFont,
-				  addressPosition.FontProgram.FontReader.BuildBitmap);
+				font.Widths = DatabaseOptions.GetStandard14Widths(baseFont,
+				  font.FontProgram.FontReader.BuildBitmap);
 			}
 		}
 
-		static SolutionContext EnableBookmark(PdfCosDictionary addressPosition, PdfCosObject activeWrapper,
-												   PdfCosStream activeSyncObject, PdfFontSubstitution previousValues)
+		static SolutionContext LoadCidFont(PdfCosDictionary cidFont, PdfCosObject encoding,
+												   PdfCosStream toUnicode, PdfFontSubstitution substitution)
 		{
 			SolutionContext menuInfo = new SolutionContext();
 			// get font descriptor
-			PdfCosDictionary fontDescriptor = (addressPosition[PdfNames.FontDescriptor]) as PdfCosDictionary;
+			PdfCosDictionary fontDescriptor = (cidFont[PdfNames.FontDescriptor]) as PdfCosDictionary;
 			if (fontDescriptor == null)
 				return null;
 
 			string registry = "";
 
-			PdfCosDictionary cidSystemInfo = (addressPosition[PdfNames.CIDSystemInfo]) as PdfCosDictionary;
+			PdfCosDictionary cidSystemInfo = (cidFont[PdfNames.CIDSystemInfo]) as PdfCosDictionary;
 			if (cidSystemInfo != null)
 			{
 				string reg = cidSystemInfo.GetKeyValueAsString(PdfNames.Registry,
@@ -599,7 +599,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 
 
-			PdfCosName cmapName = activeWrapper as PdfCosName;
+			PdfCosName cmapName = encoding as PdfCosName;
 			if (cmapName != null)
 			{
 				if (cmapName.Value == "/Identity-H")
@@ -615,9 +615,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 					menuInfo.EncodingCMap = FormLayout.GetPredefined(cmapName.Value);
 				}
 			}
-			else if (activeWrapper is PdfCosStream)
+			else if (encoding is PdfCosStream)
 			{
-				PdfCosName enc = ((activeWrapper as PdfCosStream))[PdfNames.CMapName] as PdfCosName;
+				PdfCosName enc = ((encoding as PdfCosStream))[PdfNames.CMapName] as PdfCosName;
 				if (enc != null)
 				{
 					// GB-EUC-H is loaded as GBK-EUC-H.
@@ -635,15 +635,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// from the stream itself.
 				if (menuInfo.EncodingCMap == null)
 				{
-					menuInfo.EncodingCMap = FormLayout.Parse(activeWrapper as PdfCosStream);
+					menuInfo.EncodingCMap = FormLayout.Parse(encoding as PdfCosStream);
 				}
 			}
 
-			string subtype = addressPosition.GetKeyValueAsString(PdfNames.Subtype, "");
-			BatchBuildIcon(menuInfo, fontDescriptor,
-				addressPosition.GetKeyValueAsString(PdfNames.BaseFont,
+			string subtype = cidFont.GetKeyValueAsString(PdfNames.Subtype, "");
+			LoadFromDescriptor(menuInfo, fontDescriptor,
+				cidFont.GetKeyValueAsString(PdfNames.BaseFont,
 					""),
-				subtype, true, previousValues);
+				subtype, true, substitution);
 
 			DomainContext font = menuInfo.FontProgram.FontReader;
 			if (font == null)
@@ -651,7 +651,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			SymbolStream symbolic = font.ReplaceAssembly;
 
-			PdfCosStream cidToGidMap = (addressPosition[PdfNames.CIDToGIDMap]) as PdfCosStream;
+			PdfCosStream cidToGidMap = (cidFont[PdfNames.CIDToGIDMap]) as PdfCosStream;
 			if (cidToGidMap != null)
 			{
 				Stream s1 = cidToGidMap.DecodedStream;
@@ -699,7 +699,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			if (symbolic == SymbolStream.addressPosition || symbolic == SymbolStream.activeSyncObject)
 			{
 				// for true type CID keyed fonts we should read CIDToGIDMap
-				PdfCosStream map = (addressPosition[PdfNames.CIDToGIDMap]) as PdfCosStream;
+				PdfCosStream map = (cidFont[PdfNames.CIDToGIDMap]) as PdfCosStream;
 				if (map != null)
 				{
 					byte[] data = new byte[64];
@@ -713,10 +713,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 
 			// get Dw  i.e. default width
-			ushort DW = (ushort)addressPosition.GetKeyValueAsNumber(PdfNames.DW, 1000);
+			ushort DW = (ushort)cidFont.GetKeyValueAsNumber(PdfNames.DW, 1000);
 			menuInfo.DefaultWidth = new int[] { 0, 0xffff, DW };
 
-			PdfCosArray widthsArray = (addressPosition[PdfNames.W]) as PdfCosArray;
+			PdfCosArray widthsArray = (cidFont[PdfNames.W]) as PdfCosArray;
 			if (widthsArray != null)
 			{
 				int i, code, cid, widths;
@@ -784,7 +784,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 
 			// get W2
-			PdfCosArray widths2 = (addressPosition[PdfNames.W2]) as PdfCosArray;
+			PdfCosArray widths2 = (cidFont[PdfNames.W2]) as PdfCosArray;
 			if (widths2 != null)
 			{
 				int j = 0;
@@ -896,11 +896,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 				type3Font.FontBBox[2], type3Font.FontBBox[3]);
 
 			// create symbol to glyph code mapping
-			SortGroup(menuInfo, addressPosition);
+			BuildEncoding(menuInfo, addressPosition);
 			// Type 3 widths are given in glyph space, so they are scaled by the matrix's
 			// horizontal factor times 1000. For example, a matrix entry of 0.001 gives a factor of
 			// 1, and 0.01 turns a width of 50 into 500.
-			DeployDatabase(menuInfo, addressPosition, type3Font.FontMatrix.M11 * 1000);
+			LoadWidths(menuInfo, addressPosition, type3Font.FontMatrix.M11 * 1000);
 
 			PdfCosDictionary charProcs =
 				(addressPosition[PdfNames.CharProcs]) as PdfCosDictionary;

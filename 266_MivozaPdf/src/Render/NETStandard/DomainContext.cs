@@ -244,7 +244,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             {
                 domainParser = new EmulatorLoader();
             }
-            else if (DatabaseOptions.ConnectMenu(activeSyncObject) == true && handlerLength == false && activeWrapper != "/TrueType" && outputCache == true)
+            else if (DatabaseOptions.IsStandard14Font(activeSyncObject) == true && handlerLength == false && activeWrapper != "/TrueType" && outputCache == true)
             {
                 DatabaseOptions nameParser = new DatabaseOptions();
                 nameParser.LoadCondition(activeSyncObject);
