@@ -4,22 +4,22 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     partial class ActionScope
     {
-        internal dynamic OpenRegistry { get; set; }
-        internal int TestContext { get; set; }
-        internal double ChangeBookmark { get; set; }
-        internal double ReduceEmulator { get; set; }
-        internal double ConnectConfig { get; set; }
-        internal double DisconnectAction { get; set; }
-        internal double InsertDevice { get; set; }
-        internal double SearchControl { get; set; }
-        internal bool IncreaseConnection { get; set; }
-        internal ushort[] FormatDrive { get; set; }
-        internal global::Mivoza.Pdf.Render.NetStandard.NetworkAttribute SearchFile { get; set; }
-        internal int[] AddSymbol { get; set; }
-        internal int[] ClearMenu { get; set; }
-        internal global::Mivoza.Pdf.Render.NetStandard.NetworkAttribute SortControl { get; set; }
-        internal dynamic OpenDirectory { get; set; }
-        internal int[] CheckNetwork { get; set; }
+        internal dynamic FontProgram { get; set; }
+        internal int Flags { get; set; }
+        internal double ItalicAngle { get; set; }
+        internal double Ascent { get; set; }
+        internal double Descent { get; set; }
+        internal double CapHeight { get; set; }
+        internal double XHeight { get; set; }
+        internal double MissingWidth { get; set; }
+        internal bool IsEmbedded { get; set; }
+        internal ushort[] CodeToGlyphIndex { get; set; }
+        internal global::Mivoza.Pdf.Render.NetStandard.NetworkAttribute EncodingCMap { get; set; }
+        internal int[] DefaultWidth { get; set; }
+        internal int[] Widths { get; set; }
+        internal global::Mivoza.Pdf.Render.NetStandard.NetworkAttribute UnicodeCMap { get; set; }
+        internal dynamic Horizontal { get; set; }
+        internal int[] VerticalMetrics { get; set; }
     }
 }
 namespace Mivoza.Pdf.Render.NetStandard

@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     internal class ActivityTable
     {
-        internal static ActionScope GenerateContext(PdfCosDictionary captionHandle, PdfFontSubstitution lastColor)
+        internal static ActionScope LoadSimpleFont(PdfCosDictionary captionHandle, PdfFontSubstitution lastColor)
         {
             string baseFont = captionHandle.GetKeyValueAsString(PdfNames.BaseFont, "");
             string subtype = captionHandle.GetKeyValueAsString(PdfNames.Subtype, "");
@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             PdfCosDictionary fontDescriptor = captionHandle[PdfNames.FontDescriptor] as PdfCosDictionary;
             if (fontDescriptor != null)
             {
-                ListStore(lastCommand, fontDescriptor, baseFont, subtype, false, lastColor);
+                LoadFromDescriptor(lastCommand, fontDescriptor, baseFont, subtype, false, lastColor);
             }
             else
             {
@@ -34,22 +34,22 @@ namespace Mivoza.Pdf.Render.NetStandard
                     encodingIsEmpty = true;
                 }
 
-                FindEditor(lastCommand, baseFont, false, encodingIsEmpty);
+                LoadStandardFont(lastCommand, baseFont, false, encodingIsEmpty);
             }
 
             // Returns null when neither the descriptor path nor the built-in lookup produced a
             // font program, so callers must handle a missing font.
-            if (lastCommand.OpenRegistry.IncreaseQueue == null)
+            if (lastCommand.FontProgram.IncreaseQueue == null)
             {
                 return null;
             }
 
-            DisconnectDeployment(lastCommand, captionHandle);
-            CloneAssistant(lastCommand, captionHandle);
+            BuildEncoding(lastCommand, captionHandle);
+            LoadWidths(lastCommand, captionHandle);
             return lastCommand;
         }
 
-        internal static ActionScope BuildDrive(PdfCosDictionary captionHandle, PdfFontSubstitution lastColor)
+        internal static ActionScope LoadType0Font(PdfCosDictionary captionHandle, PdfFontSubstitution lastColor)
         {
             PdfCosArray descendantFonts = captionHandle[PdfNames.DescendantFonts] as PdfCosArray;
             if (descendantFonts == null || descendantFonts.Length == 0)
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             string baseFontType0 = captionHandle.GetKeyValueAsString(PdfNames.BaseFont, "");
             string baseFontType2 = descendantFont.GetKeyValueAsString(PdfNames.BaseFont, "");
             // The Type0 BaseFont is written into the descendant so that the substitution lookup in
-            // ListStore uses the name shown at the top level.
+            // LoadFromDescriptor uses the name shown at the top level.
             if (baseFontType0 != baseFontType2)
             {
                 descendantFont[PdfNames.BaseFont] = new PdfCosName(baseFontType0);
@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             // Only the first descendant font is used; any further entries in DescendantFonts are
             // ignored.
-            return IncreaseQueue(descendantFont, encoding, unicodeMap, lastColor);
+            return LoadCidFont(descendantFont, encoding, unicodeMap, lastColor);
         }
 
         /// <summary>
@@ -95,46 +95,46 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// default substitution, then a built-in or system font. Courier New is the last resort for
         /// simple fonts.
         /// </summary>
-        private static void ListStore(ActionScope captionHandle, PdfCosDictionary lastColor, string filterSet, string userDataCollection, bool line, PdfFontSubstitution childWindow)
+        private static void LoadFromDescriptor(ActionScope captionHandle, PdfCosDictionary lastColor, string filterSet, string userDataCollection, bool line, PdfFontSubstitution childWindow)
         {
             var baseFont = filterSet;
             if (baseFont == "")
             {
                 baseFont = lastColor.GetKeyValueAsString(PdfNames.FontName, "");
             }
-            captionHandle.TestContext = (int)lastColor.GetKeyValueAsNumber(PdfNames.Flags, 0d);
-            captionHandle.ChangeBookmark = lastColor.GetKeyValueAsNumber(PdfNames.ItalicAngle, 0d);
-            captionHandle.ReduceEmulator = lastColor.GetKeyValueAsNumber(PdfNames.Ascent, 0d);
-            captionHandle.ConnectConfig = lastColor.GetKeyValueAsNumber(PdfNames.Descent, 0d);
-            captionHandle.DisconnectAction = lastColor.GetKeyValueAsNumber(PdfNames.CapHeight, 0d);
-            captionHandle.InsertDevice = lastColor.GetKeyValueAsNumber(PdfNames.XHeight, 0d);
-            captionHandle.SearchControl = lastColor.GetKeyValueAsNumber(PdfNames.MissingWidth, 0d);
+            captionHandle.Flags = (int)lastColor.GetKeyValueAsNumber(PdfNames.Flags, 0d);
+            captionHandle.ItalicAngle = lastColor.GetKeyValueAsNumber(PdfNames.ItalicAngle, 0d);
+            captionHandle.Ascent = lastColor.GetKeyValueAsNumber(PdfNames.Ascent, 0d);
+            captionHandle.Descent = lastColor.GetKeyValueAsNumber(PdfNames.Descent, 0d);
+            captionHandle.CapHeight = lastColor.GetKeyValueAsNumber(PdfNames.CapHeight, 0d);
+            captionHandle.XHeight = lastColor.GetKeyValueAsNumber(PdfNames.XHeight, 0d);
+            captionHandle.MissingWidth = lastColor.GetKeyValueAsNumber(PdfNames.MissingWidth, 0d);
             PdfCosStream fontFile1 = lastColor[PdfNames.FontFile] as PdfCosStream;
             PdfCosStream fontFile2 = lastColor[PdfNames.FontFile2] as PdfCosStream;
             PdfCosStream fontFile3 = lastColor[PdfNames.FontFile3] as PdfCosStream;
             // FontFile takes precedence over FontFile2, and FontFile2 over FontFile3, when more
             // than one is present.
             PdfCosStream fontFile = fontFile1 != null ? fontFile1 : (fontFile2 != null ? fontFile2 : fontFile3);
-            captionHandle.IncreaseConnection = fontFile != null;
+            captionHandle.IsEmbedded = fontFile != null;
             bool substituted = false;
             if (childWindow != null)
             {
                 if (childWindow.Mappings.ContainsKey("/Default;forcesubstitution"))
                 {
-                    if (!childWindow.ListStore.ContainsKey("/Default;forcesubstitution"))
+                    if (!childWindow.LoadedActionScopes.ContainsKey("/Default;forcesubstitution"))
                     {
-                        bool success = GenerateAction(captionHandle, baseFont, userDataCollection,
+                        bool success = LoadEmbeddedFont(captionHandle, baseFont, userDataCollection,
                             childWindow.Mappings["/Default;forcesubstitution"], false, line);
-                        // The first scope built for a mapping key is cached in ListStore; later
+                        // The first scope built for a mapping key is cached in LoadedActionScopes; later
                         // fonts with the same key reuse its font program instead of loading it
                         // again.
-                        childWindow.ListStore["/Default;forcesubstitution"] = captionHandle;
+                        childWindow.LoadedActionScopes["/Default;forcesubstitution"] = captionHandle;
                     }
 
-                    captionHandle.OpenRegistry = childWindow.ListStore["/Default;forcesubstitution"].OpenRegistry;
+                    captionHandle.FontProgram = childWindow.LoadedActionScopes["/Default;forcesubstitution"].FontProgram;
                     // A substituted program counts as not embedded, which affects encoding and
                     // glyph lookup later.
-                    captionHandle.IncreaseConnection = false;
+                    captionHandle.IsEmbedded = false;
                     substituted = true;
                 }
             }
@@ -142,15 +142,15 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 if (childWindow.Mappings.ContainsKey(filterSet + ";forcesubstitution"))
                 {
-                    if (!childWindow.ListStore.ContainsKey(filterSet + ";forcesubstitution"))
+                    if (!childWindow.LoadedActionScopes.ContainsKey(filterSet + ";forcesubstitution"))
                     {
-                        GenerateAction(captionHandle, baseFont, userDataCollection,
+                        LoadEmbeddedFont(captionHandle, baseFont, userDataCollection,
                             childWindow.Mappings[filterSet + ";forcesubstitution"], false, line);
-                        childWindow.ListStore[filterSet + ";forcesubstitution"] = captionHandle;
+                        childWindow.LoadedActionScopes[filterSet + ";forcesubstitution"] = captionHandle;
                     }
 
-                    captionHandle.OpenRegistry = childWindow.ListStore[filterSet + ";forcesubstitution"].OpenRegistry;
-                    captionHandle.IncreaseConnection = false;
+                    captionHandle.FontProgram = childWindow.LoadedActionScopes[filterSet + ";forcesubstitution"].FontProgram;
+                    captionHandle.IsEmbedded = false;
                     substituted = true;
                 }
             }
@@ -158,7 +158,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 if (fontFile != null)
                 {
-                    GenerateAction(captionHandle, baseFont, userDataCollection, fontFile, line);
+                    LoadEmbeddedFont(captionHandle, baseFont, userDataCollection, fontFile, line);
                 }
                 else
                 {
@@ -166,15 +166,15 @@ namespace Mivoza.Pdf.Render.NetStandard
                     {
                         if (childWindow.Mappings.ContainsKey(filterSet))
                         {
-                            if (!childWindow.ListStore.ContainsKey(filterSet))
+                            if (!childWindow.LoadedActionScopes.ContainsKey(filterSet))
                             {
-                                bool success = GenerateAction(captionHandle, baseFont, userDataCollection,
+                                bool success = LoadEmbeddedFont(captionHandle, baseFont, userDataCollection,
                                     childWindow.Mappings[filterSet], false, line);
-                                childWindow.ListStore[filterSet] = captionHandle;
+                                childWindow.LoadedActionScopes[filterSet] = captionHandle;
                             }
 
-                            captionHandle.OpenRegistry = childWindow.ListStore[filterSet].OpenRegistry;
-                            captionHandle.IncreaseConnection = false;
+                            captionHandle.FontProgram = childWindow.LoadedActionScopes[filterSet].FontProgram;
+                            captionHandle.IsEmbedded = false;
                             substituted = true;
                         }
                     }
@@ -182,15 +182,15 @@ namespace Mivoza.Pdf.Render.NetStandard
                     {
                         if (childWindow.Mappings.ContainsKey("/Default"))
                         {
-                            if (!childWindow.ListStore.ContainsKey("/Default"))
+                            if (!childWindow.LoadedActionScopes.ContainsKey("/Default"))
                             {
-                                bool success = GenerateAction(captionHandle, baseFont, userDataCollection,
+                                bool success = LoadEmbeddedFont(captionHandle, baseFont, userDataCollection,
                                     childWindow.Mappings["/Default"], false, line);
-                                childWindow.ListStore["/Default"] = captionHandle;
+                                childWindow.LoadedActionScopes["/Default"] = captionHandle;
                             }
 
-                            captionHandle.OpenRegistry = childWindow.ListStore["/Default"].OpenRegistry;
-                            captionHandle.IncreaseConnection = false;
+                            captionHandle.FontProgram = childWindow.LoadedActionScopes["/Default"].FontProgram;
+                            captionHandle.IsEmbedded = false;
                             substituted = true;
                         }
                     }
@@ -198,75 +198,75 @@ namespace Mivoza.Pdf.Render.NetStandard
                     if (!substituted)
                     {
                         // The standard 14 path is used only for simple fonts that are not
-                        // TrueType; CID fonts and TrueType fonts go through QuoteVector.
+                        // TrueType; CID fonts and TrueType fonts go through LoadSubstituteFont.
                         if (!line && AspectAttribute.PrintMenuItem(baseFont) && userDataCollection != "/TrueType")
                         {
-                            FindEditor(captionHandle, filterSet, true, false);
+                            LoadStandardFont(captionHandle, filterSet, true, false);
                         }
                         else
                         {
-                            QuoteVector(captionHandle, filterSet, userDataCollection, true, line);
+                            LoadSubstituteFont(captionHandle, filterSet, userDataCollection, true, line);
                         }
                     }
                 }
             }
 
-            if (captionHandle.OpenRegistry == null || captionHandle.OpenRegistry.IncreaseQueue == null)
+            if (captionHandle.FontProgram == null || captionHandle.FontProgram.IncreaseQueue == null)
             {
-                // CID fonts get no Courier New fallback, so IncreaseQueue can return null for
+                // CID fonts get no Courier New fallback, so LoadCidFont can return null for
                 // them.
                 if (!line)
                 {
-                    FindEditor(captionHandle, "/CourierNew", false, false);
+                    LoadStandardFont(captionHandle, "/CourierNew", false, false);
                 }
             }
         }
 
-        private static void FindEditor(ActionScope captionHandle, string lastColor, bool filterSet, bool userDataCollection)
+        private static void LoadStandardFont(ActionScope captionHandle, string lastColor, bool filterSet, bool userDataCollection)
         {
-            captionHandle.IncreaseConnection = false;
-            captionHandle.OpenRegistry = DeploymentStream.AttachContext(null, "", lastColor, 0, true, false,
+            captionHandle.IsEmbedded = false;
+            captionHandle.FontProgram = DeploymentStream.AttachContext(null, "", lastColor, 0, true, false,
                 userDataCollection);
-            if (captionHandle.OpenRegistry.IncreaseQueue != null)
+            if (captionHandle.FontProgram.IncreaseQueue != null)
             {
-                captionHandle.TestContext = captionHandle.OpenRegistry.IncreaseQueue.EnableMemory;
+                captionHandle.Flags = captionHandle.FontProgram.IncreaseQueue.EnableMemory;
             }
         }
 
-        private static void QuoteVector(ActionScope captionHandle, string lastColor, string filterSet,
+        private static void LoadSubstituteFont(ActionScope captionHandle, string lastColor, string filterSet,
             bool userDataCollection, bool line)
         {
-            captionHandle.IncreaseConnection = false;
-            captionHandle.OpenRegistry = DeploymentStream.AttachContext(null, filterSet, lastColor, 0, true, line, false);
+            captionHandle.IsEmbedded = false;
+            captionHandle.FontProgram = DeploymentStream.AttachContext(null, filterSet, lastColor, 0, true, line, false);
         }
 
-        private static bool GenerateAction(ActionScope captionHandle, string lastColor, string filterSet, PdfCosStream userDataCollection, bool line)
+        private static bool LoadEmbeddedFont(ActionScope captionHandle, string lastColor, string filterSet, PdfCosStream userDataCollection, bool line)
         {
             filterSet = userDataCollection.GetKeyValueAsString(PdfNames.Subtype, filterSet);
             Stream stream = userDataCollection.DecodedStream;
-            return ActivityTable.GenerateAction(captionHandle, lastColor, filterSet, stream, true, line);
+            return ActivityTable.LoadEmbeddedFont(captionHandle, lastColor, filterSet, stream, true, line);
         }
 
         /// <summary>
         /// The stream position is saved and put back so the same decoded stream can be read again
         /// after parsing.
         /// </summary>
-        private static bool GenerateAction(ActionScope captionHandle, string lastColor, string filterSet, Stream userDataCollection, bool line, bool childWindow)
+        private static bool LoadEmbeddedFont(ActionScope captionHandle, string lastColor, string filterSet, Stream userDataCollection, bool line, bool childWindow)
         {
             long position = userDataCollection.Position;
-            captionHandle.IncreaseConnection = line;
-            captionHandle.OpenRegistry = DeploymentStream.AttachContext(userDataCollection, filterSet, lastColor, 0, true, childWindow, false);
+            captionHandle.IsEmbedded = line;
+            captionHandle.FontProgram = DeploymentStream.AttachContext(userDataCollection, filterSet, lastColor, 0, true, childWindow, false);
             userDataCollection.Position = position;
-            return captionHandle.OpenRegistry != null;
+            return captionHandle.FontProgram != null;
         }
 
-        private static void DisconnectDeployment(ActionScope captionHandle, PdfCosDictionary lastColor)
+        private static void BuildEncoding(ActionScope captionHandle, PdfCosDictionary lastColor)
         {
-            AspectQueue aspectQueue = captionHandle.OpenRegistry.IncreaseQueue;
+            AspectQueue aspectQueue = captionHandle.FontProgram.IncreaseQueue;
             int i = 0;
             // This tests flag bit 3, value 4, which PDF defines as the Symbolic flag, even though
             // the variable is named nonSymbolic.
-            var nonSymbolic = (captionHandle.TestContext & 4) == 4;
+            var nonSymbolic = (captionHandle.Flags & 4) == 4;
             var platformUnicodeEncoding = null as OtfEncodingRecordTable;
             // The first cmap subtable is the fallback when none of the preferred platform and
             // encoding pairs below is found.
@@ -347,7 +347,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                     {
                         localEncoding = TemplateAttribute.CloneAssistant(baseEncoding.Value);
                     }
-                    else if (!captionHandle.IncreaseConnection && !nonSymbolic)
+                    else if (!captionHandle.IsEmbedded && !nonSymbolic)
                     {
                         // With no BaseEncoding, StandardEncoding is used only for substituted
                         // fonts that are not flagged symbolic; otherwise the font's own built-in
@@ -391,23 +391,23 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
                 else
                 {
-                    if (captionHandle.IncreaseConnection && captionHandle.OpenRegistry.IncreaseQueue.LoadMenuItem == RegistryType.lastColor)
+                    if (captionHandle.IsEmbedded && captionHandle.FontProgram.IncreaseQueue.LoadMenuItem == RegistryType.lastColor)
                     {
                         // An embedded font of this registry type supplies its own built-in
                         // encoding.
-                        localEncoding = (captionHandle.OpenRegistry.IncreaseQueue as TemplateHelper).QuoteSymbol;
+                        localEncoding = (captionHandle.FontProgram.IncreaseQueue as TemplateHelper).QuoteSymbol;
                     }
                     else
                     {
-                        if (!captionHandle.IncreaseConnection && !nonSymbolic)
+                        if (!captionHandle.IsEmbedded && !nonSymbolic)
                         {
                             localEncoding = TemplateAttribute.CloneAssistant("/StandardEncoding");
                         }
-                        else if (captionHandle.OpenRegistry.IncreaseQueue.NavigateDomain == "Symbol")
+                        else if (captionHandle.FontProgram.IncreaseQueue.NavigateDomain == "Symbol")
                         {
                             localEncoding = TemplateAttribute.CloneAssistant("/Symbol");
                         }
-                        else if (captionHandle.OpenRegistry.IncreaseQueue.NavigateDomain == "ZapfDingbats")
+                        else if (captionHandle.FontProgram.IncreaseQueue.NavigateDomain == "ZapfDingbats")
                         {
                             localEncoding = TemplateAttribute.CloneAssistant("/ZapfDingbats");
                         }
@@ -554,26 +554,26 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
             }
             aspectQueue.QuoteSymbol = localEncoding;
-            captionHandle.FormatDrive = glyphOrder;
+            captionHandle.CodeToGlyphIndex = glyphOrder;
             // Simple fonts read one byte per code; the encoding name is kept on the CMap when one
             // was given.
-            captionHandle.SearchFile = NetworkAttribute.CreateIdentity(true, 1);
+            captionHandle.EncodingCMap = NetworkAttribute.CreateIdentity(true, 1);
             if (encoding != null)
             {
-                captionHandle.SearchFile.DisconnectDeployment = encoding.Value;
+                captionHandle.EncodingCMap.DisconnectDeployment = encoding.Value;
             }
         }
 
-        private static void CloneAssistant(ActionScope captionHandle, PdfCosDictionary lastColor)
+        private static void LoadWidths(ActionScope captionHandle, PdfCosDictionary lastColor)
         {
-            CloneAssistant(captionHandle, lastColor, 1);
+            LoadWidths(captionHandle, lastColor, 1);
         }
 
-        private static void CloneAssistant(ActionScope captionHandle, PdfCosDictionary lastColor, double filterSet)
+        private static void LoadWidths(ActionScope captionHandle, PdfCosDictionary lastColor, double filterSet)
         {
-            // SearchControl is assumed to be a whole number from 0 to 65535, because the cast to
+            // MissingWidth is assumed to be a whole number from 0 to 65535, because the cast to
             // ushort wraps any other value.
-            captionHandle.AddSymbol[2] = (ushort)captionHandle.SearchControl;
+            captionHandle.DefaultWidth[2] = (ushort)captionHandle.MissingWidth;
             PdfCosArray widths = lastColor[PdfNames.Widths] as PdfCosArray;
             if (widths != null)
             {
@@ -586,7 +586,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                     firstChar = lastChar = 0;
                 }
                 int width = 0;
-                captionHandle.ClearMenu = new int[3 * (lastChar - firstChar + 1)];
+                captionHandle.Widths = new int[3 * (lastChar - firstChar + 1)];
                 int n = lastChar - firstChar + 1;
                 // Only as many codes as Widths has entries are filled; the remaining triples stay
                 // zero.
@@ -599,9 +599,9 @@ namespace Mivoza.Pdf.Render.NetStandard
                     // Each width is multiplied by the scale factor: 1 for simple fonts, or the
                     // FontMatrix scale times 1000 for Type 3.
                     width = (int)(widths.GetElementAsNumber(i) * filterSet);
-                    captionHandle.ClearMenu[3 * i] = i + firstChar;
-                    captionHandle.ClearMenu[3 * i + 1] = i + firstChar;
-                    captionHandle.ClearMenu[3 * i + 2] = width;
+                    captionHandle.Widths[3 * i] = i + firstChar;
+                    captionHandle.Widths[3 * i + 1] = i + firstChar;
+                    captionHandle.Widths[3 * i + 2] = width;
                 }
 
                 return;
@@ -609,7 +609,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             // Without Widths, the default covers every code with 1000 and the widths are taken
             // from the built-in metrics for BaseFont, with Helvetica assumed when BaseFont is
             // empty.
-            captionHandle.AddSymbol = new int[]{
+            captionHandle.DefaultWidth = new int[]{
                 0,
                 65535,
                 1000
@@ -620,11 +620,11 @@ namespace Mivoza.Pdf.Render.NetStandard
                 baseFont = "/Helvetica";
             }
 
-            captionHandle.ClearMenu = AspectAttribute.PrintNetwork(baseFont,
-                captionHandle.OpenRegistry.IncreaseQueue.QuoteSymbol);
+            captionHandle.Widths = AspectAttribute.PrintNetwork(baseFont,
+                captionHandle.FontProgram.IncreaseQueue.QuoteSymbol);
         }
 
-        private static ActionScope IncreaseQueue(PdfCosDictionary captionHandle, PdfCosObject lastColor, PdfCosStream filterSet, PdfFontSubstitution userDataCollection)
+        private static ActionScope LoadCidFont(PdfCosDictionary captionHandle, PdfCosObject lastColor, PdfCosStream filterSet, PdfFontSubstitution userDataCollection)
         {
             ActionScope ret = new ActionScope();
             PdfCosDictionary fontDescriptor = captionHandle[PdfNames.FontDescriptor] as PdfCosDictionary;
@@ -647,15 +647,15 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 if (encodingName.Value == "/Identity-H")
                 {
-                    ret.SearchFile = NetworkAttribute.CreateIdentity(true, 2);
+                    ret.EncodingCMap = NetworkAttribute.CreateIdentity(true, 2);
                 }
                 else if (encodingName.Value == "/Identity-V")
                 {
-                    ret.SearchFile = NetworkAttribute.CreateIdentity(false, 2);
+                    ret.EncodingCMap = NetworkAttribute.CreateIdentity(false, 2);
                 }
                 else
                 {
-                    ret.SearchFile = NetworkAttribute.GetPredefined(encodingName.Value);
+                    ret.EncodingCMap = NetworkAttribute.GetPredefined(encodingName.Value);
                 }
             }
             else if (lastColor is PdfCosStream)
@@ -668,22 +668,22 @@ namespace Mivoza.Pdf.Render.NetStandard
                     // two-byte identity map.
                     if (cmapNameObj.Value == "/GB-EUC-H")
                     {
-                        ret.SearchFile = NetworkAttribute.GetPredefined("/GBK-EUC-H");
+                        ret.EncodingCMap = NetworkAttribute.GetPredefined("/GBK-EUC-H");
                     }
                     else if (cmapNameObj.Value == "/DLIdent-H")
                     {
-                        ret.SearchFile = NetworkAttribute.CreateIdentity(true, 2);
+                        ret.EncodingCMap = NetworkAttribute.CreateIdentity(true, 2);
                     }
                 }
                 // Any other embedded CMap stream is parsed directly.
-                if (ret.SearchFile == null)
+                if (ret.EncodingCMap == null)
                 {
-                    ret.SearchFile = NetworkAttribute.Parse(lastColor as PdfCosStream);
+                    ret.EncodingCMap = NetworkAttribute.Parse(lastColor as PdfCosStream);
                 }
             }
             var subtype = captionHandle.GetKeyValueAsString(PdfNames.Subtype, "");
-            ListStore(ret, fontDescriptor, captionHandle.GetKeyValueAsString(PdfNames.BaseFont, ""), subtype, true, userDataCollection);
-            AspectQueue aspectQueue = ret.OpenRegistry.IncreaseQueue;
+            LoadFromDescriptor(ret, fontDescriptor, captionHandle.GetKeyValueAsString(PdfNames.BaseFont, ""), subtype, true, userDataCollection);
+            AspectQueue aspectQueue = ret.FontProgram.IncreaseQueue;
             if (aspectQueue == null)
             {
                 return null;
@@ -696,15 +696,15 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 PdfStream cidToGIDMapStream =
                     cidToGIDMap.DecodedStream;
-                ret.FormatDrive = new ushort[cidToGIDMapStream.Length / 2];
-                for (int i = 0; i < ret.FormatDrive.Length; i++)
+                ret.CodeToGlyphIndex = new ushort[cidToGIDMapStream.Length / 2];
+                for (int i = 0; i < ret.CodeToGlyphIndex.Length; i++)
                 {
                     // Each entry is two bytes, high byte first, so bytes 0x01 0x2C give glyph 300;
                     // an odd trailing byte is dropped by the halving of Length.
-                    ret.FormatDrive[i] = (ushort)((cidToGIDMapStream.ReadByte() << 8) + cidToGIDMapStream.ReadByte());
+                    ret.CodeToGlyphIndex[i] = (ushort)((cidToGIDMapStream.ReadByte() << 8) + cidToGIDMapStream.ReadByte());
                 }
             }
-            else if (!ret.IncreaseConnection)
+            else if (!ret.IsEmbedded)
             {
                 // Only runs when no font program was embedded and there is no CID-to-GID map; for
                 // the known Adobe character collections a UCS-2 CMap is then chosen so CIDs can be
@@ -713,26 +713,26 @@ namespace Mivoza.Pdf.Render.NetStandard
                 switch (fontcollectionRef)
                 {
                     case "Adobe-CNS1":
-                        ret.SortControl = NetworkAttribute.GetPredefined("/Adobe-CNS1-UCS2");
+                        ret.UnicodeCMap = NetworkAttribute.GetPredefined("/Adobe-CNS1-UCS2");
                         break;
                     case "Adobe-GB1":
-                        ret.SortControl = NetworkAttribute.GetPredefined("/Adobe-GB1-UCS2");
+                        ret.UnicodeCMap = NetworkAttribute.GetPredefined("/Adobe-GB1-UCS2");
                         break;
                     case "Adobe-Japan1":
-                        ret.SortControl = NetworkAttribute.GetPredefined("/Adobe-Japan1-UCS2");
+                        ret.UnicodeCMap = NetworkAttribute.GetPredefined("/Adobe-Japan1-UCS2");
                         break;
                     case "Adobe-Japan2":
-                        ret.SortControl = NetworkAttribute.GetPredefined("/Adobe-Japan2-UCS2");
+                        ret.UnicodeCMap = NetworkAttribute.GetPredefined("/Adobe-Japan2-UCS2");
                         break;
                     case "Adobe-Korea1":
-                        ret.SortControl = NetworkAttribute.GetPredefined("/Adobe-Korea1-UCS2");
+                        ret.UnicodeCMap = NetworkAttribute.GetPredefined("/Adobe-Korea1-UCS2");
                         break;
                 }
             }
 
             // Assumes an encoding CMap was set above; an Encoding that is neither a name nor a
-            // stream leaves SearchFile null here.
-            ret.OpenDirectory = ret.SearchFile.IncreaseQueue;
+            // stream leaves EncodingCMap null here.
+            ret.Horizontal = ret.EncodingCMap.IncreaseQueue;
             if (registryType == RegistryType.captionHandle || registryType == RegistryType.filterSet)
             {
                 cidToGIDMap = captionHandle[PdfNames.CIDToGIDMap] as PdfCosStream;
@@ -740,17 +740,17 @@ namespace Mivoza.Pdf.Render.NetStandard
                 {
                     byte[] buffer = new byte[64];
                     PdfStream cidToGIDMapStream = cidToGIDMap.DecodedStream;
-                    ret.FormatDrive = new ushort[cidToGIDMapStream.Length / 2];
-                    for (int i = 0; i < ret.FormatDrive.Length; i++)
+                    ret.CodeToGlyphIndex = new ushort[cidToGIDMapStream.Length / 2];
+                    for (int i = 0; i < ret.CodeToGlyphIndex.Length; i++)
                     {
-                        ret.FormatDrive[i] = PdfNumberReader.ReadUShort(cidToGIDMapStream, buffer);
+                        ret.CodeToGlyphIndex[i] = PdfNumberReader.ReadUShort(cidToGIDMapStream, buffer);
                     }
                 }
             }
             // The default width is 1000 unless DW says otherwise; the triple 0..65535 makes it
             // apply to every CID without its own W entry.
             ushort dw = (ushort)captionHandle.GetKeyValueAsNumber(PdfNames.DW, 1000.0);
-            ret.AddSymbol = new int[]{
+            ret.DefaultWidth = new int[]{
                 0,
                 65535,
                 dw
@@ -818,7 +818,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                         cidWidths.InsertRange(0, new int[3]);
                     }
                 }
-                ret.ClearMenu = cidWidths.ToArray();
+                ret.Widths = cidWidths.ToArray();
             }
             PdfCosArray W2 = captionHandle[PdfNames.W2] as PdfCosArray;
             if (W2 != null)
@@ -887,17 +887,17 @@ namespace Mivoza.Pdf.Render.NetStandard
                         cidWidths.InsertRange(0, new int[5]);
                     }
                 }
-                ret.CheckNetwork = cidWidths.ToArray();
+                ret.VerticalMetrics = cidWidths.ToArray();
             }
             return ret;
         }
 
-        internal static ActionScope RemoveFunction(PdfCosDictionary captionHandle)
+        internal static ActionScope LoadType3Font(PdfCosDictionary captionHandle)
         {
             ActionScope ret = new ActionScope();
             // Type 3 glyphs are drawn from CharProcs, so no font program stream is passed.
-            ret.OpenRegistry = DeploymentStream.AttachContext(null, "/Type3", "", 0, false, false, false);
-            QueueConverter converter = ret.OpenRegistry.IncreaseQueue as QueueConverter;
+            ret.FontProgram = DeploymentStream.AttachContext(null, "/Type3", "", 0, false, false, false);
+            QueueConverter converter = ret.FontProgram.IncreaseQueue as QueueConverter;
             PdfCosArray fontMatrix = captionHandle[PdfNames.FontMatrix] as PdfCosArray;
             if (fontMatrix != null)
             {
@@ -926,11 +926,11 @@ namespace Mivoza.Pdf.Render.NetStandard
             // The bounding box is brought from glyph space into text space using the font matrix.
             converter.LoadSelection = converter.ClearMenuItem.TransformRectangle(converter.LoadSelection[0],
                 converter.LoadSelection[1], converter.LoadSelection[2], converter.LoadSelection[3]);
-            DisconnectDeployment(ret, captionHandle);
+            BuildEncoding(ret, captionHandle);
             // For a matrix such as 0.001 0 0 0.001 0 0 the scale is 0.001, so multiplying by 1000
             // leaves the Widths unchanged; Widths are given in glyph space.
             var unitsPerEm = (converter.ClearMenuItem.M11);
-            CloneAssistant(ret, captionHandle, unitsPerEm * 1000);
+            LoadWidths(ret, captionHandle, unitsPerEm * 1000);
             PdfCosDictionary charProcs = captionHandle[PdfNames.CharProcs] as PdfCosDictionary;
             if (charProcs != null)
             {

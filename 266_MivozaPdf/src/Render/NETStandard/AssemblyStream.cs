@@ -1195,40 +1195,40 @@ namespace Mivoza.Pdf.Render.NetStandard
 				{
 					if (subtype.Value == "/Type0")
 					{
-						font = ActivityTable.BuildDrive(fontDictionary, childReason);
+						font = ActivityTable.LoadType0Font(fontDictionary, childReason);
 					}
 					else if (subtype.Value == "/Type1")
 					{
-						font = ActivityTable.GenerateContext(fontDictionary, childReason);
+						font = ActivityTable.LoadSimpleFont(fontDictionary, childReason);
 					}
 					else if (subtype.Value == "/MMType1")
 					{
-						font = ActivityTable.GenerateContext(fontDictionary, childReason);
+						font = ActivityTable.LoadSimpleFont(fontDictionary, childReason);
 					}
 					else if (subtype.Value == "/TrueType")
 					{
-						font = ActivityTable.GenerateContext(fontDictionary, childReason);
+						font = ActivityTable.LoadSimpleFont(fontDictionary, childReason);
 					}
 					else if (subtype.Value == "/Type3")
 					{
-						font = ActivityTable.RemoveFunction(fontDictionary);
+						font = ActivityTable.LoadType3Font(fontDictionary);
 					}
 					else
 					{
-						font = ActivityTable.GenerateContext(fontDictionary, childReason);
+						font = ActivityTable.LoadSimpleFont(fontDictionary, childReason);
 					}
 				}
 				else if (charProcs != null)
 				{
-					font = ActivityTable.RemoveFunction(fontDictionary);
+					font = ActivityTable.LoadType3Font(fontDictionary);
 				}
 				else if (descendantFonts != null)
 				{
-					font = ActivityTable.BuildDrive(fontDictionary, childReason);
+					font = ActivityTable.LoadType0Font(fontDictionary, childReason);
 				}
 				else
 				{
-					font = ActivityTable.GenerateContext(fontDictionary, childReason);
+					font = ActivityTable.LoadSimpleFont(fontDictionary, childReason);
 				}
 				// A null font is never cached, so the next Tf with that name tries to load it
 				// again.
@@ -1290,8 +1290,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 			{
 				// Codes can span several bytes, and codeLength sets how far b moves. A negative
 				// glyph lookup skips drawing, but the bytes are still consumed.
-				code = state.UpdateAssembly.SearchFile.ReadCode(byteValue, b, out codeLength);
-				ii = state.UpdateAssembly.SearchFile.Lookup(code);
+				code = state.UpdateAssembly.EncodingCMap.ReadCode(byteValue, b, out codeLength);
+				ii = state.UpdateAssembly.EncodingCMap.Lookup(code);
 				if (ii >= 0)
 				{
 					ShowGlyph(state, ii);
@@ -1307,9 +1307,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 		}
 		private void AdvanceText(PdfRenderingGraphicsState state, double distance)
 		{
-			// OpenDirectory selects horizontal writing. In vertical writing the advance moves down
+			// Horizontal selects horizontal writing. In vertical writing the advance moves down
 			// the y axis and horizontal scaling does not apply.
-			if (state.UpdateAssembly.OpenDirectory)
+			if (state.UpdateAssembly.Horizontal)
 			{
 				state.CloseAssistant.Translate(distance * state.HorizontalScaling, 0);
 			}
@@ -1331,7 +1331,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			double yTemp = 0;
 			// Vertical writing saves the pen position, shifts by the glyph's origin offset from
 			// metrics slots 3 and 4, and restores the saved position before advancing.
-			if (state.UpdateAssembly.OpenDirectory == false)
+			if (state.UpdateAssembly.Horizontal == false)
 			{
 				offsetMatrix = new PdfMatrix(state.CloseAssistant);
 				state.UpdateAssembly.ViewBookmark(code, glyphMetrics);
@@ -1360,17 +1360,17 @@ namespace Mivoza.Pdf.Render.NetStandard
 			gc.Y = glyphDisplayMatrix.TY;
 			state.CheckProcess.Add(gc);
 
-			if (state.UpdateAssembly.OpenRegistry.IncreaseQueue.LoadMenuItem != RegistryType.line)
+			if (state.UpdateAssembly.FontProgram.IncreaseQueue.LoadMenuItem != RegistryType.line)
 			{
 				// A space at glyph index 0 in WinAnsi encoding gets no outline but still takes its
 				// place and advance.
-				if (!(code == 32 && glyphIndex == 0 && state.UpdateAssembly.SearchFile.DisconnectDeployment == "/WinAnsiEncoding"))
+				if (!(code == 32 && glyphIndex == 0 && state.UpdateAssembly.EncodingCMap.DisconnectDeployment == "/WinAnsiEncoding"))
 				{
-					GlyphDefinition gd = state.UpdateAssembly.OpenRegistry.IncreaseQueue.CleanPackage(glyphIndex, state.UpdateAssembly);
+					GlyphDefinition gd = state.UpdateAssembly.FontProgram.IncreaseQueue.CleanPackage(glyphIndex, state.UpdateAssembly);
 					gc.VectorGlyph = gd;
 				}
 			}
-			if (state.UpdateAssembly.OpenDirectory)
+			if (state.UpdateAssembly.Horizontal)
 			{
 				state.UpdateAssembly.CloneDeployment(code, glyphMetrics);
 				// Example: a width of 500, size 10, Tc 1 and scaling 1 give (5 + 1) * 1 = 6.

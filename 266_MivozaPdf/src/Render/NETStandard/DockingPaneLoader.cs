@@ -129,24 +129,24 @@ namespace Mivoza.Pdf.Render.NETStandard
                 // its font stream.
                 if (substitution.Mappings.ContainsKey("/Default;forcesubstitution"))
                 {
-                    if (!substitution.BatchBuildIcon.ContainsKey("/Default;forcesubstitution"))
+                    if (!substitution.LoadedFonts.ContainsKey("/Default;forcesubstitution"))
                     {
                         bool done = LoadEmbeddedFont(font, fileName, subtype, substitution.Mappings["/Default;forcesubstitution"], false, isCidFont);
-                        substitution.BatchBuildIcon["/Default;forcesubstitution"] = font;
+                        substitution.LoadedFonts["/Default;forcesubstitution"] = font;
                     }
 
-                    font.FontProgram = substitution.BatchBuildIcon["/Default;forcesubstitution"].FontProgram;
+                    font.FontProgram = substitution.LoadedFonts["/Default;forcesubstitution"].FontProgram;
                     font.IsEmbedded = false;
                 }
                 else if (substitution.Mappings.ContainsKey(fontName + ";forcesubstitution"))
                 {
-                    if (!substitution.BatchBuildIcon.ContainsKey(fontName + ";forcesubstitution"))
+                    if (!substitution.LoadedFonts.ContainsKey(fontName + ";forcesubstitution"))
                     {
                         bool done = LoadEmbeddedFont(font, fileName, subtype, substitution.Mappings[fontName + ";forcesubstitution"], false, isCidFont);
-                        substitution.BatchBuildIcon[fontName + ";forcesubstitution"] = font;
+                        substitution.LoadedFonts[fontName + ";forcesubstitution"] = font;
                     }
 
-                    font.FontProgram = substitution.BatchBuildIcon[fontName + ";forcesubstitution"].FontProgram;
+                    font.FontProgram = substitution.LoadedFonts[fontName + ";forcesubstitution"].FontProgram;
                     font.IsEmbedded = false;
                 }
                 else if (activeValue != null)
@@ -155,24 +155,24 @@ namespace Mivoza.Pdf.Render.NETStandard
                 }
                 else if (substitution.Mappings.ContainsKey(fontName))
                 {
-                    if (!substitution.BatchBuildIcon.ContainsKey(fontName))
+                    if (!substitution.LoadedFonts.ContainsKey(fontName))
                     {
                         LoadEmbeddedFont(font, fileName, subtype, substitution.Mappings[fontName], false, isCidFont);
-                        substitution.BatchBuildIcon[fontName] = font;
+                        substitution.LoadedFonts[fontName] = font;
                     }
 
-                    font.FontProgram = substitution.BatchBuildIcon[fontName].FontProgram;
+                    font.FontProgram = substitution.LoadedFonts[fontName].FontProgram;
                     font.IsEmbedded = false;
                 }
                 else if (substitution.Mappings.ContainsKey("/Default"))
                 {
-                    if (!substitution.BatchBuildIcon.ContainsKey("/Default"))
+                    if (!substitution.LoadedFonts.ContainsKey("/Default"))
                     {
                         LoadEmbeddedFont(font, fileName, subtype, substitution.Mappings["/Default"], false, isCidFont);
-                        substitution.BatchBuildIcon["/Default"] = font;
+                        substitution.LoadedFonts["/Default"] = font;
                     }
 
-                    font.FontProgram = substitution.BatchBuildIcon["/Default"].FontProgram;
+                    font.FontProgram = substitution.LoadedFonts["/Default"].FontProgram;
                     font.IsEmbedded = false;
                 }
                 else

@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Render.NetStandard
     partial class PdfFontSubstitution
     {
         internal global::System.Collections.Generic.Dictionary<string, global::System.IO.Stream> Mappings { get; } = new global::System.Collections.Generic.Dictionary<string, global::System.IO.Stream>();
-        internal global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Render.NetStandard.ActionScope> ListStore { get; } = new global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Render.NetStandard.ActionScope>();
-        internal global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Render.NETStandard.SolutionContext> BatchBuildIcon { get; } = new global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Render.NETStandard.SolutionContext>();
+        internal global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Render.NetStandard.ActionScope> LoadedActionScopes { get; } = new global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Render.NetStandard.ActionScope>();
+        internal global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Render.NETStandard.SolutionContext> LoadedFonts { get; } = new global::System.Collections.Generic.Dictionary<string, global::Mivoza.Pdf.Render.NETStandard.SolutionContext>();
     }
 }
