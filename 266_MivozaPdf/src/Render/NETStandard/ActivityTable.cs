@@ -14,16 +14,16 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     internal class ActivityTable
     {
-        internal static ActionScope LoadSimpleFont(PdfCosDictionary captionHandle, PdfFontSubstitution lastColor)
+        internal static ActionScope LoadSimpleFont(PdfCosDictionary fontDictionary, PdfFontSubstitution substitution)
         {
-            string baseFont = captionHandle.GetKeyValueAsString(PdfNames.BaseFont, "");
-            string subtype = captionHandle.GetKeyValueAsString(PdfNames.Subtype, "");
-            bool encodingIsEmpty = !(captionHandle[PdfNames.Encoding] is PdfCosDictionary);
+            string baseFont = fontDictionary.GetKeyValueAsString(PdfNames.BaseFont, "");
+            string subtype = fontDictionary.GetKeyValueAsString(PdfNames.Subtype, "");
+            bool encodingIsEmpty = !(fontDictionary[PdfNames.Encoding] is PdfCosDictionary);
             ActionScope lastCommand = new ActionScope();
-            PdfCosDictionary fontDescriptor = captionHandle[PdfNames.FontDescriptor] as PdfCosDictionary;
+            PdfCosDictionary fontDescriptor = fontDictionary[PdfNames.FontDescriptor] as PdfCosDictionary;
             if (fontDescriptor != null)
             {
-                LoadFromDescriptor(lastCommand, fontDescriptor, baseFont, subtype, false, lastColor);
+                LoadFromDescriptor(lastCommand, fontDescriptor, baseFont, subtype, false, substitution);
             }
             else
             {
@@ -44,14 +44,14 @@ namespace Mivoza.Pdf.Render.NetStandard
                 return null;
             }
 
-            BuildEncoding(lastCommand, captionHandle);
-            LoadWidths(lastCommand, captionHandle);
+            BuildEncoding(lastCommand, fontDictionary);
+            LoadWidths(lastCommand, fontDictionary);
             return lastCommand;
         }
 
-        internal static ActionScope LoadType0Font(PdfCosDictionary captionHandle, PdfFontSubstitution lastColor)
+        internal static ActionScope LoadType0Font(PdfCosDictionary fontDictionary, PdfFontSubstitution substitution)
         {
-            PdfCosArray descendantFonts = captionHandle[PdfNames.DescendantFonts] as PdfCosArray;
+            PdfCosArray descendantFonts = fontDictionary[PdfNames.DescendantFonts] as PdfCosArray;
             if (descendantFonts == null || descendantFonts.Length == 0)
             {
                 return null;
@@ -73,9 +73,9 @@ namespace Mivoza.Pdf.Render.NetStandard
                     return null;
             }
 
-            PdfCosObject encoding = captionHandle[PdfNames.Encoding];
-            PdfCosStream unicodeMap = captionHandle[PdfNames.ToUnicode] as PdfCosStream;
-            string baseFontType0 = captionHandle.GetKeyValueAsString(PdfNames.BaseFont, "");
+            PdfCosObject encoding = fontDictionary[PdfNames.Encoding];
+            PdfCosStream unicodeMap = fontDictionary[PdfNames.ToUnicode] as PdfCosStream;
+            string baseFontType0 = fontDictionary.GetKeyValueAsString(PdfNames.BaseFont, "");
             string baseFontType2 = descendantFont.GetKeyValueAsString(PdfNames.BaseFont, "");
             // The Type0 BaseFont is written into the descendant so that the substitution lookup in
             // LoadFromDescriptor uses the name shown at the top level.
@@ -86,7 +86,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             // Only the first descendant font is used; any further entries in DescendantFonts are
             // ignored.
-            return LoadCidFont(descendantFont, encoding, unicodeMap, lastColor);
+            return LoadCidFont(descendantFont, encoding, unicodeMap, substitution);
         }
 
         /// <summary>
@@ -95,62 +95,62 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// default substitution, then a built-in or system font. Courier New is the last resort for
         /// simple fonts.
         /// </summary>
-        private static void LoadFromDescriptor(ActionScope captionHandle, PdfCosDictionary lastColor, string filterSet, string userDataCollection, bool line, PdfFontSubstitution childWindow)
+        private static void LoadFromDescriptor(ActionScope font, PdfCosDictionary fontDescriptor, string fontName, string subtype, bool isCidFont, PdfFontSubstitution substitution)
         {
-            var baseFont = filterSet;
+            var baseFont = fontName;
             if (baseFont == "")
             {
-                baseFont = lastColor.GetKeyValueAsString(PdfNames.FontName, "");
+                baseFont = fontDescriptor.GetKeyValueAsString(PdfNames.FontName, "");
             }
-            captionHandle.Flags = (int)lastColor.GetKeyValueAsNumber(PdfNames.Flags, 0d);
-            captionHandle.ItalicAngle = lastColor.GetKeyValueAsNumber(PdfNames.ItalicAngle, 0d);
-            captionHandle.Ascent = lastColor.GetKeyValueAsNumber(PdfNames.Ascent, 0d);
-            captionHandle.Descent = lastColor.GetKeyValueAsNumber(PdfNames.Descent, 0d);
-            captionHandle.CapHeight = lastColor.GetKeyValueAsNumber(PdfNames.CapHeight, 0d);
-            captionHandle.XHeight = lastColor.GetKeyValueAsNumber(PdfNames.XHeight, 0d);
-            captionHandle.MissingWidth = lastColor.GetKeyValueAsNumber(PdfNames.MissingWidth, 0d);
-            PdfCosStream fontFile1 = lastColor[PdfNames.FontFile] as PdfCosStream;
-            PdfCosStream fontFile2 = lastColor[PdfNames.FontFile2] as PdfCosStream;
-            PdfCosStream fontFile3 = lastColor[PdfNames.FontFile3] as PdfCosStream;
+            font.Flags = (int)fontDescriptor.GetKeyValueAsNumber(PdfNames.Flags, 0d);
+            font.ItalicAngle = fontDescriptor.GetKeyValueAsNumber(PdfNames.ItalicAngle, 0d);
+            font.Ascent = fontDescriptor.GetKeyValueAsNumber(PdfNames.Ascent, 0d);
+            font.Descent = fontDescriptor.GetKeyValueAsNumber(PdfNames.Descent, 0d);
+            font.CapHeight = fontDescriptor.GetKeyValueAsNumber(PdfNames.CapHeight, 0d);
+            font.XHeight = fontDescriptor.GetKeyValueAsNumber(PdfNames.XHeight, 0d);
+            font.MissingWidth = fontDescriptor.GetKeyValueAsNumber(PdfNames.MissingWidth, 0d);
+            PdfCosStream fontFile1 = fontDescriptor[PdfNames.FontFile] as PdfCosStream;
+            PdfCosStream fontFile2 = fontDescriptor[PdfNames.FontFile2] as PdfCosStream;
+            PdfCosStream fontFile3 = fontDescriptor[PdfNames.FontFile3] as PdfCosStream;
             // FontFile takes precedence over FontFile2, and FontFile2 over FontFile3, when more
             // than one is present.
             PdfCosStream fontFile = fontFile1 != null ? fontFile1 : (fontFile2 != null ? fontFile2 : fontFile3);
-            captionHandle.IsEmbedded = fontFile != null;
+            font.IsEmbedded = fontFile != null;
             bool substituted = false;
-            if (childWindow != null)
+            if (substitution != null)
             {
-                if (childWindow.Mappings.ContainsKey("/Default;forcesubstitution"))
+                if (substitution.Mappings.ContainsKey("/Default;forcesubstitution"))
                 {
-                    if (!childWindow.LoadedActionScopes.ContainsKey("/Default;forcesubstitution"))
+                    if (!substitution.LoadedActionScopes.ContainsKey("/Default;forcesubstitution"))
                     {
-                        bool success = LoadEmbeddedFont(captionHandle, baseFont, userDataCollection,
-                            childWindow.Mappings["/Default;forcesubstitution"], false, line);
+                        bool success = LoadEmbeddedFont(font, baseFont, subtype,
+                            substitution.Mappings["/Default;forcesubstitution"], false, isCidFont);
                         // The first scope built for a mapping key is cached in LoadedActionScopes; later
                         // fonts with the same key reuse its font program instead of loading it
                         // again.
-                        childWindow.LoadedActionScopes["/Default;forcesubstitution"] = captionHandle;
+                        substitution.LoadedActionScopes["/Default;forcesubstitution"] = font;
                     }
 
-                    captionHandle.FontProgram = childWindow.LoadedActionScopes["/Default;forcesubstitution"].FontProgram;
+                    font.FontProgram = substitution.LoadedActionScopes["/Default;forcesubstitution"].FontProgram;
                     // A substituted program counts as not embedded, which affects encoding and
                     // glyph lookup later.
-                    captionHandle.IsEmbedded = false;
+                    font.IsEmbedded = false;
                     substituted = true;
                 }
             }
-            if (!substituted && childWindow != null)
+            if (!substituted && substitution != null)
             {
-                if (childWindow.Mappings.ContainsKey(filterSet + ";forcesubstitution"))
+                if (substitution.Mappings.ContainsKey(fontName + ";forcesubstitution"))
                 {
-                    if (!childWindow.LoadedActionScopes.ContainsKey(filterSet + ";forcesubstitution"))
+                    if (!substitution.LoadedActionScopes.ContainsKey(fontName + ";forcesubstitution"))
                     {
-                        LoadEmbeddedFont(captionHandle, baseFont, userDataCollection,
-                            childWindow.Mappings[filterSet + ";forcesubstitution"], false, line);
-                        childWindow.LoadedActionScopes[filterSet + ";forcesubstitution"] = captionHandle;
+                        LoadEmbeddedFont(font, baseFont, subtype,
+                            substitution.Mappings[fontName + ";forcesubstitution"], false, isCidFont);
+                        substitution.LoadedActionScopes[fontName + ";forcesubstitution"] = font;
                     }
 
-                    captionHandle.FontProgram = childWindow.LoadedActionScopes[filterSet + ";forcesubstitution"].FontProgram;
-                    captionHandle.IsEmbedded = false;
+                    font.FontProgram = substitution.LoadedActionScopes[fontName + ";forcesubstitution"].FontProgram;
+                    font.IsEmbedded = false;
                     substituted = true;
                 }
             }
@@ -158,39 +158,39 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 if (fontFile != null)
                 {
-                    LoadEmbeddedFont(captionHandle, baseFont, userDataCollection, fontFile, line);
+                    LoadEmbeddedFont(font, baseFont, subtype, fontFile, isCidFont);
                 }
                 else
                 {
-                    if (childWindow != null)
+                    if (substitution != null)
                     {
-                        if (childWindow.Mappings.ContainsKey(filterSet))
+                        if (substitution.Mappings.ContainsKey(fontName))
                         {
-                            if (!childWindow.LoadedActionScopes.ContainsKey(filterSet))
+                            if (!substitution.LoadedActionScopes.ContainsKey(fontName))
                             {
-                                bool success = LoadEmbeddedFont(captionHandle, baseFont, userDataCollection,
-                                    childWindow.Mappings[filterSet], false, line);
-                                childWindow.LoadedActionScopes[filterSet] = captionHandle;
+                                bool success = LoadEmbeddedFont(font, baseFont, subtype,
+                                    substitution.Mappings[fontName], false, isCidFont);
+                                substitution.LoadedActionScopes[fontName] = font;
                             }
 
-                            captionHandle.FontProgram = childWindow.LoadedActionScopes[filterSet].FontProgram;
-                            captionHandle.IsEmbedded = false;
+                            font.FontProgram = substitution.LoadedActionScopes[fontName].FontProgram;
+                            font.IsEmbedded = false;
                             substituted = true;
                         }
                     }
-                    if (!substituted && childWindow != null)
+                    if (!substituted && substitution != null)
                     {
-                        if (childWindow.Mappings.ContainsKey("/Default"))
+                        if (substitution.Mappings.ContainsKey("/Default"))
                         {
-                            if (!childWindow.LoadedActionScopes.ContainsKey("/Default"))
+                            if (!substitution.LoadedActionScopes.ContainsKey("/Default"))
                             {
-                                bool success = LoadEmbeddedFont(captionHandle, baseFont, userDataCollection,
-                                    childWindow.Mappings["/Default"], false, line);
-                                childWindow.LoadedActionScopes["/Default"] = captionHandle;
+                                bool success = LoadEmbeddedFont(font, baseFont, subtype,
+                                    substitution.Mappings["/Default"], false, isCidFont);
+                                substitution.LoadedActionScopes["/Default"] = font;
                             }
 
-                            captionHandle.FontProgram = childWindow.LoadedActionScopes["/Default"].FontProgram;
-                            captionHandle.IsEmbedded = false;
+                            font.FontProgram = substitution.LoadedActionScopes["/Default"].FontProgram;
+                            font.IsEmbedded = false;
                             substituted = true;
                         }
                     }
@@ -199,74 +199,74 @@ namespace Mivoza.Pdf.Render.NetStandard
                     {
                         // The standard 14 path is used only for simple fonts that are not
                         // TrueType; CID fonts and TrueType fonts go through LoadSubstituteFont.
-                        if (!line && AspectAttribute.PrintMenuItem(baseFont) && userDataCollection != "/TrueType")
+                        if (!isCidFont && AspectAttribute.PrintMenuItem(baseFont) && subtype != "/TrueType")
                         {
-                            LoadStandardFont(captionHandle, filterSet, true, false);
+                            LoadStandardFont(font, fontName, true, false);
                         }
                         else
                         {
-                            LoadSubstituteFont(captionHandle, filterSet, userDataCollection, true, line);
+                            LoadSubstituteFont(font, fontName, subtype, true, isCidFont);
                         }
                     }
                 }
             }
 
-            if (captionHandle.FontProgram == null || captionHandle.FontProgram.IncreaseQueue == null)
+            if (font.FontProgram == null || font.FontProgram.IncreaseQueue == null)
             {
                 // CID fonts get no Courier New fallback, so LoadCidFont can return null for
                 // them.
-                if (!line)
+                if (!isCidFont)
                 {
-                    LoadStandardFont(captionHandle, "/CourierNew", false, false);
+                    LoadStandardFont(font, "/CourierNew", false, false);
                 }
             }
         }
 
-        private static void LoadStandardFont(ActionScope captionHandle, string lastColor, bool filterSet, bool userDataCollection)
+        private static void LoadStandardFont(ActionScope font, string fontName, bool filterSet, bool useBuiltInEncoding)
         {
-            captionHandle.IsEmbedded = false;
-            captionHandle.FontProgram = DeploymentStream.AttachContext(null, "", lastColor, 0, true, false,
-                userDataCollection);
-            if (captionHandle.FontProgram.IncreaseQueue != null)
+            font.IsEmbedded = false;
+            font.FontProgram = DeploymentStream.AttachContext(null, "", fontName, 0, true, false,
+                useBuiltInEncoding);
+            if (font.FontProgram.IncreaseQueue != null)
             {
-                captionHandle.Flags = captionHandle.FontProgram.IncreaseQueue.EnableMemory;
+                font.Flags = font.FontProgram.IncreaseQueue.EnableMemory;
             }
         }
 
-        private static void LoadSubstituteFont(ActionScope captionHandle, string lastColor, string filterSet,
-            bool userDataCollection, bool line)
+        private static void LoadSubstituteFont(ActionScope font, string fontName, string subtype,
+            bool userDataCollection, bool isCidFont)
         {
-            captionHandle.IsEmbedded = false;
-            captionHandle.FontProgram = DeploymentStream.AttachContext(null, filterSet, lastColor, 0, true, line, false);
+            font.IsEmbedded = false;
+            font.FontProgram = DeploymentStream.AttachContext(null, subtype, fontName, 0, true, isCidFont, false);
         }
 
-        private static bool LoadEmbeddedFont(ActionScope captionHandle, string lastColor, string filterSet, PdfCosStream userDataCollection, bool line)
+        private static bool LoadEmbeddedFont(ActionScope font, string fontName, string subtype, PdfCosStream userDataCollection, bool line)
         {
-            filterSet = userDataCollection.GetKeyValueAsString(PdfNames.Subtype, filterSet);
+            subtype = userDataCollection.GetKeyValueAsString(PdfNames.Subtype, subtype);
             Stream stream = userDataCollection.DecodedStream;
-            return ActivityTable.LoadEmbeddedFont(captionHandle, lastColor, filterSet, stream, true, line);
+            return ActivityTable.LoadEmbeddedFont(font, fontName, subtype, stream, true, line);
         }
 
         /// <summary>
         /// The stream position is saved and put back so the same decoded stream can be read again
         /// after parsing.
         /// </summary>
-        private static bool LoadEmbeddedFont(ActionScope captionHandle, string lastColor, string filterSet, Stream userDataCollection, bool line, bool childWindow)
+        private static bool LoadEmbeddedFont(ActionScope font, string fontName, string subtype, Stream userDataCollection, bool line, bool childWindow)
         {
             long position = userDataCollection.Position;
-            captionHandle.IsEmbedded = line;
-            captionHandle.FontProgram = DeploymentStream.AttachContext(userDataCollection, filterSet, lastColor, 0, true, childWindow, false);
+            font.IsEmbedded = line;
+            font.FontProgram = DeploymentStream.AttachContext(userDataCollection, subtype, fontName, 0, true, childWindow, false);
             userDataCollection.Position = position;
-            return captionHandle.FontProgram != null;
+            return font.FontProgram != null;
         }
 
-        private static void BuildEncoding(ActionScope captionHandle, PdfCosDictionary lastColor)
+        private static void BuildEncoding(ActionScope font, PdfCosDictionary fontDictionary)
         {
-            AspectQueue aspectQueue = captionHandle.FontProgram.IncreaseQueue;
+            AspectQueue aspectQueue = font.FontProgram.IncreaseQueue;
             int i = 0;
             // This tests flag bit 3, value 4, which PDF defines as the Symbolic flag, even though
             // the variable is named nonSymbolic.
-            var nonSymbolic = (captionHandle.Flags & 4) == 4;
+            var nonSymbolic = (font.Flags & 4) == 4;
             var platformUnicodeEncoding = null as OtfEncodingRecordTable;
             // The first cmap subtable is the fallback when none of the preferred platform and
             // encoding pairs below is found.
@@ -332,14 +332,14 @@ namespace Mivoza.Pdf.Render.NetStandard
             // overwrite entries where an encoding gives a glyph name.
             ushort[] glyphOrder = new ushort[256];
             string[] localEncoding = new string[256];
-            PdfCosName encoding = lastColor[PdfNames.Encoding] as PdfCosName;
+            PdfCosName encoding = fontDictionary[PdfNames.Encoding] as PdfCosName;
             if (encoding != null)
             {
                 localEncoding = TemplateAttribute.CloneAssistant(encoding.Value);
             }
             else
             {
-                PdfCosDictionary encodingDictionary = lastColor[PdfNames.Encoding] as PdfCosDictionary;
+                PdfCosDictionary encodingDictionary = fontDictionary[PdfNames.Encoding] as PdfCosDictionary;
                 if (encodingDictionary != null)
                 {
                     PdfCosName baseEncoding = encodingDictionary[PdfNames.BaseEncoding] as PdfCosName;
@@ -347,7 +347,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                     {
                         localEncoding = TemplateAttribute.CloneAssistant(baseEncoding.Value);
                     }
-                    else if (!captionHandle.IsEmbedded && !nonSymbolic)
+                    else if (!font.IsEmbedded && !nonSymbolic)
                     {
                         // With no BaseEncoding, StandardEncoding is used only for substituted
                         // fonts that are not flagged symbolic; otherwise the font's own built-in
@@ -391,23 +391,23 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
                 else
                 {
-                    if (captionHandle.IsEmbedded && captionHandle.FontProgram.IncreaseQueue.LoadMenuItem == RegistryType.lastColor)
+                    if (font.IsEmbedded && font.FontProgram.IncreaseQueue.LoadMenuItem == RegistryType.lastColor)
                     {
                         // An embedded font of this registry type supplies its own built-in
                         // encoding.
-                        localEncoding = (captionHandle.FontProgram.IncreaseQueue as TemplateHelper).QuoteSymbol;
+                        localEncoding = (font.FontProgram.IncreaseQueue as TemplateHelper).QuoteSymbol;
                     }
                     else
                     {
-                        if (!captionHandle.IsEmbedded && !nonSymbolic)
+                        if (!font.IsEmbedded && !nonSymbolic)
                         {
                             localEncoding = TemplateAttribute.CloneAssistant("/StandardEncoding");
                         }
-                        else if (captionHandle.FontProgram.IncreaseQueue.NavigateDomain == "Symbol")
+                        else if (font.FontProgram.IncreaseQueue.NavigateDomain == "Symbol")
                         {
                             localEncoding = TemplateAttribute.CloneAssistant("/Symbol");
                         }
-                        else if (captionHandle.FontProgram.IncreaseQueue.NavigateDomain == "ZapfDingbats")
+                        else if (font.FontProgram.IncreaseQueue.NavigateDomain == "ZapfDingbats")
                         {
                             localEncoding = TemplateAttribute.CloneAssistant("/ZapfDingbats");
                         }
@@ -421,7 +421,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 glyphOrder[i] = (ushort)aspectQueue.FormatStream(i);
             }
-            string subtype = lastColor.GetKeyValueAsString(PdfNames.Subtype, "");
+            string subtype = fontDictionary.GetKeyValueAsString(PdfNames.Subtype, "");
             switch (subtype)
             {
                 // Type1 and MMType1 resolve glyphs by name unless the loaded program reports
@@ -554,31 +554,31 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
             }
             aspectQueue.QuoteSymbol = localEncoding;
-            captionHandle.CodeToGlyphIndex = glyphOrder;
+            font.CodeToGlyphIndex = glyphOrder;
             // Simple fonts read one byte per code; the encoding name is kept on the CMap when one
             // was given.
-            captionHandle.EncodingCMap = NetworkAttribute.CreateIdentity(true, 1);
+            font.EncodingCMap = NetworkAttribute.CreateIdentity(true, 1);
             if (encoding != null)
             {
-                captionHandle.EncodingCMap.DisconnectDeployment = encoding.Value;
+                font.EncodingCMap.DisconnectDeployment = encoding.Value;
             }
         }
 
-        private static void LoadWidths(ActionScope captionHandle, PdfCosDictionary lastColor)
+        private static void LoadWidths(ActionScope font, PdfCosDictionary fontDictionary)
         {
-            LoadWidths(captionHandle, lastColor, 1);
+            LoadWidths(font, fontDictionary, 1);
         }
 
-        private static void LoadWidths(ActionScope captionHandle, PdfCosDictionary lastColor, double filterSet)
+        private static void LoadWidths(ActionScope font, PdfCosDictionary fontDictionary, double widthScale)
         {
             // MissingWidth is assumed to be a whole number from 0 to 65535, because the cast to
             // ushort wraps any other value.
-            captionHandle.DefaultWidth[2] = (ushort)captionHandle.MissingWidth;
-            PdfCosArray widths = lastColor[PdfNames.Widths] as PdfCosArray;
+            font.DefaultWidth[2] = (ushort)font.MissingWidth;
+            PdfCosArray widths = fontDictionary[PdfNames.Widths] as PdfCosArray;
             if (widths != null)
             {
-                int firstChar = (int)lastColor.GetKeyValueAsNumber(PdfNames.FirstChar, 0d);
-                int lastChar = (int)lastColor.GetKeyValueAsNumber(PdfNames.LastChar, 0d);
+                int firstChar = (int)fontDictionary.GetKeyValueAsNumber(PdfNames.FirstChar, 0d);
+                int lastChar = (int)fontDictionary.GetKeyValueAsNumber(PdfNames.LastChar, 0d);
                 // A FirstChar/LastChar range that is reversed or outside 0..255 becomes the single
                 // code 0.
                 if (firstChar < 0 || lastChar > 255 || firstChar > lastChar)
@@ -586,7 +586,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                     firstChar = lastChar = 0;
                 }
                 int width = 0;
-                captionHandle.Widths = new int[3 * (lastChar - firstChar + 1)];
+                font.Widths = new int[3 * (lastChar - firstChar + 1)];
                 int n = lastChar - firstChar + 1;
                 // Only as many codes as Widths has entries are filled; the remaining triples stay
                 // zero.
@@ -598,10 +598,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                 {
                     // Each width is multiplied by the scale factor: 1 for simple fonts, or the
                     // FontMatrix scale times 1000 for Type 3.
-                    width = (int)(widths.GetElementAsNumber(i) * filterSet);
-                    captionHandle.Widths[3 * i] = i + firstChar;
-                    captionHandle.Widths[3 * i + 1] = i + firstChar;
-                    captionHandle.Widths[3 * i + 2] = width;
+                    width = (int)(widths.GetElementAsNumber(i) * widthScale);
+                    font.Widths[3 * i] = i + firstChar;
+                    font.Widths[3 * i + 1] = i + firstChar;
+                    font.Widths[3 * i + 2] = width;
                 }
 
                 return;
@@ -609,25 +609,25 @@ namespace Mivoza.Pdf.Render.NetStandard
             // Without Widths, the default covers every code with 1000 and the widths are taken
             // from the built-in metrics for BaseFont, with Helvetica assumed when BaseFont is
             // empty.
-            captionHandle.DefaultWidth = new int[]{
+            font.DefaultWidth = new int[]{
                 0,
                 65535,
                 1000
             };
-            string baseFont = lastColor.GetKeyValueAsString(PdfNames.BaseFont, "");
+            string baseFont = fontDictionary.GetKeyValueAsString(PdfNames.BaseFont, "");
             if (baseFont == "")
             {
                 baseFont = "/Helvetica";
             }
 
-            captionHandle.Widths = AspectAttribute.PrintNetwork(baseFont,
-                captionHandle.FontProgram.IncreaseQueue.QuoteSymbol);
+            font.Widths = AspectAttribute.PrintNetwork(baseFont,
+                font.FontProgram.IncreaseQueue.QuoteSymbol);
         }
 
-        private static ActionScope LoadCidFont(PdfCosDictionary captionHandle, PdfCosObject lastColor, PdfCosStream filterSet, PdfFontSubstitution userDataCollection)
+        private static ActionScope LoadCidFont(PdfCosDictionary cidFont, PdfCosObject encoding, PdfCosStream toUnicode, PdfFontSubstitution substitution)
         {
             ActionScope ret = new ActionScope();
-            PdfCosDictionary fontDescriptor = captionHandle[PdfNames.FontDescriptor] as PdfCosDictionary;
+            PdfCosDictionary fontDescriptor = cidFont[PdfNames.FontDescriptor] as PdfCosDictionary;
             if (fontDescriptor == null)
             {
                 return null;
@@ -635,14 +635,14 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             var fontcollectionRef = "";
             PdfCosDictionary cidSystemInfo =
-                captionHandle[PdfNames.CIDSystemInfo] as PdfCosDictionary;
+                cidFont[PdfNames.CIDSystemInfo] as PdfCosDictionary;
             if (cidSystemInfo != null)
             {
                 var registry = cidSystemInfo.GetKeyValueAsString(PdfNames.Registry, "");
                 var ordering = cidSystemInfo.GetKeyValueAsString(PdfNames.Ordering, "");
                 fontcollectionRef = registry + "-" + ordering;
             }
-            PdfCosName encodingName = lastColor as PdfCosName;
+            PdfCosName encodingName = encoding as PdfCosName;
             if (encodingName != null)
             {
                 if (encodingName.Value == "/Identity-H")
@@ -658,10 +658,10 @@ namespace Mivoza.Pdf.Render.NetStandard
                     ret.EncodingCMap = NetworkAttribute.GetPredefined(encodingName.Value);
                 }
             }
-            else if (lastColor is PdfCosStream)
+            else if (encoding is PdfCosStream)
             {
                 PdfCosName cmapNameObj =
-                    (lastColor as PdfCosStream)[PdfNames.CMapName] as PdfCosName;
+                    (encoding as PdfCosStream)[PdfNames.CMapName] as PdfCosName;
                 if (cmapNameObj != null)
                 {
                     // GB-EUC-H is served by the GBK-EUC-H map, and DLIdent-H is handled as a
@@ -678,11 +678,11 @@ namespace Mivoza.Pdf.Render.NetStandard
                 // Any other embedded CMap stream is parsed directly.
                 if (ret.EncodingCMap == null)
                 {
-                    ret.EncodingCMap = NetworkAttribute.Parse(lastColor as PdfCosStream);
+                    ret.EncodingCMap = NetworkAttribute.Parse(encoding as PdfCosStream);
                 }
             }
-            var subtype = captionHandle.GetKeyValueAsString(PdfNames.Subtype, "");
-            LoadFromDescriptor(ret, fontDescriptor, captionHandle.GetKeyValueAsString(PdfNames.BaseFont, ""), subtype, true, userDataCollection);
+            var subtype = cidFont.GetKeyValueAsString(PdfNames.Subtype, "");
+            LoadFromDescriptor(ret, fontDescriptor, cidFont.GetKeyValueAsString(PdfNames.BaseFont, ""), subtype, true, substitution);
             AspectQueue aspectQueue = ret.FontProgram.IncreaseQueue;
             if (aspectQueue == null)
             {
@@ -691,7 +691,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             RegistryType registryType = aspectQueue.LoadMenuItem;
             // The CID-to-GID map is read a second time for TrueType-style programs below; for
             // those, this first big-endian read is overwritten by the one further down.
-            PdfCosStream cidToGIDMap = captionHandle[PdfNames.CIDToGIDMap] as PdfCosStream;
+            PdfCosStream cidToGIDMap = cidFont[PdfNames.CIDToGIDMap] as PdfCosStream;
             if (cidToGIDMap != null)
             {
                 PdfStream cidToGIDMapStream =
@@ -735,7 +735,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             ret.Horizontal = ret.EncodingCMap.IncreaseQueue;
             if (registryType == RegistryType.captionHandle || registryType == RegistryType.filterSet)
             {
-                cidToGIDMap = captionHandle[PdfNames.CIDToGIDMap] as PdfCosStream;
+                cidToGIDMap = cidFont[PdfNames.CIDToGIDMap] as PdfCosStream;
                 if (cidToGIDMap != null)
                 {
                     byte[] buffer = new byte[64];
@@ -749,13 +749,13 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
             // The default width is 1000 unless DW says otherwise; the triple 0..65535 makes it
             // apply to every CID without its own W entry.
-            ushort dw = (ushort)captionHandle.GetKeyValueAsNumber(PdfNames.DW, 1000.0);
+            ushort dw = (ushort)cidFont.GetKeyValueAsNumber(PdfNames.DW, 1000.0);
             ret.DefaultWidth = new int[]{
                 0,
                 65535,
                 dw
             };
-            PdfCosArray W = captionHandle[PdfNames.W] as PdfCosArray;
+            PdfCosArray W = cidFont[PdfNames.W] as PdfCosArray;
             if (W != null)
             {
                 PdfCosArray arr = null;
@@ -820,7 +820,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
                 ret.Widths = cidWidths.ToArray();
             }
-            PdfCosArray W2 = captionHandle[PdfNames.W2] as PdfCosArray;
+            PdfCosArray W2 = cidFont[PdfNames.W2] as PdfCosArray;
             if (W2 != null)
             {
                 PdfCosArray arr = null;
@@ -892,13 +892,13 @@ namespace Mivoza.Pdf.Render.NetStandard
             return ret;
         }
 
-        internal static ActionScope LoadType3Font(PdfCosDictionary captionHandle)
+        internal static ActionScope LoadType3Font(PdfCosDictionary fontDictionary)
         {
             ActionScope ret = new ActionScope();
             // Type 3 glyphs are drawn from CharProcs, so no font program stream is passed.
             ret.FontProgram = DeploymentStream.AttachContext(null, "/Type3", "", 0, false, false, false);
             QueueConverter converter = ret.FontProgram.IncreaseQueue as QueueConverter;
-            PdfCosArray fontMatrix = captionHandle[PdfNames.FontMatrix] as PdfCosArray;
+            PdfCosArray fontMatrix = fontDictionary[PdfNames.FontMatrix] as PdfCosArray;
             if (fontMatrix != null)
             {
                 // A FontMatrix without exactly six entries, or a FontBBox without exactly four, is
@@ -913,7 +913,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
             }
 
-            PdfCosArray fontBBox = captionHandle[PdfNames.FontBBox] as PdfCosArray;
+            PdfCosArray fontBBox = fontDictionary[PdfNames.FontBBox] as PdfCosArray;
             if (fontBBox != null)
             {
                 switch (fontBBox.Length)
@@ -926,12 +926,12 @@ namespace Mivoza.Pdf.Render.NetStandard
             // The bounding box is brought from glyph space into text space using the font matrix.
             converter.LoadSelection = converter.ClearMenuItem.TransformRectangle(converter.LoadSelection[0],
                 converter.LoadSelection[1], converter.LoadSelection[2], converter.LoadSelection[3]);
-            BuildEncoding(ret, captionHandle);
+            BuildEncoding(ret, fontDictionary);
             // For a matrix such as 0.001 0 0 0.001 0 0 the scale is 0.001, so multiplying by 1000
             // leaves the Widths unchanged; Widths are given in glyph space.
             var unitsPerEm = (converter.ClearMenuItem.M11);
-            LoadWidths(ret, captionHandle, unitsPerEm * 1000);
-            PdfCosDictionary charProcs = captionHandle[PdfNames.CharProcs] as PdfCosDictionary;
+            LoadWidths(ret, fontDictionary, unitsPerEm * 1000);
+            PdfCosDictionary charProcs = fontDictionary[PdfNames.CharProcs] as PdfCosDictionary;
             if (charProcs != null)
             {
                 converter.SplitAction(charProcs);

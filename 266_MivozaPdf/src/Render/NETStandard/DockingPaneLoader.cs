@@ -14,23 +14,23 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
 	class DockingPaneLoader
 	{
-		internal static SolutionContext LoadSimpleFont(PdfCosDictionary addressPosition, PdfFontSubstitution activeWrapper)
+		internal static SolutionContext LoadSimpleFont(PdfCosDictionary fontDictionary, PdfFontSubstitution substitution)
 		{
 			// font name
-			string fontName = addressPosition.GetKeyValueAsString(PdfNames.BaseFont,
+			string fontName = fontDictionary.GetKeyValueAsString(PdfNames.BaseFont,
 				"");
 
-			string subtype = addressPosition.GetKeyValueAsString(PdfNames.Subtype, "");
-			bool embeddedEncoding = ((addressPosition[PdfNames.Encoding]) as PdfCosDictionary) == null;
+			string subtype = fontDictionary.GetKeyValueAsString(PdfNames.Subtype, "");
+			bool embeddedEncoding = ((fontDictionary[PdfNames.Encoding]) as PdfCosDictionary) == null;
 
 			SolutionContext menuInfo = new SolutionContext();
 
 			// get font descriptor
-			PdfCosDictionary fontDescriptor = (addressPosition[PdfNames.FontDescriptor]) as PdfCosDictionary;
+			PdfCosDictionary fontDescriptor = (fontDictionary[PdfNames.FontDescriptor]) as PdfCosDictionary;
 			if (fontDescriptor != null)
 			{
 				// get font from font descriptor
-				LoadFromDescriptor(menuInfo, fontDescriptor, fontName, subtype, false, activeWrapper);
+				LoadFromDescriptor(menuInfo, fontDescriptor, fontName, subtype, false, substitution);
 			}
 		    else 
 		    {
@@ -47,17 +47,17 @@ namespace Mivoza.Pdf.Render.NETStandard
 			if (menuInfo.FontProgram.FontReader == null)
 				return null;
 
-			BuildEncoding(menuInfo, addressPosition);
+			BuildEncoding(menuInfo, fontDictionary);
 
-			LoadWidths(menuInfo, addressPosition);
+			LoadWidths(menuInfo, fontDictionary);
 
 			return menuInfo;
 		}
 
-		internal static SolutionContext LoadType0Font(PdfCosDictionary addressPosition, PdfFontSubstitution activeWrapper)
+		internal static SolutionContext LoadType0Font(PdfCosDictionary fontDictionary, PdfFontSubstitution substitution)
 		{
 			//Type0 Font Dictionary 
-			PdfCosArray descendantFonts = (addressPosition[PdfNames.DescendantFonts]) as PdfCosArray;
+			PdfCosArray descendantFonts = (fontDictionary[PdfNames.DescendantFonts]) as PdfCosArray;
 			if (descendantFonts == null || descendantFonts.Length == 0)
 				return null;
 
@@ -72,13 +72,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 				return null;
 
 			//CMap
-			PdfCosObject cmap = addressPosition[PdfNames.Encoding];
+			PdfCosObject cmap = fontDictionary[PdfNames.Encoding];
 
 			//ToUnicode
-			PdfCosStream toUnicode = (addressPosition[PdfNames.ToUnicode]) as PdfCosStream;
+			PdfCosStream toUnicode = (fontDictionary[PdfNames.ToUnicode]) as PdfCosStream;
 
 			//BaseFont
-			string type0BaseFont = addressPosition.GetKeyValueAsString(PdfNames.BaseFont,
+			string type0BaseFont = fontDictionary.GetKeyValueAsString(PdfNames.BaseFont,
 				"");
 			string cidBaseFont = cidFont.GetKeyValueAsString(PdfNames.BaseFont, "");
 
@@ -90,7 +90,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 
 			// finally try to resolve embedded font
-			return LoadCidFont(cidFont, cmap, toUnicode, activeWrapper);
+			return LoadCidFont(cidFont, cmap, toUnicode, substitution);
 		}
 
 		static void LoadFromDescriptor(SolutionContext font, PdfCosDictionary fontDescriptor, string fontName, string subtype, bool isCidFont, PdfFontSubstitution substitution)
@@ -246,14 +246,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return font.FontProgram != null;
 		}
 
-		static void BuildEncoding(SolutionContext addressPosition, PdfCosDictionary activeWrapper)
+		static void BuildEncoding(SolutionContext font, PdfCosDictionary fontDictionary)
 		{
-			DomainContext dockingFont = addressPosition.FontProgram.FontReader;
+			DomainContext dockingFont = font.FontProgram.FontReader;
 
 			int i;
 
 			// Bit 3 of the font descriptor Flags, value 4, marks the font as symbolic.
-			bool symbolic = (addressPosition.Flags & 4) == 4;
+			bool symbolic = (font.Flags & 4) == 4;
 
 			OtfEncodingRecordTable cmap = null;
 			if (dockingFont.EncodingRecords != null)
@@ -327,14 +327,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 			int code = 0;
 			ushort[] cmap_codes = new ushort[256];
 			string[] glyph_names = new string[256];
-			PdfCosName cosEncoding = (activeWrapper[PdfNames.Encoding]) as PdfCosName;
+			PdfCosName cosEncoding = (fontDictionary[PdfNames.Encoding]) as PdfCosName;
 			if (cosEncoding != null)
 			{
 				glyph_names = AddinDesigner.GetGlyphNames(cosEncoding.Value);
 			}
 			else
 			{
-				PdfCosDictionary encoding = (activeWrapper[PdfNames.Encoding]) as PdfCosDictionary;
+				PdfCosDictionary encoding = (fontDictionary[PdfNames.Encoding]) as PdfCosDictionary;
 				if (encoding != null)
 				{
 					PdfCosName baseEncoding = encoding[PdfNames.BaseEncoding] as PdfCosName;
@@ -342,7 +342,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					{
 						glyph_names = AddinDesigner.GetGlyphNames(baseEncoding.Value);
 					}
-					else if (!addressPosition.IsEmbedded && !symbolic)
+					else if (!font.IsEmbedded && !symbolic)
 					{
 						glyph_names = AddinDesigner.GetGlyphNames("/StandardEncoding");
 					}
@@ -376,20 +376,20 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 				else
 				{
-					if (addressPosition.IsEmbedded &&
-						addressPosition.FontProgram.FontReader.ReplaceAssembly == SymbolStream.activeWrapper)
+					if (font.IsEmbedded &&
+						font.FontProgram.FontReader.ReplaceAssembly == SymbolStream.activeWrapper)
 					{
-						glyph_names = (addressPosition.FontProgram.FontReader as BookmarkInfo).BuildBitmap;
+						glyph_names = (font.FontProgram.FontReader as BookmarkInfo).BuildBitmap;
 					}
-					else if (!addressPosition.IsEmbedded && !symbolic)
+					else if (!font.IsEmbedded && !symbolic)
 					{
 						glyph_names = AddinDesigner.GetGlyphNames("/StandardEncoding");
 					}
-					else if (addressPosition.FontProgram.FontReader.DeploySelection == "Symbol")
+					else if (font.FontProgram.FontReader.DeploySelection == "Symbol")
 					{
 						glyph_names = AddinDesigner.GetGlyphNames("/Symbol");
 					}
-					else if (addressPosition.FontProgram.FontReader.DeploySelection ==
+					else if (font.FontProgram.FontReader.DeploySelection ==
 							"ZapfDingbats")
 					{
 						glyph_names = AddinDesigner.GetGlyphNames("/ZapfDingbats");
@@ -402,7 +402,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				cmap_codes[i] = (ushort)dockingFont.GetGlyphIndexWithFallbacks(i);
 			}
-			string subtype = activeWrapper.GetKeyValueAsString(PdfNames.Subtype, "");
+			string subtype = fontDictionary.GetKeyValueAsString(PdfNames.Subtype, "");
 			switch (subtype)
 			{
 				case "/Type1":
@@ -521,11 +521,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			dockingFont.BuildBitmap = glyph_names;
 
-			addressPosition.CodeToGlyphIndex = cmap_codes;
+			font.CodeToGlyphIndex = cmap_codes;
 
-			addressPosition.EncodingCMap = FormLayout.CreateIdentity(true, 1);
+			font.EncodingCMap = FormLayout.CreateIdentity(true, 1);
 			if (cosEncoding != null)
-				addressPosition.EncodingCMap.Name = cosEncoding.Value;
+				font.EncodingCMap.Name = cosEncoding.Value;
 		}
 
 		static void LoadWidths(SolutionContext font, PdfCosDictionary fontDictionary)
@@ -857,10 +857,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		}
 
 
-		internal static SolutionContext LoadType3Font(PdfCosDictionary addressPosition)
+		internal static SolutionContext LoadType3Font(PdfCosDictionary fontDictionary)
 		{
 			// try to get BaseFont name
-			string baseFont = addressPosition.GetKeyValueAsString(PdfNames.BaseFont, "");
+			string baseFont = fontDictionary.GetKeyValueAsString(PdfNames.BaseFont, "");
 
 			// create font instance which wraps embedded Type3 font program
 			SolutionContext menuInfo = new SolutionContext
@@ -871,7 +871,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			EmulatorLoader type3Font = (menuInfo.FontProgram.FontReader as EmulatorLoader);
 
-			PdfCosArray fontMatrix = (addressPosition[PdfNames.FontMatrix]) as PdfCosArray;
+			PdfCosArray fontMatrix = (fontDictionary[PdfNames.FontMatrix]) as PdfCosArray;
 			if (fontMatrix != null)
 			{
 				if (fontMatrix.Length == 6)
@@ -882,7 +882,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 
 			// get font bounding box
-			PdfCosArray fontBBox = (addressPosition[PdfNames.FontBBox]) as PdfCosArray;
+			PdfCosArray fontBBox = (fontDictionary[PdfNames.FontBBox]) as PdfCosArray;
 			if (fontBBox != null)
 			{
 				if (fontBBox.Length == 4)
@@ -896,14 +896,14 @@ namespace Mivoza.Pdf.Render.NETStandard
 				type3Font.FontBBox[2], type3Font.FontBBox[3]);
 
 			// create symbol to glyph code mapping
-			BuildEncoding(menuInfo, addressPosition);
+			BuildEncoding(menuInfo, fontDictionary);
 			// Type 3 widths are given in glyph space, so they are scaled by the matrix's
 			// horizontal factor times 1000. For example, a matrix entry of 0.001 gives a factor of
 			// 1, and 0.01 turns a width of 50 into 500.
-			LoadWidths(menuInfo, addressPosition, type3Font.FontMatrix.M11 * 1000);
+			LoadWidths(menuInfo, fontDictionary, type3Font.FontMatrix.M11 * 1000);
 
 			PdfCosDictionary charProcs =
-				(addressPosition[PdfNames.CharProcs]) as PdfCosDictionary;
+				(fontDictionary[PdfNames.CharProcs]) as PdfCosDictionary;
 			if (charProcs != null)
 			{
 				type3Font.LoadGlyphStreams(charProcs);
