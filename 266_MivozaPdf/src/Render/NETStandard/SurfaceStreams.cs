@@ -16,19 +16,19 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
             // The stream length already counts 4 output bytes per source pixel, so n is in output
             // bytes and is capped by the bytes left.
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
-            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGrayscaleByteRenderingSurface;
+            var surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGrayscaleByteRenderingSurface;
             // Four output bytes come from one gray pixel, so the source index is the stream
             // position divided by 4; position 40 reads gray pixel 10.
-            long position = filterSet;
+            long position = streamPosition;
 
             // Each byte is placed by its own position, so a read may start and end mid-pixel.
             while (count > 0)
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 offset++;
             }
 
-            filterSet += n;
+            streamPosition += n;
             return n;
         }    
     }
@@ -84,14 +84,14 @@ namespace Mivoza.Pdf.Render.NetStandard
         {
             // Length is width times height times 4 bytes, computed as long so that large pages do
             // not overflow int; a 1000 x 800 page gives 3,200,000.
-            childWindow = (long)captionHandle.childWindow * captionHandle.lineDisposed * 4;
+            streamLength = (long)captionHandle.childWindow * captionHandle.lineDisposed * 4;
         }
 
         public override void WriteTo(Stream stream)
         {
             // One buffer holds exactly one output row of 4 bytes per pixel.
-            byte[] buffer = new byte[captionInstance.childWindow * 4];
-            int y = captionInstance.lineDisposed;
+            byte[] buffer = new byte[sourceSurface.childWindow * 4];
+            int y = sourceSurface.lineDisposed;
             long positionBackup = this.Position;
 
             // Makes one Read call per row, so the number of writes always equals the surface
@@ -108,40 +108,40 @@ namespace Mivoza.Pdf.Render.NetStandard
     }
 
     /// <summary>
-    /// Read-only, seekable stream over a rendering surface; childWindow holds the total byte length
-    /// and filterSet the current read position.
+    /// Read-only, seekable stream over a rendering surface; streamLength holds the total byte length
+    /// and streamPosition the current read position.
     /// </summary>
     internal abstract class StoreTree : Mivoza.Pdf.Core.PdfStream
     {
-        protected Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface captionInstance;
+        protected Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface sourceSurface;
 
-        protected long childWindow;
+        protected long streamLength;
 
-        protected long filterSet;
+        protected long streamPosition;
 
         internal StoreTree(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle)
         {
-            captionInstance = captionHandle;
-            filterSet = 0;        
+            sourceSurface = captionHandle;
+            streamPosition = 0;        
         }
 
-        internal Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface InsertDevice { get { return captionInstance; } }
+        internal Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRenderingSurface Surface { get { return sourceSurface; } }
 
-        public override long Length { get { return childWindow; } }
+        public override long Length { get { return streamLength; } }
 
         public override long Position
         {
             get
             {
-                return filterSet;
+                return streamPosition;
             }
             // While the length is still 0 the setter ignores every value; otherwise positions past
             // the end are clamped to the length.
             set
             {
-                if (childWindow > 0)
+                if (streamLength > 0)
                 {
-                    filterSet = value > childWindow ? childWindow : value;
+                    streamPosition = value > streamLength ? streamLength : value;
                 }
             }
         }
@@ -183,27 +183,27 @@ namespace Mivoza.Pdf.Render.NetStandard
             switch (origin)
             {
                 case SeekOrigin.Begin:
-                    filterSet = offset;
+                    streamPosition = offset;
                     break;
                 case SeekOrigin.Current:
-                    filterSet += offset;
+                    streamPosition += offset;
                     break;
                 case SeekOrigin.End:
-                    filterSet = childWindow + offset;
+                    streamPosition = streamLength + offset;
                     break;
             }
 
-            if (filterSet < 0)
+            if (streamPosition < 0)
             {
-                filterSet = 0;
+                streamPosition = 0;
             }
 
-            if (filterSet > childWindow)
+            if (streamPosition > streamLength)
             {
-                filterSet = childWindow;
+                streamPosition = streamLength;
             }
 
-            return filterSet;
+            return streamPosition;
         }
 
         public override int Peek()
@@ -225,24 +225,24 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
-            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaByteRenderingSurface;
+            var surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaByteRenderingSurface;
 
-            Array.Copy(surface.Bitmap, (int)filterSet, buffer, offset, count);
+            Array.Copy(surface.Bitmap, (int)streamPosition, buffer, offset, count);
 
-            filterSet += n;
+            streamPosition += n;
             return n;
         }
 
         public override void WriteTo(Stream stream)
         {
-            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaByteRenderingSurface;
+            var surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaByteRenderingSurface;
 
             // Writes the whole bitmap in one call, starting from the first byte whatever the
             // current position is.
@@ -272,16 +272,16 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
-            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface;
-            nextUserData = (int)(filterSet / 4);
-            generatorID = (int)(filterSet % 4);
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaIntRenderingSurface;
+            nextUserData = (int)(streamPosition / 4);
+            generatorID = (int)(streamPosition % 4);
 
             while (count > 0)
             {
@@ -298,7 +298,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 offset++;
             }
 
-            filterSet += n;
+            streamPosition += n;
             return n;
         }
     }
@@ -310,21 +310,21 @@ namespace Mivoza.Pdf.Render.NetStandard
         {
             // RGB surfaces carry 3 bytes per pixel, so here the length is width times height times
             // 3 instead of the base 4.
-            childWindow = captionHandle.childWindow * captionHandle.lineDisposed * 3;
+            streamLength = captionHandle.childWindow * captionHandle.lineDisposed * 3;
         }
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
-            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface;
-            Array.Copy(surface.Bitmap, (int)filterSet, buffer, offset, n);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
+            var surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface;
+            Array.Copy(surface.Bitmap, (int)streamPosition, buffer, offset, n);
 
-            filterSet += n;
+            streamPosition += n;
             return n;
         }
     }
@@ -341,22 +341,22 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
 
             // Maps the output position, which has 4 bytes per pixel, to the source position with
             // 3; output byte 40 is pixel 10, which is source byte 30.
-            int realOffset = (int)(filterSet / 4) * 3;
+            int realOffset = (int)(streamPosition / 4) * 3;
 
-            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface;
+            var surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbRenderingSurface;
 
             // Each byte is placed by its own position, so a read may start and end mid-pixel.
-            for (long position = filterSet; count > 0; position++)
+            for (long position = streamPosition; count > 0; position++)
             {
                 if (position % 4 == 3)
                 {
@@ -371,7 +371,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 offset++;
             }
 
-            filterSet += n;
+            streamPosition += n;
 
             return n;
         }
@@ -389,22 +389,22 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
 
-            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbStripRenderingSurface<byte>;
+            var surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbStripRenderingSurface<byte>;
             var bitmap = surface.Bitmap;
             int lineSize = surface.childWindow * 4;
 
             // Finds the row and the offset inside it; with width 100 the row is 400 bytes, so
             // position 1000 is row 2, offset 200.
-            int y = (int)(filterSet / lineSize);
-            int yOffset = (int)(filterSet - y * lineSize);
+            int y = (int)(streamPosition / lineSize);
+            int yOffset = (int)(streamPosition - y * lineSize);
 
             while (count > 0)
             {
@@ -420,7 +420,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
 
                 count--;
-                filterSet++;
+                streamPosition++;
             }
 
             return n;
@@ -448,21 +448,21 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
 
-            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbStripRenderingSurface<int>;
+            var surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfArgbStripRenderingSurface<int>;
             var bitmap = surface.Bitmap;
             int lineSize = surface.childWindow * 4;
 
-            int y = (int)(filterSet / lineSize);
-            int yOffset = (int)(filterSet - y * lineSize) / 4;
-            generatorID = (int)(filterSet % 4);
+            int y = (int)(streamPosition / lineSize);
+            int yOffset = (int)(streamPosition - y * lineSize) / 4;
+            generatorID = (int)(streamPosition % 4);
 
             while (count > 0)
             {
@@ -485,7 +485,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 offset++;
             }
 
-            filterSet += n;
+            streamPosition += n;
             return n;
         }
     }
@@ -503,20 +503,20 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
 
-            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<byte> surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<byte>;
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<byte> surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<byte>;
             var bitmap = surface.Bitmap;
             int lineSize = surface.childWindow * 4;
 
-            int y = (int)(filterSet / lineSize);
-            int yOffset = (int)(filterSet - y * lineSize);
+            int y = (int)(streamPosition / lineSize);
+            int yOffset = (int)(streamPosition - y * lineSize);
 
             while (count > 0)
             {
@@ -532,7 +532,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
 
                 count--;
-                filterSet++;
+                streamPosition++;
             }
             return n;
         }
@@ -556,21 +556,21 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
 
-            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<int> surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<int>;
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<int> surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgraStripRenderingSurface<int>;
             var bitmap = surface.Bitmap;
             int lineSize = surface.childWindow * 4;
 
-            int y = (int)(filterSet / lineSize);
-            int yOffset = (int)(filterSet - y * lineSize) / 4;
-            generatorID = (int)(filterSet % 4);
+            int y = (int)(streamPosition / lineSize);
+            int yOffset = (int)(streamPosition - y * lineSize) / 4;
+            generatorID = (int)(streamPosition % 4);
 
             while (count > 0)
             {
@@ -593,7 +593,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 offset++;
             }
 
-            filterSet += n;
+            streamPosition += n;
             return n;
         }
     }
@@ -607,28 +607,28 @@ namespace Mivoza.Pdf.Render.NetStandard
         internal SelectionSet(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface captionHandle)
             : base(captionHandle)
         {
-            childWindow = (long)captionHandle.childWindow * captionHandle.lineDisposed * 3;
+            streamLength = (long)captionHandle.childWindow * captionHandle.lineDisposed * 3;
         }
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
 
-            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface;
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface;
 
             var bitmap = surface.Bitmap;
             int lineSize = surface.childWindow * 3;
 
             int byteCount = 0;
 
-            int y = (int)(filterSet / lineSize);
-            int yOffset = (int)(filterSet - y * lineSize);
+            int y = (int)(streamPosition / lineSize);
+            int yOffset = (int)(streamPosition - y * lineSize);
 
             while (count > 0)
             {
@@ -651,7 +651,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
 
                 count--;
-                filterSet++;
+                streamPosition++;
             }
 
             yOffset = 0;
@@ -673,7 +673,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// </summary>
         public override void WriteTo(Stream stream)
         {
-            var surface = (captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface);
+            var surface = (sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBgrStripRenderingSurface);
 
             var bitmap = surface.Bitmap;
 
@@ -707,7 +707,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             : base(captionHandle)
         {
             // Row bytes are (width + 7) / 8, so a width of 10 gives 2 bytes per row.
-            childWindow = ((captionHandle.childWindow + 7) / 8) * captionHandle.lineDisposed;
+            streamLength = ((captionHandle.childWindow + 7) / 8) * captionHandle.lineDisposed;
         }
 
         /// <summary>
@@ -718,21 +718,21 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
-            var bitmap = (captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBlackWhiteStripRenderingSurface).Bitmap;
+            var bitmap = (sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfBlackWhiteStripRenderingSurface).Bitmap;
 
-            int y = (int)(filterSet / currentCategory);
-            int yOffset = (int)(filterSet % currentCategory);
+            int y = (int)(streamPosition / currentCategory);
+            int yOffset = (int)(streamPosition % currentCategory);
 
             // The position is moved forward before the copy loop, because the loop tracks rows on
             // its own.
-            filterSet += n;
+            streamPosition += n;
 
             int bytesToRead;
 
@@ -763,27 +763,27 @@ namespace Mivoza.Pdf.Render.NetStandard
         internal StreamSet(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface captionHandle)
             : base(captionHandle)
         {
-            childWindow = captionHandle.childWindow * captionHandle.lineDisposed;
+            streamLength = captionHandle.childWindow * captionHandle.lineDisposed;
         }
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
 
-            var surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface;
+            var surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfGray8StripRenderingSurface;
             var bitmap = surface.Bitmap;
             int lineSize = surface.childWindow;
 
-            int y = (int)(filterSet / lineSize);
-            int yOffset = (int)(filterSet % lineSize);
+            int y = (int)(streamPosition / lineSize);
+            int yOffset = (int)(streamPosition % lineSize);
 
-            filterSet += n;
+            streamPosition += n;
 
             int bytesToRead;
 
@@ -817,20 +817,20 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
 
-            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<byte> surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<byte>;
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<byte> surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<byte>;
             var bitmap = surface.Bitmap;
             int lineSize = surface.childWindow * 4;
 
-            int y = (int)(filterSet / lineSize);
-            int yOffset = (int)(filterSet - y * lineSize);
+            int y = (int)(streamPosition / lineSize);
+            int yOffset = (int)(streamPosition - y * lineSize);
 
             while (count > 0)
             {
@@ -843,7 +843,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
 
                 count--;
-                filterSet++;
+                streamPosition++;
             }
 
             return n;
@@ -868,21 +868,21 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
 
-            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<int> surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<int>;
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<int> surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbaStripRenderingSurface<int>;
             var bitmap = surface.Bitmap;
             int lineSize = surface.childWindow * 4;
 
-            int y = (int)(filterSet / lineSize);
-            int yOffset = (int)(filterSet - y * lineSize) / 4;
-            generatorID = (int)(filterSet % 4);
+            int y = (int)(streamPosition / lineSize);
+            int yOffset = (int)(streamPosition - y * lineSize) / 4;
+            generatorID = (int)(streamPosition % 4);
 
             while (count > 0)
             {
@@ -905,7 +905,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 offset++;
             }
 
-            filterSet += n;
+            streamPosition += n;
             return n;
         }
     }
@@ -919,27 +919,27 @@ namespace Mivoza.Pdf.Render.NetStandard
         internal PathCollection(Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface captionHandle)
             : base(captionHandle)
         {
-            childWindow = (long)captionHandle.childWindow * captionHandle.lineDisposed * 3;
+            streamLength = (long)captionHandle.childWindow * captionHandle.lineDisposed * 3;
         }
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            if (childWindow == 0 || filterSet == childWindow)
+            if (streamLength == 0 || streamPosition == streamLength)
             {
                 return 0;
             }
 
-            int n = (int)Math.Min(childWindow - filterSet, count);
+            int n = (int)Math.Min(streamLength - streamPosition, count);
             count = n;
 
-            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface surface = captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface;
+            Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface surface = sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface;
             var bitmap = surface.Bitmap;
             int lineSize = surface.childWindow * 3;
 
             int byteCount = 0;
 
-            int y = (int)(filterSet / lineSize);
-            int yOffset = (int)(filterSet - y * lineSize);
+            int y = (int)(streamPosition / lineSize);
+            int yOffset = (int)(streamPosition - y * lineSize);
 
             while (count > 0)
             {
@@ -960,7 +960,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 }
 
                 count--;
-                filterSet++;
+                streamPosition++;
             }
 
             return n;
@@ -972,7 +972,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// </summary>
         public override void WriteTo(Stream stream)
         {
-            var surface = (captionInstance as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface);
+            var surface = (sourceSurface as Mivoza.Pdf.Rendering.RenderingSurfaces.PdfRgbStripRenderingSurface);
 
             var bitmap = surface.Bitmap;
 
