@@ -21,11 +21,11 @@ namespace Mivoza.Pdf.Render.NetStandard
             nextNode = new AspectAttribute();
             if (captionHandle == "/Lucida Console")
             {
-                nextNode.SplitPath("/Courier");
+                nextNode.SelectFamily("/Courier");
             }
             else
             {
-                nextNode.SplitPath(captionHandle);
+                nextNode.SelectFamily(captionHandle);
             }
 
             nextNode.QuoteSymbol = new string[256];

@@ -199,7 +199,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                     {
                         // The standard 14 path is used only for simple fonts that are not
                         // TrueType; CID fonts and TrueType fonts go through LoadSubstituteFont.
-                        if (!isCidFont && AspectAttribute.PrintMenuItem(baseFont) && subtype != "/TrueType")
+                        if (!isCidFont && AspectAttribute.IsStandard14Font(baseFont) && subtype != "/TrueType")
                         {
                             LoadStandardFont(font, fontName, true, false);
                         }
@@ -620,7 +620,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 baseFont = "/Helvetica";
             }
 
-            font.Widths = AspectAttribute.PrintNetwork(baseFont,
+            font.Widths = AspectAttribute.GetStandard14Widths(baseFont,
                 font.FontProgram.IncreaseQueue.QuoteSymbol);
         }
 

@@ -9,87 +9,87 @@ namespace Mivoza.Pdf.Render.NetStandard
 	internal partial class AspectAttribute : AspectQueue 
 	{
 		/// <summary>
-		/// Returns the record array built by SplitPath, so it reflects the last family loaded.
+		/// Returns the record array built by SelectFamily, so it reflects the last family loaded.
 		/// </summary>
 		internal override OtfEncodingRecordTable[] ShowSolution
 		{
 			get
 			{
-				return generatorID;
+				return encodingRecords;
 			}
 		}
 
-		internal void SplitPath(string captionHandle)
+		internal void SelectFamily(string captionHandle)
 		{
 			// The first character is dropped as the leading slash of a PDF name, so an empty
-			// string throws. ViewStore then turns aliases into a family name and falls back to
+			// string throws. GetFamilyName then turns aliases into a family name and falls back to
 			// Helvetica.
-			captionHandle = ViewStore(captionHandle.Substring(1));
+			captionHandle = GetFamilyName(captionHandle.Substring(1));
 
 			if (captionHandle == "Helvetica")
 			{
-                optionsCollection = nodeAvailable;
-                idInstance = messageInitialized;
+                glyphIndices = helveticaGlyphIndices;
+                glyphs = helveticaGlyphs;
             }
 			else if (captionHandle == "Helvetica-Bold")
 			{
-				optionsCollection = activePropStore;
-				idInstance = wrapperID;
+				glyphIndices = helveticaBoldGlyphIndices;
+				glyphs = helveticaBoldGlyphs;
 			}
 			else if (captionHandle == "Helvetica-BoldOblique")
 			{
-				optionsCollection = parentLog;
-				idInstance = variableCount;
+				glyphIndices = helveticaBoldObliqueGlyphIndices;
+				glyphs = helveticaBoldObliqueGlyphs;
 			}
 			else if (captionHandle == "Helvetica-Oblique")
 			{
-				optionsCollection = sessionHandle;
-				idInstance = previousCancel;
+				glyphIndices = helveticaObliqueGlyphIndices;
+				glyphs = helveticaObliqueGlyphs;
 			}
 			else if (captionHandle == "Courier")
 			{
-				optionsCollection = managerHandle;
-				idInstance = nameToken;
+				glyphIndices = courierGlyphIndices;
+				glyphs = courierGlyphs;
 			}
 			else if (captionHandle == "Courier-Bold")
 			{
-				optionsCollection = colorCollection;
-				idInstance = urlPosition;
+				glyphIndices = courierBoldGlyphIndices;
+				glyphs = courierBoldGlyphs;
 			}
 			else if (captionHandle == "Courier-BoldOblique")
 			{
-				optionsCollection = variableList;
-				idInstance = lastUserData;
+				glyphIndices = courierBoldObliqueGlyphIndices;
+				glyphs = courierBoldObliqueGlyphs;
 			}
 			else if (captionHandle == "Courier-Oblique")
 			{
-				optionsCollection = previousOptions;
-				idInstance = activeFilter;
+				glyphIndices = courierObliqueGlyphIndices;
+				glyphs = courierObliqueGlyphs;
 			}
 			else if (captionHandle == "Times-Roman")
 			{
-				optionsCollection = parentTimer;
-				idInstance = windowPosition;
+				glyphIndices = timesRomanGlyphIndices;
+				glyphs = timesRomanGlyphs;
 			}
 			else if (captionHandle == "Times-Bold")
 			{
-				optionsCollection = nodeCollection;
-				idInstance = filterHandle;
+				glyphIndices = timesBoldGlyphIndices;
+				glyphs = timesBoldGlyphs;
 			}
 			else if (captionHandle == "Times-BoldItalic")
 			{
-				optionsCollection = versionCollection;
-				idInstance = firstPath;
+				glyphIndices = timesBoldItalicGlyphIndices;
+				glyphs = timesBoldItalicGlyphs;
 			}
 			else if (captionHandle == "Times-Italic")
 			{
-				optionsCollection = windowLength;
-				idInstance = lastReason;
+				glyphIndices = timesItalicGlyphIndices;
+				glyphs = timesItalicGlyphs;
 			}
 			else if (captionHandle == "Symbol")
 			{
-				optionsCollection = variableCache;
-				idInstance = rootOutput;
+				glyphIndices = symbolGlyphIndices;
+				glyphs = symbolGlyphs;
 				// Symbol and ZapfDingbats are the only families that also set EnableMemory and
 				// NavigateDomain. The other twelve leave both as they were.
 				EnableMemory = 4;
@@ -97,8 +97,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 			else if (captionHandle == "ZapfDingbats")
 			{
-				optionsCollection = previousFilter;
-				idInstance = nextLine;
+				glyphIndices = zapfDingbatsGlyphIndices;
+				glyphs = zapfDingbatsGlyphs;
 				EnableMemory = 4;
 				NavigateDomain = "ZapfDingbats";
 			}
@@ -106,14 +106,14 @@ namespace Mivoza.Pdf.Render.NetStandard
 			// Whichever family was chosen, the box and a single encoding record are rebuilt on
 			// every call.
 			logMap = new BoundingBox(0, 0, 1, 1);
-			generatorID = new OtfEncodingRecordTable[1];
+			encodingRecords = new OtfEncodingRecordTable[1];
 			OtfEncodingRecordTable encoding = new OtfEncodingRecordTable();
 			// Platform 3 with encoding 1 is the Windows Unicode BMP cmap pairing in OpenType.
 			// ShowSolution and syncObjectToken both refer to this one record.
 			encoding.PlatformID = 3;
 			encoding.EncodingID = 1;
 			encoding.Encoding = PdfFontEncoding.Unicode;
-			generatorID[0] = encoding;
+			encodingRecords[0] = encoding;
 			syncObjectToken = encoding;
 		}
 
@@ -150,11 +150,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return state.GetGlyph(captionHandle);
 		}
 
-		internal byte[] InsertStream(int captionHandle)
+		internal byte[] GetGlyphData(int captionHandle)
 		{
 			byte[] glyphBuffer = null;
 			// Codes 256 and above return null, and a negative code throws on the array index.
-			// optionsCollection and idInstance hold the family chosen by the last SplitPath call.
+			// glyphIndices and glyphs hold the family chosen by the last SelectFamily call.
 			if (captionHandle < 256)
 			{
 				string glyphName = null;
@@ -164,9 +164,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 				if (glyphName != null)
 				{
 					int index = 0;
-					if (optionsCollection.TryGetValue(glyphName, out index))
+					if (glyphIndices.TryGetValue(glyphName, out index))
 					{
-						glyphBuffer = idInstance[index];
+						glyphBuffer = glyphs[index];
 					}
 				}
 			}
@@ -195,96 +195,96 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// <summary>
 		/// Builds a width table for a 256-code encoding, where lastColor gives the glyph name for
 		/// each code. It is static, so it reads only the shared tables and never the instance
-		/// fields set by SplitPath.
+		/// fields set by SelectFamily.
 		/// </summary>
-		internal static int[] PrintNetwork(string captionHandle, string[] lastColor)
+		internal static int[] GetStandard14Widths(string captionHandle, string[] glyphNames)
 		{
-			int[] cityPath = pathLength;
-			int[] optionsMap = null;
-			Dictionary<string, int> optionsCollection = nodeAvailable;
+			int[] widthTable = helveticaWidths;
+			int[] widths = null;
+			Dictionary<string, int> glyphIndices = helveticaGlyphIndices;
 
-			// Same resolution as SplitPath: the first character is dropped, so the name must be
+			// Same resolution as SelectFamily: the first character is dropped, so the name must be
 			// non-empty. Names in no alias list fall back to Helvetica.
-			captionHandle = ViewStore(captionHandle.Substring(1));
+			captionHandle = GetFamilyName(captionHandle.Substring(1));
 
 			if (captionHandle == "Helvetica")
 			{
-                cityPath = pathLength;
-                optionsCollection = nodeAvailable;
+                widthTable = helveticaWidths;
+                glyphIndices = helveticaGlyphIndices;
             }
 			else if (captionHandle == "Helvetica-Bold")
 			{
-				cityPath = categorySet;
-				optionsCollection = activePropStore;
+				widthTable = helveticaBoldWidths;
+				glyphIndices = helveticaBoldGlyphIndices;
 			}
 			else if (captionHandle == "Helvetica-BoldOblique")
 			{
-				cityPath = propStoreMap;
-				optionsCollection = parentLog;
+				widthTable = helveticaBoldObliqueWidths;
+				glyphIndices = helveticaBoldObliqueGlyphIndices;
 			}
 			else if (captionHandle == "Helvetica-Oblique")
 			{
-				cityPath = wrapperMap;
-				optionsCollection = sessionHandle;
+				widthTable = helveticaObliqueWidths;
+				glyphIndices = helveticaObliqueGlyphIndices;
 			}
 			else if (captionHandle == "Courier")
 			{
-				cityPath = filterDisposed;
-				optionsCollection = managerHandle;
+				widthTable = courierWidths;
+				glyphIndices = courierGlyphIndices;
 			}
 			else if (captionHandle == "Courier-Bold")
 			{
-				cityPath = lastGenerator;
-				optionsCollection = colorCollection;
+				widthTable = courierBoldWidths;
+				glyphIndices = courierBoldGlyphIndices;
 			}
 			else if (captionHandle == "Courier-BoldOblique")
 			{
-				cityPath = timerHeader;
-				optionsCollection = variableList;
+				widthTable = courierBoldObliqueWidths;
+				glyphIndices = courierBoldObliqueGlyphIndices;
 			}
 			else if (captionHandle == "Courier-Oblique")
 			{
-				cityPath = lockPosition;
-				optionsCollection = previousOptions;
+				widthTable = courierObliqueWidths;
+				glyphIndices = courierObliqueGlyphIndices;
 			}
 			else if (captionHandle == "Times-Roman")
 			{
-				cityPath = lockList;
-				optionsCollection = parentTimer;
+				widthTable = timesRomanWidths;
+				glyphIndices = timesRomanGlyphIndices;
 			}
 			else if (captionHandle == "Times-Bold")
 			{
-				cityPath = namesID;
-				optionsCollection = nodeCollection;
+				widthTable = timesBoldWidths;
+				glyphIndices = timesBoldGlyphIndices;
 			}
 			else if (captionHandle == "Times-BoldItalic")
 			{
-				cityPath = wrapperInitialized;
-				optionsCollection = versionCollection;
+				widthTable = timesBoldItalicWidths;
+				glyphIndices = timesBoldItalicGlyphIndices;
 			}
 			else if (captionHandle == "Times-Italic")
 			{
-				cityPath = versionInstance;
-				optionsCollection = windowLength;
+				widthTable = timesItalicWidths;
+				glyphIndices = timesItalicGlyphIndices;
 			}
 			else if (captionHandle == "Symbol")
 			{
-				cityPath = propStoreEnabled;
-				optionsCollection = variableCache;
+				widthTable = symbolWidths;
+				glyphIndices = symbolGlyphIndices;
 			}
 			else if (captionHandle == "ZapfDingbats")
 			{
-				cityPath = colorHandle;
-				optionsCollection = previousFilter;
+				widthTable = zapfDingbatsWidths;
+				glyphIndices = zapfDingbatsGlyphIndices;
 			}
 
 			double width = 0;
-			if (cityPath != null)
+			if (widthTable != null)
 			{
 				// Three ints per code for all 256 codes: first code, last code and width, so 3 *
 				// 256 = 768. For code 65 mapped to "A" in Helvetica, entries 195, 196 and 197
 				// become 65, 65 and the width at index 33.
-				optionsMap = new int[768];
+				widths = new int[768];
 
 				for (int i = 0; i < 256; i++)
 				{
@@ -293,28 +293,28 @@ namespace Mivoza.Pdf.Render.NetStandard
 					width = 0;
 					// lastColor must hold at least 256 entries. A null entry leaves the width at
 					// 0.
-					string glyphName = lastColor[i];
+					string glyphName = glyphNames[i];
 					if (glyphName != null)
 					{
 						int index = 0;
-						if (optionsCollection.TryGetValue(glyphName, out index))
+						if (glyphIndices.TryGetValue(glyphName, out index))
 						{
-							width = cityPath[index];
+							width = widthTable[index];
 						}
 					}
 
-					optionsMap[3 * i] = i;
-					optionsMap[3 * i + 1] = i;
-					optionsMap[3 * i + 2] = (int)width;
+					widths[3 * i] = i;
+					widths[3 * i + 1] = i;
+					widths[3 * i + 2] = (int)width;
 				}
 			}
 
-			return optionsMap;
+			return widths;
 		}
 
-		internal static bool PrintMenuItem(string captionHandle)
+		internal static bool IsStandard14Font(string captionHandle)
 		{
-			// The slash is optional here, unlike in SplitPath and PrintNetwork, which always drop
+			// The slash is optional here, unlike in SelectFamily and GetStandard14Widths, which always drop
 			// the first character.
 			if (captionHandle.StartsWith("/"))
 			{
@@ -325,9 +325,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 			// alias without them. Matching is otherwise exact and case-sensitive.
 			captionHandle = captionHandle.Replace(" ", "");
 
-			for (int i = 0; i < childReason.Length; i++)
+			for (int i = 0; i < aliases.Length; i++)
 			{
-				if (Array.IndexOf<string>(childReason[i], captionHandle) != -1)
+				if (Array.IndexOf<string>(aliases[i], captionHandle) != -1)
 				{
 					return true;
 				}
@@ -337,22 +337,22 @@ namespace Mivoza.Pdf.Render.NetStandard
 		}
 
 		/// <summary>
-		/// Resolves a font name or alias to the first entry of its alias list in childReason.
+		/// Resolves a font name or alias to the first entry of its alias list in aliases.
 		/// Unknown names return "Helvetica" rather than the input.
 		/// </summary>
-		internal static string ViewStore(string captionHandle)
+		internal static string GetFamilyName(string captionHandle)
 		{
 			string baseFontName = captionHandle;
 			captionHandle = captionHandle.Replace(" ", "");
 
 			bool found = false;
-			for (int i = 0; i < childReason.Length; i++)
+			for (int i = 0; i < aliases.Length; i++)
 			{
-				if (Array.IndexOf<string>(childReason[i], captionHandle) != -1)
+				if (Array.IndexOf<string>(aliases[i], captionHandle) != -1)
 				{
-					// Index 0 of each alias list is the family name that the SplitPath and
-					// PrintNetwork branches compare against.
-					baseFontName = childReason[i][0];
+					// Index 0 of each alias list is the family name that the SelectFamily and
+					// GetStandard14Widths branches compare against.
+					baseFontName = aliases[i][0];
 					found = true;
 					break;
 				}
@@ -370,469 +370,469 @@ namespace Mivoza.Pdf.Render.NetStandard
 		{
 			// Helvetica name-to-index table. Each index selects the entry at the same position in
 			// the matching width array and glyph array, so the order must stay in step with those
-			// arrays. PrintNetwork also falls back to this table when no branch matches.
-			nodeAvailable = new Dictionary<string, int>();
-			nodeAvailable["space"] = 0;
-			nodeAvailable["exclam"] = 1;
-			nodeAvailable["quotedbl"] = 2;
-			nodeAvailable["numbersign"] = 3;
-			nodeAvailable["dollar"] = 4;
-			nodeAvailable["percent"] = 5;
-			nodeAvailable["ampersand"] = 6;
-			nodeAvailable["quotesingle"] = 7;
-			nodeAvailable["parenleft"] = 8;
-			nodeAvailable["parenright"] = 9;
-			nodeAvailable["asterisk"] = 10;
-			nodeAvailable["plus"] = 11;
-			nodeAvailable["comma"] = 12;
-			nodeAvailable["hyphen"] = 13;
-			nodeAvailable["period"] = 14;
-			nodeAvailable["slash"] = 15;
-			nodeAvailable["zero"] = 16;
-			nodeAvailable["one"] = 17;
-			nodeAvailable["two"] = 18;
-			nodeAvailable["three"] = 19;
-			nodeAvailable["four"] = 20;
-			nodeAvailable["five"] = 21;
-			nodeAvailable["six"] = 22;
-			nodeAvailable["seven"] = 23;
-			nodeAvailable["eight"] = 24;
-			nodeAvailable["nine"] = 25;
-			nodeAvailable["colon"] = 26;
-			nodeAvailable["semicolon"] = 27;
-			nodeAvailable["less"] = 28;
-			nodeAvailable["equal"] = 29;
-			nodeAvailable["greater"] = 30;
-			nodeAvailable["question"] = 31;
-			nodeAvailable["at"] = 32;
-			nodeAvailable["A"] = 33;
-			nodeAvailable["B"] = 34;
-			nodeAvailable["C"] = 35;
-			nodeAvailable["D"] = 36;
-			nodeAvailable["E"] = 37;
-			nodeAvailable["F"] = 38;
-			nodeAvailable["G"] = 39;
-			nodeAvailable["H"] = 40;
-			nodeAvailable["I"] = 41;
-			nodeAvailable["J"] = 42;
-			nodeAvailable["K"] = 43;
-			nodeAvailable["L"] = 44;
-			nodeAvailable["M"] = 45;
-			nodeAvailable["N"] = 46;
-			nodeAvailable["O"] = 47;
-			nodeAvailable["P"] = 48;
-			nodeAvailable["Q"] = 49;
-			nodeAvailable["R"] = 50;
-			nodeAvailable["S"] = 51;
-			nodeAvailable["T"] = 52;
-			nodeAvailable["U"] = 53;
-			nodeAvailable["V"] = 54;
-			nodeAvailable["W"] = 55;
-			nodeAvailable["X"] = 56;
-			nodeAvailable["Y"] = 57;
-			nodeAvailable["Z"] = 58;
-			nodeAvailable["bracketleft"] = 59;
-			nodeAvailable["backslash"] = 60;
-			nodeAvailable["bracketright"] = 61;
-			nodeAvailable["asciicircum"] = 62;
-			nodeAvailable["underscore"] = 63;
-			nodeAvailable["grave"] = 64;
-			nodeAvailable["a"] = 65;
-			nodeAvailable["b"] = 66;
-			nodeAvailable["c"] = 67;
-			nodeAvailable["d"] = 68;
-			nodeAvailable["e"] = 69;
-			nodeAvailable["f"] = 70;
-			nodeAvailable["g"] = 71;
-			nodeAvailable["h"] = 72;
-			nodeAvailable["i"] = 73;
-			nodeAvailable["j"] = 74;
-			nodeAvailable["k"] = 75;
-			nodeAvailable["l"] = 76;
-			nodeAvailable["m"] = 77;
-			nodeAvailable["n"] = 78;
-			nodeAvailable["o"] = 79;
-			nodeAvailable["p"] = 80;
-			nodeAvailable["q"] = 81;
-			nodeAvailable["r"] = 82;
-			nodeAvailable["s"] = 83;
-			nodeAvailable["t"] = 84;
-			nodeAvailable["u"] = 85;
-			nodeAvailable["v"] = 86;
-			nodeAvailable["w"] = 87;
-			nodeAvailable["x"] = 88;
-			nodeAvailable["y"] = 89;
-			nodeAvailable["z"] = 90;
-			nodeAvailable["braceleft"] = 91;
-			nodeAvailable["bar"] = 92;
-			nodeAvailable["braceright"] = 93;
-			nodeAvailable["asciitilde"] = 94;
-			nodeAvailable["bullet"] = 95;
-			nodeAvailable["Euro"] = 96;
+			// arrays. GetStandard14Widths also falls back to this table when no branch matches.
+			helveticaGlyphIndices = new Dictionary<string, int>();
+			helveticaGlyphIndices["space"] = 0;
+			helveticaGlyphIndices["exclam"] = 1;
+			helveticaGlyphIndices["quotedbl"] = 2;
+			helveticaGlyphIndices["numbersign"] = 3;
+			helveticaGlyphIndices["dollar"] = 4;
+			helveticaGlyphIndices["percent"] = 5;
+			helveticaGlyphIndices["ampersand"] = 6;
+			helveticaGlyphIndices["quotesingle"] = 7;
+			helveticaGlyphIndices["parenleft"] = 8;
+			helveticaGlyphIndices["parenright"] = 9;
+			helveticaGlyphIndices["asterisk"] = 10;
+			helveticaGlyphIndices["plus"] = 11;
+			helveticaGlyphIndices["comma"] = 12;
+			helveticaGlyphIndices["hyphen"] = 13;
+			helveticaGlyphIndices["period"] = 14;
+			helveticaGlyphIndices["slash"] = 15;
+			helveticaGlyphIndices["zero"] = 16;
+			helveticaGlyphIndices["one"] = 17;
+			helveticaGlyphIndices["two"] = 18;
+			helveticaGlyphIndices["three"] = 19;
+			helveticaGlyphIndices["four"] = 20;
+			helveticaGlyphIndices["five"] = 21;
+			helveticaGlyphIndices["six"] = 22;
+			helveticaGlyphIndices["seven"] = 23;
+			helveticaGlyphIndices["eight"] = 24;
+			helveticaGlyphIndices["nine"] = 25;
+			helveticaGlyphIndices["colon"] = 26;
+			helveticaGlyphIndices["semicolon"] = 27;
+			helveticaGlyphIndices["less"] = 28;
+			helveticaGlyphIndices["equal"] = 29;
+			helveticaGlyphIndices["greater"] = 30;
+			helveticaGlyphIndices["question"] = 31;
+			helveticaGlyphIndices["at"] = 32;
+			helveticaGlyphIndices["A"] = 33;
+			helveticaGlyphIndices["B"] = 34;
+			helveticaGlyphIndices["C"] = 35;
+			helveticaGlyphIndices["D"] = 36;
+			helveticaGlyphIndices["E"] = 37;
+			helveticaGlyphIndices["F"] = 38;
+			helveticaGlyphIndices["G"] = 39;
+			helveticaGlyphIndices["H"] = 40;
+			helveticaGlyphIndices["I"] = 41;
+			helveticaGlyphIndices["J"] = 42;
+			helveticaGlyphIndices["K"] = 43;
+			helveticaGlyphIndices["L"] = 44;
+			helveticaGlyphIndices["M"] = 45;
+			helveticaGlyphIndices["N"] = 46;
+			helveticaGlyphIndices["O"] = 47;
+			helveticaGlyphIndices["P"] = 48;
+			helveticaGlyphIndices["Q"] = 49;
+			helveticaGlyphIndices["R"] = 50;
+			helveticaGlyphIndices["S"] = 51;
+			helveticaGlyphIndices["T"] = 52;
+			helveticaGlyphIndices["U"] = 53;
+			helveticaGlyphIndices["V"] = 54;
+			helveticaGlyphIndices["W"] = 55;
+			helveticaGlyphIndices["X"] = 56;
+			helveticaGlyphIndices["Y"] = 57;
+			helveticaGlyphIndices["Z"] = 58;
+			helveticaGlyphIndices["bracketleft"] = 59;
+			helveticaGlyphIndices["backslash"] = 60;
+			helveticaGlyphIndices["bracketright"] = 61;
+			helveticaGlyphIndices["asciicircum"] = 62;
+			helveticaGlyphIndices["underscore"] = 63;
+			helveticaGlyphIndices["grave"] = 64;
+			helveticaGlyphIndices["a"] = 65;
+			helveticaGlyphIndices["b"] = 66;
+			helveticaGlyphIndices["c"] = 67;
+			helveticaGlyphIndices["d"] = 68;
+			helveticaGlyphIndices["e"] = 69;
+			helveticaGlyphIndices["f"] = 70;
+			helveticaGlyphIndices["g"] = 71;
+			helveticaGlyphIndices["h"] = 72;
+			helveticaGlyphIndices["i"] = 73;
+			helveticaGlyphIndices["j"] = 74;
+			helveticaGlyphIndices["k"] = 75;
+			helveticaGlyphIndices["l"] = 76;
+			helveticaGlyphIndices["m"] = 77;
+			helveticaGlyphIndices["n"] = 78;
+			helveticaGlyphIndices["o"] = 79;
+			helveticaGlyphIndices["p"] = 80;
+			helveticaGlyphIndices["q"] = 81;
+			helveticaGlyphIndices["r"] = 82;
+			helveticaGlyphIndices["s"] = 83;
+			helveticaGlyphIndices["t"] = 84;
+			helveticaGlyphIndices["u"] = 85;
+			helveticaGlyphIndices["v"] = 86;
+			helveticaGlyphIndices["w"] = 87;
+			helveticaGlyphIndices["x"] = 88;
+			helveticaGlyphIndices["y"] = 89;
+			helveticaGlyphIndices["z"] = 90;
+			helveticaGlyphIndices["braceleft"] = 91;
+			helveticaGlyphIndices["bar"] = 92;
+			helveticaGlyphIndices["braceright"] = 93;
+			helveticaGlyphIndices["asciitilde"] = 94;
+			helveticaGlyphIndices["bullet"] = 95;
+			helveticaGlyphIndices["Euro"] = 96;
 			// The indexer overwrites rather than throws on a repeated key, so "bullet" is set
 			// several times and ends at 125, its last assignment. Indexes 95, 97, 109, 111, 112
 			// and 117 are then reached by no name.
-			nodeAvailable["bullet"] = 97;
-			nodeAvailable["quotesinglbase"] = 98;
-			nodeAvailable["florin"] = 99;
-			nodeAvailable["quotedblbase"] = 100;
-			nodeAvailable["ellipsis"] = 101;
-			nodeAvailable["dagger"] = 102;
-			nodeAvailable["daggerdbl"] = 103;
-			nodeAvailable["circumflex"] = 104;
-			nodeAvailable["perthousand"] = 105;
-			nodeAvailable["Scaron"] = 106;
-			nodeAvailable["guilsinglleft"] = 107;
-			nodeAvailable["OE"] = 108;
-			nodeAvailable["bullet"] = 109;
-			nodeAvailable["Zcaron"] = 110;
-			nodeAvailable["bullet"] = 111;
-			nodeAvailable["bullet"] = 112;
-			nodeAvailable["quoteleft"] = 113;
-			nodeAvailable["quoteright"] = 114;
-			nodeAvailable["quotedblleft"] = 115;
-			nodeAvailable["quotedblright"] = 116;
-			nodeAvailable["bullet"] = 117;
-			nodeAvailable["endash"] = 118;
-			nodeAvailable["emdash"] = 119;
-			nodeAvailable["tilde"] = 120;
-			nodeAvailable["trademark"] = 121;
-			nodeAvailable["scaron"] = 122;
-			nodeAvailable["guilsinglright"] = 123;
-			nodeAvailable["oe"] = 124;
-			nodeAvailable["bullet"] = 125;
-			nodeAvailable["zcaron"] = 126;
-			nodeAvailable["Ydieresis"] = 127;
-			nodeAvailable["exclamdown"] = 128;
-			nodeAvailable["cent"] = 129;
-			nodeAvailable["sterling"] = 130;
-			nodeAvailable["currency"] = 131;
-			nodeAvailable["yen"] = 132;
-			nodeAvailable["brokenbar"] = 133;
-			nodeAvailable["section"] = 134;
-			nodeAvailable["dieresis"] = 135;
-			nodeAvailable["copyright"] = 136;
-			nodeAvailable["ordfeminine"] = 137;
-			nodeAvailable["guillemotleft"] = 138;
-			nodeAvailable["logicalnot"] = 139;
+			helveticaGlyphIndices["bullet"] = 97;
+			helveticaGlyphIndices["quotesinglbase"] = 98;
+			helveticaGlyphIndices["florin"] = 99;
+			helveticaGlyphIndices["quotedblbase"] = 100;
+			helveticaGlyphIndices["ellipsis"] = 101;
+			helveticaGlyphIndices["dagger"] = 102;
+			helveticaGlyphIndices["daggerdbl"] = 103;
+			helveticaGlyphIndices["circumflex"] = 104;
+			helveticaGlyphIndices["perthousand"] = 105;
+			helveticaGlyphIndices["Scaron"] = 106;
+			helveticaGlyphIndices["guilsinglleft"] = 107;
+			helveticaGlyphIndices["OE"] = 108;
+			helveticaGlyphIndices["bullet"] = 109;
+			helveticaGlyphIndices["Zcaron"] = 110;
+			helveticaGlyphIndices["bullet"] = 111;
+			helveticaGlyphIndices["bullet"] = 112;
+			helveticaGlyphIndices["quoteleft"] = 113;
+			helveticaGlyphIndices["quoteright"] = 114;
+			helveticaGlyphIndices["quotedblleft"] = 115;
+			helveticaGlyphIndices["quotedblright"] = 116;
+			helveticaGlyphIndices["bullet"] = 117;
+			helveticaGlyphIndices["endash"] = 118;
+			helveticaGlyphIndices["emdash"] = 119;
+			helveticaGlyphIndices["tilde"] = 120;
+			helveticaGlyphIndices["trademark"] = 121;
+			helveticaGlyphIndices["scaron"] = 122;
+			helveticaGlyphIndices["guilsinglright"] = 123;
+			helveticaGlyphIndices["oe"] = 124;
+			helveticaGlyphIndices["bullet"] = 125;
+			helveticaGlyphIndices["zcaron"] = 126;
+			helveticaGlyphIndices["Ydieresis"] = 127;
+			helveticaGlyphIndices["exclamdown"] = 128;
+			helveticaGlyphIndices["cent"] = 129;
+			helveticaGlyphIndices["sterling"] = 130;
+			helveticaGlyphIndices["currency"] = 131;
+			helveticaGlyphIndices["yen"] = 132;
+			helveticaGlyphIndices["brokenbar"] = 133;
+			helveticaGlyphIndices["section"] = 134;
+			helveticaGlyphIndices["dieresis"] = 135;
+			helveticaGlyphIndices["copyright"] = 136;
+			helveticaGlyphIndices["ordfeminine"] = 137;
+			helveticaGlyphIndices["guillemotleft"] = 138;
+			helveticaGlyphIndices["logicalnot"] = 139;
 			// "hyphen" was already set to 13. This later assignment wins, so hyphen lookups
 			// resolve to 140.
-			nodeAvailable["hyphen"] = 140;
-			nodeAvailable["registered"] = 141;
-			nodeAvailable["macron"] = 142;
-			nodeAvailable["degree"] = 143;
-			nodeAvailable["plusminus"] = 144;
-			nodeAvailable["twosuperior"] = 145;
-			nodeAvailable["threesuperior"] = 146;
-			nodeAvailable["acute"] = 147;
-			nodeAvailable["mu"] = 148;
-			nodeAvailable["paragraph"] = 149;
-			nodeAvailable["periodcentered"] = 150;
-			nodeAvailable["cedilla"] = 151;
-			nodeAvailable["onesuperior"] = 152;
-			nodeAvailable["ordmasculine"] = 153;
-			nodeAvailable["guillemotright"] = 154;
-			nodeAvailable["onequarter"] = 155;
-			nodeAvailable["onehalf"] = 156;
-			nodeAvailable["threequarters"] = 157;
-			nodeAvailable["questiondown"] = 158;
-			nodeAvailable["Agrave"] = 159;
-			nodeAvailable["Aacute"] = 160;
-			nodeAvailable["Acircumflex"] = 161;
-			nodeAvailable["Atilde"] = 162;
-			nodeAvailable["Adieresis"] = 163;
-			nodeAvailable["Aring"] = 164;
-			nodeAvailable["AE"] = 165;
-			nodeAvailable["Ccedilla"] = 166;
-			nodeAvailable["Egrave"] = 167;
-			nodeAvailable["Eacute"] = 168;
-			nodeAvailable["Ecircumflex"] = 169;
-			nodeAvailable["Edieresis"] = 170;
-			nodeAvailable["Igrave"] = 171;
-			nodeAvailable["Iacute"] = 172;
-			nodeAvailable["Icircumflex"] = 173;
-			nodeAvailable["Idieresis"] = 174;
-			nodeAvailable["Eth"] = 175;
-			nodeAvailable["Ntilde"] = 176;
-			nodeAvailable["Ograve"] = 177;
-			nodeAvailable["Oacute"] = 178;
-			nodeAvailable["Ocircumflex"] = 179;
-			nodeAvailable["Otilde"] = 180;
-			nodeAvailable["Odieresis"] = 181;
-			nodeAvailable["multiply"] = 182;
-			nodeAvailable["Oslash"] = 183;
-			nodeAvailable["Ugrave"] = 184;
-			nodeAvailable["Uacute"] = 185;
-			nodeAvailable["Ucircumflex"] = 186;
-			nodeAvailable["Udieresis"] = 187;
-			nodeAvailable["Yacute"] = 188;
-			nodeAvailable["Thorn"] = 189;
-			nodeAvailable["germandbls"] = 190;
-			nodeAvailable["agrave"] = 191;
-			nodeAvailable["aacute"] = 192;
-			nodeAvailable["acircumflex"] = 193;
-			nodeAvailable["atilde"] = 194;
-			nodeAvailable["adieresis"] = 195;
-			nodeAvailable["aring"] = 196;
-			nodeAvailable["ae"] = 197;
-			nodeAvailable["ccedilla"] = 198;
-			nodeAvailable["egrave"] = 199;
-			nodeAvailable["eacute"] = 200;
-			nodeAvailable["ecircumflex"] = 201;
-			nodeAvailable["edieresis"] = 202;
-			nodeAvailable["igrave"] = 203;
-			nodeAvailable["iacute"] = 204;
-			nodeAvailable["icircumflex"] = 205;
-			nodeAvailable["idieresis"] = 206;
-			nodeAvailable["eth"] = 207;
-			nodeAvailable["ntilde"] = 208;
-			nodeAvailable["ograve"] = 209;
-			nodeAvailable["oacute"] = 210;
-			nodeAvailable["ocircumflex"] = 211;
-			nodeAvailable["otilde"] = 212;
-			nodeAvailable["odieresis"] = 213;
-			nodeAvailable["divide"] = 214;
-			nodeAvailable["oslash"] = 215;
-			nodeAvailable["ugrave"] = 216;
-			nodeAvailable["uacute"] = 217;
-			nodeAvailable["ucircumflex"] = 218;
-			nodeAvailable["udieresis"] = 219;
-			nodeAvailable["yacute"] = 220;
-			nodeAvailable["thorn"] = 221;
-			nodeAvailable["ydieresis"] = 222;
-			nodeAvailable["minus"] = 223;
+			helveticaGlyphIndices["hyphen"] = 140;
+			helveticaGlyphIndices["registered"] = 141;
+			helveticaGlyphIndices["macron"] = 142;
+			helveticaGlyphIndices["degree"] = 143;
+			helveticaGlyphIndices["plusminus"] = 144;
+			helveticaGlyphIndices["twosuperior"] = 145;
+			helveticaGlyphIndices["threesuperior"] = 146;
+			helveticaGlyphIndices["acute"] = 147;
+			helveticaGlyphIndices["mu"] = 148;
+			helveticaGlyphIndices["paragraph"] = 149;
+			helveticaGlyphIndices["periodcentered"] = 150;
+			helveticaGlyphIndices["cedilla"] = 151;
+			helveticaGlyphIndices["onesuperior"] = 152;
+			helveticaGlyphIndices["ordmasculine"] = 153;
+			helveticaGlyphIndices["guillemotright"] = 154;
+			helveticaGlyphIndices["onequarter"] = 155;
+			helveticaGlyphIndices["onehalf"] = 156;
+			helveticaGlyphIndices["threequarters"] = 157;
+			helveticaGlyphIndices["questiondown"] = 158;
+			helveticaGlyphIndices["Agrave"] = 159;
+			helveticaGlyphIndices["Aacute"] = 160;
+			helveticaGlyphIndices["Acircumflex"] = 161;
+			helveticaGlyphIndices["Atilde"] = 162;
+			helveticaGlyphIndices["Adieresis"] = 163;
+			helveticaGlyphIndices["Aring"] = 164;
+			helveticaGlyphIndices["AE"] = 165;
+			helveticaGlyphIndices["Ccedilla"] = 166;
+			helveticaGlyphIndices["Egrave"] = 167;
+			helveticaGlyphIndices["Eacute"] = 168;
+			helveticaGlyphIndices["Ecircumflex"] = 169;
+			helveticaGlyphIndices["Edieresis"] = 170;
+			helveticaGlyphIndices["Igrave"] = 171;
+			helveticaGlyphIndices["Iacute"] = 172;
+			helveticaGlyphIndices["Icircumflex"] = 173;
+			helveticaGlyphIndices["Idieresis"] = 174;
+			helveticaGlyphIndices["Eth"] = 175;
+			helveticaGlyphIndices["Ntilde"] = 176;
+			helveticaGlyphIndices["Ograve"] = 177;
+			helveticaGlyphIndices["Oacute"] = 178;
+			helveticaGlyphIndices["Ocircumflex"] = 179;
+			helveticaGlyphIndices["Otilde"] = 180;
+			helveticaGlyphIndices["Odieresis"] = 181;
+			helveticaGlyphIndices["multiply"] = 182;
+			helveticaGlyphIndices["Oslash"] = 183;
+			helveticaGlyphIndices["Ugrave"] = 184;
+			helveticaGlyphIndices["Uacute"] = 185;
+			helveticaGlyphIndices["Ucircumflex"] = 186;
+			helveticaGlyphIndices["Udieresis"] = 187;
+			helveticaGlyphIndices["Yacute"] = 188;
+			helveticaGlyphIndices["Thorn"] = 189;
+			helveticaGlyphIndices["germandbls"] = 190;
+			helveticaGlyphIndices["agrave"] = 191;
+			helveticaGlyphIndices["aacute"] = 192;
+			helveticaGlyphIndices["acircumflex"] = 193;
+			helveticaGlyphIndices["atilde"] = 194;
+			helveticaGlyphIndices["adieresis"] = 195;
+			helveticaGlyphIndices["aring"] = 196;
+			helveticaGlyphIndices["ae"] = 197;
+			helveticaGlyphIndices["ccedilla"] = 198;
+			helveticaGlyphIndices["egrave"] = 199;
+			helveticaGlyphIndices["eacute"] = 200;
+			helveticaGlyphIndices["ecircumflex"] = 201;
+			helveticaGlyphIndices["edieresis"] = 202;
+			helveticaGlyphIndices["igrave"] = 203;
+			helveticaGlyphIndices["iacute"] = 204;
+			helveticaGlyphIndices["icircumflex"] = 205;
+			helveticaGlyphIndices["idieresis"] = 206;
+			helveticaGlyphIndices["eth"] = 207;
+			helveticaGlyphIndices["ntilde"] = 208;
+			helveticaGlyphIndices["ograve"] = 209;
+			helveticaGlyphIndices["oacute"] = 210;
+			helveticaGlyphIndices["ocircumflex"] = 211;
+			helveticaGlyphIndices["otilde"] = 212;
+			helveticaGlyphIndices["odieresis"] = 213;
+			helveticaGlyphIndices["divide"] = 214;
+			helveticaGlyphIndices["oslash"] = 215;
+			helveticaGlyphIndices["ugrave"] = 216;
+			helveticaGlyphIndices["uacute"] = 217;
+			helveticaGlyphIndices["ucircumflex"] = 218;
+			helveticaGlyphIndices["udieresis"] = 219;
+			helveticaGlyphIndices["yacute"] = 220;
+			helveticaGlyphIndices["thorn"] = 221;
+			helveticaGlyphIndices["ydieresis"] = 222;
+			helveticaGlyphIndices["minus"] = 223;
 		}
 
 		private static void DisposeActivator()
 		{
 			// Courier-Oblique name-to-index table, with indexes 0 to 222. A name missing here
-			// gives width 0 in PrintNetwork and no glyph in InsertStream.
-			previousOptions = new Dictionary<string, int>();
-			previousOptions["space"] = 0;
-			previousOptions["exclam"] = 1;
-			previousOptions["quotedbl"] = 2;
-			previousOptions["numbersign"] = 3;
-			previousOptions["dollar"] = 4;
-			previousOptions["percent"] = 5;
-			previousOptions["ampersand"] = 6;
-			previousOptions["quotesingle"] = 7;
-			previousOptions["parenleft"] = 8;
-			previousOptions["parenright"] = 9;
-			previousOptions["asterisk"] = 10;
-			previousOptions["plus"] = 11;
-			previousOptions["comma"] = 12;
-			previousOptions["hyphen"] = 13;
-			previousOptions["period"] = 14;
-			previousOptions["slash"] = 15;
-			previousOptions["zero"] = 16;
-			previousOptions["one"] = 17;
-			previousOptions["two"] = 18;
-			previousOptions["three"] = 19;
-			previousOptions["four"] = 20;
-			previousOptions["five"] = 21;
-			previousOptions["six"] = 22;
-			previousOptions["seven"] = 23;
-			previousOptions["eight"] = 24;
-			previousOptions["nine"] = 25;
-			previousOptions["colon"] = 26;
-			previousOptions["semicolon"] = 27;
-			previousOptions["less"] = 28;
-			previousOptions["equal"] = 29;
-			previousOptions["greater"] = 30;
-			previousOptions["question"] = 31;
-			previousOptions["at"] = 32;
-			previousOptions["A"] = 33;
-			previousOptions["B"] = 34;
-			previousOptions["C"] = 35;
-			previousOptions["D"] = 36;
-			previousOptions["E"] = 37;
-			previousOptions["F"] = 38;
-			previousOptions["G"] = 39;
-			previousOptions["H"] = 40;
-			previousOptions["I"] = 41;
-			previousOptions["J"] = 42;
-			previousOptions["K"] = 43;
-			previousOptions["L"] = 44;
-			previousOptions["M"] = 45;
-			previousOptions["N"] = 46;
-			previousOptions["O"] = 47;
-			previousOptions["P"] = 48;
-			previousOptions["Q"] = 49;
-			previousOptions["R"] = 50;
-			previousOptions["S"] = 51;
-			previousOptions["T"] = 52;
-			previousOptions["U"] = 53;
-			previousOptions["V"] = 54;
-			previousOptions["W"] = 55;
-			previousOptions["X"] = 56;
-			previousOptions["Y"] = 57;
-			previousOptions["Z"] = 58;
-			previousOptions["bracketleft"] = 59;
-			previousOptions["backslash"] = 60;
-			previousOptions["bracketright"] = 61;
-			previousOptions["asciicircum"] = 62;
-			previousOptions["underscore"] = 63;
-			previousOptions["grave"] = 64;
-			previousOptions["a"] = 65;
-			previousOptions["b"] = 66;
-			previousOptions["c"] = 67;
-			previousOptions["d"] = 68;
-			previousOptions["e"] = 69;
-			previousOptions["f"] = 70;
-			previousOptions["g"] = 71;
-			previousOptions["h"] = 72;
-			previousOptions["i"] = 73;
-			previousOptions["j"] = 74;
-			previousOptions["k"] = 75;
-			previousOptions["l"] = 76;
-			previousOptions["m"] = 77;
-			previousOptions["n"] = 78;
-			previousOptions["o"] = 79;
-			previousOptions["p"] = 80;
-			previousOptions["q"] = 81;
-			previousOptions["r"] = 82;
-			previousOptions["s"] = 83;
-			previousOptions["t"] = 84;
-			previousOptions["u"] = 85;
-			previousOptions["v"] = 86;
-			previousOptions["w"] = 87;
-			previousOptions["x"] = 88;
-			previousOptions["y"] = 89;
-			previousOptions["z"] = 90;
-			previousOptions["braceleft"] = 91;
-			previousOptions["bar"] = 92;
-			previousOptions["braceright"] = 93;
-			previousOptions["asciitilde"] = 94;
-			previousOptions["bullet"] = 95;
-			previousOptions["Euro"] = 96;
+			// gives width 0 in GetStandard14Widths and no glyph in GetGlyphData.
+			courierObliqueGlyphIndices = new Dictionary<string, int>();
+			courierObliqueGlyphIndices["space"] = 0;
+			courierObliqueGlyphIndices["exclam"] = 1;
+			courierObliqueGlyphIndices["quotedbl"] = 2;
+			courierObliqueGlyphIndices["numbersign"] = 3;
+			courierObliqueGlyphIndices["dollar"] = 4;
+			courierObliqueGlyphIndices["percent"] = 5;
+			courierObliqueGlyphIndices["ampersand"] = 6;
+			courierObliqueGlyphIndices["quotesingle"] = 7;
+			courierObliqueGlyphIndices["parenleft"] = 8;
+			courierObliqueGlyphIndices["parenright"] = 9;
+			courierObliqueGlyphIndices["asterisk"] = 10;
+			courierObliqueGlyphIndices["plus"] = 11;
+			courierObliqueGlyphIndices["comma"] = 12;
+			courierObliqueGlyphIndices["hyphen"] = 13;
+			courierObliqueGlyphIndices["period"] = 14;
+			courierObliqueGlyphIndices["slash"] = 15;
+			courierObliqueGlyphIndices["zero"] = 16;
+			courierObliqueGlyphIndices["one"] = 17;
+			courierObliqueGlyphIndices["two"] = 18;
+			courierObliqueGlyphIndices["three"] = 19;
+			courierObliqueGlyphIndices["four"] = 20;
+			courierObliqueGlyphIndices["five"] = 21;
+			courierObliqueGlyphIndices["six"] = 22;
+			courierObliqueGlyphIndices["seven"] = 23;
+			courierObliqueGlyphIndices["eight"] = 24;
+			courierObliqueGlyphIndices["nine"] = 25;
+			courierObliqueGlyphIndices["colon"] = 26;
+			courierObliqueGlyphIndices["semicolon"] = 27;
+			courierObliqueGlyphIndices["less"] = 28;
+			courierObliqueGlyphIndices["equal"] = 29;
+			courierObliqueGlyphIndices["greater"] = 30;
+			courierObliqueGlyphIndices["question"] = 31;
+			courierObliqueGlyphIndices["at"] = 32;
+			courierObliqueGlyphIndices["A"] = 33;
+			courierObliqueGlyphIndices["B"] = 34;
+			courierObliqueGlyphIndices["C"] = 35;
+			courierObliqueGlyphIndices["D"] = 36;
+			courierObliqueGlyphIndices["E"] = 37;
+			courierObliqueGlyphIndices["F"] = 38;
+			courierObliqueGlyphIndices["G"] = 39;
+			courierObliqueGlyphIndices["H"] = 40;
+			courierObliqueGlyphIndices["I"] = 41;
+			courierObliqueGlyphIndices["J"] = 42;
+			courierObliqueGlyphIndices["K"] = 43;
+			courierObliqueGlyphIndices["L"] = 44;
+			courierObliqueGlyphIndices["M"] = 45;
+			courierObliqueGlyphIndices["N"] = 46;
+			courierObliqueGlyphIndices["O"] = 47;
+			courierObliqueGlyphIndices["P"] = 48;
+			courierObliqueGlyphIndices["Q"] = 49;
+			courierObliqueGlyphIndices["R"] = 50;
+			courierObliqueGlyphIndices["S"] = 51;
+			courierObliqueGlyphIndices["T"] = 52;
+			courierObliqueGlyphIndices["U"] = 53;
+			courierObliqueGlyphIndices["V"] = 54;
+			courierObliqueGlyphIndices["W"] = 55;
+			courierObliqueGlyphIndices["X"] = 56;
+			courierObliqueGlyphIndices["Y"] = 57;
+			courierObliqueGlyphIndices["Z"] = 58;
+			courierObliqueGlyphIndices["bracketleft"] = 59;
+			courierObliqueGlyphIndices["backslash"] = 60;
+			courierObliqueGlyphIndices["bracketright"] = 61;
+			courierObliqueGlyphIndices["asciicircum"] = 62;
+			courierObliqueGlyphIndices["underscore"] = 63;
+			courierObliqueGlyphIndices["grave"] = 64;
+			courierObliqueGlyphIndices["a"] = 65;
+			courierObliqueGlyphIndices["b"] = 66;
+			courierObliqueGlyphIndices["c"] = 67;
+			courierObliqueGlyphIndices["d"] = 68;
+			courierObliqueGlyphIndices["e"] = 69;
+			courierObliqueGlyphIndices["f"] = 70;
+			courierObliqueGlyphIndices["g"] = 71;
+			courierObliqueGlyphIndices["h"] = 72;
+			courierObliqueGlyphIndices["i"] = 73;
+			courierObliqueGlyphIndices["j"] = 74;
+			courierObliqueGlyphIndices["k"] = 75;
+			courierObliqueGlyphIndices["l"] = 76;
+			courierObliqueGlyphIndices["m"] = 77;
+			courierObliqueGlyphIndices["n"] = 78;
+			courierObliqueGlyphIndices["o"] = 79;
+			courierObliqueGlyphIndices["p"] = 80;
+			courierObliqueGlyphIndices["q"] = 81;
+			courierObliqueGlyphIndices["r"] = 82;
+			courierObliqueGlyphIndices["s"] = 83;
+			courierObliqueGlyphIndices["t"] = 84;
+			courierObliqueGlyphIndices["u"] = 85;
+			courierObliqueGlyphIndices["v"] = 86;
+			courierObliqueGlyphIndices["w"] = 87;
+			courierObliqueGlyphIndices["x"] = 88;
+			courierObliqueGlyphIndices["y"] = 89;
+			courierObliqueGlyphIndices["z"] = 90;
+			courierObliqueGlyphIndices["braceleft"] = 91;
+			courierObliqueGlyphIndices["bar"] = 92;
+			courierObliqueGlyphIndices["braceright"] = 93;
+			courierObliqueGlyphIndices["asciitilde"] = 94;
+			courierObliqueGlyphIndices["bullet"] = 95;
+			courierObliqueGlyphIndices["Euro"] = 96;
 			// As in the Helvetica table, only the last assignment to a key survives, so "bullet"
 			// ends at 125 and "hyphen" at 140.
-			previousOptions["bullet"] = 97;
-			previousOptions["quotesinglbase"] = 98;
-			previousOptions["florin"] = 99;
-			previousOptions["quotedblbase"] = 100;
-			previousOptions["ellipsis"] = 101;
-			previousOptions["dagger"] = 102;
-			previousOptions["daggerdbl"] = 103;
-			previousOptions["circumflex"] = 104;
-			previousOptions["perthousand"] = 105;
-			previousOptions["Scaron"] = 106;
-			previousOptions["guilsinglleft"] = 107;
-			previousOptions["OE"] = 108;
-			previousOptions["bullet"] = 109;
-			previousOptions["Zcaron"] = 110;
-			previousOptions["bullet"] = 111;
-			previousOptions["bullet"] = 112;
-			previousOptions["quoteleft"] = 113;
-			previousOptions["quoteright"] = 114;
-			previousOptions["quotedblleft"] = 115;
-			previousOptions["quotedblright"] = 116;
-			previousOptions["bullet"] = 117;
-			previousOptions["endash"] = 118;
-			previousOptions["emdash"] = 119;
-			previousOptions["tilde"] = 120;
-			previousOptions["trademark"] = 121;
-			previousOptions["scaron"] = 122;
-			previousOptions["guilsinglright"] = 123;
-			previousOptions["oe"] = 124;
-			previousOptions["bullet"] = 125;
-			previousOptions["zcaron"] = 126;
-			previousOptions["Ydieresis"] = 127;
-			previousOptions["exclamdown"] = 128;
-			previousOptions["cent"] = 129;
-			previousOptions["sterling"] = 130;
-			previousOptions["currency"] = 131;
-			previousOptions["yen"] = 132;
-			previousOptions["brokenbar"] = 133;
-			previousOptions["section"] = 134;
-			previousOptions["dieresis"] = 135;
-			previousOptions["copyright"] = 136;
-			previousOptions["ordfeminine"] = 137;
-			previousOptions["guillemotleft"] = 138;
-			previousOptions["logicalnot"] = 139;
-			previousOptions["hyphen"] = 140;
-			previousOptions["registered"] = 141;
-			previousOptions["macron"] = 142;
-			previousOptions["degree"] = 143;
-			previousOptions["plusminus"] = 144;
-			previousOptions["twosuperior"] = 145;
-			previousOptions["threesuperior"] = 146;
-			previousOptions["acute"] = 147;
-			previousOptions["mu"] = 148;
-			previousOptions["paragraph"] = 149;
-			previousOptions["periodcentered"] = 150;
-			previousOptions["cedilla"] = 151;
-			previousOptions["onesuperior"] = 152;
-			previousOptions["ordmasculine"] = 153;
-			previousOptions["guillemotright"] = 154;
-			previousOptions["onequarter"] = 155;
-			previousOptions["onehalf"] = 156;
-			previousOptions["threequarters"] = 157;
-			previousOptions["questiondown"] = 158;
-			previousOptions["Agrave"] = 159;
-			previousOptions["Aacute"] = 160;
-			previousOptions["Acircumflex"] = 161;
-			previousOptions["Atilde"] = 162;
-			previousOptions["Adieresis"] = 163;
-			previousOptions["Aring"] = 164;
-			previousOptions["AE"] = 165;
-			previousOptions["Ccedilla"] = 166;
-			previousOptions["Egrave"] = 167;
-			previousOptions["Eacute"] = 168;
-			previousOptions["Ecircumflex"] = 169;
-			previousOptions["Edieresis"] = 170;
-			previousOptions["Igrave"] = 171;
-			previousOptions["Iacute"] = 172;
-			previousOptions["Icircumflex"] = 173;
-			previousOptions["Idieresis"] = 174;
-			previousOptions["Eth"] = 175;
-			previousOptions["Ntilde"] = 176;
-			previousOptions["Ograve"] = 177;
-			previousOptions["Oacute"] = 178;
-			previousOptions["Ocircumflex"] = 179;
-			previousOptions["Otilde"] = 180;
-			previousOptions["Odieresis"] = 181;
-			previousOptions["multiply"] = 182;
-			previousOptions["Oslash"] = 183;
-			previousOptions["Ugrave"] = 184;
-			previousOptions["Uacute"] = 185;
-			previousOptions["Ucircumflex"] = 186;
-			previousOptions["Udieresis"] = 187;
-			previousOptions["Yacute"] = 188;
-			previousOptions["Thorn"] = 189;
-			previousOptions["germandbls"] = 190;
-			previousOptions["agrave"] = 191;
-			previousOptions["aacute"] = 192;
-			previousOptions["acircumflex"] = 193;
-			previousOptions["atilde"] = 194;
-			previousOptions["adieresis"] = 195;
-			previousOptions["aring"] = 196;
-			previousOptions["ae"] = 197;
-			previousOptions["ccedilla"] = 198;
-			previousOptions["egrave"] = 199;
-			previousOptions["eacute"] = 200;
-			previousOptions["ecircumflex"] = 201;
-			previousOptions["edieresis"] = 202;
-			previousOptions["igrave"] = 203;
-			previousOptions["iacute"] = 204;
-			previousOptions["icircumflex"] = 205;
-			previousOptions["idieresis"] = 206;
-			previousOptions["eth"] = 207;
-			previousOptions["ntilde"] = 208;
-			previousOptions["ograve"] = 209;
-			previousOptions["oacute"] = 210;
-			previousOptions["ocircumflex"] = 211;
-			previousOptions["otilde"] = 212;
-			previousOptions["odieresis"] = 213;
-			previousOptions["divide"] = 214;
-			previousOptions["oslash"] = 215;
-			previousOptions["ugrave"] = 216;
-			previousOptions["uacute"] = 217;
-			previousOptions["ucircumflex"] = 218;
-			previousOptions["udieresis"] = 219;
-			previousOptions["yacute"] = 220;
-			previousOptions["thorn"] = 221;
-			previousOptions["ydieresis"] = 222;
+			courierObliqueGlyphIndices["bullet"] = 97;
+			courierObliqueGlyphIndices["quotesinglbase"] = 98;
+			courierObliqueGlyphIndices["florin"] = 99;
+			courierObliqueGlyphIndices["quotedblbase"] = 100;
+			courierObliqueGlyphIndices["ellipsis"] = 101;
+			courierObliqueGlyphIndices["dagger"] = 102;
+			courierObliqueGlyphIndices["daggerdbl"] = 103;
+			courierObliqueGlyphIndices["circumflex"] = 104;
+			courierObliqueGlyphIndices["perthousand"] = 105;
+			courierObliqueGlyphIndices["Scaron"] = 106;
+			courierObliqueGlyphIndices["guilsinglleft"] = 107;
+			courierObliqueGlyphIndices["OE"] = 108;
+			courierObliqueGlyphIndices["bullet"] = 109;
+			courierObliqueGlyphIndices["Zcaron"] = 110;
+			courierObliqueGlyphIndices["bullet"] = 111;
+			courierObliqueGlyphIndices["bullet"] = 112;
+			courierObliqueGlyphIndices["quoteleft"] = 113;
+			courierObliqueGlyphIndices["quoteright"] = 114;
+			courierObliqueGlyphIndices["quotedblleft"] = 115;
+			courierObliqueGlyphIndices["quotedblright"] = 116;
+			courierObliqueGlyphIndices["bullet"] = 117;
+			courierObliqueGlyphIndices["endash"] = 118;
+			courierObliqueGlyphIndices["emdash"] = 119;
+			courierObliqueGlyphIndices["tilde"] = 120;
+			courierObliqueGlyphIndices["trademark"] = 121;
+			courierObliqueGlyphIndices["scaron"] = 122;
+			courierObliqueGlyphIndices["guilsinglright"] = 123;
+			courierObliqueGlyphIndices["oe"] = 124;
+			courierObliqueGlyphIndices["bullet"] = 125;
+			courierObliqueGlyphIndices["zcaron"] = 126;
+			courierObliqueGlyphIndices["Ydieresis"] = 127;
+			courierObliqueGlyphIndices["exclamdown"] = 128;
+			courierObliqueGlyphIndices["cent"] = 129;
+			courierObliqueGlyphIndices["sterling"] = 130;
+			courierObliqueGlyphIndices["currency"] = 131;
+			courierObliqueGlyphIndices["yen"] = 132;
+			courierObliqueGlyphIndices["brokenbar"] = 133;
+			courierObliqueGlyphIndices["section"] = 134;
+			courierObliqueGlyphIndices["dieresis"] = 135;
+			courierObliqueGlyphIndices["copyright"] = 136;
+			courierObliqueGlyphIndices["ordfeminine"] = 137;
+			courierObliqueGlyphIndices["guillemotleft"] = 138;
+			courierObliqueGlyphIndices["logicalnot"] = 139;
+			courierObliqueGlyphIndices["hyphen"] = 140;
+			courierObliqueGlyphIndices["registered"] = 141;
+			courierObliqueGlyphIndices["macron"] = 142;
+			courierObliqueGlyphIndices["degree"] = 143;
+			courierObliqueGlyphIndices["plusminus"] = 144;
+			courierObliqueGlyphIndices["twosuperior"] = 145;
+			courierObliqueGlyphIndices["threesuperior"] = 146;
+			courierObliqueGlyphIndices["acute"] = 147;
+			courierObliqueGlyphIndices["mu"] = 148;
+			courierObliqueGlyphIndices["paragraph"] = 149;
+			courierObliqueGlyphIndices["periodcentered"] = 150;
+			courierObliqueGlyphIndices["cedilla"] = 151;
+			courierObliqueGlyphIndices["onesuperior"] = 152;
+			courierObliqueGlyphIndices["ordmasculine"] = 153;
+			courierObliqueGlyphIndices["guillemotright"] = 154;
+			courierObliqueGlyphIndices["onequarter"] = 155;
+			courierObliqueGlyphIndices["onehalf"] = 156;
+			courierObliqueGlyphIndices["threequarters"] = 157;
+			courierObliqueGlyphIndices["questiondown"] = 158;
+			courierObliqueGlyphIndices["Agrave"] = 159;
+			courierObliqueGlyphIndices["Aacute"] = 160;
+			courierObliqueGlyphIndices["Acircumflex"] = 161;
+			courierObliqueGlyphIndices["Atilde"] = 162;
+			courierObliqueGlyphIndices["Adieresis"] = 163;
+			courierObliqueGlyphIndices["Aring"] = 164;
+			courierObliqueGlyphIndices["AE"] = 165;
+			courierObliqueGlyphIndices["Ccedilla"] = 166;
+			courierObliqueGlyphIndices["Egrave"] = 167;
+			courierObliqueGlyphIndices["Eacute"] = 168;
+			courierObliqueGlyphIndices["Ecircumflex"] = 169;
+			courierObliqueGlyphIndices["Edieresis"] = 170;
+			courierObliqueGlyphIndices["Igrave"] = 171;
+			courierObliqueGlyphIndices["Iacute"] = 172;
+			courierObliqueGlyphIndices["Icircumflex"] = 173;
+			courierObliqueGlyphIndices["Idieresis"] = 174;
+			courierObliqueGlyphIndices["Eth"] = 175;
+			courierObliqueGlyphIndices["Ntilde"] = 176;
+			courierObliqueGlyphIndices["Ograve"] = 177;
+			courierObliqueGlyphIndices["Oacute"] = 178;
+			courierObliqueGlyphIndices["Ocircumflex"] = 179;
+			courierObliqueGlyphIndices["Otilde"] = 180;
+			courierObliqueGlyphIndices["Odieresis"] = 181;
+			courierObliqueGlyphIndices["multiply"] = 182;
+			courierObliqueGlyphIndices["Oslash"] = 183;
+			courierObliqueGlyphIndices["Ugrave"] = 184;
+			courierObliqueGlyphIndices["Uacute"] = 185;
+			courierObliqueGlyphIndices["Ucircumflex"] = 186;
+			courierObliqueGlyphIndices["Udieresis"] = 187;
+			courierObliqueGlyphIndices["Yacute"] = 188;
+			courierObliqueGlyphIndices["Thorn"] = 189;
+			courierObliqueGlyphIndices["germandbls"] = 190;
+			courierObliqueGlyphIndices["agrave"] = 191;
+			courierObliqueGlyphIndices["aacute"] = 192;
+			courierObliqueGlyphIndices["acircumflex"] = 193;
+			courierObliqueGlyphIndices["atilde"] = 194;
+			courierObliqueGlyphIndices["adieresis"] = 195;
+			courierObliqueGlyphIndices["aring"] = 196;
+			courierObliqueGlyphIndices["ae"] = 197;
+			courierObliqueGlyphIndices["ccedilla"] = 198;
+			courierObliqueGlyphIndices["egrave"] = 199;
+			courierObliqueGlyphIndices["eacute"] = 200;
+			courierObliqueGlyphIndices["ecircumflex"] = 201;
+			courierObliqueGlyphIndices["edieresis"] = 202;
+			courierObliqueGlyphIndices["igrave"] = 203;
+			courierObliqueGlyphIndices["iacute"] = 204;
+			courierObliqueGlyphIndices["icircumflex"] = 205;
+			courierObliqueGlyphIndices["idieresis"] = 206;
+			courierObliqueGlyphIndices["eth"] = 207;
+			courierObliqueGlyphIndices["ntilde"] = 208;
+			courierObliqueGlyphIndices["ograve"] = 209;
+			courierObliqueGlyphIndices["oacute"] = 210;
+			courierObliqueGlyphIndices["ocircumflex"] = 211;
+			courierObliqueGlyphIndices["otilde"] = 212;
+			courierObliqueGlyphIndices["odieresis"] = 213;
+			courierObliqueGlyphIndices["divide"] = 214;
+			courierObliqueGlyphIndices["oslash"] = 215;
+			courierObliqueGlyphIndices["ugrave"] = 216;
+			courierObliqueGlyphIndices["uacute"] = 217;
+			courierObliqueGlyphIndices["ucircumflex"] = 218;
+			courierObliqueGlyphIndices["udieresis"] = 219;
+			courierObliqueGlyphIndices["yacute"] = 220;
+			courierObliqueGlyphIndices["thorn"] = 221;
+			courierObliqueGlyphIndices["ydieresis"] = 222;
 		}
 	}
 }

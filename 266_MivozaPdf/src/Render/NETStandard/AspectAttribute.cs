@@ -11,60 +11,60 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// seen by all users at once. Each starts as null until assigned, and readers must not
         /// assume it is filled.
         /// </summary>
-        private static System.Collections.Generic.Dictionary<string, int> managerHandle;
-        private static int[] filterDisposed;
-        private static byte[][] nameToken;
-        private static System.Collections.Generic.Dictionary<string, int> colorCollection;
-        private static int[] lastGenerator;
-        private static byte[][] urlPosition;
-        private static System.Collections.Generic.Dictionary<string, int> variableList;
-        private static int[] timerHeader;
-        private static byte[][] lastUserData;
-        private static System.Collections.Generic.Dictionary<string, int> previousOptions;
-        private static int[] lockPosition;
-        private static byte[][] activeFilter;
+        private static System.Collections.Generic.Dictionary<string, int> courierGlyphIndices;
+        private static int[] courierWidths;
+        private static byte[][] courierGlyphs;
+        private static System.Collections.Generic.Dictionary<string, int> courierBoldGlyphIndices;
+        private static int[] courierBoldWidths;
+        private static byte[][] courierBoldGlyphs;
+        private static System.Collections.Generic.Dictionary<string, int> courierBoldObliqueGlyphIndices;
+        private static int[] courierBoldObliqueWidths;
+        private static byte[][] courierBoldObliqueGlyphs;
+        private static System.Collections.Generic.Dictionary<string, int> courierObliqueGlyphIndices;
+        private static int[] courierObliqueWidths;
+        private static byte[][] courierObliqueGlyphs;
         /// <summary>
         /// This jagged array's inner arrays may each have a different length, or be null.
         /// </summary>
-        private static string[][] childReason;
+        private static string[][] aliases;
 
         /// <summary>
         /// Unlike the static tables, these three fields belong to one instance. Each object keeps
         /// its own set, and changing them affects no other instance.
         /// </summary>
-        private System.Collections.Generic.Dictionary<string, int> optionsCollection;
-        private byte[][] idInstance;
-        private Mivoza.Pdf.Graphics.Fonts.Otf.OtfEncodingRecordTable[] generatorID;
+        private System.Collections.Generic.Dictionary<string, int> glyphIndices;
+        private byte[][] glyphs;
+        private Mivoza.Pdf.Graphics.Fonts.Otf.OtfEncodingRecordTable[] encodingRecords;
 
-        private static System.Collections.Generic.Dictionary<string, int> nodeAvailable;
-        private static int[] pathLength;
-        private static byte[][] messageInitialized;
-        private static System.Collections.Generic.Dictionary<string, int> activePropStore;
-        private static int[] categorySet;
-        private static byte[][] wrapperID;
-        private static System.Collections.Generic.Dictionary<string, int> parentLog;
-        private static int[] propStoreMap;
-        private static byte[][] variableCount;
-        private static System.Collections.Generic.Dictionary<string, int> sessionHandle;
-        private static int[] wrapperMap;
-        private static byte[][] previousCancel;
-        private static System.Collections.Generic.Dictionary<string, int> variableCache;
-        private static int[] propStoreEnabled;
-        private static byte[][] rootOutput;
-        private static System.Collections.Generic.Dictionary<string, int> parentTimer;
-        private static int[] lockList;
-        private static byte[][] windowPosition;
-        private static System.Collections.Generic.Dictionary<string, int> nodeCollection;
-        private static int[] namesID;
-        private static byte[][] filterHandle;
-        private static System.Collections.Generic.Dictionary<string, int> versionCollection;
-        private static int[] wrapperInitialized;
-        private static byte[][] firstPath;
-        private static System.Collections.Generic.Dictionary<string, int> windowLength;
-        private static int[] versionInstance;
-        private static byte[][] lastReason;
-        private static System.Collections.Generic.Dictionary<string, int> previousFilter;
-        private static int[] colorHandle;
-        private static byte[][] nextLine;
+        private static System.Collections.Generic.Dictionary<string, int> helveticaGlyphIndices;
+        private static int[] helveticaWidths;
+        private static byte[][] helveticaGlyphs;
+        private static System.Collections.Generic.Dictionary<string, int> helveticaBoldGlyphIndices;
+        private static int[] helveticaBoldWidths;
+        private static byte[][] helveticaBoldGlyphs;
+        private static System.Collections.Generic.Dictionary<string, int> helveticaBoldObliqueGlyphIndices;
+        private static int[] helveticaBoldObliqueWidths;
+        private static byte[][] helveticaBoldObliqueGlyphs;
+        private static System.Collections.Generic.Dictionary<string, int> helveticaObliqueGlyphIndices;
+        private static int[] helveticaObliqueWidths;
+        private static byte[][] helveticaObliqueGlyphs;
+        private static System.Collections.Generic.Dictionary<string, int> symbolGlyphIndices;
+        private static int[] symbolWidths;
+        private static byte[][] symbolGlyphs;
+        private static System.Collections.Generic.Dictionary<string, int> timesRomanGlyphIndices;
+        private static int[] timesRomanWidths;
+        private static byte[][] timesRomanGlyphs;
+        private static System.Collections.Generic.Dictionary<string, int> timesBoldGlyphIndices;
+        private static int[] timesBoldWidths;
+        private static byte[][] timesBoldGlyphs;
+        private static System.Collections.Generic.Dictionary<string, int> timesBoldItalicGlyphIndices;
+        private static int[] timesBoldItalicWidths;
+        private static byte[][] timesBoldItalicGlyphs;
+        private static System.Collections.Generic.Dictionary<string, int> timesItalicGlyphIndices;
+        private static int[] timesItalicWidths;
+        private static byte[][] timesItalicGlyphs;
+        private static System.Collections.Generic.Dictionary<string, int> zapfDingbatsGlyphIndices;
+        private static int[] zapfDingbatsWidths;
+        private static byte[][] zapfDingbatsGlyphs;
     }
 }

@@ -373,10 +373,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 			{
 				result = new QueueConverter();
 			}
-			else if (AspectAttribute.PrintMenuItem(lastBaseType) && !isType1CFont && lastSubType != "/TrueType" && isOpenTypeFont)
+			else if (AspectAttribute.IsStandard14Font(lastBaseType) && !isType1CFont && lastSubType != "/TrueType" && isOpenTypeFont)
 			{
 				AspectAttribute aspectAttribute = new AspectAttribute();
-				aspectAttribute.SplitPath(lastBaseType);
+				aspectAttribute.SelectFamily(lastBaseType);
 				result = aspectAttribute;
 			}
 			else

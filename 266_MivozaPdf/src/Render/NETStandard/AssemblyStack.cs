@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 return glyph;
             }
 
-            byte[] outline = this.font.InsertStream(captionHandle);
+            byte[] outline = this.font.GetGlyphData(captionHandle);
             if (outline != null && outline.Length != 0)
             {
                 GraphicPathItem startItem = new GraphicPathItem();
