@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// courierBoldObliqueGlyphIndices are the same. A change to one table has to be repeated in the other two, or
 		/// the same glyph name will give different codes depending on which table is read.
 		/// </summary>
-		private static void BatchBuildDeployment()
+		private static void BuildCourierGlyphIndices()
 		{
 			// The default string comparer is ordinal and case-sensitive, so "Eth" and "eth", or
 			// "OE" and "oe", are separate keys and a lookup must match the case exactly. A name
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// field with a fresh dictionary, and repeated names overwrite their earlier values in the
 		/// same way.
 		/// </summary>
-		private static void ReplaceOutline()
+		private static void BuildCourierBoldGlyphIndices()
 		{
 			// Keys are ordinal and case-sensitive, as in courierGlyphIndices, and a missing name is
 			// absent rather than mapped to a default code.
@@ -510,10 +510,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// new dictionary and replaces the static field; a reference taken before the call still
 		/// sees the earlier instance.
 		/// </summary>
-		private static void IncreaseServer()
+		private static void BuildCourierBoldObliqueGlyphIndices()
 		{
 			// Keys are ordinal and case-sensitive here as well. Any edit to the entries below has
-			// to be matched in BatchBuildDeployment and ReplaceOutline, or the three tables will
+			// to be matched in BuildCourierGlyphIndices and BuildCourierBoldGlyphIndices, or the three tables will
 			// disagree.
 			courierBoldObliqueGlyphIndices = new System.Collections.Generic.Dictionary<string, int>();
 			courierBoldObliqueGlyphIndices["space"] = 0;

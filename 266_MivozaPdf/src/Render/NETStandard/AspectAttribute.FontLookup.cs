@@ -366,7 +366,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return baseFontName;
 		}
 
-		private static void ExitEditor()
+		private static void BuildHelveticaGlyphIndices()
 		{
 			// Helvetica name-to-index table. Each index selects the entry at the same position in
 			// the matching width array and glyph array, so the order must stay in step with those
@@ -603,7 +603,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			helveticaGlyphIndices["minus"] = 223;
 		}
 
-		private static void DisposeActivator()
+		private static void BuildCourierObliqueGlyphIndices()
 		{
 			// Courier-Oblique name-to-index table, with indexes 0 to 222. A name missing here
 			// gives width 0 in GetStandard14Widths and no glyph in GetGlyphData.

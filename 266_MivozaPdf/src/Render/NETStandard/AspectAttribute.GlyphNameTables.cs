@@ -7,11 +7,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         /// <summary>
         /// Fills timesBoldGlyphIndices with 223 writes covering codes 0 to 222. Because two names repeat,
-        /// it ends with 216 entries. The names and codes match SearchIcon and ExtractDisk line for
+        /// it ends with 216 entries. The names and codes match BuildTimesBoldItalicGlyphIndices and BuildTimesItalicGlyphIndices line for
         /// line, and an edit here that is not copied there makes the three tables disagree. A glyph
         /// name not listed here has no entry at all.
         /// </summary>
-        private static void InsertEmulator()
+        private static void BuildTimesBoldGlyphIndices()
         {
             // Entries go in through the indexer, not Add. With Add, the second "bullet" would
             // throw ArgumentException and leave the table partly filled. A fresh dictionary
@@ -270,16 +270,16 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 
         /// <summary>
-        /// Builds timesBoldItalicGlyphIndices with exactly the names and codes InsertEmulator uses, including
+        /// Builds timesBoldItalicGlyphIndices with exactly the names and codes BuildTimesBoldGlyphIndices uses, including
         /// the repeated "bullet" and "hyphen" writes. Lookups agree between the two tables only
         /// while both lists stay identical line for line.
         /// </summary>
-        private static void SearchIcon()
+        private static void BuildTimesBoldItalicGlyphIndices()
         {
-            // As in InsertEmulator, a new dictionary replaces the field each call and the indexer
+            // As in BuildTimesBoldGlyphIndices, a new dictionary replaces the field each call and the indexer
             // lets later writes win. The default case-sensitive comparer keeps "A" and "a" apart.
             timesBoldItalicGlyphIndices = new Dictionary<string, int>();
-            // Codes from "space" up equal the ASCII value minus 32, the same as in InsertEmulator.
+            // Codes from "space" up equal the ASCII value minus 32, the same as in BuildTimesBoldGlyphIndices.
             timesBoldItalicGlyphIndices["space"] = 0;
             timesBoldItalicGlyphIndices["exclam"] = 1;
             timesBoldItalicGlyphIndices["quotedbl"] = 2;
@@ -514,7 +514,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Builds timesItalicGlyphIndices with the same names and codes as the two methods above. It ends with
         /// 216 entries out of 223 writes, because "bullet" and "hyphen" repeat.
         /// </summary>
-        private static void ExtractDisk()
+        private static void BuildTimesItalicGlyphIndices()
         {
             // A new dictionary replaces the field on each call, and because entries go in through
             // the indexer, the repeated names don't throw. With Add, the second "bullet" would

@@ -7,10 +7,10 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// <summary>
         /// Builds helveticaBoldGlyphIndices, which maps glyph names to int codes from 0 to 222. There are 223
         /// assignments, but only 216 keys remain because some names repeat. The entries match
-        /// SortPage and PublishMemory line for line, so editing only this table makes the three
+        /// BuildHelveticaBoldObliqueGlyphIndices and BuildHelveticaObliqueGlyphIndices line for line, so editing only this table makes the three
         /// disagree.
         /// </summary>
-        static void ClearEmulator()
+        static void BuildHelveticaBoldGlyphIndices()
         {
             // Every call creates a new dictionary and stores it in the static field, replacing the
             // earlier table. Code still holding the old reference keeps reading the old contents.
@@ -255,11 +255,11 @@ namespace Mivoza.Pdf.Render.NetStandard
             helveticaBoldGlyphIndices["ydieresis"] = 222;
         }
         /// <summary>
-        /// Builds helveticaBoldObliqueGlyphIndices with the same 223 assignments as ClearEmulator and PublishMemory,
+        /// Builds helveticaBoldObliqueGlyphIndices with the same 223 assignments as BuildHelveticaBoldGlyphIndices and BuildHelveticaObliqueGlyphIndices,
         /// leaving the same 216 keys. A change here that is not mirrored makes this table give a
         /// different code for a name than the other two.
         /// </summary>
-        static void SortPage()
+        static void BuildHelveticaBoldObliqueGlyphIndices()
         {
             // The static field is replaced on each call, so calling this again drops the previous
             // table. Keys are compared ordinally and case-sensitively, so "Scaron" (106) and
@@ -495,11 +495,11 @@ namespace Mivoza.Pdf.Render.NetStandard
             helveticaBoldObliqueGlyphIndices["ydieresis"] = 222;
         }
         /// <summary>
-        /// Builds helveticaObliqueGlyphIndices with the same entries, in the same order, as ClearEmulator and
-        /// SortPage. The final table holds 216 keys covering codes 0 to 222, with 95, 97, 109, 111,
+        /// Builds helveticaObliqueGlyphIndices with the same entries, in the same order, as BuildHelveticaBoldGlyphIndices and
+        /// BuildHelveticaBoldObliqueGlyphIndices. The final table holds 216 keys covering codes 0 to 222, with 95, 97, 109, 111,
         /// 112, 117 and 13 left without a name.
         /// </summary>
-        static void PublishMemory()
+        static void BuildHelveticaObliqueGlyphIndices()
         {
             // Each call stores a new dictionary in the static field and discards the previous one.
             // Keys are case-sensitive, so "Eth" (175) and "eth" (207) are distinct entries.

@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// entry is not mapped to any code: the indexer throws KeyNotFoundException for it, and
         /// TryGetValue returns false.
         /// </summary>
-        static void ReplaceDisk()
+        static void BuildSymbolGlyphIndices()
         {
             // A new dictionary replaces the field before the first entry is added. Each call
             // therefore drops the previous table and rebuilds it from nothing. Any read of the
@@ -191,7 +191,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             AspectAttribute.symbolGlyphIndices["asciitilde"] = 94;
             // No name in this table maps to codes 95 through 128, so the codes jump straight from
             // 94 to 129. From here on, each Latin name sits one code higher than the same name in
-            // the table built by DisposeTextFile. For example, "exclamdown" is 129 here and 128
+            // the table built by BuildTimesRomanGlyphIndices. For example, "exclamdown" is 129 here and 128
             // there, and "thorn" is 222 here and 221 there.
             AspectAttribute.symbolGlyphIndices["Upsilon1"] = 129;
             AspectAttribute.symbolGlyphIndices["exclamdown"] = 129;
@@ -393,7 +393,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             AspectAttribute.symbolGlyphIndices["bracerightmid"] = 221;
             AspectAttribute.symbolGlyphIndices["yacute"] = 221;
             AspectAttribute.symbolGlyphIndices["bracerightbt"] = 222;
-            // 222 is the highest code in this table. The table built by DisposeTextFile also ends
+            // 222 is the highest code in this table. The table built by BuildTimesRomanGlyphIndices also ends
             // at 222.
             AspectAttribute.symbolGlyphIndices["thorn"] = 222;
         }
@@ -405,7 +405,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// combined table. A name with no entry throws KeyNotFoundException through the indexer,
         /// and TryGetValue returns false for it.
         /// </summary>
-        static void DisposeTextFile()
+        static void BuildTimesRomanGlyphIndices()
         {
             // A new dictionary replaces the field before the first entry is added. Each call
             // therefore rebuilds the table from nothing. A read of the field while the method is

@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     partial class AspectAttribute : AspectQueue
     {
-        static void RegisterLine()
+        static void BuildZapfDingbatsGlyphIndices()
         {
             zapfDingbatsGlyphIndices = new Dictionary<string, int>();
             zapfDingbatsGlyphIndices["space"] = 0;
