@@ -19,74 +19,74 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		internal void SelectFamily(string captionHandle)
+		internal void SelectFamily(string fontName)
 		{
 			// The first character is dropped as the leading slash of a PDF name, so an empty
 			// string throws. GetFamilyName then turns aliases into a family name and falls back to
 			// Helvetica.
-			captionHandle = GetFamilyName(captionHandle.Substring(1));
+			fontName = GetFamilyName(fontName.Substring(1));
 
-			if (captionHandle == "Helvetica")
+			if (fontName == "Helvetica")
 			{
                 glyphIndices = helveticaGlyphIndices;
                 glyphs = helveticaGlyphs;
             }
-			else if (captionHandle == "Helvetica-Bold")
+			else if (fontName == "Helvetica-Bold")
 			{
 				glyphIndices = helveticaBoldGlyphIndices;
 				glyphs = helveticaBoldGlyphs;
 			}
-			else if (captionHandle == "Helvetica-BoldOblique")
+			else if (fontName == "Helvetica-BoldOblique")
 			{
 				glyphIndices = helveticaBoldObliqueGlyphIndices;
 				glyphs = helveticaBoldObliqueGlyphs;
 			}
-			else if (captionHandle == "Helvetica-Oblique")
+			else if (fontName == "Helvetica-Oblique")
 			{
 				glyphIndices = helveticaObliqueGlyphIndices;
 				glyphs = helveticaObliqueGlyphs;
 			}
-			else if (captionHandle == "Courier")
+			else if (fontName == "Courier")
 			{
 				glyphIndices = courierGlyphIndices;
 				glyphs = courierGlyphs;
 			}
-			else if (captionHandle == "Courier-Bold")
+			else if (fontName == "Courier-Bold")
 			{
 				glyphIndices = courierBoldGlyphIndices;
 				glyphs = courierBoldGlyphs;
 			}
-			else if (captionHandle == "Courier-BoldOblique")
+			else if (fontName == "Courier-BoldOblique")
 			{
 				glyphIndices = courierBoldObliqueGlyphIndices;
 				glyphs = courierBoldObliqueGlyphs;
 			}
-			else if (captionHandle == "Courier-Oblique")
+			else if (fontName == "Courier-Oblique")
 			{
 				glyphIndices = courierObliqueGlyphIndices;
 				glyphs = courierObliqueGlyphs;
 			}
-			else if (captionHandle == "Times-Roman")
+			else if (fontName == "Times-Roman")
 			{
 				glyphIndices = timesRomanGlyphIndices;
 				glyphs = timesRomanGlyphs;
 			}
-			else if (captionHandle == "Times-Bold")
+			else if (fontName == "Times-Bold")
 			{
 				glyphIndices = timesBoldGlyphIndices;
 				glyphs = timesBoldGlyphs;
 			}
-			else if (captionHandle == "Times-BoldItalic")
+			else if (fontName == "Times-BoldItalic")
 			{
 				glyphIndices = timesBoldItalicGlyphIndices;
 				glyphs = timesBoldItalicGlyphs;
 			}
-			else if (captionHandle == "Times-Italic")
+			else if (fontName == "Times-Italic")
 			{
 				glyphIndices = timesItalicGlyphIndices;
 				glyphs = timesItalicGlyphs;
 			}
-			else if (captionHandle == "Symbol")
+			else if (fontName == "Symbol")
 			{
 				glyphIndices = symbolGlyphIndices;
 				glyphs = symbolGlyphs;
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				EnableMemory = 4;
 				NavigateDomain = "Symbol";
 			}
-			else if (captionHandle == "ZapfDingbats")
+			else if (fontName == "ZapfDingbats")
 			{
 				glyphIndices = zapfDingbatsGlyphIndices;
 				glyphs = zapfDingbatsGlyphs;
@@ -150,15 +150,15 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return state.GetGlyph(captionHandle);
 		}
 
-		internal byte[] GetGlyphData(int captionHandle)
+		internal byte[] GetGlyphData(int code)
 		{
 			byte[] glyphBuffer = null;
 			// Codes 256 and above return null, and a negative code throws on the array index.
 			// glyphIndices and glyphs hold the family chosen by the last SelectFamily call.
-			if (captionHandle < 256)
+			if (code < 256)
 			{
 				string glyphName = null;
-				glyphName = pathToken[captionHandle];
+				glyphName = pathToken[code];
 				// Null is also returned for a code with no glyph name, or with a name absent from
 				// the family table.
 				if (glyphName != null)
@@ -197,7 +197,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// each code. It is static, so it reads only the shared tables and never the instance
 		/// fields set by SelectFamily.
 		/// </summary>
-		internal static int[] GetStandard14Widths(string captionHandle, string[] glyphNames)
+		internal static int[] GetStandard14Widths(string fontName, string[] glyphNames)
 		{
 			int[] widthTable = helveticaWidths;
 			int[] widths = null;
@@ -205,74 +205,74 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			// Same resolution as SelectFamily: the first character is dropped, so the name must be
 			// non-empty. Names in no alias list fall back to Helvetica.
-			captionHandle = GetFamilyName(captionHandle.Substring(1));
+			fontName = GetFamilyName(fontName.Substring(1));
 
-			if (captionHandle == "Helvetica")
+			if (fontName == "Helvetica")
 			{
                 widthTable = helveticaWidths;
                 glyphIndices = helveticaGlyphIndices;
             }
-			else if (captionHandle == "Helvetica-Bold")
+			else if (fontName == "Helvetica-Bold")
 			{
 				widthTable = helveticaBoldWidths;
 				glyphIndices = helveticaBoldGlyphIndices;
 			}
-			else if (captionHandle == "Helvetica-BoldOblique")
+			else if (fontName == "Helvetica-BoldOblique")
 			{
 				widthTable = helveticaBoldObliqueWidths;
 				glyphIndices = helveticaBoldObliqueGlyphIndices;
 			}
-			else if (captionHandle == "Helvetica-Oblique")
+			else if (fontName == "Helvetica-Oblique")
 			{
 				widthTable = helveticaObliqueWidths;
 				glyphIndices = helveticaObliqueGlyphIndices;
 			}
-			else if (captionHandle == "Courier")
+			else if (fontName == "Courier")
 			{
 				widthTable = courierWidths;
 				glyphIndices = courierGlyphIndices;
 			}
-			else if (captionHandle == "Courier-Bold")
+			else if (fontName == "Courier-Bold")
 			{
 				widthTable = courierBoldWidths;
 				glyphIndices = courierBoldGlyphIndices;
 			}
-			else if (captionHandle == "Courier-BoldOblique")
+			else if (fontName == "Courier-BoldOblique")
 			{
 				widthTable = courierBoldObliqueWidths;
 				glyphIndices = courierBoldObliqueGlyphIndices;
 			}
-			else if (captionHandle == "Courier-Oblique")
+			else if (fontName == "Courier-Oblique")
 			{
 				widthTable = courierObliqueWidths;
 				glyphIndices = courierObliqueGlyphIndices;
 			}
-			else if (captionHandle == "Times-Roman")
+			else if (fontName == "Times-Roman")
 			{
 				widthTable = timesRomanWidths;
 				glyphIndices = timesRomanGlyphIndices;
 			}
-			else if (captionHandle == "Times-Bold")
+			else if (fontName == "Times-Bold")
 			{
 				widthTable = timesBoldWidths;
 				glyphIndices = timesBoldGlyphIndices;
 			}
-			else if (captionHandle == "Times-BoldItalic")
+			else if (fontName == "Times-BoldItalic")
 			{
 				widthTable = timesBoldItalicWidths;
 				glyphIndices = timesBoldItalicGlyphIndices;
 			}
-			else if (captionHandle == "Times-Italic")
+			else if (fontName == "Times-Italic")
 			{
 				widthTable = timesItalicWidths;
 				glyphIndices = timesItalicGlyphIndices;
 			}
-			else if (captionHandle == "Symbol")
+			else if (fontName == "Symbol")
 			{
 				widthTable = symbolWidths;
 				glyphIndices = symbolGlyphIndices;
 			}
-			else if (captionHandle == "ZapfDingbats")
+			else if (fontName == "ZapfDingbats")
 			{
 				widthTable = zapfDingbatsWidths;
 				glyphIndices = zapfDingbatsGlyphIndices;
@@ -312,22 +312,22 @@ namespace Mivoza.Pdf.Render.NetStandard
 			return widths;
 		}
 
-		internal static bool IsStandard14Font(string captionHandle)
+		internal static bool IsStandard14Font(string fontName)
 		{
 			// The slash is optional here, unlike in SelectFamily and GetStandard14Widths, which always drop
 			// the first character.
-			if (captionHandle.StartsWith("/"))
+			if (fontName.StartsWith("/"))
 			{
-				captionHandle = captionHandle.Substring(1);
+				fontName = fontName.Substring(1);
 			}
 
 			// Spaces are removed before matching, so a name written with spaces still matches an
 			// alias without them. Matching is otherwise exact and case-sensitive.
-			captionHandle = captionHandle.Replace(" ", "");
+			fontName = fontName.Replace(" ", "");
 
 			for (int i = 0; i < aliases.Length; i++)
 			{
-				if (Array.IndexOf<string>(aliases[i], captionHandle) != -1)
+				if (Array.IndexOf<string>(aliases[i], fontName) != -1)
 				{
 					return true;
 				}
@@ -340,15 +340,15 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// Resolves a font name or alias to the first entry of its alias list in aliases.
 		/// Unknown names return "Helvetica" rather than the input.
 		/// </summary>
-		internal static string GetFamilyName(string captionHandle)
+		internal static string GetFamilyName(string fontName)
 		{
-			string baseFontName = captionHandle;
-			captionHandle = captionHandle.Replace(" ", "");
+			string baseFontName = fontName;
+			fontName = fontName.Replace(" ", "");
 
 			bool found = false;
 			for (int i = 0; i < aliases.Length; i++)
 			{
-				if (Array.IndexOf<string>(aliases[i], captionHandle) != -1)
+				if (Array.IndexOf<string>(aliases[i], fontName) != -1)
 				{
 					// Index 0 of each alias list is the family name that the SelectFamily and
 					// GetStandard14Widths branches compare against.
