@@ -45,21 +45,21 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.isMask = activeWrapper;
         }
 
-        internal override void DisconnectOutline(
+        internal override void GetPixel(
           int addressPosition,
           int activeWrapper,
           byte[] activeSyncObject,
           int previousValues)
         {
-            // Single-pixel form of SortGroup that reads a run of length 1.
-            this.SortGroup(addressPosition, activeWrapper, 1, activeSyncObject, previousValues);
+            // Single-pixel form of GetSpan that reads a run of length 1.
+            this.GetSpan(addressPosition, activeWrapper, 1, activeSyncObject, previousValues);
         }
 
         /// <summary>
         /// Reads a run of pixels from one row, starting at a column, and writes them from the given
         /// output offset. Non-mask output needs 2 bytes per pixel and mask output needs 1.
         /// </summary>
-        internal override void SortGroup(
+        internal override void GetSpan(
           int addressPosition,
           int activeWrapper,
           int activeSyncObject,

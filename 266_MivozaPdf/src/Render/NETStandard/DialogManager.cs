@@ -40,13 +40,13 @@ namespace Mivoza.Pdf.Render.NetStandard
             } 
         }
 
-		internal override void GenerateAction(int x, int y, byte[] result, int offset)
+		internal override void ReadPixel(int x, int y, byte[] result, int offset)
         {
-			this.DisconnectDeployment(x, y, 1, result, offset);
+			this.ReadSpan(x, y, 1, result, offset);
 
         }
 
-		internal override void DisconnectDeployment(int x, int y, int width, byte[] result, int offset)
+		internal override void ReadSpan(int x, int y, int width, byte[] result, int offset)
         {
 			// Only the first two entries are used, as the inclusive low and high key bounds for
 			// the single component.

@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			this.convertedValue = new double[1];
 		}
 
-		internal override void GenerateAction(int x, int y, byte[] result, int offset)
+		internal override void ReadPixel(int x, int y, byte[] result, int offset)
 		{
 			// Assumes one byte per sample, so the offset of pixel (x, y) is y * Width + x.
 			int pixelPos = y * image.Width + x;
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			result[offset + 3] = 255;
 		}
 
-		internal override void DisconnectDeployment(int x, int y, int width, byte[] result, int offset)
+		internal override void ReadSpan(int x, int y, int width, byte[] result, int offset)
 		{
 			byte[] buffer=null;
 			switch (image.BitsPerComponent)

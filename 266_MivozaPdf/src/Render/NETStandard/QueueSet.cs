@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         {
         }
 
-        internal override void DisconnectOutline(int x, int y, byte[] buffer, int offset)
+        internal override void GetPixel(int x, int y, byte[] buffer, int offset)
         {
             // The stream holds four bytes per pixel, so the byte offset is the pixel index times
             // 4.
@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             buffer[offset + 4] = 255;
         }
 
-        internal override void SortGroup(int x, int y, int count, byte[] buffer, int offset)
+        internal override void GetSpan(int x, int y, int count, byte[] buffer, int offset)
         {
             // Each output pixel occupies five bytes, so the buffer needs 5*count bytes.
             int position = 0;

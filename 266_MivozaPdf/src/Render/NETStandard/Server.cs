@@ -14,13 +14,13 @@ namespace Mivoza.Pdf.Render.NetStandard
 			: base(image)
 		{ }
 
-		internal override void GenerateAction(int x, int y, byte[] result, int offset)
+		internal override void ReadPixel(int x, int y, byte[] result, int offset)
 		{
 			// The offset passed on is 0, not the offset given.
-			this.DisconnectDeployment(x, y, 1, result, 0);
+			this.ReadSpan(x, y, 1, result, 0);
 		}
 
-		internal override void DisconnectDeployment(int x, int y, int width, byte[] result, int offset)
+		internal override void ReadSpan(int x, int y, int width, byte[] result, int offset)
 		{
 			byte[] colorBuffer = new byte[3 * width];
 			int colorlength = 0;

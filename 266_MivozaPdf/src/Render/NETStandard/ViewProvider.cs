@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.Render.NETStandard
             this.components = new double[this.componentCount];
         }
 
-        internal override void DisconnectOutline(int x, int y, byte[] buffer, int offset)
+        internal override void GetPixel(int x, int y, byte[] buffer, int offset)
         {
             var samples = new byte[this.componentCount];
             // Each pixel takes componentCount bytes in the stream.
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Render.NETStandard
         /// Copies raw components without conversion, each followed by a 255 byte, so each pixel
         /// takes componentCount+1 bytes.
         /// </summary>
-        internal override void SortGroup(int x, int y, int count, byte[] buffer, int offset)
+        internal override void GetSpan(int x, int y, int count, byte[] buffer, int offset)
         {
             var samples = new byte[count * this.componentCount];
             ((Stream)this.image.ImageStream).Position = (y * this.image.Width + x) * this.componentCount;

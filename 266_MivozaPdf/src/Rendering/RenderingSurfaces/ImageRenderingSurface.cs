@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 			interpolate = image.Interpolate;
 
 			// create pixel provider
-			pixelProvider = PixelProvider.DisconnectDomain(image, isMask);
+			pixelProvider = PixelProvider.Create(image, isMask);
 		}
 		// Gets the pixel provider.
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -98,14 +98,14 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override int GetPixel(int x, int y, byte[] color, int colorOffset)
 		{
-			pixelProvider.DisconnectOutline(x, y, color, colorOffset);
+			pixelProvider.GetPixel(x, y, color, colorOffset);
 			return channelCount;
 		}
 		// Gets a span of the specified size starting at the specified position.
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void GetSpan(int x, int y, int width, byte[] span, int spanOffset)
 		{
-			pixelProvider.SortGroup(x, y, width, span, spanOffset);
+			pixelProvider.GetSpan(x, y, width, span, spanOffset);
 		}
 		// Writes the image data to the stream.
 		internal override void WriteRawData(Stream stream)
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Rendering.RenderingSurfaces
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public ImageRenderingSurface Copy()
 		{
-			return new ImageRenderingSurface(new PdfVisualImage(pixelProvider.Image), pixelProvider.DeployDatabase);
+			return new ImageRenderingSurface(new PdfVisualImage(pixelProvider.Image), pixelProvider.IsMask);
 		}
     }
 }

@@ -4,7 +4,7 @@
 // PdfVisualImage row by row; a colour image gives its components (in the image's colour space,
 // widened to 8 bits) followed by an opacity byte, a mask gives one coverage byte per pixel.
 // The subclasses override the pixel/span readers under one of two pairs of names
-// (DisconnectOutline/SortGroup or GenerateAction/DisconnectDeployment); the first pair hands on
+// (GetPixel/GetSpan or ReadPixel/ReadSpan); the first pair hands on
 // to the second, so both kinds are reached through the names ImageRenderingSurface calls.
 #pragma warning disable
 using Mivoza.Pdf.Content;
@@ -32,14 +32,14 @@ namespace Mivoza.Pdf.Rendering.Core.PixelProviders
         }
 
         /// <summary>True for a mask provider (the flag a copy of the surface is made with).</summary>
-        internal bool DeployDatabase
+        internal bool IsMask
         {
             get => isMask;
             set => isMask = value;
         }
 
         /// <summary>Picks the provider for the image's colour space and bit depth.</summary>
-        internal static PixelProvider DisconnectDomain(PdfVisualImage p0, bool p1)
+        internal static PixelProvider Create(PdfVisualImage p0, bool p1)
         {
             PixelProvider provider;
             PdfColorSpace colorSpace = p0.ColorSpace;
@@ -82,12 +82,12 @@ namespace Mivoza.Pdf.Rendering.Core.PixelProviders
         }
 
         /// <summary>Reads one pixel.</summary>
-        internal virtual void DisconnectOutline(int p0, int p1, byte[] p2, int p3) => GenerateAction(p0, p1, p2, p3);
+        internal virtual void GetPixel(int p0, int p1, byte[] p2, int p3) => ReadPixel(p0, p1, p2, p3);
 
         /// <summary>Reads a span of pixels of one row.</summary>
-        internal virtual void SortGroup(int p0, int p1, int p2, byte[] p3, int p4) => DisconnectDeployment(p0, p1, p2, p3, p4);
+        internal virtual void GetSpan(int p0, int p1, int p2, byte[] p3, int p4) => ReadSpan(p0, p1, p2, p3, p4);
 
-        internal virtual void GenerateAction(int @x, int @y, byte[] @result, int @offset) { }
-        internal virtual void DisconnectDeployment(int @x, int @y, int @width, byte[] @result, int @offset) { }
+        internal virtual void ReadPixel(int @x, int @y, byte[] @result, int @offset) { }
+        internal virtual void ReadSpan(int @x, int @y, int @width, byte[] @result, int @offset) { }
     }
 }
