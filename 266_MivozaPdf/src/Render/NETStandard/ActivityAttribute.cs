@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// is updated in place from lastColor, the source is read from line, and the mask is read
         /// from lineDisposed. filterSet is the number of pixels.
         /// </summary>
-        internal override void BuildDrive(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             byte cb, cg, cr, ca, sb, sg, sr, sa;
             for (int i = 0; i < filterSet; i++)
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Byte form with four bytes per pixel in R, G, B, A order. Offsets step by 4 * i, while
         /// the mask still steps by i.
         /// </summary>
-        internal override void BuildDrive(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             byte cb, cg, cr, ca, sb, sg, sr, sa;
             for (int i = 0; i < filterSet; i++)

@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// userDataCollection starting at line onto captionHandle starting at lastColor, using one
         /// coverage byte per pixel from childWindow starting at lineDisposed.
         /// </summary>
-        internal override void BuildDrive(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             byte destinationAlpha, sourceRed, sourceGreen, sourceBlue, destinationRed, destinationGreen, destinationBlue;
             byte shapeAlpha;
@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Byte form of the normal blend: four bytes per pixel in R, G, B, A order, so pixel i
         /// starts at offset i * 4, and one coverage byte per pixel.
         /// </summary>
-        internal override void BuildDrive(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             byte destinationAlpha, sourceRed, sourceGreen, sourceBlue, destinationRed, destinationGreen, destinationBlue;
             byte shapeAlpha;
@@ -174,7 +174,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// The layer holds two bytes per pixel (value, then alpha) and the page holds one byte per
         /// pixel; only the value is mixed, and the page has no alpha to update.
         /// </summary>
-        internal override void ListStore(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void BlendGray8Row(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             byte sourceAlpha, destinationAlpha;
             double backgroundAlpha, unitAlpha;
@@ -219,7 +219,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Grey-with-alpha on both sides: two bytes per pixel, grey then alpha, at offset i * 2 in
         /// each buffer.
         /// </summary>
-        internal override void FindEditor(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void BlendGrayAlphaRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             byte sourceAlpha, destinationAlpha, sourceGray, destinationGray;
             double alphaR, backgroundAlpha, unitAlpha;
@@ -279,7 +279,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// The layer is four bytes per pixel (RGBA) and the page is three bytes per pixel (RGB, no
         /// alpha), so page offsets use 3 * i while layer offsets use i * 4.
         /// </summary>
-        internal override void QuoteVector(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void BlendRgb24Row(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             byte sourceAlpha, sourceRed, sourceGreen, sourceBlue, destinationRed, destinationGreen, destinationBlue;
             double backgroundAlpha, unitAlpha;

@@ -31,12 +31,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 				CoverageSpan span = scanline.spans[i];
 				// Pixel index is row offset times stride plus column, both taken relative to the
 				// surface bounds origin.
-				this.pixelBlender.BuildDrive(this.surface.Bitmap, (y - this.surface.Bounds.Y1) * this.surface.childWindow + (span.x - this.surface.Bounds.X1), span.length, this.colorRow, 0, scanline.coverage, span.offset);
+				this.pixelBlender.Blend32BitRow(this.surface.Bitmap, (y - this.surface.Bounds.Y1) * this.surface.childWindow + (span.x - this.surface.Bounds.X1), span.length, this.colorRow, 0, scanline.coverage, span.offset);
 			}
 		}
 		internal override void BlendSpan(int x, int y, int length, int[] colors, int colorOffset, byte[] coverage, int coverageOffset)
 		{
-			this.pixelBlender.BuildDrive(this.surface.Bitmap, (y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1), length, colors, colorOffset, coverage, coverageOffset);
+			this.pixelBlender.Blend32BitRow(this.surface.Bitmap, (y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1), length, colors, colorOffset, coverage, coverageOffset);
 		}
 		internal override void BlendSurface(PdfRenderingSurface source, int sourceX, int sourceY, int width, int height, int x, int y, IMaskRenderingSurface mask, int maskOffset)
 		{
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 			for (int row = 0; row < height; row++)
 			{
-				this.pixelBlender.BuildDrive(this.surface.Bitmap, (row + y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1), width, sourcePixels, (row + sourceY - source.Bounds.Y1) * source.childWindow + sourceX, maskPixels, row * maskStride + maskX);
+				this.pixelBlender.Blend32BitRow(this.surface.Bitmap, (row + y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1), width, sourcePixels, (row + sourceY - source.Bounds.Y1) * source.childWindow + sourceX, maskPixels, row * maskStride + maskX);
 			}
 		}
 	}

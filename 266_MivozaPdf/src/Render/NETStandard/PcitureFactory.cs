@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         {
         }
 
-        internal override void BuildDrive(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             byte cb, cg, cr, ca, sb, sg, sr, sa;
             for (int i = 0; i < filterSet; i++)
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// Byte form. Its colors go through the same integer formula as the hard-light class, with
         /// the condition on the destination channel, and are not premultiplied first.
         /// </summary>
-        internal override void BuildDrive(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             byte cb, cg, cr, ca, sb, sg, sr, sa;
             for (int i = 0; i < filterSet; i++)

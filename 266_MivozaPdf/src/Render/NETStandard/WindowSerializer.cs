@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         {
         }
 
-        internal override void BuildDrive(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(int[] captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             byte cb, cg, cr, ca, sb, sg, sr, sa, tr, tg, tb;
             for (int i = 0; i < filterSet; i++)
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// <summary>
         /// Byte form with R, G, B, A per pixel. It follows the same steps as the packed form.
         /// </summary>
-        internal override void BuildDrive(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void Blend32BitRow(byte[] captionHandle, int lastColor, int filterSet, byte[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             byte cb, cg, cr, ca, sb, sg, sr, sa, tr, tg, tb;
             for (int i = 0; i < filterSet; i++)
