@@ -11,35 +11,35 @@ namespace Mivoza.Pdf.Render.NETStandard
 {
     internal class StoreSet
     {
-        private byte[] addressPosition;
-        private QueueCollection activeWrapper;
+        private byte[] buffer;
+        private QueueCollection font;
 
         internal StoreSet(QueueCollection addressPosition)
         {
-            this.activeWrapper = addressPosition;
-            this.addressPosition = new byte[32];
+            this.font = addressPosition;
+            this.buffer = new byte[32];
         }
 
-        private void ExtractProcess(Stream addressPosition, uint[] activeWrapper, int activeSyncObject, GlyphDefinition previousValues, PdfMatrix handlerLength)
+        private void ReadSimpleGlyph(Stream stream, uint[] glyphOffsets, int glyphIndex, GlyphDefinition glyphDefinition, PdfMatrix matrix)
         {
-            if (activeSyncObject < 0 || activeSyncObject >= activeWrapper.Length)
+            if (glyphIndex < 0 || glyphIndex >= glyphOffsets.Length)
             {
                 return;
             }
 
-            addressPosition.Seek(activeWrapper[activeSyncObject], SeekOrigin.Begin);
+            stream.Seek(glyphOffsets[glyphIndex], SeekOrigin.Begin);
 
-            short length = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
+            short length = PdfNumberReader.ReadShort(stream, this.buffer);
 
             if (length <= 0 || length > 128)
             {
                 return;
             }
 
-            short xmin = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
-            short ymin = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
-            short xmax = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
-            short ymax = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
+            short xmin = PdfNumberReader.ReadShort(stream, this.buffer);
+            short ymin = PdfNumberReader.ReadShort(stream, this.buffer);
+            short xmax = PdfNumberReader.ReadShort(stream, this.buffer);
+            short ymax = PdfNumberReader.ReadShort(stream, this.buffer);
 
             PdfPoint[] points = { new PdfPoint(), new PdfPoint(), new PdfPoint(), new PdfPoint() };
 
@@ -48,11 +48,11 @@ namespace Mivoza.Pdf.Render.NETStandard
             ushort[] endPoints = new ushort[length];
             for (i = 0; i < length; ++i)
             {
-                endPoints[i] = PdfNumberReader.ReadUShort(addressPosition, this.addressPosition);
+                endPoints[i] = PdfNumberReader.ReadUShort(stream, this.buffer);
             }
 
-            int programLength = PdfNumberReader.ReadUShort(addressPosition, this.addressPosition);
-            addressPosition.Seek(programLength, SeekOrigin.Current);
+            int programLength = PdfNumberReader.ReadUShort(stream, this.buffer);
+            stream.Seek(programLength, SeekOrigin.Current);
 
             int pointsNumber = endPoints[endPoints.Length - 1] + 1;
 
@@ -61,12 +61,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 
             for (i = 0; i < pointsNumber; ++i)
             {
-                byte flag = (byte)PdfNumberReader.ReadByte(addressPosition);
+                byte flag = (byte)PdfNumberReader.ReadByte(stream);
                 flags[i] = flag;
                 outlinePoints[i] = new PdfPoint();
                 if ((flags[i] & 0x8) == 0x8)
                 {
-                    for (var repeat = (byte)PdfNumberReader.ReadByte(addressPosition); repeat > 0; repeat--)
+                    for (var repeat = (byte)PdfNumberReader.ReadByte(stream); repeat > 0; repeat--)
                     {
                         i++;
                         if (i < pointsNumber)
@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 deltaX = 0;
                 if ((flags[i] & 0x2) != 0)
                 {
-                    deltaX = PdfNumberReader.ReadByte(addressPosition);
+                    deltaX = PdfNumberReader.ReadByte(stream);
                     if ((flags[i] & 0x10) == 0)
                     {
                         deltaX = -deltaX;
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 }
                 else if ((flags[i] & 0x10) == 0)
                 {
-                    deltaX = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
+                    deltaX = PdfNumberReader.ReadShort(stream, this.buffer);
                 }
 
                 Px = Px + deltaX;
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 deltaY = 0;
                 if ((flags[i] & 0x4) != 0)
                 {
-                    deltaY = PdfNumberReader.ReadByte(addressPosition);
+                    deltaY = PdfNumberReader.ReadByte(stream);
                     if ((flags[i] & 0x20) == 0)
                     {
                         deltaY = -deltaY;
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                 }
                 else if ((flags[i] & 0x20) == 0)
                 {
-                    deltaY = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
+                    deltaY = PdfNumberReader.ReadShort(stream, this.buffer);
                 }
 
                 Py = Py + deltaY;
@@ -138,69 +138,69 @@ namespace Mivoza.Pdf.Render.NETStandard
                 }
             }
 
-            if (handlerLength != null)
+            if (matrix != null)
             {
-                handlerLength.TransformPoints(outlinePoints);
+                matrix.TransformPoints(outlinePoints);
             }
 
             try
             {
-                GraphicPath currntPath = DisconnectOutline(endPoints, outlinePoints, flags);
-                previousValues.Paths.Add(currntPath);
+                GraphicPath currntPath = BuildGlyphPath(endPoints, outlinePoints, flags);
+                glyphDefinition.Paths.Add(currntPath);
             }
             catch
             {
             }
         }
 
-        private void DeleteBuilder(Stream addressPosition, uint[] activeWrapper, GlyphDefinition activeSyncObject)
+        private void ReadCompositeGlyph(Stream stream, uint[] glyphOffsets, GlyphDefinition glyphDefinition)
         {
             OtfCompositeGlyph glyph = null;
             ushort flags = 0;
             List<OtfCompositeGlyph> components = new List<OtfCompositeGlyph>();
 
-            short xmin = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
-            short ymin = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
-            short xmax = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
-            short ymax = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
+            short xmin = PdfNumberReader.ReadShort(stream, this.buffer);
+            short ymin = PdfNumberReader.ReadShort(stream, this.buffer);
+            short xmax = PdfNumberReader.ReadShort(stream, this.buffer);
+            short ymax = PdfNumberReader.ReadShort(stream, this.buffer);
 
             do
             {
                 glyph = new OtfCompositeGlyph();
                 components.Add(glyph);
-                flags = PdfNumberReader.ReadUShort(addressPosition, this.addressPosition);
+                flags = PdfNumberReader.ReadUShort(stream, this.buffer);
                 glyph.Flags = flags;
-                glyph.GlyphIndex = PdfNumberReader.ReadUShort(addressPosition, this.addressPosition);
+                glyph.GlyphIndex = PdfNumberReader.ReadUShort(stream, this.buffer);
                 glyph.XScale = 1;
                 glyph.YScale = 1;
 
                 if ((flags & 1) == 1)
                 {
-                    glyph.Argument1 = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
-                    glyph.Argument2 = PdfNumberReader.ReadShort(addressPosition, this.addressPosition);
+                    glyph.Argument1 = PdfNumberReader.ReadShort(stream, this.buffer);
+                    glyph.Argument2 = PdfNumberReader.ReadShort(stream, this.buffer);
                 }
                 else
                 {
-                    glyph.Argument1 = (sbyte)PdfNumberReader.ReadByte(addressPosition);
-                    glyph.Argument2 = (sbyte)PdfNumberReader.ReadByte(addressPosition);
+                    glyph.Argument1 = (sbyte)PdfNumberReader.ReadByte(stream);
+                    glyph.Argument2 = (sbyte)PdfNumberReader.ReadByte(stream);
                 }
 
                 if ((flags & 8) == 8)
                 {
-                    glyph.XScale = PdfNumberReader.ReadF2Dot14(addressPosition, this.addressPosition);
+                    glyph.XScale = PdfNumberReader.ReadF2Dot14(stream, this.buffer);
                     glyph.YScale = glyph.XScale;
                 }
                 else if ((flags & 64) == 64)
                 {
-                    glyph.XScale = PdfNumberReader.ReadF2Dot14(addressPosition, this.addressPosition);
-                    glyph.YScale = PdfNumberReader.ReadF2Dot14(addressPosition, this.addressPosition);
+                    glyph.XScale = PdfNumberReader.ReadF2Dot14(stream, this.buffer);
+                    glyph.YScale = PdfNumberReader.ReadF2Dot14(stream, this.buffer);
                 }
                 else if ((flags & 128) == 128 || flags == 4367)
                 {
-                    glyph.XScale = PdfNumberReader.ReadF2Dot14(addressPosition, this.addressPosition);
-                    glyph.Scale01 = PdfNumberReader.ReadF2Dot14(addressPosition, this.addressPosition);
-                    glyph.Scale10 = PdfNumberReader.ReadF2Dot14(addressPosition, this.addressPosition);
-                    glyph.YScale = PdfNumberReader.ReadF2Dot14(addressPosition, this.addressPosition);
+                    glyph.XScale = PdfNumberReader.ReadF2Dot14(stream, this.buffer);
+                    glyph.Scale01 = PdfNumberReader.ReadF2Dot14(stream, this.buffer);
+                    glyph.Scale10 = PdfNumberReader.ReadF2Dot14(stream, this.buffer);
+                    glyph.YScale = PdfNumberReader.ReadF2Dot14(stream, this.buffer);
                 }
             }
             while ((flags & 32) != 0);
@@ -233,11 +233,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                 PdfMatrix matrix = new PdfMatrix(a, b, c, d, x, y);
 
-                ExtractProcess(addressPosition, activeWrapper, glyph.GlyphIndex, activeSyncObject, matrix);
+                ReadSimpleGlyph(stream, glyphOffsets, glyph.GlyphIndex, glyphDefinition, matrix);
             }
         }
 
-        private GraphicPath DisconnectOutline(ushort[] addressPosition, PdfPoint[] activeWrapper, byte[] activeSyncObject)
+        private GraphicPath BuildGlyphPath(ushort[] endPoints, PdfPoint[] points, byte[] flags)
         {
 
             GraphicPath currentPath = new GraphicPath(new GraphicPathItem() { ItemCommand = PsCommands.ClosePath, Points = new double[0] });
@@ -259,7 +259,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
             int single = 0;
 
-            for (int s = 0; s < addressPosition.Length; s++)
+            for (int s = 0; s < endPoints.Length; s++)
             {
                 int len;
                 int j;
@@ -267,16 +267,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                 bool reposition = true;
 
-                j = addressPosition[s];
+                j = endPoints[s];
 
-                X = activeWrapper[single].X;
-                Y = activeWrapper[single].Y;
-                Px = activeWrapper[j].X;
-                Py = activeWrapper[j].Y;
+                X = points[single].X;
+                Y = points[single].Y;
+                Px = points[j].X;
+                Py = points[j].Y;
                 Sx = X;
                 Sy = Y;
 
-                flag = (byte)(activeSyncObject[single] & 3);
+                flag = (byte)(flags[single] & 3);
 
                 if (flag == 2)
                 {
@@ -285,7 +285,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
                 if (flag == 0)
                 {
-                    if ((activeSyncObject[j] & 3) == 1)
+                    if ((flags[j] & 3) == 1)
                     {
                         X = Px;
                         Y = Py;
@@ -308,11 +308,11 @@ namespace Mivoza.Pdf.Render.NETStandard
                 {
                     single++;
 
-                    flag = (byte)(activeSyncObject[single] & 3);
+                    flag = (byte)(flags[single] & 3);
 
                     if (flag == 1)
                     {
-                        currentPath.ResolveOptions(activeWrapper[single].X, activeWrapper[single].Y);
+                        currentPath.ResolveOptions(points[single].X, points[single].Y);
                         continue;
                     }
 
@@ -320,17 +320,17 @@ namespace Mivoza.Pdf.Render.NETStandard
                     {
                         bool draw = false;
 
-                        Sx = activeWrapper[single].X;
-                        Sy = activeWrapper[single].Y;
+                        Sx = points[single].X;
+                        Sy = points[single].Y;
 
                         while (single < j)
                         {
                             single++;
 
-                            flag = (byte)(activeSyncObject[single] & 3);
+                            flag = (byte)(flags[single] & 3);
 
-                            cx = activeWrapper[single].X;
-                            cy = activeWrapper[single].Y;
+                            cx = points[single].X;
+                            cy = points[single].Y;
 
                             if (flag == 1)
                             {
@@ -363,22 +363,22 @@ namespace Mivoza.Pdf.Render.NETStandard
                         break;
                     }
 
-                    if (single + 1 > j || (activeSyncObject[single + 1] & 3) != 2)
+                    if (single + 1 > j || (flags[single + 1] & 3) != 2)
                     {
                         return null;
                     }
 
                     single += 2;
 
-                    double c0x = activeWrapper[single - 2].X;
-                    double c0y = activeWrapper[single - 2].Y;
-                    double c1x = activeWrapper[single - 1].X;
-                    double c1y = activeWrapper[single - 1].Y;
+                    double c0x = points[single - 2].X;
+                    double c0y = points[single - 2].Y;
+                    double c1x = points[single - 1].X;
+                    double c1y = points[single - 1].Y;
 
                     if (single <= j)
                     {
-                        double c2x = activeWrapper[single].X;
-                        double c2y = activeWrapper[single].Y;
+                        double c2x = points[single].X;
+                        double c2y = points[single].Y;
 
                         currentPath.OrderTemplate(c0x, c0y, c1x, c1y, c2x, c2y);
                     }
@@ -395,7 +395,7 @@ namespace Mivoza.Pdf.Render.NETStandard
                     currentPath.ResolveOptions(X, Y);
                 }
 
-                single = addressPosition[s] + 1;
+                single = endPoints[s] + 1;
             }
 
             currentPath.NavigateWindow();
