@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// tolerance and the minimum line width depend on.
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
-        internal double[] InsertMemory(GraphicPath path, PdfGraphicsState state, PdfMatrix matrix, bool stroke)
+        internal double[] FlattenPath(GraphicPath path, PdfGraphicsState state, PdfMatrix matrix, bool stroke)
         {
             double scale = SolutionContext.ScaleFactor(matrix);
             // The tolerance is 0.3 device units expressed in user units. For example, a scale of 2
