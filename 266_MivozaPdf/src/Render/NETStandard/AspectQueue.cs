@@ -312,7 +312,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				long position = fontDataStream.Position;
 				// Probing advances the stream, so every branch rewinds to the saved position
 				// before the chosen reader parses it.
-				if (ClientDesigner.ReplaceToolbar(fontDataStream))
+				if (ClientDesigner.IsSfntFontProgram(fontDataStream))
 				{
 					fontDataStream.Position = position;
 					ClientDesigner clientDesigner = new ClientDesigner();

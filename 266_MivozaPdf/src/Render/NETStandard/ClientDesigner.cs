@@ -38,9 +38,9 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal static bool ReplaceToolbar(Stream captionHandle)
+        internal static bool IsSfntFontProgram(Stream stream)
         {
-            long tag = PdfNumberReader.ReadUInt(captionHandle, new byte[8]);
+            long tag = PdfNumberReader.ReadUInt(stream, new byte[8]);
             if (tag != 65536 && tag != 1953784678 && tag != 1330926671 && tag != 1953658213 && tag != 1954115633)
             {
                 return tag == 131072;
@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             return true;
         }
 
-        private void DisposeCondition()
+        private void ReadMetrics()
         {
             IncreaseRegistry = managerSet.MaxpTable.NumGlyphs;
             OtfHeadTable otfHeadTable = managerSet.HeadTable;
