@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     partial class ActivitySettings
     {
-        internal dynamic currentUrl { get; set; }
-        internal dynamic logMap { get; set; }
+        internal dynamic UnitsPerEm { get; set; }
+        internal dynamic FontBBox { get; set; }
     }
 }

@@ -29,8 +29,8 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
 
             nextNode.QuoteSymbol = new string[256];
-            currentUrl = nextNode.ReduceRegistry;
-            logMap = nextNode.DeleteDockingPane;
+            UnitsPerEm = nextNode.ReduceRegistry;
+            FontBBox = nextNode.DeleteDockingPane;
         }
 
         internal RegistryType CloneSelection

@@ -11,8 +11,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 		{
 			// 0x800 is 2048 and the 0x100 on the next line is 256, so the first limit is eight
 			// times the second.
-			this.currentUrl = 0x800;
-			IncreaseRegistry = 0x100;
+			this.UnitsPerEm = 0x800;
+			GlyphCount = 0x100;
 		}
 		/// <summary>
 		/// Builds the glyph-name table in courierGlyphIndices from scratch. Each call allocates a new

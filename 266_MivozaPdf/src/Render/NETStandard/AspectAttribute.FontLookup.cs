@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 			// Whichever family was chosen, the box and a single encoding record are rebuilt on
 			// every call.
-			logMap = new BoundingBox(0, 0, 1, 1);
+			FontBBox = new BoundingBox(0, 0, 1, 1);
 			encodingRecords = new OtfEncodingRecordTable[1];
 			OtfEncodingRecordTable encoding = new OtfEncodingRecordTable();
 			// Platform 3 with encoding 1 is the Windows Unicode BMP cmap pairing in OpenType.

@@ -6,11 +6,11 @@ namespace Mivoza.Pdf.Render.NetStandard
     {
         internal int EnableMemory { get; set; }
         internal string NavigateDomain { get; set; }
-        internal global::Mivoza.Pdf.Rendering.Core.BoundingBox logMap { get; set; }
+        internal global::Mivoza.Pdf.Rendering.Core.BoundingBox FontBBox { get; set; }
         internal global::Mivoza.Pdf.Graphics.Fonts.Otf.OtfEncodingRecordTable syncObjectToken { get; set; }
         internal dynamic pathToken { get; set; }
-        internal int currentUrl { get; set; }
-        internal int IncreaseRegistry { get; set; }
+        internal int UnitsPerEm { get; set; }
+        internal int GlyphCount { get; set; }
         internal double ReduceRegistry { get; set; }
         internal string[] QuoteSymbol { get; set; }
         internal dynamic DeleteDockingPane { get; set; }

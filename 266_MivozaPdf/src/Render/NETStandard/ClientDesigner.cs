@@ -51,38 +51,38 @@ namespace Mivoza.Pdf.Render.NetStandard
 
         private void ReadMetrics()
         {
-            IncreaseRegistry = managerSet.MaxpTable.NumGlyphs;
+            GlyphCount = managerSet.MaxpTable.NumGlyphs;
             OtfHeadTable otfHeadTable = managerSet.HeadTable;
-            logMap = new BoundingBox((int)otfHeadTable.XMin, (int)otfHeadTable.YMin, (int)otfHeadTable.XMax, (int)otfHeadTable.YMax);
-            currentUrl = otfHeadTable.UnitsPerEm;
+            FontBBox = new BoundingBox((int)otfHeadTable.XMin, (int)otfHeadTable.YMin, (int)otfHeadTable.XMax, (int)otfHeadTable.YMax);
+            UnitsPerEm = otfHeadTable.UnitsPerEm;
             OtfHheaTable otfHheaTable = managerSet.HheaTable;
-            lineToken = otfHheaTable.Ascender;
-            parentOutput = otfHheaTable.Descender;
-            CleanRegistry = (short)(lineToken - parentOutput + otfHheaTable.LineGap);
+            Ascender = otfHheaTable.Ascender;
+            Descender = otfHheaTable.Descender;
+            CleanRegistry = (short)(Ascender - Descender + otfHheaTable.LineGap);
             OtfOS2Table otfOs2Table = managerSet.Os2Table;
-            if (lineToken == 0 && parentOutput == 0 && otfOs2Table != null)
+            if (Ascender == 0 && Descender == 0 && otfOs2Table != null)
             {
                 if (otfOs2Table.STypoAscender != 0 || otfOs2Table.STypoDescender != 0)
                 {
-                    lineToken = otfOs2Table.STypoAscender;
-                    parentOutput = otfOs2Table.STypoDescender;
-                    currentNode = (short)(lineToken - parentOutput + otfOs2Table.STypoLineGap);
+                    Ascender = otfOs2Table.STypoAscender;
+                    Descender = otfOs2Table.STypoDescender;
+                    currentNode = (short)(Ascender - Descender + otfOs2Table.STypoLineGap);
                 }
                 else
                 {
-                    lineToken = (short)otfOs2Table.UsWinAscent;
-                    parentOutput = (short)(-otfOs2Table.UsWinDescent);
-                    currentNode = (short)(lineToken - parentOutput);
+                    Ascender = (short)otfOs2Table.UsWinAscent;
+                    Descender = (short)(-otfOs2Table.UsWinDescent);
+                    currentNode = (short)(Ascender - Descender);
                 }
             }
 
-            valuesPosition = (short)otfHheaTable.AdvanceWidthMax;
+            MaxAdvanceWidth = (short)otfHheaTable.AdvanceWidthMax;
             nextMessage = currentNode;
             OtfPostTable otfPostTable = managerSet.PostTable;
             if (otfPostTable != null)
             {
-                userDataHandle = (short)(otfPostTable.UnderlinePosition - otfPostTable.UnderlineThickness / 2);
-                nextGenerator = otfPostTable.UnderlineThickness;
+                UnderlinePosition = (short)(otfPostTable.UnderlinePosition - otfPostTable.UnderlineThickness / 2);
+                UnderlineThickness = otfPostTable.UnderlineThickness;
             }
 
             AddAssistant();
