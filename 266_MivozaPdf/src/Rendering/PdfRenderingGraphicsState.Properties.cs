@@ -8,7 +8,7 @@ namespace Mivoza.Pdf.Rendering
         internal global::Mivoza.Pdf.Rendering.Core.GraphicSoftMask CopyDevice { get; set; }
         internal int ExtractDomain { get; set; }
         internal int ToggleFunction { get; set; }
-        internal global::Mivoza.Pdf.Render.NetStandard.ActionScope UpdateAssembly { get; set; }
+        internal global::Mivoza.Pdf.Render.NetStandard.ActionScope Font { get; set; }
         internal dynamic CheckProcess { get; set; }
         internal dynamic RegisterView { get; set; }
         internal global::Mivoza.Pdf.Rendering.Core.GraphicSoftMask EditXmlFile { get; set; }

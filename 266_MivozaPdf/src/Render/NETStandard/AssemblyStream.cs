@@ -950,7 +950,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 				// LoadFont never returns null for a missing resource, because it falls back to a
 				// built-in Helvetica dictionary. It may still return null for other reasons, and
 				// ShowText then draws nothing.
-				fontState.UpdateAssembly = LoadFont(fontState, objectOperand);
+				fontState.Font = LoadFont(fontState, objectOperand);
 				fontState.FontSize = fontSize;
 			}
 			else if (op == PdfContentStreamOperatorType.Tj || op == PdfContentStreamOperatorType.TJ)
@@ -1246,7 +1246,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		private void ShowText(PdfCosObject textObject)
 		{
 			PdfRenderingGraphicsState gs = graphicsState.Peek() as PdfRenderingGraphicsState;
-			if (gs.UpdateAssembly == null)
+			if (gs.Font == null)
 			{
 				return;
 			}
@@ -1290,8 +1290,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 			{
 				// Codes can span several bytes, and codeLength sets how far b moves. A negative
 				// glyph lookup skips drawing, but the bytes are still consumed.
-				code = state.UpdateAssembly.EncodingCMap.ReadCode(byteValue, b, out codeLength);
-				ii = state.UpdateAssembly.EncodingCMap.Lookup(code);
+				code = state.Font.EncodingCMap.ReadCode(byteValue, b, out codeLength);
+				ii = state.Font.EncodingCMap.Lookup(code);
 				if (ii >= 0)
 				{
 					ShowGlyph(state, ii);
@@ -1309,7 +1309,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		{
 			// Horizontal selects horizontal writing. In vertical writing the advance moves down
 			// the y axis and horizontal scaling does not apply.
-			if (state.UpdateAssembly.Horizontal)
+			if (state.Font.Horizontal)
 			{
 				state.CloseAssistant.Translate(distance * state.HorizontalScaling, 0);
 			}
@@ -1323,7 +1323,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			// Font size times horizontal scaling, with the text rise as the y offset. Example:
 			// size 10 and a Tz of 50 give x scale 5 and y scale 10.
 			PdfMatrix builderMatrix = new PdfMatrix(state.FontSize * state.HorizontalScaling, 0, 0, state.FontSize, 0, state.TextRise);
-			int glyphIndex = state.UpdateAssembly.UnregisterOutline(code);
+			int glyphIndex = state.Font.UnregisterOutline(code);
 			PdfMatrix offsetMatrix = null;
 			double x1 = 0;
 			double y1 = 0;
@@ -1331,10 +1331,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 			double yTemp = 0;
 			// Vertical writing saves the pen position, shifts by the glyph's origin offset from
 			// metrics slots 3 and 4, and restores the saved position before advancing.
-			if (state.UpdateAssembly.Horizontal == false)
+			if (state.Font.Horizontal == false)
 			{
 				offsetMatrix = new PdfMatrix(state.CloseAssistant);
-				state.UpdateAssembly.ViewBookmark(code, glyphMetrics);
+				state.Font.ViewBookmark(code, glyphMetrics);
 				x1 = glyphMetrics[3] * 0.001;
 				y1 = glyphMetrics[4] * 0.001;
 				xTemp = x1 * state.FontSize;
@@ -1360,26 +1360,26 @@ namespace Mivoza.Pdf.Render.NetStandard
 			gc.Y = glyphDisplayMatrix.TY;
 			state.CheckProcess.Add(gc);
 
-			if (state.UpdateAssembly.FontProgram.IncreaseQueue.LoadMenuItem != RegistryType.line)
+			if (state.Font.FontProgram.IncreaseQueue.LoadMenuItem != RegistryType.line)
 			{
 				// A space at glyph index 0 in WinAnsi encoding gets no outline but still takes its
 				// place and advance.
-				if (!(code == 32 && glyphIndex == 0 && state.UpdateAssembly.EncodingCMap.DisconnectDeployment == "/WinAnsiEncoding"))
+				if (!(code == 32 && glyphIndex == 0 && state.Font.EncodingCMap.DisconnectDeployment == "/WinAnsiEncoding"))
 				{
-					GlyphDefinition gd = state.UpdateAssembly.FontProgram.IncreaseQueue.CleanPackage(glyphIndex, state.UpdateAssembly);
+					GlyphDefinition gd = state.Font.FontProgram.IncreaseQueue.CleanPackage(glyphIndex, state.Font);
 					gc.VectorGlyph = gd;
 				}
 			}
-			if (state.UpdateAssembly.Horizontal)
+			if (state.Font.Horizontal)
 			{
-				state.UpdateAssembly.CloneDeployment(code, glyphMetrics);
+				state.Font.CloneDeployment(code, glyphMetrics);
 				// Example: a width of 500, size 10, Tc 1 and scaling 1 give (5 + 1) * 1 = 6.
 				double horWidth = (((glyphMetrics[2] * 0.001) * state.FontSize) + state.CharacterSpacing) * state.HorizontalScaling;
 				state.CloseAssistant.Translate(horWidth, 0);
 			}
 			else
 			{
-				state.UpdateAssembly.ViewBookmark(code, glyphMetrics);
+				state.Font.ViewBookmark(code, glyphMetrics);
 				// Character spacing is added to the vertical advance without horizontal scaling.
 				double vertWidth = ((glyphMetrics[2] * 0.001) * state.FontSize) + state.CharacterSpacing;
 				state.CloseAssistant = offsetMatrix;

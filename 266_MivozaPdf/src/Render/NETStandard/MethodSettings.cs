@@ -684,7 +684,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             node.CTM = new PdfMatrix(state.CTM);
             // This stores three values from the state for a Type 3 text step, filled with fill
             // color and alpha.
-            node.DisplayItem = new object[] { state.UpdateAssembly.FontProgram.IncreaseQueue, state.CheckProcess, state.RegisterView };
+            node.DisplayItem = new object[] { state.Font.FontProgram.IncreaseQueue, state.CheckProcess, state.RegisterView };
             node.ColorSpace = state.FillColorSpace;
             node.Color = state.FillColor;
             node.Alpha = state.FillAlpha;
