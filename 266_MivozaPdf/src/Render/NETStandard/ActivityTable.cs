@@ -907,7 +907,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 {
                     case 6:
                         double[] lastVersion = BitmapLayout.BuildDrive(fontMatrix);
-                        converter.ClearMenuItem = new PdfMatrix(lastVersion[0], lastVersion[1], lastVersion[2],
+                        converter.FontMatrix = new PdfMatrix(lastVersion[0], lastVersion[1], lastVersion[2],
                             lastVersion[3], lastVersion[4], lastVersion[5]);
                         break;
                 }
@@ -919,22 +919,22 @@ namespace Mivoza.Pdf.Render.NetStandard
                 switch (fontBBox.Length)
                 {
                     case 4:
-                        converter.LoadSelection = BitmapLayout.BuildDrive(fontBBox);
+                        converter.FontBBox = BitmapLayout.BuildDrive(fontBBox);
                         break;
                 }
             }
             // The bounding box is brought from glyph space into text space using the font matrix.
-            converter.LoadSelection = converter.ClearMenuItem.TransformRectangle(converter.LoadSelection[0],
-                converter.LoadSelection[1], converter.LoadSelection[2], converter.LoadSelection[3]);
+            converter.FontBBox = converter.FontMatrix.TransformRectangle(converter.FontBBox[0],
+                converter.FontBBox[1], converter.FontBBox[2], converter.FontBBox[3]);
             BuildEncoding(ret, fontDictionary);
             // For a matrix such as 0.001 0 0 0.001 0 0 the scale is 0.001, so multiplying by 1000
             // leaves the Widths unchanged; Widths are given in glyph space.
-            var unitsPerEm = (converter.ClearMenuItem.M11);
+            var unitsPerEm = (converter.FontMatrix.M11);
             LoadWidths(ret, fontDictionary, unitsPerEm * 1000);
             PdfCosDictionary charProcs = fontDictionary[PdfNames.CharProcs] as PdfCosDictionary;
             if (charProcs != null)
             {
-                converter.SplitAction(charProcs);
+                converter.LoadGlyphStreams(charProcs);
             }
             return ret;
         }

@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			encodingRecords = new OtfEncodingRecordTable[1];
 		}
 
-		internal PdfMatrix ClearMenuItem
+		internal PdfMatrix FontMatrix
 		{
 			get
 			{
@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 		}
 
-		internal double[] LoadSelection
+		internal double[] FontBBox
 		{
 			get
 			{
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// <summary>
 		/// Returns null for a code with no glyph stream.
 		/// </summary>
-		internal PdfStream GenerateWindow(int charCode)
+		internal PdfStream GetGlyphStream(int charCode)
 		{
 			PdfStream pdfCharStringTable = null;
 			if (glyphStreams.ContainsKey(charCode))
@@ -100,7 +100,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 		/// Looks up each named code in the procedure dictionary with a leading slash; names that
 		/// are missing or not a stream leave no entry for that code.
 		/// </summary>
-		internal void SplitAction(PdfCosDictionary charProcs)
+		internal void LoadGlyphStreams(PdfCosDictionary charProcs)
 		{
 			for (int index = 0; index < pathToken.Length; index++)
 			{
