@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 // The destination is stepped by 3 bytes per pixel, and the colour buffer is read
                 // as four bytes per pixel.
-                this.lineDisposed.BlendRgb24Row(this.surface.Bitmap, ((row - this.surface.Bounds.Y1) * this.surface.childWindow + (span.captionHandle - this.surface.Bounds.X1)) * 3, span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
+                this.pixelBlender.BlendRgb24Row(this.surface.Bitmap, ((row - this.surface.Bounds.Y1) * this.surface.childWindow + (span.captionHandle - this.surface.Bounds.X1)) * 3, span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
                 span = scanline.childFilter[++i];
             }
         }
@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 this.colorBuffer[4 * i + 2] = (byte)((colors[colorsOffset + i] >> 0) & 255);
             }
 
-            this.lineDisposed.BlendRgb24Row(this.surface.Bitmap, ((y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1)) * 3,
+            this.pixelBlender.BlendRgb24Row(this.surface.Bitmap, ((y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1)) * 3,
                 count, this.colorBuffer, 0, mask, maskOffset);
         }
 
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 // The source row offset is scaled by 4 and the destination by 3. The mask step is
                 // one source row width.
-                this.lineDisposed.BlendRgb24Row(this.surface.Bitmap,
+                this.pixelBlender.BlendRgb24Row(this.surface.Bitmap,
                     ((i + destinationY - this.surface.Bounds.Y1) * this.surface.childWindow + (destinationX - this.surface.Bounds.X1)) * 3,
                     width, sourceBitmap,
                     ((i + sourceY - source.Bounds.Y1) * source.childWindow + sourceX) * 4,

@@ -4,6 +4,6 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     partial class ActivityConverter
     {
-        internal dynamic lineDisposed { get; set; }
+        internal dynamic pixelBlender { get; set; }
     }
 }

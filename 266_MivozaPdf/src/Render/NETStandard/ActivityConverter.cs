@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 WindowHelper span = scanline.childFilter[i];
                 // The flat offset assumes childWindow is the surface width in pixels. For example
                 // row 2, column 5, width 100 gives (200 + 5) * 4 = 820.
-                this.lineDisposed.Blend32BitRow(this.surface.Bitmap, ((row - this.surface.Bounds.Y1) * this.surface.childWindow + (span.captionHandle - this.surface.Bounds.X1)) * 4,
+                this.pixelBlender.Blend32BitRow(this.surface.Bitmap, ((row - this.surface.Bounds.Y1) * this.surface.childWindow + (span.captionHandle - this.surface.Bounds.X1)) * 4,
                     span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
             }
         }
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 this.colorBuffer[4 * i + 2] = (byte)((colors[colorsOffset + i] >> 0) & 255);
             }
 
-            this.lineDisposed.Blend32BitRow(this.surface.Bitmap, ((y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1)) * 4,
+            this.pixelBlender.Blend32BitRow(this.surface.Bitmap, ((y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1)) * 4,
                 count, this.colorBuffer, 0, mask, maskOffset);
         }
 
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 // The mask index is row * step + sourceX, so the mask must share the source's
                 // width.
-                this.lineDisposed.Blend32BitRow(this.surface.Bitmap,
+                this.pixelBlender.Blend32BitRow(this.surface.Bitmap,
                     ((i + destinationY - this.surface.Bounds.Y1) * this.surface.childWindow + (destinationX - this.surface.Bounds.X1)) * 4,
                     width, sourceBitmap,
                     ((i + sourceY - source.Bounds.Y1) * source.childWindow + sourceX) * 4,

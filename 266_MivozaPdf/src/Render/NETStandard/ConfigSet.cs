@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             while (i <= lastSpan)
             {
                 // The offset is pixels times 2 because each pixel is grey plus alpha.
-                this.lineDisposed.BlendGrayAlphaRow(this.surface.Bitmap, ((row - this.surface.Bounds.Y1) * this.surface.childWindow + (span.captionHandle - this.surface.Bounds.X1)) * 2, span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
+                this.pixelBlender.BlendGrayAlphaRow(this.surface.Bitmap, ((row - this.surface.Bounds.Y1) * this.surface.childWindow + (span.captionHandle - this.surface.Bounds.X1)) * 2, span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
                 span = scanline.childFilter[++i];
             }
         }
@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             // The colours are written from index 0 and read from index 0, since colorsOffset was
             // already applied while converting.
-            this.lineDisposed.BlendGrayAlphaRow(this.surface.Bitmap, ((y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1)) * 2,
+            this.pixelBlender.BlendGrayAlphaRow(this.surface.Bitmap, ((y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1)) * 2,
                 count, this.colorBuffer, 0, mask, maskOffset);
         }
 
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 // The destination and source are both two bytes per pixel, so both offsets are
                 // scaled by 2.
-                this.lineDisposed.BlendGrayAlphaRow(this.surface.Bitmap,
+                this.pixelBlender.BlendGrayAlphaRow(this.surface.Bitmap,
                     ((i + destinationY - this.surface.Bounds.Y1) * this.surface.childWindow + (destinationX - this.surface.Bounds.X1)) * 2,
                     width, sourceBitmap,
                     ((i + sourceY - source.Bounds.Y1) * source.childWindow + sourceX) * 2,

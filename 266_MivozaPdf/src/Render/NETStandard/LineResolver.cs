@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 // Destination coordinates are made relative to the surface bounds, so row Y1 maps
                 // to bitmap[0] and column X1 to byte offset 0 of that row.
-                this.lineDisposed.BlendGray8Row(bitmap[row - this.surface.Bounds.Y1], span.captionHandle - this.surface.Bounds.X1, span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
+                this.pixelBlender.BlendGray8Row(bitmap[row - this.surface.Bounds.Y1], span.captionHandle - this.surface.Bounds.X1, span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
                 span = scanline.childFilter[++i];
             }
         }
@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             byte[][] bitmap = this.surface.Bitmap;
 
             // The colours are written from index 0, and the read also starts at index 0.
-            this.lineDisposed.BlendGray8Row(bitmap[y - this.surface.Bounds.Y1],
+            this.pixelBlender.BlendGray8Row(bitmap[y - this.surface.Bounds.Y1],
                 x - this.surface.Bounds.X1, count, this.colorBuffer, 0, mask, maskOffset);
         }
 
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 // The source starts at sourceX * 2 because each source pixel is two bytes.
                 // maskOffset is not passed on.
-                this.lineDisposed.BlendGray8Row(bitmap[i + destinationY - this.surface.Bounds.Y1],
+                this.pixelBlender.BlendGray8Row(bitmap[i + destinationY - this.surface.Bounds.Y1],
                     destinationX - this.surface.Bounds.X1, width, sourceBitmap[i + sourceY - source.Bounds.Y1],
                     sourceX * 2, tempMaskBitmap[i * tempMaskRowIncrement], tempSourceInOffsetX);
             }
@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             for (int i = 1; i <= lastSpan; i++)
             {
                 WindowHelper span = scanline.childFilter[i];
-                this.lineDisposed.Blend32BitRow(this.surface.Bitmap[row - this.surface.Bounds.Y1], span.captionHandle - this.surface.Bounds.X1, span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
+                this.pixelBlender.Blend32BitRow(this.surface.Bitmap[row - this.surface.Bounds.Y1], span.captionHandle - this.surface.Bounds.X1, span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
             }
         }
 
@@ -177,7 +177,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// </summary>
         internal override void RemoveFunction(int x, int y, int count, int[] colors, int colorsOffset, byte[] mask, int maskOffset)
         {
-            this.lineDisposed.Blend32BitRow(this.surface.Bitmap[y - this.surface.Bounds.Y1], x - this.surface.Bounds.X1, count, colors, colorsOffset, mask, maskOffset);
+            this.pixelBlender.Blend32BitRow(this.surface.Bitmap[y - this.surface.Bounds.Y1], x - this.surface.Bounds.X1, count, colors, colorsOffset, mask, maskOffset);
         }
 
         internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface source, int sourceX, int sourceY, int width, int height,
@@ -210,7 +210,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 // The source is int per pixel, so sourceX is passed as a pixel index with no
                 // scaling.
-                this.lineDisposed.Blend32BitRow(this.surface.Bitmap[i + destinationY - this.surface.Bounds.Y1],
+                this.pixelBlender.Blend32BitRow(this.surface.Bitmap[i + destinationY - this.surface.Bounds.Y1],
                     destinationX - this.surface.Bounds.X1, width, sourceBitmap[i + sourceY - source.Bounds.Y1],
                     sourceX, tempMaskBitmap[i * tempMaskRowIncrement], tempSourceInOffsetX);
             }

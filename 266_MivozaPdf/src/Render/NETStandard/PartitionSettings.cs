@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 // The destination offset is pixels times 3, while colorBuffer is read as four
                 // bytes per pixel.
-                this.lineDisposed.BlendRgb24Row(this.surface.Bitmap[row - this.surface.Bounds.Y1], (span.captionHandle - this.surface.Bounds.X1) * 3, span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
+                this.pixelBlender.BlendRgb24Row(this.surface.Bitmap[row - this.surface.Bounds.Y1], (span.captionHandle - this.surface.Bounds.X1) * 3, span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
                 span = scanline.childFilter[++i];
             }
         }
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 this.colorBuffer[4 * i + 2] = (byte)((colors[colorsOffset + i] >> 0) & 255);
             }
 
-            this.lineDisposed.BlendRgb24Row(this.surface.Bitmap[y - this.surface.Bounds.Y1],
+            this.pixelBlender.BlendRgb24Row(this.surface.Bitmap[y - this.surface.Bounds.Y1],
                 (x - this.surface.Bounds.X1) * 3, count, this.colorBuffer, 0, mask, maskOffset);
         }
 
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 // The destination is stepped by 3 bytes per pixel and the source by 4. The mask is
                 // read per pixel from column sourceX.
-                this.lineDisposed.BlendRgb24Row(this.surface.Bitmap[i + destinationY - this.surface.Bounds.Y1],
+                this.pixelBlender.BlendRgb24Row(this.surface.Bitmap[i + destinationY - this.surface.Bounds.Y1],
                     (destinationX - this.surface.Bounds.X1) * 3, width, sourceBitmap[i + sourceY - source.Bounds.Y1],
                     sourceX * 4, tempMaskBitmap[i * tempMaskRowIncrement], tempSourceInOffsetX);
             }

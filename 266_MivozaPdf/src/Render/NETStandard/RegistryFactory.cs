@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             {
                 // The destination offset is not scaled, unlike the colour buffer, which holds two
                 // bytes per pixel.
-                this.lineDisposed.BlendGray8Row(this.surface.Bitmap, (row - this.surface.Bounds.Y1) * this.surface.childWindow + (span.captionHandle - this.surface.Bounds.X1), span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
+                this.pixelBlender.BlendGray8Row(this.surface.Bitmap, (row - this.surface.Bounds.Y1) * this.surface.childWindow + (span.captionHandle - this.surface.Bounds.X1), span.lastColor, this.colorBuffer, 0, scanline.syncObjectMap, span.filterSet);
                 span = scanline.childFilter[++i];
             }
         }
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             // The destination index is a plain pixel index, while the colour read starts at
             // the start of the colour buffer.
-            this.lineDisposed.BlendGray8Row(this.surface.Bitmap, (y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1),
+            this.pixelBlender.BlendGray8Row(this.surface.Bitmap, (y - this.surface.Bounds.Y1) * this.surface.childWindow + (x - this.surface.Bounds.X1),
                 count, this.colorBuffer, 0, mask, maskOffset);
         }
 
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             for (int i = 0; i < height; i++)
             {
                 // The source offset is scaled by 2, but the destination offset is not.
-                this.lineDisposed.BlendGray8Row(this.surface.Bitmap,
+                this.pixelBlender.BlendGray8Row(this.surface.Bitmap,
                     (i + destinationY - this.surface.Bounds.Y1) * this.surface.childWindow + (destinationX - this.surface.Bounds.X1),
                     width, sourceBitmap,
                     ((i + sourceY - source.Bounds.Y1) * source.childWindow + sourceX) * 2,

@@ -1026,7 +1026,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
                 // The byte offset is the pixel column minus the left bound, times 4 bytes per
                 // pixel; x = 15 with X1 = 5 gives 40.
-                lineDisposed.Blend32BitRow(this.captionHandle.Bitmap[y - this.captionHandle.Bounds.Y1], (item.captionHandle - this.captionHandle.Bounds.X1) * 4, item.lastColor, lastColor, 0, captionHandle.syncObjectMap, item.filterSet);
+                pixelBlender.Blend32BitRow(this.captionHandle.Bitmap[y - this.captionHandle.Bounds.Y1], (item.captionHandle - this.captionHandle.Bounds.X1) * 4, item.lastColor, lastColor, 0, captionHandle.syncObjectMap, item.filterSet);
             }
         }
 
@@ -1042,7 +1042,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 this.lastColor[4 * j + 2] = (byte)(userDataCollection[line + j] & 0xFF); // blue 
             }
 
-            this.lineDisposed.Blend32BitRow(this.captionHandle.Bitmap[lastColor - this.captionHandle.Bounds.Y1], (captionHandle - this.captionHandle.Bounds.X1) * 4, filterSet, this.lastColor, line * 4, childWindow, lineDisposed);
+            this.pixelBlender.Blend32BitRow(this.captionHandle.Bitmap[lastColor - this.captionHandle.Bounds.Y1], (captionHandle - this.captionHandle.Bounds.X1) * 4, filterSet, this.lastColor, line * 4, childWindow, lineDisposed);
         }
 
         internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle, int lastColor, int filterSet, int userDataCollection, int line, int childWindow, int lineDisposed, Rendering.RenderingSurfaces.IMaskRenderingSurface syncObjectMap, int childFilter)
@@ -1075,7 +1075,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             // counted from the surface's own top bound.
             for (int y = 0; y < line; y++)
             {
-                this.lineDisposed.Blend32BitRow(this.captionHandle.Bitmap[y + lineDisposed - this.captionHandle.Bounds.Y1], (childWindow - this.captionHandle.Bounds.X1) * 4, userDataCollection, bitmap[y + filterSet - captionHandle.Bounds.Y1], lastColor * 4, maskBitmap[y * step], startYmask);
+                this.pixelBlender.Blend32BitRow(this.captionHandle.Bitmap[y + lineDisposed - this.captionHandle.Bounds.Y1], (childWindow - this.captionHandle.Bounds.X1) * 4, userDataCollection, bitmap[y + filterSet - captionHandle.Bounds.Y1], lastColor * 4, maskBitmap[y * step], startYmask);
             }
         }
     }
@@ -1126,7 +1126,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             while (i <= num_items)
             {
-                lineDisposed.BlendGrayAlphaRow(bitmap[y - this.captionHandle.Bounds.Y1], (item.captionHandle - this.captionHandle.Bounds.X1) * 2, item.lastColor, lastColor, 0, captionHandle.syncObjectMap, item.filterSet);
+                pixelBlender.BlendGrayAlphaRow(bitmap[y - this.captionHandle.Bounds.Y1], (item.captionHandle - this.captionHandle.Bounds.X1) * 2, item.lastColor, lastColor, 0, captionHandle.syncObjectMap, item.filterSet);
 
                 item = captionHandle.childFilter[++i];
             }
@@ -1151,7 +1151,7 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             var bitmap = this.captionHandle.Bitmap;
 
-            this.lineDisposed.BlendGrayAlphaRow(bitmap[lastColor - this.captionHandle.Bounds.Y1], (captionHandle - this.captionHandle.Bounds.X1) * 2, filterSet, this.lastColor, line * 2, childWindow, lineDisposed);
+            this.pixelBlender.BlendGrayAlphaRow(bitmap[lastColor - this.captionHandle.Bounds.Y1], (captionHandle - this.captionHandle.Bounds.X1) * 2, filterSet, this.lastColor, line * 2, childWindow, lineDisposed);
         }
 
         internal override void ClearQueue(Rendering.RenderingSurfaces.PdfRenderingSurface captionHandle, int lastColor, int filterSet, int userDataCollection, int line, int childWindow, int lineDisposed, Rendering.RenderingSurfaces.IMaskRenderingSurface syncObjectMap, int childFilter)
@@ -1188,7 +1188,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                 for (int y = 0; y < line; y++)
                 {
                     // Byte offsets use 2 bytes per pixel on both the target and the source row.
-                    this.lineDisposed.BlendGrayAlphaRow(targetBitmap[y + lineDisposed - this.captionHandle.Bounds.Y1], (childWindow - this.captionHandle.Bounds.X1) * 2, userDataCollection, bitmap[y + filterSet - captionHandle.Bounds.Y1], lastColor * 2, maskBitmap[y * step], startYmask);
+                    this.pixelBlender.BlendGrayAlphaRow(targetBitmap[y + lineDisposed - this.captionHandle.Bounds.Y1], (childWindow - this.captionHandle.Bounds.X1) * 2, userDataCollection, bitmap[y + filterSet - captionHandle.Bounds.Y1], lastColor * 2, maskBitmap[y * step], startYmask);
                 }
             }
         }

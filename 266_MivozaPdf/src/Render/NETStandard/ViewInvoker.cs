@@ -208,7 +208,7 @@ using System;
 			rasterizerProxy.captionHandle = color[3] == 255;
 			PaneSite clipperProxy = this.surface.RemoveFunction(color);
 			// The blend mode value indexes the 16-entry blender table, so it must stay below 16.
-			clipperProxy.lineDisposed = this.blenders[(int)graphicsProxy.blendMode];
+			clipperProxy.pixelBlender = this.blenders[(int)graphicsProxy.blendMode];
 			if (graphicsProxy.clip.lastColor != null)
 			{
 				this.clipMask.CloneAssistant(graphicsProxy.clip.lastColor, graphicsProxy.clip.captionHandle.X1, graphicsProxy.clip.captionHandle.Y1, graphicsProxy.clip.captionHandle.Width, graphicsProxy.clip.captionHandle.Height);
@@ -239,7 +239,7 @@ using System;
 			rasterizerProxy.captionHandle = color[3] == 255;
 			PaneSite clipperProxy = this.surface.RemoveFunction(color);
 			this.renderOptions.childWindow = renderFlag;
-			clipperProxy.lineDisposed = this.blenders[(int)graphicsProxy.blendMode];
+			clipperProxy.pixelBlender = this.blenders[(int)graphicsProxy.blendMode];
 			if (graphicsProxy.clip.lastColor != null)
 			{
 				this.clipMask.CloneAssistant(graphicsProxy.clip.lastColor, graphicsProxy.clip.captionHandle.X1, graphicsProxy.clip.captionHandle.Y1, graphicsProxy.clip.captionHandle.Width, graphicsProxy.clip.captionHandle.Height);
@@ -385,7 +385,7 @@ using System;
 			rasterPath.AttachContext(graphicsProxy.clip.captionHandle.X1, graphicsProxy.clip.captionHandle.Y1, graphicsProxy.clip.captionHandle.X2, graphicsProxy.clip.captionHandle.Y2);
 			rasterPath.OpenDirectory(bitmapDataProxy, 0);
 			PaneSite clipperProxy = this.surface.RemoveFunction(null);
-			clipperProxy.lineDisposed = this.blenders[(int)graphicsProxy.blendMode];
+			clipperProxy.pixelBlender = this.blenders[(int)graphicsProxy.blendMode];
 			if (graphicsProxy.clip.lastColor != null)
 			{
 				this.clipMask.CloneAssistant(graphicsProxy.clip.lastColor, graphicsProxy.clip.captionHandle.X1, graphicsProxy.clip.captionHandle.Y1, graphicsProxy.clip.captionHandle.Width, graphicsProxy.clip.captionHandle.Height);
@@ -519,7 +519,7 @@ using System;
 		{
 			PaneSite clipperProxy = this.surface.RemoveFunction(null);
 			ActionOptions graphicsProxy = this.stateStack.Peek();
-			clipperProxy.lineDisposed = this.blenders[(int)graphicsProxy.blendMode];
+			clipperProxy.pixelBlender = this.blenders[(int)graphicsProxy.blendMode];
 			clipperProxy.ClearQueue(source, sourceX, sourceY, width, height, targetX, targetY, mask, maskFlags);
 		}
 
