@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal override void IncreaseQueue(ImageList scanline)
+        internal override void BlendScanline(ImageList scanline)
         {
             int row = scanline.CloneDevice();
             int lastSpan = scanline.QuoteOutline();
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal override void RemoveFunction(int x, int y, int count, int[] colors, int colorsOffset, byte[] mask, int maskOffset)
+        internal override void BlendSpan(int x, int y, int count, int[] colors, int colorsOffset, byte[] mask, int maskOffset)
         {
             for (int i = 0; i < count; i++)
             {

@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal override void IncreaseQueue(ImageList scanline)
+        internal override void BlendScanline(ImageList scanline)
         {
             int row = scanline.CloneDevice();
             int lastSpan = scanline.QuoteOutline();
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal override void RemoveFunction(int x, int y, int count, int[] colors, int colorsOffset, byte[] mask, int maskOffset)
+        internal override void BlendSpan(int x, int y, int count, int[] colors, int colorsOffset, byte[] mask, int maskOffset)
         {
             for (int i = 0; i < count; i++)
             {

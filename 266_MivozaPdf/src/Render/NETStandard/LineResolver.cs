@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal override void IncreaseQueue(ImageList scanline)
+        internal override void BlendScanline(ImageList scanline)
         {
             // The buffer is prefilled with one colour, so every span reads it from offset 0.
             int row = scanline.CloneDevice();
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal override void RemoveFunction(int x, int y, int count, int[] colors, int colorsOffset, byte[] mask, int maskOffset)
+        internal override void BlendSpan(int x, int y, int count, int[] colors, int colorsOffset, byte[] mask, int maskOffset)
         {
             // Each packed colour is ARGB with alpha in the top byte. It is split and written as
             // grey plus alpha, starting at index 0 of colorBuffer.
@@ -159,7 +159,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal override void IncreaseQueue(ImageList scanline)
+        internal override void BlendScanline(ImageList scanline)
         {
             int row = scanline.CloneDevice();
             int lastSpan = scanline.QuoteOutline();
@@ -175,7 +175,7 @@ namespace Mivoza.Pdf.Render.NetStandard
         /// The colours are already packed, so they are passed through without conversion or
         /// copying.
         /// </summary>
-        internal override void RemoveFunction(int x, int y, int count, int[] colors, int colorsOffset, byte[] mask, int maskOffset)
+        internal override void BlendSpan(int x, int y, int count, int[] colors, int colorsOffset, byte[] mask, int maskOffset)
         {
             this.pixelBlender.Blend32BitRow(this.surface.Bitmap[y - this.surface.Bounds.Y1], x - this.surface.Bounds.X1, count, colors, colorsOffset, mask, maskOffset);
         }

@@ -1015,7 +1015,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal override void IncreaseQueue(ImageList captionHandle)
+        internal override void BlendScanline(ImageList captionHandle)
         {
             int y = captionHandle.CloneDevice();
             int numItems = captionHandle.QuoteOutline();
@@ -1030,7 +1030,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal override void RemoveFunction(int captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void BlendSpan(int captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             // Unpacks each packed int (alpha, red, green, blue from high to low) into an RGBA byte
             // quad in the scratch buffer.
@@ -1112,7 +1112,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal override void IncreaseQueue(ImageList captionHandle)
+        internal override void BlendScanline(ImageList captionHandle)
         {
             int y = captionHandle.CloneDevice();
             int num_items = captionHandle.QuoteOutline();
@@ -1132,7 +1132,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             }
         }
 
-        internal override void RemoveFunction(int captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
+        internal override void BlendSpan(int captionHandle, int lastColor, int filterSet, int[] userDataCollection, int line, byte[] childWindow, int lineDisposed)
         {
             byte a, b, c, d;
 

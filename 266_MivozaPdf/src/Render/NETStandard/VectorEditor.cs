@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Render.NetStandard
             this.surface = surface;
         }
 
-        internal override void IncreaseQueue(ImageList scanline)
+        internal override void BlendScanline(ImageList scanline)
         {
             int row = scanline.CloneDevice();
             int lastSpan = scanline.QuoteOutline();
