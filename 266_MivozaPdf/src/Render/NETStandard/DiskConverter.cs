@@ -9,34 +9,34 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     partial class DiskConverter
     {
-        private byte[] infoHandle;
-        private ClientDesigner lastColor;
+        private byte[] buffer;
+        private ClientDesigner font;
 
         internal DiskConverter(ClientDesigner grandTotal)
         {
-            this.lastColor = grandTotal;
-            infoHandle = new byte[32];
+            this.font = grandTotal;
+            buffer = new byte[32];
         }
 
-        private void FindEditor(System.IO.Stream grandTotal, uint[] lastColor, int filterSet, GlyphDefinition cellsChecked, PdfMatrix matrix)
+        private void ReadSimpleGlyph(System.IO.Stream stream, uint[] glyphOffsets, int glyphIndex, GlyphDefinition glyphDefinition, PdfMatrix matrix)
         {
-            if ((filterSet < 0) || (filterSet >= lastColor.Length))
+            if ((glyphIndex < 0) || (glyphIndex >= glyphOffsets.Length))
                 return;
 
-            long varMap = grandTotal.Seek(lastColor[filterSet], System.IO.SeekOrigin.Begin);
+            long varMap = stream.Seek(glyphOffsets[glyphIndex], System.IO.SeekOrigin.Begin);
 
             //Read number of contours
-            short bgWeb = Services.PdfNumberReader.ReadShort(grandTotal, infoHandle);
+            short bgWeb = Services.PdfNumberReader.ReadShort(stream, buffer);
 
             //is it a composite glyph
             if (bgWeb <= 0 || bgWeb > 128)
                 return;
 
             //read bounding box.
-            short filters = Services.PdfNumberReader.ReadShort(grandTotal, infoHandle);
-            short file = Services.PdfNumberReader.ReadShort(grandTotal, infoHandle);
-            short apply = Services.PdfNumberReader.ReadShort(grandTotal, infoHandle);
-            short rc = Services.PdfNumberReader.ReadShort(grandTotal, infoHandle);
+            short filters = Services.PdfNumberReader.ReadShort(stream, buffer);
+            short file = Services.PdfNumberReader.ReadShort(stream, buffer);
+            short apply = Services.PdfNumberReader.ReadShort(stream, buffer);
+            short rc = Services.PdfNumberReader.ReadShort(stream, buffer);
 
             PdfPoint[] dump = new PdfPoint[4] { new PdfPoint(), new PdfPoint(), new PdfPoint(), new PdfPoint() };
 
@@ -45,11 +45,11 @@ namespace Mivoza.Pdf.Render.NetStandard
             //read end pts
             ushort[] ptsIndex = new ushort[bgWeb];
             for (j = 0; j < bgWeb; j++)
-                ptsIndex[j] = Services.PdfNumberReader.ReadUShort(grandTotal, infoHandle);
+                ptsIndex[j] = Services.PdfNumberReader.ReadUShort(stream, buffer);
 
             //read length of instructions (but not used)
-            int numberOfInstructions = Services.PdfNumberReader.ReadUShort(grandTotal, infoHandle);
-            grandTotal.Seek(numberOfInstructions, System.IO.SeekOrigin.Current);
+            int numberOfInstructions = Services.PdfNumberReader.ReadUShort(stream, buffer);
+            stream.Seek(numberOfInstructions, System.IO.SeekOrigin.Current);
 
 
 
@@ -86,14 +86,14 @@ namespace Mivoza.Pdf.Render.NetStandard
             j = 0;
             for (j = 0; j < numberOfGlyphTablePoints; ++j)
             {
-                byte mp = (byte) Services.PdfNumberReader.ReadByte(grandTotal);
+                byte mp = (byte) Services.PdfNumberReader.ReadByte(stream);
                 flags[j] = mp;
                 decodedPoints[j] = new PdfPoint();
 
                 //value equal to 8, which means that the next byte is the number of additional times the set of flags is to be repeated.
                 if ((flags[j] & (1 << 3)) == (1 << 3))
                 {
-                    for (byte repeat = (byte) Services.PdfNumberReader.ReadByte(grandTotal); repeat > 0; --repeat)
+                    for (byte repeat = (byte) Services.PdfNumberReader.ReadByte(stream); repeat > 0; --repeat)
                     {
                         ++j;
 
@@ -121,14 +121,14 @@ namespace Mivoza.Pdf.Render.NetStandard
                 len = 0;
                 if ((flags[j] & 2) != 0)
                 {
-                    len = Services.PdfNumberReader.ReadByte(grandTotal);
+                    len = Services.PdfNumberReader.ReadByte(stream);
 
                     if ((flags[j] & (1 << 4)) == 0)
                         len = -len;
                 }
                 else if ((flags[j] & (1 << 4)) == 0)
                 {
-                    len = Services.PdfNumberReader.ReadShort(grandTotal, infoHandle);
+                    len = Services.PdfNumberReader.ReadShort(stream, buffer);
                 }
 
                 i += len;
@@ -147,14 +147,14 @@ namespace Mivoza.Pdf.Render.NetStandard
                 len = 0;
                 if ((flags[j] & 4) != 0)
                 {
-                    len = Services.PdfNumberReader.ReadByte(grandTotal);
+                    len = Services.PdfNumberReader.ReadByte(stream);
 
                     if ((flags[j] & (1 << 5)) == 0)
                         len = -len;
                 }
                 else if ((flags[j] & (1 << 5)) == 0)
                 {
-                    len = Services.PdfNumberReader.ReadShort(grandTotal, infoHandle);
+                    len = Services.PdfNumberReader.ReadShort(stream, buffer);
                 }
 
                 i += len;
@@ -188,63 +188,63 @@ namespace Mivoza.Pdf.Render.NetStandard
 
             try
             {
-                GraphicPath moveReg = GenerateAction(ptsIndex, decodedPoints, flags);
-                cellsChecked.BuildDrive.Add(moveReg);
+                GraphicPath moveReg = BuildGlyphPath(ptsIndex, decodedPoints, flags);
+                glyphDefinition.BuildDrive.Add(moveReg);
             }
             catch { }
         }
 
 
-        private void QuoteVector(System.IO.Stream grandTotal, uint[] lastColor, GlyphDefinition filterSet)
+        private void ReadCompositeGlyph(System.IO.Stream stream, uint[] glyphOffsets, GlyphDefinition glyphDefinition)
         {
             OtfCompositeGlyph cellsChecked = null;
             ushort selectionModel = 0;
 
             List<OtfCompositeGlyph> fileList = new List<OtfCompositeGlyph>();
 
-            short pageEnabled = Services.PdfNumberReader.ReadShort(grandTotal, this.infoHandle);
-            short locale = Services.PdfNumberReader.ReadShort(grandTotal, this.infoHandle);
-            short page = Services.PdfNumberReader.ReadShort(grandTotal, this.infoHandle);
-            short dataString = Services.PdfNumberReader.ReadShort(grandTotal, this.infoHandle);
+            short pageEnabled = Services.PdfNumberReader.ReadShort(stream, this.buffer);
+            short locale = Services.PdfNumberReader.ReadShort(stream, this.buffer);
+            short page = Services.PdfNumberReader.ReadShort(stream, this.buffer);
+            short dataString = Services.PdfNumberReader.ReadShort(stream, this.buffer);
 
             do
             {
                 cellsChecked = new OtfCompositeGlyph();
                 fileList.Add(cellsChecked);
 
-                selectionModel = Services.PdfNumberReader.ReadUShort(grandTotal, this.infoHandle);
+                selectionModel = Services.PdfNumberReader.ReadUShort(stream, this.buffer);
                 cellsChecked.Flags = selectionModel;
-                cellsChecked.GlyphIndex = Services.PdfNumberReader.ReadUShort(grandTotal, this.infoHandle);
+                cellsChecked.GlyphIndex = Services.PdfNumberReader.ReadUShort(stream, this.buffer);
                 cellsChecked.XScale = 1;
                 cellsChecked.YScale = 1;
 
                 if ((selectionModel & (1 << 0)) == (1 << 0))
                 {
-                    cellsChecked.Argument1 = Services.PdfNumberReader.ReadShort(grandTotal, this.infoHandle);
-                    cellsChecked.Argument2 = Services.PdfNumberReader.ReadShort(grandTotal, this.infoHandle);
+                    cellsChecked.Argument1 = Services.PdfNumberReader.ReadShort(stream, this.buffer);
+                    cellsChecked.Argument2 = Services.PdfNumberReader.ReadShort(stream, this.buffer);
                 }
                 else
                 {
-                    cellsChecked.Argument1 = (sbyte)Services.PdfNumberReader.ReadByte(grandTotal);
-                    cellsChecked.Argument2 = (sbyte)Services.PdfNumberReader.ReadByte(grandTotal);
+                    cellsChecked.Argument1 = (sbyte)Services.PdfNumberReader.ReadByte(stream);
+                    cellsChecked.Argument2 = (sbyte)Services.PdfNumberReader.ReadByte(stream);
                 }
 
                 if ((selectionModel & (1 << 3)) == (1 << 3))
                 {
-                    cellsChecked.XScale = Services.PdfNumberReader.ReadF2Dot14(grandTotal, this.infoHandle);
+                    cellsChecked.XScale = Services.PdfNumberReader.ReadF2Dot14(stream, this.buffer);
                     cellsChecked.YScale = cellsChecked.XScale;
                 }
                 else if ((selectionModel & (1 << 6)) == (1 << 6))
                 {
-                    cellsChecked.XScale = Services.PdfNumberReader.ReadF2Dot14(grandTotal, this.infoHandle);
-                    cellsChecked.YScale = Services.PdfNumberReader.ReadF2Dot14(grandTotal, this.infoHandle);
+                    cellsChecked.XScale = Services.PdfNumberReader.ReadF2Dot14(stream, this.buffer);
+                    cellsChecked.YScale = Services.PdfNumberReader.ReadF2Dot14(stream, this.buffer);
                 }
                 else if ((selectionModel & (1 << 7)) == (1 << 7) || (selectionModel == 0x110F))
                 {
-                    cellsChecked.XScale = Services.PdfNumberReader.ReadF2Dot14(grandTotal, this.infoHandle);
-                    cellsChecked.Scale01 = Services.PdfNumberReader.ReadF2Dot14(grandTotal, this.infoHandle);
-                    cellsChecked.Scale10 = Services.PdfNumberReader.ReadF2Dot14(grandTotal, this.infoHandle);
-                    cellsChecked.YScale = Services.PdfNumberReader.ReadF2Dot14(grandTotal, this.infoHandle);
+                    cellsChecked.XScale = Services.PdfNumberReader.ReadF2Dot14(stream, this.buffer);
+                    cellsChecked.Scale01 = Services.PdfNumberReader.ReadF2Dot14(stream, this.buffer);
+                    cellsChecked.Scale10 = Services.PdfNumberReader.ReadF2Dot14(stream, this.buffer);
+                    cellsChecked.YScale = Services.PdfNumberReader.ReadF2Dot14(stream, this.buffer);
                 }
 
             } while ((selectionModel & (1 << 5)) != 0);
@@ -296,12 +296,12 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 
                 PdfMatrix matrix = new PdfMatrix(m0, m1, m2, m3, dx, dy);
-                FindEditor(grandTotal, lastColor, cellsChecked.GlyphIndex, filterSet, matrix);
+                ReadSimpleGlyph(stream, glyphOffsets, cellsChecked.GlyphIndex, glyphDefinition, matrix);
             }
         }
 
 
-        private GraphicPath GenerateAction(ushort[] minIndex, PdfPoint[] colors, byte[] filterSet)
+        private GraphicPath BuildGlyphPath(ushort[] endPoints, PdfPoint[] points, byte[] flags)
         {
             //as the series of line segments are stored together
             //put them into a single series.
@@ -324,23 +324,23 @@ namespace Mivoza.Pdf.Render.NetStandard
                 byte wmsContext;
                 bool flag;
 
-                for (int cont = 0; cont < minIndex.Length; cont++)
+                for (int cont = 0; cont < endPoints.Length; cont++)
                 {
                     flag = true;
 
 
-                    index = minIndex[cont];
+                    index = endPoints[cont];
 
-                    cx = colors[startAddress].X;
-                    cy = colors[startAddress].Y;
+                    cx = points[startAddress].X;
+                    cy = points[startAddress].Y;
 
-                    nx = colors[index].X;
-                    ny = colors[index].Y;
+                    nx = points[index].X;
+                    ny = points[index].Y;
 
                     bx = cx; //backup.
                     by = cy;
 
-                    wmsContext = (byte)(filterSet[startAddress] & 0x3);
+                    wmsContext = (byte)(flags[startAddress] & 0x3);
 
                     if (wmsContext == 2)
                     {
@@ -352,7 +352,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                     if (wmsContext == 0)
                     {
                         //if the next point is on the curve
-                        if ((filterSet[index] & 0x3) == 1)
+                        if ((flags[index] & 0x3) == 1)
                         {
                             cx = nx;
                             cy = ny;
@@ -380,29 +380,29 @@ namespace Mivoza.Pdf.Render.NetStandard
                     while (startAddress < index)
                     {
                         startAddress++;
-                        wmsContext = (byte)(filterSet[startAddress] & 0x3);
+                        wmsContext = (byte)(flags[startAddress] & 0x3);
 
 
                         if (wmsContext == 1)
-                            setSource.TestContext(colors[startAddress].X, colors[startAddress].Y);
+                            setSource.TestContext(points[startAddress].X, points[startAddress].Y);
 
                         else if (wmsContext == 0)
                         {
 
                             bool intensity = false;
 
-                            bx = colors[startAddress].X;
-                            by = colors[startAddress].Y;
+                            bx = points[startAddress].X;
+                            by = points[startAddress].Y;
                             //do average geo point
                             while (startAddress < index)
                             {
                                 startAddress++;
 
-                                wmsContext = (byte)(filterSet[startAddress] & 0x3);
+                                wmsContext = (byte)(flags[startAddress] & 0x3);
 
 
-                                nx = colors[startAddress].X;
-                                ny = colors[startAddress].Y;
+                                nx = points[startAddress].X;
+                                ny = points[startAddress].Y;
 
                                 //next point is on the curve
                                 if (wmsContext == 1)
@@ -443,20 +443,20 @@ namespace Mivoza.Pdf.Render.NetStandard
                         else
                         {
                             //if the next curve isnt an on curve
-                            if (startAddress + 1 > index || ((filterSet[startAddress + 1] & 0x3) != 2))
+                            if (startAddress + 1 > index || ((flags[startAddress + 1] & 0x3) != 2))
                                 return null; //no good at all.
 
 
 
                             startAddress += 2; //always jump off control when arc.
 
-                            double fx = colors[startAddress - 2].X;
-                            double fy = colors[startAddress - 2].Y;
+                            double fx = points[startAddress - 2].X;
+                            double fy = points[startAddress - 2].Y;
 
 
 
-                            double gx = colors[startAddress - 1].X;
-                            double gy = colors[startAddress - 1].Y;
+                            double gx = points[startAddress - 1].X;
+                            double gy = points[startAddress - 1].Y;
 
 
 
@@ -464,8 +464,8 @@ namespace Mivoza.Pdf.Render.NetStandard
                             //otherwise will curve back onto the start point
                             if (startAddress <= index)
                             {
-                                double qx = colors[startAddress].X;
-                                double qy = colors[startAddress].Y;
+                                double qx = points[startAddress].X;
+                                double qy = points[startAddress].Y;
 
                                 setSource.ReduceEmulator(fx, fy, gx, gy, qx, qy);
 
@@ -484,7 +484,7 @@ namespace Mivoza.Pdf.Render.NetStandard
                     if (flag)
                         setSource.TestContext(cx, cy);
 
-                    startAddress = minIndex[cont] + 1; //next contour start.
+                    startAddress = endPoints[cont] + 1; //next contour start.
                 }
             }
 
