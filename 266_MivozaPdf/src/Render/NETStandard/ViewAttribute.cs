@@ -1154,7 +1154,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 				if (shadingDictionary != null)
 				{
-					shading = GraphicShading.UncheckTreeNode(shadingDictionary);
+					shading = GraphicShading.Create(shadingDictionary);
 				}
 			}
 			if (shading != null)

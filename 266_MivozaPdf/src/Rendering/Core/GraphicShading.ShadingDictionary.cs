@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Rendering.Core
         }
 
         /// <summary>Reads a shading dictionary (or stream, for the mesh types).</summary>
-        internal static global::Mivoza.Pdf.Rendering.Core.GraphicShading UncheckTreeNode(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0)
+        internal static global::Mivoza.Pdf.Rendering.Core.GraphicShading Create(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0)
         {
             if (p0 == null)
                 return null;
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.Rendering.Core
             return shading;
         }
 
-        internal static global::Mivoza.Pdf.Rendering.Core.GraphicShading IncreaseControl(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) => UncheckTreeNode(p0);
+        internal static global::Mivoza.Pdf.Rendering.Core.GraphicShading IncreaseControl(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) => Create(p0);
 
         /// <summary>The device box the shading can cover: its BBox when it has one, else unbounded.</summary>
         internal global::Mivoza.Pdf.Rendering.Core.BoundingBox GetBounds(global::Mivoza.Pdf.Graphics.PdfMatrix p0)
