@@ -95,28 +95,28 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return true;
 		}
 
-		internal void AddMapping(ushort addressPosition, ushort activeWrapper, ActivatorInfo activeSyncObject, ushort previousValues)
+		internal void AddMapping(ushort startCode, ushort endCode, ActivatorInfo mappingType, ushort startOutput)
 		{
-			if (addressPosition > activeWrapper)
+			if (startCode > endCode)
 			{
 				return;
 			}
-			else if ((activeWrapper - addressPosition) > 0x3FFF)
+			else if ((endCode - startCode) > 0x3FFF)
 			{
 				// Ranges wider than 0x3FFF are split, with the glyph start advanced by the same
 				// amount, because the merge step only widens an entry while its span stays within
 				// 0x3FFF. For example, 0x0000..0x8000 becomes 0x0000..0x3FFF and 0x3FFF..0x8000;
 				// the shared endpoint appears in both halves.
-				AddMapping(addressPosition, (ushort)(addressPosition + 0x3FFF), activeSyncObject, previousValues);
-				AddMapping((ushort)(addressPosition + 0x3FFF), activeWrapper, activeSyncObject, (ushort)(previousValues + 0x3FFF));
+				AddMapping(startCode, (ushort)(startCode + 0x3FFF), mappingType, startOutput);
+				AddMapping((ushort)(startCode + 0x3FFF), endCode, mappingType, (ushort)(startOutput + 0x3FFF));
 				return;
 			}
 
 			DeviceSet entry = new DeviceSet();
-			entry.DeleteBuilder = addressPosition;
-			entry.DisconnectOutline = (ushort)(activeWrapper - addressPosition);
-			entry.DeployDatabase = activeSyncObject;
-			entry.EnableBookmark = previousValues;
+			entry.StartCode = startCode;
+			entry.EndOffset = (ushort)(endCode - startCode);
+			entry.MappingType = mappingType;
+			entry.StartOutput = startOutput;
 			mappings.Add(entry);
 		}
 
@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 			// Entries are sorted before merging, and only adjacent pairs are compared, so a merge
 			// can only join ranges that touch in code order.
-			mappings.Sort(DeviceSet.DisconnectDomain);
+			mappings.Sort(DeviceSet.CompareByStartCode);
 
 			int i1 = 0;
 
@@ -147,40 +147,40 @@ namespace Mivoza.Pdf.Render.NETStandard
 			while (i2 < mappings.Count)
 			{
 				// Entries of this kind are never merged; they are copied forward as they stand.
-				if (mappings[i2].DeployDatabase == ActivatorInfo.previousValues)
+				if (mappings[i2].MappingType == ActivatorInfo.previousValues)
 				{
 					mappings[++i1] = mappings[i2];
 				}
 				// Combine entries if the upper range of one is equal to the lower range of next one
-				else if ((mappings[i1].SortGroup + 1) == (mappings[i2].DeleteBuilder))
+				else if ((mappings[i1].EndCode + 1) == (mappings[i2].StartCode))
 				{
 					// Target output cache index is sequential
-					if ((((mappings[i1].SortGroup - mappings[i1].DeleteBuilder) + mappings[i1].EnableBookmark) + 1) == mappings[i2].EnableBookmark)
+					if ((((mappings[i1].EndCode - mappings[i1].StartCode) + mappings[i1].StartOutput) + 1) == mappings[i2].StartOutput)
 					{
-						if ((mappings[i1].DeployDatabase == ActivatorInfo.addressPosition) || (mappings[i1].DeployDatabase == ActivatorInfo.activeWrapper))
+						if ((mappings[i1].MappingType == ActivatorInfo.addressPosition) || (mappings[i1].MappingType == ActivatorInfo.activeWrapper))
 						{
 							// Two sequential ranges collapse into one entry only while the
 							// combined span stays within 0x3FFF, matching the cap used when
 							// splitting.
-							if ((mappings[i2].SortGroup - mappings[i1].DeleteBuilder) <= 0x3FFF)
+							if ((mappings[i2].EndCode - mappings[i1].StartCode) <= 0x3FFF)
 							{
-								mappings[i1].DeployDatabase = ActivatorInfo.activeWrapper;
-								mappings[i1].DisconnectOutline = (ushort)(mappings[i2].SortGroup - mappings[i1].DeleteBuilder);
+								mappings[i1].MappingType = ActivatorInfo.activeWrapper;
+								mappings[i1].EndOffset = (ushort)(mappings[i2].EndCode - mappings[i1].StartCode);
 								goto next;
 							}
 						}
-						if (mappings[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
+						if (mappings[i1].MappingType == ActivatorInfo.activeSyncObject)
 						{
-							if (mappings[i2].DeployDatabase == ActivatorInfo.addressPosition)
+							if (mappings[i2].MappingType == ActivatorInfo.addressPosition)
 							{
-								if ((mappings[i2].SortGroup - mappings[i1].DeleteBuilder) <= 0x3FFF)
+								if ((mappings[i2].EndCode - mappings[i1].StartCode) <= 0x3FFF)
 								{
 									// AddOutputValue returns false once the cache holds 0x10000
 									// values, so a full cache keeps the entries separate instead
 									// of extending the lookup run.
-									if (AddOutputValue(mappings[i2].EnableBookmark))
+									if (AddOutputValue(mappings[i2].StartOutput))
 									{
-										mappings[i1].DisconnectOutline = (ushort)(mappings[i2].SortGroup - mappings[i1].DeleteBuilder);
+										mappings[i1].EndOffset = (ushort)(mappings[i2].EndCode - mappings[i1].StartCode);
 										goto next;
 									}
 									else
@@ -191,9 +191,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 								}
 							}
 						}
-						if (mappings[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
+						if (mappings[i1].MappingType == ActivatorInfo.activeSyncObject)
 						{
-							if (mappings[i2].DeployDatabase == ActivatorInfo.activeWrapper)
+							if (mappings[i2].MappingType == ActivatorInfo.activeWrapper)
 							{
 								mappings[++i1] = mappings[i2];
 								goto next;
@@ -206,18 +206,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 					else
 					{
 
-						if (mappings[i1].DeployDatabase == ActivatorInfo.addressPosition)
+						if (mappings[i1].MappingType == ActivatorInfo.addressPosition)
 						{
-							if (mappings[i2].DeployDatabase == ActivatorInfo.addressPosition)
+							if (mappings[i2].MappingType == ActivatorInfo.addressPosition)
 							{
 								// The entries merge only when both glyph values are appended.
-								if (AddOutputValue(mappings[i1].EnableBookmark) && AddOutputValue(mappings[i2].EnableBookmark))
+								if (AddOutputValue(mappings[i1].StartOutput) && AddOutputValue(mappings[i2].StartOutput))
 								{
-									mappings[i1].DeployDatabase = ActivatorInfo.activeSyncObject;
-									mappings[i1].DisconnectOutline = (ushort)(mappings[i2].SortGroup - mappings[i1].DeleteBuilder);
+									mappings[i1].MappingType = ActivatorInfo.activeSyncObject;
+									mappings[i1].EndOffset = (ushort)(mappings[i2].EndCode - mappings[i1].StartCode);
 									// The new entry points at the two values just appended: with a
 									// cache of 10 items after the adds, its start index is 8.
-									mappings[i1].EnableBookmark = (ushort)(mapOutputBlock.Count - 2);
+									mappings[i1].StartOutput = (ushort)(mapOutputBlock.Count - 2);
 									goto next;
 								}
 								else
@@ -227,15 +227,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 								}
 							}
 						}
-						if (mappings[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
+						if (mappings[i1].MappingType == ActivatorInfo.activeSyncObject)
 						{
-							if (mappings[i2].DeployDatabase == ActivatorInfo.addressPosition)
+							if (mappings[i2].MappingType == ActivatorInfo.addressPosition)
 							{
-								if ((mappings[i2].SortGroup - mappings[i1].DeleteBuilder) <= 0x3FFF)
+								if ((mappings[i2].EndCode - mappings[i1].StartCode) <= 0x3FFF)
 								{
-									if (AddOutputValue(mappings[i2].EnableBookmark))
+									if (AddOutputValue(mappings[i2].StartOutput))
 									{
-										mappings[i1].DisconnectOutline = (ushort)(mappings[i2].SortGroup - mappings[i1].DeleteBuilder);
+										mappings[i1].EndOffset = (ushort)(mappings[i2].EndCode - mappings[i1].StartCode);
 										goto next;
 									}
 									else
@@ -274,11 +274,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 				for (int i1 = 0; i1 < mapRanges.Count; ++i1)
 				{
-					if (mapRanges[i1].ExtractProcess == (i2 + 1))
+					if (mapRanges[i1].ByteCount == (i2 + 1))
 					{
-						if (code >= mapRanges[i1].DeleteBuilder)
+						if (code >= mapRanges[i1].Low)
 						{
-							if (code <= mapRanges[i1].DisconnectOutline)
+							if (code <= mapRanges[i1].High)
 							{
 								activeSyncObject = i2 + 1;
 								return code;
@@ -303,11 +303,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				int i1 = (i0 + i2) >> 1;
 
-				if (addressPosition < mappings[i1].DeleteBuilder)
+				if (addressPosition < mappings[i1].StartCode)
 				{
 					i2 = i1 - 1;
 				}
-				else if (addressPosition > mappings[i1].SortGroup)
+				else if (addressPosition > mappings[i1].EndCode)
 				{
 					i0 = i1 + 1;
 				}
@@ -315,9 +315,9 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					// In a direct range the glyph is the offset into the range plus the start
 					// value. In a lookup range, that same sum indexes the cache.
-					int index = (addressPosition - mappings[i1].DeleteBuilder) + mappings[i1].EnableBookmark;
+					int index = (addressPosition - mappings[i1].StartCode) + mappings[i1].StartOutput;
 
-					if (mappings[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
+					if (mappings[i1].MappingType == ActivatorInfo.activeSyncObject)
 					{
 						if ((index < 0) || (index >= mapOutputBlock.Count))
 						{
@@ -326,7 +326,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 
 						return mapOutputBlock[index];
 					}
-					else if (mappings[i1].DeployDatabase == ActivatorInfo.previousValues)
+					else if (mappings[i1].MappingType == ActivatorInfo.previousValues)
 					{
 						return -1;
 					}
@@ -356,19 +356,19 @@ namespace Mivoza.Pdf.Render.NETStandard
 			{
 				int i1 = (i0 + i2) >> 1;
 
-				if (addressPosition < mappings[i1].DeleteBuilder)
+				if (addressPosition < mappings[i1].StartCode)
 				{
 					i2 = i1 - 1;
 				}
-				else if (addressPosition > mappings[i1].SortGroup)
+				else if (addressPosition > mappings[i1].EndCode)
 				{
 					i0 = i1 + 1;
 				}
 				else
 				{
-					index = (addressPosition - mappings[i1].DeleteBuilder) + mappings[i1].EnableBookmark;
+					index = (addressPosition - mappings[i1].StartCode) + mappings[i1].StartOutput;
 
-					if (mappings[i1].DeployDatabase == ActivatorInfo.activeSyncObject)
+					if (mappings[i1].MappingType == ActivatorInfo.activeSyncObject)
 					{
 						if ((index < 0) || (index >= mapOutputBlock.Count))
 						{
@@ -378,12 +378,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 						activeWrapper[0] = mapOutputBlock[index];
 						return 1;
 					}
-					else if (mappings[i1].DeployDatabase == ActivatorInfo.previousValues)
+					else if (mappings[i1].MappingType == ActivatorInfo.previousValues)
 					{
 						// For this entry kind the cache holds a count followed by that many
 						// glyphs. The count is returned, and nothing is written if the output
 						// array is too small.
-						i4 = (mappings[i1].EnableBookmark);
+						i4 = (mappings[i1].StartOutput);
 
 						if ((i4 >= mapOutputBlock.Count) || ((i4 + mapOutputBlock[i4]) >= mapOutputBlock.Count) || (mapOutputBlock[i4] > activeWrapper.Length))
 						{

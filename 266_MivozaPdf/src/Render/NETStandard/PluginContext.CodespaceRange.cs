@@ -1,5 +1,5 @@
 // Missing from the shipped part: members its callers use, written for the build (shapes inferred from the call sites).
-// A codespace range of a CMap: codes of ExtractProcess bytes from DeleteBuilder to DisconnectOutline.
+// A codespace range of a CMap: codes of ByteCount bytes from Low to High.
 #pragma warning disable
 namespace Mivoza.Pdf.Render.NETStandard
 {
@@ -7,12 +7,12 @@ namespace Mivoza.Pdf.Render.NETStandard
     {
         internal PluginContext(int p0, int p1, int p2)
         {
-            ExtractProcess = p0;
-            DeleteBuilder = p1;
-            DisconnectOutline = p2;
+            ByteCount = p0;
+            Low = p1;
+            High = p2;
         }
-        internal int ExtractProcess { get; set; }
-        internal int DeleteBuilder { get; set; }
-        internal int DisconnectOutline { get; set; }
+        internal int ByteCount { get; set; }
+        internal int Low { get; set; }
+        internal int High { get; set; }
     }
 }
