@@ -5,12 +5,12 @@ namespace Mivoza.Pdf.Render.NetStandard
     partial class MenuItemToken
     {
         internal MenuItemToken() { }
-        internal int QuoteVector { get; set; }
-        internal ushort GenerateAction { get; set; }
-        internal global::Mivoza.Pdf.Render.NetStandard.ReferenceInfo CloneAssistant { get; set; }
-        internal ushort IncreaseQueue { get; set; }
-        internal static dynamic RemoveFunction { get; set; }
-        internal int DisconnectDeployment { get; set; }
+        internal int StartCode { get; set; }
+        internal ushort EndOffset { get; set; }
+        internal global::Mivoza.Pdf.Render.NetStandard.ReferenceInfo MappingType { get; set; }
+        internal ushort StartOutput { get; set; }
+        internal static dynamic CompareByStartCode { get; set; }
+        internal int EndCode { get; set; }
         internal MenuItemToken(ushort p0, ushort p1, global::Mivoza.Pdf.Render.NetStandard.ReferenceInfo p2, ushort p3) { }
     }
 }

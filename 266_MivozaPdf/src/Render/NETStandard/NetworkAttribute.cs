@@ -72,10 +72,10 @@ namespace Mivoza.Pdf.Render.NetStandard
 			}
 
 			MenuItemToken token = new MenuItemToken();
-			token.QuoteVector = startCode;
-			token.GenerateAction = (ushort)(endCode - startCode);
-			token.CloneAssistant = mappingType;
-			token.IncreaseQueue = startOutput;
+			token.StartCode = startCode;
+			token.EndOffset = (ushort)(endCode - startCode);
+			token.MappingType = mappingType;
+			token.StartOutput = startOutput;
 
 			mappings.Add(token);
 		}
@@ -94,37 +94,37 @@ namespace Mivoza.Pdf.Render.NetStandard
 			//merge adjoining mappings
 			if (mappings.Count > 1)
 			{
-				mappings.Sort(MenuItemToken.RemoveFunction);
+				mappings.Sort(MenuItemToken.CompareByStartCode);
 
 				int i = 0;
 				int j = 1;
 				MenuItemToken second = mappings[j];
 				for (; j < mappings.Count; j++)
 				{
-					if (mappings[j].CloneAssistant == ReferenceInfo.userDataCollection)
+					if (mappings[j].MappingType == ReferenceInfo.userDataCollection)
 					{
 						mappings[++i] = mappings[j];
 						continue;
 					}
 
-					if (mappings[i].DisconnectDeployment + 1 == mappings[j].QuoteVector)
+					if (mappings[i].EndCode + 1 == mappings[j].StartCode)
 					{
-						if (mappings[i].DisconnectDeployment - mappings[i].QuoteVector + mappings[i].IncreaseQueue + 1 == mappings[j].IncreaseQueue) //outputs continue as input
+						if (mappings[i].EndCode - mappings[i].StartCode + mappings[i].StartOutput + 1 == mappings[j].StartOutput) //outputs continue as input
 						{
-							if ((mappings[i].CloneAssistant == ReferenceInfo.captionHandle ||
-								mappings[i].CloneAssistant == ReferenceInfo.lastColor) &&
-								mappings[j].DisconnectDeployment - mappings[i].QuoteVector <= 16383)
+							if ((mappings[i].MappingType == ReferenceInfo.captionHandle ||
+								mappings[i].MappingType == ReferenceInfo.lastColor) &&
+								mappings[j].EndCode - mappings[i].StartCode <= 16383)
 							{
-								mappings[i].CloneAssistant = ReferenceInfo.lastColor;
-								mappings[i].GenerateAction = (ushort)(mappings[j].DisconnectDeployment - mappings[i].QuoteVector);
+								mappings[i].MappingType = ReferenceInfo.lastColor;
+								mappings[i].EndOffset = (ushort)(mappings[j].EndCode - mappings[i].StartCode);
 							}
-							else if (mappings[i].CloneAssistant == ReferenceInfo.filterSet &&
-								mappings[j].CloneAssistant == ReferenceInfo.captionHandle &&
-								mappings[j].DisconnectDeployment - mappings[i].QuoteVector <= 16383)
+							else if (mappings[i].MappingType == ReferenceInfo.filterSet &&
+								mappings[j].MappingType == ReferenceInfo.captionHandle &&
+								mappings[j].EndCode - mappings[i].StartCode <= 16383)
 							{
-								if (AddOutputValue(mappings[j].IncreaseQueue))
+								if (AddOutputValue(mappings[j].StartOutput))
 								{
-									mappings[i].GenerateAction = (ushort)(mappings[j].DisconnectDeployment - mappings[i].QuoteVector);
+									mappings[i].EndOffset = (ushort)(mappings[j].EndCode - mappings[i].StartCode);
 								}
 								else
 								{
@@ -132,8 +132,8 @@ namespace Mivoza.Pdf.Render.NetStandard
 									continue;
 								}
 							}
-							else if (mappings[i].CloneAssistant == ReferenceInfo.filterSet &&
-								mappings[j].CloneAssistant == ReferenceInfo.lastColor)
+							else if (mappings[i].MappingType == ReferenceInfo.filterSet &&
+								mappings[j].MappingType == ReferenceInfo.lastColor)
 							{
 								mappings[++i] = mappings[j];
 								continue;
@@ -145,13 +145,13 @@ namespace Mivoza.Pdf.Render.NetStandard
 						}
 						else
 						{
-							if (mappings[i].CloneAssistant == ReferenceInfo.captionHandle && mappings[j].CloneAssistant == ReferenceInfo.captionHandle)
+							if (mappings[i].MappingType == ReferenceInfo.captionHandle && mappings[j].MappingType == ReferenceInfo.captionHandle)
 							{
-								if (AddOutputValue(mappings[i].IncreaseQueue) && AddOutputValue(mappings[j].IncreaseQueue))
+								if (AddOutputValue(mappings[i].StartOutput) && AddOutputValue(mappings[j].StartOutput))
 								{
-									mappings[i].CloneAssistant = ReferenceInfo.filterSet;
-									mappings[i].GenerateAction = (ushort)(mappings[j].DisconnectDeployment - mappings[i].QuoteVector);
-									mappings[i].IncreaseQueue = (ushort)(mapOutputBlock.Count - 2);
+									mappings[i].MappingType = ReferenceInfo.filterSet;
+									mappings[i].EndOffset = (ushort)(mappings[j].EndCode - mappings[i].StartCode);
+									mappings[i].StartOutput = (ushort)(mapOutputBlock.Count - 2);
 								}
 								else
 								{
@@ -159,13 +159,13 @@ namespace Mivoza.Pdf.Render.NetStandard
 									continue;
 								}
 							}
-							else if (mappings[i].CloneAssistant == ReferenceInfo.filterSet
-								&& mappings[j].CloneAssistant == ReferenceInfo.captionHandle &&
-								(mappings[j].DisconnectDeployment - mappings[i].QuoteVector <= 16383))
+							else if (mappings[i].MappingType == ReferenceInfo.filterSet
+								&& mappings[j].MappingType == ReferenceInfo.captionHandle &&
+								(mappings[j].EndCode - mappings[i].StartCode <= 16383))
 							{
-								if (AddOutputValue(mappings[j].IncreaseQueue))
+								if (AddOutputValue(mappings[j].StartOutput))
 								{
-									mappings[i].GenerateAction = (ushort)(mappings[j].DisconnectDeployment - mappings[i].QuoteVector);
+									mappings[i].EndOffset = (ushort)(mappings[j].EndCode - mappings[i].StartCode);
 								}
 								else
 								{
@@ -195,9 +195,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 
 				for (int j = 0; j < mapRanges.Count; j++)
 				{
-					if ((b + 1) == mapRanges[j].FindEditor)
+					if ((b + 1) == mapRanges[j].ByteCount)
 					{
-						if (code >= mapRanges[j].QuoteVector && code <= mapRanges[j].GenerateAction)
+						if (code >= mapRanges[j].Low && code <= mapRanges[j].High)
 						{
 							cByteLength = b + 1;
 
@@ -221,11 +221,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 			{
 				int middle = (left + right) >> 1;
 
-				if (code < mappings[middle].QuoteVector)
+				if (code < mappings[middle].StartCode)
 				{
 					right = middle - 1;
 				}
-				else if (code > mappings[middle].DisconnectDeployment)
+				else if (code > mappings[middle].EndCode)
 				{
 					left = middle + 1;
 				}
@@ -233,13 +233,13 @@ namespace Mivoza.Pdf.Render.NetStandard
 				{
 					//mapping matched
 
-					int j = code - mappings[middle].QuoteVector + mappings[middle].IncreaseQueue;
+					int j = code - mappings[middle].StartCode + mappings[middle].StartOutput;
 
-					if (mappings[middle].CloneAssistant == ReferenceInfo.filterSet)
+					if (mappings[middle].MappingType == ReferenceInfo.filterSet)
 					{
 						return mapOutputBlock[j];
 					}
-					else if (mappings[middle].CloneAssistant == ReferenceInfo.userDataCollection)
+					else if (mappings[middle].MappingType == ReferenceInfo.userDataCollection)
 					{
 						return -1;
 					}
@@ -265,11 +265,11 @@ namespace Mivoza.Pdf.Render.NetStandard
 			{
 				int middle = (left + right) >> 1;
 
-				if (code < mappings[middle].QuoteVector)
+				if (code < mappings[middle].StartCode)
 				{
 					right = middle - 1;
 				}
-				else if (code > mappings[middle].DisconnectDeployment)
+				else if (code > mappings[middle].EndCode)
 				{
 					left = middle + 1;
 				}
@@ -277,16 +277,16 @@ namespace Mivoza.Pdf.Render.NetStandard
 				{
 					//mapping matched
 
-					int j = code - mappings[middle].QuoteVector + mappings[middle].IncreaseQueue;
+					int j = code - mappings[middle].StartCode + mappings[middle].StartOutput;
 
-					if (mappings[middle].CloneAssistant == ReferenceInfo.filterSet)
+					if (mappings[middle].MappingType == ReferenceInfo.filterSet)
 					{
 						table[0] = mapOutputBlock[j];
 						return 1;
 					}
-					else if (mappings[middle].CloneAssistant == ReferenceInfo.userDataCollection)
+					else if (mappings[middle].MappingType == ReferenceInfo.userDataCollection)
 					{
-						int offset = mappings[middle].IncreaseQueue;
+						int offset = mappings[middle].StartOutput;
 						int length = mapOutputBlock[offset];
 
 						for (int i = 0; i < length; i++)

@@ -4,9 +4,9 @@ namespace Mivoza.Pdf.Render.NetStandard
 {
     partial class VectorAttribute
     {
-        internal int FindEditor { get; set; }
-        internal int QuoteVector { get; set; }
-        internal int GenerateAction { get; set; }
+        internal int ByteCount { get; set; }
+        internal int Low { get; set; }
+        internal int High { get; set; }
         internal VectorAttribute(dynamic p0, dynamic p1, dynamic p2) { }
     }
 }
