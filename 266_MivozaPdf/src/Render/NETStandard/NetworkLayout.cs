@@ -258,10 +258,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// its current state. When there is no appearance, one is created for any other annotation
 		/// whose visual rectangle has a positive area.
 		/// </summary>
-		private void RenderAnnotation(PdfAnnotation addressPosition)
+		private void RenderAnnotation(PdfAnnotation annotation)
 		{
 			PdfCosStream pdfCosStream = null;
-			PdfCheckWidget pdfCheckWidget = addressPosition as PdfCheckWidget;
+			PdfCheckWidget pdfCheckWidget = annotation as PdfCheckWidget;
 			if (pdfCheckWidget != null)
 			{
 				PdfAnnotationAppearance pdfAnnotationAppearance = (pdfCheckWidget.Checked ? pdfCheckWidget.CheckedStateNormalAppearance : pdfCheckWidget.UncheckedStateNormalAppearance);
@@ -270,25 +270,25 @@ namespace Mivoza.Pdf.Render.NETStandard
 					pdfCosStream = (pdfAnnotationAppearance.CosDictionary as PdfCosStream);
 				}
 			}
-			else if (addressPosition.NormalAppearance != null)
+			else if (annotation.NormalAppearance != null)
 			{
-				pdfCosStream = (addressPosition.NormalAppearance.CosDictionary as PdfCosStream);
+				pdfCosStream = (annotation.NormalAppearance.CosDictionary as PdfCosStream);
 			}
-			if (pdfCosStream == null && pdfCheckWidget == null && addressPosition.VisualRectangle != null)
+			if (pdfCosStream == null && pdfCheckWidget == null && annotation.VisualRectangle != null)
 			{
-				PdfVisualRectangle visualRectangle = addressPosition.VisualRectangle;
+				PdfVisualRectangle visualRectangle = annotation.VisualRectangle;
 				if (visualRectangle.Width > 0.0 && visualRectangle.Height > 0.0)
 				{
-					addressPosition.CreateAppearance(true);
-					if (addressPosition.NormalAppearance != null)
+					annotation.CreateAppearance(true);
+					if (annotation.NormalAppearance != null)
 					{
-						pdfCosStream = (addressPosition.NormalAppearance.CosDictionary as PdfCosStream);
+						pdfCosStream = (annotation.NormalAppearance.CosDictionary as PdfCosStream);
 					}
 				}
 			}
 			if (pdfCosStream != null)
 			{
-				PdfCosArray pdfCosArray = addressPosition.CosDictionary[PdfNames.Rect] as PdfCosArray;
+				PdfCosArray pdfCosArray = annotation.CosDictionary[PdfNames.Rect] as PdfCosArray;
 				if (pdfCosArray != null)
 				{
 					double num = pdfCosArray.GetElementAsNumber(0);
@@ -358,63 +358,63 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Connects every parser event to the matching handler here. RemoveRendererEvents must detach exactly
 		/// this same set.
 		/// </summary>
-		private void AttachRendererEvents(ViewAttribute addressPosition)
+		private void AttachRendererEvents(ViewAttribute renderer)
 		{
-			addressPosition.onGraphicsStateSaved += this.OnGraphicsStateSaved;
-			addressPosition.onGraphicsStateRestored += this.OnGraphicsStateRestored;
-			addressPosition.onStateChanged += this.OnStateChanged;
-			addressPosition.onStrokePath += this.OnStrokePath;
-			addressPosition.onPaint += this.OnPaint;
-			addressPosition.onFillStrokePath += this.OnFillStrokePath;
-			addressPosition.onClipPath += this.OnClipPath;
-			addressPosition.onClipRestored += this.OnRestoreClipping;
-			addressPosition.onShading += this.OnShading;
-			addressPosition.onSoftMask += this.OnSoftMask;
-			addressPosition.onImage += this.OnImage;
-			addressPosition.onImageMask += this.OnImageMask;
-			addressPosition.onInlineImage += this.OnInlineImage;
-			addressPosition.onFormXObject += this.RenderFormXObject;
-			addressPosition.onPattern += this.OnPatternRendering;
-			addressPosition.onText += this.RenderTextGlyphs;
+			renderer.onGraphicsStateSaved += this.OnGraphicsStateSaved;
+			renderer.onGraphicsStateRestored += this.OnGraphicsStateRestored;
+			renderer.onStateChanged += this.OnStateChanged;
+			renderer.onStrokePath += this.OnStrokePath;
+			renderer.onPaint += this.OnPaint;
+			renderer.onFillStrokePath += this.OnFillStrokePath;
+			renderer.onClipPath += this.OnClipPath;
+			renderer.onClipRestored += this.OnRestoreClipping;
+			renderer.onShading += this.OnShading;
+			renderer.onSoftMask += this.OnSoftMask;
+			renderer.onImage += this.OnImage;
+			renderer.onImageMask += this.OnImageMask;
+			renderer.onInlineImage += this.OnInlineImage;
+			renderer.onFormXObject += this.RenderFormXObject;
+			renderer.onPattern += this.OnPatternRendering;
+			renderer.onText += this.RenderTextGlyphs;
 		}
 
-		private void RemoveRendererEvents(ViewAttribute addressPosition)
+		private void RemoveRendererEvents(ViewAttribute renderer)
 		{
-			addressPosition.onGraphicsStateSaved -= this.OnGraphicsStateSaved;
-			addressPosition.onGraphicsStateRestored -= this.OnGraphicsStateRestored;
-			addressPosition.onStateChanged -= this.OnStateChanged;
-			addressPosition.onStrokePath -= this.OnStrokePath;
-			addressPosition.onPaint -= this.OnPaint;
-			addressPosition.onFillStrokePath -= this.OnFillStrokePath;
-			addressPosition.onClipPath -= this.OnClipPath;
-			addressPosition.onClipRestored -= this.OnRestoreClipping;
-			addressPosition.onShading -= this.OnShading;
-			addressPosition.onSoftMask -= this.OnSoftMask;
-			addressPosition.onImage -= this.OnImage;
-			addressPosition.onImageMask -= this.OnImageMask;
-			addressPosition.onInlineImage -= this.OnInlineImage;
-			addressPosition.onFormXObject -= this.RenderFormXObject;
-			addressPosition.onPattern -= this.OnPatternRendering;
-			addressPosition.onText -= this.RenderTextGlyphs;
+			renderer.onGraphicsStateSaved -= this.OnGraphicsStateSaved;
+			renderer.onGraphicsStateRestored -= this.OnGraphicsStateRestored;
+			renderer.onStateChanged -= this.OnStateChanged;
+			renderer.onStrokePath -= this.OnStrokePath;
+			renderer.onPaint -= this.OnPaint;
+			renderer.onFillStrokePath -= this.OnFillStrokePath;
+			renderer.onClipPath -= this.OnClipPath;
+			renderer.onClipRestored -= this.OnRestoreClipping;
+			renderer.onShading -= this.OnShading;
+			renderer.onSoftMask -= this.OnSoftMask;
+			renderer.onImage -= this.OnImage;
+			renderer.onImageMask -= this.OnImageMask;
+			renderer.onInlineImage -= this.OnInlineImage;
+			renderer.onFormXObject -= this.RenderFormXObject;
+			renderer.onPattern -= this.OnPatternRendering;
+			renderer.onText -= this.RenderTextGlyphs;
 		}
 
-		private void OnGraphicsStateSaved(PdfRenderingGraphicsState addressPosition)
+		private void OnGraphicsStateSaved(PdfRenderingGraphicsState state)
 		{
-			PdfMatrix addressPosition2 = new PdfMatrix(addressPosition.CTM);
+			PdfMatrix addressPosition2 = new PdfMatrix(state.CTM);
 			addressPosition2.Multiply(this.renderingMatrix, true);
-			this.renderer.AddSaveGraphicsState(addressPosition, addressPosition2);
+			this.renderer.AddSaveGraphicsState(state, addressPosition2);
 		}
 
-		private void OnGraphicsStateRestored(PdfRenderingGraphicsState addressPosition)
+		private void OnGraphicsStateRestored(PdfRenderingGraphicsState state)
 		{
-			PdfMatrix addressPosition2 = new PdfMatrix(addressPosition.CTM);
+			PdfMatrix addressPosition2 = new PdfMatrix(state.CTM);
 			addressPosition2.Multiply(this.renderingMatrix, true);
-			this.renderer.AddRestoreGraphicsState(addressPosition, addressPosition2);
+			this.renderer.AddRestoreGraphicsState(state, addressPosition2);
 		}
 
-		private void OnStateChanged(PdfRenderingGraphicsState addressPosition)
+		private void OnStateChanged(PdfRenderingGraphicsState state)
 		{
-			this.renderer.AddSetBlendMode(addressPosition);
+			this.renderer.AddSetBlendMode(state);
 		}
 
 		/// <summary>
@@ -422,74 +422,74 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// clipped to the path, painted with the shading or tile, and then the clip is popped. The
 		/// ClipDepth decrement balances the clip that was pushed.
 		/// </summary>
-		private void OnStrokePath(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, bool activeSyncObject)
+		private void OnStrokePath(Mivoza.Pdf.Rendering.Core.GraphicPath path, PdfRenderingGraphicsState state, bool activeSyncObject)
 		{
-			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
+			PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
 			pdfMatrix.Multiply(this.renderingMatrix, true);
-			if (activeWrapper.StrokeColorSpace == null)
+			if (state.StrokeColorSpace == null)
 			{
 				return;
 			}
-			if (activeWrapper.StrokeColorSpace.Type == PdfColorSpaceType.Pattern && activeWrapper.StrokePattern != null)
+			if (state.StrokeColorSpace.Type == PdfColorSpaceType.Pattern && state.StrokePattern != null)
 			{
-				if (activeWrapper.StrokePattern.Shading != null)
+				if (state.StrokePattern.Shading != null)
 				{
-					this.renderer.AddSaveGraphicsState(activeWrapper, pdfMatrix);
-					this.renderer.AddClipStrokePath(addressPosition, activeWrapper, pdfMatrix);
-					this.renderer.AddFillShading(activeWrapper.StrokePattern.Shading, activeWrapper, this.renderingMatrix, false, true);
+					this.renderer.AddSaveGraphicsState(state, pdfMatrix);
+					this.renderer.AddClipStrokePath(path, state, pdfMatrix);
+					this.renderer.AddFillShading(state.StrokePattern.Shading, state, this.renderingMatrix, false, true);
 					this.renderer.AddEndClip();
-					PdfRenderingGraphicsState expr_88 = activeWrapper;
-					int num = activeWrapper.ClipDepth;
+					PdfRenderingGraphicsState expr_88 = state;
+					int num = state.ClipDepth;
 					expr_88.ClipDepth = num - 1;
-					this.renderer.AddRestoreGraphicsState(activeWrapper, pdfMatrix);
+					this.renderer.AddRestoreGraphicsState(state, pdfMatrix);
 					return;
 				}
-				this.renderer.AddSaveGraphicsState(activeWrapper, pdfMatrix);
-				this.renderer.AddClipStrokePath(addressPosition, activeWrapper, pdfMatrix);
-				this.renderer.AddRenderPattern(addressPosition, activeWrapper, this.renderingMatrix, true);
+				this.renderer.AddSaveGraphicsState(state, pdfMatrix);
+				this.renderer.AddClipStrokePath(path, state, pdfMatrix);
+				this.renderer.AddRenderPattern(path, state, this.renderingMatrix, true);
 				this.renderer.AddEndClip();
-				PdfRenderingGraphicsState expr_14E = activeWrapper;
-				int num2 = activeWrapper.ClipDepth;
+				PdfRenderingGraphicsState expr_14E = state;
+				int num2 = state.ClipDepth;
 				expr_14E.ClipDepth = num2 - 1;
-				this.renderer.AddRestoreGraphicsState(activeWrapper, pdfMatrix);
+				this.renderer.AddRestoreGraphicsState(state, pdfMatrix);
 				return;
 			}
-			this.renderer.AddStrokePath(addressPosition, activeWrapper, pdfMatrix, activeSyncObject);
+			this.renderer.AddStrokePath(path, state, pdfMatrix, activeSyncObject);
 		}
 
 		/// <summary>
 		/// Fills a path. With no fill colour space, nothing is drawn. It uses the same clip, paint
 		/// and pop order as the stroke handler.
 		/// </summary>
-		private void OnPaint(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, PdfFillMode activeSyncObject, bool previousValues)
+		private void OnPaint(Mivoza.Pdf.Rendering.Core.GraphicPath path, PdfRenderingGraphicsState state, PdfFillMode fillMode, bool previousValues)
 		{
-			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
+			PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
 			pdfMatrix.Multiply(this.renderingMatrix, true);
-			if (activeWrapper.FillColorSpace != null)
+			if (state.FillColorSpace != null)
 			{
-				if (activeWrapper.FillColorSpace.Type == PdfColorSpaceType.Pattern && activeWrapper.FillPattern != null)
+				if (state.FillColorSpace.Type == PdfColorSpaceType.Pattern && state.FillPattern != null)
 				{
-					if (activeWrapper.FillPattern.Shading != null)
+					if (state.FillPattern.Shading != null)
 					{
-						this.renderer.AddSaveGraphicsState(activeWrapper, pdfMatrix);
-						this.renderer.AddClipPath(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
-						this.renderer.AddFillShading(activeWrapper.FillPattern.Shading, activeWrapper, this.renderingMatrix, previousValues, false);
+						this.renderer.AddSaveGraphicsState(state, pdfMatrix);
+						this.renderer.AddClipPath(path, state, pdfMatrix, fillMode, previousValues);
+						this.renderer.AddFillShading(state.FillPattern.Shading, state, this.renderingMatrix, previousValues, false);
 						this.renderer.AddEndClip();
-						activeWrapper.ClipDepth--;
-						this.renderer.AddRestoreGraphicsState(activeWrapper, pdfMatrix);
+						state.ClipDepth--;
+						this.renderer.AddRestoreGraphicsState(state, pdfMatrix);
 						return;
 					}
-					this.renderer.AddSaveGraphicsState(activeWrapper, pdfMatrix);
-					this.renderer.AddClipPath(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
-					this.renderer.AddRenderPattern(addressPosition, activeWrapper, this.renderingMatrix, previousValues);
+					this.renderer.AddSaveGraphicsState(state, pdfMatrix);
+					this.renderer.AddClipPath(path, state, pdfMatrix, fillMode, previousValues);
+					this.renderer.AddRenderPattern(path, state, this.renderingMatrix, previousValues);
 					this.renderer.AddEndClip();
-					activeWrapper.ClipDepth--;
-					this.renderer.AddRestoreGraphicsState(activeWrapper, pdfMatrix);
+					state.ClipDepth--;
+					this.renderer.AddRestoreGraphicsState(state, pdfMatrix);
 					return;
 				}
 				else
 				{
-					this.renderer.AddFillPath(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+					this.renderer.AddFillPath(path, state, pdfMatrix, fillMode, previousValues);
 				}
 			}
 		}
@@ -497,18 +497,18 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// <summary>
 		/// Fill comes before stroke so that the stroke stays on top.
 		/// </summary>
-		private void OnFillStrokePath(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, PdfFillMode activeSyncObject, bool previousValues)
+		private void OnFillStrokePath(Mivoza.Pdf.Rendering.Core.GraphicPath path, PdfRenderingGraphicsState state, PdfFillMode fillMode, bool previousValues)
 		{
-			this.OnPaint(addressPosition, activeWrapper, activeSyncObject, previousValues);
-			this.OnStrokePath(addressPosition, activeWrapper, previousValues);
+			this.OnPaint(path, state, fillMode, previousValues);
+			this.OnStrokePath(path, state, previousValues);
 		}
 
-		private void OnClipPath(Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition, PdfRenderingGraphicsState activeWrapper, PdfFillMode activeSyncObject, bool previousValues)
+		private void OnClipPath(Mivoza.Pdf.Rendering.Core.GraphicPath path, PdfRenderingGraphicsState state, PdfFillMode fillMode, bool previousValues)
 		{
-			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
+			PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
 			pdfMatrix.Multiply(this.renderingMatrix, true);
-			addressPosition.NavigateWindow();
-			this.renderer.AddClipPath(addressPosition, activeWrapper, pdfMatrix, activeSyncObject, previousValues);
+			path.NavigateWindow();
+			this.renderer.AddClipPath(path, state, pdfMatrix, fillMode, previousValues);
 		}
 
 		private void OnRestoreClipping()
@@ -516,11 +516,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 			this.renderer.AddEndClip();
 		}
 
-		private void OnShading(Mivoza.Pdf.Rendering.Core.GraphicShading addressPosition, PdfRenderingGraphicsState activeWrapper)
+		private void OnShading(Mivoza.Pdf.Rendering.Core.GraphicShading shading, PdfRenderingGraphicsState state)
 		{
-			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
+			PdfMatrix addressPosition2 = new PdfMatrix(state.CTM);
 			addressPosition2.Multiply(this.renderingMatrix, true);
-			this.renderer.AddFillShading(addressPosition, activeWrapper, addressPosition2, true, false);
+			this.renderer.AddFillShading(shading, state, addressPosition2, true, false);
 		}
 
 		/// <summary>
@@ -528,10 +528,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// then its six values are written back. A copy taken beforehand holds the unmodified
 		/// matrix, and that copy is what gets passed on.
 		/// </summary>
-		private void OnImage(Mivoza.Pdf.Rendering.Core.GraphicImage addressPosition, PdfRenderingGraphicsState activeWrapper)
+		private void OnImage(Mivoza.Pdf.Rendering.Core.GraphicImage image, PdfRenderingGraphicsState state)
 		{
-			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
-			PdfMatrix ctm = activeWrapper.CTM;
+			PdfMatrix addressPosition2 = new PdfMatrix(state.CTM);
+			PdfMatrix ctm = state.CTM;
 			double m = ctm.M11;
 			double m2 = ctm.M12;
 			double m3 = ctm.M21;
@@ -539,7 +539,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double tx = ctm.TX;
 			double ty = ctm.TY;
 			ctm.Multiply(this.renderingMatrix, true);
-			this.renderer.AddFillImage(addressPosition, activeWrapper, addressPosition2);
+			this.renderer.AddFillImage(image, state, addressPosition2);
 			ctm.M11 = m;
 			ctm.M12 = m2;
 			ctm.M21 = m3;
@@ -548,10 +548,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 			ctm.TY = ty;
 		}
 
-		private void OnImageMask(Mivoza.Pdf.Rendering.Core.GraphicImage addressPosition, PdfRenderingGraphicsState activeWrapper)
+		private void OnImageMask(Mivoza.Pdf.Rendering.Core.GraphicImage image, PdfRenderingGraphicsState state)
 		{
-			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
-			PdfMatrix ctm = activeWrapper.CTM;
+			PdfMatrix addressPosition2 = new PdfMatrix(state.CTM);
+			PdfMatrix ctm = state.CTM;
 			double m = ctm.M11;
 			double m2 = ctm.M12;
 			double m3 = ctm.M21;
@@ -559,7 +559,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double tx = ctm.TX;
 			double ty = ctm.TY;
 			ctm.Multiply(this.renderingMatrix, true);
-			this.renderer.AddFillImageWithMask(addressPosition, activeWrapper, addressPosition2);
+			this.renderer.AddFillImageWithMask(image, state, addressPosition2);
 			ctm.M11 = m;
 			ctm.M12 = m2;
 			ctm.M21 = m3;
@@ -568,10 +568,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 			ctm.TY = ty;
 		}
 
-		private void OnInlineImage(Mivoza.Pdf.Rendering.Core.GraphicImage addressPosition, PdfRenderingGraphicsState activeWrapper)
+		private void OnInlineImage(Mivoza.Pdf.Rendering.Core.GraphicImage image, PdfRenderingGraphicsState state)
 		{
-			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
-			PdfMatrix ctm = activeWrapper.CTM;
+			PdfMatrix addressPosition2 = new PdfMatrix(state.CTM);
+			PdfMatrix ctm = state.CTM;
 			double m = ctm.M11;
 			double m2 = ctm.M12;
 			double m3 = ctm.M21;
@@ -579,7 +579,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 			double tx = ctm.TX;
 			double ty = ctm.TY;
 			ctm.Multiply(this.renderingMatrix, true);
-			this.renderer.AddFillImageMask(addressPosition, activeWrapper, addressPosition2);
+			this.renderer.AddFillImageMask(image, state, addressPosition2);
 			ctm.M11 = m;
 			ctm.M12 = m2;
 			ctm.M21 = m3;
@@ -683,16 +683,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// and full alpha. Its transparency group is taken off for the duration of that draw and
 		/// put back afterwards.
 		/// </summary>
-		private void OnSoftMask(PdfRenderingGraphicsState addressPosition)
+		private void OnSoftMask(PdfRenderingGraphicsState state)
 		{
-			if (addressPosition.EditXmlFile != null)
+			if (state.EditXmlFile != null)
 			{
-				double[] array = AssistantToken.SortCommand(addressPosition.EditXmlFile.Mask.CosDictionary[PdfNames.BBox] as PdfCosArray);
-				PdfMatrix pdfMatrix = new PdfMatrix(addressPosition.CTM);
-				PdfMatrix ctm = addressPosition.CTM;
-				if (addressPosition.EditXmlFile.Mask.Matrix != null)
+				double[] array = AssistantToken.SortCommand(state.EditXmlFile.Mask.CosDictionary[PdfNames.BBox] as PdfCosArray);
+				PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
+				PdfMatrix ctm = state.CTM;
+				if (state.EditXmlFile.Mask.Matrix != null)
 				{
-					pdfMatrix.Multiply(addressPosition.EditXmlFile.Mask.Matrix, false);
+					pdfMatrix.Multiply(state.EditXmlFile.Mask.Matrix, false);
 				}
 				if (!this.nextGenMode)
 				{
@@ -701,22 +701,22 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 				else
 				{
-					addressPosition.CTM = pdfMatrix;
+					state.CTM = pdfMatrix;
 				}
-				this.renderer.AddBeginSoftMask(array, addressPosition);
-				addressPosition.CTM = ctm;
-				PdfRenderingGraphicsState pdfRenderingGraphicsState = new PdfRenderingGraphicsState(addressPosition);
+				this.renderer.AddBeginSoftMask(array, state);
+				state.CTM = ctm;
+				PdfRenderingGraphicsState pdfRenderingGraphicsState = new PdfRenderingGraphicsState(state);
 				pdfRenderingGraphicsState.EditXmlFile = null;
 				pdfRenderingGraphicsState.BlendMode = PdfBlendMode.Normal;
 				pdfRenderingGraphicsState.FillAlpha = 1.0;
 				pdfRenderingGraphicsState.StrokeAlpha = 1.0;
-				PdfGroupXObject transparencyGroup = addressPosition.EditXmlFile.Mask.TransparencyGroup;
-				addressPosition.EditXmlFile.Mask.TransparencyGroup = null;
-				this.RenderFormXObject(addressPosition.EditXmlFile.Mask.CosDictionary as PdfCosStream, pdfRenderingGraphicsState, false);
-				addressPosition.EditXmlFile.Mask.TransparencyGroup = transparencyGroup;
-				this.renderer.AddEndSoftMask(addressPosition);
+				PdfGroupXObject transparencyGroup = state.EditXmlFile.Mask.TransparencyGroup;
+				state.EditXmlFile.Mask.TransparencyGroup = null;
+				this.RenderFormXObject(state.EditXmlFile.Mask.CosDictionary as PdfCosStream, pdfRenderingGraphicsState, false);
+				state.EditXmlFile.Mask.TransparencyGroup = transparencyGroup;
+				this.renderer.AddEndSoftMask(state);
 			}
-			this.renderer.AddSetSoftMask(addressPosition);
+			this.renderer.AddSetSoftMask(state);
 		}
 
 		/// <summary>
@@ -764,16 +764,16 @@ namespace Mivoza.Pdf.Render.NETStandard
 			return graphicPath;
 		}
 
-		private void OnPatternBegin(Mivoza.Pdf.Rendering.Core.GraphicPattern addressPosition, PdfRenderingGraphicsState activeWrapper)
+		private void OnPatternBegin(Mivoza.Pdf.Rendering.Core.GraphicPattern pattern, PdfRenderingGraphicsState state)
 		{
-			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
+			PdfMatrix addressPosition2 = new PdfMatrix(state.CTM);
 			addressPosition2.Multiply(this.renderingMatrix, true);
-			this.renderer.AddBeginPatternTile(addressPosition, activeWrapper, addressPosition2);
+			this.renderer.AddBeginPatternTile(pattern, state, addressPosition2);
 		}
 
-		private void OnPatternEnd(Mivoza.Pdf.Rendering.Core.GraphicPattern addressPosition)
+		private void OnPatternEnd(Mivoza.Pdf.Rendering.Core.GraphicPattern pattern)
 		{
-			this.renderer.AddEndPatternTile(addressPosition);
+			this.renderer.AddEndPatternTile(pattern);
 		}
 
 		/// <summary>
@@ -878,29 +878,29 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 		}
 
-		private void RenderTextGlyphs(PdfRenderingGraphicsState addressPosition)
+		private void RenderTextGlyphs(PdfRenderingGraphicsState state)
 		{
-			new PdfMatrix(addressPosition.CTM).Multiply(this.renderingMatrix, true);
+			new PdfMatrix(state.CTM).Multiply(this.renderingMatrix, true);
 			// Type3-style glyphs are drawn as small forms. All other glyphs become outline paths,
 			// which are filled, stroked or clipped according to the text rendering mode.
-			bool renderText = addressPosition.CleanEmulator.FontProgram.FontReader.ReplaceAssembly == SymbolStream.handlerLength;
+			bool renderText = state.CleanEmulator.FontProgram.FontReader.ReplaceAssembly == SymbolStream.handlerLength;
 			if (renderText)
 			{
-				this.RenderTextGlyphsDynamic(addressPosition);
+				this.RenderTextGlyphsDynamic(state);
 				return;
 			}
 			PdfMatrix pdfMatrix = null;
 			Mivoza.Pdf.Rendering.Core.GraphicPath graphicPath = new Mivoza.Pdf.Rendering.Core.GraphicPath();
-			for (int i = 0; i < addressPosition.UncheckDockingPane.Count; i++)
+			for (int i = 0; i < state.UncheckDockingPane.Count; i++)
 			{
-				pdfMatrix = new PdfMatrix(addressPosition.UnregisterDirectory);
-				pdfMatrix.TX = addressPosition.UncheckDockingPane[i].X;
-				pdfMatrix.TY = addressPosition.UncheckDockingPane[i].Y;
-				if (addressPosition.UncheckDockingPane[i].VectorGlyph != null)
+				pdfMatrix = new PdfMatrix(state.UnregisterDirectory);
+				pdfMatrix.TX = state.UncheckDockingPane[i].X;
+				pdfMatrix.TY = state.UncheckDockingPane[i].Y;
+				if (state.UncheckDockingPane[i].VectorGlyph != null)
 				{
-					for (int j = 0; j < addressPosition.UncheckDockingPane[i].VectorGlyph.Paths.Count; j++)
+					for (int j = 0; j < state.UncheckDockingPane[i].VectorGlyph.Paths.Count; j++)
 					{
-						Mivoza.Pdf.Rendering.Core.GraphicPath graphicPath2 = new Mivoza.Pdf.Rendering.Core.GraphicPath(addressPosition.UncheckDockingPane[i].VectorGlyph.Paths[j]);
+						Mivoza.Pdf.Rendering.Core.GraphicPath graphicPath2 = new Mivoza.Pdf.Rendering.Core.GraphicPath(state.UncheckDockingPane[i].VectorGlyph.Paths[j]);
 						graphicPath2.OrderDockingPane(pdfMatrix);
 						graphicPath2.ConnectDatabase(pdfMatrix.TX, pdfMatrix.TY);
 						graphicPath2.NavigateWindow();
@@ -911,35 +911,35 @@ namespace Mivoza.Pdf.Render.NETStandard
 			graphicPath.RemovePlugin();
 			// A clip path pending from earlier text is applied before this text is drawn, unless
 			// the mode is Clip.
-			if (addressPosition.TextRenderingMode != PdfTextRenderingMode.Clip && addressPosition.DisableDeployment != null)
+			if (state.TextRenderingMode != PdfTextRenderingMode.Clip && state.DisableDeployment != null)
 			{
-				this.OnClipPath(addressPosition.DisableDeployment, addressPosition, PdfFillMode.Winding, false);
-				addressPosition.DisableDeployment = null;
+				this.OnClipPath(state.DisableDeployment, state, PdfFillMode.Winding, false);
+				state.DisableDeployment = null;
 			}
-			switch (addressPosition.TextRenderingMode)
+			switch (state.TextRenderingMode)
 			{
 			case PdfTextRenderingMode.Fill:
-				this.OnPaint(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.OnPaint(graphicPath, state, PdfFillMode.Winding, true);
 				return;
 			case PdfTextRenderingMode.Stroke:
-				this.OnStrokePath(graphicPath, addressPosition, true);
+				this.OnStrokePath(graphicPath, state, true);
 				return;
 			case PdfTextRenderingMode.FillStroke:
-				this.OnPaint(graphicPath, addressPosition, PdfFillMode.Winding, true);
-				this.OnStrokePath(graphicPath, addressPosition, true);
+				this.OnPaint(graphicPath, state, PdfFillMode.Winding, true);
+				this.OnStrokePath(graphicPath, state, true);
 				return;
 			case PdfTextRenderingMode.FillClip:
-				this.OnPaint(graphicPath, addressPosition, PdfFillMode.Winding, true);
-				this.OnClipPath(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.OnPaint(graphicPath, state, PdfFillMode.Winding, true);
+				this.OnClipPath(graphicPath, state, PdfFillMode.Winding, true);
 				return;
 			case PdfTextRenderingMode.StrokeClip:
-				this.OnStrokePath(graphicPath, addressPosition, true);
-				this.OnClipPath(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.OnStrokePath(graphicPath, state, true);
+				this.OnClipPath(graphicPath, state, PdfFillMode.Winding, true);
 				return;
 			case PdfTextRenderingMode.FillStrokeClip:
-				this.OnPaint(graphicPath, addressPosition, PdfFillMode.Winding, true);
-				this.OnStrokePath(graphicPath, addressPosition, true);
-				this.OnClipPath(graphicPath, addressPosition, PdfFillMode.Winding, true);
+				this.OnPaint(graphicPath, state, PdfFillMode.Winding, true);
+				this.OnStrokePath(graphicPath, state, true);
+				this.OnClipPath(graphicPath, state, PdfFillMode.Winding, true);
 				return;
 			case PdfTextRenderingMode.Clip:
 				break;
@@ -948,40 +948,40 @@ namespace Mivoza.Pdf.Render.NETStandard
 			}
 			// Text in Clip mode adds its outlines to the pending clip path, which is then applied
 			// by a later text operation.
-			if (addressPosition.DisableDeployment != null)
+			if (state.DisableDeployment != null)
 			{
-				addressPosition.DisableDeployment.DisconnectDomain(graphicPath);
+				state.DisableDeployment.DisconnectDomain(graphicPath);
 				return;
 			}
-			addressPosition.DisableDeployment = graphicPath;
+			state.DisableDeployment = graphicPath;
 		}
 
-		private void RenderTextGlyphsDynamic(PdfRenderingGraphicsState addressPosition)
+		private void RenderTextGlyphsDynamic(PdfRenderingGraphicsState state)
 		{
-			PdfMatrix pdfMatrix = new PdfMatrix(addressPosition.CTM);
+			PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
 			PdfMatrix pdfMatrix2 = null;
-			EmulatorLoader emulatorLoader = addressPosition.CleanEmulator.FontProgram.FontReader as EmulatorLoader;
+			EmulatorLoader emulatorLoader = state.CleanEmulator.FontProgram.FontReader as EmulatorLoader;
 			// A glyph stream without resources of its own borrows the page Resources.
-			if (addressPosition.FontDictionary[PdfNames.Resources] == null)
+			if (state.FontDictionary[PdfNames.Resources] == null)
 			{
-				addressPosition.FontDictionary[PdfNames.Resources] = this.page.CosDictionary[PdfNames.Resources];
+				state.FontDictionary[PdfNames.Resources] = this.page.CosDictionary[PdfNames.Resources];
 			}
-			addressPosition = new PdfRenderingGraphicsState(addressPosition);
-			addressPosition.StrokeColor = addressPosition.FillColor;
-			addressPosition.StrokeColorSpace = addressPosition.FillColorSpace;
+			state = new PdfRenderingGraphicsState(state);
+			state.StrokeColor = state.FillColor;
+			state.StrokeColorSpace = state.FillColorSpace;
 			double[] array = new double[3];
-			for (int i = 0; i < addressPosition.UncheckDockingPane.Count; i++)
+			for (int i = 0; i < state.UncheckDockingPane.Count; i++)
 			{
-				pdfMatrix2 = new PdfMatrix(addressPosition.UnregisterDirectory);
-				pdfMatrix2.TX = addressPosition.UncheckDockingPane[i].X;
-				pdfMatrix2.TY = addressPosition.UncheckDockingPane[i].Y;
-				addressPosition.CTM = new PdfMatrix(pdfMatrix);
-				addressPosition.CTM.Multiply(pdfMatrix2);
+				pdfMatrix2 = new PdfMatrix(state.UnregisterDirectory);
+				pdfMatrix2.TX = state.UncheckDockingPane[i].X;
+				pdfMatrix2.TY = state.UncheckDockingPane[i].Y;
+				state.CTM = new PdfMatrix(pdfMatrix);
+				state.CTM.Multiply(pdfMatrix2);
 				PdfMatrix deleteAssistant = emulatorLoader.FontMatrix;
-				PdfStream pdfStream = emulatorLoader.GetGlyphStream(addressPosition.UncheckDockingPane[i].GlyphIndex);
+				PdfStream pdfStream = emulatorLoader.GetGlyphStream(state.UncheckDockingPane[i].GlyphIndex);
 				if (pdfStream != null)
 				{
-					addressPosition.CleanEmulator.GetHorizontalMetrics(addressPosition.UncheckDockingPane[i].GlyphIndex, array);
+					state.CleanEmulator.GetHorizontalMetrics(state.UncheckDockingPane[i].GlyphIndex, array);
 					// When the glyph width is 0, 10 is used in its place, so the BBox from
 					// -width*10 to width*10 is never empty.
 					if (array[2] == 0.0)
@@ -1009,38 +1009,38 @@ namespace Mivoza.Pdf.Render.NETStandard
 					pdfCosArray2.Add(new PdfCosNumber(deleteAssistant.TX));
 					pdfCosArray2.Add(new PdfCosNumber(deleteAssistant.TY));
 					formXObject[PdfNames.Matrix] = pdfCosArray2;
-					formXObject[PdfNames.Resources] = addressPosition.FontDictionary[PdfNames.Resources];
-					this.RenderFormXObject(formXObject, addressPosition, true);
+					formXObject[PdfNames.Resources] = state.FontDictionary[PdfNames.Resources];
+					this.RenderFormXObject(formXObject, state, true);
 				}
 			}
 		}
 
-		private void OnGroupRendering(double[] addressPosition, PdfRenderingGraphicsState activeWrapper, PdfTransparencyGroup activeSyncObject)
+		private void OnGroupRendering(double[] addressPosition, PdfRenderingGraphicsState state, PdfTransparencyGroup group)
 		{
-			PdfMatrix addressPosition2 = new PdfMatrix(activeWrapper.CTM);
+			PdfMatrix addressPosition2 = new PdfMatrix(state.CTM);
 			addressPosition2.Multiply(this.renderingMatrix, true);
 			double[] array = new double[addressPosition.Length];
 			Array.Copy(addressPosition, array, addressPosition.Length);
 			ConnectionEventArgs.CalculateBoundBox(this.renderingMatrix, array);
-			this.renderer.AddBeginTransparencyGroup(addressPosition, array, activeWrapper, addressPosition2, activeSyncObject);
+			this.renderer.AddBeginTransparencyGroup(addressPosition, array, state, addressPosition2, group);
 		}
 
-		private void OnGroupRendered(PdfRenderingGraphicsState addressPosition, PdfTransparencyGroup activeWrapper)
+		private void OnGroupRendered(PdfRenderingGraphicsState state, PdfTransparencyGroup group)
 		{
-			this.renderer.AddEndTransparencyGroup(addressPosition, activeWrapper);
+			this.renderer.AddEndTransparencyGroup(state, group);
 		}
 
-		private void RenderClippedMemoryBitmap(double[] addressPosition, PdfRenderingGraphicsState activeWrapper)
+		private void RenderClippedMemoryBitmap(double[] addressPosition, PdfRenderingGraphicsState state)
 		{
 			double[] array = new double[addressPosition.Length];
 			Array.Copy(addressPosition, array, addressPosition.Length);
 			ConnectionEventArgs.CalculateBoundBox(this.renderingMatrix, array);
-			this.renderer.AddBeginGroup(array, activeWrapper);
+			this.renderer.AddBeginGroup(array, state);
 		}
 
-		private void OnReleasedMemoryBitmap(PdfRenderingGraphicsState addressPosition)
+		private void OnReleasedMemoryBitmap(PdfRenderingGraphicsState state)
 		{
-			this.renderer.AddEndGroup(addressPosition);
+			this.renderer.AddEndGroup(state);
 		}
 
 		private bool nextGenMode;
