@@ -593,20 +593,20 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// needed, and its content is parsed by a nested parser pushed on the stack. The steps
 		/// after parsing undo the ones before it, in reverse order.
 		/// </summary>
-		private void RenderFormXObject(PdfCosStream addressPosition, PdfRenderingGraphicsState activeWrapper, bool activeSyncObject)
+		private void RenderFormXObject(PdfCosStream stream, PdfRenderingGraphicsState state, bool activeSyncObject)
 		{
-			PdfMatrix pdfMatrix = new PdfMatrix(activeWrapper.CTM);
-			PdfFormXObject pdfFormXObject = new PdfFormXObject(addressPosition);
+			PdfMatrix pdfMatrix = new PdfMatrix(state.CTM);
+			PdfFormXObject pdfFormXObject = new PdfFormXObject(stream);
 			PdfMatrix matrix = pdfFormXObject.Matrix;
 			if (matrix != null)
 			{
 				pdfMatrix.Multiply(matrix, false);
 			}
-			PdfRenderingGraphicsState pdfRenderingGraphicsState = new PdfRenderingGraphicsState(activeWrapper);
+			PdfRenderingGraphicsState pdfRenderingGraphicsState = new PdfRenderingGraphicsState(state);
 			pdfRenderingGraphicsState.DisconnectPciture = true;
 			pdfRenderingGraphicsState.CTM = pdfMatrix;
 			pdfRenderingGraphicsState.SaveSolution = "FormXObjectGS";
-			PdfCosArray pdfCosArray = addressPosition[PdfNames.BBox] as PdfCosArray;
+			PdfCosArray pdfCosArray = stream[PdfNames.BBox] as PdfCosArray;
 			if (pdfCosArray != null)
 			{
 				double[] array = AssistantToken.SortCommand(pdfCosArray);
@@ -618,7 +618,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				if (array.Length >= 4)
 				{
 					Mivoza.Pdf.Rendering.Core.GraphicPath addressPosition2 = this.CreateRectangle(array);
-					if (activeWrapper.BlendMode != PdfBlendMode.Normal || activeWrapper.EditXmlFile != null)
+					if (state.BlendMode != PdfBlendMode.Normal || state.EditXmlFile != null)
 					{
 						if (!this.nextGenMode)
 						{
@@ -629,7 +629,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					PdfTransparencyGroup pdfTransparencyGroup = pdfFormXObject.TransparencyGroup as PdfTransparencyGroup;
 					if (pdfTransparencyGroup != null)
 					{
-						if (activeWrapper.BlendMode == PdfBlendMode.Normal && activeWrapper.EditXmlFile == null && !this.nextGenMode)
+						if (state.BlendMode == PdfBlendMode.Normal && state.EditXmlFile == null && !this.nextGenMode)
 						{
 							ConnectionEventArgs.CalculateBoundBox(pdfMatrix, array);
 						}
@@ -644,13 +644,13 @@ namespace Mivoza.Pdf.Render.NETStandard
 					{
 						RenderingErrorHandling = this.renderingErrorsHandling,
 						fontSubstitution = this.defaultFontSubstitutions,
-						Context = new PdfFormXObject(addressPosition),
+						Context = new PdfFormXObject(stream),
 						ImageContext = this.imageDecoderContext
 					});
 					this.AttachRendererEvents(this.parsingContainers[this.parsingContainers.Count - 1]);
 					try
 					{
-						this.parsingContainers[this.parsingContainers.Count - 1].ParseContent(addressPosition.DecodedStream, true, false);
+						this.parsingContainers[this.parsingContainers.Count - 1].ParseContent(stream.DecodedStream, true, false);
 					}
 					catch (PdfInvalidPageContentException)
 					{
@@ -668,11 +668,11 @@ namespace Mivoza.Pdf.Render.NETStandard
 					this.OnGraphicsStateRestored(pdfRenderingGraphicsState);
 					if (pdfTransparencyGroup != null)
 					{
-						this.OnGroupRendered(activeWrapper, pdfTransparencyGroup);
+						this.OnGroupRendered(state, pdfTransparencyGroup);
 					}
-					if (activeWrapper.BlendMode != PdfBlendMode.Normal || activeWrapper.EditXmlFile != null)
+					if (state.BlendMode != PdfBlendMode.Normal || state.EditXmlFile != null)
 					{
-						this.OnReleasedMemoryBitmap(activeWrapper);
+						this.OnReleasedMemoryBitmap(state);
 					}
 				}
 			}
@@ -780,12 +780,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// Only tiling patterns, PatternType 1, are handled. PaintType 1 is coloured; any other
 		/// value is treated as uncoloured.
 		/// </summary>
-		private void OnPatternRendering(PdfCosDictionary addressPosition, PdfRenderingGraphicsState activeWrapper, bool activeSyncObject)
+		private void OnPatternRendering(PdfCosDictionary dictionary, PdfRenderingGraphicsState state, bool activeSyncObject)
 		{
-			if ((int)addressPosition.GetKeyValueAsNumber(PdfNames.PatternType, 1.0) == 1)
+			if ((int)dictionary.GetKeyValueAsNumber(PdfNames.PatternType, 1.0) == 1)
 			{
 				PdfTilingPattern pdfTilingPattern = null;
-				int num = (int)addressPosition.GetKeyValueAsNumber(PdfNames.PaintType, 1.0);
+				int num = (int)dictionary.GetKeyValueAsNumber(PdfNames.PaintType, 1.0);
 				if (num == 1)
 				{
 					pdfTilingPattern = new PdfColoredTilingPattern(1.0, 1.0);
@@ -794,10 +794,10 @@ namespace Mivoza.Pdf.Render.NETStandard
 				{
 					pdfTilingPattern = new PdfUncoloredTilingPattern(1.0, 1.0);
 				}
-				pdfTilingPattern.PatternContainer = new PdfFormXObject(addressPosition as PdfCosStream);
+				pdfTilingPattern.PatternContainer = new PdfFormXObject(dictionary as PdfCosStream);
 				Mivoza.Pdf.Rendering.Core.GraphicPattern graphicPattern = new Mivoza.Pdf.Rendering.Core.GraphicPattern();
-				graphicPattern.XStep = addressPosition.GetKeyValueAsNumber(PdfNames.XStep, 0.0);
-				graphicPattern.YStep = addressPosition.GetKeyValueAsNumber(PdfNames.YStep, 0.0);
+				graphicPattern.XStep = dictionary.GetKeyValueAsNumber(PdfNames.XStep, 0.0);
+				graphicPattern.YStep = dictionary.GetKeyValueAsNumber(PdfNames.YStep, 0.0);
 				double[] array = new double[]
 				{
 					1.0,
@@ -807,7 +807,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 					0.0,
 					0.0
 				};
-				PdfCosArray pdfCosArray = addressPosition[PdfNames.Matrix] as PdfCosArray;
+				PdfCosArray pdfCosArray = dictionary[PdfNames.Matrix] as PdfCosArray;
 				if (pdfCosArray != null)
 				{
 					array = AssistantToken.SortCommand(pdfCosArray);
@@ -815,7 +815,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 				graphicPattern.Matrix = new PdfMatrix(array[0], array[1], array[2], array[3], array[4], array[5]);
 				PdfRenderingGraphicsState pdfRenderingGraphicsState = new PdfRenderingGraphicsState();
 				pdfRenderingGraphicsState.CTM = new PdfMatrix(graphicPattern.Matrix);
-				PdfCosArray pdfCosArray2 = addressPosition[PdfNames.BBox] as PdfCosArray;
+				PdfCosArray pdfCosArray2 = dictionary[PdfNames.BBox] as PdfCosArray;
 				if (pdfCosArray2 != null)
 				{
 					double[] array2 = AssistantToken.SortCommand(pdfCosArray2);
@@ -827,7 +827,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 						viewAttribute.Context = pdfTilingPattern.PatternContainer;
 						viewAttribute.ImageContext = this.imageDecoderContext;
 						this.AttachRendererEvents(viewAttribute);
-						viewAttribute.ParseContent((addressPosition as PdfCosStream).DecodedStream, true, true);
+						viewAttribute.ParseContent((dictionary as PdfCosStream).DecodedStream, true, true);
 						this.RemoveRendererEvents(viewAttribute);
 						this.OnPatternEnd(graphicPattern);
 					}
@@ -836,15 +836,15 @@ namespace Mivoza.Pdf.Render.NETStandard
 				PdfPatternColorSpace pdfPatternColorSpace;
 				if (activeSyncObject)
 				{
-					array3 = activeWrapper.StrokeColor;
-					activeWrapper.StrokePattern = graphicPattern;
-					pdfPatternColorSpace = (activeWrapper.StrokeColorSpace as PdfPatternColorSpace);
+					array3 = state.StrokeColor;
+					state.StrokePattern = graphicPattern;
+					pdfPatternColorSpace = (state.StrokeColorSpace as PdfPatternColorSpace);
 				}
 				else
 				{
-					array3 = activeWrapper.FillColor;
-					activeWrapper.FillPattern = graphicPattern;
-					pdfPatternColorSpace = (activeWrapper.FillColorSpace as PdfPatternColorSpace);
+					array3 = state.FillColor;
+					state.FillPattern = graphicPattern;
+					pdfPatternColorSpace = (state.FillColorSpace as PdfPatternColorSpace);
 				}
 				// For an uncoloured pattern, the current colour is converted through the base
 				// device space to an opaque ARGB fill. For example, red 255,0,0 gives 0xFFFF0000.
