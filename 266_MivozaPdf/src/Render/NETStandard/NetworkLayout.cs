@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// returns null. The option keys are read only for whether they are present; their values
 		/// are never read.
 		/// </summary>
-		internal Mivoza.Pdf.Rendering.Core.PdfRenderNode RenderPage(PdfTileRenderer addressPosition, double activeWrapper, double activeSyncObject, PdfRendererSettings previousValues, Dictionary<string, string> handlerLength)
+		internal Mivoza.Pdf.Rendering.Core.PdfRenderNode RenderPage(PdfTileRenderer tileRenderer, double scaleX, double scaleY, PdfRendererSettings settings, Dictionary<string, string> capabilities)
 		{
 			// The CropBox is used first and the MediaBox as a fallback. If both are null, the next
 			// line throws.
@@ -62,22 +62,22 @@ namespace Mivoza.Pdf.Render.NETStandard
 			this.renderingMatrix.Multiply(PdfMatrix.RotatedMatrix((double)this.page.Rotation), true);
 			// With these keys set, the tile renderer's own matrix takes the place of the one built
 			// above, and the surface bounds are moved to start at 0,0.
-			if (handlerLength.ContainsKey("Quadrifoglio") || handlerLength.ContainsKey("Experimental"))
+			if (capabilities.ContainsKey("Quadrifoglio") || capabilities.ContainsKey("Experimental"))
 			{
 				this.nextGenMode = true;
-				if (previousValues.RenderingSurface != null)
+				if (settings.RenderingSurface != null)
 				{
-					previousValues.RenderingSurface.BaseSurface.Bounds = new Mivoza.Pdf.Rendering.Core.BoundingBox(0, 0, previousValues.RenderingSurface.BaseSurface.Bounds.Width, previousValues.RenderingSurface.BaseSurface.Bounds.Height);
+					settings.RenderingSurface.BaseSurface.Bounds = new Mivoza.Pdf.Rendering.Core.BoundingBox(0, 0, settings.RenderingSurface.BaseSurface.Bounds.Width, settings.RenderingSurface.BaseSurface.Bounds.Height);
 				}
-				if (addressPosition != null)
+				if (tileRenderer != null)
 				{
-					this.renderingMatrix = addressPosition.GraphicRenderer.GetRenderingMatrix(pdfStandardRectangle.LLX, pdfStandardRectangle.LLY, pdfStandardRectangle.URX, pdfStandardRectangle.URY, this.page.Rotation);
+					this.renderingMatrix = tileRenderer.GraphicRenderer.GetRenderingMatrix(pdfStandardRectangle.LLX, pdfStandardRectangle.LLY, pdfStandardRectangle.URX, pdfStandardRectangle.URY, this.page.Rotation);
 				}
 			}
 			Mivoza.Pdf.Rendering.Core.PdfRenderNode result = null;
 			if (!this.wasStopCalled)
 			{
-				result = this.RenderPageContent(addressPosition, activeWrapper, activeSyncObject, previousValues, handlerLength);
+				result = this.RenderPageContent(tileRenderer, scaleX, scaleY, settings, capabilities);
 			}
 			return result;
 		}
@@ -101,36 +101,36 @@ namespace Mivoza.Pdf.Render.NETStandard
 		/// With a tile renderer, image decoding is switched to buffered mode by adding a key to the
 		/// caller's option dictionary, so the caller sees that change.
 		/// </summary>
-		private Mivoza.Pdf.Rendering.Core.PdfRenderNode RenderPageContent(PdfTileRenderer addressPosition, double activeWrapper, double activeSyncObject, PdfRendererSettings previousValues, Dictionary<string, string> handlerLength)
+		private Mivoza.Pdf.Rendering.Core.PdfRenderNode RenderPageContent(PdfTileRenderer addressPosition, double scaleX, double scaleY, PdfRendererSettings settings, Dictionary<string, string> capabilities)
 		{
 			if (addressPosition != null)
 			{
-				handlerLength["UseBuffer"] = "true";
-				this.renderer = new IconManager(addressPosition, previousValues);
+				capabilities["UseBuffer"] = "true";
+				this.renderer = new IconManager(addressPosition, settings);
 			}
 			else
 			{
 				this.renderer = new ServerService();
 			}
-			return this.RenderPageContent(this.renderer, activeWrapper, activeSyncObject, previousValues, handlerLength);
+			return this.RenderPageContent(this.renderer, scaleX, scaleY, settings, capabilities);
 		}
 
-		private Mivoza.Pdf.Rendering.Core.PdfRenderNode RenderPageContent(ServerService addressPosition, double activeWrapper, double activeSyncObject, PdfRendererSettings previousValues, Dictionary<string, string> handlerLength)
+		private Mivoza.Pdf.Rendering.Core.PdfRenderNode RenderPageContent(ServerService addressPosition, double scaleX, double scaleY, PdfRendererSettings settings, Dictionary<string, string> capabilities)
 		{
-			this.defaultFontSubstitutions = previousValues.FontSubstitution;
-			this.localeFontCollections = previousValues.CleanDrive;
+			this.defaultFontSubstitutions = settings.FontSubstitution;
+			this.localeFontCollections = settings.CleanDrive;
 			// This flag is set again here from Quadrifoglio alone, so Experimental turns off this
 			// flag's later effects, though it still selected the tile renderer's matrix above.
-			this.nextGenMode = handlerLength.ContainsKey("Quadrifoglio");
-			this.renderingErrorsHandling = previousValues.ErrorHandling;
+			this.nextGenMode = capabilities.ContainsKey("Quadrifoglio");
+			this.renderingErrorsHandling = settings.ErrorHandling;
 			this.imageDecoderContext = new PdfImageDecoderContext();
-			this.imageDecoderContext.UseBuffer = handlerLength.ContainsKey("UseBuffer");
-			this.imageDecoderContext.DecodeForRendering = handlerLength.ContainsKey("FastJpegHandling");
-			this.imageDecoderContext.DecodeForNextGenEngine = handlerLength.ContainsKey("Quadrifoglio");
-			this.imageDecoderContext.DecodeForNextGenNativeEngine = handlerLength.ContainsKey("NativeQuadrifoglio");
-			this.imageDecoderContext.DecodeToBgra = handlerLength.ContainsKey("DecodeToBgra");
-			this.imageDecoderContext.AlignStrideTo4Bytes = handlerLength.ContainsKey("AlignStrideTo4Bytes");
-			this.imageDecoderContext.Force32BitImages = handlerLength.ContainsKey("Force32BitImages");
+			this.imageDecoderContext.UseBuffer = capabilities.ContainsKey("UseBuffer");
+			this.imageDecoderContext.DecodeForRendering = capabilities.ContainsKey("FastJpegHandling");
+			this.imageDecoderContext.DecodeForNextGenEngine = capabilities.ContainsKey("Quadrifoglio");
+			this.imageDecoderContext.DecodeForNextGenNativeEngine = capabilities.ContainsKey("NativeQuadrifoglio");
+			this.imageDecoderContext.DecodeToBgra = capabilities.ContainsKey("DecodeToBgra");
+			this.imageDecoderContext.AlignStrideTo4Bytes = capabilities.ContainsKey("AlignStrideTo4Bytes");
+			this.imageDecoderContext.Force32BitImages = capabilities.ContainsKey("Force32BitImages");
 			PdfStream pdfStream = null;
 			// The page Contents may be an array of streams, joined here into one buffer, or a
 			// single stream used as is. Anything else leaves no content, but annotations are still
@@ -197,12 +197,12 @@ namespace Mivoza.Pdf.Render.NETStandard
 				// Annotation and form appearances always draw text, images and graphics, whatever
 				// the settings ask for; the caller's three flags are put back once the loop ends.
 				// They are also put back when the loop returns early or throws.
-				bool renderText = previousValues.RenderText;
-				bool renderImages = previousValues.RenderImages;
-				bool renderGraphics = previousValues.RenderGraphics;
-				previousValues.RenderText = true;
-				previousValues.RenderImages = true;
-				previousValues.RenderGraphics = true;
+				bool renderText = settings.RenderText;
+				bool renderImages = settings.RenderImages;
+				bool renderGraphics = settings.RenderGraphics;
+				settings.RenderText = true;
+				settings.RenderImages = true;
+				settings.RenderGraphics = true;
 				try
 				{
 					for (int i = 0; i < this.page.Annotations.Count; i++)
@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 						// A widget is drawn unless its visibility is Hidden, and only when form fields
 						// are on. Any other annotation needs annotations on and must be neither Hidden
 						// nor Invisible.
-						if ((this.page.Annotations[i].Type == PdfAnnotationType.Widget) ? (((PdfFieldWidget)(this.page.Annotations[i] as PdfFieldWidget)).Visibility != PdfFieldWidgetVisibility.Hidden && previousValues.RenderFormFields) : (previousValues.RenderAnnotations && !this.page.Annotations[i].Hidden && !this.page.Annotations[i].Invisible))
+						if ((this.page.Annotations[i].Type == PdfAnnotationType.Widget) ? (((PdfFieldWidget)(this.page.Annotations[i] as PdfFieldWidget)).Visibility != PdfFieldWidgetVisibility.Hidden && settings.RenderFormFields) : (settings.RenderAnnotations && !this.page.Annotations[i].Hidden && !this.page.Annotations[i].Invisible))
 						{
 							this.RenderAnnotation(this.page.Annotations[i]);
 						}
@@ -222,28 +222,28 @@ namespace Mivoza.Pdf.Render.NETStandard
 				}
 				finally
 				{
-					previousValues.RenderText = renderText;
-					previousValues.RenderImages = renderImages;
-					previousValues.RenderGraphics = renderGraphics;
+					settings.RenderText = renderText;
+					settings.RenderImages = renderImages;
+					settings.RenderGraphics = renderGraphics;
 				}
 			}
 			catch (PdfInvalidPageContentException)
 			{
-				if (previousValues.ErrorHandling == PdfRenderingErrorHandling.ThrowExceptionForInvalidPageContent || previousValues.ErrorHandling == PdfRenderingErrorHandling.ThrowExceptionForAnyErrors)
+				if (settings.ErrorHandling == PdfRenderingErrorHandling.ThrowExceptionForInvalidPageContent || settings.ErrorHandling == PdfRenderingErrorHandling.ThrowExceptionForAnyErrors)
 				{
 					throw;
 				}
 			}
 			catch (PdfInvalidDataException)
 			{
-				if (previousValues.ErrorHandling == PdfRenderingErrorHandling.ThrowExceptionForAnyErrors)
+				if (settings.ErrorHandling == PdfRenderingErrorHandling.ThrowExceptionForAnyErrors)
 				{
 					throw;
 				}
 			}
 			catch (Exception ex)
 			{
-				if (previousValues.ErrorHandling == PdfRenderingErrorHandling.ThrowExceptionForAnyErrors)
+				if (settings.ErrorHandling == PdfRenderingErrorHandling.ThrowExceptionForAnyErrors)
 				{
 					throw;
 				}
