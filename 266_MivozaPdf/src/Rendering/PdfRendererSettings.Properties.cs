@@ -5,7 +5,7 @@ namespace Mivoza.Pdf.Rendering
     partial class PdfRendererSettings
     {
         internal bool ResolveOptions { get; set; }
-        internal global::System.Collections.Generic.Dictionary<long, object> CleanDrive { get; set; } = new global::System.Collections.Generic.Dictionary<long, object>(); // fonts shared across pages
+        internal global::System.Collections.Generic.Dictionary<long, object> SharedFontCache { get; set; } = new global::System.Collections.Generic.Dictionary<long, object>(); // fonts shared across pages
         internal global::System.Collections.Generic.Dictionary<long, object> LocaleFontCollections { get; set; }
     }
 }

@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.Render.NETStandard
 		private Mivoza.Pdf.Rendering.Core.PdfRenderNode RenderPageContent(ServerService addressPosition, double scaleX, double scaleY, PdfRendererSettings settings, Dictionary<string, string> capabilities)
 		{
 			this.defaultFontSubstitutions = settings.FontSubstitution;
-			this.localeFontCollections = settings.CleanDrive;
+			this.localeFontCollections = settings.SharedFontCache;
 			// This flag is set again here from Quadrifoglio alone, so Experimental turns off this
 			// flag's later effects, though it still selected the tile renderer's matrix above.
 			this.nextGenMode = capabilities.ContainsKey("Quadrifoglio");
