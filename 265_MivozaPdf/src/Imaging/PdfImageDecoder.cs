@@ -404,14 +404,14 @@ namespace Mivoza.Pdf.Imaging
 
 			PdfCosArray filters = new PdfCosArray();
 			PdfCosArray filterParameters = new PdfCosArray();
-			Filter.AllocatePath(imageObject, filters, filterParameters);
+			Filter.CollectFilters(imageObject, filters, filterParameters);
 
 			if (imageObject.ExtractQueue)
 			{
 				stream.Position = imageObject.InternalStream.Position;
 			}
 
-			PdfImageStream outputStream = Filter.BatchBuildIcon(stream, filters, filterParameters, decodeJpeg, imageObject.ExtractQueue, ignoremark, iRowLength, ref iWidth, ref iHeight);
+			PdfImageStream outputStream = Filter.DecodeImage(stream, filters, filterParameters, decodeJpeg, imageObject.ExtractQueue, ignoremark, iRowLength, ref iWidth, ref iHeight);
 
 			if (imageObject.ExtractQueue)
 			{

@@ -173,11 +173,11 @@ namespace Mivoza.Pdf.NetStandard
             imageData.SetLength(0L, false);
             if (interlaceMethod == 0)
             {
-                Filter.ClearQueue(source, decodeParms, imageData);
+                Filter.ApplyPngPredictor(source, decodeParms, imageData);
                 return;
             }
             int bytesPerPixel = (bitDepth * (int)colors.Value + 7) / 8;
-            Filter.IncreaseControl(source, width, height, bytesPerPixel, imageData);
+            Filter.DeinterlaceAdam7(source, width, height, bytesPerPixel, imageData);
         }
 
         //=====================================================================

@@ -537,7 +537,7 @@ namespace Mivoza.Pdf.NetStandard
 							if (samplesPerPixel == 2)
 							{
 								var resultStream = new PdfBlockStream();
-								Filter.ClearQueue(lzwResultStream, lzwParms, resultStream);
+								Filter.ApplyPngPredictor(lzwResultStream, lzwParms, resultStream);
 								lzwResultStream = resultStream;
 							}
 							if (_extraSamples != null)

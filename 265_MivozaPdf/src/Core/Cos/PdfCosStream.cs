@@ -134,7 +134,7 @@ namespace Mivoza.Pdf.Core.Cos
 
 				PdfCosArray cosFilters = new PdfCosArray();
 				PdfCosArray cosDecodeParms = new PdfCosArray();
-				Filter.AllocatePath(this, cosFilters, cosDecodeParms);
+				Filter.CollectFilters(this, cosFilters, cosDecodeParms);
 				// With deferral, decoding continues from wherever st currently stands, so
 				// successive reads pick up where the last one stopped.
 				if (this.defer_stream_reopen)
@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.Core.Cos
 					inputStream.Position = st.Position;
 				}
 
-				PdfStream result = Filter.SortCommand(inputStream, cosFilters, cosDecodeParms, this.defer_stream_reopen);
+				PdfStream result = Filter.DecodeStream(inputStream, cosFilters, cosDecodeParms, this.defer_stream_reopen);
 				// Writes the position the decoder reached back to st, so the next deferred read
 				// resumes after the consumed bytes.
 				if (defer_stream_reopen)

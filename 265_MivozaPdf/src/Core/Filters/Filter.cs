@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.Core.Filters
     internal static class Filter
     {
         /// <summary>Collects the stream's filters and their parameters (one entry each, null for none).</summary>
-        internal static void AllocatePath(PdfCosStream stream, PdfCosArray filters, PdfCosArray decodeParms)
+        internal static void CollectFilters(PdfCosStream stream, PdfCosArray filters, PdfCosArray decodeParms)
         {
             PdfCosObject filter = stream[PdfNames.Filter] ?? stream[PdfNames.F];
             PdfCosObject parms = stream[PdfNames.DecodeParms] ?? stream[PdfNames.DP];
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Core.Filters
         }
 
         /// <summary>Decodes the content through the filter chain.</summary>
-        internal static PdfStream SortCommand(PdfStream input, PdfCosArray filters, PdfCosArray decodeParms, bool deferred)
+        internal static PdfStream DecodeStream(PdfStream input, PdfCosArray filters, PdfCosArray decodeParms, bool deferred)
         {
             Stream current = input;
             for (int i = 0; i < filters.Length; i++)
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.Core.Filters
         }
 
         /// <summary>Decodes and returns the image data (CCITT fax and JBIG2 data too, and JPEG when decodeJpeg; JPX is left to the image decoders).</summary>
-        internal static PdfImageStream BatchBuildIcon(PdfStream input, PdfCosArray filters, PdfCosArray decodeParms, bool decodeJpeg,
+        internal static PdfImageStream DecodeImage(PdfStream input, PdfCosArray filters, PdfCosArray decodeParms, bool decodeJpeg,
             bool deferred, bool ignoreMask, int rowLength, ref int width, ref int height)
         {
             Stream current = deferred ? InlineImageData(input, filters.Length == 0 ? (long)rowLength * height : -1) : input;
@@ -254,7 +254,7 @@ namespace Mivoza.Pdf.Core.Filters
             return output;
         }
 
-        internal static void ClearQueue(Stream input, PdfCosDictionary parms, Stream output)
+        internal static void ApplyPngPredictor(Stream input, PdfCosDictionary parms, Stream output)
         {
             int colors = parms.GetIntValOrDefault(PdfNames.Colors, 1);
             int bits = parms.GetIntValOrDefault(PdfNames.BitsPerComponent, 8);
@@ -262,16 +262,16 @@ namespace Mivoza.Pdf.Core.Filters
             PngPredictor(input, colors, bits, columns, output);
         }
 
-        internal static void OpenMemory(Stream input, PdfCosDictionary parms, Stream output) => ClearQueue(input, parms, output);
+        internal static void OpenMemory(Stream input, PdfCosDictionary parms, Stream output) => ApplyPngPredictor(input, parms, output);
 
         /// <summary>Interlaced (Adam7) PNG data; the pixel rows are rebuilt in order.</summary>
         internal static PdfBlockStream DecodeInterlacedPng(Stream input, int width, int height, int bytesPerPixel, Stream output)
         {
-            IncreaseControl(input, width, height, bytesPerPixel, output);
+            DeinterlaceAdam7(input, width, height, bytesPerPixel, output);
             return output as PdfBlockStream;
         }
 
-        internal static void IncreaseControl(Stream input, int width, int height, int bytesPerPixel, Stream output)
+        internal static void DeinterlaceAdam7(Stream input, int width, int height, int bytesPerPixel, Stream output)
         {
             int[] startX = { 0, 4, 0, 2, 0, 1, 0 }, startY = { 0, 0, 4, 0, 2, 0, 1 };
             int[] stepX = { 8, 8, 4, 4, 2, 2, 1 }, stepY = { 8, 8, 8, 4, 4, 2, 2 };
