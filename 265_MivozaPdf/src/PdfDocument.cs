@@ -27,12 +27,12 @@ namespace Mivoza.Pdf
         {
             get
             {
-                return (pdfFile?.UncheckTreeNode?[PdfNames.Lang] as PdfCosString)?.Value;
+                return (pdfFile?.Catalog?[PdfNames.Lang] as PdfCosString)?.Value;
             }
             set
             {
-                if (pdfFile?.UncheckTreeNode != null)
-                    pdfFile.UncheckTreeNode[PdfNames.Lang] = value == null ? null : new PdfCosString(value);
+                if (pdfFile?.Catalog != null)
+                    pdfFile.Catalog[PdfNames.Lang] = value == null ? null : new PdfCosString(value);
             }
         }
 

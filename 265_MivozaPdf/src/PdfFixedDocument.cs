@@ -764,7 +764,7 @@ namespace Mivoza.Pdf
                 // A Version entry in the UncheckTreeNode dictionary takes precedence. Otherwise
                 // the version from Reader.HidePackage is used, prefixed with "/" so that both
                 // sources compare as name strings.
-                string strVersion = this.DisableMenuItem.UncheckTreeNode.GetKeyValueAsString(PdfNames.Version, "");
+                string strVersion = this.DisableMenuItem.Catalog.GetKeyValueAsString(PdfNames.Version, "");
 
                 if (strVersion == "")
                 {
@@ -866,7 +866,7 @@ namespace Mivoza.Pdf
 
                 // Writes a Version entry, which the getter then prefers over
                 // Reader.HidePackage.
-                this.DisableMenuItem.UncheckTreeNode[PdfNames.Version] = new Mivoza.Pdf.Core.Cos.PdfCosName(strVersion);
+                this.DisableMenuItem.Catalog[PdfNames.Version] = new Mivoza.Pdf.Core.Cos.PdfCosName(strVersion);
             }
         }
 
@@ -889,12 +889,12 @@ namespace Mivoza.Pdf
 
                     if (this.versionExtension != null)
                     {
-                        PdfCosDictionary extensionsDict = this.DisableMenuItem.UncheckTreeNode[PdfNames.Extensions] as PdfCosDictionary;
+                        PdfCosDictionary extensionsDict = this.DisableMenuItem.Catalog[PdfNames.Extensions] as PdfCosDictionary;
 
                         if (extensionsDict == null)
                         {
                             extensionsDict = new PdfCosDictionary();
-                            this.DisableMenuItem.UncheckTreeNode[PdfNames.Extensions] = extensionsDict;
+                            this.DisableMenuItem.Catalog[PdfNames.Extensions] = extensionsDict;
                         }
 
                         // Keyed by the extension's developer ID. A new entry takes the extension's
@@ -917,7 +917,7 @@ namespace Mivoza.Pdf
                         // Clearing only touches the ADBE entry. It nulls the two keys and leaves
                         // the ADBE and Extensions dictionaries in place, whatever developer ID the
                         // removed extension used.
-                        PdfCosDictionary extensionsDict = this.DisableMenuItem.UncheckTreeNode[PdfNames.Extensions] as PdfCosDictionary;
+                        PdfCosDictionary extensionsDict = this.DisableMenuItem.Catalog[PdfNames.Extensions] as PdfCosDictionary;
 
                         if (extensionsDict != null)
                         {
@@ -1017,11 +1017,11 @@ namespace Mivoza.Pdf
 
                 if (this.outputIntents != null)
                 {
-                    this.pdfFile.UncheckTreeNode[PdfNames.OutputIntents] = this.outputIntents.SortCommand;
+                    this.pdfFile.Catalog[PdfNames.OutputIntents] = this.outputIntents.SortCommand;
                 }
                 else
                 {
-                    this.pdfFile.UncheckTreeNode[PdfNames.OutputIntents] = null;
+                    this.pdfFile.Catalog[PdfNames.OutputIntents] = null;
                 }
             }
         }
@@ -1054,11 +1054,11 @@ namespace Mivoza.Pdf
 
                 if (this.optionalContentProperties != null)
                 {
-                    this.pdfFile.UncheckTreeNode[PdfNames.OCProperties] = this.optionalContentProperties.SortGroup;
+                    this.pdfFile.Catalog[PdfNames.OCProperties] = this.optionalContentProperties.SortGroup;
                 }
                 else
                 {
-                    this.pdfFile.UncheckTreeNode[PdfNames.OCProperties] = null;
+                    this.pdfFile.Catalog[PdfNames.OCProperties] = null;
                 }
             }
         }
@@ -1078,11 +1078,11 @@ namespace Mivoza.Pdf
 
                 if (this.xmpMetadata != null)
                 {
-                    this.pdfFile.UncheckTreeNode[PdfNames.Metadata] = this.xmpMetadata.MetadataStream;
+                    this.pdfFile.Catalog[PdfNames.Metadata] = this.xmpMetadata.MetadataStream;
                 }
                 else
                 {
-                    this.pdfFile.UncheckTreeNode[PdfNames.Metadata] = null;
+                    this.pdfFile.Catalog[PdfNames.Metadata] = null;
                 }
             }
         }
@@ -1102,11 +1102,11 @@ namespace Mivoza.Pdf
 
                 if (this.openAction != null)
                 {
-                    this.DisableMenuItem.UncheckTreeNode[PdfNames.OpenAction] = this.openAction.CosAction;
+                    this.DisableMenuItem.Catalog[PdfNames.OpenAction] = this.openAction.CosAction;
                 }
                 else
                 {
-                    this.DisableMenuItem.UncheckTreeNode[PdfNames.OpenAction] = null;
+                    this.DisableMenuItem.Catalog[PdfNames.OpenAction] = null;
                 }
             }
         }
@@ -1216,7 +1216,7 @@ namespace Mivoza.Pdf
                         this.DisableMenuItem.Info = null;
                         // Metadata is removed together with the information dictionary so that XMP
                         // and the information dictionary do not disagree.
-                        this.DisableMenuItem.UncheckTreeNode[PdfNames.Metadata] = null; // required to be at sync with document information dictionary
+                        this.DisableMenuItem.Catalog[PdfNames.Metadata] = null; // required to be at sync with document information dictionary
                     }
                 }
             }
@@ -1239,11 +1239,11 @@ namespace Mivoza.Pdf
 
                     if (this.viewerPreferences != null)
                     {
-                        this.DisableMenuItem.UncheckTreeNode[PdfNames.ViewerPreferences] = this.viewerPreferences.CosDictionary;
+                        this.DisableMenuItem.Catalog[PdfNames.ViewerPreferences] = this.viewerPreferences.CosDictionary;
                     }
                     else
                     {
-                        this.DisableMenuItem.UncheckTreeNode[PdfNames.ViewerPreferences] = null;
+                        this.DisableMenuItem.Catalog[PdfNames.ViewerPreferences] = null;
                     }
                 }
             }
@@ -1259,7 +1259,7 @@ namespace Mivoza.Pdf
                 PdfDisplayMode displayMode = PdfDisplayMode.UseNone;
 
                 // A missing PageMode entry reads as UseNone.
-                string strDisplayMode = this.DisableMenuItem.UncheckTreeNode.GetKeyValueAsString(PdfNames.PageMode, "/UseNone");
+                string strDisplayMode = this.DisableMenuItem.Catalog.GetKeyValueAsString(PdfNames.PageMode, "/UseNone");
 
                 switch (strDisplayMode)
                 {
@@ -1298,7 +1298,7 @@ namespace Mivoza.Pdf
                 // the PDF name, so enum names must match the PDF names exactly.
                 if (this.DisplayMode != value)
                 {
-                    this.DisableMenuItem.UncheckTreeNode[PdfNames.PageMode] = new Mivoza.Pdf.Core.Cos.PdfCosName("/" + value.ToString());
+                    this.DisableMenuItem.Catalog[PdfNames.PageMode] = new Mivoza.Pdf.Core.Cos.PdfCosName("/" + value.ToString());
                 }
             }
         }
@@ -1313,7 +1313,7 @@ namespace Mivoza.Pdf
                 // A missing or unrecognised PageLayout reads as ReaderDefault.
                 PdfPageLayout pageLayout = PdfPageLayout.ReaderDefault;
 
-                string strPageLayout = this.DisableMenuItem.UncheckTreeNode.GetKeyValueAsString(PdfNames.PageLayout, "");
+                string strPageLayout = this.DisableMenuItem.Catalog.GetKeyValueAsString(PdfNames.PageLayout, "");
 
                 switch (strPageLayout)
                 {
@@ -1349,11 +1349,11 @@ namespace Mivoza.Pdf
                 // ReaderDefault is represented by removing the key rather than by writing a name.
                 if (value == PdfPageLayout.ReaderDefault)
                 {
-                    this.DisableMenuItem.UncheckTreeNode.DisposeDirectory("/PageLayout");
+                    this.DisableMenuItem.Catalog.DisposeDirectory("/PageLayout");
                 }
                 else
                 {
-                    this.DisableMenuItem.UncheckTreeNode[PdfNames.PageLayout] = new Mivoza.Pdf.Core.Cos.PdfCosName("/" + value.ToString());
+                    this.DisableMenuItem.Catalog[PdfNames.PageLayout] = new Mivoza.Pdf.Core.Cos.PdfCosName("/" + value.ToString());
                 }
             }
         }
@@ -1369,7 +1369,7 @@ namespace Mivoza.Pdf
                 // null is returned and nothing is created.
                 if (this.structureTree == null)
                 {
-                    PdfCosDictionary logicalStructDictCos = this.DisableMenuItem.UncheckTreeNode[PdfNames.StructTreeRoot] as PdfCosDictionary;
+                    PdfCosDictionary logicalStructDictCos = this.DisableMenuItem.Catalog[PdfNames.StructTreeRoot] as PdfCosDictionary;
 
                     if (logicalStructDictCos != null)
                     {
@@ -1389,12 +1389,12 @@ namespace Mivoza.Pdf
 
                 if (this.structureTree != null)
                 {
-                    this.DisableMenuItem.UncheckTreeNode[PdfNames.StructTreeRoot] = this.structureTree.EnableBookmark;
+                    this.DisableMenuItem.Catalog[PdfNames.StructTreeRoot] = this.structureTree.EnableBookmark;
                     this.structureTree.DisconnectDomain = this;
                 }
                 else
                 {
-                    this.DisableMenuItem.UncheckTreeNode[PdfNames.StructTreeRoot] = null;
+                    this.DisableMenuItem.Catalog[PdfNames.StructTreeRoot] = null;
                 }
             }
         }
@@ -1414,11 +1414,11 @@ namespace Mivoza.Pdf
 
                 if (this.markInformation != null)
                 {
-                    this.DisableMenuItem.UncheckTreeNode[PdfNames.MarkInfo] = this.markInformation.SortCommand;
+                    this.DisableMenuItem.Catalog[PdfNames.MarkInfo] = this.markInformation.SortCommand;
                 }
                 else
                 {
-                    this.DisableMenuItem.UncheckTreeNode[PdfNames.MarkInfo] = null;
+                    this.DisableMenuItem.Catalog[PdfNames.MarkInfo] = null;
                 }
             }
         }
@@ -1435,18 +1435,18 @@ namespace Mivoza.Pdf
         {
             if (action != null)
             {
-                PdfCosDictionary additionalActionDict = this.DisableMenuItem.UncheckTreeNode[PdfNames.AA] as PdfCosDictionary;
+                PdfCosDictionary additionalActionDict = this.DisableMenuItem.Catalog[PdfNames.AA] as PdfCosDictionary;
                 if (additionalActionDict == null)
                 {
                     additionalActionDict = new PdfCosDictionary();
-                    this.DisableMenuItem.UncheckTreeNode[PdfNames.AA] = additionalActionDict;
+                    this.DisableMenuItem.Catalog[PdfNames.AA] = additionalActionDict;
                 }
 
                 additionalActionDict[name] = action.CosAction;
             }
             else
             {
-                PdfCosDictionary additionalActionDict = this.DisableMenuItem.UncheckTreeNode[PdfNames.AA] as PdfCosDictionary;
+                PdfCosDictionary additionalActionDict = this.DisableMenuItem.Catalog[PdfNames.AA] as PdfCosDictionary;
 
                 if (additionalActionDict != null)
                 {
@@ -1454,7 +1454,7 @@ namespace Mivoza.Pdf
 
                     if (additionalActionDict.Count == 0)
                     {
-                        this.DisableMenuItem.UncheckTreeNode[PdfNames.AA] = null;
+                        this.DisableMenuItem.Catalog[PdfNames.AA] = null;
                     }
                 }
             }
@@ -1532,12 +1532,12 @@ namespace Mivoza.Pdf
             {
                 if (this.javaScriptBlocks.Count > 0)
                 {
-                    PdfCosDictionary names = this.pdfFile.UncheckTreeNode[PdfNames.Names] as PdfCosDictionary;
+                    PdfCosDictionary names = this.pdfFile.Catalog[PdfNames.Names] as PdfCosDictionary;
 
                     if (names == null)
                     {
                         names = new PdfCosDictionary();
-                        this.pdfFile.UncheckTreeNode[PdfNames.Names] = names;
+                        this.pdfFile.Catalog[PdfNames.Names] = names;
                     }
 
                     PdfCosDictionary jsDic = names[PdfNames.JavaScript] as PdfCosDictionary;
@@ -1565,12 +1565,12 @@ namespace Mivoza.Pdf
             {
                 if (this.namedDestinations.Count > 0)
                 {
-                    PdfCosDictionary names = this.pdfFile.UncheckTreeNode[PdfNames.Names] as PdfCosDictionary;
+                    PdfCosDictionary names = this.pdfFile.Catalog[PdfNames.Names] as PdfCosDictionary;
 
                     if (names == null)
                     {
                         names = new PdfCosDictionary();
-                        this.pdfFile.UncheckTreeNode[PdfNames.Names] = names;
+                        this.pdfFile.Catalog[PdfNames.Names] = names;
                     }
 
                     PdfCosDictionary destsDic = names[PdfNames.Dests] as PdfCosDictionary;
@@ -1598,12 +1598,12 @@ namespace Mivoza.Pdf
             {
                 if (this.fileAttachments.Count > 0)
                 {
-                    PdfCosDictionary names = this.DisableMenuItem.UncheckTreeNode[PdfNames.Names] as PdfCosDictionary;
+                    PdfCosDictionary names = this.DisableMenuItem.Catalog[PdfNames.Names] as PdfCosDictionary;
 
                     if (names == null)
                     {
                         names = new PdfCosDictionary();
-                        this.DisableMenuItem.UncheckTreeNode[PdfNames.Names] = names;
+                        this.DisableMenuItem.Catalog[PdfNames.Names] = names;
                     }
 
                     PdfCosDictionary filesDict = names[PdfNames.EmbeddedFiles] as PdfCosDictionary;
@@ -1622,7 +1622,7 @@ namespace Mivoza.Pdf
 
         private void UpdateOutlines()
         {
-            PdfCosDictionary outlinesCosDict = this.pdfFile.UncheckTreeNode[PdfNames.Outlines] as PdfCosDictionary;
+            PdfCosDictionary outlinesCosDict = this.pdfFile.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 
             if (outlinesCosDict != null)
             {
@@ -1632,15 +1632,15 @@ namespace Mivoza.Pdf
                 // the cleanup leaves it as it was.
                 if (outlinesCosDict["/Source:MIVOZA.Pdf"] != null)
                 {
-                    bool flg = this.pdfFile.UncheckTreeNode.EditXmlFile;
+                    bool flg = this.pdfFile.Catalog.EditXmlFile;
 
                     if (this.Outline.Count == 0)
                     {
-                        this.pdfFile.UncheckTreeNode[PdfNames.Outlines] = null;
+                        this.pdfFile.Catalog[PdfNames.Outlines] = null;
                     }
 
                     outlinesCosDict["/Source:MIVOZA.Pdf"] = null;
-                    this.pdfFile.UncheckTreeNode.EditXmlFile = flg;
+                    this.pdfFile.Catalog.EditXmlFile = flg;
                 }
             }
         }
@@ -1651,9 +1651,9 @@ namespace Mivoza.Pdf
             // flag unchanged.
             if (this.pageLabelingRanges.Count == 0)
             {
-                bool flg = this.pdfFile.UncheckTreeNode.EditXmlFile;
-                this.DisableMenuItem.UncheckTreeNode[PdfNames.PageLabels] = null;
-                this.pdfFile.UncheckTreeNode.EditXmlFile = flg;
+                bool flg = this.pdfFile.Catalog.EditXmlFile;
+                this.DisableMenuItem.Catalog[PdfNames.PageLabels] = null;
+                this.pdfFile.Catalog.EditXmlFile = flg;
             }
         }
 
@@ -1677,7 +1677,7 @@ namespace Mivoza.Pdf
         /// </summary>
         private void UpdateOptionalContent()
         {
-            bool flgOri = this.pdfFile.UncheckTreeNode.EditXmlFile;
+            bool flgOri = this.pdfFile.Catalog.EditXmlFile;
 
             if (this.optionalContentProperties != null)
             {
@@ -1783,8 +1783,8 @@ namespace Mivoza.Pdf
 
             // Reached only without groups; the catalog's EditXmlFile flag is restored after the
             // removal.
-            this.pdfFile.UncheckTreeNode[PdfNames.OCProperties] = null;
-            this.pdfFile.UncheckTreeNode.EditXmlFile = flgOri;
+            this.pdfFile.Catalog[PdfNames.OCProperties] = null;
+            this.pdfFile.Catalog.EditXmlFile = flgOri;
         }
 
 
@@ -2149,12 +2149,12 @@ namespace Mivoza.Pdf
 
             // Perms is cleared on every load by InitDocument, so certification comes only from
             // this call.
-            PdfCosDictionary perms = this.pdfFile.UncheckTreeNode[PdfNames.Perms] as PdfCosDictionary;
+            PdfCosDictionary perms = this.pdfFile.Catalog[PdfNames.Perms] as PdfCosDictionary;
 
             if (perms == null)
             {
                 perms = new PdfCosDictionary();
-                this.pdfFile.UncheckTreeNode[PdfNames.Perms] = perms;
+                this.pdfFile.Catalog[PdfNames.Perms] = perms;
             }
 
             perms[PdfNames.DocMDP] = signatureField.Signature.SortGroup;
@@ -2186,7 +2186,7 @@ namespace Mivoza.Pdf
             }
 
             // Any existing Perms entry is discarded on load.
-            file.UncheckTreeNode[PdfNames.Perms] = null;
+            file.Catalog[PdfNames.Perms] = null;
 
             if (features.EnablePages)
             {
@@ -2204,7 +2204,7 @@ namespace Mivoza.Pdf
             {
                 if (features.EnableDocumentFormFields)
                 {
-                    this.LoadForm(file.UncheckTreeNode);
+                    this.LoadForm(file.Catalog);
                 }
             }
 
@@ -2239,7 +2239,7 @@ namespace Mivoza.Pdf
             this.LoadOptionalContent();
             this.LoadDocumentInformation();
 
-            PdfCosDictionary dssDict = this.pdfFile.UncheckTreeNode[PdfNames.DSS] as PdfCosDictionary;
+            PdfCosDictionary dssDict = this.pdfFile.Catalog[PdfNames.DSS] as PdfCosDictionary;
 
             if (dssDict != null)
             {
@@ -2248,7 +2248,7 @@ namespace Mivoza.Pdf
 
             // Cleared after loading so that the edits made while loading, such as Perms, AF and
             // the outline placeholder, do not leave the catalog's EditXmlFile flag set.
-            this.pdfFile.UncheckTreeNode.EditXmlFile = false;
+            this.pdfFile.Catalog.EditXmlFile = false;
 
             // 1 is the offset used when no document features were given; Save then uses the full
             // rewrite path instead.
@@ -2275,7 +2275,7 @@ namespace Mivoza.Pdf
 
         private void LoadVersionExtension()
         {
-            PdfCosDictionary extensionsDict = this.DisableMenuItem.UncheckTreeNode[PdfNames.Extensions] as PdfCosDictionary;
+            PdfCosDictionary extensionsDict = this.DisableMenuItem.Catalog[PdfNames.Extensions] as PdfCosDictionary;
 
             if (extensionsDict != null)
             {
@@ -2360,7 +2360,7 @@ namespace Mivoza.Pdf
             this.outline = new PdfOutlineItemCollection(null);
             this.outline.DeleteBuilder = this;
 
-            PdfCosDictionary outlinesDict = this.DisableMenuItem.UncheckTreeNode[PdfNames.Outlines] as PdfCosDictionary;
+            PdfCosDictionary outlinesDict = this.DisableMenuItem.Catalog[PdfNames.Outlines] as PdfCosDictionary;
 
             if (outlinesDict != null)
             {
@@ -2378,7 +2378,7 @@ namespace Mivoza.Pdf
                 outlinesDict[PdfNames.Count] = new PdfCosNumber(0);
                 outlinesDict["/Source:MIVOZA.Pdf"] = new PdfCosBoolean(true);
                 outlinesDict.EditXmlFile = false;
-                this.DisableMenuItem.UncheckTreeNode[PdfNames.Outlines] = outlinesDict;
+                this.DisableMenuItem.Catalog[PdfNames.Outlines] = outlinesDict;
             }
         }
 
@@ -2494,7 +2494,7 @@ namespace Mivoza.Pdf
 
         private void LoadActions()
         {
-            PdfCosDictionary openActionDict = this.DisableMenuItem.UncheckTreeNode[PdfNames.OpenAction] as PdfCosDictionary;
+            PdfCosDictionary openActionDict = this.DisableMenuItem.Catalog[PdfNames.OpenAction] as PdfCosDictionary;
 
             if (openActionDict != null)
             {
@@ -2503,7 +2503,7 @@ namespace Mivoza.Pdf
                 this.openAction = PdfAction.CreateAction(openActionDict);
             }
 
-            PdfCosDictionary additionalActionDict = this.DisableMenuItem.UncheckTreeNode[PdfNames.AA] as PdfCosDictionary;
+            PdfCosDictionary additionalActionDict = this.DisableMenuItem.Catalog[PdfNames.AA] as PdfCosDictionary;
 
             if (additionalActionDict != null)
             {
@@ -2549,14 +2549,14 @@ namespace Mivoza.Pdf
                 this.documentInformation = new PdfDocumentInformation(this.DisableMenuItem.Info);
             }
 
-            PdfCosDictionary viewerPreferencesDict = this.DisableMenuItem.UncheckTreeNode[PdfNames.ViewerPreferences] as PdfCosDictionary;
+            PdfCosDictionary viewerPreferencesDict = this.DisableMenuItem.Catalog[PdfNames.ViewerPreferences] as PdfCosDictionary;
 
             if (viewerPreferencesDict != null)
             {
                 this.viewerPreferences = new PdfViewerPreferences(viewerPreferencesDict);
             }
 
-            PdfCosStream metadataStream = this.DisableMenuItem.UncheckTreeNode[PdfNames.Metadata] as PdfCosStream;
+            PdfCosStream metadataStream = this.DisableMenuItem.Catalog[PdfNames.Metadata] as PdfCosStream;
 
             if (metadataStream != null)
             {
@@ -2566,12 +2566,12 @@ namespace Mivoza.Pdf
 
         private void LoadJavaScriptBlocks()
         {
-            this.javaScriptBlocks = new PdfJavaScriptBlockCollection(this.pdfFile.UncheckTreeNode);
+            this.javaScriptBlocks = new PdfJavaScriptBlockCollection(this.pdfFile.Catalog);
         }
 
         private void LoadNamedDestinations()
         {
-            this.namedDestinations = new PdfNamedDestinationCollection(this.pdfFile.UncheckTreeNode, false);
+            this.namedDestinations = new PdfNamedDestinationCollection(this.pdfFile.Catalog, false);
 
             for (int i = 0; i < this.namedDestinations.Count; i++)
             {
@@ -2600,13 +2600,13 @@ namespace Mivoza.Pdf
         {
             // An existing AF array is replaced by an empty one on every load, before the
             // collection reads the catalog.
-            this.pdfFile.UncheckTreeNode["/AF"] = new PdfCosArray();
-            this.fileAttachments = new PdfDocumentFileAttachmentCollection(this.pdfFile.UncheckTreeNode);
+            this.pdfFile.Catalog["/AF"] = new PdfCosArray();
+            this.fileAttachments = new PdfDocumentFileAttachmentCollection(this.pdfFile.Catalog);
         }
 
         private void LoadOutputIntents()
         {
-            PdfCosArray outputIntentsArray = this.DisableMenuItem.UncheckTreeNode[PdfNames.OutputIntents] as PdfCosArray;
+            PdfCosArray outputIntentsArray = this.DisableMenuItem.Catalog[PdfNames.OutputIntents] as PdfCosArray;
 
             if (outputIntentsArray != null)
             {
@@ -2616,7 +2616,7 @@ namespace Mivoza.Pdf
 
         private void LoadOptionalContent()
         {
-            PdfCosDictionary ocPropertiesDict = this.pdfFile.UncheckTreeNode[PdfNames.OCProperties] as PdfCosDictionary;
+            PdfCosDictionary ocPropertiesDict = this.pdfFile.Catalog[PdfNames.OCProperties] as PdfCosDictionary;
 
             if (ocPropertiesDict != null)
             {
@@ -2666,7 +2666,7 @@ namespace Mivoza.Pdf
 
         private void LoadPageLabelingRanges()
         {
-            this.pageLabelingRanges = new PdfPageLabelingRangeCollection(this.pdfFile.UncheckTreeNode);
+            this.pageLabelingRanges = new PdfPageLabelingRangeCollection(this.pdfFile.Catalog);
         }
 
         #endregion Document Loading

@@ -1511,7 +1511,7 @@ namespace Mivoza.Pdf
 
 			// All object numbers are assigned before anything is written, so references between
 			// the objects resolve; the writer is told the highest number, nextFreeObjNumber - 1.
-			Dictionary<GroupToken, bool> subObjects = this.handlerLength.DisableMenuItem.UncheckTreeNode.OpenFunction(this.contentStreamContainer);
+			Dictionary<GroupToken, bool> subObjects = this.handlerLength.DisableMenuItem.Catalog.OpenFunction(this.contentStreamContainer);
 
 			long nextFreeObjNumber = this.handlerLength.IncrementalSaveState.NextObjectNumber;
 
@@ -1610,7 +1610,7 @@ namespace Mivoza.Pdf
 
 						if (xObject != null)
 						{
-							Dictionary<GroupToken, bool> subObjects = this.handlerLength.DisableMenuItem.UncheckTreeNode.OpenFunction(xObject);
+							Dictionary<GroupToken, bool> subObjects = this.handlerLength.DisableMenuItem.Catalog.OpenFunction(xObject);
 
 							foreach (KeyValuePair<GroupToken, bool> kv in subObjects)
 							{

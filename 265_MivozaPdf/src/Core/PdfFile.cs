@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.Core
         internal DomainFactory Reader { get => reader; set => reader = value; }
 
         /// <summary>The document catalog.</summary>
-        internal PdfCosDictionaryContainer UncheckTreeNode => catalog;
+        internal PdfCosDictionaryContainer Catalog => catalog;
 
         internal PdfCosDictionaryContainer Root => catalog;
 

@@ -418,7 +418,7 @@ namespace Mivoza.Pdf.Forms
 
             acroFormDictionary = new PdfCosDictionaryContainer();
             acroFormDictionary[PdfNames.Fields] = new PdfCosArray();
-            fixedDocument.DisableMenuItem.UncheckTreeNode[PdfNames.AcroForm] = acroFormDictionary;
+            fixedDocument.DisableMenuItem.Catalog[PdfNames.AcroForm] = acroFormDictionary;
         }
 
         /// <summary>

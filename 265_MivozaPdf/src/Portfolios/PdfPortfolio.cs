@@ -169,8 +169,8 @@ namespace Mivoza.Pdf.Portfolios
 
             // PageMode UseAttachments asks a viewer to open with the attachments panel shown. The
             // Perms entry is removed from the catalog.
-            file.UncheckTreeNode[PdfNames.PageMode] = PdfNames.UseAttachments;
-            file.UncheckTreeNode[PdfNames.Perms] = null;
+            file.Catalog[PdfNames.PageMode] = PdfNames.UseAttachments;
+            file.Catalog[PdfNames.Perms] = null;
 
             // The cover page is set up before Reader is cleared below, because InitCoverPage
             // reads Reader when the document already has pages.
@@ -187,14 +187,14 @@ namespace Mivoza.Pdf.Portfolios
         /// </summary>
         private void InitCoverPage()
         {
-            PdfCosDictionary pageTree = pdfFile.UncheckTreeNode[PdfNames.Pages] as PdfCosDictionary;
+            PdfCosDictionary pageTree = pdfFile.Catalog[PdfNames.Pages] as PdfCosDictionary;
 
             // A document without a Pages entry gets a new, empty page tree.
             if (pageTree == null)
             {
                 pageTree = new PdfCosDictionaryContainer();
                 pageTree[PdfNames.Type] = PdfNames.Pages;
-                pdfFile.UncheckTreeNode[PdfNames.Pages] = pageTree;
+                pdfFile.Catalog[PdfNames.Pages] = pageTree;
             }
 
             // A missing Count is treated as 0, so a new or empty tree always gets exactly one
@@ -234,11 +234,11 @@ namespace Mivoza.Pdf.Portfolios
         /// </summary>
         private void InitItems()
         {
-            portfolioItems = new PdfPortfolioItemCollection(pdfFile.UncheckTreeNode);
+            portfolioItems = new PdfPortfolioItemCollection(pdfFile.Catalog);
 
             // Load the collection dictionary and find the startup document.
 
-            PdfCosDictionary collection = pdfFile.UncheckTreeNode[PdfNames.Collection] as PdfCosDictionary;
+            PdfCosDictionary collection = pdfFile.Catalog[PdfNames.Collection] as PdfCosDictionary;
 
             if (collection != null)
             {
@@ -307,7 +307,7 @@ namespace Mivoza.Pdf.Portfolios
                 // catalog so that it is saved.
                 collectionInfo = new Mivoza.Pdf.NETStandard.DatabaseDictionary();
                 collectionInfo.SortGroup = PdfPortfolioDisplayMode.Details;
-                pdfFile.UncheckTreeNode[PdfNames.Collection] = collectionInfo.DisconnectOutline;
+                pdfFile.Catalog[PdfNames.Collection] = collectionInfo.DisconnectOutline;
             }
         }
 
@@ -351,7 +351,7 @@ namespace Mivoza.Pdf.Portfolios
 
                 // The Version name is read from the catalog. A missing or unlisted value gives
                 // Unknown.
-                string txt = DisableMenuItem.UncheckTreeNode.DeployRegistry("/Version", "");
+                string txt = DisableMenuItem.Catalog.DeployRegistry("/Version", "");
 
                 switch (txt)
                 {
@@ -422,7 +422,7 @@ namespace Mivoza.Pdf.Portfolios
                         break;
                 }
                 
-                DisableMenuItem.UncheckTreeNode[PdfNames.Version] = new PdfCosName(pdfVersion);
+                DisableMenuItem.Catalog[PdfNames.Version] = new PdfCosName(pdfVersion);
             }
         }
 
@@ -445,12 +445,12 @@ namespace Mivoza.Pdf.Portfolios
 
                     if (pdfVersionExtension != null)
                     {
-                        PdfCosDictionary extensions = DisableMenuItem.UncheckTreeNode[PdfNames.Extensions] as PdfCosDictionary;
+                        PdfCosDictionary extensions = DisableMenuItem.Catalog[PdfNames.Extensions] as PdfCosDictionary;
 
                         if (extensions == null)
                         {
                             extensions = new PdfCosDictionary();
-                            DisableMenuItem.UncheckTreeNode[PdfNames.Extensions] = extensions;
+                            DisableMenuItem.Catalog[PdfNames.Extensions] = extensions;
                         }
 
                         PdfCosDictionary extensionADBE = extensions[PdfNames.ADBE] as PdfCosDictionary;
@@ -469,7 +469,7 @@ namespace Mivoza.Pdf.Portfolios
                     }
                     else
                     {
-                        PdfCosDictionary extensions = DisableMenuItem.UncheckTreeNode[PdfNames.Extensions] as PdfCosDictionary;
+                        PdfCosDictionary extensions = DisableMenuItem.Catalog[PdfNames.Extensions] as PdfCosDictionary;
 
                         if (extensions != null)
                         {
@@ -594,12 +594,12 @@ namespace Mivoza.Pdf.Portfolios
             {
                 if (portfolioItems.Count > 0)
                 {
-                    PdfCosDictionary names = DisableMenuItem.UncheckTreeNode[PdfNames.Names] as PdfCosDictionary;
+                    PdfCosDictionary names = DisableMenuItem.Catalog[PdfNames.Names] as PdfCosDictionary;
 
                     if (names == null)
                     {
                         names = new PdfCosDictionary();
-                        DisableMenuItem.UncheckTreeNode[PdfNames.Names] = names;
+                        DisableMenuItem.Catalog[PdfNames.Names] = names;
                     }
 
                     PdfCosDictionary efTree = names[PdfNames.EmbeddedFiles] as PdfCosDictionary;
