@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Graphics
 			gray[grayOffset] = (((int)grayToRgbTable[index] >> 16 & 0xFF) + ((int)grayToRgbTable[index] >> 8 & 0xFF) + ((int)grayToRgbTable[index] & 0xFF)) / 3 / 255.0;
 		}
 
-		internal override PdfColor DisposeAddin(double[] color)
+		internal override PdfColor CreateColor(double[] color)
 		{
 			// Values outside 0 to 1 make the Gray setter throw.
 			return new PdfCalGrayColor(this) { Gray = color[0] };

@@ -356,7 +356,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// Reads components 0..2 from the start of the array, with no offset.
         /// </summary>
-        internal override PdfColor DisposeAddin(double[] addressPosition)
+        internal override PdfColor CreateColor(double[] addressPosition)
         {
             PdfCalRgbColor result = new PdfCalRgbColor(this);
             result.Red = addressPosition[0];

@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.Graphics
             activeSyncObject[previousValues + 3] = addressPosition[activeWrapper + 3];
         }
 
-        internal override PdfColor DisposeAddin(double[] addressPosition)
+        internal override PdfColor CreateColor(double[] addressPosition)
         {
             // Uses the constructor, so the components skip the 0..1 range checks.
             return new PdfCmykColor(addressPosition[0], addressPosition[1], addressPosition[2], addressPosition[3]);

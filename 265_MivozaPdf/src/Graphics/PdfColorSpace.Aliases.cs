@@ -40,7 +40,7 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>The name the space is written under ("/DeviceRGB", or a resource name).</summary>
         internal string CosName => Name;
             internal PdfColorSpaceType DeviceType => NavigateWindow;
-        internal PdfColor CloneDevice(double[] components) => DisposeAddin(components);
+        internal PdfColor CloneDevice(double[] components) => CreateColor(components);
         internal void ConvertToDeviceColor(double[] components, int offset, double[] deviceComponents, int deviceOffset) => UncheckTreeNode(components, offset, deviceComponents, deviceOffset);
         internal string ResourceName { get => Name; set => Name = value; }
         internal string QuoteOutline { get => Name; set => Name = value; }

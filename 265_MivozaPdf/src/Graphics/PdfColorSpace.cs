@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.Graphics
         {
         }
 
-        internal virtual PdfColor DisposeAddin(double[] addressPosition)
+        internal virtual PdfColor CreateColor(double[] addressPosition)
         {
             return null;
         }

@@ -148,7 +148,7 @@ namespace Mivoza.Pdf.Graphics
         /// <param name="mNew">'Pure' magenta component.</param>
         /// <param name="yNew">'Pure' yellow component.</param>
         /// <param name="k">'Pure' black component.</param>
-        internal static void AllocatePath(double c, double m, double y, out double cNew, out double mNew, out double yNew, out double k)
+        internal static void GetPureColor(double c, double m, double y, out double cNew, out double mNew, out double yNew, out double k)
         {
             // Zero C, M and Y would make K 1 and divide by zero below, so pure black is returned
             // directly.

@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.Graphics
             activeSyncObject[previousValues] = addressPosition[activeWrapper];
         }
 
-        internal override PdfColor DisposeAddin(double[] addressPosition)
+        internal override PdfColor CreateColor(double[] addressPosition)
         {
             return new PdfGrayColor(addressPosition[0]);
         }

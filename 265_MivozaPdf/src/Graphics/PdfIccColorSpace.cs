@@ -59,6 +59,6 @@ namespace Mivoza.Pdf.Graphics
         internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues) =>
             alternate.UncheckTreeNode(addressPosition, activeWrapper, activeSyncObject, previousValues);
 
-        internal override PdfColor DisposeAddin(double[] addressPosition) => alternate.DisposeAddin(addressPosition);
+        internal override PdfColor CreateColor(double[] addressPosition) => alternate.CreateColor(addressPosition);
     }
 }

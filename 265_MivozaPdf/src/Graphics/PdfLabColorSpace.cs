@@ -261,7 +261,7 @@ namespace Mivoza.Pdf.Graphics
             activeSyncObject[previousValues + 2] = Math.Sqrt(bb < 0 ? 0 : bb > 1 ? 1 : bb);
         }
 
-        internal override PdfColor DisposeAddin(double[] addressPosition)
+        internal override PdfColor CreateColor(double[] addressPosition)
         {
             // The first three values are taken as L, a and b in that order.
             return new PdfLabColor(this) { L = addressPosition[0], A = addressPosition[1], B = addressPosition[2] };

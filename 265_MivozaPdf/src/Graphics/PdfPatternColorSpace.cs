@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Graphics
         /// The values are ignored, because a pattern color has no numeric components. Each call
         /// returns a new color bound to this color space.
         /// </summary>
-        internal override PdfColor DisposeAddin(double[] values)
+        internal override PdfColor CreateColor(double[] values)
         {
             return new PdfPatternColor(this);
         }

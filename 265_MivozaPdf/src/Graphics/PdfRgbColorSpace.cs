@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Graphics
             activeSyncObject[previousValues + 2] = addressPosition[activeWrapper + 2];
         }
 
-        internal override PdfColor DisposeAddin(double[] addressPosition)
+        internal override PdfColor CreateColor(double[] addressPosition)
         {
             return new PdfRgbColor(ToByte(addressPosition[0]), ToByte(addressPosition[1]), ToByte(addressPosition[2]));
         }

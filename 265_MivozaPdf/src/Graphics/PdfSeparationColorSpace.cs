@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.Graphics
             return result;
         }
 
-        internal override PdfColor DisposeAddin(double[] addressPosition)
+        internal override PdfColor CreateColor(double[] addressPosition)
         {
             return new PdfSeparationColor(this) { Tint = addressPosition[0] };
         }

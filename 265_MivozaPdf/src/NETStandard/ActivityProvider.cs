@@ -693,11 +693,11 @@ private void SetPen(PdfGraphicsState state, PdfPathVisualObject path)
 {
 if (state.StrokeColorSpace.Type == PdfColorSpaceType.Pattern)
 {
-path.Pen = new PdfPatternPen(state.StrokeColorSpace.DisposeAddin(state.StrokeColor) as PdfPatternColor, state.LineWidth);
+path.Pen = new PdfPatternPen(state.StrokeColorSpace.CreateColor(state.StrokeColor) as PdfPatternColor, state.LineWidth);
 }
 else
 {
-path.Pen = new PdfPen(state.StrokeColorSpace.DisposeAddin(state.StrokeColor), state.LineWidth);
+path.Pen = new PdfPen(state.StrokeColorSpace.CreateColor(state.StrokeColor), state.LineWidth);
 }
 path.Pen.LineCap = state.LineCap;
 path.Pen.LineJoin = state.LineJoin;
@@ -753,11 +753,11 @@ path.PathItems = new PdfPathItemCollection(items);
 path.FillMode = operatorType == PdfContentStreamOperatorType.FillOddEven? PdfFillMode.Alternate : PdfFillMode.Winding;
 if (state.FillColorSpace.Type == PdfColorSpaceType.Pattern)
 {
-path.Brush = new PdfPatternBrush(state.FillColorSpace.DisposeAddin(state.FillColor) as PdfPatternColor);
+path.Brush = new PdfPatternBrush(state.FillColorSpace.CreateColor(state.FillColor) as PdfPatternColor);
 }
 else
 {
-path.Brush = new PdfBrush(state.FillColorSpace.DisposeAddin(state.FillColor));
+path.Brush = new PdfBrush(state.FillColorSpace.CreateColor(state.FillColor));
 }
 path.CTM = new PdfMatrix(state.CTM);
 path.GraphicsState = new PdfVisualObjectGraphicsState();
@@ -779,11 +779,11 @@ path.FillMode = operatorType == PdfContentStreamOperatorType.FillEvenOddStroke |
 SetPen(state, path);
 if (state.FillColorSpace.Type == PdfColorSpaceType.Pattern)
 {
-path.Brush = new PdfPatternBrush(state.FillColorSpace.DisposeAddin(state.FillColor) as PdfPatternColor);
+path.Brush = new PdfPatternBrush(state.FillColorSpace.CreateColor(state.FillColor) as PdfPatternColor);
 }
 else
 {
-path.Brush = new PdfBrush(state.FillColorSpace.DisposeAddin(state.FillColor));
+path.Brush = new PdfBrush(state.FillColorSpace.CreateColor(state.FillColor));
 }
 path.CTM = new PdfMatrix(state.CTM);
 path.GraphicsState = new PdfVisualObjectGraphicsState();

@@ -188,11 +188,11 @@ namespace Mivoza.Pdf.NETStandard
 					{
 						// The converted colour is cast with "as", so a value that is not a
 						// PdfPatternColor reaches the pattern brush as null.
-						fragment.Brush = new PdfPatternBrush(state.FillColorSpace.DisposeAddin(state.FillColor) as PdfPatternColor);
+						fragment.Brush = new PdfPatternBrush(state.FillColorSpace.CreateColor(state.FillColor) as PdfPatternColor);
 					}
 					else
 					{
-						fragment.Brush = new PdfBrush(state.FillColorSpace.DisposeAddin(state.FillColor));
+						fragment.Brush = new PdfBrush(state.FillColorSpace.CreateColor(state.FillColor));
 					}
 				}
 			}
@@ -210,11 +210,11 @@ namespace Mivoza.Pdf.NETStandard
 						// The pen width is the line width at the moment the text is drawn, so a
 						// later SetLineWidth does not change fragments that were already
 						// extracted.
-						fragment.Pen = new PdfPatternPen(state.StrokeColorSpace.DisposeAddin(state.StrokeColor) as PdfPatternColor, state.LineWidth);
+						fragment.Pen = new PdfPatternPen(state.StrokeColorSpace.CreateColor(state.StrokeColor) as PdfPatternColor, state.LineWidth);
 					}
 					else
 					{
-						fragment.Pen = new PdfPen(state.StrokeColorSpace.DisposeAddin(state.StrokeColor), state.LineWidth);
+						fragment.Pen = new PdfPen(state.StrokeColorSpace.CreateColor(state.StrokeColor), state.LineWidth);
 					}
 
 					// The cap and join are copied after the pen is built, whichever of the two pen
