@@ -1730,7 +1730,7 @@ namespace Mivoza.Pdf
 
                     // Order is always regenerated from the display tree, replacing whatever the
                     // file had.
-                    defaultDict[PdfNames.Order] = this.optionalContentProperties.DisplayTree.Nodes.AllocatePath();
+                    defaultDict[PdfNames.Order] = this.optionalContentProperties.DisplayTree.Nodes.BuildCosArray();
 
                     // check configuration      
 

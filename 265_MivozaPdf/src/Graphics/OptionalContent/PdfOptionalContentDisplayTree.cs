@@ -92,11 +92,11 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         /// <summary>
         /// Builds the cos order array for the tree.
         /// </summary>
-        internal PdfCosArray SortCommand()
+        internal PdfCosArray BuildOrderArray()
         {
             // Produces a flat array in which each group is followed by an array of its children,
             // and each label is written as an array that starts with the label string.
-            return _nodes.AllocatePath();
+            return _nodes.BuildCosArray();
         }
     }
 
@@ -188,7 +188,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
 
                 if (_nodes.Count > 0)
                 {
-                    retVal.Add(_nodes.AllocatePath());
+                    retVal.Add(_nodes.BuildCosArray());
                 }
             }
             else if (_nodes.Count > 0)
@@ -198,7 +198,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
                 PdfCosArray reverseNode = new PdfCosArray();
                 reverseNode.Add(new PdfCosString(_label));
 
-                PdfCosArray array = _nodes.AllocatePath();
+                PdfCosArray array = _nodes.BuildCosArray();
 
                 for (int i = 0; i < array.Length; i++)
                 {
@@ -318,7 +318,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         /// Concatenates the output of BuildCosArray for each node in order, which gives the array
         /// written back as the Order entry.
         /// </summary>
-        internal PdfCosArray AllocatePath()
+        internal PdfCosArray BuildCosArray()
         {
             PdfCosArray retVal = new PdfCosArray();
             for (int i = 0; i < Count; i++)
