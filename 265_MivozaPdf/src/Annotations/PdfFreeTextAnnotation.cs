@@ -651,7 +651,7 @@ namespace Mivoza.Pdf.Annotations
                     // stored /DA font stays unchanged.
                     if (useUnicode || TrueTypeFont.SplitDockingPane.CanEncode(text) == false)
                     {
-                        appFont = TrueTypeFont.FreeSolution();
+                        appFont = TrueTypeFont.ToCompositeFont();
                     }
 
                     appFont.AddUsedCharacters(text);

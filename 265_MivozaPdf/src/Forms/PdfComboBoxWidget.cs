@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.Forms
                         // The derived font replaces the field font only for this appearance, while
                         // /DA keeps the original field font, so the stream may name a different
                         // font resource than /DA.
-                        font = ttf.FreeSolution();
+                        font = ttf.ToCompositeFont();
                         font.AddUsedCharacters(itemValue);
                     }
                 }

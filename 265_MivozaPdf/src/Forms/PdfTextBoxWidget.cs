@@ -176,7 +176,7 @@ namespace Mivoza.Pdf.Forms
                     // The derived font gets the used characters registered through AddUsedCharacters.
                     if (hasLargerCharacters || !trueTypeFont.SplitDockingPane.CanEncode(textToAdd))
                     {
-                        annotationFont = trueTypeFont.FreeSolution();
+                        annotationFont = trueTypeFont.ToCompositeFont();
                         annotationFont.AddUsedCharacters(textToAdd);
                     }
                 }

@@ -238,7 +238,7 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
         return x - left - startX;
     }
 
-    internal virtual double UnregisterDirectory(char symbol)
+    internal virtual double GetSymbolWidth(char symbol)
     {
         double retVal = 0;
         if (nextVersion.ContainsKey(symbol))
@@ -259,7 +259,7 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
         string symbols = GetBarcodeSymbols();
         for (int index0 = 0; index0 < symbols.Length; index0++)
         {
-            retVal += UnregisterDirectory(symbols[index0]);
+            retVal += GetSymbolWidth(symbols[index0]);
             if (index0 != symbols.Length - 1)
                 retVal += intercharacterGapSize;
         }

@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.Graphics
 		}
 
 		/// <override></override>
-		internal override double UnregisterDirectory(char addressPosition)
+		internal override double GetSymbolWidth(char addressPosition)
 		{
 			RegistrySettings tuple = nextVersion[addressPosition];
 

@@ -464,7 +464,7 @@ namespace Mivoza.Pdf.Graphics
             this.widthRanges = ranges.ToArray();
         }
 
-        internal PdfTrueTypeFont FreeSolution()
+        internal PdfTrueTypeFont ToCompositeFont()
         {
             PdfTrueTypeFont font = this;
 

@@ -533,7 +533,7 @@ namespace Mivoza.Pdf.NETStandard
                                 result = activeSyncObject["Font:" + openTypeFont.OrderSolution] as PdfTrueTypeFont;
                                 break;
                             }
-                            result = openTypeFont.FreeSolution();
+                            result = openTypeFont.ToCompositeFont();
                             activeSyncObject["Font:" + openTypeFont.OrderSolution] = result;
                         }
                         break;

@@ -980,7 +980,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             return fDescendantFont;
         }
 
-        internal void UpdateContext()
+        internal void BuildCharWidths()
         {
             ViewLoader control = new ViewLoader();
             // Widths cover codes 0 to 255, matching FirstChar 0 and LastChar 255. Codes with no

@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         {
             OtfFont font = ReadFont(p0);
             // The simple-font widths (codes 0..255) that the font dictionary is built from.
-            font.UpdateContext();
+            font.BuildCharWidths();
             return font;
         }
 
