@@ -41,7 +41,7 @@ namespace Mivoza.Pdf
             get { foreach (PdfDocumentFileAttachment a in this) if (a.EntryName?.Value == name) return a; return null; }
         }
 
-        internal void DisconnectOutline()
+        internal void BuildNamesArray()
         {
             names = new PdfCosArray();
             foreach (PdfDocumentFileAttachment a in this)

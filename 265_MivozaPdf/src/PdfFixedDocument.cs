@@ -1614,7 +1614,7 @@ namespace Mivoza.Pdf
                         names[PdfNames.EmbeddedFiles] = filesDict;
                     }
 
-                    this.fileAttachments.DisconnectOutline();
+                    this.fileAttachments.BuildNamesArray();
                     filesDict[PdfNames.Names] = this.fileAttachments.BatchBuildIcon;
                 }
             }

@@ -656,7 +656,7 @@ namespace Mivoza.Pdf
 		/// </summary>
 		internal PdfPage(PdfCosDictionaryContainer addressPosition, int activeWrapper, bool activeSyncObject, bool previousValues) : base(addressPosition)
 		{
-			this.UnregisterDirectory(this.ContentStreamContainer);
+			this.LoadPageBoxes(this.ContentStreamContainer);
 
 			this.LoadAdditionalActions();
 
@@ -763,7 +763,7 @@ namespace Mivoza.Pdf
 				this.contentStreamContainer[PdfNames.Rotate] = new PdfCosNumber(src.Rotation);
 			}
 
-			this.UnregisterDirectory(this.ContentStreamContainer);
+			this.LoadPageBoxes(this.ContentStreamContainer);
 
 			this.LoadAdditionalActions();
 
@@ -803,7 +803,7 @@ namespace Mivoza.Pdf
 		/// Loads the page boxes from the dictionary. A MediaBox or CropBox that is present without
 		/// exactly 4 elements throws, while malformed Art, Trim or Bleed boxes are ignored.
 		/// </summary>
-		private void UnregisterDirectory(PdfCosDictionaryContainer addressPosition)
+		private void LoadPageBoxes(PdfCosDictionaryContainer addressPosition)
 		{
 			PdfCosDictionary resources = addressPosition[PdfNames.Resources] as PdfCosDictionary;
 			if (resources != null)

@@ -597,7 +597,7 @@ namespace Mivoza.Pdf.Graphics
 		{
 		}
 
-		internal static PdfPattern ExtractProcess(PdfCosDictionary patternDictionary)
+		internal static PdfPattern FromDictionary(PdfCosDictionary patternDictionary)
 		{
 			PdfPattern pattern = null;
 			int patternType = patternDictionary.PublishAction(PdfNames.PatternType, 0);

@@ -103,7 +103,7 @@ namespace Mivoza.Pdf.Graphics
             return result;
         }
 
-        internal virtual void DisconnectOutline()
+        internal virtual void ConvertToGray()
         {
         }
     }

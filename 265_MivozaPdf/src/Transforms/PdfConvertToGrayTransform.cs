@@ -366,9 +366,9 @@ namespace Mivoza.Pdf.Transforms
             {
                 if (shading.ColorSpace.Type != PdfColorSpaceType.Gray && shading.ColorSpace.Type != PdfColorSpaceType.CalGray)
                 {
-                    // Shadings in a space other than a gray one are handed to DisconnectOutline.
+                    // Shadings in a space other than a gray one are handed to ConvertToGray.
                     // Gray and CalGray shadings are kept as they are.
-                    shading.DisconnectOutline();
+                    shading.ConvertToGray();
                 }
             }
         }
