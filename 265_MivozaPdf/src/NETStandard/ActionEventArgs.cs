@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.NETStandard
             if (coverageOffset > 0)
             {
                 long currentSegment = addressPosition.Seek(addressQuery + coverageOffset, SeekOrigin.Begin);
-                instance.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                instance.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
 
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.NETStandard
                 for (int j = 0; j < ruleCount; j++)
                 {
                     long addressPart = addressPosition.Seek(addressQuery + rulesetOffsets[i] + ruleOffsets[j], SeekOrigin.Begin);
-                    instance.addressHandle[i][j] = ProcessTable.SelectNode(addressPosition);
+                    instance.addressHandle[i][j] = ProcessTable.Read(addressPosition);
                 }
             }
 

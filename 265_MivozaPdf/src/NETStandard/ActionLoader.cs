@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.NETStandard
         /// After the version, a count drives how many subtables are parsed back to back. A count of
         /// 0 yields an empty array.
         /// </summary>
-        internal static ActionLoader SelectNode(Stream addressPosition, uint activeWrapper, ushort activeSyncObject)
+        internal static ActionLoader Read(Stream addressPosition, uint activeWrapper, ushort activeSyncObject)
         {
             long offsetBeforeRead = addressPosition.Position;
             ActionLoader result = new ActionLoader();
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.NETStandard
             result.namePosition = new FileSerializer[lookupCount];
             for (int i = 0; i < lookupCount; i++)
             {
-                result.namePosition[i] = FileSerializer.SelectNode(addressPosition, 0, activeSyncObject);
+                result.namePosition[i] = FileSerializer.Read(addressPosition, 0, activeSyncObject);
             }
             return result;
         }

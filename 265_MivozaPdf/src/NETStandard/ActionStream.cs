@@ -39,11 +39,11 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The SelectNode
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <returns>The <see cref="ActionStream"/></returns>
-        internal static ActionStream SelectNode(Stream addressPosition)
+        internal static ActionStream Read(Stream addressPosition)
         {
             /// <summary>
             /// Defines the Current
@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.NETStandard
             if (timerLine > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + timerLine, SeekOrigin.Begin);
-                timerLength.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                timerLength.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
             for (int activeProcess = 0; activeProcess < handleToken.Length; activeProcess++)

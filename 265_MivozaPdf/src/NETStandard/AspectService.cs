@@ -110,7 +110,7 @@ namespace Mivoza.Pdf.NETStandard
                 if (handleToken[backtrackIndex] > 0)
                 {
                     handlerTimer = addressPosition.Seek(Current + handleToken[backtrackIndex], SeekOrigin.Begin);
-                    handleList.queryCount[backtrackIndex] = ReferenceQueue.SelectNode(addressPosition);
+                    handleList.queryCount[backtrackIndex] = ReferenceQueue.Read(addressPosition);
                 }
             }
 
@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.NETStandard
                 if (frequencyInModel[inputIndex] > 0)
                 {
                     handlerTimer = addressPosition.Seek(Current + frequencyInModel[inputIndex], SeekOrigin.Begin);
-                    handleList.addressLength[inputIndex] = ReferenceQueue.SelectNode(addressPosition);
+                    handleList.addressLength[inputIndex] = ReferenceQueue.Read(addressPosition);
                 }
             }
 
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.NETStandard
                 if (flagSet[lookaheadIndex] > 0)
                 {
                     handlerTimer = addressPosition.Seek(Current + flagSet[lookaheadIndex], SeekOrigin.Begin);
-                    handleList.parentId[lookaheadIndex] = ReferenceQueue.SelectNode(addressPosition);
+                    handleList.parentId[lookaheadIndex] = ReferenceQueue.Read(addressPosition);
                 }
             }
 

@@ -44,11 +44,11 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The SelectNode
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <returns>The <see cref="AssemblyInvoker"/></returns>
-        internal static AssemblyInvoker SelectNode(Stream addressPosition)
+        internal static AssemblyInvoker Read(Stream addressPosition)
         {
             /// <summary>
             /// Defines the Current

@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.NETStandard
         /// </summary>
         /// <param name="addressPosition">Stream from where the data needs to be loaded.</param>
         /// <returns>Loaded single ligature substitution subtable.</returns>
-        internal static AssemblyStream SelectNode(Stream addressPosition)
+        internal static AssemblyStream Read(Stream addressPosition)
         {
             AssemblyStream node = new AssemblyStream();
 

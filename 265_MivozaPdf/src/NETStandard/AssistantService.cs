@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.NETStandard
 
         #region Internal methods
 
-        internal static AssistantService SelectNode(Stream addressPosition, int activeWrapper,
+        internal static AssistantService Read(Stream addressPosition, int activeWrapper,
                                                         ConditionOptions activeSyncObject)
         {
             long startPos = addressPosition.Position;
@@ -61,32 +61,32 @@ namespace Mivoza.Pdf.NETStandard
                 switch (activeValue)
                 {
                     case 1:
-                        node.namePosition[i] = DialogSettings.SelectNode(addressPosition);
+                        node.namePosition[i] = DialogSettings.Read(addressPosition);
                         break;
 
                     case 2:
-                        node.namePosition[i] = FormSet.SelectNode(addressPosition);
+                        node.namePosition[i] = FormSet.Read(addressPosition);
                         break;
 
                     case 3:
-                        node.namePosition[i] = PcitureInvoker.SelectNode(addressPosition);
+                        node.namePosition[i] = PcitureInvoker.Read(addressPosition);
                         break;
 
                     case 4:
-                        node.namePosition[i] = DockingPaneEventArgs.SelectNode(addressPosition);
+                        node.namePosition[i] = DockingPaneEventArgs.Read(addressPosition);
                         break;
 
                     case 5:
-                        node.namePosition[i] = TextFileSet.SelectNode(addressPosition, activeSyncObject);
+                        node.namePosition[i] = TextFileSet.Read(addressPosition, activeSyncObject);
                         break;
 
                     case 6:
-                        node.namePosition[i] = SolutionSettings.SelectNode(addressPosition, activeSyncObject);
+                        node.namePosition[i] = SolutionSettings.Read(addressPosition, activeSyncObject);
                         break;
 
                     case 7:
                         ushort tempNextGlyph;
-                        node.namePosition[i] = DeploymentStream.SelectNode(addressPosition, activeSyncObject, out tempNextGlyph);
+                        node.namePosition[i] = DeploymentStream.Read(addressPosition, activeSyncObject, out tempNextGlyph);
                         break;
 
                     case 8:

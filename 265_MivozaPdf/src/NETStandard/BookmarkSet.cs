@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.NETStandard
             if (nodeCode > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + nodeCode, SeekOrigin.Begin);
-                handleList.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                handleList.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
             if (settingField > 0)
@@ -111,7 +111,7 @@ namespace Mivoza.Pdf.NETStandard
                         // Nested offsets add up. For example, Current 2000 plus a set offset of 30
                         // plus a rule offset of 8 gives 2038.
                         handlerTimer = addressPosition.Seek(Current + handleToken[activeProcess] + eventValue[logFlag], SeekOrigin.Begin);
-                        handleList.idHeader[activeProcess][logFlag] = SolutionSite.SelectNode(addressPosition);
+                        handleList.idHeader[activeProcess][logFlag] = SolutionSite.Read(addressPosition);
                     }
                 }
             }

@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.NETStandard
                 if (handleToken[activeProcess] > 0)
                 {
                     handlerTimer = addressPosition.Seek(Current + handleToken[activeProcess], SeekOrigin.Begin);
-                    handleList.queryHandle[activeProcess] = ReferenceQueue.SelectNode(addressPosition);
+                    handleList.queryHandle[activeProcess] = ReferenceQueue.Read(addressPosition);
                 }
             }
 

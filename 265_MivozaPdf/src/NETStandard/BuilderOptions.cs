@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal static BuilderOptions SelectNode(Stream stream, int recordLength)
+		internal static BuilderOptions Read(Stream stream, int recordLength)
 		{
 			long position = stream.Position;
 			BuilderOptions builderOptions = new BuilderOptions();

@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Reads two 16-bit fields, a 32-bit byte length, then that many bytes. The bounds check
         /// uses the current position, since no start offset is saved.
         /// </summary>
-        internal static ComponentConverter SelectNode(Stream addressPosition, int activeWrapper)
+        internal static ComponentConverter Read(Stream addressPosition, int activeWrapper)
         {
             ComponentConverter result = new ComponentConverter();
             if (activeWrapper > 0)

@@ -47,14 +47,14 @@ namespace Mivoza.Pdf.NETStandard
                         break;
                     }
 
-                    instance.parentPath[firstClassI][secondClassI] = DockingPaneCollection.SelectNode(addressPosition, false, instance.addressToken, instance.firstSyncObject);
+                    instance.parentPath[firstClassI][secondClassI] = DockingPaneCollection.Read(addressPosition, false, instance.addressToken, instance.firstSyncObject);
                 }
             }
 
             if (coverageOffset > 0)
             {
                 long currentSegment = addressPosition.Seek(disposeSurface + coverageOffset, SeekOrigin.Begin);
-                instance.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                instance.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
             if (firstClassDefOffset > 0)

@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.NETStandard
         /// </summary>
         internal DriveEditor[] ChangeTextFile { get { return namePosition; } }
 
-        internal static ConditionAttribute SelectNode(Stream addressPosition, int activeWrapper, ToolboxQueue activeSyncObject)
+        internal static ConditionAttribute Read(Stream addressPosition, int activeWrapper, ToolboxQueue activeSyncObject)
         {
             /// <summary>
             /// Defines the Current
@@ -60,25 +60,25 @@ namespace Mivoza.Pdf.NETStandard
                 switch (mask)
                 {
                     case 1:
-                        namesHeader.namePosition[activeProcess] = DialogSet.SelectNode(addressPosition);
+                        namesHeader.namePosition[activeProcess] = DialogSet.Read(addressPosition);
                         break;
                     case 2:
-                        namesHeader.namePosition[activeProcess] = AssemblyInvoker.SelectNode(addressPosition);
+                        namesHeader.namePosition[activeProcess] = AssemblyInvoker.Read(addressPosition);
                         break;
                     case 3:
-                        namesHeader.namePosition[activeProcess] = ActionStream.SelectNode(addressPosition);
+                        namesHeader.namePosition[activeProcess] = ActionStream.Read(addressPosition);
                         break;
                     case 4:
-                        namesHeader.namePosition[activeProcess] = ViewCollection.SelectNode(addressPosition);
+                        namesHeader.namePosition[activeProcess] = ViewCollection.Read(addressPosition);
                         break;
                     case 5:
-                        namesHeader.namePosition[activeProcess] = ReferenceStream.SelectNode(addressPosition);
+                        namesHeader.namePosition[activeProcess] = ReferenceStream.Read(addressPosition);
                         break;
                     case 6:
-                        namesHeader.namePosition[activeProcess] = FormLoader.SelectNode(addressPosition);
+                        namesHeader.namePosition[activeProcess] = FormLoader.Read(addressPosition);
                         break;
                     case 7:
-                        namesHeader.namePosition[activeProcess] = DomainProvider.SelectNode(addressPosition, activeSyncObject);
+                        namesHeader.namePosition[activeProcess] = DomainProvider.Read(addressPosition, activeSyncObject);
                         break;
                     case 8:
                         namesHeader.namePosition[activeProcess] = ComponentLayout.SelectNode(addressPosition, activeSyncObject);
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.NETStandard
                         /// </summary>
                         ushort activeSyncObject1;
                         // The extension's own type is read but not kept here.
-                        namesHeader.namePosition[activeProcess] = TreeNode.SelectNode(addressPosition, activeSyncObject, out activeSyncObject1);
+                        namesHeader.namePosition[activeProcess] = TreeNode.Read(addressPosition, activeSyncObject, out activeSyncObject1);
                         break;
                 }
             }

@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.NETStandard
 {
     /// <summary>
     /// Substitution table that also precomputes, per feature, which lookups apply. The flags on the
-    /// ViewLoader passed to SelectNode decide which of the eight index lists get filled; lists left
+    /// ViewLoader passed to Read decide which of the eight index lists get filled; lists left
     /// unfilled stay empty, so the matching apply method returns its input unchanged.
     /// </summary>
     internal class ConditionOptions : OtfTable
@@ -168,7 +168,7 @@ namespace Mivoza.Pdf.NETStandard
         /// header are relative to that position, not to the start of the stream. A length of 0
         /// skips the bounds check, leaving IsValid at its default.
         /// </summary>
-        internal static ConditionOptions SelectNode(Stream addressPosition, uint activeWrapper, ViewLoader activeSyncObject)
+        internal static ConditionOptions Read(Stream addressPosition, uint activeWrapper, ViewLoader activeSyncObject)
         {
             long offsetBeforeRead = addressPosition.Position;
             ConditionOptions result = new ConditionOptions();
@@ -194,7 +194,7 @@ namespace Mivoza.Pdf.NETStandard
             long lookupListOffsetAfterSeek = addressPosition.Seek(lookupListOffset, SeekOrigin.Begin);
             // The lookup list must be parsed before the ChangeBookmark calls below, because they
             // scan its entries.
-            result.urlEnabled = NetworkSerializer.SelectNode(addressPosition, 0, activeSyncObject);
+            result.urlEnabled = NetworkSerializer.Read(addressPosition, 0, activeSyncObject);
             // Each enabled flag gathers the lookup indices of one feature kind into its own list,
             // ready for the matching apply method.
             if (activeSyncObject.ConnectDatabase)
@@ -233,7 +233,7 @@ namespace Mivoza.Pdf.NETStandard
             // its owner. ToolboxQueue passes itself in the other parameter slot instead.
             long featureListOffset = offsetBeforeRead + result.colorCollection;
             long featureListOffsetAfterSeek = addressPosition.Seek(featureListOffset, SeekOrigin.Begin);
-            result.previousPropStore = TextFileService.SelectNode(addressPosition, 0, result, null);
+            result.previousPropStore = TextFileService.Read(addressPosition, 0, result, null);
             return result;
         }
 

@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.NETStandard
 
         }
 
-        internal static ConfigList SelectNode(Stream addressPosition)
+        internal static ConfigList Read(Stream addressPosition)
         {
             ConfigList instance = new ConfigList();
             

@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <param name="stream">Table entry point.</param>
         /// <param name="tableLength">The table length.</param>
         /// <returns>An instance of the color table.</returns>
-        internal static ContextManager SelectNode(Stream stream, uint tableLength)
+        internal static ContextManager Read(Stream stream, uint tableLength)
         {
             // Both record arrays are placed by offsets from the table start, so it is saved first.
             long catalog = stream.Position;
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.NETStandard
 
             for (int i = 0; i < count; i++)
             {
-                RegistryDictionary axisEntry = RegistryDictionary.SelectNode(stream, 0);
+                RegistryDictionary axisEntry = RegistryDictionary.Read(stream, 0);
                 // A repeated glyph replaces the earlier record.
                 value.baseGlyphRecords[axisEntry.DisableActivator] = axisEntry;
             }
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.NETStandard
 
             for (int i = 0; i < countSizePairs; i++)
             {
-                value.layerRecords[i] = Disk.SelectNode(stream, 0);
+                value.layerRecords[i] = Disk.Read(stream, 0);
             }
 
             return value;

@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.NETStandard
             if (optionsHeader > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + optionsHeader, SeekOrigin.Begin);
-                handleList.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                handleList.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
             if (rootSet > 0)
@@ -146,7 +146,7 @@ namespace Mivoza.Pdf.NETStandard
                         // both offsets are added to Current. For example, a subtable at 1000, a
                         // set offset of 40 and a rule offset of 6 give 1046.
                         handlerTimer = addressPosition.Seek(Current + handleToken[activeProcess] + frequencyInModel[logFlag], SeekOrigin.Begin);
-                        handleList.timerMap[activeProcess][logFlag] = MemoryEventArgs.SelectNode(addressPosition);
+                        handleList.timerMap[activeProcess][logFlag] = MemoryEventArgs.Read(addressPosition);
                     }
                 }
             }

@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <param name="stream">Table entry point.</param>
         /// <param name="tableLength">The table length.</param>
         /// <returns>An instance of the axis variations table.</returns>
-        internal static ControlConverter SelectNode(Stream stream, uint tableLength)
+        internal static ControlConverter Read(Stream stream, uint tableLength)
         {
             ControlConverter value = new ControlConverter();
             // A length of zero skips the bounds check and leaves validity as set by the reader
@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.NETStandard
 
             for (int i = 0; i < value.axisCount; i++)
             {
-                value.segmentMaps[i] = ServerDesigner.SelectNode(stream, 0);
+                value.segmentMaps[i] = ServerDesigner.Read(stream, 0);
             }
 
             return value;

@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <param name="activeWrapper">Lookup table</param>
         /// <param name="activeSyncObject">Format</param>
         /// <returns>Loaded single extension substitution subtable.</returns>
-        internal static SolutionService SelectNode(Stream addressPosition, ConditionOptions activeWrapper, 
+        internal static SolutionService Read(Stream addressPosition, ConditionOptions activeWrapper, 
                                                       out ushort activeSyncObject)
         {
             long startPos = addressPosition.Position;
@@ -49,22 +49,22 @@ namespace Mivoza.Pdf.NETStandard
             switch (activeSyncObject)
             {
                 case 1:
-                    return DialogSettings.SelectNode(addressPosition);
+                    return DialogSettings.Read(addressPosition);
 
                 case 2:
-                    return FormSet.SelectNode(addressPosition);
+                    return FormSet.Read(addressPosition);
 
                 case 3:
-                    return PcitureInvoker.SelectNode(addressPosition);
+                    return PcitureInvoker.Read(addressPosition);
 
                 case 4:
-                    return DockingPaneEventArgs.SelectNode(addressPosition);
+                    return DockingPaneEventArgs.Read(addressPosition);
 
                 case 5:
-                    return TextFileSet.SelectNode(addressPosition, activeWrapper);
+                    return TextFileSet.Read(addressPosition, activeWrapper);
 
                 case 6:
-                    return SolutionSettings.SelectNode(addressPosition, activeWrapper);
+                    return SolutionSettings.Read(addressPosition, activeWrapper);
 
                 case 7:
                     return null;

@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.NETStandard
             }
         }
 
-        internal static DialogSet SelectNode(Stream addressPosition)
+        internal static DialogSet Read(Stream addressPosition)
         {
             long startPosition = addressPosition.Position;
 

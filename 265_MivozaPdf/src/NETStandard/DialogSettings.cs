@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.NETStandard
         /// </summary>
         /// <param name="addressPosition">Stream from where the data needs to be loaded.</param>
         /// <returns>Loaded single substitution subtable.</returns>
-        internal static DialogSettings SelectNode(Stream addressPosition)
+        internal static DialogSettings Read(Stream addressPosition)
         {
             long startPos = addressPosition.Position;
             DialogSettings node = new DialogSettings();
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.NETStandard
             if (node.timerPosition > 0)
             {
                 long seek = addressPosition.Seek(startPos + node.timerPosition, SeekOrigin.Begin);
-                node.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                node.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
             return node;

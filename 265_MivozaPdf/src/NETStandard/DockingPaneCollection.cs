@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.NETStandard
 
         }
 
-        internal static DockingPaneCollection SelectNode(Stream addressPosition, bool activeWrapper, ushort activeSyncObject, ushort previousValues)
+        internal static DockingPaneCollection Read(Stream addressPosition, bool activeWrapper, ushort activeSyncObject, ushort previousValues)
         {
             DockingPaneCollection instance = new DockingPaneCollection();
 
@@ -25,12 +25,12 @@ namespace Mivoza.Pdf.NETStandard
             
             if (activeSyncObject != 0)
             {
-                instance.previousNode = ConfigList.SelectNode(addressPosition);
+                instance.previousNode = ConfigList.Read(addressPosition);
             }
             
             if (previousValues != 0)
             {
-                instance.firstValues = ConfigList.SelectNode(addressPosition);
+                instance.firstValues = ConfigList.Read(addressPosition);
             }
             
             return instance;

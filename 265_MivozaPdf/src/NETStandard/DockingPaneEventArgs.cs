@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Read the table and move forward the data offset.
         /// </summary>
         /// <param name="addressPosition">Stream from where the data needs to be loaded.</param>
-        internal static DockingPaneEventArgs SelectNode(Stream addressPosition)
+        internal static DockingPaneEventArgs Read(Stream addressPosition)
         {
             long startPos = addressPosition.Position;
             DockingPaneEventArgs node = new DockingPaneEventArgs();
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.NETStandard
             if (node.timerPosition > 0)
             {
                 long newPos = addressPosition.Seek(startPos + node.timerPosition, SeekOrigin.Begin);
-                node.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                node.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
             node.previousLine = new AssemblyStream[subRuleController][];
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.NETStandard
                 for (int j = 0; j < subRuleCount; j++)
                 {
                     newPos = addressPosition.Seek(startPos + offsetStore[i] + preRuleOffsetStore[j], SeekOrigin.Begin);
-                    node.previousLine[i][j] = AssemblyStream.SelectNode(addressPosition);
+                    node.previousLine[i][j] = AssemblyStream.Read(addressPosition);
                 }
             }
 

@@ -23,13 +23,13 @@ namespace Mivoza.Pdf.NETStandard
             instance.windowDisposed = new ConfigList[usage];
             for (int i = 0; i < usage; i++)
             {
-                instance.windowDisposed[i] = ConfigList.SelectNode(addressPosition);
+                instance.windowDisposed[i] = ConfigList.Read(addressPosition);
             }
 
             if (coverageOffset > 0)
             {
                 long wallet = addressPosition.Seek(disposeSurface + coverageOffset, SeekOrigin.Begin);
-                instance.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                instance.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
             return instance;

@@ -45,12 +45,12 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The SelectNode
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <param name="activeWrapper">The activeWrapper<see cref="ToolboxQueue"/></param>
         /// <returns>The <see cref="DomainProvider"/></returns>
-        internal static DomainProvider SelectNode(Stream addressPosition, ToolboxQueue activeWrapper)
+        internal static DomainProvider Read(Stream addressPosition, ToolboxQueue activeWrapper)
         {
             /// <summary>
             /// Defines the Current

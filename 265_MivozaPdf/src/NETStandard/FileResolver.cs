@@ -21,12 +21,12 @@ namespace Mivoza.Pdf.NETStandard
             instance.rootLine = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             ushort coverageOffset = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
             instance.logInitialized = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16(addressPosition, ref instance.isValid);
-            instance.lockMap = ConfigList.SelectNode(addressPosition);
+            instance.lockMap = ConfigList.Read(addressPosition);
 
             if (coverageOffset > 0)
             {
                 long currentSegment = addressPosition.Seek(disposeSurface + coverageOffset, SeekOrigin.Begin);
-                instance.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                instance.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
             return instance;

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal static FileSerializer SelectNode(Stream stream, uint tableLength, ushort unitsPerEm)
+		internal static FileSerializer Read(Stream stream, uint tableLength, ushort unitsPerEm)
 		{
 			long position = stream.Position;
 			FileSerializer fileSerializer = new FileSerializer();

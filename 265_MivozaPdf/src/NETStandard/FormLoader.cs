@@ -49,11 +49,11 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The SelectNode
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <returns>The <see cref="FormLoader"/></returns>
-        internal static FormLoader SelectNode(Stream addressPosition)
+        internal static FormLoader Read(Stream addressPosition)
         {
             /// <summary>
             /// Defines the Current
@@ -93,19 +93,19 @@ namespace Mivoza.Pdf.NETStandard
             if (settingField > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + settingField, SeekOrigin.Begin);
-                parentIndex.nodeInstance = ReferenceQueue.SelectNode(addressPosition);
+                parentIndex.nodeInstance = ReferenceQueue.Read(addressPosition);
             }
 
             if (nextMap > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + nextMap, SeekOrigin.Begin);
-                parentIndex.lockToken = ReferenceQueue.SelectNode(addressPosition);
+                parentIndex.lockToken = ReferenceQueue.Read(addressPosition);
             }
 
             if (activeFlag > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + activeFlag, SeekOrigin.Begin);
-                parentIndex.logMap = VectorSettings.SelectNode(addressPosition);
+                parentIndex.logMap = VectorSettings.Read(addressPosition);
             }
 
             if (handleLogic > 0)

@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.NETStandard
         /// </summary>
         /// <param name="addressPosition">Stream from where the data needs to be loaded.</param>
         /// <returns>Loaded multiple substitution subtable.</returns>
-        internal static FormSet SelectNode(Stream addressPosition)
+        internal static FormSet Read(Stream addressPosition)
         {
             long startPos = addressPosition.Position;
             FormSet node = new FormSet();
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.NETStandard
             if (node.timerPosition > 0)
             {
                 long seek = addressPosition.Seek(startPos + node.timerPosition, SeekOrigin.Begin);
-                node.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                node.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
             node.lineAvailable = new ushort[subRuleController][];

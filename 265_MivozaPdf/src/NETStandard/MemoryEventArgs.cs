@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.NETStandard
         /// </summary>
         /// <param name="addressPosition">Stream from where the data needs to be loaded.</param>
         /// <returns>Loaded table.</returns>
-        internal static MemoryEventArgs SelectNode(Stream addressPosition)
+        internal static MemoryEventArgs Read(Stream addressPosition)
         {
             MemoryEventArgs node = new MemoryEventArgs();
 

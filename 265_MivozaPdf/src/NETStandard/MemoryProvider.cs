@@ -28,12 +28,12 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The SelectNode
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <param name="activeWrapper">The activeWrapper<see cref="uint"/></param>
         /// <returns>The <see cref="MemoryProvider"/></returns>
-        internal static MemoryProvider SelectNode(Stream addressPosition, uint activeWrapper)
+        internal static MemoryProvider Read(Stream addressPosition, uint activeWrapper)
         {
             MemoryProvider lineFlag = new MemoryProvider();
             lineFlag.versionToken = OtfTable.ReadUInt16(addressPosition, ref lineFlag.isValid);

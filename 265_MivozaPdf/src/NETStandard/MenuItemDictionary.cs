@@ -37,14 +37,14 @@ namespace Mivoza.Pdf.NETStandard
 
                 for (int curLigState = 0; curLigState < recordCount; curLigState++)
                 {
-                    instance.captionHeader[markI][curLigState] = DockingPaneCollection.SelectNode(addressPosition, true, instance.addressToken, instance.firstSyncObject);
+                    instance.captionHeader[markI][curLigState] = DockingPaneCollection.Read(addressPosition, true, instance.addressToken, instance.firstSyncObject);
                 }
             }
 
             if (coverageOffset > 0)
             {
                 long currentSegment = addressPosition.Seek(disposeSurface + coverageOffset, SeekOrigin.Begin);
-                instance.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                instance.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
             return instance;

@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// Reads a record count, then each record in turn. Rejected records return null and are
 		/// skipped, so the list can hold fewer entries than the count.
 		/// </summary>
-		internal static NetworkSerializer SelectNode(Stream addressPosition, int activeWrapper, ViewLoader activeSyncObject)
+		internal static NetworkSerializer Read(Stream addressPosition, int activeWrapper, ViewLoader activeSyncObject)
 		{
 			long offset = addressPosition.Position;
 
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.NETStandard
 			{
 				// Records are read one after another; each one restores the stream position after
 				// following its offset, so the next record starts right after it.
-				ConditionEventArgs subTable = ConditionEventArgs.SelectNode(addressPosition, 0, offset, activeSyncObject);
+				ConditionEventArgs subTable = ConditionEventArgs.Read(addressPosition, 0, offset, activeSyncObject);
 
 				if (subTable != null)
 				{
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// enabled flags in the last argument; otherwise null is returned, though the bytes have
 		/// still been consumed.
 		/// </summary>
-		internal static ConditionEventArgs SelectNode(Stream addressPosition, int activeWrapper, long activeSyncObject, ViewLoader previousValues)
+		internal static ConditionEventArgs Read(Stream addressPosition, int activeWrapper, long activeSyncObject, ViewLoader previousValues)
 		{
 			long offset = addressPosition.Position;
 			ConditionEventArgs result = new ConditionEventArgs();
@@ -153,7 +153,7 @@ namespace Mivoza.Pdf.NETStandard
 				// at the next record.
 				long savePosition = addressPosition.Position;
 				long position = addressPosition.Seek(activeSyncObject + result.uriID, SeekOrigin.Begin);
-				result.addressID = DeploymentSite.SelectNode(addressPosition, 0);
+				result.addressID = DeploymentSite.Read(addressPosition, 0);
 				addressPosition.Position = savePosition;
 			}
 			else
@@ -222,7 +222,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// Two 16-bit values, the second being how many 16-bit entries follow. A zero count gives
 		/// an empty array.
 		/// </summary>
-		internal static DeploymentSite SelectNode(Stream addressPosition, int activeWrapper)
+		internal static DeploymentSite Read(Stream addressPosition, int activeWrapper)
 		{
 			long offset = addressPosition.Position;
 

@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.NETStandard
             if (coverageMenu > 0)
             {
                 long newPos = addressPosition.Seek(startPos + coverageMenu, SeekOrigin.Begin);
-                node.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                node.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
             node.idHeader = new SolutionSite[subRuleController][];
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.NETStandard
                     {
                         newPos = addressPosition.Seek(startPos + offsetStore[i] + temp[j],
                                                           SeekOrigin.Begin);
-                        node.idHeader[i][j] = SolutionSite.SelectNode(addressPosition);
+                        node.idHeader[i][j] = SolutionSite.Read(addressPosition);
                     }
                 }
             }

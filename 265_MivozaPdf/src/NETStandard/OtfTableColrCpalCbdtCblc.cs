@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.NETStandard
 			get { return cancelPosition; }
 		}
 
-		internal static RegistryDictionary SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static RegistryDictionary Read(Stream addressPosition, uint activeWrapper)
 		{
 			var node = new RegistryDictionary();
 
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.NETStandard
 			get { return childName; }
 		}
 
-		internal static Disk SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static Disk Read(Stream addressPosition, uint activeWrapper)
 		{
 			var node = new Disk();
 
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.NETStandard
 			get { return activeOptions; }
 		}
 
-		internal static ConnectionResolver SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static ConnectionResolver Read(Stream addressPosition, uint activeWrapper)
 		{
 			long nodeOffset = addressPosition.Position;
 			var node = new ConnectionResolver();
@@ -161,7 +161,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// Buffers the whole table in memory so ReplaceServer can seek to any offset later without
 		/// touching the source stream.
 		/// </summary>
-		internal static ResourceQueue SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static ResourceQueue Read(Stream addressPosition, uint activeWrapper)
 		{
 			long nodeOffset = addressPosition.Position;
 			var node = new ResourceQueue();
@@ -201,13 +201,13 @@ namespace Mivoza.Pdf.NETStandard
 			switch (activeWrapper)
 			{
 				case 17:
-					activeSyncObject = XmlFileContext.SelectNode(sessionPosition, 0);
+					activeSyncObject = XmlFileContext.Read(sessionPosition, 0);
 					frameBuffer = CreateImageBuffer(ref isValid);
 					sessionPosition.Read(frameBuffer, 0, frameBuffer.Length);
 					break;
 
 				case 18:
-					previousValues = DialogCollection.SelectNode(sessionPosition, 0);
+					previousValues = DialogCollection.Read(sessionPosition, 0);
 					frameBuffer = CreateImageBuffer(ref isValid);
 					int bytesRead = sessionPosition.Read(frameBuffer, 0, frameBuffer.Length);
 					break;
@@ -241,7 +241,7 @@ namespace Mivoza.Pdf.NETStandard
 
 		internal AddinProvider() { tag = 1128418371; }
 
-		internal static AddinProvider SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static AddinProvider Read(Stream addressPosition, uint activeWrapper)
 		{
 			long nodeOffset = addressPosition.Position;
 			var node = new AddinProvider();
@@ -274,7 +274,7 @@ namespace Mivoza.Pdf.NETStandard
 				// Every entry gets the table start as its base, so offsets inside it resolve
 				// relative to this table and not to the entry.
 				addressPosition.Seek(recordsStart + (long)i * 48, SeekOrigin.Begin);
-				node.categoryToken[i] = MenuItemInvoker.SelectNode(addressPosition, 0,	(uint)nodeOffset);
+				node.categoryToken[i] = MenuItemInvoker.Read(addressPosition, 0,	(uint)nodeOffset);
 			}
 
 			return node;
@@ -341,7 +341,7 @@ namespace Mivoza.Pdf.NETStandard
 			get { return userDataList; }
 		}
 
-		internal static MenuItemInvoker SelectNode(Stream addressPosition, uint activeWrapper, uint activeSyncObject)
+		internal static MenuItemInvoker Read(Stream addressPosition, uint activeWrapper, uint activeSyncObject)
 		{
 			long nodeOffset = addressPosition.Position;
 			var node = new MenuItemInvoker();
@@ -357,8 +357,8 @@ namespace Mivoza.Pdf.NETStandard
 
 			uint stableChunkCount = ReadUInt32(addressPosition, ref node.isValid);
 
-			node.parentMessage = DeploymentSettings.SelectNode(addressPosition, 0);
-			node.outputInitialized = DeploymentSettings.SelectNode(addressPosition, 0);
+			node.parentMessage = DeploymentSettings.Read(addressPosition, 0);
+			node.outputInitialized = DeploymentSettings.Read(addressPosition, 0);
 
 			node.userDataLength = ReadUInt16(addressPosition, ref node.isValid);
 			node.variableAvailable = ReadUInt16(addressPosition, ref node.isValid);
@@ -384,11 +384,11 @@ namespace Mivoza.Pdf.NETStandard
 
 			for (uint i = 0; i < node.urlMap; i++)
 			{
-				// Seeks before each read because ClientQueue.SelectNode jumps to its own sub-data
+				// Seeks before each read because ClientQueue.Read jumps to its own sub-data
 				// and leaves the stream elsewhere.
 				long s4 = addressPosition.Seek(activeSyncObject + nTables + (i * 8), SeekOrigin.Begin);
 				// Gives the array start as the base for the offset each entry holds.
-				node.userDataList[i] = ClientQueue.SelectNode(addressPosition, 0, activeSyncObject + nTables);
+				node.userDataList[i] = ClientQueue.Read(addressPosition, 0, activeSyncObject + nTables);
 			}
 
 			return node;
@@ -410,7 +410,7 @@ namespace Mivoza.Pdf.NETStandard
 
 		internal DeploymentSettings() { tag = 1128418371; }
 
-		internal static DeploymentSettings SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static DeploymentSettings Read(Stream addressPosition, uint activeWrapper)
 		{
 			long nodeOffset = addressPosition.Position;
 			var node = new DeploymentSettings();
@@ -465,7 +465,7 @@ namespace Mivoza.Pdf.NETStandard
 			get { return uriCache; }
 		}
 
-		internal static ClientQueue SelectNode(Stream addressPosition, uint activeWrapper, uint activeSyncObject)
+		internal static ClientQueue Read(Stream addressPosition, uint activeWrapper, uint activeSyncObject)
 		{
 			long nodeOffset = addressPosition.Position;
 			var node = new ClientQueue();
@@ -479,7 +479,7 @@ namespace Mivoza.Pdf.NETStandard
 			node.firstContainer = ReadUInt16(addressPosition, ref node.isValid);
 			uint offset = ReadUInt32(addressPosition, ref node.isValid);
 
-			// Seeks to the sub-data now, so DirectoryStack.SelectNode below reads from there.
+			// Seeks to the sub-data now, so DirectoryStack.Read below reads from there.
 			long j = addressPosition.Seek(activeSyncObject + offset, SeekOrigin.Begin);
 
 			uint glyphCount = 0;
@@ -495,7 +495,7 @@ namespace Mivoza.Pdf.NETStandard
 				node.IsValid = false;
 			}
 
-			node.uriCache = DirectoryStack.SelectNode(addressPosition, glyphCount);
+			node.uriCache = DirectoryStack.Read(addressPosition, glyphCount);
 
 			return node;
 		}
@@ -524,7 +524,7 @@ namespace Mivoza.Pdf.NETStandard
 			get { return handlerCount; }
 		}
 
-		internal static StubLayout SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static StubLayout Read(Stream addressPosition, uint activeWrapper)
 		{
 			long nodeOffset = addressPosition.Position;
 			var node = new StubLayout();
@@ -558,18 +558,18 @@ namespace Mivoza.Pdf.NETStandard
 		/// attached to the result. Formats outside 1 to 5 return null, and ProcessOutline callers
 		/// would then dereference null.
 		/// </summary>
-		internal static DirectoryStack SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static DirectoryStack Read(Stream addressPosition, uint activeWrapper)
 		{
 			DirectoryStack tableFormat = null;
-			StubLayout tableFormat1 = StubLayout.SelectNode(addressPosition, 0);
+			StubLayout tableFormat1 = StubLayout.Read(addressPosition, 0);
 
 			switch (tableFormat1.SaveProcess)
 			{
-				case 1: tableFormat = DriveManager.SelectNode(addressPosition, activeWrapper); break;
-				case 2: tableFormat = WindowStream.SelectNode(addressPosition); break;
-				case 3: tableFormat = ActivityToken.SelectNode(addressPosition, activeWrapper); break;
-				case 4: tableFormat = DomainTable.SelectNode(addressPosition); break;
-				case 5: tableFormat = DriveAttribute.SelectNode(addressPosition); break;
+				case 1: tableFormat = DriveManager.Read(addressPosition, activeWrapper); break;
+				case 2: tableFormat = WindowStream.Read(addressPosition); break;
+				case 3: tableFormat = ActivityToken.Read(addressPosition, activeWrapper); break;
+				case 4: tableFormat = DomainTable.Read(addressPosition); break;
+				case 5: tableFormat = DriveAttribute.Read(addressPosition); break;
 			}
 
 			if (tableFormat != null)
@@ -595,7 +595,7 @@ namespace Mivoza.Pdf.NETStandard
 
 		internal DriveManager() { }
 
-		internal static DriveManager SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static DriveManager Read(Stream addressPosition, uint activeWrapper)
 		{
 			var outlineGlyphCoordinateMap = new DriveManager();
 			outlineGlyphCoordinateMap.dataEnabled = new uint[activeWrapper];
@@ -624,12 +624,12 @@ namespace Mivoza.Pdf.NETStandard
 
 		internal WindowStream() { }
 
-		internal static WindowStream SelectNode(Stream addressPosition)
+		internal static WindowStream Read(Stream addressPosition)
 		{
 			var outlineGlyphCoordinateMapFormat2 = new WindowStream();
 
 			outlineGlyphCoordinateMapFormat2.previousName = ReadUInt32(addressPosition, ref outlineGlyphCoordinateMapFormat2.isValid);
-			outlineGlyphCoordinateMapFormat2.rootVariable = DialogCollection.SelectNode(addressPosition, 0);
+			outlineGlyphCoordinateMapFormat2.rootVariable = DialogCollection.Read(addressPosition, 0);
 
 			return outlineGlyphCoordinateMapFormat2;
 		}
@@ -648,7 +648,7 @@ namespace Mivoza.Pdf.NETStandard
 
 		internal ActivityToken() { }
 
-		internal static ActivityToken SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static ActivityToken Read(Stream addressPosition, uint activeWrapper)
 		{
 			var compactGlyphCoordinateMap = new ActivityToken();
 			compactGlyphCoordinateMap.dataEnabled = new ushort[activeWrapper];
@@ -674,7 +674,7 @@ namespace Mivoza.Pdf.NETStandard
 
 		internal DomainTable() { }
 
-		internal static DomainTable SelectNode(Stream addressPosition)
+		internal static DomainTable Read(Stream addressPosition)
 		{
 			var compactGlyphCoordinateMapFormat2 = new DomainTable();
 			uint numGlyphs = ReadUInt32(addressPosition, ref compactGlyphCoordinateMapFormat2.isValid);
@@ -724,12 +724,12 @@ namespace Mivoza.Pdf.NETStandard
 
 		internal DriveAttribute() { }
 
-		internal static DriveAttribute SelectNode(Stream addressPosition)
+		internal static DriveAttribute Read(Stream addressPosition)
 		{
 			var compactGlyphCoordinateMapFormat3 = new DriveAttribute();
 
 			compactGlyphCoordinateMapFormat3.previousName = ReadUInt32(addressPosition, ref compactGlyphCoordinateMapFormat3.isValid);
-			compactGlyphCoordinateMapFormat3.rootVariable = DialogCollection.SelectNode(addressPosition, 0);
+			compactGlyphCoordinateMapFormat3.rootVariable = DialogCollection.Read(addressPosition, 0);
 
 			uint numRanges = ReadUInt32(addressPosition, ref compactGlyphCoordinateMapFormat3.isValid);
 			// The count is capped at 2 bytes per id left in the stream.
@@ -810,7 +810,7 @@ namespace Mivoza.Pdf.NETStandard
 			get { return wrapperAvailable; }
 		}
 
-		internal static DialogCollection SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static DialogCollection Read(Stream addressPosition, uint activeWrapper)
 		{
 			long nodeOffset = addressPosition.Position;
 			var node = new DialogCollection();
@@ -868,7 +868,7 @@ namespace Mivoza.Pdf.NETStandard
 			get { return pathList; }
 		}
 
-		internal static XmlFileContext SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static XmlFileContext Read(Stream addressPosition, uint activeWrapper)
 		{
 			long nodeOffset = addressPosition.Position;
 			var node = new XmlFileContext();

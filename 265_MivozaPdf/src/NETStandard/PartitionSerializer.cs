@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal static PartitionSerializer SelectNode(Stream stream, uint tableLength)
+		internal static PartitionSerializer Read(Stream stream, uint tableLength)
 		{
 			long position = stream.Position;
 			PartitionSerializer partitionSerializer = new PartitionSerializer();
@@ -117,7 +117,7 @@ namespace Mivoza.Pdf.NETStandard
 			{
 				// All records are read before any string, because the string reads below seek away
 				// from the record array.
-				partitionSerializer.nameRecords[i] = BuilderOptions.SelectNode(stream, 0);
+				partitionSerializer.nameRecords[i] = BuilderOptions.Read(stream, 0);
 			}
 			for (int j = 0; j < partitionSerializer.recordCount; j++)
 			{

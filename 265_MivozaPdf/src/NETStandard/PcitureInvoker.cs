@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.NETStandard
             }
         }
 
-        internal static PcitureInvoker SelectNode(Stream addressPosition)
+        internal static PcitureInvoker Read(Stream addressPosition)
         {
             long addressQuery = addressPosition.Position;
             PcitureInvoker instance = new PcitureInvoker();
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.NETStandard
             if (instance.timerPosition > 0)
             {
                 long currentSegment = addressPosition.Seek(addressQuery + instance.timerPosition, SeekOrigin.Begin);
-                instance.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                instance.handlerSet = ReferenceQueue.Read(addressPosition);
             }
             instance.nameInstance = new ushort[usage][];
             for (int i = 0; i < usage; i++)

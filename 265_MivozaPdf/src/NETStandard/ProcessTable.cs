@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.NETStandard
             }
         }
 
-        internal static ProcessTable SelectNode(Stream addressPosition)
+        internal static ProcessTable Read(Stream addressPosition)
         {
             ProcessTable instance = new ProcessTable();
             ushort backtrackCount = OtfTable.ReadUInt16(addressPosition, ref instance.isValid);

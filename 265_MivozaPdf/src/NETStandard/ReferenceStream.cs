@@ -49,11 +49,11 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The SelectNode
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <returns>The <see cref="ReferenceStream"/></returns>
-        internal static ReferenceStream SelectNode(Stream addressPosition)
+        internal static ReferenceStream Read(Stream addressPosition)
         {
             /// <summary>
             /// Defines the Current
@@ -92,19 +92,19 @@ namespace Mivoza.Pdf.NETStandard
             if (settingField > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + settingField, SeekOrigin.Begin);
-                parentIndex.childOptions = ReferenceQueue.SelectNode(addressPosition);
+                parentIndex.childOptions = ReferenceQueue.Read(addressPosition);
             }
 
             if (nextMap > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + nextMap, SeekOrigin.Begin);
-                parentIndex.rootCaption = ReferenceQueue.SelectNode(addressPosition);
+                parentIndex.rootCaption = ReferenceQueue.Read(addressPosition);
             }
 
             if (activeFlag > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + activeFlag, SeekOrigin.Begin);
-                parentIndex.lastNode = VectorSettings.SelectNode(addressPosition);
+                parentIndex.lastNode = VectorSettings.Read(addressPosition);
             }
 
             // A ligature array that is absent leaves childTimer null.

@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <param name="stream">Segment map entry point.</param>
         /// <param name="tableLength">The table length.</param>
         /// <returns>An instance of a segment map.</returns>
-        internal static ServerDesigner SelectNode(Stream stream, int tableLength)
+        internal static ServerDesigner Read(Stream stream, int tableLength)
         {
             ServerDesigner value = new ServerDesigner();
             if (tableLength > 0)
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.NETStandard
 
             for (int i = 0; i < value.positionMapCount; i++)
             {
-                value.axisValueMaps[i] = TextFileDesigner.SelectNode(stream, 0);
+                value.axisValueMaps[i] = TextFileDesigner.Read(stream, 0);
             }
 
             return value;

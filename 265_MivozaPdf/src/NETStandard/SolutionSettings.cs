@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.NETStandard
             }
         }
 
-        internal static SolutionSettings SelectNode(Stream addressPosition, ConditionOptions activeWrapper)
+        internal static SolutionSettings Read(Stream addressPosition, ConditionOptions activeWrapper)
         {
             long addressQuery = addressPosition.Position;
 

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.NETStandard
         /// </summary>
         /// <param name="addressPosition">Stream from where the data needs to be loaded.</param>
         /// <returns>Loaded context substitution subtable.</returns>
-        internal static SolutionSite SelectNode(Stream addressPosition)
+        internal static SolutionSite Read(Stream addressPosition)
         {
             SolutionSite node = new SolutionSite();
 

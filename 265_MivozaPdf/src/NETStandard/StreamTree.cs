@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.NETStandard
                 if (backtrackCoverageOffsets[i] > 0)
                 {
                     long addressLength = addressPosition.Seek(addressQuery + backtrackCoverageOffsets[i], SeekOrigin.Begin);
-                    instance.queryCount[i] = ReferenceQueue.SelectNode(addressPosition);
+                    instance.queryCount[i] = ReferenceQueue.Read(addressPosition);
                 }
             }
             for (int i = 0; i < inputCount; i++)
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.NETStandard
                 if (inputCoverageOffsets[i] > 0)
                 {
                     long addressPart = addressPosition.Seek(addressQuery + inputCoverageOffsets[i], SeekOrigin.Begin);
-                    instance.addressLength[i] = ReferenceQueue.SelectNode(addressPosition);
+                    instance.addressLength[i] = ReferenceQueue.Read(addressPosition);
                 }
             }
             for (int i = 0; i < lookaheadCount; i++)
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.NETStandard
                 if (lookaheadCoverageOffsets[i] > 0)
                 {
                     long ll = addressPosition.Seek(addressQuery + lookaheadCoverageOffsets[i], SeekOrigin.Begin);
-                    instance.parentId[i] = ReferenceQueue.SelectNode(addressPosition);
+                    instance.parentId[i] = ReferenceQueue.Read(addressPosition);
                 }
             }
 

@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.NETStandard
             if (coverageOffset > 0)
             {
                 long currentSegment = addressPosition.Seek(addressQuery + coverageOffset, SeekOrigin.Begin);
-                instance.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                instance.handlerSet = ReferenceQueue.Read(addressPosition);
             }
             if (backtrackClassDefOffset > 0)
             {
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.NETStandard
                     {
                         long addressPart = addressPosition.Seek(addressQuery + rulesetSetOffsets[i] + ruleOffsets[j], SeekOrigin.Begin);
 
-                        instance.timerMap[i][j] = MemoryEventArgs.SelectNode(addressPosition);
+                        instance.timerMap[i][j] = MemoryEventArgs.Read(addressPosition);
                     }
                 }
             }

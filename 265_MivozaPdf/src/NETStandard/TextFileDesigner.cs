@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <param name="stream">Axis value map entry point.</param>
         /// <param name="tableLength">The table length.</param>
         /// <returns>An instance of an axis value map.</returns>
-        internal static TextFileDesigner SelectNode(Stream stream, int tableLength)
+        internal static TextFileDesigner Read(Stream stream, int tableLength)
         {
             TextFileDesigner value = new TextFileDesigner();
             if (tableLength > 0)

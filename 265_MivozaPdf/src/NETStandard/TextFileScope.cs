@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.NETStandard
 			set { rootUserData = value; }
 		}
 
-		internal static TextFileScope SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static TextFileScope Read(Stream addressPosition, uint activeWrapper)
 		{
 			var node = new TextFileScope();
 
@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.NETStandard
 			{
 				// Passes the table start so each record's offset resolves against the table and
 				// not the record.
-				node.rootUserData[i] = DatabaseManager.SelectNode(addressPosition, 0, gsubTableLoadOffset);
+				node.rootUserData[i] = DatabaseManager.Read(addressPosition, 0, gsubTableLoadOffset);
 			}
 
 			return node;
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.NETStandard
 			set { containerCollection = value; }
 		}
 
-		internal static DatabaseManager SelectNode(Stream addressPosition, int activeWrapper, long activeSyncObject)
+		internal static DatabaseManager Read(Stream addressPosition, int activeWrapper, long activeSyncObject)
 		{
 			var node = new DatabaseManager();
 
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.NETStandard
 			// returned to the end of this record after the referenced data is read.
 			long recordEnd = addressPosition.Position;
 			long s = addressPosition.Seek(activeSyncObject + node.dataID, SeekOrigin.Begin);
-			node.containerCollection = ComponentConverter.SelectNode(addressPosition, 0);
+			node.containerCollection = ComponentConverter.Read(addressPosition, 0);
 			addressPosition.Seek(recordEnd, SeekOrigin.Begin);
 
 			return node;

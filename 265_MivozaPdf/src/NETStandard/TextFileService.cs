@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// per offset. Only one of the two contexts is used; with both null the array keeps null
 		/// entries.
 		/// </summary>
-		internal static TextFileService SelectNode(Stream addressPosition, int activeWrapper, ConditionOptions activeSyncObject, ToolboxQueue previousValues)
+		internal static TextFileService Read(Stream addressPosition, int activeWrapper, ConditionOptions activeSyncObject, ToolboxQueue previousValues)
 		{
 			long offset = addressPosition.Position;
 
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.NETStandard
 					// Offsets count from where this table began, not from the current position, so
 					// each sub-table is reached by an absolute seek.
 					long position = addressPosition.Seek(offset + result.generatorEnabled[i], SeekOrigin.Begin);
-					result.dataHandle[i] = AssistantService.SelectNode(addressPosition, 0, activeSyncObject);
+					result.dataHandle[i] = AssistantService.Read(addressPosition, 0, activeSyncObject);
 				}
 			}
 			else if (previousValues != null)
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.NETStandard
 				for (int i = 0; i < result.lockID; i++)
 				{
 					long position = addressPosition.Seek(offset + result.generatorEnabled[i], SeekOrigin.Begin);
-					result.dataHandle[i] = ConditionAttribute.SelectNode(addressPosition, 0, previousValues);
+					result.dataHandle[i] = ConditionAttribute.Read(addressPosition, 0, previousValues);
 				}
 			}
 

@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.NETStandard
         /// </summary>
         /// <param name="addressPosition">Stream from where the data needs to be loaded.</param>
         /// <param name="activeWrapper">Lookup table</param>
-        internal static TextFileSet SelectNode(Stream addressPosition, ConditionOptions activeWrapper)
+        internal static TextFileSet Read(Stream addressPosition, ConditionOptions activeWrapper)
         {
             long startPos = addressPosition.Position;
             TextFileSet node = null;

@@ -139,7 +139,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Offsets read here are relative to the stream position on entry. A length of 0 skips the
         /// bounds check.
         /// </summary>
-        internal static ToolboxQueue SelectNode(Stream addressPosition, uint activeWrapper, ViewLoader activeSyncObject)
+        internal static ToolboxQueue Read(Stream addressPosition, uint activeWrapper, ViewLoader activeSyncObject)
         {
             long offsetBeforeRead = addressPosition.Position;
             ToolboxQueue result = new ToolboxQueue();
@@ -159,12 +159,12 @@ namespace Mivoza.Pdf.NETStandard
             result.pathHeader = Solution.SelectNode(addressPosition, 0);
             long lookupListOffset = offsetBeforeRead + result.queryEnabled;
             long lookupListOffsetAfterSeek = addressPosition.Seek(lookupListOffset, SeekOrigin.Begin);
-            result.urlEnabled = NetworkSerializer.SelectNode(addressPosition, 0, activeSyncObject);
+            result.urlEnabled = NetworkSerializer.Read(addressPosition, 0, activeSyncObject);
             long featureListOffset = offsetBeforeRead + result.colorCollection;
             long featureListOffsetAfterSeek = addressPosition.Seek(featureListOffset, SeekOrigin.Begin);
             // Passes itself in the second owner slot, where ConditionOptions passes itself in the
             // first.
-            result.previousPropStore = TextFileService.SelectNode(addressPosition, 0, null, result);
+            result.previousPropStore = TextFileService.Read(addressPosition, 0, null, result);
             return result;
         }
     }

@@ -18,13 +18,13 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The SelectNode
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <param name="activeWrapper">The activeWrapper<see cref="ToolboxQueue"/></param>
         /// <param name="activeSyncObject">The activeSyncObject<see cref="ushort"/></param>
         /// <returns>The <see cref="DriveEditor"/></returns>
-        internal static DriveEditor SelectNode(Stream addressPosition, ToolboxQueue activeWrapper, out ushort activeSyncObject)
+        internal static DriveEditor Read(Stream addressPosition, ToolboxQueue activeWrapper, out ushort activeSyncObject)
         {
             /// <summary>
             /// Defines the Current
@@ -55,20 +55,20 @@ namespace Mivoza.Pdf.NETStandard
             switch (activeSyncObject)
             {
                 case 1:
-                    return DialogSet.SelectNode(addressPosition);
+                    return DialogSet.Read(addressPosition);
                 case 2:
-                    return AssemblyInvoker.SelectNode(addressPosition);
+                    return AssemblyInvoker.Read(addressPosition);
                 case 3:
-                    return ActionStream.SelectNode(addressPosition);
+                    return ActionStream.Read(addressPosition);
                 case 4:
-                    return ViewCollection.SelectNode(addressPosition);
+                    return ViewCollection.Read(addressPosition);
                 case 5:
-                    return ReferenceStream.SelectNode(addressPosition);
+                    return ReferenceStream.Read(addressPosition);
                 case 6:
-                    return FormLoader.SelectNode(addressPosition);
+                    return FormLoader.Read(addressPosition);
                 case 7:
                     // Context and chained types receive the wrapper, and the others don't take it.
-                    return DomainProvider.SelectNode(addressPosition, activeWrapper);
+                    return DomainProvider.Read(addressPosition, activeWrapper);
                 case 8:
                     return ComponentLayout.SelectNode(addressPosition, activeWrapper);
                 default: return null;

@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.NETStandard
             if (nodeCode > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + nodeCode, SeekOrigin.Begin);
-                handleList.handlerSet = ReferenceQueue.SelectNode(addressPosition);
+                handleList.handlerSet = ReferenceQueue.Read(addressPosition);
             }
 
             // There is one slot per rule set offset, and a slot stays null where its offset is
@@ -95,7 +95,7 @@ namespace Mivoza.Pdf.NETStandard
                         // the set offset plus the rule offset. For example, 500 + 20 + 4 gives
                         // 524.
                         handlerTimer = addressPosition.Seek(Current + handleToken[activeProcess] + eventValue[logFlag], SeekOrigin.Begin);
-                        handleList.idHeader[activeProcess][logFlag] = SolutionSite.SelectNode(addressPosition);
+                        handleList.idHeader[activeProcess][logFlag] = SolutionSite.Read(addressPosition);
                     }
                 }
             }

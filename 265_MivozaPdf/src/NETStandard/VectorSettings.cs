@@ -17,11 +17,11 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The SelectNode
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <returns>The <see cref="MemoryProvider[]"/></returns>
-        internal static MemoryProvider[] SelectNode(Stream addressPosition)
+        internal static MemoryProvider[] Read(Stream addressPosition)
         {
             /// <summary>
             /// Defines the lineFlag
@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.NETStandard
             lineFlag = new MemoryProvider[timerTotal];
 
             for (ushort recordIndex = 0; recordIndex < timerTotal; recordIndex++)
-                lineFlag[recordIndex] = MemoryProvider.SelectNode(addressPosition, Current);
+                lineFlag[recordIndex] = MemoryProvider.Read(addressPosition, Current);
 
             return lineFlag;
         }

@@ -49,11 +49,11 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The SelectNode
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <returns>The <see cref="ViewCollection"/></returns>
-        internal static ViewCollection SelectNode(Stream addressPosition)
+        internal static ViewCollection Read(Stream addressPosition)
         {
             /// <summary>
             /// Defines the Current
@@ -93,19 +93,19 @@ namespace Mivoza.Pdf.NETStandard
             if (settingField > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + settingField, SeekOrigin.Begin);
-                parentIndex.childOptions = ReferenceQueue.SelectNode(addressPosition);
+                parentIndex.childOptions = ReferenceQueue.Read(addressPosition);
             }
 
             if (nextMap > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + nextMap, SeekOrigin.Begin);
-                parentIndex.nameHeader = ReferenceQueue.SelectNode(addressPosition);
+                parentIndex.nameHeader = ReferenceQueue.Read(addressPosition);
             }
 
             if (activeFlag > 0)
             {
                 handlerTimer = addressPosition.Seek(Current + activeFlag, SeekOrigin.Begin);
-                parentIndex.lastNode = VectorSettings.SelectNode(addressPosition);
+                parentIndex.lastNode = VectorSettings.Read(addressPosition);
             }
 
             if (handleLogic > 0)

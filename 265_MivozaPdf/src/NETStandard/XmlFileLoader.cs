@@ -55,7 +55,7 @@ namespace Mivoza.Pdf.NETStandard
                 {
                     long seek = addressPosition.Seek(startPos + offset[i], SeekOrigin.Begin);
 
-                    node.queryHandle[i] = ReferenceQueue.SelectNode(addressPosition);
+                    node.queryHandle[i] = ReferenceQueue.Read(addressPosition);
                 }
             }
 

@@ -17,7 +17,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 		/// IsValid and the copy is cut to what remains, so the buffer may be shorter than the
 		/// declared length.
 		/// </summary>
-		internal static OtfCffTable SelectNode(Stream addressPosition, uint activeWrapper)
+		internal static OtfCffTable Read(Stream addressPosition, uint activeWrapper)
 		{
 			long nodeOffset = addressPosition.Position;
 			var node = new OtfCffTable();

@@ -144,7 +144,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// <param name="stream">Cmap table entry point.</param>
         /// <param name="tableLength">The table length.</param>
         /// <returns>An instance of a Cmap table.</returns>
-        internal static OtfCmapTable SelectNode(Stream stream, uint tableLength)
+        internal static OtfCmapTable Read(Stream stream, uint tableLength)
         {
             // Subtable offsets are relative to the table start, so it is saved before the header
             // is read.
@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
             for (int i = 0; i < value.numTables; i++)
             {
-                value.encodingRecords[i] = OtfEncodingRecordTable.SelectNode(stream, 0);
+                value.encodingRecords[i] = OtfEncodingRecordTable.Read(stream, 0);
             }
 
             // Records are all read first, because seeking to subtables moves the stream away from
@@ -580,7 +580,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// <param name="stream">The stream to read from.</param>
         /// <param name="tableLength">The table length.</param>
         /// <returns>Character to glyph index mapping table.</returns>
-        internal static OtfEncodingRecordTable SelectNode(Stream stream, int tableLength)
+        internal static OtfEncodingRecordTable Read(Stream stream, int tableLength)
         {
             long streamPosition = stream.Position;
 

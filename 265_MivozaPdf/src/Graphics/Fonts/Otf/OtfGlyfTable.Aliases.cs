@@ -4,7 +4,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 {
     partial class OtfGlyfTable
     {
-        /// <summary>The raw glyph data that SelectNode keeps.</summary>
+        /// <summary>The raw glyph data that Read keeps.</summary>
         internal byte[] TableData { get => tableData; set => tableData = value; }
     }
 }

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// <summary>
         /// Keeps the raw table bytes in tableData without parsing glyphs.
         /// </summary>
-        internal static OtfGlyfTable SelectNode(Stream addressPosition, uint activeWrapper)
+        internal static OtfGlyfTable Read(Stream addressPosition, uint activeWrapper)
         {
             long offsetBeforeRead = addressPosition.Position;
             OtfGlyfTable result = new OtfGlyfTable();

@@ -291,7 +291,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// Fields are read in fixed on-disk order. Every reader takes isValid by ref, so a short
         /// read during parsing can clear it.
         /// </summary>
-        internal static OtfHeadTable SelectNode(Stream addressPosition, uint activeWrapper)
+        internal static OtfHeadTable Read(Stream addressPosition, uint activeWrapper)
         {
             long offsetBeforeRead = addressPosition.Position;
             OtfHeadTable result = new OtfHeadTable();

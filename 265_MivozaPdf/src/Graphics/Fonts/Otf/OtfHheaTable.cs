@@ -357,7 +357,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// The int argument becomes the scaling divisor. The header fields are read in fixed order,
         /// including the reserved shorts, which keep the last field aligned.
         /// </summary>
-        internal static OtfHheaTable SelectNode(Stream addressPosition, uint activeWrapper, int activeSyncObject)
+        internal static OtfHheaTable Read(Stream addressPosition, uint activeWrapper, int activeSyncObject)
         {
             long offsetBeforeRead = addressPosition.Position;
             OtfHheaTable result = new OtfHheaTable(activeSyncObject);

@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// Reads one advance/bearing pair per glyph for the given count. The last argument is the
         /// divisor used to scale advances to 1000 units per em.
         /// </summary>
-        internal static OtfHmtxTable SelectNode(Stream addressPosition, uint activeWrapper, int activeSyncObject, int previousValues)
+        internal static OtfHmtxTable Read(Stream addressPosition, uint activeWrapper, int activeSyncObject, int previousValues)
         {
             long offsetBeforeRead = addressPosition.Position;
             OtfHmtxTable result = new OtfHmtxTable();

@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 		/// <summary>
 		/// Builds glyphCount + 1 offsets so the length of glyph i is offsets[i + 1] - offsets[i].
 		/// </summary>
-		internal static OtfLocaTable SelectNode(Stream stream, uint tableLength, int indexToLocFormat, int glyphCount)
+		internal static OtfLocaTable Read(Stream stream, uint tableLength, int indexToLocFormat, int glyphCount)
 		{
 			long position = stream.Position;
 			OtfLocaTable otfLocaTable = new OtfLocaTable();

@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal static OtfMaxpTable SelectNode(Stream stream, uint tableLength)
+		internal static OtfMaxpTable Read(Stream stream, uint tableLength)
 		{
 			long position = stream.Position;
 			OtfMaxpTable otfMaxpTable = new OtfMaxpTable();

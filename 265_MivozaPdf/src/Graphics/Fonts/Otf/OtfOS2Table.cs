@@ -512,7 +512,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 			}
 		}
 
-		internal static OtfOS2Table SelectNode(Stream stream, uint tableLength, int unitsPerEm)
+		internal static OtfOS2Table Read(Stream stream, uint tableLength, int unitsPerEm)
 		{
 			long position = stream.Position;
 			OtfOS2Table otfOS2Table = new OtfOS2Table();

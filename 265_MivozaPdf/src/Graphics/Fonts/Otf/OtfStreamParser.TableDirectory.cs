@@ -95,21 +95,21 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
             // Tables whose readers need values of other tables are read after those: head gives
             // units per em and the loca format, maxp the glyph count, hhea the metric count.
-            OtfHeadTable head = Read(s, start, directory, 0x68656164, (st, len) => OtfHeadTable.SelectNode(st, len), tables);
-            OtfMaxpTable maxp = Read(s, start, directory, 0x6D617870, (st, len) => OtfMaxpTable.SelectNode(st, len), tables);
+            OtfHeadTable head = Read(s, start, directory, 0x68656164, (st, len) => OtfHeadTable.Read(st, len), tables);
+            OtfMaxpTable maxp = Read(s, start, directory, 0x6D617870, (st, len) => OtfMaxpTable.Read(st, len), tables);
             int unitsPerEm = head != null && head.UnitsPerEm != 0 ? head.UnitsPerEm : 1000;
-            OtfHheaTable hhea = Read(s, start, directory, 0x68686561, (st, len) => OtfHheaTable.SelectNode(st, len, unitsPerEm), tables);
+            OtfHheaTable hhea = Read(s, start, directory, 0x68686561, (st, len) => OtfHheaTable.Read(st, len, unitsPerEm), tables);
             int glyphCount = maxp != null ? maxp.NumGlyphs : 0;
             OtfHmtxTable hmtx = null;
             if (hhea != null)
-                hmtx = Read(s, start, directory, 0x686D7478, (st, len) => OtfHmtxTable.SelectNode(st, len, hhea.NumberOfHMetrics, unitsPerEm), tables);
-            OtfCmapTable cmap = Read(s, start, directory, 0x636D6170, (st, len) => OtfCmapTable.SelectNode(st, len), tables);
+                hmtx = Read(s, start, directory, 0x686D7478, (st, len) => OtfHmtxTable.Read(st, len, hhea.NumberOfHMetrics, unitsPerEm), tables);
+            OtfCmapTable cmap = Read(s, start, directory, 0x636D6170, (st, len) => OtfCmapTable.Read(st, len), tables);
             if (head != null)
-                Read(s, start, directory, 0x6C6F6361, (st, len) => OtfLocaTable.SelectNode(st, len, head.IndexToLocFormat, glyphCount), tables);
-            Read(s, start, directory, 0x676C7966, (st, len) => OtfGlyfTable.SelectNode(st, len), tables);
-            Read(s, start, directory, 0x43464620, (st, len) => OtfCffTable.SelectNode(st, len), tables);
-            Read(s, start, directory, 0x6E616D65, (st, len) => PartitionSerializer.SelectNode(st, len), tables);
-            OtfOS2Table os2 = Read(s, start, directory, 0x4F532F32, (st, len) => OtfOS2Table.SelectNode(st, len, unitsPerEm), tables);
+                Read(s, start, directory, 0x6C6F6361, (st, len) => OtfLocaTable.Read(st, len, head.IndexToLocFormat, glyphCount), tables);
+            Read(s, start, directory, 0x676C7966, (st, len) => OtfGlyfTable.Read(st, len), tables);
+            Read(s, start, directory, 0x43464620, (st, len) => OtfCffTable.Read(st, len), tables);
+            Read(s, start, directory, 0x6E616D65, (st, len) => PartitionSerializer.Read(st, len), tables);
+            OtfOS2Table os2 = Read(s, start, directory, 0x4F532F32, (st, len) => OtfOS2Table.Read(st, len, unitsPerEm), tables);
 
             font.HeadTable = head;
             font.MaxpTable = maxp;
