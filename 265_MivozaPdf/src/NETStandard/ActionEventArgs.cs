@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.NETStandard
 
         }
 
-        internal static ActionEventArgs ReduceBookmark(Stream addressPosition)
+        internal static ActionEventArgs Read(Stream addressPosition)
         {
             long addressQuery = addressPosition.Position;
 

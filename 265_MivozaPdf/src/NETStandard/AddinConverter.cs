@@ -34,16 +34,16 @@ namespace Mivoza.Pdf.NetStandard
 
             if (ssSelectHandle > 0) {
                 captionHandle.Seek (position + ssSelectHandle, global::System.IO.SeekOrigin.Begin);
-                handle.managerList = global::Mivoza.Pdf.NetStandard.EmulatorStack.RegisterPage (captionHandle);
+                handle.managerList = global::Mivoza.Pdf.NetStandard.EmulatorStack.Read (captionHandle);
             }
             if (markBaseLookupToken > 0) {
                 captionHandle.Seek (position + markBaseLookupToken, global::System.IO.SeekOrigin.Begin);
-                handle.queryLength = global::Mivoza.Pdf.NetStandard.EmulatorStack.RegisterPage (captionHandle);
+                handle.queryLength = global::Mivoza.Pdf.NetStandard.EmulatorStack.Read (captionHandle);
             }
 
             if (storeDateSerialized > 0) {
                 var markBasesOffset = captionHandle.Seek (position + storeDateSerialized, global::System.IO.SeekOrigin.Begin);
-                handle.dataInitialized = global::Mivoza.Pdf.NetStandard.PluginDictionary.RegisterPage (captionHandle);
+                handle.dataInitialized = global::Mivoza.Pdf.NetStandard.PluginDictionary.Read (captionHandle);
             }
 
             if (markToBasePage > 0) {
@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.NetStandard
                     for (int j = 0; j < markClassCount; j++) {
                         if (markToBaseOffsets [i * markClassCount + j] != 0) {
                             var markToBaseOffset = captionHandle.Seek (position + markToBasePage + markToBaseOffsets [i * markClassCount + j], offsetsPosition);
-                            handle.childLock [i] [j] = global::Mivoza.Pdf.NetStandard.StoreStack.RegisterPage (captionHandle);
+                            handle.childLock [i] [j] = global::Mivoza.Pdf.NetStandard.StoreStack.Read (captionHandle);
                         }
                     }
                 }

@@ -37,11 +37,11 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The SearchDrive
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <returns>The <see cref="AspectService"/></returns>
-        internal static AspectService SearchDrive(Stream addressPosition)
+        internal static AspectService Read(Stream addressPosition)
         {
             /// <summary>
             /// Defines the Current

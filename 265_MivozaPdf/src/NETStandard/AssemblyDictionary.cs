@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.NetStandard {
         /// <summary>
         /// Offsets are relative to the subtable start, which is saved before the format is read.
         /// </summary>
-        internal static AssemblyDictionary RegisterPage(Stream captionHandle) {
+        internal static AssemblyDictionary Read(Stream captionHandle) {
             long lockVocab = captionHandle.Position;
             AssemblyDictionary lookup = new AssemblyDictionary();
             lookup.previousLock = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.NetStandard {
             Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, ligatureSetOffsets, ref lookup.isValid);
             if (lookup.propStoreToken > 0) {
                 captionHandle.Seek(lockVocab + (long)lookup.propStoreToken, SeekOrigin.Begin);
-                lookup.managerCollection = EmulatorStack.RegisterPage(captionHandle);
+                lookup.managerCollection = EmulatorStack.Read(captionHandle);
             }
             lookup.addressEnabled = new TextFileInvoker[(int)ligatureSetCount][];
             for (int setIndex = 0; (ushort)setIndex < ligatureSetCount; setIndex++) {
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.NetStandard {
                 lookup.addressEnabled[setIndex] = new TextFileInvoker[(int)ligatureCount];
                 for (int ligatureIndex = 0; (ushort)ligatureIndex < ligatureCount; ligatureIndex++) {
                     captionHandle.Seek(lockVocab + (long)ligatureSetOffsets[setIndex] + (long)scope[ligatureIndex], SeekOrigin.Begin);
-                    lookup.addressEnabled[setIndex][ligatureIndex] = TextFileInvoker.RegisterPage(captionHandle);
+                    lookup.addressEnabled[setIndex][ligatureIndex] = TextFileInvoker.Read(captionHandle);
                 }
             }
             return lookup;

@@ -77,10 +77,10 @@ namespace Mivoza.Pdf.NETStandard
                 switch (mask)
                 {
                     case 1:
-                        parentIndex = MenuItemDictionary.ReduceBookmark(addressPosition);
+                        parentIndex = MenuItemDictionary.Read(addressPosition);
                         break;
                     case 2:
-                        parentIndex = ComponentOptions.RegisterClient(addressPosition);
+                        parentIndex = ComponentOptions.Read(addressPosition);
                         break;
                 }
             }

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.NetStandard {
         /// The format is read first, then the glyph count, then the record count. These come before
         /// both arrays.
         /// </summary>
-        internal static AssistantManager FreeProcess(Stream captionHandle) {
+        internal static AssistantManager Read(Stream captionHandle) {
             long lockVocab = captionHandle.Position;
             AssistantManager lookup = new AssistantManager();
             lookup.previousLock = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.NetStandard {
             for (int coverageIndex = 0; coverageIndex < coverageOffsets.Length; coverageIndex++) {
                 if (coverageOffsets[coverageIndex] > 0) {
                     captionHandle.Seek(lockVocab + (long)coverageOffsets[coverageIndex], SeekOrigin.Begin);
-                    lookup.lineInstance[coverageIndex] = EmulatorStack.RegisterPage(captionHandle);
+                    lookup.lineInstance[coverageIndex] = EmulatorStack.Read(captionHandle);
                 }
             }
             return lookup;

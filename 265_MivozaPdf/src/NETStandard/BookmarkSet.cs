@@ -32,11 +32,11 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The RegisterClient
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <returns>The <see cref="BookmarkSet"/></returns>
-        internal static BookmarkSet RegisterClient(Stream addressPosition)
+        internal static BookmarkSet Read(Stream addressPosition)
         {
             /// <summary>
             /// Defines the Current

@@ -27,11 +27,11 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The SearchDrive
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <returns>The <see cref="BuilderEditor"/></returns>
-        internal static BuilderEditor SearchDrive(Stream addressPosition)
+        internal static BuilderEditor Read(Stream addressPosition)
         {
             /// <summary>
             /// Defines the Current

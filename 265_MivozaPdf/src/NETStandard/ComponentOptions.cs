@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.NETStandard
 
         }
 
-        internal static ComponentOptions RegisterClient(Stream addressPosition)
+        internal static ComponentOptions Read(Stream addressPosition)
         {
             long disposeSurface = addressPosition.Position;
 

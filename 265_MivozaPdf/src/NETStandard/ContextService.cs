@@ -43,11 +43,11 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The RegisterClient
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <returns>The <see cref="ContextService"/></returns>
-        internal static ContextService RegisterClient(Stream addressPosition)
+        internal static ContextService Read(Stream addressPosition)
         {
             /// <summary>
             /// Defines the Current

@@ -43,10 +43,10 @@ namespace Mivoza.Pdf.NETStandard
                 switch (format)
                 {
                     case 1:
-                        instance = FileResolver.ReduceBookmark(addressPosition);
+                        instance = FileResolver.Read(addressPosition);
                         break;
                     case 2:
-                        instance = DomainDictionary.RegisterClient(addressPosition);
+                        instance = DomainDictionary.Read(addressPosition);
                         break;
                     default:
                         break;

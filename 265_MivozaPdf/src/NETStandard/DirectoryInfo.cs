@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.NetStandard {
         /// Expects the stream at the rule's start. Fields are read in stream order, and each count
         /// comes just before its array.
         /// </summary>
-        internal static DirectoryInfo RegisterPage(Stream captionHandle) {
+        internal static DirectoryInfo Read(Stream captionHandle) {
             DirectoryInfo rule = new DirectoryInfo();
             ushort backtrackCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref rule.isValid);
             rule.lockCount = new ushort[(int)backtrackCount];

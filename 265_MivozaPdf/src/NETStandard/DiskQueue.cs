@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.NetStandard
 
             if (handle.propStoreToken > 0) {
                 captionHandle.Seek (position + handle.propStoreToken, global::System.IO.SeekOrigin.Begin);
-                handle.managerCollection = global::Mivoza.Pdf.NetStandard.EmulatorStack.RegisterPage (captionHandle);
+                handle.managerCollection = global::Mivoza.Pdf.NetStandard.EmulatorStack.Read (captionHandle);
             }
             handle.categoryInitialized = new ushort[count][];
             for (int i = 0; i < count; i++) {
@@ -138,10 +138,10 @@ namespace Mivoza.Pdf.NetStandard
                     Updates = global::Mivoza.Pdf.NetStandard.ProcessToken.EnableBookmark (captionHandle);
                     break;
                 case 2:
-                    Updates = global::Mivoza.Pdf.NetStandard.NodeLayout.UpdateMemory (captionHandle);
+                    Updates = global::Mivoza.Pdf.NetStandard.NodeLayout.Read (captionHandle);
                     break;
                 case 3:
-                    Updates = global::Mivoza.Pdf.NetStandard.RegistryAttribute.FreeProcess (captionHandle);
+                    Updates = global::Mivoza.Pdf.NetStandard.RegistryAttribute.Read (captionHandle);
                     break;
                 }
             }

@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.NETStandard
 
         }
 
-        internal static DomainDictionary RegisterClient(Stream addressPosition)
+        internal static DomainDictionary Read(Stream addressPosition)
         {
             long disposeSurface = addressPosition.Position;
             DomainDictionary instance = new DomainDictionary();

@@ -79,9 +79,9 @@ namespace Mivoza.Pdf.NETStandard
                 // A format other than 1, 2 or 3 leaves handleList null.
                 switch (mask)
                 {
-                    case 1: handleList = VectorDesigner.ReduceBookmark(addressPosition); break;
-                    case 2: handleList = BookmarkSet.RegisterClient(addressPosition); break;
-                    case 3: handleList = BuilderEditor.SearchDrive(addressPosition); break;
+                    case 1: handleList = VectorDesigner.Read(addressPosition); break;
+                    case 2: handleList = BookmarkSet.Read(addressPosition); break;
+                    case 3: handleList = BuilderEditor.Read(addressPosition); break;
                 }
             }
 

@@ -36,16 +36,16 @@ namespace Mivoza.Pdf.NetStandard
 
             if (ssSelectHandle > 0) {
                 var markCoverageOffset = captionHandle.Seek (position + ssSelectHandle, global::System.IO.SeekOrigin.Begin);
-                handle.uriDisposed = global::Mivoza.Pdf.NetStandard.EmulatorStack.RegisterPage (captionHandle);
+                handle.uriDisposed = global::Mivoza.Pdf.NetStandard.EmulatorStack.Read (captionHandle);
             }
             if (markBaseLookupToken > 0) {
                 var mark1CoverageOffset = captionHandle.Seek (position + markBaseLookupToken, global::System.IO.SeekOrigin.Begin);
-                handle.valuesList = global::Mivoza.Pdf.NetStandard.EmulatorStack.RegisterPage (captionHandle);
+                handle.valuesList = global::Mivoza.Pdf.NetStandard.EmulatorStack.Read (captionHandle);
             }
 
             if (storeDateSerialized > 0) {
                 var mark1ArrayOffset = captionHandle.Seek (position + storeDateSerialized, global::System.IO.SeekOrigin.Begin);
-                handle.queryCache = global::Mivoza.Pdf.NetStandard.PluginDictionary.RegisterPage (captionHandle);
+                handle.queryCache = global::Mivoza.Pdf.NetStandard.PluginDictionary.Read (captionHandle);
             }
 
             if (markToBasePage > 0) {
@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.NetStandard
                     for (int j = 0; j < markClassCount; j++) {
                         if (mark2Offsets [i * markClassCount + j] != 0) {
                             var mark2Offset = captionHandle.Seek (position + markToBasePage + mark2Offsets [i * markClassCount + j], global::System.IO.SeekOrigin.Begin);
-                            handle.categoryCollection [i] [j] = global::Mivoza.Pdf.NetStandard.StoreStack.RegisterPage (captionHandle);
+                            handle.categoryCollection [i] [j] = global::Mivoza.Pdf.NetStandard.StoreStack.Read (captionHandle);
                         }
                     }
                 }

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.NETStandard
 
         }
 
-        internal static FileResolver ReduceBookmark(Stream addressPosition)
+        internal static FileResolver Read(Stream addressPosition)
         {
             long disposeSurface = addressPosition.Position;
 

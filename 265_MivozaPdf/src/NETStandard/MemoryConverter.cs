@@ -4,7 +4,7 @@ using Mivoza.Pdf.Graphics.Fonts.Otf;
 
 namespace Mivoza.Pdf.NetStandard {
     /// <summary>
-    /// Base for contextual rule subtables. RegisterPage reads the format and builds the matching
+    /// Base for contextual rule subtables. Read reads the format and builds the matching
     /// subclass.
     /// </summary>
     internal class MemoryConverter : ComponentSite {
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.NetStandard {
         /// Returns null for an unknown format or a failed read. In both cases RebuildDisk is left
         /// unset.
         /// </summary>
-        internal static MemoryConverter RegisterPage(Stream captionHandle, SolutionSet lastColor) {
+        internal static MemoryConverter Read(Stream captionHandle, SolutionSet lastColor) {
             long lockVocab = captionHandle.Position;
             MemoryConverter lookup = null;
             bool isValid = true;
@@ -47,13 +47,13 @@ namespace Mivoza.Pdf.NetStandard {
                 captionHandle.Seek(-2L, SeekOrigin.Current);
                 switch (format) {
                     case 1:
-                        lookup = OutlineLayout.EnableBookmark(captionHandle);
+                        lookup = OutlineLayout.Read(captionHandle);
                         break;
                     case 2:
-                        lookup = MenuScope.UpdateMemory(captionHandle);
+                        lookup = MenuScope.Read(captionHandle);
                         break;
                     case 3:
-                        lookup = AssistantManager.FreeProcess(captionHandle);
+                        lookup = AssistantManager.Read(captionHandle);
                         break;
                 }
             }

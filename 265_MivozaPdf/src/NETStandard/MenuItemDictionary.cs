@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.NETStandard
 
         }
 
-        internal static MenuItemDictionary ReduceBookmark(Stream addressPosition)
+        internal static MenuItemDictionary Read(Stream addressPosition)
         {
             long disposeSurface = addressPosition.Position;
 

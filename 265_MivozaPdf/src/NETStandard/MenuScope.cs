@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.NetStandard {
         /// Offsets are relative to the saved subtable start, and the format is read first. A zero
         /// offset leaves its table or set null.
         /// </summary>
-        internal static MenuScope UpdateMemory(Stream captionHandle) {
+        internal static MenuScope Read(Stream captionHandle) {
             long lockVocab = captionHandle.Position;
             MenuScope lookup = new MenuScope();
             lookup.previousLock = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.NetStandard {
             Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, ruleSetOffsets, ref lookup.isValid);
             if (coverageOffset > 0) {
                 captionHandle.Seek(lockVocab + (long)coverageOffset, SeekOrigin.Begin);
-                lookup.managerCollection = EmulatorStack.RegisterPage(captionHandle);
+                lookup.managerCollection = EmulatorStack.Read(captionHandle);
             }
             if (classOffset > 0) {
                 captionHandle.Seek(lockVocab + (long)classOffset, SeekOrigin.Begin);
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.NetStandard {
                     lookup.namesLength[setIndex] = new NetworkManager[(int)ruleCount];
                     for (int ruleIndex = 0; (ushort)ruleIndex < ruleCount; ruleIndex++) {
                         captionHandle.Seek(lockVocab + (long)ruleSetOffsets[setIndex] + (long)scope[ruleIndex], SeekOrigin.Begin);
-                        lookup.namesLength[setIndex][ruleIndex] = NetworkManager.RegisterPage(captionHandle);
+                        lookup.namesLength[setIndex][ruleIndex] = NetworkManager.Read(captionHandle);
                     }
                 }
             }

@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.NetStandard {
 			} else if (positioningData != null) {
 				for (int i = 0; i < list.lookupCount; i++) {
 					long position = stream.Seek(start + list.lookupOffsets[i], SeekOrigin.Begin);
-					list.lookups[i] = FormContext.RegisterPage(stream, 0, positioningData);
+					list.lookups[i] = FormContext.Read(stream, 0, positioningData);
 				}
 			}
 

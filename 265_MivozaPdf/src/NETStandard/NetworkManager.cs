@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.NetStandard {
         /// This rule stores the input count and then the record count, and only after them the two
         /// arrays. The order differs from the chained rules.
         /// </summary>
-        internal static NetworkManager RegisterPage(Stream captionHandle) {
+        internal static NetworkManager Read(Stream captionHandle) {
             NetworkManager rule = new NetworkManager();
             rule.firstContainer = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref rule.isValid);
             ushort recordCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref rule.isValid);

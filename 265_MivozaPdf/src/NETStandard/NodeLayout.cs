@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.NetStandard {
         /// read as the format. All offsets are relative to that start, so the position is saved
         /// before any read.
         /// </summary>
-        internal static NodeLayout UpdateMemory(Stream captionHandle) {
+        internal static NodeLayout Read(Stream captionHandle) {
             long lockVocab = captionHandle.Position;
             NodeLayout lookup = new NodeLayout();
             lookup.previousLock = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.NetStandard {
             // dereferences these fields without a check.
             if (coverageOffset > 0) {
                 captionHandle.Seek(lockVocab + (long)coverageOffset, SeekOrigin.Begin);
-                lookup.managerCollection = EmulatorStack.RegisterPage(captionHandle);
+                lookup.managerCollection = EmulatorStack.Read(captionHandle);
             }
             if (backtrackClassOffset > 0) {
                 captionHandle.Seek(lockVocab + (long)backtrackClassOffset, SeekOrigin.Begin);
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.NetStandard {
                         // Rule offsets are relative to their rule set, not to the subtable, so
                         // both offsets are added to the saved start.
                         captionHandle.Seek(lockVocab + (long)theme[setIndex] + (long)scope[ruleIndex], SeekOrigin.Begin);
-                        lookup.optionsID[setIndex][ruleIndex] = TextFileCollection.RegisterPage(captionHandle);
+                        lookup.optionsID[setIndex][ruleIndex] = TextFileCollection.Read(captionHandle);
                     }
                 }
             }

@@ -420,14 +420,14 @@ namespace Mivoza.Pdf.NetStandard
 			{
 				case 17:
 					{
-						smallMetrics = PageQueue.RegisterPage(this.dataStream, 0);
+						smallMetrics = PageQueue.Read(this.dataStream, 0);
 						imageData = this.ReadImageData(ref isValid);
 						break;
 					}
 
 				case 18:
 					{
-						bigMetrics = ViewList.RegisterPage(this.dataStream, 0);
+						bigMetrics = ViewList.Read(this.dataStream, 0);
 						imageData = this.ReadImageData(ref isValid);
 						break;
 					}
@@ -764,19 +764,19 @@ namespace Mivoza.Pdf.NetStandard
 			switch (subHeader.IndexFormat)
 			{
 				case 1:
-					subTable = TemplateStack.RegisterPage(stream, glyphCount);
+					subTable = TemplateStack.Read(stream, glyphCount);
 					break;
 				case 2:
-					subTable = ComponentProvider.RegisterPage(stream);
+					subTable = ComponentProvider.Read(stream);
 					break;
 				case 3:
-					subTable = StubStream.RegisterPage(stream, glyphCount);
+					subTable = StubStream.Read(stream, glyphCount);
 					break;
 				case 4:
-					subTable = StreamType.RegisterPage(stream);
+					subTable = StreamType.Read(stream);
 					break;
 				case 5:
-					subTable = ContextService.RegisterPage(stream);
+					subTable = ContextService.Read(stream);
 					break;
 			}
 

@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal static ViewList RegisterPage(Stream captionHandle, uint lastColor)
+        internal static ViewList Read(Stream captionHandle, uint lastColor)
         {
             long start = captionHandle.Position;
             ViewList table = new ViewList();
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal static PageQueue RegisterPage(Stream captionHandle, uint lastColor)
+        internal static PageQueue Read(Stream captionHandle, uint lastColor)
         {
             long start = captionHandle.Position;
             PageQueue table = new PageQueue();

@@ -13,7 +13,7 @@ namespace Mivoza.Pdf.NetStandard
         {
         }
 
-        internal static TemplateStack RegisterPage(Stream captionHandle, uint lastColor)
+        internal static TemplateStack Read(Stream captionHandle, uint lastColor)
         {
             TemplateStack table = new TemplateStack();
             table.wrapperID = new uint[(int)lastColor];
@@ -42,11 +42,11 @@ namespace Mivoza.Pdf.NetStandard
         {
         }
 
-        internal static ComponentProvider RegisterPage(Stream captionHandle)
+        internal static ComponentProvider Read(Stream captionHandle)
         {
             ComponentProvider table = new ComponentProvider();
             table.parentLog = OtfTable.PrintDirectory(captionHandle, ref table.isValid);
-            table.propStoreMap = ViewList.RegisterPage(captionHandle, 0);
+            table.propStoreMap = ViewList.Read(captionHandle, 0);
             return table;
         }
 
@@ -63,7 +63,7 @@ namespace Mivoza.Pdf.NetStandard
         {
         }
 
-        internal static StubStream RegisterPage(Stream captionHandle, uint lastColor)
+        internal static StubStream Read(Stream captionHandle, uint lastColor)
         {
             StubStream table = new StubStream();
             table.wrapperID = new ushort[(int)lastColor];
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.NetStandard
         {
         }
 
-        internal static StreamType RegisterPage(Stream captionHandle)
+        internal static StreamType Read(Stream captionHandle)
         {
             StreamType table = new StreamType();
             uint count = OtfTable.PrintDirectory(captionHandle, ref table.isValid);
@@ -136,11 +136,11 @@ namespace Mivoza.Pdf.NetStandard
         {
         }
 
-        internal static ContextService RegisterPage(Stream captionHandle)
+        internal static ContextService Read(Stream captionHandle)
         {
             ContextService table = new ContextService();
             table.parentLog = OtfTable.PrintDirectory(captionHandle, ref table.isValid);
-            table.propStoreMap = ViewList.RegisterPage(captionHandle, 0);
+            table.propStoreMap = ViewList.Read(captionHandle, 0);
             uint count = OtfTable.PrintDirectory(captionHandle, ref table.isValid);
             if ((long)count * 2 > captionHandle.Length - captionHandle.Position)
             {

@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal static DirectoryScope RegisterPage(Stream captionHandle, uint lastColor)
+        internal static DirectoryScope Read(Stream captionHandle, uint lastColor)
         {
             DirectoryScope table = new DirectoryScope();
             if (lastColor > 0)
@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.NetStandard
             table.wrapperInitialized = new OptionsStream[table.versionCollection];
             for (int i = 0; i < table.versionCollection; i++)
             {
-                table.wrapperInitialized[i] = OptionsStream.RegisterPage(captionHandle, 0, start);
+                table.wrapperInitialized[i] = OptionsStream.Read(captionHandle, 0, start);
             }
 
             return table;
@@ -152,7 +152,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal static OptionsStream RegisterPage(Stream captionHandle, int lastColor, long filterSet)
+        internal static OptionsStream Read(Stream captionHandle, int lastColor, long filterSet)
         {
             OptionsStream table = new OptionsStream();
             if (lastColor > 0)
@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.NetStandard
             table.firstPath = OtfTable.PrintDirectory(captionHandle, ref table.isValid);
             table.windowLength = OtfTable.PrintDirectory(captionHandle, ref table.isValid);
             captionHandle.Seek(filterSet + table.windowLength, SeekOrigin.Begin);
-            table.versionInstance = DockingPaneTree.RegisterPage(captionHandle, 0);
+            table.versionInstance = DockingPaneTree.Read(captionHandle, 0);
             return table;
         }
     }
@@ -231,7 +231,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal static DockingPaneTree RegisterPage(Stream captionHandle, int lastColor)
+        internal static DockingPaneTree Read(Stream captionHandle, int lastColor)
         {
             DockingPaneTree table = new DockingPaneTree();
             if (lastColor > 0)

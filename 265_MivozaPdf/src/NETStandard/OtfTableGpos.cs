@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal static ClientConverter RegisterPage(Stream captionHandle, uint lastColor, PathStack filterSet)
+        internal static ClientConverter Read(Stream captionHandle, uint lastColor, PathStack filterSet)
         {
             long start = captionHandle.Position;
             ClientConverter table = new ClientConverter();
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal static MenuItemAttribute RegisterPage(Stream captionHandle, uint lastColor, ushort filterSet)
+        internal static MenuItemAttribute Read(Stream captionHandle, uint lastColor, ushort filterSet)
         {
             long start = captionHandle.Position;
             MenuItemAttribute table = new MenuItemAttribute();
@@ -179,7 +179,7 @@ namespace Mivoza.Pdf.NetStandard
             table.lastTimer = new LineService[count];
             for (int i = 0; i < count; i++)
             {
-                table.lastTimer[i] = LineService.RegisterPage(captionHandle, 0, filterSet);
+                table.lastTimer[i] = LineService.Read(captionHandle, 0, filterSet);
             }
 
             return table;
@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal static LineService RegisterPage(Stream captionHandle, uint lastColor, ushort filterSet)
+        internal static LineService Read(Stream captionHandle, uint lastColor, ushort filterSet)
         {
             long start = captionHandle.Position;
             LineService table = new LineService();

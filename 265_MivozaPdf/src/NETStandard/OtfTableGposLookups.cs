@@ -10,7 +10,7 @@ namespace Mivoza.Pdf.NetStandard
 		private ushort userData;
 		private ushort[] rootSyncObject;
 		internal ViewAttribute() => this.previousLock = 1;
-		internal static ViewAttribute EnableBookmark(Stream stream)
+		internal static ViewAttribute Read(Stream stream)
 		{
 			ViewAttribute table = new ViewAttribute();
 			table.userData = OtfTable.AttachDeployment(stream, ref table.isValid);
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.NetStandard
 	{
 		private ushort[] rootTimer;
 		internal DeviceOptions() => this.previousLock = 2;
-		internal static DeviceOptions UpdateMemory(Stream stream)
+		internal static DeviceOptions Read(Stream stream)
 		{
 			DeviceOptions table = new DeviceOptions();
 			ushort count = OtfTable.AttachDeployment(stream, ref table.isValid);
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.NetStandard
 		}
 		internal virtual void DeleteActivity(ushort[] values) {}
 		internal virtual int InsertToolbox(int glyph) => -1;
-		internal static EmulatorStack RegisterPage(Stream stream)
+		internal static EmulatorStack Read(Stream stream)
 		{
 			bool valid = true;
 			EmulatorStack coverage = null;
@@ -158,7 +158,7 @@ namespace Mivoza.Pdf.NetStandard
 		private short containerSet;
 		private ushort firstVariable;
 		public StoreStack(){}
-		internal static StoreStack RegisterPage(Stream stream)
+		internal static StoreStack Read(Stream stream)
 		{
 			StoreStack anchor = new StoreStack();
 			anchor.lockAvailable = OtfTable.AttachDeployment(stream, ref anchor.isValid);
@@ -184,7 +184,7 @@ namespace Mivoza.Pdf.NetStandard
 		public SelectionList(){}
 		internal ushort GenerateActivator { get => this.previousLock; set => this.previousLock = value; }
 		internal ClientConverter RebuildDisk { get => this.variableMap; set => this.variableMap = value; }
-		internal static SelectionList RegisterPage(Stream stream, ClientConverter owner)
+		internal static SelectionList Read(Stream stream, ClientConverter owner)
 		{
 			SelectionList lookup = null;
 			bool valid = true;
@@ -198,13 +198,13 @@ namespace Mivoza.Pdf.NetStandard
 				switch (format)
 				{
 					case 1:
-						lookup = AssistantType.EnableBookmark(stream);
+						lookup = AssistantType.Read(stream);
 						break;
 					case 2:
-						lookup = ReferenceSerializer.UpdateMemory(stream);
+						lookup = ReferenceSerializer.Read(stream);
 						break;
 					case 3:
-						lookup = LineCollection.FreeProcess(stream);
+						lookup = LineCollection.Read(stream);
 						break;
 				}
 			}
@@ -221,7 +221,7 @@ namespace Mivoza.Pdf.NetStandard
 		private EmulatorStack managerCollection;
 		private DirectoryInfo[][] uriEnabled;
 		internal AssistantType(){}
-		internal static AssistantType EnableBookmark(Stream stream)
+		internal static AssistantType Read(Stream stream)
 		{
 			long start = stream.Position;
 			AssistantType lookup = new AssistantType();
@@ -235,7 +235,7 @@ namespace Mivoza.Pdf.NetStandard
 				// Coverage and set offsets are measured from the start of this subtable, the
 				// position saved before any field was read.
 				stream.Seek(start + coverageOffset, SeekOrigin.Begin);
-				lookup.managerCollection = EmulatorStack.RegisterPage(stream);
+				lookup.managerCollection = EmulatorStack.Read(stream);
 			}
 			lookup.uriEnabled = new DirectoryInfo[setCount][];
 			for (var i = 0; i < setCount; i++)
@@ -253,7 +253,7 @@ namespace Mivoza.Pdf.NetStandard
 						// Rule offsets are relative to their own rule set, so the set offset and
 						// the rule offset are both added to the subtable start.
 						stream.Seek(start + setOffsets[i] + ruleOffsets[j], SeekOrigin.Begin);
-						lookup.uriEnabled[i][j] = DirectoryInfo.RegisterPage(stream);
+						lookup.uriEnabled[i][j] = DirectoryInfo.Read(stream);
 					}
 				}
 			}
@@ -270,7 +270,7 @@ namespace Mivoza.Pdf.NetStandard
 		private DeploymentDictionary activeKeywords;
 		private TextFileCollection[][] optionsID;
 		internal ReferenceSerializer(){}
-		internal static ReferenceSerializer UpdateMemory(Stream stream)
+		internal static ReferenceSerializer Read(Stream stream)
 		{
 			long start = stream.Position;
 			ReferenceSerializer lookup = new ReferenceSerializer();
@@ -285,7 +285,7 @@ namespace Mivoza.Pdf.NetStandard
 			if (coverageOffset > 0)
 			{
 				stream.Seek(start + coverageOffset, SeekOrigin.Begin);
-				lookup.managerCollection = EmulatorStack.RegisterPage(stream);
+				lookup.managerCollection = EmulatorStack.Read(stream);
 			}
 			if (backtrackOffset > 0)
 			{
@@ -315,7 +315,7 @@ namespace Mivoza.Pdf.NetStandard
 					for(var j = 0; j < ruleCount; j++)
 					{
 						stream.Seek(start + setOffsets[i] + ruleOffsets[j], SeekOrigin.Begin);
-						lookup.optionsID[i][j] = TextFileCollection.RegisterPage(stream);
+						lookup.optionsID[i][j] = TextFileCollection.Read(stream);
 					}
 				}
 			}
@@ -331,7 +331,7 @@ namespace Mivoza.Pdf.NetStandard
 		private EmulatorStack[] activeValues;
 		private ushort[] lockHeader;
 		internal LineCollection(){}
-		internal static LineCollection FreeProcess(Stream stream)
+		internal static LineCollection Read(Stream stream)
 		{
 			long start = stream.Position;
 			LineCollection lookup = new LineCollection();
@@ -360,7 +360,7 @@ namespace Mivoza.Pdf.NetStandard
 				if(backtrackOffsets[i] > 0)
 				{
 					stream.Seek(start + backtrackOffsets[i], SeekOrigin.Begin);
-					lookup.managerInitialized[i] = EmulatorStack.RegisterPage(stream);
+					lookup.managerInitialized[i] = EmulatorStack.Read(stream);
 				}
 			}
 			for (var i = 0; i < inputCount; i++)
@@ -368,7 +368,7 @@ namespace Mivoza.Pdf.NetStandard
 				if(inputOffsets[i] > 0)
 				{
 					stream.Seek(start + inputOffsets[i], SeekOrigin.Begin);
-					lookup.lastFilter[i] = EmulatorStack.RegisterPage(stream);
+					lookup.lastFilter[i] = EmulatorStack.Read(stream);
 				}
 			}
 			for(var i = 0; i < lookaheadCount; i++)
@@ -376,7 +376,7 @@ namespace Mivoza.Pdf.NetStandard
 				if(lookaheadOffsets[i] > 0)
 				{
 					stream.Seek(start + lookaheadOffsets[i], SeekOrigin.Begin);
-					lookup.activeValues[i] = EmulatorStack.RegisterPage(stream);
+					lookup.activeValues[i] = EmulatorStack.Read(stream);
 				}
 			}
 			return lookup;
@@ -391,7 +391,7 @@ namespace Mivoza.Pdf.NetStandard
 		public ActivityOptions() {}
 		internal ushort GenerateActivator { get => this.previousLock; set => this.previousLock = value; }
 		internal ClientConverter RebuildDisk { get => this.variableMap; set => this.variableMap = value; }
-		internal static ActivityOptions RegisterPage(Stream stream, ClientConverter owner)
+		internal static ActivityOptions Read(Stream stream, ClientConverter owner)
 		{
 			ActivityOptions lookup = null;
 			bool valid = true;
@@ -404,13 +404,13 @@ namespace Mivoza.Pdf.NetStandard
 				switch (format)
 				{
 					case 1:
-						lookup = ActionEditor.EnableBookmark(stream);
+						lookup = ActionEditor.Read(stream);
 						break;
 					case 2:
-						lookup = NetworkTree.UpdateMemory(stream);
+						lookup = NetworkTree.Read(stream);
 						break;
 					case 3:
-						lookup = DeploymentEventArgs.FreeProcess(stream);
+						lookup = DeploymentEventArgs.Read(stream);
 						break;
 				}
 			}
@@ -426,7 +426,7 @@ namespace Mivoza.Pdf.NetStandard
 		private EmulatorStack managerCollection;
 		private NetworkManager[][] namesLength;
 		internal ActionEditor(){}
-		internal static ActionEditor EnableBookmark(Stream stream)
+		internal static ActionEditor Read(Stream stream)
 		{
 			long start = stream.Position;
 			ActionEditor lookup = new ActionEditor();
@@ -438,7 +438,7 @@ namespace Mivoza.Pdf.NetStandard
 			if (coverageOffset > 0)
 			{
 				stream.Seek(start + coverageOffset, SeekOrigin.Begin);
-				lookup.managerCollection = EmulatorStack.RegisterPage(stream);
+				lookup.managerCollection = EmulatorStack.Read(stream);
 			}
 			lookup.namesLength = new NetworkManager[setCount][];
 			for(var i = 0; i < setCount; i++)
@@ -453,7 +453,7 @@ namespace Mivoza.Pdf.NetStandard
 					for (var j = 0; j < ruleCount; j++)
 					{
 						stream.Seek(start + setOffsets[i] + ruleOffsets[j], SeekOrigin.Begin);
-						lookup.namesLength[i][j] = NetworkManager.RegisterPage(stream);
+						lookup.namesLength[i][j] = NetworkManager.Read(stream);
 					}
 				}
 			}
@@ -468,7 +468,7 @@ namespace Mivoza.Pdf.NetStandard
 		private DeploymentDictionary keywordsAvailable;
 		private NetworkManager[][] namesLength;
 		internal NetworkTree(){}
-		internal static NetworkTree UpdateMemory(Stream stream)
+		internal static NetworkTree Read(Stream stream)
 		{
 			long start = stream.Position;
 			NetworkTree lookup = new NetworkTree();
@@ -481,7 +481,7 @@ namespace Mivoza.Pdf.NetStandard
 			if (coverageOffset > 0)
 			{
 				stream.Seek(start + coverageOffset, SeekOrigin.Begin);
-				lookup.managerCollection = EmulatorStack.RegisterPage(stream);
+				lookup.managerCollection = EmulatorStack.Read(stream);
 			}
 			if(classDefOffset > 0)
 			{
@@ -501,7 +501,7 @@ namespace Mivoza.Pdf.NetStandard
 					for(var j = 0; j < ruleCount; j++)
 					{
 						stream.Seek(start + setOffsets[i] + ruleOffsets[j], SeekOrigin.Begin);
-						lookup.namesLength[i][j] = NetworkManager.RegisterPage(stream);
+						lookup.namesLength[i][j] = NetworkManager.Read(stream);
 					}
 				}
 			}
@@ -515,7 +515,7 @@ namespace Mivoza.Pdf.NetStandard
 		private EmulatorStack[] lineInstance;
 		private ushort[] lockHeader;
 		internal DeploymentEventArgs(){}
-		internal static DeploymentEventArgs FreeProcess(Stream stream)
+		internal static DeploymentEventArgs Read(Stream stream)
 		{
 			long start = stream.Position;
 			DeploymentEventArgs lookup = new DeploymentEventArgs();
@@ -535,7 +535,7 @@ namespace Mivoza.Pdf.NetStandard
 				if(coverageOffsets[i] > 0)
 				{
 					stream.Seek(start + coverageOffsets[i], SeekOrigin.Begin);
-					lookup.lineInstance[i] = EmulatorStack.RegisterPage(stream);
+					lookup.lineInstance[i] = EmulatorStack.Read(stream);
 				}
 			}
 			return lookup;
@@ -550,7 +550,7 @@ namespace Mivoza.Pdf.NetStandard
 		protected StoreStack[] lastWrapper;
 		public SelectionTree(){}
 		internal ushort GenerateActivator { get => this.previousLock; set => this.previousLock = value; }
-		internal static SelectionTree RegisterPage(Stream stream)
+		internal static SelectionTree Read(Stream stream)
 		{
 			long start = stream.Position;
 			SelectionTree lookup = new SelectionTree();
@@ -565,7 +565,7 @@ namespace Mivoza.Pdf.NetStandard
 			if (coverageOffset > 0)
 			{
 				stream.Seek(start + coverageOffset, SeekOrigin.Begin);
-				lookup.managerCollection = EmulatorStack.RegisterPage(stream);
+				lookup.managerCollection = EmulatorStack.Read(stream);
 			}
 			for(var i = 0; i < anchorOffsets.Length; i++)
 			{
@@ -574,7 +574,7 @@ namespace Mivoza.Pdf.NetStandard
 				if(anchorOffsets[i] != 0)
 				{
 					stream.Seek(start + anchorOffsets[i], SeekOrigin.Begin);
-					lookup.lastWrapper[i] = StoreStack.RegisterPage(stream);
+					lookup.lastWrapper[i] = StoreStack.Read(stream);
 				}
 			}
 			return lookup;
@@ -585,7 +585,7 @@ namespace Mivoza.Pdf.NetStandard
 	internal class ToolbarContext : ComponentSite
 	{
 		public ToolbarContext(){}
-		internal static SolutionToken RegisterPage(Stream stream, ClientConverter owner, out ushort lookupType)
+		internal static SolutionToken Read(Stream stream, ClientConverter owner, out ushort lookupType)
 		{
 			long start = stream.Position;
 			bool valid = true;
@@ -604,7 +604,7 @@ namespace Mivoza.Pdf.NetStandard
 				case 2:
 					return ServerContext.RegisterPage(stream);
 				case 3:
-					return SelectionTree.RegisterPage(stream);
+					return SelectionTree.Read(stream);
 				case 4:
 					return AddinConverter.RegisterPage(stream);
 				case 5:
@@ -612,9 +612,9 @@ namespace Mivoza.Pdf.NetStandard
 				case 6:
 					return Emulator.RegisterPage(stream);
 				case 7:
-					return ActivityOptions.RegisterPage(stream, owner);
+					return ActivityOptions.Read(stream, owner);
 				case 8:
-					return SelectionList.RegisterPage(stream, owner);
+					return SelectionList.Read(stream, owner);
 			}
 			return null;
 		}
@@ -631,7 +631,7 @@ namespace Mivoza.Pdf.NetStandard
 		private SolutionToken[] lastTimer;
 		internal FormContext(){}
 		internal SolutionToken[] PublishWindow { get => this.lastTimer; }
-		internal static FormContext RegisterPage(Stream stream, int length, ClientConverter owner)
+		internal static FormContext Read(Stream stream, int length, ClientConverter owner)
 		{
 			long start = stream.Position;
 			FormContext lookup = new FormContext();
@@ -658,7 +658,7 @@ namespace Mivoza.Pdf.NetStandard
 						lookup.lastTimer[i] = ServerContext.RegisterPage(stream);
 						break;
 					case 3:
-						lookup.lastTimer[i] = SelectionTree.RegisterPage(stream);
+						lookup.lastTimer[i] = SelectionTree.Read(stream);
 						break;
 					case 4:
 						lookup.lastTimer[i] = AddinConverter.RegisterPage(stream);
@@ -670,16 +670,16 @@ namespace Mivoza.Pdf.NetStandard
 						lookup.lastTimer[i] = Emulator.RegisterPage(stream);
 						break;
 					case 7:
-						lookup.lastTimer[i] = ActivityOptions.RegisterPage(stream, owner);
+						lookup.lastTimer[i] = ActivityOptions.Read(stream, owner);
 						break;
 					case 8:
-						lookup.lastTimer[i] = SelectionList.RegisterPage(stream, owner);
+						lookup.lastTimer[i] = SelectionList.Read(stream, owner);
 						break;
 					case 9:
 						ushort extensionType;
 						// The type of the wrapped subtable is reported back but not kept; the
 						// lookup keeps only the parsed subtable.
-						lookup.lastTimer[i] = ToolbarContext.RegisterPage(stream, owner, out extensionType);
+						lookup.lastTimer[i] = ToolbarContext.Read(stream, owner, out extensionType);
 						break;
 				}
 			}
@@ -708,7 +708,7 @@ namespace Mivoza.Pdf.NetStandard
 	internal class PluginDictionary : OtfTable
 	{
 		public PluginDictionary(){}
-		internal static ToolboxSet[] RegisterPage(Stream stream)
+		internal static ToolboxSet[] Read(Stream stream)
 		{
 			ToolboxSet[] records = null;
 			bool valid = true;
@@ -719,7 +719,7 @@ namespace Mivoza.Pdf.NetStandard
 			records = new ToolboxSet[count];
 			for(ushort i = 0; i < count; i++)
 			{
-				records[i] = ToolboxSet.RegisterPage(stream, start);
+				records[i] = ToolboxSet.Read(stream, start);
 			}
 			return records;
 		}
@@ -730,7 +730,7 @@ namespace Mivoza.Pdf.NetStandard
 		private ushort nameHandle;
 		private StoreStack userDataMap;
 		public ToolboxSet(){}
-		internal static ToolboxSet RegisterPage(Stream stream, uint baseOffset)
+		internal static ToolboxSet Read(Stream stream, uint baseOffset)
 		{
 			ToolboxSet record = new ToolboxSet();
 			record.nameHandle = OtfTable.AttachDeployment(stream, ref record.isValid);
@@ -741,7 +741,7 @@ namespace Mivoza.Pdf.NetStandard
 				// Anchor offsets are relative to the start of the record array (the count field),
 				// not to this record, so the caller passes that base in.
 				stream.Seek((long)(baseOffset + anchorOffset), SeekOrigin.Begin);
-				record.userDataMap = StoreStack.RegisterPage(stream);
+				record.userDataMap = StoreStack.Read(stream);
 				// The anchor lives elsewhere, so the reader position is restored afterwards;
 				// without this the next record in the array would be read from inside the anchor.
 				stream.Position = position;

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.NetStandard {
         /// Offsets to rule sets and rules are relative to the subtable start, which is saved before
         /// reading.
         /// </summary>
-        internal static OutlineLayout EnableBookmark(Stream captionHandle) {
+        internal static OutlineLayout Read(Stream captionHandle) {
             long lockVocab = captionHandle.Position;
             OutlineLayout lookup = new OutlineLayout();
             lookup.previousLock = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.NetStandard {
             Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.ReadUInt16Array(captionHandle, ruleSetOffsets, ref lookup.isValid);
             if (coverageOffset > 0) {
                 captionHandle.Seek(lockVocab + (long)coverageOffset, SeekOrigin.Begin);
-                lookup.managerCollection = EmulatorStack.RegisterPage(captionHandle);
+                lookup.managerCollection = EmulatorStack.Read(captionHandle);
             }
             lookup.namesLength = new NetworkManager[(int)ruleSetCount][];
             for (int setIndex = 0; (ushort)setIndex < ruleSetCount; setIndex++) {
@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.NetStandard {
                     lookup.namesLength[setIndex] = new NetworkManager[(int)ruleCount];
                     for (int ruleIndex = 0; (ushort)ruleIndex < ruleCount; ruleIndex++) {
                         captionHandle.Seek(lockVocab + (long)ruleSetOffsets[setIndex] + (long)scope[ruleIndex], SeekOrigin.Begin);
-                        lookup.namesLength[setIndex][ruleIndex] = NetworkManager.RegisterPage(captionHandle);
+                        lookup.namesLength[setIndex][ruleIndex] = NetworkManager.Read(captionHandle);
                     }
                 }
             }

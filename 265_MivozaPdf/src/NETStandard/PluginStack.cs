@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.NetStandard
 
             if (clipList > 0) {
                 var coverageOffset = captionHandle.Seek (position + clipList, global::System.IO.SeekOrigin.Begin);
-                handle.managerCollection = global::Mivoza.Pdf.NetStandard.EmulatorStack.RegisterPage (captionHandle);
+                handle.managerCollection = global::Mivoza.Pdf.NetStandard.EmulatorStack.Read (captionHandle);
             }
 
             return handle;
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.NetStandard
 
             if (clipList > 0) {
                 captionHandle.Seek (position + clipList, global::System.IO.SeekOrigin.Begin);
-                handle.managerCollection = global::Mivoza.Pdf.NetStandard.EmulatorStack.RegisterPage (captionHandle);
+                handle.managerCollection = global::Mivoza.Pdf.NetStandard.EmulatorStack.Read (captionHandle);
             }
 
             return handle;

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.NetStandard
 
             if (coverageOffset > 0) {
                 captionHandle.Seek (position + coverageOffset, global::System.IO.SeekOrigin.Begin);
-                handle.managerCollection = global::Mivoza.Pdf.NetStandard.EmulatorStack.RegisterPage (captionHandle);
+                handle.managerCollection = global::Mivoza.Pdf.NetStandard.EmulatorStack.Read (captionHandle);
             }
             handle.uriEnabled = new global::Mivoza.Pdf.NetStandard.DirectoryInfo[ruleSetCount][];
             for (int i = 0; i < ruleSetCount; i++) {
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.NetStandard
                     handle.uriEnabled [i] = new global::Mivoza.Pdf.NetStandard.DirectoryInfo[ruleCount];
                     for (int j = 0; j < ruleCount; j++) {
                         var ruleOffset = captionHandle.Seek (position + ruleSetOffsets [i] + ruleOffsets [j], global::System.IO.SeekOrigin.Begin);
-                        handle.uriEnabled [i] [j] = global::Mivoza.Pdf.NetStandard.DirectoryInfo.RegisterPage (captionHandle);
+                        handle.uriEnabled [i] [j] = global::Mivoza.Pdf.NetStandard.DirectoryInfo.Read (captionHandle);
                     }
                 }
             }

@@ -121,7 +121,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// Parse data from stream.
 		/// </summary>
 		/// <returns>Substitute subtable.</returns>
-		internal static ProcessType RegisterPage(Stream stream) {
+		internal static ProcessType Read(Stream stream) {
 			long start = stream.Position;
 
 			ProcessType table = new ProcessType();
@@ -145,7 +145,7 @@ namespace Mivoza.Pdf.NetStandard {
 
 			if (table.coverageOffset > 0) {
 				long position = stream.Seek(start + table.coverageOffset, SeekOrigin.Begin);
-				table.coverage = EmulatorStack.RegisterPage(stream);
+				table.coverage = EmulatorStack.Read(stream);
 			}
 
 			return table;

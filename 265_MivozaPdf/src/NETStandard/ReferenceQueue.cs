@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.NETStandard
             this.coverage = coverage;
         }
 
-        internal static ReferenceQueue Read(Stream stream) => new ReferenceQueue(EmulatorStack.RegisterPage(stream));
+        internal static ReferenceQueue Read(Stream stream) => new ReferenceQueue(EmulatorStack.Read(stream));
 
         internal int SaveControl(int glyph) => coverage?.InsertToolbox(glyph) ?? -1;
     }

@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.NetStandard {
         /// Offsets are relative to the subtable start, which is saved before reading. The first
         /// value read is the format.
         /// </summary>
-        internal static RegistryAttribute FreeProcess(Stream captionHandle) {
+        internal static RegistryAttribute Read(Stream captionHandle) {
             long lockVocab = captionHandle.Position;
             RegistryAttribute lookup = new RegistryAttribute();
             lookup.previousLock = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref lookup.isValid);
@@ -47,19 +47,19 @@ namespace Mivoza.Pdf.NetStandard {
                 // a check.
                 if (shape[backtrackIndex] > 0) {
                     captionHandle.Seek(lockVocab + (long)shape[backtrackIndex], SeekOrigin.Begin);
-                    lookup.managerInitialized[backtrackIndex] = EmulatorStack.RegisterPage(captionHandle);
+                    lookup.managerInitialized[backtrackIndex] = EmulatorStack.Read(captionHandle);
                 }
             }
             for (int inputIndex = 0; (ushort)inputIndex < inputCount; inputIndex++) {
                 if (inputOffsets[inputIndex] > 0) {
                     captionHandle.Seek(lockVocab + (long)inputOffsets[inputIndex], SeekOrigin.Begin);
-                    lookup.lastFilter[inputIndex] = EmulatorStack.RegisterPage(captionHandle);
+                    lookup.lastFilter[inputIndex] = EmulatorStack.Read(captionHandle);
                 }
             }
             for (int lookaheadIndex = 0; (ushort)lookaheadIndex < lookaheadCount; lookaheadIndex++) {
                 if (lookaheadOffsets[lookaheadIndex] > 0) {
                     captionHandle.Seek(lockVocab + (long)lookaheadOffsets[lookaheadIndex], SeekOrigin.Begin);
-                    lookup.activeValues[lookaheadIndex] = EmulatorStack.RegisterPage(captionHandle);
+                    lookup.activeValues[lookaheadIndex] = EmulatorStack.Read(captionHandle);
                 }
             }
             return lookup;

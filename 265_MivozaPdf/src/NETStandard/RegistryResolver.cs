@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Parse data from stream.
 		/// </summary>
-		internal static ComponentSite RegisterPage(Stream stream, SolutionSet context, out ushort lookupType) {
+		internal static ComponentSite Read(Stream stream, SolutionSet context, out ushort lookupType) {
 			long start = stream.Position;
 			bool valid = true;
 
@@ -27,15 +27,15 @@ namespace Mivoza.Pdf.NetStandard {
 
 			switch (lookupType) {
 				case FunctionInvoker.captionHandle:
-					return ProcessType.RegisterPage(stream);
+					return ProcessType.Read(stream);
 				case FunctionInvoker.lastColor:
-					return SelectionSite.RegisterPage(stream);
+					return SelectionSite.Read(stream);
 				case FunctionInvoker.filterSet:
 					return DiskQueue.RegisterPage(stream);
 				case FunctionInvoker.userDataCollection:
-					return AssemblyDictionary.RegisterPage(stream);
+					return AssemblyDictionary.Read(stream);
 				case FunctionInvoker.line:
-					return MemoryConverter.RegisterPage(stream, context);
+					return MemoryConverter.Read(stream, context);
 				case FunctionInvoker.childWindow:
 					return IconService.RegisterPage(stream, context);
 				case 7:

@@ -49,26 +49,26 @@ namespace Mivoza.Pdf.NetStandard {
 					case FunctionInvoker.syncObjectMap:
 						continue;
 					case FunctionInvoker.captionHandle:
-						lookup.subtables[i] = ProcessType.RegisterPage(stream);
+						lookup.subtables[i] = ProcessType.Read(stream);
 						break;
 					case FunctionInvoker.lastColor:
-						lookup.subtables[i] = SelectionSite.RegisterPage(stream);
+						lookup.subtables[i] = SelectionSite.Read(stream);
 						break;
 					case FunctionInvoker.filterSet:
 						lookup.subtables[i] = DiskQueue.RegisterPage(stream);
 						break;
 					case FunctionInvoker.userDataCollection:
-						lookup.subtables[i] = AssemblyDictionary.RegisterPage(stream);
+						lookup.subtables[i] = AssemblyDictionary.Read(stream);
 						break;
 					case FunctionInvoker.line:
-						lookup.subtables[i] = MemoryConverter.RegisterPage(stream, context);
+						lookup.subtables[i] = MemoryConverter.Read(stream, context);
 						break;
 					case FunctionInvoker.childWindow:
 						lookup.subtables[i] = IconService.RegisterPage(stream, context);
 						break;
 					case FunctionInvoker.lineDisposed:
 						ushort extensionType;
-						lookup.subtables[i] = RegistryResolver.RegisterPage(stream, context, out extensionType);
+						lookup.subtables[i] = RegistryResolver.Read(stream, context, out extensionType);
 						break;
 				}
 			}

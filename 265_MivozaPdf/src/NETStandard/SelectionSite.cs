@@ -85,7 +85,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Parse data from stream.
 		/// </summary>
-		internal static SelectionSite RegisterPage(Stream stream) {
+		internal static SelectionSite Read(Stream stream) {
 			long start = stream.Position;
 			SelectionSite table = new SelectionSite();
 
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.NetStandard {
 
 			if (table.coverageOffset > 0) {
 				long position = stream.Seek(start + table.coverageOffset, SeekOrigin.Begin);
-				table.coverage = EmulatorStack.RegisterPage(stream);
+				table.coverage = EmulatorStack.Read(stream);
 			}
 
 			table.sequences = new ushort[sequenceCount][];

@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.NetStandard
             }
             if (primList > 0) {
                 var valueFormatOffset = captionHandle.Seek (position + primList, global::System.IO.SeekOrigin.Begin);
-                handle.managerCollection = global::Mivoza.Pdf.NetStandard.EmulatorStack.RegisterPage (captionHandle);
+                handle.managerCollection = global::Mivoza.Pdf.NetStandard.EmulatorStack.Read (captionHandle);
             }
             return handle;
         }
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.NetStandard
             }
             if (primList > 0) {
                 captionHandle.Seek (position + primList, global::System.IO.SeekOrigin.Begin);
-                handle.managerCollection = global::Mivoza.Pdf.NetStandard.EmulatorStack.RegisterPage (captionHandle);
+                handle.managerCollection = global::Mivoza.Pdf.NetStandard.EmulatorStack.Read (captionHandle);
             }
             if (mark1List > 0) {
                 var mark1CoverageOffset = captionHandle.Seek (position + mark1List, global::System.IO.SeekOrigin.Begin);

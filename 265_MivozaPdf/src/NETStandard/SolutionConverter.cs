@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Read the table and move forward the data offset.
         /// </summary>
         /// <param name="addressPosition">Stream from where the data needs to be loaded.</param>
-        internal static SolutionConverter RegisterClient(Stream addressPosition)
+        internal static SolutionConverter Read(Stream addressPosition)
         {
             long startPos = addressPosition.Position;
             SolutionConverter node = new SolutionConverter();

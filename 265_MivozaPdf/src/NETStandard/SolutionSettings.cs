@@ -53,15 +53,15 @@ namespace Mivoza.Pdf.NETStandard
                 switch (format)
                 {
                     case 1:
-                        instance = ActionEventArgs.ReduceBookmark(addressPosition);
+                        instance = ActionEventArgs.Read(addressPosition);
                         break;
 
                     case 2:
-                        instance = SymbolSettings.RegisterClient(addressPosition);
+                        instance = SymbolSettings.Read(addressPosition);
                         break;
 
                     case 3:
-                        instance = StreamTree.SearchDrive(addressPosition);
+                        instance = StreamTree.Read(addressPosition);
                         break;
 
                     default:

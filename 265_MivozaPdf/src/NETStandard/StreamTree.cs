@@ -16,7 +16,7 @@ namespace Mivoza.Pdf.NETStandard
 
         }
 
-        internal static StreamTree SearchDrive(Stream addressPosition)
+        internal static StreamTree Read(Stream addressPosition)
         {
             long addressQuery = addressPosition.Position;
 

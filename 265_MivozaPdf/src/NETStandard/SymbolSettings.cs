@@ -18,7 +18,7 @@ namespace Mivoza.Pdf.NETStandard
 
         }
 
-        internal static SymbolSettings RegisterClient(Stream addressPosition)
+        internal static SymbolSettings Read(Stream addressPosition)
         {
             long addressQuery = addressPosition.Position;
 

@@ -34,16 +34,16 @@ namespace Mivoza.Pdf.NetStandard
 
             if (ssSelectHandle > 0) {
                 captionHandle.Seek (position + ssSelectHandle, global::System.IO.SeekOrigin.Begin);
-                handle.managerList = global::Mivoza.Pdf.NetStandard.EmulatorStack.RegisterPage (captionHandle);
+                handle.managerList = global::Mivoza.Pdf.NetStandard.EmulatorStack.Read (captionHandle);
             }
             if (markBaseLookupToken > 0) {
                 var storeClassCountOffset = captionHandle.Seek (position + markBaseLookupToken, global::System.IO.SeekOrigin.Begin);
-                handle.logToken = global::Mivoza.Pdf.NetStandard.EmulatorStack.RegisterPage (captionHandle);
+                handle.logToken = global::Mivoza.Pdf.NetStandard.EmulatorStack.Read (captionHandle);
             }
 
             if (storeDateSerialized > 0) {
                 var markBasesOffset = captionHandle.Seek (position + storeDateSerialized, global::System.IO.SeekOrigin.Begin);
-                handle.dataInitialized = global::Mivoza.Pdf.NetStandard.PluginDictionary.RegisterPage (captionHandle);
+                handle.dataInitialized = global::Mivoza.Pdf.NetStandard.PluginDictionary.Read (captionHandle);
             }
 
             if (markToBasePage > 0) {
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.NetStandard
                         for (var k = 0; k < markClassCount; k++) {
                             if (componentRecordsOffsets [j * markClassCount + k] != 0) {
                                 var componentRecordOffset = captionHandle.Seek (position + markToBasePage + ligatureListOffsets [i] + componentRecordsOffsets [j * markClassCount + k], global::System.IO.SeekOrigin.Begin);
-                                handle.lastValues [i] [j] [k] = global::Mivoza.Pdf.NetStandard.StoreStack.RegisterPage (captionHandle);
+                                handle.lastValues [i] [j] [k] = global::Mivoza.Pdf.NetStandard.StoreStack.Read (captionHandle);
                             }
                         }
                     }

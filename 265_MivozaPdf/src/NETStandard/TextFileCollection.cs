@@ -44,7 +44,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// The stream must be at the rule's start. Each array is read immediately after its count.
         /// </summary>
-        internal static TextFileCollection RegisterPage(Stream captionHandle) {
+        internal static TextFileCollection Read(Stream captionHandle) {
             TextFileCollection rule = new TextFileCollection();
             ushort backtrackCount = Mivoza.Pdf.Graphics.Fonts.Otf.OtfTable.AttachDeployment(captionHandle, ref rule.isValid);
             rule.lockCount = new ushort[(int)backtrackCount];

@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Parse data from stream.
 		/// </summary>
-		internal static TextFileInvoker RegisterPage(Stream stream) {
+		internal static TextFileInvoker Read(Stream stream) {
 			TextFileInvoker table = new TextFileInvoker();
 
 			table.ligatureGlyph = AttachDeployment(stream, ref table.isValid);

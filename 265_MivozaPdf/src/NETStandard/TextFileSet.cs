@@ -68,15 +68,15 @@ namespace Mivoza.Pdf.NETStandard
                 switch (format)
                 {
                     case 1:
-                        node = OptionsLayout.ReduceBookmark(addressPosition);
+                        node = OptionsLayout.Read(addressPosition);
                         break;
 
                     case 2:
-                        node = SolutionConverter.RegisterClient(addressPosition);
+                        node = SolutionConverter.Read(addressPosition);
                         break;
 
                     case 3:
-                        node = XmlFileLoader.SearchDrive(addressPosition);
+                        node = XmlFileLoader.Read(addressPosition);
                         break;
                 }
             }

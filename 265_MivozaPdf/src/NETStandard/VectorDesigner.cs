@@ -27,11 +27,11 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// The ReduceBookmark
+        /// The Read
         /// </summary>
         /// <param name="addressPosition">The addressPosition<see cref="Stream"/></param>
         /// <returns>The <see cref="VectorDesigner"/></returns>
-        internal static VectorDesigner ReduceBookmark(Stream addressPosition)
+        internal static VectorDesigner Read(Stream addressPosition)
         {
             /// <summary>
             /// Defines the Current

@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Read the table and move forward the data offset.
         /// </summary>
         /// <param name="addressPosition">Stream from where the data needs to be loaded.</param>
-        internal static XmlFileLoader SearchDrive(Stream addressPosition)
+        internal static XmlFileLoader Read(Stream addressPosition)
         {
             long startPos = addressPosition.Position;
             XmlFileLoader node = new XmlFileLoader();
