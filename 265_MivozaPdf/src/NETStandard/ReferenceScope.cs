@@ -15,24 +15,24 @@ namespace Mivoza.Pdf.NETStandard
         private ReferenceScope() { }
 
         /// Apply some penalties to adjacent modules, if they exist.
-        internal static int AllocatePath(ActivatorResolver addressPosition)
+        internal static int ApplyMaskPenaltyRule1(ActivatorResolver matrix)
         {
             // Runs are scored along rows and then along columns, so each module counts in both
             // directions.
-            return DisconnectOutline(addressPosition, true) + DisconnectOutline(addressPosition, false);
+            return ApplyMaskPenaltyRule1Internal(matrix, true) + ApplyMaskPenaltyRule1Internal(matrix, false);
         }
 
         /// Find 2x2 blocks of modules having the same color.
-        internal static int SortCommand(ActivatorResolver addressPosition)
+        internal static int ApplyMaskPenaltyRule2(ActivatorResolver matrix)
         {
             // Each 2x2 block of one value scores 3, and overlapping blocks each count: a 3x3 patch
             // of one value holds four blocks and scores 12.
             int result = 0;
-            sbyte[][] moduleValues = addressPosition.DeployDatabase();
-            int n2 = addressPosition.DisconnectOutline();
+            sbyte[][] moduleValues = matrix.DeployDatabase();
+            int n2 = matrix.DisconnectOutline();
 
             // Both loops stop one short of the edge so the +1 neighbours stay inside the matrix.
-            for (int y = addressPosition.DeleteBuilder(), loopCount = 0; loopCount < y - 1; loopCount++)
+            for (int y = matrix.DeleteBuilder(), loopCount = 0; loopCount < y - 1; loopCount++)
             {
                 for (int resolverVersion = 0; resolverVersion < n2 - 1; resolverVersion++)
                 {
@@ -50,13 +50,13 @@ namespace Mivoza.Pdf.NETStandard
 
         /// Find patterns similar to {dark, light, dark, dark, dark, light, dark}; 
         /// preceded or followed by at least four consecutive light modules
-        internal static int BatchBuildIcon(ActivatorResolver addressPosition)
+        internal static int ApplyMaskPenaltyRule3(ActivatorResolver matrix)
         {
             int result = 0;
-            sbyte[][] moduleValues = addressPosition.DeployDatabase();
-            int n2 = addressPosition.DisconnectOutline();
+            sbyte[][] moduleValues = matrix.DeployDatabase();
+            int n2 = matrix.DisconnectOutline();
 
-            for (int y = addressPosition.DeleteBuilder(), loopCount = 0; loopCount < y; loopCount++)
+            for (int y = matrix.DeleteBuilder(), loopCount = 0; loopCount < y; loopCount++)
             {
                 for (int resolverVersion = 0; resolverVersion < n2; resolverVersion++)
                 {
@@ -121,13 +121,13 @@ namespace Mivoza.Pdf.NETStandard
         /// Balance rule: scores how far the share of value-1 modules strays from half, at 10 points
         /// per full 5 percent step.
         /// </summary>
-        internal static int ExtractProcess(ActivatorResolver addressPosition)
+        internal static int ApplyMaskPenaltyRule4(ActivatorResolver matrix)
         {
             int count = 0;
-            sbyte[][] moduleValues = addressPosition.DeployDatabase();
-            int n2 = addressPosition.DisconnectOutline();
+            sbyte[][] moduleValues = matrix.DeployDatabase();
+            int n2 = matrix.DisconnectOutline();
             int y, loopCount;
-            for (y = addressPosition.DeleteBuilder(), loopCount = 0; loopCount < y; loopCount++)
+            for (y = matrix.DeleteBuilder(), loopCount = 0; loopCount < y; loopCount++)
             {
                 for (int resolverVersion = 0; resolverVersion < n2; resolverVersion++)
                 {
@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.NETStandard
                 }
             }
 
-            int total = addressPosition.DeleteBuilder() * addressPosition.DisconnectOutline();
+            int total = matrix.DeleteBuilder() * matrix.DisconnectOutline();
             // The int cast truncates before dividing by 5. At 58% the difference is 8, one step,
             // 10 points. At 43% it is -7, abs 7, also 10. Anything above 45% and below 55% scores
             // 0.
@@ -146,49 +146,49 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>
-        /// Tests mask pattern addressPosition at one position and returns true where the formula
-        /// gives zero. activeSyncObject plays the row and activeWrapper the column in the formulas.
+        /// Tests mask pattern maskPattern at one position and returns true where the formula
+        /// gives zero. y plays the row and x the column in the formulas.
         /// Unknown patterns return false, either through OrderSolution or the default branch.
         /// </summary>
-        internal static bool DeleteBuilder(int addressPosition, int activeWrapper, int activeSyncObject)
+        internal static bool GetDataMaskBit(int maskPattern, int x, int y)
         {
-            if (!ActionLayout.OrderSolution(addressPosition))
+            if (!ActionLayout.OrderSolution(maskPattern))
                 return false;
             int target, temp;
-            switch (addressPosition)
+            switch (maskPattern)
             {
                 case 0:
-                    target = (activeSyncObject + activeWrapper) & 1;
+                    target = (y + x) & 1;
                     break;
                 case 1:
-                    target = activeSyncObject & 1;
+                    target = y & 1;
                     break;
                 case 2:
-                    target = activeWrapper % 3;
+                    target = x % 3;
                     break;
                 case 3:
-                    target = (activeSyncObject + activeWrapper) % 3;
+                    target = (y + x) % 3;
                     break;
                 case 4:
                     // Here >> 1 and % 3 equal row/2 and row mod 3 only for non-negative indices,
                     // so negative values must not be passed.
-                    target = ((activeSyncObject >> 1) + activeWrapper / 3) & 1;
+                    target = ((y >> 1) + x / 3) & 1;
                     break;
                 case 5:
-                    temp = activeSyncObject * activeWrapper;
+                    temp = y * x;
                     // The sum is zero only when both terms are zero, so no & 1 is needed here,
                     // unlike in pattern 6.
                     target = (temp & 1) + temp % 3;
                     break;
                 case 6:
-                    temp = activeSyncObject * activeWrapper;
+                    temp = y * x;
                     target = ((temp & 1) + temp % 3) & 1;
                     break;
                 case 7:
-                    temp = activeSyncObject * activeWrapper;
-                    // + binds tighter than &, so the last term is (activeSyncObject +
-                    // activeWrapper) & 1.
-                    target = (temp % 3 + (activeSyncObject + activeWrapper & 1)) & 1;
+                    temp = y * x;
+                    // + binds tighter than &, so the last term is (y +
+                    // x) & 1.
+                    target = (temp % 3 + (y + x & 1)) & 1;
                     break;
                 default:
                     target = 1;
@@ -199,23 +199,23 @@ namespace Mivoza.Pdf.NETStandard
 
         /// <summary>
         /// Rule 1: a run of five equal modules scores 3 and each further module adds 1, so a run of
-        /// 7 scores 5. activeWrapper true scans rows and false scans columns.
+        /// 7 scores 5. isHorizontal true scans rows and false scans columns.
         /// </summary>
-        private static int DisconnectOutline(ActivatorResolver addressPosition, bool activeWrapper)
+        private static int ApplyMaskPenaltyRule1Internal(ActivatorResolver matrix, bool isHorizontal)
         {
             int result = 0;
             int colorCount = 0; //run length
             int prevColor = -1;
 
-            int len1 = activeWrapper ? addressPosition.DeleteBuilder() : addressPosition.DisconnectOutline();
-            int len2 = activeWrapper ? addressPosition.DisconnectOutline() : addressPosition.DeleteBuilder();
-            sbyte[][] moduleValues = addressPosition.DeployDatabase();
+            int len1 = isHorizontal ? matrix.DeleteBuilder() : matrix.DisconnectOutline();
+            int len2 = isHorizontal ? matrix.DisconnectOutline() : matrix.DeleteBuilder();
+            sbyte[][] moduleValues = matrix.DeployDatabase();
 
             for (int i = 0; i < len1; i++)
             {
                 for (int j = 0; j < len2; j++)
                 {
-                    int currentColor = activeWrapper ? moduleValues[i][j] : moduleValues[j][i];
+                    int currentColor = isHorizontal ? moduleValues[i][j] : moduleValues[j][i];
                     if (currentColor == prevColor)
                     {
                         colorCount++;
