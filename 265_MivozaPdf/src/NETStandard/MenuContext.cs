@@ -7,28 +7,28 @@ using Mivoza.Pdf.Core.Security;
 namespace Mivoza.Pdf.NETStandard
 {
     /// <summary>
-    /// Parses values out of the token stream read by DeleteBuilder over ExtractProcess. Every parse
+    /// Parses values out of the token stream read by Lexer over Stream. Every parse
     /// method returns null on a failed read or an unexpected token, and callers pass that null
     /// upward instead of throwing.
     /// </summary>
     internal class MenuContext
     {
-        private PdfStream addressPosition;
-        private DomainLoader activeWrapper;
-        private PdfSecurityHandler activeSyncObject;
+        private PdfStream stream;
+        private DomainLoader lexer;
+        private PdfSecurityHandler securityHandler;
 
         internal MenuContext(PdfStream addressPosition)
         {
-            this.addressPosition = addressPosition;
-            activeWrapper = new DomainLoader(addressPosition);
-            activeSyncObject = new XmlFile();
+            this.stream = addressPosition;
+            lexer = new DomainLoader(addressPosition);
+            securityHandler = new XmlFile();
         }
 
-        internal PdfStream ExtractProcess => addressPosition;
+        internal PdfStream Stream => stream;
 
-        internal DomainLoader DeleteBuilder => activeWrapper;
+        internal DomainLoader Lexer => lexer;
 
-        internal PdfSecurityHandler DisconnectOutline { get => activeSyncObject; set => activeSyncObject = value; }
+        internal PdfSecurityHandler SecurityHandler { get => securityHandler; set => securityHandler = value; }
 
         /// <summary>
         /// Builds an array up to its closing token. The long and int are the object and generation
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.NETStandard
         /// and dictionaries. Numeric tokens are held back, because two of them followed by an
         /// activeSyncObject token form one indirect reference instead of two numbers.
         /// </summary>
-        internal PdfCosArray SortGroup(byte[] addressPosition, long activeWrapper, int activeSyncObject)
+        internal PdfCosArray ParseArray(byte[] addressPosition, long activeWrapper, int activeSyncObject)
         {
             int firstNumber = 0;
             int secondNumber = 0;
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.NETStandard
             while (true)
             {
                 ContextHelper token;
-                int length = this.activeWrapper.OpenMemory(addressPosition, out token);
+                int length = this.lexer.OpenMemory(addressPosition, out token);
                 if (length < 0)
                 {
                     return null;
@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.NETStandard
                         continue;
                     case ContextHelper.namesLength:
                         {
-                            PdfCosArray pdfCosArray = SortGroup(addressPosition, activeWrapper, activeSyncObject);
+                            PdfCosArray pdfCosArray = ParseArray(addressPosition, activeWrapper, activeSyncObject);
                             if (pdfCosArray == null)
                             {
                                 return null;
@@ -157,7 +157,7 @@ namespace Mivoza.Pdf.NETStandard
                             // BuildStream gets them, so the next token read does not change them.
                             var bytes = new byte[length];
                             Array.Copy((Array)addressPosition, (Array)bytes, length);
-                            bytes = this.activeSyncObject.BuildStream(bytes, (int)activeWrapper, activeSyncObject);
+                            bytes = this.securityHandler.BuildStream(bytes, (int)activeWrapper, activeSyncObject);
                             // If BuildStream returns null, an empty string is stored so the array
                             // keeps the element's position.
                             if (bytes == null)
@@ -213,7 +213,7 @@ namespace Mivoza.Pdf.NETStandard
             while (true)
             {
                 ContextHelper token;
-                int length = this.activeWrapper.OpenMemory(addressPosition, out token);
+                int length = this.lexer.OpenMemory(addressPosition, out token);
                 if (length < 0)
                 {
                     return null;
@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.NETStandard
                         return null;
                     }
                     keyName = BitmapManager.Instance.Decode(addressPosition, 0, length);
-                    length = this.activeWrapper.OpenMemory(addressPosition, out token);
+                    length = this.lexer.OpenMemory(addressPosition, out token);
                     if (length < 0)
                     {
                         return null;
@@ -251,7 +251,7 @@ namespace Mivoza.Pdf.NETStandard
                     switch (token)
                     {
                         case ContextHelper.namesLength:
-                            pdfCosObject = SortGroup(addressPosition, activeWrapper, activeSyncObject);
+                            pdfCosObject = ParseArray(addressPosition, activeWrapper, activeSyncObject);
                             if (pdfCosObject == null)
                             {
                                 return null;
@@ -274,7 +274,7 @@ namespace Mivoza.Pdf.NETStandard
                             {
                                 var bytes = new byte[length];
                                 Array.Copy((Array)addressPosition, (Array)bytes, length);
-                                bytes = this.activeSyncObject.BuildStream(bytes, (int)activeWrapper, activeSyncObject);
+                                bytes = this.securityHandler.BuildStream(bytes, (int)activeWrapper, activeSyncObject);
                                 if (bytes != null)
                                 {
                                     pdfCosObject = new PdfCosString(BuilderAttribute.DecodeTextString(bytes, 0, bytes.Length));
@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.NETStandard
                         case ContextHelper.addressPosition:
                             {
                                 long objectNumber = (long)BuilderAttribute.ParseNumber(addressPosition, 0, length);
-                                length = this.activeWrapper.OpenMemory(addressPosition, out token);
+                                length = this.lexer.OpenMemory(addressPosition, out token);
                                 if (length < 0)
                                 {
                                     return null;
@@ -322,7 +322,7 @@ namespace Mivoza.Pdf.NETStandard
                                 if (token == ContextHelper.addressPosition)
                                 {
                                     long generationNumber = (long)BuilderAttribute.ParseNumber(addressPosition, 0, length);
-                                    length = this.activeWrapper.OpenMemory(addressPosition, out token);
+                                    length = this.lexer.OpenMemory(addressPosition, out token);
                                     if (length < 0)
                                     {
                                         return null;
@@ -361,7 +361,7 @@ namespace Mivoza.Pdf.NETStandard
         internal PdfCosObject ParseDirectValue(byte[] addressPosition, int activeWrapper)
         {
             PdfCosObject result = null;
-            int length = this.activeWrapper.OpenMemory(addressPosition, out ContextHelper token);
+            int length = this.lexer.OpenMemory(addressPosition, out ContextHelper token);
             if (length < 0)
             {
                 return null;
@@ -369,7 +369,7 @@ namespace Mivoza.Pdf.NETStandard
             switch (token)
             {
                 case ContextHelper.namesLength:
-                    result = SortGroup(addressPosition, 0L, 0);
+                    result = ParseArray(addressPosition, 0L, 0);
                     if (result == null)
                     {
                         return null;
@@ -424,14 +424,14 @@ namespace Mivoza.Pdf.NETStandard
         /// it is false, only the offset is recorded and ListComponent is set. Passing "number" for
         /// activeSyncObject accepts only a numeric value.
         /// </summary>
-        internal PdfCosObject OpenMemory(byte[] addressPosition, bool activeWrapper = true, string activeSyncObject = "")
+        internal PdfCosObject ParseIndirectObject(byte[] addressPosition, bool activeWrapper = true, string activeSyncObject = "")
         {
             PdfCosObject pdfCosObject = null;
             long objectNumber = 0L;
             int generationNumber = 0;
             long streamOffset = 0L;
             PdfBlockStream pdfBlockStream = null;
-            int length = this.activeWrapper.OpenMemory(addressPosition, out ContextHelper token);
+            int length = this.lexer.OpenMemory(addressPosition, out ContextHelper token);
             if (length < 0)
             {
                 return null;
@@ -441,7 +441,7 @@ namespace Mivoza.Pdf.NETStandard
                 return null;
             }
             objectNumber = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
-            length = this.activeWrapper.OpenMemory(addressPosition, out token);
+            length = this.lexer.OpenMemory(addressPosition, out token);
             if (length < 0)
             {
                 return null;
@@ -451,7 +451,7 @@ namespace Mivoza.Pdf.NETStandard
                 return null;
             }
             generationNumber = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
-            length = this.activeWrapper.OpenMemory(addressPosition, out token);
+            length = this.lexer.OpenMemory(addressPosition, out token);
             if (length < 0)
             {
                 return null;
@@ -462,7 +462,7 @@ namespace Mivoza.Pdf.NETStandard
             {
                 return null;
             }
-            length = this.activeWrapper.OpenMemory(addressPosition, out token);
+            length = this.lexer.OpenMemory(addressPosition, out token);
             if (length < 0)
             {
                 return null;
@@ -476,7 +476,7 @@ namespace Mivoza.Pdf.NETStandard
             switch (token)
             {
                 case ContextHelper.namesLength:
-                    pdfCosObject = SortGroup(addressPosition, objectNumber, generationNumber);
+                    pdfCosObject = ParseArray(addressPosition, objectNumber, generationNumber);
                     if (pdfCosObject == null)
                     {
                         return null;
@@ -499,7 +499,7 @@ namespace Mivoza.Pdf.NETStandard
                     {
                         var bytes = new byte[length];
                         Array.Copy((Array)addressPosition, (Array)bytes, length);
-                        bytes = this.activeSyncObject.BuildStream(bytes, (int)objectNumber, generationNumber);
+                        bytes = this.securityHandler.BuildStream(bytes, (int)objectNumber, generationNumber);
                         if (bytes != null)
                         {
                             pdfCosObject = new PdfCosString(BuilderAttribute.DecodeTextString(bytes, 0, bytes.Length));
@@ -525,7 +525,7 @@ namespace Mivoza.Pdf.NETStandard
                 case ContextHelper.addressPosition:
                     {
                         int value = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
-                        length = this.activeWrapper.OpenMemory(addressPosition, out token);
+                        length = this.lexer.OpenMemory(addressPosition, out token);
                         if (length < 0)
                         {
                             return null;
@@ -541,7 +541,7 @@ namespace Mivoza.Pdf.NETStandard
                         if (token == ContextHelper.addressPosition)
                         {
                             int generation = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
-                            length = this.activeWrapper.OpenMemory(addressPosition, out token);
+                            length = this.lexer.OpenMemory(addressPosition, out token);
                             if (length < 0)
                             {
                                 return null;
@@ -565,7 +565,7 @@ namespace Mivoza.Pdf.NETStandard
             }
             if (!tokenRead)
             {
-                length = this.activeWrapper.OpenMemory(addressPosition, out token);
+                length = this.lexer.OpenMemory(addressPosition, out token);
                 if (length < 0)
                 {
                     return null;
@@ -576,16 +576,16 @@ namespace Mivoza.Pdf.NETStandard
             // byte read already consumed. The stream data starts at the position reached here.
             if (token == ContextHelper.queryCollection)
             {
-                int nextByte = this.addressPosition.ReadByte();
+                int nextByte = this.stream.ReadByte();
                 while (nextByte == 32)
                 {
-                    nextByte = this.addressPosition.ReadByte();
+                    nextByte = this.stream.ReadByte();
                 }
-                if (nextByte == 13 && this.addressPosition.Peek() == 10)
+                if (nextByte == 13 && this.stream.Peek() == 10)
                 {
-                    this.addressPosition.ReadByte();
+                    this.stream.ReadByte();
                 }
-                streamOffset = this.addressPosition.Position;
+                streamOffset = this.stream.Position;
                 // A Length of -1 means the key is missing, or is not a plain integer as
                 // PublishAction reads it. In that case no data is read, but the offset is still
                 // kept.
@@ -594,7 +594,7 @@ namespace Mivoza.Pdf.NETStandard
                 // marks the stream as not yet loaded.
                 if (streamLength >= 0 && activeWrapper)
                 {
-                    pdfBlockStream = RemovePlugin(streamLength, (int)objectNumber, generationNumber, this.activeSyncObject, addressPosition);
+                    pdfBlockStream = ReadStreamData(streamLength, (int)objectNumber, generationNumber, this.securityHandler, addressPosition);
                 }
             }
             else
@@ -642,7 +642,7 @@ namespace Mivoza.Pdf.NETStandard
         /// previousValues for object activeWrapper, generation activeSyncObject. The result is null
         /// if BuildStream does not return a PdfBlockStream.
         /// </summary>
-        internal PdfBlockStream RemovePlugin(int addressPosition, int activeWrapper, int activeSyncObject, PdfSecurityHandler previousValues, byte[] handlerLength)
+        internal PdfBlockStream ReadStreamData(int addressPosition, int activeWrapper, int activeSyncObject, PdfSecurityHandler previousValues, byte[] handlerLength)
         {
             int chunkSize = 0;
             int bytesRead = 0;
@@ -652,7 +652,7 @@ namespace Mivoza.Pdf.NETStandard
                 // Each read is capped at the buffer size. With a 4096-byte buffer and a Length of
                 // 10000, it reads 4096, 4096, then 1808.
                 chunkSize = ((handlerLength.Length >= addressPosition) ? addressPosition : handlerLength.Length);
-                bytesRead = this.addressPosition.Read(handlerLength, 0, chunkSize);
+                bytesRead = this.stream.Read(handlerLength, 0, chunkSize);
                 pdfBlockStream.Write(handlerLength, 0, bytesRead);
                 addressPosition -= bytesRead;
             }

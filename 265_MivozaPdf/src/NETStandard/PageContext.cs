@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.NETStandard
                     fileIDFirstPart = (fileIDObj[0] as PdfCosString).BinaryValue;
                 }
                 this.securityHandler = PdfStandardSecurityHandler.ToggleFunction(encObjDict, fileIDFirstPart, password);
-                this.objectParser.DisconnectOutline = this.securityHandler;
+                this.objectParser.SecurityHandler = this.securityHandler;
             }
         }
 
@@ -599,7 +599,7 @@ namespace Mivoza.Pdf.NETStandard
                             case 'n':
                             {
                                 this.fileReader.Seek(this.xrefEntries[i].Offset, SeekOrigin.Begin);
-                                this.xrefEntries[i].ReferencedObject = this.objectParser.OpenMemory(this.buffer, true, "");
+                                this.xrefEntries[i].ReferencedObject = this.objectParser.ParseIndirectObject(this.buffer, true, "");
 
                                 PdfCosStream streamObj = this.xrefEntries[i].ReferencedObject as PdfCosStream;
                                 if (streamObj == null)
@@ -641,7 +641,7 @@ namespace Mivoza.Pdf.NETStandard
 
                                 long tt = this.fileReader.Seek(streamObj.ViewOutline, SeekOrigin.Begin);
                                 int    streamLength = (int)streamLengthObj.Value;
-                                streamObj.InternalStream = this.objectParser.RemovePlugin(streamLength, (int)streamObj.RemoveTextFile, (int)streamObj.SequenceNumber, this.securityHandler, this.buffer);
+                                streamObj.InternalStream = this.objectParser.ReadStreamData(streamLength, (int)streamObj.RemoveTextFile, (int)streamObj.SequenceNumber, this.securityHandler, this.buffer);
                                 break;
                             }
                             case 'o':
@@ -684,7 +684,7 @@ namespace Mivoza.Pdf.NETStandard
                         case 'n':
                         {
                             this.fileReader.Seek(this.xrefEntries[i].Offset, SeekOrigin.Begin);
-                            this.xrefEntries[i].ReferencedObject = this.objectParser.OpenMemory(this.buffer, true, "");
+                            this.xrefEntries[i].ReferencedObject = this.objectParser.ParseIndirectObject(this.buffer, true, "");
 
                             PdfCosStream streamObj = this.xrefEntries[i].ReferencedObject as PdfCosStream;
                             if (streamObj == null)
@@ -733,7 +733,7 @@ namespace Mivoza.Pdf.NETStandard
                                     {
                                         long offset = this.fileReader.Seek(objStm.ViewOutline, SeekOrigin.Begin);
                                         int    streamLength = (int)streamLengthObj.Value;
-                                        objStm.InternalStream = this.objectParser.RemovePlugin(streamLength, (int)objStm.RemoveTextFile, (int)objStm.SequenceNumber, this.securityHandler, this.buffer);
+                                        objStm.InternalStream = this.objectParser.ReadStreamData(streamLength, (int)objStm.RemoveTextFile, (int)objStm.SequenceNumber, this.securityHandler, this.buffer);
 
                                         bool removeResult = streamDict.Remove((int)objStm.OriginalObjectNumber);
                                     }
@@ -811,7 +811,7 @@ namespace Mivoza.Pdf.NETStandard
 
                             if (index == sortedOffsets.Length)
                             {
-                                streamLength = (int)(this.objectParser.ExtractProcess.Length - streamObj.ViewOutline);
+                                streamLength = (int)(this.objectParser.Stream.Length - streamObj.ViewOutline);
                             }
                             else
                             {
@@ -826,7 +826,7 @@ namespace Mivoza.Pdf.NETStandard
                     {
                         if ((sst != "/Image") && hadZeroLen)
                         {
-                            streamObj.InternalStream = this.objectParser.RemovePlugin(streamLength, (int)streamObj.RemoveTextFile, (int)streamObj.SequenceNumber, new XmlFile(), this.buffer);
+                            streamObj.InternalStream = this.objectParser.ReadStreamData(streamLength, (int)streamObj.RemoveTextFile, (int)streamObj.SequenceNumber, new XmlFile(), this.buffer);
 
                             byte[]    eos1    = new byte[] { (byte)'e', (byte)'n', (byte)'d', (byte)'s', (byte)'t', (byte)'r', (byte)'e', (byte)'a', (byte)'m' };
                             byte[]    eos2    = new byte[eos1.Length];
@@ -869,7 +869,7 @@ namespace Mivoza.Pdf.NETStandard
                         }
                         else
                         {
-                            streamObj.InternalStream = this.objectParser.RemovePlugin(streamLength, (int)streamObj.RemoveTextFile, (int)streamObj.SequenceNumber, this.securityHandler, this.buffer);
+                            streamObj.InternalStream = this.objectParser.ReadStreamData(streamLength, (int)streamObj.RemoveTextFile, (int)streamObj.SequenceNumber, this.securityHandler, this.buffer);
                         }
                     }
                     else
@@ -1889,7 +1889,7 @@ namespace Mivoza.Pdf.NETStandard
         {
             // Parse xref tables while trailer keyword is not met.
             ContextHelper result;
-            int valueSize = this.objectParser.DeleteBuilder.OpenMemory(tokenBuffer, out result);
+            int valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
 
             if (result != ContextHelper.sessionLength)
             {
@@ -1898,7 +1898,7 @@ namespace Mivoza.Pdf.NETStandard
 
             while (true)
             {
-                this.objectParser.DeleteBuilder.DeleteBuilder();
+                this.objectParser.Lexer.DeleteBuilder();
 
                 // Peek next char to check if it is numeric, so next to the trailer keyword xref subsection is defined.
                 int pk = this.fileReader.Peek();
@@ -1909,7 +1909,7 @@ namespace Mivoza.Pdf.NETStandard
 
                 // Here we've got xref subsection.
                 // Read the first number, it will tell where this xref subsection starts.
-                valueSize = this.objectParser.DeleteBuilder.OpenMemory(tokenBuffer, out result);
+                valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
                 if (result != ContextHelper.batchBuildFile)
                 {
                     return false;
@@ -1917,7 +1917,7 @@ namespace Mivoza.Pdf.NETStandard
                 int subSectionIndex = (int)BuilderAttribute.ParseNumber(tokenBuffer, 0, valueSize);
 
                 // Read the second number, it is count of entries in xref subsection.
-                valueSize = this.objectParser.DeleteBuilder.OpenMemory(tokenBuffer, out result);
+                valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
                 if (result != ContextHelper.batchBuildFile)
                 {
                     return false;
@@ -1939,7 +1939,7 @@ namespace Mivoza.Pdf.NETStandard
                 for (int i = subSectionIndex; i < subSectionIndex + subSectionCount; i++)
                 {
                     // Read 10-digit number with leading 0, it tells some byte offset depending on entry type.
-                    valueSize = this.objectParser.DeleteBuilder.OpenMemory(tokenBuffer, out result);
+                    valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
                     if (result != ContextHelper.batchBuildFile)
                     {
                         return false;
@@ -1947,7 +1947,7 @@ namespace Mivoza.Pdf.NETStandard
                     long valueN = (long)BuilderAttribute.ParseNumber(tokenBuffer, 0, valueSize);
 
                     // Read 5-digit number with leading 0, it tells revision generation number of object.
-                    valueSize = this.objectParser.DeleteBuilder.OpenMemory(tokenBuffer, out result);
+                    valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
                     if (result != ContextHelper.batchBuildFile)
                     {
                         return false;
@@ -1956,7 +1956,7 @@ namespace Mivoza.Pdf.NETStandard
 
                     // Read "n" or "f" character. Which are flag, defines wich entry type is below 
                     // Current xref entry
-                    valueSize = this.objectParser.DeleteBuilder.OpenMemory(tokenBuffer, out result);
+                    valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
                     char valueType = (char)tokenBuffer[0];
 
                     // The entry for object number zero shall always be free(f) and shall have a generation number of 65,535.
@@ -1973,13 +1973,13 @@ namespace Mivoza.Pdf.NETStandard
                 }
             }
 
-            valueSize = this.objectParser.DeleteBuilder.OpenMemory(tokenBuffer, out result);
+            valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
             if (result != ContextHelper.outputCache)
             {
                 return false;
             }
 
-            valueSize = this.objectParser.DeleteBuilder.OpenMemory(tokenBuffer, out result);
+            valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
             if (result != ContextHelper.generatorCount)
             {
                 return false;
@@ -2001,7 +2001,7 @@ namespace Mivoza.Pdf.NETStandard
         {
             // Parse xref stream here.
             bool    result    = false;
-            PdfCosStream xrefStream    = this.objectParser.OpenMemory(tokenBuffer, true, "") as PdfCosStream;
+            PdfCosStream xrefStream    = this.objectParser.ParseIndirectObject(tokenBuffer, true, "") as PdfCosStream;
 
             if (xrefStream != null)
             {
@@ -2174,7 +2174,7 @@ namespace Mivoza.Pdf.NETStandard
                                 case 'n':
                                 {
                                     this.fileReader.Seek(objOffset.Offset, SeekOrigin.Begin);
-                                    result = this.objectParser.OpenMemory(this.buffer, loadStreams, expectedType);
+                                    result = this.objectParser.ParseIndirectObject(this.buffer, loadStreams, expectedType);
 
                                     PdfCosStream    streamObj1    = result as PdfCosStream;
                                     if (streamObj1 != null)
@@ -2193,7 +2193,7 @@ namespace Mivoza.Pdf.NETStandard
                                                         {
                                                             long tt = this.fileReader.Seek(streamObj1.ViewOutline, SeekOrigin.Begin);
                                                             int streamLength = (int)streamLengthObj.Value;
-                                                            streamObj1.InternalStream = this.objectParser.RemovePlugin(streamLength, (int)streamObj1.RemoveTextFile, (int)streamObj1.SequenceNumber, handler, this.buffer);
+                                                            streamObj1.InternalStream = this.objectParser.ReadStreamData(streamLength, (int)streamObj1.RemoveTextFile, (int)streamObj1.SequenceNumber, handler, this.buffer);
                                                         }
                                                     }
                                                 }
@@ -2258,13 +2258,13 @@ namespace Mivoza.Pdf.NETStandard
 
             for (int i = 0; i < numObjs; i++)
             {
-                int    intTokenLength    = objParser.DeleteBuilder.OpenMemory(this.buffer, out tokenKind);
+                int    intTokenLength    = objParser.Lexer.OpenMemory(this.buffer, out tokenKind);
                 if (tokenKind == ContextHelper.batchBuildFile)
                 {
                     objNums[i] = (int)BuilderAttribute.ParseNumber(this.buffer, 0, intTokenLength);
                 }
 
-                intTokenLength = objParser.DeleteBuilder.OpenMemory(this.buffer, out tokenKind);
+                intTokenLength = objParser.Lexer.OpenMemory(this.buffer, out tokenKind);
                 if (tokenKind == ContextHelper.batchBuildFile)
                 {
                     objIndx[i] = (int)BuilderAttribute.ParseNumber(this.buffer, 0, intTokenLength);
@@ -2622,7 +2622,7 @@ namespace Mivoza.Pdf.NETStandard
             do
             {
                 tokenStart = this.fileReader.Position;
-                int len = this.objectParser.DeleteBuilder.OpenMemory(this.buffer, out resulttoken);
+                int len = this.objectParser.Lexer.OpenMemory(this.buffer, out resulttoken);
 
                 if (resulttoken == ContextHelper.batchBuildFile)
                 {
@@ -2758,7 +2758,7 @@ namespace Mivoza.Pdf.NETStandard
             PdfCosDictionary    trailer    = null;
 
             ContextHelper result;
-            int                 valueSize           = this.objectParser.DeleteBuilder.OpenMemory(this.buffer, out result);
+            int                 valueSize           = this.objectParser.Lexer.OpenMemory(this.buffer, out result);
 
             // Found dictionary.
             if (result == ContextHelper.generatorCount)
@@ -2799,7 +2799,7 @@ namespace Mivoza.Pdf.NETStandard
             while ((result != ContextHelper.queryCollection) && (result != ContextHelper.optionsList) &&
                    (result != ContextHelper.rootLine) && (result != ContextHelper.childHandler))
             {
-                valueSize = this.objectParser.DeleteBuilder.OpenMemory(this.buffer, out result);
+                valueSize = this.objectParser.Lexer.OpenMemory(this.buffer, out result);
             }
 
             // Found token stream.
@@ -2821,7 +2821,7 @@ namespace Mivoza.Pdf.NETStandard
                 if (length > 0)
                 {
                     this.fileReader.Position = startObj + length;
-                    valueSize = this.objectParser.DeleteBuilder.OpenMemory(this.buffer, out result);
+                    valueSize = this.objectParser.Lexer.OpenMemory(this.buffer, out result);
                     if (result != ContextHelper.previousLog)
                     {
                         this.fileReader.Position = startObj;

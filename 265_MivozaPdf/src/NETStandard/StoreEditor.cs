@@ -372,7 +372,7 @@ namespace Mivoza.Pdf.NETStandard
             while (!eof)
             {
                 // A negative byte count marks the end of the token stream.
-                bytesRead = memoryBlock.DeleteBuilder.OpenMemory(buffer, out ContextHelper tokenEnum);
+                bytesRead = memoryBlock.Lexer.OpenMemory(buffer, out ContextHelper tokenEnum);
                 if (bytesRead < 0)
                 {
                     eof = true;
@@ -493,7 +493,7 @@ namespace Mivoza.Pdf.NETStandard
                                     }
                                     output[outputPosition++] = (byte)'>';
                                 }
-                                bytesRead = memoryBlock.DeleteBuilder.OpenMemory(buffer, out tokenEnum);
+                                bytesRead = memoryBlock.Lexer.OpenMemory(buffer, out tokenEnum);
                             }
 
                             // The closing bracket is copied too, so ParseBfRange sees the whole
