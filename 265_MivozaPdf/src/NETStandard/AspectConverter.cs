@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.NetStandard
 
         #endregion
 
-        internal override PdfFormattedTextBlock CleanDrive(int startIndex, int length)
+        internal override PdfFormattedTextBlock CloneRange(int startIndex, int length)
         {
             // Copying through the copy constructor lets the slice keep the extra character along
             // with the base block's state.

@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.NETStandard
             set { character = value; }
         }
 
-        internal override PdfFormattedTextBlock CleanDrive(int startIndex, int length)
+        internal override PdfFormattedTextBlock CloneRange(int startIndex, int length)
         {
             // The copy keeps the extra character. Substring throws ArgumentOutOfRangeException
             // when the slice runs past the end of the text.

@@ -384,7 +384,7 @@ public class PdfFormattedParagraph
                 {
                     // Every block is cast to a text block; a block of any other kind gives null
                     // here and throws.
-                    processedBlocks = (_blocks[i] as PdfFormattedTextBlock).RebuildCondition();
+                    processedBlocks = (_blocks[i] as PdfFormattedTextBlock).SplitWords();
                     if (processedBlocks.Count > 0)
                     {
                         int blockIndex = 0;

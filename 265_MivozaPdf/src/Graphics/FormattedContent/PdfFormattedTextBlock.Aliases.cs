@@ -37,6 +37,6 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 {
     public partial class PdfFormattedTextBlock
     {
-        internal PdfFormattedTextBlock DisableEmulator(int startIndex, int length) => CleanDrive(startIndex, length);
+        internal PdfFormattedTextBlock DisableEmulator(int startIndex, int length) => CloneRange(startIndex, length);
     }
 }

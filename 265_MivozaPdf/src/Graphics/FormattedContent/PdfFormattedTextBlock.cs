@@ -415,7 +415,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// <param name="start">The start position.</param>
         /// <param name="count">The count.</param>
         /// <returns>New text block.</returns>
-        internal virtual PdfFormattedTextBlock CleanDrive(int start, int count)
+        internal virtual PdfFormattedTextBlock CloneRange(int start, int count)
         {
             // Child scripts are cleared so a slice never repeats the superscripts or subscripts of
             // the whole block; the caller decides which piece receives them.
@@ -432,7 +432,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
         /// <summary>
         /// Splits formatted text block strings while preserving formatting.
         /// </summary>
-        internal List<PdfFormattedTextBlock> RebuildCondition()
+        internal List<PdfFormattedTextBlock> SplitWords()
         {
             // Splits into words, each keeping its trailing run of spaces, or ending at and
             // including one newline. For "ab  cd\nef" the pieces are "ab  ", "cd\n" and "ef".
@@ -447,7 +447,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
             string copiedString = text.Replace("\r", ""); // remove carriage returns
             copiedString = copiedString.Replace("\t", " "); // convert tabs to spaces
 
-            PdfFormattedTextBlock block = this.CleanDrive(0, this.Text.Length); // copy this text block
+            PdfFormattedTextBlock block = this.CloneRange(0, this.Text.Length); // copy this text block
             block.Text = copiedString;
 
             char[] delimiters = { ' ', '\n' }; // split on spaces or newline
@@ -460,7 +460,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
 
                 if (endPosition == -1)
                 {
-                    newTextBlock = block.CleanDrive(startPosition, copiedString.Length - startPosition);
+                    newTextBlock = block.CloneRange(startPosition, copiedString.Length - startPosition);
                     endPosition = startPosition;
                 }
                 else
@@ -479,7 +479,7 @@ namespace Mivoza.Pdf.Graphics.FormattedContent
                         --endPosition;
                     }
 
-                    newTextBlock = block.CleanDrive(startPosition, endPosition - startPosition + 1);
+                    newTextBlock = block.CloneRange(startPosition, endPosition - startPosition + 1);
 
                     startPosition = endPosition + 1;
                 }
