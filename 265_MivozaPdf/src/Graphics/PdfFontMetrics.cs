@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.Graphics
         internal double ResolveOptions(int code) => GetCodeWidth(code);
 
         /// <summary>Vertical metrics of a code: w1y, then the position vector vx, vy.</summary>
-        internal double[] TestContext(int code)
+        internal double[] GetVerticalMetrics(int code)
         {
             double w0 = GetCodeWidth(code);
             if (verticalMetrics.TryGetValue(code, out double[] v))
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Graphics
             return new[] { defaultVertical[1], w0 / 2, defaultVertical[0] };
         }
 
-        internal double[] ConnectProcess(int code) => TestContext(code);
+        internal double[] ConnectProcess(int code) => GetVerticalMetrics(code);
 
         internal static PdfFontMetrics OrderTemplate(PdfCosDictionary font, PdfEncoding encoding) => FromFontDictionary(font, encoding);
 

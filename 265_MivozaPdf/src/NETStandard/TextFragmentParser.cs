@@ -471,7 +471,7 @@ namespace Mivoza.Pdf.NetStandard
 				else
 				{
 					//Metrics are emulated
-					var emulatedMetrics = fontMetrics.TestContext(glyphs[i].GenerateAction);
+					var emulatedMetrics = fontMetrics.GetVerticalMetrics(glyphs[i].GenerateAction);
 
 					// The emulated path lays glyphs out vertically: the box is centred on the
 					// glyph's horizontal half-width and stacked down by typographicPosition.
