@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.LogicalStructure
 			m_structTreeRoot[PdfNames.ParentTreeNextKey] = new PdfCosNumber(0);
 
 			m_parentTree = new VectorResolver();
-			m_structTreeRoot[PdfNames.ParentTree] = m_parentTree.SortCommand;
+			m_structTreeRoot[PdfNames.ParentTree] = m_parentTree.TreeRoot;
 			m_objectReferences = new Dictionary<PdfCosDictionary, PdfStructureElement>();
 		}
 
@@ -243,7 +243,7 @@ namespace Mivoza.Pdf.LogicalStructure
 			if (m_parentTree == null)
 			{
 				m_parentTree = new VectorResolver();
-				m_structTreeRoot[PdfNames.ParentTree] = m_parentTree.SortCommand;
+				m_structTreeRoot[PdfNames.ParentTree] = m_parentTree.TreeRoot;
 			}
 			
 			var key = RemovePlugin;
@@ -253,7 +253,7 @@ namespace Mivoza.Pdf.LogicalStructure
 				// three mapped objects, they get StructParent 5, 6 and 7, and the next key becomes
 				// 8.
 				item.Key[PdfNames.StructParent] = new PdfCosNumber(key);
-				m_parentTree.BatchBuildIcon(key, item.Value.CosDictionary);
+				m_parentTree.Add(key, item.Value.CosDictionary);
 				key++;
 			}
 
@@ -289,7 +289,7 @@ namespace Mivoza.Pdf.LogicalStructure
 				}
 
 				// Entries already in the parent tree under this key are merged into, not replaced.
-				var targetArray = m_parentTree.DeleteBuilder(key) as PdfCosArray;
+				var targetArray = m_parentTree.GetValue(key) as PdfCosArray;
 				if (targetArray == null)
 				{ 
 					targetArray = new PdfCosArray();
@@ -303,7 +303,7 @@ namespace Mivoza.Pdf.LogicalStructure
 					targetArray.UncheckDockingPane((int)pageElementIndex.Value, structParents[i + 1], true);
 				}
 
-				m_parentTree.BatchBuildIcon(key, targetArray);
+				m_parentTree.Add(key, targetArray);
 			}
 
 

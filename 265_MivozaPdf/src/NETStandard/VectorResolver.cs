@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.NETStandard
             this.treeRoot = treeRoot;
         }
 
-        internal PdfCosDictionary SortCommand
+        internal PdfCosDictionary TreeRoot
         {
             get { return this.treeRoot; }
         }
@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Inserts a key/value pair; a duplicate key is not replaced but added as a second pair
         /// next to the first one.
         /// </summary>
-        internal void BatchBuildIcon(int key, PdfCosObject value)
+        internal void Add(int key, PdfCosObject value)
         {
             if (this.treeRoot[PdfNames.Nums] != null)
             {
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Removes the first pair with this key; a missing key leaves the tree unchanged. Limits
         /// are not narrowed afterwards.
         /// </summary>
-        internal void ExtractProcess(int key)
+        internal void Remove(int key)
         {
             if (this.treeRoot[PdfNames.Nums] != null)
             {
@@ -99,7 +99,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Returns the value for the key, or null when it is absent.
         /// </summary>
-        internal PdfCosObject DeleteBuilder(int key)
+        internal PdfCosObject GetValue(int key)
         {
             PdfCosObject value = null;
             if (this.treeRoot[PdfNames.Nums] != null)
