@@ -562,7 +562,7 @@ namespace Mivoza.Pdf.Imaging
 			PdfImageStream imageStream = new PdfImageStream(iWidth * 3, iHeight);
 			pdfStream.InternalStream.Position = 0;
 			ToolboxService jPEGConverter = new ToolboxService(pdfStream) { DeleteBuilder = false };
-			jPEGConverter.SortGroup(pdfStream.InternalStream, imageStream, true, false);
+			jPEGConverter.Decode(pdfStream.InternalStream, imageStream, true, false);
 			return imageStream;
 		}
 

@@ -83,16 +83,16 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Returns a new block stream holding the decoded output.
         /// </summary>
-        internal PdfStream SortGroup(Stream input, bool firstOption, bool secondOption)
+        internal PdfStream Decode(Stream input, bool firstOption, bool secondOption)
         {
             var output = new PdfBlockStream();
 
-            SortGroup(input, output, firstOption, secondOption);
+            Decode(input, output, firstOption, secondOption);
 
             return output;
         }
 
-        internal void SortGroup(Stream input, PdfStream output, bool firstOption, bool secondOption)
+        internal void Decode(Stream input, PdfStream output, bool firstOption, bool secondOption)
         {
             var decoder = new DeploymentCollection(input);
             // Settings are applied to the decoder before the output is written.

@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Core.Filters
             var imageDictionary = new PdfCosDictionary();
             if (height > 0)
                 imageDictionary[PdfNames.Height] = new PdfCosNumber(height);
-            PdfStream output = new Mivoza.Pdf.NETStandard.ToolboxService(imageDictionary).SortGroup(input, false, false);
+            PdfStream output = new Mivoza.Pdf.NETStandard.ToolboxService(imageDictionary).Decode(input, false, false);
             output.Position = 0;
             return output;
         }
