@@ -58,7 +58,7 @@ internal static partial class BuilderQueue
 internal static partial class PasswordPreprocessing
 {
         // The SASLprep profile of stringprep, which TextFileAttribute holds.
-        internal static string SaslPrep(string p0) => global::Mivoza.Pdf.NETStandard.TextFileAttribute.AllocatePath(p0);
+        internal static string SaslPrep(string p0) => global::Mivoza.Pdf.NETStandard.TextFileAttribute.SaslPrep(p0);
 }
 
 // The Unicode tables of FunctionList's normalization (see Mivoza.Pdf.NETStandard.NormalizationData).

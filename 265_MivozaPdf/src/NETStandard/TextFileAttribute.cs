@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// normalization run. The prohibited-character and direction checks apply to the normalized
 		/// text.
 		/// </summary>
-		internal static string AllocatePath(string input)
+		internal static string SaslPrep(string input)
 		{
 			if (input == null)
 				throw new ArgumentNullException("input");

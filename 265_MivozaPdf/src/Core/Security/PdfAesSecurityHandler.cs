@@ -140,7 +140,7 @@ namespace Mivoza.Pdf.Core.Security
         private void InitializeObfuscationDictionary(byte[] encryptionKey)
         {
             string _userPassword = UserPassword ?? "";
-            var str = TextFileAttribute.AllocatePath(_userPassword);
+            var str = TextFileAttribute.SaslPrep(_userPassword);
             var _userPasswordData = System.Text.Encoding.UTF8.GetBytes(str);
             // The password is cut to at most 127 bytes. For example, a password of 200 UTF-8 bytes
             // is hashed as its first 127 bytes.
@@ -198,7 +198,7 @@ namespace Mivoza.Pdf.Core.Security
         private void InitializeObfuscationDictionaryBuffer(byte[] encryptionKey)
         {
             string _ownerPassword = OwnerPassword ?? "";
-            var str = TextFileAttribute.AllocatePath(_ownerPassword);
+            var str = TextFileAttribute.SaslPrep(_ownerPassword);
             var _ownerPasswordData = System.Text.Encoding.UTF8.GetBytes(str);
             int passwordLength = _ownerPasswordData.Length > 127 ? 127 : _ownerPasswordData.Length;
 
@@ -442,7 +442,7 @@ namespace Mivoza.Pdf.Core.Security
             byte[] encryptedFileKey = null;
 
             string _password = (userAccess ? UserPassword : OwnerPassword) ?? "";
-            var str = TextFileAttribute.AllocatePath(_password);
+            var str = TextFileAttribute.SaslPrep(_password);
             var _passwordData = System.Text.Encoding.UTF8.GetBytes(str);
             int passwordLength = _passwordData.Length > 127 ? 127 : _passwordData.Length;
 
