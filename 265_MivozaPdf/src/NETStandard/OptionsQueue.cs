@@ -16,14 +16,14 @@ namespace Mivoza.Pdf.NetStandard
 
 		} // OptionsQueue
 
-		internal static bool BuildDrive(int value)
+		internal static bool IsHexDigit(int value)
 		{
 			return
 				value >= '0' && value <= '9' ||
 				value >= 'A' && value <= 'F' ||
 				value >= 'a' && value <= 'f';
 		}
-		internal static int ListStore(int value)
+		internal static int HexValue(int value)
 		{
 			if (value >= '0' && value <= '9')
 			{
@@ -144,7 +144,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Skips whitespace and steps back one byte so the next read sees the first non-whitespace
 		/// byte; at end of stream there is nothing to step back over.
 		/// </summary>
-		internal void QuoteVector()
+		internal void SkipWhitespace()
 		{
 			int input;
 
@@ -638,7 +638,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Reads a hex string until '&gt;' or end of stream. Whitespace and other non-hex bytes are
 		/// skipped, and pairs of digits form bytes, so "4 1" gives 0x41.
 		/// </summary>
-		internal int RemoveFunction(byte[] buffer)
+		internal int ReadHexString(byte[] buffer)
 		{
 			int n = 0;
 			int lengthToWrite = buffer.Length;
@@ -686,12 +686,12 @@ namespace Mivoza.Pdf.NetStandard
 					{
 						if (typedChar)
 						{
-							buffer[n] = (byte)((numHolder * 16) + ListStore(i));
+							buffer[n] = (byte)((numHolder * 16) + HexValue(i));
 							n++;
 						}
 						else
 						{
-							numHolder = ListStore(i);
+							numHolder = HexValue(i);
 						}
 
 						// A trailing odd digit is never written, because a byte is only stored on
@@ -744,7 +744,7 @@ namespace Mivoza.Pdf.NetStandard
 					case '\f':
 					case ' ':
 					{
-						QuoteVector();
+						SkipWhitespace();
 					} break;
 					case '%':
 					{
@@ -780,7 +780,7 @@ namespace Mivoza.Pdf.NetStandard
 						else
 						{
 							long dummy = this.stream.Seek(-1, System.IO.SeekOrigin.Current);
-							n = RemoveFunction(buffer);
+							n = ReadHexString(buffer);
 
 							tokenType = DirectoryService.childCancel;
 						}
@@ -844,7 +844,7 @@ namespace Mivoza.Pdf.NetStandard
 					case '\n':
 					case '\r':
 					{
-						QuoteVector();
+						SkipWhitespace();
 					} break;
 					default:
 					{

@@ -356,7 +356,7 @@ namespace Mivoza.Pdf.NetStandard
 			while (!done)
 			{
 				DirectoryService tokenType = DirectoryService.firstFilter;
-				tokenLength = reader.QuoteVector.NextToken(buffer, out tokenType);
+				tokenLength = reader.Tokenizer.NextToken(buffer, out tokenType);
 				if (tokenLength < 0)
 				{
 					return;
@@ -436,7 +436,7 @@ namespace Mivoza.Pdf.NetStandard
 							}
 							cmapData[length++] = 62;
 						}
-						tokenLength = reader.QuoteVector.NextToken(buffer, out tokenType);
+						tokenLength = reader.Tokenizer.NextToken(buffer, out tokenType);
 						// Ending the stream inside an array stops parsing; the partial range is
 						// never applied.
 						if (tokenType == DirectoryService.captionInstance || tokenType == DirectoryService.firstFilter || tokenType == DirectoryService.idList)
@@ -568,7 +568,7 @@ namespace Mivoza.Pdf.NetStandard
 				}
 				// Hex digits accumulate four bits at a time. In a destination every four digits
 				// close one UTF-16 code unit, so "<00410042>" yields "AB".
-				value = (value << 4) + OptionsQueue.ListStore(data[i]);
+				value = (value << 4) + OptionsQueue.HexValue(data[i]);
 				digitCount++;
 				if (digitCount == 4 && inDestination)
 				{
@@ -656,7 +656,7 @@ namespace Mivoza.Pdf.NetStandard
 				}
 				else if (inHex)
 				{
-					value = (value << 4) + OptionsQueue.ListStore(data[i]);
+					value = (value << 4) + OptionsQueue.HexValue(data[i]);
 					digitCount++;
 					if (digitCount == 4 && inDestination)
 					{
