@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.Content
         {
             this.BaseStream = stream;
             this.serializer = new NodeSerializer(stream);
-            this.tokenizer = new PdfLexerTokenizer(this.serializer.QuoteVector);
+            this.tokenizer = new PdfLexerTokenizer(this.serializer.Tokenizer);
         }
 
         internal PdfStream BaseStream { get; }

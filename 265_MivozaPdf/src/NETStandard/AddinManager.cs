@@ -217,11 +217,11 @@ namespace Mivoza.Pdf.NetStandard
 				}
 
 				// A CR LF after ID counts as one separator before the image data.
-				if (pathToken.FindEditor.ReadByte() == '\r')
+				if (pathToken.Stream.ReadByte() == '\r')
 				{
-					if (pathToken.FindEditor.Peek() == '\n')
+					if (pathToken.Stream.Peek() == '\n')
 					{
-						int nextByte = pathToken.FindEditor.ReadByte();
+						int nextByte = pathToken.Stream.ReadByte();
 					}
 				}
 

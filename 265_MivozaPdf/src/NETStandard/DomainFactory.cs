@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.NetStandard
                     documentId = (idArray[0] as PdfCosString).BinaryValue;
 
                 securityHandler = PdfStandardSecurityHandler.CopyDevice(encryptDictionary, documentId, password);
-                parser.GenerateAction = securityHandler;
+                parser.SecurityHandler = securityHandler;
             }
         }
 
@@ -656,7 +656,7 @@ namespace Mivoza.Pdf.NetStandard
                             }
                             if (index == offsets.Length)
                             {
-                                streamLength = (int)(parser.FindEditor.Length - stream.DataOffset);
+                                streamLength = (int)(parser.Stream.Length - stream.DataOffset);
                             }
                             else
                             {
@@ -1601,18 +1601,18 @@ namespace Mivoza.Pdf.NetStandard
         private bool ReadXrefTable(byte[] data, int offsetBias)
         {
             DirectoryService tokenNumber;
-            int length = parser.QuoteVector.NextToken(data, out tokenNumber);
+            int length = parser.Tokenizer.NextToken(data, out tokenNumber);
             if (tokenNumber != DirectoryService.filterLength)
                 return false; // syntax error;
 
             for (; ; )
             {
-                parser.QuoteVector.QuoteVector();
+                parser.Tokenizer.SkipWhitespace();
                 int next = input.Peek();
                 if (next < '0' || next > '9')
                     break;
 
-                length = parser.QuoteVector.NextToken(data, out tokenNumber);
+                length = parser.Tokenizer.NextToken(data, out tokenNumber);
                 if (tokenNumber != 0)
                 {
                     return false; // syntax error 
@@ -1620,7 +1620,7 @@ namespace Mivoza.Pdf.NetStandard
 
                 int firstObject = (int)DomainDictionary.ParseNumber(data, 0, length);
 
-                length = parser.QuoteVector.NextToken(data, out tokenNumber);
+                length = parser.Tokenizer.NextToken(data, out tokenNumber);
                 if (tokenNumber != 0)
                 {
                     return false; // syntax error 
@@ -1639,7 +1639,7 @@ namespace Mivoza.Pdf.NetStandard
 
                 for (int i = firstObject; i < firstObject + objectCount; i++)
                 {
-                    length = parser.QuoteVector.NextToken(data, out tokenNumber);
+                    length = parser.Tokenizer.NextToken(data, out tokenNumber);
                     if (tokenNumber != 0)
                     {
                         return false; // syntax error 
@@ -1647,7 +1647,7 @@ namespace Mivoza.Pdf.NetStandard
 
                     long fldOffset = (long)DomainDictionary.ParseNumber(data, 0, length);
 
-                    length = parser.QuoteVector.NextToken(data, out tokenNumber);
+                    length = parser.Tokenizer.NextToken(data, out tokenNumber);
                     if (tokenNumber != 0)
                     {
                         return false; // syntax error 
@@ -1655,7 +1655,7 @@ namespace Mivoza.Pdf.NetStandard
 
                     int fldRev = (int)DomainDictionary.ParseNumber(data, 0, length);
 
-                    length = parser.QuoteVector.NextToken(data, out tokenNumber);
+                    length = parser.Tokenizer.NextToken(data, out tokenNumber);
 
                     char fldType = (char)data[0];
 
@@ -1669,11 +1669,11 @@ namespace Mivoza.Pdf.NetStandard
                 }
             }
 
-            length = parser.QuoteVector.NextToken(data, out tokenNumber);
+            length = parser.Tokenizer.NextToken(data, out tokenNumber);
             if (tokenNumber != DirectoryService.childWindow)
                 return false; // syntax error 
 
-            length = parser.QuoteVector.NextToken(data, out tokenNumber);
+            length = parser.Tokenizer.NextToken(data, out tokenNumber);
             if (tokenNumber != DirectoryService.generatorID)
                 return false; // syntax error 
 
@@ -1884,11 +1884,11 @@ namespace Mivoza.Pdf.NetStandard
             DirectoryService tokenNumber = DirectoryService.childFilter;
             for (int i = 0; i < numberOfObjects; i++)
             {
-                int length = tokenizer.QuoteVector.NextToken(buffer, out tokenNumber);
+                int length = tokenizer.Tokenizer.NextToken(buffer, out tokenNumber);
                 if ((int)tokenNumber == 0)
                     objectNumbers[i] = (int)DomainDictionary.ParseNumber(buffer, 0, length);
 
-                length = tokenizer.QuoteVector.NextToken(buffer, out tokenNumber);
+                length = tokenizer.Tokenizer.NextToken(buffer, out tokenNumber);
                 if ((int)tokenNumber == 0)
                     objectOffsets[i] = (int)DomainDictionary.ParseNumber(buffer, 0, length);
             }
@@ -1901,7 +1901,7 @@ namespace Mivoza.Pdf.NetStandard
                 }
 
                 inputStream.Seek(first + objectOffsets[i], SeekOrigin.Begin);
-                PdfCosObject parsedObject = tokenizer.RemoveFunction(buffer, objectNumbers[i]);
+                PdfCosObject parsedObject = tokenizer.ParseDirectValue(buffer, objectNumbers[i]);
                 if (xrefTable[objectNumbers[i]].Type == 'o' && xrefTable[objectNumbers[i]].Offset == objectStream.NavigateAspect)
                 {
                     xrefTable[objectNumbers[i]].ReferencedObject = parsedObject;
@@ -2170,7 +2170,7 @@ namespace Mivoza.Pdf.NetStandard
             do
             {
                 tokenOffset = input.Position;
-                int operandValue = parser.QuoteVector.NextToken(buffer, out operandNumber);
+                int operandValue = parser.Tokenizer.NextToken(buffer, out operandNumber);
                 if (operandNumber == 0)
                 {
                     objectOffset = lastNumberOffset;
@@ -2276,7 +2276,7 @@ namespace Mivoza.Pdf.NetStandard
             PdfCosDictionary dictionary = null;
             DirectoryService tokenNumber;
 
-            parser.QuoteVector.NextToken(buffer, out tokenNumber);
+            parser.Tokenizer.NextToken(buffer, out tokenNumber);
             if (tokenNumber == DirectoryService.generatorID)
             {
                 dictionary = parser.ParseDictionary(buffer, 0, 0);
@@ -2303,7 +2303,7 @@ namespace Mivoza.Pdf.NetStandard
 
             while (tokenNumber != DirectoryService.windowSet && tokenNumber != DirectoryService.syncObjectMap && tokenNumber != DirectoryService.previousLock && tokenNumber != DirectoryService.idList)
             {
-                parser.QuoteVector.NextToken(buffer, out tokenNumber);
+                parser.Tokenizer.NextToken(buffer, out tokenNumber);
             }
 
             if (tokenNumber == DirectoryService.windowSet)
@@ -2321,7 +2321,7 @@ namespace Mivoza.Pdf.NetStandard
                 if (streamLength > 0)
                 {
                     input.Position = streamOffset + streamLength;
-                    parser.QuoteVector.NextToken(buffer, out tokenNumber);
+                    parser.Tokenizer.NextToken(buffer, out tokenNumber);
                     if (tokenNumber != DirectoryService.firstFilter)
                     {
                         input.Position = streamOffset;

@@ -12,49 +12,49 @@ namespace Mivoza.Pdf.NetStandard
     {
         #region Private Fields
 
-        private PdfStream captionHandle;
-        private OptionsQueue lastColor;
-        private PdfSecurityHandler filterSet;
+        private PdfStream stream;
+        private OptionsQueue tokenizer;
+        private PdfSecurityHandler securityHandler;
         #endregion
 
         #region Constructors
 
         /// <summary>
         /// The tokenizer and this parser share the same underlying stream; the default security
-        /// handler is replaced by assigning GenerateAction once the document's encryption is known.
+        /// handler is replaced by assigning SecurityHandler once the document's encryption is known.
         /// </summary>
         internal NodeSerializer(PdfStream captionHandle)
         {
-            this.captionHandle = captionHandle;
-            this.lastColor = new OptionsQueue(captionHandle);
-            this.filterSet = new XmlFile();
+            this.stream = captionHandle;
+            this.tokenizer = new OptionsQueue(captionHandle);
+            this.securityHandler = new XmlFile();
         }
         #endregion
         #region Internal Properties
 
-        internal PdfStream FindEditor
+        internal PdfStream Stream
         {
             get
             {
-                return this.captionHandle;
+                return this.stream;
             }
         }
-        internal OptionsQueue QuoteVector
+        internal OptionsQueue Tokenizer
         {
             get
             {
-                return this.lastColor;
+                return this.tokenizer;
             }
         }
-        internal PdfSecurityHandler GenerateAction
+        internal PdfSecurityHandler SecurityHandler
         {
             get
             {
-                return this.filterSet;
+                return this.securityHandler;
             }
             set
             {
-                this.filterSet = value;
+                this.securityHandler = value;
             }
         }
         #endregion
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 int tagLength;
                 DirectoryService tokenType;
-                if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
+                if ((tagLength = this.tokenizer.NextToken(captionHandle, out tokenType)) < 0)
                 {
                     return (null);
                 }
@@ -189,7 +189,7 @@ namespace Mivoza.Pdf.NetStandard
                             // generation, because the security handler derives its key per object.
                             // A null result is stored as an empty string instead of failing the
                             // array.
-                            tmpBuf = this.filterSet.SearchControl(tmpBuf, (int)lastColor, filterSet);
+                            tmpBuf = this.securityHandler.SearchControl(tmpBuf, (int)lastColor, filterSet);
                             if (tmpBuf == null)
                             {
                                 tmpBuf = new byte[0];
@@ -239,7 +239,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 int tagLength;
                 DirectoryService tokenType;
-                if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
+                if ((tagLength = this.tokenizer.NextToken(captionHandle, out tokenType)) < 0)
                 {
                     return (null);
                 }
@@ -266,7 +266,7 @@ namespace Mivoza.Pdf.NetStandard
                         return (null);
                     }
                     cosName = PageTree.QuoteOutline.ConnectGroup(captionHandle, 0, tagLength);
-                    tagLength = this.lastColor.NextToken(captionHandle, out tokenType);
+                    tagLength = this.tokenizer.NextToken(captionHandle, out tokenType);
                     if (tagLength < 0)
                     {
                         return (null);
@@ -306,7 +306,7 @@ namespace Mivoza.Pdf.NetStandard
                             {
                                 byte[] tmpBuf = new byte[tagLength];
                                 Array.Copy(captionHandle, tmpBuf, tagLength);
-                                tmpBuf = this.filterSet.SearchControl(tmpBuf, (int)lastColor, filterSet);
+                                tmpBuf = this.securityHandler.SearchControl(tmpBuf, (int)lastColor, filterSet);
                                 // Undecryptable strings become an empty string here. The top-level
                                 // object path turns the same case into null instead.
                                 if (tmpBuf != null)
@@ -338,7 +338,7 @@ namespace Mivoza.Pdf.NetStandard
                         case (DirectoryService.captionHandle):
                             {
                                 long i1 = (long)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
-                                tagLength = this.lastColor.NextToken(captionHandle, out tokenType);
+                                tagLength = this.tokenizer.NextToken(captionHandle, out tokenType);
                                 if (tagLength < 0)
                                 {
                                     return (null);
@@ -356,7 +356,7 @@ namespace Mivoza.Pdf.NetStandard
                                 if (tokenType == DirectoryService.captionHandle)
                                 {
                                     long i2 = (long)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
-                                    tagLength = this.lastColor.NextToken(captionHandle, out tokenType);
+                                    tagLength = this.tokenizer.NextToken(captionHandle, out tokenType);
                                     if (tagLength < 0)
                                     {
                                         return (null);
@@ -391,12 +391,12 @@ namespace Mivoza.Pdf.NetStandard
         /// generation. This suits content that is not stored encrypted per object. lastColor is the
         /// object number given to a top-level dictionary.
         /// </summary>
-        internal PdfCosObject RemoveFunction(byte[] captionHandle, int lastColor)
+        internal PdfCosObject ParseDirectValue(byte[] captionHandle, int lastColor)
         {
             PdfCosObject obj = null;
             DirectoryService tokenType;
             int tagLength;
-            if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
+            if ((tagLength = this.tokenizer.NextToken(captionHandle, out tokenType)) < 0)
             {
                 return (null);
             }
@@ -481,7 +481,7 @@ namespace Mivoza.Pdf.NetStandard
             PdfBlockStream internalStream = null;
 
             // object number
-            if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
+            if ((tagLength = this.tokenizer.NextToken(captionHandle, out tokenType)) < 0)
             {
                 return (null);
             }
@@ -492,7 +492,7 @@ namespace Mivoza.Pdf.NetStandard
             // The object number is truncated to int before it is widened back into a long.
             objNumber0 = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
             // generation number
-            if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
+            if ((tagLength = this.tokenizer.NextToken(captionHandle, out tokenType)) < 0)
             {
                 return (null);
             }
@@ -502,7 +502,7 @@ namespace Mivoza.Pdf.NetStandard
             }
             generation0 = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
             // obj keyword
-            if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
+            if ((tagLength = this.tokenizer.NextToken(captionHandle, out tokenType)) < 0)
             {
                 return (null);
             }
@@ -511,7 +511,7 @@ namespace Mivoza.Pdf.NetStandard
                 return (null);
             }
 
-            if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
+            if ((tagLength = this.tokenizer.NextToken(captionHandle, out tokenType)) < 0)
             {
                 return (null);
             }
@@ -559,7 +559,7 @@ namespace Mivoza.Pdf.NetStandard
                     {
                         byte[] tmpBuf = new byte[tagLength];
                         Array.Copy(captionHandle, tmpBuf, tagLength);
-                        tmpBuf = this.filterSet.SearchControl(tmpBuf, (int)objNumber0, generation0);
+                        tmpBuf = this.securityHandler.SearchControl(tmpBuf, (int)objNumber0, generation0);
                         if (tmpBuf != null)
                         {
                             obj = new PdfCosString(DomainDictionary.DecodeLiteralString(tmpBuf, 0, tmpBuf.Length));
@@ -593,7 +593,7 @@ namespace Mivoza.Pdf.NetStandard
                 case (DirectoryService.captionHandle):
                     {
                         int i = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
-                        if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
+                        if ((tagLength = this.tokenizer.NextToken(captionHandle, out tokenType)) < 0)
                         {
                             return (null);
                         }
@@ -609,7 +609,7 @@ namespace Mivoza.Pdf.NetStandard
                         else if (tokenType == DirectoryService.captionHandle)
                         {
                             int j = (int)DomainDictionary.ParseNumber(captionHandle, 0, tagLength);
-                            if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
+                            if ((tagLength = this.tokenizer.NextToken(captionHandle, out tokenType)) < 0)
                             {
                                 return (null);
                             }
@@ -645,7 +645,7 @@ namespace Mivoza.Pdf.NetStandard
             }
             if (isKeyword == false)
             {
-                if ((tagLength = this.lastColor.NextToken(captionHandle, out tokenType)) < 0)
+                if ((tagLength = this.tokenizer.NextToken(captionHandle, out tokenType)) < 0)
                 {
                     return (null);
                 }
@@ -662,23 +662,23 @@ namespace Mivoza.Pdf.NetStandard
                     return (null);
                 }
                 // End of line of "stream" keyword
-                int chr = this.captionHandle.ReadByte();
+                int chr = this.stream.ReadByte();
                 while (chr == (byte)' ')
                 {
-                    chr = this.captionHandle.ReadByte();
+                    chr = this.stream.ReadByte();
                 }
                 if (chr == 0x0D)
                 {
-                    chr = this.captionHandle.Peek();
+                    chr = this.stream.Peek();
                     if (chr == 0x0A)
                     {
-                        chr = this.captionHandle.ReadByte();
+                        chr = this.stream.ReadByte();
                     }
                 }
 
                 // Stream data starts at this position; a value above zero is what later turns the
                 // dictionary into a stream container rather than a plain dictionary.
-                beforePos = this.captionHandle.Position;
+                beforePos = this.stream.Position;
 
                 // The stream is read eagerly only when the dictionary holds a direct /Length and
                 // the caller asked for data; otherwise only the offset is kept and the data is
@@ -688,7 +688,7 @@ namespace Mivoza.Pdf.NetStandard
                 if (lengthNo >= 0 && lastColor)
                 {
                     internalStream =
-                        ReadStreamData(lengthNo, (int)objNumber0, generation0, this.filterSet, captionHandle);
+                        ReadStreamData(lengthNo, (int)objNumber0, generation0, this.securityHandler, captionHandle);
                 }
             }
             else if (tokenType == DirectoryService.syncObjectMap)
@@ -745,7 +745,7 @@ namespace Mivoza.Pdf.NetStandard
                 // The chunk is capped at the buffer size. For example, with a 4096-byte buffer and
                 // a length of 10000 the reads are 4096, 4096 and 1808.
                 tmpLen = line.Length < captionHandle ? line.Length : captionHandle;
-                newPos = this.captionHandle.Read(line, 0, tmpLen);
+                newPos = this.stream.Read(line, 0, tmpLen);
                 dataStream.Write(line, 0, newPos);
                 captionHandle -= (int)newPos;
 

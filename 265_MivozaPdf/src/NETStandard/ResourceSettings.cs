@@ -251,7 +251,7 @@ namespace Mivoza.Pdf.NetStandard
 
                 // This is the single separator byte after ID. Inside the layer it is copied with
                 // the rest of the image.
-                int value = pathToken.FindEditor.ReadByte();
+                int value = pathToken.Stream.ReadByte();
                 if (generatorID > 0)
                 {
                     captionInstance.WriteByte((byte)value);
@@ -261,9 +261,9 @@ namespace Mivoza.Pdf.NetStandard
                 // is not taken as image data.
                 if (value == '\r')
                 {
-                    if (pathToken.FindEditor.Peek() == '\n')
+                    if (pathToken.Stream.Peek() == '\n')
                     {
-                        value = pathToken.FindEditor.ReadByte();
+                        value = pathToken.Stream.ReadByte();
                         if (generatorID > 0)
                         {
                             captionInstance.WriteByte((byte)value);
@@ -323,7 +323,7 @@ namespace Mivoza.Pdf.NetStandard
                         int read = 0;
                         while (read < count)
                         {
-                            int dataByte = pathToken.FindEditor.ReadByte();
+                            int dataByte = pathToken.Stream.ReadByte();
                             if (dataByte == -1)
                             {
                                 break;
@@ -349,7 +349,7 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     // Without a known length, one byte is read here so the EI scan below starts
                     // from a real byte.
-                    value = pathToken.FindEditor.ReadByte();
+                    value = pathToken.Stream.ReadByte();
                     if (generatorID > 0)
                     {
                         captionInstance.WriteByte((byte)value);
@@ -366,7 +366,7 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     if (value == 'E')
                     {
-                        value = pathToken.FindEditor.ReadByte();
+                        value = pathToken.Stream.ReadByte();
                         if (generatorID > 0)
                         {
                             captionInstance.WriteByte((byte)value);
@@ -374,7 +374,7 @@ namespace Mivoza.Pdf.NetStandard
 
                         if (value == 'I')
                         {
-                            if (FormInvoker.IsWhiteSpace(pathToken.FindEditor.Peek()))
+                            if (FormInvoker.IsWhiteSpace(pathToken.Stream.Peek()))
                             {
                                 if (FormInvoker.IsWhiteSpace(previousValue) || previousValue == '>' || previousValue == '~')
                                 {
@@ -392,7 +392,7 @@ namespace Mivoza.Pdf.NetStandard
                     }
 
                     previousValue = value;
-                    value = pathToken.FindEditor.ReadByte();
+                    value = pathToken.Stream.ReadByte();
                     if (generatorID > 0)
                     {
                         captionInstance.WriteByte((byte)value);

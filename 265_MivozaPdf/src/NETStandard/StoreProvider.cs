@@ -64,34 +64,34 @@ namespace Mivoza.Pdf.NetStandard
         // operators would produce bogus tokens.
         PdfCosDictionary imageParameters = pathToken.ParseDictionary(workBuffer, 0L, 0);
         //skip content
-        int c = pathToken.FindEditor.ReadByte();
+        int c = pathToken.Stream.ReadByte();
 
         // A CR LF pair after the image parameters counts as one separator, so the LF is consumed
         // too.
         if (c == (int)'\r')
         {
-          if (pathToken.FindEditor.Peek() == (int)'\n')
+          if (pathToken.Stream.Peek() == (int)'\n')
           {
             //skip'\n'
-            c = pathToken.FindEditor.ReadByte();
+            c = pathToken.Stream.ReadByte();
           }
         }
 
         int maxWidth = 0;
 
-        for (; c != -1; c = pathToken.FindEditor.ReadByte())
+        for (; c != -1; c = pathToken.Stream.ReadByte())
         {
 
           if (c == 'E')
           {
-            c = pathToken.FindEditor.ReadByte();
+            c = pathToken.Stream.ReadByte();
 
             if (c == 'I')
             {
               // EI counts as the end only when it is followed by the character class
               // FormInvoker.IsWhiteSpace tests and preceded by that class or by '>' or '~', so an
               // "EI" pair inside the image bytes is not taken as the end.
-              if (FormInvoker.IsWhiteSpace(pathToken.FindEditor.Peek()))
+              if (FormInvoker.IsWhiteSpace(pathToken.Stream.Peek()))
               {
                 if (FormInvoker.IsWhiteSpace(maxWidth) || maxWidth == '>' || maxWidth == '~')
                 {
