@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics
             PdfCosArray array = Array;
             array.Clear();
             array.Add(PdfNames.Separation);
-            array.Add(new PdfCosName("/" + Mivoza.Pdf.NETStandard.FormInvoker.GenerateAction(colorant ?? "All", false).Substring(1)));
+            array.Add(new PdfCosName("/" + Mivoza.Pdf.NETStandard.FormInvoker.EscapeName(colorant ?? "All", false).Substring(1)));
             array.Add(alternate.CosColorSpace ?? new PdfCosName(alternate.Name));
             if (tintTransform != null)
                 array.Add(tintTransform.SortGroup);

@@ -1344,7 +1344,7 @@ namespace Mivoza.Pdf.NetStandard
         internal static void BeginMarkedContent(Stream captionHandle,
            string lastColor)
         {
-            string tagName = FormInvoker.GenerateAction(lastColor, lastColor.StartsWith("/"));
+            string tagName = FormInvoker.EscapeName(lastColor, lastColor.StartsWith("/"));
 
             FunctionScope.WriteText(captionHandle, tagName + " BMC\n");
         }
@@ -1357,7 +1357,7 @@ namespace Mivoza.Pdf.NetStandard
             string lastColor,
            PdfCosDictionary filterSet)
         {
-            string tagName = FormInvoker.GenerateAction(lastColor, lastColor.StartsWith("/"));
+            string tagName = FormInvoker.EscapeName(lastColor, lastColor.StartsWith("/"));
             FunctionScope.WriteText(captionHandle, tagName + " ");
             var writer = new StubTable(0, captionHandle, new XmlFile(), false);
             filterSet.Save(writer, 0);

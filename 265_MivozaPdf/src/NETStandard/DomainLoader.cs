@@ -15,7 +15,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// <summary>
 		/// Checks for an ASCII hex digit: '0'-'9', 'A'-'F' or 'a'-'f'.
 		/// </summary>
-		internal static bool SortCommand(int c)
+		internal static bool IsHexDigit(int c)
 		{
 			if (c >= 48 && c <= 57)
 			{
@@ -30,9 +30,9 @@ namespace Mivoza.Pdf.NETStandard
 
 		/// <summary>
 		/// Returns the value of a hex digit, for example 'c' (99) gives 99 - 97 + 10 = 12. Any
-		/// non-hex input gives 0, so callers check with SortCommand first.
+		/// non-hex input gives 0, so callers check with IsHexDigit first.
 		/// </summary>
-		internal static int BatchBuildIcon(int c)
+		internal static int HexValue(int c)
 		{
 			if (c >= 48)
 			{
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.NETStandard
 			return ContextHelper.keywordsMap;
 		}
 
-		internal void DeleteBuilder()
+		internal void SkipWhitespace()
 		{
 			int current;
 			bool isWhitespace;
@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.NETStandard
 				// ReadByte returns -1 at end of stream. The step back only happens when a real
 				// byte was read, so the stream is left on the first non-whitespace byte.
 				current = stream.ReadByte();
-				isWhitespace = EditorInfo.ExtractProcess(current);
+				isWhitespace = EditorInfo.IsWhiteSpace(current);
 			}
 			while (isWhitespace);
 			if (current != -1)
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// on 'x', and sets the type to activeWrapper. If the first byte is not a number character,
 		/// it is pushed back and the result is 0.
 		/// </summary>
-		internal int SortGroup(byte[] buffer, out ContextHelper tokenType)
+		internal int ReadNumber(byte[] buffer, out ContextHelper tokenType)
 		{
 			int length = 0;
 			tokenType = ContextHelper.addressPosition;
@@ -329,9 +329,9 @@ namespace Mivoza.Pdf.NETStandard
 						length = AppendByte(buffer, length, first);
 						done = true;
 					}
-					else if (SortCommand(first))
+					else if (IsHexDigit(first))
 					{
-						high = BatchBuildIcon(first) << 4;
+						high = HexValue(first) << 4;
 					}
 					else
 					{
@@ -348,9 +348,9 @@ namespace Mivoza.Pdf.NETStandard
 							length = AppendByte(buffer, length, first);
 							done = true;
 						}
-						else if (SortCommand(second))
+						else if (IsHexDigit(second))
 						{
-							low = BatchBuildIcon(second);
+							low = HexValue(second);
 						}
 						else
 						{
@@ -579,12 +579,12 @@ namespace Mivoza.Pdf.NETStandard
 				case 'F':
 					if (highRead)
 					{
-						buffer[length] = (byte)(high * 16 + BatchBuildIcon(current));
+						buffer[length] = (byte)(high * 16 + HexValue(current));
 						length++;
 					}
 					else
 					{
-						high = BatchBuildIcon(current);
+						high = HexValue(current);
 					}
 					highRead = !highRead;
 					continue;
@@ -617,7 +617,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// Returns the next token. The token bytes go into buffer, and the return value is their
 		/// length, or 0 for delimiter tokens. Whitespace and comments are skipped before the token.
 		/// </summary>
-		internal int OpenMemory(byte[] buffer, out ContextHelper tokenType)
+		internal int NextToken(byte[] buffer, out ContextHelper tokenType)
 		{
 			int result = 0;
 			int current = 0;
@@ -633,7 +633,7 @@ namespace Mivoza.Pdf.NETStandard
 				case '\n':
 				case '\f':
 				case '\r':
-					DeleteBuilder();
+					SkipWhitespace();
 					continue;
 				case '%':
 					SkipComment();
@@ -706,10 +706,10 @@ namespace Mivoza.Pdf.NETStandard
 				case '8':
 				case '9':
 				{
-					// The first character is pushed back so that SortGroup can read the sign,
+					// The first character is pushed back so that ReadNumber can read the sign,
 					// digit or '.' itself.
 					stream.Seek(-1L, SeekOrigin.Current);
-					result = SortGroup(buffer, out tokenType);
+					result = ReadNumber(buffer, out tokenType);
 					return result;
 				}
 				default:

@@ -9,17 +9,17 @@ namespace Mivoza.Pdf.NETStandard
         private static readonly Random random = new Random();
 
         /// <summary>The name body with #xx escapes (no leading slash).</summary>
-        internal static string EscapeName(string name) => FormInvoker.GenerateAction(name ?? string.Empty, false).Substring(1);
+        internal static string EscapeName(string name) => FormInvoker.EscapeName(name ?? string.Empty, false).Substring(1);
 
         /// <summary>The name as written, with its slash.</summary>
-        internal static string EscapeName(string name, bool hasSlash) => FormInvoker.GenerateAction(name, hasSlash);
+        internal static string EscapeName(string name, bool hasSlash) => FormInvoker.EscapeName(name, hasSlash);
 
         /// <summary>The name body with its escapes decoded.</summary>
         internal static string UnescapeName(string name) => FormInvoker.UnescapeName(name);
 
         internal static string ResolveNameUse(string name) => FormInvoker.UnescapeName(name);
 
-        internal static bool ExtractProcess(int c) => FormInvoker.IsWhiteSpace(c);
+        internal static bool IsWhiteSpace(int c) => FormInvoker.IsWhiteSpace(c);
 
         internal static bool BytesEqual(byte[] a, int aStart, byte[] b, int bStart, int count) => FormInvoker.BytesEqual(a, aStart, b, bStart, count);
 

@@ -366,7 +366,7 @@ namespace Mivoza.Pdf.NETStandard
 						// byte before it must pass the same test or equal one of the two listed
 						// values, so a matching pair inside image data is less likely to end the
 						// scan.
-						if (num == 73 && EditorInfo.ExtractProcess(managerID.ExtractProcess.Peek()) && (EditorInfo.ExtractProcess(num4) || num4 == 62 || num4 == 126))
+						if (num == 73 && EditorInfo.IsWhiteSpace(managerID.ExtractProcess.Peek()) && (EditorInfo.IsWhiteSpace(num4) || num4 == 62 || num4 == 126))
 						{
 							if (generatorCount <= 0)
 							{

@@ -61,7 +61,7 @@ namespace Mivoza.Pdf.NETStandard
         /// Encodes a name for writing: the slash is added when the text has none, and bytes outside
         /// the regular characters are written as #xx.
         /// </summary>
-        internal static string GenerateAction(string name, bool hasSlash)
+        internal static string EscapeName(string name, bool hasSlash)
         {
             string body = hasSlash ? name.Substring(1) : name;
             var sb = new StringBuilder("/");
@@ -76,11 +76,11 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>Checks that the text can be written as a name.</summary>
-        internal static string GenerateAction(string name)
+        internal static string EscapeName(string name)
         {
             if (string.IsNullOrEmpty(name))
                 throw new System.ArgumentException("A name cannot be empty.");
-            return GenerateAction(name, name.StartsWith("/"));
+            return EscapeName(name, name.StartsWith("/"));
         }
     }
 }

@@ -107,12 +107,12 @@ namespace Mivoza.Pdf.NETStandard
                         currentByte = managerID.ExtractProcess.ReadByte();
                         if (currentByte == 0x49)
                         {
-                            if (EditorInfo.ExtractProcess(managerID.ExtractProcess.Peek()))
+                            if (EditorInfo.IsWhiteSpace(managerID.ExtractProcess.Peek()))
                             {
                                 // EI ends the data only when preceded by a delimiter-like byte, or
                                 // by '>' or '~' that close hex or ASCII85 data, which avoids
                                 // matching those letters inside binary data.
-                                if (EditorInfo.ExtractProcess(previousByte) || (previousByte == 0x3E) || (previousByte == 0x7E))
+                                if (EditorInfo.IsWhiteSpace(previousByte) || (previousByte == 0x3E) || (previousByte == 0x7E))
                                 {
                                     break;
                                 }

@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.NETStandard
             while (true)
             {
                 ContextHelper token;
-                int length = this.lexer.OpenMemory(addressPosition, out token);
+                int length = this.lexer.NextToken(addressPosition, out token);
                 if (length < 0)
                 {
                     return null;
@@ -213,7 +213,7 @@ namespace Mivoza.Pdf.NETStandard
             while (true)
             {
                 ContextHelper token;
-                int length = this.lexer.OpenMemory(addressPosition, out token);
+                int length = this.lexer.NextToken(addressPosition, out token);
                 if (length < 0)
                 {
                     return null;
@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.NETStandard
                         return null;
                     }
                     keyName = BitmapManager.Instance.Decode(addressPosition, 0, length);
-                    length = this.lexer.OpenMemory(addressPosition, out token);
+                    length = this.lexer.NextToken(addressPosition, out token);
                     if (length < 0)
                     {
                         return null;
@@ -300,7 +300,7 @@ namespace Mivoza.Pdf.NETStandard
                         case ContextHelper.addressPosition:
                             {
                                 long objectNumber = (long)BuilderAttribute.ParseNumber(addressPosition, 0, length);
-                                length = this.lexer.OpenMemory(addressPosition, out token);
+                                length = this.lexer.NextToken(addressPosition, out token);
                                 if (length < 0)
                                 {
                                     return null;
@@ -322,7 +322,7 @@ namespace Mivoza.Pdf.NETStandard
                                 if (token == ContextHelper.addressPosition)
                                 {
                                     long generationNumber = (long)BuilderAttribute.ParseNumber(addressPosition, 0, length);
-                                    length = this.lexer.OpenMemory(addressPosition, out token);
+                                    length = this.lexer.NextToken(addressPosition, out token);
                                     if (length < 0)
                                     {
                                         return null;
@@ -361,7 +361,7 @@ namespace Mivoza.Pdf.NETStandard
         internal PdfCosObject ParseDirectValue(byte[] addressPosition, int activeWrapper)
         {
             PdfCosObject result = null;
-            int length = this.lexer.OpenMemory(addressPosition, out ContextHelper token);
+            int length = this.lexer.NextToken(addressPosition, out ContextHelper token);
             if (length < 0)
             {
                 return null;
@@ -431,7 +431,7 @@ namespace Mivoza.Pdf.NETStandard
             int generationNumber = 0;
             long streamOffset = 0L;
             PdfBlockStream pdfBlockStream = null;
-            int length = this.lexer.OpenMemory(addressPosition, out ContextHelper token);
+            int length = this.lexer.NextToken(addressPosition, out ContextHelper token);
             if (length < 0)
             {
                 return null;
@@ -441,7 +441,7 @@ namespace Mivoza.Pdf.NETStandard
                 return null;
             }
             objectNumber = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
-            length = this.lexer.OpenMemory(addressPosition, out token);
+            length = this.lexer.NextToken(addressPosition, out token);
             if (length < 0)
             {
                 return null;
@@ -451,7 +451,7 @@ namespace Mivoza.Pdf.NETStandard
                 return null;
             }
             generationNumber = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
-            length = this.lexer.OpenMemory(addressPosition, out token);
+            length = this.lexer.NextToken(addressPosition, out token);
             if (length < 0)
             {
                 return null;
@@ -462,7 +462,7 @@ namespace Mivoza.Pdf.NETStandard
             {
                 return null;
             }
-            length = this.lexer.OpenMemory(addressPosition, out token);
+            length = this.lexer.NextToken(addressPosition, out token);
             if (length < 0)
             {
                 return null;
@@ -525,7 +525,7 @@ namespace Mivoza.Pdf.NETStandard
                 case ContextHelper.addressPosition:
                     {
                         int value = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
-                        length = this.lexer.OpenMemory(addressPosition, out token);
+                        length = this.lexer.NextToken(addressPosition, out token);
                         if (length < 0)
                         {
                             return null;
@@ -541,7 +541,7 @@ namespace Mivoza.Pdf.NETStandard
                         if (token == ContextHelper.addressPosition)
                         {
                             int generation = (int)BuilderAttribute.ParseNumber(addressPosition, 0, length);
-                            length = this.lexer.OpenMemory(addressPosition, out token);
+                            length = this.lexer.NextToken(addressPosition, out token);
                             if (length < 0)
                             {
                                 return null;
@@ -565,7 +565,7 @@ namespace Mivoza.Pdf.NETStandard
             }
             if (!tokenRead)
             {
-                length = this.lexer.OpenMemory(addressPosition, out token);
+                length = this.lexer.NextToken(addressPosition, out token);
                 if (length < 0)
                 {
                     return null;

@@ -109,7 +109,7 @@ namespace Mivoza.Pdf.NetStandard
             }
             set
             {
-                FormInvoker.GenerateAction(value);
+                FormInvoker.EscapeName(value);
                 // Stored as a PDF name, so the value gets a "/" prefix.
                 _cosDictionary[PdfNames.Subtype] = new PdfCosName("/" + value);
             }

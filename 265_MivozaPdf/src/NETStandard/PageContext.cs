@@ -1785,7 +1785,7 @@ namespace Mivoza.Pdf.NETStandard
                         // Got startxref position.
                         i += (int)strStartXrefPattern.Length;
 
-                        while (EditorInfo.ExtractProcess(buffer[i]) && (i < bytesRcv))
+                        while (EditorInfo.IsWhiteSpace(buffer[i]) && (i < bytesRcv))
                         {
                             i++;
                         }
@@ -1846,7 +1846,7 @@ namespace Mivoza.Pdf.NETStandard
                 // read after xref
                 long position = this.fileReader.Seek(xrefOffset, SeekOrigin.Begin);
                 int read = this.fileReader.ReadByte();
-                while (EditorInfo.ExtractProcess(read))
+                while (EditorInfo.IsWhiteSpace(read))
                 {
                     read = this.fileReader.ReadByte();
                 }
@@ -1889,7 +1889,7 @@ namespace Mivoza.Pdf.NETStandard
         {
             // Parse xref tables while trailer keyword is not met.
             ContextHelper result;
-            int valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
+            int valueSize = this.objectParser.Lexer.NextToken(tokenBuffer, out result);
 
             if (result != ContextHelper.sessionLength)
             {
@@ -1898,7 +1898,7 @@ namespace Mivoza.Pdf.NETStandard
 
             while (true)
             {
-                this.objectParser.Lexer.DeleteBuilder();
+                this.objectParser.Lexer.SkipWhitespace();
 
                 // Peek next char to check if it is numeric, so next to the trailer keyword xref subsection is defined.
                 int pk = this.fileReader.Peek();
@@ -1909,7 +1909,7 @@ namespace Mivoza.Pdf.NETStandard
 
                 // Here we've got xref subsection.
                 // Read the first number, it will tell where this xref subsection starts.
-                valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
+                valueSize = this.objectParser.Lexer.NextToken(tokenBuffer, out result);
                 if (result != ContextHelper.batchBuildFile)
                 {
                     return false;
@@ -1917,7 +1917,7 @@ namespace Mivoza.Pdf.NETStandard
                 int subSectionIndex = (int)BuilderAttribute.ParseNumber(tokenBuffer, 0, valueSize);
 
                 // Read the second number, it is count of entries in xref subsection.
-                valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
+                valueSize = this.objectParser.Lexer.NextToken(tokenBuffer, out result);
                 if (result != ContextHelper.batchBuildFile)
                 {
                     return false;
@@ -1939,7 +1939,7 @@ namespace Mivoza.Pdf.NETStandard
                 for (int i = subSectionIndex; i < subSectionIndex + subSectionCount; i++)
                 {
                     // Read 10-digit number with leading 0, it tells some byte offset depending on entry type.
-                    valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
+                    valueSize = this.objectParser.Lexer.NextToken(tokenBuffer, out result);
                     if (result != ContextHelper.batchBuildFile)
                     {
                         return false;
@@ -1947,7 +1947,7 @@ namespace Mivoza.Pdf.NETStandard
                     long valueN = (long)BuilderAttribute.ParseNumber(tokenBuffer, 0, valueSize);
 
                     // Read 5-digit number with leading 0, it tells revision generation number of object.
-                    valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
+                    valueSize = this.objectParser.Lexer.NextToken(tokenBuffer, out result);
                     if (result != ContextHelper.batchBuildFile)
                     {
                         return false;
@@ -1956,7 +1956,7 @@ namespace Mivoza.Pdf.NETStandard
 
                     // Read "n" or "f" character. Which are flag, defines wich entry type is below 
                     // Current xref entry
-                    valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
+                    valueSize = this.objectParser.Lexer.NextToken(tokenBuffer, out result);
                     char valueType = (char)tokenBuffer[0];
 
                     // The entry for object number zero shall always be free(f) and shall have a generation number of 65,535.
@@ -1973,13 +1973,13 @@ namespace Mivoza.Pdf.NETStandard
                 }
             }
 
-            valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
+            valueSize = this.objectParser.Lexer.NextToken(tokenBuffer, out result);
             if (result != ContextHelper.outputCache)
             {
                 return false;
             }
 
-            valueSize = this.objectParser.Lexer.OpenMemory(tokenBuffer, out result);
+            valueSize = this.objectParser.Lexer.NextToken(tokenBuffer, out result);
             if (result != ContextHelper.generatorCount)
             {
                 return false;
@@ -2258,13 +2258,13 @@ namespace Mivoza.Pdf.NETStandard
 
             for (int i = 0; i < numObjs; i++)
             {
-                int    intTokenLength    = objParser.Lexer.OpenMemory(this.buffer, out tokenKind);
+                int    intTokenLength    = objParser.Lexer.NextToken(this.buffer, out tokenKind);
                 if (tokenKind == ContextHelper.batchBuildFile)
                 {
                     objNums[i] = (int)BuilderAttribute.ParseNumber(this.buffer, 0, intTokenLength);
                 }
 
-                intTokenLength = objParser.Lexer.OpenMemory(this.buffer, out tokenKind);
+                intTokenLength = objParser.Lexer.NextToken(this.buffer, out tokenKind);
                 if (tokenKind == ContextHelper.batchBuildFile)
                 {
                     objIndx[i] = (int)BuilderAttribute.ParseNumber(this.buffer, 0, intTokenLength);
@@ -2622,7 +2622,7 @@ namespace Mivoza.Pdf.NETStandard
             do
             {
                 tokenStart = this.fileReader.Position;
-                int len = this.objectParser.Lexer.OpenMemory(this.buffer, out resulttoken);
+                int len = this.objectParser.Lexer.NextToken(this.buffer, out resulttoken);
 
                 if (resulttoken == ContextHelper.batchBuildFile)
                 {
@@ -2758,7 +2758,7 @@ namespace Mivoza.Pdf.NETStandard
             PdfCosDictionary    trailer    = null;
 
             ContextHelper result;
-            int                 valueSize           = this.objectParser.Lexer.OpenMemory(this.buffer, out result);
+            int                 valueSize           = this.objectParser.Lexer.NextToken(this.buffer, out result);
 
             // Found dictionary.
             if (result == ContextHelper.generatorCount)
@@ -2799,7 +2799,7 @@ namespace Mivoza.Pdf.NETStandard
             while ((result != ContextHelper.queryCollection) && (result != ContextHelper.optionsList) &&
                    (result != ContextHelper.rootLine) && (result != ContextHelper.childHandler))
             {
-                valueSize = this.objectParser.Lexer.OpenMemory(this.buffer, out result);
+                valueSize = this.objectParser.Lexer.NextToken(this.buffer, out result);
             }
 
             // Found token stream.
@@ -2821,7 +2821,7 @@ namespace Mivoza.Pdf.NETStandard
                 if (length > 0)
                 {
                     this.fileReader.Position = startObj + length;
-                    valueSize = this.objectParser.Lexer.OpenMemory(this.buffer, out result);
+                    valueSize = this.objectParser.Lexer.NextToken(this.buffer, out result);
                     if (result != ContextHelper.previousLog)
                     {
                         this.fileReader.Position = startObj;

@@ -372,7 +372,7 @@ namespace Mivoza.Pdf.NETStandard
             while (!eof)
             {
                 // A negative byte count marks the end of the token stream.
-                bytesRead = memoryBlock.Lexer.OpenMemory(buffer, out ContextHelper tokenEnum);
+                bytesRead = memoryBlock.Lexer.NextToken(buffer, out ContextHelper tokenEnum);
                 if (bytesRead < 0)
                 {
                     eof = true;
@@ -493,7 +493,7 @@ namespace Mivoza.Pdf.NETStandard
                                     }
                                     output[outputPosition++] = (byte)'>';
                                 }
-                                bytesRead = memoryBlock.Lexer.OpenMemory(buffer, out tokenEnum);
+                                bytesRead = memoryBlock.Lexer.NextToken(buffer, out tokenEnum);
                             }
 
                             // The closing bracket is copied too, so ParseBfRange sees the whole
@@ -616,7 +616,7 @@ namespace Mivoza.Pdf.NETStandard
                 }
                 else if (inString)
                 {
-                    value = (value << 4) + DomainLoader.BatchBuildIcon(bytes[i]);
+                    value = (value << 4) + DomainLoader.HexValue(bytes[i]);
                     count++;
                     // Inside a destination every four hex digits form one UTF-16 unit. <00410042>
                     // yields 'A' then 'B'.
@@ -712,7 +712,7 @@ namespace Mivoza.Pdf.NETStandard
                 }
                 else if (inString)
                 {
-                    value = (value << 4) + DomainLoader.BatchBuildIcon(bytes[i]);
+                    value = (value << 4) + DomainLoader.HexValue(bytes[i]);
                     count++;
                     if (count == 4 & inArray)
                     {
@@ -787,7 +787,7 @@ namespace Mivoza.Pdf.NETStandard
                 }
                 else if (inString)
                 {
-                    value = (value << 4) + DomainLoader.BatchBuildIcon(bytes[i]);
+                    value = (value << 4) + DomainLoader.HexValue(bytes[i]);
                     count++;
                     if (count == 4 & inArray)
                     {

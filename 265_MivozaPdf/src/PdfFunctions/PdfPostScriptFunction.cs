@@ -218,7 +218,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
 			while(r)
 			{
-				tokenLength = lexer.OpenMemory(buffer, out activeToken);
+				tokenLength = lexer.NextToken(buffer, out activeToken);
 
 				if(tokenLength < 0)
 				{
@@ -283,7 +283,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
 			while(r)
 			{
-				tokenLength = lexer.OpenMemory(buffer, out activeToken);
+				tokenLength = lexer.NextToken(buffer, out activeToken);
 
 				if(tokenLength < 0)
 				{
@@ -312,7 +312,7 @@ namespace Mivoza.Pdf.PdfFunctions
 						r = ParseTokens(lexer, buffer);
 						if(r)
 						{
-							tokenLength = lexer.OpenMemory(buffer, out activeToken);
+							tokenLength = lexer.NextToken(buffer, out activeToken);
 							if(tokenLength < 0)
 							{
 								r = false;
@@ -328,7 +328,7 @@ namespace Mivoza.Pdf.PdfFunctions
 										break;
 									}
 
-									tokenLength = lexer.OpenMemory(buffer, out activeToken);
+									tokenLength = lexer.NextToken(buffer, out activeToken);
 									if(tokenLength < 0)
 									{
 										r = false;
