@@ -313,9 +313,9 @@ namespace Mivoza.Pdf.NetStandard
             double extent;
             int segments;
 
-            // This is the same segment split as in FindDisk: at most 90 degrees per cubic. The
+            // This is the same segment split as in Arc: at most 90 degrees per cubic. The
             // result holds 8 numbers per segment: start, control 1, control 2, end. Unlike
-            // FindDisk, start points are kept for every segment.
+            // Arc, start points are kept for every segment.
             if (Math.Abs(childWindow) <= 90d)
             {
                 extent = (childWindow);
@@ -661,7 +661,7 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.WriteText(captionHandle, "c\n");
         }
 
-        internal static void UnregisterXmlFile(Stream captionHandle,
+        internal static void CurveToV(Stream captionHandle,
             double lastColor,
             double filterSet,
             double userDataCollection,
@@ -671,7 +671,7 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.WriteText(captionHandle, "v\n");
         }
         
-        internal static void DisposeIcon(Stream captionHandle,
+        internal static void CurveToY(Stream captionHandle,
             double lastColor,
             double filterSet,
             double userDataCollection,
@@ -791,16 +791,16 @@ namespace Mivoza.Pdf.NetStandard
 
             MoveTo(captionHandle, leftHandlerX, leftHandlerY);
             LineTo(captionHandle, preTopHandlerX, preTopHandlerY);
-            DisposeIcon(captionHandle, ellipseTopPointX, ellipseTopPointY, topHandlerX, topHandlerY);
+            CurveToY(captionHandle, ellipseTopPointX, ellipseTopPointY, topHandlerX, topHandlerY);
 
             LineTo(captionHandle, preRightHandlerX, preRightHandlerY);
-            DisposeIcon(captionHandle, ellipseRightPointX, ellipseRightPointY, rightHandlerX, rightHandlerY);
+            CurveToY(captionHandle, ellipseRightPointX, ellipseRightPointY, rightHandlerX, rightHandlerY);
 
             LineTo(captionHandle, preBottomHandlerX, preBottomHandlerY);
-            DisposeIcon(captionHandle, ellipseBottomPointX, ellipseBottomPointY, bottomHandlerX, bottomHandlerY);
+            CurveToY(captionHandle, ellipseBottomPointX, ellipseBottomPointY, bottomHandlerX, bottomHandlerY);
 
             LineTo(captionHandle, postLeftHandlerX, postLeftHandlerY);
-            DisposeIcon(captionHandle, ellipseLeftPointX, ellipseLeftPointY, leftHandlerX, leftHandlerY);
+            CurveToY(captionHandle, ellipseLeftPointX, ellipseLeftPointY, leftHandlerX, leftHandlerY);
         }
         
         internal static void SplitBitmap(Stream captionHandle,
@@ -999,7 +999,7 @@ namespace Mivoza.Pdf.NetStandard
             CurveTo(captionHandle, ellipseTopRightPointX, ellipseTopRightPointY, ellipseRightPointX, ellipseRightPointY, ellipseRightBottomCornerX, ellipseRightBottomCornerY);
         }
         
-        internal static void FindDisk(Stream captionHandle,
+        internal static void Arc(Stream captionHandle,
             double lastColor,
             double filterSet,
             double userDataCollection,
@@ -1142,7 +1142,7 @@ namespace Mivoza.Pdf.NetStandard
             } 
         }
     
-        internal static void RegisterView(Stream captionHandle,
+        internal static void Bezier(Stream captionHandle,
             double lastColor,
             double filterSet,
             double userDataCollection,

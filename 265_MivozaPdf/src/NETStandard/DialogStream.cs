@@ -533,12 +533,12 @@ namespace Mivoza.Pdf.NETStandard {
             BookmarkHelper.WriteText(addressPosition, "c\n");
         }
 
-        internal static void DisableMenuItem(Stream addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength) {
+        internal static void CurveToV(Stream addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength) {
             BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength });
             BookmarkHelper.WriteText(addressPosition, "v\n");
         }
 
-        internal static void HidePackage(Stream addressPosition,
+        internal static void CurveToY(Stream addressPosition,
                                    double activeWrapper, double activeSyncObject, double previousValues, double handlerLength) {
             BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength });
             BookmarkHelper.WriteText(addressPosition, "y\n");
@@ -601,13 +601,13 @@ namespace Mivoza.Pdf.NETStandard {
             RotatePoint(activeWrapper, activeSyncObject, point12X, point12Y, optionsList, out point12X, out point12Y);
             MoveTo(addressPosition, point5X, point5Y);
             LineTo(addressPosition, point6X, point6Y);
-            HidePackage(addressPosition, point2X, point2Y, point7X, point7Y);
+            CurveToY(addressPosition, point2X, point2Y, point7X, point7Y);
             LineTo(addressPosition, point8X, point8Y);
-            HidePackage(addressPosition, point3X, point3Y, point9X, point9Y);
+            CurveToY(addressPosition, point3X, point3Y, point9X, point9Y);
             LineTo(addressPosition, point10X, point10Y);
-            HidePackage(addressPosition, point4X, point4Y, point11X, point11Y);
+            CurveToY(addressPosition, point4X, point4Y, point11X, point11Y);
             LineTo(addressPosition, point12X, point12Y);
-            HidePackage(addressPosition, point1X, point1Y, point5X, point5Y);
+            CurveToY(addressPosition, point1X, point1Y, point5X, point5Y);
         }
 
         /// <summary>
@@ -825,7 +825,7 @@ namespace Mivoza.Pdf.NETStandard {
             }
         }
 
-        internal static void UnregisterDirectory(Stream addressPosition,
+        internal static void Bezier(Stream addressPosition,
                             double activeWrapper, double activeSyncObject, double previousValues,
                             double handlerLength, double outputCache, double nextColor,
                             double optionsList, double windowCache) {
