@@ -199,7 +199,7 @@ namespace Mivoza.Pdf.NETStandard
 			else if (op == Mivoza.Pdf.Graphics.Operators.PdfContentStreamOperatorType.SetTextFontAndSize)
 			{
 				// The font is recorded even outside the layer, because the font name and size are
-				// replayed by SearchMemory when the layer starts.
+				// replayed by WriteGraphicsState when the layer starts.
 				Mivoza.Pdf.Core.Cos.PdfCosName pdfCosName = objectOperands[0] as Mivoza.Pdf.Core.Cos.PdfCosName;
 				Mivoza.Pdf.Core.Cos.PdfCosDictionary pdfCosDictionary = PdfContentStreamContainer.UncheckDockingPane(context as Mivoza.Pdf.Core.Cos.PdfCosDictionary, Mivoza.Pdf.Core.PdfNames.Font, pdfCosName) as Mivoza.Pdf.Core.Cos.PdfCosDictionary;
 				if (pdfCosDictionary != null)
@@ -400,7 +400,7 @@ namespace Mivoza.Pdf.NETStandard
 					{
 						activeOptions[key3] = gs;
 					}
-					// Kept so that SearchMemory can write the pattern name again when it replays
+					// Kept so that WriteGraphicsState can write the pattern name again when it replays
 					// this state.
 					pdfGraphicsState.StrokePatternColorID = key3.Value;
 				}
@@ -484,7 +484,7 @@ namespace Mivoza.Pdf.NETStandard
 						// q here and two Q at the layer's EMC.
 						for (int i = 0; i < count - 1; i++)
 						{
-							SearchMemory(containerInstance, pdfGraphicsStateList[i]);
+							WriteGraphicsState(containerInstance, pdfGraphicsStateList[i]);
 							BookmarkHelper.WriteText(containerInstance, "q\n");
 						}
 						// The states go back in bottom-first order, so the stack ends as it was
@@ -493,7 +493,7 @@ namespace Mivoza.Pdf.NETStandard
 						{
 							graphicsState.Push(pdfGraphicsStateList[j]);
 						}
-						SearchMemory(containerInstance, pdfGraphicsState);
+						WriteGraphicsState(containerInstance, pdfGraphicsState);
 						// A layer that starts inside a text object needs its own BT, font,
 						// rendering mode and text matrix, because the source BT was not copied.
 						if (currentTimer)
@@ -613,7 +613,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// Writes a whole graphics state as operators: the matrix, line style, colour spaces and
 		/// colours, dash, and then the text state.
 		/// </summary>
-		private void SearchMemory(Stream addressPosition, Mivoza.Pdf.Graphics.PdfGraphicsState activeWrapper)
+		private void WriteGraphicsState(Stream addressPosition, Mivoza.Pdf.Graphics.PdfGraphicsState activeWrapper)
 		{
 			DialogStream.ConcatMatrix(addressPosition, activeWrapper.CTM.M11, activeWrapper.CTM.M12, activeWrapper.CTM.M21, activeWrapper.CTM.M22, activeWrapper.CTM.TX, activeWrapper.CTM.TY);
 			DialogStream.SetLineCap(addressPosition, (int)activeWrapper.LineCap);

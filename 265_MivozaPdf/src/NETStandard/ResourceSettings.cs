@@ -502,7 +502,7 @@ namespace Mivoza.Pdf.NetStandard
                             for (int iGs = 0; iGs < gsStackCnt - 1; iGs++)
                             {
                                 // restore state
-                                UpdateConnection(captionInstance, gsStackTemp[iGs]);
+                                WriteGraphicsState(captionInstance, gsStackTemp[iGs]);
                                 FunctionScope.WriteText(captionInstance, "q\n");
                             }
                             // The popped states are pushed back in their original order, so the
@@ -512,7 +512,7 @@ namespace Mivoza.Pdf.NetStandard
                                 graphicsState.Push(gsStackTemp[iGs]);
                             }
 
-                            UpdateConnection(captionInstance, gs);
+                            WriteGraphicsState(captionInstance, gs);
 
                             // If the layer begins inside a text object, BT plus the font,
                             // rendering mode and text matrix are written, so the copied text
@@ -639,7 +639,7 @@ namespace Mivoza.Pdf.NetStandard
         /// </summary>
         /// <param name="captionHandle">stream receiving the operators</param>
         /// <param name="lastColor">graphics state to write</param>
-        private void UpdateConnection(Stream captionHandle, PdfGraphicsState lastColor)
+        private void WriteGraphicsState(Stream captionHandle, PdfGraphicsState lastColor)
         {
             // Writes the state in a fixed order: CTM, line cap, join, width, miter limit, stroke
             // colour space and colour, fill colour space and colour, then dash.
