@@ -446,14 +446,14 @@ namespace Mivoza.Pdf
                 if (reference != null)
                 {
                     // search for and save a reference
-                    for (int j = 0; j < this.optionalContentProperties.DeployDatabase.Count; j++)
+                    for (int j = 0; j < this.optionalContentProperties.Groups.Count; j++)
                     {
                         // Every group whose original object number matches gets its own node, so
                         // duplicate numbers produce duplicate nodes. Matching uses object numbers
                         // only; generation numbers are not compared.
-                        if ((this.optionalContentProperties.DeployDatabase[j].CosDictionary as PdfCosDictionaryContainer).OriginalObjectNumber == reference.ObjectNumber)
+                        if ((this.optionalContentProperties.Groups[j].CosDictionary as PdfCosDictionaryContainer).OriginalObjectNumber == reference.ObjectNumber)
                         {
-                            node = new PdfOptionalContentDisplayTreeNode(this.optionalContentProperties.DeployDatabase[j]);
+                            node = new PdfOptionalContentDisplayTreeNode(this.optionalContentProperties.Groups[j]);
                             parentNode.Nodes.Add(node);
                         }
                     }
@@ -1054,7 +1054,7 @@ namespace Mivoza.Pdf
 
                 if (this.optionalContentProperties != null)
                 {
-                    this.pdfFile.Catalog[PdfNames.OCProperties] = this.optionalContentProperties.SortGroup;
+                    this.pdfFile.Catalog[PdfNames.OCProperties] = this.optionalContentProperties.CosDictionary;
                 }
                 else
                 {
@@ -1681,7 +1681,7 @@ namespace Mivoza.Pdf
 
             if (this.optionalContentProperties != null)
             {
-                if (this.optionalContentProperties.DeployDatabase.Count > 0)
+                if (this.optionalContentProperties.Groups.Count > 0)
                 {
                     // Despite their names, these arrays hold the groups with view, print and
                     // export state set. They feed the View, Print and Export usage applications
@@ -1691,42 +1691,42 @@ namespace Mivoza.Pdf
                     PdfCosArray lockArray = new PdfCosArray();
                     // collect all ocg into ON and OFF array
 
-                    for (int i = 0; i < this.optionalContentProperties.DeployDatabase.Count; i++)
+                    for (int i = 0; i < this.optionalContentProperties.Groups.Count; i++)
                     {
                         // Groups whose DefaultState is neither On nor Off are added to neither
                         // list.
-                        if (this.optionalContentProperties.DeployDatabase[i].DefaultState == PdfOptionalContentGroupDefaultState.On)
+                        if (this.optionalContentProperties.Groups[i].DefaultState == PdfOptionalContentGroupDefaultState.On)
                         {
-                            this.optionalContentProperties.EnableBookmark.Add(this.optionalContentProperties.DeployDatabase[i]);
+                            this.optionalContentProperties.DefaultOn.Add(this.optionalContentProperties.Groups[i]);
                         }
-                        else if (this.optionalContentProperties.DeployDatabase[i].DefaultState == PdfOptionalContentGroupDefaultState.Off)
+                        else if (this.optionalContentProperties.Groups[i].DefaultState == PdfOptionalContentGroupDefaultState.Off)
                         {
-                            this.optionalContentProperties.DisconnectDomain.Add(this.optionalContentProperties.DeployDatabase[i]);
-                        }
-
-                        if (this.optionalContentProperties.DeployDatabase[i].Locked == true)
-                        {
-                            this.optionalContentProperties.OpenMemory.Add(this.optionalContentProperties.DeployDatabase[i]);
+                            this.optionalContentProperties.DefaultOff.Add(this.optionalContentProperties.Groups[i]);
                         }
 
-                        if (this.optionalContentProperties.DeployDatabase[i].VisibilityState != PdfOptionalContentGroupVisibilityState.Unchanged)
+                        if (this.optionalContentProperties.Groups[i].Locked == true)
                         {
-                            onArray.Add(this.optionalContentProperties.DeployDatabase[i].CosDictionary);
+                            this.optionalContentProperties.Locked.Add(this.optionalContentProperties.Groups[i]);
                         }
 
-                        if (this.optionalContentProperties.DeployDatabase[i].PrintState != PdfOptionalContentGroupPrintState.Unchanged)
+                        if (this.optionalContentProperties.Groups[i].VisibilityState != PdfOptionalContentGroupVisibilityState.Unchanged)
                         {
-                            offArray.Add(this.optionalContentProperties.DeployDatabase[i].CosDictionary);
+                            onArray.Add(this.optionalContentProperties.Groups[i].CosDictionary);
                         }
 
-                        if (this.optionalContentProperties.DeployDatabase[i].ExportState != PdfOptionalContentGroupExportState.Unchanged)
+                        if (this.optionalContentProperties.Groups[i].PrintState != PdfOptionalContentGroupPrintState.Unchanged)
                         {
-                            lockArray.Add(this.optionalContentProperties.DeployDatabase[i].CosDictionary);
+                            offArray.Add(this.optionalContentProperties.Groups[i].CosDictionary);
+                        }
+
+                        if (this.optionalContentProperties.Groups[i].ExportState != PdfOptionalContentGroupExportState.Unchanged)
+                        {
+                            lockArray.Add(this.optionalContentProperties.Groups[i].CosDictionary);
                         }
                     }
 
                     // check order;
-                    PdfCosDictionary defaultDict = this.optionalContentProperties.SortGroup[PdfNames.D] as PdfCosDictionary;
+                    PdfCosDictionary defaultDict = this.optionalContentProperties.CosDictionary[PdfNames.D] as PdfCosDictionary;
 
                     // Order is always regenerated from the display tree, replacing whatever the
                     // file had.
@@ -2647,7 +2647,7 @@ namespace Mivoza.Pdf
                                     // entries, such as membership dictionaries, are skipped.
                                     if (ocgDict.GetKeyValueAsString(PdfNames.Type, "") == "/OCG")
                                     {
-                                        PdfOptionalContentGroup ocg = this.optionalContentProperties.DeployDatabase.GetOptionalContentGroupForCosObject(ocgDict);
+                                        PdfOptionalContentGroup ocg = this.optionalContentProperties.Groups.GetOptionalContentGroupForCosObject(ocgDict);
 
                                         if (ocg != null)
                                         {

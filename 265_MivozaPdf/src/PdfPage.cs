@@ -796,7 +796,7 @@ namespace Mivoza.Pdf
 
 			this.LoadFields(src.Document != null ? src.Document.Form.CosDictionary : new PdfCosDictionary());
 
-			this.LoadOptionalContentGroups(src.Document != null && src.Document.OptionalContentProperties != null ? src.Document.OptionalContentProperties.SortGroup : new PdfCosDictionary());
+			this.LoadOptionalContentGroups(src.Document != null && src.Document.OptionalContentProperties != null ? src.Document.OptionalContentProperties.CosDictionary : new PdfCosDictionary());
 		}
 
 		/// <summary>

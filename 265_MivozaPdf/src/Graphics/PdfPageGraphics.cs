@@ -180,10 +180,10 @@ namespace Mivoza.Pdf.Graphics {
 
             // The resource name is mapped to the group so the marked content operator written
             // below can refer to it.
-            properties[ocg.DisconnectOutline] = ocg.CosDictionary;
+            properties[ocg.Id] = ocg.CosDictionary;
 
             var doc = page.Document;
-            doc.OptionalContentProperties.DeployDatabase.Add(ocg);
+            doc.OptionalContentProperties.Groups.Add(ocg);
 
             // The group is added only once, so repeated Begin calls for the same group do not add
             // duplicates to the page list.
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Graphics {
                 page.OptionalContentGroups.BatchBuildIcon = false;
             }
 
-            DialogStream.BeginOptionalContent(SortGroup.InternalStream, ocg.DisconnectOutline);
+            DialogStream.BeginOptionalContent(SortGroup.InternalStream, ocg.Id);
         }
 
         /// <summary>

@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         /// <summary>
         /// Gets cos reference id.
         /// </summary>
-        internal string DisconnectOutline
+        internal string Id
         {
             get { return _id; }
             set { _id = value; }

@@ -151,28 +151,28 @@ namespace Mivoza.Pdf.Graphics.OptionalContent
         /// <summary>
         /// Gets internal OCProperties cos dictionary object.
         /// </summary>
-        internal PdfCosDictionary SortGroup
+        internal PdfCosDictionary CosDictionary
         {
             get { return _cosOCPropertiesDictionary; }
             set { _cosOCPropertiesDictionary = value; }
         }
 
-        internal PdfOptionalContentGroupList DeployDatabase
+        internal PdfOptionalContentGroupList Groups
         {
             get { return _ocgs; }
         }
 
-        internal PdfOptionalContentGroupList EnableBookmark
+        internal PdfOptionalContentGroupList DefaultOn
         {
             get { return _defaultOn; }
         }
 
-        internal PdfOptionalContentGroupList DisconnectDomain
+        internal PdfOptionalContentGroupList DefaultOff
         {
             get { return _defaultOff; }
         }
 
-        internal PdfOptionalContentGroupList OpenMemory
+        internal PdfOptionalContentGroupList Locked
         {
             get { return _locked; }
         }
