@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.Forms
 
         internal PdfComboBoxWidget(PdfCosDictionary widgetDictionary) : base(widgetDictionary) {}
 
-        internal PdfComboBoxField ResolveDialog
+        internal PdfComboBoxField ComboBoxField
         {
             get
             {
@@ -66,7 +66,7 @@ namespace Mivoza.Pdf.Forms
 
             // Without a font or a selected entry, only the background and border are drawn and no
             // text is emitted.
-            if (Font == null || ResolveDialog.SelectedIndex == -1)
+            if (Font == null || ComboBoxField.SelectedIndex == -1)
             {
                 return;
             }
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.Forms
             string fontData = ResolveDeployment(Font, TextColor);
             AnnotationDictionary[PdfNames.DA] = new PdfCosString(fontData);
 
-            string itemValue = ResolveDialog.SelectedItem.Name;
+            string itemValue = ComboBoxField.SelectedItem.Name;
 
             PdfFont font = appearanceFont;
             if (font == null)

@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.Forms
         {
         }
 
-        internal PdfListBoxField ShowGroup
+        internal PdfListBoxField ListBoxField
         {
             get
             {
@@ -138,16 +138,16 @@ namespace Mivoza.Pdf.Forms
             int totalLinesCount = (int)((height - bounds[1] - bounds[3]) / lineStep);
 
             int startItemIndex = 0;
-            int endItemIndex = this.ShowGroup.Items.Count - 1;
+            int endItemIndex = this.ListBoxField.Items.Count - 1;
             // When the items don't all fit, the window scrolls so the selected item is the last
             // visible row. With 4 rows and the selection at 6, items 3 to 6 are shown.
-            if (totalLinesCount < this.ShowGroup.Items.Count)
+            if (totalLinesCount < this.ListBoxField.Items.Count)
             {
-                if (this.ShowGroup.SelectedIndex != -1)
+                if (this.ListBoxField.SelectedIndex != -1)
                 {
-                    if (this.ShowGroup.SelectedIndex >= totalLinesCount)
+                    if (this.ListBoxField.SelectedIndex >= totalLinesCount)
                     {
-                        endItemIndex = this.ShowGroup.SelectedIndex;
+                        endItemIndex = this.ListBoxField.SelectedIndex;
                         startItemIndex = endItemIndex - totalLinesCount + 1;
                     }
                     else
@@ -165,13 +165,13 @@ namespace Mivoza.Pdf.Forms
             BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "/Tx BMC\n");
 
             // Draw selected items background.
-            int[] selected = this.ShowGroup.SelectedIndexes;
+            int[] selected = this.ListBoxField.SelectedIndexes;
             // A selection made through SelectedIndex alone still gets highlighted.
             if (selected == null)
             {
-                if (this.ShowGroup.SelectedIndex != -1)
+                if (this.ListBoxField.SelectedIndex != -1)
                 {
-                    selected = new int[1] { this.ShowGroup.SelectedIndex };
+                    selected = new int[1] { this.ListBoxField.SelectedIndex };
                 }
             }
             if (selected != null)
@@ -207,7 +207,7 @@ namespace Mivoza.Pdf.Forms
                 BookmarkHelper.WriteNumbers(appearance.Graphics.SortGroup.InternalStream, new double[] { fontHorOffset, fontVerOffset });
                 BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, "Td\n");
                 // Write string command.
-                byte[] line = this.Font.EncodeStringOperand(ShowGroup.Items[i].Name, false);
+                byte[] line = this.Font.EncodeStringOperand(ListBoxField.Items[i].Name, false);
                 appearance.Graphics.SortGroup.InternalStream.Write(line, 0, line.Length);
                 BookmarkHelper.WriteText(appearance.Graphics.SortGroup.InternalStream, " Tj\n");
                 fontHorOffset = 0;
