@@ -352,7 +352,7 @@ namespace Mivoza.Pdf
             // The shading is matched and stored through its COS object.
             foreach (KeyValuePair<PdfCosName, PdfCosObject> entry in shadings.RemoveActivator)
             {
-                if (entry.Value == shading.SortGroup)
+                if (entry.Value == shading.CosDictionary)
                 {
                     resourceId = entry.Key.Value;
                     break;
@@ -368,7 +368,7 @@ namespace Mivoza.Pdf
                     counter++;
                     resourceId = String.Format("/SH{0}", counter);
                 }
-                shadings[resourceId] = shading.SortGroup;
+                shadings[resourceId] = shading.CosDictionary;
             }
             return resourceId;
         }

@@ -21,15 +21,15 @@ namespace Mivoza.Pdf.Graphics
 		{
 			// The array holds the CalGray name at index 0 and the parameter dictionary at index 1;
 			// the properties below rely on that order.
-			ResolveOptions.Add(PdfNames.CalGray);
-			ResolveOptions.Add(new PdfCosDictionary());
+			CosArray.Add(PdfNames.CalGray);
+			CosArray.Add(new PdfCosDictionary());
 			// These are the default white point and gamma written into every new color space.
 			WhitePoint = new [] { 0.9505, 1.0000, 1.0890 };
 			Gamma = 1.0000;
 			type = PdfColorSpaceType.CalGray;
 		}
 
-		internal PdfCosArray ResolveOptions
+		internal PdfCosArray CosArray
 		{
 			get
 			{
@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.Graphics
 				double[] result = null;
 
 				// A missing white point returns null instead of throwing.
-				PdfCosArray pointArray = (ResolveOptions[1] as PdfCosDictionary)[PdfNames.WhitePoint] as PdfCosArray;
+				PdfCosArray pointArray = (CosArray[1] as PdfCosDictionary)[PdfNames.WhitePoint] as PdfCosArray;
 
 				if (pointArray != null)
 				{
@@ -64,7 +64,7 @@ namespace Mivoza.Pdf.Graphics
 					throw new System.ArgumentOutOfRangeException("WhitePoint", "WhitePoint array must have 3 elements.");
 				}
 
-				(ResolveOptions[1] as PdfCosDictionary)[PdfNames.WhitePoint] = new PdfCosArray(value);
+				(CosArray[1] as PdfCosDictionary)[PdfNames.WhitePoint] = new PdfCosArray(value);
 			}
 		}
 
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.Graphics
 			{
 				double[] result = null;
 
-				PdfCosArray pointArray = (ResolveOptions[1] as PdfCosDictionary)[PdfNames.BlackPoint] as PdfCosArray;
+				PdfCosArray pointArray = (CosArray[1] as PdfCosDictionary)[PdfNames.BlackPoint] as PdfCosArray;
 
 				if (pointArray != null)
 				{
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Graphics
 					throw new System.ArgumentOutOfRangeException("BlackPoint", "BlackPoint array must have 3 elements.");
 				}
 
-				PdfCosDictionary dictionary = ResolveOptions[1] as PdfCosDictionary;
+				PdfCosDictionary dictionary = CosArray[1] as PdfCosDictionary;
 
 				if (value != null)
 				{
@@ -115,11 +115,11 @@ namespace Mivoza.Pdf.Graphics
 			get
 			{
 				// A missing gamma entry reads as 1.0.
-				return (ResolveOptions[1] as PdfCosDictionary).ToggleOptions("/Gamma", 1.0000);
+				return (CosArray[1] as PdfCosDictionary).ToggleOptions("/Gamma", 1.0000);
 			}
 			set
 			{
-				(ResolveOptions[1] as PdfCosDictionary)[PdfNames.Gamma] = new PdfCosNumber(value);
+				(CosArray[1] as PdfCosDictionary)[PdfNames.Gamma] = new PdfCosNumber(value);
 			}
 		}
 

@@ -43,9 +43,9 @@ namespace Mivoza.Pdf.Graphics
         {
             // Builds the array as [/CalRGB, dict]. The properties index element 1, so this order
             // must be kept.
-            this.ConnectProcess.Add(PdfNames.CalRGB);
+            this.CosArray.Add(PdfNames.CalRGB);
             PdfCosDictionary calRgbParamsDict = new PdfCosDictionary();
-            this.ConnectProcess.Add(calRgbParamsDict);
+            this.CosArray.Add(calRgbParamsDict);
 
             // A white point is stored from the start because the WhitePoint setter rejects null.
             // Here Y is 1 and X and Z are 0.9505 and 1.0890.
@@ -62,7 +62,7 @@ namespace Mivoza.Pdf.Graphics
 
         #region Properties
 
-        internal PdfCosArray ConnectProcess
+        internal PdfCosArray CosArray
         {
             get
             {
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 double[] whitePoint = null;
                 // Returns null when the entry is absent. The other parameter getters do the same.
-                PdfCosArray cosWhitePoint = ((this.ConnectProcess[1] as PdfCosDictionary)[PdfNames.WhitePoint] as PdfCosArray);
+                PdfCosArray cosWhitePoint = ((this.CosArray[1] as PdfCosDictionary)[PdfNames.WhitePoint] as PdfCosArray);
                 if (cosWhitePoint != null)
                 {
                     whitePoint = cosWhitePoint.UnregisterDirectory();
@@ -96,7 +96,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     throw new ArgumentOutOfRangeException("WhitePoint", "WhitePoint array must have 3 elements.");
                 }
-                (this.ConnectProcess[1] as PdfCosDictionary)[PdfNames.WhitePoint] = new PdfCosArray(value);
+                (this.CosArray[1] as PdfCosDictionary)[PdfNames.WhitePoint] = new PdfCosArray(value);
             }
         }
 
@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.Graphics
             get
             {
                 double[] blackPoint = null;
-                PdfCosArray cosBlackPoint = ((this.ConnectProcess[1] as PdfCosDictionary)[PdfNames.BlackPoint] as PdfCosArray);
+                PdfCosArray cosBlackPoint = ((this.CosArray[1] as PdfCosDictionary)[PdfNames.BlackPoint] as PdfCosArray);
                 if (cosBlackPoint != null)
                 {
                     blackPoint = cosBlackPoint.UnregisterDirectory();
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.Graphics
                     }
                 }
 
-                PdfCosDictionary calRgbParamsDict = (this.ConnectProcess[1] as PdfCosDictionary);
+                PdfCosDictionary calRgbParamsDict = (this.CosArray[1] as PdfCosDictionary);
 
                 if (value != null)
                 {
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.Graphics
             get
             {
                 double[] gamma = null;
-                PdfCosArray cosGamma = ((this.ConnectProcess[1] as PdfCosDictionary)[PdfNames.Gamma] as PdfCosArray);
+                PdfCosArray cosGamma = ((this.CosArray[1] as PdfCosDictionary)[PdfNames.Gamma] as PdfCosArray);
                 if (cosGamma != null)
                 {
                     gamma = cosGamma.UnregisterDirectory();
@@ -169,7 +169,7 @@ namespace Mivoza.Pdf.Graphics
                     }
                 }
 
-                PdfCosDictionary calRgbParamsDict = (this.ConnectProcess[1] as PdfCosDictionary);
+                PdfCosDictionary calRgbParamsDict = (this.CosArray[1] as PdfCosDictionary);
 
                 if (value != null)
                 {
@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.Graphics
             get
             {
                 double[] matrix = null;
-                PdfCosArray cosMatrix = ((this.ConnectProcess[1] as PdfCosDictionary)[PdfNames.Matrix] as PdfCosArray);
+                PdfCosArray cosMatrix = ((this.CosArray[1] as PdfCosDictionary)[PdfNames.Matrix] as PdfCosArray);
                 if (cosMatrix != null)
                 {
                     matrix = cosMatrix.UnregisterDirectory();
@@ -206,7 +206,7 @@ namespace Mivoza.Pdf.Graphics
                     throw new ArgumentOutOfRangeException("Matrix", "Matrix array must have 9 elements.");
                 }
 
-                PdfCosDictionary calRgbParamsDict = (this.ConnectProcess[1] as PdfCosDictionary);
+                PdfCosDictionary calRgbParamsDict = (this.CosArray[1] as PdfCosDictionary);
 
                 if (value != null)
                 {

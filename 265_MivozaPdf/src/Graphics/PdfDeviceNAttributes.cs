@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.Graphics
         {
         }
 
-        internal PdfCosDictionary SortCommand
+        internal PdfCosDictionary CosDictionary
         {
             get
             {

@@ -296,7 +296,7 @@ namespace Mivoza.Pdf.Graphics
 				transparencyGroup = value;
 				if (transparencyGroup != null)
 				{
-					contentStreamContainer[PdfNames.Group] = transparencyGroup.SortCommand;
+					contentStreamContainer[PdfNames.Group] = transparencyGroup.CosDictionary;
 				}
 				else
 				{

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Graphics
     /// <summary>Function-based (type 1) shading.</summary>
     public partial class PdfFunctionShading : PdfShading
     {
-        public PdfFunctionShading() : base() { SortGroup[PdfNames.ShadingType] = new PdfCosNumber(1); }
+        public PdfFunctionShading() : base() { CosDictionary[PdfNames.ShadingType] = new PdfCosNumber(1); }
         internal PdfFunctionShading(PdfCosDictionary dictionary) : base(dictionary) { }
         private static double[] Nums(PdfCosDictionary d, string key, params double[] dflt)
         {
@@ -19,12 +19,12 @@ namespace Mivoza.Pdf.Graphics
             for (int i = 0; i < a.Length; i++) r[i] = (a[i] as PdfCosNumber)?.Value ?? 0;
             return r;
         }
-        public double[] Domain => Nums(SortGroup, "/Domain", 0, 1, 0, 1);
-        public double[] Matrix => Nums(SortGroup, "/Matrix", 1, 0, 0, 1, 0, 0);
+        public double[] Domain => Nums(CosDictionary, "/Domain", 0, 1, 0, 1);
+        public double[] Matrix => Nums(CosDictionary, "/Matrix", 1, 0, 0, 1, 0, 0);
         public PdfFunction Function
         {
-            get { PdfCosDictionary f = SortGroup["/Function"] as PdfCosDictionary; return f != null ? PdfFunction.CreateFromCosFunction(f) : null; }
-            set { SortGroup["/Function"] = value?.SortGroup; }
+            get { PdfCosDictionary f = CosDictionary["/Function"] as PdfCosDictionary; return f != null ? PdfFunction.CreateFromCosFunction(f) : null; }
+            set { CosDictionary["/Function"] = value?.CosDictionary; }
         }
     }
 }

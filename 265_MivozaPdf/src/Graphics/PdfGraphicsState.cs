@@ -467,7 +467,7 @@ namespace Mivoza.Pdf.Graphics
 						var uncoloredPatternColorSpaceName = errorContainer.OpenStore(p.UncoloredPatternPaintColor.ColorSpace);
 						strokeColorSpaceName = errorContainer.OpenStore(pen.Color.ColorSpace);
 
-						(pen.Color.ColorSpace as PdfPatternColorSpace).SearchIcon[1] = new PdfCosName(uncoloredPatternColorSpaceName);
+						(pen.Color.ColorSpace as PdfPatternColorSpace).CosArray[1] = new PdfCosName(uncoloredPatternColorSpaceName);
 					}
 					else
 					{
@@ -573,7 +573,7 @@ namespace Mivoza.Pdf.Graphics
 					System.String uncoloredPatternColorSpaceName = errorContainer.OpenStore(b.UncoloredPatternPaintColor.ColorSpace);
 					fillColorSpaceName = errorContainer.OpenStore(brush.Color.ColorSpace);
 
-					(brush.Color.ColorSpace as PdfPatternColorSpace).SearchIcon[1] = new PdfCosName(uncoloredPatternColorSpaceName);
+					(brush.Color.ColorSpace as PdfPatternColorSpace).CosArray[1] = new PdfCosName(uncoloredPatternColorSpaceName);
 				}
 				else
 				{

@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.Graphics
             cosGroup = cosDictionary;
         }
 
-        internal PdfCosDictionary SortCommand
+        internal PdfCosDictionary CosDictionary
         {
             get
             {

@@ -24,15 +24,15 @@ namespace Mivoza.Pdf.Graphics
         {
             // Element 0 is the Lab name and element 1 is the parameter dictionary. The properties
             // below always read index 1 as that dictionary.
-            ConnectPackage.Add(PdfNames.Lab);
-            ConnectPackage.Add(new PdfCosDictionary());
+            CosArray.Add(PdfNames.Lab);
+            CosArray.Add(new PdfCosDictionary());
             // The white point is set here because this constructor builds a new array. The
             // internal constructor wraps an existing array and leaves its entries as found.
             this.WhitePoint = new double[3] { 0.95050000000000001, 1, 1.0889999999999999 };
             this.type = PdfColorSpaceType.Lab;
         }
 
-        internal PdfCosArray ConnectPackage
+        internal PdfCosArray CosArray
         {
             get { return this.CosColorSpace as PdfCosArray; }
         }
@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 // This returns null when the dictionary has no entry or the entry is not an array.
                 double[] retValue = null;
-                PdfCosArray whitePoint = ((this.ConnectPackage[1] as PdfCosDictionary)[PdfNames.WhitePoint]) as PdfCosArray;
+                PdfCosArray whitePoint = ((this.CosArray[1] as PdfCosDictionary)[PdfNames.WhitePoint]) as PdfCosArray;
                 if (whitePoint != null)
                 {
                     retValue = whitePoint.UnregisterDirectory();
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Graphics
                     throw new ArgumentOutOfRangeException("WhitePoint", "WhitePoint array must have 3 elements.");
                 }
 
-                (this.ConnectPackage[1] as PdfCosDictionary)[PdfNames.WhitePoint] = new PdfCosArray(value);
+                (this.CosArray[1] as PdfCosDictionary)[PdfNames.WhitePoint] = new PdfCosArray(value);
             }
         }
 
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.Graphics
             get
             {
                 double[] retValue = null;
-                PdfCosArray blackPoint = ((this.ConnectPackage[1] as PdfCosDictionary)[PdfNames.BlackPoint]) as PdfCosArray;
+                PdfCosArray blackPoint = ((this.CosArray[1] as PdfCosDictionary)[PdfNames.BlackPoint]) as PdfCosArray;
                 if (blackPoint != null)
                 {
                     retValue = blackPoint.UnregisterDirectory();
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.Graphics
                     }
                 }
 
-                PdfCosDictionary dict = this.ConnectPackage[1] as PdfCosDictionary;
+                PdfCosDictionary dict = this.CosArray[1] as PdfCosDictionary;
                 if (value != null)
                 {
                     dict[PdfNames.BlackPoint] = new PdfCosArray(value);
@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.Graphics
             get
             {
                 double[] retValue = null;
-                PdfCosArray rangeMatrix = ((this.ConnectPackage[1] as PdfCosDictionary)[PdfNames.Range]) as PdfCosArray;
+                PdfCosArray rangeMatrix = ((this.CosArray[1] as PdfCosDictionary)[PdfNames.Range]) as PdfCosArray;
                 if (rangeMatrix != null)
                 {
                     retValue = rangeMatrix.UnregisterDirectory();
@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.Graphics
                     }
                 }
 
-                PdfCosDictionary dict = this.ConnectPackage[1] as PdfCosDictionary;
+                PdfCosDictionary dict = this.CosArray[1] as PdfCosDictionary;
                 if (value != null)
                 {
                     dict[PdfNames.Range] = new PdfCosArray(value);

@@ -657,7 +657,7 @@ namespace Mivoza.Pdf.Graphics
 				shading = value;
 				if (shading != null)
 				{
-					patternDictionary[PdfNames.Shading] = shading.SortGroup;
+					patternDictionary[PdfNames.Shading] = shading.CosDictionary;
 				}
 				else
 				{

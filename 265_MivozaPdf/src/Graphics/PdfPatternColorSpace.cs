@@ -33,8 +33,8 @@ namespace Mivoza.Pdf.Graphics
             // This builds the array [/Pattern /DeviceRGB]. The second entry names the underlying
             // color space that goes with the pattern. The entries must be added in this order,
             // because Pattern is read as the family name first.
-            SearchIcon.Add(PdfNames.Pattern);
-            SearchIcon.Add(PdfNames.DeviceRGB);
+            CosArray.Add(PdfNames.Pattern);
+            CosArray.Add(PdfNames.DeviceRGB);
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.Graphics
         /// This property is null if the underlying object is not a PdfCosArray, and the public
         /// constructor would then fail on Add.
         /// </summary>
-        internal PdfCosArray SearchIcon => this.CosColorSpace as PdfCosArray;
+        internal PdfCosArray CosArray => this.CosColorSpace as PdfCosArray;
 
         /// <summary>
         /// Pattern associated with this PdfPatternColorSpace.

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.Graphics
     /// <summary>Radial (type 3) shading between two circles.</summary>
     public partial class PdfRadialShading : PdfShading
     {
-        public PdfRadialShading() : base() { SortGroup[PdfNames.ShadingType] = new PdfCosNumber(3); }
+        public PdfRadialShading() : base() { CosDictionary[PdfNames.ShadingType] = new PdfCosNumber(3); }
         internal PdfRadialShading(PdfCosDictionary dictionary) : base(dictionary) { }
         private static double[] Nums(PdfCosDictionary d, string key, params double[] dflt)
         {
@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.Graphics
         private bool Extend(int i) { bool[] e = ReadExtend(); return e[i]; }
         private bool[] ReadExtend()
         {
-            PdfCosArray a = SortGroup["/Extend"] as PdfCosArray;
+            PdfCosArray a = CosDictionary["/Extend"] as PdfCosArray;
             bool[] r = new bool[2];
             if (a != null) for (int i = 0; i < 2 && i < a.Length; i++) r[i] = (a[i] as PdfCosBoolean)?.Value ?? false;
             return r;
@@ -37,22 +37,22 @@ namespace Mivoza.Pdf.Graphics
         {
             bool[] e = ReadExtend(); e[i] = v;
             PdfCosArray a = new PdfCosArray(); a.Add(new PdfCosBoolean(e[0])); a.Add(new PdfCosBoolean(e[1]));
-            SortGroup["/Extend"] = a;
+            CosDictionary["/Extend"] = a;
         }
         /// <summary>The function mapping the parametric variable to colour components.</summary>
         public PdfFunction Function
         {
-            get { PdfCosDictionary f = SortGroup["/Function"] as PdfCosDictionary; return f != null ? PdfFunction.CreateFromCosFunction(f) : null; }
-            set { SortGroup["/Function"] = value?.SortGroup; }
+            get { PdfCosDictionary f = CosDictionary["/Function"] as PdfCosDictionary; return f != null ? PdfFunction.CreateFromCosFunction(f) : null; }
+            set { CosDictionary["/Function"] = value?.CosDictionary; }
         }
         /// <summary>Whether the shading extends beyond the start.</summary>
         public bool ExtendStart { get => Extend(0); set => SetExtend(0, value); }
         /// <summary>Whether the shading extends beyond the end.</summary>
         public bool ExtendEnd { get => Extend(1); set => SetExtend(1, value); }
         /// <summary>Parametric domain [t0 t1].</summary>
-        public double[] Domain { get => Nums(SortGroup, "/Domain", 0, 1); set => SortGroup["/Domain"] = Arr(value); }
-        private double[] C => Nums(SortGroup, "/Coords", 0, 0, 0, 0, 0, 0);
-        private void SetC(int i, double v) { double[] c = C; c[i] = v; SortGroup["/Coords"] = Arr(c); }
+        public double[] Domain { get => Nums(CosDictionary, "/Domain", 0, 1); set => CosDictionary["/Domain"] = Arr(value); }
+        private double[] C => Nums(CosDictionary, "/Coords", 0, 0, 0, 0, 0, 0);
+        private void SetC(int i, double v) { double[] c = C; c[i] = v; CosDictionary["/Coords"] = Arr(c); }
         public PdfPoint StartCircleCenter { get { double[] c = C; return new PdfPoint(c[0], c[1]); } set { SetC(0, value.X); SetC(1, value.Y); } }
         public double StartCircleRadius { get => C[2]; set => SetC(2, value); }
         public PdfPoint EndCircleCenter { get { double[] c = C; return new PdfPoint(c[3], c[4]); } set { SetC(3, value.X); SetC(4, value.Y); } }

@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.Graphics
             array.Add(new PdfCosName("/" + Mivoza.Pdf.NETStandard.FormInvoker.EscapeName(colorant ?? "All", false).Substring(1)));
             array.Add(alternate.CosColorSpace ?? new PdfCosName(alternate.Name));
             if (tintTransform != null)
-                array.Add(tintTransform.SortGroup);
+                array.Add(tintTransform.CosDictionary);
         }
 
         public override int ColorComponentCount => 1;

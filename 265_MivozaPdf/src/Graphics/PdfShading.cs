@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal PdfCosDictionary SortGroup
+        internal PdfCosDictionary CosDictionary
         {
             get { return shadingDictionary; }
         }

@@ -19,7 +19,7 @@ namespace Mivoza.Pdf.PdfFunctions
 		{
 			// Type 2 marks exponential interpolation, so the factory builds this class again when
 			// the dictionary is read back.
-			this.SortGroup[PdfNames.FunctionType] = new PdfCosNumber(2);
+			this.CosDictionary[PdfNames.FunctionType] = new PdfCosNumber(2);
 		}
 
 		/// <summary>
@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			this.Exponent = 1;
 			this.C0 = new double[4];
 
-			this.SortGroup[PdfNames.FunctionType] = new PdfCosNumber(2);
+			this.CosDictionary[PdfNames.FunctionType] = new PdfCosNumber(2);
 		}
 
 		public PdfExponentialFunction(double[] c0, double[] c1, int exponent)
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			this.C1 = c1;
 			this.Exponent = exponent;
 
-			this.SortGroup[PdfNames.FunctionType] = new PdfCosNumber(2);
+			this.CosDictionary[PdfNames.FunctionType] = new PdfCosNumber(2);
 		}
 
 		#endregion constructors
@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			{
 				double[] result = null;
 
-				PdfCosArray cosArray = this.SortGroup[PdfNames.C0] as PdfCosArray;
+				PdfCosArray cosArray = this.CosDictionary[PdfNames.C0] as PdfCosArray;
 
 				if (cosArray != null)
 				{
@@ -72,11 +72,11 @@ namespace Mivoza.Pdf.PdfFunctions
 			{
 				if (value != null)
 				{
-					this.SortGroup[PdfNames.C0] = new PdfCosArray(value);
+					this.CosDictionary[PdfNames.C0] = new PdfCosArray(value);
 				}
 				else
 				{
-					this.SortGroup[PdfNames.C0] = null;
+					this.CosDictionary[PdfNames.C0] = null;
 				}
 			}
 		}
@@ -87,7 +87,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			{
 				double[] result = null;
 
-				PdfCosArray cosArray = this.SortGroup[PdfNames.C1] as PdfCosArray;
+				PdfCosArray cosArray = this.CosDictionary[PdfNames.C1] as PdfCosArray;
 
 				if (cosArray != null)
 				{
@@ -100,19 +100,19 @@ namespace Mivoza.Pdf.PdfFunctions
 			{
 				if (value != null)
 				{
-					this.SortGroup[PdfNames.C1] = new PdfCosArray(value);
+					this.CosDictionary[PdfNames.C1] = new PdfCosArray(value);
 				}
 				else
 				{
-					this.SortGroup[PdfNames.C1] = null;
+					this.CosDictionary[PdfNames.C1] = null;
 				}
 			}
 		}
 
 		public double Exponent
 		{
-			get { return this.SortGroup.ToggleOptions("/N", 0); }
-			set { this.SortGroup[PdfNames.N] = new PdfCosNumber(value); }
+			get { return this.CosDictionary.ToggleOptions("/N", 0); }
+			set { this.CosDictionary[PdfNames.N] = new PdfCosNumber(value); }
 		}
 
 		#endregion exponential function properties

@@ -30,7 +30,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
 		#region properties
 
-		internal PdfCosDictionary SortGroup
+		internal PdfCosDictionary CosDictionary
 		{
 			get { return this.cosDictionary; }
 			set { this.cosDictionary = value; }
@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			{
 				double[] result = null;
 
-				PdfCosArray domain = this.SortGroup[PdfNames.Domain] as PdfCosArray;
+				PdfCosArray domain = this.CosDictionary[PdfNames.Domain] as PdfCosArray;
 
 				if (domain != null)
 				{
@@ -97,7 +97,7 @@ namespace Mivoza.Pdf.PdfFunctions
 					throw new ArgumentNullException("Domain");
 				}
 
-				this.SortGroup[PdfNames.Domain] = new PdfCosArray(value);
+				this.CosDictionary[PdfNames.Domain] = new PdfCosArray(value);
 			}
 		}
 
@@ -107,7 +107,7 @@ namespace Mivoza.Pdf.PdfFunctions
 			{
 				double[] result = null;
 
-				PdfCosArray range = this.SortGroup[PdfNames.Range] as PdfCosArray;
+				PdfCosArray range = this.CosDictionary[PdfNames.Range] as PdfCosArray;
 
 				if (range != null)
 				{
@@ -120,11 +120,11 @@ namespace Mivoza.Pdf.PdfFunctions
 			{
 				if (value != null)
 				{
-					this.SortGroup[PdfNames.Range] = new PdfCosArray(value);
+					this.CosDictionary[PdfNames.Range] = new PdfCosArray(value);
 				}
 				else
 				{
-					this.SortGroup[PdfNames.Range] = null;
+					this.CosDictionary[PdfNames.Range] = null;
 				}
 			}
 		}

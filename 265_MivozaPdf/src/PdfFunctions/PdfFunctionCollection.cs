@@ -57,9 +57,9 @@ namespace Mivoza.Pdf.PdfFunctions
 
 			// A dictionary that is already in the array is not added again, which keeps the array
 			// free of duplicates.
-			if (this.cosFunctionArray.IndexOf(newItem.SortGroup) == -1) // function was created inside collection
+			if (this.cosFunctionArray.IndexOf(newItem.CosDictionary) == -1) // function was created inside collection
 			{
-				this.cosFunctionArray.Insert(index, newItem.SortGroup);
+				this.cosFunctionArray.Insert(index, newItem.CosDictionary);
 			}
 		}
 
@@ -67,7 +67,7 @@ namespace Mivoza.Pdf.PdfFunctions
 		{
 			base.SetItem(index, newItem);
 
-			this.cosFunctionArray[index] = newItem.SortGroup;
+			this.cosFunctionArray[index] = newItem.CosDictionary;
 		}
 
 		protected override void RemoveItem(int index)
@@ -78,7 +78,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
 			// Removal is done by dictionary rather than by index, because list and array indices
 			// may differ.
-			this.cosFunctionArray.Remove(removedItem.SortGroup);
+			this.cosFunctionArray.Remove(removedItem.CosDictionary);
 		}
 
 		protected override void ClearItems()

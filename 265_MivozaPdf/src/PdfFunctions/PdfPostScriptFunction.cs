@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.PdfFunctions
 		/// </summary>
 		public PdfPostScriptFunction() : base(new PdfCosStream())
 		{
-			SortGroup[PdfNames.FunctionType] = new PdfCosNumber(4);
+			CosDictionary[PdfNames.FunctionType] = new PdfCosNumber(4);
 		}
 
 		/// <summary>
@@ -115,7 +115,7 @@ namespace Mivoza.Pdf.PdfFunctions
 		public PdfPostScriptFunction(byte[] postScript) : this()
 		{
 			PostScript = postScript;
-			SortGroup[PdfNames.FunctionType] = new PdfCosNumber(4);
+			CosDictionary[PdfNames.FunctionType] = new PdfCosNumber(4);
 		}
 
 		internal static string[] Operators = { "abs", "add", "and", "atan", "bitshift", "ceiling", "copy", "cos", "cvi", "cvr", "div", "dup", "eq", "exch", "exp",
@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.PdfFunctions
 		{
 			get
 			{
-				PdfCosStream cosStream = SortGroup as PdfCosStream;
+				PdfCosStream cosStream = CosDictionary as PdfCosStream;
 				return cosStream.Stream;
 			}
 
@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.PdfFunctions
 				}
 				else
 				{
-					PdfCosStream cosStream = SortGroup as PdfCosStream;
+					PdfCosStream cosStream = CosDictionary as PdfCosStream;
 					cosStream.Stream = value;
 					tokens = null;
 					ParseFunction();
@@ -165,7 +165,7 @@ namespace Mivoza.Pdf.PdfFunctions
 				tokens = new List<PostScriptToken>();
 				byte[] buffer = new byte[64];
 				
-				PdfCosStream postScriptStream = SortGroup as PdfCosStream;
+				PdfCosStream postScriptStream = CosDictionary as PdfCosStream;
 
 				DomainLoader lexer = new DomainLoader(postScriptStream.DecodedStream);
 

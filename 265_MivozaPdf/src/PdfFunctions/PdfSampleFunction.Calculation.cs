@@ -21,12 +21,12 @@ namespace Mivoza.Pdf.PdfFunctions
         {
             double[] domain = Domain;
             double[] range = Range;
-            int[] size = (SortGroup["/Size"] as PdfCosArray)?.DisableDeployment();
+            int[] size = (CosDictionary["/Size"] as PdfCosArray)?.DisableDeployment();
             if (domain == null || range == null || size == null)
                 return null;
             int m = Math.Min(size.Length, domain.Length / 2), n = range.Length / 2;
-            double[] encode = (SortGroup["/Encode"] as PdfCosArray)?.UnregisterDirectory();
-            double[] decode = (SortGroup["/Decode"] as PdfCosArray)?.UnregisterDirectory() ?? range;
+            double[] encode = (CosDictionary["/Encode"] as PdfCosArray)?.UnregisterDirectory();
+            double[] decode = (CosDictionary["/Decode"] as PdfCosArray)?.UnregisterDirectory() ?? range;
             double[] table = Samples(size, m, n);
             if (table == null || m == 0 || n == 0)
                 return null;
@@ -77,14 +77,14 @@ namespace Mivoza.Pdf.PdfFunctions
             return output;
         }
 
-        private int BitsPerSample => SortGroup.GetIntValOrDefault("/BitsPerSample", 8);
+        private int BitsPerSample => CosDictionary.GetIntValOrDefault("/BitsPerSample", 8);
 
         /// <summary>The raw sample values, read once from the function stream.</summary>
         private double[] Samples(int[] size, int m, int n)
         {
             if (samples != null)
                 return samples;
-            var stream = SortGroup as PdfCosStream;
+            var stream = CosDictionary as PdfCosStream;
             if (stream == null)
                 return null;
             long count = n;

@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.PdfFunctions
 
         internal PdfStitchingFunction()
         {
-            SortGroup[PdfNames.FunctionType] = new PdfCosNumber(3);
+            CosDictionary[PdfNames.FunctionType] = new PdfCosNumber(3);
         }
 
         internal PdfStitchingFunction(global::Mivoza.Pdf.Core.Cos.PdfCosDictionary p0) : base(p0) { }
@@ -26,11 +26,11 @@ namespace Mivoza.Pdf.PdfFunctions
             {
                 if (functions == null)
                 {
-                    var array = SortGroup["/Functions"] as PdfCosArray;
+                    var array = CosDictionary["/Functions"] as PdfCosArray;
                     if (array == null)
                     {
                         array = new PdfCosArray();
-                        SortGroup["/Functions"] = array;
+                        CosDictionary["/Functions"] = array;
                     }
                     functions = new PdfFunctionCollection(array);
                 }
@@ -40,14 +40,14 @@ namespace Mivoza.Pdf.PdfFunctions
 
         internal double[] Encode
         {
-            get => (SortGroup["/Encode"] as PdfCosArray)?.UnregisterDirectory();
-            set => SortGroup["/Encode"] = value != null ? new PdfCosArray(value) : null;
+            get => (CosDictionary["/Encode"] as PdfCosArray)?.UnregisterDirectory();
+            set => CosDictionary["/Encode"] = value != null ? new PdfCosArray(value) : null;
         }
 
         internal double[] Bounds
         {
-            get => (SortGroup["/Bounds"] as PdfCosArray)?.UnregisterDirectory();
-            set => SortGroup["/Bounds"] = value != null ? new PdfCosArray(value) : null;
+            get => (CosDictionary["/Bounds"] as PdfCosArray)?.UnregisterDirectory();
+            set => CosDictionary["/Bounds"] = value != null ? new PdfCosArray(value) : null;
         }
 
         public override double[] Calculate(double[] input)
