@@ -20,7 +20,7 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
     protected char stopSymbol;
     protected double intercharacterGapSize;
     protected string allowedSymbols;
-    internal Dictionary<char, RegistrySettings> nextVersion;
+    internal Dictionary<char, RegistrySettings> symbolPatterns;
 
     /// <summary>
     /// Initializes new instance of the <see cref="Pdf1DBarcode"/> class.
@@ -41,7 +41,7 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
         startSymbol = char.MinValue;
         stopSymbol = char.MinValue;
         allowedSymbols = "";
-        nextVersion = new Dictionary<char, RegistrySettings>();
+        symbolPatterns = new Dictionary<char, RegistrySettings>();
 
         barWidthReduction = 0.0;
 
@@ -89,17 +89,17 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
     /// </summary>
     public bool ShowCheckSum { get => showCheckSum; set => showCheckSum = value; }
 
-    internal int[] BatchBuildClient { get => requiredLength; set => requiredLength = value; }
+    internal int[] RequiredLength { get => requiredLength; set => requiredLength = value; }
 
-    internal char outputCache { get => startSymbol; set => startSymbol = value; }
+    internal char StartSymbol { get => startSymbol; set => startSymbol = value; }
 
-    internal char nextColor { get => stopSymbol; set => stopSymbol = value; }
+    internal char StopSymbol { get => stopSymbol; set => stopSymbol = value; }
 
-    internal double BuildBitmap { get => intercharacterGapSize; set => intercharacterGapSize = value; }
+    internal double IntercharacterGapSize { get => intercharacterGapSize; set => intercharacterGapSize = value; }
 
-    internal string UpdateSolution { get => allowedSymbols; set => allowedSymbols = value; }
+    internal string AllowedSymbols { get => allowedSymbols; set => allowedSymbols = value; }
 
-    internal Dictionary<char, RegistrySettings> RebuildFile { get => nextVersion; set => nextVersion = value; }
+    internal Dictionary<char, RegistrySettings> SymbolPatterns { get => symbolPatterns; set => symbolPatterns = value; }
 
     #endregion
 
@@ -216,7 +216,7 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
     {
         // The indexer throws KeyNotFoundException for a symbol with no entry. Every encoded
         // symbol, including start, stop and check symbols, must therefore be in the table.
-        RegistrySettings charInfo = nextVersion[symbol];
+        RegistrySettings charInfo = symbolPatterns[symbol];
         double startX = x;
         // x arrives relative to the barcode. left is added for drawing and removed again from the
         // returned width.
@@ -241,8 +241,8 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
     internal virtual double GetSymbolWidth(char symbol)
     {
         double retVal = 0;
-        if (nextVersion.ContainsKey(symbol))
-            retVal = nextVersion[symbol].ExtractProcess(1);
+        if (symbolPatterns.ContainsKey(symbol))
+            retVal = symbolPatterns[symbol].ExtractProcess(1);
 
         return retVal;
     }
@@ -275,7 +275,7 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
     /// </summary>
     protected char GetSymbolByValue(int checkValue)
     {
-        foreach (KeyValuePair<char, RegistrySettings> kvp in nextVersion)
+        foreach (KeyValuePair<char, RegistrySettings> kvp in symbolPatterns)
             if (kvp.Value.DisconnectOutline == checkValue)
                 return kvp.Value.DeleteBuilder;
 

@@ -45,26 +45,26 @@ namespace Mivoza.Pdf.Graphics
             // Each pattern holds seven element widths, each 1 or 2, so every character spans
             // between 7 and 14 width units. The dictionary key must match the character passed to
             // the settings.
-            nextVersion['0'] = new RegistrySettings('0', 0, new byte[] { 1, 1, 1, 1, 1, 2, 2 });
-            nextVersion['1'] = new RegistrySettings('1', 0, new byte[] { 1, 1, 1, 1, 2, 2, 1 });
-            nextVersion['2'] = new RegistrySettings('2', 0, new byte[] { 1, 1, 1, 2, 1, 1, 2 });
-            nextVersion['3'] = new RegistrySettings('3', 0, new byte[] { 2, 2, 1, 1, 1, 1, 1 });
-            nextVersion['4'] = new RegistrySettings('4', 0, new byte[] { 1, 1, 2, 1, 1, 2, 1 });
-            nextVersion['5'] = new RegistrySettings('5', 0, new byte[] { 2, 1, 1, 1, 1, 2, 1 });
-            nextVersion['6'] = new RegistrySettings('6', 0, new byte[] { 1, 2, 1, 1, 1, 1, 2 });
-            nextVersion['7'] = new RegistrySettings('7', 0, new byte[] { 1, 2, 1, 1, 2, 1, 1 });
-            nextVersion['8'] = new RegistrySettings('8', 0, new byte[] { 1, 2, 2, 1, 1, 1, 1 });
-            nextVersion['9'] = new RegistrySettings('9', 0, new byte[] { 2, 1, 1, 2, 1, 1, 1 });
-            nextVersion['-'] = new RegistrySettings('-', 0, new byte[] { 1, 1, 1, 2, 2, 1, 1 });
-            nextVersion['$'] = new RegistrySettings('$', 0, new byte[] { 1, 1, 2, 2, 1, 1, 1 });
-            nextVersion[':'] = new RegistrySettings(':', 0, new byte[] { 2, 1, 1, 1, 2, 1, 2 });
-            nextVersion['/'] = new RegistrySettings('/', 0, new byte[] { 2, 1, 2, 1, 1, 1, 2 });
-            nextVersion['.'] = new RegistrySettings('.', 0, new byte[] { 2, 1, 2, 1, 2, 1, 1 });
-            nextVersion['+'] = new RegistrySettings('+', 0, new byte[] { 1, 1, 2, 1, 2, 1, 2 });
+            symbolPatterns['0'] = new RegistrySettings('0', 0, new byte[] { 1, 1, 1, 1, 1, 2, 2 });
+            symbolPatterns['1'] = new RegistrySettings('1', 0, new byte[] { 1, 1, 1, 1, 2, 2, 1 });
+            symbolPatterns['2'] = new RegistrySettings('2', 0, new byte[] { 1, 1, 1, 2, 1, 1, 2 });
+            symbolPatterns['3'] = new RegistrySettings('3', 0, new byte[] { 2, 2, 1, 1, 1, 1, 1 });
+            symbolPatterns['4'] = new RegistrySettings('4', 0, new byte[] { 1, 1, 2, 1, 1, 2, 1 });
+            symbolPatterns['5'] = new RegistrySettings('5', 0, new byte[] { 2, 1, 1, 1, 1, 2, 1 });
+            symbolPatterns['6'] = new RegistrySettings('6', 0, new byte[] { 1, 2, 1, 1, 1, 1, 2 });
+            symbolPatterns['7'] = new RegistrySettings('7', 0, new byte[] { 1, 2, 1, 1, 2, 1, 1 });
+            symbolPatterns['8'] = new RegistrySettings('8', 0, new byte[] { 1, 2, 2, 1, 1, 1, 1 });
+            symbolPatterns['9'] = new RegistrySettings('9', 0, new byte[] { 2, 1, 1, 2, 1, 1, 1 });
+            symbolPatterns['-'] = new RegistrySettings('-', 0, new byte[] { 1, 1, 1, 2, 2, 1, 1 });
+            symbolPatterns['$'] = new RegistrySettings('$', 0, new byte[] { 1, 1, 2, 2, 1, 1, 1 });
+            symbolPatterns[':'] = new RegistrySettings(':', 0, new byte[] { 2, 1, 1, 1, 2, 1, 2 });
+            symbolPatterns['/'] = new RegistrySettings('/', 0, new byte[] { 2, 1, 2, 1, 1, 1, 2 });
+            symbolPatterns['.'] = new RegistrySettings('.', 0, new byte[] { 2, 1, 2, 1, 2, 1, 1 });
+            symbolPatterns['+'] = new RegistrySettings('+', 0, new byte[] { 1, 1, 2, 1, 2, 1, 2 });
             // The start and stop symbols need entries here even though they are not allowed in
             // data.
-            nextVersion['A'] = new RegistrySettings('A', 0, new byte[] { 1, 1, 2, 2, 1, 2, 1 });
-            nextVersion['B'] = new RegistrySettings('B', 0, new byte[] { 1, 2, 1, 2, 1, 1, 2 });
+            symbolPatterns['A'] = new RegistrySettings('A', 0, new byte[] { 1, 1, 2, 2, 1, 2, 1 });
+            symbolPatterns['B'] = new RegistrySettings('B', 0, new byte[] { 1, 2, 1, 2, 1, 1, 2 });
         }
 
         #endregion API's methods

@@ -28,19 +28,19 @@ public class PdfCode11Barcode : Pdf1DBarcode
         allowedSymbols = "0123456789-";
         enableCheckSum = true;
 
-        nextVersion['0'] = new('0', 0, new byte[] { 1, 1, 1, 1, 2 });
-        nextVersion['1'] = new('1', 1, new byte[] { 2, 1, 1, 1, 2 });
-        nextVersion['2'] = new('2', 2, new byte[] { 1, 2, 1, 1, 2 });
-        nextVersion['3'] = new('3', 3, new byte[] { 2, 2, 1, 1, 1 });
-        nextVersion['4'] = new('4', 4, new byte[] { 1, 1, 2, 1, 2 });
-        nextVersion['5'] = new('5', 5, new byte[] { 2, 1, 2, 1, 1 });
-        nextVersion['6'] = new('6', 6, new byte[] { 1, 2, 2, 1, 1 });
-        nextVersion['7'] = new('7', 7, new byte[] { 1, 1, 1, 2, 2 });
-        nextVersion['8'] = new('8', 8, new byte[] { 2, 1, 1, 2, 1 });
-        nextVersion['9'] = new('9', 9, new byte[] { 2, 1, 1, 1, 1 });
+        symbolPatterns['0'] = new('0', 0, new byte[] { 1, 1, 1, 1, 2 });
+        symbolPatterns['1'] = new('1', 1, new byte[] { 2, 1, 1, 1, 2 });
+        symbolPatterns['2'] = new('2', 2, new byte[] { 1, 2, 1, 1, 2 });
+        symbolPatterns['3'] = new('3', 3, new byte[] { 2, 2, 1, 1, 1 });
+        symbolPatterns['4'] = new('4', 4, new byte[] { 1, 1, 2, 1, 2 });
+        symbolPatterns['5'] = new('5', 5, new byte[] { 2, 1, 2, 1, 1 });
+        symbolPatterns['6'] = new('6', 6, new byte[] { 1, 2, 2, 1, 1 });
+        symbolPatterns['7'] = new('7', 7, new byte[] { 1, 1, 1, 2, 2 });
+        symbolPatterns['8'] = new('8', 8, new byte[] { 2, 1, 1, 2, 1 });
+        symbolPatterns['9'] = new('9', 9, new byte[] { 2, 1, 1, 1, 1 });
         // '-' carries check value 10, so a check remainder of 10 is written as '-'.
-        nextVersion['-'] = new('-', 10, new byte[] { 1, 1, 2, 1, 1 });
-        nextVersion['*'] = new('*', 0, new byte[] { 1, 1, 2, 2, 1 });
+        symbolPatterns['-'] = new('-', 10, new byte[] { 1, 1, 2, 1, 1 });
+        symbolPatterns['*'] = new('*', 0, new byte[] { 1, 1, 2, 2, 1 });
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ public class PdfCode11Barcode : Pdf1DBarcode
                 if (weight == 0)
                     weight = 10;
 
-                RegistrySettings charInfo = nextVersion[dataToCheck[index0]];
+                RegistrySettings charInfo = symbolPatterns[dataToCheck[index0]];
                 if (charInfo != null)
                     sum += (charInfo.DisconnectOutline * weight);
             }
@@ -88,7 +88,7 @@ public class PdfCode11Barcode : Pdf1DBarcode
                     if (weight == 0)
                         weight = 9;
 
-                    RegistrySettings charInfo = nextVersion[dataToCheck[index1]];
+                    RegistrySettings charInfo = symbolPatterns[dataToCheck[index1]];
                     if (charInfo != null)
                         sum += (charInfo.DisconnectOutline * weight);
                 }

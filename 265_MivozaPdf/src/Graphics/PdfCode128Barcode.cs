@@ -79,20 +79,20 @@ public class PdfCode128Barcode : Pdf1DBarcode
 	{
 		if (this.enableCheckSum)
 		{
-			// GetDataToEncode rebuilds nextVersion and resets startSymbol, so it must run before
+			// GetDataToEncode rebuilds symbolPatterns and resets startSymbol, so it must run before
 			// the start symbol's value is read below.
 			string dataToEncode = this.GetDataToEncode(this.data);
 			// The start symbol has weight 1, so its value goes in unscaled; the data symbols then
 			// get weights 1, 2, 3 and so on by position.
-			int checksum = this.nextVersion[this.startSymbol].DisconnectOutline;
+			int checksum = this.symbolPatterns[this.startSymbol].DisconnectOutline;
 
 			for (int index = 0; index < dataToEncode.Length; index++)
 			{
 				// Keys missing from the table add nothing, so a character not in the current table
 				// does not change the sum.
-				if (this.nextVersion.ContainsKey(dataToEncode[index]))
+				if (this.symbolPatterns.ContainsKey(dataToEncode[index]))
 				{
-					checksum += this.nextVersion[dataToEncode[index]].DisconnectOutline * (index + 1);
+					checksum += this.symbolPatterns[dataToEncode[index]].DisconnectOutline * (index + 1);
 				}
 			}
 
@@ -137,7 +137,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 
 		// The table is rebuilt on every call so keys left from earlier data cannot shift the
 		// unique-key search or the checksum.
-		this.nextVersion.Clear();
+		this.symbolPatterns.Clear();
 
 		// empty barcode
 
@@ -145,14 +145,14 @@ public class PdfCode128Barcode : Pdf1DBarcode
 		{
 			// Empty data still gets a start and a stop symbol, so an empty barcode is still a
 			// valid frame.
-			this.startSymbol = code128ABarcode.outputCache;
-			this.nextVersion[code128ABarcode.outputCache] = code128ABarcode.RebuildFile[code128ABarcode.outputCache];
+			this.startSymbol = code128ABarcode.StartSymbol;
+			this.symbolPatterns[code128ABarcode.StartSymbol] = code128ABarcode.SymbolPatterns[code128ABarcode.StartSymbol];
 
-			this.stopSymbol = code128ABarcode.nextColor;
-			this.nextVersion[code128ABarcode.nextColor] = code128ABarcode.RebuildFile[code128ABarcode.nextColor];
+			this.stopSymbol = code128ABarcode.StopSymbol;
+			this.symbolPatterns[code128ABarcode.StopSymbol] = code128ABarcode.SymbolPatterns[code128ABarcode.StopSymbol];
 
 			// The '\0' entry is added here so a later lookup on that key can find it.
-			this.nextVersion['\0'] = code128ABarcode.RebuildFile['\0'];
+			this.symbolPatterns['\0'] = code128ABarcode.SymbolPatterns['\0'];
 
 			return "";
 		}
@@ -163,19 +163,19 @@ public class PdfCode128Barcode : Pdf1DBarcode
 		{
 			// A lone character in set A starts with Start A (value 103); any other character
 			// starts with Start B (value 104).
-			if (code128ABarcode.UpdateSolution.IndexOf(originalData[0]) != -1)
+			if (code128ABarcode.AllowedSymbols.IndexOf(originalData[0]) != -1)
 			{
 				checksum = 103;
 
-				this.startSymbol = code128ABarcode.outputCache;
-				this.nextVersion[code128ABarcode.outputCache] = code128ABarcode.RebuildFile[code128ABarcode.outputCache];
+				this.startSymbol = code128ABarcode.StartSymbol;
+				this.symbolPatterns[code128ABarcode.StartSymbol] = code128ABarcode.SymbolPatterns[code128ABarcode.StartSymbol];
 
-				this.stopSymbol = code128ABarcode.nextColor;
-				this.nextVersion[code128ABarcode.nextColor] = code128ABarcode.RebuildFile[code128ABarcode.nextColor];
+				this.stopSymbol = code128ABarcode.StopSymbol;
+				this.symbolPatterns[code128ABarcode.StopSymbol] = code128ABarcode.SymbolPatterns[code128ABarcode.StopSymbol];
 
-				this.nextVersion[originalData[0]] = code128ABarcode.RebuildFile[originalData[0]];
+				this.symbolPatterns[originalData[0]] = code128ABarcode.SymbolPatterns[originalData[0]];
 
-				symbolEncodingInfo = code128ABarcode.RebuildFile[originalData[0]];
+				symbolEncodingInfo = code128ABarcode.SymbolPatterns[originalData[0]];
 				checksum += symbolEncodingInfo.DisconnectOutline;
 				checksum %= 103;
 
@@ -189,7 +189,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 				// checksum value.
 				this.checksumSymbolOffset = checksumChar1 - checksum;
 
-				this.nextVersion[checksumChar1] = code128ABarcode.RebuildFile[checksumSymbol1];
+				this.symbolPatterns[checksumChar1] = code128ABarcode.SymbolPatterns[checksumSymbol1];
 
 				return originalData;
 			}
@@ -197,15 +197,15 @@ public class PdfCode128Barcode : Pdf1DBarcode
 			{
 				checksum = 104;
 
-				this.startSymbol = code128BBarcode.outputCache;
-				this.nextVersion[code128BBarcode.outputCache] = code128BBarcode.RebuildFile[code128BBarcode.outputCache];
+				this.startSymbol = code128BBarcode.StartSymbol;
+				this.symbolPatterns[code128BBarcode.StartSymbol] = code128BBarcode.SymbolPatterns[code128BBarcode.StartSymbol];
 
-				this.stopSymbol = code128BBarcode.nextColor;
-				this.nextVersion[code128BBarcode.nextColor] = code128BBarcode.RebuildFile[code128BBarcode.nextColor];
+				this.stopSymbol = code128BBarcode.StopSymbol;
+				this.symbolPatterns[code128BBarcode.StopSymbol] = code128BBarcode.SymbolPatterns[code128BBarcode.StopSymbol];
 
-				this.nextVersion[originalData[0]] = code128BBarcode.RebuildFile[originalData[0]];
+				this.symbolPatterns[originalData[0]] = code128BBarcode.SymbolPatterns[originalData[0]];
 
-				symbolEncodingInfo = code128BBarcode.RebuildFile[originalData[0]];
+				symbolEncodingInfo = code128BBarcode.SymbolPatterns[originalData[0]];
 				checksum += symbolEncodingInfo.DisconnectOutline;
 				checksum %= 103;
 				char checksumSymbol2 = code128BBarcode.GetSymbolByValue(checksum);
@@ -213,7 +213,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 				char checksumChar2 = this.GetUniqueSymbol((char)checksum);
 				this.checksumSymbolOffset = checksumChar2 - checksum;
 
-				this.nextVersion[checksumChar2] = code128BBarcode.RebuildFile[checksumSymbol2];
+				this.symbolPatterns[checksumChar2] = code128BBarcode.SymbolPatterns[checksumSymbol2];
 
 				return originalData;
 			}
@@ -238,8 +238,8 @@ public class PdfCode128Barcode : Pdf1DBarcode
 
 			checksum = 105;
 
-			this.startSymbol = code128CBarcode.outputCache;
-			this.nextVersion[code128CBarcode.outputCache] = code128CBarcode.RebuildFile[code128CBarcode.outputCache];
+			this.startSymbol = code128CBarcode.StartSymbol;
+			this.symbolPatterns[code128CBarcode.StartSymbol] = code128CBarcode.SymbolPatterns[code128CBarcode.StartSymbol];
 
 			// Two digits make one set C value. Example: "47" gives (4 * 10) + 7 = 47. Subtracting
 			// 48 turns ASCII digits into numbers.
@@ -248,20 +248,20 @@ public class PdfCode128Barcode : Pdf1DBarcode
 			// The same value can occur many times, so each occurrence gets its own key with its
 			// own table entry.
 			char dataValueSymbol = this.GetUniqueSymbol(dataValue1);
-			this.nextVersion[dataValueSymbol] = code128CBarcode.RebuildFile[dataValue1];
+			this.symbolPatterns[dataValueSymbol] = code128CBarcode.SymbolPatterns[dataValue1];
 
 			mixedSymbols.Append(dataValueSymbol);
 
 			// Set C covers two characters per symbol.
 			currentIndex += 2;
 
-			symbolEncodingInfo = code128CBarcode.RebuildFile[dataValue1];
+			symbolEncodingInfo = code128CBarcode.SymbolPatterns[dataValue1];
 			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
 			#endregion switch to code128 C inside code
 		}
-		else if (code128BBarcode.UpdateSolution.IndexOf(originalData[0]) != -1 && code128BBarcode.UpdateSolution.IndexOf(originalData[1]) != -1)
+		else if (code128BBarcode.AllowedSymbols.IndexOf(originalData[0]) != -1 && code128BBarcode.AllowedSymbols.IndexOf(originalData[1]) != -1)
 		{
 			#region switch to code128 B inside code
 
@@ -269,30 +269,30 @@ public class PdfCode128Barcode : Pdf1DBarcode
 
 			checksum = 104;
 
-			this.startSymbol = code128BBarcode.outputCache;
-			this.nextVersion[code128BBarcode.outputCache] = code128BBarcode.RebuildFile[code128BBarcode.outputCache];
+			this.startSymbol = code128BBarcode.StartSymbol;
+			this.symbolPatterns[code128BBarcode.StartSymbol] = code128BBarcode.SymbolPatterns[code128BBarcode.StartSymbol];
 
 			char dataValueSymbol1 = this.GetUniqueSymbol(originalData[0]);
-			this.nextVersion[dataValueSymbol1] = code128BBarcode.RebuildFile[originalData[0]];
+			this.symbolPatterns[dataValueSymbol1] = code128BBarcode.SymbolPatterns[originalData[0]];
 			mixedSymbols.Append(dataValueSymbol1);
 
 			char dataValueSymbol2 = this.GetUniqueSymbol(originalData[1]);
-			this.nextVersion[dataValueSymbol2] = code128BBarcode.RebuildFile[originalData[1]];
+			this.symbolPatterns[dataValueSymbol2] = code128BBarcode.SymbolPatterns[originalData[1]];
 			mixedSymbols.Append(dataValueSymbol2);
 
 			currentIndex += 2;
 
-			symbolEncodingInfo = code128BBarcode.RebuildFile[originalData[0]];
+			symbolEncodingInfo = code128BBarcode.SymbolPatterns[originalData[0]];
 			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
-			symbolEncodingInfo = code128BBarcode.RebuildFile[originalData[1]];
+			symbolEncodingInfo = code128BBarcode.SymbolPatterns[originalData[1]];
 			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
 			#endregion switch to code128 B inside code
 		}
-		else if (code128ABarcode.UpdateSolution.IndexOf(originalData[0]) != -1 && code128ABarcode.UpdateSolution.IndexOf(originalData[1]) != -1)
+		else if (code128ABarcode.AllowedSymbols.IndexOf(originalData[0]) != -1 && code128ABarcode.AllowedSymbols.IndexOf(originalData[1]) != -1)
 		{
 			#region switch to code128 A inside code
 
@@ -300,30 +300,30 @@ public class PdfCode128Barcode : Pdf1DBarcode
 
 			checksum = 103;
 
-			this.startSymbol = code128ABarcode.outputCache;
-			this.nextVersion[code128ABarcode.outputCache] = code128ABarcode.RebuildFile[code128ABarcode.outputCache];
+			this.startSymbol = code128ABarcode.StartSymbol;
+			this.symbolPatterns[code128ABarcode.StartSymbol] = code128ABarcode.SymbolPatterns[code128ABarcode.StartSymbol];
 
 			char dataValueSymbol1 = this.GetUniqueSymbol(originalData[0]);
-			this.nextVersion[dataValueSymbol1] = code128ABarcode.RebuildFile[originalData[0]];
+			this.symbolPatterns[dataValueSymbol1] = code128ABarcode.SymbolPatterns[originalData[0]];
 			mixedSymbols.Append(dataValueSymbol1);
 
 			char dataValueSymbol2 = this.GetUniqueSymbol(originalData[1]);
-			this.nextVersion[dataValueSymbol2] = code128ABarcode.RebuildFile[originalData[1]];
+			this.symbolPatterns[dataValueSymbol2] = code128ABarcode.SymbolPatterns[originalData[1]];
 			mixedSymbols.Append(dataValueSymbol2);
 
 			currentIndex += 2;
 
-			symbolEncodingInfo = code128ABarcode.RebuildFile[originalData[0]];
+			symbolEncodingInfo = code128ABarcode.SymbolPatterns[originalData[0]];
 			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
-			symbolEncodingInfo = code128ABarcode.RebuildFile[originalData[1]];
+			symbolEncodingInfo = code128ABarcode.SymbolPatterns[originalData[1]];
 			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
 			#endregion switch to code128 A inside code
 		}
-		else if (code128BBarcode.UpdateSolution.IndexOf(originalData[0]) != -1)
+		else if (code128BBarcode.AllowedSymbols.IndexOf(originalData[0]) != -1)
 		{
 			#region switch to code128 B inside code
 
@@ -331,16 +331,16 @@ public class PdfCode128Barcode : Pdf1DBarcode
 
 			checksum = 104;
 
-			this.startSymbol = code128BBarcode.outputCache;
-			this.nextVersion[code128BBarcode.outputCache] = code128BBarcode.RebuildFile[code128BBarcode.outputCache];
+			this.startSymbol = code128BBarcode.StartSymbol;
+			this.symbolPatterns[code128BBarcode.StartSymbol] = code128BBarcode.SymbolPatterns[code128BBarcode.StartSymbol];
 
 			char dataValueSymbol1 = this.GetUniqueSymbol(originalData[0]);
-			this.nextVersion[dataValueSymbol1] = code128BBarcode.RebuildFile[originalData[0]];
+			this.symbolPatterns[dataValueSymbol1] = code128BBarcode.SymbolPatterns[originalData[0]];
 			mixedSymbols.Append(dataValueSymbol1);
 
 			currentIndex += 1;
 
-			symbolEncodingInfo = code128BBarcode.RebuildFile[originalData[0]];
+			symbolEncodingInfo = code128BBarcode.SymbolPatterns[originalData[0]];
 			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
@@ -354,16 +354,16 @@ public class PdfCode128Barcode : Pdf1DBarcode
 
 			checksum = 103;
 
-			this.startSymbol = code128ABarcode.outputCache;
-			this.nextVersion[code128ABarcode.outputCache] = code128ABarcode.RebuildFile[code128ABarcode.outputCache];
+			this.startSymbol = code128ABarcode.StartSymbol;
+			this.symbolPatterns[code128ABarcode.StartSymbol] = code128ABarcode.SymbolPatterns[code128ABarcode.StartSymbol];
 
 			char dataValueSymbol1 = this.GetUniqueSymbol(originalData[0]);
-			this.nextVersion[dataValueSymbol1] = code128ABarcode.RebuildFile[originalData[0]];
+			this.symbolPatterns[dataValueSymbol1] = code128ABarcode.SymbolPatterns[originalData[0]];
 			mixedSymbols.Append(dataValueSymbol1);
 
 			currentIndex += 1;
 
-			symbolEncodingInfo = code128ABarcode.RebuildFile[originalData[0]];
+			symbolEncodingInfo = code128ABarcode.SymbolPatterns[originalData[0]];
 			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
@@ -395,9 +395,9 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						currentCode128Set = "C";
 
 						mixedSymbols.Append(PdfCode128BBarcode.CodeCSymbol);
-						this.nextVersion[PdfCode128BBarcode.CodeCSymbol] = code128ABarcode.RebuildFile[PdfCode128BBarcode.CodeCSymbol];
+						this.symbolPatterns[PdfCode128BBarcode.CodeCSymbol] = code128ABarcode.SymbolPatterns[PdfCode128BBarcode.CodeCSymbol];
 
-						symbolEncodingInfo = code128ABarcode.RebuildFile[PdfCode128BBarcode.CodeCSymbol];
+						symbolEncodingInfo = code128ABarcode.SymbolPatterns[PdfCode128BBarcode.CodeCSymbol];
 						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
@@ -406,34 +406,34 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						continue;
 					}
 
-					if (code128ABarcode.UpdateSolution.IndexOf(originalData[currentIndex]) != -1)
+					if (code128ABarcode.AllowedSymbols.IndexOf(originalData[currentIndex]) != -1)
 					{
 						char dataValueSymbol1 = this.GetUniqueSymbol(originalData[currentIndex]);
 
 						mixedSymbols.Append(dataValueSymbol1);
 
-						this.nextVersion[dataValueSymbol1] = code128ABarcode.RebuildFile[originalData[currentIndex]];
+						this.symbolPatterns[dataValueSymbol1] = code128ABarcode.SymbolPatterns[originalData[currentIndex]];
 
-						symbolEncodingInfo = code128ABarcode.RebuildFile[originalData[currentIndex]];
+						symbolEncodingInfo = code128ABarcode.SymbolPatterns[originalData[currentIndex]];
 						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
 						currentIndex++;
 						continue;
 					}
-					else if (code128BBarcode.UpdateSolution.IndexOf(originalData[currentIndex]) != -1)
+					else if (code128BBarcode.AllowedSymbols.IndexOf(originalData[currentIndex]) != -1)
 					{
 						// Two or more set B characters in a row justify a full switch. A single
 						// one is written with a one-symbol shift, so set A stays active
 						// afterwards.
-						if (currentIndex + 1 < originalData.Length && code128BBarcode.UpdateSolution.IndexOf(originalData[currentIndex + 1]) != -1)
+						if (currentIndex + 1 < originalData.Length && code128BBarcode.AllowedSymbols.IndexOf(originalData[currentIndex + 1]) != -1)
 						{
 							currentCode128Set = "B";
 
 							mixedSymbols.Append('û');
-							this.nextVersion['û'] = code128ABarcode.RebuildFile['û'];
+							this.symbolPatterns['û'] = code128ABarcode.SymbolPatterns['û'];
 
-							symbolEncodingInfo = code128ABarcode.RebuildFile['û'];
+							symbolEncodingInfo = code128ABarcode.SymbolPatterns['û'];
 							checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 							checksumWeitghtCoefficient++;
 
@@ -444,19 +444,19 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						// The shift covers only the next symbol, so the shift and the character
 						// both add to the checksum, each at its own weight.
 						mixedSymbols.Append(PdfCode128BBarcode.ShiftSymbol);
-						this.nextVersion[PdfCode128BBarcode.ShiftSymbol] = code128ABarcode.RebuildFile[PdfCode128BBarcode.ShiftSymbol];
+						this.symbolPatterns[PdfCode128BBarcode.ShiftSymbol] = code128ABarcode.SymbolPatterns[PdfCode128BBarcode.ShiftSymbol];
 
 						char dataValueSymbol1 = this.GetUniqueSymbol(originalData[currentIndex]);
 
 						mixedSymbols.Append(dataValueSymbol1);
 
-						this.nextVersion[dataValueSymbol1] = code128BBarcode.RebuildFile[originalData[currentIndex]];
+						this.symbolPatterns[dataValueSymbol1] = code128BBarcode.SymbolPatterns[originalData[currentIndex]];
 
-						symbolEncodingInfo = code128ABarcode.RebuildFile[PdfCode128BBarcode.ShiftSymbol];
+						symbolEncodingInfo = code128ABarcode.SymbolPatterns[PdfCode128BBarcode.ShiftSymbol];
 						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
-						symbolEncodingInfo = code128BBarcode.RebuildFile[originalData[currentIndex]];
+						symbolEncodingInfo = code128BBarcode.SymbolPatterns[originalData[currentIndex]];
 						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
@@ -487,40 +487,40 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						currentCode128Set = "C";
 
 						mixedSymbols.Append(PdfCode128BBarcode.CodeCSymbol);
-						this.nextVersion[PdfCode128BBarcode.CodeCSymbol] = code128BBarcode.RebuildFile[PdfCode128BBarcode.CodeCSymbol];
+						this.symbolPatterns[PdfCode128BBarcode.CodeCSymbol] = code128BBarcode.SymbolPatterns[PdfCode128BBarcode.CodeCSymbol];
 
-						symbolEncodingInfo = code128BBarcode.RebuildFile[PdfCode128BBarcode.CodeCSymbol];
+						symbolEncodingInfo = code128BBarcode.SymbolPatterns[PdfCode128BBarcode.CodeCSymbol];
 						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
 						continue;
 					}
 
-					if (code128BBarcode.UpdateSolution.IndexOf(originalData[currentIndex]) != -1)
+					if (code128BBarcode.AllowedSymbols.IndexOf(originalData[currentIndex]) != -1)
 					{
 						char dataValueSymbol1 = this.GetUniqueSymbol(originalData[currentIndex]);
 
 						mixedSymbols.Append(dataValueSymbol1);
 
-						this.nextVersion[dataValueSymbol1] = code128BBarcode.RebuildFile[originalData[currentIndex]];
+						this.symbolPatterns[dataValueSymbol1] = code128BBarcode.SymbolPatterns[originalData[currentIndex]];
 
-						symbolEncodingInfo = code128BBarcode.RebuildFile[originalData[currentIndex]];
+						symbolEncodingInfo = code128BBarcode.SymbolPatterns[originalData[currentIndex]];
 						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
 						currentIndex++;
 						continue;
 					}
-					else if (code128ABarcode.UpdateSolution.IndexOf(originalData[currentIndex]) != -1)
+					else if (code128ABarcode.AllowedSymbols.IndexOf(originalData[currentIndex]) != -1)
 					{
-						if (currentIndex + 1 < originalData.Length && code128ABarcode.UpdateSolution.IndexOf(originalData[currentIndex + 1]) != -1)
+						if (currentIndex + 1 < originalData.Length && code128ABarcode.AllowedSymbols.IndexOf(originalData[currentIndex + 1]) != -1)
 						{
 							currentCode128Set = "A";
 
 							mixedSymbols.Append(PdfCode128BBarcode.CodeASymbol);
-							this.nextVersion[PdfCode128BBarcode.CodeASymbol] = code128BBarcode.RebuildFile[PdfCode128BBarcode.CodeASymbol];
+							this.symbolPatterns[PdfCode128BBarcode.CodeASymbol] = code128BBarcode.SymbolPatterns[PdfCode128BBarcode.CodeASymbol];
 
-							symbolEncodingInfo = code128BBarcode.RebuildFile[PdfCode128BBarcode.CodeASymbol];
+							symbolEncodingInfo = code128BBarcode.SymbolPatterns[PdfCode128BBarcode.CodeASymbol];
 							checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 							checksumWeitghtCoefficient++;
 
@@ -528,19 +528,19 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						}
 
 						mixedSymbols.Append(PdfCode128BBarcode.ShiftSymbol);
-						this.nextVersion[PdfCode128BBarcode.ShiftSymbol] = code128BBarcode.RebuildFile[PdfCode128BBarcode.ShiftSymbol];
+						this.symbolPatterns[PdfCode128BBarcode.ShiftSymbol] = code128BBarcode.SymbolPatterns[PdfCode128BBarcode.ShiftSymbol];
 
 						char dataValueSymbol1 = this.GetUniqueSymbol(originalData[currentIndex]);
 
 						mixedSymbols.Append(dataValueSymbol1);
 
-						this.nextVersion[dataValueSymbol1] = code128ABarcode.RebuildFile[originalData[currentIndex]];
+						this.symbolPatterns[dataValueSymbol1] = code128ABarcode.SymbolPatterns[originalData[currentIndex]];
 
-						symbolEncodingInfo = code128BBarcode.RebuildFile[PdfCode128BBarcode.ShiftSymbol];
+						symbolEncodingInfo = code128BBarcode.SymbolPatterns[PdfCode128BBarcode.ShiftSymbol];
 						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
-						symbolEncodingInfo = code128ABarcode.RebuildFile[originalData[currentIndex]];
+						symbolEncodingInfo = code128ABarcode.SymbolPatterns[originalData[currentIndex]];
 						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
@@ -569,13 +569,13 @@ public class PdfCode128Barcode : Pdf1DBarcode
 
 								char dataValueSymbol = this.GetUniqueSymbol(numericValue);
 
-								this.nextVersion[dataValueSymbol] = code128CBarcode.RebuildFile[numericValue];
+								this.symbolPatterns[dataValueSymbol] = code128CBarcode.SymbolPatterns[numericValue];
 
 								mixedSymbols.Append(dataValueSymbol);
 
 								currentIndex += 2;
 
-								symbolEncodingInfo = code128CBarcode.RebuildFile[numericValue];
+								symbolEncodingInfo = code128CBarcode.SymbolPatterns[numericValue];
 								checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 								checksumWeitghtCoefficient++;
 								continue;
@@ -585,14 +585,14 @@ public class PdfCode128Barcode : Pdf1DBarcode
 
 					if (currentIndex + 1 < originalData.Length)
 					{
-						if (code128BBarcode.UpdateSolution.IndexOf(originalData[currentIndex]) != -1 && code128BBarcode.UpdateSolution.IndexOf(originalData[currentIndex + 1]) != -1)
+						if (code128BBarcode.AllowedSymbols.IndexOf(originalData[currentIndex]) != -1 && code128BBarcode.AllowedSymbols.IndexOf(originalData[currentIndex + 1]) != -1)
 						{
 							currentCode128Set = "B";
 
 							mixedSymbols.Append('û');
-							this.nextVersion['û'] = code128CBarcode.RebuildFile['û'];
+							this.symbolPatterns['û'] = code128CBarcode.SymbolPatterns['û'];
 
-							symbolEncodingInfo = code128CBarcode.RebuildFile['û'];
+							symbolEncodingInfo = code128CBarcode.SymbolPatterns['û'];
 							checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 							checksumWeitghtCoefficient++;
 
@@ -602,14 +602,14 @@ public class PdfCode128Barcode : Pdf1DBarcode
 
 					if (currentIndex + 1 < originalData.Length)
 					{
-						if (code128ABarcode.UpdateSolution.IndexOf(originalData[currentIndex]) != -1 && code128ABarcode.UpdateSolution.IndexOf(originalData[currentIndex]) != -1)
+						if (code128ABarcode.AllowedSymbols.IndexOf(originalData[currentIndex]) != -1 && code128ABarcode.AllowedSymbols.IndexOf(originalData[currentIndex]) != -1)
 						{
 							currentCode128Set = "A";
 
 							mixedSymbols.Append(PdfCode128BBarcode.CodeASymbol);
-							this.nextVersion[PdfCode128BBarcode.CodeASymbol] = code128CBarcode.RebuildFile[PdfCode128BBarcode.CodeASymbol];
+							this.symbolPatterns[PdfCode128BBarcode.CodeASymbol] = code128CBarcode.SymbolPatterns[PdfCode128BBarcode.CodeASymbol];
 
-							symbolEncodingInfo = code128CBarcode.RebuildFile[PdfCode128BBarcode.CodeASymbol];
+							symbolEncodingInfo = code128CBarcode.SymbolPatterns[PdfCode128BBarcode.CodeASymbol];
 							checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 							checksumWeitghtCoefficient++;
 
@@ -620,14 +620,14 @@ public class PdfCode128Barcode : Pdf1DBarcode
 
 					// With one character left, set B is preferred when it can encode that
 					// character; otherwise the code switches to set A.
-					if (code128BBarcode.UpdateSolution.IndexOf(originalData[currentIndex]) != -1)
+					if (code128BBarcode.AllowedSymbols.IndexOf(originalData[currentIndex]) != -1)
 					{
 						currentCode128Set = "B";
 
 						mixedSymbols.Append('û');
-						this.nextVersion['û'] = code128CBarcode.RebuildFile['û'];
+						this.symbolPatterns['û'] = code128CBarcode.SymbolPatterns['û'];
 
-						symbolEncodingInfo = code128CBarcode.RebuildFile['û'];
+						symbolEncodingInfo = code128CBarcode.SymbolPatterns['û'];
 						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 					}
@@ -636,9 +636,9 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						currentCode128Set = "A";
 
 						mixedSymbols.Append(PdfCode128BBarcode.CodeASymbol);
-						this.nextVersion[PdfCode128BBarcode.CodeASymbol] = code128CBarcode.RebuildFile[PdfCode128BBarcode.CodeASymbol];
+						this.symbolPatterns[PdfCode128BBarcode.CodeASymbol] = code128CBarcode.SymbolPatterns[PdfCode128BBarcode.CodeASymbol];
 
-						symbolEncodingInfo = code128CBarcode.RebuildFile[PdfCode128BBarcode.CodeASymbol];
+						symbolEncodingInfo = code128CBarcode.SymbolPatterns[PdfCode128BBarcode.CodeASymbol];
 						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 					}
@@ -663,12 +663,12 @@ public class PdfCode128Barcode : Pdf1DBarcode
 
 		this.checksumSymbolOffset = checksumChar - checksum;
 
-		this.nextVersion[checksumChar] = code128ABarcode.RebuildFile[checksumSymbol];
+		this.symbolPatterns[checksumChar] = code128ABarcode.SymbolPatterns[checksumSymbol];
 
 		// add stop symbol
 
-		this.stopSymbol = code128ABarcode.nextColor;
-		this.nextVersion[code128ABarcode.nextColor] = code128ABarcode.RebuildFile[code128ABarcode.nextColor];
+		this.stopSymbol = code128ABarcode.StopSymbol;
+		this.symbolPatterns[code128ABarcode.StopSymbol] = code128ABarcode.SymbolPatterns[code128ABarcode.StopSymbol];
 
 		return mixedSymbols.ToString();
 	}
@@ -682,7 +682,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 	{
 		// Keys are spaced 256 apart, so a value and its copies share the same low byte. Example:
 		// with 47 and 303 taken, 47 becomes 559.
-		while (this.nextVersion.ContainsKey(addressPosition))
+		while (this.symbolPatterns.ContainsKey(addressPosition))
 		{
 			addressPosition += (char)256;
 		}

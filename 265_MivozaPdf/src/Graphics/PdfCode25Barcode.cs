@@ -53,21 +53,21 @@ namespace Mivoza.Pdf.Graphics
 
 			// Each digit has nine elements that alternate bar and space, starting with a bar. A 3
 			// marks a wide element and a 1 a narrow one; exactly two of the five bars are wide.
-			nextVersion['0'] = new RegistrySettings('0', 0, new byte[] { 1, 1, 1, 1, 3, 1, 3, 1, 1 });
-			nextVersion['1'] = new RegistrySettings('1', 1, new byte[] { 3, 1, 1, 1, 1, 1, 1, 1, 3 });
-			nextVersion['2'] = new RegistrySettings('2', 2, new byte[] { 1, 1, 3, 1, 1, 1, 1, 1, 3 });
-			nextVersion['3'] = new RegistrySettings('3', 3, new byte[] { 3, 1, 3, 1, 1, 1, 1, 1, 1 });
-			nextVersion['4'] = new RegistrySettings('4', 4, new byte[] { 1, 1, 1, 1, 3, 1, 1, 1, 3 });
-			nextVersion['5'] = new RegistrySettings('5', 5, new byte[] { 3, 1, 1, 1, 3, 1, 1, 1, 1 });
-			nextVersion['6'] = new RegistrySettings('6', 6, new byte[] { 1, 1, 3, 1, 3, 1, 1, 1, 1 });
-			nextVersion['7'] = new RegistrySettings('7', 7, new byte[] { 1, 1, 1, 1, 1, 1, 3, 1, 3 });
-			nextVersion['8'] = new RegistrySettings('8', 8, new byte[] { 3, 1, 1, 1, 1, 1, 3, 1, 1 });
-			nextVersion['9'] = new RegistrySettings('9', 9, new byte[] { 1, 1, 3, 1, 1, 1, 3, 1, 1 });
+			symbolPatterns['0'] = new RegistrySettings('0', 0, new byte[] { 1, 1, 1, 1, 3, 1, 3, 1, 1 });
+			symbolPatterns['1'] = new RegistrySettings('1', 1, new byte[] { 3, 1, 1, 1, 1, 1, 1, 1, 3 });
+			symbolPatterns['2'] = new RegistrySettings('2', 2, new byte[] { 1, 1, 3, 1, 1, 1, 1, 1, 3 });
+			symbolPatterns['3'] = new RegistrySettings('3', 3, new byte[] { 3, 1, 3, 1, 1, 1, 1, 1, 1 });
+			symbolPatterns['4'] = new RegistrySettings('4', 4, new byte[] { 1, 1, 1, 1, 3, 1, 1, 1, 3 });
+			symbolPatterns['5'] = new RegistrySettings('5', 5, new byte[] { 3, 1, 1, 1, 3, 1, 1, 1, 1 });
+			symbolPatterns['6'] = new RegistrySettings('6', 6, new byte[] { 1, 1, 3, 1, 3, 1, 1, 1, 1 });
+			symbolPatterns['7'] = new RegistrySettings('7', 7, new byte[] { 1, 1, 1, 1, 1, 1, 3, 1, 3 });
+			symbolPatterns['8'] = new RegistrySettings('8', 8, new byte[] { 3, 1, 1, 1, 1, 1, 3, 1, 1 });
+			symbolPatterns['9'] = new RegistrySettings('9', 9, new byte[] { 1, 1, 3, 1, 1, 1, 3, 1, 1 });
 
             // The start and stop symbols both have value 0, so they never affect the digit
             // checksum.
-            nextVersion['þ'] = new RegistrySettings('þ', 0, new byte[] { 3, 1, 3, 1, 1 });
-			nextVersion['ÿ'] = new RegistrySettings('ÿ', 0, new byte[] { 3, 1, 1, 1, 3 });
+            symbolPatterns['þ'] = new RegistrySettings('þ', 0, new byte[] { 3, 1, 3, 1, 1 });
+			symbolPatterns['ÿ'] = new RegistrySettings('ÿ', 0, new byte[] { 3, 1, 1, 1, 3 });
 		}
 
 		/// <override></override>
@@ -116,9 +116,9 @@ namespace Mivoza.Pdf.Graphics
 		}
 
 		/// <override></override>
-		internal override double GetSymbolWidth(char addressPosition)
+		internal override double GetSymbolWidth(char symbol)
 		{
-			RegistrySettings tuple = nextVersion[addressPosition];
+			RegistrySettings tuple = symbolPatterns[symbol];
 
 			if (tuple == null)
 			{
@@ -131,15 +131,15 @@ namespace Mivoza.Pdf.Graphics
 		}
 
 		/// <override></override>
-		internal override double DrawSymbol(char addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength)
+		internal override double DrawSymbol(char symbol, double x, double y, double height, double moduleWidth)
 		{
-			RegistrySettings tuple = nextVersion[addressPosition];
+			RegistrySettings tuple = symbolPatterns[symbol];
 
-			double saveUncompressionMinimum = activeWrapper;
+			double startX = x;
 
 			// Drawing starts offset by left, but the return value subtracts both left and the
 			// starting x, giving only the width used by this symbol.
-			activeWrapper += left;
+			x += left;
 
 			if (tuple != null)
 			{
@@ -154,32 +154,32 @@ namespace Mivoza.Pdf.Graphics
 							// Each bar is narrowed by barWidthReduction and shifted right by half
 							// of that amount, so it stays centred in its slot while the advance
 							// keeps the full width.
-							this.variableAvailable.ExtractProcess(activeWrapper + (barWidthReduction / 2), activeSyncObject, (handlerLength * wideToNarrowRatio) - barWidthReduction, previousValues, barColor);
+							this.variableAvailable.ExtractProcess(x + (barWidthReduction / 2), y, (moduleWidth * wideToNarrowRatio) - barWidthReduction, height, barColor);
 							
-							activeWrapper += handlerLength * wideToNarrowRatio;
+							x += moduleWidth * wideToNarrowRatio;
 						}
 						else
 						{
-							this.variableAvailable.ExtractProcess(activeWrapper + (barWidthReduction / 2), activeSyncObject, handlerLength - barWidthReduction, previousValues, barColor);
+							this.variableAvailable.ExtractProcess(x + (barWidthReduction / 2), y, moduleWidth - barWidthReduction, height, barColor);
 
-							activeWrapper += handlerLength;
+							x += moduleWidth;
 						}
 					}
 					else
 					{
 						if (tuple.SortGroup[i] > 1)
 						{
-							activeWrapper += handlerLength * wideToNarrowRatio;
+							x += moduleWidth * wideToNarrowRatio;
 						}
 						else
 						{
-							activeWrapper += handlerLength;
+							x += moduleWidth;
 						}
 					}
 				}
 			}
 
-			return activeWrapper - left - saveUncompressionMinimum;
+			return x - left - startX;
 		}
 
         /// <summary>

@@ -39,42 +39,42 @@ public class PdfCode32Barcode : PdfCode39Barcode
         // directly.
         requiredLength = [8];
         showCheckSum = true;
-        nextVersion['0'] = new RegistrySettings('0', 0, [1, 1, 1, 3, 3, 1, 3, 1, 1]);
-        nextVersion['1'] = new RegistrySettings('1', 1, [3, 1, 1, 3, 1, 1, 1, 1, 3]);
-        nextVersion['2'] = new RegistrySettings('2', 2, [1, 1, 3, 3, 1, 1, 1, 1, 3]);
-        nextVersion['3'] = new RegistrySettings('3', 3, [3, 1, 3, 3, 1, 1, 1, 1, 1]);
-        nextVersion['4'] = new RegistrySettings('4', 4, [1, 1, 1, 3, 3, 1, 1, 1, 3]);
-        nextVersion['5'] = new RegistrySettings('5', 5, [3, 1, 1, 3, 3, 1, 1, 1, 1]);
-        nextVersion['6'] = new RegistrySettings('6', 6, [1, 1, 3, 3, 3, 1, 1, 1, 1]);
-        nextVersion['7'] = new RegistrySettings('7', 7, [1, 1, 1, 3, 1, 1, 3, 1, 3]);
-        nextVersion['8'] = new RegistrySettings('8', 8, [3, 1, 1, 3, 1, 1, 3, 1, 1]);
-        nextVersion['9'] = new RegistrySettings('9', 9, [1, 1, 3, 3, 1, 1, 3, 1, 1]);
+        symbolPatterns['0'] = new RegistrySettings('0', 0, [1, 1, 1, 3, 3, 1, 3, 1, 1]);
+        symbolPatterns['1'] = new RegistrySettings('1', 1, [3, 1, 1, 3, 1, 1, 1, 1, 3]);
+        symbolPatterns['2'] = new RegistrySettings('2', 2, [1, 1, 3, 3, 1, 1, 1, 1, 3]);
+        symbolPatterns['3'] = new RegistrySettings('3', 3, [3, 1, 3, 3, 1, 1, 1, 1, 1]);
+        symbolPatterns['4'] = new RegistrySettings('4', 4, [1, 1, 1, 3, 3, 1, 1, 1, 3]);
+        symbolPatterns['5'] = new RegistrySettings('5', 5, [3, 1, 1, 3, 3, 1, 1, 1, 1]);
+        symbolPatterns['6'] = new RegistrySettings('6', 6, [1, 1, 3, 3, 3, 1, 1, 1, 1]);
+        symbolPatterns['7'] = new RegistrySettings('7', 7, [1, 1, 1, 3, 1, 1, 3, 1, 3]);
+        symbolPatterns['8'] = new RegistrySettings('8', 8, [3, 1, 1, 3, 1, 1, 3, 1, 1]);
+        symbolPatterns['9'] = new RegistrySettings('9', 9, [1, 1, 3, 3, 1, 1, 3, 1, 1]);
         // The letter entries carry their base-32 value, 10..31, not their position in the
         // alphabet.
-        nextVersion['B'] = new RegistrySettings('B', 10, [1, 1, 3, 1, 1, 3, 1, 1, 3]);
-        nextVersion['C'] = new RegistrySettings('C', 11, [3, 1, 3, 1, 1, 3, 1, 1, 1]);
-        nextVersion['D'] = new RegistrySettings('D', 12, [1, 1, 1, 1, 3, 3, 1, 1, 3]);
-        nextVersion['F'] = new RegistrySettings('F', 13, [1, 1, 3, 1, 3, 3, 1, 1, 1]);
-        nextVersion['G'] = new RegistrySettings('G', 14, [1, 1, 1, 1, 1, 3, 3, 1, 3]);
-        nextVersion['H'] = new RegistrySettings('H', 15, [3, 1, 1, 1, 1, 3, 3, 1, 1]);
-        nextVersion['J'] = new RegistrySettings('J', 16, [1, 1, 1, 1, 3, 3, 3, 1, 1]);
-        nextVersion['K'] = new RegistrySettings('K', 17, [3, 1, 1, 1, 1, 1, 1, 3, 3]);
-        nextVersion['L'] = new RegistrySettings('L', 18, [1, 1, 3, 1, 1, 1, 1, 3, 3]);
-        nextVersion['M'] = new RegistrySettings('M', 19, [3, 1, 3, 1, 1, 1, 1, 3, 1]);
-        nextVersion['N'] = new RegistrySettings('N', 20, [1, 1, 1, 1, 3, 1, 1, 3, 3]);
-        nextVersion['P'] = new RegistrySettings('P', 21, [1, 1, 3, 1, 3, 1, 1, 3, 1]);
-        nextVersion['Q'] = new RegistrySettings('Q', 22, [1, 1, 1, 1, 1, 1, 3, 3, 3]);
-        nextVersion['R'] = new RegistrySettings('R', 23, [3, 1, 1, 1, 1, 1, 3, 3, 1]);
-        nextVersion['S'] = new RegistrySettings('S', 24, [1, 1, 3, 1, 1, 1, 3, 3, 1]);
-        nextVersion['T'] = new RegistrySettings('T', 25, [1, 1, 1, 1, 3, 1, 3, 3, 1]);
-        nextVersion['U'] = new RegistrySettings('U', 26, [3, 3, 1, 1, 1, 1, 1, 1, 3]);
-        nextVersion['V'] = new RegistrySettings('V', 27, [1, 3, 3, 1, 1, 1, 1, 1, 3]);
-        nextVersion['W'] = new RegistrySettings('W', 28, [3, 3, 3, 1, 1, 1, 1, 1, 1]);
-        nextVersion['X'] = new RegistrySettings('X', 29, [1, 3, 1, 1, 3, 1, 1, 1, 3]);
-        nextVersion['Y'] = new RegistrySettings('Y', 30, [3, 3, 1, 1, 3, 1, 1, 1, 1]);
-        nextVersion['Z'] = new RegistrySettings('Z', 31, [1, 3, 3, 1, 3, 1, 1, 1, 1]);
+        symbolPatterns['B'] = new RegistrySettings('B', 10, [1, 1, 3, 1, 1, 3, 1, 1, 3]);
+        symbolPatterns['C'] = new RegistrySettings('C', 11, [3, 1, 3, 1, 1, 3, 1, 1, 1]);
+        symbolPatterns['D'] = new RegistrySettings('D', 12, [1, 1, 1, 1, 3, 3, 1, 1, 3]);
+        symbolPatterns['F'] = new RegistrySettings('F', 13, [1, 1, 3, 1, 3, 3, 1, 1, 1]);
+        symbolPatterns['G'] = new RegistrySettings('G', 14, [1, 1, 1, 1, 1, 3, 3, 1, 3]);
+        symbolPatterns['H'] = new RegistrySettings('H', 15, [3, 1, 1, 1, 1, 3, 3, 1, 1]);
+        symbolPatterns['J'] = new RegistrySettings('J', 16, [1, 1, 1, 1, 3, 3, 3, 1, 1]);
+        symbolPatterns['K'] = new RegistrySettings('K', 17, [3, 1, 1, 1, 1, 1, 1, 3, 3]);
+        symbolPatterns['L'] = new RegistrySettings('L', 18, [1, 1, 3, 1, 1, 1, 1, 3, 3]);
+        symbolPatterns['M'] = new RegistrySettings('M', 19, [3, 1, 3, 1, 1, 1, 1, 3, 1]);
+        symbolPatterns['N'] = new RegistrySettings('N', 20, [1, 1, 1, 1, 3, 1, 1, 3, 3]);
+        symbolPatterns['P'] = new RegistrySettings('P', 21, [1, 1, 3, 1, 3, 1, 1, 3, 1]);
+        symbolPatterns['Q'] = new RegistrySettings('Q', 22, [1, 1, 1, 1, 1, 1, 3, 3, 3]);
+        symbolPatterns['R'] = new RegistrySettings('R', 23, [3, 1, 1, 1, 1, 1, 3, 3, 1]);
+        symbolPatterns['S'] = new RegistrySettings('S', 24, [1, 1, 3, 1, 1, 1, 3, 3, 1]);
+        symbolPatterns['T'] = new RegistrySettings('T', 25, [1, 1, 1, 1, 3, 1, 3, 3, 1]);
+        symbolPatterns['U'] = new RegistrySettings('U', 26, [3, 3, 1, 1, 1, 1, 1, 1, 3]);
+        symbolPatterns['V'] = new RegistrySettings('V', 27, [1, 3, 3, 1, 1, 1, 1, 1, 3]);
+        symbolPatterns['W'] = new RegistrySettings('W', 28, [3, 3, 3, 1, 1, 1, 1, 1, 1]);
+        symbolPatterns['X'] = new RegistrySettings('X', 29, [1, 3, 1, 1, 3, 1, 1, 1, 3]);
+        symbolPatterns['Y'] = new RegistrySettings('Y', 30, [3, 3, 1, 1, 3, 1, 1, 1, 1]);
+        symbolPatterns['Z'] = new RegistrySettings('Z', 31, [1, 3, 3, 1, 3, 1, 1, 1, 1]);
         // '*' is both start and stop here, so it is set up only once.
-        nextVersion['*'] = new RegistrySettings('*', 0, [1, 3, 1, 1, 3, 1, 3, 1, 1]);
+        symbolPatterns['*'] = new RegistrySettings('*', 0, [1, 3, 1, 1, 3, 1, 3, 1, 1]);
     }
 
     /// <summary>

@@ -55,59 +55,59 @@ namespace Mivoza.Pdf.Graphics
 
             // The second argument is the value used in the checksum sums, from 0 to 46. Each
             // pattern gives three bar widths and three space widths.
-            nextVersion['0'] = new RegistrySettings('0', 0, new byte[] { 1, 3, 1, 1, 1, 2 });
-            nextVersion['1'] = new RegistrySettings('1', 1, new byte[] { 1, 1, 1, 2, 1, 3 });
-            nextVersion['2'] = new RegistrySettings('2', 2, new byte[] { 1, 1, 1, 3, 1, 2 });
-            nextVersion['3'] = new RegistrySettings('3', 3, new byte[] { 1, 1, 1, 4, 1, 1 });
-            nextVersion['4'] = new RegistrySettings('4', 4, new byte[] { 1, 2, 1, 1, 1, 3 });
-            nextVersion['5'] = new RegistrySettings('5', 5, new byte[] { 1, 2, 1, 2, 1, 2 });
-            nextVersion['6'] = new RegistrySettings('6', 6, new byte[] { 1, 2, 1, 3, 1, 1 });
-            nextVersion['7'] = new RegistrySettings('7', 7, new byte[] { 1, 1, 1, 1, 1, 4 });
-            nextVersion['8'] = new RegistrySettings('8', 8, new byte[] { 1, 3, 1, 2, 1, 1 });
-            nextVersion['9'] = new RegistrySettings('9', 9, new byte[] { 1, 4, 1, 1, 1, 1 });
-            nextVersion['A'] = new RegistrySettings('A', 10, new byte[] { 2, 1, 1, 1, 1, 3 });
-            nextVersion['B'] = new RegistrySettings('B', 11, new byte[] { 2, 1, 1, 2, 1, 2 });
-            nextVersion['C'] = new RegistrySettings('C', 12, new byte[] { 2, 1, 1, 3, 1, 1 });
-            nextVersion['D'] = new RegistrySettings('D', 13, new byte[] { 2, 2, 1, 1, 1, 2 });
-            nextVersion['E'] = new RegistrySettings('E', 14, new byte[] { 2, 2, 1, 2, 1, 1 });
-            nextVersion['F'] = new RegistrySettings('F', 15, new byte[] { 2, 3, 1, 1, 1, 1 });
-            nextVersion['G'] = new RegistrySettings('G', 16, new byte[] { 1, 1, 2, 1, 1, 3 });
-            nextVersion['H'] = new RegistrySettings('H', 17, new byte[] { 1, 1, 2, 2, 1, 2 });
-            nextVersion['I'] = new RegistrySettings('I', 18, new byte[] { 1, 1, 2, 3, 1, 1 });
-            nextVersion['J'] = new RegistrySettings('J', 19, new byte[] { 1, 2, 2, 1, 1, 2 });
-            nextVersion['K'] = new RegistrySettings('K', 20, new byte[] { 1, 3, 2, 1, 1, 1 });
-            nextVersion['L'] = new RegistrySettings('L', 21, new byte[] { 1, 1, 1, 1, 2, 3 });
-            nextVersion['M'] = new RegistrySettings('M', 22, new byte[] { 1, 1, 1, 2, 2, 2 });
-            nextVersion['N'] = new RegistrySettings('N', 23, new byte[] { 1, 1, 1, 3, 2, 1 });
-            nextVersion['O'] = new RegistrySettings('O', 24, new byte[] { 1, 2, 1, 1, 2, 2 });
-            nextVersion['P'] = new RegistrySettings('P', 25, new byte[] { 1, 3, 1, 1, 2, 1 });
-            nextVersion['Q'] = new RegistrySettings('Q', 26, new byte[] { 2, 1, 2, 1, 1, 2 });
-            nextVersion['R'] = new RegistrySettings('R', 27, new byte[] { 2, 1, 2, 2, 1, 1 });
-            nextVersion['S'] = new RegistrySettings('S', 28, new byte[] { 2, 1, 1, 1, 2, 2 });
-            nextVersion['T'] = new RegistrySettings('T', 29, new byte[] { 2, 1, 1, 2, 2, 1 });
-            nextVersion['U'] = new RegistrySettings('U', 30, new byte[] { 2, 2, 1, 1, 2, 1 });
-            nextVersion['V'] = new RegistrySettings('V', 31, new byte[] { 2, 2, 2, 1, 1, 1 });
-            nextVersion['W'] = new RegistrySettings('W', 32, new byte[] { 1, 1, 2, 1, 2, 2 });
-            nextVersion['X'] = new RegistrySettings('X', 33, new byte[] { 1, 1, 2, 2, 2, 1 });
-            nextVersion['Y'] = new RegistrySettings('Y', 34, new byte[] { 1, 2, 2, 1, 2, 1 });
-            nextVersion['Z'] = new RegistrySettings('Z', 35, new byte[] { 1, 2, 3, 1, 1, 1 });
-            nextVersion['-'] = new RegistrySettings('-', 36, new byte[] { 1, 2, 1, 1, 3, 1 });
-            nextVersion['.'] = new RegistrySettings('.', 37, new byte[] { 3, 1, 1, 1, 1, 2 });
-            nextVersion[' '] = new RegistrySettings(' ', 38, new byte[] { 3, 1, 1, 2, 1, 1 });
-            nextVersion['$'] = new RegistrySettings('$', 39, new byte[] { 3, 2, 1, 1, 1, 1 });
-            nextVersion['/'] = new RegistrySettings('/', 40, new byte[] { 1, 1, 2, 1, 3, 1 });
-            nextVersion['+'] = new RegistrySettings('+', 41, new byte[] { 1, 1, 3, 1, 2, 1 });
-            nextVersion['%'] = new RegistrySettings('%', 42, new byte[] { 2, 1, 1, 1, 3, 1 });
+            symbolPatterns['0'] = new RegistrySettings('0', 0, new byte[] { 1, 3, 1, 1, 1, 2 });
+            symbolPatterns['1'] = new RegistrySettings('1', 1, new byte[] { 1, 1, 1, 2, 1, 3 });
+            symbolPatterns['2'] = new RegistrySettings('2', 2, new byte[] { 1, 1, 1, 3, 1, 2 });
+            symbolPatterns['3'] = new RegistrySettings('3', 3, new byte[] { 1, 1, 1, 4, 1, 1 });
+            symbolPatterns['4'] = new RegistrySettings('4', 4, new byte[] { 1, 2, 1, 1, 1, 3 });
+            symbolPatterns['5'] = new RegistrySettings('5', 5, new byte[] { 1, 2, 1, 2, 1, 2 });
+            symbolPatterns['6'] = new RegistrySettings('6', 6, new byte[] { 1, 2, 1, 3, 1, 1 });
+            symbolPatterns['7'] = new RegistrySettings('7', 7, new byte[] { 1, 1, 1, 1, 1, 4 });
+            symbolPatterns['8'] = new RegistrySettings('8', 8, new byte[] { 1, 3, 1, 2, 1, 1 });
+            symbolPatterns['9'] = new RegistrySettings('9', 9, new byte[] { 1, 4, 1, 1, 1, 1 });
+            symbolPatterns['A'] = new RegistrySettings('A', 10, new byte[] { 2, 1, 1, 1, 1, 3 });
+            symbolPatterns['B'] = new RegistrySettings('B', 11, new byte[] { 2, 1, 1, 2, 1, 2 });
+            symbolPatterns['C'] = new RegistrySettings('C', 12, new byte[] { 2, 1, 1, 3, 1, 1 });
+            symbolPatterns['D'] = new RegistrySettings('D', 13, new byte[] { 2, 2, 1, 1, 1, 2 });
+            symbolPatterns['E'] = new RegistrySettings('E', 14, new byte[] { 2, 2, 1, 2, 1, 1 });
+            symbolPatterns['F'] = new RegistrySettings('F', 15, new byte[] { 2, 3, 1, 1, 1, 1 });
+            symbolPatterns['G'] = new RegistrySettings('G', 16, new byte[] { 1, 1, 2, 1, 1, 3 });
+            symbolPatterns['H'] = new RegistrySettings('H', 17, new byte[] { 1, 1, 2, 2, 1, 2 });
+            symbolPatterns['I'] = new RegistrySettings('I', 18, new byte[] { 1, 1, 2, 3, 1, 1 });
+            symbolPatterns['J'] = new RegistrySettings('J', 19, new byte[] { 1, 2, 2, 1, 1, 2 });
+            symbolPatterns['K'] = new RegistrySettings('K', 20, new byte[] { 1, 3, 2, 1, 1, 1 });
+            symbolPatterns['L'] = new RegistrySettings('L', 21, new byte[] { 1, 1, 1, 1, 2, 3 });
+            symbolPatterns['M'] = new RegistrySettings('M', 22, new byte[] { 1, 1, 1, 2, 2, 2 });
+            symbolPatterns['N'] = new RegistrySettings('N', 23, new byte[] { 1, 1, 1, 3, 2, 1 });
+            symbolPatterns['O'] = new RegistrySettings('O', 24, new byte[] { 1, 2, 1, 1, 2, 2 });
+            symbolPatterns['P'] = new RegistrySettings('P', 25, new byte[] { 1, 3, 1, 1, 2, 1 });
+            symbolPatterns['Q'] = new RegistrySettings('Q', 26, new byte[] { 2, 1, 2, 1, 1, 2 });
+            symbolPatterns['R'] = new RegistrySettings('R', 27, new byte[] { 2, 1, 2, 2, 1, 1 });
+            symbolPatterns['S'] = new RegistrySettings('S', 28, new byte[] { 2, 1, 1, 1, 2, 2 });
+            symbolPatterns['T'] = new RegistrySettings('T', 29, new byte[] { 2, 1, 1, 2, 2, 1 });
+            symbolPatterns['U'] = new RegistrySettings('U', 30, new byte[] { 2, 2, 1, 1, 2, 1 });
+            symbolPatterns['V'] = new RegistrySettings('V', 31, new byte[] { 2, 2, 2, 1, 1, 1 });
+            symbolPatterns['W'] = new RegistrySettings('W', 32, new byte[] { 1, 1, 2, 1, 2, 2 });
+            symbolPatterns['X'] = new RegistrySettings('X', 33, new byte[] { 1, 1, 2, 2, 2, 1 });
+            symbolPatterns['Y'] = new RegistrySettings('Y', 34, new byte[] { 1, 2, 2, 1, 2, 1 });
+            symbolPatterns['Z'] = new RegistrySettings('Z', 35, new byte[] { 1, 2, 3, 1, 1, 1 });
+            symbolPatterns['-'] = new RegistrySettings('-', 36, new byte[] { 1, 2, 1, 1, 3, 1 });
+            symbolPatterns['.'] = new RegistrySettings('.', 37, new byte[] { 3, 1, 1, 1, 1, 2 });
+            symbolPatterns[' '] = new RegistrySettings(' ', 38, new byte[] { 3, 1, 1, 2, 1, 1 });
+            symbolPatterns['$'] = new RegistrySettings('$', 39, new byte[] { 3, 2, 1, 1, 1, 1 });
+            symbolPatterns['/'] = new RegistrySettings('/', 40, new byte[] { 1, 1, 2, 1, 3, 1 });
+            symbolPatterns['+'] = new RegistrySettings('+', 41, new byte[] { 1, 1, 3, 1, 2, 1 });
+            symbolPatterns['%'] = new RegistrySettings('%', 42, new byte[] { 2, 1, 1, 1, 3, 1 });
             // Start and stop carry the value 0. They are never part of the data passed to the
             // check computation.
-            nextVersion['*'] = new RegistrySettings('*', 0, new byte[] { 1, 1, 1, 1, 4, 1 });
-            nextVersion['\xFF'] = new RegistrySettings('\xFF', 0, new byte[] { 1, 1, 1, 1, 4, 1, 1 });
+            symbolPatterns['*'] = new RegistrySettings('*', 0, new byte[] { 1, 1, 1, 1, 4, 1 });
+            symbolPatterns['\xFF'] = new RegistrySettings('\xFF', 0, new byte[] { 1, 1, 1, 1, 4, 1, 1 });
             // The values 43 to 46 complete the set of 47 possible remainders, so every mod-47
             // result has a symbol for GetSymbolByValue to return.
-            nextVersion['\xFB'] = new RegistrySettings('\xFB', 43, new byte[] { 1, 2, 1, 2, 2, 1 });
-            nextVersion['\xFC'] = new RegistrySettings('\xFC', 44, new byte[] { 3, 1, 2, 1, 1, 1 });
-            nextVersion['\xFD'] = new RegistrySettings('\xFD', 45, new byte[] { 3, 1, 1, 1, 2, 1 });
-            nextVersion['\xFE'] = new RegistrySettings('\xFE', 46, new byte[] { 1, 2, 2, 2, 1, 1 });
+            symbolPatterns['\xFB'] = new RegistrySettings('\xFB', 43, new byte[] { 1, 2, 1, 2, 2, 1 });
+            symbolPatterns['\xFC'] = new RegistrySettings('\xFC', 44, new byte[] { 3, 1, 2, 1, 1, 1 });
+            symbolPatterns['\xFD'] = new RegistrySettings('\xFD', 45, new byte[] { 3, 1, 1, 1, 2, 1 });
+            symbolPatterns['\xFE'] = new RegistrySettings('\xFE', 46, new byte[] { 1, 2, 2, 2, 1, 1 });
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace Mivoza.Pdf.Graphics
                     
                     // The indexer is given a character produced by GetDataToEncode, so that
                     // character must be in the table.
-                    RegistrySettings nextVersionRecord = nextVersion[dataToEncode[i]];
+                    RegistrySettings nextVersionRecord = symbolPatterns[dataToEncode[i]];
                     if(nextVersionRecord != null)
                     {
                     weightValue1 = weightValue1 + nextVersionRecord.DisconnectOutline * weight;
@@ -182,7 +182,7 @@ namespace Mivoza.Pdf.Graphics
                     if(weight == 0)
                         weight = 15;
 
-                    RegistrySettings nextVersionRecord = nextVersion[dataToEncode[i]];
+                    RegistrySettings nextVersionRecord = symbolPatterns[dataToEncode[i]];
                     if(nextVersionRecord != null)
                     {
                         weightValue2 = weightValue2 + nextVersionRecord.DisconnectOutline * weight;

@@ -38,19 +38,19 @@ namespace Mivoza.Pdf.Graphics {
 
 			// Each digit pattern has five elements, exactly two of them wide (value 2); the middle
 			// number is the digit's value.
-			nextVersion['0'] = new RegistrySettings('0', 0, new byte[] { 2, 2, 1, 1, 1 });
-			nextVersion['1'] = new RegistrySettings('1', 1, new byte[] { 1, 1, 1, 2, 2 });
-			nextVersion['2'] = new RegistrySettings('2', 2, new byte[] { 1, 1, 2, 1, 2 });
-			nextVersion['3'] = new RegistrySettings('3', 3, new byte[] { 1, 1, 2, 2, 1 });
-			nextVersion['4'] = new RegistrySettings('4', 4, new byte[] { 1, 2, 1, 1, 2 });
-			nextVersion['5'] = new RegistrySettings('5', 5, new byte[] { 1, 2, 1, 2, 1 });
-			nextVersion['6'] = new RegistrySettings('6', 6, new byte[] { 1, 2, 2, 1, 1 });
-			nextVersion['7'] = new RegistrySettings('7', 7, new byte[] { 2, 1, 1, 1, 2 });
-			nextVersion['8'] = new RegistrySettings('8', 8, new byte[] { 2, 1, 1, 2, 1 });
-			nextVersion['9'] = new RegistrySettings('9', 9, new byte[] { 2, 1, 2, 1, 1 });
+			symbolPatterns['0'] = new RegistrySettings('0', 0, new byte[] { 2, 2, 1, 1, 1 });
+			symbolPatterns['1'] = new RegistrySettings('1', 1, new byte[] { 1, 1, 1, 2, 2 });
+			symbolPatterns['2'] = new RegistrySettings('2', 2, new byte[] { 1, 1, 2, 1, 2 });
+			symbolPatterns['3'] = new RegistrySettings('3', 3, new byte[] { 1, 1, 2, 2, 1 });
+			symbolPatterns['4'] = new RegistrySettings('4', 4, new byte[] { 1, 2, 1, 1, 2 });
+			symbolPatterns['5'] = new RegistrySettings('5', 5, new byte[] { 1, 2, 1, 2, 1 });
+			symbolPatterns['6'] = new RegistrySettings('6', 6, new byte[] { 1, 2, 2, 1, 1 });
+			symbolPatterns['7'] = new RegistrySettings('7', 7, new byte[] { 2, 1, 1, 1, 2 });
+			symbolPatterns['8'] = new RegistrySettings('8', 8, new byte[] { 2, 1, 1, 2, 1 });
+			symbolPatterns['9'] = new RegistrySettings('9', 9, new byte[] { 2, 1, 2, 1, 1 });
 			// Start and stop have value 0 and take no part in any checksum by digit value.
-			nextVersion['þ'] = new RegistrySettings('þ', 0, new byte[] { 2, 1, 2 });
-			nextVersion['ÿ'] = new RegistrySettings('ÿ', 0, new byte[] { 1, 2, 2 });
+			symbolPatterns['þ'] = new RegistrySettings('þ', 0, new byte[] { 2, 1, 2 });
+			symbolPatterns['ÿ'] = new RegistrySettings('ÿ', 0, new byte[] { 1, 2, 2 });
 		}
 	}
 }

@@ -37,18 +37,18 @@ namespace Mivoza.Pdf.Graphics
 			// There is no gap between characters; patterns are drawn back to back.
 			intercharacterGapSize = 0;
 			// Every digit has eight elements, and each narrow/wide pair stands for one bit.
-			nextVersion['0'] = new RegistrySettings('0', 0, new byte[] { 1, 2, 1, 2, 1, 2, 1, 2 });
-			nextVersion['1'] = new RegistrySettings('1', 1, new byte[] { 1, 2, 1, 2, 1, 2, 2, 1 });
-			nextVersion['2'] = new RegistrySettings('2', 2, new byte[] { 1, 2, 1, 2, 2, 1, 1, 2 });
-			nextVersion['3'] = new RegistrySettings('3', 3, new byte[] { 1, 2, 1, 2, 2, 1, 2, 1 });
-			nextVersion['4'] = new RegistrySettings('4', 4, new byte[] { 1, 2, 2, 1, 1, 2, 1, 2 });
-			nextVersion['5'] = new RegistrySettings('5', 5, new byte[] { 1, 2, 2, 1, 1, 2, 2, 1 });
-			nextVersion['6'] = new RegistrySettings('6', 6, new byte[] { 1, 2, 2, 1, 2, 1, 1, 2 });
-			nextVersion['7'] = new RegistrySettings('7', 7, new byte[] { 1, 2, 2, 1, 2, 1, 2, 1 });
-			nextVersion['8'] = new RegistrySettings('8', 8, new byte[] { 2, 1, 1, 2, 1, 2, 1, 2 });
-			nextVersion['9'] = new RegistrySettings('9', 9, new byte[] { 2, 1, 1, 2, 1, 2, 2, 1 });
-			nextVersion[(char)254] = new RegistrySettings((char)254, 0, new byte[] { 2, 1 });
-			nextVersion[(char)255] = new RegistrySettings((char)255, 0, new byte[] { 1, 2, 1 });
+			symbolPatterns['0'] = new RegistrySettings('0', 0, new byte[] { 1, 2, 1, 2, 1, 2, 1, 2 });
+			symbolPatterns['1'] = new RegistrySettings('1', 1, new byte[] { 1, 2, 1, 2, 1, 2, 2, 1 });
+			symbolPatterns['2'] = new RegistrySettings('2', 2, new byte[] { 1, 2, 1, 2, 2, 1, 1, 2 });
+			symbolPatterns['3'] = new RegistrySettings('3', 3, new byte[] { 1, 2, 1, 2, 2, 1, 2, 1 });
+			symbolPatterns['4'] = new RegistrySettings('4', 4, new byte[] { 1, 2, 2, 1, 1, 2, 1, 2 });
+			symbolPatterns['5'] = new RegistrySettings('5', 5, new byte[] { 1, 2, 2, 1, 1, 2, 2, 1 });
+			symbolPatterns['6'] = new RegistrySettings('6', 6, new byte[] { 1, 2, 2, 1, 2, 1, 1, 2 });
+			symbolPatterns['7'] = new RegistrySettings('7', 7, new byte[] { 1, 2, 2, 1, 2, 1, 2, 1 });
+			symbolPatterns['8'] = new RegistrySettings('8', 8, new byte[] { 2, 1, 1, 2, 1, 2, 1, 2 });
+			symbolPatterns['9'] = new RegistrySettings('9', 9, new byte[] { 2, 1, 1, 2, 1, 2, 2, 1 });
+			symbolPatterns[(char)254] = new RegistrySettings((char)254, 0, new byte[] { 2, 1 });
+			symbolPatterns[(char)255] = new RegistrySettings((char)255, 0, new byte[] { 1, 2, 1 });
 		}
 
 		/// <summary>

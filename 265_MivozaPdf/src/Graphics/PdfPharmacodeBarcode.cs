@@ -73,8 +73,8 @@ namespace Mivoza.Pdf.Graphics
 			allowedSymbols = "0123456789";
 			// The encoded string holds only '0' and '1'; '0' is a wide bar (width byte 3) and '1'
 			// is a narrow one.
-			nextVersion['0'] = new RegistrySettings('0', 0, new byte[] { 3 });
-			nextVersion['1'] = new RegistrySettings('1', 1, new byte[] { 1 });
+			symbolPatterns['0'] = new RegistrySettings('0', 0, new byte[] { 3 });
+			symbolPatterns['1'] = new RegistrySettings('1', 1, new byte[] { 1 });
 		}
 
 		/// <summary>
@@ -88,7 +88,7 @@ namespace Mivoza.Pdf.Graphics
 		/// <returns>Returns barcode symbol width.</returns>
 		internal override double DrawSymbol(char symbol, double x, double y, double barHeight, double narrowBarWidth)
 		{
-			RegistrySettings pattern = nextVersion[symbol];
+			RegistrySettings pattern = symbolPatterns[symbol];
 			double initialLeft = x;
 			// The returned width leaves out the left offset because it is subtracted again below.
 			x += left;

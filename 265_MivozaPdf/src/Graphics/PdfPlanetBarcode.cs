@@ -36,18 +36,18 @@ namespace Mivoza.Pdf.Graphics
 			requiredLength = new int[] { 12, 14 };
 			// Five bars per digit; 2 is a tall bar and 1 is a short one. Each digit has exactly
 			// three tall bars.
-			nextVersion['0'] = new LineDictionary('0', 0, new byte[] { 1, 1, 2, 2, 2 });
-			nextVersion['1'] = new LineDictionary('1', 1, new byte[] { 2, 2, 2, 1, 1 });
-			nextVersion['2'] = new LineDictionary('2', 2, new byte[] { 2, 2, 1, 2, 1 });
-			nextVersion['3'] = new LineDictionary('3', 3, new byte[] { 2, 2, 1, 1, 2 });
-			nextVersion['4'] = new LineDictionary('4', 4, new byte[] { 2, 1, 2, 2, 1 });
-			nextVersion['5'] = new LineDictionary('5', 5, new byte[] { 2, 1, 2, 1, 2 });
-			nextVersion['6'] = new LineDictionary('6', 6, new byte[] { 2, 1, 1, 2, 2 });
-			nextVersion['7'] = new LineDictionary('7', 7, new byte[] { 1, 2, 2, 2, 1 });
-			nextVersion['8'] = new LineDictionary('8', 8, new byte[] { 1, 2, 2, 1, 2 });
-			nextVersion['9'] = new LineDictionary('9', 9, new byte[] { 1, 2, 1, 2, 2 });
+			symbolPatterns['0'] = new LineDictionary('0', 0, new byte[] { 1, 1, 2, 2, 2 });
+			symbolPatterns['1'] = new LineDictionary('1', 1, new byte[] { 2, 2, 2, 1, 1 });
+			symbolPatterns['2'] = new LineDictionary('2', 2, new byte[] { 2, 2, 1, 2, 1 });
+			symbolPatterns['3'] = new LineDictionary('3', 3, new byte[] { 2, 2, 1, 1, 2 });
+			symbolPatterns['4'] = new LineDictionary('4', 4, new byte[] { 2, 1, 2, 2, 1 });
+			symbolPatterns['5'] = new LineDictionary('5', 5, new byte[] { 2, 1, 2, 1, 2 });
+			symbolPatterns['6'] = new LineDictionary('6', 6, new byte[] { 2, 1, 1, 2, 2 });
+			symbolPatterns['7'] = new LineDictionary('7', 7, new byte[] { 1, 2, 2, 2, 1 });
+			symbolPatterns['8'] = new LineDictionary('8', 8, new byte[] { 1, 2, 2, 1, 2 });
+			symbolPatterns['9'] = new LineDictionary('9', 9, new byte[] { 1, 2, 1, 2, 2 });
 			// Start and stop are both a single tall frame bar.
-			nextVersion['*'] = new LineDictionary('*', 0, new byte[] { 2 });
+			symbolPatterns['*'] = new LineDictionary('*', 0, new byte[] { 2 });
 		}
 
 		/// <summary>

@@ -49,7 +49,7 @@ namespace Mivoza.Pdf.Graphics
 			string dataString = GetDataToEncode(data);
 			for (int count = 0; count < dataString.Length; count++)
 			{
-				RegistrySettings pattern = nextVersion[dataString[count]];
+				RegistrySettings pattern = symbolPatterns[dataString[count]];
 				checkSum += pattern.DisconnectOutline * position;
 				position++;
 			}

@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.Graphics
 			parityPatterns[18] = new byte[] { 0, 16, 0, 16, 16, 0 };
 			parityPatterns[19] = new byte[] { 0, 16, 16, 0, 16, 0 };
 
-			nextVersion['ÿ'] = new RegistrySettings('ÿ', 0, new byte[] { 0, 1, 1, 1, 1, 1, 1 });
+			symbolPatterns['ÿ'] = new RegistrySettings('ÿ', 0, new byte[] { 0, 1, 1, 1, 1, 1, 1 });
 		}
 
 		/// <summary>

@@ -35,10 +35,10 @@ namespace Mivoza.Pdf.Graphics
 			barcodeTextPosition = PdfBarcodeTextPosition.None;
 
 			// Each byte array lists alternating element widths in units of the x dimension.
-			nextVersion['A'] = new RegistrySettings('A', 0, new byte[] { 1, 1, 1, 5, 1, 5, 1, 1, 1 });
-			nextVersion['B'] = new RegistrySettings('B', 1, new byte[] { 1, 3, 1, 1, 1, 3, 1, 1, 1, 3, 1 });
-			nextVersion['C'] = new RegistrySettings('C', 2, new byte[] { 1, 1, 1, 3, 1, 3, 1, 3, 1, 1, 1 });
-			nextVersion['D'] = new RegistrySettings('D', 3, new byte[] { 1, 1, 1, 1, 1, 3, 1, 3, 1, 1, 1, 1, 1 });
+			symbolPatterns['A'] = new RegistrySettings('A', 0, new byte[] { 1, 1, 1, 5, 1, 5, 1, 1, 1 });
+			symbolPatterns['B'] = new RegistrySettings('B', 1, new byte[] { 1, 3, 1, 1, 1, 3, 1, 1, 1, 3, 1 });
+			symbolPatterns['C'] = new RegistrySettings('C', 2, new byte[] { 1, 1, 1, 3, 1, 3, 1, 3, 1, 1, 1 });
+			symbolPatterns['D'] = new RegistrySettings('D', 3, new byte[] { 1, 1, 1, 1, 1, 3, 1, 3, 1, 1, 1, 1, 1 });
 		}
 	}
 }

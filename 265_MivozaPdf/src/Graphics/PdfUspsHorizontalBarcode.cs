@@ -33,8 +33,8 @@ namespace Mivoza.Pdf.Graphics
 			yDimension = 72.0;
 			intercharacterGapSize = 0.0;
 
-			nextVersion['1'] = new RegistrySettings('1', 1, new byte[] { 1, 1 });
-			nextVersion['E'] = new RegistrySettings('E', 1, new byte[] { 1 });
+			symbolPatterns['1'] = new RegistrySettings('1', 1, new byte[] { 1, 1 });
+			symbolPatterns['E'] = new RegistrySettings('E', 1, new byte[] { 1 });
 		}
 
 		/// <summary>
