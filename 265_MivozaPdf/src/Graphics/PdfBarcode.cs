@@ -9,8 +9,8 @@ public abstract partial class PdfBarcode
     #region PdfBarcode Members
 
     /// <summary>
-    /// Drawing calls go through variableAvailable.ExtractProcess and DeleteBuilder; ToggleCommand
-    /// reads and writes its SortCommand.
+    /// Drawing calls go through variableAvailable.ExtractProcess and DeleteBuilder; Graphics
+    /// reads and writes its Graphics.
     /// </summary>
     internal AspectTable variableAvailable;
     protected PdfColor backgroundColor;
@@ -22,7 +22,7 @@ public abstract partial class PdfBarcode
     protected double xDimension; // Gets or sets width representation of basic bar module.
     protected double yDimension; // Gets or sets height representation of basic bar module.
 
-    internal PdfGraphics ToggleCommand { get => variableAvailable.SortCommand; set => variableAvailable.SortCommand = value; }
+    internal PdfGraphics Graphics { get => variableAvailable.Graphics; set => variableAvailable.Graphics = value; }
 
     /// <summary>
     /// Quiet zones are stored in modules, so callers multiply them by xDimension to get drawing

@@ -156,7 +156,7 @@ namespace Mivoza.Pdf.Graphics
 
 			if (barColor != null)
 			{
-				PdfContentStream cs = new PdfContentStream(variableAvailable.SortCommand);
+				PdfContentStream cs = new PdfContentStream(variableAvailable.Graphics);
 				cs.SetFillColorSpace(barColor.ColorSpace);
 				cs.SetFillColor(barColor.ComponentValues);
 

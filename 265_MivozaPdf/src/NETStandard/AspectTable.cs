@@ -7,14 +7,14 @@ namespace Mivoza.Pdf.NETStandard
     internal class AspectTable
     {
         /// <summary>The graphics the barcode is drawn on.</summary>
-        internal PdfGraphics SortCommand { get; set; }
+        internal PdfGraphics Graphics { get; set; }
 
         /// <summary>A filled bar (or background) rectangle.</summary>
         internal void ExtractProcess(double x, double y, double width, double height, PdfColor color)
         {
-            if (SortCommand == null || color == null || width <= 0 || height <= 0)
+            if (Graphics == null || color == null || width <= 0 || height <= 0)
                 return;
-            SortCommand.DrawRectangle(new PdfBrush(color), x, y, width, height);
+            Graphics.DrawRectangle(new PdfBrush(color), x, y, width, height);
         }
 
         internal void AddItem(double x, double y, double width, double height, PdfColor color) => ExtractProcess(x, y, width, height, color);
@@ -35,14 +35,14 @@ namespace Mivoza.Pdf.NETStandard
         internal void AddText(string text, PdfFont font, double x, double y, double width, double height, double textWidth,
             PdfStringHorizontalAlign horizontalAlign, PdfStringVerticalAlign verticalAlign, PdfColor textColor, PdfColor backgroundColor)
         {
-            if (SortCommand == null || font == null || string.IsNullOrEmpty(text))
+            if (Graphics == null || font == null || string.IsNullOrEmpty(text))
                 return;
             double textHeight = font.LineHeight;
             double top = verticalAlign == PdfStringVerticalAlign.Top ? y - textHeight : y + height;
             if (backgroundColor != null)
-                SortCommand.DrawRectangle(new PdfBrush(backgroundColor), x + (width - textWidth) / 2, top, textWidth, textHeight);
+                Graphics.DrawRectangle(new PdfBrush(backgroundColor), x + (width - textWidth) / 2, top, textWidth, textHeight);
             var layout = new PdfStringLayoutOptions(x, top) { Width = width, HorizontalAlign = horizontalAlign, VerticalAlign = PdfStringVerticalAlign.Top };
-            SortCommand.DrawString(text, new PdfStringAppearanceOptions(font, null, textColor == null ? null : new PdfBrush(textColor)), layout);
+            Graphics.DrawString(text, new PdfStringAppearanceOptions(font, null, textColor == null ? null : new PdfBrush(textColor)), layout);
         }
     }
 }
