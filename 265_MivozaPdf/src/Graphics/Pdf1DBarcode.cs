@@ -224,14 +224,14 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
 
         if (charInfo != null)
         {
-            for (int index0 = 0; index0 < charInfo.SortGroup.Length; index0++)
+            for (int index0 = 0; index0 < charInfo.BarSequence.Length; index0++)
             {
                 // Even indexes are bars and odd ones are spaces. Each bar is narrowed by
                 // barWidthReduction, centred on its modules, and skipped if nothing is left.
                 // Spaces still advance the full width.
-                if (index0 % 2 == 0 && charInfo.SortGroup[index0] * moduleWidth - barWidthReduction > 0)
-                    variableAvailable.ExtractProcess(x + barWidthReduction / 2, y, charInfo.SortGroup[index0] * moduleWidth - barWidthReduction, height, barColor);
-                x += charInfo.SortGroup[index0] * moduleWidth;
+                if (index0 % 2 == 0 && charInfo.BarSequence[index0] * moduleWidth - barWidthReduction > 0)
+                    variableAvailable.ExtractProcess(x + barWidthReduction / 2, y, charInfo.BarSequence[index0] * moduleWidth - barWidthReduction, height, barColor);
+                x += charInfo.BarSequence[index0] * moduleWidth;
             }
         }
 
@@ -242,7 +242,7 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
     {
         double retVal = 0;
         if (symbolPatterns.ContainsKey(symbol))
-            retVal = symbolPatterns[symbol].ExtractProcess(1);
+            retVal = symbolPatterns[symbol].GetWidth(1);
 
         return retVal;
     }
@@ -276,8 +276,8 @@ public abstract partial class Pdf1DBarcode : PdfBarcode
     protected char GetSymbolByValue(int checkValue)
     {
         foreach (KeyValuePair<char, RegistrySettings> kvp in symbolPatterns)
-            if (kvp.Value.DisconnectOutline == checkValue)
-                return kvp.Value.DeleteBuilder;
+            if (kvp.Value.CheckValue == checkValue)
+                return kvp.Value.Symbol;
 
         return '\0';
     }

@@ -69,7 +69,7 @@ public class PdfCode11Barcode : Pdf1DBarcode
 
                 RegistrySettings charInfo = symbolPatterns[dataToCheck[index0]];
                 if (charInfo != null)
-                    sum += (charInfo.DisconnectOutline * weight);
+                    sum += (charInfo.CheckValue * weight);
             }
 
             algorithmResult = sum % 11;
@@ -90,7 +90,7 @@ public class PdfCode11Barcode : Pdf1DBarcode
 
                     RegistrySettings charInfo = symbolPatterns[dataToCheck[index1]];
                     if (charInfo != null)
-                        sum += (charInfo.DisconnectOutline * weight);
+                        sum += (charInfo.CheckValue * weight);
                 }
 
                 algorithmResult = sum % 11;

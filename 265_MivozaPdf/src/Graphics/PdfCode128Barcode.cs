@@ -84,7 +84,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 			string dataToEncode = this.GetDataToEncode(this.data);
 			// The start symbol has weight 1, so its value goes in unscaled; the data symbols then
 			// get weights 1, 2, 3 and so on by position.
-			int checksum = this.symbolPatterns[this.startSymbol].DisconnectOutline;
+			int checksum = this.symbolPatterns[this.startSymbol].CheckValue;
 
 			for (int index = 0; index < dataToEncode.Length; index++)
 			{
@@ -92,7 +92,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 				// does not change the sum.
 				if (this.symbolPatterns.ContainsKey(dataToEncode[index]))
 				{
-					checksum += this.symbolPatterns[dataToEncode[index]].DisconnectOutline * (index + 1);
+					checksum += this.symbolPatterns[dataToEncode[index]].CheckValue * (index + 1);
 				}
 			}
 
@@ -176,7 +176,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 				this.symbolPatterns[originalData[0]] = code128ABarcode.SymbolPatterns[originalData[0]];
 
 				symbolEncodingInfo = code128ABarcode.SymbolPatterns[originalData[0]];
-				checksum += symbolEncodingInfo.DisconnectOutline;
+				checksum += symbolEncodingInfo.CheckValue;
 				checksum %= 103;
 
 				char checksumSymbol1 = code128ABarcode.GetSymbolByValue(checksum);
@@ -206,7 +206,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 				this.symbolPatterns[originalData[0]] = code128BBarcode.SymbolPatterns[originalData[0]];
 
 				symbolEncodingInfo = code128BBarcode.SymbolPatterns[originalData[0]];
-				checksum += symbolEncodingInfo.DisconnectOutline;
+				checksum += symbolEncodingInfo.CheckValue;
 				checksum %= 103;
 				char checksumSymbol2 = code128BBarcode.GetSymbolByValue(checksum);
 
@@ -256,7 +256,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 			currentIndex += 2;
 
 			symbolEncodingInfo = code128CBarcode.SymbolPatterns[dataValue1];
-			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+			checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
 			#endregion switch to code128 C inside code
@@ -283,11 +283,11 @@ public class PdfCode128Barcode : Pdf1DBarcode
 			currentIndex += 2;
 
 			symbolEncodingInfo = code128BBarcode.SymbolPatterns[originalData[0]];
-			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+			checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
 			symbolEncodingInfo = code128BBarcode.SymbolPatterns[originalData[1]];
-			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+			checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
 			#endregion switch to code128 B inside code
@@ -314,11 +314,11 @@ public class PdfCode128Barcode : Pdf1DBarcode
 			currentIndex += 2;
 
 			symbolEncodingInfo = code128ABarcode.SymbolPatterns[originalData[0]];
-			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+			checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
 			symbolEncodingInfo = code128ABarcode.SymbolPatterns[originalData[1]];
-			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+			checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
 			#endregion switch to code128 A inside code
@@ -341,7 +341,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 			currentIndex += 1;
 
 			symbolEncodingInfo = code128BBarcode.SymbolPatterns[originalData[0]];
-			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+			checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
 			#endregion switch to code128 B inside code
@@ -364,7 +364,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 			currentIndex += 1;
 
 			symbolEncodingInfo = code128ABarcode.SymbolPatterns[originalData[0]];
-			checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+			checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 			checksumWeitghtCoefficient++;
 
 			#endregion switch to code128 A inside code
@@ -398,7 +398,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						this.symbolPatterns[PdfCode128BBarcode.CodeCSymbol] = code128ABarcode.SymbolPatterns[PdfCode128BBarcode.CodeCSymbol];
 
 						symbolEncodingInfo = code128ABarcode.SymbolPatterns[PdfCode128BBarcode.CodeCSymbol];
-						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+						checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
 						// The index is not advanced here; the next pass encodes the digits as set
@@ -415,7 +415,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						this.symbolPatterns[dataValueSymbol1] = code128ABarcode.SymbolPatterns[originalData[currentIndex]];
 
 						symbolEncodingInfo = code128ABarcode.SymbolPatterns[originalData[currentIndex]];
-						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+						checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
 						currentIndex++;
@@ -434,7 +434,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 							this.symbolPatterns['û'] = code128ABarcode.SymbolPatterns['û'];
 
 							symbolEncodingInfo = code128ABarcode.SymbolPatterns['û'];
-							checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+							checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 							checksumWeitghtCoefficient++;
 
 							continue;
@@ -453,11 +453,11 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						this.symbolPatterns[dataValueSymbol1] = code128BBarcode.SymbolPatterns[originalData[currentIndex]];
 
 						symbolEncodingInfo = code128ABarcode.SymbolPatterns[PdfCode128BBarcode.ShiftSymbol];
-						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+						checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
 						symbolEncodingInfo = code128BBarcode.SymbolPatterns[originalData[currentIndex]];
-						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+						checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
 						currentIndex++;
@@ -490,7 +490,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						this.symbolPatterns[PdfCode128BBarcode.CodeCSymbol] = code128BBarcode.SymbolPatterns[PdfCode128BBarcode.CodeCSymbol];
 
 						symbolEncodingInfo = code128BBarcode.SymbolPatterns[PdfCode128BBarcode.CodeCSymbol];
-						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+						checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
 						continue;
@@ -505,7 +505,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						this.symbolPatterns[dataValueSymbol1] = code128BBarcode.SymbolPatterns[originalData[currentIndex]];
 
 						symbolEncodingInfo = code128BBarcode.SymbolPatterns[originalData[currentIndex]];
-						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+						checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
 						currentIndex++;
@@ -521,7 +521,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 							this.symbolPatterns[PdfCode128BBarcode.CodeASymbol] = code128BBarcode.SymbolPatterns[PdfCode128BBarcode.CodeASymbol];
 
 							symbolEncodingInfo = code128BBarcode.SymbolPatterns[PdfCode128BBarcode.CodeASymbol];
-							checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+							checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 							checksumWeitghtCoefficient++;
 
 							continue;
@@ -537,11 +537,11 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						this.symbolPatterns[dataValueSymbol1] = code128ABarcode.SymbolPatterns[originalData[currentIndex]];
 
 						symbolEncodingInfo = code128BBarcode.SymbolPatterns[PdfCode128BBarcode.ShiftSymbol];
-						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+						checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
 						symbolEncodingInfo = code128ABarcode.SymbolPatterns[originalData[currentIndex]];
-						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+						checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 
 						currentIndex++;
@@ -576,7 +576,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 								currentIndex += 2;
 
 								symbolEncodingInfo = code128CBarcode.SymbolPatterns[numericValue];
-								checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+								checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 								checksumWeitghtCoefficient++;
 								continue;
 							}
@@ -593,7 +593,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 							this.symbolPatterns['û'] = code128CBarcode.SymbolPatterns['û'];
 
 							symbolEncodingInfo = code128CBarcode.SymbolPatterns['û'];
-							checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+							checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 							checksumWeitghtCoefficient++;
 
 							continue;
@@ -610,7 +610,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 							this.symbolPatterns[PdfCode128BBarcode.CodeASymbol] = code128CBarcode.SymbolPatterns[PdfCode128BBarcode.CodeASymbol];
 
 							symbolEncodingInfo = code128CBarcode.SymbolPatterns[PdfCode128BBarcode.CodeASymbol];
-							checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+							checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 							checksumWeitghtCoefficient++;
 
 							continue;
@@ -628,7 +628,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						this.symbolPatterns['û'] = code128CBarcode.SymbolPatterns['û'];
 
 						symbolEncodingInfo = code128CBarcode.SymbolPatterns['û'];
-						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+						checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 					}
 					else
@@ -639,7 +639,7 @@ public class PdfCode128Barcode : Pdf1DBarcode
 						this.symbolPatterns[PdfCode128BBarcode.CodeASymbol] = code128CBarcode.SymbolPatterns[PdfCode128BBarcode.CodeASymbol];
 
 						symbolEncodingInfo = code128CBarcode.SymbolPatterns[PdfCode128BBarcode.CodeASymbol];
-						checksum += symbolEncodingInfo.DisconnectOutline * checksumWeitghtCoefficient;
+						checksum += symbolEncodingInfo.CheckValue * checksumWeitghtCoefficient;
 						checksumWeitghtCoefficient++;
 					}
 

@@ -164,7 +164,7 @@ namespace Mivoza.Pdf.Graphics
 				// that is 105.
 				RegistrySettings tpl = symbolPatterns[startSymbol];
 
-				int checkSumValue = tpl.DisconnectOutline;
+				int checkSumValue = tpl.CheckValue;
 
 				// The checksum covers exactly the symbols that GetDataToEncode draws. For example,
 				// "123" becomes "0123", giving the pairs 1 and 23.
@@ -179,7 +179,7 @@ namespace Mivoza.Pdf.Graphics
 					{
 						// The weight is the pair's position counted from one. For "0123" the sum
 						// is 105 + 1*1 + 23*2 = 152, and 152 % 103 = 49.
-						checkSumValue += tpl.DisconnectOutline * (i + 1);
+						checkSumValue += tpl.CheckValue * (i + 1);
 					}
 				}
 

@@ -127,7 +127,7 @@ namespace Mivoza.Pdf.Graphics
 
 			// The symbol width depends on the current ratio, so it must be measured with the same
 			// ratio that DrawSymbol uses to draw.
-			return tuple.ExtractProcess(wideToNarrowRatio);
+			return tuple.GetWidth(wideToNarrowRatio);
 		}
 
 		/// <override></override>
@@ -143,13 +143,13 @@ namespace Mivoza.Pdf.Graphics
 
 			if (tuple != null)
 			{
-				for (int i = 0; i < tuple.SortGroup.Length; i++)
+				for (int i = 0; i < tuple.BarSequence.Length; i++)
 				{
 					// Even positions are bars and get drawn; odd positions are spaces and only
 					// advance x. Any width above 1 counts as wide and is scaled by the ratio.
 					if ((i % 2) == 0)
 					{
-						if (tuple.SortGroup[i] > 1)
+						if (tuple.BarSequence[i] > 1)
 						{
 							// Each bar is narrowed by barWidthReduction and shifted right by half
 							// of that amount, so it stays centred in its slot while the advance
@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.Graphics
 					}
 					else
 					{
-						if (tuple.SortGroup[i] > 1)
+						if (tuple.BarSequence[i] > 1)
 						{
 							x += moduleWidth * wideToNarrowRatio;
 						}

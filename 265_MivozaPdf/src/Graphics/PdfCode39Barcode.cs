@@ -80,7 +80,7 @@ namespace Mivoza.Pdf.Graphics
             foreach (char c in GetDataToEncode(data ?? string.Empty))
             {
                 if (symbolPatterns.TryGetValue(c, out RegistrySettings settings))
-                    sum += settings.DisconnectOutline;
+                    sum += settings.CheckValue;
             }
             return new[] { GetSymbolByValue(sum % 43) };
         }

@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.Graphics
                     RegistrySettings nextVersionRecord = symbolPatterns[dataToEncode[i]];
                     if(nextVersionRecord != null)
                     {
-                    weightValue1 = weightValue1 + nextVersionRecord.DisconnectOutline * weight;
+                    weightValue1 = weightValue1 + nextVersionRecord.CheckValue * weight;
                     }
                 }
 
@@ -185,7 +185,7 @@ namespace Mivoza.Pdf.Graphics
                     RegistrySettings nextVersionRecord = symbolPatterns[dataToEncode[i]];
                     if(nextVersionRecord != null)
                     {
-                        weightValue2 = weightValue2 + nextVersionRecord.DisconnectOutline * weight;
+                        weightValue2 = weightValue2 + nextVersionRecord.CheckValue * weight;
                     }
                 }
 

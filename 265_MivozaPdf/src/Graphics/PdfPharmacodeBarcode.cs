@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.Graphics
 			x += left;
 			// The first width byte decides wide or narrow; any value above 1 draws a bar
 			// wideToNarrowRatio times the narrow width.
-			if (pattern.SortGroup[0] > 1)
+			if (pattern.BarSequence[0] > 1)
 			{
 				// barWidthReduction shrinks the bar evenly, half on each side, while the advance
 				// keeps the full width.

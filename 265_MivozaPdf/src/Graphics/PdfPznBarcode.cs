@@ -50,7 +50,7 @@ namespace Mivoza.Pdf.Graphics
 			for (int count = 0; count < dataString.Length; count++)
 			{
 				RegistrySettings pattern = symbolPatterns[dataString[count]];
-				checkSum += pattern.DisconnectOutline * position;
+				checkSum += pattern.CheckValue * position;
 				position++;
 			}
 			// A remainder of 10 has no single check digit, so null is returned and no check

@@ -109,8 +109,8 @@ namespace Mivoza.Pdf.Graphics
 					LineDictionary pattern = (LineDictionary)symbolPatterns[data[count]];
 					// The high byte adds up the row values and the low byte adds up the column
 					// values.
-					checkSumH = checkSumH + (pattern.DisconnectOutline >> 8);
-					checkSumK = checkSumK + (pattern.DisconnectOutline & 0xFF);
+					checkSumH = checkSumH + (pattern.CheckValue >> 8);
+					checkSumK = checkSumK + (pattern.CheckValue & 0xFF);
 				}
 				checkSumH = checkSumH % 6;
 				checkSumK = checkSumK % 6;

@@ -6,9 +6,9 @@ internal class RegistrySettings
 {
     #region RegistrySettings Members
 
-    protected char addressPosition;
-    protected int activeWrapper;
-    protected byte[] activeSyncObject;
+    protected char symbol;
+    protected int checkValue;
+    protected byte[] barSequence;
 
     internal RegistrySettings() { }
 
@@ -18,19 +18,19 @@ internal class RegistrySettings
     /// </summary>
     internal RegistrySettings(char symbol, int checkValue, byte[] barSequence)
     {
-        this.addressPosition = symbol;
-        this.activeWrapper = checkValue;
-        this.activeSyncObject = barSequence;
+        this.symbol = symbol;
+        this.checkValue = checkValue;
+        this.barSequence = barSequence;
     }
     #endregion
 
     #region RegistrySettings Properties
 
-    internal char DeleteBuilder { get => addressPosition; set => addressPosition = value; }
+    internal char Symbol { get => symbol; set => symbol = value; }
 
-    internal int DisconnectOutline { get => activeWrapper; set => activeWrapper = value; }
+    internal int CheckValue { get => checkValue; set => checkValue = value; }
 
-    internal byte[] SortGroup { get => activeSyncObject; set => activeSyncObject = value; }
+    internal byte[] BarSequence { get => barSequence; set => barSequence = value; }
 
     #endregion
 
@@ -39,22 +39,22 @@ internal class RegistrySettings
     /// and every wider one counts ratio, e.g. {1, 1, 2, 2, 1} at 2.5 gives 8. A null sequence gives
     /// 0.
     /// </summary>
-    internal virtual double ExtractProcess(double ratio)
+    internal virtual double GetWidth(double ratio)
     {
         double retVal = 0.0;
 
-        if (activeSyncObject != null)
+        if (barSequence != null)
         {
             if (ratio == 1)
             {
-                for (int index0 = 0; index0 < activeSyncObject.Length; index0++)
-                    retVal += activeSyncObject[index0];
+                for (int index0 = 0; index0 < barSequence.Length; index0++)
+                    retVal += barSequence[index0];
             }
             else
             {
-                for (int index0 = 0; index0 < activeSyncObject.Length; index0++)
+                for (int index0 = 0; index0 < barSequence.Length; index0++)
                 {
-                    if (activeSyncObject[index0] > 1)
+                    if (barSequence[index0] > 1)
                         retVal += (ratio * 1.0);
                     else
                         retVal += 1.0;
@@ -81,11 +81,11 @@ internal class LineDictionary : RegistrySettings
     /// Ignores ratio and the stored widths. Every element counts 2 modules except the last, so 5
     /// elements give 9.
     /// </summary>
-    internal override double ExtractProcess(double ratio)
+    internal override double GetWidth(double ratio)
     {
         double retVal = 0;
-        if (activeSyncObject != null)
-            retVal = activeSyncObject.Length * 2 - 1;
+        if (barSequence != null)
+            retVal = barSequence.Length * 2 - 1;
 
         return retVal;
     }
