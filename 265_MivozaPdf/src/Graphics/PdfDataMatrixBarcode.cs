@@ -119,7 +119,7 @@ namespace Mivoza.Pdf.Graphics
             {
                 // Symbol columns plus EditToolbox and SearchTextFile, all counted in modules and
                 // scaled by xDimension.
-                width = barcodeWrapper.DisconnectDomain * xDimension + (EditToolbox + SearchTextFile) * xDimension;
+                width = barcodeWrapper.SymbolColumns * xDimension + (EditToolbox + SearchTextFile) * xDimension;
             }
 
             return width;
@@ -138,7 +138,7 @@ namespace Mivoza.Pdf.Graphics
 
             if (barcodeWrapper != null)
             {
-                height = barcodeWrapper.EnableBookmark * xDimension + (ChangeStub + FreeDialog) * xDimension;
+                height = barcodeWrapper.SymbolRows * xDimension + (ChangeStub + FreeDialog) * xDimension;
             }
 
             return height;
@@ -278,7 +278,7 @@ namespace Mivoza.Pdf.Graphics
             if (barcodeSize != DataMatrixBarcodeSize.Auto)
             {
                 barcodeWrapper = symbolSizes[(int)barcodeSize];
-                if (dataWords.Length > barcodeWrapper.SortAspect)
+                if (dataWords.Length > barcodeWrapper.DataCodewords)
                 {
                     barcodeWrapper = null;
                 }
@@ -288,7 +288,7 @@ namespace Mivoza.Pdf.Graphics
                 // Auto yields null when even the largest entry is too small.
                 for (int testedBarcodeSizeWrapper = 0; testedBarcodeSizeWrapper < symbolSizes.Length; testedBarcodeSizeWrapper++)
                 {
-                    if (dataWords.Length <= symbolSizes[testedBarcodeSizeWrapper].SortAspect)
+                    if (dataWords.Length <= symbolSizes[testedBarcodeSizeWrapper].DataCodewords)
                     {
                         barcodeWrapper = symbolSizes[testedBarcodeSizeWrapper];
                         break;
@@ -310,9 +310,9 @@ namespace Mivoza.Pdf.Graphics
             // unchanged.
             byte[] paddedData = dataWords;
 
-            if (dataWords.Length < barcodeWrapper.SortAspect)
+            if (dataWords.Length < barcodeWrapper.DataCodewords)
             {
-                paddedData = new byte[barcodeWrapper.SortAspect];
+                paddedData = new byte[barcodeWrapper.DataCodewords];
                 System.Array.Copy(dataWords, 0, paddedData, 0, dataWords.Length);
                 for (int i = dataWords.Length; i < paddedData.Length; i++)
                 {
@@ -347,9 +347,9 @@ namespace Mivoza.Pdf.Graphics
 
             // Single block: only the first ecc.Length - 1 bytes of the returned correction array
             // are appended after the data.
-            if (barcodeWrapper.ResolveOptions == 1)
+            if (barcodeWrapper.BlockCount == 1)
             {
-                var ecc = ActionSite.SortCommand(paddedData, barcodeWrapper.CleanDrive, 256, GaloisFieldPolynomial);
+                var ecc = ActionSite.SortCommand(paddedData, barcodeWrapper.ErrorCodewords, 256, GaloisFieldPolynomial);
                 result = new byte[paddedData.Length + ecc.Length - 1];
                 System.Array.Copy(paddedData, 0, result, 0, paddedData.Length);
                 System.Array.Copy(ecc, 0, result, paddedData.Length, ecc.Length - 1);
@@ -358,14 +358,14 @@ namespace Mivoza.Pdf.Graphics
             {
                 // The 144x144 symbol does not split evenly: 8 * 156 + 2 * 155 = 1558. So the last
                 // two blocks encode one word less.
-                var isEncodingLastCw = barcodeWrapper.EnableBookmark == 144 && barcodeWrapper.DisconnectDomain == 144;
+                var isEncodingLastCw = barcodeWrapper.SymbolRows == 144 && barcodeWrapper.SymbolColumns == 144;
 
-                var dataBlocks = new byte[barcodeWrapper.ResolveOptions][];
-                var eccBlocks = new byte[barcodeWrapper.ResolveOptions][];
-                int maxDataBlockLength = barcodeWrapper.ConnectProcess;
-                int eccBlockLength = barcodeWrapper.CleanDrive / barcodeWrapper.ResolveOptions;
+                var dataBlocks = new byte[barcodeWrapper.BlockCount][];
+                var eccBlocks = new byte[barcodeWrapper.BlockCount][];
+                int maxDataBlockLength = barcodeWrapper.BlockSize;
+                int eccBlockLength = barcodeWrapper.ErrorCodewords / barcodeWrapper.BlockCount;
 
-                for (int blockCount = 0; blockCount < barcodeWrapper.ResolveOptions; blockCount++)
+                for (int blockCount = 0; blockCount < barcodeWrapper.BlockCount; blockCount++)
                 {
                     dataBlocks[blockCount] = new byte[maxDataBlockLength];
                 }
@@ -374,9 +374,9 @@ namespace Mivoza.Pdf.Graphics
                 // 0, 2, 4 go to block 0 and 1, 3, 5 to block 1.
                 for (int inlineData = 0; inlineData < maxDataBlockLength; inlineData++)
                 {
-                    for (int blockCount = 0; blockCount < barcodeWrapper.ResolveOptions; blockCount++)
+                    for (int blockCount = 0; blockCount < barcodeWrapper.BlockCount; blockCount++)
                     {
-                        int generalTick = inlineData * barcodeWrapper.ResolveOptions + blockCount;
+                        int generalTick = inlineData * barcodeWrapper.BlockCount + blockCount;
                         // Slots beyond the padded data stay zero.
                         if (generalTick < paddedData.Length)
                         {
@@ -385,12 +385,12 @@ namespace Mivoza.Pdf.Graphics
                     }
                 }
 
-                for (int blockCount = 0; blockCount < barcodeWrapper.ResolveOptions; blockCount++)
+                for (int blockCount = 0; blockCount < barcodeWrapper.BlockCount; blockCount++)
                 {
                     var dataBlockLength = dataBlocks[blockCount].Length;
                     if (isEncodingLastCw)
                     {
-                        if (blockCount >= barcodeWrapper.ResolveOptions - 2)
+                        if (blockCount >= barcodeWrapper.BlockCount - 2)
                         {
                             dataBlockLength = dataBlockLength - 1;
                         }
@@ -398,15 +398,15 @@ namespace Mivoza.Pdf.Graphics
                     eccBlocks[blockCount] = ActionSite.SortCommand(dataBlocks[blockCount], dataBlockLength, eccBlockLength, 256, GaloisFieldPolynomial);
                 }
 
-                var ecc = new byte[barcodeWrapper.CleanDrive];
+                var ecc = new byte[barcodeWrapper.ErrorCodewords];
 
                 // Correction bytes are interleaved the same way: byte j of block b lands at j *
                 // blocks + b.
                 for (int inlineData = 0; inlineData < eccBlockLength; inlineData++)
                 {
-                    for (int blockCount = 0; blockCount < barcodeWrapper.ResolveOptions; blockCount++)
+                    for (int blockCount = 0; blockCount < barcodeWrapper.BlockCount; blockCount++)
                     {
-                        ecc[inlineData * barcodeWrapper.ResolveOptions + blockCount] = eccBlocks[blockCount][inlineData];
+                        ecc[inlineData * barcodeWrapper.BlockCount + blockCount] = eccBlocks[blockCount][inlineData];
                     }
                 }
                 result = new byte[paddedData.Length + ecc.Length];
@@ -460,9 +460,9 @@ namespace Mivoza.Pdf.Graphics
             //Render fixed-pattern. L-Shape borders and dashed borders
             var dataRegionWidth = ((barcodeWrapper.RemovePlugin + 2) * moduleWidth);
             var dataRegionHeight = ((barcodeWrapper.OpenMemory + 2) * moduleHeight);
-            for (var currentVerticalRegions = 0; currentVerticalRegions < barcodeWrapper.NavigateWindow; currentVerticalRegions++)
+            for (var currentVerticalRegions = 0; currentVerticalRegions < barcodeWrapper.RowRegions; currentVerticalRegions++)
             {
-                for (var currentHorizontalRegions = 0; currentHorizontalRegions < barcodeWrapper.ConnectDatabase; currentHorizontalRegions++)
+                for (var currentHorizontalRegions = 0; currentHorizontalRegions < barcodeWrapper.ColumnRegions; currentHorizontalRegions++)
                 {
                     //left solid-line
                     variableAvailable.ExtractProcess(positionX + currentHorizontalRegions * dataRegionWidth, positionY + currentVerticalRegions * dataRegionHeight, moduleWidth, dataRegionHeight, barColor);

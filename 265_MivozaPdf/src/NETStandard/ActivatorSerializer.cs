@@ -310,14 +310,14 @@ namespace Mivoza.Pdf.NETStandard
 
                         for(int k = 0; k < list.Count; k++)
                         {
-                            for(int l = 0; l < fileType.OpenMemory.Count; l++)
+                            for(int l = 0; l < fileType.RedactionAreas.Count; l++)
                             {
-                                if((fileType.RemovePlugin[l] & PdfContentRedactType.Text) != 0)
+                                if((fileType.RedactTypes[l] & PdfContentRedactType.Text) != 0)
                                 {
                                     // With the partial flag set, any overlap with the area counts;
                                     // otherwise a different containment test from DialogStream is
                                     // used.
-                                    if((fileType.ConnectDatabase[l] && DialogStream.DeleteBuilder(fileType.OpenMemory[l], list[k].GlyphCorners)) || (!fileType.ConnectDatabase[l] && DialogStream.ContainsAllPoints(fileType.OpenMemory[l], list[k].GlyphCorners)))
+                                    if((fileType.IncludePartialFlags[l] && DialogStream.DeleteBuilder(fileType.RedactionAreas[l], list[k].GlyphCorners)) || (!fileType.IncludePartialFlags[l] && DialogStream.ContainsAllPoints(fileType.RedactionAreas[l], list[k].GlyphCorners)))
                                     {
                                         if(values.Count == 0)
                                         {
@@ -462,13 +462,13 @@ namespace Mivoza.Pdf.NETStandard
 
             PdfVisualImage pdfImage = null;
 
-            for (int i = 0; i < redactor.OpenMemory.Count; i++)
+            for (int i = 0; i < redactor.RedactionAreas.Count; i++)
             {
-                if ((redactor.RemovePlugin[i] & PdfContentRedactType.Image) != 0)
+                if ((redactor.RedactTypes[i] & PdfContentRedactType.Image) != 0)
                 {
                     PdfPoint[] polygon;
 
-                    if ((polygon = redactor.OpenMemory[i].DeleteBuilder(corners)) != null && polygon.Length != 0)
+                    if ((polygon = redactor.RedactionAreas[i].DeleteBuilder(corners)) != null && polygon.Length != 0)
                     {
                         // The intersection polygon is brought back to image space, where the image
                         // fills the unit square.
@@ -812,9 +812,9 @@ namespace Mivoza.Pdf.NETStandard
 
             // The nested context shares the parent's area, type and partial-flag lists, kept in
             // step by index.
-            fileType.OpenMemory.AddRange(redactor.OpenMemory);
-            fileType.RemovePlugin.AddRange(redactor.RemovePlugin);
-            fileType.ConnectDatabase.AddRange(redactor.ConnectDatabase);
+            fileType.RedactionAreas.AddRange(redactor.RedactionAreas);
+            fileType.RedactTypes.AddRange(redactor.RedactTypes);
+            fileType.IncludePartialFlags.AddRange(redactor.IncludePartialFlags);
 
             activatorSerializer.Context = fileType;
             activatorSerializer.ShowGroup = new PdfBlockStream();

@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.NetStandard
             character = source.character;
         }
 
-        internal char ChangeBookmark
+        internal char Character
         {
             get => character;
             set => character = value;

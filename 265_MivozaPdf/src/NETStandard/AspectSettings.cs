@@ -26,7 +26,7 @@ namespace Mivoza.Pdf.NetStandard
         /// The collection keeps growing with each page this instance processes, because it is never
         /// cleared here.
         /// </summary>
-        internal PdfContentStreamOperatorCollection ReduceEmulator
+        internal PdfContentStreamOperatorCollection CollectedOperators
         {
             get { return collectedOperators; }
         }

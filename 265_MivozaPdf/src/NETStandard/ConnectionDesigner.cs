@@ -21,7 +21,7 @@ namespace Mivoza.Pdf.NetStandard
 			}
 			bytes = new byte[4097];
 		}
-		internal bool RemoveFunction
+		internal bool Flag
 		{
 			get
 			{
@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.NetStandard
 				flag = value;
 			}
 		}
-		internal int ClearQueue
+		internal int First
 		{
 			get
 			{
@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.NetStandard
 				first = value;
 			}
 		}
-		internal int ConnectGroup
+		internal int Second
 		{
 			get
 			{
@@ -54,7 +54,7 @@ namespace Mivoza.Pdf.NetStandard
 				second = value;
 			}
 		}
-		internal int AttachXmlFile
+		internal int Third
 		{
 			get
 			{
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.NetStandard
 				third = value;
 			}
 		}
-		internal int IncreaseControl
+		internal int Fourth
 		{
 			get
 			{
@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.NetStandard
 				fourth = value;
 			}
 		}
-		internal int CloneDevice
+		internal int Fifth
 		{
 			get
 			{
@@ -87,21 +87,21 @@ namespace Mivoza.Pdf.NetStandard
 				fifth = value;
 			}
 		}
-		internal DriveDictionary[] QuoteOutline
+		internal DriveDictionary[] Entries
 		{
 			get
 			{
 				return entries;
 			}
 		}
-		internal byte[] DisableEmulator
+		internal byte[] Bytes
 		{
 			get
 			{
 				return bytes;
 			}
 		}
-		internal int AttachContext
+		internal int Sixth
 		{
 			get
 			{
@@ -112,7 +112,7 @@ namespace Mivoza.Pdf.NetStandard
 				sixth = value;
 			}
 		}
-		internal int TestContext
+		internal int Seventh
 		{
 			get
 			{

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the integer value.
         /// </summary>
-        internal int DeleteBuilder
+        internal int IntegerValue
         {
             get
             {
@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the 16-bit value.
         /// </summary>
-        internal ushort DisconnectOutline
+        internal ushort ShortValue
         {
             get
             {
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the first byte value.
         /// </summary>
-        internal byte SortGroup
+        internal byte FirstByteValue
         {
             get
             {
@@ -68,7 +68,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the second byte value.
         /// </summary>
-        internal byte DeployDatabase
+        internal byte SecondByteValue
         {
             get
             {

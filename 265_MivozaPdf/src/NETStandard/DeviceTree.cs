@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.NetStandard {
 			this.values = values;
 		}
 
-		internal string QuoteVector {
+		internal string Name {
 			get {
 				return name;
 			}
@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.NetStandard {
 			}
 		}
 
-		internal string GenerateAction {
+		internal string Value {
 			get {
 				return this.value;
 			}
@@ -32,7 +32,7 @@ namespace Mivoza.Pdf.NetStandard {
 			}
 		}
 
-		internal string[] DisconnectDeployment {
+		internal string[] Values {
 			get {
 				return values;
 			}
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.NetStandard {
 			}
 		}
 
-		internal DeviceManager CloneAssistant {
+		internal DeviceManager Children {
 			get {
 				return children;
 			}

@@ -9,7 +9,7 @@ namespace Mivoza.Pdf.NetStandard
 		internal DriveDictionary()
 		{
 		}
-		internal int QuoteVector
+		internal int Code
 		{
 			get
 			{
@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.NetStandard
 				code = value;
 			}
 		}
-		internal ushort GenerateAction
+		internal ushort Length
 		{
 			get
 			{
@@ -31,7 +31,7 @@ namespace Mivoza.Pdf.NetStandard
 				length = value;
 			}
 		}
-		internal byte DisconnectDeployment
+		internal byte Value
 		{
 			get
 			{
@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.NetStandard
 				this.value = value;
 			}
 		}
-		internal byte CloneAssistant
+		internal byte FirstValue
 		{
 			get
 			{

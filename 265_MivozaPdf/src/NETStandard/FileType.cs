@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.NETStandard
                includePartialFlags = new List<bool>();
           }
 
-          internal List<PdfStandardRectangle> OpenMemory
+          internal List<PdfStandardRectangle> RedactionAreas
           {
               get
               {
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.NETStandard
               }
          }
 
-         internal List<PdfContentRedactType> RemovePlugin
+         internal List<PdfContentRedactType> RedactTypes
          {
               get
               {
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.NETStandard
               }
          }
 
-         internal List<bool> ConnectDatabase
+         internal List<bool> IncludePartialFlags
          {
               get
               {

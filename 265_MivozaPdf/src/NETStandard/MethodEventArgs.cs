@@ -104,7 +104,7 @@ namespace Mivoza.Pdf.NETStandard
 			saveContext.DisconnectDomain.SortCommand("\nendobj\r\n");			
 		}
 
-		internal long SearchToolbox
+		internal long ContentsStart
 		{
 			get
 			{
@@ -116,7 +116,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal long ResolveDialog
+		internal long ContentsEnd
 		{
 			get
 			{
@@ -128,7 +128,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal long DisablePartition
+		internal long ByteRangePosition
 		{
 			get
 			{

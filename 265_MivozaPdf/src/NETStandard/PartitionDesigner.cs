@@ -26,12 +26,12 @@ namespace Mivoza.Pdf.NETStandard
             this.blockSize = blockSize;
         }
 
-        internal int EnableBookmark
+        internal int SymbolRows
         {
             get { return this.symbolRows; }
         }
 
-        internal int DisconnectDomain
+        internal int SymbolColumns
         {
             get { return this.symbolColumns; }
         }
@@ -53,12 +53,12 @@ namespace Mivoza.Pdf.NETStandard
             get { return (this.symbolColumns - 2 * this.columnRegions) / this.columnRegions; }
         }
 
-        internal int ConnectDatabase
+        internal int ColumnRegions
         {
             get { return this.columnRegions; }
         }
 
-        internal int NavigateWindow
+        internal int RowRegions
         {
             get { return this.rowRegions; }
         }
@@ -80,22 +80,22 @@ namespace Mivoza.Pdf.NETStandard
             get { return this.RemovePlugin * this.columnRegions; }
         }
 
-        internal int SortAspect
+        internal int DataCodewords
         {
             get { return this.dataCodewords; }
         }
 
-        internal int CleanDrive
+        internal int ErrorCodewords
         {
             get { return this.errorCodewords; }
         }
 
-        internal int ResolveOptions
+        internal int BlockCount
         {
             get { return this.blockCount; }
         }
 
-        internal int ConnectProcess
+        internal int BlockSize
         {
             get { return this.blockSize; }
         }

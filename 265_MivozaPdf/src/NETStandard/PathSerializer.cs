@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.NetStandard
 			this.root = root;
 		}
 
-		internal PdfCosDictionary BuildDrive
+		internal PdfCosDictionary Root
 		{
 			get { return root; }
 		}

@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.NetStandard {
 		/// <summary>
 		/// Field value.
 		/// </summary>
-		internal PdfCosArray TestContext {
+		internal PdfCosArray ValueArray {
 			get {
 				return valueArray;
 			}

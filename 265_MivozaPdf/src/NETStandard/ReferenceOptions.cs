@@ -47,7 +47,7 @@ namespace Mivoza.Pdf.NetStandard
             _buffer = new byte[16384];
         }
 
-        internal PdfBlockStream DisconnectNetwork
+        internal PdfBlockStream Output
         {
             get
             {
@@ -281,13 +281,13 @@ namespace Mivoza.Pdf.NetStandard
 
                         for (int i = 0; i < glyphs.Count; i++)
                         {
-                            for (int j = 0; j < copyContext.RemoveFunction.Count; j++)
+                            for (int j = 0; j < copyContext.Areas.Count; j++)
                             {
-                                if ((copyContext.ClearQueue[j] & PdfContentRedactType.Text) != 0)
+                                if ((copyContext.Types[j] & PdfContentRedactType.Text) != 0)
                                 {
                                     // A precise region needs the glyph to intersect it; otherwise
                                     // the other containment test on its corners is used.
-                                    if ((copyContext.ConnectGroup[j] && ConditionProvider.QuoteVector(copyContext.RemoveFunction[j], glyphs[i].GlyphCorners)) || (!copyContext.ConnectGroup[j] && ConditionProvider.ContainsAllPoints(copyContext.RemoveFunction[j], glyphs[i].GlyphCorners)))
+                                    if ((copyContext.PreciseList[j] && ConditionProvider.QuoteVector(copyContext.Areas[j], glyphs[i].GlyphCorners)) || (!copyContext.PreciseList[j] && ConditionProvider.ContainsAllPoints(copyContext.Areas[j], glyphs[i].GlyphCorners)))
                                     {
                                         if (deleteRanges.Count == 0)
                                         {
@@ -431,11 +431,11 @@ namespace Mivoza.Pdf.NetStandard
 
             PdfVisualImage image = null;
 
-            for (int i = 0; i < context.RemoveFunction.Count; i++)
+            for (int i = 0; i < context.Areas.Count; i++)
             {
-                if ((context.ClearQueue[i] & PdfContentRedactType.Image) != 0)
+                if ((context.Types[i] & PdfContentRedactType.Image) != 0)
                 {
-                    PdfPoint[] inter = context.RemoveFunction[i].QuoteVector(corners);
+                    PdfPoint[] inter = context.Areas[i].QuoteVector(corners);
 
                     if (inter != null && inter.Length > 0)
                     {
@@ -783,23 +783,23 @@ namespace Mivoza.Pdf.NetStandard
 
             ResourceProvider newContext = new ResourceProvider(xObject);
 
-            newContext.RemoveFunction.AddRange(copyContext.RemoveFunction);
-            newContext.ClearQueue.AddRange(copyContext.ClearQueue);
-            newContext.ConnectGroup.AddRange(copyContext.ConnectGroup);
+            newContext.Areas.AddRange(copyContext.Areas);
+            newContext.Types.AddRange(copyContext.Types);
+            newContext.PreciseList.AddRange(copyContext.PreciseList);
 
             redactor.Context = newContext;
 
-            redactor.DisconnectNetwork = new PdfBlockStream();
+            redactor.Output = new PdfBlockStream();
 
             redactor.ParseContent(xObject.DecodedStream, true, true);
 
             // The output must be rewound before it is read for compression.
-            redactor.DisconnectNetwork.Position = 0;
+            redactor.Output.Position = 0;
 
             xObject[PdfNames.Filter] = PdfNames.FlateDecode;
             xObject[PdfNames.DecodeParms] = null;
 
-            xObject.InternalStream = Filter.RemoveFunction(redactor.DisconnectNetwork);
+            xObject.InternalStream = Filter.RemoveFunction(redactor.Output);
         }
     }
 
@@ -825,7 +825,7 @@ namespace Mivoza.Pdf.NetStandard
             _preciseList = new List<bool>();
         }
 
-        internal List<PdfStandardRectangle> RemoveFunction
+        internal List<PdfStandardRectangle> Areas
         {
             get
             {
@@ -833,7 +833,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal List<PdfContentRedactType> ClearQueue
+        internal List<PdfContentRedactType> Types
         {
             get
             {
@@ -841,7 +841,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal List<bool> ConnectGroup
+        internal List<bool> PreciseList
         {
             get
             {

@@ -18,9 +18,9 @@ namespace Mivoza.Pdf.NETStandard
 		}
 		internal StubQueue(string text) : this()
 		{
-			FormatSolution = text;
+			Text = text;
 		}
-		internal string FormatSolution
+		internal string Text
 		{
 			get
 			{
@@ -52,7 +52,7 @@ namespace Mivoza.Pdf.NETStandard
         {
             StubQueue query = objectToMatch as StubQueue;
             if(query == null) return false;
-            return query.FormatSolution == FormatSolution;
+            return query.Text == Text;
         }
     }
 }

@@ -280,9 +280,9 @@ namespace Mivoza.Pdf.Redaction
 
                 Mivoza.Pdf.NETStandard.FileType redactContext = new Mivoza.Pdf.NETStandard.FileType(page.ContentStreamContainer);
 
-                redactContext.OpenMemory.AddRange(redactAreas);
-                redactContext.RemovePlugin.AddRange(redactTypes);
-                redactContext.ConnectDatabase.AddRange(includePartialChars);
+                redactContext.RedactionAreas.AddRange(redactAreas);
+                redactContext.RedactTypes.AddRange(redactTypes);
+                redactContext.IncludePartialFlags.AddRange(includePartialChars);
 
                 parser.Context = redactContext;
 

@@ -56,18 +56,18 @@ namespace Mivoza.Pdf.Core.Filters
 			data.EarlyChange = (decodeParms == null ? 1 : decodeParms.PublishAction("/EarlyChange", 1));
             for (int a = 0; a < 256; a++)
             {
-                data.Entries[a].SortGroup = (byte)a;
-                data.Entries[a].DeployDatabase = (byte)a;
-                data.Entries[a].DisconnectOutline = 1;
-                data.Entries[a].DeleteBuilder = -1;
+                data.Entries[a].FirstByteValue = (byte)a;
+                data.Entries[a].SecondByteValue = (byte)a;
+                data.Entries[a].ShortValue = 1;
+                data.Entries[a].IntegerValue = -1;
             }
 			
             for (int a = 256; a < data.Entries.Length; a++)
             {
-                data.Entries[a].SortGroup = 0;
-                data.Entries[a].DeployDatabase = 0;
-                data.Entries[a].DisconnectOutline = 0;
-                data.Entries[a].DeleteBuilder = -1;
+                data.Entries[a].FirstByteValue = 0;
+                data.Entries[a].SecondByteValue = 0;
+                data.Entries[a].ShortValue = 0;
+                data.Entries[a].IntegerValue = -1;
             }
 
 			data.CodeLength = defaultCodeLength;
@@ -158,17 +158,17 @@ namespace Mivoza.Pdf.Core.Filters
 						break;
 					}
 
-						data.Entries[searchPosition].DeleteBuilder = writePosition;
-						data.Entries[searchPosition].DeployDatabase = data.Entries[writePosition].DeployDatabase;
-						data.Entries[searchPosition].DisconnectOutline = (ushort)(data.Entries[writePosition].DisconnectOutline + 1);
+						data.Entries[searchPosition].IntegerValue = writePosition;
+						data.Entries[searchPosition].SecondByteValue = data.Entries[writePosition].SecondByteValue;
+						data.Entries[searchPosition].ShortValue = (ushort)(data.Entries[writePosition].ShortValue + 1);
 
 						if (entryLength < searchPosition)
 						{
-							data.Entries[searchPosition].SortGroup = data.Entries[entryLength].DeployDatabase;
+							data.Entries[searchPosition].FirstByteValue = data.Entries[entryLength].SecondByteValue;
 						}
 						else if (entryLength == searchPosition)
 						{
-							data.Entries[searchPosition].SortGroup = data.Entries[searchPosition].DeployDatabase;
+							data.Entries[searchPosition].FirstByteValue = data.Entries[searchPosition].SecondByteValue;
 						}
 
 					searchPosition++;
@@ -186,7 +186,7 @@ namespace Mivoza.Pdf.Core.Filters
 
 				if (entryLength > 255)
 				{
-					remainingBits = data.Entries[entryLength].DisconnectOutline;
+					remainingBits = data.Entries[entryLength].ShortValue;
 					if (remainingBits < 1 || remainingBits > data.OutputBuffer.Length)
 					{
 						break;
@@ -198,8 +198,8 @@ namespace Mivoza.Pdf.Core.Filters
 					int k = data.OutputLength;
 					do
 					{
-						data.OutputBuffer[--k] = data.Entries[entryLength].SortGroup;
-						entryLength = data.Entries[entryLength].DeleteBuilder;
+						data.OutputBuffer[--k] = data.Entries[entryLength].FirstByteValue;
+						entryLength = data.Entries[entryLength].IntegerValue;
 						if (entryLength < 0)
 							break;
 					}
