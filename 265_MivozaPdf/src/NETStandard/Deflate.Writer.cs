@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.NETStandard
             this.baseStream = outputStream;
             this.mode = outputWriterOption;
             this.initOption = bufferSizeInBytes;
-            this.Codec.activeSyncObject = 0;
+            this.Codec.availableBytesIn = 0;
         }
 
         /// <summary>
@@ -74,12 +74,12 @@ namespace Mivoza.Pdf.NETStandard
 
                     if (this.mode == ContextScope.activeWrapper)
                     {
-                        this.codec.SortAspect(true);
+                        this.codec.InitializeInflate(true);
                     }
                     else
                     {
-                        this.codec.childHandler = this.codecOptions;
-                        int result = this.codec.OrderTemplate(this.initOption, true);
+                        this.codec.strategy = this.codecOptions;
+                        int result = this.codec.InitializeDeflate(this.initOption, true);
                     }
                 }
 
@@ -143,25 +143,25 @@ namespace Mivoza.Pdf.NETStandard
 
             int result = 0;
 
-            this.codec.handlerLength = buffer;
-            this.codec.outputCache = offset;
-            this.codec.nextColor = length;
-            this.codec.addressPosition = this.IoBuffer;
+            this.codec.outputBuffer = buffer;
+            this.codec.nextOut = offset;
+            this.codec.availableBytesOut = length;
+            this.codec.inputBuffer = this.IoBuffer;
 
             do
             {
-                if (this.codec.activeSyncObject == 0 && !this.endOfInput)
+                if (this.codec.availableBytesIn == 0 && !this.endOfInput)
                 {
-                    this.codec.activeWrapper = 0;
-                    this.codec.activeSyncObject = this.baseStream.Read(this.ioBuffer, 0, this.ioBuffer.Length);
+                    this.codec.nextIn = 0;
+                    this.codec.availableBytesIn = this.baseStream.Read(this.ioBuffer, 0, this.ioBuffer.Length);
 
-                    if (this.codec.activeSyncObject == 0)
+                    if (this.codec.availableBytesIn == 0)
                     {
                         this.endOfInput = true;
                     }
                 }
 
-                result = this.mode == 0 ? this.codec.SortDrive(this.flushMode) : this.codec.CleanDrive(this.flushMode);
+                result = this.mode == 0 ? this.codec.Deflate(this.flushMode) : this.codec.Inflate(this.flushMode);
 
                 if (this.endOfInput && result == -5)
                 {
@@ -173,18 +173,18 @@ namespace Mivoza.Pdf.NETStandard
                     throw new IOException("Codec error while reading data: " + result);
                 }
 
-                if ((this.endOfInput || result == 1) && this.codec.nextColor == length)
+                if ((this.endOfInput || result == 1) && this.codec.availableBytesOut == length)
                 {
                     break;
                 }
             }
-            while ((this.codec.nextColor > 0) && (!this.endOfInput && (result == 0)));
+            while ((this.codec.availableBytesOut > 0) && (!this.endOfInput && (result == 0)));
 
-            if (this.codec.nextColor > 0)
+            if (this.codec.availableBytesOut > 0)
             {
                 if (this.endOfInput && this.mode == 0)
                 {
-                    result = this.codec.SortDrive(DeviceContext.handlerLength);
+                    result = this.codec.Deflate(DeviceContext.handlerLength);
 
                     if (result != 0 && result != 1)
                     {
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.NETStandard
                 }
             }
 
-            result = length - this.codec.nextColor;
+            result = length - this.codec.availableBytesOut;
 
             return result;
         }
@@ -212,31 +212,31 @@ namespace Mivoza.Pdf.NETStandard
                 return 0;
             }
 
-            this.Codec.addressPosition = buffer;
-            this.codec.activeWrapper = offset;
-            this.codec.activeSyncObject = length;
+            this.Codec.inputBuffer = buffer;
+            this.codec.nextIn = offset;
+            this.codec.availableBytesIn = length;
 
             bool finished = false;
             do
             {
-                this.codec.handlerLength = this.IoBuffer;
-                this.codec.outputCache = 0;
-                this.codec.nextColor = this.ioBuffer.Length;
+                this.codec.outputBuffer = this.IoBuffer;
+                this.codec.nextOut = 0;
+                this.codec.availableBytesOut = this.ioBuffer.Length;
 
-                int result = this.mode == 0 ? this.codec.SortDrive(this.flushMode) : this.codec.CleanDrive(this.flushMode);
+                int result = this.mode == 0 ? this.codec.Deflate(this.flushMode) : this.codec.Inflate(this.flushMode);
 
                 if (result != 0 && result != 1)
                 {
                     throw new IOException("Codec error while writing data: " + result);
                 }
 
-                this.baseStream.Write(this.ioBuffer, 0, this.ioBuffer.Length - this.codec.nextColor);
+                this.baseStream.Write(this.ioBuffer, 0, this.ioBuffer.Length - this.codec.availableBytesOut);
 
-                finished = ((this.codec.activeSyncObject == 0 && this.codec.nextColor != 0) || this.ioBuffer.Length - this.codec.nextColor == 0);
+                finished = ((this.codec.availableBytesIn == 0 && this.codec.availableBytesOut != 0) || this.ioBuffer.Length - this.codec.availableBytesOut == 0);
             }
             while (!finished);
 
-            return this.codec.activeSyncObject;
+            return this.codec.availableBytesIn;
         }
 
         /// <summary>
@@ -252,23 +252,23 @@ namespace Mivoza.Pdf.NETStandard
             bool finished = false;
             do
             {
-                this.codec.handlerLength = this.IoBuffer;
-                this.codec.outputCache = 0;
-                this.codec.nextColor = this.ioBuffer.Length;
+                this.codec.outputBuffer = this.IoBuffer;
+                this.codec.nextOut = 0;
+                this.codec.availableBytesOut = this.ioBuffer.Length;
 
-                int result = this.mode == 0 ? this.codec.SortDrive(DeviceContext.handlerLength) : this.codec.CleanDrive(DeviceContext.handlerLength);
+                int result = this.mode == 0 ? this.codec.Deflate(DeviceContext.handlerLength) : this.codec.Inflate(DeviceContext.handlerLength);
 
                 if (result != 1 && result != 0)
                 {
                     return;
                 }
 
-                if (this.ioBuffer.Length - this.codec.nextColor > 0)
+                if (this.ioBuffer.Length - this.codec.availableBytesOut > 0)
                 {
-                    this.baseStream.Write(this.ioBuffer, 0, this.ioBuffer.Length - this.codec.nextColor);
+                    this.baseStream.Write(this.ioBuffer, 0, this.ioBuffer.Length - this.codec.availableBytesOut);
                 }
 
-                finished = ((this.codec.activeSyncObject == 0 && this.codec.nextColor != 0) || this.ioBuffer.Length - this.codec.nextColor == 0);
+                finished = ((this.codec.availableBytesIn == 0 && this.codec.availableBytesOut != 0) || this.ioBuffer.Length - this.codec.availableBytesOut == 0);
             }
             while (!finished);
         }
@@ -285,11 +285,11 @@ namespace Mivoza.Pdf.NETStandard
 
             if (this.mode == 0)
             {
-                int result = this.codec.OrderDockingPane();
+                int result = this.codec.EndDeflate();
             }
             else
             {
-                this.codec.ResolveOptions();
+                this.codec.EndInflate();
             }
             this.codec = null;
         }

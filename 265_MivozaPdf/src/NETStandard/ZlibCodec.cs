@@ -10,13 +10,13 @@ namespace Mivoza.Pdf.NETStandard
     internal sealed class ZlibCodec
     {
         // zlib-style buffers: input (next_in/next_in_index/avail_in), output (next_out/next_out_index/avail_out)
-        internal byte[] addressPosition;
-        internal int activeWrapper;
-        internal int activeSyncObject;
-        internal byte[] handlerLength;
-        internal int outputCache;
-        internal int nextColor;
-        internal DockingPaneScope childHandler;
+        internal byte[] inputBuffer;
+        internal int nextIn;
+        internal int availableBytesIn;
+        internal byte[] outputBuffer;
+        internal int nextOut;
+        internal int availableBytesOut;
+        internal DockingPaneScope strategy;
 
         private bool inflate;
         private MemoryStream input;          // inflate: compressed input gathered until the end
@@ -25,7 +25,7 @@ namespace Mivoza.Pdf.NETStandard
         private ZLibStream deflater;
         private bool finished;
 
-        internal int SortAspect(bool expectHeader)
+        internal int InitializeInflate(bool expectHeader)
         {
             inflate = true;
             input = new MemoryStream();
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.NETStandard
             return 0;
         }
 
-        internal int OrderTemplate(PageToken level, bool wantHeader)
+        internal int InitializeDeflate(PageToken level, bool wantHeader)
         {
             inflate = false;
             pending = new MemoryStream();
@@ -43,14 +43,14 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>Deflate step.</summary>
-        internal int SortDrive(DeviceContext flush)
+        internal int Deflate(DeviceContext flush)
         {
-            if (deflater == null && !finished) OrderTemplate(PageToken.windowCache, true);
-            if (activeSyncObject > 0 && deflater != null)
+            if (deflater == null && !finished) InitializeDeflate(PageToken.windowCache, true);
+            if (availableBytesIn > 0 && deflater != null)
             {
-                deflater.Write(addressPosition, activeWrapper, activeSyncObject);
-                activeWrapper += activeSyncObject;
-                activeSyncObject = 0;
+                deflater.Write(inputBuffer, nextIn, availableBytesIn);
+                nextIn += availableBytesIn;
+                availableBytesIn = 0;
             }
             if (flush == DeviceContext.handlerLength && deflater != null)
             {
@@ -67,14 +67,14 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>Inflate step: input is gathered and inflated once it stops coming.</summary>
-        internal int CleanDrive(DeviceContext flush)
+        internal int Inflate(DeviceContext flush)
         {
-            if (input == null && pending == null) SortAspect(true);
-            if (activeSyncObject > 0)
+            if (input == null && pending == null) InitializeInflate(true);
+            if (availableBytesIn > 0)
             {
-                input.Write(addressPosition, activeWrapper, activeSyncObject);
-                activeWrapper += activeSyncObject;
-                activeSyncObject = 0;
+                input.Write(inputBuffer, nextIn, availableBytesIn);
+                nextIn += availableBytesIn;
+                availableBytesIn = 0;
                 if (flush != DeviceContext.handlerLength) return 0;
             }
             if (pending == null)
@@ -98,14 +98,14 @@ namespace Mivoza.Pdf.NETStandard
 
         private void Drain()
         {
-            if (pending == null || handlerLength == null) return;
+            if (pending == null || outputBuffer == null) return;
             long available = pending.Length - pendingRead;
-            int n = (int)Math.Min(available, nextColor);
+            int n = (int)Math.Min(available, availableBytesOut);
             if (n <= 0) return;
-            Array.Copy(pending.GetBuffer(), pendingRead, handlerLength, outputCache, n);
+            Array.Copy(pending.GetBuffer(), pendingRead, outputBuffer, nextOut, n);
             pendingRead += n;
-            outputCache += n;
-            nextColor -= n;
+            nextOut += n;
+            availableBytesOut -= n;
             if (inflate == false && pendingRead == pending.Length && deflater != null)
             {
                 pending.SetLength(0);
@@ -113,14 +113,14 @@ namespace Mivoza.Pdf.NETStandard
             }
         }
 
-        internal int OrderDockingPane()
+        internal int EndDeflate()
         {
             deflater?.Dispose();
             deflater = null;
             return 0;
         }
 
-        internal int ResolveOptions()
+        internal int EndInflate()
         {
             input = null;
             pending = null;
