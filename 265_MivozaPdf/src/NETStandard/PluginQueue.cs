@@ -14,7 +14,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Copies signed bytes bit for bit, so -1 becomes 255. A null array gives null rather than
         /// an empty array.
         /// </summary>
-        internal static byte[] GenerateContext(sbyte[] data)
+        internal static byte[] ToByteArray(sbyte[] data)
         {
 
             byte[] buf = null;
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// Encodes as UTF-8 with no byte order mark.
         /// </summary>
-        internal static byte[] GenerateContext(string text)
+        internal static byte[] ToByteArray(string text)
         {
             return Encoding.UTF8.GetBytes(text);
         }
@@ -102,44 +102,44 @@ namespace Mivoza.Pdf.NetStandard
 
             bool IEnumerator.MoveNext()
             {
-                return IncreaseQueue();
+                return MoveNext();
             }
 
 
             void IEnumerator.Reset()
             {
-                RemoveFunction();
+                Reset();
             }
 
 
             object IEnumerator.Current
             {
-                get { return CloneAssistant; }
+                get { return Current; }
             }
 
 
-            internal object CloneAssistant
+            internal object Current
             {
-                get { return ClearQueue(); }
+                get { return NextToken(); }
             }
 
-            internal bool IncreaseQueue()
+            internal bool MoveNext()
             {
-                return ConnectGroup();
+                return HasMoreTokens();
             }
 
 
             /// <summary>
             /// Does nothing, so Reset does not rewind the position.
             /// </summary>
-            internal void RemoveFunction()
+            internal void Reset()
             {
             }
 
 
-            internal string ClearQueue()
+            internal string NextToken()
             {
-                return ClearQueue(this.delimiters);
+                return NextToken(this.delimiters);
             }
 
 
@@ -147,7 +147,7 @@ namespace Mivoza.Pdf.NetStandard
             /// Throws ArgumentOutOfRangeException when input is exhausted. An empty text throws on
             /// the first call.
             /// </summary>
-            internal string ClearQueue(string delimiters)
+            internal string NextToken(string delimiters)
             {
                 this.delimiters = delimiters;
 
@@ -172,7 +172,7 @@ namespace Mivoza.Pdf.NetStandard
             /// Reports whether another token exists without consuming it. A trailing run of
             /// delimiters counts as no token.
             /// </summary>
-            internal bool ConnectGroup()
+            internal bool HasMoreTokens()
             {
                 // Save search position:
                 long oldSearchPos = this.position;
@@ -180,7 +180,7 @@ namespace Mivoza.Pdf.NetStandard
                 try
                 {
                     // Skip token, this moves search position so we need to save it:
-                    string skipToken = ClearQueue();
+                    string skipToken = NextToken();
                 }
                 catch (ArgumentOutOfRangeException)
                 {
