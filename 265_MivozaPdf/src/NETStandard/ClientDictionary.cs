@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Linear interpolation of value from the X range onto the Y range. Degenerate ranges
         /// return startY, so there is no division by zero.
         /// </summary>
-        internal static double BuildDrive(double value, double startX, double endX, double startY, double endY)
+        internal static double Interpolate(double value, double startX, double endX, double startY, double endY)
         {
             if (startX == endX)
             {
@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.NetStandard
             return (startY + ((value - startX) * (endY - startY)) / (endX - startX));
         }
 
-        internal static PdfVisualRectangle ListStore(PdfPoint[] points)
+        internal static PdfVisualRectangle GetBounds(PdfPoint[] points)
         {
             // Sentinels of plus or minus 999,999,999. An empty array leaves them in place, so the
             // width and height come out negative.

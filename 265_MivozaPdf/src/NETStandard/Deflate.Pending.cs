@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Flushes pending data to the output writer.
         /// </summary>
-        internal bool DisconnectOutline()
+        internal bool FlushPending()
         {
             if (this.previousValues > 0)
             {

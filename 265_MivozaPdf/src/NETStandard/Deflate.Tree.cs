@@ -443,7 +443,7 @@ namespace Mivoza.Pdf.NETStandard
             if (this.pending.activeSyncObject > 0)
             {
                 this.pending.previousValues = this.pending.activeSyncObject;
-                bool flushed = this.pending.DisconnectOutline();
+                bool flushed = this.pending.FlushPending();
                 this.pending.activeSyncObject = 0;
             }
             if (this.currentPrefix != -1)
@@ -465,7 +465,7 @@ namespace Mivoza.Pdf.NETStandard
                 this.pending.activeSyncObject++;
             }
             this.pending.previousValues = this.pending.activeSyncObject;
-            return this.pending.DisconnectOutline();
+            return this.pending.FlushPending();
         }
 
         internal bool EditXmlFile(byte[] input, int pageNo, int len)
@@ -532,7 +532,7 @@ namespace Mivoza.Pdf.NETStandard
                         if (this.pending.activeSyncObject > this.flushThreshold)
                         {
                             this.pending.previousValues = this.pending.activeSyncObject;
-                            this.pending.DisconnectOutline();
+                            this.pending.FlushPending();
                             this.pending.activeSyncObject = 0;
                         }
 

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// Keys are stored in ascending order; an equal key is inserted after existing ones rather
 		/// than replacing them.
 		/// </summary>
-		internal void ListStore(int key, PdfCosObject value)
+		internal void Add(int key, PdfCosObject value)
 		{
 			if (root[PdfNames.Nums] != null)
 			{
@@ -71,7 +71,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Removes only the first pair whose key matches; a key absent from every range is ignored.
 		/// </summary>
-		internal void FindEditor(int key)
+		internal void Remove(int key)
 		{
 			if (root[PdfNames.Nums] != null)
 			{
@@ -92,7 +92,7 @@ namespace Mivoza.Pdf.NetStandard
 			}
 		}
 
-		internal PdfCosObject QuoteVector(int key)
+		internal PdfCosObject GetValue(int key)
 		{
 			PdfCosObject value = null;
 
