@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// <summary>
 		/// True when no code has text, even if kinds are set.
 		/// </summary>
-		internal bool CleanDrive => codeTexts.Count == 0;
+		internal bool IsEmpty => codeTexts.Count == 0;
 
 		internal RegistryStream()
 		{
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// <summary>
 		/// Kind and text are set separately, so a code can have text but no kind.
 		/// </summary>
-		internal void OrderTemplate(int code, int kind)
+		internal void SetCodeKind(int code, int kind)
 		{
 			codeKinds[code] = kind;
 		}

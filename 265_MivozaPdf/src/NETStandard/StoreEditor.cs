@@ -648,7 +648,7 @@ namespace Mivoza.Pdf.NETStandard
                     {
                         string toString = new string(lastTo.ToArray());
                         _mapping.AddMapping(i, toString);
-                        (_mapping as RegistryStream).OrderTemplate(i, counts[0]);
+                        (_mapping as RegistryStream).SetCodeKind(i, counts[0]);
                         lastChar++;
                         lastTo[lastTo.Count - 1] = (char)lastChar;
                     }
@@ -662,7 +662,7 @@ namespace Mivoza.Pdf.NETStandard
                 {
                     string toString = new string(tos[i - from[0]].ToArray());
                     _mapping.AddMapping(i, toString);
-                    (_mapping as RegistryStream).OrderTemplate(i, counts[0]);
+                    (_mapping as RegistryStream).SetCodeKind(i, counts[0]);
                 }
             }
         }
@@ -743,7 +743,7 @@ namespace Mivoza.Pdf.NETStandard
                 char newStart = (char)(value + (i - from[0]));
                 string toString = newStart.ToString();
                 _mapping.AddMapping(i, toString);
-                (_mapping as RegistryStream).OrderTemplate(i, counts[0]);
+                (_mapping as RegistryStream).SetCodeKind(i, counts[0]);
 
             }
         }
@@ -804,7 +804,7 @@ namespace Mivoza.Pdf.NETStandard
             {
                 string toString = new string(tos[0].ToArray());
                 _mapping.AddMapping(from[0], toString);
-                (_mapping as RegistryStream).OrderTemplate(from[0], counts[0]);
+                (_mapping as RegistryStream).SetCodeKind(from[0], counts[0]);
             }
         }
         #endregion [.functions.]

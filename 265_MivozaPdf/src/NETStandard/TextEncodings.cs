@@ -115,7 +115,7 @@ namespace Mivoza.Pdf.NETStandard
         internal QueueEditor(PackageDictionary baseEncoding) { this.baseEncoding = baseEncoding; }
 
         /// <summary>Records the byte length of a mapped code.</summary>
-        internal void ChangeBookmark(int code, int length) => codeLengths[code] = length;
+        internal void SetCodeLength(int code, int length) => codeLengths[code] = length;
 
         /// <summary>Whether the value is a known two-byte code.</summary>
         internal bool IsTwoByteCode(int code) => codeLengths.TryGetValue(code, out int l) && l == 2;

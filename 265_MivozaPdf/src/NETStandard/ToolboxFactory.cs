@@ -596,7 +596,7 @@ namespace Mivoza.Pdf.NetStandard
 					{
 						string text = new string(firstDestination.ToArray());
 						encoding.AttachXmlFile(j, text);
-						(encoding as QueueEditor).ChangeBookmark(j, codeLengths[0]);
+						(encoding as QueueEditor).SetCodeLength(j, codeLengths[0]);
 						lastChar++;
 						firstDestination[firstDestination.Count - 1] = (char)lastChar;
 					}
@@ -611,7 +611,7 @@ namespace Mivoza.Pdf.NetStandard
 				{
 					string text = new string(destinations[k - rangeBounds[0]].ToArray());
 					encoding.AttachXmlFile(k, text);
-					(encoding as QueueEditor).ChangeBookmark(k, codeLengths[0]);
+					(encoding as QueueEditor).SetCodeLength(k, codeLengths[0]);
 				}
 			}
 		}
@@ -670,7 +670,7 @@ namespace Mivoza.Pdf.NetStandard
 			{
 				string text = new string(destinations[0].ToArray());
 				encoding.AttachXmlFile(codes[0], text);
-				(encoding as QueueEditor).ChangeBookmark(codes[0], codeLengths[0]);
+				(encoding as QueueEditor).SetCodeLength(codes[0], codeLengths[0]);
 			}
 		}
 	}
