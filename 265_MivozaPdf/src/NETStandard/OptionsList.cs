@@ -717,25 +717,25 @@ namespace Mivoza.Pdf.NetStandard
                 throw new ArgumentException("Array size must be greater than 1.");
             }
             this.nCol = nCol;
-			this.array = AttachXmlFile(nCol);
+			this.array = MakeArray(nCol);
 		}
 
-		internal int FindEditor()
+		internal int GetSize()
 		{
 			return this.nCol;
 		}
 
-		internal bool QuoteVector(int index)
+		internal bool Get(int index)
 		{
 			return (this.array[index >> 5] & (1 << (index & 0x1F))) != 0;
 		}
 
-		internal void GenerateAction(int index)
+		internal void Set(int index)
 		{
 			this.array[index >> 5] |= 1 << (index & 0x1F);
 		}
 		
-		internal void DisconnectDeployment(int index)
+		internal void Flip(int index)
 		{
 			this.array[index >> 5] ^= 1 << (index & 0x1F);
 		}
@@ -743,12 +743,12 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Overwrites the entire 32-bit word containing index, not a single bit.
 		/// </summary>
-		internal void CloneAssistant(int index, int value)
+		internal void SetBulk(int index, int value)
 		{
 			this.array[index >> 5] = value;
 		}
 
-		internal void IncreaseQueue()
+		internal void Clear()
 		{
 			int arraysize = this.array.Length ;
 			for (int i = 0 ; i < arraysize ; i++)
@@ -760,7 +760,7 @@ namespace Mivoza.Pdf.NetStandard
 		/// <summary>
 		/// Checks that every bit in [start,end) equals value; an empty range returns true.
 		/// </summary>
-		internal bool RemoveFunction(int start, int end, bool value)
+		internal bool IsRange(int start, int end, bool value)
 		{
 			if (end < start)
 			{
@@ -803,17 +803,17 @@ namespace Mivoza.Pdf.NetStandard
 			return true;
 		}
 
-		internal int[] ClearQueue(){
+		internal int[] GetBitArray(){
 			return this.array;
 		}
 		/// <summary>
 		/// Reverses the order of the first nCol bits. Bits beyond nCol are cleared.
 		/// </summary>
-		internal void ConnectGroup() {
+		internal void Reverse() {
             int[] newBits = new int[this.array.Length];
 			for (int i = 0, j = this.nCol - 1; i < this.nCol; i++, j--)
 			{
-				if (QuoteVector(j))
+				if (Get(j))
 				{
 					newBits[i >> 5] |= 1 << (i & 0x1F);
 				}
@@ -821,7 +821,7 @@ namespace Mivoza.Pdf.NetStandard
 			this.array = newBits;
 		}
 
-		private static int[] AttachXmlFile(int nCol) {
+		private static int[] MakeArray(int nCol) {
             int size = nCol >> 5;
             if ((nCol & 0x1F) != 0)
             {
@@ -842,7 +842,7 @@ namespace Mivoza.Pdf.NetStandard
                 {
                     result.Append(' ');
                 }
-                result.Append(QuoteVector(i) ? 'X' : '.');
+                result.Append(Get(i) ? 'X' : '.');
             }
             return result.ToString();
         }
