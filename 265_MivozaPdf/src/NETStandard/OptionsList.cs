@@ -625,7 +625,7 @@ namespace Mivoza.Pdf.NetStandard
             this.numDataCodewords = numDataCodewords;
         }
 
-        public byte IncreaseQueue
+        public byte Bpp
         {
             get
             {
@@ -633,7 +633,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        public byte RemoveFunction
+        public byte Mode
         {
             get
             {
@@ -652,7 +652,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        public byte ConnectGroup
+        public byte NumEcCodewords
         {
             get
             {
@@ -660,7 +660,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        public byte AttachXmlFile
+        public byte NumDataCodewords
         {
             get
             {
@@ -668,7 +668,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        public byte IncreaseControl
+        public byte NumRsBlocks
         {
             get
             {
@@ -676,7 +676,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        public byte CloneDevice
+        public byte HorizontalEncoding
         {
             get
             {
@@ -684,7 +684,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        public byte QuoteOutline
+        public byte VerticalEncoding
         {
             get
             {
@@ -692,7 +692,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        public byte DisableEmulator
+        public byte MatrixSide
         {
             get
             {
