@@ -157,7 +157,7 @@ namespace Mivoza.Pdf.Graphics
                 {
                     // Kerning is used only when the ViewLoader flag is set and a table tagged
                     // 0x6b65726e, the ASCII tag "kern", was loaded.
-                    if (this.context.RemovePlugin && this.otfFont != null)
+                    if (this.context.IncludeKerning && this.otfFont != null)
                     {
                         return this.otfFont.FontTables.ContainsKey(0x6b65726e);
                     }

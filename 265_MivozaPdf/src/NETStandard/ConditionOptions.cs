@@ -197,35 +197,35 @@ namespace Mivoza.Pdf.NETStandard
             result.urlEnabled = NetworkSerializer.Read(addressPosition, 0, activeSyncObject);
             // Each enabled flag gathers the lookup indices of one feature kind into its own list,
             // ready for the matching apply method.
-            if (activeSyncObject.ConnectDatabase)
+            if (activeSyncObject.SubstitutionFeature1)
             {
                 result.ChangeBookmark(result.reasonHandle, PageEditor.queryHandle);
             }
-            if (activeSyncObject.NavigateWindow)
+            if (activeSyncObject.SubstitutionFeature2)
             {
                 result.ChangeBookmark(result.windowAvailable, PageEditor.captionEnabled);
             }
-            if (activeSyncObject.UncheckTreeNode)
+            if (activeSyncObject.SubstitutionFeature3)
             {
                 result.ChangeBookmark(result.firstUri, PageEditor.filterToken);
             }
-            if (activeSyncObject.DisposeAddin)
+            if (activeSyncObject.SubstitutionFeature4)
             {
                 result.ChangeBookmark(result.cancelInitialized, PageEditor.valuesPosition);
             }
-            if (activeSyncObject.SortAspect)
+            if (activeSyncObject.SubstitutionFeature5)
             {
                 result.ChangeBookmark(result.reasonCache, PageEditor.queryCount);
             }
-            if (activeSyncObject.CleanDrive)
+            if (activeSyncObject.SubstitutionFeature6)
             {
                 result.ChangeBookmark(result.firstLock, PageEditor.lastName);
             }
-            if (activeSyncObject.ResolveOptions)
+            if (activeSyncObject.SubstitutionFeature7)
             {
                 result.ChangeBookmark(result.sessionHandle, PageEditor.lastWrapper);
             }
-            if (activeSyncObject.ConnectProcess)
+            if (activeSyncObject.SubstitutionFeature8)
             {
                 result.ChangeBookmark(result.messageList, PageEditor.keywordsList);
             }

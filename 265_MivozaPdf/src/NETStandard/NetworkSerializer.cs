@@ -139,14 +139,14 @@ namespace Mivoza.Pdf.NETStandard
 
 			// With an unknown tag or a disabled flag, none of these terms hold, and the record is
 			// dropped.
-			if (result.addressCount == PageEditor.queryHandle && previousValues.ConnectDatabase ||
-				result.addressCount == PageEditor.captionEnabled && previousValues.NavigateWindow ||
-				result.addressCount == PageEditor.filterToken && previousValues.UncheckTreeNode ||
-				result.addressCount == PageEditor.valuesPosition && previousValues.DisposeAddin ||
-				result.addressCount == PageEditor.queryCount && previousValues.SortAspect ||
-				result.addressCount == PageEditor.lastName && previousValues.CleanDrive ||
-				result.addressCount == PageEditor.lastWrapper && previousValues.ResolveOptions ||
-				result.addressCount == PageEditor.keywordsList && previousValues.ConnectProcess)
+			if (result.addressCount == PageEditor.queryHandle && previousValues.SubstitutionFeature1 ||
+				result.addressCount == PageEditor.captionEnabled && previousValues.SubstitutionFeature2 ||
+				result.addressCount == PageEditor.filterToken && previousValues.SubstitutionFeature3 ||
+				result.addressCount == PageEditor.valuesPosition && previousValues.SubstitutionFeature4 ||
+				result.addressCount == PageEditor.queryCount && previousValues.SubstitutionFeature5 ||
+				result.addressCount == PageEditor.lastName && previousValues.SubstitutionFeature6 ||
+				result.addressCount == PageEditor.lastWrapper && previousValues.SubstitutionFeature7 ||
+				result.addressCount == PageEditor.keywordsList && previousValues.SubstitutionFeature8)
 			{
 				// The offset counts from the parent list's start, given as the third argument. The
 				// position is saved and restored so that reading the sub-table leaves the caller

@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.NETStandard
 			this.substitutionFeature8=false;
 		}
 
-		public bool OpenMemory
+		public bool IncludeColorTables
 		{
 			get
 			{
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		public bool RemovePlugin
+		public bool IncludeKerning
 		{
 			get
 			{
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		public bool ConnectDatabase
+		public bool SubstitutionFeature1
 		{
 			get
 			{
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		public bool NavigateWindow
+		public bool SubstitutionFeature2
 		{
 			get
 			{
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		public bool UncheckTreeNode
+		public bool SubstitutionFeature3
 		{
 			get
 			{
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		public bool DisposeAddin
+		public bool SubstitutionFeature4
 		{
 			get
 			{
@@ -101,7 +101,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		public bool SortAspect
+		public bool SubstitutionFeature5
 		{
 			get
 			{
@@ -113,7 +113,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		public bool CleanDrive
+		public bool SubstitutionFeature6
 		{
 			get
 			{
@@ -125,7 +125,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		public bool ResolveOptions
+		public bool SubstitutionFeature7
 		{
 			get
 			{
@@ -137,7 +137,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal bool ConnectProcess
+		internal bool SubstitutionFeature8
 		{
 			get
 			{

@@ -392,17 +392,17 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             // this order.
             if (a != -0x1)
             {
-                if (options.ConnectDatabase)
+                if (options.SubstitutionFeature1)
                     a = substitutionTable.ReduceDeployment(a);
-                else if (options.NavigateWindow)
+                else if (options.SubstitutionFeature2)
                     a = substitutionTable.ExitMemory(a);
-                else if (options.UncheckTreeNode)
+                else if (options.SubstitutionFeature3)
                     a = substitutionTable.PublishStub(a);
-                else if (options.DisposeAddin)
+                else if (options.SubstitutionFeature4)
                     a = substitutionTable.SaveComponent(a);
-                else if (options.SortAspect)
+                else if (options.SubstitutionFeature5)
                     a = substitutionTable.FindCommand(a);
-                else if (options.CleanDrive)
+                else if (options.SubstitutionFeature6)
                     a = substitutionTable.AllocateView(a);
             }
 
@@ -416,7 +416,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 a[i] = GetGlyphIndex(codes[i], options);
             // The substitution works on 16-bit glyph ids and may change the count, for example
             // when merging glyphs. The array is reallocated only when the length changes.
-            if (options.ResolveOptions)
+            if (options.SubstitutionFeature7)
             {
                 ushort[] temp = new ushort[a.Length];
                 for (int i =0;i<a.Length; ++i)
@@ -427,7 +427,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                 for (int i=0; i<a.Length; ++i)
                     a[i] = temp[i];
             }
-            if (options.ConnectProcess)
+            if (options.SubstitutionFeature8)
             {
                 ushort[] temp = new ushort[a.Length];
                 for (int i = 0; i < a.Length; ++i)
