@@ -449,7 +449,7 @@ namespace Mivoza.Pdf.Annotations
 
             if (fontName != "")
             {
-                PdfCosDictionary fontDictionary = AnnotationDictionary.ExtractProcess(fontName);
+                PdfCosDictionary fontDictionary = AnnotationDictionary.GetDictionary(fontName);
                 if (fontDictionary != null)
                 {
                     this.font = PdfFont.ShowToolbox(fontDictionary);

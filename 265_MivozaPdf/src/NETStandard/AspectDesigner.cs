@@ -124,7 +124,7 @@ namespace Mivoza.Pdf.NETStandard
 			{
 				this.writeContextId = context.EnableBookmark;
 				context.RemovePlugin[this.objectNumber] = context.DisconnectDomain.Position;
-				BookmarkHelper.DeleteBuilder(context.DisconnectDomain, new long[] { this.objectNumber });
+				BookmarkHelper.WriteIntegers(context.DisconnectDomain, new long[] { this.objectNumber });
 				context.DisconnectDomain.Write(PdfCosObject.childName, 0, PdfCosObject.messageAvailable);
 				this.DisableMenuItem.DetachPlugin(context, this.objectNumber);
 				context.DisconnectDomain.Write(PdfCosObject.activeOptions, 0, PdfCosObject.childOutput);

@@ -51,7 +51,7 @@ namespace Mivoza.Pdf.NETStandard
         }
 
         /// <summary>Writes each integer followed by a space.</summary>
-        internal static void DeleteBuilder(Stream stream, long[] values)
+        internal static void WriteIntegers(Stream stream, long[] values)
         {
             var sb = new StringBuilder();
             foreach (long v in values)
@@ -59,9 +59,9 @@ namespace Mivoza.Pdf.NETStandard
             WriteText(stream, sb.ToString());
         }
 
-        internal static void DeleteBuilder(Stream stream, int value)
+        internal static void WriteIntegers(Stream stream, int value)
         {
-            DeleteBuilder(stream, new long[] { value });
+            WriteIntegers(stream, new long[] { value });
         }
 
         /// <summary>

@@ -940,7 +940,7 @@ namespace Mivoza.Pdf.NETStandard {
         /// formats it with ToString.
         /// </summary>
         internal static void SetTextRenderingMode(Stream addressPosition, int activeWrapper) {
-            BookmarkHelper.DeleteBuilder(addressPosition, new long[] { activeWrapper });
+            BookmarkHelper.WriteIntegers(addressPosition, new long[] { activeWrapper });
             BookmarkHelper.WriteText(addressPosition, "Tr\n");
         }
 

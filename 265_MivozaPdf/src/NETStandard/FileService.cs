@@ -508,7 +508,7 @@ namespace Mivoza.Pdf.NETStandard
 								});
 								BookmarkHelper.WriteText(containerInstance, "Tf\n");
 							}
-							BookmarkHelper.DeleteBuilder(containerInstance, new long[1]
+							BookmarkHelper.WriteIntegers(containerInstance, new long[1]
 							{
 								(int)pdfGraphicsState.TextRenderingMode
 							});
@@ -652,7 +652,7 @@ namespace Mivoza.Pdf.NETStandard
 				});
 				BookmarkHelper.WriteText(addressPosition, "Tf\n");
 			}
-			BookmarkHelper.DeleteBuilder(addressPosition, new long[1]
+			BookmarkHelper.WriteIntegers(addressPosition, new long[1]
 			{
 				(int)activeWrapper.TextRenderingMode
 			});

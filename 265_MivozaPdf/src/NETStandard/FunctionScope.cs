@@ -12,6 +12,6 @@ namespace Mivoza.Pdf.NetStandard
 
         internal static void WriteNumbers(Stream stream, double[] values, int offset, int count) => Mivoza.Pdf.NETStandard.BookmarkHelper.WriteNumbers(stream, values, offset, count);
 
-        internal static void QuoteVector(Stream stream, long[] values) => Mivoza.Pdf.NETStandard.BookmarkHelper.DeleteBuilder(stream, values);
+        internal static void QuoteVector(Stream stream, long[] values) => Mivoza.Pdf.NETStandard.BookmarkHelper.WriteIntegers(stream, values);
     }
 }

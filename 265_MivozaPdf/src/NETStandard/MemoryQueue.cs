@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.NETStandard
 			ConditionInvoker context = saveContextObj as ConditionInvoker;
 			this.saveContextID = context.EnableBookmark;
 			context.RemovePlugin[this.HidePackage] = context.DisconnectDomain.Position;
-			BookmarkHelper.DeleteBuilder(context.DisconnectDomain, new long[] { this.HidePackage });
+			BookmarkHelper.WriteIntegers(context.DisconnectDomain, new long[] { this.HidePackage });
 			context.DisconnectDomain.Write(PdfCosObject.childName, 0, PdfCosObject.messageAvailable);
 			base.EditActivator(context, this.HidePackage);
 			context.DisconnectDomain.Write(PdfCosObject.managerID, 0, PdfCosObject.sessionPosition);

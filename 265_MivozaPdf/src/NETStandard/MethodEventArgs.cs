@@ -58,10 +58,10 @@ namespace Mivoza.Pdf.NETStandard
 			// Records where this object begins in the output so the cross-reference table can
 			// point to it.
 			saveContext.RemovePlugin[HidePackage] = saveContext.DisconnectDomain.Position;
-			saveContext.DisconnectDomain.DeleteBuilder(HidePackage);
-			saveContext.DisconnectDomain.SortCommand("0 obj\n");
+			saveContext.DisconnectDomain.WriteIntegers(HidePackage);
+			saveContext.DisconnectDomain.WriteText("0 obj\n");
 			
-			saveContext.DisconnectDomain.SortCommand("<<\n");
+			saveContext.DisconnectDomain.WriteText("<<\n");
 			foreach (KeyValuePair<PdfCosName,PdfCosObject> nameObjectPair in RemoveActivator)
 			{
 				// Container values are written as indirect references ("n 0 R") rather than
@@ -69,13 +69,13 @@ namespace Mivoza.Pdf.NETStandard
 				PdfCosDictionaryContainer container = nameObjectPair.Value as PdfCosDictionaryContainer;
 				if(container != null)
 				{
-					saveContext.DisconnectDomain.SortCommand(nameObjectPair.Key.Value + " ");
-					saveContext.DisconnectDomain.DeleteBuilder(container.HidePackage);				
-					saveContext.DisconnectDomain.SortCommand("0 R\n");		
+					saveContext.DisconnectDomain.WriteText(nameObjectPair.Key.Value + " ");
+					saveContext.DisconnectDomain.WriteIntegers(container.HidePackage);				
+					saveContext.DisconnectDomain.WriteText("0 R\n");		
 				}			
 				else
 				{
-					saveContext.DisconnectDomain.SortCommand(nameObjectPair.Key.Value + " ");
+					saveContext.DisconnectDomain.WriteText(nameObjectPair.Key.Value + " ");
 					
 					if(nameObjectPair.Key.Equals(PdfNames.ByteRange))
 					{
@@ -99,9 +99,9 @@ namespace Mivoza.Pdf.NETStandard
 				}
 			}
 
-			saveContext.DisconnectDomain.SortCommand(">>");
+			saveContext.DisconnectDomain.WriteText(">>");
 
-			saveContext.DisconnectDomain.SortCommand("\nendobj\r\n");			
+			saveContext.DisconnectDomain.WriteText("\nendobj\r\n");			
 		}
 
 		internal long ContentsStart

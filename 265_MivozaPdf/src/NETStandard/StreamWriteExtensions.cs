@@ -10,8 +10,8 @@ namespace Mivoza.Pdf.NETStandard
         internal static void WriteText(this Stream stream, string text) => BookmarkHelper.WriteText(stream, text);
         internal static void WriteNumbers(this Stream stream, params double[] values) => BookmarkHelper.WriteNumbers(stream, values);
         internal static void WriteNumbers(this Stream stream, double[] values, int count) => BookmarkHelper.WriteNumbers(stream, values, count);
-        internal static void DeleteBuilder(this Stream stream, long[] values) => BookmarkHelper.DeleteBuilder(stream, values);
-        internal static void DeleteBuilder(this Stream stream, int value) => BookmarkHelper.DeleteBuilder(stream, value);
-        internal static void DeleteBuilder(this Stream stream, long value) => BookmarkHelper.DeleteBuilder(stream, new long[] { value });
+        internal static void DeleteBuilder(this Stream stream, long[] values) => BookmarkHelper.WriteIntegers(stream, values);
+        internal static void DeleteBuilder(this Stream stream, int value) => BookmarkHelper.WriteIntegers(stream, value);
+        internal static void DeleteBuilder(this Stream stream, long value) => BookmarkHelper.WriteIntegers(stream, new long[] { value });
     }
 }

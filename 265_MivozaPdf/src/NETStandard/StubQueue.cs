@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.NETStandard
 
         internal override void Write(PdfWriteContext saveContext, long objectNumber)
         {
-            saveContext.DisconnectDomain.SortCommand(this.ToString());
+            saveContext.DisconnectDomain.WriteText(this.ToString());
         }
 
         protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.Core.Cos
         internal bool GetValueOrDefault(string key, bool defaultValue) => GetOptBoolOrDefault(key, defaultValue);
         /// <summary>The default appearance string (/DA), as the free text annotation reads it.</summary>
         internal string BatchBuildIcon() => GetDefaultAppearanceText();
-        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary ExtractProcess(string key) => this[key] as PdfCosDictionary;
+        internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary GetDictionary(string key) => this[key] as PdfCosDictionary;
         internal string GetDefaultAppearanceText() => GetStrValOrDefault("/DA", "");
         /// <summary>The font dictionary named in this dictionary's /DR /Font resources.</summary>
         internal global::Mivoza.Pdf.Core.Cos.PdfCosDictionary ResolveFontResource(string name)

@@ -54,8 +54,8 @@ namespace Mivoza.Pdf.Core.Cos
 
         internal override void Write(PdfWriteContext saveContext, long objectNumber)
         {
-            saveContext.DisconnectDomain.DeleteBuilder(this.objectNumber, this.generationNumber);
-            saveContext.DisconnectDomain.SortCommand("R");
+            saveContext.DisconnectDomain.WriteIntegers(this.objectNumber, this.generationNumber);
+            saveContext.DisconnectDomain.WriteText("R");
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.Core.Cos
         internal override void Write(PdfWriteContext saveContext, long objectNumber)
         {
             // Written through an encoder rather than raw, unlike DomainSerializer below.
-            saveContext.DisconnectDomain.SortCommand(EditorInfo.EscapeName(this.value, true));
+            saveContext.DisconnectDomain.WriteText(EditorInfo.EscapeName(this.value, true));
         }
 
         protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)
@@ -91,7 +91,7 @@ namespace Mivoza.Pdf.NETStandard
 
         internal override void Write(Core.Cos.PdfWriteContext saveContext, long objectNumber)
         {
-            saveContext.DisconnectDomain.SortCommand(this.value);
+            saveContext.DisconnectDomain.WriteText(this.value);
         }
     }
 }

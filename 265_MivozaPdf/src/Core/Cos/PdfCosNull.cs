@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.Core.Cos
 
         internal override void Write(PdfWriteContext saveContext, long objectNumber)
         {
-            saveContext.DisconnectDomain.SortCommand("null");
+            saveContext.DisconnectDomain.WriteText("null");
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.Core.Cos
 
         internal override void Write(PdfWriteContext saveContext, long objectNumber)
         {
-            saveContext.DisconnectDomain.ExtractProcess(this.numberValue);
+            saveContext.DisconnectDomain.WriteNumbers(this.numberValue);
         }
 
         protected internal override bool IsLogicalMatch(PdfCosObject objectToMatch)

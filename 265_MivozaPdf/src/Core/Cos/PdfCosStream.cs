@@ -267,7 +267,7 @@ namespace Mivoza.Pdf.Core.Cos
 			// Records the output offset of this object before its header is written, keyed by the
 			// object number, so the offset points at the start of the object.
 			saveContext.RemovePlugin[HidePackage] = saveContext.DisconnectDomain.Position;
-			BookmarkHelper.DeleteBuilder(saveContext.DisconnectDomain, new long[] { HidePackage });
+			BookmarkHelper.WriteIntegers(saveContext.DisconnectDomain, new long[] { HidePackage });
 			saveContext.DisconnectDomain.Write(PdfCosObject.childName, 0, PdfCosObject.messageAvailable);
 			EditActivator(saveContext, HidePackage);
 			// Without content, only the dictionary and the closing bytes are written, and the

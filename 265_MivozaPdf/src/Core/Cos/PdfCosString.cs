@@ -108,10 +108,10 @@ namespace Mivoza.Pdf.Core.Cos
 				strArray = saveContext.OpenMemory.RebuildCondition(strArray, (int)objectNumber, 0);
 			}
 
-			this.DisposeActivity(saveContext.DisconnectDomain, strArray);
+			this.WriteLiteralString(saveContext.DisconnectDomain, strArray);
 		}
 
-		internal void DisposeActivity(System.IO.Stream stream, byte[] strBytes)
+		internal void WriteLiteralString(System.IO.Stream stream, byte[] strBytes)
 		{
 			// Escapes the control bytes, the backslash and both parentheses, so unbalanced
 			// parentheses cannot end the literal early. For example, the bytes a(b are written as

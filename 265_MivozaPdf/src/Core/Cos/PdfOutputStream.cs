@@ -22,11 +22,11 @@ namespace Mivoza.Pdf.Core.Cos
 
         internal Stream Target => target;
 
-        internal void SortCommand(string text) => BookmarkHelper.WriteText(this, text);
+        internal void WriteText(string text) => BookmarkHelper.WriteText(this, text);
 
-        internal void DeleteBuilder(params long[] values) => BookmarkHelper.DeleteBuilder(this, values);
+        internal void WriteIntegers(params long[] values) => BookmarkHelper.WriteIntegers(this, values);
 
-        internal void ExtractProcess(params double[] values) => BookmarkHelper.WriteNumbers(this, values);
+        internal void WriteNumbers(params double[] values) => BookmarkHelper.WriteNumbers(this, values);
 
         public override bool CanRead => false;
 

@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 
 		internal override void Write(Stream os)
 		{
-			BookmarkHelper.DeleteBuilder(os, new long[] { (int)lineCap });
+			BookmarkHelper.WriteIntegers(os, new long[] { (int)lineCap });
 			base.Write(os);
 		}
 	}

@@ -37,7 +37,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 		internal override void Write(Stream os)
 		{
 			
-			BookmarkHelper.DeleteBuilder(os, new long[] { (int)lineJoin });
+			BookmarkHelper.WriteIntegers(os, new long[] { (int)lineJoin });
 			
 			base.Write(os);
 		}

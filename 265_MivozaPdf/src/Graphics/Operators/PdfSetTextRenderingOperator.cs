@@ -39,7 +39,7 @@ namespace Mivoza.Pdf.Graphics.Operators
         /// </summary>
         internal override void Write(Stream stream)
         {
-            NETStandard.BookmarkHelper.DeleteBuilder(stream, textRendering);
+            NETStandard.BookmarkHelper.WriteIntegers(stream, textRendering);
             base.Write(stream);
         }
     }

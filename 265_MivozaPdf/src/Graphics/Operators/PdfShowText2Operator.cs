@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 						// EncodeTextString.
 						byte[] data = s.BinaryValue != null ? s.BinaryValue : BuilderAttribute.EncodeTextString(s.Value);
 
-						s.DisposeActivity(stream, data);
+						s.WriteLiteralString(stream, data);
 					}
 				}
 

@@ -42,7 +42,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 				// BinaryValue takes priority over Value whenever it is not null.
 				byte[] data = tCos.BinaryValue != null ? tCos.BinaryValue : BuilderAttribute.EncodeTextString(tCos.Value);
 
-				tCos.DisposeActivity(stream, data);
+				tCos.WriteLiteralString(stream, data);
 
 				base.Write(stream);
 			}

@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 				// null.
 				byte[] data = tCos.BinaryValue != null ? tCos.BinaryValue : BuilderAttribute.EncodeTextString(tCos.Value);
 
-				tCos.DisposeActivity(stream, data);
+				tCos.WriteLiteralString(stream, data);
 
 				base.Write(stream);
 			}

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.Graphics.Operators
 				// when no BinaryValue exists.
 				byte[] data = encodedContent.BinaryValue != null ? encodedContent.BinaryValue : BuilderAttribute.EncodeTextString(encodedContent.Value);
 
-				encodedContent.DisposeActivity(stream, data);
+				encodedContent.WriteLiteralString(stream, data);
 
 				base.Write(stream);
 			}
