@@ -439,7 +439,7 @@ namespace Mivoza.Pdf.Content
 
                     // Runs after the glyph corners are remapped, so anything it derives from them
                     // is in page space.
-                    fragment.ResolveOptions();
+                    fragment.UpdateFragmentCorners();
                 }
             }
 

@@ -637,12 +637,12 @@ namespace Mivoza.Pdf.Content
 
 			// Corners must be rebuilt after Glyphs is set, because they are taken from the first
 			// and last glyphs.
-			textFragment.ResolveOptions();
+			textFragment.UpdateFragmentCorners();
 
 			return textFragment;
 		}
 
-		internal void ResolveOptions()
+		internal void UpdateFragmentCorners()
 		{
 			if (this._glyphs.Count > 0)
 			{
