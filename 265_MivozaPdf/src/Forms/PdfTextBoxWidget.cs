@@ -277,7 +277,7 @@ namespace Mivoza.Pdf.Forms
                     layoutOptions.Width = width - 4;
 
                 layoutOptions.ForceLongWordsWrap = true;
-                textLines = PackageStream.DeleteBuilder(textToAdd, annotationFont, layoutOptions);
+                textLines = PackageStream.SplitLines(textToAdd, annotationFont, layoutOptions);
 
                 // for form fields 
                 if (!hasXfa)

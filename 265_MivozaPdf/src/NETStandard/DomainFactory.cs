@@ -1275,7 +1275,7 @@ namespace Mivoza.Pdf.NetStandard
             {
                 if (resources != inherited)
                 {
-                    resources = RegistrySite.GenerateAction(resources, inherited);
+                    resources = RegistrySite.MergeResources(resources, inherited);
                 }
             }
             else

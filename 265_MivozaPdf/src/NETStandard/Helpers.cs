@@ -173,7 +173,7 @@ namespace Mivoza.Pdf.NETStandard
         internal static int AllocatePath(string text) => BuilderInfo.GenerateContext(text ?? "");
 
         /// <summary>Breaks text into lines that fit layout.Width; each line keeps its trailing blanks.</summary>
-        internal static List<string> DeleteBuilder(string text, PdfFont font, PdfStringLayoutOptions layout)
+        internal static List<string> SplitLines(string text, PdfFont font, PdfStringLayoutOptions layout)
         {
             List<string> lines = new List<string>();
             double width = layout.Width;

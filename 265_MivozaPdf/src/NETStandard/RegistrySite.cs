@@ -160,7 +160,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Walks a resource dictionary, writes the embedded font program for each marked font, and
         /// then descends into form XObjects.
         /// </summary>
-        internal static void QuoteVector(PdfCosDictionary resources, Dictionary<PdfCosDictionary, PdfCosDictionary> visited)
+        internal static void WriteFontPrograms(PdfCosDictionary resources, Dictionary<PdfCosDictionary, PdfCosDictionary> visited)
         {
             // The visited set stops endless recursion when forms share or refer back to the same
             // resources.
@@ -290,7 +290,7 @@ namespace Mivoza.Pdf.NetStandard
 
                             if (fontLevel != null)
                             {
-                                QuoteVector(fontLevel, visited);
+                                WriteFontPrograms(fontLevel, visited);
                             }
                         }
                     }
@@ -302,25 +302,25 @@ namespace Mivoza.Pdf.NetStandard
         /// Builds fresh resources from two dictionaries. Within each category, second is copied
         /// after first, so a name present in both ends up with second's entry.
         /// </summary>
-        internal static PdfCosDictionary GenerateAction(PdfCosDictionary first, PdfCosDictionary second)
+        internal static PdfCosDictionary MergeResources(PdfCosDictionary first, PdfCosDictionary second)
         {
             PdfCosDictionary resources = new PdfCosDictionary();
 
-            GenerateAction("/Font", resources, first);
-            GenerateAction("/XObject", resources, first);
-            GenerateAction("/ExtGState", resources, first);
-            GenerateAction("/Shading", resources, first);
-            GenerateAction("/Pattern", resources, first);
-            GenerateAction("/Properties", resources, first);
-            GenerateAction("/ColorSpace", resources, first);
+            MergeResources("/Font", resources, first);
+            MergeResources("/XObject", resources, first);
+            MergeResources("/ExtGState", resources, first);
+            MergeResources("/Shading", resources, first);
+            MergeResources("/Pattern", resources, first);
+            MergeResources("/Properties", resources, first);
+            MergeResources("/ColorSpace", resources, first);
 
-            GenerateAction("/Font", resources, second);
-            GenerateAction("/XObject", resources, second);
-            GenerateAction("/ExtGState", resources, second);
-            GenerateAction("/Shading", resources, second);
-            GenerateAction("/Pattern", resources, second);
-            GenerateAction("/Properties", resources, second);
-            GenerateAction("/ColorSpace", resources, second);
+            MergeResources("/Font", resources, second);
+            MergeResources("/XObject", resources, second);
+            MergeResources("/ExtGState", resources, second);
+            MergeResources("/Shading", resources, second);
+            MergeResources("/Pattern", resources, second);
+            MergeResources("/Properties", resources, second);
+            MergeResources("/ColorSpace", resources, second);
 
             PdfCosArray procset = new PdfCosArray();
             procset.Add(new PdfCosName("/Pdf"));
@@ -341,7 +341,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Absent source or category leaves the target unchanged. Otherwise the category dictionary
         /// is created once and entries are copied by reference.
         /// </summary>
-        private static void GenerateAction(string key, PdfCosDictionary target, PdfCosDictionary source)
+        private static void MergeResources(string key, PdfCosDictionary target, PdfCosDictionary source)
         {
             if ((source == null) || (source[key] == null))
             {

@@ -24,9 +24,9 @@ namespace Mivoza.Pdf.NetStandard
         internal DriveHelper LoadMetrics(Stream stream)
         {
             TreeNodeInfo reader = new TreeNodeInfo(stream);
-            PcitureLayout header = this.ListStore(reader);
+            PcitureLayout header = this.ReadFontHeader(reader);
             StubLayout os2Table = this.ReadExtendedMetrics(reader, (long)header.currentUrl);
-            string fontName = this.QuoteVector(reader, (long)header.nextMessage);
+            string fontName = this.ReadFontName(reader, (long)header.nextMessage);
 
             if (fontName == string.Empty)
             {
@@ -75,7 +75,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Reads font header and returns result as PcitureLayout.
         /// </summary>
         /// <param name="reader">Reader to use.</param>
-        private PcitureLayout ListStore(GroupContext reader)
+        private PcitureLayout ReadFontHeader(GroupContext reader)
         {
             PcitureLayout header = new PcitureLayout
             {
@@ -155,7 +155,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <param name="reader">Reader to use.</param>
         /// <param name="position">Position of the font name.</param>
         /// <returns>String as font name.</returns>
-        private string QuoteVector(GroupContext reader, long position)
+        private string ReadFontName(GroupContext reader, long position)
         {
             long a = reader.BaseStream.Seek(position, SeekOrigin.Begin);
 

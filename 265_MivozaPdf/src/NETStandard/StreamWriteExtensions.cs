@@ -6,7 +6,7 @@ namespace Mivoza.Pdf.NETStandard
 {
     internal static class StreamWriteExtensions
     {
-        internal static System.Collections.Generic.List<string> DeleteBuilder(this string text, Mivoza.Pdf.Graphics.PdfFont font, Mivoza.Pdf.Graphics.PdfStringLayoutOptions options) => PackageStream.DeleteBuilder(text, font, options);
+        internal static System.Collections.Generic.List<string> DeleteBuilder(this string text, Mivoza.Pdf.Graphics.PdfFont font, Mivoza.Pdf.Graphics.PdfStringLayoutOptions options) => PackageStream.SplitLines(text, font, options);
         internal static void WriteText(this Stream stream, string text) => BookmarkHelper.WriteText(stream, text);
         internal static void WriteNumbers(this Stream stream, params double[] values) => BookmarkHelper.WriteNumbers(stream, values);
         internal static void WriteNumbers(this Stream stream, double[] values, int count) => BookmarkHelper.WriteNumbers(stream, values, count);

@@ -76,7 +76,7 @@ namespace Mivoza.Pdf.Graphics.Text
             PdfStringLayoutOptions slo = new PdfStringLayoutOptions();
             slo.Width = width;
             slo.ForceLongWordsWrap = forceLongWordsWrap;
-            List<string> lineString = PackageStream.DeleteBuilder(s, font, slo);
+            List<string> lineString = PackageStream.SplitLines(s, font, slo);
             for (int i = 0; i < lineString.Count; i++)
             {
                 string strUntrimmed = lineString[i];
@@ -208,7 +208,7 @@ namespace Mivoza.Pdf.Graphics.Text
             }
 
             int numParsed = 0;
-            List<string> words = PackageStream.DeleteBuilder(s, font, slo);
+            List<string> words = PackageStream.SplitLines(s, font, slo);
             // The whole text is kept when all lines, with spacing between them, fit the height.
             if (words.Count * font.LineHeight + (words.Count - 1) * slo.LineSpacingAdjustment <= slo.Height)
             {
