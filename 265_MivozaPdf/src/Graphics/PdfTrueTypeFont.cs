@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.Graphics
 
                     this.otfFont = parser.LoadFont();
 
-                    this.baseFontName = otfFont.RebuildCondition;
+                    this.baseFontName = otfFont.FamilyName;
 
                 }
                 else
@@ -314,7 +314,7 @@ namespace Mivoza.Pdf.Graphics
             this.enableTextCopy = true;
             this.encoding = Mivoza.Pdf.NETStandard.BitmapManager.Instance;
 
-            this.baseFontName = otfFont.RebuildCondition;
+            this.baseFontName = otfFont.FamilyName;
             // Building the font dictionary must come before LoadFontMetrics, which reads widths
             // and the descriptor from it.
             this.FontDictionary = this.otfFont.CreateFontDictionary(embed, embedSubset);

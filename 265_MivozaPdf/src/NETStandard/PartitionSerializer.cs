@@ -29,7 +29,7 @@ namespace Mivoza.Pdf.NETStandard
 			familyName = "Unknown";
 		}
 
-		internal string PublishAssembly
+		internal string PostScriptName
 		{
 			get
 			{
@@ -41,7 +41,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal string ClearBookmark
+		internal string FamilyName
 		{
 			get
 			{
@@ -53,7 +53,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal ushort CloseMenu
+		internal ushort Format
 		{
 			get
 			{
@@ -65,7 +65,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal ushort AddRegistry
+		internal ushort RecordCount
 		{
 			get
 			{
@@ -77,7 +77,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal ushort GenerateBitmap
+		internal ushort StringStorageOffset
 		{
 			get
 			{
@@ -89,7 +89,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal BuilderOptions[] ConnectComponent
+		internal BuilderOptions[] NameRecords
 		{
 			get
 			{

@@ -214,13 +214,13 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
             }
         }
 
-        internal string RebuildCondition
+        internal string FamilyName
         {
             get
             {
                 var otfNaming = GetFontTable(1851878757) as PartitionSerializer;
                 if (otfNaming != null)
-                    return otfNaming.ClearBookmark;
+                    return otfNaming.FamilyName;
                 return "Unknown";
             }
         }
@@ -968,7 +968,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
 
             var fOtfNaming = GetFontTable(1851878757) as PartitionSerializer;
             if (fOtfNaming != null)
-                fFontName = fOtfNaming.PublishAssembly;
+                fFontName = fOtfNaming.PostScriptName;
 
             PdfCosDictionaryContainer fDescendantFont = composite
                 ? CreateType0Font(fFontPrefix, fFontName)
