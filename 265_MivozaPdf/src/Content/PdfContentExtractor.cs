@@ -242,7 +242,7 @@ namespace Mivoza.Pdf.Content
             if (array != null)
             {
                 ContextInfo blockSize = new ContextInfo(extent as PdfContentStreamContainer);
-                blockSize.IncreaseMenu = includeImageData;
+                blockSize.DecodeImages = includeImageData;
                 blockSize.Context = extent.ContentStreamContainer;
 
                 for (int i = 0; i < array.Length; i++)

@@ -285,7 +285,7 @@ namespace Mivoza.Pdf.Core
         private static void WriteLengths(ConditionInvoker context, List<AspectDesigner> lengths)
         {
             foreach (AspectDesigner length in lengths)
-                length.Write(context, length.HidePackage);
+                length.Write(context, length.ObjectNumber);
         }
 
         /// <summary>

@@ -100,20 +100,20 @@ namespace Mivoza.Pdf.Graphics
 				}
 				else
 				{
-					this.charWidths[i]=fontMetrics.UpdateContext;
+					this.charWidths[i]=fontMetrics.SpaceWidth;
 				}
 			}
 
 			var fontDescriptor= new PdfCosDictionaryContainer();
 
 			fontDescriptor[PdfNames.Type]=PdfNames.FontDescriptor;
-			fontDescriptor[PdfNames.FontName]=new PdfCosName("/"+EditorInfo.EscapeName(fontMetrics.SortDrive));
-			fontDescriptor[PdfNames.CapHeight]=new PdfCosNumber(fontMetrics.DetachMethod);
-			fontDescriptor[PdfNames.Ascent]=new PdfCosNumber(fontMetrics.SortContext);
-			fontDescriptor[PdfNames.Descent]=new PdfCosNumber(fontMetrics.ShowToolbox);
-			fontDescriptor[PdfNames.ItalicAngle]=new PdfCosNumber(fontMetrics.BuildStream);
-			fontDescriptor[PdfNames.StemV]=new PdfCosNumber(fontMetrics.DetachPlugin);
-			fontDescriptor[PdfNames.FontBBox]=new PdfCosArray(fontMetrics.AttachCommand);
+			fontDescriptor[PdfNames.FontName]=new PdfCosName("/"+EditorInfo.EscapeName(fontMetrics.FontName));
+			fontDescriptor[PdfNames.CapHeight]=new PdfCosNumber(fontMetrics.CapHeight);
+			fontDescriptor[PdfNames.Ascent]=new PdfCosNumber(fontMetrics.Ascender);
+			fontDescriptor[PdfNames.Descent]=new PdfCosNumber(fontMetrics.Descender);
+			fontDescriptor[PdfNames.ItalicAngle]=new PdfCosNumber(fontMetrics.ItalicAngle);
+			fontDescriptor[PdfNames.StemV]=new PdfCosNumber(fontMetrics.StdVW);
+			fontDescriptor[PdfNames.FontBBox]=new PdfCosArray(fontMetrics.FontBBox);
 			fontDescriptor[PdfNames.Flags]=new PdfCosNumber(fontMetrics.InsertCondition);
 
 			if(fontStream!=null)
@@ -139,8 +139,8 @@ namespace Mivoza.Pdf.Graphics
 
 			font[PdfNames.Type]=PdfNames.Font;
 			font[PdfNames.Subtype]=PdfNames.Type1;
-			font[PdfNames.BaseFont]=new PdfCosName("/"+EditorInfo.EscapeName(fontMetrics.SortDrive));
-			font[PdfNames.Name]=new PdfCosName("/"+EditorInfo.EscapeName(fontMetrics.SortDrive));
+			font[PdfNames.BaseFont]=new PdfCosName("/"+EditorInfo.EscapeName(fontMetrics.FontName));
+			font[PdfNames.Name]=new PdfCosName("/"+EditorInfo.EscapeName(fontMetrics.FontName));
 			font[PdfNames.Encoding]=PdfNames.WinAnsiEncoding;
 			font[PdfNames.FirstChar]=new PdfCosNumber(0);
 			font[PdfNames.LastChar]=new PdfCosNumber(255);

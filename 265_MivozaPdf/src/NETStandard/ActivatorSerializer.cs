@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.NETStandard
             copyBuffer = new byte[16384];
         }
 
-        internal PdfBlockStream ShowGroup
+        internal PdfBlockStream OutputStream
         {
             get
             {
@@ -817,15 +817,15 @@ namespace Mivoza.Pdf.NETStandard
             fileType.IncludePartialFlags.AddRange(redactor.IncludePartialFlags);
 
             activatorSerializer.Context = fileType;
-            activatorSerializer.ShowGroup = new PdfBlockStream();
+            activatorSerializer.OutputStream = new PdfBlockStream();
             activatorSerializer.ParseContent(formStream.DecodedStream, true, true);
             // Rewinds the rebuilt content so compression reads it from the start.
-            activatorSerializer.ShowGroup.Position = 0L;
+            activatorSerializer.OutputStream.Position = 0L;
 
             formStream[PdfNames.Filter] = PdfNames.FlateDecode;
             formStream[PdfNames.DecodeParms] = null;
 
-            formStream.InternalStream = Filter.DisconnectDomain(activatorSerializer.ShowGroup);
+            formStream.InternalStream = Filter.DisconnectDomain(activatorSerializer.OutputStream);
         }
      }
 }

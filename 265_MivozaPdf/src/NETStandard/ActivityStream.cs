@@ -58,7 +58,7 @@ namespace Mivoza.Pdf.NETStandard
 			this.charWidths= new Dictionary<int, double>();
 		}
 
-		internal string SortDrive
+		internal string FontName
 		{
 			get
 			{
@@ -70,7 +70,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal string OrderDockingPane
+		internal string FullName
 		{
 			get
 			{
@@ -82,7 +82,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal string OrderForm
+		internal string FamilyName
 		{
 			get
 			{
@@ -94,7 +94,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal string RebuildCondition
+		internal string Weight
 		{
 			get
 			{
@@ -106,7 +106,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal double BuildStream
+		internal double ItalicAngle
 		{
 			get
 			{
@@ -118,7 +118,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal bool ConnectPackage
+		internal bool IsFixedPitch
 		{
 			get
 			{
@@ -130,7 +130,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal string SearchIcon
+		internal string CharacterSet
 		{
 			get
 			{
@@ -142,7 +142,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal double[] AttachCommand
+		internal double[] FontBBox
 		{
 			get
 			{
@@ -154,7 +154,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal double AddWindow
+		internal double UnderlinePosition
 		{
 			get
 			{
@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal double AttachMenu
+		internal double UnderlineThickness
 		{
 			get
 			{
@@ -178,7 +178,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal string SplitDockingPane
+		internal string EncodingScheme
 		{
 			get
 			{
@@ -190,7 +190,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal double DetachMethod
+		internal double CapHeight
 		{
 			get
 			{
@@ -202,7 +202,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal double OrderSolution
+		internal double XHeight
 		{
 			get
 			{
@@ -214,7 +214,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal double SortContext
+		internal double Ascender
 		{
 			get
 			{
@@ -226,7 +226,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal double ShowToolbox
+		internal double Descender
 		{
 			get
 			{
@@ -238,7 +238,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal double ExtractEmulator
+		internal double StdHW
 		{
 			get
 			{
@@ -250,7 +250,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal double DetachPlugin
+		internal double StdVW
 		{
 			get
 			{
@@ -276,12 +276,12 @@ namespace Mivoza.Pdf.NETStandard
 			{
 				int a=0;
 
-				if(this.ConnectPackage)
+				if(this.IsFixedPitch)
 				{
 					a|=FixedPitchFlag;
 				}
 
-				if(this.SplitDockingPane=="AdobeStandardEncoding"||this.SplitDockingPane=="StandardEncoding")
+				if(this.EncodingScheme=="AdobeStandardEncoding"||this.EncodingScheme=="StandardEncoding")
 				{
 					a|=NonsymbolicFlag;
 				}
@@ -290,17 +290,17 @@ namespace Mivoza.Pdf.NETStandard
 					a|=SymbolicFlag;
 				}
 
-				if(this.BuildStream<0)
+				if(this.ItalicAngle<0)
 				{
 					a|=ItalicFlag;
 				}
 
-				if(this.SortDrive.IndexOf("Caps")>=0||this.SortDrive.EndsWith("SC"))
+				if(this.FontName.IndexOf("Caps")>=0||this.FontName.EndsWith("SC"))
 				{
 					a|=SmallCapFlag;
 				}
 
-				if(this.RebuildCondition=="Bold")
+				if(this.Weight=="Bold")
 				{
 					a|=ForceBoldFlag;
 				}
@@ -309,7 +309,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal double UpdateContext
+		internal double SpaceWidth
 		{
 			get
 			{
@@ -321,7 +321,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal double FreeSolution
+		internal double MaxWidth
 		{
 			get
 			{
@@ -333,7 +333,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal int DisableMenuItem
+		internal int FirstChar
 		{
 			get
 			{
@@ -345,7 +345,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal int HidePackage
+		internal int LastChar
 		{
 			get
 			{

@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.NetStandard
 			return false;
 		}
 
-		internal bool RegisterTextFile
+		internal bool DecodeImages
 		{
 			get { return decodeImages; }
 			set { decodeImages = value; }
@@ -166,7 +166,7 @@ namespace Mivoza.Pdf.NetStandard
 						{
 							XObject[PdfNames.Parent] = context as PdfCosDictionary;
 							parser.Context = XObject;
-							parser.RegisterTextFile = decodeImages;
+							parser.DecodeImages = decodeImages;
 							parser.ParseContent(XObject.DecodedStream, false, true);
 							XObject[PdfNames.Parent] = null;
 						}

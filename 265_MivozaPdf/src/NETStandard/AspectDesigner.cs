@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.NETStandard
 
 		private int processContextId;
 
-		internal PdfCosObject DisableMenuItem
+		internal PdfCosObject ContainedObject
 		{
 			get
 			{
@@ -37,14 +37,14 @@ namespace Mivoza.Pdf.NETStandard
 		{
 			get
 			{
-				return this.HidePackage;
+				return this.ObjectNumber;
 			}
 			set
 			{
 			}
 		}
 
-		internal long HidePackage
+		internal long ObjectNumber
 		{
 			get
 			{
@@ -56,7 +56,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal long OpenStore
+		internal long Generation
 		{
 			get
 			{
@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.NETStandard
 				context.RemovePlugin[this.objectNumber] = context.DisconnectDomain.Position;
 				BookmarkHelper.WriteIntegers(context.DisconnectDomain, new long[] { this.objectNumber });
 				context.DisconnectDomain.Write(PdfCosObject.childName, 0, PdfCosObject.messageAvailable);
-				this.DisableMenuItem.DetachPlugin(context, this.objectNumber);
+				this.ContainedObject.DetachPlugin(context, this.objectNumber);
 				context.DisconnectDomain.Write(PdfCosObject.activeOptions, 0, PdfCosObject.childOutput);
 			}
 		}

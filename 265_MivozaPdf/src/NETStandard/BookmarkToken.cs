@@ -33,19 +33,19 @@ namespace Mivoza.Pdf.NetStandard
 		}
 
 
-		internal bool PrintWindow
+		internal bool StripMode
 		{
 			get { return stripMode; }
 			set { stripMode = value; }
 		}
 
-		internal PdfBlockStream ViewActivator
+		internal PdfBlockStream OutputStream
 		{
 			get { return outputStream; }
 			set { outputStream = value; }
 		}
 
-		internal List<string> TestCommand
+		internal List<string> BatesTexts
 		{
 			get { return batesTexts; }
 		}
@@ -98,7 +98,7 @@ namespace Mivoza.Pdf.NetStandard
 	                        // through the page, then cleared.
 	                        XObject[PdfNames.Parent] = context as PdfCosDictionary;
 							tokenizer.Context = XObject;
-							tokenizer.PrintWindow = stripMode;
+							tokenizer.StripMode = stripMode;
 							tokenizer.ParseContent(XObject.DecodedStream, false, true);
 							XObject[PdfNames.Parent] = null;
 						}
@@ -108,9 +108,9 @@ namespace Mivoza.Pdf.NetStandard
 							// open.
 							fentaZo.RemoveAt(fentaZo.Count - 1);
 						}
-						for (int i = 0; i < (tokenizer.TestCommand.Count); i++)
+						for (int i = 0; i < (tokenizer.BatesTexts.Count); i++)
 						{
-							batesTexts.Add(tokenizer.TestCommand[i]);
+							batesTexts.Add(tokenizer.BatesTexts[i]);
 						}
 					}
 				}

@@ -24,7 +24,7 @@ namespace Mivoza.Pdf.NETStandard
 		{
 		}
 
-		internal ushort DeployBookmark
+		internal ushort PlatformId
 		{
 			get
 			{
@@ -36,7 +36,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal ushort ExitPciture
+		internal ushort EncodingId
 		{
 			get
 			{
@@ -48,7 +48,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal ushort LoadFunction
+		internal ushort LanguageId
 		{
 			get
 			{
@@ -60,7 +60,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal ushort LoadSolution
+		internal ushort NameId
 		{
 			get
 			{
@@ -72,7 +72,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal ushort EnableLine
+		internal ushort StringLength
 		{
 			get
 			{
@@ -84,7 +84,7 @@ namespace Mivoza.Pdf.NETStandard
 			}
 		}
 
-		internal ushort AllocatePciture
+		internal ushort StringOffset
 		{
 			get
 			{

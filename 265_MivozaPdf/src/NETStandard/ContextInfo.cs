@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.NETStandard
         /// When true, images are fully decoded; when false, only their metadata and raw stream are
         /// recorded. Forms inherit this setting.
         /// </summary>
-        internal bool IncreaseMenu
+        internal bool DecodeImages
         {
             get
             {
@@ -173,7 +173,7 @@ namespace Mivoza.Pdf.NETStandard
                             // resources; it is cleared afterwards.
                             pdfCosStream[PdfNames.Parent] = (this.context as PdfCosDictionary);
                             contextInfo.Context = pdfCosStream;
-                            contextInfo.IncreaseMenu = this.decodeImages;
+                            contextInfo.DecodeImages = this.decodeImages;
                             // The child shares this list instead of getting its own copy, so forms
                             // nested at any depth see every form that is still open above them.
                             contextInfo.activeForms = this.activeForms;

@@ -108,7 +108,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the segment maps.
         /// </summary>
-        internal ServerDesigner[] JoinCommand
+        internal ServerDesigner[] SegmentMaps
         {
             get
             {

@@ -79,7 +79,7 @@ namespace Mivoza.Pdf.NETStandard
 			long end = context.DisconnectDomain.Position;
 			context.DisconnectDomain.Write(PdfCosObject.categoryToken, 0, PdfCosObject.lockSet);
 			context.DisconnectDomain.Write(PdfCosObject.activeOptions, 0, PdfCosObject.childOutput);
-			((this[PdfNames.Length] as AspectDesigner).DisableMenuItem as PdfCosNumber).Value = end - start;
+			((this[PdfNames.Length] as AspectDesigner).ContainedObject as PdfCosNumber).Value = end - start;
 			// The source stream is disposed only when ownership was passed in at construction.
 			if (this.disposeStream)
 			{

@@ -121,10 +121,10 @@ namespace Mivoza.Pdf.NETStandard
 			}
 			for (int j = 0; j < partitionSerializer.recordCount; j++)
 			{
-				int platformId = partitionSerializer.nameRecords[j].DeployBookmark;
-				ushort nameId = partitionSerializer.nameRecords[j].LoadSolution;
-				int stringLength = partitionSerializer.nameRecords[j].EnableLine;
-				int stringOffset = partitionSerializer.nameRecords[j].AllocatePciture;
+				int platformId = partitionSerializer.nameRecords[j].PlatformId;
+				ushort nameId = partitionSerializer.nameRecords[j].NameId;
+				int stringLength = partitionSerializer.nameRecords[j].StringLength;
+				int stringOffset = partitionSerializer.nameRecords[j].StringOffset;
 				// String offsets are relative to the string storage, which is itself relative to
 				// the table start captured on entry.
 				stream.Seek(position + partitionSerializer.stringStorageOffset + stringOffset, SeekOrigin.Begin);

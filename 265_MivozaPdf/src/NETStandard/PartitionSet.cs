@@ -7,7 +7,7 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         private PluginSerializer serializer;
-        internal PluginSerializer GenerateAction
+        internal PluginSerializer Serializer
         {
             get
             {
@@ -20,7 +20,7 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         private MemoryToken token;
-        internal MemoryToken DisconnectDeployment
+        internal MemoryToken Token
         {
             get
             {
@@ -33,7 +33,7 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         private uint unsignedValue;
-        internal uint CloneAssistant
+        internal uint UnsignedValue
         {
             get
             {
@@ -46,7 +46,7 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         private double doubleValue;
-        internal double IncreaseQueue
+        internal double DoubleValue
         {
             get
             {
@@ -59,7 +59,7 @@ namespace Mivoza.Pdf.NetStandard
         }
 
         private int intValue;
-        internal int RemoveFunction
+        internal int IntValue
         {
             get
             {

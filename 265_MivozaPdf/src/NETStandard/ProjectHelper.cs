@@ -34,7 +34,7 @@ namespace Mivoza.Pdf.NetStandard
             // A new collection always starts with a folder root.
             _portfolioDictionary[PdfNames.Type] = PdfNames.Collection;
             
-            this.ClearQueue = new PdfPortfolioFolder();
+            this.FoldersDictionary = new PdfPortfolioFolder();
         }
 
         internal ProjectHelper(PdfCosDictionary collectionDictionary)
@@ -66,12 +66,12 @@ namespace Mivoza.Pdf.NetStandard
                 return;
             }
 
-            this.ClearQueue = new PdfPortfolioFolder();
+            this.FoldersDictionary = new PdfPortfolioFolder();
         }
 
         #endregion
 
-        internal PdfCosDictionary GenerateAction
+        internal PdfCosDictionary PortfolioDictionary
         {
             get
             {
@@ -114,7 +114,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal PdfPortfolioItem CloneAssistant
+        internal PdfPortfolioItem InitialDocument
         {
             get
             {
@@ -126,7 +126,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal PdfPortfolioSortInformation IncreaseQueue
+        internal PdfPortfolioSortInformation SortInformation
         {
             get { return _sortInformation; }
             set
@@ -149,7 +149,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal PdfPortfolioAttributeDefinitions RemoveFunction
+        internal PdfPortfolioAttributeDefinitions SchemaDictionary
         {
             get { return _schemaDictionary; }
             set
@@ -170,7 +170,7 @@ namespace Mivoza.Pdf.NetStandard
             }
         }
 
-        internal PdfPortfolioFolder ClearQueue
+        internal PdfPortfolioFolder FoldersDictionary
         {
             get { return _foldersDictionary; }
             set

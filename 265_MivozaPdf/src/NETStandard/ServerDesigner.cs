@@ -28,7 +28,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the number of axis value maps.
         /// </summary>
-        internal ushort PublishVector
+        internal ushort PositionMapCount
         {
             get
             {
@@ -43,7 +43,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the axis value maps.
         /// </summary>
-        internal TextFileDesigner[] GenerateSymbol
+        internal TextFileDesigner[] AxisValueMaps
         {
             get
             {

@@ -23,7 +23,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the source coordinate.
         /// </summary>
-        internal double DisableNode
+        internal double FromCoordinate
         {
             get
             {
@@ -38,7 +38,7 @@ namespace Mivoza.Pdf.NETStandard
         /// <summary>
         /// Gets or sets the target coordinate.
         /// </summary>
-        internal double UncheckPlugin
+        internal double ToCoordinate
         {
             get
             {

@@ -45,7 +45,7 @@ namespace Mivoza.Pdf.NetStandard
 				var width = -1;
 				if (_tiffDirectory.ContainsKey(PluginSerializer.filterSet))
 				{
-					width = (int)_tiffDirectory[PluginSerializer.filterSet].CloneAssistant;
+					width = (int)_tiffDirectory[PluginSerializer.filterSet].UnsignedValue;
 				}
 				return width;
 			}
@@ -57,7 +57,7 @@ namespace Mivoza.Pdf.NetStandard
 				var height = -1;
 				if (_tiffDirectory.ContainsKey(PluginSerializer.userDataCollection))
 				{
-					height = (int)_tiffDirectory[PluginSerializer.userDataCollection].CloneAssistant;
+					height = (int)_tiffDirectory[PluginSerializer.userDataCollection].UnsignedValue;
 				}
 				return height;
 			}
@@ -69,7 +69,7 @@ namespace Mivoza.Pdf.NetStandard
 				var hr = 0.0;
 				if (_tiffDirectory.ContainsKey(PluginSerializer.pathAvailable))
 				{
-					hr = (int)_tiffDirectory[PluginSerializer.pathAvailable].IncreaseQueue;
+					hr = (int)_tiffDirectory[PluginSerializer.pathAvailable].DoubleValue;
 				}
 				return hr;
 			}
@@ -81,7 +81,7 @@ namespace Mivoza.Pdf.NetStandard
 				double vr = 0.0;
 				if (_tiffDirectory.ContainsKey(PluginSerializer.childCancel))
 				{
-					vr = (int)_tiffDirectory[PluginSerializer.childCancel].IncreaseQueue;
+					vr = (int)_tiffDirectory[PluginSerializer.childCancel].DoubleValue;
 				}
 				return vr;
 			}
@@ -93,7 +93,7 @@ namespace Mivoza.Pdf.NetStandard
 				var resolutionType = -1;
 				if (_tiffDirectory.ContainsKey(PluginSerializer.timerHeader))
 				{
-					resolutionType = (int)_tiffDirectory[PluginSerializer.timerHeader].CloneAssistant;
+					resolutionType = (int)_tiffDirectory[PluginSerializer.timerHeader].UnsignedValue;
 				}
 				return resolutionType;
 			}
@@ -105,7 +105,7 @@ namespace Mivoza.Pdf.NetStandard
 				var defaultGrayInverted = -1;
 				if (_tiffDirectory.ContainsKey(PluginSerializer.lastUserData))
 				{
-					defaultGrayInverted = (int)_tiffDirectory[PluginSerializer.lastUserData].CloneAssistant;
+					defaultGrayInverted = (int)_tiffDirectory[PluginSerializer.lastUserData].UnsignedValue;
 				}
 				return defaultGrayInverted;
 			}
@@ -133,20 +133,20 @@ namespace Mivoza.Pdf.NetStandard
 				{
 					var stripOffsets = _tiffDirectory[PluginSerializer.previousOptions];
 					var stripByteCounts = _tiffDirectory[PluginSerializer.lockPosition];
-					if (!IsValidCount(stripOffsets.RemoveFunction) || !IsValidCount(stripByteCounts.RemoveFunction))
+					if (!IsValidCount(stripOffsets.IntValue) || !IsValidCount(stripByteCounts.IntValue))
 						return;
-					uint[] offsets = new uint[stripOffsets.RemoveFunction];
+					uint[] offsets = new uint[stripOffsets.IntValue];
 					int i;
 					if (offsets.Length == 1)
 					{
-						offsets[0] = stripOffsets.CloneAssistant;
+						offsets[0] = stripOffsets.UnsignedValue;
 					}
 					else
 					{
-						_stream.BaseStream.Seek(stripOffsets.CloneAssistant, System.IO.SeekOrigin.Begin);
+						_stream.BaseStream.Seek(stripOffsets.UnsignedValue, System.IO.SeekOrigin.Begin);
 						for (i = 0; i < offsets.Length; i++)
 						{
-							if (stripOffsets.DisconnectDeployment == MemoryToken.filterSet)
+							if (stripOffsets.Token == MemoryToken.filterSet)
 							{
 								offsets[i] = _stream.ReadUInt32();
 							}
@@ -156,17 +156,17 @@ namespace Mivoza.Pdf.NetStandard
 							}
 						}
 					}
-					uint[] counts = new uint[stripByteCounts.RemoveFunction];
+					uint[] counts = new uint[stripByteCounts.IntValue];
 					if (counts.Length == 1)
 					{
-						counts[0] = stripByteCounts.CloneAssistant;
+						counts[0] = stripByteCounts.UnsignedValue;
 					}
 					else
 					{
-						_stream.BaseStream.Seek(stripByteCounts.CloneAssistant, System.IO.SeekOrigin.Begin);
+						_stream.BaseStream.Seek(stripByteCounts.UnsignedValue, System.IO.SeekOrigin.Begin);
 						for (i = 0; i < counts.Length; i++)
 						{
-							if (stripByteCounts.DisconnectDeployment == MemoryToken.filterSet)
+							if (stripByteCounts.Token == MemoryToken.filterSet)
 							{
 								counts[i] = _stream.ReadUInt32();
 							}
@@ -199,23 +199,23 @@ namespace Mivoza.Pdf.NetStandard
 				if (_tiffDirectory.ContainsKey(PluginSerializer.captionInstance))
 				{
 					var stripOffsets = _tiffDirectory[PluginSerializer.previousLock];
-					if (!IsValidCount(stripOffsets.RemoveFunction))
+					if (!IsValidCount(stripOffsets.IntValue))
 					{
 						_stripOffsets = null;
 						return;
 					}
-					_stripOffsets = new uint[stripOffsets.RemoveFunction];
+					_stripOffsets = new uint[stripOffsets.IntValue];
 					int i;
 					if (_stripOffsets.Length == 1)
 					{
-						_stripOffsets[0] = stripOffsets.CloneAssistant;
+						_stripOffsets[0] = stripOffsets.UnsignedValue;
 					}
 					else
 					{
-						_stream.BaseStream.Seek(stripOffsets.CloneAssistant, System.IO.SeekOrigin.Begin);
+						_stream.BaseStream.Seek(stripOffsets.UnsignedValue, System.IO.SeekOrigin.Begin);
 						for (i = 0; i < _stripOffsets.Length; i++)
 						{
-							if (stripOffsets.DisconnectDeployment == MemoryToken.filterSet)
+							if (stripOffsets.Token == MemoryToken.filterSet)
 							{
 								_stripOffsets[i] = _stream.ReadUInt32();
 							}
@@ -226,22 +226,22 @@ namespace Mivoza.Pdf.NetStandard
 						}
 					}
 					var stripByteCounts = _tiffDirectory[PluginSerializer.captionInstance];
-					if (!IsValidCount(stripByteCounts.RemoveFunction))
+					if (!IsValidCount(stripByteCounts.IntValue))
 					{
 						_stripOffsets = null;
 						return;
 					}
-					_stripByteCounts = new uint[stripByteCounts.RemoveFunction];
+					_stripByteCounts = new uint[stripByteCounts.IntValue];
 					if (_stripByteCounts.Length == 1)
 					{
-						_stripByteCounts[0] = stripByteCounts.CloneAssistant;
+						_stripByteCounts[0] = stripByteCounts.UnsignedValue;
 					}
 					else
 					{
-						_stream.BaseStream.Seek(stripByteCounts.CloneAssistant, System.IO.SeekOrigin.Begin);
+						_stream.BaseStream.Seek(stripByteCounts.UnsignedValue, System.IO.SeekOrigin.Begin);
 						for (i = 0; i < _stripByteCounts.Length; i++)
 						{
-							if (stripByteCounts.DisconnectDeployment == MemoryToken.filterSet)
+							if (stripByteCounts.Token == MemoryToken.filterSet)
 							{
 								_stripByteCounts[i] = _stream.ReadUInt32();
 							}
@@ -282,11 +282,11 @@ namespace Mivoza.Pdf.NetStandard
 			if (_tiffDirectory.ContainsKey(PluginSerializer.urlPosition))
 			{
 				PartitionSet tileOffsets = _tiffDirectory[PluginSerializer.urlPosition];
-				if (!IsValidCount(tileOffsets.RemoveFunction))
+				if (!IsValidCount(tileOffsets.IntValue))
 					return;
-				_colorMap = new byte[tileOffsets.RemoveFunction];
-				int lenght = tileOffsets.RemoveFunction/3;
-				var seekResult = _stream.BaseStream.Seek(tileOffsets.CloneAssistant, System.IO.SeekOrigin.Begin);
+				_colorMap = new byte[tileOffsets.IntValue];
+				int lenght = tileOffsets.IntValue/3;
+				var seekResult = _stream.BaseStream.Seek(tileOffsets.UnsignedValue, System.IO.SeekOrigin.Begin);
 				byte[] buffer = new byte[2];
 				for (int i = 0; i < lenght; i++)
 				{
@@ -314,19 +314,19 @@ namespace Mivoza.Pdf.NetStandard
 			if (_tiffDirectory.ContainsKey(PluginSerializer.line))
 			{
 				var bitsPerSample = _tiffDirectory[PluginSerializer.line];
-				if (!IsValidCount(bitsPerSample.RemoveFunction))
+				if (!IsValidCount(bitsPerSample.IntValue))
 					return;
-				if (bitsPerSample.RemoveFunction == 1)
+				if (bitsPerSample.IntValue == 1)
 				{
 					_bitsPerSample = new uint[1];
-					_bitsPerSample[0] = bitsPerSample.CloneAssistant;
+					_bitsPerSample[0] = bitsPerSample.UnsignedValue;
 					return;
 				}
-				var seekResult = _stream.BaseStream.Seek(bitsPerSample.CloneAssistant, System.IO.SeekOrigin.Begin);
-				_bitsPerSample = new uint[bitsPerSample.RemoveFunction];
-				for (int i = 0; i < bitsPerSample.RemoveFunction; i++)
+				var seekResult = _stream.BaseStream.Seek(bitsPerSample.UnsignedValue, System.IO.SeekOrigin.Begin);
+				_bitsPerSample = new uint[bitsPerSample.IntValue];
+				for (int i = 0; i < bitsPerSample.IntValue; i++)
 				{
-					if (bitsPerSample.DisconnectDeployment == MemoryToken.lastColor)
+					if (bitsPerSample.Token == MemoryToken.lastColor)
 					{
 						_bitsPerSample[i] = _stream.ReadUInt16();
 					}
@@ -343,19 +343,19 @@ namespace Mivoza.Pdf.NetStandard
 			if (_tiffDirectory.ContainsKey(PluginSerializer.pathLength))
 			{
 				var extraSamples = _tiffDirectory[PluginSerializer.pathLength];
-				if (!IsValidCount(extraSamples.RemoveFunction))
+				if (!IsValidCount(extraSamples.IntValue))
 					return;
-				if (extraSamples.RemoveFunction == 1)
+				if (extraSamples.IntValue == 1)
 				{
 					_extraSamples = new uint[1];
-					_extraSamples[0] = extraSamples.CloneAssistant;
+					_extraSamples[0] = extraSamples.UnsignedValue;
 					return;
 				}
-				var seekResult = _stream.BaseStream.Seek(extraSamples.CloneAssistant, System.IO.SeekOrigin.Begin);
-				_extraSamples = new uint[extraSamples.RemoveFunction];
-				for (int i = 0; i < extraSamples.RemoveFunction; i++)
+				var seekResult = _stream.BaseStream.Seek(extraSamples.UnsignedValue, System.IO.SeekOrigin.Begin);
+				_extraSamples = new uint[extraSamples.IntValue];
+				for (int i = 0; i < extraSamples.IntValue; i++)
 				{
-					if (extraSamples.DisconnectDeployment == MemoryToken.lastColor)
+					if (extraSamples.Token == MemoryToken.lastColor)
 					{
 						_extraSamples[i] = _stream.ReadUInt16();
 					}
@@ -389,20 +389,20 @@ namespace Mivoza.Pdf.NetStandard
 			}
 
 			colorspace = _tiffDirectory[PluginSerializer.lineDisposed];
-			_colorspace = (ConditionType)colorspace.CloneAssistant;
+			_colorspace = (ConditionType)colorspace.UnsignedValue;
 
 			_tiffCompression = TiffCompression.Uncompressed;
 			if (_tiffDirectory.ContainsKey(PluginSerializer.childWindow))
 			{
 				var compression = _tiffDirectory[PluginSerializer.childWindow];
-				_tiffCompression = (TiffCompression)compression.CloneAssistant;
+				_tiffCompression = (TiffCompression)compression.UnsignedValue;
 			}
 
 			_samplesPerPixel = 1;
 			if (_tiffDirectory.ContainsKey(PluginSerializer.nameToken))
 			{
 				var spp = _tiffDirectory[PluginSerializer.nameToken];
-				_samplesPerPixel = (int)spp.CloneAssistant;
+				_samplesPerPixel = (int)spp.UnsignedValue;
 			}
 
 			PdfCosStream imageStream = BuildView(_tiffCompression, _samplesPerPixel, _colorspace, isMask);
@@ -589,11 +589,11 @@ namespace Mivoza.Pdf.NetStandard
 								int planarConfiguration = 1;
 								if (_tiffDirectory.ContainsKey(PluginSerializer.childCaption))
 								{
-									rowsPerStrip = (int)_tiffDirectory[PluginSerializer.childCaption].CloneAssistant;
+									rowsPerStrip = (int)_tiffDirectory[PluginSerializer.childCaption].UnsignedValue;
 								}
 								if (_tiffDirectory.ContainsKey(PluginSerializer.firstFilter))
 								{
-									planarConfiguration = (int)_tiffDirectory[PluginSerializer.firstFilter].CloneAssistant;
+									planarConfiguration = (int)_tiffDirectory[PluginSerializer.firstFilter].UnsignedValue;
 								}
 								var processor = new ToolboxSerializer(tiffCompression, TiffImageWidth, TiffImageHeight, rowsPerStrip, _persistedStrips, planarConfiguration);
 								pdfStream = processor.DisposeIcon();
@@ -602,7 +602,7 @@ namespace Mivoza.Pdf.NetStandard
 							{
 								if (_tiffDirectory.ContainsKey(PluginSerializer.childCaption))
 								{
-									decodeParams[PdfNames.Rows] = new PdfCosNumber(_tiffDirectory[PluginSerializer.childCaption].CloneAssistant);
+									decodeParams[PdfNames.Rows] = new PdfCosNumber(_tiffDirectory[PluginSerializer.childCaption].UnsignedValue);
 								}
 								var codec = new ActivatorResolver(decodeParams);
 								for (int i = 0; i < _persistedStrips.Count; i++)

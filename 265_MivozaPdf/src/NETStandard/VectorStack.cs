@@ -46,103 +46,103 @@ namespace Mivoza.Pdf.NETStandard
 					{
 						case "FontName":
 						{
-							fontMetrics.SortDrive=tokens[1];
+							fontMetrics.FontName=tokens[1];
 
 							break;
 						}
 						case "FamilyName":
 						{
-							fontMetrics.OrderForm=tokens[1];
+							fontMetrics.FamilyName=tokens[1];
 
 							break;
 						}
 						case "FullName":
 						{
-							fontMetrics.OrderDockingPane=tokens[1];
+							fontMetrics.FullName=tokens[1];
 
 							break;
 						}
 						case "Weight":
 						{
-							fontMetrics.RebuildCondition=tokens[1];
+							fontMetrics.Weight=tokens[1];
 
 							break;
 						}
 						case "FontBBox":
 						{
-							fontMetrics.AttachCommand= new double[] { double.Parse(tokens[1], CultureInfo.InvariantCulture), double.Parse(tokens[2], CultureInfo.InvariantCulture), double.Parse(tokens[3], CultureInfo.InvariantCulture), double.Parse(tokens[4], CultureInfo.InvariantCulture)};
+							fontMetrics.FontBBox= new double[] { double.Parse(tokens[1], CultureInfo.InvariantCulture), double.Parse(tokens[2], CultureInfo.InvariantCulture), double.Parse(tokens[3], CultureInfo.InvariantCulture), double.Parse(tokens[4], CultureInfo.InvariantCulture)};
 
 							break;
 						}
 						case "EncodingScheme":
 						{
-							fontMetrics.SplitDockingPane=tokens[1];
+							fontMetrics.EncodingScheme=tokens[1];
 
 							break;
 						}
 						case "CharacterSet":
 						{
-							fontMetrics.SearchIcon=tokens[1];
+							fontMetrics.CharacterSet=tokens[1];
 
 							break;
 						}
 						case "CapHeight":
 						{
-							fontMetrics.DetachMethod=double.Parse(tokens[1], CultureInfo.InvariantCulture);
+							fontMetrics.CapHeight=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "XHeight":
 						{
-							fontMetrics.OrderSolution=double.Parse(tokens[1], CultureInfo.InvariantCulture);
+							fontMetrics.XHeight=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "Ascender":
 						{
-							fontMetrics.SortContext=double.Parse(tokens[1], CultureInfo.InvariantCulture);
+							fontMetrics.Ascender=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "Descender":
 						{
-							fontMetrics.ShowToolbox=double.Parse(tokens[1], CultureInfo.InvariantCulture);
+							fontMetrics.Descender=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "ItalicAngle":
 						{
-							fontMetrics.BuildStream=double.Parse(tokens[1], CultureInfo.InvariantCulture);
+							fontMetrics.ItalicAngle=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "IsFixedPitch":
 						{
-							fontMetrics.ConnectPackage=(tokens[1]=="true");
+							fontMetrics.IsFixedPitch=(tokens[1]=="true");
 
 							break;
 						}
 						case "UnderlinePosition":
 						{
-							fontMetrics.AddWindow=double.Parse(tokens[1], CultureInfo.InvariantCulture);
+							fontMetrics.UnderlinePosition=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "UnderlineThickness":
 						{
-							fontMetrics.AttachMenu=double.Parse(tokens[1], CultureInfo.InvariantCulture);
+							fontMetrics.UnderlineThickness=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "StdHW":
 						{
-							fontMetrics.ExtractEmulator=double.Parse(tokens[1], CultureInfo.InvariantCulture);
+							fontMetrics.StdHW=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
 						case "StdVW":
 						{
-							fontMetrics.DetachPlugin=double.Parse(tokens[1], CultureInfo.InvariantCulture);
+							fontMetrics.StdVW=double.Parse(tokens[1], CultureInfo.InvariantCulture);
 
 							break;
 						}
@@ -247,10 +247,10 @@ namespace Mivoza.Pdf.NETStandard
 				}
 			}
 
-			fontMetrics.UpdateContext=spaceWidth;
-			fontMetrics.DisableMenuItem=firstChar;
-			fontMetrics.HidePackage=lastChar;
-			fontMetrics.FreeSolution=position;
+			fontMetrics.SpaceWidth=spaceWidth;
+			fontMetrics.FirstChar=firstChar;
+			fontMetrics.LastChar=lastChar;
+			fontMetrics.MaxWidth=position;
 
 			if(!foundEndCharMetrics)
 			{

@@ -330,18 +330,18 @@ namespace Mivoza.Pdf.Redaction
 
                                 // A fresh output stream is used, so the parser's output for this
                                 // run does not mix with output from an earlier run.
-                                parser.ShowGroup = new PdfBlockStream();
+                                parser.OutputStream = new PdfBlockStream();
 
                                 parser.ParseContent(mergedStream, true, true);
 
-                                parser.ShowGroup.Position = 0;
+                                parser.OutputStream.Position = 0;
 
                                 PdfCosStream mergedContent = new PdfCosStream();
 
                                 // The merged replacement is always Flate-compressed, whatever
                                 // filters the original streams had.
                                 mergedContent[Mivoza.Pdf.Core.PdfNames.Filter] = PdfNames.FlateDecode;
-                                mergedContent.InternalStream = Filter.DisconnectDomain(parser.ShowGroup);
+                                mergedContent.InternalStream = Filter.DisconnectDomain(parser.OutputStream);
 
                                 // Each RemoveAt at the same index shifts the next merged entry
                                 // into that slot. For example, entries 2, 3 and 4 take three
@@ -369,21 +369,21 @@ namespace Mivoza.Pdf.Redaction
                             }
 
                             {
-                                parser.ShowGroup = new PdfBlockStream();
+                                parser.OutputStream = new PdfBlockStream();
 
                                 parser.ParseContent(contentStream.DecodedStream, true, true);
 
-                                parser.ShowGroup.Position = 0;
+                                parser.OutputStream.Position = 0;
 
                                 // The rewritten stream is compressed only if the original had a
                                 // Filter entry, so an uncompressed stream stays uncompressed.
                                 if (contentStream[PdfNames.Filter] != null)
                                 {
-                                    contentStream.InternalStream = Filter.DisconnectDomain(parser.ShowGroup);
+                                    contentStream.InternalStream = Filter.DisconnectDomain(parser.OutputStream);
                                 }
                                 else
                                 {
-                                    contentStream.InternalStream = parser.ShowGroup;
+                                    contentStream.InternalStream = parser.OutputStream;
                                 }
                             }
                         }
@@ -395,16 +395,16 @@ namespace Mivoza.Pdf.Redaction
                 {
                     mergedStream.Position = 0;
 
-                    parser.ShowGroup = new PdfBlockStream();
+                    parser.OutputStream = new PdfBlockStream();
 
                     parser.ParseContent(mergedStream, true, true);
 
-                    parser.ShowGroup.Position = 0;
+                    parser.OutputStream.Position = 0;
 
                     PdfCosStream tailContent = new PdfCosStream();
 
                     tailContent[Mivoza.Pdf.Core.PdfNames.Filter] = PdfNames.FlateDecode;
-                    tailContent.InternalStream = Filter.DisconnectDomain(parser.ShowGroup);
+                    tailContent.InternalStream = Filter.DisconnectDomain(parser.OutputStream);
 
                     while (mergedCount > 0)
                     {

@@ -181,7 +181,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                             case 0: // byte encoding table
                                 {
                                     ushort length = ReadUInt16(stream, ref value.isValid);
-                                    value.EncodingRecords[i].ViewToolbox = ReadUInt16(stream, ref value.isValid);
+                                    value.EncodingRecords[i].Language = ReadUInt16(stream, ref value.isValid);
 
                                     // Format 0 always holds exactly 256 one-byte glyph indexes,
                                     // for codes 0 to 255.
@@ -193,7 +193,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                             case 2: // high byte mapping through table
                                 {
                                     ushort length = ReadUInt16(stream, ref value.isValid);
-                                    value.EncodingRecords[i].ViewToolbox = ReadUInt16(stream, ref value.isValid);
+                                    value.EncodingRecords[i].Language = ReadUInt16(stream, ref value.isValid);
                                     ushort[] subHeaderKeys = new ushort[256];
                                     int maxSubHeadersCount = 0;
 
@@ -255,7 +255,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                             case 4: // segment mapping to delta values
                                 {
                                     int length = ReadUInt16(stream, ref value.isValid);
-                                    value.EncodingRecords[i].ViewToolbox = ReadUInt16(stream, ref value.isValid);
+                                    value.EncodingRecords[i].Language = ReadUInt16(stream, ref value.isValid);
                                     // The stored value is twice the segment count.
                                     ushort segCount = (ushort)(ReadUInt16(stream, ref value.isValid) / 2);
                                     ushort searchRange = ReadUInt16(stream, ref value.isValid);
@@ -356,7 +356,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
                             case 6: // trimmed table mapping
                                 {
                                     ushort length = ReadUInt16(stream, ref value.isValid);
-                                    value.EncodingRecords[i].ViewToolbox = ReadUInt16(stream, ref value.isValid);
+                                    value.EncodingRecords[i].Language = ReadUInt16(stream, ref value.isValid);
                                     ushort firstCode = ReadUInt16(stream, ref value.isValid);
                                     ushort entryCount = ReadUInt16(stream, ref value.isValid);
 
@@ -530,7 +530,7 @@ namespace Mivoza.Pdf.Graphics.Fonts.Otf
         /// <summary>
         /// Gets or sets the subtable language.
         /// </summary>
-        internal ushort ViewToolbox
+        internal ushort Language
         {
             get
             {
