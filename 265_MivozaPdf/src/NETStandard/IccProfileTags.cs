@@ -10,26 +10,26 @@ namespace Mivoza.Pdf.NETStandard
     {
         internal static readonly int addressPosition = 12;
 
-        internal int activeWrapper;
-        internal int activeSyncObject;
-        internal int previousValues;
+        internal int x;
+        internal int y;
+        internal int z;
 
 
         internal NetworkDictionary(int x, int y, int z)
         {
-            this.activeWrapper = x;
-            this.activeSyncObject = y;
-            this.previousValues = z;
+            this.x = x;
+            this.y = y;
+            this.z = z;
         }
 
 
-        internal static int DisconnectOutline(double value)
+        internal static int DoubleToS15Fixed16(double value)
         {
             return (int)System.Math.Floor((value * 65536.0d) + 0.5d);
         }
 
 
-        internal static double SortGroup(int value)
+        internal static double S15Fixed16ToDouble(int value)
         {
             return (double)value / 65536.0d;
         }
@@ -37,13 +37,13 @@ namespace Mivoza.Pdf.NETStandard
 
         internal virtual void DeleteBuilder(System.IO.Stream stream)
         {
-            new System.IO.BinaryWriter(stream).Write(this.activeWrapper);
+            new System.IO.BinaryWriter(stream).Write(this.x);
 
 
-            new System.IO.BinaryWriter(stream).Write(this.activeSyncObject);
+            new System.IO.BinaryWriter(stream).Write(this.y);
 
 
-            new System.IO.BinaryWriter(stream).Write(this.previousValues);
+            new System.IO.BinaryWriter(stream).Write(this.z);
         }
     }
 
@@ -307,7 +307,7 @@ namespace Mivoza.Pdf.NETStandard
                     DialogHelper entry = (DialogHelper)enumerator.Current;
 
 
-                    ConnectionManager element = ConnectionManager.OpenFunction(entry.previousValues, data, entry.activeSyncObject, entry.activeWrapper);
+                    ConnectionManager element = ConnectionManager.OpenFunction(entry.signature, data, entry.offset, entry.length);
 
 
                     this[element.previousLog] = element;
@@ -352,7 +352,7 @@ namespace Mivoza.Pdf.NETStandard
                 while (enumerator.MoveNext())
                 {
                     DialogHelper entry = (DialogHelper)enumerator.Current;
-                    ConnectionManager element = (ConnectionManager)this[entry.previousValues];
+                    ConnectionManager element = (ConnectionManager)this[entry.signature];
 
 
                     long s = stream.Seek((long)entryPosition, System.IO.SeekOrigin.Begin);
@@ -387,16 +387,16 @@ namespace Mivoza.Pdf.NETStandard
             internal static readonly int addressPosition = 12;
 
 
-            internal readonly int activeWrapper;
-            internal readonly int activeSyncObject;
-            internal readonly int previousValues;
+            internal readonly int length;
+            internal readonly int offset;
+            internal readonly int signature;
 
 
             internal DialogHelper(int signature, int offset, int length)
             {
-                this.previousValues = signature;
-                this.activeSyncObject = offset;
-                this.activeWrapper = length;
+                this.signature = signature;
+                this.offset = offset;
+                this.length = length;
             }
         }
     }

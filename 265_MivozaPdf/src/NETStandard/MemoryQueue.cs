@@ -11,7 +11,7 @@ namespace Mivoza.Pdf.NETStandard
 {
 	internal class MemoryQueue : PdfCosStream
 	{
-		protected Stream nextColor;
+		protected Stream sourceStream;
 
 		private bool disposeStream;
 
@@ -35,7 +35,7 @@ namespace Mivoza.Pdf.NETStandard
 		/// </summary>
 		internal MemoryQueue(Stream stream, bool disposeStream)
 		{
-			this.nextColor = stream;
+			this.sourceStream = stream;
 			this.disposeStream = disposeStream;
 			AspectDesigner aspectDesigner = new AspectDesigner(new PdfCosNumber());
 			this[PdfNames.Length] = aspectDesigner;
@@ -74,7 +74,7 @@ namespace Mivoza.Pdf.NETStandard
 			long start = context.DisconnectDomain.Position;
 			if (this.windowCache != null)
 			{
-				this.windowCache(this.nextColor, context, this.HidePackage);
+				this.windowCache(this.sourceStream, context, this.HidePackage);
 			}
 			long end = context.DisconnectDomain.Position;
 			context.DisconnectDomain.Write(PdfCosObject.categoryToken, 0, PdfCosObject.lockSet);
@@ -83,7 +83,7 @@ namespace Mivoza.Pdf.NETStandard
 			// The source stream is disposed only when ownership was passed in at construction.
 			if (this.disposeStream)
 			{
-				this.nextColor.Dispose();
+				this.sourceStream.Dispose();
 			}
 		}
 	}

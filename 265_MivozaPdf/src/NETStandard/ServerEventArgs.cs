@@ -12,7 +12,7 @@ namespace Mivoza.Pdf.NetStandard
         /// Initializes a new instance of the <see cref="ServerEventArgs"/> class.</summary>
         internal ServerEventArgs(string filePath)
         {
-            this.captionHandle = filePath;
+            this.filePath = filePath;
         }
         #endregion
 
@@ -31,12 +31,12 @@ namespace Mivoza.Pdf.NetStandard
             if (fontName == string.Empty)
             {
                 int dotIdx, startIdx;
-                startIdx = this.captionHandle.LastIndexOf("\\");
+                startIdx = this.filePath.LastIndexOf("\\");
                 startIdx = startIdx == -1 ? 0 : startIdx + 1;
 
-                dotIdx = this.captionHandle.LastIndexOf(".");
-                dotIdx = dotIdx == -1 ? this.captionHandle.Length : dotIdx;
-                fontName = this.captionHandle.Substring(startIdx, dotIdx - startIdx);
+                dotIdx = this.filePath.LastIndexOf(".");
+                dotIdx = dotIdx == -1 ? this.filePath.Length : dotIdx;
+                fontName = this.filePath.Substring(startIdx, dotIdx - startIdx);
             }
 
             int[] postTableWidths = this.ReadCharWidths(reader, (long)header.lineToken, header.addressList, header.nodeMap);
@@ -201,7 +201,7 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         /// Specifies font file path.
         /// </summary>
-        protected string captionHandle;
+        protected string filePath;
         #endregion
     }
 }
