@@ -803,9 +803,9 @@ namespace Mivoza.Pdf
 		/// Loads the page boxes from the dictionary. A MediaBox or CropBox that is present without
 		/// exactly 4 elements throws, while malformed Art, Trim or Bleed boxes are ignored.
 		/// </summary>
-		private void LoadPageBoxes(PdfCosDictionaryContainer addressPosition)
+		private void LoadPageBoxes(PdfCosDictionaryContainer pageDictionary)
 		{
-			PdfCosDictionary resources = addressPosition[PdfNames.Resources] as PdfCosDictionary;
+			PdfCosDictionary resources = pageDictionary[PdfNames.Resources] as PdfCosDictionary;
 			if (resources != null)
 			{
 				resources[PdfNames.Type] = null;
@@ -813,7 +813,7 @@ namespace Mivoza.Pdf
 
 			// A missing MediaBox falls back to US Letter, 612 x 792 points; the setter also writes
 			// it back into the dictionary.
-			var mediaBox = NETStandard.ViewTable.GetInheritedValue(addressPosition, PdfNames.MediaBox) as PdfCosArray;
+			var mediaBox = NETStandard.ViewTable.GetInheritedValue(pageDictionary, PdfNames.MediaBox) as PdfCosArray;
 			if (mediaBox != null)
 			{
 				if (mediaBox.Length == 4)
@@ -831,7 +831,7 @@ namespace Mivoza.Pdf
 			}
 
 
-			var cropBox = NETStandard.ViewTable.GetInheritedValue(addressPosition, PdfNames.CropBox) as PdfCosArray;
+			var cropBox = NETStandard.ViewTable.GetInheritedValue(pageDictionary, PdfNames.CropBox) as PdfCosArray;
 			if (cropBox != null)
 			{
 				if (cropBox.Length == 4)
@@ -865,7 +865,7 @@ namespace Mivoza.Pdf
 			}
 
 
-			var artBox = NETStandard.ViewTable.GetInheritedValue(addressPosition, PdfNames.ArtBox) as PdfCosArray;
+			var artBox = NETStandard.ViewTable.GetInheritedValue(pageDictionary, PdfNames.ArtBox) as PdfCosArray;
 			if (artBox != null)
 			{
 				if (artBox.Length == 4)
@@ -875,7 +875,7 @@ namespace Mivoza.Pdf
 			}
 
 
-			var trimBox = NETStandard.ViewTable.GetInheritedValue(addressPosition, PdfNames.TrimBox) as PdfCosArray;
+			var trimBox = NETStandard.ViewTable.GetInheritedValue(pageDictionary, PdfNames.TrimBox) as PdfCosArray;
 			if (trimBox != null)
 			{
 				if (trimBox.Length == 4)
@@ -885,7 +885,7 @@ namespace Mivoza.Pdf
 			}
 
 
-			var bleedBox = NETStandard.ViewTable.GetInheritedValue(addressPosition, PdfNames.BleedBox) as PdfCosArray;
+			var bleedBox = NETStandard.ViewTable.GetInheritedValue(pageDictionary, PdfNames.BleedBox) as PdfCosArray;
 			if (bleedBox != null)
 			{
 				if (bleedBox.Length == 4)
@@ -893,7 +893,7 @@ namespace Mivoza.Pdf
 					this.rootLine = new PdfStandardRectangle(bleedBox);
 				}
 			}
-			var rotate = NETStandard.ViewTable.GetInheritedValue(addressPosition, PdfNames.Rotate) as PdfCosNumber;
+			var rotate = NETStandard.ViewTable.GetInheritedValue(pageDictionary, PdfNames.Rotate) as PdfCosNumber;
 			if (rotate != null)
 			{
 				int wrapper = (int)rotate.Value;

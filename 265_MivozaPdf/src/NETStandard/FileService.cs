@@ -613,61 +613,61 @@ namespace Mivoza.Pdf.NETStandard
 		/// Writes a whole graphics state as operators: the matrix, line style, colour spaces and
 		/// colours, dash, and then the text state.
 		/// </summary>
-		private void WriteGraphicsState(Stream addressPosition, Mivoza.Pdf.Graphics.PdfGraphicsState activeWrapper)
+		private void WriteGraphicsState(Stream stream, Mivoza.Pdf.Graphics.PdfGraphicsState state)
 		{
-			DialogStream.ConcatMatrix(addressPosition, activeWrapper.CTM.M11, activeWrapper.CTM.M12, activeWrapper.CTM.M21, activeWrapper.CTM.M22, activeWrapper.CTM.TX, activeWrapper.CTM.TY);
-			DialogStream.SetLineCap(addressPosition, (int)activeWrapper.LineCap);
-			DialogStream.SetLineJoin(addressPosition, (int)activeWrapper.LineJoin);
-			DialogStream.SetLineWidth(addressPosition, activeWrapper.LineWidth);
-			DialogStream.SetMiterLimit(addressPosition, activeWrapper.MiterLimit);
-			DialogStream.SetStrokeColorSpace(addressPosition, activeWrapper.StrokeColorSpaceID);
+			DialogStream.ConcatMatrix(stream, state.CTM.M11, state.CTM.M12, state.CTM.M21, state.CTM.M22, state.CTM.TX, state.CTM.TY);
+			DialogStream.SetLineCap(stream, (int)state.LineCap);
+			DialogStream.SetLineJoin(stream, (int)state.LineJoin);
+			DialogStream.SetLineWidth(stream, state.LineWidth);
+			DialogStream.SetMiterLimit(stream, state.MiterLimit);
+			DialogStream.SetStrokeColorSpace(stream, state.StrokeColorSpaceID);
 			// A pattern colour needs the pattern name as well as its components.
-			if (activeWrapper.StrokeColorSpaceID == "/Pattern" || (activeWrapper.StrokeColorSpace != null && activeWrapper.StrokeColorSpace.Type == Mivoza.Pdf.Graphics.PdfColorSpaceType.Pattern))
+			if (state.StrokeColorSpaceID == "/Pattern" || (state.StrokeColorSpace != null && state.StrokeColorSpace.Type == Mivoza.Pdf.Graphics.PdfColorSpaceType.Pattern))
 			{
-				DialogStream.SetStrokeColorN(addressPosition, activeWrapper.StrokeColorSpace, activeWrapper.StrokePatternColorID, activeWrapper.StrokeColor, 0, activeWrapper.StrokeColor.Length);
+				DialogStream.SetStrokeColorN(stream, state.StrokeColorSpace, state.StrokePatternColorID, state.StrokeColor, 0, state.StrokeColor.Length);
 			}
 			else
 			{
-				DialogStream.SetStrokeColor(addressPosition, activeWrapper.StrokeColorSpace, activeWrapper.StrokeColor, 0, activeWrapper.StrokeColor.Length);
+				DialogStream.SetStrokeColor(stream, state.StrokeColorSpace, state.StrokeColor, 0, state.StrokeColor.Length);
 			}
-			DialogStream.SetFillColorSpace(addressPosition, activeWrapper.FillColorSpaceID);
-			if (activeWrapper.FillColorSpaceID == "/Pattern" || (activeWrapper.FillColorSpace != null && activeWrapper.FillColorSpace.Type == Mivoza.Pdf.Graphics.PdfColorSpaceType.Pattern))
+			DialogStream.SetFillColorSpace(stream, state.FillColorSpaceID);
+			if (state.FillColorSpaceID == "/Pattern" || (state.FillColorSpace != null && state.FillColorSpace.Type == Mivoza.Pdf.Graphics.PdfColorSpaceType.Pattern))
 			{
-				DialogStream.SetFillColorN(addressPosition, activeWrapper.FillColorSpace, activeWrapper.FillPatternColorID, activeWrapper.FillColor, 0, activeWrapper.FillColor.Length);
+				DialogStream.SetFillColorN(stream, state.FillColorSpace, state.FillPatternColorID, state.FillColor, 0, state.FillColor.Length);
 			}
 			else
 			{
-				DialogStream.SetFillColor(addressPosition, activeWrapper.FillColorSpace, activeWrapper.FillColor, 0, activeWrapper.FillColor.Length);
+				DialogStream.SetFillColor(stream, state.FillColorSpace, state.FillColor, 0, state.FillColor.Length);
 			}
-			DialogStream.SetDashPattern(addressPosition, activeWrapper.DashPattern, activeWrapper.DashPhase);
+			DialogStream.SetDashPattern(stream, state.DashPattern, state.DashPhase);
 			// Tf and Tr are allowed only inside a text object. They are wrapped in BT and ET so
 			// the font and rendering mode carry on after it.
-			BookmarkHelper.WriteText(addressPosition, "BT\n");
-			if (!string.IsNullOrEmpty(activeWrapper.FontDictionaryID))
+			BookmarkHelper.WriteText(stream, "BT\n");
+			if (!string.IsNullOrEmpty(state.FontDictionaryID))
 			{
-				BookmarkHelper.WriteText(addressPosition, activeWrapper.FontDictionaryID + " ");
-				BookmarkHelper.WriteNumbers(addressPosition, new double[1]
+				BookmarkHelper.WriteText(stream, state.FontDictionaryID + " ");
+				BookmarkHelper.WriteNumbers(stream, new double[1]
 				{
-					activeWrapper.FontSize
+					state.FontSize
 				});
-				BookmarkHelper.WriteText(addressPosition, "Tf\n");
+				BookmarkHelper.WriteText(stream, "Tf\n");
 			}
-			BookmarkHelper.WriteIntegers(addressPosition, new long[1]
+			BookmarkHelper.WriteIntegers(stream, new long[1]
 			{
-				(int)activeWrapper.TextRenderingMode
+				(int)state.TextRenderingMode
 			});
-			BookmarkHelper.WriteText(addressPosition, "Tr\n");
-			BookmarkHelper.WriteNumbers(addressPosition, new double[6]
+			BookmarkHelper.WriteText(stream, "Tr\n");
+			BookmarkHelper.WriteNumbers(stream, new double[6]
 			{
-				activeWrapper.Tm.M11,
-				activeWrapper.Tm.M12,
-				activeWrapper.Tm.M21,
-				activeWrapper.Tm.M22,
-				activeWrapper.Tm.TX,
-				activeWrapper.Tm.TY
+				state.Tm.M11,
+				state.Tm.M12,
+				state.Tm.M21,
+				state.Tm.M22,
+				state.Tm.TX,
+				state.Tm.TY
 			});
-			BookmarkHelper.WriteText(addressPosition, "Tm\n");
-			BookmarkHelper.WriteText(addressPosition, "ET\n");
+			BookmarkHelper.WriteText(stream, "Tm\n");
+			BookmarkHelper.WriteText(stream, "ET\n");
 		}
 	}
 }

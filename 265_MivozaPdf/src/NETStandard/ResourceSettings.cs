@@ -637,60 +637,60 @@ namespace Mivoza.Pdf.NetStandard
         /// <summary>
         ///     writes the operators that restore the given graphics state
         /// </summary>
-        /// <param name="captionHandle">stream receiving the operators</param>
-        /// <param name="lastColor">graphics state to write</param>
-        private void WriteGraphicsState(Stream captionHandle, PdfGraphicsState lastColor)
+        /// <param name="stream">stream receiving the operators</param>
+        /// <param name="state">graphics state to write</param>
+        private void WriteGraphicsState(Stream stream, PdfGraphicsState state)
         {
             // Writes the state in a fixed order: CTM, line cap, join, width, miter limit, stroke
             // colour space and colour, fill colour space and colour, then dash.
-            ConditionProvider.ConcatMatrix(captionHandle, lastColor.CTM.M11, lastColor.CTM.M12, lastColor.CTM.M21, lastColor.CTM.M22, lastColor.CTM.TX, lastColor.CTM.TY);
-            ConditionProvider.SetLineCap(captionHandle, (int)lastColor.LineCap);
-            ConditionProvider.SetLineJoin(captionHandle, (int)lastColor.LineJoin);
-            ConditionProvider.SetLineWidth(captionHandle, lastColor.LineWidth);
-            ConditionProvider.SetMiterLimit(captionHandle, lastColor.MiterLimit);
-            ConditionProvider.SetStrokeColorSpace(captionHandle, lastColor.StrokeColorSpaceID);
+            ConditionProvider.ConcatMatrix(stream, state.CTM.M11, state.CTM.M12, state.CTM.M21, state.CTM.M22, state.CTM.TX, state.CTM.TY);
+            ConditionProvider.SetLineCap(stream, (int)state.LineCap);
+            ConditionProvider.SetLineJoin(stream, (int)state.LineJoin);
+            ConditionProvider.SetLineWidth(stream, state.LineWidth);
+            ConditionProvider.SetMiterLimit(stream, state.MiterLimit);
+            ConditionProvider.SetStrokeColorSpace(stream, state.StrokeColorSpaceID);
 
             // A pattern colour needs the pattern resource name as well as any components, so it
             // goes through the pattern writer.
-            if (lastColor.StrokeColorSpaceID == "/Pattern" || (lastColor.StrokeColorSpace != null && lastColor.StrokeColorSpace.Type == PdfColorSpaceType.Pattern))
+            if (state.StrokeColorSpaceID == "/Pattern" || (state.StrokeColorSpace != null && state.StrokeColorSpace.Type == PdfColorSpaceType.Pattern))
             {
-                ConditionProvider.SetStrokeColorN(captionHandle, lastColor.StrokeColorSpace, lastColor.StrokePatternColorID, lastColor.StrokeColor, 0, lastColor.StrokeColor.Length);
+                ConditionProvider.SetStrokeColorN(stream, state.StrokeColorSpace, state.StrokePatternColorID, state.StrokeColor, 0, state.StrokeColor.Length);
             }
             else
             {
-                ConditionProvider.SetStrokeColor(captionHandle, lastColor.StrokeColorSpace, lastColor.StrokeColor, 0, lastColor.StrokeColor.Length);
+                ConditionProvider.SetStrokeColor(stream, state.StrokeColorSpace, state.StrokeColor, 0, state.StrokeColor.Length);
             }
 
-            ConditionProvider.SetFillColorSpace(captionHandle, lastColor.FillColorSpaceID);
+            ConditionProvider.SetFillColorSpace(stream, state.FillColorSpaceID);
 
-            if (lastColor.FillColorSpaceID == "/Pattern" || (lastColor.FillColorSpace != null && lastColor.FillColorSpace.Type == PdfColorSpaceType.Pattern))
+            if (state.FillColorSpaceID == "/Pattern" || (state.FillColorSpace != null && state.FillColorSpace.Type == PdfColorSpaceType.Pattern))
             {
-                ConditionProvider.SetFillColorN(captionHandle, lastColor.FillColorSpace, lastColor.FillPatternColorID, lastColor.FillColor, 0, lastColor.FillColor.Length);
+                ConditionProvider.SetFillColorN(stream, state.FillColorSpace, state.FillPatternColorID, state.FillColor, 0, state.FillColor.Length);
             }
             else
             {
-                ConditionProvider.SetFillColor(captionHandle, lastColor.FillColorSpace, lastColor.FillColor, 0, lastColor.FillColor.Length);
+                ConditionProvider.SetFillColor(stream, state.FillColorSpace, state.FillColor, 0, state.FillColor.Length);
             }
 
-            ConditionProvider.SetDashPattern(captionHandle, lastColor.DashPattern, lastColor.DashPhase);
+            ConditionProvider.SetDashPattern(stream, state.DashPattern, state.DashPhase);
 
             // restore text matrix
-            FunctionScope.WriteText(captionHandle, "BT\n");
+            FunctionScope.WriteText(stream, "BT\n");
 
-            if (!string.IsNullOrEmpty(lastColor.FontDictionaryID))
+            if (!string.IsNullOrEmpty(state.FontDictionaryID))
             {
-                FunctionScope.WriteText(captionHandle, lastColor.FontDictionaryID + " ");
-                FunctionScope.WriteNumbers(captionHandle, new double[] { lastColor.FontSize });
-                FunctionScope.WriteText(captionHandle, "Tf\n");
+                FunctionScope.WriteText(stream, state.FontDictionaryID + " ");
+                FunctionScope.WriteNumbers(stream, new double[] { state.FontSize });
+                FunctionScope.WriteText(stream, "Tf\n");
             }
 
-            FunctionScope.QuoteVector(captionHandle, new long[] { (long)lastColor.TextRenderingMode });
-            FunctionScope.WriteText(captionHandle, "Tr\n");
+            FunctionScope.QuoteVector(stream, new long[] { (long)state.TextRenderingMode });
+            FunctionScope.WriteText(stream, "Tr\n");
 
-            FunctionScope.WriteNumbers(captionHandle, new double[] { lastColor.Tm.M11, lastColor.Tm.M12, lastColor.Tm.M21, lastColor.Tm.M22, lastColor.Tm.TX, lastColor.Tm.TY });
-            FunctionScope.WriteText(captionHandle, "Tm\n");
+            FunctionScope.WriteNumbers(stream, new double[] { state.Tm.M11, state.Tm.M12, state.Tm.M21, state.Tm.M22, state.Tm.TX, state.Tm.TY });
+            FunctionScope.WriteText(stream, "Tm\n");
 
-            FunctionScope.WriteText(captionHandle, "ET\n");
+            FunctionScope.WriteText(stream, "ET\n");
         }
         #endregion Privates
 
