@@ -661,24 +661,24 @@ namespace Mivoza.Pdf.NetStandard
             FunctionScope.WriteText(captionHandle, "c\n");
         }
 
-        internal static void CurveToV(Stream captionHandle,
-            double lastColor,
-            double filterSet,
-            double userDataCollection,
-            double line)
+        internal static void CurveToV(Stream stream,
+            double x2,
+            double y2,
+            double x3,
+            double y3)
         {
-            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor, filterSet, userDataCollection, line });
-            FunctionScope.WriteText(captionHandle, "v\n");
+            FunctionScope.WriteNumbers(stream, new[] { x2, y2, x3, y3 });
+            FunctionScope.WriteText(stream, "v\n");
         }
         
-        internal static void CurveToY(Stream captionHandle,
-            double lastColor,
-            double filterSet,
-            double userDataCollection,
-            double line)
+        internal static void CurveToY(Stream stream,
+            double x1,
+            double y1,
+            double x3,
+            double y3)
         {
-            FunctionScope.WriteNumbers(captionHandle, new[] { lastColor, filterSet, userDataCollection, line });
-            FunctionScope.WriteText(captionHandle, "y\n");
+            FunctionScope.WriteNumbers(stream, new[] { x1, y1, x3, y3 });
+            FunctionScope.WriteText(stream, "y\n");
         }
 
         internal static void Line(Stream captionHandle,
@@ -1142,18 +1142,18 @@ namespace Mivoza.Pdf.NetStandard
             } 
         }
     
-        internal static void Bezier(Stream captionHandle,
-            double lastColor,
-            double filterSet,
-            double userDataCollection,
-            double line,
-            double childWindow,
-            double lineDisposed,
-            double syncObjectMap, 
-            double childFilter)
+        internal static void Bezier(Stream stream,
+            double x0,
+            double y0,
+            double x1,
+            double y1,
+            double x2,
+            double y2,
+            double x3, 
+            double y3)
         {
-            MoveTo(captionHandle, lastColor, filterSet);
-            CurveTo(captionHandle, userDataCollection, line, childWindow, lineDisposed, syncObjectMap, childFilter);
+            MoveTo(stream, x0, y0);
+            CurveTo(stream, x1, y1, x2, y2, x3, y3);
         }
 
         /// <summary>

@@ -533,15 +533,15 @@ namespace Mivoza.Pdf.NETStandard {
             BookmarkHelper.WriteText(addressPosition, "c\n");
         }
 
-        internal static void CurveToV(Stream addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength) {
-            BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength });
-            BookmarkHelper.WriteText(addressPosition, "v\n");
+        internal static void CurveToV(Stream stream, double x2, double y2, double x3, double y3) {
+            BookmarkHelper.WriteNumbers(stream, new double[] { x2, y2, x3, y3 });
+            BookmarkHelper.WriteText(stream, "v\n");
         }
 
-        internal static void CurveToY(Stream addressPosition,
-                                   double activeWrapper, double activeSyncObject, double previousValues, double handlerLength) {
-            BookmarkHelper.WriteNumbers(addressPosition, new double[] { activeWrapper, activeSyncObject, previousValues, handlerLength });
-            BookmarkHelper.WriteText(addressPosition, "y\n");
+        internal static void CurveToY(Stream stream,
+                                   double x1, double y1, double x3, double y3) {
+            BookmarkHelper.WriteNumbers(stream, new double[] { x1, y1, x3, y3 });
+            BookmarkHelper.WriteText(stream, "y\n");
         }
 
         internal static void Line(Stream addressPosition, double activeWrapper, double activeSyncObject, double previousValues, double handlerLength) {
@@ -825,13 +825,13 @@ namespace Mivoza.Pdf.NETStandard {
             }
         }
 
-        internal static void Bezier(Stream addressPosition,
-                            double activeWrapper, double activeSyncObject, double previousValues,
-                            double handlerLength, double outputCache, double nextColor,
-                            double optionsList, double windowCache) {
-            MoveTo(addressPosition, activeWrapper, activeSyncObject);
-            CurveTo(addressPosition, previousValues, handlerLength, outputCache,
-                              nextColor, optionsList, windowCache);
+        internal static void Bezier(Stream stream,
+                            double x0, double y0, double x1,
+                            double y1, double x2, double y2,
+                            double x3, double y3) {
+            MoveTo(stream, x0, y0);
+            CurveTo(stream, x1, y1, x2,
+                              y2, x3, y3);
         }
 
         /// <summary>
