@@ -315,7 +315,7 @@ namespace Mivoza.Pdf.Graphics
         /// Same pipeline as ConvertToRgb, but it writes clamped 0..1 doubles at the output offset
         /// instead of bytes.
         /// </summary>
-        internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues)
+        internal override void UncheckTreeNode(double[] color, int colorOffset, double[] deviceColor, int deviceColorOffset)
         {
             var gamma = this.Gamma;
             if (gamma == null)
@@ -323,7 +323,7 @@ namespace Mivoza.Pdf.Graphics
                 gamma = new double[3] { 1.0, 1.0, 1.0 };
             }
 
-            Array.Copy(addressPosition, activeWrapper, this.m_helperArray, 0, 3);
+            Array.Copy(color, colorOffset, this.m_helperArray, 0, 3);
 
             for (int i = 0; i < 3; i++)
             {
@@ -342,14 +342,14 @@ namespace Mivoza.Pdf.Graphics
             double y = (matrix[1] * m_helperArray[0]) + (matrix[4] * m_helperArray[1]) + (matrix[7] * m_helperArray[2]);
             double z = (matrix[2] * m_helperArray[0]) + (matrix[5] * m_helperArray[1]) + (matrix[8] * m_helperArray[2]);
 
-            activeSyncObject[previousValues] = (x * 3.240479) - (y * 1.537150) - (z * 0.498535);
-            activeSyncObject[previousValues + 1] = (-x * 0.969256) + (y * 1.875992) + (z * 0.041556);
-            activeSyncObject[previousValues + 2] = (x * 0.055648) - (y * 0.204043) + (z * 1.057311);
+            deviceColor[deviceColorOffset] = (x * 3.240479) - (y * 1.537150) - (z * 0.498535);
+            deviceColor[deviceColorOffset + 1] = (-x * 0.969256) + (y * 1.875992) + (z * 0.041556);
+            deviceColor[deviceColorOffset + 2] = (x * 0.055648) - (y * 0.204043) + (z * 1.057311);
 
             for (int i = 0; i < 3; i++)
             {
-                activeSyncObject[previousValues + i] = (activeSyncObject[previousValues + i] <= 0.0031308) ? (12.92 * activeSyncObject[previousValues + i]) : (1.055 * Math.Pow(activeSyncObject[previousValues + i], 1 / 2.4) - 0.055);
-                activeSyncObject[previousValues + i] = activeSyncObject[previousValues + i] > 1 ? 1 : activeSyncObject[previousValues + i] < 0 ? 0 : activeSyncObject[previousValues + i];
+                deviceColor[deviceColorOffset + i] = (deviceColor[deviceColorOffset + i] <= 0.0031308) ? (12.92 * deviceColor[deviceColorOffset + i]) : (1.055 * Math.Pow(deviceColor[deviceColorOffset + i], 1 / 2.4) - 0.055);
+                deviceColor[deviceColorOffset + i] = deviceColor[deviceColorOffset + i] > 1 ? 1 : deviceColor[deviceColorOffset + i] < 0 ? 0 : deviceColor[deviceColorOffset + i];
             }
         }
 

@@ -102,12 +102,12 @@ namespace Mivoza.Pdf.Graphics
         /// <summary>
         /// CMYK components are copied unchanged, four of them, with no conversion.
         /// </summary>
-        internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues)
+        internal override void UncheckTreeNode(double[] color, int colorOffset, double[] deviceColor, int deviceColorOffset)
         {
-            activeSyncObject[previousValues] = addressPosition[activeWrapper];
-            activeSyncObject[previousValues + 1] = addressPosition[activeWrapper + 1];
-            activeSyncObject[previousValues + 2] = addressPosition[activeWrapper + 2];
-            activeSyncObject[previousValues + 3] = addressPosition[activeWrapper + 3];
+            deviceColor[deviceColorOffset] = color[colorOffset];
+            deviceColor[deviceColorOffset + 1] = color[colorOffset + 1];
+            deviceColor[deviceColorOffset + 2] = color[colorOffset + 2];
+            deviceColor[deviceColorOffset + 3] = color[colorOffset + 3];
         }
 
         internal override PdfColor CreateColor(double[] addressPosition)

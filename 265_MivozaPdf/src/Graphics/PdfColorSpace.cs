@@ -167,7 +167,7 @@ namespace Mivoza.Pdf.Graphics
         {
         }
 
-        internal virtual void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues)
+        internal virtual void UncheckTreeNode(double[] color, int colorOffset, double[] deviceColor, int deviceColorOffset)
         {
         }
 

@@ -49,9 +49,9 @@ namespace Mivoza.Pdf.Graphics
             alternate.ConvertToRgb(ToAlternate(color, colorOffset), 0, rgb, rgbOffset);
         }
 
-        internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues)
+        internal override void UncheckTreeNode(double[] color, int colorOffset, double[] deviceColor, int deviceColorOffset)
         {
-            alternate.UncheckTreeNode(ToAlternate(addressPosition, activeWrapper), 0, activeSyncObject, previousValues);
+            alternate.UncheckTreeNode(ToAlternate(color, colorOffset), 0, deviceColor, deviceColorOffset);
         }
     }
 }

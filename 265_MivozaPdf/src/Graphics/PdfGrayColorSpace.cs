@@ -56,9 +56,9 @@ namespace Mivoza.Pdf.Graphics
             rgb[rgbOffset + 2] = g;
         }
 
-        internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues)
+        internal override void UncheckTreeNode(double[] color, int colorOffset, double[] deviceColor, int deviceColorOffset)
         {
-            activeSyncObject[previousValues] = addressPosition[activeWrapper];
+            deviceColor[deviceColorOffset] = color[colorOffset];
         }
 
         internal override PdfColor CreateColor(double[] addressPosition)

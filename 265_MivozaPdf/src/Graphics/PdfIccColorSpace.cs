@@ -56,8 +56,8 @@ namespace Mivoza.Pdf.Graphics
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override void ConvertToRgb(double[] color, int colorOffset, byte[] rgb, int rgbOffset) => alternate.ConvertToRgb(color, colorOffset, rgb, rgbOffset);
 
-        internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues) =>
-            alternate.UncheckTreeNode(addressPosition, activeWrapper, activeSyncObject, previousValues);
+        internal override void UncheckTreeNode(double[] color, int colorOffset, double[] deviceColor, int deviceColorOffset) =>
+            alternate.UncheckTreeNode(color, colorOffset, deviceColor, deviceColorOffset);
 
         internal override PdfColor CreateColor(double[] addressPosition) => alternate.CreateColor(addressPosition);
     }

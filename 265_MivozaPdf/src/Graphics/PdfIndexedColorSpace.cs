@@ -139,17 +139,17 @@ namespace Mivoza.Pdf.Graphics
             }
         }
 
-        internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues)
+        internal override void UncheckTreeNode(double[] color, int colorOffset, double[] deviceColor, int deviceColorOffset)
         {
             int n = baseColorSpace.ColorComponentCount;
-            int index = Math.Clamp((int)addressPosition[activeWrapper], 0, Math.Max(colorCount - 1, 0));
+            int index = Math.Clamp((int)color[colorOffset], 0, Math.Max(colorCount - 1, 0));
             var components = new double[n];
             for (int k = 0; k < n; k++)
             {
                 int at = index * n + k;
                 components[k] = at < colorTable.Length ? colorTable[at] / 255.0 : 0;
             }
-            baseColorSpace.UncheckTreeNode(components, 0, activeSyncObject, previousValues);
+            baseColorSpace.UncheckTreeNode(components, 0, deviceColor, deviceColorOffset);
         }
     }
 }

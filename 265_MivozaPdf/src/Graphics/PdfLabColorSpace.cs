@@ -211,11 +211,11 @@ namespace Mivoza.Pdf.Graphics
             rgb[rgbOffset + 2] = (byte)(Math.Sqrt(bb < 0 ? 0 : bb > 1 ? 1 : bb) * 255 + 0.5);
         }
 
-        internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues)
+        internal override void UncheckTreeNode(double[] color, int colorOffset, double[] deviceColor, int deviceColorOffset)
         {
-            double l = addressPosition[activeWrapper];
-            double a = addressPosition[activeWrapper + 1];
-            double b = addressPosition[activeWrapper + 2];
+            double l = color[colorOffset];
+            double a = color[colorOffset + 1];
+            double b = color[colorOffset + 2];
             // This is the same formula as ConvertToRgb, so any change must go into both. Results
             // stay in [0, 1] as doubles and are not scaled to 255.
             double t = (l + 16) / 116;
@@ -254,11 +254,11 @@ namespace Mivoza.Pdf.Graphics
             double r = (3.240449 * d + -1.537136 * e + -0.498531 * f) * 0.830026;
             double g = (-0.969265 * d + 1.876011 * e + 0.041556000709533691 * f) * 1.05452;
             double bb = (0.055643 * d + -0.204026 * e + 1.0572290000 * f) * 1.1003;
-            // The three results are written at previousValues, previousValues+1 and
-            // previousValues+2, so the target array needs room for all three.
-            activeSyncObject[previousValues] = Math.Sqrt(r < 0 ? 0 : r > 1 ? 1 : r);
-            activeSyncObject[previousValues + 1] = Math.Sqrt(g < 0 ? 0 : g > 1 ? 1 : g);
-            activeSyncObject[previousValues + 2] = Math.Sqrt(bb < 0 ? 0 : bb > 1 ? 1 : bb);
+            // The three results are written at deviceColorOffset, deviceColorOffset+1 and
+            // deviceColorOffset+2, so the target array needs room for all three.
+            deviceColor[deviceColorOffset] = Math.Sqrt(r < 0 ? 0 : r > 1 ? 1 : r);
+            deviceColor[deviceColorOffset + 1] = Math.Sqrt(g < 0 ? 0 : g > 1 ? 1 : g);
+            deviceColor[deviceColorOffset + 2] = Math.Sqrt(bb < 0 ? 0 : bb > 1 ? 1 : bb);
         }
 
         internal override PdfColor CreateColor(double[] addressPosition)

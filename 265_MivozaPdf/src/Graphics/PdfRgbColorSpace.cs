@@ -62,11 +62,11 @@ namespace Mivoza.Pdf.Graphics
             return (byte)((component * 255) + 0.5);
         }
 
-        internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues)
+        internal override void UncheckTreeNode(double[] color, int colorOffset, double[] deviceColor, int deviceColorOffset)
         {
-            activeSyncObject[previousValues] = addressPosition[activeWrapper];
-            activeSyncObject[previousValues + 1] = addressPosition[activeWrapper + 1];
-            activeSyncObject[previousValues + 2] = addressPosition[activeWrapper + 2];
+            deviceColor[deviceColorOffset] = color[colorOffset];
+            deviceColor[deviceColorOffset + 1] = color[colorOffset + 1];
+            deviceColor[deviceColorOffset + 2] = color[colorOffset + 2];
         }
 
         internal override PdfColor CreateColor(double[] addressPosition)

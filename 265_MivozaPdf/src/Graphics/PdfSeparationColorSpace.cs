@@ -81,10 +81,10 @@ namespace Mivoza.Pdf.Graphics
             alternate.ConvertToRgb(alternateComponents, 0, rgb, rgbOffset);
         }
 
-        internal override void UncheckTreeNode(double[] addressPosition, int activeWrapper, double[] activeSyncObject, int previousValues)
+        internal override void UncheckTreeNode(double[] color, int colorOffset, double[] deviceColor, int deviceColorOffset)
         {
-            double[] alternateComponents = TintToAlternate(addressPosition[activeWrapper]);
-            alternate.UncheckTreeNode(alternateComponents, 0, activeSyncObject, previousValues);
+            double[] alternateComponents = TintToAlternate(color[colorOffset]);
+            alternate.UncheckTreeNode(alternateComponents, 0, deviceColor, deviceColorOffset);
         }
 
         private double[] TintToAlternate(double tint)
